@@ -1,0 +1,46 @@
+using dcp210R;
+
+namespace dcp210L
+{
+    /// <summary>
+    /// Computed expression node: no source column name, and both levels report int.MaxValue.
+    /// </summary>
+    internal abstract class RjE : RjL, Rjt, Rjb, RjS, ROZ
+    {
+        protected RjE(string alias, Rjb owner) : base(alias, owner)
+        {
+        }
+        protected abstract ROZ Tk(Rji values);
+        protected override ROZ Tj(Rji values)
+        {
+            ROZ result = Tk(values);
+            return result;
+        }
+        public override string Lr()
+        {
+            string result = null;
+            return result;
+        }
+        /// <summary>
+        /// int.MaxValue stands as the level of a node that has no table of its own.
+        /// </summary>
+        public override int Lj()
+        {
+            int result = 2147483647;
+            return result;
+        }
+        public override int Lf()
+        {
+            int result = 2147483647;
+            return result;
+        }
+        public override Rjb[] Lg()
+        {
+            Rjb[] result;
+            Rjb[] items = new Rjb[1];
+            items[0] = this;
+            result = items;
+            return result;
+        }
+    }
+}

@@ -1,0 +1,106 @@
+using dcp210R;
+
+namespace dcp210L
+{
+    /// <summary>
+    /// Binary expression node; the children list is cached and cleared whenever either side is
+    /// replaced.
+    /// </summary>
+    internal abstract class RjH : RjE
+    {
+        private Rjt left;
+        private Rjt right;
+        private RtR<Rjt> children;
+        protected RjH(string alias, Rjb owner) : base(alias, owner)
+        {
+        }
+        internal void i(Rjt left)
+        {
+            this.left = left;
+            children = null;
+        }
+        internal void M(Rjt right)
+        {
+            this.right = right;
+            children = null;
+        }
+        internal Rjt s()
+        {
+            Rjt value = left;
+            return value;
+        }
+        internal Rjt h()
+        {
+            Rjt value = right;
+            return value;
+        }
+        public override void qL(Rjt oldExpression, Rjt newExpression)
+        {
+            // Both sides are checked, so an expression used on both sides is replaced in both.
+            if (left == oldExpression)
+            {
+                i(newExpression);
+            }
+            if (right == oldExpression)
+            {
+                M(newExpression);
+            }
+        }
+        public override bool LH()
+        {
+            bool result = (left == null || left.LH()) && (right == null || right.LH());
+            return result;
+        }
+        public override void Tu(RjZ om)
+        {
+            if (left != null)
+            {
+                left.Tu(om);
+            }
+            if (right != null)
+            {
+                right.Tu(om);
+            }
+        }
+        public override RtR<Rjt> Tz()
+        {
+            RtR<Rjt> result;
+            if (children != null)
+            {
+                result = children;
+            }
+            else
+            {
+                if (left != null || right != null)
+                {
+                    children = new RtR<Rjt>();
+                    if (left != null)
+                    {
+                        children.Add(left);
+                    }
+                    if (right != null)
+                    {
+                        children.Add(right);
+                    }
+                }
+                result = children;
+            }
+            return result;
+        }
+        protected override ROZ Tk(Rji values)
+        {
+            // Both operands must be set before evaluation.
+            RkZ.A(left != null && right != null);
+            ROZ result = qg(left.TI(values), right.TI(values));
+            return result;
+        }
+        protected abstract ROZ qg(ROZ left, ROZ right);
+        public override ROZ TT(Rji values)
+        {
+            RkZ.A(left != null && right != null);
+            ROZ result = qY(left.TT(values), right.TT(values));
+            return result;
+        }
+        protected abstract ROZ qY(ROZ left, ROZ right);
+    }
+}

@@ -1,0 +1,674 @@
+using System;
+using EvdeFen.Sql;
+using dcp210R;
+
+namespace dcp210L
+{
+    /// <summary>
+    /// Aggregate function node; Tu must run before evaluation, since it chooses the aggregator from
+    /// the function name.
+    /// </summary>
+    internal sealed class RjM : RjL, Rjg, Rjt, Rjb, RjS, ROZ
+    {
+        /// <summary>
+        /// Accumulates one aggregate per group; the running state lives in an SSL stored in the row
+        /// values at the given index.
+        /// </summary>
+        private abstract class Aggregator
+        {
+            private SSL accumulator;
+            private ColumnInfo valueType;
+            private int index;
+            protected Aggregator(ColumnInfo valueType)
+            {
+                this.valueType = valueType;
+            }
+            public abstract ROZ Accumulate(SSL accumulator, ROZ value);
+            public virtual ROZ Finish(SSL accumulator)
+            {
+                ROZ result = accumulator;
+                return result;
+            }
+            /// <summary>
+            /// Reuses the accumulator already stored at the index, so repeated calls for one group
+            /// continue the same running total.
+            /// </summary>
+            public virtual SSL CreateAccumulator(Rji values, int index, bool distinct)
+            {
+                SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new SSL(null);
+                return result;
+            }
+            public ROZ Add(ROZ value)
+            {
+                ROZ result;
+                // Null and unknown inputs are skipped, leaving the accumulator unchanged.
+                if (value == null || value.TP())
+                {
+                    result = accumulator;
+                }
+                else
+                {
+                    result = Accumulate(accumulator, value);
+                }
+                return result;
+            }
+            /// <summary>
+            /// Reads the stored accumulator from the values passed in, not the one kept from
+            /// Initialize.
+            /// </summary>
+            public ROZ GetResult(Rji values)
+            {
+                SSL stored = (SSL)values.IO(index);
+                ROZ result = Finish(stored);
+                return result;
+            }
+            public virtual int GetResultType()
+            {
+                int result = (valueType == null) ? -99 : valueType.GetDataType();
+                return result;
+            }
+            public void Initialize(Rji values, int index, bool distinct)
+            {
+                this.index = index;
+                accumulator = CreateAccumulator(values, index, distinct);
+            }
+        }
+        private sealed class DefaultAggregator : Aggregator
+        {
+            public DefaultAggregator(ColumnInfo valueType) : base(valueType)
+            {
+            }
+            public override ROZ Accumulate(SSL accumulator, ROZ newValue)
+            {
+                ROZ result = accumulator;
+                return result;
+            }
+        }
+        /// <summary>
+        /// Sums values; the first value seeds the accumulator, widening the smaller integer types
+        /// so later additions have more headroom.
+        /// </summary>
+        private class SumAggregator : Aggregator
+        {
+            public SumAggregator(ColumnInfo valueType) : base(valueType)
+            {
+            }
+            public override ROZ Accumulate(SSL accumulator, ROZ newValue)
+            {
+                if (accumulator.TP())
+                {
+                    object value = newValue.TC();
+                    if (newValue.TS() == Rjv.OZ.c.w())
+                    {
+                        value = (long)((int)value);
+                    }
+                    else
+                    {
+                        if (newValue.TS() == Rjv.OZ.M.w())
+                        {
+                            value = (long)((short)value);
+                        }
+                        else
+                        {
+                            if (newValue.TS() == Rjv.OZ.H.w())
+                            {
+                                value = (int)((byte)value);
+                            }
+                        }
+                    }
+                    accumulator.Ix(value);
+                }
+                else
+                {
+                    accumulator.Ix(Rjv.h(accumulator, newValue).TC());
+                }
+                // n is called once per added value; the divisor of average and variance comes from
+                // the count read back by s.
+                accumulator.n();
+                ROZ result = accumulator;
+                return result;
+            }
+            /// <summary>
+            /// Widens the declared result type: 2 becomes 11, and 10 or 11 become 12.
+            /// </summary>
+            public override int GetResultType()
+            {
+                int baseType = base.GetResultType();
+                int result;
+                switch (baseType)
+                {
+                    case 2:
+                        result = 11;
+                        break;
+                    case 10:
+                    case 11:
+                        result = 12;
+                        break;
+                    default:
+                        result = baseType;
+                        break;
+                }
+                return result;
+            }
+        }
+        /// <summary>
+        /// Average divides the sum by the count read from s in Finish; a null or empty accumulator
+        /// is returned unchanged.
+        /// </summary>
+        private class AverageAggregator : SumAggregator
+        {
+            private int resultType = -99;
+            public AverageAggregator(ColumnInfo valueType) : base(valueType)
+            {
+            }
+            protected virtual long GetDivisor(SSL accumulator)
+            {
+                long result = accumulator.s();
+                return result;
+            }
+            protected virtual object Transform(ROZ quotient)
+            {
+                object result = quotient.TC();
+                return result;
+            }
+            public override ROZ Finish(SSL accumulator)
+            {
+                ROZ result;
+                if (accumulator == null || accumulator.TP())
+                {
+                    result = accumulator;
+                }
+                else
+                {
+                    ROZ quotient = Rjv.K(accumulator, GetDivisor(accumulator));
+                    accumulator.Ix(Transform(quotient));
+                    result = accumulator;
+                }
+                return result;
+            }
+            /// <summary>
+            /// Result type is worked out once and cached: 7 stays 7, every other type gives 8.
+            /// </summary>
+            public override int GetResultType()
+            {
+                int baseType;
+                int result;
+                if (resultType != -99)
+                {
+                    result = resultType;
+                }
+                else
+                {
+                    baseType = base.GetResultType();
+                    resultType = ((baseType == 7) ? 7 : 8);
+                    result = resultType;
+                }
+                return result;
+            }
+        }
+        /// <summary>
+        /// Collects values into an SSg list; the first non-null value decides if the group is
+        /// numeric, and values go into the list only when it is.
+        /// </summary>
+        private sealed class CollectingAggregator : AverageAggregator
+        {
+            private bool isNumeric = false;
+            private bool isFirst = true;
+            public CollectingAggregator(ColumnInfo valueType) : base(valueType)
+            {
+            }
+            public override SSL CreateAccumulator(Rji values, int index, bool distinct)
+            {
+                SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new SSg();
+                return result;
+            }
+            public override ROZ Accumulate(SSL accumulator, ROZ value)
+            {
+                if (isFirst && !value.TP())
+                {
+                    int typeCode = value.TS();
+                    // Type is sampled only once, so a later value of another type is still added
+                    // or dropped by the first decision.
+                    isNumeric = (typeCode == Rjv.OZ.G.w() || typeCode == Rjv.OZ.e.w() || typeCode == Rjv.OZ.bnm.w() || typeCode == Rjv.OZ.c.w() || typeCode == Rjv.OZ.bnl.w() || typeCode == Rjv.OZ.H.w() || typeCode == Rjv.OZ.M.w());
+                    isFirst = false;
+                }
+                if (isNumeric)
+                {
+                    accumulator.Ix(value);
+                }
+                return accumulator;
+            }
+            public override ROZ Finish(SSL accumulator)
+            {
+                ROZ result;
+                if (accumulator == null || accumulator.TP())
+                {
+                    result = accumulator;
+                }
+                else
+                {
+                    SSg collected = (SSg)accumulator;
+                    // The list is tagged with the result type of the average, 7 or 8.
+                    collected.U(GetResultType());
+                    result = accumulator;
+                }
+                return result;
+            }
+        }
+        /// <summary>
+        /// Variance by a running mean: each value updates the mean and adds delta times delta2 to
+        /// the sum of squared deviations.
+        /// </summary>
+        private class PopulationVarianceAggregator : AverageAggregator
+        {
+            public PopulationVarianceAggregator(ColumnInfo valueType) : base(valueType)
+            {
+            }
+            public override SSL CreateAccumulator(Rji values, int index, bool distinct)
+            {
+                SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new SSt(null);
+                return result;
+            }
+            public override ROZ Accumulate(SSL accumulator, ROZ value)
+            {
+                SSt state = (SSt)accumulator;
+                long count = state.s();
+                count += 1L;
+                ROZ mean = state.c();
+                // Example: values 2 then 4. The mean goes 2 then 3; the second step adds
+                // (4-2)*(4-3)=2, and dividing by a count of 2 gives 1.
+                ROZ delta = Rjv.c(value, mean);
+                mean = Rjv.h(mean, Rjv.K(delta, count));
+                state.d(mean);
+                ROZ delta2 = Rjv.c(value, mean);
+                object first = delta.TC();
+                object second = delta2.TC();
+                // Both deltas are cast to decimal, so the running mean must hold a decimal value.
+                ROZ product = new RjR((decimal)first * (decimal)second);
+                accumulator.Ix(accumulator.TP() ? product.TC() : Rjv.h(accumulator, product).TC());
+                accumulator.n();
+                ROZ result = accumulator;
+                return result;
+            }
+            public override ROZ Finish(SSL accumulator)
+            {
+                // Base Finish divides by GetDivisor and applies Transform before the double
+                // conversion below.
+                base.Finish(accumulator);
+                int resultType = GetResultType();
+                ROZ result;
+                if (resultType == 8 && !accumulator.TP())
+                {
+                    accumulator.Ix((double)(decimal)accumulator.TC());
+                }
+                result = accumulator;
+                return result;
+            }
+            protected override object Transform(ROZ quotient)
+            {
+                object result = quotient.TC();
+                return result;
+            }
+        }
+        /// <summary>
+        /// Sample variance divides by count minus one; with a single value the divisor is zero.
+        /// </summary>
+        private class SampleVarianceAggregator : PopulationVarianceAggregator
+        {
+            public SampleVarianceAggregator(ColumnInfo valueType) : base(valueType)
+            {
+            }
+            protected override long GetDivisor(SSL accumulator)
+            {
+                long result = accumulator.s() - 1L;
+                return result;
+            }
+        }
+        private sealed class SampleStdDevAggregator : SampleVarianceAggregator
+        {
+            public SampleStdDevAggregator(ColumnInfo valueType) : base(valueType)
+            {
+            }
+            /// <summary>
+            /// The square root runs in double, so the decimal result has only double precision.
+            /// </summary>
+            protected override object Transform(ROZ quotient)
+            {
+                object result;
+                if (quotient.TP())
+                {
+                    result = null;
+                }
+                else
+                {
+                    double variance = (double)((decimal)quotient.TC());
+                    result = (decimal)(double)Math.Sqrt(variance);
+                }
+                return result;
+            }
+        }
+        private sealed class PopulationStdDevAggregator : PopulationVarianceAggregator
+        {
+            public PopulationStdDevAggregator(ColumnInfo valueType) : base(valueType)
+            {
+            }
+            protected override object Transform(ROZ quotient)
+            {
+                decimal variance = (decimal)quotient.TC();
+                object result = (decimal)(double)Math.Sqrt((double)variance);
+                return result;
+            }
+        }
+        /// <summary>
+        /// Counts non-null inputs; when distinct, Accumulate leaves the count alone, so counting is
+        /// done elsewhere.
+        /// </summary>
+        private class CountAggregator : Aggregator
+        {
+            private bool isDistinct;
+            public CountAggregator() : base(null)
+            {
+            }
+            protected virtual object GetCount(SSL accumulator)
+            {
+                // The count is narrowed to int, so a count above int.MaxValue would overflow; the
+                // long variant avoids that.
+                object result = (int)accumulator.s();
+                return result;
+            }
+            public override SSL CreateAccumulator(Rji values, int index, bool distinct)
+            {
+                isDistinct = distinct;
+                SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new SSL(0);
+                return result;
+            }
+            public override ROZ Accumulate(SSL accumulator, ROZ value)
+            {
+                ROZ result;
+                if (isDistinct)
+                {
+                    result = accumulator;
+                }
+                else
+                {
+                    accumulator.n();
+                    accumulator.Ix(GetCount(accumulator));
+                    result = accumulator;
+                }
+                return result;
+            }
+            public override int GetResultType()
+            {
+                int result = 11;
+                return result;
+            }
+        }
+        private sealed class LongCountAggregator : CountAggregator
+        {
+            protected override object GetCount(SSL accumulator)
+            {
+                object result = accumulator.s();
+                return result;
+            }
+            public override int GetResultType()
+            {
+                int result = 12;
+                return result;
+            }
+        }
+        private sealed class MinAggregator : Aggregator
+        {
+            public MinAggregator(ColumnInfo valueType) : base(valueType)
+            {
+            }
+            public override ROZ Accumulate(SSL accumulator, ROZ newValue)
+            {
+                // Keeps the smaller value: the new value replaces the stored one when Iz ranks the
+                // stored one above it.
+                ROZ chosen = accumulator.TP() ? newValue : (accumulator.Iz(newValue) > 0 ? newValue : accumulator);
+                accumulator.Ix(chosen.TC());
+                ROZ result = accumulator;
+                return result;
+            }
+        }
+        private sealed class MaxAggregator : Aggregator
+        {
+            public MaxAggregator(ColumnInfo valueType) : base(valueType)
+            {
+            }
+            public override ROZ Accumulate(SSL accumulator, ROZ newValue)
+            {
+                // Keeps the larger value, mirroring the minimum logic.
+                ROZ chosen = accumulator.TP() ? newValue : (accumulator.Iz(newValue) < 0 ? newValue : accumulator);
+                accumulator.Ix(chosen.TC());
+                ROZ result = accumulator;
+                return result;
+            }
+        }
+        /// <summary>
+        /// Shared across all instances, so generated names for '*' arguments are not unique per
+        /// query.
+        /// </summary>
+        private static int aliasCounter = 1;
+        private Aggregator aggregator;
+        private SqlFormulaColumn formulaColumn;
+        private Rjt argument;
+        private int leftLevel;
+        private int rightLevel;
+        private ColumnInfo metaInfo;
+        private Rji lastValues;
+        private bool isStar = false;
+        public RjM(SqlFormulaColumn sqlFunc, Rjb owner) : base(sqlFunc.GetColumnName(), owner)
+        {
+            formulaColumn = sqlFunc;
+            TH(sqlFunc);
+        }
+        public void Ox(Rji values, int index, bool distinct)
+        {
+            aggregator.Initialize(values, index, distinct);
+            lastValues = values;
+        }
+        public override void Tu(RjZ om)
+        {
+            RkZ.A(argument != null);
+            argument.Tu(om);
+            // COUNT variants are matched before the '*' check because they are the only aggregates
+            // that accept '*'.
+            if (SSb.l(Tx(), RnH.G))
+            {
+                aggregator = new CountAggregator();
+                return;
+            }
+            if (SSb.l(Tx(), RnH.Q))
+            {
+                aggregator = new LongCountAggregator();
+                return;
+            }
+            if (isStar)
+            {
+                throw new Exception("Aggregate function " + Tx().ToUpper() + " cannot contain '*' argument");
+            }
+            if (SSb.l(Tx(), RnH.A))
+            {
+                aggregator = new AverageAggregator(argument.qr(-1, 0));
+                return;
+            }
+            if (SSb.l(Tx(), RnH.c))
+            {
+                aggregator = new SampleVarianceAggregator(argument.qr(-1, 0));
+                return;
+            }
+            if (SSb.l(Tx(), RnH.v))
+            {
+                aggregator = new PopulationVarianceAggregator(argument.qr(-1, 0));
+                return;
+            }
+            if (SSb.l(Tx(), RnH.F))
+            {
+                aggregator = new SampleStdDevAggregator(argument.qr(-1, 0));
+                return;
+            }
+            if (SSb.l(Tx(), RnH.m))
+            {
+                aggregator = new PopulationStdDevAggregator(argument.qr(-1, 0));
+                return;
+            }
+            if (SSb.l(Tx(), RnH.u))
+            {
+                aggregator = new MinAggregator(argument.qr(-1, 0));
+                return;
+            }
+            if (SSb.l(Tx(), RnH.r))
+            {
+                aggregator = new MaxAggregator(argument.qr(-1, 0));
+                return;
+            }
+            if (SSb.l(Tx(), RnH.t))
+            {
+                aggregator = new SumAggregator(argument.qr(-1, 0));
+                return;
+            }
+            if (SSb.l(Tx(), RnH.S))
+            {
+                aggregator = new CollectingAggregator(argument.qr(-1, 0));
+                return;
+            }
+            aggregator = new DefaultAggregator(argument.qr(-1, 0));
+        }
+        protected override ROZ Tj(Rji values)
+        {
+            // A '*' argument is replaced by the constant 1, so every row counts.
+            ROZ value = isStar ? RjX.n : argument.TI(values);
+            ROZ result = aggregator.Add(value);
+            return result;
+        }
+        public override ROZ TT(Rji values)
+        {
+            ROZ result = aggregator.GetResult(values);
+            return result;
+        }
+        public override void qL(Rjt oldExpression, Rjt newExpression)
+        {
+            if (isStar)
+            {
+                return;
+            }
+            // A '*' argument is swapped for a literal 1 column; an empty alias falls back to the
+            // function name plus the counter.
+            if (newExpression != null && newExpression is Rkt && SSb.l(((Rkt)newExpression).rk(), "*"))
+            {
+                isStar = true;
+                string text = ((Rkt)newExpression).LL();
+                if (SSb.U(text))
+                {
+                    text = Tx() + "_" + aliasCounter;
+                }
+                newExpression = new RfE(new SqlValueExpression(SqlValueType.NUMBER, "1"), this, text);
+            }
+            argument = newExpression;
+        }
+        public override RtR<Rjt> Tz()
+        {
+            RtR<Rjt> result;
+            if (argument == null)
+            {
+                result = null;
+            }
+            else
+            {
+                RtR<Rjt> children = new RtR<Rjt>();
+                children.Add(argument);
+                result = children;
+            }
+            return result;
+        }
+        public override int GetHashCode()
+        {
+            int result = base.GetHashCode();
+            return result;
+        }
+        public override bool LH()
+        {
+            bool result = argument != null && argument.LH();
+            return result;
+        }
+        public bool La()
+        {
+            bool result = aggregator != null && aggregator is AverageAggregator;
+            return result;
+        }
+        public bool LW()
+        {
+            bool result = SSb.l(Tx(), "COUNT");
+            return result;
+        }
+        public override bool LO()
+        {
+            bool result = false;
+            return result;
+        }
+        public override bool Lq()
+        {
+            bool result = true;
+            return result;
+        }
+        public override string Lr()
+        {
+            string result = argument.Lr();
+            return result;
+        }
+        public override string LL()
+        {
+            string text = formulaColumn.GetAlias();
+            string result = SSb.U(text) ? YR.c(formulaColumn) : text;
+            return result;
+        }
+        public override int Lj()
+        {
+            int result = leftLevel;
+            return result;
+        }
+        public override void Tv(int level)
+        {
+            leftLevel = level;
+        }
+        public override int Lf()
+        {
+            int result = rightLevel;
+            return result;
+        }
+        public override void Tq(int level)
+        {
+            rightLevel = level;
+        }
+        public override Rjb[] Lg()
+        {
+            Rjb[] result;
+            Rjb[] items = new Rjb[1];
+            items[0] = this;
+            result = items;
+            return result;
+        }
+        /// <summary>
+        /// Metadata is built once from the aggregator's result type and cached.
+        /// </summary>
+        protected override ColumnInfo qj(int leftLevel, int rightLevel)
+        {
+            if (metaInfo != null)
+            {
+                return metaInfo;
+            }
+            int dataType = aggregator.GetResultType();
+            int precision = Hi.M(dataType);
+            int scale = Hi.c(dataType);
+            int width = Hi.Br(dataType, precision);
+            metaInfo = new MetaInfo(leftLevel, "", "", "", "", Tx(), LL(), dataType, 0, precision, width, scale, false, false, false, true, true, false, false, null, null, null);
+            return metaInfo;
+        }
+        public Rji LC()
+        {
+            Rji result = lastValues;
+            return result;
+        }
+    }
+}

@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+using dcp210R;
+
+namespace dcp210L
+{
+    /// <summary>
+    /// Row of values that also keeps a checksum, a stored checksum, an evaluation count and a
+    /// per-instance id.
+    /// </summary>
+    internal class RjQ : RtR<ROZ>, Rji, System.Collections.Generic.IList<ROZ>, System.Collections.Generic.ICollection<ROZ>, System.Collections.Generic.IEnumerable<ROZ>, System.Collections.IEnumerable
+    {
+        private int checksum;
+        private int evalCount = 1;
+        private int storedChecksum = 0;
+        private static int nextId = 0;
+        /// <summary>
+        /// Modulus used by Scramble; num*num stays inside long for any input below it.
+        /// </summary>
+        private static long modulus = 4294967291L;
+        private int id = RjQ.nextId++;
+        public RjQ(int csum)
+        {
+            checksum = csum;
+            storedChecksum = csum;
+            evalCount = 1;
+        }
+        /// <summary>
+        /// Copy constructor: nested rows are flattened, checksums are copied and the evaluation
+        /// count is set by the caller.
+        /// </summary>
+        protected RjQ(Rji values, int evalcount)
+        {
+            System.Collections.Generic.IEnumerator<ROZ> enumerator = values.GetEnumerator();
+            try
+            {
+                while (enumerator.MoveNext())
+                {
+                    ROZ current = enumerator.Current;
+                    Te(current);
+                }
+            }
+            finally
+            {
+                if (enumerator != null)
+                {
+                    enumerator.Dispose();
+                }
+            }
+            checksum = values.LS();
+            storedChecksum = values.rH();
+            evalCount = evalcount;
+        }
+        public int LS()
+        {
+            int result = checksum;
+            return result;
+        }
+        public int LD()
+        {
+            int result = evalCount;
+            return result;
+        }
+        public int rH()
+        {
+            int result = storedChecksum;
+            return result;
+        }
+        public void TC(int val)
+        {
+            storedChecksum = val;
+        }
+        /// <summary>
+        /// Each copy raises the evaluation count by one.
+        /// </summary>
+        protected virtual RjQ rO()
+        {
+            RjQ result = new RjQ(this, evalCount + 1);
+            return result;
+        }
+        public Rji LN()
+        {
+            Rji result = rO();
+            return result;
+        }
+        /// <summary>
+        /// A nested row is flattened into this one rather than added as a single element.
+        /// </summary>
+        public virtual void Te(ROZ value)
+        {
+            if (value is Rji)
+            {
+                System.Collections.Generic.IEnumerator<ROZ> enumerator = ((Rji)value).GetEnumerator();
+                try
+                {
+                    while (enumerator.MoveNext())
+                    {
+                        ROZ current = enumerator.Current;
+                        Add(current);
+                    }
+                    return;
+                }
+                finally
+                {
+                    if (enumerator != null)
+                    {
+                        enumerator.Dispose();
+                    }
+                }
+            }
+            Add(value);
+        }
+        public void Ta(ROZ val)
+        {
+            M(0, val);
+        }
+        /// <summary>
+        /// Squares modulo the modulus and reflects the upper half; inputs at or above the modulus
+        /// pass through unchanged.
+        /// </summary>
+        private long Scramble(long num)
+        {
+            long result;
+            if (num < RjQ.modulus)
+            {
+                long square = num * num % RjQ.modulus;
+                result = ((num <= RjQ.modulus / 2L) ? square : (RjQ.modulus - square));
+                return result;
+            }
+            result = num;
+            return result;
+        }
+        public override int GetHashCode()
+        {
+            int hash = 1;
+            SQA<ROZ> enumerator = s();
+            try
+            {
+                while (enumerator.MoveNext())
+                {
+                    ROZ current = enumerator.Current;
+                    hash = 31 * hash + ((current == null) ? 0 : current.GetHashCode());
+                }
+            }
+            finally
+            {
+                if (enumerator != null)
+                {
+                    ((IDisposable)enumerator).Dispose();
+                }
+            }
+            int result = hash;
+            return result;
+        }
+        /// <summary>
+        /// Like GetHashCode but seeded with the checksum plus one, so equal values with different
+        /// checksums hash apart.
+        /// </summary>
+        public int Lz()
+        {
+            int hash = checksum + 1;
+            SQA<ROZ> enumerator = s();
+            try
+            {
+                while (enumerator.MoveNext())
+                {
+                    ROZ current = enumerator.Current;
+                    hash = 31 * hash + ((current == null) ? 0 : current.GetHashCode());
+                }
+            }
+            finally
+            {
+                if (enumerator != null)
+                {
+                    ((IDisposable)enumerator).Dispose();
+                }
+            }
+            int result = hash;
+            return result;
+        }
+        public void TW(Rji values)
+        {
+            System.Collections.Generic.IEnumerator<ROZ> enumerator = values.GetEnumerator();
+            try
+            {
+                while (enumerator.MoveNext())
+                {
+                    ROZ current = enumerator.Current;
+                    Te(current);
+                }
+            }
+            finally
+            {
+                if (enumerator != null)
+                {
+                    enumerator.Dispose();
+                }
+            }
+            // Merging another row folds its checksum in by double scrambling; the cast to int may
+            // wrap.
+            checksum += (int)Scramble(Scramble(values.LS()) + 1000000L);
+        }
+        public object TC()
+        {
+            object result = GetHashCode();
+            return result;
+        }
+        public int Lx()
+        {
+            int result = id;
+            return result;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using dcp210R;
+
+namespace dcp210L
+{
+    /// <summary>
+    /// Value wrapper that carries an explicit data type code; -99 is the value used when no type is
+    /// given.
+    /// </summary>
+    internal class RjR : Rjv, ROZ
+    {
+        private int dataType;
+        public RjR(object obj) : this(obj, -99)
+        {
+        }
+        public RjR(object obj, int dataType) : base(obj)
+        {
+            this.dataType = dataType;
+        }
+        public override int TD()
+        {
+            int result = dataType;
+            return result;
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using dcp210R;
+
+namespace dcp210L
+{
+    /// <summary>
+    /// Literal value with display text; Ix is ignored so the shared constants cannot be changed,
+    /// and IN writes through.
+    /// </summary>
+    internal class RjX : RjR
+    {
+        public static RjX n = new RjX(1, "1");
+        public static RjX j = new RjX(null, "<null>");
+        private string text;
+        public RjX(object value, string text) : this(value, text, -99)
+        {
+        }
+        public RjX(object value, string text, int dataType) : base(value, dataType)
+        {
+            this.text = text;
+        }
+        public virtual ROZ rB()
+        {
+            ROZ result = new RjX(TC(), text, TD());
+            return result;
+        }
+        public override void Ix(object value)
+        {
+        }
+        public override void IN(object value)
+        {
+            base.Ix(value);
+        }
+        public override string ToString()
+        {
+            // Null text prints the same as the shared null literal.
+            string result = (text == null) ? j.ToString() : text;
+            return result;
+        }
+    }
+}

@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+
+namespace dcp210L
+{
+	/// <summary>
+	/// Number holder whose every numeric form, hash, equality and text come from the single int
+	/// xS().
+	/// </summary>
+	internal abstract class Sfi : SfE
+	{
+		public abstract int xS();
+
+		public abstract SOP xD();
+
+		public abstract SfM xx();
+
+		public abstract int xN();
+
+		public abstract RtR<Sfb> xz();
+
+		public abstract RtR<Sfu> NH();
+
+		public abstract RtR<SfL> NO();
+
+		public abstract RtR<SfX> NB();
+
+		public abstract RtR<Sfw> Nv();
+
+		public abstract void Nq();
+
+		public abstract Sfu aC(string name);
+
+		public abstract Sfu LC(string name, DateTime time);
+
+		public abstract SfL aP(byte[] data);
+
+		public abstract SfL L(string first, string second, string third, byte[] data, DateTime time, int number);
+
+		public abstract SfL aS(byte[] data);
+
+		public abstract SfL r(string first, string second, string third, byte[] data, DateTime time, int number);
+
+		public abstract SfL aD(SfL item);
+
+		public abstract SfL ax(SfL item);
+
+		public abstract SfX aN(object value);
+
+		public abstract SfX az(SfX item);
+
+		public abstract SfX WH(SfX item);
+
+		public abstract Sfw WO(IDictionary<string, object> values);
+
+		public abstract Sfw WB(Sfw item);
+
+		public abstract Sfw Wv(Sfw item);
+
+		public abstract void Nu();
+
+		public override byte xC()
+		{
+			byte result = (byte)this.xS();
+			return result;
+		}
+
+		public override short xP()
+		{
+			short result = (short)this.xS();
+			return result;
+		}
+
+		public override int xk()
+		{
+			int result = this.xS();
+			return result;
+		}
+
+		public override long xe()
+		{
+			long result = (long)this.xS();
+			return result;
+		}
+
+		public override float xa()
+		{
+			float result = (float)this.xS();
+			return result;
+		}
+
+		public override double xW()
+		{
+			double result = (double)this.xS();
+			return result;
+		}
+
+		public override int GetHashCode()
+		{
+			int result = this.xS();
+			return result;
+		}
+
+		public override bool Equals(object obj)
+		{
+			bool same = this == obj;
+			bool result;
+			if (same)
+			{
+				result = true;
+			}
+			else
+			{
+				// Equal only to an object of exactly the same runtime type with the same xS(). A
+				// subclass instance never equals its base.
+				bool differentType = (obj == null || base.GetType() != obj.GetType());
+				if (differentType)
+				{
+					result = false;
+				}
+				else
+				{
+					int value = this.xS();
+					Sfi other = (Sfi)obj;
+					bool differentValue = value != other.xS();
+					if (differentValue)
+					{
+						result = false;
+					}
+					else
+					{
+						result = true;
+					}
+				}
+			}
+			return result;
+		}
+
+		public override string ToString()
+		{
+			string result = Convert.ToString(this.xS());
+			return result;
+		}
+
+		protected Sfi()
+		{
+		}
+
+		private static long version = 20130319L;
+	}
+}

@@ -1,0 +1,32 @@
+using EvdeFen.Sql;
+namespace DevOpsConnector
+{
+	internal class AzureADOAuthHandler : OAuthHandlerBase, IOperation
+	{
+		public string GetLabel()
+		{
+			string select = "";
+			return select;
+		}
+
+
+		public void Execute(IRequestContext exec)
+		{
+			this.L(exec);
+
+			if (StringUtil.yr(dcr.GetConnectionProperty("AuthScheme"), "AzureAD"))
+			{
+				new AccessTokenAuthHandler().Execute(exec);
+			}
+			else
+			{
+				RequestAccessToken(exec);
+			}
+		}
+
+		protected internal override void OnConfigured()
+		{
+			dcm.gi(new AzureAdSettingsStep(), dcn);
+		}
+	}
+}

@@ -1,0 +1,34 @@
+using EvdeFen.Sql;
+namespace DevOpsConnector
+{
+	internal class AzureAuthCodeHandler : OAuthHandlerBase, IOperation
+	{
+		public string GetLabel()
+		{
+			string select = "";
+			return select;
+		}
+
+
+		public void Execute(IRequestContext exec)
+		{
+			this.L(exec);			
+			
+			if (StringUtil.yr(dcr.GetConnectionProperty("AuthScheme"), "AzureAD"))
+            {
+				new AuthUrlOAuthHandler().Execute(exec);
+			}
+			else
+            {
+				RequestAccessToken(exec);
+			}			
+
+        	RequestAccessToken(exec);
+		}
+
+		protected internal override void OnConfigured()
+		{
+			dcm.gi(new AzureAuthSettingsStep(), dcn);
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace DevOpsConnector
+{
+	/// <summary>
+	/// Holds no state.
+	/// </summary>
+	internal class CdcEmptyState
+	{
+		public CdcEmptyState()
+		{
+		}
+	}
+}

@@ -1,0 +1,77 @@
+namespace DevOpsConnector
+{
+	/// <summary>
+	/// Holds a name with an optional alias, value and name-to-value mapping.
+	/// </summary>
+	internal class FieldDescriptor
+	{
+		public FieldDescriptor(string tableName)
+		{
+			this.name = tableName;
+		}
+
+		public string GetName()
+		{
+			string result = this.name;
+			return result;
+		}
+
+		public string GetQualifier()
+		{
+			string result = this.qualifier;
+			return result;
+		}
+
+		public string GetAlias()
+		{
+			string result = this.alias;
+			return result;
+		}
+
+		public void SetAlias(string value)
+		{
+			this.alias = value;
+		}
+
+		public string GetValue()
+		{
+			string result = this.value;
+			return result;
+		}
+
+		public void SetValue(string a)
+		{
+			this.value = a;
+		}
+
+		public ObjectDictionary GetMap()
+		{
+			ObjectDictionary result = this.map;
+			return result;
+		}
+
+		/// <summary>
+		/// The map starts non-null; the null check only matters if it is cleared elsewhere. A
+		/// repeated name goes through ObjectDictionary.G.
+		/// </summary>
+		public void AddMapping(string name, string b)
+		{
+			bool flag = this.map == null;
+			if (flag)
+			{
+				this.map = new ObjectDictionary();
+			}
+			this.map.G(name, b);
+		}
+
+		private string value;
+
+		private string qualifier;
+
+		private string alias;
+
+		private string name;
+
+		private ObjectDictionary map = new ObjectDictionary();
+	}
+}

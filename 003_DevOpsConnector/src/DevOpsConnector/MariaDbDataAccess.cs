@@ -1,0 +1,53 @@
+using System;
+using EvdeFen.Sql;
+namespace DevOpsConnector {
+/// <summary>
+/// MariaDB access that forwards work to a connection built on the separately loaded driver.
+/// </summary>
+internal class MariaDbDataAccess : RealDbDataAccess {
+  private DatabaseConnection innerAccess;
+
+  public MariaDbDataAccess(EvdeFen.Sql.IDataConnection connection) : base(connection) {
+    bool aa = this.innerAccess != null;
+    if (!aa) {
+      DriverLoader ad;
+      try {
+        // A load failure is rethrown with the driver error as the inner exception.
+        ad = DriverLoader.Load("System.Data.CData.MariaDB");
+      } catch (System.Exception ex) {
+        throw new System.Exception("[MariaDB] Creating CDATAMariaDBDataAccess is failed.", ex);
+      }
+
+      this.innerAccess = new DatabaseConnection(connection, "MariaDB", ad);
+      SetParentAccess(this.innerAccess);
+    }
+  }
+
+  protected internal override string GetProviderName()  {
+    string j = "MariaDB";
+    return j;
+  }
+
+  protected internal override DriverLoader CreateQueryProcessor(string j, string aa, CacheDictionary<string, string> ab)  {
+    DriverLoader ad = DriverLoader.Load("System.Data.CData.MariaDB");
+    return ad;
+  }
+
+  protected internal override MetadataOptions CreateQueryModifier()  {
+    // The modifier comes from the driver connection.
+    MetadataOptions j = this.innerAccess.CreateQueryModifier();
+    return j;
+  }
+
+  protected internal override string BuildConnectionString(CacheDictionary<string, string> j)  {
+    // This method always throws.
+    throw new DataAccessException("MariaDB", "The CDatMariaDB could will be not invoked this method.");
+  }
+
+  public static bool IsSystemTable(string j)  {
+    // Null or empty names give false. Both names are matched ignoring case.
+    bool aa = !StringUtil.IsNullOrEmpty(j) && (StringUtil.EqualsIgnoreCase(j, "mariadb") || StringUtil.EqualsIgnoreCase(j, "System.Data.CData.MariaDB"));
+    return aa;
+  }
+}
+}

@@ -1,0 +1,20 @@
+namespace DevOpsConnector
+{
+	/// <summary>
+	/// Interchangeable with SecondaryBufferCodec through BufferCodecBase, but each calls different
+	/// BufferAccess routines for the same arguments.
+	/// </summary>
+	internal sealed class PrimaryBufferCodec : BufferCodecBase
+	{
+		public override void Write(long value, byte[] buffer, int offset, int count)
+		{
+			BufferAccess.b(value, buffer, offset, count);
+		}
+
+		public override long Read(byte[] buffer, int offset, int count)
+		{
+			long result = BufferAccess.I(buffer, offset, count);
+			return result;
+		}
+	}
+}

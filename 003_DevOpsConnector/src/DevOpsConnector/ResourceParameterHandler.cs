@@ -1,0 +1,17 @@
+using System.Diagnostics.CodeAnalysis;
+
+using EvdeFen;
+
+using EvdeFen.Semantic.Options;
+
+namespace DevOpsConnector {
+	// Adds the resource parameter to the request body when it is given
+	internal class ResourceParameterHandler : GZI {
+		public override void Apply(IRequestContext context, byG body) {
+			// The resource is added only when it is not empty.
+			if (!StringUtil.QL(context.DD("resource"))) {
+				body.Ni().G("resource", context.DD("resource"));
+			}
+		}
+	}
+}

@@ -1,0 +1,216 @@
+using System;
+
+namespace ConnectorMetadata
+{
+    /// <summary>
+    /// One cell comment: author index, cell position, text runs and the optional VML shape that
+    /// draws it.
+    /// </summary>
+    internal sealed class Comment
+    {
+        private string  cell_reference;
+       
+        private int     author_key;
+        private string  compatible_numeric_Id;
+        private string  unknownElements;
+        private int     cell_row;
+        private int     cell_col;
+        private ObjectList dv;
+        private string  display_name;
+        private TextRun default_format;
+        private YlD.VmlShape shape;
+        public Comment()
+        {
+            dv = new ObjectList();
+        }
+
+        /// <summary>
+        /// Joins the text of the body runs only; the author lead run is not part of the text.
+        /// </summary>
+        public string GetText()
+        {
+            DelimitedBuilder string_builder = new DelimitedBuilder();
+            int index = 0;
+            while(index < dv.K())
+            {
+                TextRun text_format = (TextRun) dv.m(index);
+                string_builder.On(text_format.Text);
+
+                index++;
+            }
+            string content = string_builder.ToString();
+            return content;
+        }
+
+        public int GetAuthorId()
+        {
+            int a = this.author_key;
+            return a;
+        }
+
+        public int GetColumn()
+        {
+            int a = this.cell_col;
+            return a;
+        }
+
+        public int GetRow()
+        {
+            int a = this.cell_row;
+            return a;
+        }
+
+        public String GetAuthorPrefix()
+        {
+            String a = display_name;
+            return a;
+        }
+
+        /// <summary>
+        /// The helper packs the position into one long: the column in the low 32 bits and the row
+        /// in the high 32 bits.
+        /// </summary>
+        public void SetCellRef(String argReference)
+        {
+            this.cell_reference = argReference;
+            long long_val = CellReferenceHelper.h(argReference);
+            this.cell_col = (int) long_val;
+            this.cell_row = (int) ((long_val >> 32) & 0xFFFFFFFFL);
+
+        }
+        public void SetAuthorId(int argRef)
+        {
+            this.author_key = argRef;
+        }
+        public void SetShapeId(string argRef)
+        {
+            this.compatible_numeric_Id = argRef;
+        }
+        public void SetTrailingXml(string unknown)
+        {
+            this.unknownElements = unknown;
+        }
+
+        public void SetAuthorPrefix(string argVal)
+        {
+            display_name = argVal;
+        }
+
+        public void SetLeadRun(TextRun text)
+        {
+            this.default_format = text;
+        }
+
+        public void SetShapeListener(YlD.VmlShape a)
+        {
+            this.shape = a;
+        }
+
+        /// <summary>
+        /// Only comments at or after argI move; argJ is negative for a deletion. The shape always
+        /// gets the same shift so the drawing follows the cell.
+        /// </summary>
+        public void ShiftColumn(int argI, int argJ)
+        {
+            if (argI <= this.cell_col)
+            {
+                this.cell_col += argJ;
+            }
+            if (this.shape != null)
+            {
+                this.shape.V(argI, argJ);
+            }
+        }
+
+        public void ShiftRow(int argI, int argJ)
+        {
+            if (argI <= this.cell_row)
+            {
+                this.cell_row += argJ;
+            }
+            if (this.shape != null)
+            {
+                this.shape.c(argI, argJ);
+            }
+        }
+
+        public void AddRun(TextRun s)
+        {
+            this.dv.Add(s);
+        }
+        public int RunCount()
+        {
+            int a = this.dv.K();
+            return a;
+        }
+        /// <summary>
+        /// Column and row are written from the current values, so shifts made after reading show in
+        /// ref.
+        /// </summary>
+        public string ToXml()
+        {
+            DelimitedBuilder string_builder = new DelimitedBuilder();
+
+            string_builder.On(CellReferenceHelper.D("<comment authorId=\"{0}\"", new string[] { CellReferenceHelper.D(this.author_key) }));
+            if(!ConnectionUtils.uH(this.compatible_numeric_Id))
+                string_builder.On(CellReferenceHelper.D(" shapeId=\"{0}\"", new string[] { this.compatible_numeric_Id }));
+
+            string_builder.On(CellReferenceHelper.D(" ref=\"{0}\">", new string[] { CellReferenceHelper.s(this.cell_row, this.cell_col) }));
+            string_builder.On("<text>");
+
+            // The lead run goes first, ahead of the body runs, matching the order it was read in.
+            if(this.default_format != null)
+                string_builder.On(this.default_format.ToXml());
+
+            int index = 0;
+            while(index < dv.K())
+            {
+                TextRun text_format = (TextRun) dv.m(index);
+                string_builder.On(text_format.ToXml());
+
+                index++;
+            }
+            string_builder.On("</text>");
+
+            if(!ConnectionUtils.uH(this.unknownElements))
+                string_builder.On(this.unknownElements);
+
+            string_builder.On("</comment>");
+
+            string content = string_builder.ToString();
+            return content;
+        }
+
+        /// <summary>
+        /// Without an attached shape this builds a hidden default note anchored at the comment's
+        /// row and column.
+        /// </summary>
+        public string ToVml()
+        {
+            string content;
+            if(shape == null)
+            {
+                DelimitedBuilder string_builder = new DelimitedBuilder();
+
+                string_builder.On(" </v:shape><v:shape id=\"_x0000_s1032\" type=\"#_x0000_t202\" style='position:absolute;\n"
+                    + "  margin-left:107.25pt;margin-top:97.5pt;width:108pt;height:59.25pt;z-index:3;\n"
+                    + "  visibility:hidden' fillcolor=\"#ffffe1\" o:insetmode=\"auto\">");
+
+                string_builder.On("<x:ClientData ObjectType=\"Note\">");
+
+                string_builder.On("<x:Row>").On(this.cell_row).On("</x:Row>");
+                string_builder.On("<x:Column>").On(this.cell_col).On("</x:Column>");
+
+
+                string_builder.On("</x:ClientData>");
+                string_builder.On("</v:shape>");
+                content = string_builder.ToString();
+            } else
+            {
+                content = shape.E();
+            }
+            return content;
+        }
+
+    }
+}

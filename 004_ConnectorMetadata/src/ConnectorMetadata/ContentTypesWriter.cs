@@ -1,0 +1,180 @@
+using System;
+
+namespace ConnectorMetadata
+{
+    /// <summary>
+    /// Reads Default entries from an existing content-type listing and writes a new listing for the
+    /// workbook's parts.
+    /// </summary>
+    internal class ContentTypesWriter : XmlHandlerBase
+    {
+        private ObjectList defaultExts;
+        private ObjectList defaultContentTypes;
+
+        public ContentTypesWriter()
+        {
+            defaultExts = new ObjectList();
+            defaultContentTypes = new ObjectList();
+        }
+        /// <summary>
+        /// Fixed defaults and overrides come first, then per-sheet and pivot-cache parts, then
+        /// extra Default extensions read from input.
+        /// </summary>
+        public string BuildXml(ObjectList argWorksheets, ObjectList argpivotCaches)
+        {
+            DelimitedBuilder sb = new DelimitedBuilder(2048);
+
+            sb.On("<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\">")
+                .On("\r\n");
+            sb.On(
+                "  <Default Extension=\"bin\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.printerSettings\" />")
+                .On("\r\n");
+            sb.On(
+                "  <Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\" />")
+                .On("\r\n");
+
+            sb.On("  <Default Extension=\"xml\" ContentType=\"application/xml\" />")
+                .On("\r\n");
+            sb.On(
+                "  <Override PartName=\"/xl/theme/theme1.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.theme+xml\" />")
+                .On("\r\n");
+            sb.On(
+                "  <Override PartName=\"/xl/styles.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.styles+xml\" />")
+                .On("\r\n");
+            sb.On(
+                "  <Override PartName=\"/xl/workbook.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml\" />")
+                .On("\r\n");
+            sb.On(
+                "  <Override PartName=\"/docProps/app.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.extended-properties+xml\" />")
+                .On("\r\n");
+
+            // Sheet part names use the 1-based list position, so comments, drawings and sheets
+            // must be saved under the same numbers.
+            addWorksheetsContentType(argWorksheets, sb);
+            addPivotCachesContentType(argpivotCaches, sb);
+
+            sb.On(
+                    "  <Override PartName=\"/xl/sharedStrings.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.sharedStrings+xml\" />")
+                .On("\r\n");
+            sb.On(
+                "  <Override PartName=\"/docProps/core.xml\" ContentType=\"application/vnd.openxmlformats-package.core-properties+xml\" />")
+                .On("\r\n");
+
+            // Extra Defaults are added only for extensions not already written by this method.
+            addADditionalTypes(sb);
+
+            sb.On(
+                "  <Default Extension=\"vml\" ContentType=\"application/vnd.openxmlformats-officedocument.vmlDrawing\" />")
+                .On("\r\n");
+
+            sb.On("</Types>");
+            string content = sb.ToString();
+            return content;
+        }
+
+        private void addWorksheetsContentType(ObjectList workheets, DelimitedBuilder sb)
+        {
+            for(int i = 0; i < workheets.K(); ++i) 
+            {
+                // content types for a workheet itself
+                sb.On(CellReferenceHelper.D("<Override PartName=\"/xl/worksheets/sheet{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml\"/>", new string[] { CellReferenceHelper.D(i+1) }));
+                sb.On("\r\n");
+                Worksheet ws = (Worksheet) workheets.m(i);
+                // A comments override is written only for sheets whose jE value is above zero.
+                if(ws.jE() > 0)
+                {
+                    sb.On(CellReferenceHelper.D("<Override PartName=\"/xl/comments{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml\"/>", new string[] { CellReferenceHelper.D(i+1) }));
+                    sb.On("\r\n");
+                }
+                if(ws.jl()) 
+                {
+                    sb.On(CellReferenceHelper.D("<Override PartName=\"/xl/drawings/drawing{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.drawing+xml\"/>", new string[] { CellReferenceHelper.D(i+1) }));
+                    sb.On("\r\n");
+
+                    int totalCharts = ws.jK();
+                    for(int j = 0; j < totalCharts; ++j)
+                    {
+                        Chart charts = ws.Fx(j);
+
+                        sb.On(CellReferenceHelper.D("<Override PartName=\"/xl/charts/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.drawingml.chart+xml\"/>", new string[] { charts.l() }));
+                        sb.On("\r\n");
+                    }
+                }
+
+                int numOfTablesInWorksheetX = ws.jX();
+                if(numOfTablesInWorksheetX > 0)
+                {
+                    for(int j = 0; j < numOfTablesInWorksheetX; ++j)
+                    {
+                        int tableAssocIndex = ws.FN(j);
+                        // Only table indexes above zero get an override.
+                        if(tableAssocIndex > 0)
+                        {
+                            sb.On(CellReferenceHelper.D("<Override PartName=\"/xl/tables/table{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.table+xml\"/>", new string[] { CellReferenceHelper.D(tableAssocIndex) }));
+                            sb.On("\r\n");
+                        }
+                    }
+                }
+
+                ObjectList pts = ws.jA();
+                for(int j = 0; j < pts.K(); ++j)
+                {
+                    PivotTable pt = (PivotTable) pts.m(j);
+                    sb.On(CellReferenceHelper.D("<Override PartName=\"/xl/pivotTables/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotTable+xml\"/>", new string[] { pt.Y() }));
+                    sb.On("\r\n");
+                }
+            }
+        }
+
+        private void addADditionalTypes(DelimitedBuilder sb)
+        {
+            for(int i = 0; i < defaultExts.K(); ++i) 
+            {
+                string ext = (string) defaultExts.m(i);
+                // These extensions are written by BuildXml itself and would otherwise appear
+                // twice.
+                if(ext.Equals("bin") || ext.Equals("vml") || ext.Equals("rels") || ext.Equals("xml")) 
+                {
+                    continue;
+                } else
+                {
+                    sb.On("  <Default Extension=\"").On(ext).On("\" ContentType=\"");
+                    // The two lists are filled in pairs, so index i matches the same Default
+                    // element in both.
+                    sb.On((string) defaultContentTypes.m(i)).On("\" />").On("\r\n");
+                }
+            }
+        }
+
+        private void addPivotCachesContentType(ObjectList argSource, DelimitedBuilder _sb)
+        {
+            for(int i = 0; i < argSource.K(); ++i)
+            {
+                PivotCache _cache = (PivotCache) argSource.m(i);
+                // Each pivot cache adds two parts, its definition and its records, under their own
+                // names.
+                _sb.On(CellReferenceHelper.D("<Override PartName=\"/xl/pivotCache/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheDefinition+xml\"/>", new string[] { _cache.W() }));
+                _sb.On("\r\n");
+                _sb.On(CellReferenceHelper.D("<Override PartName=\"/xl/pivotCache/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheRecords+xml\"/>", new string[] { _cache.J() }));
+                
+                _sb.On("\r\n");
+            }
+        }
+
+        protected internal override void OnStartElement(string xmlns_uri, string localname, string qname, bool EMPTY_ELEMENT)
+        {
+            bool condition = localname.Equals("Default");
+            if(condition)
+            {
+                // Extension and ContentType are stored together so the two lists stay in step.
+                defaultExts.Add(N("Extension"));
+                defaultContentTypes.Add(N("ContentType"));
+            }
+        }
+
+        protected internal override void OnEndElement(string xmlns_uri, string localname, string qname, bool EMPTY_ELEMENT)
+        {
+            // ignore
+        }
+    }
+}

@@ -1,0 +1,673 @@
+using System;using System.Text;using System.Collections;using System.Collections.Generic;using System.Collections.Specialized;using System.Net;using System.Security;using System.Security.Cryptography;using System.ComponentModel;using System.IO;using System.Data;using System.Data.SqlTypes;using System.Data.Common; using EvdeFen.Sql;using System.Globalization;
+namespace ConnectorMetadata
+{
+ 
+    
+/// <summary>
+/// Runs one row-level operation (UpdateRow, AppendRow or DeleteRow) against a sheet and collects
+/// the records the inner operation hands back through HandleRecord.
+/// </summary>
+internal class ExecuteOperationCommand:
+ExcelOperationBase,ICommand,IRecordSink{
+
+private string operationName;
+
+
+public 
+void Execute(CommandContext context)
+{
+
+operationName=context.SM("operation");
+
+// An absent or empty operation name is rejected before any context or request state is set up.
+if(operationName==null||
+operationName.Length
+==0)
+{
+throw ErrorFactory.u("ExecuteOperationException","The operation to execute was not specified.");
+}
+
+ExecutionContext=context;
+ResultRecord request=RecordFactory.R();
+this.Initialize(request);
+
+
+// Without a parsed statement, or when the statement does not qualify, the row is described by
+// request attributes; otherwise the statement's rows are fetched and used.
+if(
+QueryParser==null||!StatementHelper.Fh(QueryParser.GetStatement())
+)
+{
+ExecuteByAttributes(ExecutionContext,operationName,request);
+}
+else
+{
+ExecuteByQuery(ExecutionContext,operationName,request);
+}
+
+// CloseFile defaults to false, so the workbook stays open unless the caller asks for it to be
+// closed after the operation.
+bool closeFile=StringUtil.jD(request.gS("CloseFile"),false);
+
+if(closeFile)
+{
+ExecutionContext.Py
+( new CloseFileOperation(),request,new ExcelSuccessResult());
+}
+
+}
+
+
+
+public 
+string 
+
+GetSummary()
+{
+string summary="";
+
+return summary;
+}
+
+
+
+/// <summary>
+/// Filled by HandleRecord while an inner operation runs; later steps read only the first record.
+/// </summary>
+private ObjectList results=new ObjectList();
+
+public 
+void HandleRecord (ResultRecord record)
+{
+results.Add(record);
+
+}
+
+
+
+
+
+/// <summary>
+/// Only the row id and the paging marker are copied from the caller's attributes; table, method and
+/// operation are skipped because they steer this command and are not row data.
+/// </summary>
+private
+void CopyRowAttributes(ResultRecord target)
+{
+ResultRecord source=ExecutionContext.gL();
+
+string[]names=source.gQ();
+
+for(int k=0;k<
+names.Length;
+k++)
+{
+if( 
+StringHelper.V(names[k],"table")||StringHelper.V(names[k],"@x-http-method")||
+StringHelper.V(names[k],"operation")
+
+){
+continue;
+}
+
+if(StringHelper.V(names[k],ExcelOperationBase.RowIdColumn) )
+{
+target.Cb(ExcelOperationBase.RowIdColumn,source.gS(names[k]));
+}
+else if( 
+StringHelper.V(names[k],"rows@next")
+
+)
+{
+target.Cb("rows@next",source.gS(names[k]));
+}
+}
+}
+
+
+
+/// <summary>
+/// Builds repeated cell#, dataType# and value# entries for each statement column; appending is true
+/// only for AppendRow.
+/// </summary>
+private void AddColumnValues(ResultRecord record,bool appending)
+{
+try
+{
+SqlStatement statement=QueryParser.GetStatement();
+SqlTable table=statement.GetTable();
+
+TableSchema schema=StatementHelper.y(Connection,table.GetCatalog(),table.GetSchema(),table.GetName()) ;
+SqlCollection<SqlColumn>columns=statement.GetColumns();
+
+bool useInternalName=ProviderRegistry.dbOptionBuilder.GetConfigAsBoolean(DbOptions.UseInternalName);
+
+bool hasHeader=Connection.jy("Header",true);
+
+
+int columnCount=schema.c();
+
+bool found=
+false;
+bool lastColumnSet=
+false;
+
+// Throws when the schema has no columns, since columnCount-1 is then -1; the exception is wrapped
+// below.
+ColumnInfo lastColumn=schema.W(columnCount-1);
+
+
+for(int 
+k=0;k<columns.Size();
+
+k++)
+{
+SqlColumn column=columns.Get(
+k);
+string name=
+column.GetColumnName();
+
+
+
+// Each column starts with the default cell value and type 16, which apply when it is not matched
+// or is read-only.
+string value=
+CellValues.cpj.ToString();
+int dataType=16;
+
+
+
+
+found=
+false;
+for(int x=0;x<columnCount;
+
+x++)
+{
+ColumnInfo info=schema.W(x);
+if(StringUtil.jI(name,info.GetColumnName() ) )
+{
+found=
+true;
+
+if(useInternalName)
+{
+name=info.GetExtraInfo("internalcolumnname");
+}
+
+if(info!=null&&
+!
+info.GetIsReadonly()
+)
+{
+dataType=
+info.GetDataType();
+}
+break;
+}
+}
+
+if(!column.IsValueNull())
+{
+value=column.EvaluateValue().GetValueAsString(null);
+}
+
+
+
+
+
+// Either the display name or the internal name counts as setting the last column, because name may
+// have been swapped for the internal name above.
+if( 
+
+StringUtil.jI(name,lastColumn.GetColumnName()) ||
+StringUtil.jI(name,lastColumn.GetExtraInfo("internalcolumnname") )
+)
+{
+lastColumnSet=
+true;
+}
+
+// On append, a RowId column supplies the row id and is never written as a cell.
+if(appending&&
+StringUtil.jI("RowId",name )
+&&
+value!=null
+)
+{
+record.Cb( ExcelOperationBase.RowIdColumn,value);
+continue;
+}
+
+
+// Unmatched columns are written only when appending to a sheet without a header row.
+if(found||
+(appending&&!hasHeader)
+)
+{
+record.Cb("cell#",name);
+record.Cb("dataType#",""+dataType);
+record.Cb("value#",value
+);
+}
+
+}
+
+
+// On append, the last schema column is always written, with the default value if the statement
+// left it out.
+if(appending&&
+!lastColumnSet)
+{
+string lastName=lastColumn.GetColumnName();
+
+if(useInternalName)
+{
+lastName=lastColumn.GetExtraInfo("internalcolumnname");
+}
+
+
+int lastType=lastColumn.GetDataType();
+
+record.Cb("cell#",lastName);
+record.Cb("dataType#",""+lastType);
+record.Cb("value#",CellValues.cpj.ToString());
+}
+
+
+
+
+
+
+// Any row-id condition in the WHERE clause picks the target row.
+SqlExpression rowIdCriteria=StatementHelper.p(statement.GetCriteria(),ExcelOperationBase.RowIdColumn ,false);
+
+if(rowIdCriteria!=null)
+{
+record.Cb(ExcelOperationBase.RowIdColumn,rowIdCriteria.Evaluate().GetValueAsString(null)
+);
+}
+
+
+}
+catch(Exception ex)
+{
+throw new ExcelFastException("ExcelException","The retrieving columns operation failed.",ex);
+}
+
+}
+
+
+
+/// <summary>
+/// Maps each statement column to its writable table column; read-only columns are never mapped.
+/// Uses the internal name when enabled and non-empty, else the display name.
+/// </summary>
+private void AddColumnMappings(ResultRecord record,SqlParser parser
+)
+{
+try
+{
+SqlCollection<SqlColumn>columns=parser.GetStatement().GetColumns();
+ColumnInfo[]tableColumns=StatementHelper.h(Connection,parser.GetStatement().GetTableName() );
+
+bool
+useInternalName= ProviderRegistry.dbOptionBuilder.GetConfigAsBoolean(DbOptions.UseInternalName);
+
+if(tableColumns==null)
+{
+return;
+}
+
+for(int 
+k=0;k<columns.Size();k++)
+{
+SqlColumn column=columns.Get(k);
+
+for(int x=0;x<tableColumns.Length;x++)
+{
+ColumnInfo info=tableColumns[x];
+
+
+if( StringUtil.jI(column.GetColumnName(),info.GetColumnName() )&&
+!info.GetIsReadonly()
+)
+{
+string cell=null;
+
+if(useInternalName)
+{
+cell=info.GetExtraInfo("internalcolumnname");
+}
+
+if(StringUtil.uH(cell))
+{
+cell=info.GetColumnName();
+}
+
+record.Cb("cell#",cell);
+record.Cb("columnname#",info.GetColumnName()
+);
+
+int dataType=info.GetDataType();
+
+record.Cb("dataType#",""+dataType
+);
+break;
+}
+
+}
+}
+
+}
+catch(Exception ex)
+{
+throw new ExcelFastException("ExcelException","The retrieving columns operation failed.",ex);
+}
+
+}
+
+
+
+
+/// <summary>
+/// Adds one value set per fetched row: row 0 uses "value" and row n uses "value"+n (for example
+/// "value2"), one entry per mapped column, with nulls stored as empty strings.
+/// </summary>
+private void AddRowValues(ResultRecord record,ResultRecord[]rows)
+{
+if(rows!=null)
+{
+
+  int columnCount=record.gg("columnname");
+
+  for(int row=0;row<
+rows.Length;row++)
+  {
+    string
+    valueAttr="value"+(row==0?"":(""+row));
+
+
+    for(int col=0;col<
+columnCount;
+col++)
+    {
+      string columnName=record.Cr("columnname",col);
+
+      string value=rows[row].gS(columnName);
+
+      record.nP(valueAttr,value==null?"":value,col);
+    }
+    record.Cb("RowId#",rows[row].gS(ExcelOperationBase.RowIdColumn));
+    record.Cb("RowValueAttr#",valueAttr);
+  }
+}
+}
+
+
+private
+void ExecuteByAttributes(CommandContext context,string operation,ResultRecord record)
+{
+
+CopyRowAttributes(record);
+
+if(
+StringHelper.V(operation,"UpdateRow")
+)
+{
+this.AddColumnValues(record,false);
+
+context.Py(new UpdateRowOperation(),record,this);
+}
+else if(
+StringHelper.V(operation,"AppendRow")
+)
+{
+this.AddColumnValues(record,true);
+
+bool useFastInsert=Connection.jy("useFastInsert",false);
+
+if(useFastInsert)
+{
+context.Py(new FastInsertCommand(),record,this);
+}
+else
+{
+context.Py(new AppendRowOperation(),record,this);
+}
+}
+else if(
+StringHelper.V(operation,"DeleteRow"
+)
+)
+{
+this.AddColumnValues(record,false);
+
+record.Cb("count","1");
+
+context.Py(new DeleteRowOperation(),record,this);
+}
+else
+{
+throw ErrorFactory.u("ExcecuteOperationException","The operation [{0}] is not supported.",operation);
+}
+
+
+// Reports only 0 or 1 affected rows, whatever the number of records that came back.
+context.kO("@affectedrows",results.K()<1?"0":"1");
+context.gr();
+
+if(results.K()>0)
+{
+context.kO(ExcelOperationBase.RowIdColumn,((ResultRecord)results.m(0)).gS(ExcelOperationBase.RowIdColumn));
+context.gr();
+}
+}
+
+
+
+
+
+
+/// <summary>
+/// Fetches the rows matching the statement, applies the operation to all of them, then stores one
+/// LastResultInfo record per fetched row.
+/// </summary>
+private void ExecuteByQuery(CommandContext context,string operation,ResultRecord record)
+{
+
+string query=StatementHelper.FA(QueryParser.GetStatement());
+
+ProviderConnection con=Connection.nO();
+
+
+ResultRecord[]rows;
+try
+{
+rows=con.A(query);
+}
+catch( Exception ex)
+{
+throw new ExcelFastException("ExecuteOperation",StringUtil.Fg(ex));
+}
+
+// When no rows match, nothing is changed and no result info is stored.
+if(rows!=null&&rows.Length!=0
+)
+{
+
+if( 
+
+StringHelper.V(operation,"UpdateRow")
+)
+{
+
+AddColumnMappings(record,QueryParser);
+
+AddRowValues(record,rows);
+
+context.Py(new UpdateRowOperation(),record,this);
+
+}
+else if( 
+
+StringHelper.V(operation,"AppendRow")
+)
+{
+
+AddColumnMappings(record,QueryParser);
+
+AddRowValues(record,rows);
+
+bool useFastInsert=Connection.jy("useFastInsert",false);
+
+if(useFastInsert)
+{
+record.Cb("batchInsert","true");
+context.Py(new FastInsertCommand(),record,this);
+}
+else
+{
+context.Py(new AppendRowOperation(),record,this);
+}
+
+}
+else if( 
+
+StringHelper.V(operation,"DeleteRow")
+)
+{
+
+record.Cb("count","1");
+
+for(int s=0;s<rows.Length;s++)
+  record.Cb("RowId#",rows[s].gS(ExcelOperationBase.RowIdColumn));
+
+context.Py(new DeleteRowOperation(),record,this);
+
+}
+else
+{
+throw ErrorFactory.u("ExcecuteOperationException","The operation [{0}] is not supported.",operation);
+}
+
+try
+{
+// Runs after the operation and before the result info is stored.
+con.N(null);
+}
+catch(Exception ex)
+{
+throw new ExcelFastException("",ExceptionMessages.R(ex));
+}
+
+
+// Column order must match the order values are added below.
+ObjectMap resultColumns=new ObjectMap();
+
+int index=0;
+resultColumns.c("Success",index++);
+resultColumns.c("ErrorStatusCode",index++);
+resultColumns.c("ErrorMessage",index++);
+resultColumns.c("ErrorDescription",index++);
+resultColumns.c(ExcelOperationBase.RowIdColumn,index++);
+resultColumns.c("AffectedRows",index++);
+
+
+
+ObjectList affectedIds=new ObjectList();
+
+if(results.K()>0)
+{
+ResultRecord result=(ResultRecord)results.m(0);
+
+int idCount=result.gg(ExcelOperationBase.RowIdColumn);
+
+for(int k
+=0;k<idCount;
+k++)
+{
+affectedIds.Add(result.Cr(ExcelOperationBase.RowIdColumn,k));
+}
+
+}
+
+
+for(int r=0;r<rows.Length;r++)
+{
+ResultRecord row=rows[r];
+
+
+
+
+ResultRecord info=RecordFactory.R();
+
+info.gw(true);
+
+
+ObjectList values=new ObjectList();
+
+
+string rowId=row.gS(ExcelOperationBase.RowIdColumn);
+// Appended rows always count as successful; other rows succeed only if their id is in the first
+// result record.
+if(StringHelper.V(operation,"AppendRow"))
+{
+
+values.Add("true");
+}
+else
+{
+
+values.Add( ""+(affectedIds.Contains(rowId))
+);
+
+}
+
+
+values.Add(""
+
+);
+
+values.Add(""
+
+);
+
+values.Add(""
+
+);
+
+values.Add( rowId);
+
+values.Add("1");
+
+
+
+
+
+info.gx(resultColumns);
+
+info.gT(values);
+
+
+try
+{
+con.F("LastResultInfo",info);
+}
+catch(Exception ex)
+{
+
+throw new ExcelFastException("",ExceptionMessages.R(ex));
+}
+}
+
+
+
+}
+
+}
+
+
+
+}
+}

@@ -1,0 +1,196 @@
+using System;using System.Text;using System.Collections;using System.Collections.Generic;using System.Collections.Specialized;using System.Net;using System.Security;using System.Security.Cryptography;using System.ComponentModel;using System.IO;using System.Data;using System.Data.SqlTypes;using System.Data.Common; using EvdeFen.Sql;using System.Globalization;
+namespace ConnectorMetadata
+{
+ /// <summary>
+ /// Hands a select to the result reader with paging, column and RTF attributes set.
+ /// </summary>
+ internal class SelectCommand:
+ExcelOperationBase,
+ICommand{
+
+public 
+void Execute(CommandContext context)
+{
+ExecutionContext=context;
+
+ResultRecord request=RecordFactory.R();
+
+this.Initialize(request);
+
+CopyPagingAttributes(request);
+
+request.Cb(
+"query","");
+
+ResultInfo info=ResultFactory.c();
+
+AddColumnAttributes(request);
+
+context.ki(info.iy(),request);
+}
+
+
+public 
+string 
+
+GetSummary()
+{
+string summary="";
+
+return summary;
+}
+
+
+private 
+void CopyPagingAttributes(ResultRecord target)
+{
+ResultRecord	source=ExecutionContext.gL();
+
+string[] names=source.gQ();
+
+for(int i=0;i<names.Length;i++)
+
+{
+if(StringUtil.jI(names[i],ExcelOperationBase.RowIdColumn) )
+{
+target.Cb(ExcelOperationBase.RowIdColumn,source.gS(names[i] ));
+}
+else if( StringUtil.jI(names[i],"rows@next"))
+{
+target.Cb("rows@next",source.gS(names[i]) );
+}
+}
+
+}
+
+/// <summary>
+/// Table comes first, TableName is the fallback; with neither set, no column attributes are added.
+/// </summary>
+private 
+void AddColumnAttributes(ResultRecord target)
+{
+
+
+string tableName=ExecutionContext.SM("Table");
+
+if(StringUtil.uH(tableName) )
+{
+
+tableName=ExecutionContext.SM("TableName");
+}
+
+
+if(!StringUtil.uH(tableName))
+{
+
+DelimitedBuilder rtfColumns=new DelimitedBuilder();
+DelimitedBuilder rtfMappings=new DelimitedBuilder();
+DelimitedBuilder internalColumns=new DelimitedBuilder();
+DelimitedBuilder columnTypes=new DelimitedBuilder();
+
+EvdeFen.Sql.SqlCollection<
+EvdeFen.Sql.SqlColumn>selectColumns=QueryParser.GetSelect().GetColumns();
+
+
+ColumnInfo[] tableColumns=StatementHelper.h(Connection,tableName);
+
+int count=tableColumns.Length;
+
+for(int i=0;i<
+count;i++)
+{
+// The row-id column is left out of the internal column and type lists.
+if(StringUtil.jI(ExcelOperationBase.RowIdColumn,tableColumns[i].GetExtraInfo("internalcolumnname")) )
+{
+continue;
+}
+
+// Both lists get separators together, so their entries stay aligned by position.
+if(internalColumns.N()!=0)
+{
+internalColumns.On(";");
+columnTypes.On(";");
+}
+
+internalColumns.On(tableColumns[i].GetExtraInfo("internalcolumnname")
+);
+columnTypes.On(DataTypeNames.R(tableColumns[i].GetDataType()) );
+}
+
+target.Cb( "internalcolumns",internalColumns.ToString());
+target.Cb( "columntypes",columnTypes.ToString());
+
+
+
+ // The only formula column accepted is RTF with one plain column argument that matches a table
+ // column exactly, case included; any other throws.
+ for(int i=0;i<selectColumns.Size();i++)
+ {
+  SqlColumn column=selectColumns.Get(i);
+
+  
+
+    if(! (column is SqlFormulaColumn))
+    {
+     continue;
+    }
+
+  SqlFormulaColumn formula=(SqlFormulaColumn)column;
+
+
+
+  if(StringUtil.jI(column.GetColumnName(),"RTF"))
+  {
+   EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlExpression>parameters=formula.GetParameters();
+
+   string internalName=null;
+
+   if(parameters.Size()==1 && (parameters.Get(0) is EvdeFen.Sql.SqlGeneralColumn))
+   {
+    string sourceName=((EvdeFen.Sql.SqlGeneralColumn)parameters.Get(0)).GetColumnName();
+
+
+    for(int k=0;k<tableColumns.Length;k++)
+    {
+      if( tableColumns[k].GetColumnName().Equals(
+sourceName))
+      {
+       internalName=tableColumns[k].GetExtraInfo("internalcolumnname");
+       break;
+      }
+    }
+
+
+
+    if(!StringUtil.uH(sourceName) && !StringUtil.uH(internalName))
+    {
+
+    rtfColumns.On(internalName).On(";");
+    rtfMappings.On(formula.GetAlias() ).On(";");
+
+
+    continue;
+
+    }
+   }
+  }
+
+  throw new ExcelFastException("ExcelException","The '"+formula.GetColumnName()+"' is not supported.");
+ }
+
+
+ if(rtfColumns.N()>0)
+ {
+ target.Cb(
+ "RTFColumns",rtfColumns.ToString()
+);
+ target.Cb(
+ "RTFMappingColumns",rtfMappings.ToString()
+);
+
+ }
+}
+}
+
+}
+}

@@ -1,0 +1,170 @@
+using System;using System.Text;using System.Collections;using System.Collections.Generic;using System.Collections.Specialized;using System.Net;using System.Security;using System.Security.Cryptography;using System.ComponentModel;using System.IO;using System.Data;using System.Data.SqlTypes;using System.Data.Common; using EvdeFen.Sql;using System.Globalization;
+namespace ConnectorMetadata
+{
+ /// <summary>
+ /// Lists columns by reading only the header with a limit of one row.
+ /// </summary>
+ internal class ListColumnsCommand:
+ExcelOperationBase,
+ICommand,
+IRecordSink{
+
+
+
+public 
+string 
+
+GetSummary()
+{
+string summary="";
+
+return summary;
+}
+
+
+
+public 
+void Execute(CommandContext context)
+{
+
+ExecutionContext=context;
+
+ResultRecord request=RecordFactory.R();
+
+
+this.Initialize(request);
+
+request.Cb("HeaderOnly","true");
+
+request.Cb("limit","1");
+
+ResultInfo info=ResultFactory.c();
+
+ICommand command=info.iM();
+
+((IRequestExecutor)ExecutionContext).Py(command,request,
+this);
+
+ExecutionContext.kO( "BaseCatalogName",Connection.GetCatalogName());
+ExecutionContext.kO( "BaseSchemaName",Connection.GetSchemaName());
+}
+
+public 
+
+
+
+void HandleRecord
+(
+ResultRecord record)
+{
+// Each record emits a row as it stands; the record itself is not read.
+ExecutionContext.gr();
+}
+}
+
+
+/// <summary>
+/// Lists sheets and named ranges, then adds the defined table names the listing left in the
+/// request.
+/// </summary>
+internal class ListTablesCommand:
+ExcelOperationBase,ICommand,IRecordSink{
+
+
+
+public 
+string 
+
+GetSummary()
+{
+string summary="";
+
+return summary;
+}
+
+
+public 
+
+void Execute(CommandContext  context)
+{
+// Returns quietly when the context check fails, so no rows are produced.
+if(!StatementHelper.Fx(context))
+{
+return;
+}
+
+ExecutionContext=context;
+
+ResultRecord request=RecordFactory.R();
+
+this.Initialize(request);
+
+string tableName=ExecutionContext.SM("TableName");
+
+if(!StringUtil.uH(tableName))
+{
+request.Cb("TableName",tableName);
+}
+
+request.Cb( "includecustomnames","true");
+
+((IRequestExecutor)ExecutionContext).Py(new FastListSheetsCommand(),request,this);
+
+  int definedCount=request.gg("DefineTableName");
+
+  for(int k=0;k<definedCount;k++)
+  {
+    string definedName=request.Cr("DefineTableName",k);
+
+    ExecutionContext.kO("tablename",definedName);
+    ExecutionContext.kO("TableType","TABLE");
+    ExecutionContext.kO("description","Retrieve data from the \""+definedName+"\" defined table.");
+
+    ExecutionContext.gr();
+  }
+
+ExecutionContext.kO( "BaseCatalogName",Connection.GetCatalogName());
+ExecutionContext.kO( "BaseSchemaName",Connection.GetSchemaName());
+}
+
+
+
+
+public 
+void HandleRecord
+(
+ResultRecord record)
+{
+string sheetName=record.gS("sheet");
+
+record.Cb("tablename",sheetName);
+record.Cb("TableType","TABLE");
+
+record.Cb("ishidden",
+
+""+(StringUtil.jD(record.gS("ishidden"),false) )
+);
+
+string range=record.gS("value");
+
+// An empty value marks a plain sheet; any value is the range address of a named range.
+if(StringUtil.uH(range))
+{
+ExecutionContext.kO("description",
+"Retrieve data from the \""+sheetName+"\" sheet. "
+);
+}
+else
+{
+ExecutionContext.kO("description",
+"Retrieve data from the \""+sheetName+"\" named range. The range is \""+range+"\""
+);
+}
+
+ExecutionContext.gr();
+}
+
+
+
+}
+}

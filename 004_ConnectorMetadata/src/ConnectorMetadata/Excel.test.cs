@@ -1,0 +1,84 @@
+using System;using System.Text;using System.Collections;using System.Collections.Generic;using System.Collections.Specialized;using System.Net;using System.Security;using System.Security.Cryptography;using System.ComponentModel;using System.IO;using System.Data;using System.Data.SqlTypes;using System.Data.Common; using EvdeFen.Sql;using System.Globalization;
+namespace ConnectorMetadata
+{
+ /// <summary>
+ /// Succeeds when the file is a readable stream or a name that passes the file check; every failure
+ /// is rethrown as a test-connection error.
+ /// </summary>
+ internal class TestConnectionCommand:
+ExcelOperationBase,ICommand
+
+{
+
+public 
+void Execute(
+CommandContext context
+)
+{
+
+ExecutionContext=context;
+
+ResultRecord request=RecordFactory.E(context.gL( ));
+
+
+
+request.Cb("operation","GetTables");
+
+ConnectionService service=(ConnectionService)context.gn("language.service");
+
+ResultRecord connection=service.Sk("_connection");
+
+request.Cb("connectionobject",connection.gS("connectionobject"));
+
+try
+{
+
+this.Initialize(request);
+
+
+if(ExecutionContext.gd("file") is Stream )
+{
+Stream stream=(Stream)ExecutionContext.gd("file");
+
+if(stream.CanRead)
+{
+context.kO("success","true");
+context.gr( );
+
+}
+else
+{
+throw ErrorFactory.u("ExecuteOperationException","Error loading file: System error: Cannot access a closed file.");
+}
+}
+else if(StringUtil.re(ExecutionContext.SM("file"))||StringUtil.re(request.gS("file")) )
+{
+context.kO("success","true");
+context.gr( );
+
+}
+else
+{
+throw ErrorFactory.u("ExecuteOperationException","The excel file doesn't exist");
+}
+
+}
+catch(Exception ex)
+{
+   throw ErrorFactory.u("ExecuteOperationException","Test connection failed: {0}",ExceptionMessages.R(ex));
+}
+}
+
+
+
+public 
+string 
+GetSummary()
+{
+string summary="";
+
+return summary;
+}
+
+}
+}

@@ -1,0 +1,935 @@
+using System;
+using System.IO;
+using System.Threading;
+using EvdeFen.Sql;
+
+namespace ConnectorMetadata
+{
+
+	/// <summary>
+	/// Shared base for workbook commands. Execute must assign ExecutionContext before calling
+	/// Initialize, because Initialize reads the connection and query from it.
+	/// </summary>
+	internal class ExcelOperationBase
+	{
+		protected internal IRequestContext ExecutionContext = null;
+		protected internal ConnectionAdapter Connection = null;
+		protected internal ProviderBaseSettings SqlWriter;
+		protected internal SqlParser QueryParser;
+		protected internal ExcelOperationSelector OperationSelector;
+
+        /// <summary>
+        /// Compares each sheet name with tableName through ConnectionUtils.jI. Any failure while
+        /// listing the tables is rethrown as an AuthException, so callers never see the raw
+        /// exception type.
+        /// </summary>
+        public static bool TableExists(ConnectionAdapter connection, string tableName)
+        {
+            try
+            {
+                TableInfo[] tables = connection.GetTables(null, null, null);
+                if (tables != null)
+                {
+                    for (int i = 0; i < tables.Length; i++)
+                    {
+                        if (ConnectionUtils.jI(tables[i].GetTableName(), tableName))
+                        {
+                            return true;
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                throw new AuthException("TableExistException", "", ex);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Turns connection settings into request options in properties. A local ExcelFile wins
+        /// over URI. If both are empty, the method throws before any other option is read.
+        /// </summary>
+        protected internal void Initialize(ConnectionProperties properties)
+        {
+            SqlWriter = new ProviderBaseSettings();
+            this.Connection = (ConnectionAdapter)ExecutionContext.gd("connection");
+            QueryParser = (SqlParser)ExecutionContext.gd("query");
+            OperationSelector = new ExcelOperationSelector(this.Connection, QueryParser);
+            string file = this.Connection.GetConnectionProperty("ExcelFile");
+            if (!ConnectionUtils.uH(file))
+            {
+                this.Connection.h(DH.bck, "ReadingLocalFile");
+                properties.Cb("file", file);
+            }
+            else
+            {
+                if (!ConnectionUtils.uH(this.Connection.GetConnectionProperty("URI")))
+                {
+                    file = this.Connection.GetConnectionProperty("URI");
+                    // The region decides the path. Unknown is rejected, File is read from disk,
+                    // and every other region is downloaded to a temporary .xlsx first.
+                    CloudRegion region = Yrr.u(file, this.Connection);
+                    if (region != CloudRegion.Unknown)
+                    {
+                        properties.Cb("URI", file);
+                        if (region != CloudRegion.File)
+                        {
+                            file = DownloadRemoteFile(properties);
+                        }
+                        else
+                        {
+                            if (file.Contains("://"))
+                            {
+                                file = StringUtils.F(file, 7);
+                            }
+                            this.Connection.h(DH.bck, "ReadingLocalFile");
+                        }
+                        properties.Cb("file", file);
+                    }
+                    else
+                    {
+                        throw ErrorFactory.u("ExecuteOperationException", ConnectionUtils.FC("The value \"{0}\" is not supported in the URI.", new string[]
+						{
+							file
+						}), new object[0]);
+                    }
+                }
+            }
+            if (ConnectionUtils.uH(file))
+            {
+                throw ErrorFactory.u("ExecuteOperationException", "You must specify an Excel file: Set the URI property to an .xlsx file.", new object[0]);
+            }
+            string allowFormula = this.Connection.GetConnectionProperty("AllowFormula");
+            if (!ConnectionUtils.uH(allowFormula))
+            {
+                properties.Cb("AllowFormula", allowFormula);
+            }
+            string crossSheetReferences = this.Connection.GetConnectionProperty("HasCrossSheetReferences");
+            if (!ConnectionUtils.uH(crossSheetReferences))
+            {
+                properties.Cb("HasCrossSheetReferences", crossSheetReferences);
+            }
+            string logFile = this.Connection.GetConnectionProperty("LogFile");
+            if (!ConnectionUtils.uH(logFile))
+            {
+                properties.Cb("LogFile", logFile);
+            }
+            bool readOnly = ConnectionUtils.jD(this.Connection.GetConnectionProperty("ReadOnly"), false);
+            if (readOnly)
+            {
+                properties.Cb("ReadOnly", "true");
+            }
+            // BufferChanges defaults to true. When it is on, the file stays open between calls
+            // (CloseFile=false) and a shared handle is opened at the end of this method.
+            bool bufferChanges = ConnectionUtils.jD(this.Connection.GetConnectionProperty("BufferChanges"), true);
+            if (bufferChanges)
+            {
+                properties.Cb("CloseFile", "false");
+            }
+            else
+            {
+                properties.Cb("CloseFile", "true");
+            }
+            string userConnection = this.Connection.GetConnectionProperty("_userconnection");
+            if (!ConnectionUtils.uH(userConnection))
+            {
+                properties.Cb("ConnectionId", userConnection);
+            }
+            string pageSize = this.Connection.GetConnectionProperty("PageSize");
+            if (!ConnectionUtils.uH(pageSize))
+            {
+                properties.Cb("Count", pageSize);
+            }
+            string tempDb = this.Connection.GetConnectionProperty("TempDb");
+            if (!ConnectionUtils.uH(tempDb))
+            {
+                properties.Cb("TempDb", tempDb);
+            }
+            string emptyValueReadMode = this.Connection.GetConnectionProperty("EmptyValueReadMode");
+            if (!ConnectionUtils.uH(emptyValueReadMode))
+            {
+                properties.Cb("EmptyValueReadMode", emptyValueReadMode);
+            }
+            string nullValueReadMode = this.Connection.GetConnectionProperty("NullValueReadMode");
+            if (!ConnectionUtils.uH(nullValueReadMode))
+            {
+                properties.Cb("NullValueReadMode", nullValueReadMode);
+            }
+            bool showEmptyRows = ConnectionUtils.jD(this.Connection.GetConnectionProperty("ShowEmptyRows"), false);
+            if (showEmptyRows)
+            {
+                properties.Cb("showemptyrows", "true");
+            }
+            string nullValues = this.Connection.GetConnectionProperty("NullValues");
+            if (!ConnectionUtils.uH(nullValues))
+            {
+                properties.Cb("nullvalues", nullValues);
+            }
+            string defineTables = this.Connection.GetConnectionProperty("DefineTables");
+            // Maps each lower-cased alias to its range. A later entry with the same alias goes
+            // through de as well. The index passed to nP is the entry's position in the list, so
+            // it can skip numbers when an entry is malformed.
+            MessageDictionary<string, string> definedTables = new MessageDictionary<string, string>();
+            if (!ConnectionUtils.uH(defineTables))
+            {
+                string[] definitions = ConnectionUtils.i(defineTables, true, ",", true);
+                for (int index = 0; index < definitions.Length; index++)
+                {
+                    // Only entries of the form name=range with both sides non-empty are kept. For
+                    // example "Sales=Sheet1!A1:C9" is stored as "sales" -> "Sheet1#A1:C9".
+                    string[] parts = ConnectionUtils.i(definitions[index], false, "=", true);
+                    if (parts.Length == 2 && !ConnectionUtils.uH(parts[0]) && !ConnectionUtils.uH(parts[1]))
+                    {
+                        parts[1] = ConnectionUtils.rg(parts[1], "!", "#");
+                        string name = parts[0].ToLower();
+                        definedTables.de(name, parts[1]);
+                        properties.nP("DefineTableName", name, index);
+                        properties.nP("DefineTableValue", parts[1], index);
+                    }
+                }
+            }
+            // The table name may be an alias from DefineTables. Matching is case-insensitive, and
+            // a match is replaced by its range before it is sent as "sheet".
+            string sheet = ExecutionContext.SM("Table");
+            if (ConnectionUtils.uH(sheet))
+            {
+                sheet = ExecutionContext.SM("TableName");
+            }
+            if (!ConnectionUtils.uH(sheet))
+            {
+                string name = sheet.ToLower();
+                if (definedTables.ContainsKey(name))
+                {
+                    sheet = definedTables.G(name);
+                }
+                properties.Cb("sheet", sheet);
+            }
+            string supportEnhancedSql = this.Connection.GetConnectionProperty("SupportEnhancedSQL");
+            if (!ConnectionUtils.uH(supportEnhancedSql))
+            {
+                properties.Cb("SupportEnhancedSQL", supportEnhancedSql);
+            }
+            string detectionScheme = this.Connection.GetConnectionProperty("TypeDetectionScheme");
+            int rowScanDepth = ConnectionUtils.jk(this.Connection.GetConnectionProperty("RowScanDepth"), 0);
+            // An empty scheme or "none" sends RowScanDepth 0. "rowscan" sends the configured
+            // depth, which defaults to 0. "columnformat" sends -1. Any other value throws.
+            if (!ConnectionUtils.uH(detectionScheme) && !detectionScheme.ToLower().Equals("none"))
+            {
+                if (detectionScheme.ToLower().Equals("rowscan"))
+                {
+                    properties.Cb("RowScanDepth", string.Concat(rowScanDepth));
+                }
+                else
+                {
+                    if (detectionScheme.ToLower().Equals("columnformat"))
+                    {
+                        properties.Cb("RowScanDepth", "-1");
+                    }
+                    else
+                    {
+                        throw new AuthException("Excel Exception", "Unknown TypeDetectionScheme [" + detectionScheme + "]");
+                    }
+                }
+            }
+            else
+            {
+                properties.Cb("RowScanDepth", "0");
+            }
+            string emptyTextMode = this.Connection.GetConnectionProperty("EmptyTextMode");
+            if (!ConnectionUtils.uH(emptyTextMode))
+            {
+                properties.Cb("EmptyTextMode", emptyTextMode);
+            }
+            string recalculate = this.Connection.GetConnectionProperty("Recalculate");
+            if (!ConnectionUtils.uH(recalculate))
+            {
+                properties.Cb("Recalculate", recalculate);
+            }
+            else
+            {
+                properties.Cb("Recalculate", "true");
+            }
+            string ignoreCalcError = this.Connection.GetConnectionProperty("IgnoreCalcError");
+            if (!ConnectionUtils.uH(ignoreCalcError))
+            {
+                properties.Cb("IgnoreCalcError", ignoreCalcError);
+            }
+            else
+            {
+                properties.Cb("IgnoreCalcError", "false");
+            }
+            string formulaExtension = this.Connection.GetConnectionProperty("FormulaExtension");
+            if (!ConnectionUtils.uH(formulaExtension))
+            {
+                properties.Cb("FormulaExtension", formulaExtension);
+            }
+            string typeDetectionScheme = this.Connection.GetConnectionProperty("TypeDetectionScheme");
+            if (!ConnectionUtils.uH(typeDetectionScheme))
+            {
+                properties.Cb("TypeDetectionScheme", typeDetectionScheme);
+            }
+            // This block only runs when RowScanDepth is empty, so it passes an empty value. That
+            // overwrites the value set by the TypeDetectionScheme block above.
+            string rowScanDepthValue = this.Connection.GetConnectionProperty("RowScanDepth");
+            if (ConnectionUtils.uH(rowScanDepthValue))
+            {
+                properties.Cb("RowScanDepth", rowScanDepthValue);
+            }
+            // Header and Orientation may be a single value or a per-sheet list such as
+            // "default=true,Sheet2=false". A bare value applies to every sheet not listed by name.
+            string header = this.Connection.GetConnectionProperty("Header");
+            if (ConnectionUtils.uH(header))
+            {
+                header = "false";
+            }
+            string orientation = this.Connection.GetConnectionProperty("Orientation");
+            if (ConnectionUtils.uH(orientation))
+            {
+                orientation = "vertical";
+            }
+            MessageDictionary<string, string> headerSettings = this.ParseKeyValueList(header);
+            MessageDictionary<string, string> orientationSettings = this.ParseKeyValueList(orientation);
+            // Keys from both lists are merged without duplicates, Header keys first. That way each
+            // sheet named in either setting gets exactly one location entry.
+            ItemList<string> keys = new ItemList<string>();
+            ItemEnumerator enumerator = headerSettings.A();
+            while (enumerator.On())
+            {
+                string key = (string)enumerator.OP();
+                keys.Add(ConnectionUtils.rp(key));
+            }
+            enumerator = orientationSettings.A();
+            while (enumerator.On())
+            {
+                string key = (string)enumerator.OP();
+                if (!keys.Contains(ConnectionUtils.rp(key)))
+                {
+                    keys.Add(ConnectionUtils.rp(key));
+                }
+            }
+            // Produces entries like "sheet1=Top&default_property_key_name=Left&". The trailing "&"
+            // is always present whenever there is at least one key.
+            DelimitedBuilder headerLocation = new DelimitedBuilder();
+            for (int index = 0; index < keys.CO(); index++)
+            {
+                string key = keys.kL(index);
+                string location = this.ResolveHeaderLocation(key, headerSettings, orientationSettings);
+                headerLocation.On(ConnectionUtils.uI(key)).On("=");
+                headerLocation.On(location);
+                headerLocation.On("&");
+            }
+            properties.Cb("headerlocation", headerLocation.ToString());
+            // If there is a Condition, turn it into a filter 
+            if (QueryParser != null && QueryParser.GetStatement() != null)
+            {
+                string tableName = SqlWriter.E(QueryParser.GetStatement());
+                SqlTable table = QueryParser.GetStatement().GetTable();
+                string catalog = table.GetCatalog();
+                string schema = table.GetSchema();
+                // A condition that cannot be turned into criteria is ignored here, so the read
+                // goes ahead without a filter rather than failing.
+                try
+                {
+                    TableSchema tableSchema = new TableSchema(ColumnHelper.A((IDataConnection)this.Connection, catalog, schema, tableName));
+                    string criteria = SqlWriter.h(QueryParser.GetStatement(), tableSchema, true);
+                    if (!ConnectionUtils.uH(criteria))
+                    {
+                        properties.Cb("criteria", criteria);
+                    }
+                }
+                catch (Exception exc)
+                {
+                }
+
+                string orderBy = SqlWriter.K(QueryParser.GetStatement(), true);
+                if (!ConnectionUtils.uH(orderBy))
+                {
+                    properties.Cb("OrderBy", orderBy);
+                }
+                string limit = SqlWriter.K(QueryParser.GetStatement());
+                if (!ConnectionUtils.uH(limit))
+                {
+                    properties.Cb("limit", limit);
+                }
+            }
+            // Only one file handle is kept per connection, in the _excelFileHandle property. The
+            // first operation opens it, and later operations reuse it instead of opening the file
+            // again.
+            if (bufferChanges)
+            {
+                // Set the handle for this table 'connection'
+                string handle = this.Connection.GetConnectionProperty("_excelFileHandle");
+                if (ConnectionUtils.uH(handle))
+                {
+                    ExcelFileHandleResult handleResult = new ExcelFileHandleResult();
+                    ((IRequestExecutor)this.ExecutionContext).Py(new OpenFileOperation(), properties, handleResult);
+                    // An open that returns an empty handle is treated as a failure. This stops an
+                    // empty handle from being stored and reused.
+                    if (ConnectionUtils.uH(handleResult.FileHandle))
+                    {
+                        throw ErrorFactory.u("ExcelException", "The open operation failed.", new object[0]);
+                    }
+                    properties.Cb("handle", handleResult.FileHandle);
+                    try
+                    {
+                        this.Connection.SetConnectionProperty("_excelFileHandle", handleResult.FileHandle);
+                    }
+                    catch (Exception ex)
+                    {
+                        throw ErrorFactory.u("ExcelException", "The open operation failed.", new object[]
+						{
+							ex
+						});
+                    }
+                }
+                else
+                {
+                    properties.Cb("handle", handle);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Closes the stream that was supplied as the ExcelFile object, plus any entry registered
+        /// for it in OpenStreams. The entry's key is the stream's hash code, taken as a string.
+        /// </summary>
+        protected internal void ReleaseFileStream()
+        {
+            object source = this.Connection.I("ExcelFile");
+            if (source is Stream)
+            {
+                string key = string.Concat(source.GetHashCode());
+                bool lockTaken = false;
+                object lockObject = null;
+                try
+                {
+                    // StreamLock guards OpenStreams, which is static and shared by every
+                    // connection. Close errors are swallowed so that the registry entry is still
+                    // removed.
+                    Monitor.Enter(lockObject = ExcelOperationBase.StreamLock, ref lockTaken);
+                    if (ExcelOperationBase.OpenStreams.ContainsKey(key))
+                    {
+                        Stream stream = (Stream)ExcelOperationBase.OpenStreams.On(key);
+                        try
+                        {
+                            stream.Close();
+                        }
+                        catch (Exception exc)
+                        {
+                        }
+
+                        ExcelOperationBase.OpenStreams.Remove(key);
+                    }
+                    try
+                    {
+                        ((Stream)source).Close();
+                    }
+                    catch (Exception exc)
+                    {
+                    }
+
+                }
+                finally
+                {
+                    if (lockTaken)
+                    {
+                        Monitor.Exit(lockObject);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Header true gives "Top" (vertical) or "Left" (horizontal). Header false gives "None" or
+        /// "NoneVertical". A missing orientation counts as vertical.
+        /// </summary>
+        private string ResolveHeaderLocation(string key, MessageDictionary<string, string> headerSettings, MessageDictionary<string, string> orientationSettings)
+        {
+            string header;
+            if (headerSettings.ContainsKey(key))
+            {
+                header = headerSettings.G(key);
+            }
+            else
+            {
+                header = (headerSettings.ContainsKey(ExcelOperationBase.DefaultKey) ? headerSettings.G(ExcelOperationBase.DefaultKey) : "");
+            }
+            string orientation;
+            if (orientationSettings.ContainsKey(key))
+            {
+                orientation = orientationSettings.G(key);
+            }
+            else
+            {
+                orientation = (orientationSettings.ContainsKey(ExcelOperationBase.DefaultKey) ? orientationSettings.G(ExcelOperationBase.DefaultKey) : "");
+            }
+            string location;
+            // jD is given a default of true, so an empty header value here means a header row
+            // exists. Initialize still defaults an unset Header property to "false".
+            if (ConnectionUtils.jD(header, true))
+            {
+                if (ConnectionUtils.uH(orientation) || ConnectionUtils.jI(orientation, "vertical"))
+                {
+                    location = "Top";
+                }
+                else
+                {
+                    location = "Left";
+                }
+            }
+            else
+            {
+                if (ConnectionUtils.uH(orientation) || ConnectionUtils.jI(orientation, "vertical"))
+                {
+                    location = "None";
+                }
+                else
+                {
+                    location = "NoneVertical";
+                }
+            }
+            string result = location;
+            return result;
+        }
+
+        /// <summary>
+        /// Splits on "," and then on "=". A single value is stored under DefaultKey. A key=value
+        /// pair is stored under the normalised key. Entries with more than two parts are dropped.
+        /// </summary>
+        private MessageDictionary<string, string> ParseKeyValueList(string value)
+        {
+            MessageDictionary<string, string> result = new MessageDictionary<string, string>();
+            if (ConnectionUtils.uH(value))
+            {
+                return result;
+            }
+            string[] entries = ConnectionUtils.u(value, true, ',', true, true);
+            if (entries == null)
+            {
+                return result;
+            }
+            for (int i = 0; i < entries.Length; i++)
+            {
+                string[] pair = ConnectionUtils.u(entries[i], true, '=', true, true);
+                if (pair == null)
+                {
+                    continue;
+                }
+                if (pair.Length == 1)
+                {
+                    result.de(ExcelOperationBase.DefaultKey, pair[0]);
+                }
+                else
+                {
+                    if (pair.Length == 2)
+                    {
+                        result.de(ConnectionUtils.rp(pair[0]), pair[1]);
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The downloaded file path is cached in the context under TemporaryExcelFile, so a second
+        /// call in the same request reuses that file instead of downloading again.
+        /// </summary>
+        private string DownloadRemoteFile(ConnectionProperties properties)
+        {
+            string text = null;
+            try
+            {
+                text = (string)cZj.W(this.ExecutionContext, "TemporaryExcelFile");
+                if (ConnectionUtils.uH(text))
+                {
+                    ConnectionProperties downloadProperties = this.ExecutionContext.ga();
+                    ConnectionUtils.uF(properties, downloadProperties, false);
+                    ColumnHelper.V(downloadProperties, (IDataConnection)this.Connection);
+                    YrQ.q(this.ExecutionContext, downloadProperties, this.Connection);
+                    YrF request = new YrF(this.ExecutionContext, downloadProperties);
+                    // Each download goes to a new .xlsx file, named with a value from
+                    // ConnectionUtils.E inside the folder from ConnectionUtils.K. The select
+                    // command deletes it when it finishes.
+                    text = ConnectionUtils.o(ConnectionUtils.K(), ConnectionUtils.E() + ".xlsx");
+                    request.o(new Ycs(text, false));
+                    YYt transfer = YrW.J().R(request);
+                    transfer.QM(new YFA(request.V(), request.q()));
+                    transfer.dP();
+                    cZj.s(this.ExecutionContext, "TemporaryExcelFile", text);
+                }
+            }
+            catch (Exception ex)
+            {
+                throw ErrorFactory.u("ExecuteOperationException", "Downloading the excel file failed. Error: {0}", new object[]
+				{
+					ConnectionUtils.Fg(ex)
+				});
+            }
+            return text;
+        }
+
+		public static string RowIdColumn = "RowId";
+		private static string DefaultKey = "default_property_key_name";
+		private static PathList OpenStreams = new PathList();
+		private static object StreamLock = new object();
+	}
+
+    /// <summary>
+    /// Collects the "handle" value from an open-file response. The value stays empty when the
+    /// response carries none.
+    /// </summary>
+    internal sealed class ExcelFileHandleResult : IConnectionAware
+    {
+        public string FileHandle = "";
+        public void ApplyResponse(ConnectionProperties response)
+        {
+            this.FileHandle = response.gS("handle");
+        }
+    }
+
+    internal sealed class ExcelDefaultOperationFactory : ResultInfo
+    {
+        public ActionBase CreateSelectOperation()
+        {
+            ActionBase result = new FastGetCommand();
+            return result;
+        }
+
+        public ActionBase CreateInsertOperation()
+        {
+            ActionBase result = new FastGetHeaderCommand();
+            return result;
+        }
+
+        public ActionBase CreateUpdateOperation()
+        {
+            ActionBase result = new AppendRowOperation();
+            return result;
+        }
+    }
+
+    internal sealed class ExcelHorizontalOperationFactory : ResultInfo
+    {
+        public ActionBase CreateSelectOperation()
+        {
+            ActionBase result = new FastQueryCommand();
+            return result;
+        }
+
+        public ActionBase CreateInsertOperation()
+        {
+            ActionBase result = new FastColumnsCommand();
+            return result;
+        }
+
+        public ActionBase CreateUpdateOperation()
+        {
+            ActionBase result = new AppendRowOperation();
+            return result;
+        }
+    }
+    /// <summary>
+    /// Succeeded is true only when the response's "success" value matches "TRUE".
+    /// </summary>
+    internal sealed class ExcelSuccessResult : IConnectionAware
+    {
+        public void ApplyResponse(ConnectionProperties response)
+        {
+            string success = response.gS("success");
+            this.succeeded = ConnectionUtils.jI("TRUE", success);
+        }
+        private bool succeeded = false;
+    }
+
+    internal sealed class ExcelLinkedOperationFactory : ResultInfo
+    {
+        public ActionBase CreateSelectOperation()
+        {
+            ActionBase result = new FastGetCommand();
+            return result;
+        }
+
+        public ActionBase CreateInsertOperation()
+        {
+            ActionBase result = new YtO();
+            return result;
+        }
+
+        public ActionBase CreateUpdateOperation()
+        {
+            ActionBase result = new AppendRowOperation();
+            return result;
+        }
+    }
+
+    internal sealed class ExcelOperationSelector
+    {
+        internal static class FormulaColumnDetector
+        {
+            public static bool HasFormulaColumn(SqlCollection<SqlColumn> columns)
+            {
+                bool result = false;
+                SqlCollectionEnum<SqlColumn> enumerator = columns.GetEnumerator();
+                try
+                {
+                    while (enumerator.MoveNext())
+                    {
+                        SqlColumn current = enumerator.Current;
+                        if (current is SqlFormulaColumn)
+                        {
+                            result = true;
+                            break;
+                        }
+                        string text = current.GetColumnName();
+                        // A name ending in "!RTF" asks for rich text, so it is handled the same
+                        // way as an explicit formula column.
+                        if (text.EndsWith(ExcelOperationSelector.FormulaColumnDetector.RichTextSuffix))
+                        {
+                            result = true;
+                            break;
+                        }
+                    }
+                }
+                finally
+                {
+                    if (enumerator != null)
+                    {
+                        ((IDisposable)enumerator).Dispose();
+                    }
+                }
+                return result;
+            }
+
+            private static string RichTextSuffix = "!RTF";
+        }
+
+        private readonly IDataConnection connection;
+        private readonly SqlParser parser;
+
+        public ExcelOperationSelector(IDataConnection connection, SqlParser parser)
+        {
+            this.connection = connection;
+            this.parser = parser;
+        }
+
+        /// <summary>
+        /// The order of checks matters. With no file and no URI, the linked factory is used.
+        /// Horizontal orientation, a list in Orientation or Header, or any formula or !RTF column
+        /// selects the horizontal factory. Anything else gets the default factory.
+        /// </summary>
+        public ResultInfo CreateOperationFactory()
+        {
+            string text = this.connection.GetConnectionProperty("ExcelFile");
+            string text2 = this.connection.GetConnectionProperty("URI");
+            if (ConnectionUtils.uH(text) && ConnectionUtils.uH(text2))
+            {
+                return new ExcelLinkedOperationFactory();
+            }
+            string connectionProperty = this.connection.GetConnectionProperty("Orientation");
+            if (ConnectionUtils.jI("Horizontal", connectionProperty) || (connectionProperty != null && connectionProperty.IndexOf(",") != -1))
+            {
+                return new ExcelHorizontalOperationFactory();
+            }
+            string connectionProperty2 = this.connection.GetConnectionProperty("Header");
+            if (connectionProperty2 != null && connectionProperty2.IndexOf(",") != -1)
+            {
+                return new ExcelHorizontalOperationFactory();
+            }
+            if (this.parser != null)
+            {
+                SqlCollection<SqlColumn> columns = this.parser.GetStatement().GetColumns();
+                if (ExcelOperationSelector.FormulaColumnDetector.HasFormulaColumn(columns))
+                {
+                    return new ExcelHorizontalOperationFactory();
+                }
+            }
+            return new ExcelDefaultOperationFactory();
+        }
+    }
+    internal class ExcelCreateTableCommand : ExcelOperationBase, ActionBase
+    {
+        public string GetLabel()
+        {
+            string result = "";
+            return result;
+        }
+        /// <summary>
+        /// When the statement is not a CREATE TABLE, the whole request is passed to a file-creation
+        /// call. With AutoReopenFile on (the default), the shared file is closed afterwards so the
+        /// next call opens it again.
+        /// </summary>
+        public void Execute(IRequestContext context)
+        {
+            this.ExecutionContext = context;
+            ConnectionProperties properties = RecordFactory.R();
+            this.Initialize(properties);
+            if (this.QueryParser.GetCreateTable() == null)
+            {
+                this.CreateFromContext(context);
+            }
+            else
+            {
+                this.CreateWorksheet(properties, this.QueryParser.GetCreateTable());
+            }
+            if (this.Connection.jy("AutoReopenFile", true))
+            {
+                ((IRequestExecutor)context).Py(new CloseFileOperation(), properties, new ExcelSuccessResult());
+            }
+        }
+        private void CreateFromContext(IRequestContext context)
+        {
+            ((IRequestExecutor)context).ki(new CreateFileOperation(), context.gL());
+        }
+        private void CreateWorksheet(ConnectionProperties properties, SqlCreateTableStatement statement)
+        {
+            ConnectionProperties request = RecordFactory.R();
+            string tableName = statement.GetTableName();
+            if (ConnectionUtils.uH(tableName))
+            {
+                throw ErrorFactory.u("CreateWorksheetException", "Sheet is invalid: {0}", new object[]
+				{
+					tableName
+				});
+            }
+            // IF NOT EXISTS turns an existing sheet into a silent no-op. Without it, an existing
+            // sheet throws.
+            if (ExcelOperationBase.TableExists(this.Connection, tableName))
+            {
+                if (statement.GetCreateIfNotExists())
+                {
+                    return;
+                }
+                if (!statement.GetCreateIfNotExists())
+                {
+                    throw ErrorFactory.u("CreateWorksheetException", "The \"{0}\" sheet already exists.", new object[]
+					{
+						tableName
+					});
+                }
+            }
+            request.Cb("file", properties.gS("file"));
+            request.Cb("sheet", tableName);
+            DelimitedBuilder columnNames = new DelimitedBuilder();
+            DelimitedBuilder columnFormats = new DelimitedBuilder();
+            // Column names and formats are written in the same order with the same "," separators.
+            // A name and its format therefore line up by position.
+            foreach (SqlColumnDefinition current in statement.GetColumnDefinitions())
+            {
+                if (columnNames.N() != 0)
+                {
+                    columnNames.On(",");
+                    columnFormats.On(",");
+                }
+                columnNames.On(current.ColumnName);
+                columnFormats.On(this.GetColumnFormat(current.DataType));
+            }
+            request.Cb("columnnames", columnNames.ToString());
+            request.Cb("columnformats", columnFormats.ToString());
+            request.Cb("overwrite", "true");
+            ((IRequestExecutor)this.ExecutionContext).ki(new CreateFileOperation(), request);
+        }
+        /// <summary>
+        /// Numeric types get "#.######", date and time types get "m/d/yyyy h:mm", and everything
+        /// else is stored as text ("@").
+        /// </summary>
+        private string GetColumnFormat(string dataType)
+        {
+            string result;
+            if (ConnectionUtils.jI(dataType, "INTEGER") || ConnectionUtils.jI(dataType, "SMALLINT") || ConnectionUtils.jI(dataType, "BIGINT") || ConnectionUtils.jI(dataType, "BIT") || ConnectionUtils.jI(dataType, "DECIMAL") || ConnectionUtils.jI(dataType, "DOUBLE") || ConnectionUtils.jI(dataType, "FLOAT"))
+            {
+                result = "#.######";
+            }
+            else
+            {
+                if (ConnectionUtils.jI(dataType, "TIMESTAMP") || ConnectionUtils.jI(dataType, "DATE") || ConnectionUtils.jI(dataType, "TIME"))
+                {
+                    result = "m/d/yyyy h:mm";
+                }
+                else
+                {
+                    result = "@";
+                }
+            }
+            return result;
+        }
+    }
+    internal class ExcelDropTableCommand : ExcelOperationBase, ActionBase
+    {
+        public string GetLabel()
+        {
+            string result = "";
+            return result;
+        }
+        /// <summary>
+        /// Runs Initialize before the existence check, so a missing or undownloadable file fails
+        /// first. The drop request then targets the resolved "file" path.
+        /// </summary>
+        public void Execute(IRequestContext context)
+        {
+            SqlParser sqlParser = (SqlParser)context.gd("query");
+            ConnectionAdapter ec = (ConnectionAdapter)context.gd("connection");
+            SqlDropStatement drop = sqlParser.GetDrop();
+            this.ExecutionContext = context;
+            ConnectionProperties properties = RecordFactory.R();
+            this.Initialize(properties);
+            string tableName = drop.GetTableName();
+            if (ConnectionUtils.uH(tableName))
+            {
+                throw ErrorFactory.u("DropWorksheetException", "Sheet is invalid: {0}", new object[]
+				{
+					tableName
+				});
+            }
+            if (ExcelOperationBase.TableExists(ec, tableName))
+            {
+                ConnectionProperties request = RecordFactory.R();
+                request.Cb("file", properties.gS("file"));
+                request.Cb("sheet", tableName);
+                request.Cb("overwrite", "true");
+                ((IRequestExecutor)context).ki(new Yml(), request);
+                if (ec.jy("AutoReopenFile", true))
+                {
+                    ((IRequestExecutor)context).Py(new CloseFileOperation(), properties, new ExcelSuccessResult());
+                }
+                return;
+            }
+            // Dropping a sheet that does not exist always throws. There is no IF EXISTS shortcut
+            // here.
+            throw ErrorFactory.u("DropWorksheetException", "The \"{0}\" sheet does not exist", new object[]
+			{
+				tableName
+			});
+        }
+    }
+
+    internal class ExcelDialect : Dialect
+    {
+        /// <summary>
+        /// Reads an identifier such as "Notes!RTF" as a rich-text formula over column "Notes". The
+        /// "RTF" suffix is matched through ConnectionUtils.jI. Any other "!" suffix gives null,
+        /// leaving the token to normal parsing.
+        /// </summary>
+        public override SqlExpression ReadTerm(SqlTokenizer s)
+        {
+            SqlToken token = s.LookaheadToken2();
+            if (token.Kind == SqlToken.eK.Identifier && token.Value.Contains("!"))
+            {
+                // The token is consumed only after the identifier contains "!". A token with no
+                // "!" is left in place for the normal parser.
+                s.NextToken();
+                string text = token.Value;
+                int num = text.IndexOf('!');
+                string text2 = StringUtils.I(text, 0, num);
+                string text3 = StringUtils.F(text, num + 1);
+                if (ConnectionUtils.jI(text3, "RTF"))
+                {
+                    SqlCollection<SqlExpression> sqlCollection = new SqlCollection<SqlExpression>();
+                    sqlCollection.Add(new SqlGeneralColumn(text2));
+                    return new SqlFormulaColumn(text3, text2, sqlCollection);
+                }
+            }
+            return null;
+        }
+    }
+}

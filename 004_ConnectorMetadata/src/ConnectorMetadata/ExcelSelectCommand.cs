@@ -1,0 +1,40 @@
+using System.Threading;
+
+namespace ConnectorMetadata
+{
+    internal class ExcelSelectCommand : ExcelOperationBase, ActionBase
+    {
+
+        /// <summary>
+        /// Initializes the file options, releases the supplied stream and closes the file handle.
+        /// </summary>
+        public void Execute(IRequestContext context)
+        {
+            try
+            {
+                this.ExecutionContext = context;
+                ConnectionProperties properties = RecordFactory.R();
+                this.Initialize(properties);
+                this.ReleaseFileStream();
+                ((IRequestExecutor)context).ki(new CloseFileOperation(), properties);
+            }
+            finally
+            {
+                // Runs even when the close fails, so any downloaded temporary workbook is always
+                // deleted.
+                string text = (string)cZj.W(this.ExecutionContext, "TemporaryExcelFile");
+                if (!ConnectionUtils.uH(text))
+                {
+                    ConnectionUtils.rB(text);
+                }
+            }
+        }
+
+
+        public string GetLabel()
+        {
+            string result = "";
+            return result;
+        }
+    }
+}

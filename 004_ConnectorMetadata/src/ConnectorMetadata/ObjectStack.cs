@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+namespace ConnectorMetadata
+{
+    internal sealed class ObjectStack
+    {
+        private WtW items = new WtW();
+
+        public void Push(object a)
+        {
+            this.items.Add(a);
+        }
+
+        /// <summary>
+        /// Pop and Peek throw code 3501 when the stack is empty rather than returning null.
+        /// </summary>
+        public object Pop()
+        {
+            bool flag = this.IsEmpty();
+            if (flag)
+            {
+                throw new ChecksumException(3501, "Stack is empty.");
+            }
+            object result = this.items.X(this.GetCount() - 1);
+            this.items.V(this.GetCount() - 1);
+            return result;
+        }
+
+        public object Peek()
+        {
+            bool flag = this.IsEmpty();
+            if (flag)
+            {
+                throw new ChecksumException(3501, "Stack is empty.");
+            }
+            int index = this.GetCount() - 1;
+            object result = this.items.X(index);
+            return result;
+        }
+
+        public int GetCount()
+        {
+            int result = this.items.s();
+            return result;
+        }
+
+        public bool IsEmpty()
+        {
+            bool result = this.GetCount() == 0;
+            return result;
+        }
+
+        public void Clear()
+        {
+            this.items.Clear();
+        }
+
+        /// <summary>
+        /// Zero is the top of the stack, 1 the item below it, and so on. The index is not checked
+        /// here.
+        /// </summary>
+        public object PeekAt(int a)
+        {
+            object result = this.items.X(this.GetCount() - a - 1);
+            return result;
+        }
+    }
+}

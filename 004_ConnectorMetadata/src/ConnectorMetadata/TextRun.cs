@@ -1,0 +1,31 @@
+namespace ConnectorMetadata
+{
+    /// <summary>
+    /// One formatted text piece: raw run properties XML and its plain text.
+    /// </summary>
+    internal sealed class  TextRun
+    {
+        internal string Text = "";
+        internal string RunProperties = "";
+
+        /// <summary>
+        /// Text and RunProperties are written as stored, so any escaping must already be done.
+        /// </summary>
+        public string ToXml()
+        {
+            DelimitedBuilder string_builder = new DelimitedBuilder();
+            string_builder.On("<r>");
+            bool condition = !ConnectionUtils.uH(RunProperties);
+            if(condition)
+            {
+                string_builder.On(RunProperties);
+            }
+            string_builder.On("<t>");
+            string_builder.On(Text);
+            string_builder.On("</t>");
+            string_builder.On("</r>");
+            string content = string_builder.ToString();
+            return content;
+        }
+    }
+}

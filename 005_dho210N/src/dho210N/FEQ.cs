@@ -1,0 +1,116 @@
+using EvdeFen.Sql;
+using dho210N;
+using wWT.U;
+
+namespace dho210N {
+	/// <summary>
+	/// Write-only file stream: every read and seek query reports false, and reads return -1.
+	/// </summary>
+	internal class FEQ : FEH, gb {
+		private System.IO.Stream output = null;
+
+		/// <summary>
+		/// Appends by default, so an existing file is extended rather than replaced.
+		/// </summary>
+		public FEQ(string path) : this(path, true) {
+			// nothing to do...
+		}
+		
+		public FEQ(string path, bool append) {
+			if (append) {
+				this.output = new System.IO.FileStream(path, System.IO.FileMode.Append);
+			} else {
+				// FileMode.Create truncates an existing file to zero length.
+				this.output = new System.IO.FileStream(path, System.IO.FileMode.Create);
+			}
+		}
+
+		public bool hf() {
+			bool result = false;
+
+			return result;
+		}
+
+		public bool hc() {
+			bool result = false;
+
+			return result;
+		}
+
+		public bool hQ() {
+			bool result = true;
+
+			return result;
+		}
+
+		public bool hj() {
+			bool result = false;
+
+			return result;
+		}
+
+		public bool hK() {
+			bool result = false;
+
+			return result;
+		}
+
+		public void jG(long offset, FEE origin) {
+			// nothing to do...
+		}
+
+		public int hl(byte[] buffer) {
+			int result = -1;
+
+			return result;
+		}
+
+		public int eT(byte[] buffer, int offset, int count) {
+			// -1 signals that reading is not supported, not end of data.
+			int result = -1;
+
+			return result;
+		}
+
+		public void hs(byte[] buffer) {
+			ei(buffer, 0, buffer.Length);
+		}
+
+		/// <summary>
+		/// Writes go straight to the file; call hi to flush and fy to close it.
+		/// </summary>
+		public void ei(byte[] buffer, int offset, int count) {
+			output.Write(buffer, offset, count);
+		}
+
+		public void hU(long count) {
+			// nothing to do...
+		}
+
+		public void hn(long count) {
+			// nothing to do...
+		}
+
+		public void hR(int position) {
+			// nothing to do...
+		}
+
+		public void hT() {
+			// nothing to do...
+		}
+
+		public void fy() {
+			output.Close();
+		}
+
+		public void hi() {
+			output.Flush();
+		}
+
+		public long ho() {
+			long result = -1L;
+
+			return result;
+		}
+	}
+}

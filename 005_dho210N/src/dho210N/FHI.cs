@@ -1,0 +1,360 @@
+using System;
+using System.Linq;
+using System.Data;
+
+
+using EvdeFen.Sql;
+
+namespace dho210N {
+	/// <summary>
+	/// Request handler base for this driver; sets up the error paths, the helper objects, the
+	/// supported statement types and the batch insert path shared by the delete and DDL subclasses.
+	/// </summary>
+	internal class FHI : FHn {
+	
+		public override void vc() {
+		 
+			// JSON paths that are read from an error response body to build the message, covering
+			// top-level, validation, category and missing-scope errors.
+			ciu = (new string[] {
+			"/json/message" 
+			,"/json/validationResults/*/message" 
+			,"/json/errors/*/category" 
+			,"/json/errors/*/message" 
+			,"/json/errors/*/context/requiredScopes/*" 
+			});
+
+			cja = new LtJ();
+			D = new Ltg();
+			ciz = new Ltm();
+		}
+		
+		public override void vQ() {
+		base.vQ();
+		// The table info must be fetched before the helper is given it and before the extra-info
+		// maps below are read from it.
+		ciy = gg.D(ciw, base.p, true);
+		((Ltm)ciz).X(ciy);
+					((Ltm)ciz).A(B.GetConnectionProperty("apikey"));		O.jB("customAssociationNameMaps", ciy.GetExtraInfo("customAssociationNameMaps"));
+		O.jB("objectTypeSingularMap", ciy.GetExtraInfo("objectTypeSingularMap"));
+		
+		}
+		
+		protected internal override void vj() {
+		base.vj();
+		if (D != null)
+			D.A(typeof(Lta), FKR.iV.Create);
+		}
+		
+		public override bool vU(EvdeFen.Sql.StatementType statementType) {
+			// UPDATE is refused only for the Associations table; SELECT, INSERT and DELETE are
+			// always accepted.
+			return statementType == EvdeFen.Sql.StatementType.SELECT 
+					|| statementType == EvdeFen.Sql.StatementType.INSERT 
+					|| (statementType == EvdeFen.Sql.StatementType.UPDATE && !ax.UU(base.p, "Associations", true)) 
+					|| statementType == EvdeFen.Sql.StatementType.DELETE;
+		}
+
+		/// <summary>
+		/// Writes one source row into slot rowNum of the JSON inputs array. Columns missing from
+		/// the reader are skipped. Empty values are skipped unless the statement is an UPDATE,
+		/// where they are sent as "" so the property gets cleared.
+		/// </summary>
+		protected internal virtual void L(Lw file, gz uploadFileReader, gE destination, int rowNum) {
+			for (int i = 0; i < destination.bap.Length; i++) {
+				ColumnInfo col = destination.bap[i];
+				int loc = uploadFileReader.eh((String)destination.m[i]);
+				if (!(loc >= 0 && uploadFileReader.ea(loc))) {
+					continue;
+				}
+				String val = uploadFileReader.eW(loc);
+				bool isNullOrEmpty = !uploadFileReader.ea(loc) || ax.LZ(val);
+				if (isNullOrEmpty && (base.V.GetStatementType() != EvdeFen.Sql.StatementType.UPDATE)) {
+					continue;
+				}
+
+				// Key columns go straight under the input; all other columns are nested under
+				// properties, both keyed by the internal name.
+				if (col.GetIsKey()) {
+					file.q("/json/inputs[" + rowNum + "]/" + col.GetExtraInfo("other:internalname") , val, Fm<FO>.T);
+				} else {
+					int dt = col.GetDataType();
+					if (isNullOrEmpty) { val = "";}
+					else if (dt == 6 || dt == 5 || dt == 17) { 
+						val = (Vb.H(val).jE()) + ""; 
+					}
+					file.q("/json/inputs[" + rowNum + "]/" + "properties/" + col.GetExtraInfo("other:internalname"), val, Fm<FO>.T);
+				}
+
+			}
+		}
+
+		/// <summary>
+		/// Sends rows in batches of ten: slots 0-9 are filled, then sent on every tenth row or on
+		/// the last row. With 23 rows, batches of 10, 10 and 3 go out.
+		/// </summary>
+		protected internal void F(gz uploadFileReader, gE destination, Lw file, Om form) {
+			for (int rowCnt = 0; uploadFileReader.fe();) {
+				L(file, uploadFileReader, destination, rowCnt % 10);
+				// If fc() does not match the number of rows actually read, a final partial batch
+				// is never sent.
+				if (++rowCnt % 10 == 0 || rowCnt == uploadFileReader.fc()) {
+					t(file, form);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Sends the body that has been built up and always clears the builder in finally, so a
+		/// failed batch leaves nothing behind for the next one.
+		/// </summary>
+		protected internal void t(Lw file, Om form) {
+			W.C(file.ToString());
+			try {
+				N(D, this.O, form, W);
+			} catch (System.Exception th) {
+				throw new VC("500", "Batch insert unsuccessful. " + ax.kc(th));
+			} finally {
+ 				file.w();
+			}
+		}
+
+		/// <summary>
+		/// Collects every read-only column named by the statement, whatever shape the columns
+		/// arrive in, and throws once with the whole list instead of failing on the first one.
+		/// </summary>
+		protected internal void w(object columns, my table) { 
+
+			Fdz readonlyColumns = new  Fdz();		
+
+			if (columns is Fdg) {
+
+				SqlCollection<SqlColumn> cols = (SqlCollection<SqlColumn>)columns; 
+				foreach (SqlColumn col in cols) {
+					
+					ColumnInfo info = table.I(col.GetColumnName());		
+					if (info != null && info.GetIsReadonly()) {
+						readonlyColumns.va(col.GetColumnName()).va(", ");
+					}
+				}
+			}
+			else if (columns is FdC) {
+
+				wQJ<string, FHK> dataSet = (wQJ<string, FHK>)columns;
+				Fdy keys = dataSet.b();
+				while (keys.vy()) {
+					FHK rowVal = dataSet.V((string)keys.vx());
+					ColumnInfo info = rowVal.M();
+					if (info != null && info.GetIsReadonly()) {
+						readonlyColumns.va(info.GetColumnName()).va(", ");
+					}
+				}
+
+			}
+			else if (columns is FPF) {
+
+				FPF vals = (FPF)columns;
+
+				string[] arra = (string[])vals.Bv();
+				foreach(string c1 in arra) { 
+	
+					ColumnInfo info = table.I(c1);		
+					if (info != null && info.GetIsReadonly()) {
+						readonlyColumns.va(info.GetColumnName()).va(", ");
+					}
+				}
+
+			}
+			else if (columns is ColumnInfo[]) {
+
+				ColumnInfo[] arr = (ColumnInfo[])columns;
+
+				foreach(ColumnInfo c1 in arr) { 
+					if (c1 != null && c1.GetIsReadonly()) {
+						readonlyColumns.va(c1.GetColumnName()).va(", ");
+					}
+				}
+
+			}
+
+			if (readonlyColumns.t() > 0) {
+				// Strips the trailing ", ", so "a, b, " becomes "a, b".
+				readonlyColumns.t(readonlyColumns.t() - 2, readonlyColumns.t());
+				throw FKQ.Y("500", "The following columns are read-only in {0} table: {1}.", new string[] { base.p, readonlyColumns.ToString() });
+			}
+
+		}
+
+		/// <summary>
+		/// Turns a name into its API form. With outputPattern it appends "__c". Otherwise ':' and
+		/// '-' become '_' and, if an '_' comes after the first character, the parts are capitalised
+		/// and joined, e.g. "my-prop_x" gives "MyPropX".
+		/// </summary>
+		public static string g(string name, bool inputPattern, bool outputPattern) {
+			if (inputPattern) {
+				name = ax.Lg(name);
+			}
+			if (outputPattern) {
+				return name + "__c";
+			}
+			string n = name.Replace(":", "_");
+			n = n.Replace("-", "_");
+			// A name starting with '_' and having no other '_' stays as it is, because the index
+			// must be greater than 0.
+			if (n.IndexOf("_") > 0) {
+				string[] ns = ax.Vf(n, "_");
+				n = "";
+
+				for (int i = 0; i < ns.Length; i++) {
+					if (ax.LZ(ns[i])) {
+						continue;
+					}
+					n += ns[i].Substring(0, 1).ToUpper() + ns[i].Substring(1);
+
+				}
+			}
+
+			return n;
+		}
+
+		/// <summary>
+		/// Resolves the fully qualified name of a custom object. An explicit name is used first;
+		/// otherwise the internal name of TableName is used, falling back to the table name itself.
+		/// </summary>
+		public static string t(FaC context) {
+			string name = "";
+									
+			if (!ax.LZ(context.Bi("FullyQualifiedName")) || !ax.LZ(context.Bi("ObjectFullyQualifiedName"))) {
+				name = ax.fJ(context.Bi("FullyQualifiedName"), context.Bi("ObjectFullyQualifiedName"));
+			} else if(!ax.LZ(context.Bi("TableName"))) {
+				String table = context.Bi("TableName");
+				name = ax.fJ(gg.D(context, table, false).GetExtraInfo("InternalTableName"), table);
+			} else {
+				throw new VC("500", "At least the FullyQualifiedName or TableName attributes are required when updating/deleting a Custom Object.");				
+			}
+			return name;
+		}
+
+		/// <summary>
+		/// Resolves a property's internal name, either given directly or looked up through
+		/// ColumnName on the table whose internal name matches the parent.
+		/// </summary>
+		public static string F(FaC context, string internalParentTableName) {
+			String internalPropName = "";
+			
+			if (!ax.LZ(context.Bi("PropertyName"))) {
+				internalPropName = context.Bi("PropertyName");
+			}
+			else if (!ax.LZ(context.Bi("ColumnName"))) {
+			
+				String tableName = "";
+			
+				EvdeFen.Sql.TableInfo[] tables = ((CC)context.BW("connection")).D((string)null, (string)null, (string)null, false).L();			
+				for(int i = 0; i < tables.Length; i++) {
+					EvdeFen.Sql.TableInfo table = tables[i];
+					// If no table matches, tableName stays "" and the lookup below runs against an
+					// empty table name.
+					if (ax.fc(table.GetExtraInfo("InternalTableName"), internalParentTableName)) {
+						tableName = table.GetTableName();
+						break;
+					}
+				}
+				
+				internalPropName = gg.p(context, tableName).I(context.Bi("ColumnName")).GetExtraInfo("other:internalname");
+			} else {
+				throw new VC("500", "At least the (ObjectFullyQualifiedName or TableName) and (PropertyName or ColumnName) attributes are required when updating/deleting a custom property from an Object.");
+			}
+			
+			return internalPropName;
+		}
+		
+		/// <summary>
+		/// Checks only PropertyType and PropertyFieldType against their allowed lists; any other
+		/// attribute passes without a check.
+		/// </summary>
+		public static void r(string attributeName, FPF values, int rowNum) {
+			if (ax.fc(attributeName, "PropertyType")) {
+				if (!ax.fx(LtR.P, values.jo(attributeName, rowNum))) {
+					throw FKQ.Y("500", "Please specify one of the supported types: [{0}] for the attribute {1}", new string[] { ax.VI(", ", LtR.P), attributeName });
+				}
+			} else if (ax.fc(attributeName, "PropertyFieldType")) {
+				if (!ax.fx(LtR.d, values.jo(attributeName, rowNum))) {
+					throw FKQ.Y("500", "Please specify one of the supported types: [{0}] for the attribute {1}", new string[] { ax.VI(", ", LtR.d), attributeName });
+				}
+			}
+		}
+		
+		/// <summary>
+		/// Serialises a row as "name:value,name:value". M reverses this, so names and values must
+		/// not contain ':' or ','.
+		/// </summary>
+		public static String V(FdC rowValue) {
+			Fdz vals = new Fdz();
+			String[] keys = ax.Ld(rowValue);
+
+			for (int i = 0; i < keys.Length; i++) {
+				String fieldName = keys[i];
+				String fieldValue = (String)rowValue.C(fieldName);
+				
+				vals.va(vals.t() == 0 ? "" : ",");
+				vals.va(fieldName + ":" + fieldValue);
+			}
+			
+			return vals.ToString();
+		}
+		
+		public static String p(wUz<String[]> rowValue) {
+			Fdz vals = new Fdz();
+
+			for (int i = 0; i < rowValue.jB(); i++) {
+				String[] fieldName = rowValue.Qh(i);
+				
+				vals.va(vals.t() == 0 ? "" : ":");
+				Fdz vals2 = new Fdz();
+				foreach (string string1 in fieldName) {
+					vals2.va(vals2.t() == 0 ? "" : ",");
+					vals2.va(string1);
+				}
+				vals.va(vals2);
+			}
+			
+			return vals.ToString();
+		}
+		
+		
+		/// <summary>
+		/// An empty input gives an empty result. Each entry must contain ':' or the index [1]
+		/// lookup fails.
+		/// </summary>
+		public static FdC M(String v) {
+			
+				FdC result = new FdC();
+				if (ax.LZ(v)) {
+					return result;
+				}
+				String[] fields = ax.Vf(v, ",");	
+				foreach (string string1 in fields) {
+					String[] fieldNameValue = ax.Vf(string1, ":");
+					result.E(fieldNameValue[0], fieldNameValue[1]);
+				}
+				
+				return result;
+		}
+			
+		public static wUz<String[]> I(String v) {
+			
+			wUz<String[]> result = new wUz<String[]>();
+			if (ax.LZ(v)) {
+				return result;
+			}
+			String[] fields = ax.Vf(v, ":");
+			foreach (string string1 in fields) {
+				result.Add(ax.Vf(string1, ","));
+			}
+
+			return result;
+		}
+		 
+		
+	}
+}

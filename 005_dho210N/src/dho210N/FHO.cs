@@ -1,0 +1,29 @@
+using System;
+
+
+using EvdeFen.Sql;
+
+namespace dho210N {
+	/// <summary>
+	/// Base for handlers that take no statement body; ez ends by handing gg.g an empty value map.
+	/// </summary>
+	internal abstract class FHO : FHI, IO {
+
+		public virtual void ez(FaC context) {
+			vs(context);
+			X();
+			gg.g(context, new wQJ<String,FPV>(), new Object());
+		}
+
+		public override void vc() {
+		}
+
+		public virtual void X() {
+		}
+
+		public String fl() {
+			String cond = "";
+			return cond;
+		}
+	} 
+}

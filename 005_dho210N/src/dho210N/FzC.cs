@@ -1,0 +1,69 @@
+using System;
+using EvdeFen.Sql;
+
+namespace dho210N {
+	internal class FzC : FHQ {
+		private System.Exception error;
+		private IDataConnection connection = null;
+		public FzC(IDataConnection connection, IDataAccess access) : base(connection, access) {
+			this.connection = connection;
+		}
+		public override IResultSet ExecuteQuery(IDataStatement statement, QueryParameterCollection parameters, int flags) {
+			SQLQuery query = statement.GetQuery();
+			this.V(query);
+			IResultSet result = base.ExecuteQuery(statement, parameters, flags);
+			if (error != null) {
+				throw error;
+			}
+			return result;
+		}
+		public override wUz<FHQ.iJ> hc(string table) {
+			// Declares related-table keys; the EmailSubscriptions case needs Email from Contacts.
+			wUz<FHQ.iJ> keys = new wUz<FHQ.iJ>();
+			if (FdH.F(table, "EmailSubscriptions")) {
+				if (this.D()) {
+					keys.Add(new FHQ.iJ("Email", "Contacts", "Email"));
+				} else {
+					// The error is held and thrown by ExecuteQuery after the query runs.
+					error = new VC("Error", "Email property in Contacts table is required to get EmailSubscriptions! Make sure it is listed in Contacts properties file.");
+				}
+			}
+			if (FdH.F(table, "ContactsInList")) {
+				keys.Add(new FHQ.iJ("ListId", "ContactLists", "ListId"));
+			}
+			if (FdH.F(table, "FormFields")) {
+				keys.Add(new FHQ.iJ("FormGuid", "Forms", "GUID"));
+			}
+			if (FdH.F(table, "FormSubmissions")) {
+				keys.Add(new FHQ.iJ("FormGuid", "Forms", "GUID"));
+			}
+			return keys;
+		}
+		public bool D() {
+			bool hasEmail = true;
+			// With no properties file, Email is taken as present; with one, it must list "email"
+			// (compared by FdH.F).
+			string file = connection.GetConnectionProperty("ContactPropertiesFile");
+			if (!ax.LZ(file)) {
+				hasEmail = false;
+				string content = null;
+				try {
+					content = RO.C(gg.XP((CC) connection), file, 2);
+				} catch (VC ex) {
+					// A read failure is kept and thrown later by ExecuteQuery; the name scan still
+					// runs on the unread content.
+					error = ex;
+				}
+				string[] names = ax.VV(content, ',');
+				foreach (string name in names) {
+					if (FdH.F(name, "email")) {
+						hasEmail = true;
+						break;
+					}
+				}
+			}
+			bool result = hasEmail;
+			return result;
+		}
+	}
+}

@@ -1,0 +1,41 @@
+namespace dho210N
+{
+	/// <summary>
+	/// Lists the five tables this driver exposes. The names must match the names FzH checks for.
+	/// </summary>
+	internal class FzE : FzL, IO
+	{
+		private static string[] TableNames;
+
+		static FzE()
+		{
+			TableNames = new string[] {"Contacts", "ContactsInList", "Companies", "Deals", "Tickets"};
+		}
+
+		public void ez(FaC schema)
+		{
+			// Rows are written only when gg.Xv accepts the schema. Otherwise no tables are listed.
+			if (gg.Xv(schema))
+			{
+				// The connection taken here supplies the catalog and schema names written on each
+				// row.
+				this.a = (CC)schema.BW("connection");
+				for (int index = 0; index < TableNames.Length; )
+				{
+					schema.Qa("tablename", TableNames[index]);
+					schema.Qa("BaseCatalogName", this.a.GetCatalogName());
+					schema.Qa("BaseSchemaName", this.a.GetSchemaName());
+					schema.Qa("TableType", "TABLE");
+					schema.BK();
+					index++;
+				}
+			}
+		}
+
+		public string fl()
+		{
+			string result = "";
+			return result;
+		}
+	}
+}

@@ -1,0 +1,243 @@
+using System;
+using System.Text;
+using dho210N;
+using EvdeFen.Sql;
+using dho210N.Properties;
+using wWT.U;
+
+namespace dho210N {
+	/// <summary>
+	/// Tables are indexed by report (position in Q, 0..5), by period (position in m, 0..6), and by
+	/// rule kind 0..5: 0 all required, 1 exactly one, 2 at least one, 4 at most one, 5 forbidden;
+	/// rule 3 has no check.
+	/// </summary>
+	internal class FzF {
+		public static string[] Q = { "AnalyticsContents", "AnalyticsBreakdowns", "AnalyticsSessions", "AnalyticsEventCompletions", "AnalyticsForms", "AnalyticsSocialAssists" };
+
+		public static string[] m = { "total", "daily", "weekly", "monthly", "summarize/daily", "summarize/weekly", "summarize/monthly" };
+
+		/// <summary>
+		/// Both tables stay null until H runs, so H must be called before A or t.
+		/// </summary>
+		public static string[][][] u = new string[6][][];
+
+		public static string[][][][] g = new string[6][][][];
+
+		/// <summary>
+		/// Every slot starts as an empty array, and an empty rule is skipped, so only the slots set
+		/// below take effect.
+		/// </summary>
+		public static void H() {
+			for (int i = 0; i < 6; i++) {
+				u[i] = new string[6][];
+				g[i] = new string[7][][];
+
+				for (int j = 0; j < 6; j++) {
+					u[i][j] = new string[0];
+				}
+
+				for (int j = 0; j < 7; j++) {
+					g[i][j] = new string[6][];
+
+					for (int k = 0; k < 6; k++) {
+						g[i][j][k] = new string[0];
+					}
+				}
+			}
+
+			string[] required = { "filter" };
+			string[] forbidden = { "filterid", "sort", "sortdirection" };
+
+			// For every report, periods 4 to 6 (the summarize periods) forbid sorting and
+			// filterid, and periods 1 to 3 (daily, weekly, monthly) require filter.
+			for (int i = 0; i < 6; i++) {
+				g[i][4][5] = forbidden;
+				g[i][5][5] = forbidden;
+				g[i][6][5] = forbidden;
+				g[i][1][0] = required;
+				g[i][2][0] = required;
+				g[i][3][0] = required;
+			}
+
+			// Each report takes exactly one dimension from its list.
+			u[0][1] = new string[] { "landing-pages", "standard-pages", "blog-posts", "listing-pages", "knowledge-articles", "pages" };
+			u[1][1] = new string[] { "totals", "sources", "geolocation", "utm-campaigns", "utm-contents", "utm-mediums", "utm-sources", "utm-terms" };
+			u[2][1] = new string[] { "sessions" };
+			u[3][1] = new string[] { "event-completions" };
+			u[4][1] = new string[] { "forms" };
+			u[5][1] = new string[] { "social-assists" };
+		}
+
+		/// <summary>
+		/// Names are matched one by one, so a name listed twice counts twice; for example
+		/// "sources,sources" gives 2 and fails the exactly-one rule.
+		/// </summary>
+		public static void A(int report, string dimensions) {
+			string kind = "dimensions";
+			string[] given = ax.Vf(dimensions, ",");
+			// Validation stops at the first broken rule, in rule order.
+			for (int rule = 0; rule < 6; rule++) {
+				int count = 0;
+				foreach (string name in given) {
+					foreach (string allowed in u[report][rule]) {
+						if (ax.fc(allowed, name)) {
+							count++;
+						}
+					}
+				}
+
+				if (u[report][rule].Length > 0) {
+					switch (rule) {
+						case 0: {
+							if (count != u[report][rule].Length) {
+								throw LwV.D("500", "These {0} are required by the service: {1}", new object[] { kind, C(u[report][rule]) });
+							}
+							break;
+						}
+						case 1: {
+							if (count != 1) {
+								throw LwV.D("500", "You have to specify exactly one of these {0}: {1}", new object[] { kind, C(u[report][rule]) });
+							}
+							break;
+						}
+						case 2: {
+							if (count < 1) {
+								throw LwV.D("500", "You have to specify at least one of these {0}: {1}", new object[] { kind, C(u[report][rule]) });
+							}
+							break;
+						}
+						case 4: {
+							if (!(((count == 0) || (count == 1)))) {
+								throw LwV.D("500", "You have to specify at most one of these {0}: {1}", new object[] { kind, C(u[report][rule]) });
+							}
+							break;
+						}
+						case 5: {
+							if (count > 0) {
+								throw LwV.D("500", "You can not specify one of these {0}: {1}", new object[] { kind, C(u[report][rule]) });
+							}
+							break;
+						}
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// filters is read for its names; each pass asks for a new enumerator because one cannot be
+		/// rewound.
+		/// </summary>
+		public static void t(int report, int period, wUz<string> filters) {
+			string kind = "filters";
+			bool hasFirst = false;
+			bool hasSecond = false;
+			Fdb<string> names = filters.V();
+			try {
+				while (names.MoveNext()) {
+					string name = names.get_Current();
+					if (ax.fc(name, "firstdrilldown")) {
+						hasFirst = true;
+					} else {
+						if (ax.fc(name, "seconddrilldown")) {
+							hasSecond = true;
+						}
+					}
+				}
+			}
+			finally {
+				if (names != null) {
+					((IDisposable)names).Dispose();
+				}
+			}
+
+			// A second drilldown is rejected without a first; a first on its own is allowed.
+			if ((hasSecond && !(hasFirst))) {
+				throw LwV.D("500", "These {0} are required by the service: {1}", new object[] { kind, "FirstDrilldown" });
+			}
+
+			for (int rule = 0; rule < 6; rule++) {
+				int count = 0;
+				names = filters.V();
+				try {
+					while (names.MoveNext()) {
+						string name = names.get_Current();
+						foreach (string allowed in g[report][period][rule]) {
+							if (ax.fc(allowed, name)) {
+								count++;
+							}
+						}
+					}
+				}
+				finally {
+					if (names != null) {
+						((IDisposable)names).Dispose();
+					}
+				}
+
+				if (g[report][period][rule].Length > 0) {
+					switch (rule) {
+						case 0: {
+							if (count != g[report][period][rule].Length) {
+								throw LwV.D("500", "These {0} are required by the service: {1}", new object[] { kind, C(g[report][period][rule]) });
+							}
+							break;
+						}
+						case 1: {
+							if (count != 1) {
+								throw LwV.D("500", "You have to specify exactly one of these {0}: {1}", new object[] { kind, C(g[report][period][rule]) });
+							}
+							break;
+						}
+						case 2: {
+							if (count < 1) {
+								throw LwV.D("500", "You have to specify at least one of these {0}: {1}", new object[] { kind, C(g[report][period][rule]) });
+							}
+							break;
+						}
+						case 4: {
+							if (!(((count == 0) || (count == 1)))) {
+								throw LwV.D("500", "You have to specify at most one of these {0}: {1}", new object[] { kind, C(g[report][period][rule]) });
+							}
+							break;
+						}
+						case 5: {
+							if (count > 0) {
+								throw LwV.D("500", "You can not specify one of these {0}: {1}", new object[] { kind, C(g[report][period][rule]) });
+							}
+							break;
+						}
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// The match is exact and case-sensitive; for example "Daily" is rejected.
+		/// </summary>
+		public static int p(string period) {
+			for (int i = 0; i < 7; i++) {
+				if (m[i].Equals(period)) {
+					int index = i;
+					return index;
+				}
+			}
+
+			throw LwV.D("500", "You have to specify a valid time period.", new object[0]);
+		}
+
+		private static string C(string[] values) {
+			StringBuilder s = new StringBuilder();
+			int length = values.Length;
+			for (int i = 0; i < length; i++) {
+				s.Append(values[i]);
+				if (i < (length - 1)) {
+					s.Append(",");
+				}
+			}
+
+			string result = s.ToString();
+
+			return result;
+		}
+	}
+}

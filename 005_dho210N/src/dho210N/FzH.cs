@@ -1,0 +1,495 @@
+using System;
+
+namespace dho210N
+{
+	/// <summary>
+	/// Builds column metadata for one table named by the schema's "tablename": fixed columns first,
+	/// then custom properties gathered by fv, then ExtraUrlParameters. Rows go to the schema passed
+	/// in, except ExtraUrlParameters, which goes to v.
+	/// </summary>
+	internal class FzH : FzL, IO, Om
+	{
+		/// <summary>
+		/// The Contact arrays are parallel and indexed together, so every one must keep the same
+		/// length and order as ContactColumnNames.
+		/// </summary>
+		private static string[] ContactColumnNames;
+		private static string[] ContactColumnTypes;
+		private static string[] ContactColumnAggregates;
+		private static string[] ContactColumnXPaths;
+		private static string[] ContactColumnAlternativeXPaths;
+
+		private static string[] DealColumnNames;
+		private static string[] DealColumnTypes;
+		private static string[] DealColumnXPaths;
+		private static string[] DealColumnAggregates;
+
+		private static string[] CompanyColumnNames;
+		private static string[] CompanyColumnTypes;
+		private static string[] CompanyColumnXPaths;
+
+		private static string[] TicketColumnNames;
+		private static string[] TicketColumnTypes;
+		private static string[] TicketColumnXPaths;
+		private static string[] TicketColumnAggregates;
+
+		/// <summary>
+		/// X and A run before any schema row is written. Per-table state is cleared at the end, so
+		/// the next call starts with no used names and no custom properties.
+		/// </summary>
+		public void ez(FaC schema)
+		{
+			X(schema);
+			A();
+
+			string contactPropertiesFile = base.a.GetConnectionProperty("ContactPropertiesFile");
+			string ticketPropertiesFile = base.a.GetConnectionProperty("TicketPropertiesFile");
+			string dealPropertiesFile = base.a.GetConnectionProperty("DealPropertiesFile");
+			string companyPropertiesFile = base.a.GetConnectionProperty("CompanyPropertiesFile");
+
+			FdU<string> contactFilter = ReadPropertyFilter(contactPropertiesFile);
+			FdU<string> dealFilter = ReadPropertyFilter(dealPropertiesFile);
+			FdU<string> companyFilter = ReadPropertyFilter(companyPropertiesFile);
+			FdU<string> ticketFilter = ReadPropertyFilter(ticketPropertiesFile);
+
+			useSimpleNames = base.a.xR("UseSimpleNames", false);
+			useDisplayNames = base.a.xR("UseDisplayNames", false);
+
+			// Keys are lowercased names, either "table.column" or bare "column". For example,
+			// "Deals.Amount=10,Amount=20" makes the qualified entry win for Deals and the bare one
+			// apply to every other table.
+			wQJ<string, string> columnSizes = new wQJ<string, string>();
+			bool noColumnSizes = ax.LZ(base.a.GetConnectionProperty("ColumnSizes"));
+			if (!noColumnSizes)
+			{
+				string[] sizeEntries = ax.Vp(base.a.GetConnectionProperty("ColumnSizes"), true);
+				for (int index = 0; index < sizeEntries.Length; index++)
+				{
+					String sizeEntry = sizeEntries[index];
+					string[] pair = ax.UH(sizeEntry, true, "=");
+					// Entries without exactly one "=" are silently ignored.
+					if (pair.Length == 2)
+					{
+						columnSizes.V(ax.Le(pair[0]), pair[1]);
+					}
+				}
+			}
+
+			cml = schema.Bi("tablename");
+			if (FdH.F(cml, "Contacts") || FdH.F(cml, "ContactsInList"))
+			{
+				for (int index = 0; index < ContactColumnNames.Length; index++)
+				{
+					bool isKey = false;
+					bool isReadOnly = true;
+					// Only VID, and ListId in ContactsInList, are keys. They are writable only in
+					// ContactsInList, where they identify the membership.
+					if (ContactColumnNames[index].Equals("VID"))
+					{
+						isKey = true;
+						if (FdH.F(cml, "ContactsInList"))
+						{
+							isReadOnly = false;
+						}
+					}
+					else if (FdH.F(cml, "ContactsInList") && ContactColumnNames[index].Equals("ListId"))
+					{
+						isKey = true;
+						isReadOnly = false;
+					}
+					else
+					{
+						// This value is emitted before AddColumn writes its own isaggregate for
+						// the same row, so AddColumn's value comes last.
+						schema.Qa("other:isaggregate", "false");
+					}
+					// Fixed names are registered first so that custom properties with the same
+					// name get a numeric suffix from MakeUniqueName instead of colliding.
+					usedColumnNames.V(ContactColumnNames[index].ToLower(), 1);
+					AddColumn(schema, ContactColumnNames[index], ContactColumnTypes[index], System.Convert.ToString(isReadOnly), System.Convert.ToString(isKey), "", ContactColumnAggregates[index], ContactColumnXPaths[index], "", columnSizes, ContactColumnAlternativeXPaths[index]);
+				}
+				if (FdH.F(cml, "ContactsInList"))
+				{
+					AddColumn(schema, "AddedAt", "datetime", "true", "false", "", "false", "/addedat", "", columnSizes);
+				}
+				o = FzI.H(FzI.iu.Contact);
+				string repeatElement = FzI.q(FzI.iu.Contact);
+				base.T.jB("url", o);
+				base.T.jB("repeatelement", repeatElement);
+				base.T.jB("pushsingleattrvalue", "false");
+				// yG pulls property definitions from the service URL and calls fv once per row,
+				// filling customProperties, so the sort and loop below must follow it.
+				schema.yG(new LwL(), base.T, this);
+				customProperties.Sort(new PropertyComparer());
+				for (int index = 0; index < customProperties.J(); index++)
+				{
+					CustomProperty property = customProperties.t(index);
+					// Custom properties are writable through Contacts but read-only through
+					// ContactsInList.
+					string readOnly = FdH.F(cml, "Contacts") ? "false" : "true";
+					// An empty filter means no file or an empty file, and then all properties are
+					// kept. Otherwise only properties whose SelectName appears in the file are
+					// kept.
+					if (!(contactFilter.J() != 0 && !contactFilter.Contains(((Object) property.SelectName))))
+					{
+						AddPropertyColumn(schema, property.Name, property.DataType, readOnly, property.SelectName, property.RelativeXPath, property.Description, columnSizes, property.Options);
+					}
+				}
+				AddExtraUrlParametersColumn(v);
+			}
+			else if (FdH.F(cml, "Companies"))
+			{
+				for (int index = 0; index < CompanyColumnNames.Length; index++)
+				{
+					bool isKey = false;
+					// Index 0 of each fixed column array is the key, so the key column must stay
+					// first in those arrays.
+					if ((index == 0))
+					{
+						isKey = true;
+					}
+					usedColumnNames.V(CompanyColumnNames[index].ToLower(), 1);
+					AddColumn(schema, CompanyColumnNames[index], CompanyColumnTypes[index], "true", System.Convert.ToString(isKey), "", "false", CompanyColumnXPaths[index], "", columnSizes);
+				}
+				string url = FzI.H(FzI.iu.Company);
+				string repeatElement = FzI.q(FzI.iu.Company);
+				base.T.jB("url", url);
+				base.T.jB("repeatelement", repeatElement);
+				schema.yG(new LwL(), base.T, this);
+				customProperties.Sort(new PropertyComparer());
+				for (int index = 0; index < customProperties.J(); index++)
+				{
+					CustomProperty property = customProperties.t(index);
+					if (!(companyFilter.J() != 0 && !companyFilter.Contains(((Object) property.SelectName))))
+					{
+						AddColumn(schema, property.Name, property.DataType, "false", "false", property.SelectName, "false", property.RelativeXPath, property.Description, columnSizes);
+					}
+				}
+				AddExtraUrlParametersColumn(v);
+			}
+			else if (FdH.F(cml, "Tickets"))
+			{
+				for (int index = 0; index < TicketColumnNames.Length; index++)
+				{
+					bool isKey = false;
+					if ((index == 0))
+					{
+						isKey = true;
+					}
+					usedColumnNames.V(TicketColumnNames[index].ToLower(), 1);
+					// Only the key column is read-only here. The other fixed ticket columns are
+					// reported as writable.
+					AddColumn(schema, TicketColumnNames[index], TicketColumnTypes[index], isKey ? "true" : "false", System.Convert.ToString(isKey), "", TicketColumnAggregates[index], TicketColumnXPaths[index], "", columnSizes);
+				}
+				string url = FzI.H(FzI.iu.Ticket);
+				string repeatElement = FzI.q(FzI.iu.Ticket);
+				base.T.jB("url", url);
+				base.T.jB("repeatelement", repeatElement);
+				schema.yG(new LwL(), base.T, this);
+				customProperties.Sort(new PropertyComparer());
+				for (int index = 0; index < customProperties.J(); index++)
+				{
+					CustomProperty property = customProperties.t(index);
+					if (!(ticketFilter.J() != 0 && !ticketFilter.Contains(((Object) property.SelectName))))
+					{
+						AddColumn(schema, property.Name, property.DataType, "false", "false", property.SelectName, "false", property.RelativeXPath, property.Description, columnSizes);
+					}
+				}
+				AddExtraUrlParametersColumn(v);
+			}
+			else if (FdH.F(cml, "Deals"))
+			{
+				for (int index = 0; index < DealColumnNames.Length; index++)
+				{
+					bool isKey = false;
+					if ((index == 0))
+					{
+						isKey = true;
+					}
+					usedColumnNames.V(DealColumnNames[index].ToLower(), 1);
+					AddColumn(schema, DealColumnNames[index], DealColumnTypes[index], isKey ? "true" : "false", System.Convert.ToString(isKey), "", DealColumnAggregates[index], DealColumnXPaths[index], "", columnSizes);
+				}
+				string url = FzI.H(FzI.iu.Deal);
+				string repeatElement = FzI.q(FzI.iu.Deal);
+				base.T.jB("url", url);
+				base.T.jB("repeatelement", repeatElement);
+				schema.yG(new LwL(), base.T, this);
+				customProperties.Sort(new PropertyComparer());
+				for (int index = 0; index < customProperties.J(); index++)
+				{
+					CustomProperty property = customProperties.t(index);
+					if (!(dealFilter.J() != 0 && !dealFilter.Contains(((Object) property.SelectName))))
+					{
+						AddColumn(schema, property.Name, property.DataType, "false", "false", property.SelectName, "false", property.RelativeXPath, property.Description, columnSizes);
+					}
+				}
+				AddExtraUrlParametersColumn(v);
+			}
+
+			// The same instance is reused for each table, so both collections must be emptied.
+			// Otherwise names and properties would leak into the next table.
+			usedColumnNames.Clear();
+			customProperties.Clear();
+		}
+
+		private void AddExtraUrlParametersColumn(FaC schema)
+		{
+			AddColumn(schema, "ExtraUrlParameters", "string", "true", "false", "", "false", "", "An input only property for specifying additional parameters when selecting data from HubSpot. Specify the parameters as name=value pairs in a comma separated list. For instance, 'param1=value1,param2=value2,param3=value3'.", new wQJ<string, string>());
+		}
+
+		private void AddColumn(FaC schema, string columnName, string dataType, string isReadOnly, string isKey, string selectName, string isAggregate, string relativeXPath, string description, wQJ<string, string> columnSizes)
+		{
+			AddColumn(schema, columnName, dataType, isReadOnly, isKey, selectName, isAggregate, relativeXPath, description, columnSizes, "");
+		}
+
+		private void AddColumn(FaC schema, string columnName, string dataType, string isReadOnly, string isKey, string selectName, string isAggregate, string relativeXPath, string description, wQJ<string, string> columnSizes, string alternativeXPath)
+		{
+			// Asterisks are not kept in column names and become underscores, while the size lookup
+			// still uses the raw name.
+			schema.Qa("ColumnName", ax.Ux(columnName, "*", "_"));
+			schema.Qa("BaseSchemaName", base.a.GetSchemaName());
+			schema.Qa("BaseCatalogName", base.a.GetCatalogName());
+			schema.Qa("DataTypeName", dataType);
+			schema.Qa("IsReadOnly", isReadOnly);
+			schema.Qa("IsKey", isKey);
+			ApplyColumnSize(schema, columnName, dataType, columnSizes);
+			schema.Qa("other:selectname", selectName);
+			schema.Qa("other:isaggregate", isAggregate);
+			schema.Qa("other:relativexpath", relativeXPath);
+			schema.Qa("other:alternativerelativexpath", alternativeXPath);
+			schema.Qa("Description", description);
+			schema.BK();
+		}
+
+		private void ApplyColumnSize(FaC schema, string columnName, string dataType, wQJ<string, string> columnSizes)
+		{
+			// The table-qualified key is checked before the bare column name.
+			string qualifiedName = ax.Le((cml + ("." + columnName)));
+			if (columnSizes.ContainsKey(qualifiedName))
+			{
+				SetColumnSize(schema, qualifiedName, dataType, columnSizes);
+			}
+			else if (columnSizes.ContainsKey(columnName.ToLower()))
+			{
+				SetColumnSize(schema, columnName, dataType, columnSizes);
+			}
+		}
+
+		private void SetColumnSize(FaC schema, string sizeKey, string dataType, wQJ<string, string> columnSizes)
+		{
+			// For numeric types the configured value is reported as precision rather than length.
+			if (IsNumericType(dataType))
+			{
+				schema.Qa("NumericPrecision", columnSizes.V((sizeKey.ToLower())));
+			}
+			else
+			{
+				schema.Qa("ColumnSize", columnSizes.V((sizeKey.ToLower())));
+			}
+		}
+
+		private void AddPropertyColumn(FaC schema, string columnName, string dataType, string isReadOnly, string selectName, string relativeXPath, string description, wQJ<string, string> columnSizes, wQJ<string, string> options)
+		{
+			schema.Qa("ColumnName", ax.Ux(columnName, "*", "_"));
+			schema.Qa("BaseSchemaName", base.a.GetSchemaName());
+			schema.Qa("BaseCatalogName", base.a.GetCatalogName());
+			schema.Qa("DataTypeName", dataType);
+			schema.Qa("IsReadOnly", isReadOnly);
+			schema.Qa("IsKey", "false");
+			ApplyColumnSize(schema, columnName, dataType, columnSizes);
+			schema.Qa("other:selectname", selectName);
+			schema.Qa("other:isaggregate", "false");
+			schema.Qa("other:relativexpath", relativeXPath);
+			Fdz optionValues = new Fdz();
+			Fdy labels;
+			// Options whose label equals their value are left out. The rest are joined as
+			// "label:value" pairs separated by commas, for example "Open:1,Closed:2".
+			for (labels = FLR.kP<string, string>(options); labels.vy(); )
+			{
+				string label = ((string) labels.vx());
+				string value = options.V((label));
+				if (!(label.Equals((value))))
+				{
+					if ((optionValues.t() > 0))
+					{
+						optionValues.va(",");
+					}
+					optionValues.va(label + ":" + value);
+				}
+			}
+			schema.Qa("other:optionvalues", optionValues.ToString());
+			schema.Qa("Description", description);
+			schema.BK();
+		}
+
+		private bool IsNumericType(string dataType)
+		{
+			bool isNumeric = ax.fc(dataType, "int") || ax.fc(dataType, "integer") || ax.fc(dataType, "double") || ax.fc(dataType, "decimal") || ax.fc(dataType, "long");
+			return isNumeric;
+		}
+
+		public string fl()
+		{
+			string result = "";
+			return result;
+		}
+
+		/// <summary>
+		/// Returns the name unchanged the first time it is seen. A repeat gets the next count
+		/// appended: a second "Email" becomes "Email2", and a third becomes "Email3".
+		/// </summary>
+		private string MakeUniqueName(string name, wQJ<string, int> usedNames)
+		{
+			string key = name.ToLower();
+			int count;
+			string result;
+			if (usedNames.ContainsKey((key)))
+			{
+				count = usedNames.V((key)) + 1;
+				usedNames.N((key));
+				usedNames.V((key), count);
+				key = name + count;
+			}
+			else
+			{
+				key = name;
+			}
+
+			result = key;
+			return result;
+		}
+
+		/// <summary>
+		/// Called once per property row returned by the service. A display label falls back to the
+		/// internal name when it is empty.
+		/// </summary>
+		public void fv(FPF row)
+		{
+			string columnName = "";
+			string label;
+			if (!(useDisplayNames))
+			{
+				columnName = row.BR("name");
+			}
+			else
+			{
+				label = row.BR("label");
+				if (ax.LZ(label))
+				{
+					label = row.BR("name");
+				}
+				columnName = J(label);
+			}
+
+			if (useSimpleNames)
+			{
+				columnName = ax.dh(columnName);
+			}
+			columnName = MakeUniqueName(columnName, usedColumnNames);
+			CustomProperty property = new CustomProperty();
+			property.Name = columnName;
+			string dataType;
+			string fieldType;
+			dataType = row.BR("type");
+			fieldType = row.BR("fieldtype");
+			// Service types are mapped to driver types. Any type other than number, bool, string,
+			// datetime or date is reported as string.
+			if (FdH.F(dataType, "number"))
+			{
+				dataType = "double";
+			}
+			else if (FdH.F(dataType, "bool"))
+			{
+				dataType = "boolean";
+			}
+			else if (!(FdH.F(dataType, "string") || FdH.F(dataType, "datetime") || FdH.F(dataType, "date")))
+			{
+				dataType = "string";
+			}
+			property.DataType = dataType;
+			property.SelectName = row.BR("name");
+			// The internal name, not the display or simplified name, is used for selection and the
+			// XPath, so renaming a column never changes what is fetched.
+			property.RelativeXPath = "/properties/" + row.BR("name") + "/value";
+			property.Description = row.BR("description");
+			wQJ<string, string> options = new wQJ<string, string>();
+			// The column map is taken from the first row and cached on the instance for later
+			// rows.
+			if (cnw == null)
+			{
+				cnw = ((FdC)row.Ba());
+			}
+			if (cnw.ContainsKey("options_value"))
+			{
+				FdV values = ((FdV)row.BW());
+				int valueIndex = ((int)cnw.C("options_value"));
+				int labelIndex = ((int)cnw.C("options_label"));
+				// Options are read only when the row actually carries the options column, and only
+				// when that value is a list.
+				if (values.I() > valueIndex)
+				{
+					object optionValues = values.X(valueIndex);
+					object optionLabels = values.X(labelIndex);
+					if (optionValues is FdV)
+					{
+						FdV valueList = ((FdV)optionValues);
+						FdV labelList = ((FdV)optionLabels);
+						for (int index = 0; index < labelList.I(); index++)
+						{
+							options.V((string)labelList.X(index), (string)valueList.X(index));
+						}
+					}
+				}
+			}
+			property.Options = options;
+			// The final name is registered so later rows that produce the same name get a suffix.
+			usedColumnNames.V(columnName.ToLower(), 1);
+			customProperties.Add(property);
+		}
+
+		private FdU<string> ReadPropertyFilter(string fileName)
+		{
+			FdU<string> names = new FdU<string>();
+			if (!ax.LZ(fileName))
+			{
+				// The file's contents are split on commas and lowercased, so matching against
+				// SelectName depends on SelectName's case.
+				string content = RO.b(v, fileName, (2));
+				string[] entries = ax.VV(content, ',');
+				for (int index = 0; index < entries.Length; index++)
+				{
+					String entry = entries[index];
+					names.Add((Object)entry.ToLower());
+				}
+			}
+			FdU<string> result = names;
+			return result;
+		}
+
+		protected internal FdC cnw = null;
+		private FdU<CustomProperty> customProperties = new FdU<CustomProperty>();
+		private wQJ<string, int> usedColumnNames = new wQJ<string, int>();
+		private bool useDisplayNames = false;
+		private bool useSimpleNames = false;
+
+		static FzH()
+		{
+			ContactColumnNames = new string[] {"VID", "ListId", "SearchTerms", "CanonicalVid", "ProfileToken", "ProfileUrl", "IdentityProfilesAggregate", "FormSubmissionsAggregate", "MergeAuditsAggregate", "MergedVidsAggregate", "ListMembershipsAggregate"};
+			ContactColumnTypes = new string[] {"long", "long", "string", "long", "string", "string", "string", "string", "string", "string", "string"};
+			ContactColumnAggregates = new string[] {"false", "false", "false", "false", "false", "false", "true", "true", "true", "true", "true"};
+			ContactColumnXPaths = new string[] {"/vid", "", "", "/canonical-vid", "/profile-token", "/profile-url", "/identity-profiles", "/form-submissions", "/merge-audits", "/merged-vids", "/list-memberships"};
+			ContactColumnAlternativeXPaths = new string[] {"/vid", "", "", "", "/publicToken", "/profile-url", "/identities", "/formSubmissions", "/mergeAudit", "/mergedVids", "/listMembership"};
+			DealColumnNames = new string[] {"DealId", "IsDeleted", "AssociatedCompanyIds", "AssociatedDealIds", "AssociatedVids"};
+			DealColumnTypes = new string[] {"long", "boolean", "string", "string", "string"};
+			DealColumnXPaths = new string[] {"/dealId", "/isDeleted", "/associations/associatedCompanyIds", "/associations/associatedDealIds", "/associations/associatedVids"};
+			DealColumnAggregates = new string[] {"false", "false", "false", "false", "false"};
+			CompanyColumnNames = new string[] {"CompanyId", "IsDeleted"};
+			CompanyColumnTypes = new string[] {"long", "boolean"};
+			CompanyColumnXPaths = new string[] {"/companyId", "/isDeleted"};
+			TicketColumnNames = new string[] {"Id", "PortalId", "Version", "IsDeleted"};
+			TicketColumnTypes = new string[] {"long", "long", "long", "boolean"};
+			TicketColumnXPaths = new string[] {"/objectId", "/portalId", "/version", "/isDeleted"};
+			TicketColumnAggregates = new string[] {"false", "false", "false", "false"};
+		}
+	}
+}

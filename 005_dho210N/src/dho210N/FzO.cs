@@ -1,0 +1,99 @@
+using dho210N;
+using System;
+using System.Windows.Forms;
+using EvdeFen.Sql;
+
+
+
+namespace dho210N {
+	internal class FzO : FzL, IO, Om {
+		public void ez(FaC io) {
+			Lw sbRequestJsonString = new Lw();
+
+			string engagementType = io.Bi("engagementtype");
+			if (ax.LZ(engagementType)) {
+				engagementType = "NOTE";
+			}
+			sbRequestJsonString.q("/json/engagement/type", engagementType, Fm<FO>.T);
+
+
+			this.AddField(sbRequestJsonString, "/json/engagement/active", io.Bi("engagementisactive"), "boolean");
+			this.AddField(sbRequestJsonString, "/json/engagement/timestamp", io.Bi("engagementtime"), "datetime");
+			
+			
+			this.AddField(sbRequestJsonString, "/json/associations/contactIds", io.Bi("associatedcontacts"), "array");
+			this.AddField(sbRequestJsonString, "/json/associations/companyIds", io.Bi("associatedcompanies"), "array");
+			this.AddField(sbRequestJsonString, "/json/associations/dealIds", io.Bi("associateddeals"), "array");
+			this.AddField(sbRequestJsonString, "/json/associations/ownerIds", io.Bi("associatedowners"), "array");
+
+			if(engagementType.Equals("NOTE")){
+				this.AddField(sbRequestJsonString, "/json/metadata/body", io.Bi("notebody"), "string");
+			} else if(engagementType.Equals("EMAIL")){
+				this.AddField(sbRequestJsonString, "/json/metadata/from/email", io.Bi("fromemail"), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/from/firstName", io.Bi("fromfirstname"), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/from/lastName", io.Bi("fromlastname"), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/to", io.Bi("toemail"), "emailarray");
+				this.AddField(sbRequestJsonString, "/json/metadata/cc", io.Bi("emailcc"), "emailarray");
+				this.AddField(sbRequestJsonString, "/json/metadata/bcc", io.Bi("emailbcc"), "emailarray");
+				this.AddField(sbRequestJsonString, "/json/metadata/subject", io.Bi("emailsubject"), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/html", io.Bi(""), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/text", io.Bi("emailtext"), "string");
+			} else if(engagementType.Equals("TASK")){
+				this.AddField(sbRequestJsonString, "/json/metadata/body", io.Bi("taskbody"), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/status", io.Bi("taskstatus"), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/forObjectType", io.Bi("taskforobjecttype"), "string");
+			} else if(engagementType.Equals("MEETING")){
+				this.AddField(sbRequestJsonString, "/json/metadata/body", io.Bi("meetingbody"), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/startTime", io.Bi("meetingstarttime"), "datetime");
+				this.AddField(sbRequestJsonString, "/json/metadata/endTime", io.Bi("meetingendtime"), "datetime");
+				this.AddField(sbRequestJsonString, "/json/metadata/title", io.Bi("meetingtitle"), "string");
+			}
+
+			string temp = sbRequestJsonString.ToString();
+			T.jB("postdata", temp);
+			T.jB("url", FzI.H(FzI.iu.Engagement));
+            T.jB("requesttype", "POST");
+
+			T.jB("repeatelement", "/json/engagement");
+			LwL sbStrs;
+			sbStrs = new LwL();
+			io.yG(sbStrs,T,this);
+		}
+
+		public string fl()	{
+				const string ColumnsSql = "";
+
+			return ColumnsSql;
+		}
+
+
+		private void AddField(Lw sbrequestjsonstring, String fieldpath, String fieldvalue, String fieldtype) {
+			if(!ax.LZ(fieldvalue)) {
+				if(fieldtype.Equals("boolean")){
+					sbrequestjsonstring.q(fieldpath, ax.fM(fieldvalue, true)?"true":"false", Fm<FO>.F);
+				} else if(fieldtype.Equals("datetime")){ //milliseconds
+					sbrequestjsonstring.q(fieldpath, Vb.p(fieldvalue, false, true).jU()*1000L + "", Fm<FO>.m);
+				} else if(fieldtype.Equals("string")){
+					sbrequestjsonstring.q(fieldpath, fieldvalue, Fm<FO>.T);
+				} else if (fieldtype.Equals("array")){
+					string[] vs = ax.Vp(fieldvalue, true);
+					for (int i = 0; i < vs.Length; i++) {
+						sbrequestjsonstring.q(fieldpath+"["+i+"]", vs[i], Fm<FO>.m);
+					}
+				} else if (fieldtype.Equals("emailarray")){
+					string[] vs = ax.Vp(fieldvalue, true);
+					for (int i = 0; i < vs.Length; i++) {
+						sbrequestjsonstring.q(fieldpath+"["+i+"]/email", vs[i], Fm<FO>.T);
+					}
+				}
+			}
+		}
+
+		public void fv(FPF w) {
+			this.v.Bc().vy(true);
+			this.v.Bc().vf(w.BW());
+			this.v.Bc().ve(w.Ba());
+			this.v.BK();
+		}
+	}
+}

@@ -1,0 +1,26 @@
+using EvdeFen.Sql;
+
+namespace dho210N {
+	internal class Fzd : FzL, IO, Om {
+		public string fl() {
+			string result = null;
+			return result;
+		}
+		public void ez(FaC ctx) {
+			X(ctx);
+			// The URL is the value of the first selected column expression.
+			string url = L.GetStatement().GetColumns().Get(0).GetValueExpr().Evaluate().GetOriginalValue().ToString();
+			T.jB("url", url);
+			T.jB("requesttype", "GET");
+			T.jB("repeatelement", "/json/total");
+			// Asks for a single item; only the "total" field is used.
+			T.jB("paramnames#", "count");
+			T.jB("paramvalues#", "1");
+			ctx.yG(new LwL(), T, this);
+		}
+		public void fv(FPF row) {
+			v.Qa("totalCount", row.BR("total"));
+			v.BK();
+		}
+	}
+}

@@ -1,0 +1,2064 @@
+using System;
+using System.CodeDom;
+using System.Collections.Generic;
+using System.IO.Compression;
+using System.Management;
+using System.Net.NetworkInformation;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Windows.Forms;
+using EvdeFen.Sql;
+using Microsoft.Win32;
+
+namespace dho210N
+{
+	internal class Fzg
+	{
+		public virtual void I()
+		{
+			if (statementType == StatementType.SELECT)
+			{
+				k((SqlQueryStatement)statement);
+			}
+			else if (statementType == StatementType.UPDATE)
+			{
+				CollectEqualityFilters(statement.GetCriteria());
+			}
+			else if (statementType == StatementType.DELETE)
+			{
+				CollectEqualityFilters(statement.GetCriteria());
+			}
+		}
+
+		/// <summary>
+		/// For UPDATE and DELETE, collects only the equality comparisons reachable through AND
+		/// chains into filterValues, keyed by lower-cased column name. OR branches and other
+		/// operators are ignored.
+		/// </summary>
+		private void CollectEqualityFilters(SqlExpression expression)
+		{
+			if (expression is SqlCondition && ((SqlCondition)expression).GetLogicOp() == SqlLogicalOperator.And)
+			{
+				CollectEqualityFilters(((SqlCondition)expression).GetLeft());
+				CollectEqualityFilters(((SqlCondition)expression).GetRight());
+			}
+
+			if (expression is SqlCriteria && ((SqlCriteria)expression).GetOperator() == ComparisonType.EQUAL)
+			{
+				sI column = new sI();
+				sI value = new sI();
+
+				if (gg.o((SqlCriteria)expression, column, value, tableInfo, ((SqlCriteria)expression).GetOperator(), "other:internalname"))
+				{
+					filterValues.E(column.l.ToLower(), value.fG());
+				}
+			}
+		}
+
+		/// <summary>
+		/// Builds requestPath for a SELECT. It resolves columns, pushes supported WHERE criteria
+		/// into the path, applies table defaults and enforces required filters, in that order,
+		/// because the default endpoint applies only when no criterion picked one.
+		/// </summary>
+		public void k(SqlQueryStatement query)
+		{
+			Fdz path = new Fdz();
+			String tableName = query.GetTableName();
+
+			ResolveColumns(query);
+
+			if (query.GetCriteria() != null)
+			{
+				E(query, path, (SqlExpression)query.GetCriteria(), new wQJ<string, string>());
+			}
+
+			// If the table is CrmAssociations, AND filters for FromObjectId and DefinitionId are specifed in the WHERE clause,
+			// form the path 'objects.fromObjectId.associations.definitionId.
+			if (FdH.F(tableName, "CRMAssociations"))
+			{
+				// Exactly two IDs are needed. A repeated FromObjectId or DefinitionId makes the
+				// count differ from 2 and raises the same error as a missing one.
+				if (associationIds.jB() == 2)
+				{
+					path.va(string.Format(associationPathFormat, ax.dQ(associationIds.Qh(0)), ax.dQ(associationIds.Qh(1))));
+					serverSideFiltering = true;
+				}
+				else
+				{
+					throw LwV.D("500", "To query CrmAssocications table, FromObjectId AND DefinitionId are required in Where clause.");
+				}
+			}
+			else if (FdH.F(tableName, "CrmAssociations"))
+			{
+				throw LwV.D("500", "To query CrmAssocications table, " +
+						"FromObjectId AND DefinitionId are required in Where clause.");
+			}
+
+			// Adds the base endpoint only when no WHERE criterion chose one. Otherwise the path
+			// already written is kept.
+			SetDefaultEndpoint(query.GetTableName(), path);
+
+			// Required filters
+			if (requiredFilters.jB() > 0)
+			{
+				String names = "";
+				foreach (String filterName in requiredFilters)
+				{
+					if (!ax.LZ(names))
+					{
+						names += ", ";
+					}
+					names += filterName;
+				}
+				throw LwV.D("500", "There are required filters for this table. Please specify '{0}'.", names);
+			}
+
+			// Tasks always get a date range, filled with defaults for any bound the WHERE clause
+			// did not supply.
+			if (ax.fc(query.GetTableName(), "Tasks"))
+			{
+				Y(path);
+			}
+
+			// If every criterion was rejected and left an empty path, the endpoint is reset to
+			// None so the default endpoint is written instead.
+			if (ax.LZ(path.ToString()))
+			{
+				endpoint = FzI.iu.None;
+				SetDefaultEndpoint(query.GetTableName(), path);
+			}
+
+			requestPath = path.ToString();
+		}
+
+		public wUz<String> A()
+		{
+			wUz<String> value = historyIds;
+			return value;
+		}
+		public wUz<String> k()
+		{
+			wUz<String> value = includedProperties;
+			return value;
+		}
+		public wUz<String> O()
+		{
+			wUz<String> value = excludedProperties;
+			return value;
+		}
+
+		public String H()
+		{
+			String value = requestPath;
+			return value;
+		}
+		public String b()
+		{
+			String value = vidOffset;
+			return value;
+		}
+		public bool J()
+		{
+			bool value = serverSideFiltering;
+			return value;
+		}
+		public bool V()
+		{
+			bool value = needsListMemberships;
+			return value;
+		}
+		public bool C()
+		{
+			bool value = needsFullRecords;
+			return value;
+		}
+		public long S()
+		{
+			long value = lastUpdatedTime;
+			return value;
+		}
+		public FzI.iu E()
+		{
+			FzI.iu value = endpoint;
+			return value;
+		}
+		public wUz<ColumnInfo> r()
+		{
+			wUz<ColumnInfo> value = selectedColumns;
+			return value;
+		}
+		/// <summary>
+		/// A null table info is ignored, so an earlier table stays in effect.
+		/// </summary>
+		public void S(my info)
+		{
+			if (info != null)
+			{
+				tableInfo = info;
+			}
+		}
+
+		/// <summary>
+		/// Decides which columns to return and which filters are required. A wildcard anywhere
+		/// selects every table column and forces full records. Contact tables also need list
+		/// memberships when that option is on.
+		/// </summary>
+		private void ResolveColumns(SqlQueryStatement query)
+		{
+			// seenNames stops duplicate columns across the plain and formula selections. Matching
+			// ignores case.
+			wUz<String> seenNames = new wUz<String>();
+			bool allColumns = false;
+
+			if (query.IsAsteriskQuery())
+			{
+				allColumns = true;
+				needsFullRecords = true;
+			}
+			else
+			{
+				foreach (SqlColumn column in query.GetColumns())
+				{
+					if (column is SqlWildcardColumn)
+					{
+						allColumns = true;
+						needsFullRecords = true;
+						break;
+					}
+					else if (column is SqlGeneralColumn)
+					{
+						AddColumn(query, (SqlGeneralColumn)column, seenNames, selectedColumns);
+					}
+					else if (column is SqlFormulaColumn)
+					{
+						AddFormulaColumns(query, (SqlFormulaColumn)column, seenNames, selectedColumns);
+					}
+				}
+			}
+
+			if (allColumns)
+			{
+				bool isContactTable = ax.fc(query.GetTableName(), "Contacts") || ax.fc(query.GetTableName(), "ContactsInList");
+
+				if (isContactTable && listMembershipsEnabled)
+				{
+					needsListMemberships = true;
+				}
+
+				selectedColumns.Clear();
+				for (int index = 0; index < tableInfo.r(); index++)
+				{
+					ColumnInfo info = tableInfo.D(index);
+					selectedColumns.Add(info);
+					if (ax.fM(info.GetExtraInfo("other:requiredselect"), false))
+					{
+						requiredFilters.Add(info.GetColumnName());
+					}
+				}
+			}
+			else
+			{
+				for (int index = 0; index < tableInfo.r(); index++)
+				{
+					ColumnInfo info = tableInfo.D(index);
+					if (ax.fM(info.GetExtraInfo("other:requiredselect"), false))
+					{
+						requiredFilters.Add(info.GetColumnName());
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Adds a column at most once, but only if it exists in tableInfo. Unknown names are still
+		/// checked for the aggregate flags.
+		/// </summary>
+		private void AddColumn(SqlQueryStatement query, SqlGeneralColumn column, wUz<String> seenNames, wUz<ColumnInfo> columns)
+		{
+			if (!seenNames.Contains(column.GetColumnName().ToLower()))
+			{
+				ColumnInfo info = gg.u(column.GetColumnName(), tableInfo);
+				if (info != null)
+				{
+					columns.Add(info);
+					seenNames.Add(column.GetColumnName().ToLower());
+				}
+
+				if (ax.fc(column.GetColumnName(), "ListMembershipsAggregate") && listMembershipsEnabled)
+				{
+					needsListMemberships = true;
+				}
+				else if (ax.fc(column.GetColumnName(), "FormSubmissionsAggregate"))
+				{
+					needsFullRecords = true;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Walks formula arguments recursively so nested column references are selected too. A
+		/// wildcard argument is skipped and does not select all columns.
+		/// </summary>
+		private void AddFormulaColumns(SqlQueryStatement query, SqlFormulaColumn column, wUz<String> seenNames, wUz<ColumnInfo> columns)
+		{
+			foreach (SqlExpression parameter in column.GetParameters())
+			{
+				if (parameter is SqlFormulaColumn)
+				{
+					AddFormulaColumns(query, (SqlFormulaColumn)parameter, seenNames, columns);
+				}
+				else if (parameter is SqlWildcardColumn)
+				{
+					continue;
+				}
+				else if (parameter is SqlGeneralColumn)
+				{
+					AddColumn(query, (SqlGeneralColumn)parameter, seenNames, columns);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Assigns the plain list endpoint for a table only when no criterion chose one. A "?" is
+		/// appended whenever the endpoint path text is non-empty, so later parameters can be added.
+		/// </summary>
+		private void SetDefaultEndpoint(String tableName, Fdz path)
+		{
+			if (endpoint == FzI.iu.None)
+			{
+				if (FdH.F(tableName, "AnalyticsViews"))
+				{
+					endpoint = FzI.iu.DomainActivity;
+				}
+				else if (FdH.F(tableName, "Blogs"))
+				{
+					endpoint = FzI.iu.Blogs;
+				}
+				else if (FdH.F(tableName, "BlogAuthors"))
+				{
+					endpoint = FzI.iu.BlogAuthors;
+				}
+				else if (FdH.F(tableName, "BlogPosts"))
+				{
+					endpoint = FzI.iu.BlogPosts;
+				}
+				else if (FdH.F(tableName, "BlogTopics"))
+				{
+					endpoint = FzI.iu.BlogTopics;
+				}
+				else if (FdH.F(tableName, "Comments"))
+				{
+					endpoint = FzI.iu.Comments;
+				}
+				else if (FdH.F(tableName, "Contacts"))
+				{
+					endpoint = FzI.iu.Contacts;
+				}
+				else if (FdH.F(tableName, "ContactFormSubmissions"))
+				{
+					endpoint = FzI.iu.ContactFormSubmissions;
+				}
+				else if (FdH.F(tableName, "ContactIdentityProfiles"))
+				{
+					endpoint = FzI.iu.ContactIdentityProfiles;
+				}
+				else if (FdH.F(tableName, "Companies"))
+				{
+					endpoint = FzI.iu.Companies;
+				}
+				else if (FdH.F(tableName, "ContactListMemberships"))
+				{
+					endpoint = FzI.iu.ContactListMemberships;
+				}
+				else if (FdH.F(tableName, "ContactLists"))
+				{
+					endpoint = FzI.iu.ContactLists;
+				}
+				else if (FdH.F(tableName, "CompanyProperties"))
+				{
+					endpoint = FzI.iu.CompanyProperties;
+				}
+				else if (FdH.F(tableName, "CompanyPropertyGroups"))
+				{
+					endpoint = FzI.iu.CompanyPropertyGroups;
+				}
+				else if (FdH.F(tableName, "ContactProperties"))
+				{
+					endpoint = FzI.iu.ContactProperties;
+				}
+				else if (FdH.F(tableName, "ContactPropertyGroups"))
+				{
+					endpoint = FzI.iu.ContactPropertyGroups;
+				}
+				else if (FdH.F(tableName, "DealAssociations"))
+				{
+					endpoint = FzI.iu.Deals;
+				}
+				else if (FdH.F(tableName, "Deals"))
+				{
+					endpoint = FzI.iu.Deals;
+				}
+				else if (FdH.F(tableName, "DealStages"))
+				{
+					endpoint = FzI.iu.Deals;
+				}
+				else if (FdH.F(tableName, "DealPipelines"))
+				{
+					endpoint = FzI.iu.DealPipelines;
+				}
+				else if (FdH.F(tableName, "DealPipelineStages"))
+				{
+					endpoint = FzI.iu.DealPipelines;
+				}
+				else if (FdH.F(tableName, "DealProperties"))
+				{
+					endpoint = FzI.iu.DealProperties;
+				}
+				else if (FdH.F(tableName, "DealPropertyGroups"))
+				{
+					endpoint = FzI.iu.DealPropertyGroups;
+				}
+				else if (FdH.F(tableName, "ContactsInList"))
+				{
+				}
+				else if (FdH.F(tableName, "Domains"))
+				{
+					endpoint = FzI.iu.Domains;
+				}
+				else if (FdH.F(tableName, "EcommerceSyncErrors"))
+				{
+					endpoint = FzI.iu.EcommerceSyncErrors;
+				}
+				else if (FdH.F(tableName, "EcommerceSettings"))
+				{
+					endpoint = FzI.iu.EcommerceSettings;
+				}
+				else if (FdH.F(tableName, "EmailCampaigns"))
+				{
+					endpoint = FzI.iu.EmailCampaigns;
+				}
+				else if (FdH.F(tableName, "EmailCampaignEvents"))
+				{
+					endpoint = FzI.iu.EmailCampaignEvents;
+				}
+				else if (FdH.F(tableName, "EmailSubscriptions"))
+				{
+				}
+				else if (FdH.F(tableName, "EmailSubscriptionTypes"))
+				{
+					endpoint = FzI.iu.EmailSubscriptionTypes;
+				}
+				else if (FdH.F(tableName, "Engagements"))
+				{
+					endpoint = FzI.iu.Engagements;
+				}
+				else if (FdH.F(tableName, "EngagementScheduledTasks"))
+				{
+					endpoint = FzI.iu.EngagementScheduledTasks;
+				}
+				else if (ax.fc(tableName, "Events"))
+				{
+					endpoint = FzI.iu.Events;
+				}
+				else if (FdH.F(tableName, "Files"))
+				{
+					endpoint = FzI.iu.Files;
+				}
+				else if (FdH.F(tableName, "Folders"))
+				{
+					endpoint = FzI.iu.Folders;
+				}
+				else if (FdH.F(tableName, "Forms"))
+				{
+					endpoint = FzI.iu.Forms;
+				}
+				else if (FdH.F(tableName, "FormFields"))
+				{
+					endpoint = FzI.iu.FormFields;
+				}
+				else if (FdH.F(tableName, "FormSubmissions"))
+				{
+					endpoint = FzI.iu.FormSubmissions;
+				}
+				else if (FdH.F(tableName, "Owners"))
+				{
+					endpoint = FzI.iu.Owners;
+				}
+				else if (FdH.F(tableName, "Pages"))
+				{
+					endpoint = FzI.iu.Pages;
+				}
+				else if (FdH.F(tableName, "Settings"))
+				{
+					endpoint = FzI.iu.Settings;
+				}
+				else if (FdH.F(tableName, "SocialMediaChannels"))
+				{
+					endpoint = FzI.iu.SocialMediaChannels;
+				}
+				else if (FdH.F(tableName, "SocialMediaMessages"))
+				{
+					endpoint = FzI.iu.SocialMediaMessages;
+				}
+				else if (FdH.F(tableName, "Templates"))
+				{
+					endpoint = FzI.iu.Templates;
+				}
+				else if (FdH.F(tableName, "UrlMappings"))
+				{
+					endpoint = FzI.iu.UrlMappings;
+				}
+				else if (FdH.F(tableName, "Workflows"))
+				{
+					endpoint = FzI.iu.Workflows;
+				}
+				else if (FdH.F(tableName, "Tasks"))
+				{
+					endpoint = FzI.iu.Tasks;
+				}
+				else if (FdH.F(tableName, "Products"))
+				{
+					endpoint = FzI.iu.Products;
+				}
+				else if (FdH.F(tableName, "ContactPropertiesHistory"))
+				{
+					endpoint = FzI.iu.ContactPropertiesHistory;
+				}
+				else if (FdH.F(tableName, "DealPropertiesHistory"))
+				{
+					endpoint = FzI.iu.DealPropertiesHistory;
+				}
+				else if (FdH.F(tableName, "CompanyPropertiesHistory"))
+				{
+					endpoint = FzI.iu.CompanyPropertiesHistory;
+				}
+				else if (FdH.F(tableName, "LineItems"))
+				{
+					endpoint = FzI.iu.LineItems;
+				}
+				else if (FdH.F(tableName, "CRMAssociations"))
+				{
+					endpoint = FzI.iu.CRMAssociations;
+				}
+				else if (FdH.F(tableName, "MarketingEmails"))
+				{
+					endpoint = FzI.iu.MarketingEmails;
+				}
+				else if (FdH.F(tableName, "Tickets"))
+				{
+					endpoint = FzI.iu.Tickets;
+				}
+				else if (FdH.F(tableName, "TicketProperties"))
+				{
+					endpoint = FzI.iu.TicketProperties;
+				}
+				else if (FdH.F(tableName, "TicketPropertyGroups"))
+				{
+					endpoint = FzI.iu.TicketPropertyGroups;
+				}
+				else if (ax.Uq(tableName, "analytics", true))
+				{
+					endpoint = FzI.iu.InsightsCurrentUsage;
+				}
+
+				path.va(FzI.H(endpoint));
+				if (path.t() > 0)
+				{
+					path.va("?");
+				}
+			}
+		}
+
+		// Creates a filter expression for the dates
+		public void Y(Fdz path)
+		{
+			if (!path.ToString().Contains("startDate") && !startDateOption.Contains("false"))
+			{
+				startDate = FzL.p("01/01/2010", false);
+				path.va("startDate=" + startDate);
+			}
+
+			if (!path.ToString().Contains("endDate"))
+			{
+				endDate = FzL.p(Vb.D().ToString(), false);
+				// The leading "&" assumes a parameter came before it. It holds when startDate was
+				// written, and also when the path ends with "?&", which a query string tolerates.
+				path.va("&endDate=" + endDate);
+			}
+
+			if (startDate > endDate)
+			{
+				throw LwV.D("500", "StartDate can not be greater than EndDate.");
+			}
+		}
+
+		/// <summary>
+		/// Translates one WHERE expression into path parameters. AND branches recurse. OR or any
+		/// other shape disables server-side filtering for the whole query, because only a
+		/// conjunction can be sent as parameters.
+		/// </summary>
+		public void E(SqlQueryStatement query, Fdz path, SqlExpression expression, wQJ<string, string> values)
+		{
+			bool exactMatch = true;
+
+			if (expression is SqlCondition)
+			{
+				SqlCondition condition = (SqlCondition)expression;
+				if (condition.GetLogicOp() == SqlLogicalOperator.And)
+				{
+					E(query, path, condition.GetLeft(), values);
+					E(query, path, condition.GetRight(), values);
+				}
+				else
+				{
+					serverSideFiltering = false;
+				}
+			}
+			else if (expression is SqlCriteria)
+			{
+				SqlCriteria criteria = (SqlCriteria)expression;
+				String name = "";
+				String value = "";
+				int startLength = path.t();
+
+				if (criteria.GetLeft() is SqlGeneralColumn && (criteria.GetRight() is SqlValueExpression ||
+						criteria.GetRight() is SqlExpressionList))
+				{
+					FilterOperand column = ResolveColumn((SqlGeneralColumn)criteria.GetLeft());
+					FilterOperand operand;
+					if (criteria.GetRight() is SqlValueExpression)
+					{
+						operand = (FilterOperand)gg.t((SqlValueExpression)criteria.GetRight(), new FilterOperand());
+					}
+					else
+					{
+						operand = (FilterOperand)gg.D((SqlExpressionList)criteria.GetRight(), new FilterOperand());
+					}
+
+					if (ax.fc(column.l, "ExtraUrlParameters"))
+					{
+						// ExtraUrlParameters is recorded under the empty name, because name and
+						// value have not been set yet, and it returns before any push-down
+						// accounting.
+						filterValues.E(name.ToLower(), value);
+						return;
+					}
+
+					String tableName = query.GetTableName();
+					name = column.l;
+					value = ax.fJ(operand.l, "");
+
+					// Every criterion's value is recorded under its trimmed, lower-cased column
+					// name, whether it is pushed down or not. A later value for the same column
+					// overwrites an earlier one.
+					criteriaValues.V(name.ToLower().Trim(), value);
+
+					// Lists have no single parameter type and use 16.
+					int dataType = (criteria.GetRight() is SqlValueExpression) ?
+							((SqlValueExpression)criteria.GetRight()).GetParameterDataType() : 16;
+					ComparisonType op = criteria.GetOperator();
+
+					if (FdH.F(tableName, "Blogs"))
+					{
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
+						{
+							endpoint = FzI.iu.BlogById;
+							// An Id lookup replaces anything appended so far, because the by-id
+							// endpoint ignores the list filters. path.L(0) presumably truncates
+							// the builder.
+							path.L(0);
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+						else if (endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.Blogs;
+							path.va(FzI.H(endpoint) + "?");
+							// Resets the baseline after writing the base endpoint, so the base
+							// path alone does not count as a pushed-down filter.
+							startLength = path.t();
+						}
+					}
+					else if (FdH.F(tableName, "BlogAuthors"))
+					{
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
+						{
+							endpoint = FzI.iu.BlogAuthorById;
+							path.L(0);
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+						else if (endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.BlogAuthors;
+							path.va(FzI.H(endpoint) + "?");
+							startLength = path.t();
+						}
+					}
+					else if (FdH.F(tableName, "BlogPosts"))
+					{
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
+						{
+							endpoint = FzI.iu.BlogPostById;
+							path.L(0);
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+						else if (endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.BlogPosts;
+							path.va(FzI.H(endpoint) + "?");
+							startLength = path.t();
+						}
+					}
+					else if (FdH.F(tableName, "BlogTopics"))
+					{
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
+						{
+							endpoint = FzI.iu.BlogTopicById;
+							path.L(0);
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+						else if (endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.BlogTopics;
+							path.va(FzI.H(endpoint) + "?");
+							startLength = path.t();
+						}
+					}
+					else if (FdH.F(tableName, "Comments"))
+					{
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
+						{
+							endpoint = FzI.iu.CommentById;
+							path.L(0);
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+						else if (endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.Comments;
+							path.va(FzI.H(endpoint) + "?");
+							startLength = path.t();
+						}
+					}
+					else if (FdH.F(tableName, "Domains"))
+					{
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
+						{
+							endpoint = FzI.iu.DomainById;
+							path.L(0);
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+						else if (endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.Domains;
+							path.va(FzI.H(endpoint) + "?");
+							startLength = path.t();
+						}
+					}
+					else if (FdH.F(tableName, "EcommerceSyncErrors"))
+					{
+						if (endpoint == FzI.iu.None)
+						{
+							if (FdH.F(name, "AppId") && op == ComparisonType.EQUAL)
+							{
+								endpoint = FzI.iu.EcommerceSyncErrorsByApp;
+								path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							}
+						}
+					}
+					else if (FdH.F(tableName, "EcommerceSettings"))
+					{
+						if (endpoint == FzI.iu.None)
+						{
+							if (FdH.F(name, "AppId") && op == ComparisonType.EQUAL)
+							{
+								endpoint = FzI.iu.EcommerceSettingsByApp;
+								path.va(FzI.H(endpoint) + "?appId=" + ax.dQ(value) + "&");
+							}
+						}
+					}
+					else if (FdH.F(tableName, "FormSubmissions"))
+					{
+						if (FdH.F(name, "FormGuid") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.FormSubmissions;
+							path.va(string.Format(FzI.H(endpoint), ax.dQ(value)) + "?");
+						}
+					}
+					else if (FdH.F(tableName, "EmailCampaigns"))
+					{
+						if (endpoint == FzI.iu.None)
+						{
+							if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
+							{
+								endpoint = FzI.iu.EmailCampaignById;
+								path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							}
+							else if (FdH.F(name, "LastUpdatedTime") && (op == ComparisonType.BIGGER ||
+									op == ComparisonType.BIGGER_EQUAL))
+							{
+								if (!ax.LZ(value))
+								{
+									try
+									{
+										// An unparsable date is ignored. The endpoint stays None
+										// and the criterion is filtered client-side.
+										lastUpdatedTime = Vb.H(value).jE();
+										endpoint = FzI.iu.EmailCampaignsRecentlyUpdated;
+										path.va(FzI.H(endpoint) + "?");
+									}
+									catch (Exception)
+									{
+									}
+								}
+							}
+						}
+					}
+					else if (FdH.F(tableName, "EmailCampaignEvents"))
+					{
+						if ((FdH.F(name, "Id") || FdH.F(name, "CreatedAt")) && op == ComparisonType.EQUAL)
+						{
+							// Id and CreatedAt together select a single event. The path is written
+							// only once both have been seen and nothing else has been appended. A
+							// second criterion on the same column is rejected as ambiguous.
+							if (endpoint == FzI.iu.None || (endpoint == FzI.iu.EmailCampaignEventById && !values.ContainsKey(name)))
+							{
+								endpoint = FzI.iu.EmailCampaignEventById;
+
+								if (values.ContainsKey(name))
+								{
+									throw new Us("Unable to understand " +
+											"the query. Please consult the help to see what queries are valid.");
+								}
+
+								values.V(name, value);
+
+								if (values.ContainsKey("Id") && values.ContainsKey("CreatedAt") && path.t() == 0)
+								{
+									String id = values.V("Id");
+									String createdAt = values.V("CreatedAt");
+
+									path.va(FzI.H(endpoint) + "/" + FzL.p(createdAt, false) + "/" + ax.dQ(id) + "?");
+								}
+							}
+						}
+						else if ((FdH.F(name, "RecipientEmail") || FdH.F(name, "AppId") ||
+								FdH.F(name, "CampaignId") || FdH.F(name, "Type")) && op == ComparisonType.EQUAL ||
+								FdH.F(name, "CreatedAt"))
+						{
+							if (endpoint == FzI.iu.None || endpoint == FzI.iu.EmailCampaignEvents)
+							{
+								endpoint = FzI.iu.EmailCampaignEvents;
+								String parameter = name;
+								if (FdH.F(name, "CreatedAt"))
+								{
+									if (op == ComparisonType.SMALLER || op == ComparisonType.SMALLER_EQUAL)
+									{
+										parameter = "endTimestamp";
+										value = "" + FzL.p(value, false);
+										// A strict bound is sent as an inclusive timestamp, so the
+										// result is rechecked client-side through exactMatch =
+										// false.
+										if (op == ComparisonType.SMALLER)
+										{
+											exactMatch = false;
+										}
+									}
+									else if (op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL)
+									{
+										parameter = "startTimestamp";
+										value = "" + FzL.p(value, false);
+										if (op == ComparisonType.BIGGER)
+										{
+											exactMatch = false;
+										}
+									}
+								}
+								else
+								{
+									if (FdH.F(name, "RecipientEmail"))
+									{
+										parameter = "recipient";
+									}
+									else if (FdH.F(name, "AppId"))
+									{
+										parameter = "appId";
+									}
+									else if (FdH.F(name, "CampaignId"))
+									{
+										parameter = "campaignId";
+									}
+									else if (FdH.F(name, "Type"))
+									{
+										parameter = "eventType";
+									}
+								}
+
+								// Only the first value for each query parameter is sent. A
+								// repeated parameter adds nothing to the path, so
+								// serverSideFiltering turns false for it.
+								if (!values.ContainsKey(parameter))
+								{
+									values.V(parameter, value);
+
+									if (path.t() == 0)
+									{
+										path.va(FzI.H(endpoint) + "?");
+									}
+
+									path.va(parameter + "=" + ax.dQ(value) + "&");
+								}
+							}
+						}
+					}
+					else if (FdH.F(tableName, "Companies"))
+					{
+						if (FdH.F(name, "CompanyId") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.CompanyById;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+						else if ((FdH.F(name, "Last Modified Date") || FdH.F(name, "hs_lastmodifieddate")) &&
+								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == FzI.iu.None && useRecentEndpoints)
+						{
+							path.va(BuildSinceUrl(value, FzI.iu.CompaniesRecentlyModified, true, dataType, op));
+						}
+						else if ((FdH.F(name, "Create Date") || FdH.F(name, "createdate")) &&
+								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == FzI.iu.None && useRecentEndpoints)
+						{
+							path.va(BuildSinceUrl(value, FzI.iu.CompaniesRecentlyCreated, true, dataType, op));
+						}
+					}
+					else if (FdH.F(tableName, "Contacts"))
+					{
+						// VID > n is not put into the path. It is kept as a paging offset for the
+						// caller to read through b().
+						if (FdH.F(name, "VID") && op == ComparisonType.BIGGER)
+						{
+							if (endpoint == FzI.iu.None || endpoint == FzI.iu.Contacts || endpoint == FzI.iu.ContactsRecentlyModified ||
+									endpoint == FzI.iu.ContactsSearch || endpoint == FzI.iu.ContactsInList || endpoint == FzI.iu.ContactsRecentlyCreated)
+							{
+								vidOffset = value;
+							}
+						}
+						else if (FdH.F(name, "VID") && (op == ComparisonType.EQUAL || op == ComparisonType.IN))
+						{
+							if (endpoint == FzI.iu.None)
+							{
+								endpoint = FzI.iu.ContactsByVid;
+								path.va(FzI.H(endpoint) + "/?");
+							}
+
+							if (endpoint == FzI.iu.ContactsByVid)
+							{
+								if (op == ComparisonType.EQUAL)
+								{
+									path.va("vid=" + ax.dQ(value) + "&");
+								}
+								else
+								{
+									foreach (String item in operand.P)
+									{
+										path.va("vid=" + ax.dQ(item) + "&");
+									}
+								}
+							}
+						}
+						else if (FdH.F(name, "Email") && (op == ComparisonType.EQUAL || op == ComparisonType.IN))
+						{
+							if (endpoint == FzI.iu.None)
+							{
+								endpoint = FzI.iu.ContactsByEmail;
+								path.va(FzI.H(endpoint) + "?");
+							}
+
+							if (endpoint == FzI.iu.ContactsByEmail)
+							{
+								if (op == ComparisonType.EQUAL)
+								{
+									path.va("email=" + ax.dQ(value) + "&");
+								}
+								else
+								{
+									foreach (String item in operand.P)
+									{
+										path.va("email=" + ax.dQ(item) + "&");
+									}
+								}
+							}
+						}
+						else if (FdH.F(name, "UserToken") && op == ComparisonType.EQUAL)
+						{
+
+							if (endpoint == FzI.iu.None)
+							{
+								endpoint = FzI.iu.ContactByUserToken;
+								path.va(FzI.H(endpoint) + "?");
+							}
+
+							if (endpoint == FzI.iu.ContactByUserToken)
+							{
+								path.va("utk=" + ax.dQ(value) + "&");
+							}
+						}
+						else if (name.ToLower().Equals("searchterms") && (op == ComparisonType.LIKE || op == ComparisonType.EQUAL))
+						{
+							if (endpoint == FzI.iu.None)
+							{
+								endpoint = FzI.iu.ContactsSearch;
+								path.va(FzI.H(endpoint) + "?");
+							}
+
+							if (endpoint == FzI.iu.ContactsSearch)
+							{
+								if (op == ComparisonType.LIKE)
+								{
+									value = value.Replace("%", "");
+								}
+
+								path.va("q=" + ax.dQ(value) + "&");
+							}
+						}
+						else if (FdH.F(name, "ListId") && (endpoint == FzI.iu.None))
+						{
+							endpoint = FzI.iu.ContactsInList;
+							path.va(string.Format(FzI.H(endpoint), ax.dQ(value)) + "?");
+						}
+						else if (FdH.F(name, "AssociatedCompanyId") && (endpoint == FzI.iu.None))
+						{
+							endpoint = FzI.iu.ContactsByCompany;
+							path.va(string.Format(FzI.H(endpoint), ax.dQ(value)) + "?");
+						}
+						else if ((FdH.F(name, "LastModifiedDate") || FdH.F(name, "Last Modified Date")) &&
+								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && (endpoint == FzI.iu.None ||
+								endpoint == FzI.iu.Contacts || endpoint == FzI.iu.ContactsRecentlyModified))
+						{
+							path.va(BuildSinceUrl(value, FzI.iu.ContactsRecentlyModified, false, dataType, op));
+						}
+					}
+					else if (FdH.F(tableName, "ContactListMemberships"))
+					{
+						if (FdH.F(name, "VID") && (op == ComparisonType.BIGGER))
+						{
+							if (endpoint == FzI.iu.None || endpoint == FzI.iu.ContactListMemberships)
+							{
+								vidOffset = value;
+							}
+						}
+						else if (FdH.F(name, "VID") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.ContactListMembershipsByVid;
+							path.va(string.Format(FzI.H(endpoint), ax.dQ(value)) + "?");
+						}
+						else if (FdH.F(name, "ListId") && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.ContactListMembershipsByList;
+							path.va(string.Format(FzI.H(endpoint), ax.dQ(value)) + "?");
+						}
+					}
+					else if (FdH.F(tableName, "CompanyProperties"))
+					{
+						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.CompanyPropertyByName;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+					}
+					else if (FdH.F(tableName, "CompanyPropertyGroups"))
+					{
+						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.CompanyPropertyGroupByName;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+					}
+					else if (FdH.F(tableName, "ContactProperties"))
+					{
+						if (FdH.F(name, "GroupName") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.ContactPropertiesByGroup;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+						else if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.ContactPropertyByName;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+					}
+					else if (FdH.F(tableName, "TicketProperties"))
+					{
+						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.TicketPropertyByName;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+					}
+					else if (FdH.F(tableName, "ContactPropertyGroups"))
+					{
+						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.ContactPropertyGroupByName;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+					}
+					else if (FdH.F(tableName, "TicketPropertyGroups"))
+					{
+						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.TicketPropertyGroupByName;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+					}
+					else if (FdH.F(tableName, "ContactsInList"))
+					{
+						if (FdH.F(name, "ListId") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.ContactsInList;
+							path.va(string.Format(FzI.H(endpoint), ax.dQ(value)) + "?");
+						}
+					}
+					else if (FdH.F(tableName, "ContactLists"))
+					{
+						// Precedence makes any IN criterion on this table use the ListId path,
+						// whatever the column.
+						if ((FdH.F(name, "ListId") && op == ComparisonType.EQUAL) || op == ComparisonType.IN)
+						{
+							if (endpoint == FzI.iu.None)
+							{
+								endpoint = FzI.iu.ContactListsById;
+								path.va(FzI.H(endpoint) + "?");
+							}
+							if (endpoint == FzI.iu.ContactListsById)
+							{
+								if (op == ComparisonType.EQUAL)
+								{
+									path.va("listId=" + ax.dQ(value) + "&");
+								}
+								else
+								{
+									foreach (String item in operand.P)
+									{
+										path.va("listId=" + ax.dQ(item) + "&");
+									}
+								}
+							}
+						}
+						else if (FdH.F(name, "IsDynamic") && op == ComparisonType.EQUAL)
+						{
+							if (endpoint == FzI.iu.None)
+							{
+								if (ax.fM(value, false))
+								{
+									endpoint = FzI.iu.DynamicContactLists;
+									path.va(FzI.H(endpoint) + "?");
+								}
+								else
+								{
+									endpoint = FzI.iu.StaticContactLists;
+									path.va(FzI.H(endpoint) + "?");
+								}
+							}
+						}
+					}
+					else if (FdH.F(tableName, "DealAssociations"))
+					{
+						if (FdH.F(name, "DealId") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.DealById;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+					}
+					else if (FdH.F(tableName, "DealPipelines") || FdH.F(tableName, "DealPipelineStages"))
+					{
+						if (FdH.F(name, "DealId") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.DealPipelineById;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+					}
+					else if (FdH.F(tableName, "Deals") || FdH.F(tableName, "DealStages"))
+					{
+						if (FdH.F(name, "DealId") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.DealById;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+						else if ((FdH.F(name, "Last Modified Date") || FdH.F(name, "hs_lastmodifieddate")) &&
+								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) &&
+									endpoint == FzI.iu.None && useRecentEndpoints)
+						{
+							path.va(BuildSinceUrl(value, FzI.iu.DealsRecentlyModified, true, dataType, op));
+						}
+						else if ((FdH.F(name, "Create Date") || FdH.F(name, "createdate")) &&
+								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) &&
+									endpoint == FzI.iu.None && useRecentEndpoints)
+						{
+							path.va(BuildSinceUrl(value, FzI.iu.DealsRecentlyCreated, true, dataType, op));
+						}
+					}
+					else if (FdH.F(tableName, "DealProperties"))
+					{
+						if (FdH.F(name, "GroupName") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.DealPropertiesByGroup;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+						else if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.DealPropertyByName;
+							path.va(FzI.H(endpoint) + "/named/" + ax.dQ(value) + "?");
+						}
+					}
+					else if (FdH.F(tableName, "DealPropertyGroups"))
+					{
+						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.DealPropertyGroupByName;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+					}
+					else if (FdH.F(tableName, "EmailSubscriptions"))
+					{
+						if (FdH.F(name, "Email") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.EmailSubscriptionsByEmail;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+					}
+					else if (FdH.F(tableName, "Engagements"))
+					{
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.EngagementById;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+						else if ((FdH.F(name, "Updated At") || FdH.F(name, "UpdatedAt")) &&
+								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == FzI.iu.None && useRecentEndpoints)
+						{
+							path.va(BuildSinceUrl(value, FzI.iu.EngagementsRecentlyModified, true, dataType, op));
+						}
+					}
+					else if (FdH.F(tableName, "EngagementScheduledTasks"))
+					{
+						if (FdH.F(name, "EngagementId") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.EngagementScheduledTasksById;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+					}
+					else if (FdH.F(tableName, "Files"))
+					{
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
+						{
+							endpoint = FzI.iu.FileById;
+							path.L(0);
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+						else if (endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.Files;
+							path.va(FzI.H(endpoint) + "?");
+							startLength = path.t();
+						}
+					}
+					else if (FdH.F(tableName, "Folders"))
+					{
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
+						{
+							endpoint = FzI.iu.FolderById;
+							path.L(0);
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+						else if (endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.Folders;
+							path.va(FzI.H(endpoint) + "?");
+							startLength = path.t();
+						}
+					}
+					else if (FdH.F(tableName, "Forms"))
+					{
+						if (FdH.F(name, "GUID") && op == ComparisonType.EQUAL)
+						{
+							if (endpoint == FzI.iu.None)
+							{
+								endpoint = FzI.iu.FormByGuid;
+								path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							}
+						}
+					}
+					else if (FdH.F(tableName, "FormFields"))
+					{
+						if (FdH.F(name, "FormGuid") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.FormFields;
+							path.va(string.Format(FzI.H(endpoint), ax.dQ(value)) + "?");
+						}
+					}
+					else if (FdH.F(tableName, "Owners"))
+					{
+						if (endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.Owners;
+							path.va(FzI.H(endpoint)).va("?");
+						}
+
+						if (op == ComparisonType.EQUAL)
+						{
+							if (FdH.F(name, "Email"))
+							{
+								path.va("email=").va(ax.dQ(value)).va("&");
+							}
+							else if (FdH.F(name, "IncludeInactive"))
+							{
+								path.va("includeInactive=").va(ax.dQ(value)).va("&");
+							}
+						}
+					}
+					else if (FdH.F(tableName, "Pages"))
+					{
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
+						{
+							endpoint = FzI.iu.PageById;
+							path.L(0);
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+						else if (endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.Pages;
+							path.va(FzI.H(endpoint) + "?");
+						}
+					}
+					else if (FdH.F(tableName, "SocialMediaChannels"))
+					{
+						if (FdH.F(name, "ChannelGuid") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.SocialMediaChannelByGuid;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+					}
+					else if (FdH.F(tableName, "SocialMediaMessages"))
+					{
+						if (FdH.F(name, "MessageGuid") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.SocialMediaMessageByGuid;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+						else if ((FdH.F(name, "Status") || FdH.F(name, "ChannelGuid")) && op == ComparisonType.EQUAL ||
+								((FdH.F(name, "TriggerAt") && (op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL)) &&
+								(endpoint == FzI.iu.None || endpoint == FzI.iu.SocialMediaMessages)))
+						{
+							endpoint = FzI.iu.SocialMediaMessages;
+
+							if (path.t() == 0)
+							{
+								path.va(FzI.H(endpoint) + "?");
+							}
+
+							if (FdH.F(name, "Status"))
+							{
+								path.va("status=" + ax.dQ(value) + "&");
+							}
+							else if (FdH.F(name, "ChannelGuid"))
+							{
+								path.va("channelGuid=" + ax.dQ(value) + "&");
+							}
+							else if (FdH.F(name, "TriggerAt"))
+							{
+								path.va("since=" + FzL.p(value, false) + "&");
+							}
+						}
+					}
+					else if (FdH.F(tableName, "Templates"))
+					{
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
+						{
+							endpoint = FzI.iu.TemplateById;
+							path.L(0);
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+						else if (endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.Templates;
+							path.va(FzI.H(endpoint) + "?");
+							startLength = path.t();
+						}
+					}
+					else if (FdH.F(tableName, "UrlMappings"))
+					{
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
+						{
+							endpoint = FzI.iu.UrlMappingById;
+							path.L(0);
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+						else if (endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.UrlMappings;
+							path.va(FzI.H(endpoint) + "?");
+							startLength = path.t();
+						}
+					}
+					else if (FdH.F(tableName, "Workflows"))
+					{
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
+						{
+							if (endpoint == FzI.iu.None)
+							{
+								endpoint = FzI.iu.WorkflowById;
+								path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							}
+						}
+					}
+					else if (FdH.F(tableName, "ContactFormSubmissions"))
+					{
+						if (FdH.F(name, "ContactVID") && op == ComparisonType.EQUAL)
+						{
+							if (endpoint == FzI.iu.None)
+							{
+								endpoint = FzI.iu.ContactFormSubmissionsByVid;
+								// The VID is added to the path as written, without the escaping
+								// ax.dQ gives elsewhere.
+								path.va(FzI.H(endpoint) + value + "/profile?");
+							}
+						}
+
+						if (endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.ContactFormSubmissions;
+							path.va(FzI.H(endpoint) + "/?");
+						}
+					}
+					else if (FdH.F(tableName, "ContactIdentityProfiles"))
+					{
+						if (FdH.F(name, "ContactVID") && op == ComparisonType.EQUAL)
+						{
+							if (endpoint == FzI.iu.None)
+							{
+								endpoint = FzI.iu.ContactIdentityProfilesByVid;
+								path.va(FzI.H(endpoint) + value + "/profile?");
+							}
+						}
+
+						if (endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.ContactIdentityProfiles;
+							path.va(FzI.H(endpoint) + "/?");
+							startLength = path.t();
+						}
+					}
+					else if (FdH.F(tableName, "Tasks"))
+					{
+						if (endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.Tasks;
+							path.va(FzI.H(endpoint) + "?");
+							startLength = path.t();
+						}
+					}
+					else if (FdH.F(tableName, "Products"))
+					{
+						if (endpoint == FzI.iu.None)
+						{
+							String request = "";
+							if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
+							{
+								endpoint = FzI.iu.ProductById;
+								request = FzI.H(endpoint) + value + "?";
+							}
+							else
+							{
+								endpoint = FzI.iu.Products;
+								request = FzI.H(endpoint) + "?";
+								startLength = path.t();
+							}
+							path.va(request);
+						}
+					}
+					else if (FdH.F(tableName, "ContactPropertiesHistory"))
+					{
+						if (endpoint == FzI.iu.None || endpoint == FzI.iu.ContactPropertiesHistory)
+						{
+							String request = "";
+
+							if (FdH.F(name, "VID") && op == ComparisonType.EQUAL)
+							{
+								endpoint = FzI.iu.ContactPropertiesHistoryByVid;
+								request = FzI.H(endpoint) + value + "/profile?";
+							}
+							else if (FdH.F(name, "VID") && op == ComparisonType.IN)
+							{
+								endpoint = FzI.iu.ContactPropertiesHistoryBatch;
+								request = FzI.H(endpoint) + "?";
+							}
+							else if (endpoint == FzI.iu.None)
+							{
+								endpoint = FzI.iu.ContactPropertiesHistory;
+								request = FzI.H(endpoint) + "?";
+								startLength = path.t();
+							}
+
+							if (!ax.LZ(request))
+							{
+								// Clears any path already built before writing the history
+								// request, so a later VID criterion replaces the generic history
+								// path instead of being appended to it.
+								path.t(0, path.t());
+							}
+
+							path.va(request);
+
+							if (endpoint == FzI.iu.ContactPropertiesHistoryBatch)
+							{
+								foreach (String item in operand.P)
+								{
+									path.va("vid=" + ax.dQ(item) + "&");
+									historyIds.Add(item);
+								}
+							}
+						}
+
+						// PropertyName filters are collected to narrow which history properties
+						// are returned. This works apart from the endpoint choice and happens even
+						// when an endpoint was already set.
+						if (FdH.F(name, "PropertyName"))
+						{
+							if (op.Equals(ComparisonType.EQUAL))
+							{
+								includedProperties.Add(value);
+							}
+							else if (op.Equals(ComparisonType.NOT_EQUAL))
+							{
+								excludedProperties.Add(value);
+							}
+							else if (op.Equals(ComparisonType.IN))
+							{
+								foreach (String item in operand.P)
+								{
+									includedProperties.Add(item);
+								}
+							}
+							else if (op.Equals(ComparisonType.NOT_IN))
+							{
+								foreach (String item in operand.P)
+								{
+									excludedProperties.Add(item);
+								}
+							}
+						}
+					}
+					else if (FdH.F(tableName, "DealPropertiesHistory"))
+					{
+						if (endpoint == FzI.iu.None || endpoint == FzI.iu.DealPropertiesHistory)
+						{
+							String request = "";
+
+							if (FdH.F(name, "VID") && op == ComparisonType.EQUAL)
+							{
+								endpoint = FzI.iu.DealPropertiesHistoryById;
+								request = FzI.H(endpoint) + value + "/profile?";
+							}
+							else if (FdH.F(name, "VID") && op == ComparisonType.IN)
+							{
+								endpoint = FzI.iu.DealPropertiesHistoryBatch;
+								request = FzI.H(endpoint) + "?";
+							}
+							else if (endpoint == FzI.iu.None)
+							{
+								endpoint = FzI.iu.DealPropertiesHistory;
+								request = FzI.H(endpoint) + "?";
+								// Unlike the other tables, this baseline is the length of the
+								// request text, not of the path.
+								startLength = request.Length;
+							}
+
+							if (!ax.LZ(request))
+							{
+								path.t(0, path.t());
+							}
+
+							path.va(request);
+
+							if (endpoint == FzI.iu.DealPropertiesHistoryBatch)
+							{
+								foreach (String item in operand.P)
+								{
+									path.va("vid=" + ax.dQ(item) + "&");
+									historyIds.Add(item);
+								}
+							}
+						}
+					}
+					else if (FdH.F(tableName, "LineItems"))
+					{
+						if (endpoint == FzI.iu.None)
+						{
+							String request = "";
+							if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
+							{
+								endpoint = FzI.iu.LineItemById;
+								request = FzI.H(endpoint) + value + "?";
+							}
+							else
+							{
+								endpoint = FzI.iu.LineItems;
+								request = FzI.H(endpoint) + "?";
+								startLength = request.Length;
+							}
+							path.va(request);
+						}
+					}
+					else if (FdH.F(tableName, "CRMAssociations"))
+					{
+						if ((FdH.F(name, "FromObjectId") || FdH.F(name, "DefinitionId")) && op == ComparisonType.EQUAL)
+						{
+							endpoint = FzI.iu.CRMAssociations;
+
+							String previousId = "";
+							// Keeps FromObjectId first in associationIds whichever order the two
+							// filters appear in, because the path format takes FromObjectId as
+							// argument 0 and DefinitionId as argument 1. For example, DefinitionId
+							// = 5 AND FromObjectId = 9 gives [9, 5].
+							if (FdH.F(name, "FromObjectId") && associationIds.jB() == 1)
+							{
+								previousId = associationIds.Qh(0);
+								associationIds.Clear();
+								associationIds.Add(value);
+								associationIds.Add(previousId);
+							}
+							else
+							{
+								associationIds.Add(value);
+							}
+
+							associationPathFormat = FzI.H(endpoint);
+						}
+					}
+					else if (FdH.F(tableName, "MarketingEmails"))
+					{
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
+						{
+							endpoint = FzI.iu.MarketingEmailById;
+							path.L(0);
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value));
+						}
+						else if (endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.MarketingEmails;
+							path.va(FzI.H(endpoint) + "?");
+							startLength = path.t();
+						}
+					}
+					else if (ax.Uq(tableName, "analytics", true))
+					{
+						if (endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.InsightsCurrentUsage;
+							path.va(FzI.H(endpoint) + "?");
+							startLength = path.t();
+						}
+					}
+					else if (FdH.F(tableName, "Tickets"))
+					{
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.TicketById;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+						}
+						else if (FdH.F(name, "Id") && op == ComparisonType.IN && endpoint == FzI.iu.None)
+						{
+							endpoint = FzI.iu.TicketsBatch;
+							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							// The IDs go in the request body, built from the IN list's string
+							// form.
+							requestBody = "{ \"ids\": " + operand.P.ToString() + " }";
+						}
+					}
+
+					// These list endpoints accept generic column filters built from the column's
+					// "other:filters" operator list and its relativexpath name. Other endpoints
+					// take only the specific parameters handled above.
+					if (endpoint == FzI.iu.BlogAuthors || endpoint == FzI.iu.BlogPosts || endpoint == FzI.iu.BlogTopics ||
+						endpoint == FzI.iu.Blogs || endpoint == FzI.iu.Comments || endpoint == FzI.iu.Domains ||
+						endpoint == FzI.iu.Files || endpoint == FzI.iu.Folders || endpoint == FzI.iu.Pages ||
+						endpoint == FzI.iu.Templates || endpoint == FzI.iu.Tasks || endpoint == FzI.iu.UrlMappings ||
+						endpoint == FzI.iu.Products || endpoint == FzI.iu.ProductById || endpoint == FzI.iu.LineItems ||
+						endpoint == FzI.iu.LineItemById || endpoint == FzI.iu.MarketingEmails || endpoint == FzI.iu.InsightsCurrentUsage)
+					{
+						String filters = "";
+						String filterName = "";
+						int columnType = -99;
+						ColumnInfo info = gg.u(name, tableInfo);
+
+						if (info != null)
+						{
+							columnType = info.GetDataType();
+							filters = info.GetExtraInfo("other:filters");
+							// The XPath-style name becomes a query parameter name. For example,
+							// "/meta/name" becomes "_meta_name", and after the leading underscore
+							// is removed it becomes "meta_name".
+							filterName = ax.fJ(info.GetExtraInfo("other:relativexpath"), "").Replace("/", "_");
+
+							if (filterName.StartsWith("_"))
+							{
+								filterName = FdH.w(filterName, 1);
+							}
+						}
+
+						if (!ax.LZ(filters))
+						{
+							String[] operators = ax.Vf(filters, ",");
+							bool supported = false;
+
+							for (int index = 0; index < operators.Length; index++)
+							{
+								if (IsSupportedOperator(op, operators[index]))
+								{
+									supported = true;
+									break;
+								}
+							}
+
+							if (supported)
+							{
+								if (op == ComparisonType.EQUAL)
+								{
+
+								}
+								else if (op == ComparisonType.BIGGER)
+								{
+									filterName = filterName + "__gt";
+								}
+								else if (op == ComparisonType.BIGGER_EQUAL)
+								{
+									filterName = filterName + "__gte";
+								}
+								else if (op == ComparisonType.SMALLER)
+								{
+									filterName = filterName + "__lt";
+								}
+								else if (op == ComparisonType.SMALLER_EQUAL)
+								{
+									filterName = filterName + "__lte";
+								}
+								else if (op == ComparisonType.NOT_EQUAL)
+								{
+									filterName = filterName + "__ne";
+								}
+								else if (op == ComparisonType.LIKE)
+								{
+									value = value.Replace("%", "");
+
+									if (endpoint == FzI.iu.Comments && filterName.Equals("comment"))
+									{
+										filterName = "query";
+									}
+									else
+									{
+										filterName = filterName + "__contains";
+									}
+								}
+
+								// Type 6 values are converted through FzL.p before sending. For
+								// Tasks the StartDate and EndDate bounds are also kept and checked
+								// against each other.
+								if (columnType == 6)
+								{
+									value = "" + FzL.p(value, false);
+									if (FdH.F(tableName, "Tasks"))
+									{
+										if (FdH.F(name, "StartDate"))
+										{
+											startDate = ax.fV(value, 0L);
+
+											if (startDateOption.Contains("false"))
+											{
+												// When the start-date option contains "false", the
+												// start date is recorded but never sent, so the
+												// criterion is not counted as pushed down.
+												return;
+											}
+										}
+										else if (FdH.F(name, "EndDate"))
+										{
+											endDate = ax.fV(value, 0L);
+										}
+
+										if (startDate != 0 && endDate != 0 && endDate < startDate)
+										{
+											throw LwV.D("500", "StartDate can not be greater than EndDate.");
+										}
+									}
+								}
+								else if (columnType == 5)
+								{
+									// Date values for analytics tables are sent as yyyyMMdd.
+									if (ax.Uq(tableName, "analytics", true))
+									{
+										value = Vb.p(value, false, true).xa("yyyyMMdd");
+									}
+								}
+
+								// An IN list becomes one name__in=a,b,c parameter. An empty list
+								// adds nothing, so the criterion falls back to the client.
+								if (op == ComparisonType.IN)
+								{
+									wUz<String> items = operand.cx();
+									int count = items.jB();
+
+									if (count > 0)
+									{
+										path.va(filterName).va("__in=");
+
+										for (int itemIndex = 0; itemIndex < count; itemIndex++)
+										{
+											String item = items.Qh(itemIndex);
+
+											if (columnType == 6)
+											{
+												item = "" + FzL.p(item, false);
+											}
+
+											path.va(ax.dQ(item));
+											if (itemIndex < (count - 1))
+											{
+												path.va(",");
+											}
+										}
+										path.va("&");
+									}
+								}
+								else
+								{
+									path.va(filterName + "=" + ax.dQ(value) + "&");
+								}
+
+								// A required filter that was successfully pushed down is struck
+								// from the list, so k does not raise the required-filters error
+								// for it.
+								if (requiredFilters.Contains(info.GetColumnName()))
+								{
+									requiredFilters.Remove(info.GetColumnName());
+								}
+							}
+						}
+					}
+				}
+
+				// A criterion counts as pushed down only if it appended something to the path
+				// after startLength was taken and matched exactly; otherwise the whole query falls
+				// back to client-side filtering. Only pushed-down name/value pairs are recorded in
+				// filterValues.
+				if (startLength == path.t() || !exactMatch)
+				{
+					serverSideFiltering = false;
+				}
+				else
+				{
+					if (!ax.LZ(name) && !ax.LZ(value))
+					{
+						filterValues.E(name.ToLower(), value);
+					}
+				}
+			}
+			else
+			{
+				serverSideFiltering = false;
+			}
+		}
+
+		public wQJ<string, string> X()
+		{
+			wQJ<string, string> value = criteriaValues;
+			return value;
+		}
+		public String p()
+		{
+			String value = requestBody;
+			return value;
+		}
+
+		/// <summary>
+		/// Picks a recently-created or recently-modified endpoint for a lower-bound date filter.
+		/// Returns the path to append, or an empty string when the bound is empty or too old.
+		/// </summary>
+		private String BuildSinceUrl(String since, FzI.iu target, bool useSince, int dataType, ComparisonType op)
+		{
+			String url = "";
+
+			if (!ax.LZ(since))
+			{
+				long timestamp = 0L;
+				bool fromDate = true;
+
+				// A numeric value on a column of data type 6 is taken as an epoch value as-is.
+				// Anything else is parsed as a date and converted.
+				if (dataType == 6 && ax.LY(since))
+				{
+					timestamp = ax.fV(since, timestamp);
+					fromDate = false;
+				}
+				else
+				{
+					timestamp = Vb.p(since, false, true).jE();
+				}
+
+				long now = Vb.D().jE();
+
+				// The recent-changes endpoints are used only when the cutoff lies within
+				// RecentWindowMillis of now. 2592000000 ms is 30 days. Older cutoffs return an
+				// empty string, so no path is added and filtering falls back to the client.
+				if (timestamp >= now - RecentWindowMillis)
+				{
+					endpoint = target;
+					// With useSince the cutoff goes into "since", either converted from the date
+					// text or as the numeric timestamp. Without it the endpoint is chosen but the
+					// cutoff is not sent, so filtering must stay client-side.
+					url = FzI.H(endpoint) + "?" + (useSince ? "since=" + (fromDate ? FzL.p(since, false) : timestamp) + "&" : "");
+
+					// A strict ">" cannot be expressed by "since", which presumably includes the
+					// boundary, so results are filtered again locally. ">=" can stay server-side
+					// only when since was sent.
+					if (!useSince || op == ComparisonType.BIGGER)
+					{
+						serverSideFiltering = false;
+					}
+				}
+			}
+			else
+			{
+				serverSideFiltering = false;
+			}
+
+			return url;
+		}
+
+		/// <summary>
+		/// Matches a SQL operator against one entry of a column's "other:filters" list. Symbolic
+		/// operators must match exactly, and word operators go through FdH.F.
+		/// </summary>
+		private bool IsSupportedOperator(ComparisonType op, String text)
+		{
+			bool supported = false;
+
+			if ((op == ComparisonType.BIGGER && text.Equals(">")) ||
+				(op == ComparisonType.BIGGER_EQUAL && text.Equals(">=")) ||
+				(op == ComparisonType.CONTAINS && FdH.F(text, "CONTAINS")) ||
+				(op == ComparisonType.EQUAL && text.Equals("=")) ||
+				(op == ComparisonType.IN && FdH.F(text, "IN")) ||
+				(op == ComparisonType.IS && FdH.F(text, "IS")) ||
+				(op == ComparisonType.IS_NOT && FdH.F(text, "IS NOT")) ||
+				(op == ComparisonType.LIKE && FdH.F(text, "LIKE")) ||
+				(op == ComparisonType.NOT_EQUAL && (FdH.F(text, "<>") || FdH.F(text, "!="))) ||
+				(op == ComparisonType.NOT_IN && FdH.F(text, "NOT IN")) ||
+				(op == ComparisonType.SMALLER && text.Equals("<")) ||
+				(op == ComparisonType.SMALLER_EQUAL && text.Equals("<=")))
+			{
+				supported = true;
+			}
+
+			return supported;
+		}
+
+		/// <summary>
+		/// Chooses the API name to filter on. Key columns use selectname, other columns use
+		/// filtername, and if the chosen one is empty it falls back to selectname. If that is empty
+		/// or "*", the SQL name is used with "_" replaced by ".".
+		/// </summary>
+		private FilterOperand ResolveColumn(SqlGeneralColumn column)
+		{
+			FilterOperand operand = new FilterOperand();
+			ColumnInfo info = gg.u(column.GetColumnName(), tableInfo);
+
+			// info may be null for an unknown column. operand.l then stays unset, and code reading
+			// it must cope with that.
+			operand.I = info;
+
+			if (info != null)
+			{
+				operand.a = ax.fM(info.GetExtraInfo("other:whereclause"), false);
+				operand.l = info.GetIsKey() ? info.GetExtraInfo("other:selectname") : info.GetExtraInfo("other:filtername");
+
+				if (operand.l == null || operand.l.Equals(""))
+				{
+					operand.l = info.GetExtraInfo("other:selectname");
+				}
+
+				if (operand.l == null || operand.l.Equals("") || operand.l.Equals("*"))
+				{
+					operand.l = column.GetColumnName().Replace('_', '.');
+				}
+			}
+
+			return operand;
+		}
+
+		public void J(String option)
+		{
+			startDateOption = option;
+		}
+		public String lW()
+		{
+			String value = startDateOption;
+			return value;
+		}
+		public void p(bool enabled)
+		{
+			useRecentEndpoints = enabled;
+		}
+		public void X(bool enabled)
+		{
+			listMembershipsEnabled = enabled;
+		}
+		public void b(SqlStatement value)
+		{
+			statement = value;
+		}
+		public void g(StatementType value)
+		{
+			statementType = value;
+		}
+		public FdC ll()
+		{
+			FdC value = filterValues;
+			return value;
+		}
+
+		private String requestBody = "";
+		private String requestPath = "";
+		private String vidOffset = "";
+		private String startDateOption = "";
+		private static long RecentWindowMillis = 2592000000L;
+		private long startDate = 0L;
+		private long endDate = 0L;
+		private long lastUpdatedTime = -1L;
+		private bool useRecentEndpoints = true;
+		private bool serverSideFiltering = true;
+		private bool needsListMemberships = false;
+		private bool needsFullRecords = false;
+		private FzI.iu endpoint = FzI.iu.None;
+		private my tableInfo = null;
+		private wUz<ColumnInfo> selectedColumns = new wUz<ColumnInfo>();
+		private wUz<String> requiredFilters = new wUz<String>();
+		private wUz<String> historyIds = new wUz<String>();
+		private wUz<String> includedProperties = new wUz<String>();
+		private wUz<String> excludedProperties = new wUz<String>();
+		private wUz<String> associationIds = new wUz<String>();
+		private wQJ<string, string> criteriaValues = new wQJ<string, string>();
+		private string associationPathFormat = "";
+		private FdC filterValues = new FdC();
+		private bool listMembershipsEnabled = true;
+
+		private SqlStatement statement;
+
+		private StatementType statementType;
+
+		internal sealed class FilterOperand : sI
+		{
+			public FilterOperand()
+			{
+				a = false;
+			}
+
+			public bool a;
+		}
+	}
+}

@@ -1,0 +1,81 @@
+using dho210N;
+using System;
+using System.Windows.Forms;
+using EvdeFen.Sql;
+using EvdeFen.Sql.JsonUtilities;
+using System.Data.SqlTypes;
+using System.Runtime.CompilerServices;
+
+namespace dho210N {
+	internal class Fzm : FzL, IO, Om {
+        	private bF pageData = null;
+		private Fdz aggregatesJson = new Fdz("[");
+		private int itemCount = 0;
+		public Fzm(){
+		}
+
+		public void ez(FaC e) {
+			base.A();
+			pageData = this.a.ev();
+            SendPage();
+            EndImport();
+		}
+        private void EndImport() { //marks the import as ended with its page and item counts
+            T.jB("requestType", "PUT");
+            this.o = "https://api.hubapi.com/import-pages/" + Vb.p(v.Bi("importstartedat"), true, true).jE() + "/" + v.Bi("objecttype") + "/end";
+            T.jB("url", this.o);
+            string s = "{\"pageCount\":" + v.Bi("pagenumber") + ",\"itemCount\":" + this.itemCount + "}";
+            T.jB("postdata", s);
+            Om t = this;
+            v.yG(new LwL(), T, t);
+        }
+		private void SendPage() { //sends the aggregate properties of the current page
+            T.jB("requestType", "PUT");
+            this.o = "https://api.hubapi.com/import-pages/" + Vb.p(v.Bi("importstartedat"), true, true).jE() + "/" + v.Bi("objecttype") + "/" + v.Bi("pagenumber");
+            T.jB("url", this.o);
+            T.jB("postdata", this.BuildAggregates());
+            Om t = this;
+            v.yG(new LwL(), T, t);
+        }
+        private string BuildAggregates() {
+            string aggregates;
+            try {
+                FPF[] rows = Es.a(pageData, v.Bi("PropertyAggregate"), "", "", false, true);
+                this.itemCount = rows.Length;
+                foreach (FPF row in rows) {
+                    string objectId = row.BR("integratorobjectid");
+                    FPF[] props = Es.a(pageData, row.BR("propertyaggregate"), "", "", false, true);
+                    wQJ<string,string> properties = new wQJ<string, string>();
+                    foreach (FPF prop in props) {
+                    properties.V(prop.BR("key"), prop.BR("value"));
+                    }
+                    Lw json = new Lw();
+                    json.q("/json/integratorObjectId", objectId, Fm<FO>.T);
+                    Fdy names = properties.b();
+                    while (names.vy())
+                    {
+                        string name = (string)names.vx();
+                        json.q("/json/propertyNameToValues/" + name, properties.V(name), Fm<FO>.T);
+                    }
+                    this.aggregatesJson.va(json.ToString()).va(",");
+                }
+                int last = this.aggregatesJson.M(",");
+                if (last != -1) {
+                    this.aggregatesJson.L(last, last+1, "]");
+                } else {
+                    this.aggregatesJson.va("]");
+                }
+                aggregates = this.aggregatesJson.ToString();
+            } catch (Exception e) {
+                throw new Us(e);
+            }
+            return aggregates;
+        }
+		public void fv(FPF e) { //Don't really need to write anything since no messages can be returned
+		}
+		public string fl() {
+			string rs = null;
+			return rs;
+		}
+	}
+}

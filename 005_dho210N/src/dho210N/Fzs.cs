@@ -1,0 +1,530 @@
+using dho210N;
+using System;
+using EvdeFen.Sql;
+
+namespace dho210N {
+	internal class Fzs : FzL, IO, Om {
+		//key: sql column name, value: column info for that name
+		private wQJ<string, EvdeFen.Sql.ColumnInfo> columns = new wQJ<string, EvdeFen.Sql.ColumnInfo>();
+
+		private bF selectRows;
+
+		public void ez(FaC io) {
+			base.X(io);
+
+			A();
+
+			V();
+
+			FzI.iu hubspotQueryContext;
+			String header = "";
+			t = "POST";
+
+			String p0;
+			String p1;
+			String p2;
+			String p3;
+			if (FdH.F(cml, "Contacts")) {
+				hubspotQueryContext = FzI.iu.Contacts;
+				header = this.p(cml, "property", "value");
+				o = FzI.H(hubspotQueryContext);
+			}
+
+			else if (FdH.F(cml, "Companies") || FdH.F(cml, "Deals")) {
+				if(FdH.F(cml, "Companies")) {
+					hubspotQueryContext = FzI.iu.Companies;
+				}
+				else{
+					hubspotQueryContext = FzI.iu.Deals;
+				}
+				header = this.p(cml, "name", "value");
+				o = FzI.H(hubspotQueryContext);
+			}
+
+			else if (FdH.F(cml, "ContactsInList")){
+				hubspotQueryContext = FzI.iu.ContactListContacts;
+				header = this.H(ax.pI(k("VID"), "VID is required for this operation!"));
+				o = String.Format(FzI.H(hubspotQueryContext), ax.pI(k("ListId"), "ListId is required for this operation!"));
+			}
+
+			else if (FdH.F(cml, "ContactLists")) {
+				hubspotQueryContext = FzI.iu.ContactLists;
+				header = this.H();
+
+				o = FzI.H(hubspotQueryContext);
+			}
+
+			else if (FdH.F(cml, "CompanyProperties")) {
+				p0 = k("Name");
+
+				if (ax.LZ(p0)){
+					throw LwV.D("500", "Please specify a value for {0}.", new object[] {"Name" });
+				}
+
+				this.ValidatePropertyName(p0);
+
+				hubspotQueryContext = FzI.iu.CompanyProperties;
+				header = this.H();
+
+				o = FzI.H(hubspotQueryContext);
+			}
+
+			else if (FdH.F(cml, "CompanyPropertyGroups")) {
+				p0 = k("Name");
+
+				if (ax.LZ(p0)){
+					throw LwV.D("500", "Please specify a value for {0}.", new object[] {"Name" });
+				}
+
+				hubspotQueryContext = FzI.iu.CompanyPropertyGroups;
+				header = this.H();
+
+				o = FzI.H(hubspotQueryContext);
+			}
+
+			else if (FdH.F(cml, "ContactProperties")) {
+				p0 = k("Name");
+
+				if (ax.LZ(p0)){
+					throw LwV.D("500", "Please specify a value for {0}.", new object[] {"Name" });
+				}
+
+				this.ValidatePropertyName(p0);
+
+				hubspotQueryContext = FzI.iu.ContactProperties;
+				header = this.H();
+				t = "POST";
+
+				o = FzI.H(hubspotQueryContext);
+			}
+
+			else if (FdH.F(cml, "ContactPropertyGroups")) {
+				p0 = k("Name");
+
+				if (ax.LZ(p0)){
+					throw LwV.D("500", "Please specify a value for {0}.", new object[] {"Name" });
+				}
+
+				this.ValidatePropertyName(p0);
+
+				hubspotQueryContext = FzI.iu.ContactPropertyGroups;
+				header = this.H();
+				t = "PUT";
+
+				o = FzI.H(hubspotQueryContext) + "/" + ax.dQ(p0);
+			}
+
+			else if (FdH.F(cml, "DealAssociations")) {
+				p0 = ax.pI(k("DealId"), "DealId should be specified for this operation!");
+				p1 = ax.pI(k("AssociatedId"), "AssociatedId should be specified for this operation!");
+				p2 = ax.pI(k("AssociationType"), "AssociationType should be specified for this operation!");
+
+				hubspotQueryContext = FzI.iu.DealAssociations;
+				t = "PUT";
+
+				o = String.Format(FzI.H(hubspotQueryContext), p0, p2.ToUpper());
+
+				T.jB("paramnames#", "id");
+				T.jB("paramvalues#", p1);
+			}
+
+			else if (FdH.F(cml, "DealProperties")) {
+				p0 = k("Name");
+				if (ax.LZ(p0)){
+					throw LwV.D("500", "Please specify a value for {0}.", new object[] {"Name" });
+				}
+
+				this.ValidatePropertyName(p0);
+
+				hubspotQueryContext = FzI.iu.DealProperties;
+				header = this.H();
+
+				o = FzI.H(hubspotQueryContext);
+			}
+
+			else if (FdH.F(cml, "DealPropertyGroups")) {
+				p0 = k("Name");
+
+				if (ax.LZ(p0)){
+					throw LwV.D("500", "Please specify a value for {0}.", new object[] {"Name" });
+				}
+
+				this.ValidatePropertyName(p0);
+
+				hubspotQueryContext = FzI.iu.DealPropertyGroups;
+				header = this.H();
+
+				o = FzI.H(hubspotQueryContext);
+			}
+
+			else if (FdH.F(cml, "Engagements")) {
+				ax.pI("Type", "Type should be specified for this operation!");
+
+				hubspotQueryContext = FzI.iu.Engagement;
+				o = FzI.H(hubspotQueryContext);
+				header = this.H();
+			}
+
+			else if (FdH.F(cml, "Forms")) {
+				hubspotQueryContext = FzI.iu.Forms;
+				header = this.H();
+
+				o = FzI.H(hubspotQueryContext);
+			}
+
+			else if (FdH.F(cml, "Settings")) {
+				hubspotQueryContext = FzI.iu.SettingsCreate;
+				p0 = k("Name");
+
+				if (ax.LZ(p0)) {
+					throw LwV.D("500", "A Name must be specified in order to insert a new setting.", new object[0]);
+				}
+
+				o = FzI.H(hubspotQueryContext) + "?name=" + p0 + "&";
+
+				p1 = k("value");
+
+				if (!ax.LZ(p1)){
+					o = o + "value=" + ax.dQ(p1) + "&";
+				}
+			}
+
+			else if (FdH.F(cml, "SocialMediaMessages")) {
+				ax.pI("ContentBody", "ContentBody should be specified for this operation!");
+				ax.pI("ChannelGuid", "ChannelGuid should be specified for this operation!");
+				hubspotQueryContext = FzI.iu.SocialMediaMessage;
+				header = this.H();
+
+				o = FzI.H(hubspotQueryContext);
+			}
+
+			else if (FdH.F(cml, "Workflows")) {
+				hubspotQueryContext = FzI.iu.Workflow;
+				header = this.H();
+
+				o = FzI.H(hubspotQueryContext);
+			}
+
+			else if (FdH.F(cml, "Products")) {
+				hubspotQueryContext = FzI.iu.Product;
+				header = this.p(cml, "name", "value", false);
+
+				o = FzI.H(hubspotQueryContext);
+			}
+
+			else if (FdH.F(cml, "LineItems")) {
+				hubspotQueryContext = FzI.iu.LineItem;
+				header = this.p(cml, "name", "value", false);
+
+				o = FzI.H(hubspotQueryContext);
+			}
+
+			else if (FdH.F(cml, "CRMAssociations")) {
+				p0 = ax.pI(k("FromObjectId"), "FromObjectId is required for this operation!");
+				p1 = ax.pI(k("ToObjectId"), "ToObjectId is required for this operation!");
+				p2 = ax.pI(k("Category"), "Category is required for this operation!");
+				p3 = ax.pI(k("DefinitionId"), "DefinitionId is required for this operation!");
+
+				hubspotQueryContext = FzI.iu.CRMAssociation;
+				t = "PUT";
+				header = this.H();
+
+				o = FzI.H(hubspotQueryContext);
+			}
+
+			else if (FdH.F(cml, "EcommerceSettings")) {
+				hubspotQueryContext = FzI.iu.EcommerceSettings;
+				t = "PUT";
+				String settingsPath = FzI.q(hubspotQueryContext);
+				o = FzI.H(hubspotQueryContext);
+				T.ee("subrepeatpath", settingsPath + "/productSyncSettings/properties", 0);
+				T.ee("subrepeatpath", settingsPath + "/lineItemSyncSettings/properties", 1);
+				T.ee("subrepeatpath", settingsPath + "/dealSyncSettings/properties", 2);
+				T.ee("subrepeatpath", settingsPath + "/contactSyncSettings/properties", 3);
+				header = this.BuildSettingsBody();
+			}
+
+			else if (FdH.F(cml, "MarketingEmails")) {
+				hubspotQueryContext = FzI.iu.MarketingEmail;
+				o = FzI.H(hubspotQueryContext);
+				header = this.H();
+			}
+
+			else if (FdH.F(cml, "Tickets")) {
+				hubspotQueryContext = FzI.iu.Tickets;
+				header = this.p(cml, "name", "value");
+				o = FzI.H(hubspotQueryContext);
+			}
+
+			else if (FdH.F(cml, "TicketProperties")) {
+				p0 = k("Name");
+
+				if (ax.LZ(p0)){
+					throw LwV.D("500", "Please specify a value for {0}.", new object[] {"Name" });
+				}
+
+				this.ValidatePropertyName(p0);
+
+				hubspotQueryContext = FzI.iu.TicketProperties;
+				header = this.H();
+				t = "POST";
+				o = FzI.H(hubspotQueryContext);
+			}
+
+			else if (FdH.F(cml, "TicketPropertyGroups")) {
+				p0 = k("Name");
+
+				if (ax.LZ(p0)){
+					throw LwV.D("500", "Please specify a value for {0}.", new object[] {"Name" });
+				}
+
+				this.ValidatePropertyName(p0);
+
+				hubspotQueryContext = FzI.iu.TicketPropertyGroups;
+				header = this.H();
+				t = "POST";
+				o = FzI.H(hubspotQueryContext);
+			}
+
+			else {
+				throw LwV.D("Error", "{0} operation is not supported for table {1}", new string[] {"Insert", cml});
+			}
+
+			string fr = FzI.q(hubspotQueryContext);
+			ColumnInfo[] rows = gg.w(io,cml);
+			for (int ndx=0; ndx < rows.Length; ndx++) {
+
+				string xp = rows[ndx].GetExtraInfo("other:relativexpath");
+				if (!ax.LZ(xp)) {
+					
+					if (ax.fM(rows[ndx].GetExtraInfo("other:isaggregate"), false)) {
+						T.jB("aggregatexpaths#", fr + rows[ndx].GetExtraInfo("other:relativexpath"));
+						T.jB("aggregatenames#", rows[ndx].GetColumnName());
+						columns.V(rows[ndx].GetColumnName(), rows[ndx]);
+					} else {
+						columns.V(rows[ndx].GetExtraInfo("other:relativexpath").Replace('/','_').Substring(1), rows[ndx]);
+					}
+					
+				}
+			}
+            
+			T.jB("postdata", header);
+			T.jB("url", o);
+            T.jB("requesttype", t);
+
+			T.jB("repeatelement", fr);
+			LwL sbStrs;
+			sbStrs = new LwL();
+			io.yG(sbStrs, T, this);
+
+			if (base.m.J() > 0) {
+				if (selectRows != null){
+					gg.O(null, selectRows, base.m);
+				}
+				FQx.M(v, base.m.J());
+				
+				foreach(FPF p in base.m) {				
+					v.Bc().vm("*");
+					Fdy keys = columns.b();
+					while (keys.vy()) {
+						string key = (string)keys.vx();
+						ColumnInfo colInfo = columns.V(key);
+						string colName = colInfo.GetColumnName().ToLower();
+						String val = p.BR(key);
+						if (!ax.LZ(p.BR(key))) {
+							if (colInfo.GetDataType() == (int)DataType.Timestamp || colInfo.GetDataType() == (int)DataType.DatetimeOffset) {
+								val = w(p.BR(key));
+							}
+						}
+
+						v.Qa(ax.dk(colName),val);
+					}
+
+					if(FdH.F(cml, "EcommerceSettings")){
+						V(p, v);
+					} else {
+						v.BK();
+					}
+				}
+			} else {
+				if (sbStrs.L()==204){//if empty response
+					v.Bc().jB("@affectedrows","1");
+					v.BK();
+					Fdy keys = columns.b();
+					while (keys.vy()) {
+						
+						String colName = (string)keys.vx();
+						string val = T.BR(colName);
+						if (!ax.LZ(val)) {
+							
+							v.Qa(colName, val);
+						}
+					}
+					v.BK();
+					
+				}
+			}
+		}
+
+		private string BuildSettingsBody(){
+			Fdz settingsBody = new Fdz();
+			Lw settingsBodyJson = new Lw();
+
+			bool emIOI = false;
+
+			bool oiIOI = false;
+
+			Fdz productSettings = new Fdz("\"productSyncSettings\": {\"properties\": [");
+			Fdz dealSettings = new Fdz("\"dealSyncSettings\": {\"properties\": [");
+			Fdz lineItemSettings = new Fdz("\"lineItemSyncSettings\": {\"properties\": [");
+			Fdz contactSettings = new Fdz("\"contactSyncSettings\": {\"properties\": [");
+
+			string objectType = null;
+			gz neededColumns;
+			if(!(this.L.GetInsert().GetSelect()==null)) {
+				selectRows = this.a.ev();
+				try {
+					neededColumns = selectRows.J(new SqlTable(cml));
+				} catch (System.Exception e) {
+					throw new VC("",ax.kc(e));
+				}
+				gE cursor = new gE(neededColumns, this.L.GetInsert().GetSelect().GetColumns(),this.L.GetInsert().GetColumns(),this.L.GetInsert().GetTable(),this.a);
+				while (neededColumns.fe()) {
+					objectType = null;
+					string[] colNames = ax.ko(neededColumns.ff());
+					foreach (string colName in colNames) {
+						string columnValue = neededColumns.eW(neededColumns.eh(colName));
+						string actualName = cursor.bap[neededColumns.eh(colName)].GetColumnName();
+						if (ax.fc(actualName, "SettingType")) {
+							objectType = columnValue;
+							continue;
+						}
+						else if (ax.fc(actualName, "Enabled")) {
+							emIOI = ax.fM(columnValue, false);
+						}
+						else if (ax.fc(actualName, "ImportOnInstall")) {
+							oiIOI = ax.fM(columnValue, false);
+						}
+						else {
+							settingsBodyJson.q("json/" + this.GetXPath(actualName), columnValue, Fm<FO>.T);
+						}
+					}
+
+					if (ax.fc(objectType, "PRODUCT")){
+						productSettings.va(settingsBodyJson.ToString()).va(",");
+					} else if (ax.fc(objectType, "DEAL")) {
+						dealSettings.va(settingsBodyJson.ToString()).va(",");
+					} else if (ax.fc(objectType, "LINE_ITEM")) {
+						lineItemSettings.va(settingsBodyJson.ToString()).va(",");
+					} else if (ax.fc(objectType, "CONTACT")){
+						contactSettings.va(settingsBodyJson.ToString()).va(",");
+					}
+
+				}
+			}
+			else {
+				objectType = "";
+				foreach (SqlColumn col in cmn.GetColumns()) {
+					string colValue = (string)col.GetValueExpr().Evaluate().GetOriginalValue();
+					string colName = col.GetColumnName();
+					if (ax.fc(colName, "SettingType")) {
+							objectType = colValue;
+							continue;
+					}
+					else if (ax.fc(colName, "Enabled")) {
+							emIOI = ax.fM(colValue, false);
+					}
+					else if (ax.fc(colName, "ImportOnInstall")) {
+							oiIOI = ax.fM(colValue, false);
+					}
+					else {
+						settingsBodyJson.q("json/" + this.GetXPath(colName), colValue, Fm<FO>.T);
+					}
+				}
+
+				if (ax.fc(objectType, "PRODUCT")){
+					productSettings.va(settingsBodyJson.ToString()).va(",");
+				} else if (ax.fc(objectType, "DEAL")) {
+					dealSettings.va(settingsBodyJson.ToString()).va(",");
+				} else if (ax.fc(objectType, "LINE_ITEM")) {
+					lineItemSettings.va(settingsBodyJson.ToString()).va(",");
+				} else if (ax.fc(objectType, "CONTACT")){
+					contactSettings.va(settingsBodyJson.ToString()).va(",");
+				}
+			}
+
+			int order = productSettings.M(",");
+			if(order != -1) {
+				productSettings.L(order, order+1, "]}");
+			} else {
+				productSettings.va("]}");
+			}
+			order = dealSettings.M(",");
+			if(order != -1) {
+				dealSettings.L(order, order+1, "]}");
+			} else {
+				dealSettings.va("]}");
+			}
+			order = lineItemSettings.M(",");
+			if(order != -1) {
+				lineItemSettings.L(order, order+1, "]}");
+			} else {
+				lineItemSettings.va("]}");
+			}
+			order = contactSettings.M(",");
+			if(order != -1) {
+				contactSettings.L(order, order+1, "]}");
+			} else {
+				contactSettings.va("]}");
+			}
+
+			settingsBody.va("{")
+				.va("\"enabled\":").va(ax.Le(ax.LX(emIOI)))
+				.va(",\"importOnInstall\":").va(ax.Le(ax.LX(oiIOI)))
+				.va(",")
+				.va(productSettings)
+				.va(",")
+				.va(dealSettings)
+				.va(",")
+				.va(lineItemSettings)
+				.va(",")
+				.va(contactSettings)
+				.va("}");
+
+			return settingsBody.ToString();
+		}
+
+		private string GetXPath(string colName){
+			my cols = gg.p(v,cml);
+			ColumnInfo column = cols.I(colName);
+			return ax.fJ(column.GetExtraInfo("other:xpath"),"");
+		}
+		public string fl()	{
+				const string ColumnsSql = "";
+
+			return ColumnsSql;
+		}
+
+		//HELPERS----------------
+		private void ValidatePropertyName(string name){
+			bool firstcharunderscore = (name[0] == '_');
+			for(int i = 0; i < name.Length; i++){
+				char current = name[i];
+				bool condition = (((i != 0 || (current >= 'a' && current <= 'z')) && ((current >= 'a' && current <= 'z') || 
+				(current >= '0' && current <= '9'))) || current == '_')
+				&& !(firstcharunderscore);
+
+				if (!condition) {
+					throw new Us("The property Name must begin with a lowercase character and can only contain lowercase characters and digits in the name.");
+				}
+			}
+		}
+		public void fv(FPF m) {
+			if (this.selectRows != null){
+				m.jB("Success", "true");
+				m.jB("AffectedRows", "1");
+			}
+			base.m.Add(m);
+		}
+	}
+}

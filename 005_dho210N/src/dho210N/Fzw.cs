@@ -1,0 +1,119 @@
+using EvdeFen.Sql;
+using dho210N;
+using wWT.U;
+
+namespace dho210N {
+	/// <summary>
+	/// Write-only in-memory sink; ToString returns everything written since the last hT.
+	/// </summary>
+	internal class Fzw : FEH, gb {
+		private Ug output = new Ug();
+
+		public bool hf() {
+			bool result = false;
+			return result;
+		}
+
+		public bool hc() {
+			bool result = false;
+
+			return result;
+		}
+
+		public bool hQ() {
+			bool result = true;
+
+			return result;
+		}
+
+		public bool hj() {
+			bool result = false;
+
+			return result;
+		}
+
+		public bool hK() {
+			bool result = false;
+
+			return result;
+		}
+
+		public void jG(long offset, FEE origin) {
+			// nothing to do...
+		}
+
+		public int hl(byte[] buffer) {
+			int result = -1;
+
+			return result;
+		}
+
+		public int eT(byte[] buffer, int offset, int count) {
+			int result = -1;
+
+			return result;
+		}
+
+		public void hs(byte[] buffer) {
+			// Errors of type VC from the buffer are swallowed, so a failed write is silent.
+			try {
+				output.b(buffer);
+			}
+			catch (VC) {
+				// ignore
+			}
+		}
+
+		public void ei(byte[] buffer, int offset, int count) {
+			try {
+				output.k(buffer, offset, count);
+			}
+			catch (VC) {
+				// ignore
+			}
+		}
+
+		public void hU(long count) {
+			// nothing to do...
+		}
+
+		public void hn(long count) {
+			// nothing to do...
+		}
+
+		public void hR(int position) {
+			// nothing to do...
+		}
+
+		/// <summary>
+		/// Unlike the file streams, reset here clears the collected output rather than moving a
+		/// position.
+		/// </summary>
+		public void hT() {
+			output.p();
+		}
+
+		public void fy() {
+			// nothing to do...
+		}
+
+		public void hi() {
+			// nothing to do...
+		}
+
+		/// <summary>
+		/// -1 means the remaining length is unknown.
+		/// </summary>
+		public long ho() {
+			long result = -1L;
+
+			return result;
+		}
+
+		override public string ToString() {
+			string s = output.M();
+
+			return s;
+		}
+	}
+}

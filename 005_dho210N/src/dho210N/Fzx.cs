@@ -1,0 +1,461 @@
+using System;
+
+using EvdeFen.Sql;
+
+namespace dho210N {
+	/// <summary>
+	/// Reads one table in two phases: first collects record ids (and last-updated times) page by
+	/// page, then fetches the records by id, storing resumable state under "rows@next".
+	/// </summary>
+	internal class Fzx : Om, Ks {
+		private FzI.iu tableType = 0;
+		/// <summary>
+		/// Stores the column mappings before E runs, so they are already set when ProcessHistory
+		/// reads cmz for history rows.
+		/// </summary>
+		public void U(FzI.iu type, FaC ctx, FPF req, string table, long since, wQJ<string, string> mappings) {
+			cmz = mappings;
+			E(type, ctx, req, table, since);
+		}
+		private FzI.iu baseType = 0;
+		private wUz<string> ids = new wUz<string>();
+		private wUz<string> timestamps = new wUz<string>();
+		private Fdz urlBuilder = new Fdz();
+		private string nextState = "";
+		private string nextPage = "";
+		private string offsetParam = "";
+		private string idColumn = "id";
+		private int rowCount = 0;
+		private int paramIndex = 0;
+		private static int PageSize = 50;
+		private int limit = 0;
+		private int batchSize = DefaultBatchSize;
+		private static int DefaultBatchSize = 100;
+		private static int HistoryBatchSize = 25;
+		private long minUpdatedTime = -1;
+		private bool continuePaging = false;
+		private bool moreIds = true;
+		private bool counted = false;
+		private FdC columnIndexes = new FdC();
+		/// <summary>
+		/// A "rows@next" value from an earlier page skips id collection and resumes from the id
+		/// list, and from any offset, held in that state.
+		/// </summary>
+		public void E(FzI.iu type, FaC ctx, FPF req, string table, long since) {
+			this.tableType = type;
+			this.baseType = FzI.A(type);
+			this.context = ctx;
+			this.request = req;
+			this.minUpdatedTime = since;
+			string repeatXPath = FzI.q(baseType);
+			IDataConnection conn = (IDataConnection) ctx.BW("connection");
+			wVQ runner = new wVQ(conn, this);
+			SqlQueryStatement select = ((SqlParser) ctx.BW("query")).GetSelect();
+			limit = select.GetLimit();
+			// A SQL LIMIT only caps id collection when the query has no criteria, no ORDER BY and
+			// is not the history table; otherwise every id is read and limit is zero.
+			if (!(select.GetCriteria() == null && select.GetOrderBy().Size() <= 0 && this.tableType != FzI.iu.cmd)) {
+				limit = 0;
+			}
+			if (select.GetCriteria() != null && select.GetCriteria() is SqlCriteria) {
+				comparison = ((SqlCriteria) select.GetCriteria()).GetOperator();
+			}
+			if (this.baseType == FzI.iu.bc) {
+				request.vm("aggregatexpaths");
+				request.vm("aggregatenames");
+			}
+			ColumnInfo[] columns = gg.S(conn, select.GetTableName());
+			int index;
+			for (index = 0; index < columns.Length; index++) {
+				string name = columns[index].GetColumnName().ToLower();
+				columnIndexes.E(name, index);
+				if (ax.fM(columns[index].GetExtraInfo("other:isaggregate"), false)) {
+					if (this.baseType == FzI.iu.bc) {
+						// Only the bc base type asks for aggregate columns, each with its path
+						// prefixed by the repeat element's path.
+						request.jv("aggregatexpaths", repeatXPath + columns[index].GetExtraInfo("other:relativexpath"));
+						request.jv("aggregatenames", columns[index].GetColumnName());
+					}
+				} else if (!ax.LZ(columns[index].GetExtraInfo("other:relativexpath"))) {
+					// Adds a second lookup key built from the relative path: first character
+					// dropped and slashes turned into underscores, unless it equals the column
+					// name or is already taken.
+					string alias = columns[index].GetExtraInfo("other:relativexpath").ToLower();
+					alias = FdH.w(alias, 1);
+					alias = alias.Replace("/", "_");
+					if (!ax.fc(name, alias) && !columnIndexes.ContainsKey(alias)) {
+						columnIndexes.E(alias, index);
+					}
+				}
+			}
+			idColumn = GetIdColumn(type);
+			this.nextState = context.Bi("rows@next");
+			string nextOffset = "";
+			Fzg builder = new Fzg();
+			SqlParser parser = (SqlParser) ctx.BW("query");
+			builder.S(gg.p(ctx, parser.GetStatement().GetTableName()));
+			bool showMemberships = ((CC) conn).xR("ShowListMemberships", true);
+			builder.X(showMemberships);
+			builder.k(parser.GetSelect());
+			string url = builder.H();
+			if (this.tableType == FzI.iu.cmd) {
+				request.jB("setusesink", "false");
+				// History rows are fetched 25 ids per batch instead of 100.
+				batchSize = HistoryBatchSize;
+			}
+			if (this.tableType == FzI.iu.bc) {
+				table = parser.GetStatement().GetTableName();
+				// For bc the ids come from the "vid=" pairs in the built URL's query string, not
+				// from a listing call.
+				string query = FdH.w(url, url.IndexOf('?') + 1).Replace("&", "");
+				ids = ax.kh(ax.UH(query, true, "vid="));
+			} else if (ax.LZ(this.nextState)) {
+				FzI.iu listType = FzI.J(type);
+				string listXPath = FzI.q(listType);
+				offsetParam = FzI.w(listType);
+				request.jB("url", url);
+				request.jB("repeatelement", listXPath);
+				paramIndex = request.BG("paramnames");
+				countParam = FzI.g(listType);
+				if (!ax.LZ(countParam)) {
+					countValue = FzI.k(listType);
+					// Example: a page size of 100 with LIMIT 30 asks for 30 ids per page.
+					if (limit > 0 && limit < countValue) {
+						countValue = limit;
+					}
+					countParamIndex = paramIndex;
+					request.ee("paramnames", countParam, paramIndex);
+					// The count parameter takes the slot at paramIndex and paramIndex moves past
+					// it, so the offset parameter written later does not overwrite it.
+					request.ee("paramvalues", countValue + "", paramIndex++);
+				}
+				mode = "getids";
+				while (moreIds) {
+					try {
+						runner.ch();
+					}
+					catch (UK ex) {
+						throw new Us(ax.kc(ex));
+					}
+					catch (Exception ex) {
+						throw new Us(ex);
+					}
+				}
+				// Resets the counter that id collection used, so fv counts fetched rows from zero.
+				rowCount = 0;
+			} else {
+				if (this.nextState.StartsWith("NextPage=")) {
+					// Skips the 9 characters of "NextPage=" and takes the offset up to the first
+					// ';'; the rest of the state is the id list.
+					nextOffset = FdH.N(this.nextState, 9, this.nextState.IndexOf(';'));
+					this.nextState = FdH.w(this.nextState, this.nextState.IndexOf(';') + 1);
+				}
+				// Skips the 7 characters of "IdList=".
+				string idList = FdH.w(this.nextState, 7);
+				if (idList.IndexOf(";TimestampList=") > 0) {
+					// Skips the 15 characters of ";TimestampList=" to reach the comma-separated
+					// times, which stay parallel to the ids.
+					string[] stamps = ax.Uv(FdH.w(idList, idList.IndexOf(";TimestampList") + 15), true, ',');
+					timestamps = ax.kh(stamps);
+					idList = FdH.N(idList, 0, idList.IndexOf(";TimestampList"));
+				}
+				string[] idValues = ax.Uv(idList, true, ',');
+				ids = ax.kh(idValues);
+			}
+			// Clears the listing parameters so they are not sent with the by-id requests.
+			request.vm("paramnames");
+			request.vm("paramvalues");
+			string apiKey = conn.GetConnectionProperty("APIKey");
+			if (!ax.LZ(apiKey)) {
+				apiKey = FzL.b(apiKey);
+				request.jB("paramnames#", "hapikey");
+				request.jB("paramvalues#", apiKey);
+				request.jB("requireaccesstoken", "false");
+			} else if (ax.LZ(conn.GetConnectionProperty("oauthaccesstoken"))) {
+				// The request can only go ahead with either an API key or an OAuth access token.
+				throw LwV.D("Delete", "All queries against HubSpot must be authenticated. Please consult the help for information on how to authenticate to HubSpot.");
+			}
+			Fzz.E(table, (CC) conn, request, builder.C());
+			if (builder.V()) {
+				request.jB("paramnames#", "showListMemberships");
+				request.jB("paramvalues#", "true");
+			}
+			AddStaticXPaths(repeatXPath, gg.S(conn, table));
+			offsetParam = FzI.w(baseType);
+			request.jB("repeatelement", repeatXPath);
+			// A stored offset resumes one paged request directly; otherwise ids are fetched one by
+			// one (or one batch for bc) until fv sets nextPage or the ids run out.
+			if (!ax.LZ(nextOffset)) {
+				continuePaging = true;
+				request.jB("paramnames", offsetParam);
+				request.jB("paramvalues", nextOffset);
+				request.jB("url", FzI.H(baseType));
+				context.yG(new LwL(), request, this);
+			} else {
+				while (ax.LZ(this.nextPage)) {
+					if (ids.jB() == 0) {
+						break;
+					}
+					mode = "getbyid";
+					try {
+						runner.ch();
+						// An empty nextPage means fv did not stop this page, so the handled id and
+						// its timestamp are dropped before the next loop.
+						if (this.nextPage.Equals("")) {
+							this.RemoveProcessedIds();
+							if (timestamps.jB() > 0) {
+								timestamps.RemoveAt(0);
+							}
+						}
+					}
+					catch (UK ex) {
+						throw new Us(ax.kc(ex));
+					}
+					catch (Exception ex) {
+						throw new Us(ex);
+					}
+				}
+			}
+		}
+		private string GetIdColumn(FzI.iu type) {
+			string column = "id";
+			if (type == FzI.iu.bs || type == FzI.iu.L || type == FzI.iu.bc || type == FzI.iu.be || type == FzI.iu.bo || type == FzI.iu.bp || type == FzI.iu.bq || type == FzI.iu.cmd) {
+				column = "vid";
+			} else if (type == FzI.iu.K) {
+				column = "dealid";
+			} else if (type == FzI.iu.z) {
+				column = "companyid";
+			} else if (type == FzI.iu.Z) {
+				column = "objectid";
+			}
+			string result = column;
+			return result;
+		}
+		private void AddStaticXPaths(string prefix, ColumnInfo[] columns) {
+			int slot = request.BG("staticnames");
+			foreach (ColumnInfo column in columns) {
+				string xpath = column.GetExtraInfo("other:relativexpath");
+				if (!ax.LZ(xpath)) {
+					request.ee("staticnames", column.GetColumnName(), slot);
+					request.ee("staticxpaths", prefix + xpath, slot++);
+				}
+			}
+		}
+		private string BuildUrl(FzI.iu type, wUz<string> values) {
+			string url = "";
+			// These types fetch a single record, the first id, as a path segment.
+			if (type == FzI.iu.bf || type == FzI.iu.bd || type == FzI.iu.bz || type == FzI.iu.I) {
+				url = FzI.H(type) + "/" + values.Qh(0) + "?";
+			} else if (type == FzI.iu.bc) {
+				urlBuilder.S(0);
+				// bc packs up to batchSize ids into one URL as repeated "vid=" parameters.
+				for (int index = 0; index < values.jB() && index < batchSize; index++) {
+					if (urlBuilder.t() == 0) {
+						urlBuilder.va(FzI.H(type)).va("?");
+					} else {
+						urlBuilder.va("&");
+					}
+					urlBuilder.va("vid=" + values.Qh(index));
+					if (this.tableType == FzI.iu.cmd) {
+						request.jB("idlist#", values.Qh(index));
+					}
+				}
+				url = urlBuilder.ToString();
+			}
+			string result = url;
+			return result;
+		}
+		private string JoinFrom(int start, wUz<string> values) {
+			Fdz joined = new Fdz();
+			while (start < values.jB()) {
+				joined.va((joined.t() > 0 ? "," : "") + values.Qh(start));
+				start++;
+			}
+			string result = joined.ToString();
+			return result;
+		}
+		/// <summary>
+		/// Maps each returned row onto the table's column order and decides the paging state to
+		/// store.
+		/// </summary>
+		public void fv(FPF row) {
+			context.Bc().vy(true);
+			if (timestamps.jB() > 0) {
+				row.jB("LastUpdatedTime", timestamps.Qh(0));
+			}
+			FdC rowColumns = (FdC) row.Ba();
+			Fdy keys = rowColumns.q();
+			FdV values = (FdV) row.BW();
+			FdV mapped = null;
+			if (this.baseType == FzI.iu.bc) {
+				// For bc the row's own columns are taken as they come, with no remapping.
+				columnIndexes = rowColumns;
+				mapped = values;
+			} else {
+				mapped = new FdV(columnIndexes.H());
+				for (int index = 0; index < columnIndexes.H(); index++) {
+					mapped.Add(null);
+				}
+				while (keys.vy()) {
+					object key = keys.vx();
+					if (columnIndexes.ContainsKey(key)) {
+						int source = (int) rowColumns.C(key);
+						int target = (int) columnIndexes.C(key);
+						mapped.F(target, values.X(source));
+					}
+				}
+			}
+			context.Bc().vf(mapped);
+			context.Bc().ve(columnIndexes);
+			// Outside bc, a row is counted once per request; ch resets the flag, so several rows
+			// from one record count as one.
+			if (!counted || this.baseType == FzI.iu.bc) {
+				rowCount++;
+				counted = true;
+			}
+			bool hasMore = ax.fM(row.BR("has-more"), false);
+			if (!hasMore) {
+				hasMore = ax.fM(row.BR("hasmore"), false);
+			}
+			if (this.nextPage.Equals("")) {
+				if (hasMore || continuePaging) {
+					if (ax.LZ(nextState)) {
+						// Saves the ids after the current one, so the saved state resumes past the
+						// record being read.
+						nextState = "IdList=" + JoinFrom(1, ids);
+					}
+					if (hasMore && !ax.LZ(row.BR(offsetParam))) {
+						nextPage = "NextPage=" + row.BR(offsetParam) + ";" + nextState;
+					} else {
+						nextPage = nextState;
+					}
+				} else if (rowCount == PageSize && this.baseType != FzI.iu.bc || rowCount == batchSize && this.baseType == FzI.iu.bc && ids.jB() > 0) {
+					this.RemoveProcessedIds();
+					if (timestamps.jB() > 0) {
+						timestamps.RemoveAt(0);
+					}
+					this.nextPage = "IdList=" + JoinFrom(0, ids) + (timestamps.jB() > 0 ? ";TimestampList=" + JoinFrom(0, timestamps) : "");
+				}
+			}
+			if (!ax.LZ(this.nextPage)) {
+				context.Qa("rows@next", this.nextPage);
+			}
+			if (this.tableType == FzI.iu.cmd) {
+				ProcessHistory(row);
+			}
+			context.BK();
+		}
+		protected internal wQJ<string, string> cmz = new wQJ<string, string>();
+		private void ProcessHistory(FPF row) {
+			if (cmy == null) {
+				cmy = new wQJ<string, string>();
+				for (int index = 0; index < request.BG("staticxpaths"); index++) {
+					string name = request.jo("staticnames", index);
+					string xpath = request.jo("staticxpaths", index);
+					xpath = ax.Ux(xpath, "/json/*/", "");
+					cmy.V(name.ToLower(), xpath.ToLower());
+				}
+				gg.YJ(columnIndexes, cmy);
+			}
+			Fzz.A(row, cmz);
+		}
+		private void RemoveProcessedIds() {
+			if (this.baseType != FzI.iu.bc) {
+				ids.RemoveAt(0);
+			} else {
+				// bc removes a whole batch, matching the ids BuildUrl put in one URL.
+				for (int removed = 0; removed < batchSize && ids.jB() > 0; removed++) {
+					ids.RemoveAt(0);
+				}
+			}
+		}
+		public void ch() {
+			counted = false;
+			if (mode.Equals("getids")) {
+				FPF[] results = context.em(new LwL(), request, context.Bj());
+				FPF[] items = results;
+				int position = 0;
+				while (position < items.Length) {
+					FPF item = items[position];
+					long updated = ax.fV(item.BR("lastUpdatedTime"), -1);
+					// Ids come newest first here: the first record not newer than the given time
+					// ends id collection.
+					if (minUpdatedTime > 0) {
+						if ((comparison == ComparisonType.BIGGER && updated > minUpdatedTime) || (comparison == ComparisonType.BIGGER_EQUAL && updated >= minUpdatedTime)) {
+							ids.Add(item.BR(idColumn));
+							timestamps.Add(updated + "");
+							rowCount++;
+						} else {
+							moreIds = false;
+							break;
+						}
+					} else {
+						ids.Add(item.BR(idColumn));
+						if (updated != -1) {
+							timestamps.Add(updated + "");
+						}
+						rowCount++;
+					}
+					position++;
+				}
+				string hasMore = "";
+				if (results.Length > 0) {
+					hasMore = results[results.Length - 1].BR("has-more");
+					if (ax.LZ(hasMore)) {
+						hasMore = results[results.Length - 1].BR("hasmore");
+					}
+				}
+				// Id collection stops on an empty page, a missing or "false" has-more flag, a
+				// reached limit or a missing offset.
+				if (results.Length == 0 || ax.LZ(hasMore) || FdH.F(hasMore, "false") || (limit > 0 && rowCount >= limit)) {
+					moreIds = false;
+				} else {
+					string offset = results[results.Length - 1].BR("offset");
+					if (!ax.LZ(offset)) {
+						request.ee("paramnames", offsetParam, paramIndex);
+						request.ee("paramvalues", offset, paramIndex);
+						if (countValue != -1 && countParamIndex != -1) {
+							// Example: limit 30 with 20 ids read asks for only 10 on the next
+							// page.
+							int remaining = limit - rowCount;
+							if (remaining > 0 && remaining < countValue) {
+								countValue = remaining;
+							}
+							request.ee("paramnames", countParam, countParamIndex);
+							request.ee("paramvalues", countValue + "", countParamIndex);
+						}
+					} else {
+						moreIds = false;
+					}
+				}
+			} else if (mode.Equals("getbyid")) {
+				request.jB("url", BuildUrl(baseType, ids));
+				string countName = FzI.g(baseType);
+				if (!ax.LZ(countName)) {
+					int count = FzI.k(baseType);
+					// The count parameter goes in slot 0 of the by-id request.
+					request.ee("paramnames", countName, 0);
+					request.ee("paramvalues", count + "", 0);
+				}
+				if (this.tableType == FzI.iu.cmd) {
+					request.jB("setusesink", "true");
+					request.jB("paramnames#", "propertyMode");
+					request.jB("paramvalues#", "value_and_history");
+				}
+				context.yG(new LwL(), request, this);
+			}
+		}
+		public wUz<FPF> ca() {
+			wUz<FPF> result = null;
+			return result;
+		}
+		private FaC context = null;
+		private FPF request = null;
+		protected internal wQJ<string, string> cmy = null;
+		private int countValue = -1;
+		private int countParamIndex = -1;
+		private ComparisonType comparison;
+		private string countParam;
+		private string mode = "";
+	}
+}

@@ -1,0 +1,50 @@
+namespace dho210N
+{
+	/// <summary>
+	/// Resulthandler for HubSpot.CheckObjectSyncStatus
+	///
+	/// </summary>
+	internal class HubSpotCheckObjectSyncStatusHandler :  FzL, IO, Om
+	{
+		/// <summary>
+		/// Builds a GET to the sync-status endpoint from the objecttype and integratorobjectid
+		/// inputs, which are appended to the path as given.
+		/// </summary>
+		public void ez(FaC statement)
+		{
+			A();
+			o = "https://api.hubapi.com/extensions/ecomm/v1/sync-status/" +
+				statement.Bi("objecttype") + "/" +
+				statement.Bi("integratorobjectid");
+			T.jB("requestType", "GET");
+			T.jB("url", o);
+			statement.yG(new LwL(), T, this);
+		}
+
+		/// <summary>
+		/// Copies five fields of the current response row into output columns named in PascalCase,
+		/// then emits one output row per call.
+		/// </summary>
+		public void fv(FPF row)
+		{
+			string val1 = v.Bc().BR("lastProcessedAt");
+			string val2 = v.Bc().BR("numErrors");
+            string val3 = v.Bc().BR("hubspotId");
+            string val4 = v.Bc().BR("objectType");
+            string val5 = v.Bc().BR("externalObjectId");
+
+			v.Qa("LastProcessedAt", val1);
+			v.Qa("NumErrors", val2);
+			v.Qa("HubspotId", val3);
+			v.Qa("ObjectType", val4);
+			v.Qa("ExternalObjectId", val5);
+			v.BK();
+		}
+
+		public string fl()
+		{
+            string resourceName = null;
+			return resourceName;
+		}
+	}
+}

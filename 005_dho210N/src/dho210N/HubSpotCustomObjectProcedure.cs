@@ -1,0 +1,184 @@
+using System;
+using System.Linq;
+
+namespace dho210N {
+	using EvdeFen.Sql;
+
+	/// <summary>
+	/// Creates, updates or deletes a custom object schema. The three flags come from operationName
+	/// and decide the body, the HTTP verb, the URL and how the result is read.
+	/// </summary>
+	internal class HubSpotCustomObjectProcedure : FHI, IO, Om {
+		private bool UpdateCustomObject = false;
+
+		private bool DeleteCustomObject = false;
+
+		private bool CreateCustomObject = false;
+
+		public void ez(FaC operation) {
+			DeleteCustomObject = ax.fc(operation.Bi("operationName"), "DeleteCustomObject");
+			UpdateCustomObject = ax.fc(operation.Bi("operationName"), "UpdateCustomObject");
+			CreateCustomObject = ax.fc(operation.Bi("operationName"), "CreateCustomObject");
+			vs(operation);
+			string objectName = "";
+			// Only update and delete need the object name, because it becomes the last URL
+			// segment. A create leaves it empty.
+			if (UpdateCustomObject || DeleteCustomObject)
+				objectName = FHI.t(operation);
+			Lw dataToSend = new Lw();
+			// When creating, the flagged fields must be present. A missing one throws before any
+			// request is sent.
+			CreateJsonObjectProperties("/name", "ObjectName", dataToSend, CreateCustomObject, false);
+			CreateJsonObjectProperties("/labels/singular", "ObjectLabelSingular", dataToSend, CreateCustomObject, false);
+			CreateJsonObjectProperties("/labels/plural", "ObjectLabelPlural", dataToSend, CreateCustomObject, false);
+			CreateJsonObjectProperties("/primaryDisplayProperty", "PrimaryDisplayProperty", dataToSend, CreateCustomObject, true);
+			// "{0}" takes the input row index, so each row of PropertyName becomes properties[i].
+			CreateJsonObjectProperties("/properties[{0}]/name", "PropertyName", dataToSend, CreateCustomObject, true);
+			CreateJsonObjectProperties("/properties[{0}]/label", "PropertyLabel", dataToSend, CreateCustomObject, false);
+			CreateJsonObjectPropertiesNoCheck("/properties[{0}]/groupName", "PropertyGroupName", dataToSend);
+			CreateJsonObjectPropertiesNoCheck("/properties[{0}]/description", "PropertyDescription", dataToSend);
+			// "{1}" entries split the row value on commas. For row 0, "A, B" gives
+			// properties[0]/options[0]/label "A" and options[1] "B".
+			CreateJsonObjectPropertiesNoCheck("/properties[{0}]/options[{1}]/label", "PropertyOptionsLabel", dataToSend);
+			CreateJsonObjectPropertiesNoCheck("/properties[{0}]/options[{1}]/value", "PropertyOptionsValue", dataToSend);
+			CreateJsonObjectPropertiesNoCheck("/properties[{0}]/options[{1}]/description", "PropertyOptionsDescription", dataToSend);
+			CreateJsonObjectPropertiesNoCheck("/properties[{0}]/options[{1}]/displayOrder", "PropertyOptionsDisplayOrder", dataToSend);
+			// Boolean-like values are lowercased, so "True" is sent as "true".
+			CreateJsonObjectProperties("/properties[{0}]/options[{1}]/hidden", "PropertyOptionsHidden", dataToSend, false, true);
+			CreateJsonObjectPropertiesNoCheck("/properties[{0}]/displayOrder", "PropertyDisplayOrder", dataToSend);
+			CreateJsonObjectProperties("/properties[{0}]/hasUniqueValue", "PropertyHasUniqueValue", dataToSend, false, true);
+			CreateJsonObjectProperties("/properties[{0}]/hidden", "PropertyHidden", dataToSend, false, true);
+			CreateJsonObjectPropertiesNoCheck("/properties[{0}]/type", "PropertyType", dataToSend);
+			CreateJsonObjectPropertiesNoCheck("/properties[{0}]/fieldType", "PropertyFieldType", dataToSend);
+			CreateJsonObjectProperties("/requiredProperties[{0}]", "RequiredProperty", dataToSend, false, true);
+			CreateJsonObjectProperties("/searchableProperties[{0}]", "SearchableProperty", dataToSend, false, true);
+			CreateJsonObjectProperties("/secondaryDisplayProperties[{0}]", "SecondaryDisplayProperty", dataToSend, false, true);
+			CreateJsonObjectPropertiesNoCheck("/associatedObjects[{0}]", "AssociatedObject", dataToSend);
+			CreateJsonObjectProperties("/restorable", "Restorable", dataToSend, false, true);
+			string apiKey = this.O.BR("APIKey");
+			string type = "";
+			if (CreateCustomObject) {
+				type = "POST";
+			} else if (UpdateCustomObject) {
+				type = "PATCH";
+			} else {
+				type = "DELETE";
+			}
+			string requestData = dataToSend.ToString();
+			// An update with no fields to change returns Success false and sends no request.
+			if (UpdateCustomObject && ax.LZ(requestData)) {
+				operation.Qa("Success", "false");
+				operation.BK();
+				return;
+			}
+			this.O.jB("requesttype", type);
+			// A delete keeps "/json/total" as the repeat element. A create or update sends a body
+			// and reads the whole "/json" instead.
+			this.O.jB("repeatelement", "/json/total");
+			this.O.jB("url", GetDataURL(objectName, apiKey));
+			if (UpdateCustomObject || CreateCustomObject) {
+                this.O.jB("postdata", requestData);
+                this.O.jB("repeatelement", "/json");
+			}
+			try {
+				operation.yG(new HubSpotHttpErrorIterator(), this.O, this);
+			} catch (VC ex) {
+				// A 404 reaches here as Et and is reported as Success false. An "Unable to infer
+				// object type" error is swallowed with no result row. Anything else is rethrown.
+				if (ex is Et) {
+					operation.Qa("Success", "false");
+					operation.BK();
+				} else {
+					if (!ax.US(ex.O(), "Unable to infer object type from:", true)) {
+						throw ex;
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Writes every row of requestHeader into the request at jsonEntry. If checkNotEmptyValues
+		/// is set, at least one row must exist.
+		/// </summary>
+		private void CreateJsonObjectProperties(string jsonEntry, string requestHeader, Lw request, bool checkNotEmptyValues, bool valueToLower) {
+			if (checkNotEmptyValues && (this.O.BG(requestHeader) < 1))
+				throw new VC("500", "At least ObjectName, ObjectLabelSingular, ObjectLabelPlural, PropertyName, PropertyLabel and PrimaryDisplayProperty are required when creating a Custom Object.");
+			for (int i = 0; (i < this.O.BG(requestHeader)); i = (i + 1)) {
+				FHI.r(requestHeader, this.O, i);
+				// Empty row values are skipped, so they leave no element in the JSON.
+				if (!ax.LZ(this.O.jo(requestHeader, i))) {
+					if (ax.US(jsonEntry, "[{1}]", true)) {
+						int columnIndex = 0;
+						string[] multiElementColumn = ax.Vf(this.O.jo(requestHeader, i), ",");
+						for (int j = 0; (j < multiElementColumn.Length); j = (j + 1)) {
+							string element = multiElementColumn[j];
+							string elementHolder = ax.di(element);
+							// Blank comma elements are skipped but still advance columnIndex.
+							// "A,,B" puts B at options[2].
+							if (!ax.LZ(elementHolder)) {
+								request.q("/json" + ax.VD(jsonEntry, new string[] { i.ToString(), columnIndex.ToString() }), (valueToLower ? elementHolder.ToLower() : elementHolder), Fm<FO>.T);
+							}
+							columnIndex = (columnIndex + 1);
+						}
+					} else {
+						request.q(("/json" + ax.VH(jsonEntry, i.ToString())), (valueToLower ? this.O.jo(requestHeader, i).ToLower() : this.O.jo(requestHeader, i)), Fm<FO>.T);
+					}
+				}
+			}
+		}
+
+		private void CreateJsonObjectPropertiesNoCheck(string jsonEntry, string requestHeader, Lw request) {
+			CreateJsonObjectProperties(jsonEntry, requestHeader, request, false, false);
+		}
+
+		/// <summary>
+		/// An error status gives Success false. Create and update report success only when the
+		/// response has a name. Delete passes on the response's own success field.
+		/// </summary>
+		public void fv(FPF result) {
+			FPF finalResult = ciw.Bj();
+			finalResult.vy(true);
+			ciw.Bc().vy(true);
+			bool success = !ax.fc(result.BR("status"), "error");
+			if (!success) {
+				finalResult.jB("Success", "false");
+			} else if ((CreateCustomObject || UpdateCustomObject)) {
+				finalResult.jB("ObjectName", result.BR("name"));
+				finalResult.jB("ObjectLabel", result.BR("labels.plural"));
+				finalResult.jB("Success", (!ax.LZ(result.BR("name"))).ToString());
+			} else {
+				finalResult.jB("Success", result.BR("success"));
+			}
+			ciw.Bc().ve(finalResult.Ba());
+			ciw.Bc().vf(finalResult.BW());
+			ciw.BK();
+		}
+
+		private string GetDataURL(string operationUrl, string apiKey) {
+			Fdz providerStr = new Fdz();
+			providerStr.va(LtR.N(true));
+			if (CreateCustomObject) {
+				providerStr.va("/crm-object-schemas/v3/schemas");
+			} else if (UpdateCustomObject) {
+				providerStr.va("/crm-object-schemas/v3/schemas/").va(operationUrl);
+			} else {
+				providerStr.va("/crm-object-schemas/v3/schemas/").va(operationUrl);
+			}
+			// The API key goes into the hapikey query parameter, joined with "&" if the URL
+			// already has a query.
+			if (!ax.LZ(apiKey)) {
+				providerStr.va((providerStr.M("?") > -1 ? "&" : "?")).va("hapikey").va("=").va(apiKey);
+			}
+			string url = providerStr.ToString();
+			return url;
+		}
+
+		/// <summary>
+		/// A null iterator name is returned here.
+		/// </summary>
+		public string fl() {
+			string iteratorName = null;
+			return iteratorName;
+		}
+	}
+}

@@ -1,0 +1,136 @@
+using System;
+using System.Linq;
+
+namespace dho210N {
+	using EvdeFen.Sql;
+
+	/// <summary>
+	/// Creates, updates or deletes a custom property on an object. The object name is always part
+	/// of the URL.
+	/// </summary>
+	internal class HubSpotCustomPropertyProcedure : FHI, IO, Om {
+		private bool DeleteCustomProperty = false;
+
+		private bool UpdateCustomProperty = false;
+
+		private bool CreateCustomProperty = false;
+
+		public void ez(FaC operation) {
+			DeleteCustomProperty = ax.fc(operation.Bi("operationName"), "DeleteCustomProperty");
+			UpdateCustomProperty = ax.fc(operation.Bi("operationName"), "UpdateCustomProperty");
+			CreateCustomProperty = ax.fc(operation.Bi("operationName"), "CreateCustomProperty");
+			vs(operation);
+			Lw dataToSend = new Lw();
+			string objectName = FHI.t(operation);
+			string propertyName = "";
+			// Update and delete address the property by name in the path. Create sends the name in
+			// the body, lowercased.
+			if (UpdateCustomProperty || DeleteCustomProperty) {
+				propertyName = FHI.F(operation, objectName);
+			} else {
+				CreateJsonObjectProperties("/name", "PropertyName", dataToSend, CreateCustomProperty, true);
+			}
+			// When creating, label, group, type and fieldType are also required and throw if
+			// absent.
+			CreateJsonObjectProperties("/label", "PropertyLabel", dataToSend, CreateCustomProperty, false);
+			CreateJsonObjectProperties("/groupName", "PropertyGroupName", dataToSend, CreateCustomProperty, false);
+			CreateJsonObjectPropertiesNoCheck("/description", "PropertyDescription", dataToSend);
+			CreateJsonObjectPropertiesNoCheck("/options[{0}]/label", "PropertyOptionsLabel", dataToSend);
+			CreateJsonObjectPropertiesNoCheck("/options[{0}]/value", "PropertyOptionsValue", dataToSend);
+			CreateJsonObjectPropertiesNoCheck("/options[{0}]/description", "PropertyOptionsDescription", dataToSend);
+			CreateJsonObjectPropertiesNoCheck("/options[{0}]/displayOrder", "PropertyOptionsDisplayOrder", dataToSend);
+			CreateJsonObjectProperties("/options[{0}]/hidden", "PropertyOptionsHidden", dataToSend, false, true);
+			CreateJsonObjectPropertiesNoCheck("/displayOrder", "PropertyDisplayOrder", dataToSend);
+			CreateJsonObjectProperties("/hasUniqueValue", "PropertyHasUniqueValue", dataToSend, false, true);
+			CreateJsonObjectProperties("/hidden", "PropertyHidden", dataToSend, false, true);
+			CreateJsonObjectProperties("/type", "PropertyType", dataToSend, CreateCustomProperty, false);
+			CreateJsonObjectProperties("/fieldType", "PropertyFieldType", dataToSend, CreateCustomProperty, false);
+			CreateJsonObjectProperties("/formField", "FormField", dataToSend, false, true);
+			string apiKey = this.O.BR("APIKey");
+			string type = "";
+			if (CreateCustomProperty) {
+				type = "POST";
+			} else if (UpdateCustomProperty) {
+				type = "PATCH";
+			} else {
+				type = "DELETE";
+			}
+			string requestData = dataToSend.ToString();
+			// An empty update body returns Success false without calling the service.
+			if (UpdateCustomProperty && ax.LZ(requestData)) {
+				operation.Qa("Success", "false");
+				operation.BK();
+				return;
+			}
+			this.O.jB("requesttype", type);
+			this.O.jB("repeatelement", "/json/total");
+			// For object "contacts" and property "x" this yields ".../properties/contacts/x", with
+			// "?hapikey=" appended only when an API key is set.
+			this.O.jB("url", LtR.N(false) + "/properties/" + objectName + ((ax.LZ(propertyName)) ? "" : "/" + propertyName) + ((ax.LZ(apiKey)) ? "" : "?hapikey=" + apiKey));
+			if (UpdateCustomProperty || CreateCustomProperty) {
+				this.O.jB("postdata", requestData);
+				this.O.jB("repeatelement", "/json");
+			}
+			try {
+				operation.yG(new HubSpotHttpErrorIterator(), this.O, this);
+			} catch (VC ex) {
+				// A missing object or property counts as nothing to do and produces no result row.
+				// A 404 (Et) gives Success false.
+				if (ax.US(ex.O(), "Unable to infer object type from:", true) || ax.US(ex.O(), "Couldn't find a Property with the given name", true)) {
+					//do nothing, object doesn't exist
+				} else {
+					if (ex is Et) {
+						operation.Qa("Success", "false");
+						operation.BK();
+					} else {
+						throw ex;
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Unlike the custom object version, this does no comma splitting. Each row value maps to a
+		/// single element.
+		/// </summary>
+		private void CreateJsonObjectProperties(string jsonEntry, string requestHeader, Lw request, bool checkNotEmptyValues, bool valueToLower) {
+			if (checkNotEmptyValues && (this.O.BG(requestHeader) < 1))
+				throw new VC("500", "At least ObjectFullyQualifiedName or TableName, PropertyName, PropertyLabel, PropertyGroupName, PropertyType and PropertyFieldType are required when creating a Custom Property.");
+			for (int i = 0; (i < this.O.BG(requestHeader)); i = (i + 1)) {
+				FHI.r(requestHeader, this.O, i);
+				if (!ax.LZ(this.O.jo(requestHeader, i))) {
+					request.q("/json" + ax.VH(jsonEntry, i.ToString()), (valueToLower ? this.O.jo(requestHeader, i).ToLower() : this.O.jo(requestHeader, i)), Fm<FO>.T);
+				}
+			}
+		}
+
+		private void CreateJsonObjectPropertiesNoCheck(string jsonEntry, string requestHeader, Lw request) {
+			CreateJsonObjectProperties(jsonEntry, requestHeader, request, false, false);
+		}
+
+		public void fv(FPF result) {
+			FPF finalResult = ciw.Bj();
+			finalResult.vy(true);
+			ciw.Bc().vy(true);
+			bool success = !ax.fc(result.BR("status"), "error");
+			if (!success) {
+				finalResult.jB("Success", "false");
+			} else if ((CreateCustomProperty || UpdateCustomProperty)) {
+				finalResult.jB("PropertyName", result.BR("name"));
+				finalResult.jB("PropertyLabel", result.BR("label"));
+				// Success is true only when the response echoes a property name.
+				finalResult.jB("Success", (!ax.LZ(result.BR("name"))).ToString());
+			} else {
+				finalResult.jB("Success", result.BR("success"));
+			}
+			ciw.Bc().ve(finalResult.Ba());
+			ciw.Bc().vf(finalResult.BW());
+			ciw.BK();
+		}
+
+		public string fl() {
+			string iteratorName = null;
+			return iteratorName;
+		}
+	}
+}

@@ -1,0 +1,30 @@
+namespace dho210N {
+	using EvdeFen.Sql;
+
+	internal class HubSpotDeleteFileProcedure : FHI, IO, Om {
+		public void ez(FaC operation) {
+			vs(operation);
+			this.O.jB("IsDeleteProcedure", "true");
+			string fileId = operation.Bi("fileId");
+			// fileId is required. An empty one throws before any request is sent.
+			if (ax.LZ(fileId)) {
+				throw new VC("500", "At least FileLocation or EncodedFileData and FileName, along with the Access level attribute are required when uploading a file.");
+			}
+			// The gdpr-delete endpoint is called with DELETE. A 204 reply is turned into Success
+			// true by the error iterator.
+			this.O.jB("url", "https://api.hubapi.com/files/v3/files/" + fileId + "/gdpr-delete");
+			this.O.jB("requesttype", "DELETE");
+			operation.yG(new HubSpotHttpErrorIterator(), this.O, this);
+		}
+
+		public string fl() {
+			string iteratorName = null;
+			return iteratorName;
+		}
+
+		public void fv(FPF result) {
+			ciw.Qa("Success", result.BR("Success"));
+			ciw.BK();
+		}
+	}
+}

@@ -1,0 +1,294 @@
+using System;
+
+namespace dho210N
+{
+    /// <summary>
+    /// Resulthandler for HubSpot.Delete operation.
+    /// </summary>
+    internal class HubSpotDeleteOperationResultHandler : FzL, IO, Om
+    {
+        internal string deletedId;
+
+        /// <summary>
+        /// Maps the table name to a delete request. Most tables send DELETE to a base URL plus the
+        /// escaped key. Some send POST or PUT with a body instead.
+        /// </summary>
+        public void ez(FaC statement)
+        {
+            X(statement);
+            A();
+            V();
+            cmp.I();
+            //set request type to DELETE
+            t = "DELETE";
+            FzI.iu fxH;
+
+            // The checks run in order and the first match wins, so "DealAssociations" is tested
+            // before "Deals".
+            if (FdH.F(cml, "Companies"))
+            {
+                fxH = FzI.iu.Delete;
+                // The pI call supplies the message used when a required key column is missing from
+                // the criteria.
+                deletedId = ((string)cmp.ll().C("companyid")).pI("CompanyId should be specified for this operation!");
+                o = FzI.H(fxH) + "/" + deletedId.dQ();
+            }
+            else if (FdH.F(cml, "Contacts"))
+            {
+                fxH = FzI.iu.ContactsDelete;
+                deletedId = ((string)cmp.ll().C("vid")).pI("VID should be specified for this operation!");
+                o = FzI.H(fxH) + "/" + deletedId.dQ();
+            }
+            else if (FdH.F(cml, "Tickets"))
+            {
+                fxH = FzI.iu.TicketsDelete;
+                deletedId = ((string)cmp.ll().C("id")).pI("Id should be specified for this operation!");
+                o = FzI.H(fxH) + "/" + deletedId.dQ();
+            }
+            else if (FdH.F(cml, "DealAssociations"))
+            {
+                var dealId = ((string)cmp.ll().C("dealid")).pI("DealId should be specified for this operation!");
+                var associatedId = ((string)cmp.ll().C("associatedid")).pI("AssociatedId should be specified for this operation!");
+                var associationType = ((string)cmp.ll().C("associationtype")).pI("AssociationType should be specified for this operation!");
+                fxH = FzI.iu.DealsDeleteAssociation;
+                // The association delete takes the deal id and the upper-cased association type in
+                // the URL, with the associated id passed as a query parameter.
+                o = string.Format(FzI.H(fxH), dealId, associationType.ToUpper());
+                T.jB("paramnames#", "id");
+                T.jB("paramvalues#", associatedId);
+            }
+            else if (FdH.F(cml, "Deals"))
+            {
+                fxH = FzI.iu.DealsDelete;
+                deletedId = ((string)cmp.ll().C("dealid")).pI("DealId should be specified for this operation!");
+                o = FzI.H(fxH) + "/" + deletedId.dQ();
+            }
+            else if (FdH.F(cml, "ContactsInList"))
+            {
+                var vid = ((string)cmp.ll().C("vid")).pI("VID is required for this operation!");
+                var listid = ((string)cmp.ll().C("listid")).pI("ListId is required for this operation!");
+                fxH = FzI.iu.ListDeleteFromList;
+                o = string.Format(FzI.H(fxH), listid);
+                var postdata = this.H(vid);
+                T.jB("postdata", postdata);
+                // Removing a contact from a list is sent as a POST whose body names the contact.
+                t = "POST";
+            }
+            else if (FdH.F(cml, "ContactLists"))
+            {
+                fxH = FzI.iu.ListDelete;
+                deletedId = ((string)cmp.ll().C("listid")).pI("ListId is required for this operation!");
+                o = FzI.H(fxH) + "/" + deletedId.dQ();
+            }
+            else if (FdH.F(cml, "CompanyProperties"))
+            {
+                fxH = FzI.iu.CompanyPropertiesUnique;
+                deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
+                o = FzI.H(fxH) + "/" + deletedId.dQ();
+            }
+            else if (FdH.F(cml, "CompanyPropertyGroups"))
+            {
+                fxH = FzI.iu.CompanyPropertyGroupsDelete;
+                deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
+                o = FzI.H(fxH) + "/" + deletedId.dQ();
+            }
+            else if (FdH.F(cml, "ContactProperties"))
+            {
+                fxH = FzI.iu.ContactPropertyGet;
+                deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
+                o = FzI.H(fxH) + "/named/" + deletedId.dQ();
+            }
+            else if (FdH.F(cml, "ContactPropertyGroups"))
+            {
+                fxH = FzI.iu.ContactPropertyGroupsDeleteOne;
+                deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
+                o = FzI.H(fxH) + "/" + deletedId.dQ();
+            }
+            else if (FdH.F(cml, "TicketProperties"))
+            {
+                fxH = FzI.iu.TicketPropertyDeleteGet;
+                deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
+                o = FzI.H(fxH) + "/named/" + deletedId.dQ();
+            }
+            else if (FdH.F(cml, "TicketPropertyGroups"))
+            {
+                fxH = FzI.iu.TicketPropertyGroupsDeleteGet;
+                deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
+                o = FzI.H(fxH) + "/named/" + deletedId.dQ();
+            }
+            else if (FdH.F(cml, "DealProperties"))
+            {
+                fxH = FzI.iu.DealPropertiesUnique;
+                deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
+                o = FzI.H(fxH) + "/" + deletedId.dQ();
+            }
+            else if (FdH.F(cml, "DealPropertyGroups"))
+            {
+                fxH = FzI.iu.DealPropertyGroupsDelete;
+                deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
+                o = FzI.H(fxH) + "/" + deletedId.dQ();
+            }
+            else if (FdH.F(cml, "Engagements"))
+            {
+                fxH = FzI.iu.EngagementsDelete;
+                deletedId = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
+                o = FzI.H(fxH) + "/" + deletedId.dQ();
+            }
+            else if (FdH.F(cml, "Forms"))
+            {
+                fxH = FzI.iu.FormsDeleteForm;
+                deletedId = ((string)cmp.ll().C("guid")).pI("Guid is required for this operation!");
+                o = FzI.H(fxH) + "/" + deletedId.dQ();
+            }
+            else if (FdH.F(cml, "Settings"))
+            {
+                fxH = FzI.iu.SettingsSingleEntity;
+                deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
+                // Settings puts the name in the query string, and the URL ends with "&" so that
+                // more parameters can follow.
+                o = FzI.H(fxH) + "?name=" + deletedId.dQ() + "&";
+            }
+            else if (FdH.F(cml, "SocialMediaMessages"))
+            {
+                fxH = FzI.iu.SocialMediaDeleteSocialGetStatusBasedOnGuid;
+                deletedId = ((string)cmp.ll().C("messageguid")).pI("MessageGuid is required for this operation!");
+                o = FzI.H(fxH) + "/" + deletedId.dQ();
+            }
+            else if (FdH.F(cml, "Workflows"))
+            {
+                fxH = FzI.iu.WorkflowsDelete;
+                deletedId = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
+                o = FzI.H(fxH) + "/" + deletedId.dQ();
+            }
+            else if (FdH.F(cml, "EmailSubscriptions"))
+            {
+                //update contact by email
+                fxH = FzI.iu.EmailSubscriptions;
+                var email = ((string)cmp.ll().C("email")).pI("Email is required for this operation!");
+                var subscriptionid = ((string)cmp.ll().C("subscriptionid")).pI("SubscriptionId is required for this operation!");
+                o = FzI.H(fxH) + "/" + email.dQ();
+                // An email subscription is unsubscribed with a PUT that sets subscribed to false
+                // and opts out, rather than with a DELETE.
+                var raw = @"{
+  ""subscriptionStatuses"":[
+    {
+      ""id"": " + subscriptionid.dr() + @",
+      ""subscribed"": false,
+      ""optState"": ""OPT_OUT""
+    }
+  ]
+}";
+                T.jB("postdata", raw);
+                t = "PUT";
+            }
+            else if (FdH.F(cml, "Products"))
+            {
+                var id = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
+                // A single id removes one product. A comma-separated list is sent as one batch
+                // archive POST.
+                if (id.IndexOf(",") < 0)
+                {
+                    fxH = FzI.iu.CRMObjectGetSingle;
+                    o = FzI.H(fxH) + id.dQ();
+                }
+                else
+                {
+                    fxH = FzI.iu.CRMBatchArchive;
+                    o = FzI.H(fxH);
+                    // Parentheses and quotes from an IN-style list are stripped, so "('1','2')"
+                    // becomes "1,2" inside the ids array.
+                    id = id.Ux("(", "");
+                    id = id.Ux(")", "");
+                    id = id.Ux("'", "");
+                    //add the ids to the request
+                    var batch = "{\r\n  \"ids\":[\r\n " + id + "\r\n]\r\n}";
+                    T.jB("postdata", batch);
+                    t = "POST";
+                }
+            }
+            else if (FdH.F(cml, "LineItems"))
+            {
+                // Line items follow the same single or batch rule as products.
+                var id = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
+                if (id.IndexOf(",") < 0)
+                {
+                    fxH = FzI.iu.CRMLineItemGetSingle;
+                    o = FzI.H(fxH) + id.dQ();
+                }
+                else
+                {
+                    fxH = FzI.iu.CRMLineItemBatchArchive;
+                    o = FzI.H(fxH);
+                    id = id.Ux("(", "");
+                    id = id.Ux(")", "");
+                    id = id.Ux("'", "");
+                    //add the ids to the request
+                    var batch = "{\r\n  \"ids\":[\r\n " + id + "\r\n]\r\n}";
+                    T.jB("postdata", batch);
+                    t = "POST";
+                }
+            }
+            else if (FdH.F(cml, "CRMAssociations"))
+            {
+                var fromObjectId = ((string)cmp.ll().C("fromobjectid")).pI("FromObjectId is required for this operation!");
+                var toObjectId = ((string)cmp.ll().C("toobjectid")).pI("ToObjectId is required for this operation!");
+                var category = ((string)cmp.ll().C("category")).pI("Category is required for this operation!");
+                var definitionId = ((string)cmp.ll().C("definitionid")).pI("DefinitionId is required for this operation!");
+                fxH = FzI.iu.CRMDeleteAssociation;
+                // An association delete is a PUT to a fixed URL, with the ids held in the body
+                // built by H.
+                t = "PUT";
+                var raw = this.H();
+                T.jB("postdata", raw);
+                o = FzI.H(fxH);
+            }
+            else if (FdH.F(cml, "MarketingEmails"))
+            {
+                fxH = FzI.iu.CampaignDelete;
+                deletedId = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
+                o = FzI.H(fxH) + "/" + deletedId.dQ();
+            }
+            else
+            {
+                // Any table not listed above cannot be deleted and raises an error.
+                throw LwV.D("Error", "{0} operation is not supported for table {1}", "Delete", cml);
+            }
+
+            // The cache key for the chosen endpoint is used as the repeat element of the response.
+            var cachekey = FzI.q(fxH);
+            T.jB("url", o);
+            T.jB("requesttype", t);
+            T.jB("repeatelement", cachekey);
+            statement.yG(new LwL(), T, this);
+
+            //no information provided for delete
+            v.Bc().jB("@affectedrows", "1");
+            v.BK();
+
+            // Rows gathered by fv are emitted after the affected-row summary, one output row each.
+            foreach (FPF row in m)
+            {
+                string[] keys = row.Bv();
+                for (int j = 0; j < keys.Length; j++)
+                {
+                    v.Qa(keys[j], row.jo(keys[j], 0));
+                }
+                v.BK();
+            }
+        }
+
+        public string fl()
+        {
+            string resourceName = "";
+            return resourceName;
+        }
+
+        /// <summary>
+        /// Buffers each response row so it can be emitted after the request finishes.
+        /// </summary>
+        public void fv(FPF row)
+        {
+            m.Add(row);
+        }
+    }
+}

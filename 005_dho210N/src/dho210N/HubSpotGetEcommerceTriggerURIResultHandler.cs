@@ -1,0 +1,38 @@
+namespace dho210N
+{
+    /// <summary>
+    /// Resulthandler for HubSpot.SpecialCommands GetEcommerceTriggerURI operation.
+    /// </summary>
+    internal class HubSpotGetEcommerceTriggerURIResultHandler : FzL, IO, Om
+    {
+        /// <summary>
+        /// Reads the import settings for the app given by the appid input through a GET.
+        /// </summary>
+        public void ez(FaC statement)
+        {
+
+            A();
+            o = "https://api.hubapi.com/extensions/ecomm/v1/import-settings?appId=" + statement.Bi("appid");
+            T.jB("requestType", "GET");
+            T.jB("url", o);
+            statement.yG(new LwL(), T, this);
+        }
+
+        /// <summary>
+        /// Each response row yields one output row holding only importTriggerUri.
+        /// </summary>
+        public void fv(FPF row)
+        {
+
+            string val1 = v.Bc().BR("importTriggerUri");
+            v.Qa("ImportTriggerURI", val1);
+            v.BK();
+        }
+
+        public string fl()
+        {
+            string resourceName = null;
+            return resourceName;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+namespace dho210N {
+	using EvdeFen.Sql;
+
+	internal class HubSpotOAuthAuthorizationURL : FQw {
+		public override void jR(FaC op, FEI resProvider) {
+			FdC authInfo = resProvider.am();
+			LtR.I(op, resProvider);
+            // Same as the access-token request: State is used unless IsEvdeFenOAuth replaces it
+            // with callback_url. Otherwise CallbackUrl becomes redirect_uri.
+            if (!ax.LZ(op.Bi("State"))) {
+				authInfo.E("state", op.Bi("State"));
+			}
+			if (ax.fM(op.Bi("IsEvdeFenOAuth"), false)) {
+				authInfo.E("state", op.Bi("callback_url"));
+				resProvider.N("https://oauth.evdefen.example/oauth/");
+			} else if (!ax.LZ(op.Bi("CallbackUrl"))) {
+				authInfo.E("redirect_uri", op.Bi("CallbackUrl"));
+			}
+		}
+	}
+}

@@ -1,0 +1,77 @@
+namespace dho210N
+{
+	/// <summary>
+	/// A resultset handler for HubSpot.SpecialCommands procedure.
+	/// </summary>
+	internal class HubSpotSpecialCommandsHandler : FzL, IO
+	{
+        public string fl()
+		{
+            string resourceName = null;
+			return resourceName;
+		}
+
+        /// <summary>
+        /// Passes the call to the handler that matches operationName. Names with no match produce
+        /// no output.
+        /// </summary>
+        public void ez(FaC statement)
+        {
+            X(statement);
+
+            // HubSpot specific stuff follows here.
+            var operationName = statement.Bi("operationName");
+            // The constraint types are registered for the operation before it is dispatched.
+            this.a.q(statement.Bi("constrainttypes"), operationName);
+
+            //GetEcommerceTriggerURI
+            if (operationName.fc("GetEcommerceTriggerURI"))
+            {
+                statement.Qd(new HubSpotGetEcommerceTriggerURIResultHandler(), T);
+            }
+            else if (operationName.fc("SetEcommerceTriggerURI"))
+            {
+                statement.Qd(new Ltw(), T);
+            }
+            else if (operationName.fc("InsertEngagement"))
+            {
+                statement.Qd(new FzO(), T);
+            }
+            else if (operationName.fc("ImportEcommercePages"))
+            {
+                statement.Qd(new Fzm(), T);
+            }
+            else if (operationName.fc("SendSyncMessages"))
+            {
+                statement.Qd(new Ltt(), T);
+            }
+            else if (operationName.fc("CheckObjectSyncStatus"))
+            {
+                statement.Qd(new HubSpotCheckObjectSyncStatusHandler(), T);
+            }
+            else if (operationName.fc("UploadFile"))
+            {
+                // UploadFile with a FileLocation gets an extra constraint registered before
+                // dispatch.
+                if (!ax.LZ(T.BR("FileLocation")))
+                {
+                    this.a.q(mQ.B, operationName);
+                }
+
+                statement.Qd(new LtU(), T);
+            }
+            else if (operationName.fc("GetTotalCountFromRecent"))
+            {
+                statement.Qd(new Fzd(), T);
+            }
+            else if (operationName.fc("UpdateWorkflowContacts"))
+            {
+                statement.Qd(new LtV(), T);
+            }
+            else if (operationName.fc("DeleteFile"))
+            {
+                statement.Qd(new HubSpotDeleteFileResultHandler(), T);
+            }
+        }
+    }
+}

@@ -1,0 +1,38 @@
+namespace dho210N {
+			using EvdeFen.Sql;
+
+			internal class HubSpotTotalCountProcedure : FHI, IO, Om {
+				public void ez(FaC operation) {
+					vs(operation);
+					int value;
+					int query;
+					// The two statement columns may come in either order. Whichever is named
+					// EndpointUrl supplies the URL, and the other supplies the POST body.
+					if (ax.fc("EndpointUrl", ((FHn)this).V.GetStatement().GetColumns().Get(0).GetColumnName())) {
+						value = 0;
+						query = 1;
+					} else {
+						value = 1;
+						query = 0;
+					}
+					//setting globals that will be used by the helper function:
+					this.O.jB("requesttype", "POST");
+					this.O.jB("repeatelement", "/json/total");
+					this.O.jB("url", ((FHn)this).V.GetStatement().GetColumns().Get(value).GetValueExpr().Evaluate().GetOriginalValue().ToString());
+					this.O.jB("postdata", ((FHn)this).V.GetStatement().GetColumns().Get(query).GetValueExpr().Evaluate().GetOriginalValue().ToString());
+					// The search query is POSTed, and the response's "total" is reported as
+					// totalCount.
+					operation.yG(new HubSpotHttpErrorIterator(), this.O, this);
+				}
+
+				public void fv(FPF result) {
+					ciw.Qa("totalCount", result.BR("total"));
+					ciw.BK();
+				}
+
+				public string fl() {
+					string ret = null;
+					return ret;
+				}
+			}
+		}

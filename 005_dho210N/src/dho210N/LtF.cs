@@ -1,0 +1,67 @@
+using System;
+
+namespace dho210N
+{
+    /// <summary>
+    /// Makes a one-row GET to the endpoint named by the TestConnectionService property, with
+    /// Contacts used when the property is empty.
+    /// </summary>
+    internal class LtF : FzL, IO
+    {
+        public void ez(FaC cmd)
+        {
+            X(cmd);
+
+            A();
+            var testConnectionEndpoint = "contacts";
+            if (!ax.LZ(a.GetConnectionProperty("TestConnectionService")))
+            {
+                testConnectionEndpoint =
+                    a.GetConnectionProperty("TestConnectionService").ToLower();
+            }
+
+            // The name is lower-cased above, so the match ignores case; any name outside the three
+            // listed leaves the URL empty.
+            if (testConnectionEndpoint.Equals("contacts"))
+            {
+                o = FzI.H(FzI.iu.mw) + "?";
+                T.jB("repeateelement", FzI.q(FzI.iu.mw));
+                T.jB("paramnames#", "count");
+                T.jB("paramvalues#", "1");
+            }
+            else if (testConnectionEndpoint.Equals("events"))
+            {
+                o = FzI.H(FzI.iu.mt) + "?";
+                T.jB("repeateelement", FzI.q(FzI.iu.mt));
+                T.jB("paramnames#", "limit");
+                T.jB("paramvalues#", "1");
+            }
+            else if (testConnectionEndpoint.Equals("settings"))
+            {
+                o = FzI.H(FzI.iu.qw) + "?";
+                T.jB("repeateelement", FzI.q(FzI.iu.qw));
+            }
+
+            // This check only catches an unknown service if the URL was empty before this method
+            // ran.
+            if (ax.LZ(o))
+            {
+                throw LwV.D("TestConnection",
+                    "The service specified in the Test Connection Service property is not supported. You can select Contacts, Events, Prospects, or Settings.",
+                    new object[0]);
+            }
+
+            T.jB("requesttype", "GET");
+            T.jB("url", o);
+            T.jB("repeatelement", "GET");
+            cmd.Ql(new LwL(), T);
+        }
+
+
+        public string fl()
+        {
+            string res = "";
+            return res;
+        }
+    }
+}

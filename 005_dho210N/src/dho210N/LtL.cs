@@ -1,0 +1,368 @@
+using System;
+using EvdeFen.Sql;
+
+namespace dho210N
+{
+    /// <summary>
+    /// Updates one row of a supported table by building a URL, HTTP method and JSON body for each
+    /// table, then reports one affected row.
+    /// </summary>
+    internal class LtL : FzL, IO, Om
+    {
+        private wQJ<string, ColumnInfo> columnNameToColumnInfo = new wQJ<string, ColumnInfo>();
+        private string builtRequestBody = "";
+        private string _repeatElement = "";
+
+        private bool isDeleteEmail;
+
+
+        private string emailValues = "";
+
+
+        private string updateId;
+
+        public void ez(FaC cmd)
+        {
+            X(cmd);
+
+            A();
+            V();
+            cmp.I();
+            FzI.iu type = default(FzI.iu);
+
+            // POST is the default; tables that leave t unchanged here, such as ContactLists, Forms
+            // and ContactPropertyGroups, send a POST.
+            t = "POST";
+            if (FdH.F(cml, "Contacts"))
+            {
+                // Runs first because an update that sets only Additional Email Addresses is sent
+                // as separate per-address requests and skips the profile update.
+                UpdateAdditionalEmails();
+                if (!isDeleteEmail)
+                {
+                    t = "POST";
+                    type = FzI.iu.pq;
+                    updateId = ax.pI((string)cmp.ll().C("vid"), "VID should be specified for this operation!");
+                    o = FzI.H(type) + "/" + ax.dQ(updateId) + "/profile";
+                    builtRequestBody = p(cml, "property", "value");
+                }
+            }
+            else if (FdH.F(cml, "Companies"))
+            {
+                type = FzI.iu.pv;
+                updateId = ax.pI((string)cmp.ll().C("companyid"), "CompanyId should be specified for this operation!");
+                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                builtRequestBody = p(cml, "name", "value");
+                t = "PUT";
+            }
+            else if (FdH.F(cml, "Deals"))
+            {
+                type = FzI.iu.qR;
+                updateId = ax.pI((string)cmp.ll().C("dealid"), "DealId should be specified for this operation!");
+                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                builtRequestBody = p(cml, "name", "value");
+                t = "PUT";
+            }
+            else if (FdH.F(cml, "Tickets"))
+            {
+                type = FzI.iu.Tickets;
+                t = "PUT";
+                updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
+                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                builtRequestBody = p(cml, "name", "value");
+            }
+            else if (FdH.F(cml, "ContactLists"))
+            {
+                type = FzI.iu.ContactLists;
+                updateId = ax.pI((string)cmp.ll().C("listid"), "ListId should be specified for this operation!");
+                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                builtRequestBody = H();
+            }
+            else if (FdH.F(cml, "CompanyProperties"))
+            {
+                type = FzI.iu.CompanyProperties;
+                updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
+                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                builtRequestBody = H();
+                t = "PATCH";
+            }
+            else if (FdH.F(cml, "CompanyPropertyGroups"))
+            {
+                type = FzI.iu.CompanyPropertyGroups;
+                updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
+                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                builtRequestBody = H();
+                t = "PUT";
+            }
+            else if (FdH.F(cml, "ContactProperties"))
+            {
+                type = FzI.iu.ContactProperties;
+                updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
+                o = FzI.H(type) + "/named/" + ax.dQ(updateId);
+                builtRequestBody = H();
+                t = "PATCH";
+            }
+            else if (FdH.F(cml, "ContactPropertyGroups"))
+            {
+                type = FzI.iu.ContactPropertyGroups;
+                updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
+                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                builtRequestBody = H();
+            }
+            else if (FdH.F(cml, "TicketProperties"))
+            {
+                type = FzI.iu.TicketProperties;
+                updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
+                o = FzI.H(type) + "/named/" + ax.dQ(updateId);
+                builtRequestBody = H();
+                t = "PATCH";
+            }
+            else if (FdH.F(cml, "TicketPropertyGroups"))
+            {
+                type = FzI.iu.TicketPropertyGroups;
+                updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
+                o = FzI.H(type) + "/named/" + ax.dQ(updateId);
+                builtRequestBody = H();
+                t = "PUT";
+            }
+            else if (FdH.F(cml, "DealProperties"))
+            {
+                type = FzI.iu.DealProperties;
+                updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
+                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                builtRequestBody = H();
+                t = "PATCH";
+            }
+            else if (FdH.F(cml, "DealPropertyGroups"))
+            {
+                type = FzI.iu.DealPropertyGroups;
+                updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
+                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                builtRequestBody = H();
+                t = "PUT";
+            }
+            else if (FdH.F(cml, "Engagements"))
+            {
+                type = FzI.iu.Engagements;
+                updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
+                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                builtRequestBody = H();
+                t = "PUT";
+            }
+            else if (FdH.F(cml, "Forms"))
+            {
+                type = FzI.iu.Forms;
+                updateId = ax.pI((string)cmp.ll().C("guid"), "Guid should be specified for this operation!");
+                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                builtRequestBody = H();
+            }
+            else if (FdH.F(cml, "Products"))
+            {
+                t = "PUT";
+                type = FzI.iu.Products;
+                updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
+                // No "/" is put in front of the id here, unlike the other tables.
+                o = FzI.H(type) + ax.dQ(updateId);
+                builtRequestBody = p(cml, "name", "value", false);
+            }
+            else if (FdH.F(cml, "LineItems"))
+            {
+                t = "PUT";
+                type = FzI.iu.LineItems;
+                updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
+                o = FzI.H(type) + ax.dQ(updateId);
+                builtRequestBody = p(cml, "name", "value", false);
+            }
+            else if (FdH.F(cml, "EmailSubscriptions"))
+            {
+                string value = "";
+                FdC columnValues = C(cmn.GetColumns());
+                type = FzI.iu.EmailSubscriptions;
+                updateId = ax.pI((string)cmp.ll().C("email"), "Email should be specified for this operation!");
+                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                // The subscription id goes into the JSON as it stands, without quotes, so it has
+                // to be numeric.
+                builtRequestBody = "{\r\n  \"subscriptionStatuses\":[\r\n    {\r\n      \"id\": " + cmp.ll().C("subscriptionid");
+                if (columnValues.ContainsKey("issubscribed"))
+                {
+                    value = (string)columnValues.C("issubscribed");
+                    // An empty column value is sent as an empty JSON string instead of leaving the
+                    // field out.
+                    builtRequestBody = builtRequestBody + ",\r\n      \"subscribed\": " + (ax.LZ(value) ? "\"\"" : ax.dr(value));
+                }
+
+                if (columnValues.ContainsKey("legalbasis"))
+                {
+                    value = (string)columnValues.C("legalbasis");
+                    builtRequestBody = builtRequestBody + ",\r\n      \"legalBasis\": " + (ax.LZ(value) ? "\"\"" : ax.dr(value));
+                }
+
+                if (columnValues.ContainsKey("legalbasisexplanation"))
+                {
+                    value = (string)columnValues.C("legalbasisexplanation");
+                    builtRequestBody = builtRequestBody + ",\r\n      \"legalBasisExplanation\": " + (ax.LZ(value) ? "\"\"" : ax.dr(value));
+                }
+
+                if (columnValues.ContainsKey("optstate"))
+                {
+                    value = (string)columnValues.C("optstate");
+                    builtRequestBody = builtRequestBody + ",\r\n      \"optState\": " + (ax.LZ(value) ? "\"\"" : ax.dr(value));
+                }
+
+                builtRequestBody += "\r\n    }\r\n  ]\r\n}";
+                // Setting postdata here has no effect, because SendUpdateRequest overwrites
+                // postdata with builtRequestBody.
+                T.jB("postdata", builtRequestBody);
+                t = "PUT";
+            }
+            else if (FdH.F(cml, "MarketingEmails"))
+            {
+                type = FzI.iu.MarketingEmails;
+                updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
+                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                builtRequestBody = H();
+                t = "PUT";
+            }
+            else if (FdH.F(cml, "Settings"))
+            {
+                type = FzI.iu.pD;
+                string name = ax.pI((string)cmp.ll().C("name"), "A Name must be specified in order to update a setting.");
+                // Settings are updated through query parameters only; the name is not URL-encoded,
+                // unlike the value.
+                o = FzI.H(type) + "?name=" + name + "&";
+                if (!ax.LZ(k("value")))
+                {
+                    o = o + "value=" + ax.dQ(k("value")) + "&";
+                }
+
+                t = "PUT";
+            }
+            else
+            {
+                throw LwV.D("Error", "{0} operation is not supported for table {1}", new string[] { "Update", cml });
+            }
+
+
+            // This is the default enum value for any table whose branch sets no type, such as
+            // Settings.
+            _repeatElement = FzI.q(type);
+
+            ColumnInfo[] infos = gg.w(cmd, cml);
+
+            for (int i = 0; i < infos.Length; i++)
+            {
+                string relativeXPath = infos[i].GetExtraInfo("other:relativexpath");
+                if (!ax.LZ(relativeXPath))
+                {
+                    if (ax.fM(infos[i].GetExtraInfo("other:isaggregate"), false))
+                    {
+                        // Aggregate columns register their full XPath so that nested content is
+                        // returned as one value.
+                        T.jB("aggregatexpaths#", _repeatElement + infos[i].GetExtraInfo("other:relativexpath"));
+                        T.jB("aggregatenames#", infos[i].GetColumnName());
+                        columnNameToColumnInfo.V(infos[i].GetColumnName(), infos[i]);
+                    }
+                    else
+                    {
+                        columnNameToColumnInfo.V(
+                            infos[i].GetExtraInfo("other:relativexpath").Replace('/', '_')
+                                .Substring(1), infos[i]);
+                    }
+                }
+            }
+
+            SendUpdateRequest();
+            // One affected row is always reported after the request finishes, whatever the
+            // response holds.
+            v.Qa("@affectedrows", "1");
+            v.BK();
+        }
+
+        private void SendUpdateRequest()
+        {
+            T.jB("postdata", builtRequestBody);
+            T.jB("url", o);
+            T.jB("requesttype", t);
+            T.jB("repeatelement", _repeatElement);
+            v.yG(new LwL(), T, this);
+        }
+
+        /// <summary>
+        /// Replaces the contact's additional email addresses: every current address is deleted,
+        /// then each address from the ";" list is added.
+        /// </summary>
+        private void UpdateAdditionalEmails()
+        {
+            bool flag = false;
+            SqlCollection<SqlColumn> allColumns = L.GetStatement().GetColumns();
+            foreach (SqlColumn currentColumn in allColumns)
+            {
+                if (ax.fc(currentColumn.GetColumnName(), "Additional Email Addresses"))
+                {
+                    isDeleteEmail = true;
+                    flag = true;
+                    if (currentColumn.GetValueExpr().IsEvaluatable())
+                    {
+                        emailValues = currentColumn.GetValueExpr().Evaluate().GetValueAsString("");
+                    }
+                }
+            }
+
+            // When the update also sets other columns, the profile update still runs along with
+            // the email changes.
+            if (allColumns.Size() > 1 && isDeleteEmail)
+            {
+                isDeleteEmail = false;
+            }
+
+            if (flag)
+            {
+                FzI.iu type = FzI.iu.nW;
+                updateId = ax.pI((string)cmp.ll().C("vid"), "VID should be specified for this operation!");
+                // The current addresses are read before any DELETE is sent, so the list comes from
+                // the state before the update.
+                string[] emailArrayToRemove = RemoveChildEmailList();
+                string[] emailArrayToAdd = ax.Vf(emailValues, ";");
+                foreach (string email in emailArrayToRemove)
+                {
+                    o = FzI.H(type) + "/" + ax.dQ(updateId) + "/email/" + email;
+                    t = "DELETE";
+                    SendUpdateRequest();
+                }
+
+                foreach (string email in emailArrayToAdd)
+                {
+                    o = FzI.H(type) + "/" + ax.dQ(updateId) + "/email/" + email;
+                    // An empty or missing value gives nothing to add, so the update only removes
+                    // the existing addresses.
+                    t = "PUT";
+                    SendUpdateRequest();
+                }
+
+                v.Qa("@affectedrows", "1");
+                v.BK();
+            }
+        }
+
+        private string[] RemoveChildEmailList()
+        {
+            // Single quotes are doubled so the VID stays inside the SQL string literal; res[0]
+            // expects the contact to exist.
+            FPF[] res = FKz.N("SELECT [Additional email addresses] FROM [Contacts] WHERE VID='" + updateId.Replace("'", "''") + "'", a);
+            string parentEmails = res[0].BR("Additional email addresses");
+            string[] emailArray = ax.Vf(parentEmails, ";");
+            return emailArray;
+        }
+
+
+        public string fl()
+        {
+            string res = "";
+            return res;
+        }
+
+        public void fv(FPF objResponse)
+        {
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+
+namespace dho210N
+{
+    /// <summary>
+    /// Enrolls a contact in a workflow, or removes the contact from it, and reports success instead
+    /// of throwing.
+    /// </summary>
+    internal class LtV : FzL, IO, Om
+    {
+        public void ez(FaC cmd)
+        {
+            X(cmd);
+
+            A();
+            o = "https://api.hubapi.com/automation/v2/workflows/" + cmd.Bi("workflowid") + "/enrollments/contacts/" +
+                cmd.Bi("email");
+
+
+            string requestType;
+            // Any process value other than "enroll" counts as an unenroll and sends a DELETE.
+            if (ax.fc(cmd.Bi("process"), "enroll"))
+            {
+                requestType = "POST";
+            }
+            else
+            {
+                requestType = "DELETE";
+            }
+
+            T.jB("requestType", requestType);
+            T.jB("url",
+                o);
+            string success = "true";
+            try
+            {
+                cmd.yG(new LwL(), T, this);
+            }
+
+            catch (Exception ex)
+            {
+                // The error text goes into the Reason column, and the row is still emitted with
+                // Success set to false.
+                success = "false";
+                cmd.Qa("Reason", ax.kc(ex));
+            }
+
+            cmd.Qa("Success", success);
+
+            cmd.BK();
+        }
+
+        public void fv(FPF objResponse)
+        {
+        }
+
+
+        public string fl()
+        {
+            string res = null;
+            return res;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using EvdeFen.Sql;
+
+namespace dho210N
+{
+	// Exception or error wrapper
+	class Lts : FKQ {
+	  public Lts() {
+	  }
+	}
+}

@@ -1,0 +1,107 @@
+using System;
+
+namespace dho210N
+{
+    /// <summary>
+    /// Sends every change row of the command as one PUT of e-commerce sync messages for a single
+    /// object type.
+    /// </summary>
+    internal class Ltt : FzL, IO
+    {
+
+        private bF oldSchema;
+        private string objectType;
+        private Fdz actions = new Fdz("[");
+
+        public Ltt() { }
+
+        public void ez(FaC cmd)
+        {
+            A();
+
+            // The schema is read before the body is built because each change row and its property
+            // aggregate are parsed against it.
+            oldSchema = a.ev();
+
+            T.jB("requestType", "PUT");
+            T.jB("postdata", GetRequestBodyForAllRows());
+            // objectType is set while the body is built, so the URL uses the object type of the
+            // last change row; rows of mixed types all go to that one endpoint.
+            o = "https://api.hubapi.com/extensions/ecomm/v1/sync-messages/" + objectType;
+            T.jB("url", o);
+
+            cmd.Qd(new LwL(), T);
+        }
+
+        private string GetRequestBodyForAllRows()
+        {
+            try
+            {
+                FPF[] objectChanges = Es.a(oldSchema, v.Bi("PropertyAggregate"), "", "", false, true);
+
+                foreach (var objectChange in objectChanges)
+
+                {
+                    var integratorObjectId = objectChange.BR("integratorobjectid");
+                    var action = objectChange.BR("action");
+                    var changeOccurredTimestamp = Vb.p(objectChange.BR("changeoccurreddatetime"), true, true)
+                        .jE();
+                    objectType = objectChange.BR("objecttype");
+                    var properties = Es.a(oldSchema,
+                        objectChange.BR("propertyaggregate"), "", "", false, true);
+
+                    var newPropMap = new wQJ<string, string>();
+
+                    foreach (var property in properties)
+                    {
+                        newPropMap.V(property.BR("key"), property.BR("value"));
+                    }
+
+                    AddActionToActions(integratorObjectId, action, changeOccurredTimestamp, newPropMap);
+                }
+
+                // Each action is written with a trailing comma, so the last comma is swapped for
+                // the closing bracket; e.g. "[{a},{b}," becomes "[{a},{b}]".
+                var rpos = actions.M(",");
+                actions.L(rpos, rpos + 1, "]");
+
+                return actions.ToString();
+            }
+            catch (Exception ex)
+            {
+                // Any failure while parsing rows or building the body comes out as Us, with the
+                // first error wrapped inside it.
+                throw new Us(ex);
+            }
+        }
+
+        private void AddActionToActions(string integratorObjectId, string action, long changeOccurredTimestamp,
+            wQJ<string, string> propertyNameToValues)
+        {
+            var builder = new Lw();
+            builder.q("/json/integratorObjectId", integratorObjectId, Fm<FO>.T);
+            builder.q("/json/action", action, Fm<FO>.T);
+            // The timestamp is written as a number, not a quoted string like the other fields.
+            builder.q("/json/changeOccurredTimestamp", ax.LT(changeOccurredTimestamp), Fm<FO>.m);
+
+            Fdy keys = propertyNameToValues.b();
+            while (keys.vy())
+            {
+                string key = (string)keys.vx();
+                // Each property key turns into one member of propertyNameToValues, so a duplicate
+                // key in the aggregate keeps only one value in the map.
+                builder.q("/json/propertyNameToValues/" + key, propertyNameToValues.V(key),
+                    Fm<FO>.T);
+            }
+
+            actions.va(builder.ToString()).va(",");
+        }
+
+
+        public string fl()
+        {
+            string res = null;
+            return res;
+        }
+    }
+}

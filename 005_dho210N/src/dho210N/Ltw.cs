@@ -1,0 +1,44 @@
+namespace dho210N
+{
+    /// <summary>
+    /// Sets the import trigger URI for the given app and returns the stored value as a single row.
+    /// </summary>
+    internal class Ltw : FzL, IO, Om
+    {
+        public Ltw()
+        {
+        }
+
+        public void ez(FaC cmd)
+        {
+            X(cmd);
+
+            A();
+            var importTriggerUrl = cmd.Bi("importtriggeruri");
+            o = "https://api.hubapi.com/extensions/ecomm/v1/import-settings?appId=" + cmd.Bi("appid");
+
+            T.jB("requestType", "PUT");
+            // The URI is put into the JSON as it stands, so a quote or backslash in it breaks the
+            // body.
+            var data = "{\"importTriggerUri\":\"" + importTriggerUrl + "\"}";
+            T.jB("postdata", data);
+            T.jB("url", o);
+            cmd.yG(new LwL(), T, this);
+        }
+
+        public void fv(FPF res)
+        {
+            // The result row takes the URI echoed back in the response body, not the value that
+            // was sent.
+            var body = v.Bc();
+            v.Qa("ImportTriggerURI", body.BR("importTriggerUri"));
+            v.BK();
+        }
+
+        public string fl()
+        {
+            string res = null;
+            return res;
+        }
+    }
+}

@@ -1,0 +1,20 @@
+namespace dho210N {
+  internal class VFH : Qm {
+    private System.Data.CData.HubSpot.ISchemaDefinition schemaDefinition;
+    public VFH(System.Data.CData.HubSpot.ISchemaDefinition idef) {
+      schemaDefinition = idef;
+    }
+    public wUz<string> Qo() {
+      // No schema source gives an empty list rather than null.
+      if (schemaDefinition == null)
+        return new wUz<string>();
+      return (wUz<string>)schemaDefinition.ListSchemas();
+    }
+    public string cW(string schema) {
+      // Without a schema source, every name yields null.
+      if (schemaDefinition == null)
+        return null;
+      return schemaDefinition.GetSchema(schema);
+    }
+  }
+}

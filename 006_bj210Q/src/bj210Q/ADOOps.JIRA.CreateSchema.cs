@@ -1,0 +1,83 @@
+using System;
+using System.Data.Common;
+using System.Data.SqlTypes;
+
+namespace bj210Q
+{
+	/// <summary>
+	/// Creates a custom field and returns only its id, key and name.
+	/// </summary>
+	class xAD : JE, kM, kH
+	{
+		public string Ax ()
+		{
+			string result = null;
+			return result;
+		}
+
+		public void uZ (kMG op)
+		{
+			string url=op.CQ ("BaseApiUrl");
+			bool check=!Vo.aw(op.CQ ("IsCloudInstance"), false);
+			if (!check) {
+				// Cloud instances call the field endpoint on API version 3 by replacing "api/2" in
+				// the base URL.
+				url = Vo.bm (url, "api/2", "api/3") + "field/";
+			} else {
+				url += "field/";
+			}
+			xAL request=new xAL (op, (kDx)this.CreateResponseHandler (op));
+			request.l (this.BuildFieldBody (op), url);
+			request.n ("post");
+		}
+
+		public virtual void i (kMG op)
+		{
+			string id=op.CA ().Cx ("id");
+			string key=op.CA ().Cx ("key");
+			string name=op.CA ().Cx ("name");
+			// The raw response columns are cleared so the result has exactly three columns.
+			op.CA ().CS ().Clear ();
+			op.CA ().CY ().Clear ();
+			op.CA ().wB ("id", id);
+			op.CA ().wB ("key", key);
+			op.CA ().wB ("name", name);
+			op.Cw ();
+		}
+
+		public virtual void d (FMq<koi> rows)
+		{
+		}
+
+		private string BuildFieldBody (kMG op)
+		{
+			koi input=op.Cu ();
+			string name=input.Cx ("Name");
+			string type=input.Cx ("Type");
+			string searcherKey=input.Cx ("SearcherKey");
+			kZ json=new kZ ();
+			json.v ("/json/name", name, kU<kW>.T);
+			json.v ("/json/type", type, kU<kW>.T);
+			// A description is sent only when it is given; name, type and searcherKey are always
+			// sent, even when null.
+			bool check=Vo.Sz(input.Cx ("Description"));
+			string result;
+			if (!check) {
+				json.v ("/json/description", input.Cx ("Description"), kU<kW>.T);
+			}
+			json.v ("/json/searcherKey", searcherKey, kU<kW>.T);
+			result = json.ToString ();
+			return result;
+		}
+
+		private kDr CreateResponseHandler (kMG op)
+		{
+			kDr handler=new kDr (op, false);
+			handler.N.Add ("/json");
+			handler.SQ (this);
+			handler.BJ ();
+			kDr result=handler;
+			return result;
+		}
+	}
+}

@@ -1,0 +1,83 @@
+using System.Data.Common;
+using System.Data.SqlTypes;
+
+namespace bj210Q
+{
+	/// <summary>
+	/// Column listing for the service's tables; which schema files back each table depends on the
+	/// deployment type.
+	/// </summary>
+	class xAc : kpD
+	{
+		public override void BC ()
+		{
+			// The tables below get their columns from the internal schema files returned by BY,
+			// not from the service's field list.
+			bool isInternalTable = Vo.ao (((kpA)(object)this).E, "Users") || Vo.ao (((kpA)(object)this).E, "Attachments") || Vo.ao (((kpA)(object)this).E, "Projects") || Vo.ao (((kpA)(object)this).E, "Comments") || Vo.ao (((kpA)(object)this).E, "Watchers") || Vo.ao (((kpA)(object)this).E, "Worklogs") || Vo.ao (((kpA)(object)this).E, "IssueChangeLogs") || Vo.ao (((kpA)(object)this).E, "Roles") || Vo.ao (((kpA)(object)this).E, "FavouriteFilters") || Vo.ao (((kpA)(object)this).E, "Filters") || Vo.ao (((kpA)(object)this).E, "TimeTrackingProviders") || Vo.ao (((kpA)(object)this).E, "IssueCustomFieldOptions");
+			bool isIssues= Vo.ao (((kpA)(object)this).E, "Issues");
+			bool check=!isInternalTable;
+			if (!check) {
+				this.h ();
+				this.E ();
+			} else {
+				check=!isIssues;
+				if (!check) {
+					// Only Issues falls back to the base listing, which queries the field endpoint
+					// set up in BB; any other table gets no columns here.
+					base.BC ();
+				}
+			}
+		}
+
+		public override void BB ()
+		{
+			// The field endpoint returns both system and custom fields, so Issues columns follow
+			// the instance's configuration.
+			this.cgl=this.N + "field";
+			this.cgn.j (new xAE (this.o));
+		}
+
+		public override void AB (koi row)
+		{
+		}
+
+		/// <summary>
+		/// Maps lowercase table names to schema files. When T is false, Cloud files are used and
+		/// three extra tables (filters, time tracking providers, custom field options) get a
+		/// schema.
+		/// </summary>
+		public override kqG BY ()
+		{
+			kqG schemas = new kqG ();
+			schemas.P ("issues", "IssuesInternal.rsd");
+			kqG result;
+			bool isServer=!this.T;
+			if (!isServer) {
+				schemas.P ("users", "UsersCloudInternal.rsd");
+				schemas.P ("projects", "ProjectsCloudInternal.rsd");
+				schemas.P ("attachments", "AttachmentsCloudInternal.rsd");
+				schemas.P ("comments", "CommentsCloudInternal.rsd");
+				schemas.P ("watchers", "WatchersCloudInternal.rsd");
+				schemas.P ("worklogs", "WorklogsCloudInternal.rsd");
+				schemas.P ("issuechangelogs", "IssueChangelogsCloudInternal.rsd");
+				schemas.P ("roles", "RolesCloudInternal.rsd");
+				schemas.P ("favouritefilters", "FavouriteFiltersCloudInternal.rsd");
+				schemas.P ("filters", "FiltersCloudInternal.rsd");
+				schemas.P ("timetrackingproviders", "TimeTrackingProvidersCloudInternal.rsd");
+				schemas.P ("issuecustomfieldoptions", "IssueCustomFieldOptionsCloudInternal.rsd");
+			} else {
+				schemas.P ("users", "UsersServerInternal.rsd");
+				schemas.P ("projects", "ProjectsServerInternal.rsd");
+				schemas.P ("attachments", "AttachmentsServerInternal.rsd");
+				schemas.P ("comments", "CommentsServerInternal.rsd");
+				schemas.P ("watchers", "WatchersServerInternal.rsd");
+				schemas.P ("worklogs", "WorklogsServerInternal.rsd");
+				schemas.P ("issuechangelogs", "IssueChangelogsServerInternal.rsd");
+				schemas.P ("roles", "RolesServerInternal.rsd");
+				schemas.P ("favouritefilters", "FavouriteFiltersServerInternal.rsd");
+			}
+			result = schemas;
+			return result;
+		}
+	}
+}

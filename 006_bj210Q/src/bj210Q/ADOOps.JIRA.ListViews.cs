@@ -1,0 +1,57 @@
+using System.Data.Common;
+using System.Data.SqlTypes;
+
+namespace bj210Q
+{
+	/// <summary>
+	/// Read-only views; Filters, IssueCustomFieldOptions and TimeTrackingProviders are listed only
+	/// when T is true, matching the Cloud schema files.
+	/// </summary>
+	class xAi : kpL
+	{
+		public override void BC ()
+		{
+			this.BB ();
+		}
+
+		public override void BB ()
+		{
+			kpi view = new kpi ("Watchers");
+			view.SV ("Query the available Watchers in JIRA.");
+			view.h ("other:XPath", "/json/watchers");
+			this.H.Add (view);
+			view = new kpi ("IssueChangelogs");
+			view.SV ("Query the available IssueChangelogs in JIRA.");
+			// Changelog rows repeat per changed item, so one history entry can yield several rows.
+			view.h ("other:RepeatElement", "ItemField");
+			view.h ("other:SubRepeatElement", "/json/issues/changelog/histories");
+			view.h ("other:IsSearch", "true");
+			view.h ("other:XPath", "/json/values");
+			this.H.Add (view);
+			view = new kpi ("Roles");
+			view.SV ("Query the available Roles in JIRA.");
+			this.H.Add (view);
+			view = new kpi ("FavouriteFilters");
+			view.SV ("Query the favourite filters in JIRA.");
+			this.H.Add (view);
+			bool isServer=!this.T;
+			if (!isServer) {
+				view = new kpi ("Filters");
+				view.SV ("Query the set up Filters in JIRA.");
+				view.h ("other:XPath", "/json/values");
+				this.H.Add (view);
+				view = new kpi ("IssueCustomFieldOptions");
+				view.SV ("Query custom field options in JIRA.");
+				view.h ("other:XPath", "/json/values");
+				this.H.Add (view);
+				view = new kpi ("TimeTrackingProviders");
+				view.SV ("Query the list of all time tracking providers.");
+				this.H.Add (view);
+			}
+		}
+
+		public override void AB (koi row)
+		{
+		}
+	}
+}

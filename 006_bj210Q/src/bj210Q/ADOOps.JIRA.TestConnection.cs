@@ -1,0 +1,16 @@
+using System.Data.Common;
+using System.Data.SqlTypes;
+
+namespace bj210Q
+{
+	class xAW : kpZ
+	{
+		public override void BF ()
+		{
+			// "myself" returns the signed-in user, so a successful call proves the credentials
+			// work. The flag stops a 404 from being reported as a missing row.
+			this.cgl = this.N + "myself";
+			this.cgk.wB ("IsTestConnection", "true");
+		}
+	}
+}

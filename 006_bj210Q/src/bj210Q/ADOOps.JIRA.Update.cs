@@ -1,0 +1,23 @@
+using System.Data.Common;
+using System.Data.SqlTypes;
+
+namespace bj210Q
+{
+	class xAT : kDA
+	{
+		public override void Bk ()
+		{
+			((kpA)(object)this).s.t ();
+			this.cgl = this.N + ((kpA)(object)this).s.n ();
+			// Sprints are updated with POST; every other table uses PUT.
+			this.cgm = (Vo.ao (this.E, "Sprints") ? "post" : "put");
+			this.cgk.wB ("postdata", this.I (((xAM)(object)((kpA)(object)this).s).ckl, this.E, true, false, this.cgi));
+			this.F = true;
+		}
+
+		public override void BJ (koi row)
+		{
+			((kpA)(object)this).F.Add (row);
+		}
+	}
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Data.Common;
+using System.Data.SqlTypes;
+
+namespace bj210Q
+{
+	/// <summary>
+	/// Uploads a file as an attachment to an issue; IssueId takes precedence over IssueKey.
+	/// </summary>
+	class xAn : JE
+	{
+		public string Ax ()
+		{
+			string result = null;
+			return result;
+		}
+
+		public void uZ (kMG op)
+		{
+			string issue;
+			bool check=Vo.Sz(op.CQ("IssueId"));
+			if (!check) {
+				issue = op.CQ ("IssueId");
+			} else {
+				check = Vo.Sz (op.CQ ("IssueKey"));
+				if (!check) {
+					issue = op.CQ ("IssueKey");
+				} else {
+					throw new Eq ("500", "IssueId/IssueKey is required in order to perform this operation.");
+				}
+			}
+			string fileLocation=op.CQ ("FileLocation");
+			string fileName;
+			check=!Vo.Sz(fileLocation);
+			if (!check) {
+				throw new Eq ("500", "You must provide a value for the FilePath property.");
+			}
+			fileName=op.CQ("FileName");
+			check=!Vo.Sz(fileName);
+			if (!check) {
+				try {
+					// A failure to derive the name from the path is ignored, leaving the file name
+					// null.
+					fileName = Vo.v (fileLocation);
+				} catch (System.Exception) {
+				}
+			}
+			string url=Vo.GE(op.CQ ("BaseApiUrl")+"issue/{0}/attachments", new string[1]{issue});
+			xAL request=new xAL (op);
+			koi input=op.CQ ();
+			Vo.bD (op.Cu (), input, false);
+			input.wB ("url", url);
+			input.wB ("requesttype", "upload");
+			input.wB ("repeatelementxpath", "/json");
+			// The service rejects attachment uploads without this header.
+			input.wB ("header:name", "X-Atlassian-Token");
+			input.wB ("header:value", "nocheck");
+			input.wB ("filename", fileName);
+			input.wB ("filepath", fileLocation);
+			koi[] results= op.QJ ((JE)(object)request, input);
+			op.CA ().Cp ("*");
+			// The first returned record's id is reported; an empty result reports Success false
+			// and no id.
+			check=(results.Length <= 0);
+			if (!check) {
+				op.Qm ("Success", "true");
+				op.Qm ("AttachmentId", results [0].Cx ("id"));
+			} else {
+				op.Qm ("Success", "false");
+			}
+			op.Cw ();
+		}
+	}
+}

@@ -1,0 +1,44 @@
+using System.Data.Common;
+using System.Data.SqlTypes;
+
+namespace bj210Q
+{
+	/// <summary>
+	/// Applies an issue transition: it POSTs the TransitionId to the issue's transitions endpoint.
+	/// </summary>
+	class xAp : JE
+	{
+		public string Ax ()
+		{
+			string result = null;
+			return result;
+		}
+		public void uZ (kMG op)
+		{
+			string transitionId=op.CQ ("TransitionId");
+			string issue;
+			bool check=Vo.Sz(op.CQ("IssueId"));
+			if (!check) {
+				issue = op.CQ ("IssueId");
+			} else {
+				check = Vo.Sz (op.CQ ("IssueKey"));
+				if (!check) {
+					issue = op.CQ ("IssueKey");
+				} else {
+					throw new Eq ("500", "IssueId/IssueKey is required in order to perform this operation.");
+				}
+			}
+			kL body=new kL ();
+			body.d ("/json/transition/id", transitionId, kU<kW>.agw);
+			string url=Vo.GE(op.CQ ("BaseApiUrl")+"issue/{0}/transitions", new string[1]{issue});
+			xAL request=new xAL (op);
+			request.l (body.ToString (), url);
+			request.n ("post");
+			op.CA ().Cp ("*");
+			// Success is reported as true unconditionally; failures surface as exceptions from the
+			// request.
+			op.Qm ("Success", "true");
+			op.Cw ();
+		}
+	}
+}

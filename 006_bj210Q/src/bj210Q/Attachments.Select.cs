@@ -1,0 +1,89 @@
+using System;
+using System.Data.Common;
+using System.Data.SqlTypes;
+
+namespace bj210Q
+{
+	/// <summary>
+	/// Downloads an attachment to disk. Both AttachmentId and FileLocation are required.
+	/// </summary>
+	class xAG : JE
+	{
+		public string Ax ()
+		{
+			string result=null;
+			return result;
+		}
+		public void uZ (kMG op)
+		{
+			xAL request=new xAL ();
+			koi input=op.CQ ();
+			Vo.bD (op.Cu (), input,false);
+			bool check=!Vo.Sz(op.CQ ("AttachmentId")) && !Vo.Sz(op.CQ ("FileLocation"));
+			if (!check) {
+				string code = "500";
+				string message = "'{0}' and '{1}' are required for this operation.";
+				object[] args = new object[2];
+				args [0] = "AttachmentId";
+				args [1] = "FileLocation";
+				throw xFA.s (code, message, args);
+			}
+			string url=op.CQ ("BaseApiUrl")+"attachment/"+op.CQ("AttachmentId");
+			input.wB ("url", url);
+			input.wB ("requesttype", "get");
+			input.wB ("repeatelementxpath", "/json");
+			koi[] results=op.QJ ((JE)(object)request, input);
+			koi attachment=results [0];
+			string content=attachment.Cx ("Content");
+			string path=op.CQ ("FileLocation");
+			bool isFile=false;
+			// A dot in the path means it is a full file path; otherwise it is a directory and gets
+			// a trailing separator matching the style it already uses.
+			check = !path.Contains (".");
+			if (!check) {
+				isFile = true;
+			} else {
+				check = !path.Contains ("\\");
+				if (!check) {
+					path += (path.EndsWith ("\\") ? "" : "\\");
+				} else {
+					check = !path.Contains ("/");
+					if (!check) {
+						path += (path.EndsWith ("/") ? "" : "/");
+					}
+				}
+			}
+			check = isFile;
+			if (!check) {
+				check = !Vo.Sz(op.CQ ("FileName"));
+				if (!check) {
+					// Only the leaf of the server-supplied name is used, so the file stays inside
+					// the chosen directory.
+					path += LeafName (attachment.Cx ("filename"));
+				} else {
+					path += op.CQ ("FileName");
+				}
+			}
+			request=new xAL (op, (kDx)new kDH (op, path));
+			request.l (null, content);
+			request.n ("get");
+			op.CA ().Cp ("*");
+			op.Qm ("Success", "True");
+			op.Cw ();
+		}
+
+		private static string LeafName (string name)
+		{
+			if (name == null) {
+				return null;
+			}
+			int index = name.LastIndexOfAny (new char[] { '/', '\\', ':' });
+			string leaf = index >= 0 ? name.Substring (index + 1) : name;
+			// "." and ".." become empty, so they cannot point outside the target directory.
+			if (leaf == "." || leaf == "..") {
+				leaf = "";
+			}
+			return leaf;
+		}
+	}
+}

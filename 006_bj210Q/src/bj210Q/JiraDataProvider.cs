@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+using EvdeFen.Sql;
+using EvdeFen.Sql.Json;
+
+namespace bj210Q
+{
+    internal class JiraDataProvider : kpo
+    {
+        public JiraDataProvider(EvdeFen.Sql.IDataConnection ctl, EvdeFen.Sql.IDataAccess va) : base(ctl, va)
+        { }
+
+        /// <summary>
+        /// Only SELECT statements are processed. Other statement types skip the base handling
+        /// entirely.
+        /// </summary>
+        public override void BZ(SQLQuery rv)
+        {
+            if (rv.GetQuery().GetStatementType() == StatementType.SELECT)
+            {
+                base.BZ(rv);
+                if (rv.GetQuery().GetStatement().GetCriteria() == null)
+                {
+                    // A SELECT with no WHERE clause is recorded as a connection property, so later
+                    // steps can see that no criteria were given.
+                    d.SetConnectionProperty("_noCriteriaSpecified", "true");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns the parent links for table ru. Each entry names a column of this table, then the
+        /// parent table and its column. Unknown tables get an empty list.
+        /// </summary>
+        public override System.Collections.Generic.List<sH> So(string ru)
+        {
+            System.Collections.Generic.List<sH> result = new System.Collections.Generic.List<sH>();
+            if (Tq.a(ru, "ProjectVersions") || Tq.a(ru, "ProjectComponents") || Tq.a(ru, "ProjectRoles"))
+            {
+                result.Add(new sH("ProjectId", "Projects", "Id"));
+                result.Add(new sH("ProjectKey", "Projects", "Key"));
+                // ProjectRoles gets only the two project links, with no Id link to itself.
+                if (Tq.a(ru, "ProjectVersions"))
+                {
+                    result.Add(new sH("Id", "ProjectVersions", "Id"));
+                }
+                else if (Tq.a(ru, "ProjectComponents"))
+                {
+                    result.Add(new sH("Id", "ProjectComponents", "Id"));
+                }
+            }
+            else if (Tq.a(ru, "BoardSprints") || Tq.a(ru, "BoardIssues") || Tq.a(ru, "BoardConfiguration"))
+            {
+                result.Add(new sH("BoardId", "Boards", "Id"));
+            } else if (Tq.a(ru, "Sprints"))
+            {
+                result.Add(new sH("Id", "BoardSprints", "Id"));
+            }else if(Tq.a(ru, "SprintIssues"))
+            {
+                result.Add(new sH("SprintId", "Sprints", "Id"));
+                // SprintIssues maps SprintId both to Sprints.Id and to its own SprintId column.
+                result.Add(new sH("SprintId", "SprintIssues", "SprintId"));
+            }
+            else if (Tq.a(ru, "Epics"))
+            {
+                result.Add(new sH("BoardId", "Boards", "Id"));
+                result.Add(new sH("Id", "Epics", "Id"));
+                // Epics link to Boards by BoardId and to themselves by both Id and Key.
+                result.Add(new sH("Key", "Epics", "Key"));
+            }
+            else if (Tq.a(ru, "SecurityLevels"))
+            {
+                result.Add(new sH("SecuritySchemeId", "SecuritySchemes", "Id"));
+                result.Add(new sH("Id", "SecurityLevels", "Id"));
+            }
+            return result;
+        }
+    }
+}

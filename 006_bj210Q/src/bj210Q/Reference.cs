@@ -1,0 +1,509 @@
+namespace bj210Q {
+    
+    internal partial class JiraOperation : kpA {
+        
+        public bool T;
+        
+        protected internal EvdeFen.Sql.TableInfo tableInfo;
+        
+        protected internal bool useOAuth2;
+        
+        public JiraOperation() {
+        }
+        
+        public override void Bm(kMG context) {
+            kpA.B = new string[] {
+                "/json/message",
+                "/json/errorMessages/*",
+                "/json/errors/*",
+                "/json/errors/elementErrors/*/errors/*"
+            };
+            kpA.cgg = new string[] { "/json/errors" };
+            base.Bm(context);
+            if (!Vo.Sz(cgk.Cx("user")) && !Vo.Sz(cgk.Cx("password"))) {
+                cgk.wB("api_key", Vo.id(cgk.Cx("user") + ":" + cgk.Cx("password")));
+            }
+            useOAuth2 = (Vo.ao(cgk.Cx(""), "OAUTH") || Vo.ao(cgk.Cx(""), "AUTO")) && Vo.ao(cgk.Cx("OAuthVersion"), "2.0");
+            string operationName = context.CQ("operationName");
+            bool isOAuthOperation = Vo.ao(operationName, "GetOAuthAccessToken") || Vo.ao(operationName, "GetOAuthAuthorizationURL") || Vo.ao(operationName, "RefreshOAuthAccessToken");
+            N = useOAuth2 && !isOAuthOperation ? "https://api.atlassian.com/ex/jira/" + xFV.P(context, cgk, cgk.Cx("token")) : cgk.Cx("url");
+            if (cgj != null && !cgj.IsStoredProcedure() && base.s != null) {
+                ((xAM)base.s).LA(GetTimezone(cgi, cgk, N));
+            }
+            N += GetApiPath(E);
+            cgk.wB("TableName", E);
+            cgk.wB("BaseApiUrl", N);
+            T = Vo.aw(cgk.Cx("IsCloudInstance"), false);
+        }
+        
+        public override void BA() {
+            cgn = new xAL();
+            this.U = new kZL();
+            base.s = new xAM();
+        }
+        
+        public override void Be() {
+            base.Be();
+            tableInfo = ic.t(cgi, E, true);
+            if (Vo.Sz(cgk.Cx("RepeatElement")) && !Vo.Sz(tableInfo.GetExtraInfo("RepeatElement"))) {
+                cgk.wB("RepeatElement", tableInfo.GetExtraInfo("RepeatElement"));
+            }
+            if (Vo.Sz(cgk.Cx("SubRepeatElement")) && !Vo.Sz(tableInfo.GetExtraInfo("SubRepeatElement"))) {
+                cgk.wB("SubRepeatElement", tableInfo.GetExtraInfo("SubRepeatElement"));
+            }
+            if (Vo.Sz(cgk.Cx("IsSearch")) && !Vo.Sz(tableInfo.GetExtraInfo("IsSearch"))) {
+                cgk.wB("IsSearch", tableInfo.GetExtraInfo("IsSearch"));
+            }
+            if (Vo.Sz(cgk.Cx("CloudXPath")) && !Vo.Sz(tableInfo.GetExtraInfo("CloudXPath"))) {
+                cgk.wB("CloudXPath", tableInfo.GetExtraInfo("CloudXPath"));
+            }
+            if (Vo.Sz(cgk.Cx("XPath")) && !Vo.Sz(tableInfo.GetExtraInfo("XPath"))) {
+                cgk.wB("XPath", tableInfo.GetExtraInfo("XPath"));
+            }
+            if (base.s != null) {
+                N = cgk.Cx("url") + GetApiPath(E);
+                T = Vo.aw(cgk.Cx("IsCloudInstance"), false);
+                ((xAM)base.s).ckm = T;
+                ((xAM)base.s).LQ(Vo.aw(cgk.Cx("notifyUsers"), true));
+                ((xAM)base.s).Ls(Vo.aw(cgk.Cx("UseDefaultOrderBy"), true));
+            }
+        }
+        
+        protected internal override void BQ() {
+            base.BQ();
+            if (cgn != null) {
+                if (Vo.ao(E, "ProjectRoles")) {
+                    cgn.E(typeof(xAr), kDM.sY.Custom);
+                } else if (Vo.ao(E, "Issues")) {
+                    cgn.E(typeof(kZZ), kDM.sY.Custom);
+                } else if (Vo.ao(E, "IssueCustomFields")) {
+                    cgn.E(typeof(xAx), kDM.sY.Custom);
+                }
+            }
+        }
+        
+        public string I(FMq<xAM.sj> fields, string tableName, bool skipSubTask, bool useDocumentFormat, kMG context) {
+            kZ json = new kZ();
+            for (int index = 0; index < fields.wT(); index++) {
+                xAM.sj field = fields.QG(index);
+                if (Vo.aw(field.s.GetExtraInfo("other:readonly"), false)) {
+                    throw xFA.s("", "Column {0} is readonly.", new object[] { field.s.GetColumnName() });
+                }
+                string relativePath = Vo.Sz(field.s.GetExtraInfo("other:insertXPath")) ? field.s.GetExtraInfo("other:relativexpath") : field.s.GetExtraInfo("other:insertXPath");
+                if (Vo.Sz(relativePath)) {
+                    relativePath = Vo.SP(field.s.GetColumnName());
+                }
+                string target = "/JSON/" + relativePath;
+                if (useDocumentFormat && T && Vo.ao(E, "Issues")) {
+                    if (Vo.ao(field.s.GetColumnName(), "Description") || Vo.ao(field.s.GetColumnName(), "Environment")) {
+                        AddDocumentField(json, field.s.GetColumnName().ToLower(), field.G);
+                    } else if (Vo.ao(field.s.GetExtraInfo("other:customFieldType"), "textarea")) {
+                        AddDocumentField(json, field.s.GetExtraInfo("other:urlname"), field.G);
+                    }
+                }
+                int dataType = field.s.GetDataType();
+                string customFieldType = field.s.GetExtraInfo("other:customFieldType");
+                Kz fieldType = a(customFieldType);
+                if (fieldType != Kz.None) {
+                    if (fieldType == Kz.MultiGroupPicker || fieldType == Kz.MultiUserPicker) {
+                        if (Vo.Sz(field.G)) {
+                            json.v(target, null, kU<kW>.T);
+                            continue;
+                        }
+                        target += "[0]/name";
+                    } else if (fieldType == Kz.Sprint) {
+                        dataType = 11;
+                    } else if (fieldType == Kz.MultiSelect || fieldType == Kz.MultiCheckboxes) {
+                        if (!Vo.Sz(field.G)) {
+                            string[] values = Vo.bs(field.G, true, ",");
+                            for (int i = 0; i < values.Length; i++) {
+                                json.v(target + "[" + i + "]/value", values[i], ic.MR(dataType, kU<kW>.T));
+                            }
+                        } else {
+                            json.v(target, null, kU<kW>.T);
+                        }
+                        continue;
+                    } else if (fieldType == Kz.CascadingSelect) {
+                        if (!Vo.Sz(field.G)) {
+                            string[] options = Vo.bs(field.G, false, "->");
+                            if (options.Length > 0 && Vo.Sz(options[0])) {
+                                throw xFA.s("", "No parent option selected for column '{0}'", new object[] { field.s.GetColumnName() });
+                            }
+                            json.v(target + "/value", options[0], ic.MR(dataType, kU<kW>.T));
+                            if (options.Length > 1 && !Vo.Sz(options[1])) {
+                                json.v(target + "/child/value", options[1], ic.MR(dataType, kU<kW>.T));
+                            }
+                        } else {
+                            json.v(target, null, kU<kW>.T);
+                        }
+                        continue;
+                    } else if (fieldType == Kz.Labels) {
+                        if (!Vo.Sz(field.G)) {
+                            string[] labels = Vo.bs(field.G, true, ",");
+                            for (int i = 0; i < labels.Length; i++) {
+                                json.v(target + "[" + i + "]", labels[i], ic.MR(dataType, kU<kW>.T));
+                            }
+                        } else {
+                            json.v(target + "[0]", "", kU<kW>.T);
+                        }
+                        continue;
+                    } else if (fieldType == Kz.RadioButtons || fieldType == Kz.Select) {
+                        if (Vo.Sz(field.G)) {
+                            json.v(target, null, kU<kW>.T);
+                            continue;
+                        }
+                        target += "/value";
+                    }
+                } else {
+                    if (!Vo.Sz(field.s.GetExtraInfo("other:insertField")) && Vo.ao("issues", tableName)) {
+                        string insertField = field.s.GetExtraInfo("other:insertField");
+                        target = "/JSON/update/" + insertField + "[0]";
+                        json.v(target, field.G, ic.MF("aggregate", kU<kW>.T));
+                        continue;
+                    }
+                    if (Vo.ao("Issues", tableName) && Vo.ao(field.s.GetColumnName(), "Labels")) {
+                        string[] labels = Vo.bs(field.G, true, ",");
+                        if (labels != null) {
+                            for (int i = 0; i < labels.Length; i++) {
+                                json.v(target + "[" + i + "]", labels[i], ic.MR(dataType, kU<kW>.T));
+                            }
+                        }
+                        continue;
+                    }
+                    if (Vo.ao("IssueTypes", tableName) && Vo.ao(field.s.GetColumnName(), "SubTask")) {
+                        if (!skipSubTask && Vo.aw(field.G, false)) {
+                            field.G = "subtask";
+                            json.v(target, field.G, kU<kW>.T);
+                        }
+                        continue;
+                    }
+                }
+                int valueType = ic.MR(dataType, kU<kW>.T);
+                if (!Vo.Sz(field.s.GetExtraInfo("other:aggregate"))) {
+                    valueType = kU<kW>.a;
+                    if (!Vo.Sz(customFieldType)) {
+                        kS parser = new kS(context);
+                        try {
+                            parser.q(field.G);
+                        } catch (Eq) {
+                            valueType = ic.MR(dataType, kU<kW>.T);
+                        }
+                    }
+                }
+                json.v(target, field.G, valueType);
+            }
+            return json.ToString();
+        }
+        
+        private static string GetTimezone(kMG context, koi settings, string baseUrl) {
+            string timezone = Vo.aK((string)kDq.f(context, "Timezone"), settings.Cx("Timezone"));
+            if (Vo.Sz(timezone)) {
+                koi requestSettings = context.CQ();
+                Vo.bD(settings, requestSettings, false);
+                kDT request = new kDT();
+                request.Iq(baseUrl + "/rest/api/2/myself");
+                request.b("get");
+                request.t("/json");
+                context.QR("OpSettings", request);
+                koi[] rows = context.QJ(new xAL(), requestSettings);
+                if (rows.Length == 1) {
+                    timezone = rows[0].Cx("Timezone");
+                }
+                else {
+                    timezone = "America/New_York";
+                }
+                kDq.P(context, "Timezone", timezone);
+            }
+            return timezone;
+        }
+        
+        private string GetApiPath(string tableName) {
+            bool isAgileTable = Vo.ao(tableName, "Boards") || Vo.ao(tableName, "Sprints") || Vo.ao(tableName, "SprintIssues") || Vo.ao(tableName, "BoardIssues") || Vo.ao(tableName, "BoardSprints") || Vo.ao(tableName, "BoardConfiguration") || Vo.ao(tableName, "Epics");
+            string path = "/rest/";
+            if (isAgileTable) {
+                path += "agile/1.0/";
+            }
+            else {
+                path += "api/2/";
+            }
+            return path;
+        }
+        
+        protected internal FMq<string> BuildBulkUpdates(iG rows) {
+            FMq<string> batches = new FMq<string>();
+            kZ batch = new kZ();
+            iD mapping = new iD(rows, cgj.GetInsert().GetSelect().GetColumns(), cgj.GetInsert().GetColumns(), cgj.GetInsert().GetTable(), (EvdeFen.Sql.IDataConnection)W);
+            string[] sourceNames = mapping.j;
+            EvdeFen.Sql.ColumnInfo[] targetColumns = mapping.Y;
+            int count = 0;
+            while (rows.Au()) {
+                FMq<xAM.sj> fields = new FMq<xAM.sj>();
+                for (int i = 0; i < sourceNames.Length; i++) {
+                    if (rows.uY(rows.uS(sourceNames[i])) && rows.um(rows.uS(sourceNames[i])) != null) {
+                        xAM.sj field = new xAM.sj();
+                        field.G = rows.um(rows.uS(sourceNames[i]));
+                        field.s = targetColumns[i];
+                        fields.Add(field);
+                    }
+                }
+                string issueJson = I(fields, E, false, true, cgi);
+                batch.v("/JSON/issueUpdates[" + count + "]", issueJson, kU<kW>.agu);
+                count++;
+                if (count == 50) {
+                    count = 0;
+                    batches.Add(batch.ToString());
+                    batch = new kZ();
+                }
+            }
+            if (count != 0) {
+                batches.Add(batch.ToString());
+            }
+            return batches;
+        }
+        
+        private void AddDocumentField(kZ json, string fieldName, string text) {
+            json.v("/JSON/fields/" + fieldName + "/type", "doc", kU<kW>.T);
+            json.v("/JSON/fields/" + fieldName + "/version", "1", kU<kW>.agw);
+            json.v("/JSON/fields/" + fieldName + "/content[0]/type", "paragraph", kU<kW>.T);
+            json.v("/JSON/fields/" + fieldName + "/content[0]/content[0]/type", "text", kU<kW>.T);
+            json.v("/JSON/fields/" + fieldName + "/content[0]/content[0]/text", text, kU<kW>.T);
+        }
+        
+        protected internal string GetFileName() {
+            if (!Vo.Sz(cgk.Cx("Name"))) {
+                return cgk.Cx("name");
+            }
+            string filePath = cgk.Cx("FilePath");
+            if (Vo.Sz(filePath)) {
+                throw xFA.s("500", "Column '{0}' or '{1}' is required.", new object[] { "FilePath", "Name" });
+            }
+            try {
+                return Vo.v(filePath);
+            }
+            catch (System.Exception) {
+                return filePath;
+            }
+        }
+        
+        protected internal string GetRepeatXPath(bool isSingleObject, bool isSearch, string xpath) {
+            if (!Vo.Sz(xpath)) {
+                return xpath;
+            }
+            if (((xAM)base.s).g() || isSearch) {
+                return "/json/issues";
+            }
+            if (isSingleObject) {
+                return "/json";
+            }
+            if (T && !Vo.Sz(cgk.Cx("CloudXPath"))) {
+                return cgk.Cx("CloudXPath");
+            }
+            if (!Vo.Sz(cgk.Cx("XPath"))) {
+                return cgk.Cx("XPath");
+            }
+            return "/json";
+        }
+        
+        protected internal void RegisterXPaths(FDT<string, KG> customFields, string repeatXPath) {
+            kpA.j(cgk, "__total", "/json/total");
+            kpA.j(cgk, "__isLast", "/json/isLast");
+            if (Vo.ao(E, "Audit")) {
+                kpA.j(cgk, "__startat", "/json/offset");
+                kpA.j(cgk, "__maxresults", "/json/limit");
+            } else {
+                kpA.j(cgk, "__startat", "/json/startAt");
+                kpA.j(cgk, "__maxresults", "/json/maxResults");
+            }
+            string nestedPath = null;
+            if (Vo.ao(E, "comments")) {
+                nestedPath = "/json/issues/fields/comment/";
+            } else if (Vo.ao(E, "issuechangelogs")) {
+                nestedPath = "/json/issues/changelog/";
+            } else if (Vo.ao(E, "worklogs")) {
+                nestedPath = "/json/issues/fields/worklog/";
+            } else if (Vo.ao(E, "attachments")) {
+                nestedPath = "/json/issues/fields/attachment/";
+            }
+            if (nestedPath != null) {
+                kpA.j(cgk, "tableTotal", nestedPath + "total");
+                kpA.j(cgk, "tableMax", nestedPath + "maxResults");
+            }
+            EvdeFen.Sql.ColumnInfo[] columns = base.v.f();
+            foreach (EvdeFen.Sql.ColumnInfo column in columns) {
+                string customFieldType = column.GetExtraInfo("other:customFieldType");
+                if (!Vo.Sz(customFieldType) && column.GetExtraInfo("other:aggregate") == null) {
+                    string key = Vo.bm(column.GetExtraInfo("other:relativexpath"), "/", "_");
+                    KG customField = new KG(column.GetColumnName(), customFieldType, key);
+                    customFields.Ad(key, customField);
+                } else {
+                    string relativePath = column.GetExtraInfo("other:relativexpath");
+                    if (!Vo.Sz(relativePath)) {
+                        kpA.j(cgk, column.GetColumnName(), repeatXPath + "/" + relativePath);
+                    } else if (!Vo.Sz(column.GetExtraInfo("other:absolutexpath"))) {
+                        kpA.j(cgk, column.GetColumnName(), column.GetExtraInfo("other:absolutexpath"));
+                    }
+                }
+            }
+        }
+        
+        public static Kz a(string customFieldType) {
+            if (customFieldType == null) {
+                return Kz.None;
+            }
+            switch (customFieldType.ToLower()) {
+                case "labels":
+                    return Kz.Labels;
+                case "gh-sprint":
+                    return Kz.Sprint;
+                case "project":
+                    return Kz.Project;
+                case "multigrouppicker":
+                    return Kz.MultiGroupPicker;
+                case "multiuserpicker":
+                    return Kz.MultiUserPicker;
+                case "userpicker":
+                    return Kz.UserPicker;
+                case "grouppicker":
+                    return Kz.GroupPicker;
+                case "select":
+                    return Kz.Select;
+                case "multiselect":
+                    return Kz.MultiSelect;
+                case "multicheckboxes":
+                    return Kz.MultiCheckboxes;
+                case "cascadingselect":
+                    return Kz.CascadingSelect;
+                case "radiobuttons":
+                    return Kz.RadioButtons;
+                case "datetime":
+                    return Kz.DateTime;
+                case "textarea":
+                    return Kz.TextArea;
+                default:
+                    return Kz.None;
+            }
+        }
+        
+        public sealed class KG {
+            
+            public Kz Q;
+            
+            public string A;
+            
+            public string F;
+            
+            public KG(string columnName, string customFieldType, string key) {
+                Q = JiraOperation.a(customFieldType);
+                this.A = key;
+                this.F = columnName;
+            }
+        }
+    }
+    
+    internal abstract class JiraDeleteOperation : JiraOperation, kpk, nk, JE {
+        
+        protected internal rA subConnection;
+        
+        protected internal string selectTableName;
+        
+        protected internal kqJ<koi> deletedRows = new kqJ<koi>();
+        
+        protected internal EvdeFen.Sql.ColumnInfo[] resultColumns = null;
+        
+        protected internal bool hasAffectedRow = false;
+        
+        protected JiraDeleteOperation() {
+        }
+        
+        public abstract void Bk();
+        
+        public virtual void uZ(kMG context) {
+            this.BL(context);
+            Bw();
+        }
+        
+        public virtual void BL(kMG context) {
+            Bm(context);
+            cgm = "delete";
+            ((kpA)this).a = "/";
+        }
+        
+        public virtual void Bw() {
+            if (cgj.GetDelete().GetSelect() != null) {
+                selectTableName = cgj.GetDelete().GetSelect().GetTableName();
+                subConnection = W.uB();
+                iG rows;
+                try {
+                    rows = Vo.Sz(selectTableName) ? null : subConnection.v(new EvdeFen.Sql.SqlTable(selectTableName));
+                }
+                catch (System.Exception ex) {
+                    throw new MJ(kSM.q(ex));
+                }
+                this.BF(rows);
+            }
+            else {
+                this.Bk();
+            }
+            if (cgn != null) {
+                Y.Iq(cgl);
+                Y.t(((kpA)this).a);
+                Y.b(cgm);
+                y((JE)cgn, cgk, (nk)this, Y);
+            }
+            if (subConnection != null) {
+                ic.Aj(resultColumns, subConnection, deletedRows);
+            } else if (this.F.wT() > 0) {
+                kDp.v(cgi, this.F.wT());
+                kDp.b(cgi, this.F);
+            } else if (hasAffectedRow) {
+                kDp.v(cgi, 1);
+            }
+        }
+        
+        public virtual void BF(iG rows) {
+            throw new Eq("Generic Delete", "You must override this method.");
+        }
+        
+        public virtual void Bx(koi row) {
+            throw new Eq("Generic Delete", "You must override this method.");
+        }
+        
+        public virtual void AB(koi row) {
+            if (subConnection != null) {
+                this.Bx(row);
+            } else {
+                this.BJ(row);
+            }
+        }
+        
+        public virtual void BJ(koi row) {
+            cgi.Cw();
+        }
+        
+        public string Ax() {
+            return null;
+        }
+    }
+    
+    internal abstract class JiraActionOperation : JiraOperation, JE {
+        
+        protected JiraActionOperation() {
+        }
+        
+        public virtual void uZ(kMG context) {
+            Bm(context);
+            q();
+            ic.K(context, new FDT<string, koU>(), new object());
+        }
+        
+        public override void BA() {
+        }
+        
+        public virtual void q() {
+        }
+        
+        public string Ax() {
+            return "";
+        }
+    }
+}

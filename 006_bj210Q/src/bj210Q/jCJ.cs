@@ -1,0 +1,927 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using EvdeFen.Sql;
+namespace bj210Q
+{
+    /// <summary>
+    /// Orders entries with the listedFirst ones ahead of the rest, then by case-insensitive name
+    /// within each group.
+    /// </summary>
+    class kZT : IComparer
+    {
+        private readonly bool listedFirst;
+        private readonly string name;
+        public int Compare(object x, object y) {
+            // Any object that is not a kZT compares equal to everything, so mixed lists keep no
+            // defined order for those items.
+            if(!(x is kZT) || !(y is kZT)) {
+            
+                return 0;
+            }
+            
+            kZT left = (kZT)x;
+            kZT right = (kZT)y;
+            
+            if(left.listedFirst && !right.listedFirst) {
+            
+                return -1;
+            }
+            
+            if(!left.listedFirst && right.listedFirst) {
+            
+                return 1;
+            }
+            
+            // Names are lowered before comparing so that case differences alone never change the
+            // order.
+            string leftName = left.j().ToLower();
+            string rightName = right.j().ToLower();
+            return Vo.Gj(leftName, rightName);
+        }
+        
+        public string j() {
+        
+            return  this.name;
+        }
+    }
+    
+    class kZp
+    {
+        private string name;
+        private string alias;
+        private SqlTable table;
+    
+        private ComparisonType comparison = ComparisonType.NONE;
+        private FMq<string> values = null;
+    
+        public string j() {
+        
+            return  this.name;
+        }
+        
+        public void l(string value) {
+        
+            this.name = value;
+        }
+        
+        public void h(ComparisonType value) {
+        
+            this.comparison = value;
+        }
+        
+        public void v(string value) {
+        
+            this.alias = value;
+        }
+        
+        public SqlTable n() {
+        
+            return table;
+        }
+        
+        public void y(SqlTable value) {
+        
+            table = value;
+        }
+    }
+    
+    class kZG
+    {
+    }
+    
+    class kZL : kBL
+    {
+        private xFE helper;
+    
+        /// <summary>
+        /// Base setup runs before the helper is created, and the helper's two setup calls run
+        /// before the options below are registered.
+        /// </summary>
+        public override void uQ(kMG context, IDataConnection connection, koi settings) {
+        
+            this.P(context, connection, settings);
+            helper = new xFE(context, connection, settings);
+            helper.U();
+            helper.r();
+            this.b("notifyUsers", false);
+            this.b("PageSize", false);
+            this.b("IgnorePermissionsErrors", false);
+            this.b("_noCriteriaSpecified", false);
+            this.b("Timezone", false);
+            this.b("UseDefaultOrderBy", false);
+        
+            // Appends JSESSIONID to the existing lists instead of replacing them; with an empty
+            // list the value starts with a leading comma.
+            string responseAttributes = Vo.aK(settings.Cx("sensitiveresponseattributes"), "");
+            settings.wB("sensitiveresponseattributes", responseAttributes + ",JSESSIONID");
+        
+            string urlParams = Vo.aK(settings.Cx("sensitiveurlparams"), "");
+            settings.wB("sensitiveurlparams", urlParams + ",JSESSIONID");
+        }
+    }
+    
+    class kZZ : kGH
+    {
+        private FDT<string, kpF.KG> customFieldTypes;
+    
+        /// <summary>
+        /// SN must run before ST; ST dereferences this map without a null check.
+        /// </summary>
+        public override void SN(kMG context) {
+        
+            customFieldTypes = (FDT<string, kpF.KG>)context.CC("CustomFieldsType");
+        }
+        
+        /// <summary>
+        /// Fills each custom-field column of the row from the raw keys the row already holds, as
+        /// described by the "CustomFieldsType" map loaded in SN.
+        /// </summary>
+        public override void ST(koi row) {
+        
+            kqn keys = customFieldTypes.f();
+        
+            while(keys.BV()) {
+            
+                string key = (string)keys.Bo();
+                string columnName = customFieldTypes.b(key).F;
+                kpF.KG fieldType = customFieldTypes.b(key);
+                string value = this.ReadValue(fieldType, row);
+            
+                // Empty values are not written, so any value the row already holds under that
+                // column name is kept.
+                if(!Vo.Sz(value)) {
+                
+                    row.wB(columnName, value);
+                }
+            }
+        }
+        
+        private string ReadValue(kpF.KG field, koi row) {
+        
+            kcq result = new kcq();
+        
+            if(field.Q == kpF.Kz.CASCADING_SELECT) {
+            
+                string key = field.A + "_value";
+            
+                // The child value is only looked up when a parent value key exists; a child
+                // without a parent is never read.
+                if(row.CJ(key) != 0) {
+                
+                    if(row.Cx(key) != null) {
+                    
+                        result.BT(row.Cx(key));
+                    }
+                
+                    key = field.A + "_child_value";
+                
+                    if(row.CJ(key) != 0) {
+                    
+                        string child = row.Cx(key);
+                    
+                        if(!Vo.Sz(child)) {
+                        
+                            // Parent and child are joined as "parent->child"; when only the child
+                            // is present the result starts with "->".
+                            result.BT("->").BT(child);
+                        }
+                    }
+                }
+            } else {
+            
+                // With no underscore LastIndexOf returns -1, so the insertion point becomes 0 and
+                // the placeholder lands at the start of the name.
+                int lastUnderscore = field.A.LastIndexOf("_");
+                kcq indexedName = new kcq(field.A);
+                indexedName.wx(lastUnderscore + 1, "{0}_");
+                // The "{0}" placeholders are filled with a running index below, so candidates
+                // cover both plain keys and indexed keys; e.g. "customfield_10_x" with the index
+                // inserted after the last underscore reads "customfield_10_{0}_x", giving
+                // "customfield_10_0_x", "customfield_10_1_x" and so on.
+                string prefix = field.A + "_{0}_";
+                string[] candidates = { field.A, indexedName.ToString(), prefix + "name", prefix + "value", field.A + "_name", field.A + "_value" };
+            
+                // Candidates are tried in order and the first one that yields anything wins, so
+                // reordering the array changes which row key supplies the value.
+                for(int i = 0; i < candidates.Length; i++) {
+                    string candidate = candidates[i];
+                
+                    if(row.Cx(candidate) != null) {
+                    
+                        result.BT(row.Cx(candidate));
+                    
+                        break;
+                    }
+                
+                    // Indexed keys are read from 0 upward and stop at the first missing index, so
+                    // a gap (0, 1, 3) drops every item after the gap.
+                    int index = 0;
+                
+                    while(row.CJ(Vo.GE(candidate, new string[] { index + "" })) != 0) {
+                    
+                        string itemKey = Vo.GE(candidate, new string[] { index + "" });
+                        string item = row.Cx(itemKey);
+                        // Multiple indexed items are joined with commas and no trailing separator,
+                        // e.g. items "a", "b", "c" become "a,b,c".
+                        result.BT((index == 0 ? item : "," + item));
+                        index++;
+                    }
+                
+                    if(index != 0) {
+                    
+                        break;
+                    }
+                }
+            }
+        
+            string text = result.ToString();
+            return text;
+        }
+    }
+    
+    class xAA : kpx
+    {
+        public override void Bk() {
+        
+            ((kpA)this).s.t();
+            // The statement must be built by t() before n() is read, since the URL suffix comes
+            // from the built statement.
+            this.cgl = this.N + ((kpA)this).s.n();
+            this.cgk.wB("postdata", this.I(((xAM)((kpA)this).s).ckl, this.E, false, false, this.cgi));
+            this.I = true;
+        }
+    }
+    
+    class xAF : kpF, JE
+    {
+        public void uZ(kMG context) {
+        
+            this.Bm(context);
+            this.cgk.wB("IsStoredProcedure", "true");
+            // Routes a stored-procedure name to its handler; an unrecognised name falls through
+            // every branch and no handler is queued.
+            string operationName = context.CQ("operationName");
+            this.W.E(context.CQ("constraintType"), operationName);
+        
+            if(Vo.ao(operationName, "ChangeIssueStatus")) {
+            
+                context.QF(new xAp(), this.cgk);
+            } else if(Vo.ao(operationName, "GetOAuthAccessToken")) {
+            
+                // Each OAuth operation picks between two handlers on this.k; the same flag also
+                // adds the audience and prompt parameters for the authorization URL.
+                if(this.k) {
+                
+                    context.QF(new xFV(), this.cgk);
+                } else {
+                
+                    context.QF(new xFM(), this.cgk);
+                }
+            } else if(Vo.ao(operationName, "GetOAuthAuthorizationURL")) {
+            
+                if(this.k) {
+                
+                    this.cgk.wB("param:audience", "api.atlassian.com");
+                    this.cgk.wB("param:prompt", "consent");
+                    context.QF(new kDS(), this.cgk);
+                } else {
+                
+                    context.QF(new xFH(), this.cgk);
+                }
+            } else if(Vo.ao(operationName, "RefreshOAuthAccessToken")) {
+            
+                if(this.k) {
+                
+                    context.QF(new kDD(), this.cgk);
+                } else {
+                
+                    context.QF(new xFo(), this.cgk);
+                }
+            } else if(Vo.ao(operationName, "DownloadAttachment")) {
+            
+                // Attachment transfers clear the error-message encoding option before their
+                // handler is queued.
+                this.cgk.wB("errormessageencoding", null);
+                context.QF(new xAG(), this.cgk);
+            } else if(Vo.ao(operationName, "UploadAttachment")) {
+            
+                this.cgk.wB("errormessageencoding", null);
+                context.QF(new xAn(), this.cgk);
+            } else if(Vo.ao(operationName, "CreateCustomField")) {
+            
+                context.QF(new xAD(), this.cgk);
+            } else if(Vo.ao(operationName, "SelectTimeTrackingProvider")) {
+            
+                context.QF(new xFF(), this.cgk);
+            } else if(Vo.ao(operationName, "SetTimeTrackingSettings")) {
+            
+                context.QF(new xFk(), this.cgk);
+            } else if(Vo.ao(operationName, "GetTimeTrackingSettings")) {
+            
+                context.QF(new xAZ(), this.cgk);
+            }
+        }
+        
+        public string Ax() {
+        
+            string text = "";
+            return text;
+        }
+    }
+    
+    class xAk : kpJ
+    {
+        public override void Bk() {
+        
+            // Uploads to Attachments switch to the UPLOAD method and carry the file columns as
+            // options rather than as post body fields.
+            if(Vo.ao(((kpA)this).E, "Attachments")) {
+            
+                this.cgm = "UPLOAD";
+                this.CopyAttachmentColumns();
+                this.cgk.wB("filename", this.q());
+            }
+        
+            ((kpA)this).s.t();
+            this.cgl = ((kpA)this).N + ((kpA)this).s.n();
+            this.cgk.wB("postdata", this.I(((xAM)((kpA)this).s).ckl, ((kpA)this).E, false, false, this.cgi));
+            this.N = true;
+        }
+        
+        /// <summary>
+        /// Issues are created in batches through the bulk endpoint; every other table is posted one
+        /// row at a time.
+        /// </summary>
+        public override void BF(iG rows) {
+        
+            if(Vo.ao(((kpA)this).E, "Issues")) {
+            
+                // Cloud instances use the v3 REST path for bulk creation, e.g. ".../rest/api/2/"
+                // becomes ".../rest/api/3/issue/bulk".
+                if(Vo.aw(this.cgk.Cx("IsCloudInstance"), false)) {
+                
+                    this.cgl = Vo.bm(((kpA)this).N, "rest/api/2", "rest/api/3") + "issue/bulk";
+                } else {
+                
+                    this.cgl = ((kpA)this).N + "issue/bulk";
+                }
+            
+                this.cgk.wB("requesttype", "post");
+                this.cgk.wB("repeatelementxpath", "/json/issues");
+                this.cgk.wB("url", this.cgl);
+                FMq<string> batches = this.K(rows);
+            
+                // One request is sent per batch returned by K, each replacing the previous post
+                // data.
+                foreach(var batch in batches) {
+                
+                    string postData = batch;
+                    this.cgk.wB("postdata", postData);
+                    this.cgi.Hd(this.cgn, this.cgk, this);
+                }
+            
+                // Cleared after all requests so the next call does not reuse this state.
+                this.cgn = null;
+                return;
+            }
+        
+            // Source and target columns are paired by position; index i in one array must match
+            // index i in the other.
+            iD mapping = new iD(rows, this.cgj.GetInsert().GetSelect().GetColumns(), this.cgj.GetInsert().GetColumns(), this.cgj.GetInsert().GetTable(), this.W);
+            string[] sourceColumns = mapping.j;
+            EvdeFen.Sql.ColumnInfo[] targetColumns = mapping.Y;
+            this.cgk.wB("requesttype", "post");
+        
+            while(rows.Au()) {
+            
+                EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns = new EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn>();
+            
+                // Only source columns that have a value in the current row are sent, so unset
+                // columns are omitted instead of posted as empty.
+                for(int i = 0; i < sourceColumns.Length; i++) {
+                
+                    if(rows.uY(rows.uS(sourceColumns[i]))) {
+                    
+                        string columnName = targetColumns[i].GetColumnName();
+                        string value = rows.um(rows.uS(sourceColumns[i]));
+                        columns.Add(new EvdeFen.Sql.SqlGeneralColumn(columnName, new EvdeFen.Sql.SqlValueExpression(new EvdeFen.Sql.SqlValue(SqlValueType.STRING, value))));
+                    }
+                }
+            
+                ((xAM)((kpA)this).s).Lk(columns);
+                ((kpA)this).s.t();
+                this.cgk.wB("repeatelementxpath", ((kpA)this).a);
+                this.cgk.wB("url", ((kpA)this).N + ((kpA)this).s.n());
+                this.cgk.wB("postdata", this.I(((xAM)((kpA)this).s).ckl, ((kpA)this).E, false, false, this.cgi));
+                this.cgi.Hd(this.cgn, this.cgk, this);
+            }
+        
+            this.cgn = null;
+        }
+        
+        public override void BJ(koi row) {
+        
+            this.F.Add(row);
+        }
+        
+        public override void Bx(koi row) {
+        
+            // Each row reported through here is marked successful before it is collected.
+            row.wB("Success", "true");
+            E.Add((object) row);
+        }
+        
+        private void CopyAttachmentColumns() {
+        
+            EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns = this.cgj.GetStatement().GetColumns();
+        
+            foreach(EvdeFen.Sql.SqlColumn column in columns) {
+            
+                string columnName = column.GetColumnName();
+            
+                // Only these three columns are copied; any other column in the statement is
+                // ignored for uploads.
+                if(Vo.ao(columnName, "Name") || Vo.ao(columnName, "FilePath") || Vo.ao(columnName, "ContentEncoded")) {
+                
+                    this.cgk.wB(columnName, column.GetValueExpr().Evaluate().GetValueAsString(""));
+                }
+            }
+        }
+    }
+    
+    class xAx : kGH
+    {
+        Jn issuesTable = new Jn();
+        private bool isCustom;
+    
+        public override void SN(kMG context) {
+        
+            issuesTable = ic.E(context, "Issues");
+        }
+        
+        /// <summary>
+        /// Remembers whether the current row is a custom field so SH and ST act on the same row.
+        /// </summary>
+        public override void SG(koi row) {
+        
+            this.isCustom = Vo.aw(row.Cx("Custom"), false);
+        }
+        
+        public override bool SH() {
+        
+            return !this.isCustom;
+        }
+        
+        public override void ST(koi row) {
+        
+            if(this.isCustom) {
+            
+                row.wB("EvdeFenName", this.FindColumnName(row));
+            }
+        }
+        
+        /// <summary>
+        /// Finds the Issues column whose url name matches the field id; returns null when none
+        /// matches.
+        /// </summary>
+        private string FindColumnName(koi row) {
+        
+            EvdeFen.Sql.ColumnInfo[] columns = issuesTable.f();
+            string id = row.Cx("Id");
+        
+            foreach(EvdeFen.Sql.ColumnInfo column in columns) {
+            
+                if(Vo.ao(id, column.GetExtraInfo("other:urlname"))) {
+                
+                    string columnName = column.GetColumnName();
+                    return columnName;
+                }
+            }
+        
+            return  null;
+        }
+    }
+    
+    class xAE : kGH
+    {
+        private FMq<kpV> columns;
+        private FDT<string, string> handledTypes = new FDT<string, string>();
+        private FDT<string, string> handledSystems = new FDT<string, string>();
+        private bool useSimpleNames = false;
+        private bool skip;
+        private FMq<string> usedNames = new FMq<string>();
+        private bool isCloud;
+    
+        public xAE(FMq<kpV> columns)
+            : base(true, true) {
+        
+            this.columns = columns;
+        }
+        
+        /// <summary>
+        /// Existing columns are renamed first so their names are registered as used before any new
+        /// field column is named.
+        /// </summary>
+        public override void SN(kMG context) {
+        
+            this.RenameExistingColumns();
+            useSimpleNames = Vo.aw(context.CQ("UseSimpleNames"), false);
+            isCloud = Vo.aw(context.CQ("IsCloudInstance"), false);
+            this.AddHandledTypes();
+            this.AddHandledSystems();
+        }
+        
+        /// <summary>
+        /// Decides per metadata row whether to skip it: non-custom fields are skipped when their
+        /// system or type is already handled, or when a column with that id or name already exists.
+        /// </summary>
+        public override void SG(koi row) {
+        
+            string id = row.Cx("id");
+            string name = row.Cx("name");
+            string dataType = Vo.aK(row.Cx("schema_type"), "string");
+            string systemType = row.Cx("schema_system");
+            bool isCustom = Vo.aw(row.Cx("custom"), false);
+            bool systemHandled = !Vo.Sz(systemType) && !Vo.Sz(this.handledSystems.b(systemType.ToLower()));
+            bool typeHandled = !Vo.Sz(this.handledTypes.b(dataType.ToLower()));
+            bool known = this.IsKnownColumn(id) || this.IsKnownColumn(name);
+            this.skip = !isCustom && (systemHandled || typeHandled ? true : known);
+        }
+        
+        public override bool So() {
+        
+            return !this.skip;
+        }
+        
+        public override void ST(koi row) {
+        
+            string separator = "/";
+            string id = row.Cx("id");
+            string name = row.Cx("name");
+            string dataType = Vo.aK(row.Cx("schema_type"), "string");
+            string customId = row.Cx("schema_customId");
+            string operators = "";
+            string customType = "";
+            string insertXPath = "";
+            string aggregate = "";
+        
+            // Only "customfield_" ids get type-specific columns; all other fields fall through to
+            // the single generic column below.
+            if(id.StartsWith("customfield_")) {
+            
+                string schemaCustom = row.Cx("schema_custom");
+                customType = this.GetLastSegment(schemaCustom);
+                kpF.Kz fieldKind = kpF.a(customType);
+                bool isTempo = schemaCustom.Contains("tempo");
+                bool isEpic = customType.Contains("epic");
+            
+                if(Vo.ao(customType, "datetime")) {
+                
+                    dataType = "datetime";
+                } else if(Vo.ao(customType, "datepicker")) {
+                
+                    dataType = "date";
+                }
+            
+                // For these multi-value kinds the insert path uses "/" but later read paths switch
+                // to "_", e.g. "fields_customfield_10" instead of "fields/customfield_10".
+                if(fieldKind == kpF.Kz.CASCADING_SELECT || fieldKind == kpF.Kz.FIXVERSIONS || fieldKind == kpF.Kz.VERSIONS || fieldKind == kpF.Kz.RADIO_BUTTONS || fieldKind == kpF.Kz.MULTICHECKBOXES || fieldKind == kpF.Kz.MULTISELECT || fieldKind == kpF.Kz.MULTIUSERPICKER) {
+                
+                    insertXPath = "fields" + separator + id;
+                    separator = "_";
+                }
+            
+                FMq<kpV> extraColumns = new FMq<kpV>();
+                string fieldPath = "fields" + separator + id;
+            
+                if(fieldKind == kpF.Kz.PROJECT) {
+                
+                    kpV keyColumn = new kpV(name + "Key");
+                    keyColumn.t("other:relativexpath", fieldPath + "/key");
+                    extraColumns.Add(keyColumn);
+                    kpV nameColumn = new kpV(name + "Name");
+                    nameColumn.cgs = true;
+                    nameColumn.t("other:relativexpath", fieldPath + "/name");
+                    extraColumns.Add(nameColumn);
+                } else if(fieldKind == kpF.Kz.RESOLUTION) {
+                
+                    kpV nameColumn = new kpV(name + "_Name");
+                    nameColumn.t("other:relativexpath", fieldPath + "/name");
+                    extraColumns.Add(nameColumn);
+                    kpV displayNameColumn = new kpV(name + "_DisplayName");
+                    displayNameColumn.cgs = true;
+                    displayNameColumn.t("other:relativexpath", fieldPath + "/displayName");
+                    extraColumns.Add(displayNameColumn);
+                } else if(fieldKind == kpF.Kz.MULTISELECT) {
+                
+                    kpV nameColumn = new kpV(name + "_Names");
+                    nameColumn.t("other:relativexpath", fieldPath + "_name");
+                    extraColumns.Add(nameColumn);
+                    kpV displayNameColumn = new kpV(name + "_DisplayNames");
+                    displayNameColumn.cgs = true;
+                    displayNameColumn.t("other:relativexpath", fieldPath + "_displayname");
+                    extraColumns.Add(displayNameColumn);
+                } else if(fieldKind == kpF.Kz.PRIORITY) {
+                
+                    kpV priorityColumn = new kpV(name);
+                    priorityColumn.t("other:relativexpath", fieldPath + "/name");
+                    extraColumns.Add(priorityColumn);
+                } else if(isTempo) {
+                
+                    kpV tempoColumn = new kpV(name);
+                
+                    if(Vo.ao(name, "Iteration Field")) {
+                    
+                        name = "Iteration";
+                        tempoColumn.u = "Iteration";
+                    }
+                
+                    // On cloud, only non-iteration fields produce a name column and an id column;
+                    // iteration fields add nothing here.
+                    if(this.isCloud) {
+                    
+                        if(!customType.Contains("iteration")) {
+                        
+                            // Appends to the current name, e.g. "Account" becomes "AccountName",
+                            // with a separate "AccountId" column used for inserts.
+                            tempoColumn.u += "Name";
+                            tempoColumn.cgs = true;
+                            tempoColumn.t("other:relativexpath", fieldPath + "/value");
+                            extraColumns.Add(tempoColumn);
+                            kpV idColumn = new kpV(name + "Id");
+                            idColumn.t("other:relativexpath", fieldPath + "/id");
+                            idColumn.t("other:insertXPath", "fields/" + id);
+                            extraColumns.Add(idColumn);
+                        }
+                    } else {
+                    
+                        if(customType.Contains("account")) {
+                        
+                            tempoColumn.u = "AccountName";
+                            tempoColumn.cgs = true;
+                            tempoColumn.t("other:relativexpath", fieldPath + (Vo.ao(dataType, "option2") ? "/value" : "/name"));
+                            extraColumns.Add(tempoColumn);
+                            kpV idColumn = new kpV("AccountId");
+                            idColumn.t("other:relativexpath", fieldPath + "/id");
+                            idColumn.t("other:insertXPath", "fields/" + id);
+                            extraColumns.Add(idColumn);
+                        } else if(Vo.ao(name, "Team")) {
+                        
+                            tempoColumn.u = "TeamId";
+                            tempoColumn.t("other:relativexpath", fieldPath);
+                            extraColumns.Add(tempoColumn);
+                        }
+                    }
+                } else if(isEpic) {
+                
+                    kpV epicColumn = new kpV(name);
+                
+                    if(Vo.ao(name, "Epic Status")) {
+                    
+                        epicColumn.t("other:relativexpath", fieldPath + "/value");
+                    } else {
+                    
+                        epicColumn.t("other:relativexpath", "fields" + separator + id);
+                    }
+                
+                    extraColumns.Add(epicColumn);
+                } else if((fieldKind == kpF.Kz.INT || fieldKind == kpF.Kz.FLOAT) && !this.IsSimpleType(dataType)) {
+                
+                    aggregate = "/" + fieldPath;
+                }
+            
+                operators = this.GetSupportedOperators(customType);
+            
+                // When extra columns were built they replace the generic column; the early return
+                // keeps the generic one from being added as well.
+                if(extraColumns.wT() > 0) {
+                
+                    string mappedType = this.MapDataType(dataType);
+                    string cfClause = "cf[" + customId + "]";
+                
+                    foreach(kpV column in extraColumns) {
+                    
+                        column.A = mappedType;
+                        column.u = this.MakeColumnName(column.u);
+                    
+                        // Columns with any supported operator are marked filterable; datetime ones
+                        // also force the exec model option.
+                        if(!Vo.Sz(operators)) {
+                        
+                            column.p = true;
+                        
+                            if(Vo.ao(column.A, "datetime")) {
+                            
+                                column.t("other:forceExecModel", "true");
+                            }
+                        }
+                    
+                        column.t("other:customFieldType", customType);
+                        column.t("other:cfclause", cfClause);
+                        column.t("other:urlname", id);
+                    
+                        if(!Vo.Sz(insertXPath)) {
+                        
+                            column.t("other:insertXPath", insertXPath);
+                        }
+                    
+                        column.t("other:supportedoperators", operators);
+                        columns.Add(column);
+                    }
+                
+                    return;
+                }
+            }
+        
+            kpV fieldColumn = new kpV(this.MakeColumnName(name));
+            fieldColumn.A = this.MapDataType(dataType);
+        
+            if(!Vo.Sz(operators)) {
+            
+                fieldColumn.p = true;
+            
+                if(Vo.ao(fieldColumn.A, "datetime")) {
+                
+                    fieldColumn.t("other:forceExecModel", "true");
+                }
+            }
+        
+            fieldColumn.t("other:supportedoperators", operators);
+            fieldColumn.t("other:urlname", id);
+            fieldColumn.t("other:relativexpath", "fields" + separator + id);
+            fieldColumn.t("other:insertXPath", insertXPath);
+            fieldColumn.t("other:aggregate", aggregate);
+            fieldColumn.t("other:customFieldType", customType);
+        
+            if(!Vo.Sz(customId)) {
+            
+                fieldColumn.t("other:cfclause", "cf[" + customId + "]");
+            }
+        
+            columns.Add(fieldColumn);
+        }
+        
+        private string GetLastSegment(string value) {
+        
+            // Returns the text after the last ':', e.g. "com.x:select" gives "select"; a value
+            // without ':' is returned whole.
+            string[] parts = Vo.bX(value, true, ':');
+            string last = parts[parts.Length - 1];
+            return last;
+        }
+        
+        private bool IsSimpleType(string dataType) {
+        
+            string[] simpleTypes = { "integer", "int", "decimal", "double", "float", "number", "date", "datetime", "string" };
+        
+            foreach(string simpleType in simpleTypes) {
+            
+                if(Vo.ao(dataType, simpleType)) {
+                
+                    return true;
+                }
+            }
+        
+            return false;
+        }
+        
+        /// <summary>
+        /// Collapses schema types into integer, decimal, date, datetime, or string for anything
+        /// else.
+        /// </summary>
+        private string MapDataType(string dataType) {
+        
+            if(Vo.ao(dataType, "integer") || Vo.ao(dataType, "int")) {
+            
+                return "integer";
+            }
+        
+            if(Vo.ao(dataType, "decimal") || Vo.ao(dataType, "double") || Vo.ao(dataType, "float") || Vo.ao(dataType, "number")) {
+            
+                return "decimal";
+            }
+        
+            if(Vo.ao(dataType, "date")) {
+            
+                return "date";
+            }
+        
+            if(Vo.ao(dataType, "datetime")) {
+            
+                return "datetime";
+            }
+        
+            return "string";
+        }
+        
+        /// <summary>
+        /// Checks run in order, so a type matching several rules, such as a picker named with
+        /// "epic", takes the first list.
+        /// </summary>
+        private string GetSupportedOperators(string customType) {
+        
+            if(Vo.ao(customType, "datetime") || Vo.ao(customType, "datepicker") || Vo.ao(customType, "number")) {
+            
+                return "=,!=,>,>=,<,<=,IS,IS NOT,IN,NOT IN";
+            }
+        
+            if(customType.Contains("picker") || customType.Contains("select") || Vo.ao(customType, "radiobuttons") || Vo.ao(customType, "multicheckboxes") || Vo.ao(customType, "labels") || Vo.ao(customType, "float")) {
+            
+                return "=,!=,IS,IS NOT,IN,NOT IN";
+            }
+        
+            if(Vo.ao(customType, "textfield") || Vo.ao(customType, "textarea")) {
+            
+                return "LIKE,NOT LIKE,IS,IS NOT";
+            }
+        
+            if(Vo.ao(customType, "project")) {
+            
+                return "=,!=,IS,IS NOT,IN,NOT IN";
+            }
+        
+            if(Vo.ao(customType, "gh-sprint")) {
+            
+                return "IS,IS NOT";
+            }
+        
+            if(customType.Contains("epic")) {
+            
+                return "=,!=,IS,IS NOT,IN,NOT IN";
+            }
+        
+            // An empty list means the column is not marked filterable.
+            return "";
+        }
+        
+        private void AddHandledTypes() {
+        
+            this.handledTypes.Ad("issuetype", "1");
+            this.handledTypes.Ad("project", "1");
+            this.handledTypes.Ad("resolution", "1");
+            this.handledTypes.Ad("watches", "1");
+            this.handledTypes.Ad("priority", "1");
+            this.handledTypes.Ad("assignee", "1");
+            this.handledTypes.Ad("status", "1");
+            this.handledTypes.Ad("timetracking", "1");
+            this.handledTypes.Ad("attachment", "1");
+            this.handledTypes.Ad("progress", "1");
+            this.handledTypes.Ad("votes", "1");
+            this.handledTypes.Ad("comments-page", "1");
+            this.handledTypes.Ad("user", "1");
+            this.handledTypes.Ad("securitylevel", "1");
+        }
+        
+        private void AddHandledSystems() {
+        
+            this.handledSystems.Ad("worklog", "1");
+        }
+        
+        /// <summary>
+        /// Columns whose Q flag is set never count as known, so matching fields are not skipped on
+        /// their account.
+        /// </summary>
+        private bool IsKnownColumn(string key) {
+        
+            foreach(kpV column in columns) {
+            
+                kqG info = column.MF();
+                string urlName = (string)info.O("other:urlname");
+                string columnId = (string)info.O("jiracolumnid");
+            
+                if((Vo.ao(key, urlName) || Vo.ao(key, columnId)) && !column.Q) {
+                
+                    return true;
+                }
+            }
+        
+            return false;
+        }
+        
+        /// <summary>
+        /// Names are made unique against every name produced so far, so calling this twice on one
+        /// name yields two different names.
+        /// </summary>
+        private string MakeColumnName(string name) {
+        
+            if(this.useSimpleNames) {
+            
+                name = Vo.iw(name);
+            }
+        
+            string uniqueName = Vo.s(this.usedNames, name, true);
+            return uniqueName;
+        }
+        
+        private void RenameExistingColumns() {
+        
+            foreach(kpV column in columns) {
+            
+                string current = column.j();
+                column.a(this.MakeColumnName(current));
+            }
+        }
+    }
+}

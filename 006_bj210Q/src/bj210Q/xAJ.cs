@@ -1,0 +1,29 @@
+using System.Data.Common;
+using System.Data.SqlTypes;
+
+namespace bj210Q
+{
+	/// <summary>
+	/// Parent issue fields kept between paging calls so child rows can be filled. Consumed marks
+	/// that the child pages were already queued.
+	/// </summary>
+	class xAJ
+	{
+		internal bool Consumed=false;
+		internal string IssueId;
+		internal string IssueKey;
+		internal string IssueCreatedDate;
+		internal string IssueUpdatedDate;
+		internal string ProjectId;
+		internal string ProjectName;
+		public xAJ (koi row)
+		{
+			this.IssueId = row.Cx ("IssueId");
+			this.IssueKey = row.Cx ("IssueKey");
+			this.IssueCreatedDate = row.Cx ("IssueCreatedDate");
+			this.IssueUpdatedDate = row.Cx ("IssueUpdatedDate");
+			this.ProjectId = row.Cx ("ProjectId");
+			this.ProjectName = row.Cx ("ProjectName");
+		}
+	}
+}

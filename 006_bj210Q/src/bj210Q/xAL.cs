@@ -1,0 +1,184 @@
+using System;
+using System.Data.Common;
+using System.Data.SqlTypes;
+
+namespace bj210Q
+{
+	/// <summary>
+	/// Request wrapper for the service: authentication, uploads, rate-limit timing and error
+	/// mapping.
+	/// </summary>
+	class xAL : kDV
+	{
+		private int rateLimitDelay=-1;
+		public xAL ()
+		{
+		}
+		public xAL (kMG op):base(op)
+		{
+		}
+		public xAL (kMG op, kDx handler):base(op, handler)
+		{
+		}
+		private string CreateSsoToken(kMG op)
+		{
+			kLF settings=kLF.pt(op);
+			settings.iq (1);
+			settings.pk (op.CQ ("CertificateStore"));
+			settings.pz (op.CQ ("CertificateStoreType"));
+			settings.Hq (op.CQ ("CertificatePassword"));
+			settings.Hf (op.CQ ("CertificateSubject"));
+			settings.t (op.CQ ("token"));
+			string result=kGD.v(settings, ((kDT)(object)this.chi).O(), this.chi.uV());
+			return result;
+		}
+		public override void BZ()
+		{
+			bool useSso = Vo.aw(this.F.CQ("usesso"), false);
+			bool check=useSso;
+			string token;
+			bool isOAuth1;
+			// With SSO the base authentication step is skipped entirely. OAuth 1.0 signs only when
+			// a token is present.
+			if (!check) {
+				token = this.F.CQ ("token");
+				isOAuth1 = Vo.ao (this.F.CQ ("OAuthVersion"), "1.0");
+				check=!isOAuth1;
+				if (!check) {
+					check = Vo.Sz (token);
+					if (!check) {
+						this.chi.l (this.CreateSsoToken (this.F));
+					}
+				} else {
+					base.BZ ();
+				}
+			}
+		}
+		public override void Sw(string value)
+		{
+			base.Sw (value);
+			byte[] content;
+			bool check=!Vo.ao(((kDT)(object)this.chi).O(), "UPLOAD");
+			if (!check) {
+				// Uploads need the no-check header. ContentEncoded takes precedence over FilePath.
+				this.chi.K ("X-Atlassian-Token", "nocheck");
+				check=Vo.Sz(this.F.CQ ("ContentEncoded"));
+				if (!check) {
+					content = Vo.Qv(this.F.CQ ("ContentEncoded"));
+				} else {
+					check = Vo.Sz (this.F.CQ ("FilePath"));
+					if (!check) {
+						content = BE.b (this.F, this.F.CQ ("FilePath"), 2);
+					} else {
+						string code = "500";
+						string message = "Column '{0}' or '{1}' is required.";
+						object[] args = new object[2];
+						args [0] = "FilePath";
+						args [1] = "ContentEncoded";
+						throw xFA.s (code, message, args);
+					}
+				}
+				base.v.v ("file", this.F.CQ ("filename"), content);
+			}
+		}
+		public override kDx Bd()
+		{
+			kDr handler =new kDr(this.F, false);
+			handler.F.s (kn.T);
+			handler.F.l ('_');
+			handler.F.a ("json");
+			handler.F.X (this);
+			handler.BJ ();
+			kDx result=handler;
+			return result;
+		}
+
+		/// <summary>
+		/// Maps service errors. The checks run in order: board errors are passed over, then epic
+		/// link, missing row, permission, rate limit, and finally a generic error.
+		/// </summary>
+		public override void Sk(System.Exception ex)
+		{
+			bool check=ex == null;
+			if (!check) {
+				string message=Vo.io(Vo.QK (ex));
+				bool isBoardError=message.Contains("The board does not support sprints") || message.Contains("This board has no columns with a mapped status") || message.Contains("The board must be ordered by Rank in order to add a sprint");
+				string table=this.F.CQ ("tablename");
+				bool isOptionsError=Vo.ao(table, "IssueCustomFieldOptions") && base.v.I() == 400 && (Vo.bb(message, "does not support options.", true) || Vo.bb(message, "Global context does not exist for the field", true));
+				check=isBoardError;
+				if (!check) {
+					check = !Vo.ao (message, "gh.epic.error.not.found.");
+					if (!check) {
+						string code = "404";
+						string text = "The [Epic Link] must specify the Key column of an issue of type 'Epic'";
+						object[] args = new object[1];
+						args [0] = "";
+						throw xFA.s (code, text, args);
+					}
+					// A 404 or a missing-key message becomes "row not found", except for stored
+					// procedures, connection tests and unsupported options on
+					// IssueCustomFieldOptions.
+					check=((base.v.I() != 404 && !this.IsMissingRowError(message)) || (Vo.aw(this.F.CQ ("IsStoredProcedure"), false) || Vo.aw(this.F.CQ ("IsTestConnection"), false))) && !isOptionsError;
+					if (!check) {
+						throw new GS ("A row with that key was not found");
+					}
+					check = (!message.Contains ("You cannot edit") && !message.Contains ("Unauthorized") && !message.Contains ("401"));
+					if (!check) {
+						check=!Vo.aw(this.F.CQ ("IsLDAP"), false);
+						if (!check) {
+							GE cache=((Sq)(object)this.F.CC("connection")).CR();
+							// Under LDAP, cached cookies are cleared so the next request logs in
+							// again.
+							kDq.n(cache, "Cookies", (object)null);
+							throw new Er ("401", message);
+						}
+						// Permission errors are ignored only when IgnorePermissionsErrors is set
+						// and no criteria were given.
+						check=Vo.aw(this.F.CQ ("IgnorePermissionsErrors"), false) && Vo.aw(this.F.CQ ("_noCriteriaSpecified"), false);
+						if (!check) {
+							throw xFA.s ("401", "You are not authorized for this operation.");
+						}
+					} else {
+						check = !(ex is MB);
+						if (!check) {
+							((MB)ex).j(this.rateLimitDelay);
+							throw (MB)ex;
+						}
+						throw new Eq ("JIRA Exception", Vo.QK (ex));
+					}
+				}
+			}
+		}
+
+		public override void S(string name, string value)
+		{
+			bool check = !Vo.ao(name, "X-Ratelimit-Reset");
+			if (!check) {
+				try {
+					long resetTime = ES.d (value, false, true).Es ();
+					long delay = resetTime - ES.J ().Es ();
+					// Example: a reset 2000 ms from now gives a delay of 2100 ms. A date that
+					// fails to parse leaves the delay unchanged.
+					this.rateLimitDelay = (int)delay + 100;
+				} catch (Eq) {
+				}
+			}
+		}
+
+		public override void C(int code, string message)
+		{
+			// Only the first non-zero status is kept; later ones are ignored.
+			bool check=this.A != null || code == 0;
+			if (!check) {
+				this.A = new kDV.sp (string.Concat (code), message);
+			}
+		}
+
+		private bool IsMissingRowError (string message)
+		{
+			bool result=message.Contains ("does not exist for the field 'id'") || message.Contains ("for field 'key' is invalid") || message.Contains ("for field 'id' is invalid") || message.Contains ("does not exist for field 'key'") || message.Contains ("does not exist for field 'id'") || message.Contains ("Issue does not exist or you do not have permission to see it");
+			return result;
+		}
+	}
+
+}

@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Common;
+using System.Data.SqlTypes;
+
+namespace bj210Q
+{
+	/// <summary>
+	/// Builds Roles rows for one project from a map of role name to role URL.
+	/// </summary>
+	class xAr : kGH
+	{
+		private kMG context;
+		private FMq<koi> rows= new FMq<koi> ();
+		private string projectId=null;
+		private string projectKey=null;
+
+		public xAr (): base (true, true)
+		{
+		}
+
+		public override void SN (kMG op)
+		{
+			this.context = op;
+			// ProjectId and ProjectKey come from the operation inputs and are copied onto every
+			// row, since the role map does not carry them.
+			this.projectId = op.CQ ("ProjectId");
+			this.projectKey = op.CQ ("ProjectKey");
+		}
+
+		public override void SC (kMG op)
+		{
+			koi row;
+			kqZ<koi> enumerator = this.rows.O ();
+			bool isNull;
+			try {
+				while (enumerator.MoveNext ()) {
+					row = enumerator.Current;
+					op.CA ().CZ (row.CS ());
+					op.CA ().Bo (row.CY ());
+					op.Cw ();
+				}
+			} finally {
+				isNull = (enumerator == null);
+				if (!isNull) {
+					((System.IDisposable)enumerator).Dispose ();
+				}
+			}
+		}
+
+		public override void ST (koi roles)
+		{
+			FMq<string> names = new FMq<string> ();
+			string name;
+			string roleName;
+			koi row;
+			string[] columns = roles.CC ();
+			bool skip;
+			for (int i = 0; i < columns.Length; i++) {
+				name = columns [i];
+				// Drops the input columns that were echoed into the role map so they are not read
+				// as role names.
+				skip=Vo.ao(name, "ProjectId") || Vo.ao(name, "ProjectKey");
+				if (!skip) {
+					names.Add (name);
+				}
+			}
+			// Sorts the role names so the row order is stable between calls.
+			kDq.j ((System.Collections.Generic.List<string>)names, false);
+			kqZ<string> enumerator=names.O ();
+			bool hasEnumerator;
+			try {
+				while (enumerator.MoveNext ()) {
+					roleName = enumerator.Current;
+					row=this.context.CQ ();
+					row.Cd (true);
+					row.wB ("RoleName", roleName);
+					// The role id is the last path segment of the role URL, so a URL ending in
+					// "/10002" gives "10002". A value with no slash is kept whole.
+					row.wB ("RoleId", roles.Cx (roleName).Substring (roles.Cx(roleName).LastIndexOf('/')+1));
+					row.wB ("ProjectId", this.projectId);
+					row.wB ("ProjectKey", this.projectKey);
+					this.rows.Add (row);
+				}
+			} finally {
+				hasEnumerator = (enumerator != null);
+				if (hasEnumerator) {
+					((System.IDisposable)enumerator).Dispose ();
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,133 @@
+using System;
+using EvdeFen.Sql;
+using EvdeFen.Driver.Integration;
+using EvdeFen.Driver.Integration.Authentication.State;
+using EvdeFen.Driver.Integration.Operations;
+using EvdeFen.Sql.Dom;
+
+namespace cos210O
+{
+    class RRB : jzo, ql
+    {
+		private bool hasCheckInPolicy;
+		private string tableUrl;
+		private string projectId;
+
+		/// <summary>
+		/// Execute an INSERT statement.
+		/// </summary>
+		/// <param name="pds"></param>
+		public void lj(jBV pds)
+		{
+            H(pds);
+            RRU.v(this, pds, cze);
+			czh = true;
+            tableUrl = cze.Fj("url");
+			projectId = cze.Fj("projectId");
+			czw = false;
+            SqlParser conn = RRc.Q(pds);
+            if (HandleSpecialTables(conn))
+            {
+                return;
+            }
+
+            TableInfo tableInfo = RRc.n(pds);
+            hasCheckInPolicy = RRc.f(tableInfo);
+            string[] groups1 = Bc.Qa(tableInfo.GetExtraInfo("other:TableHref"), "/");
+            string table = groups1[groups1.Length - 1];
+            string a1 = RRU.y(cze, false);
+            if (RRU.v(this, conn))
+            {
+                cze.RF("batch_tablehref", a1);
+            }
+            else
+            {
+                A = a1.Replace("/" + table, "");
+            }
+            
+            RRU.U(this, pds, cze);
+        }
+
+		/// <summary>
+		/// Request construction in batch operations (INSERTs).
+		/// </summary>
+		/// <param name="parser"></param>
+		/// <param name="table"></param>
+		/// <param name="returnColumns"></param>
+		/// <param name="left"></param>
+		/// <param name="right"></param>
+		public override void u(SqlParser parser, Wt table, TableInfo returnColumns, string left, gcY<string, ColumnInfo> right)
+		{
+            if (hasCheckInPolicy)
+            {
+                ValidateWritableColumns(parser, table);
+            }
+
+            foreach (SqlColumn expression in parser.GetStatement().GetColumns())
+            {
+                if (!table.f(expression.GetColumnName()) || RRc.H(table, expression))
+				{
+					continue;
+				}
+				string text2 = this.s(expression, expression.GetValueExpr().Evaluate());
+				h(table.c(expression.GetColumnName()), text2, returnColumns, left, right);
+			}
+			
+            string link = this.D(this.E(table, parser), this.z(returnColumns), "  ", left);
+			cze.RF("link", link);
+		}
+
+		/// <summary>
+		/// Modifies the URL of an INSERT request to be batch-friendly.
+		/// </summary>
+		/// <param name="verb"></param>
+		/// <param name="url"></param>
+		/// <param name="responses"></param>
+		/// <param name="concurrency"></param>
+		/// <returns></returns>
+		protected internal override jxh[] gu(string verb, string url, gBj<Rjj> responses, double concurrency)
+        {
+            jxh[] requests = base.gu(tableUrl + RRU.o(I, projectId, url), url, responses, concurrency);
+            return requests;
+        }
+        
+        /// <summary>
+        /// Checks whether some columns are writeable.
+        /// </summary>
+        /// <param name="parser"></param>
+        /// <param name="requestProps"></param>
+        private void ValidateWritableColumns(SqlParser parser, Wt requestProps)
+        {
+            foreach (SqlColumn expression in parser.GetStatement().GetColumns())
+            {
+                if (requestProps.c(expression.GetColumnName()).GetIsReadonly() && !RRc.H(requestProps, expression) && !Bc.DY(expression.GetColumnName(), "ParentReference"))
+                {
+                    throw new Uz("400", Bc.QL("Column '{0}' cannot be modified.", expression.GetColumnName()));
+                }
+            }
+        }
+
+		/// <summary>
+		/// Handles the tables that are inserted through a dedicated call.
+		/// </summary>
+		/// <param name="parser"></param>
+		/// <returns></returns>
+		private bool HandleSpecialTables(SqlParser parser)
+        {
+            SqlStatement statement = parser.GetStatement();
+            
+            if (Bc.DY(statement.GetTableName(), "TimeSheets"))
+            {
+                I.Pu(RUU.wg(statement.GetColumns()), cze);
+                return true;
+            }
+            else if (Bc.DY(statement.GetTableName(), "Stages"))
+            {
+                I.Pu(RUU.wB(statement.GetColumns()), cze);
+                return true;
+            }
+            
+            return false;
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using EvdeFen.Sql;
+
+namespace cos210O
+{
+	internal class RRK : Rnn, ql
+	{
+		/// <summary>
+		/// Column listing with the S, R, dbh and q options turned off.
+		/// </summary>
+		public void lj(jBV context)
+		{
+			H(context);
+			RRR.a(cze, czi);
+			((jzB)this).S = false;
+			R = false;
+			dbh = false;
+			((jzB)this).q = false;
+			RRU.m(czi, cze);
+			this.m(context);
+		}
+
+		public string eI()
+		{
+			return "";
+		}
+	}
+}

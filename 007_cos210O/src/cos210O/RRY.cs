@@ -1,0 +1,39 @@
+using EvdeFen.Sql;
+
+namespace cos210O
+{
+	internal class RRY : jzB, ql
+	{
+		public void lj(jBV context)
+		{
+			this.H(context);
+			RRR.a(cze, czi);
+			E(context, cze);
+		}
+
+		/// <summary>
+		/// Signs in with user and password against the URL and stores the returned cookie on the
+		/// context. It throws when the URL, user or password is empty.
+		/// </summary>
+		public static void E(jBV context, jxh settings)
+		{
+			string cookie;
+			if (Bc.EE(settings.Fj("url")))
+			{
+				throw new Uz("MSProject", "Please specify the URL to connect to.");
+			}
+			if (Bc.EE(settings.Fj("user")) || Bc.EE(settings.Fj("password")))
+			{
+				throw new Uz("MSProject", "Please specify either the user and password or the authcookie to authenticate to MSProject.");
+			}
+			cookie = Rjl.T(settings.Fj("user"), settings.Fj("password"), settings.Fj("url"), settings);
+			context.Pw("cookie", cookie);
+			context.FO();
+		}
+
+		public string eI()
+		{
+			return "";
+		}
+	}
+}

@@ -1,0 +1,20 @@
+using EvdeFen.Sql;
+
+namespace cos210O
+{
+	internal class RRo : jzf, ql
+	{
+		/// <summary>
+		/// Lists items without the S/R options.
+		/// </summary>
+		public void lj(jBV context)
+		{
+			((jzB)this).H(context);
+			RRR.a(cze, czi);
+			S = false;
+			R = false;
+			RRU.m(czi, cze);
+			this.T(context);
+		}
+	}
+}

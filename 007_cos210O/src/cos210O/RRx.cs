@@ -1,0 +1,105 @@
+using System;
+using EvdeFen.Sql;
+
+namespace cos210O
+{
+	/// <summary>
+	/// Writes rows. The server answers writes with 204. When a table sets updateHttpMethod, that
+	/// method is used for updates.
+	/// </summary>
+	internal class RRx : jzV, ql
+	{
+		public void lj(jBV context)
+		{
+			((jzB)this).H(context);
+			RRU.v((jzB)this, context, cze);
+			cze.RF("validwritestatuscodes", "204");
+			czh = true;
+			baseUrl = cze.Fj("url");
+			projectId = cze.Fj("projectId");
+			EvdeFen.Sql.SqlParser parser = RRc.Q(context);
+			isProjects = Bc.DY(parser.GetStatement().GetTableName(), "Projects");
+			string updateMethod = RRc.n(context).GetExtraInfo("other:updateHttpMethod");
+			if (!Bc.EE(updateMethod))
+			{
+				M = updateMethod;
+			}
+			RRU.U((jzB)this, context, cze);
+		}
+
+		public override void u(EvdeFen.Sql.SqlParser parser, Wt schema, EvdeFen.Sql.TableInfo table, string prefix, gcY<string, EvdeFen.Sql.ColumnInfo> columns)
+		{
+			EvdeFen.Sql.SqlColumn column;
+			string value, link;
+			EvdeFen.Sql.SqlCollectionEnum<EvdeFen.Sql.SqlColumn> enumerator = parser.GetStatement().GetColumns().GetEnumerator();
+			try
+			{
+				while (enumerator.MoveNext())
+				{
+					column = enumerator.Current;
+					// Columns missing from the schema, and columns the RRc.H check rejects, are
+					// not sent.
+					if (!schema.f(column.GetColumnName()) || RRc.H(schema, column))
+					{
+						continue;
+					}
+					value = this.s(column, column.GetValueExpr().Evaluate());
+					h(schema.c(column.GetColumnName()), value, table, prefix, columns);
+				}
+			}
+			finally
+			{
+				if (enumerator != null)
+					((System.IDisposable)enumerator).Dispose();
+			}
+			link = this.D(this.E(schema, parser), this.z(table), "  ", prefix);
+			if (Bc.DY(parser.GetStatement().GetTableName(), "Stages") && link.Length > 0)
+			{
+				// Stage links reference the entity itself, not its Id property, so the "/Id"
+				// suffix from the schema is removed.
+				link = link.Replace("Phase/Id", "Phase");
+				link = link.Replace("WorkFlowStatusPage/Id", "WorkFlowStatusPage");
+				link = link.Replace("ProjectDetailPages/Id", "ProjectDetailPages");
+			}
+			cze.RF("link", link);
+		}
+
+		protected internal override jxh[] gu(string url, string content, gBj<Rjj> fields, double version)
+		{
+			jxh[] rows = base.gu(baseUrl + RRU.o(I, projectId, content), content, fields, version);
+			return rows;
+		}
+
+		protected internal override string x(gcY<string, Rjj> values, EvdeFen.Sql.TableInfo table, double version, bool flag, jxh row, string path)
+		{
+			if (row != null)
+			{
+				row.RF("projectId", projectId);
+				RRU.D(I, row, cze, true);
+			}
+			string url = RRU.y(cze, true);
+			if (isProjects)
+			{
+				// Project changes go to the draft copy.
+				url += "/Draft";
+			}
+			return url;
+		}
+
+		protected internal override string lY(EvdeFen.Sql.SqlConditionNode condition, EvdeFen.Sql.TableInfo table, double version)
+		{
+			string url = RRU.y(cze, true);
+			if (isProjects)
+			{
+				url += "/Draft";
+			}
+			return url;
+		}
+
+		private string baseUrl;
+
+		private string projectId;
+
+		private bool isProjects;
+	}
+}

@@ -1,0 +1,52 @@
+using EvdeFen.Api;
+using EvdeFen.Api.Internal;
+using EvdeFen.Sql;
+using EvdeFen.Tabular;
+
+namespace cos210O {
+internal class RRz {
+    /// <summary>
+    /// U maps operation names to the classes that handle them; b is left null here.
+    /// </summary>
+    public static gcY<string, System.Type> U;
+    public static gcY<string, System.Type> b;
+    public static DbOptionBuilder f;
+
+    public static IDataAccess E(IDataConnection connection, DataAccessOptions options) {
+        // Every data access wraps the connection in an RRV instance.
+        IDataAccess access = jcj.a(connection, options, new RRV(connection, null));
+        return access;
+    }
+    static RRz()
+    {
+        U = new gcY<string, System.Type>();
+        b = null;
+        // These default options copy the shared part of the per-schema sets and add RRP as the
+        // provider extension, so changes to one may need to go into both.
+        f = new DbOptionBuilder();
+        f.Config(DbOptions.NormalizationOptions, NormalizationOption.DEFAULT_NORMALIZATIONS);
+        f.Config(DbOptions.DateTimeFormats, "yyyy-MM-dd'T'HH:mm:ss.fffzzz", "yyyy-MM-dd'T'HH:mm:ss", "yyyy-MM-dd");
+        f.Config(DbOptions.AllowMultipleSchemas, true);
+        f.Config(DbOptions.AllowListExtraColumns, true);
+        f.Config(DbOptions.CachedMetadataTables, "Tables", "Views", "Columns");
+        f.Config(DbOptions.MetadataCacheKeyProperties, "URL", "User");
+        f.Config(DbOptions.XAuthProperties, "User,Password");
+        f.Config(DbOptions.UseOAuth, "*");
+        f.Config(DbOptions.ProviderOptionsExtensionClass, typeof(RRP));
+        // Keys are upper-case operation names. Each one adds another callable operation.
+        U.T("MELMETRO.MSPROJECTADOOPS.EXECUTEOPERATION", typeof(RRs));
+        U.T("MELMETRO.MSPROJECTADOOPS.PROJECTTESTCONNECTION", typeof(RRe));
+        U.T("MELMETRO.MSPROJECTADOOPS.EXECUTESEARCH", typeof(RRt));
+        U.T("MELMETRO.MSPROJECTADOOPS.EXECUTEUPDATE", typeof(RRx));
+        U.T("MELMETRO.MSPROJECTADOOPS.EXECUTEINSERT", typeof(RRB));
+        U.T("MELMETRO.MSPROJECTADOOPS.EXECUTEDELETE", typeof(RRh));
+        U.T("MELMETRO.MSPROJECTADOOPS.GETONLINECOOKIE", typeof(RRY));
+        U.T("MELMETRO.MSPROJECTADOOPS.PROJECTLISTCOLUMNS", typeof(RRq));
+        U.T("MELMETRO.MSPROJECTADOOPS.PROJECTLISTTABLES", typeof(RRW));
+        U.T("MELMETRO.MSPROJECTADOOPS.PROJECTLISTVIEWS", typeof(RRD));
+        U.T("MELMETRO.MSPROJECTADOOPS.ODATAV1EXECUTESEARCH", typeof(RRo));
+        U.T("MELMETRO.MSPROJECTADOOPS.ODATAV1LISTCOLUMNS", typeof(RRK));
+        U.T("MELMETRO.MSPROJECTADOOPS.ODATAV1LISTVIEWS", typeof(RRf));
+    }
+}
+}

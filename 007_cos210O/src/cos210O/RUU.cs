@@ -1,0 +1,135 @@
+using EvdeFen.Http;
+using EvdeFen.Sql;
+using EvdeFen.Tabular;
+
+namespace cos210O {
+/// <summary>
+/// Base class for single server operations. It builds the URL from the operation path and runs the
+/// request with RUn.
+/// </summary>
+internal abstract class RUU : ql, lW {
+    protected internal bool O = false;
+    protected internal jxh a = null;
+    protected internal jBV w = null;
+    protected internal RUn Y = null;
+    protected internal string dfl = null;
+
+    internal RUU() { }
+
+    public static ql b()
+    {
+        ql operation = new RUh();
+        return operation;
+    }
+
+    public static ql v()
+    {
+        ql operation = new RUB();
+        return operation;
+    }
+
+    public static ql L()
+    {
+        ql operation = new RUs();
+        return operation;
+    }
+
+    public static ql o()
+    {
+        ql operation = new RUt();
+        return operation;
+    }
+
+    public static ql wg(SqlCollection<SqlColumn> columns)
+    {
+        ql operation = new RUx(columns);
+        return operation;
+    }
+
+    public static ql wB(SqlCollection<SqlColumn> columns)
+    {
+        ql operation = new RUY(columns);
+        return operation;
+    }
+
+    public void lj(jBV context) {
+        w = context;
+        a = context.FR();
+        // Copies the context values into the item without overwriting, then points the URL at the
+        // operation endpoint.
+        Bc.Dm(context.Fe(), a, false);
+        string originalUrl = a.Fj("url");
+        a.RF("url", RRU.n(a) + this.tY());
+        a.RF("repeatElementXPath", "");
+        O = Bc.DQ(a.Fj("msp_operation"), false);
+        Y = new RUn();
+        this.tN();
+        try {
+            context.Bj(Y, a, this);
+        } catch (System.Exception ex) {
+            // The error text is read from the response body before the subclass decides whether it
+            // can handle the error.
+            this.dfl = ReadErrorResponse(Y, ex);
+            bool handled = this.wA(ex);
+            if (!handled)
+            {
+                if (ex is Uz)
+                {
+                    throw (Uz)ex;
+                }
+                throw new Uz("500", Bc.oV(ex));
+            }
+        } finally {
+            // The original URL is restored whether or not the call succeeds.
+            this.a.RF("url", originalUrl);
+        }
+    }
+
+    protected internal virtual bool wA(System.Exception error) {
+        bool handled = false;
+        return handled;
+    }
+
+    protected internal abstract string tY();
+
+    public virtual void eF(jxh item) {
+        w.FO();
+    }
+
+    public virtual void tN() { }
+
+    private string ReadErrorResponse(RUn operation, System.Exception error) {
+        string message;
+        try {
+            jR reader = new jR("json", operation.n());
+            reader.r(true);
+            reader.T(operation.Q().q());
+            message = reader.u();
+        } catch (System.Exception) {
+            message = Bc.oV(error);
+        }
+        return message;
+    }
+    protected internal string wl(string id)
+    {
+        // Turns an id into an OData guid literal, for example abc becomes guid'abc'.
+        string literal = "guid'" + id + "'";
+        return literal;
+    }
+
+    protected internal void p() {
+        // A timed-out security validation sets the stored digest expiry to 0, so a fresh digest is
+        // used next time, and then raises the error.
+        if (Bc.T(this.dfl, "The security validation for this page has timed out.", true))
+        {
+            Bx error = new Bx(this.dfl);
+            ((Kz)w.Fu("connection")).SetConnectionProperty("_persist_digestheader_expires", "0");
+            throw error;
+        }
+    }
+    public string eI() {
+        string empty = "";
+        return empty;
+    }
+}
+}

@@ -1,0 +1,91 @@
+using System.Data.Common;
+using System.Management;
+using System.Data.SqlTypes;
+using System.Data.OleDb;
+using System.Data.Odbc;
+using System.Security.Cryptography.X509Certificates;
+
+
+namespace rds210v {
+/// <summary>
+/// Standard factory through which generic data-access code creates this driver's objects. Each
+/// Create call returns a new object.
+/// </summary>
+internal class ODataProviderFactory : DbProviderFactory
+{
+  public static ODataProviderFactory Instance = null;
+  public static object SyncRoot = new object();
+
+  private ODataProviderFactory () {
+  }
+
+  /// <summary>
+  /// Runs once per application domain, so Instance is set before any other code can read it.
+  /// </summary>
+  static ODataProviderFactory() {
+    lock (SyncRoot) {
+      if (Instance == null) {
+        Instance = new ODataProviderFactory();
+      }
+    }
+  }
+
+  /// <summary>
+  /// Returns false even though CreateDataSourceEnumerator still returns an object, so callers that
+  /// check this property first will not use it.
+  /// </summary>
+  public override bool CanCreateDataSourceEnumerator {
+    get {
+      return false;
+    }
+  }
+
+  public override DbCommand CreateCommand() 
+  {
+    DbCommand ret = new PTU();
+
+    return ret;
+  }
+
+  public override DbCommandBuilder CreateCommandBuilder() 
+  {
+    DbCommandBuilder ret = new PTP();
+
+    return ret;
+  }
+
+  public override DbConnection CreateConnection() 
+  {
+    DbConnection ret = new PTe();
+    
+    return ret;
+  }
+
+  public override DbDataAdapter CreateDataAdapter() 
+  {
+    DbDataAdapter ret = new PTs();
+
+    return ret;
+  }
+
+  public override DbDataSourceEnumerator CreateDataSourceEnumerator() {
+    DbDataSourceEnumerator ret = new PTL();
+    
+    return ret;
+  }
+
+  public override DbParameter CreateParameter() {
+    DbParameter ret = new PTq();
+    
+    return ret;
+  }
+
+  public override DbConnectionStringBuilder CreateConnectionStringBuilder() {
+    DbConnectionStringBuilder ret = new PTR();
+    
+    return ret;
+  }
+
+} // ODataProviderFactory
+
+} // rds210v

@@ -1,0 +1,13 @@
+using System.Xml.XPath;
+using System.Security.Cryptography;
+using System.Security.Authentication;
+using System.Security.Policy;
+using System.Management;
+using EvdeFen.Sql;
+using System.Windows;
+using RSSBus;
+
+namespace SharePointConnector {
+    internal class DefaultHandler {
+  }
+}

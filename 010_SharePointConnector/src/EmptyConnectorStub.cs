@@ -1,0 +1,6 @@
+namespace SharePointConnector
+{
+    class EmptyConnectorStub
+    {
+    }
+}

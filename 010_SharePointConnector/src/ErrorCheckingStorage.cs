@@ -1,0 +1,71 @@
+namespace SharePointConnector
+{
+  /// <summary>
+  /// Wraps another store and, after Download and ListFolder, throws any error recorded on the
+  /// shared args. The other operations pass straight through.
+  /// </summary>
+  internal class ErrorCheckingStorage : IFileStore, IDirectoryStore
+  {
+    private readonly IFileStore inner;
+    private readonly StorageArgs args;
+
+    public ErrorCheckingStorage(IFileStore inner, StorageArgs args)
+    {
+      this.inner = inner;
+      this.args = args;
+    }
+
+    public void Download(RemoteFileInfo file)
+    {
+      this.inner.Download(file);
+      this.CheckError();
+    }
+
+    public FilteredItemList<RemoteFileInfo> ListFolder(RemoteFileInfo file)
+    {
+      FilteredItemList<RemoteFileInfo> items = this.inner.ListFolder(file);
+      this.CheckError();
+      return items;
+    }
+
+    public void ReleaseResources()
+    {
+      this.inner.ReleaseResources();
+    }
+
+    public bool DeleteItem(RemoteFileInfo file)
+    {
+      bool deleted = this.inner.DeleteItem(file);
+      return deleted;
+    }
+
+    public void CopyItem(RemoteFileInfo file, RemoteFileInfo target)
+    {
+      this.inner.CopyItem(file, target);
+    }
+
+    public void MoveItem(RemoteFileInfo file, RemoteFileInfo target)
+    {
+      this.inner.MoveItem(file, target);
+    }
+
+    public void Upload(RemoteFileInfo file, BodyStream content)
+    {
+      this.inner.Upload(file, content);
+    }
+
+    public void Cancel()
+    {
+      this.inner.Cancel();
+    }
+
+    private void CheckError()
+    {
+      // cph holds an error recorded during the inner call; null means the call completed without
+      // one.
+      if (this.args.cph == null)
+        return;
+      throw ConnectionStringParser.ToStorageException(this.args.cph);
+    }
+  }
+}

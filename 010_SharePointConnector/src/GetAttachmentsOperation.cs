@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using RSSBus;
+
+namespace SharePointConnector {
+  class GetAttachmentsOperation : RSSBus.RSBOperation, IAttachmentSink {
+    private ItemList attachmentUrls = new ItemList();
+
+    protected internal virtual string GetDescription() {
+      string r = "";
+      return r;
+    }
+
+    protected internal virtual string GetTitle() {
+      string r = "";
+      return r;
+    }
+
+    private RSSBus.RSBContext currentContext;
+    public void Exec(RSSBus.RSBContext context) {
+      currentContext = context;
+      string ListId = context.GetInput("list"); 
+      string ListDisplayName = StringUtil.PT(context.GetInput("ListDisplayName"), ListId);
+      if (StringUtil.xw(ListId)) {
+       ListId = context.GetInput("library");
+      }
+      string itemId = context.GetInput("itemid");
+      if (StringUtil.xw(ListId) || StringUtil.xw(itemId)) {
+        throw new SharePointFault("07007", "SharePointException",  MessageCatalog.FormatMessage("Both a List and an ItemId must be specified to return Attachments.", new object[] {}));
+      }
+      ConnectionProxy utils = new ConnectionProxy(this);
+      SharePointConnectionBuilder.ConfigureConnection(context, utils);
+      if (StringUtil.q()){
+        StringUtil.SU(context, null);
+        utils.Query("UsePlatformHTTPClient=true");
+      }
+      utils.SetPrefix(ListId);
+      string cookies = utils.Query("HttpCookies");
+      if (!StringUtil.xw(cookies)) {
+        utils.Query("HttpCookies=" + cookies);
+      }
+      try {
+        utils.Remove(itemId);
+      } catch(ConnectionException e) {
+        SharePointConnectionBuilder.LogConnectionFailure(context, utils, e);
+        SharePointConnectionBuilder.ThrowMappedError(context, e);
+      }
+      SharePointConnectionBuilder.LogConnectionDetails(context, utils);
+      for (int i = 0 ; i < attachmentUrls.mB() ; i++) {
+        string url = (string)attachmentUrls.F(i);
+        string[] parts = StringUtil.JX(url, @"/");
+        currentContext.SetOutput("url", (string)attachmentUrls.F(i));
+        currentContext.SetOutput("list", ListId);
+        currentContext.SetOutput("ListDisplayName", ListDisplayName);
+        currentContext.SetOutput("itemid", itemId);
+        if (StringUtil.xw(url)) {
+          currentContext.SetOutput("name", "");
+        } else {
+          currentContext.SetOutput("name", parts[parts.Length - 1]);
+        }
+        currentContext.PushItem();
+      }
+    }
+
+    public string Info() {
+      string r = GetDescription();
+      return r;
+    }
+
+    public void AddAttachmentUrl(string url) {
+      attachmentUrls.Add((object)url);
+    }
+
+    public void OnFieldStart(int index, string name) {
+    }
+
+    public void OnFieldValue(int index, string name, string type, string value) {
+    }
+
+    public void SaveAttachment(byte[] data, string name, string type, string path, bool[] result) {
+      try {
+        result[0] = BlobUploader.c(currentContext, data, result[0]);
+      } catch(System.Exception) {
+      }
+    }
+
+    public void OnText(string text) {
+    }
+
+  }
+}

@@ -1,0 +1,79 @@
+using RSSBus;
+
+namespace SharePointConnector {
+  class GetListFieldsOperation : RSSBus.RSBOperation, IFieldMetadataSink {
+    private RSSBus.RSBContext currentContext;
+    public void Exec(RSSBus.RSBContext context) {
+      currentContext = context;
+      CallbackCollector collector = new CallbackCollector(this, false);
+      RestClient client = new RestClient(context, collector);
+      client.g();
+      string list = context.GetInput("list");
+      if (StringUtil.xw(list)) {
+        throw MessageCatalog.CreateException("SharePointException", "A list name must be specified.", new object[] {});
+      }
+      string resource = client.k() + "/lists/getbytitle('{0}')/Fields";
+      string response = StringUtil.Jb((string)resource, client.F(new string[] {list}));
+      client.n(context, response, "GET", null);
+      if (collector.I() != null) { 
+        throw collector.I();
+      }
+    }
+
+    public string Info() {
+      string r = "";
+      return r;
+    }
+
+    public void WriteFieldOutput(FieldMetadata field) {
+      string termStoreId = null;
+      string termSetId = null;
+      string anchorId = null;
+      string fieldType = null;
+      string outputType = null;
+      for (int i = 0 ; i < field.K.mB() ; i++) {
+        if (StringUtil.PY("TypeAsString", (string)field.K.F(i))) { // we only return info about some of the fields returned
+          fieldType = (string)field.b.F(i);
+          currentContext.SetOutput("type", (string)field.b.F(i));
+        } else if (StringUtil.PY("MaxLength", (string)field.K.F(i))) {
+          currentContext.SetOutput("columnsize", (string)field.b.F(i));
+        } else if (StringUtil.PY("Title", (string)field.K.F(i))) {
+          currentContext.SetOutput("displayname", (string)field.b.F(i));
+        } else if (StringUtil.PY("InternalName", (string)field.K.F(i))) {
+          string name = (string)field.b.F(i);
+          currentContext.SetOutput("name", (string)name);
+          if (StringUtil.PY("id", (string)name)) {
+            currentContext.SetOutput("iskey", "true");
+          } else {
+            currentContext.SetOutput("iskey", "false");
+          }
+        } else if (StringUtil.PY("Required", (string)field.K.F(i))) {
+          currentContext.SetOutput("isrequired", (string)field.b.F(i));
+        } else if (StringUtil.PY("Hidden", (string)field.K.F(i))) {
+          currentContext.SetOutput("hidden", (string)field.b.F(i));
+        } else if (StringUtil.PY("ReadOnlyField", (string)field.K.F(i))) {
+          currentContext.SetOutput("readonly", (string)field.b.F(i));
+        } else if (StringUtil.PY("FromBaseType", (string)field.K.F(i))) {
+          currentContext.SetOutput("frombasetype", (string)field.b.F(i));
+        } else if (StringUtil.PY("SspId", (string)field.K.F(i))) {
+          termStoreId = (string)field.b.F(i);
+        } else if (StringUtil.PY("TermSetId", (string)field.K.F(i))) {
+          termSetId = (string)field.b.F(i);
+        } else if (StringUtil.PY("AnchorId", (string)field.K.F(i))) {
+          anchorId = (string)field.b.F(i);
+        } else if (StringUtil.PY("OutputType", (string)field.K.F(i))) {
+          outputType = (string)field.b.F(i);
+        }
+      }
+      if (StringUtil.PY(fieldType, "TaxonomyFieldType")) {
+         currentContext.SetOutput("termstoreid", termStoreId);
+         currentContext.SetOutput("termsetid", termSetId);
+         currentContext.SetOutput("anchorid", anchorId);
+      } else if (StringUtil.PY(fieldType, "Calculated")) {
+          currentContext.SetOutput("type", fieldType + "(" + FieldTypeFormatter.P(StringUtil.Pl(outputType, 2)) + ")");
+      }
+      currentContext.PushItem();
+    }
+
+  }
+}

@@ -1,0 +1,7 @@
+namespace SharePointConnector
+{
+    internal class ProviderConstants
+    {
+        private ProviderConstants() { }
+    }
+}

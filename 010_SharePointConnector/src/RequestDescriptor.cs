@@ -1,0 +1,191 @@
+using System.Data.CData;
+using System.Data.CData.Util;
+using RSSBus;
+
+namespace SharePointConnector
+{
+	/// <summary>
+	/// Request settings read from script item attributes; each value is set only once, on the first
+	/// load that supplies it.
+	/// </summary>
+	internal class RequestDescriptor : HttpRequestConfig
+	{
+		private string requestType = "";
+
+		private string baseUrl = "";
+
+		private string postData = "";
+
+		private bool useTransformSink = false;
+
+		private StringMap<string, string> elementPaths = new StringMap<string, string>();
+
+		private StringMap<string, string> aggregatePaths = new StringMap<string, string>();
+
+		private StringMap<string, string> delimitedPaths = new StringMap<string, string>();
+
+		private StringList<string> subRepeatElements = new StringList<string>();
+
+		private StringList<string> repeatElementPaths = new StringList<string>();
+
+		protected internal ProcessingMode Mode = ProcessingMode.eW;
+
+		private string extraText = "";
+
+		private StringMap<string, string> extraValues = new StringMap<string, string>();
+
+		public RequestDescriptor()
+		{
+		}
+
+		public string GetRequestMethod()
+		{
+			string result = requestType;
+			return result;
+		}
+
+		public StringMap<string, string> GetElementPaths()
+		{
+			StringMap<string, string> result = elementPaths;
+			return result;
+		}
+
+		public StringMap<string, string> GetAuthScheme()
+		{
+			StringMap<string, string> result = aggregatePaths;
+			return result;
+		}
+
+		public StringMap<string, string> GetDelimitedPaths()
+		{
+			StringMap<string, string> result = delimitedPaths;
+			return result;
+		}
+
+		public StringList<string> GetFirewallServer()
+		{
+			StringList<string> result = subRepeatElements;
+			return result;
+		}
+
+		public StringList<string> GetEncodingSensitiveAttributes()
+		{
+			StringList<string> result = repeatElementPaths;
+			return result;
+		}
+
+		public string GetPostData()
+		{
+			string result = this.postData;
+			return result;
+		}
+
+		public bool UsesTransformSink()
+		{
+			bool result = useTransformSink;
+			return result;
+		}
+
+		public ProcessingMode GetContentType()
+		{
+			ProcessingMode result = this.Mode;
+			return result;
+		}
+
+		public void SetMode(ProcessingMode mode)
+		{
+			this.Mode = mode;
+		}
+
+		/// <summary>
+		/// Merges attributes from an item. A string field is filled only while still empty and only
+		/// from a non-empty attribute, so later loads never overwrite earlier ones.
+		/// </summary>
+		public void LoadFrom(RSSBus.RSBItem item)
+		{
+			int index;
+			bool skip = !StringUtil.xw(requestType) || StringUtil.xw(item.GetAttr("requesttype"));
+			if (!skip)
+			{
+				requestType = item.GetAttr("requesttype");
+			}
+
+			skip = !StringUtil.xw(this.postData) || StringUtil.xw(item.GetAttr("postdata"));
+			if (!skip)
+			{
+				this.postData = item.GetAttr("postdata");
+			}
+
+			skip = !StringUtil.xw(baseUrl) || StringUtil.xw(item.GetAttr("baseurl"));
+			if (!skip)
+			{
+				baseUrl = item.GetAttr("baseurl");
+			}
+
+			skip = !StringUtil.xw(url) || StringUtil.xw(item.GetAttr("url"));
+			if (!skip)
+			{
+				url = item.GetAttr("url");
+			}
+
+			// The flag can only go from false to true; once set, later items leave it alone.
+			skip = useTransformSink || StringUtil.xw(item.GetAttr("usetransformsink"));
+			if (!skip)
+			{
+				useTransformSink = StringUtil.PU(item.GetAttr("usetransformsink"), false);
+			}
+
+			// Lists and maps fill only while empty, so the whole set comes from the first item
+			// that has any entries.
+			skip = repeatElementPaths.QG() != 0;
+			if (!skip)
+			{
+				for (index = 0; index < item.GetAttrCount("repeatelementxpath"); index++)
+				{
+					repeatElementPaths.Add(item.GetAttr("repeatelementxpath", index));
+				}
+			}
+
+			skip = subRepeatElements.QG() != 0;
+			if (!skip)
+			{
+				for (index = 0; index < item.GetAttrCount("subrepeatelement"); index++)
+				{
+					subRepeatElements.Add(item.GetAttr("subrepeatelement", index));
+				}
+			}
+
+			skip = elementPaths.P() != 0;
+			if (!skip)
+			{
+				// Paired attributes are read by index; the count is taken from elementname, so
+				// each elementname needs an elementpath at the same index.
+				for (index = 0; index < item.GetAttrCount("elementname"); index++)
+				{
+					// Keyed by path with the name as value, the reverse of the delimited map
+					// below.
+					elementPaths.Wu(item.GetAttr("elementpath", index), item.GetAttr("elementname", index));
+				}
+			}
+
+			skip = aggregatePaths.P() != 0;
+			if (!skip)
+			{
+				for (index = 0; index < item.GetAttrCount("aggregatepath"); index++)
+				{
+					aggregatePaths.Wu(item.GetAttr("aggregatepath", index), item.GetAttr("aggregatename", index));
+				}
+			}
+
+			skip = delimitedPaths.P() != 0;
+			if (!skip)
+			{
+				for (index = 0; index < item.GetAttrCount("delimitedpath"); index++)
+				{
+					// Keyed by name with the path as value, unlike the element and aggregate maps.
+					delimitedPaths.Wu(item.GetAttr("delimitedname", index), item.GetAttr("delimitedpath", index));
+				}
+			}
+		}
+	}
+}

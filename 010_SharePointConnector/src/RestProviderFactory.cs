@@ -1,0 +1,91 @@
+using System.Data.Common;
+
+namespace SharePointConnector
+{
+	/// <summary>
+	/// Each Create method returns a new object on every call. Instance is the only factory made, as
+	/// the constructor is private.
+	/// </summary>
+	internal class RestProviderFactory : DbProviderFactory
+	{
+		public static RestProviderFactory Instance;
+		public static object SyncRoot;
+
+		/// <summary>
+		/// Callers that check this flag first will not request an enumerator.
+		/// </summary>
+		public override bool CanCreateDataSourceEnumerator
+		{
+			get
+			{
+				bool result = false;
+				return result;
+			}
+		}
+
+		private RestProviderFactory()
+		{
+		}
+		static RestProviderFactory()
+		{
+			RestProviderFactory.Instance = null;
+			RestProviderFactory.SyncRoot = new object();
+			bool flag = false;
+			object obj = default;
+			bool flag2;
+			try
+			{
+				// flag becomes true only once the lock is held, so the finally block exits only a
+				// lock that was actually taken.
+				System.Threading.Monitor.Enter(obj = RestProviderFactory.SyncRoot, ref flag);
+				flag2 = (RestProviderFactory.Instance == null);
+				if (flag2)
+				{
+					RestProviderFactory.Instance = new RestProviderFactory();
+				}
+			}
+			finally
+			{
+				if (flag)
+				{
+					System.Threading.Monitor.Exit(obj);
+				}
+			}
+		}
+		public override DbCommand CreateCommand()
+		{
+			DbCommand result = new RestCommand();
+			return result;
+		}
+		public override DbCommandBuilder CreateCommandBuilder()
+		{
+			DbCommandBuilder result = new RestCommandBuilder();
+			return result;
+		}
+		public override DbConnection CreateConnection()
+		{
+			DbConnection result = new RestConnection();
+			return result;
+		}
+		public override DbDataAdapter CreateDataAdapter()
+		{
+			DbDataAdapter result = new RestDataAdapter();
+			return result;
+		}
+		public override DbDataSourceEnumerator CreateDataSourceEnumerator()
+		{
+			DbDataSourceEnumerator result = new RestDataSourceEnumerator();
+			return result;
+		}
+		public override DbParameter CreateParameter()
+		{
+			DbParameter result = new RestParameter();
+			return result;
+		}
+		public override DbConnectionStringBuilder CreateConnectionStringBuilder()
+		{
+			DbConnectionStringBuilder result = new RestConnectionStringBuilder();
+			return result;
+		}
+	}
+}

@@ -1,0 +1,65 @@
+using System;
+using EvdeFen.Sql;
+namespace SalesforceConnector {
+internal class AttachmentDownloadCommand:ICommand,IExecutionContext {
+  private IRecordList attachments=new IRecordList();
+  public void Execute(CommandContext context) {
+    String nextPage="";
+    DataRow2 request=context.lP();
+    StringUtil.NC(context.lw(),request,false);
+    SessionConfigurator.ApplyConnectionProperties(context,request);
+    if (StringUtil.dw(context.ll("ObjectId"))) {
+      throw new ConnectorException("The ObjectId field must be specified to retrieve attachments.");
+    }
+    var localPath="";
+    if (StringUtil.dw(context.ll("localpath"))) {
+      localPath=new DirectoryReader(".").c();
+    } else {
+      localPath=context.ll("localpath");
+    }
+    var lightningMode=StringUtil.QK(context.ll("lightningmode"),false);
+    if (lightningMode) {
+      request.Ie("localPath",localPath);
+      context.Bt(new ContentVersionSaveCommand(),request);
+    } else {
+      do {
+        if (!StringUtil.dw(context.ll("Id"))) {
+          request.Ie("query","SELECT Name,Body FROM Attachment WHERE Id = '"+StringUtil.dL(context.ll("Id"))+"'");
+          ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+        } else if (!StringUtil.dw(context.ll("Name"))) {
+          request.Ie("query","SELECT Name,Body FROM Attachment WHERE Name = '"+StringUtil.dL(context.ll("Name"))+"' And ParentId='"+StringUtil.dL(context.ll("ObjectId"))+"'");
+          ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+        } else if (StringUtil.dw(nextPage)) {
+          request.Ie("query","SELECT Name,Body FROM Attachment WHERE ParentId = '"+StringUtil.dL(context.ll("ObjectId"))+"'");
+          ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+        } else {//query more
+          request.Ie("querylocator",nextPage);
+          ((IRequestExecutor)context).Kv(new QueryLocatorHandler(),request,this);
+        }
+        for (var i=0;i<attachments.n();i++) {
+          var row=(IResponseRecord)attachments.V(i);
+          if (!StringUtil.dw(row.o("body"))&&!StringUtil.dw(row.o("name"))) {
+            var fileName=StringUtil.L(row.o("name"));
+            var fullPath=localPath+"\\"+fileName;
+            String attachmentbase64=row.o("body");
+            FileReader.W(context,StringUtil.AR(attachmentbase64),fullPath,2);
+            context.BC("filename",fileName);
+            context.BC("fullpath",fullPath);
+            nextPage=row.o("rows@next");
+            context.ll();
+          }
+        }
+        attachments.Clear();
+      } while (!StringUtil.dw(nextPage));
+    }
+  }
+  public void ReadResponse(DataRow2 row) {
+    var row2=((IResponseWrapper)row).L();
+    attachments.Add(row2);
+  }
+  public String GetRequestPath() {
+    String path=null;
+    return path;
+  }
+}
+}

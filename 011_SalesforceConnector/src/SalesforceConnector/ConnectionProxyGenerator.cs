@@ -1,0 +1,414 @@
+using System;
+using EvdeFen.Core;
+using System.Linq;
+using EvdeFen.Sql;
+using EvdeFen.Security;
+using EvdeFen.JSON;
+using System.Text.RegularExpressions;
+
+namespace SalesforceConnector
+{
+#pragma warning disable 1591
+
+    internal class SessionConfigurator
+    {
+        public static void ApplyConnectionProperties(CommandContext container, DataRow2 inputs)
+        {
+            IAuditContext connectionProperties = (IAuditContext)container.lC("connection");
+            bool isSandbox = StringUtil.QK(connectionProperties.GetConnectionProperty("usesandbox"), StringUtil.QK(connectionProperties.GetConnectionProperty("UseSalesforceSandbox"), false));
+            inputs.Ie("SSLEnabledProtocols", "0xFC0");
+            inputs.Ie("iterator@key", container.ll("iterator@key"));
+
+            string loginUrl = "";
+            if (string.IsNullOrEmpty(inputs.lz("")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("authscheme")))
+            {
+                inputs.Ie("authscheme", connectionProperties.GetConnectionProperty("authscheme"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("user")))
+            {
+                inputs.Ie("user", connectionProperties.GetConnectionProperty("user"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("password")))
+            {
+                inputs.Ie("password", connectionProperties.GetConnectionProperty("password"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("securitytoken")))
+            {
+                inputs.Ie("accesstoken", connectionProperties.GetConnectionProperty("securitytoken"));
+            }
+            else if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("accesstoken")))
+            {
+                inputs.Ie("accesstoken", connectionProperties.GetConnectionProperty("accesstoken"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("allornone")))
+            {
+                inputs.Ie("allornone", connectionProperties.GetConnectionProperty("allornone"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("calloptionsclient")))
+            {
+                inputs.Ie("calloptionsclient", connectionProperties.GetConnectionProperty("calloptionsclient"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("loginurl")))
+            {
+                loginUrl = connectionProperties.GetConnectionProperty("loginurl");
+                if (!loginUrl.StartsWith("https://"))
+                {
+                    loginUrl = "https://" + loginUrl;
+                }
+                if (loginUrl.EndsWith(".com"))
+                {
+                    loginUrl = loginUrl + "/services/Soap/c/" + StringUtil.Qn(connectionProperties.GetConnectionProperty("apiversion"), "33.0");
+                }
+            }
+            else
+            {
+                if (isSandbox)
+                {
+                    loginUrl = "https://test.salesforce.com/services/";
+                }
+                else
+                {
+                    loginUrl = "https://login.salesforce.com/services/";
+                }
+                var apiversion = StringUtil.Qn(connectionProperties.GetConnectionProperty("apiversion"), "33.0");
+                loginUrl = loginUrl + "Soap/c/" + apiversion;
+            }
+            inputs.Ie("loginurl", loginUrl);
+
+            ConnectionStringParser2.S(inputs, (EvdeFen.Sql.IDataConnection)connectionProperties);
+
+            if (!string.IsNullOrEmpty(inputs.lz("APIVersion")) || String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("APIVersion")))
+            {
+            }
+            else
+            {
+                inputs.Ie("APIVersion", connectionProperties.GetConnectionProperty("APIVersion"));
+            }
+
+            int authorizationStatus = -1;
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("_sfsession")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("_sfserver")))
+            {
+                authorizationStatus = 1;
+            }
+            // Check to see if a session has timed out.
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("_sessiontimeout")))
+            {
+                DateTime currentTime;
+                var sessionTimeoutString = connectionProperties.GetConnectionProperty("_sessiontimeout");
+                DateTime sessionTimeout = new DateTime(Int64.Parse(sessionTimeoutString));
+                currentTime = System.DateTime.Now;
+                authorizationStatus = sessionTimeout.CompareTo(currentTime);
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("ssoproperties")))
+            {
+                try
+                {
+                    ColumnMap properties = ConnectionStringParser2.U(connectionProperties.GetConnectionProperty("ssoproperties"));
+                    KeyEnumerator propertyKeys = properties.A();
+                    while (propertyKeys.dB())
+                    {
+                        string propertyKey = (string)propertyKeys.dN();
+                        string unspacedKey = Regex.Replace(propertyKey, @"\s+", "");
+                        inputs.Ie(unspacedKey, (string)properties.V(propertyKey));
+                    }
+                }
+                catch (Exception)/*Malformed JSON Falls through to normal execution*/
+                {
+                }
+            }
+            // pass sso properties to inputs.
+            if (!string.IsNullOrEmpty(connectionProperties.GetConnectionProperty("ssologinurl")))
+            {
+                inputs.Ie("ssologinurl", connectionProperties.GetConnectionProperty("ssologinurl"));
+            }
+            var ssoExchangeUrl = StringUtil.Qn(connectionProperties.GetConnectionProperty("SSOExchangeUrl"), connectionProperties.GetConnectionProperty("ssotokenurl"));
+            if (!String.IsNullOrEmpty(ssoExchangeUrl))
+            {
+                inputs.Ie("SSOExchangeUrl", ssoExchangeUrl);
+            }
+            // determine behavior for metadataserverurl
+            EnsureSession(authorizationStatus, connectionProperties, container, inputs);
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("_sfmetadataserver")))
+            {
+                inputs.Ie("metadataserverurl", connectionProperties.GetConnectionProperty("_sfmetadataserver"));
+            }
+            // determine behavior for oauthserverurl
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("_sfsession")))
+            {
+                inputs.Ie("sessionid", connectionProperties.GetConnectionProperty("_sfsession"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("_sfserver")))
+            {
+                inputs.Ie("serverurl", connectionProperties.GetConnectionProperty("_sfserver"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("oauthaccesstoken")))
+            {
+                inputs.Ie("sessionid", connectionProperties.GetConnectionProperty("oauthaccesstoken"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("WaitForBulkResults")))
+            {
+                inputs.Ie("WaitForBulkResults", connectionProperties.GetConnectionProperty("WaitForBulkResults"));
+            }
+
+            var oauthserverurl = connectionProperties.GetConnectionProperty("oauthserverurl");
+            if (String.IsNullOrEmpty(oauthserverurl) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("oauthaccesstoken")) && StringUtil.Qe(connectionProperties.GetConnectionProperty("initiateoauth"), "OFF"))
+            {
+                ConnectionStore cache = connectionProperties.GM();
+                string cacheKey = "ServerURL";
+                if (ConnectionStringParser2.wm(cache, cacheKey) != null)
+                {
+                    oauthserverurl = (string)ConnectionStringParser2.wm(cache, cacheKey);
+                }
+                else
+                {
+                    var userinfoURL = (isSandbox ? "https://test.salesforce.com/services/" : "https://login.salesforce.com/services/") + "oauth2/userinfo";
+                    HttpRequest request = new HttpRequest(inputs);
+                    oauthserverurl = OAuthHelper.j(container, request, userinfoURL, connectionProperties.GetConnectionProperty("oauthaccesstoken"));
+                    if (!String.IsNullOrEmpty(oauthserverurl))
+                    {
+                        oauthserverurl = OAuthHelper.b(container, oauthserverurl);
+                        ConnectionStringParser2.L(cache, cacheKey, OAuthHelper.W(container, oauthserverurl));
+                    }
+                }
+            }
+
+            if (!String.IsNullOrEmpty(oauthserverurl))
+            {
+                if (!StringUtil.Yx(oauthserverurl, "/services/soap", true))
+                {
+                    var slash = !oauthserverurl.EndsWith("/") ? "/" : "";
+                    oauthserverurl = oauthserverurl + slash + "services/Soap/c/" + connectionProperties.GetConnectionProperty("apiversion");
+                }
+                inputs.Ie("serverurl", OAuthHelper.W(container, oauthserverurl));
+            }
+            else
+            {
+                if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("_persist_oauthserverurl")))
+                {
+                    inputs.Ie("_persist_oauthserverurl", connectionProperties.GetConnectionProperty("_persist_oauthserverurl"));
+                }
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("oauthrefreshtoken")))
+            {
+                inputs.Ie("refresh_token", connectionProperties.GetConnectionProperty("oauthrefreshtoken"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("_persist_oauthexpiresin")))
+            {
+                inputs.Ie("_persist_oauthexpiresin", connectionProperties.GetConnectionProperty("_persist_oauthexpiresin"));
+            }
+            if (string.IsNullOrEmpty(inputs.lz("GrantType")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("oauthgranttype")))
+            {
+                inputs.Ie("GrantType", connectionProperties.GetConnectionProperty("oauthgranttype"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("oauthclientid")))
+            {
+                inputs.Ie("consumer_key", connectionProperties.GetConnectionProperty("oauthclientid"));
+                inputs.Ie("oauth_client_id", connectionProperties.GetConnectionProperty("oauthclientid"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("oauthclientsecret")))
+            {
+                inputs.Ie("consumer_secret", connectionProperties.GetConnectionProperty("oauthclientsecret"));
+                inputs.Ie("oauth_client_secret", connectionProperties.GetConnectionProperty("oauthclientsecret"));
+            }
+            inputs.Ie("callback_url", StringUtil.Qn(inputs.lz("CallbackURL"), StringUtil.Qn(connectionProperties.GetConnectionProperty("CallbackURL"), JwtConfigurator.v)));
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("_userconnection")))
+            {
+                inputs.Ie("_userconnection", connectionProperties.GetConnectionProperty("_userconnection"));
+            }
+
+
+            // Use Archived Records Query
+
+            // If this value is not null, we pass it to the service as an input parameter.
+
+            if (!string.IsNullOrEmpty(connectionProperties.GetConnectionProperty("ArchiveMode")))
+            {
+                inputs.Ie("ArchiveMode", connectionProperties.GetConnectionProperty("ArchiveMode"));
+            }
+
+            if (!string.IsNullOrEmpty(connectionProperties.GetConnectionProperty("CacheOptions")) && connectionProperties.GetConnectionProperty("CacheOptions").ToLower().Contains("skipdeleted"))
+            {
+                inputs.Ie("ArchiveMode", "true");
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("BulkPollingInterval")))
+            {
+                inputs.Ie("BulkPollingInterval", connectionProperties.GetConnectionProperty("BulkPollingInterval"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("BulkQueryTimeout")))
+            {
+                inputs.Ie("BulkQueryTimeout", connectionProperties.GetConnectionProperty("BulkQueryTimeout"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("BulkPageSize")))
+            {
+                inputs.Ie("BulkPageSize", connectionProperties.GetConnectionProperty("BulkPageSize"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("StripCustomSuffix")))
+            {
+                inputs.Ie("StripCustomSuffix", connectionProperties.GetConnectionProperty("StripCustomSuffix"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("UseDisplayNames")))
+            {
+                inputs.Ie("UseDisplayNames", connectionProperties.GetConnectionProperty("UseDisplayNames"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("AggregateCompoundFields")))
+            {
+                inputs.Ie("AggregateCompoundFields", connectionProperties.GetConnectionProperty("AggregateCompoundFields"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("AggregateCompoundFieldsFormat")))
+            {
+                inputs.Ie("AggregateCompoundFieldsFormat", connectionProperties.GetConnectionProperty("AggregateCompoundFieldsFormat"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("MaxThreads")))
+            {
+                inputs.Ie("MaxThreads", connectionProperties.GetConnectionProperty("MaxThreads"));
+            }
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("BulkAPIConcurrencyMode")))
+            {
+                inputs.Ie("BulkAPIConcurrencyMode", connectionProperties.GetConnectionProperty("BulkAPIConcurrencyMode"));
+            }
+            if (string.IsNullOrEmpty(inputs.lz("OAuthAuthorizationUrl")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("OAuthAuthorizationUrl")))
+            {
+                inputs.Ie("OAuthAuthorizationUrl", connectionProperties.GetConnectionProperty("OAuthAuthorizationUrl"));
+            }
+            if (string.IsNullOrEmpty(inputs.lz("OAuthAccessTokenUrl")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("OAuthAccessTokenUrl")))
+            {
+                inputs.Ie("OAuthAccessTokenUrl", connectionProperties.GetConnectionProperty("OAuthAccessTokenUrl"));
+            }
+            if (StringUtil.Qe(inputs.lz("AuthScheme"), "OAuthJWT"))
+            {
+                JwtConfigurator.Q(connectionProperties, inputs);
+                if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("HttpTestFile")))
+                {
+                    inputs.Ie("OAuthJWTExpiration", "0");
+                    inputs.Ie("OAuthJWTIssuedAt", "0");
+                }
+            }
+
+            inputs.Ie("IncludeMetadataDescription", StringUtil.Qn(connectionProperties.GetConnectionProperty("IncludeMetadataDescription"), "NONE"));
+        }
+
+        public static bool EnsureSession(int authorizationStatus, EvdeFen.Sql.IDataConnection connection, CommandContext container, DataRow2 inputs)
+        {
+            IAuditContext connectionProperties = (IAuditContext)connection;
+            int sessionTimeout = 10;
+            if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("sessiontimeout")))
+            {
+                if (StringUtil.cK(connectionProperties.GetConnectionProperty("sessiontimeout")))
+                {
+                    sessionTimeout = StringUtil.cX(connectionProperties.GetConnectionProperty("sessiontimeout"));
+                }
+            }
+            bool sessionCreated = false;
+            if (authorizationStatus < 1 && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("user")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("initiateOAuth")))
+            {
+                SessionCapture session = new SessionCapture();
+                session.Capture(container, inputs, sessionTimeout);
+                connectionProperties.SetConnectionProperty("_sfsession", session.SessionId);
+                connectionProperties.SetConnectionProperty("_sfserver", session.ServerUrl);
+                connectionProperties.SetConnectionProperty("_sessiontimeout", session.Timestamp);
+                connectionProperties.SetConnectionProperty("_sfmetadataserver", session.MetadataServerUrl);
+                sessionCreated = true;
+            }
+            bool result = sessionCreated;
+            return result;
+        }
+    }
+
+    internal class ReportSchemaCreator : SalesforceStatementProcessor, ICommand, IExecutionContext
+    {
+        TextBuilder columnDefinitions = new TextBuilder();
+        TextBuilder columnNames = new TextBuilder();
+        int columnNameIndex = -1;
+
+        int dataTypeIndex = -1;
+
+        public ReportSchemaCreator() { }
+
+        public string GetDefaultName()
+        {
+            string name = null;
+            return name;
+        }
+
+        public void Execute(CommandContext context)
+        {
+            this.Initialize(context);
+            StringUtil.NC(context.lw(), RequestParams, false);
+            if (Connection is IAuditContext)
+            {
+                ((IAuditContext)Connection).i(context.ll("ConstraintType"), "UploadDocument");
+            }
+            RequestParams.Ie("connectionobject", ConnectionObject);
+            RequestParams.Ie("creatingschema", "true");
+            ((IRequestExecutor)context).Kv(new ReportSchemaOperation(), RequestParams, this);
+            string outputFolder;
+            outputFolder = StringUtil.dw(ExecutionContext.ll("outputfolder")) ? ((IAuditContext)Connection).Gi() : ExecutionContext.ll("outputfolder");
+            string reportName = ExecutionContext.ll("reportname");
+
+            string description = ExecutionContext.ll("description") == null ? "" : ExecutionContext.ll("description");
+            string reportId = ExecutionContext.ll("reportid");
+            if (StringUtil.dw(outputFolder))
+            {
+                throw ErrorFactory2.L("CreateReportSchemaException", "An output folder was not specified. If the OutputFolder input is not set, the Location connection property will be used.");
+            }
+            if (StringUtil.dw(reportName))
+            {
+                throw ErrorFactory2.L("CreateReportSchemaException", "The table name is null or empty.");
+            }
+            string filePath = StringUtil.M(outputFolder, reportName + ".rsd");
+            if (columnDefinitions.x() == 0)
+            {
+                throw new ApiException("SalesforceError", "No columns found for report [" + reportName + "].");
+            }
+            try
+            {
+                string script = StringUtil.dV(@"<api:script xmlns:api=""http://apiscript.com/ns?v1"">
+  <api:info title=""{0}""    desc=""{1}"" other:version=""{2}"">
+
+    <!-- Column definitions -->
+{3}
+    <input  name='ReportFilter' desc='Filter in the form of SQL condition (EX: WHERE CREATE_DATE&gt;&quot;2015-01-01&quot;). Used to sort and get specific rows.'/>
+  </api:info>
+
+  <api:set attr=""reportid"" value=""{4}"" />
+  <api:set attr=""operationname"" value=""salesforceGetCustomReport"" />
+  <api:set attr=""allcolumns"" value=""{5}"" />
+  <api:set attr=""UseReportAPI"" value=""true"" />
+
+  <api:script method=""GET"">
+    <api:call op=""salesforceadoExecuteOperation"" output=""out"">
+      <api:push item=""out"" />
+    </api:call>
+  </api:script>
+
+</api:script>", new string[] { reportName, StringUtil.df(StringUtil.dG(description.Replace("\\", @"\\"))), "20", columnDefinitions.ToString(), reportId, columnNames.ToString() });
+                FileReader.X(context, script, filePath, 2, false, "utf-8");
+            }
+            catch (ApiException ex)
+            {
+                throw ErrorFactory2.L("CreateReportSchemaException", "An error occurred when writing to the file: {0}", new object[] { StringUtil.Au(ex) });
+            }
+        }
+
+        public void AppendColumnDefinition(DataRow2 row)
+        {
+            if (columnNameIndex == -1 || dataTypeIndex == -1)
+            {
+                columnNameIndex = row.dI("columnname");
+                dataTypeIndex = row.dI("datatype");
+            }
+            string columnName = row.lz(columnNameIndex);
+            string dataType = row.lz(dataTypeIndex);
+            string internalName = row.lz("internalName");
+            int dataTypeCode = TypeMapper.j(dataType);
+            int[] typeInfo = TypeMapper.Q(Connection,
+                                dataTypeCode, null, null, false);
+            columnDefinitions.du(StringUtil.dV(@"    <attr  name=""{0}""  xs:type=""{1}"" {2}  readonly=""true""  required=""false"" {3} />
+"
+, new string[] { StringUtil.YF(columnName, false, true), dataType, ConnectionStringParser2.X(dataTypeCode, typeInfo[0], typeInfo[1], typeInfo[2]), internalName == null ? "" : "other:internalName=\"" + internalName + "\"" }));
+            columnNames.du(columnName).du(",");
+        }
+    }
+
+#pragma warning restore 1591
+}

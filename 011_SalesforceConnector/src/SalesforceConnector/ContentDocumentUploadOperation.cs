@@ -1,0 +1,177 @@
+using System;
+
+using EvdeFen.Sql;
+
+namespace SalesforceConnector
+{
+  /// <summary>
+  /// Uploads files as ContentVersion records, one at a time or as a batch.
+  /// </summary>
+  internal class ContentDocumentUploadOperation : SalesforceStatementProcessor, ICommand, IExecutionContext
+  {
+    private bool isBatch;
+    private bool batchStarted;
+    private string uploadedIds;
+
+    public ContentDocumentUploadOperation()
+    {
+      isBatch = false;
+      batchStarted = false;
+      uploadedIds = "";
+    }
+    public void Execute(CommandContext context)
+    {
+      this.Initialize(context);
+      if (Connection is IAuditContext)
+      {
+        ((IAuditContext)Connection).i(context.ll("ConstraintType"), "UploadContentDocument");
+      }
+      DataRow2[] tempRows = new DataRow2[0];
+      try
+      {
+        tempRows = ((IAuditContext)Connection).Kd().M(context.ll("ContentDocumentTempTable"));
+      }
+      catch (System.Exception)
+      {
+      }
+      DataRow2 input = context.lw();
+      // Stays true unless base64 data, title and extension are all given.
+      bool fromFullPath = true;
+      if (tempRows.Length == 1)
+      {
+        input = tempRows[0];
+      }
+      if (tempRows.Length > 1)
+      {
+        isBatch = true;
+        DataRow2 batchInput = context.lP();
+        for (int rowIndex = 0; rowIndex < tempRows.Length; rowIndex++)
+        {
+          foreach (string attribute in tempRows[rowIndex].lu())
+          {
+            batchInput.KN(attribute, tempRows[rowIndex].lz(attribute), rowIndex);
+          }
+        }
+        ((IRequestExecutor)context).Kv(new ContentVersionBatchWriter(), batchInput, this);
+        EmitIds(context, uploadedIds, "id");
+      }
+      else if (input.dv("folderpath") > 0 || input.dv("fullpath") > 1 || input.dv("base64data") > 1)
+      {
+        isBatch = true;
+        ((IRequestExecutor)context).Kv(new ContentVersionBatchWriter(), input, this);
+        EmitIds(context, uploadedIds, "id");
+      }
+      else
+      {
+        string base64Data;
+        string title;
+        string extension;
+        if (!StringUtil.dw(input.lz("base64data")) && !StringUtil.dw(input.lz("title")) && !StringUtil.dw(input.lz("fileextension")))
+        {
+          base64Data = input.lz("base64data");
+          title = input.lz("title");
+          extension = input.lz("fileextension");
+          fromFullPath = false;
+        }
+        else
+        {
+          if (StringUtil.dw(input.lz("fullpath")))
+          {
+            throw new ConnectorException("You must specify either the Base64Data, Title and the FileExtension or the FullPath to the file.");
+          }
+          string fullPath = input.lz("fullpath");
+          DirectoryReader file = new DirectoryReader(fullPath);
+          if (!file.o())
+          {
+            throw new ConnectorException("Could not locate the file specified in the FullPath.");
+          }
+          if (StringUtil.dw(input.lz("title")))
+          {
+            // Without a title, the file name after the last backslash is used as the title,
+            // extension included.
+            title = StringHelper.W(fullPath, fullPath.LastIndexOf('\\') + 1);
+          }
+          else
+          {
+            title = input.lz("title");
+          }
+          base64Data = StringUtil.AA(FileReader.T(context, fullPath, 2));
+          // The extension is the lowered text after the last dot, e.g. "Report.PDF" gives "pdf";
+          // with no dot the whole title is used.
+          extension = StringHelper.S(title, title.LastIndexOf('.') + 1, title.Length).ToLower();
+        }
+        if (!StringUtil.dw(input.lz("isBatchUpload")) && StringUtil.QK(input.lz("isBatchUpload"), true))
+        {
+          context.BC("title", title);
+          context.BC("versiondata", base64Data);
+          // From a path the title already holds the extension; otherwise it is added, e.g.
+          // "report" and "pdf" give "report.pdf".
+          context.BC("pathonclient", fromFullPath ? title : (title + "." + extension));
+          context.ll();
+        }
+        else
+        {
+          RequestParams.Ie("timeout", "0");
+          RequestParams.Ie("objectname", "ContentVersion");
+          RequestParams.Ie("new:title", title);
+          RequestParams.Ie("datatype:title", "String");
+          RequestParams.Ie("new:versiondata", base64Data);
+          RequestParams.Ie("datatype:versiondata", "String");
+          // For a single upload from a path the whole path is sent as PathOnClient, not only the
+          // title.
+          RequestParams.Ie("new:pathonclient", fromFullPath ? (input.lz("fullpath")) : (title + "." + extension));
+          RequestParams.Ie("datatype:pathonclient", "String");
+          RequestParams.Ie("new:description", input.lz("description"));
+          RequestParams.Ie("datatype:description", "String");
+          ((IRequestExecutor)context).Kv(new AddRecordOperation(), RequestParams, this);
+          IResponseRecord record = (IResponseRecord)ResultRows.V(0);
+          context.BC("id", record.o("id"));
+          context.ll();
+          ResultRows.Clear();
+        }
+      }
+    }
+    private void EmitIds(CommandContext context, string ids, string columnName)
+    {
+      if (!StringUtil.dw(ids))
+      {
+        foreach (string id in StringUtil.dL(ids, ","))
+        {
+          if (!StringUtil.dw(id))
+          {
+            context.BC(columnName, id);
+            context.ll();
+          }
+        }
+      }
+    }
+    public void OnRecord(DataRow2 row)
+    {
+      if (!isBatch)
+      {
+        IResponseRecord record = ((IResponseWrapper)row).L();
+        ResultRows.Add(record);
+      }
+      else
+      {
+        if (!batchStarted)
+        {
+          batchStarted = true;
+          RequestParams.Ie("timeout", "0");
+          RequestParams.Ie("objectname", "ContentVersion");
+          RequestParams.Ie("XMLBatchContent", row.lz("XMLBatchContent"));
+          ((IRequestExecutor)ExecutionContext).Kv(new AddRecordOperation(), RequestParams, this);
+        }
+        // Rows without an id are not recorded, so failed items yield no output row.
+        if (!StringUtil.dw(row.lz("id")))
+        {
+          uploadedIds = uploadedIds + (row.lz("id")) + ",";
+        }
+      }
+    }
+    public string GetLabel()
+    {
+      return null;
+    }
+  }
+}

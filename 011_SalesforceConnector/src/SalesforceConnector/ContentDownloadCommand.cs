@@ -1,0 +1,56 @@
+using System;
+using EvdeFen.Sql;
+namespace SalesforceConnector {
+internal class ContentDownloadCommand:ICommand,IExecutionContext {
+  private IRecordList versions=new IRecordList();
+  public void Execute(CommandContext context) {
+    String nextPage="";
+    DataRow2 request=context.lP();
+    StringUtil.NC(context.lw(),request,false);
+    SessionConfigurator.ApplyConnectionProperties(context,request);
+    var localPath="";
+    if (StringUtil.dw(context.ll("localpath"))) {
+      localPath=new DirectoryReader(".").c();
+    } else {
+      localPath=context.ll("localpath");
+    }
+    do {
+      if (!StringUtil.dw(context.ll("Id"))) {
+        request.Ie("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE ContentDocumentId = '"+StringUtil.dL(context.ll("Id"))+"' AND IsLatest = true");
+        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+      } else if (!StringUtil.dw(context.ll("Title"))) {
+        request.Ie("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE Title = '"+StringUtil.dL(context.ll("Title"))+"' AND IsLatest = true");
+        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+      } else if (StringUtil.dw(nextPage)) {
+        request.Ie("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE IsLatest = true");
+        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+      } else {
+        request.Ie("querylocator",nextPage);
+        ((IRequestExecutor)context).Kv(new QueryLocatorHandler(),request,this);
+      }
+      for (var i=0;i<versions.n();i++) {
+        var row=(IResponseRecord)versions.V(i);
+        if (!StringUtil.dw(row.o("versiondata"))&&!StringUtil.dw(row.o("title"))) {
+          var fileName=StringUtil.L(row.o("title"))+(StringUtil.dw(row.o("fileextension"))?"":"."+row.o("fileextension"));
+          var fullPath=localPath+"\\"+fileName;
+          String attachmentbase64=row.o("versiondata");
+          FileReader.W(context,StringUtil.AR(attachmentbase64),fullPath,2);
+          context.BC("filename",fileName);
+          context.BC("fullpath",fullPath);
+          nextPage=row.o("rows@next");
+          context.ll();
+        }
+      }
+      versions.Clear();
+    } while (!StringUtil.dw(nextPage));
+  }
+  public String GetRequestPath() {
+    String path=null;
+    return path;
+  }
+  public void ReadResponse(DataRow2 row) {
+    var row2=((IResponseWrapper)row).L();
+    versions.Add(row2);
+  }
+}
+}

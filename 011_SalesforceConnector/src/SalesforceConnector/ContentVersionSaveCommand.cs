@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using EvdeFen.Sql;
+namespace SalesforceConnector {
+internal class ContentVersionSaveCommand:ICommand {
+  public void Execute(CommandContext context) {
+    DataRow2 request=context.lP();
+    StringUtil.NC(context.lw(),request,false);
+    var objectId=context.ll("objectId");
+    var id=context.ll("id");
+    var localPath=context.ll("localPath");
+    var documentIds=GetContentDocumentIds(context,request,objectId);
+    if (StringUtil.dw(id)) {
+      foreach (var documentId in documentIds) {
+        SaveContentVersion(context,request,localPath,documentId);
+      }
+    } else {
+      SaveContentVersion(context,request,localPath,id);
+    }
+  }
+  private static void SaveContentVersion(CommandContext context,DataRow2 data,String localPath,String id) {
+    var query=StringUtil.dH("SELECT Title, FileExtension, VersionData FROM ContentVersion WHERE ContentDocumentId = '{0}'",StringUtil.dL(id));
+    data.Ie("query",query);
+    var rows=context.Bq(new QueryRequestHandler(),data);
+    if (rows.Length==0) {
+      return;
+    }
+    var title=StringUtil.L(rows[0].lz("title"));
+    var fileExtension=rows[0].lz("fileExtension");
+    var versionData=rows[0].lz("versionData");
+    var path=StringUtil.M(localPath,title+"."+fileExtension);
+    WriteFile(context,path,versionData);
+  }
+  private static void WriteFile(CommandContext context,string path,string versionData) {
+    try {
+      if (StringUtil.cc(path)) {
+        path=StringUtil.f(path,StringUtil.cd(path));
+      }
+      FileReader.W(context,StringUtil.AR(versionData),path,2);
+      context.BC("FileName",StringUtil.c(path));
+      context.BC("FullPath",path);
+      context.ll();
+    } catch (System.IO.IOException ex) {
+      throw new ConnectorException(StringUtil.Au(ex));
+    }
+  }
+  private static string[] GetContentDocumentIds(CommandContext context,DataRow2 data,string id) {
+    var query=StringUtil.dH("SELECT ContentDocumentId FROM ContentDocumentLink WHERE Linkedentityid = '{0}'",StringUtil.dL(id));
+    data.Ie("query",query);
+    var rows=context.Bq(new QueryRequestHandler(),data);
+    var ids=new string[rows.Length];
+    for (var i=0;i<rows.Length;i++) {
+      ids[i]=rows[i].lz("contentDocumentId");
+    }
+    var result=ids;
+    return result;
+  }
+  public String GetRequestPath() {
+    String path=null;
+    return path;
+  }
+}
+}

@@ -1,0 +1,116 @@
+using System;
+using EvdeFen.Sql;
+namespace SalesforceConnector {
+internal class DeployCommand:ICommand,IExecutionContext {
+  public void Execute(CommandContext context) {
+    this.context=context;
+    string zipContent=null;
+    var delay=1000;
+    DataRow2 request=context.lP();
+    StringUtil.NC(context.lw(),request,false);
+    SessionConfigurator.ApplyConnectionProperties(context,request);
+    if (StringUtil.dw(request.lz("FullPath"))) {
+      throw ErrorFactory2.L("",StringUtil.dV("The attribute {0} is required by {1}.","FullPath","Deploy"));
+    }
+    try {
+      zipContent=ReadZipFileAsBase64();
+    } catch (System.Exception ex) {
+      throw ErrorFactory2.L("",StringUtil.Au(ex));
+    }
+    var finished=false;
+    do {
+      if (StringUtil.dw(request.lz("id"))) {
+        var body=new TextBuilder();
+        body.du("<deploy xmlns=\"http://soap.sforce.com/2006/04/metadata\"><ZipFile>").du(zipContent).du("</ZipFile>");
+        body.du("<DeployOptions>");
+        body.du("<allowMissingFiles>").du(SalesforceStatementProcessor.ToBoolText(request,"allowMissingFiles",false)).du("</allowMissingFiles>");
+        body.du("<autoUpdatePackage>").du(SalesforceStatementProcessor.ToBoolText(request,"autoUpdatePackage",false)).du("</autoUpdatePackage>");
+        body.du("<checkOnly>").du(SalesforceStatementProcessor.ToBoolText(request,"checkOnly",false)).du("</checkOnly>");
+        body.du("<ignoreWarnings>").du(SalesforceStatementProcessor.ToBoolText(request,"ignoreWarnings",false)).du("</ignoreWarnings>");
+        body.du("<performRetrieve>").du(SalesforceStatementProcessor.ToBoolText(request,"performRetrieve",false)).du("</performRetrieve>");
+        body.du("<purgeOnDelete>").du(SalesforceStatementProcessor.ToBoolText(request,"purgeOnDelete",false)).du("</purgeOnDelete>");
+        body.du("<runAllTests>").du(SalesforceStatementProcessor.ToBoolText(request,"runAllTests",false)).du("</runAllTests>");
+        if (!StringUtil.dw(request.lz("RunTests"))) {
+          body.du("<runTests>").du(request.lz("runTests")).du("</runTests>");
+        }
+        body.du("<rollbackOnError>").du(SalesforceStatementProcessor.ToBoolText(request,"rollbackOnError",true)).du("</rollbackOnError>");
+        body.du("<singlePackage>").du(SalesforceStatementProcessor.ToBoolText(request,"singlePackage",false)).du("</singlePackage>");
+        if (!StringUtil.dw(request.lz("testLevel"))) {
+          body.du("<testLevel>").du(request.lz("testLevel")).du("</testLevel>");
+        }
+        body.du("</DeployOptions></deploy>");
+        request.Ie("query",body.ToString());
+        request.Ie("repeatelementpath","/Envelope/Body/deployResponse/result");
+      } else {
+        request.Ie("repeatelementpath","/Envelope/Body/checkDeployStatusResponse/result");
+        request.Ie("query","<checkDeployStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>"+request.lz("id")+"</asyncProcessId><includeDetails>true</includeDetails></checkDeployStatus>");
+      }
+      context.Kv(new CheckDeployHandler(),request,this);
+      for (var i=0;i<results.n();i++) {
+        var result=(IResponseRecord)results.V(i);
+        if (!StringUtil.dw(result.o("id"))) {
+          if (!StringUtil.dw(result.o("status"))) {
+            if (!(StringUtil.Qe(result.o("status"),"pending")||StringUtil.Qe(result.o("status"),"inprogress")||StringUtil.Qe(result.o("status"),"canceling"))) {
+              context.lG().dm(false);
+              context.BC("JobId",result.o("id"));
+              context.BC("Success",result.o("success"));
+              context.BC("Status",result.o("status"));
+              context.BC("IgnoreWarnings",result.o("ignoreWarnings"));
+              context.BC("numberComponentErrors",result.o("numberComponentErrors"));
+              context.BC("numberComponentsDeployed",result.o("numberComponentsDeployed"));
+              context.BC("numberComponentsTotal",result.o("numberComponentsTotal"));
+              context.BC("numberTestErrors",result.o("numberTestErrors"));
+              context.BC("numberTestsCompleted",result.o("numberTestsCompleted"));
+              context.BC("numberTestsTotal",result.o("numberTestsTotal"));
+              context.ll();
+              finished=true;
+              break;
+            }
+          }
+          try {
+            if (StringUtil.dw(context.ll(""))) {
+              System.Threading.Thread.Sleep(delay);
+              delay*=2;
+            }
+          } catch (System.Exception) {
+          }
+          request.Ie("id",result.o("id"));
+        }
+      }
+      if (finished) {
+        break;
+      }
+      results.Clear();
+    } while (!StringUtil.dw(request.lz("id")));
+  }
+  private string ReadZipFileAsBase64() {
+    var zipFile=new DirectoryReader(context.ll("FullPath"));
+    if ((!zipFile.o()||!zipFile.Z())) {
+      throw ErrorFactory2.L("","Cannot find the zip file to deploy. Looking for "+zipFile.c());
+    }
+    var reader=new global::FileReader(zipFile);
+    var buffer=new ByteBuffer();
+    try {
+      var value=-1;
+      while ((value=reader.H())!=-1) {
+        buffer.lB(value);
+      }
+    } finally {
+      reader.lB();
+      buffer.lB();
+    }
+    var encoded=StringUtil.AA(buffer.L());
+    return encoded;
+  }
+  public void ReadResponse(DataRow2 row) {
+    var row2=((IResponseWrapper)row).L();
+    results.Add(row2);
+  }
+  public string GetRequestPath() {
+    String path=null;
+    return path;
+  }
+  internal CommandContext context=null;
+  private IRecordList results=new IRecordList();
+}
+}

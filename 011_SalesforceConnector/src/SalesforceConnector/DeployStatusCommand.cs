@@ -1,0 +1,28 @@
+using System;
+using EvdeFen.Sql;
+namespace SalesforceConnector {
+internal class DeployStatusCommand:ICommand,IExecutionContext {
+  public void Execute(CommandContext context) {
+    this.context=context;
+    DataRow2 request=context.lP();
+    StringUtil.NC(context.lw(),request,false);
+    SessionConfigurator.ApplyConnectionProperties(context,request);
+    if (StringUtil.dw(request.lz("JobId"))) {
+      ErrorFactory2.L("",StringUtil.dV("The attribute {0} is required by {1}.","JobId","DeployDetails"));
+    }
+    request.Ie("repeatelementpath","/Envelope/Body/checkDeployStatusResponse/result/details");
+    request.Ie("query","<checkDeployStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>"+request.lz("JobId")+"</asyncProcessId><includeDetails>true</includeDetails></checkDeployStatus>");
+    request.Ie("deployDetails","true");
+    context.Kv(new CheckDeployHandler(),request,this);
+  }
+  public void ReadResponse(DataRow2 row) {
+    this.context.ll();
+  }
+  public string GetRequestPath() {
+    String path=null;
+    return path;
+  }
+  private IRecordList results=new IRecordList();
+  private CommandContext context=null;
+}
+}

@@ -1,0 +1,118 @@
+using EvdeFen.Core;
+using EvdeFen.Database;
+
+namespace SalesforceConnector
+{
+    class DocumentBatchWriter : SalesforceStatementProcessor, ICommand
+    {
+        public void Execute(CommandContext saveData)
+        {
+            Initialize(saveData);
+            int i = 0;
+            int attachmentRequestIndex = 0;
+            ItemList<string[]> fileList = new ItemList<string[]>();
+            ItemList<DocumentEntry> attachmentList = new ItemList<DocumentEntry>();
+            while (!string.IsNullOrEmpty(saveData.Bu("FolderId", i)))
+            {
+                string folderPath = saveData.Bu("FolderPath", i);
+                if (!(string.IsNullOrEmpty(folderPath) || string.IsNullOrEmpty(saveData.Bu("FullPath", i))))
+                {
+                    throw new ConnectorException("Please specify either a folderpath or fullpath and not both for object with index [" + i + "].");
+                }
+                if (!(!string.IsNullOrEmpty(saveData.Bu("base64data", i)) || !string.IsNullOrEmpty(folderPath) || !string.IsNullOrEmpty(saveData.Bu("FullPath", i))))
+                {
+                    throw new ConnectorException("Please specify either a folderpath or fullpath for object with index [" + i + "].");
+                }
+                DataRow2 attachmentRecord = saveData.lP();
+                attachmentRecord.Ie("FolderId", saveData.Bu("FolderId", i));
+                attachmentRecord.Ie("Base64Data", saveData.Bu("Base64Data", i));
+                attachmentRecord.Ie("isBatchUpload", "true");
+                if (!string.IsNullOrEmpty(folderPath))
+                {
+                    fileList = AttachmentUploadCommand.ListFolderFiles(folderPath);
+                }
+                else
+                {
+                    fileList.Add(new string[] { saveData.Bu("Name", i), saveData.Bu("FullPath", i) });
+                }
+                for (int fileListIndex = 0; fileListIndex < fileList.Ih(); fileListIndex++)
+                {
+                    attachmentRecord.Ie("Name", fileList.Bh(fileListIndex)[0]);
+                    attachmentRecord.Ie("FullPath", fileList.Bh(fileListIndex)[1]);
+                    DataRow2[] attachmentResponse = saveData.Bq((ICommand)new DocumentUploadOperation(), attachmentRecord);
+                    string[] attachmentResponseFields = attachmentResponse[0].lu();
+                    for (int attachmentResponseIndex = 0; attachmentResponseIndex < attachmentResponseFields.Length; attachmentResponseIndex++)
+                    {
+                        string attachmentResponseField = attachmentResponseFields[attachmentResponseIndex];
+                        if (!string.IsNullOrEmpty(attachmentResponse[0].lz(attachmentResponseField)))
+                        {
+                            attachmentList.Add(new DocumentEntry(attachmentResponseField, attachmentResponse[0].lz(attachmentResponseField), attachmentRequestIndex));
+                        }
+                        else
+                        {
+                            throw new ConnectorException("There was an error reading your request, make sure there an no empty files in the request.");
+                        }
+                    }
+                    attachmentRequestIndex++;
+                }
+                fileList.Clear();
+                i++;
+            }
+            string xmlBatch = getXMLBatch(attachmentList, "Document");
+            saveData.BC("XMLBatchContent", xmlBatch);
+            saveData.ll();
+        }
+
+        private void writeXMLTag(string fieldName, string fieldValue, TextBuilder xmlBuilder)
+        {
+            if (!(string.IsNullOrEmpty(fieldName) || string.IsNullOrEmpty(fieldValue)))
+            {
+                xmlBuilder.du("<ns:").du(fieldName).du(">").du(fieldValue).du("</").du(fieldName).du(">");
+            }
+        }
+
+        /*This takes the batch of arrays and turns them into an XML document to be sent to the Bulk API*/
+        private string getXMLBatch(ItemList<DocumentEntry> batch, string objectType)
+        {
+            TextBuilder xmlBuilder = new TextBuilder();
+            int sObjectID = -1;
+            for (int sObjectIndex = 0; sObjectIndex < batch.Ih(); sObjectIndex++)
+            {
+                if (batch.Bh(sObjectIndex).BatchIndex != sObjectID)
+                {
+                    sObjectID = batch.Bh(sObjectIndex).BatchIndex;
+                    if (xmlBuilder.x() > 0)
+                    {
+                        xmlBuilder.du("</sObjects>");
+                    }
+                    xmlBuilder.du("<sObjects xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xsi:type='ns:" + objectType + "' xmlns:ns='http://www.force.com/2009/06/asyncapi/dataload'>");
+                }
+                writeXMLTag(batch.Bh(sObjectIndex).Name, batch.Bh(sObjectIndex).Content, xmlBuilder);
+            }
+            xmlBuilder.du("</sObjects>");
+            return xmlBuilder.ToString();
+        }
+
+        public string GetDefaultName()
+        {
+            string name = "";
+            return name;
+        }
+
+        public sealed class DocumentEntry
+        {
+            public string Name;
+
+            public string Content;
+
+            public int BatchIndex;
+
+            public DocumentEntry(string name, string content, int batchIndex)
+            {
+                Name = name;
+                Content = content;
+                BatchIndex = batchIndex;
+            }
+        }
+    }
+}

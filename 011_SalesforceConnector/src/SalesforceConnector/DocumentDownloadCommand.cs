@@ -1,0 +1,64 @@
+using System;
+using EvdeFen.Sql;
+namespace SalesforceConnector {
+internal class DocumentDownloadCommand:ICommand,IExecutionContext {
+  private IRecordList documents=new IRecordList();
+  public void Execute(CommandContext context) {
+    String nextPage="";
+    String localpath="";
+    DataRow2 request=context.lP();
+    StringUtil.NC(context.lw(),request,false);
+    SessionConfigurator.ApplyConnectionProperties(context,request);
+    request.Ie("timeout","0");
+    if (StringUtil.dw(context.ll("localpath"))) {
+      localpath=new DirectoryReader(".").c();
+    } else {
+      localpath=context.ll("localpath");
+    }
+    do {
+      if (!StringUtil.dw(context.ll("Id"))) {
+        request.Ie("query","SELECT Name,Body FROM Document WHERE Id = '"+StringUtil.dL(context.ll("Id"))+"'");
+        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+      } else if (!StringUtil.dw(context.ll("Name"))) {
+        var folderClause="";
+        if (!StringUtil.dw(context.ll("Folderid"))) {
+          folderClause=" AND Folderid = '"+StringUtil.dL(context.ll("Folderid"))+"'";
+        }
+        request.Ie("query","SELECT Name,Body FROM Document WHERE Name = '"+StringUtil.dL(context.ll("Name"))+"' "+folderClause);
+        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+      } else if (!StringUtil.dw(context.ll("Folderid"))) {
+        request.Ie("query","SELECT Name,Body FROM Document WHERE Folderid = '"+StringUtil.dL(context.ll("Folderid"))+"'");
+        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+      } else if (StringUtil.dw(nextPage)) {
+        request.Ie("query","SELECT Name,Body FROM Document");
+        ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
+      } else {//query more
+        request.Ie("querylocator",nextPage);
+        ((IRequestExecutor)context).Kv(new QueryLocatorHandler(),request,this);
+      }
+      for (var i=0;i<documents.n();i++) {
+        var row=(IResponseRecord)documents.V(i);
+        if (!StringUtil.dw(row.o("body"))&&!StringUtil.dw(row.o("name"))) {
+          var fileName=StringUtil.L(row.o("name"));
+          var fullPath=localpath+"\\"+fileName;
+          String attachmentbase64=row.o("body");
+          FileReader.W(context,StringUtil.AR(attachmentbase64),fullPath,2);
+          context.BC("filename",fileName);
+          context.BC("fullpath",fullPath);
+          nextPage=row.o("rows@next");
+          context.ll();
+        }
+      }
+      documents.Clear();
+    } while (!StringUtil.dw(nextPage));
+  }
+  public void ReadResponse(DataRow2 row) {
+    var row2=((IResponseWrapper)row).L();
+    documents.Add(row2);
+  }
+  public String GetRequestPath() {
+    String path=null;
+    return path;
+  }
+}
+}

@@ -1,0 +1,173 @@
+using System;
+
+using EvdeFen.Sql;
+
+namespace SalesforceConnector
+{
+  /// <summary>
+  /// Uploads files as Document records into a folder, one at a time or as a batch.
+  /// </summary>
+  internal class DocumentUploadOperation : SalesforceStatementProcessor, ICommand, IExecutionContext
+  {
+    private bool isBatch;
+    private bool batchStarted;
+    private string uploadedIds;
+    public DocumentUploadOperation()
+    {
+      isBatch = false;
+      batchStarted = false;
+      uploadedIds = "";
+    }
+    public void Execute(CommandContext context)
+    {
+      this.Initialize(context);
+      if (Connection is IAuditContext)
+      {
+        ((IAuditContext)Connection).i(context.ll("ConstraintType"), "UploadDocument");
+      }
+      DataRow2[] tempRows = new DataRow2[0];
+      try
+      {
+        tempRows = ((IAuditContext)Connection).Kd().M(context.ll("DocumentTempTable"));
+      }
+      catch (System.Exception)
+      {
+      }
+      DataRow2 input = context.lw();
+      if (tempRows.Length == 1)
+      {
+        input = tempRows[0];
+      }
+      if (tempRows.Length > 1)
+      {
+        isBatch = true;
+        DataRow2 batchInput = context.lP();
+        for (int rowIndex = 0; rowIndex < tempRows.Length; rowIndex++)
+        {
+          foreach (string attribute in tempRows[rowIndex].lu())
+          {
+            batchInput.KN(attribute, tempRows[rowIndex].lz(attribute), rowIndex);
+          }
+        }
+        ((IRequestExecutor)context).Kv(new DocumentBatchWriter(), batchInput, this);
+        EmitIds(context, uploadedIds, "id");
+      }
+      else if (input.dv("folderid") > 1 || input.dv("folderpath") > 0)
+      {
+        isBatch = true;
+        ((IRequestExecutor)context).Kv(new DocumentBatchWriter(), input, this);
+        EmitIds(context, uploadedIds, "id");
+      }
+      else
+      {
+        if (StringUtil.dw("folderid"))
+        {
+          throw new ConnectorException("The attribute FolderId is required.");
+        }
+        string base64Data;
+        string name;
+        if (!StringUtil.dw(input.lz("base64data")) && !StringUtil.dw(input.lz("name")))
+        {
+          base64Data = input.lz("base64data");
+          name = input.lz("name");
+        }
+        else
+        {
+          if (StringUtil.dw(input.lz("fullpath")))
+          {
+            throw new ConnectorException("You must specify either the Base64Data and the FileName or the FullPath to the file.");
+          }
+          string fullPath = input.lz("fullpath");
+          DirectoryReader file = new DirectoryReader(fullPath);
+          if (!file.o())
+          {
+            throw new ConnectorException("Could not locate the file specified in the FullPath.");
+          }
+          if (StringUtil.dw(input.lz("name")))
+          {
+            // Without a name, the text after the last backslash of the path is used.
+            name = StringHelper.S(fullPath, fullPath.LastIndexOf('\\') + 1, fullPath.Length);
+          }
+          else
+          {
+            name = input.lz("name");
+          }
+          base64Data = StringUtil.AA(FileReader.T(context, fullPath, 2));
+        }
+        // The content type is derived from the name, so a name without an extension may not give a
+        // useful type.
+        string contentType = AttachmentUploadCommand.GetColumnInfos(name);
+        // When called as part of a batch, the prepared values are returned as a row instead of
+        // being sent.
+        if (!StringUtil.dw(input.lz("isBatchUpload")) && StringUtil.QK(input.lz("isBatchUpload"), true))
+        {
+          context.BC("folderid", input.lz("folderid"));
+          context.BC("name", name);
+          context.BC("body", base64Data);
+          context.BC("contenttype", contentType);
+          context.ll();
+        }
+        else
+        {
+          RequestParams.Ie("timeout", "0");
+          RequestParams.Ie("objectname", "Document");
+          RequestParams.Ie("new:folderid", input.lz("folderid"));
+          RequestParams.Ie("datatype:folderid", "String");
+          RequestParams.Ie("new:name", name);
+          RequestParams.Ie("datatype:name", "String");
+          RequestParams.Ie("new:body", base64Data);
+          RequestParams.Ie("datatype:body", "String");
+          RequestParams.Ie("new:contenttype", contentType);
+          RequestParams.Ie("datatype:contenttype", "String");
+          ((IRequestExecutor)context).Kv(new AddRecordOperation(), RequestParams, this);
+          IResponseRecord record = (IResponseRecord)ResultRows.V(0);
+          context.BC("id", record.o("id"));
+          context.ll();
+          ResultRows.Clear();
+        }
+      }
+    }
+    private void EmitIds(CommandContext context, string ids, string columnName)
+    {
+      if (!StringUtil.dw(ids))
+      {
+        foreach (string id in StringUtil.dL(ids, ","))
+        {
+          if (!StringUtil.dw(id))
+          {
+            context.BC(columnName, id);
+            context.ll();
+          }
+        }
+      }
+    }
+    public void OnRecord(DataRow2 row)
+    {
+      if (!isBatch)
+      {
+        IResponseRecord record = ((IResponseWrapper)row).L();
+        ResultRows.Add(record);
+      }
+      else
+      {
+        if (!batchStarted)
+        {
+          batchStarted = true;
+          RequestParams.Ie("timeout", "0");
+          RequestParams.Ie("objectname", "Document");
+          RequestParams.Ie("XMLBatchContent", row.lz("XMLBatchContent"));
+          ((IRequestExecutor)ExecutionContext).Kv(new AddRecordOperation(), RequestParams, this);
+        }
+        // Rows without an id are not recorded, so failed items yield no output row.
+        if (!StringUtil.dw(row.lz("id")))
+        {
+          uploadedIds = uploadedIds + (row.lz("id")) + ",";
+        }
+      }
+    }
+    public string GetLabel()
+    {
+      return null;
+    }
+  }
+}

@@ -1,0 +1,9 @@
+namespace SalesforceConnector
+{
+	/// <summary>
+	/// Type with no members.
+	/// </summary>
+	internal class EmptyMarker
+	{
+	}
+}

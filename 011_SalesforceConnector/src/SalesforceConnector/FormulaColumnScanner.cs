@@ -1,0 +1,69 @@
+using EvdeFen.Sql;
+
+namespace SalesforceConnector
+{
+	internal class FormulaColumnScanner : ICommand
+	{
+		public virtual void Execute(CommandContext proc)
+		{
+			SqlParser query = (SqlParser)proc.lC("query");
+			IAuditContext connection = (IAuditContext)proc.lC("connection");
+
+			string tableName;
+			tableName = ConnectionStringParser2.wn(query.GetSelect().GetCriteria(), "TableName");
+
+			if (!(tableName == null))
+			{
+				ProcessTable(connection, proc, tableName);
+			}
+			else
+			{
+				TableCollection tables;
+				tables = connection.D(connection.GetCatalogName(), connection.GetSchemaName(), null);
+				EvdeFen.Sql.TableInfo[] tableInfos = tables.c();
+				for (int index = 0; index < tableInfos.Length; index++)
+				{
+					TableInfo tableInfo = tableInfos[index];
+					ProcessTable(connection, proc, tableInfo.GetTableName());
+				}
+			}
+		}
+
+		private static void ProcessTable(IAuditContext connection, CommandContext context, string tableName)
+		{
+			try
+			{
+				connection.SetConnectionProperty("_skipformulafields", "false");
+				TableMetadata metadata;
+				metadata = ConnectionStringParser2.V(context, tableName);
+				WriteFormulaColumns(context, metadata);
+			}
+			finally
+			{
+				connection.SetConnectionProperty("_skipformulafields", "true");
+			}
+		}
+
+		private static void WriteFormulaColumns(CommandContext context, TableMetadata metadata)
+		{
+			EvdeFen.Sql.ColumnInfo[] columns = metadata.g();
+			for (int index = 0; index < columns.Length; index++)
+			{
+				EvdeFen.Sql.ColumnInfo column = columns[index];
+				if (StringUtil.QK(column.GetExtraInfo("calculated"), false)) // if not a formula field, skip.
+				{
+					context.BC("TableName", column.GetTableName());
+					context.BC("ColumnName", column.GetColumnName());
+					context.BC("Formula", column.GetExtraInfo("calculatedformula"));
+					context.ll();
+				}
+			}
+		}
+
+		public virtual string GetName()
+		{
+			string csb = null;
+			return csb;
+		}
+	}
+}

@@ -1,0 +1,32 @@
+using System;
+using EvdeFen.Sql;
+
+namespace SalesforceConnector
+{
+
+	internal class LimitInfoReporter : ICommand
+	{
+		public virtual void Execute(CommandContext proc)
+		{
+			if (LimitService.L(proc, "LimitInfo") == null) // prevent double invocation with multiple runs
+			{
+				LimitService.H("SELECT Id FROM Account LIMIT 1", (IAuditContext)proc.lC("connection"));
+			}
+
+			NameDictionary<string, string> limitInfo = (NameDictionary<string, string>)LimitService.L(proc, "LimitInfo");
+			DataRow2 row;
+			row = proc.lG();
+			row.dr(null);
+			row.Ie("Current", limitInfo.U("current"));
+			row.Ie("Limit", limitInfo.U("limit"));
+			row.Ie("Type", limitInfo.U("type"));
+			proc.ll();
+		}
+		public virtual string GetName()
+		{
+			string cst;
+			cst = null;
+			return cst;
+		}
+	}
+}

@@ -1,0 +1,75 @@
+using System;
+using EvdeFen.Sql;
+
+namespace SalesforceConnector
+{
+  /// <summary>
+  /// OrderItemsREST is built by merging the OrderItem and Order describes; any other table goes
+  /// through ColumnMetadataBuilder.
+  /// </summary>
+  internal class OrderItemsMetadataBuilder : SalesforceStatementProcessor, ICommand
+  {
+    public void Execute(CommandContext a)
+    {
+      this.Initialize(a);
+      string lString = a.ll("tableName");
+      if (StringUtil.Qe(lString, "OrderItemsREST"))
+      {
+        // Both describe URLs replace everything from "/services/" in the server URL, using
+        // ApiVersion or 50.0 when unset.
+        string connectionProperty = StringUtil.Qn(Connection.GetConnectionProperty("ApiVersion"), "50.0");
+        RequestParams.Ie("DescribeUrl", StringUtil.YG(RequestParams.lz("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/OrderItem/describe"));
+        AddDescribedColumns(a, a.Bq(new FieldDescribeReader(), RequestParams), false);
+        RequestParams.Ie("DescribeUrl", StringUtil.YG(RequestParams.lz("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/Order/describe"));
+        AddDescribedColumns(a, a.Bq(new FieldDescribeReader(), RequestParams), true);
+        a.BC("ColumnName", "OrderExternalId");
+        a.BC("CatalogName", Connection.GetCatalogName());
+        a.BC("SchemaName", Connection.GetSchemaName());
+        a.BC("TableName", "OrderItemsREST");
+        a.ll();
+      }
+      else
+        a.Bt(new ColumnMetadataBuilder(), a.lw());
+    }
+
+    public string GetDisplayName()
+    {
+      return (string) null;
+    }
+
+    /// <summary>
+    /// Copies every describe value into the current row; Order fields are prefixed "Order" unless
+    /// they already start with it, while OrderItem fields that start with "Order" are dropped to
+    /// avoid clashing with them.
+    /// </summary>
+    private void AddDescribedColumns(CommandContext a, DataRow2[] d, bool e)
+    {
+      foreach (DataRow2 mp in d)
+      {
+        foreach (string lString1 in mp.lu())
+        {
+          for (int lInt32 = 0; lInt32 < mp.dv(lString1); ++lInt32)
+            a.lG().Ih(lString1, mp.IO(lString1, lInt32));
+        }
+        a.BC("CatalogName", Connection.GetCatalogName());
+        a.BC("SchemaName", Connection.GetSchemaName());
+        a.BC("TableName", "OrderItemsREST");
+        string str = a.lG().lz("ColumnName");
+        bool flag = str.StartsWith("Order");
+        if (e)
+        {
+          if (!flag)
+            a.BC("ColumnName", "Order" + str);
+          a.BC("isOrderColumn", "true");
+          a.BC("other:internalName", str);
+          a.ll();
+        }
+        else if (!flag)
+          a.ll();
+        // The row is cleared after each field, including dropped ones, so values do not leak into
+        // the next field.
+        a.lG().dr(null);
+      }
+    }
+  }
+}

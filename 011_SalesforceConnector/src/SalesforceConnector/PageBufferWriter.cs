@@ -1,0 +1,39 @@
+namespace SalesforceConnector {
+
+    internal class PageBufferWriter : IExecutionContext {
+        
+        public PageBufferWriter(CommandContext context, string[] columns, int pageSize) {
+            this.context = context;
+            pageBuffer = (PageBuffer)context.lC("QueryPageBuffer");
+            if (!pageBuffer.x())
+            {
+                pageBuffer.Kw(pageSize * columns.Length, columns);
+            }
+            buffer = pageBuffer.Bd();
+        }
+        
+        public void Release()
+        {
+            context.lG().dr(null);
+            context.ll();
+            pageBuffer.Ne(buffer);
+        }
+        
+        public void WriteRow(DataRow2 row)
+        {
+            int index = 0;
+            buffer.BI();
+            foreach (string column in buffer.BK())
+            {
+                buffer.KN(index, row.lz(column));
+                index++;
+            }
+        }
+        
+        private CommandContext context;
+        
+        private PageBuffer pageBuffer;
+        
+        private BufferHandle buffer;
+    }
+}

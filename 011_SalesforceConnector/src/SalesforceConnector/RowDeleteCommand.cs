@@ -1,0 +1,63 @@
+using System;
+using EvdeFen.Sql;
+namespace SalesforceConnector {
+internal class RowDeleteCommand:SalesforceStatementProcessor,ICommand,IExecutionContext {
+  public void Execute(CommandContext context) {
+    Initialize(context);
+    var isDeleteFromUpsert=false;
+    var usedDmlOperation=false;
+    var operationName="salesforceDeleteRow";
+    RequestParams.Ie("objectname",ResolveTableName(StripCustomSuffix,Connection,ParsedStatement.GetStatement().GetTableName()));
+    var useBulkApi=StringUtil.QK(Connection.GetConnectionProperty("usebulkapi"),false);
+    if (useBulkApi) {
+      isDeleteFromUpsert=ExecuteBulkStatement(this);
+    } else {
+      usedDmlOperation=ExecuteDml(operationName,this);
+    }
+    if (!(isDeleteFromUpsert||usedDmlOperation)) {
+      var idKey="id";
+      RequestParams.dr(idKey);
+      var ids=new ItemList<String>();
+      CollectIdFilters(ids,ParsedStatement.GetStatement().GetTableName(),ParsedStatement.GetDelete().GetCriteria());
+      if (ids.Ih()<1) {
+        throw new ApiException("delete","The ID of the record must be specified to delete it.");
+      }
+      using (var enumerator=ids.o()) {
+        while (enumerator.MoveNext()) {
+          RequestParams.Ie(idKey+"#",enumerator.Current);
+        }
+      }
+      RequestParams.Ie("connectionobject",ConnectionObject);
+      ResultRows.Clear();
+      ((IRequestExecutor)context).Kv(new DeleteRowHandler(),RequestParams,this);
+    }
+    if (usedDmlOperation) {
+      ProcessBulkResults(ResultRows,operationName);
+    } else {
+      WriteDeleteResult(ResultRows);
+    }
+  }
+  public String GetRequestPath() {
+    String path=null;
+    return path;
+  }
+  public void ReadResponse(DataRow2 row) {
+    var row2=((IResponseWrapper)row).L();
+    ResultRows.Add(row2);
+  }
+  private void WriteDeleteResult(IRecordList results) {
+    if (results.n()>0) {
+      var row=(IResponseRecord)results.M(0);
+      if (StringUtil.QK(row.o("success"),false)) {
+        ExecutionContext.BC("@affectedrows","1");
+        ExecutionContext.ll();
+        ExecutionContext.BC("id",row.o("id"));
+        ExecutionContext.ll();
+      } else {
+        ExecutionContext.BC("@affectedrows","0");
+        ExecutionContext.ll();
+      }
+    }
+  }
+}
+}

@@ -1,0 +1,130 @@
+using System;
+using EvdeFen.Sql;
+
+namespace SalesforceConnector
+{
+	internal class SalesforceOperation : SalesforceStatementProcessor, ICommand
+	{
+
+		private string operationName = "";
+
+		public virtual void Execute(CommandContext proc)
+		{
+			Initialize(proc);
+			StringUtil.NC(proc.lw(), RequestParams, false);
+
+			operationName = proc.ll("operationname");
+			bool skip = !StringUtil.dw(operationName);
+			if (!skip)
+			{
+				throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "OperationName", "ExecuteOperation");
+			}
+
+			RequestParams.Ie("connectionobject", this.ConnectionObject);
+
+			// make sure the current columns are cleared.
+			ResultRows.Clear();
+
+			skip = !operationName.Equals("salesforceGetCustomReport");
+			if (!skip)
+			{
+				skip = StringUtil.dw(RequestParams.lz("reportFilter"));
+				if (!skip)
+				{
+					RequestParams.Ie("customReportPostData", (BuildReportFilter(RequestParams.lz("reportFilter"))));
+				}
+				else
+				{
+					EvdeFen.Sql.SqlConditionNode scr = null;
+					if (ParsedStatement.GetStatement() != null)
+					{
+						scr = ParsedStatement.GetStatement().GetCriteria();
+					}
+
+					TableMetadata tableMetadata = null;
+					skip = ParsedStatement.GetStatement() == null || RequestParams.lz("allcolumns") == null;
+					if (!skip)
+					{
+						try
+						{
+							tableMetadata = ConnectionStringParser2.V(proc, ParsedStatement.GetStatement().GetTableName());
+						}
+						catch (Exception exception1)
+						{
+							Logger.LogException(2, "300", exception1);
+						}
+					}
+
+					string expression;
+					expression = ConnectionStringParser2.wn(scr, "ReportFilter");
+					skip = StringUtil.dw(expression);
+					if (!skip)
+					{
+						RequestParams.Ie("ReportFilter", expression);
+						RequestParams.Ie("customReportPostData", (BuildReportFilterJson(expression, tableMetadata)));
+					}
+				}
+			}
+
+			ICommand value = null;
+
+			skip = !(AuthTypeResolver.y(Connection) == AuthType.JDBC);
+			if (!skip)
+			{
+				// if current command instance is SalesforceAuth or SalesforceRefreshSession
+				skip = !StringUtil.Qe(operationName, "SalesforceAuth") && !StringUtil.Qe(operationName, "SalesforceRefreshSession");
+				if (!skip)
+				{
+					// "SalesforceRefreshSession" set AuthMode as "WEB" and GrantType as "REFRESH"
+					skip = !StringUtil.Qe(operationName, "SalesforceRefreshSession");
+					if (!skip)
+					{
+						RequestParams.Ie("AuthMode", "WEB");
+						RequestParams.Ie("GrantType", "REFRESH");
+					}
+					value = new RefreshSessionCommand();
+				}
+				else
+				{
+					skip = !StringUtil.Qe(operationName, "SalesforceGetUserAuthorizationURL");
+					if (!skip) // if command instance is GetUserAuthorizationURL
+					{
+						value = new AuthorizationUrlCommand();
+					}
+				}
+			}
+			else
+			{
+				skip = !(Connection is IAuditContext);
+				if (!skip)
+				{
+					((IAuditContext)Connection).i(proc.ll("ConstraintType"), operationName);
+				}
+
+				skip = !StringUtil.Qe(operationName, "SalesforceRefreshSession");
+				if (!skip)
+				{
+					RequestParams.Ie("AuthMode", "WEB");
+					RequestParams.Ie("GrantType", "REFRESH");
+				}
+
+				skip = !StringUtil.Qe(operationName, "salesforceAuth");
+				if (!skip)
+				{
+					string GrantType;
+					GrantType = StringUtil.Qn(proc.ll("GrantType"), StringUtil.Qn(Connection.GetConnectionProperty("OAuthGrantType"), "CODE"));
+					RequestParams.Ie("GrantType", GrantType);
+				}
+				value = SalesforceStatementProcessor.CreateOperation(operationName);
+			}
+			proc.Bt(value, RequestParams);
+		}
+
+		public virtual string GetName4()
+		{
+			string csa = null;
+			return csa;
+		}
+
+	}
+}

@@ -1,0 +1,278 @@
+using System;
+
+using EvdeFen.Sql;
+
+namespace SalesforceConnector
+{
+  /// <summary>
+  /// Uploads files as Attachment records, one at a time or as a batch.
+  /// </summary>
+  internal class AttachmentUploadOperation : SalesforceStatementProcessor, ICommand, IExecutionContext
+  {
+    private bool isBatch;
+    private bool batchStarted;
+    private string uploadedIds;
+    public AttachmentUploadOperation()
+    {
+      isBatch = false;
+      batchStarted = false;
+      uploadedIds = "";
+    }
+    public void Execute(CommandContext context)
+    {
+      this.Initialize(context);
+      if (Connection is IAuditContext)
+      {
+        ((IAuditContext)Connection).i(context.ll("ConstraintType"), "UploadAttachment");
+      }
+      // Reading the temp table may fail; failures are swallowed and the command input is used
+      // instead.
+      DataRow2[] tempRows = new DataRow2[0];
+      try
+      {
+        tempRows = ((IAuditContext)Connection).Kd().M(context.ll("AttachmentTempTable"));
+      }
+      catch (System.Exception)
+      {
+      }
+      DataRow2 input = context.lw();
+      // A single temp-table row takes the place of the command input.
+      if (tempRows.Length == 1)
+      {
+        input = tempRows[0];
+      }
+      // Several temp-table rows are merged into one batch input, each attribute indexed by its row
+      // number.
+      if (tempRows.Length > 1)
+      {
+        isBatch = true;
+        DataRow2 batchInput = context.lP();
+        for (int rowIndex = 0; rowIndex < tempRows.Length; rowIndex++)
+        {
+          foreach (string attribute in tempRows[rowIndex].lu())
+          {
+            batchInput.KN(attribute, tempRows[rowIndex].lz(attribute), rowIndex);
+          }
+        }
+        ((IRequestExecutor)context).Kv(new AttachmentUploadCommand(), batchInput, this);
+        // Ids gathered by OnRecord during the batch are emitted one per row.
+        EmitIds(context, uploadedIds, "id");
+      }
+      else if (input.dv("objectid") > 1 || input.dv("folderpath") > 0 || input.dv("fullpath") > 1)
+      {
+        isBatch = true;
+        ((IRequestExecutor)context).Kv(new AttachmentUploadCommand(), input, this);
+        EmitIds(context, uploadedIds, "id");
+      }
+      else
+      {
+        if (StringUtil.dw("objectid"))
+        {
+          throw new ConnectorException("The attribute ObjectId is required.");
+        }
+        bool lightningMode = StringUtil.QK(input.lz("LightningMode"), false);
+        string base64Data;
+        string fileName;
+        // Base64 data with a file name takes precedence over FullPath; in Lightning mode only
+        // FullPath is accepted.
+        if (!StringUtil.dw(input.lz("base64data")) && !StringUtil.dw(input.lz("filename")))
+        {
+          if (lightningMode)
+          {
+            throw new ConnectorException("When 'LightningMode' is set to true, you must specify the 'FullPath' instead of 'Base64Data' and the 'FileName'.'");
+          }
+          base64Data = input.lz("base64data");
+          fileName = input.lz("filename");
+        }
+        else
+        {
+          if (StringUtil.dw(input.lz("fullpath")))
+          {
+            throw new ConnectorException("You must specify either the Base64Data and the FileName or the FullPath to the file.");
+          }
+          string fullPath = input.lz("fullpath");
+          DirectoryReader file = new DirectoryReader(fullPath);
+          if (!file.o())
+          {
+            throw new ConnectorException("Could not locate the file specified in the FullPath.");
+          }
+          if (StringUtil.dw(input.lz("filename")))
+          {
+            // Without a file name, the text after the last backslash of the path is used, e.g.
+            // "C:\docs\a.pdf" gives "a.pdf".
+            fileName = StringHelper.S(fullPath, fullPath.LastIndexOf('\\') + 1, fullPath.Length);
+          }
+          else
+          {
+            fileName = input.lz("filename");
+          }
+          byte[] content = FileReader.T(context, fullPath, 2);
+          base64Data = StringUtil.AA(content);
+        }
+        string contentType = AttachmentUploadCommand.GetColumnInfos(fileName);
+        // When called as part of a batch, the prepared values are returned as a row instead of
+        // being sent.
+        if (!StringUtil.dw(input.lz("isBatchUpload")) && StringUtil.Qe(input.lz("isBatchUpload"), "true"))
+        {
+          context.BC("objectid", input.lz("objectid"));
+          context.BC("filename", fileName);
+          context.BC("body", base64Data);
+          context.BC("contenttype", contentType);
+          context.ll();
+        }
+        else if (lightningMode)
+        {
+          RequestParams.Ie("fileContent", base64Data);
+          context.Bt(new DocumentLinkCreator(), RequestParams);
+        }
+        else
+        {
+          RequestParams.Ie("objectname", "Attachment");
+          RequestParams.Ie("new:parentid", input.lz("objectid"));
+          RequestParams.Ie("datatype:parentid", "String");
+          RequestParams.Ie("new:name", fileName);
+          RequestParams.Ie("datatype:name", "String");
+          RequestParams.Ie("new:body", base64Data);
+          RequestParams.Ie("datatype:body", "String");
+          RequestParams.Ie("new:contenttype", contentType);
+          RequestParams.Ie("datatype:contenttype", "String");
+          ((IRequestExecutor)context).Kv(new AddRecordOperation(), RequestParams, this);
+          // In single mode OnRecord fills ResultRows, so the first response carries the new id;
+          // the list is then cleared for the next call.
+          IResponseRecord record = (IResponseRecord)ResultRows.V(0);
+          context.BC("id", record.o("id"));
+          context.ll();
+          ResultRows.Clear();
+        }
+      }
+    }
+    /// <summary>
+    /// Splits the comma-joined ids and emits each non-empty one as a row; empty input emits
+    /// nothing.
+    /// </summary>
+    private void EmitIds(CommandContext context, string ids, string columnName)
+    {
+      if (!StringUtil.dw(ids))
+      {
+        foreach (string id in StringUtil.dL(ids, ","))
+        {
+          if (!StringUtil.dw(id))
+          {
+            context.BC(columnName, id);
+            context.ll();
+          }
+        }
+      }
+    }
+    public void OnRecord(DataRow2 row)
+    {
+      if (!isBatch)
+      {
+        IResponseRecord record = ((IResponseWrapper)row).L();
+        ResultRows.Add(record);
+      }
+      else
+      {
+        // The batch request is sent only once, on the first record, using that record's batch
+        // content.
+        if (!batchStarted)
+        {
+          batchStarted = true;
+          RequestParams.Ie("timeout", "0");
+          RequestParams.Ie("objectname", "Attachment");
+          RequestParams.Ie("XMLBatchContent", row.lz("XMLBatchContent"));
+          ((IRequestExecutor)ExecutionContext).Kv(new AddRecordOperation(), RequestParams, this);
+        }
+        // Ids are appended with a trailing comma, so EmitIds skips the empty entry at the end.
+        uploadedIds = uploadedIds + row.lz("id") + ",";
+      }
+    }
+    public string GetLabel()
+    {
+      return null;
+    }
+  }
+
+  /// <summary>
+  /// Creates a ContentVersion, looks up its ContentDocumentId, then links that document to the
+  /// record; the order matters because each step needs the previous id.
+  /// </summary>
+  internal class DocumentLinkCreator : ICommand
+  {
+    public void Execute(CommandContext context)
+    {
+      string contentVersionId = CreateContentVersion(context, context.lw());
+      string contentDocumentId = GetContentDocumentId(context, context.lw(), contentVersionId);
+      bool linked = CreateDocumentLink(context, context.lw(), contentDocumentId);
+      if (linked)
+      {
+        context.BC("Id", contentDocumentId);
+        context.ll();
+      }
+    }
+    private static bool CreateDocumentLink(CommandContext context, DataRow2 input, string contentDocumentId)
+    {
+      DataRow2 parameters = CopyInput(context, input);
+      string linkedEntityId = input.lz("objectid");
+      parameters.Ie("objectname", "ContentDocumentLink");
+      parameters.Ie("new:ContentDocumentId", contentDocumentId);
+      parameters.Ie("new:LinkedEntityId", linkedEntityId);
+      // Share type "I" is passed for every link.
+      parameters.Ie("new:ShareType", "I");
+      DataRow2[] results = context.Bq(new AddRecordOperation(), parameters);
+      if (results.Length == 0)
+      {
+        throw new ConnectorException("Unexpected error. Could not create the documentLink. Please make sure you specified correct inputs, otherwise contact our support team.");
+      }
+      string linkId = results[0].lz("id");
+      return !StringUtil.dw(linkId);
+    }
+    private static string GetContentDocumentId(CommandContext context, DataRow2 input, string contentVersionId)
+    {
+      DataRow2 parameters = CopyInput(context, input);
+      parameters.Ie("query", StringUtil.dH("SELECT ContentDocumentId FROM ContentVersion WHERE (Id = '{0}')", EscapeLiteral(contentVersionId)));
+      DataRow2[] results = context.Bq(new QueryRequestHandler(), parameters);
+      if (results.Length == 0)
+      {
+        throw new ConnectorException("Unexpected error. Could not get the contentDocumentId. Please make sure you specified correct inputs, otherwise contact our support team.");
+      }
+      return results[0].lz("contentdocumentid");
+    }
+    private static string EscapeLiteral(string value)
+    {
+      // Backslashes are escaped before quotes so the escape added for a quote is not itself
+      // doubled.
+      return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "\\'");
+    }
+    private static string CreateContentVersion(CommandContext context, DataRow2 input)
+    {
+      if (StringUtil.dw(input.lz("fullpath")))
+      {
+        throw ErrorFactory2.L("500", "", new object[0]);
+      }
+      DataRow2 parameters = CopyInput(context, input);
+      parameters.Ie("new:VersionData", input.lz("fileContent"));
+      parameters.Ie("new:PathOnClient", input.lz("fullpath"));
+      parameters.Ie("objectname", "ContentVersion");
+      DataRow2[] results = context.Bq(new AddRecordOperation(), parameters);
+      if (results.Length == 0)
+      {
+        throw new ConnectorException("Unexpected error. Could not create the contentVersion. Please make sure you specified correct inputs, otherwise contact our support team.");
+      }
+      return results[0].lz("id");
+    }
+    /// <summary>
+    /// Each step works on its own copy so parameters set for one request do not leak into the next.
+    /// </summary>
+    private static DataRow2 CopyInput(CommandContext context, DataRow2 input)
+    {
+      DataRow2 copy = context.lP();
+      StringUtil.NC(input, copy, false);
+      return copy;
+    }
+    public string GetLabel()
+    {
+      return null;
+    }
+  }
+}

@@ -1,0 +1,110 @@
+namespace SalesforceConnector {
+	using System;
+
+    internal class TableMetadataReader : SalesforceStatementProcessor, ICommand, IExecutionContext {
+        public void ProcessRequest(CommandContext context)
+        {
+            if (!ConnectionStringParser2.Kh(context))
+            {
+                return;
+            }
+            IAuditContext connection = (IAuditContext)context.lC("connection");
+            if (!StringUtil.dw(connection.GetConnectionProperty("ExposeNonqueryable")))
+            {
+                exposeNonQueryable = StringUtil.QK(connection.GetConnectionProperty("ExposeNonqueryable"), false);
+            }
+            this.Initialize(context);
+            StringUtil.NC(context.lw(), RequestParams, false);
+            RequestParams.Ie("connectionobject", ConnectionObject);
+            ResultRows.Clear();
+            context.Kv(new ConnectionObjectHandler(), RequestParams, this);
+            bool includeDescriptions = StringUtil.Qe(RequestParams.lz("IncludeMetadataDescription"), "Tables") || StringUtil.Qe(RequestParams.lz("IncludeMetadataDescription"), "TablesAndColumns");
+            DescriptionResolver descriptions = null;
+            if (includeDescriptions)
+            {
+                descriptions = new DescriptionResolver(internalTableNames);
+                context.Bt(descriptions, RequestParams);
+            }
+            GenericEnumerator<DataRow2> enumerator = tableRows.o();
+            try
+            {
+                while (enumerator.MoveNext())
+                {
+                    DataRow2 table = enumerator.Current;
+                    foreach (string column in table.lu())
+                    {
+                        ExecutionContext.BC(column, table.lz(column));
+                    }
+                    if (descriptions != null)
+                    {
+                        ExecutionContext.BC("Description", descriptions.Q(table.lz("internal")));
+                    }
+                    ExecutionContext.ll();
+                }
+            }
+            finally
+            {
+                if (enumerator != null)
+                {
+                    ((IDisposable)enumerator).Dispose();
+                }
+            }
+            if (connection.aX("EnableOrderAPI", false))
+            {
+                ExecutionContext.lG().dr(null);
+                ExecutionContext.BC("TableName", "OrderItemsRest");
+                ExecutionContext.BC("BaseCatalogName", connection.GetCatalogName());
+                ExecutionContext.BC("BaseSchemaName", connection.GetSchemaName());
+                ExecutionContext.BC("TableType", "TABLE");
+                ExecutionContext.BC("SupportGetDeleted", "false");
+                ExecutionContext.ll();
+            }
+        }
+        
+        public string GetSourceName()
+        {
+            return null;
+        }
+        
+        public void AddTableRow(DataRow2 table)
+        {
+            if (exposeNonQueryable || table.lz("queryable").ToLower().Equals("true"))
+            {
+                table.Ie("internal", table.lz("tablename"));
+                internalTableNames.Add(table.lz("tablename"));
+                if (UseDisplayNames)
+                {
+                    string displayName = SalesforceStatementProcessor.GetUniqueName(tableNames, table.lz("label"));
+                    table.Ie("tablename", displayName);
+                    tableNames.Add(displayName.ToLower());
+                }
+                else if (StripCustomSuffix)
+                {
+                    string tableName = table.lz("tablename");
+                    if (tableName.EndsWith("__c"))
+                    {
+                        string shortName = SalesforceStatementProcessor.GetUniqueNameWithSuffix(tableNames, StringHelper.S(tableName, 0, tableName.Length - 3), tableName);
+                        table.Ie("tablename", shortName);
+                        tableNames.Add(shortName.ToLower());
+                    }
+                    else
+                    {
+                        tableNames.Add(tableName.ToLower());
+                    }
+                }
+                table.Ie("BaseCatalogName", Connection.GetCatalogName());
+                table.Ie("BaseSchemaName", Connection.GetSchemaName());
+                table.Ie("TableType", "TABLE");
+                tableRows.Add(table);
+            }
+        }
+        
+        private bool exposeNonQueryable = false;
+        
+        private readonly ItemList<string> tableNames = new ItemList<string>();
+        
+        private readonly ItemList<DataRow2> tableRows = new ItemList<DataRow2>();
+        
+        private readonly ItemList<string> internalTableNames = new ItemList<string>();
+    }
+}

@@ -1,0 +1,12 @@
+using EvdeFen.Sql;
+namespace SharePointDataProvider {
+    class ApiUrlHandler : ApiHandlerBase, IOperation {
+        public void Execute(RequestContext f) {
+            d(f);
+            AuthSettingsProvider.ConfigureConnection(ddt, f, ddm);
+            // Requests go to the site's _api endpoint.
+            ddm.HU("url", ddn + "_api");
+            l(f);
+        }
+    }
+}

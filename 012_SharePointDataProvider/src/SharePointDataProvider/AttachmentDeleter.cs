@@ -1,0 +1,44 @@
+namespace SharePointDataProvider
+{
+	/// <summary>
+	/// Remove an attachment from the specified List Item.
+	/// </summary>
+	internal class AttachmentDeleter : IOperation
+	{
+		private string urlTemplate = @"{0}/_api/web/lists/GetByTitle('{1}')/items({2})/AttachmentFiles('{3}')";
+
+		public void DeleteAttachment(RequestContext requestObject)
+		{
+			string url = requestObject.mV("Url");
+			string listTitle = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("ListTitle"), "'", "''")), "+", "%20"); 
+			string itemId = requestObject.mV("ItemId");
+			string fileName = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("FileName"), "'", "''")), "+", "%20");
+
+			this.urlTemplate = StringHelper.nl(this.urlTemplate, url, listTitle, itemId, fileName);
+			HttpRequest httpReq = new HttpRequest(requestObject.mx());
+			HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
+
+			httpReq.y("Bearer " + requestObject.mV("OAuthAccessToken"));
+			httpReq.qj("application/json;odata=verbose");
+			httpReq.O("application/json;odata=verbose");
+
+			httpReq.wT(this.urlTemplate);
+
+			httpReqData.d();
+			if (httpReqData.e() == 200)
+			{
+				requestObject.mr().HU("Status", "Success");
+			} else {
+				requestObject.mr().HU("Status", "Failure");
+			}
+
+			requestObject.mV();
+		}
+
+		public string GetSourceTag()
+		{
+			string text = null;
+			return text;
+		}
+	}
+}

@@ -1,0 +1,85 @@
+using System;
+
+namespace SharePointDataProvider
+{
+	/// <summary>
+	/// Custom function to add an attachment to a list item.
+	/// </summary>
+	internal class AttachmentUploader : IOperation, IResponseHandler
+	{
+		// this is a method on the url endpoint
+		//     https://<siteUrl>/_api/web/lists/GetByTitle('<List Title>')/items(<item Id>)/AttachmentFiles/add(FileName='<file-name>')
+		private string urlTemplate = @"{0}/_api/web/lists/GetByTitle('{1}')/items({2})/AttachmentFiles/add(FileName='{3}')";
+
+
+		#region Execution Method
+		
+		public void UploadAttachment(RequestContext requestObject)
+		{
+			// The route to the item and file must already be set from interested columns (e.g. ListTitle, ItemId, FileName); 
+			string url = requestObject.mV("Url");
+			string listTitle = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("ListTitle"), "'", "''")), "+", "%20"); 
+			string itemId = requestObject.mV("ItemId");
+			string fileName = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("FileName"), "'", "''")), "+", "%20");
+			string inputFilePath = requestObject.mV("InputFilePath");
+
+			try {
+				this.urlTemplate = StringHelper.nl(this.urlTemplate, url, listTitle, itemId, fileName);
+				ByteBuffer buffer = new ByteBuffer();
+				byte[] data = StringHelper.M(SchemaFileWriter.I(requestObject, inputFilePath, 2));
+				buffer.B(data, 0, data.Length);
+
+				HttpRequest httpReq = new HttpRequest(requestObject.mx());
+				HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
+
+				httpReq.y("Bearer " + requestObject.mV("OAuthAccessToken"));
+				httpReq.qj("application/json;odata=verbose");
+				httpReq.O("application/json;odata=verbose");
+				httpReq.wT(this.urlTemplate);
+				
+				httpReqData.q(buffer.t());
+				string response = new HttpSender().I(httpReqData, "POST");
+
+				if (httpReqData.e() == 200)
+				{
+					// returned data
+					ResponseWriter responseWriter = new ResponseWriter(requestObject);
+					responseWriter.y(this);
+					responseWriter.X(response, "/json/d");
+				}				
+			} catch (Exception) {
+				requestObject.ab("Status", "Failure");
+				requestObject.mV();
+			}
+		}
+
+		public string GetSourceTag()
+		{
+			string text = null;
+			return text;
+		}
+		
+		#endregion
+		
+		#region Callbacks
+		
+		// In case their is a response from the service.
+		public void ProcessResponse(RequestContext requestObject)
+		{
+			// Set constants.
+			string relativeUrl = requestObject.mr().mY("ServerRelativeUrl");
+			
+			// Remove irrelevant info.
+			requestObject.mr().mP().Clear();
+			requestObject.mr().mo("*");
+			
+			// Write new columns.
+			requestObject.ab("RelativeUrl", relativeUrl);		
+			
+			requestObject.ab("Status", "Success");
+			requestObject.mV();
+		}
+		
+		#endregion
+	}
+}

@@ -1,0 +1,182 @@
+using System;
+using EvdeFen.Sql;
+
+namespace SharePointDataProvider
+{
+	// This is a REST authentication scheme.
+	internal class AuthSettingsProvider : AuthProviderBase
+	{
+		protected internal string authUrl = @"AuthURL";
+	
+		public AuthSettingsProvider() : base()
+		{
+		}
+
+		public AuthSettingsProvider(string oauthProp) : base()
+		{
+			authUrl = oauthProp;
+		}
+	
+		public override ConnectionParameters BuildConnectionOptions(RequestContext requestObject)
+		{
+			ConnectionParameters oAuthReqInfo = base.BuildConnectionOptions(requestObject);			
+			oAuthReqInfo.HU("useEvdeFenCallback", "true");
+
+			// Set the sensitive attributes.
+			this.AddSensitiveUrlParams(oAuthReqInfo, @"client_secret,code,refresh_token");
+			this.ApplySensitiveAttributes(oAuthReqInfo, @"access_token,refresh_token");
+			oAuthReqInfo.HU("oauthendpointversion", @"2.0");
+			this.ApplyScopes(oAuthReqInfo, requestObject);
+
+			return oAuthReqInfo;
+		}
+
+		public void ApplyScopes(ConnectionParameters oAuthReqInfo, RequestContext requestObject)
+		{
+			IDataConnection connection = (IDataConnection) requestObject.mb("connection");
+			string connectionUrl = StringHelper.ql(connection.GetConnectionProperty(@"URL"), true);
+			CamlBuilder scope = new CamlBuilder();
+			if (!StringHelper.qu(oAuthReqInfo.mY("scope")))
+			{
+				string[] scopeRaw = StringHelper.qh(oAuthReqInfo.mY("scope"), true, ' ');
+				for (int i = 0; i < scopeRaw.Length; i++)
+				{
+					scope.JJ(connectionUrl).JJ("/").JJ(scopeRaw[i]);
+					if (i != scopeRaw.Length -1)
+					{
+						scope.JJ(" ");						
+					}
+				}
+			} else {
+				// Then update the scope to include specific url.
+				oAuthReqInfo.HU("scope", connectionUrl + "/AllSites.Manage");
+			}
+
+			if (StringHelper.qM(this.authUrl, @"AuthURL") || StringHelper.qM(this.authUrl, @"AccessToken"))
+			{
+				oAuthReqInfo.HU("scope", scope + " offline_access");
+			} else if (StringHelper.qM(this.authUrl, @"AdminAuthURL")) {
+				// Just hard override:
+				oAuthReqInfo.HU("scope", scope.ToString());
+			}
+		}
+
+		public void ApplySensitiveAttributes(ConnectionParameters oAuthReqInfo, string sensitiveAttributes)
+		{
+			oAuthReqInfo.HU("encodingsensitiveattributes", "true");
+			oAuthReqInfo.HU("sensitiveresponseattributes", sensitiveAttributes);
+		}
+		
+		public void AddSensitiveUrlParams(ConnectionParameters oAuthReqInfo, string sensitiveUrlParams)
+		{
+			string currentSensitiveUrlParams = oAuthReqInfo.mY("sensitiveurlparams");
+			oAuthReqInfo.HU("encodingsensitivepostdata", "true");
+			currentSensitiveUrlParams += currentSensitiveUrlParams.Length == 0 ? sensitiveUrlParams : "," + sensitiveUrlParams;
+			oAuthReqInfo.HU("sensitiveurlparams", currentSensitiveUrlParams);
+		}
+		
+		public override string GetDefaultClientSecret()
+		{
+			string clientSecret = @"YOUR_CLIENT_SECRET";
+			return clientSecret;
+		}
+
+		public override string GetDefaultEncryptionKey()
+		{
+			string encryptionKey = @"YOUR_ENCRYPTION_KEY";
+			return encryptionKey;
+		}
+
+		public static void ConfigureConnection(IDataConnection conn, RequestContext connection, ConnectionParameters ar)
+		{
+			if (StringHelper.qu(ar.mY("url")))
+			{
+				// The URL is required for general operation and connections.
+				throw ExceptionFactory.R("500", @"The URL is required", new object[0]);
+			}
+	
+			string edition = conn.GetConnectionProperty("sharepointedition").Replace(" ", "");
+			ar.HU("edition", edition);
+			if (StringHelper.qM(edition, "SharepointOnPremise"))
+			{
+				SharePointAuthHelper.ApplyConnectionProperties(connection, ar, (ConnectionInfo)conn);
+			} else {
+				ConfigureOnlineConnection(conn, connection, ar);
+			}
+		}
+		
+		private static void ConfigureOnlineConnection(IDataConnection conn, RequestContext connection, ConnectionParameters ar)
+		{
+			// The provider's own authentication is usually preferred, but for some configurations
+			// we fall back on SSO authentication.
+			if (SharePointAuthHelper.UsesFederatedAuth(conn))
+			{
+				ar.HU("UseSSO", "true");
+				if(StringHelper.qu(conn.GetConnectionProperty("_ssoCookie"))){
+					if (!StringHelper.qu(conn.GetConnectionProperty("SSODomain")))
+						ar.HU("SSODomain", conn.GetConnectionProperty("SSODomain"));
+					ar.HU("siteurl", ar.mY("url"));
+					ar.HU("SSOLoginUrl", conn.GetConnectionProperty("SSOLoginUrl"));
+					ar.HU("SSOProperties", conn.GetConnectionProperty("SSOProperties"));
+					CookieConnector cookieConnector = new CookieConnector();
+
+					// SSO authenticate
+					cookieConnector.Connect(connection, ar);
+
+					ar.HU("header:name", "Cookie");
+					ar.HU("header:value", cookieConnector.authCookie);
+					try {
+						conn.SetConnectionProperty("_ssoCookie", cookieConnector.authCookie);
+					} catch (Exception e) {
+						throw new ConnectorException("500", StringHelper.wv(e));
+					}
+				} else {
+					ar.HU("header:name", "Cookie");
+					ar.HU("header:value", conn.GetConnectionProperty("_ssoCookie"));
+				}
+				
+				
+			} else {
+				string authscheme = ar.mY(@"");
+
+				bool isOauth = StringHelper.qh(new string[] { @"OAUTH", @"AzureAD" }, @"OAUTH");
+				bool isOauthJwt = StringHelper.qM(authscheme, @"OAUTHJWT");
+				bool isAzureSP = StringHelper.qM(authscheme, @"AzureServicePrincipal");
+
+				// Use the OAuthGrantType for more selective authentication options.
+				string oauthGrantType = conn.GetConnectionProperty("oauthgranttype");
+				string scope = conn.GetConnectionProperty("scope");
+				if(((!isOauth && !isOauthJwt && !isAzureSP) && (!StringHelper.qM(authscheme, @"SharepointOauth"))))
+				{
+					// This edition requires Oauth
+					throw new ConnectorException("300", "To connect to Sharepoint Online using the REST schema AuthScheme should be set to OAuth, SharePointOAuth, AzureServicePrincipal or OAuthJWT.");
+				}
+
+				if(isAzureSP && StringHelper.qu(conn.GetConnectionProperty("oauthjwtcert")) && StringHelper.qM(oauthGrantType, "CLIENT")) {
+					throw new ConnectorException("300", "Please provide OAuthJWTCert and OAuthJWTCertType connection properties while using AzureAD App for Client Credentials");
+				}
+
+				// Set some reasonable defaults for common cases, more cumbersome to set this than override as needed.
+				if(StringHelper.qu(ar.mY("scope"))) {
+					if ((!StringHelper.qu(scope) && !StringHelper.qM(scope, "NONE")) || !StringHelper.qu(ar.mY("scope")))
+					{
+						ar.HU("scope", conn.GetConnectionProperty("scope"));
+					} else
+					{
+						if (isOauthJwt || isAzureSP || StringHelper.qM(oauthGrantType, "CLIENT"))
+						{
+							ar.HU("scope", ".default");
+						} else
+						{
+							ar.HU("scope", "AllSites.Manage");
+						}
+					}
+				}
+
+				ar.HU(ConnectionPropertyKeys.g, StringHelper.qd(conn.GetConnectionProperty(ConnectionPropertyKeys.g), conn.GetConnectionProperty(ConnectionPropertyKeys.W)));
+				ar.HU("authscheme", "NONE");
+				ar.HU("version", "2.0");
+			}
+		}
+	}
+}

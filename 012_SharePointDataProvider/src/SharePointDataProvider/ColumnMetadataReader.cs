@@ -1,0 +1,324 @@
+using System;
+namespace SharePointDataProvider {
+    /// <summary>
+    /// Builds column metadata for one list; version views take their fields from the original list
+    /// and, on online editions, gain two read-only version columns.
+    /// </summary>
+    class ColumnMetadataReader : SqlOperationBase, IOperation, IResultSink {
+        public void Execute(RequestContext a) {
+            Initialize(a);
+            string f = "";
+            string k = a.mV("List");
+            requestParams.HU("List", a.mV("List"));
+            string l = "";
+            try {
+                // A failed schema lookup becomes a connector exception, so later steps never run
+                // with half-filled request parameters.
+                ISchemaRecord x = this.connection.E(null, null, k, true);
+                if (x.s(k)) {
+                    requestParams.HU("list", x.GJ(k, "internaltablename"));
+                    requestParams.HU("query:table", x.GJ(k, "internaltablename"));
+                    l = StringHelper.qd(x.GJ(k, "basetemplate"), "");
+                    this.isVersionView = StringHelper.qx(x.GJ(k, "isversionview"), false);
+                    if (this.isVersionView) {
+                        f = x.GJ(k, "originaltablename");
+                    }
+                }
+            }
+            catch (Exception exception) {
+                throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(exception), new object[0]);
+            }
+            // When the schema record has no internal name for the list, the list name given by the
+            // caller is used as both the list and the query table.
+            if (StringHelper.qu(requestParams.mY("list"))) {
+                requestParams.HU("list", k);
+                requestParams.HU("query:table", k);
+            }
+            // Fields from earlier calls are cleared first, because AddColumn appends to this same
+            // batch.
+            pendingBatch.Clear();
+            // Only a version view with a known original table reads its fields from that original
+            // list; everything else lists items of the requested list.
+            if (this.isVersionView && !StringHelper.qu(f)) {
+                requestParams.HU("list", f);
+                ((DefinitionRegistrar)a).Go(new ListFieldsOperation(), requestParams, this);
+                string ab = requestParams.mY("edition");
+                // The VersionID and VersionLabel columns are added only for the "sharepointonline"
+                // and "online" editions; other editions get just the fields of the original list.
+                if (ab.Equals("sharepointonline") || ab.Equals("online")) {
+                    ConnectionParameters af = RecordFactory.A();
+                    af.HU("hidden", "false");
+                    af.HU("iskey", "false");
+                    af.HU("isreadonly", "true");
+                    af.HU("name", "VersionID");
+                    af.HU("displayname", "Version ID");
+                    af.HU("description", "The version id of current item.");
+                    af.HU("type", "integer");
+                    af.HU("IsNullable", "true");
+                    pendingBatch.Add(af);
+                    ConnectionParameters ah = RecordFactory.A();
+                    ah.HU("hidden", "false");
+                    ah.HU("iskey", "false");
+                    ah.HU("isreadonly", "true");
+                    ah.HU("name", "VersionLabel");
+                    ah.HU("displayname", "Version Label");
+                    ah.HU("description", "The version label of current item.");
+                    ah.HU("type", "text");
+                    ah.HU("IsNullable", "true");
+                    pendingBatch.Add(ah);
+                }
+            }
+            else {
+                ((DefinitionRegistrar)a).Go(new ListItemsOperation(), requestParams, this);
+            }
+            // The metadata is built from whatever fields the callback collected, plus the version
+            // columns added above.
+            BuildColumnMetadata(k, l);
+        }
+        /// <summary>
+        /// Turns collected field records into column rows. The connection settings decide which
+        /// fields are shown, how they are named, and whether lookups get a companion _ID column.
+        /// Names that collide are numbered afterwards.
+        /// </summary>
+        public void BuildColumnMetadata(string a, string f) {
+            ItemList<ConnectionParameters> k = new ItemList<ConnectionParameters>();
+            StringMap<string, ItemList<ConnectionParameters>> l = new StringMap<string, ItemList<ConnectionParameters>>();
+            bool x = StringHelper.qx(this.connection.GetConnectionProperty("showhiddencolumns"), false);
+            bool z = StringHelper.qx(this.connection.GetConnectionProperty("showpredefinedcolumns"), true);
+            bool ab = StringHelper.qx(this.connection.GetConnectionProperty("usesimplenames"), false);
+            bool ae = StringHelper.qx(this.connection.GetConnectionProperty("IncludeLookupColumns"), true);
+            bool af = StringHelper.qx(this.connection.GetConnectionProperty("usedisplaynames"), false);
+            bool ah = StringHelper.qx(this.connection.GetConnectionProperty("createidcolumns"), true);
+            bool ak = StringHelper.qx(this.connection.GetConnectionProperty("appendInternalName"), false);
+            // Calculated fields keep per-type mapping unless "calculateddatatype" names a type
+            // other than "calculated"; an empty setting counts as "calculated".
+            string ax = this.connection.GetConnectionProperty("calculateddatatype");
+            if (StringHelper.qu(ax)) {
+                ax = "Calculated";
+            }
+            ax = ax.ToLower();
+            for (int i = 0; i < pendingBatch.d(); i++) {
+                ConnectionParameters bb = (ConnectionParameters)pendingBatch.M(i);
+                bool bc = StringHelper.qx(bb.mY("iskey"), false);
+                bool be = StringHelper.qx(bb.mY("hidden"), false);
+                bool bf = StringHelper.qx(bb.mY("frombasetype"), false);
+                int bi = StringHelper.qq(bb.mY("columnsize"), 0);
+                string bk = bb.mY("displayname");
+                string bm = bb.mY("name");
+                // The display name is used only with usedisplaynames on; otherwise, or when the
+                // display name is empty, the internal name is used.
+                if (StringHelper.qu(bk) || !af) {
+                    bk = bm;
+                }
+                // With display names on, a field shown as "title" is kept only when its internal
+                // name is also "title", so a renamed field cannot produce a second Title column.
+                if (!af || !IsTitleColumn(bk) || IsTitleColumnWithInternalName(bk, bm)) {
+                    // Key fields, and FileRef in a document library, are always listed, even when
+                    // hidden or from the base type.
+                    if (!(bc || f.Equals("DocumentLibrary") && bk.ToLower().Equals("fileref"))) {
+                        if (be && !x) {
+                            continue;
+                        }
+                        if (bf && !z) {
+                            continue;
+                        }
+                    }
+                    if (ab) {
+                        bk = StringHelper.nd(bk);
+                    }
+                    else {
+                        bk = StringHelper.nh(bk);
+                    }
+                    string bn = bb.mY("type").ToLower();
+                    ConnectionParameters bo = serviceContext.mH();
+                    // User and lookup fields are dropped entirely when IncludeLookupColumns is
+                    // false, so no _ID column is made for them either.
+                    if (bn.Equals("user") || bn.Equals("lookup")) {
+                        if (!ae) {
+                            continue;
+                        }
+                    }
+                    bo.HU("BaseCatalogName", this.connection.GetCatalogName());
+                    bo.HU("BaseSchemaName", this.connection.GetSchemaName());
+                    bo.HU("hidden", StringHelper.qa(be));
+                    bo.HU("other:frombasetype", StringHelper.qa(bf));
+                    bo.HU("other:datasourcedatatype", bb.mY("type"));
+                    bo.HU("other:displayname", bk);
+                    // In a document library FileRef is reported as the key, since it identifies
+                    // the file.
+                    if (f.Equals("DocumentLibrary") && bk.ToLower().Equals("fileref")) {
+                        bo.HU("IsKey", "true");
+                    }
+                    else {
+                        bo.HU("IsKey", StringHelper.qa(bc));
+                    }
+                    // The basename field is reported as writable whatever its readonly flag says.
+                    if (StringHelper.qM("basename", bm)) {
+                        bo.HU("IsReadOnly", "false");
+                    }
+                    else {
+                        bo.HU("IsReadOnly", StringHelper.qa(StringHelper.qx(bb.mY("readonly"), false)));
+                    }
+                    bo.HU("internalcolumnname", bm);
+                    bo.HU("ColumnName", bk);
+                    bo.HU("Description", bk + " of type " + bb.mY("type"));
+                    if (bn.StartsWith("calculated") && !ax.Equals("calculated")) {
+                        bo.HU("DataTypeName", ax);
+                    }
+                    else if (bn.Equals("number") || bn.Equals("calculated(number)")) {
+                        bo.HU("DataTypeName", "double");
+                    }
+                    else if (bn.Equals("currency") || bn.Equals("calculated(currency)")) {
+                        bo.HU("DataTypeName", "decimal");
+                    }
+                    else if ((bn.Equals("integer") || bn.Equals("counter")) && !a.ToLower().Equals("calendar")) {
+                        bo.HU("DataTypeName", "int");
+                    }
+                    else if (bn.Equals("boolean")) {
+                        bo.HU("DataTypeName", "boolean");
+                    }
+                    else if (bn.Equals("datetime") || bn.Equals("calculated(datetime)")) {
+                        bo.HU("DataTypeName", "datetime");
+                    }
+                    else if (bn.Equals("note")) {
+                        bo.HU("DataTypeName", "string");
+                        // Note fields report the largest int value (2147483647) as their size,
+                        // meaning unbounded text.
+                        bo.HU("ColumnSize", 2147483647 + "");
+                    }
+                    else if (bn.Equals("text")) {
+                        bo.HU("DataTypeName", "string");
+                        bo.HU("ColumnSize", "255");
+                    }
+                    else {
+                        bo.HU("DataTypeName", "string");
+                        if (bi > 0) {
+                            bo.HU("ColumnSize", StringHelper.ql(bi));
+                        }
+                    }
+                    // Page content columns of the "pages" list are capped at 10000, overriding any
+                    // size set above.
+                    if (a.ToLower().Equals("pages") && (StringHelper.nd(bk).ToLower().Equals("page_content") || StringHelper.nd(bk).ToLower().Equals("publishingpagecontent"))) {
+                        bo.HU("ColumnSize", "10000");
+                    }
+                    bo.HU("IsNullable", StringHelper.qa(!bc));
+                    k.Add(bo);
+                    // Columns are grouped by display name so that duplicates can be renamed after
+                    // every field has been seen.
+                    if (l.l(bk) == null) {
+                        ItemList<ConnectionParameters> bq = new ItemList<ConnectionParameters>();
+                        bq.Add(bo);
+                        l.N(bo.mY("other:displayname"), bq);
+                    }
+                    else {
+                        ItemList<ConnectionParameters> bq = l.l(bk);
+                        bq.Add(bo);
+                    }
+                    // Lookup, multi-lookup, user and taxonomy fields get an extra int column, e.g.
+                    // "Author" gives "Author_ID", which uses the same internal name.
+                    if (ah && (bn.Equals("lookupmulti") || bn.Equals("lookup") || bn.Equals("user") || bn.Equals("taxonomyfieldtype"))) {
+                        bo = serviceContext.mH();
+                        bk += "_ID";
+                        bo.HU("BaseCatalogName", this.connection.GetCatalogName());
+                        bo.HU("BaseSchemaName", this.connection.GetSchemaName());
+                        bo.HU("hidden", StringHelper.qa(be));
+                        bo.HU("other:frombasetype", StringHelper.qa(bf));
+                        bo.HU("other:datasourcedatatype", bb.mY("type") + "_id");
+                        bo.HU("other:displayname", bk);
+                        bo.HU("Filterable", bb.mY("filterable"));
+                        bo.HU("IsKey", StringHelper.qa(bc));
+                        bo.HU("IsReadOnly", StringHelper.qa(StringHelper.qx(bb.mY("readonly"), false)));
+                        bo.HU("internalcolumnname", bm);
+                        bo.HU("ColumnName", bk);
+                        bo.HU("Description", "The id value of " + bm + ".");
+                        bo.HU("DataTypeName", "int");
+                        bo.HU("IsNullable", StringHelper.qa(!bc));
+                        k.Add(bo);
+                        if (l.l(bk) == null) {
+                            ItemList<ConnectionParameters> bq = new ItemList<ConnectionParameters>();
+                            bq.Add(bo);
+                            l.N(bo.mY("other:displayname"), bq);
+                        }
+                        else {
+                            ItemList<ConnectionParameters> bq = l.l(bk);
+                            bq.Add(bo);
+                        }
+                    }
+                }
+            }
+            // For each duplicated name, the first entry keeps the name and later ones get their
+            // 1-based position appended: three "Status" columns become Status, Status2, Status3.
+            // With appendInternalName and display names on, base-type fields get "_" plus their
+            // internal name instead.
+            GroupEnumerator bx = l.X();
+            while (bx.JG()) {
+                string by = (string)bx.Jn();
+                if (l.l(by).Hm() > 1) {
+                    ItemList<ConnectionParameters> cb = l.l(by);
+                    for (int ce = 0; ce < cb.Hm(); ce++) {
+                        ConnectionParameters bo = cb.am(ce);
+                        string cf = bo.mY("other:displayname");
+                        if (ak && af && StringHelper.qx(bo.mY("other:frombasetype"), false)) {
+                            cf = cf + "_" + bo.mY("internalcolumnname");
+                        }
+                        else if (ce > 0) {
+                            cf = cf + (ce + 1);
+                        }
+                        bo.HU("other:displayname", cf);
+                        bo.HU("ColumnName", cf);
+                    }
+                }
+            }
+            // Rows are written only after renaming, because the renaming changes the column
+            // objects already held in this list.
+            using (ItemEnumerator<ConnectionParameters> cx = k.j()) {
+                while (cx.MoveNext()) {
+                    ConnectionParameters bo = cx.Current;
+                    ConnectionParameters ck = serviceContext.mr();
+                    ck.mo("*");
+                    ck.mZ(bo);
+                    serviceContext.mV();
+                }
+            }
+        }
+        public string GetDefaultPrefix() {
+            string a = "";
+            return a;
+        }
+        bool isVersionView = false;
+        static String[] titleColumnNames = new string[] {"title"};
+        /// <summary>
+        /// True when the name matches any entry of titleColumnNames.
+        /// </summary>
+        bool IsTitleColumn(string a) {
+            bool f = false;
+            for (int k = 0;k < titleColumnNames.Length; k++) {
+                f |= StringSlicer.t(a, titleColumnNames[k]);
+            }
+            return f;
+        }
+        static String[] titleInternalNames = new string[] {"title"};
+        /// <summary>
+        /// Both arrays are read with the same index, so titleInternalNames must be at least as long
+        /// as titleColumnNames.
+        /// </summary>
+        bool IsTitleColumnWithInternalName(string a, string f) {
+            bool k = false;
+            for (int l = 0;l < titleColumnNames.Length; l++) {
+                k |= StringSlicer.t(a, titleColumnNames[l]) && StringSlicer.t(f, titleInternalNames[l]);
+            }
+            return k;
+        }
+        /// <summary>
+        /// Key fields go to the front of the batch, so keys come before other columns.
+        /// </summary>
+        public void AddColumn(ConnectionParameters a) {
+            if (StringHelper.qx(a.mY("iskey"), false)) {
+                pendingBatch.X(a, 0);
+            }
+            else {
+                pendingBatch.Add(a);
+            }
+        }
+    }
+}

@@ -1,0 +1,43 @@
+namespace SharePointDataProvider
+{
+	/// <summary>
+	/// Undo a document check out from a Document Library.
+	/// </summary>
+	internal class DocumentUndoCheckOut : IOperation
+	{
+		private string urlTemplate = @"{0}/_api/web/GetFileByServerRelativeUrl('/{1}/{2}')/UndoCheckOut()";
+
+		public void UndoCheckOutDocument(RequestContext requestObject)
+		{
+			string url = requestObject.mV("Url");
+			string relativeUrl = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("RelativeUrl"), "'", "''")), "+", "%20"); 
+			string docName = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("DocumentName"), "'", "''")), "+", "%20");
+
+			this.urlTemplate = StringHelper.nl(this.urlTemplate, url, relativeUrl, docName);
+			HttpRequest httpReq = new HttpRequest(requestObject.mx());
+			HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
+
+			httpReq.y("Bearer " + requestObject.mV("OAuthAccessToken"));
+			httpReq.qj("application/json;odata=verbose");
+			httpReq.O("application/json;odata=verbose");
+
+			httpReq.wT(this.urlTemplate);
+
+			httpReqData.j();
+			if (httpReqData.e() == 200)
+			{
+				requestObject.mr().HU("Status", "Success");
+			} else {
+				requestObject.mr().HU("Status", "Failure");
+			}
+
+			requestObject.mV();
+		}
+
+		public string GetSourceTag()
+		{
+			string text = null;
+			return text;
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using System.Runtime.ExceptionServices;
+using System.Security;
+using System.Security.Permissions;
+namespace SharePointDataProvider
+{
+    internal class DownloadDocumentOperation : IOperation, IResultSink
+    {
+        private RequestContext context;
+        public void OnResultReceived(ConnectionParameters result)
+        {
+            ResultRow row = ((ResultWrapper)(object)result).w();
+            context.ab("result", row.s("result"));
+            context.mV();
+        }
+        public string GetDefaultSource()
+        {
+            return null;
+        }
+        public void Execute(RequestContext request)
+        {
+            context = request;
+            string library = request.mV("Library");
+            ConnectionInfo connection = (ConnectionInfo)request.mb("connection");
+            connection.SetConnectionProperty("_subsite", SqlOperationBase.GetParentPath(library));
+            ConnectionParameters parameters = RecordFactory.A();
+            string localFile = request.mV("File");
+            object fileParameter = SqlOperationBase.GetParameterValue(request, "File");
+            if (fileParameter is FileContent)
+            {
+                request.ac("FileDownloadStream", fileParameter);
+            }
+            parameters.HU("LocalFile", localFile);
+            parameters.HU("Library", library);
+            parameters.HU("list", library);
+            parameters.HU("Name", request.mV("Name"));
+            parameters.HU("RemoteFile", request.mV("RemoteFile"));
+            parameters.HU("operationname", "spsDownloadDocument");
+            ((DefinitionRegistrar)(object)request).Go(new SharePointOperationDispatcher(), parameters, this);
+        }
+    }
+}

@@ -1,0 +1,43 @@
+namespace SharePointDataProvider
+{
+	/// <summary>
+	/// Copy a document from one place to another.
+	/// </summary>
+	internal class FileCopier : IOperation
+	{
+		private string urlTemplate = @"{0}/_api/web/GetFileByServerRelativeUrl('{1}')/copyTo('{2}')";
+
+		public void CopyFile(RequestContext requestObject)
+		{
+			string url = requestObject.mV("Url");
+			string srcFileRelativeUrl = StringHelper.qg(requestObject.mV("SourceFileRelativeUrl"), " ", "%20"); 
+			string destFileRelativeUrl = StringHelper.qg(requestObject.mV("DestFileRelativeUrl"), " ", "%20");
+
+			this.urlTemplate = StringHelper.nl(this.urlTemplate, url, srcFileRelativeUrl, destFileRelativeUrl);
+			HttpRequest httpReq = new HttpRequest(requestObject.mx());
+			HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
+
+			httpReq.y("Bearer " + requestObject.mV("OAuthAccessToken"));
+			httpReq.qj("application/json;odata=verbose");
+			httpReq.O("application/json;odata=verbose");
+
+			httpReq.wT(this.urlTemplate);
+
+			httpReqData.j();
+			if (httpReqData.e() == 200)
+			{
+				requestObject.mr().HU("Status", "Success");
+			} else {
+				requestObject.mr().HU("Status", "Failure");
+			}
+
+			requestObject.mV();
+		}
+
+		public string GetSourceTag()
+		{
+			string text = null;
+			return text;
+		}
+	}
+}

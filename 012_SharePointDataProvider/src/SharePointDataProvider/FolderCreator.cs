@@ -1,0 +1,84 @@
+using System;
+
+namespace SharePointDataProvider
+{
+	/// <summary>
+	/// Custom function to add a folder to the Web.
+	/// </summary>
+	internal class FolderCreator : IOperation, IResponseHandler
+	{
+		// this is a method on the url endpoint
+		//		https://<site url>/_api/web/folders
+		private string urlTemplate = @"{0}/_api/web/folders";
+
+
+		#region Execution Method
+		
+		public void CreateFolder(RequestContext requestObject)
+		{
+			// The route to the folder must already be set from interested columns (e.g. FolderName); 
+			string url = requestObject.mV("Url");
+			string folderName = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("FolderName"), "'", "''")), "+", "%20"); 
+			string relativeUrl = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("RelativeUrl"), "'", "''")), "+", "%20"); 
+
+			try {
+				this.urlTemplate = StringHelper.nl(this.urlTemplate, url);
+				HttpRequest httpReq = new HttpRequest(requestObject.mx());
+				HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
+
+				httpReq.y("Bearer " + requestObject.mV("OAuthAccessToken"));
+				httpReq.qj("application/json;odata=verbose");
+				httpReq.O("application/json;odata=verbose");
+				
+				httpReq.wT(this.urlTemplate);
+			
+				JsonBuilder requestParams = new JsonBuilder();
+				requestParams.q(@"/json/__metadata/type", @"SP.Folder", ValueTypeFactory<StringValueType>.W);
+				requestParams.q(@"/json/ServerRelativeUrl", @"/" + relativeUrl + @"/" + folderName, ValueTypeFactory<StringValueType>.W);
+				httpReqData.u(requestParams.ToString());
+
+				string response = new HttpSender().I(httpReqData, "POST");
+
+				if (httpReqData.e() == 201)
+				{
+					// returned data
+					ResponseWriter responseWriter = new ResponseWriter(requestObject);
+					responseWriter.y(this);
+					responseWriter.X(response, "/json/d");
+				}				
+			} catch (Exception) {
+				requestObject.ab("Status", "Failure");
+				requestObject.mV();
+			}
+		}
+
+		public string GetSourceTag()
+		{
+			string text = null;
+			return text;
+		}
+		
+		#endregion
+		
+		#region Callbacks
+		
+		// In case their is a response from the service.
+		public void ProcessFolderResponse(RequestContext requestObject)
+		{
+			// Set constants.
+			string uniqueId = requestObject.mr().mY("UniqueId");
+			
+			// Remove irrelevant info.
+			requestObject.mr().mP().Clear();
+			requestObject.mr().mo("*");
+			
+			// Write new columns.
+			requestObject.ab("Id", uniqueId);		
+			
+			requestObject.ab("Status", "Success");
+			requestObject.mV();
+		}
+		
+		#endregion
+	}
+}

@@ -1,0 +1,47 @@
+using EvdeFen.Sql;
+
+namespace SharePointDataProvider
+{
+	internal class ListQueryRewriter : QueryRewriterBase
+	{
+		private TableInfo currentTable;
+		private bool includeAll = false;
+		public ListQueryRewriter()
+		{
+			V = true;
+		}
+		public override void ApplyQueryOptions(SqlQueryStatement statement)
+		{
+			if (StringHelper.qq(currentTable.GetExtraInfo("other:itemcount"), 0) >= 4950 && !includeAll)
+			{
+				return;
+			}
+			
+			if (StringHelper.qx(currentTable.GetExtraInfo("other:islist"), false) || StringHelper.qM("Lists", currentTable.GetTableName()))
+			{
+				f = "ExpandAll";
+			}
+			base.ApplyQueryOptions(statement);
+		}
+		
+		public void SetCurrentTable(TableInfo tableInfo)
+		{
+			currentTable = tableInfo;
+		}
+		
+		public void SetIncludeAll(bool value)
+		{
+			includeAll = value;
+		}
+
+		protected internal override QueryRewriterBase.eK RewriteExpression(CamlBuilder theQuery, CamlBuilder rawQuery, SqlExpression currentExpression, 
+			bool option, StringMap<string, string> values, string builder)
+		{
+			if (currentExpression is SqlConditionNot)
+			{
+				return QueryRewriterBase.eK.Unsupported;
+			}
+			return base.RewriteExpression(theQuery, rawQuery, currentExpression, option, values, builder);
+		}
+	}
+}

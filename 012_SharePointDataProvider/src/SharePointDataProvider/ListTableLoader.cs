@@ -1,0 +1,95 @@
+using EvdeFen.Sql;
+
+namespace SharePointDataProvider
+{
+	// Describe 'tables', which are in fact a representation of list endpoints.
+	internal class ListTableLoader : ListProviderBase, IOperation
+	{
+		private ItemList<ConnectionParameters> lists;
+	
+		#region Endpoint Overrides
+		
+		public void LoadListTables(RequestContext requestObject)
+		{
+			if (CacheWriter.gr(requestObject))
+			{
+				LoadLists(requestObject);
+			}
+			
+			// 'Files' and 'Folders' are separate endponits than 'lists' apparently.
+			if (CacheWriter.gi(requestObject))
+			{
+				AddViewDefinitions(requestObject);
+			}
+		}
+
+		private void LoadLists(RequestContext requestObject)
+		{
+			((HandlerBase)this).d(requestObject);
+			ddp = false;
+			AuthSettingsProvider.ConfigureConnection((IDataConnection)ddt, requestObject, ddm);
+			ddm.HU("url", ddn + "_api");
+			
+			lists = new ItemList<ConnectionParameters>();
+			ddm.HU("url", ddn + "_api/lists");
+			ddm.HU("repeatElementXPath", "/feed/entry/");
+			ddl.Go(new ListCollectionReader(), ddm, this);
+			
+			// Process the lists.
+			foreach (ConnectionParameters list in lists)
+			{
+				string listTitle = list.mY("content_properties_title");
+				string entityType = list.mY("content_properties_ListItemEntityTypeFullName");
+				if (StringHelper.y(entityType, "SP.Data.", true))
+				{
+					entityType = StringHelper.qg(entityType, @"SP.Data.", "");
+				}
+				string href = ddn + "_api/" + list.mY("link@href") + "/Items";
+				this.WriteTable(requestObject, listTitle, href, @"EntitySet",
+				       entityType, list.mY("content_properties_EntityTypeName"), list.mY("content_properties_ItemCount"));
+			}
+		}
+
+		private void AddViewDefinitions(RequestContext requestObject)
+		{
+			requestObject.aT(new ViewDefinitions(), requestObject.mx());
+		}
+		
+		#endregion
+
+		#region Rest Callback
+		
+		public override void CollectListItem(ConnectionParameters entry)
+		{
+			lists.Add(entry);
+		}
+		
+		#endregion
+		
+		#region Custom
+		
+		private void WriteTable(RequestContext requestObject, string name, string href, string entityKind, string entity, string entityTypeName, string itemCount)
+		{
+			requestObject.ab("BaseCatalogName", ddt.GetCatalogName());
+			requestObject.ab("BaseSchemaName", ddt.GetSchemaName());
+			requestObject.ab("TableName", name);
+			requestObject.ab("TableType", @"TABLE");
+
+			requestObject.ab("other:TableRealName", name);
+			requestObject.ab("other:TableHref", href);
+			requestObject.ab("other:TableKind", entityKind);
+			requestObject.ab("entity", entity);
+			requestObject.ab("other:entitytypename", entityTypeName);
+			requestObject.ab("other:itemcount", itemCount);
+			requestObject.ab("other:islist", "true");
+			requestObject.mV();
+		}
+		
+		public string GetSourceTag()
+		{
+			string text = "";
+			return text;
+		}
+		#endregion
+	}
+}

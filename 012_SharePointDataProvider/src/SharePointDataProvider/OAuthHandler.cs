@@ -1,0 +1,15 @@
+namespace SharePointDataProvider {
+    class OAuthHandler : OAuthHandlerBase, IOperation {
+        public void Execute(RequestContext f) {
+            base.d(f);
+            // These three flags are reset before the connection is configured and the call is
+            // made.
+            this.ddp = false;
+            this.ddq = false;
+            this.dej = false;
+            AuthSettingsProvider.ConfigureConnection(this.ddt, f, this.ddm);
+            this.ddm.HU("url", this.ddn + "_api");
+            this.w(f);
+        }
+    }
+}

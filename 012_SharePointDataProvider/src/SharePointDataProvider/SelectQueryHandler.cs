@@ -1,0 +1,60 @@
+using System;
+using EvdeFen.Sql;
+namespace SharePointDataProvider {
+    class SelectQueryHandler : QueryHandlerBase, IOperation {
+        public void Execute(RequestContext f) {
+            base.d(f);
+            this.F("yyyy-MM-dd'T'HH:mm:ss.fffzzz");
+            // Sets the date format, the 5000 value and the flag before the query is rewritten.
+            this.des = 5000;
+            this.M = true;
+            AuthSettingsProvider.ConfigureConnection(this.ddt, f, this.ddm);
+            SqlParser ab = (SqlParser)f.mb("query");
+            if (ab != null && ab.GetStatement() != null) {
+                string ae = ab.GetStatement().GetTableName();
+                TableInfo af = CacheWriter.F(f, ae, true);
+                this.b = new ListQueryRewriter();
+                ((ListQueryRewriter)this.b).SetIncludeAll(StringHelper.qx(this.ddt.GetConnectionProperty("DisableFilterLimit"), false));
+                ((ListQueryRewriter)this.b).SetCurrentTable(CacheWriter.o(this.ddt, null, null, ae, true, false));
+                // These tables have no list of their own; their request path comes from the
+                // table's "other:tablehref" template, filled in with values from the WHERE clause.
+                if (StringHelper.qM(ae, "Attachments") || StringHelper.qM(ae, "RoleAssignments") || StringHelper.qM(ae, "RoleAssignmentMember") || StringHelper.qM(ae, "RoleDefinitionBindings") || StringHelper.qM(ae, "Subsites") || StringHelper.qM(ae, "Users")) {
+                    this.deq = false;
+                    string ah = CacheWriter.gs(ab.GetStatement().GetCriteria(), "list");
+                    string ak = CacheWriter.gs(ab.GetStatement().GetCriteria(), "itemid");
+                    string ax = CacheWriter.gs(ab.GetStatement().GetCriteria(), "groupid");
+                    string ba = CacheWriter.gs(ab.GetStatement().GetCriteria(), "PrincipalId");
+                    // Attachments cannot be addressed without both a List and an ItemId.
+                    if ((StringHelper.qu(ah) || StringHelper.qu(ak)) && StringHelper.qM(ae, "Attachments")) {
+                        throw new ConnectorException("500", "Both a List and an ItemId must be specified to return Attachments.");
+                    }
+                    if ((StringHelper.qM(ae, "RoleAssignmentMember") || StringHelper.qM(ae, "RoleDefinitionBindings")) && StringHelper.qu(ba)) {
+                        throw new ConnectorException("500", "PrincipalId must be specified to return " + ae);
+                    }
+                    if (StringHelper.qM(ae, "Attachments") || StringHelper.qM(ae, "Subsites")) {
+                        this.n = this.del = StringHelper.qM(ae, "Attachments") ? af.GetExtraInfo("other:tablehref").Replace("{List}", ah).Replace("{ItemID}", ak) : af.GetExtraInfo("other:tablehref");
+                    }
+                    else if (StringHelper.qM(ae, "RoleAssignments") || StringHelper.qM(ae, "RoleAssignmentMember") || StringHelper.qM(ae, "RoleDefinitionBindings") || StringHelper.qM(ae, "Users")) {
+                        // The href holds two templates separated by ";": the first is used without
+                        // a List (or GroupId), the second with it.
+                        string[] bb = StringHelper.nw(af.GetExtraInfo("other:tablehref"), ";");
+                        if (StringHelper.qM(ae, "RoleAssignments")) {
+                            this.n = this.del = this.ddn + (StringHelper.qu(ah) ? bb[0] : StringHelper.qg(bb[1], "{List}", ah));
+                        }
+                        else if (StringHelper.qM(ae, "RoleAssignmentMember") || StringHelper.qM(ae, "RoleDefinitionBindings")) {
+                            this.n = this.del = this.ddn + (StringHelper.qu(ah) ? StringHelper.qg(bb[0], "{PrincipalId}", ba) : StringHelper.qg(StringHelper.qg(bb[1], "{PrincipalId}", ba), "{List}", ah));
+                        }
+                        else {
+                            this.n = this.del = this.ddn + (StringHelper.qu(ax) ? bb[0] : StringHelper.qg(bb[1], "{GroupId}", ax));
+                        }
+                    }
+                }
+            }
+            this.ddm.HU("url", this.ddn + "_api");
+            // Caps the generated select list at 1500 characters.
+            this.ddm.HU("maxselectlength", "1500");
+            this.ddm.HU("setIndexParentNodes", "true");
+            this.w(f);
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using EvdeFen.Sql;
+
+namespace SharePointDataProvider
+{
+	// Test connection, not versboten if not specified as a supported procedure.
+	internal class SiteRetryHandler : SiteRetryBase, IOperation
+	{
+
+		public void ExecuteWithFallback(RequestContext requestObject)
+		{
+			this.d(requestObject);
+			
+			AuthSettingsProvider.ConfigureConnection((IDataConnection)ddt, requestObject, ddm);
+			bool isOnPremise = StringHelper.qM(ddm.mY("edition"), @"sharepointonpremise");
+			ddm.HU("url", ddn + "_api/" + ( isOnPremise ? "web/" : ""));
+			
+			try {
+				this.u(requestObject);
+			} catch (ConnectorException e) {
+				if (!isOnPremise || !StringHelper.wv(e).Contains("Unrecognized response from the server")) {
+					
+					// Rethrow, unless connecting to an on-premise edition.
+					throw e;
+				}
+			}
+		}
+
+		public string GetSourceTag()
+		{
+			string text = "";
+			return text;
+		}
+	}
+}

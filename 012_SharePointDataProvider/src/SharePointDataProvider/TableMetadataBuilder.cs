@@ -1,0 +1,165 @@
+using System;
+using EvdeFen.Sql;
+
+namespace SharePointDataProvider
+{
+	internal class TableMetadataBuilder : MetadataProviderBase, IOperation
+	{
+		public void BuildSchema(RequestContext requestObject)
+		{
+			this.d(requestObject);
+			ddq = false;
+			dfp = false;
+			AuthSettingsProvider.ConfigureConnection((IDataConnection)ddt, requestObject, ddm);
+			ddm.HU("url", ddn + "_api");
+
+			// Load resource file definitions.
+			AddResourceColumns(@"Attachments", @"AttachmentsInternal.rsd");
+			AddResourceColumns(@"SubSites", @"SubSitesInternal.rsd");
+			
+			AddResourceColumns(@"RoleAssignments", @"RoleAssignmentsInternal.rsd");
+			AddResourceColumns(@"RoleAssignmentMember", @"RoleAssignmentMemberInternal.rsd");
+			AddResourceColumns(@"RoleDefinitionBindings", @"RoleDefinitionBindingsInternal.rsd");
+
+			try
+			{
+				string tableName = requestObject.mV("tablename");
+
+				if (StringHelper.qu(tableName))
+				{
+					foreach (TableInfo tableInfo in ddt.GetTables(null, null, null))
+					{
+						tablesByEntity.N(tableInfo.GetExtraInfo("entity"), tableInfo);
+					}
+					
+					foreach (TableInfo viewInfo in ddt.GetViews(null, null, null))
+					{
+						if (viewInfo.GetExtraInfo("entity") != null)
+						{
+							tablesByEntity.N(viewInfo.GetExtraInfo("entity"), viewInfo);
+						}
+					}
+				}
+				else
+				{
+					TableInfo tableInfo = CacheWriter.F(requestObject, tableName, true);
+					tablesByEntity.N(tableInfo.GetExtraInfo("entity"), tableInfo);
+				}
+			}
+			catch (Exception exception) {
+				throw new BatchException(exception);
+			}
+			
+			this.y(requestObject);
+		}
+		
+		protected internal override string NormalizeName(string word)
+		{
+			word = StringHelper.qd(FuX.w(word), @" ", "");
+			string dataType = base.NormalizeName(word);
+			return dataType;
+		}
+
+		protected internal override void ApplyOptions(RequestOptions describeTableArgs)
+		{
+			if (StringHelper.qM("Files", describeTableArgs.S) && !describeTableArgs.G)
+			{
+				ddl.ab("other:supportsorderby", "false");
+			}
+			else if (StringHelper.qM("Documents", describeTableArgs.S) && StringHelper.qM(describeTableArgs.d, "LinkFilename"))
+			{
+				ddl.ab("other:supportsfilter", "false");
+			}
+			if (!StringHelper.qb(new string[] { "Attachments", "Subsites", "RoleAssignments", "RoleAssignmentMember", "RoleDefinitionBindings"}, describeTableArgs.S, true))
+			{
+				base.ApplyOptions(describeTableArgs);			
+			}
+		}
+		
+		protected internal override void ApplyUserGroupColumns(RowSet writer, RequestContext request, string tableName, TableDefinition builder, ColumnSet options, QueryOptions describeColumnArgs, string description)
+		{
+			foreach (RowRecord colInfo in builder.dhf)
+			{
+				if(StringHelper.qM(colInfo.H, @"Id")) {
+					colInfo.A = true;
+				}
+			}
+			if (tablesByEntity.ContainsKey(tableName))
+			{
+				base.ApplyUserGroupColumns(writer, request, tablesByEntity.l(tableName).GetTableName(), builder, options, describeColumnArgs, description);
+			}
+			else if (tablesByEntity.ContainsKey(builder.u))
+			{
+				base.ApplyUserGroupColumns(writer, request, tablesByEntity.l(builder.u).GetTableName(), builder, options, describeColumnArgs, description);
+			}
+			else if (StringHelper.qM(tableName, "Users") && !usersColumnsAdded)
+			{
+				AddColumnDefinition(ddl, @"Users", @"LoginName", "Edm.String", "false", @"LoginName", @"The login name of the user.", "false");
+				AddColumnDefinition(ddl, @"Users", @"Title", "Edm.String", "false", @"Title", @"The Title of the user.", "false");
+				AddColumnDefinition(ddl, @"Users", @"IsHiddenInUI", "Edm.Boolean", "false", @"IsHiddenInUI", @"A boolean indicating if the user is hidden in UI.", "false");
+				AddColumnDefinition(ddl, @"Users", @"GroupId", "Edm.Int", "false", @"GroupId", @"The group id the user is added to.", "true");
+				usersColumnsAdded = true;
+			}
+			else if (StringHelper.qM(tableName, "Groups") && !groupsColumnsAdded)
+			{
+				AddColumnDefinition(ddl, @"Groups", @"Id", "Edm.Int", "false", @"Id", @"The Group Id", "false");
+				groupsColumnsAdded = true;
+			}
+		}
+		
+		public string GetSourceTag()
+		{
+			string text = "";
+			return text;
+		}
+
+		private void AddResourceColumns(string tableName, string resourceName)
+		{
+			try
+			{
+				ResourceReader reader = new ResourceReader(ddt, null);
+				ItemList<ConnectionParameters> resourceDefs = reader.j(reader.g(resourceName));
+
+				foreach (ConnectionParameters resourceDef in resourceDefs)
+				{
+					string resourceType = resourceDef.mY("info:type");
+					if (resourceType != null && (StringSlicer.t(resourceType, "data") || StringSlicer.t(resourceType, "input")))
+					{
+						AddColumnDefinition(ddl, tableName,
+							resourceDef.mY("info:name"),
+							resourceDef.mY("info:datatype"),
+							resourceDef.mY("info:iskey"),
+							resourceDef.mY("other:internalcolumnname"),
+							resourceDef.mY("info:description"),
+							resourceDef.mY("other:reflectvalue")
+						);
+					}
+				}
+			}
+			catch (Exception)
+			{
+				// ignored
+			}
+		}
+
+		protected internal void AddColumnDefinition(RequestContext request, string tableName, string columnName, string dataType, string isKey, 
+			string internalColumnName, string description, string reflectValue)
+		{
+			request.ab("columnname", columnName);
+			request.ab("other:datasourcedatatype", dataType);
+			request.ab("iskey", isKey);
+			request.ab("other:reflectvalue", reflectValue);
+			request.ab("other:internalcolumnname", internalColumnName);
+			request.ab("TableName", tableName); 
+			request.ab("DataTypeName", HandlerBase.y(TypeMapper.s(dataType)));
+			request.ab("BaseCatalogName", ddt.GetCatalogName());
+			request.ab("BaseSchemaName", ddt.GetSchemaName());
+			request.ab("Description", description);
+			request.mV();
+		}
+		
+		private StringMap<string, TableInfo> tablesByEntity = new StringMap<string, TableInfo>();
+		private bool usersColumnsAdded = false;
+		private bool groupsColumnsAdded = false;
+	}
+}

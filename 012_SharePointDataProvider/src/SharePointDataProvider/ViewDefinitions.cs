@@ -1,0 +1,81 @@
+using EvdeFen.Sql;
+
+namespace SharePointDataProvider
+{
+	// Describe 'views', which are in fact a representation of REST endpoints.
+	internal class ViewDefinitions : ViewProviderBase, IOperation
+	{
+		#region Endpoint Overrides
+		
+		public void AddStaticViews(RequestContext requestObject)
+		{
+			this.d(requestObject);
+			AuthSettingsProvider.ConfigureConnection((IDataConnection)ddt, requestObject, ddm);
+			ddm.HU("url", ddn + "_api");
+			
+			// The easy ones first.
+			this.WriteView(requestObject, @"Groups", ddn + "_api/web/SiteGroups", @"EntitySet", 
+			       @"Groups1"
+				);
+
+			this.WriteView(requestObject, @"Users", @"_api/web/SiteUsers;_api/web/SiteGroups/GetById({GroupId})/Users", @"EntitySet",
+			       @"Users1"
+				);
+				
+			this.WriteView(requestObject, @"Roles", ddn + "_api/web/RoleDefinitions", @"EntitySet",
+			       @"RoleDefinitions"
+				);
+				
+			this.WriteView(requestObject, @"Files", ddn + "_api/files", @"EntitySet", 
+			       @"Files"
+				);
+				
+			this.WriteView(requestObject, @"Lists", ddn + "_api/web/Lists", @"EntitySet", 
+			       @"Lists"
+				);
+				
+			this.WriteView(requestObject, @"Attachments", ddn + "_api/web/lists/getbytitle('{List}')/items({ItemID})/AttachmentFiles", @"EntitySet", 
+			       @"AttachmentFiles"
+				);
+				
+			this.WriteView(requestObject, @"SubSites", ddn + @"_api/web/webs", @"EntitySet", 
+			       @"Webs"
+				);
+				
+			this.WriteView(requestObject, @"RoleAssignments", @"_api/web/RoleAssignments?$expand=Member,RoleDefinitionBindings;_api/web/lists/getbytitle('{List}')/RoleAssignments?$expand=Member,RoleDefinitionBindings", @"EntitySet", 
+			       @"RoleAssignments"
+				);
+
+			this.WriteView(requestObject, @"RoleAssignmentMember", @"_api/Web/RoleAssignments/GetByPrincipalId('{PrincipalId}')/Member?$expand=Member,RoleDefinitionBindings;_api/Web/lists/getbytitle('{List}')/RoleAssignments/GetByPrincipalId('{PrincipalId}')/Member?$expand=Member,RoleDefinitionBindings", @"EntitySet", 
+			       @"Member"
+				);
+				
+			this.WriteView(requestObject, @"RoleDefinitionBindings", @"_api/Web/RoleAssignments/GetByPrincipalId('{PrincipalId}')/RoleDefinitionBindings?$expand=Member,RoleDefinitionBindings;_api/Web/Lists/getbytitle('{List}')/RoleAssignments/GetByPrincipalId('{PrincipalId}')/RoleDefinitionBindings?$expand=Member,RoleDefinitionBindings", @"EntitySet", 
+			       @"RoleDefinitionBindings"
+				);
+			
+		}
+		
+		private void WriteView(RequestContext requestObject, string name, string href, string entityKind, string entity)
+		{
+			requestObject.ab("BaseCatalogName", ddt.GetCatalogName());
+			requestObject.ab("BaseSchemaName", ddt.GetSchemaName());
+			requestObject.ab("TableName", name);
+			requestObject.ab("TableType", @"VIEW");
+
+			requestObject.ab("other:TableRealName", name);
+			requestObject.ab("other:TableHref", href);
+			requestObject.ab("other:TableKind", entityKind);
+			requestObject.ab("entity", entity);
+			requestObject.mV();
+		}
+		
+		#endregion
+		
+		public string GetSourceTag()
+		{
+			string text = null;
+			return text;
+		}
+	}
+}

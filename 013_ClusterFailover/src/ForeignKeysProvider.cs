@@ -1,0 +1,162 @@
+using System;
+using EvdeFen.Sql;
+using Cluster.Failover;
+
+namespace Cluster.Failover
+{
+	/// <summary>
+	/// The system table that lists the foreign keys of tables.
+	/// </summary>
+	internal sealed class ForeignKeysProvider: SystemTableProvider
+	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="ForeignKeysProvider"/> class.
+		/// </summary>
+		public ForeignKeysProvider() : base("sys_foreignkeys") {}
+
+		/// <summary>
+		/// Initializes sys foreign keys.
+		/// </summary>
+		public override void InitializeColumns()
+		{
+			this.Q = 12;
+			bdj = new ColumnDefinition[0];
+			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
+			this.R[CatalogNameIndex] = b(CatalogNameIndex, "CatalogName", 255);
+			this.R[SchemaNameIndex] = b(SchemaNameIndex, "SchemaName", 255);
+			this.R[TableNameIndex] = b(TableNameIndex, "TableName", 512);
+			this.R[ColumnNameIndex] = b(ColumnNameIndex, "ColumnName", 512);
+			this.R[PrimaryKeyNameIndex] = b(PrimaryKeyNameIndex, "PrimaryKeyName", 255);
+			this.R[ForeignKeyNameIndex] = b(ForeignKeyNameIndex, "ForeignKeyName", 255);
+			this.R[ReferencedCatalogNameIndex] = b(ReferencedCatalogNameIndex, "ReferencedCatalogName", 512);
+			this.R[ReferencedSchemaNameIndex] = b(ReferencedSchemaNameIndex, "ReferencedSchemaName", 512);
+			this.R[ReferencedTableNameIndex] = b(ReferencedTableNameIndex, "ReferencedTableName", 512);
+			this.R[ReferencedColumnNameIndex] = b(ReferencedColumnNameIndex, "ReferencedColumnName", 512);
+			this.R[ForeignKeyTypeIndex] = b(ForeignKeyTypeIndex, "ForeignKeyType", 20);
+			this.R[KeySeqIndex] = x(KeySeqIndex, "KeySeq");
+			base.InitializeColumns();
+		}
+
+		/// <summary>
+		/// Queries the information of foreignkeys.
+		/// </summary>
+		/// <param name="dataAccess">The data access.</param>
+		/// <param name="statement">The query statement.</param>
+		/// <param name="parameters">The query parameters.</param>
+		public override ChannelList<IRequestContext> ReadRows(IDataAccess dataAccess, SqlQueryStatement statement, QueryParameterCollection parameters)
+		{
+			IDataSource connection = (IDataSource)((DataAccessAdapter)dataAccess).GetConnection();
+			
+			string fkType = q(statement, "ForeignKeyType", parameters);
+			SegmentBuilder sb = new SegmentBuilder();
+			// The requested type is normalized by Hp before comparison. Anything other than
+			// FOREIGNKEY_TYPE_EXPORT, including no value at all, is treated as import.
+			StringHelper2.Hp(fkType, sb);
+			fkType = sb.ToString();
+
+			SystemTableProvider.ColumnFilter catalogName;
+			SystemTableProvider.ColumnFilter schemaName;
+			SystemTableProvider.ColumnFilter tableName;
+			int ent;
+
+			if (StringHelper2.pO("FOREIGNKEY_TYPE_EXPORT", fkType))
+			{
+				// Export looks up keys that reference the given table, so the filters come from
+				// the Referenced* columns and ent is 2.
+				ent = 2;
+				catalogName = j(statement, "ReferencedCatalogName", parameters);
+				schemaName = j(statement, "ReferencedSchemaName", parameters);
+				tableName = j(statement, "ReferencedTableName", parameters);
+			}
+			else
+			{
+				ent = 1;
+				catalogName = j(statement, "CatalogName", parameters);
+				schemaName = j(statement, "SchemaName", parameters);
+				tableName = j(statement, "TableName", parameters);
+			}
+						
+			ForeignKeyInfo[] fkis = null;
+			try
+			{
+				// Only the exact parts (O) go to the lookup. Wildcard patterns are applied
+				// afterwards, and only to catalog and schema.
+				fkis = connection.y(catalogName.O, schemaName.O, tableName.O, ent);
+			}
+			catch (Exception ex)
+			{
+				// There is no separate TO branch here, so every exception goes through the
+				// ReportMetadataExceptions setting.
+				if (connection.HX("ReportMetadataExceptions", false))
+					throw;
+				else
+				{
+					connection.v(ExceptionMessageHelper.l(ex), 1, "SQL ", "Transc");
+				}
+			}
+			
+			if (null == fkis)
+				return new ChannelList<IRequestContext>();
+
+			ChannelList<IRequestContext> resultList = new ChannelList<IRequestContext>();
+
+			for (int j = 0; j < fkis.Length; j++)
+			{
+				ForeignKeyInfo fki = fkis[j];
+
+				//Wildcard check;
+				if (catalogName.l != null)
+				{
+					string ctgName = (ent == 2 ? fki.GetPkCatalogName() : fki.GetFkCatalogName());
+					// A null name from the source passes the wildcard check instead of being
+					// dropped.
+					if(ctgName != null && StringHelper2.Hj(catalogName.l, ctgName) == false)
+						continue;
+				}
+				if (schemaName.l != null)
+				{
+					string schName = (ent == 2 ? fki.GetPkSchemaName() : fki.GetFkSchemaName());
+					if (schName != null && StringHelper2.Hj(schemaName.l, schName) == false)
+						continue;
+				}
+
+				global::ColumnFilter rowData = new global::ColumnFilter(R.Length);
+				rowData.p(R.Length);
+				rowData.x(CatalogNameIndex, fki.GetFkCatalogName());
+				rowData.x(SchemaNameIndex, fki.GetFkSchemaName());
+				rowData.x(TableNameIndex, fki.GetFkTableName());
+				rowData.x(ColumnNameIndex, fki.GetFkColumnName());
+				rowData.x(PrimaryKeyNameIndex, fki.GetPkName());
+				rowData.x(ForeignKeyNameIndex, fki.GetFkName());
+				string pkCatalogName = fki.GetPkCatalogName();
+				rowData.x(ReferencedCatalogNameIndex, (pkCatalogName != null ? pkCatalogName : connection.GetCatalogName()));
+				string pkSchemaName = fki.GetPkSchemaName();
+				rowData.x(ReferencedSchemaNameIndex, (pkSchemaName != null ? pkSchemaName : connection.GetSchemaName()));
+				rowData.x(ReferencedTableNameIndex, fki.GetPkTableName());
+				rowData.x(ReferencedColumnNameIndex, fki.GetPkColumnName());
+				// The type cell reflects the direction that was queried, not the value the caller
+				// supplied.
+				rowData.x(ForeignKeyTypeIndex, (ent == 2 ? "FOREIGNKEY_TYPE_EXPORT" : "FOREIGNKEY_TYPE_IMPORT"));
+				rowData.x(KeySeqIndex, "" + fki.GetKeySeq());
+				this.l(rowData, fki);
+
+				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
+				resultList.Add(row);
+			}
+			return resultList;			
+		}
+
+		public static readonly int CatalogNameIndex = 0;
+		public static readonly int SchemaNameIndex = 1;
+		public static readonly int TableNameIndex = 2;
+		public static readonly int ColumnNameIndex = 3;
+		public static readonly int PrimaryKeyNameIndex = 4;
+		public static readonly int ForeignKeyNameIndex = 5;
+		public static readonly int ReferencedCatalogNameIndex = 6;
+		public static readonly int ReferencedSchemaNameIndex = 7;
+		public static readonly int ReferencedTableNameIndex = 8;
+		public static readonly int ReferencedColumnNameIndex = 9;
+		public static readonly int ForeignKeyTypeIndex = 10;
+		public static readonly int KeySeqIndex = 11;
+	}
+}

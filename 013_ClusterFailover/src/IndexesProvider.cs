@@ -1,0 +1,110 @@
+using System;
+using EvdeFen.Sql;
+using Cluster.Failover;
+
+namespace Cluster.Failover
+{
+	/// <summary>
+	/// The system table that lists the indexes of tables.
+	/// </summary>
+	internal sealed class IndexesProvider: SystemTableProvider
+	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="IndexesProvider"/> class.
+		/// </summary>
+		public IndexesProvider() : base("sys_indexes") {}
+
+		/// <summary>
+		/// Initializes sys indexes.
+		/// </summary>
+		public override void InitializeColumns()
+		{
+			this.Q = 10;
+			bdj = new ColumnDefinition[0];
+			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
+			this.R[CatalogNameIndex] = b(CatalogNameIndex, "CatalogName", 255);
+			this.R[SchemaNameIndex] = b(SchemaNameIndex, "SchemaName", 255);
+			this.R[TableNameIndex] = b(TableNameIndex, "TableName", 512);
+			this.R[IndexNameIndex] = b(IndexNameIndex, "IndexName", 255);
+			this.R[ColumnNameIndex] = b(ColumnNameIndex, "ColumnName", 255);
+			this.R[IsUniqueIndex] = q(IsUniqueIndex, "IsUnique");
+			this.R[IsPrimaryIndex] = q(IsPrimaryIndex, "IsPrimary");
+			this.R[TypeIndex] = x(TypeIndex, "Type");
+			this.R[SortOrderIndex] = b(SortOrderIndex, "SortOrder", 255);
+			// The visible column name is "Ordinal_Position", with an underscore, unlike the other
+			// providers' "Ordinal".
+			this.R[OrdinalPositionIndex] = x(OrdinalPositionIndex, "Ordinal_Position");
+			base.InitializeColumns();
+		}
+
+		/// <summary>
+		/// Queries the information of indexes.
+		/// </summary>
+		/// <param name="dataAccess">The data access.</param>
+		/// <param name="statement">The query statement.</param>
+		/// <param name="parameters">The query parameters.</param>
+		public override ChannelList<IRequestContext> ReadRows(IDataAccess dataAccess, SqlQueryStatement statement, QueryParameterCollection parameters)
+		{
+			IDataSource connection = (IDataSource)((DataAccessAdapter)dataAccess).GetConnection();
+
+			string catalogName = q(statement, "CatalogName", parameters);
+			string schemaName = q(statement, "SchemaName", parameters);
+			string tableName = q(statement, "TableName", parameters);
+
+			IndexQueryOptions options = new IndexQueryOptions();
+			options.S = false;
+			options.L = false;
+			options.n = true;
+			options.M = true;
+
+			IndexInfo[] iis;
+			try
+			{
+				iis = connection.V(catalogName, schemaName, tableName, options);
+			}
+			catch(Exception ex)
+			{
+				// Any lookup failure is wrapped in a XeroException and thrown. It is never logged
+				// and swallowed.
+				throw new XeroException("", StringHelper2.lK(ex), ex);
+			}
+
+			if (null == iis)
+				return new ChannelList<IRequestContext>();
+		
+			ChannelList<IRequestContext> resultList = new ChannelList<IRequestContext>();
+
+			// No name filter is applied, so every index entry returned by V becomes a row.
+			for (int i = 0; i < iis.Length; i++)
+			{
+				IndexInfo ii = iis[i];
+				global::ColumnFilter rowData = new global::ColumnFilter(this.R.Length);
+				rowData.p(this.R.Length);
+				rowData.x(CatalogNameIndex, ii.GetCatalogName());
+				rowData.x(SchemaNameIndex, ii.GetSchemaName());
+				rowData.x(TableNameIndex, ii.GetTableName());
+				rowData.x(IndexNameIndex, ii.GetIndexName());
+				rowData.x(ColumnNameIndex, ii.GetColumnName());
+				rowData.x(IsUniqueIndex, "" + ii.GetIsUnique());
+				rowData.x(IsPrimaryIndex, "" + ii.GetIsprimary());
+				rowData.x(TypeIndex, "" + ii.GetType());
+				rowData.x(SortOrderIndex, ii.GetSortOrder());
+				rowData.x(OrdinalPositionIndex, "" + ii.GetOrdinal());
+
+				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
+				resultList.Add(row);
+			}
+			return resultList;			
+		}
+		public static readonly int CatalogNameIndex = 0;
+		public static readonly int SchemaNameIndex = 1;
+		public static readonly int TableNameIndex = 2;
+		public static readonly int IndexNameIndex = 3;
+		public static readonly int ColumnNameIndex = 4;
+		public static readonly int IsUniqueIndex = 5;
+		public static readonly int IsPrimaryIndex = 6;
+		public static readonly int TypeIndex = 7;
+		public static readonly int SortOrderIndex = 8;
+		public static readonly int OrdinalPositionIndex = 9;
+	}
+}

@@ -1,0 +1,210 @@
+using System;
+using EvdeFen.Sql;
+using Cluster.Failover;
+
+namespace Cluster.Failover
+{
+	/// <summary>
+	/// The system table that lists the key columns of tables.
+	/// </summary>
+	internal sealed class KeyColumnsProvider: SystemTableProvider
+	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="KeyColumnsProvider"/> class.
+		/// </summary>
+		public KeyColumnsProvider() : base("sys_keycolumns") {}
+
+		/// <summary>
+		/// Initializes sys keycolumns.
+		/// </summary>
+		public override void InitializeColumns()
+		{
+			this.Q = 12;
+			bdj = new ColumnDefinition[0];
+			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
+			this.R[CatalogNameIndex] = b(CatalogNameIndex, "CatalogName", 255);
+			this.R[SchemaNameIndex] = b(SchemaNameIndex, "SchemaName", 255);
+			this.R[TableNameIndex] = b(TableNameIndex, "TableName", 512);
+			this.R[ColumnNameIndex] = b(ColumnNameIndex, "ColumnName", 512);
+			this.R[IsKeyIndex] = q(IsKeyIndex, "IsKey");
+			this.R[IsForeignKeyIndex] = q(IsForeignKeyIndex, "IsForeignKey");
+			this.R[PrimaryKeyNameIndex] = b(PrimaryKeyNameIndex, "PrimaryKeyName", 255);
+			this.R[ForeignKeyNameIndex] = b(ForeignKeyNameIndex, "ForeignKeyName", 255);
+			this.R[ReferencedCatalogNameIndex] = b(ReferencedCatalogNameIndex, "ReferencedCatalogName", 512);
+			this.R[ReferencedSchemaNameIndex] = b(ReferencedSchemaNameIndex, "ReferencedSchemaName", 512);
+			this.R[ReferencedTableNameIndex] = b(ReferencedTableNameIndex, "ReferencedTableName", 512);
+			this.R[ReferencedColumnNameIndex] = b(ReferencedColumnNameIndex, "ReferencedColumnName", 512);
+			base.InitializeColumns();
+		}
+		
+		/// <summary>
+		/// Queries the information of keycolumns.
+		/// </summary>
+		/// <param name="dataAccess">The data access.</param>
+		/// <param name="statement">The query statement.</param>
+		/// <param name="parameters">The query parameters.</param>
+		public override ChannelList<IRequestContext> ReadRows(IDataAccess dataAccess, SqlQueryStatement statement, QueryParameterCollection parameters)
+		{
+			IDataSource connection = (IDataSource)((DataAccessAdapter)dataAccess).GetConnection();
+
+			string catalogName = q(statement, "CatalogName", parameters);
+			string schemaName = q(statement, "SchemaName", parameters);
+			string tableName = q(statement, "TableName", parameters);
+			
+			ChannelList<IRequestContext> resultList = new ChannelList<IRequestContext>();
+			// An explicitly named temp table yields no rows, and no metadata call is made.
+			if (StringHelper2.wa(tableName) == false && EvdeFen.Sql.SqlUtilities.IsTempTable(tableName) == true)
+				return resultList;
+
+			SystemTableProvider.ColumnFilter columnName = j(statement, "ColumnName", parameters);
+			string isForeignKeyS = q(statement, "IsForeignKey", parameters);
+			string isKeyS = q(statement, "IsKey", parameters);
+
+			bool isForeignKey;
+			bool isKey;
+			
+			// Defaults depend on which flags are given. If neither is given, both key and
+			// foreign-key rows are returned. If only IsForeignKey is given, key rows are off. If
+			// only IsKey is given, foreign-key rows are off and IsKey falls back to true when it
+			// cannot be parsed.
+			if (isForeignKeyS != null && isKeyS != null)
+			{
+				isForeignKey = StringHelper2.pp(isForeignKeyS, false);
+				isKey = StringHelper2.pp(isKeyS, false);
+			}
+			else if (isForeignKeyS != null && isKeyS == null)
+			{
+				isForeignKey = StringHelper2.pp(isForeignKeyS, false);
+				isKey = false;
+			}
+			else if (isForeignKeyS == null && isKeyS != null)
+			{
+				isForeignKey = false;
+				isKey = StringHelper2.pp(isKeyS, true);
+			}
+			else
+			{
+				isForeignKey = true;
+				isKey = true;
+			}
+
+			if (isKey == true)
+			{
+				// Key lookup errors are always logged and never thrown, whatever
+				// ReportMetadataExceptions says, so the foreign-key section below still runs.
+				try
+				{
+					ColumnQueryOptions options = new ColumnQueryOptions();
+					options.U = true;
+					options.E = false;
+					options.k = true;
+					options.Q = true;
+					ColumnInfo[] columns = connection.S(catalogName, schemaName, tableName, options);
+					// A null result is treated as empty.
+					for (int i = 0; columns != null && i < columns.Length; i++)
+					{
+						ColumnInfo column = columns[i];
+						if (column.GetIsKey() == false)
+							continue;
+						
+						//Wildcard check;
+						if (columnName.l != null)
+						{
+							if (StringHelper2.Hj(columnName.l, column.GetColumnName()) == false)
+								continue;
+						}
+						else if (columnName.O != null)
+						{
+							if (StringHelper2.pO(columnName.O, column.GetColumnName()) == false)
+								continue;
+						}
+						
+						global::ColumnFilter rowData = new global::ColumnFilter(R.Length);
+						rowData.p(R.Length);
+						rowData.x(CatalogNameIndex, column.GetCatalogName());
+						rowData.x(SchemaNameIndex, column.GetSchemaName());
+						rowData.x(TableNameIndex, column.GetTableName());
+						rowData.x(ColumnNameIndex, column.GetColumnName());
+						rowData.x(IsKeyIndex, "true");
+						rowData.x(IsForeignKeyIndex, "false");
+
+						string pkName = column.GetExtraInfo("PrimaryKeyName");
+						// An empty primary key name leaves that cell unset.
+						if (!StringHelper2.wa(pkName))
+						{
+							rowData.x(PrimaryKeyNameIndex, pkName);
+						}
+						
+						rowData.x(ForeignKeyNameIndex, null);
+						rowData.x(ReferencedCatalogNameIndex, null);
+						rowData.x(ReferencedSchemaNameIndex, null);
+						rowData.x(ReferencedTableNameIndex, null);
+						rowData.x(ReferencedColumnNameIndex, null);
+						this.l(rowData, column);
+
+						IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
+						resultList.Add(row);
+					}
+				}
+				catch (Exception e)
+				{
+					connection.v(ExceptionMessageHelper.l(e), 1, "SQL ", "Transc");
+				}
+			}
+
+			if (isForeignKey == true)
+			{
+				try
+				{
+					// Passes 1, the value ForeignKeysProvider uses for the import direction.
+					ForeignKeyInfo[] fkis = connection.y(catalogName, schemaName, tableName, 1);
+					// The ColumnName filter is not applied to foreign-key rows.
+					for (int i = 0; fkis != null && i < fkis.Length; i++)
+					{
+						ForeignKeyInfo fki = fkis[i];
+
+						global::ColumnFilter rowData = new global::ColumnFilter(R.Length);
+						rowData.p(R.Length);
+						rowData.x(CatalogNameIndex, fki.GetFkCatalogName());
+						rowData.x(SchemaNameIndex, fki.GetFkSchemaName());
+						rowData.x(TableNameIndex, fki.GetFkTableName());
+						rowData.x(ColumnNameIndex, fki.GetFkColumnName());
+						rowData.x(IsKeyIndex, "false");
+						rowData.x(IsForeignKeyIndex, "true");
+						rowData.x(PrimaryKeyNameIndex, fki.GetPkName());
+						rowData.x(ForeignKeyNameIndex, fki.GetFkName());
+						string pkCatalogName = fki.GetPkCatalogName();
+						// When the referenced catalog or schema is null, the connection's current
+						// catalog or schema is used instead.
+						rowData.x(ReferencedCatalogNameIndex, (pkCatalogName != null ? pkCatalogName : connection.GetCatalogName()));
+						string pkSchemaName = fki.GetPkSchemaName();
+						rowData.x(ReferencedSchemaNameIndex, (pkSchemaName != null ? pkSchemaName : connection.GetSchemaName()));
+						rowData.x(ReferencedTableNameIndex, fki.GetPkTableName());
+						rowData.x(ReferencedColumnNameIndex, fki.GetPkColumnName());
+						this.l(rowData, fki);
+						IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
+						resultList.Add(row);
+					}
+				}
+				catch (Exception e)
+				{
+					connection.v(ExceptionMessageHelper.l(e), 1, "SQL ", "Transc");
+				}
+			}
+			
+			return resultList;			
+		}
+		public static readonly int CatalogNameIndex = 0;
+		public static readonly int SchemaNameIndex = 1;
+		public static readonly int TableNameIndex = 2;
+		public static readonly int ColumnNameIndex = 3;
+		public static readonly int IsKeyIndex = 4;
+		public static readonly int IsForeignKeyIndex = 5;
+		public static readonly int PrimaryKeyNameIndex = 6;
+		public static readonly int ForeignKeyNameIndex = 7;
+		public static readonly int ReferencedCatalogNameIndex = 8;
+		public static readonly int ReferencedSchemaNameIndex = 9;
+		public static readonly int ReferencedTableNameIndex = 10;
+		public static readonly int ReferencedColumnNameIndex = 11;
+	}
+}

@@ -1,0 +1,114 @@
+using System;
+using EvdeFen.Sql;
+using Cluster.Failover;
+
+namespace Cluster.Failover
+{
+	/// <summary>
+	/// The system table that lists the primary keys of tables.
+	/// </summary>
+	internal sealed class PrimaryKeysProvider: SystemTableProvider
+	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PrimaryKeysProvider"/> class.
+		/// </summary>
+		public PrimaryKeysProvider() : base("sys_primarykeys") {}
+
+		/// <summary>
+		/// Initializes sys primarykeys.
+		/// </summary>
+		public override void InitializeColumns()
+		{
+			this.Q = 6;
+			bdj = new ColumnDefinition[0];
+			base.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
+			base.R[CatalogNameIndex] = b(CatalogNameIndex, "CatalogName", 255);
+			base.R[SchemaNameIndex] = b(SchemaNameIndex, "SchemaName", 255);
+			base.R[TableNameIndex] = b(TableNameIndex, "TableName", 512);
+			base.R[ColumnNameIndex] = b(ColumnNameIndex, "ColumnName", 512);
+			base.R[KeySeqIndex] = x(KeySeqIndex, "KeySeq");
+			base.R[KeyNameIndex] = b(KeyNameIndex, "KeyName", 255);
+			base.InitializeColumns();
+		}
+
+		/// <summary>
+		/// Queries the information of primarykeys.
+		/// </summary>
+		/// <param name="dataAccess">The data access.</param>
+		/// <param name="statement">The query statement.</param>
+		/// <param name="parameters">The query parameters.</param>
+		public override ChannelList<IRequestContext> ReadRows(IDataAccess dataAccess, SqlQueryStatement statement, QueryParameterCollection parameters)
+		{
+			IDataSource connection = (IDataSource)((DataAccessAdapter)dataAccess).GetConnection();
+
+			string catalogName = q(statement, "CatalogName", parameters);
+			string schemaName = q(statement, "SchemaName", parameters);
+			string tableName = q(statement, "TableName", parameters);
+			SystemTableProvider.ColumnFilter columnName = j(statement, "ColumnName", parameters);
+
+			PrimaryKeyInfo[] pkis = null;
+			try
+			{
+				// TO is rethrown. Other errors follow ReportMetadataExceptions and are logged
+				// under "META"/"Schema" rather than the "SQL " category used elsewhere.
+				pkis = connection.r(catalogName, schemaName, tableName, null);
+			}
+			catch (TO)
+			{
+				throw;
+			}
+			catch (Exception ex)
+			{
+				if (connection.HX("ReportMetadataExceptions", false))
+					throw;
+				else
+				{
+					connection.v(ExceptionMessageHelper.l(ex), 1, "META", "Schema");
+				}
+			}
+
+			if (null == pkis)
+				return new ChannelList<IRequestContext>();
+
+			ChannelList<IRequestContext> resultList = new ChannelList<IRequestContext>();
+
+			// Rows are filtered only by ColumnName: a wildcard pattern takes precedence over an
+			// exact name.
+			for (int j = 0; j < pkis.Length; j++)
+			{
+				PrimaryKeyInfo pki = pkis[j];
+
+				//Wildcard check;
+				if (columnName.l != null)
+				{
+					if (StringHelper2.Hj(columnName.l, pki.GetColumnName()) == false)
+						continue;
+				}
+				else if (columnName.O != null)
+				{
+					if (StringHelper2.pO(columnName.O, pki.GetColumnName()) == false)
+						continue;
+				}
+				global::ColumnFilter rowData = new global::ColumnFilter(base.R.Length);
+				rowData.p(base.R.Length);
+				rowData.x(CatalogNameIndex, pki.GetCatalogName());
+				rowData.x(SchemaNameIndex, pki.GetSchemaName());
+				rowData.x(TableNameIndex, pki.GetTableName());
+				rowData.x(ColumnNameIndex, pki.GetColumnName());
+				rowData.x(KeySeqIndex, "" + pki.GetKeySeq());
+				rowData.x(KeyNameIndex, pki.GetKeyName());
+				this.l(rowData, pki);
+
+				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)), true);
+				resultList.Add(row);
+			}
+			return resultList;
+		}
+	    public static readonly int CatalogNameIndex = 0;
+		public static readonly int SchemaNameIndex = 1;
+		public static readonly int TableNameIndex = 2;
+		public static readonly int ColumnNameIndex = 3;
+		public static readonly int KeySeqIndex = 4;
+		public static readonly int KeyNameIndex = 5;
+	}
+}

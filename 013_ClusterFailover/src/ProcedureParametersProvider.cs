@@ -1,0 +1,151 @@
+using System;
+using EvdeFen.Sql;
+using Cluster.Failover;
+
+namespace Cluster.Failover
+{
+	/// <summary>
+	/// The system table that lists the parameters of stored procedures.
+	/// </summary>
+	internal sealed class ProcedureParametersProvider: SystemTableProvider
+	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="ProcedureParametersProvider"/> class.
+		/// </summary>
+		public ProcedureParametersProvider() : base("sys_procedureparameters") {}
+
+		/// <summary>
+		/// Initializes sys procedure parameters.
+		/// </summary>
+		public override void InitializeColumns()
+		{
+			this.Q = 17;
+			bdj = new ColumnDefinition[0];
+			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
+			this.R[CatalogNameIndex] = b(CatalogNameIndex, "CatalogName", 255);
+			this.R[SchemaNameIndex] = b(SchemaNameIndex, "SchemaName", 255);
+			this.R[ProcedureNameIndex] = b(ProcedureNameIndex, "ProcedureName", 512);
+			this.R[ColumnNameIndex] = b(ColumnNameIndex, "ColumnName", 512);
+			this.R[DirectionIndex] = b(DirectionIndex, "Direction");
+			this.R[DataTypeIndex] = b(DataTypeIndex, "DataType");
+			this.R[DataTypeNameIndex] = b(DataTypeNameIndex, "DataTypeName", 32);
+			this.R[NumericPrecisionIndex] = b(NumericPrecisionIndex, "NumericPrecision");
+			this.R[LengthIndex] = b(LengthIndex, "Length");
+			this.R[NumericScaleIndex] = b(NumericScaleIndex, "NumericScale");
+			this.R[IsNullableIndex] = q(IsNullableIndex, "IsNullable");
+			this.R[IsRequiredIndex] = q(IsRequiredIndex, "IsRequired");
+			this.R[IsArrayIndex] = q(IsArrayIndex, "IsArray");
+			this.R[DescriptionIndex] = b(DescriptionIndex, "Description", 512);
+			this.R[OrdinalIndex] = b(OrdinalIndex, "Ordinal");
+			this.R[ValuesIndex] = b(ValuesIndex, "Values", 2000);
+			this.R[IsOdbcTypeCodeIndex] = x(IsOdbcTypeCodeIndex, "IsOdbcTypeCode", true);
+			base.InitializeColumns();
+		}
+
+		/// <summary>
+		/// Queries the information of procedure parameters.
+		/// </summary>
+		/// <param name="dataAccess">The data access.</param>
+		/// <param name="statement">The query statement.</param>
+		/// <param name="parameters">The query parameters.</param>
+		public override ChannelList<IRequestContext> ReadRows(IDataAccess dataAccess, SqlQueryStatement statement, QueryParameterCollection parameters)
+		{
+			IDataSource connection = (IDataSource)((DataAccessAdapter)dataAccess).GetConnection();
+
+			string catalogName = q(statement, "CatalogName", parameters);
+			string schemaName = q(statement, "SchemaName", parameters);
+			string procedureName = q(statement, "ProcedureName", parameters);
+			SystemTableProvider.ColumnFilter columnName = j(statement, "ColumnName", parameters);
+			bool isOdbcTypeCode = StringHelper2.pp(q(statement, "IsOdbcTypeCode", parameters), false);
+
+			ProcedureQueryOptions options = new ProcedureQueryOptions();
+			options.R = true;
+			options.X = false;
+			options.N = false;
+			options.E = true;
+
+			SpParameterInfo[] pis;
+			try
+			{
+				pis = connection.t(catalogName, schemaName, procedureName, options);				
+			}
+			catch(Exception ex)
+			{
+				// Any lookup failure is wrapped in a XeroException and thrown. Unlike the table
+				// metadata providers, it is never logged and swallowed.
+				throw new XeroException("", StringHelper2.lK(ex), ex);
+			}
+
+
+			if (null == pis)
+				return new ChannelList<IRequestContext>();
+			
+			ChannelList<IRequestContext> resultList = new ChannelList<IRequestContext>();
+
+			for (int i = 0; i < pis.Length; i++)
+			{
+				SpParameterInfo pi = pis[i];
+				// The row is allocated before the filter runs. Skipped parameters simply discard
+				// it.
+				global::ColumnFilter rowData = new global::ColumnFilter(this.R.Length);
+				rowData.p(this.R.Length);
+
+				//Wildcard check;
+				if (columnName.l != null)
+				{
+					if (StringHelper2.Hj(columnName.l, pi.GetParameterName()) == false)
+						continue;
+				}
+				else if (columnName.O != null)
+				{
+					if (StringHelper2.pO(columnName.O, pi.GetParameterName()) == false)
+						continue;
+				}
+
+				rowData.x(CatalogNameIndex, pi.GetCatalogName());
+				rowData.x(SchemaNameIndex, pi.GetSchemaName());
+				rowData.x(ProcedureNameIndex, pi.GetProcedureName());
+				rowData.x(ColumnNameIndex, pi.GetParameterName());
+				rowData.x(DirectionIndex, "" + pi.GetParamType());
+				rowData.x(DataTypeIndex, "" + (isOdbcTypeCode ? j(pi.GetDataType()) : pi.GetDataType()));
+				rowData.x(DataTypeNameIndex, pi.GetDataTypeName());
+				// Precision, length and scale are written as-is even when negative, unlike
+				// sys_tablecolumns, which leaves those cells unset.
+				rowData.x(NumericPrecisionIndex, "" + pi.GetPrecision());
+				rowData.x(LengthIndex, "" + pi.GetColumnSize());
+				rowData.x(NumericScaleIndex, "" + pi.GetScale());
+				rowData.x(IsNullableIndex, "" + pi.GetIsNullable());
+				rowData.x(IsRequiredIndex, "" + pi.GetIsRequired());
+				bool isArray = StringHelper2.pp(pi.GetExtraInfo("IsArray"), false);
+				rowData.x(IsArrayIndex, (isArray ? "true" : "false"));
+				rowData.x(DescriptionIndex, pi.GetDescription());
+				rowData.x(OrdinalIndex, "" + pi.GetOrdinal());
+				// The extra info key here is lowercase "values".
+				rowData.x(ValuesIndex, pi.GetExtraInfo("values"));
+
+				this.l(rowData, pi);
+
+				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)),true);
+				resultList.Add(row);
+			}
+			return resultList;			
+		}
+	    public static readonly int CatalogNameIndex = 0;
+		public static readonly int SchemaNameIndex = 1;
+		public static readonly int ProcedureNameIndex = 2;
+		public static readonly int ColumnNameIndex = 3;
+		public static readonly int DirectionIndex = 4;
+		public static readonly int DataTypeIndex = 5;
+		public static readonly int DataTypeNameIndex = 6;
+		public static readonly int NumericPrecisionIndex = 7;
+		public static readonly int LengthIndex = 8;
+		public static readonly int NumericScaleIndex = 9;
+		public static readonly int IsNullableIndex = 10;
+		public static readonly int IsRequiredIndex = 11;
+		public static readonly int IsArrayIndex = 12;
+		public static readonly int DescriptionIndex = 13;
+		public static readonly int OrdinalIndex = 14;
+		public static readonly int ValuesIndex = 15;
+		public static readonly int IsOdbcTypeCodeIndex = 16;
+	}
+}

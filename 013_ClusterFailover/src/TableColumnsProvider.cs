@@ -1,0 +1,258 @@
+using System;
+using EvdeFen.Sql;
+using Cluster.Failover;
+
+namespace Cluster.Failover
+{
+	/// <summary>
+	/// The system table that lists the columns of tables.
+	/// </summary>
+	internal sealed class TableColumnsProvider: SystemTableProvider
+	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="TableColumnsProvider"/> class.
+		/// </summary>
+		public TableColumnsProvider() : base("sys_tablecolumns") {}
+
+		/// <summary>
+		/// Initializes sys columns.
+		/// </summary>
+		public override void InitializeColumns()
+		{
+			this.Q = 21;
+			bdj = n(EvdeFen.Sql.DbOptions.CustomizedSysTableColumns);
+			// The array holds the fixed columns plus the customized ones from bdj. Every fixed
+			// index below must stay under Q (21) so it never overlaps an appended entry.
+			this.R = new EvdeFen.Sql.ColumnInfo[Q + bdj.Length];
+			this.R[CatalogNameIndex] = b(CatalogNameIndex, "CatalogName", 255);
+			this.R[SchemaNameIndex] = b(SchemaNameIndex, "SchemaName", 255);
+			this.R[TableNameIndex] = b(TableNameIndex, "TableName", 512);
+			this.R[ColumnNameIndex] = b(ColumnNameIndex, "ColumnName", 512);
+			this.R[DataTypeIndex] = b(DataTypeIndex, "DataType");
+			this.R[DataTypeNameIndex] = b(DataTypeNameIndex, "DataTypeName", 32);
+			this.R[LengthIndex] = b(LengthIndex, "Length");
+			this.R[DisplaySizeIndex] = b(DisplaySizeIndex, "DisplaySize");
+			this.R[NumericScaleIndex] = b(NumericScaleIndex, "NumericScale");
+			this.R[IsNullableIndex] = q(IsNullableIndex, "IsNullable");
+			this.R[DescriptionIndex] = b(DescriptionIndex, "Description", 1024);
+			this.R[OrdinalIndex] = b(OrdinalIndex, "Ordinal");
+			this.R[IsAutoIncrementIndex] = q(IsAutoIncrementIndex, "IsAutoIncrement");
+			this.R[IsGeneratedColumnIndex] = q(IsGeneratedColumnIndex, "IsGeneratedColumn");
+			this.R[IsReadOnlyIndex] = q(IsReadOnlyIndex, "IsReadOnly");
+			this.R[IsKeyIndex] = q(IsKeyIndex, "IsKey");
+			this.R[NumericPrecisionIndex] = b(NumericPrecisionIndex, "NumericPrecision");
+			this.R[IsHiddenIndex] = q(IsKeyIndex, "IsHidden");
+			this.R[IsArrayIndex] = q(IsKeyIndex, "IsArray");
+			this.R[IsPseudoColumnIndex] = x(IsPseudoColumnIndex, "IsPseudoColumn", true);
+			this.R[IsOdbcTypeCodeIndex] = x(IsOdbcTypeCodeIndex, "IsOdbcTypeCode", true);
+			base.InitializeColumns();
+		}
+		
+		/// <summary>
+		/// Queries the information of table columns. 
+		/// </summary>
+		/// <param name="dataAccess">The data access.</param>
+		/// <param name="statement">The query statement.</param>
+		/// <param name="parameters">The query parameters.</param>
+		public override ChannelList<IRequestContext> ReadRows(IDataAccess dataAccess, SqlQueryStatement statement, QueryParameterCollection parameters)
+		{
+			IDataSource connection = (IDataSource)((DataAccessAdapter)dataAccess).GetConnection();
+
+			string catalogName = q(statement, "CatalogName", parameters);
+			string schemaName = q(statement, "SchemaName", parameters);
+			string tableName = q(statement, "TableName", parameters); 
+			// ColumnName is read as a filter rather than a plain string so that it can carry
+			// either a wildcard pattern (l) or an exact name (O).
+			SystemTableProvider.ColumnFilter columnName = j(statement, "ColumnName", parameters);
+			bool isPseudoColumn = StringHelper2.pp(q(statement, "IsPseudoColumn", parameters), false);
+			bool isKeyOnly = StringHelper2.pp(q(statement, "IsKey", parameters), false);
+			bool isOdbcTypeCode = StringHelper2.pp(q(statement, "IsOdbcTypeCode", parameters), false);
+			
+			ColumnQueryOptions options = new ColumnQueryOptions();
+			options.U = true;
+			options.E = false;
+			options.k = true;
+			options.Q = true;
+			if(connection.HX("ShowAPICallColumn", false))
+				options.x = true;
+
+			// Defaults to true. When false, ordinals are renumbered per table further down instead
+			// of being taken from the source column.
+			bool naturalColumnOrdinal = connection.HX("NaturalColumnOrdinal", true);
+
+			ColumnInfo[] columns = null;
+			try
+			{
+				columns = connection.S(catalogName, schemaName, tableName, options);
+			}
+			catch (TO)
+			{
+				// TO exceptions are always rethrown, whatever the ReportMetadataExceptions setting
+				// says.
+				throw;
+			}
+			catch (Exception ex)
+			{
+				// With ReportMetadataExceptions off (the default), the error is logged and columns
+				// stays null. The query then returns an empty list instead of failing.
+				if (connection.HX("ReportMetadataExceptions", false))
+					throw;
+				else
+				{
+					connection.v(ExceptionMessageHelper.l(ex), 1, "SQL ", "Transc");
+				}
+			}
+			
+			if (null == columns)
+				return new ChannelList<IRequestContext>();
+
+			string ps = connection.GetConnectionProperty("PseudoColumns");
+			// The pseudo column names configured on the connection are resolved for the requested
+			// table only.
+			var pseudoColumns = PseudoColumnSet.l(ps, tableName);
+
+			StringIndexMap<string, int> indexHt = null;
+			if(!naturalColumnOrdinal)
+				indexHt = new StringIndexMap<string, int>();
+				
+			ChannelList<IRequestContext> resultList = new ChannelList<IRequestContext>();
+
+			TypeSizer typeSizer = connection.FC();
+
+			for (int i = 0; i < columns.Length; i++)
+			{
+				ColumnInfo column = columns[i];
+				bool isPseudoColumnSelected = StringHelper2.pp(column.GetExtraInfo("IsPseudoColumn"), false);
+
+				// With IsPseudoColumn=true, only pseudo columns are returned. Otherwise a pseudo
+				// column is kept only when the PseudoColumns connection property names it for this
+				// table.
+				if (isPseudoColumn)
+				{
+					if(! isPseudoColumnSelected)
+					  continue;
+				}
+				else
+				{
+					if (isPseudoColumnSelected)
+					{
+						//Normal column set, but select PseudoColumns;
+						if (!PseudoColumnSet.p(pseudoColumns, column.GetColumnName()))
+							continue;
+					}
+				}
+
+				// A column counts as a key here if it is flagged as a key or has a non-empty
+				// reference. This wider test drives the IsKey filter and the display size, while
+				// the IsKey output cell below uses GetIsKey alone.
+				Boolean isKey = column.GetIsKey() || !StringHelper2.wa(column.GetReference());
+
+				if (isKeyOnly && !isKey)
+					continue;
+			
+				//Wildcard check;
+				if (columnName.l != null)
+				{
+					if (StringHelper2.Hj(columnName.l, column.GetColumnName()) == false)
+						continue;
+				}
+				else if (columnName.O != null)
+				{
+					if (StringHelper2.pO(columnName.O, column.GetColumnName()) == false)
+						continue;
+				}
+				
+				int dbType = column.GetDataType();
+				string dbTypeName = TypeMapper.j(column, connection.FV());
+				int length = column.GetColumnSize();
+				int scale = column.GetScale();
+				bool isArray = StringHelper2.pp(column.GetExtraInfo("IsArray"), false);
+
+				global::ColumnFilter rowData = new global::ColumnFilter(R.Length);
+				rowData.p(R.Length);
+				rowData.x(CatalogNameIndex, column.GetCatalogName());
+				rowData.x(SchemaNameIndex, column.GetSchemaName());
+				rowData.x(TableNameIndex, column.GetTableName());
+				rowData.x(ColumnNameIndex, column.GetColumnName());
+				// When IsOdbcTypeCode is requested, the type code is passed through j before it is
+				// written.
+				rowData.x(DataTypeIndex, "" + (isOdbcTypeCode ? j(dbType): dbType));
+				rowData.x(DataTypeNameIndex, dbTypeName);
+
+				// A negative length or scale is left as an unset cell. Display size is only
+				// computed when the length is known.
+				if (length > -1)
+				{
+					rowData.x(LengthIndex, "" + length);
+					string displaySize = "" + typeSizer.HW(dbType, length, isKey);
+					rowData.x(DisplaySizeIndex, displaySize);
+				}
+
+				if (scale > -1)
+					rowData.x(NumericScaleIndex, "" + scale);
+
+				rowData.x(IsNullableIndex, "" + column.GetIsNullable());
+				rowData.x(DescriptionIndex, column.GetDescription());
+				
+				int ordinal = 0; 
+				if (naturalColumnOrdinal)
+				{
+					ordinal = column.GetOrdinal();
+				}
+				else
+				{
+					// Ordinals count from 0 per catalog/schema/table key, in the order rows
+					// arrive. For example, three columns of one table get 0, 1 and 2, whatever
+					// their source ordinals are.
+					string htKey = KeyBuilder.S(column.GetCatalogName(),column.GetSchemaName(), column.GetTableName());
+					if (indexHt.ContainsKey(htKey))
+						ordinal = indexHt.h(htKey) + 1;
+					else
+						ordinal = 0;
+					indexHt.l(htKey, ordinal);
+				}	
+				rowData.x(OrdinalIndex, "" + ordinal);
+
+				rowData.x(IsAutoIncrementIndex, "" + column.GetIsAutoIncrement());
+				rowData.x(IsGeneratedColumnIndex, "" + column.GetIsDbGenerated());
+				rowData.x(IsReadOnlyIndex, "" + column.GetIsReadonly());
+				rowData.x(IsKeyIndex, "" + column.GetIsKey());
+
+				if (column.GetPrecision() > -1)
+					rowData.x(NumericPrecisionIndex, "" + column.GetPrecision());
+
+				rowData.x(IsHiddenIndex, "" + column.GetIsHidden());
+				rowData.x(IsArrayIndex, (isArray ? "true" : "false"));
+				rowData.x(IsPseudoColumnIndex, (isPseudoColumnSelected ? "true" : "false"));
+				
+				this.l(rowData, column);
+
+				IRequestContext row = new XeroRequestContext(new ResultEnvelope("",new ResultPayload(false, bdk, rowData, null)),true);
+				resultList.Add(row);
+			}
+			return resultList;			
+		}
+
+		public static readonly int CatalogNameIndex = 0;
+		public static readonly int SchemaNameIndex = 1;
+		public static readonly int TableNameIndex = 2;
+		public static readonly int ColumnNameIndex = 3;
+		public static readonly int DataTypeIndex = 4;
+		public static readonly int DataTypeNameIndex = 5;
+		public static readonly int LengthIndex = 6;
+		public static readonly int DisplaySizeIndex = 7;
+		public static readonly int NumericScaleIndex = 8;
+		public static readonly int IsNullableIndex = 9;
+		public static readonly int DescriptionIndex = 10;
+		public static readonly int OrdinalIndex = 11;
+		public static readonly int IsAutoIncrementIndex = 12;
+		public static readonly int IsGeneratedColumnIndex = 13;
+		public static readonly int IsReadOnlyIndex = 14;
+		public static readonly int IsKeyIndex = 15;
+		public static readonly int NumericPrecisionIndex = 16;
+		public static readonly int IsHiddenIndex = 17;
+		public static readonly int IsArrayIndex = 18;
+		public static readonly int IsPseudoColumnIndex = 19;
+		public static readonly int IsOdbcTypeCodeIndex = 20;
+	}
+}
