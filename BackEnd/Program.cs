@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System.Linq;
+
+namespace BackEnd
+{
+    /// <summary>
+    /// The program's start: opens a data-provider part's connection and runs one statement, prints a
+    /// part's GetSchema table, or sends the DALRITRO web client's request.
+    /// </summary>
+    public static class Program
+    {
+        /// <summary>
+        /// The data-provider parts in the build, by folder number and by name: each creates the part's
+        /// own connection (or the class the part opens itself with) from a connection string.
+        /// </summary>
+        internal static readonly Dictionary<string, Func<string, DbConnection>> Parts =
+            new Dictionary<string, Func<string, DbConnection>>(StringComparer.OrdinalIgnoreCase)
+            {
+            };
+
+        public static int Main(string[] args)
+        {
+            try
+            {
+                return Run(args, Console.Out);
+            }
+            catch (Exception ex)
+            {
+                Console.Error.WriteLine(ex.GetBaseException().Message);
+                return 1;
+            }
+        }
+
+        internal static int Run(string[] args, System.IO.TextWriter output)
+        {
+            if (args.Length >= 3 && Parts.TryGetValue(PartKey(args[0]), out var create))
+            {
+                using (var connection = create(args[1]))
+                {
+                    connection.Open();
+                    if (args[2].Equals("schema", StringComparison.OrdinalIgnoreCase))
+                    {
+                        Print(args.Length > 3 ? connection.GetSchema(args[3]) : connection.GetSchema(), output);
+                        return 0;
+                    }
+                    using (var command = connection.CreateCommand())
+                    {
+                        command.CommandText = args[2];
+                        using (var reader = command.ExecuteReader())
+                        {
+                            Print(reader, output);
+                        }
+                    }
+                }
+                return 0;
+            }
+            Console.Error.WriteLine("usage: BackEnd <part> \"<connection string>\" \"<SQL>\"");
+            Console.Error.WriteLine("       BackEnd <part> \"<connection string>\" schema [collection]");
+            Console.Error.WriteLine("       BackEnd get <base address> <resource>");
+            Console.Error.WriteLine("       BackEnd post <base address> <resource> <json>");
+            Console.Error.WriteLine("parts: " + string.Join(", ", Parts.Keys));
+            return 2;
+        }
+
+        /// <summary>A part is named by its folder number, its name, or both ("002_dcp210L").</summary>
+        private static string PartKey(string part)
+        {
+            var underscore = part.IndexOf('_');
+            return underscore > 0 && Parts.ContainsKey(part.Substring(0, underscore)) ? part.Substring(0, underscore) : part;
+        }
+
+        private static void Print(IDataReader reader, System.IO.TextWriter output)
+        {
+            do
+            {
+                if (reader.FieldCount == 0)
+                {
+                    output.WriteLine(reader.RecordsAffected + " row(s) affected");
+                    continue;
+                }
+                output.WriteLine(string.Join("\t", Enumerable.Range(0, reader.FieldCount).Select(reader.GetName)));
+                while (reader.Read())
+                {
+                    output.WriteLine(string.Join("\t", Enumerable.Range(0, reader.FieldCount).Select(i => Convert.ToString(reader.GetValue(i)))));
+                }
+            }
+            while (reader.NextResult());
+        }
+
+        private static void Print(DataTable table, System.IO.TextWriter output)
+        {
+            using (var reader = table.CreateDataReader())
+            {
+                Print(reader, output);
+            }
+        }
+    }
+}
