@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Linq;
+using System.Threading;
+using DALRITRO.Infrastructure;
 
 namespace BackEnd
 {
@@ -36,6 +38,12 @@ namespace BackEnd
 
         internal static int Run(string[] args, System.IO.TextWriter output)
         {
+            if ((args.Length == 3 && args[0].Equals("get", StringComparison.OrdinalIgnoreCase)) ||
+                (args.Length == 4 && args[0].Equals("post", StringComparison.OrdinalIgnoreCase)))
+            {
+                AppGlobal.Current.BaseUri = args[1];
+                return Send(args, output);
+            }
             if (args.Length >= 3 && Parts.TryGetValue(PartKey(args[0]), out var create))
             {
                 using (var connection = create(args[1]))
@@ -63,6 +71,36 @@ namespace BackEnd
             Console.Error.WriteLine("       BackEnd post <base address> <resource> <json>");
             Console.Error.WriteLine("parts: " + string.Join(", ", Parts.Keys));
             return 2;
+        }
+
+        /// <summary>
+        /// Sends the DALRITRO web client's GET or POST of a JSON resource and prints the reply; an error
+        /// reply prints its message (and body) and fails.
+        /// </summary>
+        private static int Send(string[] args, System.IO.TextWriter output)
+        {
+            var client = new TinyLight(args[1]);
+            var reply = args.Length == 3 ? client.GetJsonResource(args[2]) : client.PostJSONResource(args[2], args[3]);
+            TinyLightResultReceivedEventArgs result = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                reply.Subscribe(r => { result = r; done.Set(); });
+                if (!done.Wait(TimeSpan.FromSeconds(100)))
+                {
+                    throw new TimeoutException("No reply for " + args[1] + args[2]);
+                }
+            }
+            if (result.Error != null)
+            {
+                Console.Error.WriteLine(result.Error.Message);
+                if (!string.IsNullOrEmpty(result.Result))
+                {
+                    Console.Error.WriteLine(result.Result);
+                }
+                return 1;
+            }
+            output.WriteLine(result.Result);
+            return 0;
         }
 
         /// <summary>A part is named by its folder number, its name, or both ("002_dcp210L").</summary>

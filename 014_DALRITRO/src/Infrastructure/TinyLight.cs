@@ -115,6 +115,14 @@ namespace DALRITRO.Infrastructure
                         }
                         catch (WebException webEx)
                         {
+                            // A request that got no reply at all (the connection failed; Mono then
+                            // still reports HaveResponse) is reported as the no-response case above.
+                            if (webEx.Response == null)
+                            {
+                                onResponse.ResponseAvailable(new TinyLightResultReceivedEventArgs(resultJson, HttpStatusCode.NotFound, webEx, null));
+                                return;
+                            }
+
                             // Error statuses such as 400 or 404 arrive here. The body, headers and
                             // real status are still passed on, and the original exception is kept
                             // as the inner exception.
@@ -214,6 +222,12 @@ namespace DALRITRO.Infrastructure
                         }
                         catch (WebException webEx)
                         {
+                            if (webEx.Response == null)
+                            {
+                                onResponse.ResponseAvailable(null);
+                                return;
+                            }
+
                             using (HttpWebResponse errorResponse = (HttpWebResponse)webEx.Response)
                             {
                                 using (Stream str = IsCompressed(errorResponse) ? new GZipInputStream(errorResponse.GetResponseStream()) : errorResponse.GetResponseStream())
@@ -361,6 +375,12 @@ namespace DALRITRO.Infrastructure
                             }
                             catch (WebException webEx)
                             {
+                                if (webEx.Response == null)
+                                {
+                                    onResponse.ResponseAvailable(new TinyLightResultReceivedEventArgs(resultJson, HttpStatusCode.NotFound, webEx, null));
+                                    return;
+                                }
+
                                 using (var errorResponse = (HttpWebResponse)webEx.Response)
                                 {
                                     //If a request fails with a sensible error response (400) the error response can be read and parsed as json
@@ -391,7 +411,18 @@ namespace DALRITRO.Infrastructure
                         var httpRequest = res.AsyncState as HttpWebRequest;
                         if (httpRequest != null)
                         {
-                            using (var requestStream = httpRequest.EndGetRequestStream(res))
+                            Stream requestStream;
+                            try
+                            {
+                                requestStream = httpRequest.EndGetRequestStream(res);
+                            }
+                            catch (WebException webEx)
+                            {
+                                // The connection failed before the body could be sent.
+                                onResponse.ResponseAvailable(new TinyLightResultReceivedEventArgs(string.Empty, HttpStatusCode.NotFound, webEx, null));
+                                return;
+                            }
+                            using (requestStream)
                             using (var streamWriter = new StreamWriter(requestStream))
                             {
                                 // StreamWriter defaults to UTF-8 without a byte order mark. The

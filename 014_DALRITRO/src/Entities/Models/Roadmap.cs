@@ -245,3 +245,102 @@ namespace DALRITRO.Entities.Models
         }
     }
 }
+
+namespace DALRITRO.Entities.Models
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+
+    /// <summary>
+    /// A roadmap (story): its elements, categories and relationships, with the queries that the
+    /// viewers and the COM wrappers run over them.
+    /// </summary>
+    public class Roadmap
+    {
+        public Roadmap()
+        {
+            Elements = new Elements();
+            Categories = new List<Category>();
+            Relationships = new Relationships();
+        }
+
+        public Guid ID { get; set; }
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public string Status { get; set; }
+        public Guid ImageID { get; set; }
+        public PublishAction PublishAction { get; set; }
+        public ShareAction ShareAction { get; set; }
+        public string TeamID { get; set; }
+        public User Owner { get; set; }
+        public DateTime CreatedAt { get; set; }
+        public int ElementCount { get; set; }
+        public bool IsFeatured { get; set; }
+        public int ViewCount { get; set; }
+        public bool IsTemplateRoadmap { get; set; }
+        public bool CanShare { get; set; }
+        public bool CanMakePublic { get; set; }
+        public Guid? PackID { get; set; }
+        public string Groups { get; set; }
+        public bool IsEnterpriseTemplate { get; set; }
+        public bool IsDeleted { get; set; }
+        public Guid? ArchiveSourceId { get; set; }
+        public bool IsDataPool { get; set; }
+
+        /// <summary>The first year of the timeline; month offsets count from January of it.</summary>
+        public int StartYear { get; set; }
+
+        /// <summary>The timeline's length in years.</summary>
+        public int Horizon { get; set; }
+
+        public Elements Elements { get; set; }
+        public List<Category> Categories { get; set; }
+        public Relationships Relationships { get; set; }
+
+        /// <summary>Published the same way as RoadmapLite.IsPublic.</summary>
+        public bool IsPublic { get { return PublishAction == PublishAction.pub || PublishAction == PublishAction.publicnotpub; } }
+
+        /// <summary>Every element of the roadmap, deleted ones included.</summary>
+        public IEnumerable<Element> AllElements { get { return Elements; } }
+
+        /// <summary>The elements that are not deleted.</summary>
+        public IEnumerable<Element> ActiveElements { get { return Elements.Where(e => !e.IsDeleted); } }
+
+        public int MaxEventLikeCount { get { return ActiveElements.Select(e => e.LikeVoteCount).DefaultIfEmpty(0).Max(); } }
+
+        public int MaxEventDislikeCount { get { return ActiveElements.Select(e => e.DislikeVoteCount).DefaultIfEmpty(0).Max(); } }
+
+        public bool IsRoadmapOwnerPremiumUser(User owner)
+        {
+            return owner != null && owner.IsPremiumUser;
+        }
+
+        /// <summary>
+        /// Counts the relationships that join the element to another active element, in either
+        /// direction.
+        /// </summary>
+        public int ActiveRelationshipsOnElement(Element el)
+        {
+            var active = new HashSet<Guid>(ActiveElements.Select(e => e.ID));
+            return Relationships.Count(r =>
+                (r.Element1ID == el.ID && active.Contains(r.Element2ID)) ||
+                (r.Element2ID == el.ID && active.Contains(r.Element1ID)));
+        }
+
+        /// <summary>
+        /// Removes the subcategory from its category and takes it off every element that used it.
+        /// </summary>
+        public void DeleteSubCategory(SubCategory subCategory)
+        {
+            foreach (var category in Categories.Where(c => c.ID == subCategory.CategoryID))
+            {
+                category.SubCategories.Remove(subCategory);
+            }
+            foreach (var element in AllElements.Where(e => e.SubCategoryID == subCategory.ID))
+            {
+                element.SubCategoryID = null;
+            }
+        }
+    }
+}

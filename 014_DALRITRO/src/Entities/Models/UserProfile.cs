@@ -1,0 +1,6 @@
+namespace DALRITRO.Entities.Models
+{
+    public class UserProfile
+    {
+    }
+}
