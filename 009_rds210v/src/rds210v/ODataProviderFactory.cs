@@ -1,4 +1,5 @@
 using System.Data.Common;
+using rds210v;
 using System.Management;
 using System.Data.SqlTypes;
 using System.Data.OleDb;
@@ -6,12 +7,12 @@ using System.Data.Odbc;
 using System.Security.Cryptography.X509Certificates;
 
 
-namespace rds210v {
+namespace System.Data.CData.OData {
 /// <summary>
 /// Standard factory through which generic data-access code creates this driver's objects. Each
 /// Create call returns a new object.
 /// </summary>
-internal class ODataProviderFactory : DbProviderFactory
+public class ODataProviderFactory : DbProviderFactory
 {
   public static ODataProviderFactory Instance = null;
   public static object SyncRoot = new object();
@@ -88,4 +89,4 @@ internal class ODataProviderFactory : DbProviderFactory
 
 } // ODataProviderFactory
 
-} // rds210v
+} // System.Data.CData.OData

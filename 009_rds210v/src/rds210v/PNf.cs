@@ -11,7 +11,7 @@ namespace rds210v
     /// Holds the table of connection settings that this provider accepts. The table is one flat
     /// string array that callers read in fixed-width records.
     /// </summary>
-    internal sealed class ConnectionPropertyDefinitions : @is
+    internal sealed class PNf : @is
     {
         /// <summary>
         /// Builds a new array on every call. A caller that edits the returned array changes only

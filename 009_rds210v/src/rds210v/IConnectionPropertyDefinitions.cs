@@ -1,0 +1,5 @@
+namespace rds210v {
+  internal interface IConnectionPropertyDefinitions {
+    string[] GetDefinitions();
+  }
+}

@@ -1,0 +1,7 @@
+namespace rds210v {
+  /// <summary>
+  /// Licence details as ProviderInfo.GetLicenseDetails reports them.
+  /// </summary>
+  internal class Nek {
+  }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace rds210v {
+  /// <summary>
+  /// Plain list, as the schema-definition adapter hands out schema names.
+  /// </summary>
+  internal class Nev<T> : List<T> {
+  }
+}

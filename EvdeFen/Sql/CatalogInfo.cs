@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+
+namespace EvdeFen.Sql
+{
+    public class CatalogInfo : IExtraInfo
+    {
+        private readonly string catalogName;
+        private readonly IList<string> extras;
+
+        public CatalogInfo(string catalogName, IList<string> extras)
+        {
+            this.catalogName = catalogName;
+            this.extras = extras;
+        }
+
+        public string GetCatalogName()
+        {
+            return catalogName;
+        }
+
+        public string GetExtraInfo(string infoName)
+        {
+            return ExtraInfo.Get(extras, infoName);
+        }
+
+        public string[] ListExtraInfoNames()
+        {
+            return ExtraInfo.Names(extras);
+        }
+    }
+}

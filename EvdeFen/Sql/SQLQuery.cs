@@ -1,0 +1,67 @@
+namespace EvdeFen.Sql
+{
+    /// <summary>
+    /// A parsed statement as handed to a data access: the parser, the kind of result expected,
+    /// and the batch and statement ids it runs under.
+    /// </summary>
+    public class SQLQuery
+    {
+        private SqlParser query;
+        private readonly int resultType;
+        private readonly string batchId;
+        private readonly string userStatementId;
+
+        public SQLQuery(SqlParser query)
+            : this(query, 0, null, null)
+        {
+        }
+
+        public SQLQuery(SqlParser query, int resultType)
+            : this(query, resultType, null, null)
+        {
+        }
+
+        public SQLQuery(SqlParser query, int resultType, string batchId)
+            : this(query, resultType, batchId, null)
+        {
+        }
+
+        public SQLQuery(SqlParser query, int resultType, string batchId, string userStatementId)
+        {
+            this.query = query;
+            this.resultType = resultType;
+            this.batchId = batchId;
+            this.userStatementId = userStatementId;
+        }
+
+        public SqlParser GetQuery()
+        {
+            return query;
+        }
+
+        public void SetQuery(SqlParser query)
+        {
+            this.query = query;
+        }
+
+        public int GetResultType()
+        {
+            return resultType;
+        }
+
+        public string GetBatchId()
+        {
+            return batchId;
+        }
+
+        public string GetUserStatementId()
+        {
+            return userStatementId;
+        }
+
+        public override string ToString()
+        {
+            return query == null ? "" : query.GetOriginal();
+        }
+    }
+}

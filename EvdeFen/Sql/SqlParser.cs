@@ -1,0 +1,469 @@
+using System;
+using System.Collections.Generic;
+
+namespace EvdeFen.Sql
+{
+    /// <summary>
+    /// Parses one SQL statement into its tree, binds @parameters, and hands the statement out by
+    /// kind. A parser built from a tree keeps the SQL text the tree writes back to.
+    /// </summary>
+    public class SqlParser : ISqlCloneable
+    {
+        private static Dialect registeredDialect;
+
+        private string original;
+        private SqlStatement statement;
+        private StatementType statementType;
+
+        public SqlParser(string sql)
+            : this(sql, (Dialect)null)
+        {
+        }
+
+        public SqlParser(string sql, Dialect dialect)
+        {
+            original = sql;
+            SqlTokenizer tokenizer = new SqlTokenizer(sql);
+            statement = ParseStatement(tokenizer, dialect ?? registeredDialect ?? Dialect.Default);
+            if (tokenizer.LookaheadToken2().Equals(";"))
+            {
+                tokenizer.NextToken();
+            }
+            if (!tokenizer.EOF())
+            {
+                throw tokenizer.MalformedSql("Unexpected text after the end of the statement.");
+            }
+            statementType = TypeOf(statement);
+        }
+
+        public SqlParser(SqlStatement statement)
+        {
+            this.statement = statement;
+            statementType = TypeOf(statement);
+            original = SqlBuilder.CreateBuilder(statement.GetDialectProcessor()).Build(statement);
+        }
+
+        /// <summary>
+        /// Holds text the engine does not read (passed to the source as written) with the given
+        /// kind, and an optional tree for it.
+        /// </summary>
+        public SqlParser(string sql, SqlStatement statement, StatementType statementType)
+        {
+            original = sql;
+            this.statement = statement;
+            this.statementType = statementType;
+        }
+
+        public static SqlParser Parse(string sql)
+        {
+            return new SqlParser(sql);
+        }
+
+        public static SqlParser Parse(string sql, Dialect dialect)
+        {
+            return new SqlParser(sql, dialect);
+        }
+
+        /// <summary>
+        /// Parses a script of statements separated by ";".
+        /// </summary>
+        public static SqlParser[] ParseAll(string sql)
+        {
+            List<SqlParser> parsers = new List<SqlParser>();
+            SqlTokenizer tokenizer = new SqlTokenizer(sql);
+            Dialect dialect = registeredDialect ?? Dialect.Default;
+            while (!tokenizer.EOF())
+            {
+                if (tokenizer.LookaheadToken2().Equals(";"))
+                {
+                    tokenizer.NextToken();
+                    continue;
+                }
+                int start = tokenizer.CurrentPosition();
+                SqlStatement statement = ParseStatement(tokenizer, dialect);
+                string text = sql.Substring(start, tokenizer.CurrentPosition() - start).Trim();
+                if (!tokenizer.EOF() && !tokenizer.LookaheadToken2().Equals(";"))
+                {
+                    throw tokenizer.MalformedSql("Expected ';' between statements.");
+                }
+                parsers.Add(new SqlParser(text, statement, TypeOf(statement)));
+            }
+            return parsers.ToArray();
+        }
+
+        /// <summary>
+        /// Sets the dialect later Parse calls read with when they name none.
+        /// </summary>
+        public static void RegisterDialectProcessor(Dialect dialect)
+        {
+            registeredDialect = dialect;
+        }
+
+        public static Dialect GetRegisteredDialect()
+        {
+            return registeredDialect;
+        }
+
+        /// <summary>
+        /// The kind of a statement, including those whose classes do not report one.
+        /// </summary>
+        private static StatementType TypeOf(SqlStatement statement)
+        {
+            if (statement is SqlGetDeletedStatement)
+            {
+                return StatementType.GETDELETED;
+            }
+            if (statement is SqlKillStatement)
+            {
+                return StatementType.KILL;
+            }
+            if (statement is SqlLoadMemoryQueryStatement || statement is SqlLoadFolderStatement)
+            {
+                return StatementType.LOAD;
+            }
+            if (statement is SqlMemoryQueryStatement)
+            {
+                return StatementType.MEMORYQUERY;
+            }
+            return statement.GetStatementType();
+        }
+
+        private static SqlStatement ParseStatement(SqlTokenizer tokenizer, Dialect dialect)
+        {
+            SqlStatement custom = dialect.Parse(tokenizer);
+            SqlStatement statement = custom ?? ParseStandard(tokenizer, dialect);
+            if (statement.GetParameterList().Size() == 0 && tokenizer.GetParameters().Size() > 0)
+            {
+                statement.SetParameterList(tokenizer.GetParameters());
+            }
+            return statement;
+        }
+
+        private static SqlStatement ParseStandard(SqlTokenizer tokenizer, Dialect dialect)
+        {
+            SqlToken first = tokenizer.LookaheadToken2();
+            if (first.IsEmpty())
+            {
+                throw tokenizer.MalformedSql("The statement is empty.");
+            }
+            if (first.Equals("SELECT") || first.Equals("WITH") || first.Equals("("))
+            {
+                return ParseQueryExpression(tokenizer, dialect);
+            }
+            if (first.Equals("INSERT"))
+            {
+                return new SqlInsertStatement(tokenizer, dialect);
+            }
+            if (first.Equals("UPSERT"))
+            {
+                return new SqlUpsertStatement(tokenizer, dialect);
+            }
+            if (first.Equals("UPDATE"))
+            {
+                return new SqlUpdateStatement(tokenizer, dialect);
+            }
+            if (first.Equals("DELETE"))
+            {
+                return new SqlDeleteStatement(tokenizer, dialect);
+            }
+            if (first.Equals("EXEC") || first.Equals("EXECUTE"))
+            {
+                return new SqlExecStatement(tokenizer, dialect);
+            }
+            if (first.Equals("CALL"))
+            {
+                return new SqlCallSPStatement(tokenizer, dialect);
+            }
+            if (first.Equals("CREATE"))
+            {
+                return new SqlCreateTableStatement(tokenizer, dialect);
+            }
+            if (first.Equals("DROP"))
+            {
+                return new SqlDropStatement(tokenizer, dialect);
+            }
+            if (first.Equals("ALTER"))
+            {
+                return new SqlAlterTableStatement(tokenizer, dialect);
+            }
+            if (first.Equals("CACHE"))
+            {
+                return new SqlCacheStatement(tokenizer, dialect);
+            }
+            if (first.Equals("REPLICATE"))
+            {
+                return new SqlReplicateStatement(tokenizer, dialect);
+            }
+            if (first.Equals("GETDELETED"))
+            {
+                return new SqlGetDeletedStatement(tokenizer, dialect);
+            }
+            if (first.Equals("MERGE"))
+            {
+                return new SqlMergeStatement(tokenizer, dialect);
+            }
+            if (first.Equals("KILL"))
+            {
+                return new SqlKillStatement(tokenizer, dialect);
+            }
+            throw tokenizer.MalformedSql("Unknown statement '" + first + "'.");
+        }
+
+        /// <summary>
+        /// [WITH name AS (query), ...] query [UNION [ALL] | EXCEPT | INTERSECT | MINUS query]...
+        /// [ORDER BY ...] [LIMIT/OFFSET]; a query may stand in parentheses.
+        /// </summary>
+        public static SqlQueryStatement ParseQueryExpression(SqlTokenizer tokenizer, Dialect dialect)
+        {
+            SqlCollection<SqlTable> with = new SqlCollection<SqlTable>();
+            if (tokenizer.LookaheadToken2().Equals("WITH"))
+            {
+                tokenizer.NextToken();
+                do
+                {
+                    string name = (dialect ?? Dialect.Default).ParseIdentifierName(tokenizer.NextIdentifier());
+                    tokenizer.EnsureNextToken("AS");
+                    tokenizer.EnsureNextToken("(");
+                    SqlQueryStatement cte = ParseQueryExpression(tokenizer, dialect);
+                    tokenizer.EnsureNextToken(")");
+                    with.Add(new SqlTable(cte, name, name));
+                }
+                while (ReservedNames.SkipComma(tokenizer));
+            }
+            SqlQueryStatement result = ParseQueryTerm(tokenizer, dialect);
+            while (true)
+            {
+                SqlToken token = tokenizer.LookaheadToken2();
+                UnionType type;
+                if (token.Equals("UNION"))
+                {
+                    tokenizer.NextToken();
+                    type = UnionType.UNION;
+                    if (tokenizer.LookaheadToken2().Equals("ALL"))
+                    {
+                        tokenizer.NextToken();
+                        type = UnionType.UNION_ALL;
+                    }
+                    else if (tokenizer.LookaheadToken2().Equals("DISTINCT"))
+                    {
+                        tokenizer.NextToken();
+                    }
+                }
+                else if (token.Equals("EXCEPT") || token.Equals("MINUS"))
+                {
+                    tokenizer.NextToken();
+                    type = UnionType.EXCEPT;
+                }
+                else if (token.Equals("INTERSECT"))
+                {
+                    tokenizer.NextToken();
+                    type = UnionType.INTERSECT;
+                }
+                else
+                {
+                    break;
+                }
+                result = new SqlSelectUnionStatement(result, type, ParseQueryTerm(tokenizer, dialect), dialect);
+            }
+            ReservedNames.ParseOrderBy(result, tokenizer);
+            ReservedNames.ParseLimitOffset(result, tokenizer);
+            if (with.Size() > 0)
+            {
+                result.SetWithClause(with);
+            }
+            return result;
+        }
+
+        private static SqlQueryStatement ParseQueryTerm(SqlTokenizer tokenizer, Dialect dialect)
+        {
+            if (tokenizer.LookaheadToken2().Equals("("))
+            {
+                tokenizer.NextToken();
+                SqlQueryStatement inner = ParseQueryExpression(tokenizer, dialect);
+                tokenizer.EnsureNextToken(")");
+                return inner;
+            }
+            SqlSelectStatement select = new SqlSelectStatement(dialect);
+            ReservedNames.ParseSelectCore(select, tokenizer);
+            return select;
+        }
+
+        /// <summary>
+        /// Gives each parameter of the statement its value: named parameters (@p, :p) by name,
+        /// with or without the prefix and in any case; "?" by position. A parameter the
+        /// collection does not hold is an error.
+        /// </summary>
+        public void BindParameters(QueryParameterCollection parameters)
+        {
+            int position = 0;
+            foreach (SqlValueExpression parameter in statement.GetParameterList())
+            {
+                if (!parameter.IsParameter())
+                {
+                    continue;
+                }
+                QueryParameter value;
+                if (parameter.IsAnonymousParameter())
+                {
+                    value = parameters != null && position < parameters.Size() ? parameters.Get(position) : null;
+                    position++;
+                }
+                else
+                {
+                    value = parameters == null ? null : parameters.Get(parameter.GetParameterName());
+                }
+                if (value == null)
+                {
+                    throw new DataAccessException("SqlParser", "No value was given for parameter " + parameter.GetParameterName() + ".");
+                }
+                parameter.SetValue(new SqlValue(value.GetDataType(), value.GetValue(), null));
+            }
+        }
+
+        /// <summary>
+        /// Runs the normalization rules the option enables on the parsed statement; with no
+        /// option, those the connection configures (DbOptions.NormalizationOptions), else the
+        /// defaults. The engine carries the ResolveTableAlias rule.
+        /// </summary>
+        public static void Normalize(SqlParser parser, IDataConnection connection, NormalizationOption option)
+        {
+            if (option == null)
+            {
+                object configured = connection == null ? null : connection.GetDbOption(DbOptions.NormalizationOptions);
+                option = configured as NormalizationOption
+                    ?? NormalizationOption.BuildNormalizationOption(configured as string[] ?? NormalizationOption.DEFAULT_NORMALIZATIONS);
+            }
+            parser.Normalize(option, connection as IDataMetadata);
+        }
+
+        public void Normalize(NormalizationOption option, IDataMetadata metadata)
+        {
+            if (statement == null || option == null)
+            {
+                return;
+            }
+            if (option.NormalizeResolveTableAlias())
+            {
+                new TableAliasResolver().Modify(this);
+            }
+        }
+
+        public string GetOriginal()
+        {
+            return original;
+        }
+
+        public SqlStatement GetStatement()
+        {
+            return statement;
+        }
+
+        public StatementType GetStatementType()
+        {
+            return statementType;
+        }
+
+        public Dialect GetDialectProcessor()
+        {
+            return statement == null ? registeredDialect ?? Dialect.Default : statement.GetDialectProcessor();
+        }
+
+        public SqlQueryStatement GetSelect()
+        {
+            return statement as SqlQueryStatement;
+        }
+
+        public SqlInsertStatement GetInsert()
+        {
+            return statement as SqlInsertStatement;
+        }
+
+        public SqlUpsertStatement GetUpsert()
+        {
+            return statement as SqlUpsertStatement;
+        }
+
+        public SqlUpdateStatement GetUpdate()
+        {
+            return statement as SqlUpdateStatement;
+        }
+
+        public SqlDeleteStatement GetDelete()
+        {
+            return statement as SqlDeleteStatement;
+        }
+
+        public SqlExecStatement GetExec()
+        {
+            return statement as SqlExecStatement;
+        }
+
+        public SqlCallSPStatement GetCallable()
+        {
+            return statement as SqlCallSPStatement;
+        }
+
+        public SqlCreateTableStatement GetCreateTable()
+        {
+            return statement as SqlCreateTableStatement;
+        }
+
+        public SqlDropStatement GetDrop()
+        {
+            return statement as SqlDropStatement;
+        }
+
+        public SqlAlterTableStatement GetAlterTable()
+        {
+            return statement as SqlAlterTableStatement;
+        }
+
+        public SqlCacheStatement GetCache()
+        {
+            return statement as SqlCacheStatement;
+        }
+
+        public SqlReplicateStatement GetReplicate()
+        {
+            return statement as SqlReplicateStatement;
+        }
+
+        public SqlMergeStatement GetMerge()
+        {
+            return statement as SqlMergeStatement;
+        }
+
+        public SqlGetDeletedStatement GetGetDeleted()
+        {
+            return statement as SqlGetDeletedStatement;
+        }
+
+        public SqlLoadMemoryQueryStatement GetLoadMemoryQuery()
+        {
+            return statement as SqlLoadMemoryQueryStatement;
+        }
+
+        public SqlMemoryQueryStatement GetMemoryQuery()
+        {
+            return statement as SqlMemoryQueryStatement;
+        }
+
+        public bool IsStoredProcedure()
+        {
+            return statement is SqlExecStatement || statement is SqlCallSPStatement;
+        }
+
+        public object Clone()
+        {
+            return new SqlParser(original, statement == null ? null : (SqlStatement)statement.Clone(), statementType);
+        }
+
+        /// <summary>
+        /// The statement written back through its dialect.
+        /// </summary>
+        public override string ToString()
+        {
+            return statement == null ? original : SqlBuilder.CreateBuilder(statement.GetDialectProcessor()).Build(statement);
+        }
+    }
+}

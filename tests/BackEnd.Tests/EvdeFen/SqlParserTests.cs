@@ -1,0 +1,242 @@
+using System;
+using EvdeFen.Sql;
+using Xunit;
+
+namespace BackEnd.Tests.EvdeFen
+{
+    public class SqlParserTests
+    {
+        private static string RoundTrip(string sql)
+        {
+            SqlParser parser = SqlParser.Parse(sql);
+            string written = parser.ToString();
+            // What the engine writes must read back to the same tree, so writing it again gives the same text.
+            Assert.Equal(written, SqlParser.Parse(written).ToString());
+            return written;
+        }
+
+        [Fact]
+        public void Select_WithJoinsCriteriaGroupingAndPaging_IsReadAndWrittenBack()
+        {
+            string sql = "SELECT a.Id, COUNT(*) AS n FROM Orders AS a INNER JOIN Customers c ON a.CustomerId = c.Id "
+                + "WHERE a.Total > 10 AND (c.Name LIKE 'A%' OR c.Region NOT IN ('N', 'S')) AND a.Deleted IS NULL "
+                + "AND a.Placed BETWEEN '2020-01-01' AND '2021-01-01' GROUP BY a.Id HAVING COUNT(*) > 1 ORDER BY n DESC LIMIT 10 OFFSET 5";
+            SqlParser parser = SqlParser.Parse(sql);
+
+            Assert.Equal(StatementType.SELECT, parser.GetStatementType());
+            Assert.Equal(StatementType.Select, parser.GetStatementType());
+            SqlQueryStatement select = parser.GetSelect();
+            SqlTable orders = select.GetTable();
+            Assert.Equal("Orders", orders.GetName());
+            Assert.Equal("a", orders.GetAlias());
+            Assert.Equal(JoinType.INNER, orders.GetJoin().GetJoinType());
+            Assert.Equal("c", orders.GetJoin().GetTable().GetAlias());
+            Assert.True(select.IsJoinQuery());
+            Assert.Equal("a", ((SqlGeneralColumn)select.GetColumns().Get(0)).GetTableName());
+            Assert.True(((SqlFormulaColumn)select.GetColumns().Get(1)).IsAggregate());
+            Assert.Equal("n", select.GetColumns().Get(1).GetAlias());
+            Assert.Equal(SortOrder.Desc, select.GetOrderBy().Get(0).GetOrder());
+            Assert.Equal(10, select.GetLimit());
+            Assert.Equal(5, select.GetOffset());
+
+            SqlCondition where = (SqlCondition)select.GetCriteria();
+            Assert.Equal(SqlLogicalOperator.And, where.GetLogicOp());
+            SqlCriteria between = (SqlCriteria)where.GetRight();
+            Assert.Equal(ComparisonType.CUSTOM, between.GetOperator());
+            Assert.Equal("BETWEEN", between.GetCustomOp());
+
+            Assert.Equal(
+                "SELECT a.Id, COUNT(*) AS n FROM Orders AS a INNER JOIN Customers AS c ON a.CustomerId = c.Id "
+                + "WHERE a.Total > 10 AND (c.Name LIKE 'A%' OR c.Region NOT IN ('N', 'S')) AND a.Deleted IS NULL "
+                + "AND a.Placed BETWEEN '2020-01-01' AND '2021-01-01' GROUP BY a.Id HAVING COUNT(*) > 1 ORDER BY n DESC LIMIT 10 OFFSET 5",
+                RoundTrip(sql));
+        }
+
+        [Fact]
+        public void Select_TopNestedQueryUnionAndQuotedNames_AreWrittenBack()
+        {
+            Assert.Equal(
+                "SELECT TOP 5 * FROM (SELECT Id, [Unit Price] * 2 AS p FROM dbo.T WHERE NOT Id = 1) AS s",
+                RoundTrip("select top 5 * from (select Id, [Unit Price]*2 as p from dbo.T where not Id = 1) s"));
+            Assert.Equal(
+                "SELECT Id FROM A UNION ALL SELECT Id FROM B ORDER BY Id",
+                RoundTrip("SELECT Id FROM A UNION ALL SELECT Id FROM B ORDER BY Id"));
+            Assert.Equal(
+                "SELECT x.* FROM X AS x LEFT OUTER JOIN Y ON x.k = Y.k WHERE EXISTS (SELECT 1 FROM Z WHERE Z.k = x.k) AND x.v IN (SELECT v FROM W)",
+                RoundTrip("SELECT x.* FROM X x LEFT OUTER JOIN Y ON x.k = Y.k WHERE EXISTS (SELECT 1 FROM Z WHERE Z.k = x.k) AND x.v IN (SELECT v FROM W)"));
+            Assert.Equal("SELECT -(a + b) * 2, -c, 'it''s' FROM T", RoundTrip("SELECT -(a+b)*2, -c, 'it''s' FROM T"));
+        }
+
+        [Fact]
+        public void Insert_ValuesAndQuery_AreReadAndWrittenBack()
+        {
+            SqlParser parser = SqlParser.Parse("INSERT INTO Accounts (Name, Balance) VALUES ('Ann', 12.5)");
+            SqlInsertStatement insert = parser.GetInsert();
+            Assert.Equal(StatementType.INSERT, parser.GetStatementType());
+            Assert.Equal("Accounts", insert.GetTableName());
+            Assert.Equal("Balance", insert.GetColumns().Get(1).GetColumnName());
+            Assert.Equal("12.5", ((SqlValueExpression)insert.GetColumns().Get(1).GetValueExpr()).GetValue().GetValueAsString());
+            Assert.Equal("INSERT INTO Accounts (Name, Balance) VALUES ('Ann', 12.5)", parser.ToString());
+
+            Assert.Equal("INSERT INTO A (x) SELECT y FROM B WHERE y > 0", RoundTrip("INSERT INTO A (x) SELECT y FROM B WHERE y > 0"));
+            Assert.Equal("INSERT INTO A (x, y) VALUES (1, 2), (3, 4)", RoundTrip("insert into A (x, y) values (1, 2), (3, 4)"));
+        }
+
+        [Fact]
+        public void UpsertUpdateAndDelete_AreReadAndWrittenBack()
+        {
+            SqlParser upsert = SqlParser.Parse("UPSERT INTO Accounts (Id, Name) VALUES (@id, @name)");
+            Assert.Equal(StatementType.UPSERT, upsert.GetStatementType());
+            Assert.NotNull(upsert.GetUpsert());
+            Assert.Equal(2, upsert.GetStatement().GetParameterList().Size());
+            Assert.Equal("UPSERT INTO Accounts (Id, Name) VALUES (@id, @name)", upsert.ToString());
+
+            SqlParser update = SqlParser.Parse("UPDATE Accounts SET Name = 'Bo', Balance = Balance + 1 WHERE Id = 3");
+            Assert.Equal(StatementType.Update, update.GetStatementType());
+            Assert.Equal(2, update.GetUpdate().GetColumns().Size());
+            Assert.Equal("UPDATE Accounts SET Name = 'Bo', Balance = Balance + 1 WHERE Id = 3", update.ToString());
+
+            SqlParser delete = SqlParser.Parse("DELETE FROM Accounts WHERE Id = 3 OR Name IS NOT NULL");
+            Assert.Equal(StatementType.DELETE, delete.GetStatementType());
+            Assert.Equal("DELETE FROM Accounts WHERE Id = 3 OR Name IS NOT NULL", delete.ToString());
+        }
+
+        [Fact]
+        public void ExecAndCall_KeepNamedAndPositionalArguments()
+        {
+            SqlParser exec = SqlParser.Parse("EXEC GetTotal EndpointUrl = 'x/y', @Top = 10");
+            Assert.True(exec.IsStoredProcedure());
+            SqlExecStatement statement = exec.GetExec();
+            Assert.Equal("GetTotal", statement.GetProcedureName());
+            Assert.Equal("EndpointUrl", statement.GetColumns().Get(0).GetColumnName());
+            Assert.Equal("@Top", statement.GetColumns().Get(1).GetColumnName());
+            Assert.Equal("EXEC GetTotal EndpointUrl = 'x/y', @Top = 10", exec.ToString());
+            Assert.Equal("EXEC sp_rename 'a', 'b'", RoundTrip("EXECUTE sp_rename N'a', N'b'"));
+
+            SqlParser call = SqlParser.Parse("CALL Refresh(1, @p)");
+            Assert.Equal(2, call.GetCallable().GetParameterList().Size());
+            Assert.Equal("CALL Refresh(1, @p)", call.ToString());
+        }
+
+        [Fact]
+        public void CreateAndDropTable_AreReadAndWrittenBack()
+        {
+            SqlParser create = SqlParser.Parse("CREATE TABLE IF NOT EXISTS Items (Id int NOT NULL, Name varchar(50), Price decimal(10, 2) DEFAULT 0, PRIMARY KEY (Id))");
+            SqlCreateTableStatement statement = create.GetCreateTable();
+            Assert.True(statement.GetCreateIfNotExists());
+            Assert.True(statement.GetColumnDefinitions().Get(0).IsKey);
+            Assert.Equal("50", statement.GetColumnDefinitions().Get(1).ColumnSize);
+            Assert.Equal("2", statement.GetColumnDefinitions().Get(2).Scale);
+            Assert.Equal("CREATE TABLE IF NOT EXISTS Items (Id int NOT NULL, Name varchar(50), Price decimal(10, 2) DEFAULT 0, PRIMARY KEY (Id))", create.ToString());
+
+            SqlParser drop = SqlParser.Parse("DROP TABLE IF EXISTS Items");
+            Assert.Equal("TABLE", drop.GetDrop().DropTargetType());
+            Assert.True(drop.GetDrop().GetDropIfExist());
+            Assert.Equal("DROP TABLE IF EXISTS Items", drop.ToString());
+        }
+
+        [Fact]
+        public void CacheAndReplicate_AreReadAndWrittenBack()
+        {
+            SqlParser cache = SqlParser.Parse("CACHE Target WITH TRUNCATE, TRANSACTION = 't1' SELECT * FROM Src WHERE Id > 1");
+            SqlCacheStatement statement = cache.GetCache();
+            Assert.Equal(StatementType.CACHE, cache.GetStatementType());
+            Assert.Equal("Target", statement.GetTable().GetName());
+            Assert.True(statement.IsTruncate());
+            Assert.Equal("t1", statement.GetTransactionId());
+            Assert.IsType<SqlSelectStatement>(statement.GetCacheStatement());
+            Assert.Equal("CACHE Target WITH TRUNCATE, TRANSACTION = 't1' SELECT * FROM Src WHERE Id > 1", cache.ToString());
+
+            Assert.Equal("CACHE SCHEMA ONLY SELECT * FROM [My Table]", RoundTrip("CACHE SCHEMA ONLY SELECT * FROM [My Table]"));
+            Assert.True(SqlParser.Parse("CACHE RENAME A TO B").GetCache().IsRenameStatement());
+            Assert.True(SqlParser.Parse("CACHE COMMIT TRANSACTION t1").GetCache().IsCommitTransaction());
+
+            SqlParser replicate = SqlParser.Parse("REPLICATE Accounts, Contacts");
+            Assert.Equal(StatementType.REPLICATE, replicate.GetStatementType());
+            Assert.Equal(2, replicate.GetReplicate().GetIncludedTables().Size());
+            Assert.Equal("REPLICATE Accounts, Contacts", replicate.ToString());
+            Assert.Equal("REPLICATE Copy SELECT Id FROM Accounts", RoundTrip("REPLICATE Copy SELECT Id FROM Accounts"));
+        }
+
+        [Fact]
+        public void SyntaxError_ThrowsTheEngineExceptionSayingWhere()
+        {
+            SqlSyntaxException error = Assert.Throws<SqlSyntaxException>(() => SqlParser.Parse("SELECT Id FROM T WHERE Id = AND x = 1"));
+            Assert.Equal(28, error.GetPosition());
+            Assert.Contains("position 28", error.Message);
+            Assert.Contains("'AND'", error.Message);
+
+            Assert.IsAssignableFrom<DataAccessException>(Assert.ThrowsAny<Exception>(() => SqlParser.Parse("SELECT * FROM T extra garbage")));
+            Assert.Throws<SqlSyntaxException>(() => SqlParser.Parse("SELECT 'open FROM T"));
+            Assert.Throws<SqlSyntaxException>(() => SqlParser.Parse("INSERT INTO T (a, b) VALUES (1)"));
+        }
+
+        [Fact]
+        public void BindParameters_GivesNamedAndPositionalParametersTheirValues()
+        {
+            SqlParser named = SqlParser.Parse("SELECT * FROM T WHERE Name = @name AND Kind IN ('a', :kind) AND Owner = @name");
+            QueryParameterCollection values = new QueryParameterCollection();
+            values.Add(new QueryParameter("@KIND", "b"));
+            values.Add(new QueryParameter("name", "Ann"));
+            named.BindParameters(values);
+            SqlCollection<SqlValueExpression> parameters = named.GetStatement().GetParameterList();
+            Assert.Equal(3, parameters.Size());
+            Assert.Equal("Ann", parameters.Get(0).GetParameterValueAsString());
+            Assert.Equal("b", parameters.Get(1).GetParameterValueAsString());
+            Assert.Equal("Ann", parameters.Get(2).GetParameterValueAsString());
+            // The text keeps the parameters; values never go into it.
+            Assert.Equal("SELECT * FROM T WHERE Name = @name AND Kind IN ('a', :kind) AND Owner = @name", named.ToString());
+
+            SqlParser positional = SqlParser.Parse("SELECT 1 WHERE ? BETWEEN 1 AND ?");
+            QueryParameterCollection ordered = new QueryParameterCollection();
+            ordered.Add(new QueryParameter("first", 5));
+            ordered.Add(new QueryParameter("second", 4));
+            positional.BindParameters(ordered);
+            SqlConditionNode where = positional.GetSelect().GetCriteria();
+            Assert.True(where.IsEvaluatable());
+            Assert.False(where.Evaluate().GetValueAsBool());
+
+            QueryParameterCollection missing = new QueryParameterCollection();
+            missing.Add(new QueryParameter("@other", 1));
+            DataAccessException error = Assert.Throws<DataAccessException>(() => SqlParser.Parse("SELECT * FROM T WHERE a = @a").BindParameters(missing));
+            Assert.Contains("@a", error.Message);
+        }
+
+        [Fact]
+        public void Criteria_EvaluateTheComparisonRules()
+        {
+            Assert.True(Holds("5 BETWEEN 1 AND 5"));
+            Assert.False(Holds("6 BETWEEN 1 AND 5"));
+            Assert.True(Holds("'Abc' LIKE 'a_c'"));
+            Assert.True(Holds("'Abc' NOT LIKE 'b%'"));
+            Assert.True(Holds("10 > 9"));
+            Assert.True(Holds("'b' NOT IN ('a', 'c')"));
+            Assert.False(Holds("NULL = NULL"));
+            Assert.True(Holds("NULL IS NULL"));
+            Assert.True(Holds("NOT (1 = 2 OR 2 = 3) AND 1 + 2 * 3 = 7"));
+        }
+
+        private static bool Holds(string condition)
+        {
+            SqlConditionNode node = SqlParser.Parse("SELECT 1 WHERE " + condition).GetSelect().GetCriteria();
+            Assert.True(node.IsEvaluatable());
+            return node.Evaluate().GetValueAsBool();
+        }
+
+        [Fact]
+        public void Clone_CopiesTheTreeAndItsParameters()
+        {
+            SqlParser parser = SqlParser.Parse("SELECT a FROM T WHERE a = @a");
+            SqlParser copy = (SqlParser)parser.Clone();
+            copy.GetSelect().GetColumns().Get(0).SetAlias("b");
+            QueryParameterCollection values = new QueryParameterCollection();
+            values.Add(new QueryParameter("a", 1));
+            copy.BindParameters(values);
+
+            Assert.Equal("SELECT a FROM T WHERE a = @a", parser.ToString());
+            Assert.Equal("SELECT a AS b FROM T WHERE a = @a", copy.ToString());
+            Assert.Null(parser.GetStatement().GetParameterList().Get(0).GetParameterValue());
+            Assert.Equal("1", copy.GetStatement().GetParameterList().Get(0).GetParameterValueAsString());
+        }
+    }
+}
