@@ -7,7 +7,7 @@ namespace EvdeFen.Sql
     public class AlterTableAction : AlterAction
     {
         private readonly SqlAlterOptions alterOption;
-        private readonly SqlCollection<SqlColumnDefinition> columnDefinitions;
+        private SqlCollection<SqlColumnDefinition> columnDefinitions;
         private readonly bool hasIfNotExistsForColumn;
         private readonly bool hasColumnKeyword;
         private readonly bool hasIfExistsForColumn;
@@ -34,6 +34,11 @@ namespace EvdeFen.Sql
         public SqlCollection<SqlColumnDefinition> GetColumnDefinitions()
         {
             return columnDefinitions;
+        }
+
+        public void SetColumnDefinitions(SqlCollection<SqlColumnDefinition> definitions)
+        {
+            columnDefinitions = definitions;
         }
 
         public bool HasIfNotExistsForColumn()

@@ -30,7 +30,7 @@ namespace EvdeFen.Sql
             return token.Value;
         }
 
-        public RebuildOptions GetRebuildOptions()
+        public virtual RebuildOptions GetRebuildOptions()
         {
             return rebuildOptions;
         }
@@ -46,9 +46,66 @@ namespace EvdeFen.Sql
         /// <summary>
         /// An identifier in the quotes of the rebuild options, or in [ ] when it needs them.
         /// </summary>
-        public virtual string EncodeIdentifier(string name)
+        internal string QuoteName(string name)
         {
-            return rebuildOptions != null ? rebuildOptions.QuoteIdentifier(name) : RebuildOptions.SQL.QuoteIfNeeded(name);
+            RebuildOptions options = GetRebuildOptions();
+            return options != null ? options.QuoteIdentifier(name) : RebuildOptions.SQL.QuoteIfNeeded(name);
+        }
+
+        /// <summary>
+        /// The name with each closing quote character doubled, ready to stand between the quotes;
+        /// empty quotes leave it as it is.
+        /// </summary>
+        public virtual string EncodeIdentifier(string s, string startQuote, string endQuote)
+        {
+            if (string.IsNullOrEmpty(s) || string.IsNullOrEmpty(endQuote))
+            {
+                return s;
+            }
+            return s.Replace(endQuote, endQuote + endQuote);
+        }
+
+        /// <summary>
+        /// Reads a term only this dialect knows at the current position; null leaves it to the
+        /// engine's grammar, with no tokens consumed.
+        /// </summary>
+        public virtual SqlExpression ReadTerm(SqlTokenizer tokenizer)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Reads a select option of this dialect written right after SELECT [DISTINCT]; null when
+        /// there is none.
+        /// </summary>
+        public virtual SqlExpression ReadOption(SqlTokenizer tokenizer)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The text of a select option read by ReadOption; null writes nothing.
+        /// </summary>
+        public virtual string WriteOption(SqlExpression expr)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// A comparison operator of this dialect at the current position (not consumed), or null.
+        /// </summary>
+        public virtual string GetCustomCompareOp(SqlTokenizer tokenizer)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Row-limit text this dialect writes right after SELECT instead of the trailing
+        /// LIMIT/OFFSET; null keeps LIMIT/OFFSET.
+        /// </summary>
+        public virtual string BuildLimitOffset(SqlExpression limit, SqlExpression offset)
+        {
+            return null;
         }
 
         /// <summary>
@@ -190,15 +247,15 @@ namespace EvdeFen.Sql
                 case SqlAlterOptions.ADD_COLUMN:
                     return " ADD" + (action.HasColumnKeyword() ? " COLUMN" : "") + (action.HasIfNotExistsForColumn() ? " IF NOT EXISTS" : "") + " " + BuildColumnDefinition(definitions.Get(0));
                 case SqlAlterOptions.DROP_COLUMN:
-                    return " DROP COLUMN" + (action.HasIfExistsForColumn() ? " IF EXISTS" : "") + " " + EncodeIdentifier(definitions.Get(0).ColumnName);
+                    return " DROP COLUMN" + (action.HasIfExistsForColumn() ? " IF EXISTS" : "") + " " + QuoteName(definitions.Get(0).ColumnName);
                 case SqlAlterOptions.ALTER_COLUMN:
                     SqlColumnDefinition definition = definitions.Get(0);
-                    return " ALTER COLUMN " + EncodeIdentifier(definition.ColumnName) + " TYPE " + DialectUtilities.AppendDataType(definition.DataType, definition.ColumnSize, definition.Scale);
+                    return " ALTER COLUMN " + QuoteName(definition.ColumnName) + " TYPE " + DialectUtilities.AppendDataType(definition.DataType, definition.ColumnSize, definition.Scale);
                 case SqlAlterOptions.RENAME_TABLE:
-                    return " RENAME TO " + EncodeIdentifier(((ReNameTableAction)action).GetNameToTable().GetName());
+                    return " RENAME TO " + QuoteName(((ReNameTableAction)action).GetNameToTable().GetName());
                 case SqlAlterOptions.RENAME_COLUMN:
                     ReNameColumnAction rename = (ReNameColumnAction)action;
-                    return " RENAME COLUMN " + EncodeIdentifier(rename.GetSrcColumn().GetColumnName()) + " TO " + EncodeIdentifier(rename.GetNameToColumn().GetColumnName());
+                    return " RENAME COLUMN " + QuoteName(rename.GetSrcColumn().GetColumnName()) + " TO " + QuoteName(rename.GetNameToColumn().GetColumnName());
                 case SqlAlterOptions.ADD_FOREIGN_KEY:
                     AddForeignKeyAction foreignKey = (AddForeignKeyAction)action;
                     return " ADD FOREIGN KEY (" + builder.BuildColumnNames(foreignKey.GetForeignKey()) + ") REFERENCES " + builder.BuildTableName(foreignKey.GetParentTable()) + " (" + builder.BuildColumnNames(foreignKey.GetParentColumns()) + ")";
@@ -217,7 +274,7 @@ namespace EvdeFen.Sql
         public virtual string BuildColumnDefinition(SqlColumnDefinition definition)
         {
             SqlTextBuilder buffer = new SqlTextBuilder();
-            buffer.Append(EncodeIdentifier(definition.ColumnName)).Append(" ").Append(DialectUtilities.AppendDataType(definition.DataType, definition.ColumnSize, definition.Scale));
+            buffer.Append(QuoteName(definition.ColumnName)).Append(" ").Append(DialectUtilities.AppendDataType(definition.DataType, definition.ColumnSize, definition.Scale));
             if (!definition.IsNullable)
             {
                 buffer.Append(" NOT NULL");
@@ -247,7 +304,7 @@ namespace EvdeFen.Sql
             {
                 if (definition.IsKey)
                 {
-                    buffer.Append(buffer.Length() == 0 ? "PRIMARY KEY (" : ", ").Append(EncodeIdentifier(definition.ColumnName));
+                    buffer.Append(buffer.Length() == 0 ? "PRIMARY KEY (" : ", ").Append(QuoteName(definition.ColumnName));
                 }
             }
             return buffer.Length() == 0 ? "" : buffer.Append(")").ToString();

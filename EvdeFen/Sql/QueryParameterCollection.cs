@@ -39,7 +39,7 @@ namespace EvdeFen.Sql
         {
             foreach (QueryParameter parameter in items)
             {
-                if (parameter.NameIs(name))
+                if (parameter != null && parameter.NameIs(name))
                 {
                     return parameter;
                 }
@@ -50,6 +50,21 @@ namespace EvdeFen.Sql
         public void Set(int index, QueryParameter parameter)
         {
             items[index] = parameter;
+        }
+
+        /// <summary>
+        /// Grows the collection with empty slots, or cuts it, to the given size.
+        /// </summary>
+        public void SetSize(int size)
+        {
+            while (items.Count < size)
+            {
+                items.Add(null);
+            }
+            if (items.Count > size)
+            {
+                items.RemoveRange(size, items.Count - size);
+            }
         }
 
         public bool Remove(QueryParameter parameter)

@@ -37,6 +37,28 @@ namespace EvdeFen.Sql
             this.storesLowercaseIdentifiers = storesLowercaseIdentifiers;
         }
 
+        private string paraNamePattern;
+
+        public RebuildOptions Clone()
+        {
+            RebuildOptions copy = (RebuildOptions)MemberwiseClone();
+            return copy;
+        }
+
+        /// <summary>
+        /// How the builder writes parameters: "?" for all, a pattern with {0} for the bare name,
+        /// or null to keep them as written.
+        /// </summary>
+        public void SetParaNamePattern(string pattern)
+        {
+            paraNamePattern = pattern;
+        }
+
+        public string GetParaNamePattern()
+        {
+            return paraNamePattern;
+        }
+
         public string GetParameterMarker()
         {
             return parameterMarker;

@@ -265,6 +265,7 @@ namespace EvdeFen.Sql
             {
                 tokenizer.NextToken();
             }
+            select.SetOption(select.GetDialectProcessor().ReadOption(tokenizer));
             if (tokenizer.LookaheadToken2().Equals("TOP"))
             {
                 tokenizer.NextToken();

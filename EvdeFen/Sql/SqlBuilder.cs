@@ -16,6 +16,9 @@ namespace EvdeFen.Sql
         private readonly Dialect dialect;
         private RebuildOptions options;
         private SqlStatement statement;
+        private SqlExpression limitOverride;
+        private SqlExpression offsetOverride;
+        private bool limitSet;
 
         protected SqlBuilder(Dialect dialect)
         {
@@ -31,6 +34,115 @@ namespace EvdeFen.Sql
         public static SqlBuilder CreateBuilder(Dialect dialect)
         {
             return new SqlBuilder(dialect);
+        }
+
+        /// <summary>
+        /// A builder quoting and limiting the way the named database does (SQL, SqlServer,
+        /// MySQL, PostgreSQL, SQLite, Oracle, DB2); an unknown name gets the engine's own SQL.
+        /// </summary>
+        public static SqlBuilder CreateBuilder(string databaseName)
+        {
+            SqlBuilder builder = new SqlBuilder(null);
+            switch ((databaseName ?? "").ToUpperInvariant())
+            {
+                case "SQL":
+                case "SQLSERVER": builder.options = RebuildOptions.SQL; break;
+                case "MYSQL": builder.options = RebuildOptions.MySQL; break;
+                case "POSTGRESQL": builder.options = RebuildOptions.PostgreSQL; break;
+                case "SQLITE": builder.options = RebuildOptions.SQLite; break;
+                case "ORACLE": builder.options = RebuildOptions.Oracle; break;
+                case "DB2": builder.options = RebuildOptions.DB2; break;
+            }
+            return builder;
+        }
+
+        /// <summary>
+        /// Sets the columns of the statement given to SetStatement.
+        /// </summary>
+        public void SetColumns(SqlCollection<SqlColumn> columns)
+        {
+            if (statement is SqlQueryStatement)
+            {
+                ((SqlQueryStatement)statement).SetColumns(columns);
+            }
+            else if (statement is SqlXsertStatement)
+            {
+                ((SqlXsertStatement)statement).SetColumns(columns);
+            }
+            else if (statement is SqlUpdateStatement)
+            {
+                ((SqlUpdateStatement)statement).SetColumns(columns);
+            }
+            else
+            {
+                throw new DataAccessException("SqlBuilder", "A " + statement.GetType().Name + " takes no columns.");
+            }
+        }
+
+        public void SetCreateStatement(SqlCreateTableStatement create)
+        {
+            statement = create;
+        }
+
+        public void SetCreateColumns(SqlCollection<SqlColumnDefinition> definitions)
+        {
+            SqlCreateTableStatement create = (SqlCreateTableStatement)statement;
+            create.GetColumnDefinitions().Clear();
+            create.GetColumnDefinitions().AddAll(definitions);
+        }
+
+        public void SetUpdateStatement(SqlUpdateStatement update)
+        {
+            statement = update;
+        }
+
+        /// <summary>
+        /// The SET list of the UPDATE given to SetUpdateStatement: each column with its value.
+        /// </summary>
+        public void SetUpdateColumns(SqlCollection<SqlColumn> columns)
+        {
+            ((SqlUpdateStatement)statement).SetColumns(columns);
+        }
+
+        /// <summary>
+        /// One VALUES row for the INSERT/UPSERT given to SetStatement: the value expression of
+        /// each column, in order.
+        /// </summary>
+        public void SetValues(SqlCollection<SqlColumn> columns)
+        {
+            SqlExpression[] row = new SqlExpression[columns.Size()];
+            for (int i = 0; i < row.Length; i++)
+            {
+                row[i] = columns.Get(i).GetValueExpr();
+            }
+            SqlCollection<SqlExpression[]> rows = new SqlCollection<SqlExpression[]>();
+            rows.Add(row);
+            ((SqlXsertStatement)statement).SetValues(rows);
+        }
+
+        public Dialect GetDialectProcessor()
+        {
+            return dialect;
+        }
+
+        /// <summary>
+        /// CROSS APPLY (or OUTER APPLY) function(args) [AS alias] [WITH (definitions)].
+        /// </summary>
+        public string BuildCrossApply(SqlCrossApply apply)
+        {
+            SqlTextBuilder buffer = new SqlTextBuilder();
+            WriteApply(apply, buffer);
+            return buffer.ToString().TrimStart();
+        }
+
+        public void SetCriteria(SqlConditionNode criteria)
+        {
+            statement.SetCriteria(criteria);
+        }
+
+        public void SetTable(SqlTable table)
+        {
+            statement.SetTable(table);
         }
 
         /// <summary>
@@ -57,9 +169,31 @@ namespace EvdeFen.Sql
             this.statement = statement;
         }
 
+        /// <summary>
+        /// Writes the statement given to SetStatement; a limit set with SetLimitOrTop applies to
+        /// the written text only, not to the statement.
+        /// </summary>
         public string Build()
         {
+            SqlQueryStatement query = statement as SqlQueryStatement;
+            if (limitSet && query != null)
+            {
+                query = (SqlQueryStatement)query.Clone();
+                query.SetLimitExpr(limitOverride);
+                query.SetOffsetExpr(offsetOverride);
+                return Build(query);
+            }
             return Build(statement);
+        }
+
+        /// <summary>
+        /// The row limit and offset Build writes (as LIMIT/OFFSET or TOP, as the options say).
+        /// </summary>
+        public void SetLimitOrTop(SqlExpression limit, SqlExpression offset)
+        {
+            limitOverride = limit;
+            offsetOverride = offset;
+            limitSet = true;
         }
 
         public string Build(SqlStatement statement)
@@ -184,7 +318,7 @@ namespace EvdeFen.Sql
             {
                 return "";
             }
-            return options != null ? options.QuoteIdentifier(name) : dialect.EncodeIdentifier(name);
+            return options != null ? options.QuoteIdentifier(name) : dialect.QuoteName(name);
         }
 
         private void WriteStatement(SqlStatement statement, SqlTextBuilder buffer)
@@ -337,6 +471,7 @@ namespace EvdeFen.Sql
                 buffer.Append(" ");
             }
             bool top = query.IsTop() || (options != null && options.GetUseTop());
+            bool limitWritten = false;
             SqlSelectUnionStatement union = query as SqlSelectUnionStatement;
             if (union != null)
             {
@@ -358,7 +493,21 @@ namespace EvdeFen.Sql
                 {
                     buffer.Append("DISTINCT ");
                 }
-                if (top && query.GetLimitExpr() != null)
+                if (query.GetOption() != null)
+                {
+                    string option = dialect.WriteOption(query.GetOption());
+                    if (!string.IsNullOrEmpty(option))
+                    {
+                        buffer.Append(option).Append(" ");
+                    }
+                }
+                string dialectLimit = query.GetLimitExpr() == null && query.GetOffsetExpr() == null ? null : dialect.BuildLimitOffset(query.GetLimitExpr(), query.GetOffsetExpr());
+                if (dialectLimit != null)
+                {
+                    buffer.Append(dialectLimit.EndsWith(" ") ? dialectLimit : dialectLimit + " ");
+                    limitWritten = true;
+                }
+                else if (top && query.GetLimitExpr() != null)
                 {
                     buffer.Append("TOP ").Append(BuildExpression(query.GetLimitExpr())).Append(" ");
                 }
@@ -395,7 +544,10 @@ namespace EvdeFen.Sql
                 }
             }
             WriteOrderBy(query.GetOrderBy(), buffer);
-            WriteLimit(top ? null : query.GetLimitExpr(), query.GetOffsetExpr(), top, buffer);
+            if (!limitWritten)
+            {
+                WriteLimit(top ? null : query.GetLimitExpr(), query.GetOffsetExpr(), top, buffer);
+            }
         }
 
         private void WriteUnionPart(SqlQueryStatement part, SqlTextBuilder buffer)
@@ -575,6 +727,26 @@ namespace EvdeFen.Sql
             WriteStatement(cache.GetCacheStatement(), buffer);
         }
 
+        private void WriteApply(SqlCrossApply apply, SqlTextBuilder buffer)
+        {
+            buffer.Append(apply.IsOuter() ? " OUTER APPLY " : " CROSS APPLY ").Append(BuildExpression(apply.GetTableValuedFunction()));
+            if (!string.IsNullOrEmpty(apply.GetAlias()))
+            {
+                buffer.Append(" AS ").Append(Quote(apply.GetAlias()));
+            }
+            if (apply.GetColumnDefinitions().Size() > 0)
+            {
+                buffer.Append(" WITH (");
+                bool first = true;
+                foreach (SqlColumnDefinition definition in apply.GetColumnDefinitions())
+                {
+                    buffer.Append(first ? "" : ", ").Append(dialect.BuildColumnDefinition(definition));
+                    first = false;
+                }
+                buffer.Append(")");
+            }
+        }
+
         private static bool HasOption(SqlCacheStatement cache, string name)
         {
             foreach (SqlCacheOption option in cache.GetOptions())
@@ -621,6 +793,11 @@ namespace EvdeFen.Sql
             {
                 buffer.Append(" AS ").Append(Quote(table.GetAlias()));
             }
+            SqlCrossApply apply = table.GetCrossApply();
+            if (apply != null)
+            {
+                WriteApply(apply, buffer);
+            }
             SqlJoin join = table.GetJoin();
             if (join != null)
             {
@@ -657,7 +834,7 @@ namespace EvdeFen.Sql
             SqlValueExpression value = expr as SqlValueExpression;
             if (value != null)
             {
-                return value.IsParameter() ? value.GetParameterName() : WriteValue(value.GetValue());
+                return value.IsParameter() ? WriteParameter(value.GetParameterName()) : WriteValue(value.GetValue());
             }
             if (expr is SqlWildcardColumn)
             {
@@ -668,6 +845,24 @@ namespace EvdeFen.Sql
             if (formula != null)
             {
                 return WriteFormula(formula);
+            }
+            SqlCaseExpression caseExpr = expr as SqlCaseExpression;
+            if (caseExpr != null)
+            {
+                SqlTextBuilder text = new SqlTextBuilder().Append("CASE");
+                if (caseExpr.GetOperand() != null)
+                {
+                    text.Append(" ").Append(BuildExpression(caseExpr.GetOperand()));
+                }
+                for (int i = 0; i < caseExpr.GetWhenExpressions().Size(); i++)
+                {
+                    text.Append(" WHEN ").Append(BuildExpression(caseExpr.GetWhenExpressions().Get(i))).Append(" THEN ").Append(BuildExpression(caseExpr.GetThenExpressions().Get(i)));
+                }
+                if (caseExpr.GetElseExpression() != null)
+                {
+                    text.Append(" ELSE ").Append(BuildExpression(caseExpr.GetElseExpression()));
+                }
+                return text.Append(" END").ToString();
             }
             if (expr is SqlConstantColumn || expr is SqlOperationColumn || expr is SqlSubQueryColumn)
             {
@@ -708,6 +903,25 @@ namespace EvdeFen.Sql
                 return WriteCondition((SqlConditionNode)expr);
             }
             throw new DataAccessException("SqlBuilder", "A " + expr.GetType().Name + " cannot be written back as SQL.");
+        }
+
+        /// <summary>
+        /// A parameter as written, or in the build options' pattern ("?", or a pattern with {0}
+        /// for the bare name) when one is set.
+        /// </summary>
+        private string WriteParameter(string name)
+        {
+            return FormatParameter(name, options);
+        }
+
+        internal static string FormatParameter(string name, RebuildOptions options)
+        {
+            string pattern = options == null ? null : options.GetParaNamePattern();
+            if (pattern == null || name == "?")
+            {
+                return name;
+            }
+            return pattern.Contains("{0}") ? string.Format(pattern, QueryParameter.Bare(name)) : pattern;
         }
 
         private string JoinExpressions(SqlExpression[] items)

@@ -92,6 +92,28 @@ namespace EvdeFen.Sql
             this.valueExpr = valueExpr;
         }
 
+        /// <summary>
+        /// The value assigned to the column (INSERT, UPDATE, EXEC), evaluated; NULL when there
+        /// is none or it cannot be evaluated yet.
+        /// </summary>
+        public SqlValue EvaluateValue()
+        {
+            return valueExpr != null && valueExpr.IsEvaluatable() ? valueExpr.Evaluate() : SqlValue.GetNullValueInstance();
+        }
+
+        /// <summary>
+        /// True when no value is assigned or the assigned value is NULL (a bound parameter
+        /// counts by its value, an unbound one as not null).
+        /// </summary>
+        public bool IsValueNull()
+        {
+            if (valueExpr == null)
+            {
+                return true;
+            }
+            return valueExpr.IsEvaluatable() && valueExpr.Evaluate().IsNull();
+        }
+
         public virtual SqlExpression GetExpr()
         {
             return this;

@@ -10,6 +10,11 @@ namespace EvdeFen.Sql
         private string tableType;
         private string commitType;
 
+        public SqlCreateTableStatement()
+            : base(null)
+        {
+        }
+
         public SqlCreateTableStatement(Dialect dialectProcessor)
             : base(dialectProcessor)
         {

@@ -51,6 +51,26 @@ namespace EvdeFen.Sql
             return right;
         }
 
+        /// <summary>
+        /// The column or function name on the left, or null when the left is another kind of
+        /// expression.
+        /// </summary>
+        public string GetResolvedLeftName()
+        {
+            return NameOf(left);
+        }
+
+        public string GetResolvedRightName()
+        {
+            return NameOf(right);
+        }
+
+        private static string NameOf(SqlExpression expr)
+        {
+            SqlColumn column = expr as SqlColumn;
+            return column is SqlGeneralColumn || column is SqlFormulaColumn ? column.GetColumnName() : null;
+        }
+
         public ComparisonType GetOperator()
         {
             return op;

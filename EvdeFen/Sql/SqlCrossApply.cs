@@ -1,22 +1,49 @@
 namespace EvdeFen.Sql
 {
     /// <summary>
-    /// CROSS APPLY / OUTER APPLY of a table expression.
+    /// CROSS APPLY / OUTER APPLY of a table-valued function, with its alias, the column
+    /// definitions of an optional WITH (...) list, and the table the engine stands in for its
+    /// rows once they are fetched (null until then).
     /// </summary>
     public class SqlCrossApply : ISqlCloneable
     {
-        private readonly SqlTable table;
-        private readonly bool isOuter;
+        private readonly SqlFormulaColumn tableValuedFunction;
+        private readonly string alias;
+        private readonly SqlCollection<SqlColumnDefinition> columnDefinitions;
+        private readonly SqlTable pseudoTable;
+        private bool isOuter;
 
-        public SqlCrossApply(SqlTable table, bool isOuter)
+        public SqlCrossApply(SqlFormulaColumn tableValuedFunction, string alias, SqlCollection<SqlColumnDefinition> columnDefinitions, SqlTable pseudoTable)
         {
-            this.table = table;
+            this.tableValuedFunction = tableValuedFunction;
+            this.alias = alias;
+            this.columnDefinitions = columnDefinitions ?? new SqlCollection<SqlColumnDefinition>();
+            this.pseudoTable = pseudoTable;
+        }
+
+        public SqlTable GetPseudoTable()
+        {
+            return pseudoTable;
+        }
+
+        public void SetOuter(bool isOuter)
+        {
             this.isOuter = isOuter;
         }
 
-        public SqlTable GetTable()
+        public SqlFormulaColumn GetTableValuedFunction()
         {
-            return table;
+            return tableValuedFunction;
+        }
+
+        public string GetAlias()
+        {
+            return alias;
+        }
+
+        public SqlCollection<SqlColumnDefinition> GetColumnDefinitions()
+        {
+            return columnDefinitions;
         }
 
         public bool IsOuter()
@@ -26,7 +53,9 @@ namespace EvdeFen.Sql
 
         public object Clone()
         {
-            return new SqlCrossApply((SqlTable)table.Clone(), isOuter);
+            SqlCrossApply copy = new SqlCrossApply((SqlFormulaColumn)tableValuedFunction.Clone(), alias, (SqlCollection<SqlColumnDefinition>)columnDefinitions.Clone(), pseudoTable == null ? null : (SqlTable)pseudoTable.Clone());
+            copy.isOuter = isOuter;
+            return copy;
         }
     }
 }

@@ -107,6 +107,12 @@ namespace EvdeFen.Sql
 
         private static SqlConditionNode ParseComparison(SqlExpression left, SqlTokenizer tokenizer, SqlStatement statement)
         {
+            string customOp = statement.GetDialectProcessor().GetCustomCompareOp(tokenizer);
+            if (customOp != null)
+            {
+                tokenizer.NextToken();
+                return new SqlCriteria(left, ComparisonType.CUSTOM, customOp, ParseExpression(tokenizer, statement));
+            }
             SqlToken token = tokenizer.LookaheadToken2();
             ComparisonType op = ComparisonOf(token);
             if (op != ComparisonType.NONE)
@@ -315,6 +321,11 @@ namespace EvdeFen.Sql
 
         private static SqlExpression ParsePrimary(SqlTokenizer tokenizer, SqlStatement statement)
         {
+            SqlExpression custom = statement.GetDialectProcessor().ReadTerm(tokenizer);
+            if (custom != null)
+            {
+                return custom;
+            }
             SqlToken token = tokenizer.LookaheadToken2();
             if (token.IsEmpty())
             {
@@ -336,6 +347,11 @@ namespace EvdeFen.Sql
                     return new SqlValueExpression(SqlValueType.BOOLEAN, token.Value.ToUpperInvariant() == "TRUE");
                 case TokenKind.Parameter:
                     tokenizer.NextToken();
+                    if (token.Value.StartsWith("@@", StringComparison.Ordinal))
+                    {
+                        // A server variable (@@IDENTITY, @@session.x): written back as is, never bound.
+                        return new SqlLiteralExpression(token.Value);
+                    }
                     SqlValueExpression parameter = new SqlValueExpression(token.Value);
                     tokenizer.AddParameter(parameter);
                     return parameter;
@@ -369,7 +385,7 @@ namespace EvdeFen.Sql
                 case TokenKind.Keyword:
                     if (token.Equals("CASE"))
                     {
-                        throw tokenizer.NotImplemented("CASE expressions are not supported.");
+                        return ParseCase(tokenizer, statement);
                     }
                     if (!KEYWORD_FUNCTIONS.Contains(token.Value) || !IsFollowedByOpen(tokenizer))
                     {
@@ -380,6 +396,33 @@ namespace EvdeFen.Sql
                     return ParseNamed(tokenizer, statement);
             }
             throw tokenizer.MalformedSql("Expected a value but found '" + token + "'.");
+        }
+
+        /// <summary>
+        /// CASE [operand] WHEN x THEN y ... [ELSE z] END.
+        /// </summary>
+        private static SqlExpression ParseCase(SqlTokenizer tokenizer, SqlStatement statement)
+        {
+            tokenizer.EnsureNextToken("CASE");
+            SqlExpression operand = tokenizer.LookaheadToken2().Equals("WHEN") ? null : ParseExpression(tokenizer, statement);
+            SqlCollection<SqlExpression> whens = new SqlCollection<SqlExpression>();
+            SqlCollection<SqlExpression> thens = new SqlCollection<SqlExpression>();
+            do
+            {
+                tokenizer.EnsureNextToken("WHEN");
+                whens.Add(operand == null ? ParseCondition(tokenizer, statement) : ParseExpression(tokenizer, statement));
+                tokenizer.EnsureNextToken("THEN");
+                thens.Add(ParseExpression(tokenizer, statement));
+            }
+            while (tokenizer.LookaheadToken2().Equals("WHEN"));
+            SqlExpression elseExpr = null;
+            if (tokenizer.LookaheadToken2().Equals("ELSE"))
+            {
+                tokenizer.NextToken();
+                elseExpr = ParseExpression(tokenizer, statement);
+            }
+            tokenizer.EnsureNextToken("END");
+            return new SqlCaseExpression(operand, whens, thens, elseExpr);
         }
 
         private static bool IsFollowedByOpen(SqlTokenizer tokenizer)

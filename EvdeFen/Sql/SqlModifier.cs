@@ -288,6 +288,12 @@ namespace EvdeFen.Sql
             {
                 Visit(column.GetExpr());
             }
+            else if (column is SqlCaseExpression)
+            {
+                SqlCaseExpression caseExpr = (SqlCaseExpression)column;
+                Visit(caseExpr.GetWhenExpressions());
+                Visit(caseExpr.GetThenExpressions());
+            }
             if (column.GetValueExpr() != null)
             {
                 CLAUSE_TYPE saved = _clause;

@@ -330,8 +330,10 @@ namespace EvdeFen.Sql
             if (option == null)
             {
                 object configured = connection == null ? null : connection.GetDbOption(DbOptions.NormalizationOptions);
-                option = configured as NormalizationOption
-                    ?? NormalizationOption.BuildNormalizationOption(configured as string[] ?? NormalizationOption.DEFAULT_NORMALIZATIONS);
+                string[] names = configured is string ? ((string)configured).Split(',')
+                    : configured is object[] ? Array.ConvertAll((object[])configured, Convert.ToString)
+                    : NormalizationOption.DEFAULT_NORMALIZATIONS;
+                option = configured as NormalizationOption ?? NormalizationOption.BuildNormalizationOption(names);
             }
             parser.Normalize(option, connection as IDataMetadata);
         }

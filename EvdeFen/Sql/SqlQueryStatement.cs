@@ -21,7 +21,7 @@ namespace EvdeFen.Sql
         protected bool fromLast;
         protected bool useTop;
         protected SqlCollection<SqlTable> withClause = new SqlCollection<SqlTable>();
-        protected SqlCollection<SqlCacheOption> option = new SqlCollection<SqlCacheOption>();
+        protected SqlExpression option;
 
         protected SqlQueryStatement(Dialect dialectProcessor)
             : base(dialectProcessor)
@@ -180,14 +180,17 @@ namespace EvdeFen.Sql
             withClause = with ?? new SqlCollection<SqlTable>();
         }
 
-        public SqlCollection<SqlCacheOption> GetOption()
+        /// <summary>
+        /// The dialect's select option (read by Dialect.ReadOption), or null.
+        /// </summary>
+        public SqlExpression GetOption()
         {
             return option;
         }
 
-        public void SetOption(SqlCollection<SqlCacheOption> option)
+        public void SetOption(SqlExpression option)
         {
-            this.option = option ?? new SqlCollection<SqlCacheOption>();
+            this.option = option;
         }
 
         /// <summary>
@@ -208,7 +211,7 @@ namespace EvdeFen.Sql
         /// <summary>
         /// True when a FROM item joins another table.
         /// </summary>
-        public bool IsJoinQuery()
+        public override bool IsJoinQuery()
         {
             if (tables.Size() > 1)
             {
@@ -283,7 +286,7 @@ namespace EvdeFen.Sql
             fromLast = other.fromLast;
             useTop = other.useTop;
             withClause = (SqlCollection<SqlTable>)other.withClause.Clone();
-            option = (SqlCollection<SqlCacheOption>)other.option.Clone();
+            option = other.option == null ? null : (SqlExpression)other.option.Clone();
         }
     }
 }

@@ -11,7 +11,7 @@ namespace EvdeFen.Sql
         private Dialect dialectProcessor;
         protected SqlTable table;
         protected string tableName;
-        protected SqlCollection<SqlValueExpression> parameterList = new SqlCollection<SqlValueExpression>();
+        protected SqlCollection<SqlValueExpression> parameterList;
         protected SqlCollection<SqlCacheOption> statementOptions = new SqlCollection<SqlCacheOption>();
 
         protected SqlStatement(Dialect dialectProcessor)
@@ -50,6 +50,107 @@ namespace EvdeFen.Sql
             return tableName;
         }
 
+        /// <summary>
+        /// The FROM item (or target table) a qualifier names, by alias or name without case; with
+        /// no qualifier, the main table. Null when none matches.
+        /// </summary>
+        public SqlTable GetResolvedTable(string nameOrAlias)
+        {
+            if (string.IsNullOrEmpty(nameOrAlias))
+            {
+                return GetTable();
+            }
+            SqlQueryStatement query = this as SqlQueryStatement;
+            System.Collections.Generic.IEnumerable<SqlTable> roots = query != null ? (System.Collections.Generic.IEnumerable<SqlTable>)query.GetTables() : new[] { GetTable() };
+            foreach (SqlTable root in roots)
+            {
+                SqlTable found = FindTable(root, nameOrAlias);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        private static SqlTable FindTable(SqlTable table, string nameOrAlias)
+        {
+            for (SqlTable current = table; current != null; current = current.GetJoin() == null ? null : current.GetJoin().GetTable())
+            {
+                if (current.GetNestedJoin() != null)
+                {
+                    SqlTable nested = FindTable(current.GetNestedJoin(), nameOrAlias);
+                    if (nested != null)
+                    {
+                        return nested;
+                    }
+                }
+                if (string.Equals(current.GetAlias(), nameOrAlias, StringComparison.OrdinalIgnoreCase) || string.Equals(current.GetName(), nameOrAlias, StringComparison.OrdinalIgnoreCase))
+                {
+                    return current;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The name of the table GetResolvedTable finds; the qualifier itself when none matches.
+        /// </summary>
+        public string GetResolvedTableName(string nameOrAlias)
+        {
+            SqlTable table = GetResolvedTable(nameOrAlias);
+            return table == null ? nameOrAlias : table.GetName();
+        }
+
+        /// <summary>
+        /// The select-list item a (qualified) name stands for: the item with that alias or name
+        /// and, when a qualifier is given, reading that table; else a plain column of the
+        /// resolved table.
+        /// </summary>
+        public SqlColumn GetResolvedColumn(string tableName, string columnName)
+        {
+            SqlTable table = string.IsNullOrEmpty(tableName) ? null : GetResolvedTable(tableName);
+            SqlCollection<SqlColumn> columns = GetColumns();
+            if (columns != null)
+            {
+                foreach (SqlColumn column in columns)
+                {
+                    bool named = string.Equals(column.GetAlias(), columnName, StringComparison.OrdinalIgnoreCase);
+                    bool sameTable = table == null || column.GetTable() == null || string.Equals(column.GetTableName(), table.GetAlias(), StringComparison.OrdinalIgnoreCase) || string.Equals(column.GetTableName(), table.GetName(), StringComparison.OrdinalIgnoreCase);
+                    if (named && sameTable)
+                    {
+                        return column;
+                    }
+                }
+            }
+            return new SqlGeneralColumn(table ?? (string.IsNullOrEmpty(tableName) ? null : new SqlTable(tableName)), columnName);
+        }
+
+        /// <summary>
+        /// True when the statement reads more than one table through joins.
+        /// </summary>
+        public virtual bool IsJoinQuery()
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// The names of the statement's columns in order ("*" for a wildcard).
+        /// </summary>
+        public SqlCollection<string> GetColumnNames()
+        {
+            SqlCollection<string> names = new SqlCollection<string>();
+            SqlCollection<SqlColumn> columns = GetColumns();
+            if (columns != null)
+            {
+                foreach (SqlColumn column in columns)
+                {
+                    names.Add(column.GetColumnName());
+                }
+            }
+            return names;
+        }
+
         public virtual SqlCollection<SqlColumn> GetColumns()
         {
             return null;
@@ -72,8 +173,8 @@ namespace EvdeFen.Sql
         }
 
         /// <summary>
-        /// The @parameters of the statement, in the order they appear in its text (a clone finds
-        /// its own copies by walking its tree).
+        /// The @parameters of the statement, in the order they appear in its text. A statement
+        /// built in code or cloned finds them by walking its tree.
         /// </summary>
         public SqlCollection<SqlValueExpression> GetParameterList()
         {
@@ -86,7 +187,7 @@ namespace EvdeFen.Sql
 
         public void SetParameterList(SqlCollection<SqlValueExpression> parameters)
         {
-            parameterList = parameters ?? new SqlCollection<SqlValueExpression>();
+            parameterList = parameters;
         }
 
         public SqlCollection<SqlCacheOption> GetStatementOptions()
@@ -122,9 +223,20 @@ namespace EvdeFen.Sql
             statementOptions = (SqlCollection<SqlCacheOption>)obj.statementOptions.Clone();
         }
 
+        /// <summary>
+        /// The statement written back as SQL; statements that have no SQL form (LOAD...) give
+        /// their class name.
+        /// </summary>
         public override string ToString()
         {
-            return SqlBuilder.CreateBuilder(dialectProcessor).Build(this);
+            try
+            {
+                return SqlBuilder.CreateBuilder(dialectProcessor).Build(this);
+            }
+            catch (DataAccessException)
+            {
+                return GetType().Name;
+            }
         }
     }
 }

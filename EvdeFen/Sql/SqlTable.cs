@@ -149,6 +149,11 @@ namespace EvdeFen.Sql
             return crossApply;
         }
 
+        public void SetCrossApply(SqlCrossApply crossApply)
+        {
+            this.crossApply = crossApply;
+        }
+
         public bool HasCrossApply()
         {
             return crossApply != null;

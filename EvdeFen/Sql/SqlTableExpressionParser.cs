@@ -75,6 +75,13 @@ namespace EvdeFen.Sql
                         outer = true;
                     }
                 }
+                else if ((token.Equals("CROSS") || token.Equals("OUTER")) && IsApply(tokenizer))
+                {
+                    tokenizer.NextToken();
+                    tokenizer.EnsureNextToken("APPLY");
+                    Last(first).SetCrossApply(ParseApply(tokenizer, statement, token.Equals("OUTER")));
+                    continue;
+                }
                 else if (token.Equals("CROSS"))
                 {
                     tokenizer.NextToken();
@@ -103,6 +110,43 @@ namespace EvdeFen.Sql
                 }
                 Last(first).SetJoin(new SqlJoin(type, joined, condition, false, outer));
             }
+        }
+
+        private static bool IsApply(SqlTokenizer tokenizer)
+        {
+            int start = tokenizer.CurrentPosition();
+            tokenizer.NextToken();
+            bool apply = tokenizer.LookaheadToken2().Equals("APPLY");
+            tokenizer.Backtrack(start);
+            return apply;
+        }
+
+        /// <summary>
+        /// function(args) [[AS] alias] [WITH (column definitions)] after CROSS/OUTER APPLY.
+        /// </summary>
+        private static SqlCrossApply ParseApply(SqlTokenizer tokenizer, SqlStatement statement, bool isOuter)
+        {
+            SqlExpression function = SqlExpressionParser.ParseExpression(tokenizer, statement);
+            if (!(function is SqlFormulaColumn))
+            {
+                throw tokenizer.MalformedSql("Expected a table-valued function after APPLY.");
+            }
+            string alias = ReservedNames.ParseAlias(tokenizer, statement.GetDialectProcessor());
+            SqlCollection<SqlColumnDefinition> definitions = new SqlCollection<SqlColumnDefinition>();
+            if (tokenizer.LookaheadToken2().Equals("WITH"))
+            {
+                tokenizer.NextToken();
+                tokenizer.EnsureNextToken("(");
+                do
+                {
+                    definitions.Add(statement.GetDialectProcessor().ParseColumnDefinition(tokenizer));
+                }
+                while (ReservedNames.SkipComma(tokenizer));
+                tokenizer.EnsureNextToken(")");
+            }
+            SqlCrossApply apply = new SqlCrossApply((SqlFormulaColumn)function, alias, definitions, null);
+            apply.SetOuter(isOuter);
+            return apply;
         }
 
         private static SqlTable ParseItem(SqlTokenizer tokenizer, SqlStatement statement)

@@ -18,7 +18,7 @@ namespace EvdeFen.Sql
             "UPDATE", "SET", "DELETE", "UPSERT", "EXEC", "EXECUTE", "CALL", "CREATE", "DROP", "ALTER", "TABLE",
             "CACHE", "REPLICATE", "DISTINCT", "CASE", "WHEN", "THEN", "ELSE", "END", "ASC", "DESC", "WITH",
             "APPLY", "FETCH", "ESCAPE", "OVER", "PARTITION", "NULLS", "GETDELETED", "KILL", "ANY", "SOME", "USING",
-            "VIEW", "MERGE", "USING", "MATCHED"
+            "VIEW", "MERGE", "USING", "MATCHED", "COPY"
         };
 
         private readonly string text;
@@ -37,11 +37,12 @@ namespace EvdeFen.Sql
         }
 
         /// <summary>
-        /// The text from the last MarkStart to the current position.
+        /// The text from the last MarkStart (or the start) to the end of the last token read, as
+        /// written.
         /// </summary>
         public string GetStatementText()
         {
-            return text.Substring(markedStart, position - markedStart).Trim();
+            return text.Substring(markedStart, position - markedStart);
         }
 
         public void MarkStart()
@@ -170,7 +171,8 @@ namespace EvdeFen.Sql
             if (c == '@' || (c == ':' && i + 1 < text.Length && IsNameStart(text[i + 1]) && (i == 0 || text[i - 1] != ':')))
             {
                 int end = i + 1;
-                while (end < text.Length && (IsNamePart(text[end]) || text[end] == '@'))
+                bool system = c == '@' && i + 1 < text.Length && text[i + 1] == '@';
+                while (end < text.Length && (IsNamePart(text[end]) || text[end] == '@' || (system && text[end] == '.' && end + 1 < text.Length && IsNameStart(text[end + 1]))))
                 {
                     end++;
                 }
@@ -183,7 +185,8 @@ namespace EvdeFen.Sql
             if (IsNameStart(c))
             {
                 int end = i + 1;
-                while (end < text.Length && IsNamePart(text[end]))
+                // A "!" joining two name parts stays in the name (Sheet!Column, Notes!RTF).
+                while (end < text.Length && (IsNamePart(text[end]) || (text[end] == '!' && end + 1 < text.Length && IsNameStart(text[end + 1]))))
                 {
                     end++;
                 }

@@ -82,6 +82,11 @@ namespace EvdeFen.Sql
             return formattable != null ? formattable.ToString(null, CultureInfo.InvariantCulture) : value.ToString();
         }
 
+        public string GetValueAsString(string nullValue)
+        {
+            return IsNull() ? nullValue : GetValueAsString();
+        }
+
         public bool GetValueAsBool()
         {
             if (IsNull())

@@ -11,6 +11,7 @@ namespace EvdeFen.Sql
         private SqlValue value;
         private string parameterName;
         private bool isParameter;
+        private System.Globalization.CultureInfo culture;
 
         public SqlValueExpression(SqlValue value)
         {
@@ -20,6 +21,20 @@ namespace EvdeFen.Sql
         public SqlValueExpression(SqlValueType type, object value)
             : this(new SqlValue(type, value))
         {
+        }
+
+        /// <summary>
+        /// A constant read in a culture; the culture goes along for later conversions.
+        /// </summary>
+        public SqlValueExpression(SqlValueType type, object value, System.Globalization.CultureInfo culture)
+            : this(new SqlValue(type, value))
+        {
+            this.culture = culture;
+        }
+
+        public System.Globalization.CultureInfo GetCulture()
+        {
+            return culture;
         }
 
         /// <summary>
@@ -67,6 +82,23 @@ namespace EvdeFen.Sql
             return parameterName;
         }
 
+        /// <summary>
+        /// The DbType number of the bound value; String (16) while unbound.
+        /// </summary>
+        public int GetParameterDataType()
+        {
+            return value == null ? (int)System.Data.DbType.String : value.GetDataType();
+        }
+
+        /// <summary>
+        /// The parameter's name as these options write parameters (see
+        /// RebuildOptions.SetParaNamePattern); as written when no options or pattern are given.
+        /// </summary>
+        public string GetValueAsNamedParameter(RebuildOptions options)
+        {
+            return SqlBuilder.FormatParameter(parameterName, options);
+        }
+
         public SqlValue GetParameterValue()
         {
             return value;
@@ -100,6 +132,7 @@ namespace EvdeFen.Sql
             value = other.value;
             parameterName = other.parameterName;
             isParameter = other.isParameter;
+            culture = other.culture;
         }
     }
 }

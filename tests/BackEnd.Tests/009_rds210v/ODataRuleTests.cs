@@ -75,6 +75,14 @@ namespace BackEnd.Tests.rds210v {
     }
 
     [Fact]
+    public void TheTablesScriptListsFunctionsAsViewsUnlessTurnedOff() {
+      DataTable views = f.Connect().GetSchema("Views");
+      Assert.Equal("PeopleOlderThan", views.Rows.Cast<DataRow>().Single()["TableName"]);
+      Assert.Equal("VIEW", views.Rows[0]["TableType"]);
+      Assert.Empty(f.Connect("StoredProceduresAsViews=false").GetSchema("Views").Rows);
+    }
+
+    [Fact]
     public void UpdatesUseMergeForOldVersionsAndSendTheETag() {
       ODataConnection v3 = f.Connect("ODataVersion=3.0");
       new ODataCommand("UPDATE People SET Age = 40 WHERE Id = 1", v3).ExecuteNonQuery();

@@ -65,6 +65,12 @@ namespace BackEnd.Tests.EvdeFen
                 "SELECT x.* FROM X AS x LEFT OUTER JOIN Y ON x.k = Y.k WHERE EXISTS (SELECT 1 FROM Z WHERE Z.k = x.k) AND x.v IN (SELECT v FROM W)",
                 RoundTrip("SELECT x.* FROM X x LEFT OUTER JOIN Y ON x.k = Y.k WHERE EXISTS (SELECT 1 FROM Z WHERE Z.k = x.k) AND x.v IN (SELECT v FROM W)"));
             Assert.Equal("SELECT -(a + b) * 2, -c, 'it''s' FROM T", RoundTrip("SELECT -(a+b)*2, -c, 'it''s' FROM T"));
+            Assert.Equal(
+                "SELECT t.Id, j.v FROM T AS t CROSS APPLY OPENJSON(t.Doc) AS j WITH (v int) WHERE t.Id = 1",
+                RoundTrip("SELECT t.Id, j.v FROM T t CROSS APPLY OPENJSON(t.Doc) j WITH (v int) WHERE t.Id = 1"));
+            Assert.Equal(
+                "SELECT CASE Kind WHEN 'S' THEN 1 ELSE 0 END AS ro, CASE WHEN a > 1 AND b IS NULL THEN 'x' END FROM F",
+                RoundTrip("SELECT CASE Kind WHEN 'S' THEN 1 ELSE 0 END AS ro, CASE WHEN a > 1 AND b IS NULL THEN 'x' END FROM F"));
         }
 
         [Fact]
@@ -155,7 +161,7 @@ namespace BackEnd.Tests.EvdeFen
             Assert.Equal(StatementType.REPLICATE, replicate.GetStatementType());
             Assert.Equal(2, replicate.GetReplicate().GetIncludedTables().Size());
             Assert.Equal("REPLICATE Accounts, Contacts", replicate.ToString());
-            Assert.Equal("REPLICATE Copy SELECT Id FROM Accounts", RoundTrip("REPLICATE Copy SELECT Id FROM Accounts"));
+            Assert.Equal("REPLICATE Backup SELECT Id FROM Accounts", RoundTrip("REPLICATE Backup SELECT Id FROM Accounts"));
         }
 
         [Fact]
@@ -214,6 +220,7 @@ namespace BackEnd.Tests.EvdeFen
             Assert.False(Holds("NULL = NULL"));
             Assert.True(Holds("NULL IS NULL"));
             Assert.True(Holds("NOT (1 = 2 OR 2 = 3) AND 1 + 2 * 3 = 7"));
+            Assert.True(Holds("CASE 2 WHEN 1 THEN 'a' WHEN 2 THEN 'b' END = 'b'"));
         }
 
         private static bool Holds(string condition)

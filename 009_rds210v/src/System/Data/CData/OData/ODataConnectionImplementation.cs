@@ -5,47 +5,64 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Web.Script.Serialization;
+using EvdeFen.Script;
 using rds210v;
 
 namespace System.Data.CData.OData {
   /// <summary>
   /// The OData engine behind a connection. It reads the service's $metadata on open and runs the
-  /// provider's scripts (ScriptDefinitions): each script names the operation it calls, and the
-  /// operations here turn their input into requests on the service at the URL property.
+  /// provider's scripts (ScriptDefinitions) in the script runtime: the operations the scripts call
+  /// are registered here by their script names and turn their input item into requests on the
+  /// service at the URL property.
   /// </summary>
   internal class ODataConnectionImplementation : ConnectionImplementation {
+    /// <summary>The context object that holds the connection an operation runs on.</summary>
+    internal const string ConnectionObject = "connection";
+
+    /// <summary>
+    /// The context object where an operation declares the columns (names, types, table and key)
+    /// of the rows it pushes; rows without a declaration give one text column per attribute.
+    /// </summary>
+    private const string ColumnsObject = "odata:columns";
+
+    private static readonly ScriptOperationRegistry Operations = new ScriptOperationRegistry();
+
     private ODataModel model;
-    private readonly Dictionary<string, Func<NBB<string, object>, ODataResultSet>> operations;
     private readonly JavaScriptSerializer json = new JavaScriptSerializer();
     private string csrfToken;
 
+    static ODataConnectionImplementation() {
+      Register("odataadoTestConnection", (c, x) => c.TestConnectionOp(x));
+      Register("odataadoExecuteSearch", (c, x) => c.ExecuteSearch(x));
+      Register("odataadoExecuteInsert", (c, x) => c.ExecuteInsert(x));
+      Register("odataadoExecuteUpdate", (c, x) => c.ExecuteUpdate(x));
+      Register("odataadoExecuteDelete", (c, x) => c.ExecuteDelete(x));
+      Register("odataadoListTables", (c, x) => c.ListTables(x));
+      Register("odataadoListViews", (c, x) => c.ListViews(x));
+      Register("odataadoGetColumns", (c, x) => c.GetColumns(x));
+      Register("odataadoListProcedures", (c, x) => c.ListProcedures(x));
+      Register("odataadoListProcedureParams", (c, x) => c.ListProcedureParams(x));
+      Register("coreListIndexes", (c, x) => c.ListIndexes(x));
+      Register("odataadoExecProcedure", (c, x) => c.ExecProcedure(x));
+      Register("odataadoCreateAssociations", (c, x) => c.CreateAssociation(x));
+      Register("odataadoListAssociations", (c, x) => c.ListAssociations(x));
+      Register("odataadoRemoveAssociations", (c, x) => c.RemoveAssociation(x));
+      Register("odataadoListNavigations", (c, x) => c.ListNavigations(x));
+      Register("odataadoGetSAPCSRFToken", (c, x) => c.GetCSRFToken(x));
+      Register("odataadoGetOAuthAccessToken", (c, x) => c.GetOAuthAccessToken(x));
+      Register("odataadoGetOAuthAuthorizationURL", (c, x) => c.GetOAuthAuthorizationURL(x));
+      Register("odataadoExecuteOperation", (c, x) => c.ExecuteOperation(x));
+      Register("coreClearMetadataCache", (c, x) => c.ClearMetadataCache(x));
+      Register("coreInstallLicense", (c, x) => c.InstallLicense(x));
+    }
+
+    private static void Register(string name, Action<ODataConnectionImplementation, ScriptContext> run) {
+      ODataOperation operation = new ODataOperation(run);
+      Operations.Register(name, () => operation);
+    }
+
     public ODataConnectionImplementation(string prefix) : base(prefix) {
-      operations = new Dictionary<string, Func<NBB<string, object>, ODataResultSet>>(StringComparer.OrdinalIgnoreCase) {
-        { "odataadoTestConnection", TestConnectionOp },
-        { "odataadoExecuteSearch", ExecuteSearch },
-        { "odataadoExecuteInsert", ExecuteInsert },
-        { "odataadoExecuteUpdate", ExecuteUpdate },
-        { "odataadoExecuteDelete", ExecuteDelete },
-        { "odataadoListTables", ListTables },
-        { "odataadoListViews", ListViews },
-        { "odataadoGetColumns", GetColumns },
-        { "odataadoListProcedures", ListProcedures },
-        { "odataadoListProcedureParams", ListProcedureParams },
-        { "coreListIndexes", ListIndexes },
-        { "odataadoExecProcedure", ExecProcedure },
-        { "odataadoCreateAssociations", CreateAssociation },
-        { "odataadoListAssociations", ListAssociations },
-        { "odataadoRemoveAssociations", RemoveAssociation },
-        { "odataadoListNavigations", ListNavigations },
-        { "odataadoGetSAPCSRFToken", GetCSRFToken },
-        { "odataadoGetOAuthAccessToken", GetOAuthAccessToken },
-        { "odataadoGetOAuthAuthorizationURL", GetOAuthAuthorizationURL },
-        { "odataadoExecuteOperation", ExecuteOperation },
-        { "coreClearMetadataCache", ClearMetadataCache },
-        { "coreInstallLicense", InstallLicense },
-      };
       json.MaxJsonLength = int.MaxValue;
     }
 
@@ -77,32 +94,147 @@ namespace System.Data.CData.OData {
 
     // ---- scripts ----------------------------------------------------------------------------
 
+    private static ScriptDocument Parse(string scriptName) {
+      string text = ScriptDefinitions.GetDefault().GetScript(scriptName);
+      if (text == null)
+        throw new Pq("rsb:NoScript", "No script named " + scriptName + ".");
+      return ScriptDocument.Parse(scriptName.ToUpperInvariant(), text);
+    }
+
     /// <summary>
-    /// Runs a provider script: the operation is the one the script (or its inner script for the
-    /// method) names in its call or push tag.
+    /// Runs a provider script in the script runtime: the statement's input is its _input item,
+    /// the method picks its method blocks, and the rows it pushes make the result set (for a
+    /// change, the rows pushed are the rows affected). A fault of the script, or an operation it
+    /// names that is not registered, is a Pq with the script's name.
     /// </summary>
     public ODataResultSet executeScript(string scriptName, string method, NBB<string, object> input) {
-      string script = ScriptDefinitions.GetDefault().GetScript(scriptName);
-      if (script == null)
-        throw new Pq("rsb:NoScript", "No script named " + scriptName + ".");
-      string body = script;
-      if (method != null) {
-        Match inner = Regex.Match(script, "<rsb:script method=\"" + Regex.Escape(method) + "\">(.*?)</rsb:script>", RegexOptions.Singleline | RegexOptions.IgnoreCase);
-        if (!inner.Success)
-          throw new Pq("rsb:NoMethod", "Script " + scriptName + " has no " + method + " method.");
-        body = inner.Groups[1].Value;
-      }
-      Match op = Regex.Match(body, "op=\"([A-Za-z]+)\"");
-      Func<NBB<string, object>, ODataResultSet> run;
-      if (!op.Success || !operations.TryGetValue(op.Groups[1].Value, out run))
-        throw new Pq("rsb:NoOperation", "Unknown operation in " + scriptName + ".");
-      log(2, "Executing " + scriptName + (method == null ? "" : " " + method) + " -> " + op.Groups[1].Value);
+      log(2, "Executing " + scriptName + (method == null ? "" : " " + method));
       statistics["LastScript"] = scriptName;
-      return run(input ?? new NBB<string, object>());
+      List<ScriptItem> rows = new List<ScriptItem>();
+      ScriptContext context = new ScriptContext();
+      context.Operations = Operations;
+      context.Method = method ?? "GET";
+      context.SetObject(ConnectionObject, this);
+      context.SetInputItem(Item(input));
+      context.SetSink(rows.Add);
+      try {
+        Parse(scriptName).Run(context);
+      }
+      catch (ScriptException e) when (!(e is Pq)) {
+        throw new Pq(e.ScriptName ?? scriptName, e.Code ?? "rsb:Script", e.Description);
+      }
+      return Result((ODataResultSet)context.GetObject(ColumnsObject), rows, method == null || method == "GET" ? -1 : rows.Count);
     }
 
     public override object testConnection() {
       return executeScript("SYS_CONNECT.RSD", null, new NBB<string, object>()).GetRowsAffected();
+    }
+
+    /// <summary>
+    /// The statement's input as an item: a list gives one value per entry, a map M gives an
+    /// attribute "M:key" per key, and every value is written as text (see Text).
+    /// </summary>
+    private static ScriptItem Item(NBB<string, object> input) {
+      ScriptItem item = new ScriptItem();
+      foreach (KeyValuePair<string, object> kv in input ?? new NBB<string, object>()) {
+        IDictionary<string, object> map = kv.Value as IDictionary<string, object>;
+        if (map != null)
+          foreach (KeyValuePair<string, object> entry in map)
+            item.SetAttr(kv.Key + ":" + entry.Key, Text(entry.Value));
+        else if (kv.Value is string[])
+          foreach (string value in (string[])kv.Value)
+            item.AppendAttr(kv.Key, value);
+        else
+          item.SetAttr(kv.Key, Text(kv.Value));
+      }
+      return item;
+    }
+
+    /// <summary>The attributes "prefix:key" of an item, by key.</summary>
+    private static Dictionary<string, object> Map(ScriptItem item, string prefix) {
+      Dictionary<string, object> map = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+      foreach (string name in item.ListAttrs(prefix + ":*"))
+        map[name.Substring(prefix.Length + 1)] = item.GetAttr(name, 0);
+      return map;
+    }
+
+    private static int IntInput(ScriptContext context, string name, int defaultValue) {
+      int value;
+      return int.TryParse(context.GetInput(name), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
+    }
+
+    private static string Input(ScriptContext context, string name) {
+      string value = context.GetInput(name);
+      return string.IsNullOrEmpty(value) ? null : value;
+    }
+
+    /// <summary>
+    /// Declares the columns of the rows this operation pushes and pushes the rows, each value as
+    /// text.
+    /// </summary>
+    private static void Push(ScriptContext context, string[] names, Type[] types, IEnumerable<object[]> rows) {
+      Declare(context, new ODataResultSet(names, types, null, -1));
+      foreach (object[] row in rows)
+        PushRow(context, names, row);
+    }
+
+    private static void Declare(ScriptContext context, ODataResultSet columns) {
+      context.SetObject(ColumnsObject, columns);
+    }
+
+    private static void PushRow(ScriptContext context, string[] names, object[] row) {
+      for (int i = 0; i < names.Length; i++)
+        context.SetOutput(names[i], Text(row[i]));
+      context.PushItem();
+    }
+
+    /// <summary>
+    /// The pushed rows as a result set of the declared columns, each text converted to the
+    /// column's type; without a declaration, one text column per attribute, in the order first
+    /// pushed.
+    /// </summary>
+    private static ODataResultSet Result(ODataResultSet columns, List<ScriptItem> items, int rowsAffected) {
+      string[] names;
+      Type[] types;
+      if (columns != null) {
+        names = columns.Names;
+        types = Enumerable.Range(0, names.Length).Select(columns.GetColumnType).ToArray();
+      }
+      else {
+        names = items.SelectMany(item => item.ListAttrs()).Distinct(StringComparer.OrdinalIgnoreCase).ToArray();
+        types = names.Select(n => typeof(string)).ToArray();
+      }
+      List<object[]> rows = items.Select(item => Enumerable.Range(0, names.Length).Select(i => Convert(item.GetAttr(names[i], 0), types[i])).ToArray()).ToList();
+      ODataResultSet result = new ODataResultSet(names, types, rows, rowsAffected);
+      if (columns != null) {
+        result.Table = columns.Table;
+        result.Keys = columns.Keys;
+      }
+      return result;
+    }
+
+    /// <summary>
+    /// A value as item text: null stays null, lists and objects become JSON, dates ISO 8601
+    /// without a zone, binary base64, numbers and booleans their invariant form.
+    /// </summary>
+    private static string Text(object value) {
+      if (value == null || value is DBNull)
+        return null;
+      if (value is string)
+        return (string)value;
+      if (value is bool)
+        return (bool)value ? "true" : "false";
+      if (value is DateTime)
+        return ((DateTime)value).ToString("yyyy-MM-dd'T'HH:mm:ss.FFFFFFF", CultureInfo.InvariantCulture);
+      if (value is byte[])
+        return System.Convert.ToBase64String((byte[])value);
+      if (value is double)
+        return ((double)value).ToString("R", CultureInfo.InvariantCulture);
+      if (value is float)
+        return ((float)value).ToString("R", CultureInfo.InvariantCulture);
+      if (value is IDictionary || value is ArrayList || value is object[])
+        return new JavaScriptSerializer().Serialize(value);
+      return System.Convert.ToString(value, CultureInfo.InvariantCulture);
     }
 
     // ---- HTTP -------------------------------------------------------------------------------
@@ -255,9 +387,8 @@ namespace System.Data.CData.OData {
       return System.Convert.ChangeType(value, t, CultureInfo.InvariantCulture);
     }
 
-    private ODataModel.EntitySet Set(NBB<string, object> input) {
-      string table = input.M("Table") as string;
-      ODataModel.EntitySet set = table == null ? null : Model.FindSet(table);
+    private ODataModel.EntitySet Set(string table) {
+      ODataModel.EntitySet set = string.IsNullOrEmpty(table) ? null : Model.FindSet(table);
       if (set == null)
         throw new Pq("rsb:NoTable", "No table named " + table + ".");
       return set;
@@ -265,60 +396,67 @@ namespace System.Data.CData.OData {
 
     // ---- data operations --------------------------------------------------------------------
 
-    private ODataResultSet TestConnectionOp(NBB<string, object> input) {
+    private void TestConnectionOp(ScriptContext context) {
       Send("GET", "", null, null);
-      return ODataResultSet.Affected(1);
     }
 
     /// <summary>
-    /// GET on the entity set with the query options of the input (select, filter, orderby, top,
-    /// skip, count). Pages: the service's nextLink, or $skip by Pagesize when UseClientSidePaging
-    /// is set. A row limit (FREE_ROW_LIMIT) stops the rows at that count.
+    /// GET on the entity set with the query options of the input (Select, Filter, OrderBy, Top,
+    /// Skip, Count), each entity pushed as a row. Pages: the service's nextLink, or $skip by
+    /// Pagesize when UseClientSidePaging is set. A row limit (FREE_ROW_LIMIT) stops the rows at
+    /// that count.
     /// </summary>
-    private ODataResultSet ExecuteSearch(NBB<string, object> input) {
-      ODataModel.EntitySet set = Set(input);
-      string filter = input.M("Filter") as string;
-      if (true.Equals(input.M("Count"))) {
+    private void ExecuteSearch(ScriptContext context) {
+      ODataModel.EntitySet set = Set(context.GetInput("Table"));
+      string filter = Input(context, "Filter");
+      if (StringExtensions.equalsIgnoreCase(context.GetInput("Count"), "true")) {
         string countUrl = set.Name + "/$count" + (string.IsNullOrEmpty(filter) ? "" : "?$filter=" + Uri.EscapeDataString(filter));
         long count = long.Parse(Send("GET", countUrl, null, null).Body.Trim(), CultureInfo.InvariantCulture);
-        return new ODataResultSet(new[] { "COUNT(*)" }, new[] { typeof(long) }, new List<object[]> { new object[] { count } }, null, -1);
+        Push(context, new[] { "COUNT(*)" }, new[] { typeof(long) }, new[] { new object[] { count } });
+        return;
       }
-      string[] columns = input.M("Select") as string[];
+      int selected = context.GetInputCount("Select");
       List<ODataModel.Property> props;
-      if (columns == null || columns.Length == 0)
+      if (selected == 0)
         props = set.Properties;
       else {
         props = new List<ODataModel.Property>();
-        foreach (string c in columns) {
+        for (int i = 0; i < selected; i++) {
+          string c = context.GetInput("Select", i);
           ODataModel.Property p = set.Find(c);
           if (p == null)
             throw new Pq("rsb:NoColumn", "No column named " + c + " in " + set.Name + ".");
           props.Add(p);
         }
       }
-      int top = input.M("Top") is int ? (int)input.M("Top") : -1;
-      int skip = input.M("Skip") is int ? (int)input.M("Skip") : 0;
+      int top = IntInput(context, "Top", -1);
+      int skip = IntInput(context, "Skip", 0);
       if (FREE_ROW_LIMIT >= 0 && (top < 0 || top > FREE_ROW_LIMIT))
         top = FREE_ROW_LIMIT;
       bool clientPaging = GetBoolProperty("UseClientSidePaging", false);
       int pageSize = GetIntProperty("Pagesize", clientPaging ? 500 : -1);
 
       List<string> options = new List<string>();
-      if (columns != null && columns.Length > 0)
+      if (selected > 0)
         options.Add("$select=" + Uri.EscapeDataString(string.Join(",", props.Select(p => p.Name))));
       if (!string.IsNullOrEmpty(filter))
         options.Add("$filter=" + Uri.EscapeDataString(filter));
-      string orderBy = input.M("OrderBy") as string;
+      string orderBy = Input(context, "OrderBy");
       if (!string.IsNullOrEmpty(orderBy))
         options.Add("$orderby=" + Uri.EscapeDataString(orderBy));
+
+      string[] names = props.Select(p => p.Name).ToArray();
+      ODataResultSet columns = new ODataResultSet(names, props.Select(p => ODataModel.ClrType(p.EdmType)).ToArray(), null, -1);
+      columns.Table = set.Name;
+      columns.Keys = props.Select(p => p.IsKey).ToArray();
+      Declare(context, columns);
 
       int fetched = 0;
       int offset = skip;
       string next = null;
       bool done = false;
-      Func<List<object[]>> page = () => {
-        if (done || (top >= 0 && fetched >= top))
-          return null;
+      statistics["Pages"] = 0;
+      while (!done && (top < 0 || fetched < top)) {
         string url;
         if (next != null && !clientPaging)
           url = next;
@@ -335,7 +473,6 @@ namespace System.Data.CData.OData {
         }
         Dictionary<string, object> doc = ParseObject(Send("GET", url, null, pageSize > 0 && !clientPaging ? new Dictionary<string, string> { { "Prefer", "odata.maxpagesize=" + pageSize } } : null).Body);
         ArrayList values = doc.ContainsKey("value") ? doc["value"] as ArrayList : new ArrayList();
-        List<object[]> rows = new List<object[]>();
         foreach (object v in values) {
           if (top >= 0 && fetched >= top)
             break;
@@ -343,9 +480,9 @@ namespace System.Data.CData.OData {
           object[] row = new object[props.Count];
           for (int i = 0; i < props.Count; i++) {
             object raw;
-            row[i] = entity != null && entity.TryGetValue(props[i].Name, out raw) ? Convert(raw, ODataModel.ClrType(props[i].EdmType)) : DBNull.Value;
+            row[i] = entity != null && entity.TryGetValue(props[i].Name, out raw) ? raw : null;
           }
-          rows.Add(row);
+          PushRow(context, names, row);
           fetched++;
         }
         offset += values.Count;
@@ -355,14 +492,8 @@ namespace System.Data.CData.OData {
           done = values.Count == 0 || (pageSize > 0 && values.Count < pageSize);
         else
           done = next == null;
-        statistics["Pages"] = (statistics["Pages"] is int ? (int)statistics["Pages"] : 0) + 1;
-        return rows;
-      };
-      statistics["Pages"] = 0;
-      ODataResultSet result = new ODataResultSet(props.Select(p => p.Name).ToArray(), props.Select(p => ODataModel.ClrType(p.EdmType)).ToArray(), page(), page, -1);
-      result.Table = set.Name;
-      result.Keys = props.Select(p => p.IsKey).ToArray();
-      return result;
+        statistics["Pages"] = (int)statistics["Pages"] + 1;
+      }
     }
 
     private Dictionary<string, object> Body(ODataModel.EntitySet set, IDictionary<string, object> values) {
@@ -377,21 +508,27 @@ namespace System.Data.CData.OData {
     }
 
     /// <summary>POST of the new entity; the result holds the created entity's key values.</summary>
-    private ODataResultSet ExecuteInsert(NBB<string, object> input) {
-      ODataModel.EntitySet set = Set(input);
-      Dictionary<string, object> created = ParseObject(Send("POST", set.Name, json.Serialize(Body(set, (IDictionary<string, object>)input.M("Values"))), null).Body);
+    private void ExecuteInsert(ScriptContext context) {
+      ODataModel.EntitySet set = Set(context.GetInput("Table"));
+      Dictionary<string, object> created = ParseObject(Send("POST", set.Name, json.Serialize(Body(set, Map(context.GetInputItem(), "Values"))), null).Body);
+      PushKeys(context, set, created);
+    }
+
+    /// <summary>The key of the entity changed, pushed as the one row affected.</summary>
+    private static void PushKeys(ScriptContext context, ODataModel.EntitySet set, IDictionary<string, object> entity) {
       List<ODataModel.Property> keys = set.Keys.ToList();
-      object[] row = keys.Select(k => created.ContainsKey(k.Name) ? Convert(created[k.Name], ODataModel.ClrType(k.EdmType)) : DBNull.Value).ToArray();
-      return new ODataResultSet(keys.Select(k => k.Name).ToArray(), keys.Select(k => ODataModel.ClrType(k.EdmType)).ToArray(), new List<object[]> { row }, null, 1);
+      object[] row = keys.Select(k => entity.ContainsKey(k.Name) ? entity[k.Name] : null).ToArray();
+      Push(context, keys.Select(k => k.Name).ToArray(), keys.Select(k => ODataModel.ClrType(k.EdmType)).ToArray(), new[] { row });
     }
 
     /// <summary>
     /// PATCH of the entity at the key (MERGE when ODataVersion is 2 or 3); with UseEtags the
     /// entity is read first and its ETag sent in If-Match.
     /// </summary>
-    private ODataResultSet ExecuteUpdate(NBB<string, object> input) {
-      ODataModel.EntitySet set = Set(input);
-      string path = KeyPath(set, (IDictionary<string, object>)input.M("Keys"));
+    private void ExecuteUpdate(ScriptContext context) {
+      ODataModel.EntitySet set = Set(context.GetInput("Table"));
+      Dictionary<string, object> keys = Map(context.GetInputItem(), "Keys");
+      string path = KeyPath(set, keys);
       Dictionary<string, string> headers = new Dictionary<string, string>();
       if (GetBoolProperty("UseEtags", false)) {
         Response current = Send("GET", path, null, null);
@@ -406,14 +543,15 @@ namespace System.Data.CData.OData {
       }
       string version = GetConnectionProperty("ODataVersion") ?? "";
       string method = version.StartsWith("2") || version.StartsWith("3") ? "MERGE" : "PATCH";
-      Send(method, path, json.Serialize(Body(set, (IDictionary<string, object>)input.M("Values"))), headers);
-      return ODataResultSet.Affected(1);
+      Send(method, path, json.Serialize(Body(set, Map(context.GetInputItem(), "Values"))), headers);
+      PushKeys(context, set, keys);
     }
 
-    private ODataResultSet ExecuteDelete(NBB<string, object> input) {
-      ODataModel.EntitySet set = Set(input);
-      Send("DELETE", KeyPath(set, (IDictionary<string, object>)input.M("Keys")), null, null);
-      return ODataResultSet.Affected(1);
+    private void ExecuteDelete(ScriptContext context) {
+      ODataModel.EntitySet set = Set(context.GetInput("Table"));
+      Dictionary<string, object> keys = Map(context.GetInputItem(), "Keys");
+      Send("DELETE", KeyPath(set, keys), null, null);
+      PushKeys(context, set, keys);
     }
 
     /// <summary>
@@ -424,7 +562,7 @@ namespace System.Data.CData.OData {
       ArrayList requests = new ArrayList();
       int id = 0;
       foreach (KeyValuePair<string, NBB<string, object>> change in changes) {
-        ODataModel.EntitySet set = Set(change.Value);
+        ODataModel.EntitySet set = Set(change.Value.M("Table") as string);
         Dictionary<string, object> r = new Dictionary<string, object>();
         r["id"] = (++id).ToString(CultureInfo.InvariantCulture);
         r["atomicityGroup"] = "g1";
@@ -461,36 +599,32 @@ namespace System.Data.CData.OData {
 
     // ---- metadata operations ----------------------------------------------------------------
 
-    private static ODataResultSet Rows(string[] names, Type[] types, List<object[]> rows) {
-      return new ODataResultSet(names, types, rows, null, -1);
-    }
-
-    private bool Matches(NBB<string, object> input, string key, string value) {
-      string wanted = input.M(key) as string;
+    private static bool Matches(ScriptContext context, string key, string value) {
+      string wanted = Input(context, key);
       return string.IsNullOrEmpty(wanted) || StringExtensions.equalsIgnoreCase(wanted, value);
     }
 
-    private ODataResultSet ListTables(NBB<string, object> input) {
-      return Rows(new[] { "CatalogName", "SchemaName", "TableName", "TableType" }, new[] { typeof(string), typeof(string), typeof(string), typeof(string) },
-        Model.EntitySets.Where(s => Matches(input, "TableName", s.Name)).Select(s => new object[] { GetCatalogName(), prefix.ToUpperInvariant() == "ODATA" ? "OData" : prefix, s.Name, "TABLE" }).ToList());
+    private void ListTables(ScriptContext context) {
+      Push(context, new[] { "CatalogName", "SchemaName", "TableName", "TableType" }, new[] { typeof(string), typeof(string), typeof(string), typeof(string) },
+        Model.EntitySets.Where(s => Matches(context, "TableName", s.Name)).Select(s => new object[] { GetCatalogName(), prefix.ToUpperInvariant() == "ODATA" ? "OData" : prefix, s.Name, "TABLE" }).ToList());
     }
 
-    private ODataResultSet ListViews(NBB<string, object> input) {
+    private void ListViews(ScriptContext context) {
       bool asViews = GetBoolProperty("StoredProceduresAsViews", false);
       List<object[]> rows = asViews
-        ? Model.Operations.Where(o => !o.IsAction && Matches(input, "TableName", o.Name)).Select(o => new object[] { GetCatalogName(), "OData", o.Name, "VIEW" }).ToList()
+        ? Model.Operations.Where(o => !o.IsAction && Matches(context, "TableName", o.Name)).Select(o => new object[] { GetCatalogName(), "OData", o.Name, "VIEW" }).ToList()
         : new List<object[]>();
-      return Rows(new[] { "CatalogName", "SchemaName", "TableName", "TableType" }, new[] { typeof(string), typeof(string), typeof(string), typeof(string) }, rows);
+      Push(context, new[] { "CatalogName", "SchemaName", "TableName", "TableType" }, new[] { typeof(string), typeof(string), typeof(string), typeof(string) }, rows);
     }
 
-    private ODataResultSet GetColumns(NBB<string, object> input) {
+    private void GetColumns(ScriptContext context) {
       List<object[]> rows = new List<object[]>();
-      foreach (ODataModel.EntitySet s in Model.EntitySets.Where(s => Matches(input, "TableName", s.Name))) {
+      foreach (ODataModel.EntitySet s in Model.EntitySets.Where(s => Matches(context, "TableName", s.Name))) {
         int ordinal = 0;
         foreach (ODataModel.Property p in s.Properties)
           rows.Add(new object[] { GetCatalogName(), "OData", s.Name, p.Name, ordinal++, ODataModel.ClrType(p.EdmType).Name, p.EdmType, p.IsKey, p.Nullable, false });
       }
-      return Rows(new[] { "CatalogName", "SchemaName", "TableName", "ColumnName", "Ordinal", "SystemDataType", "DataTypeName", "IsKey", "IsNullable", "IsReadOnly" },
+      Push(context, new[] { "CatalogName", "SchemaName", "TableName", "ColumnName", "Ordinal", "SystemDataType", "DataTypeName", "IsKey", "IsNullable", "IsReadOnly" },
         new[] { typeof(string), typeof(string), typeof(string), typeof(string), typeof(int), typeof(string), typeof(string), typeof(bool), typeof(bool), typeof(bool) }, rows);
     }
 
@@ -499,53 +633,50 @@ namespace System.Data.CData.OData {
       "GetSAPCSRFToken", "GetOAuthAccessToken", "GetOAuthAuthorizationURL", "RefreshOAuthAccessToken"
     };
 
-    private ODataResultSet ListProcedures(NBB<string, object> input) {
+    private void ListProcedures(ScriptContext context) {
       List<object[]> rows = Model.Operations.Select(o => new object[] { GetCatalogName(), "OData", o.Name, o.IsAction ? "ACTION" : "FUNCTION" })
         .Concat(BuiltInProcedures.Select(b => new object[] { GetCatalogName(), "OData", b, "BUILTIN" }))
-        .Where(r => Matches(input, "ProcedureName", (string)r[2])).ToList();
-      return Rows(new[] { "CatalogName", "SchemaName", "ProcedureName", "ProcedureType" }, new[] { typeof(string), typeof(string), typeof(string), typeof(string) }, rows);
+        .Where(r => Matches(context, "ProcedureName", (string)r[2])).ToList();
+      Push(context, new[] { "CatalogName", "SchemaName", "ProcedureName", "ProcedureType" }, new[] { typeof(string), typeof(string), typeof(string), typeof(string) }, rows);
     }
 
-    private ODataResultSet ListProcedureParams(NBB<string, object> input) {
+    private void ListProcedureParams(ScriptContext context) {
       List<object[]> rows = new List<object[]>();
-      foreach (ODataModel.Operation o in Model.Operations.Where(o => Matches(input, "ProcedureName", o.Name))) {
+      foreach (ODataModel.Operation o in Model.Operations.Where(o => Matches(context, "ProcedureName", o.Name))) {
         int ordinal = 0;
         foreach (ODataModel.Property p in o.Parameters)
           rows.Add(new object[] { GetCatalogName(), "OData", o.Name, p.Name, ordinal++, p.EdmType, "IN", p.Nullable });
       }
-      foreach (string b in BuiltInProcedures.Where(b => Matches(input, "ProcedureName", b))) {
-        Match inputs = null;
-        string script = ScriptDefinitions.GetDefault().GetScript(b + ".RSB");
-        if (script == null)
-          continue;
+      foreach (string b in BuiltInProcedures.Where(b => Matches(context, "ProcedureName", b))) {
         int ordinal = 0;
-        for (inputs = Regex.Match(script, "<input name=\"([A-Za-z_:*]+)\""); inputs.Success; inputs = inputs.NextMatch())
-          if (!inputs.Groups[1].Value.Contains("*"))
-            rows.Add(new object[] { GetCatalogName(), "OData", b, inputs.Groups[1].Value, ordinal++, "Edm.String", "IN", true });
+        foreach (ScriptInfoField input in Parse(b + ".RSB").Info.Inputs)
+          if (!input.Name.Contains("*"))
+            rows.Add(new object[] { GetCatalogName(), "OData", b, input.Name, ordinal++, "Edm.String", "IN", true });
       }
-      return Rows(new[] { "CatalogName", "SchemaName", "ProcedureName", "ColumnName", "Ordinal", "DataTypeName", "Direction", "IsNullable" },
+      Push(context, new[] { "CatalogName", "SchemaName", "ProcedureName", "ColumnName", "Ordinal", "DataTypeName", "Direction", "IsNullable" },
         new[] { typeof(string), typeof(string), typeof(string), typeof(string), typeof(int), typeof(string), typeof(string), typeof(bool) }, rows);
     }
 
     /// <summary>The key of each entity set, reported as its primary index.</summary>
-    private ODataResultSet ListIndexes(NBB<string, object> input) {
+    private void ListIndexes(ScriptContext context) {
       List<object[]> rows = new List<object[]>();
-      foreach (ODataModel.EntitySet s in Model.EntitySets.Where(s => Matches(input, "TableName", s.Name))) {
+      foreach (ODataModel.EntitySet s in Model.EntitySets.Where(s => Matches(context, "TableName", s.Name))) {
         int ordinal = 0;
         foreach (ODataModel.Property k in s.Keys)
           rows.Add(new object[] { "PK_" + s.Name, k.Name, GetCatalogName(), "OData", s.Name, true, true, "PRIMARY", "A", ordinal++ });
       }
-      return Rows(new[] { "IndexName", "ColumnName", "CatalogName", "SchemaName", "TableName", "IsUnique", "IsPrimary", "Type", "SortOrder", "OrdinalPosition" },
+      Push(context, new[] { "IndexName", "ColumnName", "CatalogName", "SchemaName", "TableName", "IsUnique", "IsPrimary", "Type", "SortOrder", "OrdinalPosition" },
         new[] { typeof(string), typeof(string), typeof(string), typeof(string), typeof(string), typeof(bool), typeof(bool), typeof(string), typeof(string), typeof(int) }, rows);
     }
 
     public override DataTable getSchema(string collection, string[] restrictions) {
       string script;
+      string tableType = null;
       NBB<string, object> input = new NBB<string, object>(StringComparer.OrdinalIgnoreCase);
       string r2 = restrictions != null && restrictions.Length > 2 ? restrictions[2] : null;
       switch ((collection ?? "").ToUpperInvariant()) {
-        case "TABLES": script = "SYS_TABLES.RSD"; input.o("TableName", r2); break;
-        case "VIEWS": script = null; input.o("TableName", r2); break;
+        case "TABLES": script = "SYS_TABLES.RSD"; input.o("TableName", r2); tableType = "TABLE"; break;
+        case "VIEWS": script = "SYS_TABLES.RSD"; input.o("TableName", r2); tableType = "VIEW"; break;
         case "COLUMNS": script = "SYS_TABLECOLUMNS.RSD"; input.o("TableName", r2); break;
         case "PROCEDURES": script = "SYS_SPS.RSD"; input.o("ProcedureName", r2); break;
         case "PROCEDUREPARAMETERS": script = "SYS_SPPARAMS.RSD"; input.o("ProcedureName", r2); break;
@@ -559,7 +690,7 @@ namespace System.Data.CData.OData {
         }
         default: throw new ArgumentException("The collection " + collection + " is not supported.");
       }
-      ODataResultSet rs = script == null ? ListViews(input) : executeScript(script, null, input);
+      ODataResultSet rs = executeScript(script, null, input);
       DataTable table = new DataTable(collection);
       for (int i = 0; i < rs.GetColumnCount(); i++)
         table.Columns.Add(rs.Names[i], rs.GetColumnType(i));
@@ -567,7 +698,8 @@ namespace System.Data.CData.OData {
         object[] row = new object[rs.GetColumnCount()];
         for (int i = 0; i < row.Length; i++)
           row[i] = rs.GetValue(i);
-        table.Rows.Add(row);
+        if (tableType == null || tableType.Equals(row[table.Columns.IndexOf("TableType")]))
+          table.Rows.Add(row);
       }
       return table;
     }
@@ -578,9 +710,9 @@ namespace System.Data.CData.OData {
     /// A service function (GET Name(p=...)) or action (POST Name with the parameters as body), or
     /// a built-in procedure, whose script names its operation.
     /// </summary>
-    private ODataResultSet ExecProcedure(NBB<string, object> input) {
-      string name = input.M("Procedure") as string;
-      IDictionary<string, object> args = (input.M("Parameters") as IDictionary<string, object>) ?? new Dictionary<string, object>();
+    private void ExecProcedure(ScriptContext context) {
+      string name = Input(context, "Procedure");
+      Dictionary<string, object> args = Map(context.GetInputItem(), "Parameters");
       string builtIn = BuiltInProcedures.FirstOrDefault(b => StringExtensions.equalsIgnoreCase(b, name));
       if (builtIn == null) {
         foreach (string s in new[] { "SYS_CLEARMETADATACACHE", "SYS_ACTIVATELICENSE", "SYS_INSTALLTRIALLICENSE" })
@@ -588,10 +720,12 @@ namespace System.Data.CData.OData {
             builtIn = s;
       }
       if (builtIn != null) {
-        NBB<string, object> procInput = new NBB<string, object>(StringComparer.OrdinalIgnoreCase);
+        ScriptDocument script = Parse(builtIn + ".RSB");
+        ScriptItem procInput = context.CreateItem();
         foreach (KeyValuePair<string, object> kv in args)
-          procInput.o(kv.Key, kv.Value);
-        return executeScript(builtIn + ".RSB", null, procInput);
+          procInput.SetAttr(kv.Key, (string)kv.Value);
+        context.Call(new ODataOperation((c, x) => script.Run(x)), procInput);
+        return;
       }
       ODataModel.Operation op = Model.FindOperation(name);
       if (op == null)
@@ -608,13 +742,16 @@ namespace System.Data.CData.OData {
         string list = string.Join(",", op.Parameters.Where(p => args.ContainsKey(p.Name)).Select(p => p.Name + "=" + Uri.EscapeDataString(Literal(args[p.Name], p.EdmType))));
         r = Send("GET", op.Name + "(" + list + ")", null, null);
       }
-      return ResultOf(r.Body, op.ReturnType);
+      PushResult(context, r.Body, "");
     }
 
-    /// <summary>Rows of an operation result: the entities of "value" when it is a list, else one row.</summary>
-    private ODataResultSet ResultOf(string body, string returnType) {
+    /// <summary>
+    /// Pushes the rows of an operation result, each attribute named with the prefix: the entities
+    /// of "value" when it is a list, else one row.
+    /// </summary>
+    private void PushResult(ScriptContext context, string body, string prefix) {
       if (string.IsNullOrEmpty(body))
-        return ODataResultSet.Affected(1);
+        return;
       Dictionary<string, object> doc = ParseObject(body);
       object value;
       ArrayList items;
@@ -624,61 +761,55 @@ namespace System.Data.CData.OData {
         items = new ArrayList { new Dictionary<string, object> { { "value", value } } };
       else
         items = new ArrayList { doc };
-      List<string> names = new List<string>();
       foreach (object item in items) {
         Dictionary<string, object> d = item as Dictionary<string, object> ?? new Dictionary<string, object> { { "value", item } };
-        foreach (string k in d.Keys)
-          if (!k.StartsWith("@") && !names.Contains(k))
-            names.Add(k);
+        foreach (KeyValuePair<string, object> kv in d)
+          if (!kv.Key.StartsWith("@"))
+            context.SetOutput(prefix + kv.Key, Text(kv.Value));
+        context.PushItem();
       }
-      List<object[]> rows = new List<object[]>();
-      foreach (object item in items) {
-        Dictionary<string, object> d = item as Dictionary<string, object> ?? new Dictionary<string, object> { { "value", item } };
-        rows.Add(names.Select(n => d.ContainsKey(n) ? Convert(d[n], typeof(string)) : DBNull.Value).ToArray());
-      }
-      return Rows(names.ToArray(), names.Select(n => typeof(string)).ToArray(), rows);
     }
 
-    private string EntityPath(NBB<string, object> input, string tableKey, string idKey, string urlKey) {
-      string url = input.M(urlKey) as string;
+    private string EntityPath(ScriptContext context, string tableKey, string idKey, string urlKey) {
+      string url = Input(context, urlKey);
       if (!string.IsNullOrEmpty(url))
         return url;
-      ODataModel.EntitySet set = Model.FindSet(input.M(tableKey) as string);
+      ODataModel.EntitySet set = Model.FindSet(Input(context, tableKey));
       if (set == null)
-        throw new Pq("rsb:NoTable", "No table named " + input.M(tableKey) + ".");
+        throw new Pq("rsb:NoTable", "No table named " + Input(context, tableKey) + ".");
       ODataModel.Property key = set.Keys.First();
-      return set.Name + "(" + Uri.EscapeDataString(Literal(input.M(idKey), key.EdmType)) + ")";
+      return set.Name + "(" + Uri.EscapeDataString(Literal(Input(context, idKey), key.EdmType)) + ")";
     }
 
-    private ODataModel.Navigation Nav(NBB<string, object> input, string navKey) {
-      ODataModel.EntitySet set = Model.FindSet(input.M("FromTable") as string);
-      string name = input.M(navKey) as string;
+    private ODataModel.Navigation Nav(ScriptContext context, string navKey) {
+      ODataModel.EntitySet set = Model.FindSet(Input(context, "FromTable"));
+      string name = Input(context, navKey);
       ODataModel.Navigation nav = set == null ? null : set.Navigations.FirstOrDefault(n => StringExtensions.equalsIgnoreCase(n.Name, name));
       if (nav == null)
-        throw new Pq("rsb:NoNavigation", "No navigation property " + name + " on " + input.M("FromTable") + ".");
+        throw new Pq("rsb:NoNavigation", "No navigation property " + name + " on " + Input(context, "FromTable") + ".");
       return nav;
     }
 
-    private string TargetPath(ODataModel.Navigation nav, NBB<string, object> input) {
-      string url = input.M("ToUrlId") as string;
+    private string TargetPath(ODataModel.Navigation nav, ScriptContext context) {
+      string url = Input(context, "ToUrlId");
       if (!string.IsNullOrEmpty(url))
         return url.StartsWith("http", StringComparison.OrdinalIgnoreCase) ? url : ServiceRoot + url;
       ODataModel.EntitySet target = Model.FindSet(nav.TargetSet);
       ODataModel.Property key = target.Keys.First();
-      return ServiceRoot + target.Name + "(" + Uri.EscapeDataString(Literal(input.M("ToId"), key.EdmType)) + ")";
+      return ServiceRoot + target.Name + "(" + Uri.EscapeDataString(Literal(Input(context, "ToId"), key.EdmType)) + ")";
     }
 
-    private ODataResultSet CreateAssociation(NBB<string, object> input) {
-      ODataModel.Navigation nav = Nav(input, "ToNavigationProperty");
-      string from = EntityPath(input, "FromTable", "FromId", "UrlId");
-      string method = (input.M("HttpMethod") as string) ?? (nav.IsCollection ? "POST" : "PUT");
-      Send(method.ToUpperInvariant(), from + "/" + nav.Name + "/$ref", json.Serialize(new Dictionary<string, object> { { "@odata.id", TargetPath(nav, input) } }), null);
-      return Rows(new[] { "Success" }, new[] { typeof(string) }, new List<object[]> { new object[] { "true" } });
+    private void CreateAssociation(ScriptContext context) {
+      ODataModel.Navigation nav = Nav(context, "ToNavigationProperty");
+      string from = EntityPath(context, "FromTable", "FromId", "UrlId");
+      string method = Input(context, "HttpMethod") ?? (nav.IsCollection ? "POST" : "PUT");
+      Send(method.ToUpperInvariant(), from + "/" + nav.Name + "/$ref", json.Serialize(new Dictionary<string, object> { { "@odata.id", TargetPath(nav, context) } }), null);
+      Push(context, new[] { "Success" }, new[] { typeof(string) }, new List<object[]> { new object[] { "true" } });
     }
 
-    private ODataResultSet ListAssociations(NBB<string, object> input) {
-      ODataModel.Navigation nav = Nav(input, "NavigationProperty");
-      Dictionary<string, object> doc = ParseObject(Send("GET", EntityPath(input, "FromTable", "FromId", "UrlId") + "/" + nav.Name + "/$ref", null, null).Body);
+    private void ListAssociations(ScriptContext context) {
+      ODataModel.Navigation nav = Nav(context, "NavigationProperty");
+      Dictionary<string, object> doc = ParseObject(Send("GET", EntityPath(context, "FromTable", "FromId", "UrlId") + "/" + nav.Name + "/$ref", null, null).Body);
       List<object[]> rows = new List<object[]>();
       object value;
       if (doc.TryGetValue("value", out value))
@@ -686,36 +817,36 @@ namespace System.Data.CData.OData {
           rows.Add(new object[] { r["@odata.id"] });
       else if (doc.ContainsKey("@odata.id"))
         rows.Add(new object[] { doc["@odata.id"] });
-      return Rows(new[] { "uri" }, new[] { typeof(string) }, rows);
+      Push(context, new[] { "uri" }, new[] { typeof(string) }, rows);
     }
 
-    private ODataResultSet RemoveAssociation(NBB<string, object> input) {
-      ODataModel.Navigation nav = Nav(input, "ToNavigationProperty");
-      string path = EntityPath(input, "FromTable", "FromId", "UrlId") + "/" + nav.Name + "/$ref";
+    private void RemoveAssociation(ScriptContext context) {
+      ODataModel.Navigation nav = Nav(context, "ToNavigationProperty");
+      string path = EntityPath(context, "FromTable", "FromId", "UrlId") + "/" + nav.Name + "/$ref";
       if (nav.IsCollection)
-        path += "?$id=" + Uri.EscapeDataString(TargetPath(nav, input));
+        path += "?$id=" + Uri.EscapeDataString(TargetPath(nav, context));
       Send("DELETE", path, null, null);
-      return Rows(new[] { "Success" }, new[] { typeof(string) }, new List<object[]> { new object[] { "true" } });
+      Push(context, new[] { "Success" }, new[] { typeof(string) }, new List<object[]> { new object[] { "true" } });
     }
 
-    private ODataResultSet ListNavigations(NBB<string, object> input) {
+    private void ListNavigations(ScriptContext context) {
       List<object[]> rows = new List<object[]>();
-      foreach (ODataModel.EntitySet s in Model.EntitySets.Where(s => Matches(input, "TableName", s.Name)))
+      foreach (ODataModel.EntitySet s in Model.EntitySets.Where(s => Matches(context, "TableName", s.Name)))
         foreach (ODataModel.Navigation n in s.Navigations)
           rows.Add(new object[] { n.Name, n.TargetSet });
-      return Rows(new[] { "Name", "AssociatedTable" }, new[] { typeof(string), typeof(string) }, rows);
+      Push(context, new[] { "Name", "AssociatedTable" }, new[] { typeof(string), typeof(string) }, rows);
     }
 
     /// <summary>
     /// Fetches a CSRF token (header "X-CSRF-Token: Fetch" on a GET of the service root); the
     /// token is then sent on every change request of this connection.
     /// </summary>
-    private ODataResultSet GetCSRFToken(NBB<string, object> input) {
-      string header = (input.M("TokenHeader") as string) ?? "X-CSRF-Token";
-      string url = (input.M("URL") as string) ?? "";
+    private void GetCSRFToken(ScriptContext context) {
+      string header = Input(context, "TokenHeader") ?? "X-CSRF-Token";
+      string url = Input(context, "URL") ?? "";
       Response r = Send("GET", url, null, new Dictionary<string, string> { { header, "Fetch" } });
       csrfToken = r.Headers[header];
-      return Rows(new[] { "Success", "CSRFToken", "Cookie" }, new[] { typeof(string), typeof(string), typeof(string) },
+      Push(context, new[] { "Success", "CSRFToken", "Cookie" }, new[] { typeof(string), typeof(string), typeof(string) },
         new List<object[]> { new object[] { csrfToken != null ? "true" : "false", csrfToken, r.Headers["Set-Cookie"] } });
     }
 
@@ -724,24 +855,24 @@ namespace System.Data.CData.OData {
     /// (RefreshOAuthAccessToken), else the code grant with the verifier, or client credentials.
     /// The new access token is used by the later requests of this connection.
     /// </summary>
-    private ODataResultSet GetOAuthAccessToken(NBB<string, object> input) {
+    private void GetOAuthAccessToken(ScriptContext context) {
       string tokenUrl = GetConnectionProperty("OAuthAccessTokenURL");
       if (string.IsNullOrEmpty(tokenUrl))
         throw new Pq("rsb:OAuth", "The OAuthAccessTokenURL connection property is not set.");
       Dictionary<string, string> form = new Dictionary<string, string>();
-      string refresh = (input.M("OAuthRefreshToken") as string) ?? null;
+      string refresh = Input(context, "OAuthRefreshToken") ?? null;
       if (!string.IsNullOrEmpty(refresh)) {
         form["grant_type"] = "refresh_token";
         form["refresh_token"] = refresh;
       }
-      else if (!string.IsNullOrEmpty(input.M("Verifier") as string)) {
+      else if (!string.IsNullOrEmpty(Input(context, "Verifier"))) {
         form["grant_type"] = "authorization_code";
-        form["code"] = (string)input.M("Verifier");
-        if (!string.IsNullOrEmpty(input.M("CallbackUrl") as string))
-          form["redirect_uri"] = (string)input.M("CallbackUrl");
+        form["code"] = Input(context, "Verifier");
+        if (!string.IsNullOrEmpty(Input(context, "CallbackUrl")))
+          form["redirect_uri"] = Input(context, "CallbackUrl");
       }
       else
-        form["grant_type"] = (input.M("GrantType") as string) ?? "client_credentials";
+        form["grant_type"] = Input(context, "GrantType") ?? "client_credentials";
       form["client_id"] = GetConnectionProperty("OAuthClientId") ?? "";
       form["client_secret"] = GetConnectionProperty("OAuthClientSecret") ?? "";
       string body = string.Join("&", form.Select(kv => kv.Key + "=" + Uri.EscapeDataString(kv.Value)));
@@ -753,36 +884,36 @@ namespace System.Data.CData.OData {
         if (newRefresh != null)
           SetConnectionProperty("OAuthRefreshToken", newRefresh);
       }
-      return Rows(new[] { "OAuthAccessToken", "OAuthAccessTokenSecret", "OAuthRefreshToken", "ExpiresIn" }, new[] { typeof(string), typeof(string), typeof(string), typeof(string) },
+      Push(context, new[] { "OAuthAccessToken", "OAuthAccessTokenSecret", "OAuthRefreshToken", "ExpiresIn" }, new[] { typeof(string), typeof(string), typeof(string), typeof(string) },
         new List<object[]> { new object[] { access, null, newRefresh, doc.ContainsKey("expires_in") ? System.Convert.ToString(doc["expires_in"], CultureInfo.InvariantCulture) : null } });
     }
 
-    private ODataResultSet GetOAuthAuthorizationURL(NBB<string, object> input) {
+    private void GetOAuthAuthorizationURL(ScriptContext context) {
       string authUrl = GetConnectionProperty("OAuthAuthorizationURL");
       if (string.IsNullOrEmpty(authUrl))
         throw new Pq("rsb:OAuth", "The OAuthAuthorizationURL connection property is not set.");
       string url = authUrl + (authUrl.Contains("?") ? "&" : "?") + "response_type=code&client_id=" + Uri.EscapeDataString(GetConnectionProperty("OAuthClientId") ?? "");
-      string callback = (input.M("CallbackURL") as string) ?? GetConnectionProperty("CallbackURL");
+      string callback = Input(context, "CallbackURL") ?? GetConnectionProperty("CallbackURL");
       if (!string.IsNullOrEmpty(callback))
         url += "&redirect_uri=" + Uri.EscapeDataString(callback);
-      return Rows(new[] { "URL", "AuthToken", "AuthKey" }, new[] { typeof(string), typeof(string), typeof(string) }, new List<object[]> { new object[] { url, null, null } });
+      Push(context, new[] { "URL", "AuthToken", "AuthKey" }, new[] { typeof(string), typeof(string), typeof(string) }, new List<object[]> { new object[] { url, null, null } });
     }
 
     /// <summary>Search: a GET of the given URL (relative to the service), its entities as rows.</summary>
-    private ODataResultSet ExecuteOperation(NBB<string, object> input) {
-      string url = input.M("Url") as string;
+    private void ExecuteOperation(ScriptContext context) {
+      string url = Input(context, "Url");
       if (string.IsNullOrEmpty(url))
         throw new Pq("rsb:Input", "Url is required.");
-      return ResultOf(Send("GET", url, null, null).Body, null);
+      PushResult(context, Send("GET", url, null, null).Body, "properties:");
     }
 
-    private ODataResultSet ClearMetadataCache(NBB<string, object> input) {
+    private void ClearMetadataCache(ScriptContext context) {
       model = null;
-      return Rows(new[] { "Success" }, new[] { typeof(string) }, new List<object[]> { new object[] { "true" } });
+      Push(context, new[] { "Success" }, new[] { typeof(string) }, new List<object[]> { new object[] { "true" } });
     }
 
     /// <summary>No licence can be installed or activated.</summary>
-    private ODataResultSet InstallLicense(NBB<string, object> input) {
+    private void InstallLicense(ScriptContext context) {
       throw new Pq("rsb:License", "Licenses cannot be installed.");
     }
   }

@@ -3,25 +3,22 @@ using EvdeFen.Sql;
 
 namespace System.Data.CData.OData {
   /// <summary>
-  /// Rows returned by an operation. Rows come a page at a time: when the rows at hand are used up,
-  /// nextPage is asked for the next page (null at the end). Column types are CLR types; their
+  /// Rows returned by a script: the rows its operations pushed. Column types are CLR types; their
   /// DbType number is the column's data type.
   /// </summary>
   internal class ODataResultSet : IResultSet {
     private readonly string[] names;
     private readonly Type[] types;
     private readonly List<object[]> rows = new List<object[]>();
-    private readonly Func<List<object[]>> nextPage;
     private readonly int rowsAffected;
     private int index = -1;
     private bool closed;
 
-    public ODataResultSet(string[] names, Type[] types, List<object[]> firstPage, Func<List<object[]>> nextPage, int rowsAffected) {
+    public ODataResultSet(string[] names, Type[] types, List<object[]> rows, int rowsAffected) {
       this.names = names;
       this.types = types;
-      if (firstPage != null)
-        rows.AddRange(firstPage);
-      this.nextPage = nextPage;
+      if (rows != null)
+        this.rows.AddRange(rows);
       this.rowsAffected = rowsAffected;
     }
 
@@ -30,7 +27,7 @@ namespace System.Data.CData.OData {
     public bool[] Keys;
 
     public static ODataResultSet Affected(int rowsAffected) {
-      return new ODataResultSet(new string[0], new Type[0], null, null, rowsAffected);
+      return new ODataResultSet(new string[0], new Type[0], null, rowsAffected);
     }
 
     public string[] Names {
@@ -52,22 +49,10 @@ namespace System.Data.CData.OData {
       if (closed)
         return false;
       index++;
-      while (index >= rows.Count && nextPage != null) {
-        List<object[]> page = nextPage();
-        if (page == null)
-          break;
-        rows.AddRange(page);
-      }
       return index < rows.Count;
     }
 
     public bool Absolute(int row) {
-      while (row >= rows.Count && nextPage != null) {
-        List<object[]> page = nextPage();
-        if (page == null)
-          break;
-        rows.AddRange(page);
-      }
       index = row;
       return row >= 0 && row < rows.Count;
     }
