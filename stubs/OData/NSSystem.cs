@@ -1,5 +1,6 @@
 // Stand-in for nsoftware.Sys.Internal.Public.NSSystem, the native socket QoS helper that
-// NetworkQos.QosHelper (009_rds210v/src/NetworkQos/QosHelper.cs) calls. It replaces the qWAVE
+// NetworkQos.QosHelper (009_rds210v/src/NetworkQos/QosHelper.cs) and the other parts' QoS socket helpers call
+// (one copy, linked into each part that names it). It replaces the qWAVE
 // P/Invoke layer of the outside library: no QoS flow is set up, the handle stays zero.
 using System;
 using System.Net.Sockets;

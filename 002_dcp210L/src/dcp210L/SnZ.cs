@@ -83,17 +83,17 @@ namespace dcp210L
 			return query.GetTableName();
 		}
 
-		public RtR<object> GetUnsupportedElements()
+		public DevOpsConnector.ItemList<object> GetUnsupportedElements()
 		{
 			return null;
 		}
 
-		public Rki<OperationRank, RtR<object>> GetUnsupportedOperations()
+		public DevOpsConnector.CacheDictionary<OperationRank, DevOpsConnector.ItemList<object>> GetUnsupportedOperations()
 		{
 			return null;
 		}
 
-		public Rki<object, object> GetExecutionTips()
+		public DevOpsConnector.CacheDictionary<object, object> GetExecutionTips()
 		{
 			return null;
 		}

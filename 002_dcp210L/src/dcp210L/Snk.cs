@@ -108,7 +108,7 @@ namespace dcp210L {
 				return;
 			}
 			RtR<string> conn_prop_names =
-				m_conn.ListConnectionPropertyNames();
+				new RtR<string>(m_conn.ListConnectionPropertyNames());
 			using (SQA<string> it = conn_prop_names.s()) {
 				while (it.MoveNext()) {
 					string prop_name = it.Current;
@@ -377,7 +377,7 @@ namespace dcp210L {
 			RtR<string[]> columns =
 				new RtR<string[]>();
 			columns.Add(new string[] {"*", "*"});
-			EvdeFen.Sql.IResultSet rs = _provider.b(tableName, columns);
+			EvdeFen.Sql.IResultSet rs = _provider.SELECT(tableName, columns);
 			EvdeFen.Sql.ColumnInfo[] metadata = rs.GetMetadata();
 			m_columnsPool.d(hn, metadata);
 			return metadata;

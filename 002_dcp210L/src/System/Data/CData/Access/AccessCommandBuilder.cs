@@ -3,6 +3,7 @@ namespace System.Data.CData.Access {
     using System.Data;
     using System.Data.Common;
     using global::EvdeFen.Sql;
+    using StatementType = System.Data.StatementType;
 
 
     /// <summary>

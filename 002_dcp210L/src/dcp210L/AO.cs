@@ -1,0 +1,10 @@
+using System;
+
+namespace dcp210L {
+	/// <summary>
+	/// Base of the connection property catalogues (LbQ and its older copies), each a flat list of
+	/// strings, 16 to a property.
+	/// </summary>
+	internal abstract class AO {
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace dcp210L {
+	/// <summary>
+	/// The names of GetSchema collections the provider asks for by itself.
+	/// </summary>
+	internal static class Hg {
+		public const string W = "MetaDataCollections";
+		public const string i = "ProcedureParameters";
+	}
+}

@@ -1,0 +1,20 @@
+using System;
+using EvdeFen.Sql;
+
+namespace dcp210L {
+	/// <summary>
+	/// A stored procedure call: runs "EXEC name" and knows the procedure's parameters.
+	/// </summary>
+	internal sealed class RLj : Yf {
+		private readonly string procedure;
+
+		public RLj(Xv connection, string procedure) : base(connection, 4, "EXEC " + procedure) {
+			this.procedure = procedure;
+		}
+
+		/// <summary>The procedure's parameters.</summary>
+		public RLO o() {
+			return new RLO(y().GetProcedureParameters(null, null, procedure));
+		}
+	}
+}

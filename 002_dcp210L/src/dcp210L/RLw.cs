@@ -1,0 +1,12 @@
+using System;
+
+namespace dcp210L {
+	/// <summary>
+	/// Makes result information records.
+	/// </summary>
+	internal static class RLw {
+		public static SEL F() {
+			return new SEL();
+		}
+	}
+}

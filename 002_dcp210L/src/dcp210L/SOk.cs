@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+
+namespace dcp210L {
+	/// <summary>
+	/// A cursor over the rows of a table: reads forward from a saved position, finds a row by
+	/// column values, and holds the row last read.
+	/// </summary>
+	internal sealed class SOk {
+		private readonly SjP table;
+		private int position = -1;
+		private Sju current;
+
+		internal SOk(SjP table) {
+			this.table = table;
+		}
+
+		/// <summary>A new cursor before the first row of the same table.</summary>
+		public SOk X() {
+			return new SOk(table);
+		}
+
+		/// <summary>Goes back to a saved position.</summary>
+		public void Yf(SOZ bookmark) {
+			position = bookmark == null ? -1 : bookmark.position;
+		}
+
+		/// <summary>Reads the next row; null after the last.</summary>
+		public Sju mf() {
+			position++;
+			current = table.Row(position);
+			if (current == null) {
+				position = table.aj();
+			}
+			return current;
+		}
+
+		/// <summary>Saves the position.</summary>
+		public SOZ mO() {
+			return new SOZ(position);
+		}
+
+		/// <summary>Goes back before the first row.</summary>
+		public void mv() {
+			position = -1;
+			current = null;
+		}
+
+		/// <summary>Finds the first row whose columns hold the values given; false when none does.</summary>
+		public bool Ya(Dictionary<string, object> values) {
+			mv();
+			for (Sju row = mf(); row != null; row = mf()) {
+				bool matches = true;
+				foreach (KeyValuePair<string, object> pair in values) {
+					object value = row.kO(pair.Key);
+					matches &= value is string && pair.Value is string
+						? string.Equals((string)value, (string)pair.Value, StringComparison.OrdinalIgnoreCase)
+						: Equals(value, pair.Value);
+				}
+				if (matches) {
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>The row last read or found.</summary>
+		public Sju mk() {
+			return current;
+		}
+	}
+}

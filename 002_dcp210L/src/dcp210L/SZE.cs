@@ -1,0 +1,18 @@
+using System;
+
+namespace dcp210L {
+	/// <summary>
+	/// A decimal number as the database file stores it; l() is its value.
+	/// </summary>
+	internal sealed class SZE {
+		private readonly decimal value;
+
+		internal SZE(decimal value) {
+			this.value = value;
+		}
+
+		public decimal l() {
+			return value;
+		}
+	}
+}

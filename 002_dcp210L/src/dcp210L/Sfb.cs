@@ -1,0 +1,9 @@
+using System;
+
+namespace dcp210L {
+	/// <summary>
+	/// A value of a complex column.
+	/// </summary>
+	internal class Sfb {
+	}
+}

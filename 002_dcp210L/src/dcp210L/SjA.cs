@@ -1,0 +1,9 @@
+using System;
+
+namespace dcp210L {
+	/// <summary>
+	/// The kind of a complex column.
+	/// </summary>
+	internal class SjA {
+	}
+}

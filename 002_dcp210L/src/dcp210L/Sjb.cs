@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using Stubs.Access;
+
+namespace dcp210L {
+	/// <summary>
+	/// An open database file: its tables (each read once and kept while the file is open), the
+	/// MSysObjects catalogue, the saved queries and the relationships.
+	/// </summary>
+	internal sealed class Sjb {
+		private readonly AccessFileStore store;
+		private readonly bool readOnly;
+		private readonly Dictionary<string, SjP> tables = new Dictionary<string, SjP>(StringComparer.OrdinalIgnoreCase);
+
+		internal Sjb(AccessFileStore store, bool readOnly) {
+			this.store = store;
+			this.readOnly = readOnly;
+		}
+
+		/// <summary>Whether the file is open read-only (it was opened in recovery).</summary>
+		public bool mx() {
+			return readOnly;
+		}
+
+		/// <summary>Closes the file.</summary>
+		public void mC() {
+			tables.Clear();
+		}
+
+		/// <summary>The file format.</summary>
+		public string ka() {
+			return "plain file store";
+		}
+
+		/// <summary>The table of that name (any case), or null.</summary>
+		public SjP YN(string name) {
+			SjP table;
+			if (name == null) {
+				return null;
+			}
+			if (!tables.TryGetValue(name, out table)) {
+				StoredTable stored = store.Read(name);
+				if (stored == null) {
+					return null;
+				}
+				table = new SjP(this, stored, false);
+				tables[name] = table;
+			}
+			return table;
+		}
+
+		/// <summary>A system table: MSysObjects, the catalogue of tables (Name, Type 1).</summary>
+		public SjP mH(string name) {
+			if (!string.Equals(name, "MSysObjects", StringComparison.OrdinalIgnoreCase)) {
+				return null;
+			}
+			StoredTable catalog = new StoredTable();
+			catalog.Name = "MSysObjects";
+			StoredColumn nameColumn = new StoredColumn();
+			nameColumn.Name = "Name";
+			nameColumn.Type = "TEXT";
+			StoredColumn typeColumn = new StoredColumn();
+			typeColumn.Name = "Type";
+			typeColumn.Type = "INT";
+			catalog.Columns.Add(nameColumn);
+			catalog.Columns.Add(typeColumn);
+			foreach (string table in store.TableNames()) {
+				catalog.Rows.Add(new object[] { table, (short)1 });
+			}
+			return new SjP(this, catalog, true);
+		}
+
+		/// <summary>The user tables: name and description of each.</summary>
+		public RtR<string[]> mN() {
+			RtR<string[]> names = new RtR<string[]>();
+			foreach (string table in store.TableNames()) {
+				names.Add(new string[] { table, null });
+			}
+			return names;
+		}
+
+		/// <summary>The saved queries.</summary>
+		public RtR<bRv> kv() {
+			RtR<bRv> queries = new RtR<bRv>();
+			foreach (StoredQuery query in store.Queries()) {
+				queries.Add(new bRv(query));
+			}
+			return queries;
+		}
+
+		/// <summary>All relationships.</summary>
+		public RtR<Sjw> kO() {
+			RtR<Sjw> relationships = new RtR<Sjw>();
+			foreach (StoredRelationship r in store.Relationships()) {
+				relationships.Add(new Sjw(r, YN(r.FromTable), YN(r.ToTable)));
+			}
+			return relationships;
+		}
+
+		/// <summary>The relationships a table takes part in.</summary>
+		public RtR<Sjw> Yz(SjP table) {
+			RtR<Sjw> relationships = new RtR<Sjw>();
+			if (table == null) {
+				return relationships;
+			}
+			foreach (Sjw r in kO()) {
+				if (r.em() == table || r.ee() == table) {
+					relationships.Add(r);
+				}
+			}
+			return relationships;
+		}
+
+		internal void Save(StoredTable table) {
+			store.Write(table);
+		}
+
+		/// <summary>Makes a new table; a table of that name must not exist.</summary>
+		internal SjP Create(StoredTable table) {
+			if (readOnly) {
+				throw new InvalidOperationException("The database is open read-only.");
+			}
+			if (store.Exists(table.Name)) {
+				throw new InvalidOperationException("Table already exists: " + table.Name);
+			}
+			store.Write(table);
+			tables.Remove(table.Name);
+			return YN(table.Name);
+		}
+
+		internal void Drop(string name) {
+			store.Delete(name);
+			tables.Remove(name);
+		}
+	}
+}

@@ -1,0 +1,26 @@
+using System;
+using Stubs.Access;
+
+namespace dcp210L {
+	/// <summary>
+	/// Builds a new table: its name, then its columns (b), then makes it in a database (p).
+	/// </summary>
+	internal sealed class Sjj {
+		private readonly StoredTable table = new StoredTable();
+
+		public Sjj(string name) {
+			table.Name = name;
+		}
+
+		public Sjj b(RtR<SOO> columns) {
+			foreach (SOO column in columns) {
+				table.Columns.Add(column.column);
+			}
+			return this;
+		}
+
+		public SjP p(Sjb database) {
+			return database.Create(table);
+		}
+	}
+}

@@ -1,0 +1,38 @@
+using System;
+using Stubs.Access;
+
+namespace dcp210L {
+	/// <summary>
+	/// An index of a table: its name, its columns, whether it is the primary key and whether it is
+	/// unique.
+	/// </summary>
+	internal sealed class Skk {
+		private readonly StoredIndex index;
+
+		internal Skk(StoredIndex index) {
+			this.index = index;
+		}
+
+		public string kC() {
+			return index.Name;
+		}
+
+		public RtR<SjE> kD() {
+			RtR<SjE> columns = new RtR<SjE>();
+			foreach (string name in index.Columns) {
+				columns.Add(new SjE(name));
+			}
+			return columns;
+		}
+
+		/// <summary>Whether this is the primary key.</summary>
+		public bool kP() {
+			return index.Primary;
+		}
+
+		/// <summary>Whether the index is unique.</summary>
+		public bool kz() {
+			return index.Unique || index.Primary;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace dcp210L {
+	/// <summary>
+	/// Base of Snk, the open database of a data access.
+	/// </summary>
+	internal abstract class Snb {
+	}
+}

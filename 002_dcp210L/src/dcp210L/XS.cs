@@ -1,0 +1,12 @@
+using System;
+
+namespace dcp210L {
+	/// <summary>
+	/// The Access provider's data connection, made by AccessConnection for the provider named in
+	/// LbE.etm.
+	/// </summary>
+	internal class XS : Xv {
+		public XS(string provider) : base(provider) {
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace dcp210L {
+	/// <summary>
+	/// Makes the statement of a command: a stored procedure call (command type 4) or SQL text.
+	/// </summary>
+	internal sealed class XZ {
+		public Yf OL(Xv connection, int commandType, string commandText) {
+			if (commandType == 4) {
+				return new RLj(connection, commandText);
+			}
+			return new Yf(connection, commandType, commandText);
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace dcp210L {
+	/// <summary>
+	/// Saved query types.
+	/// </summary>
+	internal static class bRE {
+		/// <summary>A select query.</summary>
+		public const string o = "SELECT";
+	}
+}

@@ -1,0 +1,35 @@
+using System;
+using Stubs.Access;
+
+namespace dcp210L {
+	/// <summary>
+	/// A saved query: its type (zr), whether it is hidden (zj), id (zf), name (zL) and SQL (zk).
+	/// </summary>
+	internal sealed class bRv {
+		private readonly StoredQuery query;
+
+		internal bRv(StoredQuery query) {
+			this.query = query;
+		}
+
+		public string zr() {
+			return bRE.o;
+		}
+
+		public bool zj() {
+			return false;
+		}
+
+		public int zf() {
+			return query.Id;
+		}
+
+		public string zL() {
+			return query.Name;
+		}
+
+		public string zk() {
+			return query.Sql;
+		}
+	}
+}

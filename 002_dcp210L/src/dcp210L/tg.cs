@@ -1,0 +1,16 @@
+using System;
+using System.Globalization;
+
+namespace dcp210L {
+	/// <summary>
+	/// The language of the provider's messages, set once per application domain.
+	/// </summary>
+	internal static class tg {
+		private static string language;
+
+		public static void t(string name) {
+			language = name;
+		}
+
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using dcp210L;
+
+namespace dcp210R {
+	/// <summary>A value as the expression nodes hand it on.</summary>
+	internal interface ROZ {
+		object TC();
+
+		bool TP();
+
+		int TS();
+	}
+}

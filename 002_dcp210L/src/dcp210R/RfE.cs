@@ -1,0 +1,61 @@
+using System;
+using EvdeFen.Sql;
+using dcp210L;
+
+namespace dcp210R {
+	/// <summary>
+	/// A constant argument of an aggregate, such as the 1 that COUNT(*) counts: its value is the
+	/// literal's, whatever the row.
+	/// </summary>
+	internal sealed class RfE : RjL, Rjt {
+		private readonly SqlValueExpression literal;
+		private readonly string alias;
+
+		public RfE(SqlValueExpression literal, RjM owner, string alias) : base(alias, owner) {
+			this.literal = literal;
+			this.alias = alias;
+		}
+
+		protected override ColumnInfo qj(int leftLevel, int rightLevel) {
+			return new MetaInfo(leftLevel, "", "", "", "", alias, alias, 11, 0, 10, 10, 0, false, false, false, false, true, false, false, null, null, null);
+		}
+
+		protected override ROZ Tj(Rji values) {
+			return new RjR(literal.Evaluate().GetOriginalValue());
+		}
+
+		public override void qL(Rjt oldExpression, Rjt newExpression) {
+		}
+
+		public override string Lr() {
+			return alias;
+		}
+
+		public override void Tu(RjZ om) {
+		}
+
+		public override RtR<Rjt> Tz() {
+			return new RtR<Rjt>();
+		}
+
+		public override bool LH() {
+			return true;
+		}
+
+		public override ROZ TT(Rji values) {
+			return Tj(values);
+		}
+
+		public override Rjb[] Lg() {
+			return new Rjb[0];
+		}
+
+		public override int Lj() {
+			return 0;
+		}
+
+		public override int Lf() {
+			return 0;
+		}
+	}
+}

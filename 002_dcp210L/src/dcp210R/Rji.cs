@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using dcp210L;
+
+namespace dcp210R {
+	/// <summary>A row of values with its checksums.</summary>
+	internal interface Rji : IEnumerable<ROZ> {
+		int Count { get; }
+
+		ROZ IO(int index);
+
+		int LS();
+
+		int rH();
+	}
+}

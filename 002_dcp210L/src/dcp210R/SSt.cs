@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using dcp210L;
+
+namespace dcp210R {
+	/// <summary>The running state of a variance: the sum of squares (the value) and the mean.</summary>
+	internal class SSt : SSL {
+		ROZ mean = new RjR(0m);
+
+		public SSt(object value) : base(value) {
+		}
+
+		public ROZ c() {
+			return mean;
+		}
+
+		public void d(ROZ value) {
+			mean = value;
+		}
+	}
+}
