@@ -23,7 +23,7 @@ namespace bj210Q {
             if (!Vo.Sz(cgk.Cx("user")) && !Vo.Sz(cgk.Cx("password"))) {
                 cgk.wB("api_key", Vo.id(cgk.Cx("user") + ":" + cgk.Cx("password")));
             }
-            useOAuth2 = (Vo.ao(cgk.Cx(""), "OAUTH") || Vo.ao(cgk.Cx(""), "AUTO")) && Vo.ao(cgk.Cx("OAuthVersion"), "2.0");
+            useOAuth2 = (Vo.ao(cgk.Cx("AuthScheme"), "OAUTH") || Vo.ao(cgk.Cx("AuthScheme"), "AUTO")) && Vo.ao(cgk.Cx("OAuthVersion"), "2.0");
             string operationName = context.CQ("operationName");
             bool isOAuthOperation = Vo.ao(operationName, "GetOAuthAccessToken") || Vo.ao(operationName, "GetOAuthAuthorizationURL") || Vo.ao(operationName, "RefreshOAuthAccessToken");
             N = useOAuth2 && !isOAuthOperation ? "https://api.atlassian.com/ex/jira/" + xFV.P(context, cgk, cgk.Cx("token")) : cgk.Cx("url");

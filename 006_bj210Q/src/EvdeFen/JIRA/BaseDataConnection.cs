@@ -165,7 +165,7 @@ namespace EvdeFen.JIRA {
             AddConnectionProperty("CertificateStore", true, false);
             AddConnectionProperty("CertificateStoreType", true, false);
             AddConnectionProperty("CertificateSubject", false, false);
-            AddConnectionProperty("CertificatePassword", false, false);
+            AddConnectionProperty("CertificatePassword", "CertificateStorePassword", false, false, null);
 
             OAuthHelper.AddCommonOAuth1Properties(_connection, _settings, null, null);
 

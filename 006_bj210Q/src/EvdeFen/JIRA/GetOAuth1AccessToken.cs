@@ -20,7 +20,7 @@ namespace EvdeFen.JIRA {
       auth.SetSignatureMethod(1);
       auth.SetCertificateStore(props.Get("CertificateStore"));
       auth.SetCertificateStoreType(props.Get("CertificateStoreType"));
-      auth.SetCertificatePassword(props.Get("CertificateStorePassword"));
+      auth.SetCertificatePassword(props.Get("CertificatePassword"));
       return auth;
     }
 

@@ -1,0 +1,12 @@
+using System;
+
+namespace EvdeFen.JIRA {
+    enum JsonValue {
+        String,
+        Number,
+        Boolean,
+        Object,
+        Array,
+        Null
+    }
+}

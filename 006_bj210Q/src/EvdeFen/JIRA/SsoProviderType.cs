@@ -1,0 +1,9 @@
+using System;
+
+namespace EvdeFen.JIRA {
+    enum SsoProviderType {
+        None,
+        Crowd,
+        Okta
+    }
+}

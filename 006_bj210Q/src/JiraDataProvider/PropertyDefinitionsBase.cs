@@ -1,0 +1,6 @@
+using System;
+
+namespace JiraDataProvider {
+    /// <summary>Base of the connection-property definitions.</summary>
+    class PropertyDefinitionsBase { }
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Linq;
+using EvdeFen.Sql;
+using EvdeFen.JIRA;
+
+namespace bj210Q {
+    /// <summary>
+    /// Runs one of the JIRA actions as an operation step: the step's settings are the action's
+    /// inputs (with the connection's), and the rows it commits are the step's rows.
+    /// </summary>
+    abstract class ActionStep : JE {
+        public string Ax() { return ""; }
+
+        public void uZ(kMG context) {
+            var settings = new NameValueCollection();
+            koi row = context.CQ();
+            var names = row.CS(); var values = row.CY();
+            for (int i = 0; i < names.Count; i++) {
+                settings.AddWithoutName(names[i], values[i]);
+            }
+            var connection = context.CC("connection") as SqlConnectionBase ?? new SqlConnectionBase("");
+            var props = new ActionProperties(connection, settings);
+            Run(props);
+            foreach (var committed in props.GetCommittedRows()) {
+                foreach (var pair in committed) {
+                    context.Qm(pair.Key, pair.Value);
+                }
+                context.Cw();
+            }
+        }
+
+        protected abstract void Run(ActionProperties props);
+    }
+}

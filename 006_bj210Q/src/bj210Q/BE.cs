@@ -1,0 +1,9 @@
+using System;
+using System.IO;
+
+namespace bj210Q {
+    /// <summary>Reads a local file for upload.</summary>
+    static class BE {
+        public static byte[] b(kMG context, string path, int mode) { return File.ReadAllBytes(path); }
+    }
+}

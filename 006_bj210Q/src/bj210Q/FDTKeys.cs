@@ -1,0 +1,12 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace bj210Q {
+    static class FDTKeys {
+        internal static IEnumerable<string> Keys(this FDT<string, object> map) {
+            var keys = map.f();
+            while (keys.BV()) { yield return (string)keys.Bo(); }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using System;
+
+namespace bj210Q {
+    /// <summary>An operation step that the context runs: uZ runs it, Ax names its result.</summary>
+    interface JE { string Ax(); void uZ(kMG context); }
+}

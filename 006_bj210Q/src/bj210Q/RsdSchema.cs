@@ -1,0 +1,37 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace bj210Q {
+    /// <summary>
+    /// Reads the columns of a table script (an .rsd file beside the assembly, in Tables/): each
+    /// attr of its info block is a column, with its other:* extra info.
+    /// </summary>
+    static class RsdSchema {
+        public static IEnumerable<kpV> Columns(string fileName) {
+            string dir = Path.Combine(Path.GetDirectoryName(new Uri(typeof(RsdSchema).Assembly.CodeBase).LocalPath), "Tables");
+            string path = Path.Combine(dir, fileName);
+            if (!File.Exists(path)) {
+                throw new Eq("500", "The table script '" + fileName + "' was not found.");
+            }
+            XNamespace other = "http://apiscript.com/other?v1";
+            var doc = XDocument.Load(path);
+            foreach (var attr in doc.Descendants().Where(e => e.Name.LocalName == "attr")) {
+                var column = new kpV((string)attr.Attribute("name"));
+                column.A = (string)attr.Attributes().FirstOrDefault(a => a.Name.LocalName == "type" && a.Name.Namespace != XNamespace.None) ?? "string";
+                column.cgs = Vo.aw((string)attr.Attribute("readonly"), false);
+                foreach (var a in attr.Attributes()) {
+                    if (a.Name.Namespace == other) {
+                        column.t("other:" + a.Name.LocalName, a.Value);
+                    } else if (a.Name.Namespace == XNamespace.None && (a.Name.LocalName == "key" || a.Name.LocalName == "desc" || a.Name.LocalName == "IsPseudoColumn")) {
+                        column.t(a.Name.LocalName, a.Value);
+                    }
+                }
+                yield return column;
+            }
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace bj210Q {
+    /// <summary>
+    /// CreateSchema: lists a table's columns (as ListColumns does) and writes them as a table
+    /// script, FileName or TableName.rsd in FileLocation.
+    /// </summary>
+    class WD : JE {
+        public string Ax() { return ""; }
+
+        public void uZ(kMG context) {
+            string table = context.CQ("TableName");
+            if (Vo.Sz(table)) {
+                throw xFA.s("500", "'{0}' is required for this operation.", new object[] { "TableName" });
+            }
+            string file = context.CQ("FileName");
+            if (Vo.Sz(file)) {
+                string folder = context.CQ("FileLocation");
+                if (Vo.Sz(folder)) {
+                    throw xFA.s("500", "'{0}' or '{1}' is required for this operation.", new object[] { "FileName", "FileLocation" });
+                }
+                file = Path.Combine(folder, table + ".rsd");
+            }
+            var columns = context.QJ(new xAc(), context.CQ());
+
+            XNamespace api = "http://apiscript.com/ns?v1";
+            XNamespace xs = "http://www.evdefen.com/ns/rsbscript/2";
+            XNamespace other = "http://apiscript.com/other?v1";
+            var info = new XElement(api + "info", new XAttribute("title", table), new XAttribute("desc", ""));
+            foreach (var column in columns) {
+                var attr = new XElement("attr", new XAttribute("name", column.Cx("ColumnName")));
+                if (!Vo.ao(column.Cx("DataType"), "string")) {
+                    attr.Add(new XAttribute(xs + "type", column.Cx("DataType")));
+                }
+                if (Vo.aw(column.Cx("ReadOnly"), false)) {
+                    attr.Add(new XAttribute("readonly", "true"));
+                }
+                var names = column.CS();
+                for (int i = 0; i < names.Count; i++) {
+                    if (names[i].StartsWith("other:") && !Vo.Sz(column.CY()[i])) {
+                        attr.Add(new XAttribute(other + names[i].Substring(6), column.CY()[i]));
+                    }
+                }
+                info.Add(attr);
+            }
+            var script = new XElement(api + "script",
+                new XAttribute(XNamespace.Xmlns + "api", api.NamespaceName),
+                new XAttribute(XNamespace.Xmlns + "xs", xs.NamespaceName),
+                new XAttribute(XNamespace.Xmlns + "other", other.NamespaceName),
+                info,
+                new XElement(api + "script", new XAttribute("method", "GET"),
+                    new XElement(api + "call", new XAttribute("op", "melmetro.jiraadoopsSelect"), new XElement(api + "push"))));
+            script.Save(file);
+            context.Qm("FileData", file);
+            context.Qm("Result", "Success");
+            context.Cw();
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using EvdeFen.Sql;
+
+namespace bj210Q {
+    /// <summary>The source columns of an INSERT ... SELECT (j) and the target columns they go to (Y).</summary>
+    class iD {
+        public string[] j; public ColumnInfo[] Y;
+        public iD(iG rows, SqlCollection<SqlColumn> selectColumns, SqlCollection<SqlColumn> insertColumns, SqlTable table, IDataConnection connection) {
+            var names = new List<string>();
+            foreach (SqlColumn column in selectColumns) { names.Add(column.GetColumnName()); }
+            j = names.ToArray();
+            var targets = new List<ColumnInfo>();
+            Jn known = ic.D(connection, table.GetName());
+            foreach (SqlColumn column in insertColumns) { targets.Add(ic.t(column.GetColumnName(), known)); }
+            Y = targets.ToArray();
+        }
+    }
+}

@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using EvdeFen.Sql;
+
+namespace bj210Q {
+    /// <summary>Metadata lookups and the URL and type helpers of the operations.</summary>
+    static class ic {
+        /// <summary>The table's metadata, as ListTables and ListViews report it (kept in the context).</summary>
+        public static TableInfo t(kMG context, string table, bool required) {
+            var tables = context.CC("tables") as FDT<string, TableInfo>;
+            if (tables == null) {
+                tables = new FDT<string, TableInfo>();
+                foreach (JE list in new JE[] { new xAS(), new xAi() }) {
+                    foreach (var row in Sub(context, null).QJ(list, Sub(context, null).CQ())) {
+                        var extras = new List<string>();
+                        var names = row.CS(); var values = row.CY();
+                        for (int i = 0; i < names.Count; i++) {
+                            if (names[i].StartsWith("other:")) {
+                                extras.Add(names[i]); extras.Add(values[i]);
+                                extras.Add(names[i].Substring(6)); extras.Add(values[i]);
+                            }
+                        }
+                        tables.Ad(row.Cx("TableName"), new TableInfo(null, null, row.Cx("TableName"), "TABLE", null, row.Cx("Description"), false, extras));
+                    }
+                }
+                context.QR("tables", tables);
+            }
+            return tables.b(table) ?? new TableInfo(table);
+        }
+
+        /// <summary>A context for a metadata step: the same settings and connection, no statement.</summary>
+        private static kMG Sub(kMG context, string table) {
+            var settings = context.CQ();
+            settings.wB("TableName", table);
+            var sub = new kMG(settings, null);
+            sub.QR("connection", context.CC("connection"));
+            sub.QR("cache", kDq.X(context));
+            return sub;
+        }
+
+        /// <summary>A column type name as a type code: 16 string, 5 date, 6 datetime, 3 boolean, 8 integer, 9 decimal.</summary>
+        internal static int TypeCode(string typeName) { return ZZ.r(typeName); }
+        public static ColumnInfo t(string column, Jn table) {
+            return table.U(column) ?? new ColumnInfo(column, 16, 0);
+        }
+        public static TableInfo j(IDataConnection connection, string catalog, string schema, string table, bool a, bool b) {
+            return new TableInfo(table);
+        }
+        /// <summary>The table's columns as the connection last listed them.</summary>
+        public static Jn D(IDataConnection connection, string table) {
+            var sq = connection as Sq;
+            return (sq == null ? null : sq.CR().Values.b("columns:" + table) as Jn) ?? new Jn();
+        }
+        /// <summary>The table's columns, as ListColumns reports them (kept in the context).</summary>
+        public static Jn E(kMG context, string table) {
+            var known = context.CC("columns:" + table) as Jn;
+            if (known != null) { return known; }
+            var sub = Sub(context, table);
+            var columns = new List<ColumnInfo>();
+            int ordinal = 0;
+            foreach (var row in sub.QJ(new xAc(), sub.CQ())) {
+                var extras = new List<string>();
+                var names = row.CS(); var values = row.CY();
+                for (int i = 0; i < names.Count; i++) {
+                    if (names[i].StartsWith("other:") || names[i] == "IsPseudoColumn") { extras.Add(names[i]); extras.Add(values[i]); }
+                }
+                columns.Add(new ColumnInfo(ordinal++, null, null, table, row.Cx("ColumnName"), TypeCode(row.Cx("DataType")), 0, 0, 0, 0, false, false, false, true,
+                    Vo.aw(row.Cx("ReadOnly"), false), Vo.aw(row.Cx("key"), false), false, row.Cx("desc"), null, extras));
+            }
+            known = new Jn(columns.ToArray());
+            context.QR("columns:" + table, known);
+            var connection = context.CC("connection") as Sq;
+            if (connection != null) { connection.CR().Values.Ad("columns:" + table, known); }
+            return known;
+        }
+        /// <summary>The JSON type code of a column type (3 boolean, 8/9 numbers, else string).</summary>
+        public static int MR(int dataType, int defaultType) {
+            switch (dataType) {
+                case 3: return kU<kW>.ago;
+                case 8: case 9: case 11: return kU<kW>.agw;
+                default: return defaultType;
+            }
+        }
+        public static int MF(string typeName, int defaultType) { return Vo.ao(typeName, "aggregate") ? kU<kW>.a : defaultType; }
+        public static void Aj(ColumnInfo[] columns, rA connection, kqJ<koi> rows) { }
+        public static void K(kMG context, FDT<string, koU> outputs, object owner) { }
+        /// <summary>Whether an operator is in a column's supported list ("=,!=,IS,IS_NOT").</summary>
+        public static bool Mc(string supportedOperators, ComparisonType operation) {
+            string op = new SqlCriteria(null, operation, null).GetOperatorAsString().Replace(' ', '_');
+            return Vo.bs(supportedOperators, true, ",").Any(o => Vo.ao(o, op));
+        }
+        /// <summary>The first template whose {placeholders} the parameters all fill, filled in (parameters used are removed).</summary>
+        public static string g(FMq<VV> parameters, string[] templates, bool encode) {
+            string best = templates[0];
+            foreach (var template in templates.OrderByDescending(t => t.Count(c => c == '{'))) {
+                var names = System.Text.RegularExpressions.Regex.Matches(template, "\\{([^}]+)\\}").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value).ToList();
+                if (names.All(n => parameters.Any(p => Vo.ao(p.v, n) && p.Op == "="))) {
+                    string link = template;
+                    foreach (var name in names) {
+                        var parameter = parameters.First(p => Vo.ao(p.v, name));
+                        link = link.Replace("{" + name + "}", encode ? Uri.EscapeDataString(parameter.S ?? "") : parameter.S);
+                        parameters.Remove(parameter);
+                    }
+                    return link;
+                }
+            }
+            return best;
+        }
+        /// <summary>The query string of the parameters, "?a=1&amp;b=2", or "" when there are none.</summary>
+        public static string AQ(FMq<VV> parameters) {
+            return parameters.Count == 0 ? "" : "?" + string.Join("&", parameters.Select(p => p.v + "=" + Uri.EscapeDataString(p.S ?? "")));
+        }
+        public static void z(SqlValueExpression expression, TF target) {
+            var value = expression.Evaluate();
+            target.F = value == null || value.IsNull() ? null : value.GetValueAsString();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace bj210Q {
+    /// <summary>Update: F tells that the reply is the updated row.</summary>
+    abstract class kDA : kpF {
+        public new bool F;
+
+        public override void uZ(kMG context) {
+            Bm(context);
+            Be();
+            Bk();
+            Execute();
+            kDp.v(cgi, Math.Max(1, base.F.wT()));
+        }
+    }
+}

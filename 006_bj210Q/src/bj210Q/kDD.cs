@@ -1,0 +1,9 @@
+using System;
+using EvdeFen.JIRA;
+
+namespace bj210Q {
+    /// <summary>RefreshOAuthAccessToken with OAuth 2.0.</summary>
+    sealed class kDD : ActionStep {
+        protected override void Run(ActionProperties props) { new JiraOAuth2ClientConfiguration().RefreshAccessToken(props); }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace bj210Q {
+    /// <summary>Writes a downloaded reply to a local file.</summary>
+    class kDH : kDx {
+        internal readonly string Path;
+        public kDH(kMG context, string path) { Path = path; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using EvdeFen.JIRA;
+
+namespace bj210Q {
+    /// <summary>GetOAuthAuthorizationURL with OAuth 2.0.</summary>
+    sealed class kDS : ActionStep {
+        protected override void Run(ActionProperties props) {
+            props.Set("URL", new JiraOAuth2ClientConfiguration().GetAuthorizationUrl(props));
+            props.Commit();
+        }
+    }
+}

@@ -1,0 +1,252 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using EvdeFen.JIRA;
+using Newtonsoft.Json.Linq;
+
+namespace bj210Q {
+    /// <summary>
+    /// Runs one REST request for a step and pushes the rows of its JSON reply: BZ adds the
+    /// credentials, Sw the body, S and C see the headers and status, Sk maps an error.
+    /// </summary>
+    class kDV : JE {
+        protected internal kMG F;
+        protected internal kDT chi = new kDT();
+        protected internal sr v = new sr();
+        protected internal sp A;
+        private kDx handler;
+        private string postData;
+        private readonly List<kGH> rowHandlers = new List<kGH>();
+
+        public kDV() { }
+        public kDV(kMG op) { F = op; }
+        public kDV(kMG op, kDx handler) { F = op; this.handler = handler; }
+
+        /// <summary>An error status and its message.</summary>
+        public sealed class sp {
+            public string Code; public string Message;
+            public sp(string code, string message) { Code = code; Message = message; }
+        }
+
+        /// <summary>The reply: its status (I) and the files sent with the request (v).</summary>
+        public sealed class sr {
+            internal int Status;
+            internal readonly List<Tuple<string, string, byte[]>> Files = new List<Tuple<string, string, byte[]>>();
+            public void v(string field, string fileName, byte[] content) { Files.Add(Tuple.Create(field, fileName, content)); }
+            public int I() { return Status; }
+        }
+
+        public void l(string body, string url) { postData = body; chi.Iq(url); }
+        public koi[] n(string method) { chi.b(method); return Execute(F); }
+        public void E(Type handlerType, kDM.sY kind) { rowHandlers.Add((kGH)Activator.CreateInstance(handlerType)); }
+        public void j(kGH rowHandler) { rowHandlers.Add(rowHandler); }
+
+        /// <summary>Adds the credentials: a token header, or Basic from the api_key setting.</summary>
+        public virtual void BZ() {
+            string token = F.CQ("token");
+            if (!Vo.Sz(token) && Vo.ao(F.CQ("OAuthVersion"), "2.0")) {
+                chi.K("Authorization", "Bearer " + token);
+            } else if (!Vo.Sz(F.CQ("api_key"))) {
+                chi.K("Authorization", "Basic " + F.CQ("api_key"));
+            } else if (!Vo.Sz(F.CQ("user"))) {
+                chi.K("Authorization", "Basic " + Vo.id(F.CQ("user") + ":" + F.CQ("password")));
+            }
+        }
+
+        public virtual void Sw(string value) { postData = value; }
+        public virtual kDx Bd() { return handler; }
+        public virtual void Sk(Exception ex) { if (ex != null) { throw ex; } }
+        public virtual void S(string name, string value) { }
+        public virtual void C(int code, string message) { }
+
+        public string Ax() { return null; }
+
+        /// <summary>Runs the request the context names: url and requesttype when given, else the OpSettings request.</summary>
+        public void uZ(kMG context) {
+            F = context;
+            var request = context.CC("OpSettings") as kDT;
+            if (!Vo.Sz(context.CQ("requesttype")) || request == null) {
+                chi.Iq(context.CQ("url"));
+                chi.b(Vo.aK(context.CQ("requesttype"), "get"));
+            } else {
+                chi.Iq(request.uV());
+                chi.b(request.O());
+            }
+            if (request != null) {
+                chi.XPaths.AddRange(request.XPaths);
+            }
+            postData = context.CQ("postdata");
+            foreach (var row in Execute(context)) {
+                context.CA().CZ(row.CS());
+                context.CA().Bo(row.CY());
+                context.Cw();
+            }
+        }
+
+        private koi[] Execute(kMG context) {
+            F = context;
+            foreach (var header in context.CQ().CS().Select((name, i) => new { name, i }).Where(h => Vo.ao(h.name, "header:name")).ToList()) {
+                chi.K(context.CQ().wC("header:name", 0), context.CQ().wC("header:value", 0));
+            }
+            BZ();
+            bool upload = Vo.ao(chi.O(), "UPLOAD");
+            Sw(postData);
+            var web = (HttpWebRequest)WebRequest.Create(chi.uV());
+            web.Method = upload ? "POST" : chi.O().ToUpperInvariant();
+            web.Accept = "application/json";
+            HttpRequestSettings.ApplyProxy(web, context.CQ("ProxyServer"), context.CQ("ProxyPort"), context.CQ("SSLServerCert"));
+            foreach (var header in chi.Headers) { web.Headers[header.Key] = header.Value; }
+            string[] cookieNames = context.CQ().CS().Select((n, i) => Vo.ao(n, "cookiename") ? context.CQ().CY()[i] : null).Where(n => n != null).ToArray();
+            string[] cookieValues = context.CQ().CS().Select((n, i) => Vo.ao(n, "cookievalue") ? context.CQ().CY()[i] : null).Where(n => n != null).ToArray();
+            if (cookieNames.Length > 0) {
+                web.Headers[HttpRequestHeader.Cookie] = string.Join("; ", cookieNames.Select((n, i) => n + "=" + (i < cookieValues.Length ? cookieValues[i] : "")));
+            }
+            if (upload || v.Files.Count > 0) {
+                string boundary = "----" + Guid.NewGuid().ToString("N");
+                web.ContentType = "multipart/form-data; boundary=" + boundary;
+                using (var stream = web.GetRequestStream()) {
+                    foreach (var file in v.Files) {
+                        byte[] head = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + file.Item1 + "\"; filename=\"" + file.Item2 + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
+                        stream.Write(head, 0, head.Length);
+                        stream.Write(file.Item3, 0, file.Item3.Length);
+                        byte[] crlf = Encoding.UTF8.GetBytes("\r\n");
+                        stream.Write(crlf, 0, crlf.Length);
+                    }
+                    byte[] tail = Encoding.UTF8.GetBytes("--" + boundary + "--\r\n");
+                    stream.Write(tail, 0, tail.Length);
+                }
+            } else if (postData != null && web.Method != "GET" && web.Method != "DELETE") {
+                byte[] body = Encoding.UTF8.GetBytes(postData);
+                web.ContentType = "application/json";
+                using (var stream = web.GetRequestStream()) { stream.Write(body, 0, body.Length); }
+            }
+            HttpWebResponse response;
+            try {
+                response = (HttpWebResponse)web.GetResponse();
+            } catch (WebException ex) when (ex.Response is HttpWebResponse) {
+                response = (HttpWebResponse)ex.Response;
+            } catch (WebException ex) {
+                throw new Eq("500", ex.Message);
+            }
+            byte[] content;
+            using (response) {
+                v.Status = (int)response.StatusCode;
+                foreach (string name in response.Headers.AllKeys) { S(name, response.Headers[name]); }
+                using (var memory = new MemoryStream()) {
+                    response.GetResponseStream().CopyTo(memory);
+                    content = memory.ToArray();
+                }
+            }
+            string text = Encoding.UTF8.GetString(content);
+            if (v.Status >= 400) {
+                string message = ErrorText(text);
+                C(v.Status, message);
+                Sk(new Eq(v.Status.ToString(), message));
+                return new koi[0];
+            }
+            var download = handler as kDH ?? Bd() as kDH;
+            if (download != null) {
+                File.WriteAllBytes(download.Path, content);
+                return new koi[0];
+            }
+            return Rows(context, text);
+        }
+
+        private static string ErrorText(string body) {
+            try {
+                var json = JObject.Parse(body);
+                var parts = new List<string>();
+                foreach (var xpath in kpA.B ?? new string[0]) {
+                    foreach (var token in JiraResultSet.Select(json, xpath.Replace("/*", ""))) {
+                        if (token is JValue) { parts.Add(token.ToString()); }
+                        else if (token is JObject o) { parts.AddRange(o.Properties().Where(p => p.Value is JValue).Select(p => p.Value.ToString())); }
+                    }
+                }
+                if (parts.Count > 0) { return string.Join(" ", parts.Distinct()); }
+            } catch (Exception) { }
+            return body;
+        }
+
+        private koi[] Rows(kMG context, string text) {
+            if (Vo.Sz(text.Trim())) { return new koi[0]; }
+            JToken root = JToken.Parse(text);
+            string xpath = Vo.aK(context.CQ("repeatelementxpath"), chi.XPaths.Count > 0 ? chi.XPaths[0] : "/json");
+            string subRepeat = context.CQ("SubRepeatElement");
+            if (!Vo.Sz(subRepeat) && subRepeat.StartsWith(xpath + "/", StringComparison.OrdinalIgnoreCase)) {
+                // Child records (an issue's attachments, comments...) repeat inside each element.
+                xpath = subRepeat;
+            }
+            foreach (var rowHandler in rowHandlers) { rowHandler.SN(context); }
+            var rows = new List<koi>();
+            var settings = context.CQ();
+            var mappings = new List<KeyValuePair<string, string>>();
+            for (int i = 0; i < settings.CS().Count; i++) {
+                if (settings.CS()[i].StartsWith("xpath:", StringComparison.OrdinalIgnoreCase)) {
+                    mappings.Add(new KeyValuePair<string, string>(settings.CS()[i].Substring(6), settings.CY()[i]));
+                }
+            }
+            foreach (var element in JiraResultSet.Select(root, xpath)) {
+                var row = new koi();
+                row.Cd(false);
+                foreach (var mapping in mappings) {
+                    row.wB(mapping.Key, mapping.Value.StartsWith(xpath + "/", StringComparison.OrdinalIgnoreCase)
+                        ? Value(Relative(element, mapping.Value.Substring(xpath.Length + 1)))
+                        : Value(JiraResultSet.Select(root, mapping.Value).FirstOrDefault()));
+                }
+                int mapped = row.CS().Count;
+                var flat = new JiraRow();
+                JiraResultSet.Flatten(element, "", flat);
+                foreach (var pair in flat.Values) { row.wB(pair.Key, pair.Value); }
+                int raw = row.CS().Count;
+                row.Cd(true);
+                bool keep = true;
+                foreach (var rowHandler in rowHandlers) {
+                    rowHandler.SG(row);
+                    if (!rowHandler.SH() || !rowHandler.So()) { keep = false; continue; }
+                    rowHandler.ST(row);
+                }
+                if (keep && mappings.Count > 0) {
+                    // The reply's own fields were only there for the handlers: the row is the mapped columns and what the handlers added.
+                    var names = row.CS().Take(mapped).Concat(row.CS().Skip(raw)).ToList();
+                    var values = row.CY().Take(mapped).Concat(row.CY().Skip(raw)).ToList();
+                    row = new koi();
+                    row.CZ(names);
+                    row.Bo(values);
+                }
+                if (keep) { rows.Add(row); }
+            }
+            foreach (var rowHandler in rowHandlers) { rowHandler.SC(context); }
+            return rows.ToArray();
+        }
+
+        /// <summary>Follows a path from an element: ".." is the enclosing object, a name its field.</summary>
+        private static JToken Relative(JToken element, string path) {
+            JToken current = element;
+            foreach (var step in path.Split('/')) {
+                if (current == null) { return null; }
+                if (step == "..") {
+                    current = current.Parent;
+                    while (current != null && !(current is JObject)) { current = current.Parent; }
+                } else {
+                    var obj = current as JObject;
+                    current = obj == null ? null : obj.Properties().FirstOrDefault(p => string.Equals(p.Name, step, StringComparison.OrdinalIgnoreCase))?.Value;
+                }
+            }
+            return current;
+        }
+
+        /// <summary>A value as text: scalars as they are, lists of scalars joined with commas, the rest as JSON.</summary>
+        private static string Value(JToken token) {
+            if (token == null || token.Type == JTokenType.Null) { return null; }
+            var value = token as JValue;
+            if (value != null) { return value.Value is bool b ? (b ? "true" : "false") : Convert.ToString(value.Value, CultureInfo.InvariantCulture); }
+            var array = token as JArray;
+            if (array != null && array.All(t => t is JValue)) { return string.Join(",", array.Select(t => Value(t))); }
+            return token.ToString(Newtonsoft.Json.Formatting.None);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace bj210Q {
+    /// <summary>A reply reader with its repeat paths (N) and the step it reports to.</summary>
+    class kDr : kDx {
+        public readonly List<string> N = new List<string>();
+        public readonly kDw F = new kDw();
+        public kDr(kMG context, bool single) { }
+        public void SQ(object owner) { }
+        public void BJ() { }
+    }
+}

@@ -1,0 +1,6 @@
+using System;
+
+namespace bj210Q {
+    /// <summary>Reads a reply's rows.</summary>
+    class kDx { }
+}

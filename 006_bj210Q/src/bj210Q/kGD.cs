@@ -1,0 +1,18 @@
+using System;
+using EvdeFen.JIRA;
+
+namespace bj210Q {
+    /// <summary>Builds the OAuth 1.0 Authorization header of a request.</summary>
+    static class kGD {
+        public static string v(kLF settings, string method, string url) {
+            var auth = new OAuthSettings();
+            auth.ClientId = settings.Context.CQ("OAuthClientId");
+            auth.SetAccessToken(settings.Token);
+            auth.SetSignatureMethod(settings.Method);
+            auth.SetCertificateStore(settings.Store);
+            auth.SetCertificateStoreType(settings.StoreType);
+            auth.SetCertificatePassword(settings.Password);
+            return OAuthClient.AuthorizationHeader(auth, method, url);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace bj210Q {
+    class kL {
+        private readonly kZ json = new kZ();
+        public void d(string path, string value, int type) { json.v(path, value, type); }
+        public override string ToString() { return json.ToString(); }
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace bj210Q {
+    /// <summary>
+    /// An operation's context: its settings (CQ), shared objects (QR/CC), the input row (Cu),
+    /// the output row being built (CA, Qm) and the rows pushed (Cw); QJ and QF run a sub-step.
+    /// </summary>
+    class kMG {
+        private readonly koi settings;
+        private readonly koi input;
+        private readonly FDT<string, object> objects = new FDT<string, object>();
+        private koi output = new koi();
+        internal readonly List<koi> Rows = new List<koi>();
+        public kMG(koi settings, koi input) { this.settings = settings; this.input = input ?? new koi(); }
+        public string CQ(string name) { return settings.Cx(name); }
+        public koi CQ() { return settings.Copy(); }
+        public void QR(string name, object value) { objects.Ad(name, value); }
+        public object CC(string name) { return objects.b(name); }
+        public koi CA() { return output; }
+        public koi Cu() { return input; }
+        public void Qm(string name, string value) { output.wB(name, value); }
+        public void Cw() { Rows.Add(output); output = new koi(); }
+        /// <summary>Runs a step with other settings and returns the rows it pushed.</summary>
+        public koi[] QJ(JE step, koi stepSettings) {
+            var sub = new kMG(stepSettings, input);
+            foreach (var key in objects.Keys()) { sub.QR(key, objects.b(key)); }
+            step.uZ(sub);
+            return sub.Rows.ToArray();
+        }
+        /// <summary>Runs a step with other settings; the rows it pushes are this context's rows.</summary>
+        public void QF(JE step, koi stepSettings) {
+            foreach (var row in QJ(step, stepSettings)) { Rows.Add(row); }
+        }
+        /// <summary>Runs a request for an operation: each row of the reply goes to the operation's BJ.</summary>
+        public void VY(JE handler, koi requestSettings, nk owner, koi row) {
+            var operation = owner as kpA;
+            if (operation != null) {
+                requestSettings = requestSettings.Copy();
+                requestSettings.wB("url", operation.cgl);
+                requestSettings.wB("requesttype", operation.cgm);
+                requestSettings.wB("repeatelementxpath", operation.a);
+            }
+            foreach (var result in QJ(handler, requestSettings)) {
+                if (operation != null) { operation.BJ(result); } else { Rows.Add(result); }
+            }
+        }
+        public void Hd(kDV handler, koi requestSettings, object owner) { QF(handler, requestSettings); }
+    }
+}

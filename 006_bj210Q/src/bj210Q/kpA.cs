@@ -1,0 +1,117 @@
+using System;
+using EvdeFen.Sql;
+
+namespace bj210Q {
+    /// <summary>
+    /// The REST operation base. Bm takes the context's settings (cgk), table (E), query (cgj) and
+    /// connection (W) and lets the subclass create its handlers (BA); Execute sends cgm to cgl
+    /// through the result handler cgn and hands each row to BJ.
+    /// </summary>
+    abstract class kpA : JE {
+        public static string[] B;
+        public static string[] cgg;
+        public string N;
+        public string E;
+        public string cgl;
+        public string cgm = "get";
+        public string a = "/json";
+        public kpM s;
+        public koi cgk;
+        public kMG cgi;
+        public SqlParser cgj;
+        public kDV cgn;
+        public kBL U;
+        public Jn v = new Jn();
+        public kDT Y = new kDT();
+        public FMq<koi> F = new FMq<koi>();
+        public Sq W;
+        protected internal bool k;
+
+        public virtual void Bm(kMG context) {
+            cgi = context;
+            cgk = context.CQ();
+            E = Vo.aK(cgk.Cx("TableName"), cgk.Cx("table"));
+            cgj = context.CC("query") as SqlParser;
+            W = context.CC("connection") as Sq;
+            k = Vo.ao(cgk.Cx("OAuthVersion"), "2.0");
+            BA();
+            if (U != null) {
+                U.uQ(context, W, cgk);
+            }
+            if (s != null && cgj != null && !cgj.IsStoredProcedure()) {
+                v = ic.E(context, E);
+                s.K(v);
+                s.pp(cgj.GetStatementType());
+                s.ph(E);
+                s.t(Values(cgj.GetStatement()));
+            }
+        }
+
+        /// <summary>An INSERT of one VALUES row carries each value on its column, as the builder reads them.</summary>
+        private static SqlStatement Values(SqlStatement statement) {
+            var insert = statement as SqlInsertStatement;
+            if (insert != null && insert.GetValues().Size() == 1) {
+                SqlExpression[] values = insert.GetValues().Get(0);
+                for (int i = 0; i < insert.GetColumns().Size() && i < values.Length; i++) {
+                    if (insert.GetColumns().Get(i).GetValueExpr() == null) {
+                        insert.GetColumns().Get(i).SetValueExpr(values[i]);
+                    }
+                }
+            }
+            return statement;
+        }
+
+        public virtual void BA() { }
+        public virtual void Be() { }
+        protected internal virtual void BQ() { }
+        public virtual void BB() { }
+        public virtual void BC() { }
+        public virtual void BF() { }
+        public virtual void Bk() { }
+        /// <summary>A row of the reply: pushed as a result row.</summary>
+        public virtual void BJ(koi row) {
+            cgi.CA().CZ(row.CS());
+            cgi.CA().Bo(row.CY());
+            cgi.Cw();
+        }
+        public virtual void AB(koi row) { }
+
+        public virtual string Ax() { return null; }
+
+        /// <summary>Runs the operation: set up, then build and send the request.</summary>
+        public virtual void uZ(kMG context) {
+            Bm(context);
+            Execute();
+        }
+
+        /// <summary>Registers where a column is read in the reply ("__total" at "/json/total").</summary>
+        public static void j(koi settings, string column, string xpath) {
+            settings.wB("xpath:" + column, xpath);
+        }
+
+        /// <summary>Sends the request described by request through handler, with settings.</summary>
+        public void y(JE handler, koi settings, nk owner, kDT request) {
+            cgi.QR("OpSettings", request);
+            settings.wB("url", request.uV());
+            settings.wB("requesttype", request.O());
+            foreach (var row in cgi.QJ(handler, settings)) {
+                AB(row);
+            }
+        }
+
+        /// <summary>Sends cgm to cgl and gives each row of the reply to BJ.</summary>
+        protected internal void Execute() {
+            Y.Iq(cgl);
+            Y.b(cgm);
+            Y.t(a);
+            cgi.QR("OpSettings", Y);
+            koi settings = cgk.Copy();
+            settings.wB("url", cgl);
+            settings.wB("requesttype", cgm);
+            settings.wB("repeatelementxpath", Vo.aK(cgk.Cx("repeatelementxpath"), a));
+            foreach (var row in cgi.QJ(cgn, settings)) {
+                BJ(row);
+            }
+        }
+    }
+}

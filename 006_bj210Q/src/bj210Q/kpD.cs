@@ -1,0 +1,47 @@
+using System;
+
+namespace bj210Q {
+    /// <summary>ListColumns: o the columns found; BY names the schema file of each table.</summary>
+    abstract class kpD : kpF {
+        public FMq<kpV> o = new FMq<kpV>();
+
+        public virtual kqG BY() { return new kqG(); }
+
+        /// <summary>Reads the columns of the table's schema file (named by BY) into o.</summary>
+        public void h() {
+            string file = (string)BY().O(((kpA)this).E.ToLowerInvariant());
+            if (file != null) {
+                foreach (var column in RsdSchema.Columns(file)) {
+                    o.Add(column);
+                }
+            }
+        }
+
+        /// <summary>Pushes the columns in o as result rows.</summary>
+        public void E() {
+            foreach (var column in o) {
+                cgi.Qm("ColumnName", column.u);
+                cgi.Qm("DataType", column.A);
+                cgi.Qm("ReadOnly", column.cgs ? "true" : "false");
+                foreach (var key in column.ExtraNames) {
+                    cgi.Qm(key, (string)column.MF().O(key));
+                }
+                cgi.Cw();
+            }
+        }
+
+        public override void BC() {
+            h();
+            Execute();
+            E();
+        }
+
+        public override void BJ(koi row) { }
+
+        public override void uZ(kMG context) {
+            Bm(context);
+            BB();
+            BC();
+        }
+    }
+}

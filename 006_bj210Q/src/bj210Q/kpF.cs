@@ -1,0 +1,14 @@
+using System;
+using EvdeFen.Sql;
+
+namespace bj210Q {
+    /// <summary>A table operation: A is the table's metadata.</summary>
+    abstract class kpF : JiraOperation {
+        public TableInfo A;
+
+        public override void Be() {
+            base.Be();
+            A = tableInfo;
+        }
+    }
+}

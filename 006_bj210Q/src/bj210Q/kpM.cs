@@ -1,0 +1,73 @@
+using System;
+using EvdeFen.Sql;
+
+namespace bj210Q {
+    /// <summary>
+    /// The query builder: Q the table, F the statement type, U the columns, C the statement, N the
+    /// conditions left to the client, d the mirrored filters, cgr/cgq page size and start.
+    /// </summary>
+    abstract class kpM {
+        public string Q;
+        public StatementType F = StatementType.SELECT;
+        public Jn U = new Jn();
+        public SqlStatement C;
+        public FMq<kpp> N = new FMq<kpp>();
+        public FDT<string, kpH> d = new FDT<string, kpH>();
+        public int cgr = 50;
+        public string cgq = "0";
+
+        public virtual string BN() { return ""; }
+        public virtual void BR(SqlStatement statement) {
+            Bp(statement.GetColumns());
+            if (statement.GetCriteria() != null) {
+                uw(statement.GetCriteria(), new FMq<kpH>(), false);
+            }
+            var query = statement as SqlQueryStatement;
+            if (query != null && query.GetOrderBy() != null) {
+                foreach (SqlOrderSpec order in query.GetOrderBy()) {
+                    Bd(order);
+                }
+            }
+        }
+        public virtual void Bp(SqlCollection<SqlColumn> columns) { }
+        public virtual bool Bd(SqlOrderSpec order) { return false; }
+        /// <summary>Turns a condition into parameters; a comparison of a column with a value goes to L.</summary>
+        public virtual bool uw(SqlExpression expression, FMq<kpH> filters, bool allowCfc) {
+            var criteria = expression as SqlCriteria;
+            if (criteria != null) {
+                var column = criteria.GetLeft() as SqlColumn;
+                var left = new TF { x = ic.t(column == null ? null : column.GetColumnName(), U) };
+                var right = new TF();
+                var list = criteria.GetRight() as SqlExpressionList;
+                if (list != null) {
+                    foreach (var item in list.GetExprList()) {
+                        var itemValue = item.Evaluate();
+                        right.eV().Add(itemValue == null || itemValue.IsNull() ? null : itemValue.GetValueAsString());
+                    }
+                } else if (criteria.GetRight() != null) {
+                    var value = criteria.GetRight().Evaluate();
+                    right.F = value == null || value.IsNull() ? null : value.GetValueAsString();
+                }
+                return L(criteria.GetOperator(), left, right, allowCfc, expression);
+            }
+            var condition = expression as SqlCondition;
+            if (condition != null) {
+                bool l = uw(condition.GetLeft(), filters, allowCfc);
+                bool r = uw(condition.GetRight(), filters, allowCfc);
+                return l && r;
+            }
+            Bi(expression as SqlCondition);
+            return false;
+        }
+        public virtual void Bi(SqlCondition condition) { }
+        public virtual bool L(ComparisonType operation, TF left, TF right, bool allowCfc, SqlExpression subExpr) { return false; }
+
+        public void t(SqlStatement statement) { C = statement; }
+        /// <summary>Builds the request from the statement.</summary>
+        public void t() { if (C != null) { BR(C); } }
+        public string n() { return BN(); }
+        public void K(Jn columns) { U = columns; }
+        public void pp(StatementType type) { F = type; }
+        public void ph(string table) { Q = table; }
+    }
+}

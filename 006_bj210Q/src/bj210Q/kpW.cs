@@ -1,0 +1,64 @@
+using System;
+using System.Linq;
+
+namespace bj210Q {
+    /// <summary>Select: C page size, G page token, T offset, A the row number in the page, chc the page queue.</summary>
+    abstract class kpW : kpF, nk {
+        public int C = 50;
+        public string G;
+        public string T = "0";
+        public new int A;
+        public ld chc = new ld();
+
+        /// <summary>Builds the request from the statement: the builder gets the table's columns, the page and the statement.</summary>
+        protected internal virtual void BS() {
+            s.cgr = C;
+            s.cgq = Vo.Sz(G) ? "0" : G;
+            T = s.cgq;
+            if (s.C == null && cgj != null) {
+                s.t(cgj.GetStatement());
+            }
+            s.t();
+            BB();
+        }
+        public virtual void SH(koi row) { }
+        public virtual void Su(koi row) { }
+
+        /// <summary>Registers the columns' paths (custom fields into the map) under the repeat path.</summary>
+        public void v(FDT<string, KG> customFields, string repeatXPath) {
+            RegisterXPaths(customFields, repeatXPath);
+        }
+
+        public string P(bool isSingleObject, bool isSearch, string xpath) {
+            return GetRepeatXPath(isSingleObject, isSearch, xpath);
+        }
+
+        /// <summary>Reads the first page, then each page its rows queued.</summary>
+        public override void uZ(kMG context) {
+            RunPage(context, null);
+            while (chc.Tokens.Count > 0) {
+                string token = chc.Tokens[0];
+                chc.Tokens.RemoveAt(0);
+                var next = (kpW)Activator.CreateInstance(GetType());
+                next.chc = chc;
+                next.RunPage(context, token);
+            }
+        }
+
+        private void RunPage(kMG context, string token) {
+            Bm(context);
+            Be();
+            BQ();
+            G = token;
+            A = 0;
+            C = Vo.aj(cgk.Cx("PageSize"), C);
+            BC();
+        }
+
+        public override void BJ(koi row) {
+            A++;
+            SH(row);
+            Su(row);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace bj210Q {
+    /// <summary>TestConnection.</summary>
+    abstract class kpZ : kpF {
+        public override void uZ(kMG context) {
+            Bm(context);
+            BF();
+            Execute();
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+
+namespace bj210Q {
+    /// <summary>A table's description and extra info, as ListTables and ListViews report it.</summary>
+    class kpi {
+        internal readonly string Name; internal string Description;
+        internal readonly FDT<string, string> Extra = new FDT<string, string>();
+        public kpi(string name) { Name = name; }
+        public void SV(string description) { Description = description; }
+        public void h(string key, string value) { Extra.Ad(key, value); }
+
+        /// <summary>Pushes the tables as result rows: name, description and extra info.</summary>
+        internal static void Push(kMG context, FMq<kpi> tables) {
+            foreach (var table in tables) {
+                context.Qm("TableName", table.Name);
+                context.Qm("Description", table.Description);
+                var keys = table.Extra.f();
+                while (keys.BV()) {
+                    string key = (string)keys.Bo();
+                    context.Qm(key, table.Extra.b(key));
+                }
+                context.Cw();
+            }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using EvdeFen.Sql;
+
+namespace bj210Q {
+    /// <summary>The connection-scoped data provider: d the connection.</summary>
+    abstract class kpo {
+        protected IDataConnection d;
+        protected IDataAccess Access;
+        protected kpo(IDataConnection connection, IDataAccess access) { d = connection; Access = access; }
+        public virtual void BZ(SQLQuery query) { }
+        public virtual List<sH> So(string table) { return new List<sH>(); }
+    }
+}

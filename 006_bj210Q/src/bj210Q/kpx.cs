@@ -1,0 +1,8 @@
+using System;
+
+namespace bj210Q {
+    /// <summary>Delete: I tells that a row was deleted.</summary>
+    abstract class kpx : JiraDeleteOperation {
+        public new bool I { get { return hasAffectedRow; } set { hasAffectedRow = value; } }
+    }
+}

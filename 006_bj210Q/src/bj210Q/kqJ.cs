@@ -1,0 +1,6 @@
+using System;
+using System.Collections.Generic;
+
+namespace bj210Q {
+    class kqJ<T> : List<T> { }
+}

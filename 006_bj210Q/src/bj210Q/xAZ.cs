@@ -1,0 +1,17 @@
+using System;
+
+namespace bj210Q {
+    /// <summary>GetTimeTrackingSettings: the options of configuration/timetracking/options as one row.</summary>
+    sealed class xAZ : JE {
+        public string Ax() { return ""; }
+        public void uZ(kMG context) {
+            var request = new xAL(context);
+            request.l(null, context.CQ("BaseApiUrl") + "configuration/timetracking/options");
+            foreach (var row in request.n("get")) {
+                context.CA().CZ(row.CS());
+                context.CA().Bo(row.CY());
+                context.Cw();
+            }
+        }
+    }
+}

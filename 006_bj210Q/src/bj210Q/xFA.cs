@@ -1,0 +1,9 @@
+using System;
+
+namespace bj210Q {
+    /// <summary>Errors: s builds the engine's exception with a code and a formatted message.</summary>
+    static class xFA {
+        public static Exception s(string code, string message) { return new Eq(code, message); }
+        public static Exception s(string code, string message, object[] args) { return new Eq(code, args == null ? message : string.Format(message, args)); }
+    }
+}

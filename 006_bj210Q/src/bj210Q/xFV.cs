@@ -1,0 +1,20 @@
+using System;
+using System.Linq;
+using EvdeFen.Sql;
+using EvdeFen.JIRA;
+
+namespace bj210Q {
+    /// <summary>GetOAuthAccessToken with OAuth 2.0; P gives the site's cloud id for an access token.</summary>
+    sealed class xFV : ActionStep {
+        protected override void Run(ActionProperties props) { new JiraOAuth2ClientConfiguration().GetAccessToken(props); }
+
+        public static string P(kMG context, koi settings, string accessToken) {
+            var metadata = new NameValueCollection();
+            for (int i = 0; i < settings.CS().Count; i++) {
+                metadata.AddWithoutName(settings.CS()[i], settings.CY()[i]);
+            }
+            var connection = context.CC("connection") as SqlConnectionBase ?? new SqlConnectionBase("");
+            return JiraOAuth2ClientConfiguration.GetCloudId(new ActionProperties(connection, metadata), metadata, accessToken);
+        }
+    }
+}

@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using bj210Q;
+using EvdeFen.Sql;
+using Stubs.Jira;
+using Xunit;
+
+namespace BackEnd.Tests.bj210Q {
+    public class ChangeTests {
+        [Fact]
+        public void IssueIsInsertedUpdatedAndDeleted() {
+            using (var site = new JiraStandIn()) {
+                site.AddIssue("PRJ", "first");
+                var session = new JiraSession(JiraSession.Basic(site));
+
+                var insert = session.Statement("Issues", "INSERT INTO Issues (ProjectKey, IssueTypeName, Summary, Labels) VALUES ('PRJ', 'Bug', 'Crash on save', 'ui,save')");
+                new xAk().uZ(insert);
+                var created = site.Issues.Single(i => (string)i["fields"]["summary"] == "Crash on save");
+                Assert.Equal("Bug", (string)created["fields"]["issuetype"]["name"]);
+                Assert.Equal(new[] { "ui", "save" }, created["fields"]["labels"].Select(l => (string)l));
+                Assert.Equal((string)created["key"], insert.Rows.Single().Cx("key"));
+
+                var update = session.Statement("Issues", "UPDATE Issues SET Summary = 'Crash on save as' WHERE Key = '" + created["key"] + "'");
+                new xAT().uZ(update);
+                Assert.Equal("Crash on save as", (string)created["fields"]["summary"]);
+                Assert.Contains("PUT /rest/api/2/issue/" + created["key"], site.Requests);
+
+                var delete = session.Statement("Issues", "DELETE FROM Issues WHERE Id = '" + created["id"] + "'");
+                new xAA().uZ(delete);
+                Assert.DoesNotContain(created, site.Issues);
+                Assert.Equal(1, delete.CC("RowsAffected"));
+                Assert.Single(site.Issues);
+            }
+        }
+
+        [Fact]
+        public void BulkInsertSendsTheSourceRowsToIssueBulk() {
+            using (var site = new JiraStandIn()) {
+                var session = new JiraSession(JiraSession.Basic(site));
+                var rows = new List<string[]> { new[] { "PRJ", "one" }, new[] { "PRJ", "two" }, new[] { "OTH", "three" } };
+                session.Connection.CR().Values.Ad("temp:Issues#TEMP", Tuple.Create(new[] { "ProjectKey", "Summary" }, rows));
+
+                var insert = session.Statement("Issues", "INSERT INTO Issues (ProjectKey, Summary) SELECT ProjectKey, Summary FROM [Issues#TEMP]");
+                new xAk().uZ(insert);
+
+                Assert.Equal(new[] { "one", "two", "three" }, site.Issues.Select(i => (string)i["fields"]["summary"]));
+                Assert.Single(site.Requests, r => r == "POST /rest/api/2/issue/bulk");
+                Assert.Equal(3, insert.Rows.Count);
+            }
+        }
+
+        [Fact]
+        public void UpdateOfAMissingIssueIsAMissingRow() {
+            using (var site = new JiraStandIn()) {
+                var session = new JiraSession(JiraSession.Basic(site));
+                var update = session.Statement("Issues", "UPDATE Issues SET Summary = 'x' WHERE Key = 'PRJ-99'");
+                Assert.Throws<GS>(() => new xAT().uZ(update));
+            }
+        }
+
+        [Fact]
+        public void ReadOnlyColumnsAreLeftOutOfTheInsert() {
+            using (var site = new JiraStandIn()) {
+                var session = new JiraSession(JiraSession.Basic(site));
+                var insert = session.Statement("Issues", "INSERT INTO Issues (ProjectKey, Summary, Created) VALUES ('PRJ', 's', '2024-01-01')");
+                new xAk().uZ(insert);
+                Assert.NotEqual("2024-01-01", (string)site.Issues.Single()["fields"]["created"]);
+            }
+        }
+    }
+}

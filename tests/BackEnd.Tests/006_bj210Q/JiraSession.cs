@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using bj210Q;
+using EvdeFen.JIRA;
+using Stubs.Jira;
+
+namespace BackEnd.Tests.bj210Q {
+    /// <summary>
+    /// Opens the part the way its code opens itself: the data connection (Sq) from a connection
+    /// string, BaseDataConnection's two steps, and an operation context over the resulting settings.
+    /// </summary>
+    internal sealed class JiraSession {
+        public readonly Sq Connection;
+        public readonly NameValueCollection Settings = new NameValueCollection();
+        public readonly ActionProperties Properties;
+
+        public JiraSession(string connectionString) {
+            Connection = new Sq(connectionString);
+            // The engine hands BaseDataConnection the connection's properties as its first settings.
+            foreach (var part in connectionString.Split(';')) {
+                int eq = part.IndexOf('=');
+                if (eq > 0) {
+                    Settings.Set(part.Substring(0, eq).Trim(), part.Substring(eq + 1).Trim());
+                }
+            }
+            Properties = new ActionProperties(Connection, Settings);
+            var opener = new BaseDataConnection(Properties, Connection, Settings);
+            opener.PreEngineInitialize();
+            opener.PostEngineInitialize();
+        }
+
+        public static string Basic(JiraStandIn site, string extra = "") {
+            return "Url=" + site.Url + ";User=" + site.User + ";Password=" + site.Password + ";" + extra;
+        }
+
+        /// <summary>A context for one operation on a table, with the connection and extra settings.</summary>
+        public kMG Context(string table, params string[] extra) {
+            var settings = new koi();
+            settings.Cd(false);
+            foreach (var pair in Settings.Pairs) {
+                settings.wB(pair.Key, pair.Value);
+            }
+            settings.Cd(true);
+            if (table != null) {
+                settings.wB("TableName", table);
+            }
+            for (int i = 0; i + 1 < extra.Length; i += 2) {
+                settings.wB(extra[i], extra[i + 1]);
+            }
+            var context = new kMG(settings, settings);
+            context.QR("connection", Connection);
+            return context;
+        }
+
+        /// <summary>A context for a statement: its table, parsed as the engine parses it.</summary>
+        public kMG Statement(string table, string sql, params string[] extra) {
+            var context = Context(table, extra);
+            context.QR("query", EvdeFen.Sql.SqlParser.Parse(sql));
+            return context;
+        }
+
+        public static List<koi> Rows(kMG context) {
+            return context.Rows;
+        }
+    }
+}
