@@ -21,6 +21,8 @@ namespace BackEnd
         internal static readonly Dictionary<string, Func<string, DbConnection>> Parts =
             new Dictionary<string, Func<string, DbConnection>>(StringComparer.OrdinalIgnoreCase)
             {
+                { "004", cs => new System.Data.CData.Excel.ExcelConnection(cs) },
+                { "ConnectorMetadata", cs => new System.Data.CData.Excel.ExcelConnection(cs) },
                 { "009", cs => new System.Data.CData.OData.ODataConnection(cs) },
                 { "rds210v", cs => new System.Data.CData.OData.ODataConnection(cs) },
             };

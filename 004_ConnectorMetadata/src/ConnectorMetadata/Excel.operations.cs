@@ -22,11 +22,11 @@ CopyPagingAttributes(request);
 request.Cb(
 "query","");
 
-ResultInfo info=ResultFactory.c();
+ResultInfo info=OperationSelector.CreateOperationFactory();
 
 AddColumnAttributes(request);
 
-context.ki(info.iy(),request);
+context.ki(info.CreateSelectOperation(),request);
 }
 
 

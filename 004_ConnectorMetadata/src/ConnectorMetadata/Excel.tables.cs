@@ -38,9 +38,9 @@ request.Cb("HeaderOnly","true");
 
 request.Cb("limit","1");
 
-ResultInfo info=ResultFactory.c();
+ResultInfo info=OperationSelector.CreateOperationFactory();
 
-ICommand command=info.iM();
+ICommand command=info.CreateInsertOperation();
 
 ((IRequestExecutor)ExecutionContext).Py(command,request,
 this);

@@ -913,7 +913,7 @@ namespace ConnectorMetadata
         public override SqlExpression ReadTerm(SqlTokenizer s)
         {
             SqlToken token = s.LookaheadToken2();
-            if (token.Kind == SqlToken.eK.Identifier && token.Value.Contains("!"))
+            if (token.Kind == TokenKind.Identifier && token.Value.Contains("!"))
             {
                 // The token is consumed only after the identifier contains "!". A token with no
                 // "!" is left in place for the normal parser.

@@ -126,11 +126,11 @@ namespace ConnectorMetadata
                     }
                     // Two or more arguments are only valid as a function call. A bare "(1,2)" with
                     // no function token on the stack is rejected here.
-                    if (argumentCount > 1 && operators.Count > 0 && !((operators.E() is FunctionToken)))
+                    if (argumentCount > 1 && operators.K() > 0 && !((operators.E() is FunctionToken)))
                     {
                         return ParserHelpers.q(strict, ParseErrorCode.d, "Missing function name. Offset: " + tokenizer.E(), formula, this.sink);
                     }
-                    if (operators.Count > 0 && (operators.E() is FunctionToken))
+                    if (operators.K() > 0 && (operators.E() is FunctionToken))
                     {
                         FunctionToken function = (FunctionToken)Pop(operators);
                         // The arity limits come from the function token. The count includes
@@ -151,7 +151,7 @@ namespace ConnectorMetadata
                         // A plain parenthesis needs the grouping marker pushed by "(" on top, and
                         // exactly one operand. The marker is then dropped and the operand is
                         // wrapped, so the parentheses are kept in the tree.
-                        if (operators.K() == 0 || (operators.Count > 0 && !(operators.E() is ArgumentListToken)) || arguments.Length == 0)
+                        if (operators.K() == 0 || (operators.K() > 0 && !(operators.E() is ArgumentListToken)) || arguments.Length == 0)
                         {
                             return ParserHelpers.q(strict, ParseErrorCode.m, "Unexpected closing parentheses. Offset: " + tokenizer.E(), formula, this.sink);
                         }
@@ -418,15 +418,15 @@ namespace ConnectorMetadata
             // Precedence 0 reduces every operator left on the stack. Anything still there
             // afterwards is not an operator, for example an unclosed "(" or function.
             ReduceOperators(0);
-            if (operators.Count > 0)
+            if (operators.K() > 0)
             {
                 return ParserHelpers.q(strict, ParseErrorCode.U, "Unexpected operator encountered. Offset: " + tokenizer.E(), formula, this.sink);
             }
-            else if (operands.Count > 1)
+            else if (operands.K() > 1)
             {
                 return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
             }
-            else if (operands.Count > 0)
+            else if (operands.K() > 0)
             {
                 expression = (Expression)Pop(operands);
                 return expression;
@@ -865,7 +865,7 @@ namespace ConnectorMetadata
         /// </summary>
         private void ReduceOperators(int precedence)
         {
-            while (operators.Count > 0 && operators.E() is Operator && !(((Operator)operators.E()).ii() < precedence))
+            while (operators.K() > 0 && operators.E() is Operator && !(((Operator)operators.E()).ii() < precedence))
             {
                 if (operators.E() is UnaryOperatorToken)
                 {

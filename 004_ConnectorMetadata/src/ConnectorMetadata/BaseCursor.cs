@@ -1,0 +1,15 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using EvdeFen.Sql;
+
+namespace ConnectorMetadata
+{
+    /// <summary>
+    /// Base of the cell cursors.
+    /// </summary>
+    internal abstract class BaseCursor
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using EvdeFen.Sql;
+
+namespace ConnectorMetadata
+{
+    /// <summary>Log levels of ConnectionAdapter.h.</summary>
+    internal static class DH
+    {
+        public const int bck = 3;
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using EvdeFen.Sql;
+
+namespace ConnectorMetadata
+{
+    /// <summary>
+    /// Comparison and Java-style substring helpers.
+    /// </summary>
+    internal static class StringHelper
+    {
+        public static bool V(string a, string b) { return ConnectionUtils.jI(a, b); }
+
+        /// <summary>The text from start up to, not including, end.</summary>
+        public static string I(string value, int start, int end) { return value.Substring(start, end - start); }
+
+        public static string F(string value, int start) { return value.Substring(start); }
+    }
+}

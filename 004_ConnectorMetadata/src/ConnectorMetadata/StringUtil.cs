@@ -1,0 +1,32 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using EvdeFen.Sql;
+
+namespace ConnectorMetadata
+{
+    /// <summary>
+    /// The string helpers of the request commands.
+    /// </summary>
+    internal static class StringUtil
+    {
+        public static bool uH(string value) { return string.IsNullOrEmpty(value); }
+
+        public static bool jI(string a, string b) { return ConnectionUtils.jI(a, b); }
+
+        public static bool jD(string value, bool defaultValue) { return ConnectionUtils.jD(value, defaultValue); }
+
+        /// <summary>True when the text names an existing file.</summary>
+        public static bool re(string path) { return !string.IsNullOrEmpty(path) && File.Exists(path); }
+
+        public static string Fg(Exception ex) { return ConnectionUtils.GetMessage(ex); }
+
+        /// <summary>Reads a hex colour such as "FF00AA" or "#FF00AA".</summary>
+        public static long ug(string value)
+        {
+            if (string.IsNullOrEmpty(value)) return 0;
+            return Convert.ToInt64(value.TrimStart('#'), 16);
+        }
+    }
+}

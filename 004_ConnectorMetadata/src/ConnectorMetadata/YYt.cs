@@ -1,0 +1,45 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using EvdeFen.Sql;
+
+namespace ConnectorMetadata
+{
+    /// <summary>
+    /// Downloads the request's URI into its target file over HTTP(S).
+    /// </summary>
+    internal sealed class YYt
+    {
+        private readonly YrF request;
+        private YFA settings;
+
+        public YYt(YrF request)
+        {
+            this.request = request;
+        }
+
+        public void QM(YFA settings)
+        {
+            this.settings = settings;
+        }
+
+        public void dP()
+        {
+            System.Net.HttpWebRequest web = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(request.Uri);
+            if (settings != null)
+            {
+                web.Timeout = settings.Timeout * 1000;
+                if (settings.Proxy != null) web.Proxy = settings.Proxy;
+            }
+            string authorization = request.Properties.gS("Authorization");
+            if (!string.IsNullOrEmpty(authorization)) web.Headers["Authorization"] = authorization;
+            using (System.Net.WebResponse response = web.GetResponse())
+            using (Stream body = response.GetResponseStream())
+            using (FileStream target = new FileStream(request.Target.Path, request.Target.Append ? FileMode.Append : FileMode.Create))
+            {
+                body.CopyTo(target);
+            }
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using EvdeFen.Sql;
+
+namespace ConnectorMetadata
+{
+    /// <summary>The file a download is written to.</summary>
+    internal sealed class Ycs
+    {
+        public readonly string Path;
+        public readonly bool Append;
+
+        public Ycs(string path, bool append)
+        {
+            Path = path;
+            Append = append;
+        }
+    }
+}

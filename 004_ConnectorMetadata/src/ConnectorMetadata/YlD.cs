@@ -1,0 +1,40 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using EvdeFen.Sql;
+
+namespace ConnectorMetadata
+{
+    /// <summary>
+    /// The VML drawing of a sheet's comments.
+    /// </summary>
+    internal sealed class YlD
+    {
+        /// <summary>
+        /// The VML shape of one comment: its anchor cell moves with column (V) and row (c) shifts,
+        /// and E gives its XML.
+        /// </summary>
+        internal sealed class VmlShape
+        {
+            public int Row;
+            public int Column;
+            public string Xml = "";
+
+            public void V(int from, int by)
+            {
+                if (from <= Column) Column += by;
+            }
+
+            public void c(int from, int by)
+            {
+                if (from <= Row) Row += by;
+            }
+
+            public string E()
+            {
+                return Xml;
+            }
+        }
+    }
+}

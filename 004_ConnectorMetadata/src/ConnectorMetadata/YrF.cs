@@ -1,0 +1,46 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using EvdeFen.Sql;
+
+namespace ConnectorMetadata
+{
+    /// <summary>
+    /// A download request: the URI and settings from the request record, and the target file.
+    /// </summary>
+    internal sealed class YrF
+    {
+        public readonly ConnectionProperties Properties;
+        public Ycs Target;
+
+        public YrF(IRequestContext context, ConnectionProperties properties)
+        {
+            Properties = properties;
+        }
+
+        public string Uri
+        {
+            get { return Properties.gS("URI"); }
+        }
+
+        public void o(Ycs target)
+        {
+            Target = target;
+        }
+
+        /// <summary>The timeout in seconds (Timeout setting, 60 by default).</summary>
+        public int V()
+        {
+            return ConnectionUtils.jk(Properties.gS("Timeout"), 60);
+        }
+
+        /// <summary>The proxy from ProxyServer and ProxyPort, or none.</summary>
+        public System.Net.IWebProxy q()
+        {
+            string server = Properties.gS("ProxyServer");
+            if (string.IsNullOrEmpty(server)) return null;
+            return new System.Net.WebProxy(server, ConnectionUtils.jk(Properties.gS("ProxyPort"), 80));
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using EvdeFen.Sql;
+
+namespace ConnectorMetadata
+{
+    /// <summary>
+    /// Prepares the sign-in of a download request.
+    /// </summary>
+    internal static class YrQ
+    {
+        /// <summary>A user and password of the connection become basic sign-in for the download.</summary>
+        public static void q(IRequestContext context, ConnectionProperties request, ConnectionAdapter connection)
+        {
+            string user = request.gS("User");
+            if (!string.IsNullOrEmpty(user))
+            {
+                string pair = user + ":" + (request.gS("Password") ?? "");
+                request.Cb("Authorization", "Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(pair)));
+            }
+        }
+    }
+}
