@@ -13,6 +13,19 @@ namespace EvdeFen.Sql
             this.extras = extras;
         }
 
+        /// <summary>
+        /// One record per catalog name.
+        /// </summary>
+        public static CatalogInfo[] Build(string[] names)
+        {
+            CatalogInfo[] result = new CatalogInfo[names.Length];
+            for (int i = 0; i < names.Length; i++)
+            {
+                result[i] = new CatalogInfo(names[i], null);
+            }
+            return result;
+        }
+
         public string GetCatalogName()
         {
             return catalogName;

@@ -34,7 +34,9 @@ namespace EvdeFen.Sql {
 		IN,
 		NOT_IN,
 		CONTAINS,
-		CUSTOM
+		CUSTOM,
+		IS_NULL,
+		IS_NOT_NULL
 	}
 	/// <summary>
 	/// Values are implicit, start at ADOOpsFullColumnNameForJoins = 0 and follow declaration order.

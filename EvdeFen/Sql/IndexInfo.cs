@@ -34,6 +34,11 @@ namespace EvdeFen.Sql
             this.extras = extras;
         }
 
+        public static IndexInfo CreateFrom(IndexInfo source, string catalogName, string schemaName, string tableName, string indexName, string columnName, bool isUnique, bool isPrimary, int type, string sortOrder, int ordinal)
+        {
+            return new IndexInfo(catalogName, schemaName, tableName, indexName, columnName, isUnique, isPrimary, type, sortOrder, ordinal, InfoUtilities.CloneExtraInfo(source));
+        }
+
         public string GetCatalogName() { return catalogName; }
         public string GetSchemaName() { return schemaName; }
         public string GetTableName() { return tableName; }

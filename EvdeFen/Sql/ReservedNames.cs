@@ -332,9 +332,9 @@ namespace EvdeFen.Sql
                 }
                 return column;
             }
-            if (expr is SqlValueExpression)
+            if (expr is SqlValueExpression || expr is SqlLiteralExpression)
             {
-                return new SqlConstantColumn(alias, (SqlValueExpression)expr);
+                return new SqlConstantColumn(alias, expr);
             }
             if (expr is SqlOperationExpression)
             {
@@ -409,6 +409,38 @@ namespace EvdeFen.Sql
                 return;
             }
             throw tokenizer.MalformedSql("Expected VALUES or a query.");
+        }
+
+        /// <summary>
+        /// The batch tail of UPDATE/DELETE: [(columns)] followed by a query. Returns false, with
+        /// nothing consumed, when no query follows.
+        /// </summary>
+        internal static bool ParseBatchQuery(SqlTokenizer tokenizer, SqlStatement statement, SqlCollection<SqlColumn> columns, out SqlQueryStatement select)
+        {
+            select = null;
+            int start = tokenizer.CurrentPosition();
+            if (columns != null && tokenizer.LookaheadToken2().Equals("(") && !IsQueryInParens(tokenizer))
+            {
+                tokenizer.NextToken();
+                do
+                {
+                    columns.Add(ParseColumnName(tokenizer, statement.GetDialectProcessor()));
+                }
+                while (SkipComma(tokenizer));
+                tokenizer.EnsureNextToken(")");
+            }
+            SqlToken next = tokenizer.LookaheadToken2();
+            if (!SqlExpressionParser.IsQueryStart(next) && !(next.Equals("(") && IsQueryInParens(tokenizer)))
+            {
+                tokenizer.Backtrack(start);
+                if (columns != null)
+                {
+                    columns.Clear();
+                }
+                return false;
+            }
+            select = SqlParser.ParseQueryExpression(tokenizer, statement.GetDialectProcessor());
+            return true;
         }
 
         private static bool IsQueryInParens(SqlTokenizer tokenizer)

@@ -15,6 +15,11 @@ namespace EvdeFen.Sql
             this.extras = extras;
         }
 
+        public static SchemaInfo CreateFrom(SchemaInfo source, string catalogName, string schemaName)
+        {
+            return new SchemaInfo(catalogName, schemaName, InfoUtilities.CloneExtraInfo(source));
+        }
+
         public string GetCatalogName()
         {
             return catalogName;

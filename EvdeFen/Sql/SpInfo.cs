@@ -13,6 +13,7 @@ namespace EvdeFen.Sql
         private readonly string procedureType;
         private readonly string description;
         private readonly IList<string> extras;
+        private bool isHidden;
 
         public SpInfo(string catalogName, string schemaName, string procedureName, string procedureType, string description, IList<string> extras)
         {
@@ -24,6 +25,14 @@ namespace EvdeFen.Sql
             this.extras = extras;
         }
 
+        public static SpInfo CreateFrom(SpInfo source, string catalogName, string schemaName, string procedureName, string procedureType, bool isHidden, string description)
+        {
+            SpInfo copy = new SpInfo(catalogName, schemaName, procedureName, procedureType, description, InfoUtilities.CloneExtraInfo(source));
+            copy.isHidden = isHidden;
+            return copy;
+        }
+
+        public bool GetIsHidden() { return isHidden; }
         public string GetCatalogName() { return catalogName; }
         public string GetSchemaName() { return schemaName; }
         public string GetProcedureName() { return procedureName; }

@@ -45,6 +45,11 @@ namespace EvdeFen.Sql
             this.extras = extras;
         }
 
+        public static SpParameterInfo CreateFrom(SpParameterInfo source, int ordinal, string id, string catalogName, string schemaName, string procedureName, string parameterName, int paramType, int dataType, int columnSize, int precision, int scale, bool isNullable, bool isRequired, string dataTypeName, string description)
+        {
+            return new SpParameterInfo(ordinal, id, catalogName, schemaName, procedureName, parameterName, paramType, dataType, columnSize, precision, scale, isNullable, isRequired, dataTypeName, description, InfoUtilities.CloneExtraInfo(source));
+        }
+
         public int GetOrdinal() { return ordinal; }
         public string GetId() { return id; }
         public string GetCatalogName() { return catalogName; }

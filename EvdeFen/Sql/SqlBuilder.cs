@@ -336,6 +336,16 @@ namespace EvdeFen.Sql
                 SqlUpdateStatement update = (SqlUpdateStatement)statement;
                 buffer.Append("UPDATE ");
                 WriteTable(update.GetTable(), buffer);
+                if (update.GetSelect() != null)
+                {
+                    if (update.GetColumns().Size() > 0)
+                    {
+                        buffer.Append(" (").Append(BuildColumnNames(update.GetColumns())).Append(")");
+                    }
+                    buffer.Append(" ");
+                    WriteQuery(update.GetSelect(), buffer);
+                    return;
+                }
                 buffer.Append(" SET ");
                 bool first = true;
                 foreach (SqlColumn column in update.GetColumns())
@@ -349,6 +359,12 @@ namespace EvdeFen.Sql
             {
                 buffer.Append("DELETE FROM ");
                 WriteTable(statement.GetTable(), buffer);
+                if (((SqlDeleteStatement)statement).GetSelect() != null)
+                {
+                    buffer.Append(" ");
+                    WriteQuery(((SqlDeleteStatement)statement).GetSelect(), buffer);
+                    return;
+                }
                 WriteWhere(statement.GetCriteria(), buffer);
             }
             else if (statement is SqlExecStatement)

@@ -58,5 +58,15 @@ namespace EvdeFen.Sql
             copy.Copy(this);
             return copy;
         }
+
+        /// <summary>
+        /// The arguments are the parameter list itself (constants too), so the copy clones them
+        /// rather than looking for parameters in its tree.
+        /// </summary>
+        protected override void Copy(SqlStatement obj)
+        {
+            base.Copy(obj);
+            SetParameterList((SqlCollection<SqlValueExpression>)obj.GetParameterList().Clone());
+        }
     }
 }

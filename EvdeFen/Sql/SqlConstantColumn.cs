@@ -1,17 +1,18 @@
 namespace EvdeFen.Sql
 {
     /// <summary>
-    /// A constant in the select list, e.g. SELECT 1 AS one.
+    /// A constant in the select list, e.g. SELECT 1 AS one (or a server variable such as
+    /// @@IDENTITY, kept as literal text).
     /// </summary>
     public class SqlConstantColumn : SqlColumn
     {
-        public SqlConstantColumn(string alias, SqlValueExpression value)
+        public SqlConstantColumn(string alias, SqlExpression value)
             : base(null, null, alias)
         {
             valueExpr = value;
         }
 
-        public SqlConstantColumn(SqlValueExpression value)
+        public SqlConstantColumn(SqlExpression value)
             : this(null, value)
         {
         }

@@ -1,11 +1,13 @@
 namespace EvdeFen.Sql
 {
     /// <summary>
-    /// DELETE [FROM] table [WHERE ...].
+    /// DELETE [FROM] table [WHERE ...], or the batch form DELETE [FROM] table SELECT ... that
+    /// takes the rows to delete from a query (GetSelect).
     /// </summary>
     public class SqlDeleteStatement : SqlStatement
     {
         private SqlConditionNode criteria;
+        private SqlQueryStatement select;
 
         public SqlDeleteStatement(Dialect dialectProcessor)
             : base(dialectProcessor)
@@ -21,6 +23,10 @@ namespace EvdeFen.Sql
                 tokenizer.NextToken();
             }
             SetTable(ReservedNames.ParseTable(tokenizer, dialectProcessor));
+            if (ReservedNames.ParseBatchQuery(tokenizer, this, null, out select))
+            {
+                return;
+            }
             criteria = ReservedNames.ParseWhere(tokenizer, this);
         }
 
@@ -32,6 +38,19 @@ namespace EvdeFen.Sql
         public override SqlCollection<SqlColumn> GetColumns()
         {
             return new SqlCollection<SqlColumn>();
+        }
+
+        /// <summary>
+        /// The query of the batch form, or null.
+        /// </summary>
+        public SqlQueryStatement GetSelect()
+        {
+            return select;
+        }
+
+        public void SetSelect(SqlQueryStatement select)
+        {
+            this.select = select;
         }
 
         public override SqlConditionNode GetCriteria()
@@ -68,6 +87,7 @@ namespace EvdeFen.Sql
         {
             base.Copy(obj);
             criteria = ((SqlDeleteStatement)obj).criteria == null ? null : (SqlConditionNode)((SqlDeleteStatement)obj).criteria.Clone();
+            select = ((SqlDeleteStatement)obj).select == null ? null : (SqlQueryStatement)((SqlDeleteStatement)obj).select.Clone();
         }
     }
 }

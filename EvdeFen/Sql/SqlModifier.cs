@@ -110,6 +110,18 @@ namespace EvdeFen.Sql
                 update.SetColumns(Visit(update.GetColumns()));
                 _clause = CLAUSE_TYPE.CRITERIA;
                 update.SetCriteria(Replace(update.GetCriteria()));
+                if (update.GetSelect() != null)
+                {
+                    _clause = CLAUSE_TYPE.NESTED_QUERY;
+                    Modify(update.GetSelect());
+                }
+                return;
+            }
+            SqlDeleteStatement delete = statement as SqlDeleteStatement;
+            if (delete != null && delete.GetSelect() != null)
+            {
+                _clause = CLAUSE_TYPE.NESTED_QUERY;
+                Modify(delete.GetSelect());
                 return;
             }
             SqlCreateTableStatement create = statement as SqlCreateTableStatement;

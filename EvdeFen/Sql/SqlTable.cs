@@ -30,6 +30,22 @@ namespace EvdeFen.Sql
         {
         }
 
+        /// <summary>
+        /// A nested join in parentheses under an alias.
+        /// </summary>
+        public SqlTable(string alias, SqlTable nestedJoin)
+            : this(null, null, null, alias, null, nestedJoin, null, null, null, null)
+        {
+        }
+
+        /// <summary>
+        /// A nested query under an alias, which also names it.
+        /// </summary>
+        public SqlTable(SqlQueryStatement query, string alias)
+            : this(null, null, alias, alias, null, null, query, null, null, null)
+        {
+        }
+
         public SqlTable(string catalog, string schema, string name)
             : this(catalog, schema, name, null)
         {
@@ -110,6 +126,28 @@ namespace EvdeFen.Sql
             if (!string.IsNullOrEmpty(catalog))
             {
                 result = catalog + "." + (string.IsNullOrEmpty(schema) ? "." : "") + result;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The full name with each part in the quote character, e.g. "dbo"."T".
+        /// </summary>
+        public string GetFullName(char quote)
+        {
+            return GetFullName(quote, quote);
+        }
+
+        public string GetFullName(char open, char close)
+        {
+            string result = open + (name ?? "") + close;
+            if (!string.IsNullOrEmpty(schema))
+            {
+                result = open + schema + close + "." + result;
+            }
+            if (!string.IsNullOrEmpty(catalog))
+            {
+                result = open + catalog + close + "." + result;
             }
             return result;
         }

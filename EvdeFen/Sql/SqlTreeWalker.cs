@@ -27,6 +27,14 @@ namespace EvdeFen.Sql
 
         public static void Walk(object node, HashSet<object> seen, Action<object> visit)
         {
+            Walk(node, seen, visit, null);
+        }
+
+        /// <summary>
+        /// As Walk, not going into the fields the skip test names.
+        /// </summary>
+        public static void Walk(object node, HashSet<object> seen, Action<object> visit, Func<FieldInfo, bool> skip)
+        {
             if (node == null || node is string || node is Dialect || node.GetType().IsPrimitive || node.GetType().IsEnum || !seen.Add(node))
             {
                 return;
@@ -36,7 +44,7 @@ namespace EvdeFen.Sql
             {
                 foreach (object item in (IEnumerable)node)
                 {
-                    Walk(item, seen, visit);
+                    Walk(item, seen, visit, skip);
                 }
                 return;
             }
@@ -48,11 +56,11 @@ namespace EvdeFen.Sql
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.Name == "parameterList")
+                    if (field.Name == "parameterList" || (skip != null && skip(field)))
                     {
                         continue;
                     }
-                    Walk(field.GetValue(node), seen, visit);
+                    Walk(field.GetValue(node), seen, visit, skip);
                 }
             }
         }

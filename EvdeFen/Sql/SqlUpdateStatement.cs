@@ -1,13 +1,15 @@
 namespace EvdeFen.Sql
 {
     /// <summary>
-    /// UPDATE table SET column = value, ... [WHERE ...]; each column carries its value
-    /// expression.
+    /// UPDATE table SET column = value, ... [WHERE ...], each column carrying its value
+    /// expression; or the batch form UPDATE table [(columns)] SELECT ... that takes the new rows
+    /// from a query (GetSelect).
     /// </summary>
     public class SqlUpdateStatement : SqlStatement
     {
         private SqlCollection<SqlColumn> columns = new SqlCollection<SqlColumn>();
         private SqlConditionNode criteria;
+        private SqlQueryStatement select;
 
         public SqlUpdateStatement(Dialect dialectProcessor)
             : base(dialectProcessor)
@@ -19,6 +21,10 @@ namespace EvdeFen.Sql
         {
             tokenizer.EnsureNextToken("UPDATE");
             SetTable(ReservedNames.ParseTable(tokenizer, dialectProcessor));
+            if (ReservedNames.ParseBatchQuery(tokenizer, this, columns, out select))
+            {
+                return;
+            }
             tokenizer.EnsureNextToken("SET");
             do
             {
@@ -44,6 +50,19 @@ namespace EvdeFen.Sql
         public void SetColumns(SqlCollection<SqlColumn> columns)
         {
             this.columns = columns ?? new SqlCollection<SqlColumn>();
+        }
+
+        /// <summary>
+        /// The query of the batch form, or null.
+        /// </summary>
+        public SqlQueryStatement GetSelect()
+        {
+            return select;
+        }
+
+        public void SetSelect(SqlQueryStatement select)
+        {
+            this.select = select;
         }
 
         public override SqlConditionNode GetCriteria()
@@ -86,6 +105,7 @@ namespace EvdeFen.Sql
             SqlUpdateStatement other = (SqlUpdateStatement)obj;
             columns = (SqlCollection<SqlColumn>)other.columns.Clone();
             criteria = other.criteria == null ? null : (SqlConditionNode)other.criteria.Clone();
+            select = other.select == null ? null : (SqlQueryStatement)other.select.Clone();
         }
     }
 }

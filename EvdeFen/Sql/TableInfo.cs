@@ -39,6 +39,14 @@ namespace EvdeFen.Sql
             this.extras = extras;
         }
 
+        /// <summary>
+        /// A copy of the record under other names, keeping its extra pairs.
+        /// </summary>
+        public static TableInfo CreateFrom(TableInfo source, string catalogName, string schemaName, string tableName, string tableType, string[] properties, string remark, bool isHidden)
+        {
+            return new TableInfo(catalogName, schemaName, tableName, tableType, properties, remark, isHidden, InfoUtilities.CloneExtraInfo(source));
+        }
+
         public string GetCatalogName()
         {
             return catalogName;

@@ -105,6 +105,15 @@ namespace BackEnd.Tests.EvdeFen
             SqlParser delete = SqlParser.Parse("DELETE FROM Accounts WHERE Id = 3 OR Name IS NOT NULL");
             Assert.Equal(StatementType.DELETE, delete.GetStatementType());
             Assert.Equal("DELETE FROM Accounts WHERE Id = 3 OR Name IS NOT NULL", delete.ToString());
+
+            // Batch forms take their rows from a query.
+            SqlParser batchUpdate = SqlParser.Parse("UPDATE Issues (Id, Summary) SELECT Id, Summary FROM [Issues#TEMP]");
+            Assert.Equal("Issues#TEMP", batchUpdate.GetUpdate().GetSelect().GetTable().GetName());
+            Assert.Equal("UPDATE Issues (Id, Summary) SELECT Id, Summary FROM [Issues#TEMP]", batchUpdate.ToString());
+            SqlParser batchDelete = SqlParser.Parse("DELETE FROM Issues SELECT Id FROM [Issues#TEMP]");
+            Assert.NotNull(batchDelete.GetDelete().GetSelect());
+            Assert.Null(delete.GetDelete().GetSelect());
+            Assert.Equal("DELETE FROM Issues SELECT Id FROM [Issues#TEMP]", batchDelete.ToString());
         }
 
         [Fact]
