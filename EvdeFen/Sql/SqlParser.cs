@@ -15,6 +15,12 @@ namespace EvdeFen.Sql
         private SqlStatement statement;
         private StatementType statementType;
 
+        /// <summary>
+        /// The error of a parse that failed, for callers that check it after Parse; a syntax error is
+        /// thrown by Parse itself, so a parser that exists holds none.
+        /// </summary>
+        public Exception failedParseException;
+
         public SqlParser(string sql)
             : this(sql, (Dialect)null)
         {

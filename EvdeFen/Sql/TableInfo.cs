@@ -12,7 +12,7 @@ namespace EvdeFen.Sql
         private readonly string schemaName;
         private readonly string tableName;
         private readonly string tableType;
-        private readonly string[] properties;
+        private readonly string properties;
         private readonly string remark;
         private readonly bool isHidden;
         private readonly IList<string> extras;
@@ -27,7 +27,7 @@ namespace EvdeFen.Sql
         {
         }
 
-        public TableInfo(string catalogName, string schemaName, string tableName, string tableType, string[] properties, string remark, bool isHidden, IList<string> extras)
+        public TableInfo(string catalogName, string schemaName, string tableName, string tableType, string properties, string remark, bool isHidden, IList<string> extras)
         {
             this.catalogName = catalogName;
             this.schemaName = schemaName;
@@ -42,7 +42,7 @@ namespace EvdeFen.Sql
         /// <summary>
         /// A copy of the record under other names, keeping its extra pairs.
         /// </summary>
-        public static TableInfo CreateFrom(TableInfo source, string catalogName, string schemaName, string tableName, string tableType, string[] properties, string remark, bool isHidden)
+        public static TableInfo CreateFrom(TableInfo source, string catalogName, string schemaName, string tableName, string tableType, string properties, string remark, bool isHidden)
         {
             return new TableInfo(catalogName, schemaName, tableName, tableType, properties, remark, isHidden, InfoUtilities.CloneExtraInfo(source));
         }
@@ -67,7 +67,7 @@ namespace EvdeFen.Sql
             return tableType;
         }
 
-        public string[] GetProperties()
+        public string GetProperties()
         {
             return properties;
         }

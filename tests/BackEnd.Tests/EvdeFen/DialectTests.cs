@@ -1,7 +1,7 @@
 using EvdeFen.Sql;
 using Xunit;
 
-namespace BackEnd.Tests.EvdeFen
+namespace BackEnd.Tests.Engine
 {
     public class DialectTests
     {

@@ -2,7 +2,7 @@ using System;
 using EvdeFen.Sql;
 using Xunit;
 
-namespace BackEnd.Tests.EvdeFen
+namespace BackEnd.Tests.Engine
 {
     public class SqlParserTests
     {
