@@ -90,7 +90,7 @@ namespace SharePointConnector
           {
             flags[0] = BlobUploader.p(serverCert, logFile, data, false);
           }
-          catch (MelmeTro.RSBException) {}
+          catch (RSSBus.RSBException) {}
         }
       }
     }

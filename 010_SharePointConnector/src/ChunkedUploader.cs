@@ -53,7 +53,7 @@ namespace SharePointConnector
 
             if (tracker.GetFailure() != null)
             {
-              throw new MelmeTro.RSBException("AzureBlobConcurrentUploadManager", StringUtil.Td(tracker.GetFailure()));
+              throw new RSSBus.RSBException("AzureBlobConcurrentUploadManager", StringUtil.Td(tracker.GetFailure()));
             }
 
             client.SetSetting(blobName, "");
@@ -63,7 +63,7 @@ namespace SharePointConnector
         catch (System.IO.IOException ex)
         {
           ConnectionStringParser.LogError(settings.GetLogger(), (System.Exception) ex);
-          throw new MelmeTro.RSBException("AzureBlobConcurrentUploadManager", StringUtil.Td(ex));
+          throw new RSSBus.RSBException("AzureBlobConcurrentUploadManager", StringUtil.Td(ex));
         }
       }
     }

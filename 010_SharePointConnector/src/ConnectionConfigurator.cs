@@ -61,10 +61,10 @@ namespace SharePointConnector
         bool notMissing = !StringUtil.Td(ex).ToLower().Contains("please specify a remote file");
         if (!notMissing)
         {
-          throw new MelmeTro.RSBException("", "Remote file was not found.");
+          throw new RSSBus.RSBException("", "Remote file was not found.");
         }
 
-        throw new MelmeTro.RSBException("", StringUtil.Td(ex));
+        throw new RSSBus.RSBException("", StringUtil.Td(ex));
       }
     }
 
@@ -177,7 +177,7 @@ namespace SharePointConnector
         notMatched = (storeType != -1);
         if (!notMatched)
         {
-          throw new MelmeTro.RSBException("", "The SSLClientCertType value '" + settings.GetAttribute("SSLClientCertType") + "' is invalid.");
+          throw new RSSBus.RSBException("", "The SSLClientCertType value '" + settings.GetAttribute("SSLClientCertType") + "' is invalid.");
         }
 
         ssl.SetSslClientCertificate(storeType, store, password, subject);
@@ -349,7 +349,7 @@ namespace SharePointConnector
 
         LogManager.h(logFile).t(MapTransferMode(level), message, "HTTP", null);
       }
-      catch (MelmeTro.RSBException) {}
+      catch (RSSBus.RSBException) {}
     }
 
     public static StringList<string> GetSensitiveUrlParams(ConnectionSettings settings)

@@ -7,6 +7,7 @@ using SQL = EvdeFen.Sql;
 using RSB = RSSBus;
 using RSSBus;
 using EvdeFen.Sql;
+using StatementType = EvdeFen.Sql.StatementType;
 namespace SharePointConnector
 {
     internal class RuleBase { }

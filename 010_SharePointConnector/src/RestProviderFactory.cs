@@ -1,4 +1,10 @@
 using System.Data.Common;
+using RestCommand = System.Data.CData.REST.RESTCommand;
+using RestCommandBuilder = System.Data.CData.REST.RESTCommandBuilder;
+using RestConnection = System.Data.CData.REST.RESTConnection;
+using RestDataAdapter = System.Data.CData.REST.RESTDataAdapter;
+using RestParameter = System.Data.CData.REST.RESTParameter;
+using RestConnectionStringBuilder = System.Data.CData.REST.RESTConnectionStringBuilder;
 
 namespace SharePointConnector
 {
@@ -6,7 +12,7 @@ namespace SharePointConnector
 	/// Each Create method returns a new object on every call. Instance is the only factory made, as
 	/// the constructor is private.
 	/// </summary>
-	internal class RestProviderFactory : DbProviderFactory
+	public class RestProviderFactory : DbProviderFactory
 	{
 		public static RestProviderFactory Instance;
 		public static object SyncRoot;

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using EvdeFen.Sql;
+using StatementType = EvdeFen.Sql.StatementType;
 using RSSBus;
 
 namespace SharePointConnector

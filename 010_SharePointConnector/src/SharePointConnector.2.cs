@@ -89,7 +89,7 @@ internal class ConnectionAttributeMapper {
 /// The rule throughout is that a value already set on the item wins. A connection value is copied
 /// only when the item attribute is empty and the connection property is not.
 /// </summary>
-public static void ApplyConnectionProperties(MelmeTro.RSBContext context, MelmeTro.RSBItem item) {
+public static void ApplyConnectionProperties(RSSBus.RSBContext context, RSSBus.RSBItem item) {
 // The cast throws InvalidCastException if the context object named "connection" is not an
 // IDataConnection.
 EvdeFen.Sql.IDataConnection connection = ((EvdeFen.Sql.IDataConnection) (context.GetObject("connection")) );
@@ -158,7 +158,7 @@ m = dataModel.Equals("DOCUMENT") || dataModel.Equals("FLATTENEDDOCUMENTS") || da
 if(! (m)) {
 // An unsupported value stops the whole request here. Any attributes already copied above stay on
 // the item.
-throw new  MelmeTro.RSBException("ProviderJSON","Invalid DataModel Specified: "+dataModel);
+throw new  RSSBus.RSBException("ProviderJSON","Invalid DataModel Specified: "+dataModel);
 }
 item.SetAttr("datamodel", dataModel);
 }
@@ -169,7 +169,7 @@ if(m) {
 jsonFormat = connection.GetConnectionProperty("JSONFormat").ToUpper();
 m = jsonFormat.Equals("JSON") || jsonFormat.Equals("JSONROWS") || jsonFormat.Equals("LDJSON");
 if(! (m)) {
-throw new  MelmeTro.RSBException("ProviderJSON","Invalid JSONFormat Specified: "+jsonFormat);
+throw new  RSSBus.RSBException("ProviderJSON","Invalid JSONFormat Specified: "+jsonFormat);
 }
 item.SetAttr("jsonformat", jsonFormat);
 }

@@ -11,12 +11,14 @@ using System.ComponentModel.Design;
 using EvdeFen.Sql;
 
 using SharePointConnector;
+using RTLicenseContext = SharePointConnector.RuntimeLicenseContext;
+using RESTProviderFactory = SharePointConnector.RestProviderFactory;
 
 namespace System.Data.CData.REST {
 	[System.ComponentModel.Designer("System.Data.CData.REST.RESTConnectionDesigner, System.Data.CData.REST.Designer, Version=21.0.0.40, Culture=neutral, PublicKeyToken=f57f3fbecba6b076")]
 	[System.ComponentModel.LicenseProviderAttribute(typeof(RESTConnectionExtraValues))]
 	[System.ComponentModel.ToolboxItem("System.Data.CData.REST.RESTConnectionToolboxItem, System.Data.CData.REST.Designer, Version=21.0.0.40, Culture=neutral, PublicKeyToken=f57f3fbecba6b076")]
-	public class RESTConnection : ConnectionBase, IDbConnection, IDisposable, ICloneable {
+	public class RESTConnection : ConnectionBase3, IDbConnection, IDisposable, ICloneable {
 		private string rtk;
 		private System.ComponentModel.License lob;
 		private static readonly object licenseManagerLock;
@@ -131,7 +133,7 @@ namespace System.Data.CData.REST {
 			}
 		}
 		#region Connection
-		public event ConnectionBase.LogHandler Log {
+		public event ConnectionBase3.LogHandler Log {
 			add {
 				base.LogEvent += value;
 			}

@@ -14,7 +14,6 @@ namespace System.Data.CData.REST
     /// reads only the field. RefreshProperties.All makes a property grid re-query every property
     /// after an edit, so a change to one setting can update how the others are shown.
     /// </summary>
-    bool _Offline;
     [Description("Use offline mode to get the data from the cache instead of the live source.")]
     [RefreshProperties(RefreshProperties.All)]
     [DefaultValue(false)]
@@ -38,7 +37,6 @@ namespace System.Data.CData.REST
         SetValue("Offline", value); }
     }
 
-    string _OracleNamespace;
     [Category("Connection")]
     [Description("The Oracle Cloud Object Storage namespace to use.")]
     [DisplayName("Oracle Namespace")]
@@ -63,7 +61,6 @@ namespace System.Data.CData.REST
     /// An empty Category string puts this and every other property with Category("") in one unnamed
     /// group in the property grid.
     /// </summary>
-    string _Other;
     [DisplayName("Other")]
     [Category("")]
     [Description("These hidden properties are used only in specific use cases.")]
@@ -86,7 +83,6 @@ namespace System.Data.CData.REST
     /// The value is passed to SetValue as a boxed int, not as text. Zero and negative values are
     /// stored as given, because nothing here checks the range.
     /// </summary>
-    int _Pagesize;
     [DisplayName("Pagesize")]
     [RefreshProperties(RefreshProperties.All)]
     [DefaultValue(1000)]
@@ -105,7 +101,6 @@ namespace System.Data.CData.REST
         SetValue("Pagesize", value); }
     }
 
-    string _Password;
     /// <summary>
     /// MyBrowsable appears only on Password, User, SharePointEdition and SSLMode. Removing or
     /// adding it changes only those entries.
@@ -134,7 +129,6 @@ namespace System.Data.CData.REST
     /// Both the idle timeout and PoolWaitTime default to 60. PoolMaxSize defaults to 100 and
     /// PoolMinSize to 1. Nothing here keeps the minimum at or below the maximum.
     /// </summary>
-    int _PoolIdleTimeout;
     [DisplayName("Pool Idle Timeout")]
     [RefreshProperties(RefreshProperties.All)]
     [Category("")]
@@ -153,7 +147,6 @@ namespace System.Data.CData.REST
         SetValue("Pool Idle Timeout", value); }
     }
 
-    int _PoolMaxSize;
     [DisplayName("Pool Max Size")]
     [RefreshProperties(RefreshProperties.All)]
     [DefaultValue(100)]
@@ -175,7 +168,6 @@ namespace System.Data.CData.REST
     /// <summary>
     /// Setting PoolMinSize above PoolMaxSize is accepted and stored without any check.
     /// </summary>
-    int _PoolMinSize;
     [DisplayName("Pool Min Size")]
     [RefreshProperties(RefreshProperties.All)]
     [Category("")]
@@ -194,7 +186,6 @@ namespace System.Data.CData.REST
         SetValue("Pool Min Size", value); }
     }
 
-    int _PoolWaitTime;
     [DisplayName("Pool Wait Time")]
     [RefreshProperties(RefreshProperties.All)]
     [Description("The max seconds to wait for an available connection.")]
@@ -213,7 +204,6 @@ namespace System.Data.CData.REST
         SetValue("Pool Wait Time", value); }
     }
 
-    string _ProjectId;
     [DisplayName("Project Id")]
     [RefreshProperties(RefreshProperties.All)]
     [Description("The id of the project where your Google Cloud Storage instance resides.")]
@@ -237,7 +227,6 @@ namespace System.Data.CData.REST
     /// "BASIC,DIGEST,NONE,NEGOTIATE,NTLM,PROPRIETARY" gives six choices. The DefaultValue "BASIC"
     /// is the first of them.
     /// </summary>
-    string _ProxyAuthScheme;
     [DisplayName("Proxy Auth Scheme")]
     [RefreshProperties(RefreshProperties.All)]
     [TypeConverter(typeof(RESTConnectionStringBuilderConverter))]
@@ -262,7 +251,6 @@ namespace System.Data.CData.REST
     /// The description says this flag overrides the other Proxy settings. ProxyServer, ProxyPort
     /// and the rest are still stored as given whatever this value is.
     /// </summary>
-    bool _ProxyAutoDetect;
     [RefreshProperties(RefreshProperties.All)]
     [Category("Proxy")]
     [DefaultValue(true)]
@@ -281,7 +269,6 @@ namespace System.Data.CData.REST
         SetValue("Proxy Auto Detect", value); }
     }
 
-    string _ProxyExceptions;
     [Category("Proxy")]
     [RefreshProperties(RefreshProperties.All)]
     [Description("A semicolon separated list of destination hostnames or IPs that are exempt from connecting through the ProxyServer .")]
@@ -300,7 +287,6 @@ namespace System.Data.CData.REST
         SetValue("Proxy Exceptions", value); }
     }
 
-    string _ProxyPassword;
     [RefreshProperties(RefreshProperties.All)]
     [PasswordPropertyText(true)]
     [DisplayName("Proxy Password")]
@@ -323,7 +309,6 @@ namespace System.Data.CData.REST
     /// <summary>
     /// The default is 80. The int is not limited to the 0–65535 TCP port range here.
     /// </summary>
-    int _ProxyPort;
     [RefreshProperties(RefreshProperties.All)]
     [DefaultValue(80)]
     [DisplayName("Proxy Port")]
@@ -342,7 +327,6 @@ namespace System.Data.CData.REST
         SetValue("Proxy Port", value); }
     }
 
-    string _ProxyServer;
     [RefreshProperties(RefreshProperties.All)]
     [DefaultValue("")]
     [DisplayName("Proxy Server")]
@@ -364,7 +348,6 @@ namespace System.Data.CData.REST
     /// <summary>
     /// ProxySSLType defaults to "AUTO", the first of its four candidates.
     /// </summary>
-    string _ProxySSLType;
     [TypeConverter(typeof(RESTConnectionStringBuilderConverter))]
     [CandidateValue("AUTO,ALWAYS,NEVER,TUNNEL")]
     [DefaultValue("AUTO")]
@@ -385,7 +368,6 @@ namespace System.Data.CData.REST
         SetValue("Proxy SSL Type", value); }
     }
 
-    string _ProxyUser;
     [RefreshProperties(RefreshProperties.All)]
     [Category("Proxy")]
     [DisplayName("Proxy User")]
@@ -404,7 +386,6 @@ namespace System.Data.CData.REST
         SetValue("Proxy User", value); }
     }
 
-    string _PseudoColumns;
     [DisplayName("Pseudo Columns")]
     [RefreshProperties(RefreshProperties.All)]
     [DefaultValue("")]
@@ -427,7 +408,6 @@ namespace System.Data.CData.REST
     /// These candidate values are lowercase ("none,parent,full"), unlike the uppercase lists
     /// elsewhere. Keep that casing when adding a choice.
     /// </summary>
-    string _QualifyColumns;
     [Category("")]
     [RefreshProperties(RefreshProperties.All)]
     [TypeConverter(typeof(RESTConnectionStringBuilderConverter))]
@@ -448,7 +428,6 @@ namespace System.Data.CData.REST
         SetValue("Qualify Columns", value); }
     }
 
-    bool _Readonly;
     [DefaultValue(false)]
     [Category("")]
     [DisplayName("Readonly")]
@@ -471,7 +450,6 @@ namespace System.Data.CData.REST
     /// RowScanDepth is a string property with the default "100", not an int like Pagesize. A value
     /// such as "abc" is accepted and stored as given.
     /// </summary>
-    string _RowScanDepth;
     [Description("The number of rows to scan when dynamically determining columns for the table.")]
     [DisplayName("Row Scan Depth")]
     [RefreshProperties(RefreshProperties.All)]
@@ -493,7 +471,6 @@ namespace System.Data.CData.REST
     /// <summary>
     /// RTK is stored as a plain string without the masking applied to the password properties.
     /// </summary>
-    string _RTK;
     [DisplayName("RTK")]
     [RefreshProperties(RefreshProperties.All)]
     [Category("")]
@@ -516,7 +493,6 @@ namespace System.Data.CData.REST
     /// Unlike Password, SecretKey has no PasswordPropertyText attribute, so the grid shows it
     /// unmasked.
     /// </summary>
-    string _SecretKey;
     [Category("Authentication")]
     [RefreshProperties(RefreshProperties.All)]
     [DefaultValue("")]
@@ -538,7 +514,6 @@ namespace System.Data.CData.REST
     /// <summary>
     /// The default "SharePointOnline" is one of the two candidate values.
     /// </summary>
-    string _SharePointEdition;
     [DefaultValue("SharePointOnline")]
     [DisplayName("Share Point Edition")]
     [TypeConverter(typeof(RESTConnectionStringBuilderConverter))]
@@ -564,7 +539,6 @@ namespace System.Data.CData.REST
     /// The byte threshold is held as a string, and its default is the empty string rather than a
     /// number.
     /// </summary>
-    string _SimpleUploadLimit;
     [DisplayName("Simple Upload Limit")]
     [RefreshProperties(RefreshProperties.All)]
     [Description("This setting specifies the threshold, in bytes, above which the provider will choose to perform a multipart upload rather than uploading everything in one request.")]
@@ -587,7 +561,6 @@ namespace System.Data.CData.REST
     /// Here the default "Password" sits in the middle of the candidate list
     /// "None,Password,Public_Key", not at its start.
     /// </summary>
-    string _SSHAuthMode;
     [RefreshProperties(RefreshProperties.All)]
     [DisplayName("SSH Auth Mode")]
     [DefaultValue("Password")]
@@ -608,7 +581,6 @@ namespace System.Data.CData.REST
         SetValue("SSH Auth Mode", value); }
     }
 
-    string _SSHClientCert;
     [DisplayName("SSH Client Cert")]
     [RefreshProperties(RefreshProperties.All)]
     [DefaultValue("")]
@@ -627,7 +599,6 @@ namespace System.Data.CData.REST
         SetValue("SSH Client Cert", value); }
     }
 
-    string _SSHClientCertPassword;
     [DisplayName("SSH Client Cert Password")]
     [RefreshProperties(RefreshProperties.All)]
     [PasswordPropertyText(true)]
@@ -651,7 +622,6 @@ namespace System.Data.CData.REST
     /// This list has 18 entries. It includes PPKBLOB, P7BBLOB and the two SSHPUBLIC_KEY types, and
     /// it differs from the 16-entry SSL list at 661. Do not merge the two lists.
     /// </summary>
-    string _SSHClientCertType;
     [DisplayName("SSH Client Cert Type")]
     [RefreshProperties(RefreshProperties.All)]
     [DefaultValue("PUBLIC_KEY_FILE")]
@@ -677,7 +647,6 @@ namespace System.Data.CData.REST
     /// when the editor is opened. No compile-time reference to it is required. The multiline editor
     /// lets a full certificate body be pasted.
     /// </summary>
-    string _SSLClientCert;
     [DisplayName("SSL Client Cert")]
     [RefreshProperties(RefreshProperties.All)]
     [Editor("System.ComponentModel.Design.MultilineStringEditor, System.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
@@ -697,7 +666,6 @@ namespace System.Data.CData.REST
         SetValue("SSL Client Cert", value); }
     }
 
-    string _SSLClientCertPassword;
     [Category("SSL")]
     [DisplayName("SSL Client Cert Password")]
     [RefreshProperties(RefreshProperties.All)]
@@ -720,7 +688,6 @@ namespace System.Data.CData.REST
     /// <summary>
     /// The default subject "*" is a literal string stored like any other value.
     /// </summary>
-    string _SSLClientCertSubject;
     [Description("The subject of the TLS/SSL client certificate.")]
     [DisplayName("SSL Client Cert Subject")]
     [RefreshProperties(RefreshProperties.All)]
@@ -742,7 +709,6 @@ namespace System.Data.CData.REST
     /// <summary>
     /// SSLClientCertType defaults to "USER", the first entry in its candidate list.
     /// </summary>
-    string _SSLClientCertType;
     [DisplayName("SSL Client Cert Type")]
     [Category("SSL")]
     [RefreshProperties(RefreshProperties.All)]
@@ -766,7 +732,6 @@ namespace System.Data.CData.REST
     /// <summary>
     /// SSLMode defaults to "AUTOMATIC", the first of its four candidates.
     /// </summary>
-    string _SSLMode;
     [TypeConverter(typeof(RESTConnectionStringBuilderConverter))]
     [MyBrowsable]
     [DefaultValue("AUTOMATIC")]
@@ -792,7 +757,6 @@ namespace System.Data.CData.REST
     /// This property uses the same string-named multiline editor as SSLClientCert, so a pasted
     /// certificate keeps its line breaks.
     /// </summary>
-    string _SSLServerCert;
     [DisplayName("SSL Server Cert")]
     [RefreshProperties(RefreshProperties.All)]
     [DefaultValue("")]
@@ -812,7 +776,6 @@ namespace System.Data.CData.REST
         SetValue("SSL Server Cert", value); }
     }
 
-    string _SSOLoginURL;
     [Category("SSO")]
     [DisplayName("SSO Login URL")]
     [RefreshProperties(RefreshProperties.All)]
@@ -834,7 +797,6 @@ namespace System.Data.CData.REST
     /// <summary>
     /// The whole semicolon-separated list is stored as one string.
     /// </summary>
-    string _SSOProperties;
     [DisplayName("SSO Properties")]
     [DefaultValue("")]
     [RefreshProperties(RefreshProperties.All)]
@@ -853,7 +815,6 @@ namespace System.Data.CData.REST
         SetValue("SSO Properties", value); }
     }
 
-    string _StorageBaseURL;
     [DefaultValue("")]
     [DisplayName("Storage Base URL")]
     [Description("The URL of a cloud storage service provider.")]
@@ -872,7 +833,6 @@ namespace System.Data.CData.REST
         SetValue("Storage Base URL", value); }
     }
 
-    bool _SupportEnhancedSQL;
     [DisplayName("Support Enhanced SQL")]
     [RefreshProperties(RefreshProperties.All)]
     [DefaultValue(true)]
@@ -895,7 +855,6 @@ namespace System.Data.CData.REST
     /// Tables and Views both take comma-separated names, for example "TableA,TableB". They are
     /// stored unsplit.
     /// </summary>
-    string _Tables;
     [Description("This property restricts the tables reported to a subset of the available tables. For example, Tables=TableA,TableB,TableC.")]
     [Category("Schema")]
     [DisplayName("Tables")]
@@ -918,7 +877,6 @@ namespace System.Data.CData.REST
     /// Timeout is in seconds with a default of 60. Zero and negative values are passed on
     /// unchecked.
     /// </summary>
-    int _Timeout;
     [Category("")]
     [DisplayName("Timeout")]
     [Description("The value in seconds until the timeout error is thrown, canceling the operation.")]
@@ -937,7 +895,6 @@ namespace System.Data.CData.REST
         SetValue("Timeout", value); }
     }
 
-    string _TypeDetectionScheme;
     [DisplayName("Type Detection Scheme")]
     [RefreshProperties(RefreshProperties.All)]
     [Description("Determines how to determine the data types of columns.")]
@@ -958,7 +915,6 @@ namespace System.Data.CData.REST
         SetValue("Type Detection Scheme", value); }
     }
 
-    string _URI;
     /// <summary>
     /// Unlike the certificate editors, FileSelector is referenced by type, so it must be available
     /// when this file is compiled.
@@ -986,7 +942,6 @@ namespace System.Data.CData.REST
     /// The default separator is ",". The URI property is not split here, so changing the separator
     /// only changes the stored text.
     /// </summary>
-    string _URISeparator;
     [Category("")]
     [RefreshProperties(RefreshProperties.All)]
     [DisplayName("URI Separator")]
@@ -1009,7 +964,6 @@ namespace System.Data.CData.REST
     /// Connection pooling is off by default (false). The four Pool settings are stored even while
     /// this flag is false.
     /// </summary>
-    bool _UseConnectionPooling;
     [Category("")]
     [DisplayName("Use Connection Pooling")]
     [RefreshProperties(RefreshProperties.All)]
@@ -1028,7 +982,6 @@ namespace System.Data.CData.REST
         SetValue("Use Connection Pooling", value); }
     }
 
-    string _User;
     [DisplayName("User")]
     [DefaultValue("")]
     [MyBrowsable]
@@ -1052,7 +1005,6 @@ namespace System.Data.CData.REST
     /// Defaults to true. The description says this setting can be forced to false when CustomURL is
     /// set, but nothing in this setter does that.
     /// </summary>
-    bool _UseVirtualHosting;
     [DisplayName("Use Virtual Hosting")]
     [DefaultValue(true)]
     [RefreshProperties(RefreshProperties.All)]
@@ -1074,7 +1026,6 @@ namespace System.Data.CData.REST
     /// <summary>
     /// Verbosity is a string with the default "1", not an int, so non-numeric text is accepted.
     /// </summary>
-    string _Verbosity;
     [RefreshProperties(RefreshProperties.All)]
     [Category("Logging")]
     [Description("The verbosity level that determines the amount of detail included in the log file.")]
@@ -1093,7 +1044,6 @@ namespace System.Data.CData.REST
         SetValue("Verbosity", value); }
     }
 
-    string _Views;
     [DisplayName("Views")]
     [DefaultValue("")]
     [RefreshProperties(RefreshProperties.All)]

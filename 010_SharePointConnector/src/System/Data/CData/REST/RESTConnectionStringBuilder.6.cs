@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Data.Common;
 
 namespace System.Data.CData.REST {
-  [DefaultProperty("AuthScheme")]
-  [TypeConverter(typeof(RESTConnectionStringBuilderPropertySorter))]
   public partial class RESTConnectionStringBuilder : DbConnectionStringBuilder {
     /// <summary>
     /// Reports true for every recognized option name even when the builder holds no value for it.

@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using EvdeFen.Sql;
+using RSSBus;
+
+namespace SharePointConnector
+{
+    /// <summary>
+    /// The innermost data access: it answers each call by running the part's script for it on the
+    /// core connection. A table is read by its own NAME.rsd in Location or else by SYS_DATA.RSD; a
+    /// procedure by NAME.rsb. INSERT, UPDATE and DELETE run the table script with the POST, MERGE
+    /// and DELETE methods.
+    /// </summary>
+    internal class ConnectionDataAccess : ProxyIDataAccess
+    {
+        private int isolationLevel;
+        private bool autoCommit = true;
+
+        public ConnectionDataAccess(IDataConnection connection, IDataAccess next)
+            : base(connection, next)
+        {
+        }
+
+        private CoreConnection Core
+        {
+            get { return (CoreConnection)_connection; }
+        }
+
+        private RSBItem[] Run(string name, string method, RSBItem input, SqlParser query)
+        {
+            string text = Core.FindScript(name);
+            if (text == null)
+            {
+                throw new RSBException("404", "The script " + name + " was not found.");
+            }
+            return Core.RunScript(name, text, method, input, query);
+        }
+
+        public override void TestConnection()
+        {
+            Run("SYS_CONNECT.RSD", "GET", null, null);
+        }
+
+        public override void Connect()
+        {
+            TestConnection();
+        }
+
+        public override void Disconnect()
+        {
+            Run("SYS_DISCONNECT.RSD", "GET", null, null);
+        }
+
+        public override void Reset()
+        {
+        }
+
+        public override TableInfo[] GetTables(string catalog, string schema, string table, string[] types)
+        {
+            List<TableInfo> tables = new List<TableInfo>();
+            foreach (RSBItem row in Run("SYS_TABLES.RSD", "GET", null, null))
+            {
+                string name = row.GetAttr("TableName");
+                if (string.IsNullOrEmpty(name) || (table != null && !name.Equals(table, StringComparison.OrdinalIgnoreCase)))
+                {
+                    continue;
+                }
+                tables.Add(new TableInfo(catalog, schema, name, row.GetAttr("TableType") ?? "TABLE", null, row.GetAttr("Description"), false, null));
+            }
+            return tables.ToArray();
+        }
+
+        public override ColumnInfo[] GetColumns(string catalog, string schema, string table)
+        {
+            RSBItem input = new RSBItem();
+            input.SetAttr("TableName", table);
+            List<ColumnInfo> columns = new List<ColumnInfo>();
+            foreach (RSBItem row in Run("SYS_TABLECOLUMNS.RSD", "GET", input, null))
+            {
+                string name = row.GetAttr("ColumnName");
+                if (string.IsNullOrEmpty(name))
+                {
+                    continue;
+                }
+                columns.Add(new ColumnInfo(columns.Count + 1, catalog, schema, table, name, DbTypeOf(row.GetAttr("DataTypeName") ?? row.GetAttr("SystemDataType")), 0, 2000, 0, 0,
+                    false, false, false, true, Flag(row.GetAttr("IsReadOnly")), Flag(row.GetAttr("IsKey")), false, row.GetAttr("Description"), null, null));
+            }
+            return columns.ToArray();
+        }
+
+        public override SpInfo[] GetProcedures(string catalog, string schema, string procedure)
+        {
+            List<SpInfo> procedures = new List<SpInfo>();
+            foreach (string name in ScriptRegistry.GetDefault().ScriptNames())
+            {
+                if (name.EndsWith(".RSB", StringComparison.OrdinalIgnoreCase) && !name.StartsWith("SYS_", StringComparison.OrdinalIgnoreCase))
+                {
+                    string shortName = name.Substring(0, name.Length - 4);
+                    if (procedure == null || shortName.Equals(procedure, StringComparison.OrdinalIgnoreCase))
+                    {
+                        procedures.Add(new SpInfo(catalog, schema, shortName, "PROCEDURE", null, null));
+                    }
+                }
+            }
+            return procedures.ToArray();
+        }
+
+        public override SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure)
+        {
+            List<SpParameterInfo> parameters = new List<SpParameterInfo>();
+            string text = procedure == null ? null : Core.FindScript(procedure + ".RSB");
+            if (text == null)
+            {
+                return parameters.ToArray();
+            }
+            foreach (EvdeFen.Script.ScriptInfoField input in EvdeFen.Script.ScriptDocument.Parse(procedure, text).Info.Inputs)
+            {
+                parameters.Add(new SpParameterInfo(parameters.Count + 1, input.Name, catalog, schema, procedure, input.Name, 1, (int)System.Data.DbType.String, 2000, 0, 0, true,
+                    Flag(input.Get("required")), "String", input.Get("desc"), null));
+            }
+            return parameters.ToArray();
+        }
+
+        public override IDataStatement CreateStatement(SQLQuery query)
+        {
+            return new DataStatement(_connection, query);
+        }
+
+        public override IResultSet ExecuteQuery(IDataStatement statement, QueryParameterCollection commandParameters, int behavior)
+        {
+            SqlParser parser = statement.GetQuery().GetQuery();
+            SqlStatement sql = parser.GetStatement();
+            RSBItem input = new RSBItem();
+            switch (parser.GetStatementType())
+            {
+                case StatementType.SELECT:
+                {
+                    string table = sql.GetTableName();
+                    input.SetAttr("TableName", table);
+                    RSBItem[] rows = RunTable(table, "GET", input, parser);
+                    return new ItemResultSet(rows, Core.LastColumns == null ? null : Core.LastColumns.ToArray(), -1);
+                }
+                case StatementType.INSERT:
+                case StatementType.UPDATE:
+                case StatementType.DELETE:
+                {
+                    string table = sql.GetTableName();
+                    input.SetAttr("TableName", table);
+                    string method = parser.GetStatementType() == StatementType.INSERT ? "POST" : parser.GetStatementType() == StatementType.UPDATE ? "MERGE" : "DELETE";
+                    foreach (SqlColumn column in sql.GetColumns())
+                    {
+                        if (column.GetValueExpr() != null)
+                        {
+                            input.SetAttr(column.GetColumnName(), column.EvaluateValue().GetValueAsString());
+                        }
+                    }
+                    RSBItem[] rows = RunTable(table, method, input, parser);
+                    return new ItemResultSet(rows, null, rows.Length == 0 ? 1 : rows.Length);
+                }
+                case StatementType.EXEC:
+                {
+                    string procedure = sql.GetTableName();
+                    foreach (SqlColumn column in sql.GetColumns())
+                    {
+                        if (column.GetValueExpr() != null)
+                        {
+                            input.SetAttr(column.GetColumnName(), column.EvaluateValue().GetValueAsString());
+                        }
+                    }
+                    RSBItem[] rows = Run(procedure + ".RSB", "GET", input, parser);
+                    return new ItemResultSet(rows, null, -1);
+                }
+                default:
+                    throw new RSBException("500", "The statement is not supported: " + parser.GetOriginal());
+            }
+        }
+
+        private RSBItem[] RunTable(string table, string method, RSBItem input, SqlParser parser)
+        {
+            string name = table + ".rsd";
+            string text = Core.FindScript(name);
+            if (text == null)
+            {
+                name = "SYS_DATA.RSD";
+                text = Core.FindScript(name);
+            }
+            return Core.RunScript(name, text, method, input, parser);
+        }
+
+        public override int GetIsolationLevel() { return isolationLevel; }
+        public override void SetIsolationLevel(int level) { isolationLevel = level; }
+        public override bool GetAutoCommit() { return autoCommit; }
+        public override void SetAutoCommit(bool commitOption) { autoCommit = commitOption; }
+        public override void BeginTransaction() { }
+        public override void CommitTransaction() { }
+        public override void RollbackTransaction() { }
+        public override void CancelQuery(IDataStatement statement) { }
+
+        public override CatalogInfo[] GetCatalogs()
+        {
+            return _connection.GetCatalogs();
+        }
+
+        public override SchemaInfo[] GetSchemas(string catalog)
+        {
+            return _connection.GetSchemas(catalog);
+        }
+
+        public override PrimaryKeyInfo[] GetPrimaryKeys(string catalog, string schema, string table) { return new PrimaryKeyInfo[0]; }
+        public override ForeignKeyInfo[] GetForeignKeys(string catalog, string schema, string table, int keyType) { return new ForeignKeyInfo[0]; }
+        public override IndexInfo[] GetIndexes(string catalog, string schema, string table) { return new IndexInfo[0]; }
+        public override PreparedResult PrepareQuery(IDataStatement statement) { return null; }
+
+        private static bool Flag(string value)
+        {
+            return value != null && (value == "1" || value.Equals("true", StringComparison.OrdinalIgnoreCase));
+        }
+
+        private static int DbTypeOf(string type)
+        {
+            switch ((type ?? "").ToLowerInvariant())
+            {
+                case "int": case "integer": case "int32": return (int)System.Data.DbType.Int32;
+                case "long": case "bigint": case "int64": return (int)System.Data.DbType.Int64;
+                case "double": case "float": case "real": return (int)System.Data.DbType.Double;
+                case "decimal": case "numeric": return (int)System.Data.DbType.Decimal;
+                case "bool": case "boolean": case "bit": return (int)System.Data.DbType.Boolean;
+                case "date": return (int)System.Data.DbType.Date;
+                case "datetime": case "timestamp": return (int)System.Data.DbType.DateTime;
+                default: return (int)System.Data.DbType.String;
+            }
+        }
+    }
+}

@@ -1,0 +1,71 @@
+using EvdeFen.Script;
+
+namespace RSSBus
+{
+    /// <summary>
+    /// The part's script context on the shared runtime: its items are RSBItems and it runs the
+    /// part's RSBOperations. A ScriptException of the runtime reaches the part as an RSBException.
+    /// </summary>
+    public class RSBContext : ScriptContext<RSBItem>
+    {
+        /// <summary>
+        /// Runs the operation with item as its input; each item it pushes goes to callback.
+        /// </summary>
+        public void Call(object operation, ScriptItem item, RSBCallback callback)
+        {
+            if (callback == null)
+            {
+                Call(operation, item);
+                return;
+            }
+            Call(operation, item, r => callback.FireItem((RSBItem)r));
+        }
+
+        /// <summary>
+        /// As Call(operation, item, callback); the last argument is not used here.
+        /// </summary>
+        public void Call(object operation, ScriptItem item, RSBCallback callback, object state)
+        {
+            Call(operation, item, callback);
+        }
+
+        /// <summary>
+        /// Runs the operation with item as its input and returns the items it pushes.
+        /// </summary>
+        public RSBItem[] GetFeed(object operation, ScriptItem item, object state)
+        {
+            return Query(operation, item);
+        }
+
+        /// <summary>
+        /// Pushes a row holding a result message and its description.
+        /// </summary>
+        public void PushItem(string result, string description)
+        {
+            SetOutput("result", result);
+            if (description != null)
+            {
+                SetOutput("description", description);
+            }
+            PushItem();
+        }
+
+        protected override void Execute(object operation)
+        {
+            RSBOperation op = operation as RSBOperation;
+            if (op == null)
+            {
+                base.Execute(operation);
+                return;
+            }
+            try
+            {
+                op.Exec(this);
+            }
+            catch (ScriptException ex)
+            {
+                throw new RSBException(ex);
+            }
+        }
+    }
+}

@@ -1,0 +1,114 @@
+using System.Collections;
+using EvdeFen.Script;
+
+namespace RSSBus
+{
+    /// <summary>
+    /// The part's script item. Beside the shared item's attributes it can carry a key index (column
+    /// name to position) for row items that are read by position (vector items).
+    /// </summary>
+    public class RSBItem : ScriptItem
+    {
+        private Hashtable keyIndex = new SharePointConnector.HeaderMap();
+        private bool vector;
+
+        public Hashtable GetKeyIndex()
+        {
+            return keyIndex;
+        }
+
+        public void SetKeyIndex(Hashtable index)
+        {
+            keyIndex = index ?? new SharePointConnector.HeaderMap();
+        }
+
+        public void UseVectorItem(bool use)
+        {
+            vector = use;
+        }
+
+        public bool IsVectorItem()
+        {
+            return vector;
+        }
+
+        /// <summary>
+        /// Sets the attribute; "name#" (a "#" with no number) adds the value after the ones the
+        /// attribute holds, as the scripts' multi-valued inputs are filled.
+        /// </summary>
+        public new void SetAttr(string name, string value)
+        {
+            if (name != null && name.Length > 1 && name[name.Length - 1] == '#')
+            {
+                AppendAttr(name.Substring(0, name.Length - 1), value);
+                return;
+            }
+            base.SetAttr(name, value);
+        }
+
+        /// <summary>
+        /// Sets the value at index (from 0) of the attribute, filling the values before it with
+        /// empty strings.
+        /// </summary>
+        public void SetAttr(string name, string value, int index)
+        {
+            base.SetAttr(name + "#" + (index + 1), value);
+        }
+
+        /// <summary>
+        /// The position of the attribute in the key index, or -1.
+        /// </summary>
+        public int GetAttrIndex(string name)
+        {
+            object position = name == null ? null : keyIndex[name];
+            return position is int ? (int)position : -1;
+        }
+
+        /// <summary>
+        /// Sets the row's values by position: each attribute of the key index takes the value at
+        /// its position.
+        /// </summary>
+        public void SetValues(IList values)
+        {
+            foreach (DictionaryEntry entry in keyIndex)
+            {
+                int position = entry.Value is int ? (int)entry.Value : -1;
+                if (position >= 0 && position < values.Count)
+                {
+                    SetAttr((string)entry.Key, values[position] == null ? null : values[position].ToString());
+                }
+            }
+        }
+
+        /// <summary>
+        /// The row's values by position of the key index.
+        /// </summary>
+        public SharePointConnector.ItemList GetValues()
+        {
+            SharePointConnector.ItemList values = new SharePointConnector.ItemList();
+            foreach (DictionaryEntry entry in keyIndex)
+            {
+                if (entry.Value is int)
+                {
+                    values.O(GetAttr((string)entry.Key), (int)entry.Value);
+                }
+            }
+            return values;
+        }
+
+        /// <summary>
+        /// The value at index of the attribute at position column of the key index.
+        /// </summary>
+        public string GetAttr(int column, int index)
+        {
+            foreach (DictionaryEntry entry in keyIndex)
+            {
+                if (entry.Value is int && (int)entry.Value == column)
+                {
+                    return GetAttr((string)entry.Key, index);
+                }
+            }
+            return null;
+        }
+    }
+}

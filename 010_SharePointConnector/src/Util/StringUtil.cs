@@ -1,0 +1,203 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using RSSBus;
+
+namespace SharePointConnector
+{
+    /// <summary>
+    /// The part's small text, number, path and item helpers, under the names its callers use.
+    /// </summary>
+    internal static class StringUtil
+    {
+        // ---- empty tests and defaults ----
+        public static bool xw(string s) { return string.IsNullOrEmpty(s); }
+        public static bool IsEmpty(string s) { return string.IsNullOrEmpty(s); }
+        public static bool IsNullOrEmpty(string s) { return string.IsNullOrEmpty(s); }
+        public static bool IsNullOrWhiteSpace(string s) { return string.IsNullOrWhiteSpace(s); }
+        /// <summary>s, or def when s is empty.</summary>
+        public static string PT(string s, string def) { return string.IsNullOrEmpty(s) ? def : s; }
+        public static string IfEmpty(string s, string def) { return PT(s, def); }
+        public static string DefaultIfEmpty(string s, string def) { return PT(s, def); }
+        public static string GetString(string s, string def) { return PT(s, def); }
+        public static string Coalesce(string a, string b) { return PT(a, b); }
+        /// <summary>s, or "" for null.</summary>
+        public static string YQ(string s) { return s ?? ""; }
+        public static string J(string s) { return (s ?? "").Trim(); }
+
+        // ---- comparisons ----
+        public static bool PY(string a, string b) { return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
+        public static bool PQ(string a, string b) { return PY(a, b); }
+        public static bool EqualsIgnoreCase(string a, string b) { return PY(a, b); }
+        public static bool AreEqual(string a, string b) { return PY(a, b); }
+        public static int Jl(string a, string b) { return string.Compare(a, b, StringComparison.OrdinalIgnoreCase); }
+        /// <summary>True when s contains part.</summary>
+        public static bool ww(string s, string part, bool ignoreCase)
+        {
+            return s != null && part != null && s.IndexOf(part, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal) >= 0;
+        }
+        /// <summary>True when s starts with prefix.</summary>
+        public static bool wx(string s, string prefix, bool ignoreCase)
+        {
+            return s != null && prefix != null && s.StartsWith(prefix, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
+        }
+        public static bool z(string s, string prefix, bool ignoreCase) { return wx(s, prefix, ignoreCase); }
+        public static bool Se(string prefix, string s) { return wx(s, prefix, true); }
+        public static bool StartsWith(string s, string prefix, bool caseSensitive) { return wx(s, prefix, !caseSensitive); }
+        /// <summary>True when the list holds s in any letter case.</summary>
+        public static bool Pe(string[] list, string s)
+        {
+            foreach (string item in list) { if (PY(item, s)) return true; }
+            return false;
+        }
+        /// <summary>True when the name matches the wildcard pattern (* and ?).</summary>
+        public static bool SY(string pattern, string name)
+        {
+            string regex = "^" + Regex.Escape(pattern ?? "").Replace("\\*", ".*").Replace("\\?", ".") + "$";
+            return name != null && Regex.IsMatch(name, regex, RegexOptions.IgnoreCase);
+        }
+        public static bool Tv(string s) { long n; return long.TryParse(s, out n); }
+
+        // ---- numbers and flags ----
+        public static int Pl(string s, int def) { int n; return int.TryParse((s ?? "").Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? n : def; }
+        public static int YN(string s) { return Pl(s, 0); }
+        public static int Tk(string s) { return Pl(s, 0); }
+        public static long PX(string s, long def) { long n; return long.TryParse((s ?? "").Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? n : def; }
+        public static bool PU(string s, bool def)
+        {
+            s = (s ?? "").Trim();
+            if (s.Length == 0) return def;
+            return s == "1" || PY(s, "true") || PY(s, "yes") || PY(s, "on");
+        }
+        public static bool PA(string s, bool def) { return PU(s, def); }
+        public static bool ToBool(string s, bool def) { return PU(s, def); }
+        public static bool ToBoolean(string s, bool def) { return PU(s, def); }
+        public static bool GetBool(string s, bool def) { return PU(s, def); }
+        public static string Yz(bool value) { return value ? "true" : "false"; }
+        public static string xg(long value) { return value.ToString(CultureInfo.InvariantCulture); }
+        public static string aug(long value) { return value.ToString(CultureInfo.InvariantCulture); }
+
+        // ---- text ----
+        public static string ToLower(string s) { return s == null ? null : s.ToLowerInvariant(); }
+        public static string ToUpper(string s) { return s == null ? null : s.ToUpperInvariant(); }
+        public static string YJ(string s) { return ToUpper(s); }
+        public static string wI(string s, string find, string replacement) { return s == null ? null : s.Replace(find, replacement); }
+        public static string wL(string s, string pattern, string replacement) { return s == null ? null : Regex.Replace(s, pattern, replacement); }
+        public static string Jb(string format, string[] args) { return string.Format(format, (object[])args); }
+        public static string Format(string format, string[] args) { return Jb(format, args); }
+        public static string JZ(string format, params object[] args) { return string.Format(format, args); }
+        /// <summary>Splits on the separator, keeping empty parts.</summary>
+        public static string[] JX(string s, string separator) { return string.IsNullOrEmpty(s) ? new string[0] : s.Split(new[] { separator }, StringSplitOptions.None); }
+        public static string[] Split(string s, string separator) { return JX(s, separator); }
+        /// <summary>Splits on the separator; with trim each part is trimmed and empty parts dropped.</summary>
+        public static string[] wU(string s, bool trim, string separator)
+        {
+            List<string> parts = new List<string>();
+            foreach (string part in JX(s, separator))
+            {
+                string p = trim ? part.Trim() : part;
+                if (!trim || p.Length > 0) parts.Add(p);
+            }
+            return parts.ToArray();
+        }
+        public static string[] wF(string s, bool trim, char separator) { return wU(s, trim, separator.ToString()); }
+        public static string[] JU(string s, bool trim) { return wU(s, trim, ","); }
+        public static string[] JA(string s, char separator) { return wU(s, true, separator.ToString()); }
+        public static string Jv(string s, bool trim) { return s == null ? null : (trim ? s.Trim() : s); }
+        public static string Tw(string s) { return s; }
+        public static string Escape(string s) { return System.Security.SecurityElement.Escape(s ?? ""); }
+        public static string xh(string s) { return Uri.EscapeDataString(s ?? ""); }
+        public static string xM(string s) { return Uri.EscapeDataString(s ?? ""); }
+        public static string xa(string s) { return string.Join("/", Array.ConvertAll((s ?? "").Split('/'), Uri.EscapeDataString)); }
+        public static string BC(string s) { return Convert.ToBase64String(Encoding.UTF8.GetBytes(s ?? "")); }
+        public static string BQ(string s) { return Encoding.UTF8.GetString(Convert.FromBase64String(s ?? "")); }
+        public static string Base64Decode(string s) { return BQ(s); }
+        public static string Bh(string s) { return System.Net.WebUtility.HtmlDecode(s); }
+        public static string BN(byte[] bytes) { return Convert.ToBase64String(bytes); }
+        public static byte[] Tr(string s) { return Encoding.UTF8.GetBytes(s ?? ""); }
+        public static byte[] BJ(string s) { return Encoding.UTF8.GetBytes(s ?? ""); }
+        public static string l(byte[] data, int offset, int length, string charset) { return Encoding.GetEncoding(string.IsNullOrEmpty(charset) ? "utf-8" : charset).GetString(data, offset, length); }
+        public static string U() { return Guid.NewGuid().ToString("N"); }
+        public static string Td(Exception ex) { return ex == null ? "" : ex.Message; }
+        public static string ToStackTraceString(Exception ex) { return ex == null ? "" : ex.ToString(); }
+        public static string ConvertToString(Exception ex) { return Td(ex); }
+        public static string[] Tg(object[] values) { return Array.ConvertAll(values, v => v == null ? null : v.ToString()); }
+        public static StringList<string> Tx(string[] values) { StringList<string> list = new StringList<string>(); foreach (string v in values) list.Add(v); return list; }
+        public static ArnPairList<string> TY(string[] values) { return new ArnPairList<string>(values); }
+
+        // ---- paths ----
+        public static string w() { return Path.GetTempPath().TrimEnd('\\', '/'); }
+        /// <summary>The last segment of a path or URL.</summary>
+        public static string g(string path)
+        {
+            string p = (path ?? "").TrimEnd('/', '\\');
+            int i = p.LastIndexOfAny(new[] { '/', '\\' });
+            return i < 0 ? p : p.Substring(i + 1);
+        }
+        /// <summary>The path without its last segment.</summary>
+        public static string Yh(string path)
+        {
+            string p = path ?? "";
+            int i = p.LastIndexOfAny(new[] { '/', '\\' });
+            return i < 0 ? "" : p.Substring(0, i);
+        }
+        public static bool Yw(string path) { return !string.IsNullOrEmpty(path) && Directory.Exists(path); }
+        public static bool z(string path) { return !string.IsNullOrEmpty(path) && File.Exists(path); }
+        public static bool FileExists(string path) { return z(path); }
+        public static bool DirectoryExists(string path) { return Yw(path); }
+        public static void Ye(string path) { Directory.CreateDirectory(path); }
+        public static string CombinePath(string folder, string name) { return string.IsNullOrEmpty(folder) ? name : Path.Combine(folder, name); }
+        public static string BuildPath(string folder, string name) { return CombinePath(folder, name); }
+        /// <summary>A file: URI as a local path; other text as given.</summary>
+        public static string e(string uri) { return uri != null && uri.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? uri.Substring(7) : uri; }
+        public static string e(string folder, string path) { return string.IsNullOrEmpty(folder) || Path.IsPathRooted(path ?? "") ? path : Path.Combine(folder, path); }
+        public static string NormalizePath(string path) { return (path ?? "").Replace('\\', '/'); }
+        public static string GetPath(string uri) { return e(uri); }
+        public static string GetFileNameWithoutExtension(string path) { return Path.GetFileNameWithoutExtension(path); }
+        public static string GetExtension(string path) { return Path.GetExtension(path); }
+        public static string Yx(string path) { return Path.GetFileNameWithoutExtension(g(path)); }
+        public static string GetQualifiedTableName(string file) { return Yx(file); }
+        public static long r(string path) { return File.Exists(path) ? File.GetLastWriteTimeUtc(path).Ticks : 0; }
+        /// <summary>The files in the folder matching the pattern.</summary>
+        public static string[] I(string folder, string pattern) { return Directory.Exists(folder) ? Directory.GetFiles(folder, pattern) : new string[0]; }
+        public static string[] M(string folder, string pattern) { return Directory.Exists(folder) ? Directory.GetFiles(folder, pattern, SearchOption.AllDirectories) : new string[0]; }
+        public static string JG(string url, bool trimSlash) { return trimSlash && url != null ? url.TrimEnd('/') : url; }
+        public static string PP(string baseUrl, string token) { return token != null && token.Contains("://") ? token : (baseUrl ?? "").TrimEnd('/') + "/" + (token ?? "").TrimStart('/'); }
+        public static string Yg(string url) { Uri u; return Uri.TryCreate(url, UriKind.Absolute, out u) ? u.Host : url; }
+
+        // ---- items and maps ----
+        /// <summary>Copies the attributes of source onto target; with overwrite false, attributes
+        /// the target already holds are kept.</summary>
+        public static void wK(RSBItem source, RSBItem target, bool overwrite)
+        {
+            foreach (string name in source.ListAttrs())
+            {
+                if (!overwrite && target.GetAttrCount(name) > 0) continue;
+                int count = source.GetAttrCount(name);
+                target.ClearAttrs(name);
+                for (int i = 0; i < count; i++) target.AppendAttr(name, source.GetAttr(name, i));
+            }
+        }
+        /// <summary>The attributes of the item that match the pattern, by name.</summary>
+        public static HeaderMap SR(RSBItem item, string pattern)
+        {
+            HeaderMap map = new HeaderMap();
+            foreach (string name in item.ListAttrs(pattern)) map.D(name, item.GetAttr(name));
+            return map;
+        }
+        public static KeyEnumerator TQ(HeaderMap map) { return map.s(); }
+        public static string[] YT(HeaderMap map) { string[] keys = new string[map.Count]; ((Hashtable)map).Keys.CopyTo(keys, 0); return keys; }
+        public static void JM<T>(List<T> list, IComparer<T> comparer) { list.Sort(comparer); }
+
+        // ---- platform ----
+        public static bool IsRestrictedPlatform() { return false; }
+        public static bool q() { return false; }
+        public static void SJ(object syncRoot, int milliseconds) { System.Threading.Monitor.Wait(syncRoot, milliseconds); }
+        public static void PrepareServiceCall(RSBContext context, object service) { }
+        public static void SU(RSBContext context, object service) { }
+    }
+}
