@@ -21,10 +21,23 @@ namespace BackEnd
         internal static readonly Dictionary<string, Func<string, DbConnection>> Parts =
             new Dictionary<string, Func<string, DbConnection>>(StringComparer.OrdinalIgnoreCase)
             {
+                { "002", cs => new System.Data.CData.Access.AccessConnection(cs) },
+                { "dcp210L", cs => new System.Data.CData.Access.AccessConnection(cs) },
                 { "004", cs => new System.Data.CData.Excel.ExcelConnection(cs) },
                 { "ConnectorMetadata", cs => new System.Data.CData.Excel.ExcelConnection(cs) },
                 { "009", cs => new System.Data.CData.OData.ODataConnection(cs) },
                 { "rds210v", cs => new System.Data.CData.OData.ODataConnection(cs) },
+            };
+
+        /// <summary>
+        /// The parts without an ADO.NET connection class, keyed like Parts: each opens the part through the
+        /// class its code opens itself with, runs the statement (or "schema" [collection]) and prints as Run does.
+        /// </summary>
+        internal static readonly Dictionary<string, Func<string, string[], System.IO.TextWriter, int>> Runners =
+            new Dictionary<string, Func<string, string[], System.IO.TextWriter, int>>(StringComparer.OrdinalIgnoreCase)
+            {
+                { "006", JiraStart.Run },
+                { "bj210Q", JiraStart.Run },
             };
 
         public static int Main(string[] args)
@@ -69,11 +82,15 @@ namespace BackEnd
                 }
                 return 0;
             }
+            if (args.Length >= 3 && Runners.TryGetValue(PartKey(args[0]), out var run))
+            {
+                return run(args[1], args.Skip(2).ToArray(), output);
+            }
             Console.Error.WriteLine("usage: BackEnd <part> \"<connection string>\" \"<SQL>\"");
             Console.Error.WriteLine("       BackEnd <part> \"<connection string>\" schema [collection]");
             Console.Error.WriteLine("       BackEnd get <base address> <resource>");
             Console.Error.WriteLine("       BackEnd post <base address> <resource> <json>");
-            Console.Error.WriteLine("parts: " + string.Join(", ", Parts.Keys));
+            Console.Error.WriteLine("parts: " + string.Join(", ", Parts.Keys.Concat(Runners.Keys)));
             return 2;
         }
 
@@ -111,16 +128,17 @@ namespace BackEnd
         private static string PartKey(string part)
         {
             var underscore = part.IndexOf('_');
-            return underscore > 0 && Parts.ContainsKey(part.Substring(0, underscore)) ? part.Substring(0, underscore) : part;
+            var number = underscore > 0 ? part.Substring(0, underscore) : null;
+            return number != null && (Parts.ContainsKey(number) || Runners.ContainsKey(number)) ? number : part;
         }
 
-        private static void Print(IDataReader reader, System.IO.TextWriter output)
+        internal static void Print(IDataReader reader, System.IO.TextWriter output)
         {
             do
             {
                 if (reader.FieldCount == 0)
                 {
-                    output.WriteLine(reader.RecordsAffected + " row(s) affected");
+                    PrintAffected(reader.RecordsAffected, output);
                     continue;
                 }
                 output.WriteLine(string.Join("\t", Enumerable.Range(0, reader.FieldCount).Select(reader.GetName)));
@@ -132,7 +150,12 @@ namespace BackEnd
             while (reader.NextResult());
         }
 
-        private static void Print(DataTable table, System.IO.TextWriter output)
+        internal static void PrintAffected(int count, System.IO.TextWriter output)
+        {
+            output.WriteLine(count + " row(s) affected");
+        }
+
+        internal static void Print(DataTable table, System.IO.TextWriter output)
         {
             using (var reader = table.CreateDataReader())
             {

@@ -64,6 +64,14 @@ namespace EvdeFen.Sql
             return StatementType.CREATE;
         }
 
+        /// <summary>
+        /// The statement names no select or value columns: an empty list, so callers can loop over it.
+        /// </summary>
+        public override SqlCollection<SqlColumn> GetColumns()
+        {
+            return new SqlCollection<SqlColumn>();
+        }
+
         public SqlCollection<SqlColumnDefinition> GetColumnDefinitions()
         {
             return columnDefinitions;

@@ -37,6 +37,14 @@ namespace EvdeFen.Sql
             return StatementType.DROP;
         }
 
+        /// <summary>
+        /// The statement names no select or value columns: an empty list, so callers can loop over it.
+        /// </summary>
+        public override SqlCollection<SqlColumn> GetColumns()
+        {
+            return new SqlCollection<SqlColumn>();
+        }
+
         public string DropTargetType()
         {
             return dropTargetType;

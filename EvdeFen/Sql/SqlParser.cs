@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace EvdeFen.Sql
 {
@@ -9,7 +11,10 @@ namespace EvdeFen.Sql
     /// </summary>
     public class SqlParser : ISqlCloneable
     {
-        private static Dialect registeredDialect;
+        // The providers share this engine, so a dialect is registered for the assembly that registers
+        // it and read with for the Parse calls that assembly makes: one provider's dialect never reads
+        // another's SQL.
+        private static readonly Dictionary<Assembly, Dialect> registeredDialects = new Dictionary<Assembly, Dialect>();
 
         private string original;
         private SqlStatement statement;
@@ -21,16 +26,18 @@ namespace EvdeFen.Sql
         /// </summary>
         public Exception failedParseException;
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public SqlParser(string sql)
-            : this(sql, (Dialect)null)
+            : this(sql, RegisteredDialect(Assembly.GetCallingAssembly()))
         {
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public SqlParser(string sql, Dialect dialect)
         {
             original = sql;
             SqlTokenizer tokenizer = new SqlTokenizer(sql);
-            statement = ParseStatement(tokenizer, dialect ?? registeredDialect ?? Dialect.Default);
+            statement = ParseStatement(tokenizer, dialect ?? RegisteredDialect(Assembly.GetCallingAssembly()));
             if (tokenizer.LookaheadToken2().Equals(";"))
             {
                 tokenizer.NextToken();
@@ -60,24 +67,27 @@ namespace EvdeFen.Sql
             this.statementType = statementType;
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static SqlParser Parse(string sql)
         {
-            return new SqlParser(sql);
+            return new SqlParser(sql, RegisteredDialect(Assembly.GetCallingAssembly()));
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static SqlParser Parse(string sql, Dialect dialect)
         {
-            return new SqlParser(sql, dialect);
+            return new SqlParser(sql, dialect ?? RegisteredDialect(Assembly.GetCallingAssembly()));
         }
 
         /// <summary>
         /// Parses a script of statements separated by ";".
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static SqlParser[] ParseAll(string sql)
         {
             List<SqlParser> parsers = new List<SqlParser>();
             SqlTokenizer tokenizer = new SqlTokenizer(sql);
-            Dialect dialect = registeredDialect ?? Dialect.Default;
+            Dialect dialect = RegisteredDialect(Assembly.GetCallingAssembly());
             while (!tokenizer.EOF())
             {
                 if (tokenizer.LookaheadToken2().Equals(";"))
@@ -98,16 +108,39 @@ namespace EvdeFen.Sql
         }
 
         /// <summary>
-        /// Sets the dialect later Parse calls read with when they name none.
+        /// Sets the dialect that later Parse calls of the calling assembly read with when they name none.
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void RegisterDialectProcessor(Dialect dialect)
         {
-            registeredDialect = dialect;
+            Assembly caller = Assembly.GetCallingAssembly();
+            lock (registeredDialects)
+            {
+                registeredDialects[caller] = dialect;
+            }
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static Dialect GetRegisteredDialect()
         {
-            return registeredDialect;
+            Assembly caller = Assembly.GetCallingAssembly();
+            lock (registeredDialects)
+            {
+                Dialect dialect;
+                return registeredDialects.TryGetValue(caller, out dialect) ? dialect : null;
+            }
+        }
+
+        /// <summary>
+        /// The dialect an assembly registered, else the default one.
+        /// </summary>
+        private static Dialect RegisteredDialect(Assembly caller)
+        {
+            lock (registeredDialects)
+            {
+                Dialect dialect;
+                return registeredDialects.TryGetValue(caller, out dialect) && dialect != null ? dialect : Dialect.Default;
+            }
         }
 
         /// <summary>
@@ -371,9 +404,10 @@ namespace EvdeFen.Sql
             return statementType;
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public Dialect GetDialectProcessor()
         {
-            return statement == null ? registeredDialect ?? Dialect.Default : statement.GetDialectProcessor();
+            return statement == null ? RegisteredDialect(Assembly.GetCallingAssembly()) : statement.GetDialectProcessor();
         }
 
         public SqlQueryStatement GetSelect()

@@ -363,6 +363,21 @@ namespace dcp210L {
 			throw new ArgumentException("Unknown column: " + name);
 		}
 
+		/// <summary>
+		/// The value of an expression on one stored row, its columns named as in the row: what an
+		/// UPDATE sets when the value names columns (SET x = x + 1).
+		/// </summary>
+		internal object Evaluate(SqlExpression expression, IDictionary<string, object> row, QueryParameterCollection parameters) {
+			ColumnInfo[] columns = new ColumnInfo[row.Count];
+			object[] values = new object[row.Count];
+			int i = 0;
+			foreach (KeyValuePair<string, object> column in row) {
+				columns[i] = new ColumnInfo(column.Key, 0, 0);
+				values[i++] = column.Value;
+			}
+			return Evaluate(expression, columns, values, new Binder(parameters));
+		}
+
 		/// <summary>The value of an expression on a row.</summary>
 		private object Evaluate(SqlExpression expression, ColumnInfo[] columns, object[] row, Binder binder) {
 			if (expression is SqlValueExpression) {

@@ -131,10 +131,10 @@ namespace dcp210L {
 			}
 		}
 
-		private RtR<object> GetValues(SqlStatement stmt, QueryParameterCollection p) {
+		private RtR<object> GetValues(SqlStatement stmt, QueryParameterCollection p, Sju row = null) {
 			RtR<object> values = new RtR<object>();
 			foreach (SqlColumn col in stmt.GetColumns()) {
-				object value = Value(col.GetValueExpr(), p);
+				object value = Value(col.GetValueExpr(), p, row);
 				values.Add(value);
 			}
 			return values;
@@ -292,7 +292,7 @@ namespace dcp210L {
 				if (select == null) {
 					while (rs.Next()) {
 						Sju oRow = (Sju) rs.GetValue(0);
-						update(oRow, internalResult, table, selectOpts, GetValues(stmt, p));
+						update(oRow, internalResult, table, selectOpts, GetValues(stmt, p, oRow));
 						table.km(oRow);
 					}
 
@@ -761,7 +761,7 @@ namespace dcp210L {
 			this.conn = conn;
 		}
 
-		private object Value(SqlExpression parent, QueryParameterCollection p) {
+		private object Value(SqlExpression parent, QueryParameterCollection p, Sju row = null) {
 			object value;
 			if (parent == null) {
 				value = null;
@@ -770,6 +770,9 @@ namespace dcp210L {
 				string name = valueStmt.GetParameterName();
 				QueryParameter par = GetParameter(name, p);
 				value = par.GetOriginalValue();
+			} else if (row != null && !parent.IsEvaluatable()) {
+				// A value that names the row's columns (SET x = x + 1) is worked out on that row.
+				value = GetDataAccess().Evaluate(parent, row, p);
 			} else {
 				SqlValue sqlval = parent.Evaluate();
 				value = sqlval == null || sqlval.GetValueType() == SqlValueType.NULL ? null : sqlval.GetOriginalValue();

@@ -189,6 +189,19 @@ namespace BackEnd.Tests.dcp210L
         }
 
         [Fact]
+        public void UpdateWorksOutValuesThatNameColumnsOnEachRow()
+        {
+            using (AccessFixture db = new AccessFixture())
+            using (AccessConnection connection = new AccessConnection(db.ConnectionString))
+            {
+                connection.Open();
+                Run(connection, "UPDATE Customers SET Balance = Balance + @add, Name = Name + 'x' WHERE City = 'Paris'", new AccessParameter("@add", 5)).Close();
+                Assert.Equal(new[] { "255", "40", "125", "0" }, Column(Run(connection, "SELECT Balance FROM Customers ORDER BY Id"), "Balance"));
+                Assert.Equal(new[] { "Annx", "Bob", "Cidx", "Dee" }, Column(Run(connection, "SELECT Name FROM Customers ORDER BY Id"), "Name"));
+            }
+        }
+
+        [Fact]
         public void InsertFromASubSelect()
         {
             using (AccessFixture db = new AccessFixture())

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace BackEnd.Tests.Start
@@ -9,6 +10,23 @@ namespace BackEnd.Tests.Start
         public void AnUnknownPartPrintsTheUsageAndFails()
         {
             Assert.Equal(2, global::BackEnd.Program.Run(new[] { "999", "x", "SELECT 1" }, new StringWriter()));
+        }
+
+        [Fact]
+        public void JiraRunsASelectThroughItsOwnOperationsAndPrintsTheRows()
+        {
+            using (var site = new global::Stubs.Jira.JiraStandIn())
+            {
+                site.AddIssue("PRJ", "first");
+                site.AddIssue("OTH", "elsewhere");
+                site.AddIssue("PRJ", "second");
+                var output = new StringWriter();
+                var cs = "Url=" + site.Url + ";User=" + site.User + ";Password=" + site.Password;
+
+                Assert.Equal(0, global::BackEnd.Program.Run(new[] { "006", cs, "SELECT Key, Summary FROM Issues WHERE ProjectKey = 'PRJ'" }, output));
+
+                Assert.Equal(new[] { "Key\tSummary", "PRJ-1\tfirst", "PRJ-2\tsecond" }, output.ToString().TrimEnd().Split('\n').Select(l => l.TrimEnd('\r')));
+            }
         }
     }
 }

@@ -187,6 +187,16 @@ namespace BackEnd.Tests.Engine
         }
 
         [Fact]
+        public void RegisteredDialect_ReadsOnlyTheSqlOfTheAssemblyThatRegisteredIt()
+        {
+            // 004 registers its Excel dialect (which reads "x!y" names its own way) when its registry starts.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(global::ConnectorMetadata.ProviderRegistry).TypeHandle);
+            SqlParser parser = SqlParser.Parse("SELECT [_!row!_] FROM [Customers] WHERE Id = @id");
+            Assert.Equal("_!row!_", parser.GetSelect().GetColumns().Get(0).GetColumnName());
+            Assert.Null(SqlParser.GetRegisteredDialect());
+        }
+
+        [Fact]
         public void BindParameters_GivesNamedAndPositionalParametersTheirValues()
         {
             SqlParser named = SqlParser.Parse("SELECT * FROM T WHERE Name = @name AND Kind IN ('a', :kind) AND Owner = @name");
