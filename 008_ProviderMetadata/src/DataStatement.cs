@@ -241,6 +241,13 @@ namespace ProviderMetadata
 		public void SetQueryPassThrough(bool value) {
 			
 		}
+
+		public bool GetDisableThreading() {
+			return true;
+		}
+
+		public void SetDisableThreading(bool value) {
+		}
 		#endregion
 	}
 }

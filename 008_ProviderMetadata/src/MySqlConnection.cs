@@ -1172,7 +1172,7 @@ namespace ProviderMetadata
             // anything is sent.
             if (challenge.Length != 20)
             {
-                mLog.L(0, "Error", "The authPluginData length should be 20, but found: ", challenge.Length);
+                mLog.LogWithNumber(0, "Error", "The authPluginData length should be 20, but found: ", challenge.Length);
 				throw ExceptionFactory.k("native_password_authentication", "Invalid authentication switch request packet", new object[0]);
 			}
 
@@ -1190,7 +1190,7 @@ namespace ProviderMetadata
         {
             if (challenge.Length != 8 && challenge.Length != 20)
             {
-                mLog.L(0, "Error", "The authPluginData length should be 8 or 20, but found: ", challenge.Length);
+                mLog.LogWithNumber(0, "Error", "The authPluginData length should be 8 or 20, but found: ", challenge.Length);
 				throw ExceptionFactory.k("old_password_authentication", "Invalid authentication switch request packet", new object[0]);
 			}
 
@@ -1217,7 +1217,7 @@ namespace ProviderMetadata
         {
             if (challenge.Length != 8 && challenge.Length != 20)
             {
-                mLog.L(0, "Error", "The authPluginData length should be 8 or 20, but found: ", challenge.Length);
+                mLog.LogWithNumber(0, "Error", "The authPluginData length should be 8 or 20, but found: ", challenge.Length);
 				throw ExceptionFactory.k("old_password_authentication", "Invalid authentication switch request packet", new object[0]);
 			}
 
@@ -1309,7 +1309,7 @@ namespace ProviderMetadata
                 {
                     if (challenge.Length != 20)
                     {
-                        mLog.L(0, "Error", "The authPluginData length should be 20, but found: ", challenge.Length);
+                        mLog.LogWithNumber(0, "Error", "The authPluginData length should be 20, but found: ", challenge.Length);
 						throw ExceptionFactory.k("caching_sha2_password_authentication", "Invalid authentication switch request packet", new object[0]);
 					}
 					PacketWriter answerPacket = new PacketWriter();
@@ -1505,11 +1505,13 @@ namespace ProviderMetadata
                 command2.Execute(reader);
                 while (reader.Next())
                 {
-                    int index = (int)reader.GetValue(2, 11);
+                    // Collations that belong to no one character set (MariaDB's uca1400_*) have
+                    // neither an id nor a character set, and are skipped.
+                    object index = reader.GetValue(2, 11);
                     string mappingName = (string)reader.GetValue(1, 16);
-                    if (mappingName != null)
+                    if (index != null && mappingName != null)
                     {
-                        connectionState.J(index, mappingName);
+                        connectionState.J((int)index, mappingName);
                     }
                 }
             }

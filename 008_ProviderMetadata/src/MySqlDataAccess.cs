@@ -1798,7 +1798,11 @@ namespace ProviderMetadata
 			string sshUser = A_0.GetConnectionProperty("SSHUser");
 			string sshPassword = A_0.GetConnectionProperty("SSHPassword");
 			string sshFingerPrint = A_0.GetConnectionProperty("SSHServerFingerPrint");
-			MySqlConnection connection = new MySqlConnection(A_0, text, port, databaseName, user, password, useSsh, sshServer, sshPort, sshUser, sshPassword, sshFingerPrint, A_1);
+			string sshClientCert = A_0.GetConnectionProperty("SSHClientCert");
+			string sshClientCertPassword = A_0.GetConnectionProperty("SSHClientCertPassword");
+			// The SSH key file and its password go to the certificate slots; the key type is set
+			// from SSHClientCertType by ApplyConnectionOption below.
+			MySqlConnection connection = new MySqlConnection(A_0, text, port, databaseName, user, password, useSsh, sshClientCert, 0, sshClientCertPassword, sshPassword, sshUser, A_1);
 			using (var names = A_0.ListConnectionPropertyNames().F())
 			{
 				while (names.MoveNext())

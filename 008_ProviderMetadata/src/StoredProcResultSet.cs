@@ -135,7 +135,7 @@ namespace ProviderMetadata
         for (int index = 0; index < metadata.Length; ++index)
         {
           ColumnInfo columnInfo = metadata[index];
-          this.constain.m(new SpParameterInfo(index, "", (Type) null, (object) null, (object) null, columnInfo.GetColumnName(), 4, (int) columnInfo.GetDataType(), columnInfo.GetColumnSize(), columnInfo.GetPrecision(), columnInfo.GetScale(), false, true, columnInfo.GetDataTypeName(), (object) null, (object) null));
+          this.constain.m(new SpParameterInfo(index, "", (string) null, (string) null, (string) null, columnInfo.GetColumnName(), 4, (int) columnInfo.GetDataType(), columnInfo.GetColumnSize(), columnInfo.GetPrecision(), columnInfo.GetScale(), false, true, columnInfo.GetDataTypeName(), (string) null, (System.Collections.Generic.IList<string>) null));
         }
       }
       catch (Exception)

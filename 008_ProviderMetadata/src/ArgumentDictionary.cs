@@ -1,0 +1,23 @@
+using System;
+using System.Collections;
+
+namespace ProviderMetadata
+{
+    /// <summary>
+    /// A property bag whose names are compared ignoring case.
+    /// </summary>
+    internal class ArgumentDictionary : Hashtable
+    {
+        public ArgumentDictionary() : base(StringComparer.OrdinalIgnoreCase)
+        {
+        }
+
+        /// <summary>
+        /// Sets the value of the name, replacing any earlier one.
+        /// </summary>
+        public void S(string name, object value)
+        {
+            this[name] = value;
+        }
+    }
+}

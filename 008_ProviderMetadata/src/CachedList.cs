@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+
+namespace ProviderMetadata
+{
+    /// <summary>
+    /// A list of the part under the names its callers use: I is the count, E the item at an index.
+    /// </summary>
+    internal class CachedList<T> : ExpressionList<T>
+    {
+        public CachedList()
+        {
+        }
+
+        public CachedList(IEnumerable<T> items) : base(items)
+        {
+        }
+
+        public int I()
+        {
+            return Count;
+        }
+
+        public T E(int index)
+        {
+            return this[index];
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace ProviderMetadata
+{
+    /// <summary>
+    /// The state of a statement run that a QueryKiller watches.
+    /// </summary>
+    internal enum ExecutionState
+    {
+        Idle,
+        Init,
+        Cancelled
+    }
+}

@@ -1,0 +1,299 @@
+using System;
+using EvdeFen.Sql;
+
+namespace ProviderMetadata
+{
+    /// <summary>
+    /// The engine connection behind MySQLConnection: the connection properties, the log, the
+    /// options and the data access that talks to the server. Open connects the data access,
+    /// Close disconnects it.
+    /// </summary>
+    internal abstract class ExtendedConnection : IDataConnection
+    {
+        /// <summary>
+        /// Row limit of a trial; -1 means no limit.
+        /// </summary>
+        internal int axg = -1;
+
+        private static TokenStoreFactoryAdapter tokenStoreFactory;
+
+        private readonly string edition;
+        private readonly ConnectionProperties<string, string> properties = new ConnectionProperties<string, string>(StringComparer.OrdinalIgnoreCase);
+        private IDataAccess dataAccess;
+        private LogHandler logHandler;
+        private SqlLogger logger;
+        private SchemaDefinitionBase schemaDefinition;
+        private ProxyClient proxyClient;
+        private ProviderDataTypeMap typeMap;
+        private int isolationLevel = -1;
+        private bool open;
+
+        internal int LastRowsAffected;
+
+        protected ExtendedConnection(string edition)
+        {
+            this.edition = edition;
+        }
+
+        /// <summary>
+        /// Makes the data access that runs the statements of this connection.
+        /// </summary>
+        protected abstract IDataAccess CreateDataAccess();
+
+        internal IDataAccess GetDataAccess()
+        {
+            if (dataAccess == null)
+                dataAccess = CreateDataAccess();
+            return dataAccess;
+        }
+
+        /// <summary>
+        /// Copies the properties collected from the connection string.
+        /// </summary>
+        internal void U(ArgumentDictionary values)
+        {
+            foreach (System.Collections.DictionaryEntry entry in values)
+                properties.Put(StringUtil.Bp((string)entry.Key), entry.Value == null ? null : entry.Value.ToString());
+        }
+
+        internal void S(LogHandler handler)
+        {
+            logHandler = handler;
+        }
+
+        internal void Open()
+        {
+            if (open)
+                return;
+            GetDataAccess().Connect();
+            open = true;
+        }
+
+        internal void Close()
+        {
+            if (!open)
+                return;
+            open = false;
+            if (dataAccess != null)
+                dataAccess.Disconnect();
+        }
+
+        /// <summary>
+        /// True while the connection is open.
+        /// </summary>
+        internal bool P()
+        {
+            return open;
+        }
+
+        internal void TestConnection()
+        {
+            GetDataAccess().TestConnection();
+        }
+
+        /// <summary>
+        /// The option as a bool, or the default when the option is not set.
+        /// </summary>
+        internal bool Qd(DbOptions option, bool defaultValue)
+        {
+            object value = GetDbOption(option);
+            if (value == null)
+                return defaultValue;
+            if (value is bool)
+                return (bool)value;
+            return StringUtil.EW(value.ToString(), defaultValue);
+        }
+
+        /// <summary>
+        /// Sets the isolation level that the next transaction takes.
+        /// </summary>
+        internal void q(int level)
+        {
+            isolationLevel = level;
+        }
+
+        /// <summary>
+        /// Begins a transaction with the isolation level set by q.
+        /// </summary>
+        internal void E()
+        {
+            IDataAccess access = GetDataAccess();
+            if (isolationLevel != -1)
+                access.SetIsolationLevel(isolationLevel);
+            access.BeginTransaction();
+        }
+
+        internal void CommitTransaction()
+        {
+            GetDataAccess().CommitTransaction();
+        }
+
+        internal void RollbackTransaction()
+        {
+            GetDataAccess().RollbackTransaction();
+        }
+
+        internal int GetConnectionTimeout()
+        {
+            return StringUtil.z(GetConnectionProperty("timeout"), 30);
+        }
+
+        /// <summary>
+        /// The integer property, or the default when it is not set.
+        /// </summary>
+        internal int df(string name, int defaultValue)
+        {
+            return StringUtil.z(GetConnectionProperty(name), defaultValue);
+        }
+
+        internal void n(SchemaDefinitionBase definition)
+        {
+            schemaDefinition = definition;
+        }
+
+        internal static void t(TokenStoreFactoryAdapter factory)
+        {
+            tokenStoreFactory = factory;
+        }
+
+        /// <summary>
+        /// The proxy client that the socket connections go through, set from the firewall settings.
+        /// </summary>
+        internal ProxyClient CQ()
+        {
+            if (proxyClient == null)
+                proxyClient = ProxyClient.v.n();
+            return proxyClient;
+        }
+
+        /// <summary>
+        /// The session option the packet channel takes.
+        /// </summary>
+        internal string YQ()
+        {
+            string value = GetConnectionProperty("sessionoption");
+            return StringUtil.BH(value) ? "0" : value;
+        }
+
+        /// <summary>The converter of this connection's values.</summary>
+        internal ProxyClient z()
+        {
+            return CQ();
+        }
+
+        /// <summary>The option as an int, or the default when the option is not set.</summary>
+        internal int QQ(DbOptions option, int defaultValue)
+        {
+            object value = GetDbOption(option);
+            if (value == null)
+                return defaultValue;
+            if (value is int)
+                return (int)value;
+            return StringUtil.z(value.ToString(), defaultValue);
+        }
+
+        internal ProviderDataTypeMap YT()
+        {
+            if (typeMap == null)
+                typeMap = new DefaultTypeMapper(this);
+            return typeMap;
+        }
+
+        public string GetCatalogName()
+        {
+            return GetConnectionProperty("database");
+        }
+
+        public string GetSchemaName()
+        {
+            return null;
+        }
+
+        public DevOpsConnector.ItemList<string> ListConnectionPropertyNames()
+        {
+            ExpressionList<string> names = new ExpressionList<string>();
+            foreach (string key in properties.Keys)
+                names.Add(key);
+            return names;
+        }
+
+        public string GetConnectionProperty(string name)
+        {
+            string value;
+            if (name != null && properties.TryGetValue(StringUtil.Bp(name), out value))
+                return value;
+            return null;
+        }
+
+        public void SetConnectionProperty(string name, string value)
+        {
+            properties.Put(StringUtil.Bp(name), value);
+        }
+
+        public CatalogInfo[] GetCatalogs()
+        {
+            return GetDataAccess().GetCatalogs();
+        }
+
+        public SchemaInfo[] GetSchemas(string catalog)
+        {
+            return GetDataAccess().GetSchemas(catalog);
+        }
+
+        public TableInfo[] GetTables(string catalog, string schema, string table)
+        {
+            return GetDataAccess().GetTables(catalog, schema, table, new string[] { "TABLE" });
+        }
+
+        public TableInfo[] GetViews(string catalog, string schema, string view)
+        {
+            return GetDataAccess().GetTables(catalog, schema, view, new string[] { "VIEW" });
+        }
+
+        public ColumnInfo[] GetColumns(string catalog, string schema, string table)
+        {
+            return GetDataAccess().GetColumns(catalog, schema, table);
+        }
+
+        public SpInfo[] GetProcedures(string catalog, string schema, string procedure)
+        {
+            return GetDataAccess().GetProcedures(catalog, schema, procedure);
+        }
+
+        public SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure)
+        {
+            return GetDataAccess().GetProcedureParameters(catalog, schema, procedure);
+        }
+
+        /// <summary>
+        /// The options this provider sets; the others are unset (null).
+        /// </summary>
+        public object GetDbOption(DbOptions option)
+        {
+            switch (option)
+            {
+                case DbOptions.SupportTransaction:
+                    return true;
+                default:
+                    return null;
+            }
+        }
+
+        public void RegisterFunction(IFunction function)
+        {
+            FunctionRegistry.x(function);
+        }
+
+        public IFunctionResolver GetFunctionResolver(SqlStatement statement)
+        {
+            return null;
+        }
+
+        public ILogger GetLogger()
+        {
+            if (logger == null)
+                logger = new SqlLogger();
+            return logger;
+        }
+    }
+}

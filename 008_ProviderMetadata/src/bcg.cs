@@ -1,0 +1,10 @@
+namespace ProviderMetadata
+{
+    /// <summary>
+    /// Protocol limits: daf is the default number of requests a channel keeps in flight.
+    /// </summary>
+    internal static class bcg
+    {
+        internal const int daf = 1;
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using EvdeFen.Sql;
+using ProviderMetadata;
+using Xunit;
+
+namespace BackEnd.Tests.ProviderMetadata
+{
+    /// <summary>
+    /// Job 1: open and close with the authentication the server asks for, TestConnection, and the
+    /// server's error for a wrong password. These start behind the licence check: they open the
+    /// engine connection that MySQLConnection.Open opens once its licence passes.
+    /// </summary>
+    public class ConnectionTests : IClassFixture<MariaDbFixture>
+    {
+        [Fact]
+        public void OpenTestAndClose()
+        {
+            NativeSession session = MariaDbFixture.Session(MariaDbFixture.Password);
+            session.Open();
+            Assert.True(session.P());
+            session.TestConnection();
+            Assert.Equal(MariaDbFixture.Database, session.GetCatalogName());
+            session.Close();
+            Assert.False(session.P());
+        }
+
+        [Fact]
+        public void WrongPasswordReportsTheServerError()
+        {
+            NativeSession session = MariaDbFixture.Session("not-the-password");
+            Exception error = Assert.ThrowsAny<Exception>(() => session.Open());
+            Assert.Contains("28000", error.Message);
+            Assert.Contains("Access denied", error.Message);
+            Assert.False(session.P());
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using System.Linq;
+using EvdeFen.Sql;
+using ProviderMetadata;
+using Xunit;
+
+namespace BackEnd.Tests.ProviderMetadata
+{
+    /// <summary>
+    /// Job 5: tables, views, columns, indexes, keys and procedures, read from information_schema
+    /// by the data access behind the engine connection.
+    /// </summary>
+    public class MetadataTests : IClassFixture<MariaDbFixture>
+    {
+        public MetadataTests()
+        {
+            MariaDbFixture.Admin("USE " + MariaDbFixture.Database + ";"
+                + " DROP VIEW IF EXISTS meta_view; DROP TABLE IF EXISTS meta_child; DROP TABLE IF EXISTS meta_parent; DROP PROCEDURE IF EXISTS meta_proc;"
+                + " CREATE TABLE meta_parent (id INT PRIMARY KEY, code VARCHAR(10) NOT NULL, UNIQUE KEY ux_code (code)) ENGINE=InnoDB;"
+                + " CREATE TABLE meta_child (id INT PRIMARY KEY, parent_id INT, CONSTRAINT fk_parent FOREIGN KEY (parent_id) REFERENCES meta_parent (id)) ENGINE=InnoDB;"
+                + " CREATE VIEW meta_view AS SELECT id, code FROM meta_parent;"
+                + " CREATE PROCEDURE meta_proc(IN a INT, OUT b INT) SET b = a * 2;");
+        }
+
+        [Fact]
+        public void ReadsTablesViewsColumnsIndexesKeysAndProcedures()
+        {
+            NativeSession session = MariaDbFixture.Session(MariaDbFixture.Password);
+            session.Open();
+            try
+            {
+                string db = MariaDbFixture.Database;
+                IDataAccess dataAccess = session.GetDataAccess();
+                Assert.Contains(db, dataAccess.GetCatalogs().Select(c => c.GetCatalogName()));
+                Assert.Contains("meta_parent", session.GetTables(db, null, null).Select(t => t.GetTableName()));
+                Assert.Contains("meta_view", session.GetViews(db, null, null).Select(t => t.GetTableName()));
+                ColumnInfo[] columns = session.GetColumns(db, null, "meta_parent");
+                Assert.Equal(new[] { "id", "code" }, columns.Select(c => c.GetColumnName()).ToArray());
+                Assert.True(columns[0].GetIsKey());
+                Assert.Contains("ux_code", dataAccess.GetIndexes(db, null, "meta_parent").Select(i => i.GetIndexName()));
+                Assert.Equal("id", dataAccess.GetPrimaryKeys(db, null, "meta_parent").Single().GetColumnName());
+                Assert.Contains("fk_parent", dataAccess.GetForeignKeys(db, null, "meta_child", 0).Select(f => f.GetFkName()));
+                Assert.Contains("meta_proc", session.GetProcedures(db, null, null).Select(p => p.GetProcedureName()));
+                Assert.Equal(new[] { "a", "b" }, session.GetProcedureParameters(db, null, "meta_proc").Select(p => p.GetParameterName()).ToArray());
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
+        [Fact]
+        public void GetSchemaCollectionsAsTables()
+        {
+            NativeSession session = MariaDbFixture.Session(MariaDbFixture.Password);
+            session.Open();
+            try
+            {
+                SchemaCollections collections = new SchemaCollections(session);
+                string db = MariaDbFixture.Database;
+                Assert.Contains("Columns", collections.GetSchema(SchemaCollections.N, null).Rows.Cast<System.Data.DataRow>().Select(r => (string)r[0]));
+                System.Data.DataTable columns = collections.GetSchema("Columns", new[] { db, null, "meta_child" });
+                Assert.Equal(new[] { "id", "parent_id" }, columns.Rows.Cast<System.Data.DataRow>().Select(r => (string)r["COLUMN_NAME"]).ToArray());
+                System.Data.DataTable keys = collections.GetSchema("ForeignKeys", new[] { db, null, "meta_child" });
+                Assert.Equal("meta_parent", keys.Rows[0]["PK_TABLE_NAME"]);
+                Assert.Throws<System.ArgumentException>(() => collections.GetSchema("NoSuchCollection", null));
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+    }
+}

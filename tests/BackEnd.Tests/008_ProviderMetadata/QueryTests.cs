@@ -1,0 +1,66 @@
+using System;
+using System.Data;
+using System.Data.CData.MySQL;
+using EvdeFen.Sql;
+using ProviderMetadata;
+using Xunit;
+
+namespace BackEnd.Tests.ProviderMetadata
+{
+    /// <summary>
+    /// Job 2: a SELECT with parameters, read through MySQLDataReader with the column types the
+    /// readers of AssemblySource decode. The statement runs on the engine connection that
+    /// MySQLConnection opens once its licence passes.
+    /// </summary>
+    public class QueryTests : IClassFixture<MariaDbFixture>
+    {
+        public QueryTests()
+        {
+            MariaDbFixture.Admin("USE " + MariaDbFixture.Database + ";"
+                + " DROP TABLE IF EXISTS typed;"
+                + " CREATE TABLE typed (id INT PRIMARY KEY, small SMALLINT, big BIGINT, price DECIMAL(10,2), ratio DOUBLE,"
+                + " name VARCHAR(40), born DATE, seen DATETIME, spent TIME, data BLOB, note TEXT);"
+                + " INSERT INTO typed VALUES (1, -7, 9000000000, 12.34, 0.5, 'first', '2020-02-29', '2021-03-04 05:06:07', '01:02:03', x'00ff10', NULL),"
+                + " (2, 8, -1, 0.01, 2.25, 'zweite ü', '1999-12-31', '2000-01-01 00:00:00', '23:59:59', NULL, 'text');");
+        }
+
+        [Fact]
+        public void SelectWithParameterReadsTypedValues()
+        {
+            NativeSession session = MariaDbFixture.Session(MariaDbFixture.Password);
+            session.Open();
+            try
+            {
+                IDataAccess dataAccess = session.GetDataAccess();
+                IDataStatement statement = dataAccess.CreateStatement(new SQLQuery(SqlParser.Parse("SELECT * FROM typed WHERE name = @name ORDER BY id"), 1));
+                QueryParameterCollection parameters = new QueryParameterCollection();
+                QueryParameter name = new QueryParameter("name", "zweite ü");
+                name.SetDirection(0);
+                parameters.Add(name);
+                IResultSet result = dataAccess.ExecuteQuery(statement, parameters, (int)CommandBehavior.Default);
+                using (MySQLDataReader reader = new MySQLDataReader(new MySQLCommand(), result, CommandBehavior.Default))
+                {
+                    Assert.Equal(11, reader.FieldCount);
+                    Assert.Equal("price", reader.GetName(3));
+                    Assert.True(reader.Read());
+                    Assert.Equal(2, reader.GetInt32(reader.GetOrdinal("id")));
+                    Assert.Equal((short)8, reader.GetInt16(1));
+                    Assert.Equal(-1L, reader.GetInt64(2));
+                    Assert.Equal(0.01m, reader.GetDecimal(3));
+                    Assert.Equal(2.25, reader.GetDouble(4));
+                    Assert.Equal("zweite ü", reader.GetString(5));
+                    Assert.Equal(new DateTime(1999, 12, 31), reader.GetDateTime(6));
+                    Assert.Equal(new DateTime(2000, 1, 1), reader.GetDateTime(7));
+                    Assert.Equal(new TimeSpan(23, 59, 59), reader.GetValue(8));
+                    Assert.True(reader.IsDBNull(9));
+                    Assert.Equal("text", reader.GetString(10));
+                    Assert.False(reader.Read());
+                }
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+    }
+}
