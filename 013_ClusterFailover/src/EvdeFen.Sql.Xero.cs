@@ -12,6 +12,11 @@ namespace Cluster.Failover
     {
         private EvdeFen.Sql.IDataAccess inner;
         private ClusterConnection2 cluster;
+        public FailoverDataAccess(IDataAccess inner, ClusterConnection2 cluster)
+        {
+            this.inner = inner;
+            this.cluster = cluster;
+        }
         public IDataAccess GetNext()
         {
             EvdeFen.Sql.IDataAccess result = inner;

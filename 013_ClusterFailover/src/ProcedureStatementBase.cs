@@ -456,7 +456,7 @@ namespace Cluster.Failover
 
         // For a statement that is not an EXEC, the supplied parameters are mapped onto the
         // procedure. An EXEC binds the whole procedure list directly.
-        if (Q != null && Q.GetStatement() != null && Q.GetStatementType() != StatementType.EXEC)
+        if (Q != null && Q.GetStatement() != null && Q.GetStatementType() != EvdeFen.Sql.StatementType.EXEC)
         {
           int count = this.Procedure.D();
           SqlCollection<SqlValueExpression

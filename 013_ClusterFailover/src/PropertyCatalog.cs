@@ -7,7 +7,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Data.Common;
 using System.Linq;
                                     
-using evdefen.util;
 
 
 #pragma warning disable 1591

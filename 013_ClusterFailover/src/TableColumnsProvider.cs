@@ -41,8 +41,8 @@ namespace Cluster.Failover
 			this.R[IsReadOnlyIndex] = q(IsReadOnlyIndex, "IsReadOnly");
 			this.R[IsKeyIndex] = q(IsKeyIndex, "IsKey");
 			this.R[NumericPrecisionIndex] = b(NumericPrecisionIndex, "NumericPrecision");
-			this.R[IsHiddenIndex] = q(IsKeyIndex, "IsHidden");
-			this.R[IsArrayIndex] = q(IsKeyIndex, "IsArray");
+			this.R[IsHiddenIndex] = q(IsHiddenIndex, "IsHidden");
+			this.R[IsArrayIndex] = q(IsArrayIndex, "IsArray");
 			this.R[IsPseudoColumnIndex] = x(IsPseudoColumnIndex, "IsPseudoColumn", true);
 			this.R[IsOdbcTypeCodeIndex] = x(IsOdbcTypeCodeIndex, "IsOdbcTypeCode", true);
 			base.InitializeColumns();

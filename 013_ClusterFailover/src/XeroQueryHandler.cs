@@ -1,7 +1,5 @@
 using System;
 using EvdeFen.Sql;
-using EvdeFen.Sql.IService;
-using EvdeFen.Sql.Proc;
 
 namespace Cluster.Failover
 {

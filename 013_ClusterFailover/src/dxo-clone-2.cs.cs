@@ -435,6 +435,14 @@ internal class ClusterDataAccess : ForwardingDataAccess, EvdeFen.Sql.IRelational
 
 private ClusterConnection clusterConnection;
 
+public ClusterDataAccess(EvdeFen.Sql.IDataConnection connection, EvdeFen.Sql.IDataAccess innerAccess, ClusterConnection clusterConnection) {
+InnerConnection = connection;
+InnerDataAccess = innerAccess;
+this.clusterConnection = clusterConnection;
+clusterConnection.dataAccess = this;
+Initialize();
+}
+
 private int state;
 
 private bool inTransaction;
@@ -741,6 +749,10 @@ internal class ClusterConnection2 : ConnectionContext, EvdeFen.Sql.IDataConnecti
 
 private ConnectionContext innerContext;
 
+public ClusterConnection2(ConnectionContext innerContext) {
+this.innerContext = innerContext;
+}
+
 private int serverIndex;
 
 private bool clusterEnabled;
@@ -806,8 +818,8 @@ string result = innerContext.GetSchemaName();
 return result;
 }
 
-public ChannelList<string> ListConnectionPropertyNames() {
-ChannelList<string> result = innerContext.ListConnectionPropertyNames();
+public DevOpsConnector.ItemList<string> ListConnectionPropertyNames() {
+DevOpsConnector.ItemList<string> result = innerContext.ListConnectionPropertyNames();
 return result;
 }
 

@@ -1,0 +1,84 @@
+using System;
+using EvdeFen.Sql;
+
+namespace Cluster.Failover {
+  /// <summary>
+  /// The base of the statements the part runs itself (stored procedure calls): the parsed
+  /// statement (Q), its parameters (L), the data source it runs on (avj) and the data access it
+  /// runs through; the statement prepared on the first run (avl) is reused by the next ones.
+  /// </summary>
+  internal abstract class CommandBase {
+    protected internal SqlParser Q;
+    protected internal QueryParameterCollection L;
+    protected internal IDataSource avj;
+    /// <summary>The statement prepared on the first run.</summary>
+    protected internal IDataStatement avl;
+    /// <summary>The prepared result of the first run.</summary>
+    protected internal PreparedResult avm;
+    /// <summary>Whether the data source is asked if it allows the statement's operation.</summary>
+    protected internal bool avq;
+    private IDataAccess dataAccess;
+    private int resultType;
+    private int behavior = -1;
+    private int affected = -1;
+
+    /// <summary>Sets what the statement runs with: its data source and data access, its parsed text and parameters.</summary>
+    internal void Initialize(IDataSource source, IDataAccess access, SqlParser query, QueryParameterCollection parameters) {
+      avj = source;
+      dataAccess = access;
+      Q = query;
+      L = parameters;
+    }
+
+    /// <summary>Runs the statement: checks, names its parameters and runs it.</summary>
+    public IResultSet Execute() {
+      ValidateExecution();
+      QualifyParameterNames();
+      IResultSet result = ExecuteResultSet();
+      affected = result == null ? -1 : result.GetRowsAffected();
+      return result;
+    }
+
+    protected internal abstract IResultSet ExecuteResultSet();
+
+    protected internal virtual void ValidateExecution() {
+      if (Q == null)
+        throw new DataAccessException("Core", "There is no statement to execute.");
+    }
+
+    protected internal virtual void QualifyParameterNames() {
+    }
+
+    public virtual int GetAffectedCount() {
+      return affected;
+    }
+
+    /// <summary>The data access the statement runs through.</summary>
+    protected internal IDataAccess k() {
+      return dataAccess;
+    }
+
+    /// <summary>The result type the statement asks for.</summary>
+    protected internal int b() {
+      return resultType;
+    }
+
+    /// <summary>The behaviour (row limit) the statement runs with.</summary>
+    protected internal int h() {
+      return behavior;
+    }
+
+    /// <summary>Binds the parameters into the parsed statement.</summary>
+    protected internal void r(SqlParser query, QueryParameterCollection parameters, object options) {
+      if (query != null && parameters != null && parameters.Size() > 0)
+        query.BindParameters(parameters);
+    }
+
+    /// <summary>Prepares a statement for the query through the data access.</summary>
+    protected internal IDataStatement PT(IDataAccess access, SQLQuery query) {
+      IDataStatement statement = access.CreateStatement(query);
+      avm = access.PrepareQuery(statement);
+      return statement;
+    }
+  }
+}

@@ -1,0 +1,112 @@
+using System;
+using EvdeFen.Sql;
+
+namespace Cluster.Failover {
+  /// <summary>
+  /// The data access a system table reads through: the chain, with the connection seen as a data
+  /// source whose metadata reads go down the chain.
+  /// </summary>
+  internal sealed class DataAccessAdapter : ProxyIDataAccess {
+    private readonly IDataSource source;
+
+    public DataAccessAdapter(IDataConnection conn, IDataAccess access) : base(conn, access) {
+      this.source = new ChainDataSource(conn, access);
+    }
+
+    public IDataSource GetConnection() {
+      return source;
+    }
+
+    /// <summary>The connection as a data source over the chain.</summary>
+    private sealed class ChainDataSource : IDataSource {
+      private readonly IDataConnection connection;
+      private readonly IDataAccess access;
+
+      internal ChainDataSource(IDataConnection connection, IDataAccess access) {
+        this.connection = connection;
+        this.access = access;
+      }
+
+      public ColumnInfo[] S(string catalog, string schema, string table, ColumnQueryOptions options) {
+        if (!StringHelper2.wa(table))
+          return access.GetColumns(catalog, schema, table);
+        System.Collections.Generic.List<ColumnInfo> all = new System.Collections.Generic.List<ColumnInfo>();
+        foreach (TableInfo info in access.GetTables(catalog, schema, null, null))
+          all.AddRange(access.GetColumns(catalog, schema, info.GetTableName()));
+        return all.ToArray();
+      }
+
+      public PrimaryKeyInfo[] r(string catalog, string schema, string table, string keyName) {
+        return access.GetPrimaryKeys(catalog, schema, table);
+      }
+
+      public ForeignKeyInfo[] y(string catalog, string schema, string table, int keyType) {
+        return access.GetForeignKeys(catalog, schema, table, keyType);
+      }
+
+      public IndexInfo[] V(string catalog, string schema, string table, IndexQueryOptions options) {
+        return access.GetIndexes(catalog, schema, table);
+      }
+
+      public SpParameterInfo[] t(string catalog, string schema, string procedure, ProcedureQueryOptions options) {
+        return access.GetProcedureParameters(catalog, schema, procedure);
+      }
+
+      public bool HX(string name, bool defaultValue) {
+        return StringHelper2.pp(connection.GetConnectionProperty(name), defaultValue);
+      }
+
+      public void v(string message, int level, string module, string subModule) {
+        ILogger logger = connection.GetLogger();
+        if (logger != null)
+          logger.Log(level, module, message, module, subModule);
+      }
+
+      public TypeSizer FC() {
+        return new TypeSizer();
+      }
+
+      public TypeMapping FV() {
+        return null;
+      }
+
+      public bool FI(TG operation) {
+        return true;
+      }
+
+      public bool Fy() {
+        return false;
+      }
+
+      public XWQ a(string catalog, string schema, string procedure, bool exact) {
+        SpInfo[] procedures = access.GetProcedures(catalog, schema, procedure);
+        return procedures == null || procedures.Length == 0 ? null : new XWQ(access.GetProcedureParameters(catalog, schema, procedure));
+      }
+
+      public ProcedureInfo F(string catalog, string schema, string procedure) {
+        return new ProcedureInfo(access.GetProcedureParameters(catalog, schema, procedure));
+      }
+
+      public object CH() {
+        return null;
+      }
+
+      public string GetCatalogName() { return connection.GetCatalogName(); }
+      public string GetSchemaName() { return connection.GetSchemaName(); }
+      public DevOpsConnector.ItemList<string> ListConnectionPropertyNames() { return connection.ListConnectionPropertyNames(); }
+      public string GetConnectionProperty(string name) { return connection.GetConnectionProperty(name); }
+      public void SetConnectionProperty(string name, string value) { connection.SetConnectionProperty(name, value); }
+      public CatalogInfo[] GetCatalogs() { return connection.GetCatalogs(); }
+      public SchemaInfo[] GetSchemas(string catalog) { return connection.GetSchemas(catalog); }
+      public TableInfo[] GetTables(string catalog, string schema, string table) { return connection.GetTables(catalog, schema, table); }
+      public TableInfo[] GetViews(string catalog, string schema, string view) { return connection.GetViews(catalog, schema, view); }
+      public ColumnInfo[] GetColumns(string catalog, string schema, string table) { return connection.GetColumns(catalog, schema, table); }
+      public SpInfo[] GetProcedures(string catalog, string schema, string procedure) { return connection.GetProcedures(catalog, schema, procedure); }
+      public SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure) { return connection.GetProcedureParameters(catalog, schema, procedure); }
+      public object GetDbOption(DbOptions option) { return connection.GetDbOption(option); }
+      public void RegisterFunction(IFunction function) { connection.RegisterFunction(function); }
+      public IFunctionResolver GetFunctionResolver(SqlStatement statement) { return connection.GetFunctionResolver(statement); }
+      public ILogger GetLogger() { return connection.GetLogger(); }
+    }
+  }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Cluster.Failover {
+  /// <summary>The text an error is reported with.</summary>
+  internal static class ErrorMessages {
+    public static string l(Exception error) {
+      return StringHelper2.lK(error);
+    }
+  }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+
+namespace Cluster.Failover {
+  /// <summary>
+  /// The values of one request to the accounting API, or of one row of its reply: named values,
+  /// and indexed ones ("xmlRequestPath#1", "xmlRequestPath#2"...) kept as numbered lists.
+  /// </summary>
+  internal interface IRequestContext {
+    /// <summary>The value of a name, or null.</summary>
+    string Og(string name);
+
+    /// <summary>Every value, by name.</summary>
+    StringIndexMap<string, string> Og();
+
+    /// <summary>Sets the value of a name; a name ending in '#' adds the value to that indexed name.</summary>
+    void LO(string name, string value);
+
+    /// <summary>The value at a position (from 0) of an indexed name, or null.</summary>
+    string LJ(string name, int index);
+
+    /// <summary>Sets the value at a position (from 0) of an indexed name.</summary>
+    void CC(string name, string value, int index);
+
+    /// <summary>The number of values of an indexed name.</summary>
+    int OM(string name);
+
+    /// <summary>Removes a name and its indexed values; "*" removes every value.</summary>
+    void ON(string name);
+
+    /// <summary>The names that hold a value.</summary>
+    IEnumerable<string> OO();
+
+    /// <summary>Takes over every value of the given map.</summary>
+    void Ov(StringIndexMap<string, string> values);
+
+    /// <summary>Starts a new row: the values are dropped unless they are to be kept.</summary>
+    void Ov(bool keepValues);
+  }
+}

@@ -1,0 +1,8 @@
+namespace Cluster.Failover {
+  /// <summary>The key of a table by catalog, schema and name.</summary>
+  internal static class KeyBuilder {
+    public static string S(string catalog, string schema, string table) {
+      return catalog + "." + schema + "." + table;
+    }
+  }
+}

@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+
+namespace Cluster.Failover {
+  /// <summary>
+  /// The pseudo columns the PseudoColumns property names for a table: "Table.Column" entries,
+  /// comma separated, "*" for any table or column.
+  /// </summary>
+  internal static class PseudoColumnSet {
+    public static List<string> l(string setting, string table) {
+      List<string> columns = new List<string>();
+      foreach (string entry in StringHelper2.hf(setting, true, ",")) {
+        int dot = entry.IndexOf('.');
+        if (dot <= 0)
+          continue;
+        string entryTable = entry.Substring(0, dot);
+        if (entryTable == "*" || StringHelper2.pO(entryTable, table))
+          columns.Add(entry.Substring(dot + 1));
+      }
+      return columns;
+    }
+
+    public static bool p(List<string> columns, string column) {
+      foreach (string name in columns) {
+        if (name == "*" || StringHelper2.pO(name, column))
+          return true;
+      }
+      return false;
+    }
+  }
+}

@@ -1,0 +1,6 @@
+namespace Cluster.Failover {
+  /// <summary>The operations a data source may refuse: Q is EXECUTE.</summary>
+  internal enum TG {
+    Q
+  }
+}

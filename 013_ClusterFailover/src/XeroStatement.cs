@@ -1,0 +1,33 @@
+using System;
+using EvdeFen.Sql;
+
+namespace Cluster.Failover {
+  /// <summary>A statement of the data-access chain: its query, parameters and settings.</summary>
+  internal sealed class XeroStatement : IDataStatement {
+    private readonly IDataConnection connection;
+    private SQLQuery query;
+    private QueryParameterCollection parameters;
+    private int timeout;
+    private bool passThrough;
+    private bool disableThreading;
+
+    public XeroStatement(IDataConnection connection, SQLQuery query) {
+      this.connection = connection;
+      this.query = query;
+    }
+
+    public IDataConnection GetConnection() { return connection; }
+    public string GetUserStatementId() { return query == null ? null : query.GetUserStatementId(); }
+    public int GetTimeout() { return timeout; }
+    public void SetTimeout(int timeout) { this.timeout = timeout; }
+    public bool GetQueryPassThrough() { return passThrough; }
+    public void SetQueryPassThrough(bool passThrough) { this.passThrough = passThrough; }
+    public SQLQuery GetQuery() { return query; }
+    public void SetQuery(SQLQuery query) { this.query = query; }
+    public QueryParameterCollection GetQueryParameters() { return parameters; }
+    public void SetQueryParameters(QueryParameterCollection parameters) { this.parameters = parameters; }
+    public void Close() { }
+    public void SetDisableThreading(bool disableThreading) { this.disableThreading = disableThreading; }
+    public bool GetDisableThreading() { return disableThreading; }
+  }
+}

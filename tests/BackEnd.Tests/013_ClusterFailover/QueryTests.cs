@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Cluster.Failover;
+using EvdeFen.Sql;
+using Stubs.Xero;
+using Xunit;
+
+namespace BackEnd.Tests.ClusterFailover
+{
+    /// <summary>
+    /// Open (job 1), SELECT (job 3) and the writes (job 4), through the chain that
+    /// XeroDataAccessFactory builds over a ClusterConnection2, against the stand-in server.
+    /// </summary>
+    public class QueryTests : IDisposable
+    {
+        private readonly XeroStandIn server = new XeroStandIn();
+        private readonly ClusterConnection2 connection;
+        private readonly IDataAccess access;
+
+        public QueryTests()
+        {
+            connection = new ClusterConnection2(ProviderSettings.CreateConnection("ado"));
+            connection.SetConnectionProperty("Server", server.Host);
+            connection.SetConnectionProperty("Port", server.Port.ToString());
+            connection.SetConnectionProperty("OAuthAccessToken", server.IssueToken());
+            connection.SetConnectionProperty("Tenant", server.TenantId);
+            access = XeroDataAccessFactory.CreateDataAccess(connection, DataAccessOptions.EnhancedQuery);
+            access.Connect();
+        }
+
+        public void Dispose()
+        {
+            server.Dispose();
+        }
+
+        private IResultSet Run(string sql)
+        {
+            return access.ExecuteQuery(access.CreateStatement(new SQLQuery(SqlParser.Parse(sql))), null, -1);
+        }
+
+        private static List<object[]> Rows(IResultSet result)
+        {
+            var rows = new List<object[]>();
+            while (result.Next())
+                rows.Add(Enumerable.Range(0, result.GetColumnCount()).Select(i => result.GetValue(i)).ToArray());
+            return rows;
+        }
+
+        private void AddContact(string name, string email)
+        {
+            server.Add("Contacts", new Dictionary<string, string> { { "Name", name }, { "EmailAddress", email } });
+        }
+
+        [Fact]
+        public void OpenChainReachesTheServer()
+        {
+            Assert.IsType<XeroDataAccess>(access);
+            Assert.True(server.Requests >= 1);
+            Assert.Equal(10000, connection.GetDbOption(DbOptions.RetryWaitTime));
+            Assert.Contains("BankStatement", (string[])connection.GetDbOption(DbOptions.ExcludedTables));
+            Assert.Contains("Contacts", connection.GetTables(null, null, "%").Select(t => t.GetTableName()));
+        }
+
+        [Fact]
+        public void SelectSendsTheFilterAndReadsEveryPage()
+        {
+            for (int i = 0; i < 130; i++)
+                AddContact("Bob", "bob" + i + "@example.org");
+            AddContact("Ann", "ann@example.org");
+
+            // 130 matches are two pages of the API's 100.
+            Assert.Equal(130, Rows(Run("SELECT * FROM Contacts WHERE Name = 'Bob'")).Count);
+
+            var result = Run("SELECT Name, EmailAddress AS Mail FROM Contacts WHERE Name = 'Bob' AND EmailAddress LIKE '%9@example.org' ORDER BY EmailAddress DESC LIMIT 3");
+            Assert.Equal(new[] { "Name", "Mail" }, result.GetMetadata().Select(c => c.GetColumnAlias()));
+            var rows = Rows(result);
+
+            Assert.Equal(new[] { "bob9@example.org", "bob99@example.org", "bob89@example.org" }, rows.Select(r => (string)r[1]));
+            Assert.All(rows, r => Assert.Equal("Bob", r[0]));
+        }
+
+        [Fact]
+        public void ChangedSinceIsAskedOfTheApi()
+        {
+            AddContact("Old", "old@example.org");
+            server.Records("Contacts")[0]["UpdatedDateUTC"] = "2019-05-01T00:00:00";
+            AddContact("New", "new@example.org");
+
+            // Without enhanced SQL nothing is filtered on the client: the API's answer is the result.
+            var plain = XeroDataAccessFactory.CreateDataAccess(connection, DataAccessOptions.Default);
+            var result = plain.ExecuteQuery(plain.CreateStatement(new SQLQuery(SqlParser.Parse("SELECT * FROM Contacts WHERE UpdatedDateUTC > '2020-01-01'"))), null, -1);
+            Assert.Equal(new[] { "New" }, Rows(result).Select(r => (string)r[Array.FindIndex(result.GetMetadata(), c => c.GetColumnName() == "Name")]));
+        }
+
+        [Fact]
+        public void TenantInTheWhereIsSentAndChecked()
+        {
+            AddContact("Bob", "bob@example.org");
+
+            var rows = Rows(Run("SELECT Name, TenantId FROM Contacts WHERE TenantId = '" + server.TenantId + "'"));
+            Assert.Equal(new object[] { "Bob", server.TenantId }, rows.Single());
+
+            Assert.Equal(new object[] { server.TenantId, "Stand-in Ltd", "ORGANISATION" }, Rows(Run("SELECT * FROM Tenants")).Single());
+            Assert.Throws<XeroException>(() => Run("SELECT Name FROM Contacts WHERE TenantId = '" + Guid.NewGuid() + "'"));
+            var error = Assert.Throws<XeroException>(() => Run("SELECT Name FROM Contacts WHERE TenantId = 'not-a-guid'"));
+            Assert.Contains("is not valid", error.Message);
+        }
+
+        [Fact]
+        public void InsertUpdateUpsertAndDeleteReachTheRecords()
+        {
+            Assert.Equal(1, Run("INSERT INTO Contacts (Name, EmailAddress) VALUES ('Ann', 'ann@example.org')").GetRowsAffected());
+            string id = server.Records("Contacts").Single(r => r["Name"] == "Ann")["ContactID"];
+
+            Assert.Equal(1, Run("UPDATE Contacts SET EmailAddress = 'ann@example.net' WHERE ContactID = '" + id + "'").GetRowsAffected());
+            Assert.Equal("ann@example.net", server.Records("Contacts").Single(r => r["ContactID"] == id)["EmailAddress"]);
+            Assert.Equal("Ann", server.Records("Contacts").Single(r => r["ContactID"] == id)["Name"]);
+
+            Assert.Equal(1, Run("UPSERT INTO Contacts (ContactID, Name) VALUES ('" + id + "', 'Anne')").GetRowsAffected());
+            Assert.Equal(1, Run("UPSERT INTO Contacts (Name) VALUES ('Carl')").GetRowsAffected());
+            Assert.Equal(new[] { "Anne", "Carl" }, server.Records("Contacts").Select(r => r["Name"]).OrderBy(n => n));
+
+            Assert.Equal(1, Run("DELETE FROM Contacts WHERE ContactID = '" + id + "'").GetRowsAffected());
+            Assert.DoesNotContain(server.Records("Contacts"), r => r["ContactID"] == id);
+        }
+
+        [Fact]
+        public void WritesWithoutTheKeyRunOncePerRowTheWherePicks()
+        {
+            AddContact("Bob", "bob1@example.org");
+            AddContact("Bob", "bob2@example.org");
+            AddContact("Ann", "ann@example.org");
+
+            Assert.Equal(2, Run("UPDATE Contacts SET ContactStatus = 'ARCHIVED' WHERE Name = 'Bob'").GetRowsAffected());
+            Assert.Equal(new[] { null, "ARCHIVED", "ARCHIVED" }, server.Records("Contacts").Select(r => r.ContainsKey("ContactStatus") ? r["ContactStatus"] : null).OrderBy(v => v));
+            Assert.Equal(3, server.Records("Contacts").Count);
+
+            Assert.Equal(1, Run("DELETE FROM Contacts WHERE EmailAddress LIKE 'ann@%'").GetRowsAffected());
+            Assert.Equal(new[] { "Bob", "Bob" }, server.Records("Contacts").Select(r => r["Name"]));
+        }
+    }
+}
