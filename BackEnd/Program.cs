@@ -38,6 +38,8 @@ namespace BackEnd
             {
                 { "006", JiraStart.Run },
                 { "bj210Q", JiraStart.Run },
+                { "013", ClusterFailoverStart.Run },
+                { "ClusterFailover", ClusterFailoverStart.Run },
             };
 
         public static int Main(string[] args)
@@ -48,7 +50,7 @@ namespace BackEnd
             }
             catch (Exception ex)
             {
-                Console.Error.WriteLine(ex.GetBaseException().Message);
+                Console.Error.WriteLine(ex.Message);
                 return 1;
             }
         }

@@ -28,5 +28,21 @@ namespace BackEnd.Tests.Start
                 Assert.Equal(new[] { "Key\tSummary", "PRJ-1\tfirst", "PRJ-2\tsecond" }, output.ToString().TrimEnd().Split('\n').Select(l => l.TrimEnd('\r')));
             }
         }
+
+        [Fact]
+        public void ClusterFailoverRunsASelectThroughItsChainAndPrintsTheRows()
+        {
+            using (var server = new global::Stubs.Xero.XeroStandIn())
+            {
+                server.Add("Contacts", new System.Collections.Generic.Dictionary<string, string> { { "Name", "Bob" }, { "EmailAddress", "bob@example.org" } });
+                server.Add("Contacts", new System.Collections.Generic.Dictionary<string, string> { { "Name", "Ann" }, { "EmailAddress", "ann@example.org" } });
+                var output = new StringWriter();
+                var cs = "Server=" + server.Host + ";Port=" + server.Port + ";OAuthAccessToken=" + server.IssueToken() + ";Tenant=" + server.TenantId;
+
+                Assert.Equal(0, global::BackEnd.Program.Run(new[] { "013", cs, "SELECT Name, EmailAddress FROM Contacts WHERE Name = 'Bob'" }, output));
+
+                Assert.Equal(new[] { "Name\tEmailAddress", "Bob\tbob@example.org" }, output.ToString().TrimEnd().Split('\n').Select(l => l.TrimEnd('\r')));
+            }
+        }
     }
 }
