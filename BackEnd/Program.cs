@@ -25,6 +25,8 @@ namespace BackEnd
                 { "dcp210L", cs => new System.Data.CData.Access.AccessConnection(cs) },
                 { "004", cs => new System.Data.CData.Excel.ExcelConnection(cs) },
                 { "ConnectorMetadata", cs => new System.Data.CData.Excel.ExcelConnection(cs) },
+                { "005", cs => new System.Data.CData.HubSpot.HubSpotConnection(cs) },
+                { "dho210N", cs => new System.Data.CData.HubSpot.HubSpotConnection(cs) },
                 { "009", cs => new System.Data.CData.OData.ODataConnection(cs) },
                 { "rds210v", cs => new System.Data.CData.OData.ODataConnection(cs) },
             };

@@ -269,7 +269,7 @@ namespace dho210N {
 			gg.X((EvdeFen.Sql.SqlGeneralColumn) ((EvdeFen.Sql.SqlGeneralColumn) parameters.Get(0)), leftVals, T, "other:filtername");
 			gg.t((EvdeFen.Sql.SqlValueExpression) parameters.Get(1), rightVal);
 			
-			bool caseInsensitive = ax.fM((string)((EvdeFen.Sql.SqlValueExpression) criteria.GetRight()).GetParameterValue(), true);
+			bool caseInsensitive = ax.fM((string)((EvdeFen.Sql.SqlValueExpression) criteria.GetRight()).GetParameterValue().GetOriginalValue(), true);
 
 			bool result = t(op, leftVals, rightVal, !caseInsensitive, criteria);
 			return result;

@@ -134,7 +134,7 @@ namespace dho210N {
 			Fdb<string> names = filters.V();
 			try {
 				while (names.MoveNext()) {
-					string name = names.get_Current();
+					string name = names.Current;
 					if (ax.fc(name, "firstdrilldown")) {
 						hasFirst = true;
 					} else {
@@ -160,7 +160,7 @@ namespace dho210N {
 				names = filters.V();
 				try {
 					while (names.MoveNext()) {
-						string name = names.get_Current();
+						string name = names.Current;
 						foreach (string allowed in g[report][period][rule]) {
 							if (ax.fc(allowed, name)) {
 								count++;

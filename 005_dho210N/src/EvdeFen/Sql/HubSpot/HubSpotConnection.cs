@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+using System;
+
+namespace EvdeFen.Sql.HubSpot {
+  /// <summary>Written from its callers in this part, which use only the type itself.</summary>
+  internal class HubSpotConnection : dho210N.CC {
+  }
+}

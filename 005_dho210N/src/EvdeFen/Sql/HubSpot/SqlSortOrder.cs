@@ -1,0 +1,8 @@
+using System;
+
+namespace EvdeFen.Sql.HubSpot {
+  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  internal class SqlSortOrder {
+    public static dynamic Ascending;
+  }
+}

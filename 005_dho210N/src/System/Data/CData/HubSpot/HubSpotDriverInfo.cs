@@ -1,0 +1,7 @@
+namespace System.Data.CData.HubSpot {
+  /// <summary>Fixed facts about the provider.</summary>
+  internal static class HubSpotDriverInfo {
+    public const string dataSource = "HubSpot";
+    public const string DriverUri = "jdbc:hubspot:";
+  }
+}

@@ -1,0 +1,12 @@
+using EvdeFen.Script;
+using EvdeFen.Sql;
+using System.Collections.Generic;
+using System.Collections;
+using System.Text;
+using System;
+
+namespace dho210N {
+  /// <summary>Written from its callers in this part, which use only the type itself.</summary>
+  internal class FKs {
+  }
+}

@@ -1,0 +1,10 @@
+using EvdeFen.Sql;
+using System;
+
+namespace dho210N {
+  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  internal class FKt {
+    public virtual void vv(){}
+    public dynamic X;
+  }
+}

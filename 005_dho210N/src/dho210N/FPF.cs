@@ -1,0 +1,63 @@
+using EvdeFen.Script;
+using EvdeFen.Sql;
+using System.Collections.Generic;
+using System.Collections;
+using System.Text;
+using System;
+
+namespace dho210N {
+  /// <summary>Script item of the runtime: attributes with one or more values.</summary>
+  internal class FPF : ScriptItem {
+    public void jB(string name, string value){ if (name.EndsWith("#")) AppendAttr(name.Substring(0, name.Length - 1), value); else SetAttr(name, value); }
+    public string BR(string name){ return GetAttr(name.TrimEnd('#')); }
+    public string BR(int index){ string[] names = ListAttrs(); return index >= 0 && index < names.Length ? GetAttr(names[index]) : null; }
+    public void ee(string name, string value, int index){ SetAttr(name.TrimEnd('#') + "#" + (index + 1), value); }
+    public string jo(string name, int index){ return GetAttr(name.TrimEnd('#'), index); }
+    public int BG(string name){ return GetAttrCount(name.TrimEnd('#')); }
+    public void vm(string name){ ClearAttrs(name.TrimEnd('#')); }
+    public void jv(string name, string value){ AppendAttr(name.TrimEnd('#'), value); }
+    public string[] Bv(){ return ListAttrs(); }
+    /// <summary>Whether the row is a result the call produced (set by the handlers).</summary>
+    public bool Success;
+    public void vy(bool success){ Success = success; }
+
+    /// <summary>The row's column names (lower-cased, dots as underscores) with their positions in BW.</summary>
+    public FdC Ba(){
+      FdC columns = new FdC();
+      string[] names = ListAttrs();
+      for (int i = 0; i < names.Length; i++)
+        columns.E(names[i].ToLowerInvariant().Replace('.', '_'), i);
+      return columns;
+    }
+
+    /// <summary>The row's values, in the order of Ba.</summary>
+    public FdV BW(){
+      FdV values = new FdV();
+      foreach (string name in ListAttrs())
+        values.Add(GetAttr(name));
+      return values;
+    }
+
+    private FdC pendingColumns;
+    private FdV pendingValues;
+
+    /// <summary>Takes the columns of a row; with the values (vf) they become this item's attributes.</summary>
+    public void ve(object columns){ pendingColumns = columns as FdC; Apply(); }
+
+    /// <summary>Takes the values of a row; with the columns (ve) they become this item's attributes.</summary>
+    public void vf(object values){ pendingValues = values as FdV; Apply(); }
+
+    private void Apply(){
+      if (pendingColumns == null || pendingValues == null)
+        return;
+      Fdy keys = pendingColumns.q();
+      while (keys.vy()){
+        object key = keys.vx();
+        object value = pendingValues.X((int)pendingColumns.C(key));
+        SetAttr((string)key, value == null ? null : value.ToString());
+      }
+      pendingColumns = null;
+      pendingValues = null;
+    }
+  }
+}

@@ -1,0 +1,12 @@
+using EvdeFen.Sql;
+using System;
+
+namespace dho210N {
+  /// <summary>Written from its callers in this part.</summary>
+  internal class FQK {
+    public virtual void ha(FaC c){}
+    public virtual void hd(FPF s){}
+    public virtual bool he(){return false;}
+    public virtual bool hx(){return false;}
+  }
+}

@@ -1,0 +1,17 @@
+namespace dho210N {
+  /// <summary>
+  /// RefreshOAuthAccessToken: trades the refresh token (OAuthRefreshToken) for new tokens at the
+  /// source's token address; outputs OAuthAccessToken, OAuthRefreshToken and ExpiresIn.
+  /// </summary>
+  internal class FQd : IO {
+    public void ez(FaC context) {
+      FHg setup = OAuthFlow.Setup(context);
+      FEI request = new FEI(setup.cir);
+      request.am().E("grant_type", "refresh_token");
+      request.am().E("client_id", OAuthFlow.Setting(context, "OAuthClientId", setup.j));
+      request.am().E("client_secret", OAuthFlow.Setting(context, "OAuthClientSecret", setup.cit));
+      request.am().E("refresh_token", OAuthFlow.Setting(context, "OAuthRefreshToken", null));
+      OAuthFlow.RequestTokens(context, request);
+    }
+  }
+}

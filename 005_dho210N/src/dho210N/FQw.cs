@@ -1,0 +1,19 @@
+namespace dho210N {
+  /// <summary>
+  /// GetOAuthAuthorizationURL: the sign-in address with client_id, redirect_uri (CallbackUrl) and
+  /// the parameters the source adds in jR, output as URL.
+  /// </summary>
+  internal class FQw : IO {
+    public void ez(FaC context) {
+      FHg setup = OAuthFlow.Setup(context);
+      FEI request = new FEI(setup.t);
+      request.am().E("client_id", OAuthFlow.Setting(context, "OAuthClientId", setup.j));
+      request.am().E("redirect_uri", OAuthFlow.Setting(context, "CallbackURL", null));
+      jR(context, request);
+      context.Qa("URL", request.Url + (request.Url.Contains("?") ? "&" : "?") + request.Form());
+      context.BK();
+    }
+
+    public virtual void jR(FaC op, FEI p){}
+  }
+}

@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using EvdeFen.Script;
+using Newtonsoft.Json.Linq;
+
+namespace dho210N {
+  /// <summary>
+  /// Operation context of the runtime: the input item, the output rows, named objects (the
+  /// "connection" the handlers read their settings through), calls of other operations (Qd) and
+  /// the requests that the handlers describe in a settings item (yG).
+  /// </summary>
+  internal class FaC : ScriptContext<FPF> {
+    public FPF Bj(){ return GetInputItem(); }
+    public FPF Bf(){ return GetInputItem(); }
+    public string Bi(string name){ return GetInput(name); }
+    public object BW(string name){ return GetObject(name); }
+    public void Qs(string name, object value){ SetObject(name, value); }
+    public void Qa(string name, string value){ SetOutput(name, value); }
+    public FPF Bc(){ return GetOutputItem(); }
+    public void BK(){ PushItem(); }
+    public void Qd(object operation, FPF input){ Call(operation, input); }
+    public dynamic em(params object[] a) { return null; }
+    public dynamic Ql(params object[] a) { return null; }
+
+    /// <summary>
+    /// The handlers of this part are operations (IO) that take the context. A request handler
+    /// (FzL) is first given the call's connection, settings and table (FzL.X), as the ones that
+    /// start without doing so themselves expect.
+    /// </summary>
+    protected override void Execute(object operation) {
+      IO handler = operation as IO;
+      if (handler == null) {
+        base.Execute(operation);
+        return;
+      }
+      FzL request = handler as FzL;
+      if (request != null)
+        request.X(this);
+      handler.ez(this);
+    }
+
+    /// <summary>
+    /// Sends the request that the settings describe through the context's connection: "url",
+    /// "requesttype" (GET by default), "postdata" as the body, and the paramnames/paramvalues
+    /// pairs added to the address. An error reply, or one without content, first goes to the
+    /// executor when it is an FKH. Each row of the JSON reply (each element under
+    /// "repeatelement" when set, else the whole reply) is flattened into attributes named by
+    /// their path ("a.b", "list.0.name") into the output item, which the listener is handed.
+    /// </summary>
+    public void yG(object executor, FPF settings, Om listener) {
+      CC connection = (CC)GetObject("connection");
+      StringBuilder url = new StringBuilder(settings.BR("url"));
+      int count = settings.BG("paramnames");
+      for (int i = 0; i < count; i++) {
+        url.Append(url.ToString().Contains("?") ? "&" : "?");
+        url.Append(Uri.EscapeDataString(settings.jo("paramnames", i))).Append('=').Append(Uri.EscapeDataString(settings.jo("paramvalues", i) ?? ""));
+      }
+      string method = settings.BR("requesttype");
+      method = string.IsNullOrEmpty(method) ? "GET" : method.ToUpperInvariant();
+      string body = settings.BR("postdata");
+      FKH iterator = executor as FKH;
+      if (iterator != null) {
+        iterator.H = this;
+        iterator.hB(method);
+      }
+      string reply = null;
+      try {
+        reply = connection.Send(method, url.ToString(), body);
+        LwL plain = executor as LwL;
+        if (plain != null)
+          plain.Status = connection.Status;
+        // A reply without content goes to the iterator, which may count it as success.
+        if (iterator != null && connection.Status == 204) {
+          iterator.ckc = new FKH.Status(204);
+          iterator.hh(null);
+        }
+      } catch (System.Data.Common.DbException ex) when (iterator != null) {
+        iterator.ckc = new FKH.Status(ex.ErrorCode);
+        iterator.hh(ex);
+      }
+      JToken json = string.IsNullOrWhiteSpace(reply) ? new JObject() : JToken.Parse(reply);
+      List<JToken> rows = new List<JToken>();
+      string repeat = settings.BR("repeatelement");
+      if (string.IsNullOrWhiteSpace(reply)) {
+        // A reply without content is one empty row, whatever path the rows were to be read at.
+        rows.Add(json);
+      } else if (!string.IsNullOrEmpty(repeat)) {
+        JToken found = json;
+        string last = null;
+        foreach (string step in repeat.Split('/')) {
+          if (step.Length == 0 || step == "json")
+            continue;
+          found = found is JObject ? found[step] : null;
+          last = step;
+        }
+        if (found is JArray)
+          rows.AddRange((JArray)found);
+        else if (found is JValue && last != null)
+          rows.Add(new JObject(new JProperty(last, found)));
+        else if (found != null)
+          rows.Add(found);
+      } else {
+        rows.Add(json);
+      }
+      foreach (JToken row in rows) {
+        FPF item = new FPF();
+        Flatten(item, "", row);
+        FPF output = GetOutputItem();
+        output.CopyFrom(item);
+        if (listener != null)
+          listener.fv(output);
+      }
+    }
+
+    private static void Flatten(FPF item, string prefix, JToken token) {
+      if (token is JObject) {
+        foreach (JProperty p in ((JObject)token).Properties())
+          Flatten(item, prefix.Length == 0 ? p.Name : prefix + "." + p.Name, p.Value);
+      } else if (token is JArray) {
+        int i = 0;
+        foreach (JToken element in (JArray)token)
+          Flatten(item, prefix + "." + (i++), element);
+      } else if (prefix.Length > 0) {
+        item.SetAttr(prefix, token.Type == JTokenType.Null ? null : token.Type == JTokenType.Boolean ? ((bool)token ? "true" : "false") : token.ToString());
+      }
+    }
+  }
+}

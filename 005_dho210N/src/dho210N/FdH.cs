@@ -1,0 +1,15 @@
+using EvdeFen.Script;
+using EvdeFen.Sql;
+using System.Collections.Generic;
+using System.Collections;
+using System.Text;
+using System;
+
+namespace dho210N {
+  /// <summary>Java string helpers.</summary>
+  internal static class FdH {
+    public static bool F(string a, string b){ return string.Equals(a, b, StringComparison.Ordinal); }
+    public static string N(string s, int start, int end){ return s.Substring(start, end - start); }
+    public static string w(string s, int start){ return s.Substring(start); }
+  }
+}

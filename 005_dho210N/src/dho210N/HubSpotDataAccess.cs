@@ -1,0 +1,13 @@
+using EvdeFen.Script;
+using EvdeFen.Sql;
+using System.Collections.Generic;
+using System.Collections;
+using System.Text;
+using System;
+
+namespace dho210N {
+  /// <summary>Written from its callers in this part.</summary>
+  internal class HubSpotDataAccess : ProxyIDataAccess {
+    public HubSpotDataAccess(IDataConnection c, IDataAccess n) : base(c, n) {}
+  }
+}

@@ -1,0 +1,14 @@
+using EvdeFen.Script;
+using EvdeFen.Sql;
+using System.Collections.Generic;
+using System.Collections;
+using System.Text;
+using System;
+
+namespace dho210N {
+  /// <summary>Written from its callers in this part.</summary>
+  internal class LocalizedException : Exception {
+    public LocalizedException(){}
+    public LocalizedException(string message) : base(message) {}
+  }
+}

@@ -1,0 +1,10 @@
+namespace dho210N {
+  /// <summary>A small JSON object built from values at paths (L), written out by ToString.</summary>
+  internal class Lt {
+    private readonly Lw builder = new Lw();
+
+    public void g(bool compact) { }
+    public void L(string path, string value) { builder.q(path, value, Fm<FO>.T); }
+    public override string ToString() { return builder.ToString(); }
+  }
+}

@@ -1,0 +1,25 @@
+namespace dho210N {
+  /// <summary>
+  /// The plain request operation: sends the request its input item describes (FaC.yG: url,
+  /// requesttype, postdata, paramnames/paramvalues) and outputs each row of the reply.
+  /// </summary>
+  internal class LwL : IO, Om {
+    private FaC context;
+
+    /// <summary>The status of the reply to the last request sent with this operation.</summary>
+    internal int Status;
+
+    public int L() {
+      return Status;
+    }
+
+    public void ez(FaC context) {
+      this.context = context;
+      context.yG(this, context.Bj(), this);
+    }
+
+    public void fv(FPF row) {
+      context.BK();
+    }
+  }
+}

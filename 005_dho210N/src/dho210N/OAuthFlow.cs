@@ -1,0 +1,32 @@
+using Newtonsoft.Json.Linq;
+
+namespace dho210N {
+  /// <summary>
+  /// What the OAuth procedures share: the source's setup (the FHg that the dispatcher made, set up
+  /// for this call), a setting read from the call's input or else the connection, and the token
+  /// request and its outputs.
+  /// </summary>
+  internal static class OAuthFlow {
+    public static FHg Setup(FaC context) {
+      FHg setup = context.BW("oauth") as FHg ?? new LtJ();
+      setup.eQ(context, (CC)context.BW("connection"), context.Bj());
+      return setup;
+    }
+
+    public static string Setting(FaC context, string name, string fallback) {
+      string value = context.Bi(name);
+      if (string.IsNullOrEmpty(value))
+        value = ((CC)context.BW("connection")).GetConnectionProperty(name);
+      return string.IsNullOrEmpty(value) ? fallback : value;
+    }
+
+    public static void RequestTokens(FaC context, FEI request) {
+      CC connection = (CC)context.BW("connection");
+      JObject reply = JObject.Parse(connection.Send("POST", request.Url, request.Form(), "application/x-www-form-urlencoded"));
+      context.Qa("OAuthAccessToken", (string)reply["access_token"]);
+      context.Qa("OAuthRefreshToken", (string)reply["refresh_token"]);
+      context.Qa("ExpiresIn", (string)reply["expires_in"]);
+      context.BK();
+    }
+  }
+}

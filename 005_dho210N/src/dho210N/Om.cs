@@ -1,0 +1,8 @@
+namespace dho210N {
+  /// <summary>
+  /// Receives the rows of a request that FaC.yG sent for it, one call per row of the reply.
+  /// </summary>
+  internal interface Om {
+    void fv(FPF row);
+  }
+}

@@ -1,0 +1,8 @@
+namespace dho210N.Properties {
+  /// <summary>
+  /// The part's resources, whose namespace FEz and FzF name in a using directive; they read none
+  /// of them.
+  /// </summary>
+  internal static class Resources {
+  }
+}

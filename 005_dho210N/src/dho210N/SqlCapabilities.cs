@@ -1,0 +1,8 @@
+using System;
+
+namespace dho210N {
+  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  internal class SqlCapabilities {
+    public static dynamic Default;
+  }
+}

@@ -1,0 +1,1042 @@
+// Stand-in for the HubSpot REST API (api.hubapi.com), for 005_dho210N's tests and tries. Replaces: the remote v1/v2
+// objects (contacts, companies, deals, tickets, engagements, forms, products, line items), their CRM v3 objects,
+// properties and object schemas, and the OAuth token address /oauth/v1/token. The part names the fixed host, so this
+// is the HTTP proxy that its ProxyServer/ProxyPort settings point at: a TcpListener on 127.0.0.1 (a free port) that
+// answers CONNECT, ends the TLS itself with the certificate it is given (the part accepts it through SSLServerCert),
+// and answers each request from records kept in memory: list with the paging sent (count/limit and
+// vidOffset/offset/after), get by id, create, update, delete and batch delete. A call must carry hapikey=<ApiKey> or
+// "Authorization: Bearer <a token this server issued>".
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+
+namespace Stubs.HubSpot
+{
+    public sealed class HubSpotStandIn : IDisposable
+    {
+        private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
+        private readonly X509Certificate2 _certificate;
+        private readonly object _lock = new object();
+        private long _nextId = 101;
+
+        /// <summary>Records by object type (contacts, companies, ...): id and properties.</summary>
+        private readonly Dictionary<string, List<Record>> _objects = new Dictionary<string, List<Record>>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>CRM v3 properties by object type.</summary>
+        private readonly Dictionary<string, List<JObject>> _properties = new Dictionary<string, List<JObject>>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Custom object schemas (/crm-object-schemas/v3/schemas).</summary>
+        private readonly List<JObject> _schemas = new List<JObject>();
+
+        /// <summary>E-commerce import settings (importTriggerUri) by appId.</summary>
+        private readonly Dictionary<string, string> _importTriggers = new Dictionary<string, string>();
+
+        /// <summary>Workflows by id, each with the emails of the contacts enrolled.</summary>
+        private readonly Dictionary<string, HashSet<string>> _workflows = new Dictionary<string, HashSet<string>>();
+
+        /// <summary>E-commerce sync status by "objectType/externalObjectId".</summary>
+        private readonly Dictionary<string, JObject> _syncStatus = new Dictionary<string, JObject>(StringComparer.OrdinalIgnoreCase);
+
+        private readonly HashSet<string> _accessTokens = new HashSet<string>();
+        private readonly Dictionary<string, string> _codes = new Dictionary<string, string>();
+        private readonly HashSet<string> _refreshTokens = new HashSet<string>();
+
+        /// <summary>Every request as "METHOD path?query", in order.</summary>
+        public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
+
+        public string ApiKey = "test-api-key";
+        public string ClientId = "client-1";
+        public string ClientSecret = "secret-1";
+
+        public HubSpotStandIn(X509Certificate2 certificate)
+        {
+            _certificate = certificate;
+            _listener.Start();
+            Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        public int Port { get; }
+
+        public void Dispose()
+        {
+            _listener.Stop();
+        }
+
+        private sealed class Record
+        {
+            public string Id;
+            public Dictionary<string, string> Properties = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        }
+
+        /// <summary>Adds a record of an object type and returns its id.</summary>
+        public string Add(string objectType, params string[] nameValues)
+        {
+            lock (_lock)
+            {
+                var record = new Record { Id = (_nextId++).ToString() };
+                for (int i = 0; i + 1 < nameValues.Length; i += 2)
+                {
+                    record.Properties[nameValues[i]] = nameValues[i + 1];
+                }
+                List(objectType).Add(record);
+                return record.Id;
+            }
+        }
+
+        /// <summary>Adds a CRM v3 property of an object type.</summary>
+        public void AddProperty(string objectType, string name, string type, string label)
+        {
+            lock (_lock)
+            {
+                Props(objectType).Add(new JObject { ["name"] = name, ["type"] = type, ["label"] = label });
+            }
+        }
+
+        /// <summary>Adds a custom object schema (name, plural label) and returns its objectTypeId.</summary>
+        public string AddSchema(string name, string plural)
+        {
+            lock (_lock)
+            {
+                string id = "2-" + (_nextId++);
+                _schemas.Add(new JObject { ["name"] = name, ["objectTypeId"] = id, ["labels"] = new JObject { ["singular"] = name, ["plural"] = plural } });
+                return id;
+            }
+        }
+
+        /// <summary>A CRM v3 property of an object type by name, or null.</summary>
+        public JObject Property(string objectType, string name)
+        {
+            lock (_lock)
+            {
+                return (JObject)Props(objectType).FirstOrDefault(p => (string)p["name"] == name)?.DeepClone();
+            }
+        }
+
+        /// <summary>The properties of a record, or null when there is none with that id.</summary>
+        public IDictionary<string, string> Get(string objectType, string id)
+        {
+            lock (_lock)
+            {
+                var record = List(objectType).FirstOrDefault(r => r.Id == id);
+                return record == null ? null : new Dictionary<string, string>(record.Properties, StringComparer.OrdinalIgnoreCase);
+            }
+        }
+
+        public int Count(string objectType)
+        {
+            lock (_lock)
+            {
+                return List(objectType).Count;
+            }
+        }
+
+        /// <summary>An OAuth authorization code that /oauth/v1/token exchanges once.</summary>
+        public string IssueCode()
+        {
+            lock (_lock)
+            {
+                string code = "code-" + Guid.NewGuid().ToString("N");
+                _codes[code] = ClientId;
+                return code;
+            }
+        }
+
+        /// <summary>An access token the server accepts (as if issued by an earlier exchange).</summary>
+        public string IssueAccessToken()
+        {
+            lock (_lock)
+            {
+                string token = "at-" + Guid.NewGuid().ToString("N");
+                _accessTokens.Add(token);
+                return token;
+            }
+        }
+
+        /// <summary>Adds a workflow that contacts can be enrolled in.</summary>
+        public void AddWorkflow(string id)
+        {
+            lock (_lock)
+            {
+                _workflows[id] = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            }
+        }
+
+        /// <summary>Ended imports as "importStartedAt/objectType:pageCount/itemCount".</summary>
+        public readonly ConcurrentQueue<string> ImportsEnded = new ConcurrentQueue<string>();
+
+        /// <summary>
+        /// Applies one synced change: the record of the external object (created on first sight)
+        /// takes the properties, or is removed on DELETE; its sync status is recorded.
+        /// </summary>
+        private void Sync(string objectType, string externalId, string action, JObject properties)
+        {
+            string store = objectType.ToLowerInvariant() + "s";
+            string key = objectType + "/" + externalId;
+            JObject known;
+            Record record = _syncStatus.TryGetValue(key, out known) ? Find(store, (string)known["hubspotId"]) : null;
+            if (string.Equals(action, "DELETE", StringComparison.OrdinalIgnoreCase))
+            {
+                if (record != null)
+                {
+                    List(store).Remove(record);
+                }
+                return;
+            }
+            if (record == null)
+            {
+                record = Create(store, null);
+            }
+            foreach (var p in (properties ?? new JObject()).Properties())
+            {
+                record.Properties[p.Name] = (string)p.Value;
+            }
+            AddSyncStatus(objectType, externalId, record.Id, 0);
+        }
+
+        /// <summary>Records that a synced object was processed into a HubSpot record.</summary>
+        public void AddSyncStatus(string objectType, string externalObjectId, string hubspotId, int numErrors)
+        {
+            lock (_lock)
+            {
+                _syncStatus[objectType + "/" + externalObjectId] = new JObject
+                {
+                    ["lastProcessedAt"] = 1600000000000L, ["numErrors"] = numErrors, ["hubspotId"] = long.Parse(hubspotId),
+                    ["objectType"] = objectType, ["externalObjectId"] = externalObjectId
+                };
+            }
+        }
+
+        public bool IsEnrolled(string workflowId, string email)
+        {
+            lock (_lock)
+            {
+                HashSet<string> enrolled;
+                return _workflows.TryGetValue(workflowId, out enrolled) && enrolled.Contains(email);
+            }
+        }
+
+        private List<Record> List(string objectType)
+        {
+            List<Record> list;
+            if (!_objects.TryGetValue(objectType, out list))
+            {
+                _objects[objectType] = list = new List<Record>();
+            }
+            return list;
+        }
+
+        private List<JObject> Props(string objectType)
+        {
+            List<JObject> list;
+            if (!_properties.TryGetValue(objectType, out list))
+            {
+                _properties[objectType] = list = new List<JObject>();
+            }
+            return list;
+        }
+
+        // ---- transport ----
+
+        private void Serve()
+        {
+            while (true)
+            {
+                TcpClient client;
+                try
+                {
+                    client = _listener.AcceptTcpClient();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                ThreadPool.QueueUserWorkItem(_ => Handle(client));
+            }
+        }
+
+        private void Handle(TcpClient client)
+        {
+            using (client)
+            {
+                try
+                {
+                    var stream = client.GetStream();
+                    var head = ReadHead(stream);
+                    string[] requestLine = head[0].Split(' ');
+                    if (requestLine[0] != "CONNECT")
+                    {
+                        Write(stream, 405, Encoding.ASCII.GetBytes("{\"message\":\"only CONNECT\"}"));
+                        return;
+                    }
+                    if (!requestLine[1].StartsWith("api.hubapi.com:", StringComparison.OrdinalIgnoreCase))
+                    {
+                        Write(stream, 502, Encoding.ASCII.GetBytes("{\"message\":\"unknown host\"}"));
+                        return;
+                    }
+                    byte[] ok = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n");
+                    stream.Write(ok, 0, ok.Length);
+                    using (var tls = new SslStream(stream, false))
+                    {
+                        tls.AuthenticateAsServer(_certificate, false, System.Security.Authentication.SslProtocols.Tls12, false);
+                        while (true)
+                        {
+                            List<string> request;
+                            try
+                            {
+                                request = ReadHead(tls);
+                            }
+                            catch (IOException)
+                            {
+                                return;
+                            }
+                            if (!Answer(tls, request))
+                            {
+                                return;
+                            }
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
+
+        private bool Answer(Stream tls, List<string> head)
+        {
+            string[] requestLine = head[0].Split(' ');
+            var headers = head.Skip(1).Where(l => l.Contains(":")).ToDictionary(l => l.Substring(0, l.IndexOf(':')).Trim(), l => l.Substring(l.IndexOf(':') + 1).Trim(), StringComparer.OrdinalIgnoreCase);
+            string length;
+            byte[] body = new byte[headers.TryGetValue("Content-Length", out length) ? int.Parse(length) : 0];
+            for (int read = 0; read < body.Length;)
+            {
+                int n = tls.Read(body, read, body.Length - read);
+                if (n <= 0)
+                {
+                    break;
+                }
+                read += n;
+            }
+            string target = requestLine[1];
+            int q = target.IndexOf('?');
+            string path = q < 0 ? target : target.Substring(0, q);
+            var query = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            if (q >= 0)
+            {
+                foreach (string pair in target.Substring(q + 1).Split('&').Where(p => p.Length > 0))
+                {
+                    int eq = pair.IndexOf('=');
+                    query[Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq))] = eq < 0 ? "" : Uri.UnescapeDataString(pair.Substring(eq + 1).Replace('+', ' '));
+                }
+            }
+            Requests.Enqueue(requestLine[0] + " " + target);
+            string text = Encoding.UTF8.GetString(body);
+            int status;
+            JToken reply;
+            lock (_lock)
+            {
+                try
+                {
+                    reply = Route(requestLine[0], path, query, headers, text, out status);
+                }
+                catch (Exception ex)
+                {
+                    status = 500;
+                    reply = Error(ex.Message);
+                }
+            }
+            Write(tls, status, Encoding.UTF8.GetBytes(reply == null ? "" : reply.ToString(Newtonsoft.Json.Formatting.None)));
+            string connection;
+            return !(headers.TryGetValue("Connection", out connection) && connection.Equals("close", StringComparison.OrdinalIgnoreCase));
+        }
+
+        private static List<string> ReadHead(Stream stream)
+        {
+            var lines = new List<string>();
+            var line = new StringBuilder();
+            while (true)
+            {
+                int b = stream.ReadByte();
+                if (b < 0)
+                {
+                    throw new IOException("closed");
+                }
+                if (b == '\n')
+                {
+                    string text = line.ToString().TrimEnd('\r');
+                    if (text.Length == 0)
+                    {
+                        if (lines.Count == 0)
+                        {
+                            continue;
+                        }
+                        return lines;
+                    }
+                    lines.Add(text);
+                    line.Clear();
+                }
+                else
+                {
+                    line.Append((char)b);
+                }
+            }
+        }
+
+        private static void Write(Stream stream, int status, byte[] body)
+        {
+            byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + " " + (status < 400 ? "OK" : "Error") + "\r\nContent-Type: application/json\r\nContent-Length: " + body.Length + "\r\n\r\n");
+            stream.Write(head, 0, head.Length);
+            stream.Write(body, 0, body.Length);
+            stream.Flush();
+        }
+
+        // ---- the API ----
+
+        private static JObject Error(string message)
+        {
+            return new JObject { ["status"] = "error", ["message"] = message };
+        }
+
+        private JToken Route(string method, string path, Dictionary<string, string> query, Dictionary<string, string> headers, string body, out int status)
+        {
+            status = 200;
+            if (path == "/oauth/v1/token" && method == "POST")
+            {
+                return Token(body, out status);
+            }
+            string key;
+            string authorization;
+            bool keyOk = query.TryGetValue("hapikey", out key) && key == ApiKey;
+            bool tokenOk = headers.TryGetValue("Authorization", out authorization) && authorization.StartsWith("Bearer ") && _accessTokens.Contains(authorization.Substring(7));
+            if (!keyOk && !tokenOk)
+            {
+                status = 401;
+                return Error("Authentication credentials not found.");
+            }
+            string[] s = path.Trim('/').Split('/');
+            string trimmed = body.TrimStart();
+            JToken parsed = trimmed.StartsWith("{") || trimmed.StartsWith("[") ? JToken.Parse(body) : null;
+
+            // CRM v3
+            if (s.Length == 4 && path.StartsWith("/crm-object-schemas/v3/schemas/"))
+            {
+                var schema = _schemas.FirstOrDefault(x => (string)x["objectTypeId"] == s[3] || (string)x["name"] == s[3] || (string)x["fullyQualifiedName"] == s[3]);
+                if (schema == null)
+                {
+                    status = 404;
+                    return Error("Unable to infer object type from: " + s[3]);
+                }
+                if (method == "PATCH")
+                {
+                    foreach (var change in ((JObject)parsed).Properties())
+                    {
+                        schema[change.Name] = change.Value;
+                    }
+                    return schema;
+                }
+                if (method == "DELETE")
+                {
+                    _schemas.Remove(schema);
+                    status = 204;
+                    return null;
+                }
+                return schema;
+            }
+            if (path == "/crm-object-schemas/v3/schemas")
+            {
+                if (method == "POST")
+                {
+                    var created = (JObject)parsed;
+                    created["objectTypeId"] = "2-" + (_nextId++);
+                    created["fullyQualifiedName"] = "p_" + (string)created["name"];
+                    _schemas.Add(created);
+                    foreach (JObject property in (JArray)created["properties"] ?? new JArray())
+                    {
+                        Props((string)created["objectTypeId"]).Add(property);
+                    }
+                    status = 201;
+                    return created;
+                }
+                return new JObject { ["results"] = new JArray(_schemas) };
+            }
+            if (s.Length >= 4 && s[0] == "crm" && s[1] == "v3" && s[2] == "properties")
+            {
+                if (s.Length == 4 && method == "POST")
+                {
+                    if (Props(s[3]).Any(p => (string)p["name"] == (string)parsed["name"]))
+                    {
+                        status = 409;
+                        return Error("Property already exists: " + (string)parsed["name"]);
+                    }
+                    Props(s[3]).Add((JObject)parsed);
+                    status = 201;
+                    return parsed;
+                }
+                if (s.Length == 4)
+                {
+                    return new JObject { ["results"] = new JArray(Props(s[3])) };
+                }
+                var property = Props(s[3]).FirstOrDefault(p => (string)p["name"] == s[4]);
+                if (property == null)
+                {
+                    status = 404;
+                    return Error("Couldn't find a Property with the given name '" + s[4] + "'");
+                }
+                if (method == "PATCH")
+                {
+                    foreach (var change in ((JObject)parsed).Properties())
+                    {
+                        property[change.Name] = change.Value;
+                    }
+                    return property;
+                }
+                if (method == "DELETE")
+                {
+                    Props(s[3]).Remove(property);
+                    status = 204;
+                    return null;
+                }
+                return property;
+            }
+            if (s.Length >= 4 && s[0] == "crm" && s[1] == "v3" && s[2] == "objects")
+            {
+                return V3Objects(method, s, query, parsed, out status);
+            }
+
+            // e-commerce import settings: /extensions/ecomm/v1/import-settings?appId=
+            if (path == "/extensions/ecomm/v1/import-settings")
+            {
+                string appId;
+                if (!query.TryGetValue("appId", out appId) || appId.Length == 0)
+                {
+                    status = 400;
+                    return Error("appId is required");
+                }
+                if (method == "PUT")
+                {
+                    _importTriggers[appId] = (string)parsed?["importTriggerUri"];
+                }
+                string uri;
+                if (!_importTriggers.TryGetValue(appId, out uri))
+                {
+                    status = 404;
+                    return Error("No import settings for app " + appId);
+                }
+                return new JObject { ["importTriggerUri"] = uri };
+            }
+            // sync messages: PUT /extensions/ecomm/v1/sync-messages/{objectType} with [{integratorObjectId, action, propertyNameToValues}]
+            if (s.Length == 5 && path.StartsWith("/extensions/ecomm/v1/sync-messages/") && method == "PUT")
+            {
+                foreach (JObject message in (JArray)parsed)
+                {
+                    Sync(s[4], (string)message["integratorObjectId"], (string)message["action"], (JObject)message["propertyNameToValues"]);
+                }
+                status = 204;
+                return null;
+            }
+            // import pages: PUT /import-pages/{importStartedAt}/{objectType}/{pageNumber|end}
+            if (s.Length == 4 && s[0] == "import-pages" && method == "PUT")
+            {
+                if (s[3] == "end")
+                {
+                    ImportsEnded.Enqueue(s[1] + "/" + s[2] + ":" + (string)parsed["pageCount"] + "/" + (string)parsed["itemCount"]);
+                }
+                else
+                {
+                    foreach (JObject item in (JArray)parsed)
+                    {
+                        Sync(s[2], (string)item["integratorObjectId"], "UPSERT", (JObject)item["propertyNameToValues"]);
+                    }
+                }
+                status = 204;
+                return null;
+            }
+            // sync status: /extensions/ecomm/v1/sync-status/{objectType}/{externalObjectId}
+            if (s.Length == 6 && path.StartsWith("/extensions/ecomm/v1/sync-status/") && method == "GET")
+            {
+                JObject found;
+                if (!_syncStatus.TryGetValue(s[4] + "/" + s[5], out found))
+                {
+                    status = 404;
+                    return Error("No sync status for " + s[4] + " " + s[5]);
+                }
+                return found;
+            }
+            // file upload: multipart POST /filemanager/api/v3/files/upload (file part, options JSON)
+            if (path == "/filemanager/api/v3/files/upload" && method == "POST")
+            {
+                int nameAt = body.IndexOf("filename=\"", StringComparison.Ordinal);
+                if (nameAt < 0)
+                {
+                    status = 400;
+                    return Error("No file part in the upload");
+                }
+                string fileName = body.Substring(nameAt + 10, body.IndexOf('"', nameAt + 10) - nameAt - 10);
+                int start = body.IndexOf("\r\n\r\n", nameAt, StringComparison.Ordinal) + 4;
+                int end = body.IndexOf("\r\n------", start, StringComparison.Ordinal);
+                string content = end < 0 ? body.Substring(start) : body.Substring(start, end - start);
+                var file = Create("files", null);
+                file.Properties["name"] = fileName;
+                file.Properties["content"] = content;
+                int optionsAt = body.IndexOf("name=\"options\"", StringComparison.Ordinal);
+                if (optionsAt >= 0)
+                {
+                    int from = body.IndexOf("\r\n\r\n", optionsAt, StringComparison.Ordinal) + 4;
+                    int to = body.IndexOf("\r\n------", from, StringComparison.Ordinal);
+                    file.Properties["access"] = (string)JObject.Parse(to < 0 ? body.Substring(from) : body.Substring(from, to - from))["access"];
+                }
+                return new JObject { ["objects"] = new JArray(new JObject { ["id"] = long.Parse(file.Id), ["name"] = fileName }) };
+            }
+            // file deletion: /files/v3/files/{id}/gdpr-delete
+            if (s.Length == 5 && s[0] == "files" && s[1] == "v3" && s[2] == "files" && s[4] == "gdpr-delete" && method == "DELETE")
+            {
+                var file = Find("files", s[3]);
+                if (file == null)
+                {
+                    status = 404;
+                    return Error("File " + s[3] + " does not exist");
+                }
+                List("files").Remove(file);
+                status = 204;
+                return null;
+            }
+            // workflow enrollment: /automation/v2/workflows/{id}/enrollments/contacts/{email}
+            if (s.Length == 7 && s[0] == "automation" && s[1] == "v2" && s[2] == "workflows" && s[4] == "enrollments" && s[5] == "contacts")
+            {
+                HashSet<string> enrolled;
+                if (!_workflows.TryGetValue(s[3], out enrolled))
+                {
+                    status = 404;
+                    return Error("workflow " + s[3] + " does not exist");
+                }
+                string email = Uri.UnescapeDataString(s[6]);
+                if (method == "POST")
+                {
+                    enrolled.Add(email);
+                }
+                else if (method == "DELETE")
+                {
+                    enrolled.Remove(email);
+                }
+                status = 204;
+                return null;
+            }
+
+            // v1/v2 addresses: the object type and the flavour of its replies.
+            if (path.StartsWith("/contacts/v1/"))
+            {
+                return Contacts(method, s, query, parsed, out status);
+            }
+            if (path.StartsWith("/companies/v2/companies"))
+            {
+                return Legacy(method, s, 3, "companies", "companies", "companyId", "has-more", query, parsed, out status);
+            }
+            if (path.StartsWith("/deals/v1/deal"))
+            {
+                return Legacy(method, s, 3, "deals", "deals", "dealId", "hasMore", query, parsed, out status);
+            }
+            if (path.StartsWith("/crm-objects/v1/objects/"))
+            {
+                return Legacy(method, s, 4, s[3], "objects", "objectId", "hasMore", query, parsed, out status);
+            }
+            if (path.StartsWith("/engagements/v1/engagements"))
+            {
+                return Engagements(method, s, query, parsed, out status);
+            }
+            if (path.StartsWith("/forms/v2/forms"))
+            {
+                return Forms(method, s, parsed, out status);
+            }
+            status = 404;
+            return Error("No such address: " + path);
+        }
+
+        private JToken Token(string body, out int status)
+        {
+            var form = body.Split('&').Where(p => p.Contains("=")).ToDictionary(p => Uri.UnescapeDataString(p.Substring(0, p.IndexOf('='))), p => Uri.UnescapeDataString(p.Substring(p.IndexOf('=') + 1).Replace('+', ' ')));
+            string value;
+            status = 400;
+            if (!form.TryGetValue("client_id", out value) || value != ClientId || !form.TryGetValue("client_secret", out value) || value != ClientSecret)
+            {
+                return Error("BAD_CLIENT_ID");
+            }
+            form.TryGetValue("grant_type", out value);
+            if (value == "authorization_code")
+            {
+                string code;
+                if (!form.TryGetValue("code", out code) || !_codes.Remove(code))
+                {
+                    return Error("BAD_AUTH_CODE");
+                }
+            }
+            else if (value == "refresh_token")
+            {
+                string refresh;
+                if (!form.TryGetValue("refresh_token", out refresh) || !_refreshTokens.Remove(refresh))
+                {
+                    return Error("BAD_REFRESH_TOKEN");
+                }
+            }
+            else
+            {
+                return Error("unsupported grant_type");
+            }
+            status = 200;
+            string access = "at-" + Guid.NewGuid().ToString("N");
+            string next = "rt-" + Guid.NewGuid().ToString("N");
+            _accessTokens.Add(access);
+            _refreshTokens.Add(next);
+            return new JObject { ["access_token"] = access, ["refresh_token"] = next, ["expires_in"] = 21600, ["token_type"] = "bearer" };
+        }
+
+        /// <summary>Offset paging: records after the offset id, at most the count/limit sent (default 100).</summary>
+        private static List<Record> Page(List<Record> all, Dictionary<string, string> query, string offsetName, out bool more)
+        {
+            string value;
+            int size = query.TryGetValue("count", out value) || query.TryGetValue("limit", out value) ? int.Parse(value) : 100;
+            int start = 0;
+            if (query.TryGetValue(offsetName, out value) && value.Length > 0)
+            {
+                start = all.FindIndex(r => r.Id == value) + 1;
+            }
+            var page = all.Skip(start).Take(size).ToList();
+            more = start + page.Count < all.Count;
+            return page;
+        }
+
+        /// <summary>v1/v2 property form: {"name": {"value": "..."}}.</summary>
+        private static JObject LegacyProperties(Record r)
+        {
+            var props = new JObject();
+            foreach (var p in r.Properties)
+            {
+                props[p.Key] = new JObject { ["value"] = p.Value };
+            }
+            return props;
+        }
+
+        /// <summary>Reads [{"property"|"name": k, "value": v}] (bare or under "properties").</summary>
+        private static void Assign(Record r, JToken body)
+        {
+            JToken list = body is JArray ? body : body?["properties"];
+            if (list is JArray)
+            {
+                foreach (JObject p in (JArray)list)
+                {
+                    r.Properties[(string)(p["property"] ?? p["name"])] = (string)p["value"];
+                }
+            }
+            else if (list is JObject)
+            {
+                foreach (var p in ((JObject)list).Properties())
+                {
+                    r.Properties[p.Name] = (string)p.Value;
+                }
+            }
+        }
+
+        private Record Find(string objectType, string id)
+        {
+            return List(objectType).FirstOrDefault(r => r.Id == id);
+        }
+
+        private Record Create(string objectType, JToken body)
+        {
+            var record = new Record { Id = (_nextId++).ToString() };
+            Assign(record, body);
+            List(objectType).Add(record);
+            return record;
+        }
+
+        private JToken Contacts(string method, string[] s, Dictionary<string, string> query, JToken body, out int status)
+        {
+            status = 200;
+            Func<Record, JObject> render = r => new JObject { ["vid"] = long.Parse(r.Id), ["properties"] = LegacyProperties(r) };
+            // /contacts/v1/lists/all/contacts/all
+            if (s.Length == 6 && s[2] == "lists" && s[3] == "all" && method == "GET")
+            {
+                bool more;
+                var page = Page(List("contacts"), query, "vidOffset", out more);
+                return new JObject { ["contacts"] = new JArray(page.Select(render)), ["has-more"] = more, ["vid-offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
+            }
+            // /contacts/v1/search/query?q= : contacts with a property value containing q
+            if (s.Length == 4 && s[2] == "search" && s[3] == "query" && method == "GET")
+            {
+                string q;
+                query.TryGetValue("q", out q);
+                var found = List("contacts").Where(r => r.Properties.Values.Any(v => v != null && v.IndexOf(q ?? "", StringComparison.OrdinalIgnoreCase) >= 0)).ToList();
+                bool more;
+                var page = Page(found, query, "vidOffset", out more);
+                return new JObject { ["contacts"] = new JArray(page.Select(render)), ["has-more"] = more, ["vid-offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id), ["total"] = found.Count };
+            }
+            // /contacts/v1/contact
+            if (s.Length == 3 && s[2] == "contact" && method == "POST")
+            {
+                status = 200;
+                return render(Create("contacts", body));
+            }
+            // /contacts/v1/contact/vid/{id}[/profile]
+            if (s.Length >= 5 && s[2] == "contact" && s[3] == "vid")
+            {
+                var record = Find("contacts", s[4]);
+                if (record == null)
+                {
+                    status = 404;
+                    return Error("contact does not exist");
+                }
+                if (method == "GET")
+                {
+                    return render(record);
+                }
+                if (method == "POST")
+                {
+                    Assign(record, body);
+                    status = 204;
+                    return null;
+                }
+                if (method == "DELETE")
+                {
+                    List("contacts").Remove(record);
+                    return new JObject { ["vid"] = long.Parse(record.Id), ["deleted"] = true };
+                }
+            }
+            status = 404;
+            return Error("No such contacts address");
+        }
+
+        /// <summary>Companies (v2), deals (v1) and CRM objects (v1): /base[/paged|/{id}|/batch-delete].</summary>
+        private JToken Legacy(string method, string[] s, int depth, string objectType, string listName, string idName, string moreName, Dictionary<string, string> query, JToken body, out int status)
+        {
+            status = 200;
+            Func<Record, JObject> render = r => new JObject { [idName] = long.Parse(r.Id), ["properties"] = LegacyProperties(r) };
+            string tail = s.Length > depth ? s[depth] : null;
+            if (tail == null && method == "POST")
+            {
+                return render(Create(objectType, body));
+            }
+            if (tail == "paged" && method == "GET")
+            {
+                bool more;
+                var page = Page(List(objectType), query, "offset", out more);
+                return new JObject { [listName] = new JArray(page.Select(render)), [moreName] = more, ["offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
+            }
+            if (tail == "recent" && method == "GET")
+            {
+                bool more;
+                var page = Page(List(objectType), query, "offset", out more);
+                return new JObject { ["results"] = new JArray(page.Select(render)), ["hasMore"] = more, ["offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id), ["total"] = List(objectType).Count };
+            }
+            if (tail == "batch-delete" && method == "POST")
+            {
+                var ids = ((JArray)body["ids"]).Select(i => (string)i).ToList();
+                List(objectType).RemoveAll(r => ids.Contains(r.Id));
+                status = 204;
+                return null;
+            }
+            if (tail != null)
+            {
+                var record = Find(objectType, tail);
+                if (record == null)
+                {
+                    status = 404;
+                    return Error("resource not found");
+                }
+                if (method == "GET")
+                {
+                    return render(record);
+                }
+                if (method == "PUT")
+                {
+                    Assign(record, body);
+                    return render(record);
+                }
+                if (method == "DELETE")
+                {
+                    List(objectType).Remove(record);
+                    status = 204;
+                    return null;
+                }
+            }
+            status = 404;
+            return Error("No such address");
+        }
+
+        private JToken Engagements(string method, string[] s, Dictionary<string, string> query, JToken body, out int status)
+        {
+            status = 200;
+            Func<Record, JObject> render = r =>
+            {
+                var engagement = new JObject { ["id"] = long.Parse(r.Id) };
+                var metadata = new JObject();
+                foreach (var p in r.Properties)
+                {
+                    if (p.Key == "type" || p.Key == "timestamp" || p.Key == "ownerId")
+                    {
+                        engagement[p.Key] = p.Value;
+                    }
+                    else
+                    {
+                        metadata[p.Key] = p.Value;
+                    }
+                }
+                return new JObject { ["engagement"] = engagement, ["metadata"] = metadata };
+            };
+            string tail = s.Length > 3 ? s[3] : null;
+            if (tail == "paged" && method == "GET")
+            {
+                bool more;
+                var page = Page(List("engagements"), query, "offset", out more);
+                return new JObject { ["results"] = new JArray(page.Select(render)), ["hasMore"] = more, ["offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
+            }
+            if (tail == null && method == "POST")
+            {
+                var record = new Record { Id = (_nextId++).ToString() };
+                foreach (var p in ((JObject)body["engagement"] ?? new JObject()).Properties())
+                {
+                    record.Properties[p.Name] = (string)p.Value;
+                }
+                foreach (var p in ((JObject)body["metadata"] ?? new JObject()).Properties())
+                {
+                    record.Properties[p.Name] = (string)p.Value;
+                }
+                List("engagements").Add(record);
+                return render(record);
+            }
+            if (tail != null)
+            {
+                var record = Find("engagements", tail);
+                if (record == null)
+                {
+                    status = 404;
+                    return Error("engagement not found");
+                }
+                if (method == "GET")
+                {
+                    return render(record);
+                }
+                if (method == "DELETE")
+                {
+                    List("engagements").Remove(record);
+                    status = 204;
+                    return null;
+                }
+            }
+            status = 404;
+            return Error("No such address");
+        }
+
+        private JToken Forms(string method, string[] s, JToken body, out int status)
+        {
+            status = 200;
+            Func<Record, JObject> render = r =>
+            {
+                var form = new JObject { ["guid"] = r.Id };
+                foreach (var p in r.Properties)
+                {
+                    form[p.Key] = p.Value;
+                }
+                return form;
+            };
+            string tail = s.Length > 3 ? s[3] : null;
+            if (tail == null && method == "GET")
+            {
+                return new JArray(List("forms").Select(render));
+            }
+            if (tail == null && method == "POST")
+            {
+                var record = new Record { Id = Guid.NewGuid().ToString() };
+                foreach (var p in ((JObject)body).Properties())
+                {
+                    record.Properties[p.Name] = (string)p.Value;
+                }
+                List("forms").Add(record);
+                return render(record);
+            }
+            var found = tail == null ? null : Find("forms", tail);
+            if (found == null)
+            {
+                status = 404;
+                return Error("form not found");
+            }
+            if (method == "GET")
+            {
+                return render(found);
+            }
+            if (method == "DELETE")
+            {
+                List("forms").Remove(found);
+                status = 204;
+                return null;
+            }
+            status = 404;
+            return Error("No such address");
+        }
+
+        /// <summary>/crm/v3/objects/{type}[/{id}] with limit and the after cursor.</summary>
+        private JToken V3Objects(string method, string[] s, Dictionary<string, string> query, JToken body, out int status)
+        {
+            status = 200;
+            Func<Record, JObject> render = r => new JObject { ["id"] = r.Id, ["properties"] = new JObject(r.Properties.Select(p => new JProperty(p.Key, p.Value))) };
+            string objectType = s[3];
+            if (s.Length == 4 && method == "GET")
+            {
+                bool more;
+                var page = Page(List(objectType), query, "after", out more);
+                var reply = new JObject { ["results"] = new JArray(page.Select(render)) };
+                if (more)
+                {
+                    reply["paging"] = new JObject { ["next"] = new JObject { ["after"] = page.Last().Id } };
+                }
+                return reply;
+            }
+            if (s.Length == 4 && method == "POST")
+            {
+                status = 201;
+                return render(Create(objectType, body));
+            }
+            if (s.Length == 5 && s[4] == "search" && method == "POST")
+            {
+                // filterGroups[0].filters: propertyName EQ value
+                var matches = List(objectType).Where(r => ((JArray)body?.SelectToken("filterGroups[0].filters") ?? new JArray()).All(f =>
+                {
+                    string have;
+                    return (string)f["operator"] == "EQ" && r.Properties.TryGetValue((string)f["propertyName"], out have) && have == (string)f["value"];
+                })).ToList();
+                return new JObject { ["total"] = matches.Count, ["results"] = new JArray(matches.Select(render)) };
+            }
+            var record = s.Length > 4 ? Find(objectType, s[4]) : null;
+            if (record == null)
+            {
+                status = 404;
+                return Error("Object not found");
+            }
+            if (method == "GET")
+            {
+                return render(record);
+            }
+            if (method == "PATCH")
+            {
+                Assign(record, body);
+                return render(record);
+            }
+            if (method == "DELETE")
+            {
+                List(objectType).Remove(record);
+                status = 204;
+                return null;
+            }
+            status = 404;
+            return Error("No such address");
+        }
+    }
+}
