@@ -112,7 +112,7 @@ namespace SalesforceConnector
                 sqlCommand.Execute(new CreateObjectHandler(), RequestParams, this);
 
                 // A second update is sent only when the create step collected profile entries.
-                if (updateMethods.Count() > 0)
+                if (updateMethods.Count > 0)
                 {
                     RequestParams.SetValue("method", "update");
                     RequestParams.SetValue("soapbody", BuildUpdateProfileXml(updateMethods));
@@ -147,6 +147,7 @@ namespace SalesforceConnector
 
         #region  Map methods
 
+        void IExecutionContext.OnRecord(DataRow2 row) { OnResultRow(row); }
         public void OnResultRow(DataRow2 r) { }
 
         public string GetDefaultText()

@@ -53,6 +53,7 @@ internal class AttachmentDownloadCommand:ICommand,IExecutionContext {
       } while (!StringUtil.dw(nextPage));
     }
   }
+  void IExecutionContext.OnRecord(DataRow2 row) { ReadResponse(row); }
   public void ReadResponse(DataRow2 row) {
     var row2=((IResponseWrapper)row).L();
     attachments.Add(row2);

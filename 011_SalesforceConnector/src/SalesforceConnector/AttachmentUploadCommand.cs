@@ -56,7 +56,7 @@ namespace SalesforceConnector
                     fileList.Add(new string[] { sqlCommand.GetInput("FileName", index), sqlCommand.GetInput("FullPath", index) });
                 }
 
-                for (int i = 0; i < fileList.Count(); i++)
+                for (int i = 0; i < fileList.Count; i++)
                 {
                     AttachmentRecord file = new AttachmentRecord();
                     // The same request row is reused, and its FileName and FullPath are

@@ -154,6 +154,7 @@ namespace SalesforceConnector
     /// Writes one column row, plus Type and ExternalFieldName pseudo columns for name-pointing
     /// fields; in bulk mode it only records the row and its compound parent.
     /// </summary>
+    void IExecutionContext.OnRecord(DataRow2 row) { AddFieldMetadata(row); }
     public virtual void AddFieldMetadata(DataRow2 a)
     {
       if (useBulkApi)

@@ -390,6 +390,7 @@ namespace SalesforceConnector
             }
         }
 
+        void IExecutionContext.OnRecord(DataRow2 row) { AppendColumnDefinition(row); }
         public void AppendColumnDefinition(DataRow2 row)
         {
             if (columnNameIndex == -1 || dataTypeIndex == -1)

@@ -48,6 +48,7 @@ internal class ContentDownloadCommand:ICommand,IExecutionContext {
     String path=null;
     return path;
   }
+  void IExecutionContext.OnRecord(DataRow2 row) { ReadResponse(row); }
   public void ReadResponse(DataRow2 row) {
     var row2=((IResponseWrapper)row).L();
     versions.Add(row2);

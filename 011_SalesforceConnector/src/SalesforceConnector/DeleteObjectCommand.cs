@@ -27,6 +27,7 @@ namespace SalesforceConnector
 			RequestParams.Ie("method", "delete");
 			proc.Kv(new CreateObjectHandler(), RequestParams, this);
 		}
+		void IExecutionContext.OnRecord(DataRow2 row) { HandleResponse(row); }
 		public virtual void HandleResponse(DataRow2 row)
 		{
 		}

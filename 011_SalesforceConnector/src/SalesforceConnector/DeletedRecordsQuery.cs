@@ -115,6 +115,7 @@ namespace SalesforceConnector
 			return smq;
 		}
 
+		void IExecutionContext.OnRecord(DataRow2 row) { HandleResponse(row); }
 		public virtual void HandleResponse(DataRow2 row)
 		{
 			string deletedRowId = row.lz("id");

@@ -102,6 +102,7 @@ internal class DeployCommand:ICommand,IExecutionContext {
     var encoded=StringUtil.AA(buffer.L());
     return encoded;
   }
+  void IExecutionContext.OnRecord(DataRow2 row) { ReadResponse(row); }
   public void ReadResponse(DataRow2 row) {
     var row2=((IResponseWrapper)row).L();
     results.Add(row2);

@@ -15,6 +15,7 @@ internal class DeployStatusCommand:ICommand,IExecutionContext {
     request.Ie("deployDetails","true");
     context.Kv(new CheckDeployHandler(),request,this);
   }
+  void IExecutionContext.OnRecord(DataRow2 row) { ReadResponse(row); }
   public void ReadResponse(DataRow2 row) {
     this.context.ll();
   }

@@ -52,6 +52,7 @@ internal class DocumentDownloadCommand:ICommand,IExecutionContext {
       documents.Clear();
     } while (!StringUtil.dw(nextPage));
   }
+  void IExecutionContext.OnRecord(DataRow2 row) { ReadResponse(row); }
   public void ReadResponse(DataRow2 row) {
     var row2=((IResponseWrapper)row).L();
     documents.Add(row2);

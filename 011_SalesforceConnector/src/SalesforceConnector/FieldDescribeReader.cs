@@ -28,6 +28,7 @@ namespace SalesforceConnector
       new HttpRequestExecutor(lbZ, lmg).o();
     }
 
+    void IJsonResponseHandler.OnJsonRecord(CommandContext context) { WriteColumn(context); }
     public void WriteColumn(CommandContext a)
     {
       DataRow2 lMxq = a.lG();

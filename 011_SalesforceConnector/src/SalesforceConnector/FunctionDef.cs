@@ -79,7 +79,7 @@ namespace SalesforceConnector
       // arguments they drop through to "string".
       if ((name.Equals("sum") || name.Equals("min") || name.Equals("max") || name.Equals("converttimezone")) && this.Arguments.Length > 0)
       {
-        ObjectMetadata metadata = scope.V(this.Arguments[0], objects, null);
+        ObjectMetadata metadata = scope.ResolveColumn(this.Arguments[0], objects, null);
         // Only the last part of a dotted path names the field, e.g. "Account.Owner.Name" looks up
         // "name" on the object resolved for that path.
         string columnName = this.Arguments[0].LastPart().ToLower();

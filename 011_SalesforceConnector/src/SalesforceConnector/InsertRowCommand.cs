@@ -148,6 +148,7 @@ namespace SalesforceConnector
 
         #region  Mapped Methods
 
+        void IExecutionContext.OnRecord(DataRow2 row) { AddResultRow(row); }
         public void AddResultRow(DataRow2 transmissionResultRow)
         {
             IResponseRecord resultRow = ((IResponseWrapper)transmissionResultRow).GetRecord();
@@ -159,7 +160,7 @@ namespace SalesforceConnector
         /// </summary>
         private void ReturnRowCount(IRecordList resultPropertiesList)
         {
-            if (resultPropertiesList.Count() > 0)
+            if (resultPropertiesList.Count > 0)
             {
                 IResponseRecord row = (IResponseRecord)resultPropertiesList.Get(0);
                 if (StringUtil.GetBoolean(row.GetText("success"), false))

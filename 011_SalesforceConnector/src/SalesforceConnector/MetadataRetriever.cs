@@ -3,6 +3,7 @@ namespace SalesforceConnector {
 
     internal class MetadataRetriever : ICommand, IExecutionContext, IManifestListener {
         
+        void ICommand.Execute(CommandContext context) { ProcessRequest(context); }
         public void ProcessRequest(CommandContext context)
         {
             DataRow2 parameters = context.lP();
@@ -130,6 +131,7 @@ namespace SalesforceConnector {
             return StringUtil.AJ(typeEntries);
         }
         
+        void IExecutionContext.OnRecord(DataRow2 row) { CollectRetrievedFile(row); }
         public void CollectRetrievedFile(DataRow2 row)
         {
             IResponseRecord response = ((IResponseWrapper)(object)row).L();

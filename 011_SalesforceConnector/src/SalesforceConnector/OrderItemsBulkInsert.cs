@@ -107,7 +107,7 @@ namespace SalesforceConnector
 
                 // p is the item's position within this group, so records[p] indexes the items of
                 // this order's request.
-                for (int p = 0; p < statementList.Count(); p++)
+                for (int p = 0; p < statementList.Count; p++)
                 {
                     SqlStatement statement = statementList.Get(p);
 
@@ -171,7 +171,7 @@ namespace SalesforceConnector
 
                 // One request per group; the item count sizes the failure rows if the request
                 // fails.
-                TransmitPayloadRest(sqlCommand, useBulkOrder, statementList.Count(), url, sb.ToString());
+                TransmitPayloadRest(sqlCommand, useBulkOrder, statementList.Count, url, sb.ToString());
             }
 
             // Grouping reorders the results, so they are sorted by ExecutionOrder and then
@@ -197,6 +197,7 @@ namespace SalesforceConnector
         }
 
         // we want to return the order they were specified, so this is a custom function
+        void IJsonResponseHandler.OnJsonRecord(CommandContext context) { RecordResult(context); }
         public void RecordResult(CommandContext context)
         {
             DataRow2 resultPropertiesObject = context.GetCurrentRow();
@@ -345,7 +346,7 @@ namespace SalesforceConnector
             // The statement is rebuilt as SQL text and reparsed, so bulk rows go through the same
             // column handling as a single insert.
             TextBuilder sql = new TextBuilder("INSERT INTO OrderItemsREST (");
-            for (int i = 0; i < columns.Count(); i++)
+            for (int i = 0; i < columns.Count; i++)
             {
                 if (i != 0)
                 {
@@ -354,7 +355,7 @@ namespace SalesforceConnector
                 sql.Append(columns.Get(i).GetColumnName());
             }
             sql.Append(") VALUES(");
-            for (int i = 0; i < values.Count(); i++)
+            for (int i = 0; i < values.Count; i++)
             {
                 if (i != 0)
                 {

@@ -19,6 +19,7 @@ namespace SalesforceConnector {
             pageBuffer.Ne(buffer);
         }
         
+        void IExecutionContext.OnRecord(DataRow2 row) { WriteRow(row); }
         public void WriteRow(DataRow2 row)
         {
             int index = 0;

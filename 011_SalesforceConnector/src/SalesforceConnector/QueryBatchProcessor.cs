@@ -3,6 +3,7 @@ namespace SalesforceConnector {
 
     internal class QueryBatchProcessor : SalesforceStatementProcessor, ICommand {
         
+        void ICommand.Execute(CommandContext context) { ProcessRequest(context); }
         public void ProcessRequest(CommandContext context) {
             ExecutionContext = context;
             skipErrors = StringUtil.QK(ExecutionContext.ll("skiperrors"), false);

@@ -41,6 +41,7 @@ internal class RowDeleteCommand:SalesforceStatementProcessor,ICommand,IExecution
     String path=null;
     return path;
   }
+  void IExecutionContext.OnRecord(DataRow2 row) { ReadResponse(row); }
   public void ReadResponse(DataRow2 row) {
     var row2=((IResponseWrapper)row).L();
     ResultRows.Add(row2);

@@ -79,6 +79,7 @@ namespace SalesforceConnector
 		/// <summary>
 		/// Handles logic associated with a row read event.
 		/// </summary>
+		void IJsonResponseHandler.OnJsonRecord(CommandContext context) { ApplyOrderItemResults(context); }
 		public void ApplyOrderItemResults(CommandContext context)
 		{
 			if (collectingLinks)

@@ -153,6 +153,7 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
     string path=null;
     return path;
   }
+  void IExecutionContext.OnRecord(DataRow2 row) { ReadResponse(row); }
   public void ReadResponse(DataRow2 row) {
     var row2=((IResponseWrapper)row).L();
     string[] columnNames=StringUtil.cw(row2.U());

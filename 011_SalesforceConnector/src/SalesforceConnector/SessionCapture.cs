@@ -51,6 +51,7 @@ namespace SalesforceConnector
             }
         }
 
+        void IExecutionContext.OnRecord(DataRow2 row) { HandleResponse(row); }
         public void HandleResponse(DataRow2 row)
         {
             IResponseRecord record = ((IResponseWrapper)row).L();

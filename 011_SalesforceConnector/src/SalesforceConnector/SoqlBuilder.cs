@@ -7,7 +7,7 @@ using EvdeFen.Sql;
 using SalesforceConnector;
 namespace SalesforceConnector
 {
-	class SoqlBuilder : IQueryTranslator
+	partial class SoqlBuilder : IQueryTranslator
 	{
 		EvdeFen.Sql.ILogger logger = null;
         SqlCollection<SqlTable> tables = null;

@@ -592,7 +592,7 @@ namespace SalesforceConnector
 
 			SoqlParser parser = new SoqlParser();
 
-			QueryScope scope = parser.p(query);
+			QueryScope scope = parser.Parse(query);
 
 			if (Logger != null)
 			{
@@ -603,13 +603,13 @@ namespace SalesforceConnector
 
 			bYb resolver = new bYb(Connection);
 
-			ItemList<CountColumn> outputColumns = parser.Q(scope, resolver);
+			ItemList<CountColumn> outputColumns = parser.GetOutputColumns(scope, resolver);
 
 			QueryParameterCollection parameters = (QueryParameterCollection)context.lC("parameters");
 
-			query = parser.V(query, scope, parameters);
+			query = parser.BindParameters(query, scope, parameters);
 
-			bool archiveMode = parser.U(scope);
+			bool archiveMode = parser.UsesQueryAll(scope);
 
 			// A lone COUNT(*) is reported as a single long column named COUNT.
 			if ((outputColumns.Ih() == 1) && outputColumns.Bh(0).IsCountAll())
@@ -706,6 +706,7 @@ namespace SalesforceConnector
 		/// <summary>
 		/// Handles logic associated with a row read event.
 		/// </summary>
+		void IExecutionContext.OnRecord(DataRow2 row) { ProcessResult(row); }
 		public void ProcessResult(DataRow2 row)
 		{
 			// The column map is built once, from the first row, and reused for all later rows.

@@ -55,6 +55,7 @@ internal class TableDdlCommand:SalesforceStatementProcessor,ICommand,IExecutionC
       context.Bt(new AlterTableCommand(),RequestParams);
     }
   }
+  void IExecutionContext.OnRecord(DataRow2 row) { ReadResponse(row); }
   public void ReadResponse(DataRow2 row) {
   }
   public string GetRequestPath() {

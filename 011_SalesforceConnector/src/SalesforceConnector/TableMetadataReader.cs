@@ -2,6 +2,7 @@ namespace SalesforceConnector {
 	using System;
 
     internal class TableMetadataReader : SalesforceStatementProcessor, ICommand, IExecutionContext {
+        void ICommand.Execute(CommandContext context) { ProcessRequest(context); }
         public void ProcessRequest(CommandContext context)
         {
             if (!ConnectionStringParser2.Kh(context))
@@ -66,6 +67,7 @@ namespace SalesforceConnector {
             return null;
         }
         
+        void IExecutionContext.OnRecord(DataRow2 row) { AddTableRow(row); }
         public void AddTableRow(DataRow2 table)
         {
             if (exposeNonQueryable || table.lz("queryable").ToLower().Equals("true"))

@@ -3,8 +3,6 @@ using System.Data.Common;
 using System.ComponentModel;
 using System.Collections.Generic;
 namespace System.Data.CData.Salesforce {
-  [TypeConverter(typeof(SalesforceConnectionStringBuilderPropertySorter))]
-  [DefaultProperty("AuthScheme")]
   public partial class SalesforceConnectionStringBuilder : DbConnectionStringBuilder {
     /// <summary>
     /// Removes a setting from the base store and resets its backing field to the default in that

@@ -1,0 +1,24 @@
+using System;
+using EvdeFen.Sql;
+
+namespace SalesforceConnector
+{
+    /// <summary>
+    /// Creates a Bulk API v1 job (CreateJob): the "objectname", "action", "concurrencymode",
+    /// "contenttype" and "externalidcolumn" inputs; pushes the jobInfo.
+    /// </summary>
+    internal class BatchCreateRequest : SoapOperationBase, ICommand
+    {
+        public void Execute(CommandContext context)
+        {
+            string objectName = context.ll("objectname");
+            if (StringUtil.dw(objectName))
+            {
+                throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "ObjectName", "CreateJob");
+            }
+            string body = BulkApi.JobXml("jobInfo", "operation", StringUtil.Qn(context.ll("action"), "insert").ToLowerInvariant(), "object", objectName,
+                "externalIdFieldName", context.ll("externalidcolumn"), "concurrencyMode", StringUtil.Qn(context.ll("concurrencymode"), "Parallel"), "contentType", StringUtil.Qn(context.ll("contenttype"), "XML"));
+            BulkApi.PushXml(context, BulkApi.SendV1(this, context, "POST", "", body, null), "/jobInfo");
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using EvdeFen.Sql;
+
+namespace SalesforceConnector
+{
+    /// <summary>
+    /// Uploads the CSV data of a Bulk API v2 job (UploadJobDataV2): the "jobid" input and the
+    /// data of the "csvdata" input or the file of the "csvfilepath" input.
+    /// </summary>
+    internal class BulkCsvUploadOperation : SoapOperationBase, ICommand
+    {
+        public void Execute(CommandContext context)
+        {
+            string jobId = context.ll("jobid");
+            if (StringUtil.dw(jobId))
+            {
+                throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "JobId", "UploadJobDataV2");
+            }
+            string csv = context.ll("csvdata");
+            if (StringUtil.dw(csv) && !StringUtil.dw(context.ll("csvfilepath")))
+            {
+                csv = System.Text.Encoding.UTF8.GetString(FileReader.T(context, context.ll("csvfilepath"), 2));
+            }
+            BulkApi.SendV2(this, context, "PUT", "/jobs/ingest/" + jobId + "/batches", csv, "text/csv");
+            context.BC("Success", "true");
+            context.BC("JobId", jobId);
+            context.ll();
+        }
+    }
+}

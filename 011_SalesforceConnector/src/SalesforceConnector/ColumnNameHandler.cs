@@ -1,0 +1,86 @@
+using System;
+using EvdeFen.Sql;
+
+namespace SalesforceConnector
+{
+    /// <summary>
+    /// Describes the object of the "objectname" (or "tablename") input (SOAP describeSObject): one
+    /// row per field, with the object's child relationships as comma lists (relationshipnames,
+    /// childtables, childtableRelatedFields, cascadeDeletes, deprecatedAndHiddens) on every row.
+    /// </summary>
+    internal class ColumnNameHandler : SoapOperationBase, ICommand, IResponseHandler
+    {
+        private TextBuilder relationshipNames;
+        private TextBuilder childTables;
+        private TextBuilder relatedFields;
+        private TextBuilder cascadeDeletes;
+        private TextBuilder deprecated;
+
+        public void Execute(CommandContext context)
+        {
+            string objectName = StringUtil.Qn(context.ll("objectname"), context.ll("tablename"));
+            if (StringUtil.dw(objectName))
+            {
+                throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "ObjectName", "DescribeObject");
+            }
+            relationshipNames = new TextBuilder();
+            childTables = new TextBuilder();
+            relatedFields = new TextBuilder();
+            cascadeDeletes = new TextBuilder();
+            deprecated = new TextBuilder();
+            SoapCall.Run(this, context, SoapCall.Enterprise, false, "describeSObject", c => c.Q("sObjectType", objectName), "/Envelope/Body/describeSObjectResponse/result/childRelationships", new RelationshipCollector(this));
+            XmlDocumentWriter reply = (XmlDocumentWriter)context.lC("soap:response");
+            System.Xml.XmlElement result = reply.Find("/Envelope/Body/describeSObjectResponse/result");
+            if (result == null) return;
+            foreach (System.Xml.XmlNode node in result.ChildNodes)
+            {
+                System.Xml.XmlElement field = node as System.Xml.XmlElement;
+                if (field == null || field.LocalName != "fields") continue;
+                DataRow2 row = context.lG();
+                row.dm(false);
+                SoapRequest.Flatten(row, "", field);
+                row.Ie("objectname", objectName);
+                row.Ie("tablename", objectName);
+                row.Ie("relationshipnames", relationshipNames.ToString());
+                row.Ie("childtables", childTables.ToString());
+                row.Ie("childtableRelatedFields", relatedFields.ToString());
+                row.Ie("cascadeDeletes", cascadeDeletes.ToString());
+                row.Ie("deprecatedAndHiddens", deprecated.ToString());
+                context.ll();
+            }
+        }
+
+        void IResponseHandler.CollectErrors(CommandContext context) { }
+
+        void IResponseHandler.HandleResults(ItemList<DataRow2> rows) { }
+
+        private void AddRelationship(DataRow2 row)
+        {
+            if (StringUtil.dw(row.lz("relationshipName"))) return;
+            if (relationshipNames.x() > 0)
+            {
+                relationshipNames.du(",");
+                childTables.du(",");
+                relatedFields.du(",");
+                cascadeDeletes.du(",");
+                deprecated.du(",");
+            }
+            relationshipNames.du(row.lz("relationshipName"));
+            childTables.du(row.lz("childSObject"));
+            relatedFields.du(row.lz("field"));
+            cascadeDeletes.du(StringUtil.Qn(row.lz("cascadeDelete"), "false"));
+            deprecated.du(StringUtil.Qn(row.lz("deprecatedAndHidden"), "false"));
+        }
+
+        private sealed class RelationshipCollector : IResponseHandler
+        {
+            private readonly ColumnNameHandler owner;
+
+            public RelationshipCollector(ColumnNameHandler owner) { this.owner = owner; }
+
+            public void CollectErrors(CommandContext context) { owner.AddRelationship(context.lG()); }
+
+            public void HandleResults(ItemList<DataRow2> rows) { }
+        }
+    }
+}

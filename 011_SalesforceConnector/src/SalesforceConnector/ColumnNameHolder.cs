@@ -1,0 +1,9 @@
+namespace SalesforceConnector
+{
+    /// <summary>
+    /// A ColumnRef filled by ConnectionStringParser2.X.
+    /// </summary>
+    internal class ColumnNameHolder : ColumnRef
+    {
+    }
+}

@@ -1,0 +1,105 @@
+namespace SalesforceConnector
+{
+    /// <summary>
+    /// The context an operation runs in: its input row, the output row it fills and pushes, the
+    /// shared objects ("connection", "query", "statement") and the operations it calls.
+    /// </summary>
+    internal class CommandContext : EvdeFen.Script.ScriptContext<DataRow2>, IRequestExecutor
+    {
+        /// <summary>The row a called operation last handed to the sink; it is the output row until pushed.</summary>
+        private DataRow2 current;
+
+        public string ll(string name) { return GetInput(name); }
+
+        public string Bu(string name, int index) { return GetInput(name, index); }
+
+        /// <summary>Pushes the output row and starts an empty one.</summary>
+        public void ll()
+        {
+            DataRow2 row = lG();
+            PushItem(row);
+            if (current != null) current = null;
+            else row.ClearAttrs(null);
+        }
+
+        public void BC(string name, string value) { lG().Ie(name, value); }
+
+        public DataRow2 lP() { return CreateItem(); }
+
+        /// <summary>The number of values the input attribute holds.</summary>
+        public int lP(string name) { return GetInputCount(name); }
+
+        public DataRow2 CreateRow() { return CreateItem(); }
+
+        public DataRow2 GetCurrentRow() { return lG(); }
+
+        public void AddColumn(string name, string value) { BC(name, value); }
+
+        /// <summary>Pushes the output row.</summary>
+        public void EndRow() { ll(); }
+
+        /// <summary>Pushes the output row: the row of the column (or item) named, with its description.</summary>
+        public void BF(string name, string description) { ll(); }
+
+        public void SetParameter(string name, object value) { SetObject(name, value); }
+
+        public void ExecuteCommand(object operation, DataRow2 input) { Call(operation, input); }
+
+        public DataRow2[] ExecuteForRows(object operation, DataRow2 input) { return Query(operation, input); }
+
+        public void Execute(object operation, DataRow2 input, IExecutionContext sink) { Kv(operation, input, sink); }
+
+        /// <summary>Runs the operation with the sink; each row it pushes goes to the sink and leaves this context's output row alone.</summary>
+        public void ae(object operation, DataRow2 input, IExecutionContext sink, DataRow2 output)
+        {
+            Call(operation, input, row => sink.OnRecord((DataRow2)row));
+        }
+
+        public DataRow2 lw() { return GetInputItem(); }
+
+        public DataRow2 lG() { return current ?? GetOutputItem(); }
+
+        public object lC(string name) { return GetObject(name); }
+
+        public void BX(string name, object value) { SetObject(name, value); }
+
+        public void Bt(object operation, DataRow2 input) { Call(operation, input); }
+
+        /// <summary>
+        /// Runs the operation with the sink: each row it pushes becomes this context's output row,
+        /// which the sink receives (and may push).
+        /// </summary>
+        public void Kv(object operation, DataRow2 input, IExecutionContext sink)
+        {
+            DataRow2 saved = current;
+            try
+            {
+                Call(operation, input, row =>
+                {
+                    current = (DataRow2)row;
+                    sink.OnRecord(current);
+                });
+            }
+            finally
+            {
+                current = saved;
+            }
+        }
+
+        /// <summary>Starts the operation on its own thread; its rows are read from the job.</summary>
+        public BulkJobRequest BJ(object operation, DataRow2 input) { return new BulkJobRequest(this, operation, input); }
+
+        public DataRow2[] Bq(object operation, DataRow2 input) { return Query(operation, input); }
+
+        protected override void Execute(object operation)
+        {
+            ICommand command = operation as ICommand;
+            if (command != null)
+            {
+                command.Execute(this);
+                return;
+            }
+            base.Execute(operation);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace SalesforceConnector
+{
+    /// <summary>
+    /// Runs an operation with an input row, handing each row it pushes to the sink.
+    /// </summary>
+    internal interface IRequestExecutor
+    {
+        void Kv(object operation, DataRow2 input, IExecutionContext sink);
+
+        void Execute(object operation, DataRow2 input, IExecutionContext sink);
+
+        void Bt(object operation, DataRow2 input);
+    }
+}

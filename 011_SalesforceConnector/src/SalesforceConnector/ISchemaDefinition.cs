@@ -1,0 +1,9 @@
+namespace SalesforceConnector
+{
+    /// <summary>
+    /// A caller's definition of the tables and columns a connection reports (SalesforceConnection.SetSchemaDefinition).
+    /// </summary>
+    public interface ISchemaDefinition
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using EvdeFen.Sql;
+
+namespace SalesforceConnector
+{
+    /// <summary>
+    /// The batches of a Bulk API v1 job (GetJobBatchIds): one row per batchInfo.
+    /// </summary>
+    internal class JobBatchIdsRequest : SoapOperationBase, ICommand
+    {
+        public void Execute(CommandContext context)
+        {
+            string jobId = StringUtil.Qn(context.ll("id"), context.ll("jobid"));
+            BulkApi.PushXml(context, BulkApi.SendV1(this, context, "GET", jobId + "/batch", null, null), "/batchInfoList/batchInfo");
+        }
+    }
+}

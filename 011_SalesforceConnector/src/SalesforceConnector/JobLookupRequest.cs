@@ -1,0 +1,17 @@
+using System;
+using EvdeFen.Sql;
+
+namespace SalesforceConnector
+{
+    /// <summary>
+    /// The state of a Bulk API v1 job (GetJob): the "id" input.
+    /// </summary>
+    internal class JobLookupRequest : SoapOperationBase, ICommand
+    {
+        public void Execute(CommandContext context)
+        {
+            string jobId = StringUtil.Qn(context.ll("id"), context.ll("jobid"));
+            BulkApi.PushXml(context, BulkApi.SendV1(this, context, "GET", jobId, null, null), "/jobInfo");
+        }
+    }
+}

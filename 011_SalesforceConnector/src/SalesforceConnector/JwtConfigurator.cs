@@ -1,0 +1,24 @@
+namespace SalesforceConnector
+{
+    /// <summary>
+    /// The inputs of the OAuth JWT bearer sign-in, and the default callback address.
+    /// </summary>
+    internal static class JwtConfigurator
+    {
+        /// <summary>The callback address used when none is set.</summary>
+        public static readonly string v = "http://localhost:33333";
+
+        /// <summary>Copies the JWT settings (certificate, issuer, subject, audience) into the inputs.</summary>
+        public static void Q(IAuditContext connection, DataRow2 inputs)
+        {
+            foreach (string name in new string[] { "OAuthJWTCert", "OAuthJWTCertType", "OAuthJWTCertPassword", "OAuthJWTCertSubject", "OAuthJWTIssuer", "OAuthJWTSubject", "OAuthJWTAudience", "OAuthJWTExpiration" })
+            {
+                if (StringUtil.dw(inputs.lz(name)) && !StringUtil.dw(connection.GetConnectionProperty(name)))
+                {
+                    inputs.Ie(name, connection.GetConnectionProperty(name));
+                }
+            }
+            inputs.Ie("GrantType", "JWT");
+        }
+    }
+}

@@ -1,0 +1,499 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using EvdeFen.Sql;
+using StatementType = EvdeFen.Sql.StatementType;
+
+namespace SalesforceConnector
+{
+    /// <summary>
+    /// The engine connection behind a SalesforceConnection: its settings, the objects kept
+    /// between calls, and the runs of the part's operations (ProviderConfiguration.OperationTypes)
+    /// for SQL statements, stored procedures (the ScriptRegistry scripts) and metadata.
+    /// </summary>
+    internal class NativeConnection : IAuditContext
+    {
+        private readonly ProviderDefaults defaults;
+        private readonly Dictionary<string, string> settings = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, ColumnInfo[]> columnCache = new Dictionary<string, ColumnInfo[]>(StringComparer.OrdinalIgnoreCase);
+        private readonly ConnectionStore store = new ConnectionStore();
+        private readonly IteratorStateStore stateStore = new IteratorStateStore();
+        private readonly TableCatalog catalog = new TableCatalog();
+        private readonly AuditSession session;
+        private readonly DataStatementInfo statementInfo;
+        private TableInfo[] tableCache;
+        private bool connected;
+        private object logTarget;
+
+        public Hashtable LastResult = new Hashtable();
+
+        public NativeConnection(ProviderDefaults defaults)
+        {
+            this.defaults = defaults;
+            session = new AuditSession(catalog);
+            statementInfo = new DataStatementInfo(this);
+        }
+
+        /// <summary>The settings handed by the ADO.NET connection (a dictionary), or a log callback.</summary>
+        public override void SetLog(object log)
+        {
+            IDictionary values = log as IDictionary;
+            if (values != null)
+            {
+                foreach (DictionaryEntry entry in values)
+                {
+                    settings[Convert.ToString(entry.Key)] = entry.Value == null ? null : Convert.ToString(entry.Value);
+                }
+                return;
+            }
+            logTarget = log;
+        }
+
+        public override string GetConnectionProperty(string name)
+        {
+            string value;
+            return name != null && settings.TryGetValue(name, out value) && value != "" ? value : null;
+        }
+
+        public override void SetConnectionProperty(string name, string value) { settings[name] = value; }
+
+        public override ItemList<string> ListConnectionPropertyNames() { return new ItemList<string>(settings.Keys); }
+
+        public override string GetCatalogName() { return defaults.Catalog; }
+
+        public override string GetSchemaName() { return defaults.Schema; }
+
+        public override bool IsConnected() { return connected; }
+
+        public override int GetTimeout() { return StringUtil.Qg(GetConnectionProperty("timeout"), 60); }
+
+        public override int GetInt(string name, int defaultValue) { return StringUtil.Qg(GetConnectionProperty(name), defaultValue); }
+
+        public override bool GetOption(DbOptions option, bool defaultValue)
+        {
+            object value = GetDbOption(option);
+            return value is bool ? (bool)value : defaultValue;
+        }
+
+        public override object GetDbOption(DbOptions option) { return ProviderConfiguration.BaseOptions.GetConfigAsObject(option); }
+
+        public override bool aX(string name, bool defaultValue) { return StringUtil.QK(GetConnectionProperty(name), defaultValue); }
+
+        public override void SetIsolationLevel(int level) { }
+
+        public override void BeginTransaction() { }
+
+        public override void Commit() { }
+
+        public override void Rollback() { }
+
+        public override void SetSchemaDefinition(object schemaDefinition) { }
+
+        public override void i(string constraintType, string operationName) { }
+
+        public override AuditSession Kd() { return session; }
+
+        public override ConnectionStore GM() { return store; }
+
+        public override TableCatalog GetCatalog() { return catalog; }
+
+        public override ParserSettings KK() { return defaults.Parser; }
+
+        public override DataTypeResolver k() { return new DataTypeResolver(); }
+
+        public override void aY(string message, int level)
+        {
+            string file = GetConnectionProperty("logfile");
+            if (!StringUtil.dw(file) && level <= StringUtil.Qg(GetConnectionProperty("verbosity"), 1))
+            {
+                Logger.getInstance(file).Log(level, message);
+            }
+        }
+
+        public override string Gi() { return GetConnectionProperty("location") ?? Environment.CurrentDirectory; }
+
+        public override ILogger GetLogger() { return new ConnectionLogger(this); }
+
+        public override void RegisterFunction(IFunction function) { FunctionRegistry.S(function); }
+
+        public override IFunctionResolver GetFunctionResolver(SqlStatement statement) { return new FunctionRegistry(); }
+
+        public override CatalogInfo[] GetCatalogs() { return new CatalogInfo[] { new CatalogInfo(GetCatalogName(), null) }; }
+
+        public override SchemaInfo[] GetSchemas(string catalogName) { return new SchemaInfo[] { new SchemaInfo(GetCatalogName(), GetSchemaName(), null) }; }
+
+        public override SpInfo[] GetProcedures(string catalogName, string schema, string procedure) { return new SpInfo[0]; }
+
+        public override SpParameterInfo[] GetProcedureParameters(string catalogName, string schema, string procedure) { return new SpParameterInfo[0]; }
+
+        public override TableInfo[] GetViews(string catalogName, string schema, string view) { return new TableInfo[0]; }
+
+        public override TableCollection D(string catalogName, string schema, string table) { return new TableCollection(GetTables(catalogName, schema, table)); }
+
+        /// <summary>Opens the connection; the first operation logs in and the session is kept (SessionConfigurator).</summary>
+        public void Connect()
+        {
+            connected = true;
+        }
+
+        public void Disconnect()
+        {
+            connected = false;
+        }
+
+        /// <summary>Runs the Sys_Connect script: the TESTCONNECTION operation, a login and a describe of the objects.</summary>
+        public void TestConnection()
+        {
+            RunScript("SYS_CONNECT.RSD", null);
+        }
+
+        /// <summary>The tables (LISTTABLES), kept for the connection; filtered by name when one is given.</summary>
+        public override TableInfo[] GetTables(string catalogName, string schema, string table)
+        {
+            if (tableCache == null)
+            {
+                List<TableInfo> tables = new List<TableInfo>();
+                foreach (DataRow2 row in RunOperation("LISTTABLES", new DataRow2(), null))
+                {
+                    List<string> extras = new List<string>();
+                    foreach (string name in row.lu())
+                    {
+                        extras.Add(name);
+                        extras.Add(row.lz(name));
+                    }
+                    tables.Add(new TableInfo(GetCatalogName(), GetSchemaName(), row.lz("tablename"), row.lz("tabletype") ?? "TABLE", null, row.lz("description"), false, extras));
+                }
+                tableCache = tables.ToArray();
+            }
+            if (string.IsNullOrEmpty(table)) return tableCache;
+            return Array.FindAll(tableCache, t => string.Equals(t.GetTableName(), table, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>The columns of the table (LISTCOLUMNS), kept for the connection.</summary>
+        public override ColumnInfo[] GetColumns(string catalogName, string schema, string table)
+        {
+            if (string.IsNullOrEmpty(table)) return new ColumnInfo[0];
+            ColumnInfo[] cached;
+            if (columnCache.TryGetValue(table, out cached)) return cached;
+            DataRow2 input = new DataRow2();
+            input.Ie("tablename", table);
+            List<ColumnInfo> columns = new List<ColumnInfo>();
+            foreach (DataRow2 row in RunOperation("LISTCOLUMNS", input, null))
+            {
+                columns.Add(ToColumnInfo(columns.Count, table, row));
+            }
+            cached = columns.ToArray();
+            columnCache[table] = cached;
+            return cached;
+        }
+
+        /// <summary>Forgets the tables and columns read, after a CREATE, ALTER or DROP TABLE.</summary>
+        public void ClearMetadata()
+        {
+            tableCache = null;
+            columnCache.Clear();
+        }
+
+        private ColumnInfo ToColumnInfo(int ordinal, string table, DataRow2 row)
+        {
+            List<string> extras = new List<string>();
+            foreach (string name in row.lu())
+            {
+                extras.Add(name);
+                extras.Add(row.lz(name));
+            }
+            int dataType = TypeMapper.j(row.lz("DataTypeName"));
+            return new ColumnInfo(ordinal, GetCatalogName(), GetSchemaName(), table, row.lz("ColumnName"), dataType, dataType,
+                StringUtil.Qg(row.lz("ColumnSize"), 0), StringUtil.Qg(row.lz("NumericPrecision"), 0), StringUtil.Qg(row.lz("NumericScale"), 0),
+                StringUtil.QK(row.lz("isdbgenerated"), false), false, false, StringUtil.QK(row.lz("IsNullable"), true),
+                StringUtil.QK(row.lz("IsReadOnly"), false), StringUtil.QK(row.lz("IsKey"), false), false,
+                row.lz("Description"), row.lz("referenceto"), extras);
+        }
+
+        /// <summary>
+        /// Runs a registered operation (ProviderConfiguration.OperationTypes) with the input and
+        /// returns the rows it pushed. The statement, when given, is handed as "query".
+        /// </summary>
+        public List<DataRow2> RunOperation(string operation, DataRow2 input, SqlParser statement)
+        {
+            CommandContext context = NewContext(statement);
+            List<DataRow2> rows = new List<DataRow2>();
+            context.Call("MELMETRO.SALESFORCEADOOPS." + operation, input, row => rows.Add((DataRow2)row));
+            return rows;
+        }
+
+        private CommandContext NewContext(SqlParser statement)
+        {
+            CommandContext context = new CommandContext();
+            foreach (KeyValuePair<string, Type> entry in ProviderConfiguration.OperationTypes)
+            {
+                context.Operations.Register(entry.Key, entry.Value);
+            }
+            context.BX("connection", this);
+            context.BX("statement", statementInfo);
+            context.BX("statestore", stateStore);
+            context.BX("QueryPageBuffer", new PageBuffer());
+            context.BX("pageprovider", new PageProvider());
+            if (statement != null) context.BX("query", statement);
+            context.BaseDirectory = Environment.CurrentDirectory;
+            return context;
+        }
+
+        /// <summary>
+        /// Runs a SQL statement: SELECT, INSERT, UPDATE, UPSERT, DELETE, GETDELETED and the table
+        /// DDL go to their operations with the parsed statement; EXEC runs the procedure script
+        /// of the same name. The rows pushed come back as a table.
+        /// </summary>
+        public DataTable ExecuteSql(string sql, QueryParameterCollection parameters, bool isProcedure)
+        {
+            if (isProcedure) return ToTable(RunProcedure(sql.Trim(), parameters), null);
+            SqlParser parser = new SqlParser(sql);
+            if (parameters != null && parameters.Count > 0) parser.BindParameters(parameters);
+            StatementType type = parser.GetStatementType();
+            if (type == StatementType.EXEC || type == StatementType.CALL)
+            {
+                return ToTable(RunProcedure(parser), null);
+            }
+            if (type == StatementType.SELECT && ScriptRegistry.ForSalesforce().HasScript(parser.GetStatement().GetTableName().ToUpperInvariant() + ".RSD"))
+            {
+                return ToTable(RunTableScript(parser), parser.GetStatement());
+            }
+            string operation;
+            switch (type)
+            {
+                case StatementType.SELECT: operation = "SELECT"; break;
+                case StatementType.INSERT: case StatementType.UPSERT: operation = "ADD"; break;
+                case StatementType.UPDATE: operation = "UPDATE"; break;
+                case StatementType.DELETE: operation = "DELETE"; break;
+                case StatementType.GETDELETED: operation = "GETDELETED"; break;
+                case StatementType.CREATE: operation = "CREATETABLE"; break;
+                case StatementType.ALTERTABLE: operation = "ALTERTABLE"; break;
+                case StatementType.DROP: operation = "DROPTABLE"; break;
+                default: throw new ApiException("NotSupported", "The statement is not supported: " + sql);
+            }
+            if ((type == StatementType.UPDATE || type == StatementType.DELETE) && !IsIdCriteria(parser.GetStatement().GetCriteria()))
+            {
+                return ToTable(RunPerRecord(sql, parser, operation), null);
+            }
+            DataRow2 input = new DataRow2();
+            input.Ie("tablename", parser.GetStatement().GetTableName());
+            input.Ie("table", parser.GetStatement().GetTableName());
+            List<DataRow2> rows = RunOperation(operation, input, parser);
+            if (type == StatementType.CREATE || type == StatementType.ALTERTABLE || type == StatementType.DROP) ClearMetadata();
+            return ToTable(rows, type == StatementType.SELECT ? parser.GetStatement() : null);
+        }
+
+        /// <summary>True when the WHERE clause names records by Id only (Id = x, Id IN (...), joined by AND).</summary>
+        private static bool IsIdCriteria(SqlConditionNode criteria)
+        {
+            SqlCondition node = criteria as SqlCondition;
+            if (node != null)
+            {
+                return node.GetLogicOp() == SqlLogicalOperator.And && (IsIdCriteria(node.GetLeft() as SqlConditionNode) || IsIdCriteria(node.GetRight() as SqlConditionNode));
+            }
+            SqlCriteria single = criteria as SqlCriteria;
+            SqlColumn column = single == null ? null : single.GetLeft() as SqlColumn;
+            return column != null && StringUtil.Qe(column.GetColumnName(), "Id") && (single.GetOperator() == ComparisonType.EQUAL || single.GetOperator() == ComparisonType.IN);
+        }
+
+        /// <summary>
+        /// An UPDATE or DELETE whose WHERE clause does not name Ids: the Ids of the records it
+        /// matches are selected first, and the operation runs for each of them.
+        /// </summary>
+        private List<DataRow2> RunPerRecord(string sql, SqlParser parser, string operation)
+        {
+            string table = parser.GetStatement().GetTableName();
+            int where = sql.LastIndexOf(" WHERE ", StringComparison.OrdinalIgnoreCase);
+            string head = where < 0 ? sql : sql.Substring(0, where);
+            List<string> ids = new List<string>();
+            DataTable matches = ExecuteSql("SELECT Id FROM " + table + (where < 0 ? "" : sql.Substring(where)), null, false);
+            foreach (DataRow match in matches.Rows) ids.Add(Convert.ToString(match["Id"]));
+            List<DataRow2> rows = new List<DataRow2>();
+            foreach (string id in ids)
+            {
+                SqlParser single = new SqlParser(head + " WHERE Id = '" + id.Replace("'", "''") + "'");
+                DataRow2 input = new DataRow2();
+                input.Ie("tablename", table);
+                input.Ie("table", table);
+                rows.AddRange(RunOperation(operation, input, single));
+            }
+            return rows;
+        }
+
+        private List<DataRow2> RunProcedure(SqlParser parser)
+        {
+            SqlStatement statement = parser.GetStatement();
+            QueryParameterCollection arguments = new QueryParameterCollection();
+            SqlCollection<SqlColumn> columns = statement.GetColumns();
+            for (int i = 0; columns != null && i < columns.Size(); i++)
+            {
+                SqlColumn column = columns.Get(i);
+                SqlExpression value = column.GetValueExpr();
+                arguments.Add(new QueryParameter(column.GetColumnName(), value == null ? null : value.Evaluate().GetValueAsString(null)));
+            }
+            return RunProcedure(statement.GetTableName(), arguments);
+        }
+
+        /// <summary>
+        /// A SELECT from a table the ScriptRegistry serves (NAME.RSD): its script runs with the
+        /// Col = value conditions of the WHERE clause as inputs.
+        /// </summary>
+        private List<DataRow2> RunTableScript(SqlParser parser)
+        {
+            SqlStatement statement = parser.GetStatement();
+            QueryParameterCollection inputs = new QueryParameterCollection();
+            CollectInputs(statement.GetCriteria(), inputs);
+            return RunScript(statement.GetTableName().ToUpperInvariant() + ".RSD", inputs);
+        }
+
+        private static void CollectInputs(SqlConditionNode criteria, QueryParameterCollection inputs)
+        {
+            SqlCondition node = criteria as SqlCondition;
+            if (node != null)
+            {
+                if (node.GetLogicOp() == SqlLogicalOperator.And)
+                {
+                    CollectInputs(node.GetLeft() as SqlConditionNode, inputs);
+                    CollectInputs(node.GetRight() as SqlConditionNode, inputs);
+                }
+                return;
+            }
+            SqlCriteria single = criteria as SqlCriteria;
+            SqlColumn column = single == null ? null : single.GetLeft() as SqlColumn;
+            if (column != null && single.GetOperator() == ComparisonType.EQUAL && single.GetRight() != null)
+            {
+                inputs.Add(new QueryParameter(column.GetColumnName(), single.GetRight().Evaluate().GetValueAsString(null)));
+            }
+        }
+
+        /// <summary>Runs the procedure script (ScriptRegistry NAME.RSB) with the arguments as its input.</summary>
+        public List<DataRow2> RunProcedure(string name, QueryParameterCollection arguments)
+        {
+            if (!ScriptRegistry.ForSalesforce().HasScript(name.ToUpperInvariant() + ".RSB")) throw new ApiException("NotFound", "The stored procedure " + name + " was not found.");
+            return RunScript(name.ToUpperInvariant() + ".RSB", arguments);
+        }
+
+        private List<DataRow2> RunScript(string scriptName, QueryParameterCollection arguments)
+        {
+            ScriptRegistry registry = ScriptRegistry.ForSalesforce();
+            DataRow2 input = new DataRow2();
+            for (int i = 0; arguments != null && i < arguments.Count; i++)
+            {
+                QueryParameter argument = arguments[i];
+                input.Ie(argument.GetName().TrimStart('@'), argument.GetValue() == null ? null : Convert.ToString(argument.GetValue(), System.Globalization.CultureInfo.InvariantCulture));
+            }
+            CommandContext context = NewContext(null);
+            context.ScriptName = scriptName;
+            context.SetInputItem(input);
+            List<DataRow2> rows = new List<DataRow2>();
+            context.SetSink(row => rows.Add((DataRow2)row));
+            EvdeFen.Script.ScriptDocument.Parse(scriptName, registry.GetScript(scriptName)).Run(context);
+            return rows;
+        }
+
+        /// <summary>A GetSchema collection: Tables, Columns, Indexes, MetaDataCollections.</summary>
+        public DataTable GetSchema(string collection, string[] restrictions)
+        {
+            string table = restrictions != null && restrictions.Length > 2 ? restrictions[2] : null;
+            switch ((collection ?? "").ToLowerInvariant())
+            {
+                case "tables":
+                    {
+                        List<DataRow2> rows = new List<DataRow2>();
+                        foreach (TableInfo info in GetTables(null, null, table))
+                        {
+                            DataRow2 row = new DataRow2();
+                            row.Ie("TABLE_CATALOG", info.GetCatalogName()).Ie("TABLE_SCHEMA", info.GetSchemaName()).Ie("TABLE_NAME", info.GetTableName()).Ie("TABLE_TYPE", info.GetTableType()).Ie("DESCRIPTION", info.GetRemark());
+                            rows.Add(row);
+                        }
+                        return ToTable(rows, null, "Tables");
+                    }
+                case "columns":
+                    {
+                        List<DataRow2> rows = new List<DataRow2>();
+                        foreach (TableInfo info in GetTables(null, null, table))
+                        {
+                            foreach (ColumnInfo column in GetColumns(null, null, info.GetTableName()))
+                            {
+                                DataRow2 row = new DataRow2();
+                                row.Ie("TABLE_CATALOG", column.GetCatalogName()).Ie("TABLE_SCHEMA", column.GetSchemaName()).Ie("TABLE_NAME", column.GetTableName())
+                                   .Ie("COLUMN_NAME", column.GetColumnName()).Ie("DATA_TYPE", TypeMapper.b(column.GetDataType()))
+                                   .Ie("CHARACTER_MAXIMUM_LENGTH", column.GetColumnSize().ToString()).Ie("IS_NULLABLE", column.GetIsNullable() ? "YES" : "NO")
+                                   .Ie("IS_KEY", column.GetIsKey() ? "true" : "false").Ie("IS_READONLY", column.GetIsReadonly() ? "true" : "false").Ie("DESCRIPTION", column.GetDescription());
+                                rows.Add(row);
+                            }
+                        }
+                        return ToTable(rows, null, "Columns");
+                    }
+                case "indexes":
+                    {
+                        List<DataRow2> rows = new List<DataRow2>();
+                        foreach (TableInfo info in GetTables(null, null, table))
+                        {
+                            DataRow2 input = new DataRow2();
+                            input.Ie("tablename", info.GetTableName());
+                            rows.AddRange(RunOperation("LISTINDEXES", input, null));
+                        }
+                        return ToTable(rows, null, "Indexes");
+                    }
+                default:
+                    {
+                        List<DataRow2> rows = new List<DataRow2>();
+                        foreach (string name in new string[] { "MetaDataCollections", "Tables", "Columns", "Indexes" })
+                        {
+                            DataRow2 row = new DataRow2();
+                            row.Ie("CollectionName", name);
+                            rows.Add(row);
+                        }
+                        return ToTable(rows, null, "MetaDataCollections");
+                    }
+            }
+        }
+
+        private static DataTable ToTable(List<DataRow2> rows, SqlStatement select)
+        {
+            return ToTable(rows, select, "Result");
+        }
+
+        /// <summary>The rows as a table; a SELECT names the columns (by alias) in the order it lists them.</summary>
+        private static DataTable ToTable(List<DataRow2> rows, SqlStatement select, string name)
+        {
+            DataTable table = new DataTable(name);
+            List<string> names = new List<string>();
+            SqlCollection<SqlColumn> columns = select == null ? null : select.GetColumns();
+            bool wildcard = false;
+            for (int i = 0; columns != null && i < columns.Size(); i++)
+            {
+                SqlColumn column = columns.Get(i);
+                if (column is SqlWildcardColumn) { wildcard = true; continue; }
+                names.Add(column.HasAlias() ? column.GetAlias() : column.GetColumnName());
+            }
+            if (columns == null || wildcard)
+            {
+                foreach (DataRow2 row in rows)
+                {
+                    foreach (string attribute in row.lu())
+                    {
+                        if (!names.Exists(n => string.Equals(n, attribute, StringComparison.OrdinalIgnoreCase))) names.Add(attribute);
+                    }
+                }
+            }
+            foreach (string column in names)
+            {
+                if (!table.Columns.Contains(column)) table.Columns.Add(column, typeof(string));
+            }
+            foreach (DataRow2 row in rows)
+            {
+                DataRow dataRow = table.NewRow();
+                foreach (DataColumn column in table.Columns)
+                {
+                    string value = row.lz(column.ColumnName);
+                    dataRow[column] = value == null ? (object)DBNull.Value : value;
+                }
+                table.Rows.Add(dataRow);
+            }
+            return table;
+        }
+    }
+}

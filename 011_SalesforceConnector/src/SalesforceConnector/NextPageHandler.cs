@@ -1,0 +1,18 @@
+using System;
+using EvdeFen.Sql;
+
+namespace SalesforceConnector
+{
+    /// <summary>
+    /// Hands on the paging cursor of a batch query: the "nextpage" input becomes the page the
+    /// next call continues from.
+    /// </summary>
+    internal class NextPageHandler : ICommand
+    {
+        public void Execute(CommandContext context)
+        {
+            PageProvider pages = context.lC("pageprovider") as PageProvider;
+            if (pages != null) pages.au(context.ll("nextpage"));
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using EvdeFen.Sql;
+
+namespace SalesforceConnector
+{
+    /// <summary>
+    /// A SELECT through the Bulk API v2: a query job with the SOQL of the "query" input; when it
+    /// completes, the rows of its CSV results are pushed.
+    /// </summary>
+    internal class aVe : SoapOperationBase, ICommand
+    {
+        public void Execute(CommandContext context)
+        {
+            DataRow2 job = BulkApi.PushJsonQuiet(BulkApi.SendV2(this, context, "POST", "/jobs/query", "{\"operation\":\"query\",\"query\":" + new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(context.ll("query")) + "}", null));
+            string jobId = job.lz("id");
+            long deadline = Clock.M() + StringUtil.Qg(context.ll("bulkquerytimeout"), 25) * 60 * 1000;
+            while (true)
+            {
+                string state = BulkApi.PushJsonQuiet(BulkApi.SendV2(this, context, "GET", "/jobs/query/" + jobId, null, null)).lz("state");
+                if (StringUtil.Qe(state, "JobComplete")) break;
+                if (StringUtil.Qe(state, "Failed") || StringUtil.Qe(state, "Aborted")) throw new ApiException("BulkQueryFailed", "The bulk query job " + jobId + " ended as " + state + ".");
+                if (Clock.M() > deadline) throw new ApiException("BulkQueryTimeout", "The bulk query did not complete in time.");
+                WaitMilliseconds(StringUtil.Qg(context.ll("bulkpollinginterval"), 500));
+            }
+            BulkApi.PushCsv(context, BulkApi.SendV2(this, context, "GET", "/jobs/query/" + jobId + "/results", null, null));
+        }
+    }
+}

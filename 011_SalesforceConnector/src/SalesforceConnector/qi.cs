@@ -1,0 +1,11 @@
+namespace SalesforceConnector
+{
+    /// <summary>
+    /// Reads the CommandBehavior flags handed to a query.
+    /// </summary>
+    internal static class qi
+    {
+        /// <summary>True when only the schema is asked for (CommandBehavior.SchemaOnly).</summary>
+        public static bool V(int behavior) { return (behavior & (int)System.Data.CommandBehavior.SchemaOnly) != 0; }
+    }
+}

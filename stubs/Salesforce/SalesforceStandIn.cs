@@ -1,0 +1,841 @@
+// Stand-in for the Salesforce service (tests only): one HTTPS server on 127.0.0.1 that keeps its
+// objects and records in memory and answers the calls the part makes: the SOAP API (login, query,
+// queryMore, create, update, upsert, delete, undelete, getDeleted, getUpdated, describeGlobal,
+// describeSObject, convertLead, merge, getUserInfo), the Metadata API (create/update/delete
+// metadata, deploy, checkDeployStatus, retrieve, checkRetrieveStatus), the REST describe, the
+// Bulk API v1 job addresses and v2 ingest/query jobs, and the OAuth token and userinfo addresses.
+// It replaces login.salesforce.com and the instance servers; the part reaches it through its
+// LoginURL (SOAP login) or OAuthServerURL/OAuthAccessTokenURL settings with SSLServerCert=*.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Security;
+using System.Text;
+using System.Web.Script.Serialization;
+using System.Xml;
+
+namespace BackEnd.Stubs.Salesforce
+{
+    public sealed class SalesforceStandIn : IDisposable
+    {
+        public const string ApiVersion = "50.0";
+        private readonly TlsHttpServer server;
+        private readonly object sync = new object();
+        private readonly Dictionary<string, List<FieldDef>> objects = new Dictionary<string, List<FieldDef>>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, List<Dictionary<string, string>>> records = new Dictionary<string, List<Dictionary<string, string>>>(StringComparer.OrdinalIgnoreCase);
+        private readonly List<Dictionary<string, string>> deleted = new List<Dictionary<string, string>>();
+        private readonly HashSet<string> sessions = new HashSet<string>();
+        private readonly Dictionary<string, List<Dictionary<string, string>>> locators = new Dictionary<string, List<Dictionary<string, string>>>();
+        private readonly Dictionary<string, Dictionary<string, string>> jobs = new Dictionary<string, Dictionary<string, string>>();
+        private readonly Dictionary<string, Dictionary<string, string>> batches = new Dictionary<string, Dictionary<string, string>>();
+        private readonly Dictionary<string, string> results = new Dictionary<string, string>();
+        private int nextId = 1;
+        private int apiCalls;
+
+        public string User = "user@example.com";
+        public string Password = "secret";
+        public string SecurityToken = "TOKEN";
+        public string ClientId = "client";
+        public string ClientSecret = "clientsecret";
+        public string RefreshToken = "refresh-1";
+        public readonly List<string> SoapMethods = new List<string>();
+
+        private sealed class FieldDef
+        {
+            public string Name, Type, SoapType, Label;
+            public int Length;
+            public bool Updateable = true, Nillable = true, Unique, ExternalId;
+            public string ReferenceTo;
+        }
+
+        public SalesforceStandIn()
+        {
+            AddObject("Account", F("Name", "string", 255), F("Industry", "picklist", 40), F("AnnualRevenue", "currency", 0), F("NumberOfEmployees", "int", 0), F("AccountNumber__c", "string", 40, externalId: true));
+            AddObject("Contact", F("FirstName", "string", 40), F("LastName", "string", 80), F("Email", "email", 80), F("AccountId", "reference", 18, reference: "Account"));
+            AddObject("Lead", F("LastName", "string", 80), F("Company", "string", 255), F("Status", "picklist", 40), F("IsConverted", "boolean", 0));
+            AddObject("Opportunity", F("Name", "string", 120), F("StageName", "picklist", 40), F("AccountId", "reference", 18, reference: "Account"));
+            AddObject("Attachment", F("Name", "string", 255), F("Body", "base64", 0), F("ParentId", "reference", 18, reference: "Account"), F("ContentType", "string", 120));
+            AddObject("Document", F("Name", "string", 255), F("Body", "base64", 0), F("FolderId", "reference", 18, reference: "Folder"), F("Type", "string", 40), F("ContentType", "string", 120), F("Description", "string", 255));
+            AddObject("ContentVersion", F("Title", "string", 255), F("PathOnClient", "string", 500), F("VersionData", "base64", 0), F("FileExtension", "string", 40), F("ContentDocumentId", "reference", 18, reference: "ContentDocument"), F("FirstPublishLocationId", "reference", 18, reference: "Account"));
+            server = new TlsHttpServer(Handle);
+        }
+
+        public int Port { get { return server.Port; } }
+
+        public string BaseUrl { get { return "https://127.0.0.1:" + server.Port; } }
+
+        /// <summary>The LoginURL setting that points the part's SOAP login here.</summary>
+        public string LoginUrl { get { return "127.0.0.1:" + server.Port + "/services/Soap/c/" + ApiVersion; } }
+
+        public string IssueSession()
+        {
+            string session = "00D000000000001!" + Guid.NewGuid().ToString("N");
+            lock (sync) sessions.Add(session);
+            return session;
+        }
+
+        private static FieldDef F(string name, string type, int length, bool externalId = false, string reference = null)
+        {
+            string soap = type == "int" ? "xsd:int" : type == "currency" || type == "double" ? "xsd:double" : type == "boolean" ? "xsd:boolean" : type == "datetime" ? "xsd:dateTime" : type == "base64" ? "xsd:base64Binary" : type == "reference" || type == "id" ? "tns:ID" : "xsd:string";
+            return new FieldDef { Name = name, Type = type, SoapType = soap, Length = length, Label = name, ExternalId = externalId, Unique = externalId, ReferenceTo = reference };
+        }
+
+        private void AddObject(string name, params FieldDef[] fields)
+        {
+            List<FieldDef> list = new List<FieldDef> { new FieldDef { Name = "Id", Type = "id", SoapType = "tns:ID", Length = 18, Label = name + " ID", Updateable = false, Nillable = false, Unique = true } };
+            list.AddRange(fields);
+            list.Add(new FieldDef { Name = "CreatedDate", Type = "datetime", SoapType = "xsd:dateTime", Label = "Created Date", Updateable = false, Nillable = false });
+            list.Add(new FieldDef { Name = "LastModifiedDate", Type = "datetime", SoapType = "xsd:dateTime", Label = "Last Modified Date", Updateable = false, Nillable = false });
+            objects[name] = list;
+            records[name] = new List<Dictionary<string, string>>();
+        }
+
+        /// <summary>Adds a record directly (test set-up); returns its id.</summary>
+        public string Seed(string objectName, params string[] namesAndValues)
+        {
+            Dictionary<string, string> record = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            for (int i = 0; i + 1 < namesAndValues.Length; i += 2) record[namesAndValues[i]] = namesAndValues[i + 1];
+            lock (sync) return Insert(objectName, record);
+        }
+
+        public List<Dictionary<string, string>> Records(string objectName)
+        {
+            lock (sync) return records.ContainsKey(objectName) ? records[objectName].Select(r => new Dictionary<string, string>(r, StringComparer.OrdinalIgnoreCase)).ToList() : null;
+        }
+
+        public bool HasObject(string name) { lock (sync) return objects.ContainsKey(name); }
+
+        public bool HasField(string objectName, string field) { lock (sync) return objects.ContainsKey(objectName) && objects[objectName].Any(f => f.Name.Equals(field, StringComparison.OrdinalIgnoreCase)); }
+
+        private string NewId(string objectName)
+        {
+            string prefix = objectName.Length >= 3 ? objectName.Substring(0, 3) : objectName.PadRight(3, 'x');
+            return (prefix + (nextId++).ToString("D15")).Substring(0, 18);
+        }
+
+        private string Insert(string objectName, Dictionary<string, string> record)
+        {
+            string now = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'");
+            record["Id"] = NewId(objectName);
+            record["CreatedDate"] = now;
+            record["LastModifiedDate"] = now;
+            records[objectName].Add(record);
+            return record["Id"];
+        }
+
+        private TlsHttpResponse Handle(TlsHttpRequest request)
+        {
+            lock (sync)
+            {
+                apiCalls++;
+                string path = request.Path;
+                if (path.StartsWith("/services/Soap/c/") || path.StartsWith("/services/Soap/u/")) return Soap(request, false);
+                if (path.StartsWith("/services/Soap/m/")) return Soap(request, true);
+                if (path.StartsWith("/services/async/")) return BulkV1(request);
+                if (path.StartsWith("/services/oauth2/token")) return Token(request);
+                if (path.StartsWith("/services/oauth2/userinfo")) return UserInfo(request);
+                if (path.StartsWith("/services/data/")) return Rest(request);
+                return new TlsHttpResponse { Status = 404, ContentType = "text/plain", Body = "Not found: " + path };
+            }
+        }
+
+        // ---------------------------------------------------------------- SOAP
+
+        private static string E(string value) { return SecurityElement.Escape(value ?? ""); }
+
+        private TlsHttpResponse Envelope(string body)
+        {
+            string header = "<soapenv:Header><LimitInfoHeader><limitInfo><current>" + apiCalls + "</current><limit>15000</limit><type>API REQUESTS</type></limitInfo></LimitInfoHeader></soapenv:Header>";
+            return new TlsHttpResponse { Body = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\" xmlns=\"urn:enterprise.soap.sforce.com\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:sf=\"urn:sobject.enterprise.soap.sforce.com\">" + header + "<soapenv:Body>" + body + "</soapenv:Body></soapenv:Envelope>" };
+        }
+
+        private TlsHttpResponse Fault(string code, string message)
+        {
+            TlsHttpResponse response = Envelope("<soapenv:Fault><faultcode>sf:" + code + "</faultcode><faultstring>" + E(code + ": " + message) + "</faultstring></soapenv:Fault>");
+            response.Status = 500;
+            return response;
+        }
+
+        private static IEnumerable<XmlElement> Children(XmlElement element, string name = null)
+        {
+            foreach (XmlNode node in element.ChildNodes)
+            {
+                XmlElement child = node as XmlElement;
+                if (child != null && (name == null || child.LocalName == name)) yield return child;
+            }
+        }
+
+        private static string Text(XmlElement element, string name)
+        {
+            XmlElement child = Children(element, name).FirstOrDefault();
+            return child == null ? null : child.InnerText;
+        }
+
+        private TlsHttpResponse Soap(TlsHttpRequest request, bool metadata)
+        {
+            XmlDocument document = new XmlDocument();
+            document.LoadXml(request.Body);
+            XmlElement envelope = document.DocumentElement;
+            XmlElement headerElement = Children(envelope, "Header").FirstOrDefault();
+            XmlElement body = Children(envelope, "Body").First();
+            XmlElement call = Children(body).First();
+            string method = call.LocalName;
+            SoapMethods.Add(method);
+            if (method == "login") return Login(call);
+            string session = headerElement == null ? null : Children(headerElement, "SessionHeader").Select(h => Text(h, "sessionId")).FirstOrDefault();
+            if (session == null || !sessions.Contains(session)) return Fault("INVALID_SESSION_ID", "Invalid Session ID found in SessionHeader");
+            int batchSize = 500;
+            if (headerElement != null)
+            {
+                XmlElement options = Children(headerElement, "QueryOptions").FirstOrDefault();
+                if (options != null) batchSize = int.Parse(Text(options, "batchSize"), CultureInfo.InvariantCulture);
+            }
+            try
+            {
+                switch (method)
+                {
+                    case "query": return Query(Text(call, "queryString"), batchSize);
+                    case "queryMore": return QueryMore(Text(call, "queryLocator"), batchSize);
+                    case "create": return Save(call, "create");
+                    case "update": return Save(call, "update");
+                    case "upsert": return Save(call, "upsert");
+                    case "delete": return Delete(call, false);
+                    case "undelete": return Delete(call, true);
+                    case "getDeleted": return GetDeleted(call);
+                    case "getUpdated": return GetUpdated(call);
+                    case "describeGlobal": return DescribeGlobal();
+                    case "describeSObject": return DescribeSObject(Text(call, "sObjectType"));
+                    case "convertLead": return ConvertLead(call);
+                    case "merge": return Merge(call);
+                    case "getUserInfo": return Envelope("<getUserInfoResponse><result><userId>005000000000001AAA</userId><userName>" + E(User) + "</userName><userEmail>" + E(User) + "</userEmail><organizationId>00D000000000001AAA</organizationId><organizationName>Stand-in</organizationName></result></getUserInfoResponse>");
+                    case "createMetadata": return MetadataChange(call, "create");
+                    case "updateMetadata": return MetadataChange(call, "update");
+                    case "deleteMetadata": return MetadataChange(call, "delete");
+                    case "deploy": return Envelope("<deployResponse><result><id>0Af000000000001AAA</id><done>false</done><state>Queued</state></result></deployResponse>");
+                    case "checkDeployStatus": return Envelope("<checkDeployStatusResponse><result><id>" + E(Text(call, "asyncProcessId")) + "</id><done>true</done><status>Succeeded</status><success>true</success><ignoreWarnings>false</ignoreWarnings><numberComponentErrors>0</numberComponentErrors><numberComponentsDeployed>1</numberComponentsDeployed><numberComponentsTotal>1</numberComponentsTotal><numberTestErrors>0</numberTestErrors><numberTestsCompleted>0</numberTestsCompleted><numberTestsTotal>0</numberTestsTotal><details><componentSuccesses><fullName>package.xml</fullName><success>true</success></componentSuccesses></details></result></checkDeployStatusResponse>");
+                    case "retrieve": return Envelope("<retrieveResponse><result><id>09S000000000001AAA</id><done>false</done><state>Queued</state></result></retrieveResponse>");
+                    case "checkRetrieveStatus": return Envelope("<checkRetrieveStatusResponse><result><id>" + E(Text(call, "asyncProcessId")) + "</id><done>true</done><status>Succeeded</status><success>true</success><zipFile>" + RetrieveZip() + "</zipFile></result></checkRetrieveStatusResponse>");
+                    default: return Fault("INVALID_OPERATION", "Unknown method " + method);
+                }
+            }
+            catch (StandInError ex)
+            {
+                return Fault(ex.Code, ex.Message);
+            }
+        }
+
+        private sealed class StandInError : Exception
+        {
+            public readonly string Code;
+            public StandInError(string code, string message) : base(message) { Code = code; }
+        }
+
+        private TlsHttpResponse Login(XmlElement call)
+        {
+            string user = Text(call, "username");
+            string password = Text(call, "password");
+            if (user != User || password != Password + SecurityToken)
+            {
+                return Fault("INVALID_LOGIN", "Invalid username, password, security token; or user locked out.");
+            }
+            string session = IssueSession();
+            return Envelope("<loginResponse><result><metadataServerUrl>" + BaseUrl + "/services/Soap/m/" + ApiVersion + "/00D000000000001</metadataServerUrl><passwordExpired>false</passwordExpired><serverUrl>" + BaseUrl + "/services/Soap/c/" + ApiVersion + "/00D000000000001</serverUrl><sessionId>" + session + "</sessionId><userId>005000000000001AAA</userId></result></loginResponse>");
+        }
+
+        private List<Dictionary<string, string>> Table(string name)
+        {
+            List<Dictionary<string, string>> table;
+            if (!records.TryGetValue(name, out table)) throw new StandInError("INVALID_TYPE", "sObject type '" + name + "' is not supported.");
+            return table;
+        }
+
+        private TlsHttpResponse Query(string soql, int batchSize)
+        {
+            SoqlQuery query;
+            try { query = SoqlEvaluator.Parse(soql); }
+            catch (FormatException ex) { throw new StandInError("MALFORMED_QUERY", ex.Message); }
+            List<Dictionary<string, string>> table = Table(query.Object);
+            foreach (string field in query.Fields)
+            {
+                if (!field.Contains(".") && !objects[query.Object].Any(f => f.Name.Equals(field, StringComparison.OrdinalIgnoreCase)))
+                {
+                    throw new StandInError("INVALID_FIELD", "No such column '" + field + "' on entity '" + query.Object + "'.");
+                }
+            }
+            List<Dictionary<string, string>> rows = SoqlEvaluator.Run(query, table);
+            if (query.CountOnly)
+            {
+                return Envelope("<queryResponse><result><done>true</done><queryLocator xsi:nil=\"true\"/><size>" + rows.Count + "</size></result></queryResponse>");
+            }
+            List<Dictionary<string, string>> projected = rows.Select(r => Project(query, r)).ToList();
+            return Page("queryResponse", query.Object, projected, 0, batchSize);
+        }
+
+        private static Dictionary<string, string> Project(SoqlQuery query, Dictionary<string, string> record)
+        {
+            Dictionary<string, string> row = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            row["__type"] = query.Object;
+            foreach (string field in query.Fields) row[field] = SoqlEvaluator.Get(record, field);
+            return row;
+        }
+
+        private TlsHttpResponse Page(string response, string objectName, List<Dictionary<string, string>> rows, int start, int batchSize)
+        {
+            StringBuilder xml = new StringBuilder("<" + response + "><result>");
+            int end = Math.Min(rows.Count, start + batchSize);
+            bool done = end >= rows.Count;
+            xml.Append("<done>").Append(done ? "true" : "false").Append("</done>");
+            if (done) xml.Append("<queryLocator xsi:nil=\"true\"/>");
+            else
+            {
+                string locator = "01g" + Guid.NewGuid().ToString("N").Substring(0, 15) + "-" + end;
+                locators[locator] = rows;
+                xml.Append("<queryLocator>").Append(locator).Append("</queryLocator>");
+            }
+            for (int i = start; i < end; i++)
+            {
+                xml.Append("<records xsi:type=\"sf:").Append(objectName).Append("\">");
+                foreach (var field in rows[i])
+                {
+                    if (field.Key == "__type") continue;
+                    if (field.Value == null) xml.Append("<sf:").Append(field.Key).Append(" xsi:nil=\"true\"/>");
+                    else xml.Append("<sf:").Append(field.Key).Append('>').Append(E(field.Value)).Append("</sf:").Append(field.Key).Append('>');
+                }
+                xml.Append("</records>");
+            }
+            xml.Append("<size>").Append(rows.Count).Append("</size></result></").Append(response).Append('>');
+            return Envelope(xml.ToString());
+        }
+
+        private TlsHttpResponse QueryMore(string locator, int batchSize)
+        {
+            List<Dictionary<string, string>> rows;
+            if (locator == null || !locators.TryGetValue(locator, out rows)) throw new StandInError("INVALID_QUERY_LOCATOR", "invalid query locator");
+            locators.Remove(locator);
+            int start = int.Parse(locator.Substring(locator.LastIndexOf('-') + 1), CultureInfo.InvariantCulture);
+            string objectName = rows.Count > 0 ? rows[0]["__type"] : "";
+            return Page("queryMoreResponse", objectName, rows, start, batchSize);
+        }
+
+        private static string TypeOf(XmlElement sObject)
+        {
+            string type = sObject.GetAttribute("type", "http://www.w3.org/2001/XMLSchema-instance");
+            return type.Substring(type.IndexOf(':') + 1);
+        }
+
+        private TlsHttpResponse Save(XmlElement call, string action)
+        {
+            string externalId = Text(call, "externalIDFieldName");
+            StringBuilder xml = new StringBuilder("<" + action + "Response>");
+            foreach (XmlElement sObject in Children(call, "sObjects"))
+            {
+                string objectName = TypeOf(sObject);
+                List<Dictionary<string, string>> table = Table(objectName);
+                Dictionary<string, string> values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                List<string> toNull = new List<string>();
+                foreach (XmlElement field in Children(sObject))
+                {
+                    if (field.LocalName == "fieldsToNull") toNull.Add(field.InnerText);
+                    else values[field.LocalName] = field.InnerText;
+                }
+                string error = null;
+                foreach (string name in values.Keys.Concat(toNull))
+                {
+                    if (!objects[objectName].Any(f => f.Name.Equals(name, StringComparison.OrdinalIgnoreCase))) error = "No such column '" + name + "' on sobject of type " + objectName;
+                }
+                Dictionary<string, string> target = null;
+                bool created = false;
+                if (error == null)
+                {
+                    if (action == "create")
+                    {
+                        target = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                        foreach (var v in values) target[v.Key] = v.Value;
+                        Insert(objectName, target);
+                        created = true;
+                    }
+                    else
+                    {
+                        string keyField = action == "upsert" ? externalId : "Id";
+                        string key = SoqlEvaluator.Get(values, keyField);
+                        target = table.FirstOrDefault(r => string.Equals(SoqlEvaluator.Get(r, keyField), key, StringComparison.OrdinalIgnoreCase));
+                        if (target == null && action == "upsert")
+                        {
+                            target = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                            Insert(objectName, target);
+                            created = true;
+                        }
+                        if (target == null) error = "entity is deleted or does not exist: " + key;
+                        else
+                        {
+                            foreach (var v in values) if (!v.Key.Equals("Id", StringComparison.OrdinalIgnoreCase)) target[v.Key] = v.Value;
+                            foreach (string name in toNull) target.Remove(name);
+                            target["LastModifiedDate"] = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'");
+                        }
+                    }
+                }
+                xml.Append("<result>");
+                if (error != null) xml.Append("<errors><message>").Append(E(error)).Append("</message><statusCode>INVALID_FIELD</statusCode></errors><id xsi:nil=\"true\"/><success>false</success>");
+                else
+                {
+                    if (action == "upsert") xml.Append("<created>").Append(created ? "true" : "false").Append("</created>");
+                    xml.Append("<id>").Append(target["Id"]).Append("</id><success>true</success>");
+                }
+                xml.Append("</result>");
+            }
+            return Envelope(xml.Append("</" + action + "Response>").ToString());
+        }
+
+        private TlsHttpResponse Delete(XmlElement call, bool undelete)
+        {
+            string response = undelete ? "undeleteResponse" : "deleteResponse";
+            StringBuilder xml = new StringBuilder("<" + response + ">");
+            foreach (XmlElement idElement in Children(call, "ids"))
+            {
+                string id = idElement.InnerText;
+                bool found = false;
+                if (undelete)
+                {
+                    Dictionary<string, string> record = deleted.FirstOrDefault(r => r["Id"] == id);
+                    if (record != null)
+                    {
+                        deleted.Remove(record);
+                        string objectName = record["__object"];
+                        record.Remove("__object");
+                        record.Remove("DeletedDate");
+                        records[objectName].Add(record);
+                        found = true;
+                    }
+                }
+                else
+                {
+                    foreach (var table in records)
+                    {
+                        Dictionary<string, string> record = table.Value.FirstOrDefault(r => r["Id"] == id);
+                        if (record == null) continue;
+                        table.Value.Remove(record);
+                        record["__object"] = table.Key;
+                        record["DeletedDate"] = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+                        deleted.Add(record);
+                        found = true;
+                        break;
+                    }
+                }
+                xml.Append("<result>");
+                if (found) xml.Append("<id>").Append(E(id)).Append("</id><success>true</success>");
+                else xml.Append("<errors><message>entity is deleted or does not exist</message><statusCode>ENTITY_IS_DELETED</statusCode></errors><id>").Append(E(id)).Append("</id><success>false</success>");
+                xml.Append("</result>");
+            }
+            return Envelope(xml.Append("</" + response + ">").ToString());
+        }
+
+        private TlsHttpResponse GetDeleted(XmlElement call)
+        {
+            string objectName = Text(call, "sObjectType");
+            Table(objectName);
+            StringBuilder xml = new StringBuilder("<getDeletedResponse><result>");
+            foreach (var record in deleted.Where(r => string.Equals(r["__object"], objectName, StringComparison.OrdinalIgnoreCase)))
+            {
+                xml.Append("<deletedRecords><deletedDate>").Append(record["DeletedDate"]).Append("</deletedDate><id>").Append(record["Id"]).Append("</id></deletedRecords>");
+            }
+            xml.Append("<earliestDateAvailable>2020-01-01T00:00:00.000Z</earliestDateAvailable><latestDateCovered>").Append(E(Text(call, "endDate"))).Append("</latestDateCovered></result></getDeletedResponse>");
+            return Envelope(xml.ToString());
+        }
+
+        private TlsHttpResponse GetUpdated(XmlElement call)
+        {
+            string objectName = Text(call, "sObjectType");
+            DateTime start = DateTime.Parse(Text(call, "startDate"), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal);
+            DateTime end = DateTime.Parse(Text(call, "endDate"), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal);
+            StringBuilder xml = new StringBuilder("<getUpdatedResponse><result>");
+            foreach (var record in Table(objectName))
+            {
+                DateTime modified = DateTime.Parse(record["LastModifiedDate"], CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal);
+                if (modified >= start && modified <= end) xml.Append("<ids>").Append(record["Id"]).Append("</ids>");
+            }
+            xml.Append("<latestDateCovered>").Append(E(Text(call, "endDate"))).Append("</latestDateCovered></result></getUpdatedResponse>");
+            return Envelope(xml.ToString());
+        }
+
+        private TlsHttpResponse DescribeGlobal()
+        {
+            StringBuilder xml = new StringBuilder("<describeGlobalResponse><result><encoding>UTF-8</encoding><maxBatchSize>200</maxBatchSize>");
+            foreach (var name in objects.Keys)
+            {
+                xml.Append("<sobjects><createable>true</createable><custom>").Append(name.EndsWith("__c") ? "true" : "false").Append("</custom><deletable>true</deletable><label>").Append(E(name)).Append("</label><labelPlural>").Append(E(name)).Append("s</labelPlural><name>").Append(E(name)).Append("</name><queryable>true</queryable><updateable>true</updateable></sobjects>");
+            }
+            return Envelope(xml.Append("</result></describeGlobalResponse>").ToString());
+        }
+
+        private TlsHttpResponse DescribeSObject(string name)
+        {
+            List<FieldDef> fields;
+            if (name == null || !objects.TryGetValue(name, out fields)) throw new StandInError("INVALID_TYPE", "sObject type '" + name + "' is not supported.");
+            StringBuilder xml = new StringBuilder("<describeSObjectResponse><result>");
+            foreach (var child in objects.Where(o => o.Value.Any(f => string.Equals(f.ReferenceTo, name, StringComparison.OrdinalIgnoreCase))))
+            {
+                foreach (var field in child.Value.Where(f => string.Equals(f.ReferenceTo, name, StringComparison.OrdinalIgnoreCase)))
+                {
+                    xml.Append("<childRelationships><cascadeDelete>false</cascadeDelete><childSObject>").Append(child.Key).Append("</childSObject><deprecatedAndHidden>false</deprecatedAndHidden><field>").Append(field.Name).Append("</field><relationshipName>").Append(child.Key).Append("s</relationshipName></childRelationships>");
+                }
+            }
+            xml.Append("<createable>true</createable><custom>").Append(name.EndsWith("__c") ? "true" : "false").Append("</custom>");
+            foreach (FieldDef field in fields)
+            {
+                xml.Append("<fields><aggregatable>true</aggregatable><autoNumber>false</autoNumber><calculated>false</calculated><createable>").Append(field.Updateable ? "true" : "false")
+                   .Append("</createable><defaultedOnCreate>").Append(field.Updateable ? "false" : "true").Append("</defaultedOnCreate><digits>").Append(field.Type == "int" ? "9" : "0")
+                   .Append("</digits><externalId>").Append(field.ExternalId ? "true" : "false").Append("</externalId><filterable>true</filterable><groupable>true</groupable><idLookup>").Append(field.Name == "Id" || field.ExternalId ? "true" : "false")
+                   .Append("</idLookup><label>").Append(E(field.Label)).Append("</label><length>").Append(field.Length).Append("</length><name>").Append(E(field.Name)).Append("</name><nameField>").Append(field.Name == "Name" ? "true" : "false")
+                   .Append("</nameField><namePointing>false</namePointing><nillable>").Append(field.Nillable ? "true" : "false").Append("</nillable><precision>").Append(field.Type == "currency" ? "18" : "0").Append("</precision>");
+                if (field.ReferenceTo != null) xml.Append("<referenceTo>").Append(field.ReferenceTo).Append("</referenceTo><relationshipName>").Append(field.Name.EndsWith("Id") ? field.Name.Substring(0, field.Name.Length - 2) : field.Name).Append("</relationshipName>");
+                xml.Append("<scale>").Append(field.Type == "currency" ? "2" : "0").Append("</scale><soapType>").Append(field.SoapType).Append("</soapType><sortable>true</sortable><type>").Append(field.Type)
+                   .Append("</type><unique>").Append(field.Unique ? "true" : "false").Append("</unique><updateable>").Append(field.Updateable ? "true" : "false").Append("</updateable></fields>");
+            }
+            xml.Append("<label>").Append(E(name)).Append("</label><name>").Append(E(name)).Append("</name><queryable>true</queryable></result></describeSObjectResponse>");
+            return Envelope(xml.ToString());
+        }
+
+        private TlsHttpResponse ConvertLead(XmlElement call)
+        {
+            StringBuilder xml = new StringBuilder("<convertLeadResponse>");
+            foreach (XmlElement convert in Children(call, "leadConverts"))
+            {
+                string leadId = Text(convert, "leadId");
+                Dictionary<string, string> lead = Table("Lead").FirstOrDefault(r => r["Id"] == leadId);
+                if (lead == null) throw new StandInError("INVALID_CROSS_REFERENCE_KEY", "invalid cross reference id: " + leadId);
+                lead["IsConverted"] = "true";
+                lead["Status"] = StringUtil(Text(convert, "convertedStatus"), "Closed - Converted");
+                string accountId = Text(convert, "accountId") ?? Insert("Account", new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { { "Name", SoqlEvaluator.Get(lead, "Company") } });
+                string contactId = Text(convert, "contactId") ?? Insert("Contact", new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { { "LastName", SoqlEvaluator.Get(lead, "LastName") }, { "AccountId", accountId } });
+                string opportunityId = "true".Equals(Text(convert, "doNotCreateOpportunity"), StringComparison.OrdinalIgnoreCase) ? null
+                    : Insert("Opportunity", new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { { "Name", Text(convert, "opportunityName") ?? SoqlEvaluator.Get(lead, "Company") }, { "StageName", "Prospecting" }, { "AccountId", accountId } });
+                xml.Append("<result><accountId>").Append(accountId).Append("</accountId><contactId>").Append(contactId).Append("</contactId><leadId>").Append(leadId).Append("</leadId>")
+                   .Append(opportunityId == null ? "<opportunityId xsi:nil=\"true\"/>" : "<opportunityId>" + opportunityId + "</opportunityId>").Append("<success>true</success></result>");
+            }
+            return Envelope(xml.Append("</convertLeadResponse>").ToString());
+        }
+
+        private static string StringUtil(string value, string fallback) { return string.IsNullOrEmpty(value) ? fallback : value; }
+
+        private TlsHttpResponse Merge(XmlElement call)
+        {
+            XmlElement request = Children(call, "request").First();
+            XmlElement master = Children(request, "masterRecord").First();
+            string objectName = TypeOf(master);
+            string masterId = Text(master, "Id");
+            List<Dictionary<string, string>> table = Table(objectName);
+            if (!table.Any(r => r["Id"] == masterId)) throw new StandInError("INVALID_CROSS_REFERENCE_KEY", "invalid cross reference id: " + masterId);
+            StringBuilder merged = new StringBuilder();
+            foreach (XmlElement id in Children(request, "recordToMergeIds"))
+            {
+                Dictionary<string, string> record = table.FirstOrDefault(r => r["Id"] == id.InnerText);
+                if (record == null) continue;
+                table.Remove(record);
+                record["__object"] = objectName;
+                record["DeletedDate"] = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+                deleted.Add(record);
+                merged.Append("<mergedRecordIds>").Append(id.InnerText).Append("</mergedRecordIds>");
+            }
+            return Envelope("<mergeResponse><result><id>" + masterId + "</id>" + merged + "<success>true</success></result></mergeResponse>");
+        }
+
+        private TlsHttpResponse MetadataChange(XmlElement call, string action)
+        {
+            StringBuilder xml = new StringBuilder("<" + action + "MetadataResponse>");
+            if (action == "delete")
+            {
+                string type = Text(call, "type");
+                foreach (XmlElement fullName in Children(call, "fullName"))
+                {
+                    string name = fullName.InnerText;
+                    bool ok;
+                    if (type == "CustomObject")
+                    {
+                        string key = objects.Keys.FirstOrDefault(k => k.Equals(name, StringComparison.OrdinalIgnoreCase));
+                        ok = key != null && objects.Remove(key) && records.Remove(key);
+                    }
+                    else
+                    {
+                        string[] parts = name.Split('.');
+                        string key = objects.Keys.FirstOrDefault(k => k.Equals(parts[0], StringComparison.OrdinalIgnoreCase));
+                        ok = key != null && objects[key].RemoveAll(f => f.Name.Equals(parts[1], StringComparison.OrdinalIgnoreCase)) > 0;
+                    }
+                    xml.Append("<result><fullName>").Append(E(name)).Append("</fullName><success>").Append(ok ? "true" : "false").Append("</success>");
+                    if (!ok) xml.Append("<errors><message>").Append(E(name + " not found")).Append("</message><statusCode>INVALID_CROSS_REFERENCE_KEY</statusCode></errors>");
+                    xml.Append("</result>");
+                }
+            }
+            else
+            {
+                foreach (XmlElement item in Children(call, "metadata"))
+                {
+                    string type = item.GetAttribute("type", "http://www.w3.org/2001/XMLSchema-instance");
+                    string fullName = Text(item, "fullName");
+                    if (action == "create" && type == "CustomObject")
+                    {
+                        string name = fullName;
+                        if (!objects.ContainsKey(name)) AddObject(name, F("Name", "string", 80));
+                    }
+                    else if (action == "create" && type == "CustomField")
+                    {
+                        string[] parts = fullName.Split('.');
+                        string key = objects.Keys.FirstOrDefault(k => k.Equals(parts[0], StringComparison.OrdinalIgnoreCase));
+                        if (key == null) throw new StandInError("INVALID_CROSS_REFERENCE_KEY", "no object " + parts[0]);
+                        string fieldType = (Text(item, "type") ?? "Text").ToLowerInvariant();
+                        objects[key].Add(F(parts[1], fieldType == "number" ? "double" : fieldType == "checkbox" ? "boolean" : fieldType == "datetime" ? "datetime" : "string", int.Parse(Text(item, "length") ?? "255", CultureInfo.InvariantCulture)));
+                    }
+                    xml.Append("<result><fullName>").Append(E(fullName)).Append("</fullName><success>true</success></result>");
+                }
+            }
+            return Envelope(xml.Append("</" + action + "MetadataResponse>").ToString());
+        }
+
+        private static string RetrieveZip()
+        {
+            using (MemoryStream stream = new MemoryStream())
+            {
+                using (ZipArchive zip = new ZipArchive(stream, ZipArchiveMode.Create, true))
+                {
+                    using (StreamWriter writer = new StreamWriter(zip.CreateEntry("unpackaged/package.xml").Open()))
+                    {
+                        writer.Write("<?xml version=\"1.0\" encoding=\"UTF-8\"?><Package xmlns=\"http://soap.sforce.com/2006/04/metadata\"><version>" + ApiVersion + "</version></Package>");
+                    }
+                }
+                return Convert.ToBase64String(stream.ToArray());
+            }
+        }
+
+        // ---------------------------------------------------------------- REST, OAuth, Bulk
+
+        private bool Authorized(TlsHttpRequest request)
+        {
+            string auth;
+            if (request.Headers.TryGetValue("Authorization", out auth) && auth.StartsWith("Bearer ")) return sessions.Contains(auth.Substring(7));
+            string session;
+            return request.Headers.TryGetValue("X-SFDC-Session", out session) && sessions.Contains(session);
+        }
+
+        private static TlsHttpResponse Json(object value, int status = 200)
+        {
+            return new TlsHttpResponse { Status = status, ContentType = "application/json", Body = new JavaScriptSerializer().Serialize(value) };
+        }
+
+        private TlsHttpResponse Token(TlsHttpRequest request)
+        {
+            Dictionary<string, string> form = request.Body.Split('&').Where(p => p.Contains("=")).ToDictionary(p => Uri.UnescapeDataString(p.Substring(0, p.IndexOf('='))), p => Uri.UnescapeDataString(p.Substring(p.IndexOf('=') + 1).Replace('+', ' ')));
+            string grant;
+            form.TryGetValue("grant_type", out grant);
+            bool ok = form.ContainsKey("client_id") && form["client_id"] == ClientId;
+            if (grant == "password") ok = ok && form.ContainsKey("username") && form["username"] == User && form["password"] == Password + SecurityToken;
+            else if (grant == "refresh_token") ok = ok && form.ContainsKey("refresh_token") && form["refresh_token"] == RefreshToken;
+            else if (grant == "authorization_code") ok = ok && form.ContainsKey("code") && form["code"] == "code-1";
+            else ok = false;
+            if (!ok) return Json(new Dictionary<string, object> { { "error", "invalid_grant" }, { "error_description", "authentication failure" } }, 400);
+            return Json(new Dictionary<string, object> { { "access_token", IssueSession() }, { "refresh_token", RefreshToken }, { "instance_url", BaseUrl }, { "token_type", "Bearer" }, { "issued_at", "0" } });
+        }
+
+        private TlsHttpResponse UserInfo(TlsHttpRequest request)
+        {
+            if (!Authorized(request)) return Json(new Dictionary<string, object> { { "error", "Bad_OAuth_Token" } }, 403);
+            return Json(new Dictionary<string, object> { { "user_id", "005000000000001AAA" }, { "preferred_username", User }, { "urls", new Dictionary<string, object> { { "partner", BaseUrl + "/services/Soap/u/{version}/00D000000000001" } } } });
+        }
+
+        private TlsHttpResponse Rest(TlsHttpRequest request)
+        {
+            if (!Authorized(request)) return Json(new object[] { new Dictionary<string, object> { { "errorCode", "INVALID_SESSION_ID" }, { "message", "Session expired or invalid" } } }, 401);
+            string[] parts = request.Path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            // services, data, vNN.N, ...
+            if (parts.Length >= 6 && parts[3] == "sobjects" && parts[5] == "describe")
+            {
+                List<FieldDef> fields;
+                if (!objects.TryGetValue(parts[4], out fields)) return Json(new object[] { new Dictionary<string, object> { { "errorCode", "NOT_FOUND" }, { "message", "The requested resource does not exist" } } }, 404);
+                return Json(new Dictionary<string, object> { { "name", parts[4] }, { "fields", fields.Select(f => new Dictionary<string, object> { { "name", f.Name }, { "type", f.Type }, { "soapType", f.SoapType }, { "length", f.Length }, { "precision", 0 }, { "scale", 0 }, { "digits", 0 }, { "updateable", f.Updateable }, { "createable", f.Updateable }, { "label", f.Label }, { "nillable", f.Nillable } }).ToArray() } });
+            }
+            if (parts.Length >= 5 && parts[3] == "jobs") return BulkV2(request, parts);
+            return Json(new object[] { new Dictionary<string, object> { { "errorCode", "NOT_FOUND" }, { "message", "The requested resource does not exist" } } }, 404);
+        }
+
+        private static string Csv(IEnumerable<string> values)
+        {
+            return string.Join(",", values.Select(v => "\"" + (v ?? "").Replace("\"", "\"\"") + "\""));
+        }
+
+        private static List<Dictionary<string, string>> ParseCsv(string csv)
+        {
+            List<Dictionary<string, string>> rows = new List<Dictionary<string, string>>();
+            List<List<string>> lines = new List<List<string>>();
+            List<string> line = new List<string>();
+            StringBuilder field = new StringBuilder();
+            bool quoted = false;
+            for (int i = 0; i < csv.Length; i++)
+            {
+                char c = csv[i];
+                if (quoted) { if (c == '"' && i + 1 < csv.Length && csv[i + 1] == '"') { field.Append('"'); i++; } else if (c == '"') quoted = false; else field.Append(c); }
+                else if (c == '"') quoted = true;
+                else if (c == ',') { line.Add(field.ToString()); field.Length = 0; }
+                else if (c == '\n' || c == '\r') { if (c == '\r' && i + 1 < csv.Length && csv[i + 1] == '\n') i++; line.Add(field.ToString()); field.Length = 0; lines.Add(line); line = new List<string>(); }
+                else field.Append(c);
+            }
+            if (field.Length > 0 || line.Count > 0) { line.Add(field.ToString()); lines.Add(line); }
+            lines.RemoveAll(l => l.Count == 1 && l[0] == "");
+            for (int r = 1; r < lines.Count; r++)
+            {
+                Dictionary<string, string> row = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                for (int c = 0; c < lines[0].Count && c < lines[r].Count; c++) row[lines[0][c]] = lines[r][c];
+                rows.Add(row);
+            }
+            return rows;
+        }
+
+        /// <summary>Runs the rows of a data job; returns the result CSV (sf__Id, sf__Created, sf__Error).</summary>
+        private string RunDml(string objectName, string operation, string externalId, List<Dictionary<string, string>> rows)
+        {
+            StringBuilder result = new StringBuilder("\"Id\",\"Success\",\"Created\",\"Error\"\n");
+            List<Dictionary<string, string>> table = Table(objectName);
+            foreach (var row in rows)
+            {
+                string id = null, error = null;
+                bool created = false;
+                if (operation == "insert")
+                {
+                    Dictionary<string, string> record = new Dictionary<string, string>(row, StringComparer.OrdinalIgnoreCase);
+                    id = Insert(objectName, record);
+                    created = true;
+                }
+                else
+                {
+                    string keyField = operation == "upsert" ? externalId : "Id";
+                    Dictionary<string, string> record = table.FirstOrDefault(r => string.Equals(SoqlEvaluator.Get(r, keyField), SoqlEvaluator.Get(row, keyField), StringComparison.OrdinalIgnoreCase));
+                    if (record == null && operation == "upsert") { record = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase); Insert(objectName, record); created = true; }
+                    if (record == null) error = "ENTITY_IS_DELETED:entity is deleted";
+                    else if (operation == "delete") { table.Remove(record); id = record["Id"]; }
+                    else { foreach (var v in row) if (!v.Key.Equals("Id", StringComparison.OrdinalIgnoreCase)) record[v.Key] = v.Value; id = record["Id"]; }
+                }
+                result.Append(Csv(new[] { id ?? "", error == null ? "true" : "false", created ? "true" : "false", error ?? "" })).Append('\n');
+            }
+            return result.ToString();
+        }
+
+        private string QueryCsv(string soql)
+        {
+            SoqlQuery query = SoqlEvaluator.Parse(soql);
+            List<Dictionary<string, string>> rows = SoqlEvaluator.Run(query, Table(query.Object));
+            StringBuilder csv = new StringBuilder(Csv(query.Fields)).Append('\n');
+            foreach (var row in rows) csv.Append(Csv(query.Fields.Select(f => SoqlEvaluator.Get(row, f)))).Append('\n');
+            return csv.ToString();
+        }
+
+        private static string JobXml(Dictionary<string, string> job, string element)
+        {
+            StringBuilder xml = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\"?><" + element + " xmlns=\"http://www.force.com/2009/06/asyncapi/dataload\">");
+            foreach (var v in job) if (!v.Key.StartsWith("_")) xml.Append('<').Append(v.Key).Append('>').Append(E(v.Value)).Append("</").Append(v.Key).Append('>');
+            return xml.Append("</" + element + ">").ToString();
+        }
+
+        private TlsHttpResponse BulkV1(TlsHttpRequest request)
+        {
+            if (!Authorized(request)) return new TlsHttpResponse { Status = 400, Body = "<error xmlns=\"http://www.force.com/2009/06/asyncapi/dataload\"><exceptionCode>InvalidSessionId</exceptionCode><exceptionMessage>Invalid session id</exceptionMessage></error>" };
+            string[] parts = request.Path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            // services, async, ver, job, [id, [batch, [bid, [result, [rid]]]]]
+            if (parts.Length == 4 && request.Method == "POST")
+            {
+                XmlDocument info = new XmlDocument();
+                info.LoadXml(request.Body);
+                Dictionary<string, string> job = new Dictionary<string, string>
+                {
+                    { "id", "750" + (nextId++).ToString("D15") }, { "operation", Text(info.DocumentElement, "operation") }, { "object", Text(info.DocumentElement, "object") },
+                    { "state", "Open" }, { "concurrencyMode", Text(info.DocumentElement, "concurrencyMode") ?? "Parallel" }, { "contentType", Text(info.DocumentElement, "contentType") ?? "XML" },
+                    { "numberBatchesTotal", "0" }, { "numberRecordsProcessed", "0" }
+                };
+                if (Text(info.DocumentElement, "externalIdFieldName") != null) job["externalIdFieldName"] = Text(info.DocumentElement, "externalIdFieldName");
+                Table(job["object"]);
+                jobs[job["id"]] = job;
+                return new TlsHttpResponse { Status = 201, ContentType = "application/xml", Body = JobXml(job, "jobInfo") };
+            }
+            Dictionary<string, string> current;
+            if (parts.Length < 5 || !jobs.TryGetValue(parts[4], out current)) return new TlsHttpResponse { Status = 400, Body = "<error><exceptionCode>InvalidJob</exceptionCode><exceptionMessage>Invalid job id</exceptionMessage></error>" };
+            if (parts.Length == 5)
+            {
+                if (request.Method == "POST")
+                {
+                    XmlDocument info = new XmlDocument();
+                    info.LoadXml(request.Body);
+                    current["state"] = Text(info.DocumentElement, "state");
+                }
+                return new TlsHttpResponse { ContentType = "application/xml", Body = JobXml(current, "jobInfo") };
+            }
+            if (parts.Length == 6 && request.Method == "POST")
+            {
+                if (current["state"] != "Open") return new TlsHttpResponse { Status = 400, Body = "<error><exceptionCode>InvalidJobState</exceptionCode><exceptionMessage>Job is not open</exceptionMessage></error>" };
+                string batchId = "751" + (nextId++).ToString("D15");
+                string result = current["operation"] == "query" ? QueryCsv(request.Body) : RunDml(current["object"], current["operation"], current.ContainsKey("externalIdFieldName") ? current["externalIdFieldName"] : null, ParseCsv(request.Body));
+                results[batchId] = result;
+                int count = result.Split('\n').Count(l => l.Length > 0) - 1;
+                Dictionary<string, string> batch = new Dictionary<string, string> { { "id", batchId }, { "jobId", current["id"] }, { "state", "Completed" }, { "numberRecordsProcessed", count.ToString(CultureInfo.InvariantCulture) }, { "numberRecordsFailed", "0" } };
+                batches[batchId] = batch;
+                current["numberBatchesTotal"] = (int.Parse(current["numberBatchesTotal"]) + 1).ToString(CultureInfo.InvariantCulture);
+                return new TlsHttpResponse { Status = 201, ContentType = "application/xml", Body = JobXml(batch, "batchInfo") };
+            }
+            if (parts.Length == 6)
+            {
+                StringBuilder list = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\"?><batchInfoList xmlns=\"http://www.force.com/2009/06/asyncapi/dataload\">");
+                foreach (var batch in batches.Values.Where(b => b["jobId"] == current["id"])) list.Append(JobXml(batch, "batchInfo").Substring(38));
+                return new TlsHttpResponse { ContentType = "application/xml", Body = list.Append("</batchInfoList>").ToString() };
+            }
+            Dictionary<string, string> info2;
+            if (!batches.TryGetValue(parts[6], out info2)) return new TlsHttpResponse { Status = 400, Body = "<error><exceptionCode>InvalidBatch</exceptionCode><exceptionMessage>Invalid batch id</exceptionMessage></error>" };
+            if (parts.Length == 7) return new TlsHttpResponse { ContentType = "application/xml", Body = JobXml(info2, "batchInfo") };
+            if (parts.Length == 8)
+            {
+                if (current["operation"] == "query") return new TlsHttpResponse { ContentType = "application/xml", Body = "<result-list xmlns=\"http://www.force.com/2009/06/asyncapi/dataload\"><result>" + parts[6] + "R</result></result-list>" };
+                return new TlsHttpResponse { ContentType = "text/csv", Body = results[parts[6]] };
+            }
+            return new TlsHttpResponse { ContentType = "text/csv", Body = results[parts[6]] };
+        }
+
+        private TlsHttpResponse BulkV2(TlsHttpRequest request, string[] parts)
+        {
+            // services, data, vNN, jobs, ingest|query, [id, [batches|successfulResults|failedResults|results]]
+            bool ingest = parts[4] == "ingest";
+            if (parts.Length == 5 && request.Method == "POST")
+            {
+                Dictionary<string, object> body = (Dictionary<string, object>)new JavaScriptSerializer().DeserializeObject(request.Body);
+                Dictionary<string, string> job = new Dictionary<string, string> { { "id", "750" + (nextId++).ToString("D15") }, { "state", ingest ? "Open" : "JobComplete" }, { "operation", Convert.ToString(body["operation"]) } };
+                if (ingest) { job["object"] = Convert.ToString(body["object"]); Table(job["object"]); if (body.ContainsKey("externalIdFieldName")) job["externalIdFieldName"] = Convert.ToString(body["externalIdFieldName"]); job["_data"] = ""; }
+                else job["_results"] = QueryCsv(Convert.ToString(body["query"]));
+                jobs[job["id"]] = job;
+                return Json(job.Where(v => !v.Key.StartsWith("_")).ToDictionary(v => v.Key, v => (object)v.Value));
+            }
+            Dictionary<string, string> current;
+            if (parts.Length < 6 || !jobs.TryGetValue(parts[5], out current)) return Json(new object[] { new Dictionary<string, object> { { "errorCode", "NOT_FOUND" }, { "message", "Job not found" } } }, 404);
+            if (parts.Length == 6)
+            {
+                if (request.Method == "DELETE") { jobs.Remove(parts[5]); return new TlsHttpResponse { Status = 204, ContentType = "text/plain", Body = "" }; }
+                if (request.Method == "PATCH")
+                {
+                    Dictionary<string, object> body = (Dictionary<string, object>)new JavaScriptSerializer().DeserializeObject(request.Body);
+                    string state = Convert.ToString(body["state"]);
+                    if (state == "UploadComplete")
+                    {
+                        current["_results"] = RunDml(current["object"], current["operation"], current.ContainsKey("externalIdFieldName") ? current["externalIdFieldName"] : null, ParseCsv(current["_data"]));
+                        current["state"] = "JobComplete";
+                    }
+                    else current["state"] = state;
+                }
+                return Json(current.Where(v => !v.Key.StartsWith("_")).ToDictionary(v => v.Key, v => (object)v.Value));
+            }
+            string part = parts[6];
+            if (part == "batches" && request.Method == "PUT") { current["_data"] += request.Body; return new TlsHttpResponse { Status = 201, ContentType = "text/plain", Body = "" }; }
+            if (part == "results" || part == "successfulResults") return new TlsHttpResponse { ContentType = "text/csv", Body = current.ContainsKey("_results") ? current["_results"] : "" };
+            return new TlsHttpResponse { ContentType = "text/csv", Body = "\"Id\",\"Error\"\n" };
+        }
+
+        public void Dispose()
+        {
+            server.Dispose();
+        }
+    }
+}

@@ -1,0 +1,204 @@
+// Part of the Salesforce stand-in (tests only): runs the SOQL the part sends over the stand-in's
+// in-memory records (SELECT fields FROM object [WHERE ...] [ORDER BY ...] [LIMIT n] [OFFSET n];
+// WHERE with AND, OR, NOT, parentheses, = != <> < > <= >=, LIKE and IN). It replaces the query
+// engine of the Salesforce service.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace BackEnd.Stubs.Salesforce
+{
+    public sealed class SoqlQuery
+    {
+        public List<string> Fields = new List<string>();
+        public bool CountOnly;
+        public string Object;
+        public Func<Dictionary<string, string>, bool> Where = r => true;
+        public List<KeyValuePair<string, bool>> OrderBy = new List<KeyValuePair<string, bool>>();
+        public int Limit = -1;
+        public int Offset;
+    }
+
+    public sealed class SoqlEvaluator
+    {
+        private readonly List<string> tokens = new List<string>();
+        private int position;
+
+        public static SoqlQuery Parse(string soql)
+        {
+            return new SoqlEvaluator(soql).ParseQuery();
+        }
+
+        private SoqlEvaluator(string soql)
+        {
+            foreach (Match m in Regex.Matches(soql, @"'(?:[^'\\]|\\.)*'|<=|>=|!=|<>|[(),=<>*]|[^\s(),=<>!']+"))
+            {
+                tokens.Add(m.Value);
+            }
+        }
+
+        private string Peek() { return position < tokens.Count ? tokens[position] : null; }
+
+        private string Next() { return tokens[position++]; }
+
+        private bool Accept(string word)
+        {
+            if (Peek() != null && string.Equals(Peek(), word, StringComparison.OrdinalIgnoreCase)) { position++; return true; }
+            return false;
+        }
+
+        private void Expect(string word)
+        {
+            if (!Accept(word)) throw new FormatException("Expected " + word + " at " + (Peek() ?? "end"));
+        }
+
+        private SoqlQuery ParseQuery()
+        {
+            SoqlQuery query = new SoqlQuery();
+            Expect("SELECT");
+            do
+            {
+                string field = Next();
+                if (field.Equals("COUNT", StringComparison.OrdinalIgnoreCase) && Accept("("))
+                {
+                    Expect(")");
+                    query.CountOnly = true;
+                }
+                else
+                {
+                    query.Fields.Add(field);
+                }
+            } while (Accept(","));
+            Expect("FROM");
+            query.Object = Next();
+            if (Accept("USING")) { Next(); Next(); }
+            if (Accept("WHERE")) query.Where = ParseOr();
+            if (Accept("ORDER"))
+            {
+                Expect("BY");
+                do
+                {
+                    string field = Next();
+                    bool descending = false;
+                    if (Accept("DESC")) descending = true;
+                    else Accept("ASC");
+                    if (Accept("NULLS")) Next();
+                    query.OrderBy.Add(new KeyValuePair<string, bool>(field, descending));
+                } while (Accept(","));
+            }
+            if (Accept("LIMIT")) query.Limit = int.Parse(Next(), CultureInfo.InvariantCulture);
+            if (Accept("OFFSET")) query.Offset = int.Parse(Next(), CultureInfo.InvariantCulture);
+            return query;
+        }
+
+        private Func<Dictionary<string, string>, bool> ParseOr()
+        {
+            var left = ParseAnd();
+            while (Accept("OR"))
+            {
+                var a = left; var b = ParseAnd();
+                left = r => a(r) || b(r);
+            }
+            return left;
+        }
+
+        private Func<Dictionary<string, string>, bool> ParseAnd()
+        {
+            var left = ParseNot();
+            while (Accept("AND"))
+            {
+                var a = left; var b = ParseNot();
+                left = r => a(r) && b(r);
+            }
+            return left;
+        }
+
+        private Func<Dictionary<string, string>, bool> ParseNot()
+        {
+            if (Accept("NOT")) { var inner = ParseNot(); return r => !inner(r); }
+            if (Accept("("))
+            {
+                var inner = ParseOr();
+                Expect(")");
+                return inner;
+            }
+            string field = Next();
+            if (Accept("IN"))
+            {
+                Expect("(");
+                List<string> values = new List<string>();
+                do { values.Add(Literal(Next())); } while (Accept(","));
+                Expect(")");
+                return r => values.Any(v => Compare(Get(r, field), v) == 0);
+            }
+            if (Accept("NOT"))
+            {
+                Expect("IN");
+                Expect("(");
+                List<string> values = new List<string>();
+                do { values.Add(Literal(Next())); } while (Accept(","));
+                Expect(")");
+                return r => !values.Any(v => Compare(Get(r, field), v) == 0);
+            }
+            if (Accept("LIKE"))
+            {
+                string pattern = "^" + Regex.Escape(Literal(Next())).Replace("%", ".*").Replace("_", ".") + "$";
+                return r => Get(r, field) != null && Regex.IsMatch(Get(r, field), pattern, RegexOptions.IgnoreCase);
+            }
+            string op = Next();
+            string literal = Literal(Next());
+            switch (op)
+            {
+                case "=": return r => literal == null ? Get(r, field) == null : Compare(Get(r, field), literal) == 0;
+                case "!=": case "<>": return r => literal == null ? Get(r, field) != null : Compare(Get(r, field), literal) != 0;
+                case "<": return r => Get(r, field) != null && Compare(Get(r, field), literal) < 0;
+                case ">": return r => Get(r, field) != null && Compare(Get(r, field), literal) > 0;
+                case "<=": return r => Get(r, field) != null && Compare(Get(r, field), literal) <= 0;
+                case ">=": return r => Get(r, field) != null && Compare(Get(r, field), literal) >= 0;
+                default: throw new FormatException("Unknown operator " + op);
+            }
+        }
+
+        private static string Literal(string token)
+        {
+            if (token.StartsWith("'")) return Regex.Unescape(token.Substring(1, token.Length - 2));
+            if (token.Equals("null", StringComparison.OrdinalIgnoreCase)) return null;
+            return token;
+        }
+
+        public static string Get(Dictionary<string, string> record, string field)
+        {
+            string value;
+            return record.TryGetValue(field, out value) ? value : null;
+        }
+
+        public static int Compare(string a, string b)
+        {
+            if (a == null || b == null) return a == null && b == null ? 0 : (a == null ? -1 : 1);
+            double x, y;
+            if (double.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out x) && double.TryParse(b, NumberStyles.Float, CultureInfo.InvariantCulture, out y)) return x.CompareTo(y);
+            return string.Compare(a, b, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>The records the query selects, ordered and cut.</summary>
+        public static List<Dictionary<string, string>> Run(SoqlQuery query, IEnumerable<Dictionary<string, string>> records)
+        {
+            IEnumerable<Dictionary<string, string>> rows = records.Where(query.Where);
+            IOrderedEnumerable<Dictionary<string, string>> ordered = null;
+            foreach (var spec in query.OrderBy)
+            {
+                string field = spec.Key;
+                Comparer<string> comparer = Comparer<string>.Create(Compare);
+                if (ordered == null) ordered = spec.Value ? rows.OrderByDescending(r => Get(r, field), comparer) : rows.OrderBy(r => Get(r, field), comparer);
+                else ordered = spec.Value ? ordered.ThenByDescending(r => Get(r, field), comparer) : ordered.ThenBy(r => Get(r, field), comparer);
+            }
+            if (ordered != null) rows = ordered;
+            rows = rows.Skip(query.Offset);
+            if (query.Limit >= 0) rows = rows.Take(query.Limit);
+            return rows.ToList();
+        }
+    }
+}

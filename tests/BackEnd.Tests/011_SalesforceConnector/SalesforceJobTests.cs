@@ -1,0 +1,223 @@
+using System;
+using System.Data;
+using System.Data.CData.Salesforce;
+using System.IO;
+using System.Linq;
+using SalesforceConnector;
+using Xunit;
+
+namespace BackEnd.Tests.Salesforce
+{
+    /// <summary>One test per job of part 011 (Salesforce), each from right behind the licence check.</summary>
+    public class SalesforceJobTests : IDisposable
+    {
+        private readonly SalesforceFixture f = new SalesforceFixture();
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "sf011-" + Guid.NewGuid().ToString("N"));
+
+        public SalesforceJobTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            f.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        private static string[] Column(DataTable table, string name)
+        {
+            return table.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[name])).ToArray();
+        }
+
+        [Fact]
+        public void OpenWithUserPasswordTokenLogsInAndTestsTheConnection()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                Assert.Equal(ConnectionState.Open, connection.State);
+                connection.TestConnection();
+                Assert.Equal(new[] { "login", "describeGlobal" }, f.Service.SoapMethods.ToArray());
+                connection.Close();
+                Assert.Equal(ConnectionState.Closed, connection.State);
+            }
+        }
+
+        [Fact]
+        public void OpenWithAnOAuthAccessTokenUsesTheOAuthServer()
+        {
+            string token = f.Service.IssueSession();
+            SalesforceConnection connection = new SalesforceConnection("AuthScheme=OAuth;InitiateOAuth=OFF;OAuthAccessToken=" + token + ";OAuthServerURL=" + f.Service.BaseUrl + ";SSLServerCert=*;APIVersion=" + BackEnd.Stubs.Salesforce.SalesforceStandIn.ApiVersion);
+            connection.Initialize();
+            ((NativeConnection)connection.DataConnection).Connect();
+            DataTable table = SalesforceFixture.Query(connection, "SELECT Name FROM Account WHERE Name = 'Globex'");
+            Assert.Equal(new[] { "Globex" }, Column(table, "Name"));
+            Assert.DoesNotContain("login", f.Service.SoapMethods);
+        }
+
+        [Fact]
+        public void GetSchemaListsTablesColumnsAndIndexesFromDescribe()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                Assert.Contains("Account", Column(connection.GetSchema("Tables"), "TABLE_NAME"));
+                DataTable columns = connection.GetSchema("Columns", new string[] { null, null, "Account" });
+                Assert.Contains("NumberOfEmployees", Column(columns, "COLUMN_NAME"));
+                Assert.Equal("int", columns.Rows.Cast<DataRow>().Single(r => (string)r["COLUMN_NAME"] == "NumberOfEmployees")["DATA_TYPE"]);
+                DataTable indexes = connection.GetSchema("Indexes", new string[] { null, null, "Account" });
+                Assert.Equal(new[] { "Id", "Name", "AccountNumber__c" }, Column(indexes, "ColumnName"));
+            }
+        }
+
+        [Fact]
+        public void SelectWithWhereOrderByAndLimitRunsAsSoql()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                DataTable table = SalesforceFixture.Query(connection, "SELECT Name, NumberOfEmployees FROM Account WHERE Industry = 'Energy' ORDER BY NumberOfEmployees DESC LIMIT 5");
+                Assert.Equal(new[] { "Initech", "Acme" }, Column(table, "Name"));
+            }
+        }
+
+        [Fact]
+        public void SelectPagesThroughQueryMore()
+        {
+            for (int i = 0; i < 2100; i++)
+            {
+                f.Service.Seed("Contact", "LastName", "C" + i.ToString("D4"));
+            }
+            using (SalesforceConnection connection = f.Connect())
+            {
+                DataTable table = SalesforceFixture.Query(connection, "SELECT LastName FROM Contact");
+                Assert.Equal(2100, table.Rows.Count);
+                Assert.Contains("queryMore", f.Service.SoapMethods);
+            }
+        }
+
+        [Fact]
+        public void SelectInBulkModeRunsABulkQueryJob()
+        {
+            using (SalesforceConnection connection = f.Connect("UseBulkAPI=true;"))
+            {
+                DataTable table = SalesforceFixture.Query(connection, "SELECT Name FROM Account WHERE Industry = 'Energy'");
+                Assert.Equal(new[] { "Acme", "Initech" }, Column(table, "Name"));
+                Assert.DoesNotContain("query", f.Service.SoapMethods);
+            }
+        }
+
+        [Fact]
+        public void InsertUpdateUpsertAndDeleteChangeTheRecords()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                Assert.Equal(1, SalesforceFixture.Execute(connection, "INSERT INTO Account (Name, Industry) VALUES ('Hooli', 'Tech')"));
+                Assert.Equal(1, SalesforceFixture.Execute(connection, "UPDATE Account SET Industry = 'Media' WHERE Name = 'Hooli'"));
+                Assert.Equal(1, SalesforceFixture.Execute(connection, "UPSERT INTO Account (AccountNumber__c, Name) VALUES ('A-1', 'Stark')"));
+                Assert.Equal(1, SalesforceFixture.Execute(connection, "DELETE FROM Account WHERE Name = 'Globex'"));
+            }
+            var accounts = f.Service.Records("Account");
+            Assert.Equal("Media", accounts.Single(r => r["Name"] == "Hooli")["Industry"]);
+            Assert.Equal("A-1", accounts.Single(r => r["Name"] == "Stark")["AccountNumber__c"]);
+            Assert.DoesNotContain(accounts, r => r["Name"] == "Globex");
+        }
+
+        [Fact]
+        public void CreateAlterAndDropTableGoThroughTheMetadataApi()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                SalesforceFixture.Execute(connection, "CREATE TABLE Widget (Size int, Color varchar(20))");
+                Assert.True(f.Service.HasField("widget__c", "Color__c"));
+                SalesforceFixture.Execute(connection, "ALTER TABLE Widget__c ADD Weight int");
+                Assert.True(f.Service.HasField("widget__c", "Weight__c"));
+                SalesforceFixture.Execute(connection, "DROP TABLE Widget__c");
+                Assert.False(f.Service.HasObject("widget__c"));
+            }
+        }
+
+        [Fact]
+        public void AttachmentsAreUploadedFromAndDownloadedToLocalFiles()
+        {
+            string account = f.Service.Records("Account")[0]["Id"];
+            string source = Path.Combine(folder, "note.txt");
+            File.WriteAllText(source, "hello attachment");
+            string target = Path.Combine(folder, "out");
+            Directory.CreateDirectory(target);
+            using (SalesforceConnection connection = f.Connect())
+            {
+                // The part names the attachment after the last backslash of the path, as on Windows.
+                SalesforceFixture.Procedure(connection, "UploadAttachment", "ObjectId", account, "FullPath", source.Replace('/', '\\'));
+                DataTable downloaded = SalesforceFixture.Procedure(connection, "DownloadAttachment", "ObjectId", account, "LocalPath", target);
+                Assert.Equal(new[] { "note.txt" }, Column(downloaded, "filename"));
+            }
+            Assert.Equal("hello attachment", File.ReadAllText(Path.Combine(target, "note.txt")));
+        }
+
+        [Fact]
+        public void StoredProceduresRunThroughTheirScripts()
+        {
+            string lead = f.Service.Seed("Lead", "LastName", "Doe", "Company", "DoeCo", "Status", "Open");
+            string[] accounts = f.Service.Records("Account").Select(r => r["Id"]).ToArray();
+            using (SalesforceConnection connection = f.Connect("Location=" + folder + ";OAuthClientId=" + f.Service.ClientId + ";OAuthClientSecret=" + f.Service.ClientSecret + ";OAuthAccessTokenURL=" + f.Service.BaseUrl + "/services/oauth2/token;"))
+            {
+                DataTable converted = SalesforceFixture.Procedure(connection, "ConvertLead", "LeadId", lead, "ConvertedStatus", "Closed - Converted");
+                Assert.Equal("true", converted.Rows[0]["success"]);
+                DataTable merged = SalesforceFixture.Procedure(connection, "Merge", "ObjectType", "Account", "MasterRecordId", accounts[0], "RecordToMergeIds", accounts[1]);
+                Assert.Equal(accounts[1], merged.Rows[0]["mergedRecordIds"]);
+                DataTable deleted = SalesforceFixture.Procedure(connection, "GetDeleted", "ObjectType", "Account", "StartDate", "2020-01-01T00:00:00Z", "EndDate", "2030-01-01T00:00:00Z");
+                Assert.Equal(new[] { accounts[1] }, Column(deleted, "id"));
+                DataTable updated = SalesforceFixture.Procedure(connection, "GetUpdated", "ObjectType", "Lead", "StartDate", "2020-01-01T00:00:00Z", "EndDate", "2030-01-01T00:00:00Z");
+                Assert.Equal(new[] { lead }, Column(updated, "Id"));
+                DataTable job = SalesforceFixture.Procedure(connection, "CreateJob", "ObjectName", "Account", "Action", "insert", "ContentType", "CSV");
+                string jobId = (string)job.Rows[0]["id"];
+                Assert.Equal("Open", SalesforceFixture.Procedure(connection, "GetJob", "JobId", jobId).Rows[0]["state"]);
+                Assert.Equal("API REQUESTS", SalesforceFixture.Procedure(connection, "GetLimitInfo").Rows[0]["Type"]);
+                Assert.StartsWith("https://login.salesforce.com/services/oauth2/authorize?response_type=code", (string)SalesforceFixture.Procedure(connection, "GetOAuthAuthorizationURL", "CallbackUrl", "http://localhost:33333").Rows[0]["URL"]);
+                DataTable token = SalesforceFixture.Procedure(connection, "GetOAuthAccessToken", "GrantType", "PASSWORD");
+                Assert.Equal(f.Service.BaseUrl, token.Rows[0]["OAuthServerUrl"]);
+                SalesforceFixture.Procedure(connection, "CreateSchema", "TableName", "Account");
+            }
+            Assert.Contains("NumberOfEmployees", File.ReadAllText(Path.Combine(folder, "Account.rsd")));
+        }
+
+        [Fact]
+        public void BulkJobProceduresLoadACsvFile()
+        {
+            string csv = Path.Combine(folder, "accounts.csv");
+            File.WriteAllText(csv, "Name,Industry\nWayne,Defense\nKent,Press\n");
+            using (SalesforceConnection connection = f.Connect())
+            {
+                string job = Convert.ToString(SalesforceFixture.Procedure(connection, "CreateJobV2", "ObjectName", "Account", "Action", "insert").Rows[0]["id"]);
+                SalesforceFixture.Procedure(connection, "UploadJobDataV2", "JobId", job, "CSVFilePath", csv);
+                Assert.Equal("JobComplete", SalesforceFixture.Procedure(connection, "CloseJobV2", "JobId", job).Rows[0]["state"]);
+                DataTable results = SalesforceFixture.Query(connection, "SELECT * FROM JobRecordResultsV2 WHERE JobId = '" + job + "'");
+                Assert.Equal(new[] { "true", "true" }, Column(results, "Success"));
+            }
+            Assert.Contains(f.Service.Records("Account"), r => r["Name"] == "Kent" && r["Industry"] == "Press");
+        }
+
+        [Fact]
+        public void ConnectionStringBuilderKeepsSettingsAndOffersCandidateValues()
+        {
+            SalesforceConnectionStringBuilder builder = new SalesforceConnectionStringBuilder(f.ConnectionString());
+            Assert.Equal(f.Service.LoginUrl, builder.LoginURL);
+            builder.AuthScheme = "OAuth";
+            Assert.Equal("OAuth", new SalesforceConnectionStringBuilder(builder.ConnectionString).AuthScheme);
+            System.ComponentModel.PropertyDescriptor authScheme = System.ComponentModel.TypeDescriptor.GetProperties(builder)["AuthScheme"];
+            System.ComponentModel.TypeConverter converter = authScheme.Converter;
+            Assert.Contains("OAuthJWT", converter.GetStandardValues(new DescriptorContext(authScheme)).Cast<string>());
+            Assert.IsType<FolderSelector>(System.ComponentModel.TypeDescriptor.GetProperties(builder)["Location"].GetEditor(typeof(System.Drawing.Design.UITypeEditor)));
+        }
+
+        private sealed class DescriptorContext : System.ComponentModel.ITypeDescriptorContext
+        {
+            public DescriptorContext(System.ComponentModel.PropertyDescriptor property) { PropertyDescriptor = property; }
+            public System.ComponentModel.IContainer Container { get { return null; } }
+            public object Instance { get { return null; } }
+            public System.ComponentModel.PropertyDescriptor PropertyDescriptor { get; private set; }
+            public void OnComponentChanged() { }
+            public bool OnComponentChanging() { return true; }
+            public object GetService(Type serviceType) { return null; }
+        }
+    }
+}

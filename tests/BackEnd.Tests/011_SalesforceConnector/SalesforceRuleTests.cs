@@ -1,0 +1,79 @@
+using System;
+using System.ComponentModel;
+using System.Data;
+using System.Data.CData.Salesforce;
+using SalesforceConnector;
+using Xunit;
+
+namespace BackEnd.Tests.Salesforce
+{
+    /// <summary>The licence check, and the error paths and branches the jobs rest on.</summary>
+    public class SalesforceRuleTests : IDisposable
+    {
+        private readonly SalesforceFixture f = new SalesforceFixture();
+
+        public void Dispose()
+        {
+            f.Dispose();
+        }
+
+        [Fact]
+        public void OpenIsRefusedWithoutALicence()
+        {
+            using (SalesforceConnection connection = new SalesforceConnection(f.ConnectionString("OEMKey=DataSync_ABC;RTK=XYZ;")))
+            {
+                SalesforceException error = Assert.Throws<SalesforceException>(() => connection.Open());
+                Assert.IsType<LicenseException>(error.InnerException);
+                Assert.Equal(ConnectionState.Closed, connection.State);
+                Assert.False(connection.CheckRuntimeLicense);
+            }
+            Assert.Empty(f.Service.SoapMethods);
+        }
+
+        [Fact]
+        public void AnExplicitRuntimeKeyIsRefusedAtConstruction()
+        {
+            Assert.Throws<LicenseException>(() => new SalesforceConnection(f.ConnectionString(), "any-key"));
+        }
+
+        [Fact]
+        public void ALoginWithAWrongPasswordFailsWithTheServiceMessage()
+        {
+            SalesforceConnection connection = new SalesforceConnection("User=" + f.Service.User + ";Password=wrong;LoginURL=" + f.Service.LoginUrl + ";SSLServerCert=*;");
+            connection.Initialize();
+            ((NativeConnection)connection.DataConnection).Connect();
+            Exception error = Assert.ThrowsAny<Exception>(() => connection.TestConnection());
+            Assert.Contains("INVALID_LOGIN", error.Message);
+        }
+
+        [Fact]
+        public void AnUntrustedServerCertificateIsRefused()
+        {
+            SalesforceConnection connection = new SalesforceConnection("User=" + f.Service.User + ";Password=" + f.Service.Password + ";Security Token=" + f.Service.SecurityToken + ";LoginURL=" + f.Service.LoginUrl + ";");
+            connection.Initialize();
+            ((NativeConnection)connection.DataConnection).Connect();
+            Assert.ThrowsAny<Exception>(() => connection.TestConnection());
+            Assert.Empty(f.Service.SoapMethods);
+        }
+
+        [Fact]
+        public void AQueryOnAnUnknownColumnFailsWithTheServiceError()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                Exception error = Assert.ThrowsAny<Exception>(() => SalesforceFixture.Query(connection, "SELECT Name, Nope FROM Account"));
+                Assert.Contains("Nope", error.Message);
+            }
+        }
+
+        [Fact]
+        public void AnUpdateThatMatchesNoRecordChangesNothing()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                Assert.Equal(0, SalesforceFixture.Execute(connection, "UPDATE Account SET Industry = 'Media' WHERE Name = 'Nobody'"));
+            }
+            Assert.DoesNotContain("update", f.Service.SoapMethods);
+        }
+    }
+}
