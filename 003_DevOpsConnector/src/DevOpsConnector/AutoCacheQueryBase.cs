@@ -1,3 +1,5 @@
+using EvdeFen.Sql;
+
 namespace DevOpsConnector {
  internal abstract class AutoCacheQueryBase : StatementBase {
   protected internal override void InitializeStatement() {

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
-using System.Data.CData.Sql;
-using CData = System.Data.CData;
+using EvdeFen.Sql;
+using CData = EvdeFen;
 
 namespace DevOpsConnector
 {

@@ -10,10 +10,22 @@ namespace DevOpsConnector
         private long created;
         private int lifetimeSeconds;
 
+        /// <summary>
+        /// For a script entry: the path the script was read from, and the script.
+        /// </summary>
+        public string W;
+        public EvdeFen.Script.ScriptDocument Script;
+
         public CacheEntry(int a)
         {
             this.created = Clock.T();
             this.lifetimeSeconds = a;
+        }
+
+        public CacheEntry(string path, EvdeFen.Script.ScriptDocument script) : this(-1)
+        {
+            this.W = path;
+            this.Script = script;
         }
 
         public bool IsExpired()

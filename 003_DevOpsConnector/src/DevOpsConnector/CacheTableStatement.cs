@@ -12,25 +12,25 @@ namespace DevOpsConnector {
 
 		protected internal override void PrepareForExecution() {
 			if (parameters == null) {
-				parameters = new System.Data.CData.Sql.QueryParameterCollection();
+				parameters = new EvdeFen.Sql.QueryParameterCollection();
 			}
 			SqlCacheModifier queryModifier = new SqlCacheModifier(requestContext, parameters);
 			if (queryModifier.Modify(parser)) {
-				System.Data.CData.Sql.SqlBuilder builder = System.Data.CData.Sql.SqlBuilder.CreateBuilder("Sqlite");
-				parser = System.Data.CData.Sql.SqlParser.Parse(builder.Build(parser.GetStatement()));
+				EvdeFen.Sql.SqlBuilder builder = EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
+				parser = EvdeFen.Sql.SqlParser.Parse(builder.Build(parser.GetStatement()));
 			}
 			cacheTable = GetResolvedTable();
 			base.PrepareForExecution();
 		}
 
-		protected internal override System.Data.CData.Sql.IResultSet CreateResultSet() {
-			System.Data.CData.Sql.IDataAccess dataAccess = requestContext.xm(false);
+		protected internal override EvdeFen.Sql.IResultSet CreateResultSet() {
+			EvdeFen.Sql.IDataAccess dataAccess = requestContext.xm(false);
 			if (parser.GetInsert() != null) {
 				EnsureCacheTable(dataAccess, cacheTable);
 			}
-			System.Data.CData.Sql.IResultSet result;
+			EvdeFen.Sql.IResultSet result;
 			try {
-				statement = dataAccess.CreateStatement(new System.Data.CData.Sql.SQLQuery(parser, resultType, null, null));
+				statement = dataAccess.CreateStatement(new EvdeFen.Sql.SQLQuery(parser, resultType, null, null));
 				result = dataAccess.ExecuteQuery(statement, parameters, executionMode);
 			} catch (System.Exception ex) {
 				requestContext.e("Executed query: " + parser.GetOriginal() + ". ", 0, "EXEC", "Orignl");
@@ -41,10 +41,10 @@ namespace DevOpsConnector {
 			return result;
 		}
 
-		private void EnsureCacheTable(System.Data.CData.Sql.IDataAccess dataAccess, System.Data.CData.Sql.SqlTable cacheTable) {
+		private void EnsureCacheTable(EvdeFen.Sql.IDataAccess dataAccess, EvdeFen.Sql.SqlTable cacheTable) {
 			if (ColumnDefinitionFactory.P(dataAccess, cacheTable)) {
 				string billCacheTable = "CACHE SCHEMA ONLY SELECT * FROM [" + cacheTable.GetName() + "]";
-				System.Data.CData.Sql.IResultSet result = null;
+				EvdeFen.Sql.IResultSet result = null;
 				StatementBase cmd = new ExecutorFactory().VB(requestContext, 1, billCacheTable);
 				try {
 					result = cmd.ExecuteQuery2(null);

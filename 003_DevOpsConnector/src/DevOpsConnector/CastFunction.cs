@@ -10,7 +10,7 @@ namespace DevOpsConnector {
 			this.serverSideOnly = serverSideOnly;
 		}
 
-		public override object Evaluate(System.Data.CData.Sql.FunctionEvaluationContext context, object[] evaluatedArgs) {
+		public override object Evaluate(EvdeFen.Sql.FunctionEvaluationContext context, object[] evaluatedArgs) {
 			if (evaluatedArgs != null && evaluatedArgs.Length > 1) {
 				int sqlDataType = GetTypeCode(evaluatedArgs);
 				int scale = GetPrecision(evaluatedArgs);
@@ -28,7 +28,7 @@ namespace DevOpsConnector {
 							return ConnectionSettings3.R(dateTimeValue.J(), dateTimeValue.I(), dateTimeValue.h());
 						}
 					case 17: {
-							bool rsbTimeOption = T(context.GetConnection(), System.Data.CData.Sql.DbOptions.UseRSBTime, false);
+							bool rsbTimeOption = T(context.GetConnection(), EvdeFen.Sql.DbOptions.UseRSBTime, false);
 							if (val is TimeSpanParts) {
 								return val;
 							}
@@ -161,7 +161,7 @@ namespace DevOpsConnector {
 			return null;
 		}
 
-		public override System.Data.CData.Sql.IFunctionArg Prepare(System.Data.CData.Sql.IFunctionArg[] args) {
+		public override EvdeFen.Sql.IFunctionArg Prepare(EvdeFen.Sql.IFunctionArg[] args) {
 			int numArgs = args.Length;
 			object[] sqlDataType = new object[args.Length];
 			bool fromRS = false;
@@ -187,7 +187,7 @@ namespace DevOpsConnector {
 				length = SqlTypeHelper.b(targetSqlType);
 			}
 			int maxLen = SqlTypeHelper.M(targetSqlType, scale);
-			System.Data.CData.Sql.MetaInfo metaInfo = new System.Data.CData.Sql.MetaInfo(-1, "", "", "", "", "CAST", "CAST", targetSqlType, 0, scale, maxLen, length, false, false, false, true, true, fromRS, false, null, null, null);
+			EvdeFen.Sql.MetaInfo metaInfo = new EvdeFen.Sql.MetaInfo(-1, "", "", "", "", "CAST", "CAST", targetSqlType, 0, scale, maxLen, length, false, false, false, true, true, fromRS, false, null, null, null);
 			CastArgument functionArg = new CastArgument(metaInfo, null);
 			return functionArg;
 		}
@@ -209,8 +209,8 @@ namespace DevOpsConnector {
 			return true;
 		}
 
-		public static int[] GetTypeScalePrecision(System.Data.CData.Sql.SqlFormulaColumn formula) {
-			System.Data.CData.Sql.SqlCollection<System.Data.CData.Sql.SqlExpression> args = formula.GetParameters();
+		public static int[] GetTypeScalePrecision(EvdeFen.Sql.SqlFormulaColumn formula) {
+			EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlExpression> args = formula.GetParameters();
 			object[] wrapped = new object[args.Size()];
 			if (args.Size() >= 2) {
 				wrapped[1] = args.Get(1).Evaluate().GetValueAsString(null);

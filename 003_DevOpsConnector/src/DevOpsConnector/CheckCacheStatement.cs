@@ -9,9 +9,9 @@ namespace DevOpsConnector {
 			}
 		}
 
-		protected internal override System.Data.CData.Sql.IResultSet CreateResultSet() {
+		protected internal override EvdeFen.Sql.IResultSet CreateResultSet() {
 			CheckCacheExecutor cache = new CheckCacheExecutor(requestContext);
-			System.Data.CData.Sql.IResultSet result = cache.R(GetDataAccess(), parser.GetCheckCache());
+			EvdeFen.Sql.IResultSet result = cache.R(GetDataAccess(), parser.GetCheckCache());
 			return result;
 		}
 	}

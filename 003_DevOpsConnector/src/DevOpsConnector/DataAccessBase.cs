@@ -155,7 +155,7 @@ namespace DevOpsConnector
 			// file, an empty row list is returned.
 			settings.Put("@info", "1");
 			string fileName = GetSchemaFilePath(schemaFileName, isTable);
-			ConnectionSettings2 request = ConnectionSettings2.ForSchemaFile(fileName, settings);
+			global::ConnectionSettings2 request = global::ConnectionSettings2.ForSchemaFile(fileName, settings);
 
 			CacheSession session = GetRequestFactory();
 			RowCollection rows = new RowCollection();
@@ -849,7 +849,7 @@ namespace DevOpsConnector
 		protected internal ItemList<DataRow2> ExecuteBatch(IDataStatement stmt, SQLQuery query, QueryParameterCollection parameters, int maxRows, object state, ObjectDictionary settings, int flags, ConnectionFlag flag)
 		{
 			RowCollection rows = new RowCollection();
-			ConnectionSettings2 request = new ConnectionSettings2(stmt, query, parameters, maxRows, state, flags, flag, settings);
+			global::ConnectionSettings2 request = new global::ConnectionSettings2(stmt, query, parameters, maxRows, state, flags, flag, settings);
 			IRequestContext context = GetRequestFactory().CreateContext(request, rows);
 			global::DataAccessBase executor = this.CreateRequestSender(context, state, settings);
 			RetryingDataAccess retrying = new RetryingDataAccess(this.connection, executor);
@@ -996,7 +996,7 @@ namespace DevOpsConnector
         /// Synced mode uses a context with no row collection. Sequential mode collects rows into
         /// its own collection.
         /// </summary>
-        internal IPageReader CreatePagingResult(int mode, ConnectionSettings2 request)
+        internal IPageReader CreatePagingResult(int mode, global::ConnectionSettings2 request)
 		{
             if ((mode & PagingModeFlags.Synced) > 0) {
                 return new SyncedRowSource(this, this.connection, this.GetRequestFactory().CreateContext(request, null), request.GetStatement(), request.GetQuery(), request.GetParameters(), request.GetContext(), request.GetOptions());
@@ -1009,7 +1009,7 @@ namespace DevOpsConnector
 		{
 			bool disableThreading = stmt.GetDisableThreading();
 			PagingModeFlags pagingMode = (PagingModeFlags)this.connection.GetOptionOrDefault(DbOptions.PagingMode, (object)PagingModeFlags.Default);
-			ConnectionSettings2 request = new ConnectionSettings2(stmt, query, parameters, maxRows, batchId, code, ConnectionFlag.Paged, settings);
+			global::ConnectionSettings2 request = new global::ConnectionSettings2(stmt, query, parameters, maxRows, batchId, code, ConnectionFlag.Paged, settings);
 			int mode = pagingMode.GetMode(this.connection, query);
 			// With threading disabled, the combined mode starts from the Initial mode instead of
 			// the computed one.

@@ -1,3 +1,4 @@
+using EvdeFen.Sql;
 using System;
 using System.Data.CData;
 
@@ -91,7 +92,7 @@ namespace DevOpsConnector
       /// <summary>
       /// Rows are deleted only when a query cache was opened; otherwise the row is skipped.
       /// </summary>
-      public virtual void DispatchDeleteRow(DataRow2 row)
+      public virtual void Dispatch(DataRow2 row)
       {
          if (!ReferenceEquals(this.Repository, null))
          {

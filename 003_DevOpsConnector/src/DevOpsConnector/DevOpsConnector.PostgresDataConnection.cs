@@ -6,7 +6,7 @@ namespace DevOpsConnector
 	/// Minimal connection that serves properties, a logger and date/time conversion settings; most
 	/// other members throw "Not implemented".
 	/// </summary>
-	internal class PostgresDataConnection : DataConnection, EvdeFen.Sql.IDataConnection, IConnectionProperties
+	internal partial class PostgresDataConnection : DataConnection, EvdeFen.Sql.IDataConnection, IConnectionProperties
 	{
 		private EvdeFen.Sql.IDataConnection innerConnection;
 		private ConnectionSettings3 dateTimeSettings;

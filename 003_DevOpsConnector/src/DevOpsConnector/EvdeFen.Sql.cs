@@ -1,3 +1,4 @@
+using EvdeFen.Sql;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -8,7 +9,7 @@ using System.Threading;
 
 #pragma warning disable 109
 namespace DevOpsConnector {
-  internal class DevOpsConnection : DataConnection, EvdeFen.Sql.IDataConnection, IConnectionProperties {
+  internal partial class DevOpsConnection : DataConnection, EvdeFen.Sql.IDataConnection, IConnectionProperties {
     private static CacheDictionary<string, bool> supportedOperations;
     protected internal ISessionInfo CacheProvider;
     protected internal DevOpsConnection.ConnectionSettings Options;

@@ -1,3 +1,5 @@
+using EvdeFen.Sql;
+
 namespace DevOpsConnector {
 internal sealed class PagedDataReader: IPageReader, IRecordSource, IResultReader {
 	private int rowOffset;

@@ -1,3 +1,4 @@
+using EvdeFen.Sql;
 using System;
 using System.Text;
 

@@ -9,20 +9,20 @@ namespace DevOpsConnector {
 			}
 		}
 
-		protected internal override System.Data.CData.Sql.IResultSet CreateResultSet() {
+		protected internal override EvdeFen.Sql.IResultSet CreateResultSet() {
 			if (requestContext.Pv()) {
-				return new ResultSetBuilder(requestContext, null).E(new System.Data.CData.Sql.ColumnInfo[0], new ValueList<ChangeList>()).n();
+				return new ResultSetBuilder(requestContext, null).E(new EvdeFen.Sql.ColumnInfo[0], new ValueList<ChangeList>()).n();
 			}
 
-			System.Data.CData.Sql.SqlLoadMemoryQueryStatement loadMemoryQuery = parser.GetLoadMemoryQuery();
-			System.Data.CData.Sql.SqlStatement statement = System.Data.CData.Sql.SqlParser.Parse(loadMemoryQuery.GetQuery()).GetStatement();
-			System.Data.CData.Sql.SqlCacheStatement cacheStatement = new System.Data.CData.Sql.SqlCacheStatement(null);
-			cacheStatement.SetTable(new System.Data.CData.Sql.SqlTable(statement.GetTableName()));
+			EvdeFen.Sql.SqlLoadMemoryQueryStatement loadMemoryQuery = parser.GetLoadMemoryQuery();
+			EvdeFen.Sql.SqlStatement statement = EvdeFen.Sql.SqlParser.Parse(loadMemoryQuery.GetQuery()).GetStatement();
+			EvdeFen.Sql.SqlCacheStatement cacheStatement = new EvdeFen.Sql.SqlCacheStatement(null);
+			cacheStatement.SetTable(new EvdeFen.Sql.SqlTable(statement.GetTableName()));
 			cacheStatement.SetCacheStatement(statement);
 			CacheExecutor cs = new CacheExecutor(false);
 			cs.SetDataAccess(requestContext.xm(false));
 			cs.SetContext(requestContext);
-			cs.SetParser(new System.Data.CData.Sql.SqlParser(cacheStatement));
+			cs.SetParser(new EvdeFen.Sql.SqlParser(cacheStatement));
 			cs.SetResultType(1);
 			cs.ResolveCacheTable();
 			return cs.ExecuteQuery2(parameters);

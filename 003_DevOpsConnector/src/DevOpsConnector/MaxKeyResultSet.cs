@@ -1,8 +1,10 @@
+using EvdeFen.Sql;
+
 namespace DevOpsConnector {
-	sealed class MaxKeyResultSet : System.Data.CData.Sql.IResultSet {
+	sealed class MaxKeyResultSet : EvdeFen.Sql.IResultSet {
 		private MergeOptions options;
-		private System.Data.CData.Sql.IResultSet result;
-		private System.Data.CData.Sql.ColumnInfo[] columns;
+		private EvdeFen.Sql.IResultSet result;
+		private EvdeFen.Sql.ColumnInfo[] columns;
 		private bool isMemory;
 		private object lastKey;
 		private string[] keyColumns;
@@ -12,7 +14,7 @@ namespace DevOpsConnector {
 		private int keyDataType = 6;
 		private bool buildKeys = false;
 
-		public MaxKeyResultSet(System.Data.CData.Sql.IResultSet result, MergeOptions sqlQuery, bool isMemory) {
+		public MaxKeyResultSet(EvdeFen.Sql.IResultSet result, MergeOptions sqlQuery, bool isMemory) {
 			this.result = result;
 			this.options = sqlQuery;
 			this.isMemory = isMemory;
@@ -64,11 +66,11 @@ namespace DevOpsConnector {
 		///  Returns the set of metadata for the set of columns
 		/// </summary>
 		/// <returns>array of metadata</returns>
-		public System.Data.CData.Sql.ColumnInfo[] GetMetadata() {
+		public EvdeFen.Sql.ColumnInfo[] GetMetadata() {
 			if (columns == null) {
 				if (isMemory) {
-					System.Data.CData.Sql.ColumnInfo[] metadata = result.GetMetadata();
-					System.Data.CData.Sql.ColumnInfo[] newMetadata = new System.Data.CData.Sql.ColumnInfo[metadata.Length - 1];
+					EvdeFen.Sql.ColumnInfo[] metadata = result.GetMetadata();
+					EvdeFen.Sql.ColumnInfo[] newMetadata = new EvdeFen.Sql.ColumnInfo[metadata.Length - 1];
 					for (int i = 0, j = 0; i < metadata.Length; i++) {
 						if (!StringUtil.yr(metadata[i].GetColumnName(), options.bwg)) {
 							newMetadata[j++] = metadata[i];
@@ -127,7 +129,7 @@ namespace DevOpsConnector {
 			return affectNum;
 		}
 
-		public void AddNextPageWatcher(System.Data.CData.Sql.INextPageWatcher watcher) {
+		public void AddNextPageWatcher(EvdeFen.Sql.INextPageWatcher watcher) {
 			result.AddNextPageWatcher(watcher);
 		}
 
@@ -145,13 +147,13 @@ namespace DevOpsConnector {
 			if (options.E) {
 				keyDataType = 16;
 			} else if (keyColumnIndex > -1) {
-				System.Data.CData.Sql.ColumnInfo[] metadata = result.GetMetadata();
+				EvdeFen.Sql.ColumnInfo[] metadata = result.GetMetadata();
 				keyDataType = metadata[keyColumnIndex].GetDataType();
 			}
 		}
 
 		private void FindKeyColumn() {
-			System.Data.CData.Sql.ColumnInfo[] metadata = result.GetMetadata();
+			EvdeFen.Sql.ColumnInfo[] metadata = result.GetMetadata();
 			for (int i = 0; i < metadata.Length; i++) {
 				if ((metadata[i].GetColumnAlias() != null && StringUtil.yr(options.bwg, metadata[i].GetColumnAlias()))
 						|| StringUtil.yr(options.bwg, metadata[i].GetColumnName())) {
@@ -211,7 +213,7 @@ namespace DevOpsConnector {
 		}
 
 		private void ResolveKeyIndexes() {
-			System.Data.CData.Sql.ColumnInfo[] metadata = result.GetMetadata();
+			EvdeFen.Sql.ColumnInfo[] metadata = result.GetMetadata();
 			for (int i = 0; i < keyColumns.Length; i++) {
 				for (int j = 0; j < metadata.Length; j++) {
 					if (StringUtil.yr(keyColumns[i], metadata[j].GetColumnName())) {

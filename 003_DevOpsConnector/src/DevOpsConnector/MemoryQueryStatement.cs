@@ -9,11 +9,11 @@ namespace DevOpsConnector {
 			}
 		}
 
-		protected internal override System.Data.CData.Sql.IResultSet CreateResultSet() {
-			System.Data.CData.Sql.IDataAccess dataAccess = requestContext.xm(false);
+		protected internal override EvdeFen.Sql.IResultSet CreateResultSet() {
+			EvdeFen.Sql.IDataAccess dataAccess = requestContext.xm(false);
 			string memoryQueryStr = parser.GetMemoryQuery().GetQuery();
-			statement = dataAccess.CreateStatement(new System.Data.CData.Sql.SQLQuery(new System.Data.CData.Sql.SqlParser(memoryQueryStr, null, System.Data.CData.Sql.StatementType.SELECT), 1));
-			System.Data.CData.Sql.IResultSet result = dataAccess.ExecuteQuery(statement, parameters, 0);
+			statement = dataAccess.CreateStatement(new EvdeFen.Sql.SQLQuery(new EvdeFen.Sql.SqlParser(memoryQueryStr, null, EvdeFen.Sql.StatementType.SELECT), 1));
+			EvdeFen.Sql.IResultSet result = dataAccess.ExecuteQuery(statement, parameters, 0);
 			return result;
 		}
 	}

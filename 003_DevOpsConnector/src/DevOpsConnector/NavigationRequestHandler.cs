@@ -73,7 +73,7 @@ namespace DevOpsConnector
 			return value;
 		}
 
-		public void Complete(DataRow2 responses)
+		public void Dispatch(DataRow2 responses)
 		{
 
 			this.dcm.Dj();

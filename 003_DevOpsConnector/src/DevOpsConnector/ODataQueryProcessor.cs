@@ -1,3 +1,4 @@
+using EvdeFen.Sql;
 using System;
 
 namespace DevOpsConnector
@@ -846,7 +847,7 @@ namespace DevOpsConnector
         /// Buffers one row: the row received earlier is emitted, and the new one waits. This delay
         /// lets the final row be flushed with flush set.
         /// </summary>
-        public virtual void SwitchRequest(DataRow2 row)
+        public virtual void Dispatch(DataRow2 row)
         {
             PrepareRequest(Options.H, row);
             ProcessRow(pendingRow, false);

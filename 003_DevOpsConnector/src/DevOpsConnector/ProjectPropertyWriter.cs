@@ -1,3 +1,5 @@
+using EvdeFen.Sql;
+
 namespace DevOpsConnector
 {
     internal class ProjectPropertyWriter : AzureDevOpsCommand, IOperation

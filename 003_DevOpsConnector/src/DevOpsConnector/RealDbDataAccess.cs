@@ -8,6 +8,7 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using EvdeFen.Sql;
+using StatementType = EvdeFen.Sql.StatementType;
 
 namespace DevOpsConnector {
 	//----< Implements the RealDB data access layer.
@@ -1290,6 +1291,19 @@ namespace DevOpsConnector {
 
 			return j;
 		}
+
+		/// <summary>
+		/// The invariant name of the ADO.NET provider this access loads.
+		/// </summary>
+		public string GetDriverName() {
+			return queryProcessor == null ? null : queryProcessor.S();
+		}
+
+		public void SetSession(object session) {
+			this.session = session;
+		}
+
+		private object session;
 
 		public ObjectDictionary GetConnectionProperties() {
 			var j = GetParentAccess();

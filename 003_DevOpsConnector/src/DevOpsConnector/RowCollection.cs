@@ -16,7 +16,7 @@ namespace DevOpsConnector
 		/// <summary>
 		/// Each row is marked through UY(true) before it is stored.
 		/// </summary>
-		public void AddRow(DataRow2 row)
+		public void Dispatch(DataRow2 row)
 		{
 			((MutableRow)row).UY(true);
 

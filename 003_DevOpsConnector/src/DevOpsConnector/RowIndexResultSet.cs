@@ -1,10 +1,10 @@
 namespace DevOpsConnector {
-	sealed class RowIndexResultSet : System.Data.CData.Sql.IResultSet {
-		private System.Data.CData.Sql.IResultSet source;
-		private System.Data.CData.Sql.ColumnInfo[] columns;
+	sealed class RowIndexResultSet : EvdeFen.Sql.IResultSet {
+		private EvdeFen.Sql.IResultSet source;
+		private EvdeFen.Sql.ColumnInfo[] columns;
 		private int rowIndex = 0;
 
-		public RowIndexResultSet(System.Data.CData.Sql.IResultSet result) {
+		public RowIndexResultSet(EvdeFen.Sql.IResultSet result) {
 			source = result;
 		}
 
@@ -32,17 +32,17 @@ namespace DevOpsConnector {
 		///  Returns the set of metadata for the set of columns
 		/// </summary>
 		/// <returns>array of metadata</returns>
-		public System.Data.CData.Sql.ColumnInfo[] GetMetadata() {
+		public EvdeFen.Sql.ColumnInfo[] GetMetadata() {
 			if (columns == null) {
-				System.Data.CData.Sql.ColumnInfo[] metadata = source.GetMetadata();
-				System.Data.CData.Sql.ColumnInfo[] newMetadata = new System.Data.CData.Sql.MetaInfo[metadata.Length + 1 /* for temp table row index column */];
+				EvdeFen.Sql.ColumnInfo[] metadata = source.GetMetadata();
+				EvdeFen.Sql.ColumnInfo[] newMetadata = new EvdeFen.Sql.MetaInfo[metadata.Length + 1 /* for temp table row index column */];
 				int ordinalNum = metadata[0].GetOrdinal();
 				for (int i = 0; i < metadata.Length; i++) {
 					newMetadata[i] = metadata[i];
 					ordinalNum = metadata[i].GetOrdinal() > ordinalNum ? metadata[i].GetOrdinal() : ordinalNum;
 				}
 				// using column name with cdc at front just in case underlying data source has column with the same name
-				newMetadata[metadata.Length] = new System.Data.CData.Sql.MetaInfo(ordinalNum + 1, metadata[0].GetCatalogName(), metadata[0].GetSchemaName(), metadata[0].GetTableName(), metadata[0].GetTableName(), "_cdc_temp_table_row_index", "_cdc_temp_table_row_index", 11, 0, 10, 0, 0, false, false, false, false, true, true, true, "", null, null);
+				newMetadata[metadata.Length] = new EvdeFen.Sql.MetaInfo(ordinalNum + 1, metadata[0].GetCatalogName(), metadata[0].GetSchemaName(), metadata[0].GetTableName(), metadata[0].GetTableName(), "_cdc_temp_table_row_index", "_cdc_temp_table_row_index", 11, 0, 10, 0, 0, false, false, false, false, true, true, true, "", null, null);
 				columns = newMetadata;
 			}
 			return columns;
@@ -97,7 +97,7 @@ namespace DevOpsConnector {
 			return affected;
 		}
 
-		public void AddNextPageWatcher(System.Data.CData.Sql.INextPageWatcher watcher) {
+		public void AddNextPageWatcher(EvdeFen.Sql.INextPageWatcher watcher) {
 			source.AddNextPageWatcher(watcher);
 		}
 	}

@@ -41,7 +41,7 @@ namespace DevOpsConnector
         /// Each result row delivered through the sink triggers dcm.Dj(). The row itself is not
         /// used.
         /// </summary>
-        public void CompleteResult(DataRow2 row)
+        public void Dispatch(DataRow2 row)
         {
             dcm.Dj();
         }

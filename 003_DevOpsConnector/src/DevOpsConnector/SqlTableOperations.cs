@@ -55,7 +55,7 @@ namespace DevOpsConnector {
 
 				// The UNSIGNED form is used only when the type map supports it and the isUnsigned
 				// extra info reads as true. Missing info counts as false.
-				if(statement.GetTypeMap().SupportsUnsigned && StringUtil.ToBoolean(ci.GetExtraInfo("isUnsigned"), false)) {
+				if(statement.GetTableOptions().SupportsUnsigned && StringUtil.ToBoolean(ci.GetExtraInfo("isUnsigned"), false)) {
 					cd.DataType = ToUnsignedTypeName(cd.DataType);
 				}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using EvdeFen.Sql;
+using StatementType = EvdeFen.Sql.StatementType;
 
 namespace DevOpsConnector {
 //
@@ -280,7 +281,7 @@ internal class StoredProcedureCommand:StatementBase {
 			}
 		}
 		RowCollection rows = new RowCollection();
-		IRequestContext context = session.k(ConnectionSettings2.X(table.GetName(), inputs), rows);
+		IRequestContext context = session.k(global::ConnectionSettings2.X(table.GetName(), inputs), rows);
 		session.E(context, entry);
 		IResultSet resultSet = new ResultSetBuilder(requestContext, null).E(new EvdeFen.Sql.ColumnInfo[0], new ValueList<ChangeList>()).n();
 		return resultSet;

@@ -134,7 +134,7 @@ namespace DevOpsConnector {
     /// </summary>
     internal interface IDataAccessor : EvdeFen.Sql.IDataAccess {
         ObjectDictionary GetConnectionProperties();
-        TableOptions GetTypeMap();
+        TableOptions GetTableOptions();
         string GetDriverName();
         void SetSession(object session);
     }
@@ -142,7 +142,7 @@ namespace DevOpsConnector {
         object ConvertValue(object value, MergeOptions options);
     }
     internal interface ITransferEngine {
-        MergeResult Bind(EvdeFen.Sql.IResultSet resultSet, EvdeFen.Sql.SqlTable table, MergeOptions options);
+        MergeResult WriteRows(EvdeFen.Sql.IResultSet resultSet, EvdeFen.Sql.SqlTable table, MergeOptions options);
     }
     /// <summary>
     /// ILogSink is necessarily an interface. Implementers provide its members in addition to the
@@ -224,6 +224,29 @@ namespace DevOpsConnector {
         string GetField(int index);
         string GetFieldPart(int index, int part);
         int GetFieldCount(int index);
+        string Dz(string name);
+        object Dz();
+        void KU(string name, string value);
+        string KD(string name, int index);
+        void pD(string name, string value, int index);
+        void KA(string name, string value);
+        int Ut(string name);
+        string[] UV(string pattern);
+        string[] DC();
+        bool Df();
+        ObjectDictionary Dm();
+        string GetValue(string name);
+        void SetValue(string name, string value);
+        string GetString(string name);
+        void Put(string name, string value);
+        int GetValueCount(string name);
+        string GetValueAt(string name, int index);
+        string[] GetKeys();
+        void SetInsert(bool insert);
+        void SetColumnIndexes(ObjectDictionary columnIndexes);
+        void SetValues(ChangeList values);
+        void SetKeepMetadata(bool keep);
+        void Ux(string name);
     }
     internal interface IResultSink2 {
         void Begin(IRequestContext context);

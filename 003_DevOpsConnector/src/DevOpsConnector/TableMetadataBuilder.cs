@@ -138,7 +138,7 @@ namespace DevOpsConnector
 		/// Update datarow requests with resource data
 		/// </summary>
 		/// <param name="resource"> the current XML resource tag </param>
-		public virtual void AddTable(DataRow2 resource)
+		public virtual void Dispatch(DataRow2 resource)
 		{
 			if (columnsPending)
 			{

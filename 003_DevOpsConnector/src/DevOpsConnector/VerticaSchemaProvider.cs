@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.Common;
 
 using EvdeFen.Sql;
+using StatementType = EvdeFen.Sql.StatementType;
 
 
 namespace DevOpsConnector {

@@ -1,3 +1,5 @@
+using EvdeFen.Sql;
+
 namespace DevOpsConnector
 {
 

@@ -1310,12 +1310,12 @@ namespace DevOpsConnector
 
 
 
-  internal class RetryingDataAccess : DataAccessBase
+  internal class RetryingDataAccess : global::DataAccessBase
   {
 
     // Public
 
-    public RetryingDataAccess(EvdeFen.Sql.IDataConnection conn, DataAccessBase service)
+    public RetryingDataAccess(EvdeFen.Sql.IDataConnection conn, global::DataAccessBase service)
     {
       connection = conn;
 
@@ -1543,7 +1543,7 @@ namespace DevOpsConnector
     private int maxRetries;    // Max retry attempts, this value indicates how many times a retry will be done when DataAccess 
                         // fails somehow
     private int connectionErrors;
-    private DataAccessBase inner;
+    private global::DataAccessBase inner;
     private ItemList<EmptyIteratorException> errors; // list of exceptions
 
     private bool RetriesExhausted()

@@ -1,0 +1,7 @@
+using System;
+
+namespace DevOpsConnector {
+	internal enum CacheStatus {
+		COMPLETE
+	}
+}

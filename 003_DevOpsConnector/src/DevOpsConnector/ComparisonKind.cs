@@ -1,0 +1,7 @@
+using System;
+
+namespace DevOpsConnector {
+	internal enum ComparisonKind {
+		Normalize
+	}
+}

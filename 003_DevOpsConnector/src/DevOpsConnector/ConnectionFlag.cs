@@ -1,0 +1,10 @@
+using System;
+
+namespace DevOpsConnector {
+	internal enum ConnectionFlag {
+		Metadata,
+		Paged,
+		Query,
+		Reconnect
+	}
+}

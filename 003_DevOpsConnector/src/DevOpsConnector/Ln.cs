@@ -1,0 +1,11 @@
+namespace DevOpsConnector {
+	/// <summary>
+	/// Flags of a metadata request (set by the caller, read by the list it makes).
+	/// </summary>
+	internal class Ln {
+		public bool T;
+		public bool d;
+		public bool h;
+		public bool l;
+	}
+}

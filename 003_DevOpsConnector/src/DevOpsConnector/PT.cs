@@ -1,0 +1,32 @@
+using System;
+
+namespace DevOpsConnector {
+	/// <summary>
+	/// One filter of a metadata list: the kind N (0 none, 1 exact name, 2 LIKE pattern, 6 exact
+	/// value, 1001/1002 the collections' own tests), the value V and the field it tests. k builds
+	/// the filter for a catalog/schema/table argument.
+	/// </summary>
+	internal class PT {
+		public int N;
+		public string V;
+		public string Escape;
+		public string Field;
+
+		public PT(int kind, string value, string escape, string field) {
+			this.N = kind;
+			this.V = value;
+			this.Escape = escape;
+			this.Field = field;
+		}
+
+		/// <summary>
+		/// No value gives kind 0; a value holding % or _ gives a LIKE pattern (2) when patterns are
+		/// allowed; any other value an exact name (1).
+		/// </summary>
+		public static PT k(string value, string field, bool allowPatterns) {
+			if (value == null) return new PT(0, null, null, field);
+			if (allowPatterns && value.IndexOfAny(new[] { '%', '_' }) >= 0) return new PT(2, value, null, field);
+			return new PT(1, value, null, field);
+		}
+	}
+}

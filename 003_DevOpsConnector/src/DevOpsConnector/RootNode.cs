@@ -1,0 +1,7 @@
+using System;
+using EvdeFen.Sql;
+
+namespace DevOpsConnector {
+	internal class RootNode {
+	}
+}

@@ -1,0 +1,17 @@
+using System;
+using EvdeFen.Sql;
+
+namespace DevOpsConnector {
+	internal class VerticalSliceInfo {
+		/// <summary>
+		/// How a column slices a query: one value per query (Identity), a list of values
+		/// (Column), or not at all (Skip).
+		/// </summary>
+		internal enum Dh {
+			Identity,
+			Column,
+			Skip
+		}
+
+	}
+}
