@@ -27,6 +27,8 @@ namespace BackEnd
                 { "ConnectorMetadata", cs => new System.Data.CData.Excel.ExcelConnection(cs) },
                 { "005", cs => new System.Data.CData.HubSpot.HubSpotConnection(cs) },
                 { "dho210N", cs => new System.Data.CData.HubSpot.HubSpotConnection(cs) },
+                { "007", cs => new System.Data.CData.MicrosoftProject.MicrosoftProjectConnection(cs) },
+                { "cos210O", cs => new System.Data.CData.MicrosoftProject.MicrosoftProjectConnection(cs) },
                 { "009", cs => new System.Data.CData.OData.ODataConnection(cs) },
                 { "rds210v", cs => new System.Data.CData.OData.ODataConnection(cs) },
             };

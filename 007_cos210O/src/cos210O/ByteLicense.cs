@@ -5,7 +5,7 @@ namespace cos210O
 	/// <summary>
 	/// License that holds a raw key; Dispose drops the reference.
 	/// </summary>
-	internal sealed class ByteLicense : License
+	internal class ByteLicense : License
 	{
 		public byte[] Key;
 

@@ -4,6 +4,7 @@ using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Data.CData.MicrosoftProject;
+using cos210O;
 
 namespace System.Data.CData.MicrosoftProject {
 /// <summary>

@@ -1,0 +1,10 @@
+using System;
+
+namespace cos210O {
+	/// <summary>
+	/// The service metadata: its schemas (I).
+	/// </summary>
+	internal class RgP {
+		public gBj<Rjo> I = new gBj<Rjo>();
+	}
+}

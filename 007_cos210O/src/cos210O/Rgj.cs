@@ -1,0 +1,21 @@
+using System;
+
+namespace cos210O {
+	/// <summary>
+	/// Reads one entity at the request URL (httpmethod, GET by default) and pushes it as an item.
+	/// </summary>
+	internal class Rgj : ql {
+		public void lj(jBV context) {
+			jxh request = context.FR();
+			Bc.Dm(context.Fe(), request, false);
+			request.RF("method", Bc.Dx(request.Fj("httpmethod"), "GET"));
+			request.RF("repeatElementXPath", "/");
+			request.RF("setcustompaths", "");
+			context.Pu(new RUn(), request);
+		}
+
+		public string eI() {
+			return "";
+		}
+	}
+}

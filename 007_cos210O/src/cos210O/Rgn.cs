@@ -1,0 +1,28 @@
+using System;
+
+namespace cos210O {
+	/// <summary>
+	/// Reads the service document at the request URL: one item per entity set, with its name,
+	/// its address (href) and its kind.
+	/// </summary>
+	internal class Rgn : ql {
+		public void lj(jBV context) {
+			jxh request = context.FR();
+			Bc.Dm(context.Fe(), request, false);
+			request.RF("method", "GET");
+			request.RF("repeatElementXPath", "/json/value");
+			request.RF("setcustompaths", "/json/value");
+			foreach (jxh set in context.PI(new RUn(), request)) {
+				jxh item = context.FR();
+				item.RF("name", set.Fj("name"));
+				item.RF("href", set.Fj("url"));
+				item.RF("kind", Bc.Dx(set.Fj("kind"), "EntitySet"));
+				context.PushItem(item);
+			}
+		}
+
+		public string eI() {
+			return "";
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using cos210O;
+using System;
+using EvdeFen.Sql;
+
+namespace EvdeFen.Tabular {
+	/// <summary>Base of the connection test (RRe): the part of jzB it needs.</summary>
+	internal class Rnf : jzB {
+		public virtual void eF(jxh item) {
+		}
+}
+}

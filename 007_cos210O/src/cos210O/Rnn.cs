@@ -1,0 +1,174 @@
+using System;
+using System.Globalization;
+using System.Xml;
+using cos210O;
+
+namespace cos210O {
+	/// <summary>
+	/// Base of the column listings: m reads the service metadata ($metadata beside the request
+	/// URL) into schemas, entity types and entity sets, Rj walks them, w turns the properties of
+	/// one entity type into columns of a table and tw pushes each column as a row (ColumnName,
+	/// TableName, DataType, ColumnSize, IsKey, IsNullable, IsReadOnly, Description, the service name
+	/// and type, other:internalkey for the entity's own keys, and the extra values of the column).
+	/// </summary>
+	internal class Rnn : jzB {
+		/// <summary>The columns of the table being listed.</summary>
+		public gBj<Rjj> dbc = new gBj<Rjj>();
+
+		/// <summary>Reads the service metadata and lists the columns.</summary>
+		public void m(jBV context) {
+			string url = cze.Fj("url") ?? "";
+			cze.RF("url", url + (url.EndsWith("/") ? "" : "/") + "$metadata");
+			cze.RF("method", "GET");
+			RgP metadata = Read(context);
+			Rj(metadata, context);
+		}
+
+		private RgP Read(jBV context) {
+			jxh request = context.FR();
+			Bc.Dm(cze, request, false);
+			EvdeFen.Http.jK settings = new EvdeFen.Http.jK(request);
+			settings.JN("application/xml");
+			string token = request.Fj("token");
+			if (!Bc.EE(token)) {
+				settings.y("Bearer " + token);
+			}
+			MetadataReader reader = new MetadataReader();
+			EvdeFen.Http.gW http = new EvdeFen.Http.gW(settings);
+			http.E(reader);
+			try {
+				http.U("GET");
+			} finally {
+				http.J();
+			}
+			string text = reader.Text();
+			XmlDocument document = new XmlDocument();
+			document.LoadXml(text);
+			RgP metadata = new RgP();
+			foreach (XmlElement schemaElement in document.GetElementsByTagName("Schema")) {
+				Rjo schema = new Rjo();
+				schema.E = schemaElement.GetAttribute("Namespace");
+				metadata.I.Add(schema);
+				foreach (XmlElement typeElement in schemaElement.GetElementsByTagName("EntityType")) {
+					RgD type = new RgD();
+					type.H = typeElement.GetAttribute("Name");
+					type.P.C = typeElement.GetAttribute("BaseType");
+					foreach (XmlElement key in typeElement.GetElementsByTagName("PropertyRef")) {
+						type.P.u.Add(key.GetAttribute("Name"));
+					}
+					foreach (XmlElement property in typeElement.GetElementsByTagName("Property")) {
+						Rjj column = new Rjj();
+						column.f = property.GetAttribute("Name");
+						column.L = column.f;
+						column.E = property.GetAttribute("Type");
+						column.H = !"false".Equals(property.GetAttribute("Nullable"), StringComparison.OrdinalIgnoreCase);
+						column.R = type.P.u.Contains(column.f);
+						column.Y = type.H;
+						int size;
+						column.O = int.TryParse(property.GetAttribute("MaxLength"), NumberStyles.Integer, CultureInfo.InvariantCulture, out size) ? size : 0;
+						type.P.P.T(column.f, column);
+					}
+					schema.des.T(schema.E + "." + type.H, type);
+				}
+			}
+			foreach (Rjo schema in metadata.I) {
+				foreach (XmlElement schemaElement in document.GetElementsByTagName("Schema")) {
+					if (schemaElement.GetAttribute("Namespace") != schema.E) {
+						continue;
+					}
+					foreach (XmlElement setElement in schemaElement.GetElementsByTagName("EntitySet")) {
+						RgD set = new RgD();
+						set.H = setElement.GetAttribute("Name");
+						RgD type = FindType(metadata, setElement.GetAttribute("EntityType"));
+						if (type != null) {
+							set.P = type.P;
+						}
+						schema.T.Add(set);
+					}
+				}
+			}
+			return metadata;
+		}
+
+		private static RgD FindType(RgP metadata, string fullName) {
+			foreach (Rjo schema in metadata.I) {
+				RgD type = schema.des.n(fullName);
+				if (type != null) {
+					return type;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>Lists the columns of every entity set the service has.</summary>
+		protected internal virtual void Rj(RgP metadata, jBV context) {
+			foreach (Rjo schema in metadata.I) {
+				foreach (RgD set in schema.T) {
+					w(metadata, context, set.H, set.P, schema, set, set.P.u);
+				}
+			}
+		}
+
+		/// <summary>Turns the properties of the entity type (and of its base types) into the columns of the table.</summary>
+		public void w(RgP metadata, jBV context, string tableName, EntityTypeInfo type, Rjo schema, RgD set, gBj<string> keys) {
+			EntityTypeInfo current = type;
+			int depth = 0;
+			while (current != null && depth++ < 10) {
+				foreach (Rjj property in current.P.Values) {
+					Rjj column = new Rjj();
+					column.f = property.f;
+					column.L = property.L;
+					column.E = property.E;
+					column.H = property.H;
+					column.O = property.O;
+					column.Y = property.Y;
+					column.A = tableName;
+					column.V = schema.E;
+					column.R = keys != null && keys.Contains(property.f);
+					dbc.Add(column);
+					tw(column);
+				}
+				RgD baseType = string.IsNullOrEmpty(current.C) ? null : FindType(metadata, current.C);
+				current = baseType == null ? null : baseType.P;
+			}
+		}
+
+		/// <summary>Pushes the column as a row.</summary>
+		protected internal virtual void tw(Rjj column) {
+			I.Pw("ColumnName", column.f);
+			I.Pw("TableName", column.A);
+			I.Pw("DataType", column.E);
+			I.Pw("ColumnSize", column.O.ToString(CultureInfo.InvariantCulture));
+			I.Pw("IsKey", column.R ? "true" : "false");
+			I.Pw("IsNullable", column.H ? "true" : "false");
+			I.Pw("IsReadOnly", column.S ? "true" : "false");
+			I.Pw("Description", column.o);
+			I.Pw("other:internalname", column.L);
+			I.Pw("other:internaldatatype", column.E);
+			// The keys of the entity type itself (not the keys of its parent) address one entity.
+			if (column.R && (column.W == null || !column.W.ContainsKey("other:parentkeys"))) {
+				I.Pw("other:internalkey", "true");
+			}
+			I.FO();
+		}
+
+		/// <summary>Lists a table under the name of another (compile-only: the listings here run with q off).</summary>
+		public void c(string tableName, string realName, string schemaName) {
+		}
+
+		/// <summary>Collects the text of the metadata response.</summary>
+		private sealed class MetadataReader : EvdeFen.Http.gU {
+			private readonly System.IO.MemoryStream body = new System.IO.MemoryStream();
+
+			public void g(int kind, long position, int count, byte[] data) {
+				if (kind == 1) {
+					body.Write(data, 0, count);
+				}
+			}
+
+			public string Text() {
+				return System.Text.Encoding.UTF8.GetString(body.ToArray());
+			}
+		}
+	}
+}

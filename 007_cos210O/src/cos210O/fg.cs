@@ -1,0 +1,21 @@
+using System;
+using EvdeFen.Sql;
+
+namespace cos210O {
+	/// <summary>
+	/// The part's data connection: the provider options of RRz and the data-access chain that
+	/// RRz builds over the part's operations.
+	/// </summary>
+	internal class fg : Kz {
+		/// <summary>The integration the connection serves ("ado").</summary>
+		internal readonly string integration;
+
+		internal fg(string integration) : base(RRz.f) {
+			this.integration = integration;
+		}
+
+		protected override IDataAccess CreateDataAccess() {
+			return RRz.E(this, DataAccessOptions.Default);
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace EvdeFen.Http {
+	/// <summary>
+	/// Receives the response body of a gW request in chunks; kind 1 is body data.
+	/// </summary>
+	internal interface gU {
+		void g(int kind, long position, int count, byte[] data);
+	}
+}

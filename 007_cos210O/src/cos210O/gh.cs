@@ -1,0 +1,10 @@
+using System;
+
+namespace EvdeFen.Http {
+	/// <summary>
+	/// Receives the response headers of a gW request, one call per header.
+	/// </summary>
+	internal interface gh {
+		void t(string headerName, string headerValue);
+	}
+}

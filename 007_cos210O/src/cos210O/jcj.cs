@@ -1,0 +1,439 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using DevOpsConnector;
+using EvdeFen.Sql;
+
+namespace cos210O {
+	/// <summary>
+	/// The REST data access of the part: it runs the part's operations (RRz.U) in an operation
+	/// context that holds the connection, and turns the rows they push into metadata records.
+	/// The table and view lists are kept per connection once read.
+	/// </summary>
+	internal class jcj : IDataAccess {
+		private const string Prefix = "MELMETRO.MSPROJECTADOOPS.";
+		private static readonly Dictionary<IDataConnection, cI> caches = new Dictionary<IDataConnection, cI>();
+
+		private readonly Kz connection;
+		private readonly DataAccessOptions options;
+		private readonly jen relations;
+		private TableInfo[] tables;
+		private TableInfo[] views;
+		private jxh[] columns;
+
+		private jcj(Kz connection, DataAccessOptions options, jen relations) {
+			this.connection = connection;
+			this.options = options;
+			this.relations = relations;
+		}
+
+		/// <summary>The data access of the connection, with the foreign-key relations the part names.</summary>
+		public static IDataAccess a(IDataConnection connection, DataAccessOptions options, RRV relations) {
+			return new jcj((Kz)connection, options, relations);
+		}
+
+		/// <summary>The values the connection of the context keeps between calls.</summary>
+		public static cI E(jBV context) {
+			IDataConnection connection = RRc.L(context);
+			lock (caches) {
+				cI cache;
+				if (!caches.TryGetValue(connection, out cache)) {
+					cache = new cI();
+					caches[connection] = cache;
+				}
+				return cache;
+			}
+		}
+
+		public static object U(cI cache, string name) {
+			object value;
+			return cache.values.TryGetValue(name, out value) ? value : null;
+		}
+
+		public static void X(cI cache, string name, object value) {
+			cache.values[name] = value;
+		}
+
+		private bool IsODataV1() {
+			return Bc.DY(connection.GetConnectionProperty("schema"), "odataV1");
+		}
+
+		/// <summary>Runs the operation of that name with the input values; the rows it pushes.</summary>
+		internal jxh[] Run(string operationName, jxh input) {
+			Type type = RRz.U.n(Prefix + operationName.ToUpperInvariant());
+			if (type == null) {
+				throw new Uz("500", "Operation not supported: " + operationName);
+			}
+			jBV context = new jBV();
+			context.Ph("connection", connection);
+			return context.PI(Activator.CreateInstance(type, true), input ?? new jxh());
+		}
+
+		public void TestConnection() {
+			Run("PROJECTTESTCONNECTION", null);
+		}
+
+		public TableInfo[] GetTables(string catalog, string schema, string table, string[] types) {
+			bool wantTables = types == null || Array.Exists(types, t => Bc.DY(t, "TABLE"));
+			bool wantViews = types == null || Array.Exists(types, t => Bc.DY(t, "VIEW"));
+			List<TableInfo> result = new List<TableInfo>();
+			if (wantTables && !IsODataV1()) {
+				if (tables == null) {
+					tables = List("PROJECTLISTTABLES", "TABLE");
+				}
+				result.AddRange(tables);
+			}
+			if (wantViews) {
+				if (views == null) {
+					views = List(IsODataV1() ? "ODATAV1LISTVIEWS" : "PROJECTLISTVIEWS", "VIEW");
+				}
+				result.AddRange(views);
+			}
+			if (table != null) {
+				result = result.FindAll(t => Bc.DY(t.GetTableName(), table));
+			}
+			return result.ToArray();
+		}
+
+		private TableInfo[] List(string operationName, string tableType) {
+			jxh input = new jxh();
+			input.RF("tabletype", tableType);
+			List<TableInfo> list = new List<TableInfo>();
+			foreach (jxh row in Run(operationName, input)) {
+				List<string> extras = new List<string>();
+				foreach (string name in row.ListAttrs()) {
+					if (!Bc.DY(name, "TableName") && !Bc.DY(name, "TableType") && !Bc.DY(name, "Description")) {
+						extras.Add(name);
+						extras.Add(row.Fj(name));
+					}
+				}
+				list.Add(new TableInfo(connection.GetCatalogName(), connection.GetSchemaName(), row.Fj("TableName"), Bc.Dx(row.Fj("TableType"), tableType), null, row.Fj("Description"), false, extras));
+			}
+			return list.ToArray();
+		}
+
+		/// <summary>The columns of the table, from the service metadata (listed once per connection).</summary>
+		public ColumnInfo[] GetColumns(string catalog, string schema, string table) {
+			if (columns == null) {
+				columns = Run(IsODataV1() ? "ODATAV1LISTCOLUMNS" : "PROJECTLISTCOLUMNS", null);
+			}
+			List<ColumnInfo> result = new List<ColumnInfo>();
+			foreach (jxh row in columns) {
+				if (table != null && !Bc.DY(row.Fj("TableName"), table)) {
+					continue;
+				}
+				List<string> extras = new List<string>();
+				foreach (string name in row.ListAttrs("other:*")) {
+					extras.Add(name);
+					extras.Add(row.Fj(name));
+				}
+				int size;
+				int.TryParse(row.Fj("ColumnSize"), out size);
+				result.Add(new ColumnInfo(result.Count, connection.GetCatalogName(), connection.GetSchemaName(), row.Fj("TableName"), row.Fj("ColumnName"), (int)EdmType(row.Fj("DataType")), -1, size, 0, 0, false, false, false, Bc.DQ(row.Fj("IsNullable"), true), Bc.DQ(row.Fj("IsReadOnly"), false), Bc.DQ(row.Fj("IsKey"), false), false, row.Fj("Description"), null, extras));
+			}
+			return result.ToArray();
+		}
+
+		/// <summary>The DbType of an EDM type name.</summary>
+		internal static System.Data.DbType EdmType(string edmType) {
+			switch (edmType) {
+				case "Edm.Guid": return System.Data.DbType.Guid;
+				case "Edm.Boolean": return System.Data.DbType.Boolean;
+				case "Edm.Byte": return System.Data.DbType.Byte;
+				case "Edm.Int16": return System.Data.DbType.Int16;
+				case "Edm.Int32": return System.Data.DbType.Int32;
+				case "Edm.Int64": return System.Data.DbType.Int64;
+				case "Edm.Double": return System.Data.DbType.Double;
+				case "Edm.Single": return System.Data.DbType.Single;
+				case "Edm.Decimal": return System.Data.DbType.Decimal;
+				case "Edm.DateTime": case "Edm.DateTimeOffset": return System.Data.DbType.DateTime;
+				case "Edm.Binary": return System.Data.DbType.Binary;
+			}
+			return System.Data.DbType.String;
+		}
+
+		public ForeignKeyInfo[] GetForeignKeys(string catalog, string schema, string table, int keyType) {
+			return relations == null ? new ForeignKeyInfo[0] : relations.GetForeignKeys(catalog, schema, table, keyType);
+		}
+
+		public IDataAccess GetNext() {
+			return null;
+		}
+
+		public int GetIsolationLevel() {
+			return 0;
+		}
+
+		public bool GetAutoCommit() {
+			return true;
+		}
+
+		public CatalogInfo[] GetCatalogs() {
+			return new CatalogInfo[] { new CatalogInfo(connection.GetCatalogName(), null) };
+		}
+
+		public SchemaInfo[] GetSchemas(string catalog) {
+			return new SchemaInfo[] { new SchemaInfo(connection.GetCatalogName(), connection.GetSchemaName(), null) };
+		}
+
+		public PrimaryKeyInfo[] GetPrimaryKeys(string catalog, string schema, string table) {
+			return new PrimaryKeyInfo[0];
+		}
+
+		public IndexInfo[] GetIndexes(string catalog, string schema, string table) {
+			return new IndexInfo[0];
+		}
+
+		/// <summary>The stored procedures: the scripts (.rsb) of the schema that are not hidden.</summary>
+		public SpInfo[] GetProcedures(string catalog, string schema, string procedure) {
+			ScriptResources scripts = ScriptResources.GetForProvider(IsODataV1() ? "ODATAV1" : "ODATAV2");
+			List<SpInfo> procedures = new List<SpInfo>();
+			foreach (string name in scripts.GetScriptNames()) {
+				if (!name.EndsWith(".RSB", StringComparison.OrdinalIgnoreCase)) {
+					continue;
+				}
+				EvdeFen.Script.ScriptDocument script = EvdeFen.Script.ScriptDocument.Parse(name, scripts.GetScript(name));
+				if (script.Info == null || Bc.DQ(script.Info.Settings == null ? null : script.Info.Settings.Get("other:ishidden"), false)) {
+					continue;
+				}
+				if (procedure != null && !Bc.DY(script.Info.Title, procedure)) {
+					continue;
+				}
+				procedures.Add(new SpInfo(connection.GetCatalogName(), connection.GetSchemaName(), script.Info.Title, "PROCEDURE", script.Info.Description, null));
+			}
+			return procedures.ToArray();
+		}
+
+		public SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure) {
+			return new SpParameterInfo[0];
+		}
+
+		public IDataStatement CreateStatement(SQLQuery query) {
+			return new Statement(connection, query);
+		}
+
+		public PreparedResult PrepareQuery(IDataStatement statement) {
+			return null;
+		}
+
+		/// <summary>
+		/// Runs a statement: a SELECT through the search operation (the rows become the result set,
+		/// with the selected columns, or every column for *), an INSERT, UPDATE or DELETE through its
+		/// write operation (check-out, write, publish and check-in on tables under that policy),
+		/// an EXEC through the script of the
+		/// stored procedure (CheckOut, CheckIn, Publish and the OAuth calls run EXECUTEOPERATION).
+		/// </summary>
+		public IResultSet ExecuteQuery(IDataStatement statement, QueryParameterCollection commandParameters, int behavior) {
+			SqlParser parser = statement.GetQuery().GetQuery();
+			if (commandParameters != null) {
+				parser.BindParameters(commandParameters);
+			}
+			jBV context = new jBV();
+			context.Ph("connection", connection);
+			if (parser.GetStatementType() == StatementType.SELECT) {
+				context.Ph("query", parser);
+				Type search = RRz.U.n(Prefix + (IsODataV1() ? "ODATAV1EXECUTESEARCH" : "EXECUTESEARCH"));
+				jxh[] rows = context.PI(Activator.CreateInstance(search, true), new jxh());
+				return new Rows(Columns(parser.GetSelect()), rows, -1);
+			}
+			if (parser.GetExec() != null) {
+				SqlExecStatement exec = parser.GetExec();
+				jxh input = new jxh();
+				input.RF("operationname", exec.GetProcedureName());
+				foreach (SqlColumn argument in exec.GetColumns()) {
+					input.RF(argument.GetColumnName(), argument.GetValueExpr() == null ? null : argument.GetValueExpr().Evaluate().GetValueAsString(null));
+				}
+				jxh[] rows = RunScript(exec.GetProcedureName(), input);
+				List<ColumnInfo> columns = new List<ColumnInfo>();
+				if (rows.Length > 0) {
+					foreach (string name in rows[0].ListAttrs()) {
+						columns.Add(new ColumnInfo(name, (int)System.Data.DbType.String, 2000));
+					}
+				}
+				return new Rows(columns.ToArray(), rows, -1);
+			}
+			string writeOperation = parser.GetStatementType() == StatementType.UPDATE ? "EXECUTEUPDATE" : parser.GetStatementType() == StatementType.DELETE ? "EXECUTEDELETE" : parser.GetInsert() != null ? "EXECUTEINSERT" : null;
+			if (writeOperation != null) {
+				context.Ph("query", parser);
+				Type write = RRz.U.n(Prefix + writeOperation);
+				jxh[] rows = context.PI(Activator.CreateInstance(write, true), new jxh());
+				object affected = context.Fu("rowsaffected");
+				return new Rows(new ColumnInfo[0], rows, affected is int ? (int)affected : rows.Length);
+			}
+			throw new Uz("500", "The statement is not supported: " + parser.GetStatementType() + ".");
+		}
+
+		/// <summary>The part's operations under their names (MELMETRO.MSPROJECTADOOPS.X), as the scripts call them.</summary>
+		private static readonly EvdeFen.Script.ScriptOperationRegistry Operations = RegisterOperations();
+
+		private static EvdeFen.Script.ScriptOperationRegistry RegisterOperations() {
+			EvdeFen.Script.ScriptOperationRegistry registry = new EvdeFen.Script.ScriptOperationRegistry();
+			foreach (KeyValuePair<string, Type> entry in RRz.U) {
+				registry.Register(entry.Key, entry.Value);
+			}
+			return registry;
+		}
+
+		/// <summary>Runs the stored procedure's script (CheckOut.rsb, Publish.rsb...) with the input; the rows it pushes.</summary>
+		private jxh[] RunScript(string procedure, jxh input) {
+			string text = ScriptResources.GetForProvider(IsODataV1() ? "ODATAV1" : "ODATAV2").GetScript(procedure + ".rsb");
+			if (text == null) {
+				throw new Uz("500", "The stored procedure does not exist: " + procedure + ".");
+			}
+			List<jxh> rows = new List<jxh>();
+			jBV context = new jBV();
+			context.Operations = Operations;
+			context.Ph("connection", connection);
+			context.SetInputItem(input);
+			context.SetSink(row => rows.Add((jxh)row));
+			EvdeFen.Script.ScriptDocument.Parse(procedure.ToUpperInvariant() + ".RSB", text).Run(context);
+			return rows.ToArray();
+		}
+
+		/// <summary>The columns of a SELECT: the named ones, or every column of the table for *.</summary>
+		private ColumnInfo[] Columns(SqlQueryStatement select) {
+			ColumnInfo[] all = GetColumns(null, null, select.GetTableName());
+			if (select.IsAsteriskQuery()) {
+				return all;
+			}
+			List<ColumnInfo> columns = new List<ColumnInfo>();
+			foreach (SqlColumn column in select.GetColumns()) {
+				ColumnInfo known = Array.Find(all, c => Bc.DY(c.GetColumnName(), column.GetColumnName()));
+				string alias = column.HasAlias() ? column.GetAlias() : column.GetColumnName();
+				columns.Add(new ColumnInfo(columns.Count, null, null, select.GetTableName(), select.GetTableName(), column.GetColumnName(), alias, known == null ? (int)System.Data.DbType.String : known.GetDataType(), -1, known == null ? 0 : known.GetColumnSize(), 0, 0, false, false, false, true, known != null && known.GetIsReadOnly(), known != null && known.GetIsKey(), false, null, null, known == null ? null : known.GetExtraInfos()));
+			}
+			return columns.ToArray();
+		}
+
+		/// <summary>A statement of the data access: the query and its settings.</summary>
+		private sealed class Statement : IDataStatement {
+			private readonly IDataConnection connection;
+			private SQLQuery query;
+			private QueryParameterCollection parameters;
+			private int timeout;
+			private bool passThrough;
+			private bool disableThreading;
+
+			public Statement(IDataConnection connection, SQLQuery query) {
+				this.connection = connection;
+				this.query = query;
+			}
+
+			public IDataConnection GetConnection() { return connection; }
+			public string GetUserStatementId() { return query == null ? null : query.GetUserStatementId(); }
+			public int GetTimeout() { return timeout; }
+			public void SetTimeout(int value) { timeout = value; }
+			public bool GetQueryPassThrough() { return passThrough; }
+			public void SetQueryPassThrough(bool value) { passThrough = value; }
+			public SQLQuery GetQuery() { return query; }
+			public void SetQuery(SQLQuery value) { query = value; }
+			public QueryParameterCollection GetQueryParameters() { return parameters; }
+			public void SetQueryParameters(QueryParameterCollection value) { parameters = value; }
+			public void Close() { }
+			public void SetDisableThreading(bool value) { disableThreading = value; }
+			public bool GetDisableThreading() { return disableThreading; }
+		}
+
+		/// <summary>The rows of an operation as a result set: each value read by column name and typed by the column.</summary>
+		private sealed class Rows : ResultSetBase {
+			private readonly ColumnInfo[] columns;
+			private readonly jxh[] rows;
+			private readonly int affected;
+			private int position = -1;
+
+			public Rows(ColumnInfo[] columns, jxh[] rows, int affected) {
+				this.columns = columns;
+				this.rows = rows;
+				this.affected = affected;
+			}
+
+			public override bool Next() {
+				if (position < rows.Length) {
+					position++;
+				}
+				return position < rows.Length;
+			}
+
+			public override bool Previous() {
+				if (position >= 0) {
+					position--;
+				}
+				return position >= 0;
+			}
+
+			public override bool Absolute(int row) {
+				position = row;
+				return position >= 0 && position < rows.Length;
+			}
+
+			public override void Close() {
+				position = rows.Length;
+			}
+
+			public override ColumnInfo[] GetMetadata() {
+				return columns;
+			}
+
+			public override int GetColumnCount() {
+				return columns.Length;
+			}
+
+			public override int GetRowsAffected() {
+				return affected;
+			}
+
+			public override object GetValue(int colIndex) {
+				return GetValue(colIndex, columns[colIndex].GetDataType());
+			}
+
+			public override object GetValue(int colIndex, int dataType) {
+				string text = rows[position].Fj(columns[colIndex].GetColumnName());
+				if (text == null) {
+					return DBNull.Value;
+				}
+				CultureInfo invariant = CultureInfo.InvariantCulture;
+				switch ((System.Data.DbType)dataType) {
+					case System.Data.DbType.Boolean: return Bc.DQ(text, false);
+					case System.Data.DbType.Int16: return short.Parse(text, invariant);
+					case System.Data.DbType.Int32: return int.Parse(text, invariant);
+					case System.Data.DbType.Int64: return long.Parse(text, invariant);
+					case System.Data.DbType.Double: return double.Parse(text, invariant);
+					case System.Data.DbType.Decimal: return decimal.Parse(text, invariant);
+					case System.Data.DbType.DateTime: return DateTime.Parse(text, invariant, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal);
+					case System.Data.DbType.Guid: return new Guid(text);
+				}
+				return text;
+			}
+		}
+
+		public void Connect() {
+		}
+
+		public void Disconnect() {
+		}
+
+		public void Reset() {
+			tables = null;
+			views = null;
+			columns = null;
+		}
+
+		public void SetAutoCommit(bool commitOption) {
+		}
+
+		public void BeginTransaction() {
+		}
+
+		public void CommitTransaction() {
+		}
+
+		public void RollbackTransaction() {
+		}
+
+		public void SetIsolationLevel(int level) {
+		}
+
+		public void CancelQuery(IDataStatement statement) {
+		}
+	}
+}

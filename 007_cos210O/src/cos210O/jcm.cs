@@ -1,0 +1,28 @@
+using System;
+using cos210O;
+using EvdeFen.Core.SystemProcedures.Net.OAuth;
+
+namespace EvdeFen.Tabular {
+	/// <summary>
+	/// Base of the token refresh operation: Rq adds the part's settings, then the held refresh
+	/// token is exchanged for a new access token, returned as one row.
+	/// </summary>
+	internal class jcm : ql {
+		public void lj(jBV context) {
+			jPl settings = jPl.FK(context);
+			Rq(context, settings);
+			jPm.X(settings, context, true);
+			context.Pw("OAuthAccessToken", settings.tO());
+			context.Pw("OAuthRefreshToken", settings.ww());
+			context.Pw("ExpiresIn", settings.wk());
+			context.FO();
+		}
+
+		public virtual void Rq(jBV request, jPl settings) {
+		}
+
+		public string eI() {
+			return "";
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using cos210O;
+using System;
+using EvdeFen.Sql;
+
+namespace EvdeFen.Driver.Integration {
+	/// <summary>Base of the EXECUTE operation (RRs): the part of jzB it needs.</summary>
+	internal class jzK : jzB {
+}
+}

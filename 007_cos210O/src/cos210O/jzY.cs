@@ -1,0 +1,41 @@
+using System;
+using cos210O;
+using EvdeFen.Sql;
+
+namespace EvdeFen.Sql.Dom {
+	/// <summary>
+	/// Base of the DELETE operation. The operation calls H twice: first to set itself up (as
+	/// jzB.H), then, from RRU's write sequence, to send the DELETE to the entity address of x with
+	/// If-Match from the request's etag ("*" without one).
+	/// </summary>
+	internal class jzY : jzB {
+		private bool setUp;
+
+		public new void H(jBV context) {
+			if (!setUp) {
+				base.H(context);
+				setUp = true;
+				return;
+			}
+			string url = x(null, RRc.n(context), 3.0, false, null, null);
+			jxh request = I.FR();
+			Bc.Dm(cze, request, false);
+			request.RF("url", url);
+			request.RF("method", "DELETE");
+			request.RF("repeatElementXPath", "");
+			request.Rd("header:name", "If-Match");
+			request.Rd("header:value", Bc.Dx(cze.Fj("etag"), "*"));
+			I.PI(new RUn(), request);
+		}
+
+		/// <summary>The entity address of the criteria (the subclass knows it).</summary>
+		protected internal virtual string lY(SqlConditionNode parser, TableInfo selectCols, double returnColumns) {
+			return null;
+		}
+
+		/// <summary>The entity address of the row (the subclass knows it).</summary>
+		protected internal virtual string x(gcY<string, Rjj> responses, TableInfo selectCols, double returnColumns, bool left, jxh request, string next) {
+			return null;
+		}
+	}
+}

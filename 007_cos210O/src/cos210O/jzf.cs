@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using EvdeFen.Sql;
+
+namespace cos210O {
+	/// <summary>
+	/// Base of the searches: T turns the SELECT of the context into OData query options with the
+	/// query builder (P: $select, $filter, $orderby, $expand), then reads the entity set at O page
+	/// by page ($top is the PageSize setting, $skip moves on by the rows read, l) until a page
+	/// comes back short, the statement's row limit is reached or the subclass stops paging
+	/// (tl, D). eF maps each row's service names to the columns (lN) and hands it on.
+	/// </summary>
+	internal class jzf : jzB {
+		/// <summary>The address of the entity set read.</summary>
+		public string O;
+		/// <summary>The query builder.</summary>
+		public RRA P;
+		/// <summary>The rows read so far: the $skip of the next page.</summary>
+		public int l;
+		/// <summary>Whether the search reads further pages.</summary>
+		public bool D = true;
+
+		private int pageRows;
+		private int pageSize;
+		private int rowLimit = -1;
+		private int rowsHanded;
+		private Wt columns;
+		private gcY<string, string> mappings;
+
+		/// <summary>Runs the search of the context's SELECT.</summary>
+		public void T(jBV context) {
+			SqlParser parser = RRc.Q(context);
+			SqlQueryStatement select = parser.GetSelect();
+			string tableName = select.GetTableName();
+			columns = RRc.E(context) ?? mn.W(context, tableName);
+			if (P == null) {
+				P = new RRA();
+			}
+			P.n(columns);
+			P.L(select);
+			mappings = lN(columns.y(), false, false);
+			if (Bc.EE(O)) {
+				string url = cze.Fj("url") ?? "";
+				O = url + (url.EndsWith("/") ? "" : "/") + tableName;
+			}
+			pageSize = czi.gj("PageSize", 1000);
+			if (pageSize <= 0) {
+				pageSize = 1000;
+			}
+			rowLimit = select.GetLimit();
+			l = Math.Max(select.GetOffset(), 0);
+			gBj<string> fields = new gBj<string>();
+			foreach (ColumnInfo column in columns.y()) {
+				fields.Add(column.GetColumnName());
+			}
+			int page = 0;
+			do {
+				List<string> options = new List<string>();
+				AddOption(options, "$select", P.H());
+				AddOption(options, "$filter", P.p());
+				AddOption(options, "$orderby", P.X());
+				AddOption(options, "$expand", P.D());
+				if (D) {
+					options.Add("$skip=" + l.ToString(CultureInfo.InvariantCulture));
+				}
+				int top = D ? pageSize : 0;
+				if (rowLimit >= 0 && (top == 0 || rowLimit - rowsHanded < top)) {
+					top = rowLimit - rowsHanded;
+				}
+				pageRows = 0;
+				A(cze, false, null, O, string.Join("&", options.ToArray()), page++, false, top, null, fields);
+				l += pageRows;
+			} while (D && tl() && (rowLimit < 0 || rowsHanded < rowLimit));
+		}
+
+		private static void AddOption(List<string> options, string name, string value) {
+			if (!Bc.EE(value)) {
+				options.Add(name + "=" + value);
+			}
+		}
+
+		/// <summary>Whether another page follows: the last one came back full.</summary>
+		protected internal virtual bool tl() {
+			return pageRows > 0 && pageRows >= pageSize;
+		}
+
+		/// <summary>The address of one entity found by its key values (compile-only here: searches by key go through the entity URL).</summary>
+		protected internal virtual string lY(SqlConditionNode condition, TableInfo table, double version) {
+			return null;
+		}
+
+		/// <summary>The address of the entity of a row (compile-only here).</summary>
+		protected internal virtual string x(gcY<string, Rjj> values, TableInfo table, double version, bool flag, jxh row, string path) {
+			return null;
+		}
+
+		/// <summary>Reads one page: the entity set at path with the query options, at most limit rows (0: no $top).</summary>
+		protected internal virtual void A(jxh request, bool flag, gcY<string, string> headers, string path, string query, int count, bool option, int limit, gcY<string, string> parameters, gBj<string> fields) {
+			string url = path;
+			if (!Bc.EE(query)) {
+				url += (url.Contains("?") ? "&" : "?") + query;
+			}
+			if (limit > 0) {
+				url += (url.Contains("?") ? "&" : "?") + "$top=" + limit.ToString(CultureInfo.InvariantCulture);
+			}
+			request.RF("url", url);
+			request.RF("method", "GET");
+			tB();
+			request.RF("repeatElementXPath", Bc.Dx(request.Fj("setcustompaths"), "/json/value"));
+			I.Bj(new RUn(), request, this);
+		}
+
+		/// <summary>The service names that stand for columns under another name: service name (lower case, path parts joined by "_") to column name.</summary>
+		public virtual gcY<string, string> lN(ColumnInfo[] columns, bool firstOption, bool secondOption) {
+			gcY<string, string> names = new gcY<string, string>();
+			foreach (ColumnInfo column in columns) {
+				string internalName = Bc.Dx(column.GetExtraInfo("other:internalname"), column.GetColumnName());
+				names.T(internalName.Replace('/', '_').ToLowerInvariant(), column.GetColumnName());
+			}
+			return names;
+		}
+
+		/// <summary>Each row: its values under the column names, handed on.</summary>
+		public override void eF(jxh row) {
+			pageRows++;
+			if (rowLimit >= 0 && rowsHanded >= rowLimit) {
+				return;
+			}
+			foreach (string name in row.ListAttrs()) {
+				string column = mappings == null ? null : mappings.n(name.ToLowerInvariant());
+				if (column != null && !Bc.DY(column, name)) {
+					row.RF(column, row.Fj(name));
+				}
+			}
+			rowsHanded++;
+			I.FO();
+		}
+
+		/// <summary>Called before each page is read.</summary>
+		public virtual void tB() {
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System;
+using EvdeFen.Sql;
+
+namespace cos210O {
+	/// <summary>A component that can be released.</summary>
+	internal interface n {
+	}
+}

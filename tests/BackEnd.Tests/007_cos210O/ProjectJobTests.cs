@@ -1,0 +1,253 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.CData.MicrosoftProject;
+using System.Linq;
+using EvdeFen.Sql;
+using Xunit;
+using Kz = global::cos210O.Kz;
+using jBV = global::cos210O.jBV;
+using jxh = global::cos210O.jxh;
+using RRR = global::cos210O.RRR;
+using RRs = global::cos210O.RRs;
+using RUY = global::cos210O.RUY;
+using RUx = global::cos210O.RUx;
+
+namespace BackEnd.Tests.cos210O {
+  /// <summary>One test per job of part 007 (Project Server REST).</summary>
+  public class ProjectJobTests : IDisposable {
+    private readonly ProjectFixture f = new ProjectFixture();
+
+    public void Dispose() {
+      f.Dispose();
+    }
+
+    /// <summary>Runs an operation of the part as the engine does once the licence check has passed.</summary>
+    private static jxh[] Run(MicrosoftProjectConnection conn, object operation, jxh input) {
+      jBV context = new jBV();
+      context.Ph("connection", conn.DataConnection);
+      return context.PI(operation, input);
+    }
+
+    [Fact]
+    public void OpenWithCookieSignIn_TestConnection() {
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        Assert.Equal(ConnectionState.Open, conn.State);
+        conn.TestConnection();
+      }
+      Assert.Contains("POST /sites/pwa/_forms/default.aspx?wa=wsignin1.0", f.Server.Requests);
+      Assert.Contains("GET /sites/pwa/_api/ProjectServer/Projects?$select=Id&$skip=0&$top=1", f.Server.Requests);
+    }
+
+    [Fact]
+    public void OpenWithOAuthToken_TestConnection() {
+      using (MicrosoftProjectConnection conn = f.Open("URL=" + f.Server.Url + ";AuthScheme=OAuth;OAuthAccessToken=" + f.Server.AccessToken)) {
+        conn.TestConnection();
+      }
+      Assert.DoesNotContain(f.Server.Requests, r => r.Contains("_forms/default.aspx"));
+      Assert.Contains("GET /sites/pwa/_api/ProjectServer/Projects?$select=Id&$skip=0&$top=1", f.Server.Requests);
+    }
+
+    [Fact]
+    public void GetSchema_ListsTablesAndViews() {
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        DataTable tables = conn.GetSchema("Tables");
+        DataTable views = conn.GetSchema("Views");
+        List<string> tableNames = tables.Rows.Cast<DataRow>().Select(r => (string)r["TABLE_NAME"]).ToList();
+        List<string> viewNames = views.Rows.Cast<DataRow>().Select(r => (string)r["TABLE_NAME"]).ToList();
+        Assert.Contains("Projects", tableNames);
+        Assert.Contains("TimeSheetLines", tableNames);
+        Assert.Contains("Tasks_Calendar", viewNames);
+        Assert.DoesNotContain("Projects", viewNames);
+        Assert.All(tables.Rows.Cast<DataRow>(), r => Assert.Equal("TABLE", r["TABLE_TYPE"]));
+        List<string> procedures = conn.GetSchema("Procedures").Rows.Cast<DataRow>().Select(r => (string)r["SPECIFIC_NAME"]).ToList();
+        Assert.Contains("CheckOut", procedures);
+        Assert.Contains("Publish", procedures);
+        Assert.DoesNotContain("SYS_ACTIVATELICENSE", procedures);
+      }
+    }
+
+    /// <summary>Runs the SELECT as the command does once the licence check has passed, and reads it.</summary>
+    private static List<string> Select(MicrosoftProjectConnection conn, string sql, string column) {
+      IDataAccess access = ((Kz)conn.DataConnection).Bq();
+      IResultSet results = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser(sql))), null, 0);
+      List<string> values = new List<string>();
+      using (MicrosoftProjectDataReader reader = new MicrosoftProjectDataReader(results, "Projects", 0)) {
+        while (reader.Read()) values.Add(Convert.ToString(reader[column]));
+      }
+      return values;
+    }
+
+    [Fact]
+    public void Select_TurnsSqlIntoODataAndPages() {
+      f.Server.Add("Projects", "Name", "Canal", "IsCheckedOut", false);
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn("PageSize=2"))) {
+        Assert.Equal(new[] { "Bridge", "Tunnel", "Canal" }, Select(conn, "SELECT Id, Name FROM Projects", "Name"));
+        Assert.Equal(new[] { "Tunnel" }, Select(conn, "SELECT Name FROM Projects WHERE Name = 'Tunnel'", "Name"));
+      }
+      Assert.Contains("GET /sites/pwa/_api/ProjectServer/Projects?$select=Id,Name&$skip=0&$top=2", f.Server.Requests);
+      Assert.Contains("GET /sites/pwa/_api/ProjectServer/Projects?$select=Id,Name&$skip=2&$top=2", f.Server.Requests);
+      Assert.Contains(f.Server.Requests, r => r.Contains("$filter=Name eq 'Tunnel'"));
+    }
+
+    [Fact]
+    public void ReportingSchema_ListsItsViewsAndColumnsAndReadsThem() {
+      f.Server.Add("ProjectData/Projects", "ProjectId", f.ProjectId, "ProjectName", "Bridge", "ProjectCost", 1200.5m);
+      f.Server.Add("ProjectData/Projects", "ProjectId", Guid.NewGuid().ToString(), "ProjectName", "Tunnel", "ProjectCost", 80m);
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn("Schema=odataV1"))) {
+        conn.TestConnection();
+        Assert.Empty(conn.GetSchema("Tables").Rows);
+        Assert.Equal("Projects", Assert.Single(conn.GetSchema("Views").Rows.Cast<DataRow>())["TABLE_NAME"]);
+        DataTable columns = conn.GetSchema("Columns", new[] { null, null, "Projects" });
+        Assert.Equal(new[] { "ProjectId", "ProjectName", "ProjectCost" }, columns.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]).ToArray());
+        Assert.Equal(new[] { "Bridge" }, Select(conn, "SELECT ProjectName FROM Projects WHERE ProjectCost > 100", "ProjectName"));
+      }
+      Assert.Contains("GET /sites/pwa/_api/ProjectData/Projects?$select=ProjectId&$skip=0&$top=1", f.Server.Requests);
+      Assert.Contains(f.Server.Requests, r => r.StartsWith("GET /sites/pwa/_api/ProjectData/Projects?$select=ProjectName&$filter=ProjectCost gt 100"));
+    }
+
+    [Fact]
+    public void Update_OfAProject_ChecksOutWritesTheDraftPublishesAndChecksIn() {
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        IDataAccess access = ((Kz)conn.DataConnection).Bq();
+        IResultSet result = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("UPDATE Projects SET Name = 'Bridge 2' WHERE Id = '" + f.ProjectId + "'"))), null, 0);
+        Assert.Equal(1, result.GetRowsAffected());
+      }
+      string project = "/sites/pwa/_api/ProjectServer/Projects(guid'" + f.ProjectId + "')";
+      List<string> writes = f.Server.Requests.Where(r => !r.StartsWith("GET") && r.Contains("ProjectServer")).ToList();
+      Assert.Equal(new[] { "POST " + project + "/checkOut()", "PATCH " + project + "/Draft", "POST " + project + "/Draft/publish(false)", "POST " + project + "/Draft/checkIn(true)" }, writes);
+      Assert.Equal("Bridge 2", f.Server.Find("Projects", f.ProjectId)["Name"]);
+      Assert.Equal(false, f.Server.Find("Projects", f.ProjectId)["IsCheckedOut"]);
+    }
+
+    [Fact]
+    public void InsertAndDelete_OfAResource() {
+      f.Server.Sets["EnterpriseResources"] = new List<Dictionary<string, object>>();
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        IDataAccess access = ((Kz)conn.DataConnection).Bq();
+        IResultSet inserted = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO EnterpriseResources (Name, Email) VALUES ('Ann', 'ann@contoso.example')"))), null, 0);
+        Assert.Equal(1, inserted.GetRowsAffected());
+        Dictionary<string, object> ann = Assert.Single(f.Server.Sets["EnterpriseResources"]);
+        Assert.Equal("ann@contoso.example", ann["Email"]);
+        IResultSet deleted = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("DELETE FROM EnterpriseResources WHERE Id = '" + ann["Id"] + "'"))), null, 0);
+        Assert.Equal(1, deleted.GetRowsAffected());
+      }
+      Assert.Empty(f.Server.Sets["EnterpriseResources"]);
+      Assert.Contains(f.Server.Requests, r => r.StartsWith("DELETE /sites/pwa/_api/ProjectServer/EnterpriseResources(guid'"));
+    }
+
+    [Fact]
+    public void GetSchema_ListsColumnsFromTheServiceMetadata() {
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        DataTable projects = conn.GetSchema("Columns", new[] { null, null, "Projects" });
+        Dictionary<string, DataRow> byName = projects.Rows.Cast<DataRow>().ToDictionary(r => (string)r["COLUMN_NAME"]);
+        Assert.Equal(new[] { "Id", "Name", "IsCheckedOut", "StartDate" }, byName.Keys.ToArray());
+        Assert.True((bool)byName["Id"]["IS_KEY"]);
+        Assert.Equal((int)DbType.Guid, byName["Id"]["DATA_TYPE"]);
+        Assert.Equal(255, byName["Name"]["COLUMN_SIZE"]);
+        DataTable lines = conn.GetSchema("Columns", new[] { null, null, "TimeSheetLines" });
+        DataRow period = Assert.Single(lines.Rows.Cast<DataRow>());
+        Assert.Equal("PeriodId", period["COLUMN_NAME"]);
+      }
+      Assert.Single(f.Server.Requests, r => r == "GET /sites/pwa/_api/$metadata");
+    }
+
+    [Fact]
+    public void ProjectActions_CheckOutPublishCheckInThroughTheirScripts() {
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        IDataAccess access = ((Kz)conn.DataConnection).Bq();
+        foreach (string exec in new[] { "EXEC CheckOut ProjectId = '{0}'", "EXEC Publish ProjectId = '{0}', CheckIn = 'false'", "EXEC CheckIn ProjectId = '{0}', Force = 'false'" }) {
+          IResultSet result = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser(string.Format(exec, f.ProjectId)))), null, 0);
+          Assert.True(result.Next());
+          Assert.Equal("true", result.GetValue(Array.FindIndex(result.GetMetadata(), c => c.GetColumnName() == "Success")));
+          Assert.False(result.Next());
+        }
+      }
+      Assert.Contains("POST /sites/pwa/_api/contextinfo", f.Server.Requests);
+      Assert.Contains("POST /sites/pwa/_api/ProjectServer/Projects(guid'" + f.ProjectId + "')/checkOut()", f.Server.Requests);
+      Assert.Contains("POST /sites/pwa/_api/ProjectServer/Projects(guid'" + f.ProjectId + "')/Draft/publish(false)", f.Server.Requests);
+      Assert.Contains("POST /sites/pwa/_api/ProjectServer/Projects(guid'" + f.ProjectId + "')/Draft/checkIn(false)", f.Server.Requests);
+      Assert.Equal(false, f.Server.Find("Projects", f.ProjectId)["IsCheckedOut"]);
+    }
+
+    [Fact]
+    public void StagesAdd_CreatesTheStage() {
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        SqlParser parser = new SqlParser("INSERT INTO Stages (Name, LinkedPhase, LinkedWorkflowStatusPage, LinkedProjectDetailPages) VALUES ('Plan', 'p1', 'w1', 'a,b')");
+        jxh input = new jxh();
+        input.RF("Name", "Plan");
+        input.RF("LinkedPhase", "p1");
+        input.RF("LinkedWorkflowStatusPage", "w1");
+        input.RF("LinkedProjectDetailPages", "a,b");
+        RRR.a(input, (Kz)conn.DataConnection);
+        jxh row = Assert.Single(Run(conn, new RUY(parser.GetInsert().GetColumns()), input));
+        Dictionary<string, object> stage = Assert.Single(f.Server.Sets["Stages"]);
+        Assert.Equal(stage["Id"], row.Fj("Id"));
+        Assert.Equal("Plan", stage["Name"]);
+        Assert.Equal("p1", stage["PhaseId"]);
+        Assert.Equal(2, ((object[])stage["ProjectDetailPages"]).Length);
+      }
+    }
+
+    [Fact]
+    public void CreateTimeSheet_ForThePeriod() {
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        SqlParser parser = new SqlParser("INSERT INTO TimeSheets (PeriodId) VALUES ('" + f.PeriodId + "')");
+        jxh input = new jxh();
+        input.RF("PeriodId", f.PeriodId);
+        RRR.a(input, (Kz)conn.DataConnection);
+        jxh row = Assert.Single(Run(conn, new RUx(parser.GetInsert().GetColumns()), input));
+        Assert.Equal(f.PeriodId, row.Fj("PeriodId"));
+        Assert.Equal(f.PeriodId, Assert.Single(f.Server.Sets["TimeSheets"])["PeriodId"]);
+      }
+    }
+
+    /// <summary>The designer's view of one property of the builder.</summary>
+    private sealed class DesignerContext : System.ComponentModel.ITypeDescriptorContext {
+      public System.ComponentModel.PropertyDescriptor Property;
+      public System.ComponentModel.IContainer Container { get { return null; } }
+      public object Instance { get { return null; } }
+      public System.ComponentModel.PropertyDescriptor PropertyDescriptor { get { return Property; } }
+      public void OnComponentChanged() { }
+      public bool OnComponentChanging() { return true; }
+      public object GetService(Type serviceType) { return null; }
+    }
+
+    [Fact]
+    public void ConnectionStringBuilder_InTheDesigner_OffersChoicesInCatalogueOrder() {
+      MicrosoftProjectConnectionStringBuilder builder = new MicrosoftProjectConnectionStringBuilder("URL=" + f.Server.Url);
+      System.ComponentModel.PropertyDescriptor scheme = System.ComponentModel.TypeDescriptor.GetProperties(builder)["AuthScheme"];
+      var choices = scheme.Converter.GetStandardValues(new DesignerContext { Property = scheme }).Cast<string>().ToArray();
+      Assert.Equal(new[] { "Auto", "SharePointOnlineCookies", "OAuth", "ADFS", "OKTA", "OneLogin" }, choices);
+      var sorted = new MicrosoftProjectConnectionStringBuilderPropertySorter().GetProperties(new DesignerContext(), builder, null);
+      List<string> names = sorted.Cast<System.ComponentModel.PropertyDescriptor>().Select(p => p.Name).ToList();
+      Assert.True(names.IndexOf("AuthCookie") < names.IndexOf("URL"));
+      Assert.True(names.IndexOf("URL") < names.IndexOf("Verbosity"));
+    }
+
+    [Fact]
+    public void DataAdapterFillAndCommandBuilder_AreRefusedByTheLicenceCheck() {
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        MicrosoftProjectDataAdapter adapter = new MicrosoftProjectDataAdapter("SELECT Id, Name FROM Projects", conn);
+        MicrosoftProjectCommandBuilder builder = new MicrosoftProjectCommandBuilder(adapter);
+        Exception e = Assert.ThrowsAny<Exception>(() => adapter.Fill(new DataTable()));
+        Assert.Contains("No valid license", e.Message + (e.InnerException == null ? "" : e.InnerException.Message));
+        Assert.ThrowsAny<Exception>(() => builder.GetUpdateCommand());
+      }
+      Assert.DoesNotContain(f.Server.Requests, r => r.Contains("/Projects?"));
+    }
+
+    [Fact]
+    public void ConnectionStringBuilder_RoundTripsTheSettings() {
+      MicrosoftProjectConnectionStringBuilder builder = new MicrosoftProjectConnectionStringBuilder("URL=" + f.Server.Url + ";User=u@x;Schema=ODataV1;Pagesize=50");
+      Assert.Equal(f.Server.Url, builder.URL);
+      Assert.Equal("ODataV1", builder.Schema);
+      Assert.Equal(50, builder.Pagesize);
+      builder.Readonly = true;
+      MicrosoftProjectConnectionStringBuilder copy = new MicrosoftProjectConnectionStringBuilder(builder.ConnectionString);
+      Assert.True(copy.Readonly);
+      Assert.Equal("u@x", copy.User);
+      Assert.Throws<ArgumentException>(() => builder["NoSuchSetting"] = "1");
+    }
+  }
+}

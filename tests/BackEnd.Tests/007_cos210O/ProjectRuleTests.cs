@@ -1,0 +1,97 @@
+using System;
+using System.Data;
+using System.Data.CData.MicrosoftProject;
+using EvdeFen.Sql;
+using Xunit;
+using Kz = global::cos210O.Kz;
+using jBV = global::cos210O.jBV;
+using jxh = global::cos210O.jxh;
+using RRR = global::cos210O.RRR;
+using RRs = global::cos210O.RRs;
+using RUY = global::cos210O.RUY;
+using RUx = global::cos210O.RUx;
+using Uz = global::cos210O.Uz;
+using Bx = global::cos210O.Bx;
+
+namespace BackEnd.Tests.cos210O {
+  /// <summary>The licence check, the sign-in and the rules the project actions rest on.</summary>
+  public class ProjectRuleTests : IDisposable {
+    private readonly ProjectFixture f = new ProjectFixture();
+
+    public void Dispose() {
+      f.Dispose();
+    }
+
+    private static jxh[] Run(MicrosoftProjectConnection conn, object operation, jxh input) {
+      jBV context = new jBV();
+      context.Ph("connection", conn.DataConnection);
+      return context.PI(operation, input);
+    }
+
+    [Fact]
+    public void LicenceCheck_RefusesCommandsRuntimeKeysAndOemKeys() {
+      using (MicrosoftProjectConnection conn = new MicrosoftProjectConnection(f.CookieSignIn("OEMKey=DataSync_ABC"))) {
+        MicrosoftProjectCommand cmd = conn.CreateCommand();
+        cmd.CommandText = "SELECT Name FROM Projects";
+        Exception refused = Assert.ThrowsAny<Exception>(() => cmd.ExecuteReader());
+        Assert.Contains("No valid license", refused.Message);
+        Assert.False(conn.CheckRuntimeLicense);
+        Assert.Equal("", conn.RuntimeLicense);
+      }
+      Assert.ThrowsAny<Exception>(() => new MicrosoftProjectConnection(f.CookieSignIn(), "any-runtime-key"));
+      Assert.DoesNotContain(f.Server.Requests, r => r.Contains("/Projects?"));
+    }
+
+    [Fact]
+    public void SignIn_WrongPasswordOrUrlWithoutScheme_FailsBeforeAnyCall() {
+      using (MicrosoftProjectConnection conn = f.Open("URL=" + f.Server.Url + ";User=" + f.Server.User + ";Password=wrong")) {
+        Exception e = Assert.ThrowsAny<Exception>(() => conn.TestConnection());
+        Assert.Contains("Sign-in failed", e.Message);
+      }
+      using (MicrosoftProjectConnection conn = f.Open("URL=" + f.Server.Url.Substring("http://".Length) + ";User=u;Password=p")) {
+        Exception e = Assert.ThrowsAny<Exception>(() => conn.TestConnection());
+        Assert.Contains("prefixed with either 'http:' or 'https:'", e.Message);
+      }
+      Assert.DoesNotContain(f.Server.Requests, r => r.Contains("_api/"));
+    }
+
+    [Fact]
+    public void CheckOut_OfAProjectCheckedOutElsewhere_ForcesACheckInAndAsksForARetry() {
+      f.Server.Find("Projects", f.ProjectId)["IsCheckedOut"] = true;
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        jxh input = new jxh();
+        input.RF("operationname", "CheckOut");
+        input.RF("ProjectId", f.ProjectId);
+        Assert.Throws<Bx>(() => Run(conn, new RRs(), input));
+      }
+      Assert.Contains("POST /sites/pwa/_api/ProjectServer/Projects(guid'" + f.ProjectId + "')/Draft/checkIn(true)", f.Server.Requests);
+      Assert.Equal(false, f.Server.Find("Projects", f.ProjectId)["IsCheckedOut"]);
+    }
+
+    [Fact]
+    public void Actions_OfAMissingProject_ReportTheServerMessage() {
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        jxh input = new jxh();
+        input.RF("operationname", "Publish");
+        input.RF("ProjectId", Guid.NewGuid().ToString());
+        Uz e = Assert.Throws<Uz>(() => Run(conn, new RRs(), input));
+        Assert.Contains("Cannot find resource for the request", e.Message);
+      }
+    }
+
+    [Fact]
+    public void StagesAddAndCreateTimeSheet_RefuseMissingOrOtherColumns() {
+      Uz missing = Assert.Throws<Uz>(() => new RUY(new SqlParser("INSERT INTO Stages (Name, LinkedPhase) VALUES ('a', 'b')").GetInsert().GetColumns()));
+      Assert.Contains("are required", missing.Message);
+      Uz other = Assert.Throws<Uz>(() => new RUx(new SqlParser("INSERT INTO TimeSheets (PeriodId, Name) VALUES ('x', 'y')").GetInsert().GetColumns()));
+      Assert.Contains("ProjectId, PeriodId", other.Message);
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        jxh input = new jxh();
+        RRR.a(input, (Kz)conn.DataConnection);
+        Uz noPeriod = Assert.Throws<Uz>(() => Run(conn, new RUx(new SqlParser("INSERT INTO TimeSheets (ProjectId) VALUES ('x')").GetInsert().GetColumns()), input));
+        Assert.Contains("'PeriodId' is required", noPeriod.Message);
+      }
+      Assert.Empty(f.Server.Sets["TimeSheets"]);
+    }
+  }
+}
