@@ -7,7 +7,7 @@ namespace SharePointDataProvider
 	{
 		private string urlTemplate = @"{0}/_api/web/lists/GetByTitle('{1}')/items({2})/AttachmentFiles('{3}')";
 
-		public void DeleteAttachment(RequestContext requestObject)
+		public void Execute(RequestContext requestObject)
 		{
 			string url = requestObject.mV("Url");
 			string listTitle = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("ListTitle"), "'", "''")), "+", "%20"); 

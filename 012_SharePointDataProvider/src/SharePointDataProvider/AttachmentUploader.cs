@@ -14,7 +14,7 @@ namespace SharePointDataProvider
 
 		#region Execution Method
 		
-		public void UploadAttachment(RequestContext requestObject)
+		public void Execute(RequestContext requestObject)
 		{
 			// The route to the item and file must already be set from interested columns (e.g. ListTitle, ItemId, FileName); 
 			string url = requestObject.mV("Url");

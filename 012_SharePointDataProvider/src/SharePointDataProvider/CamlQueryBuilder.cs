@@ -8,7 +8,7 @@ namespace SharePointDataProvider {
 	/// be expressed in CAML; a null fragment means the caller must evaluate that part on the
 	/// client.
 	/// </summary>
-	internal class CamlQueryBuilder : QueryVisitorBase {
+	internal partial class CamlQueryBuilder : QueryVisitorBase {
 		/// <summary>
 		/// For CamlQueryType this returns a &lt;Query&gt; element holding Where and OrderBy, or an
 		/// empty string when neither has content; for SelectColumnsQueryType it returns a

@@ -34,7 +34,7 @@ namespace SharePointDataProvider {
                 requestParams.HU("list", k);
                 requestParams.HU("query:table", k);
             }
-            // Fields from earlier calls are cleared first, because AddColumn appends to this same
+            // Fields from earlier calls are cleared first, because OnResultReceived appends to this same
             // batch.
             pendingBatch.Clear();
             // Only a version view with a known original table reads its fields from that original
@@ -312,7 +312,7 @@ namespace SharePointDataProvider {
         /// <summary>
         /// Key fields go to the front of the batch, so keys come before other columns.
         /// </summary>
-        public void AddColumn(ConnectionParameters a) {
+        public void OnResultReceived(ConnectionParameters a) {
             if (StringHelper.qx(a.mY("iskey"), false)) {
                 pendingBatch.X(a, 0);
             }

@@ -7,12 +7,12 @@ namespace SharePointDataProvider
 	{
 		private string urlTemplate = @"{0}/_api/web/GetFileByServerRelativeUrl('/{1}/{2}')/CheckIn(comment='{3}',checkintype=0)";
 
-		public void CheckInDocument(RequestContext requestObject)
+		public void Execute(RequestContext requestObject)
 		{
 			string url = requestObject.mV("Url");
 			string relativeUrl = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("RelativeUrl"), "'", "''")), "+", "%20"); 
 			string docName = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("DocumentName"), "'", "''")), "+", "%20");
-			string comment = requestObject.mV("Comment");
+			string comment = StringHelper.qg(requestObject.mV("Comment"), "'", "''");
 
 			this.urlTemplate = StringHelper.nl(this.urlTemplate, url, relativeUrl, docName, comment);
 			HttpRequest httpReq = new HttpRequest(requestObject.mx());

@@ -7,7 +7,7 @@ namespace SharePointDataProvider
 	{
 		private string urlTemplate = @"{0}/_api/web/GetFileByServerRelativeUrl('/{1}/{2}')/CheckOut()";
 
-		public void CheckOutDocument(RequestContext requestObject)
+		public void Execute(RequestContext requestObject)
 		{
 			string url = requestObject.mV("Url");
 			string relativeUrl = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("RelativeUrl"), "'", "''")), "+", "%20"); 

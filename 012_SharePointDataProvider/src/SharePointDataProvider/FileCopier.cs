@@ -7,7 +7,7 @@ namespace SharePointDataProvider
 	{
 		private string urlTemplate = @"{0}/_api/web/GetFileByServerRelativeUrl('{1}')/copyTo('{2}')";
 
-		public void CopyFile(RequestContext requestObject)
+		public void Execute(RequestContext requestObject)
 		{
 			string url = requestObject.mV("Url");
 			string srcFileRelativeUrl = StringHelper.qg(requestObject.mV("SourceFileRelativeUrl"), " ", "%20"); 

@@ -8,7 +8,7 @@ namespace SharePointDataProvider
 		/// Receives the upload result row; the ID is kept for the metadata update, and the extra
 		/// document fields are returned only when ReturnID was asked for.
 		/// </summary>
-		public void CopyRecordFields(ConnectionParameters iTuple)
+		public void OnResultReceived(ConnectionParameters iTuple)
 		{
 			ResultRow row = ((ResultWrapper)iTuple).w();
 			this.context.ab("result", row.s("result"));

@@ -14,7 +14,7 @@ namespace SharePointDataProvider
 
 		#region Execution Method
 		
-		public void CreateFolder(RequestContext requestObject)
+		public void Execute(RequestContext requestObject)
 		{
 			// The route to the folder must already be set from interested columns (e.g. FolderName); 
 			string url = requestObject.mV("Url");
@@ -63,7 +63,7 @@ namespace SharePointDataProvider
 		#region Callbacks
 		
 		// In case their is a response from the service.
-		public void ProcessFolderResponse(RequestContext requestObject)
+		public void ProcessResponse(RequestContext requestObject)
 		{
 			// Set constants.
 			string uniqueId = requestObject.mr().mY("UniqueId");

@@ -10,7 +10,7 @@ namespace SharePointDataProvider
     /// </summary>
     class InsertListItemOperation : SqlOperationBase, IOperation, IResultSink
     {
-        public void ExecuteInsert(RequestContext requestData)
+        public void Execute(RequestContext requestData)
         {
             Initialize(requestData);
             string dispatcherQueryOperation = "spsInsert";
@@ -21,7 +21,7 @@ namespace SharePointDataProvider
             bool mustRethrow = false;
 
             // When the batch path handles the statement, its rows land in pendingBatch through
-            // AddResultRow and are applied instead of building a single insert.
+            // OnResultReceived and are applied instead of building a single insert.
             mustRethrow = ExecuteBatchOperation(dispatcherQueryOperation, this);
             if (!mustRethrow)
             {
@@ -115,7 +115,7 @@ namespace SharePointDataProvider
             string sourceName = "";
             return sourceName;
         }
-        public void AddResultRow(ConnectionParameters r)
+        public void OnResultReceived(ConnectionParameters r)
         {
             ResultRow rowContent = ((ResultWrapper)r).w();
             pendingBatch.Add(rowContent);

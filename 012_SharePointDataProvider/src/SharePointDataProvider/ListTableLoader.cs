@@ -9,7 +9,7 @@ namespace SharePointDataProvider
 	
 		#region Endpoint Overrides
 		
-		public void LoadListTables(RequestContext requestObject)
+		public void Execute(RequestContext requestObject)
 		{
 			if (CacheWriter.gr(requestObject))
 			{

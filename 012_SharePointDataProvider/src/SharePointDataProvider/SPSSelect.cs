@@ -8,7 +8,7 @@ namespace SharePointDataProvider
     /// </summary>
     class VersionViewRouter : IOperation
     {
-        public void ExecuteVersionCheck(RequestContext requestData)
+        public void Execute(RequestContext requestData)
         {
             SqlParser parser = (SqlParser)requestData.mb("query");
             SqlTable table = parser.GetStatement().GetTable();
@@ -41,7 +41,7 @@ namespace SharePointDataProvider
     /// </summary>
     class ListItemsRestOperation : SqlOperationBase, IOperation, IResultSink
     {
-        public void ExecuteRestQuery(RequestContext requestData)
+        public void Execute(RequestContext requestData)
         {
             // Set results to empty
             base.Initialize(requestData);
@@ -225,7 +225,7 @@ namespace SharePointDataProvider
             }
         }
 
-        public void AddResultRow(ConnectionParameters r)
+        public void OnResultReceived(ConnectionParameters r)
         {
             ResultRow rowContent = ((ResultWrapper)r).w();
             pendingBatch.Add(rowContent);
@@ -262,7 +262,7 @@ namespace SharePointDataProvider
         {
             RowList<String> ItemIds = new RowList<string>();
             String LastVersion = "";
-            public void CollectItem(ConnectionParameters rowData)
+            public void OnResultReceived(ConnectionParameters rowData)
             {
                 ItemIds.Add((rowData).mY("id"));
 

@@ -189,7 +189,7 @@ namespace SharePointDataProvider
             }
             return result;
         }
-        public void ExecuteDispatch(RequestContext requestData)
+        public void Execute(RequestContext requestData)
         {
             // Set results to empty
             base.Initialize(requestData);
@@ -282,7 +282,7 @@ namespace SharePointDataProvider
             AddColumnValues(requestParams.mY("list"), requestParams);
 
             // Rows left from earlier calls are cleared before the operation adds its own rows
-            // through AddResultRow.
+            // through OnResultReceived.
             pendingBatch.Clear();
             ((DefinitionRegistrar)requestData).Go((IOperation)CreateOperation(dispatcherOp), requestParams, (IResultSink)this);
 
@@ -334,7 +334,7 @@ namespace SharePointDataProvider
             string sourceName = "";
             return sourceName;
         }
-        public void AddResultRow(ConnectionParameters r)
+        public void OnResultReceived(ConnectionParameters r)
         {
             ResultRow rowContent = ((ResultWrapper)r).w();
             pendingBatch.Add(rowContent);

@@ -7,7 +7,7 @@ namespace SharePointDataProvider
 	internal class SiteRetryHandler : SiteRetryBase, IOperation
 	{
 
-		public void ExecuteWithFallback(RequestContext requestObject)
+		public void Execute(RequestContext requestObject)
 		{
 			this.d(requestObject);
 			

@@ -103,7 +103,7 @@ namespace SharePointDataProvider {
             string a = "";
             return a;
         }
-        public void AddRow(ConnectionParameters a) {
+        public void OnResultReceived(ConnectionParameters a) {
             ResultRow e = ((ResultWrapper)a).w();
             pendingBatch.Add(e);
         }

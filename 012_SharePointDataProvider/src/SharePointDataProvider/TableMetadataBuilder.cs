@@ -5,7 +5,7 @@ namespace SharePointDataProvider
 {
 	internal class TableMetadataBuilder : MetadataProviderBase, IOperation
 	{
-		public void BuildSchema(RequestContext requestObject)
+		public void Execute(RequestContext requestObject)
 		{
 			this.d(requestObject);
 			ddq = false;

@@ -7,7 +7,7 @@ namespace SharePointDataProvider
 	{
 		#region Endpoint Overrides
 		
-		public void AddStaticViews(RequestContext requestObject)
+		public void Execute(RequestContext requestObject)
 		{
 			this.d(requestObject);
 			AuthSettingsProvider.ConfigureConnection((IDataConnection)ddt, requestObject, ddm);

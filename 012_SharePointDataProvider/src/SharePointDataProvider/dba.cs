@@ -137,7 +137,7 @@ namespace SharePointDataProvider
                 }
                 else
                 {
-                    requestParams.HU("filter", base.fieldValues.b("CAMLQuery", this.queryParser.GetSelect(), columnCache, requestParams.mY("edition"), useDefaultView, this.isOnlineLargeList, includeLookups));
+                    requestParams.HU("filter", base.fieldValues.BuildViewQuery("CAMLQuery", this.queryParser.GetSelect(), columnCache, requestParams.mY("edition"), useDefaultView, this.isOnlineLargeList, includeLookups));
                 }
                 if (!StringHelper.qu(context.mV("SPSelectColumns")))
                 {
@@ -145,7 +145,7 @@ namespace SharePointDataProvider
                 }
                 else
                 {
-                    requestParams.HU("fields", base.fieldValues.b("SPSelectColumns", this.queryParser.GetSelect(), columnCache, requestParams.mY("edition"), useDefaultView, this.isOnlineLargeList, includeLookups));
+                    requestParams.HU("fields", base.fieldValues.BuildViewQuery("SPSelectColumns", this.queryParser.GetSelect(), columnCache, requestParams.mY("edition"), useDefaultView, this.isOnlineLargeList, includeLookups));
                 }
             }
             catch (Exception ex)
@@ -167,7 +167,7 @@ namespace SharePointDataProvider
                 }
                 requestParams.HU("maxresults", pageSize.ToString());
             }
-            // AddRecord appends to pendingBatch, so it is cleared first to keep rows from an
+            // OnResultReceived appends to pendingBatch, so it is cleared first to keep rows from an
             // earlier call out of this page.
             pendingBatch.Clear();
             ((DefinitionRegistrar)(object)context).Go((IOperation)new FFj(), requestParams, (IResultSink)this);
@@ -394,7 +394,7 @@ namespace SharePointDataProvider
             return text;
         }
 
-        public void AddRecord(ConnectionParameters record)
+        public void OnResultReceived(ConnectionParameters record)
         {
             pendingBatch.Add(((ResultWrapper)(object)record).w());
         }
@@ -550,7 +550,7 @@ namespace SharePointDataProvider
             return text;
         }
 
-        public void AddRecord(ConnectionParameters record)
+        public void OnResultReceived(ConnectionParameters record)
         {
             pendingBatch.Add(((ResultWrapper)(object)record).w());
         }
@@ -670,7 +670,7 @@ namespace SharePointDataProvider
             return text;
         }
 
-        public void AddRecord(ConnectionParameters record)
+        public void OnResultReceived(ConnectionParameters record)
         {
             pendingBatch.Add(((ResultWrapper)(object)record).w());
         }
@@ -723,7 +723,7 @@ namespace SharePointDataProvider
             this.results.Clear();
         }
 
-        public void AddRecord(ConnectionParameters record)
+        public void OnResultReceived(ConnectionParameters record)
         {
             ResultRow row = ((ResultWrapper)(object)record).w();
             results.Add(row);
@@ -810,7 +810,7 @@ namespace SharePointDataProvider
             return text;
         }
 
-        public void AddRecord(ConnectionParameters record)
+        public void OnResultReceived(ConnectionParameters record)
         {
             pendingBatch.Add(((ResultWrapper)(object)record).w());
         }
@@ -869,7 +869,7 @@ namespace SharePointDataProvider
 
         private sealed class ItemCollector : IResultSink
         {
-            public void AddItem(ConnectionParameters item)
+            public void OnResultReceived(ConnectionParameters item)
             {
                 items.Add(item);
             }
@@ -881,7 +881,7 @@ namespace SharePointDataProvider
         {
             public ResultRow member;
 
-            public void AddItem(ConnectionParameters item)
+            public void OnResultReceived(ConnectionParameters item)
             {
                 pending.Add(item);
             }

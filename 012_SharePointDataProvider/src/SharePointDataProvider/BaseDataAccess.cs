@@ -1,0 +1,237 @@
+using System;
+using System.Collections.Generic;
+using EvdeFen.Script;
+using EvdeFen.Sql;
+
+namespace SharePointDataProvider
+{
+    /// <summary>
+    /// The last link of the data-access chain. Metadata comes from the connection (the schema's
+    /// SYS_ scripts); a statement runs the operation SharePointProviderRegistry registers for it
+    /// in the connection's schema (SOAP: EXECUTESELECT, EXECUTEINSERT...; REST: EXECUTESEARCH,
+    /// EXECUTEINSERT...) or, for EXEC, the schema's procedure script, and its rows come back as
+    /// a MetaResultSet.
+    /// </summary>
+    internal class BaseDataAccess : IDataAccess
+    {
+        private readonly ConnectionInfo connection;
+        private readonly IDataAccess next;
+        private bool autoCommit = true;
+        private int isolationLevel;
+
+        public BaseDataAccess(IDataConnection connection, IDataAccess next)
+        {
+            this.connection = (ConnectionInfo)connection;
+            this.next = next;
+        }
+
+        public IDataAccess GetNext() { return next; }
+        public int GetIsolationLevel() { return isolationLevel; }
+        public void SetIsolationLevel(int level) { isolationLevel = level; }
+        public bool GetAutoCommit() { return autoCommit; }
+        public void SetAutoCommit(bool commitOption) { autoCommit = commitOption; }
+        public CatalogInfo[] GetCatalogs() { return connection.GetCatalogs(); }
+        public SchemaInfo[] GetSchemas(string catalog) { return connection.GetSchemas(catalog); }
+
+        public TableInfo[] GetTables(string catalog, string schema, string table, string[] types)
+        {
+            List<TableInfo> tables = new List<TableInfo>();
+            if (types == null || Array.Exists(types, t => StringHelper.qM(t, "TABLE")))
+            {
+                tables.AddRange(connection.GetTables(catalog, schema, table));
+            }
+            if (types == null || Array.Exists(types, t => StringHelper.qM(t, "VIEW")))
+            {
+                tables.AddRange(connection.GetViews(catalog, schema, table));
+            }
+            return tables.ToArray();
+        }
+
+        public ColumnInfo[] GetColumns(string catalog, string schema, string table) { return connection.GetColumns(catalog, schema, table); }
+        public PrimaryKeyInfo[] GetPrimaryKeys(string catalog, string schema, string table) { return new PrimaryKeyInfo[0]; }
+        public ForeignKeyInfo[] GetForeignKeys(string catalog, string schema, string table, int keyType) { return new ForeignKeyInfo[0]; }
+        public IndexInfo[] GetIndexes(string catalog, string schema, string table) { return new IndexInfo[0]; }
+        public SpInfo[] GetProcedures(string catalog, string schema, string procedure) { return connection.GetProcedures(catalog, schema, procedure); }
+        public SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure) { return connection.GetProcedureParameters(catalog, schema, procedure); }
+
+        public IDataStatement CreateStatement(SQLQuery query)
+        {
+            return new Statement(connection, query);
+        }
+
+        public PreparedResult PrepareQuery(IDataStatement statement)
+        {
+            return null;
+        }
+
+        /// <summary>Runs the statement's operation and returns the rows it pushed.</summary>
+        public IResultSet ExecuteQuery(IDataStatement statement, QueryParameterCollection commandParameters, int behavior)
+        {
+            SqlParser parser = statement.GetQuery().GetQuery();
+            if (commandParameters != null)
+            {
+                parser.BindParameters(commandParameters);
+            }
+            StatementType type = parser.GetStatementType();
+            bool rest = StringHelper.qM(connection.GetSchemaName(), "REST");
+            ConnectionParameters input = new ConnectionParameters();
+            ScriptItem[] rows;
+            ColumnInfo[] columns;
+            if (type == StatementType.EXEC)
+            {
+                SqlExecStatement exec = (SqlExecStatement)parser.GetStatement();
+                SqlCollection<SqlColumn> arguments = exec.GetColumns();
+                for (int i = 0; arguments != null && i < arguments.Size(); i++)
+                {
+                    SqlColumn argument = arguments.Get(i);
+                    input.HU(argument.GetColumnName(), argument.GetValueExpr() == null ? null : argument.GetValueExpr().Evaluate().GetValueAsString(null));
+                }
+                rows = connection.RunScript(exec.GetProcedureName() + ".RSB", input, parser, commandParameters);
+                columns = ColumnsOf(rows);
+            }
+            else
+            {
+                string key = (rest ? "MELMETRO.SHAREPOINTRESTADOOPS." : "MELMETRO.SHAREPOINTADOOPS.") + OperationName(type, rest);
+                Type operation = SharePointProviderRegistry.OperationTypes.l(key);
+                if (operation == null)
+                {
+                    throw ExceptionFactory.R("500", "The statement is not supported: {0}", parser.GetOriginal());
+                }
+                string table = parser.GetStatement().GetTableName();
+                input.HU("tablename", table);
+                rows = connection.RunOperation(Activator.CreateInstance(operation, true), input, parser, commandParameters);
+                columns = type == StatementType.SELECT ? Selected(parser.GetSelect(), connection.GetColumns(null, null, table)) : ColumnsOf(rows);
+            }
+            RowList<ValueList> values = new RowList<ValueList>();
+            foreach (ScriptItem row in rows)
+            {
+                ValueList value = new ValueList();
+                foreach (ColumnInfo column in columns)
+                {
+                    value.Add(Typed(row.GetAttr(column.GetColumnName()), column.GetDataType()));
+                }
+                values.Add(value);
+            }
+            MetaResultSet result = new MetaResultSet(connection, columns, values);
+            result.d(type == StatementType.SELECT ? -1 : rows.Length);
+            return result;
+        }
+
+        /// <summary>The text of a value as the column's type; text that does not read as that type stays text.</summary>
+        private static object Typed(string text, int dataType)
+        {
+            if (text == null)
+            {
+                return null;
+            }
+            Type type = TypeMapper.GetClrType(dataType);
+            try
+            {
+                return type == typeof(string) ? text : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+            }
+            catch (FormatException)
+            {
+                return text;
+            }
+        }
+
+        /// <summary>The table's columns the SELECT names, in its order; all of them for "*".</summary>
+        private static ColumnInfo[] Selected(SqlQueryStatement select, ColumnInfo[] tableColumns)
+        {
+            if (select == null || select.IsAsteriskQuery())
+            {
+                return tableColumns;
+            }
+            List<ColumnInfo> columns = new List<ColumnInfo>();
+            SqlCollection<SqlColumn> named = select.GetColumns();
+            for (int i = 0; i < named.Size(); i++)
+            {
+                ColumnInfo column = Array.Find(tableColumns, c => StringHelper.qM(c.GetColumnName(), named.Get(i).GetColumnName()));
+                if (column == null)
+                {
+                    throw ExceptionFactory.R("500", "The column {0} is not found.", named.Get(i).GetColumnName());
+                }
+                columns.Add(column);
+            }
+            return columns.ToArray();
+        }
+
+        private static string OperationName(StatementType type, bool rest)
+        {
+            switch (type)
+            {
+                case StatementType.SELECT: return rest ? "EXECUTESEARCH" : "EXECUTESELECT";
+                case StatementType.INSERT: return "EXECUTEINSERT";
+                case StatementType.UPDATE: return "EXECUTEUPDATE";
+                case StatementType.DELETE: return "EXECUTEDELETE";
+            }
+            return type.ToString();
+        }
+
+        /// <summary>The columns of a procedure's rows: the attributes of its first row.</summary>
+        private static ColumnInfo[] ColumnsOf(ScriptItem[] rows)
+        {
+            List<ColumnInfo> columns = new List<ColumnInfo>();
+            if (rows.Length > 0)
+            {
+                foreach (string name in rows[0].ListAttrs())
+                {
+                    columns.Add(new ColumnInfo(name, (int)System.Data.DbType.String, 2000));
+                }
+            }
+            return columns.ToArray();
+        }
+
+        public void TestConnection()
+        {
+            bool rest = StringHelper.qM(connection.GetSchemaName(), "REST");
+            if (rest)
+            {
+                connection.RunOperation(new SiteRetryHandler(), new ConnectionParameters(), null, null);
+            }
+            else
+            {
+                connection.GetTables(null, null, null);
+            }
+        }
+
+        public void Connect() { }
+        public void Disconnect() { }
+        public void Reset() { }
+        public void BeginTransaction() { }
+        public void CommitTransaction() { }
+        public void RollbackTransaction() { }
+        public void CancelQuery(IDataStatement statement) { }
+
+        /// <summary>A statement of the connection.</summary>
+        private sealed class Statement : IDataStatement
+        {
+            private readonly IDataConnection connection;
+            private SQLQuery query;
+            private QueryParameterCollection parameters;
+            private int timeout;
+            private bool passThrough;
+            private bool disableThreading;
+
+            public Statement(IDataConnection connection, SQLQuery query)
+            {
+                this.connection = connection;
+                this.query = query;
+            }
+
+            public IDataConnection GetConnection() { return connection; }
+            public string GetUserStatementId() { return null; }
+            public int GetTimeout() { return timeout; }
+            public void SetTimeout(int value) { timeout = value; }
+            public bool GetQueryPassThrough() { return passThrough; }
+            public void SetQueryPassThrough(bool value) { passThrough = value; }
+            public SQLQuery GetQuery() { return query; }
+            public void SetQuery(SQLQuery value) { query = value; }
+            public QueryParameterCollection GetQueryParameters() { return parameters; }
+            public void SetQueryParameters(QueryParameterCollection value) { parameters = value; }
+            public void Close() { }
+            public void SetDisableThreading(bool value) { disableThreading = value; }
+            public bool GetDisableThreading() { return disableThreading; }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SharePointDataProvider
+{
+    /// <summary>
+    /// An argument of MetadataProviderBase.ApplyUserGroupColumns.
+    /// </summary>
+    internal class ColumnSet
+    {
+    }
+}

@@ -1,0 +1,274 @@
+using System;
+using System.Collections.Generic;
+using EvdeFen.Script;
+using EvdeFen.Sql;
+
+namespace SharePointDataProvider
+{
+    /// <summary>
+    /// The part's data connection: the connection settings by name (case-insensitive), the
+    /// database options of the SharePoint schema and the metadata calls the statements make.
+    /// SharePointConnection creates it once the licence check has passed.
+    /// </summary>
+    internal class ConnectionInfo : IDataConnection
+    {
+        private readonly Dictionary<string, string> properties = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        private readonly DbOptionBuilder options = new DbOptionBuilder();
+
+        public ConnectionInfo()
+        {
+            SharePointProviderRegistry.ConfigureOptions(options);
+        }
+
+        /// <summary>The site URL of the URL setting, ending in "/".</summary>
+        public string GetSiteUrl()
+        {
+            string url = GetConnectionProperty("URL") ?? "";
+            return url.Length == 0 || url.EndsWith("/") ? url : url + "/";
+        }
+
+        public string GetCatalogName()
+        {
+            return "CData";
+        }
+
+        public string GetSchemaName()
+        {
+            string schema = GetConnectionProperty("Schema");
+            return string.IsNullOrEmpty(schema) ? "SOAP" : schema;
+        }
+
+        public ItemList<string> ListConnectionPropertyNames()
+        {
+            return new ItemList<string>(properties.Keys);
+        }
+
+        public string GetConnectionProperty(string name)
+        {
+            string value;
+            return name != null && properties.TryGetValue(name, out value) ? value : null;
+        }
+
+        public void SetConnectionProperty(string name, string value)
+        {
+            properties[name] = value;
+        }
+
+        public CatalogInfo[] GetCatalogs()
+        {
+            return new CatalogInfo[0];
+        }
+
+        public SchemaInfo[] GetSchemas(string catalog)
+        {
+            return new SchemaInfo[0];
+        }
+
+        public TableInfo[] GetTables(string catalog, string schema, string table)
+        {
+            return ReadTables("TABLE", table);
+        }
+
+        public TableInfo[] GetViews(string catalog, string schema, string view)
+        {
+            return ReadTables("VIEW", view);
+        }
+
+        /// <summary>The tables and views, by the schema's SYS_TABLES script.</summary>
+        private TableInfo[] ReadTables(string tableType, string name)
+        {
+            ConnectionParameters input = new ConnectionParameters();
+            input.HU("TableType", tableType);
+            List<TableInfo> tables = new List<TableInfo>();
+            foreach (ScriptItem row in RunScript("SYS_TABLES.RSD", input))
+            {
+                string tableName = row.GetAttr("TableName");
+                string type = row.GetAttr("TableType") ?? tableType;
+                if (!string.Equals(type, tableType, StringComparison.OrdinalIgnoreCase) || (name != null && !string.Equals(name, tableName, StringComparison.OrdinalIgnoreCase)))
+                {
+                    continue;
+                }
+                tables.Add(new TableInfo(GetCatalogName(), GetSchemaName(), tableName, type, null, row.GetAttr("Description"), false, Extras(row)));
+            }
+            return tables.ToArray();
+        }
+
+        public ColumnInfo[] GetColumns(string catalog, string schema, string table)
+        {
+            ConnectionParameters input = new ConnectionParameters();
+            input.HU("TableName", table);
+            List<ColumnInfo> columns = new List<ColumnInfo>();
+            foreach (ScriptItem row in RunScript("SYS_TABLECOLUMNS.RSD", input))
+            {
+                if (row.GetAttr("TableName") != null && table != null && !StringHelper.qM(row.GetAttr("TableName"), table))
+                {
+                    continue;
+                }
+                columns.Add(new ColumnInfo(columns.Count, GetCatalogName(), GetSchemaName(), table, row.GetAttr("ColumnName"), DataTypeOf(row.GetAttr("DataTypeName") ?? row.GetAttr("SystemDataType")), 0, 2000, 0, 0, false, false, false, true,
+                    StringHelper.qx(row.GetAttr("IsReadOnly"), false), StringHelper.qx(row.GetAttr("IsKey") ?? row.GetAttr("iskey"), false), false, row.GetAttr("Description"), null, Extras(row)));
+            }
+            return columns.ToArray();
+        }
+
+        /// <summary>The DbType number of a column's type name.</summary>
+        private static int DataTypeOf(string typeName)
+        {
+            switch ((typeName ?? "").ToLowerInvariant())
+            {
+                case "bool": case "boolean": return (int)System.Data.DbType.Boolean;
+                case "int": case "integer": case "int32": return (int)System.Data.DbType.Int32;
+                case "long": case "int64": return (int)System.Data.DbType.Int64;
+                case "double": case "float": return (int)System.Data.DbType.Double;
+                case "decimal": return (int)System.Data.DbType.Decimal;
+                case "datetime": case "date": return (int)System.Data.DbType.DateTime;
+            }
+            return (int)System.Data.DbType.String;
+        }
+
+        /// <summary>Every attribute of the row as an extra name/value pair.</summary>
+        private static IList<string> Extras(ScriptItem row)
+        {
+            List<string> extras = new List<string>();
+            foreach (string attr in row.ListAttrs())
+            {
+                extras.Add(attr);
+                extras.Add(row.GetAttr(attr));
+            }
+            return extras;
+        }
+
+        /// <summary>
+        /// Runs a script of the connection's schema (SchemaRegistry) and returns the rows it pushes.
+        /// </summary>
+        internal ScriptItem[] RunScript(string name, ConnectionParameters input)
+        {
+            return RunScript(name, input, null, null);
+        }
+
+        internal ScriptItem[] RunScript(string name, ConnectionParameters input, SqlParser query, QueryParameterCollection parameters)
+        {
+            string text = SchemaRegistry.ForProvider(GetSchemaName()).GetSchema(name);
+            if (text == null)
+            {
+                throw ExceptionFactory.R("500", "The script {0} is not found.", name);
+            }
+            RequestContext context = NewContext(input, query, parameters);
+            List<ScriptItem> rows = new List<ScriptItem>();
+            context.SetSink(rows.Add);
+            ScriptDocument.Parse(name, text).Run(context);
+            return rows.ToArray();
+        }
+
+        /// <summary>Runs an operation and returns the rows it pushes.</summary>
+        internal ScriptItem[] RunOperation(object operation, ConnectionParameters input, SqlParser query, QueryParameterCollection parameters)
+        {
+            RequestContext context = NewContext(null, query, parameters);
+            ConnectionParameters item = (ConnectionParameters)context.GetInputItem();
+            if (input != null)
+            {
+                item.CopyFrom(input);
+            }
+            return context.Query(operation, item);
+        }
+
+        /// <summary>
+        /// A context of this connection: the objects "connection", "query", "parameters" and
+        /// "statestore", and the connection's settings (siteurl and url from URL) as its input,
+        /// with the input's values over them.
+        /// </summary>
+        private RequestContext NewContext(ConnectionParameters input, SqlParser query, QueryParameterCollection parameters)
+        {
+            RequestContext context = new RequestContext();
+            context.SetObject("connection", this);
+            context.SetObject("query", query);
+            context.SetObject("parameters", parameters);
+            context.SetObject("statestore", new Ko());
+            ConnectionParameters item = new ConnectionParameters();
+            foreach (KeyValuePair<string, string> property in properties)
+            {
+                item.HU(property.Key, property.Value);
+            }
+            item.HU("siteurl", GetConnectionProperty("URL"));
+            item.HU("url", GetConnectionProperty("URL"));
+            if (input != null)
+            {
+                item.CopyFrom(input);
+            }
+            context.SetInputItem(item);
+            return context;
+        }
+
+        /// <summary>The tables named so, with their extra infos.</summary>
+        public ISchemaRecord E(string catalog, string schema, string table, bool includeViews)
+        {
+            List<TableInfo> tables = new List<TableInfo>(GetTables(catalog, schema, table));
+            if (includeViews)
+            {
+                tables.AddRange(GetViews(catalog, schema, table));
+            }
+            return new ISchemaRecord(tables.ToArray());
+        }
+
+        public ISchemaRecord B(string catalog, string schema, string table)
+        {
+            return E(catalog, schema, table, false);
+        }
+
+        private readonly SchemaReader temporaryTables = new SchemaReader();
+
+        /// <summary>The connection's temporary tables.</summary>
+        public SchemaReader WJ()
+        {
+            return temporaryTables;
+        }
+
+        /// <summary>A boolean setting, or the default.</summary>
+        public bool nD(string name, bool defaultValue)
+        {
+            return StringHelper.qx(GetConnectionProperty(name), defaultValue);
+        }
+
+        /// <summary>The folder schema files are written to (Location setting).</summary>
+        public string tW()
+        {
+            return GetConnectionProperty("Location");
+        }
+
+        /// <summary>The id the connection's log lines carry.</summary>
+        public string tt()
+        {
+            return connectionId;
+        }
+
+        private readonly string connectionId = Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        public SpInfo[] GetProcedures(string catalog, string schema, string procedure)
+        {
+            return new SpInfo[0];
+        }
+
+        public SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure)
+        {
+            return new SpParameterInfo[0];
+        }
+
+        public object GetDbOption(DbOptions option)
+        {
+            return options.GetConfigAsObject(option);
+        }
+
+        public void RegisterFunction(IFunction function)
+        {
+        }
+
+        public IFunctionResolver GetFunctionResolver(SqlStatement statement)
+        {
+            return null;
+        }
+
+        public ILogger GetLogger()
+        {
+            return null;
+        }
+    }
+}

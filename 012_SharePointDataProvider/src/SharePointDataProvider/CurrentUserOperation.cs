@@ -1,0 +1,55 @@
+namespace SharePointDataProvider
+{
+	/// <summary>
+	/// Retrieves the user the connection is signed in as ({Url}/_api/web/currentuser): Id, Title,
+	/// Email and IsSiteAdmin.
+	/// </summary>
+	internal class CurrentUserOperation : IOperation, IResponseHandler
+	{
+		private string urlTemplate = @"{0}/_api/web/currentuser";
+
+		public void Execute(RequestContext requestObject)
+		{
+			string url = requestObject.mV("Url");
+			try {
+				this.urlTemplate = StringHelper.nl(this.urlTemplate, url);
+				HttpRequest httpReq = new HttpRequest(requestObject.mx());
+				HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
+
+				httpReq.y("Bearer " + requestObject.mV("OAuthAccessToken"));
+				httpReq.qj("application/json;odata=verbose");
+				httpReq.wT(this.urlTemplate);
+
+				string response = new HttpSender().I(httpReqData, "GET");
+				if (httpReqData.e() == 200)
+				{
+					ResponseWriter responseWriter = new ResponseWriter(requestObject);
+					responseWriter.y(this);
+					responseWriter.X(response, "/json/d");
+				}
+				else
+				{
+					throw new ConnectorException(httpReqData.e().ToString(), "The current user could not be read: " + response);
+				}
+			} catch (System.Net.WebException e) {
+				throw new ConnectorException("500", StringHelper.wv(e));
+			}
+		}
+
+		// Keeps the four outputs of GetCurrentUser.
+		public void ProcessResponse(RequestContext requestObject)
+		{
+			ConnectionParameters user = requestObject.mr();
+			string id = user.mY("Id");
+			string title = user.mY("Title");
+			string email = user.mY("Email");
+			string isSiteAdmin = user.mY("IsSiteAdmin");
+			user.mo("*");
+			requestObject.ab("Id", id);
+			requestObject.ab("Title", title);
+			requestObject.ab("Email", email);
+			requestObject.ab("IsSiteAdmin", isSiteAdmin);
+			requestObject.mV();
+		}
+	}
+}

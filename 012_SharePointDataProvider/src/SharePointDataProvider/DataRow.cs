@@ -1,0 +1,9 @@
+namespace SharePointDataProvider
+{
+    /// <summary>
+    /// The outer row a table-valued function runs for.
+    /// </summary>
+    internal class DataRow
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using EvdeFen.Sql;
+
+namespace SharePointDataProvider
+{
+    /// <summary>
+    /// A link of the data-access chain (SharePointProviderRegistry.CreateDataAccess) that hands
+    /// every call on to the next link.
+    /// </summary>
+    internal class MetadataDataAccess : ProxyIDataAccess
+    {
+        public MetadataDataAccess(IDataConnection connection, IDataAccess next) : base(connection, next)
+        {
+        }
+    }
+}

@@ -1,0 +1,86 @@
+namespace SharePointDataProvider
+{
+    /// <summary>
+    /// A handler that describes the columns of tables: each field of the response becomes a column
+    /// row pushed in the context.
+    /// </summary>
+    internal abstract class MetadataProviderBase : HandlerBase
+    {
+        protected internal bool dfp = true;
+
+        protected internal virtual string NormalizeName(string word)
+        {
+            return word;
+        }
+
+        protected internal virtual void ApplyOptions(RequestOptions describeTableArgs)
+        {
+        }
+
+        /// <summary>Pushes one column row a column of the entity's table.</summary>
+        protected internal virtual void ApplyUserGroupColumns(RowSet writer, RequestContext request, string tableName, TableDefinition builder, ColumnSet options, QueryOptions describeColumnArgs, string description)
+        {
+            foreach (RowRecord column in builder.dhf)
+            {
+                RequestOptions columnArgs = new RequestOptions();
+                columnArgs.S = tableName;
+                columnArgs.d = column.H;
+                columnArgs.G = true;
+                ApplyOptions(columnArgs);
+                request.ab("columnname", column.H);
+                request.ab("other:datasourcedatatype", column.Type);
+                request.ab("iskey", StringHelper.qa(column.A));
+                request.ab("other:internalcolumnname", column.H);
+                request.ab("TableName", tableName);
+                request.ab("DataTypeName", HandlerBase.y(TypeMapper.s(column.Type)));
+                request.ab("BaseCatalogName", ddt.GetCatalogName());
+                request.ab("BaseSchemaName", ddt.GetSchemaName());
+                request.ab("Description", description);
+                request.mV();
+            }
+        }
+
+        /// <summary>
+        /// Reads the site's service metadata (the settings' url + "/$metadata") and hands each
+        /// entity type, with its properties as columns (the key properties flagged), to
+        /// ApplyUserGroupColumns.
+        /// </summary>
+        protected internal void y(RequestContext context)
+        {
+            HttpRequest request = new HttpRequest(ddm);
+            request.wT(ddm.mY("url") + "/$metadata");
+            request.qj("application/xml");
+            HttpResponseReader reader = new HttpResponseReader(request);
+            string text = reader.Send("GET");
+            if (reader.e() != 200)
+            {
+                throw new ConnectorException(reader.e().ToString(), "Unrecognized response from the server: " + reader.e() + ".");
+            }
+            System.Xml.XmlDocument document = new System.Xml.XmlDocument();
+            document.LoadXml(text);
+            foreach (System.Xml.XmlElement entity in document.GetElementsByTagName("EntityType", "*"))
+            {
+                TableDefinition definition = new TableDefinition();
+                definition.u = entity.GetAttribute("Name");
+                System.Collections.Generic.List<string> keys = new System.Collections.Generic.List<string>();
+                foreach (System.Xml.XmlElement key in entity.GetElementsByTagName("PropertyRef", "*"))
+                {
+                    keys.Add(key.GetAttribute("Name"));
+                }
+                foreach (System.Xml.XmlNode node in entity.ChildNodes)
+                {
+                    System.Xml.XmlElement property = node as System.Xml.XmlElement;
+                    if (property != null && property.LocalName == "Property")
+                    {
+                        RowRecord column = new RowRecord();
+                        column.H = NormalizeName(property.GetAttribute("Name"));
+                        column.Type = property.GetAttribute("Type");
+                        column.A = keys.Contains(property.GetAttribute("Name"));
+                        definition.dhf.Add(column);
+                    }
+                }
+                ApplyUserGroupColumns(new RowSet(), context, definition.u, definition, new ColumnSet(), new QueryOptions(), null);
+            }
+        }
+    }
+}

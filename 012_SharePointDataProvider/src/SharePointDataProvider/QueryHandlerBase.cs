@@ -1,0 +1,100 @@
+using EvdeFen.Sql;
+
+namespace SharePointDataProvider
+{
+    /// <summary>
+    /// The REST SELECT handler's base: the date format, the page size and the rewriter that
+    /// turns the WHERE clause into the request's query options.
+    /// </summary>
+    internal abstract class QueryHandlerBase : HandlerBase
+    {
+        protected internal int des;
+        protected internal bool M;
+        protected internal bool deq = true;
+        protected internal string n;
+        protected internal string del;
+        protected internal QueryRewriterBase b;
+        protected internal string dateFormat;
+
+        /// <summary>
+        /// Runs the SELECT of the context's query on the table's items (n, or the table's
+        /// other:TableHref): the rewriter's $filter, $orderby and $top go with the request, the
+        /// feed's next links are followed, and each entry is pushed with its properties under
+        /// their column names (decoded, spaces removed) while the LIMIT allows.
+        /// </summary>
+        public override void w(RequestContext context)
+        {
+            SqlParser parser = (SqlParser)context.mb("query");
+            SqlQueryStatement statement = parser == null ? null : parser.GetStatement() as SqlQueryStatement;
+            string href = n;
+            if (StringHelper.qu(href) && statement != null)
+            {
+                TableInfo table = CacheWriter.o(ddt, null, null, statement.GetTableName(), true, true);
+                href = table.GetExtraInfo("other:TableHref");
+            }
+            string query = "";
+            if (b != null && statement != null)
+            {
+                b.ApplyQueryOptions(statement);
+                query = b.BuildQueryString();
+            }
+            int limit = statement == null ? -1 : statement.GetLimit();
+            int pushed = 0;
+            string url = href + (query.Length == 0 ? "" : (href.Contains("?") ? "&" : "?") + query);
+            while (url != null && (limit < 0 || pushed < limit))
+            {
+                HttpRequest request = new HttpRequest(ddm);
+                request.wT(url);
+                request.qj("application/atom+xml");
+                HttpResponseReader reader = new HttpResponseReader(request);
+                string text = reader.Send("GET");
+                if (reader.e() != 200)
+                {
+                    throw new ConnectorException(reader.e().ToString(), "Unrecognized response from the server: " + reader.e() + ".");
+                }
+                System.Xml.XmlDocument document = new System.Xml.XmlDocument();
+                document.LoadXml(text);
+                url = null;
+                foreach (System.Xml.XmlNode node in document.DocumentElement.ChildNodes)
+                {
+                    System.Xml.XmlElement element = node as System.Xml.XmlElement;
+                    if (element == null)
+                    {
+                        continue;
+                    }
+                    if (element.LocalName == "link" && element.GetAttribute("rel") == "next")
+                    {
+                        url = element.GetAttribute("href");
+                    }
+                    if (element.LocalName != "entry" || (limit >= 0 && pushed >= limit))
+                    {
+                        continue;
+                    }
+                    ConnectionParameters row = context.mr();
+                    row.mo("*");
+                    foreach (System.Xml.XmlElement properties in element.GetElementsByTagName("properties", "*"))
+                    {
+                        foreach (System.Xml.XmlNode property in properties.ChildNodes)
+                        {
+                            if (property is System.Xml.XmlElement && !StringHelper.qM(((System.Xml.XmlElement)property).GetAttribute("null", "http://schemas.microsoft.com/ado/2007/08/dataservices/metadata"), "true"))
+                            {
+                                row.HU(StringHelper.qd(FuX.w(property.LocalName), " ", ""), property.InnerText);
+                            }
+                        }
+                    }
+                    if (b == null || b.ClientMatches(row))
+                    {
+                        context.mV();
+                        pushed++;
+                    }
+                }
+            }
+        }
+
+        /// <summary>Sets the date format of the values sent in filters.</summary>
+        protected internal void F(string format)
+        {
+            dateFormat = format;
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using EvdeFen.Script;
+
+namespace SharePointDataProvider
+{
+    /// <summary>
+    /// A row an operation pushed, as its receivers read it.
+    /// </summary>
+    internal class ResultRow : ScriptItem
+    {
+        /// <summary>The attribute's value, or null.</summary>
+        public string s(string name)
+        {
+            return GetAttr(name);
+        }
+
+        /// <summary>The number of values the attribute holds.</summary>
+        public int R(string name)
+        {
+            return GetAttrCount(name);
+        }
+
+        /// <summary>The names of the attributes that match the pattern.</summary>
+        public ValueList l(string pattern)
+        {
+            ValueList names = new ValueList();
+            foreach (string name in ListAttrs(pattern))
+            {
+                names.Add(name);
+            }
+            return names;
+        }
+
+        /// <summary>The row's attributes, to copy into another item.</summary>
+        public ScriptItem A()
+        {
+            return this;
+        }
+
+        public void C(ScriptItem source)
+        {
+            CopyFrom(source);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SharePointDataProvider
+{
+    /// <summary>
+    /// A REST handler on HandlerBase's plumbing.
+    /// </summary>
+    internal abstract class SiteRetryBase : HandlerBase
+    {
+    }
+}

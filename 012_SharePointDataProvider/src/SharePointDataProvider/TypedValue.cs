@@ -1,0 +1,9 @@
+namespace SharePointDataProvider
+{
+    /// <summary>
+    /// A value with its SQL type.
+    /// </summary>
+    internal class TypedValue
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SharePointDataProvider
+{
+    /// <summary>
+    /// Counts the rows a statement affected (RowCounter).
+    /// </summary>
+    internal abstract class dm
+    {
+    }
+}
