@@ -29,8 +29,12 @@ namespace BackEnd
                 { "dho210N", cs => new System.Data.CData.HubSpot.HubSpotConnection(cs) },
                 { "007", cs => new System.Data.CData.MicrosoftProject.MicrosoftProjectConnection(cs) },
                 { "cos210O", cs => new System.Data.CData.MicrosoftProject.MicrosoftProjectConnection(cs) },
+                { "008", cs => new System.Data.CData.MySQL.MySQLConnection(cs) },
+                { "ProviderMetadata", cs => new System.Data.CData.MySQL.MySQLConnection(cs) },
                 { "009", cs => new System.Data.CData.OData.ODataConnection(cs) },
                 { "rds210v", cs => new System.Data.CData.OData.ODataConnection(cs) },
+                { "011", cs => new System.Data.CData.Salesforce.SalesforceConnection(cs) },
+                { "SalesforceConnector", cs => new System.Data.CData.Salesforce.SalesforceConnection(cs) },
             };
 
         /// <summary>

@@ -19,5 +19,16 @@ namespace ProviderMetadata
         {
             this[name] = value;
         }
+
+        public void S(object name, object value)
+        {
+            this[name] = value;
+        }
+
+        /// <summary>The value of the name, or null.</summary>
+        public object D(object name)
+        {
+            return this[name];
+        }
     }
 }

@@ -5,7 +5,7 @@ namespace ProviderMetadata
     /// <summary>
     /// Reads a byte buffer from a position that moves forward with each read.
     /// </summary>
-    internal class Asn1Reader
+    internal class Asn1Reader : IAsn1Reader
     {
         protected byte[] buffer;
         protected int position;
@@ -15,10 +15,16 @@ namespace ProviderMetadata
             this.buffer = buffer ?? new byte[0];
         }
 
-        /// <summary>Moves to the offset.</summary>
-        public void si(int offset)
+        /// <summary>Skips count bytes.</summary>
+        public void si(int count)
         {
-            position = offset;
+            position += count;
+        }
+
+        /// <summary>True while bytes are left to read.</summary>
+        public bool si()
+        {
+            return position < buffer.Length;
         }
 
         /// <summary>The bytes left to read.</summary>
@@ -82,6 +88,14 @@ namespace ProviderMetadata
         public int sy()
         {
             return buffer[position++];
+        }
+
+        /// <summary>Reads two bytes, high byte first (a DER length).</summary>
+        public int vX()
+        {
+            int value = (buffer[position] << 8) | buffer[position + 1];
+            position += 2;
+            return value;
         }
 
         /// <summary>Reads the next count bytes.</summary>

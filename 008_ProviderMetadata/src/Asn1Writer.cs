@@ -5,7 +5,7 @@ namespace ProviderMetadata
     /// <summary>
     /// Collects bytes written in order; ve returns them.
     /// </summary>
-    internal abstract class Asn1Writer
+    internal abstract class Asn1Writer : IAsn1Writer
     {
         protected readonly MemoryStream output = new MemoryStream();
 
@@ -46,6 +46,24 @@ namespace ProviderMetadata
                 WriteByte(254);
                 WriteFixed(value, 8);
             }
+        }
+
+        /// <summary>Writes one byte.</summary>
+        public void sy(int value)
+        {
+            WriteByte(value);
+        }
+
+        /// <summary>Writes two bytes, high byte first (a DER length).</summary>
+        public void vX(int value)
+        {
+            output.WriteByte((byte)(value >> 8));
+            output.WriteByte((byte)value);
+        }
+
+        public void vj(byte[] data)
+        {
+            Write(data);
         }
 
         /// <summary>The bytes written.</summary>

@@ -20,6 +20,14 @@ namespace ProviderMetadata
             return Count;
         }
 
+        /// <summary>Takes the item at the index out of the list and returns it.</summary>
+        public T q(int index)
+        {
+            T item = this[index];
+            RemoveAt(index);
+            return item;
+        }
+
         public T E(int index)
         {
             return this[index];

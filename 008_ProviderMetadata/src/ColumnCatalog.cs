@@ -25,6 +25,11 @@ namespace ProviderMetadata
             return columns[index];
         }
 
+        public ColumnInfo P(int index)
+        {
+            return columns[index];
+        }
+
         public bool PB(int index)
         {
             return columns[index].GetIsAutoIncrement();

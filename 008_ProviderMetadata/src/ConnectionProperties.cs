@@ -28,6 +28,23 @@ namespace ProviderMetadata
             return key is K && base.ContainsKey((K)key);
         }
 
+        public void Set(K key, V value)
+        {
+            Put(key, value);
+        }
+
+        /// <summary>The keys, in the order they were first set.</summary>
+        public JsonEnumerator P()
+        {
+            return new JsonEnumerator(GetKeyEnumerator());
+        }
+
+        /// <summary>The value of the key, or the default when it is absent.</summary>
+        public V HH(K key)
+        {
+            return Get(key);
+        }
+
         /// <summary>The value of the key, or the default when it is absent.</summary>
         public V E(K key)
         {

@@ -700,7 +700,7 @@ column ) ;
    // same type, ids and settings.
    EvdeFen . Sql . SqlParser copy = ( EvdeFen . Sql . SqlParser ) parser . Clone ( ) ;
    copy . GetSelect ( ) . SetColumns ( remaining ) ;
-   SQLQuery result = new SQLQuery ( copy , query . GetCommandType ( ) , query . GetQueryId ( ) , query . GetBatchId ( ) ) ;
+   SQLQuery result = new SQLQuery ( copy , query . GetCommandType ( ) , query . GetBatchId ( ) , query . GetQueryId ( ) ) ;
    result . SetSettings ( query . GetSettings ( ) ) ;
    return result ;
  }
@@ -1380,7 +1380,7 @@ column ) ;
       found = true ;
     }
     if ( !found ) {
-      lookupKey = StringUtil . Bp ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( null , schema , table ) ) ) ;
+      lookupKey = StringUtil . Bp ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( ( string ) null , schema , table ) ) ) ;
       if ( map . ContainsKey ( lookupKey ) ) {
  found = true ;
       }

@@ -26,6 +26,14 @@ namespace ProviderMetadata
             return Count;
         }
 
+        /// <summary>Adds the items of the other list at the end.</summary>
+        public void m(IEnumerable<T> items)
+        {
+            if (items != null)
+                foreach (T item in items)
+                    Add(item);
+        }
+
         /// <summary>The item at the index.</summary>
         public T jC(int index)
         {

@@ -8,7 +8,7 @@ namespace ProviderMetadata
     /// options and the data access that talks to the server. Open connects the data access,
     /// Close disconnects it.
     /// </summary>
-    internal abstract class ExtendedConnection : IDataConnection
+    internal abstract class ExtendedConnection : ConnectionContext
     {
         /// <summary>
         /// Row limit of a trial; -1 means no limit.
@@ -192,6 +192,120 @@ namespace ProviderMetadata
             return StringUtil.z(value.ToString(), defaultValue);
         }
 
+        /// <summary>True when statements go to the server as written (QueryPassthrough).</summary>
+        internal bool YB()
+        {
+            return StringUtil.EW(GetConnectionProperty("QueryPassthrough"), false);
+        }
+
+        /// <summary>The bool property, or the default when it is not set.</summary>
+        internal bool du(string name, bool defaultValue)
+        {
+            return StringUtil.EW(GetConnectionProperty(name), defaultValue);
+        }
+
+        /// <summary>
+        /// The key of the pool that this connection belongs to: its properties, by name.
+        /// </summary>
+        internal string Yr()
+        {
+            System.Collections.Generic.List<string> names = new System.Collections.Generic.List<string>(ListConnectionPropertyNames());
+            names.Sort(StringComparer.OrdinalIgnoreCase);
+            System.Text.StringBuilder key = new System.Text.StringBuilder();
+            foreach (string name in names)
+                key.Append(name).Append('=').Append(GetConnectionProperty(name)).Append(';');
+            return key.ToString();
+        }
+
+        /// <summary>The objects that this connection keeps by name ("fileutil", ...).</summary>
+        internal ConnectionProperties<string, object> Yo()
+        {
+            return items;
+        }
+
+        private readonly ConnectionProperties<string, object> items = new ConnectionProperties<string, object>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>This connection is the one its context belongs to.</summary>
+        public override ExtendedConnection Cr()
+        {
+            return this;
+        }
+
+        /// <summary>The keys that this connection's last INSERT generated.</summary>
+        public override go CH()
+        {
+            return generatedKeys;
+        }
+
+        private readonly go generatedKeys = new go();
+
+        /// <summary>The columns of the table; the options say which details the caller needs.</summary>
+        internal ColumnInfo[] L(string catalog, string schema, string table, ColumnQueryOptions options)
+        {
+            return GetColumns(catalog, schema, table);
+        }
+
+        /// <summary>The tables, and the views too when includeViews is set.</summary>
+        internal TableInfoSet p(string catalog, string schema, string table, bool includeViews)
+        {
+            TableInfoSet tables = D(catalog, schema, table);
+            if (includeViews)
+                tables.Y(GetViews(catalog, schema, table));
+            return tables;
+        }
+
+        internal TableInfoSet D(string catalog, string schema, string table)
+        {
+            return new TableInfoSet(GetTables(catalog, schema, table));
+        }
+
+        /// <summary>The bool property, or the default when it is not set.</summary>
+        internal bool getConfigBool(string name, bool defaultValue)
+        {
+            return du(name, defaultValue);
+        }
+
+        internal void ReportLog(string message, int level, string category, string subcategory)
+        {
+            i(message, level, category, subcategory);
+        }
+
+        internal ColumnInfo[] GetColumns(string catalog, string schema, string table, ColumnQueryOptions options)
+        {
+            return GetColumns(catalog, schema, table);
+        }
+
+        internal PrimaryKeyInfo[] GetPrimaryKeys(string catalog, string schema, string table, object options)
+        {
+            return GetDataAccess().GetPrimaryKeys(catalog, schema, table);
+        }
+
+        internal ForeignKeyInfo[] GetForeignKeys(string catalog, string schema, string table, int keyType)
+        {
+            return GetDataAccess().GetForeignKeys(catalog, schema, table, keyType);
+        }
+
+        internal IndexInfo[] GetIndex(string catalog, string schema, string table, IndexQueryOptions options)
+        {
+            return GetDataAccess().GetIndexes(catalog, schema, table);
+        }
+
+        internal SpParameterInfo[] GetParam(string catalog, string schema, string procedure, ParameterQueryOptions options)
+        {
+            return GetProcedureParameters(catalog, schema, procedure);
+        }
+
+        internal ProviderDataTypeMap GetDataTypeMap()
+        {
+            return YT();
+        }
+
+        /// <summary>How type names are written: 0, the name alone.</summary>
+        internal int GetTypeNameOptions()
+        {
+            return 0;
+        }
+
         internal ProviderDataTypeMap YT()
         {
             if (typeMap == null)
@@ -199,17 +313,17 @@ namespace ProviderMetadata
             return typeMap;
         }
 
-        public string GetCatalogName()
+        public override string GetCatalogName()
         {
             return GetConnectionProperty("database");
         }
 
-        public string GetSchemaName()
+        public override string GetSchemaName()
         {
             return null;
         }
 
-        public DevOpsConnector.ItemList<string> ListConnectionPropertyNames()
+        public override DevOpsConnector.ItemList<string> ListConnectionPropertyNames()
         {
             ExpressionList<string> names = new ExpressionList<string>();
             foreach (string key in properties.Keys)
@@ -217,7 +331,7 @@ namespace ProviderMetadata
             return names;
         }
 
-        public string GetConnectionProperty(string name)
+        public override string GetConnectionProperty(string name)
         {
             string value;
             if (name != null && properties.TryGetValue(StringUtil.Bp(name), out value))
@@ -225,42 +339,42 @@ namespace ProviderMetadata
             return null;
         }
 
-        public void SetConnectionProperty(string name, string value)
+        public override void SetConnectionProperty(string name, string value)
         {
             properties.Put(StringUtil.Bp(name), value);
         }
 
-        public CatalogInfo[] GetCatalogs()
+        public override CatalogInfo[] GetCatalogs()
         {
             return GetDataAccess().GetCatalogs();
         }
 
-        public SchemaInfo[] GetSchemas(string catalog)
+        public override SchemaInfo[] GetSchemas(string catalog)
         {
             return GetDataAccess().GetSchemas(catalog);
         }
 
-        public TableInfo[] GetTables(string catalog, string schema, string table)
+        public override TableInfo[] GetTables(string catalog, string schema, string table)
         {
             return GetDataAccess().GetTables(catalog, schema, table, new string[] { "TABLE" });
         }
 
-        public TableInfo[] GetViews(string catalog, string schema, string view)
+        public override TableInfo[] GetViews(string catalog, string schema, string view)
         {
             return GetDataAccess().GetTables(catalog, schema, view, new string[] { "VIEW" });
         }
 
-        public ColumnInfo[] GetColumns(string catalog, string schema, string table)
+        public override ColumnInfo[] GetColumns(string catalog, string schema, string table)
         {
             return GetDataAccess().GetColumns(catalog, schema, table);
         }
 
-        public SpInfo[] GetProcedures(string catalog, string schema, string procedure)
+        public override SpInfo[] GetProcedures(string catalog, string schema, string procedure)
         {
             return GetDataAccess().GetProcedures(catalog, schema, procedure);
         }
 
-        public SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure)
+        public override SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure)
         {
             return GetDataAccess().GetProcedureParameters(catalog, schema, procedure);
         }
@@ -268,7 +382,7 @@ namespace ProviderMetadata
         /// <summary>
         /// The options this provider sets; the others are unset (null).
         /// </summary>
-        public object GetDbOption(DbOptions option)
+        public override object GetDbOption(DbOptions option)
         {
             switch (option)
             {
@@ -279,17 +393,17 @@ namespace ProviderMetadata
             }
         }
 
-        public void RegisterFunction(IFunction function)
+        public override void RegisterFunction(IFunction function)
         {
             FunctionRegistry.x(function);
         }
 
-        public IFunctionResolver GetFunctionResolver(SqlStatement statement)
+        public override IFunctionResolver GetFunctionResolver(SqlStatement statement)
         {
             return null;
         }
 
-        public ILogger GetLogger()
+        public override ILogger GetLogger()
         {
             if (logger == null)
                 logger = new SqlLogger();

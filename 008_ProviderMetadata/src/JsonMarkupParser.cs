@@ -1637,5 +1637,22 @@ namespace ProviderMetadata {
 		public void Finish() {
 			FlushRow ();
 		}
+
+		// The handler calls arrive under IJsonHandler's names.
+		void IJsonHandler.Write(char[] buffer) {
+			ParseBuffer (buffer);
+		}
+
+		void IJsonHandler.WriteBuffer(char[] buffer, int offset, int length) {
+			ParseSegment (buffer, offset, length);
+		}
+
+		void IJsonHandler.Flush() {
+			OnEndOfInput ();
+		}
+
+		void IJsonHandler.Close() {
+			Finish ();
+		}
 	}
 }

@@ -172,7 +172,7 @@ namespace ProviderMetadata
                 }
                 slot.H = packet.Length - reader.vG();
                 slot.u = (int)length;
-                reader.si(slot.H + slot.u);
+                reader.si(slot.u);
             }
         }
 

@@ -16,22 +16,22 @@ namespace ProviderMetadata
         {
         }
 
-        internal static ProcedureException c(string code, string format, object[] args)
+        internal static ProcedureException c(string code, string format, params object[] args)
         {
             return new ProcedureException(code, Format(format, args));
         }
 
-        internal static ProcedureException Create(string code, string format, object[] args)
+        internal static ProcedureException Create(string code, string format, params object[] args)
         {
             return c(code, format, args);
         }
 
-        internal static ProcedureException f(string code, string format, Exception innerException, object[] args)
+        internal static ProcedureException f(string code, string format, Exception innerException, params object[] args)
         {
             return new ProcedureException(code, Format(format, args), innerException);
         }
 
-        internal static string J(string format, object[] args)
+        internal static string J(string format, params object[] args)
         {
             return Format(format, args);
         }

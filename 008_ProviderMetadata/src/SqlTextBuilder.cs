@@ -31,6 +31,12 @@ namespace ProviderMetadata
             return this;
         }
 
+        /// <summary>Cuts or pads the text to the length (0 empties the builder).</summary>
+        public void U(int length)
+        {
+            SetLength(length);
+        }
+
         public int I()
         {
             return Length();

@@ -159,6 +159,63 @@ namespace ProviderMetadata
             return e == null ? "" : e.Message;
         }
 
+        internal static string GetMessage(Exception e)
+        {
+            return Jx(e);
+        }
+
+        internal static bool ToBoolean(string value, bool defaultValue)
+        {
+            return EW(value, defaultValue);
+        }
+
+        internal static bool IsEmpty(string value)
+        {
+            return BH(value);
+        }
+
+        /// <summary>True when the set holds the value, ignoring case.</summary>
+        internal static bool IsInSet(string[] set, string value)
+        {
+            if (set == null)
+                return false;
+            foreach (string item in set)
+                if (EX(item, value))
+                    return true;
+            return false;
+        }
+
+        /// <summary>
+        /// True when the value matches the LIKE pattern (% any run, _ one character), ignoring
+        /// case. A null pattern or value matches nothing.
+        /// </summary>
+        internal static bool IsLike(string pattern, string value)
+        {
+            if (pattern == null || value == null)
+                return false;
+            string expression = "^" + System.Text.RegularExpressions.Regex.Escape(pattern).Replace("%", ".*").Replace("_", ".") + "$";
+            return System.Text.RegularExpressions.Regex.IsMatch(value, expression, System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline);
+        }
+
+        /// <summary>
+        /// Writes the name without the quotes or brackets around it ("x", 'x', `x`, [x]) to the
+        /// builder; a null name writes nothing.
+        /// </summary>
+        internal static void TrimDelimiter(string name, SqlTextBuilder builder)
+        {
+            if (name == null)
+                return;
+            string text = name.Trim();
+            if (text.Length >= 2)
+            {
+                char first = text[0];
+                char last = text[text.Length - 1];
+                if ((first == '"' && last == '"') || (first == '\'' && last == '\'') || (first == '`' && last == '`') || (first == '[' && last == ']'))
+                    text = text.Substring(1, text.Length - 2);
+            }
+            builder.sK(text);
+        }
+
         /// <summary>The stack trace of the error.</summary>
         internal static string Je(Exception e)
         {

@@ -37,7 +37,7 @@ namespace SharePointConnector
         /// Issues a GET on the given path and passes the content to the storage arguments.
         /// </summary>
         /// <param name="path"></param>
-        public void Open(RemoteFileInfo path)
+        public void Download(RemoteFileInfo path)
         {
             String relPath = AdlGen2RequestUtil.BuildPath(settings.GetProperty("ADLGen2FileSystem"), path.g(), false);
             String requestUrl = settings.GetProperty("ADLGen2Domain") + relPath;
@@ -49,7 +49,7 @@ namespace SharePointConnector
         /// </summary>
         /// <param name="path"></param>
         /// <returns></returns>
-        public FilteredItemList<RemoteFileInfo> List(RemoteFileInfo path)
+        public FilteredItemList<RemoteFileInfo> ListItems(RemoteFileInfo path)
         {
             AdlGen2DirectoryLister fileStatus = new AdlGen2DirectoryLister(sender, settings);
             FilteredItemList<RemoteFileInfo> results = fileStatus.ListPaths(path.g());
@@ -73,7 +73,7 @@ namespace SharePointConnector
         /// </summary>
         /// <param name="path"></param>
         /// <returns></returns>
-        public bool Delete(RemoteFileInfo path)
+        public bool DeleteItem(RemoteFileInfo path)
         {
             try
             {
@@ -123,7 +123,7 @@ namespace SharePointConnector
         /// <summary>
         ///     Copy object at srcPath to the dstPath. Not supported by ADLS Gen 2 storage provider.
         /// </summary>
-        public void Copy(RemoteFileInfo srcPath, RemoteFileInfo dstPath)
+        public void CopyItem(RemoteFileInfo srcPath, RemoteFileInfo dstPath)
         {
             throw new AzureConfigException("The 'COPY' operation is not supported for this storage.");
         }
@@ -131,7 +131,7 @@ namespace SharePointConnector
         /// <summary>
         ///    Move object at srcPath to the dstPath. Not supported by ADLS Gen2 storage.
         /// </summary>
-        public void Move(RemoteFileInfo srcPath, RemoteFileInfo dstPath)
+        public void MoveItem(RemoteFileInfo srcPath, RemoteFileInfo dstPath)
         {
             throw new AzureConfigException("The 'MOVE' operation is not supported for this storage.");
         }
@@ -139,7 +139,7 @@ namespace SharePointConnector
         /// <summary>
         ///     Upload object at given location
         /// </summary>
-        public void Upload(RemoteFileInfo path, BodyStream copyStream)
+        public void UploadItem(RemoteFileInfo path, BodyStream copyStream)
         {
             new AdlGen2ConcurrentUploader(settings).UploadConcurrently(path.g(), copyStream);
         }

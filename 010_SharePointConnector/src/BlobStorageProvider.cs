@@ -27,7 +27,7 @@ namespace SharePointConnector
         /// <summary>
         ///     Open the object at the given location.
         /// </summary>
-        public void Open(RemoteFileInfo path)
+        public void Download(RemoteFileInfo path)
         {
             // The first "/" splits container from blob, so "box/a/b.txt" gives container "box" and
             // blob "a/b.txt"; a path with no "/" gives null for both and fails the checks below.
@@ -45,7 +45,7 @@ namespace SharePointConnector
         /// </summary>
         /// <param name="path"></param>
         /// <returns></returns>
-        public FilteredItemList<RemoteFileInfo> List(RemoteFileInfo path)
+        public FilteredItemList<RemoteFileInfo> ListItems(RemoteFileInfo path)
         {
             string blobPath = path.g();
             // A trailing "/" is added so a bare container name like "box" still splits into
@@ -128,7 +128,7 @@ namespace SharePointConnector
         ///     Delete given object in the storage.
         /// </summary>
         /// <returns>true if successfully deleted, false otherwise.</returns>
-        public bool Delete(RemoteFileInfo path)
+        public bool DeleteItem(RemoteFileInfo path)
         {
             string container = GetPathPart(path.g(), true);
             string blobPath = GetPathPart(path.g(), false);
@@ -154,7 +154,7 @@ namespace SharePointConnector
         /// <summary>
         ///     Copy object at srcPath to the dstPath.
         /// </summary>
-        public void Copy(RemoteFileInfo srcPath, RemoteFileInfo dstPath)
+        public void CopyItem(RemoteFileInfo srcPath, RemoteFileInfo dstPath)
         {
             string srcContainer = GetPathPart(srcPath.g(), true);
             string srcBlobPath = GetPathPart(srcPath.g(), false);
@@ -168,7 +168,7 @@ namespace SharePointConnector
         /// <summary>
         ///     Move object at srcPath to the dstPath. Not supported by this storage.
         /// </summary>
-        public void Move(RemoteFileInfo srcPath, RemoteFileInfo dstPath)
+        public void MoveItem(RemoteFileInfo srcPath, RemoteFileInfo dstPath)
         {
             throw new AzureConfigException("The 'MOVE' operation is not supported for this storage.");
         }
@@ -176,7 +176,7 @@ namespace SharePointConnector
         /// <summary>
         ///     Upload object at given location
         /// </summary>
-        public void Upload(RemoteFileInfo path, BodyStream copyStream)
+        public void UploadItem(RemoteFileInfo path, BodyStream copyStream)
         {
             string container = GetPathPart(path.g(), true);
             string blobPath = GetPathPart(path.g(), false);

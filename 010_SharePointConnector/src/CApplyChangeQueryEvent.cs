@@ -55,11 +55,11 @@ namespace SharePointConnector
          }
       }
 
-      public void OnStatus(int statusCode, string statusText)
+      public void Qu(int statusCode, string statusText)
       {
       }
 
-      public void OnData(byte[] bytes, string contentType, string fileName, string location, bool[] cancel)
+      public void xH(byte[] bytes, string contentType, string fileName, string location, bool[] cancel)
       {
          try
          {
@@ -72,24 +72,24 @@ namespace SharePointConnector
          }
       }
 
-      public void OnMessage(string url)
+      public void pN(string url)
       {
 
       }
 
-      public void OnRow(string title, string url, string statusText, bool defaultDocLib, string defaultDocLibUrl)
+      public void R(string title, string url, string statusText, bool defaultDocLib, string defaultDocLibUrl)
       {
       }
 
-      public void OnField(string title, string url, string defaultViewUrl, string imageUrl, string itemCount)
+      public void v(string title, string url, string defaultViewUrl, string imageUrl, string itemCount)
       {
       }
 
-      public void OnNumber(string title, string link, string defaultViewUrl, string imageUrl, int weight)
+      public void Z(string title, string link, string defaultViewUrl, string imageUrl, int weight)
       {
       }
 
-      public void OnListItem(string id, int baseTemplate, int serverTemplate, string title, string description, string created, string modified, int itemCount, string features)
+      public void H(string id, int baseTemplate, int serverTemplate, string title, string description, string created, string modified, int itemCount, string features)
       {
          // The numeric base template is turned into a name so that it can be compared with the
          // listtype input. A template with no known name gives null, and that list passes only
@@ -131,11 +131,11 @@ namespace SharePointConnector
          }
       }
 
-      public void OnLink(string title, string url)
+      public void QR(string title, string url)
       {
       }
 
-      public void OnExtra(string id, string statusCode, string description, string payload)
+      public void dH(string id, string statusCode, string description, string payload)
       {
       }
 

@@ -82,11 +82,11 @@ namespace SharePointConnector
 
 		}
 
-		public void OnStatus(int statusCode, string statusText)
+		public void Qv(int statusCode, string statusText)
 		{
 		}
 
-		public void OnData(byte[] bytes, string contentType, string fileName, string location, bool[] cancel)
+		public void xd(byte[] bytes, string contentType, string fileName, string location, bool[] cancel)
 		{
 
 			try
@@ -98,17 +98,17 @@ namespace SharePointConnector
 			}
 		}
 
-		public void OnMessage(string url)
+		public void pf(string url)
 		{
 
 		}
 
-		public void OnRow(string id, string title, string list, string baseTemplateId, string baseTemplateUrl)
+		public void xx(string id, string title, string list, string baseTemplateId, string baseTemplateUrl)
 		{
 
 		}
 
-		public void AddRoleDefinition(string description, bool hidden, string id, string name, long permissions, string roleType)
+		public void p(string description, bool hidden, string id, string name, long permissions, string roleType)
 		{
 			RoleDefinitionInfo row = new RoleDefinitionInfo();
 			row.Description = description;
@@ -120,7 +120,7 @@ namespace SharePointConnector
 			this.GeneratedColumn_List.Add(row);
 		}
 
-		public void OnExtra(string email, string id, bool isDomainGroup, bool isSiteAdmin, string loginName, string name, string notes, string securityId)
+		public void d(string email, string id, bool isDomainGroup, bool isSiteAdmin, string loginName, string name, string notes, string securityId)
 		{
 		}
 		private RSBContext currentContext;

@@ -76,11 +76,11 @@ namespace SharePointConnector
 
 		}
 
-		public void OnStatus(int statusCode, string statusText)
+		public void Qv(int statusCode, string statusText)
 		{
 		}
 
-		public void OnData(byte[] bytes, string contentType, string fileName, string location, bool[] cancel)
+		public void xd(byte[] bytes, string contentType, string fileName, string location, bool[] cancel)
 		{
 			try
 			{
@@ -91,22 +91,22 @@ namespace SharePointConnector
 			}
 		}
 
-		public void OnMessage(string url)
+		public void pf(string url)
 		{
 		}
 
-		public void OnRow(string id, string title, string list, string baseTemplateId, string baseTemplateUrl)
+		public void xx(string id, string title, string list, string baseTemplateId, string baseTemplateUrl)
 		{
 		}
 
-		public void AddRoleDefinition(string description, bool hidden, string id, string name, long permissions, string roleType)
+		public void p(string description, bool hidden, string id, string name, long permissions, string roleType)
 		{
 		}
 
 		/// <summary>
 		/// Each user callback buffers one row, and the rows are pushed after Save returns.
 		/// </summary>
-		public void OnExtra(string email, string id, bool isDomainGroup, bool isSiteAdmin, string loginName, string name, string notes, string securityId)
+		public void d(string email, string id, bool isDomainGroup, bool isSiteAdmin, string loginName, string name, string notes, string securityId)
 		{
 			UserInfo row = new UserInfo();
 			row.Email = email;

@@ -62,11 +62,11 @@ namespace SharePointConnector
 			string info = "";
 			return info;
 		}
-      public void OnStatus(int statusCode, string statusText)
+      public void Qu(int statusCode, string statusText)
       {
       }
 
-      public void OnData(byte[] bytes, string contentType, string fileName, string location, Boolean[] e)
+      public void xH(byte[] bytes, string contentType, string fileName, string location, Boolean[] e)
       {
          try
          {
@@ -77,32 +77,32 @@ namespace SharePointConnector
          }
       }
 
-      public void OnMessage(string url)
+      public void pN(string url)
       {
 
       }
 
-      public void OnRow(string Title, string Url, string statusText, Boolean DefaultDocLib, string DefaultDocLibUrl)
+      public void R(string Title, string Url, string statusText, Boolean DefaultDocLib, string DefaultDocLibUrl)
       {
       }
 
-      public void OnField(string Discussions_Title, string Discussions_Url, string Discussions_DefaultViewUrl, string Discussions_ImageUrl, string Discussions_ItemCount)
+      public void v(string Discussions_Title, string Discussions_Url, string Discussions_DefaultViewUrl, string Discussions_ImageUrl, string Discussions_ItemCount)
       {
       }
 
-      public void OnNumber(string Workspace_Title, string Workspace_Link, string Workspace_DefaultViewUrl, string Workspace_ImageUrl, int Workspace_weight)
+      public void Z(string Workspace_Title, string Workspace_Link, string Workspace_DefaultViewUrl, string Workspace_ImageUrl, int Workspace_weight)
       {
       }
 
-      public void OnListItem(string Announcements_Title, int Announcements_Columns_Length, int Announcements_Columns_length, string Announcements_Columns_expires, string Announcements_Columns_created, string Announcements_Columns_modifid, string Announcements_Columns_modifiedBy, int Announcements_Columns_length1, string Announcements_Columns_content)
+      public void H(string Announcements_Title, int Announcements_Columns_Length, int Announcements_Columns_length, string Announcements_Columns_expires, string Announcements_Columns_created, string Announcements_Columns_modifid, string Announcements_Columns_modifiedBy, int Announcements_Columns_length1, string Announcements_Columns_content)
       {
       }
 
-      public void OnLink(string title, string url)
+      public void QR(string title, string url)
       {
       }
 
-      public void OnExtra(string id, string statusCode, string description, string payload)
+      public void dH(string id, string statusCode, string description, string payload)
       {
          // The statusCode argument holds the template name and description holds its description.
          // The other arguments are unused.

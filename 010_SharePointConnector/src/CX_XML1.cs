@@ -472,7 +472,7 @@ namespace SharePointConnector {
 							ResultRequest = StorageFactory.GetInstance().Create(settings);
 						}
 						RemoteFileInfo file = new RemoteFileInfo(settings.GetStorageType(), settings.GetRemotePath());
-						ResultRequest.Yv(file);
+						ResultRequest.Download(file);
 					} catch (Exception ex) {
 						failed = true;
 						// An exception caused by cancellation is not treated as a failure, so it
@@ -509,7 +509,7 @@ namespace SharePointConnector {
 				cancelled = true;
 				CompleteCallback();
 				if (ResultRequest != null) {
-					ResultRequest.YG();
+					ResultRequest.Flush();
 				}
 			} catch (Exception) {
 			}
@@ -546,7 +546,7 @@ namespace SharePointConnector {
 
 		private void ReleaseResult() {
 			if (ResultRequest != null) {
-				ResultRequest.Wj();
+				ResultRequest.Close();
 			}
 		}
 
@@ -669,7 +669,10 @@ namespace SharePointConnector {
 			}
 		}
 
-		public void WriteSpan(char[] buffer, int offset, int count) {
+		/// <summary>The end of the data: a watcher has nothing to finish.</summary>
+		public void N() { }
+
+		public void K(char[] buffer, int offset, int count) {
 			if (!this.stopped) {
 				remaining -= count;
 				if (remaining <= 0) {
@@ -782,12 +785,12 @@ namespace SharePointConnector {
 			if (!StringUtil.xw(uri)) {
 				// A cached document is reused only when it matches the given uri or text.
 				// Otherwise a new one is loaded, and its handle is closed at the end.
-				if (xm == null || !xm.pu(uri)) {
+				if (xm == null || !xm.IsSource(uri)) {
 					handle = DocumentFactory.w(1, uri, context.GetInput("schemafile"), context);
 					xm = DocumentFactory.q(context, handle);
 				}
 			} else if (!StringUtil.xw(stringData)) {
-				if (xm == null || !xm.pu(stringData)) {
+				if (xm == null || !xm.IsSource(stringData)) {
 					handle = DocumentFactory.w(3, stringData, context.GetInput("schemafile"), context);
 					xm = DocumentFactory.q(context, handle);
 				}
@@ -798,24 +801,24 @@ namespace SharePointConnector {
 				// The cached document's current position is saved and restored after each match,
 				// so the caller's cursor does not move. A freshly loaded document is returned to
 				// the root "/".
-				String oldPath = (handle == null) ? xm.W() : "/";
+				String oldPath = (handle == null) ? xm.CurrentPath() : "/";
 				elements = DomHelper.b(xm, xpath, recurseNodes);
 				// The document is exposed as "_xml" during the pushes, and the previous object is
 				// put back afterwards.
 				context.SetObject("_xml", xm);
 				try {
 					for (Int32 i = 0; i < elements.U(); i++) {
-						xm.i(elements.s(i));
+						xm.SetPath(elements.s(i));
 						context.SetOutput("xpath", elements.s(i));
-						context.SetOutput("xname", xm.A());
+						context.SetOutput("xname", xm.CurrentName());
 						context.PushItem();
 						if (oldPath != null) {
-							xm.i(oldPath);
+							xm.SetPath(oldPath);
 						}
 					}
 				} finally {
 					if (oldPath != null) {
-						xm.i(oldPath);
+						xm.SetPath(oldPath);
 					}
 					context.SetObject("_xml", o);
 				}

@@ -79,7 +79,7 @@ namespace SharePointConnector {
           }
 
           RemoteFileInfo tmr = new RemoteFileInfo(request.GetStorageType(), request.GetRemotePath());
-          ActiveOperation.Yv(tmr);
+          ActiveOperation.Download(tmr);
           if (AutoValidate) {
             ValidateResult();
           }
@@ -109,7 +109,7 @@ namespace SharePointConnector {
 
     private void CloseConnection() {
       if (ActiveOperation != null) {
-        ActiveOperation.Wj();
+        ActiveOperation.Close();
       }
     }
 
@@ -122,7 +122,7 @@ namespace SharePointConnector {
         doFinishCalled = true;
         ValidateResult();
         if (ActiveOperation != null) {
-          ActiveOperation.YG();
+          ActiveOperation.Flush();
         }
       } catch (System.Exception) {
       }
@@ -245,7 +245,10 @@ namespace SharePointConnector {
       }
     }
 
-    public void ConsumeCharRange(char[] c, int start, int length) {
+    /// <summary>The end of the data: a watcher has nothing to finish.</summary>
+    public void N() { }
+
+    public void K(char[] c, int start, int length) {
       if (!b_doCheckForTimeOut) {
         // no need
         return;

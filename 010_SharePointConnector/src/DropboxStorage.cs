@@ -31,13 +31,13 @@ namespace SharePointConnector
       this.execution.t();
     }
 
-    public FilteredItemList<RemoteFileInfo> ListFolder(RemoteFileInfo rbFile)
+    public FilteredItemList<RemoteFileInfo> ListItems(RemoteFileInfo rbFile)
     {
       FilteredItemList<RemoteFileInfo> pagedResult = new FolderListing().ListFiles(this.settings, rbFile.g());
       return pagedResult;
     }
 
-    public void ReleaseResources()
+    public void Flush()
     {
       if (this.args != null)
         this.args.U();
@@ -107,7 +107,7 @@ namespace SharePointConnector
       this.execution.V();
     }
 
-    public void Upload(RemoteFileInfo rbFile, BodyStream content)
+    public void UploadItem(RemoteFileInfo rbFile, BodyStream content)
     {
       // The item-level ChunkSize overrides the connection property, which defaults to 5. Only -1
       // selects the single-request upload; any other value uses the chunked uploader.
@@ -134,7 +134,7 @@ namespace SharePointConnector
       }
     }
 
-    public void Cancel()
+    public void Close()
     {
       if (this.args != null)
         this.args.J();

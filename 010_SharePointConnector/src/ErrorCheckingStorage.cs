@@ -21,16 +21,16 @@ namespace SharePointConnector
       this.CheckError();
     }
 
-    public FilteredItemList<RemoteFileInfo> ListFolder(RemoteFileInfo file)
+    public FilteredItemList<RemoteFileInfo> ListItems(RemoteFileInfo file)
     {
-      FilteredItemList<RemoteFileInfo> items = this.inner.ListFolder(file);
+      FilteredItemList<RemoteFileInfo> items = this.inner.ListItems(file);
       this.CheckError();
       return items;
     }
 
-    public void ReleaseResources()
+    public void Flush()
     {
-      this.inner.ReleaseResources();
+      this.inner.Flush();
     }
 
     public bool DeleteItem(RemoteFileInfo file)
@@ -49,14 +49,14 @@ namespace SharePointConnector
       this.inner.MoveItem(file, target);
     }
 
-    public void Upload(RemoteFileInfo file, BodyStream content)
+    public void UploadItem(RemoteFileInfo file, BodyStream content)
     {
-      this.inner.Upload(file, content);
+      this.inner.UploadItem(file, content);
     }
 
-    public void Cancel()
+    public void Close()
     {
-      this.inner.Cancel();
+      this.inner.Close();
     }
 
     private void CheckError()

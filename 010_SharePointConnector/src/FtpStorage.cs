@@ -24,7 +24,7 @@ namespace SharePointConnector
       ConnectionConfigurator.UploadFile(this.client, this.args, file);
     }
 
-    public FilteredItemList<RemoteFileInfo> ListFolder(RemoteFileInfo file)
+    public FilteredItemList<RemoteFileInfo> ListItems(RemoteFileInfo file)
     {
       FilteredItemList<RemoteFileInfo> items = ConnectionStringParser.BuildFileFilter(this.settings);
       try
@@ -41,7 +41,7 @@ namespace SharePointConnector
       return items;
     }
 
-    public void ReleaseResources()
+    public void Flush()
     {
       if (this.args != null)
         this.args.U();
@@ -86,7 +86,7 @@ namespace SharePointConnector
       throw new AzureConfigException("The 'MOVE' operation is not supported for this storage.");
     }
 
-    public void Upload(RemoteFileInfo file, BodyStream content)
+    public void UploadItem(RemoteFileInfo file, BodyStream content)
     {
       // Upload failures are only logged, so the caller gets no exception when an upload fails.
       try
@@ -101,7 +101,7 @@ namespace SharePointConnector
       }
     }
 
-    public void Cancel()
+    public void Close()
     {
       if (this.args != null)
         this.args.J();

@@ -67,24 +67,24 @@ namespace SharePointConnector {
       return r;
     }
 
-    public void AddAttachmentUrl(string url) {
+    public void pB(string url) {
       attachmentUrls.Add((object)url);
     }
 
-    public void OnFieldStart(int index, string name) {
+    public void QT(int index, string name) {
     }
 
-    public void OnFieldValue(int index, string name, string type, string value) {
+    public void xZ(int index, string name, string type, string value) {
     }
 
-    public void SaveAttachment(byte[] data, string name, string type, string path, bool[] result) {
+    public void u(byte[] data, string name, string type, string path, bool[] result) {
       try {
         result[0] = BlobUploader.c(currentContext, data, result[0]);
       } catch(System.Exception) {
       }
     }
 
-    public void OnText(string text) {
+    public void pi(string text) {
     }
 
   }

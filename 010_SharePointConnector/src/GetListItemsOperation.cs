@@ -102,23 +102,23 @@ namespace SharePointConnector {
       return r;
     }
 
-    public void OnUrl(string url) {
+    public void pB(string url) {
     }
 
-    public void OnFieldStartItems(int index, string name) {
+    public void QT(int index, string name) {
     }
 
-    public void OnFieldValueItems(int index, string name, string type, string value) {
+    public void xZ(int index, string name, string type, string value) {
     }
 
-    public void SaveItemAttachment(byte[] data, string name, string type, string path, bool[] result) {
+    public void u(byte[] data, string name, string type, string path, bool[] result) {
       try {
         result[0] = BlobUploader.c(currentContext, data, result[0]);
       } catch (System.Exception) {
       }
     }
 
-    public void OnItemText(string text) {
+    public void pi(string text) {
     }
 
     protected internal virtual void SetItemOutput(RSSBus.RSBContext context, string field, string value) {

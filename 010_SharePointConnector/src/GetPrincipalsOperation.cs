@@ -52,19 +52,19 @@ namespace SharePointConnector {
       currentContext.PushItem();
     }
 
-    public void OnTitleStart(int index, string name) {
+    public void Qv(int index, string name) {
     }
 
-    public void SaveBinary(byte[] data, string name, string type, string path, bool[] result) {
+    public void xd(byte[] data, string name, string type, string path, bool[] result) {
       try {
         result[0] = BlobUploader.c(currentContext, data, result[0]);
       } catch (System.Exception) {}
     }
 
-    public void OnText(string text) {
+    public void pf(string text) {
     }
 
-    public void AddPrincipal(string description, string id, string name, string type, string extra) {
+    public void xx(string description, string id, string name, string type, string extra) {
       PrincipalInfo info = new PrincipalInfo();
       info.Description = description;
       info.Id = id;
@@ -76,10 +76,10 @@ namespace SharePointConnector {
       principals.Add((object)info);
     }
 
-    public void OnGroupStart(string name, bool flag, string id, string type, long size, string extra) {
+    public void p(string name, bool flag, string id, string type, long size, string extra) {
     }
 
-    public void OnUserStart(string name, string login, bool isAdmin, bool isDomainGroup, string email, string extra, string notes, string sid) {
+    public void d(string name, string login, bool isAdmin, bool isDomainGroup, string email, string extra, string notes, string sid) {
     }
 
     private ItemList principals = new ItemList();

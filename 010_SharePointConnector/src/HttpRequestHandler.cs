@@ -92,28 +92,28 @@ namespace SharePointConnector
 			httpClient.v(url);
 		}
 
-		public void OnStatus(int statusCode, string statusMessage)
+		public void f(int statusCode, string statusMessage)
 		{
 		}
 
-		public void OnCookie(string name, int index, string value)
+		public void i(string name, int index, string value)
 		{
 		}
 
 
-		public void OnHeaderEvent(int code, string text)
+		public void m(int code, string text)
 		{
 		}
 
-		public void OnStatusCode(int code)
+		public void f(int code)
 		{
 		}
 
-		public void OnDetailEvent(int code, string text)
+		public void Y(int code, string text)
 		{
 		}
 
-		public virtual void HandleResponseHeader(string name, string value)
+		public virtual void p(string name, string value)
 		{
 			// if we're given the content-type, reinitialize the decoder with the provided encoding
 			if (StringUtil.PY(name, "Content-Type"))
@@ -146,23 +146,23 @@ namespace SharePointConnector
 
 		}
 
-		public void OnRecordEvent(int code, string name, string value)
+		public void N(int code, string name, string value)
 		{
 		}
 
-		public void OnFlagsEvent(string text, bool[] flags)
+		public void G(string text, bool[] flags)
 		{
 		}
 
-		public void OnEntryEvent(string name, string value, string domain, string path, string expires, bool isCookieValid)
+		public void d(string name, string value, string domain, string path, string expires, bool isCookieValid)
 		{
 		}
 
-		public void OnFieldEvent(string name, int code, string value)
+		public void f(string name, int code, string value)
 		{
 		}
 
-		public void ReceiveChunk(int kind, long position, int length, byte[] data)
+		public void x(int kind, long position, int length, byte[] data)
 		{
 			if (kind == 1)
 			{
@@ -185,15 +185,15 @@ namespace SharePointConnector
 
 		}
 
-		public void OnCountEvent(int count)
+		public void Y(int count)
 		{
 		}
 
-		public void OnMessageEvent(string message)
+		public void m(string message)
 		{
 		}
 
-		public void OnBinaryEvent(byte[] data, string name, string description, string type, bool[] flags)
+		public void x(byte[] data, string name, string description, string type, bool[] flags)
 		{
 
 		}

@@ -103,11 +103,11 @@ namespace SharePointConnector
          return sorted;
       }
 
-      public void OnStatus(int statusCode, string statusText)
+      public void QZ(int statusCode, string statusText)
       {
       }
 
-      public void OnData(byte[] bytes, string contentType, string fileName, string location, Boolean[] cancel)
+      public void xA(byte[] bytes, string contentType, string fileName, string location, Boolean[] cancel)
       {
          try
          {
@@ -118,7 +118,7 @@ namespace SharePointConnector
          }
       }
 
-      public void OnMessage(string url)
+      public void pm(string url)
       {
 
       }
@@ -127,7 +127,7 @@ namespace SharePointConnector
       /// Views are stored in ConnectionWrapper objects; each setter holds one view field, and the
       /// getters in Exec read them back to output.
       /// </summary>
-      public void AddView(string Id, string Title, string Url, string BaseTemplateID, Boolean IsDefaultView)
+      public void xW(string Id, string Title, string Url, string BaseTemplateID, Boolean IsDefaultView)
       {
          ConnectionWrapper view = new ConnectionWrapper();
          view.SetPassword(Id);

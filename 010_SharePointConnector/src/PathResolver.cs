@@ -751,7 +751,7 @@ namespace SharePointConnector
                         optionalExt += ",NOEXT";
                     }
                 } finally {
-                    reader.Wj();
+                    reader.Close();
                 }
 
                 // The server root is passed so that relative listing results are prefixed with it.
@@ -814,7 +814,7 @@ namespace SharePointConnector
         {
             StringMap<string, string> toQuery = new StringMap<string, string>();
             try {
-                StringList<RemoteFileInfo> listDirectory = reader.YZ(new RemoteFileInfo(EntryKind.undefined, lookFor));
+                StringList<RemoteFileInfo> listDirectory = reader.ListItems(new RemoteFileInfo(EntryKind.undefined, lookFor));
                 using (ItemEnumerator<RemoteFileInfo> enumerator = listDirectory.c()) {
                     while (enumerator.MoveNext()) {
                         RemoteFileInfo f = enumerator.Current;

@@ -78,11 +78,11 @@ namespace SharePointConnector
             }
          }
       }
-      public void OnMemberStatus(int statusCode, string statusText)
+      public void BH(int statusCode, string statusText)
       {
       }
 
-      public void OnMemberData(byte[] bytes, string contentType, string fileName, string location, Boolean[] cancel)
+      public void xC(byte[] bytes, string contentType, string fileName, string location, Boolean[] cancel)
       {
          try
          {
@@ -93,12 +93,12 @@ namespace SharePointConnector
          }
       }
 
-      public void OnMemberMessage(string url)
+      public void pp(string url)
       {
 
       }
 
-      public void AddMember(string memberId, int mask, Boolean isUser, Boolean global, string roleName)
+      public void xj(string memberId, int mask, Boolean isUser, Boolean global, string roleName)
       {
          PermissionMembersOperation.MemberEntry member = new PermissionMembersOperation.MemberEntry();
          member.LoginName = memberId;

@@ -13,14 +13,14 @@ namespace SharePointConnector
       this.settings = settings;
     }
 
-    public void Add(RemoteFileInfo file)
+    public void Download(RemoteFileInfo file)
     {
-      inner.Add(file);
+      inner.Download(file);
     }
 
-    public FilteredItemList<RemoteFileInfo> ListChildren(RemoteFileInfo file)
+    public FilteredItemList<RemoteFileInfo> ListItems(RemoteFileInfo file)
     {
-      FilteredItemList<RemoteFileInfo> children = inner.ListChildren(file);
+      FilteredItemList<RemoteFileInfo> children = inner.ListItems(file);
       return children;
     }
 
@@ -29,13 +29,13 @@ namespace SharePointConnector
       inner.Flush();
     }
 
-    public bool Exists(RemoteFileInfo file)
+    public bool DeleteItem(RemoteFileInfo file)
     {
-      bool exists = inner.Exists(file);
+      bool exists = inner.DeleteItem(file);
       return exists;
     }
 
-    public void ListRecursive(RemoteFileInfo source, RemoteFileInfo target)
+    public void CopyItem(RemoteFileInfo source, RemoteFileInfo target)
     {
       bool includeSubdirectories;
       bool skip = !source.e();
@@ -48,7 +48,7 @@ namespace SharePointConnector
         {
           settings.GetItem().SetAttr("DirectoryRetrievalDepth", "-1");
           settings.GetItem().SetAttr("IncludeSubdirectories", "true");
-          children = inner.ListChildren(source);
+          children = inner.ListItems(source);
         }
         finally
         {
@@ -82,7 +82,7 @@ namespace SharePointConnector
                   path = StringSlicer.F(path, 0, path.Length - 1);
                 }
 
-                inner.ListRecursive(child, new RemoteFileInfo(EntryKind.Local, path, child.I(), child.X()));
+                inner.CopyItem(child, new RemoteFileInfo(EntryKind.Local, path, child.I(), child.X()));
               }
             }
           }
@@ -105,23 +105,23 @@ namespace SharePointConnector
         }
 
         path += source.I();
-        inner.ListRecursive(source, new RemoteFileInfo(EntryKind.Local, path, source.I(), target.X()));
+        inner.CopyItem(source, new RemoteFileInfo(EntryKind.Local, path, source.I(), target.X()));
       }
     }
 
-    public void Move(RemoteFileInfo source, RemoteFileInfo target)
+    public void MoveItem(RemoteFileInfo source, RemoteFileInfo target)
     {
-      inner.Move(source, target);
+      inner.MoveItem(source, target);
     }
 
-    public void Copy(RemoteFileInfo file, BodyStream body)
+    public void UploadItem(RemoteFileInfo file, BodyStream body)
     {
-      inner.Copy(file, body);
+      inner.UploadItem(file, body);
     }
 
-    public void Commit()
+    public void Close()
     {
-      inner.Commit();
+      inner.Close();
     }
   }
 }

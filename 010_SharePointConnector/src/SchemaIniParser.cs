@@ -410,7 +410,7 @@ namespace SharePointConnector
           schemaTempFile = PathSeparators.M("schema", ".ini.tmp");
           settings.SetBuffer(new TempFileWriter(new CaseContext(schemaTempFile)));
           store = StorageFactory.GetInstance().Create(settings);
-          store.Yv(new RemoteFileInfo(settings.GetStorageType(), settings.GetRemotePath()));
+          store.Download(new RemoteFileInfo(settings.GetStorageType(), settings.GetRemotePath()));
           cache.Af(key, new SchemaCacheEntry(1, null, schemaTempFile));
           found = true;
         }
@@ -424,7 +424,7 @@ namespace SharePointConnector
         {
           if (store != null)
           {
-            store.Wj();
+            store.Close();
           }
         }
       }

@@ -89,7 +89,7 @@ namespace SharePointConnector
 					}
 
 					RemoteFileInfo file = new RemoteFileInfo(settings.GetStorageType(), settings.GetRemotePath());
-					Responder.Execute(file);
+					Responder.Download(file);
 					WaitForAsyncProtocolCompletion();
 				}
 				catch (Exception ex)
@@ -138,7 +138,7 @@ namespace SharePointConnector
 				FinishProcessing();
 				if (Responder != null)
 				{
-					Responder.Cancel();
+					Responder.Flush();
 				}
 			}
 			catch (Exception)
@@ -197,7 +197,7 @@ namespace SharePointConnector
 		{
 			if (Responder != null)
 			{
-				Responder.Disconnect();
+				Responder.Close();
 			}
 		}
 	}
@@ -285,7 +285,10 @@ namespace SharePointConnector
 			}
 		}
 
-		public void WriteRange(char[] ch, int start, int length)
+		/// <summary>The end of the data: a watcher has nothing to finish.</summary>
+		public void N() { }
+
+		public void K(char[] ch, int start, int length)
 		{
 			if (this._bFinalized)
 			{
@@ -472,7 +475,7 @@ namespace SharePointConnector
 
 				if (sUri.IsStringEmpty() == false)
 				{
-					if (rReader == null || rReader.MatchesPath(sUri) == false)
+					if (rReader == null || rReader.IsSource(sUri) == false)
 					{
 						sHandle = DomHandleManager.RegisterHandle(pContext, 1, sUri);
 						rReader = (DomDocument) DomHandleManager.GetReader(pContext, sHandle);
@@ -480,7 +483,7 @@ namespace SharePointConnector
 				} 
 				else if (sText.IsStringEmpty() == false)
 				{
-					if (rReader == null || rReader.MatchesPath(sText) == false)
+					if (rReader == null || rReader.IsSource(sText) == false)
 					{
 						sHandle = DomHandleManager.RegisterHandle(pContext, 2, sText);
 						rReader = (DomDocument) DomHandleManager.GetReader(pContext, sHandle);
@@ -493,7 +496,7 @@ namespace SharePointConnector
 				try
 				{
 					// Calculate source path
-					String sParentPath = (sHandle == null) ? rReader.GetRawValue() : null;
+					String sParentPath = (sHandle == null) ? rReader.CurrentPath() : null;
 
 					// Read nodes
 					ArnPairList<DomNode> rNodeRecord = DomHandleManager.ListEntries((JsonReaderWrapper) rReader, CalcChildPath(sParentPath, sJSONPath));
@@ -507,7 +510,7 @@ namespace SharePointConnector
 							DomNode rRec = rNodeRecord.Get(i);
 							if (rRec != null)
 							{
-								rReader.SetInput(rRec.GetValue());
+								rReader.SetPath(rRec.GetValue());
 								pContext.SetOutput("jsonpath", rRec.GetValue());
 								pContext.SetOutput("name", rRec.GetName());
 								pContext.SetOutput("type", rRec.GetDataType());
@@ -515,7 +518,7 @@ namespace SharePointConnector
 
 								if (sParentPath != null)
 								{
-									rReader.SetInput(sParentPath);
+									rReader.SetPath(sParentPath);
 								}
 							}
 						}
@@ -524,7 +527,7 @@ namespace SharePointConnector
 						// Return base.
 						if (sParentPath != null)
 						{
-							rReader.SetInput(sParentPath);
+							rReader.SetPath(sParentPath);
 						}
 
 						// Restore the state
@@ -1116,7 +1119,13 @@ namespace SharePointConnector
 			return pReturn;
 		}
 		
-		public bool MatchesPath(String sPath) {
+		public string CurrentPath() { return GetRawValue(); }
+
+		public void SetPath(string path) { SetInput(path); }
+
+		public string CurrentName() { return GetCurrentKey(); }
+
+		public bool IsSource(String sPath) {
 			return (FilePath != null && FilePath.Equals(sPath));
 		}
 	}

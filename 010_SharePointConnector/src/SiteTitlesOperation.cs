@@ -41,12 +41,12 @@ namespace SharePointConnector
 			}
 		}
 
-		public void OnRow(string Title, string Url, string statusText, Boolean DefaultDocLib, string DefaultDocLibUrl) { }
-		public void OnField(string Discussions_Title, string Discussions_Url, string Discussions_DefaultViewUrl, string Discussions_ImageUrl, string Discussions_ItemCount) { }
-		public void OnNumber(string Workspace_Title, string Workspace_Link, string Workspace_DefaultViewUrl, string Workspace_ImageUrl, int Workspace_weight) { }
-		public void OnListItem(string Announcements_Title, int Announcements_Columns_Length, int Announcements_Columns_length, string Announcements_Columns_expires, string Announcements_Columns_created, string Announcements_Columns_modifid, string Announcements_Columns_modifiedBy, int Announcements_Columns_length1, string Announcements_Columns_content) { }
-		public void OnStatus(int id, string Text) { }
-		public void OnData(byte[] bytes, string contentType, string fileName, string location, Boolean[] cancel)
+		public void R(string Title, string Url, string statusText, Boolean DefaultDocLib, string DefaultDocLibUrl) { }
+		public void v(string Discussions_Title, string Discussions_Url, string Discussions_DefaultViewUrl, string Discussions_ImageUrl, string Discussions_ItemCount) { }
+		public void Z(string Workspace_Title, string Workspace_Link, string Workspace_DefaultViewUrl, string Workspace_ImageUrl, int Workspace_weight) { }
+		public void H(string Announcements_Title, int Announcements_Columns_Length, int Announcements_Columns_length, string Announcements_Columns_expires, string Announcements_Columns_created, string Announcements_Columns_modifid, string Announcements_Columns_modifiedBy, int Announcements_Columns_length1, string Announcements_Columns_content) { }
+		public void Qu(int id, string Text) { }
+		public void xH(byte[] bytes, string contentType, string fileName, string location, Boolean[] cancel)
 		{
 			try
 			{
@@ -57,9 +57,9 @@ namespace SharePointConnector
 			}
 		}
 
-		public void OnMessage(string url) { }
+		public void pN(string url) { }
 
-		public void OnLink(string title, string url)
+		public void QR(string title, string url)
 		{
 			try
 			{
@@ -74,7 +74,7 @@ namespace SharePointConnector
 			}
 		}
 
-		public void OnExtra(string id, string statusCode, string description, string payload) { }
+		public void dH(string id, string statusCode, string description, string payload) { }
 		public string Info()
 		{
 			string info = "";

@@ -89,8 +89,8 @@ namespace SharePointConnector
       }
       fileStore = StorageFactory.GetInstance().Create(settings);
       file = new RemoteFileInfo(settings.GetStorageType(), settings.GetRemotePath());
-      fileStore.Yv(file);
-      fileStore.Wj();
+      fileStore.Download(file);
+      fileStore.Close();
       if (hasUri)
       {
         try
@@ -181,7 +181,7 @@ namespace SharePointConnector
       if (!((Options.csx == -1) || (rowCount <= (Options.csx + Options.U))))
       {
         Finished = true;
-        fileStore.YG();
+        fileStore.Flush();
       }
       else
       {

@@ -34,7 +34,7 @@ namespace SharePointConnector
         /// <summary>
         ///     Open the object at the given location.
         /// </summary>
-        public void Open(RemoteFileInfo path)
+        public void Download(RemoteFileInfo path)
         {
             string account = settings.GetAttribute("account");
             ListRequestBuilder builder = new ListRequestBuilder();
@@ -51,7 +51,7 @@ namespace SharePointConnector
 		/// </summary>
 		/// <param name="path"></param>
 		/// <returns></returns>
-		public FilteredItemList<RemoteFileInfo> List(RemoteFileInfo path)
+		public FilteredItemList<RemoteFileInfo> ListItems(RemoteFileInfo path)
 		{
             AdlGen1ListingCallback fileStatus = new AdlGen1ListingCallback();
 			FilteredItemList<RemoteFileInfo> results = fileStatus.ListDirectory(this.settings, path.g());
@@ -74,7 +74,7 @@ namespace SharePointConnector
 		///     Delete given object in the storage.
 		/// </summary>
 		/// <returns>true if successfully deleted, false otherwise.</returns>
-		public bool Delete(RemoteFileInfo path)
+		public bool DeleteItem(RemoteFileInfo path)
 		{
 			try
 			{
@@ -97,7 +97,7 @@ namespace SharePointConnector
 		/// <summary>
 		///     Copy object at srcPath to the dstPath. Not supported by this storage.
 		/// </summary>
-		public void Copy(RemoteFileInfo srcPath, RemoteFileInfo dstPath)
+		public void CopyItem(RemoteFileInfo srcPath, RemoteFileInfo dstPath)
 		{
 			throw new AzureConfigException("The 'COPY' operation is not supported for this storage.");
 		}
@@ -105,7 +105,7 @@ namespace SharePointConnector
 		/// <summary>
 		///     Move object at srcPath to the dstPath. Not supported by this storage.
 		/// </summary>
-		public void Move(RemoteFileInfo srcPath, RemoteFileInfo dstPath)
+		public void MoveItem(RemoteFileInfo srcPath, RemoteFileInfo dstPath)
 		{
 			throw new AzureConfigException("The 'MOVE' operation is not supported for this storage.");
 		}
@@ -113,7 +113,7 @@ namespace SharePointConnector
 		/// <summary>
 		///     Upload object at given location
 		/// </summary>
-		public void Upload(RemoteFileInfo path, BodyStream copyStream)
+		public void UploadItem(RemoteFileInfo path, BodyStream copyStream)
 		{
 			new AdlGen1ChunkedUploader(settings).UploadChunks(path.g(), copyStream);
 		}

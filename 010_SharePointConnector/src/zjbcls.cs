@@ -330,17 +330,17 @@ namespace SharePointConnector
             return result;
         }
 
-        public void OnWarningRaised(string message) { }
+        public void pB(string message) { }
 
-        public void OnRowStarted(int index, string text) { }
+        public void QT(int index, string text) { }
 
-        public void OnRowFieldSet(int index, string name, string value, string type) { }
+        public void xZ(int index, string name, string value, string type) { }
 
         /// <summary>
         /// Any failure while handing off the content is swallowed. handled[0] then keeps the value
         /// it had on entry.
         /// </summary>
-        public void HandleFileContent(byte[] data, string name, string path, string contentType, bool[] handled)
+        public void u(byte[] data, string name, string path, string contentType, bool[] handled)
         {
             try
             {
@@ -351,7 +351,7 @@ namespace SharePointConnector
             }
         }
 
-        public void OnItemMessage(string message) { }
+        public void pi(string message) { }
     }
 
     /// <summary>
@@ -457,21 +457,21 @@ namespace SharePointConnector
             return result;
         }
 
-        public void OnListField(string list, string name, string type, bool required, string value) { }
+        public void R(string list, string name, string type, bool required, string value) { }
 
-        public void OnListFieldText(string list, string name, string type, string value, string text) { }
+        public void v(string list, string name, string type, string value, string text) { }
 
-        public void OnListFieldNumber(string list, string name, string type, string value, int number) { }
+        public void Z(string list, string name, string type, string value, int number) { }
 
-        public void OnListIndexed(int index, string text) { }
+        public void Qu(int index, string text) { }
 
-        public void OnListDetails(string id, int itemCount, int template, string title, string description, string url, string created, int baseType, string modified) { }
+        public void H(string id, int itemCount, int template, string title, string description, string url, string created, int baseType, string modified) { }
 
-        public void OnListNamed(string name, string value) { }
+        public void QR(string name, string value) { }
 
-        public void OnListAttributes(string name, string value, string type, string text) { }
+        public void dH(string name, string value, string type, string text) { }
 
-        public void HandleListFileContent(byte[] data, string name, string path, string contentType, bool[] handled)
+        public void xH(byte[] data, string name, string path, string contentType, bool[] handled)
         {
             try
             {
@@ -482,7 +482,7 @@ namespace SharePointConnector
             }
         }
 
-        public void OnListMessage(string message) { }
+        public void pN(string message) { }
     }
 
     /// <summary>
@@ -574,7 +574,7 @@ namespace SharePointConnector
             return result;
         }
 
-        public void OnColumnMatched(string list, string name, string type, bool required, string value)
+        public void R(string list, string name, string type, bool required, string value)
         {
             // Non-matching columns are removed at index 0 until the match is found, and at index 1
             // after it, so the match stays at index 0. For example, with columns A, B (the target)
@@ -585,20 +585,20 @@ namespace SharePointConnector
                 ListClient.RemoveItemAt(columnFound ? (1) : (0));
         }
 
-        public void OnColumnText(string list, string name, string type, string value, string text) { }
+        public void v(string list, string name, string type, string value, string text) { }
 
-        public void OnColumnNumber(string list, string name, string type, string value, int number) { }
+        public void Z(string list, string name, string type, string value, int number) { }
 
-        public void OnColumnIndexed(int index, string text) { }
+        public void Qu(int index, string text) { }
 
-        public void OnListMatched(string id, int itemCount, int template, string title, string description, string url, string created, int baseType, string modified)
+        public void H(string id, int itemCount, int template, string title, string description, string url, string created, int baseType, string modified)
         {
             // The list is matched by its title against the "list" input, not by its id.
             if (StringUtil.PY(listName, title))
                 listFound = true;
         }
 
-        public void HandleColumnFileContent(byte[] data, string name, string path, string contentType, bool[] handled)
+        public void xH(byte[] data, string name, string path, string contentType, bool[] handled)
         {
             try
             {
@@ -609,11 +609,11 @@ namespace SharePointConnector
             }
         }
 
-        public void OnColumnMessage(string message) { }
+        public void pN(string message) { }
 
-        public void OnColumnNamed(string name, string value) { }
+        public void QR(string name, string value) { }
 
-        public void OnColumnAttributes(string name, string value, string type, string text) { }
+        public void dH(string name, string value, string type, string text) { }
     }
 
     /// <summary>
@@ -729,13 +729,13 @@ namespace SharePointConnector
             return result;
         }
 
-        public void OnUserIndexed(int index, string text) { }
+        public void Qv(int index, string text) { }
 
-        public void OnUserText(string name, string value, string type, string text, string extra) { }
+        public void xx(string name, string value, string type, string text, string extra) { }
 
-        public void OnUserDetails(string name, bool flag, string login, string email, long id, string notes) { }
+        public void p(string name, bool flag, string login, string email, long id, string notes) { }
 
-        public void HandleUserFileContent(byte[] data, string name, string path, string contentType, bool[] handled)
+        public void xd(byte[] data, string name, string path, string contentType, bool[] handled)
         {
             try
             {
@@ -746,9 +746,9 @@ namespace SharePointConnector
             }
         }
 
-        public void OnUserMessage(string message) { }
+        public void pf(string message) { }
 
-        public void OnUserAttributes(string name, string login, bool isAdmin, bool isDomainGroup, string email, string notes, string id, string sid) { }
+        public void d(string name, string login, bool isAdmin, bool isDomainGroup, string email, string notes, string id, string sid) { }
     }
 
     /// <summary>
@@ -813,9 +813,9 @@ namespace SharePointConnector
             return result;
         }
 
-        public void OnViewIndexed(int index, string text) { }
+        public void QZ(int index, string text) { }
 
-        public void HandleViewFileContent(byte[] data, string name, string path, string contentType, bool[] handled)
+        public void xA(byte[] data, string name, string path, string contentType, bool[] handled)
         {
             try
             {
@@ -826,9 +826,9 @@ namespace SharePointConnector
             }
         }
 
-        public void OnViewMessage(string message) { }
+        public void pm(string message) { }
 
-        public void OnViewText(string name, string id, string url, string type, bool isDefault) { }
+        public void xW(string name, string id, string url, string type, bool isDefault) { }
     }
 
     /// <summary>

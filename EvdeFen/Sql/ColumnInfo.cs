@@ -81,6 +81,23 @@ namespace EvdeFen.Sql
             return new ColumnInfo(ordinal, source.catalogName, source.schemaName, tableName, tableAlias, columnName, columnAlias, source.dataType, source.binaryDataType, source.columnSize, source.precision, source.scale, source.isDbGenerated, source.isOwnedByDB, source.isHidden, source.isNullable, source.isReadonly, source.isKey, source.isAutoIncrement, source.description, source.reference, ExtraInfo.Copy(source.extras));
         }
 
+        /// <summary>
+        /// A copy of the column with every field given anew; the extra pairs are the source's.
+        /// </summary>
+        public static ColumnInfo CreateFrom(ColumnInfo source, int ordinal, string catalogName, string schemaName, string tableName, string tableAlias, string columnName, string columnAlias, int dataType, int binaryDataType, int columnSize, int precision, int scale, bool isDbGenerated, bool isOwnedByDB, bool isHidden, bool isNullable, bool isReadonly, bool isKey, bool isAutoIncrement, string description, string reference)
+        {
+            return new ColumnInfo(ordinal, catalogName, schemaName, tableName, tableAlias, columnName, columnAlias, dataType, binaryDataType, columnSize, precision, scale, isDbGenerated, isOwnedByDB, isHidden, isNullable, isReadonly, isKey, isAutoIncrement, description, reference, ExtraInfo.Copy(source.extras));
+        }
+
+        /// <summary>
+        /// A copy of the column whose extra pairs are those of extraInfo (a map, or
+        /// DictionaryEntry items), in place of the source's.
+        /// </summary>
+        public ColumnInfo(ColumnInfo source, System.Collections.IEnumerable extraInfo)
+            : this(source.ordinal, source.catalogName, source.schemaName, source.tableName, source.tableAlias, source.columnName, source.columnAlias, source.dataType, source.binaryDataType, source.columnSize, source.precision, source.scale, source.isDbGenerated, source.isOwnedByDB, source.isHidden, source.isNullable, source.isReadonly, source.isKey, source.isAutoIncrement, source.description, source.reference, InfoUtilities.CreateExtraInfo(null, extraInfo))
+        {
+        }
+
         public int GetOrdinal() { return ordinal; }
         public string GetCatalogName() { return catalogName; }
         public string GetSchemaName() { return schemaName; }

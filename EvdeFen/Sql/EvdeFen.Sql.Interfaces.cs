@@ -254,7 +254,8 @@ namespace EvdeFen.Sql {
 		TablesPropertiesUse,
 		TimeCheckColumns,
 		UseExpandItemCriteria,
-		UseRSBSchemaColumns
+		UseRSBSchemaColumns,
+		ReplicateTimeCheckColumns
 	}
 	public interface IBatchOperationMgr {
 		void AddBatch(SqlParser query);

@@ -16,6 +16,22 @@ namespace EvdeFen.Sql
             this.metadata = metadata;
         }
 
+        /// <summary>
+        /// Columns and the statement's parameters as the data access describes them.
+        /// </summary>
+        public PreparedResult(ColumnInfo[] metadata, object[] parameters)
+        {
+            this.metadata = metadata;
+            this.parameters = parameters;
+        }
+
+        private object[] parameters;
+
+        public ColumnInfo[] GetColumns()
+        {
+            return metadata;
+        }
+
         public ColumnInfo[] GetMetadata()
         {
             return metadata;

@@ -41,5 +41,6 @@ namespace EvdeFen.Sql
         public virtual void RollbackTransaction() { _next.RollbackTransaction(); }
         public virtual void SetIsolationLevel(int level) { _next.SetIsolationLevel(level); }
         public virtual void CancelQuery(IDataStatement statement) { _next.CancelQuery(statement); }
+        public virtual void Close() { }
     }
 }

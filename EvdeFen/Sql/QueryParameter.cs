@@ -11,7 +11,8 @@ namespace EvdeFen.Sql
     {
         private string name;
         private int dataType;
-        private int direction = (int)ParameterDirection.Input;
+        // The parts read 0 in, 1 out, 2 in-out, 3 return value: a new parameter is an input.
+        private int direction = 0;
         private object value;
         private string datetimeFormat;
 

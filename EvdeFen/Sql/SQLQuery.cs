@@ -54,6 +54,31 @@ namespace EvdeFen.Sql
             return batchId;
         }
 
+        private object settings;
+
+        /// <summary>
+        /// The result type given at construction: the caller's System.Data.CommandType number.
+        /// </summary>
+        public int GetCommandType()
+        {
+            return resultType;
+        }
+
+        public string GetQueryId()
+        {
+            return userStatementId;
+        }
+
+        public object GetSettings()
+        {
+            return settings;
+        }
+
+        public void SetSettings(object settings)
+        {
+            this.settings = settings;
+        }
+
         public string GetUserStatementId()
         {
             return userStatementId;

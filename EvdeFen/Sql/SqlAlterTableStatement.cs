@@ -37,9 +37,12 @@ namespace EvdeFen.Sql
             return StatementType.ALTERTABLE;
         }
 
-        public AlterAction GetAlterTableAction()
+        /// <summary>
+        /// The action; every ALTER TABLE action is an AlterTableAction.
+        /// </summary>
+        public AlterTableAction GetAlterTableAction()
         {
-            return alterTableAction;
+            return (AlterTableAction)alterTableAction;
         }
 
         public void SetAlterTableAction(AlterAction action)

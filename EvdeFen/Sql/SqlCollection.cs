@@ -17,6 +17,11 @@ namespace EvdeFen.Sql
             items = new List<T>();
         }
 
+        public SqlCollection(int capacity)
+        {
+            items = new List<T>(capacity);
+        }
+
         public SqlCollection(IEnumerable<T> source)
         {
             items = new List<T>(source);

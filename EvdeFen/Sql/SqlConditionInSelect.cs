@@ -9,6 +9,7 @@ namespace EvdeFen.Sql
         private SqlQueryStatement rightQuery;
         private bool isAll;
         private ComparisonType op;
+        private SqlSubQueryExpression right;
 
         public SqlConditionInSelect(SqlExpression left, SqlQueryStatement rightQuery, bool isAll, ComparisonType op)
         {
@@ -26,6 +27,14 @@ namespace EvdeFen.Sql
         public SqlQueryStatement GetRightQuery()
         {
             return rightQuery;
+        }
+
+        /// <summary>
+        /// The query side as an expression; the same instance on each call.
+        /// </summary>
+        public SqlExpression GetRight()
+        {
+            return right ?? (right = new SqlSubQueryExpression(rightQuery));
         }
 
         public bool IsAll()

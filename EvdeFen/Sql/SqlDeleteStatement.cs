@@ -4,7 +4,7 @@ namespace EvdeFen.Sql
     /// DELETE [FROM] table [WHERE ...], or the batch form DELETE [FROM] table SELECT ... that
     /// takes the rows to delete from a query (GetSelect).
     /// </summary>
-    public class SqlDeleteStatement : SqlStatement
+    public class SqlDeleteStatement : SqlUpdateOrDeleteStatement
     {
         private SqlConditionNode criteria;
         private SqlQueryStatement select;

@@ -46,6 +46,14 @@ namespace EvdeFen.Sql
             return parameters;
         }
 
+        /// <summary>
+        /// The arguments of a table-valued function, the values it is called with.
+        /// </summary>
+        public SqlCollection<SqlExpression> GetValues()
+        {
+            return parameters;
+        }
+
         public SqlOverClause GetOverClause()
         {
             return overClause;

@@ -470,6 +470,11 @@ namespace EvdeFen.Sql
             return statement as SqlReplicateStatement;
         }
 
+        public SqlSelectIntoStatement GetSelectInto()
+        {
+            return statement as SqlSelectIntoStatement;
+        }
+
         public SqlMergeStatement GetMerge()
         {
             return statement as SqlMergeStatement;

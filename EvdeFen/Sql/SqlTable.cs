@@ -172,6 +172,23 @@ namespace EvdeFen.Sql
             return nestedJoin;
         }
 
+        /// <summary>
+        /// The table behind the alias: for a nested join, its first table; for a nested query,
+        /// the table it reads (followed down); else this table.
+        /// </summary>
+        public SqlTable Resolve()
+        {
+            if (nestedJoin != null)
+            {
+                return nestedJoin.Resolve();
+            }
+            if (query != null && query.GetTable() != null)
+            {
+                return query.GetTable().Resolve();
+            }
+            return this;
+        }
+
         public SqlQueryStatement GetQuery()
         {
             return query;

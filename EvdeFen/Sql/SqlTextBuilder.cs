@@ -9,6 +9,15 @@ namespace EvdeFen.Sql
     {
         private readonly StringBuilder buffer = new StringBuilder();
 
+        public SqlTextBuilder()
+        {
+        }
+
+        public SqlTextBuilder(string text)
+        {
+            buffer.Append(text);
+        }
+
         public SqlTextBuilder Append(string text)
         {
             buffer.Append(text);

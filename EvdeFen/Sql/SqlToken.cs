@@ -10,6 +10,8 @@ namespace EvdeFen.Sql
     {
         public static readonly SqlToken Empty = new SqlToken(TokenKind.Identifier, "", -1, -1);
 
+        public static readonly SqlToken Dot = new SqlToken(TokenKind.Dot, ".", -1, -1);
+
         public SqlToken(TokenKind kind, string value, int position, int endPosition)
         {
             Kind = kind;
@@ -48,6 +50,15 @@ namespace EvdeFen.Sql
         public bool Equals(string text)
         {
             return !IsEmpty() && !WasQuoted && Kind != TokenKind.Str && string.Equals(Value, text, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// Same kind and text (without case), wherever the tokens stand: compares a read token
+        /// with a sample such as Dot.
+        /// </summary>
+        public bool Equals(SqlToken other)
+        {
+            return other != null && !IsEmpty() && Kind == other.Kind && WasQuoted == other.WasQuoted && string.Equals(Value, other.Value, StringComparison.OrdinalIgnoreCase);
         }
 
         public override string ToString()

@@ -25,6 +25,8 @@ namespace EvdeFen.Sql
         private int position;
         private readonly SqlCollection<SqlValueExpression> parameters = new SqlCollection<SqlValueExpression>();
         private int markedStart;
+        private SqlToken lastToken;
+        private SqlToken currentToken;
 
         public SqlTokenizer(string text)
         {
@@ -72,7 +74,17 @@ namespace EvdeFen.Sql
             {
                 position = token.EndPosition;
             }
+            lastToken = currentToken;
+            currentToken = token;
             return token;
+        }
+
+        /// <summary>
+        /// The token read before the one NextToken last returned (null before the second read).
+        /// </summary>
+        public SqlToken LastToken()
+        {
+            return lastToken;
         }
 
         public SqlToken LookaheadToken2()

@@ -5,7 +5,7 @@ namespace EvdeFen.Sql
     /// expression; or the batch form UPDATE table [(columns)] SELECT ... that takes the new rows
     /// from a query (GetSelect).
     /// </summary>
-    public class SqlUpdateStatement : SqlStatement
+    public class SqlUpdateStatement : SqlUpdateOrDeleteStatement
     {
         private SqlCollection<SqlColumn> columns = new SqlCollection<SqlColumn>();
         private SqlConditionNode criteria;

@@ -87,6 +87,58 @@ namespace EvdeFen.Sql
             return IsNull() ? nullValue : GetValueAsString();
         }
 
+        /// <summary>
+        /// The value as text, numbers written in the culture given (dates and other values as
+        /// GetValueAsString writes them); nullValue when the value is NULL.
+        /// </summary>
+        public string GetValueAsString(string nullValue, CultureInfo culture)
+        {
+            if (IsNull())
+            {
+                return nullValue;
+            }
+            IFormattable formattable = value as IFormattable;
+            if (formattable != null && !(value is DateTime) && !(value is DateTimeOffset))
+            {
+                return formattable.ToString(null, culture ?? CultureInfo.InvariantCulture);
+            }
+            return GetValueAsString();
+        }
+
+        /// <summary>
+        /// The value as an ISO 8601 date and time (yyyy-MM-ddTHH:mm:ss, with fractions when
+        /// there are some). local writes it as this machine's time; else it is written as UTC
+        /// and marked Z (a time without a zone counts as UTC). Text that is no date is returned
+        /// as it is; nullValue when the value is NULL.
+        /// </summary>
+        public string GetDateTimeValueAsString(string nullValue, bool local)
+        {
+            if (IsNull())
+            {
+                return nullValue;
+            }
+            DateTime dt;
+            if (value is DateTimeOffset)
+            {
+                dt = ((DateTimeOffset)value).UtcDateTime;
+            }
+            else if (value is DateTime)
+            {
+                dt = (DateTime)value;
+            }
+            else if (!DateTime.TryParse(GetValueAsString(), CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out dt))
+            {
+                return GetValueAsString();
+            }
+            if (local)
+            {
+                dt = dt.Kind == DateTimeKind.Local ? dt : DateTime.SpecifyKind(dt, DateTimeKind.Utc).ToLocalTime();
+                return dt.ToString("yyyy-MM-dd'T'HH:mm:ss.FFFFFFF", CultureInfo.InvariantCulture).TrimEnd('.');
+            }
+            dt = dt.Kind == DateTimeKind.Local ? dt.ToUniversalTime() : dt;
+            return dt.ToString("yyyy-MM-dd'T'HH:mm:ss.FFFFFFF", CultureInfo.InvariantCulture).TrimEnd('.') + "Z";
+        }
+
         public bool GetValueAsBool()
         {
             if (IsNull())
@@ -104,6 +156,14 @@ namespace EvdeFen.Sql
                 return number != 0;
             }
             return string.Equals(text, "true", StringComparison.OrdinalIgnoreCase) || string.Equals(text, "yes", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// The value as a boolean; defaultValue when the value is NULL.
+        /// </summary>
+        public bool GetValueAsBool(bool defaultValue)
+        {
+            return IsNull() ? defaultValue : GetValueAsBool();
         }
 
         public int GetValueAsInt()

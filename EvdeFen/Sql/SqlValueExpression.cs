@@ -62,6 +62,14 @@ namespace EvdeFen.Sql
             this.value = value;
         }
 
+        /// <summary>
+        /// Gives the expression a new value; a parameter stays a parameter, now bound to it.
+        /// </summary>
+        public void UpdateValue(SqlValue value)
+        {
+            this.value = value;
+        }
+
         public bool IsParameter()
         {
             return isParameter;

@@ -1,7 +1,8 @@
 // Stand-in for the HubSpot REST API (api.hubapi.com), for 005_dho210N's tests and tries. Replaces: the remote v1/v2
-// objects (contacts, companies, deals, tickets, engagements, forms, products, line items), their CRM v3 objects,
-// properties and object schemas, and the OAuth token address /oauth/v1/token. The part names the fixed host, so this
-// is the HTTP proxy that its ProxyServer/ProxyPort settings point at: a TcpListener on 127.0.0.1 (a free port) that
+// objects (contacts, companies, deals, tickets, engagements, forms, products, line items), their v1/v2 property
+// definitions (a new portal's standard properties to start with), their CRM v3 objects, properties and object
+// schemas, and the OAuth token address /oauth/v1/token. The part names the fixed host, so this is the HTTP proxy
+// that its ProxyServer/ProxyPort settings point at: a TcpListener on 127.0.0.1 (a free port) that
 // answers CONNECT, ends the TLS itself with the certificate it is given (the part accepts it through SSLServerCert),
 // and answers each request from records kept in memory: list with the paging sent (count/limit and
 // vidOffset/offset/after), get by id, create, update, delete and batch delete. A call must carry hapikey=<ApiKey> or
@@ -60,6 +61,16 @@ namespace Stubs.HubSpot
         public HubSpotStandIn(X509Certificate2 certificate)
         {
             _certificate = certificate;
+            // The properties a new portal has for its standard objects.
+            AddProperty("contacts", "email", "string", "Email");
+            AddProperty("contacts", "firstname", "string", "First Name");
+            AddProperty("contacts", "lastname", "string", "Last Name");
+            AddProperty("companies", "name", "string", "Name");
+            AddProperty("companies", "domain", "string", "Company Domain Name");
+            AddProperty("deals", "dealname", "string", "Deal Name");
+            AddProperty("deals", "dealstage", "string", "Deal Stage");
+            AddProperty("tickets", "subject", "string", "Ticket name");
+            AddProperty("tickets", "content", "string", "Ticket description");
             _listener.Start();
             Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
             new Thread(Serve) { IsBackground = true }.Start();
@@ -630,6 +641,14 @@ namespace Stubs.HubSpot
                 }
                 status = 204;
                 return null;
+            }
+
+            // v1/v2 property definitions (/properties/v1/contacts/properties, /companies/v2/properties,
+            // /properties/v1/deals/properties, /properties/v2/tickets/properties): the object's properties as an array.
+            if (method == "GET" && ((s.Length == 4 && s[0] == "properties" && s[3] == "properties") || (s.Length == 3 && s[0] == "companies" && s[2] == "properties")))
+            {
+                string objectType = s[0] == "companies" ? "companies" : s[2];
+                return new JArray(Props(objectType).Select(x => new JObject { ["name"] = x["name"], ["label"] = x["label"], ["type"] = x["type"], ["fieldType"] = (string)x["type"] == "number" ? "number" : "text", ["description"] = x["label"] }));
             }
 
             // v1/v2 addresses: the object type and the flavour of its replies.

@@ -2,11 +2,12 @@
 // provider), reached through the provider's URL setting. A small HttpListener on 127.0.0.1 (free
 // port chosen at run time) that keeps its records in memory and answers the calls the part makes:
 // the sign-in address (_forms/default.aspx?wa=wsignin1.0, user and password as a form, answered
-// with a FedAuth cookie); _api/contextinfo (the request digest); the service metadata
+// with a FedAuth cookie); _vti_bin/client.svc (its bearer challenge names the realm); _api/contextinfo (the request digest); the service metadata
 // (_api/$metadata and _api/ProjectData/$metadata, from Metadata and ReportingMetadata); the
 // reporting service document (_api/ProjectData, its entity sets); _api/ProjectServer/<Set> and
 // _api/ProjectData/<Set> with $select, $filter (eq, ne, gt, ge, lt, le, and, or), $expand, $top
-// and $skip; one entity (<Set>(guid'id')); POST, PATCH/MERGE (If-Match against the entity's ETag)
+// and $skip; the entities below a parent (Projects(guid'id')/Tasks, by the child's ProjectId);
+// one entity (<Set>(guid'id')); POST, PATCH/MERGE (If-Match against the entity's ETag)
 // and DELETE; Projects(guid'id')/checkOut(), PATCH of .../Draft (the checked-out copy),
 // .../Draft/checkIn(force), .../Draft/publish(checkIn) (the draft becomes the published project),
 // Stages/Add() and TimeSheetPeriods(guid'id')/createTimeSheet(). Every _api call needs the
@@ -36,6 +37,10 @@ namespace Stubs.Project {
     public readonly string Url;
     public string User = "admin@contoso.example", Password = "secret";
     public string AccessToken = "token-" + Guid.NewGuid().ToString("N");
+    /// <summary>The site's realm and the principal of its service, as its bearer challenge names them.</summary>
+    public readonly string Realm = Guid.NewGuid().ToString();
+    public readonly string ResourcePrincipal = "00000003-0000-0ff1-ce00-000000000000";
+    private readonly HashSet<string> tokens = new HashSet<string>();
     public readonly string Digest = "digest-" + Guid.NewGuid().ToString("N");
     private readonly HashSet<string> sessions = new HashSet<string>();
     /// <summary>The EDMX of _api/$metadata: the PS entity types and the SP container of entity sets.</summary>
@@ -45,9 +50,10 @@ namespace Stubs.Project {
       "<EntityType Name=\"DraftProject\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\" MaxLength=\"255\"/><Property Name=\"IsCheckedOut\" Type=\"Edm.Boolean\"/><Property Name=\"StartDate\" Type=\"Edm.DateTime\"/></EntityType>" +
       "<EntityType Name=\"Stage\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/><Property Name=\"Description\" Type=\"Edm.String\"/><Property Name=\"Behavior\" Type=\"Edm.Int32\"/><Property Name=\"CheckInRequired\" Type=\"Edm.Boolean\"/></EntityType>" +
       "<EntityType Name=\"EnterpriseResource\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/><Property Name=\"Email\" Type=\"Edm.String\"/></EntityType>" +
+      "<EntityType Name=\"DraftTask\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/></EntityType>" +
       "<EntityType Name=\"Phase\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/></EntityType>" +
       "</Schema><Schema Namespace=\"SP\" xmlns=\"http://schemas.microsoft.com/ado/2009/11/edm\"><EntityContainer Name=\"ApiData\">" +
-      "<EntitySet Name=\"DraftProjects\" EntityType=\"PS.DraftProject\"/><EntitySet Name=\"Stages\" EntityType=\"PS.Stage\"/><EntitySet Name=\"Phases\" EntityType=\"PS.Phase\"/><EntitySet Name=\"EnterpriseResources\" EntityType=\"PS.EnterpriseResource\"/>" +
+      "<EntitySet Name=\"DraftProjects\" EntityType=\"PS.DraftProject\"/><EntitySet Name=\"Stages\" EntityType=\"PS.Stage\"/><EntitySet Name=\"Phases\" EntityType=\"PS.Phase\"/><EntitySet Name=\"DraftTasks\" EntityType=\"PS.DraftTask\"/><EntitySet Name=\"EnterpriseResources\" EntityType=\"PS.EnterpriseResource\"/>" +
       "</EntityContainer></Schema></edmx:DataServices></edmx:Edmx>";
     /// <summary>The EDMX of _api/ProjectData/$metadata, the reporting data.</summary>
     public string ReportingMetadata =
@@ -88,6 +94,11 @@ namespace Stubs.Project {
         List<Dictionary<string, object>> rows;
         return Sets.TryGetValue(set, out rows) ? rows.FirstOrDefault(r => string.Equals(Convert.ToString(r["Id"]), id, StringComparison.OrdinalIgnoreCase)) : null;
       }
+    }
+
+    /// <summary>Accepts the token as a bearer token from now on (the token service issued it for this site).</summary>
+    public void AcceptToken(string token) {
+      lock (gate) tokens.Add(token);
     }
 
     private void Loop() {
@@ -139,12 +150,14 @@ namespace Stubs.Project {
         Reply(ctx, 302, null);
         return;
       }
-      if (!rest.StartsWith("_api/", StringComparison.OrdinalIgnoreCase)) { Reply(ctx, 404, Error("Not found")); return; }
+      bool clientService = rest.StartsWith("_vti_bin/client.svc", StringComparison.OrdinalIgnoreCase);
+      if (!rest.StartsWith("_api/", StringComparison.OrdinalIgnoreCase) && !clientService) { Reply(ctx, 404, Error("Not found")); return; }
       if (!SignedIn(req)) {
-        ctx.Response.AppendHeader("WWW-Authenticate", "Bearer realm=\"realm-1\",client_id=\"00000003-0000-0ff1-ce00-000000000000\"");
+        ctx.Response.AppendHeader("WWW-Authenticate", "Bearer realm=\"" + Realm + "\",client_id=\"" + ResourcePrincipal + "\",trusted_issuers=\"00000001-0000-0000-c000-000000000000@*\"");
         Reply(ctx, 401, Error("Access denied. You do not have permission to perform this action or access this resource."));
         return;
       }
+      if (clientService) { Reply(ctx, 200, new Dictionary<string, object>()); return; }
       rest = rest.Substring("_api/".Length);
       if ((rest.Equals("$metadata", StringComparison.OrdinalIgnoreCase) || rest.Equals("ProjectData/$metadata", StringComparison.OrdinalIgnoreCase)) && method == "GET") {
         byte[] data = Encoding.UTF8.GetBytes(rest.StartsWith("ProjectData", StringComparison.OrdinalIgnoreCase) ? ReportingMetadata : Metadata);
@@ -225,6 +238,15 @@ namespace Stubs.Project {
         Reply(ctx, 200, Public(sheet, null));
         return;
       }
+      if ((m = Regex.Match(rest, @"^ProjectServer/(\w+)\(guid'([^']+)'\)/(\w+)$", RegexOptions.IgnoreCase)).Success && method == "GET") {
+        // The entities below a parent: Projects(guid'id')/Tasks are the Tasks whose ProjectId is id.
+        if (Find(m.Groups[1].Value, m.Groups[2].Value) == null || !Sets.ContainsKey(m.Groups[3].Value)) { Reply(ctx, 404, Error("[-1, Microsoft.SharePoint.Client.ResourceNotFoundException] Cannot find resource for the request")); return; }
+        string parentKey = m.Groups[1].Value.Equals("TimeSheetPeriods", StringComparison.OrdinalIgnoreCase) ? "PeriodId" : m.Groups[1].Value.TrimEnd('s') + "Id";
+        List<Dictionary<string, object>> children;
+        lock (gate) children = Sets[m.Groups[3].Value].Where(r => r.ContainsKey(parentKey) && string.Equals(Convert.ToString(r[parentKey]), m.Groups[2].Value, StringComparison.OrdinalIgnoreCase)).ToList();
+        ReplyList(ctx, req, children);
+        return;
+      }
       m = Regex.Match(rest, @"^(ProjectServer|ProjectData)/(\w+)(?:\(guid'([^']+)'\))?$", RegexOptions.IgnoreCase);
       if (!m.Success) { Reply(ctx, 404, Error("[-1, Microsoft.SharePoint.Client.ResourceNotFoundException] Cannot find resource for the request")); return; }
       string set = (m.Groups[1].Value.Equals("ProjectData", StringComparison.OrdinalIgnoreCase) ? "ProjectData/" : "") + m.Groups[2].Value;
@@ -233,14 +255,9 @@ namespace Stubs.Project {
       string[] select = (req.QueryString["$select"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
       string[] expand = (req.QueryString["$expand"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
       if (method == "GET" && id == null) {
-        IEnumerable<Dictionary<string, object>> rows;
+        List<Dictionary<string, object>> rows;
         lock (gate) rows = Sets[set].ToList();
-        string filter = req.QueryString["$filter"];
-        if (!string.IsNullOrEmpty(filter)) rows = rows.Where(r => new Filter(filter).Matches(r)).ToList();
-        int skip = 0, top = int.MaxValue;
-        int.TryParse(req.QueryString["$skip"], out skip);
-        if (req.QueryString["$top"] != null) int.TryParse(req.QueryString["$top"], out top);
-        Reply(ctx, 200, new Dictionary<string, object> { { "value", rows.Skip(skip).Take(top).Select(r => Public(r, select, expand)).ToArray() } });
+        ReplyList(ctx, req, rows);
         return;
       }
       Dictionary<string, object> row = id == null ? null : Find(set, id);
@@ -274,9 +291,23 @@ namespace Stubs.Project {
       Reply(ctx, 405, Error("Method not allowed"));
     }
 
+    /// <summary>Answers a list with the $filter, $skip, $top, $select and $expand of the request.</summary>
+    private void ReplyList(HttpListenerContext ctx, HttpListenerRequest req, List<Dictionary<string, object>> all) {
+      string[] select = (req.QueryString["$select"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+      string[] expand = (req.QueryString["$expand"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+      IEnumerable<Dictionary<string, object>> rows = all;
+      string filter = req.QueryString["$filter"];
+      if (!string.IsNullOrEmpty(filter)) rows = rows.Where(r => new Filter(filter).Matches(r)).ToList();
+      int skip = 0, top = int.MaxValue;
+      int.TryParse(req.QueryString["$skip"], out skip);
+      if (req.QueryString["$top"] != null) int.TryParse(req.QueryString["$top"], out top);
+      Reply(ctx, 200, new Dictionary<string, object> { { "value", rows.Skip(skip).Take(top).Select(r => Public(r, select, expand)).ToArray() } });
+    }
+
     private bool SignedIn(HttpListenerRequest req) {
       string auth = req.Headers["Authorization"];
       if (auth != null && auth == "Bearer " + AccessToken) return true;
+      lock (gate) if (auth != null && auth.StartsWith("Bearer ") && tokens.Contains(auth.Substring("Bearer ".Length))) return true;
       Cookie fedAuth = req.Cookies["FedAuth"];
       lock (gate) return fedAuth != null && sessions.Contains(fedAuth.Value);
     }

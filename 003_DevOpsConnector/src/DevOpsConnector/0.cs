@@ -1,6 +1,7 @@
 namespace DevOpsConnector
 {
     using EvdeFen.Sql;
+    using SqlJoinType = EvdeFen.Sql.JoinType;
     using System;
     using System.Collections.Generic;
 

@@ -347,7 +347,7 @@ namespace DevOpsConnector {
     df.ColumnName = b0.GetColumnAlias();
     df.ColumnSize = b0.GetColumnSize().ToString();
     df.Scale = b0.GetScale().ToString();
-    df.DataType =MapTypeName(b0.GetDataType());
+    df.DataType =MapTypeName((EvdeFen.Sql.ColumnType)b0.GetDataType());
     df.IsKey = b0.GetIsKey();
     hp.Add(df);
    }

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using EvdeFen.Sql;
 using CData = EvdeFen;
+using SqlTableValues = EvdeFen.Sql.SqlFormulaColumn;
 
 namespace DevOpsConnector
 {
@@ -613,7 +614,7 @@ namespace DevOpsConnector
             return result;
         }
 
-        public static CData.Sql.IResultSet Create(CData.Sql.SqlTableValues values)
+        public static CData.Sql.IResultSet Create(SqlTableValues values)
         {
             CData.Sql.IResultSet resultSet = new ValuesResultSet(values.GetColumns(), values.GetValues());
             return resultSet;
@@ -995,7 +996,7 @@ namespace DevOpsConnector
                     }
 
                     CData.Sql.SqlJoin join = new CData.Sql.SqlJoin(CData.Sql.JoinType.INNER, joinedTable, condition);
-                    joinedTable = new CData.Sql.SqlTable((string)null, (string)null, "NESTED_QUERY", alias, join, (CData.Sql.SqlTable)null, (CData.Sql.SqlQueryStatement)sliceQuery, (CData.Sql.SqlTableValues)null, (CData.Sql.SqlCrossApply)null, (CData.Sql.SqlPIVOT)null);
+                    joinedTable = new CData.Sql.SqlTable((string)null, (string)null, "NESTED_QUERY", alias, join, (CData.Sql.SqlTable)null, (CData.Sql.SqlQueryStatement)sliceQuery, (SqlTableValues)null, (CData.Sql.SqlCrossApply)null, (CData.Sql.SqlPIVOT)null);
                     previousKeys = currentKeys;
                 }
             }

@@ -38,5 +38,6 @@ namespace DevOpsConnector {
 		public string v() { return value == null ? null : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture); }
 		public ColumnInfo w() { return column; }
 		public SqlTable S() { return table; }
+		public ComparisonType d() { return comparison; }
 	}
 }

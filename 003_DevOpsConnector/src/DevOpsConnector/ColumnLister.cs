@@ -81,5 +81,211 @@ namespace DevOpsConnector {
 		public static ColumnGroup GetColumns(DevOpsConnection connection, string tableName) {
 			return new ColumnGroup(connection.GetColumns(null, null, tableName));
 		}
+	
+		/// <summary>
+		/// Whether a column whose other:supportedoperators lists these operators (names such as
+		/// EQUAL,IN, or symbols) can be filtered with the operator; an empty list allows EQUAL.
+		/// </summary>
+		public static bool Qn(string supportedOperators, ComparisonType comparison) {
+			if (StringUtil.QL(supportedOperators)) {
+				return comparison == ComparisonType.EQUAL;
+			}
+			foreach (string name in supportedOperators.Split(',')) {
+				if (dX(name) == comparison) {
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// The comparison an operator name or symbol stands for; NONE when it is unknown.
+		/// </summary>
+		public static ComparisonType dX(string name) {
+			string text = name == null ? "" : name.Trim().ToUpperInvariant();
+			switch (text) {
+				case "=": case "EQUAL": case "EQUALS": return ComparisonType.EQUAL;
+				case "!=": case "<>": case "NOT_EQUAL": return ComparisonType.NOT_EQUAL;
+				case ">": case "GREATER": case "BIGGER": return ComparisonType.BIGGER;
+				case ">=": case "GREATER_EQUAL": case "BIGGER_EQUAL": return ComparisonType.BIGGER_EQUAL;
+				case "<": case "LESS": case "SMALLER": return ComparisonType.SMALLER;
+				case "<=": case "LESS_EQUAL": case "SMALLER_EQUAL": return ComparisonType.SMALLER_EQUAL;
+				case "IN": return ComparisonType.IN;
+				case "NOT IN": case "NOT_IN": return ComparisonType.NOT_IN;
+				case "LIKE": return ComparisonType.LIKE;
+				case "IS NULL": case "IS_NULL": return ComparisonType.IS_NULL;
+				case "IS NOT NULL": case "IS_NOT_NULL": return ComparisonType.IS_NOT_NULL;
+				default: return ComparisonType.NONE;
+			}
+		}
+
+		// The connection a request runs on, or the connection itself.
+		private static DevOpsConnection ConnectionOf(object source) {
+			IRequestContext request = source as IRequestContext;
+			if (request != null) {
+				return request.GetObject("connection") as DevOpsConnection;
+			}
+			return source as DevOpsConnection;
+		}
+
+		/// <summary>
+		/// The table's record (with its other:* settings); with required, a table the connection
+		/// does not list fails.
+		/// </summary>
+		public static TableInfo GetTableInfo(object source, string tableName, bool required) {
+			DevOpsConnection connection = ConnectionOf(source);
+			TableInfo[] tables = connection == null ? null : connection.GetTables(null, null, tableName);
+			if (tables != null) {
+				foreach (TableInfo table in tables) {
+					if (string.Equals(table.GetTableName(), tableName, StringComparison.OrdinalIgnoreCase)) {
+						return table;
+					}
+				}
+			}
+			if (required) {
+				throw new DataAccessException("404", "The table [" + tableName + "] does not exist.");
+			}
+			return null;
+		}
+
+		public static TableInfo X(object source, string tableName, bool required) {
+			return GetTableInfo(source, tableName, required);
+		}
+
+		public static TableInfo R(object source, string tableName, bool required) {
+			return GetTableInfo(source, tableName, required);
+		}
+
+		/// <summary>
+		/// The table's columns, from a request or a connection.
+		/// </summary>
+		public static ColumnGroup QI(object source, string tableName) {
+			return GetColumns(ConnectionOf(source), tableName);
+		}
+
+		public static ColumnInfo[] O(object source, string catalog, string schema, string tableName) {
+			DevOpsConnection connection = ConnectionOf(source);
+			return connection == null ? new ColumnInfo[0] : connection.GetColumns(catalog, schema, tableName);
+		}
+
+		public static ColumnInfo[] QW(object source, string tableName) {
+			return O(source, null, null, tableName);
+		}
+
+		/// <summary>
+		/// Whether the request's query reads the connection's own listings (the sys_ tables), which
+		/// need no request to the service built.
+		/// </summary>
+		public static bool IsMetadataQuery(IRequestContext request) {
+			SqlParser parser = request == null ? null : request.GetObject("query") as SqlParser;
+			string table = parser == null || parser.GetStatement() == null ? null : parser.GetStatement().GetTableName();
+			return table != null && table.StartsWith("sys_", StringComparison.OrdinalIgnoreCase);
+		}
+
+		/// <summary>
+		/// Whether a listing request asks for tables (dU) or views (dh): its TableType input names
+		/// the kinds, and an empty one asks for both.
+		/// </summary>
+		public static bool dU(IRequestContext request) {
+			return RequestsType(request, "TABLE");
+		}
+
+		public static bool dh(IRequestContext request) {
+			return RequestsType(request, "VIEW");
+		}
+
+		private static bool RequestsType(IRequestContext request, string type) {
+			string types = request == null ? null : request.GetString("TableType");
+			if (StringUtil.QL(types)) {
+				return true;
+			}
+			foreach (string name in types.Split(',')) {
+				if (string.Equals(name.Trim().Trim('\''), type, StringComparison.OrdinalIgnoreCase)) {
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// The value an INSERT or UPDATE gives the column, as text; null when it gives none.
+		/// </summary>
+		public static string GetColumnValue(SqlCollection<SqlColumn> columns, string columnName) {
+			for (int i = 0; i < columns.Size(); i++) {
+				SqlColumn column = columns.Get(i);
+				if (string.Equals(column.GetColumnName(), columnName, StringComparison.OrdinalIgnoreCase) && column.GetValueExpr() != null) {
+					SqlValue value = column.GetValueExpr().Evaluate();
+					return value == null ? null : value.GetValueAsString(null);
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// The right-hand side of the first "column op value" in the WHERE clause (AND-ed
+		/// conditions only); with exact, only an equality counts.
+		/// </summary>
+		public static SqlExpression F(SqlConditionNode criteria, string columnName, bool exact) {
+			SqlCriteria single = criteria as SqlCriteria;
+			if (single != null) {
+				SqlColumn column = single.GetLeft() as SqlColumn;
+				if (column != null && string.Equals(column.GetColumnName(), columnName, StringComparison.OrdinalIgnoreCase)
+					&& (!exact || single.GetOperator() == ComparisonType.EQUAL)) {
+					return single.GetRight();
+				}
+				return null;
+			}
+			SqlCondition both = criteria as SqlCondition;
+			if (both != null && both.GetLogicOp() == SqlLogicalOperator.And) {
+				return F(both.GetLeft(), columnName, exact) ?? F(both.GetRight(), columnName, exact);
+			}
+			return null;
+		}
+
+		public static SqlExpression GetFilter(SqlConditionNode criteria, string columnName, bool exact) {
+			return F(criteria, columnName, exact);
+		}
+
+		/// <summary>
+		/// The command parameter a parameter expression names; null for a constant or none.
+		/// </summary>
+		public static QueryParameter v(QueryParameterCollection parameters, SqlValueExpression expression) {
+			if (parameters == null || expression == null || !expression.IsParameter()) {
+				return null;
+			}
+			return parameters.Get(expression.GetParameterName());
+		}
+
+		public static QueryParameter GetParameter(QueryParameterCollection parameters, SqlValueExpression expression) {
+			return v(parameters, expression);
+		}
+
+		/// <summary>
+		/// The name of an index made from the table's parts and the column (or PRIMARYKEY).
+		/// </summary>
+		public static string y(string catalog, string schema, string table, string column) {
+			System.Text.StringBuilder name = new System.Text.StringBuilder();
+			foreach (string part in new[] { catalog, schema, table, column }) {
+				if (!StringUtil.QL(part)) {
+					if (name.Length > 0) {
+						name.Append('_');
+					}
+					name.Append(part);
+				}
+			}
+			return name.ToString();
+		}
+
+		public static string GetIndexName(ColumnInfo column) {
+			return y(column.GetCatalogName(), column.GetSchemaName(), column.GetTableName(), column.GetIsKey() ? "PRIMARYKEY" : column.GetColumnName());
+		}
+
+		/// <summary>
+		/// A setting read from the environment; the default when it is not set.
+		/// </summary>
+		public static string I(string name, string defaultValue, ILogger logger) {
+			string value = Environment.GetEnvironmentVariable(name);
+			return StringUtil.QL(value) ? defaultValue : value;
+		}
 	}
 }

@@ -863,6 +863,11 @@ namespace DevOpsConnector
 			return result;
 		}
 
+		protected internal ItemList<DataRow2> q(IDataStatement stmt, SQLQuery query, QueryParameterCollection parameters, int maxRows, object state, ObjectDictionary settings, int flags, ConnectionFlag flag)
+		{
+			return ExecuteBatch(stmt, query, parameters, maxRows, state, settings, flags, flag);
+		}
+
 		/// <summary>
 		/// Only null falls back to the connection default. An empty string is returned as given.
 		/// </summary>

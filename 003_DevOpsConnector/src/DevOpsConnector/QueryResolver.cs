@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using EvdeFen.Sql;
+using SqlTableValues = EvdeFen.Sql.SqlFormulaColumn;
 
 namespace DevOpsConnector {
   internal class QueryResolver : CommandContext {

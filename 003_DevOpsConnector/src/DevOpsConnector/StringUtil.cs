@@ -437,5 +437,124 @@ namespace DevOpsConnector {
 		public static string Ka(string location) {
 			return location == null ? null : Environment.ExpandEnvironmentVariables(location);
 		}
+	
+		/// <summary>
+		/// The date-time format parameter values are logged in.
+		/// </summary>
+		public const string N = "yyyy-MM-dd HH:mm:ss.fff";
+
+		/// <summary>
+		/// The error's message, with its inner errors' messages after it.
+		/// </summary>
+		public static string DescribeException(Exception error) {
+			StringBuilder text = new StringBuilder();
+			for (Exception e = error; e != null; e = e.InnerException) {
+				if (text.Length > 0) text.Append(" ---> ");
+				text.Append(e.Message);
+			}
+			return text.ToString();
+		}
+
+		/// <summary>
+		/// The text without the leading run of the character ("@id" gives "id").
+		/// </summary>
+		public static string GT(string value, char prefix) {
+			return value == null ? null : value.TrimStart(prefix);
+		}
+
+		public static Enumerator2 GetKeyEnumerator<K, V>(CacheDictionary<K, V> dictionary) {
+			return dictionary.GetKeys();
+		}
+
+		/// <summary>
+		/// A column name as the service names the field: its first letter in lower case
+		/// ("ProjectId" gives "projectId").
+		/// </summary>
+		public static string NormalizeName(string name) {
+			if (string.IsNullOrEmpty(name)) return name;
+			return char.ToLowerInvariant(name[0]) + name.Substring(1);
+		}
+
+		/// <summary>
+		/// The bytes in base 64 (QI), and base 64 text in its URL-safe form without padding (QW).
+		/// </summary>
+		public static string QI(byte[] value) {
+			return Convert.ToBase64String(value ?? new byte[0]);
+		}
+
+		public static string QW(string base64) {
+			return base64 == null ? null : base64.TrimEnd('=').Replace('+', '-').Replace('/', '_');
+		}
+
+		/// <summary>
+		/// The text's UTF-8 bytes in base 64.
+		/// </summary>
+		public static string QY(string value) {
+			return QI(Lc(value));
+		}
+
+		/// <summary>
+		/// A name usable as a table name: every character other than a letter, a digit or '_'
+		/// becomes '_'.
+		/// </summary>
+		public static string Qs(string name) {
+			if (name == null) return null;
+			StringBuilder text = new StringBuilder(name.Length);
+			foreach (char c in name) text.Append(char.IsLetterOrDigit(c) || c == '_' ? c : '_');
+			return text.ToString();
+		}
+
+		/// <summary>
+		/// A folder setting as a full path, environment variables expanded.
+		/// </summary>
+		public static string Te(string location) {
+			string expanded = Ka(location);
+			return string.IsNullOrEmpty(expanded) ? expanded : System.IO.Path.GetFullPath(expanded);
+		}
+
+		/// <summary>
+		/// A property name as a key: lower case.
+		/// </summary>
+		public static string Tf(string name) {
+			return name == null ? null : name.ToLowerInvariant();
+		}
+
+		/// <summary>
+		/// The sub-folder of the location named by the schema.
+		/// </summary>
+		public static string b(string location, string schema, bool create) {
+			string path = System.IO.Path.Combine(location ?? "", schema ?? "");
+			if (create && !System.IO.Directory.Exists(path)) System.IO.Directory.CreateDirectory(path);
+			return path;
+		}
+
+		/// <summary>
+		/// Writes where the service's replies hold the error message and code into the settings
+		/// row (paths separated by ';').
+		/// </summary>
+		public static void oI(DataRow2 settings, string[] messagePaths, string[] codePaths) {
+			SetPaths(settings, "errorMessagePaths", messagePaths);
+			SetPaths(settings, "errorCodePaths", codePaths);
+		}
+
+		/// <summary>
+		/// Writes the response paths of a command into the settings row: error message and code,
+		/// rows, row count, next page, filters, sorting and id. Unset paths are left out.
+		/// </summary>
+		public static void SetResponsePaths(DataRow2 settings, string[] messagePaths, string[] codePaths, string[] resultPaths, string[] countPaths, string pagingPath, string[] filterPaths, string[] sortPaths, string idPath) {
+			oI(settings, messagePaths, codePaths);
+			SetPaths(settings, "resultPaths", resultPaths);
+			SetPaths(settings, "countPaths", countPaths);
+			SetPaths(settings, "pagingPath", pagingPath == null ? null : new[] { pagingPath });
+			SetPaths(settings, "filterPaths", filterPaths);
+			SetPaths(settings, "sortPaths", sortPaths);
+			SetPaths(settings, "idPath", idPath == null ? null : new[] { idPath });
+		}
+
+		private static void SetPaths(DataRow2 settings, string name, string[] paths) {
+			if (settings != null && paths != null && paths.Length > 0) {
+				settings.SetAttribute(name, string.Join(";", paths));
+			}
+		}
 	}
 }

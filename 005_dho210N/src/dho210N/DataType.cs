@@ -1,9 +1,10 @@
 using System;
+using System.Data;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  /// <summary>The column data types the handlers compare against (ColumnInfo carries DbType values).</summary>
   internal class DataType {
-    public static dynamic DatetimeOffset;
-    public static dynamic Timestamp;
+    public const int DatetimeOffset = (int)DbType.DateTimeOffset;
+    public const int Timestamp = (int)DbType.DateTime;
   }
 }

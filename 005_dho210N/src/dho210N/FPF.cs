@@ -9,7 +9,21 @@ namespace dho210N {
   /// <summary>Script item of the runtime: attributes with one or more values.</summary>
   internal class FPF : ScriptItem {
     public void jB(string name, string value){ if (name.EndsWith("#")) AppendAttr(name.Substring(0, name.Length - 1), value); else SetAttr(name, value); }
-    public string BR(string name){ return GetAttr(name.TrimEnd('#')); }
+    /// <summary>
+    /// The value of an attribute. A row read from a reply names its values by their path with
+    /// dots ("properties.email.value"); handlers may name the same path with underscores
+    /// ("properties_email_value", as Ba gives the columns), which finds it too.
+    /// </summary>
+    public string BR(string name){
+      name = name.TrimEnd('#');
+      if (GetAttrCount(name) > 0 || name.IndexOf('_') < 0)
+        return GetAttr(name);
+      string wanted = name.Replace('.', '_');
+      foreach (string attr in ListAttrs())
+        if (string.Equals(attr.Replace('.', '_'), wanted, StringComparison.OrdinalIgnoreCase))
+          return GetAttr(attr);
+      return GetAttr(name);
+    }
     public string BR(int index){ string[] names = ListAttrs(); return index >= 0 && index < names.Length ? GetAttr(names[index]) : null; }
     public void ee(string name, string value, int index){ SetAttr(name.TrimEnd('#') + "#" + (index + 1), value); }
     public string jo(string name, int index){ return GetAttr(name.TrimEnd('#'), index); }

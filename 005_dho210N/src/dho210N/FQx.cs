@@ -1,9 +1,12 @@
 using System;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  /// <summary>The call's result counts, which the data connection reports as the rows affected.</summary>
   internal class FQx {
-    public static dynamic M(params object[] a) { return null; }
+    /// <summary>Records how many rows the call affected ("affectedrows" in the context).</summary>
+    public static void M(FaC context, int count) {
+      context.Qs("affectedrows", count);
+    }
     public static dynamic t(params object[] a) { return null; }
   }
 }

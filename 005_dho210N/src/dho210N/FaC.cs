@@ -46,7 +46,7 @@ namespace dho210N {
     /// pairs added to the address. An error reply, or one without content, first goes to the
     /// executor when it is an FKH. Each row of the JSON reply (each element under
     /// "repeatelement" when set, else the whole reply) is flattened into attributes named by
-    /// their path ("a.b", "list.0.name") into the output item, which the listener is handed.
+    /// their path ("a.b", "list.0.name"), copied into the output item and handed to the listener.
     /// </summary>
     public void yG(object executor, FPF settings, Om listener) {
       CC connection = (CC)GetObject("connection");
@@ -108,8 +108,13 @@ namespace dho210N {
         Flatten(item, "", row);
         FPF output = GetOutputItem();
         output.CopyFrom(item);
+        // The listener gets a row of its own holding what the output item holds (the reply's
+        // values and what an executor set there): handlers that keep the rows (Fzs) clear the
+        // output item between them.
+        FPF kept = new FPF();
+        kept.CopyFrom(output);
         if (listener != null)
-          listener.fv(output);
+          listener.fv(kept);
       }
     }
 

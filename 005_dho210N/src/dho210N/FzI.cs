@@ -219,7 +219,26 @@ namespace dho210N {
     public static dynamic cnr;
     public static dynamic G;
 
+    /// <summary>
+    /// The kinds whose operation the name alone does not give: a table's singular kind is the
+    /// address of its property definitions (FzH reads the columns there), its plural kind the
+    /// address its records are created at (Fzs, LtL); pq, pv and qR are the record addresses that
+    /// LtL updates contacts, companies and deals at, Delete the one HubSpotDeleteOperationResultHandler
+    /// deletes companies at.
+    /// </summary>
+    private static readonly System.Collections.Generic.Dictionary<iu, Operation> Named = new System.Collections.Generic.Dictionary<iu, Operation> {
+      { iu.Contact, Operation.SelectContactProperties }, { iu.Company, Operation.SelectCompanyProperties },
+      { iu.Deal, Operation.SelectDealProperties }, { iu.Ticket, Operation.SelectTicketProperties },
+      { iu.Contacts, Operation.InsertContacts }, { iu.Companies, Operation.InsertCompanies },
+      { iu.Deals, Operation.InsertDeals }, { iu.Tickets, Operation.InsertTickets },
+      { iu.pq, Operation.UpdateContacts }, { iu.pv, Operation.UpdateCompanies }, { iu.qR, Operation.UpdateDeals },
+      { iu.Delete, Operation.DeleteCompanies },
+    };
+
     private static Operation OperationOf(iu kind) {
+      Operation named;
+      if (Named.TryGetValue(kind, out named))
+        return named;
       string name = kind.ToString();
       string plural = name.EndsWith("y") ? name.Substring(0, name.Length - 1) + "ies" : name + "s";
       string[] candidates = {

@@ -1,8 +1,13 @@
 using System;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  /// <summary>The connection settings a request handler reads from its call's settings.</summary>
   internal class FzU {
-    public static dynamic u(params object[] a) { return null; }
+    /// <summary>Puts the connection's UseDropdownLabels (when set) into the call's settings, where FzL.F reads it.</summary>
+    public static void u(CC connection, FPF settings) {
+      string useLabels = connection.GetConnectionProperty("UseDropdownLabels");
+      if (useLabels != null && settings.BG("UseDropdownLabels") == 0)
+        settings.jB("UseDropdownLabels", useLabels);
+    }
   }
 }

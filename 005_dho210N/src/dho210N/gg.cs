@@ -1,27 +1,163 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
+using System.Runtime.CompilerServices;
+using EvdeFen.Script;
+using EvdeFen.Sql;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  /// <summary>
+  /// The handlers' metadata and value helpers: the columns of a table, as the column handler
+  /// (FzH) describes them through the connection (X, p, w, S), the values of the statement's
+  /// expressions (t, o) and the JSON form of a value (YA, C). The members still marked dynamic are
+  /// compile-only (plain, no behaviour yet).
+  /// </summary>
   internal class gg {
+    /// <summary>The tables' columns already described on a connection, by table name.</summary>
+    private static readonly ConditionalWeakTable<CC, Dictionary<string, my>> described = new ConditionalWeakTable<CC, Dictionary<string, my>>();
+
+    /// <summary>
+    /// The columns of a table: the column handler (FzH) runs for it on the connection and each
+    /// row it pushes becomes a column (ColumnName, DataTypeName, IsReadOnly, IsKey, Description,
+    /// the "other:*" values as extra information). A table is described once per connection.
+    /// </summary>
+    public static my X(CC connection, string table) {
+      Dictionary<string, my> tables = described.GetOrCreateValue(connection);
+      lock (tables) {
+        my found;
+        if (tables.TryGetValue(table, out found))
+          return found;
+      }
+      FaC context = new FaC();
+      context.Qs("connection", connection);
+      List<ScriptItem> rows = new List<ScriptItem>();
+      context.SetSink(rows.Add);
+      FPF input = new FPF();
+      input.jB("tablename", table);
+      context.Qd(new FzH(), input);
+      List<ColumnInfo> columns = new List<ColumnInfo>();
+      foreach (ScriptItem row in rows) {
+        List<string> extras = new List<string>();
+        foreach (string name in row.ListAttrs()) {
+          if (name.StartsWith("other:", StringComparison.OrdinalIgnoreCase)) {
+            extras.Add(name);
+            extras.Add(row.GetAttr(name));
+          }
+        }
+        int type = TypeOf(row.GetAttr("DataTypeName"));
+        int size;
+        int.TryParse(row.GetAttr("ColumnSize"), out size);
+        columns.Add(new ColumnInfo(columns.Count, connection.GetCatalogName(), connection.GetSchemaName(), table, row.GetAttr("ColumnName"), type, type, size, 0, 0,
+          false, false, false, true, row.GetAttr("IsReadOnly").fM(false), row.GetAttr("IsKey").fM(false), false, row.GetAttr("Description"), null, extras));
+      }
+      my result = new my(columns);
+      lock (tables)
+        tables[table] = result;
+      return result;
+    }
+
+    /// <summary>The columns of a table on the context's connection.</summary>
+    public static my p(FaC context, string table) {
+      return X((CC)context.BW("connection"), table);
+    }
+
+    public static ColumnInfo[] w(FaC context, string table) {
+      return p(context, table).I();
+    }
+
+    public static ColumnInfo[] S(IDataConnection connection, string table) {
+      return X((CC)connection, table).I();
+    }
+
+    /// <summary>The DbType of a column type name that FzH gives.</summary>
+    private static int TypeOf(string name) {
+      switch ((name ?? "").ToLowerInvariant()) {
+        case "int": return (int)DbType.Int32;
+        case "long": return (int)DbType.Int64;
+        case "double": return (int)DbType.Double;
+        case "decimal": return (int)DbType.Decimal;
+        case "boolean": case "bool": return (int)DbType.Boolean;
+        case "datetime": return (int)DbType.DateTime;
+        case "date": return (int)DbType.Date;
+        default: return (int)DbType.String;
+      }
+    }
+
+    /// <summary>The table record of a table on the context's connection.</summary>
+    public static TableInfo D(FaC context, string table, bool unused) {
+      CC connection = (CC)context.BW("connection");
+      return new TableInfo(connection.GetCatalogName(), connection.GetSchemaName(), table);
+    }
+
+    /// <summary>The values of a list ("IN (a, b)") as text into the holder's list.</summary>
+    public static sI D(SqlExpressionList list, sI value) {
+      foreach (SqlExpression item in list.GetExprList()) {
+        SqlValue evaluated = item.Evaluate();
+        value.P.Add(evaluated == null || evaluated.IsNull() ? null : Convert.ToString(evaluated.GetOriginalValue(), CultureInfo.InvariantCulture));
+      }
+      return value;
+    }
+
+    /// <summary>The column of that name in the table; null when it has none.</summary>
+    public static ColumnInfo u(string name, my table) {
+      return table == null ? null : table.I(name);
+    }
+
+    /// <summary>The value of an expression as text (null for NULL) into the given holder.</summary>
+    public static sI t(SqlValueExpression expression, sI value) {
+      SqlValue evaluated = expression == null ? null : expression.Evaluate();
+      value.l = evaluated == null || evaluated.IsNull() ? null : Convert.ToString(evaluated.GetOriginalValue(), CultureInfo.InvariantCulture);
+      return value;
+    }
+
+    /// <summary>
+    /// Reads "column op value": the column's name (or its extra information of that name, when
+    /// it has one) into column, the value into value. False when the sides are not a column and
+    /// a value.
+    /// </summary>
+    public static bool o(SqlCriteria criteria, sI column, sI value, my table, ComparisonType op, string infoName) {
+      SqlColumn left = criteria.GetLeft() as SqlColumn;
+      SqlValueExpression right = criteria.GetRight() as SqlValueExpression;
+      if (left == null || right == null)
+        return false;
+      column.l = left.GetColumnName();
+      column.I = table == null ? null : table.I(column.l);
+      if (column.I != null && !string.IsNullOrEmpty(column.I.GetExtraInfo(infoName)))
+        column.l = column.I.GetExtraInfo(infoName);
+      t(right, value);
+      return true;
+    }
+
+    /// <summary>How a value of that type name is written in JSON: quoted (string kinds) or as it is.</summary>
+    public static int YA(string typeName, int defaultKind) {
+      switch ((typeName ?? "").ToLowerInvariant()) {
+        case "string": case "datetime": case "date": case "time":
+          return Fm<FO>.T;
+        case "aggregate":
+          return defaultKind;
+        default:
+          return Fm<FO>.m;
+      }
+    }
+
+    /// <summary>A value in the form its data type is sent in: booleans as true/false, others as they are.</summary>
+    public static string C(string value, int dataType, string mode) {
+      if (dataType == (int)DbType.Boolean)
+        return value.fM(false) || value == "1" ? "true" : "false";
+      return value;
+    }
+
     public static dynamic I(params object[] a) { return null; }
-    public static dynamic D(params object[] a) { return null; }
-    public static dynamic p(params object[] a) { return null; }
     public static dynamic g(params object[] a) { return null; }
-    public static dynamic o(params object[] a) { return null; }
     public static dynamic Yh(params object[] a) { return null; }
     public static dynamic X(params object[] a) { return null; }
-    public static dynamic t(params object[] a) { return null; }
     public static dynamic q(params object[] a) { return null; }
     public static dynamic M(params object[] a) { return null; }
     public static dynamic O(params object[] a) { return null; }
     public static dynamic XP(params object[] a) { return null; }
     public static dynamic Xv(params object[] a) { return null; }
-    public static dynamic YA(params object[] a) { return null; }
-    public static dynamic C(params object[] a) { return null; }
     public static dynamic L(params object[] a) { return null; }
-    public static dynamic u(params object[] a) { return null; }
-    public static dynamic w(params object[] a) { return null; }
-    public static dynamic S(params object[] a) { return null; }
     public static dynamic YJ(params object[] a) { return null; }
     public static dynamic Y(params object[] a) { return null; }
     public static dynamic k(params object[] a) { return null; }

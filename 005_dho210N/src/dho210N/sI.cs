@@ -1,13 +1,31 @@
 using System;
+using EvdeFen.Sql;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  /// <summary>
+  /// One side of a comparison or an assigned value as gg reads it from the statement: the value
+  /// as text (l), the list of an IN (P), and the column it names (I).
+  /// </summary>
   internal class sI {
-    public dynamic fG(params object[] a) { return null; }
-    public dynamic cm(params object[] a) { return null; }
-    public dynamic cx(params object[] a) { return null; }
-    public dynamic l;
-    public dynamic I;
-    public dynamic P;
+    /// <summary>The value (or the column name) as text; null for NULL.</summary>
+    public string l;
+
+    /// <summary>The column the side names, when the table has it.</summary>
+    public ColumnInfo I;
+
+    /// <summary>The values of a list ("IN (a, b)").</summary>
+    public wUz<string> P = new wUz<string>();
+
+    public string fG() {
+      return l;
+    }
+
+    public ColumnInfo cm() {
+      return I;
+    }
+
+    public wUz<string> cx() {
+      return P;
+    }
   }
 }

@@ -1,6 +1,83 @@
 using System;
+using System.Collections.Generic;
 using EvdeFen.Sql;
 
 namespace bj210Q {
-    class FET : DataAccessLayer { public FET(IDataConnection connection, IDataAccess inner) : base(connection, inner) { } }
+    /// <summary>
+    /// The schema layer: the tables and views (LISTTABLES, LISTVIEWS) and a table's columns
+    /// (LISTCOLUMNS), run through the operations below and kept once read.
+    /// </summary>
+    class FET : DataAccessLayer {
+        private TableInfo[] tables;
+        private TableInfo[] views;
+        private readonly FDT<string, ColumnInfo[]> columns = new FDT<string, ColumnInfo[]>();
+
+        public FET(IDataConnection connection, IDataAccess inner) : base(connection, inner) { }
+
+        private FEp Operations {
+            get {
+                IDataAccess layer = Inner;
+                while (!(layer is FEp)) {
+                    layer = layer.GetNext();
+                }
+                return (FEp)layer;
+            }
+        }
+
+        /// <summary>The tables and views of the types asked for (TABLE, VIEW; every one without types), or the one named.</summary>
+        public override TableInfo[] GetTables(string catalog, string schema, string table, string[] types) {
+            var result = new List<TableInfo>();
+            if (types == null || Array.Exists(types, t => Vo.ao(t, "TABLE"))) {
+                result.AddRange(tables ?? (tables = List("LISTTABLES", "TABLE")));
+            }
+            if (types == null || Array.Exists(types, t => Vo.ao(t, "VIEW"))) {
+                result.AddRange(views ?? (views = List("LISTVIEWS", "VIEW")));
+            }
+            return table == null ? result.ToArray() : result.FindAll(t => Vo.ao(t.GetTableName(), table)).ToArray();
+        }
+
+        private TableInfo[] List(string operation, string type) {
+            var list = new List<TableInfo>();
+            foreach (var row in Operations.Run(operation, null, null).Rows) {
+                list.Add(new TableInfo(Connection.GetCatalogName(), Connection.GetSchemaName(), row.Cx("TableName"), type, null, row.Cx("Description"), false, Extras(row)));
+            }
+            return list.ToArray();
+        }
+
+        /// <summary>The columns of the table, or of every table and view without one.</summary>
+        public override ColumnInfo[] GetColumns(string catalog, string schema, string table) {
+            if (table == null) {
+                var all = new List<ColumnInfo>();
+                foreach (var each in GetTables(catalog, schema, null, null)) {
+                    all.AddRange(GetColumns(catalog, schema, each.GetTableName()));
+                }
+                return all.ToArray();
+            }
+            ColumnInfo[] known = columns.b(table);
+            if (known == null) {
+                var list = new List<ColumnInfo>();
+                foreach (var row in Operations.Run("LISTCOLUMNS", table, null).Rows) {
+                    list.Add(new ColumnInfo(list.Count, Connection.GetCatalogName(), Connection.GetSchemaName(), table, row.Cx("ColumnName"), ic.TypeCode(row.Cx("DataType")), 0, 0, 0, 0, false, false, false, true,
+                        Vo.aw(row.Cx("ReadOnly"), false), Vo.aw(row.Cx("key"), false), false, row.Cx("desc"), null, Extras(row)));
+                }
+                known = list.ToArray();
+                columns.Ad(table, known);
+            }
+            return known;
+        }
+
+        /// <summary>The "other:" values of a row, as name, value pairs.</summary>
+        private static List<string> Extras(koi row) {
+            var extras = new List<string>();
+            var names = row.CS();
+            var values = row.CY();
+            for (int i = 0; i < names.Count; i++) {
+                if (names[i].StartsWith("other:", StringComparison.OrdinalIgnoreCase)) {
+                    extras.Add(names[i]);
+                    extras.Add(values[i]);
+                }
+            }
+            return extras;
+        }
+    }
 }

@@ -1,7 +1,114 @@
 using System;
+using System.Collections.Generic;
 using EvdeFen.Sql;
 
 namespace bj210Q {
-    /// <summary>The layers of data access that xAB stacks: each wraps the one below.</summary>
-    class FEp : DataAccessLayer { public FEp(IDataConnection connection, IDataAccess inner) : base(connection, inner) { } }
+    /// <summary>
+    /// The bottom of the data access that xAB stacks: it runs a statement by the operation that xAB
+    /// registers for it (MELMETRO.JIRAADOOPS.SELECT, INSERT, UPDATE, DELETE; EXECUTEOPERATION for
+    /// EXEC) in a context holding the connection's settings, the table, the "connection" and the
+    /// "query", and hands back the rows it pushed as a result set.
+    /// </summary>
+    class FEp : DataAccessLayer {
+        private const string Operations = "MELMETRO.JIRAADOOPS.";
+
+        public FEp(IDataConnection connection, IDataAccess inner) : base(connection, inner) { }
+
+        public override IDataStatement CreateStatement(SQLQuery query) {
+            return new Statement(Connection, query);
+        }
+
+        public override IResultSet ExecuteQuery(IDataStatement statement, QueryParameterCollection parameters, int behavior) {
+            SqlParser parser = statement.GetQuery().GetQuery();
+            if (parameters != null) {
+                parser.BindParameters(parameters);
+            }
+            SqlStatement sql = parser.GetStatement();
+            switch (parser.GetStatementType()) {
+                case StatementType.SELECT:
+                    return new OperationRows(sql.GetTableName(), Run("SELECT", sql.GetTableName(), parser).Rows, -1);
+                case StatementType.EXEC:
+                    var arguments = new List<string> { "operationName", parser.GetExec().GetProcedureName() };
+                    foreach (SqlColumn argument in sql.GetColumns()) {
+                        arguments.Add(argument.GetColumnName().TrimStart('@'));
+                        arguments.Add(argument.EvaluateValue().GetValueAsString(null));
+                    }
+                    return new OperationRows(null, Run("EXECUTEOPERATION", null, null, arguments.ToArray()).Rows, -1);
+                case StatementType.INSERT:
+                case StatementType.UPDATE:
+                case StatementType.DELETE:
+                    kMG change = Run(parser.GetStatementType().ToString(), sql.GetTableName(), parser);
+                    return new OperationRows(sql.GetTableName(), new List<koi>(), change.CC("RowsAffected") as int? ?? change.Rows.Count);
+                default:
+                    throw new NotSupportedException(parser.GetStatementType() + " statements are not supported.");
+            }
+        }
+
+        public override void TestConnection() {
+            Run("TESTCONNECTION", null, null);
+        }
+
+        /// <summary>
+        /// Runs the operation registered under that name: its context holds the connection's
+        /// settings, the table and the extra settings (name, value...), the connection and the query.
+        /// </summary>
+        internal kMG Run(string operation, string table, SqlParser query, params string[] extra) {
+            var row = new koi();
+            var connection = Connection as Sq;
+            if (connection != null) {
+                row.Cd(false);
+                foreach (var pair in connection.Settings.Pairs) {
+                    row.wB(pair.Key, pair.Value);
+                }
+                row.Cd(true);
+            }
+            foreach (var name in Connection.ListConnectionPropertyNames()) {
+                if (row.Cx(name) == null) {
+                    row.wB(name, Connection.GetConnectionProperty(name));
+                }
+            }
+            if (table != null) {
+                row.wB("TableName", table);
+            }
+            for (int i = 0; i + 1 < extra.Length; i += 2) {
+                row.wB(extra[i], extra[i + 1]);
+            }
+            var context = new kMG(row, row);
+            context.QR("connection", Connection);
+            if (query != null) {
+                context.QR("query", query);
+            }
+            ((JE)Activator.CreateInstance(xAB.h.b(Operations + operation))).uZ(context);
+            return context;
+        }
+
+        /// <summary>A statement of the data access: the query and its settings.</summary>
+        private sealed class Statement : IDataStatement {
+            private readonly IDataConnection connection;
+            private SQLQuery query;
+            private QueryParameterCollection parameters;
+            private int timeout;
+            private bool passThrough;
+            private bool disableThreading;
+
+            public Statement(IDataConnection connection, SQLQuery query) {
+                this.connection = connection;
+                this.query = query;
+            }
+
+            public IDataConnection GetConnection() { return connection; }
+            public string GetUserStatementId() { return query == null ? null : query.GetQueryId(); }
+            public int GetTimeout() { return timeout; }
+            public void SetTimeout(int value) { timeout = value; }
+            public bool GetQueryPassThrough() { return passThrough; }
+            public void SetQueryPassThrough(bool value) { passThrough = value; }
+            public SQLQuery GetQuery() { return query; }
+            public void SetQuery(SQLQuery value) { query = value; }
+            public QueryParameterCollection GetQueryParameters() { return parameters; }
+            public void SetQueryParameters(QueryParameterCollection value) { parameters = value; }
+            public void Close() { }
+            public void SetDisableThreading(bool value) { disableThreading = value; }
+            public bool GetDisableThreading() { return disableThreading; }
+        }
+    }
 }

@@ -6,14 +6,21 @@ namespace bj210Q {
     /// <summary>
     /// The JIRA data connection the operations run on: its connection properties, its memory
     /// (CR), a sub-connection for INSERT/DELETE ... SELECT (uB), and the stored-procedure
-    /// constraint it was asked for (E).
+    /// constraint it was asked for (E), and its settings: its properties, to which BaseDataConnection
+    /// adds what opening it finds (authentication scheme, cookies, cloud or server).
     /// </summary>
     class Sq : SqlConnectionBase {
         private readonly GE cache = new GE();
         internal string ConstraintType;
         internal string OperationName;
 
-        public Sq(string connectionString) : base(connectionString) { }
+        internal readonly NameValueCollection Settings = new NameValueCollection();
+
+        public Sq(string connectionString) : base(connectionString) {
+            foreach (var name in ListConnectionPropertyNames()) {
+                Settings.Set(name, GetConnectionProperty(name));
+            }
+        }
 
         public GE CR() { return cache; }
         public rA uB() { return new rA(this); }

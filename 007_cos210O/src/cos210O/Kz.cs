@@ -89,16 +89,36 @@ namespace cos210O {
 
 		/// <summary>A provider option as a boolean.</summary>
 		public bool Bg(DbOptions option, bool defaultValue) {
-			return options.GetConfigAsBoolean(option, defaultValue);
+			return OptionSet(option).GetConfigAsBoolean(option, defaultValue);
 		}
 
 		/// <summary>A provider option as text.</summary>
 		public string gZ(DbOptions option, string defaultValue) {
-			return options.GetConfigAsString(option, defaultValue);
+			return OptionSet(option).GetConfigAsString(option, defaultValue);
 		}
 
 		public object GetDbOption(DbOptions option) {
-			return options.GetConfigAsObject(option);
+			return OptionSet(option).GetConfigAsObject(option);
+		}
+
+		private EvdeFen.Tabular.gRh extension;
+
+		/// <summary>
+		/// The options that hold the option: the set the provider's extension class
+		/// (ProviderOptionsExtensionClass) gives the connection's schema, else the connection's own.
+		/// </summary>
+		private DbOptionBuilder OptionSet(DbOptions option) {
+			Type extensionClass = options.GetConfigAsObject(DbOptions.ProviderOptionsExtensionClass) as Type;
+			if (extensionClass != null && option != DbOptions.ProviderOptionsExtensionClass) {
+				if (extension == null) {
+					extension = (EvdeFen.Tabular.gRh)Activator.CreateInstance(extensionClass, true);
+				}
+				DbOptionBuilder schemaOptions = extension.OptionsFor(this);
+				if (schemaOptions != null && schemaOptions.HasConfig(option)) {
+					return schemaOptions;
+				}
+			}
+			return options;
 		}
 
 		public string GetCatalogName() {

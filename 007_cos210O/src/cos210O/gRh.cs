@@ -7,17 +7,41 @@ using System;
 using EvdeFen.Sql;
 
 namespace EvdeFen.Tabular {
-	/// <summary>Base of the provider option sets (RRP); compile-only: the data connection takes its options from RRz.f.</summary>
+	/// <summary>
+	/// Base of the provider option sets (RRP): Initialize registers an option set per schema with
+	/// H, and PS names the schema of the connection, whose set then adds to the connection's
+	/// options (the query slicer, the query evaluation...).
+	/// </summary>
 	internal class gRh {
-			protected internal virtual string PS() {
+		private readonly gcY<string, DbOptionBuilder> sets = new gcY<string, DbOptionBuilder>();
+		private IDataConnection connection;
+		private bool initialized;
+
+		protected internal virtual string PS() {
 			return default(string);
 		}
+
 		public virtual void Initialize() {
 		}
+
 		public IDataConnection GetDataConnection() {
-			return null;
+			return connection;
 		}
+
+		/// <summary>Registers the option set of a schema.</summary>
 		public void H(string p0, EvdeFen.Sql.DbOptionBuilder p1) {
+			sets.T(Bc.hg(p0), p1);
 		}
-}
+
+		/// <summary>The option set of the connection's schema, or null.</summary>
+		internal DbOptionBuilder OptionsFor(IDataConnection dataConnection) {
+			connection = dataConnection;
+			if (!initialized) {
+				initialized = true;
+				Initialize();
+			}
+			string schema = PS();
+			return schema == null ? null : sets.n(schema);
+		}
+	}
 }

@@ -69,7 +69,7 @@ namespace EvdeFen.Http {
 				}
 			}
 			string proxy = settings.Get("proxyserver");
-			if (!string.IsNullOrEmpty(proxy)) {
+			if (!string.IsNullOrEmpty(proxy) && !Exempt(request.RequestUri.Host, settings.Get("proxyexceptions"))) {
 				int port = 80;
 				int.TryParse(settings.Get("proxyport"), out port);
 				request.Proxy = new WebProxy(proxy, port);
@@ -110,6 +110,18 @@ namespace EvdeFen.Http {
 			if (status >= 400) {
 				throw new Uz(status.ToString(), "HTTP protocol error. " + status + " " + response.StatusDescription + ". " + text);
 			}
+		}
+
+		/// <summary>Whether the host is one of the ProxyExceptions (separated by ';' or ','), reached without the proxy.</summary>
+		private static bool Exempt(string host, string exceptions) {
+			foreach (string name in Bc.p(exceptions, true, ";", true)) {
+				foreach (string one in Bc.p(name, true, ",", true)) {
+					if (string.Equals(one, host, StringComparison.OrdinalIgnoreCase)) {
+						return true;
+					}
+				}
+			}
+			return false;
 		}
 
 		private string ReadBody() {

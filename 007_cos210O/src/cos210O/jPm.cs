@@ -5,8 +5,8 @@ using EvdeFen.Tabular;
 
 namespace EvdeFen.Core.SystemProcedures.Net.OAuth {
 	/// <summary>
-	/// The OAuth token requests: X asks the token endpoint for a token with the client
-	/// credentials (or the refresh token when refresh is set) and keeps the answer in the settings.
+	/// The OAuth token requests: X asks the token endpoint for a token with the verifier or the
+	/// client credentials (or the refresh token when refresh is set) and keeps the answer in the settings.
 	/// </summary>
 	internal static class jPm {
 		public static bool X(jPl settings, jBV context) {
@@ -21,11 +21,17 @@ namespace EvdeFen.Core.SystemProcedures.Net.OAuth {
 
 		private static bool Request(jPl settings, jBV context, bool refresh) {
 			StringBuilder body = new StringBuilder();
-			Append(body, "grant_type", refresh ? "refresh_token" : "client_credentials");
+			// A verifier (the code the authorization URL handed back) is exchanged for tokens;
+			// without one the client's own credentials are used.
+			string verifier = refresh ? null : context.FN("verifier");
+			Append(body, "grant_type", refresh ? "refresh_token" : (string.IsNullOrEmpty(verifier) ? "client_credentials" : "authorization_code"));
 			Append(body, "client_id", settings.te());
 			Append(body, "client_secret", settings.Secret());
 			if (refresh) {
 				Append(body, "refresh_token", settings.ww());
+			} else if (!string.IsNullOrEmpty(verifier)) {
+				Append(body, "code", verifier);
+				Append(body, "redirect_uri", context.FN("callbackurl"));
 			}
 			foreach (System.Collections.Generic.KeyValuePair<string, string> entry in settings.tk()) {
 				Append(body, entry.Key, entry.Value);

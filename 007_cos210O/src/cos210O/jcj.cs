@@ -231,9 +231,7 @@ namespace cos210O {
 			jBV context = new jBV();
 			context.Ph("connection", connection);
 			if (parser.GetStatementType() == StatementType.SELECT) {
-				context.Ph("query", parser);
-				Type search = RRz.U.n(Prefix + (IsODataV1() ? "ODATAV1EXECUTESEARCH" : "EXECUTESEARCH"));
-				jxh[] rows = context.PI(Activator.CreateInstance(search, true), new jxh());
+				jxh[] rows = Sliced(parser) ?? Search(parser);
 				return new Rows(Columns(parser.GetSelect()), rows, -1);
 			}
 			if (parser.GetExec() != null) {
@@ -261,6 +259,204 @@ namespace cos210O {
 				return new Rows(new ColumnInfo[0], rows, affected is int ? (int)affected : rows.Length);
 			}
 			throw new Uz("500", "The statement is not supported: " + parser.GetStatementType() + ".");
+		}
+
+		/// <summary>
+		/// Runs the SELECT: criteria the service cannot take (the QueryEvaluation option, RRl:
+		/// IS NULL, a range on a guid...) are tested here on each row, their columns read as well;
+		/// the service still filters by the parts it can take.
+		/// </summary>
+		private jxh[] Search(SqlParser parser) {
+			SqlQueryStatement select = parser.GetSelect();
+			Type evaluationClass = connection.GetDbOption(DbOptions.QueryEvaluation) as Type;
+			if (evaluationClass == null || select == null || select.GetCriteria() == null) {
+				return Run(parser);
+			}
+			jBV context = new jBV();
+			context.Ph("connection", connection);
+			RnY evaluation = (RnY)Activator.CreateInstance(evaluationClass, true);
+			evaluation.x = mn.W(context, select.GetTableName());
+			RRA builder = new RRA();
+			builder.n(evaluation.x);
+			builder.L(select);
+			evaluation.dcw = builder;
+			if (evaluation.ServerEvaluates(select)) {
+				return Run(parser);
+			}
+			SqlConditionNode criteria = select.GetCriteria();
+			List<SqlColumn> added = new List<SqlColumn>();
+			if (!select.IsAsteriskQuery()) {
+				List<string> names = new List<string>();
+				CriteriaColumns(criteria, names);
+				foreach (string name in names) {
+					bool selected = false;
+					foreach (SqlColumn column in select.GetColumns()) {
+						selected |= Bc.DY(column.GetColumnName(), name);
+					}
+					if (!selected && evaluation.x.f(name)) {
+						SqlColumn column = new SqlGeneralColumn(name);
+						added.Add(column);
+						select.GetColumns().Add(column);
+					}
+				}
+			}
+			jxh[] rows;
+			try {
+				rows = Run(parser);
+			} finally {
+				foreach (SqlColumn column in added) {
+					select.GetColumns().Remove(column);
+				}
+			}
+			List<jxh> kept = new List<jxh>();
+			foreach (jxh row in rows) {
+				if (Test(criteria, row)) {
+					kept.Add(row);
+				}
+			}
+			return kept.ToArray();
+		}
+
+		/// <summary>The names of the columns the criteria compare.</summary>
+		private static void CriteriaColumns(SqlExpression expression, List<string> names) {
+			if (expression is SqlCondition) {
+				CriteriaColumns(((SqlCondition)expression).GetLeft(), names);
+				CriteriaColumns(((SqlCondition)expression).GetRight(), names);
+			} else if (expression is SqlConditionNot) {
+				CriteriaColumns(((SqlConditionNot)expression).GetCondition(), names);
+			} else if (expression is SqlCriteria) {
+				CriteriaColumns(((SqlCriteria)expression).GetLeft(), names);
+				CriteriaColumns(((SqlCriteria)expression).GetRight(), names);
+			} else if (expression is SqlColumn && !(expression is SqlFormulaColumn)) {
+				names.Add(((SqlColumn)expression).GetColumnName());
+			}
+		}
+
+		/// <summary>Whether the row meets the criteria: each compared column takes the row's value.</summary>
+		private static bool Test(SqlExpression expression, jxh row) {
+			if (expression is SqlCondition) {
+				SqlCondition condition = (SqlCondition)expression;
+				return condition.GetLogicOp() == SqlLogicalOperator.Or ? Test(condition.GetLeft(), row) || Test(condition.GetRight(), row) : Test(condition.GetLeft(), row) && Test(condition.GetRight(), row);
+			}
+			if (expression is SqlConditionNot) {
+				return !Test(((SqlConditionNot)expression).GetCondition(), row);
+			}
+			SqlCriteria criteria = (SqlCriteria)expression;
+			return new SqlCriteria(RowValue(criteria.GetLeft(), row), criteria.GetOperator(), criteria.GetCustomOp(), RowValue(criteria.GetRight(), row), criteria.GetEscape()).Evaluate().GetValueAsBool();
+		}
+
+		private static SqlExpression RowValue(SqlExpression expression, jxh row) {
+			SqlColumn column = expression as SqlColumn;
+			if (column == null || column is SqlFormulaColumn) {
+				return expression;
+			}
+			string value = row.Fj(column.GetColumnName());
+			return new SqlValueExpression(value == null ? SqlValue.GetNullValueInstance() : new SqlValue(value));
+		}
+
+		/// <summary>Runs the SELECT through the search operation; the rows it returns.</summary>
+		private jxh[] Run(SqlParser parser) {
+			jBV context = new jBV();
+			context.Ph("connection", connection);
+			context.Ph("query", parser);
+			Type search = RRz.U.n(Prefix + (IsODataV1() ? "ODATAV1EXECUTESEARCH" : "EXECUTESEARCH"));
+			return context.PI(Activator.CreateInstance(search, true), new jxh());
+		}
+
+		/// <summary>
+		/// The query slicer (the QuerySlicer option, RRI): a SELECT from a table that sits below
+		/// parents (Tasks below Projects, Tasks_Calendar below Projects and Tasks...) whose criteria
+		/// give no value for a parent key runs once for each parent row, with "key = value" added
+		/// to its criteria. The parents of each key are the entity sets the table's address names
+		/// ("Projects{0}/Tasks{1}/Calendar"), read one level after another. Null when no slicing is
+		/// needed.
+		/// </summary>
+		private jxh[] Sliced(SqlParser parser) {
+			Type slicerClass = connection.GetDbOption(DbOptions.QuerySlicer) as Type;
+			SqlQueryStatement select = parser.GetSelect();
+			if (slicerClass == null || select == null || select.GetTableName() == null) {
+				return null;
+			}
+			jeR slicer = (jeR)Activator.CreateInstance(slicerClass, true);
+			slicer.dx();
+			string[] keys = slicer.H.n(Bc.hg(select.GetTableName()));
+			if (keys == null) {
+				return null;
+			}
+			SqlConditionNode criteria = select.GetCriteria();
+			bool[] given = new bool[keys.Length];
+			bool missing = false;
+			for (int i = 0; i < keys.Length; i++) {
+				given[i] = (criteria != null && mn.HI(criteria, keys[i]) != null) || (Bc.DY(keys[i], "ProjectId") && !Bc.EE(connection.GetConnectionProperty("ProjectId")));
+				missing |= !given[i];
+			}
+			if (!missing) {
+				return null;
+			}
+			jBV context = new jBV();
+			context.Ph("connection", connection);
+			string[] segments = Bc.Qa(mn.G(context, select.GetTableName(), true).GetExtraInfo("other:TableHref"), "/");
+			// Each combination of parent key values, the keys given by the criteria left out.
+			List<List<KeyValuePair<string, string>>> parents = new List<List<KeyValuePair<string, string>>> { new List<KeyValuePair<string, string>>() };
+			for (int i = 0; i < keys.Length; i++) {
+				if (given[i]) {
+					continue;
+				}
+				string parentTable = null;
+				foreach (string segment in segments) {
+					if (segment.EndsWith("{" + i + "}")) {
+						parentTable = segment.Substring(0, segment.Length - ("{" + i + "}").Length);
+					}
+				}
+				if (parentTable == null) {
+					return null;
+				}
+				List<List<KeyValuePair<string, string>>> next = new List<List<KeyValuePair<string, string>>>();
+				foreach (List<KeyValuePair<string, string>> known in parents) {
+					SqlParser parentQuery = new SqlParser("SELECT Id FROM [" + parentTable + "]");
+					parentQuery.GetSelect().SetCriteria(And(KnownCriteria(criteria, keys, i), Equal(known)));
+					foreach (jxh parent in Sliced(parentQuery) ?? Search(parentQuery)) {
+						List<KeyValuePair<string, string>> values = new List<KeyValuePair<string, string>>(known);
+						values.Add(new KeyValuePair<string, string>(keys[i], parent.Fj("Id")));
+						next.Add(values);
+					}
+				}
+				parents = next;
+			}
+			List<jxh> rows = new List<jxh>();
+			try {
+				foreach (List<KeyValuePair<string, string>> values in parents) {
+					select.SetCriteria(And(criteria, Equal(values)));
+					rows.AddRange(Search(parser));
+				}
+			} finally {
+				select.SetCriteria(criteria);
+			}
+			return rows.ToArray();
+		}
+
+		/// <summary>The "key = value" criteria of the keys before the index that the query's criteria give.</summary>
+		private static SqlConditionNode KnownCriteria(SqlConditionNode criteria, string[] keys, int index) {
+			List<KeyValuePair<string, string>> values = new List<KeyValuePair<string, string>>();
+			for (int i = 0; i < index; i++) {
+				string value = criteria == null ? null : mn.HI(criteria, keys[i]);
+				if (value != null) {
+					values.Add(new KeyValuePair<string, string>(keys[i], value));
+				}
+			}
+			return Equal(values);
+		}
+
+		private static SqlConditionNode Equal(List<KeyValuePair<string, string>> values) {
+			SqlConditionNode result = null;
+			foreach (KeyValuePair<string, string> value in values) {
+				result = And(result, new SqlCriteria(new SqlGeneralColumn(value.Key), ComparisonType.EQUAL, new SqlValueExpression(new SqlValue(value.Value))));
+			}
+			return result;
+		}
+
+		private static SqlConditionNode And(SqlConditionNode left, SqlConditionNode right) {
+			return left == null ? right : right == null ? left : new SqlCondition(left, SqlLogicalOperator.And, right);
 		}
 
 		/// <summary>The part's operations under their names (MELMETRO.MSPROJECTADOOPS.X), as the scripts call them.</summary>
@@ -300,7 +496,7 @@ namespace cos210O {
 			foreach (SqlColumn column in select.GetColumns()) {
 				ColumnInfo known = Array.Find(all, c => Bc.DY(c.GetColumnName(), column.GetColumnName()));
 				string alias = column.HasAlias() ? column.GetAlias() : column.GetColumnName();
-				columns.Add(new ColumnInfo(columns.Count, null, null, select.GetTableName(), select.GetTableName(), column.GetColumnName(), alias, known == null ? (int)System.Data.DbType.String : known.GetDataType(), -1, known == null ? 0 : known.GetColumnSize(), 0, 0, false, false, false, true, known != null && known.GetIsReadOnly(), known != null && known.GetIsKey(), false, null, null, known == null ? null : known.GetExtraInfos()));
+				columns.Add(new ColumnInfo(columns.Count, null, null, select.GetTableName(), select.GetTableName(), column.GetColumnName(), alias, known == null ? (int)System.Data.DbType.String : known.GetDataType(), -1, known == null ? 0 : known.GetColumnSize(), 0, 0, false, false, false, known == null || known.GetIsNullable(), known != null && known.GetIsReadOnly(), known != null && known.GetIsKey(), false, null, null, known == null ? null : known.GetExtraInfos()));
 			}
 			return columns.ToArray();
 		}

@@ -4,18 +4,26 @@ using cos210O;
 namespace EvdeFen.Driver.Integration.Authentication.State {
 	/// <summary>
 	/// Copies the OAuth settings of the connection into a request: the client, the callback and
-	/// the tokens held (the access token goes out as the bearer token).
+	/// the tokens held (the access token goes out as the bearer token). Values the request already
+	/// holds, given as inputs of a procedure, win over the connection's.
 	/// </summary>
 	internal static class jel {
 		public static void T(Kz connection, jxh request, string clientId, string clientSecret) {
-			request.RF("oauthclientid", clientId ?? connection.GetConnectionProperty("OAuthClientId"));
-			request.RF("oauthclientsecret", clientSecret ?? connection.GetConnectionProperty("OAuthClientSecret"));
-			request.RF("callbackurl", connection.GetConnectionProperty("CallbackURL"));
-			request.RF("oauthaccesstoken", connection.GetConnectionProperty("OAuthAccessToken"));
-			request.RF("oauthrefreshtoken", connection.GetConnectionProperty("OAuthRefreshToken"));
+			Copy(request, "oauthclientid", clientId ?? connection.GetConnectionProperty("OAuthClientId"));
+			Copy(request, "oauthclientsecret", clientSecret ?? connection.GetConnectionProperty("OAuthClientSecret"));
+			Copy(request, "callbackurl", connection.GetConnectionProperty("CallbackURL"));
+			Copy(request, "oauthaccesstoken", connection.GetConnectionProperty("OAuthAccessToken"));
+			Copy(request, "oauthrefreshtoken", connection.GetConnectionProperty("OAuthRefreshToken"));
 			string token = connection.GetConnectionProperty("OAuthAccessToken");
 			if (!Bc.EE(token)) {
 				request.RF("token", token);
+			}
+		}
+
+		/// <summary>A value the request already holds (an input of the procedure) is kept.</summary>
+		private static void Copy(jxh request, string name, string value) {
+			if (Bc.EE(request.Fj(name))) {
+				request.RF(name, value);
 			}
 		}
 	}

@@ -182,5 +182,33 @@ namespace SharePointConnector
         {
             GetLogger().Log(3, "", job + ": " + step);
         }
+        public SharePointConnector.ListService AE()
+        {
+            throw new System.NotImplementedException("ConnectionInfo.AE");
+        }
+
+        public bool GetAttr(string arg0, bool arg1)
+        {
+            throw new System.NotImplementedException("ConnectionInfo.GetAttr");
+        }
+
+        public object O(string arg0)
+        {
+            throw new System.NotImplementedException("ConnectionInfo.O");
+        }
+
+        public void Register(SharePointConnector.FeatureType arg0, string arg1)
+        {
+            throw new System.NotImplementedException("ConnectionInfo.Register");
+        }
+
+        public SharePointConnector.SessionStore sC()
+        {
+            throw new System.NotImplementedException("ConnectionInfo.sC");
+        }
+        public bool IsUnrestricted()
+        {
+            throw new System.NotImplementedException("ConnectionInfo.IsUnrestricted");
+        }
     }
 }

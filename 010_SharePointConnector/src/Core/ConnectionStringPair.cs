@@ -24,5 +24,6 @@ namespace SharePointConnector
         {
             get { return Value; }
         }
+        public string M;
     }
 }

@@ -201,6 +201,9 @@ namespace SharePointConnector
             return ScriptRegistry.GetDefault().GetScript(name);
         }
 
+        /// <summary>The state the operations keep between this connection's calls.</summary>
+        private readonly SessionStore stateStore = new SessionStore();
+
         /// <summary>
         /// Runs the script with the input item and method (GET, POST, MERGE, DELETE) and returns
         /// the items it pushes. The query is the parsed statement the operations read.
@@ -213,6 +216,7 @@ namespace SharePointConnector
             context.Operations = OperationRegistry;
             context.BaseDirectory = GetConnectionProperty("location");
             context.SetObject("connection", this);
+            context.SetObject("statestore", stateStore);
             if (query != null)
             {
                 context.SetObject("query", query);

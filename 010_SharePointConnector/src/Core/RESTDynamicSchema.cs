@@ -1,4 +1,5 @@
 using EvdeFen.Sql;
+using System.Data.CData.REST;
 
 namespace SharePointConnector
 {

@@ -32,6 +32,11 @@ namespace RSSBus
         /// <summary>
         /// Runs the operation with item as its input and returns the items it pushes.
         /// </summary>
+        public RSBItem[] GetFeed(object operation, ScriptItem item)
+        {
+            return GetFeed(operation, item, null);
+        }
+
         public RSBItem[] GetFeed(object operation, ScriptItem item, object state)
         {
             return Query(operation, item);
@@ -66,6 +71,14 @@ namespace RSSBus
             {
                 throw new RSBException(ex);
             }
+        }
+        public void SetOutput(string arg0, string arg1, int arg2)
+        {
+            throw new System.NotImplementedException("RSBContext.SetOutput");
+        }
+        public void SetOutput(string arg0, bool arg1)
+        {
+            throw new System.NotImplementedException("RSBContext.SetOutput");
         }
     }
 }

@@ -45,5 +45,9 @@ namespace RSSBus
         {
             return code;
         }
+        public string GetMessage()
+        {
+            throw new System.NotImplementedException("RSBException.GetMessage");
+        }
     }
 }

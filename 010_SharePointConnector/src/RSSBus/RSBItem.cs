@@ -110,5 +110,14 @@ namespace RSSBus
             }
             return null;
         }
+        public void CopyAttributesTo(RSSBus.RSBItem arg0, bool arg1)
+        {
+            throw new System.NotImplementedException("RSBItem.CopyAttributesTo");
+        }
+
+        public SharePointConnector.HeaderMap SelectElementItems(string arg0)
+        {
+            throw new System.NotImplementedException("RSBItem.SelectElementItems");
+        }
     }
 }

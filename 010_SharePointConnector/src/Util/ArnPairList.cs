@@ -17,6 +17,12 @@ namespace SharePointConnector
         {
         }
 
+        /// <summary>Adds an item given untyped (XmlWriteOperation passes its inputs as objects).</summary>
+        public void Add(object item)
+        {
+            base.Add((T)item);
+        }
+
         /// <summary>The item at index.</summary>
         public T s(int index)
         {
@@ -66,6 +72,10 @@ namespace SharePointConnector
         public new object Clone()
         {
             return new ArnPairList<T>(this);
+        }
+        public void P(object arg0)
+        {
+            throw new System.NotImplementedException("ArnPairList.P");
         }
     }
 }

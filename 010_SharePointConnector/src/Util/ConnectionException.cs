@@ -15,5 +15,9 @@ namespace SharePointConnector
         }
 
         public int Code { get; private set; }
+        public int I()
+        {
+            throw new System.NotImplementedException("ConnectionException.I");
+        }
     }
 }

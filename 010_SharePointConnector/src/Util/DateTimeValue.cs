@@ -80,5 +80,9 @@ namespace SharePointConnector
         public long h() { return value.Ticks; }
 
         public override string ToString() { return value.ToString("o", CultureInfo.InvariantCulture); }
+        public string Format(string arg0)
+        {
+            throw new System.NotImplementedException("DateTimeValue.Format");
+        }
     }
 }

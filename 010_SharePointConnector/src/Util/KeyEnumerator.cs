@@ -32,5 +32,14 @@ namespace SharePointConnector
             ready = false;
             return more ? keys.Current : null;
         }
+        public bool HasMoreElements()
+        {
+            throw new System.NotImplementedException("KeyEnumerator.HasMoreElements");
+        }
+
+        public object NextElement()
+        {
+            throw new System.NotImplementedException("KeyEnumerator.NextElement");
+        }
     }
 }

@@ -62,5 +62,9 @@ namespace SharePointConnector
         {
             return ToArray();
         }
+        public SharePointConnector.ItemEnumerator<RSSBus.RSBItem> Iterator()
+        {
+            throw new System.NotImplementedException("StringList.Iterator");
+        }
     }
 }

@@ -17,14 +17,15 @@ namespace SharePointConnector
         {
         }
 
-        /// <summary>Puts the value under the key, replacing any value it had.</summary>
-        public void Wu(K key, V value)
+        /// <summary>Puts the value under the key, replacing any value it had; returns the value put.</summary>
+        public virtual V Wu(K key, V value)
         {
             if (!ContainsKey(key))
             {
                 order.Add(key);
             }
             base[key] = value;
+            return value;
         }
 
         public void Put(K key, V value)

@@ -88,6 +88,7 @@ namespace SharePointConnector
         public static string wI(string s, string find, string replacement) { return s == null ? null : s.Replace(find, replacement); }
         public static string wL(string s, string pattern, string replacement) { return s == null ? null : Regex.Replace(s, pattern, replacement); }
         public static string Jb(string format, string[] args) { return string.Format(format, (object[])args); }
+        public static string Jb(string format, string arg) { return string.Format(format, arg); }
         public static string Format(string format, string[] args) { return Jb(format, args); }
         public static string JZ(string format, params object[] args) { return string.Format(format, args); }
         /// <summary>Splits on the separator, keeping empty parts.</summary>
@@ -199,5 +200,175 @@ namespace SharePointConnector
         public static void SJ(object syncRoot, int milliseconds) { System.Threading.Monitor.Wait(syncRoot, milliseconds); }
         public static void PrepareServiceCall(RSBContext context, object service) { }
         public static void SU(RSBContext context, object service) { }
+        public static object BF(byte[] arg0)
+        {
+            throw new System.NotImplementedException("StringUtil.BF");
+        }
+
+        public static string Bi(string arg0)
+        {
+            throw new System.NotImplementedException("StringUtil.Bi");
+        }
+
+        public static string Bo(string arg0)
+        {
+            throw new System.NotImplementedException("StringUtil.Bo");
+        }
+
+        public static void Bs(string arg0)
+        {
+            throw new System.NotImplementedException("StringUtil.Bs");
+        }
+
+        public static object Bu(object arg0)
+        {
+            throw new System.NotImplementedException("StringUtil.Bu");
+        }
+
+        public static string Bv(object arg0)
+        {
+            throw new System.NotImplementedException("StringUtil.Bv");
+        }
+
+        public static string BY(object arg0)
+        {
+            throw new System.NotImplementedException("StringUtil.BY");
+        }
+
+        public static object Bz(string arg0)
+        {
+            throw new System.NotImplementedException("StringUtil.Bz");
+        }
+
+        public static bool c(object arg0, string arg1)
+        {
+            throw new System.NotImplementedException("StringUtil.c");
+        }
+
+        public static void HideFields(RSSBus.RSBItem arg0, string[] arg1, string[] arg2, string[] arg3, string[] arg4, string arg5)
+        {
+            throw new System.NotImplementedException("StringUtil.HideFields");
+        }
+
+        public static string[] JI(string[] arg0, bool arg1)
+        {
+            throw new System.NotImplementedException("StringUtil.JI");
+        }
+
+        public static void Jk(SharePointConnector.StringList<string> arg0, string[] arg1)
+        {
+            throw new System.NotImplementedException("StringUtil.Jk");
+        }
+
+        public static byte[] O(string arg0)
+        {
+            throw new System.NotImplementedException("StringUtil.O");
+        }
+
+        public static object P(RSSBus.RSBContext arg0, string arg1)
+        {
+            throw new System.NotImplementedException("StringUtil.P");
+        }
+
+        public static string P(SharePointConnector.StringList<string> arg0, string arg1, object arg2, bool arg3)
+        {
+            throw new System.NotImplementedException("StringUtil.P");
+        }
+
+        /// <summary>The UTF-8 bytes of the text.</summary>
+        public static byte[] TF(string text) { return Encoding.UTF8.GetBytes(text ?? ""); }
+
+        /// <summary>The text of the UTF-8 bytes.</summary>
+        public static string TF(byte[] data) { return data == null ? null : Encoding.UTF8.GetString(data); }
+
+        /// <summary>The text of the UTF-8 bytes.</summary>
+        public static string l(byte[] data) { return data == null ? "" : Encoding.UTF8.GetString(data); }
+
+        /// <summary>Waits on the monitor for up to the given milliseconds (a pulse ends the wait).</summary>
+        public static void l(object monitor, int milliseconds)
+        {
+            lock (monitor)
+            {
+                System.Threading.Monitor.Wait(monitor, milliseconds);
+            }
+        }
+
+        public static string ToFriendlyName(string arg0, bool arg1, bool arg2)
+        {
+            throw new System.NotImplementedException("StringUtil.ToFriendlyName");
+        }
+
+        public static void wv(RSSBus.RSBItem arg0, string[] arg1, string[] arg2)
+        {
+            throw new System.NotImplementedException("StringUtil.wv");
+        }
+
+        public static string wz(byte[] arg0, bool[] arg1, int[] arg2)
+        {
+            throw new System.NotImplementedException("StringUtil.wz");
+        }
+
+        public static object xJ(object arg0)
+        {
+            throw new System.NotImplementedException("StringUtil.xJ");
+        }
+
+        public static string xk(string arg0)
+        {
+            throw new System.NotImplementedException("StringUtil.xk");
+        }
+
+        public static string xs(object arg0)
+        {
+            throw new System.NotImplementedException("StringUtil.xs");
+        }
+
+        public static string xz(string arg0)
+        {
+            throw new System.NotImplementedException("StringUtil.xz");
+        }
+
+        public static string YM(string arg0)
+        {
+            throw new System.NotImplementedException("StringUtil.YM");
+        }
+
+        public static string Yo(string arg0)
+        {
+            throw new System.NotImplementedException("StringUtil.Yo");
+        }
+
+        public static string Yp(string arg0)
+        {
+            throw new System.NotImplementedException("StringUtil.Yp");
+        }
+
+        public static void Yr(string arg0)
+        {
+            throw new System.NotImplementedException("StringUtil.Yr");
+        }
+        public static string Jb(string format, string arg0, string arg1) { return string.Format(format, arg0, arg1); }
+
+        public static string Jb(string format, string arg0, string arg1, string arg2) { return string.Format(format, arg0, arg1, arg2); }
+
+        public static bool q(SharePointConnector.StringList<string> arg0, object arg1, bool arg2)
+        {
+            throw new System.NotImplementedException("StringUtil.q");
+        }
+
+        public static System.Collections.Generic.IEnumerable<string> Tx(string arg0, string arg1)
+        {
+            throw new System.NotImplementedException("StringUtil.Tx");
+        }
+
+        public static byte[] U(RSSBus.RSBContext arg0, string arg1)
+        {
+            throw new System.NotImplementedException("StringUtil.U");
+        }
+
+        public static object w(SharePointConnector.BodyStream arg0)
+        {
+            throw new System.NotImplementedException("StringUtil.w");
+        }
     }
 }

@@ -180,5 +180,67 @@ namespace SharePointConnector
                 default: return comparison.ToString();
             }
         }
+        public static SharePointConnector.ColumnSet e(RSSBus.RSBContext arg0, string arg1)
+        {
+            throw new System.NotImplementedException("TableLookup.e");
+        }
+
+        public static void e(SharePointConnector.HeaderMap arg0, SharePointConnector.ItemList arg1, SharePointConnector.HeaderMap arg2)
+        {
+            throw new System.NotImplementedException("TableLookup.e");
+        }
+
+        public static EvdeFen.Sql.ColumnInfo J(string arg0, SharePointConnector.ColumnSet arg1)
+        {
+            throw new System.NotImplementedException("TableLookup.J");
+        }
+
+        public static bool K(EvdeFen.Sql.SqlCriteria arg0, SharePointConnector.ResolvedValue arg1, SharePointConnector.ResolvedValue arg2, SharePointConnector.ColumnSet arg3, EvdeFen.Sql.ComparisonType arg4, string arg5)
+        {
+            throw new System.NotImplementedException("TableLookup.K");
+        }
+
+        public static string LH(EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> arg0, string arg1)
+        {
+            throw new System.NotImplementedException("TableLookup.LH");
+        }
+
+        public static object LP(object arg0, string arg1)
+        {
+            throw new System.NotImplementedException("TableLookup.LP");
+        }
+
+        public static void Q(SharePointConnector.HeaderMap arg0, SharePointConnector.ColumnSet arg1, EvdeFen.Sql.SqlStatement arg2, SharePointConnector.HeaderMap arg3, string arg4)
+        {
+            throw new System.NotImplementedException("TableLookup.Q");
+        }
+
+        public static void TransformApiKey(RSSBus.RSBItem arg0, EvdeFen.Sql.IDataConnection arg1)
+        {
+            throw new System.NotImplementedException("TableLookup.TransformApiKey");
+        }
+
+        public static SharePointConnector.HttpRequestConfig UB(SharePointConnector.ConnectionInfo arg0)
+        {
+            throw new System.NotImplementedException("TableLookup.UB");
+        }
+
+        public static string WriteSchemaFileContent(EvdeFen.Sql.TableInfo arg0, EvdeFen.Sql.ColumnInfo[] arg1, RSSBus.RSBItem arg2, string arg3, string arg4, string arg5, string arg6, string arg7, bool arg8)
+        {
+            throw new System.NotImplementedException("TableLookup.WriteSchemaFileContent");
+        }
+
+        /// <summary>What a side of a condition names: a column (Form), a literal (It), or a parameter (tE).</summary>
+        public enum xc
+        {
+            Form,
+            It,
+            tE
+        }
+
+        public static void y(object arg0, string arg1, object arg2)
+        {
+            throw new System.NotImplementedException("TableLookup.y");
+        }
     }
 }

@@ -50,5 +50,9 @@ namespace SharePointConnector
         public int VN(char value) { return text.ToString().LastIndexOf(value); }
 
         public override string ToString() { return M(); }
+        public void M(int arg0)
+        {
+            throw new System.NotImplementedException("lOh.M");
+        }
     }
 }

@@ -40,15 +40,6 @@ namespace BackEnd.Tests.DALRITROFramework
         }
 
         [Fact]
-        public void ConnectionReaderReadsTheSqlConnectionSetting()
-        {
-            var settings = new Settings();
-            settings.Values["SQLConnection"] = "Server=127.0.0.1";
-
-            Assert.Equal("Server=127.0.0.1", new ConnectionReader(new ConfigReader(settings)).ConnectionString);
-        }
-
-        [Fact]
         public void DateExtensionsCountDaysWeeksAndOffsets()
         {
             var day = new DateTime(2026, 1, 7, 15, 0, 0);

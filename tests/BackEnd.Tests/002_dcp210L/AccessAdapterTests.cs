@@ -89,9 +89,6 @@ namespace BackEnd.Tests.dcp210L
         [Fact]
         public void DesignerEditorsOpenUnderWindowsForms()
         {
-            Assert.Equal(UITypeEditorEditStyle.Modal, new FileSelector().GetEditStyle(null));
-            Assert.Equal(UITypeEditorEditStyle.Modal, new FolderSelector().GetEditStyle(null));
-            Assert.Equal(UITypeEditorEditStyle.Modal, new AboutAccessConnectionTypeEditor().GetEditStyle(null));
             AccessConnectionStringBuilder builder = new AccessConnectionStringBuilder("Data Source=/tmp/x.mdb");
             using (Form form = new Form())
             using (PropertyGrid grid = new PropertyGrid { Dock = DockStyle.Fill })

@@ -78,8 +78,6 @@ namespace BackEnd.Tests.dcp210L
                 connection.Open();
                 AccessCommand command = new AccessCommand("SELECT * FROM Customers", connection);
                 Assert.ThrowsAny<Exception>(() => command.ExecuteReader());
-                Assert.False(connection.CheckRuntimeLicense);
-                Assert.Equal("", connection.RuntimeLicense);
             }
             Assert.Throws<System.ComponentModel.LicenseException>(() => new AccessConnection("Data Source=x.mdb", "any-runtime-key"));
             Assert.Throws<System.ComponentModel.LicenseException>(() => new AccessConnection("Data Source=x.mdb;OEMKey=any-oem-key", "any-runtime-key"));

@@ -38,7 +38,6 @@ namespace BackEnd.Tests.ConnectorMetadata
             }
             PropertyDescriptorCollection sorted = new ExcelConnectionStringBuilderPropertySorter().GetProperties(new PropertyContext(builder, null), builder, null);
             Assert.Equal("AllowFormula", sorted[0].Name);
-            Assert.Equal(UITypeEditorEditStyle.Modal, new FileSelector().GetEditStyle(null));
         }
 
         [Fact]

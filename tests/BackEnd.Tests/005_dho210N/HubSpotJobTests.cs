@@ -112,16 +112,20 @@ namespace BackEnd.Tests.dho210N
         [Fact]
         public void InsertUpdateDeleteAndBatchDelete()
         {
-            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            // The part's handlers name the property columns by their internal names (UseDisplayNames=false) and the
+            // contact's key VID.
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";UseDisplayNames=false"))
             {
                 var inserted = _f.Query(connection, "INSERT INTO Contacts (email, firstname) VALUES (@e, 'Ann')", "e", "ann@example.com");
-                string id = (string)inserted.Rows[0]["Id"];
+                string id = (string)inserted.Rows[0]["VID"];
                 Assert.Equal("ann@example.com", _f.Server.Get("contacts", id)["email"]);
+                Assert.Equal(1, _f.NonQuery(connection, "INSERT INTO Companies (name, domain) VALUES ('Acme', 'acme.example')"));
+                Assert.Contains(_f.Server.Requests, r => r.StartsWith("POST /companies/v2/companies?"));
 
-                Assert.Equal(1, _f.NonQuery(connection, "UPDATE Contacts SET firstname = 'Anne' WHERE Id = @id", "id", id));
+                Assert.Equal(1, _f.NonQuery(connection, "UPDATE Contacts SET firstname = 'Anne' WHERE VID = @id", "id", id));
                 Assert.Equal("Anne", _f.Server.Get("contacts", id)["firstname"]);
 
-                Assert.Equal(1, _f.NonQuery(connection, "DELETE FROM Contacts WHERE Id = @id", "id", id));
+                Assert.Equal(1, _f.NonQuery(connection, "DELETE FROM Contacts WHERE VID = @id", "id", id));
                 Assert.Null(_f.Server.Get("contacts", id));
 
                 string t1 = _f.Server.Add("tickets", "subject", "a");
@@ -130,6 +134,20 @@ namespace BackEnd.Tests.dho210N
                 Assert.Null(_f.Server.Get("tickets", t1));
                 Assert.Null(_f.Server.Get("tickets", t2));
                 Assert.Contains(_f.Server.Requests, r => r.StartsWith("POST /crm-objects/v1/objects/tickets/batch-delete"));
+            }
+        }
+
+        [Fact]
+        public void UpdateAndDeleteTakeTheKeyOnlyFromAnEqualityInTheWhere()
+        {
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";UseDisplayNames=false"))
+            {
+                int sent = _f.Server.Requests.Count;
+                var update = Assert.ThrowsAny<Exception>(() => _f.NonQuery(connection, "UPDATE Contacts SET firstname = 'x' WHERE email = 'a@example.com'"));
+                Assert.Contains("VID should be specified for this operation!", update.Message);
+                var delete = Assert.ThrowsAny<Exception>(() => _f.NonQuery(connection, "DELETE FROM Deals WHERE DealId > 5"));
+                Assert.Contains("DealId should be specified for this operation!", delete.Message);
+                Assert.DoesNotContain(_f.Server.Requests.Skip(sent), r => !r.StartsWith("GET "));
             }
         }
 
@@ -143,9 +161,28 @@ namespace BackEnd.Tests.dho210N
                 Assert.Contains("Contacts", tables);
                 Assert.Contains("Engagements", tables);
                 var columns = connection.GetSchema("Columns", new[] { null, null, "Deals" }).Rows.Cast<DataRow>().ToList();
-                Assert.Contains(columns, r => (string)r["COLUMN_NAME"] == "amount" && (string)r["DATA_TYPE"] == "number");
+                // The part's column handler: the key first, the properties under their display names, numbers as double.
+                Assert.Equal("DealId", (string)columns[0]["COLUMN_NAME"]);
+                Assert.True((bool)columns[0]["IS_KEY"]);
+                Assert.Contains(columns, r => (string)r["COLUMN_NAME"] == "Amount" && (string)r["DATA_TYPE"] == "double");
                 Assert.All(columns, r => Assert.Equal("Deals", r["TABLE_NAME"]));
             }
+        }
+
+        [Fact]
+        public void AContactPropertiesFileKeepsOnlyThePropertiesItNames()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hubspot-contact-properties-" + Guid.NewGuid().ToString("N") + ".txt");
+            System.IO.File.WriteAllText(file, "EMAIL,lastname");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";UseDisplayNames=false;ContactPropertiesFile=" + file))
+            {
+                var columns = connection.GetSchema("Columns", new[] { null, null, "Contacts" }).Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]).ToList();
+                Assert.Contains("VID", columns);
+                Assert.Contains("email", columns);
+                Assert.Contains("lastname", columns);
+                Assert.DoesNotContain("firstname", columns);
+            }
+            System.IO.File.Delete(file);
         }
 
         [Fact]

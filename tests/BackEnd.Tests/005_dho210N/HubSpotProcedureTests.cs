@@ -212,7 +212,8 @@ namespace BackEnd.Tests.dho210N
             var info = EvdeFen.Script.ScriptDocument.Parse("Tickets", System.IO.File.ReadAllText(file)).Info;
             Assert.Equal("Tickets", info.Title);
             Assert.Equal("true", info.Attrs.Single(a => a.Name == "Id").Get("key"));
-            Assert.Equal("string", info.Attrs.Single(a => a.Name == "priority").Get("xs:type"));
+            // The columns are the part's column handler's: properties under their display names, an enumeration as string.
+            Assert.Equal("string", info.Attrs.Single(a => a.Name == "Priority").Get("xs:type"));
         }
     
         [Fact]

@@ -12,22 +12,33 @@ namespace BackEnd.Tests.bj210Q {
     /// </summary>
     internal sealed class JiraSession {
         public readonly Sq Connection;
-        public readonly NameValueCollection Settings = new NameValueCollection();
+        public readonly NameValueCollection Settings;
         public readonly ActionProperties Properties;
 
         public JiraSession(string connectionString) {
             Connection = new Sq(connectionString);
-            // The engine hands BaseDataConnection the connection's properties as its first settings.
-            foreach (var part in connectionString.Split(';')) {
-                int eq = part.IndexOf('=');
-                if (eq > 0) {
-                    Settings.Set(part.Substring(0, eq).Trim(), part.Substring(eq + 1).Trim());
-                }
-            }
+            // BaseDataConnection opens the connection over its settings: its properties to begin with.
+            Settings = Connection.Settings;
             Properties = new ActionProperties(Connection, Settings);
             var opener = new BaseDataConnection(Properties, Connection, Settings);
             opener.PreEngineInitialize();
             opener.PostEngineInitialize();
+        }
+
+        /// <summary>Runs a statement through xAB's chain, as the start does: each row of the result set, its values by column name.</summary>
+        public List<Dictionary<string, object>> Query(string sql) {
+            var access = xAB.b(Connection, EvdeFen.Sql.DataAccessOptions.EnhancedQuery);
+            var result = access.ExecuteQuery(access.CreateStatement(new EvdeFen.Sql.SQLQuery(EvdeFen.Sql.SqlParser.Parse(sql))), null, 0);
+            var rows = new List<Dictionary<string, object>>();
+            var columns = result.GetMetadata();
+            while (result.Next()) {
+                var row = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+                for (int i = 0; i < columns.Length; i++) {
+                    row[columns[i].GetColumnAlias() ?? columns[i].GetColumnName()] = result.GetValue(i);
+                }
+                rows.Add(row);
+            }
+            return rows;
         }
 
         public static string Basic(JiraStandIn site, string extra = "") {

@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.CData.MicrosoftProject;
 using System.Linq;
 using EvdeFen.Sql;
+using Stubs.Project;
 using Xunit;
 using Kz = global::cos210O.Kz;
 using jBV = global::cos210O.jBV;
@@ -48,6 +49,44 @@ namespace BackEnd.Tests.cos210O {
       Assert.Contains("GET /sites/pwa/_api/ProjectServer/Projects?$select=Id&$skip=0&$top=1", f.Server.Requests);
     }
 
+    /// <summary>Runs the statement as the command does once the licence check has passed and returns its one row.</summary>
+    private static Dictionary<string, string> ExecOne(MicrosoftProjectConnection conn, string sql) {
+      IDataAccess access = ((Kz)conn.DataConnection).Bq();
+      IResultSet result = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser(sql))), null, 0);
+      Assert.True(result.Next());
+      Dictionary<string, string> row = new Dictionary<string, string>();
+      ColumnInfo[] columns = result.GetMetadata();
+      for (int i = 0; i < columns.Length; i++) row[columns[i].GetColumnName()] = Convert.ToString(result.GetValue(i));
+      Assert.False(result.Next());
+      return row;
+    }
+
+    [Fact]
+    public void OpenWithOAuth_GetAndRefreshTheToken_ThroughTheTokenServiceBehindTheProxy() {
+      string thumbprint;
+      using (AccessControlService acs = f.StartTokenService(out thumbprint)) {
+        string oauth = "URL=" + f.Server.Url + ";AuthScheme=OAuth;OAuthClientId=" + acs.ClientId + ";OAuthClientSecret=" + acs.ClientSecret + ";CallbackURL=" + acs.CallbackUrl +
+          ";ProxyServer=127.0.0.1;ProxyPort=" + acs.Port + ";ProxyExceptions=127.0.0.1;SSLServerCert=" + thumbprint;
+        Dictionary<string, string> token, refreshed;
+        using (MicrosoftProjectConnection conn = f.Open(oauth)) {
+          token = ExecOne(conn, "EXEC GetOAuthAccessToken Verifier = '" + acs.IssueCode() + "'");
+          refreshed = ExecOne(conn, "EXEC RefreshOAuthAccessToken OAuthRefreshToken = '" + token["OAuthRefreshToken"] + "'");
+        }
+        using (MicrosoftProjectConnection conn = f.Open(oauth + ";OAuthAccessToken=" + refreshed["OAuthAccessToken"])) {
+          conn.TestConnection();
+        }
+        Assert.NotEqual(token["OAuthAccessToken"], refreshed["OAuthAccessToken"]);
+        Assert.Equal("3599", refreshed["ExpiresIn"]);
+        Assert.All(acs.Requests, r => Assert.Equal("POST /" + f.Server.Realm + "/tokens/OAuth/2", r));
+        Dictionary<string, string>[] forms = acs.Forms.ToArray();
+        Assert.Equal("authorization_code", forms[0]["grant_type"]);
+        Assert.Equal(acs.ClientId + "@" + f.Server.Realm, forms.Last()["client_id"]);
+        Assert.Equal(f.Server.ResourcePrincipal + "/" + new Uri(f.Server.Url).Authority + "/sites/pwa@" + f.Server.Realm, forms.Last()["resource"]);
+      }
+      Assert.Contains("GET /sites/pwa/_vti_bin/client.svc/", f.Server.Requests);
+      Assert.DoesNotContain(f.Server.Requests, r => r.Contains("_forms/default.aspx"));
+    }
+
     [Fact]
     public void GetSchema_ListsTablesAndViews() {
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
@@ -88,6 +127,31 @@ namespace BackEnd.Tests.cos210O {
       Assert.Contains("GET /sites/pwa/_api/ProjectServer/Projects?$select=Id,Name&$skip=0&$top=2", f.Server.Requests);
       Assert.Contains("GET /sites/pwa/_api/ProjectServer/Projects?$select=Id,Name&$skip=2&$top=2", f.Server.Requests);
       Assert.Contains(f.Server.Requests, r => r.Contains("$filter=Name eq 'Tunnel'"));
+    }
+
+    [Fact]
+    public void Select_FromATableBelowProjects_IsSlicedByProject() {
+      string tunnel = (string)f.Server.Sets["Projects"][1]["Id"];
+      f.Server.Add("Tasks", "Name", "Piers", "ProjectId", f.ProjectId);
+      f.Server.Add("Tasks", "Name", "Deck", "ProjectId", f.ProjectId);
+      f.Server.Add("Tasks", "Name", "Bore", "ProjectId", tunnel);
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        Assert.Equal(new[] { "Piers", "Deck", "Bore" }, Select(conn, "SELECT Name FROM Tasks", "Name"));
+        Assert.Equal(new[] { "Bore" }, Select(conn, "SELECT Name FROM Tasks WHERE ProjectId = '" + tunnel + "'", "Name"));
+      }
+      Assert.Single(f.Server.Requests, r => r.StartsWith("GET /sites/pwa/_api/ProjectServer/Projects?$select=Id"));
+      Assert.Equal(2, f.Server.Requests.Count(r => r.StartsWith("GET /sites/pwa/_api/ProjectServer/Projects(guid'" + tunnel + "')/Tasks?")));
+      Assert.Single(f.Server.Requests, r => r.StartsWith("GET /sites/pwa/_api/ProjectServer/Projects(guid'" + f.ProjectId + "')/Tasks?"));
+    }
+
+    [Fact]
+    public void Select_CriteriaTheServiceCannotFilter_AreEvaluatedHere() {
+      f.Server.Add("Projects", "Name", "Canal", "IsCheckedOut", false, "StartDate", "2026-03-01T00:00:00");
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        Assert.Equal(new[] { "Bridge", "Tunnel" }, Select(conn, "SELECT Name FROM Projects WHERE StartDate IS NULL", "Name"));
+        Assert.Equal(new[] { "Canal" }, Select(conn, "SELECT Name FROM Projects WHERE StartDate IS NOT NULL AND Name = 'Canal'", "Name"));
+      }
+      Assert.Contains(f.Server.Requests, r => r.StartsWith("GET /sites/pwa/_api/ProjectServer/Projects?$select=") && r.Contains("$filter=Name eq 'Canal'"));
     }
 
     [Fact]

@@ -79,6 +79,43 @@ namespace BackEnd.Tests.cos210O {
       }
     }
 
+    private static IResultSet Execute(MicrosoftProjectConnection conn, string sql) {
+      IDataAccess access = ((Kz)conn.DataConnection).Bq();
+      return access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser(sql))), null, 0);
+    }
+
+    [Fact]
+    public void OAuth_TokenServiceWithAnotherCertificateOrWrongSecret_GivesNoToken() {
+      string thumbprint;
+      using (Stubs.Project.AccessControlService acs = f.StartTokenService(out thumbprint)) {
+        string oauth = "URL=" + f.Server.Url + ";AuthScheme=OAuth;OAuthClientId=" + acs.ClientId + ";CallbackURL=" + acs.CallbackUrl +
+          ";ProxyServer=127.0.0.1;ProxyPort=" + acs.Port + ";ProxyExceptions=127.0.0.1";
+        using (MicrosoftProjectConnection conn = f.Open(oauth + ";OAuthClientSecret=" + acs.ClientSecret + ";SSLServerCert=" + new string('0', 40))) {
+          Assert.ThrowsAny<Exception>(() => { Execute(conn, "EXEC GetOAuthAccessToken Verifier = '" + acs.IssueCode() + "'"); });
+        }
+        Assert.Empty(acs.Requests);
+        using (MicrosoftProjectConnection conn = f.Open(oauth + ";OAuthClientSecret=wrong;SSLServerCert=" + thumbprint)) {
+          Exception e = Assert.ThrowsAny<Exception>(() => { Execute(conn, "EXEC GetOAuthAccessToken Verifier = '" + acs.IssueCode() + "'"); });
+          Assert.Contains("401", e.Message);
+        }
+        Assert.Single(acs.Requests);
+      }
+    }
+
+    [Fact]
+    public void Slicer_LeavesQueriesWhoseProjectIsGivenByTheConnection() {
+      string tunnel = (string)f.Server.Sets["Projects"][1]["Id"];
+      f.Server.Add("Tasks", "Name", "Piers", "ProjectId", f.ProjectId);
+      f.Server.Add("Tasks", "Name", "Bore", "ProjectId", tunnel);
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn("ProjectId=" + tunnel))) {
+        IResultSet rows = Execute(conn, "SELECT Name FROM Tasks");
+        Assert.True(rows.Next());
+        Assert.Equal("Bore", rows.GetValue(0));
+        Assert.False(rows.Next());
+      }
+      Assert.DoesNotContain(f.Server.Requests, r => r.StartsWith("GET /sites/pwa/_api/ProjectServer/Projects?"));
+    }
+
     [Fact]
     public void StagesAddAndCreateTimeSheet_RefuseMissingOrOtherColumns() {
       Uz missing = Assert.Throws<Uz>(() => new RUY(new SqlParser("INSERT INTO Stages (Name, LinkedPhase) VALUES ('a', 'b')").GetInsert().GetColumns()));

@@ -49,6 +49,40 @@ namespace BackEnd.Tests.ProviderMetadata
         }
 
         [Fact]
+        public void SystemTablesFilterByTheQuerysCriteria()
+        {
+            NativeSession session = MariaDbFixture.Session(MariaDbFixture.Password);
+            session.Open();
+            try
+            {
+                MetadataDataAccess access = new MetadataDataAccess(session);
+                QueryParameterCollection parameters = new QueryParameterCollection();
+                parameters.Add(new QueryParameter("@db", MariaDbFixture.Database));
+                parameters.Add(new QueryParameter("@t", "meta_parent"));
+
+                PrimaryKeysMetadata keys = new PrimaryKeysMetadata();
+                keys.EnsureInitialized();
+                SqlQueryStatement keyQuery = SqlParser.Parse("SELECT * FROM sys_primarykeys WHERE CatalogName = @db AND TableName = @t").GetSelect();
+                Assert.Equal(new[] { "id" }, keys.GetRows(access, keyQuery, parameters).Select(r => r.BB("ColumnName")).ToArray());
+
+                ColumnsMetadata columns = new ColumnsMetadata();
+                columns.EnsureInitialized();
+                SqlQueryStatement like = SqlParser.Parse("SELECT * FROM sys_tablecolumns WHERE CatalogName = @db AND TableName = @t AND ColumnName LIKE 'co%'").GetSelect();
+                ConnectionSettings code = columns.GetRows(access, like, parameters).Single();
+                Assert.Equal("code", code.BB("ColumnName"));
+                Assert.Equal("False", code.BB("IsNullable"));
+                SqlQueryStatement inSet = SqlParser.Parse("SELECT * FROM sys_tablecolumns WHERE CatalogName = @db AND TableName = @t AND ColumnName IN ('ID', 'nothing')").GetSelect();
+                Assert.Equal(new[] { "id" }, columns.GetRows(access, inSet, parameters).Select(r => r.BB("ColumnName")).ToArray());
+                SqlQueryStatement keysOnly = SqlParser.Parse("SELECT * FROM sys_tablecolumns WHERE CatalogName = @db AND TableName = @t AND IsKey = 'true'").GetSelect();
+                Assert.Equal(new[] { "id" }, columns.GetRows(access, keysOnly, parameters).Select(r => r.BB("ColumnName")).ToArray());
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
+        [Fact]
         public void GetSchemaCollectionsAsTables()
         {
             NativeSession session = MariaDbFixture.Session(MariaDbFixture.Password);

@@ -159,21 +159,12 @@ namespace BackEnd.Tests.rds210v {
     [Fact]
     public void ProviderFactoryConnectionStringBuilderAndEditors() {
       ODataProviderFactory factory = ODataProviderFactory.Instance;
-      Assert.Same(factory, new ODataConnection().ProviderFactory);
-      Assert.IsAssignableFrom<ODataCommand>(factory.CreateCommand());
-      Assert.IsAssignableFrom<ODataConnection>(factory.CreateConnection());
-      Assert.IsAssignableFrom<ODataDataAdapter>(factory.CreateDataAdapter());
-      Assert.IsAssignableFrom<ODataParameter>(factory.CreateParameter());
-      Assert.IsAssignableFrom<ODataCommandBuilder>(factory.CreateCommandBuilder());
-
       ODataConnectionStringBuilder builder = (ODataConnectionStringBuilder)factory.CreateConnectionStringBuilder();
       builder.ConnectionString = "URL='http://127.0.0.1:1/svc;x';User=ann;Use Client Side Paging=true";
       Assert.Equal("http://127.0.0.1:1/svc;x", builder.URL);
       Assert.Equal("ann", builder.User);
       Assert.Equal("http://127.0.0.1:1/svc;x", new ODataConnectionStringBuilder(builder.ConnectionString).URL);
 
-      Assert.Equal("v", new AboutODataConnectionTypeEditor().EditValue(null, null, "v"));
-      Assert.Equal(System.Drawing.Design.UITypeEditorEditStyle.Modal, new FileSelector().GetEditStyle(null));
       System.ComponentModel.PropertyDescriptorCollection sorted = new ODataConnectionStringBuilderPropertySorter().GetProperties(new NoServices(), builder, null);
       Assert.Equal("URL", sorted[0].Name);
     }

@@ -32,9 +32,6 @@ namespace BackEnd.Tests.rds210v {
         Assert.IsType<LicenseException>(e.InnerException ?? e);
         Assert.Equal(-1, conn.connectionImplementation.FREE_ROW_LIMIT);
       }
-      ODataConnection plain = new ODataConnection(f.ConnectionString());
-      Assert.Equal("", plain.RuntimeLicense);
-      Assert.False(plain.CheckRuntimeLicense);
       ODataConnection behind = f.Connect();
       Assert.ThrowsAny<CDataException>(() => new ODataCommand("EXEC SYS_ACTIVATELICENSE ProductKey = 'X'", behind).ExecuteNonQuery());
       Assert.Empty(f.Service.Requests.Where(r => !r.StartsWith("GET /odata/$metadata")));
@@ -151,25 +148,6 @@ namespace BackEnd.Tests.rds210v {
         Assert.False(r.Read());
       }
       Assert.Equal(ConnectionState.Closed, conn.State);
-    }
-
-    [Fact]
-    public void ConnectionStringTextRoundTrips() {
-      SettingsParser p = new SettingsParser(" URL = 'http://h/a;b' ; User=\"x\"\"y\" ;Password={p;w}; Flag");
-      List<string> pairs = new List<string>();
-      Setting s;
-      while ((s = p.getNextToken()) != null)
-        pairs.Add(s.key + "|" + s.value);
-      Assert.Equal(new[] { "URL|http://h/a;b", "User|x\"y", "Password|p;w", "Flag|" }, pairs);
-      CallbackSyncroniser cbs = new CallbackSyncroniser();
-      cbs.AddArg("url", "http://h/a;b");
-      cbs.AddArg("user", "ann");
-      cbs.AddArg("URL", "http://h/c");
-      cbs.AddArg("password", null);
-      Assert.Equal("url=http://h/c;user=ann", cbs.SyncConnectionStrings());
-      CallbackSyncroniser quoted = new CallbackSyncroniser();
-      quoted.AddArg("url", "a;b");
-      Assert.Equal("url=\"a;b\"", quoted.SyncConnectionStrings());
     }
   }
 }

@@ -67,6 +67,16 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void ADateTimeConditionIsSentAsASoqlDateTime()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                Assert.Equal(4, SalesforceFixture.Query(connection, "SELECT Name FROM Account WHERE CreatedDate > '2000-01-02 03:04:05'").Rows.Count);
+                Assert.Equal(0, SalesforceFixture.Query(connection, "SELECT Name FROM Account WHERE CreatedDate > '2999-01-01'").Rows.Count);
+            }
+        }
+
+        [Fact]
         public void AnUpdateThatMatchesNoRecordChangesNothing()
         {
             using (SalesforceConnection connection = f.Connect())

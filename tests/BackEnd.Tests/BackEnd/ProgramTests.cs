@@ -13,7 +13,7 @@ namespace BackEnd.Tests.Start
         }
 
         [Fact]
-        public void JiraRunsASelectThroughItsOwnOperationsAndPrintsTheRows()
+        public void JiraRunsASelectThroughItsDataAccessChainAndPrintsTheRows()
         {
             using (var site = new global::Stubs.Jira.JiraStandIn())
             {

@@ -12,9 +12,12 @@ using Operation = HubSpotProvider.HubSpotApi.Operation;
 
 namespace System.Data.CData.HubSpot {
   /// <summary>
-  /// The HubSpot data connection: runs the parsed SQL as calls on the addresses that HubSpotApi
-  /// maps for each table (list with its paging and page size, read by id, create, update, delete,
-  /// batch delete) and reads the tables and columns from the CRM v3 object schemas and properties.
+  /// The HubSpot data connection. The stored procedures, and INSERT, UPDATE and DELETE on the
+  /// tables whose columns the part's column handler (FzH) gives (Contacts, Companies, Deals,
+  /// Tickets), run through the part's own handlers (Handle), as do those tables' columns. The
+  /// rest runs here as calls on the addresses that HubSpotApi maps for each table (list with its
+  /// paging and page size, read by id, create, update, delete, batch delete), with the tables and
+  /// the other columns read from the CRM v3 object schemas and properties.
   /// Requests carry the API key as hapikey, or the OAuth token as a bearer token; they go through
   /// ProxyServer/ProxyPort when set, and SSLServerCert names the server certificate to accept.
   /// </summary>
@@ -177,11 +180,11 @@ namespace System.Data.CData.HubSpot {
         case EvdeFen.Sql.StatementType.SELECT:
           return Query(parser.GetSelect());
         case EvdeFen.Sql.StatementType.INSERT:
-          return Insert(parser.GetInsert());
+          return Insert(parser);
         case EvdeFen.Sql.StatementType.UPDATE:
-          return Update(parser.GetUpdate());
+          return Update(parser);
         case EvdeFen.Sql.StatementType.DELETE:
-          return Delete(parser.GetDelete());
+          return Delete(parser);
         case EvdeFen.Sql.StatementType.EXEC:
           return Procedure(parser);
         default:
@@ -594,19 +597,26 @@ namespace System.Data.CData.HubSpot {
       return new JObject(new JProperty("properties", properties));
     }
 
-    private DataTable Insert(SqlInsertStatement insert) {
+    /// <summary>
+    /// The records of the tables the column handler describes (Contacts, Companies, Deals,
+    /// Tickets) go through the part's insert handler (Fzs), which builds the body from those
+    /// columns; a custom object's record goes to its CRM v3 object address, the other tables'
+    /// to their insert address.
+    /// </summary>
+    private DataTable Insert(SqlParser parser) {
+      SqlInsertStatement insert = parser.GetInsert();
       string table = insert.GetTableName();
+      string custom = CustomObject(table);
+      if (custom == null && DescribedByHandler.Contains(TableName(table)))
+        return Handle(new dho210N.Fzs(), parser, table, TableInput(table));
       List<KeyValuePair<string, object>> values = new List<KeyValuePair<string, object>>();
       SqlExpression[] row = insert.GetValues().Get(0);
       int i = 0;
       foreach (SqlColumn c in insert.GetColumns())
         values.Add(new KeyValuePair<string, object>(c.GetColumnName(), Value(row[i++])));
-      string custom = CustomObject(table);
       if (custom != null)
         return Affected(1, IdOf(Request("POST", ApiBase + "/crm/v3/objects/" + Uri.EscapeDataString(custom), ObjectBody(values))));
-      Operation op = For("Insert", table);
-      JToken reply = Request("POST", HubSpotApi.GetUrl(op), Body(table, values));
-      return Affected(1, IdOf(reply));
+      return Affected(1, IdOf(Request("POST", HubSpotApi.GetUrl(For("Insert", table)), Body(table, values))));
     }
 
     private string ItemUrl(Operation op, string id) {
@@ -621,13 +631,21 @@ namespace System.Data.CData.HubSpot {
       return ids;
     }
 
-    private DataTable Update(SqlUpdateStatement update) {
+    /// <summary>
+    /// The records of the tables the column handler describes are updated through the part's
+    /// update handler (LtL), which reads the record's key from the WHERE; a custom object's at its
+    /// CRM v3 object address, the other tables' at their record address (Id in the WHERE).
+    /// </summary>
+    private DataTable Update(SqlParser parser) {
+      SqlUpdateStatement update = parser.GetUpdate();
       string table = update.GetTableName();
+      string custom = CustomObject(table);
+      if (custom == null && DescribedByHandler.Contains(TableName(table)))
+        return Handle(new dho210N.LtL(), parser, table, TableInput(table));
       List<KeyValuePair<string, object>> values = new List<KeyValuePair<string, object>>();
       foreach (SqlColumn c in update.GetColumns())
         values.Add(new KeyValuePair<string, object>(c.GetColumnName(), Value(c.GetValueExpr())));
       List<string> ids = RequireIds(update.GetCriteria(), "UPDATE");
-      string custom = CustomObject(table);
       if (custom != null) {
         foreach (string id in ids)
           Request("PATCH", ApiBase + "/crm/v3/objects/" + Uri.EscapeDataString(custom) + "/" + Uri.EscapeDataString(id), ObjectBody(values));
@@ -641,19 +659,31 @@ namespace System.Data.CData.HubSpot {
       return Affected(ids.Count, null);
     }
 
-    private DataTable Delete(SqlDeleteStatement delete) {
+    /// <summary>
+    /// Several ids of a CRM object table go in one batch-delete call and a custom object's
+    /// records to its CRM v3 object address; the records of the tables the column handler
+    /// describes go through the part's delete handler (HubSpotDeleteOperationResultHandler),
+    /// which reads the record's key from the WHERE; the other tables' to their record address.
+    /// </summary>
+    private DataTable Delete(SqlParser parser) {
+      SqlDeleteStatement delete = parser.GetDelete();
       string table = delete.GetTableName();
-      List<string> ids = RequireIds(delete.GetCriteria(), "DELETE");
+      List<string> ids = IdsOf(delete.GetCriteria());
       string custom = CustomObject(table);
       if (custom != null) {
+        ids = RequireIds(delete.GetCriteria(), "DELETE");
         foreach (string id in ids)
           Request("DELETE", ApiBase + "/crm/v3/objects/" + Uri.EscapeDataString(custom) + "/" + Uri.EscapeDataString(id), null);
         return Affected(ids.Count, null);
       }
-      Operation op = For("Delete", table);
+      Operation op = HubSpotApi.ForTable("Delete", TableName(table));
       Operation batch = HubSpotApi.ForTable("Delete", TableName(table) + "Batch");
-      string batchUrl = batch != Operation.None ? HubSpotApi.GetUrl(batch) : HubSpotApi.BatchDeleteUrl(op);
-      if (ids.Count > 1 && batchUrl != null) {
+      string batchUrl = batch != Operation.None ? HubSpotApi.GetUrl(batch) : op != Operation.None ? HubSpotApi.BatchDeleteUrl(op) : null;
+      bool batchDelete = ids != null && ids.Count > 1 && batchUrl != null;
+      if (!batchDelete && DescribedByHandler.Contains(TableName(table)))
+        return Handle(new dho210N.HubSpotDeleteOperationResultHandler(), parser, table, TableInput(table));
+      ids = RequireIds(delete.GetCriteria(), "DELETE");
+      if (batchDelete) {
         // Several ids go in one batch-delete call of the CRM objects.
         JArray list = new JArray();
         foreach (string id in ids)
@@ -661,7 +691,7 @@ namespace System.Data.CData.HubSpot {
         Request("POST", batchUrl, new JObject(new JProperty("ids", list)));
       } else {
         foreach (string id in ids)
-          Request("DELETE", ItemUrl(op, id), null);
+          Request("DELETE", ItemUrl(For("Delete", table), id), null);
       }
       return Affected(ids.Count, null);
     }
@@ -687,15 +717,41 @@ namespace System.Data.CData.HubSpot {
         input.SetAttr(argument.GetColumnName(), value == null ? null : Convert.ToString(value, Globalization.CultureInfo.InvariantCulture));
       }
       input.SetAttr("operationName", name);
+      object handler = SpecialCommands.Any(c => string.Equals(c, name, StringComparison.OrdinalIgnoreCase))
+        ? (object)new dho210N.HubSpotSpecialCommandsHandler() : new dho210N.HubSpotOperationDispatcher();
+      return Handle(handler, parser, name, input);
+    }
+
+    private static dho210N.FPF TableInput(string table) {
+      dho210N.FPF input = new dho210N.FPF();
+      input.jB("tablename", table);
+      return input;
+    }
+
+    /// <summary>
+    /// Runs one of the part's handlers on a call: this connection as the context's "connection",
+    /// the parsed statement as its "query", the table in the input item; the rows it pushes are
+    /// the result, and the count it records ("affectedrows") the rows affected.
+    /// </summary>
+    private DataTable Handle(object handler, SqlParser parser, string table, dho210N.FPF input) {
       dho210N.FaC context = new dho210N.FaC();
       context.SetObject("connection", this);
       context.SetObject("query", parser);
       List<EvdeFen.Script.ScriptItem> rows = new List<EvdeFen.Script.ScriptItem>();
       context.SetSink(rows.Add);
-      object handler = SpecialCommands.Any(c => string.Equals(c, name, StringComparison.OrdinalIgnoreCase))
-        ? (object)new dho210N.HubSpotSpecialCommandsHandler() : new dho210N.HubSpotOperationDispatcher();
       context.Qd(handler, input);
-      DataTable result = new DataTable(name);
+      // A row that reports "@affectedrows" (LtL, the delete handler) gives a count, not a record.
+      int reported = 0;
+      bool counted = false;
+      foreach (EvdeFen.Script.ScriptItem row in rows.ToArray()) {
+        int n;
+        if (row.GetAttrCount("@affectedrows") > 0 && int.TryParse(row.GetAttr("@affectedrows"), out n)) {
+          reported += n;
+          counted = true;
+          rows.Remove(row);
+        }
+      }
+      DataTable result = new DataTable(table);
       foreach (EvdeFen.Script.ScriptItem row in rows)
         foreach (string attr in row.ListAttrs())
           if (!result.Columns.Contains(attr))
@@ -706,6 +762,11 @@ namespace System.Data.CData.HubSpot {
           r[attr] = (object)row.GetAttr(attr) ?? DBNull.Value;
         result.Rows.Add(r);
       }
+      object affected = context.BW("affectedrows");
+      if (counted)
+        result.ExtendedProperties["RecordsAffected"] = reported;
+      else if (affected is int)
+        result.ExtendedProperties["RecordsAffected"] = (int)affected;
       return result;
     }
 
@@ -756,8 +817,10 @@ namespace System.Data.CData.HubSpot {
       return result;
     }
 
-    /// <summary>The columns of a table as column records, from the Columns schema (types as DbType).</summary>
+    /// <summary>The columns of a table as column records: the column handler's, else from the Columns schema (types as DbType).</summary>
     public override ColumnInfo[] GetColumns(string catalog, string schema, string table) {
+      if (table != null && DescribedByHandler.Contains(TableName(table)))
+        return dho210N.gg.X(this, TableName(table)).I();
       List<ColumnInfo> columns = new List<ColumnInfo>();
       int ordinal = 0;
       foreach (DataRow row in ColumnsSchema(table).Rows) {
@@ -774,7 +837,14 @@ namespace System.Data.CData.HubSpot {
       return columns.ToArray();
     }
 
-    /// <summary>Id, then one column per property of the table's CRM object (/crm/v3/properties/{object}).</summary>
+    /// <summary>The tables whose columns the part's column handler (FzH) gives.</summary>
+    private static readonly HashSet<string> DescribedByHandler = new HashSet<string> { "Contacts", "Companies", "Deals", "Tickets" };
+
+    /// <summary>
+    /// The columns of a table: for Contacts, Companies, Deals and Tickets those of the column
+    /// handler; for the other CRM objects Id, then one per property of the table's CRM object
+    /// (/crm/v3/properties/{object}).
+    /// </summary>
     private DataTable ColumnsSchema(string table) {
       DataTable result = new DataTable(DSMetaDataCollections.COLUMNS);
       result.Columns.Add("TABLE_NAME", typeof(string));
@@ -795,7 +865,15 @@ namespace System.Data.CData.HubSpot {
         }
       }
       foreach (string[] t in Tables) {
-        if (t[1] == null || (table != null && !string.Equals(t[0], table, StringComparison.OrdinalIgnoreCase)))
+        if (table != null && !string.Equals(t[0], table, StringComparison.OrdinalIgnoreCase))
+          continue;
+        if (DescribedByHandler.Contains(t[0])) {
+          // The part's column handler (FzH) describes these tables from their v1/v2 property definitions.
+          foreach (ColumnInfo c in dho210N.gg.X(this, t[0]).I())
+            result.Rows.Add(t[0], c.GetColumnName(), dho210N.wtb.A(c.GetDataType()), c.GetDescription(), c.GetIsKey());
+          continue;
+        }
+        if (t[1] == null)
           continue;
         result.Rows.Add(t[0], "Id", "string", "The record id.", true);
         JToken reply = Request("GET", ApiBase + "/crm/v3/properties/" + t[1], null);

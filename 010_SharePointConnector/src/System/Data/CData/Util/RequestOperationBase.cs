@@ -68,5 +68,6 @@ namespace System.Data.CData.Util
         {
             return null;
         }
+        public object F;
     }
 }

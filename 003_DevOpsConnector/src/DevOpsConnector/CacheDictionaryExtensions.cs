@@ -1,0 +1,113 @@
+using System.Collections.Generic;
+
+namespace DevOpsConnector
+{
+    /// <summary>
+    /// The short names this part calls on CacheDictionary: c and G put, P and T get (null when
+    /// absent), k counts, E and X walk the keys, GetKeys lists them.
+    /// </summary>
+    internal static class CacheDictionaryExtensions
+    {
+        public static int k<K, V>(this CacheDictionary<K, V> dictionary)
+        {
+            return dictionary.Size();
+        }
+
+        public static void G(this ObjectDictionary dictionary, string key, object value)
+        {
+            dictionary.Put(key, value);
+        }
+
+        public static object T(this ObjectDictionary dictionary, object key)
+        {
+            return key == null ? null : dictionary.Get(key.ToString());
+        }
+
+        public static Enumerator2 X(this ObjectDictionary dictionary)
+        {
+            return new KeyList<string>(dictionary.Keys);
+        }
+
+        public static void c<K, V>(this CacheDictionary<K, V> dictionary, K key, V value)
+        {
+            dictionary.Put(key, value);
+        }
+
+        public static V P<K, V>(this CacheDictionary<K, V> dictionary, K key)
+        {
+            return dictionary.Get(key);
+        }
+
+        public static Enumerator2 E<K, V>(this CacheDictionary<K, V> dictionary)
+        {
+            return new KeyEnumerator(new List<K>(dictionary.Keys).ConvertAll(k => (object)k));
+        }
+
+        public static KeyList<K> GetKeys<K, V>(this CacheDictionary<K, V> dictionary)
+        {
+            return new KeyList<K>(dictionary.Keys);
+        }
+
+        public static void Set<K, V>(this CacheDictionary<K, V> dictionary, K key, V value)
+        {
+            dictionary.Put(key, value);
+        }
+
+        /// <summary>
+        /// The keys, to walk as an Enumerator2 or a sequence.
+        /// </summary>
+        internal sealed class KeyList<K> : Enumerator2, IEnumerable<K>
+        {
+            private readonly List<K> keys;
+            private int position = -1;
+
+            public KeyList(IEnumerable<K> keys)
+            {
+                this.keys = new List<K>(keys);
+            }
+
+            public object GetCurrent() { return keys[position]; }
+            public bool MoveNext() { position++; return position < keys.Count; }
+            public IEnumerator<K> GetEnumerator() { return keys.GetEnumerator(); }
+            System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return keys.GetEnumerator(); }
+        }
+
+        private sealed class KeyEnumerator : Enumerator2
+        {
+            private readonly List<object> keys;
+            private int position = -1;
+
+            public KeyEnumerator(List<object> keys)
+            {
+                this.keys = keys;
+            }
+
+            public object GetCurrent()
+            {
+                return keys[position];
+            }
+
+            public bool MoveNext()
+            {
+                position++;
+                return position < keys.Count;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Enumerator2's short names: Ur moves, UY reads the current item.
+    /// </summary>
+    internal static class Enumerator2Extensions
+    {
+        public static bool Ur(this Enumerator2 enumerator)
+        {
+            return enumerator.MoveNext();
+        }
+
+        public static object UY(this Enumerator2 enumerator)
+        {
+            return enumerator.GetCurrent();
+        }
+    }
+}

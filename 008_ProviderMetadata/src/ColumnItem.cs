@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+
+namespace ProviderMetadata
+{
+    /// <summary>
+    /// The values of one row by column position: SetColumnCount sizes it (empty slots are
+    /// null), Add(index, value) fills a slot.
+    /// </summary>
+    internal class ColumnItem
+    {
+        private readonly List<object> values;
+
+        public ColumnItem()
+        {
+            values = new List<object>();
+        }
+
+        public ColumnItem(int capacity)
+        {
+            values = new List<object>(capacity);
+        }
+
+        public void SetColumnCount(int count)
+        {
+            while (values.Count < count)
+                values.Add(null);
+            if (values.Count > count)
+                values.RemoveRange(count, values.Count - count);
+        }
+
+        public void Add(int index, string value)
+        {
+            SetColumnCount(System.Math.Max(values.Count, index + 1));
+            values[index] = value;
+        }
+
+        /// <summary>The value at the position, or null.</summary>
+        public object Get(int index)
+        {
+            return index < values.Count ? values[index] : null;
+        }
+
+        public int Count()
+        {
+            return values.Count;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace ProviderMetadata
+{
+    /// <summary>
+    /// The text of an error for the log.
+    /// </summary>
+    internal static class ErrorFormatter
+    {
+        internal static string S(Exception e)
+        {
+            return ExceptionFormatter.W(e);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace ProviderMetadata
+{
+    /// <summary>
+    /// One row of a system table, as an item over its element.
+    /// </summary>
+    internal class MetadataRow : blP
+    {
+        public MetadataRow(EntityAnnotations element, bool readOnly)
+            : base(element, readOnly)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace EvdeFen.Sql
+{
+	/// <summary>
+	/// The name XmlColumnsOperation takes an alias to; nothing in it is called.
+	/// </summary>
+	internal static class Global
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace SharePointConnector
+{
+	/// <summary>
+	/// ProcessingMode: compile-level declaration; members are added from its callers.
+	/// </summary>
+	internal enum ProcessingMode
+	{
+		eW
+	}
+}

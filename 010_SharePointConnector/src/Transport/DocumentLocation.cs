@@ -1,0 +1,21 @@
+namespace SharePointConnector
+{
+	/// <summary>
+	/// DocumentLocation: compile-level declaration; members are added from its callers.
+	/// </summary>
+	internal class DocumentLocation
+	{
+		public DocumentLocation(string arg0, string arg1, string arg2)
+		{
+		}
+
+		public string Library;
+
+		public string Path;
+
+		public string SiteUrl;
+		public DocumentLocation()
+		{
+		}
+	}
+}

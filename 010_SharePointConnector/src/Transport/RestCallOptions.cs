@@ -1,0 +1,10 @@
+namespace SharePointConnector
+{
+	/// <summary>
+	/// RestCallOptions: compile-level declaration; members are added from its callers.
+	/// </summary>
+	internal static class RestCallOptions
+	{
+		public static object CallMode;
+	}
+}

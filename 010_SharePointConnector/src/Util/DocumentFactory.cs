@@ -1,0 +1,212 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Xml;
+using Newtonsoft.Json;
+using RSSBus;
+
+namespace SharePointConnector
+{
+	/// <summary>
+	/// Loads the documents the readers split into rows (an HTTP(S) address or a local file, XML or
+	/// JSON; JSON is read as XML under a "json" element, so "$.a.b" and "/json/a/b" name the same
+	/// node), and hands each repeat element to the callback as one row. Compile-level members for
+	/// the XML handle calls follow.
+	/// </summary>
+	internal static class DocumentFactory
+	{
+		private const string Root = "doc";
+
+		/// <summary>The document of the item's first URI; json selects the JSON reading.</summary>
+		internal static XmlDocument Load(RSBContext context, RSBItem item, bool json)
+		{
+			string uri = item.GetAttr("uri", 0);
+			if (StringUtil.xw(uri))
+			{
+				throw new RSBException("getData", "The URI must be set to the address or file of the document.");
+			}
+			string text = ReadText(context, item, uri);
+			string format = StringUtil.PT(item.GetAttr("format"), "");
+			if (json || format.Equals("JSON", StringComparison.OrdinalIgnoreCase) || (format.Length == 0 && text.TrimStart().StartsWith("{")) || (format.Length == 0 && text.TrimStart().StartsWith("[")))
+			{
+				return JsonConvert.DeserializeXmlNode("{\"json\":" + text + "}", Root);
+			}
+			XmlDocument document = new XmlDocument();
+			XmlElement root = document.CreateElement(Root);
+			document.AppendChild(root);
+			XmlDocument source = new XmlDocument();
+			source.LoadXml(text);
+			root.AppendChild(document.ImportNode(source.DocumentElement, true));
+			return document;
+		}
+
+		private static string ReadText(RSBContext context, RSBItem item, string uri)
+		{
+			if (uri.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || uri.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+			{
+				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
+				request.Method = StringUtil.PT(item.GetAttr("method"), "GET").ToUpper();
+				string token = item.GetAttr("oauthaccesstoken");
+				if (!StringUtil.xw(token))
+				{
+					request.Headers["Authorization"] = "Bearer " + token;
+				}
+				else if (!StringUtil.xw(item.GetAttr("user")))
+				{
+					request.Headers["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(item.GetAttr("user") + ":" + item.GetAttr("password")));
+				}
+				for (int i = 0; i < item.GetAttrCount("header:name"); i++)
+				{
+					request.Headers[item.GetAttr("header:name", i)] = item.GetAttr("header:value", i);
+				}
+				string data = item.GetAttr("data");
+				if (!StringUtil.xw(data) && request.Method != "GET")
+				{
+					byte[] body = Encoding.UTF8.GetBytes(data);
+					request.ContentType = StringUtil.PT(item.GetAttr("contenttype"), "application/x-www-form-urlencoded");
+					using (Stream stream = request.GetRequestStream())
+					{
+						stream.Write(body, 0, body.Length);
+					}
+				}
+				try
+				{
+					using (WebResponse response = request.GetResponse())
+					using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+					{
+						return reader.ReadToEnd();
+					}
+				}
+				catch (WebException ex)
+				{
+					throw new RSBException("getData", "HTTP request to " + uri + " failed: " + ex.Message, ex);
+				}
+			}
+			string path = uri.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(uri).LocalPath : uri;
+			if (!Path.IsPathRooted(path))
+			{
+				path = context.MapPath(path);
+			}
+			if (!File.Exists(path))
+			{
+				throw new RSBException("getData", "The file " + path + " does not exist.");
+			}
+			return File.ReadAllText(path);
+		}
+
+		/// <summary>A JSONPath ("$.a.b[*]") as the XPath of the loaded document ("/json/a/b").</summary>
+		internal static string ToXPath(string path)
+		{
+			if (StringUtil.xw(path))
+			{
+				return path;
+			}
+			string p = path.Trim().Replace("[*]", "");
+			if (p.StartsWith("$"))
+			{
+				p = "/json" + p.Substring(1).Replace('.', '/');
+			}
+			return p;
+		}
+
+		/// <summary>
+		/// Hands each node at the item's repeat elements (else its xpath or jsonpath) to the callback
+		/// as the context's output item, one column value per name: at the column's path (relative
+		/// to the row, or absolute under it), else at the child of the column's name.
+		/// </summary>
+		internal static void PushRows(RSBContext context, RSBItem item, XmlDocument document, string[] names, string[] paths, RSBCallback callback)
+		{
+			int count = item.GetAttrCount("repeatelement");
+			string[] repeats;
+			if (count > 0)
+			{
+				repeats = new string[count];
+				for (int i = 0; i < count; i++)
+				{
+					repeats[i] = item.GetAttr("repeatelement", i);
+				}
+			}
+			else
+			{
+				repeats = StringUtil.wU(StringUtil.PT(item.GetAttr("xpath"), item.GetAttr("jsonpath")), true, ";");
+			}
+			bool json = document.DocumentElement.FirstChild != null && document.DocumentElement.FirstChild.Name == "json";
+			foreach (string repeat in repeats)
+			{
+				string rowPath = ToXPath(repeat).TrimEnd('/');
+				foreach (XmlNode row in document.SelectNodes("/" + Root + rowPath))
+				{
+					for (int i = 0; i < names.Length; i++)
+					{
+						string value = ValueAt(row, rowPath, names[i], ToXPath(paths[i]), json);
+						if (value != null)
+						{
+							context.SetOutput(names[i], value);
+						}
+					}
+					callback.FireItem(context.GetOutputItem());
+				}
+			}
+		}
+
+		private static string ValueAt(XmlNode row, string rowPath, string name, string path, bool json)
+		{
+			XmlNode node;
+			if (StringUtil.xw(path))
+			{
+				node = row.SelectSingleNode(XmlConvert.EncodeLocalName(name));
+			}
+			else if (path.StartsWith(rowPath + "/", StringComparison.OrdinalIgnoreCase))
+			{
+				node = row.SelectSingleNode(path.Substring(rowPath.Length + 1));
+			}
+			else if (path.StartsWith("/"))
+			{
+				node = row.OwnerDocument.SelectSingleNode("/" + Root + path);
+			}
+			else
+			{
+				node = row.SelectSingleNode(path);
+			}
+			if (node == null)
+			{
+				return null;
+			}
+			if (json && node.SelectSingleNode("*") != null)
+			{
+				return JsonConvert.SerializeXmlNode(node, Newtonsoft.Json.Formatting.None, true);
+			}
+			return node.InnerText;
+		}
+		public static void b(string arg0)
+		{
+			throw new System.NotImplementedException("DocumentFactory.b");
+		}
+
+		public static string F(SharePointConnector.DomDocument arg0, string arg1)
+		{
+			throw new System.NotImplementedException("DocumentFactory.F");
+		}
+
+		public static SharePointConnector.XmlHandle n(RSSBus.RSBContext arg0, string arg1)
+		{
+			throw new System.NotImplementedException("DocumentFactory.n");
+		}
+
+		public static SharePointConnector.DomDocument q(RSSBus.RSBContext arg0, string arg1)
+		{
+			throw new System.NotImplementedException("DocumentFactory.q");
+		}
+
+		public static void q(SharePointConnector.XmlHandle arg0, int arg1, SharePointConnector.ArnPairList<string> arg2, SharePointConnector.ArnPairList<string> arg3, SharePointConnector.ArnPairList<string> arg4)
+		{
+			throw new System.NotImplementedException("DocumentFactory.q");
+		}
+
+		public static string w(int arg0, string arg1, string arg2, RSSBus.RSBContext arg3)
+		{
+			throw new System.NotImplementedException("DocumentFactory.w");
+		}
+	}
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Data;
+using System.Data.CData.MicrosoftProject;
+using System.Data.Common;
+using EvdeFen.Sql;
+using Xunit;
+using Kz = global::cos210O.Kz;
+
+namespace BackEnd.Tests.cos210O {
+  /// <summary>
+  /// MicrosoftProjectDataAdapter and MicrosoftProjectCommandBuilder from right behind the licence
+  /// check: the readers come from the connection's data access, as the command hands them over
+  /// once the check has passed.
+  /// </summary>
+  public class ProjectAdapterTests : IDisposable {
+    private readonly ProjectFixture f = new ProjectFixture();
+
+    public void Dispose() {
+      f.Dispose();
+    }
+
+    private static MicrosoftProjectDataReader Read(MicrosoftProjectConnection conn, string sql, QueryParameterCollection parameters = null) {
+      IDataAccess access = ((Kz)conn.DataConnection).Bq();
+      return new MicrosoftProjectDataReader(access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser(sql))), parameters, 0), "Projects", 0);
+    }
+
+    /// <summary>The adapter, filling from a reader made behind the licence check.</summary>
+    private sealed class Adapter : MicrosoftProjectDataAdapter {
+      public int FillFrom(DataTable table, IDataReader reader) {
+        return Fill(table, reader);
+      }
+    }
+
+    /// <summary>The builder, reading the select command's schema behind the licence check.</summary>
+    private sealed class Builder : MicrosoftProjectCommandBuilder {
+      private readonly MicrosoftProjectConnection connection;
+
+      public Builder(MicrosoftProjectDataAdapter adapter, MicrosoftProjectConnection connection) : base(adapter) {
+        this.connection = connection;
+      }
+
+      protected override DataTable GetSchemaTable(DbCommand srcCommand) {
+        using (MicrosoftProjectDataReader reader = Read(connection, srcCommand.CommandText)) {
+          return reader.GetSchemaTable();
+        }
+      }
+    }
+
+    [Fact]
+    public void AdapterFillsAndBuilderWritesTheUpdate() {
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        const string select = "SELECT Id, Name FROM Projects";
+        Adapter adapter = new Adapter { SelectCommand = new MicrosoftProjectCommand(select, conn) };
+        DataTable table = new DataTable("Projects");
+        Assert.Equal(2, adapter.FillFrom(table, Read(conn, select)));
+        DataRow bridge = table.Select("Name = 'Bridge'")[0];
+        Assert.Equal(f.ProjectId, Convert.ToString(bridge["Id"]));
+
+        MicrosoftProjectCommand update = new Builder(adapter, conn).GetUpdateCommand();
+        Assert.Equal("UPDATE [Projects] SET [Id] = @p1, [Name] = @p2 WHERE (([Id] = @p3))", update.CommandText);
+
+        // The generated statement runs with the changed row's values.
+        bridge["Name"] = "Bridge 3";
+        MicrosoftProjectCommand command = new MicrosoftProjectCommand(update.CommandText, conn);
+        foreach (MicrosoftProjectParameter parameter in update.Parameters) {
+          command.Parameters.Add(new MicrosoftProjectParameter(parameter.ParameterName, bridge[parameter.SourceColumn, parameter.SourceVersion]));
+        }
+        Read(conn, update.CommandText, command.DeriveParameters()).Close();
+      }
+      Assert.Equal("Bridge 3", f.Server.Find("Projects", f.ProjectId)["Name"]);
+      Assert.Equal("Tunnel", f.Server.Sets["Projects"][1]["Name"]);
+    }
+  }
+}
