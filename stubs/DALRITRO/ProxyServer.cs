@@ -11,7 +11,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
-namespace BackEnd.Stubs.DALRITRO
+namespace Stubs.DALRITRO
 {
     public sealed class ProxyServer : IDisposable
     {

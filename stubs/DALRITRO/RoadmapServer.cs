@@ -14,7 +14,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
-namespace BackEnd.Stubs.DALRITRO
+namespace Stubs.DALRITRO
 {
     public sealed class RoadmapServer : IDisposable
     {

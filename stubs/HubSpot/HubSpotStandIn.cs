@@ -55,6 +55,9 @@ namespace Stubs.HubSpot
         public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
 
         public string ApiKey = "test-api-key";
+
+        /// <summary>What a custom object's fully qualified name starts with.</summary>
+        private const string PortalPrefix = "p_";
         public string ClientId = "client-1";
         public string ClientSecret = "secret-1";
 
@@ -119,7 +122,7 @@ namespace Stubs.HubSpot
             lock (_lock)
             {
                 string id = "2-" + (_nextId++);
-                _schemas.Add(new JObject { ["name"] = name, ["objectTypeId"] = id, ["labels"] = new JObject { ["singular"] = name, ["plural"] = plural } });
+                _schemas.Add(new JObject { ["name"] = name, ["objectTypeId"] = id, ["fullyQualifiedName"] = PortalPrefix + name, ["labels"] = new JObject { ["singular"] = name, ["plural"] = plural } });
                 return id;
             }
         }
@@ -469,7 +472,7 @@ namespace Stubs.HubSpot
                 {
                     var created = (JObject)parsed;
                     created["objectTypeId"] = "2-" + (_nextId++);
-                    created["fullyQualifiedName"] = "p_" + (string)created["name"];
+                    created["fullyQualifiedName"] = PortalPrefix + (string)created["name"];
                     _schemas.Add(created);
                     foreach (JObject property in (JArray)created["properties"] ?? new JArray())
                     {

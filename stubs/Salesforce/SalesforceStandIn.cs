@@ -17,7 +17,7 @@ using System.Text;
 using System.Web.Script.Serialization;
 using System.Xml;
 
-namespace BackEnd.Stubs.Salesforce
+namespace Stubs.Salesforce
 {
     public sealed class SalesforceStandIn : IDisposable
     {

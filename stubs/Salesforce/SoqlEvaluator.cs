@@ -9,7 +9,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
-namespace BackEnd.Stubs.Salesforce
+namespace Stubs.Salesforce
 {
     public sealed class SoqlQuery
     {

@@ -14,7 +14,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 
-namespace BackEnd.Stubs.Salesforce
+namespace Stubs.Salesforce
 {
     public sealed class TlsHttpRequest
     {

@@ -87,7 +87,7 @@ namespace BackEnd.Tests.cos210O {
     [Fact]
     public void OAuth_TokenServiceWithAnotherCertificateOrWrongSecret_GivesNoToken() {
       string thumbprint;
-      using (Stubs.Project.AccessControlService acs = f.StartTokenService(out thumbprint)) {
+      using (global::Stubs.Project.AccessControlService acs = f.StartTokenService(out thumbprint)) {
         string oauth = "URL=" + f.Server.Url + ";AuthScheme=OAuth;OAuthClientId=" + acs.ClientId + ";CallbackURL=" + acs.CallbackUrl +
           ";ProxyServer=127.0.0.1;ProxyPort=" + acs.Port + ";ProxyExceptions=127.0.0.1";
         using (MicrosoftProjectConnection conn = f.Open(oauth + ";OAuthClientSecret=" + acs.ClientSecret + ";SSLServerCert=" + new string('0', 40))) {

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using System.Data.CData.Salesforce;
-using BackEnd.Stubs.Salesforce;
+using Stubs.Salesforce;
 using SalesforceConnector;
 
 namespace BackEnd.Tests.Salesforce

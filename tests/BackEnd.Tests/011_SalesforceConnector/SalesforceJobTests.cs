@@ -47,7 +47,7 @@ namespace BackEnd.Tests.Salesforce
         public void OpenWithAnOAuthAccessTokenUsesTheOAuthServer()
         {
             string token = f.Service.IssueSession();
-            SalesforceConnection connection = new SalesforceConnection("AuthScheme=OAuth;InitiateOAuth=OFF;OAuthAccessToken=" + token + ";OAuthServerURL=" + f.Service.BaseUrl + ";SSLServerCert=*;APIVersion=" + BackEnd.Stubs.Salesforce.SalesforceStandIn.ApiVersion);
+            SalesforceConnection connection = new SalesforceConnection("AuthScheme=OAuth;InitiateOAuth=OFF;OAuthAccessToken=" + token + ";OAuthServerURL=" + f.Service.BaseUrl + ";SSLServerCert=*;APIVersion=" + Stubs.Salesforce.SalesforceStandIn.ApiVersion);
             connection.Initialize();
             ((NativeConnection)connection.DataConnection).Connect();
             DataTable table = SalesforceFixture.Query(connection, "SELECT Name FROM Account WHERE Name = 'Globex'");

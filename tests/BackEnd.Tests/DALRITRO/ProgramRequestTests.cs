@@ -1,6 +1,6 @@
 using System.IO;
 using System.Linq;
-using BackEnd.Stubs.DALRITRO;
+using Stubs.DALRITRO;
 using Xunit;
 
 namespace BackEnd.Tests.DALRITROLibs

@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
-using BackEnd.Stubs.DALRITRO;
+using Stubs.DALRITRO;
 using DALRITRO.Api;
 using Xunit;
 

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading;
-using BackEnd.Stubs.DALRITRO;
+using Stubs.DALRITRO;
 using DALRITRO.Infrastructure;
 using Xunit;
 
