@@ -2,7 +2,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace SharePointConnector {
-  internal class DataRequestBase {
+  internal partial class DataRequestBase {
     internal HeaderCapturingResponse ResponseHandler = null;
     protected internal JsonItemParser Parser;
     protected internal StreamColumnsParser StreamParser;

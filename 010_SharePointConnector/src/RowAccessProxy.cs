@@ -58,7 +58,7 @@ namespace SharePointConnector
         
       }
       var listOfGetAttributesInfo = GetRestrictionsForTable(tableName);
-      if(listOfGetAttributesInfo!= null && listOfGetAttributesInfo.Count() >0)
+      if(listOfGetAttributesInfo!= null && listOfGetAttributesInfo.Count >0)
       {
         listOfGetAttributesInfo = SetupDataCallingParameters(tableName, tableAlias, listOfGetAttributesInfo);
         var postfixCallCount = 0;

@@ -929,6 +929,7 @@ namespace SharePointConnector
 			this.RequestItem = a.CreateItem();
 			StringUtil.wK(a.GetInputItem(), this.RequestItem, false);
 			ConnectionSettingsCopier.CopyConnectionAttributes(a, this.RequestItem);
+			ConnectionAttributeMapper.ApplyConnectionProperties(a, this.RequestItem);
 		}
 
 		public RSBOperation ResolveOperation(string a)

@@ -53,8 +53,18 @@ namespace Cluster.Failover {
     }
 
     public void Connect() {
+      InitiateOAuth();
       TestConnection();
       connected = true;
+    }
+
+    /// <summary>With InitiateOAuth set, the OAUTH operation gets or refreshes the access token first.</summary>
+    private void InitiateOAuth() {
+      string initiate = connection.GetConnectionProperty("InitiateOAuth");
+      if (StringHelper2.wa(initiate) || StringHelper2.pO(initiate, "OFF"))
+        return;
+      IRequestCommand operation = (IRequestCommand)Activator.CreateInstance(XeroDataAccessFactory.TypeRegistry.Get("MELMETRO.XEROADOOPS.OAUTH"));
+      operation.ProcessRequest(new OperationQuery(connection, null, null, new XeroRequestContext(), null, new RequestRunner(connection, null, null)));
     }
 
     public void Disconnect() {

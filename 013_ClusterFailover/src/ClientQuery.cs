@@ -7,8 +7,8 @@ using EvdeFen.Sql;
 namespace Cluster.Failover {
   /// <summary>
   /// What the API cannot do for a SELECT, done on the rows it returned: the WHERE (comparisons,
-  /// LIKE, IN, IS [NOT] NULL under AND, OR and NOT), ORDER BY, OFFSET/LIMIT and the selected
-  /// columns. Text compares without regard to case; values that read as numbers or dates compare
+  /// LIKE, IN, IS [NOT] NULL under AND, OR and NOT), GROUP BY with COUNT, SUM, AVG, MIN and MAX,
+  /// ORDER BY, OFFSET/LIMIT and the selected columns. Text compares without regard to case; values that read as numbers or dates compare
   /// as such.
   /// </summary>
   internal static class ClientQuery {
@@ -18,6 +18,11 @@ namespace Cluster.Failover {
       foreach (object[] row in result.GetRows()) {
         if (select.GetCriteria() == null || IsTrue(select.GetCriteria(), columns, row))
           rows.Add(row);
+      }
+      if (IsAggregateQuery(select)) {
+        RowResultSet grouped = Aggregate(select, columns, rows);
+        columns = grouped.GetMetadata();
+        rows = new List<object[]>(grouped.GetRows());
       }
       SqlCollection<SqlOrderSpec> order = select.GetOrderBy();
       if (order != null && order.Size() > 0) {
@@ -39,7 +44,95 @@ namespace Cluster.Failover {
           page.Add(rows[i]);
         rows = page;
       }
-      return Project(select, columns, rows);
+      return IsAggregateQuery(select) ? new RowResultSet(columns, rows, -1) : Project(select, columns, rows);
+    }
+
+    private static bool IsAggregateQuery(SqlQueryStatement select) {
+      if (select.GetGroupBy() != null && select.GetGroupBy().Size() > 0)
+        return true;
+      foreach (SqlColumn column in select.GetColumns()) {
+        if (column is SqlFormulaColumn && ((SqlFormulaColumn)column).IsAggregate())
+          return true;
+      }
+      return false;
+    }
+
+    /// <summary>
+    /// One row per group of the GROUP BY values (one for all rows without GROUP BY, even none),
+    /// holding the selected columns: an aggregate over the group, a plain column from its first row.
+    /// </summary>
+    private static RowResultSet Aggregate(SqlQueryStatement select, ColumnInfo[] columns, List<object[]> rows) {
+      List<List<object[]>> groups = new List<List<object[]>>();
+      Dictionary<string, List<object[]>> byKey = new Dictionary<string, List<object[]>>(StringComparer.OrdinalIgnoreCase);
+      foreach (object[] row in rows) {
+        System.Text.StringBuilder key = new System.Text.StringBuilder();
+        foreach (SqlExpression by in select.GetGroupBy()) {
+          object value = ValueOf(by, columns, row);
+          key.Append(IsNull(value) ? "\u0000" : "\u0001" + Convert.ToString(value, CultureInfo.InvariantCulture)).Append('\u0002');
+        }
+        List<object[]> group;
+        if (!byKey.TryGetValue(key.ToString(), out group)) {
+          group = new List<object[]>();
+          byKey.Add(key.ToString(), group);
+          groups.Add(group);
+        }
+        group.Add(row);
+      }
+      if (groups.Count == 0 && select.GetGroupBy().Size() == 0)
+        groups.Add(new List<object[]>());
+      List<ColumnInfo> chosen = new List<ColumnInfo>();
+      foreach (SqlColumn column in select.GetColumns()) {
+        SqlFormulaColumn formula = column as SqlFormulaColumn;
+        string name = column.HasAlias() ? column.GetAlias() : column.GetColumnName();
+        if (formula != null && formula.IsAggregate()) {
+          System.Data.DbType type = formula.GetColumnName().ToUpperInvariant() == "COUNT" ? System.Data.DbType.Int64 : System.Data.DbType.Decimal;
+          chosen.Add(new ColumnInfo(chosen.Count, null, null, column.GetColumnName(), name, (int)type, 0));
+          continue;
+        }
+        int at = IndexOf(columns, column.GetColumnName());
+        if (at < 0)
+          throw new XeroException("Xero", "The column '" + column.GetColumnName() + "' does not exist.");
+        chosen.Add(ColumnInfo.CreateFrom(chosen.Count, columns[at].GetTableName(), columns[at].GetTableAlias(), columns[at].GetColumnName(), name, columns[at]));
+      }
+      List<object[]> result = new List<object[]>();
+      foreach (List<object[]> group in groups) {
+        object[] values = new object[chosen.Count];
+        for (int i = 0; i < chosen.Count; i++) {
+          SqlFormulaColumn formula = select.GetColumns().Get(i) as SqlFormulaColumn;
+          values[i] = formula != null && formula.IsAggregate() ? AggregateOf(formula, columns, group)
+            : group.Count == 0 ? null : group[0][IndexOf(columns, select.GetColumns().Get(i).GetColumnName())];
+        }
+        result.Add(values);
+      }
+      return new RowResultSet(chosen.ToArray(), result, -1);
+    }
+
+    /// <summary>COUNT counts rows (*) or non-null values; SUM and AVG add numbers; MIN and MAX order as Compare does. NULL over no values, but COUNT 0.</summary>
+    private static object AggregateOf(SqlFormulaColumn formula, ColumnInfo[] columns, List<object[]> group) {
+      SqlExpression argument = formula.GetParameters().Size() > 0 ? formula.GetParameters().Get(0) : null;
+      List<object> values = new List<object>();
+      foreach (object[] row in group) {
+        object value = argument == null || argument is SqlWildcardColumn ? (object)row : ValueOf(argument, columns, row);
+        if (!IsNull(value) && !(formula.IsDistinct() && values.Exists(v => Compare(v, value) == 0)))
+          values.Add(value);
+      }
+      string function = formula.GetColumnName().ToUpperInvariant();
+      if (function == "COUNT")
+        return (long)values.Count;
+      if (values.Count == 0)
+        return null;
+      if (function == "MIN" || function == "MAX") {
+        object best = values[0];
+        foreach (object value in values) {
+          if (function == "MIN" ? Compare(value, best) < 0 : Compare(value, best) > 0)
+            best = value;
+        }
+        return best;
+      }
+      decimal sum = 0;
+      foreach (object value in values)
+        sum += decimal.Parse(Convert.ToString(value, CultureInfo.InvariantCulture), NumberStyles.Any, CultureInfo.InvariantCulture);
+      return function == "SUM" ? sum : sum / values.Count;
     }
 
     private static RowResultSet Project(SqlQueryStatement select, ColumnInfo[] columns, List<object[]> rows) {

@@ -7,7 +7,8 @@ namespace Cluster.Failover {
   /// <summary>
   /// Sends requests to the accounting API. Its address is http://Server:Port/api.xro/2.0/ when
   /// the connection names a Server (the cluster's server list answers it), else the API's own
-  /// address. Requests carry the OAuth access token and the tenant (xero-tenant-id).
+  /// address. Requests carry the OAuth access token and the tenant (xero-tenant-id), and go
+  /// through the connection's ProxyServer/ProxyPort when it names one.
   /// </summary>
   internal static class XeroApi {
     internal const string DefaultApiRoot = "https://api.xero.com/api.xro/2.0/";
@@ -32,6 +33,23 @@ namespace Cluster.Failover {
     }
 
     /// <summary>
+    /// Sends a request through the proxy the connection names (ProxyServer, ProxyPort), and
+    /// accepts the server certificate SSLServerCert names besides the system's trusted ones: "*"
+    /// any, else the certificate's thumbprint.
+    /// </summary>
+    internal static void ApplyProxy(IDataConnection connection, HttpWebRequest request) {
+      string proxy = connection.GetConnectionProperty("ProxyServer");
+      if (!StringHelper2.wa(proxy))
+        request.Proxy = new WebProxy(proxy, StringHelper2.u(connection.GetConnectionProperty("ProxyPort"), 80));
+      string accepted = connection.GetConnectionProperty("SSLServerCert");
+      if (!StringHelper2.wa(accepted)) {
+        request.ServerCertificateValidationCallback = (sender, certificate, chain, errors) =>
+          errors == System.Net.Security.SslPolicyErrors.None || accepted == "*"
+          || (certificate != null && string.Equals(accepted.Replace(":", "").Replace(" ", ""), certificate.GetCertHashString(), StringComparison.OrdinalIgnoreCase));
+      }
+    }
+
+    /// <summary>
     /// Sends one request and returns the reply's text. An HTTP error reply becomes a XeroException
     /// with the reply's status; no reply at all becomes a ConnectionLostException.
     /// </summary>
@@ -52,6 +70,7 @@ namespace Cluster.Failover {
     /// <summary>Sends one request to an address under the given root.</summary>
     internal static string SendTo(IDataConnection connection, string root, string method, string resource, string body, string tenantId, string modifiedSince) {
       HttpWebRequest request = (HttpWebRequest)WebRequest.Create(root + resource);
+      ApplyProxy(connection, request);
       request.Method = method;
       request.Accept = resource.StartsWith("connections", StringComparison.Ordinal) ? "application/json" : "application/xml";
       request.Timeout = StringHelper2.u(connection.GetConnectionProperty("Timeout"), 60) * 1000;

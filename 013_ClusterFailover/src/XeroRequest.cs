@@ -10,7 +10,8 @@ using EvdeFen.Sql;
 namespace Cluster.Failover {
   /// <summary>
   /// A request to the API made from an operation's request values: Resource and ResourceId give
-  /// the address; reads send the where filter, page, offset and the other filter parameters (and
+  /// the address; reads send the where filter, page, offset, the other filter parameters and the API's list
+  /// parameters (Statuses, InvoiceNumbers, ContactIDs...) (and
   /// the updateddateutc filter as If-Modified-Since), and
   /// turn each repeated element of the reply (RepeatElement, and SubRepeatElement for line rows)
   /// into a row of the xmlResponsePath/xmlResponseAttrName columns; writes send the
@@ -20,7 +21,23 @@ namespace Cluster.Failover {
     /// <summary>The API's page size: a full page means there may be another.</summary>
     internal const int PageSize = 100;
 
-    private static readonly string[] FilterParameters = { "where", "offset", "PaymentsOnly", "modifiedafter", "Status", "AssetStatusValue" };
+    private static readonly string[] FilterParameters = { "where", "offset", "PaymentsOnly", "modifiedafter", "Status" };
+
+    /// <summary>
+    /// The API's own parameters for the values XeroFilterBuilder sets ("path" + "Value") on an
+    /// equality with a column the API filters separately: resource, value name, parameter.
+    /// </summary>
+    private static readonly string[][] ListParameters = {
+      new[] { "Invoices", "InvoiceNumberValue", "InvoiceNumbers" },
+      new[] { "Invoices", "Contact.ContactIDValue", "ContactIDs" },
+      new[] { "Invoices", "StatusValue", "Statuses" },
+      new[] { "PurchaseOrders", "StatusValue", "Status" },
+      new[] { "PurchaseOrders", "DateValue", "DateFrom" },
+      new[] { "PurchaseOrders", "DateValue", "DateTo" },
+      new[] { "Quotes", "Contact.ContactIDValue", "ContactID" },
+      new[] { "Quotes", "StatusValue", "Status" },
+      new[] { "Assets", "AssetStatusValue", "status" }
+    };
 
     public void ProcessRequest(global::QueryResult query) {
       Run((IDataConnection)query.OK("connection"), (IRequestContext)query.OK("request"),
@@ -65,6 +82,12 @@ namespace Cluster.Failover {
           string value = request.Og(name);
           if (!StringHelper2.wa(value))
             query.Add(name + "=" + Uri.EscapeDataString(value));
+        }
+        string resource = request.Og("Resource").Split('#')[0];
+        foreach (string[] list in ListParameters) {
+          string value = request.Og(list[1]);
+          if (StringHelper2.pO(list[0], resource) && !StringHelper2.wa(value))
+            query.Add(list[2] + "=" + Uri.EscapeDataString(value));
         }
         if (paged && !single)
           query.Add("page=" + page.ToString(CultureInfo.InvariantCulture));

@@ -7,7 +7,7 @@ namespace DevOpsConnector
     /// <summary>
     /// Forward cursor over an ItemList&lt;T&gt;. Current is a field, refreshed by MoveNext.
     /// </summary>
-    public class ItemEnumerator<T> : IEnumerator<T>
+    public class ItemEnumerator<T> : IEnumerator<T>, Enumerator2
     {
         private readonly IList<T> items;
         private int index = -1;
@@ -39,6 +39,20 @@ namespace DevOpsConnector
         public bool HasNext()
         {
             return index + 1 < items.Count;
+        }
+
+        public object GetCurrent()
+        {
+            return Current;
+        }
+
+        /// <summary>
+        /// Moves to the next item and returns it.
+        /// </summary>
+        public object Next()
+        {
+            MoveNext();
+            return Current;
         }
 
         public void Reset()

@@ -42,6 +42,11 @@ namespace EvdeFen.Sql
         {
         }
 
+        public ColumnInfo(int ordinal, string tableName, string tableAlias, string columnName, string columnAlias, int dataType, int columnSize)
+            : this(ordinal, null, null, tableName, tableAlias, columnName, columnAlias, dataType, -1, columnSize, 0, 0, false, false, false, true, false, false, false, null, null, null)
+        {
+        }
+
         public ColumnInfo(int ordinal, string catalogName, string schemaName, string tableName, string columnName, int dataType, int binaryDataType, int columnSize, int precision, int scale, bool isDbGenerated, bool isOwnedByDB, bool isHidden, bool isNullable, bool isReadonly, bool isKey, bool isAutoIncrement, string description, string reference, IList<string> extras)
             : this(ordinal, catalogName, schemaName, tableName, tableName, columnName, columnName, dataType, binaryDataType, columnSize, precision, scale, isDbGenerated, isOwnedByDB, isHidden, isNullable, isReadonly, isKey, isAutoIncrement, description, reference, extras)
         {
@@ -87,6 +92,14 @@ namespace EvdeFen.Sql
         public static ColumnInfo CreateFrom(ColumnInfo source, int ordinal, string catalogName, string schemaName, string tableName, string tableAlias, string columnName, string columnAlias, int dataType, int binaryDataType, int columnSize, int precision, int scale, bool isDbGenerated, bool isOwnedByDB, bool isHidden, bool isNullable, bool isReadonly, bool isKey, bool isAutoIncrement, string description, string reference)
         {
             return new ColumnInfo(ordinal, catalogName, schemaName, tableName, tableAlias, columnName, columnAlias, dataType, binaryDataType, columnSize, precision, scale, isDbGenerated, isOwnedByDB, isHidden, isNullable, isReadonly, isKey, isAutoIncrement, description, reference, ExtraInfo.Copy(source.extras));
+        }
+
+        /// <summary>
+        /// A column without a binary type, its extra pairs given as a map (or none).
+        /// </summary>
+        public ColumnInfo(int ordinal, string catalogName, string schemaName, string tableName, string tableAlias, string columnName, string columnAlias, int dataType, int columnSize, int precision, int scale, bool isDbGenerated, bool isOwnedByDB, bool isHidden, bool isNullable, bool isReadonly, bool isKey, bool isAutoIncrement, string description, string reference, System.Collections.IDictionary extras)
+            : this(ordinal, catalogName, schemaName, tableName, tableAlias, columnName, columnAlias, dataType, -1, columnSize, precision, scale, isDbGenerated, isOwnedByDB, isHidden, isNullable, isReadonly, isKey, isAutoIncrement, description, reference, InfoUtilities.CreateExtraInfo(null, extras))
+        {
         }
 
         /// <summary>

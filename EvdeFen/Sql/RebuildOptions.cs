@@ -18,7 +18,7 @@ namespace EvdeFen.Sql
 
         private static readonly Regex PLAIN = new Regex("^[A-Za-z_][A-Za-z0-9_]*$");
 
-        private readonly string identifierFormat;
+        private string identifierFormat;
         private readonly string parameterMarker;
         private bool storesUpperCaseIdentifiers;
         private readonly bool useTop;
@@ -49,6 +49,14 @@ namespace EvdeFen.Sql
         /// How the builder writes parameters: "?" for all, a pattern with {0} for the bare name,
         /// or null to keep them as written.
         /// </summary>
+        /// <summary>
+        /// The pattern names are quoted with, {0} standing for the name ("`{0}`").
+        /// </summary>
+        public void SetIdentifierQuotePattern(string pattern)
+        {
+            identifierFormat = pattern;
+        }
+
         public void SetParaNamePattern(string pattern)
         {
             paraNamePattern = pattern;

@@ -31,6 +31,11 @@ namespace EvdeFen.Sql
             return timeFormat;
         }
 
+        public string DateTimeFormat
+        {
+            get { return dateTimeFormat; }
+        }
+
         public string GetDateTimeFormat()
         {
             return dateTimeFormat;

@@ -12,6 +12,7 @@ namespace EvdeFen.Sql
         private readonly SqlCollection<SqlColumnDefinition> columnDefinitions;
         private readonly SqlTable pseudoTable;
         private bool isOuter;
+        private SqlCrossApply next;
 
         public SqlCrossApply(SqlFormulaColumn tableValuedFunction, string alias, SqlCollection<SqlColumnDefinition> columnDefinitions, SqlTable pseudoTable)
         {
@@ -51,10 +52,24 @@ namespace EvdeFen.Sql
             return isOuter;
         }
 
+        /// <summary>
+        /// The APPLY that follows this one on the same table, or null.
+        /// </summary>
+        public SqlCrossApply GetCrossApply()
+        {
+            return next;
+        }
+
+        public void SetCrossApply(SqlCrossApply next)
+        {
+            this.next = next;
+        }
+
         public object Clone()
         {
             SqlCrossApply copy = new SqlCrossApply((SqlFormulaColumn)tableValuedFunction.Clone(), alias, (SqlCollection<SqlColumnDefinition>)columnDefinitions.Clone(), pseudoTable == null ? null : (SqlTable)pseudoTable.Clone());
             copy.isOuter = isOuter;
+            copy.next = next == null ? null : (SqlCrossApply)next.Clone();
             return copy;
         }
     }

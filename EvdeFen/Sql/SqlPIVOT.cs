@@ -21,6 +21,14 @@ namespace EvdeFen.Sql
             this.alias = alias;
         }
 
+        /// <summary>
+        /// PIVOT or UNPIVOT (the same as GetPivotType).
+        /// </summary>
+        public new PIVOTType GetType()
+        {
+            return pivotType;
+        }
+
         public PIVOTType GetPivotType()
         {
             return pivotType;

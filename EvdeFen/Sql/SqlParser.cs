@@ -389,6 +389,11 @@ namespace EvdeFen.Sql
             }
         }
 
+        public Exception GetFailedParseException()
+        {
+            return failedParseException;
+        }
+
         public string GetOriginal()
         {
             return original;

@@ -170,7 +170,7 @@ namespace EvdeFen.Sql
             return fromLast;
         }
 
-        public SqlCollection<SqlTable> GetWithClause()
+        public override SqlCollection<SqlTable> GetWithClause()
         {
             return withClause;
         }

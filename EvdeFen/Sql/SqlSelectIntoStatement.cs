@@ -21,6 +21,14 @@ namespace EvdeFen.Sql
             return selectIntoTable;
         }
 
+        /// <summary>
+        /// The query whose rows go into the target.
+        /// </summary>
+        public SqlSelectStatement GetSelectStatement()
+        {
+            return this;
+        }
+
         public string GetSelectIntoDatabase()
         {
             return selectIntoDatabase;

@@ -48,6 +48,16 @@ namespace EvdeFen.Sql
             return unionType;
         }
 
+        public void SetRight(SqlQueryStatement right)
+        {
+            this.right = right;
+        }
+
+        public void SetUnionType(UnionType unionType)
+        {
+            this.unionType = unionType;
+        }
+
         public void SetUnion(UnionType unionType, SqlQueryStatement right)
         {
             this.unionType = unionType;

@@ -151,6 +151,14 @@ namespace EvdeFen.Sql
             return names;
         }
 
+        /// <summary>
+        /// The tables of a WITH clause; only queries have one.
+        /// </summary>
+        public virtual SqlCollection<SqlTable> GetWithClause()
+        {
+            return null;
+        }
+
         public virtual SqlCollection<SqlColumn> GetColumns()
         {
             return null;

@@ -79,7 +79,20 @@ namespace EvdeFen.Sql
                 {
                     tokenizer.NextToken();
                     tokenizer.EnsureNextToken("APPLY");
-                    Last(first).SetCrossApply(ParseApply(tokenizer, statement, token.Equals("OUTER")));
+                    SqlCrossApply apply = ParseApply(tokenizer, statement, token.Equals("OUTER"));
+                    SqlCrossApply previous = Last(first).GetCrossApply();
+                    if (previous == null)
+                    {
+                        Last(first).SetCrossApply(apply);
+                    }
+                    else
+                    {
+                        while (previous.GetCrossApply() != null)
+                        {
+                            previous = previous.GetCrossApply();
+                        }
+                        previous.SetCrossApply(apply);
+                    }
                     continue;
                 }
                 else if (token.Equals("CROSS"))

@@ -8,7 +8,9 @@
 // _api/ProjectData/<Set> with $select, $filter (eq, ne, gt, ge, lt, le, and, or), $expand, $top
 // and $skip; the entities below a parent (Projects(guid'id')/Tasks, by the child's ProjectId);
 // one entity (<Set>(guid'id')); POST, PATCH/MERGE (If-Match against the entity's ETag)
-// and DELETE; Projects(guid'id')/checkOut(), PATCH of .../Draft (the checked-out copy),
+// and DELETE; Projects(guid'id')/checkOut(), PATCH of .../Draft (the checked-out copy), POST to
+// .../Draft/<Set> (a new entity below the checked-out project), PATCH and DELETE of
+// .../Draft/<Set>(guid'id'),
 // .../Draft/checkIn(force), .../Draft/publish(checkIn) (the draft becomes the published project),
 // Stages/Add() and TimeSheetPeriods(guid'id')/createTimeSheet(). Every _api call needs the
 // sign-in cookie or a bearer token; writes need the request digest.
@@ -220,6 +222,29 @@ namespace Stubs.Project {
           if (!true.Equals(p["IsCheckedOut"])) { Reply(ctx, 500, Error("CICONotCheckedOut: the project is not checked out.")); return; }
           Dictionary<string, object> draft = (Dictionary<string, object>)p["__draft"];
           foreach (KeyValuePair<string, object> e in (Dictionary<string, object>)json.DeserializeObject(body)) if (!e.Key.Equals("Id", StringComparison.OrdinalIgnoreCase)) draft[e.Key] = e.Value;
+        }
+        Reply(ctx, 204, null);
+        return;
+      }
+      if ((m = Regex.Match(rest, @"^ProjectServer/Projects\(guid'([^']+)'\)/Draft/(\w+)$", RegexOptions.IgnoreCase)).Success && method == "POST") {
+        // A new entity below the checked-out project (Draft/Tasks...), kept with its ProjectId.
+        Dictionary<string, object> p = Find("Projects", m.Groups[1].Value);
+        if (p == null) { Reply(ctx, 404, Error("[-1, Microsoft.SharePoint.Client.ResourceNotFoundException] Cannot find resource for the request")); return; }
+        if (!true.Equals(p["IsCheckedOut"])) { Reply(ctx, 500, Error("CICONotCheckedOut: the project is not checked out.")); return; }
+        Dictionary<string, object> values = (Dictionary<string, object>)json.DeserializeObject(body);
+        Dictionary<string, object> created = Add(m.Groups[2].Value, values.SelectMany(e => new object[] { e.Key, e.Value }).Concat(new object[] { "ProjectId", m.Groups[1].Value }).ToArray());
+        Reply(ctx, 201, Public(created, null));
+        return;
+      }
+      if ((m = Regex.Match(rest, @"^ProjectServer/Projects\(guid'([^']+)'\)/Draft/(\w+)\(guid'([^']+)'\)$", RegexOptions.IgnoreCase)).Success && (method == "PATCH" || method == "MERGE" || method == "DELETE")) {
+        // An entity below the checked-out project, changed or deleted.
+        Dictionary<string, object> p = Find("Projects", m.Groups[1].Value);
+        Dictionary<string, object> child = Find(m.Groups[2].Value, m.Groups[3].Value);
+        if (p == null || child == null || !string.Equals(Convert.ToString(child["ProjectId"]), m.Groups[1].Value, StringComparison.OrdinalIgnoreCase)) { Reply(ctx, 404, Error("[-1, Microsoft.SharePoint.Client.ResourceNotFoundException] Cannot find resource for the request")); return; }
+        if (!true.Equals(p["IsCheckedOut"])) { Reply(ctx, 500, Error("CICONotCheckedOut: the project is not checked out.")); return; }
+        lock (gate) {
+          if (method == "DELETE") Sets[m.Groups[2].Value].Remove(child);
+          else foreach (KeyValuePair<string, object> e in (Dictionary<string, object>)json.DeserializeObject(body)) if (!e.Key.Equals("Id", StringComparison.OrdinalIgnoreCase)) child[e.Key] = e.Value;
         }
         Reply(ctx, 204, null);
         return;

@@ -1,17 +1,24 @@
 // Stand-in for the accounting API server and its OAuth token address, for 013_ClusterFailover's
 // tests and tries. Replaces: the remote accounting REST/XML API (/api.xro/2.0/<Resource>), its
-// tenant list (/connections) and its token endpoint (/connect/token). A small HttpListener on
+// tenant list (/connections) and its token endpoint (/connect/token: client_credentials, and
+// refresh_token with a refresh token it issued, each good once). A small HttpListener on
 // 127.0.0.1 at a free port; records are kept in memory per resource, and every call is answered
 // from them: list (with the where filter, page and If-Modified-Since sent), get by id, create (PUT), create or update
 // (POST), delete. A call that names a tenant (xero-tenant-id) must name this server's tenant.
 // Stop() closes the port, to stand for a failed server.
+// XeroProxy (below) stands for the way to the API's fixed hosts (api.xero.com, identity.xero.com) that
+// the part names when no Server is set: the HTTP proxy its ProxyServer/ProxyPort settings point at, a
+// TcpListener on 127.0.0.1 that answers CONNECT, ends the TLS with the certificate it is given (the part
+// accepts it through SSLServerCert) and hands each request, path unchanged, to a XeroStandIn.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
@@ -29,6 +36,7 @@ namespace Stubs.Xero
         private readonly Dictionary<string, List<Dictionary<string, string>>> records =
             new Dictionary<string, List<Dictionary<string, string>>>(StringComparer.OrdinalIgnoreCase);
         private readonly HashSet<string> tokens = new HashSet<string>();
+        private readonly HashSet<string> refreshTokens = new HashSet<string>();
         private readonly object sync = new object();
         private Thread worker;
         private int requests;
@@ -170,9 +178,22 @@ namespace Stubs.Xero
                     Reply(context.Response, 400, "application/json", "{\"error\":\"invalid_client\"}");
                     return;
                 }
+                // A refresh token is good for one refresh (and gone after it); client_credentials needs none.
+                string grant, used;
+                form.TryGetValue("grant_type", out grant);
+                form.TryGetValue("refresh_token", out used);
+                bool refreshed;
+                lock (sync) refreshed = grant == "refresh_token" && used != null && refreshTokens.Remove(used);
+                if (grant != "client_credentials" && !refreshed)
+                {
+                    Reply(context.Response, 400, "application/json", "{\"error\":\"invalid_grant\"}");
+                    return;
+                }
                 string token = IssueToken();
+                string refresh = Guid.NewGuid().ToString("N");
+                lock (sync) refreshTokens.Add(refresh);
                 Reply(context.Response, 200, "application/json",
-                    "{\"access_token\":\"" + token + "\",\"expires_in\":1800,\"token_type\":\"Bearer\",\"refresh_token\":\"" + Guid.NewGuid().ToString("N") + "\"}");
+                    "{\"access_token\":\"" + token + "\",\"expires_in\":1800,\"token_type\":\"Bearer\",\"refresh_token\":\"" + refresh + "\"}");
                 return;
             }
 
@@ -232,6 +253,17 @@ namespace Stubs.Xero
                         string where;
                         if (query.TryGetValue("where", out where) && where.Length > 0)
                             rows = rows.Where(r => Matches(r, where));
+                        // The list parameters: comma-separated values one field of a record must hold.
+                        foreach (var parameter in new[] { new[] { "Statuses", "Status" }, new[] { "InvoiceNumbers", "InvoiceNumber" }, new[] { "ContactIDs", "ContactID" }, new[] { "IDs", idName } })
+                        {
+                            string values;
+                            if (query.TryGetValue(parameter[0], out values) && values.Length > 0)
+                            {
+                                string[] allowed = values.Split(',');
+                                string field = parameter[1];
+                                rows = rows.Where(r => allowed.Contains(Value(r, field) ?? "", StringComparer.OrdinalIgnoreCase));
+                            }
+                        }
                         string page;
                         if (query.TryGetValue("page", out page))
                         {
@@ -441,6 +473,156 @@ namespace Stubs.Xero
             response.ContentLength64 = bytes.Length;
             response.OutputStream.Write(bytes, 0, bytes.Length);
             response.OutputStream.Close();
+        }
+    }
+
+    internal sealed class XeroProxy : IDisposable
+    {
+        private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        private readonly XeroStandIn server;
+        private readonly X509Certificate2 certificate;
+
+        /// <summary>The hosts reached through CONNECT, in order.</summary>
+        public readonly System.Collections.Concurrent.ConcurrentQueue<string> Connected = new System.Collections.Concurrent.ConcurrentQueue<string>();
+
+        public XeroProxy(XeroStandIn server, X509Certificate2 certificate)
+        {
+            this.server = server;
+            this.certificate = certificate;
+            listener.Start();
+            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        public int Port { get; private set; }
+
+        public void Dispose()
+        {
+            listener.Stop();
+        }
+
+        private void Serve()
+        {
+            while (true)
+            {
+                TcpClient client;
+                try
+                {
+                    client = listener.AcceptTcpClient();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                ThreadPool.QueueUserWorkItem(_ => Handle(client));
+            }
+        }
+
+        private void Handle(TcpClient client)
+        {
+            using (client)
+            {
+                try
+                {
+                    var stream = client.GetStream();
+                    string[] line = ReadHead(stream)[0].Split(' ');
+                    string host = line[1].Split(':')[0];
+                    if (line[0] != "CONNECT" || (host != "api.xero.com" && host != "identity.xero.com"))
+                    {
+                        Write(stream, 403, "text/plain", Encoding.ASCII.GetBytes("no such host"));
+                        return;
+                    }
+                    Connected.Enqueue(host);
+                    byte[] ok = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n");
+                    stream.Write(ok, 0, ok.Length);
+                    using (var tls = new SslStream(stream, false))
+                    {
+                        tls.AuthenticateAsServer(certificate, false, System.Security.Authentication.SslProtocols.Tls12, false);
+                        Forward(tls);
+                    }
+                }
+                catch (Exception)
+                {
+                    // The client has gone; there is no one left to answer.
+                }
+            }
+        }
+
+        private void Forward(Stream tls)
+        {
+            var head = ReadHead(tls);
+            string[] line = head[0].Split(' ');
+            var headers = head.Skip(1).Where(l => l.Contains(":")).ToDictionary(l => l.Substring(0, l.IndexOf(':')).Trim(), l => l.Substring(l.IndexOf(':') + 1).Trim(), StringComparer.OrdinalIgnoreCase);
+            string length;
+            byte[] body = new byte[headers.TryGetValue("Content-Length", out length) ? int.Parse(length, CultureInfo.InvariantCulture) : 0];
+            for (int read = 0; read < body.Length;)
+                read += tls.Read(body, read, body.Length - read);
+            var request = (HttpWebRequest)WebRequest.Create("http://" + server.Host + ":" + server.Port + line[1]);
+            request.Method = line[0];
+            request.Proxy = null;
+            foreach (var header in headers)
+            {
+                if (header.Key.Equals("Authorization", StringComparison.OrdinalIgnoreCase) || header.Key.StartsWith("xero-", StringComparison.OrdinalIgnoreCase))
+                    request.Headers[header.Key] = header.Value;
+                else if (header.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase))
+                    request.ContentType = header.Value;
+                else if (header.Key.Equals("Accept", StringComparison.OrdinalIgnoreCase))
+                    request.Accept = header.Value;
+                else if (header.Key.Equals("If-Modified-Since", StringComparison.OrdinalIgnoreCase))
+                    request.IfModifiedSince = DateTime.Parse(header.Value, CultureInfo.InvariantCulture);
+            }
+            if (body.Length > 0 || request.Method == "POST" || request.Method == "PUT")
+            {
+                using (var upload = request.GetRequestStream())
+                    upload.Write(body, 0, body.Length);
+            }
+            HttpWebResponse response;
+            try
+            {
+                response = (HttpWebResponse)request.GetResponse();
+            }
+            catch (WebException ex) when (ex.Response is HttpWebResponse)
+            {
+                response = (HttpWebResponse)ex.Response;
+            }
+            using (response)
+            using (var memory = new MemoryStream())
+            {
+                response.GetResponseStream().CopyTo(memory);
+                Write(tls, (int)response.StatusCode, response.ContentType, memory.ToArray());
+            }
+        }
+
+        private static List<string> ReadHead(Stream stream)
+        {
+            var lines = new List<string>();
+            var line = new StringBuilder();
+            while (true)
+            {
+                int b = stream.ReadByte();
+                if (b < 0)
+                    throw new IOException("closed");
+                if (b == '\n')
+                {
+                    string text = line.ToString().TrimEnd('\r');
+                    if (text.Length == 0)
+                        return lines;
+                    lines.Add(text);
+                    line.Clear();
+                }
+                else
+                {
+                    line.Append((char)b);
+                }
+            }
+        }
+
+        private static void Write(Stream stream, int status, string contentType, byte[] body)
+        {
+            byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + " " + (status < 400 ? "OK" : "Error") + "\r\nContent-Type: " + (contentType ?? "text/plain") + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+            stream.Write(head, 0, head.Length);
+            stream.Write(body, 0, body.Length);
+            stream.Flush();
         }
     }
 }

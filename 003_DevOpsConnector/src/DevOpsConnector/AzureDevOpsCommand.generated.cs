@@ -205,6 +205,10 @@ namespace DevOpsConnector
       /// A response without an id counts as a failure, and its error code and message are copied
       /// into the result row.
       /// </summary>
+      protected internal string R() { return BuildColumnsJson(); }
+      protected internal void Ai(RecordReader reader) { BuildWriteBody(reader); }
+      protected internal void P(DataRow2 response, ValueList<DataRow2> results) { AppendResponseRow(response, results); }
+
       protected internal void AppendResponseRow(DataRow2 response,ValueList<DataRow2> results)
       {
          DataRow2 row;

@@ -68,6 +68,8 @@ namespace DevOpsConnector
 
             public object GetCurrent() { return keys[position]; }
             public bool MoveNext() { position++; return position < keys.Count; }
+            public bool HasNext() { return position + 1 < keys.Count; }
+            public object Next() { MoveNext(); return position < keys.Count ? (object)keys[position] : null; }
             public IEnumerator<K> GetEnumerator() { return keys.GetEnumerator(); }
             System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return keys.GetEnumerator(); }
         }
@@ -91,6 +93,17 @@ namespace DevOpsConnector
             {
                 position++;
                 return position < keys.Count;
+            }
+
+            public bool HasNext()
+            {
+                return position + 1 < keys.Count;
+            }
+
+            public object Next()
+            {
+                MoveNext();
+                return position < keys.Count ? keys[position] : null;
             }
         }
     }

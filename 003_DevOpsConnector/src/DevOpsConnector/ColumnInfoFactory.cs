@@ -1,7 +1,88 @@
 using System;
+using System.Collections.Generic;
+using System.Text;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class ColumnInfoFactory {
+	/// <summary>
+	/// Column metadata made from what a request returned: from the names its rows carry
+	/// (CreateColumnInfos, all text), from leading schema rows (Create: info:name, info:type), and
+	/// the SELECT that reads such columns (BuildSelect) or a view's columns (BuildSelectFromView).
+	/// As a resolver it finds a column among the records it was made with.
+	/// </summary>
+	internal class ColumnInfoFactory : ColumnResolver2 {
+		public ColumnInfoFactory(ColumnInfo[] columns) : base(columns) {
+		}
+
+		/// <summary>
+		/// One text column per field name the rows carry, in the order they first appear; names of
+		/// markers (starting with '@') and of settings (holding ':') are left out.
+		/// </summary>
+		public static ColumnInfo[] CreateColumnInfos(DataConnection connection, string tableName, ItemList<DataRow2> rows) {
+			List<string> names = new List<string>();
+			HashSet<string> seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+			for (int r = 0; rows != null && r < rows.GetCount(); r++) {
+				foreach (string name in rows.ItemAt(r).GetNames()) {
+					if (string.IsNullOrEmpty(name) || name.StartsWith("@") || name.IndexOf(':') >= 0 || !seen.Add(name)) {
+						continue;
+					}
+					names.Add(name);
+				}
+			}
+			ColumnInfo[] columns = new ColumnInfo[names.Count];
+			for (int i = 0; i < columns.Length; i++) {
+				columns[i] = new ColumnInfo(i, null, null, tableName, names[i], 16, -1, 2000, 0, 0, false, false, false, true, true, false, false, null, null, new List<string>());
+			}
+			return columns;
+		}
+
+		/// <summary>
+		/// The columns the leading schema rows describe (info:name and info:type); the rows' field
+		/// names when they describe none.
+		/// </summary>
+		public static ColumnInfo[] Create(DataConnection connection, string tableName, ItemList<DataRow2> schemaRows) {
+			ColumnInfo[] described = TypeNameMapper.J(schemaRows, connection).ToArray();
+			if (described.Length > 0) {
+				ColumnInfo[] columns = new ColumnInfo[described.Length];
+				for (int i = 0; i < columns.Length; i++) {
+					columns[i] = ColumnInfo.CreateFrom(i, tableName, tableName, described[i].GetColumnName(), described[i].GetColumnName(), described[i]);
+				}
+				return columns;
+			}
+			return CreateColumnInfos(connection, tableName, schemaRows);
+		}
+
+		/// <summary>SELECT [each column] FROM [table].</summary>
+		public static SqlQueryStatement BuildSelect(ColumnInfo[] columns, SqlTable table, bool distinct, SqlStatement statement) {
+			List<string> names = new List<string>();
+			foreach (ColumnInfo column in columns) {
+				names.Add(column.GetColumnName());
+			}
+			return SelectOf(names, table == null ? "DUMMY" : table.GetName(), distinct).GetSelect();
+		}
+
+		/// <summary>SELECT [each column of the view] FROM [name].</summary>
+		public static SqlParser BuildSelectFromView(ColumnGroup view, string name, bool distinct, SqlStatement statement) {
+			List<string> names = new List<string>();
+			for (int i = 0; view != null && i < view.Size(); i++) {
+				names.Add(view.h(i).GetColumnName());
+			}
+			return SelectOf(names, name, distinct);
+		}
+
+		private static SqlParser SelectOf(List<string> names, string table, bool distinct) {
+			StringBuilder text = new StringBuilder("SELECT ");
+			if (distinct) {
+				text.Append("DISTINCT ");
+			}
+			if (names.Count == 0) {
+				text.Append("*");
+			}
+			for (int i = 0; i < names.Count; i++) {
+				text.Append(i == 0 ? "" : ", ").Append('[').Append(names[i].Replace("]", "]]")).Append(']');
+			}
+			text.Append(" FROM [").Append(table.Replace("]", "]]")).Append(']');
+			return SqlParser.Parse(text.ToString());
+		}
 	}
 }

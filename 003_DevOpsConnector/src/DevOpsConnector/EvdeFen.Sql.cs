@@ -581,7 +581,7 @@ namespace DevOpsConnector {
 
     public DataSource GetQueryCache() {
       if (queryCache == null) {
-        return new DataSource(this);
+        queryCache = new DataSource(this);
       }
       return queryCache;
     }

@@ -2,6 +2,18 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class GZA {
+	/// <summary>
+	/// The JSON reader of one request, for the request context it runs in.
+	/// </summary>
+	internal class GZA : GZr {
+		private readonly IRequestContext context;
+
+		public GZA(IRequestContext context) {
+			this.context = context;
+		}
+
+		public IRequestContext GetContext() {
+			return context;
+		}
 	}
 }

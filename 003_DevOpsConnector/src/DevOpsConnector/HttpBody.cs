@@ -22,6 +22,11 @@ namespace DevOpsConnector {
 			this.Body = body;
 		}
 
+		/// <summary>The status code of the reply (0 before one came).</summary>
+		public int N() {
+			return StatusCode;
+		}
+
 		public ObjectDictionary B() {
 			return responseHeaders;
 		}

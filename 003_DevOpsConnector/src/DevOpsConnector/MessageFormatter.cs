@@ -24,8 +24,8 @@ namespace DevOpsConnector {
 			return new DataAccessException(code, Format(message, args));
 		}
 
-		public static DataAccessException CreateException(string code, string message) {
-			return new DataAccessException(code, message);
+		public static DataAccessException CreateException(string code, string message, params object[] args) {
+			return new DataAccessException(code, Format(message, args));
 		}
 
 		public static string F(string message, params object[] args) {

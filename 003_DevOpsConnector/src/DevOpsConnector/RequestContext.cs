@@ -70,7 +70,14 @@ namespace DevOpsConnector {
 		public object gC(object operation, DataRow2 input) { return Query(operation, input); }
 
 		public void pK(object operation, DataRow2 input, IResultSink sink) {
-			Call(operation, (ScriptItem)input, row => sink.Dispatch((DataRow2)row));
+			// A row the operation pushes becomes this context's output item while the sink handles
+			// it, as the rows of a called operation do in a script, so the sink pushes it on.
+			Call(operation, (ScriptItem)input, row => {
+				ScriptItem output = GetOutputItem();
+				output.ClearAttrs(null);
+				output.CopyFrom(row);
+				sink.Dispatch((DataRow2)row);
+			});
 		}
 
 		public void InvokeWithResults(object operation, DataRow2 input, IResultSink sink) { pK(operation, input, sink); }

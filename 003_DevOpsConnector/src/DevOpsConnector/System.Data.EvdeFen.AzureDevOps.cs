@@ -319,10 +319,6 @@ namespace DevOpsConnector {
         int GetDepth();
         bool HasMore();
     }
-    public interface Enumerator2 {
-        object GetCurrent();
-        bool MoveNext();
-    }
     internal interface IBufferWriter {
         void Write(char[] buffer);
         /// <summary>

@@ -3,6 +3,9 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal class UpdateCommandBase : AzureDevOpsCommand {
+		// the result rows of the rows sent
+		protected internal ValueList<DataRow2> s = new ValueList<DataRow2>();
+
 		public virtual void RunOperation(RecordReader reader) {
 		}
 

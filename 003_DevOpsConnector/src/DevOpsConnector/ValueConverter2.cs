@@ -7,7 +7,7 @@ namespace DevOpsConnector {
 	/// Reads a value as a given .NET type, with invariant-culture text; null (or a value that does
 	/// not convert) gives the default. GetValueAsObject reads it as a column type (a DbType number).
 	/// </summary>
-	internal class ValueConverter2 {
+	internal class ValueConverter2 : IValueConverter {
 		private static T Read<T>(object value, T fallback, Func<object, T> convert) {
 			if (value == null || value is DBNull) {
 				return fallback;
@@ -27,6 +27,7 @@ namespace DevOpsConnector {
 			return Read(value, fallback, v => v is string ? ((string)v == "1" || ((string)v != "0" && bool.Parse((string)v))) : Convert.ToBoolean(v, CultureInfo.InvariantCulture));
 		}
 
+		public short GetValueAsShort(object value, short fallback) { return Read(value, fallback, v => Convert.ToInt16(v, CultureInfo.InvariantCulture)); }
 		public byte GetValueAsByte(object value, byte fallback) { return Read(value, fallback, v => Convert.ToByte(v, CultureInfo.InvariantCulture)); }
 		public int GetValueAsInt(object value, int fallback) { return Read(value, fallback, v => Convert.ToInt32(v, CultureInfo.InvariantCulture)); }
 		public long GetValueAsLong(object value, long fallback) { return Read(value, fallback, v => Convert.ToInt64(v, CultureInfo.InvariantCulture)); }

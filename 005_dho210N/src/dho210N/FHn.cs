@@ -9,7 +9,8 @@ namespace dho210N {
   /// <summary>
   /// Base of the handlers that take a whole call (procedures, metadata, batch requests): vs takes
   /// the call's context, settings, connection, statement and table; W describes the request and
-  /// D is the HTTP client. The members marked dynamic are compile-only (plain, no behaviour yet).
+  /// D is the HTTP client. N (the send of a described request) is compile-only (plain, no
+  /// behaviour yet).
   /// </summary>
   internal class FHn {
     protected internal Ltg D;
@@ -37,16 +38,23 @@ namespace dho210N {
     protected internal virtual void vj(){}
     public virtual bool vU(EvdeFen.Sql.StatementType t){return false;}
     protected internal string p;
-    public dynamic ciu;
+    /// <summary>The paths of an error reply that hold its message.</summary>
+    public string[] ciu;
     protected internal FHg cja;
-    public dynamic ciz;
+    /// <summary>The request builder of the call's table (the v3 objects).</summary>
+    public Ltm ciz;
     protected internal FaC ciw;
-    public dynamic ciy;
+    /// <summary>The record of the call's table.</summary>
+    public EvdeFen.Sql.TableInfo ciy;
     protected internal SqlParser V;
-    public dynamic Q;
-    public dynamic c;
-    public dynamic r;
-    public dynamic F;
+    /// <summary>The request's method.</summary>
+    public string Q;
+    /// <summary>The path of the rows in the reply.</summary>
+    public string c;
+    /// <summary>The request's address.</summary>
+    public string r;
+    /// <summary>The rows the handler kept from the replies.</summary>
+    public wUz<FPF> F = new wUz<FPF>();
     protected internal CC B;
   }
 }

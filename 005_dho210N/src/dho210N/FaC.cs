@@ -81,7 +81,8 @@ namespace dho210N {
       }
       JToken json = string.IsNullOrWhiteSpace(reply) ? new JObject() : JToken.Parse(reply);
       List<JToken> rows = new List<JToken>();
-      string repeat = settings.BR("repeatelement");
+      // The metadata handlers (LtQ) name the rows' path repeatElementXpath.
+      string repeat = settings.BR("repeatelement") ?? settings.BR("repeatElementXpath");
       if (string.IsNullOrWhiteSpace(reply)) {
         // A reply without content is one empty row, whatever path the rows were to be read at.
         rows.Add(json);

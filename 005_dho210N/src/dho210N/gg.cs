@@ -99,6 +99,16 @@ namespace dho210N {
       return value;
     }
 
+    /// <summary>
+    /// Whether a listing call is for the connection's schema: true when the call names no schema
+    /// ("schema" in its input) or names the connection's.
+    /// </summary>
+    public static bool Xv(FaC context) {
+      string wanted = context.Bi("schema");
+      CC connection = (CC)context.BW("connection");
+      return string.IsNullOrEmpty(wanted) || string.Equals(wanted, connection.GetSchemaName(), StringComparison.OrdinalIgnoreCase);
+    }
+
     /// <summary>The column of that name in the table; null when it has none.</summary>
     public static ColumnInfo u(string name, my table) {
       return table == null ? null : table.I(name);
@@ -156,7 +166,6 @@ namespace dho210N {
     public static dynamic M(params object[] a) { return null; }
     public static dynamic O(params object[] a) { return null; }
     public static dynamic XP(params object[] a) { return null; }
-    public static dynamic Xv(params object[] a) { return null; }
     public static dynamic L(params object[] a) { return null; }
     public static dynamic YJ(params object[] a) { return null; }
     public static dynamic Y(params object[] a) { return null; }

@@ -163,8 +163,13 @@ namespace cos210O {
 
 		/// <summary>The batch operation engine of the connection.</summary>
 		public mV ld() {
-			return new mV();
+			if (bulk == null) {
+				bulk = new mV();
+			}
+			return bulk;
 		}
+
+		private mV bulk;
 
 		protected abstract IDataAccess CreateDataAccess();
 

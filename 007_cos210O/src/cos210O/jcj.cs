@@ -250,6 +250,24 @@ namespace cos210O {
 				}
 				return new Rows(columns.ToArray(), rows, -1);
 			}
+			SqlInsertStatement insert = parser.GetInsert() as SqlInsertStatement;
+			if (insert != null && insert.GetTableName() != null && insert.GetTableName().EndsWith("#TEMP", StringComparison.OrdinalIgnoreCase)) {
+				// A temporary table keeps its rows in the connection, for a later INSERT ... SELECT from it.
+				List<string> names = new List<string>();
+				foreach (SqlColumn column in insert.GetColumns()) {
+					names.Add(column.GetColumnName());
+				}
+				int added = 0;
+				foreach (SqlExpression[] values in insert.GetValues()) {
+					string[] row = new string[values.Length];
+					for (int i = 0; i < values.Length; i++) {
+						row[i] = values[i].Evaluate().GetValueAsString(null);
+					}
+					connection.ld().Add(insert.GetTableName(), names.ToArray(), row);
+					added++;
+				}
+				return new Rows(new ColumnInfo[0], new jxh[0], added);
+			}
 			string writeOperation = parser.GetStatementType() == StatementType.UPDATE ? "EXECUTEUPDATE" : parser.GetStatementType() == StatementType.DELETE ? "EXECUTEDELETE" : parser.GetInsert() != null ? "EXECUTEINSERT" : null;
 			if (writeOperation != null) {
 				context.Ph("query", parser);
@@ -300,6 +318,11 @@ namespace cos210O {
 					}
 				}
 			}
+			// LIMIT and OFFSET count the rows that meet the criteria, so they are applied here too.
+			int limit = select.GetLimit(), offset = Math.Max(select.GetOffset(), 0);
+			SqlExpression limitExpr = select.GetLimitExpr(), offsetExpr = select.GetOffsetExpr();
+			select.SetLimitExpr(null);
+			select.SetOffsetExpr(null);
 			jxh[] rows;
 			try {
 				rows = Run(parser);
@@ -307,10 +330,12 @@ namespace cos210O {
 				foreach (SqlColumn column in added) {
 					select.GetColumns().Remove(column);
 				}
+				select.SetLimitExpr(limitExpr);
+				select.SetOffsetExpr(offsetExpr);
 			}
 			List<jxh> kept = new List<jxh>();
 			foreach (jxh row in rows) {
-				if (Test(criteria, row)) {
+				if (Test(criteria, row) && offset-- <= 0 && (limit < 0 || kept.Count < limit)) {
 					kept.Add(row);
 				}
 			}

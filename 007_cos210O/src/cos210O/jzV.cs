@@ -17,6 +17,10 @@ namespace cos210O {
 			SqlParser parser = RRc.Q(context);
 			Wt schema = RRc.E(context);
 			TableInfo table = RRc.n(context);
+			if (parser.GetUpdate().GetSelect() != null) {
+				Batch(context, parser, schema, table);
+				return;
+			}
 			fields.Clear();
 			u(parser, schema, table, "", null);
 			string url = x(null, table, 3.0, false, null, null);
@@ -31,7 +35,36 @@ namespace cos210O {
 			I.PI(new RUn(), request);
 		}
 
-		/// <summary>The batch request of an UPDATE with a SELECT (compile-only: batches are not sent here).</summary>
+		/// <summary>
+		/// An UPDATE ... SELECT from a temporary table: each request of the batch (the key and the
+		/// columns to set of one source row) goes to the row's entity address, with the method M.
+		/// </summary>
+		private void Batch(jBV context, SqlParser parser, Wt schema, TableInfo table) {
+			string source = parser.GetUpdate().GetSelect().GetTableName();
+			if (!czi.ld().Opened(source)) {
+				RRU.X(context, czi.ld(), this, cze);
+			}
+			foreach (jxh row in czi.ld().Take(source)) {
+				string url = x(null, table, 3.0, false, row, null);
+				fields.Clear();
+				foreach (string name in row.ListAttrs()) {
+					if (schema.f(name) && !schema.c(name).GetIsKey() && !schema.c(name).GetIsReadOnly()) {
+						h(schema.c(name), s(null, row.Fj(name) == null ? SqlValue.GetNullValueInstance() : new SqlValue(row.Fj(name))), table, "", null);
+					}
+				}
+				jxh request = I.FR();
+				Bc.Dm(cze, request, false);
+				request.RF("url", url);
+				request.RF("method", Bc.Dx(M, "PATCH"));
+				request.RF("postdata", Body());
+				request.RF("repeatElementXPath", "");
+				request.Rd("header:name", "If-Match");
+				request.Rd("header:value", "*");
+				I.PI(new RUn(), request);
+			}
+		}
+
+		/// <summary>The batch request of an UPDATE with a SELECT (compile-only: the batch is sent by Batch, one request a row).</summary>
 		protected internal virtual jxh[] gu(string url, string content, gBj<Rjj> fields, double version) {
 			return new jxh[0];
 		}

@@ -17,14 +17,29 @@ namespace EvdeFen.Sql.Dom {
 				setUp = true;
 				return;
 			}
-			string url = x(null, RRc.n(context), 3.0, false, null, null);
+			SqlParser parser = RRc.Q(context);
+			if (parser.GetDelete().GetSelect() != null) {
+				// A DELETE ... SELECT from a temporary table: each row of the batch names an entity to delete.
+				string source = parser.GetDelete().GetSelect().GetTableName();
+				if (!czi.ld().Opened(source)) {
+					RRU.X(context, czi.ld(), this, cze);
+				}
+				foreach (jxh row in czi.ld().Take(source)) {
+					Delete(x(null, RRc.n(context), 3.0, false, row, null), "*");
+				}
+				return;
+			}
+			Delete(x(null, RRc.n(context), 3.0, false, null, null), Bc.Dx(cze.Fj("etag"), "*"));
+		}
+
+		private void Delete(string url, string etag) {
 			jxh request = I.FR();
 			Bc.Dm(cze, request, false);
 			request.RF("url", url);
 			request.RF("method", "DELETE");
 			request.RF("repeatElementXPath", "");
 			request.Rd("header:name", "If-Match");
-			request.Rd("header:value", Bc.Dx(cze.Fj("etag"), "*"));
+			request.Rd("header:value", etag);
 			I.PI(new RUn(), request);
 		}
 

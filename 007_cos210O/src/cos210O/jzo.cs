@@ -17,6 +17,11 @@ namespace EvdeFen.Driver.Integration {
 			SqlParser parser = RRc.Q(context);
 			Wt schema = RRc.E(context);
 			TableInfo table = RRc.n(context);
+			string batchUrl = cze.Fj("batch_tablehref");
+			if (!Bc.EE(batchUrl) && parser.GetInsert().GetSelect() != null) {
+				Batch(context, parser, schema, batchUrl);
+				return;
+			}
 			fields.Clear();
 			u(parser, schema, table, "", null);
 			jxh request = I.FR();
@@ -29,7 +34,35 @@ namespace EvdeFen.Driver.Integration {
 			I.Bj(new RUn(), request, this);
 		}
 
-		/// <summary>The batch request of an INSERT with a SELECT (compile-only: batches are not sent here).</summary>
+		/// <summary>
+		/// An INSERT ... SELECT from a temporary table: each request of the batch (the columns of one
+		/// source row, the parent keys taken out) is POSTed to the entity set of the batch.
+		/// </summary>
+		private void Batch(jBV context, SqlParser parser, Wt schema, string url) {
+			string source = parser.GetInsert().GetSelect().GetTableName();
+			if (!czi.ld().Opened(source)) {
+				// Tables without parent keys have no batch yet: it is built here, the same way.
+				RRU.X(context, czi.ld(), this, cze);
+			}
+			foreach (jxh row in czi.ld().Take(source)) {
+				fields.Clear();
+				foreach (string name in row.ListAttrs()) {
+					if (schema.f(name)) {
+						h(schema.c(name), s(null, row.Fj(name) == null ? SqlValue.GetNullValueInstance() : new SqlValue(row.Fj(name))), null, "", null);
+					}
+				}
+				jxh request = I.FR();
+				Bc.Dm(cze, request, false);
+				request.RF("url", url);
+				request.RF("method", "POST");
+				request.RF("postdata", Body());
+				request.RF("repeatElementXPath", "/");
+				request.RF("setcustompaths", "");
+				I.Bj(new RUn(), request, this);
+			}
+		}
+
+		/// <summary>The batch request of an INSERT with a SELECT (compile-only: the batch is sent by Batch, one request a row).</summary>
 		protected internal virtual jxh[] gu(string verb, string url, gBj<Rjj> responses, double concurrency) {
 			return new jxh[0];
 		}

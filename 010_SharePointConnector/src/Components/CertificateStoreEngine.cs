@@ -34,7 +34,7 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("CertificateStoreEngine.J");
 		}
 
-		public object Sp()
+		public dynamic Sp()
 		{
 			throw new System.NotImplementedException("CertificateStoreEngine.Sp");
 		}

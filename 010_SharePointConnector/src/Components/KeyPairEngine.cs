@@ -54,7 +54,7 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("KeyPairEngine.P");
 		}
 
-		public object q()
+		public dynamic q()
 		{
 			throw new System.NotImplementedException("KeyPairEngine.q");
 		}

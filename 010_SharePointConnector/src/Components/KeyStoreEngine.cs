@@ -29,7 +29,7 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("KeyStoreEngine.e");
 		}
 
-		public object g()
+		public dynamic g()
 		{
 			throw new System.NotImplementedException("KeyStoreEngine.g");
 		}

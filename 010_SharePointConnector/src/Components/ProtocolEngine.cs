@@ -169,7 +169,7 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("ProtocolEngine.Ps");
 		}
 
-		public object Pt()
+		public dynamic Pt()
 		{
 			throw new System.NotImplementedException("ProtocolEngine.Pt");
 		}

@@ -1,10 +1,17 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// IParserContext: compile-level declaration; members are added from its callers.
+	/// The JSON parser a secondary request reads its response with (SecondaryRequestOperation).
 	/// </summary>
-	internal interface IParserContext
+	internal class IParserContext : JsonItemParser
 	{
-		void n(string arg0);
+		public void n(string arg0)
+		{
+			throw new System.NotImplementedException("IParserContext.n");
+		}
+		public IParserContext(RSSBus.RSBContext arg0)
+			: base(arg0)
+		{
+		}
 	}
 }

@@ -55,7 +55,7 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("ISessionOps.a");
 		}
 
-		public object B;
+		public dynamic B;
 
 		public void D(string arg0)
 		{
@@ -74,7 +74,7 @@ namespace SharePointConnector
 
 		public object dlv;
 
-		public object E;
+		public dEx E;
 
 		public void EL(string arg0)
 		{

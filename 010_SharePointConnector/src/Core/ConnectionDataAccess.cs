@@ -65,9 +65,30 @@ namespace SharePointConnector
                 {
                     continue;
                 }
-                tables.Add(new TableInfo(catalog, schema, name, row.GetAttr("TableType") ?? "TABLE", null, row.GetAttr("Description"), false, null));
+                tables.Add(new TableInfo(catalog, schema, name, row.GetAttr("TableType") ?? "TABLE", null, row.GetAttr("Description"), false, Extras(row)));
             }
             return tables.ToArray();
+        }
+
+        /// <summary>
+        /// The "other:" attributes of a schema row as extra info (name, value pairs), under the
+        /// full name and under the name without the prefix.
+        /// </summary>
+        private static List<string> Extras(RSBItem row)
+        {
+            List<string> extras = new List<string>();
+            foreach (string attr in row.ListAttrs())
+            {
+                if (attr.StartsWith("other:", StringComparison.OrdinalIgnoreCase))
+                {
+                    string value = row.GetAttr(attr);
+                    extras.Add(attr);
+                    extras.Add(value);
+                    extras.Add(attr.Substring("other:".Length));
+                    extras.Add(value);
+                }
+            }
+            return extras;
         }
 
         public override ColumnInfo[] GetColumns(string catalog, string schema, string table)
@@ -83,7 +104,7 @@ namespace SharePointConnector
                     continue;
                 }
                 columns.Add(new ColumnInfo(columns.Count + 1, catalog, schema, table, name, DbTypeOf(row.GetAttr("DataTypeName") ?? row.GetAttr("SystemDataType")), 0, 2000, 0, 0,
-                    false, false, false, true, Flag(row.GetAttr("IsReadOnly")), Flag(row.GetAttr("IsKey")), false, row.GetAttr("Description"), null, null));
+                    false, false, false, true, Flag(row.GetAttr("IsReadOnly")), Flag(row.GetAttr("IsKey")), false, row.GetAttr("Description"), null, Extras(row)));
             }
             return columns.ToArray();
         }

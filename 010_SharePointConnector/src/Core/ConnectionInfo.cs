@@ -92,9 +92,17 @@ namespace SharePointConnector
             return value == "1" || value.Equals("true", StringComparison.OrdinalIgnoreCase) || value.Equals("yes", StringComparison.OrdinalIgnoreCase);
         }
 
-        public ItemList<string> ListConnectionPropertyNames()
+        DevOpsConnector.ItemList<string> IDataConnection.ListConnectionPropertyNames()
         {
-            return new ItemList<string>(properties.Keys);
+            return ListConnectionPropertyNames();
+        }
+
+        /// <summary>The names of the connection properties set.</summary>
+        public StringList<string> ListConnectionPropertyNames()
+        {
+            StringList<string> names = new StringList<string>();
+            names.AddRange(properties.Keys);
+            return names;
         }
 
         /// <summary>The Location folder (the .rsd/.rsb scripts), as a full path; "" when unset.</summary>
@@ -144,9 +152,9 @@ namespace SharePointConnector
         public abstract ColumnInfo[] GetColumns(string catalog, string schema, string table);
 
         /// <summary>The columns of the table.</summary>
-        public ColumnInfo[] z(string catalog, string schema, string table)
+        public ColumnSet z(string catalog, string schema, string table)
         {
-            return GetColumns(catalog, schema, table);
+            return new ColumnSet(GetColumns(catalog, schema, table));
         }
 
         public abstract SpInfo[] GetProcedures(string catalog, string schema, string procedure);

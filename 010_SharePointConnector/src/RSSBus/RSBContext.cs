@@ -9,7 +9,9 @@ namespace RSSBus
     public class RSBContext : ScriptContext<RSBItem>
     {
         /// <summary>
-        /// Runs the operation with item as its input; each item it pushes goes to callback.
+        /// Runs the operation with item as its input; each item it pushes becomes this context's
+        /// output item and goes to callback, so a callback that adds outputs and pushes the output
+        /// item (B.PushItem()) passes the row on with them.
         /// </summary>
         public void Call(object operation, ScriptItem item, RSBCallback callback)
         {
@@ -18,7 +20,13 @@ namespace RSSBus
                 Call(operation, item);
                 return;
             }
-            Call(operation, item, r => callback.FireItem((RSBItem)r));
+            Call(operation, item, r =>
+            {
+                RSBItem output = GetOutputItem();
+                output.ClearAttrs(null);
+                output.CopyFrom(r);
+                callback.FireItem(output);
+            });
         }
 
         /// <summary>

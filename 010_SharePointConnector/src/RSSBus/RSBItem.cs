@@ -55,6 +55,36 @@ namespace RSSBus
             base.SetAttr(name + "#" + (index + 1), value);
         }
 
+        /// <summary>The attribute at that position of the key index, or null.</summary>
+        private string NameAt(int position)
+        {
+            foreach (DictionaryEntry entry in keyIndex)
+            {
+                if (entry.Value is int && (int)entry.Value == position)
+                {
+                    return (string)entry.Key;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The number of values of the attribute at that position of the key index.</summary>
+        public int GetAttrCount(int position)
+        {
+            string name = NameAt(position);
+            return name == null ? 0 : GetAttrCount(name);
+        }
+
+        /// <summary>Sets the value of the attribute at that position of the key index.</summary>
+        public void SetAttr(int position, string value)
+        {
+            string name = NameAt(position);
+            if (name != null)
+            {
+                SetAttr(name, value);
+            }
+        }
+
         /// <summary>
         /// The position of the attribute in the key index, or -1.
         /// </summary>

@@ -16,7 +16,7 @@ namespace SharePointConnector
 
 		public RSBContext i;
 
-		public IDataConnection j;
+		public ConnectionInfo j;
 
 		public SqlParser cqz;
 
@@ -39,7 +39,7 @@ namespace SharePointConnector
 		{
 			i = context;
 			m = context.GetInputItem();
-			j = context.GetObject("connection") as IDataConnection;
+			j = context.GetObject("connection") as ConnectionInfo;
 			cqz = context.GetObject("query") as SqlParser;
 		}
 

@@ -1,27 +1,41 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// ColumnDescriptor: compile-level declaration; members are added from its callers.
+	/// A column found while sampling rows: its name (c), its detected type (X, set by D) and the
+	/// longest value seen.
 	/// </summary>
 	internal class ColumnDescriptor
 	{
-		public ColumnDescriptor(string arg0)
+		private readonly string name;
+
+		private string type;
+
+		internal int Length;
+
+		public ColumnDescriptor(string name)
 		{
+			this.name = name;
 		}
 
-		public bool c()
+		public string c()
 		{
-			throw new System.NotImplementedException("ColumnDescriptor.c");
+			return name;
 		}
 
-		public void D(string arg0)
+		public void D(string type)
 		{
-			throw new System.NotImplementedException("ColumnDescriptor.D");
+			this.type = type;
 		}
 
+		/// <summary>The detected type; "string" when no value decided it.</summary>
 		public string X()
 		{
-			throw new System.NotImplementedException("ColumnDescriptor.X");
+			return type ?? "string";
+		}
+
+		internal string Type
+		{
+			get { return type; }
 		}
 	}
 }

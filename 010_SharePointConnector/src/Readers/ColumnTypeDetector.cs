@@ -1,45 +1,144 @@
+using System;
+using System.Globalization;
+
 namespace SharePointConnector
 {
 	/// <summary>
-	/// ColumnTypeDetector: compile-level declaration; members are added from its callers.
+	/// Detects the type of each column from the values sampled: bool, int, long, double, datetime
+	/// or string (a column whose values disagree is a string; int widens to long and double). With
+	/// the config's E unset, the first non-empty value of a column fixes its type.
 	/// </summary>
 	internal class ColumnTypeDetector
 	{
-		public ColumnTypeDetector(object arg0)
+		private readonly ParserConfig config;
+
+		private readonly StringMap<string, ColumnDescriptor> columns = new StringMap<string, ColumnDescriptor>(StringComparer.OrdinalIgnoreCase);
+
+		private readonly StringList<string> names = new StringList<string>();
+
+		public ColumnTypeDetector()
+			: this(ParserConfig.U())
 		{
 		}
 
-		public string M(string arg0)
+		public ColumnTypeDetector(ParserConfig config)
 		{
-			throw new System.NotImplementedException("ColumnTypeDetector.M");
+			this.config = config ?? ParserConfig.U();
 		}
 
-		public string M(string arg0, string arg1)
+		private ColumnDescriptor Column(string name)
 		{
-			throw new System.NotImplementedException("ColumnTypeDetector.M");
+			ColumnDescriptor column;
+			if (!columns.TryGetValue(name, out column))
+			{
+				column = new ColumnDescriptor(name);
+				columns.Wu(name, column);
+				names.Add(name);
+			}
+			return column;
 		}
 
-		public void O(string arg0, string arg1)
+		/// <summary>Counts the value for the column and returns the column's type so far.</summary>
+		public string M(string name, string value)
 		{
-			throw new System.NotImplementedException("ColumnTypeDetector.O");
+			ColumnDescriptor column = Column(name);
+			if (string.IsNullOrEmpty(value))
+			{
+				return column.X();
+			}
+			column.Length = Math.Max(column.Length, value.Length);
+			if (column.Type != null && !config.E)
+			{
+				return column.X();
+			}
+			column.D(Merge(column.Type, TypeOf(value)));
+			return column.X();
 		}
 
-		public string U(string arg0)
+		/// <summary>The column's type; "string" when none was detected.</summary>
+		public string M(string name)
 		{
-			throw new System.NotImplementedException("ColumnTypeDetector.U");
+			ColumnDescriptor column;
+			return columns.TryGetValue(name, out column) ? column.X() : "string";
 		}
 
+		/// <summary>Sets the column's type.</summary>
+		public void O(string name, string type)
+		{
+			Column(name).D(type);
+		}
+
+		/// <summary>The longest value seen in the column.</summary>
+		public int U(string name)
+		{
+			ColumnDescriptor column;
+			return columns.TryGetValue(name, out column) ? column.Length : 0;
+		}
+
+		/// <summary>The columns by name.</summary>
 		public StringMap<string, ColumnDescriptor> X()
 		{
-			throw new System.NotImplementedException("ColumnTypeDetector.X");
+			return columns;
 		}
 
+		/// <summary>The column names in the order first seen.</summary>
 		public StringList<string> y()
 		{
-			throw new System.NotImplementedException("ColumnTypeDetector.y");
+			return names;
 		}
-		public ColumnTypeDetector()
+
+		private string TypeOf(string value)
 		{
+			string v = value.Trim();
+			int i;
+			long l;
+			double d;
+			DateTime t;
+			if (v.Equals("true", StringComparison.OrdinalIgnoreCase) || v.Equals("false", StringComparison.OrdinalIgnoreCase))
+			{
+				return "bool";
+			}
+			if (int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out i))
+			{
+				return "int";
+			}
+			if (long.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out l))
+			{
+				return "long";
+			}
+			if (config.P && v.EndsWith("%") && double.TryParse(v.TrimEnd('%'), NumberStyles.Float, CultureInfo.InvariantCulture, out d))
+			{
+				return "double";
+			}
+			if (double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
+			{
+				return "double";
+			}
+			if (config.atc != null && config.atc.Length > 0)
+			{
+				if (DateTime.TryParseExact(v, config.atc, CultureInfo.InvariantCulture, DateTimeStyles.None, out t))
+				{
+					return "datetime";
+				}
+			}
+			else if ((v.IndexOf('-') > 0 || v.IndexOf(':') > 0) && DateTime.TryParse(v, CultureInfo.InvariantCulture, DateTimeStyles.None, out t))
+			{
+				return "datetime";
+			}
+			return "string";
+		}
+
+		private static string Merge(string current, string found)
+		{
+			if (current == null || current == found)
+			{
+				return found;
+			}
+			if ((current == "int" || current == "long" || current == "double") && (found == "int" || found == "long" || found == "double"))
+			{
+				return current == "double" || found == "double" ? "double" : "long";
+			}
+			return "string";
 		}
 	}
 }

@@ -31,7 +31,7 @@ namespace SharePointConnector
 
 		public RSBContext B;
 
-		public IDataConnection crf;
+		public ConnectionInfo crf;
 
 		public SqlParser A;
 
@@ -57,7 +57,7 @@ namespace SharePointConnector
 			B = context;
 			cre = context.GetInputItem();
 			Input = cre;
-			crf = context.GetObject("connection") as IDataConnection;
+			crf = context.GetObject("connection") as ConnectionInfo;
 			A = context.GetObject("query") as SqlParser;
 		}
 

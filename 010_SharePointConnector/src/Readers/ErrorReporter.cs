@@ -14,7 +14,7 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("ErrorReporter.AddHandler");
 		}
 
-		public static object DefaultAggregateFormat;
+		public static string DefaultAggregateFormat;
 
 		public static object DefaultPrimitiveCollectionMode;
 

@@ -7,17 +7,17 @@ namespace SharePointConnector
 	{
 		public static int DelimitedCollection;
 
-		public object K;
+		public dynamic K;
 
 		public static int PushEachEntry;
 
-		public object Q;
+		public dynamic Q;
 
 		public int T;
 
 		public bool V;
 
-		public object X;
+		public dynamic X;
 
 		public bool ajv;
 
@@ -25,11 +25,11 @@ namespace SharePointConnector
 
 		public object ajz;
 
-		public object akf;
+		public dynamic akf;
 
 		public string akg;
 
-		public object akj;
+		public dynamic akj;
 
 		public bool akk;
 
@@ -39,11 +39,11 @@ namespace SharePointConnector
 
 		public bool akv;
 
-		public object ald;
+		public dynamic ald;
 
-		public object x;
+		public dynamic x;
 
-		public object y;
+		public dynamic y;
 
 		public virtual void Begin(StringList<string> list) { }
 
@@ -85,7 +85,7 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("JsonItemParser.e");
 		}
 
-		public object f()
+		public dynamic f()
 		{
 			throw new System.NotImplementedException("JsonItemParser.f");
 		}

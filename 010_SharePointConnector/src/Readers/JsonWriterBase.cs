@@ -3,11 +3,17 @@ namespace SharePointConnector
 	/// <summary>
 	/// JsonWriterBase: compile-level declaration; members are added from its callers.
 	/// </summary>
-	internal class JsonWriterBase : JsonItemParser
+	internal class JsonWriterBase : IParserContext
 	{
 		public JsonWriterBase(RSSBus.RSBContext arg0)
 			: base(arg0)
 		{
+		}
+
+		/// <summary>The saved indexes of the rows read so far.</summary>
+		public new IndexSnapshot v()
+		{
+			throw new System.NotImplementedException("JsonWriterBase.v");
 		}
 
 		public void e(char[] arg0, int arg1, int arg2)

@@ -1,13 +1,27 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// NameUtilities: compile-level declaration; members are added from its callers.
+	/// JSON and XML path names: a JSONPath as the readers' document path (e), and the members the
+	/// readers and parsers build on (compile-level where no job runs through them).
 	/// </summary>
 	internal class NameUtilities
 	{
-		public static string e(string arg0)
+		/// <summary>
+		/// A JSONPath ("$.a.b", "$.a[*]") as the document path the JSON readers use ("/json/a/b");
+		/// a path that already starts with "/" is kept, a bare name is taken under "/json".
+		/// </summary>
+		public static string e(string path)
 		{
-			throw new System.NotImplementedException("NameUtilities.e");
+			if (StringUtil.xw(path))
+			{
+				return path;
+			}
+			string p = path.Trim();
+			if (p.StartsWith("/"))
+			{
+				return p.TrimEnd('/');
+			}
+			return DocumentFactory.ToXPath(p.StartsWith("$") ? p : "$." + p).TrimEnd('/');
 		}
 
 		public void q(string arg0)

@@ -1,7 +1,9 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// ParserConfig: compile-level declaration; members are added from its callers.
+	/// The settings of column type detection: the date formats to try (atc), the culture (D),
+	/// whether every value counts (E, else the first non-empty value fixes the type) and whether
+	/// percentages read as decimals (P).
 	/// </summary>
 	internal class ParserConfig
 	{
@@ -13,9 +15,10 @@ namespace SharePointConnector
 
 		public bool P;
 
-		public static SharePointConnector.ParserConfig U()
+		/// <summary>The default settings.</summary>
+		public static ParserConfig U()
 		{
-			throw new System.NotImplementedException("ParserConfig.U");
+			return new ParserConfig();
 		}
 	}
 }

@@ -21,6 +21,15 @@ namespace SharePointConnector
 		/// <summary>The rows the batch call handed back, pushed after it.</summary>
 		public List<ResultItem> PendingItems = new List<ResultItem>();
 
+		/// <summary>The text of a statement of the batch.</summary>
+		protected static class Batch
+		{
+			public static string M(SqlStatement statement)
+			{
+				return statement == null ? "" : statement.ToString();
+			}
+		}
+
 		public void Initialize(RSBContext context)
 		{
 			Context = context;

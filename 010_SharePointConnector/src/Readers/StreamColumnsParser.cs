@@ -74,7 +74,7 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("StreamColumnsParser.t");
 		}
 
-		public static int w;
+		public static string w;
 
 		public void z(int arg0)
 		{

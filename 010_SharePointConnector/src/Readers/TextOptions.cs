@@ -32,7 +32,7 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("TextOptions.g");
 		}
 
-		public object G;
+		public dynamic G;
 
 		public bool h;
 

@@ -1,9 +1,13 @@
+using System.Collections.Generic;
+using System.Xml;
 using RSSBus;
 
 namespace SharePointConnector
 {
 	/// <summary>
-	/// XmlTableOperation: compile-level declaration; members are added from its callers.
+	/// Samples the XML document of the request (its URI, split at its repeat elements or xpath) to
+	/// "rowscandepth" rows (default 100) and pushes one item per column found: the child elements
+	/// and attributes of the rows, in the order first seen, as string columns with their path.
 	/// </summary>
 	internal class XmlTableOperation : RSBOperation
 	{
@@ -14,7 +18,70 @@ namespace SharePointConnector
 
 		public void Exec(RSBContext context)
 		{
-			throw new RSBException("XmlTableOperation", "Not supported.");
+			RSBItem item = context.GetInputItem();
+			XmlDocument document = DocumentFactory.Load(context, item, false);
+			int depth = StringUtil.Pl(item.GetAttr("rowscandepth"), 100);
+			List<string> names = new List<string>();
+			Dictionary<string, string> paths = new Dictionary<string, string>();
+			foreach (string repeat in Repeats(item))
+			{
+				string rowPath = DocumentFactory.ToXPath(repeat).TrimEnd('/');
+				int rows = 0;
+				foreach (XmlNode row in document.SelectNodes("/doc" + rowPath))
+				{
+					if (depth > 0 && rows++ >= depth)
+					{
+						break;
+					}
+					if (row.Attributes != null)
+					{
+						foreach (XmlAttribute attribute in row.Attributes)
+						{
+							Add(names, paths, attribute.Name, rowPath + "/@" + attribute.Name);
+						}
+					}
+					foreach (XmlNode child in row.ChildNodes)
+					{
+						if (child.NodeType == XmlNodeType.Element)
+						{
+							Add(names, paths, child.Name, rowPath + "/" + child.Name);
+						}
+					}
+				}
+			}
+			foreach (string name in names)
+			{
+				context.SetOutput("ColumnName", name);
+				context.SetOutput("SystemDataType", "string");
+				context.SetOutput("IsKey", "false");
+				context.SetOutput("IsReadOnly", "false");
+				context.SetOutput("other:xPath", paths[name]);
+				context.PushItem();
+			}
+		}
+
+		private static IEnumerable<string> Repeats(RSBItem item)
+		{
+			int count = item.GetAttrCount("repeatelement");
+			if (count == 0)
+			{
+				return StringUtil.wU(item.GetAttr("xpath"), true, ";");
+			}
+			List<string> repeats = new List<string>();
+			for (int i = 0; i < count; i++)
+			{
+				repeats.Add(item.GetAttr("repeatelement", i));
+			}
+			return repeats;
+		}
+
+		private static void Add(List<string> names, Dictionary<string, string> paths, string name, string path)
+		{
+			if (!paths.ContainsKey(name))
+			{
+				names.Add(name);
+				paths[name] = path;
+			}
 		}
 	}
 }

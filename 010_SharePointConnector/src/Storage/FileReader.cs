@@ -9,12 +9,12 @@ namespace SharePointConnector
 		{
 		}
 
-		public object g()
+		public dynamic g()
 		{
 			throw new System.NotImplementedException("FileReader.g");
 		}
 
-		public object k()
+		public dynamic k()
 		{
 			throw new System.NotImplementedException("FileReader.k");
 		}

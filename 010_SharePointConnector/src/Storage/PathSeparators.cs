@@ -1,28 +1,56 @@
+using System;
+using System.IO;
+
 namespace SharePointConnector
 {
 	/// <summary>
-	/// PathSeparators: compile-level declaration; members are added from its callers.
+	/// The local path separator, and a temporary file (M) the schema reader fills and later
+	/// removes (r), usable where a file name is expected.
 	/// </summary>
 	internal class PathSeparators
 	{
+		private readonly string path;
+
+		private PathSeparators(string path)
+		{
+			this.path = path;
+		}
+
+		/// <summary>The path it holds, where a file name is expected.</summary>
+		public static implicit operator string(PathSeparators value)
+		{
+			return value == null ? null : value.path;
+		}
+
+		public override string ToString()
+		{
+			return path;
+		}
+
+		/// <summary>The local directory separator.</summary>
 		public static char GetSeparator()
 		{
-			throw new System.NotImplementedException("PathSeparators.GetSeparator");
+			return Path.DirectorySeparatorChar;
 		}
 
 		public static string J()
 		{
-			throw new System.NotImplementedException("PathSeparators.J");
+			return Path.DirectorySeparatorChar.ToString();
 		}
 
-		public static SharePointConnector.PathSeparators M(string arg0, string arg1)
+		/// <summary>A new temporary file named prefix + a unique part + suffix.</summary>
+		public static PathSeparators M(string prefix, string suffix)
 		{
-			throw new System.NotImplementedException("PathSeparators.M");
+			return new PathSeparators(Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N") + suffix));
 		}
 
+		/// <summary>Removes the file.</summary>
 		public void r()
 		{
-			throw new System.NotImplementedException("PathSeparators.r");
+			if (File.Exists(path))
+			{
+				File.Delete(path);
+			}
 		}
 	}
 }

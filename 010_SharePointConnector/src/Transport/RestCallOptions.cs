@@ -5,6 +5,6 @@ namespace SharePointConnector
 	/// </summary>
 	internal static class RestCallOptions
 	{
-		public static object CallMode;
+		public static dynamic CallMode;
 	}
 }

@@ -76,7 +76,7 @@ namespace SharePointConnector
         public long YL() { return (long)(value - Epoch).TotalMilliseconds; }
         public long Yh() { return YL(); }
         public long TicksSince1970() { return (long)(value - Epoch).TotalSeconds; }
-        public long Yw() { return TicksSince1970(); }
+        public DateTime Yw() { return value; }
         public long h() { return value.Ticks; }
 
         public override string ToString() { return value.ToString("o", CultureInfo.InvariantCulture); }

@@ -16,6 +16,16 @@ namespace SharePointConnector
         {
         }
 
+        public ItemList(int capacity) : base(capacity)
+        {
+        }
+
+        /// <summary>Inserts the value at index (value first, as ListViewsOperation passes them).</summary>
+        public void Insert(object value, int index)
+        {
+            base.Insert(index, value);
+        }
+
         /// <summary>The number of items.</summary>
         public int mB() { return Count; }
         public int QG() { return Count; }

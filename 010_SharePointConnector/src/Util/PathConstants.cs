@@ -5,9 +5,15 @@ namespace SharePointConnector
 	/// </summary>
 	internal static class PathConstants
 	{
-		public static string e(string arg0, bool arg1)
+		/// <summary>An XPath in the form the XML readers compare: leading "/", no trailing "/".</summary>
+		public static string e(string xpath, bool rooted)
 		{
-			throw new System.NotImplementedException("PathConstants.e");
+			if (StringUtil.xw(xpath))
+			{
+				return xpath;
+			}
+			string p = xpath.Trim().TrimEnd('/');
+			return rooted && !p.StartsWith("/") ? "/" + p : p;
 		}
 
 		public static string f;

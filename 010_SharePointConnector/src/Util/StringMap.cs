@@ -17,6 +17,12 @@ namespace SharePointConnector
         {
         }
 
+        /// <summary>Whether the key (given untyped) is in the map.</summary>
+        public bool ContainsKey(object key)
+        {
+            return key is K && base.ContainsKey((K)key);
+        }
+
         /// <summary>Puts the value under the key, replacing any value it had; returns the value put.</summary>
         public virtual V Wu(K key, V value)
         {

@@ -13,6 +13,11 @@ namespace SharePointConnector
             return s.Substring(start, end - start);
         }
 
+        public static string Substring(string s, int start)
+        {
+            return s.Substring(start);
+        }
+
         public static string Substring(string s, int start, int end)
         {
             return F(s, start, end);

@@ -127,6 +127,8 @@ namespace SharePointConnector
         public static string ToStackTraceString(Exception ex) { return ex == null ? "" : ex.ToString(); }
         public static string ConvertToString(Exception ex) { return Td(ex); }
         public static string[] Tg(object[] values) { return Array.ConvertAll(values, v => v == null ? null : v.ToString()); }
+        public static string[] Tg(System.Collections.Generic.IEnumerable<string> values) { return System.Linq.Enumerable.ToArray(values); }
+        public static string[] Tg(string[] values) { return (string[])values.Clone(); }
         public static StringList<string> Tx(string[] values) { StringList<string> list = new StringList<string>(); foreach (string v in values) list.Add(v); return list; }
         public static ArnPairList<string> TY(string[] values) { return new ArnPairList<string>(values); }
 
@@ -351,7 +353,7 @@ namespace SharePointConnector
 
         public static string Jb(string format, string arg0, string arg1, string arg2) { return string.Format(format, arg0, arg1, arg2); }
 
-        public static bool q(SharePointConnector.StringList<string> arg0, object arg1, bool arg2)
+        public static string q(SharePointConnector.StringList<string> arg0, object arg1, bool arg2)
         {
             throw new System.NotImplementedException("StringUtil.q");
         }

@@ -11,5 +11,9 @@ namespace SharePointConnector
 		}
 
 		public bool f;
+		public string M()
+		{
+			throw new System.NotImplementedException("dEx.M");
+		}
 	}
 }

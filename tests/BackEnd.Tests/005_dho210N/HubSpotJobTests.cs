@@ -75,17 +75,18 @@ namespace BackEnd.Tests.dho210N
         public void SelectPagesThroughContactsAndPushesWhereIntoTheRequest()
         {
             var ids = Enumerable.Range(1, 5).Select(i => _f.Server.Add("contacts", "email", "page" + i + "@example.com", "firstname", "P" + i)).ToList();
-            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";Pagesize=2"))
+            // The rows have the columns the part's column handler gives (VID, the properties by their internal names).
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";Pagesize=2;UseDisplayNames=false"))
             {
-                var all = _f.Query(connection, "SELECT Id, email FROM Contacts WHERE firstname LIKE 'P%'");
-                Assert.Equal(ids, all.Rows.Cast<DataRow>().Select(r => (string)r["Id"]).Where(ids.Contains).ToList());
+                var all = _f.Query(connection, "SELECT VID, email FROM Contacts WHERE firstname LIKE 'P%'");
+                Assert.Equal(ids, all.Rows.Cast<DataRow>().Select(r => (string)r["VID"]).Where(ids.Contains).ToList());
                 Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /contacts/v1/lists/all/contacts/all?count=2&vidOffset="));
 
-                var byEmail = _f.Query(connection, "SELECT Id FROM Contacts WHERE email = 'page2@example.com'");
-                Assert.Equal(ids[1], Assert.Single(byEmail.Rows.Cast<DataRow>())["Id"]);
+                var byEmail = _f.Query(connection, "SELECT VID FROM Contacts WHERE email = 'page2@example.com'");
+                Assert.Equal(ids[1], Assert.Single(byEmail.Rows.Cast<DataRow>())["VID"]);
                 Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /contacts/v1/search/query?q=page2%40example.com&count=2"));
 
-                var one = _f.Query(connection, "SELECT email FROM Contacts WHERE Id = @id", "id", ids[3]);
+                var one = _f.Query(connection, "SELECT email FROM Contacts WHERE VID = @id", "id", ids[3]);
                 Assert.Equal("page4@example.com", Assert.Single(one.Rows.Cast<DataRow>())["email"]);
                 Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /contacts/v1/contact/vid/" + ids[3] + "/profile"));
             }
@@ -101,9 +102,10 @@ namespace BackEnd.Tests.dho210N
             _f.Server.Add("forms", "name", "Signup");
             using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
             {
-                Assert.Contains(_f.Query(connection, "SELECT * FROM Companies").Rows.Cast<DataRow>(), r => (string)r["Id"] == company && (string)r["name"] == "Acme");
-                Assert.Contains(_f.Query(connection, "SELECT * FROM Deals").Rows.Cast<DataRow>(), r => (string)r["Id"] == deal && (string)r["dealname"] == "Big deal");
-                Assert.Contains(_f.Query(connection, "SELECT * FROM Tickets").Rows.Cast<DataRow>(), r => (string)r["Id"] == ticket && (string)r["subject"] == "Broken");
+                // Companies, deals and tickets have the part's columns: their keys, the properties by their display names.
+                Assert.Contains(_f.Query(connection, "SELECT * FROM Companies").Rows.Cast<DataRow>(), r => (string)r["CompanyId"] == company && (string)r["Name"] == "Acme");
+                Assert.Contains(_f.Query(connection, "SELECT * FROM Deals").Rows.Cast<DataRow>(), r => (string)r["DealId"] == deal && (string)r["Deal Name"] == "Big deal");
+                Assert.Contains(_f.Query(connection, "SELECT * FROM Tickets").Rows.Cast<DataRow>(), r => (string)r["Id"] == ticket && (string)r["Ticket name"] == "Broken");
                 Assert.Contains(_f.Query(connection, "SELECT * FROM Engagements").Rows.Cast<DataRow>(), r => (string)r["Id"] == engagement && (string)r["body"] == "Called");
                 Assert.Contains(_f.Query(connection, "SELECT name FROM Forms").Rows.Cast<DataRow>(), r => (string)r["name"] == "Signup");
             }
@@ -159,6 +161,7 @@ namespace BackEnd.Tests.dho210N
             {
                 var tables = connection.GetSchema("Tables").Rows.Cast<DataRow>().Select(r => (string)r["TABLE_NAME"]).ToList();
                 Assert.Contains("Contacts", tables);
+                Assert.Contains("ContactsInList", tables);
                 Assert.Contains("Engagements", tables);
                 var columns = connection.GetSchema("Columns", new[] { null, null, "Deals" }).Rows.Cast<DataRow>().ToList();
                 // The part's column handler: the key first, the properties under their display names, numbers as double.
@@ -166,6 +169,22 @@ namespace BackEnd.Tests.dho210N
                 Assert.True((bool)columns[0]["IS_KEY"]);
                 Assert.Contains(columns, r => (string)r["COLUMN_NAME"] == "Amount" && (string)r["DATA_TYPE"] == "double");
                 Assert.All(columns, r => Assert.Equal("Deals", r["TABLE_NAME"]));
+            }
+        }
+
+        [Fact]
+        public void TheV3SchemaListsTheCrmObjectsTheirAssociationsAndTheCustomObjects()
+        {
+            _f.Server.AddSchema("boat", "Boats");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";Schema=HubSpotV3"))
+            {
+                var tables = connection.GetSchema("Tables").Rows.Cast<DataRow>().ToList();
+                var names = tables.Select(r => (string)r["TABLE_NAME"]).ToList();
+                Assert.Contains("contacts", names);
+                Assert.Contains("ContactAssociations", names);
+                Assert.Contains("boats__c", names);
+                Assert.DoesNotContain("Engagements", names);
+                Assert.All(tables, r => Assert.Equal("HubSpotV3", r["TABLE_SCHEMA"]));
             }
         }
 

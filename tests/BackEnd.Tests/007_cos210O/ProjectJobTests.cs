@@ -150,6 +150,7 @@ namespace BackEnd.Tests.cos210O {
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
         Assert.Equal(new[] { "Bridge", "Tunnel" }, Select(conn, "SELECT Name FROM Projects WHERE StartDate IS NULL", "Name"));
         Assert.Equal(new[] { "Canal" }, Select(conn, "SELECT Name FROM Projects WHERE StartDate IS NOT NULL AND Name = 'Canal'", "Name"));
+        Assert.Equal(new[] { "Tunnel" }, Select(conn, "SELECT Name FROM Projects WHERE StartDate IS NULL LIMIT 1 OFFSET 1", "Name"));
       }
       Assert.Contains(f.Server.Requests, r => r.StartsWith("GET /sites/pwa/_api/ProjectServer/Projects?$select=") && r.Contains("$filter=Name eq 'Canal'"));
     }
@@ -181,6 +182,46 @@ namespace BackEnd.Tests.cos210O {
       List<string> writes = f.Server.Requests.Where(r => !r.StartsWith("GET") && r.Contains("ProjectServer")).ToList();
       Assert.Equal(new[] { "POST " + project + "/checkOut()", "PATCH " + project + "/Draft", "POST " + project + "/Draft/publish(false)", "POST " + project + "/Draft/checkIn(true)" }, writes);
       Assert.Equal("Bridge 2", f.Server.Find("Projects", f.ProjectId)["Name"]);
+      Assert.Equal(false, f.Server.Find("Projects", f.ProjectId)["IsCheckedOut"]);
+    }
+
+    [Fact]
+    public void BatchInsert_FromATemporaryTable_WritesEachRowInOneCheckOut() {
+      f.Server.Sets["Tasks"] = new List<Dictionary<string, object>>();
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        IDataAccess access = ((Kz)conn.DataConnection).Bq();
+        foreach (string name in new[] { "Piers", "Deck" }) {
+          access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Tasks#TEMP (ProjectId, Name) VALUES ('" + f.ProjectId + "', '" + name + "')"))), null, 0);
+        }
+        access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Tasks (ProjectId, Name) SELECT ProjectId, Name FROM Tasks#TEMP"))), null, 0);
+        // A table outside any project takes its batch the same way, without a check-out.
+        f.Server.Sets["EnterpriseResources"] = new List<Dictionary<string, object>>();
+        access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO EnterpriseResources#TEMP (Name, Email) VALUES ('Ann', 'ann@contoso.example')"))), null, 0);
+        access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO EnterpriseResources (Name, Email) SELECT Name, Email FROM EnterpriseResources#TEMP"))), null, 0);
+      }
+      Assert.Equal("ann@contoso.example", Assert.Single(f.Server.Sets["EnterpriseResources"])["Email"]);
+      Assert.Equal(new[] { "Piers", "Deck" }, f.Server.Sets["Tasks"].Select(t => (string)t["Name"]).ToArray());
+      Assert.All(f.Server.Sets["Tasks"], t => Assert.Equal(f.ProjectId, t["ProjectId"]));
+      string project = "/sites/pwa/_api/ProjectServer/Projects(guid'" + f.ProjectId + "')";
+      List<string> writes = f.Server.Requests.Where(r => !r.StartsWith("GET") && r.Contains("ProjectServer")).ToList();
+      Assert.Equal(new[] { "POST " + project + "/checkOut()", "POST " + project + "/Draft/Tasks", "POST " + project + "/Draft/Tasks", "POST " + project + "/Draft/publish(false)", "POST " + project + "/Draft/checkIn(true)", "POST /sites/pwa/_api/ProjectServer/EnterpriseResources" }, writes);
+    }
+
+    [Fact]
+    public void BatchUpdateAndDelete_FromATemporaryTable() {
+      string piers = (string)f.Server.Add("Tasks", "Name", "Piers", "ProjectId", f.ProjectId)["Id"];
+      string deck = (string)f.Server.Add("Tasks", "Name", "Deck", "ProjectId", f.ProjectId)["Id"];
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        IDataAccess access = ((Kz)conn.DataConnection).Bq();
+        access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Tasks#TEMP (ProjectId, Id, Name) VALUES ('" + f.ProjectId + "', '" + piers + "', 'Piers 2')"))), null, 0);
+        access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("UPDATE Tasks (ProjectId, Id, Name) SELECT ProjectId, Id, Name FROM Tasks#TEMP"))), null, 0);
+        access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Tasks#TEMP (ProjectId, Id) VALUES ('" + f.ProjectId + "', '" + deck + "')"))), null, 0);
+        access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("DELETE FROM Tasks SELECT ProjectId, Id FROM Tasks#TEMP"))), null, 0);
+      }
+      Assert.Equal("Piers 2", Assert.Single(f.Server.Sets["Tasks"])["Name"]);
+      string project = "/sites/pwa/_api/ProjectServer/Projects(guid'" + f.ProjectId + "')";
+      Assert.Contains("PATCH " + project + "/Draft/Tasks(guid'" + piers + "')", f.Server.Requests);
+      Assert.Contains("DELETE " + project + "/Draft/Tasks(guid'" + deck + "')", f.Server.Requests);
       Assert.Equal(false, f.Server.Find("Projects", f.ProjectId)["IsCheckedOut"]);
     }
 

@@ -103,6 +103,22 @@ namespace BackEnd.Tests.cos210O {
     }
 
     [Fact]
+    public void BatchInsert_RowsOfTwoProjectsOrWithoutATemporaryTable_AreRefused() {
+      string tunnel = (string)f.Server.Sets["Projects"][1]["Id"];
+      f.Server.Sets["Tasks"] = new System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>>();
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        Exception none = Assert.ThrowsAny<Exception>(() => { Execute(conn, "INSERT INTO Tasks (ProjectId, Name) SELECT ProjectId, Name FROM Tasks#TEMP"); });
+        Assert.Contains("holds no rows", none.Message + (none.InnerException == null ? "" : none.InnerException.Message));
+        Execute(conn, "INSERT INTO Tasks#TEMP (ProjectId, Name) VALUES ('" + f.ProjectId + "', 'Piers')");
+        Execute(conn, "INSERT INTO Tasks#TEMP (ProjectId, Name) VALUES ('" + tunnel + "', 'Bore')");
+        Exception two = Assert.ThrowsAny<Exception>(() => { Execute(conn, "INSERT INTO Tasks (ProjectId, Name) SELECT ProjectId, Name FROM Tasks#TEMP"); });
+        Assert.Contains("should be the same", two.Message + (two.InnerException == null ? "" : two.InnerException.Message));
+      }
+      Assert.Empty(f.Server.Sets["Tasks"]);
+      Assert.DoesNotContain(f.Server.Requests, r => r.Contains("checkOut()"));
+    }
+
+    [Fact]
     public void Slicer_LeavesQueriesWhoseProjectIsGivenByTheConnection() {
       string tunnel = (string)f.Server.Sets["Projects"][1]["Id"];
       f.Server.Add("Tasks", "Name", "Piers", "ProjectId", f.ProjectId);

@@ -38,15 +38,17 @@ namespace BackEnd.Tests.SharePointConnector
         }
 
         [Theory]
-        [InlineData("people.json", "JSON", "$.people")]
-        [InlineData("people.xml", "XML", "/people/row")]
-        public void SelectReadsTheDocumentOverHttp(string resource, string format, string xpath)
+        [InlineData("people.json", "JSON", "$.people", "people")]
+        [InlineData("people.xml", "XML", "/people/row", "row")]
+        public void SelectReadsTheDocumentOverHttp(string resource, string format, string xpath, string table)
         {
+            // The table is named after the repeat element of the path: "people" in $.people, "row"
+            // in /people/row.
             using (var server = RestFixture.Server())
             {
                 CoreConnection core = RestFixture.Open("URI=" + server.Url + resource + ";Format=" + format + ";XPath=" + xpath);
-                Assert.Equal(Enumerable.Range(1, 5).Select(i => "Person " + i), Names(core, "SELECT * FROM people"));
-                Assert.Equal(new[] { "Person 2", "Person 3" }, Names(core, "SELECT name FROM people LIMIT 2 OFFSET 1"));
+                Assert.Equal(Enumerable.Range(1, 5).Select(i => "Person " + i), Names(core, "SELECT * FROM " + table));
+                Assert.Equal(new[] { "Person 2", "Person 3" }, Names(core, "SELECT name FROM " + table + " LIMIT 2 OFFSET 1"));
             }
         }
 

@@ -63,6 +63,78 @@ namespace BackEnd.Tests.ClusterFailover
         }
 
         [Fact]
+        public void InitiateOAuthGetsAndRefreshesTheToken()
+        {
+            Func<string, string, IDataConnection> open = (initiate, refreshToken) =>
+            {
+                var c = new ClusterConnection2(ProviderSettings.CreateConnection("ado"));
+                c.SetConnectionProperty("Server", server.Host);
+                c.SetConnectionProperty("Port", server.Port.ToString());
+                c.SetConnectionProperty("InitiateOAuth", initiate);
+                c.SetConnectionProperty("OAuthClientId", XeroStandIn.ClientId);
+                c.SetConnectionProperty("OAuthClientSecret", XeroStandIn.ClientSecret);
+                c.SetConnectionProperty("OAuthRefreshToken", refreshToken);
+                XeroDataAccessFactory.CreateDataAccess(c, DataAccessOptions.EnhancedQuery).Connect();
+                return c;
+            };
+            var first = open("GETANDREFRESH", null);
+            string refreshToken = first.GetConnectionProperty("OAuthRefreshToken");
+            Assert.False(string.IsNullOrEmpty(first.GetConnectionProperty("OAuthAccessToken")));
+            Assert.Equal("1800", first.GetConnectionProperty("OAuthExpiresIn"));
+
+            var second = open("REFRESH", refreshToken);
+            Assert.NotEqual(refreshToken, second.GetConnectionProperty("OAuthRefreshToken"));
+            Assert.NotEqual(first.GetConnectionProperty("OAuthAccessToken"), second.GetConnectionProperty("OAuthAccessToken"));
+
+            // The used refresh token is refused, and REFRESH without one asks for it.
+            Assert.Contains("invalid_grant", Assert.ThrowsAny<Exception>(() => open("REFRESH", refreshToken)).Message);
+            Assert.Contains("OAuthRefreshToken", Assert.ThrowsAny<Exception>(() => open("REFRESH", null)).Message);
+        }
+
+        [Fact]
+        public void WithoutServerTheApiHostsAreReachedThroughTheProxy()
+        {
+            AddContact("Ann", "ann@example.org");
+            using (var proxy = new XeroProxy(server, Certificate()))
+            {
+                var c = new ClusterConnection2(ProviderSettings.CreateConnection("ado"));
+                c.SetConnectionProperty("ProxyServer", "127.0.0.1");
+                c.SetConnectionProperty("ProxyPort", proxy.Port.ToString());
+                c.SetConnectionProperty("SSLServerCert", "*");
+                c.SetConnectionProperty("InitiateOAuth", "GETANDREFRESH");
+                c.SetConnectionProperty("OAuthClientId", XeroStandIn.ClientId);
+                c.SetConnectionProperty("OAuthClientSecret", XeroStandIn.ClientSecret);
+                c.SetConnectionProperty("Tenant", server.TenantId);
+                var viaProxy = XeroDataAccessFactory.CreateDataAccess(c, DataAccessOptions.EnhancedQuery);
+                viaProxy.Connect();
+                var result = viaProxy.ExecuteQuery(viaProxy.CreateStatement(new SQLQuery(SqlParser.Parse("SELECT Name FROM Contacts"))), null, -1);
+
+                Assert.Equal(new[] { "Ann" }, Rows(result).Select(r => (string)r[0]));
+                Assert.Equal(new[] { "identity.xero.com", "api.xero.com" }, proxy.Connected.Distinct());
+            }
+        }
+
+        /// <summary>A self-signed certificate (made with openssl) for the proxy to end TLS with.</summary>
+        private static System.Security.Cryptography.X509Certificates.X509Certificate2 Certificate()
+        {
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "xero-proxy-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(folder);
+            foreach (string arguments in new[] {
+                "req -x509 -newkey rsa:2048 -keyout key.pem -out cert.pem -days 1 -nodes -subj /CN=api.xero.com",
+                "pkcs12 -export -out proxy.pfx -inkey key.pem -in cert.pem -passout pass:pw -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1" })
+            {
+                var start = new System.Diagnostics.ProcessStartInfo("openssl", arguments) { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true };
+                using (var process = System.Diagnostics.Process.Start(start))
+                {
+                    process.StandardError.ReadToEnd();
+                    process.WaitForExit();
+                    Assert.Equal(0, process.ExitCode);
+                }
+            }
+            return new System.Security.Cryptography.X509Certificates.X509Certificate2(System.IO.Path.Combine(folder, "proxy.pfx"), "pw");
+        }
+
+        [Fact]
         public void SelectSendsTheFilterAndReadsEveryPage()
         {
             for (int i = 0; i < 130; i++)
@@ -81,6 +153,23 @@ namespace BackEnd.Tests.ClusterFailover
         }
 
         [Fact]
+        public void AggregatesAreComputedOnTheClient()
+        {
+            AddContact("Bob", "bob1@example.org");
+            AddContact("Bob", "bob2@example.org");
+            AddContact("Ann", "ann@example.org");
+
+            Assert.Equal(3L, Rows(Run("SELECT COUNT(*) FROM Contacts"))[0][0]);
+            Assert.Equal(0L, Rows(Run("SELECT COUNT(*) FROM Contacts WHERE Name = 'Eve'"))[0][0]);
+
+            var result = Run("SELECT Name, COUNT(EmailAddress) AS Mails, MAX(EmailAddress) FROM Contacts GROUP BY Name ORDER BY Name");
+            Assert.Equal("Mails", result.GetMetadata()[1].GetColumnAlias());
+            var rows = Rows(result);
+            Assert.Equal(new object[] { "Ann", 1L, "ann@example.org" }, rows[0]);
+            Assert.Equal(new object[] { "Bob", 2L, "bob2@example.org" }, rows[1]);
+        }
+
+        [Fact]
         public void ChangedSinceIsAskedOfTheApi()
         {
             AddContact("Old", "old@example.org");
@@ -91,6 +180,25 @@ namespace BackEnd.Tests.ClusterFailover
             var plain = XeroDataAccessFactory.CreateDataAccess(connection, DataAccessOptions.Default);
             var result = plain.ExecuteQuery(plain.CreateStatement(new SQLQuery(SqlParser.Parse("SELECT * FROM Contacts WHERE UpdatedDateUTC > '2020-01-01'"))), null, -1);
             Assert.Equal(new[] { "New" }, Rows(result).Select(r => (string)r[Array.FindIndex(result.GetMetadata(), c => c.GetColumnName() == "Name")]));
+        }
+
+        [Fact]
+        public void SeparatelyFilteredColumnsAreSentAsTheApiListParameters()
+        {
+            server.Add("Invoices", new Dictionary<string, string> { { "InvoiceNumber", "INV-1" }, { "Status", "DRAFT" } });
+            server.Add("Invoices", new Dictionary<string, string> { { "InvoiceNumber", "INV-2" }, { "Status", "PAID" } });
+            server.Add("Invoices", new Dictionary<string, string> { { "InvoiceNumber", "INV-3" }, { "Status", "PAID" } });
+
+            // Without enhanced SQL only the API filters: Statuses and InvoiceNumbers must reach it.
+            var plain = XeroDataAccessFactory.CreateDataAccess(connection, DataAccessOptions.Default);
+            Func<string, IEnumerable<string>> numbers = sql =>
+            {
+                var result = plain.ExecuteQuery(plain.CreateStatement(new SQLQuery(SqlParser.Parse(sql))), null, -1);
+                int at = Array.FindIndex(result.GetMetadata(), c => c.GetColumnName() == "InvoiceNumber");
+                return Rows(result).Select(r => (string)r[at]).OrderBy(n => n);
+            };
+            Assert.Equal(new[] { "INV-2", "INV-3" }, numbers("SELECT * FROM Invoices WHERE Status = 'PAID'"));
+            Assert.Equal(new[] { "INV-3" }, numbers("SELECT * FROM Invoices WHERE Status = 'PAID' AND InvoiceNumber = 'INV-3'"));
         }
 
         [Fact]

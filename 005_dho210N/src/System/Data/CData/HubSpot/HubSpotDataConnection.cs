@@ -14,8 +14,9 @@ namespace System.Data.CData.HubSpot {
   /// <summary>
   /// The HubSpot data connection. The stored procedures, and INSERT, UPDATE and DELETE on the
   /// tables whose columns the part's column handler (FzH) gives (Contacts, Companies, Deals,
-  /// Tickets), run through the part's own handlers (Handle), as do those tables' columns. The
-  /// rest runs here as calls on the addresses that HubSpotApi maps for each table (list with its
+  /// Tickets), run through the part's own handlers (Handle), as do those tables' columns and the
+  /// table lists (FzE; LtQ for the HubSpotV3 schema); a SELECT on those tables gives the rows in
+  /// the handler's columns (ColumnRows). The rest runs here as calls on the addresses that HubSpotApi maps for each table (list with its
   /// paging and page size, read by id, create, update, delete, batch delete), with the tables and
   /// the other columns read from the CRM v3 object schemas and properties.
   /// Requests carry the API key as hapikey, or the OAuth token as a bearer token; they go through
@@ -354,7 +355,7 @@ namespace System.Data.CData.HubSpot {
         else
           ReadPages(list, limit, records);
       }
-      DataTable result = Rows(table, records);
+      DataTable result = DescribedByHandler.Contains(TableName(table)) ? ColumnRows(table, records) : Rows(table, records);
       SqlConditionNode where = select.GetCriteria();
       foreach (DataRow row in result.Rows.Cast<DataRow>().ToList())
         if (!Matches(row, where))
@@ -485,6 +486,32 @@ namespace System.Data.CData.HubSpot {
     }
 
     /// <summary>One row per record: its scalar members and its properties (v1/v2 {"value": ...} or v3 plain values).</summary>
+    /// <summary>
+    /// The records as rows of the columns the part's column handler (FzH) gives the table: each
+    /// column read at its relative path ("/vid", "/properties/email/value"), else at its
+    /// alternative one; a nested value (an aggregate) as its JSON text.
+    /// </summary>
+    private DataTable ColumnRows(string table, List<JObject> records) {
+      ColumnInfo[] columns = dho210N.gg.X(this, TableName(table)).I();
+      DataTable result = new DataTable(TableName(table));
+      foreach (ColumnInfo c in columns)
+        result.Columns.Add(c.GetColumnName(), typeof(string));
+      foreach (JObject record in records) {
+        DataRow row = result.NewRow();
+        foreach (ColumnInfo c in columns) {
+          JToken found = null;
+          foreach (string path in new[] { c.GetExtraInfo("other:relativexpath"), c.GetExtraInfo("other:alternativerelativexpath") }) {
+            if (found == null && !string.IsNullOrEmpty(path))
+              found = record.SelectToken(string.Join(".", path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Select(step => "['" + step + "']")));
+          }
+          if (found != null && found.Type != JTokenType.Null)
+            row[c.GetColumnName()] = found is JValue ? Convert.ToString(((JValue)found).Value, Globalization.CultureInfo.InvariantCulture) : found.ToString(Newtonsoft.Json.Formatting.None);
+        }
+        result.Rows.Add(row);
+      }
+      return result;
+    }
+
     private static DataTable Rows(string table, List<JObject> records) {
       DataTable result = new DataTable(TableName(table));
       List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
@@ -799,15 +826,30 @@ namespace System.Data.CData.HubSpot {
       return EvdeFen.Script.ScriptDocument.Parse("SharedColumnsInternal", File.ReadAllText(file)).Info.Attrs;
     }
 
-    /// <summary>The mapped tables, then the custom objects of /crm-object-schemas/v3/schemas.</summary>
+    /// <summary>
+    /// The tables of the connection's schema. HubSpotV3: those the part's v3 table lister (LtQ)
+    /// gives, the standard CRM objects and the custom objects of /crm-object-schemas/v3/schemas.
+    /// HubSpot: those of the part's table lister (FzE), then the other mapped tables, then the
+    /// custom objects.
+    /// </summary>
     private DataTable TablesSchema() {
       DataTable result = new DataTable(DSMetaDataCollections.TABLES);
       result.Columns.Add("TABLE_CATALOG", typeof(string));
       result.Columns.Add("TABLE_SCHEMA", typeof(string));
       result.Columns.Add("TABLE_NAME", typeof(string));
       result.Columns.Add("TABLE_TYPE", typeof(string));
+      bool v3 = string.Equals(GetSchemaName(), "HubSpotV3", StringComparison.OrdinalIgnoreCase);
+      DataTable listed = Handle(v3 ? (object)new dho210N.LtQ() : new dho210N.FzE(), null, DSMetaDataCollections.TABLES, new dho210N.FPF());
+      string nameColumn = v3 ? "TableName" : "tablename";
+      HashSet<string> names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+      foreach (DataRow row in listed.Rows)
+        if (names.Add((string)row[nameColumn]))
+          result.Rows.Add(HubSpotDriverInfo.dataSource, GetSchemaName(), (string)row[nameColumn], "TABLE");
+      if (v3)
+        return result;
       foreach (string[] t in Tables)
-        result.Rows.Add(HubSpotDriverInfo.dataSource, "HubSpot", t[0], "TABLE");
+        if (names.Add(t[0]))
+          result.Rows.Add(HubSpotDriverInfo.dataSource, "HubSpot", t[0], "TABLE");
       JToken reply = Request("GET", ApiBase + "/crm-object-schemas/v3/schemas", null);
       foreach (JToken schema in Select(reply, "/json/results/[]")) {
         string name = (string)(schema["name"] ?? schema["labels"]?["plural"]);
