@@ -282,6 +282,8 @@ namespace SharePointConnector
 			this.PushSchema(context);
 		}
 
+		void IJsonOperation.xH(RSBContext context) { OnRowStart(context); }
+
 		public void OnRowStart(RSBContext context)
 		{
 			this.ScanRow(context);
@@ -692,6 +694,8 @@ namespace SharePointConnector
 				context.PushItem ();
 			}
 		}
+
+		void IJsonOperation.xH(RSBContext context) { ProcessRowStart(context); }
 
 		public void ProcessRowStart (RSBContext context)
 		{

@@ -275,6 +275,8 @@ namespace SharePointConnector
 				return result;
 			}
 
+			void IJsonOperation.xH(RSBContext context) { OnEntry(context); }
+
 			public void OnEntry(RSBContext context)
 			{
 				RSSBus.RSBItem item = context.GetOutputItem();

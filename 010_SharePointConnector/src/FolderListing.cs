@@ -84,6 +84,8 @@ namespace SharePointConnector
     /// Called for the page object and for each entry. Records without a .tag (the page object
     /// itself) only update the cursor and has_more and are not added as files.
     /// </summary>
+    void IJsonOperation.xH(RSBContext context) { ProcessPage(context); }
+
     public void ProcessPage(RSBContext context)
     {
       RSBItem outputItem = context.GetOutputItem();

@@ -229,6 +229,8 @@ namespace SharePointConnector {
       }
     }
 
+    void IJsonOperation.xH(RSSBus.RSBContext ctxt) { OnRowOutput(ctxt); }
+
     public void OnRowOutput(RSSBus.RSBContext ctxt) {
       finishRow(ctxt);
     }

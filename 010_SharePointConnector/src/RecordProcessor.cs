@@ -71,6 +71,8 @@ namespace SharePointConnector
 			}
 		}
 
+		void IJsonOperation.xH(RSSBus.RSBContext context) { AdvanceRow(context); }
+
 		public void AdvanceRow(RSSBus.RSBContext context)
 		{
 			// The counter is raised before each push, so f equals the number of rows pushed.

@@ -85,6 +85,11 @@ namespace SharePointConnector
 			}
 		}
 
+		public int GetPagingType()
+		{
+			return myPager == null ? 0 : myPager.GetPagingType();
+		}
+
 		public bool HasMorePages(RSBItem b)
 		{
 			bool c;
@@ -1107,7 +1112,9 @@ namespace SharePointConnector
 					b = "xmlproviderGet";
 				}
 
-				Context.Call(this.ResolveOperation(b), this.RequestItem);
+				HttpAdoPager pager = new HttpAdoPager(this.RequestItem, Context);
+				pager.ApplyPaging(this.RequestItem, Context);
+				Context.Call(this.ResolveOperation(b), this.RequestItem, new PagedRowSink(pager, Context));
 			}
 			else
 			{

@@ -74,6 +74,8 @@ namespace SharePointConnector
 
         #region IJsonOperation members
 
+        void IJsonOperation.xH(RSBContext obj) { ProcessOutput(obj); }
+
         public void ProcessOutput(RSBContext obj)
         {
             RSSBus.RSBItem item = obj.GetOutputItem();

@@ -92,7 +92,12 @@ namespace EvdeFen.Sql
             get { return items[index]; }
         }
 
-        public IEnumerator<QueryParameter> GetEnumerator()
+        public SqlCollectionEnum<QueryParameter> GetEnumerator()
+        {
+            return new SqlCollectionEnum<QueryParameter>(items);
+        }
+
+        IEnumerator<QueryParameter> IEnumerable<QueryParameter>.GetEnumerator()
         {
             return items.GetEnumerator();
         }

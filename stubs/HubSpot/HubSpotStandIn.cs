@@ -251,6 +251,12 @@ namespace Stubs.HubSpot
 
         private List<JObject> Props(string objectType)
         {
+            // A custom object is named by its objectTypeId, its name or its fully qualified name.
+            var schema = _schemas.FirstOrDefault(x => (string)x["name"] == objectType || (string)x["fullyQualifiedName"] == objectType);
+            if (schema != null)
+            {
+                objectType = (string)schema["objectTypeId"];
+            }
             List<JObject> list;
             if (!_properties.TryGetValue(objectType, out list))
             {
@@ -350,7 +356,11 @@ namespace Stubs.HubSpot
                 foreach (string pair in target.Substring(q + 1).Split('&').Where(p => p.Length > 0))
                 {
                     int eq = pair.IndexOf('=');
-                    query[Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq))] = eq < 0 ? "" : Uri.UnescapeDataString(pair.Substring(eq + 1).Replace('+', ' '));
+                    string name = Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq));
+                    string value = eq < 0 ? "" : Uri.UnescapeDataString(pair.Substring(eq + 1).Replace('+', ' '));
+                    // The batch reads repeat their key (vid=1&vid=2, email=a&email=b): kept as one comma list.
+                    string earlier;
+                    query[name] = (name == "vid" || name == "email") && query.TryGetValue(name, out earlier) ? earlier + "," + value : value;
                 }
             }
             Requests.Enqueue(requestLine[0] + " " + target);
@@ -801,6 +811,33 @@ namespace Stubs.HubSpot
                 var page = Page(found, query, "vidOffset", out more);
                 return new JObject { ["contacts"] = new JArray(page.Select(render)), ["has-more"] = more, ["vid-offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id), ["total"] = found.Count };
             }
+            // /contacts/v1/contact/emails/batch?email=... and /contacts/v1/contact/vids/batch?vid=...:
+            // the contacts found, keyed by vid.
+            if (s.Length == 5 && s[2] == "contact" && (s[3] == "emails" || s[3] == "vids") && s[4] == "batch" && method == "GET")
+            {
+                string wanted;
+                query.TryGetValue(s[3] == "emails" ? "email" : "vid", out wanted);
+                var keys = (wanted ?? "").Split(',').Where(k => k.Length > 0).ToList();
+                var reply = new JObject();
+                foreach (var r in List("contacts"))
+                {
+                    string email;
+                    r.Properties.TryGetValue("email", out email);
+                    if (s[3] == "vids" ? keys.Contains(r.Id) : keys.Any(k => string.Equals(k, email, StringComparison.OrdinalIgnoreCase)))
+                    {
+                        reply[r.Id] = render(r);
+                    }
+                }
+                return reply;
+            }
+            // /contacts/v1/contact: GET lists the contacts as the part's SELECT reads them (the
+            // address its handlers name for the table, also the one contacts are created at).
+            if (s.Length == 3 && s[2] == "contact" && method == "GET")
+            {
+                bool more;
+                var page = Page(List("contacts"), query, "vidOffset", out more);
+                return new JObject { ["contacts"] = new JArray(page.Select(render)), ["has-more"] = more, ["vid-offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
+            }
             // /contacts/v1/contact
             if (s.Length == 3 && s[2] == "contact" && method == "POST")
             {
@@ -846,7 +883,8 @@ namespace Stubs.HubSpot
             {
                 return render(Create(objectType, body));
             }
-            if (tail == "paged" && method == "GET")
+            // The base address lists as /paged does: the address the part's SELECT reads the table at.
+            if ((tail == "paged" || tail == null) && method == "GET")
             {
                 bool more;
                 var page = Page(List(objectType), query, "offset", out more);
@@ -914,7 +952,8 @@ namespace Stubs.HubSpot
                 return new JObject { ["engagement"] = engagement, ["metadata"] = metadata };
             };
             string tail = s.Length > 3 ? s[3] : null;
-            if (tail == "paged" && method == "GET")
+            // The base address lists as /paged does: the address the part's SELECT reads the table at.
+            if ((tail == "paged" || tail == null) && method == "GET")
             {
                 bool more;
                 var page = Page(List("engagements"), query, "offset", out more);

@@ -56,7 +56,7 @@ namespace Stubs.Jira {
             Url = "http://127.0.0.1:" + port;
             _listener.Prefixes.Add(Url + "/");
             _listener.Start();
-            foreach (var name in new[] { "project", "user", "field", "board", "sprint", "filter", "issuetype", "role", "dashboard", "priority", "status", "resolution", "version", "component", "attachment", "worklog", "timetracking" }) {
+            foreach (var name in new[] { "project", "user", "field", "board", "sprint", "filter", "issuetype", "role", "dashboard", "priority", "status", "resolution", "version", "component", "attachment", "worklog", "timetracking", "epic" }) {
                 Collections[name] = new List<JObject>();
             }
             Collections["user"].Add(new JObject { ["key"] = User, ["name"] = User, ["accountId"] = "acc-1", ["displayName"] = "Administrator", ["emailAddress"] = "admin@example.test", ["active"] = true, ["timeZone"] = "UTC" });
@@ -429,7 +429,7 @@ namespace Stubs.Jira {
                 return Page(Collections["project"], Int(query["startAt"], 0), Int(query["maxResults"], 50));
             }
             if (parts[0] == "board" && parts.Length == 3 && parts[2] == "sprint") {
-                var sprints = Collections["sprint"].Where(s => (string)s["originBoardId"] == parts[1]).ToList();
+                var sprints = Collections["sprint"].Where(s => (string)s["originBoardId"] == parts[1] && (query["state"] == null || query["state"].Split(',').Contains((string)s["state"]))).ToList();
                 return Page(sprints, Int(query["startAt"], 0), Int(query["maxResults"], 50));
             }
             if ((parts[0] == "board" || parts[0] == "sprint") && parts.Length == 3 && parts[2] == "issue") {
@@ -437,6 +437,23 @@ namespace Stubs.Jira {
                 var matches = Issues.Where(i => (string)i["fields"][field] == parts[1]).ToList();
                 var page = Search(query["jql"], Int(query["startAt"], 0), Int(query["maxResults"], 50), matches);
                 return page;
+            }
+            if (parts[0] == "board" && parts.Length == 3 && parts[2] == "epic") {
+                var epics = Collections["epic"].Where(e => (string)e["boardId"] == parts[1]).ToList();
+                return Page(epics, Int(query["startAt"], 0), Int(query["maxResults"], 50));
+            }
+            if (parts[0] == "board" && parts.Length == 3 && parts[2] == "configuration") {
+                var board = Collections["board"].FirstOrDefault(b => (string)b["id"] == parts[1]) ?? throw Error(404, "The board '" + parts[1] + "' does not exist.");
+                return new JObject { ["id"] = board["id"], ["name"] = board["name"], ["type"] = board["type"], ["filter"] = new JObject { ["id"] = board["filterId"] } };
+            }
+            if (rest == "filter/search") {
+                // The hosted edition's filter search: by filterName (a part of the name) and accountId (the owner).
+                var filters = Collections["filter"].Where(f => (query["filterName"] == null || ((string)f["name"] ?? "").IndexOf(query["filterName"], StringComparison.OrdinalIgnoreCase) >= 0)
+                    && (query["accountId"] == null || (string)f["owner"]?["accountId"] == query["accountId"])).ToList();
+                return Page(filters, Int(query["startAt"], 0), Int(query["maxResults"], 50));
+            }
+            if (rest == "filter/favourite") {
+                return new JArray(Collections["filter"].Where(f => (bool?)f["favourite"] == true));
             }
             if (Collections.ContainsKey(parts[0])) {
                 return Resource(method, parts, json, query, rest.StartsWith("board") || rest.StartsWith("sprint"), out status);
@@ -462,7 +479,11 @@ namespace Stubs.Jira {
                     return record;
                 }
                 if (agile) {
-                    return Page(list, Int(query["startAt"], 0), Int(query["maxResults"], 50));
+                    // The Agile lists take their filters as parameters (name, type, state, projectKeyOrId).
+                    var matches = list.Where(r => query.AllKeys.Where(k => k != null && k != "startAt" && k != "maxResults").All(k =>
+                        k == "projectKeyOrId" ? (string)r["location"]?["projectKey"] == query[k] || (string)r["location"]?["projectId"] == query[k]
+                        : string.Equals((string)r.Properties().FirstOrDefault(p => p.Name.Equals(k, StringComparison.OrdinalIgnoreCase))?.Value, query[k], StringComparison.OrdinalIgnoreCase))).ToList();
+                    return Page(matches, Int(query["startAt"], 0), Int(query["maxResults"], 50));
                 }
                 return new JArray(list);
             }

@@ -3,7 +3,8 @@
 // queryMore, create, update, upsert, delete, undelete, getDeleted, getUpdated, describeGlobal,
 // describeSObject, convertLead, merge, getUserInfo), the Metadata API (create/update/delete
 // metadata, deploy, checkDeployStatus, retrieve, checkRetrieveStatus), the REST describe, the
-// Bulk API v1 job addresses and v2 ingest/query jobs, and the OAuth token and userinfo addresses.
+// Bulk API v1 job addresses and v2 ingest/query jobs, the Analytics API reports (describe, and a run
+// with the filters, boolean filter and sort posted), and the OAuth token and userinfo addresses.
 // It replaces login.salesforce.com and the instance servers; the part reaches it through its
 // LoginURL (SOAP login) or OAuthServerURL/OAuthAccessTokenURL settings with SSLServerCert=*.
 using System;
@@ -14,6 +15,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Security;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Web.Script.Serialization;
 using System.Xml;
 
@@ -42,18 +44,22 @@ namespace Stubs.Salesforce
         public string ClientSecret = "clientsecret";
         public string RefreshToken = "refresh-1";
         public readonly List<string> SoapMethods = new List<string>();
+        /// <summary>The SOQL text of each query call, in order.</summary>
+        public readonly List<string> Queries = new List<string>();
 
         private sealed class FieldDef
         {
             public string Name, Type, SoapType, Label;
             public int Length;
             public bool Updateable = true, Nillable = true, Unique, ExternalId;
+            /// <summary>Long text areas cannot be filtered in a query, as on the service.</summary>
+            public bool Filterable { get { return Type != "textarea"; } }
             public string ReferenceTo;
         }
 
         public SalesforceStandIn()
         {
-            AddObject("Account", F("Name", "string", 255), F("Industry", "picklist", 40), F("AnnualRevenue", "currency", 0), F("NumberOfEmployees", "int", 0), F("AccountNumber__c", "string", 40, externalId: true));
+            AddObject("Account", F("Name", "string", 255), F("Industry", "picklist", 40), F("AnnualRevenue", "currency", 0), F("NumberOfEmployees", "int", 0), F("AccountNumber__c", "string", 40, externalId: true), F("Description", "textarea", 32000));
             AddObject("Contact", F("FirstName", "string", 40), F("LastName", "string", 80), F("Email", "email", 80), F("AccountId", "reference", 18, reference: "Account"));
             AddObject("Lead", F("LastName", "string", 80), F("Company", "string", 255), F("Status", "picklist", 40), F("IsConverted", "boolean", 0));
             AddObject("Opportunity", F("Name", "string", 120), F("StageName", "picklist", 40), F("AccountId", "reference", 18, reference: "Account"));
@@ -255,6 +261,7 @@ namespace Stubs.Salesforce
         private TlsHttpResponse Query(string soql, int batchSize)
         {
             SoqlQuery query;
+            Queries.Add(soql);
             try { query = SoqlEvaluator.Parse(soql); }
             catch (FormatException ex) { throw new StandInError("MALFORMED_QUERY", ex.Message); }
             List<Dictionary<string, string>> table = Table(query.Object);
@@ -263,6 +270,13 @@ namespace Stubs.Salesforce
                 if (!field.Contains(".") && !objects[query.Object].Any(f => f.Name.Equals(field, StringComparison.OrdinalIgnoreCase)))
                 {
                     throw new StandInError("INVALID_FIELD", "No such column '" + field + "' on entity '" + query.Object + "'.");
+                }
+            }
+            foreach (string field in query.WhereFields)
+            {
+                if (objects[query.Object].Any(f => f.Name.Equals(field, StringComparison.OrdinalIgnoreCase) && !f.Filterable))
+                {
+                    throw new StandInError("INVALID_FIELD", "field '" + field + "' can not be filtered in a query call");
                 }
             }
             List<Dictionary<string, string>> rows = SoqlEvaluator.Run(query, table);
@@ -487,7 +501,7 @@ namespace Stubs.Salesforce
             {
                 xml.Append("<fields><aggregatable>true</aggregatable><autoNumber>false</autoNumber><calculated>false</calculated><createable>").Append(field.Updateable ? "true" : "false")
                    .Append("</createable><defaultedOnCreate>").Append(field.Updateable ? "false" : "true").Append("</defaultedOnCreate><digits>").Append(field.Type == "int" ? "9" : "0")
-                   .Append("</digits><externalId>").Append(field.ExternalId ? "true" : "false").Append("</externalId><filterable>true</filterable><groupable>true</groupable><idLookup>").Append(field.Name == "Id" || field.ExternalId ? "true" : "false")
+                   .Append("</digits><externalId>").Append(field.ExternalId ? "true" : "false").Append("</externalId><filterable>").Append(field.Filterable ? "true" : "false").Append("</filterable><groupable>true</groupable><idLookup>").Append(field.Name == "Id" || field.ExternalId ? "true" : "false")
                    .Append("</idLookup><label>").Append(E(field.Label)).Append("</label><length>").Append(field.Length).Append("</length><name>").Append(E(field.Name)).Append("</name><nameField>").Append(field.Name == "Name" ? "true" : "false")
                    .Append("</nameField><namePointing>false</namePointing><nillable>").Append(field.Nillable ? "true" : "false").Append("</nillable><precision>").Append(field.Type == "currency" ? "18" : "0").Append("</precision>");
                 if (field.ReferenceTo != null) xml.Append("<referenceTo>").Append(field.ReferenceTo).Append("</referenceTo><relationshipName>").Append(field.Name.EndsWith("Id") ? field.Name.Substring(0, field.Name.Length - 2) : field.Name).Append("</relationshipName>");
@@ -652,10 +666,119 @@ namespace Stubs.Salesforce
             {
                 List<FieldDef> fields;
                 if (!objects.TryGetValue(parts[4], out fields)) return Json(new object[] { new Dictionary<string, object> { { "errorCode", "NOT_FOUND" }, { "message", "The requested resource does not exist" } } }, 404);
-                return Json(new Dictionary<string, object> { { "name", parts[4] }, { "fields", fields.Select(f => new Dictionary<string, object> { { "name", f.Name }, { "type", f.Type }, { "soapType", f.SoapType }, { "length", f.Length }, { "precision", 0 }, { "scale", 0 }, { "digits", 0 }, { "updateable", f.Updateable }, { "createable", f.Updateable }, { "label", f.Label }, { "nillable", f.Nillable } }).ToArray() } });
+                return Json(new Dictionary<string, object> { { "name", parts[4] }, { "fields", fields.Select(f => new Dictionary<string, object> { { "name", f.Name }, { "type", f.Type }, { "soapType", f.SoapType }, { "length", f.Length }, { "precision", 0 }, { "scale", 0 }, { "digits", 0 }, { "updateable", f.Updateable }, { "createable", f.Updateable }, { "label", f.Label }, { "nillable", f.Nillable }, { "filterable", f.Filterable } }).ToArray() } });
             }
             if (parts.Length >= 5 && parts[3] == "jobs") return BulkV2(request, parts);
+            if (parts.Length >= 6 && parts[3] == "analytics" && parts[4] == "reports") return Report(request, parts);
             return Json(new object[] { new Dictionary<string, object> { { "errorCode", "NOT_FOUND" }, { "message", "The requested resource does not exist" } } }, 404);
+        }
+
+        // ---------------------------------------------------------------- Analytics API reports
+
+        private sealed class ReportDef
+        {
+            public string Id, Name, Object;
+            /// <summary>Report column name (e.g. ACCOUNT.NAME) to the object's field.</summary>
+            public List<KeyValuePair<string, string>> Columns = new List<KeyValuePair<string, string>>();
+        }
+
+        private readonly Dictionary<string, ReportDef> reports = new Dictionary<string, ReportDef>();
+
+        /// <summary>Adds a tabular report over an object (test set-up): column names and fields in pairs; returns its id.</summary>
+        public string AddReport(string name, string objectName, params string[] columnsAndFields)
+        {
+            lock (sync)
+            {
+                ReportDef report = new ReportDef { Id = ("00O" + (nextId++).ToString("D15")).Substring(0, 18), Name = name, Object = objectName };
+                for (int i = 0; i + 1 < columnsAndFields.Length; i += 2) report.Columns.Add(new KeyValuePair<string, string>(columnsAndFields[i], columnsAndFields[i + 1]));
+                reports[report.Id] = report;
+                return report.Id;
+            }
+        }
+
+        private Dictionary<string, object> ReportDescription(ReportDef report)
+        {
+            Dictionary<string, object> info = new Dictionary<string, object>();
+            foreach (var column in report.Columns)
+            {
+                FieldDef field = objects[report.Object].First(f => f.Name.Equals(column.Value, StringComparison.OrdinalIgnoreCase));
+                info[column.Key] = new Dictionary<string, object> { { "label", field.Label }, { "dataType", field.Type == "int" || field.Type == "double" || field.Type == "currency" ? "double" : field.Type == "datetime" ? "datetime" : "string" } };
+            }
+            return new Dictionary<string, object>
+            {
+                { "reportMetadata", new Dictionary<string, object> { { "id", report.Id }, { "name", report.Name }, { "reportFormat", "TABULAR" }, { "detailColumns", report.Columns.Select(c => c.Key).ToArray() }, { "reportFilters", new object[0] } } },
+                { "reportExtendedMetadata", new Dictionary<string, object> { { "detailColumnInfo", info } } }
+            };
+        }
+
+        /// <summary>GET .../analytics/reports/{id}/describe; GET or POST .../analytics/reports/{id}: the run, with the posted reportMetadata's filters and sort.</summary>
+        private TlsHttpResponse Report(TlsHttpRequest request, string[] parts)
+        {
+            ReportDef report;
+            if (!reports.TryGetValue(parts[5], out report)) return Json(new object[] { new Dictionary<string, object> { { "errorCode", "NOT_FOUND" }, { "message", "The requested resource does not exist" } } }, 404);
+            Dictionary<string, object> result = ReportDescription(report);
+            if (parts.Length >= 7 && parts[6] == "describe") return Json(result);
+            Dictionary<string, object> metadata = null;
+            if (request.Method == "POST" && !string.IsNullOrEmpty(request.Body))
+            {
+                object posted;
+                if (((Dictionary<string, object>)new JavaScriptSerializer().DeserializeObject(request.Body)).TryGetValue("reportMetadata", out posted)) metadata = (Dictionary<string, object>)posted;
+            }
+            IEnumerable<Dictionary<string, string>> rows = Table(report.Object);
+            object value;
+            if (metadata != null && metadata.TryGetValue("reportFilters", out value) && value is object[] && ((object[])value).Length > 0)
+            {
+                object[] filters = (object[])value;
+                string logic = metadata.TryGetValue("reportBooleanFilter", out value) && !string.IsNullOrEmpty(value as string) ? (string)value : string.Join(" AND ", Enumerable.Range(1, filters.Length));
+                foreach (object filter in filters)
+                {
+                    string column = (string)((Dictionary<string, object>)filter)["column"];
+                    if (!report.Columns.Any(c => c.Key.Equals(column, StringComparison.OrdinalIgnoreCase))) return Json(new object[] { new Dictionary<string, object> { { "errorCode", "BAD_REQUEST" }, { "message", "The column " + column + " is not valid in this report." } } }, 400);
+                }
+                rows = rows.Where(r => Holds(report, filters, logic, r)).ToList();
+            }
+            if (metadata != null && metadata.TryGetValue("sortBy", out value) && value is object[] && ((object[])value).Length > 0)
+            {
+                Dictionary<string, object> sort = (Dictionary<string, object>)((object[])value)[0];
+                if (!"Asc".Equals(sort["sortOrder"]) && !"Desc".Equals(sort["sortOrder"])) return Json(new object[] { new Dictionary<string, object> { { "errorCode", "BAD_REQUEST" }, { "message", "Invalid sortOrder " + sort["sortOrder"] } } }, 400);
+                string field = report.Columns.FirstOrDefault(c => c.Key.Equals((string)sort["sortColumn"], StringComparison.OrdinalIgnoreCase)).Value;
+                if (field == null) return Json(new object[] { new Dictionary<string, object> { { "errorCode", "BAD_REQUEST" }, { "message", "The column " + sort["sortColumn"] + " is not valid in this report." } } }, 400);
+                Comparer<string> comparer = Comparer<string>.Create(SoqlEvaluator.Compare);
+                rows = "Desc".Equals(sort["sortOrder"]) ? rows.OrderByDescending(r => SoqlEvaluator.Get(r, field), comparer) : rows.OrderBy(r => SoqlEvaluator.Get(r, field), comparer);
+            }
+            List<object> detail = rows.Select(r => (object)new Dictionary<string, object> { { "dataCells", report.Columns.Select(c => (object)new Dictionary<string, object> { { "label", SoqlEvaluator.Get(r, c.Value) ?? "-" }, { "value", SoqlEvaluator.Get(r, c.Value) } }).ToArray() } }).ToList();
+            result["factMap"] = new Dictionary<string, object> { { "T!T", new Dictionary<string, object> { { "rows", detail.ToArray() }, { "aggregates", new object[] { new Dictionary<string, object> { { "label", detail.Count.ToString(CultureInfo.InvariantCulture) }, { "value", detail.Count } } } } } } };
+            result["allData"] = true;
+            result["hasDetailRows"] = true;
+            return Json(result);
+        }
+
+        /// <summary>The boolean filter ("(1 AND 2)") with each numbered filter's outcome on the record.</summary>
+        private bool Holds(ReportDef report, object[] filters, string logic, Dictionary<string, string> record)
+        {
+            string expression = Regex.Replace(logic, @"\d+", m =>
+            {
+                Dictionary<string, object> filter = (Dictionary<string, object>)filters[int.Parse(m.Value, CultureInfo.InvariantCulture) - 1];
+                string field = report.Columns.First(c => c.Key.Equals((string)filter["column"], StringComparison.OrdinalIgnoreCase)).Value;
+                string actual = SoqlEvaluator.Get(record, field), wanted = filter["value"] as string;
+                int c2 = SoqlEvaluator.Compare(actual, wanted);
+                bool ok;
+                switch ((string)filter["operator"])
+                {
+                    case "equals": ok = c2 == 0; break;
+                    case "notEqual": ok = c2 != 0; break;
+                    case "lessThan": ok = actual != null && c2 < 0; break;
+                    case "greaterThan": ok = actual != null && c2 > 0; break;
+                    case "lessOrEqual": ok = actual != null && c2 <= 0; break;
+                    case "greaterOrEqual": ok = actual != null && c2 >= 0; break;
+                    case "contains": ok = actual != null && actual.IndexOf(wanted ?? "", StringComparison.OrdinalIgnoreCase) >= 0; break;
+                    case "notContain": ok = actual == null || actual.IndexOf(wanted ?? "", StringComparison.OrdinalIgnoreCase) < 0; break;
+                    case "startsWith": ok = actual != null && actual.StartsWith(wanted ?? "", StringComparison.OrdinalIgnoreCase); break;
+                    default: throw new StandInError("BAD_REQUEST", "Unknown filter operator " + filter["operator"]);
+                }
+                return ok ? "true" : "false";
+            });
+            return (bool)new System.Data.DataTable().Compute(expression, null);
         }
 
         private static string Csv(IEnumerable<string> values)

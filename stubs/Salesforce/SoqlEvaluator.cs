@@ -17,6 +17,7 @@ namespace Stubs.Salesforce
         public bool CountOnly;
         public string Object;
         public Func<Dictionary<string, string>, bool> Where = r => true;
+        public List<string> WhereFields = new List<string>();
         public List<KeyValuePair<string, bool>> OrderBy = new List<KeyValuePair<string, bool>>();
         public int Limit = -1;
         public int Offset;
@@ -25,6 +26,7 @@ namespace Stubs.Salesforce
     public sealed class SoqlEvaluator
     {
         private readonly List<string> tokens = new List<string>();
+        private readonly List<string> whereFields = new List<string>();
         private int position;
 
         public static SoqlQuery Parse(string soql)
@@ -76,6 +78,7 @@ namespace Stubs.Salesforce
             query.Object = Next();
             if (Accept("USING")) { Next(); Next(); }
             if (Accept("WHERE")) query.Where = ParseOr();
+            query.WhereFields = whereFields;
             if (Accept("ORDER"))
             {
                 Expect("BY");
@@ -126,6 +129,7 @@ namespace Stubs.Salesforce
                 return inner;
             }
             string field = Next();
+            whereFields.Add(field);
             if (Accept("IN"))
             {
                 Expect("(");

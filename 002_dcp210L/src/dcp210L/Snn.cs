@@ -171,7 +171,7 @@ namespace dcp210L {
 			strQuery.YB("SELECT [").YB(RECNO_COLUMN).YB("] FROM ").YB("[").YB(internalName).YB("]");
 
 			IDataAccess driver = this as IDataAccess;
-			string whereCondition = SqlBuilder.CreateBuilder().BuildCriteria(@params.GetCriteria());
+			string whereCondition = @params.GetCriteria() == null ? null : SqlBuilder.CreateBuilder().BuildCriteria(@params.GetCriteria());
 		    
 		    // With no WHERE clause the query goes back to this provider; a condition needs the
 		    // next RfS in the chain, which throws if there is none.
@@ -304,7 +304,7 @@ namespace dcp210L {
 					try {
 						string setFormName = select.GetTable().GetAlias();
 						
-						setRs = SELECT(setFormName, null);
+						setRs = SELECT(setFormName, new RtR<string[]> { new[] { "*", null } });
 						ColumnInfo[] dataColums = setRs.GetMetadata();
 
 						bool lastPreparedViewComputation = preparedViewComputation;
@@ -386,9 +386,8 @@ namespace dcp210L {
 							object[] intValues = new object[values.F()];
 							values.Values.CopyTo(intValues, 0);
 							internalResult.Add(intValues);
-							// Notifies after each row; if viewResultSet is null this throws, and
-							// the catch block reports nothing because it checks for null first.
-							viewResultSet.NotifyResult(null, intValues);
+							// Notifies after each row when the source was a view.
+							viewResultSet?.NotifyResult(null, intValues);
 						}
 					} catch (Exception e) {
 						if (viewResultSet != null) {
@@ -436,7 +435,7 @@ namespace dcp210L {
 					IResultSet setRs = null;
 					try {
 						String setFormName = select.GetTable().GetAlias();
-						setRs = SELECT(setFormName, null);
+						setRs = SELECT(setFormName, new RtR<string[]> { new[] { "*", null } });
 						ColumnInfo[] dataColums = setRs.GetMetadata();
 						bool lastPreparedViewComputation = preparedViewComputation;
 						ColumnInfo[] keys;
@@ -498,7 +497,7 @@ namespace dcp210L {
 							object[] vals = new object[oRow.Count];
 							oRow.Values.CopyTo(vals, 0);
 							internalResult.Add(vals);
-							viewResultSet.NotifyResult(null, vals);
+							viewResultSet?.NotifyResult(null, vals);
 						}
 					} catch (Exception e) {
 						if (viewResultSet != null) {

@@ -206,6 +206,8 @@ namespace DevOpsConnector
       /// into the result row.
       /// </summary>
       protected internal string R() { return BuildColumnsJson(); }
+      protected internal void d() { ((ServiceQuery) base.QueryBuilder).SetProjectIdValue(UpdateProjectId()); }
+      protected internal string L() { return StringUtil.yG(Connection == null ? null : Connection.GetConnectionProperty("AzureDevOpsServiceAPI"), "6.0"); }
       protected internal void Ai(RecordReader reader) { BuildWriteBody(reader); }
       protected internal void P(DataRow2 response, ValueList<DataRow2> results) { AppendResponseRow(response, results); }
 

@@ -8,6 +8,12 @@ namespace DevOpsConnector
     /// </summary>
     internal static class CacheDictionaryExtensions
     {
+        /// <summary>Whether the key, given as an object, is present (its text for a string-keyed map).</summary>
+        public static bool ContainsKey<V>(this CacheDictionary<string, V> dictionary, object key)
+        {
+            return key != null && dictionary.ContainsKey(key.ToString());
+        }
+
         public static int k<K, V>(this CacheDictionary<K, V> dictionary)
         {
             return dictionary.Size();

@@ -44,6 +44,7 @@ namespace DevOpsConnector {
 		public bool Pr(string name) { return b(name).GetIsReadOnly(); }
 
 		public int IndexOf(ColumnInfo column) { return x.IndexOf(column); }
+		public int IndexOf(string name, string alias) { ColumnInfo column = w(name, alias); return column == null ? -1 : x.IndexOf(column); }
 
 		/// <summary>
 		/// The index of the named column, or -1.

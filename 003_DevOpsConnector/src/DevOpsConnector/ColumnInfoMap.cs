@@ -11,6 +11,9 @@ namespace DevOpsConnector {
 	internal class ColumnInfoMap<TInfo> where TInfo : class, IExtraInfo {
 		protected internal ItemList<TInfo> x = new ItemList<TInfo>();
 
+		/// <summary>The items, for the calls that convert them (n gives an array).</summary>
+		protected internal ItemList<TInfo> ListConverter { get { return x; } }
+
 		public ColumnInfoMap(TInfo[] items) {
 			u(items);
 		}

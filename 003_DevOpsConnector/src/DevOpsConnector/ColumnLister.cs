@@ -287,5 +287,128 @@ namespace DevOpsConnector {
 			string value = Environment.GetEnvironmentVariable(name);
 			return StringUtil.QL(value) ? defaultValue : value;
 		}
+	
+		/// <summary>
+		/// Copies the connection's properties into a command's settings row, for the names the row
+		/// does not set itself.
+		/// </summary>
+		public static void ApplyConnectionDefaults(DataRow2 settings, IDataConnection connection) {
+			if (settings == null || connection == null) {
+				return;
+			}
+			ItemList<string> names = connection.ListConnectionPropertyNames();
+			for (int i = 0; names != null && i < names.GetCount(); i++) {
+				string name = names.ItemAt(i);
+				string value = connection.GetConnectionProperty(name);
+				if (!StringUtil.QL(value) && StringUtil.QL(settings.Dz(name))) {
+					settings.KU(name, value);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Stores the results of the rows a batch INSERT sent in LastResultInfo: per row its success,
+		/// error code and message, one affected row on success, and the values of the columns.
+		/// </summary>
+		public static void J(ColumnInfo[] columns, DataSource source, ValueList<DataRow2> results) {
+			StoreResults(columns, source, results);
+		}
+
+		/// <summary>The same for the rows a batch DELETE sent, with their key columns.</summary>
+		public static void ApplyDeletes(ColumnInfo[] keyColumns, DataSource source, ValueList<DataRow2> results) {
+			StoreResults(keyColumns, source, results);
+		}
+
+		private static void StoreResults(ColumnInfo[] columns, DataSource source, ValueList<DataRow2> results) {
+			if (!source.TableExists(DataSource.LastResultInfoTable)) {
+				source.CreateResultInfoTable();
+			}
+			SqlTable info = new SqlTable(DataSource.LastResultInfoTable);
+			ItemList<ColumnInfo> present = source.GetColumns();
+			System.Collections.Generic.List<ColumnInfo> added = new System.Collections.Generic.List<ColumnInfo>();
+			foreach (ColumnInfo column in columns ?? new ColumnInfo[0]) {
+				bool found = false;
+				for (int i = 0; i < present.GetCount(); i++) {
+					found |= string.Equals(present.ItemAt(i).GetColumnName(), column.GetColumnName(), StringComparison.OrdinalIgnoreCase);
+				}
+				if (!found) {
+					added.Add(column);
+				}
+			}
+			if (added.Count > 0) {
+				source.AddTableColumns(info, added.ToArray());
+			}
+			ItemList<ColumnInfo> all = source.GetColumns();
+			foreach (DataRow2 row in results) {
+				bool success = StringUtil.yc(row.Dz("success"), false);
+				ChangeList values = new ChangeList();
+				values.Add(success ? "true" : "false");
+				values.Add(row.Dz("ErrorStatusCode"));
+				values.Add(row.Dz("ErrorMessage"));
+				values.Add(null);
+				values.Add(success ? "1" : "0");
+				for (int i = 5; i < all.GetCount(); i++) {
+					values.Add(row.Dz(all.ItemAt(i).GetColumnName()));
+				}
+				source.AppendValues(DataSource.LastResultInfoTable, values);
+			}
+		}
+
+		/// <summary>
+		/// Hands the rows of each page reader to the request, page after page.
+		/// </summary>
+		public static void ReturnResults(IRequestContext context, CacheDictionary<string, IPageReader> readers, object state) {
+			foreach (string name in readers.Keys) {
+				IPageReader reader = readers.Get(name);
+				while (reader.HasNext()) {
+					ItemList<DataRow2> page = reader.FetchPage();
+					ResultSetWriter.WriteRows(context, page);
+				}
+			}
+		}
+	
+		/// <summary>Binds the command's parameters into the statement.</summary>
+		public static void P(SqlParser parser, QueryParameterCollection parameters, SourceDataTimeFormats formats) {
+			if (parser != null && parameters != null) {
+				parser.BindParameters(parameters);
+			}
+		}
+
+		/// <summary>
+		/// Whether a query runs without arguments: on an offline connection nothing is sent.
+		/// </summary>
+		public static bool QY(DevOpsConnection connection, SQLQuery query) {
+			return connection != null && connection.Pv();
+		}
+
+		/// <summary>
+		/// Whether a statement runs as it is, without the filters of related tables: anything but
+		/// a SELECT.
+		/// </summary>
+		public static bool Qe(DevOpsConnection connection, IDataStatement statement) {
+			SQLQuery query = statement == null ? null : statement.GetQuery();
+			return query == null || query.GetQuery() == null || query.GetQuery().GetStatementType() != StatementType.SELECT;
+		}
+
+		/// <summary>
+		/// The query as the service runs it; the API-call columns are filled in by the reader, so the
+		/// query is unchanged.
+		/// </summary>
+		public static SQLQuery RewriteQuery(SQLQuery query, ColumnGroup apiColumns) {
+			return query;
+		}
+
+		/// <summary>Whether the query is one of a batch (it carries a batch id).</summary>
+		public static bool IsBatchQuery(SQLQuery query, DevOpsConnection connection) {
+			return query != null && !StringUtil.QL(query.GetBatchId());
+		}
+	
+		/// <summary>
+		/// Copies the connection's properties into the settings an authentication request is
+		/// built from, for the names the settings do not set.
+		/// </summary>
+		public static void I(DataRow2 properties, IDataConnection connection) {
+			ApplyConnectionDefaults(properties, connection);
+		}
 	}
 }

@@ -11,7 +11,7 @@ namespace DevOpsConnector {
 	/// </summary>
 	internal class ConstantResultSet : PageInfoSink {
 		private readonly SqlStatement statement;
-		private readonly ItemList<DataRow2> rows;
+		private ItemList<DataRow2> rows;
 		private int position = -1;
 		private int rowCount = -1;
 		private bool fullColumnNameForJoins;
@@ -29,6 +29,12 @@ namespace DevOpsConnector {
 		public void SetRowCount(int count) { rowCount = count; }
 		public void SetTableColumns(CacheDictionary<string, ColumnGroup> tableColumns) { SetViews(tableColumns); }
 		public void gU(CacheDictionary<string, ColumnGroup> tableColumns) { SetViews(tableColumns); }
+
+		/// <summary>The rows of the next page in place of these.</summary>
+		public void ReplaceRows(ItemList<DataRow2> page) {
+			rows = page ?? new ItemList<DataRow2>();
+			position = -1;
+		}
 
 		public int GetRowCount() {
 			return rowCount > -1 ? rowCount : rows.GetCount();

@@ -242,7 +242,7 @@ namespace DevOpsConnector
 				else
 				{
 					SqlTokenizer sqlTokenizer = new SqlTokenizer(parser.GetOriginal());
-					SqlTable parsedTable = ReservedNames.ParseTable(sqlTokenizer);
+					SqlTable parsedTable = ReservedNames.ParseTable(sqlTokenizer, Dialect.Default);
 					if (parsedTable.GetParts().Length >= 3)
 					{
 						str = parsedTable.GetName();
@@ -360,7 +360,7 @@ namespace DevOpsConnector
 					SqlTable parsedTable = null;
 					try
 					{
-						parsedTable = ReservedNames.ParseTable(new SqlTokenizer(parser.GetOriginal()));
+						parsedTable = ReservedNames.ParseTable(new SqlTokenizer(parser.GetOriginal()), Dialect.Default);
 					}
 					catch (Exception ex)
 					{
@@ -815,7 +815,7 @@ namespace DevOpsConnector
 			if (commandType == 4)
 			{
 				SqlTokenizer sqlTokenizer = new SqlTokenizer(parser.GetOriginal());
-				SqlTable parsedTable = ReservedNames.ParseTable(sqlTokenizer);
+				SqlTable parsedTable = ReservedNames.ParseTable(sqlTokenizer, Dialect.Default);
 				if (parsedTable.GetParts().Length >= 3)
 				{
 					table = new SqlTable(parsedTable.GetName());

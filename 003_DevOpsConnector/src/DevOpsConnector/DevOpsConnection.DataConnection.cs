@@ -17,6 +17,7 @@ namespace DevOpsConnector {
     public string PW() { return GetLocation(); }
     public SourceDataTimeFormats pV() { return GetSourceTimeFormats(); }
     public DataSource pA() { return GetQueryCache(); }
+    public bool Pv() { return GetBoolConnectionProperty("Offline", false); }
     public ColumnTypeResolver Pr() { return GetMetadataBuilder(); }
     public IDataAccess xm(bool forWrite) { return CreateCacheDataAccess(forWrite); }
     public TableInfo[] Q(string catalog, string schema, string table, ExpansionOptions options) { return QueryTableInfos(catalog, schema, table, options); }

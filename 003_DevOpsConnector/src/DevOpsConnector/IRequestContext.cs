@@ -30,7 +30,7 @@ namespace DevOpsConnector {
 		void DN(object operation);
 		DataRow2[] ge(object operation, DataRow2 input);
 		DataRow2[] Query(object operation, DataRow2 input);
-		object gC(object operation, DataRow2 input);
+		IteratorState.RowCursor gC(object operation, DataRow2 input);
 		void pK(object operation, DataRow2 input, IResultSink sink);
 		void InvokeWithResults(object operation, DataRow2 input, IResultSink sink);
 	}

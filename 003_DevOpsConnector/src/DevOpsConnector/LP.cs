@@ -2,6 +2,14 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
+	/// <summary>
+	/// How indexes are listed: I, X and M pick which kinds are included, e whether the name
+	/// patterns are matched as patterns.
+	/// </summary>
 	internal class LP {
+		public bool I;
+		public bool X;
+		public bool M;
+		public bool e = true;
 	}
 }

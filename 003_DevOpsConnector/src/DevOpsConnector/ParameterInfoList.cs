@@ -18,6 +18,10 @@ internal class ParameterInfoList : ColumnInfoMap<SpParameterInfo>  {
 		return parameter;
 	}
 
+	public SpParameterInfo ParameterInfoAt(int index) {
+		return ParameterAt(index);
+	}
+
 	public SpParameterInfo ParameterNamed(string name) {
 		SpParameterInfo parameter = base.b(name);
 		return parameter;

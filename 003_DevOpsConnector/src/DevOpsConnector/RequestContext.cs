@@ -67,7 +67,7 @@ namespace DevOpsConnector {
 		/// Runs the operation and returns the rows it pushed, as the iterator state of a paged
 		/// read.
 		/// </summary>
-		public object gC(object operation, DataRow2 input) { return Query(operation, input); }
+		public IteratorState.RowCursor gC(object operation, DataRow2 input) { return new IteratorState.RowCursor(Query(operation, input)); }
 
 		public void pK(object operation, DataRow2 input, IResultSink sink) {
 			// A row the operation pushes becomes this context's output item while the sink handles
@@ -78,6 +78,7 @@ namespace DevOpsConnector {
 				output.CopyFrom(row);
 				sink.Dispatch((DataRow2)row);
 			});
+			GetOutputItem().ClearAttrs(null);
 		}
 
 		public void InvokeWithResults(object operation, DataRow2 input, IResultSink sink) { pK(operation, input, sink); }

@@ -66,7 +66,7 @@ namespace DevOpsConnector {
 
 		public IResultSet Build() {
 			if (source != null) {
-				return source;
+				return reader == null ? source : new PageResultSet(connection as DataConnection, source, reader, pageCount);
 			}
 			return new RowsResultSet(columns, rows, rowsAffected);
 		}

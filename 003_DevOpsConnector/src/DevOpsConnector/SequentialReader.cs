@@ -4,7 +4,8 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	/// <summary>
-	/// Reads a query's rows by running its table's script (table.rsd) a page at a time, with the
+	/// Reads a query's rows by running the request's script (else its table's script, table.rsd)
+	/// a page at a time, with the
 	/// method of the statement (GET to read; POST, MERGE, DELETE to write). The operation the
 	/// script calls reports the next page (the "pageprovider", Vl/WriteRow); its marker is handed
 	/// to the next run as rows@next, and reading stops when a run reports none.
@@ -108,7 +109,13 @@ namespace DevOpsConnector {
 		private void RunScript(string pageKey) {
 			SqlParser parser = query.GetQuery();
 			string table = parser.GetStatement() == null ? null : parser.GetStatement().GetTableName();
-			CacheEntry entry = StringUtil.QL(table) ? null : access.GetRequestFactory().k(table + ".rsd");
+			// The request names the script that runs it (sys_data.rsd for a query); where the
+			// folder holds none, the table's own script runs.
+			string scriptPath = state as string;
+			CacheEntry entry = StringUtil.QL(scriptPath) ? null : access.GetRequestFactory().Find(scriptPath);
+			if (entry == null && !StringUtil.QL(table)) {
+				entry = access.GetRequestFactory().k(table + ".rsd");
+			}
 			if (entry == null) {
 				throw new DataAccessException("404", "Invalid object name '" + table + "'.");
 			}

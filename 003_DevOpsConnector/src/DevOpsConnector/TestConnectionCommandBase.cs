@@ -8,12 +8,5 @@ namespace DevOpsConnector {
 
 		public virtual void BuildProjectsUrl() {
 		}
-
-		/// <summary>
-		/// The API version the connection names (AzureDevOpsServiceAPI), 6.0 when it names none.
-		/// </summary>
-		protected internal string L() {
-			return StringUtil.yG(Connection == null ? null : Connection.GetConnectionProperty("AzureDevOpsServiceAPI"), "6.0");
-		}
 	}
 }

@@ -1018,7 +1018,7 @@ namespace DevOpsConnector
         EvdeFen.Sql.SqlTable tmpTable;
         try
         {
-          tmpTable = ReservedNames.ParseTable(new EvdeFen.Sql.SqlTokenizer(parsedSql.GetOriginal()));
+          tmpTable = ReservedNames.ParseTable(new EvdeFen.Sql.SqlTokenizer(parsedSql.GetOriginal()), EvdeFen.Sql.Dialect.Default);
         }
         catch (System.Exception)
         {

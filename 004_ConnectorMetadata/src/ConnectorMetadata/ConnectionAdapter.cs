@@ -365,6 +365,56 @@ namespace ConnectorMetadata
             return columns.ToArray();
         }
 
+        /// <summary>
+        /// A GetSchema collection: Tables (restrictions: catalog, schema, table), Columns (catalog,
+        /// schema, table, column); MetaDataCollections, or no name, lists the collections.
+        /// </summary>
+        public System.Data.DataTable GetSchema(string collection, string[] restrictions)
+        {
+            string table = restrictions != null && restrictions.Length > 2 ? restrictions[2] : null;
+            System.Data.DataTable result;
+            if (ConnectionUtils.jI(collection, SchemaCollections.Tables))
+            {
+                result = new System.Data.DataTable(SchemaCollections.Tables);
+                foreach (string name in new[] { "TABLE_CATALOG", "TABLE_SCHEMA", "TABLE_NAME", "TABLE_TYPE", "DESCRIPTION" }) result.Columns.Add(name, typeof(string));
+                foreach (TableInfo info in GetTables(null, null, table))
+                {
+                    result.Rows.Add(GetCatalogName(), GetSchemaName(), info.GetTableName(), info.GetTableType(), info.GetRemark());
+                }
+                return result;
+            }
+            if (ConnectionUtils.jI(collection, SchemaCollections.Columns))
+            {
+                string column = restrictions != null && restrictions.Length > 3 ? restrictions[3] : null;
+                result = new System.Data.DataTable(SchemaCollections.Columns);
+                foreach (string name in new[] { "TABLE_CATALOG", "TABLE_SCHEMA", "TABLE_NAME", "COLUMN_NAME", "ORDINAL_POSITION", "DATA_TYPE", "IS_KEY", "IS_READONLY", "DESCRIPTION" })
+                {
+                    result.Columns.Add(name, name == "ORDINAL_POSITION" ? typeof(int) : name.StartsWith("IS_") ? typeof(bool) : typeof(string));
+                }
+                foreach (TableInfo info in GetTables(null, null, table))
+                {
+                    foreach (ColumnInfo info2 in GetColumns(null, null, info.GetTableName()))
+                    {
+                        if (!string.IsNullOrEmpty(column) && !ConnectionUtils.jI(info2.GetColumnName(), column)) continue;
+                        result.Rows.Add(GetCatalogName(), GetSchemaName(), info.GetTableName(), info2.GetColumnName(), info2.GetOrdinal(),
+                            DataTypeNames.FromCode(info2.GetDataType()), info2.GetIsKey(), info2.GetIsReadonly(), info2.GetDescription());
+                    }
+                }
+                return result;
+            }
+            if (!string.IsNullOrEmpty(collection) && !ConnectionUtils.jI(collection, SchemaCollections.MetaDataCollections))
+            {
+                throw new ArgumentException("The schema collection [" + collection + "] is not defined (MetaDataCollections, Tables, Columns).");
+            }
+            result = new System.Data.DataTable(SchemaCollections.MetaDataCollections);
+            result.Columns.Add("CollectionName", typeof(string));
+            result.Columns.Add("NumberOfRestrictions", typeof(int));
+            result.Rows.Add(SchemaCollections.MetaDataCollections, 0);
+            result.Rows.Add(SchemaCollections.Tables, 3);
+            result.Rows.Add(SchemaCollections.Columns, 4);
+            return result;
+        }
+
         public SpInfo[] GetProcedures(string catalog, string schema, string procedure) { return new SpInfo[0]; }
 
         public SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure) { return new SpParameterInfo[0]; }

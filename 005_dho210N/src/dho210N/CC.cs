@@ -37,7 +37,8 @@ namespace dho210N {
 
     /// <summary>Sends one request with a body of bytes and returns the reply body.</summary>
     internal virtual string Send(string method, string url, byte[] body, string contentType){ throw new NotSupportedException("This connection sends no requests."); }
-    public dynamic D(params object[] a) { return null; }
+    /// <summary>The tables of the connection's v3 schema; the source's data connection lists them.</summary>
+    internal virtual waV D(string catalog, string schema, string table, bool refresh){ return new waV(); }
     public dynamic ev(params object[] a) { return null; }
     public dynamic q(params object[] a) { return null; }
     public dynamic xG(params object[] a) { return null; }

@@ -1,40 +1,70 @@
 using System;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  /// <summary>
+  /// A column that a metadata handler (LtK) describes: its table, schema and catalog, name, type,
+  /// flags, internal and filter names, description, and other extra values (Wh).
+  /// </summary>
   internal class FHH {
-    public FHH(params object[] a){} public FHH(){}
-    public dynamic Wh(params object[] a) { return null; }
-    public dynamic k(params object[] a) { return null; }
-    public dynamic g(params object[] a) { return null; }
-    public dynamic A(params object[] a) { return null; }
-    public dynamic J(params object[] a) { return null; }
-    public dynamic E(params object[] a) { return null; }
-    public dynamic H(params object[] a) { return null; }
-    public dynamic Wr(params object[] a) { return null; }
-    public dynamic w(params object[] a) { return null; }
-    public dynamic X(params object[] a) { return null; }
-    public dynamic q(params object[] a) { return null; }
-    public dynamic Z(params object[] a) { return null; }
-    public dynamic F(params object[] a) { return null; }
-    public dynamic u(params object[] a) { return null; }
-    public dynamic N(params object[] a) { return null; }
-    public dynamic p(params object[] a) { return null; }
-    public dynamic Wm(params object[] a) { return null; }
-    public dynamic WW(params object[] a) { return null; }
-    public dynamic Wd(params object[] a) { return null; }
-    public dynamic Wu(params object[] a) { return null; }
-    public dynamic WN(params object[] a) { return null; }
-    public dynamic Wo(params object[] a) { return null; }
-    public dynamic WQ(params object[] a) { return null; }
-    public dynamic r(params object[] a) { return null; }
-    public dynamic Ws(params object[] a) { return null; }
-    public dynamic D;
-    public dynamic m;
-    public dynamic W;
-    public dynamic cjj;
-    public dynamic cjk;
-    public dynamic v;
-    public dynamic cjl;
+    private string name;
+    private string table;
+    private string schema;
+    private string catalog;
+    private readonly FdC extras = new FdC();
+    private bool filterable;
+
+    public FHH(string name) {
+      this.name = name;
+    }
+
+    public FHH(string name, string table, string schema, string catalog) : this(name) {
+      this.table = table;
+      this.schema = schema;
+      this.catalog = catalog;
+    }
+
+    /// <summary>Whether the column is read-only.</summary>
+    public bool D;
+    /// <summary>Whether the column is the key.</summary>
+    public bool m;
+    /// <summary>The column's type name.</summary>
+    public string W = "string";
+    /// <summary>Whether the column is hidden.</summary>
+    public bool cjj;
+    /// <summary>The description.</summary>
+    public string cjk;
+    /// <summary>The internal (API) name.</summary>
+    public string v;
+    /// <summary>The columns it references.</summary>
+    public string cjl;
+
+    public FdC Wh() { return extras; }
+    public void k(string type) { W = type; }
+    public bool k() { return false; }
+    public void g(string internalName) { v = internalName; }
+    public void A(string description) { cjk = description; }
+    public void J(bool value) { filterable = value; }
+    public string J() { return cjl; }
+    public string E() { return name; }
+    public void E(string key, string value) { extras.E(key, value); }
+    public void H(string newName) { name = newName; }
+    public string Wr() { return table; }
+    public void w(string value) { table = value; }
+    public string X() { return schema; }
+    public void q(string value) { schema = value; }
+    public string Z() { return catalog; }
+    public void F(string value) { catalog = value; }
+    public bool u() { return m; }
+    public bool N() { return D; }
+    public bool p() { return false; }
+    public bool Wm() { return cjj; }
+    public string WW() { return W; }
+    public string Wd() { return v; }
+    public bool Wu() { return filterable; }
+    public string WN() { return v; }
+    public string Wo() { return null; }
+    public string WQ() { return cjk; }
+    public string r() { return null; }
+    public int Ws() { return -1; }
   }
 }

@@ -31,6 +31,8 @@ namespace dho210N {
     public void vm(string name){ ClearAttrs(name.TrimEnd('#')); }
     public void jv(string name, string value){ AppendAttr(name.TrimEnd('#'), value); }
     public string[] Bv(){ return ListAttrs(); }
+    /// <summary>Whether the item holds any attribute.</summary>
+    public bool Bh(){ return ListAttrs().Length > 0; }
     /// <summary>Whether the row is a result the call produced (set by the handlers).</summary>
     public bool Success;
     public void vy(bool success){ Success = success; }
@@ -41,6 +43,7 @@ namespace dho210N {
       string[] names = ListAttrs();
       for (int i = 0; i < names.Length; i++)
         columns.E(names[i].ToLowerInvariant().Replace('.', '_'), i);
+      columns.Cleared = () => ClearAttrs(null);
       return columns;
     }
 

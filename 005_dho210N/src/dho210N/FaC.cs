@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using EvdeFen.Script;
 using Newtonsoft.Json.Linq;
@@ -20,7 +21,6 @@ namespace dho210N {
     public FPF Bc(){ return GetOutputItem(); }
     public void BK(){ PushItem(); }
     public void Qd(object operation, FPF input){ Call(operation, input); }
-    public dynamic em(params object[] a) { return null; }
     public dynamic Ql(params object[] a) { return null; }
 
     /// <summary>
@@ -49,6 +49,56 @@ namespace dho210N {
     /// their path ("a.b", "list.0.name"), copied into the output item and handed to the listener.
     /// </summary>
     public void yG(object executor, FPF settings, Om listener) {
+      JToken json;
+      bool found;
+      foreach (JToken row in Send(executor, settings, out json, out found)) {
+        FPF item = new FPF();
+        Flatten(item, "", row);
+        FPF output = GetOutputItem();
+        output.CopyFrom(item);
+        // The listener gets a row of its own holding what the output item holds (the reply's
+        // values and what an executor set there): handlers that keep the rows (Fzs) clear the
+        // output item between them.
+        FPF kept = new FPF();
+        kept.CopyFrom(output);
+        if (listener != null)
+          listener.fv(kept);
+      }
+    }
+
+    /// <summary>
+    /// Sends the request the settings describe (as yG) and gives its rows, each with the reply's
+    /// plain values beside the rows (has-more, offset...) that it does not hold itself; nothing
+    /// goes to the output. A reply without the rows' path (a listing address that a WHERE
+    /// turned into a record's or a batch read's address) is itself the one row, or, keyed by
+    /// id, gives one row per member.
+    /// </summary>
+    public FPF[] em(object executor, FPF settings, FPF input) {
+      JToken json;
+      bool found;
+      List<JToken> rows = Send(executor, settings, out json, out found);
+      if (!found && json is JObject && ((JObject)json).Count > 0) {
+        // A reply keyed by id (a batch read) gives each member as a row; another the reply itself.
+        JObject reply = (JObject)json;
+        if (reply.Properties().All(p => p.Value is JObject))
+          rows.AddRange(reply.Properties().Select(p => p.Value));
+        else
+          rows.Add(json);
+      }
+      List<FPF> items = new List<FPF>();
+      foreach (JToken row in rows) {
+        FPF item = new FPF();
+        Flatten(item, "", row);
+        if (json is JObject && !ReferenceEquals(row, json))
+          foreach (JProperty p in ((JObject)json).Properties())
+            if (p.Value is JValue && item.GetAttrCount(p.Name) == 0)
+              Flatten(item, p.Name, p.Value);
+        items.Add(item);
+      }
+      return items.ToArray();
+    }
+
+    private List<JToken> Send(object executor, FPF settings, out JToken json, out bool found) {
       CC connection = (CC)GetObject("connection");
       StringBuilder url = new StringBuilder(settings.BR("url"));
       int count = settings.BG("paramnames");
@@ -79,7 +129,8 @@ namespace dho210N {
         iterator.ckc = new FKH.Status(ex.ErrorCode);
         iterator.hh(ex);
       }
-      JToken json = string.IsNullOrWhiteSpace(reply) ? new JObject() : JToken.Parse(reply);
+      found = true;
+      json = string.IsNullOrWhiteSpace(reply) ? new JObject() : JToken.Parse(reply);
       List<JToken> rows = new List<JToken>();
       // The metadata handlers (LtQ) name the rows' path repeatElementXpath.
       string repeat = settings.BR("repeatelement") ?? settings.BR("repeatElementXpath");
@@ -87,36 +138,25 @@ namespace dho210N {
         // A reply without content is one empty row, whatever path the rows were to be read at.
         rows.Add(json);
       } else if (!string.IsNullOrEmpty(repeat)) {
-        JToken found = json;
+        JToken at = json;
         string last = null;
         foreach (string step in repeat.Split('/')) {
           if (step.Length == 0 || step == "json")
             continue;
-          found = found is JObject ? found[step] : null;
+          at = at is JObject ? at[step] : null;
           last = step;
         }
-        if (found is JArray)
-          rows.AddRange((JArray)found);
-        else if (found is JValue && last != null)
-          rows.Add(new JObject(new JProperty(last, found)));
-        else if (found != null)
-          rows.Add(found);
+        if (at is JArray)
+          rows.AddRange((JArray)at);
+        else if (at is JValue && last != null)
+          rows.Add(new JObject(new JProperty(last, at)));
+        else if (at != null)
+          rows.Add(at);
+        found = at != null;
       } else {
         rows.Add(json);
       }
-      foreach (JToken row in rows) {
-        FPF item = new FPF();
-        Flatten(item, "", row);
-        FPF output = GetOutputItem();
-        output.CopyFrom(item);
-        // The listener gets a row of its own holding what the output item holds (the reply's
-        // values and what an executor set there): handlers that keep the rows (Fzs) clear the
-        // output item between them.
-        FPF kept = new FPF();
-        kept.CopyFrom(output);
-        if (listener != null)
-          listener.fv(kept);
-      }
+      return rows;
     }
 
     private static void Flatten(FPF item, string prefix, JToken token) {

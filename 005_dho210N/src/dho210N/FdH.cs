@@ -8,7 +8,8 @@ using System;
 namespace dho210N {
   /// <summary>Java string helpers.</summary>
   internal static class FdH {
-    public static bool F(string a, string b){ return string.Equals(a, b, StringComparison.Ordinal); }
+    /// <summary>Names compared as the handlers write them against the columns' internal or display names ("Email" finds the property email).</summary>
+    public static bool F(string a, string b){ return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
     public static string N(string s, int start, int end){ return s.Substring(start, end - start); }
     public static string w(string s, int start){ return s.Substring(start); }
   }

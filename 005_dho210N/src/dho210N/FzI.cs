@@ -222,9 +222,11 @@ namespace dho210N {
     /// <summary>
     /// The kinds whose operation the name alone does not give: a table's singular kind is the
     /// address of its property definitions (FzH reads the columns there), its plural kind the
-    /// address its records are created at (Fzs, LtL); pq, pv and qR are the record addresses that
+    /// address its records are created at (Fzs, LtL) and the address Fzg gives the table when no
+    /// condition picks another, which Fzx lists the ids at (one address per kind: GET lists,
+    /// POST creates); pq, pv and qR are the record addresses that
     /// LtL updates contacts, companies and deals at, Delete the one HubSpotDeleteOperationResultHandler
-    /// deletes companies at.
+    /// deletes companies at, ContactsByVid the batch read of contacts by vid (Fzg: WHERE VID = x).
     /// </summary>
     private static readonly System.Collections.Generic.Dictionary<iu, Operation> Named = new System.Collections.Generic.Dictionary<iu, Operation> {
       { iu.Contact, Operation.SelectContactProperties }, { iu.Company, Operation.SelectCompanyProperties },
@@ -232,7 +234,7 @@ namespace dho210N {
       { iu.Contacts, Operation.InsertContacts }, { iu.Companies, Operation.InsertCompanies },
       { iu.Deals, Operation.InsertDeals }, { iu.Tickets, Operation.InsertTickets },
       { iu.pq, Operation.UpdateContacts }, { iu.pv, Operation.UpdateCompanies }, { iu.qR, Operation.UpdateDeals },
-      { iu.Delete, Operation.DeleteCompanies },
+      { iu.Delete, Operation.DeleteCompanies }, { iu.ContactsByVid, Operation.SelectContactsByVids },
     };
 
     private static Operation OperationOf(iu kind) {
@@ -256,18 +258,76 @@ namespace dho210N {
 
     /// <summary>The base address of a request kind; "" when HubSpotApi maps none.</summary>
     public static string H(iu kind) {
-      return HubSpotApi.GetUrl(OperationOf(kind));
+      // A record read's id follows the address after one "/" (Fzx.BuildUrl).
+      if (Records.ContainsKey(kind))
+        return HubSpotApi.GetUrl(Records[kind]).TrimEnd('/');
+      return HubSpotApi.GetUrl(Listing(kind));
     }
 
     /// <summary>The path of the rows in the reply of a request kind ("/json" when the reply is the row).</summary>
     public static string q(iu kind) {
-      return HubSpotApi.GetDataPath(OperationOf(kind));
+      return HubSpotApi.GetDataPath(Listing(kind));
     }
 
-    public static dynamic J(params object[] a) { return null; }
-    public static dynamic w(params object[] a) { return null; }
-    public static dynamic g(params object[] a) { return null; }
-    public static dynamic k(params object[] a) { return null; }
-    public static dynamic A(params object[] a) { return null; }
+    /// <summary>
+    /// The table kinds that Fzx reads in two phases (Contacts bs, Companies z, Deals K, Tickets Z):
+    /// the HubSpotApi listing their ids are read from, and the kind that reads one record by id.
+    /// </summary>
+    private static readonly System.Collections.Generic.Dictionary<iu, Operation> IdListings = new System.Collections.Generic.Dictionary<iu, Operation> {
+      { iu.bs, Operation.SelectContacts }, { iu.z, Operation.SelectCompanies },
+      { iu.K, Operation.SelectDeals }, { iu.Z, Operation.SelectTickets },
+    };
+    private static readonly System.Collections.Generic.Dictionary<iu, iu> ById = new System.Collections.Generic.Dictionary<iu, iu> {
+      { iu.bs, iu.bf }, { iu.z, iu.bz }, { iu.K, iu.bd }, { iu.Z, iu.I },
+    };
+    /// <summary>The single-record reads: the record's id follows the address (Fzx.BuildUrl).</summary>
+    private static readonly System.Collections.Generic.Dictionary<iu, Operation> Records = new System.Collections.Generic.Dictionary<iu, Operation> {
+      { iu.bf, Operation.SelectContactByVid }, { iu.bz, Operation.SelectCompanyById },
+      { iu.bd, Operation.SelectDealById }, { iu.I, Operation.SelectTicketById },
+    };
+
+    /// <summary>The table kind of a table Fzx reads (None for the others).</summary>
+    public static iu T(string table) {
+      switch ((table ?? "").ToLowerInvariant()) {
+        case "contacts": return iu.bs;
+        case "companies": return iu.z;
+        case "deals": return iu.K;
+        case "tickets": return iu.Z;
+        default: return iu.None;
+      }
+    }
+
+    private static Operation Listing(iu kind) {
+      Operation op;
+      if (IdListings.TryGetValue(kind, out op) || Records.TryGetValue(kind, out op))
+        return op;
+      return OperationOf(kind);
+    }
+
+    /// <summary>The kind that lists a table's ids (the table kind itself).</summary>
+    public static iu J(iu kind) {
+      return kind;
+    }
+
+    /// <summary>The kind that reads one record of a table by its id.</summary>
+    public static iu A(iu kind) {
+      iu record;
+      return ById.TryGetValue(kind, out record) ? record : kind;
+    }
+
+    /// <summary>The paging parameter of a kind's listing (vidOffset, offset); "" when it has none.</summary>
+    public static string w(iu kind) {
+      return Records.ContainsKey(kind) ? "" : HubSpotApi.GetPagingParameter(Listing(kind));
+    }
+
+    /// <summary>The page-size parameter of a kind's listing (count, limit); "" when it has none.</summary>
+    public static string g(iu kind) {
+      return Records.ContainsKey(kind) ? "" : HubSpotApi.GetLimitParameter(Listing(kind));
+    }
+
+    /// <summary>The page size of a kind's listing.</summary>
+    public static int k(iu kind) {
+      return HubSpotApi.GetPageSize(Listing(kind));
+    }
   }
 }

@@ -1,7 +1,9 @@
 using System;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part, which use only the type itself.</summary>
+  /// <summary>The failure of a request that wVQ ran for a reader; its message is the request's.</summary>
   internal class UK : Exception {
+    public UK(Exception inner) : base(inner.Message, inner) {
+    }
   }
 }

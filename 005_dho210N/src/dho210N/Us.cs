@@ -1,9 +1,9 @@
 using System;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part.</summary>
+  /// <summary>The failure of a handler, with the message (or the exception) it reports.</summary>
   internal class Us : Exception {
-    public Us(params object[] a){}
+    public Us(object detail) : base(detail is Exception ? ((Exception)detail).Message : Convert.ToString(detail), detail as Exception) {}
     public Us(){}
   }
 }

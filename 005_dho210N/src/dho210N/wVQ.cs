@@ -1,9 +1,26 @@
 using System;
+using EvdeFen.Sql;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  /// <summary>
+  /// Drives a reader (Ks) on a connection: each ch() runs the reader's next request. A failure
+  /// of the request reaches the reader as UK, with the request's message.
+  /// </summary>
   internal class wVQ {
-    public wVQ(params object[] a){} public wVQ(){}
-    public dynamic ch(params object[] a) { return null; }
+    private readonly IDataConnection connection;
+    private readonly Ks reader;
+
+    public wVQ(IDataConnection connection, Ks reader) {
+      this.connection = connection;
+      this.reader = reader;
+    }
+
+    public void ch() {
+      try {
+        reader.ch();
+      } catch (System.Data.Common.DbException ex) {
+        throw new UK(ex);
+      }
+    }
   }
 }

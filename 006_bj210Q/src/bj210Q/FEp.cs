@@ -12,6 +12,16 @@ namespace bj210Q {
     class FEp : DataAccessLayer {
         private const string Operations = "MELMETRO.JIRAADOOPS.";
 
+        /// <summary>The script block (by method) that calls each operation.</summary>
+        private static readonly FDT<string, string> Methods = new FDT<string, string>();
+
+        static FEp() {
+            Methods.Ad("SELECT", "GET");
+            Methods.Ad("INSERT", "POST");
+            Methods.Ad("UPDATE", "MERGE");
+            Methods.Ad("DELETE", "DELETE");
+        }
+
         public FEp(IDataConnection connection, IDataAccess inner) : base(connection, inner) { }
 
         public override IDataStatement CreateStatement(SQLQuery query) {
@@ -69,6 +79,13 @@ namespace bj210Q {
             }
             if (table != null) {
                 row.wB("TableName", table);
+                // A table with a script of its own: the inputs its block for the statement sets
+                // before it calls the operation (XPath...).
+                foreach (var input in RsdSchema.Inputs(table + ".rsd", Methods.b(operation.ToUpperInvariant()) ?? operation)) {
+                    if (row.Cx(input.Key) == null) {
+                        row.wB(input.Key, input.Value);
+                    }
+                }
             }
             for (int i = 0; i + 1 < extra.Length; i += 2) {
                 row.wB(extra[i], extra[i + 1]);

@@ -11,9 +11,34 @@ namespace bj210Q {
     /// attr of its info block is a column, with its other:* extra info.
     /// </summary>
     static class RsdSchema {
+        /// <summary>The path of a table script in Tables/ beside the assembly.</summary>
+        public static string PathOf(string fileName) {
+            return Path.Combine(Path.GetDirectoryName(new Uri(typeof(RsdSchema).Assembly.CodeBase).LocalPath), "Tables", fileName);
+        }
+
+        /// <summary>Whether the table has a script of its own (TableName.rsd).</summary>
+        public static bool Exists(string fileName) {
+            return File.Exists(PathOf(fileName));
+        }
+
+        /// <summary>
+        /// The inputs (attr, value) that the script's block for the method (GET, POST, MERGE,
+        /// DELETE) sets before it calls the operation; none when there is no script.
+        /// </summary>
+        public static IEnumerable<KeyValuePair<string, string>> Inputs(string fileName, string method) {
+            if (!Exists(fileName)) {
+                yield break;
+            }
+            var doc = XDocument.Load(PathOf(fileName));
+            foreach (var block in doc.Root.Elements().Where(e => e.Name.LocalName == "script" && Vo.ao((string)e.Attribute("method"), method))) {
+                foreach (var set in block.Elements().Where(e => e.Name.LocalName == "set")) {
+                    yield return new KeyValuePair<string, string>((string)set.Attribute("attr"), (string)set.Attribute("value"));
+                }
+            }
+        }
+
         public static IEnumerable<kpV> Columns(string fileName) {
-            string dir = Path.Combine(Path.GetDirectoryName(new Uri(typeof(RsdSchema).Assembly.CodeBase).LocalPath), "Tables");
-            string path = Path.Combine(dir, fileName);
+            string path = PathOf(fileName);
             if (!File.Exists(path)) {
                 throw new Eq("500", "The table script '" + fileName + "' was not found.");
             }

@@ -25,6 +25,8 @@ namespace bj210Q {
                     }
                 }
                 context.QR("tables", tables);
+                var connection = context.CC("connection") as Sq;
+                if (connection != null) { connection.CR().Values.Ad("tables", tables); }
             }
             return tables.b(table) ?? new TableInfo(table);
         }
@@ -44,8 +46,11 @@ namespace bj210Q {
         public static ColumnInfo t(string column, Jn table) {
             return table.U(column) ?? new ColumnInfo(column, 16, 0);
         }
+        /// <summary>The table's metadata as the connection last listed it (ic.t keeps it there).</summary>
         public static TableInfo j(IDataConnection connection, string catalog, string schema, string table, bool a, bool b) {
-            return new TableInfo(table);
+            var sq = connection as Sq;
+            var tables = sq == null ? null : sq.CR().Values.b("tables") as FDT<string, TableInfo>;
+            return (tables == null ? null : tables.b(table)) ?? new TableInfo(table);
         }
         /// <summary>The table's columns as the connection last listed them.</summary>
         public static Jn D(IDataConnection connection, string table) {

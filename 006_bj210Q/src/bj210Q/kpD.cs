@@ -7,9 +7,12 @@ namespace bj210Q {
 
         public virtual kqG BY() { return new kqG(); }
 
-        /// <summary>Reads the columns of the table's schema file (named by BY) into o.</summary>
+        /// <summary>Reads the columns of the table's schema file (named by BY, else the table's own script TableName.rsd) into o.</summary>
         public void h() {
             string file = (string)BY().O(((kpA)this).E.ToLowerInvariant());
+            if (file == null && RsdSchema.Exists(((kpA)this).E + ".rsd")) {
+                file = ((kpA)this).E + ".rsd";
+            }
             if (file != null) {
                 foreach (var column in RsdSchema.Columns(file)) {
                     o.Add(column);
@@ -38,8 +41,14 @@ namespace bj210Q {
 
         public override void BJ(koi row) { }
 
+        /// <summary>A table with a script of its own (TableName.rsd) has its columns in the script's info.</summary>
         public override void uZ(kMG context) {
             Bm(context);
+            if (RsdSchema.Exists(((kpA)this).E + ".rsd")) {
+                h();
+                E();
+                return;
+            }
             BB();
             BC();
         }

@@ -1,7 +1,7 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// FileWriterBase: compile-level declaration; members are added from its callers.
+	/// Writes the files the operations make (schema scripts).
 	/// </summary>
 	internal class FileWriterBase
 	{
@@ -10,9 +10,12 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("FileWriterBase.EmitTextFile");
 		}
 
+		/// <summary>Writes the text (UTF-8) to the file, replacing it, and makes its folder when missing.</summary>
 		public static void WriteFile(RSSBus.RSBContext arg0, string arg1, string arg2, int arg3)
 		{
-			throw new System.NotImplementedException("FileWriterBase.WriteFile");
+			string folder = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(arg2));
+			System.IO.Directory.CreateDirectory(folder);
+			System.IO.File.WriteAllText(arg2, arg1, new System.Text.UTF8Encoding(false));
 		}
 	}
 }

@@ -205,7 +205,24 @@ namespace SharePointConnector
                 name = "SYS_DATA.RSD";
                 text = Core.FindScript(name);
             }
-            return Core.RunScript(name, text, method, input, parser);
+            if (method != "GET")
+            {
+                return Core.RunScript(name, text, method, input, parser);
+            }
+            // A row carrying rows@next asks for the next page: the script runs again with it as
+            // input until a page ends without one.
+            System.Collections.Generic.List<RSBItem> rows = new System.Collections.Generic.List<RSBItem>();
+            while (true)
+            {
+                RSBItem[] page = Core.RunScript(name, text, method, input, parser);
+                rows.AddRange(page);
+                string next = page.Length == 0 ? null : page[page.Length - 1].GetAttr("rows@next");
+                if (StringUtil.xw(next))
+                {
+                    return rows.ToArray();
+                }
+                input.SetAttr("rows@next", next);
+            }
         }
 
         public override int GetIsolationLevel() { return isolationLevel; }

@@ -105,7 +105,17 @@ namespace RSSBus
                 int position = entry.Value is int ? (int)entry.Value : -1;
                 if (position >= 0 && position < values.Count)
                 {
-                    SetAttr((string)entry.Key, values[position] == null ? null : values[position].ToString());
+                    IList many = values[position] as IList;
+                    if (many == null)
+                    {
+                        SetAttr((string)entry.Key, values[position] == null ? null : values[position].ToString());
+                        continue;
+                    }
+                    SetAttr((string)entry.Key, many.Count == 0 || many[0] == null ? null : many[0].ToString());
+                    for (int i = 1; i < many.Count; i++)
+                    {
+                        SetAttr((string)entry.Key + "#", many[i] == null ? null : many[i].ToString());
+                    }
                 }
             }
         }

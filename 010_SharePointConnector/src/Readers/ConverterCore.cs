@@ -1,18 +1,13 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// ConverterCore: compile-level declaration; members are added from its callers.
+	/// The base of the JSON readers: the first failure met while reading (i), kept until the read
+	/// ends, and the reader's start state (p).
 	/// </summary>
 	internal class ConverterCore : NameUtilities
 	{
-		public static string e(string arg0)
-		{
-			throw new System.NotImplementedException("ConverterCore.e");
-		}
-
 		public static object p;
 
-		public static string W;
 		public System.Exception i;
 	}
 }

@@ -1,18 +1,21 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// ItemFactory: compile-level declaration; members are added from its callers.
+	/// Makes items: q a new empty one, V a copy of an item's attributes (the settings a request
+	/// keeps for itself).
 	/// </summary>
 	internal static class ItemFactory
 	{
 		public static RSSBus.RSBItem q()
 		{
-			throw new System.NotImplementedException("ItemFactory.q");
+			return new RSSBus.RSBItem();
 		}
 
 		public static RSSBus.RSBItem V(RSSBus.RSBItem arg0)
 		{
-			throw new System.NotImplementedException("ItemFactory.V");
+			RSSBus.RSBItem copy = new RSSBus.RSBItem();
+			copy.CopyFrom(arg0);
+			return copy;
 		}
 	}
 }

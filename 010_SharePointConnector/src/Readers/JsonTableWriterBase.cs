@@ -1,7 +1,7 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// JsonTableWriterBase: compile-level declaration; members are added from its callers.
+	/// The base of the table writer: the JSON reader with a fresh start for each row it opens.
 	/// </summary>
 	internal class JsonTableWriterBase : JsonItemParser
 	{
@@ -10,9 +10,10 @@ namespace SharePointConnector
 		{
 		}
 
+		/// <summary>Before a new row opens: its values start afresh.</summary>
 		public void m()
 		{
-			throw new System.NotImplementedException("JsonTableWriterBase.m");
+			akf.K();
 		}
 
 	}

@@ -21,11 +21,6 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("JsonWriterBase.e");
 		}
 
-		public void q(string arg0)
-		{
-			throw new System.NotImplementedException("JsonWriterBase.q");
-		}
-
 		public void s()
 		{
 			throw new System.NotImplementedException("JsonWriterBase.s");

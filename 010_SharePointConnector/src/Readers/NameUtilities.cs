@@ -24,9 +24,9 @@ namespace SharePointConnector
 			return DocumentFactory.ToXPath(p.StartsWith("$") ? p : "$." + p).TrimEnd('/');
 		}
 
-		public void q(string arg0)
+		/// <summary>The response's Content-Type; a reader that does not look at it ignores it.</summary>
+		public virtual void q(string arg0)
 		{
-			throw new System.NotImplementedException("NameUtilities.q");
 		}
 
 		public static string W;

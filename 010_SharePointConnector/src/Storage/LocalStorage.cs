@@ -1,10 +1,12 @@
+using System.IO;
 using RSSBus;
 
 namespace SharePointConnector
 {
 	/// <summary>
-	/// Stand-in for the local files store StorageFactory names: it supports no operation and refuses
-	/// each call with its own message.
+	/// The store of local files and plain HTTP(S) addresses that StorageFactory names. Download reads
+	/// the file, or sends the request through HttpExecution, into the StorageArgs; the other
+	/// operations are refused with the store's own message.
 	/// </summary>
 	internal class LocalStorage : IFileStore
 	{
@@ -12,26 +14,57 @@ namespace SharePointConnector
 
 		private readonly StorageArgs args;
 
+		private HttpExecution execution;
+
 		public LocalStorage(ConnectionSettings settings, StorageArgs args)
 		{
 			this.settings = settings;
 			this.args = args;
 		}
 
-		/// <summary>The operations the store supports: none.</summary>
+		/// <summary>The kinds the store reads: local files and HTTP(S).</summary>
 		public static EntryKind[] e()
 		{
-			return new EntryKind[0];
+			return new EntryKind[] { EntryKind.Local, EntryKind.Http, EntryKind.Https };
 		}
 
 		private static RSBException Unavailable()
 		{
-			return new RSBException("storage", "local files is not available in this build.");
+			return new RSBException("storage", "This operation is not available for local files and HTTP addresses.");
 		}
 
 		public void Download(RemoteFileInfo file)
 		{
-			throw Unavailable();
+			EntryKind kind = settings.GetStorageType();
+			if (kind == EntryKind.Http || kind == EntryKind.Https)
+			{
+				HttpRequestConfig config = new HttpRequestConfig(settings.GetItem());
+				config.SetUrl(WithParams(file.g(), settings.GetItem()));
+				execution = new HttpExecution(config);
+				execution.t(args);
+				string data = settings.GetAttribute("data");
+				if (!StringUtil.xw(data))
+				{
+					execution.v(data);
+				}
+				execution.t();
+				return;
+			}
+			args.Deliver(File.ReadAllBytes(file.g()));
+		}
+
+		/// <summary>The URL with the request's query parameters (paramname#/paramvalue#, as the pager adds them).</summary>
+		private static string WithParams(string url, RSBItem item)
+		{
+			System.Text.StringBuilder query = new System.Text.StringBuilder(url);
+			char separator = url.IndexOf('?') >= 0 ? '&' : '?';
+			for (int i = 0; i < item.GetAttrCount("paramname"); i++)
+			{
+				query.Append(separator).Append(System.Uri.EscapeDataString(item.GetAttr("paramname", i)))
+					.Append('=').Append(System.Uri.EscapeDataString(StringUtil.PT(item.GetAttr("paramvalue", i), "")));
+				separator = '&';
+			}
+			return query.ToString();
 		}
 
 		public FilteredItemList<RemoteFileInfo> ListItems(RemoteFileInfo folder)
@@ -41,7 +74,11 @@ namespace SharePointConnector
 
 		public void Flush()
 		{
-			throw Unavailable();
+			args.U();
+			if (execution != null)
+			{
+				execution.U();
+			}
 		}
 
 		public bool DeleteItem(RemoteFileInfo file)
@@ -66,7 +103,10 @@ namespace SharePointConnector
 
 		public void Close()
 		{
-			throw Unavailable();
+			if (execution != null)
+			{
+				execution.L();
+			}
 		}
 	}
 }

@@ -3,7 +3,9 @@ using System.Text;
 namespace SharePointConnector
 {
 	/// <summary>
-	/// StorageArgs: compile-level declaration; members are added from its callers.
+	/// What a store reads into: a body is decoded in the request's charset and handed, as text,
+	/// to the request's handler (ConnectionSettings.SetHandler), which is then told the data ended.
+	/// n(store) keeps the outermost store that reads into it.
 	/// </summary>
 	internal class StorageArgs : ContentSource
 	{
@@ -42,9 +44,30 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("StorageArgs.n");
 		}
 
+		private IFileStore store;
+
 		public void n(SharePointConnector.IFileStore arg0)
 		{
-			throw new System.NotImplementedException("StorageArgs.n");
+			store = arg0;
+		}
+
+		/// <summary>A whole body read: decoded and handed to the handler, then the end of data.</summary>
+		internal void Deliver(byte[] data)
+		{
+			IRowWriter handler = settings.GetHandler();
+			if (handler == null)
+			{
+				return;
+			}
+			bool[] detected = new bool[1];
+			int[] offset = new int[1];
+			if (data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF)
+			{
+				offset[0] = 3;
+			}
+			char[] text = xv(data, settings.GetCharset(), detected, offset).ToCharArray();
+			handler.K(text, 0, text.Length);
+			handler.N();
 		}
 
 		public void q(object arg0)
@@ -52,9 +75,9 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("StorageArgs.q");
 		}
 
+		/// <summary>Flush: the body is handed on whole, so nothing is held back.</summary>
 		public void U()
 		{
-			throw new System.NotImplementedException("StorageArgs.U");
 		}
 		public SharePointConnector.StringMap<string, string> w()
 		{

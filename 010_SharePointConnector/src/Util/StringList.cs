@@ -38,6 +38,12 @@ namespace SharePointConnector
             this[index] = value;
         }
 
+        /// <summary>Adds an item.</summary>
+        public void c(T item)
+        {
+            Add(item);
+        }
+
         public ItemEnumerator<T> c()
         {
             return new ItemEnumerator<T>(this);

@@ -252,9 +252,12 @@ namespace SharePointConnector
             throw new System.NotImplementedException("StringUtil.HideFields");
         }
 
+        /// <summary>The names sorted: by ordinal comparison when arg1 is set, else by the invariant culture.</summary>
         public static string[] JI(string[] arg0, bool arg1)
         {
-            throw new System.NotImplementedException("StringUtil.JI");
+            string[] sorted = (string[])arg0.Clone();
+            System.Array.Sort(sorted, arg1 ? System.StringComparer.Ordinal : System.StringComparer.InvariantCulture);
+            return sorted;
         }
 
         public static void Jk(SharePointConnector.StringList<string> arg0, string[] arg1)
@@ -345,9 +348,10 @@ namespace SharePointConnector
             throw new System.NotImplementedException("StringUtil.Yp");
         }
 
+        /// <summary>Checks that the text is a well-formed absolute URL (throws UriFormatException).</summary>
         public static void Yr(string arg0)
         {
-            throw new System.NotImplementedException("StringUtil.Yr");
+            new System.Uri(arg0, System.UriKind.Absolute);
         }
         public static string Jb(string format, string arg0, string arg1) { return string.Format(format, arg0, arg1); }
 

@@ -225,7 +225,8 @@ namespace SalesforceConnector
                 && (string.IsNullOrEmpty(schema) || StringUtil.Qe(schema, connection.GetSchemaName()));
         }
 
-        public static string KU(SortOrder order) { return order == SortOrder.Desc ? "Descending" : "Ascending"; }
+        /// <summary>The sort order as the Analytics API's sortBy takes it.</summary>
+        public static string KU(SortOrder order) { return order == SortOrder.Desc ? "Desc" : "Asc"; }
 
         public static string KQ(SqlCondition condition) { return condition.GetLogicOp() == SqlLogicalOperator.Or ? "or" : "and"; }
 

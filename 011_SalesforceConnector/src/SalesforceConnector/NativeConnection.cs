@@ -25,6 +25,8 @@ namespace SalesforceConnector
         private TableInfo[] tableCache;
         private bool connected;
         private object logTarget;
+        private ProviderOptionsBase optionSets;
+        private IDataAccess dataAccess;
 
         public Hashtable LastResult = new Hashtable();
 
@@ -76,7 +78,41 @@ namespace SalesforceConnector
             return value is bool ? (bool)value : defaultValue;
         }
 
-        public override object GetDbOption(DbOptions option) { return ProviderConfiguration.BaseOptions.GetConfigAsObject(option); }
+        /// <summary>
+        /// An option of the set the connection uses: the provider's option sets
+        /// (DbOptions.ProviderOptionsExtensionClass, SoqlOptionsExtension) pick one by the
+        /// settings; the base options otherwise.
+        /// </summary>
+        public override object GetDbOption(DbOptions option)
+        {
+            if (optionSets == null)
+            {
+                Type setsType = ProviderConfiguration.BaseOptions.GetConfigAsObject(DbOptions.ProviderOptionsExtensionClass) as Type;
+                if (setsType != null)
+                {
+                    ProviderOptionsBase sets = (ProviderOptionsBase)Activator.CreateInstance(setsType, true);
+                    sets.SetConnection(this);
+                    sets.Initialize();
+                    optionSets = sets;
+                }
+            }
+            DbOptionBuilder set = optionSets == null ? null : optionSets.GetOptions();
+            return (set ?? ProviderConfiguration.BaseOptions).GetConfigAsObject(option);
+        }
+
+        /// <summary>
+        /// The data-access chain (ProviderConfiguration.CreateDataAccess), built once per open
+        /// connection: with SupportEnhancedSQL (on unless set off) the enhanced-query chain. Its
+        /// innermost layer, RootDataAccess, comes back to this connection.
+        /// </summary>
+        public IDataAccess GetDataAccess()
+        {
+            if (dataAccess == null)
+            {
+                dataAccess = ProviderConfiguration.CreateDataAccess(this, aX("SupportEnhancedSQL", true) ? DataAccessOptions.EnhancedQuery : DataAccessOptions.Default);
+            }
+            return dataAccess;
+        }
 
         public override bool aX(string name, bool defaultValue) { return StringUtil.QK(GetConnectionProperty(name), defaultValue); }
 
@@ -131,25 +167,58 @@ namespace SalesforceConnector
 
         public override TableCollection D(string catalogName, string schema, string table) { return new TableCollection(GetTables(catalogName, schema, table)); }
 
-        /// <summary>Opens the connection; the first operation logs in and the session is kept (SessionConfigurator).</summary>
+        /// <summary>Opens the connection through the data-access chain.</summary>
         public void Connect()
+        {
+            GetDataAccess().Connect();
+        }
+
+        /// <summary>Closes the connection through the data-access chain, which is built anew on the next open.</summary>
+        public void Disconnect()
+        {
+            if (dataAccess == null)
+            {
+                connected = false;
+                return;
+            }
+            dataAccess.Disconnect();
+            dataAccess = null;
+        }
+
+        public void TestConnection()
+        {
+            GetDataAccess().TestConnection();
+        }
+
+        public override TableInfo[] GetTables(string catalogName, string schema, string table)
+        {
+            return GetDataAccess().GetTables(catalogName, schema, table, null);
+        }
+
+        public override ColumnInfo[] GetColumns(string catalogName, string schema, string table)
+        {
+            return GetDataAccess().GetColumns(catalogName, schema, table);
+        }
+
+        /// <summary>The open, at the end of the chain; the first operation logs in and the session is kept (SessionConfigurator).</summary>
+        internal void Open()
         {
             connected = true;
         }
 
-        public void Disconnect()
+        internal void Close()
         {
             connected = false;
         }
 
         /// <summary>Runs the Sys_Connect script: the TESTCONNECTION operation, a login and a describe of the objects.</summary>
-        public void TestConnection()
+        internal void RunConnectionTest()
         {
             RunScript("SYS_CONNECT.RSD", null);
         }
 
         /// <summary>The tables (LISTTABLES), kept for the connection; filtered by name when one is given.</summary>
-        public override TableInfo[] GetTables(string catalogName, string schema, string table)
+        internal TableInfo[] ReadTables(string table)
         {
             if (tableCache == null)
             {
@@ -171,7 +240,7 @@ namespace SalesforceConnector
         }
 
         /// <summary>The columns of the table (LISTCOLUMNS), kept for the connection.</summary>
-        public override ColumnInfo[] GetColumns(string catalogName, string schema, string table)
+        internal ColumnInfo[] ReadColumns(string table)
         {
             if (string.IsNullOrEmpty(table)) return new ColumnInfo[0];
             ColumnInfo[] cached;
@@ -276,12 +345,187 @@ namespace SalesforceConnector
             {
                 return ToTable(RunPerRecord(sql, parser, operation), null);
             }
+            List<DataRow2> rows = RunStatement(operation, parser, type);
+            if (type == StatementType.CREATE || type == StatementType.ALTERTABLE || type == StatementType.DROP) ClearMetadata();
+            return ToTable(rows, type == StatementType.SELECT ? parser.GetStatement() : null);
+        }
+
+        /// <summary>
+        /// Runs the statement's operation; for a SELECT, the WHERE conditions the service cannot
+        /// run are applied to the rows read.
+        /// </summary>
+        private List<DataRow2> RunStatement(string operation, SqlParser parser, StatementType type)
+        {
             DataRow2 input = new DataRow2();
             input.Ie("tablename", parser.GetStatement().GetTableName());
             input.Ie("table", parser.GetStatement().GetTableName());
-            List<DataRow2> rows = RunOperation(operation, input, parser);
-            if (type == StatementType.CREATE || type == StatementType.ALTERTABLE || type == StatementType.DROP) ClearMetadata();
-            return ToTable(rows, type == StatementType.SELECT ? parser.GetStatement() : null);
+            SqlQueryStatement select = type == StatementType.SELECT ? parser.GetStatement() as SqlQueryStatement : null;
+            List<SqlConditionNode> local = select == null ? new List<SqlConditionNode>() : TakeLocalCriteria(select);
+            SqlCollection<SqlColumn> shown = select == null ? null : select.GetColumns();
+            int limit = select == null ? -1 : select.GetLimit(), offset = select == null ? -1 : select.GetOffset();
+            if (local.Count > 0)
+            {
+                // The service reads the rows without LIMIT and OFFSET, and with the columns the
+                // local conditions need; the conditions, then LIMIT and OFFSET, apply here.
+                select.SetLimitExpr(null);
+                select.SetOffsetExpr(null);
+                select.SetColumns(WithColumnsOf(shown, local));
+            }
+            List<DataRow2> rows;
+            try
+            {
+                rows = RunOperation(operation, input, parser);
+            }
+            finally
+            {
+                if (local.Count > 0) select.SetColumns(shown);
+            }
+            if (local.Count > 0) rows = ApplyLocally(rows, local, limit, offset);
+            return rows;
+        }
+
+        /// <summary>
+        /// Runs the query evaluation (DbOptions.QueryEvaluation, ReportFilterRewriter): the AND
+        /// terms of the WHERE clause that hold a condition SoqlBuilder cannot send are taken out of
+        /// the statement and returned, to be applied to the rows read.
+        /// </summary>
+        private List<SqlConditionNode> TakeLocalCriteria(SqlQueryStatement select)
+        {
+            List<SqlConditionNode> local = new List<SqlConditionNode>();
+            Type evaluationType = GetDbOption(DbOptions.QueryEvaluation) as Type;
+            if (select.GetCriteria() == null || evaluationType == null) return local;
+            SqlVisitorBase evaluation = (SqlVisitorBase)Activator.CreateInstance(evaluationType, true);
+            evaluation.SetConnection(this);
+            ItemList<object> skipped = evaluation.Evaluate(select).GetUnsupportedOperations().Get(OperationRank.Where);
+            if (skipped == null || skipped.Count == 0) return local;
+            List<SqlConditionNode> terms = new List<SqlConditionNode>();
+            AndTerms(select.GetCriteria(), terms);
+            SqlConditionNode sent = null;
+            foreach (SqlConditionNode term in terms)
+            {
+                if (Holds(term, skipped)) local.Add(term);
+                else sent = sent == null ? term : new SqlCondition(sent, SqlLogicalOperator.And, term);
+            }
+            select.SetCriteria(sent);
+            return local;
+        }
+
+        private static void AndTerms(SqlConditionNode node, List<SqlConditionNode> terms)
+        {
+            SqlCondition condition = node as SqlCondition;
+            if (condition != null && condition.GetLogicOp() == SqlLogicalOperator.And)
+            {
+                AndTerms(condition.GetLeft(), terms);
+                AndTerms(condition.GetRight(), terms);
+            }
+            else if (node != null)
+            {
+                terms.Add(node);
+            }
+        }
+
+        /// <summary>True when the expression is, or holds, one of the items.</summary>
+        private static bool Holds(SqlExpression node, ItemList<object> items)
+        {
+            if (node == null) return false;
+            if (items.Contains(node)) return true;
+            SqlCondition condition = node as SqlCondition;
+            if (condition != null) return Holds(condition.GetLeft(), items) || Holds(condition.GetRight(), items);
+            SqlConditionNot not = node as SqlConditionNot;
+            if (not != null) return Holds(not.GetCondition(), items);
+            if (node is SqlConditionInSelect) return items.Contains(((SqlConditionInSelect)node).GetRight());
+            SqlCriteria criteria = node as SqlCriteria;
+            return criteria != null && (Holds(criteria.GetLeft(), items) || Holds(criteria.GetRight(), items));
+        }
+
+        /// <summary>The select list with the columns the conditions read that it does not name.</summary>
+        private static SqlCollection<SqlColumn> WithColumnsOf(SqlCollection<SqlColumn> columns, List<SqlConditionNode> conditions)
+        {
+            SqlCollection<SqlColumn> result = new SqlCollection<SqlColumn>(columns);
+            List<SqlGeneralColumn> read = new List<SqlGeneralColumn>();
+            foreach (SqlConditionNode condition in conditions) ColumnsRead(condition, read);
+            foreach (SqlGeneralColumn column in read)
+            {
+                bool listed = false;
+                foreach (SqlColumn item in result)
+                {
+                    listed |= item is SqlWildcardColumn || StringUtil.Qe(item.GetColumnName(), column.GetColumnName());
+                }
+                if (!listed) result.Add(new SqlGeneralColumn(column.GetColumnName()));
+            }
+            return result;
+        }
+
+        private static void ColumnsRead(SqlExpression node, List<SqlGeneralColumn> read)
+        {
+            if (node is SqlGeneralColumn) { read.Add((SqlGeneralColumn)node); return; }
+            SqlCondition condition = node as SqlCondition;
+            if (condition != null) { ColumnsRead(condition.GetLeft(), read); ColumnsRead(condition.GetRight(), read); return; }
+            SqlConditionNot not = node as SqlConditionNot;
+            if (not != null) { ColumnsRead(not.GetCondition(), read); return; }
+            if (node is SqlConditionInSelect) { ColumnsRead(((SqlConditionInSelect)node).GetLeft(), read); return; }
+            SqlCriteria criteria = node as SqlCriteria;
+            if (criteria != null) { ColumnsRead(criteria.GetLeft(), read); ColumnsRead(criteria.GetRight(), read); }
+        }
+
+        /// <summary>The rows that meet every condition, then cut by OFFSET and LIMIT.</summary>
+        private List<DataRow2> ApplyLocally(List<DataRow2> rows, List<SqlConditionNode> conditions, int limit, int offset)
+        {
+            List<DataRow2> kept = rows.FindAll(row => conditions.TrueForAll(condition => Matches(condition, row)));
+            if (offset > 0) kept = kept.GetRange(Math.Min(offset, kept.Count), kept.Count - Math.Min(offset, kept.Count));
+            if (limit >= 0 && kept.Count > limit) kept = kept.GetRange(0, limit);
+            return kept;
+        }
+
+        private bool Matches(SqlConditionNode node, DataRow2 row)
+        {
+            SqlCondition condition = node as SqlCondition;
+            if (condition != null)
+            {
+                return condition.GetLogicOp() == SqlLogicalOperator.Or
+                    ? Matches(condition.GetLeft(), row) || Matches(condition.GetRight(), row)
+                    : Matches(condition.GetLeft(), row) && Matches(condition.GetRight(), row);
+            }
+            SqlConditionNot not = node as SqlConditionNot;
+            if (not != null) return !Matches(not.GetCondition(), row);
+            SqlConditionInSelect inSelect = node as SqlConditionInSelect;
+            if (inSelect != null)
+            {
+                string value = ValueIn(inSelect.GetLeft(), row).Evaluate().GetValueAsString(null);
+                bool found = value != null && SubqueryValues(inSelect).Contains(value);
+                return inSelect.GetOperator() == ComparisonType.NOT_IN ? !found : found;
+            }
+            SqlCriteria criteria = node as SqlCriteria;
+            if (criteria == null) return node.Evaluate().GetValueAsBool();
+            return new SqlCriteria(ValueIn(criteria.GetLeft(), row), criteria.GetOperator(), criteria.GetCustomOp(), ValueIn(criteria.GetRight(), row), criteria.GetEscape()).Evaluate().GetValueAsBool();
+        }
+
+        private readonly Dictionary<SqlConditionInSelect, HashSet<string>> subqueryValues = new Dictionary<SqlConditionInSelect, HashSet<string>>();
+
+        /// <summary>The values of the first column of the subquery, run once as a SELECT of its own.</summary>
+        private HashSet<string> SubqueryValues(SqlConditionInSelect inSelect)
+        {
+            HashSet<string> values;
+            if (subqueryValues.TryGetValue(inSelect, out values)) return values;
+            SqlQueryStatement query = inSelect.GetRightQuery();
+            SqlColumn column = query.GetColumns().Get(0);
+            values = new HashSet<string>();
+            foreach (DataRow2 row in RunStatement("SELECT", new SqlParser(query), StatementType.SELECT))
+            {
+                string value = row.lz(column.HasAlias() ? column.GetAlias() : column.GetColumnName());
+                if (value != null) values.Add(value);
+            }
+            subqueryValues[inSelect] = values;
+            return values;
+        }
+
+        /// <summary>A column as its value in the row; any other expression as it is.</summary>
+        private static SqlExpression ValueIn(SqlExpression expression, DataRow2 row)
+        {
+            SqlGeneralColumn column = expression as SqlGeneralColumn;
+            if (column == null) return expression;
+            string value = row.lz(column.GetColumnName());
+            return new SqlValueExpression(value == null ? SqlValue.GetNullValueInstance() : new SqlValue(SqlValueType.STRING, value));
         }
 
         /// <summary>True when the WHERE clause names records by Id only (Id = x, Id IN (...), joined by AND).</summary>
@@ -332,7 +576,7 @@ namespace SalesforceConnector
                 SqlExpression value = column.GetValueExpr();
                 arguments.Add(new QueryParameter(column.GetColumnName(), value == null ? null : value.Evaluate().GetValueAsString(null)));
             }
-            return RunProcedure(statement.GetTableName(), arguments);
+            return RunProcedure(statement.GetTableName(), arguments, parser);
         }
 
         /// <summary>
@@ -370,11 +614,22 @@ namespace SalesforceConnector
         /// <summary>Runs the procedure script (ScriptRegistry NAME.RSB) with the arguments as its input.</summary>
         public List<DataRow2> RunProcedure(string name, QueryParameterCollection arguments)
         {
+            return RunProcedure(name, arguments, null);
+        }
+
+        /// <summary>The operations of the script see the EXEC statement as "query" (an EXEC of the name when none is given).</summary>
+        private List<DataRow2> RunProcedure(string name, QueryParameterCollection arguments, SqlParser statement)
+        {
             if (!ScriptRegistry.ForSalesforce().HasScript(name.ToUpperInvariant() + ".RSB")) throw new ApiException("NotFound", "The stored procedure " + name + " was not found.");
-            return RunScript(name.ToUpperInvariant() + ".RSB", arguments);
+            return RunScript(name.ToUpperInvariant() + ".RSB", arguments, statement ?? new SqlParser("EXEC " + name));
         }
 
         private List<DataRow2> RunScript(string scriptName, QueryParameterCollection arguments)
+        {
+            return RunScript(scriptName, arguments, null);
+        }
+
+        private List<DataRow2> RunScript(string scriptName, QueryParameterCollection arguments, SqlParser statement)
         {
             ScriptRegistry registry = ScriptRegistry.ForSalesforce();
             DataRow2 input = new DataRow2();
@@ -383,7 +638,7 @@ namespace SalesforceConnector
                 QueryParameter argument = arguments[i];
                 input.Ie(argument.GetName().TrimStart('@'), argument.GetValue() == null ? null : Convert.ToString(argument.GetValue(), System.Globalization.CultureInfo.InvariantCulture));
             }
-            CommandContext context = NewContext(null);
+            CommandContext context = NewContext(statement);
             context.ScriptName = scriptName;
             context.SetInputItem(input);
             List<DataRow2> rows = new List<DataRow2>();

@@ -4,8 +4,10 @@ using EvdeFen.Sql;
 namespace SalesforceConnector
 {
     /// <summary>
-    /// The columns of a report (Analytics API describe of the "reportid" input): one row per
-    /// detail column with columnname, datatype and label.
+    /// A report of the Analytics API ("reportid" input). For CreateReportSchema ("creatingschema")
+    /// its columns, from the describe: one row per detail column with columnname, internalName and
+    /// datatype. For GetCustomReport its detail rows, from a run with the filters and sort built from
+    /// the ReportFilter input ("customReportPostData"): one row per record, named by column label.
     /// </summary>
     internal class ReportSchemaOperation : SoapOperationBase, ICommand
     {
@@ -15,6 +17,11 @@ namespace SalesforceConnector
             if (StringUtil.dw(reportId))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "ReportId", "CreateReportSchema");
+            }
+            if (!StringUtil.QK(context.ll("creatingschema"), false))
+            {
+                RunReport(context, reportId);
+                return;
             }
             string reply = BulkApi.SendV2(this, context, "GET", "/analytics/reports/" + reportId + "/describe", null, null);
             System.Collections.Generic.Dictionary<string, object> document = (System.Collections.Generic.Dictionary<string, object>)new System.Web.Script.Serialization.JavaScriptSerializer().DeserializeObject(reply);
@@ -30,6 +37,30 @@ namespace SalesforceConnector
                 context.BC("columnname", Convert.ToString(info.ContainsKey("label") ? info["label"] : column.Key));
                 context.BC("internalName", column.Key);
                 context.BC("datatype", Convert.ToString(info.ContainsKey("dataType") ? info["dataType"] : "string"));
+                context.ll();
+            }
+        }
+
+        private void RunReport(CommandContext context, string reportId)
+        {
+            string body = context.ll("customReportPostData");
+            string reply = BulkApi.SendV2(this, context, StringUtil.dw(body) ? "GET" : "POST", "/analytics/reports/" + reportId + "?includeDetails=true", StringUtil.dw(body) ? null : body, null);
+            System.Collections.Generic.Dictionary<string, object> document = (System.Collections.Generic.Dictionary<string, object>)new System.Web.Script.Serialization.JavaScriptSerializer().DeserializeObject(reply);
+            object[] columns = (object[])((System.Collections.Generic.Dictionary<string, object>)document["reportMetadata"])["detailColumns"];
+            System.Collections.Generic.Dictionary<string, object> info = (System.Collections.Generic.Dictionary<string, object>)((System.Collections.Generic.Dictionary<string, object>)document["reportExtendedMetadata"])["detailColumnInfo"];
+            object facts, rows;
+            if (!document.TryGetValue("factMap", out facts) || !((System.Collections.Generic.Dictionary<string, object>)facts).TryGetValue("T!T", out facts)) return;
+            if (!((System.Collections.Generic.Dictionary<string, object>)facts).TryGetValue("rows", out rows)) return;
+            foreach (object row in (object[])rows)
+            {
+                object[] cells = (object[])((System.Collections.Generic.Dictionary<string, object>)row)["dataCells"];
+                context.lG().dm(false);
+                for (int i = 0; i < columns.Length && i < cells.Length; i++)
+                {
+                    System.Collections.Generic.Dictionary<string, object> column = (System.Collections.Generic.Dictionary<string, object>)info[(string)columns[i]];
+                    object value = ((System.Collections.Generic.Dictionary<string, object>)cells[i])["value"];
+                    context.BC(Convert.ToString(column.ContainsKey("label") ? column["label"] : columns[i]), value == null ? null : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+                }
                 context.ll();
             }
         }

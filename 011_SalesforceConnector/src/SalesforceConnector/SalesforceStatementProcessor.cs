@@ -979,7 +979,7 @@ namespace SalesforceConnector
 			}
 			else
 			{
-				if (a.Equals("!="))
+				if (a.Equals("!=") || a.Equals("<>"))
 				{
 					d = "notEqual";
 				}

@@ -212,6 +212,24 @@ namespace BackEnd.Tests.dcp210L
         }
 
         [Fact]
+        public void UpdateAndDeleteFromASubSelectMatchRowsByKey()
+        {
+            using (AccessFixture db = new AccessFixture())
+            using (AccessConnection connection = new AccessConnection(db.ConnectionString))
+            {
+                connection.Open();
+                Run(connection, "CREATE TABLE Changes (Id INT, Balance MONEY)").Close();
+                Run(connection, "INSERT INTO Changes (Id, Balance) VALUES (1, 11)").Close();
+                Run(connection, "INSERT INTO Changes (Id, Balance) VALUES (3, 33)").Close();
+                Run(connection, "UPDATE Customers (Id, Balance) SELECT Id, Balance FROM Changes").Close();
+                Assert.Equal(new[] { "11", "40", "33", "0" }, Column(Run(connection, "SELECT Balance FROM Customers ORDER BY Id"), "Balance"));
+
+                Run(connection, "DELETE FROM Customers SELECT Id FROM Changes").Close();
+                Assert.Equal(new[] { "Bob", "Dee" }, Column(Run(connection, "SELECT Name FROM Customers ORDER BY Id"), "Name"));
+            }
+        }
+
+        [Fact]
         public void CreateAndDropTable()
         {
             using (AccessFixture db = new AccessFixture())

@@ -75,20 +75,55 @@ namespace BackEnd.Tests.dho210N
         public void SelectPagesThroughContactsAndPushesWhereIntoTheRequest()
         {
             var ids = Enumerable.Range(1, 5).Select(i => _f.Server.Add("contacts", "email", "page" + i + "@example.com", "firstname", "P" + i)).ToList();
-            // The rows have the columns the part's column handler gives (VID, the properties by their internal names).
-            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";Pagesize=2;UseDisplayNames=false"))
+            // The part's SELECT operation lists the ids, then reads each record; the rows have the
+            // columns the part's column handler gives (VID, the properties by their internal names).
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";UseDisplayNames=false"))
             {
                 var all = _f.Query(connection, "SELECT VID, email FROM Contacts WHERE firstname LIKE 'P%'");
                 Assert.Equal(ids, all.Rows.Cast<DataRow>().Select(r => (string)r["VID"]).Where(ids.Contains).ToList());
-                Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /contacts/v1/lists/all/contacts/all?count=2&vidOffset="));
+                Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /contacts/v1/contact/vid/" + ids[4] + "?"));
+
+                // A LIMIT without a WHERE asks for that many ids.
+                Assert.Equal(2, _f.Query(connection, "SELECT VID FROM Contacts LIMIT 2").Rows.Count);
+                Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /contacts/v1/contact?&count=2&"));
 
                 var byEmail = _f.Query(connection, "SELECT VID FROM Contacts WHERE email = 'page2@example.com'");
                 Assert.Equal(ids[1], Assert.Single(byEmail.Rows.Cast<DataRow>())["VID"]);
-                Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /contacts/v1/search/query?q=page2%40example.com&count=2"));
+                Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /contacts/v1/contact/emails/batch?email=page2%40example.com&"));
 
                 var one = _f.Query(connection, "SELECT email FROM Contacts WHERE VID = @id", "id", ids[3]);
                 Assert.Equal("page4@example.com", Assert.Single(one.Rows.Cast<DataRow>())["email"]);
-                Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /contacts/v1/contact/vid/" + ids[3] + "/profile"));
+                Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /contacts/v1/contact/vids/batch/?vid=" + ids[3] + "&"));
+            }
+        }
+
+        [Fact]
+        public void SelectGivesFiftyRowsACallAndResumesFromTheSavedIds()
+        {
+            var ids = Enumerable.Range(1, 55).Select(i => _f.Server.Add("companies", "name", "C" + i)).ToList();
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                int sent = _f.Server.Requests.Count;
+                var rows = _f.Query(connection, "SELECT CompanyId, Name FROM Companies LIMIT 55");
+                Assert.Equal(ids, rows.Rows.Cast<DataRow>().Select(r => (string)r["CompanyId"]).ToList());
+                Assert.Equal("C55", rows.Rows[54]["Name"]);
+                // One listing call: the resumed call reads the rest of the saved ids, not the listing again.
+                Assert.Single(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /companies/v2/companies?&limit=55&"));
+            }
+        }
+
+        [Fact]
+        public void AnEqualityOnTheCompanyKeyReadsTheRecordAtItsAddress()
+        {
+            _f.Server.Add("companies", "name", "Other");
+            string company = _f.Server.Add("companies", "name", "Acme");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                int sent = _f.Server.Requests.Count;
+                var rows = _f.Query(connection, "SELECT Name FROM Companies WHERE CompanyId = " + company);
+                Assert.Equal("Acme", Assert.Single(rows.Rows.Cast<DataRow>())["Name"]);
+                Assert.Contains(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /companies/v2/companies/" + company + "?"));
+                Assert.DoesNotContain(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /companies/v2/companies?"));
             }
         }
 
@@ -185,6 +220,23 @@ namespace BackEnd.Tests.dho210N
                 Assert.Contains("boats__c", names);
                 Assert.DoesNotContain("Engagements", names);
                 Assert.All(tables, r => Assert.Equal("HubSpotV3", r["TABLE_SCHEMA"]));
+            }
+        }
+
+        [Fact]
+        public void TheV3SchemaGivesACustomObjectTheSharedColumnsThenItsProperties()
+        {
+            string type = _f.Server.AddSchema("boat", "Boats");
+            _f.Server.AddProperty(type, "hull", "number", "Hull length");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";Schema=HubSpotV3"))
+            {
+                var columns = connection.GetSchema("Columns", new[] { null, null, "boats__c" }).Rows.Cast<DataRow>().ToList();
+                // The properties by their display names (UseDisplayNames).
+                Assert.Equal(new[] { "Id", "CreatedAt", "UpdatedAt", "Archived", "Hull length" }, columns.Select(r => (string)r["COLUMN_NAME"]));
+                Assert.True((bool)columns[0]["IS_KEY"]);
+                // Numbers take the NumberColumnMode type, decimal by default.
+                Assert.Equal("decimal", columns[4]["DATA_TYPE"]);
+                Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /crm/v3/properties/p_boat?hapikey="));
             }
         }
 

@@ -130,6 +130,23 @@ namespace BackEnd.Tests.rds210v {
     }
 
     [Fact]
+    public void PagesAreRequestedAsRowsAreReadAndNotAfterTheReaderCloses() {
+      f.Service.MaxPageSize = 2;
+      ODataConnection conn = f.Connect();
+      int before = f.Service.Requests.Count;
+      using (ODataDataReader r = new ODataCommand("SELECT Name FROM People ORDER BY Id", conn).ExecuteReader()) {
+        Assert.Equal(1, f.Service.Requests.Count - before);
+        Assert.True(r.Read());
+        Assert.True(r.Read());
+        Assert.Equal(1, f.Service.Requests.Count - before);
+        Assert.True(r.Read());
+        Assert.Equal("Cid", r.GetString(0));
+        Assert.Equal(2, f.Service.Requests.Count - before);
+      }
+      Assert.Equal(2, f.Service.Requests.Count - before);
+    }
+
+    [Fact]
     public void RowLimitAndReaderRules() {
       f.Service.MaxPageSize = 2;
       ODataConnection conn = f.Connect();

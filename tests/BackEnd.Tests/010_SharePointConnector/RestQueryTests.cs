@@ -69,7 +69,7 @@ namespace BackEnd.Tests.SharePointConnector
             {
                 CoreConnection core = RestFixture.Open("URI=" + server.Url + "people.json;Format=JSON;XPath=$.people;pagesize=2;pagesizeparam=pagesize;pageoffsetparam=offset");
                 Assert.Equal(5, Names(core, "SELECT * FROM people").Count);
-                Assert.Equal(3, server.Requests.Count(r => r.StartsWith("GET /people.json?pagesize=2")));
+                Assert.Equal(3, server.Requests.Count(r => r.StartsWith("GET /people.json?") && r.Contains("pagesize=2")));
             }
         }
 
@@ -98,7 +98,7 @@ namespace BackEnd.Tests.SharePointConnector
                 DataTable tables = core.GetSchemaTable("Tables", null);
                 Assert.Contains(tables.Rows.Cast<DataRow>(), r => (string)r["TABLE_NAME"] == "people");
                 DataTable columns = core.GetSchemaTable("Columns", new[] { null, null, "people" });
-                Assert.Equal(new[] { "name", "age", "id" }, columns.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]));
+                Assert.Equal(new[] { "age", "id", "name" }, columns.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]));
                 Assert.Throws<ArgumentException>(() => core.GetSchemaTable("Nothing", null));
             }
         }

@@ -181,6 +181,24 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void ReportsAreReadAndDescribedThroughTheAnalyticsApi()
+        {
+            string report = f.Service.AddReport("Accounts by size", "Account", "ACCOUNT.NAME", "Name", "INDUSTRY", "Industry", "EMPLOYEES", "NumberOfEmployees");
+            using (SalesforceConnection connection = f.Connect())
+            {
+                DataTable all = SalesforceFixture.Procedure(connection, "GetCustomReport", "reportId", report);
+                Assert.Equal(4, all.Rows.Count);
+                DataTable energy = SalesforceFixture.Procedure(connection, "GetCustomReport", "reportId", report, "reportFilter", "WHERE INDUSTRY = 'Energy' AND EMPLOYEES > 100 ORDER BY EMPLOYEES DESC");
+                Assert.Equal(new[] { "Initech", "Acme" }, Column(energy, "Name"));
+                Assert.Equal(new[] { "Globex", "Umbrella" }, Column(SalesforceFixture.Procedure(connection, "GetCustomReport", "reportId", report, "reportFilter", "WHERE INDUSTRY != 'Energy' ORDER BY EMPLOYEES"), "Name"));
+                SalesforceFixture.Procedure(connection, "CreateReportSchema", "ReportName", "BigAccounts", "ReportId", report, "OutputFolder", folder);
+            }
+            string schema = File.ReadAllText(Path.Combine(folder, "BigAccounts.rsd"));
+            Assert.Contains("other:internalName=\"ACCOUNT.NAME\"", schema);
+            Assert.Contains(report, schema);
+        }
+
+        [Fact]
         public void BulkJobProceduresLoadACsvFile()
         {
             string csv = Path.Combine(folder, "accounts.csv");

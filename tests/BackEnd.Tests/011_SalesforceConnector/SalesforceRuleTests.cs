@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Data;
+using System.Linq;
 using System.Data.CData.Salesforce;
 using SalesforceConnector;
 using Xunit;
@@ -73,6 +74,53 @@ namespace BackEnd.Tests.Salesforce
             {
                 Assert.Equal(4, SalesforceFixture.Query(connection, "SELECT Name FROM Account WHERE CreatedDate > '2000-01-02 03:04:05'").Rows.Count);
                 Assert.Equal(0, SalesforceFixture.Query(connection, "SELECT Name FROM Account WHERE CreatedDate > '2999-01-01'").Rows.Count);
+            }
+        }
+
+        [Fact]
+        public void AConditionTheServiceCannotFilterIsAppliedToTheRowsRead()
+        {
+            f.Service.Seed("Account", "Name", "Hooli", "Industry", "Energy", "Description", "search engine");
+            f.Service.Seed("Account", "Name", "Pied Piper", "Industry", "Energy", "Description", "compression");
+            using (SalesforceConnection connection = f.Connect())
+            {
+                DataTable table = SalesforceFixture.Query(connection, "SELECT Name FROM Account WHERE Industry = 'Energy' AND Description LIKE '%engine%' ORDER BY Name");
+                Assert.Equal(new[] { "Hooli" }, table.Rows.Cast<DataRow>().Select(r => (string)r["Name"]).ToArray());
+                Assert.Equal(new[] { "Name" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToArray());
+                string sent = f.Service.Queries.Last();
+                Assert.Contains("Industry = 'Energy'", sent);
+                Assert.DoesNotContain("engine", sent);
+                // LIMIT applies after the local condition, not on the rows the service returns.
+                Assert.Equal(1, SalesforceFixture.Query(connection, "SELECT Name FROM Account WHERE Description = 'compression' OR Name = 'Nobody' LIMIT 1").Rows.Count);
+                Assert.DoesNotContain("LIMIT", f.Service.Queries.Last());
+            }
+        }
+
+        [Fact]
+        public void AnInSubqueryConditionIsAppliedWithTheRowsOfItsOwnSelect()
+        {
+            var accounts = f.Service.Records("Account");
+            f.Service.Seed("Contact", "LastName", "Doe", "AccountId", accounts.First(a => a["Name"] == "Acme")["Id"]);
+            f.Service.Seed("Contact", "LastName", "Roe", "AccountId", accounts.First(a => a["Name"] == "Globex")["Id"]);
+            using (SalesforceConnection connection = f.Connect())
+            {
+                DataTable inside = SalesforceFixture.Query(connection, "SELECT LastName FROM Contact WHERE AccountId IN (SELECT Id FROM Account WHERE Industry = 'Energy')");
+                Assert.Equal(new[] { "Doe" }, inside.Rows.Cast<DataRow>().Select(r => (string)r["LastName"]).ToArray());
+                DataTable outside = SalesforceFixture.Query(connection, "SELECT LastName FROM Contact WHERE AccountId NOT IN (SELECT Id FROM Account WHERE Industry = 'Energy')");
+                Assert.Equal(new[] { "Roe" }, outside.Rows.Cast<DataRow>().Select(r => (string)r["LastName"]).ToArray());
+            }
+        }
+
+        [Fact]
+        public void TheDataAccessChainTakesTheMfaLayerOnlyForOktaWithAnMfaType()
+        {
+            using (SalesforceConnection connection = f.Connect("AuthScheme=Okta;SSOProperties='MfaType=OktaVerify;Domain=example';"))
+            {
+                Assert.IsType<MfaDataAccess>(((NativeConnection)connection.DataConnection).GetDataAccess());
+            }
+            using (SalesforceConnection connection = f.Connect("AuthScheme=Okta;SSOProperties='Domain=example';"))
+            {
+                Assert.IsType<StandardDataAccess>(((NativeConnection)connection.DataConnection).GetDataAccess());
             }
         }
 

@@ -146,6 +146,24 @@ namespace System.Data.CData.Excel
             }
         }
 
+        /// <summary>The list of schema collections.</summary>
+        public override DataTable GetSchema()
+        {
+            return GetSchema(SchemaCollections.MetaDataCollections);
+        }
+
+        public override DataTable GetSchema(string collection)
+        {
+            return GetSchema(collection, null);
+        }
+
+        /// <summary>A schema collection of the open workbook: MetaDataCollections, Tables or Columns.</summary>
+        public override DataTable GetSchema(string collection, string[] restrictions)
+        {
+            if (state != ConnectionState.Open) throw new InvalidOperationException("The connection is not open.");
+            return DataConnection.GetSchema(collection, restrictions);
+        }
+
         public override void ChangeDatabase(string databaseName)
         {
             throw new NotSupportedException();

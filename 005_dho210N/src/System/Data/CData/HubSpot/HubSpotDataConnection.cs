@@ -12,13 +12,15 @@ using Operation = HubSpotProvider.HubSpotApi.Operation;
 
 namespace System.Data.CData.HubSpot {
   /// <summary>
-  /// The HubSpot data connection. The stored procedures, and INSERT, UPDATE and DELETE on the
-  /// tables whose columns the part's column handler (FzH) gives (Contacts, Companies, Deals,
-  /// Tickets), run through the part's own handlers (Handle), as do those tables' columns and the
-  /// table lists (FzE; LtQ for the HubSpotV3 schema); a SELECT on those tables gives the rows in
-  /// the handler's columns (ColumnRows). The rest runs here as calls on the addresses that HubSpotApi maps for each table (list with its
-  /// paging and page size, read by id, create, update, delete, batch delete), with the tables and
-  /// the other columns read from the CRM v3 object schemas and properties.
+  /// The HubSpot data connection. The stored procedures, and SELECT, INSERT, UPDATE and DELETE on
+  /// the tables whose columns the part's column handler (FzH) gives (Contacts, Companies, Deals,
+  /// Tickets), run through the part's own handlers (Run/Handle: the SELECT operation
+  /// HubSpotSelectOperation with its reader Fzx, Fzs, LtL, the delete handler), as do those
+  /// tables' columns and the table lists (FzE; LtQ for the HubSpotV3 schema). The rest runs here
+  /// as calls on the addresses that HubSpotApi maps for each table (list with its paging and page
+  /// size, read by id, create, update, delete, batch delete), with the tables and the other
+  /// columns read from the CRM v3 object schemas and properties; conditions a request does not
+  /// carry are checked on the rows read.
   /// Requests carry the API key as hapikey, or the OAuth token as a bearer token; they go through
   /// ProxyServer/ProxyPort when set, and SSLServerCert names the server certificate to accept.
   /// </summary>
@@ -179,7 +181,7 @@ namespace System.Data.CData.HubSpot {
       }
       switch (parser.GetStatementType()) {
         case EvdeFen.Sql.StatementType.SELECT:
-          return Query(parser.GetSelect());
+          return Query(parser);
         case EvdeFen.Sql.StatementType.INSERT:
           return Insert(parser);
         case EvdeFen.Sql.StatementType.UPDATE:
@@ -324,46 +326,77 @@ namespace System.Data.CData.HubSpot {
       }
     }
 
-    private DataTable Query(SqlQueryStatement select) {
+    private DataTable Query(SqlParser parser) {
+      SqlQueryStatement select = parser.GetSelect();
       string table = select.GetTableName();
       string custom = CustomObject(table);
       if (custom != null)
         return QueryObjects(select, custom);
-      Operation list = For("Select", table);
-      List<JObject> records = new List<JObject>();
-      List<string> ids = IdsOf(select.GetCriteria());
-      Operation byId = HubSpotApi.ForTable("Select", TableName(table), true);
-      int limit = select.GetLimit();
-      if (ids != null && byId != Operation.None) {
-        // WHERE Id = x / Id IN (...): each row is read at its own address instead of the listing.
-        foreach (string id in ids) {
-          string url = HubSpotApi.GetUrl(byId);
-          url = url.Contains("{0}") ? string.Format(url, Uri.EscapeDataString(id)) : url.TrimEnd('/') + "/" + Uri.EscapeDataString(id) + HubSpotApi.GetUrlSuffix(byId);
-          try {
-            JToken reply = Request("GET", url, null);
-            if (reply is JObject)
-              records.Add((JObject)reply);
-          } catch (CDataException ex) when (ex.ErrorCode == 404) {
-          }
-        }
+      DataTable result;
+      if (DescribedByHandler.Contains(TableName(table))) {
+        result = Selected(parser, table);
       } else {
-        // WHERE email = 'x' on Contacts goes to the contact search (q); other conditions are
-        // checked on the rows read.
-        KeyValuePair<string, string> email = EqualsOf(select.GetCriteria()).FirstOrDefault(e => string.Equals(e.Key, "email", StringComparison.OrdinalIgnoreCase));
-        if (list == Operation.SelectContacts && email.Value != null)
-          ReadPages(Operation.SearchContacts, limit, records, "q", email.Value);
-        else
-          ReadPages(list, limit, records);
+        Operation list = For("Select", table);
+        List<JObject> records = new List<JObject>();
+        List<string> ids = IdsOf(select.GetCriteria());
+        Operation byId = HubSpotApi.ForTable("Select", TableName(table), true);
+        if (ids != null && byId != Operation.None) {
+          // WHERE Id = x / Id IN (...): each row is read at its own address instead of the listing.
+          foreach (string id in ids) {
+            string url = HubSpotApi.GetUrl(byId);
+            url = url.Contains("{0}") ? string.Format(url, Uri.EscapeDataString(id)) : url.TrimEnd('/') + "/" + Uri.EscapeDataString(id) + HubSpotApi.GetUrlSuffix(byId);
+            try {
+              JToken reply = Request("GET", url, null);
+              if (reply is JObject)
+                records.Add((JObject)reply);
+            } catch (CDataException ex) when (ex.ErrorCode == 404) {
+            }
+          }
+        } else {
+          ReadPages(list, select.GetLimit(), records);
+        }
+        result = Rows(table, records);
       }
-      DataTable result = DescribedByHandler.Contains(TableName(table)) ? ColumnRows(table, records) : Rows(table, records);
+      // The conditions the request did not carry are checked on the rows read.
       SqlConditionNode where = select.GetCriteria();
       foreach (DataRow row in result.Rows.Cast<DataRow>().ToList())
         if (!Matches(row, where))
           row.Delete();
       result.AcceptChanges();
+      int limit = select.GetLimit();
       while (limit >= 0 && result.Rows.Count > limit)
         result.Rows.RemoveAt(result.Rows.Count - 1);
       return Project(result, select.GetColumns());
+    }
+
+    /// <summary>
+    /// The rows of a table the column handler describes, read by the part's SELECT operation
+    /// (HubSpotSelectOperation, Fzx), in the handler's columns: one call per page of rows, the
+    /// next call resuming from the "rows@next" state the last row of a page carries.
+    /// </summary>
+    private DataTable Selected(SqlParser parser, string table) {
+      ColumnInfo[] columns = dho210N.gg.X(this, TableName(table)).I();
+      DataTable result = new DataTable(TableName(table));
+      foreach (ColumnInfo c in columns)
+        result.Columns.Add(c.GetColumnName(), typeof(string));
+      string next = null;
+      while (true) {
+        dho210N.FPF input = TableInput(table);
+        if (next != null)
+          input.jB("rows@next", next);
+        string state = null;
+        foreach (EvdeFen.Script.ScriptItem item in Run(new dho210N.HubSpotSelectOperation(), parser, input)) {
+          if (item.GetAttrCount("rows@next") > 0)
+            state = item.GetAttr("rows@next");
+          DataRow row = result.NewRow();
+          foreach (ColumnInfo c in columns)
+            row[c.GetColumnName()] = (object)item.GetAttr(c.GetColumnName()) ?? DBNull.Value;
+          result.Rows.Add(row);
+        }
+        if (string.IsNullOrEmpty(state) || state == next)
+          return result;
+        next = state;
+      }
     }
 
     /// <summary>
@@ -486,32 +519,6 @@ namespace System.Data.CData.HubSpot {
     }
 
     /// <summary>One row per record: its scalar members and its properties (v1/v2 {"value": ...} or v3 plain values).</summary>
-    /// <summary>
-    /// The records as rows of the columns the part's column handler (FzH) gives the table: each
-    /// column read at its relative path ("/vid", "/properties/email/value"), else at its
-    /// alternative one; a nested value (an aggregate) as its JSON text.
-    /// </summary>
-    private DataTable ColumnRows(string table, List<JObject> records) {
-      ColumnInfo[] columns = dho210N.gg.X(this, TableName(table)).I();
-      DataTable result = new DataTable(TableName(table));
-      foreach (ColumnInfo c in columns)
-        result.Columns.Add(c.GetColumnName(), typeof(string));
-      foreach (JObject record in records) {
-        DataRow row = result.NewRow();
-        foreach (ColumnInfo c in columns) {
-          JToken found = null;
-          foreach (string path in new[] { c.GetExtraInfo("other:relativexpath"), c.GetExtraInfo("other:alternativerelativexpath") }) {
-            if (found == null && !string.IsNullOrEmpty(path))
-              found = record.SelectToken(string.Join(".", path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Select(step => "['" + step + "']")));
-          }
-          if (found != null && found.Type != JTokenType.Null)
-            row[c.GetColumnName()] = found is JValue ? Convert.ToString(((JValue)found).Value, Globalization.CultureInfo.InvariantCulture) : found.ToString(Newtonsoft.Json.Formatting.None);
-        }
-        result.Rows.Add(row);
-      }
-      return result;
-    }
-
     private static DataTable Rows(string table, List<JObject> records) {
       DataTable result = new DataTable(TableName(table));
       List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
@@ -761,12 +768,8 @@ namespace System.Data.CData.HubSpot {
     /// the result, and the count it records ("affectedrows") the rows affected.
     /// </summary>
     private DataTable Handle(object handler, SqlParser parser, string table, dho210N.FPF input) {
-      dho210N.FaC context = new dho210N.FaC();
-      context.SetObject("connection", this);
-      context.SetObject("query", parser);
-      List<EvdeFen.Script.ScriptItem> rows = new List<EvdeFen.Script.ScriptItem>();
-      context.SetSink(rows.Add);
-      context.Qd(handler, input);
+      dho210N.FaC context;
+      List<EvdeFen.Script.ScriptItem> rows = Run(handler, parser, input, out context);
       // A row that reports "@affectedrows" (LtL, the delete handler) gives a count, not a record.
       int reported = 0;
       bool counted = false;
@@ -795,6 +798,22 @@ namespace System.Data.CData.HubSpot {
       else if (affected is int)
         result.ExtendedProperties["RecordsAffected"] = (int)affected;
       return result;
+    }
+
+    private List<EvdeFen.Script.ScriptItem> Run(object handler, SqlParser parser, dho210N.FPF input) {
+      dho210N.FaC context;
+      return Run(handler, parser, input, out context);
+    }
+
+    /// <summary>Runs a handler in a context of its own and gives the rows it pushes.</summary>
+    private List<EvdeFen.Script.ScriptItem> Run(object handler, SqlParser parser, dho210N.FPF input, out dho210N.FaC context) {
+      context = new dho210N.FaC();
+      context.SetObject("connection", this);
+      context.SetObject("query", parser);
+      List<EvdeFen.Script.ScriptItem> rows = new List<EvdeFen.Script.ScriptItem>();
+      context.SetSink(rows.Add);
+      context.Qd(handler, input);
+      return rows;
     }
 
     // ---- schema ----
@@ -859,6 +878,30 @@ namespace System.Data.CData.HubSpot {
       return result;
     }
 
+    private dho210N.waV v3Tables;
+
+    /// <summary>
+    /// The tables of the CRM v3 schema, as the part's v3 table lister (LtQ) gives them, each with
+    /// the values it records (table type, internal name, endpoints...) as extra information.
+    /// </summary>
+    internal override dho210N.waV D(string catalog, string schema, string table, bool refresh) {
+      if (v3Tables != null && !refresh)
+        return v3Tables;
+      dho210N.waV tables = new dho210N.waV();
+      foreach (EvdeFen.Script.ScriptItem row in Run(new dho210N.LtQ(), null, new dho210N.FPF())) {
+        List<string> extras = new List<string>();
+        foreach (string attr in row.ListAttrs()) {
+          if (attr == "TableName" || attr == "BaseSchemaName" || attr == "BaseCatalogName" || attr == "TableType" || attr == "Description")
+            continue;
+          extras.Add(attr);
+          extras.Add(row.GetAttr(attr));
+        }
+        tables.I(new TableInfo(catalog, schema, row.GetAttr("TableName"), "TABLE", null, row.GetAttr("Description"), false, extras));
+      }
+      v3Tables = tables;
+      return tables;
+    }
+
     /// <summary>The columns of a table as column records: the column handler's, else from the Columns schema (types as DbType).</summary>
     public override ColumnInfo[] GetColumns(string catalog, string schema, string table) {
       if (table != null && DescribedByHandler.Contains(TableName(table)))
@@ -894,6 +937,15 @@ namespace System.Data.CData.HubSpot {
       result.Columns.Add("DATA_TYPE", typeof(string));
       result.Columns.Add("DESCRIPTION", typeof(string));
       result.Columns.Add("IS_KEY", typeof(bool));
+      if (table != null && string.Equals(GetSchemaName(), "HubSpotV3", StringComparison.OrdinalIgnoreCase)) {
+        // The CRM v3 tables' columns come from the part's v3 column handler (LtK): the shared
+        // columns of SharedColumnsInternal.rsd, then the object's properties.
+        dho210N.FPF input = new dho210N.FPF();
+        input.jB("tablename", table);
+        foreach (EvdeFen.Script.ScriptItem row in Run(new dho210N.LtK(), null, input))
+          result.Rows.Add(row.GetAttr("TableName"), row.GetAttr("ColumnName"), row.GetAttr("DataTypeName"), row.GetAttr("Description"), row.GetAttr("IsKey") == "True" || row.GetAttr("IsKey") == "true");
+        return result;
+      }
       if (table != null) {
         string custom = CustomObject(table);
         if (custom != null) {

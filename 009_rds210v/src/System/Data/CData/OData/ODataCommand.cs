@@ -120,6 +120,7 @@ namespace System.Data.CData.OData {
       try {
         Statement st = Parse();
         ODataResultSet rs = Run(engine, st);
+        rs.Close();
         return rs.GetRowsAffected();
       }
       catch (DbException) {

@@ -105,7 +105,9 @@ namespace System.Data.CData.OData {
     /// Runs a provider script in the script runtime: the statement's input is its _input item,
     /// the method picks its method blocks, and the rows it pushes make the result set (for a
     /// change, the rows pushed are the rows affected). A fault of the script, or an operation it
-    /// names that is not registered, is a Pq with the script's name.
+    /// names that is not registered, is a Pq with the script's name. A GET runs as its rows are
+    /// read (ScriptRowFeed), so a search asks for a further page only when the rows before it
+    /// have been read, and closing the reader ends it.
     /// </summary>
     public ODataResultSet executeScript(string scriptName, string method, NBB<string, object> input) {
       log(2, "Executing " + scriptName + (method == null ? "" : " " + method));
@@ -116,14 +118,40 @@ namespace System.Data.CData.OData {
       context.Method = method ?? "GET";
       context.SetObject(ConnectionObject, this);
       context.SetInputItem(Item(input));
-      context.SetSink(rows.Add);
+      if (method != "GET") {
+        context.SetSink(rows.Add);
+        Run(scriptName, context);
+        return Result((ODataResultSet)context.GetObject(ColumnsObject), rows, method == null ? -1 : rows.Count);
+      }
+      ScriptRowFeed feed = new ScriptRowFeed(sink => {
+        context.SetSink(sink);
+        Run(scriptName, context);
+      });
+      for (ScriptItem first = feed.Next(); first != null; first = feed.Next()) {
+        rows.Add(first);
+        // Rows without a declaration take their columns from every row, so those are all read first.
+        if (context.GetObject(ColumnsObject) != null)
+          break;
+      }
+      ODataResultSet result = Result((ODataResultSet)context.GetObject(ColumnsObject), rows, -1);
+      string[] names = result.Names;
+      Type[] types = Enumerable.Range(0, names.Length).Select(result.GetColumnType).ToArray();
+      result.NextPage = () => {
+        ScriptItem item = feed.Next();
+        return item == null ? null : new List<object[]> { Row(item, names, types) };
+      };
+      result.Stop = feed.Stop;
+      result.Abandon = feed.Abandon;
+      return result;
+    }
+
+    private static void Run(string scriptName, ScriptContext context) {
       try {
         Parse(scriptName).Run(context);
       }
       catch (ScriptException e) when (!(e is Pq)) {
         throw new Pq(e.ScriptName ?? scriptName, e.Code ?? "rsb:Script", e.Description);
       }
-      return Result((ODataResultSet)context.GetObject(ColumnsObject), rows, method == null || method == "GET" ? -1 : rows.Count);
     }
 
     public override object testConnection() {
@@ -204,13 +232,17 @@ namespace System.Data.CData.OData {
         names = items.SelectMany(item => item.ListAttrs()).Distinct(StringComparer.OrdinalIgnoreCase).ToArray();
         types = names.Select(n => typeof(string)).ToArray();
       }
-      List<object[]> rows = items.Select(item => Enumerable.Range(0, names.Length).Select(i => Convert(item.GetAttr(names[i], 0), types[i])).ToArray()).ToList();
+      List<object[]> rows = items.Select(item => Row(item, names, types)).ToList();
       ODataResultSet result = new ODataResultSet(names, types, rows, rowsAffected);
       if (columns != null) {
         result.Table = columns.Table;
         result.Keys = columns.Keys;
       }
       return result;
+    }
+
+    private static object[] Row(ScriptItem item, string[] names, Type[] types) {
+      return Enumerable.Range(0, names.Length).Select(i => Convert(item.GetAttr(names[i], 0), types[i])).ToArray();
     }
 
     /// <summary>

@@ -3,8 +3,9 @@ using EvdeFen.Sql;
 
 namespace System.Data.CData.OData {
   /// <summary>
-  /// Rows returned by a script: the rows its operations pushed. Column types are CLR types; their
-  /// DbType number is the column's data type.
+  /// Rows returned by a script: the rows its operations pushed. Rows may come as they are read:
+  /// when the rows at hand are used up, NextPage is asked for more (null at the end), and Close
+  /// calls Stop. Column types are CLR types; their DbType number is the column's data type.
   /// </summary>
   internal class ODataResultSet : IResultSet {
     private readonly string[] names;
@@ -25,6 +26,28 @@ namespace System.Data.CData.OData {
     /// <summary>Entity set the rows come from, and which columns are its key (null: none known).</summary>
     public string Table;
     public bool[] Keys;
+
+    /// <summary>The rows still to come (null: none), and what ends them when the rows are closed.</summary>
+    public Func<List<object[]>> NextPage;
+    public Action Stop;
+
+    /// <summary>Ends the rows still to come without waiting, when the rows are dropped unclosed.</summary>
+    public Action Abandon;
+
+    ~ODataResultSet() {
+      if (!closed && NextPage != null && Abandon != null)
+        Abandon();
+    }
+
+    private void Fetch(int row) {
+      while (row >= rows.Count && NextPage != null) {
+        List<object[]> page = NextPage();
+        if (page == null)
+          NextPage = null;
+        else
+          rows.AddRange(page);
+      }
+    }
 
     public static ODataResultSet Affected(int rowsAffected) {
       return new ODataResultSet(new string[0], new Type[0], null, rowsAffected);
@@ -49,16 +72,21 @@ namespace System.Data.CData.OData {
       if (closed)
         return false;
       index++;
+      Fetch(index);
       return index < rows.Count;
     }
 
     public bool Absolute(int row) {
+      Fetch(row);
       index = row;
       return row >= 0 && row < rows.Count;
     }
 
     public void Close() {
       closed = true;
+      if (NextPage != null && Stop != null)
+        Stop();
+      NextPage = null;
     }
 
     public ColumnInfo[] GetMetadata() {
