@@ -448,8 +448,8 @@ namespace ProviderMetadata
 				throw new DataAccessException("DataContext", "The connection is not open.");
 			}
 			this.EnsureConnected(this.Connection);
-			// This uses the same database choice and fallback as GetBaseTables. The table name is
-			// always filtered, and null matches through the literal NULL from QuoteString.
+			// This uses the same database choice and fallback as GetBaseTables. A blank table name
+			// becomes the literal "1", as in GetForeignKeys, so every table's columns are read.
 			string text = PacketUtil.P(this._dataConnection) ? schema : catalog;
 			if (text == null)
 			{
@@ -459,14 +459,14 @@ namespace ProviderMetadata
 			builder.sK("SELECT c.TABLE_SCHEMA AS `catalogname`, c.TABLE_NAME AS `tablename`, c.COLUMN_NAME AS `columnname`, c.DATA_TYPE AS `datatype`, c.COLUMN_TYPE AS `columntype`, c.IS_NULLABLE, c.COLUMN_KEY, c.CHARACTER_MAXIMUM_LENGTH as `columnsize`, c.NUMERIC_PRECISION as `precision`, c.NUMERIC_SCALE as `scale`, c.EXTRA as `extra`, c.COLUMN_COMMENT as `description` ");
 			builder.sK("FROM INFORMATION_SCHEMA.COLUMNS c  ");
 			builder.sK("WHERE ");
-			builder.sK("c.TABLE_NAME = ").sK(MySqlDataAccess.QuoteString(table, "'")).sK(" ");
+			builder.sK(StringUtil.BH(table) ? "1 " : "c.TABLE_NAME = " + MySqlDataAccess.QuoteString(table, "'") + " ");
 			if (!StringUtil.BH(text))
 			{
 				builder.sK("AND c.TABLE_SCHEMA = ").sK(MySqlDataAccess.QuoteString(text, "'")).sK(" ");
 			}
-			// Ordering by ORDINAL_POSITION makes the running index num13 follow the table's column
-			// order, starting at 0.
-			builder.sK(" ORDER BY c.ORDINAL_POSITION");
+			// Ordering by ORDINAL_POSITION (within each table when none is named) makes the running
+			// index num13 follow the table's column order, starting at 0 for each table.
+			builder.sK(" ORDER BY ").sK(StringUtil.BH(table) ? "c.TABLE_SCHEMA, c.TABLE_NAME, " : "").sK("c.ORDINAL_POSITION");
 			int num = 0;
 			int num2 = 1;
 			int num3 = 2;
@@ -494,6 +494,7 @@ namespace ProviderMetadata
 				resultSet = dataStatement.GetExecutor();
 				ExpressionList<ColumnInfo> list = new ExpressionList<ColumnInfo>();
 				int num13 = 0;
+				string previousTable = null;
 				bool[] array = new bool[1];
 				while (resultSet.Next())
 				{
@@ -508,6 +509,11 @@ namespace ProviderMetadata
 					bool isKey = StringUtil.EX("PRI", (string)resultSet.GetValue(num7, 16));
 					string tableName = (string)resultSet.GetValue(num2, 16);
 					string text6 = (string)resultSet.GetValue(num, 16);
+					if (previousTable != null && previousTable != text6 + "." + tableName)
+					{
+						num13 = 0;
+					}
+					previousTable = text6 + "." + tableName;
 					string objectSchemaName;
 					string tablePath;
 					if (PacketUtil.P(this._dataConnection))
@@ -709,14 +715,15 @@ namespace ProviderMetadata
 			}
 			SqlTextBuilder builder = new SqlTextBuilder();
 			builder.sK("SELECT `TABLE_SCHEMA` AS `TABLE_CAT`, NULL AS `TABLE_SCHEM`, `TABLE_NAME`, `NON_UNIQUE`, NULL AS `INDEX_QUALIFIER`, `INDEX_NAME`, 3 AS `TYPE`, `SEQ_IN_INDEX` AS `ORDINAL_POSITION`, `COLUMN_NAME`, `COLLATION` AS `ASC_OR_DESC`, `CARDINALITY`, 0 AS `PAGES`, NULL AS `FILTER_CONDITION` FROM `INFORMATION_SCHEMA`.`STATISTICS` ");
-			builder.sK("WHERE ").sK("`TABLE_NAME` = ").sK(MySqlDataAccess.QuoteString(table, "'")).sK(" ");
+			// A blank table name becomes the literal "1", as in GetForeignKeys: every table's indexes.
+			builder.sK("WHERE ").sK(StringUtil.BH(table) ? "1 " : "`TABLE_NAME` = " + MySqlDataAccess.QuoteString(table, "'") + " ");
 			if (!StringUtil.BH(text))
 			{
 				builder.sK("AND `TABLE_SCHEMA` = ").sK(MySqlDataAccess.QuoteString(text, "'")).sK(" ");
 			}
-			// Ordering by NON_UNIQUE puts unique indexes first, and rows within an index follow
-			// SEQ_IN_INDEX.
-			builder.sK("ORDER BY `NON_UNIQUE`, `INDEX_NAME`, `SEQ_IN_INDEX`");
+			// Ordering by NON_UNIQUE puts unique indexes first (within each table when none is
+			// named), and rows within an index follow SEQ_IN_INDEX.
+			builder.sK("ORDER BY ").sK(StringUtil.BH(table) ? "`TABLE_SCHEMA`, `TABLE_NAME`, " : "").sK("`NON_UNIQUE`, `INDEX_NAME`, `SEQ_IN_INDEX`");
 			int num = 0;
 			int num3 = 2;
 			int num4 = 3;
@@ -861,7 +868,20 @@ namespace ProviderMetadata
 			// the 5.6.0 check passes.
 			if (!this.Connection.IsServerNewerThan(5, 5, 3))
 			{
-				result = this.GetProcedureParamInfo(catalog, schema, procName);
+				if (StringUtil.BH(procName))
+				{
+					// No procedure named: every procedure of the database, as GetProcedures lists them.
+					ExpressionList<SpParameterInfo> all = new ExpressionList<SpParameterInfo>();
+					foreach (SpInfo procedure in this.GetProcedures(catalog, schema, null))
+					{
+						all.m(this.GetProcedureParamInfo(catalog, schema, procedure.GetProcedureName()));
+					}
+					result = (SpParameterInfo[])all.W(typeof(SpParameterInfo));
+				}
+				else
+				{
+					result = this.GetProcedureParamInfo(catalog, schema, procName);
+				}
 			}
 			else
 			{
@@ -1628,7 +1648,8 @@ namespace ProviderMetadata
 			builder.sK("SELECT c.TABLE_SCHEMA AS `catalogname`, c.TABLE_NAME AS `tablename`, c.COLUMN_NAME AS `columnname`, s.SEQ_IN_INDEX AS `keyseq`, s.INDEX_NAME AS `keyname` ");
 			builder.sK("FROM INFORMATION_SCHEMA.COLUMNS c, INFORMATION_SCHEMA.STATISTICS s ");
 			builder.sK("WHERE ");
-			builder.sK("c.TABLE_NAME = ").sK(MySqlDataAccess.QuoteString(table, "'")).sK(" ");
+			// A blank table name becomes the literal "1", as in GetForeignKeys: every table's keys.
+			builder.sK(StringUtil.BH(table) ? "1 " : "c.TABLE_NAME = " + MySqlDataAccess.QuoteString(table, "'") + " ");
 			// Only PRIMARY index rows for PRI columns are joined. Rows are ordered by column name,
 			// with the key sequence taken from SEQ_IN_INDEX, which falls back to -1.
 			builder.sK("AND c.COLUMN_KEY in ('PRI','pri') ");
@@ -1638,7 +1659,7 @@ namespace ProviderMetadata
 			}
 			builder.sK("AND s.TABLE_SCHEMA = c.TABLE_SCHEMA AND s.TABLE_NAME = c.TABLE_NAME ");
 			builder.sK("AND s.INDEX_NAME = 'PRIMARY' ");
-			builder.sK("ORDER BY c.COLUMN_NAME");
+			builder.sK("ORDER BY ").sK(StringUtil.BH(table) ? "c.TABLE_SCHEMA, c.TABLE_NAME, " : "").sK("c.COLUMN_NAME");
 			int num = 0;
 			int num2 = 1;
 			int num3 = 2;
@@ -2217,12 +2238,16 @@ namespace ProviderMetadata
 			builder.sK(" FROM `information_schema`.`parameters` AS `p`");
 			builder.sK(" WHERE");
 			builder.sK(" `p`.`ROUTINE_TYPE`='PROCEDURE'");
-			builder.sK(" AND `p`.`SPECIFIC_NAME`=").sK(MySqlDataAccess.QuoteString(A_2, "'"));
+			// A blank procedure name drops the name filter, as GetProcedures does: every procedure's parameters.
+			if (!StringUtil.BH(A_2))
+			{
+				builder.sK(" AND `p`.`SPECIFIC_NAME`=").sK(MySqlDataAccess.QuoteString(A_2, "'"));
+			}
 			if (!StringUtil.BH(text))
 			{
 				builder.sK(" AND `p`.`SPECIFIC_SCHEMA`=").sK(MySqlDataAccess.QuoteString(text, "'"));
 			}
-			builder.sK(" ORDER BY `p`.`ORDINAL_POSITION`");
+			builder.sK(" ORDER BY ").sK(StringUtil.BH(A_2) ? "`p`.`SPECIFIC_SCHEMA`, `p`.`SPECIFIC_NAME`, " : "").sK("`p`.`ORDINAL_POSITION`");
 			int num = 0;
 			int num2 = 1;
 			int num3 = 2;
@@ -2240,6 +2265,7 @@ namespace ProviderMetadata
 				resultSet = dataStatement.GetExecutor();
 				ExpressionList<SpParameterInfo> list = new ExpressionList<SpParameterInfo>();
 				int num10 = 0;
+				string previousProcedure = null;
 				bool[] flags = new bool[1];
 				while (resultSet.Next())
 				{
@@ -2250,6 +2276,11 @@ namespace ProviderMetadata
 					string parameterName = (string)resultSet.GetValue(num3, 16);
 					string procName = (string)resultSet.GetValue(num2, 16);
 					string catalogName = (string)resultSet.GetValue(num, 16);
+					if (previousProcedure != null && previousProcedure != catalogName + "." + procName)
+					{
+						num10 = 0;
+					}
+					previousProcedure = catalogName + "." + procName;
 					string objectSchemaName;
 					string tablePath;
 					if (PacketUtil.P(this._dataConnection))
@@ -2408,7 +2439,7 @@ namespace ProviderMetadata
 					}
 					string parameterMode = (string)resultSet.GetValue(num4, 16);
 					int paramType = this.ParseParameterMode(parameterMode);
-					SpParameterInfo value = new SpParameterInfo(num10++, A_2 + "." + parameterName, objectSchemaName, tablePath, procName, parameterName, paramType, dataType, size, precision, scale, true, false, text3, null, null);
+					SpParameterInfo value = new SpParameterInfo(num10++, procName + "." + parameterName, objectSchemaName, tablePath, procName, parameterName, paramType, dataType, size, precision, scale, true, false, text3, null, null);
 					list.Add(value);
 				}
 				result = (SpParameterInfo[])list.W(typeof(SpParameterInfo));

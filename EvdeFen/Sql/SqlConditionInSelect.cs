@@ -1,27 +1,19 @@
 namespace EvdeFen.Sql
 {
     /// <summary>
-    /// left IN (query), left NOT IN (query), or left op ANY/ALL (query).
+    /// left IN (query), left NOT IN (query), or left op ANY/ALL (query). A criteria whose right
+    /// side is the query as an expression.
     /// </summary>
-    public class SqlConditionInSelect : SqlConditionNode
+    public class SqlConditionInSelect : SqlCriteria
     {
-        private SqlExpression left;
         private SqlQueryStatement rightQuery;
         private bool isAll;
-        private ComparisonType op;
-        private SqlSubQueryExpression right;
 
         public SqlConditionInSelect(SqlExpression left, SqlQueryStatement rightQuery, bool isAll, ComparisonType op)
+            : base(left, op, new SqlSubQueryExpression(rightQuery))
         {
-            this.left = left;
             this.rightQuery = rightQuery;
             this.isAll = isAll;
-            this.op = op;
-        }
-
-        public SqlExpression GetLeft()
-        {
-            return left;
         }
 
         public SqlQueryStatement GetRightQuery()
@@ -29,34 +21,31 @@ namespace EvdeFen.Sql
             return rightQuery;
         }
 
-        /// <summary>
-        /// The query side as an expression; the same instance on each call.
-        /// </summary>
-        public SqlExpression GetRight()
-        {
-            return right ?? (right = new SqlSubQueryExpression(rightQuery));
-        }
-
         public bool IsAll()
         {
             return isAll;
         }
 
-        public ComparisonType GetOperator()
+        public override bool IsEvaluatable()
         {
-            return op;
+            return false;
+        }
+
+        public override SqlValue Evaluate()
+        {
+            return SqlValue.GetNullValueInstance();
         }
 
         public override void Accept(ISqlQueryVisitor visitor)
         {
             visitor.Visit(this);
-            left.Accept(visitor);
+            GetLeft().Accept(visitor);
             rightQuery.Accept(visitor);
         }
 
         public override object Clone()
         {
-            return new SqlConditionInSelect((SqlExpression)left.Clone(), (SqlQueryStatement)rightQuery.Clone(), isAll, op);
+            return new SqlConditionInSelect((SqlExpression)GetLeft().Clone(), (SqlQueryStatement)rightQuery.Clone(), isAll, GetOperator());
         }
     }
 }

@@ -339,19 +339,19 @@ namespace EvdeFen.Sql
                 SqlConditionNode inner = Replace(not.GetCondition());
                 return inner == null ? null : ReferenceEquals(inner, not.GetCondition()) ? not : new SqlConditionNot(inner);
             }
-            SqlCriteria criteria = node as SqlCriteria;
-            if (criteria != null)
-            {
-                SqlExpression left = Replace(criteria.GetLeft());
-                SqlExpression right = Replace(criteria.GetRight());
-                return ReferenceEquals(left, criteria.GetLeft()) && ReferenceEquals(right, criteria.GetRight()) ? criteria : new SqlCriteria(left, criteria.GetOperator(), criteria.GetCustomOp(), right, criteria.GetEscape());
-            }
             SqlConditionInSelect inSelect = node as SqlConditionInSelect;
             if (inSelect != null)
             {
                 SqlExpression left = Replace(inSelect.GetLeft());
                 ModifyNested(inSelect.GetRightQuery());
                 return ReferenceEquals(left, inSelect.GetLeft()) ? inSelect : new SqlConditionInSelect(left, inSelect.GetRightQuery(), inSelect.IsAll(), inSelect.GetOperator());
+            }
+            SqlCriteria criteria = node as SqlCriteria;
+            if (criteria != null)
+            {
+                SqlExpression left = Replace(criteria.GetLeft());
+                SqlExpression right = Replace(criteria.GetRight());
+                return ReferenceEquals(left, criteria.GetLeft()) && ReferenceEquals(right, criteria.GetRight()) ? criteria : new SqlCriteria(left, criteria.GetOperator(), criteria.GetCustomOp(), right, criteria.GetEscape());
             }
             SqlConditionExists exists = node as SqlConditionExists;
             if (exists != null)

@@ -262,7 +262,7 @@ namespace Stubs.Salesforce
         {
             SoqlQuery query;
             Queries.Add(soql);
-            try { query = SoqlEvaluator.Parse(soql); }
+            try { query = SoqlEvaluator.Parse(soql, Table); }
             catch (FormatException ex) { throw new StandInError("MALFORMED_QUERY", ex.Message); }
             List<Dictionary<string, string>> table = Table(query.Object);
             foreach (string field in query.Fields)

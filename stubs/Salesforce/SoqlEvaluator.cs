@@ -1,6 +1,6 @@
 // Part of the Salesforce stand-in (tests only): runs the SOQL the part sends over the stand-in's
 // in-memory records (SELECT fields FROM object [WHERE ...] [ORDER BY ...] [LIMIT n] [OFFSET n];
-// WHERE with AND, OR, NOT, parentheses, = != <> < > <= >=, LIKE and IN). It replaces the query
+// WHERE with AND, OR, NOT, parentheses, = != <> < > <= >=, LIKE, IN and IN (SELECT ...)). It replaces the query
 // engine of the Salesforce service.
 using System;
 using System.Collections.Generic;
@@ -29,9 +29,17 @@ namespace Stubs.Salesforce
         private readonly List<string> whereFields = new List<string>();
         private int position;
 
+        private Func<string, IEnumerable<Dictionary<string, string>>> tables;
+
         public static SoqlQuery Parse(string soql)
         {
             return new SoqlEvaluator(soql).ParseQuery();
+        }
+
+        /// <summary>Parses a query whose WHERE may hold semi-joins (field IN (SELECT field FROM object ...)) over the given tables.</summary>
+        public static SoqlQuery Parse(string soql, Func<string, IEnumerable<Dictionary<string, string>>> tables)
+        {
+            return new SoqlEvaluator(soql) { tables = tables }.ParseQuery();
         }
 
         private SoqlEvaluator(string soql)
@@ -132,20 +140,14 @@ namespace Stubs.Salesforce
             whereFields.Add(field);
             if (Accept("IN"))
             {
-                Expect("(");
-                List<string> values = new List<string>();
-                do { values.Add(Literal(Next())); } while (Accept(","));
-                Expect(")");
-                return r => values.Any(v => Compare(Get(r, field), v) == 0);
+                Lazy<List<string>> values = InValues();
+                return r => values.Value.Any(v => Compare(Get(r, field), v) == 0);
             }
             if (Accept("NOT"))
             {
                 Expect("IN");
-                Expect("(");
-                List<string> values = new List<string>();
-                do { values.Add(Literal(Next())); } while (Accept(","));
-                Expect(")");
-                return r => !values.Any(v => Compare(Get(r, field), v) == 0);
+                Lazy<List<string>> values = InValues();
+                return r => !values.Value.Any(v => Compare(Get(r, field), v) == 0);
             }
             if (Accept("LIKE"))
             {
@@ -164,6 +166,24 @@ namespace Stubs.Salesforce
                 case ">=": return r => Get(r, field) != null && Compare(Get(r, field), literal) >= 0;
                 default: throw new FormatException("Unknown operator " + op);
             }
+        }
+
+        /// <summary>The values of an IN list, or of the one field of a semi-join sub-select.</summary>
+        private Lazy<List<string>> InValues()
+        {
+            Expect("(");
+            if (string.Equals(Peek(), "SELECT", StringComparison.OrdinalIgnoreCase))
+            {
+                if (tables == null) throw new FormatException("Semi-join sub-selects are not supported here");
+                SoqlQuery sub = ParseQuery();
+                Expect(")");
+                var source = tables;
+                return new Lazy<List<string>>(() => Run(sub, source(sub.Object)).Select(r => Get(r, sub.Fields[0])).ToList());
+            }
+            List<string> values = new List<string>();
+            do { values.Add(Literal(Next())); } while (Accept(","));
+            Expect(")");
+            return new Lazy<List<string>>(() => values);
         }
 
         private static string Literal(string token)

@@ -1,50 +1,8 @@
-using System;
-using System.Data;
-using System.Data.Common;
-
 namespace dcp210L {
 	/// <summary>
-	/// Base of AccessDataAdapter: DbDataAdapter's fill and update, with the batch size kept here and
-	/// the adapter's errors raised through the provider's own exception.
+	/// Base of AccessDataAdapter: the shared fill and update, with this part's connection.
 	/// </summary>
-	public abstract class DataAdapterBase : DbDataAdapter {
-		int updateBatchSize = 1;
-
-		internal int GetUpdateBatchSize() {
-			return updateBatchSize;
-		}
-
-		internal void SetUpdateBatchSize(int value) {
-			if (value < 0) {
-				throw new ArgumentOutOfRangeException("UpdateBatchSize");
-			}
-			updateBatchSize = value;
-		}
-
-		protected abstract DbException CreateDbException(string message, Exception innerException);
-
+	public abstract class DataAdapterBase : EvdeFen.Ado.DataAdapterBase {
 		protected abstract ConnectionBase GetConnection();
-
-		public override int Fill(DataSet dataSet) {
-			try {
-				return base.Fill(dataSet);
-			} catch (DbException) {
-				throw;
-			} catch (Exception ex) {
-				throw CreateDbException(ex.Message, ex);
-			}
-		}
-
-		public override int Update(DataSet dataSet) {
-			try {
-				return base.Update(dataSet);
-			} catch (DbException) {
-				throw;
-			} catch (DBConcurrencyException) {
-				throw;
-			} catch (Exception ex) {
-				throw CreateDbException(ex.Message, ex);
-			}
-		}
 	}
 }

@@ -8,7 +8,7 @@ namespace DevOpsConnector {
 	/// the context resolves for the column, and the type is the function's return type (or the
 	/// first argument's, when the function names none).
 	/// </summary>
-	internal class SqlFunctionFormula : FormulaBase {
+	internal class SqlFunctionFormula : FunctionFormula {
 		protected internal SqlFormulaColumn sqlColumn;
 		protected internal string name;
 		private readonly ItemList<IFormula> arguments;

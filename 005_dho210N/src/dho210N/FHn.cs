@@ -9,14 +9,30 @@ namespace dho210N {
   /// <summary>
   /// Base of the handlers that take a whole call (procedures, metadata, batch requests): vs takes
   /// the call's context, settings, connection, statement and table; W describes the request and
-  /// D is the HTTP client. N (the send of a described request) is compile-only (plain, no
-  /// behaviour yet).
+  /// D is the HTTP client. N sends a described request.
   /// </summary>
   internal class FHn {
     protected internal Ltg D;
     protected internal RequestData W = new RequestData();
     protected internal FPF O;
-    protected internal void N(object client, FPF settings, Om form, object request){}
+    /// <summary>
+    /// Sends the request that W describes (its address, else the settings' "url"; its method,
+    /// else the settings' "requestType"; its body) through the call's context and hands each
+    /// row of the reply, read at W's last row path, to the form.
+    /// </summary>
+    protected internal void N(object client, FPF settings, Om form, object request) {
+      RequestData described = request as RequestData ?? new RequestData();
+      FPF send = new FPF();
+      send.jB("url", described.Url ?? settings.BR("url"));
+      send.jB("requesttype", described.Method ?? settings.BR("requestType") ?? settings.BR("requesttype"));
+      if (described.Body != null)
+        send.jB("postdata", described.Body);
+      if (described.RowPaths.Count > 0)
+        send.jB("repeatelement", described.RowPaths[described.RowPaths.Count - 1]);
+      foreach (FPF row in ciw.em(null, send, null))
+        if (form != null)
+          form.fv(row);
+    }
 
     /// <summary>
     /// Takes the call: its context (ciw), settings item (O), connection (B), parsed statement (V)

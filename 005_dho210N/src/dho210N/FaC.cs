@@ -91,12 +91,23 @@ namespace dho210N {
         Flatten(item, "", row);
         if (json is JObject && !ReferenceEquals(row, json))
           foreach (JProperty p in ((JObject)json).Properties())
-            if (p.Value is JValue && item.GetAttrCount(p.Name) == 0)
+            if (p.Value is JValue && item.GetAttrCount(p.Name) == 0) {
               Flatten(item, p.Name, p.Value);
+              // Also under the name the part's result schema (HubSpotApiCall) gives it: the
+              // paging token, total and more-flag are read as "offset", "total", "has-more".
+              string name;
+              if (ResultNames.TryGetValue(p.Name, out name) && item.GetAttrCount(name) == 0)
+                Flatten(item, name, p.Value);
+            }
         items.Add(item);
       }
       return items.ToArray();
     }
+
+    private static readonly Dictionary<string, string> ResultNames = new Dictionary<string, string> {
+      { "vid-offset", "offset" }, { "vidOffset", "offset" }, { "time-offset", "offset" },
+      { "total_count", "total" }, { "hasMore", "has-more" }
+    };
 
     private List<JToken> Send(object executor, FPF settings, out JToken json, out bool found) {
       CC connection = (CC)GetObject("connection");

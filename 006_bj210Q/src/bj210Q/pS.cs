@@ -19,7 +19,7 @@ namespace bj210Q {
         }
 
         /// <summary>The rows after the first skip ones, at most limit of them (no bound when negative).</summary>
-        private sealed class Page : ResultSetBase {
+        internal sealed class Page : ResultSetBase {
             private int skip;
             private int left;
 

@@ -333,7 +333,7 @@ namespace cos210O
                 ExecuteOperation(operation, pds, request);
             }
 
-            jcf.U(pds, 1);
+            jcf.U(pds, operation.rowsWritten);
         }
 
         private static void ExecuteOperation(jzB operation, jBV pds, jxh request)

@@ -40,6 +40,8 @@ namespace cos210O {
 		protected internal bool useETags;
 		/// <summary>Set when the request URL uses the id of the entity.</summary>
 		protected internal bool useIdUrl = true;
+		/// <summary>The rows the write sent: one, or the rows of a batch.</summary>
+		protected internal int rowsWritten = 1;
 
 		/// <summary>Takes the context: its connection, and a request item with the input values.</summary>
 		public void H(jBV context) {

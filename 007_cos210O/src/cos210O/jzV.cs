@@ -44,7 +44,9 @@ namespace cos210O {
 			if (!czi.ld().Opened(source)) {
 				RRU.X(context, czi.ld(), this, cze);
 			}
+			rowsWritten = 0;
 			foreach (jxh row in czi.ld().Take(source)) {
+				rowsWritten++;
 				string url = x(null, table, 3.0, false, row, null);
 				fields.Clear();
 				foreach (string name in row.ListAttrs()) {

@@ -24,7 +24,9 @@ namespace EvdeFen.Sql.Dom {
 				if (!czi.ld().Opened(source)) {
 					RRU.X(context, czi.ld(), this, cze);
 				}
+				rowsWritten = 0;
 				foreach (jxh row in czi.ld().Take(source)) {
+					rowsWritten++;
 					Delete(x(null, RRc.n(context), 3.0, false, row, null), "*");
 				}
 				return;

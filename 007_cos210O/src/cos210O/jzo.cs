@@ -44,7 +44,9 @@ namespace EvdeFen.Driver.Integration {
 				// Tables without parent keys have no batch yet: it is built here, the same way.
 				RRU.X(context, czi.ld(), this, cze);
 			}
+			rowsWritten = 0;
 			foreach (jxh row in czi.ld().Take(source)) {
+				rowsWritten++;
 				fields.Clear();
 				foreach (string name in row.ListAttrs()) {
 					if (schema.f(name)) {

@@ -1,50 +1,17 @@
-using System;
-using System.Data;
-using System.Data.Common;
-
 namespace cos210O {
 	/// <summary>
-	/// Base of MicrosoftProjectDataAdapter: DbDataAdapter's fill and update, with the batch size
-	/// kept here (m, Q) and the adapter's errors raised through the provider's own exception.
+	/// Base of MicrosoftProjectDataAdapter: the shared fill and update, with the batch size under
+	/// this part's names (m, Q) and this part's connection.
 	/// </summary>
-	public abstract class oe : DbDataAdapter {
-		int updateBatchSize = 1;
-
+	public abstract class oe : EvdeFen.Ado.DataAdapterBase {
 		internal int m() {
-			return updateBatchSize;
+			return GetUpdateBatchSize();
 		}
 
 		internal void Q(int value) {
-			if (value < 0) {
-				throw new ArgumentOutOfRangeException("UpdateBatchSize");
-			}
-			updateBatchSize = value;
+			SetUpdateBatchSize(value);
 		}
-
-		protected abstract DbException CreateDbException(string message, Exception innerException);
 
 		protected abstract oq GetConnection();
-
-		public override int Fill(DataSet dataSet) {
-			try {
-				return base.Fill(dataSet);
-			} catch (DbException) {
-				throw;
-			} catch (Exception ex) {
-				throw CreateDbException(ex.Message, ex);
-			}
-		}
-
-		public override int Update(DataSet dataSet) {
-			try {
-				return base.Update(dataSet);
-			} catch (DbException) {
-				throw;
-			} catch (DBConcurrencyException) {
-				throw;
-			} catch (Exception ex) {
-				throw CreateDbException(ex.Message, ex);
-			}
-		}
 	}
 }

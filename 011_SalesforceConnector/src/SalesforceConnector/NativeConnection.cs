@@ -692,7 +692,8 @@ namespace SalesforceConnector
                         }
                         return ToTable(rows, null, "Indexes");
                     }
-                default:
+                case "":
+                case "metadatacollections":
                     {
                         List<DataRow2> rows = new List<DataRow2>();
                         foreach (string name in new string[] { "MetaDataCollections", "Tables", "Columns", "Indexes" })
@@ -703,6 +704,7 @@ namespace SalesforceConnector
                         }
                         return ToTable(rows, null, "MetaDataCollections");
                     }
+                default: throw new ApiException("NotSupported", "The schema collection [" + collection + "] is not supported.");
             }
         }
 

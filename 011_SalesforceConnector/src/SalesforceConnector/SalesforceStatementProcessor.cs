@@ -890,7 +890,7 @@ namespace SalesforceConnector
 			{
 				for (int r = 0; r < q.GetOrderBy().Size(); r++)
 				{
-					e.x("/json/reportMetadata/sortBy[" + r + "]/sortColumn", GetInternalName(d, q.GetOrderBy().Get(r).GetResolvedColumnName()), JsonFieldType<JsonToken>.g);
+					e.x("/json/reportMetadata/sortBy[" + r + "]/sortColumn", (q.GetOrderBy().Get(r).GetExpr() is EvdeFen.Sql.SqlColumn sortColumn ? BuildReportColumn(d, sortColumn) : null), JsonFieldType<JsonToken>.g);
 					e.x("/json/reportMetadata/sortBy[" + r + "]/sortOrder", ConnectionStringParser2.KU(q.GetOrderBy().Get(r).GetOrder()), JsonFieldType<JsonToken>.g);
 				}
 			}

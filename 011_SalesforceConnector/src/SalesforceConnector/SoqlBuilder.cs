@@ -2095,7 +2095,7 @@ namespace SalesforceConnector
                                             value = value + " WHERE " + subWhere;
                                         }
                                         value += ")";
-                                        op = "IN";
+                                        op = op.Equals("NOT IN") ? "NOT IN" : "IN";
                                         valueType = "string";
                                         isSubQuery = true;
                                     }

@@ -98,6 +98,19 @@ namespace BackEnd.Tests.dho210N
         }
 
         [Fact]
+        public void SelectOnContactsFollowsTheVidOffsetPastTheFirstPage()
+        {
+            // The contacts listing gives at most 100 ids a page and names its token "vid-offset".
+            var ids = Enumerable.Range(1, 120).Select(i => _f.Server.Add("contacts", "email", "many" + i + "@example.com")).ToList();
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";UseDisplayNames=false"))
+            {
+                var read = _f.Query(connection, "SELECT VID FROM Contacts").Rows.Cast<DataRow>().Select(r => (string)r["VID"]).ToList();
+                Assert.Equal(ids, read.Where(ids.Contains).ToList());
+                Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /contacts/v1/contact?") && r.Contains("vidOffset="));
+            }
+        }
+
+        [Fact]
         public void SelectGivesFiftyRowsACallAndResumesFromTheSavedIds()
         {
             var ids = Enumerable.Range(1, 55).Select(i => _f.Server.Add("companies", "name", "C" + i)).ToList();

@@ -38,6 +38,26 @@ namespace BackEnd.Tests.bj210Q {
         }
 
         [Fact]
+        public void SprintsWithoutTheirIdAreReadBoardByBoard() {
+            using (var site = new JiraStandIn()) {
+                site.Collections["board"].Add(new JObject { ["id"] = 7, ["name"] = "Team board", ["type"] = "scrum" });
+                site.Collections["board"].Add(new JObject { ["id"] = 8, ["name"] = "Flow board", ["type"] = "scrum" });
+                site.Collections["sprint"].Add(new JObject { ["id"] = 70, ["name"] = "Sprint 1", ["state"] = "closed", ["originBoardId"] = 7 });
+                site.Collections["sprint"].Add(new JObject { ["id"] = 80, ["name"] = "Other", ["state"] = "active", ["originBoardId"] = 8 });
+                var session = new JiraSession(JiraSession.Basic(site));
+
+                var sprints = session.Query("SELECT * FROM Sprints");
+
+                Assert.Equal(new object[] { "70", "80" }, sprints.Select(r => r["Id"]));
+                Assert.Equal("Other", sprints[1]["Name"]);
+                Assert.Contains(site.Requests, r => r.StartsWith("GET /rest/agile/1.0/board/8/sprint"));
+                Assert.Contains(site.Requests, r => r.StartsWith("GET /rest/agile/1.0/sprint/80"));
+                Assert.DoesNotContain(site.Requests, r => r.Contains("%7B"));
+                Assert.Equal(new object[] { "80" }, session.Query("SELECT Id FROM Sprints LIMIT 1 OFFSET 1").Select(r => r["Id"]));
+            }
+        }
+
+        [Fact]
         public void TheIssuesOfASprintAndOfABoardAreReadPageByPage() {
             using (var site = new JiraStandIn()) {
                 site.Collections["board"].Add(new JObject { ["id"] = 7, ["name"] = "Team board", ["type"] = "scrum", ["filterId"] = 90 });

@@ -193,7 +193,8 @@ namespace BackEnd.Tests.cos210O {
         foreach (string name in new[] { "Piers", "Deck" }) {
           access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Tasks#TEMP (ProjectId, Name) VALUES ('" + f.ProjectId + "', '" + name + "')"))), null, 0);
         }
-        access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Tasks (ProjectId, Name) SELECT ProjectId, Name FROM Tasks#TEMP"))), null, 0);
+        IResultSet batch = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Tasks (ProjectId, Name) SELECT ProjectId, Name FROM Tasks#TEMP"))), null, 0);
+        Assert.Equal(2, batch.GetRowsAffected());
         // A table outside any project takes its batch the same way, without a check-out.
         f.Server.Sets["EnterpriseResources"] = new List<Dictionary<string, object>>();
         access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO EnterpriseResources#TEMP (Name, Email) VALUES ('Ann', 'ann@contoso.example')"))), null, 0);

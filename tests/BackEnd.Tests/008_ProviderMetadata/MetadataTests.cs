@@ -96,12 +96,35 @@ namespace BackEnd.Tests.ProviderMetadata
                 Assert.Equal(new[] { "id", "parent_id" }, columns.Rows.Cast<System.Data.DataRow>().Select(r => (string)r["COLUMN_NAME"]).ToArray());
                 System.Data.DataTable keys = collections.GetSchema("ForeignKeys", new[] { db, null, "meta_child" });
                 Assert.Equal("meta_parent", keys.Rows[0]["PK_TABLE_NAME"]);
+
+                // Without a table or procedure named, a collection lists every table's (or
+                // procedure's) rows in the database; with one named, only its own.
+                string[] allColumns = Rows(collections.GetSchema("Columns", new[] { db }), "TABLE_NAME", "COLUMN_NAME");
+                Assert.Contains("meta_parent.code", allColumns);
+                Assert.Contains("meta_child.parent_id", allColumns);
+                string[] allIndexes = Rows(collections.GetSchema("Indexes", new[] { db, null, null }), "TABLE_NAME", "INDEX_NAME");
+                Assert.Contains("meta_parent.ux_code", allIndexes);
+                Assert.Contains("meta_child.PRIMARY", allIndexes);
+                Assert.Equal(new[] { "meta_parent.PRIMARY", "meta_parent.ux_code" }, Rows(collections.GetSchema("Indexes", new[] { db, null, "meta_parent" }), "TABLE_NAME", "INDEX_NAME"));
+                string[] allKeys = Rows(collections.GetSchema("PrimaryKeys", new[] { db }), "TABLE_NAME", "COLUMN_NAME");
+                Assert.Contains("meta_parent.id", allKeys);
+                Assert.Contains("meta_child.id", allKeys);
+                Assert.Equal(new[] { "meta_child.id" }, Rows(collections.GetSchema("PrimaryKeys", new[] { db, null, "meta_child" }), "TABLE_NAME", "COLUMN_NAME"));
+                string[] allParameters = Rows(collections.GetSchema("ProcedureParameters", new[] { db }), "SPECIFIC_NAME", "PARAMETER_NAME");
+                Assert.Contains("meta_proc.a", allParameters);
+                Assert.Contains("meta_proc.b", allParameters);
+                Assert.Equal(new[] { "meta_proc.a", "meta_proc.b" }, Rows(collections.GetSchema("ProcedureParameters", new[] { db, null, "meta_proc" }), "SPECIFIC_NAME", "PARAMETER_NAME"));
                 Assert.Throws<System.ArgumentException>(() => collections.GetSchema("NoSuchCollection", null));
             }
             finally
             {
                 session.Close();
             }
+        }
+
+        private static string[] Rows(System.Data.DataTable table, string owner, string name)
+        {
+            return table.Rows.Cast<System.Data.DataRow>().Select(r => r[owner] + "." + r[name]).ToArray();
         }
     }
 }

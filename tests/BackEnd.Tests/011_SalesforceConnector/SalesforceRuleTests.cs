@@ -106,8 +106,32 @@ namespace BackEnd.Tests.Salesforce
             {
                 DataTable inside = SalesforceFixture.Query(connection, "SELECT LastName FROM Contact WHERE AccountId IN (SELECT Id FROM Account WHERE Industry = 'Energy')");
                 Assert.Equal(new[] { "Doe" }, inside.Rows.Cast<DataRow>().Select(r => (string)r["LastName"]).ToArray());
+                Assert.Contains(" IN (SELECT ", f.Service.Queries.Last());
                 DataTable outside = SalesforceFixture.Query(connection, "SELECT LastName FROM Contact WHERE AccountId NOT IN (SELECT Id FROM Account WHERE Industry = 'Energy')");
                 Assert.Equal(new[] { "Roe" }, outside.Rows.Cast<DataRow>().Select(r => (string)r["LastName"]).ToArray());
+                Assert.Contains(" NOT IN (SELECT ", f.Service.Queries.Last());
+            }
+        }
+
+        [Fact]
+        public void GetSchemaRefusesAnUnknownCollection()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                SalesforceException error = Assert.Throws<SalesforceException>(() => connection.GetSchema("Nonsense"));
+                Assert.Contains("Nonsense", error.Message);
+                Assert.Equal("MetaDataCollections", connection.GetSchema().TableName);
+            }
+        }
+
+        [Fact]
+        public void AReportSortOnATableQualifiedColumnIsSentWithItsTable()
+        {
+            string report = f.Service.AddReport("Accounts", "Account", "ACCOUNT.NAME", "Name", "INDUSTRY", "Industry");
+            using (SalesforceConnection connection = f.Connect())
+            {
+                DataTable sorted = SalesforceFixture.Procedure(connection, "GetCustomReport", "reportId", report, "reportFilter", "WHERE INDUSTRY = 'Energy' ORDER BY ACCOUNT.NAME DESC");
+                Assert.Equal(new[] { "Initech", "Acme" }, sorted.Rows.Cast<DataRow>().Select(r => (string)r["Name"]).ToArray());
             }
         }
 
