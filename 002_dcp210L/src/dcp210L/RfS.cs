@@ -406,7 +406,7 @@ namespace dcp210L {
 				bool? inner = Truth(Evaluate(((SqlConditionNot)expression).GetCondition(), columns, row, binder));
 				return inner == null ? null : (object)!inner.Value;
 			}
-			if (expression is SqlCriteria) {
+			if (expression is SqlCriteria && !(expression is SqlConditionInSelect)) {
 				return Criteria((SqlCriteria)expression, columns, row, binder);
 			}
 			if (expression is SqlOperationExpression) {

@@ -217,7 +217,7 @@ namespace SharePointConnector
                 RSBItem[] page = Core.RunScript(name, text, method, input, parser);
                 rows.AddRange(page);
                 string next = page.Length == 0 ? null : page[page.Length - 1].GetAttr("rows@next");
-                if (StringUtil.xw(next))
+                if (StringUtil.xw(next) || next == input.GetAttr("rows@next"))
                 {
                     return rows.ToArray();
                 }
