@@ -2,7 +2,7 @@
 // 127.0.0.1 (a free port chosen at run time) with a self-signed test certificate. It
 // replaces the TLS endpoints of the Salesforce cloud, which the part reaches through its LoginURL
 // and OAuth URL settings (the part always speaks https there; its SSLServerCert setting accepts
-// this certificate).
+// this certificate). The certificate and key embedded below protect only loopback test traffic.
 using System;
 using System.Collections.Generic;
 using System.IO;

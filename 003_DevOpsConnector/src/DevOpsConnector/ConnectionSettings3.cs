@@ -201,6 +201,13 @@ namespace DevOpsConnector {
 		public string FormatValue(object value) { return yX(value); }
 		public string ConvertToString(object value) { return yX(value); }
 		public string ToText(object value) { return yX(value); }
+		/// <summary>The value as text in the given format (dates and numbers); other values as yX writes them.</summary>
+		public string ToText(object value, string format) {
+			object plain = ToPlainValue(value);
+			IFormattable formattable = plain as IFormattable;
+			return formattable != null && !string.IsNullOrEmpty(format) ? formattable.ToString(format, culture) : yX(value);
+		}
+		public object FromText(string text, int type, int scale) { return q(text, type, scale); }
 		public string ConvertValue(object value) { return yX(value); }
 	}
 }

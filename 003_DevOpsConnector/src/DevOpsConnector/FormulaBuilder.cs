@@ -84,6 +84,7 @@ namespace DevOpsConnector {
 				case "ISNULL": return new IsNullFormula( column, args );
 				case "NEGATE": return new NegateFormula( column, args );
 				case "_ROW_NUMBER_": return new RowNumberFormula( column, args );
+				case "EXPR": return new ExpressionFormula( column, args );
 				default: return new SqlFunctionFormula( column, name, args );
 			}
 		}

@@ -2,6 +2,12 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class Gyk {
+	/// <summary>
+	/// The statement ExecutionModel.WrapStatement builds: the user's statement with the engine's
+	/// rewritten query and its bindings.
+	/// </summary>
+	internal class Gyk : DataStatement {
+		public Gyk( IDataStatement statement, SQLQuery query, QueryBindings bindings ) : base( statement, query, bindings ) {
+		}
 	}
 }

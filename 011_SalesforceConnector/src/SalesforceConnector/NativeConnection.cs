@@ -343,7 +343,7 @@ namespace SalesforceConnector
             }
             if ((type == StatementType.UPDATE || type == StatementType.DELETE) && !IsIdCriteria(parser.GetStatement().GetCriteria()))
             {
-                return ToTable(RunPerRecord(sql, parser, operation), null);
+                return ToTable(RunPerRecord(sql, parser, operation, parameters), null);
             }
             List<DataRow2> rows = RunStatement(operation, parser, type);
             if (type == StatementType.CREATE || type == StatementType.ALTERTABLE || type == StatementType.DROP) ClearMetadata();
@@ -545,7 +545,7 @@ namespace SalesforceConnector
         /// An UPDATE or DELETE whose WHERE clause does not name Ids: the Ids of the records it
         /// matches are selected first, and the operation runs for each of them.
         /// </summary>
-        private List<DataRow2> RunPerRecord(string sql, SqlParser parser, string operation)
+        private List<DataRow2> RunPerRecord(string sql, SqlParser parser, string operation, QueryParameterCollection parameters)
         {
             string table = parser.GetStatement().GetTableName();
             int where = sql.LastIndexOf(" WHERE ", StringComparison.OrdinalIgnoreCase);
@@ -556,7 +556,10 @@ namespace SalesforceConnector
             List<DataRow2> rows = new List<DataRow2>();
             foreach (string id in ids)
             {
-                SqlParser single = new SqlParser(head + " WHERE Id = '" + id.Replace("'", "''") + "'");
+                SqlParser single = new SqlParser(head + " WHERE Id = @RecordId");
+                QueryParameterCollection bound = new QueryParameterCollection(parameters ?? new QueryParameterCollection());
+                bound.Add(new QueryParameter("RecordId", id));
+                single.BindParameters(bound);
                 DataRow2 input = new DataRow2();
                 input.Ie("tablename", table);
                 input.Ie("table", table);

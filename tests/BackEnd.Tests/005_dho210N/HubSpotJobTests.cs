@@ -133,7 +133,7 @@ namespace BackEnd.Tests.dho210N
             using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
             {
                 int sent = _f.Server.Requests.Count;
-                var rows = _f.Query(connection, "SELECT Name FROM Companies WHERE CompanyId = " + company);
+                var rows = _f.Query(connection, "SELECT Name FROM Companies WHERE CompanyId = @id", "id", long.Parse(company));
                 Assert.Equal("Acme", Assert.Single(rows.Rows.Cast<DataRow>())["Name"]);
                 Assert.Contains(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /companies/v2/companies/" + company + "?"));
                 Assert.DoesNotContain(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /companies/v2/companies?"));
@@ -180,7 +180,7 @@ namespace BackEnd.Tests.dho210N
 
                 string t1 = _f.Server.Add("tickets", "subject", "a");
                 string t2 = _f.Server.Add("tickets", "subject", "b");
-                Assert.Equal(2, _f.NonQuery(connection, "DELETE FROM Tickets WHERE Id IN (" + t1 + ", " + t2 + ")"));
+                Assert.Equal(2, _f.NonQuery(connection, "DELETE FROM Tickets WHERE Id IN (@a, @b)", "a", long.Parse(t1), "b", long.Parse(t2)));
                 Assert.Null(_f.Server.Get("tickets", t1));
                 Assert.Null(_f.Server.Get("tickets", t2));
                 Assert.Contains(_f.Server.Requests, r => r.StartsWith("POST /crm-objects/v1/objects/tickets/batch-delete"));

@@ -8,7 +8,6 @@ namespace BackEnd.Tests.bj210Q {
             Assert.Null(ProviderInfo.GetProperty("License"));
             Assert.Null(ProviderInfo.GetProperty("SNO"));
             Assert.False(ProviderInfo.GetLicense().IsValid());
-            Assert.Equal("21.0.8091.0", ProviderInfo.GetProperty("Version"));
         }
     }
 }

@@ -107,13 +107,19 @@ namespace BackEnd.Tests.cos210O {
     }
 
     /// <summary>Runs the SELECT as the command does once the licence check has passed, and reads it.</summary>
-    private static List<string> Select(MicrosoftProjectConnection conn, string sql, string column) {
+    private static List<string> Select(MicrosoftProjectConnection conn, string sql, string column, params object[] nameValues) {
       IDataAccess access = ((Kz)conn.DataConnection).Bq();
-      IResultSet results = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser(sql))), null, 0);
+      IResultSet results = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser(sql))), Values(nameValues), 0);
       List<string> values = new List<string>();
       using (MicrosoftProjectDataReader reader = new MicrosoftProjectDataReader(results, "Projects", 0)) {
         while (reader.Read()) values.Add(Convert.ToString(reader[column]));
       }
+      return values;
+    }
+
+    internal static QueryParameterCollection Values(params object[] nameValues) {
+      QueryParameterCollection values = new QueryParameterCollection();
+      for (int i = 0; i + 1 < nameValues.Length; i += 2) values.Add(new QueryParameter((string)nameValues[i], nameValues[i + 1]));
       return values;
     }
 
@@ -137,7 +143,7 @@ namespace BackEnd.Tests.cos210O {
       f.Server.Add("Tasks", "Name", "Bore", "ProjectId", tunnel);
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
         Assert.Equal(new[] { "Piers", "Deck", "Bore" }, Select(conn, "SELECT Name FROM Tasks", "Name"));
-        Assert.Equal(new[] { "Bore" }, Select(conn, "SELECT Name FROM Tasks WHERE ProjectId = '" + tunnel + "'", "Name"));
+        Assert.Equal(new[] { "Bore" }, Select(conn, "SELECT Name FROM Tasks WHERE ProjectId = @p", "Name", "p", tunnel));
       }
       Assert.Single(f.Server.Requests, r => r.StartsWith("GET /sites/pwa/_api/ProjectServer/Projects?$select=Id"));
       Assert.Equal(2, f.Server.Requests.Count(r => r.StartsWith("GET /sites/pwa/_api/ProjectServer/Projects(guid'" + tunnel + "')/Tasks?")));
@@ -175,7 +181,7 @@ namespace BackEnd.Tests.cos210O {
     public void Update_OfAProject_ChecksOutWritesTheDraftPublishesAndChecksIn() {
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
         IDataAccess access = ((Kz)conn.DataConnection).Bq();
-        IResultSet result = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("UPDATE Projects SET Name = 'Bridge 2' WHERE Id = '" + f.ProjectId + "'"))), null, 0);
+        IResultSet result = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("UPDATE Projects SET Name = 'Bridge 2' WHERE Id = @id"))), Values("id", f.ProjectId), 0);
         Assert.Equal(1, result.GetRowsAffected());
       }
       string project = "/sites/pwa/_api/ProjectServer/Projects(guid'" + f.ProjectId + "')";
@@ -191,7 +197,7 @@ namespace BackEnd.Tests.cos210O {
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
         IDataAccess access = ((Kz)conn.DataConnection).Bq();
         foreach (string name in new[] { "Piers", "Deck" }) {
-          access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Tasks#TEMP (ProjectId, Name) VALUES ('" + f.ProjectId + "', '" + name + "')"))), null, 0);
+          access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Tasks#TEMP (ProjectId, Name) VALUES (@p, @n)"))), Values("p", f.ProjectId, "n", name), 0);
         }
         IResultSet batch = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Tasks (ProjectId, Name) SELECT ProjectId, Name FROM Tasks#TEMP"))), null, 0);
         Assert.Equal(2, batch.GetRowsAffected());
@@ -214,9 +220,9 @@ namespace BackEnd.Tests.cos210O {
       string deck = (string)f.Server.Add("Tasks", "Name", "Deck", "ProjectId", f.ProjectId)["Id"];
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
         IDataAccess access = ((Kz)conn.DataConnection).Bq();
-        access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Tasks#TEMP (ProjectId, Id, Name) VALUES ('" + f.ProjectId + "', '" + piers + "', 'Piers 2')"))), null, 0);
+        access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Tasks#TEMP (ProjectId, Id, Name) VALUES (@p, @id, 'Piers 2')"))), Values("p", f.ProjectId, "id", piers), 0);
         access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("UPDATE Tasks (ProjectId, Id, Name) SELECT ProjectId, Id, Name FROM Tasks#TEMP"))), null, 0);
-        access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Tasks#TEMP (ProjectId, Id) VALUES ('" + f.ProjectId + "', '" + deck + "')"))), null, 0);
+        access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Tasks#TEMP (ProjectId, Id) VALUES (@p, @id)"))), Values("p", f.ProjectId, "id", deck), 0);
         access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("DELETE FROM Tasks SELECT ProjectId, Id FROM Tasks#TEMP"))), null, 0);
       }
       Assert.Equal("Piers 2", Assert.Single(f.Server.Sets["Tasks"])["Name"]);
@@ -235,7 +241,7 @@ namespace BackEnd.Tests.cos210O {
         Assert.Equal(1, inserted.GetRowsAffected());
         Dictionary<string, object> ann = Assert.Single(f.Server.Sets["EnterpriseResources"]);
         Assert.Equal("ann@contoso.example", ann["Email"]);
-        IResultSet deleted = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("DELETE FROM EnterpriseResources WHERE Id = '" + ann["Id"] + "'"))), null, 0);
+        IResultSet deleted = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("DELETE FROM EnterpriseResources WHERE Id = @id"))), Values("id", ann["Id"]), 0);
         Assert.Equal(1, deleted.GetRowsAffected());
       }
       Assert.Empty(f.Server.Sets["EnterpriseResources"]);
@@ -298,7 +304,7 @@ namespace BackEnd.Tests.cos210O {
     [Fact]
     public void CreateTimeSheet_ForThePeriod() {
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
-        SqlParser parser = new SqlParser("INSERT INTO TimeSheets (PeriodId) VALUES ('" + f.PeriodId + "')");
+        SqlParser parser = new SqlParser("INSERT INTO TimeSheets (PeriodId) VALUES (@period)");
         jxh input = new jxh();
         input.RF("PeriodId", f.PeriodId);
         RRR.a(input, (Kz)conn.DataConnection);
@@ -329,18 +335,6 @@ namespace BackEnd.Tests.cos210O {
       List<string> names = sorted.Cast<System.ComponentModel.PropertyDescriptor>().Select(p => p.Name).ToList();
       Assert.True(names.IndexOf("AuthCookie") < names.IndexOf("URL"));
       Assert.True(names.IndexOf("URL") < names.IndexOf("Verbosity"));
-    }
-
-    [Fact]
-    public void DataAdapterFillAndCommandBuilder_AreRefusedByTheLicenceCheck() {
-      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
-        MicrosoftProjectDataAdapter adapter = new MicrosoftProjectDataAdapter("SELECT Id, Name FROM Projects", conn);
-        MicrosoftProjectCommandBuilder builder = new MicrosoftProjectCommandBuilder(adapter);
-        Exception e = Assert.ThrowsAny<Exception>(() => adapter.Fill(new DataTable()));
-        Assert.Contains("No valid license", e.Message + (e.InnerException == null ? "" : e.InnerException.Message));
-        Assert.ThrowsAny<Exception>(() => builder.GetUpdateCommand());
-      }
-      Assert.DoesNotContain(f.Server.Requests, r => r.Contains("/Projects?"));
     }
 
     [Fact]

@@ -79,9 +79,9 @@ namespace BackEnd.Tests.cos210O {
       }
     }
 
-    private static IResultSet Execute(MicrosoftProjectConnection conn, string sql) {
+    private static IResultSet Execute(MicrosoftProjectConnection conn, string sql, params object[] nameValues) {
       IDataAccess access = ((Kz)conn.DataConnection).Bq();
-      return access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser(sql))), null, 0);
+      return access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser(sql))), ProjectJobTests.Values(nameValues), 0);
     }
 
     [Fact]
@@ -91,11 +91,11 @@ namespace BackEnd.Tests.cos210O {
         string oauth = "URL=" + f.Server.Url + ";AuthScheme=OAuth;OAuthClientId=" + acs.ClientId + ";CallbackURL=" + acs.CallbackUrl +
           ";ProxyServer=127.0.0.1;ProxyPort=" + acs.Port + ";ProxyExceptions=127.0.0.1";
         using (MicrosoftProjectConnection conn = f.Open(oauth + ";OAuthClientSecret=" + acs.ClientSecret + ";SSLServerCert=" + new string('0', 40))) {
-          Assert.ThrowsAny<Exception>(() => { Execute(conn, "EXEC GetOAuthAccessToken Verifier = '" + acs.IssueCode() + "'"); });
+          Assert.ThrowsAny<Exception>(() => { Execute(conn, "EXEC GetOAuthAccessToken Verifier = @v", "v", acs.IssueCode()); });
         }
         Assert.Empty(acs.Requests);
         using (MicrosoftProjectConnection conn = f.Open(oauth + ";OAuthClientSecret=wrong;SSLServerCert=" + thumbprint)) {
-          Exception e = Assert.ThrowsAny<Exception>(() => { Execute(conn, "EXEC GetOAuthAccessToken Verifier = '" + acs.IssueCode() + "'"); });
+          Exception e = Assert.ThrowsAny<Exception>(() => { Execute(conn, "EXEC GetOAuthAccessToken Verifier = @v", "v", acs.IssueCode()); });
           Assert.Contains("401", e.Message);
         }
         Assert.Single(acs.Requests);
@@ -109,8 +109,8 @@ namespace BackEnd.Tests.cos210O {
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
         Exception none = Assert.ThrowsAny<Exception>(() => { Execute(conn, "INSERT INTO Tasks (ProjectId, Name) SELECT ProjectId, Name FROM Tasks#TEMP"); });
         Assert.Contains("holds no rows", none.Message + (none.InnerException == null ? "" : none.InnerException.Message));
-        Execute(conn, "INSERT INTO Tasks#TEMP (ProjectId, Name) VALUES ('" + f.ProjectId + "', 'Piers')");
-        Execute(conn, "INSERT INTO Tasks#TEMP (ProjectId, Name) VALUES ('" + tunnel + "', 'Bore')");
+        Execute(conn, "INSERT INTO Tasks#TEMP (ProjectId, Name) VALUES (@p, 'Piers')", "p", f.ProjectId);
+        Execute(conn, "INSERT INTO Tasks#TEMP (ProjectId, Name) VALUES (@p, 'Bore')", "p", tunnel);
         Exception two = Assert.ThrowsAny<Exception>(() => { Execute(conn, "INSERT INTO Tasks (ProjectId, Name) SELECT ProjectId, Name FROM Tasks#TEMP"); });
         Assert.Contains("should be the same", two.Message + (two.InnerException == null ? "" : two.InnerException.Message));
       }
