@@ -85,11 +85,6 @@ namespace SharePointConnector
 			}
 		}
 
-		public int GetPagingType()
-		{
-			return myPager == null ? 0 : myPager.GetPagingType();
-		}
-
 		public bool HasMorePages(RSBItem b)
 		{
 			bool c;
@@ -1112,9 +1107,7 @@ namespace SharePointConnector
 					b = "xmlproviderGet";
 				}
 
-				HttpAdoPager pager = new HttpAdoPager(this.RequestItem, Context);
-				pager.ApplyPaging(this.RequestItem, Context);
-				Context.Call(this.ResolveOperation(b), this.RequestItem, new PagedRowSink(pager, Context));
+				Context.Call(this.ResolveOperation(b), this.RequestItem);
 			}
 			else
 			{

@@ -205,24 +205,7 @@ namespace SharePointConnector
                 name = "SYS_DATA.RSD";
                 text = Core.FindScript(name);
             }
-            if (method != "GET")
-            {
-                return Core.RunScript(name, text, method, input, parser);
-            }
-            // A row carrying rows@next asks for the next page: the script runs again with it as
-            // input until a page ends without one.
-            System.Collections.Generic.List<RSBItem> rows = new System.Collections.Generic.List<RSBItem>();
-            while (true)
-            {
-                RSBItem[] page = Core.RunScript(name, text, method, input, parser);
-                rows.AddRange(page);
-                string next = page.Length == 0 ? null : page[page.Length - 1].GetAttr("rows@next");
-                if (StringUtil.xw(next) || next == input.GetAttr("rows@next"))
-                {
-                    return rows.ToArray();
-                }
-                input.SetAttr("rows@next", next);
-            }
+            return Core.RunScript(name, text, method, input, parser);
         }
 
         public override int GetIsolationLevel() { return isolationLevel; }

@@ -39,7 +39,7 @@ namespace SharePointConnector
 			if (kind == EntryKind.Http || kind == EntryKind.Https)
 			{
 				HttpRequestConfig config = new HttpRequestConfig(settings.GetItem());
-				config.SetUrl(WithParams(file.g(), settings.GetItem()));
+				config.SetUrl(file.g());
 				execution = new HttpExecution(config);
 				execution.t(args);
 				string data = settings.GetAttribute("data");
@@ -51,20 +51,6 @@ namespace SharePointConnector
 				return;
 			}
 			args.Deliver(File.ReadAllBytes(file.g()));
-		}
-
-		/// <summary>The URL with the request's query parameters (paramname#/paramvalue#, as the pager adds them).</summary>
-		private static string WithParams(string url, RSBItem item)
-		{
-			System.Text.StringBuilder query = new System.Text.StringBuilder(url);
-			char separator = url.IndexOf('?') >= 0 ? '&' : '?';
-			for (int i = 0; i < item.GetAttrCount("paramname"); i++)
-			{
-				query.Append(separator).Append(System.Uri.EscapeDataString(item.GetAttr("paramname", i)))
-					.Append('=').Append(System.Uri.EscapeDataString(StringUtil.PT(item.GetAttr("paramvalue", i), "")));
-				separator = '&';
-			}
-			return query.ToString();
 		}
 
 		public FilteredItemList<RemoteFileInfo> ListItems(RemoteFileInfo folder)
