@@ -1092,6 +1092,12 @@ namespace SharePointConnector
 		{
 			Initialize(a);
 			this.ApplySliceColumns();
+			// The paging settings (pageoffsetparam, pagenumberparam, pagetokenpath, pageurlpath) add
+			// the page's request parameters to the item; the readers mark the last row of a full
+			// page with rows@next through the same pager.
+			HttpAdoPager pager = new HttpAdoPager(this.RequestItem, Context);
+			pager.ApplyPaging(this.RequestItem, Context);
+			Context.SetObject("httpadopager", pager);
 			string b = "";
 			string c = this.RequestItem.GetAttr("format");
 			string d = this.RequestItem.GetAttr("xpath");

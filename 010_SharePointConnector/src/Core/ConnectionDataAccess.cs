@@ -158,8 +158,18 @@ namespace SharePointConnector
                 {
                     string table = sql.GetTableName();
                     input.SetAttr("TableName", table);
-                    RSBItem[] rows = RunTable(table, "GET", input, parser);
-                    return new ItemResultSet(rows, Core.LastColumns == null ? null : Core.LastColumns.ToArray(), -1);
+                    List<RSBItem> rows = new List<RSBItem>(RunTable(table, "GET", input, parser));
+                    // A full page marks its last row with rows@next (the offset, page or token of
+                    // the next page); the script runs again with it until a page comes without.
+                    string next = rows.Count == 0 ? null : rows[rows.Count - 1].GetAttr("rows@next");
+                    while (!string.IsNullOrEmpty(next))
+                    {
+                        input.SetAttr("rows@next", next);
+                        RSBItem[] page = RunTable(table, "GET", input, parser);
+                        rows.AddRange(page);
+                        next = page.Length == 0 ? null : page[page.Length - 1].GetAttr("rows@next");
+                    }
+                    return new ItemResultSet(rows.ToArray(), Core.LastColumns == null ? null : Core.LastColumns.ToArray(), -1);
                 }
                 case StatementType.INSERT:
                 case StatementType.UPDATE:

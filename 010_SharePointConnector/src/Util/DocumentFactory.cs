@@ -45,6 +45,10 @@ namespace SharePointConnector
 		{
 			if (uri.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || uri.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
 			{
+				for (int i = 0; i < item.GetAttrCount("paramname"); i++)
+				{
+					uri += (uri.Contains("?") ? "&" : "?") + Uri.EscapeDataString(item.GetAttr("paramname", i)) + "=" + Uri.EscapeDataString(item.GetAttr("paramvalue", i) ?? "");
+				}
 				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
 				request.Method = StringUtil.PT(item.GetAttr("method"), "GET").ToUpper();
 				string token = item.GetAttr("oauthaccesstoken");
@@ -144,6 +148,11 @@ namespace SharePointConnector
 						{
 							context.SetOutput(names[i], value);
 						}
+					}
+					HttpAdoPager pager = context.GetObject("httpadopager") as HttpAdoPager;
+					if (pager != null && pager.HasMorePages(context.GetOutputItem()))
+					{
+						pager.SetOutputOffset(context.GetOutputItem());
 					}
 					callback.FireItem(context.GetOutputItem());
 				}

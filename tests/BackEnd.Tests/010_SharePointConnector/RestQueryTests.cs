@@ -69,7 +69,7 @@ namespace BackEnd.Tests.SharePointConnector
             {
                 CoreConnection core = RestFixture.Open("URI=" + server.Url + "people.json;Format=JSON;XPath=$.people;pagesize=2;pagesizeparam=pagesize;pageoffsetparam=offset");
                 Assert.Equal(5, Names(core, "SELECT * FROM people").Count);
-                Assert.Equal(3, server.Requests.Count(r => r.StartsWith("GET /people.json?pagesize=2")));
+                Assert.Equal(3, server.Requests.Count(r => r.StartsWith("GET /people.json?") && r.Contains("pagesize=2")));
             }
         }
 
