@@ -33,6 +33,8 @@ namespace BackEnd
                 { "ProviderMetadata", cs => new System.Data.CData.MySQL.MySQLConnection(cs) },
                 { "009", cs => new System.Data.CData.OData.ODataConnection(cs) },
                 { "rds210v", cs => new System.Data.CData.OData.ODataConnection(cs) },
+                { "010", cs => new System.Data.CData.REST.RESTConnection(cs) },
+                { "SharePointConnector", cs => new System.Data.CData.REST.RESTConnection(cs) },
                 { "011", cs => new System.Data.CData.Salesforce.SalesforceConnection(cs) },
                 { "SalesforceConnector", cs => new System.Data.CData.Salesforce.SalesforceConnection(cs) },
             };

@@ -136,6 +136,17 @@ namespace SharePointConnector
 				repeats = StringUtil.wU(StringUtil.PT(item.GetAttr("xpath"), item.GetAttr("jsonpath")), true, ";");
 			}
 			bool json = document.DocumentElement.FirstChild != null && document.DocumentElement.FirstChild.Name == "json";
+			// Values the paging maps out of the document (elementmappath# to elementmapname#, such
+			// as the next page's token as rows@next) go on every row.
+			int mapped = item.GetAttrCount("elementmappath");
+			string[] mapNames = new string[mapped];
+			string[] mapValues = new string[mapped];
+			for (int i = 0; i < mapped; i++)
+			{
+				mapNames[i] = item.GetAttr("elementmapname", i);
+				XmlNode node = document.SelectSingleNode("/" + Root + ToXPath(item.GetAttr("elementmappath", i)));
+				mapValues[i] = node == null ? null : node.InnerText;
+			}
 			foreach (string repeat in repeats)
 			{
 				string rowPath = ToXPath(repeat).TrimEnd('/');
@@ -147,6 +158,13 @@ namespace SharePointConnector
 						if (value != null)
 						{
 							context.SetOutput(names[i], value);
+						}
+					}
+					for (int i = 0; i < mapped; i++)
+					{
+						if (!StringUtil.xw(mapValues[i]))
+						{
+							context.SetOutput(mapNames[i], mapValues[i]);
 						}
 					}
 					HttpAdoPager pager = context.GetObject("httpadopager") as HttpAdoPager;

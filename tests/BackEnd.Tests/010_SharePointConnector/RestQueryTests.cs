@@ -62,14 +62,29 @@ namespace BackEnd.Tests.SharePointConnector
             Assert.Equal(new[] { "Local 1", "Local 2" }, Names(core, "SELECT * FROM people"));
         }
 
-        [Fact]
-        public void SelectFollowsThePagesTheSourceHandsOut()
+        [Theory]
+        [InlineData("people.json;pagesize=2;pagesizeparam=pagesize;pageoffsetparam=offset", "offset=", 3)]
+        [InlineData("people.json?pagesize=2;pagetokenpath=$.next_page_token;pagetokenparam=pagetoken", "pagetoken=", 2)]
+        [InlineData("people.json?pagesize=2;pageurlpath=$.next_page_url", "pagetoken=", 2)]
+        public void SelectFollowsThePagesTheSourceHandsOut(string paging, string pageParameter, int pageRequests)
         {
             using (var server = RestFixture.Server())
             {
-                CoreConnection core = RestFixture.Open("URI=" + server.Url + "people.json;Format=JSON;XPath=$.people;pagesize=2;pagesizeparam=pagesize;pageoffsetparam=offset");
-                Assert.Equal(5, Names(core, "SELECT * FROM people").Count);
-                Assert.Equal(3, server.Requests.Count(r => r.StartsWith("GET /people.json?") && r.Contains("pagesize=2")));
+                CoreConnection core = RestFixture.Open("URI=" + server.Url + paging + ";Format=JSON;XPath=$.people");
+                Assert.Equal(new[] { "Person 1", "Person 2", "Person 3", "Person 4", "Person 5" }, Names(core, "SELECT * FROM people"));
+                Assert.Equal(pageRequests, server.Requests.Count(r => r.StartsWith("GET /people.json?") && r.Contains("pagesize=2") && r.Contains(pageParameter)));
+            }
+        }
+
+        [Fact]
+        public void OffsetPagingWithoutAPageSizeIsRefused()
+        {
+            using (var server = RestFixture.Server())
+            {
+                CoreConnection core = RestFixture.Open("URI=" + server.Url + "people.json;Format=JSON;XPath=$.people;pageoffsetparam=offset");
+                var refusal = Assert.Throws<RSSBus.RSBException>(() => Names(core, "SELECT * FROM people"));
+                Assert.StartsWith("pagesize must be set", refusal.Message);
+                Assert.DoesNotContain(server.Requests, r => r.Contains("offset="));
             }
         }
 
