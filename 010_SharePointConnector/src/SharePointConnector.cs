@@ -1005,6 +1005,18 @@ namespace SharePointConnector
 														{
 															b = new XmlSelectOperation();
 														}
+														else if (a.Equals("csvproviderGet"))
+														{
+															b = new TextQueryOperation();
+														}
+														else if (a.Equals("csvproviderSysTables"))
+														{
+															b = new CsvTablesOperation();
+														}
+														else if (a.Equals("csvproviderSysTableColumns"))
+														{
+															b = new CsvColumnsOperation();
+														}
 														else
 														{
 															throw new RSBException("ProviderREST", "Unable to resolve an operation for {0}.", a);
@@ -1108,6 +1120,10 @@ namespace SharePointConnector
 					this.RequestItem.SetAttr("jsonpath", d);
 					b = "jsonproviderGet";
 				}
+				else if (c.Equals("CSV"))
+				{
+					b = "csvproviderGet";
+				}
 				else
 				{
 					b = "xmlproviderGet";
@@ -1208,6 +1224,10 @@ namespace SharePointConnector
 					this.RequestItem.SetAttr("jsonpath", d);
 					b = "jsonproviderSysTableColumns";
 				}
+				else if (c.Equals("CSV"))
+				{
+					b = "csvproviderSysTableColumns";
+				}
 				else
 				{
 					b = "xmlproviderSysTableColumns";
@@ -1243,6 +1263,10 @@ namespace SharePointConnector
 					this.RequestItem.SetAttr("jsonpath", d);
 					b = "jsonproviderSysTables";
 				}
+				else if (c.Equals("CSV"))
+				{
+					b = "csvproviderSysTables";
+				}
 				else
 				{
 					b = "xmlproviderSysTables";
@@ -1277,6 +1301,10 @@ namespace SharePointConnector
 				{
 					this.RequestItem.SetAttr("jsonpath", d);
 					b = "jsonproviderTestConnection";
+				}
+				else if (c.Equals("CSV"))
+				{
+					b = "csvproviderSysTableColumns";
 				}
 				else
 				{

@@ -77,7 +77,7 @@ namespace SharePointConnector
         if (ConnectionStringParser.IsRemoteStorage(settings.GetStorageType()))
         {
           isTemp = true;
-          path = StringUtil.w() + StringUtil.g(Options.L);
+          path = System.IO.Path.Combine(StringUtil.w(), StringUtil.g(Options.L));
           settings.SetBuffer(new TempFileWriter(path, false));
         }
       }

@@ -1,9 +1,12 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// IFieldSink: compile-level declaration; members are added from its callers.
+	/// What the delimited reader hands its parsed text to: one call per field, one per line end.
 	/// </summary>
 	internal interface IFieldSink
 	{
+		void OnField(string text);
+
+		void OnRowEnd();
 	}
 }

@@ -210,9 +210,12 @@ namespace SharePointConnector
             throw new System.NotImplementedException("ConnectionInfo.Register");
         }
 
+        private SharePointConnector.SessionStore session;
+
+        /// <summary>The connection's session store, made on first use.</summary>
         public SharePointConnector.SessionStore sC()
         {
-            throw new System.NotImplementedException("ConnectionInfo.sC");
+            return session ?? (session = new SharePointConnector.SessionStore());
         }
         public bool IsUnrestricted()
         {

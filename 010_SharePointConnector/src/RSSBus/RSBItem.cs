@@ -100,7 +100,14 @@ namespace RSSBus
         /// </summary>
         public void SetValues(IList values)
         {
+            // In position order, so the item's attributes follow the row's columns.
+            System.Collections.Generic.List<DictionaryEntry> entries = new System.Collections.Generic.List<DictionaryEntry>();
             foreach (DictionaryEntry entry in keyIndex)
+            {
+                entries.Add(entry);
+            }
+            entries.Sort((x, y) => (x.Value is int ? (int)x.Value : -1).CompareTo(y.Value is int ? (int)y.Value : -1));
+            foreach (DictionaryEntry entry in entries)
             {
                 int position = entry.Value is int ? (int)entry.Value : -1;
                 if (position >= 0 && position < values.Count)

@@ -27,9 +27,21 @@ namespace SharePointConnector
 
 		public bool e;
 
+		/// <summary>
+		/// The options of a read of the item's URI: comma-delimited, double-quoted, the first line
+		/// naming the columns (blank names become ColN), blank lines skipped, no row limit.
+		/// </summary>
 		public static SharePointConnector.TextOptions g(RSSBus.RSBContext arg0, RSSBus.RSBItem arg1, object arg2)
 		{
-			throw new System.NotImplementedException("TextOptions.g");
+			TextOptions options = new TextOptions();
+			options.L = arg1.GetAttr("uri");
+			options.P = ",";
+			options.S = "\"";
+			options.r = true;
+			options.y = true;
+			options.cte = true;
+			options.csx = -1;
+			return options;
 		}
 
 		public dynamic G;

@@ -4,7 +4,8 @@ namespace SharePointConnector
 {
 	/// <summary>
 	/// What a store reads into: a body is decoded in the request's charset and handed, as text,
-	/// to the request's handler (ConnectionSettings.SetHandler), which is then told the data ended.
+	/// to the request's handler (ConnectionSettings.SetHandler), which is then told the data ended;
+	/// with no handler, the bytes go to the request's temporary file (ConnectionSettings.SetBuffer).
 	/// n(store) keeps the outermost store that reads into it.
 	/// </summary>
 	internal class StorageArgs : ContentSource
@@ -57,6 +58,12 @@ namespace SharePointConnector
 			IRowWriter handler = settings.GetHandler();
 			if (handler == null)
 			{
+				TempFileWriter buffer = settings.GetBuffer() as TempFileWriter;
+				if (buffer != null)
+				{
+					buffer.Write(data);
+					buffer.Wj();
+				}
 				return;
 			}
 			bool[] detected = new bool[1];

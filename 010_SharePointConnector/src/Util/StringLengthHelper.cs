@@ -1,13 +1,14 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// StringLengthHelper: compile-level declaration; members are added from its callers.
+	/// The length of a text, 0 for none.
 	/// </summary>
 	internal static class StringLengthHelper
 	{
 		public static int O(object arg0)
 		{
-			throw new System.NotImplementedException("StringLengthHelper.O");
+			string text = arg0 as string;
+			return text == null ? 0 : text.Length;
 		}
 	}
 }

@@ -152,7 +152,7 @@ namespace SharePointConnector
         public static bool z(string path) { return !string.IsNullOrEmpty(path) && File.Exists(path); }
         public static bool FileExists(string path) { return z(path); }
         public static bool DirectoryExists(string path) { return Yw(path); }
-        public static void Ye(string path) { Directory.CreateDirectory(path); }
+        public static void Ye(string path) { if (File.Exists(path)) File.Delete(path); }
         public static string CombinePath(string folder, string name) { return string.IsNullOrEmpty(folder) ? name : Path.Combine(folder, name); }
         public static string BuildPath(string folder, string name) { return CombinePath(folder, name); }
         /// <summary>A file: URI as a local path; other text as given.</summary>
@@ -270,9 +270,10 @@ namespace SharePointConnector
             throw new System.NotImplementedException("StringUtil.O");
         }
 
+        /// <summary>The local file as a body stream.</summary>
         public static object P(RSSBus.RSBContext arg0, string arg1)
         {
-            throw new System.NotImplementedException("StringUtil.P");
+            return new SharePointConnector.BodyStream(File.OpenRead(arg1));
         }
 
         public static string P(SharePointConnector.StringList<string> arg0, string arg1, object arg2, bool arg3)
@@ -308,9 +309,18 @@ namespace SharePointConnector
             throw new System.NotImplementedException("StringUtil.wv");
         }
 
+        /// <summary>
+        /// The charset of a byte-order mark at the start of the data (found[0] and the mark's length
+        /// in skip[0]), or null.
+        /// </summary>
         public static string wz(byte[] arg0, bool[] arg1, int[] arg2)
         {
-            throw new System.NotImplementedException("StringUtil.wz");
+            string charset = null;
+            if (arg0.Length >= 3 && arg0[0] == 0xEF && arg0[1] == 0xBB && arg0[2] == 0xBF) { charset = "utf-8"; arg2[0] = 3; }
+            else if (arg0.Length >= 2 && arg0[0] == 0xFF && arg0[1] == 0xFE) { charset = "utf-16"; arg2[0] = 2; }
+            else if (arg0.Length >= 2 && arg0[0] == 0xFE && arg0[1] == 0xFF) { charset = "utf-16BE"; arg2[0] = 2; }
+            arg1[0] = charset != null;
+            return charset;
         }
 
         public static object xJ(object arg0)

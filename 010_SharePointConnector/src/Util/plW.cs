@@ -1,16 +1,20 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// plW: compile-level declaration; members are added from its callers.
+	/// Runs a text query operation on its connection.
 	/// </summary>
 	internal class plW
 	{
+		private readonly SharePointConnector.TextQueryOperation operation;
+
 		public plW(SharePointConnector.ConnectionInfo arg0, SharePointConnector.TextQueryOperation arg1)
 		{
+			operation = arg1;
 		}
+
 		public void jE()
 		{
-			throw new System.NotImplementedException("plW.jE");
+			operation.Process();
 		}
 	}
 }

@@ -108,92 +108,92 @@ namespace SharePointDataProvider {
       
       RequireInput("siteurl", context);
       
-      client.IT(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
+      client.SetDescription(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
       
-      client.IW((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
+      client.SetTimeoutSeconds((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
 
-      client.Ir(context.mV("user"));
-      client.O(context.mV("password"));
+      client.SetHeader(context.mV("user"));
+      client.SetText(context.mV("password"));
 
         string ssoDomain = context.mV("ssodomain");
         if (!StringHelper.qu(ssoDomain)) {
-          client.Ix("SSODomain=" + ssoDomain);
+          client.Query("SSODomain=" + ssoDomain);
         }
 
         string internalSecurityApi = context.mV("UseInternalSecurityAPI");
         if (!StringHelper.qu(internalSecurityApi)) {
-          client.Ix("UseInternalSecurityAPI=" + internalSecurityApi);
+          client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
         int verbosity = StringHelper.qq(context.mV("verbosity"), 0);
         try {
-          client.Ix("LogLevel=" + MapAuthSchemeIndex(verbosity));
+          client.Query("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
         }
 
         string recordToFile = context.mV("recordtofile");
         if (!StringHelper.qu(recordToFile)) {
-          client.Ix("RecordToFile=\"" + recordToFile + "\"");
+          client.Query("RecordToFile=\"" + recordToFile + "\"");
         }
-        client.Ix("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
-        client.Ix("SSLIncludeCertChain=True");
+        client.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
+        client.Query("SSLIncludeCertChain=True");
 
           string authScheme = (!StringHelper.qu(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
-            client.I(0);
+            client.SetLevel(0);
           } else
             if (authScheme.Equals("digest")) {
-            client.I(1);
+            client.SetLevel(1);
           } else
               if (authScheme.Equals("proprietary")) {
-            client.I(2);
+            client.SetLevel(2);
           } else
                 if (authScheme.Equals("none")) {
-            client.I(3);
+            client.SetLevel(3);
           } else
                   if (authScheme.Equals("ntlm")) {
-            client.I(4);
+            client.SetLevel(4);
           } else
                     if (authScheme.Equals("negotiate")) {
-            client.I(5);
-            client.Ix("AllowNTLMFallback=True");
-            client.Ix("PreAuthenticate=True");
-            client.Ix("RetryErrorCodes=415");
+            client.SetLevel(5);
+            client.Query("AllowNTLMFallback=True");
+            client.Query("PreAuthenticate=True");
+            client.Query("RetryErrorCodes=415");
           } else
                       if (authScheme.Equals("forms")) {
-            client.Ix("FormBasedAuth=True");
+            client.Query("FormBasedAuth=True");
           }
           bool useSystemSspi = StringHelper.qx(context.mV("usesystemsspi"), false);
           if (useSystemSspi) {
-            client.Ix("UseSystemSSPI=" + useSystemSspi);
+            client.Query("UseSystemSSPI=" + useSystemSspi);
           }
 
           bool useNtlmV2 = StringHelper.qx(context.mV("udssousentlmv2"), false);
           if (useNtlmV2) {
-            client.Ix("UseNTLMV2=" + useNtlmV2);
+            client.Query("UseNTLMV2=" + useNtlmV2);
           }
 
           if (!StringHelper.qu(context.mV("accesstoken"))) {
-            client.Ix("Authorization=" + context.mV("accesstoken"));
+            client.Query("Authorization=" + context.mV("accesstoken"));
           }
 
           if (!StringHelper.qu(context.mV("kerberostoken"))) {
-            client.Ix("KerberosToken=" + context.mV("kerberostoken"));
+            client.Query("KerberosToken=" + context.mV("kerberostoken"));
           }
 
           string kerberosSpn = context.mV("kerberosspn");
           if (!StringHelper.qu(kerberosSpn)) {
-            client.Ix("KerberosSPN=\"" + kerberosSpn + "\"");
+            client.Query("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
           string edition = context.mV("edition");
           bool useSso = StringHelper.qx(context.mV("usesso"), false);
           if (!StringHelper.qu(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
-              client.Ix("SPOnlineSSO=true");
-              client.Ix("FollowRedirects=1");
+              client.Query("SPOnlineSSO=true");
+              client.Query("FollowRedirects=1");
             }
-            client.I(7);
+            client.SetLevel(7);
           }
           string cookies = context.mV("cookies");
           if (!StringHelper.qu(cookies)) {
@@ -201,67 +201,67 @@ namespace SharePointDataProvider {
               cookies = GetCookies(context.mV("siteurl"));
             }
             if (StringHelper.qM(edition, "sharepointonpremise") && useSso) {
-              client.Ix("httpcookies=" + cookies);
+              client.Query("httpcookies=" + cookies);
             } else {
-              client.Ix("SPOnlineSecurityCookies=" + cookies);
+              client.Query("SPOnlineSecurityCookies=" + cookies);
             }
           }
         string firewallServer = context.mV("firewall_server");
         if (!StringHelper.qu(firewallServer)) {
-          client.s();
-          client.g(context.mV("firewall_server"));
-          client.Q((int) BooleanConverter.t(context.mV("firewall_port")));
-          client.u(context.mV("firewall_user"));
-          client.F(context.mV("firewall_password"));
+          client.Reset();
+          client.SetTextSetting(context.mV("firewall_server"));
+          client.SetCodeSetting((int) BooleanConverter.t(context.mV("firewall_port")));
+          client.SetValueSetting(context.mV("firewall_user"));
+          client.SetNameSetting(context.mV("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
           if (firewallType.Equals("TUNNEL")) {
-            client.y(1);
+            client.SetIntSetting(1);
           } else
               if (firewallType.Equals("SOCKS4")) {
-            client.y(2);
+            client.SetIntSetting(2);
           } else
                 if (firewallType.Equals("SOCKS5")) {
-            client.y(3);
+            client.SetIntSetting(3);
           }
         }
         string proxyServer = context.mV("proxy_server");
         if (!StringHelper.qu(proxyServer)) {
-          client.d();
-          client.II(context.mV("proxy_server"));
-          client.In((int) BooleanConverter.t(context.mV("proxy_port")));
-          client.IK(context.mV("proxy_user"));
-          client.M(context.mV("proxy_password"));
-          client.IJ(GetProxySslType(context));
+          client.Submit();
+          client.SetPropertyValue(context.mV("proxy_server"));
+          client.SetPropertyCode((int) BooleanConverter.t(context.mV("proxy_port")));
+          client.SetPropertyTag(context.mV("proxy_user"));
+          client.SetPropertyName(context.mV("proxy_password"));
+          client.SetPropertyRank(GetProxySslType(context));
           if (!StringHelper.qu(context.mV("proxy_exceptions"))) {
-            client.Ix("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
+            client.Query("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
           if (!StringHelper.qu(context.mV("proxy_authscheme"))) {
             proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
-            client.p(0);
+            client.SetPropertyInt(0);
           } else
               if (proxyAuthScheme.Equals("digest")) {
-            client.p(1);
+            client.SetPropertyInt(1);
           } else
                 if (proxyAuthScheme.Equals("proprietary")) {
-            client.p(2);
+            client.SetPropertyInt(2);
           } else
                   if (proxyAuthScheme.Equals("none")) {
-            client.p(3);
+            client.SetPropertyInt(3);
           } else
                     if (proxyAuthScheme.Equals("ntlm")) {
-            client.p(4);
+            client.SetPropertyInt(4);
           } else
                       if (proxyAuthScheme.Equals("negotiate")) {
-            client.p(5);
+            client.SetPropertyInt(5);
           }
                       
         } else {
           if (!StringHelper.qu(context.mV("proxy_auto"))) {
             bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
-            client.v(proxyAuto);
+            client.SetPropertyFlag(proxyAuto);
           }
         }
 
@@ -273,12 +273,12 @@ namespace SharePointDataProvider {
             if (certType == -1) {
               throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
             }
-            client.K(certType, certStore, certPassword, certSubject);
+            client.AddEntry(certType, certStore, certPassword, certSubject);
           }
         if (context.mH("internalconfig") > 0) {
           int configCount = context.mH("internalconfig");
           for (int i = 0; i < configCount; i++) {
-            client.Ix(context.aJ("internalconfig", i));
+            client.Query(context.aJ("internalconfig", i));
           }
         }
       
@@ -288,92 +288,92 @@ namespace SharePointDataProvider {
       
       RequireInput("siteurl", context);
       
-      client.LO(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
+      client.SetDescription(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
       
-      client.LE((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
+      client.SetTimeoutSeconds((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
       
-      client.Gu(context.mV("user"));
-      client.rB(context.mV("password"));
+      client.SetHeader(context.mV("user"));
+      client.SetLabelText(context.mV("password"));
 
         string ssoDomain = context.mV("ssodomain");
         if (!StringHelper.qu(ssoDomain)) {
-          client.GO("SSODomain=" + ssoDomain);
+          client.Query("SSODomain=" + ssoDomain);
         }
 
         string internalSecurityApi = context.mV("UseInternalSecurityAPI");
         if (!StringHelper.qu(internalSecurityApi)) {
-          client.GO("UseInternalSecurityAPI=" + internalSecurityApi);
+          client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
         int verbosity = StringHelper.qq(context.mV("verbosity"), 0);
         try {
-          client.GO("LogLevel=" + MapAuthSchemeIndex(verbosity));
+          client.Query("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
         }
 
         string recordToFile = context.mV("recordtofile");
         if (!StringHelper.qu(recordToFile)) {
-          client.GO("RecordToFile=\"" + recordToFile + "\"");
+          client.Query("RecordToFile=\"" + recordToFile + "\"");
         }
-        client.GO("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
-        client.GO("SSLIncludeCertChain=True");
+        client.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
+        client.Query("SSLIncludeCertChain=True");
 
           string authScheme = (!StringHelper.qu(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
-            client.u(0);
+            client.SetLevel(0);
           } else
             if (authScheme.Equals("digest")) {
-            client.u(1);
+            client.SetLevel(1);
           } else
               if (authScheme.Equals("proprietary")) {
-            client.u(2);
+            client.SetLevel(2);
           } else
                 if (authScheme.Equals("none")) {
-            client.u(3);
+            client.SetLevel(3);
           } else
                   if (authScheme.Equals("ntlm")) {
-            client.u(4);
+            client.SetLevel(4);
           } else
                     if (authScheme.Equals("negotiate")) {
-            client.u(5);
-            client.GO("AllowNTLMFallback=True");
-            client.GO("PreAuthenticate=True");
-            client.GO("RetryErrorCodes=415");
+            client.SetLevel(5);
+            client.Query("AllowNTLMFallback=True");
+            client.Query("PreAuthenticate=True");
+            client.Query("RetryErrorCodes=415");
           } else
                       if (authScheme.Equals("forms")) {
-            client.GO("FormBasedAuth=True");
+            client.Query("FormBasedAuth=True");
           }
           bool useSystemSspi = StringHelper.qx(context.mV("usesystemsspi"), false);
           if (useSystemSspi) {
-            client.GO("UseSystemSSPI=" + useSystemSspi);
+            client.Query("UseSystemSSPI=" + useSystemSspi);
           }
 
           bool useNtlmV2 = StringHelper.qx(context.mV("udssousentlmv2"), false);
           if (useNtlmV2) {
-            client.GO("UseNTLMV2=" + useNtlmV2);
+            client.Query("UseNTLMV2=" + useNtlmV2);
           }
 
           if (!StringHelper.qu(context.mV("accesstoken"))) {
-            client.GO("Authorization=" + context.mV("accesstoken"));
+            client.Query("Authorization=" + context.mV("accesstoken"));
           }
 
           if (!StringHelper.qu(context.mV("kerberostoken"))) {
-            client.GO("KerberosToken=" + context.mV("kerberostoken"));
+            client.Query("KerberosToken=" + context.mV("kerberostoken"));
           }
 
           string kerberosSpn = context.mV("kerberosspn");
           if (!StringHelper.qu(kerberosSpn)) {
-            client.GO("KerberosSPN=\"" + kerberosSpn + "\"");
+            client.Query("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
           string edition = context.mV("edition");
           bool useSso = StringHelper.qx(context.mV("usesso"), false);
           if (!StringHelper.qu(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
-              client.GO("SPOnlineSSO=true");
-              client.GO("FollowRedirects=1");
+              client.Query("SPOnlineSSO=true");
+              client.Query("FollowRedirects=1");
             }
-            client.u(7);
+            client.SetLevel(7);
           }
           string cookies = context.mV("cookies");
           if (!StringHelper.qu(cookies)) {
@@ -381,67 +381,67 @@ namespace SharePointDataProvider {
               cookies = GetCookies(context.mV("siteurl"));
             }
             if (StringHelper.qM(edition, "sharepointonpremise") && useSso) {
-              client.GO("httpcookies=" + cookies);
+              client.Query("httpcookies=" + cookies);
             } else {
-              client.GO("SPOnlineSecurityCookies=" + cookies);
+              client.Query("SPOnlineSecurityCookies=" + cookies);
             }
           }
         string firewallServer = context.mV("firewall_server");
         if (!StringHelper.qu(firewallServer)) {
-          client.j();
-          client.d(context.mV("firewall_server"));
-          client.p((int) BooleanConverter.t(context.mV("firewall_port")));
-          client.C(context.mV("firewall_user"));
-          client.B(context.mV("firewall_password"));
+          client.Reset();
+          client.SetTextSetting(context.mV("firewall_server"));
+          client.SetCodeSetting((int) BooleanConverter.t(context.mV("firewall_port")));
+          client.SetValueSetting(context.mV("firewall_user"));
+          client.SetNameSetting(context.mV("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
           if (firewallType.Equals("TUNNEL")) {
-            client.s(1);
+            client.SetIntSetting(1);
           } else
               if (firewallType.Equals("SOCKS4")) {
-            client.s(2);
+            client.SetIntSetting(2);
           } else
                 if (firewallType.Equals("SOCKS5")) {
-            client.s(3);
+            client.SetIntSetting(3);
           }
         }
         string proxyServer = context.mV("proxy_server");
         if (!StringHelper.qu(proxyServer)) {
-          client.M();
-          client.Lu(context.mV("proxy_server"));
-          client.rO((int) BooleanConverter.t(context.mV("proxy_port")));
-          client.Ld(context.mV("proxy_user"));
-          client.rE(context.mV("proxy_password"));
-          client.Ls(GetProxySslType(context));
+          client.Submit();
+          client.SetPropertyValue(context.mV("proxy_server"));
+          client.SetPropertyCode((int) BooleanConverter.t(context.mV("proxy_port")));
+          client.SetPropertyTag(context.mV("proxy_user"));
+          client.SetPropertyName(context.mV("proxy_password"));
+          client.SetPropertyRank(GetProxySslType(context));
           if (!StringHelper.qu(context.mV("proxy_exceptions"))) {
-            client.GO("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
+            client.Query("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
           if (!StringHelper.qu(context.mV("proxy_authscheme"))) {
             proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
-            client.rp(0);
+            client.SetPropertyInt(0);
           } else
               if (proxyAuthScheme.Equals("digest")) {
-            client.rp(1);
+            client.SetPropertyInt(1);
           } else
                 if (proxyAuthScheme.Equals("proprietary")) {
-            client.rp(2);
+            client.SetPropertyInt(2);
           } else
                   if (proxyAuthScheme.Equals("none")) {
-            client.rp(3);
+            client.SetPropertyInt(3);
           } else
                     if (proxyAuthScheme.Equals("ntlm")) {
-            client.rp(4);
+            client.SetPropertyInt(4);
           } else
                       if (proxyAuthScheme.Equals("negotiate")) {
-            client.rp(5);
+            client.SetPropertyInt(5);
           }
                       
         } else {
           if (!StringHelper.qu(context.mV("proxy_auto"))) {
             bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
-            client.rC(proxyAuto);
+            client.SetPropertyFlag(proxyAuto);
           }
         }
 
@@ -453,12 +453,12 @@ namespace SharePointDataProvider {
             if (certType == -1) {
               throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
             }
-            client.w(certType, certStore, certPassword, certSubject);
+            client.AddEntry(certType, certStore, certPassword, certSubject);
           }
         if (context.mH("internalconfig") > 0) {
           int configCount = context.mH("internalconfig");
           for (int i = 0; i < configCount; i++) {
-            client.GO(context.aJ("internalconfig", i));
+            client.Query(context.aJ("internalconfig", i));
           }
         }
       
@@ -468,92 +468,92 @@ namespace SharePointDataProvider {
       
       RequireInput("siteurl", context);
       
-      client.YP(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
+      client.SetDescription(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
       
-      client.Yb((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
+      client.SetTimeoutSeconds((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
       
-      client.YT(context.mV("user"));
-      client.Yr(context.mV("password"));
+      client.SetHeader(context.mV("user"));
+      client.SetHeaderText(context.mV("password"));
 
         string ssoDomain = context.mV("ssodomain");
         if (!StringHelper.qu(ssoDomain)) {
-          client.YL("SSODomain=" + ssoDomain);
+          client.Query("SSODomain=" + ssoDomain);
         }
 
         string internalSecurityApi = context.mV("UseInternalSecurityAPI");
         if (!StringHelper.qu(internalSecurityApi)) {
-          client.YL("UseInternalSecurityAPI=" + internalSecurityApi);
+          client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
         int verbosity = StringHelper.qq(context.mV("verbosity"), 0);
         try {
-          client.YL("LogLevel=" + MapAuthSchemeIndex(verbosity));
+          client.Query("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
         }
 
         string recordToFile = context.mV("recordtofile");
         if (!StringHelper.qu(recordToFile)) {
-          client.YL("RecordToFile=\"" + recordToFile + "\"");
+          client.Query("RecordToFile=\"" + recordToFile + "\"");
         }
-        client.YL("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
-        client.YL("SSLIncludeCertChain=True");
+        client.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
+        client.Query("SSLIncludeCertChain=True");
 
           string authScheme = (!StringHelper.qu(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
-            client.ic(0);
+            client.SetLevel(0);
           } else
             if (authScheme.Equals("digest")) {
-            client.ic(1);
+            client.SetLevel(1);
           } else
               if (authScheme.Equals("proprietary")) {
-            client.ic(2);
+            client.SetLevel(2);
           } else
                 if (authScheme.Equals("none")) {
-            client.ic(3);
+            client.SetLevel(3);
           } else
                   if (authScheme.Equals("ntlm")) {
-            client.ic(4);
+            client.SetLevel(4);
           } else
                     if (authScheme.Equals("negotiate")) {
-            client.ic(5);
-            client.YL("AllowNTLMFallback=True");
-            client.YL("PreAuthenticate=True");
-            client.YL("RetryErrorCodes=415");
+            client.SetLevel(5);
+            client.Query("AllowNTLMFallback=True");
+            client.Query("PreAuthenticate=True");
+            client.Query("RetryErrorCodes=415");
           } else
                       if (authScheme.Equals("forms")) {
-            client.YL("FormBasedAuth=True");
+            client.Query("FormBasedAuth=True");
           }
           bool useSystemSspi = StringHelper.qx(context.mV("usesystemsspi"), false);
           if (useSystemSspi) {
-            client.YL("UseSystemSSPI=" + useSystemSspi);
+            client.Query("UseSystemSSPI=" + useSystemSspi);
           }
 
           bool useNtlmV2 = StringHelper.qx(context.mV("udssousentlmv2"), false);
           if (useNtlmV2) {
-            client.YL("UseNTLMV2=" + useNtlmV2);
+            client.Query("UseNTLMV2=" + useNtlmV2);
           }
 
           if (!StringHelper.qu(context.mV("accesstoken"))) {
-            client.YL("Authorization=" + context.mV("accesstoken"));
+            client.Query("Authorization=" + context.mV("accesstoken"));
           }
 
           if (!StringHelper.qu(context.mV("kerberostoken"))) {
-            client.YL("KerberosToken=" + context.mV("kerberostoken"));
+            client.Query("KerberosToken=" + context.mV("kerberostoken"));
           }
 
           string kerberosSpn = context.mV("kerberosspn");
           if (!StringHelper.qu(kerberosSpn)) {
-            client.YL("KerberosSPN=\"" + kerberosSpn + "\"");
+            client.Query("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
           string edition = context.mV("edition");
           bool useSso = StringHelper.qx(context.mV("usesso"), false);
           if (!StringHelper.qu(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
-              client.YL("SPOnlineSSO=true");
-              client.YL("FollowRedirects=1");
+              client.Query("SPOnlineSSO=true");
+              client.Query("FollowRedirects=1");
             }
-            client.ic(7);
+            client.SetLevel(7);
           }
           string cookies = context.mV("cookies");
           if (!StringHelper.qu(cookies)) {
@@ -561,67 +561,67 @@ namespace SharePointDataProvider {
               cookies = GetCookies(context.mV("siteurl"));
             }
             if (StringHelper.qM(edition, "sharepointonpremise") && useSso) {
-              client.YL("httpcookies=" + cookies);
+              client.Query("httpcookies=" + cookies);
             } else {
-              client.YL("SPOnlineSecurityCookies=" + cookies);
+              client.Query("SPOnlineSecurityCookies=" + cookies);
             }
           }
         string firewallServer = context.mV("firewall_server");
         if (!StringHelper.qu(firewallServer)) {
-          client.j();
-          client.iY(context.mV("firewall_server"));
-          client.iD((int) BooleanConverter.t(context.mV("firewall_port")));
-          client.io(context.mV("firewall_user"));
-          client.iq(context.mV("firewall_password"));
+          client.Reset();
+          client.SetTextSetting(context.mV("firewall_server"));
+          client.SetCodeSetting((int) BooleanConverter.t(context.mV("firewall_port")));
+          client.SetValueSetting(context.mV("firewall_user"));
+          client.SetNameSetting(context.mV("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
           if (firewallType.Equals("TUNNEL")) {
-            client.ii(1);
+            client.SetIntSetting(1);
           } else
               if (firewallType.Equals("SOCKS4")) {
-            client.ii(2);
+            client.SetIntSetting(2);
           } else
                 if (firewallType.Equals("SOCKS5")) {
-            client.ii(3);
+            client.SetIntSetting(3);
           }
         }
         string proxyServer = context.mV("proxy_server");
         if (!StringHelper.qu(proxyServer)) {
-          client.M();
-          client.YS(context.mV("proxy_server"));
-          client.Yk((int) BooleanConverter.t(context.mV("proxy_port")));
-          client.Ym(context.mV("proxy_user"));
-          client.YV(context.mV("proxy_password"));
-          client.YU(GetProxySslType(context));
+          client.Submit();
+          client.SetPropertyValue(context.mV("proxy_server"));
+          client.SetPropertyCode((int) BooleanConverter.t(context.mV("proxy_port")));
+          client.SetPropertyTag(context.mV("proxy_user"));
+          client.SetPropertyName(context.mV("proxy_password"));
+          client.SetPropertyRank(GetProxySslType(context));
           if (!StringHelper.qu(context.mV("proxy_exceptions"))) {
-            client.YL("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
+            client.Query("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
           if (!StringHelper.qu(context.mV("proxy_authscheme"))) {
             proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
-            client.Ya(0);
+            client.SetPropertyInt(0);
           } else
               if (proxyAuthScheme.Equals("digest")) {
-            client.Ya(1);
+            client.SetPropertyInt(1);
           } else
                 if (proxyAuthScheme.Equals("proprietary")) {
-            client.Ya(2);
+            client.SetPropertyInt(2);
           } else
                   if (proxyAuthScheme.Equals("none")) {
-            client.Ya(3);
+            client.SetPropertyInt(3);
           } else
                     if (proxyAuthScheme.Equals("ntlm")) {
-            client.Ya(4);
+            client.SetPropertyInt(4);
           } else
                       if (proxyAuthScheme.Equals("negotiate")) {
-            client.Ya(5);
+            client.SetPropertyInt(5);
           }
                       
         } else {
           if (!StringHelper.qu(context.mV("proxy_auto"))) {
             bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
-            client.YH(proxyAuto);
+            client.SetPropertyFlag(proxyAuto);
           }
         }
 
@@ -633,13 +633,13 @@ namespace SharePointDataProvider {
             if (certType == -1) {
               throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
             }
-            client.t(certType, certStore, certPassword, certSubject);
+            client.AddEntry(certType, certStore, certPassword, certSubject);
           }
-        client.YL("DateInUtc=TRUE");
+        client.Query("DateInUtc=TRUE");
         if (context.mH("internalconfig") > 0) {
           int configCount = context.mH("internalconfig");
           for (int i = 0; i < configCount; i++) {
-            client.YL(context.aJ("internalconfig", i));
+            client.Query(context.aJ("internalconfig", i));
           }
         }
       
@@ -649,91 +649,91 @@ namespace SharePointDataProvider {
       
       RequireInput("siteurl", context);
       
-      client.qh(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
+      client.SetDescription(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
       
-      client.qe((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
+      client.SetTimeoutSeconds((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
       
-      client.qM(context.mV("user"));
-      client.u(context.mV("password"));
+      client.SetHeader(context.mV("user"));
+      client.SetHeaderText(context.mV("password"));
 
         string ssoDomain = context.mV("ssodomain");
         if (!StringHelper.qu(ssoDomain)) {
-          client.qs("SSODomain=" + ssoDomain);
+          client.Query("SSODomain=" + ssoDomain);
         }
 
         string internalSecurityApi = context.mV("UseInternalSecurityAPI");
         if (!StringHelper.qu(internalSecurityApi)) {
-          client.qs("UseInternalSecurityAPI=" + internalSecurityApi);
+          client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
         int verbosity = StringHelper.qq(context.mV("verbosity"), 0);
         try {
-          client.qs("LogLevel=" + MapAuthSchemeIndex(verbosity));
+          client.Query("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
         }
 
         string recordToFile = context.mV("recordtofile");
         if (!StringHelper.qu(recordToFile)) {
-          client.qs("RecordToFile=\"" + recordToFile + "\"");
+          client.Query("RecordToFile=\"" + recordToFile + "\"");
         }
-        client.qs("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
+        client.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
 
           string authScheme = (!StringHelper.qu(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
-            client.w(0);
+            client.SetLevel(0);
           } else
             if (authScheme.Equals("digest")) {
-            client.w(1);
+            client.SetLevel(1);
           } else
               if (authScheme.Equals("proprietary")) {
-            client.w(2);
+            client.SetLevel(2);
           } else
                 if (authScheme.Equals("none")) {
-            client.w(3);
+            client.SetLevel(3);
           } else
                   if (authScheme.Equals("ntlm")) {
-            client.w(4);
+            client.SetLevel(4);
           } else
                     if (authScheme.Equals("negotiate")) {
-            client.w(5);
-            client.qs("AllowNTLMFallback=True");
-            client.qs("PreAuthenticate=True");
-            client.qs("RetryErrorCodes=415");
+            client.SetLevel(5);
+            client.Query("AllowNTLMFallback=True");
+            client.Query("PreAuthenticate=True");
+            client.Query("RetryErrorCodes=415");
           } else
                       if (authScheme.Equals("forms")) {
-            client.qs("FormBasedAuth=True");
+            client.Query("FormBasedAuth=True");
           }
           bool useSystemSspi = StringHelper.qx(context.mV("usesystemsspi"), false);
           if (useSystemSspi) {
-            client.qs("UseSystemSSPI=" + useSystemSspi);
+            client.Query("UseSystemSSPI=" + useSystemSspi);
           }
 
           bool useNtlmV2 = StringHelper.qx(context.mV("udssousentlmv2"), false);
           if (useNtlmV2) {
-            client.qs("UseNTLMV2=" + useNtlmV2);
+            client.Query("UseNTLMV2=" + useNtlmV2);
           }
 
           if (!StringHelper.qu(context.mV("accesstoken"))) {
-            client.qs("Authorization=" + context.mV("accesstoken"));
+            client.Query("Authorization=" + context.mV("accesstoken"));
           }
 
           if (!StringHelper.qu(context.mV("kerberostoken"))) {
-            client.qs("KerberosToken=" + context.mV("kerberostoken"));
+            client.Query("KerberosToken=" + context.mV("kerberostoken"));
           }
 
           string kerberosSpn = context.mV("kerberosspn");
           if (!StringHelper.qu(kerberosSpn)) {
-            client.qs("KerberosSPN=\"" + kerberosSpn + "\"");
+            client.Query("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
           string edition = context.mV("edition");
           bool useSso = StringHelper.qx(context.mV("usesso"), false);
           if (!StringHelper.qu(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
-              client.qs("SPOnlineSSO=true");
-              client.qs("FollowRedirects=1");
+              client.Query("SPOnlineSSO=true");
+              client.Query("FollowRedirects=1");
             }
-            client.w(7);
+            client.SetLevel(7);
           }
           string cookies = context.mV("cookies");
           if (!StringHelper.qu(cookies)) {
@@ -741,67 +741,67 @@ namespace SharePointDataProvider {
               cookies = GetCookies(context.mV("siteurl"));
             }
             if (StringHelper.qM(edition, "sharepointonpremise") && useSso) {
-              client.qs("httpcookies=" + cookies);
+              client.Query("httpcookies=" + cookies);
             } else {
-              client.qs("SPOnlineSecurityCookies=" + cookies);
+              client.Query("SPOnlineSecurityCookies=" + cookies);
             }
           }
         string firewallServer = context.mV("firewall_server");
         if (!StringHelper.qu(firewallServer)) {
-          client.K();
-          client.l(context.mV("firewall_server"));
-          client.v((int) BooleanConverter.t(context.mV("firewall_port")));
-          client.y(context.mV("firewall_user"));
-          client.C(context.mV("firewall_password"));
+          client.Reset();
+          client.SetTextSetting(context.mV("firewall_server"));
+          client.SetCodeSetting((int) BooleanConverter.t(context.mV("firewall_port")));
+          client.SetValueSetting(context.mV("firewall_user"));
+          client.SetNameSetting(context.mV("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
           if (firewallType.Equals("TUNNEL")) {
-            client.O(1);
+            client.SetIntSetting(1);
           } else
               if (firewallType.Equals("SOCKS4")) {
-            client.O(2);
+            client.SetIntSetting(2);
           } else
                 if (firewallType.Equals("SOCKS5")) {
-            client.O(3);
+            client.SetIntSetting(3);
           }
         }
         string proxyServer = context.mV("proxy_server");
         if (!StringHelper.qu(proxyServer)) {
-          client.p();
-          client.qx(context.mV("proxy_server"));
-          client.qw((int) BooleanConverter.t(context.mV("proxy_port")));
-          client.qd(context.mV("proxy_user"));
-          client.qn(context.mV("proxy_password"));
-          client.qj(GetProxySslType(context));
+          client.Submit();
+          client.SetPropertyValue(context.mV("proxy_server"));
+          client.SetPropertyCode((int) BooleanConverter.t(context.mV("proxy_port")));
+          client.SetPropertyTag(context.mV("proxy_user"));
+          client.SetPropertyName(context.mV("proxy_password"));
+          client.SetPropertyRank(GetProxySslType(context));
           if (!StringHelper.qu(context.mV("proxy_exceptions"))) {
-            client.qs("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
+            client.Query("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
           if (!StringHelper.qu(context.mV("proxy_authscheme"))) {
             proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
-            client.qb(0);
+            client.SetPropertyInt(0);
           } else
               if (proxyAuthScheme.Equals("digest")) {
-            client.qb(1);
+            client.SetPropertyInt(1);
           } else
                 if (proxyAuthScheme.Equals("proprietary")) {
-            client.qb(2);
+            client.SetPropertyInt(2);
           } else
                   if (proxyAuthScheme.Equals("none")) {
-            client.qb(3);
+            client.SetPropertyInt(3);
           } else
                     if (proxyAuthScheme.Equals("ntlm")) {
-            client.qb(4);
+            client.SetPropertyInt(4);
           } else
                       if (proxyAuthScheme.Equals("negotiate")) {
-            client.qb(5);
+            client.SetPropertyInt(5);
           }
                       
         } else {
           if (!StringHelper.qu(context.mV("proxy_auto"))) {
             bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
-            client.qq(proxyAuto);
+            client.SetPropertyFlag(proxyAuto);
           }
         }
 
@@ -813,18 +813,18 @@ namespace SharePointDataProvider {
             if (certType == -1) {
               throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
             }
-            client.w(certType, certStore, certPassword, certSubject);
+            client.AddEntry(certType, certStore, certPassword, certSubject);
           }
-        client.qs("SynchronizeEvents=false");
-        client.qs("SSLIncludeCertChain=True");
+        client.Query("SynchronizeEvents=false");
+        client.Query("SSLIncludeCertChain=True");
         string managedSecurityApi = context.mV("UseManagedSecurityAPI");
         if (!StringHelper.qu(managedSecurityApi)) {
-          client.qs("UseManagedSecurityAPI=" + StringHelper.qx(managedSecurityApi, false));
+          client.Query("UseManagedSecurityAPI=" + StringHelper.qx(managedSecurityApi, false));
         }
         if (context.mH("internalconfig") > 0) {
           int configCount = context.mH("internalconfig");
           for (int i = 0; i < configCount; i++) {
-            client.qs(context.aJ("internalconfig", i));
+            client.Query(context.aJ("internalconfig", i));
           }
         }
       
@@ -834,87 +834,87 @@ namespace SharePointDataProvider {
       
       RequireInput("siteurl", context);
       
-      client.kX(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
+      client.SetCatalog(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
       
-      client.z((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
+      client.SetBatchSize((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
       
-      client.kR(context.mV("user"));
-      client.s(context.mV("password"));
+      client.SetSchema(context.mV("user"));
+      client.SetBaseUrl(context.mV("password"));
 
         string ssoDomain = context.mV("ssodomain");
         if (!StringHelper.qu(ssoDomain)) {
-          client.kN("SSODomain=" + ssoDomain);
+          client.Translate("SSODomain=" + ssoDomain);
         }
 
         int verbosity = StringHelper.qq(context.mV("verbosity"), 0);
         try {
-          client.kN("LogLevel=" + MapAuthSchemeIndex(verbosity));
+          client.Translate("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
         }
 
         string recordToFile = context.mV("recordtofile");
         if (!StringHelper.qu(recordToFile)) {
-          client.kN("RecordToFile=\"" + recordToFile + "\"");
+          client.Translate("RecordToFile=\"" + recordToFile + "\"");
         }
-        client.kN("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
-        client.kN("SSLIncludeCertChain=True");
+        client.Translate("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
+        client.Translate("SSLIncludeCertChain=True");
 
           string authScheme = (!StringHelper.qu(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
-            client.X(0);
+            client.SetTimeout(0);
           } else
             if (authScheme.Equals("digest")) {
-            client.X(1);
+            client.SetTimeout(1);
           } else
               if (authScheme.Equals("proprietary")) {
-            client.X(2);
+            client.SetTimeout(2);
           } else
                 if (authScheme.Equals("none")) {
-            client.X(3);
+            client.SetTimeout(3);
           } else
                   if (authScheme.Equals("ntlm")) {
-            client.X(4);
+            client.SetTimeout(4);
           } else
                     if (authScheme.Equals("negotiate")) {
-            client.X(5);
-            client.kN("AllowNTLMFallback=True");
-            client.kN("PreAuthenticate=True");
-            client.kN("RetryErrorCodes=415");
+            client.SetTimeout(5);
+            client.Translate("AllowNTLMFallback=True");
+            client.Translate("PreAuthenticate=True");
+            client.Translate("RetryErrorCodes=415");
           } else
                       if (authScheme.Equals("forms")) {
-            client.kN("FormBasedAuth=True");
+            client.Translate("FormBasedAuth=True");
           }
           bool useSystemSspi = StringHelper.qx(context.mV("usesystemsspi"), false);
           if (useSystemSspi) {
-            client.kN("UseSystemSSPI=" + useSystemSspi);
+            client.Translate("UseSystemSSPI=" + useSystemSspi);
           }
 
           bool useNtlmV2 = StringHelper.qx(context.mV("udssousentlmv2"), false);
           if (useNtlmV2) {
-            client.kN("UseNTLMV2=" + useNtlmV2);
+            client.Translate("UseNTLMV2=" + useNtlmV2);
           }
 
           if (!StringHelper.qu(context.mV("accesstoken"))) {
-            client.kN("Authorization=" + context.mV("accesstoken"));
+            client.Translate("Authorization=" + context.mV("accesstoken"));
           }
 
           if (!StringHelper.qu(context.mV("kerberostoken"))) {
-            client.kN("KerberosToken=" + context.mV("kerberostoken"));
+            client.Translate("KerberosToken=" + context.mV("kerberostoken"));
           }
 
           string kerberosSpn = context.mV("kerberosspn");
           if (!StringHelper.qu(kerberosSpn)) {
-            client.kN("KerberosSPN=\"" + kerberosSpn + "\"");
+            client.Translate("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
           string edition = context.mV("edition");
           bool useSso = StringHelper.qx(context.mV("usesso"), false);
           if (!StringHelper.qu(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
-              client.kN("SPOnlineSSO=true");
-              client.kN("FollowRedirects=1");
+              client.Translate("SPOnlineSSO=true");
+              client.Translate("FollowRedirects=1");
             }
-            client.X(7);
+            client.SetTimeout(7);
           }
           string cookies = context.mV("cookies");
           if (!StringHelper.qu(cookies)) {
@@ -922,66 +922,66 @@ namespace SharePointDataProvider {
               cookies = GetCookies(context.mV("siteurl"));
             }
             if (StringHelper.qM(edition, "sharepointonpremise") && useSso) {
-              client.kN("httpcookies=" + cookies);
+              client.Translate("httpcookies=" + cookies);
             } else {
-              client.kN("SPOnlineSecurityCookies=" + cookies);
+              client.Translate("SPOnlineSecurityCookies=" + cookies);
             }
           }
         string firewallServer = context.mV("firewall_server");
         if (!StringHelper.qu(firewallServer)) {
-          client.g();
-          client.Q(context.mV("firewall_server"));
-          client.F((int) BooleanConverter.t(context.mV("firewall_port")));
-          client.A(context.mV("firewall_user"));
-          client.d(context.mV("firewall_password"));
+          client.ResetState();
+          client.SetFilter(context.mV("firewall_server"));
+          client.SetOffset((int) BooleanConverter.t(context.mV("firewall_port")));
+          client.SetHeader(context.mV("firewall_user"));
+          client.SetSort(context.mV("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
           if (firewallType.Equals("TUNNEL")) {
-            client.R(1);
+            client.SetPageSize(1);
           } else
               if (firewallType.Equals("SOCKS4")) {
-            client.R(2);
+            client.SetPageSize(2);
           } else
                 if (firewallType.Equals("SOCKS5")) {
-            client.R(3);
+            client.SetPageSize(3);
           }
         }
         string proxyServer = context.mV("proxy_server");
         if (!StringHelper.qu(proxyServer)) {
-          client.M();
-          client.v(context.mV("proxy_server"));
-          client.l((int) BooleanConverter.t(context.mV("proxy_port")));
-          client.M(context.mV("proxy_user"));
-          client.C(context.mV("proxy_password"));
-          client.E(GetProxySslType(context));
+          client.ExecuteQuery();
+          client.SetName(context.mV("proxy_server"));
+          client.SetIndex((int) BooleanConverter.t(context.mV("proxy_port")));
+          client.SetAlias(context.mV("proxy_user"));
+          client.SetLabel(context.mV("proxy_password"));
+          client.SetCount(GetProxySslType(context));
           if (!StringHelper.qu(context.mV("proxy_exceptions"))) {
-            client.kN("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
+            client.Translate("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
           if (!StringHelper.qu(context.mV("proxy_authscheme"))) {
             proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
-            client.N(0);
+            client.SetMaxResults(0);
           } else
               if (proxyAuthScheme.Equals("digest")) {
-            client.N(1);
+            client.SetMaxResults(1);
           } else
                 if (proxyAuthScheme.Equals("proprietary")) {
-            client.N(2);
+            client.SetMaxResults(2);
           } else
                   if (proxyAuthScheme.Equals("none")) {
-            client.N(3);
+            client.SetMaxResults(3);
           } else
                     if (proxyAuthScheme.Equals("ntlm")) {
-            client.N(4);
+            client.SetMaxResults(4);
           } else
                       if (proxyAuthScheme.Equals("negotiate")) {
-            client.N(5);
+            client.SetMaxResults(5);
           }
         } else {
           if (!StringHelper.qu(context.mV("proxy_auto"))) {
             bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
-            client.y(proxyAuto);
+            client.SetIncludeNulls(proxyAuto);
           }
         }
 
@@ -993,12 +993,12 @@ namespace SharePointDataProvider {
             if (certType == -1) {
               throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
             }
-            client.E(certType, certStore, certPassword, certSubject);
+            client.AddParameter(certType, certStore, certPassword, certSubject);
           }
         if (context.mH("internalconfig") > 0) {
           int configCount = context.mH("internalconfig");
           for (int i = 0; i < configCount; i++) {
-            client.kN(context.aJ("internalconfig", i));
+            client.Translate(context.aJ("internalconfig", i));
           }
         }
       
@@ -1008,87 +1008,87 @@ namespace SharePointDataProvider {
       
       RequireInput("siteurl", context);
       
-      client.gk(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
+      client.ox(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
       
-      client.gj((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
+      client.om((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
       
-      client.gw(context.mV("user"));
-      client.A(context.mV("password"));
+      client.oj(context.mV("user"));
+      client.n(context.mV("password"));
 
         string ssoDomain = context.mV("ssodomain");
         if (!StringHelper.qu(ssoDomain)) {
-          client.gr("SSODomain=" + ssoDomain);
+          client.Yp("SSODomain=" + ssoDomain);
         }
 
         int verbosity = StringHelper.qq(context.mV("verbosity"), 0);
         try {
-          client.gr("LogLevel=" + MapAuthSchemeIndex(verbosity));
+          client.Yp("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
         }
 
         string recordToFile = context.mV("recordtofile");
         if (!StringHelper.qu(recordToFile)) {
-          client.gr("RecordToFile=\"" + recordToFile + "\"");
+          client.Yp("RecordToFile=\"" + recordToFile + "\"");
         }
-        client.gr("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
-        client.gr("SSLIncludeCertChain=True");
+        client.Yp("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
+        client.Yp("SSLIncludeCertChain=True");
 
           string authScheme = (!StringHelper.qu(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
-            client.g(0);
+            client.a(0);
           } else
             if (authScheme.Equals("digest")) {
-            client.g(1);
+            client.a(1);
           } else
               if (authScheme.Equals("proprietary")) {
-            client.g(2);
+            client.a(2);
           } else
                 if (authScheme.Equals("none")) {
-            client.g(3);
+            client.a(3);
           } else
                   if (authScheme.Equals("ntlm")) {
-            client.g(4);
+            client.a(4);
           } else
                     if (authScheme.Equals("negotiate")) {
-            client.g(5);
-            client.gr("AllowNTLMFallback=True");
-            client.gr("PreAuthenticate=True");
-            client.gr("RetryErrorCodes=415");
+            client.a(5);
+            client.Yp("AllowNTLMFallback=True");
+            client.Yp("PreAuthenticate=True");
+            client.Yp("RetryErrorCodes=415");
           } else
                       if (authScheme.Equals("forms")) {
-            client.gr("FormBasedAuth=True");
+            client.Yp("FormBasedAuth=True");
           }
           bool useSystemSspi = StringHelper.qx(context.mV("usesystemsspi"), false);
           if (useSystemSspi) {
-            client.gr("UseSystemSSPI=" + useSystemSspi);
+            client.Yp("UseSystemSSPI=" + useSystemSspi);
           }
 
           bool useNtlmV2 = StringHelper.qx(context.mV("udssousentlmv2"), false);
           if (useNtlmV2) {
-            client.gr("UseNTLMV2=" + useNtlmV2);
+            client.Yp("UseNTLMV2=" + useNtlmV2);
           }
 
           if (!StringHelper.qu(context.mV("accesstoken"))) {
-            client.gr("Authorization=" + context.mV("accesstoken"));
+            client.Yp("Authorization=" + context.mV("accesstoken"));
           }
 
           if (!StringHelper.qu(context.mV("kerberostoken"))) {
-            client.gr("KerberosToken=" + context.mV("kerberostoken"));
+            client.Yp("KerberosToken=" + context.mV("kerberostoken"));
           }
 
           string kerberosSpn = context.mV("kerberosspn");
           if (!StringHelper.qu(kerberosSpn)) {
-            client.gr("KerberosSPN=\"" + kerberosSpn + "\"");
+            client.Yp("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
           string edition = context.mV("edition");
           bool useSso = StringHelper.qx(context.mV("usesso"), false);
           if (!StringHelper.qu(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
-              client.gr("SPOnlineSSO=true");
-              client.gr("FollowRedirects=1");
+              client.Yp("SPOnlineSSO=true");
+              client.Yp("FollowRedirects=1");
             }
-            client.g(7);
+            client.a(7);
           }
           string cookies = context.mV("cookies");
           if (!StringHelper.qu(cookies)) {
@@ -1096,66 +1096,66 @@ namespace SharePointDataProvider {
               cookies = GetCookies(context.mV("siteurl"));
             }
             if (StringHelper.qM(edition, "sharepointonpremise") && useSso) {
-              client.gr("httpcookies=" + cookies);
+              client.Yp("httpcookies=" + cookies);
             } else {
-              client.gr("SPOnlineSecurityCookies=" + cookies);
+              client.Yp("SPOnlineSecurityCookies=" + cookies);
             }
           }
         string firewallServer = context.mV("firewall_server");
         if (!StringHelper.qu(firewallServer)) {
-          client.F();
-          client.w(context.mV("firewall_server"));
-          client.X((int) BooleanConverter.t(context.mV("firewall_port")));
-          client.E(context.mV("firewall_user"));
-          client.s(context.mV("firewall_password"));
+          client.Yi();
+          client.YW(context.mV("firewall_server"));
+          client.YC((int) BooleanConverter.t(context.mV("firewall_port")));
+          client.YQ(context.mV("firewall_user"));
+          client.Yj(context.mV("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
           if (firewallType.Equals("TUNNEL")) {
-            client.j(1);
+            client.YA(1);
           } else
               if (firewallType.Equals("SOCKS4")) {
-            client.j(2);
+            client.YA(2);
           } else
                 if (firewallType.Equals("SOCKS5")) {
-            client.j(3);
+            client.YA(3);
           }
         }
         string proxyServer = context.mV("proxy_server");
         if (!StringHelper.qu(proxyServer)) {
-          client.d();
-          client.N(context.mV("proxy_server"));
-          client.F((int) BooleanConverter.t(context.mV("proxy_port")));
-          client.gg(context.mV("proxy_user"));
-          client.O(context.mV("proxy_password"));
-          client.gV(GetProxySslType(context));
+          client.a();
+          client.oo(context.mV("proxy_server"));
+          client.oU((int) BooleanConverter.t(context.mV("proxy_port")));
+          client.Ym(context.mV("proxy_user"));
+          client.YN(context.mV("proxy_password"));
+          client.Yf(GetProxySslType(context));
           if (!StringHelper.qu(context.mV("proxy_exceptions"))) {
-            client.gr("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
+            client.Yp("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
           if (!StringHelper.qu(context.mV("proxy_authscheme"))) {
             proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
-            client.B(0);
+            client.z(0);
           } else
               if (proxyAuthScheme.Equals("digest")) {
-            client.B(1);
+            client.z(1);
           } else
                 if (proxyAuthScheme.Equals("proprietary")) {
-            client.B(2);
+            client.z(2);
           } else
                   if (proxyAuthScheme.Equals("none")) {
-            client.B(3);
+            client.z(3);
           } else
                     if (proxyAuthScheme.Equals("ntlm")) {
-            client.B(4);
+            client.z(4);
           } else
                       if (proxyAuthScheme.Equals("negotiate")) {
-            client.B(5);
+            client.z(5);
           }
         } else {
           if (!StringHelper.qu(context.mV("proxy_auto"))) {
             bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
-            client.t(proxyAuto);
+            client.Yi(proxyAuto);
           }
         }
 
@@ -1167,12 +1167,12 @@ namespace SharePointDataProvider {
             if (certType == -1) {
               throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
             }
-            client.X(certType, certStore, certPassword, certSubject);
+            client.xE(certType, certStore, certPassword, certSubject);
           }
         if (context.mH("internalconfig") > 0) {
           int configCount = context.mH("internalconfig");
           for (int i = 0; i < configCount; i++) {
-            client.gr(context.aJ("internalconfig", i));
+            client.Yp(context.aJ("internalconfig", i));
           }
         }
       
@@ -1184,13 +1184,13 @@ namespace SharePointDataProvider {
         string logFile = context.mV("logfile");
         if (!StringHelper.qu(logFile)) {
           string connectionId = context.mV("ConnectionId");
-          if (client.w() == AuthSchemeNegotiate) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.YL("KerberosLog"));
+          if (client.GetLevel() == AuthSchemeNegotiate) {
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
-          if ((client.w() == AuthSchemeNtlm || client.w() == AuthSchemeNegotiate) && !StringHelper.qu(client.YL("CurrentNTLMUser"))) {
-            TraceLogger2.j(logFile).w(3, "NTLM Current User:" + client.YL("CurrentNTLMUser"));
+          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.qu(client.Query("CurrentNTLMUser"))) {
+            TraceLogger2.j(logFile).w(3, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
           }
-          string record = client.YL("RecordToString");
+          string record = client.Query("RecordToString");
           if (!StringHelper.qu(record)) {
             TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
@@ -1206,13 +1206,13 @@ namespace SharePointDataProvider {
         string logFile = context.mV("logfile");
         if (!StringHelper.qu(logFile)) {
           string connectionId = context.mV("ConnectionId");
-          if (client.w() == AuthSchemeNegotiate) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.GO("KerberosLog"));
+          if (client.GetLevel() == AuthSchemeNegotiate) {
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
-          if ((client.w() == AuthSchemeNtlm || client.w() == AuthSchemeNegotiate) && !StringHelper.qu(client.GO("CurrentNTLMUser"))) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.GO("CurrentNTLMUser"));
+          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.qu(client.Query("CurrentNTLMUser"))) {
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
           }
-          string record = client.GO("RecordToString");
+          string record = client.Query("RecordToString");
           if (!StringHelper.qu(record)) {
             TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
@@ -1228,13 +1228,13 @@ namespace SharePointDataProvider {
         string logFile = context.mV("logfile");
         if (!StringHelper.qu(logFile)) {
           string connectionId = context.mV("ConnectionId");
-          if (client.u() == AuthSchemeNegotiate) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Ix("KerberosLog"));
+          if (client.GetLevel() == AuthSchemeNegotiate) {
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
-          if ((client.u() == AuthSchemeNtlm || client.u() == AuthSchemeNegotiate) && !StringHelper.qu(client.Ix("CurrentNTLMUser"))) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Ix("CurrentNTLMUser"));
+          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.qu(client.Query("CurrentNTLMUser"))) {
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
           }
-          string record = client.Ix("RecordToString");
+          string record = client.Query("RecordToString");
           if (!StringHelper.qu(record)) {
             TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
@@ -1250,13 +1250,13 @@ namespace SharePointDataProvider {
         string logFile = context.mV("logfile");
         if (!StringHelper.qu(logFile)) {
           string connectionId = context.mV("ConnectionId");
-          if (client.t() == AuthSchemeNegotiate) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.qs("KerberosLog"));
+          if (client.GetLevel() == AuthSchemeNegotiate) {
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
-          if ((client.t() == AuthSchemeNtlm || client.t() == AuthSchemeNegotiate) && !StringHelper.qu(client.qs("CurrentNTLMUser"))) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.qs("CurrentNTLMUser"));
+          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.qu(client.Query("CurrentNTLMUser"))) {
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
           }
-          string record = client.qs("RecordToString");
+          string record = client.Query("RecordToString");
           if (!StringHelper.qu(record)) {
             TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
@@ -1272,13 +1272,13 @@ namespace SharePointDataProvider {
         string logFile = context.mV("logfile");
         if (!StringHelper.qu(logFile)) {
           string connectionId = context.mV("ConnectionId");
-          if (client.h() == AuthSchemeNegotiate) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.gr("KerberosLog"));
+          if (client.U() == AuthSchemeNegotiate) {
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Yp("KerberosLog"));
           }
-          if ((client.h() == AuthSchemeNtlm || client.h() == AuthSchemeNegotiate) && !StringHelper.qu(client.gr("CurrentNTLMUser"))) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.gr("CurrentNTLMUser"));
+          if ((client.U() == AuthSchemeNtlm || client.U() == AuthSchemeNegotiate) && !StringHelper.qu(client.Yp("CurrentNTLMUser"))) {
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Yp("CurrentNTLMUser"));
           }
-          string record = client.gr("RecordToString");
+          string record = client.Yp("RecordToString");
           if (!StringHelper.qu(record)) {
             TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
@@ -1305,13 +1305,13 @@ namespace SharePointDataProvider {
         string logFile = context.mV("logfile");
         if (!StringHelper.qu(logFile)) {
           string connectionId = context.mV("ConnectionId");
-          if (client.A() == AuthSchemeNegotiate) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.kN("KerberosLog"));
+          if (client.GetStatus() == AuthSchemeNegotiate) {
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Translate("KerberosLog"));
           }
-          if ((client.A() == AuthSchemeNtlm || client.A() == AuthSchemeNegotiate) && !StringHelper.qu(client.kN("CurrentNTLMUser"))) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.kN("CurrentNTLMUser"));
+          if ((client.GetStatus() == AuthSchemeNtlm || client.GetStatus() == AuthSchemeNegotiate) && !StringHelper.qu(client.Translate("CurrentNTLMUser"))) {
+            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Translate("CurrentNTLMUser"));
           }
-          string record = client.kN("RecordToString");
+          string record = client.Translate("RecordToString");
           if (!StringHelper.qu(record)) {
             TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }

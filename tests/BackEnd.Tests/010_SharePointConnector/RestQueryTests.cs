@@ -53,6 +53,18 @@ namespace BackEnd.Tests.SharePointConnector
         }
 
         [Fact]
+        public void SelectReadsACsvDocumentOverHttp()
+        {
+            // The header row names the columns; a quoted field keeps its comma.
+            using (var server = RestFixture.Server())
+            {
+                server.Add("people", new Dictionary<string, object> { { "name", "Doe, Jane" }, { "age", 40 } });
+                CoreConnection core = RestFixture.Open("URI=" + server.Url + "people.csv;Format=CSV");
+                Assert.Equal(Enumerable.Range(1, 5).Select(i => "Person " + i).Concat(new[] { "Doe, Jane" }), Names(core, "SELECT * FROM people"));
+            }
+        }
+
+        [Fact]
         public void SelectReadsALocalFileThroughTheUriSetting()
         {
             string folder = RestFixture.TempFolder();
