@@ -6,67 +6,17 @@ namespace SharePointConnector
 	/// Stand-in for the Azure Blob storage store StorageFactory names: it supports no operation and refuses
 	/// each call with its own message.
 	/// </summary>
-	internal class AzureBlobStorage : IFileStore
+	internal class AzureBlobStorage : UnavailableStorage
 	{
-		private readonly ConnectionSettings settings;
-
-		private readonly StorageArgs args;
-
 		public AzureBlobStorage(ConnectionSettings settings, StorageArgs args)
+			: base("Azure Blob storage")
 		{
-			this.settings = settings;
-			this.args = args;
 		}
 
 		/// <summary>The operations the store supports: none.</summary>
 		public static EntryKind[] D()
 		{
 			return new EntryKind[0];
-		}
-
-		private static RSBException Unavailable()
-		{
-			return new RSBException("storage", "Azure Blob storage is not available in this build.");
-		}
-
-		public void Download(RemoteFileInfo file)
-		{
-			throw Unavailable();
-		}
-
-		public FilteredItemList<RemoteFileInfo> ListItems(RemoteFileInfo folder)
-		{
-			throw Unavailable();
-		}
-
-		public void Flush()
-		{
-			throw Unavailable();
-		}
-
-		public bool DeleteItem(RemoteFileInfo file)
-		{
-			throw Unavailable();
-		}
-
-		public void CopyItem(RemoteFileInfo source, RemoteFileInfo target)
-		{
-			throw Unavailable();
-		}
-
-		public void MoveItem(RemoteFileInfo source, RemoteFileInfo target)
-		{
-			throw Unavailable();
-		}
-
-		public void UploadItem(RemoteFileInfo target, BodyStream stream)
-		{
-			throw Unavailable();
-		}
-
-		public void Close()
-		{
-			throw Unavailable();
 		}
 	}
 }
