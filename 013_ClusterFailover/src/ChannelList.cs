@@ -33,5 +33,9 @@ namespace Cluster.Failover {
     public int LJ() {
       return GetCount();
     }
+
+    public ColumnEnumerator<T> Iterator() {
+      return new ColumnEnumerator<T>(this);
+    }
   }
 }

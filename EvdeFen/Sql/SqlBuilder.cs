@@ -441,6 +441,29 @@ namespace EvdeFen.Sql
                 }
                 buffer.Append(BuildTableName(alter.GetTable())).Append(dialect.BuildAlterAction(alter.GetAlterTableAction()));
             }
+            else if (statement is SqlCreateViewStatement || statement is SqlAlterViewStatement)
+            {
+                SqlCreateViewStatement create = statement as SqlCreateViewStatement;
+                SqlAlterViewStatement alter = statement as SqlAlterViewStatement;
+                buffer.Append(create != null ? "CREATE " : "ALTER ");
+                if (create != null ? create.IsLocalView() : alter.IsLocalView())
+                {
+                    buffer.Append("LOCAL ");
+                }
+                buffer.Append("VIEW ").Append(BuildTableName(statement.GetTable()));
+                SqlCollection<SqlColumn> columns = statement.GetColumns();
+                if (columns.Size() > 0)
+                {
+                    buffer.Append(" (");
+                    for (int i = 0; i < columns.Size(); i++)
+                    {
+                        buffer.Append(i == 0 ? "" : ", ").Append(Quote(columns.Get(i).GetColumnName()));
+                    }
+                    buffer.Append(")");
+                }
+                buffer.Append(" AS ");
+                WriteQuery(create != null ? create.GetViewQuery() : alter.GetViewQuery(), buffer);
+            }
             else if (statement is SqlCacheStatement)
             {
                 WriteCache((SqlCacheStatement)statement, buffer);

@@ -18,6 +18,18 @@ namespace EvdeFen.Sql
             "LEFT", "RIGHT", "REPLACE", "IF", "INSERT"
         };
 
+        /// <summary>
+        /// Keywords that begin, join or close expressions and clauses: never read as a bare name
+        /// where a value is expected.
+        /// </summary>
+        private static readonly HashSet<string> GRAMMAR_KEYWORDS = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "SELECT", "FROM", "WHERE", "GROUP", "BY", "HAVING", "UNION", "EXCEPT", "INTERSECT", "MINUS", "JOIN",
+            "INNER", "LEFT", "RIGHT", "FULL", "OUTER", "CROSS", "NATURAL", "ON", "AS", "AND", "OR", "NOT", "IN", "IS",
+            "LIKE", "BETWEEN", "EXISTS", "CASE", "WHEN", "THEN", "ELSE", "END", "DISTINCT", "ALL", "ANY", "SOME",
+            "WITH", "INTO", "SET", "ESCAPE", "OVER", "USING", "APPLY", "TOP", "LIMIT", "OFFSET", "FETCH", "ASC", "DESC"
+        };
+
         public static SqlConditionNode ParseCondition(SqlTokenizer tokenizer, SqlStatement statement)
         {
             SqlConditionNode left = ParseAnd(tokenizer, statement);
@@ -381,21 +393,48 @@ namespace EvdeFen.Sql
                         tokenizer.NextToken();
                         return new SqlWildcardColumn();
                     }
+                    if (token.Value == "{")
+                    {
+                        return ParseFunctionEscape(tokenizer, statement);
+                    }
                     break;
                 case TokenKind.Keyword:
                     if (token.Equals("CASE"))
                     {
                         return ParseCase(tokenizer, statement);
                     }
-                    if (!KEYWORD_FUNCTIONS.Contains(token.Value) || !IsFollowedByOpen(tokenizer))
+                    if (KEYWORD_FUNCTIONS.Contains(token.Value) && IsFollowedByOpen(tokenizer))
                     {
-                        break;
+                        return ParseNamed(tokenizer, statement);
                     }
-                    return ParseNamed(tokenizer, statement);
+                    if (!GRAMMAR_KEYWORDS.Contains(token.Value) && !IsFollowedByOpen(tokenizer))
+                    {
+                        // A keyword that no expression begins or joins with names a column here
+                        // (Values, Order, View...).
+                        return ParseNamed(tokenizer, statement);
+                    }
+                    break;
                 case TokenKind.Identifier:
                     return ParseNamed(tokenizer, statement);
             }
             throw tokenizer.MalformedSql("Expected a value but found '" + token + "'.");
+        }
+
+        /// <summary>
+        /// The ODBC escape {fn NAME(args)}: the function call it holds.
+        /// </summary>
+        private static SqlExpression ParseFunctionEscape(SqlTokenizer tokenizer, SqlStatement statement)
+        {
+            tokenizer.EnsureNextToken("{");
+            tokenizer.EnsureNextToken("fn");
+            SqlToken name = tokenizer.LookaheadToken2();
+            if ((name.Kind != TokenKind.Identifier && name.Kind != TokenKind.Keyword) || !IsFollowedByOpen(tokenizer))
+            {
+                throw tokenizer.MalformedSql("Expected a function call after {fn.");
+            }
+            SqlExpression function = ParseNamed(tokenizer, statement);
+            tokenizer.EnsureNextToken("}");
+            return function;
         }
 
         /// <summary>

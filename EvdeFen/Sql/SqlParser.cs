@@ -215,6 +215,10 @@ namespace EvdeFen.Sql
             }
             if (first.Equals("CREATE"))
             {
+                if (IsViewAhead(tokenizer))
+                {
+                    return new SqlCreateViewStatement(tokenizer, dialect);
+                }
                 return new SqlCreateTableStatement(tokenizer, dialect);
             }
             if (first.Equals("DROP"))
@@ -223,6 +227,10 @@ namespace EvdeFen.Sql
             }
             if (first.Equals("ALTER"))
             {
+                if (IsViewAhead(tokenizer))
+                {
+                    return new SqlAlterViewStatement(tokenizer, dialect);
+                }
                 return new SqlAlterTableStatement(tokenizer, dialect);
             }
             if (first.Equals("CACHE"))
@@ -246,6 +254,22 @@ namespace EvdeFen.Sql
                 return new SqlKillStatement(tokenizer, dialect);
             }
             throw tokenizer.MalformedSql("Unknown statement '" + first + "'.");
+        }
+
+        /// <summary>
+        /// Whether the verb read next is followed by VIEW or LOCAL VIEW.
+        /// </summary>
+        private static bool IsViewAhead(SqlTokenizer tokenizer)
+        {
+            int start = tokenizer.CurrentPosition();
+            tokenizer.NextToken();
+            if (tokenizer.LookaheadToken2().Equals("LOCAL"))
+            {
+                tokenizer.NextToken();
+            }
+            bool view = tokenizer.LookaheadToken2().Equals("VIEW");
+            tokenizer.Backtrack(start);
+            return view;
         }
 
         /// <summary>
@@ -362,7 +386,9 @@ namespace EvdeFen.Sql
         /// <summary>
         /// Runs the normalization rules the option enables on the parsed statement; with no
         /// option, those the connection configures (DbOptions.NormalizationOptions), else the
-        /// defaults. The engine carries the ResolveTableAlias rule.
+        /// defaults. The engine carries the OperationExpression, Criteria, MinimizeCriteria,
+        /// FormulaAlias and ResolveTableAlias rules; the other options name rules of the parts'
+        /// own normalizers (003's SqlNormalizer, 013's NormalizationPipeline).
         /// </summary>
         public static void Normalize(SqlParser parser, IDataConnection connection, NormalizationOption option)
         {
@@ -382,6 +408,27 @@ namespace EvdeFen.Sql
             if (statement == null || option == null)
             {
                 return;
+            }
+            // The rules run in the order the parts' normalizers give them; each sees the statement
+            // as the one before left it. A query must name columns, and all but FormulaAlias and
+            // OperationExpression (which also takes UPDATE) a table.
+            bool query = statement is SqlQueryStatement && statement.GetColumns().Size() > 0;
+            bool withTable = query && statement.GetTable() != null;
+            if (option.NormalizeOperationExpression() && (statement is SqlQueryStatement || statement is SqlUpdateStatement))
+            {
+                new OperationExpressionModifier().Modify(this);
+            }
+            if (option.NormalizeCriteria() && withTable)
+            {
+                new CriteriaModifier().Modify(this);
+            }
+            if (option.NormalizeMinimizeCriteria() && withTable)
+            {
+                new MinimizeCriteriaModifier().Modify(this);
+            }
+            if (option.NormalizeFormulaAlias() && query)
+            {
+                new FormulaAliasModifier().Modify(this);
             }
             if (option.NormalizeResolveTableAlias())
             {
@@ -453,6 +500,16 @@ namespace EvdeFen.Sql
         public SqlCreateTableStatement GetCreateTable()
         {
             return statement as SqlCreateTableStatement;
+        }
+
+        public SqlCreateViewStatement GetCreateView()
+        {
+            return statement as SqlCreateViewStatement;
+        }
+
+        public SqlAlterViewStatement GetAlterView()
+        {
+            return statement as SqlAlterViewStatement;
         }
 
         public SqlDropStatement GetDrop()

@@ -77,6 +77,44 @@ namespace BackEnd.Tests.Engine
             Assert.Throws<DataAccessException>(() => NormalizationOption.BuildNormalizationOption(new[] { "NoSuchRule" }));
         }
 
+        private static string Normalized(string sql, params string[] rules)
+        {
+            SqlParser parser = SqlParser.Parse(sql);
+            parser.Normalize(NormalizationOption.BuildNormalizationOption(rules), null);
+            return parser.ToString();
+        }
+
+        [Fact]
+        public void Normalize_CriteriaRules_PutColumnsFirstAndDropConditionsThatSayNothing()
+        {
+            Assert.Equal(
+                "SELECT Id FROM T WHERE Price > 5 AND Qty <= @q AND Name = 'x' AND 1 < 2",
+                Normalized("SELECT Id FROM T WHERE 5 < Price AND @q >= Qty AND Name = 'x' AND 1 < 2", "Criteria"));
+            Assert.Equal(
+                "SELECT Id FROM T WHERE Price > 5 AND (Kind = 'a' OR Kind = 'b')",
+                Normalized("SELECT Id FROM T WHERE 1 = 1 AND Price > 5 AND Price > 5 AND (Kind = 'a' OR 1 = 2 OR Kind = 'b')", "MinimizeCriteria"));
+            Assert.Equal("SELECT Id FROM T", Normalized("SELECT Id FROM T WHERE 1 = 1", "MinimizeCriteria"));
+            // An OR with a side that always holds is not a condition that says nothing on one side.
+            Assert.Equal("SELECT Id FROM T WHERE Price > 5 OR 1 = 1", Normalized("SELECT Id FROM T WHERE Price > 5 OR 1 = 1", "MinimizeCriteria"));
+        }
+
+        [Fact]
+        public void Normalize_OperationExpression_WorksOutArithmeticOnConstants()
+        {
+            Assert.Equal(
+                "SELECT 6 AS n, Price * 2, 'ab' FROM T WHERE Qty > 10 AND Total = @a + 1",
+                Normalized("SELECT 2 * 3 AS n, Price * (1 + 1), 'a' || 'b' FROM T WHERE Qty > 4 + 6 AND Total = @a + 1", "OperationExpression"));
+            Assert.Equal("UPDATE T SET Qty = 3 WHERE Id = 1", Normalized("UPDATE T SET Qty = 1 + 2 WHERE Id = 1", "OperationExpression"));
+        }
+
+        [Fact]
+        public void Normalize_FormulaAlias_NamesUnaliasedFunctionsOfTheSelectList()
+        {
+            Assert.Equal(
+                "SELECT COUNT(*) AS COUNT, MAX(Price) AS m, Name FROM T WHERE LEN(Name) > 1",
+                Normalized("SELECT COUNT(*), MAX(Price) AS m, Name FROM T WHERE LEN(Name) > 1", "FormulaAlias"));
+        }
+
         [Fact]
         public void Merge_IsReadAndWrittenBack()
         {

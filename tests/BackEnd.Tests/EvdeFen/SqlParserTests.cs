@@ -151,6 +151,45 @@ namespace BackEnd.Tests.Engine
         }
 
         [Fact]
+        public void CreateAlterAndDropLocalView_AreReadAndWrittenBack()
+        {
+            SqlParser create = SqlParser.Parse("CREATE LOCAL VIEW Open_Items AS SELECT Id, Title FROM WorkItems WHERE State = 'open'");
+            Assert.Equal(StatementType.CREATEVIEW, create.GetStatementType());
+            Assert.True(create.GetCreateView().IsLocalView());
+            Assert.Equal("Open_Items", create.GetCreateView().GetTable().GetName());
+            Assert.Equal("WorkItems", create.GetCreateView().GetViewQuery().GetTable().GetName());
+            Assert.Equal(0, create.GetCreateView().GetColumns().Size());
+            Assert.Equal("CREATE LOCAL VIEW Open_Items AS SELECT Id, Title FROM WorkItems WHERE State = 'open'", RoundTrip(create.GetOriginal()));
+
+            SqlParser alter = SqlParser.Parse("alter view dbo.V (A, B) as select Id, Title from WorkItems");
+            Assert.Null(alter.GetCreateView());
+            Assert.False(alter.GetAlterView().IsLocalView());
+            Assert.Equal(2, alter.GetAlterView().GetColumns().Size());
+            Assert.Equal("ALTER VIEW dbo.V (A, B) AS SELECT Id, Title FROM WorkItems", RoundTrip(alter.GetOriginal()));
+
+            Assert.Equal("LOCAL VIEW", SqlParser.Parse("DROP LOCAL VIEW Open_Items").GetDrop().DropTargetType());
+            // CREATE TABLE still reads as before.
+            Assert.NotNull(SqlParser.Parse("CREATE TABLE V (Id int)").GetCreateTable());
+        }
+
+        [Fact]
+        public void OdbcFunctionEscapesAndKeywordColumnNames_AreRead()
+        {
+            SqlParser parser = SqlParser.Parse("SELECT {fn UCASE(Name)} AS U, {fn LEFT(Name, 2)} FROM T WHERE {fn LCASE(Name)} = 'x'");
+            SqlFormulaColumn left = (SqlFormulaColumn)parser.GetSelect().GetColumns().Get(1);
+            Assert.Equal("LEFT", left.GetColumnName());
+            Assert.Equal(2, left.GetParameters().Size());
+            Assert.Equal("SELECT UCASE(Name) AS U, LEFT(Name, 2) FROM T WHERE LCASE(Name) = 'x'", RoundTrip(parser.GetOriginal()));
+            Assert.Throws<SqlSyntaxException>(() => SqlParser.Parse("SELECT {fn UCASE(Name) FROM T"));
+
+            // 003's TestVariables and TestCases tables have columns named Values and Order.
+            Assert.Equal(
+                "SELECT Id, [Values] FROM TestVariables WHERE [Order] > 2 ORDER BY [Order] DESC",
+                RoundTrip("SELECT Id, Values FROM TestVariables WHERE Order > 2 ORDER BY Order DESC"));
+            Assert.Equal("UPDATE TestVariables SET [Values] = 'c' WHERE Id = 1", RoundTrip("UPDATE TestVariables SET Values = 'c' WHERE Id = 1"));
+        }
+
+        [Fact]
         public void CacheAndReplicate_AreReadAndWrittenBack()
         {
             SqlParser cache = SqlParser.Parse("CACHE Target WITH TRUNCATE, TRANSACTION = 't1' SELECT * FROM Src WHERE Id > 1");

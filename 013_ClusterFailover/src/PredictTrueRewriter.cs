@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+
+namespace Cluster.Failover {
+  /// <summary>
+  /// Normalization option PredictTrue: rewrites conditions that always hold. Nothing in the part starts
+  /// the normalization pipeline, so no job reaches this rule: it keeps the statement as it is.
+  /// </summary>
+  internal sealed class PredictTrueRewriter : NormalizationRule {
+    private IList<Exception> errors;
+
+    public PredictTrueRewriter(EvdeFen.Sql.IDataMetadata metadata, IList<Exception> errors) : base(EvdeFen.Sql.NormalizationOptions.PredictTrue, metadata) {
+      this.errors = errors;
+    }
+
+    protected internal override void Rewrite(EvdeFen.Sql.SqlStatement statement) {
+    }
+
+    protected internal override bool CanApply(EvdeFen.Sql.SqlStatement statement) {
+      return NormalizationRule.IsApplicableQuery(statement);
+    }
+  }
+}
