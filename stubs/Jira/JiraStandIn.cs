@@ -1,8 +1,8 @@
 // Stand-in for a JIRA server (REST API 2, Agile 1.0, the gadget login, the OAuth 1.0a servlet and an
 // OAuth 2.0 token address). It replaces the JIRA site that 006_bj210Q reaches through its Url setting:
 // an HttpListener on 127.0.0.1 (a free port chosen at run time) that keeps its records in memory,
-// checks Basic, session-cookie, Bearer and OAuth 1.0 credentials, and answers list (with the JQL,
-// startAt and maxResults it is sent), get, create, update and delete.
+// checks Basic, session-cookie, Bearer and OAuth 1.0 credentials, and answers list (with the JQL, the filters,
+// startAt and maxResults it is sent; offset and limit for the audit records), get, create, update and delete.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -27,6 +27,7 @@ namespace Stubs.Jira {
         public readonly Dictionary<string, List<JObject>> Collections = new Dictionary<string, List<JObject>>(StringComparer.OrdinalIgnoreCase);
         public readonly Dictionary<string, byte[]> AttachmentContent = new Dictionary<string, byte[]>();
         public JObject TimeTracking = new JObject { ["key"] = "JIRA", ["name"] = "JIRA provided time tracking" };
+        public JObject Configuration = new JObject { ["votingEnabled"] = true, ["watchingEnabled"] = true, ["unassignedIssuesAllowed"] = false, ["subTasksEnabled"] = true, ["issueLinkingEnabled"] = true, ["timeTrackingEnabled"] = true, ["attachmentsEnabled"] = true };
         public JObject TimeTrackingOptions = new JObject { ["workingHoursPerDay"] = 8, ["workingDaysPerWeek"] = 5, ["timeFormat"] = "pretty", ["defaultUnit"] = "minute" };
         public readonly List<string> Requests = new List<string>();
 
@@ -45,6 +46,12 @@ namespace Stubs.Jira {
         private readonly Dictionary<string, string> _sessionHandles = new Dictionary<string, string>();
         private readonly Dictionary<string, string> _codes = new Dictionary<string, string>();
         private readonly Dictionary<string, string> _refreshTokens = new Dictionary<string, string>();
+        /// <summary>The user names that watch each issue (by issue id).</summary>
+        private readonly Dictionary<string, List<string>> _watchers = new Dictionary<string, List<string>>();
+        /// <summary>The user names that voted for each issue (by issue id).</summary>
+        private readonly Dictionary<string, List<string>> _voters = new Dictionary<string, List<string>>();
+        /// <summary>The site's permissions: key, name and type.</summary>
+        private static readonly string[][] PermissionList = { new[] { "BROWSE_PROJECTS", "Browse Projects", "PROJECT" }, new[] { "CREATE_ISSUES", "Create Issues", "PROJECT" }, new[] { "ADMINISTER", "Jira Administrators", "GLOBAL" } };
 
         public string Url { get; }
 
@@ -56,7 +63,7 @@ namespace Stubs.Jira {
             Url = "http://127.0.0.1:" + port;
             _listener.Prefixes.Add(Url + "/");
             _listener.Start();
-            foreach (var name in new[] { "project", "user", "field", "board", "sprint", "filter", "issuetype", "role", "dashboard", "priority", "status", "resolution", "version", "component", "attachment", "worklog", "timetracking", "epic" }) {
+            foreach (var name in new[] { "project", "user", "field", "board", "sprint", "filter", "issuetype", "role", "dashboard", "priority", "status", "resolution", "version", "component", "attachment", "worklog", "timetracking", "epic", "group", "projectCategory", "issueLinkType", "issuesecurityschemes", "workflow", "statuscategory", "applicationrole", "projecttype", "audit", "advancedsetting", "column" }) {
                 Collections[name] = new List<JObject>();
             }
             Collections["user"].Add(new JObject { ["key"] = User, ["name"] = User, ["accountId"] = "acc-1", ["displayName"] = "Administrator", ["emailAddress"] = "admin@example.test", ["active"] = true, ["timeZone"] = "UTC" });
@@ -382,7 +389,13 @@ namespace Stubs.Jira {
                     var body = JObject.Parse(json);
                     return Search((string)body["jql"], (int?)body["startAt"] ?? 0, (int?)body["maxResults"] ?? 50);
                 }
-                return Search(query["jql"], Int(query["startAt"], 0), Int(query["maxResults"], 50));
+                var found = Search(query["jql"], Int(query["startAt"], 0), Int(query["maxResults"], 50));
+                if ((query["expand"] ?? "").Split(',').Contains("transitions")) {
+                    foreach (JObject issue in (JArray)found["issues"]) {
+                        issue["transitions"] = Transitions();
+                    }
+                }
+                return found;
             }
             if (parts[0] == "issue") {
                 return IssueRoute(method, parts, json, content, request, out status);
@@ -426,7 +439,7 @@ namespace Stubs.Jira {
                 return new JArray(users.Skip(Int(query["startAt"], 0)).Take(Int(query["maxResults"], 50)));
             }
             if (parts[0] == "project" && parts.Length >= 2 && parts[1] == "search") {
-                return Page(Collections["project"], Int(query["startAt"], 0), Int(query["maxResults"], 50));
+                return Page(Projects(query), Int(query["startAt"], 0), Int(query["maxResults"], 50));
             }
             if (parts[0] == "board" && parts.Length == 3 && parts[2] == "sprint") {
                 var sprints = Collections["sprint"].Where(s => (string)s["originBoardId"] == parts[1] && (query["state"] == null || query["state"].Split(',').Contains((string)s["state"]))).ToList();
@@ -455,10 +468,116 @@ namespace Stubs.Jira {
             if (rest == "filter/favourite") {
                 return new JArray(Collections["filter"].Where(f => (bool?)f["favourite"] == true));
             }
+            if (rest == "dashboard") {
+                // filter=favourite (the user's favourites) or my (the user's own), paged under "dashboards".
+                var dashboards = Collections["dashboard"].Where(d => query["filter"] == null
+                    || (query["filter"] == "favourite" && (bool?)d["isFavourite"] == true)
+                    || (query["filter"] == "my" && (string)d["owner"]?["name"] == User)).ToList();
+                var page = Page(dashboards, Int(query["startAt"], 0), Int(query["maxResults"], 20));
+                page["dashboards"] = page["values"];
+                page.Remove("values");
+                page.Remove("isLast");
+                return page;
+            }
+            if (rest == "groups/picker") {
+                // query: a part of the name; exclude: names left out; at most maxResults groups.
+                var excluded = query.GetValues("exclude") ?? new string[0];
+                var groups = Collections["group"].Where(g => (query["query"] == null || ((string)g["name"]).IndexOf(query["query"], StringComparison.OrdinalIgnoreCase) >= 0) && !excluded.Contains((string)g["name"], StringComparer.OrdinalIgnoreCase)).ToList();
+                var shown = groups.Take(Int(query["maxResults"], 20)).ToList();
+                return new JObject { ["header"] = "Showing " + shown.Count + " of " + groups.Count + " matching groups", ["total"] = groups.Count, ["groups"] = new JArray(shown.Select(g => new JObject { ["name"] = g["name"], ["html"] = g["name"] })) };
+            }
+            if (rest == "auditing/record") {
+                // Paged by offset and limit; filter: text in the summary, category or object.
+                var records = Collections["audit"].Where(r => query["filter"] == null || r.ToString().IndexOf(query["filter"], StringComparison.OrdinalIgnoreCase) >= 0).ToList();
+                int offset = Int(query["offset"], 0), limit = Int(query["limit"], 1000);
+                return new JObject { ["offset"] = offset, ["limit"] = limit, ["total"] = records.Count, ["records"] = new JArray(records.Skip(offset).Take(limit)) };
+            }
+            if (rest == "permissions" || rest == "mypermissions") {
+                // mypermissions: the user's (this stand-in's user holds them all), those named in "permissions" when it is sent.
+                var keys = query["permissions"] == null ? null : query["permissions"].Split(',');
+                var permissions = new JObject();
+                foreach (var permission in PermissionList.Where(p => keys == null || rest == "permissions" || keys.Contains(p[0]))) {
+                    var entry = new JObject { ["id"] = Array.IndexOf(PermissionList, permission) + 1, ["key"] = permission[0], ["name"] = permission[1], ["type"] = permission[2], ["description"] = permission[1] };
+                    if (rest == "mypermissions") {
+                        entry["havePermission"] = true;
+                    }
+                    permissions[permission[0]] = entry;
+                }
+                return new JObject { ["permissions"] = permissions };
+            }
+            if (parts[0] == "project" && parts.Length == 1 && method == "GET") {
+                return new JArray(Projects(query));
+            }
+            if (parts[0] == "project" && parts.Length == 3 && parts[2] == "role") {
+                // The roles of a project: each role's name and its address.
+                var project = Collections["project"].FirstOrDefault(p => (string)p["id"] == parts[1] || (string)p["key"] == parts[1]) ?? throw Error(404, "No project could be found with key '" + parts[1] + "'.");
+                var roles = new JObject();
+                foreach (var role in Collections["role"]) {
+                    roles[(string)role["name"]] = Url + "/rest/api/2/project/" + project["id"] + "/role/" + role["id"];
+                }
+                return roles;
+            }
+            if (rest == "configuration") {
+                return Configuration;
+            }
+            if (rest == "settings/columns") {
+                return new JArray(Collections["column"]);
+            }
+            if (rest == "application-properties/advanced-settings") {
+                return new JArray(Collections["advancedsetting"]);
+            }
+            if (rest == "issueLinkType" || rest == "issuesecurityschemes") {
+                return new JObject { [rest == "issueLinkType" ? "issueLinkTypes" : "issueSecuritySchemes"] = new JArray(Collections[rest].Select(r => { var copy = (JObject)r.DeepClone(); copy.Remove("levels"); return copy; })) };
+            }
+            if (parts[0] == "project" && parts.Length >= 2 && parts[1] == "type") {
+                return parts.Length == 2 ? new JArray(Collections["projecttype"]) : (JToken)(Collections["projecttype"].FirstOrDefault(t => (string)t["key"] == parts[2]) ?? throw Error(404, "The project type '" + parts[2] + "' does not exist."));
+            }
+            if (parts[0] == "project" && parts.Length == 3 && (parts[2] == "version" || parts[2] == "components")) {
+                var project = Collections["project"].FirstOrDefault(p => (string)p["id"] == parts[1] || (string)p["key"] == parts[1]) ?? throw Error(404, "No project could be found with key '" + parts[1] + "'.");
+                return parts[2] == "version"
+                    ? new JArray(Collections["version"].Where(v => (string)v["projectId"] == (string)project["id"]))
+                    : new JArray(Collections["component"].Where(c => (string)c["project"] == (string)project["key"]));
+            }
+            if ((parts[0] == "version" || parts[0] == "component") && parts.Length == 1 && method == "POST") {
+                // A new version or component names its project by key ("project") or id ("projectId").
+                var record = JObject.Parse(json);
+                var project = Collections["project"].FirstOrDefault(p => (string)p["key"] == (string)record["project"] || (string)p["id"] == (string)record["projectId"]) ?? throw Error(400, "project: The project is not specified.");
+                record["id"] = NewId();
+                record["projectId"] = project["id"];
+                record["project"] = project["key"];
+                if (record["leadUserName"] != null) {
+                    record["lead"] = new JObject { ["name"] = record["leadUserName"] };
+                    record.Remove("leadUserName");
+                }
+                Collections[parts[0]].Add(record);
+                status = 201;
+                return record;
+            }
+            if (parts[0] == "issuetype" && parts.Length == 1 && method == "POST") {
+                var record = JObject.Parse(json);
+                record["id"] = NewId();
+                record["subtask"] = (string)record["type"] == "subtask";
+                record.Remove("type");
+                Collections["issuetype"].Add(record);
+                status = 201;
+                return record;
+            }
             if (Collections.ContainsKey(parts[0])) {
                 return Resource(method, parts, json, query, rest.StartsWith("board") || rest.StartsWith("sprint"), out status);
             }
             throw Error(404, "No resource at " + rest);
+        }
+
+        /// <summary>The projects, with the issue types of each when the request expands them.</summary>
+        private List<JObject> Projects(System.Collections.Specialized.NameValueCollection query) {
+            bool types = (query["expand"] ?? "").Split(',').Contains("issueTypes");
+            return Collections["project"].Select(p => {
+                var copy = (JObject)p.DeepClone();
+                if (types) {
+                    copy["issueTypes"] = new JArray(Collections["issuetype"]);
+                }
+                return copy;
+            }).ToList();
         }
 
         /// <summary>A plain collection: list (paged under "values" for Agile), get, create, update (PUT, or POST on an item), delete.</summary>
@@ -487,7 +606,8 @@ namespace Stubs.Jira {
                 }
                 return new JArray(list);
             }
-            var found = list.FirstOrDefault(r => (string)r["id"] == parts[1] || (string)r["key"] == parts[1]) ?? throw Error(404, "The " + parts[0] + " '" + parts[1] + "' does not exist.");
+            string name = Uri.UnescapeDataString(parts[1]);
+            var found = list.FirstOrDefault(r => (string)r["id"] == name || (string)r["key"] == name || (string)r["name"] == name) ?? throw Error(404, "The " + parts[0] + " '" + parts[1] + "' does not exist.");
             if (method == "DELETE") {
                 list.Remove(found);
                 status = 204;
@@ -537,9 +657,9 @@ namespace Stubs.Jira {
             }
             switch (parts[2]) {
                 case "comment":
-                    return Child(method, target, "comment", "comments", parts, json, out status);
+                    return Child(method, target, "comment", "comments", parts, json, request.QueryString, out status);
                 case "worklog":
-                    return Child(method, target, "worklog", "worklogs", parts, json, out status);
+                    return Child(method, target, "worklog", "worklogs", parts, json, request.QueryString, out status);
                 case "attachments":
                     if (method != "POST") {
                         throw Error(405, "Method not allowed.");
@@ -557,6 +677,38 @@ namespace Stubs.Jira {
                         result.Add(attachment);
                     }
                     return result;
+                case "votes":
+                    // The signed-in user votes (POST) or takes the vote back (DELETE).
+                    List<string> voters;
+                    if (!_voters.TryGetValue((string)target["id"], out voters)) {
+                        _voters[(string)target["id"]] = voters = new List<string>();
+                    }
+                    if (method == "POST" || method == "DELETE") {
+                        voters.Remove(User);
+                        if (method == "POST") {
+                            voters.Add(User);
+                        }
+                        status = 204;
+                        return null;
+                    }
+                    return new JObject { ["votes"] = voters.Count, ["hasVoted"] = voters.Contains(User), ["voters"] = new JArray(voters.Select(v => Collections["user"].FirstOrDefault(u => (string)u["name"] == v) ?? new JObject { ["name"] = v })) };
+                case "watchers":
+                    // Watchers are added by user name (a JSON string) and removed by ?username=.
+                    var watchers = Watchers(target);
+                    if (method == "POST") {
+                        string user = (string)JToken.Parse(json);
+                        if (!watchers.Contains(user)) {
+                            watchers.Add(user);
+                        }
+                        status = 204;
+                        return null;
+                    }
+                    if (method == "DELETE") {
+                        watchers.Remove(request.QueryString["username"]);
+                        status = 204;
+                        return null;
+                    }
+                    return new JObject { ["self"] = Url + "/rest/api/2/issue/" + target["key"] + "/watchers", ["isWatching"] = watchers.Contains(User), ["watchCount"] = watchers.Count, ["watchers"] = new JArray(watchers.Select(w => Collections["user"].FirstOrDefault(u => (string)u["name"] == w) ?? new JObject { ["name"] = w })) };
                 case "transitions":
                     if (method == "POST") {
                         string transition = (string)JObject.Parse(json)["transition"]?["id"];
@@ -564,12 +716,20 @@ namespace Stubs.Jira {
                         status = 204;
                         return null;
                     }
-                    return new JObject { ["transitions"] = new JArray(new JObject { ["id"] = "21", ["name"] = "Start" }, new JObject { ["id"] = "31", ["name"] = "Done" }) };
+                    return new JObject { ["transitions"] = Transitions() };
             }
             throw Error(404, "No resource at issue/" + string.Join("/", parts.Skip(2)));
         }
 
-        private JToken Child(string method, JObject issue, string holder, string listName, string[] parts, string json, out int status) {
+        private List<string> Watchers(JObject issue) {
+            List<string> watchers;
+            if (!_watchers.TryGetValue((string)issue["id"], out watchers)) {
+                _watchers[(string)issue["id"]] = watchers = new List<string>();
+            }
+            return watchers;
+        }
+
+        private JToken Child(string method, JObject issue, string holder, string listName, string[] parts, string json, System.Collections.Specialized.NameValueCollection query, out int status) {
             status = 200;
             var container = (JObject)issue["fields"][holder];
             var list = (JArray)container[listName];
@@ -585,7 +745,8 @@ namespace Stubs.Jira {
                     status = 201;
                     return record;
                 }
-                return new JObject { [listName] = list, ["total"] = list.Count, ["startAt"] = 0, ["maxResults"] = list.Count };
+                int startAt = Int(query["startAt"], 0), max = Int(query["maxResults"], 50);
+                return new JObject { [listName] = new JArray(list.Skip(startAt).Take(max)), ["total"] = list.Count, ["startAt"] = startAt, ["maxResults"] = max };
             }
             var found = list.FirstOrDefault(r => (string)r["id"] == parts[3]) ?? throw Error(404, "The " + holder + " '" + parts[3] + "' does not exist.");
             if (method == "DELETE") {
@@ -626,7 +787,24 @@ namespace Stubs.Jira {
             var query = Jql.Parse(jql);
             var matches = (within ?? Issues).Where(query.Matches).ToList();
             matches = query.Order(matches);
-            return new JObject { ["startAt"] = startAt, ["maxResults"] = max, ["total"] = matches.Count, ["issues"] = new JArray(matches.Skip(startAt).Take(max)) };
+            var issues = new JArray(matches.Skip(startAt).Take(max).Select(i => i.DeepClone()));
+            foreach (JObject issue in issues) {
+                // An issue holds at most maxResults of its comments and worklogs; the rest are read from the issue itself.
+                foreach (var holder in new[] { new[] { "comment", "comments" }, new[] { "worklog", "worklogs" } }) {
+                    var container = issue["fields"][holder[0]] as JObject;
+                    var list = container?[holder[1]] as JArray;
+                    if (list != null && list.Count > ((int?)container["maxResults"] ?? 20)) {
+                        container[holder[1]] = new JArray(list.Take((int)container["maxResults"]));
+                        container["total"] = list.Count;
+                    }
+                }
+            }
+            return new JObject { ["startAt"] = startAt, ["maxResults"] = max, ["total"] = matches.Count, ["issues"] = issues };
+        }
+
+        /// <summary>The transitions an issue can take.</summary>
+        private static JArray Transitions() {
+            return new JArray(new JObject { ["id"] = "21", ["name"] = "Start", ["to"] = new JObject { ["name"] = "In Progress" } }, new JObject { ["id"] = "31", ["name"] = "Done", ["to"] = new JObject { ["name"] = "Done" } });
         }
 
         private static List<KeyValuePair<string, byte[]>> Multipart(string contentType, byte[] content) {
@@ -741,6 +919,13 @@ namespace Stubs.Jira {
         }
 
         private List<string> List() {
+            if (!Is("(")) {
+                // A function: subtaskIssueTypes() lists the sub-task types.
+                string function = Next();
+                Next();
+                Next();
+                return function.Equals("subtaskIssueTypes", StringComparison.OrdinalIgnoreCase) ? new List<string> { "Sub-task" } : new List<string>();
+            }
             Next();
             var values = new List<string>();
             do { values.Add(Unquote(Next())); } while (Accept(","));
@@ -763,6 +948,9 @@ namespace Stubs.Jira {
                 case "issuetype": case "type": return (string)fields["issuetype"]?["name"];
                 case "attachments": return ((JArray)fields["attachment"]).Count == 0 ? null : "yes";
                 case "timespent": return ((JArray)fields["worklog"]["worklogs"]).Count == 0 ? null : "yes";
+                case "fixversion": return Names(fields["fixVersions"]);
+                case "affectedversion": return Names(fields["versions"]);
+                case "component": return Names(fields["components"]);
                 case "created": case "updated": return Date((string)fields[field.ToLowerInvariant()]);
             }
             var cf = Regex.Match(field, "^cf\\[(\\d+)\\]$");
@@ -771,6 +959,12 @@ namespace Stubs.Jira {
                 return null;
             }
             return token is JValue ? Convert.ToString(((JValue)token).Value, CultureInfo.InvariantCulture) : (string)token["value"] ?? (string)token["name"] ?? token.ToString();
+        }
+
+        /// <summary>The names of a list field, joined with commas; null when it is empty or missing.</summary>
+        private static string Names(JToken list) {
+            var names = (list as JArray ?? new JArray()).Select(t => (string)t["name"]).ToList();
+            return names.Count == 0 ? null : string.Join(",", names);
         }
 
         private static string Date(string value) {

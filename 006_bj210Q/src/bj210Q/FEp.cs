@@ -6,7 +6,7 @@ namespace bj210Q {
     /// <summary>
     /// The bottom of the data access that xAB stacks: it runs a statement by the operation that xAB
     /// registers for it (MELMETRO.JIRAADOOPS.SELECT, INSERT, UPDATE, DELETE; EXECUTEOPERATION for
-    /// EXEC) in a context holding the connection's settings, the table, the "connection" and the
+    /// EXEC, COREOPS.CREATESCHEMA for EXEC CreateSchema) in a context holding the connection's settings, the table, the "connection" and the
     /// "query", and hands back the rows it pushed as a result set.
     /// </summary>
     class FEp : DataAccessLayer {
@@ -43,7 +43,9 @@ namespace bj210Q {
                         arguments.Add(argument.GetColumnName().TrimStart('@'));
                         arguments.Add(argument.EvaluateValue().GetValueAsString(null));
                     }
-                    return new OperationRows(null, Run("EXECUTEOPERATION", null, null, arguments.ToArray()).Rows, -1);
+                    // The core procedures (CreateSchema) have operations of their own; the rest are the part's.
+                    string core = "COREOPS." + parser.GetExec().GetProcedureName().ToUpperInvariant();
+                    return new OperationRows(null, Run(xAB.h.b(core) != null ? core : "EXECUTEOPERATION", null, null, arguments.ToArray()).Rows, -1);
                 case StatementType.INSERT:
                 case StatementType.UPDATE:
                 case StatementType.DELETE:
@@ -95,7 +97,7 @@ namespace bj210Q {
             if (query != null) {
                 context.QR("query", query);
             }
-            ((JE)Activator.CreateInstance(xAB.h.b(Operations + operation))).uZ(context);
+            ((JE)Activator.CreateInstance(xAB.h.b(operation.Contains(".") ? operation : Operations + operation))).uZ(context);
             return context;
         }
 

@@ -13,7 +13,41 @@ namespace bj210Q {
     static class RsdSchema {
         /// <summary>The path of a table script in Tables/ beside the assembly.</summary>
         public static string PathOf(string fileName) {
-            return Path.Combine(Path.GetDirectoryName(new Uri(typeof(RsdSchema).Assembly.CodeBase).LocalPath), "Tables", fileName);
+            string folder = Folder();
+            string path = Path.Combine(folder, fileName);
+            if (!File.Exists(path) && Directory.Exists(folder)) {
+                // Table names are not case-sensitive: "issuetypes" is IssueTypes.rsd.
+                path = Directory.GetFiles(folder, "*.rsd").FirstOrDefault(f => string.Equals(Path.GetFileName(f), fileName, StringComparison.OrdinalIgnoreCase)) ?? path;
+            }
+            return path;
+        }
+
+        private static string Folder() {
+            return Path.Combine(Path.GetDirectoryName(new Uri(typeof(RsdSchema).Assembly.CodeBase).LocalPath), "Tables");
+        }
+
+        /// <summary>
+        /// The tables with a script of their own (TableName.rsd; the *Internal.rsd files hold the
+        /// columns of tables listed by name): views when the script only reads (a GET block alone).
+        /// </summary>
+        public static IEnumerable<kpi> Tables(bool views) {
+            if (!Directory.Exists(Folder())) {
+                yield break;
+            }
+            foreach (string path in Directory.GetFiles(Folder(), "*.rsd").OrderBy(f => f, StringComparer.OrdinalIgnoreCase)) {
+                if (Path.GetFileNameWithoutExtension(path).EndsWith("Internal", StringComparison.OrdinalIgnoreCase)) {
+                    continue;
+                }
+                var doc = XDocument.Load(path);
+                bool readOnly = doc.Root.Elements().Where(e => e.Name.LocalName == "script").All(e => Vo.ao((string)e.Attribute("method"), "GET"));
+                if (readOnly != views) {
+                    continue;
+                }
+                var table = new kpi(Path.GetFileNameWithoutExtension(path));
+                var info = doc.Root.Elements().FirstOrDefault(e => e.Name.LocalName == "info");
+                table.SV(info == null ? null : (string)info.Attribute("desc"));
+                yield return table;
+            }
         }
 
         /// <summary>Whether the table has a script of its own (TableName.rsd).</summary>

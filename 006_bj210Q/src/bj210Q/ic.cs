@@ -31,10 +31,15 @@ namespace bj210Q {
             return tables.b(table) ?? new TableInfo(table);
         }
 
-        /// <summary>A context for a metadata step: the same settings and connection, no statement.</summary>
+        /// <summary>A context for a metadata step: the same settings (the site's address) and connection, no statement.</summary>
         private static kMG Sub(kMG context, string table) {
             var settings = context.CQ();
             settings.wB("TableName", table);
+            // Inside a request the "url" setting is the request's address: the step starts from the site's.
+            var site = context.CC("connection") as Sq;
+            if (site != null && site.Settings.Get("Url") != null) {
+                settings.wB("url", site.Settings.Get("Url"));
+            }
             var sub = new kMG(settings, null);
             sub.QR("connection", context.CC("connection"));
             sub.QR("cache", kDq.X(context));

@@ -193,9 +193,14 @@ namespace bj210Q {
                 var row = new koi();
                 row.Cd(false);
                 foreach (var mapping in mappings) {
-                    row.wB(mapping.Key, mapping.Value.StartsWith(xpath + "/", StringComparison.OrdinalIgnoreCase)
-                        ? Value(Relative(element, mapping.Value.Substring(xpath.Length + 1)))
-                        : Value(JiraResultSet.Select(root, mapping.Value).FirstOrDefault()));
+                    string relative = mapping.Value.StartsWith(xpath + "/", StringComparison.OrdinalIgnoreCase) ? mapping.Value.Substring(xpath.Length + 1) : Up(xpath, mapping.Value);
+                    string value = relative != null
+                        ? Value(Relative(element, relative))
+                        : Value(JiraResultSet.Select(root, mapping.Value).FirstOrDefault());
+                    // A column the reply does not hold is not in the row (it reads as null).
+                    if (value != null) {
+                        row.wB(mapping.Key, value);
+                    }
                 }
                 int mapped = row.CS().Count;
                 var flat = new JiraRow();
@@ -206,7 +211,7 @@ namespace bj210Q {
                 bool keep = true;
                 foreach (var rowHandler in rowHandlers) {
                     rowHandler.SG(row);
-                    if (!rowHandler.SH() || !rowHandler.So()) { keep = false; continue; }
+                    if (rowHandler.SH() || !rowHandler.So()) { keep = false; continue; }
                     rowHandler.ST(row);
                 }
                 if (keep && mappings.Count > 0) {
@@ -217,10 +222,25 @@ namespace bj210Q {
                     row.CZ(names);
                     row.Bo(values);
                 }
-                if (keep) { rows.Add(row); }
+                if (keep && !rowHandlers.Any(h => h.GivesRows)) { rows.Add(row); }
             }
             foreach (var rowHandler in rowHandlers) { rowHandler.SC(context); }
             return rows.ToArray();
+        }
+
+        /// <summary>
+        /// A path beside the repeat path below the root ("/json/issues/fields/worklog/total" beside
+        /// "/json/issues/fields/worklog/worklogs") from the row's element ("../total"): each row reads
+        /// its own issue's. Null when the two share the root alone (the reply's "/json/total").
+        /// </summary>
+        private static string Up(string xpath, string path) {
+            string[] repeat = xpath.Trim('/').Split('/');
+            string[] steps = path.Trim('/').Split('/');
+            int common = 0;
+            while (common < repeat.Length && common < steps.Length && string.Equals(repeat[common], steps[common], StringComparison.OrdinalIgnoreCase)) {
+                common++;
+            }
+            return common < 2 ? null : string.Join("/", Enumerable.Repeat("..", repeat.Length - common).Concat(steps.Skip(common)));
         }
 
         /// <summary>Follows a path from an element: ".." is the enclosing object, a name its field.</summary>

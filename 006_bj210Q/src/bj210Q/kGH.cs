@@ -1,15 +1,17 @@
 using System;
 
 namespace bj210Q {
-    /// <summary>Handles the rows of one reply: SN before, SG/SH/So to skip, ST per row, SC after.</summary>
+    /// <summary>Handles the rows of one reply: SN before, SG per row, then SH (skip it) or So (keep it), ST per kept row, SC after.</summary>
     class kGH {
+        /// <summary>The handler gives the rows itself (in SC): the reply's own rows are not kept.</summary>
+        internal readonly bool GivesRows;
         public kGH() { }
-        public kGH(bool a, bool b) { }
+        public kGH(bool a, bool b) { GivesRows = a; }
         public virtual void SN(kMG op) { }
         public virtual void SC(kMG op) { }
         public virtual void ST(koi row) { }
         public virtual void SG(koi row) { }
-        public virtual bool SH() { return true; }
+        public virtual bool SH() { return false; }
         public virtual bool So() { return true; }
     }
 }

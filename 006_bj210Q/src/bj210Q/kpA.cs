@@ -44,6 +44,34 @@ namespace bj210Q {
                 s.pp(cgj.GetStatementType());
                 s.ph(E);
                 s.t(Values(cgj.GetStatement()));
+                if (cgj.GetStatementType() == StatementType.SELECT) {
+                    Inputs(cgj.GetStatement().GetCriteria());
+                }
+            }
+        }
+
+        /// <summary>
+        /// A SELECT's "Column = value" on a column the service takes (its urlname) is also an input of
+        /// the operation, in its settings (the handlers read ProjectId, ProjectKey... there).
+        /// </summary>
+        private void Inputs(SqlExpression node) {
+            var condition = node as SqlCondition;
+            if (condition != null) {
+                if (condition.GetLogicOp() == SqlLogicalOperator.And) {
+                    Inputs(condition.GetLeft());
+                    Inputs(condition.GetRight());
+                }
+                return;
+            }
+            var criteria = node as SqlCriteria;
+            var column = criteria == null ? null : criteria.GetLeft() as SqlColumn;
+            if (column == null || criteria.GetOperator() != ComparisonType.EQUAL || criteria.GetRight() == null || !criteria.GetRight().IsEvaluatable()) {
+                return;
+            }
+            ColumnInfo info = v.U(column.GetColumnName());
+            if (info != null && !Vo.Sz(info.GetExtraInfo("other:urlname")) && cgk.Cx(info.GetColumnName()) == null) {
+                var value = criteria.GetRight().Evaluate();
+                cgk.wB(info.GetColumnName(), value == null || value.IsNull() ? null : value.GetValueAsString());
             }
         }
 

@@ -1,7 +1,8 @@
 using System;
+using System.Linq;
 
 namespace bj210Q {
-    /// <summary>ListTables: j the tables found.</summary>
+    /// <summary>ListTables: j the tables found, then the tables with a script of their own.</summary>
     abstract class kpG : kpF {
         public FMq<kpi> j = new FMq<kpi>();
         public virtual void Bm() { }
@@ -10,6 +11,12 @@ namespace bj210Q {
         public override void uZ(kMG context) {
             Bm(context);
             Bm();
+            // The tables with a script of their own that the operation does not list by name.
+            foreach (var table in RsdSchema.Tables(false)) {
+                if (!j.Any(t => Vo.ao(t.Name, table.Name))) {
+                    j.Add(table);
+                }
+            }
             kpi.Push(cgi, j);
         }
     }

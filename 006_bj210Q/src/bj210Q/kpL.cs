@@ -1,13 +1,20 @@
 using System;
+using System.Linq;
 
 namespace bj210Q {
-    /// <summary>ListViews: H the views found.</summary>
+    /// <summary>ListViews: H the views found, then the read-only tables with a script of their own.</summary>
     abstract class kpL : kpF {
         public FMq<kpi> H = new FMq<kpi>();
 
         public override void uZ(kMG context) {
             Bm(context);
             BC();
+            // The read-only tables with a script of their own that the operation does not list by name.
+            foreach (var view in RsdSchema.Tables(true)) {
+                if (!H.Any(t => Vo.ao(t.Name, view.Name))) {
+                    H.Add(view);
+                }
+            }
             kpi.Push(cgi, H);
         }
     }

@@ -80,6 +80,25 @@ namespace BackEnd.Tests.bj210Q {
         }
 
         [Fact]
+        public void ASprintIsCreatedChangedWithPostAndDeleted() {
+            using (var site = new JiraStandIn()) {
+                site.Collections["board"].Add(new JObject { ["id"] = 7, ["name"] = "Team board", ["type"] = "scrum" });
+                var session = new JiraSession(JiraSession.Basic(site));
+
+                session.Query("INSERT INTO Sprints (Name, OriginBoardId) VALUES ('Sprint 1', '7')");
+                string id = (string)site.Collections["sprint"].Single()["id"];
+                Assert.Equal("Sprint 1", session.Query("SELECT Name FROM Sprints").Single()["Name"]);
+
+                session.Query("UPDATE Sprints SET Goal = 'ship' WHERE Id = '" + id + "'");
+                Assert.Equal("ship", (string)site.Collections["sprint"].Single()["goal"]);
+                Assert.Contains("POST /rest/agile/1.0/sprint/" + id, site.Requests);
+
+                session.Query("DELETE FROM Sprints WHERE Id = '" + id + "'");
+                Assert.Empty(site.Collections["sprint"]);
+            }
+        }
+
+        [Fact]
         public void FiltersAreSearchedOnTheHostedEditionAndFavouritesListed() {
             using (var site = new JiraStandIn()) {
                 site.DeploymentType = "Cloud";

@@ -51,6 +51,21 @@ namespace BackEnd.Tests.bj210Q {
         }
 
         [Fact]
+        public void BulkInsertOnTheHostedEditionGoesToTheVersion3Address() {
+            using (var site = new JiraStandIn()) {
+                site.DeploymentType = "Cloud";
+                site.Password = "api-token-1";
+                var session = new JiraSession("Url=" + site.Url + ";User=admin;ApiToken=api-token-1");
+                session.Connection.CR().Values.Ad("temp:Issues#TEMP", Tuple.Create(new[] { "ProjectKey", "Summary" }, new List<string[]> { new[] { "PRJ", "one" }, new[] { "PRJ", "two" } }));
+
+                new xAk().uZ(session.Statement("Issues", "INSERT INTO Issues (ProjectKey, Summary) SELECT ProjectKey, Summary FROM [Issues#TEMP]"));
+
+                Assert.Equal(new[] { "one", "two" }, site.Issues.Select(i => (string)i["fields"]["summary"]));
+                Assert.Single(site.Requests, r => r == "POST /rest/api/3/issue/bulk");
+            }
+        }
+
+        [Fact]
         public void UpdateOfAMissingIssueIsAMissingRow() {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));

@@ -13,14 +13,20 @@ namespace BackEnd.Tests.bj210Q {
         public void TablesAndViewsAreListedForTheDeployment() {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
-                var tables = session.Context(null);
-                new xAS().uZ(tables);
-                Assert.Equal(new[] { "Issues", "Users", "Attachments", "Projects", "Comments", "Worklogs" }, tables.Rows.Select(r => r.Cx("TableName")));
-                Assert.Equal("/json/issues/fields/attachment", tables.Rows[2].Cx("other:SubRepeatElement"));
+                var access = xAB.b(session.Connection, DataAccessOptions.EnhancedQuery);
+                var tables = access.GetTables(null, null, null, new[] { "TABLE" }).Select(t => t.GetTableName()).ToList();
+                Assert.Equal(new[] { "Issues", "Users", "Attachments", "Projects", "Comments", "Worklogs" }, tables.Take(6));
+                // Then the tables with a script of their own; the *Internal scripts only hold the columns of the tables above.
+                Assert.Contains("Boards", tables);
+                Assert.Contains("ProjectVersions", tables);
+                Assert.DoesNotContain(tables, t => t.EndsWith("Internal"));
+                Assert.Equal("/json/issues/fields/attachment", access.GetTables(null, null, "Attachments", null).Single().GetExtraInfo("other:SubRepeatElement"));
 
-                var views = session.Context(null);
-                new xAi().uZ(views);
-                Assert.Equal(new[] { "Watchers", "IssueChangelogs", "Roles", "FavouriteFilters" }, views.Rows.Select(r => r.Cx("TableName")));
+                var views = access.GetTables(null, null, null, new[] { "VIEW" }).Select(t => t.GetTableName()).ToList();
+                Assert.Equal(new[] { "Watchers", "IssueChangelogs", "Roles", "FavouriteFilters" }, views.Take(4));
+                Assert.Contains("Dashboards", views);
+                Assert.DoesNotContain("Boards", views);
+                Assert.Equal(new[] { "Id", "ProjectId", "ProjectKey", "Name" }, access.GetColumns(null, null, "ProjectVersions").Select(c => c.GetColumnName()).Take(4));
 
                 site.DeploymentType = "Cloud";
                 site.Password = "token";
@@ -60,11 +66,11 @@ namespace BackEnd.Tests.bj210Q {
                 var session = new JiraSession(JiraSession.Basic(site));
                 string folder = Path.Combine(Path.GetTempPath(), "jira-schema-" + Guid.NewGuid().ToString("N"));
                 Directory.CreateDirectory(folder);
-                var context = session.Context("Comments", "FileLocation", folder);
-                new WD().uZ(context);
+
+                var result = session.Query("EXEC CreateSchema TableName = 'Comments', FileLocation = '" + folder + "'").Single();
 
                 string file = Path.Combine(folder, "Comments.rsd");
-                Assert.Equal(file, context.Rows.Single().Cx("FileData"));
+                Assert.Equal(file, result["FileData"]);
                 var attrs = XDocument.Load(file).Descendants("attr").ToList();
                 Assert.Equal("Id", (string)attrs[0].Attribute("name"));
                 Assert.Contains(attrs, a => (string)a.Attribute("name") == "Body" && (string)a.Attribute(XName.Get("relativexpath", "http://apiscript.com/other?v1")) == "body");

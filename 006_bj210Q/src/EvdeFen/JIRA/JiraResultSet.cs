@@ -5,8 +5,8 @@ using Newtonsoft.Json.Linq;
 
 namespace EvdeFen.JIRA {
     /// <summary>
-    /// Turns a JSON reply into rows: each element at the repeat path ("/json", "/json/values"...) is
-    /// a row, its nested fields flattened with '_' ("schema_type").
+    /// Turns a JSON reply into rows: each element at the repeat path ("/json", "/json/values"...; "*"
+    /// steps into every field of an object) is a row, its nested fields flattened with '_' ("schema_type").
     /// </summary>
     class JiraResultSet {
         private string _repeatXPath = "/json";
@@ -35,7 +35,9 @@ namespace EvdeFen.JIRA {
             IEnumerable<JToken> current = new[] { root };
             foreach (var step in xpath.Trim('/').Split('/').Skip(1)) {
                 current = current.SelectMany(t => t is JArray ? (IEnumerable<JToken>)t.Children() : new[] { t })
-                    .Select(t => t is JObject o ? o.Properties().FirstOrDefault(p => string.Equals(p.Name, step, StringComparison.OrdinalIgnoreCase))?.Value : null)
+                    .SelectMany(t => !(t is JObject o) ? new JToken[0]
+                        : step == "*" ? o.Properties().Select(p => p.Value)
+                        : new[] { o.Properties().FirstOrDefault(p => string.Equals(p.Name, step, StringComparison.OrdinalIgnoreCase))?.Value })
                     .Where(t => t != null);
             }
             return current.SelectMany(t => t is JArray ? (IEnumerable<JToken>)t.Children() : new[] { t });
