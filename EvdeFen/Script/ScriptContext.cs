@@ -243,10 +243,17 @@ namespace EvdeFen.Script
 
         /// <summary>
         /// Runs one operation in this context. Parts override it for their own operation type and
-        /// call the base for the others.
+        /// call the base for the others. A script (a part's ResolveOperation may give one for a
+        /// name such as "GetColumns.rsb") runs with this context's input and sink.
         /// </summary>
         protected virtual void Execute(object operation)
         {
+            ScriptDocument script = operation as ScriptDocument;
+            if (script != null)
+            {
+                script.Run(this);
+                return;
+            }
             IScriptOperation scriptOperation = operation as IScriptOperation;
             if (scriptOperation != null)
             {

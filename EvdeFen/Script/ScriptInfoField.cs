@@ -27,6 +27,14 @@ namespace EvdeFen.Script
             return settings.TryGetValue(setting, out value) ? value : null;
         }
 
+        /// <summary>
+        /// The names of every setting written on the line, as written.
+        /// </summary>
+        public IEnumerable<string> Names
+        {
+            get { return settings.Keys; }
+        }
+
         public string Description
         {
             get { return Get("desc") ?? Get("description"); }

@@ -19,10 +19,15 @@ namespace EvdeFen.Script
         }
 
         /// <summary>
-        /// The first value of the attribute, or the N-th for "name#N"; null when it is not set.
+        /// The first value of the attribute, or the N-th for "name#N"; null when it is not set (or
+        /// no name is given).
         /// </summary>
         public string GetAttr(string name)
         {
+            if (name == null)
+            {
+                return null;
+            }
             int index;
             string baseName = SplitIndex(name, out index);
             return GetAttr(baseName, index < 0 ? 0 : index);

@@ -30,6 +30,12 @@ namespace EvdeFen.Script
         public List<ScriptNode> Children { get; private set; }
 
         /// <summary>
+        /// The text written inside the element, between its child elements (entities decoded,
+        /// CDATA sections as written); empty when there is none.
+        /// </summary>
+        public string Text { get; set; } = "";
+
+        /// <summary>
         /// The value of the first of the given attributes that is present, or null.
         /// </summary>
         public string Attr(params string[] names)

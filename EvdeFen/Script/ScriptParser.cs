@@ -7,8 +7,8 @@ namespace EvdeFen.Script
     /// <summary>
     /// Reads script text into ScriptNodes. The carried scripts are not strict XML: attribute values
     /// may stand without quotes (attr=_input.File, value=[_input.File]/>), there may be spaces
-    /// around '=', and prefixes such as xs: and other: are never declared. Text between elements is
-    /// ignored; comments are skipped.
+    /// around '=', and prefixes such as xs: and other: are never declared. Text inside an element
+    /// (setc's value) is kept as the element's Text; comments are skipped.
     /// </summary>
     internal class ScriptParser
     {
@@ -42,8 +42,21 @@ namespace EvdeFen.Script
                 {
                     break;
                 }
+                if (open.Count > 0)
+                {
+                    open.Peek().Text += Decode(text.Substring(pos, lt - pos));
+                }
                 pos = lt;
-                if (StartsWith("<!--"))
+                if (StartsWith("<![CDATA["))
+                {
+                    int end = SkipPast("]]>");
+                    if (open.Count > 0)
+                    {
+                        open.Peek().Text += text.Substring(pos + 9, end - 3 - pos - 9);
+                    }
+                    pos = end;
+                }
+                else if (StartsWith("<!--"))
                 {
                     pos = SkipPast("-->");
                 }

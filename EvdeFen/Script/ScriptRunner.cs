@@ -7,7 +7,8 @@ namespace EvdeFen.Script
     /// Runs the keywords of one script in a context. A name "item.attr" reads or sets an attribute
     /// of a named item; a bare name uses the current item, which is _input at the top of the script
     /// and the row at hand inside a call. _index and _value are the position (from 1) and value
-    /// inside an enum.
+    /// inside an enum. An input item that holds "@info" asks for the script's info block only
+    /// (RunInfo): nothing else in the script runs.
     /// </summary>
     internal class ScriptRunner
     {
@@ -30,6 +31,11 @@ namespace EvdeFen.Script
         public void Run()
         {
             current = context.GetInputItem();
+            if (current.GetAttrCount("@info") > 0)
+            {
+                RunInfo();
+                return;
+            }
             foreach (ScriptInfoField input in script.Info.Inputs)
             {
                 string value = input.Get("default");
@@ -65,6 +71,9 @@ namespace EvdeFen.Script
                     break;
                 case "set":
                     Set(node);
+                    break;
+                case "setc":
+                    SetContent(node);
                     break;
                 case "call":
                     Call(node, false);
@@ -116,6 +125,99 @@ namespace EvdeFen.Script
             }
             string attr;
             Locate(name, true, out attr).SetAttr(attr, value);
+        }
+
+        /// <summary>
+        /// setc sets the attribute to the text written inside the element, as written: the text is
+        /// a request body that its writer escapes for XML only (010's XmlSchemaCreator), so its
+        /// brackets are not references.
+        /// </summary>
+        private void SetContent(ScriptNode node)
+        {
+            string attr;
+            Locate(Name(node, "attr"), true, out attr).SetAttr(attr, node.Text);
+        }
+
+        /// <summary>
+        /// Pushes the info block as rows: first the script's own row (info:type SUMMARY, with
+        /// info:title, info:description, info:methods - the methods of its method blocks, GET for a
+        /// script without any - and its other settings), then a row per field, info:type "data"
+        /// for an attr, "input" or "output" for a procedure's inputs and outputs, with info:name,
+        /// info:datatype (xs:type, string by default), info:iskey (key), info:isreadonly
+        /// (readonly), info:description (desc), info:X for every other plain setting X and
+        /// prefixed settings (other:filterable) under their own names.
+        /// </summary>
+        private void RunInfo()
+        {
+            ScriptItem summary = context.CreateItem();
+            summary.SetAttr("info:type", "SUMMARY");
+            summary.SetAttr("info:title", script.Info.Title ?? "");
+            summary.SetAttr("info:description", script.Info.Description ?? "");
+            summary.SetAttr("info:methods", Methods());
+            if (script.Info.Settings != null)
+            {
+                AddSettings(summary, script.Info.Settings);
+            }
+            context.PushItem(summary);
+            PushFields(script.Info.Attrs, "data");
+            PushFields(script.Info.Inputs, "input");
+            PushFields(script.Info.Outputs, "output");
+        }
+
+        private void PushFields(List<ScriptInfoField> fields, string type)
+        {
+            foreach (ScriptInfoField field in fields)
+            {
+                ScriptItem item = context.CreateItem();
+                item.SetAttr("info:type", type);
+                item.SetAttr("info:datatype", field.Get("xs:type") ?? "string");
+                AddSettings(item, field);
+                context.PushItem(item);
+            }
+        }
+
+        private static void AddSettings(ScriptItem item, ScriptInfoField field)
+        {
+            foreach (string setting in field.Names)
+            {
+                string value = field.Get(setting);
+                switch (setting.ToLowerInvariant())
+                {
+                    case "title":
+                    case "xs:type":
+                        break;
+                    case "desc":
+                    case "description":
+                        item.SetAttr("info:description", value);
+                        break;
+                    case "key":
+                        item.SetAttr("info:iskey", value);
+                        break;
+                    case "readonly":
+                        item.SetAttr("info:isreadonly", value);
+                        break;
+                    default:
+                        if (!setting.StartsWith("xmlns", StringComparison.OrdinalIgnoreCase))
+                        {
+                            item.SetAttr(setting.IndexOf(':') < 0 ? "info:" + setting : setting, value);
+                        }
+                        break;
+                }
+            }
+        }
+
+        private string Methods()
+        {
+            List<string> methods = new List<string>();
+            foreach (ScriptNode child in script.Root.Children)
+            {
+                string method = string.Equals(child.LocalName, "script", StringComparison.OrdinalIgnoreCase) ? child.Attr("method") : null;
+                if (!string.IsNullOrEmpty(method) && !methods.Contains(method.ToUpperInvariant()))
+                {
+                    methods.Add(method.ToUpperInvariant());
+                }
+            }
+            return methods.Count == 0 ? "GET" : string.Join(",", methods.ToArray());
         }
 
         /// <summary>

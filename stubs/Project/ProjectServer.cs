@@ -5,14 +5,17 @@
 // with a FedAuth cookie); _vti_bin/client.svc (its bearer challenge names the realm); _api/contextinfo (the request digest); the service metadata
 // (_api/$metadata and _api/ProjectData/$metadata, from Metadata and ReportingMetadata); the
 // reporting service document (_api/ProjectData, its entity sets); _api/ProjectServer/<Set> and
-// _api/ProjectData/<Set> with $select, $filter (eq, ne, gt, ge, lt, le, and, or), $expand, $top
+// _api/ProjectData/<Set> with $select, $filter (eq, ne, gt, ge, lt, le, and, or), $orderby, $expand, $top
 // and $skip; the entities below a parent (Projects(guid'id')/Tasks, by the child's ProjectId);
 // one entity (<Set>(guid'id')); POST, PATCH/MERGE (If-Match against the entity's ETag)
 // and DELETE; Projects(guid'id')/checkOut(), PATCH of .../Draft (the checked-out copy), POST to
 // .../Draft/<Set> (a new entity below the checked-out project), PATCH and DELETE of
 // .../Draft/<Set>(guid'id'),
 // .../Draft/checkIn(force), .../Draft/publish(checkIn) (the draft becomes the published project),
-// Stages/Add() and TimeSheetPeriods(guid'id')/createTimeSheet(). Every _api call needs the
+// Stages/Add() and TimeSheetPeriods(guid'id')/createTimeSheet(), the period's timesheet
+// (TimeSheetPeriods(guid'id')/TimeSheet: GET, PATCH) and its lines (.../TimeSheet/Lines), and the
+// entities two levels down (Projects(guid'p')/Tasks(guid't')/Calendar by the task's CalendarId,
+// .../Assignments by their TaskId). Every _api call needs the
 // sign-in cookie or a bearer token; writes need the request digest.
 using System;
 using System.Collections.Generic;
@@ -50,12 +53,17 @@ namespace Stubs.Project {
       "<?xml version=\"1.0\" encoding=\"utf-8\"?><edmx:Edmx Version=\"1.0\" xmlns:edmx=\"http://schemas.microsoft.com/ado/2007/06/edmx\"><edmx:DataServices>" +
       "<Schema Namespace=\"PS\" xmlns=\"http://schemas.microsoft.com/ado/2009/11/edm\">" +
       "<EntityType Name=\"DraftProject\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\" MaxLength=\"255\"/><Property Name=\"IsCheckedOut\" Type=\"Edm.Boolean\"/><Property Name=\"StartDate\" Type=\"Edm.DateTime\"/></EntityType>" +
-      "<EntityType Name=\"Stage\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/><Property Name=\"Description\" Type=\"Edm.String\"/><Property Name=\"Behavior\" Type=\"Edm.Int32\"/><Property Name=\"CheckInRequired\" Type=\"Edm.Boolean\"/></EntityType>" +
+      "<EntityType Name=\"Stage\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/><Property Name=\"Description\" Type=\"Edm.String\"/><Property Name=\"Behavior\" Type=\"Edm.Int32\"/><Property Name=\"CheckInRequired\" Type=\"Edm.Boolean\"/><Property Name=\"LinkedPhase\" Type=\"Edm.Guid\"/><Property Name=\"LinkedWorkflowStatusPage\" Type=\"Edm.Guid\"/><Property Name=\"LinkedProjectDetailPages\" Type=\"Edm.String\"/></EntityType>" +
       "<EntityType Name=\"EnterpriseResource\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/><Property Name=\"Email\" Type=\"Edm.String\"/></EntityType>" +
       "<EntityType Name=\"DraftTask\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/></EntityType>" +
       "<EntityType Name=\"Phase\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/></EntityType>" +
+      "<EntityType Name=\"Calendar\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/></EntityType>" +
+      "<EntityType Name=\"TimeSheetPeriod\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/><Property Name=\"Start\" Type=\"Edm.DateTime\"/></EntityType>" +
+      "<EntityType Name=\"TimeSheet\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/><Property Name=\"Comments\" Type=\"Edm.String\"/></EntityType>" +
+      "<EntityType Name=\"TimeSheetLine\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"TaskName\" Type=\"Edm.String\"/></EntityType>" +
       "</Schema><Schema Namespace=\"SP\" xmlns=\"http://schemas.microsoft.com/ado/2009/11/edm\"><EntityContainer Name=\"ApiData\">" +
       "<EntitySet Name=\"DraftProjects\" EntityType=\"PS.DraftProject\"/><EntitySet Name=\"Stages\" EntityType=\"PS.Stage\"/><EntitySet Name=\"Phases\" EntityType=\"PS.Phase\"/><EntitySet Name=\"DraftTasks\" EntityType=\"PS.DraftTask\"/><EntitySet Name=\"EnterpriseResources\" EntityType=\"PS.EnterpriseResource\"/>" +
+      "<EntitySet Name=\"Calendars\" EntityType=\"PS.Calendar\"/><EntitySet Name=\"TimeSheetPeriods\" EntityType=\"PS.TimeSheetPeriod\"/><EntitySet Name=\"TimeSheets\" EntityType=\"PS.TimeSheet\"/><EntitySet Name=\"TimeSheetLines\" EntityType=\"PS.TimeSheetLine\"/>" +
       "</EntityContainer></Schema></edmx:DataServices></edmx:Edmx>";
     /// <summary>The EDMX of _api/ProjectData/$metadata, the reporting data.</summary>
     public string ReportingMetadata =
@@ -253,6 +261,9 @@ namespace Stubs.Project {
         Dictionary<string, object> parameters = ((Dictionary<string, object>)json.DeserializeObject(body))["parameters"] as Dictionary<string, object>;
         if (parameters == null || !parameters.ContainsKey("Name")) { Reply(ctx, 400, Error("The parameter Name is required.")); return; }
         Dictionary<string, object> stage = Add("Stages", "Name", parameters["Name"], "Description", parameters.ContainsKey("Description") ? parameters["Description"] : null, "PhaseId", parameters.ContainsKey("PhaseId") ? parameters["PhaseId"] : null, "Behavior", parameters.ContainsKey("Behavior") ? parameters["Behavior"] : null, "CheckInRequired", parameters.ContainsKey("CheckInRequired") ? parameters["CheckInRequired"] : null);
+        // The linked entities, as $expand shows them: Phase and WorkflowStatusPage by their Id.
+        if (parameters.ContainsKey("PhaseId")) stage["Phase"] = new Dictionary<string, object> { { "Id", parameters["PhaseId"] } };
+        if (parameters.ContainsKey("WorkflowStatusPageId")) stage["WorkflowStatusPage"] = new Dictionary<string, object> { { "Id", parameters["WorkflowStatusPageId"] } };
         if (parameters.ContainsKey("ProjectDetailPages")) stage["ProjectDetailPages"] = ((object[])parameters["ProjectDetailPages"]).Select(o => (object)new Dictionary<string, object>(((Dictionary<string, object>)o))).ToArray();
         Reply(ctx, 200, Public(stage, null));
         return;
@@ -261,6 +272,45 @@ namespace Stubs.Project {
         if (Find("TimeSheetPeriods", m.Groups[1].Value) == null) { Reply(ctx, 404, Error("[-1, Microsoft.SharePoint.Client.ResourceNotFoundException] Cannot find resource for the request")); return; }
         Dictionary<string, object> sheet = Add("TimeSheets", "PeriodId", m.Groups[1].Value, "Name", "My Timesheet");
         Reply(ctx, 200, Public(sheet, null));
+        return;
+      }
+      if ((m = Regex.Match(rest, @"^ProjectServer/TimeSheetPeriods\(guid'([^']+)'\)/TimeSheet(/Lines)?$", RegexOptions.IgnoreCase)).Success) {
+        // The period's own timesheet (one entity, the TimeSheets record with that PeriodId; PATCH
+        // changes it) and its lines (the TimeSheetLines with that PeriodId).
+        Dictionary<string, object> sheet;
+        lock (gate) sheet = Sets.ContainsKey("TimeSheets") ? Sets["TimeSheets"].FirstOrDefault(r => string.Equals(Convert.ToString(r["PeriodId"]), m.Groups[1].Value, StringComparison.OrdinalIgnoreCase)) : null;
+        if (sheet == null) { Reply(ctx, 404, Error("[-1, Microsoft.SharePoint.Client.ResourceNotFoundException] Cannot find resource for the request")); return; }
+        if (m.Groups[2].Success && method == "GET") {
+          List<Dictionary<string, object>> lines;
+          lock (gate) lines = Sets.ContainsKey("TimeSheetLines") ? Sets["TimeSheetLines"].Where(r => string.Equals(Convert.ToString(r["PeriodId"]), m.Groups[1].Value, StringComparison.OrdinalIgnoreCase)).ToList() : new List<Dictionary<string, object>>();
+          ReplyList(ctx, req, lines);
+        } else if (!m.Groups[2].Success && method == "GET") {
+          Reply(ctx, 200, Public(sheet, (req.QueryString["$select"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)));
+        } else if (!m.Groups[2].Success && (method == "PATCH" || method == "MERGE")) {
+          lock (gate) foreach (KeyValuePair<string, object> e in (Dictionary<string, object>)json.DeserializeObject(body)) if (!e.Key.Equals("Id", StringComparison.OrdinalIgnoreCase) && !e.Key.Equals("PeriodId", StringComparison.OrdinalIgnoreCase)) sheet[e.Key] = e.Value;
+          Reply(ctx, 204, null);
+        } else {
+          Reply(ctx, 405, Error("Method not allowed"));
+        }
+        return;
+      }
+      if ((m = Regex.Match(rest, @"^ProjectServer/(\w+)\(guid'([^']+)'\)/(\w+)\(guid'([^']+)'\)/(\w+)$", RegexOptions.IgnoreCase)).Success && method == "GET") {
+        // Two levels down: Projects(guid'p')/Tasks(guid't')/Calendar is the Calendars record the
+        // task's CalendarId names (a single entity); .../Assignments are the Assignments whose
+        // TaskId is t.
+        Dictionary<string, object> parent = Find(m.Groups[1].Value, m.Groups[2].Value);
+        Dictionary<string, object> item = Find(m.Groups[3].Value, m.Groups[4].Value);
+        string parentKey = m.Groups[1].Value.TrimEnd('s') + "Id", itemKey = m.Groups[3].Value.TrimEnd('s') + "Id", nav = m.Groups[5].Value;
+        if (parent == null || item == null || !string.Equals(Convert.ToString(item.ContainsKey(parentKey) ? item[parentKey] : null), m.Groups[2].Value, StringComparison.OrdinalIgnoreCase)) { Reply(ctx, 404, Error("[-1, Microsoft.SharePoint.Client.ResourceNotFoundException] Cannot find resource for the request")); return; }
+        if (item.ContainsKey(nav + "Id")) {
+          Dictionary<string, object> target = Find(nav + "s", Convert.ToString(item[nav + "Id"]));
+          if (target == null) { Reply(ctx, 404, Error("[-1, Microsoft.SharePoint.Client.ResourceNotFoundException] Cannot find resource for the request")); return; }
+          Reply(ctx, 200, Public(target, (req.QueryString["$select"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)));
+          return;
+        }
+        List<Dictionary<string, object>> related;
+        lock (gate) related = Sets.ContainsKey(nav) ? Sets[nav].Where(r => r.ContainsKey(itemKey) && string.Equals(Convert.ToString(r[itemKey]), m.Groups[4].Value, StringComparison.OrdinalIgnoreCase)).ToList() : new List<Dictionary<string, object>>();
+        ReplyList(ctx, req, related);
         return;
       }
       if ((m = Regex.Match(rest, @"^ProjectServer/(\w+)\(guid'([^']+)'\)/(\w+)$", RegexOptions.IgnoreCase)).Success && method == "GET") {
@@ -316,13 +366,26 @@ namespace Stubs.Project {
       Reply(ctx, 405, Error("Method not allowed"));
     }
 
-    /// <summary>Answers a list with the $filter, $skip, $top, $select and $expand of the request.</summary>
+    /// <summary>Answers a list with the $filter, $orderby (as text), $skip, $top, $select and $expand of the request.</summary>
     private void ReplyList(HttpListenerContext ctx, HttpListenerRequest req, List<Dictionary<string, object>> all) {
       string[] select = (req.QueryString["$select"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
       string[] expand = (req.QueryString["$expand"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
       IEnumerable<Dictionary<string, object>> rows = all;
       string filter = req.QueryString["$filter"];
       if (!string.IsNullOrEmpty(filter)) rows = rows.Where(r => new Filter(filter).Matches(r)).ToList();
+      string orderBy = req.QueryString["$orderby"];
+      if (!string.IsNullOrEmpty(orderBy)) {
+        IOrderedEnumerable<Dictionary<string, object>> ordered = null;
+        foreach (string spec in orderBy.Split(',')) {
+          string[] parts = spec.Trim().Split(' ');
+          string field = parts[0];
+          bool desc = parts.Length > 1 && parts[1].Equals("desc", StringComparison.OrdinalIgnoreCase);
+          Func<Dictionary<string, object>, string> key = r => r.ContainsKey(field) ? Convert.ToString(r[field], CultureInfo.InvariantCulture) : null;
+          ordered = ordered == null ? (desc ? rows.OrderByDescending(key, StringComparer.OrdinalIgnoreCase) : rows.OrderBy(key, StringComparer.OrdinalIgnoreCase))
+            : (desc ? ordered.ThenByDescending(key, StringComparer.OrdinalIgnoreCase) : ordered.ThenBy(key, StringComparer.OrdinalIgnoreCase));
+        }
+        rows = ordered.ToList();
+      }
       int skip = 0, top = int.MaxValue;
       int.TryParse(req.QueryString["$skip"], out skip);
       if (req.QueryString["$top"] != null) int.TryParse(req.QueryString["$top"], out top);
@@ -341,7 +404,7 @@ namespace Stubs.Project {
       Dictionary<string, object> result = new Dictionary<string, object>();
       foreach (KeyValuePair<string, object> e in row) {
         if (e.Key.StartsWith("__")) continue;
-        bool nested = e.Value is object[];
+        bool nested = e.Value is object[] || e.Value is Dictionary<string, object>;
         if (nested && (expand == null || !expand.Any(x => x.Equals(e.Key, StringComparison.OrdinalIgnoreCase)))) continue;
         if (select != null && select.Length > 0 && !nested && !select.Any(s => s.Equals(e.Key, StringComparison.OrdinalIgnoreCase))) continue;
         result[e.Key] = e.Value;

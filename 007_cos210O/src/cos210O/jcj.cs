@@ -204,8 +204,25 @@ namespace cos210O {
 			return procedures.ToArray();
 		}
 
+		/// <summary>
+		/// The inputs of the stored procedures (of the one named, else of all): each script is run
+		/// for its info block only ("@info"), and its input rows become the parameters.
+		/// </summary>
 		public SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure) {
-			return new SpParameterInfo[0];
+			List<SpParameterInfo> parameters = new List<SpParameterInfo>();
+			foreach (SpInfo sp in GetProcedures(catalog, schema, procedure)) {
+				jxh input = new jxh();
+				input.RF("@info", "");
+				foreach (jxh field in RunScript(sp.GetProcedureName(), input)) {
+					if (!Bc.DY(field.Fj("info:type"), "input")) {
+						continue;
+					}
+					bool required = Bc.DQ(field.Fj("info:required"), false);
+					string type = field.Fj("info:datatype");
+					parameters.Add(new SpParameterInfo(parameters.Count, null, connection.GetCatalogName(), connection.GetSchemaName(), sp.GetProcedureName(), field.Fj("info:name"), 0, (int)EdmType(RnB.X(type)), 0, 0, 0, !required, required, type, field.Fj("info:description"), null));
+				}
+			}
+			return parameters.ToArray();
 		}
 
 		public IDataStatement CreateStatement(SQLQuery query) {
@@ -507,7 +524,13 @@ namespace cos210O {
 			context.Ph("connection", connection);
 			context.SetInputItem(input);
 			context.SetSink(row => rows.Add((jxh)row));
-			EvdeFen.Script.ScriptDocument.Parse(procedure.ToUpperInvariant() + ".RSB", text).Run(context);
+			try {
+				EvdeFen.Script.ScriptDocument.Parse(procedure.ToUpperInvariant() + ".RSB", text).Run(context);
+			} catch (EvdeFen.Script.ScriptException e) {
+				// A fault of the script, or an operation it names that the part does not have, is the
+				// part's own error, with the script's name.
+				throw new Uz(e.Code ?? "500", e.Message);
+			}
 			return rows.ToArray();
 		}
 

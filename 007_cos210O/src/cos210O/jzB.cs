@@ -145,10 +145,12 @@ namespace cos210O {
 
 		/// <summary>Adds the name to the select list once.</summary>
 		public static void T(string name, jKj builder, gBj<string> selected) {
-			if (string.IsNullOrEmpty(name) || selected.Contains(name)) {
+			if (string.IsNullOrEmpty(name) || (selected != null && selected.Contains(name))) {
 				return;
 			}
-			selected.Add(name);
+			if (selected != null) {
+				selected.Add(name);
+			}
 			if (builder.H() > 0) {
 				builder.dk(",");
 			}

@@ -27,6 +27,8 @@ namespace cos210O {
 		private int rowsHanded;
 		private Wt columns;
 		private gcY<string, string> mappings;
+		private bool countOnly;
+		private int counted;
 
 		/// <summary>Runs the search of the context's SELECT.</summary>
 		public void T(jBV context) {
@@ -40,6 +42,20 @@ namespace cos210O {
 			P.n(columns);
 			P.L(select);
 			mappings = lN(columns.y(), false, false);
+			// A SELECT of COUNT alone (the builder's count mode): the rows are counted as they are
+			// read and one row with the count is handed on.
+			countOnly = P.y() == "CountOnly";
+			TableInfo table = RRc.n(context);
+			if (Bc.EE(O) && table != null && RRc.H(table)) {
+				// A navigation view is read at its address below its parents, as the slicer gives
+				// them: Projects(guid'p')/Tasks(guid't')/Calendar. A single navigation answers with
+				// the entity itself, not a list.
+				O = RRU.n(cze, false, false);
+				if (Bc.DY(table.GetExtraInfo("other:TableKind"), "navigation_single")) {
+					cze.RF("setcustompaths", "/json");
+					D = false;
+				}
+			}
 			if (Bc.EE(O)) {
 				string url = cze.Fj("url") ?? "";
 				O = url + (url.EndsWith("/") ? "" : "/") + tableName;
@@ -72,6 +88,12 @@ namespace cos210O {
 				A(cze, false, null, O, string.Join("&", options.ToArray()), page++, false, top, null, fields);
 				l += pageRows;
 			} while (D && tl() && (rowLimit < 0 || rowsHanded < rowLimit));
+			if (countOnly) {
+				foreach (SqlColumn column in select.GetColumns()) {
+					I.Pw(column.GetColumnName(), counted.ToString(CultureInfo.InvariantCulture));
+				}
+				I.FO();
+			}
 		}
 
 		private static void AddOption(List<string> options, string name, string value) {
@@ -107,6 +129,12 @@ namespace cos210O {
 			request.RF("url", url);
 			request.RF("method", "GET");
 			tB();
+			// The entities a search names for expansion (Stages: Phase, WorkflowStatusPage...) go
+			// with the request as $expand.
+			string expand = request.Fj("expand");
+			if (!Bc.EE(expand) && !request.Fj("url").Contains("$expand=")) {
+				request.RF("url", request.Fj("url") + (request.Fj("url").Contains("?") ? "&" : "?") + "$expand=" + expand.Replace(" ", ""));
+			}
 			request.RF("repeatElementXPath", Bc.Dx(request.Fj("setcustompaths"), "/json/value"));
 			I.Bj(new RUn(), request, this);
 		}
@@ -124,6 +152,10 @@ namespace cos210O {
 		/// <summary>Each row: its values under the column names, handed on.</summary>
 		public override void eF(jxh row) {
 			pageRows++;
+			if (countOnly) {
+				counted++;
+				return;
+			}
 			if (rowLimit >= 0 && rowsHanded >= rowLimit) {
 				return;
 			}
@@ -131,6 +163,13 @@ namespace cos210O {
 				string column = mappings == null ? null : mappings.n(name.ToLowerInvariant());
 				if (column != null && !Bc.DY(column, name)) {
 					row.RF(column, row.Fj(name));
+				}
+			}
+			// The rows below a parent (Projects(guid'x')/Tasks) belong to the parent the request
+			// names: its key value is the one the address was built from, not the row's own id.
+			foreach (string key in RRc.K(cze)) {
+				if (!Bc.EE(cze.Fj(key))) {
+					row.RF(key, cze.Fj(key));
 				}
 			}
 			rowsHanded++;

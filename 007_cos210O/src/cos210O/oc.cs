@@ -58,7 +58,12 @@ namespace cos210O {
 		}
 
 		public override Type GetFieldType(int ordinal) {
-			switch (mn.HO(Columns[ordinal].GetDataType())) {
+			return FieldType(Columns[ordinal].GetDataType());
+		}
+
+		/// <summary>The CLR type of an engine data type number (a DbType).</summary>
+		internal static Type FieldType(int dataType) {
+			switch (mn.HO(dataType)) {
 				case DbType.Boolean: return typeof(bool);
 				case DbType.Byte: return typeof(byte);
 				case DbType.SByte: return typeof(sbyte);

@@ -155,9 +155,10 @@ namespace cos210O {
 					table.Columns.Add("SPECIFIC_NAME");
 					table.Columns.Add("PARAMETER_NAME");
 					table.Columns.Add("PARAMETER_MODE");
+					table.Columns.Add("PROVIDER_TYPE", typeof(Type));
 					string procedure = restrictions != null && restrictions.Length == 1 ? restrictions[0] : name;
 					foreach (SpParameterInfo sp in access.GetProcedureParameters(catalog, schema, procedure) ?? new SpParameterInfo[0]) {
-						table.Rows.Add(sp.GetProcedureName(), sp.GetParameterName(), sp.GetParamType() == 1 ? "OUT" : sp.GetParamType() == 2 ? "INOUT" : "IN");
+						table.Rows.Add(sp.GetProcedureName(), sp.GetParameterName(), sp.GetParamType() == 1 ? "OUT" : sp.GetParamType() == 2 ? "INOUT" : "IN", oc.FieldType(sp.GetDataType()));
 					}
 					return table;
 			}

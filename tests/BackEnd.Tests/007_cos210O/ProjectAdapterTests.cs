@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.CData.MicrosoftProject;
 using System.Data.Common;
+using System.Linq;
 using EvdeFen.Sql;
 using Xunit;
 using Kz = global::cos210O.Kz;
@@ -69,6 +70,18 @@ namespace BackEnd.Tests.cos210O {
       }
       Assert.Equal("Bridge 3", f.Server.Find("Projects", f.ProjectId)["Name"]);
       Assert.Equal("Tunnel", f.Server.Sets["Projects"][1]["Name"]);
+    }
+
+    [Fact]
+    public void DeriveParameters_OfAStoredProcedure_AreTheInputsOfItsScript() {
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        MicrosoftProjectCommand command = new MicrosoftProjectCommand("Publish", conn) { CommandType = CommandType.StoredProcedure };
+        command.Parameters.Add(new MicrosoftProjectParameter("Stale", "x"));
+        MicrosoftProjectCommandBuilder.DeriveParameters(command);
+        Assert.Equal(new[] { "ProjectId", "CheckIn" }, command.Parameters.Cast<MicrosoftProjectParameter>().Select(p => p.ParameterName));
+        Assert.All(command.Parameters.Cast<MicrosoftProjectParameter>(), p => Assert.Equal(ParameterDirection.Input, p.Direction));
+        Assert.Equal(DbType.String, command.Parameters[0].DbType);
+      }
     }
   }
 }

@@ -26,7 +26,10 @@ namespace BackEnd.Tests.cos210O {
     private static object EditCancelling(UITypeEditor editor, DesignerContext context, object value, List<string> seen) {
       using (Timer timer = new Timer { Interval = 100 }) {
         timer.Tick += (sender, e) => {
-          foreach (Form open in Application.OpenForms.Cast<Form>().Where(o => o.Modal).ToList()) {
+          List<Form> modal = Application.OpenForms.Cast<Form>().Where(o => o.Modal).ToList();
+          // One cancel per dialog: a tick before the dialog has closed must not count it twice.
+          if (modal.Count > 0) timer.Stop();
+          foreach (Form open in modal) {
             seen.Add(open.Text);
             open.DialogResult = DialogResult.Cancel;
           }

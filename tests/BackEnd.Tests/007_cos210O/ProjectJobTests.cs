@@ -7,12 +7,7 @@ using EvdeFen.Sql;
 using Stubs.Project;
 using Xunit;
 using Kz = global::cos210O.Kz;
-using jBV = global::cos210O.jBV;
-using jxh = global::cos210O.jxh;
-using RRR = global::cos210O.RRR;
 using RRs = global::cos210O.RRs;
-using RUY = global::cos210O.RUY;
-using RUx = global::cos210O.RUx;
 
 namespace BackEnd.Tests.cos210O {
   /// <summary>One test per job of part 007 (Project Server REST).</summary>
@@ -21,13 +16,6 @@ namespace BackEnd.Tests.cos210O {
 
     public void Dispose() {
       f.Dispose();
-    }
-
-    /// <summary>Runs an operation of the part as the engine does once the licence check has passed.</summary>
-    private static jxh[] Run(MicrosoftProjectConnection conn, object operation, jxh input) {
-      jBV context = new jBV();
-      context.Ph("connection", conn.DataConnection);
-      return context.PI(operation, input);
     }
 
     [Fact]
@@ -129,7 +117,10 @@ namespace BackEnd.Tests.cos210O {
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn("PageSize=2"))) {
         Assert.Equal(new[] { "Bridge", "Tunnel", "Canal" }, Select(conn, "SELECT Id, Name FROM Projects", "Name"));
         Assert.Equal(new[] { "Tunnel" }, Select(conn, "SELECT Name FROM Projects WHERE Name = 'Tunnel'", "Name"));
+        Assert.Equal(new[] { "Tunnel", "Canal", "Bridge" }, Select(conn, "SELECT Name FROM Projects ORDER BY Name DESC", "Name"));
+        Assert.Equal(new[] { "3" }, Select(conn, "SELECT COUNT(*) FROM Projects", "COUNT"));
       }
+      Assert.Contains(f.Server.Requests, r => r.Contains("$orderby=Name desc"));
       Assert.Contains("GET /sites/pwa/_api/ProjectServer/Projects?$select=Id,Name&$skip=0&$top=2", f.Server.Requests);
       Assert.Contains("GET /sites/pwa/_api/ProjectServer/Projects?$select=Id,Name&$skip=2&$top=2", f.Server.Requests);
       Assert.Contains(f.Server.Requests, r => r.Contains("$filter=Name eq 'Tunnel'"));
@@ -148,6 +139,16 @@ namespace BackEnd.Tests.cos210O {
       Assert.Single(f.Server.Requests, r => r.StartsWith("GET /sites/pwa/_api/ProjectServer/Projects?$select=Id"));
       Assert.Equal(2, f.Server.Requests.Count(r => r.StartsWith("GET /sites/pwa/_api/ProjectServer/Projects(guid'" + tunnel + "')/Tasks?")));
       Assert.Single(f.Server.Requests, r => r.StartsWith("GET /sites/pwa/_api/ProjectServer/Projects(guid'" + f.ProjectId + "')/Tasks?"));
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        // Each row carries the key of the parent it was read below, not its own id.
+        Assert.Equal(new[] { f.ProjectId, f.ProjectId, tunnel }, Select(conn, "SELECT ProjectId FROM Tasks", "ProjectId"));
+        // A navigation view is read below both its parents; a single navigation answers with one entity.
+        string calendar = (string)f.Server.Add("Calendars", "Name", "Standard")["Id"];
+        f.Server.Sets["Tasks"][2]["CalendarId"] = calendar;
+        Assert.Equal(new[] { "Standard" }, Select(conn, "SELECT Name FROM Tasks_Calendar WHERE ProjectId = @p", "Name", "p", tunnel));
+        Assert.Equal(new[] { (string)f.Server.Sets["Tasks"][2]["Id"] }, Select(conn, "SELECT TaskId FROM Tasks_Calendar WHERE ProjectId = @p", "TaskId", "p", tunnel));
+      }
+      Assert.Contains(f.Server.Requests, r => r.StartsWith("GET /sites/pwa/_api/ProjectServer/Projects(guid'" + tunnel + "')/Tasks(guid'" + f.Server.Sets["Tasks"][2]["Id"] + "')/Calendar"));
     }
 
     [Fact]
@@ -257,9 +258,12 @@ namespace BackEnd.Tests.cos210O {
         Assert.True((bool)byName["Id"]["IS_KEY"]);
         Assert.Equal((int)DbType.Guid, byName["Id"]["DATA_TYPE"]);
         Assert.Equal(255, byName["Name"]["COLUMN_SIZE"]);
+        // A table below a parent gets the parent's key as a column; the one timesheet of a period has the period's key as its own.
         DataTable lines = conn.GetSchema("Columns", new[] { null, null, "TimeSheetLines" });
-        DataRow period = Assert.Single(lines.Rows.Cast<DataRow>());
-        Assert.Equal("PeriodId", period["COLUMN_NAME"]);
+        Assert.Equal(new[] { "Id", "TaskName", "PeriodId" }, lines.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]).ToArray());
+        DataRow sheetKey = conn.GetSchema("Columns", new[] { null, null, "TimeSheets" }).Rows[0];
+        Assert.Equal("PeriodId", sheetKey["COLUMN_NAME"]);
+        Assert.True((bool)sheetKey["IS_KEY"]);
       }
       Assert.Single(f.Server.Requests, r => r == "GET /sites/pwa/_api/$metadata");
     }
@@ -283,35 +287,38 @@ namespace BackEnd.Tests.cos210O {
     }
 
     [Fact]
-    public void StagesAdd_CreatesTheStage() {
+    public void InsertIntoStages_AddsTheStage() {
+      string phase = (string)f.Server.Sets["Phases"][0]["Id"];
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
-        SqlParser parser = new SqlParser("INSERT INTO Stages (Name, LinkedPhase, LinkedWorkflowStatusPage, LinkedProjectDetailPages) VALUES ('Plan', 'p1', 'w1', 'a,b')");
-        jxh input = new jxh();
-        input.RF("Name", "Plan");
-        input.RF("LinkedPhase", "p1");
-        input.RF("LinkedWorkflowStatusPage", "w1");
-        input.RF("LinkedProjectDetailPages", "a,b");
-        RRR.a(input, (Kz)conn.DataConnection);
-        jxh row = Assert.Single(Run(conn, new RUY(parser.GetInsert().GetColumns()), input));
-        Dictionary<string, object> stage = Assert.Single(f.Server.Sets["Stages"]);
-        Assert.Equal(stage["Id"], row.Fj("Id"));
-        Assert.Equal("Plan", stage["Name"]);
-        Assert.Equal("p1", stage["PhaseId"]);
-        Assert.Equal(2, ((object[])stage["ProjectDetailPages"]).Length);
+        IDataAccess access = ((Kz)conn.DataConnection).Bq();
+        access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO Stages (Name, LinkedPhase, LinkedWorkflowStatusPage, LinkedProjectDetailPages) VALUES ('Plan', @ph, 'w1', 'a,b')"))), Values("ph", phase), 0);
       }
+      Dictionary<string, object> stage = Assert.Single(f.Server.Sets["Stages"]);
+      Assert.Equal("Plan", stage["Name"]);
+      Assert.Equal(phase, stage["PhaseId"]);
+      Assert.Equal(2, ((object[])stage["ProjectDetailPages"]).Length);
+      Assert.Contains("POST /sites/pwa/_api/ProjectServer/Stages/Add()", f.Server.Requests);
+      // Read back, the links come from the expanded entities.
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        Assert.Equal(new[] { phase }, Select(conn, "SELECT LinkedPhase FROM Stages", "LinkedPhase"));
+      }
+      Assert.Contains(f.Server.Requests, r => r.StartsWith("GET /sites/pwa/_api/ProjectServer/Stages?") && r.Contains("$expand=Phase"));
     }
 
     [Fact]
-    public void CreateTimeSheet_ForThePeriod() {
+    public void InsertIntoTimeSheets_CreatesThePeriodsTimeSheet_WhichIsReadAndUpdatedThere() {
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
-        SqlParser parser = new SqlParser("INSERT INTO TimeSheets (PeriodId) VALUES (@period)");
-        jxh input = new jxh();
-        input.RF("PeriodId", f.PeriodId);
-        RRR.a(input, (Kz)conn.DataConnection);
-        jxh row = Assert.Single(Run(conn, new RUx(parser.GetInsert().GetColumns()), input));
-        Assert.Equal(f.PeriodId, row.Fj("PeriodId"));
+        IDataAccess access = ((Kz)conn.DataConnection).Bq();
+        access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO TimeSheets (PeriodId) VALUES (@period)"))), Values("period", f.PeriodId), 0);
         Assert.Equal(f.PeriodId, Assert.Single(f.Server.Sets["TimeSheets"])["PeriodId"]);
+        Assert.Equal(new[] { "My Timesheet" }, Select(conn, "SELECT Name FROM TimeSheets", "Name"));
+        IResultSet updated = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("UPDATE TimeSheets SET Comments = 'done' WHERE PeriodId = @period"))), Values("period", f.PeriodId), 0);
+        Assert.Equal(1, updated.GetRowsAffected());
       }
+      Assert.Equal("done", f.Server.Sets["TimeSheets"][0]["Comments"]);
+      string sheet = "/sites/pwa/_api/ProjectServer/TimeSheetPeriods(guid'" + f.PeriodId + "')";
+      Assert.Contains("POST " + sheet + "/createTimeSheet()", f.Server.Requests);
+      Assert.Contains("PATCH " + sheet + "/TimeSheet", f.Server.Requests);
     }
 
     /// <summary>The designer's view of one property of the builder.</summary>

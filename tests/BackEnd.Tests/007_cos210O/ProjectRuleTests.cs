@@ -76,6 +76,10 @@ namespace BackEnd.Tests.cos210O {
         input.RF("ProjectId", Guid.NewGuid().ToString());
         Uz e = Assert.Throws<Uz>(() => Run(conn, new RRs(), input));
         Assert.Contains("Cannot find resource for the request", e.Message);
+        // A script that names an operation the part does not have fails with the part's error and the script's name.
+        Uz unknown = Assert.Throws<Uz>(() => Execute(conn, "EXEC SYS_CLEARMETADATACACHE CacheType = 'All'"));
+        Assert.StartsWith("SYS_CLEARMETADATACACHE.RSB: ", unknown.Message);
+        Assert.Contains("coreClearMetadataCache", unknown.Message);
       }
     }
 

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
 using EvdeFen.Script;
 using Xunit;
 
@@ -213,6 +215,124 @@ namespace BackEnd.Tests.ScriptRuntime
 
             error = Assert.Throws<ScriptException>(() => ScriptDocument.Parse("BROKEN.RSB", "<rsb:script " + Ns + "><rsb:set attr=a value=b>"));
             Assert.Equal("BROKEN.RSB", error.ScriptName);
+        }
+
+        /// <summary>
+        /// Pushes rows 1..Count, noting in Pushed how far it has gone; Finished is set only when
+        /// the loop runs to its end.
+        /// </summary>
+        internal class CountingOperation : IPartOperation
+        {
+            public static int Pushed;
+            public static bool Finished;
+
+            public void Exec(PartContext context)
+            {
+                for (int i = 1; i <= 3; i++)
+                {
+                    context.SetOutput("N", i.ToString());
+                    Interlocked.Exchange(ref Pushed, i);
+                    context.PushItem();
+                }
+                Finished = true;
+            }
+        }
+
+        [Fact]
+        public void AStreamHandsRowsOnAsTheyAreReadAndStopEndsTheScript()
+        {
+            ScriptDocument script = ScriptDocument.Parse("COUNT.RSD",
+                "<rsb:script " + Ns + "><rsb:call op=\"testadoCount\" output=\"out\"><rsb:push item=\"out\"/></rsb:call></rsb:script>");
+            PartContext context = NewContext(new List<ScriptItem>());
+            context.Operations.Register("MELMETRO.TESTADOOPS.COUNT", typeof(CountingOperation));
+            CountingOperation.Pushed = 0;
+            CountingOperation.Finished = false;
+
+            ScriptRowStream stream = new ScriptRowStream(script, context);
+            Thread.Sleep(50);
+            Assert.Equal(0, CountingOperation.Pushed);
+            Assert.Equal("1", stream.Next().GetAttr("N"));
+            Assert.Equal(1, CountingOperation.Pushed);
+            Assert.Equal("2", stream.Next().GetAttr("N"));
+            stream.Stop();
+            Assert.Equal(2, CountingOperation.Pushed);
+            Assert.False(CountingOperation.Finished);
+            Assert.Null(stream.Next());
+
+            PartContext fresh = NewContext(new List<ScriptItem>());
+            fresh.Operations.Register("MELMETRO.TESTADOOPS.COUNT", typeof(CountingOperation));
+            ScriptRowStream all = new ScriptRowStream(script, fresh);
+            int count = 0;
+            while (all.Next() != null)
+            {
+                count++;
+            }
+            Assert.Equal(3, count);
+            Assert.True(CountingOperation.Finished);
+
+            ScriptDocument unknown = ScriptDocument.Parse("SYS_CONNECT.RSD",
+                "<rsb:script " + Ns + "><rsb:push op=\"testadoMissing\"/></rsb:script>");
+            ScriptRowStream failing = new ScriptRowStream(unknown, NewContext(new List<ScriptItem>()));
+            ScriptException error = Assert.Throws<ScriptException>(() => failing.Next());
+            Assert.Equal("SYS_CONNECT.RSD", error.ScriptName);
+            Assert.Null(failing.Next());
+        }
+
+        [Fact]
+        public void InfoModePushesTheInfoBlockAndRunsNothingElse()
+        {
+            ScriptDocument script = ScriptDocument.Parse("TASKS.RSD",
+                "<rsb:script " + Ns + ">" +
+                "  <rsb:info title=\"Tasks\" desc=\"The tasks.\" other:version=\"2\">" +
+                "    <attr name=\"Id\" xs:type=\"int\" key=\"true\" readonly=\"true\" desc=\"The id.\" other:filterable=\"true\"/>" +
+                "    <attr name=\"Title\" columnsize=\"255\"/>" +
+                "    <input name=\"Project\" required=\"true\" default=\"p1\"/>" +
+                "    <output name=\"Count\" xs:type=\"int\"/>" +
+                "  </rsb:info>" +
+                "  <rsb:script method=\"GET\"><rsb:push op=\"testadoMissing\"/></rsb:script>" +
+                "  <rsb:script method=\"post\"><rsb:throw code=\"500\" desc=\"no\"/></rsb:script>" +
+                "</rsb:script>");
+            PartContext context = NewContext(new List<ScriptItem>());
+            ScriptItem input = new ScriptItem();
+            input.SetAttr("@info", "");
+
+            PartItem[] rows = context.Query(script, input);
+
+            Assert.Equal(5, rows.Length);
+            Assert.Equal("SUMMARY", rows[0].GetAttr("info:type"));
+            Assert.Equal("Tasks", rows[0].GetAttr("info:title"));
+            Assert.Equal("The tasks.", rows[0].GetAttr("info:description"));
+            Assert.Equal("GET,POST", rows[0].GetAttr("info:methods"));
+            Assert.Equal("2", rows[0].GetAttr("other:version"));
+            Assert.Equal(new[] { "data", "data", "input", "output" }, new[] { rows[1], rows[2], rows[3], rows[4] }.Select(r => r.GetAttr("info:type")));
+            Assert.Equal("Id", rows[1].GetAttr("info:name"));
+            Assert.Equal("int", rows[1].GetAttr("info:datatype"));
+            Assert.Equal("true", rows[1].GetAttr("info:iskey"));
+            Assert.Equal("true", rows[1].GetAttr("info:isreadonly"));
+            Assert.Equal("The id.", rows[1].GetAttr("info:description"));
+            Assert.Equal("true", rows[1].GetAttr("other:filterable"));
+            Assert.Equal("string", rows[2].GetAttr("info:datatype"));
+            Assert.Equal("255", rows[2].GetAttr("info:columnsize"));
+            Assert.Equal("p1", rows[3].GetAttr("info:default"));
+            Assert.Equal("true", rows[3].GetAttr("info:required"));
+        }
+
+        [Fact]
+        public void SetcTakesTheTextInsideItAsWritten()
+        {
+            ScriptDocument script = ScriptDocument.Parse("BODY.RSD",
+                "<api:script xmlns:api=\"http://apiscript.com/ns?v1\">" +
+                "  <api:setc attr=\"data\">{\"ids\": [1, 2], \"name\": \"a &amp; b\"}</api:setc>" +
+                "  <api:setc attr=\"out.xml\"><![CDATA[<q>[x]</q>]]></api:setc>" +
+                "  <api:set attr=\"out.data\" value=\"[data]\"/>" +
+                "  <api:push item=\"out\"/>" +
+                "</api:script>");
+            List<ScriptItem> rows = new List<ScriptItem>();
+
+            script.Run(NewContext(rows));
+
+            Assert.Equal("{\"ids\": [1, 2], \"name\": \"a & b\"}", rows[0].GetAttr("data"));
+            Assert.Equal("<q>[x]</q>", rows[0].GetAttr("xml"));
         }
     }
 }

@@ -106,7 +106,7 @@ namespace System.Data.CData.OData {
     /// the method picks its method blocks, and the rows it pushes make the result set (for a
     /// change, the rows pushed are the rows affected). A fault of the script, or an operation it
     /// names that is not registered, is a Pq with the script's name. A GET runs as its rows are
-    /// read (ScriptRowFeed), so a search asks for a further page only when the rows before it
+    /// read (the runtime's ScriptRowStream), so a search asks for a further page only when the rows before it
     /// have been read, and closing the reader ends it.
     /// </summary>
     public ODataResultSet executeScript(string scriptName, string method, NBB<string, object> input) {
@@ -123,10 +123,7 @@ namespace System.Data.CData.OData {
         Run(scriptName, context);
         return Result((ODataResultSet)context.GetObject(ColumnsObject), rows, method == null ? -1 : rows.Count);
       }
-      ScriptRowFeed feed = new ScriptRowFeed(sink => {
-        context.SetSink(sink);
-        Run(scriptName, context);
-      });
+      ScriptRowStream feed = new ScriptRowStream(context, c => Run(scriptName, c));
       for (ScriptItem first = feed.Next(); first != null; first = feed.Next()) {
         rows.Add(first);
         // Rows without a declaration take their columns from every row, so those are all read first.
