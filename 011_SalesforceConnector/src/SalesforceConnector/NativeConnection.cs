@@ -288,7 +288,14 @@ namespace SalesforceConnector
         {
             CommandContext context = NewContext(statement);
             List<DataRow2> rows = new List<DataRow2>();
-            context.Call("MELMETRO.SALESFORCEADOOPS." + operation, input, row => rows.Add((DataRow2)row));
+            try
+            {
+                context.Call("MELMETRO.SALESFORCEADOOPS." + operation, input, row => rows.Add((DataRow2)row));
+            }
+            catch (EvdeFen.Script.ScriptException e)
+            {
+                throw ScriptError(e, operation);
+            }
             return rows;
         }
 
@@ -646,8 +653,21 @@ namespace SalesforceConnector
             context.SetInputItem(input);
             List<DataRow2> rows = new List<DataRow2>();
             context.SetSink(row => rows.Add((DataRow2)row));
-            EvdeFen.Script.ScriptDocument.Parse(scriptName, registry.GetScript(scriptName)).Run(context);
+            try
+            {
+                EvdeFen.Script.ScriptDocument.Parse(scriptName, registry.GetScript(scriptName)).Run(context);
+            }
+            catch (EvdeFen.Script.ScriptException e)
+            {
+                throw ScriptError(e, scriptName);
+            }
             return rows;
+        }
+
+        /// <summary>A script's error, or an unknown operation, as the part's own exception, with the script's name.</summary>
+        private static ApiException ScriptError(EvdeFen.Script.ScriptException e, string scriptName)
+        {
+            return new ApiException(e.Code ?? "rsb:Script", "[" + (e.ScriptName ?? scriptName) + "] " + e.Description, e);
         }
 
         /// <summary>A GetSchema collection: Tables, Columns, Indexes, MetaDataCollections.</summary>

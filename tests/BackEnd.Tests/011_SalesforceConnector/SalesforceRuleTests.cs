@@ -58,6 +58,17 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void AnUnknownOperationFailsWithThePartsOwnErrorNamingIt()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                NativeConnection native = (NativeConnection)connection.DataConnection;
+                ApiException error = Assert.Throws<ApiException>(() => native.RunOperation("NOSUCHOPERATION", new DataRow2(), null));
+                Assert.Contains("NOSUCHOPERATION", error.Message);
+            }
+        }
+
+        [Fact]
         public void AQueryOnAnUnknownColumnFailsWithTheServiceError()
         {
             using (SalesforceConnection connection = f.Connect())
