@@ -6,7 +6,7 @@ namespace ProviderMetadata
     /// The values of one row by column position: SetColumnCount sizes it (empty slots are
     /// null), Add(index, value) fills a slot.
     /// </summary>
-    internal class ColumnItem
+    internal class ColumnItem : System.Collections.IEnumerable
     {
         private readonly List<object> values;
 
@@ -43,6 +43,29 @@ namespace ProviderMetadata
         public int Count()
         {
             return values.Count;
+        }
+
+        /// <summary>Appends a value (the list role: type records, rows of a result).</summary>
+        public void Add(object value)
+        {
+            values.Add(value);
+        }
+
+        /// <summary>The value at the position, or null.</summary>
+        public object Y(int index)
+        {
+            return Get(index);
+        }
+
+        /// <summary>The count of values.</summary>
+        public int J()
+        {
+            return values.Count;
+        }
+
+        public System.Collections.IEnumerator GetEnumerator()
+        {
+            return values.GetEnumerator();
         }
     }
 }

@@ -81,5 +81,19 @@ namespace ProviderMetadata
 
         /// <summary>The second.</summary>
         public int he() { return GetValue().Second; }
+
+        /// <summary>The same instant in universal time, of the same kind.</summary>
+        public DataValueWrapper y()
+        {
+            return new DataValueWrapper(GetValue().ToUniversalTime(), kind);
+        }
+
+        /// <summary>The ticks of the time of day.</summary>
+        public long M()
+        {
+            return GetValue().TimeOfDay.Ticks;
+        }
+
+        public int hD() { return GetValue().Millisecond; }
     }
 }

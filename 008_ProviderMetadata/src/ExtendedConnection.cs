@@ -1,4 +1,5 @@
 using System;
+using EvdeFen.Cache;
 using EvdeFen.Sql;
 
 namespace ProviderMetadata
@@ -84,6 +85,51 @@ namespace ProviderMetadata
         internal bool P()
         {
             return open;
+        }
+
+        /// <summary>
+        /// Runs a CACHE or REPLICATE statement: its query runs on this connection's data access
+        /// and its rows go into the cache database that CacheProvider and CacheConnection name.
+        /// REPLICATE resumes from the time-check columns (ReplicateTimeCheckColumns) of each
+        /// source table.
+        /// </summary>
+        internal IResultSet ExecuteCache(SqlCacheStatement cache, QueryParameterCollection parameters)
+        {
+            IDataAccess cacheAccess = CreateCacheDataAccess();
+            cacheAccess.Connect();
+            try
+            {
+                return new CacheExecutor(GetDataAccess(), cacheAccess).Execute(cache, parameters, table => DataHelper.GetReplicateColumns(this, table, GetLogger()));
+            }
+            finally
+            {
+                cacheAccess.Disconnect();
+            }
+        }
+
+        /// <summary>
+        /// The data access of the cache database: the provider (CacheProvider) and connection
+        /// string (CacheConnection) of the connection, with its command timeout for the cache
+        /// (CacheCommandTimeout).
+        /// </summary>
+        internal IDataAccess CreateCacheDataAccess()
+        {
+            string provider = GetConnectionProperty("CacheProvider");
+            if (StringUtil.BH(provider))
+                throw new DataAccessException("CacheException", "No provider for the cache database was configured. Set this with the CacheProvider property.");
+            string connectionString = GetConnectionProperty("CacheConnection");
+            if (StringUtil.BH(connectionString))
+                throw new DataAccessException("CacheException", "The connection string to the cache was not configured. Set this with the CacheConnection property.");
+            ArgumentDictionary settings = new ArgumentDictionary();
+            settings.S("providername", provider);
+            settings.S("connectionstring", connectionString);
+            if (!StringUtil.BH(GetConnectionProperty("CacheCommandTimeout")))
+                settings.S("commandtimeout", GetConnectionProperty("CacheCommandTimeout"));
+            IDataConnection connection = new ConnectionProxy(settings, this);
+            string name = provider.ToLowerInvariant();
+            if (name.Contains("npgsql") || name.Contains("postgres"))
+                return new PostgreSqlCatalogDriver(connection);
+            throw new DataAccessException("CacheException", "The cache provider '" + provider + "' is not supported.");
         }
 
         internal void TestConnection()

@@ -14,5 +14,10 @@ namespace ProviderMetadata
         {
             return defaultValue;
         }
+
+        internal string GetConfigAsString(DbOptions option)
+        {
+            return "";
+        }
     }
 }

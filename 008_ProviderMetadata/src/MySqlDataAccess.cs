@@ -1657,7 +1657,7 @@ namespace ProviderMetadata
 			{
 				builder.sK("AND c.TABLE_SCHEMA = ").sK(MySqlDataAccess.QuoteString(text, "'")).sK(" ");
 			}
-			builder.sK("AND s.TABLE_SCHEMA = c.TABLE_SCHEMA AND s.TABLE_NAME = c.TABLE_NAME ");
+			builder.sK("AND s.TABLE_SCHEMA = c.TABLE_SCHEMA AND s.TABLE_NAME = c.TABLE_NAME AND s.COLUMN_NAME = c.COLUMN_NAME ");
 			builder.sK("AND s.INDEX_NAME = 'PRIMARY' ");
 			builder.sK("ORDER BY ").sK(StringUtil.BH(table) ? "c.TABLE_SCHEMA, c.TABLE_NAME, " : "").sK("c.COLUMN_NAME");
 			int num = 0;

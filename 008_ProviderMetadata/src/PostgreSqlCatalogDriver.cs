@@ -1,4 +1,5 @@
 using EvdeFen.Sql;
+using EvdeFen.Cache;
 using ProviderMetadata;
 using System;
 using System.Data;
@@ -8,6 +9,16 @@ namespace ProviderMetadata
 {
 	internal class PostgreSqlCatalogDriver : RealDbDataAccess
 	{
+		/// <summary>The database (the catalog) of the open connection.</summary>
+		private string B;
+
+		/// <summary>Whether the server takes the one-statement merge (INSERT ... ON CONFLICT).</summary>
+		private bool O;
+
+		public PostgreSqlCatalogDriver(IDataConnection connection) : base(connection)
+		{
+		}
+
 		public override SchemaOptions GetStatementFilter()
 		{
 			this.statementFilter = base.GetStatementFilter();
@@ -276,14 +287,7 @@ namespace ProviderMetadata
 				{
 					throw new DataAccessException("GetPrimaryKeysMetaData", ExceptionFormatter.W(ex));
 				}
-				finally
-				{
-					bool flag2 = reader != null;
-					if (flag2)
-					{
-						reader.P();
-					}
-				}
+				// ReadPrimaryKeyNames reads the rows and then closes the reader.
 				result2 = this.ReadPrimaryKeyNames(reader, catalog, schema, table);
 			}
 			return result2;
@@ -351,7 +355,7 @@ namespace ProviderMetadata
 
 		protected internal override ProviderTypeInfo CreateDialect(string text, string db, ConnectionProperties<string, string> settings)
 		{
-			return ProviderTypeInfo.E("");
+			return ProviderTypeInfo.E("Npgsql");
 		}
 
 		protected internal override void OpenConnection(bool execution)

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
 using EvdeFen.Sql;
+using EvdeFen.Cache;
 
 namespace ProviderMetadata {
   /// <summary>
@@ -2098,7 +2099,15 @@ namespace ProviderMetadata {
         parsers=single;
       }
       else{
-        parsers=SqlParser.ParseAll(parser.GetOriginal());
+        try {
+          parsers=SqlParser.ParseAll(parser.GetOriginal());
+        }
+        catch (SqlSyntaxException ex){
+          // The engine's ParseAll throws on text it cannot read; that text is passed through.
+          SqlParser failed=new SqlParser(parser.GetOriginal(), (SqlStatement)null, parser.GetStatementType());
+          failed.failedParseException=ex;
+          parsers=new SqlParser[]{ failed };
+        }
       }
 
       this.LogMessage("Invoking resolveSQLText. SQL: " + parser.GetOriginal(), InfoLevel);
@@ -4107,11 +4116,11 @@ namespace ProviderMetadata {
     /// </summary>
     private IDataConnection CreateConnectionProxy(ExtendedConnection connection){
       ConnectionProperties<string, string> properties = new ConnectionProperties<string, string>();
-      ExpressionList<string> names = connection.ListConnectionPropertyNames();
-      ListEnumerator<string> enumerator = names.F();
+      ExpressionList<string> names = new ExpressionList<string>(connection.ListConnectionPropertyNames());
+      IEnumerator<string> enumerator = names.F();
       try {
         while (enumerator.MoveNext()) {
-          string text = enumerator.get_Current();
+          string text = enumerator.Current;
           string connectionProperty = connection.GetConnectionProperty(text);
           properties.P(StringUtil.BN(text), connectionProperty);
         }

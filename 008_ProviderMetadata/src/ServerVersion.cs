@@ -23,5 +23,11 @@ namespace ProviderMetadata
         {
             return minor;
         }
+
+        /// <summary>The major version.</summary>
+        public int S
+        {
+            get { return major; }
+        }
     }
 }

@@ -41,5 +41,12 @@ namespace ProviderMetadata
         {
             return Length();
         }
+
+        /// <summary>Inserts the text at the position.</summary>
+        public SqlTextBuilder TA(int index, string text)
+        {
+            Insert(index, text);
+            return this;
+        }
     }
 }

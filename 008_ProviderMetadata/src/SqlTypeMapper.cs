@@ -84,5 +84,11 @@ namespace ProviderMetadata
                 default: return "VARCHAR";
             }
         }
+
+        /// <summary>The engine's type code of a SQL type name.</summary>
+        internal static int a(string typeName)
+        {
+            return RealDbDataAccess.MapTypeNameToCode(typeName);
+        }
     }
 }

@@ -145,6 +145,8 @@ namespace ProviderMetadata
         /// <summary>Fills the {0}, {1}... places of the format.</summary>
         internal static string WD(string format, params object[] args)
         {
+            if (args == null)
+                return format;
             return string.Format(CultureInfo.InvariantCulture, format, args);
         }
 
@@ -365,6 +367,72 @@ namespace ProviderMetadata
             if (R(certificate))
                 return binary ? Convert.ToBase64String(File.ReadAllBytes(certificate)) : File.ReadAllText(certificate);
             return certificate;
+        }
+
+        /// <summary>Equality ignoring case (the name-comparison form).</summary>
+        internal static bool Eh(string a, string b)
+        {
+            return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>The position of the value in the array ignoring case, or -1.</summary>
+        internal static int Er(string[] values, string value)
+        {
+            if (values == null)
+                return -1;
+            for (int i = 0; i < values.Length; i++)
+            {
+                if (string.Equals(values[i], value, StringComparison.OrdinalIgnoreCase))
+                    return i;
+            }
+            return -1;
+        }
+
+        /// <summary>Whether the text starts with the prefix; null text does not.</summary>
+        internal static bool em(string value, string prefix, bool ignoreCase)
+        {
+            return value != null && value.StartsWith(prefix, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
+        }
+
+        /// <summary>The text as a float, or the default when it is not one.</summary>
+        internal static float t(string value, float defaultValue)
+        {
+            float result;
+            return float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
+        }
+
+        /// <summary>The text as a double, or the default when it is not one.</summary>
+        internal static double D(string value, double defaultValue)
+        {
+            double result;
+            return double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
+        }
+
+        /// <summary>The parts of the text between the separators, trimmed when asked; empty parts dropped.</summary>
+        internal static string[] ev(string value, bool trim, char separator)
+        {
+            if (value == null)
+                return new string[0];
+            System.Collections.Generic.List<string> parts = new System.Collections.Generic.List<string>();
+            foreach (string part in value.Split(separator))
+            {
+                string item = trim ? part.Trim() : part;
+                if (item.Length > 0)
+                    parts.Add(item);
+            }
+            return parts.ToArray();
+        }
+
+        /// <summary>The text without the character at its start.</summary>
+        internal static string Wr(string value, char character)
+        {
+            return value == null ? null : value.TrimStart(character);
+        }
+
+        /// <summary>A property name as a key: lower case, without spaces.</summary>
+        internal static string BN(string name)
+        {
+            return name == null ? null : name.Replace(" ", "").ToLowerInvariant();
         }
     }
 }

@@ -48,6 +48,27 @@ namespace BackEnd.Tests.ProviderMetadata
             }
         }
 
+        /// <summary>
+        /// A key of two columns gives one row per column, each with its place in the key.
+        /// </summary>
+        [Fact]
+        public void CompositePrimaryKeyGivesOneRowPerColumn()
+        {
+            MariaDbFixture.Admin("USE " + MariaDbFixture.Database + "; DROP TABLE IF EXISTS meta_pair;"
+                + " CREATE TABLE meta_pair (a INT, b INT, c INT, PRIMARY KEY (b, a)) ENGINE=InnoDB;");
+            NativeSession session = MariaDbFixture.Session(MariaDbFixture.Password);
+            session.Open();
+            try
+            {
+                PrimaryKeyInfo[] keys = session.GetDataAccess().GetPrimaryKeys(MariaDbFixture.Database, null, "meta_pair");
+                Assert.Equal(new[] { "a:2", "b:1" }, keys.Select(k => k.GetColumnName() + ":" + k.GetKeySeq()).ToArray());
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
         [Fact]
         public void SystemTablesFilterByTheQuerysCriteria()
         {

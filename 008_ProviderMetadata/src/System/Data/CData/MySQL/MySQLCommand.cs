@@ -188,8 +188,11 @@ namespace System.Data.CData.MySQL
         throw new InvalidOperationException("The CommandText property has not been initialized.");
       try
       {
+        SQLQuery query = BuildQuery();
+        if (query.GetQuery().GetCache() != null)
+          return connection.avf.ExecuteCache(query.GetQuery().GetCache(), BuildParameters());
         IDataAccess dataAccess = connection.avf.GetDataAccess();
-        IDataStatement current = dataAccess.CreateStatement(BuildQuery());
+        IDataStatement current = dataAccess.CreateStatement(query);
         current.SetTimeout(commandTimeout);
         statement = current;
         try
