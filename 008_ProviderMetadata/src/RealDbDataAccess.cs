@@ -2099,15 +2099,7 @@ namespace ProviderMetadata {
         parsers=single;
       }
       else{
-        try {
-          parsers=SqlParser.ParseAll(parser.GetOriginal());
-        }
-        catch (SqlSyntaxException ex){
-          // The engine's ParseAll throws on text it cannot read; that text is passed through.
-          SqlParser failed=new SqlParser(parser.GetOriginal(), (SqlStatement)null, parser.GetStatementType());
-          failed.failedParseException=ex;
-          parsers=new SqlParser[]{ failed };
-        }
+        parsers=SqlParser.ParseAll(parser.GetOriginal());
       }
 
       this.LogMessage("Invoking resolveSQLText. SQL: " + parser.GetOriginal(), InfoLevel);

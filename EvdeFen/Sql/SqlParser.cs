@@ -96,12 +96,24 @@ namespace EvdeFen.Sql
                     continue;
                 }
                 int start = tokenizer.CurrentPosition();
-                SqlStatement statement = ParseStatement(tokenizer, dialect);
-                string text = sql.Substring(start, tokenizer.CurrentPosition() - start).Trim();
-                if (!tokenizer.EOF() && !tokenizer.LookaheadToken2().Equals(";"))
+                SqlStatement statement;
+                try
                 {
-                    throw tokenizer.MalformedSql("Expected ';' between statements.");
+                    statement = ParseStatement(tokenizer, dialect);
+                    if (!tokenizer.EOF() && !tokenizer.LookaheadToken2().Equals(";"))
+                    {
+                        throw tokenizer.MalformedSql("Expected ';' between statements.");
+                    }
                 }
+                catch (SqlSyntaxException e)
+                {
+                    // The rest of the text, which the engine cannot read, is kept with its failure.
+                    SqlParser failed = new SqlParser(sql.Substring(start).Trim(), null, StatementType.UNKNOWN);
+                    failed.failedParseException = e;
+                    parsers.Add(failed);
+                    break;
+                }
+                string text = sql.Substring(start, tokenizer.CurrentPosition() - start).Trim();
                 parsers.Add(new SqlParser(text, statement, TypeOf(statement)));
             }
             return parsers.ToArray();

@@ -226,6 +226,18 @@ namespace BackEnd.Tests.Engine
         }
 
         [Fact]
+        public void ParseAll_KeepsTheTextItCannotReadWithItsFailure()
+        {
+            SqlParser[] parsers = SqlParser.ParseAll("SELECT a FROM T; CREATE TABLE c (LIKE b INCLUDING ALL)");
+
+            Assert.Equal(2, parsers.Length);
+            Assert.Null(parsers[0].GetFailedParseException());
+            Assert.Equal("SELECT a FROM T", parsers[0].GetOriginal());
+            Assert.IsType<SqlSyntaxException>(parsers[1].GetFailedParseException());
+            Assert.Equal("CREATE TABLE c (LIKE b INCLUDING ALL)", parsers[1].GetOriginal());
+        }
+
+        [Fact]
         public void RegisteredDialect_ReadsOnlyTheSqlOfTheAssemblyThatRegisteredIt()
         {
             // 004 registers its Excel dialect (which reads "x!y" names its own way) when its registry starts.
