@@ -1061,6 +1061,11 @@ namespace SharePointConnector
 				this.RequestItem.SetAttr("jsonpath", d);
 				b = "jsonproviderCreateSchema";
 			}
+			else if (c.Equals("CSV"))
+			{
+				// The CSV reading has no schema writer: only the XML and JSON ones are named.
+				throw new RSBException("CreateSchema", "The Format parameter must be set to either XML or JSON.");
+			}
 			else
 			{
 				b = "xmlproviderCreateSchema";

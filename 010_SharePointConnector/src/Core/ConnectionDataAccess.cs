@@ -249,17 +249,7 @@ namespace SharePointConnector
 
         private static int DbTypeOf(string type)
         {
-            switch ((type ?? "").ToLowerInvariant())
-            {
-                case "int": case "integer": case "int32": return (int)System.Data.DbType.Int32;
-                case "long": case "bigint": case "int64": return (int)System.Data.DbType.Int64;
-                case "double": case "float": case "real": return (int)System.Data.DbType.Double;
-                case "decimal": case "numeric": return (int)System.Data.DbType.Decimal;
-                case "bool": case "boolean": case "bit": return (int)System.Data.DbType.Boolean;
-                case "date": return (int)System.Data.DbType.Date;
-                case "datetime": case "timestamp": return (int)System.Data.DbType.DateTime;
-                default: return (int)System.Data.DbType.String;
-            }
+            return DataTypeMapper.X(type);
         }
     }
 }

@@ -84,8 +84,56 @@ namespace SharePointConnector
         {
             if (!connected)
             {
+                InitiateOAuth();
+                // With AuthScheme OAuth the requests carry the access token (HttpRequestConfig's
+                // "authentication" attribute, the Authorization header).
+                if (StringUtil.PY(GetConnectionProperty("authscheme"), "OAuth") && !StringUtil.xw(GetConnectionProperty("oauthaccesstoken")) && StringUtil.xw(GetConnectionProperty("authentication")))
+                {
+                    properties["authentication"] = "Bearer " + GetConnectionProperty("oauthaccesstoken");
+                }
                 Access.Connect();
                 connected = true;
+            }
+        }
+
+        /// <summary>
+        /// InitiateOAuth: with GETANDREFRESH a connection that holds no OAuthAccessToken gets one
+        /// through the part's GetOAuthAccessToken procedure (the OAuthGrantType setting's grant),
+        /// with REFRESH (or a refresh token at hand) through RefreshOAuthAccessToken, before it
+        /// opens; the tokens are kept in the connection's settings. OFF leaves them to the caller.
+        /// </summary>
+        private void InitiateOAuth()
+        {
+            string initiate = (GetConnectionProperty("initiateoauth") ?? "OFF").ToUpperInvariant();
+            if ((initiate != "GETANDREFRESH" && initiate != "REFRESH") || !StringUtil.xw(GetConnectionProperty("oauthaccesstoken")))
+            {
+                return;
+            }
+            QueryParameterCollection parameters = new QueryParameterCollection();
+            string sql;
+            if (initiate == "REFRESH" || !StringUtil.xw(GetConnectionProperty("oauthrefreshtoken")))
+            {
+                sql = "EXEC RefreshOAuthAccessToken OAuthRefreshToken = @token";
+                parameters.Add(new EvdeFen.Sql.QueryParameter("@token", GetConnectionProperty("oauthrefreshtoken")));
+            }
+            else
+            {
+                sql = "EXEC GetOAuthAccessToken GrantType = @grant";
+                parameters.Add(new EvdeFen.Sql.QueryParameter("@grant", StringUtil.PT(GetConnectionProperty("oauthgranttype"), "CODE")));
+            }
+            IResultSet result = ExecuteQuery(sql, parameters, 0);
+            ColumnInfo[] columns = result.GetMetadata();
+            if (result.Next())
+            {
+                for (int i = 0; i < columns.Length; i++)
+                {
+                    string name = columns[i].GetColumnName().ToLowerInvariant();
+                    object value = result.GetValue(i);
+                    if ((name == "oauthaccesstoken" || name == "oauthrefreshtoken") && value != null && !StringUtil.xw(value.ToString()))
+                    {
+                        properties[name] = value.ToString();
+                    }
+                }
             }
         }
 

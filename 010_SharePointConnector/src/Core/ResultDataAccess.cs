@@ -49,8 +49,9 @@ namespace SharePointConnector
             List<ColumnInfo> chosen = new List<ColumnInfo>();
             foreach (SqlColumn column in select.GetColumns())
             {
-                ColumnInfo known = Array.Find(all, c => string.Equals(c.GetColumnName(), column.GetColumnName(), StringComparison.OrdinalIgnoreCase));
-                chosen.Add(new ColumnInfo(table, null, column.GetColumnName(), column.HasAlias() ? column.GetAlias() : null,
+                string key = EnhancedQueryAccess.KeyOf(column);
+                ColumnInfo known = Array.Find(all, c => string.Equals(c.GetColumnName(), key, StringComparison.OrdinalIgnoreCase));
+                chosen.Add(new ColumnInfo(table, null, key, column.HasAlias() ? column.GetAlias() : null,
                     known == null ? (int)System.Data.DbType.String : known.GetDataType(), known == null ? 2000 : known.GetColumnSize()));
             }
             return new ItemResultSet(rows, chosen.ToArray(), -1);

@@ -17,10 +17,24 @@ namespace RSSBus
             return keyIndex;
         }
 
+        /// <summary>
+        /// Sets the key index; values set just before under another index (SetValues, then
+        /// SetKeyIndex) are laid out again by this one.
+        /// </summary>
         public void SetKeyIndex(Hashtable index)
         {
+            Hashtable previous = keyIndex;
             keyIndex = index ?? new SharePointConnector.HeaderMap();
+            IList values = lastValues;
+            lastValues = null;
+            if (values != null && !ReferenceEquals(previous, keyIndex))
+            {
+                SetValues(values);
+                lastValues = null;
+            }
         }
+
+        private IList lastValues;
 
         public void UseVectorItem(bool use)
         {
@@ -100,6 +114,7 @@ namespace RSSBus
         /// </summary>
         public void SetValues(IList values)
         {
+            lastValues = values;
             // In position order, so the item's attributes follow the row's columns.
             System.Collections.Generic.List<DictionaryEntry> entries = new System.Collections.Generic.List<DictionaryEntry>();
             foreach (DictionaryEntry entry in keyIndex)

@@ -59,10 +59,21 @@ namespace SharePointConnector
 			}
 		}
 
-		/// <summary>The flattening mode of the item (its "flattenarrays"/"flattenobjects" choice), or of the URI's table.</summary>
+		/// <summary>
+		/// The name of the document's root table: the file name of the URI (the discovery URI, else
+		/// the item's first URI) without its extension ("people" for ".../people.json?page=1"), else
+		/// "JSONData".
+		/// </summary>
 		public static string k(RSBItem item, string discoveryUri)
 		{
-			return StringUtil.PT(item.GetAttr("flattenmode"), "");
+			string uri = StringUtil.PT(discoveryUri, item.GetAttr("uri", 0)) ?? "";
+			int end = uri.IndexOfAny(new[] { '?', '#' });
+			if (end >= 0)
+			{
+				uri = uri.Substring(0, end);
+			}
+			string name = System.IO.Path.GetFileNameWithoutExtension(uri.TrimEnd('/', '\\').Replace('\\', '/').Substring(uri.TrimEnd('/', '\\').Replace('\\', '/').LastIndexOf('/') + 1));
+			return StringUtil.xw(name) ? "JSONData" : name;
 		}
 
 		/// <summary>

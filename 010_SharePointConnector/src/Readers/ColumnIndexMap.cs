@@ -1,13 +1,14 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// ColumnIndexMap: compile-level declaration; members are added from its callers.
+	/// The key index of a vector item: column names (any letter case) to their positions.
 	/// </summary>
-	internal class ColumnIndexMap : System.Collections.Hashtable
+	internal class ColumnIndexMap : HeaderMap
 	{
+		/// <summary>Puts the column's position.</summary>
 		public void D(string arg0, int arg1)
 		{
-			throw new System.NotImplementedException("ColumnIndexMap.D");
+			this[arg0] = arg1;
 		}
 	}
 }

@@ -1,16 +1,18 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// DataTypeDescriptor: compile-level declaration; members are added from its callers.
+	/// The result type of a column from its DbType number and the size, precision and scale given
+	/// (-1 where none is given, taken as 0).
 	/// </summary>
 	internal class DataTypeDescriptor : IDataTypeDescriptor
 	{
 		public DataTypeDescriptor(SharePointConnector.ConnectionInfo arg0)
 		{
 		}
+
 		public EvdeFen.Sql.ResultDataType v(int arg0, int arg1, int arg2, int arg3)
 		{
-			throw new System.NotImplementedException("DataTypeDescriptor.v");
+			return new EvdeFen.Sql.ResultDataType(arg0, System.Math.Max(arg1, 0), System.Math.Max(arg2, 0), System.Math.Max(arg3, 0));
 		}
 	}
 }

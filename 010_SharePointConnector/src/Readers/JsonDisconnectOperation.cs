@@ -3,9 +3,10 @@ using RSSBus;
 namespace SharePointConnector
 {
 	/// <summary>
-	/// JsonDisconnectOperation: compile-level declaration; members are added from its callers.
+	/// The JSON reading's part of a disconnect: the read begun by an earlier call (the cursor of the
+	/// call's request) is ended; nothing is pushed.
 	/// </summary>
-	internal class JsonDisconnectOperation : RSBOperation
+	internal class JsonDisconnectOperation : BaseJsonOperation, RSBOperation
 	{
 		public string Info()
 		{
@@ -14,7 +15,12 @@ namespace SharePointConnector
 
 		public void Exec(RSBContext context)
 		{
-			throw new RSBException("JsonDisconnectOperation", "Not supported.");
+			w(context);
+			if (e != null)
+			{
+				e.End();
+				e = null;
+			}
 		}
 	}
 }

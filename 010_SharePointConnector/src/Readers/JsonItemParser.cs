@@ -347,6 +347,7 @@ namespace SharePointConnector
 		public void h(string arg0)
 		{
 			lineDelimited = StringUtil.PY(arg0, "LDJSON");
+			ajz = lineDelimited ? ConverterCore.p : null;
 		}
 
 		public void J(int arg0)
@@ -359,9 +360,15 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("JsonItemParser.k");
 		}
 
+		/// <summary>Starts a read whose rows are the elements at the path (none for "": every element is an event only).</summary>
 		public void M(string arg0)
 		{
-			throw new System.NotImplementedException("JsonItemParser.M");
+			StringList<string> paths = new StringList<string>();
+			if (!StringUtil.xw(arg0))
+			{
+				paths.Add(arg0);
+			}
+			Begin(paths);
 		}
 
 		public void n(bool arg0)

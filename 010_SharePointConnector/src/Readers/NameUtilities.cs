@@ -29,6 +29,7 @@ namespace SharePointConnector
 		{
 		}
 
-		public static string W;
+		/// <summary>The step that names the elements of an array ("$.a[*]"); e leaves it out of document paths.</summary>
+		public static string W = "[*]";
 	}
 }

@@ -29,7 +29,10 @@ namespace SharePointConnector
 
 		/// <summary>
 		/// The options of a read of the item's URI: comma-delimited, double-quoted, the first line
-		/// naming the columns (blank names become ColN), blank lines skipped, no row limit.
+		/// naming the columns (blank names become ColN), blank lines skipped, no row limit; a
+		/// schema.ini (in the item's file location, else beside the file) overrides the delimiter
+		/// (Format: CSVDelimited, TabDelimited, Delimited(x), FixedLength), the header line
+		/// (ColNameHeader) and names the columns (ColN=name type [Width n]).
 		/// </summary>
 		public static SharePointConnector.TextOptions g(RSSBus.RSBContext arg0, RSSBus.RSBItem arg1, object arg2)
 		{
@@ -41,10 +44,24 @@ namespace SharePointConnector
 			options.y = true;
 			options.cte = true;
 			options.csx = -1;
+			if (!StringUtil.xw(options.L))
+			{
+				SchemaIniParser schema = new SchemaIniParser(options.L, arg1.GetAttr("filelocation"), null, (SessionStore)arg2, arg0.GetObject("connection") as ConnectionInfo, false, null);
+				if (schema.EnsureSchemaFile(arg0, arg1) && schema.LoadSchema())
+				{
+					options.G = schema;
+					options.P = schema.GetSeparator();
+					options.v = schema.IsFixedWidth();
+					if (schema.IsHeaderPresent())
+					{
+						options.r = schema.GetColNameHeader();
+					}
+				}
+			}
 			return options;
 		}
 
-		public dynamic G;
+		public SharePointConnector.SchemaIniParser G;
 
 		public bool h;
 

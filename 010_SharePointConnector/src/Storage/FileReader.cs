@@ -1,41 +1,54 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// FileReader: compile-level declaration; members are added from its callers.
+	/// The parts of an address ("scheme://host:port/path?query"): the scheme (g), host (X, l),
+	/// port (O, -1 when none is written), path (k) and path with its query (F).
 	/// </summary>
 	internal class FileReader
 	{
+		private readonly System.Uri uri;
+		private readonly string text;
+
 		public FileReader(string arg0)
 		{
+			text = arg0;
+			uri = new System.Uri(arg0);
 		}
 
-		public dynamic g()
+		public string g()
 		{
-			throw new System.NotImplementedException("FileReader.g");
+			return uri.Scheme;
 		}
 
-		public dynamic k()
+		public string k()
 		{
-			throw new System.NotImplementedException("FileReader.k");
+			return System.Uri.UnescapeDataString(uri.AbsolutePath);
 		}
 
 		public int O()
 		{
-			throw new System.NotImplementedException("FileReader.O");
+			string authority = text.Substring(text.IndexOf("://") + 3);
+			int end = authority.IndexOfAny(new[] { '/', '?', '#' });
+			if (end >= 0)
+			{
+				authority = authority.Substring(0, end);
+			}
+			return authority.Substring(authority.LastIndexOf('@') + 1).Contains(":") ? uri.Port : -1;
 		}
 
 		public string X()
 		{
-			throw new System.NotImplementedException("FileReader.X");
+			return uri.Host;
 		}
+
 		public string F()
 		{
-			throw new System.NotImplementedException("FileReader.F");
+			return uri.PathAndQuery;
 		}
 
 		public string l()
 		{
-			throw new System.NotImplementedException("FileReader.l");
+			return uri.Host;
 		}
 	}
 }

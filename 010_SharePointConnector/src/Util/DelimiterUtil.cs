@@ -1,13 +1,14 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// DelimiterUtil: compile-level declaration; members are added from its callers.
+	/// Turns element paths into column names.
 	/// </summary>
 	internal static class DelimiterUtil
 	{
+		/// <summary>The path ("a/b/c") as a column name, its steps joined by the delimiter ("a.b.c").</summary>
 		public static string t(string arg0, char arg1)
 		{
-			throw new System.NotImplementedException("DelimiterUtil.t");
+			return arg0 == null ? null : arg0.Trim('/').Replace('/', arg1);
 		}
 	}
 }

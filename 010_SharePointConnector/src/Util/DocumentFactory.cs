@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -18,6 +19,10 @@ namespace SharePointConnector
 	{
 		private const string Root = "doc";
 
+		/// <summary>The response headers that each document's item asked to push (pushresponseheader).</summary>
+		private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<XmlDocument, System.Collections.Generic.Dictionary<string, string>> pushedHeaders =
+			new System.Runtime.CompilerServices.ConditionalWeakTable<XmlDocument, System.Collections.Generic.Dictionary<string, string>>();
+
 		/// <summary>The document of the item's first URI; json selects the JSON reading.</summary>
 		internal static XmlDocument Load(RSBContext context, RSBItem item, bool json)
 		{
@@ -26,8 +31,29 @@ namespace SharePointConnector
 			{
 				throw new RSBException("getData", "The URI must be set to the address or file of the document.");
 			}
-			string text = ReadText(context, item, uri);
+			System.Collections.Generic.Dictionary<string, string> headers = new System.Collections.Generic.Dictionary<string, string>();
+			string text = ReadText(context, item, uri, headers);
+			XmlDocument document = Parse(item, text, json);
+			pushedHeaders.Add(document, headers);
+			return document;
+		}
+
+		private static XmlDocument Parse(RSBItem item, string text, bool json)
+		{
 			string format = StringUtil.PT(item.GetAttr("format"), "");
+			if (json && StringUtil.PY(item.GetAttr("jsonformat"), "LDJSON"))
+			{
+				// One document per line: read as the elements of one array at the root.
+				List<string> lines = new List<string>();
+				foreach (string line in text.Split('\n'))
+				{
+					if (line.Trim().Length > 0)
+					{
+						lines.Add(line.Trim());
+					}
+				}
+				text = "[" + string.Join(",", lines.ToArray()) + "]";
+			}
 			if (json || format.Equals("JSON", StringComparison.OrdinalIgnoreCase) || (format.Length == 0 && text.TrimStart().StartsWith("{")) || (format.Length == 0 && text.TrimStart().StartsWith("[")))
 			{
 				return JsonConvert.DeserializeXmlNode("{\"json\":" + text + "}", Root);
@@ -41,7 +67,7 @@ namespace SharePointConnector
 			return document;
 		}
 
-		private static string ReadText(RSBContext context, RSBItem item, string uri)
+		private static string ReadText(RSBContext context, RSBItem item, string uri, System.Collections.Generic.Dictionary<string, string> headers)
 		{
 			if (uri.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || uri.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
 			{
@@ -79,6 +105,11 @@ namespace SharePointConnector
 					using (WebResponse response = request.GetResponse())
 					using (StreamReader reader = new StreamReader(response.GetResponseStream()))
 					{
+						for (int i = 0; i < item.GetAttrCount("pushresponseheader"); i++)
+						{
+							string header = item.GetAttr("pushresponseheader", i).ToLower();
+							headers[header] = response.Headers[header];
+						}
 						return reader.ReadToEnd();
 					}
 				}
@@ -147,9 +178,11 @@ namespace SharePointConnector
 				XmlNode node = document.SelectSingleNode("/" + Root + ToXPath(item.GetAttr("elementmappath", i)));
 				mapValues[i] = node == null ? null : node.InnerText;
 			}
+			System.Collections.Generic.Dictionary<string, string> headers;
+			pushedHeaders.TryGetValue(document, out headers);
 			foreach (string repeat in repeats)
 			{
-				string rowPath = ToXPath(repeat).TrimEnd('/');
+				string rowPath = ToXPath(Deepest(repeat)).TrimEnd('/');
 				foreach (XmlNode row in document.SelectNodes("/" + Root + rowPath))
 				{
 					for (int i = 0; i < names.Length; i++)
@@ -158,6 +191,13 @@ namespace SharePointConnector
 						if (value != null)
 						{
 							context.SetOutput(names[i], value);
+						}
+					}
+					if (headers != null)
+					{
+						foreach (System.Collections.Generic.KeyValuePair<string, string> header in headers)
+						{
+							context.SetOutput("header:" + header.Key, header.Value);
 						}
 					}
 					for (int i = 0; i < mapped; i++)
@@ -177,6 +217,25 @@ namespace SharePointConnector
 			}
 		}
 
+		/// <summary>The deepest of ';'-joined repeat paths (flattened documents: a row per innermost element).</summary>
+		private static string Deepest(string repeat)
+		{
+			string deepest = repeat;
+			if (repeat.IndexOf(';') >= 0)
+			{
+				deepest = "";
+				foreach (string part in repeat.Split(';'))
+				{
+					string path = ToXPath(part.Trim().StartsWith("$") || part.Trim().StartsWith("/") ? part.Trim() : "$." + part.Trim());
+					if (path.Length > deepest.Length)
+					{
+						deepest = path;
+					}
+				}
+			}
+			return deepest;
+		}
+
 		private static string ValueAt(XmlNode row, string rowPath, string name, string path, bool json)
 		{
 			XmlNode node;
@@ -190,7 +249,29 @@ namespace SharePointConnector
 			}
 			else if (path.StartsWith("/"))
 			{
-				node = row.OwnerDocument.SelectSingleNode("/" + Root + path);
+				// A path above the row (a parent's field in flattened documents) is read from the
+				// row's ancestor at the deepest step the two paths share.
+				string[] rowSteps = rowPath.Split('/');
+				string[] steps = path.Split('/');
+				int shared = 0;
+				while (shared < rowSteps.Length && shared < steps.Length - 1 && string.Equals(rowSteps[shared], steps[shared], StringComparison.OrdinalIgnoreCase))
+				{
+					shared++;
+				}
+				int target = shared - 1;
+				if (target >= 1)
+				{
+					XmlNode ancestor = row;
+					for (int k = rowSteps.Length - 1; k > target && ancestor != null; k--)
+					{
+						ancestor = ancestor.ParentNode;
+					}
+					node = ancestor == null ? null : ancestor.SelectSingleNode(string.Join("/", steps, shared, steps.Length - shared));
+				}
+				else
+				{
+					node = row.OwnerDocument.SelectSingleNode("/" + Root + path);
+				}
 			}
 			else
 			{

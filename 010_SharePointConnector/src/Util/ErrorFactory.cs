@@ -1,13 +1,13 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// ErrorFactory: compile-level declaration; members are added from its callers.
+	/// Makes the part's error for a code and message (the caller throws it).
 	/// </summary>
 	internal static class ErrorFactory
 	{
 		public static System.Exception O(string arg0, string arg1)
 		{
-			throw new System.NotImplementedException("ErrorFactory.O");
+			return new RSSBus.RSBException(arg0, arg1);
 		}
 	}
 }

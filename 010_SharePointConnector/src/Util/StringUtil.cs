@@ -168,8 +168,20 @@ namespace SharePointConnector
         /// <summary>The files in the folder matching the pattern.</summary>
         public static string[] I(string folder, string pattern) { return Directory.Exists(folder) ? Directory.GetFiles(folder, pattern) : new string[0]; }
         public static string[] M(string folder, string pattern) { return Directory.Exists(folder) ? Directory.GetFiles(folder, pattern, SearchOption.AllDirectories) : new string[0]; }
-        public static string JG(string url, bool trimSlash) { return trimSlash && url != null ? url.TrimEnd('/') : url; }
-        public static string PP(string baseUrl, string token) { return token != null && token.Contains("://") ? token : (baseUrl ?? "").TrimEnd('/') + "/" + (token ?? "").TrimStart('/'); }
+        /// <summary>The server root of an address ("http://host:port"), with "/" after it unless trimSlash.</summary>
+        public static string JG(string url, bool trimSlash)
+        {
+            System.Uri uri;
+            if (url == null || !System.Uri.TryCreate(url, System.UriKind.Absolute, out uri) || uri.IsFile)
+            {
+                return trimSlash && url != null ? url.TrimEnd('/') : url;
+            }
+            string root = uri.GetLeftPart(System.UriPartial.Authority);
+            return trimSlash ? root : root + "/";
+        }
+
+        /// <summary>An address relative to the base (a path from the root, or a full address, as it is).</summary>
+        public static string PP(string baseUrl, string token) { return new System.Uri(new System.Uri((baseUrl ?? "").TrimEnd('/') + "/"), token ?? "").ToString(); }
         public static string Yg(string url) { Uri u; return Uri.TryCreate(url, UriKind.Absolute, out u) ? u.Host : url; }
 
         // ---- items and maps ----
@@ -299,9 +311,13 @@ namespace SharePointConnector
             }
         }
 
+        /// <summary>
+        /// A column name fit for a schema script: each run of characters other than letters,
+        /// digits and '_' (a namespace colon, a dash, a dot) becomes one '_'; the letter case stays.
+        /// </summary>
         public static string ToFriendlyName(string arg0, bool arg1, bool arg2)
         {
-            throw new System.NotImplementedException("StringUtil.ToFriendlyName");
+            return arg0 == null ? null : System.Text.RegularExpressions.Regex.Replace(arg0, "[^\\p{L}\\p{N}_]+", "_");
         }
 
         public static void wv(RSSBus.RSBItem arg0, string[] arg1, string[] arg2)
@@ -348,9 +364,10 @@ namespace SharePointConnector
             throw new System.NotImplementedException("StringUtil.YM");
         }
 
+        /// <summary>The folder that holds the path's last step ("/a/b" for "/a/b/c*").</summary>
         public static string Yo(string arg0)
         {
-            throw new System.NotImplementedException("StringUtil.Yo");
+            return Yh(arg0);
         }
 
         public static string Yp(string arg0)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.CData.REST;
 using System.IO;
+using System.Linq;
 using SharePointConnector;
 using Xunit;
 
@@ -23,17 +24,53 @@ namespace BackEnd.Tests.SharePointConnector
             return values;
         }
 
-        [Fact]
-        public void CreateSchemaWritesTheTableScriptToTheFolder()
+        [Theory]
+        [InlineData("people.json;Format=JSON;XPath=$.people", "people")]
+        [InlineData("people.xml;Format=XML;XPath=/people/row", "row")]
+        public void CreateSchemaWritesTheTableScriptToTheFolder(string settings, string table)
         {
             using (var server = RestFixture.Server())
             {
                 string folder = RestFixture.TempFolder();
-                CoreConnection core = RestFixture.Open("URI=" + server.Url + "people.json;Format=JSON;XPath=$.people");
-                Exec(core, "EXEC CreateSchema TableName = 'people', FileLocation = '" + folder + "'");
-                string script = File.ReadAllText(Path.Combine(folder, "people.rsd"));
+                CoreConnection core = RestFixture.Open("URI=" + server.Url + settings);
+                Exec(core, "EXEC CreateSchema TableName = '" + table + "', FileLocation = '" + folder + "'");
+                string script = File.ReadAllText(Path.Combine(folder, table + ".rsd"));
                 Assert.Contains("name", script);
                 Assert.Contains("age", script);
+            }
+        }
+
+        [Theory]
+        [InlineData("people.csv;Format=CSV", "TableName = 'people', FileLocation = '/tmp'", "The Format parameter must be set to either XML or JSON.")]
+        [InlineData("people.xml;Format=XML;XPath=/people/row", "TableName = 'row'", "You must set the FileLocation parameter for the schema file to be generated.")]
+        public void CreateSchemaIsRefusedWithoutAWriterOrAFolder(string settings, string arguments, string message)
+        {
+            using (var server = RestFixture.Server())
+            {
+                CoreConnection core = RestFixture.Open("URI=" + server.Url + settings);
+                var refusal = Assert.ThrowsAny<Exception>(() => Exec(core, "EXEC CreateSchema " + arguments));
+                Assert.Contains(message, refusal.Message);
+            }
+        }
+
+        [Fact]
+        public void OpeningWithInitiateOAuthFetchesTheTokenTheSourceWants()
+        {
+            using (var server = RestFixture.Server())
+            {
+                server.RequireToken = true;
+                string settings = "URI=" + server.Url + "people.json;Format=JSON;XPath=$.people;AuthScheme=OAuth;OAuthClientId=client;OAuthClientSecret=secret;"
+                    + "OAuthAccessTokenURL=" + server.Url + "oauth2/token;OAuthGrantType=CLIENT;InitiateOAuth=";
+                var refusal = Assert.ThrowsAny<Exception>(() => RestFixture.Open(settings + "OFF"));
+                Assert.Contains("401", refusal.Message);
+                CoreConnection core = RestFixture.Open(settings + "GETANDREFRESH");
+                Assert.StartsWith("at-", core.GetConnectionProperty("oauthaccesstoken"));
+                Assert.Equal(1, server.Requests.Count(r => r.StartsWith("POST /oauth2/token")));
+                using (var reader = new RESTDataReader(core.ExecuteQuery("SELECT name FROM people WHERE age = 21", null, 0), "people", 0))
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal("Person 1", reader.GetString(0));
+                }
             }
         }
 
