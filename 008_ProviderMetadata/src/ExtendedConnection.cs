@@ -91,20 +91,12 @@ namespace ProviderMetadata
         /// Runs a CACHE or REPLICATE statement: its query runs on this connection's data access
         /// and its rows go into the cache database that CacheProvider and CacheConnection name.
         /// REPLICATE resumes from the time-check columns (ReplicateTimeCheckColumns) of each
-        /// source table.
+        /// source table. CACHE BEGIN/COMMIT/ROLLBACK TRANSACTION run on a cache database access
+        /// of their own.
         /// </summary>
         internal IResultSet ExecuteCache(SqlCacheStatement cache, QueryParameterCollection parameters)
         {
-            IDataAccess cacheAccess = CreateCacheDataAccess();
-            cacheAccess.Connect();
-            try
-            {
-                return new CacheExecutor(GetDataAccess(), cacheAccess).Execute(cache, parameters, table => DataHelper.GetReplicateColumns(this, table, GetLogger()));
-            }
-            finally
-            {
-                cacheAccess.Disconnect();
-            }
+            return new CacheExecutor(GetDataAccess(), CreateCacheDataAccess).Execute(cache, parameters, table => DataHelper.GetReplicateColumns(this, table, GetLogger()));
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using EvdeFen.Sql;
 
 namespace EvdeFen.Cache
@@ -10,28 +11,66 @@ namespace EvdeFen.Cache
     /// (IQueryCache). TRUNCATE empties the table first, DROPEXISTING makes it again from the
     /// source columns. REPLICATE merges the rows into those already cached; once the table
     /// holds rows, it reads only the source rows whose time-check column is at or after the
-    /// newest value cached.
+    /// newest value cached. CACHE BEGIN, COMMIT and ROLLBACK TRANSACTION group statements
+    /// into one transaction of the cache database.
     /// </summary>
     public class CacheExecutor
     {
         private const string ResumeParameter = "evdefen_replicate_from";
 
-        private readonly IDataAccess source;
-        private readonly IDataAccess target;
+        /// <summary>
+        /// The cache transactions open in this process (CACHE BEGIN TRANSACTION id), each on the
+        /// cache database connection that the statements naming it (WITH TRANSACTION = 'id')
+        /// write through, until CACHE COMMIT or ROLLBACK TRANSACTION id ends it. Shared by every
+        /// connection, so that open, use and end may come from different ones.
+        /// </summary>
+        private static readonly Dictionary<string, IDataAccess> OpenTransactions = new Dictionary<string, IDataAccess>(StringComparer.OrdinalIgnoreCase);
 
-        public CacheExecutor(IDataAccess source, IDataAccess target)
+        private readonly IDataAccess source;
+        private readonly Func<IDataAccess> createTarget;
+        private IDataAccess target;
+
+        /// <summary>
+        /// createTarget makes a new, unconnected data access of the cache database; a statement
+        /// outside a transaction connects one for itself and disconnects it when done.
+        /// </summary>
+        public CacheExecutor(IDataAccess source, Func<IDataAccess> createTarget)
         {
             this.source = source;
-            this.target = target;
+            this.createTarget = createTarget;
         }
 
         /// <summary>
         /// Runs the statement; its result holds the rows written into the cache. The time-check
         /// columns of a source table are its columns that an incremental REPLICATE resumes from,
         /// in order of preference. REPLICATE of several tables copies each into a table of its
-        /// name; CACHE RENAME renames a cached table.
+        /// name; CACHE RENAME renames a cached table. CACHE BEGIN TRANSACTION id opens a
+        /// transaction on the cache database; the statements WITH TRANSACTION = 'id' write in
+        /// it; CACHE COMMIT or ROLLBACK TRANSACTION id keeps or undoes their writes.
         /// </summary>
         public IResultSet Execute(SqlCacheStatement cache, QueryParameterCollection parameters, Func<SqlTable, string[]> timeCheckColumns)
+        {
+            string transactionId = cache.GetTransactionId();
+            if (cache.IsTransactionStatement())
+                return RunTransactionStatement(cache, transactionId);
+            if (!string.IsNullOrEmpty(transactionId))
+            {
+                target = FindTransaction(transactionId);
+                return Run(cache, parameters, timeCheckColumns);
+            }
+            target = createTarget();
+            target.Connect();
+            try
+            {
+                return Run(cache, parameters, timeCheckColumns);
+            }
+            finally
+            {
+                target.Disconnect();
+            }
+        }
+
+        private IResultSet Run(SqlCacheStatement cache, QueryParameterCollection parameters, Func<SqlTable, string[]> timeCheckColumns)
         {
             if (cache.IsRenameStatement())
                 return Rename(cache.GetTable(), cache.GetNewTableName());
@@ -51,11 +90,56 @@ namespace EvdeFen.Cache
                 return new NonQueryResult(rows, null);
             }
             SqlSelectStatement query = cache.GetCacheStatement() as SqlSelectStatement;
-            if (cache.IsTransactionStatement() || query == null)
+            if (query == null)
                 throw new DataAccessException("CacheStatement", "Unsupported cache query: " + cache.GetCacheStatement());
             SqlTable named = cache.GetTable();
             SqlTable table = cache.HasTarget() ? new SqlTable(named.GetCatalog(), named.GetSchema(), named.GetName()) : new SqlTable((string)null, (string)null, named.GetName());
             return new NonQueryResult(Copy(cache, query, table, parameters, timeCheckColumns), null);
+        }
+
+        /// <summary>
+        /// BEGIN connects a new cache database access and begins its transaction, under the id;
+        /// COMMIT and ROLLBACK end the transaction of the id and disconnect its access. The id is
+        /// kept only once the transaction has begun, and let go only once it has ended.
+        /// </summary>
+        private IResultSet RunTransactionStatement(SqlCacheStatement cache, string transactionId)
+        {
+            if (string.IsNullOrEmpty(transactionId))
+                throw new DataAccessException("ExecutionException", "Transaction Id was missing.");
+            lock (OpenTransactions)
+            {
+                if (cache.IsOpenTransaction())
+                {
+                    if (OpenTransactions.ContainsKey(transactionId))
+                        throw new DataAccessException("ExecutionException", "Transaction [" + transactionId + "] is already open.");
+                    IDataAccess access = createTarget();
+                    access.Connect();
+                    access.BeginTransaction();
+                    OpenTransactions.Add(transactionId, access);
+                }
+                else
+                {
+                    IDataAccess access = FindTransaction(transactionId);
+                    if (cache.IsCommitTransaction())
+                        access.CommitTransaction();
+                    else
+                        access.RollbackTransaction();
+                    access.Disconnect();
+                    OpenTransactions.Remove(transactionId);
+                }
+            }
+            return new NonQueryResult(0, null);
+        }
+
+        private static IDataAccess FindTransaction(string transactionId)
+        {
+            lock (OpenTransactions)
+            {
+                IDataAccess access;
+                if (!OpenTransactions.TryGetValue(transactionId, out access))
+                    throw new DataAccessException("ExecutionException", "The transaction [" + transactionId + "] does not exist.");
+                return access;
+            }
         }
 
         /// <summary>Writes the query's rows into the cache table; returns the rows written.</summary>

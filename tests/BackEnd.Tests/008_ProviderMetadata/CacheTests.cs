@@ -210,6 +210,59 @@ namespace BackEnd.Tests.ProviderMetadata
             }
         }
 
+        /// <summary>
+        /// The statements between CACHE BEGIN TRANSACTION and COMMIT write in one transaction of
+        /// the cache database: nothing shows before the commit; ROLLBACK undoes them, the table
+        /// they made too.
+        /// </summary>
+        [Fact]
+        public void CacheTransactionCommitsOrRollsBackItsStatements()
+        {
+            MySQLConnection connection = Connection();
+            try
+            {
+                Run(connection, "CACHE BEGIN TRANSACTION t008a");
+                Assert.Equal(2, Run(connection, "CACHE WITH TRANSACTION = 't008a' SELECT * FROM stock"));
+                Assert.Equal(2, Run(connection, "CACHE WITH TRANSACTION = 't008a' SELECT * FROM notes"));
+                Run(connection, "CACHE ROLLBACK TRANSACTION t008a");
+                Assert.Equal(0L, PostgresScalar("SELECT COUNT(*) FROM pg_tables WHERE tablename = 'stock'"));
+
+                Run(connection, "CACHE BEGIN TRANSACTION t008a");
+                Run(connection, "CACHE WITH TRANSACTION = 't008a' SELECT * FROM stock");
+                Run(connection, "CACHE WITH TRANSACTION = 't008a' SELECT * FROM notes");
+                Assert.Equal(0L, PostgresScalar("SELECT COUNT(*) FROM pg_tables WHERE tablename = 'notes'"));
+                Run(connection, "CACHE COMMIT TRANSACTION t008a");
+                Assert.Equal(2L, PostgresScalar("SELECT COUNT(*) FROM stock"));
+                Assert.Equal(2L, PostgresScalar("SELECT COUNT(*) FROM notes"));
+            }
+            finally
+            {
+                connection.Close();
+            }
+        }
+
+        /// <summary>
+        /// A transaction id is open once: a second BEGIN of it, a statement or a COMMIT naming an
+        /// id that is not open, are refused with the id.
+        /// </summary>
+        [Fact]
+        public void CacheTransactionIdsMustBeOpenAndOpenOnce()
+        {
+            MySQLConnection connection = Connection();
+            try
+            {
+                Run(connection, "CACHE BEGIN TRANSACTION t008b");
+                Assert.Contains("already open", Assert.ThrowsAny<Exception>(() => Run(connection, "CACHE BEGIN TRANSACTION t008b")).Message);
+                Run(connection, "CACHE COMMIT TRANSACTION t008b");
+                Assert.Contains("[t008b] does not exist", Assert.ThrowsAny<Exception>(() => Run(connection, "CACHE COMMIT TRANSACTION t008b")).Message);
+                Assert.Contains("[t008c] does not exist", Assert.ThrowsAny<Exception>(() => Run(connection, "CACHE WITH TRANSACTION = 't008c' SELECT * FROM stock")).Message);
+            }
+            finally
+            {
+                connection.Close();
+            }
+        }
+
         [Fact]
         public void CacheWithoutAProviderSaysWhichPropertyToSet()
         {
