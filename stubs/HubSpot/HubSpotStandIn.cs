@@ -127,6 +127,15 @@ namespace Stubs.HubSpot
             }
         }
 
+        /// <summary>A custom object schema by its objectTypeId, name or fully qualified name, or null.</summary>
+        public JObject Schema(string objectType)
+        {
+            lock (_lock)
+            {
+                return _schemas.FirstOrDefault(x => (string)x["objectTypeId"] == objectType || (string)x["name"] == objectType || (string)x["fullyQualifiedName"] == objectType);
+            }
+        }
+
         /// <summary>A CRM v3 property of an object type by name, or null.</summary>
         public JObject Property(string objectType, string name)
         {
@@ -241,6 +250,12 @@ namespace Stubs.HubSpot
 
         private List<Record> List(string objectType)
         {
+            // A custom object's records, too, are found by its objectTypeId, its name or its fully qualified name.
+            var schema = _schemas.FirstOrDefault(x => (string)x["name"] == objectType || (string)x["fullyQualifiedName"] == objectType);
+            if (schema != null)
+            {
+                objectType = (string)schema["objectTypeId"];
+            }
             List<Record> list;
             if (!_objects.TryGetValue(objectType, out list))
             {
@@ -358,9 +373,9 @@ namespace Stubs.HubSpot
                     int eq = pair.IndexOf('=');
                     string name = Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq));
                     string value = eq < 0 ? "" : Uri.UnescapeDataString(pair.Substring(eq + 1).Replace('+', ' '));
-                    // The batch reads repeat their key (vid=1&vid=2, email=a&email=b): kept as one comma list.
+                    // The batch reads repeat their key (vid=1&vid=2, email=a&email=b, listId=1&listId=2): kept as one comma list.
                     string earlier;
-                    query[name] = (name == "vid" || name == "email") && query.TryGetValue(name, out earlier) ? earlier + "," + value : value;
+                    query[name] = (name == "vid" || name == "email" || name == "listId") && query.TryGetValue(name, out earlier) ? earlier + "," + value : value;
                 }
             }
             Requests.Enqueue(requestLine[0] + " " + target);
@@ -689,6 +704,21 @@ namespace Stubs.HubSpot
             {
                 return Forms(method, s, parsed, out status);
             }
+            // /owners/v2/owners[?email=...]: the owners (a bare array), those with that email when one is sent.
+            if (path == "/owners/v2/owners" && method == "GET")
+            {
+                string email;
+                var owners = List("owners").Where(r => !query.TryGetValue("email", out email) || (r.Properties.ContainsKey("email") && r.Properties["email"] == email));
+                return new JArray(owners.Select(r =>
+                {
+                    var owner = new JObject { ["ownerId"] = long.Parse(r.Id), ["portalId"] = 62515, ["type"] = "PERSON", ["isActive"] = true };
+                    foreach (var p in r.Properties)
+                    {
+                        owner[p.Key] = p.Value;
+                    }
+                    return owner;
+                }));
+            }
             status = 404;
             return Error("No such address: " + path);
         }
@@ -790,10 +820,64 @@ namespace Stubs.HubSpot
             return record;
         }
 
+        private JToken Lists(string method, string[] s, Dictionary<string, string> query, JToken body, out int status)
+        {
+            status = 200;
+            Func<Record, JObject> render = r => new JObject
+            {
+                ["listId"] = long.Parse(r.Id), ["portalId"] = 62515, ["name"] = r.Properties.ContainsKey("name") ? r.Properties["name"] : null,
+                ["dynamic"] = r.Properties.ContainsKey("dynamic") && r.Properties["dynamic"] == "true"
+            };
+            if (s.Length == 3 && method == "POST")
+            {
+                var record = new Record { Id = (_nextId++).ToString() };
+                foreach (var p in ((JObject)body).Properties())
+                {
+                    record.Properties[p.Name] = p.Value.Type == JTokenType.Boolean ? ((bool)p.Value ? "true" : "false") : (string)p.Value;
+                }
+                List("lists").Add(record);
+                return render(record);
+            }
+            if (s.Length == 4 && s[3] == "batch" && method == "GET")
+            {
+                string wanted;
+                query.TryGetValue("listId", out wanted);
+                var ids = (wanted ?? "").Split(',');
+                return new JObject { ["lists"] = new JArray(List("lists").Where(r => ids.Contains(r.Id)).Select(render)) };
+            }
+            if (method == "GET")
+            {
+                var lists = List("lists").Where(r => s.Length == 3 || (r.Properties.ContainsKey("dynamic") && r.Properties["dynamic"] == "true") == (s[3] == "dynamic")).ToList();
+                bool more;
+                var page = Page(lists, query, "offset", out more);
+                return new JObject { ["lists"] = new JArray(page.Select(render)), ["has-more"] = more, ["offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
+            }
+            if (method == "DELETE")
+            {
+                var found = Find("lists", s[3]);
+                if (found == null)
+                {
+                    status = 404;
+                    return Error("list not found");
+                }
+                List("lists").Remove(found);
+                status = 204;
+                return null;
+            }
+            status = 404;
+            return Error("No such address");
+        }
+
         private JToken Contacts(string method, string[] s, Dictionary<string, string> query, JToken body, out int status)
         {
             status = 200;
             Func<Record, JObject> render = r => new JObject { ["vid"] = long.Parse(r.Id), ["properties"] = LegacyProperties(r) };
+            // Contact lists: /contacts/v1/lists (count/offset paging), /lists/dynamic and /lists/static,
+            // /lists/batch?listId=..., create and delete.
+            if (s.Length >= 3 && s[2] == "lists" && (s.Length == 3 || s[3] == "dynamic" || s[3] == "static" || s[3] == "batch" || (s.Length == 4 && method == "DELETE")))
+            {
+                return Lists(method, s, query, body, out status);
+            }
             // /contacts/v1/lists/all/contacts/all
             if (s.Length == 6 && s[2] == "lists" && s[3] == "all" && method == "GET")
             {
@@ -952,8 +1036,7 @@ namespace Stubs.HubSpot
                 return new JObject { ["engagement"] = engagement, ["metadata"] = metadata };
             };
             string tail = s.Length > 3 ? s[3] : null;
-            // The base address lists as /paged does: the address the part's SELECT reads the table at.
-            if ((tail == "paged" || tail == null) && method == "GET")
+            if (tail == "paged" && method == "GET")
             {
                 bool more;
                 var page = Page(List("engagements"), query, "offset", out more);
@@ -1033,6 +1116,14 @@ namespace Stubs.HubSpot
             {
                 return render(found);
             }
+            if (method == "POST")
+            {
+                foreach (var p in ((JObject)body).Properties())
+                {
+                    found.Properties[p.Name] = (string)p.Value;
+                }
+                return render(found);
+            }
             if (method == "DELETE")
             {
                 List("forms").Remove(found);
@@ -1044,6 +1135,36 @@ namespace Stubs.HubSpot
         }
 
         /// <summary>/crm/v3/objects/{type}[/{id}] with limit and the after cursor.</summary>
+        /// <summary>Whether a search filter (propertyName, operator, value) holds for a record ("hs_object_id" is its id).</summary>
+        private static bool Holds(Record r, JToken filter)
+        {
+            string name = (string)filter["propertyName"];
+            string have;
+            if (name == "hs_object_id")
+            {
+                have = r.Id;
+            }
+            else if (!r.Properties.TryGetValue(name, out have))
+            {
+                return (string)filter["operator"] == "NEQ";
+            }
+            string want = (string)filter["value"];
+            double a, b;
+            int cmp = double.TryParse(have, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out a)
+                && double.TryParse(want, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out b)
+                ? a.CompareTo(b) : string.CompareOrdinal(have, want);
+            switch ((string)filter["operator"])
+            {
+                case "EQ": return cmp == 0;
+                case "NEQ": return cmp != 0;
+                case "GT": return cmp > 0;
+                case "GTE": return cmp >= 0;
+                case "LT": return cmp < 0;
+                case "LTE": return cmp <= 0;
+                default: return false;
+            }
+        }
+
         private JToken V3Objects(string method, string[] s, Dictionary<string, string> query, JToken body, out int status)
         {
             status = 200;
@@ -1067,13 +1188,24 @@ namespace Stubs.HubSpot
             }
             if (s.Length == 5 && s[4] == "search" && method == "POST")
             {
-                // filterGroups[0].filters: propertyName EQ value
-                var matches = List(objectType).Where(r => ((JArray)body?.SelectToken("filterGroups[0].filters") ?? new JArray()).All(f =>
+                // A record matches when every filter of one of the filter groups holds (EQ, NEQ,
+                // GT, GTE, LT, LTE on the property's value, compared as numbers when both are);
+                // the matches come "limit" at a time (10 when none is sent) from the offset "after".
+                var groups = ((JArray)body?["filterGroups"] ?? new JArray()).Select(g => (JArray)g["filters"] ?? new JArray()).ToList();
+                var matches = List(objectType).Where(r => groups.Count == 0 || groups.Any(g => g.All(f => Holds(r, f)))).ToList();
+                int offset, limit;
+                int.TryParse((string)body?["after"], out offset);
+                if (!int.TryParse((string)body?["limit"], out limit) || limit <= 0)
                 {
-                    string have;
-                    return (string)f["operator"] == "EQ" && r.Properties.TryGetValue((string)f["propertyName"], out have) && have == (string)f["value"];
-                })).ToList();
-                return new JObject { ["total"] = matches.Count, ["results"] = new JArray(matches.Select(render)) };
+                    limit = 10;
+                }
+                var page = matches.Skip(offset).Take(limit).ToList();
+                var reply = new JObject { ["total"] = matches.Count, ["results"] = new JArray(page.Select(render)) };
+                if (offset + page.Count < matches.Count)
+                {
+                    reply["paging"] = new JObject { ["next"] = new JObject { ["after"] = (offset + page.Count).ToString() } };
+                }
+                return reply;
             }
             var record = s.Length > 4 ? Find(objectType, s[4]) : null;
             if (record == null)

@@ -1,12 +1,75 @@
 using System;
+using EvdeFen.Sql;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  /// <summary>
+  /// The settings of one request of an operation (its settings item: url, requesttype, postdata,
+  /// the paramnames/paramvalues pairs, repeatelement, staticxpaths/staticnames...), the
+  /// operation's context the rows of the reply go to, and what the operation does when a reply
+  /// asks for the next page (OnPerformNextChildCall, after "childpagingrow" is set).
+  /// </summary>
   internal class CommandProperties {
-    public dynamic GetCounterpartCount(params object[] a) { return null; }
-    public dynamic GetItem(params object[] a) { return null; }
-    public dynamic Set(params object[] a) { return null; }
-    public dynamic OnPerformNextChildCall(params object[] a) { return null; }
-    public dynamic GetConnection(params object[] a) { return null; }
+    private readonly FaC context;
+    private readonly FPF settings;
+    private readonly Action nextChildCall;
+
+    private readonly Action<FPF> rows;
+
+    public CommandProperties(FaC context, FPF settings, Action nextChildCall) {
+      this.context = context;
+      this.settings = settings;
+      this.nextChildCall = nextChildCall;
+    }
+
+    /// <summary>Settings whose reply rows go to the given sink instead of the context.</summary>
+    internal CommandProperties(FaC context, FPF settings, Action nextChildCall, Action<FPF> rows) : this(context, settings, nextChildCall) {
+      this.rows = rows;
+    }
+
+    public IDataConnection GetConnection() {
+      return (IDataConnection)context.BW("connection");
+    }
+
+    public string GetItem(string name) {
+      return settings.BR(name);
+    }
+
+    public string GetItem(string name, int index) {
+      return settings.jo(name, index);
+    }
+
+    public int GetCounterpartCount(string name) {
+      return settings.BG(name);
+    }
+
+    public void Set(string name, string value) {
+      settings.jB(name, value);
+    }
+
+    public void OnPerformNextChildCall() {
+      if (nextChildCall != null)
+        nextChildCall();
+    }
+
+    /// <summary>The values the last reply gave outside its rows (the paging token "offset", "total", "has-more"), by name.</summary>
+    internal JsonResultWriter.SchemaValues Values = new JsonResultWriter.SchemaValues();
+
+    /// <summary>The first value of that name the last reply gave outside its rows; null when it gave none.</summary>
+    internal string Value(string name) {
+      ArrayList<string> values = Values.Get(name);
+      return values == null || values.Count == 0 ? null : values[0];
+    }
+
+    /// <summary>The rows handed to the context.</summary>
+    internal int Pushed;
+
+    /// <summary>Hands a row of the reply to the operation's context.</summary>
+    internal void Push(FPF row) {
+      Pushed++;
+      if (rows != null)
+        rows(row);
+      else
+        context.PushItem(row);
+    }
   }
 }

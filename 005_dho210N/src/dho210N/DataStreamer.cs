@@ -1,9 +1,18 @@
 using System;
+using System.IO;
+using System.Text;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  /// <summary>Collects the pieces of a reply body as they arrive; the content is all of them so far, as UTF-8 text.</summary>
   internal class DataStreamer {
-    public dynamic Push(params object[] a) { return null; }
-    public dynamic GetContent(params object[] a) { return null; }
+    private readonly MemoryStream received = new MemoryStream();
+
+    public void Push(byte[] buffer) {
+      received.Write(buffer, 0, buffer.Length);
+    }
+
+    public string GetContent() {
+      return Encoding.UTF8.GetString(received.ToArray());
+    }
   }
 }

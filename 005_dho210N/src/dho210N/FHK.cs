@@ -1,13 +1,27 @@
-using System;
+using EvdeFen.Sql;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  /// <summary>A value of a request: the column's name, its value, the comparison it came from and the column.</summary>
   internal class FHK {
-    public FHK(params object[] a){} public FHK(){}
-    public dynamic M(params object[] a) { return null; }
-    public dynamic w(params object[] a) { return null; }
-    public dynamic L(params object[] a) { return null; }
-    public dynamic Y(params object[] a) { return null; }
-    public dynamic b(params object[] a) { return null; }
+    private string name;
+    private string value;
+    private ComparisonType op;
+    private ColumnInfo column;
+
+    public FHK() {}
+
+    public FHK(string name, string value, ComparisonType op, ColumnInfo column) {
+      this.name = name;
+      this.value = value;
+      this.op = op;
+      this.column = column;
+    }
+
+    public void w(string name) { this.name = name; }
+    public string L() { return name; }
+    public void L(ColumnInfo column) { this.column = column; }
+    public ColumnInfo M() { return column; }
+    public void Y(string value) { this.value = value; }
+    public string b() { return value; }
   }
 }

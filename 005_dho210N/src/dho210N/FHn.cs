@@ -50,7 +50,25 @@ namespace dho210N {
         context.Qs("oauth", cja);
     }
     public virtual void vc(){}
-    public virtual void vQ(){}
+
+    /// <summary>
+    /// Gives the objects request builder (ciz), when the handler has one, the call's statement,
+    /// its kind, its table and the table's columns (Columns).
+    /// </summary>
+    public virtual void vQ(){
+      Ltm request = ciz as Ltm;
+      if (request == null || V == null || V.GetStatement() == null)
+        return;
+      request.V(V.GetStatementType());
+      request.S(p);
+      request.O(V.GetStatement());
+      request.q(Columns());
+    }
+
+    /// <summary>The columns of the call's table: those the CRM v3 column handler gives.</summary>
+    protected internal virtual my Columns(){
+      return gg.k(B, B.GetCatalogName(), B.GetSchemaName(), p);
+    }
     protected internal virtual void vj(){}
     public virtual bool vU(EvdeFen.Sql.StatementType t){return false;}
     protected internal string p;

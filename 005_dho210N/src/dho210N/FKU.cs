@@ -1,32 +1,57 @@
-using EvdeFen.Script;
 using EvdeFen.Sql;
 using System.Collections.Generic;
-using System.Collections;
-using System.Text;
-using System;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
-  internal class FKU : FHn {
+  /// <summary>
+  /// Base of the CRM v3 INSERT handlers (LtH): the call is taken as FHI takes it (the objects
+  /// request builder ciz, the HTTP client D, the table record ciy), the builder is given the
+  /// statement and the table's columns (v), and the handler sets the request up (vT; vR for the
+  /// rows of an INSERT ... SELECT). The request W describes (address r, method Q, rows at c) then
+  /// goes out; each row of the reply goes to vz (vG for batch rows), and the rows kept (F) are the
+  /// call's result, one affected row each.
+  /// </summary>
+  internal class FKU : FHI, IO, Om {
+    /// <summary>The columns of the call's table.</summary>
+    public my v;
+    /// <summary>The call's statement, table and request address (FHn's), under the names the v3 handlers use.</summary>
+    protected internal new SqlParser V { get { return ((FHn)this).V; } }
+    protected internal new string p { get { return ((FHn)this).p; } }
+    protected internal new string r { get { return ((FHn)this).r; } set { ((FHn)this).r = value; } }
+    /// <summary>The result rows of a batch.</summary>
+    public wUz<object> t = new wUz<object>();
+
     public virtual void vG(FPF r){}
     public virtual void vR(gz b){}
     public virtual void vT(){}
     public virtual void vz(FPF r){}
-    public dynamic w(params object[] a) { return null; }
-    public dynamic F(params object[] a) { return null; }
-    public dynamic vQ(params object[] a) { return null; }
-    public dynamic v;
-    public dynamic ciy;
-    public dynamic ciz;
-    public dynamic O;
-    public dynamic r;
-    public dynamic W;
-    public dynamic c;
-    public dynamic p;
-    public dynamic V;
-    public dynamic Q;
-    public dynamic D;
-    public dynamic t;
-    public dynamic B;
+
+    public virtual void ez(FaC context) {
+      FHn call = this;
+      vs(context);
+      Q = "POST";
+      v = gg.k(B, B.GetCatalogName(), B.GetSchemaName(), call.p);
+      if (call.V.GetInsert() != null && call.V.GetInsert().GetSelect() != null) {
+        vR(B.ev().J(new SqlTable(call.V.GetInsert().GetSelect().GetTableName())));
+      } else {
+        vT();
+      }
+      if (D != null) {
+        W.Yj(call.r);
+        W.Y(c);
+        W.q(Q);
+        N(D, O, this, W);
+      }
+      FQx.M(ciw, call.F.jB());
+      FQx.t(ciw, call.F);
+    }
+
+    /// <summary>The table's columns, read once for the call.</summary>
+    protected internal override my Columns() {
+      return v;
+    }
+
+    public void fv(FPF row) {
+      vz(row);
+    }
   }
 }

@@ -1,27 +1,141 @@
-using EvdeFen.Script;
-using EvdeFen.Sql;
-using System.Collections.Generic;
-using System.Collections;
-using System.Text;
 using System;
+using System.Collections.Generic;
+using EvdeFen.Sql;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
-  internal class FKa : FHn {
+  /// <summary>
+  /// Base of the paged CRM v3 SELECT handlers (Ltz). Page by page: the objects request builder
+  /// (ciz) is given the statement, the table's columns (v), the page size (f) and the page's
+  /// after cursor; the handler adjusts it (vW) and describes the request (va: address r, method
+  /// Q, body, the paths of the rows) and each column's path (hj). The reply's rows (at the last
+  /// row path that is not below one named before it; the members of the objects at the paths
+  /// below it are the row's values too) become the call's rows in the table's columns; each goes to hK, which gives the next
+  /// page's cursor (g.xd) when the page was full. The pages end when no cursor is given.
+  /// </summary>
+  internal class FKa : FHI, IO, Om {
+    /// <summary>The rows asked for a page.</summary>
+    public int f;
+    /// <summary>The step the search's offset moves by from page to page (the page size).</summary>
+    public new int V;
+    /// <summary>The rows of the current page read so far.</summary>
+    public int t;
+    /// <summary>The cursor of the current page.</summary>
+    public string M;
+    /// <summary>The columns of the call's table.</summary>
+    public my v;
+    /// <summary>Takes the next page's cursor.</summary>
+    public Pages g = new Pages();
+
+    internal sealed class Pages {
+      internal string Next;
+      public void xd(string after) { Next = after; }
+    }
+
     public virtual void hK(FPF s){}
     public virtual void hj(ColumnInfo c){}
-    protected internal virtual void vW(){}
     public virtual void va(){}
-    public dynamic f;
-    public dynamic V;
-    public dynamic ciz;
-    public dynamic ciy;
-    public dynamic W;
-    public dynamic Q;
-    public dynamic v;
-    public dynamic t;
-    public dynamic M;
-    public dynamic B;
-    public dynamic g;
+
+    /// <summary>Gives the builder the page to read: its size and cursor.</summary>
+    protected internal virtual void vW(){
+      ((Ltm)ciz).UU(f);
+      ((Ltm)ciz).UJ(M);
+    }
+
+    protected internal override my Columns() {
+      return v;
+    }
+
+    public virtual void ez(FaC context) {
+      FHn call = this;
+      vs(context);
+      v = gg.k(B, B.GetCatalogName(), B.GetSchemaName(), call.p);
+      f = V = ax.ff(B.GetConnectionProperty("PageSize"), 100);
+      string after = "0";
+      while (true) {
+        ciz = new Ltm();
+        W = new RequestData();
+        M = after;
+        vQ();
+        vW();
+        ciz.w();
+        va();
+        foreach (ColumnInfo column in v.I())
+          hj(column);
+        g.Next = null;
+        t = 0;
+        foreach (FPF row in Read())
+          fv(row);
+        if (ax.LZ(g.Next) || g.Next == after)
+          return;
+        after = g.Next;
+      }
+    }
+
+    /// <summary>
+    /// Sends the request W describes through HubSpotApiCall and gives its rows, each with the
+    /// values of the reply's named paths (W.X, such as the next page's cursor).
+    /// </summary>
+    private IEnumerable<FPF> Read() {
+      List<string> paths = new List<string>();
+      foreach (string path in W.RowPaths)
+        if (!ax.LZ(path) && !paths.Contains(path.Trim()))
+          paths.Add(path.Trim());
+      // The rows are at the last path named that is not below a path named before it (the
+      // listing's "/json/results", or "/json" once the handler names the single record's reply).
+      string rows = "/json";
+      for (int i = 0; i < paths.Count; i++) {
+        bool below = false;
+        for (int j = 0; j < i; j++)
+          below |= paths[i].StartsWith(paths[j] + "/", StringComparison.OrdinalIgnoreCase);
+        if (!below)
+          rows = paths[i];
+      }
+      FPF settings = new FPF();
+      settings.jB("url", W.Url ?? ((FHn)this).r);
+      settings.jB("requesttype", ax.fJ(W.Method ?? Q, "GET").ToUpperInvariant());
+      if (W.Body != null)
+        settings.jB("postdata", W.Body);
+      settings.jB("repeatelement", rows);
+      foreach (KeyValuePair<string, string> named in W.ColumnPaths) {
+        if (named.Value.StartsWith("/json/", StringComparison.OrdinalIgnoreCase)) {
+          settings.jB("staticxpaths#", named.Value);
+          settings.jB("staticnames#", named.Key);
+        }
+      }
+      List<FPF> read = new List<FPF>();
+      CommandProperties properties = new CommandProperties(ciw, settings, null, read.Add);
+      new HubSpotApiCall().ExecuteRequest(properties);
+      foreach (FPF row in read) {
+        // The members of an object at a further path below the rows ("/json/results/properties")
+        // are values of the row under their own names.
+        foreach (string path in paths) {
+          if (path.Length <= rows.Length || !path.StartsWith(rows + "/", StringComparison.OrdinalIgnoreCase))
+            continue;
+          string prefix = path.Substring(rows.Length + 1).Replace('/', '.') + ".";
+          foreach (string name in row.Bv())
+            if (name.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) && name.IndexOf('.', prefix.Length) < 0 && row.BG(name.Substring(prefix.Length)) == 0)
+              row.jB(name.Substring(prefix.Length), row.BR(name));
+        }
+        foreach (KeyValuePair<string, string> named in W.ColumnPaths)
+          if (named.Value.StartsWith("/json/", StringComparison.OrdinalIgnoreCase))
+            row.jB(named.Key, properties.Value(named.Key));
+      }
+      return read;
+    }
+
+    /// <summary>A row of the reply: the call's row in the table's columns (each read under its internal name), then hK.</summary>
+    public void fv(FPF row) {
+      t++;
+      FPF output = new FPF();
+      foreach (ColumnInfo column in v.I()) {
+        string name;
+        string value = W.ColumnPaths.TryGetValue(column.GetColumnName(), out name) && !ax.LZ(name) ? row.BR(name) : null;
+        if (value == null)
+          value = row.BR(ax.fJ(column.GetExtraInfo("other:relativexpath"), column.GetColumnName()).TrimStart('/').Replace('/', '.'));
+        output.jB(column.GetColumnName(), value);
+      }
+      ciw.PushItem(output);
+      hK(row);
+    }
   }
 }

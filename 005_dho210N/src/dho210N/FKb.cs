@@ -1,19 +1,28 @@
-using EvdeFen.Script;
-using EvdeFen.Sql;
-using System.Collections.Generic;
-using System.Collections;
-using System.Text;
-using System;
-
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
-  internal class FKb : FHn {
+  /// <summary>
+  /// Base of the CRM v3 connection test (Lwt): the call is taken as FHI takes it, the handler
+  /// names the request (vl: address r, method Q) and it goes out; a refused request throws with
+  /// the service's status. Each row of the reply goes to vz.
+  /// </summary>
+  internal class FKb : FHI, IO, Om {
     public virtual void vl(){}
     public virtual void vT(){}
     public virtual void vR(gz b){}
     public virtual void vz(FPF r){}
     public virtual void vG(FPF r){}
-    public dynamic Q;
-    public dynamic B;
+
+    public virtual void ez(FaC context) {
+      vs(context);
+      vl();
+      if (D != null) {
+        W.Yj(((FHn)this).r);
+        W.q(Q);
+        N(D, O, this, W);
+      }
+    }
+
+    public void fv(FPF row) {
+      vz(row);
+    }
   }
 }

@@ -1,25 +1,45 @@
-using EvdeFen.Script;
 using EvdeFen.Sql;
-using System.Collections.Generic;
-using System.Collections;
-using System.Text;
-using System;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
-  internal class FKn : FHn {
+  /// <summary>
+  /// Base of the CRM v3 UPDATE handlers (Lww): the call is taken as FHI takes it (the objects
+  /// request builder ciz, the HTTP client D, the table record ciy) and the handler sets the
+  /// request up (vT; vR for the rows of an UPDATE from a sub-select, sent as batches). The
+  /// request W describes (address r, method Q, rows at c) then goes out by PATCH; each row of the
+  /// reply goes to vz (vG for batch rows, kept in j), and the rows kept (F) are the call's result,
+  /// one affected row each.
+  /// </summary>
+  internal class FKn : FHI, IO, Om {
+    /// <summary>The result rows of a batch.</summary>
+    public wUz<FPF> j = new wUz<FPF>();
+
     public virtual void vG(FPF r){}
     public virtual void vR(gz b){}
     public virtual void vT(){}
     public virtual void vz(FPF r){}
-    public dynamic vQ(params object[] a) { return null; }
-    public dynamic F(params object[] a) { return null; }
-    public dynamic ciz;
-    public dynamic W;
-    public dynamic Q;
-    public dynamic c;
-    public dynamic D;
-    public dynamic j;
-    public dynamic B;
+
+    public virtual void ez(FaC context) {
+      FHn call = this;
+      vs(context);
+      Q = "PATCH";
+      c = "/json/";
+      if (call.V.GetUpdate() != null && call.V.GetUpdate().GetSelect() != null) {
+        vR(B.ev().J(new SqlTable(call.V.GetUpdate().GetSelect().GetTableName())));
+      } else {
+        vT();
+      }
+      if (D != null) {
+        W.Yj(call.r);
+        W.Y(c);
+        W.q(Q);
+        N(D, O, this, W);
+      }
+      FQx.M(ciw, call.F.jB());
+      FQx.t(ciw, call.F);
+    }
+
+    public void fv(FPF row) {
+      vz(row);
+    }
   }
 }

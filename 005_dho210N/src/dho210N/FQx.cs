@@ -7,6 +7,10 @@ namespace dho210N {
     public static void M(FaC context, int count) {
       context.Qs("affectedrows", count);
     }
-    public static dynamic t(params object[] a) { return null; }
+    /// <summary>Outputs the rows a handler kept, each as a row of the call's result.</summary>
+    public static void t(FaC context, System.Collections.Generic.IEnumerable<FPF> rows) {
+      foreach (FPF row in rows)
+        context.PushItem(row);
+    }
   }
 }

@@ -21,7 +21,19 @@ namespace dho210N {
     public FPF Bc(){ return GetOutputItem(); }
     public void BK(){ PushItem(); }
     public void Qd(object operation, FPF input){ Call(operation, input); }
-    public dynamic Ql(params object[] a) { return null; }
+    /// <summary>Runs an operation with the given input item (LtF runs the plain request operation LwL so).</summary>
+    public void Ql(object operation, FPF input){ Call(operation, input); }
+
+    /// <summary>
+    /// The operation a script names ("MELMETRO.HUBSPOTADOOPS.SELECT"): a new handler of the type
+    /// the part's operation table (HubSpotMappings.Operations) gives the name; null when it gives none.
+    /// </summary>
+    public override object ResolveOperation(string name) {
+      foreach (KeyValuePair<string, Type> entry in HubSpotMappings.Operations)
+        if (string.Equals(entry.Key, name, StringComparison.OrdinalIgnoreCase))
+          return Activator.CreateInstance(entry.Value, true);
+      return base.ResolveOperation(name);
+    }
 
     /// <summary>
     /// The handlers of this part are operations (IO) that take the context. A request handler
@@ -51,7 +63,12 @@ namespace dho210N {
     public void yG(object executor, FPF settings, Om listener) {
       JToken json;
       bool found;
-      foreach (JToken row in Send(executor, settings, out json, out found)) {
+      List<JToken> rows = Send(executor, settings, out json, out found);
+      // A reply without the rows' path (a created record where the kind names its listing's
+      // path) is itself the row.
+      if (!found && json is JObject && ((JObject)json).Count > 0)
+        rows.Add(json);
+      foreach (JToken row in rows) {
         FPF item = new FPF();
         Flatten(item, "", row);
         FPF output = GetOutputItem();

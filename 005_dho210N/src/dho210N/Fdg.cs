@@ -1,7 +1,3 @@
-using System;
-
-namespace dho210N {
-  /// <summary>Written from its callers in this part, which use only the type itself.</summary>
-  internal class Fdg : Exception {
-  }
-}
+// Fdg is the statement's column list by the name FHI.w checks it under: joined to the engine's
+// SqlCollection<SqlColumn> by an alias.
+global using Fdg = EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn>;

@@ -1,8 +1,11 @@
 using System;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  /// <summary>The clock of the handlers.</summary>
   internal class Fdw {
-    public static dynamic L(params object[] a) { return null; }
+    /// <summary>The time now, in milliseconds since 1970 (UTC).</summary>
+    public static long L() {
+      return (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
+    }
   }
 }

@@ -226,7 +226,13 @@ namespace dho210N {
     /// condition picks another, which Fzx lists the ids at (one address per kind: GET lists,
     /// POST creates); pq, pv and qR are the record addresses that
     /// LtL updates contacts, companies and deals at, Delete the one HubSpotDeleteOperationResultHandler
-    /// deletes companies at, ContactsByVid the batch read of contacts by vid (Fzg: WHERE VID = x).
+    /// deletes companies at, ContactsByVid the batch read of contacts by vid (Fzg: WHERE VID = x), FormByGuid
+    /// the form read by its guid (Fzg: WHERE GUID = x), FormsDeleteForm the form deleted by its guid;
+    /// the delete handler deletes one product or line item at CRMObjectGetSingle /
+    /// CRMLineItemGetSingle and several at once at CRMBatchArchive / CRMLineItemBatchArchive;
+    /// mw, mt and qw are the listings the connection test (LtF) reads one row of (contacts,
+    /// events, settings); ContactListsById the lists read by id (Fzg: WHERE ListId = x / IN), ListDelete the
+    /// list the delete handler deletes.
     /// </summary>
     private static readonly System.Collections.Generic.Dictionary<iu, Operation> Named = new System.Collections.Generic.Dictionary<iu, Operation> {
       { iu.Contact, Operation.SelectContactProperties }, { iu.Company, Operation.SelectCompanyProperties },
@@ -235,6 +241,11 @@ namespace dho210N {
       { iu.Deals, Operation.InsertDeals }, { iu.Tickets, Operation.InsertTickets },
       { iu.pq, Operation.UpdateContacts }, { iu.pv, Operation.UpdateCompanies }, { iu.qR, Operation.UpdateDeals },
       { iu.Delete, Operation.DeleteCompanies }, { iu.ContactsByVid, Operation.SelectContactsByVids },
+      { iu.FormByGuid, Operation.SelectFormById }, { iu.FormsDeleteForm, Operation.DeleteForms },
+      { iu.CRMObjectGetSingle, Operation.DeleteProducts }, { iu.CRMBatchArchive, Operation.DeleteProductsBatch },
+      { iu.CRMLineItemGetSingle, Operation.DeleteLineItems }, { iu.CRMLineItemBatchArchive, Operation.DeleteLineItemsBatch },
+      { iu.mw, Operation.SelectContacts }, { iu.mt, Operation.SelectEvents }, { iu.qw, Operation.SelectSettings },
+      { iu.ContactListsById, Operation.SelectContactListsByIds }, { iu.ListDelete, Operation.DeleteContactLists },
     };
 
     private static Operation OperationOf(iu kind) {

@@ -1,10 +1,33 @@
 using System;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  /// <summary>
+  /// Request helpers of the two-phase reader (Fzx). E is the form-submission mode that
+  /// HubSpotSelect.SetFormSubmissionMode gives its requests, for the handlers' settings item and
+  /// data connection. The other members are compile-only (plain, no behaviour yet): A maps the
+  /// history rows, w the query evaluator's checks (Fzb).
+  /// </summary>
   internal class Fzz {
+    /// <summary>
+    /// The formSubmissionMode parameter of a record read: for contacts "none" unless the query
+    /// needs the whole records (a wildcard, FormSubmissionsAggregate), else the connection's
+    /// FormSubmissionMode ("newest" when unset); for ContactFormSubmissions the connection's
+    /// mode ("all" when unset).
+    /// </summary>
+    public static void E(string table, CC connection, FPF request, bool includeFormSubmissions) {
+      string mode;
+      if (ax.fc(table, "Contacts") || ax.fc(table, "ContactsInList")) {
+        mode = includeFormSubmissions ? ax.fJ(connection.GetConnectionProperty("FormSubmissionMode"), "newest") : "none";
+      } else if (ax.fc(table, "ContactFormSubmissions")) {
+        mode = ax.fJ(connection.GetConnectionProperty("FormSubmissionMode"), "all");
+      } else {
+        return;
+      }
+      request.jB("paramnames#", "formSubmissionMode");
+      request.jB("paramvalues#", mode);
+    }
+
     public static dynamic w(params object[] a) { return null; }
-    public static dynamic E(params object[] a) { return null; }
     public static dynamic A(params object[] a) { return null; }
   }
 }

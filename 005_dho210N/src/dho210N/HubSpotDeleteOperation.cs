@@ -1,7 +1,5 @@
-using System;
-
 namespace dho210N {
-  /// <summary>Written from its callers in this part, which use only the type itself.</summary>
-  internal class HubSpotDeleteOperation {
+  /// <summary>The DELETE operation (registered in HubSpotMappings as MELMETRO.HUBSPOTADOOPS.DELETE): the handler HubSpotDeleteOperationResultHandler under the name the operation table gives it.</summary>
+  internal class HubSpotDeleteOperation : HubSpotDeleteOperationResultHandler {
   }
 }

@@ -1,7 +1,5 @@
-using System;
-
 namespace dho210N {
-  /// <summary>Written from its callers in this part, which use only the type itself.</summary>
-  internal class HubSpotListColumnsOperation {
+  /// <summary>The column lister (registered in HubSpotMappings as MELMETRO.HUBSPOTADOOPS.LISTCOLUMNS): the handler FzH under the name the operation table gives it.</summary>
+  internal class HubSpotListColumnsOperation : FzH {
   }
 }

@@ -1,7 +1,5 @@
-using System;
-
 namespace dho210N {
-  /// <summary>Written from its callers in this part, which use only the type itself.</summary>
-  internal class HubSpotListTablesOperation {
+  /// <summary>The table lister (registered in HubSpotMappings as MELMETRO.HUBSPOTADOOPS.LISTTABLES): the handler FzE under the name the operation table gives it.</summary>
+  internal class HubSpotListTablesOperation : FzE {
   }
 }

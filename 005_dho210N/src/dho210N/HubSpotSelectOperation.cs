@@ -1,18 +1,77 @@
 using System;
+using EvdeFen.Sql;
 
 namespace dho210N {
   /// <summary>
-  /// The SELECT operation (registered as MELMETRO.HUBSPOTADOOPS.SELECT): reads the input's
-  /// "tablename" through the two-phase reader Fzx (ids page by page, then the records by id),
-  /// resuming from the input's "rows@next" when an earlier call stopped after a page.
+  /// The SELECT operation (registered as MELMETRO.HUBSPOTADOOPS.SELECT). Contacts, Companies,
+  /// Deals and Tickets are read by the two-phase reader Fzx (ids page by page, then the records
+  /// by id), resuming from the input's "rows@next" when an earlier call stopped after a page.
+  /// The other tables: the criteria builder Fzg gives the address with the WHERE conditions it
+  /// can carry, and HubSpotApiCall reads the rows at the address's row path, page by page while
+  /// the replies say there are more.
   /// </summary>
   internal class HubSpotSelectOperation : IO {
     public void ez(FaC context) {
       string table = context.Bi("tablename");
       FzI.iu kind = FzI.T(table);
-      if (kind == FzI.iu.None)
-        throw LwV.D("Select", "The table " + table + " is not read by this operation.");
-      new Fzx().E(kind, context, new FPF(), table, -1);
+      if (kind != FzI.iu.None) {
+        new Fzx().E(kind, context, new FPF(), table, -1);
+        return;
+      }
+      CC connection = (CC)context.BW("connection");
+      SqlQueryStatement select = ((SqlParser)context.BW("query")).GetSelect();
+      my columns = gg.p(context, table);
+      Fzg builder = new Fzg();
+      builder.S(columns);
+      builder.X(connection.xR("ShowListMemberships", true));
+      builder.k(select);
+      FzI.iu endpoint = builder.E();
+      string url = builder.H();
+      if (string.IsNullOrEmpty(url) || url == "?")
+        throw LwV.D("Select", "The table {0} is not read by this operation.", table);
+
+      string repeat = FzI.q(endpoint);
+      FPF settings = new FPF();
+      settings.jB("url", url);
+      settings.jB("repeatelement", repeat);
+      foreach (ColumnInfo column in columns.I()) {
+        string path = column.GetExtraInfo("other:relativexpath");
+        if (!ax.LZ(path)) {
+          settings.jB("staticxpaths#", repeat.TrimEnd('/') + "/" + path.TrimStart('/'));
+          settings.jB("staticnames#", column.GetColumnName());
+        }
+      }
+      int limit = builder.J() ? select.GetLimit() : -1;
+      string countName = FzI.g(endpoint);
+      int pageSize = FzI.k(endpoint);
+      if (!ax.LZ(countName) && pageSize > 0) {
+        settings.jB("paramnames#", countName);
+        settings.jB("paramvalues#", (limit > 0 && limit < pageSize ? limit : pageSize).ToString());
+      }
+      string offsetName = FzI.w(endpoint);
+      string offset = null;
+      CommandProperties properties = new CommandProperties(context, settings, () => offset = settings.BR("childpagingrow"));
+      string asked = null;
+      while (true) {
+        offset = null;
+        new HubSpotApiCall().ExecuteRequest(properties);
+        if (ax.LZ(offset) || ax.LZ(offsetName) || offset == asked || (limit >= 0 && properties.Pushed >= limit))
+          return;
+        asked = offset;
+        SetParameter(settings, offsetName, offset);
+      }
+    }
+
+    /// <summary>Sets a request parameter, replacing the value it has.</summary>
+    private static void SetParameter(FPF settings, string name, string value) {
+      for (int index = 0; index < settings.BG("paramnames"); index++) {
+        if (settings.jo("paramnames", index) == name) {
+          settings.ee("paramvalues", value, index);
+          return;
+        }
+      }
+      settings.jB("paramnames#", name);
+      settings.jB("paramvalues#", value);
     }
   }
 }

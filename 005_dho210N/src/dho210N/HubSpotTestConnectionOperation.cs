@@ -1,7 +1,5 @@
-using System;
-
 namespace dho210N {
-  /// <summary>Written from its callers in this part, which use only the type itself.</summary>
-  internal class HubSpotTestConnectionOperation {
+  /// <summary>The connection test (registered in HubSpotMappings as MELMETRO.HUBSPOTADOOPS.TESTCONNECTION): the handler LtF under the name the operation table gives it.</summary>
+  internal class HubSpotTestConnectionOperation : LtF {
   }
 }

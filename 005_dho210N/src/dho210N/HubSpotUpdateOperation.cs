@@ -1,7 +1,5 @@
-using System;
-
 namespace dho210N {
-  /// <summary>Written from its callers in this part, which use only the type itself.</summary>
-  internal class HubSpotUpdateOperation {
+  /// <summary>The UPDATE operation (registered in HubSpotMappings as MELMETRO.HUBSPOTADOOPS.UPDATE): the handler LtL under the name the operation table gives it.</summary>
+  internal class HubSpotUpdateOperation : LtL {
   }
 }

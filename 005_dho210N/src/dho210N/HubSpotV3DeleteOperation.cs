@@ -1,7 +1,5 @@
-using System;
-
 namespace dho210N {
-  /// <summary>Written from its callers in this part, which use only the type itself.</summary>
-  internal class HubSpotV3DeleteOperation {
+  /// <summary>The CRM v3 DELETE operation (registered in HubSpotMappings as MELMETRO.HUBSPOTV3ADOOPS.DELETE): the handler HubSpotTableIterator under the name the operation table gives it.</summary>
+  internal class HubSpotV3DeleteOperation : HubSpotTableIterator {
   }
 }

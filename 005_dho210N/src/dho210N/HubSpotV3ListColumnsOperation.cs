@@ -1,7 +1,5 @@
-using System;
-
 namespace dho210N {
-  /// <summary>Written from its callers in this part, which use only the type itself.</summary>
-  internal class HubSpotV3ListColumnsOperation {
+  /// <summary>The CRM v3 column lister (registered in HubSpotMappings as MELMETRO.HUBSPOTV3ADOOPS.LISTCOLUMNS): the handler LtK under the name the operation table gives it.</summary>
+  internal class HubSpotV3ListColumnsOperation : LtK {
   }
 }

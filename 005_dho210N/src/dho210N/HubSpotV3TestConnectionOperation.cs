@@ -1,7 +1,5 @@
-using System;
-
 namespace dho210N {
-  /// <summary>Written from its callers in this part, which use only the type itself.</summary>
-  internal class HubSpotV3TestConnectionOperation {
+  /// <summary>The CRM v3 connection test (registered in HubSpotMappings as MELMETRO.HUBSPOTV3ADOOPS.TESTCONNECTION): the handler Lwt under the name the operation table gives it.</summary>
+  internal class HubSpotV3TestConnectionOperation : Lwt {
   }
 }

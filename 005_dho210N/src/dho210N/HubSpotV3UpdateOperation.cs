@@ -1,7 +1,5 @@
-using System;
-
 namespace dho210N {
-  /// <summary>Written from its callers in this part, which use only the type itself.</summary>
-  internal class HubSpotV3UpdateOperation {
+  /// <summary>The CRM v3 UPDATE operation (registered in HubSpotMappings as MELMETRO.HUBSPOTV3ADOOPS.UPDATE): the handler Lww under the name the operation table gives it.</summary>
+  internal class HubSpotV3UpdateOperation : Lww {
   }
 }

@@ -1,12 +1,7 @@
-using EvdeFen.Script;
-using EvdeFen.Sql;
-using System.Collections.Generic;
-using System.Collections;
-using System.Text;
-using System;
-
 namespace dho210N {
-  /// <summary>Marks the classes of this part that take this role; written from its implementers, which call nothing on it.</summary>
+  /// <summary>Takes the headers and the body of the replies a RestRequest gets.</summary>
   internal interface IContentListener {
+    void PushHeader(string name, string value);
+    void PushStreamContent(int type, long totalSize, int bufferSize, byte[] buffer);
   }
 }

@@ -1,12 +1,6 @@
-using EvdeFen.Script;
-using EvdeFen.Sql;
-using System.Collections.Generic;
-using System.Collections;
-using System.Text;
-using System;
-
 namespace dho210N {
-  /// <summary>Marks the classes of this part that take this role; written from its implementers, which call nothing on it.</summary>
+  /// <summary>Hears the status of the replies a RestRequest gets.</summary>
   internal interface IHttpListener {
+    void StatusReceived(int statusCode, string description);
   }
 }

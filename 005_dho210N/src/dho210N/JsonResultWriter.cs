@@ -1,31 +1,184 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using EvdeFen.Sql;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  /// <summary>
+  /// Turns a JSON reply into rows. Each element at a repeat path ("/json/results") is a row: its
+  /// values under their paths ("engagement.id"), then the schema's paths below the repeat path
+  /// give values under their names, the aggregate schema's paths the JSON text of what they hold. The schema's other paths ("/json/offset",
+  /// "/json/hasMore") are read once per reply as schema values. Rows go to the command's context.
+  /// Sink mode (the members below marked compile-only) is not written.
+  /// </summary>
   internal class JsonResultWriter {
-    public JsonResultWriter(params object[] a){} public JsonResultWriter(){}
-    public static dynamic UserDefinedMode;
-    public dynamic GetPendingRowCount(params object[] a) { return null; }
-    public dynamic GetSchemaValues(params object[] a) { return null; }
-    public dynamic EndElement(params object[] a) { return null; }
-    public dynamic SetPushSingleAttrValue(params object[] a) { return null; }
-    public dynamic SetHasSchema(params object[] a) { return null; }
-    public dynamic SetResetColumns(params object[] a) { return null; }
-    public dynamic SetSupportChildPaging(params object[] a) { return null; }
-    public dynamic SetAggregateSchema(params object[] a) { return null; }
-    public dynamic SetAggregateFormat(params object[] a) { return null; }
-    public dynamic SetReplicationMode(params object[] a) { return null; }
-    public dynamic SetSubRepeatPath(params object[] a) { return null; }
-    public dynamic SetIsSubRepeatUseOther(params object[] a) { return null; }
-    public dynamic SetPushRepeatElement(params object[] a) { return null; }
-    public dynamic SetSchema(params object[] a) { return null; }
-    public dynamic Close(params object[] a) { return null; }
-    public dynamic SetContentType(params object[] a) { return null; }
-    public dynamic SetJsonContent(params object[] a) { return null; }
+    public const int UserDefinedMode = 1;
+
+    /// <summary>The values of the schema's paths outside the rows, by name.</summary>
+    internal sealed class SchemaValues : HashMap<string, ArrayList<string>> {
+      public bool Contains(string name) { return ContainsKey(name); }
+    }
+
+    private readonly CommandProperties properties;
+    private XPathSchema schema = new XPathSchema();
+    private XPathSchema aggregateSchema = new XPathSchema();
+    private ArrayList<string> repeatElements = new ArrayList<string>();
+    private SchemaValues schemaValues = new SchemaValues();
+    private List<FPF> pending = new List<FPF>();
+    private bool closed;
+    private string contentType;
+
+    public JsonResultWriter(CommandProperties properties) {
+      this.properties = properties;
+    }
+
+    public void SetSchema(XPathSchema schema, ArrayList<string> repeatElements, bool unused) {
+      this.schema = schema;
+      this.repeatElements = repeatElements;
+    }
+
+    public void SetAggregateSchema(XPathSchema schema) { aggregateSchema = schema; }
+    public void SetContentType(string value) { contentType = value; }
+    public void SetPushSingleAttrValue(bool value) { }
+    public void SetHasSchema(bool value) { }
+    public void SetResetColumns(bool value) { }
+    public void SetSupportChildPaging(bool value) { }
+    public void SetAggregateFormat(string value) { }
+    public void SetReplicationMode(int mode) { }
+    public void SetSubRepeatPath(ArrayList<string> paths) { }
+    public void SetIsSubRepeatUseOther(bool value) { }
+    public void SetPushRepeatElement(bool value, string name) { }
+
+    /// <summary>The rows read and not yet handed on.</summary>
+    public int GetPendingRowCount() { return pending.Count; }
+
+    public SchemaValues GetSchemaValues() { return schemaValues; }
+
+    /// <summary>Drops what was read: nothing more goes out.</summary>
+    public void Close() {
+      closed = true;
+      pending.Clear();
+    }
+
+    /// <summary>
+    /// Takes the reply so far; once it is whole JSON, reads its rows and schema values and hands
+    /// the rows on. Content that is not JSON yet (a part of the reply) waits for the rest.
+    /// </summary>
+    public void SetJsonContent(string content) {
+      if (closed || string.IsNullOrWhiteSpace(content))
+        return;
+      JToken root;
+      try {
+        root = JToken.Parse(content);
+      } catch (JsonReaderException) {
+        return;
+      }
+      schemaValues = new SchemaValues();
+      properties.Values = schemaValues;
+      foreach (KeyValuePair<string, string> entry in schema.Entries) {
+        if (repeatElements.Any(r => Under(entry.Key, r) != null))
+          continue;
+        foreach (JToken found in At(root, entry.Key)) {
+          if (found is JValue && ((JValue)found).Value != null) {
+            if (!schemaValues.ContainsKey(entry.Value))
+              schemaValues.Put(entry.Value, new ArrayList<string>());
+            schemaValues.Get(entry.Value).Add(Text(found));
+          }
+        }
+      }
+      foreach (string repeat in repeatElements) {
+        foreach (JToken found in At(root, repeat)) {
+          if (found is JArray) {
+            foreach (JToken element in (JArray)found)
+              pending.Add(Row(element, repeat));
+          } else if (found is JObject) {
+            pending.Add(Row(found, repeat));
+          }
+        }
+      }
+      foreach (FPF row in pending)
+        properties.Push(row);
+      pending.Clear();
+    }
+
+    private FPF Row(JToken element, string repeat) {
+      FPF row = new FPF();
+      Flatten(row, "", element);
+      foreach (KeyValuePair<string, string> entry in schema.Entries) {
+        string relative = Under(entry.Key, repeat);
+        if (relative == null)
+          continue;
+        JToken value = At(element, relative).FirstOrDefault();
+        if (value != null)
+          row.SetAttr(entry.Value, Text(value));
+      }
+      foreach (KeyValuePair<string, string> entry in aggregateSchema.Entries) {
+        string relative = Under(entry.Key, repeat);
+        JToken value = relative == null ? null : At(element, relative).FirstOrDefault();
+        if (value != null)
+          row.SetAttr(entry.Value, value.ToString(Formatting.None));
+      }
+      return row;
+    }
+
+    /// <summary>The part of a path below a repeat path ("/json/results/a/b" under "/json/results/" is "a/b"); null when it is not below it.</summary>
+    private static string Under(string path, string repeat) {
+      string prefix = repeat.TrimEnd('/') + "/";
+      return path.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) && path.Length > prefix.Length ? path.Substring(prefix.Length) : null;
+    }
+
+    /// <summary>What a path ("/json/a/b", or "a/b" from a row) reaches; the members of an array on the way are each followed.</summary>
+    private static IEnumerable<JToken> At(JToken root, string path) {
+      List<JToken> current = new List<JToken> { root };
+      foreach (string step in path.Split('/')) {
+        if (step.Length == 0 || step == "json")
+          continue;
+        List<JToken> next = new List<JToken>();
+        foreach (JToken token in current) {
+          if (token is JObject && ((JObject)token)[step] != null)
+            next.Add(((JObject)token)[step]);
+          else if (token is JArray)
+            foreach (JToken element in (JArray)token)
+              if (element is JObject && ((JObject)element)[step] != null)
+                next.Add(((JObject)element)[step]);
+        }
+        current = next;
+      }
+      return current;
+    }
+
+    private static string Text(JToken token) {
+      if (token is JValue) {
+        JValue value = (JValue)token;
+        if (value.Value == null)
+          return null;
+        if (value.Type == JTokenType.Boolean)
+          return (bool)value ? "true" : "false";
+        return Convert.ToString(value.Value, System.Globalization.CultureInfo.InvariantCulture);
+      }
+      return token.ToString(Formatting.None);
+    }
+
+    private static void Flatten(FPF row, string prefix, JToken token) {
+      if (token is JObject) {
+        foreach (JProperty p in ((JObject)token).Properties())
+          Flatten(row, prefix.Length == 0 ? p.Name : prefix + "." + p.Name, p.Value);
+      } else if (token is JArray) {
+        if (prefix.Length > 0)
+          row.SetAttr(prefix, token.ToString(Formatting.None));
+      } else if (prefix.Length > 0) {
+        row.SetAttr(prefix, Text(token));
+      }
+    }
+
+    // Sink mode (PropertyJsonWriter with setusesink): compile-only, the streaming element events are not written.
+    public void EndElement(string name) { }
     public dynamic currentPath;
     public dynamic currentText;
     public dynamic currentRow;
-    public dynamic inRepeatElement;
+    public bool inRepeatElement;
     public dynamic columnIndexes;
   }
 }

@@ -15,7 +15,7 @@ string url;
 if(ax.US(after,N(false),true)){
 url=w(after,pageSize,archived);
 }else if(!(usePost)){
-endpoint=table.GetExtraInfo("selectEndpointGET");
+endpoint=table.GetExtraInfo("other:selectEndpointGet");
 if(!(ax.LZ(pathSuffix))){
 endpoint=endpoint+"/"+pathSuffix;
 }
@@ -23,19 +23,19 @@ endpoint=endpoint+"/"+pathSuffix;
 // endpoint template from the statement values.
 url=baseUrl+BuildListUrl(endpoint,table,pageSize,after,archived,statement,columns);
 }else{
-endpoint=table.GetExtraInfo("selectEndpointPOST");
+endpoint=table.GetExtraInfo("other:selectEndpointPost");
 url=baseUrl+FHR.b(values,new string[] { endpoint },true,false);
 }
 return url;
 }
 public static string t(TableInfo table, wQJ<string,FHK> values, bool legacyApi){
-string endpoint=table.GetExtraInfo("updateEndpoint");
+string endpoint=table.GetExtraInfo("other:updateEndpoint");
 string url;
 url=N(legacyApi)+FHR.r(values,new string[] { endpoint },true,false,false,true);
 return url;
 }
 public static string E(TableInfo table, wQJ<string,FHK> values, string operation, bool legacyApi, bool keepObjectTypes){
-string endpoint=table.GetExtraInfo(operation.ToLower()+"Endpoint");
+string endpoint=table.GetExtraInfo("other:"+operation.ToLower()+"Endpoint");
 string url;
 // Association tables take their endpoint from placeholders instead of value substitution, so the
 // URL is the template with object types filled in.

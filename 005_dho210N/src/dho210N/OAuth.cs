@@ -1,8 +1,11 @@
 using System;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  /// <summary>The Authorization header of an OAuth request.</summary>
   internal class OAuth {
-    public static dynamic GenerateAuthorization(params object[] a) { return null; }
+    /// <summary>An OAuth 2.0 request carries the access token as a bearer token; null when there is none.</summary>
+    public static string GenerateAuthorization(OAuthSettings settings, string method, string url) {
+      return settings == null || string.IsNullOrEmpty(settings.AccessToken) ? null : "Bearer " + settings.AccessToken;
+    }
   }
 }

@@ -1,9 +1,20 @@
 using System;
+using EvdeFen.Sql;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  /// <summary>The OAuth settings of a request: the connection's access token and the OAuth version.</summary>
   internal class OAuthSettings {
-    public static dynamic Create(params object[] a) { return null; }
-    public dynamic SetVersion(params object[] a) { return null; }
+    internal string AccessToken;
+    internal string Version;
+
+    public static OAuthSettings Create(IDataConnection connection) {
+      OAuthSettings settings = new OAuthSettings();
+      settings.AccessToken = connection.GetConnectionProperty("OAuthAccessToken");
+      return settings;
+    }
+
+    public void SetVersion(string version) {
+      Version = version;
+    }
   }
 }

@@ -1,9 +1,8 @@
 using System;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part.</summary>
+  /// <summary>A request the service refused or that could not be sent; the message is the service's.</summary>
   internal class RequestException : Exception {
-    public RequestException(params object[] a){}
-    public RequestException(){}
+    public RequestException(string message) : base(message) {}
   }
 }

@@ -1,9 +1,16 @@
-using System;
-
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  /// <summary>A value put into an address template: the name it is found under (v), its value, the column's name and extra text.</summary>
   internal class ay {
-    public ay(params object[] a){} public ay(){}
-    public dynamic v;
+    public string v;
+    public string Value;
+    public string ColumnName;
+    public string Extra;
+
+    public ay(string name, string value, string columnName, string extra) {
+      v = name;
+      Value = value;
+      ColumnName = columnName;
+      Extra = extra;
+    }
   }
 }

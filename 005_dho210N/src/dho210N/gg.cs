@@ -9,7 +9,7 @@ using EvdeFen.Sql;
 namespace dho210N {
   /// <summary>
   /// The handlers' metadata and value helpers: the columns of a table, as the column handler
-  /// (FzH) describes them through the connection (X, p, w, S), the values of the statement's
+  /// (FzH) describes them through the connection, else as its table script lists them (X, p, w, S), the values of the statement's
   /// expressions (t, o) and the JSON form of a value (YA, C). The members still marked dynamic are
   /// compile-only (plain, no behaviour yet).
   /// </summary>
@@ -36,6 +36,17 @@ namespace dho210N {
       FPF input = new FPF();
       input.jB("tablename", table);
       context.Qd(new FzH(), input);
+      List<ColumnInfo> columns = Columns(connection, table, rows);
+      if (columns.Count == 0)
+        columns.AddRange(ScriptColumns(connection, table));
+      my result = new my(columns);
+      lock (tables)
+        tables[table] = result;
+      return result;
+    }
+
+    /// <summary>One column per row a column handler pushes (ColumnName, DataTypeName, IsReadOnly, IsKey, Description, "other:*").</summary>
+    private static List<ColumnInfo> Columns(CC connection, string table, List<ScriptItem> rows) {
       List<ColumnInfo> columns = new List<ColumnInfo>();
       foreach (ScriptItem row in rows) {
         List<string> extras = new List<string>();
@@ -51,10 +62,71 @@ namespace dho210N {
         columns.Add(new ColumnInfo(columns.Count, connection.GetCatalogName(), connection.GetSchemaName(), table, row.GetAttr("ColumnName"), type, type, size, 0, 0,
           false, false, false, true, row.GetAttr("IsReadOnly").fM(false), row.GetAttr("IsKey").fM(false), false, row.GetAttr("Description"), null, extras));
       }
-      my result = new my(columns);
-      lock (tables)
-        tables[table] = result;
-      return result;
+      return columns;
+    }
+
+    /// <summary>
+    /// The record of a table of the connection's CRM v3 tables (the v3 table lister's, with its
+    /// endpoints and kind as extra information); throws when there is none.
+    /// </summary>
+    public static TableInfo L(IDataConnection connection, string catalog, string schema, string table, bool unused1, bool unused2) {
+      CC source = (CC)connection;
+      TableInfo found = source.D(source.GetCatalogName(), source.GetSchemaName(), null, false).b(table);
+      if (found == null)
+        throw LwV.D("500", "The table {0} was not found.", table);
+      return found;
+    }
+
+    /// <summary>The columns of a CRM v3 table, as the v3 column handler (LtK) gives them: the shared columns, then the object's properties.</summary>
+    public static my k(IDataConnection connection, string catalog, string schema, string table) {
+      CC source = (CC)connection;
+      FaC context = new FaC();
+      context.Qs("connection", source);
+      List<ScriptItem> rows = new List<ScriptItem>();
+      context.SetSink(rows.Add);
+      FPF input = new FPF();
+      input.jB("tablename", table);
+      context.Qd(new LtK(), input);
+      return new my(Columns(source, table, rows));
+    }
+
+    /// <summary>
+    /// The columns of a table the column handler does not describe, from the info block of its
+    /// table script (table.rsd in the Location folder, else beside the assembly): name, xs:type,
+    /// key, readonly, desc and the "other:*" values as extra information. None when it has no script.
+    /// </summary>
+    private static List<ColumnInfo> ScriptColumns(CC connection, string table) {
+      List<ColumnInfo> columns = new List<ColumnInfo>();
+      string file = ScriptFile(connection, table);
+      if (file == null)
+        return columns;
+      foreach (ScriptInfoField field in ScriptDocument.Parse(table, System.IO.File.ReadAllText(file)).Info.Attrs) {
+        List<string> extras = new List<string>();
+        foreach (string name in field.Names) {
+          if (name.StartsWith("other:", StringComparison.OrdinalIgnoreCase)) {
+            extras.Add(name);
+            extras.Add(field.Get(name));
+          }
+        }
+        int type = TypeOf(field.Get("xs:type"));
+        columns.Add(new ColumnInfo(columns.Count, connection.GetCatalogName(), connection.GetSchemaName(), table, field.Name, type, type, 0, 0, 0,
+          false, false, false, true, field.Get("readonly").fM(false), field.Get("key").fM(false), false, field.Description, null, extras));
+      }
+      return columns;
+    }
+
+    /// <summary>The table script of a table: table.rsd in the Location folder, else beside the assembly; null when there is none.</summary>
+    internal static string ScriptFile(CC connection, string table) {
+      if (string.IsNullOrEmpty(table) || table.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) >= 0)
+        return null;
+      string folder = connection.GetConnectionProperty("Location");
+      if (!string.IsNullOrEmpty(folder)) {
+        string local = System.IO.Path.Combine(Environment.ExpandEnvironmentVariables(folder), table + ".rsd");
+        if (System.IO.File.Exists(local))
+          return local;
+      }
+      string shipped = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(new Uri(typeof(gg).Assembly.CodeBase).LocalPath), table + ".rsd");
+      return System.IO.File.Exists(shipped) ? shipped : null;
     }
 
     /// <summary>The columns of a table on the context's connection.</summary>
@@ -84,9 +156,15 @@ namespace dho210N {
       }
     }
 
-    /// <summary>The table record of a table on the context's connection.</summary>
+    /// <summary>The table record of a table on the context's connection (for the CRM v3 schema, the v3 table lister's).</summary>
     public static TableInfo D(FaC context, string table, bool unused) {
       CC connection = (CC)context.BW("connection");
+      // The CRM v3 tables have their record of the v3 table lister (endpoints, kind, object type).
+      if (string.Equals(connection.GetSchemaName(), "HubSpotV3", StringComparison.OrdinalIgnoreCase)) {
+        TableInfo v3 = connection.D(connection.GetCatalogName(), connection.GetSchemaName(), null, false).b(table);
+        if (v3 != null)
+          return v3;
+      }
       return new TableInfo(connection.GetCatalogName(), connection.GetSchemaName(), table);
     }
 
@@ -139,6 +217,46 @@ namespace dho210N {
       return true;
     }
 
+    /// <summary>Whether an operator list ("=, !=, >, <, >=, <=") holds the comparison.</summary>
+    public static bool Yh(string operators, ComparisonType op) {
+      string symbol;
+      switch (op) {
+        case ComparisonType.EQUAL: symbol = "="; break;
+        case ComparisonType.NOT_EQUAL: symbol = "!="; break;
+        case ComparisonType.BIGGER: symbol = ">"; break;
+        case ComparisonType.SMALLER: symbol = "<"; break;
+        case ComparisonType.BIGGER_EQUAL: symbol = ">="; break;
+        case ComparisonType.SMALLER_EQUAL: symbol = "<="; break;
+        default: return false;
+      }
+      foreach (string listed in (operators ?? "").Split(','))
+        if (listed.Trim() == symbol)
+          return true;
+      return false;
+    }
+
+    /// <summary>
+    /// The address templates ("/objects/contacts/{Id}") with each "{name}" replaced by the value
+    /// of that name (or of that column), escaped for an address; the templates are joined with ",".
+    /// </summary>
+    public static string q(wUz<ay> values, string[] templates, bool unused1, bool unused2) {
+      List<string> filled = new List<string>();
+      foreach (string template in templates) {
+        string text = template ?? "";
+        foreach (ay value in values) {
+          foreach (string name in new[] { value.v, value.ColumnName }) {
+            if (string.IsNullOrEmpty(name))
+              continue;
+            int at = text.IndexOf("{" + name + "}", StringComparison.OrdinalIgnoreCase);
+            if (at >= 0)
+              text = text.Substring(0, at) + Uri.EscapeDataString(value.Value ?? "") + text.Substring(at + name.Length + 2);
+          }
+        }
+        filled.Add(text);
+      }
+      return string.Join(",", filled);
+    }
+
     /// <summary>How a value of that type name is written in JSON: quoted (string kinds) or as it is.</summary>
     public static int YA(string typeName, int defaultKind) {
       switch ((typeName ?? "").ToLowerInvariant()) {
@@ -160,15 +278,11 @@ namespace dho210N {
 
     public static dynamic I(params object[] a) { return null; }
     public static dynamic g(params object[] a) { return null; }
-    public static dynamic Yh(params object[] a) { return null; }
     public static dynamic X(params object[] a) { return null; }
-    public static dynamic q(params object[] a) { return null; }
     public static dynamic M(params object[] a) { return null; }
     public static dynamic O(params object[] a) { return null; }
     public static dynamic XP(params object[] a) { return null; }
-    public static dynamic L(params object[] a) { return null; }
     public static dynamic YJ(params object[] a) { return null; }
     public static dynamic Y(params object[] a) { return null; }
-    public static dynamic k(params object[] a) { return null; }
   }
 }

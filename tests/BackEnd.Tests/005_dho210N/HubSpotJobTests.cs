@@ -63,11 +63,17 @@ namespace BackEnd.Tests.dho210N
                 withKey.Close();
                 Assert.Equal(ConnectionState.Closed, withKey.State);
             }
+            // The test reads one contact of the listing; the CRM v3 schema reads one v3 contact.
+            Assert.Contains(_f.Server.Requests, r => r == "GET /contacts/v1/lists/all/contacts/all?&hapikey=" + _f.Server.ApiKey + "&count=1");
             string token = _f.Server.IssueAccessToken();
-            using (var withToken = _f.OpenBehindLicence(_f.ConnectionString("AuthScheme=OAuth;OAuthAccessToken=" + token)))
+            using (var withToken = _f.OpenBehindLicence(_f.ConnectionString("AuthScheme=OAuth;Schema=HubSpotV3;OAuthAccessToken=" + token)))
             {
                 withToken.TestConnection();
-                Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /crm/v3/objects/contacts?limit=1") && !r.Contains("hapikey"));
+                Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /crm/v3/objects/contacts?limit=1&properties=id") && !r.Contains("hapikey"));
+            }
+            using (var unknown = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";TestConnectionService=Prospects"))
+            {
+                Assert.Contains("is not supported", Assert.ThrowsAny<Exception>(() => unknown.TestConnection()).Message);
             }
         }
 
@@ -94,6 +100,13 @@ namespace BackEnd.Tests.dho210N
                 var one = _f.Query(connection, "SELECT email FROM Contacts WHERE VID = @id", "id", ids[3]);
                 Assert.Equal("page4@example.com", Assert.Single(one.Rows.Cast<DataRow>())["email"]);
                 Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /contacts/v1/contact/vids/batch/?vid=" + ids[3] + "&"));
+                // The record is read without its form submissions when the query names no column that needs them.
+                Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /contacts/v1/contact/vid/" + ids[3] + "?") && r.EndsWith("&formSubmissionMode=none"));
+
+                // Whole records (SELECT *) are read with the form submissions, the newest by default.
+                int sent = _f.Server.Requests.Count;
+                Assert.Single(_f.Query(connection, "SELECT * FROM Contacts WHERE VID = @id", "id", ids[3]).Rows);
+                Assert.Contains(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /contacts/v1/contact/vid/" + ids[3] + "?") && r.Contains("&formSubmissionMode=newest"));
             }
         }
 
@@ -154,8 +167,53 @@ namespace BackEnd.Tests.dho210N
                 Assert.Contains(_f.Query(connection, "SELECT * FROM Companies").Rows.Cast<DataRow>(), r => (string)r["CompanyId"] == company && (string)r["Name"] == "Acme");
                 Assert.Contains(_f.Query(connection, "SELECT * FROM Deals").Rows.Cast<DataRow>(), r => (string)r["DealId"] == deal && (string)r["Deal Name"] == "Big deal");
                 Assert.Contains(_f.Query(connection, "SELECT * FROM Tickets").Rows.Cast<DataRow>(), r => (string)r["Id"] == ticket && (string)r["Ticket name"] == "Broken");
-                Assert.Contains(_f.Query(connection, "SELECT * FROM Engagements").Rows.Cast<DataRow>(), r => (string)r["Id"] == engagement && (string)r["body"] == "Called");
-                Assert.Contains(_f.Query(connection, "SELECT name FROM Forms").Rows.Cast<DataRow>(), r => (string)r["name"] == "Signup");
+                // Engagements and Forms have the columns of their table scripts.
+                Assert.Contains(_f.Query(connection, "SELECT * FROM Engagements").Rows.Cast<DataRow>(), r => (string)r["Id"] == engagement && (string)r["Body"] == "Called" && (string)r["Type"] == "NOTE");
+                Assert.Contains(_f.Query(connection, "SELECT Name FROM Forms").Rows.Cast<DataRow>(), r => (string)r["Name"] == "Signup");
+            }
+        }
+
+        [Fact]
+        public void OtherTablesPageWithTheReplysOffsetAndTakeTheKeyIntoTheAddress()
+        {
+            var ids = Enumerable.Range(1, 260).Select(i => _f.Server.Add("engagements", "type", "TASK", "subject", "T" + i)).ToList();
+            string form = _f.Server.Add("forms", "name", "Lookup");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                // Engagements come 250 a page; the next page starts at the offset the reply gives.
+                int sent = _f.Server.Requests.Count;
+                var tasks = _f.Query(connection, "SELECT Id, Subject FROM Engagements WHERE Type = 'TASK'");
+                Assert.Equal(ids, tasks.Rows.Cast<DataRow>().Select(r => (string)r["Id"]).Where(ids.Contains).ToList());
+                Assert.Equal("T260", tasks.Rows.Cast<DataRow>().Single(r => (string)r["Id"] == ids[259])["Subject"]);
+                Assert.Contains(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /engagements/v1/engagements/paged?limit=250&hapikey="));
+                Assert.Contains(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /engagements/v1/engagements/paged?limit=250&offset="));
+
+                sent = _f.Server.Requests.Count;
+                var one = _f.Query(connection, "SELECT Subject FROM Engagements WHERE Id = @id", "id", long.Parse(ids[7]));
+                Assert.Equal("T8", Assert.Single(one.Rows.Cast<DataRow>())["Subject"]);
+                Assert.Equal(new[] { "GET /engagements/v1/engagements/" + ids[7] + "?hapikey=" + _f.Server.ApiKey }, _f.Server.Requests.Skip(sent).ToArray());
+                // A record the service does not have is no row; another refusal is an error with the service's message.
+                Assert.Empty(_f.Query(connection, "SELECT Subject FROM Engagements WHERE Id = 999999").Rows);
+            }
+            using (var wrongKey = _f.OpenBehindLicence(_f.ConnectionString("APIKey=wrong-key")))
+            {
+                Assert.Contains("Authentication credentials not found.", Assert.ThrowsAny<Exception>(() => _f.Query(wrongKey, "SELECT Subject FROM Engagements")).Message);
+            }
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                // Owners take an email as a parameter of the listing.
+                _f.Server.Add("owners", "email", "sam@example.com", "firstName", "Sam");
+                _f.Server.Add("owners", "email", "kim@example.com", "firstName", "Kim");
+                int sent = _f.Server.Requests.Count;
+                var owner = _f.Query(connection, "SELECT FirstName, IsActive FROM Owners WHERE Email = 'kim@example.com'");
+                Assert.Equal("Kim", Assert.Single(owner.Rows.Cast<DataRow>())["FirstName"]);
+                Assert.Equal("true", owner.Rows[0]["IsActive"]);
+                Assert.Equal(new[] { "GET /owners/v2/owners?email=kim%40example.com&hapikey=" + _f.Server.ApiKey }, _f.Server.Requests.Skip(sent).ToArray());
+
+                sent = _f.Server.Requests.Count;
+                var byGuid = _f.Query(connection, "SELECT Name FROM Forms WHERE GUID = @g", "g", form);
+                Assert.Equal("Lookup", Assert.Single(byGuid.Rows.Cast<DataRow>())["Name"]);
+                Assert.Equal(new[] { "GET /forms/v2/forms/" + form + "?hapikey=" + _f.Server.ApiKey }, _f.Server.Requests.Skip(sent).ToArray());
             }
         }
 
@@ -178,12 +236,68 @@ namespace BackEnd.Tests.dho210N
                 Assert.Equal(1, _f.NonQuery(connection, "DELETE FROM Contacts WHERE VID = @id", "id", id));
                 Assert.Null(_f.Server.Get("contacts", id));
 
+                // Several keys with IN: the delete handler runs for each.
                 string t1 = _f.Server.Add("tickets", "subject", "a");
                 string t2 = _f.Server.Add("tickets", "subject", "b");
                 Assert.Equal(2, _f.NonQuery(connection, "DELETE FROM Tickets WHERE Id IN (@a, @b)", "a", long.Parse(t1), "b", long.Parse(t2)));
                 Assert.Null(_f.Server.Get("tickets", t1));
                 Assert.Null(_f.Server.Get("tickets", t2));
-                Assert.Contains(_f.Server.Requests, r => r.StartsWith("POST /crm-objects/v1/objects/tickets/batch-delete"));
+                Assert.Contains(_f.Server.Requests, r => r.StartsWith("DELETE /crm-objects/v1/objects/tickets/" + t2 + "?"));
+
+                // Products take several ids in one key, which go to the batch delete in one call.
+                string p1 = _f.Server.Add("products", "name", "a");
+                string p2 = _f.Server.Add("products", "name", "b");
+                int sent = _f.Server.Requests.Count;
+                Assert.Equal(1, _f.NonQuery(connection, "DELETE FROM Products WHERE Id = @ids", "ids", p1 + "," + p2));
+                Assert.Null(_f.Server.Get("products", p1));
+                Assert.Null(_f.Server.Get("products", p2));
+                Assert.StartsWith("POST /crm-objects/v1/objects/products/batch-delete?", Assert.Single(_f.Server.Requests.Skip(sent)));
+            }
+        }
+
+        [Fact]
+        public void ContactListsTakeTheirKindOrTheirIdsIntoTheAddress()
+        {
+            var ids = Enumerable.Range(1, 8).Select(i => _f.Server.Add("lists", "name", "L" + i, "dynamic", i % 2 == 0 ? "true" : "false")).ToList();
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                // The kind picks the dynamic (or static) lists' address; keys go to the batch read.
+                int sent = _f.Server.Requests.Count;
+                var dynamicLists = _f.Query(connection, "SELECT ListId FROM ContactLists WHERE IsDynamic = @d", "d", true);
+                Assert.Equal(ids.Where((id, i) => i % 2 == 1), dynamicLists.Rows.Cast<DataRow>().Select(r => (string)r["ListId"]).Where(ids.Contains));
+                Assert.All(_f.Server.Requests.Skip(sent), r => Assert.StartsWith("GET /contacts/v1/lists/dynamic?count=100&", r));
+                sent = _f.Server.Requests.Count;
+                var two = _f.Query(connection, "SELECT Name FROM ContactLists WHERE ListId IN (@a, @b)", "a", long.Parse(ids[3]), "b", long.Parse(ids[7]));
+                Assert.Equal(new[] { "L4", "L8" }, two.Rows.Cast<DataRow>().Select(r => (string)r["Name"]));
+                Assert.Equal(new[] { "GET /contacts/v1/lists/batch?listId=" + ids[3] + "&listId=" + ids[7] + "&hapikey=" + _f.Server.ApiKey }, _f.Server.Requests.Skip(sent).ToArray());
+
+                string created = (string)_f.Query(connection, "INSERT INTO ContactLists (Name, IsDynamic) VALUES ('Fair', @d)", "d", false).Rows[0]["ListId"];
+                Assert.Equal("Fair", _f.Server.Get("lists", created)["name"]);
+                Assert.Equal(1, _f.NonQuery(connection, "DELETE FROM ContactLists WHERE ListId = @id", "id", long.Parse(created)));
+                Assert.Null(_f.Server.Get("lists", created));
+            }
+        }
+
+        [Fact]
+        public void InsertUpdateAndDeleteOnTheTablesOfTableScripts()
+        {
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                // The insert handler builds the body from the columns' paths: {"engagement": {...}, "metadata": {...}}.
+                var note = _f.Query(connection, "INSERT INTO Engagements (Type, Body) VALUES ('NOTE', @b)", "b", "Met at the fair");
+                string id = (string)note.Rows[0]["Id"];
+                Assert.Equal("NOTE", _f.Server.Get("engagements", id)["type"]);
+                Assert.Equal("Met at the fair", _f.Server.Get("engagements", id)["body"]);
+                Assert.Equal(1, _f.NonQuery(connection, "DELETE FROM Engagements WHERE Id = @id", "id", long.Parse(id)));
+                Assert.Null(_f.Server.Get("engagements", id));
+
+                var form = _f.Query(connection, "INSERT INTO Forms (Name, SubmitText) VALUES ('Contact us', 'Send')");
+                string guid = (string)form.Rows[0]["GUID"];
+                Assert.Equal("Send", _f.Server.Get("forms", guid)["submitText"]);
+                Assert.Equal(1, _f.NonQuery(connection, "UPDATE Forms SET Name = 'Write to us' WHERE GUID = @g", "g", guid));
+                Assert.Equal("Write to us", _f.Server.Get("forms", guid)["name"]);
+                Assert.Equal(1, _f.NonQuery(connection, "DELETE FROM Forms WHERE GUID = @g", "g", guid));
+                Assert.Null(_f.Server.Get("forms", guid));
             }
         }
 
@@ -217,6 +331,12 @@ namespace BackEnd.Tests.dho210N
                 Assert.True((bool)columns[0]["IS_KEY"]);
                 Assert.Contains(columns, r => (string)r["COLUMN_NAME"] == "Amount" && (string)r["DATA_TYPE"] == "double");
                 Assert.All(columns, r => Assert.Equal("Deals", r["TABLE_NAME"]));
+                // ContactsInList has the contact's columns with the list's key.
+                Assert.Contains(connection.GetSchema("Columns", new[] { null, null, "ContactsInList" }).Rows.Cast<DataRow>(), r => (string)r["COLUMN_NAME"] == "ListId" && (bool)r["IS_KEY"]);
+                // A table the column handler does not describe has the columns of its table script.
+                var engagement = connection.GetSchema("Columns", new[] { null, null, "Engagements" }).Rows.Cast<DataRow>().ToList();
+                Assert.Equal(new[] { "Id", "PortalId", "Active", "CreatedAt", "UpdatedAt", "OwnerId", "Type", "Timestamp", "Body", "Subject", "Status" }, engagement.Select(r => (string)r["COLUMN_NAME"]));
+                Assert.True((bool)engagement[0]["IS_KEY"]);
             }
         }
 
@@ -254,6 +374,71 @@ namespace BackEnd.Tests.dho210N
         }
 
         [Fact]
+        public void TheV3SchemaPagesWithTheAfterCursorAndSearchesWithTheWhere()
+        {
+            string type = _f.Server.AddSchema("ship", "Ships");
+            _f.Server.AddProperty(type, "tonnage", "number", "Tonnage");
+            var ids = Enumerable.Range(1, 5).Select(i => _f.Server.Add(type, "tonnage", (i * 100).ToString())).ToList();
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";Schema=HubSpotV3;PageSize=2;UseDisplayNames=false"))
+            {
+                // The listing names the properties selected and gives two records a page; the next
+                // page starts after the cursor the reply gives.
+                int sent = _f.Server.Requests.Count;
+                var all = _f.Query(connection, "SELECT Id, tonnage FROM ship__c");
+                Assert.Equal(ids, all.Rows.Cast<DataRow>().Select(r => (string)r["Id"]));
+                Assert.Equal("500", all.Rows[4]["tonnage"]);
+                var listed = _f.Server.Requests.Skip(sent).Where(r => r.StartsWith("GET /crm/v3/objects/")).ToList();
+                Assert.Equal(3, listed.Count);
+                Assert.StartsWith("GET /crm/v3/objects/p_ship?limit=2&archived=false&properties=hs_object_id,tonnage&hapikey=", listed[0]);
+                Assert.StartsWith("GET /crm/v3/objects/p_ship?limit=2&after=" + ids[1] + "&archived=false&properties=hs_object_id,tonnage&hapikey=", listed[1]);
+
+                // A WHERE the search takes goes into the search body, paged the same way.
+                sent = _f.Server.Requests.Count;
+                var heavy = _f.Query(connection, "SELECT Id FROM ship__c WHERE tonnage >= 200 AND tonnage < 500");
+                Assert.Equal(ids.Skip(1).Take(3), heavy.Rows.Cast<DataRow>().Select(r => (string)r["Id"]));
+                var searched = _f.Server.Requests.Skip(sent).Where(r => r.Contains("/crm/v3/objects/")).ToList();
+                Assert.Equal(2, searched.Count);
+                Assert.All(searched, r => Assert.StartsWith("POST /crm/v3/objects/p_ship/search?hapikey=", r));
+                // Each side of an OR is a filter group of its own.
+                var ends = _f.Query(connection, "SELECT Id FROM ship__c WHERE tonnage = 100 OR tonnage = 500");
+                Assert.Equal(new[] { ids[0], ids[4] }, ends.Rows.Cast<DataRow>().Select(r => (string)r["Id"]));
+
+                // An equality on the key reads the record at its address.
+                sent = _f.Server.Requests.Count;
+                var one = _f.Query(connection, "SELECT tonnage FROM ship__c WHERE Id = @id", "id", ids[3]);
+                Assert.Equal("400", Assert.Single(one.Rows.Cast<DataRow>())["tonnage"]);
+                Assert.StartsWith("GET /crm/v3/objects/p_ship/" + ids[3] + "?", Assert.Single(_f.Server.Requests.Skip(sent), r => r.Contains("/crm/v3/objects/")));
+            }
+        }
+
+        [Fact]
+        public void TheV3SchemaInsertsUpdatesAndDeletesThroughTheObjectsAddresses()
+        {
+            string type = _f.Server.AddSchema("crate", "Crates");
+            _f.Server.AddProperty(type, "weight", "number", "Weight");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";Schema=HubSpotV3;UseDisplayNames=false"))
+            {
+                var created = _f.Query(connection, "INSERT INTO crate__c (weight) VALUES (@w)", "w", 12);
+                string id = (string)created.Rows[0]["id"];
+                Assert.Equal("12", _f.Server.Get(type, id)["weight"]);
+                Assert.Contains(_f.Server.Requests, r => r.StartsWith("POST /crm/v3/objects/p_crate?hapikey="));
+
+                Assert.Equal(1, _f.NonQuery(connection, "UPDATE crate__c SET weight = 15 WHERE Id = @id", "id", id));
+                Assert.Equal("15", _f.Server.Get(type, id)["weight"]);
+                Assert.Contains(_f.Server.Requests, r => r.StartsWith("PATCH /crm/v3/objects/p_crate/" + id + "?hapikey="));
+
+                // A column the table reads only is refused before anything is sent.
+                int sent = _f.Server.Requests.Count;
+                Assert.ThrowsAny<Exception>(() => _f.NonQuery(connection, "INSERT INTO crate__c (CreatedAt, weight) VALUES ('2020-01-01', 1)"));
+                Assert.DoesNotContain(_f.Server.Requests.Skip(sent), r => r.StartsWith("POST "));
+
+                Assert.Equal(1, _f.NonQuery(connection, "DELETE FROM crate__c WHERE Id = @id", "id", id));
+                Assert.Null(_f.Server.Get(type, id));
+                Assert.Contains(_f.Server.Requests, r => r.StartsWith("DELETE /crm/v3/objects/p_crate/" + id + "?hapikey="));
+            }
+        }
+
+        [Fact]
         public void AContactPropertiesFileKeepsOnlyThePropertiesItNames()
         {
             string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hubspot-contact-properties-" + Guid.NewGuid().ToString("N") + ".txt");
@@ -267,30 +452,6 @@ namespace BackEnd.Tests.dho210N
                 Assert.DoesNotContain("firstname", columns);
             }
             System.IO.File.Delete(file);
-        }
-
-        [Fact]
-        public void CustomObjectsAreTablesWithSharedColumnsAndRunThroughTheV3Objects()
-        {
-            string type = _f.Server.AddSchema("pet", "Pets");
-            _f.Server.AddProperty(type, "petname", "string", "Pet name");
-            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";Pagesize=1"))
-            {
-                Assert.Contains("pet", connection.GetSchema("Tables").Rows.Cast<DataRow>().Select(r => (string)r["TABLE_NAME"]));
-                var columns = connection.GetSchema("Columns", new[] { null, null, "Pets" }).Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]).ToList();
-                Assert.Equal(new[] { "Id", "CreatedAt", "UpdatedAt", "Archived", "petname" }, columns);
-
-                string rex = (string)_f.Query(connection, "INSERT INTO Pets (petname) VALUES ('Rex')").Rows[0]["Id"];
-                _f.Query(connection, "INSERT INTO Pets (petname) VALUES ('Tom')");
-                Assert.Equal(new[] { "Rex", "Tom" }, _f.Query(connection, "SELECT petname FROM Pets").Rows.Cast<DataRow>().Select(r => (string)r["petname"]));
-                Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /crm/v3/objects/" + type + "?limit=1&after="));
-                Assert.Equal("Tom", Assert.Single(_f.Query(connection, "SELECT petname FROM Pets WHERE petname = 'Tom'").Rows.Cast<DataRow>())["petname"]);
-                Assert.Contains(_f.Server.Requests, r => r.StartsWith("POST /crm/v3/objects/" + type + "/search"));
-                _f.NonQuery(connection, "UPDATE Pets SET petname = 'Max' WHERE Id = @id", "id", rex);
-                Assert.Equal("Max", _f.Server.Get(type, rex)["petname"]);
-                _f.NonQuery(connection, "DELETE FROM Pets WHERE Id = @id", "id", rex);
-                Assert.Null(_f.Server.Get(type, rex));
-            }
         }
 
         [Fact]

@@ -145,19 +145,20 @@ namespace BackEnd.Tests.dho210N
         [Fact]
         public void CreateUpdateAndDeleteCustomObject()
         {
-            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            // Custom objects are tables of the CRM v3 schema.
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";Schema=HubSpotV3;UseDisplayNames=false"))
             {
                 var created = _f.Query(connection, "EXECUTE CreateCustomObject ObjectName = 'car', ObjectLabelSingular = 'Car', ObjectLabelPlural = 'Cars', PrimaryDisplayProperty = 'Model', PropertyName = 'Model', PropertyLabel = 'Model', PropertyType = 'string', PropertyFieldType = 'text'").Rows[0];
                 Assert.Equal("True", created["Success"]);
                 Assert.Equal("Cars", created["ObjectLabel"]);
-                Assert.Contains("car", connection.GetSchema("Tables").Rows.Cast<DataRow>().Select(r => (string)r["TABLE_NAME"]));
-                Assert.Contains("model", connection.GetSchema("Columns", new[] { null, null, "Cars" }).Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]));
+                Assert.Contains("car__c", connection.GetSchema("Tables").Rows.Cast<DataRow>().Select(r => (string)r["TABLE_NAME"]));
+                Assert.Contains("model", connection.GetSchema("Columns", new[] { null, null, "car__c" }).Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]));
 
                 _f.Query(connection, "EXECUTE UpdateCustomObject ObjectFullyQualifiedName = 'p_car', ObjectLabelPlural = 'Autos'");
-                Assert.Contains("model", connection.GetSchema("Columns", new[] { null, null, "Autos" }).Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]));
+                Assert.Equal("Autos", (string)_f.Server.Schema("p_car")["labels"]["plural"]);
 
                 Assert.Equal("true", _f.Query(connection, "EXECUTE DeleteCustomObject ObjectFullyQualifiedName = 'p_car'").Rows[0]["Success"]);
-                Assert.DoesNotContain("car", connection.GetSchema("Tables").Rows.Cast<DataRow>().Select(r => (string)r["TABLE_NAME"]));
+                Assert.DoesNotContain("car__c", connection.GetSchema("Tables").Rows.Cast<DataRow>().Select(r => (string)r["TABLE_NAME"]));
                 Assert.Equal("false", _f.Query(connection, "EXECUTE DeleteCustomObject ObjectFullyQualifiedName = 'p_car'").Rows[0]["Success"]);
             }
         }

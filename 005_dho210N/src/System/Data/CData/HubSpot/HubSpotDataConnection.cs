@@ -12,24 +12,30 @@ using Operation = HubSpotProvider.HubSpotApi.Operation;
 
 namespace System.Data.CData.HubSpot {
   /// <summary>
-  /// The HubSpot data connection. The stored procedures, and SELECT, INSERT, UPDATE and DELETE on
-  /// the tables whose columns the part's column handler (FzH) gives (Contacts, Companies, Deals,
-  /// Tickets), run through the part's own handlers (Run/Handle: the SELECT operation
-  /// HubSpotSelectOperation with its reader Fzx, Fzs, LtL, the delete handler), as do those
-  /// tables' columns and the table lists (FzE; LtQ for the HubSpotV3 schema). The rest runs here
-  /// as calls on the addresses that HubSpotApi maps for each table (list with its paging and page
-  /// size, read by id, create, update, delete, batch delete), with the tables and the other
-  /// columns read from the CRM v3 object schemas and properties; conditions a request does not
-  /// carry are checked on the rows read.
+  /// The HubSpot data connection. Every statement runs through the part's own operations, found
+  /// by the names of its operation table (HubSpotMappings.Operations): for the HubSpot schema
+  /// SELECT through HubSpotSelectOperation (Contacts, Companies, Deals, Tickets by the two-phase
+  /// reader Fzx; the other tables by the criteria builder Fzg and HubSpotApiCall), INSERT Fzs,
+  /// UPDATE LtL, DELETE the delete handler; a table with a table script (Engagements.rsd,
+  /// Forms.rsd, Owners.rsd, ContactLists.rsd) runs the script's block for the method, which calls the same
+  /// operation. For the HubSpotV3 schema SELECT runs Ltz, INSERT LtH, UPDATE Lww, DELETE
+  /// HubSpotTableIterator, all through the objects request builder Ltm. The tables and columns
+  /// come from FzE/FzH and the table scripts (HubSpot) or LtQ/LtK (HubSpotV3), the stored
+  /// procedures from HubSpotOperationDispatcher and HubSpotSpecialCommandsHandler. What stays
+  /// here is the engine's part: the parsing, the conditions a request did not carry checked on
+  /// the rows read, the projection, and the HTTP sending the handlers hand their requests to.
   /// Requests carry the API key as hapikey, or the OAuth token as a bearer token; they go through
   /// ProxyServer/ProxyPort when set, and SSLServerCert names the server certificate to accept.
   /// </summary>
   internal class HubSpotDataConnection : DataConnection {
     internal const string ApiBase = "https://api.hubapi.com";
 
-    /// <summary>The v1/v2 tables and the CRM v3 object each one is described by.</summary>
+    /// <summary>
+    /// The tables of the HubSpot schema besides the five FzE lists (those HubSpotApi maps), and the
+    /// CRM v3 object whose properties describe the ones without a column handler or table script.
+    /// </summary>
     private static readonly string[][] Tables = new string[][] {
-      new string[] { "Contacts", "contacts" }, new string[] { "Companies", "companies" },
+      new string[] { "Contacts", "contacts" }, new string[] { "ContactsInList", null }, new string[] { "Companies", "companies" },
       new string[] { "Deals", "deals" }, new string[] { "Tickets", "tickets" },
       new string[] { "Engagements", null }, new string[] { "Forms", null },
       new string[] { "Products", "products" }, new string[] { "LineItems", "line_items" },
@@ -46,8 +52,12 @@ namespace System.Data.CData.HubSpot {
       IsOpen = true;
     }
 
+    /// <summary>
+    /// Runs the part's connection test: for the HubSpot schema LtF, one row of the service the
+    /// TestConnectionService setting names (contacts by default), for the CRM v3 schema Lwt.
+    /// </summary>
     public override void TestConnection() {
-      Request("GET", ApiBase + "/crm/v3/objects/contacts?limit=1", null);
+      Run(Registered(IsV3 ? "MELMETRO.HUBSPOTV3ADOOPS.TESTCONNECTION" : "MELMETRO.HUBSPOTADOOPS.TESTCONNECTION"), null, new dho210N.FPF());
     }
 
     // ---- HTTP ----
@@ -202,53 +212,9 @@ namespace System.Data.CData.HubSpot {
       return table;
     }
 
-    private static Operation For(string verb, string table) {
-      Operation op = HubSpotApi.ForTable(verb, TableName(table));
-      if (op == Operation.None)
-        throw new CDataException(400, "The table " + table + " does not support " + verb.ToUpperInvariant() + ".", null);
-      return op;
-    }
-
-    /// <summary>The id column of a table: "Id" or the v1 name (VID for contacts).</summary>
-    private static bool IsIdColumn(string name) {
-      return string.Equals(name, "Id", StringComparison.OrdinalIgnoreCase) || string.Equals(name, "VID", StringComparison.OrdinalIgnoreCase);
-    }
-
     private static object Value(SqlExpression e) {
       SqlValue v = e.Evaluate();
       return v == null || v.IsNull() ? null : v.GetOriginalValue();
-    }
-
-    /// <summary>The values of "Id = x" or "Id IN (...)" at the top of a WHERE of ANDs; null when there is none.</summary>
-    private static List<string> IdsOf(SqlConditionNode node) {
-      SqlCriteria c = node as SqlCriteria;
-      if (c != null && c.GetLeft() is SqlColumn && IsIdColumn(((SqlColumn)c.GetLeft()).GetColumnName())) {
-        if (c.GetOperator() == ComparisonType.EQUAL)
-          return new List<string> { Convert.ToString(Value(c.GetRight()), Globalization.CultureInfo.InvariantCulture) };
-        if (c.GetOperator() == ComparisonType.IN && c.GetRight() is SqlExpressionList)
-          return ((SqlExpressionList)c.GetRight()).GetExprList().Select(x => Convert.ToString(Value(x), Globalization.CultureInfo.InvariantCulture)).ToList();
-      }
-      SqlCondition and = node as SqlCondition;
-      if (and != null && and.GetLogicOp() == SqlLogicalOperator.And)
-        return IdsOf(and.GetLeft()) ?? IdsOf(and.GetRight());
-      return null;
-    }
-
-    /// <summary>The "column = value" comparisons (other than the id) at the top of a WHERE of ANDs.</summary>
-    private static List<KeyValuePair<string, string>> EqualsOf(SqlConditionNode node) {
-      List<KeyValuePair<string, string>> found = new List<KeyValuePair<string, string>>();
-      SqlCriteria c = node as SqlCriteria;
-      if (c != null && c.GetLeft() is SqlColumn && c.GetOperator() == ComparisonType.EQUAL && !IsIdColumn(((SqlColumn)c.GetLeft()).GetColumnName())) {
-        object value = Value(c.GetRight());
-        if (value != null)
-          found.Add(new KeyValuePair<string, string>(((SqlColumn)c.GetLeft()).GetColumnName(), Convert.ToString(value, Globalization.CultureInfo.InvariantCulture)));
-      }
-      SqlCondition and = node as SqlCondition;
-      if (and != null && and.GetLogicOp() == SqlLogicalOperator.And) {
-        found.AddRange(EqualsOf(and.GetLeft()));
-        found.AddRange(EqualsOf(and.GetRight()));
-      }
-      return found;
     }
 
     /// <summary>Whether a row meets the WHERE (comparisons joined by AND/OR, compared as text or numbers).</summary>
@@ -291,72 +257,14 @@ namespace System.Data.CData.HubSpot {
       }
     }
 
-    /// <summary>
-    /// The objectTypeId of a custom object table (by its name or plural label in
-    /// /crm-object-schemas/v3/schemas), or null when the table is not one.
-    /// </summary>
-    private string CustomObject(string table) {
-      if (HubSpotApi.ForTable("Select", TableName(table)) != Operation.None)
-        return null;
-      JToken reply = Request("GET", ApiBase + "/crm-object-schemas/v3/schemas", null);
-      foreach (JToken schema in Select(reply, "/json/results/[]")) {
-        string name = (string)schema["name"];
-        string plural = (string)schema.SelectToken("labels.plural");
-        if (string.Equals(name, table, StringComparison.OrdinalIgnoreCase) || string.Equals(plural, table, StringComparison.OrdinalIgnoreCase))
-          return (string)schema["objectTypeId"] ?? name;
-      }
-      return null;
-    }
-
-    /// <summary>A custom object's records from /crm/v3/objects/{type}, page by page with limit and the after cursor.</summary>
-    private void ReadObjects(string objectType, int limit, List<JObject> records) {
-      int pageSize = GetConnectionPropertyInt("Pagesize", 100);
-      string after = null;
-      while (true) {
-        StringBuilder address = new StringBuilder(ApiBase + "/crm/v3/objects/" + Uri.EscapeDataString(objectType));
-        Append(address, "limit", (pageSize > 0 ? Math.Min(pageSize, 100) : 100).ToString());
-        if (after != null)
-          Append(address, "after", after);
-        JToken reply = Request("GET", address.ToString(), null);
-        foreach (JToken row in Select(reply, "/json/results/[]"))
-          records.Add((JObject)row);
-        after = (string)reply.SelectToken("paging.next.after");
-        if (after == null || (limit >= 0 && records.Count >= limit))
-          return;
-      }
-    }
-
     private DataTable Query(SqlParser parser) {
       SqlQueryStatement select = parser.GetSelect();
       string table = select.GetTableName();
-      string custom = CustomObject(table);
-      if (custom != null)
-        return QueryObjects(select, custom);
       DataTable result;
-      if (DescribedByHandler.Contains(TableName(table))) {
+      if (IsV3)
+        result = V3Selected(parser, table);
+      else
         result = Selected(parser, table);
-      } else {
-        Operation list = For("Select", table);
-        List<JObject> records = new List<JObject>();
-        List<string> ids = IdsOf(select.GetCriteria());
-        Operation byId = HubSpotApi.ForTable("Select", TableName(table), true);
-        if (ids != null && byId != Operation.None) {
-          // WHERE Id = x / Id IN (...): each row is read at its own address instead of the listing.
-          foreach (string id in ids) {
-            string url = HubSpotApi.GetUrl(byId);
-            url = url.Contains("{0}") ? string.Format(url, Uri.EscapeDataString(id)) : url.TrimEnd('/') + "/" + Uri.EscapeDataString(id) + HubSpotApi.GetUrlSuffix(byId);
-            try {
-              JToken reply = Request("GET", url, null);
-              if (reply is JObject)
-                records.Add((JObject)reply);
-            } catch (CDataException ex) when (ex.ErrorCode == 404) {
-            }
-          }
-        } else {
-          ReadPages(list, select.GetLimit(), records);
-        }
-        result = Rows(table, records);
-      }
       // The conditions the request did not carry are checked on the rows read.
       SqlConditionNode where = select.GetCriteria();
       foreach (DataRow row in result.Rows.Cast<DataRow>().ToList())
@@ -369,10 +277,34 @@ namespace System.Data.CData.HubSpot {
       return Project(result, select.GetColumns());
     }
 
+    /// <summary>Whether the connection's schema is the CRM v3 one (Schema=HubSpotV3).</summary>
+    private bool IsV3 {
+      get { return string.Equals(GetSchemaName(), "HubSpotV3", StringComparison.OrdinalIgnoreCase); }
+    }
+
     /// <summary>
-    /// The rows of a table the column handler describes, read by the part's SELECT operation
-    /// (HubSpotSelectOperation, Fzx), in the handler's columns: one call per page of rows, the
-    /// next call resuming from the "rows@next" state the last row of a page carries.
+    /// The rows of a CRM v3 table, read by the part's v3 SELECT operation (HubSpotV3SelectOperation),
+    /// in the columns the v3 column handler gives.
+    /// </summary>
+    private DataTable V3Selected(SqlParser parser, string table) {
+      DataTable result = new DataTable(table);
+      foreach (ColumnInfo c in dho210N.gg.k(this, GetCatalogName(), GetSchemaName(), table).I())
+        if (!result.Columns.Contains(c.GetColumnName()))
+          result.Columns.Add(c.GetColumnName(), typeof(string));
+      foreach (EvdeFen.Script.ScriptItem item in Run(Registered("MELMETRO.HUBSPOTV3ADOOPS.SELECT"), parser, TableInput(table))) {
+        DataRow row = result.NewRow();
+        foreach (DataColumn c in result.Columns)
+          row[c] = (object)item.GetAttr(c.ColumnName) ?? DBNull.Value;
+        result.Rows.Add(row);
+      }
+      return result;
+    }
+
+    /// <summary>
+    /// The rows of a table, read by the part's SELECT operation (HubSpotSelectOperation), in the
+    /// table's columns (those its column handler or table script gives; for a table with neither,
+    /// the values the rows hold): one call per page of rows where the operation stops after a page
+    /// (Fzx), the next call resuming from the "rows@next" state the last row of a page carries.
     /// </summary>
     private DataTable Selected(SqlParser parser, string table) {
       ColumnInfo[] columns = dho210N.gg.X(this, TableName(table)).I();
@@ -381,16 +313,20 @@ namespace System.Data.CData.HubSpot {
         result.Columns.Add(c.GetColumnName(), typeof(string));
       string next = null;
       while (true) {
-        dho210N.FPF input = TableInput(table);
+        dho210N.FPF input = TableInput(TableName(table));
         if (next != null)
           input.jB("rows@next", next);
         string state = null;
-        foreach (EvdeFen.Script.ScriptItem item in Run(new dho210N.HubSpotSelectOperation(), parser, input)) {
+        foreach (EvdeFen.Script.ScriptItem item in Run(TableOperation(TableName(table), "GET", "MELMETRO.HUBSPOTADOOPS.SELECT"), parser, input)) {
           if (item.GetAttrCount("rows@next") > 0)
             state = item.GetAttr("rows@next");
+          if (columns.Length == 0)
+            foreach (string attr in item.ListAttrs())
+              if (attr != "rows@next" && !result.Columns.Contains(attr))
+                result.Columns.Add(attr, typeof(string));
           DataRow row = result.NewRow();
-          foreach (ColumnInfo c in columns)
-            row[c.GetColumnName()] = (object)item.GetAttr(c.GetColumnName()) ?? DBNull.Value;
+          foreach (DataColumn c in result.Columns)
+            row[c] = (object)item.GetAttr(c.ColumnName) ?? DBNull.Value;
           result.Rows.Add(row);
         }
         if (string.IsNullOrEmpty(state) || state == next)
@@ -399,173 +335,8 @@ namespace System.Data.CData.HubSpot {
       }
     }
 
-    /// <summary>
-    /// The custom object records that meet "column = value" comparisons, from the CRM v3 search
-    /// (one filter group of EQ filters), page by page with the after cursor.
-    /// </summary>
-    private void SearchObjects(string objectType, List<KeyValuePair<string, string>> equals, int limit, List<JObject> records) {
-      JArray filters = new JArray();
-      foreach (KeyValuePair<string, string> e in equals)
-        filters.Add(new JObject { ["propertyName"] = e.Key, ["operator"] = "EQ", ["value"] = e.Value });
-      string after = null;
-      while (true) {
-        JObject body = new JObject { ["filterGroups"] = new JArray(new JObject { ["filters"] = filters }), ["limit"] = 100 };
-        if (after != null)
-          body["after"] = after;
-        JToken reply = Request("POST", ApiBase + "/crm/v3/objects/" + Uri.EscapeDataString(objectType) + "/search", body);
-        foreach (JToken row in Select(reply, "/json/results/[]"))
-          records.Add((JObject)row);
-        after = (string)reply.SelectToken("paging.next.after");
-        if (after == null || (limit >= 0 && records.Count >= limit))
-          return;
-      }
-    }
-
-    private DataTable QueryObjects(SqlQueryStatement select, string objectType) {
-      List<JObject> records = new List<JObject>();
-      List<string> ids = IdsOf(select.GetCriteria());
-      int limit = select.GetLimit();
-      if (ids != null) {
-        foreach (string id in ids) {
-          try {
-            records.Add((JObject)Request("GET", ApiBase + "/crm/v3/objects/" + Uri.EscapeDataString(objectType) + "/" + Uri.EscapeDataString(id), null));
-          } catch (CDataException ex) when (ex.ErrorCode == 404) {
-          }
-        }
-      } else if (EqualsOf(select.GetCriteria()).Count > 0) {
-        SearchObjects(objectType, EqualsOf(select.GetCriteria()), limit, records);
-      } else {
-        ReadObjects(objectType, limit, records);
-      }
-      DataTable result = Rows(select.GetTableName(), records);
-      SqlConditionNode where = select.GetCriteria();
-      foreach (DataRow row in result.Rows.Cast<DataRow>().ToList())
-        if (!Matches(row, where))
-          row.Delete();
-      result.AcceptChanges();
-      while (limit >= 0 && result.Rows.Count > limit)
-        result.Rows.RemoveAt(result.Rows.Count - 1);
-      return Project(result, select.GetColumns());
-    }
-
-    /// <summary>Reads the listing page by page: the page size in the limit parameter, the paging parameter from the last reply.</summary>
-    private void ReadPages(Operation op, int limit, List<JObject> records, params string[] parameters) {
-      string url = HubSpotApi.GetUrl(op) + HubSpotApi.GetUrlSuffix(op);
-      StringBuilder fixedPart = new StringBuilder(url);
-      for (int i = 0; i + 1 < parameters.Length; i += 2)
-        Append(fixedPart, parameters[i], parameters[i + 1]);
-      url = fixedPart.ToString();
-      string pageParameter = HubSpotApi.GetPagingParameter(op);
-      int pageSize = HubSpotApi.GetPageSize(op);
-      int configured = GetConnectionPropertyInt("Pagesize", -1);
-      if (configured > 0 && pageSize > 0)
-        pageSize = Math.Min(pageSize, configured);
-      string limitParameter = HubSpotApi.GetLimitParameter(op);
-      string offset = null;
-      while (true) {
-        StringBuilder address = new StringBuilder(url);
-        if (pageSize > 0 && limitParameter.Length > 0)
-          Append(address, limitParameter, pageSize.ToString());
-        if (offset != null)
-          Append(address, pageParameter, offset);
-        JToken reply = Request("GET", address.ToString(), null);
-        foreach (JToken row in Rows(reply, HubSpotApi.GetDataPath(op), TableName(HubSpotApi.TableOf(op))))
-          if (row is JObject)
-            records.Add((JObject)row);
-        if (limit >= 0 && records.Count >= limit)
-          return;
-        offset = NextOffset(reply, pageParameter);
-        if (offset == null || pageParameter.Length == 0)
-          return;
-      }
-    }
-
     private static void Append(StringBuilder address, string name, string value) {
       address.Append(address.ToString().Contains("?") ? "&" : "?").Append(name).Append('=').Append(Uri.EscapeDataString(value));
-    }
-
-    /// <summary>The rows of a reply at the data path; a "/json" root that is an object holds them in its array member.</summary>
-    private static IEnumerable<JToken> Rows(JToken reply, string dataPath, string table) {
-      foreach (JToken found in Select(reply, dataPath)) {
-        if (found is JArray) {
-          foreach (JToken row in (JArray)found)
-            yield return row;
-        } else if (found is JObject && dataPath == "/json") {
-          JObject o = (JObject)found;
-          JArray rows = (o[table.ToLowerInvariant()] ?? o["objects"] ?? o["results"]) as JArray;
-          if (rows == null)
-            rows = o.Properties().Select(p => p.Value).OfType<JArray>().FirstOrDefault();
-          if (rows != null)
-            foreach (JToken row in rows)
-              yield return row;
-          else
-            yield return o;
-        } else {
-          yield return found;
-        }
-      }
-    }
-
-    /// <summary>The next page's value of the paging parameter, or null when the reply says there is no more.</summary>
-    private static string NextOffset(JToken reply, string pageParameter) {
-      JObject o = reply as JObject;
-      if (o == null)
-        return null;
-      JToken more = o["has-more"] ?? o["hasMore"];
-      if (more != null && !(bool)more)
-        return null;
-      JToken next = pageParameter == "vidOffset" ? o["vid-offset"] : pageParameter == "after" ? o.SelectToken("paging.next.after") : o["offset"];
-      return next == null || more == null && pageParameter != "after" ? null : (string)next;
-    }
-
-    /// <summary>One row per record: its scalar members and its properties (v1/v2 {"value": ...} or v3 plain values).</summary>
-    private static DataTable Rows(string table, List<JObject> records) {
-      DataTable result = new DataTable(TableName(table));
-      List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
-      foreach (JObject record in records) {
-        Dictionary<string, object> row = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-        foreach (JProperty p in record.Properties()) {
-          if (p.Name == "properties" && p.Value is JObject) {
-            foreach (JProperty prop in ((JObject)p.Value).Properties()) {
-              JToken v = prop.Value is JObject ? ((JObject)prop.Value)["value"] : prop.Value;
-              row[prop.Name] = v is JValue ? ((JValue)v).Value : v == null ? null : v.ToString(Newtonsoft.Json.Formatting.None);
-            }
-          } else if (p.Value is JValue) {
-            Put(row, p.Name, ((JValue)p.Value).Value);
-          } else if (p.Value is JObject) {
-            // A nested object (an engagement's "engagement" and "metadata") gives its plain members.
-            foreach (JProperty inner in ((JObject)p.Value).Properties())
-              if (inner.Value is JValue && !row.ContainsKey(inner.Name))
-                Put(row, inner.Name, ((JValue)inner.Value).Value);
-          }
-        }
-        rows.Add(row);
-      }
-      foreach (Dictionary<string, object> row in rows)
-        foreach (string name in row.Keys)
-          if (!result.Columns.Contains(name))
-            result.Columns.Add(name, typeof(string));
-      if (!result.Columns.Contains("Id"))
-        result.Columns.Add("Id", typeof(string));
-      result.Columns["Id"].SetOrdinal(0);
-      foreach (Dictionary<string, object> row in rows) {
-        DataRow r = result.NewRow();
-        foreach (KeyValuePair<string, object> kv in row)
-          r[kv.Key] = kv.Value == null ? (object)DBNull.Value : Convert.ToString(kv.Value, Globalization.CultureInfo.InvariantCulture);
-        result.Rows.Add(r);
-      }
-      return result;
-    }
-
-    /// <summary>The id members of the v1/v2 replies (vid, companyId, dealId, objectId, guid, id) become the Id column.</summary>
-    private static void Put(Dictionary<string, object> row, string name, object value) {
-      bool id = name == "vid" || name == "companyId" || name == "dealId" || name == "objectId" || name == "guid" || string.Equals(name, "id", StringComparison.OrdinalIgnoreCase);
-      if (id) {
-        if (!row.ContainsKey("Id") || row["Id"] == null)
-          row["Id"] = value;
-      } else {
-        row[name] = value;
-      }
     }
 
     private static DataTable Project(DataTable rows, SqlCollection<SqlColumn> columns) {
@@ -589,22 +360,6 @@ namespace System.Data.CData.HubSpot {
       return result;
     }
 
-    /// <summary>
-    /// The body of a create or update: v1 contacts send {"properties":[{"property","value"}]},
-    /// tickets a bare [{"name","value"}] array, the others {"properties":[{"name","value"}]}.
-    /// </summary>
-    private static JToken Body(string table, IEnumerable<KeyValuePair<string, object>> values) {
-      string t = TableName(table);
-      string nameKey = t == "Contacts" ? "property" : "name";
-      JArray props = new JArray();
-      foreach (KeyValuePair<string, object> kv in values)
-        if (!IsIdColumn(kv.Key))
-          props.Add(new JObject(new JProperty(nameKey, kv.Key), new JProperty("value", kv.Value == null ? null : Convert.ToString(kv.Value, Globalization.CultureInfo.InvariantCulture))));
-      if (t == "Tickets")
-        return props;
-      return new JObject(new JProperty("properties", props));
-    }
-
     private static DataTable Affected(int count, string id) {
       DataTable result = new DataTable();
       result.Columns.Add("Id", typeof(string));
@@ -614,120 +369,59 @@ namespace System.Data.CData.HubSpot {
       return result;
     }
 
-    private static string IdOf(JToken reply) {
-      JObject o = reply as JObject;
-      if (o == null)
-        return null;
-      JToken id = o["vid"] ?? o["companyId"] ?? o["dealId"] ?? o["objectId"] ?? o["id"] ?? o["guid"] ?? o.SelectToken("engagement.id");
-      return id == null ? null : Convert.ToString(((JValue)id).Value, Globalization.CultureInfo.InvariantCulture);
-    }
-
-    /// <summary>The CRM v3 body of a custom object record: {"properties": {name: value}}.</summary>
-    private static JToken ObjectBody(IEnumerable<KeyValuePair<string, object>> values) {
-      JObject properties = new JObject();
-      foreach (KeyValuePair<string, object> kv in values)
-        if (!IsIdColumn(kv.Key))
-          properties[kv.Key] = kv.Value == null ? null : Convert.ToString(kv.Value, Globalization.CultureInfo.InvariantCulture);
-      return new JObject(new JProperty("properties", properties));
-    }
-
     /// <summary>
-    /// The records of the tables the column handler describes (Contacts, Companies, Deals,
-    /// Tickets) go through the part's insert handler (Fzs), which builds the body from those
-    /// columns; a custom object's record goes to its CRM v3 object address, the other tables'
-    /// to their insert address.
+    /// A record goes through the part's insert handler (Fzs; for the CRM v3 schema LtH), which
+    /// builds the request and its body from the table's columns; a custom object's record goes to
+    /// its CRM v3 object address.
     /// </summary>
     private DataTable Insert(SqlParser parser) {
       SqlInsertStatement insert = parser.GetInsert();
       string table = insert.GetTableName();
-      string custom = CustomObject(table);
-      if (custom == null && DescribedByHandler.Contains(TableName(table)))
-        return Handle(new dho210N.Fzs(), parser, table, TableInput(table));
-      List<KeyValuePair<string, object>> values = new List<KeyValuePair<string, object>>();
-      SqlExpression[] row = insert.GetValues().Get(0);
-      int i = 0;
-      foreach (SqlColumn c in insert.GetColumns())
-        values.Add(new KeyValuePair<string, object>(c.GetColumnName(), Value(row[i++])));
-      if (custom != null)
-        return Affected(1, IdOf(Request("POST", ApiBase + "/crm/v3/objects/" + Uri.EscapeDataString(custom), ObjectBody(values))));
-      return Affected(1, IdOf(Request("POST", HubSpotApi.GetUrl(For("Insert", table)), Body(table, values))));
-    }
-
-    private string ItemUrl(Operation op, string id) {
-      string url = HubSpotApi.GetUrl(op).TrimEnd('/') + "/" + Uri.EscapeDataString(id);
-      return op == Operation.UpdateContacts ? url + "/profile" : url;
-    }
-
-    private List<string> RequireIds(SqlConditionNode where, string verb) {
-      List<string> ids = IdsOf(where);
-      if (ids == null)
-        throw new CDataException(400, verb + " needs the Id of the record in the WHERE clause (Id = value or Id IN (...)).", null);
-      return ids;
+      if (IsV3)
+        return Handle(Registered("MELMETRO.HUBSPOTV3ADOOPS.INSERT"), parser, table, TableInput(table));
+      return Handle(TableOperation(TableName(table), "POST", "MELMETRO.HUBSPOTADOOPS.INSERT"), parser, TableName(table), TableInput(TableName(table)));
     }
 
     /// <summary>
-    /// The records of the tables the column handler describes are updated through the part's
-    /// update handler (LtL), which reads the record's key from the WHERE; a custom object's at its
-    /// CRM v3 object address, the other tables' at their record address (Id in the WHERE).
+    /// A record is updated through the part's update handler (LtL; for the CRM v3 schema
+    /// HubSpotV3UpdateOperation), which reads the record's key from the WHERE; a custom object's
+    /// at its CRM v3 object address.
     /// </summary>
     private DataTable Update(SqlParser parser) {
       SqlUpdateStatement update = parser.GetUpdate();
       string table = update.GetTableName();
-      string custom = CustomObject(table);
-      if (custom == null && DescribedByHandler.Contains(TableName(table)))
-        return Handle(new dho210N.LtL(), parser, table, TableInput(table));
-      List<KeyValuePair<string, object>> values = new List<KeyValuePair<string, object>>();
-      foreach (SqlColumn c in update.GetColumns())
-        values.Add(new KeyValuePair<string, object>(c.GetColumnName(), Value(c.GetValueExpr())));
-      List<string> ids = RequireIds(update.GetCriteria(), "UPDATE");
-      if (custom != null) {
-        foreach (string id in ids)
-          Request("PATCH", ApiBase + "/crm/v3/objects/" + Uri.EscapeDataString(custom) + "/" + Uri.EscapeDataString(id), ObjectBody(values));
-        return Affected(ids.Count, null);
-      }
-      Operation op = For("Update", table);
-      // v1 contacts take updates by POST; the v2 and CRM object addresses by PUT.
-      string method = op == Operation.UpdateContacts ? "POST" : "PUT";
-      foreach (string id in ids)
-        Request(method, ItemUrl(op, id), Body(table, values));
-      return Affected(ids.Count, null);
+      if (IsV3)
+        return Handle(Registered("MELMETRO.HUBSPOTV3ADOOPS.UPDATE"), parser, table, TableInput(table));
+      return Handle(TableOperation(TableName(table), "MERGE", "MELMETRO.HUBSPOTADOOPS.UPDATE"), parser, TableName(table), TableInput(TableName(table)));
     }
 
     /// <summary>
-    /// Several ids of a CRM object table go in one batch-delete call and a custom object's
-    /// records to its CRM v3 object address; the records of the tables the column handler
-    /// describes go through the part's delete handler (HubSpotDeleteOperationResultHandler),
-    /// which reads the record's key from the WHERE; the other tables' to their record address.
+    /// Records are deleted through the part's delete handler (HubSpotDeleteOperationResultHandler;
+    /// for the CRM v3 schema HubSpotTableIterator),
+    /// which reads the record's key from an equality in the WHERE (for Products and LineItems a key
+    /// of several ids, "1,2", goes to the batch delete in one call); a WHERE that names several
+    /// keys with IN runs the handler once for each. A custom object's records go to its CRM v3
+    /// object address.
     /// </summary>
     private DataTable Delete(SqlParser parser) {
       SqlDeleteStatement delete = parser.GetDelete();
       string table = delete.GetTableName();
-      List<string> ids = IdsOf(delete.GetCriteria());
-      string custom = CustomObject(table);
-      if (custom != null) {
-        ids = RequireIds(delete.GetCriteria(), "DELETE");
-        foreach (string id in ids)
-          Request("DELETE", ApiBase + "/crm/v3/objects/" + Uri.EscapeDataString(custom) + "/" + Uri.EscapeDataString(id), null);
-        return Affected(ids.Count, null);
+      if (IsV3)
+        return Handle(Registered("MELMETRO.HUBSPOTV3ADOOPS.DELETE"), parser, table, TableInput(table));
+      SqlCriteria keys = delete.GetCriteria() as SqlCriteria;
+      if (keys != null && keys.GetOperator() == ComparisonType.IN && keys.GetLeft() is SqlColumn && keys.GetRight() is SqlExpressionList) {
+        int deleted = 0;
+        foreach (SqlExpression key in ((SqlExpressionList)keys.GetRight()).GetExprList()) {
+          SqlParser one = new SqlParser("DELETE FROM [" + TableName(table).Replace("]", "]]") + "] WHERE [" + ((SqlColumn)keys.GetLeft()).GetColumnName().Replace("]", "]]") + "] = @key");
+          QueryParameterCollection bound = new QueryParameterCollection();
+          bound.Add(new QueryParameter("key", Value(key)));
+          one.BindParameters(bound);
+          object count = Handle(TableOperation(TableName(table), "DELETE", "MELMETRO.HUBSPOTADOOPS.DELETE"), one, TableName(table), TableInput(TableName(table))).ExtendedProperties["RecordsAffected"];
+          deleted += count is int ? (int)count : 0;
+        }
+        return Affected(deleted, null);
       }
-      Operation op = HubSpotApi.ForTable("Delete", TableName(table));
-      Operation batch = HubSpotApi.ForTable("Delete", TableName(table) + "Batch");
-      string batchUrl = batch != Operation.None ? HubSpotApi.GetUrl(batch) : op != Operation.None ? HubSpotApi.BatchDeleteUrl(op) : null;
-      bool batchDelete = ids != null && ids.Count > 1 && batchUrl != null;
-      if (!batchDelete && DescribedByHandler.Contains(TableName(table)))
-        return Handle(new dho210N.HubSpotDeleteOperationResultHandler(), parser, table, TableInput(table));
-      ids = RequireIds(delete.GetCriteria(), "DELETE");
-      if (batchDelete) {
-        // Several ids go in one batch-delete call of the CRM objects.
-        JArray list = new JArray();
-        foreach (string id in ids)
-          list.Add(long.Parse(id));
-        Request("POST", batchUrl, new JObject(new JProperty("ids", list)));
-      } else {
-        foreach (string id in ids)
-          Request("DELETE", ItemUrl(For("Delete", table), id), null);
-      }
-      return Affected(ids.Count, null);
+      return Handle(TableOperation(TableName(table), "DELETE", "MELMETRO.HUBSPOTADOOPS.DELETE"), parser, TableName(table), TableInput(TableName(table)));
     }
 
     // ---- stored procedures ----
@@ -805,9 +499,45 @@ namespace System.Data.CData.HubSpot {
       return Run(handler, parser, input, out context);
     }
 
-    /// <summary>Runs a handler in a context of its own and gives the rows it pushes.</summary>
+    /// <summary>A new handler of the operation the part's operation table (HubSpotMappings) names so.</summary>
+    private static object Registered(string name) {
+      object operation = new dho210N.FaC().ResolveOperation(name);
+      if (operation == null)
+        throw new CDataException(500, "The operation " + name + " is not registered.", null);
+      return operation;
+    }
+
+    /// <summary>
+    /// The operation that serves a call on a table: the table's script (table.rsd), whose block
+    /// for the method calls the registered operation, when the table has one; else the operation.
+    /// </summary>
+    private object TableOperation(string table, string method, string name) {
+      string file = dho210N.gg.ScriptFile(this, table);
+      if (file == null)
+        return Registered(name);
+      return new TableScript(EvdeFen.Script.ScriptDocument.Parse(table, File.ReadAllText(file)), method);
+    }
+
+    /// <summary>A table script and the method (GET, POST, MERGE, DELETE) it runs for.</summary>
+    private sealed class TableScript {
+      public readonly EvdeFen.Script.ScriptDocument Script;
+      public readonly string Method;
+
+      public TableScript(EvdeFen.Script.ScriptDocument script, string method) {
+        Script = script;
+        Method = method;
+      }
+    }
+
+    /// <summary>Runs a handler (or a table script, for its method) in a context of its own and gives the rows it pushes.</summary>
     private List<EvdeFen.Script.ScriptItem> Run(object handler, SqlParser parser, dho210N.FPF input, out dho210N.FaC context) {
       context = new dho210N.FaC();
+      TableScript script = handler as TableScript;
+      if (script != null) {
+        context.Method = script.Method;
+        context.ScriptName = script.Script.Name;
+        handler = script.Script;
+      }
       context.SetObject("connection", this);
       context.SetObject("query", parser);
       List<EvdeFen.Script.ScriptItem> rows = new List<EvdeFen.Script.ScriptItem>();
@@ -834,22 +564,9 @@ namespace System.Data.CData.HubSpot {
     }
 
     /// <summary>
-    /// The shared columns of custom and static tables, read from SharedColumnsInternal.rsd in the
-    /// Location folder when it holds one, else from the copy beside the assembly.
-    /// </summary>
-    private List<EvdeFen.Script.ScriptInfoField> SharedColumns() {
-      string folder = GetConnectionProperty("Location");
-      string file = string.IsNullOrEmpty(folder) ? null : Path.Combine(Environment.ExpandEnvironmentVariables(folder), "SharedColumnsInternal.rsd");
-      if (file == null || !File.Exists(file))
-        file = Path.Combine(Path.GetDirectoryName(new Uri(typeof(HubSpotDataConnection).Assembly.CodeBase).LocalPath), "SharedColumnsInternal.rsd");
-      return EvdeFen.Script.ScriptDocument.Parse("SharedColumnsInternal", File.ReadAllText(file)).Info.Attrs;
-    }
-
-    /// <summary>
     /// The tables of the connection's schema. HubSpotV3: those the part's v3 table lister (LtQ)
     /// gives, the standard CRM objects and the custom objects of /crm-object-schemas/v3/schemas.
-    /// HubSpot: those of the part's table lister (FzE), then the other mapped tables, then the
-    /// custom objects.
+    /// HubSpot: those of the part's table lister (FzE), then the other mapped tables.
     /// </summary>
     private DataTable TablesSchema() {
       DataTable result = new DataTable(DSMetaDataCollections.TABLES);
@@ -858,7 +575,7 @@ namespace System.Data.CData.HubSpot {
       result.Columns.Add("TABLE_NAME", typeof(string));
       result.Columns.Add("TABLE_TYPE", typeof(string));
       bool v3 = string.Equals(GetSchemaName(), "HubSpotV3", StringComparison.OrdinalIgnoreCase);
-      DataTable listed = Handle(v3 ? (object)new dho210N.LtQ() : new dho210N.FzE(), null, DSMetaDataCollections.TABLES, new dho210N.FPF());
+      DataTable listed = Handle(Registered(v3 ? "MELMETRO.HUBSPOTV3ADOOPS.LISTTABLES" : "MELMETRO.HUBSPOTADOOPS.LISTTABLES"), null, DSMetaDataCollections.TABLES, new dho210N.FPF());
       string nameColumn = v3 ? "TableName" : "tablename";
       HashSet<string> names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
       foreach (DataRow row in listed.Rows)
@@ -869,12 +586,6 @@ namespace System.Data.CData.HubSpot {
       foreach (string[] t in Tables)
         if (names.Add(t[0]))
           result.Rows.Add(HubSpotDriverInfo.dataSource, "HubSpot", t[0], "TABLE");
-      JToken reply = Request("GET", ApiBase + "/crm-object-schemas/v3/schemas", null);
-      foreach (JToken schema in Select(reply, "/json/results/[]")) {
-        string name = (string)(schema["name"] ?? schema["labels"]?["plural"]);
-        if (name != null)
-          result.Rows.Add(HubSpotDriverInfo.dataSource, "HubSpot", name, "TABLE");
-      }
       return result;
     }
 
@@ -888,7 +599,7 @@ namespace System.Data.CData.HubSpot {
       if (v3Tables != null && !refresh)
         return v3Tables;
       dho210N.waV tables = new dho210N.waV();
-      foreach (EvdeFen.Script.ScriptItem row in Run(new dho210N.LtQ(), null, new dho210N.FPF())) {
+      foreach (EvdeFen.Script.ScriptItem row in Run(Registered("MELMETRO.HUBSPOTV3ADOOPS.LISTTABLES"), null, new dho210N.FPF())) {
         List<string> extras = new List<string>();
         foreach (string attr in row.ListAttrs()) {
           if (attr == "TableName" || attr == "BaseSchemaName" || attr == "BaseCatalogName" || attr == "TableType" || attr == "Description")
@@ -904,7 +615,7 @@ namespace System.Data.CData.HubSpot {
 
     /// <summary>The columns of a table as column records: the column handler's, else from the Columns schema (types as DbType).</summary>
     public override ColumnInfo[] GetColumns(string catalog, string schema, string table) {
-      if (table != null && DescribedByHandler.Contains(TableName(table)))
+      if (table != null && (DescribedByHandler.Contains(TableName(table)) || dho210N.gg.ScriptFile(this, TableName(table)) != null))
         return dho210N.gg.X(this, TableName(table)).I();
       List<ColumnInfo> columns = new List<ColumnInfo>();
       int ordinal = 0;
@@ -923,11 +634,12 @@ namespace System.Data.CData.HubSpot {
     }
 
     /// <summary>The tables whose columns the part's column handler (FzH) gives.</summary>
-    private static readonly HashSet<string> DescribedByHandler = new HashSet<string> { "Contacts", "Companies", "Deals", "Tickets" };
+    private static readonly HashSet<string> DescribedByHandler = new HashSet<string> { "Contacts", "ContactsInList", "Companies", "Deals", "Tickets" };
 
     /// <summary>
     /// The columns of a table: for Contacts, Companies, Deals and Tickets those of the column
-    /// handler; for the other CRM objects Id, then one per property of the table's CRM object
+    /// handler; for the tables with a table script (Engagements, Forms...) those of its info block;
+    /// for the other CRM objects Id, then one per property of the table's CRM object
     /// (/crm/v3/properties/{object}).
     /// </summary>
     private DataTable ColumnsSchema(string table) {
@@ -942,27 +654,16 @@ namespace System.Data.CData.HubSpot {
         // columns of SharedColumnsInternal.rsd, then the object's properties.
         dho210N.FPF input = new dho210N.FPF();
         input.jB("tablename", table);
-        foreach (EvdeFen.Script.ScriptItem row in Run(new dho210N.LtK(), null, input))
+        foreach (EvdeFen.Script.ScriptItem row in Run(Registered("MELMETRO.HUBSPOTV3ADOOPS.LISTCOLUMNS"), null, input))
           result.Rows.Add(row.GetAttr("TableName"), row.GetAttr("ColumnName"), row.GetAttr("DataTypeName"), row.GetAttr("Description"), row.GetAttr("IsKey") == "True" || row.GetAttr("IsKey") == "true");
         return result;
-      }
-      if (table != null) {
-        string custom = CustomObject(table);
-        if (custom != null) {
-          // The columns every custom object shares (SharedColumnsInternal.rsd), then its own properties.
-          foreach (EvdeFen.Script.ScriptInfoField field in SharedColumns())
-            result.Rows.Add(table, field.Name, field.Get("xs:type") ?? "string", field.Description, field.Get("key") == "true");
-          JToken properties = Request("GET", ApiBase + "/crm/v3/properties/" + Uri.EscapeDataString(custom), null);
-          foreach (JToken p in Select(properties, "/json/results/[]"))
-            result.Rows.Add(table, (string)p["name"], (string)p["type"] ?? "string", (string)p["label"] ?? (string)p["description"], false);
-          return result;
-        }
       }
       foreach (string[] t in Tables) {
         if (table != null && !string.Equals(t[0], table, StringComparison.OrdinalIgnoreCase))
           continue;
-        if (DescribedByHandler.Contains(t[0])) {
-          // The part's column handler (FzH) describes these tables from their v1/v2 property definitions.
+        if (DescribedByHandler.Contains(t[0]) || dho210N.gg.ScriptFile(this, t[0]) != null) {
+          // The part's column handler (FzH) describes these tables from their v1/v2 property
+          // definitions; the table scripts (Engagements.rsd, Forms.rsd...) list the others' columns.
           foreach (ColumnInfo c in dho210N.gg.X(this, t[0]).I())
             result.Rows.Add(t[0], c.GetColumnName(), dho210N.wtb.A(c.GetDataType()), c.GetDescription(), c.GetIsKey());
           continue;
