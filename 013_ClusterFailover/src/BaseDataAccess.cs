@@ -201,8 +201,11 @@ namespace Cluster.Failover {
       // reports as a missing procedure.
       if (type == StatementType.EXEC || type == StatementType.CALL)
         return null;
-      if (type == StatementType.UPSERT)
+      if (type == StatementType.UPSERT) {
         parser = new SqlParser(parser.GetOriginal().TrimStart().Substring(6).Insert(0, "INSERT"));
+        if (commandParameters != null && commandParameters.Size() > 0)
+          parser.BindParameters(commandParameters);
+      }
       string table = parser.GetStatement().GetTableName();
       SystemTableProvider system = type == StatementType.SELECT ? GetSystemTable(table) : null;
       if (system != null)

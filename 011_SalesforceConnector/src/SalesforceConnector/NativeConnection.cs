@@ -388,6 +388,8 @@ namespace SalesforceConnector
                 if (local.Count > 0) select.SetColumns(shown);
             }
             if (local.Count > 0) rows = ApplyLocally(rows, local, limit, offset);
+            // The trial row cap (MaxRows, set on the DataSync_ OEM path) bounds every SELECT.
+            if (select != null && MaxRows > 0 && rows.Count > MaxRows) rows = rows.GetRange(0, MaxRows);
             return rows;
         }
 
@@ -558,7 +560,7 @@ namespace SalesforceConnector
             int where = sql.LastIndexOf(" WHERE ", StringComparison.OrdinalIgnoreCase);
             string head = where < 0 ? sql : sql.Substring(0, where);
             List<string> ids = new List<string>();
-            DataTable matches = ExecuteSql("SELECT Id FROM " + table + (where < 0 ? "" : sql.Substring(where)), null, false);
+            DataTable matches = ExecuteSql("SELECT Id FROM " + table + (where < 0 ? "" : sql.Substring(where)), parameters, false);
             foreach (DataRow match in matches.Rows) ids.Add(Convert.ToString(match["Id"]));
             List<DataRow2> rows = new List<DataRow2>();
             foreach (string id in ids)

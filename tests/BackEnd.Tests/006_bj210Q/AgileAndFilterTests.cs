@@ -89,11 +89,11 @@ namespace BackEnd.Tests.bj210Q {
                 string id = (string)site.Collections["sprint"].Single()["id"];
                 Assert.Equal("Sprint 1", session.Query("SELECT Name FROM Sprints").Single()["Name"]);
 
-                session.Query("UPDATE Sprints SET Goal = 'ship' WHERE Id = '" + id + "'");
+                session.Query("UPDATE Sprints SET Goal = 'ship' WHERE Id = @id", JiraSession.Values("id", id));
                 Assert.Equal("ship", (string)site.Collections["sprint"].Single()["goal"]);
                 Assert.Contains("POST /rest/agile/1.0/sprint/" + id, site.Requests);
 
-                session.Query("DELETE FROM Sprints WHERE Id = '" + id + "'");
+                session.Query("DELETE FROM Sprints WHERE Id = @id", JiraSession.Values("id", id));
                 Assert.Empty(site.Collections["sprint"]);
             }
         }

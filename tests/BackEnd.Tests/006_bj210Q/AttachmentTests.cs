@@ -55,7 +55,7 @@ namespace BackEnd.Tests.bj210Q {
                 Assert.Equal("5", select.Rows[0].Cx("Size"));
                 string id = select.Rows[0].Cx("Id");
 
-                var delete = session.Statement("Attachments", "DELETE FROM Attachments WHERE Id = '" + id + "'");
+                var delete = session.Statement("Attachments", "DELETE FROM Attachments WHERE Id = @id", JiraSession.Values("id", id));
                 new xAA().uZ(delete);
                 Assert.False(site.AttachmentContent.ContainsKey(id));
                 Assert.Empty(first["fields"]["attachment"]);

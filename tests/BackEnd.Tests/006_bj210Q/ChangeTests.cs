@@ -21,12 +21,12 @@ namespace BackEnd.Tests.bj210Q {
                 Assert.Equal(new[] { "ui", "save" }, created["fields"]["labels"].Select(l => (string)l));
                 Assert.Equal((string)created["key"], insert.Rows.Single().Cx("key"));
 
-                var update = session.Statement("Issues", "UPDATE Issues SET Summary = 'Crash on save as' WHERE Key = '" + created["key"] + "'");
+                var update = session.Statement("Issues", "UPDATE Issues SET Summary = 'Crash on save as' WHERE Key = @key", JiraSession.Values("key", (string)created["key"]));
                 new xAT().uZ(update);
                 Assert.Equal("Crash on save as", (string)created["fields"]["summary"]);
                 Assert.Contains("PUT /rest/api/2/issue/" + created["key"], site.Requests);
 
-                var delete = session.Statement("Issues", "DELETE FROM Issues WHERE Id = '" + created["id"] + "'");
+                var delete = session.Statement("Issues", "DELETE FROM Issues WHERE Id = @id", JiraSession.Values("id", (string)created["id"]));
                 new xAA().uZ(delete);
                 Assert.DoesNotContain(created, site.Issues);
                 Assert.Equal(1, delete.CC("RowsAffected"));

@@ -26,9 +26,9 @@ namespace BackEnd.Tests.bj210Q {
         }
 
         /// <summary>Runs a statement through xAB's chain, as the start does: each row of the result set, its values by column name.</summary>
-        public List<Dictionary<string, object>> Query(string sql) {
+        public List<Dictionary<string, object>> Query(string sql, EvdeFen.Sql.QueryParameterCollection parameters = null) {
             var access = xAB.b(Connection, EvdeFen.Sql.DataAccessOptions.EnhancedQuery);
-            var result = access.ExecuteQuery(access.CreateStatement(new EvdeFen.Sql.SQLQuery(EvdeFen.Sql.SqlParser.Parse(sql))), null, 0);
+            var result = access.ExecuteQuery(access.CreateStatement(new EvdeFen.Sql.SQLQuery(EvdeFen.Sql.SqlParser.Parse(sql))), parameters, 0);
             var rows = new List<Dictionary<string, object>>();
             var columns = result.GetMetadata();
             while (result.Next()) {
@@ -66,9 +66,27 @@ namespace BackEnd.Tests.bj210Q {
 
         /// <summary>A context for a statement: its table, parsed as the engine parses it.</summary>
         public kMG Statement(string table, string sql, params string[] extra) {
+            return Statement(table, sql, null, extra);
+        }
+
+        /// <summary>A context for a statement whose @name markers take the values given, bound as FEp binds a statement's parameters.</summary>
+        public kMG Statement(string table, string sql, EvdeFen.Sql.QueryParameterCollection parameters, params string[] extra) {
             var context = Context(table, extra);
-            context.QR("query", EvdeFen.Sql.SqlParser.Parse(sql));
+            var parser = EvdeFen.Sql.SqlParser.Parse(sql);
+            if (parameters != null) {
+                parser.BindParameters(parameters);
+            }
+            context.QR("query", parser);
             return context;
+        }
+
+        /// <summary>Statement parameters, given as name, value, name, value...</summary>
+        public static EvdeFen.Sql.QueryParameterCollection Values(params string[] namesAndValues) {
+            var parameters = new EvdeFen.Sql.QueryParameterCollection();
+            for (int i = 0; i + 1 < namesAndValues.Length; i += 2) {
+                parameters.Add(new EvdeFen.Sql.QueryParameter(namesAndValues[i], namesAndValues[i + 1]));
+            }
+            return parameters;
         }
 
         public static List<koi> Rows(kMG context) {

@@ -189,11 +189,11 @@ namespace BackEnd.Tests.bj210Q {
                 session.Query("INSERT INTO Comments (IssueKey, Body) VALUES ('PRJ-1', 'hello')");
                 string id = (string)issue["fields"]["comment"]["comments"][0]["id"];
 
-                session.Query("UPDATE Comments SET Body = 'changed' WHERE Id = '" + id + "' AND IssueId = '" + issue["id"] + "'");
+                session.Query("UPDATE Comments SET Body = 'changed' WHERE Id = @id AND IssueId = @issueId", JiraSession.Values("id", id, "issueId", (string)issue["id"]));
                 Assert.Equal("changed", session.Query("SELECT Body FROM Comments WHERE IssueKey = 'PRJ-1'").Single()["Body"]);
                 Assert.Contains("PUT /rest/api/2/issue/" + issue["id"] + "/comment/" + id, site.Requests);
 
-                session.Query("DELETE FROM Comments WHERE Id = '" + id + "' AND IssueKey = 'PRJ-1'");
+                session.Query("DELETE FROM Comments WHERE Id = @id AND IssueKey = 'PRJ-1'", JiraSession.Values("id", id));
                 Assert.Empty(issue["fields"]["comment"]["comments"]);
                 Assert.Contains("DELETE /rest/api/2/issue/PRJ-1/comment/" + id, site.Requests);
             }

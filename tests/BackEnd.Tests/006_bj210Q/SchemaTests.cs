@@ -67,7 +67,7 @@ namespace BackEnd.Tests.bj210Q {
                 string folder = Path.Combine(Path.GetTempPath(), "jira-schema-" + Guid.NewGuid().ToString("N"));
                 Directory.CreateDirectory(folder);
 
-                var result = session.Query("EXEC CreateSchema TableName = 'Comments', FileLocation = '" + folder + "'").Single();
+                var result = session.Query("EXEC CreateSchema TableName = 'Comments', FileLocation = @folder", JiraSession.Values("folder", folder)).Single();
 
                 string file = Path.Combine(folder, "Comments.rsd");
                 Assert.Equal(file, result["FileData"]);

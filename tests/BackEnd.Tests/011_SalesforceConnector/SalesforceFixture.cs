@@ -36,12 +36,13 @@ namespace BackEnd.Tests.Salesforce
             return connection;
         }
 
-        public static DataTable Query(SalesforceConnection connection, string sql)
+        public static DataTable Query(SalesforceConnection connection, string sql, params string[] namesAndValues)
         {
             DataTable table = new DataTable();
             using (SalesforceCommand command = connection.CreateCommand())
             {
                 command.CommandText = sql;
+                Bind(command, namesAndValues);
                 using (IDataReader reader = command.ExecuteReader())
                 {
                     table.Load(reader);
@@ -57,10 +58,7 @@ namespace BackEnd.Tests.Salesforce
             {
                 command.CommandText = name;
                 command.CommandType = CommandType.StoredProcedure;
-                for (int i = 0; i + 1 < namesAndValues.Length; i += 2)
-                {
-                    command.Parameters.Add(new SalesforceParameter(namesAndValues[i], namesAndValues[i + 1]));
-                }
+                Bind(command, namesAndValues);
                 using (IDataReader reader = command.ExecuteReader())
                 {
                     table.Load(reader);
@@ -69,12 +67,22 @@ namespace BackEnd.Tests.Salesforce
             return table;
         }
 
-        public static int Execute(SalesforceConnection connection, string sql)
+        public static int Execute(SalesforceConnection connection, string sql, params string[] namesAndValues)
         {
             using (SalesforceCommand command = connection.CreateCommand())
             {
                 command.CommandText = sql;
+                Bind(command, namesAndValues);
                 return command.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>The command's parameters, given as name, value, name, value...</summary>
+        private static void Bind(SalesforceCommand command, string[] namesAndValues)
+        {
+            for (int i = 0; i + 1 < namesAndValues.Length; i += 2)
+            {
+                command.Parameters.Add(new SalesforceParameter(namesAndValues[i], namesAndValues[i + 1]));
             }
         }
 

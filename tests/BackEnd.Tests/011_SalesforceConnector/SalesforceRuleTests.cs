@@ -168,5 +168,32 @@ namespace BackEnd.Tests.Salesforce
             }
             Assert.DoesNotContain("update", f.Service.SoapMethods);
         }
+
+        [Fact]
+        public void AnUpdateWhoseWhereTakesParametersChangesTheRecordsItNames()
+        {
+            string id = f.Service.Records("Account").Single(r => r["Name"] == "Umbrella")["Id"];
+            using (SalesforceConnection connection = f.Connect())
+            {
+                // A WHERE on other columns selects the Ids first, with the statement's parameters.
+                Assert.Equal(1, SalesforceFixture.Execute(connection, "UPDATE Account SET Industry = @industry WHERE Name = @name", "industry", "Media", "name", "Globex"));
+                Assert.Equal(1, SalesforceFixture.Execute(connection, "UPDATE Account SET Industry = @industry WHERE Id = @id", "industry", "Press", "id", id));
+            }
+            var accounts = f.Service.Records("Account");
+            Assert.Equal("Media", accounts.Single(r => r["Name"] == "Globex")["Industry"]);
+            Assert.Equal("Press", accounts.Single(r => r["Name"] == "Umbrella")["Industry"]);
+            Assert.Equal(new[] { "Energy", "Energy" }, accounts.Where(r => r["Name"] == "Acme" || r["Name"] == "Initech").Select(r => r["Industry"]).ToArray());
+        }
+
+        [Fact]
+        public void TheTrialRowCapBoundsEverySelect()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                ((NativeConnection)connection.DataConnection).MaxRows = 2;
+                Assert.Equal(2, SalesforceFixture.Query(connection, "SELECT Name FROM Account").Rows.Count);
+                Assert.Equal(1, SalesforceFixture.Query(connection, "SELECT Name FROM Account LIMIT 1").Rows.Count);
+            }
+        }
     }
 }

@@ -34,9 +34,15 @@ namespace BackEnd.Tests.ClusterFailover
             server.Dispose();
         }
 
-        private IResultSet Run(string sql)
+        private IResultSet Run(string sql, params string[] namesAndValues)
         {
-            return access.ExecuteQuery(access.CreateStatement(new SQLQuery(SqlParser.Parse(sql))), null, -1);
+            QueryParameterCollection parameters = null;
+            for (int i = 0; i + 1 < namesAndValues.Length; i += 2)
+            {
+                parameters = parameters ?? new QueryParameterCollection();
+                parameters.Add(new QueryParameter(namesAndValues[i], namesAndValues[i + 1]));
+            }
+            return access.ExecuteQuery(access.CreateStatement(new SQLQuery(SqlParser.Parse(sql))), parameters, -1);
         }
 
         private static List<object[]> Rows(IResultSet result)
@@ -206,11 +212,11 @@ namespace BackEnd.Tests.ClusterFailover
         {
             AddContact("Bob", "bob@example.org");
 
-            var rows = Rows(Run("SELECT Name, TenantId FROM Contacts WHERE TenantId = '" + server.TenantId + "'"));
+            var rows = Rows(Run("SELECT Name, TenantId FROM Contacts WHERE TenantId = @tenant", "tenant", server.TenantId));
             Assert.Equal(new object[] { "Bob", server.TenantId }, rows.Single());
 
             Assert.Equal(new object[] { server.TenantId, "Stand-in Ltd", "ORGANISATION" }, Rows(Run("SELECT * FROM Tenants")).Single());
-            Assert.Throws<XeroException>(() => Run("SELECT Name FROM Contacts WHERE TenantId = '" + Guid.NewGuid() + "'"));
+            Assert.Throws<XeroException>(() => Run("SELECT Name FROM Contacts WHERE TenantId = @tenant", "tenant", Guid.NewGuid().ToString()));
             var error = Assert.Throws<XeroException>(() => Run("SELECT Name FROM Contacts WHERE TenantId = 'not-a-guid'"));
             Assert.Contains("is not valid", error.Message);
         }
@@ -221,15 +227,15 @@ namespace BackEnd.Tests.ClusterFailover
             Assert.Equal(1, Run("INSERT INTO Contacts (Name, EmailAddress) VALUES ('Ann', 'ann@example.org')").GetRowsAffected());
             string id = server.Records("Contacts").Single(r => r["Name"] == "Ann")["ContactID"];
 
-            Assert.Equal(1, Run("UPDATE Contacts SET EmailAddress = 'ann@example.net' WHERE ContactID = '" + id + "'").GetRowsAffected());
+            Assert.Equal(1, Run("UPDATE Contacts SET EmailAddress = 'ann@example.net' WHERE ContactID = @id", "id", id).GetRowsAffected());
             Assert.Equal("ann@example.net", server.Records("Contacts").Single(r => r["ContactID"] == id)["EmailAddress"]);
             Assert.Equal("Ann", server.Records("Contacts").Single(r => r["ContactID"] == id)["Name"]);
 
-            Assert.Equal(1, Run("UPSERT INTO Contacts (ContactID, Name) VALUES ('" + id + "', 'Anne')").GetRowsAffected());
+            Assert.Equal(1, Run("UPSERT INTO Contacts (ContactID, Name) VALUES (@id, 'Anne')", "id", id).GetRowsAffected());
             Assert.Equal(1, Run("UPSERT INTO Contacts (Name) VALUES ('Carl')").GetRowsAffected());
             Assert.Equal(new[] { "Anne", "Carl" }, server.Records("Contacts").Select(r => r["Name"]).OrderBy(n => n));
 
-            Assert.Equal(1, Run("DELETE FROM Contacts WHERE ContactID = '" + id + "'").GetRowsAffected());
+            Assert.Equal(1, Run("DELETE FROM Contacts WHERE ContactID = @id", "id", id).GetRowsAffected());
             Assert.DoesNotContain(server.Records("Contacts"), r => r["ContactID"] == id);
         }
 
