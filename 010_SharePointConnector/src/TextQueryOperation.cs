@@ -25,6 +25,7 @@ namespace SharePointConnector
     private String charset;
     private bool rowHasData = false;
     private IFileStore fileStore = null;
+    private ResponseHeaderCollector responseHeaders = null;
 
     public void Exec(RSBContext context)
     {
@@ -87,7 +88,17 @@ namespace SharePointConnector
         // data goes straight into the row writer.
         settings.SetHandler(this.Writer);
       }
-      fileStore = StorageFactory.GetInstance().Create(settings);
+      if (settings.GetStorageType() == EntryKind.Http || settings.GetStorageType() == EntryKind.Https)
+      {
+        // An HTTP response keeps its headers for the ones the item asks to push (the pager's
+        // next link).
+        responseHeaders = new ResponseHeaderCollector(settings, null);
+        fileStore = StorageFactory.GetInstance().CreateProvider(settings, responseHeaders);
+      }
+      else
+      {
+        fileStore = StorageFactory.GetInstance().Create(settings);
+      }
       file = new RemoteFileInfo(settings.GetStorageType(), settings.GetRemotePath());
       fileStore.Download(file);
       fileStore.Close();
@@ -554,6 +565,20 @@ namespace SharePointConnector
         row[rowNumberIndex] = StringUtil.xg(pushedCount);
       }
       output.SetValues(row);
+      if (responseHeaders != null)
+      {
+        for (int i = 0; i < Context.GetInputCount("pushresponseheader"); i++)
+        {
+          String header = Context.GetInput("pushresponseheader", i).ToLower();
+          output.SetAttr("header:" + header, responseHeaders.GetHeaders().X(header));
+        }
+      }
+      // The pager of the GET marks the last row of a full page with rows@next.
+      HttpAdoPager pager = Context.GetObject("httpadopager") as HttpAdoPager;
+      if (pager != null && pager.HasMorePages(output))
+      {
+        pager.SetOutputOffset(output);
+      }
       Context.PushItem();
     }
 

@@ -233,11 +233,12 @@ namespace SharePointConnector {
                 }
             }
           }else { 
-            if (! L)
+            if (L)
               cre.SetAttr("pushrowsnext","FALSE");else { 
               cre.SetAttr("pushrowsnext","TRUE");
-              // URI validation runs only when paging is on. Any errors it finds are flagged so
-              // they are reported inside the result set.
+              // URI validation runs when rows are pushed straight away (paging off), as in the
+              // JSON get: a folder or wildcard URI becomes its files. Any errors it finds are
+              // flagged so they are reported inside the result set.
               bool hasErrors  =PathResolver.ValidateUris(B,cre,R,this.G);
               if (hasErrors) { 
                 cre.SetAttr("pusherrorsinresultset",

@@ -169,7 +169,7 @@ namespace SharePointConnector
                         rows.AddRange(page);
                         next = page.Length == 0 ? null : page[page.Length - 1].GetAttr("rows@next");
                     }
-                    return new ItemResultSet(rows.ToArray(), Core.LastColumns == null ? null : Core.LastColumns.ToArray(), -1);
+                    return new ItemResultSet(rows.ToArray(), Core.LastColumns == null ? Typed(table, rows) : Core.LastColumns.ToArray(), -1);
                 }
                 case StatementType.INSERT:
                 case StatementType.UPDATE:
@@ -204,6 +204,30 @@ namespace SharePointConnector
                 default:
                     throw new RSBException("500", "The statement is not supported: " + parser.GetOriginal());
             }
+        }
+
+        /// <summary>
+        /// The columns of the rows read, typed as the table's columns are (by its schema script,
+        /// the schema.ini, or the types sampled from the document); the others are strings.
+        /// </summary>
+        private ColumnInfo[] Typed(string table, List<RSBItem> rows)
+        {
+            ColumnInfo[] columns = ItemResultSet.ColumnsOf(rows, table);
+            if (columns.Length == 0)
+            {
+                return columns;
+            }
+            ColumnInfo[] known = GetColumns(null, null, table);
+            for (int i = 0; i < columns.Length; i++)
+            {
+                string name = columns[i].GetColumnName();
+                ColumnInfo column = Array.Find(known, c => string.Equals(c.GetColumnName(), name, StringComparison.OrdinalIgnoreCase));
+                if (column != null)
+                {
+                    columns[i] = new ColumnInfo(table, null, name, null, column.GetDataType(), column.GetColumnSize());
+                }
+            }
+            return columns;
         }
 
         private RSBItem[] RunTable(string table, string method, RSBItem input, SqlParser parser)

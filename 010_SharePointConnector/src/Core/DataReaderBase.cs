@@ -136,6 +136,11 @@ namespace SharePointConnector
             Type type = GetFieldType(ordinal);
             if (value is string && type != typeof(string))
             {
+                // An empty text in a typed column holds no value.
+                if (((string)value).Length == 0)
+                {
+                    return DBNull.Value;
+                }
                 return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
             }
             return value;
@@ -153,7 +158,7 @@ namespace SharePointConnector
 
         public override bool IsDBNull(int ordinal)
         {
-            return results.GetValue(ordinal) == null;
+            return GetValue(ordinal) == DBNull.Value;
         }
 
         public override Type GetFieldType(int ordinal)

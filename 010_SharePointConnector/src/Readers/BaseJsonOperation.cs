@@ -29,16 +29,17 @@ namespace SharePointConnector
 		/// <summary>The shared get operation that sees each row first when paging is on.</summary>
 		public JsonGetOperation2 f;
 
-		/// <summary>The separator of several URIs and the wildcard delimiter.</summary>
-		public string K = ";";
+		/// <summary>The separator of several URIs (the item's uriseparator) and the wildcard.</summary>
+		public string K = ",";
 
-		public char U = ',';
+		public char U = '*';
 
 		/// <summary>Reads the request item, the connection and the parsed query from the context.</summary>
 		public void w(RSBContext context)
 		{
 			i = context;
 			m = context.GetInputItem();
+			K = StringUtil.PT(m.GetAttr("uriseparator"), K);
 			j = context.GetObject("connection") as ConnectionInfo;
 			cqz = context.GetObject("query") as SqlParser;
 		}
@@ -77,14 +78,18 @@ namespace SharePointConnector
 		}
 
 		/// <summary>
-		/// Sets the repeat element of a flattened child table (the parent's path joined with the
-		/// child's name) and returns the parent's path.
+		/// Sets the repeat elements of a table: each ';'-joined path of a flattened document its
+		/// own (outer first), or the parent's path joined with a child table's name; returns the
+		/// parent's path.
 		/// </summary>
 		public static string s(RSBItem item, string jsonPath, string flattenMode, string parentName, string childName, string dataModel)
 		{
 			string parentPath = StringUtil.PT(jsonPath, "$");
-			string path = StringUtil.xw(childName) ? parentPath : parentPath.TrimEnd('.') + "." + childName;
-			item.SetAttr("repeatelement", path, 0);
+			string[] paths = StringUtil.xw(childName) ? StringUtil.wU(parentPath, true, ";") : new[] { parentPath.TrimEnd('.') + "." + childName };
+			for (int i = 0; i < paths.Length; i++)
+			{
+				item.SetAttr("repeatelement", paths[i], i);
+			}
 			return parentPath;
 		}
 

@@ -5,8 +5,8 @@ namespace SharePointConnector
 {
 	/// <summary>
 	/// Detects the type of each column from the values sampled: bool, int, long, double, datetime
-	/// or string (a column whose values disagree is a string; int widens to long and double). With
-	/// the config's E unset, the first non-empty value of a column fixes its type.
+	/// or string (a column whose values disagree is a string; int widens to long and double). Every
+	/// value sampled counts (the callers bound the sample: RowScanDepth).
 	/// </summary>
 	internal class ColumnTypeDetector
 	{
@@ -47,10 +47,6 @@ namespace SharePointConnector
 				return column.X();
 			}
 			column.Length = Math.Max(column.Length, value.Length);
-			if (column.Type != null && !config.E)
-			{
-				return column.X();
-			}
 			column.D(Merge(column.Type, TypeOf(value)));
 			return column.X();
 		}

@@ -44,10 +44,10 @@ namespace SharePointConnector
 		/// <summary>The pass-through consumer that sees each item first when paging is on.</summary>
 		public PassThroughOperation crh;
 
-		/// <summary>The separator of several URIs and the wildcard delimiter.</summary>
-		public string R = ";";
+		/// <summary>The separator of several URIs (the item's uriseparator) and the wildcard.</summary>
+		public string R = ",";
 
-		public char G = ',';
+		public char G = '*';
 
 		public string UriSeparator = ";";
 
@@ -56,6 +56,7 @@ namespace SharePointConnector
 		{
 			B = context;
 			cre = context.GetInputItem();
+			R = StringUtil.PT(cre.GetAttr("uriseparator"), R);
 			Input = cre;
 			crf = context.GetObject("connection") as ConnectionInfo;
 			A = context.GetObject("query") as SqlParser;

@@ -2,8 +2,8 @@ namespace SharePointConnector
 {
 	/// <summary>
 	/// The settings of column type detection: the date formats to try (atc), the culture (D),
-	/// whether every value counts (E, else the first non-empty value fixes the type) and whether
-	/// percentages read as decimals (P).
+	/// the row-scan mark the JSON column parser sets (E) and whether percentages read as decimals
+	/// (P).
 	/// </summary>
 	internal class ParserConfig
 	{

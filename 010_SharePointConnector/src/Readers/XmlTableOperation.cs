@@ -7,7 +7,8 @@ namespace SharePointConnector
 	/// <summary>
 	/// Samples the XML document of the request (its URI, split at its repeat elements or xpath) to
 	/// "rowscandepth" rows (default 100) and pushes one item per column found: the child elements
-	/// and attributes of the rows, in the order first seen, as string columns with their path.
+	/// and attributes of the rows, in the order first seen, with their path and the type
+	/// ColumnTypeDetector finds in the values sampled (strings with typedetectionscheme=None).
 	/// </summary>
 	internal class XmlTableOperation : RSBOperation
 	{
@@ -23,6 +24,7 @@ namespace SharePointConnector
 			int depth = StringUtil.Pl(item.GetAttr("rowscandepth"), 100);
 			List<string> names = new List<string>();
 			Dictionary<string, string> paths = new Dictionary<string, string>();
+			ColumnTypeDetector detector = new ColumnTypeDetector();
 			foreach (string repeat in Repeats(item))
 			{
 				string rowPath = DocumentFactory.ToXPath(repeat).TrimEnd('/');
@@ -38,6 +40,7 @@ namespace SharePointConnector
 						foreach (XmlAttribute attribute in row.Attributes)
 						{
 							Add(names, paths, attribute.Name, rowPath + "/@" + attribute.Name);
+							detector.M(attribute.Name, attribute.Value);
 						}
 					}
 					foreach (XmlNode child in row.ChildNodes)
@@ -45,6 +48,15 @@ namespace SharePointConnector
 						if (child.NodeType == XmlNodeType.Element)
 						{
 							Add(names, paths, child.Name, rowPath + "/" + child.Name);
+							if (child.SelectSingleNode("*") == null)
+							{
+								detector.M(child.Name, child.InnerText);
+							}
+							else
+							{
+								// An element holding elements is text, whatever its inner text reads.
+								detector.O(child.Name, "string");
+							}
 						}
 					}
 				}
@@ -52,7 +64,7 @@ namespace SharePointConnector
 			foreach (string name in names)
 			{
 				context.SetOutput("ColumnName", name);
-				context.SetOutput("SystemDataType", "string");
+				context.SetOutput("SystemDataType", StringUtil.PY(item.GetAttr("typedetectionscheme"), "none") ? "string" : detector.M(name));
 				context.SetOutput("IsKey", "false");
 				context.SetOutput("IsReadOnly", "false");
 				context.SetOutput("other:xPath", paths[name]);

@@ -39,7 +39,14 @@ namespace SharePointConnector
 			if (kind == EntryKind.Http || kind == EntryKind.Https)
 			{
 				HttpRequestConfig config = new HttpRequestConfig(settings.GetItem());
-				config.SetUrl(file.g());
+				// The request parameters of the item (paramname#/paramvalue#, such as the pager's
+				// offset and page size) join the address's query.
+				string url = file.g();
+				for (int i = 0; i < settings.GetAttributeCount("paramname"); i++)
+				{
+					url += (url.Contains("?") ? "&" : "?") + System.Uri.EscapeDataString(settings.GetAttributeWithDefault("paramname", i)) + "=" + System.Uri.EscapeDataString(settings.GetAttributeWithDefault("paramvalue", i) ?? "");
+				}
+				config.SetUrl(url);
 				execution = new HttpExecution(config);
 				execution.t(args);
 				string data = settings.GetAttribute("data");

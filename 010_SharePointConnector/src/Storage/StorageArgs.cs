@@ -28,7 +28,11 @@ namespace SharePointConnector
 		/// <summary>A response header (the three names the listeners override).</summary>
 		public virtual void p(string name, string value) { }
 
-		public virtual void OnHeader(string name, string val) { }
+		/// <summary>A response header from the transport: handed on to p, which collectors override.</summary>
+		public virtual void OnHeader(string name, string val)
+		{
+			p(name, val);
+		}
 
 		public virtual void AddHeader(string name, string value) { }
 

@@ -35,6 +35,16 @@ namespace SharePointConnector
 			string text = ReadText(context, item, uri, headers);
 			XmlDocument document = Parse(item, text, json);
 			pushedHeaders.Add(document, headers);
+			// The files a folder or wildcard URI resolved to (several "uri" values) are read as one
+			// table: each further document joins the first under the same root.
+			for (int i = 1; i < item.GetAttrCount("uri"); i++)
+			{
+				XmlDocument next = Parse(item, ReadText(context, item, item.GetAttr("uri", i), new System.Collections.Generic.Dictionary<string, string>()), json);
+				foreach (XmlNode node in next.DocumentElement.ChildNodes)
+				{
+					document.DocumentElement.AppendChild(document.ImportNode(node, true));
+				}
+			}
 			return document;
 		}
 
@@ -146,7 +156,8 @@ namespace SharePointConnector
 		}
 
 		/// <summary>
-		/// Hands each node at the item's repeat elements (else its xpath or jsonpath) to the callback
+		/// Hands each node at the innermost of the item's repeat elements (else of its xpath or
+		/// jsonpath) to the callback
 		/// as the context's output item, one column value per name: at the column's path (relative
 		/// to the row, or absolute under it), else at the child of the column's name.
 		/// </summary>
@@ -180,40 +191,38 @@ namespace SharePointConnector
 			}
 			System.Collections.Generic.Dictionary<string, string> headers;
 			pushedHeaders.TryGetValue(document, out headers);
-			foreach (string repeat in repeats)
+			// Several repeat paths are one flattened document: a row per innermost element.
+			string rowPath = ToXPath(Deepest(string.Join(";", repeats))).TrimEnd('/');
+			foreach (XmlNode row in document.SelectNodes("/" + Root + rowPath))
 			{
-				string rowPath = ToXPath(Deepest(repeat)).TrimEnd('/');
-				foreach (XmlNode row in document.SelectNodes("/" + Root + rowPath))
+				for (int i = 0; i < names.Length; i++)
 				{
-					for (int i = 0; i < names.Length; i++)
+					string value = ValueAt(row, rowPath, names[i], ToXPath(paths[i]), json);
+					if (value != null)
 					{
-						string value = ValueAt(row, rowPath, names[i], ToXPath(paths[i]), json);
-						if (value != null)
-						{
-							context.SetOutput(names[i], value);
-						}
+						context.SetOutput(names[i], value);
 					}
-					if (headers != null)
-					{
-						foreach (System.Collections.Generic.KeyValuePair<string, string> header in headers)
-						{
-							context.SetOutput("header:" + header.Key, header.Value);
-						}
-					}
-					for (int i = 0; i < mapped; i++)
-					{
-						if (!StringUtil.xw(mapValues[i]))
-						{
-							context.SetOutput(mapNames[i], mapValues[i]);
-						}
-					}
-					HttpAdoPager pager = context.GetObject("httpadopager") as HttpAdoPager;
-					if (pager != null && pager.HasMorePages(context.GetOutputItem()))
-					{
-						pager.SetOutputOffset(context.GetOutputItem());
-					}
-					callback.FireItem(context.GetOutputItem());
 				}
+				if (headers != null)
+				{
+					foreach (System.Collections.Generic.KeyValuePair<string, string> header in headers)
+					{
+						context.SetOutput("header:" + header.Key, header.Value);
+					}
+				}
+				for (int i = 0; i < mapped; i++)
+				{
+					if (!StringUtil.xw(mapValues[i]))
+					{
+						context.SetOutput(mapNames[i], mapValues[i]);
+					}
+				}
+				HttpAdoPager pager = context.GetObject("httpadopager") as HttpAdoPager;
+				if (pager != null && pager.HasMorePages(context.GetOutputItem()))
+				{
+					pager.SetOutputOffset(context.GetOutputItem());
+				}
+				callback.FireItem(context.GetOutputItem());
 			}
 		}
 

@@ -77,6 +77,23 @@ namespace BackEnd.Tests.SharePointConnector
         }
 
         [Theory]
+        [InlineData("*.json", "Format=JSON;XPath=$.people", "people")]
+        [InlineData("", "Format=XML;XPath=/people/row;IncludeFiles=xml", "row")]
+        public void SelectReadsTheFilesOfAWildcardOrFolderUriAsOneTable(string pattern, string settings, string table)
+        {
+            // The URI's files are resolved (the wildcard's matches, or the folder's files with the
+            // IncludeFiles extensions) and their rows read as one table; other files are left.
+            string folder = RestFixture.TempFolder();
+            File.WriteAllText(Path.Combine(folder, "a.json"), "{\"people\":[{\"name\":\"A1\"}]}");
+            File.WriteAllText(Path.Combine(folder, "b.json"), "{\"people\":[{\"name\":\"B1\"},{\"name\":\"B2\"}]}");
+            File.WriteAllText(Path.Combine(folder, "a.xml"), "<people><row><name>A1</name></row></people>");
+            File.WriteAllText(Path.Combine(folder, "b.xml"), "<people><row><name>B1</name></row><row><name>B2</name></row></people>");
+            File.WriteAllText(Path.Combine(folder, "notes.txt"), "not a document");
+            CoreConnection core = RestFixture.Open("URI=" + folder + "/" + pattern + ";" + settings);
+            Assert.Equal(new[] { "A1", "B1", "B2" }, Names(core, "SELECT name FROM " + table + " ORDER BY name"));
+        }
+
+        [Theory]
         [InlineData("people.xml", "Format=XML;XPath=/people/row", "row", "<people><row><name>Local 1</name></row><row><name>Local 2</name></row></people>")]
         [InlineData("people.csv", "Format=CSV", "people", "name,age\r\nLocal 1,31\r\n\"Local 2\",32\r\n")]
         public void SelectReadsALocalXmlOrCsvFile(string fileName, string settings, string table, string text)
@@ -122,14 +139,69 @@ namespace BackEnd.Tests.SharePointConnector
         [InlineData("people.json?pagesize=2;pagetokenpath=$.next_page_token;pagetokenparam=pagetoken", "pagetoken=", 2)]
         [InlineData("people.json?pagesize=2;pageurlpath=$.next_page_url", "pagetoken=", 2)]
         [InlineData("people.json?pagesize=2;pageurlpath=header:Link", "pagetoken=", 2)]
+        [InlineData("people.csv;pagesize=2;pagesizeparam=pagesize;pageoffsetparam=offset", "offset=", 3)]
+        [InlineData("people.csv?pagesize=2;pageurlpath=header:Link", "pagetoken=", 2)]
         public void SelectFollowsThePagesTheSourceHandsOut(string paging, string pageParameter, int pageRequests)
         {
+            // JSON pages are read by the document reader, CSV pages by the text reader; both mark
+            // a full page's last row through the GET's pager.
+            string resource = paging.Split(';', '?')[0];
             using (var server = RestFixture.Server())
             {
-                CoreConnection core = RestFixture.Open("URI=" + server.Url + paging + ";Format=JSON;XPath=$.people");
+                CoreConnection core = RestFixture.Open("URI=" + server.Url + paging + (resource.EndsWith(".csv") ? ";Format=CSV" : ";Format=JSON;XPath=$.people"));
                 Assert.Equal(new[] { "Person 1", "Person 2", "Person 3", "Person 4", "Person 5" }, Names(core, "SELECT * FROM people"));
-                Assert.Equal(pageRequests, server.Requests.Count(r => r.StartsWith("GET /people.json?") && r.Contains("pagesize=2") && r.Contains(pageParameter)));
+                Assert.Equal(pageRequests, server.Requests.Count(r => r.StartsWith("GET /" + resource + "?") && r.Contains("pagesize=2") && r.Contains(pageParameter)));
             }
+        }
+
+        [Theory]
+        [InlineData("people.json;Format=JSON;XPath=$.people", "people")]
+        [InlineData("people.xml;Format=XML;XPath=/people/row", "row")]
+        [InlineData("people.csv;Format=CSV", "people")]
+        public void SelectTypesTheColumnsAsTheDocumentIsSampled(string settings, string table)
+        {
+            // The reader's columns take the types the table's columns are sampled with; the
+            // TypeDetectionScheme None leaves every column text.
+            using (var server = RestFixture.Server())
+            {
+                CoreConnection core = RestFixture.Open("URI=" + server.Url + settings);
+                using (var reader = new RESTDataReader(core.ExecuteQuery("SELECT name, age FROM " + table + " WHERE age > 24", null, 0), table, 0))
+                {
+                    Assert.Equal(typeof(int), reader.GetFieldType(1));
+                    Assert.Equal(typeof(string), reader.GetFieldType(0));
+                    Assert.True(reader.Read());
+                    Assert.Equal(25, reader.GetValue(1));
+                }
+                core = RestFixture.Open("URI=" + server.Url + settings + ";TypeDetectionScheme=None");
+                using (var reader = new RESTDataReader(core.ExecuteQuery("SELECT age FROM " + table, null, 0), table, 0))
+                {
+                    Assert.Equal(typeof(string), reader.GetFieldType(0));
+                }
+            }
+        }
+
+        [Fact]
+        public void CsvColumnsAreTypedBySchemaIniElseByEverySampledValue()
+        {
+            // schema.ini's types win over the values; without it a column whose values disagree
+            // is text, and an empty value in a typed column reads as null.
+            string folder = RestFixture.TempFolder();
+            File.WriteAllText(Path.Combine(folder, "typed.csv"), "code,born,n\r\n007,2001-02-03,1\r\n008,2002-03-04,\r\n");
+            File.WriteAllText(Path.Combine(folder, "mixed.csv"), "code,n\r\n1,2\r\nx,3\r\n");
+            File.WriteAllText(Path.Combine(folder, "schema.ini"), "[typed.csv]\r\nColNameHeader=True\r\nCol1=code Text\r\nCol2=born DateTime\r\nCol3=n Integer\r\n");
+            CoreConnection core = RestFixture.Open("URI=" + Path.Combine(folder, "typed.csv") + ";Format=CSV");
+            using (var reader = new RESTDataReader(core.ExecuteQuery("SELECT * FROM typed", null, 0), "typed", 0))
+            {
+                Assert.Equal(new[] { typeof(string), typeof(DateTime), typeof(int) }, Enumerable.Range(0, 3).Select(reader.GetFieldType));
+                Assert.True(reader.Read());
+                Assert.Equal("007", reader.GetValue(0));
+                Assert.Equal(new DateTime(2001, 2, 3), reader.GetDateTime(1));
+                Assert.True(reader.Read());
+                Assert.True(reader.IsDBNull(2));
+            }
+            core = RestFixture.Open("URI=" + Path.Combine(folder, "mixed.csv") + ";Format=CSV");
+            DataTable columns = core.GetSchemaTable("Columns", new[] { null, null, "mixed" });
+            Assert.Equal(new[] { "String", "Int32" }, columns.Rows.Cast<DataRow>().Select(r => r["DATA_TYPE"].ToString()));
         }
 
         [Fact]
@@ -196,13 +268,15 @@ namespace BackEnd.Tests.SharePointConnector
         [Theory]
         [InlineData("orders.json", "Format=JSON", Orders, "orders", "orders", "id", "1,2")]
         [InlineData("orders.json", "Format=JSON;DataModel=Relational", Orders, "orders,items", "items", "sku", "a,b,c")]
+        [InlineData("orders.json", "Format=JSON;DataModel=FlattenedDocuments", Orders, "orders", "orders", "[items.sku], id", "a/1,b/1,c/2")]
         [InlineData("lines.json", "Format=JSON;JSONFormat=LDJSON", "{\"name\":\"A\"}\n{\"name\":\"B\"}\n", "lines", "lines", "name", "A,B")]
         [InlineData("people.xml", "Format=XML", "<people><row><name>A</name></row><row><name>B</name></row><count>2</count></people>", "row", "row", "name", "A,B")]
         public void TablesAreFoundInADocumentWithoutAPath(string fileName, string settings, string text, string tables, string table, string column, string values)
         {
             // Without XPath the document is sampled for its repeating elements: one table for the
-            // outermost (document model), one per level (relational), the file's name for the
-            // root rows of line-delimited JSON.
+            // outermost (document model), one per level (relational), one row per innermost
+            // element with its outer values (flattened documents), the file's name for the root
+            // rows of line-delimited JSON.
             string file = Path.Combine(RestFixture.TempFolder(), fileName);
             File.WriteAllText(file, text);
             CoreConnection core = RestFixture.Open("URI=" + file + ";" + settings);
@@ -212,7 +286,7 @@ namespace BackEnd.Tests.SharePointConnector
             {
                 while (reader.Read())
                 {
-                    read.Add(reader.GetString(0));
+                    read.Add(string.Join("/", Enumerable.Range(0, reader.FieldCount).Select(reader.GetString)));
                 }
             }
             Assert.Equal(values.Split(','), read);
