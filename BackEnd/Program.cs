@@ -46,6 +46,8 @@ namespace BackEnd
         internal static readonly Dictionary<string, Func<string, string[], System.IO.TextWriter, int>> Runners =
             new Dictionary<string, Func<string, string[], System.IO.TextWriter, int>>(StringComparer.OrdinalIgnoreCase)
             {
+                { "003", DevOpsConnector.DevOpsStart.Run },
+                { "DevOpsConnector", DevOpsConnector.DevOpsStart.Run },
                 { "006", JiraStart.Run },
                 { "bj210Q", JiraStart.Run },
                 { "013", ClusterFailoverStart.Run },

@@ -22,6 +22,12 @@ namespace EvdeFen.Sql
             this.pseudoTable = pseudoTable;
         }
 
+        public SqlCrossApply(SqlFormulaColumn tableValuedFunction, string alias, SqlCollection<SqlColumnDefinition> columnDefinitions, SqlCrossApply next)
+            : this(tableValuedFunction, alias, columnDefinitions, (SqlTable)null)
+        {
+            this.next = next;
+        }
+
         public SqlTable GetPseudoTable()
         {
             return pseudoTable;

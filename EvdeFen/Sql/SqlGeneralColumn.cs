@@ -43,6 +43,13 @@ namespace EvdeFen.Sql
             this.valueExpr = valueExpr;
         }
 
+        public SqlGeneralColumn(SqlTable table, string columnName, string alias, SqlExpression valueExpr, bool hasAlias)
+            : base(table, columnName, alias)
+        {
+            this.valueExpr = valueExpr;
+            this.hasAlias = hasAlias;
+        }
+
         public override object Clone()
         {
             SqlGeneralColumn copy = new SqlGeneralColumn((string)null);

@@ -13,6 +13,12 @@ namespace EvdeFen.Sql
     {
         protected CLAUSE_TYPE _clause = CLAUSE_TYPE.NONE;
         private bool modified;
+        protected SqlStatement _statement;
+
+        protected F _visit<F>(F item)
+        {
+            return (F)VisitObject(item);
+        }
 
         public bool Modify(SqlParser parser)
         {
@@ -23,6 +29,8 @@ namespace EvdeFen.Sql
         {
             bool outer = modified;
             modified = false;
+            SqlStatement outerStatement = _statement;
+            _statement = statement;
             CLAUSE_TYPE saved = _clause;
             try
             {
@@ -32,6 +40,7 @@ namespace EvdeFen.Sql
             finally
             {
                 _clause = saved;
+                _statement = outerStatement;
                 modified |= outer;
             }
         }

@@ -84,6 +84,12 @@ namespace EvdeFen.Sql
             this.groupBy = groupBy ?? new SqlCollection<SqlExpression>();
         }
 
+        public void SetGroupByClause(SqlCollection<SqlExpression> groupBy, bool eachGroupBy)
+        {
+            SetGroupByClause(groupBy);
+            this.eachGroupBy = eachGroupBy;
+        }
+
         public bool GetEachGroupBy()
         {
             return eachGroupBy;

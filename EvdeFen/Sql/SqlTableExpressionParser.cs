@@ -157,7 +157,7 @@ namespace EvdeFen.Sql
                 while (ReservedNames.SkipComma(tokenizer));
                 tokenizer.EnsureNextToken(")");
             }
-            SqlCrossApply apply = new SqlCrossApply((SqlFormulaColumn)function, alias, definitions, null);
+            SqlCrossApply apply = new SqlCrossApply((SqlFormulaColumn)function, alias, definitions, (SqlTable)null);
             apply.SetOuter(isOuter);
             return apply;
         }

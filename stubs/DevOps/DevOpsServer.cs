@@ -8,6 +8,7 @@
 //   other _apis collection as a generic store (list with paging and ?ids=, get, POST create with a
 //   JSON or JSON-Patch body, PATCH update, DELETE); files registered with AddFile (build logs,
 //   build report, release logs, test and pull-request attachments) for download;
+//   saved work-item queries ({project}/_apis/wit/queries and wiql/{id}, run over the stored work items);
 //   {org}/{project}/_odata/v1.0: $metadata, entity sets with $filter (eq ne gt ge lt le, and),
 //   $select, $orderby, $top, $skip, $count and next-link paging, and multipart $batch (POST,
 //   PATCH, PUT, DELETE, change sets); an OAuth token endpoint ({tenant}/oauth2/token and
@@ -37,6 +38,7 @@ namespace Stubs.DevOps {
     private class StoredFile {
       public byte[] Content;
       public string ContentType;
+      public string FileName;
     }
 
     private readonly HttpListener listener = new HttpListener();
@@ -94,6 +96,24 @@ namespace Stubs.DevOps {
       return id;
     }
 
+    /// <summary>A saved work-item query: its columns (field reference names) and the field value its rows match.</summary>
+    private sealed class SavedQuery {
+      public string Id, Project, Name, Field, Value;
+      public string[] Columns;
+    }
+    private readonly List<SavedQuery> queries = new List<SavedQuery>();
+
+    /// <summary>
+    /// Saves a flat work-item query in the project's "Shared Queries" folder: it lists the columns
+    /// (field reference names such as "System.Id", "System.Title") and matches the work items of
+    /// {org}/{project}/_apis/wit/workitems whose fields[field] equals value. Returns its id.
+    /// </summary>
+    public string AddQuery(string project, string name, string[] columns, string field, string value) {
+      SavedQuery saved = new SavedQuery { Id = Guid.NewGuid().ToString(), Project = project, Name = name, Columns = columns, Field = field, Value = value };
+      lock (gate) { queries.Add(saved); }
+      return saved.Id;
+    }
+
     /// <summary>Adds a Git repository to a project and returns its id.</summary>
     public string AddRepository(string project, string name) {
       string id = Guid.NewGuid().ToString();
@@ -121,9 +141,9 @@ namespace Stubs.DevOps {
       lock (gate) { return Collection(path); }
     }
 
-    /// <summary>Registers a file that GET path downloads.</summary>
-    public void AddFile(string path, byte[] content, string contentType) {
-      lock (gate) { files[TrimPath(path)] = new StoredFile { Content = content, ContentType = contentType }; }
+    /// <summary>Registers a file that GET path downloads (sent as an attachment named fileName when one is given).</summary>
+    public void AddFile(string path, byte[] content, string contentType, string fileName = null) {
+      lock (gate) { files[TrimPath(path)] = new StoredFile { Content = content, ContentType = contentType, FileName = fileName }; }
     }
 
     public Dictionary<string, object> ProjectProperties(string projectId) {
@@ -185,6 +205,7 @@ namespace Stubs.DevOps {
       lock (gate) {
         StoredFile file;
         if (req.HttpMethod == "GET" && files.TryGetValue(path, out file)) {
+          if (file.FileName != null) ctx.Response.AddHeader("Content-Disposition", "attachment; filename=" + file.FileName);
           Reply(ctx.Response, 200, file.ContentType, file.Content);
           return;
         }
@@ -194,6 +215,9 @@ namespace Stubs.DevOps {
         string projectId = path.Substring(propertiesAt + "/_apis/projects/".Length);
         projectId = projectId.Substring(0, projectId.IndexOf('/'));
         Properties(ctx.Response, req.HttpMethod, projectId, body);
+        return;
+      }
+      if (req.HttpMethod == "GET" && Queries(ctx.Response, path)) {
         return;
       }
       if (path.IndexOf("/_apis/", StringComparison.OrdinalIgnoreCase) < 0) {
@@ -213,6 +237,49 @@ namespace Stubs.DevOps {
       }
       if (header.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase)) {
         lock (gate) { return IssuedAccessTokens.Contains(header.Substring(7).Trim()); }
+      }
+      return false;
+    }
+
+    // ---- saved queries: {org}/{project}/_apis/wit/queries (the folder tree, $depth 2) and
+    // {org}/{project}/_apis/wit/wiql/{id} (runs the query: its columns and matching work items)
+
+    private bool Queries(HttpListenerResponse resp, string path) {
+      string prefix = "/" + Organization + "/";
+      if (!path.StartsWith(prefix, StringComparison.OrdinalIgnoreCase)) return false;
+      string[] parts = path.Substring(prefix.Length).Split('/');
+      if (parts.Length == 4 && parts[1] == "_apis" && parts[2] == "wit" && parts[3] == "queries") {
+        List<object> children = new List<object>();
+        lock (gate) {
+          foreach (SavedQuery q in queries.Where(q => q.Project == parts[0])) {
+            string wiql = Url + prefix + q.Project + "/_apis/wit/wiql/" + q.Id;
+            children.Add(new Dictionary<string, object> { { "id", q.Id }, { "name", q.Name }, { "isFolder", false }, { "hasChildren", false },
+              { "_links", new Dictionary<string, object> { { "wiql", new Dictionary<string, object> { { "href", wiql } } } } } });
+          }
+        }
+        Dictionary<string, object> folder = new Dictionary<string, object> { { "id", "shared-" + parts[0] }, { "name", "Shared Queries" },
+          { "isFolder", true }, { "hasChildren", children.Count > 0 }, { "children", children.ToArray() } };
+        ReplyJson(resp, 200, new Dictionary<string, object> { { "count", 1 }, { "value", new object[] { folder } } });
+        return true;
+      }
+      if (parts.Length == 5 && parts[1] == "_apis" && parts[2] == "wit" && parts[3] == "wiql") {
+        SavedQuery q;
+        List<object> items = new List<object>();
+        lock (gate) {
+          q = queries.FirstOrDefault(x => x.Project == parts[0] && x.Id == parts[4]);
+          if (q == null) return false;
+          foreach (Dictionary<string, object> item in Collection(prefix + q.Project + "/_apis/wit/workitems")) {
+            Dictionary<string, object> fields = item.ContainsKey("fields") ? item["fields"] as Dictionary<string, object> : null;
+            object actual = fields != null && fields.ContainsKey(q.Field) ? fields[q.Field] : null;
+            if (string.Equals(Convert.ToString(actual, CultureInfo.InvariantCulture), q.Value, StringComparison.OrdinalIgnoreCase)) {
+              items.Add(new Dictionary<string, object> { { "id", item["id"] }, { "url", Url + prefix + "_apis/wit/workItems/" + item["id"] } });
+            }
+          }
+        }
+        object[] columns = q.Columns.Select(c => (object)new Dictionary<string, object> { { "referenceName", c }, { "name", c.Substring(c.LastIndexOf('.') + 1) },
+          { "url", Url + prefix + "_apis/wit/fields/" + c } }).ToArray();
+        ReplyJson(resp, 200, new Dictionary<string, object> { { "queryType", "flat" }, { "columns", columns }, { "workItems", items.ToArray() } });
+        return true;
       }
       return false;
     }

@@ -167,7 +167,7 @@ namespace DevOpsConnector
                                     // The rebuilt join keeps the original join type, condition and
                                     // each/outer flags; only the joined table is replaced by its
                                     // qualified form.
-                                    table = JoinHelper.y(table, join, new SqlJoin(joinType, table2, condition, flag, flag2));
+                                    table = JoinHelper.y(table, join, new SqlJoin(joinType, table2, (SqlConditionNode)condition, flag, flag2));
                                 }
                                 // Advances from the qualified table, whose join chain is carried
                                 // over from the original, so every join in the chain is visited
@@ -195,7 +195,7 @@ namespace DevOpsConnector
                 // unchanged reference keeps its identity for the caller's comparison.
                 if (table.GetNestedJoin() != statement.GetTable())
                 {
-                    table = new SqlTable(null, null, null, table.GetAlias(), table.GetJoin(), statement.GetTable(), null, null);
+                    table = new SqlTable(null, null, null, table.GetAlias(), table.GetJoin(), statement.GetTable(), null, null, null, null);
                 }
                 return table;
             }
@@ -208,7 +208,7 @@ namespace DevOpsConnector
                     TableInfo info = FindTableInfo(table, metadata);
                     if (info != null)
                     {
-                        table = new SqlTable(info.GetCatalogName(), info.GetSchemaName(), table.GetName(), table.GetAlias(), table.GetJoin());
+                        table = new SqlTable(info.GetCatalogName(), info.GetSchemaName(), table.GetName(), table.GetAlias(), table.GetJoin(), null, null, null, null, null);
                     }
                 }
             }

@@ -321,7 +321,7 @@ namespace DevOpsConnector
                         join = new SqlJoin(join.GetJoinType(), joinedTable, join.GetCondition(), join.IsEach(), join.HasOuter());
                         if (!table.HasCrossApply())
                         {
-                            return new SqlTable(table.GetCatalog(), table.GetSchema(), table.GetName(), table.GetAlias(), join);
+                            return new SqlTable(table.GetCatalog(), table.GetSchema(), table.GetName(), table.GetAlias(), join, null, null, null, null, null);
                         }
                     }
                 }
@@ -379,7 +379,7 @@ namespace DevOpsConnector
                         {
                             arguments.Add((SqlExpression)parameter.Clone());
                         }
-                        SqlCrossApply standalone = new SqlCrossApply(apply.GetTableValuedFunction(), apply.GetAlias(), apply.GetColumnDefinitions(), null);
+                        SqlCrossApply standalone = new SqlCrossApply(apply.GetTableValuedFunction(), apply.GetAlias(), apply.GetColumnDefinitions(), (SqlCrossApply)null);
                         string applyText = SqlBuilder.CreateBuilder().BuildCrossApply(standalone);
                         if (applyText == null)
                         {
@@ -405,7 +405,7 @@ namespace DevOpsConnector
                     SqlTable applyTable = new SqlTable(null, null, "_ca1234567890" + sequence++, alias, join, null, select, null, null, null);
                     join = new SqlJoin(JoinType.INNER, applyTable, null);
                 }
-                SqlTable result = new SqlTable(table.GetCatalog(), table.GetSchema(), table.GetName(), table.GetAlias(), join);
+                SqlTable result = new SqlTable(table.GetCatalog(), table.GetSchema(), table.GetName(), table.GetAlias(), join, null, null, null, null, null);
                 return result;
             }
             finally

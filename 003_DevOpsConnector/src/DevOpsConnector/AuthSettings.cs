@@ -1,3 +1,4 @@
+using System;
 namespace DevOpsConnector {
 	/// <summary>
 	/// The settings of one OAuth sign-in: the authorization URL and request row it starts from,
@@ -17,5 +18,7 @@ namespace DevOpsConnector {
 			this.AuthUrl = authUrl;
 			this.Request = request;
 		}
+		internal dynamic q(IRequestContext a0, DataRow2 a1) { throw new NotImplementedException("AuthSettings.q"); }
+		internal dynamic k(IRequestContext a0, DataRow2 a1) { throw new NotImplementedException("AuthSettings.k"); }
 	}
 }

@@ -9,9 +9,10 @@ namespace DevOpsConnector
       public enum AuthTypeKind
       {
          Basic,
-         OAuth,
          OAuth1,
          OAuth2,
+         /// <summary>The OAuth the connectors configure: OAuth 2.0.</summary>
+         OAuth = OAuth2,
          Sso
       }
    }

@@ -175,7 +175,7 @@ namespace DevOpsConnector {
   }
   public override void NormalizeQuery(EvdeFen.Sql.SqlParser e) { base.NormalizeQuery(e); }
   private void RefreshTableCache(EvdeFen.Sql.SqlTable table) { EvdeFen.Sql.SqlBuilder builder = EvdeFen.Sql.SqlBuilder.CreateBuilder();
-   EvdeFen.Sql.SqlReplicateStatement rep = new EvdeFen.Sql.SqlReplicateStatement();
+   EvdeFen.Sql.SqlReplicateStatement rep = new EvdeFen.Sql.SqlReplicateStatement(builder.GetDialectProcessor());
    rep.SetTable(table);
    builder.SetStatement(rep);
    CacheRefreshExecutor xd = new CacheRefreshExecutor(false);
@@ -355,7 +355,7 @@ namespace DevOpsConnector {
    var nn = ld.Build();
    return nn;
   } private static string MapTypeName(EvdeFen.Sql.ColumnType type) { switch (type) { case EvdeFen.Sql.ColumnType.TEXT: return "VARCHAR"; case EvdeFen.Sql.ColumnType.INT: return "INT"; case EvdeFen.Sql.ColumnType.LONG: return "BIGINT"; case EvdeFen.Sql.ColumnType.SHORT: return "SMALLINT"; case EvdeFen.Sql.ColumnType.BOOLEAN: return "BIT"; case EvdeFen.Sql.ColumnType.SINGLE: return "FLOAT"; case EvdeFen.Sql.ColumnType.DOUBLE: return "DOUBLE"; case EvdeFen.Sql.ColumnType.DECIMAL: return "DECIMAL"; case EvdeFen.Sql.ColumnType.TIMESTAMP: return "TIMESTAMP"; case EvdeFen.Sql.ColumnType.DATE: return "DATE"; case EvdeFen.Sql.ColumnType.TIME: return "TIME"; case EvdeFen.Sql.ColumnType.BYTEARRAY: return "BINARY"; default: return "VARCHAR";} }
-   private static string BuildInsertSql(EvdeFen.Sql.SqlTable e, EvdeFen.Sql.ColumnInfo[] f) { EvdeFen.Sql.SqlBuilder ld =EvdeFen.Sql.SqlBuilder.CreateBuilder();ld.SetStatement(new EvdeFen.Sql.SqlInsertStatement()); ld.SetTable(e); EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> rs =new EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn>();
+   private static string BuildInsertSql(EvdeFen.Sql.SqlTable e, EvdeFen.Sql.ColumnInfo[] f) { EvdeFen.Sql.SqlBuilder ld =EvdeFen.Sql.SqlBuilder.CreateBuilder();ld.SetStatement(new EvdeFen.Sql.SqlInsertStatement(ld.GetDialectProcessor())); ld.SetTable(e); EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> rs =new EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn>();
      // The same collection supplies both the column list and the values. Each value is a "?"
      // placeholder bound in column order.
      for (int j = 0; j < f.Length; j++) { var b0 = f[j]; rs.Add(new EvdeFen.Sql.SqlGeneralColumn(b0.GetColumnAlias(),new EvdeFen.Sql.SqlValueExpression("?"))); }

@@ -44,6 +44,18 @@ namespace DevOpsConnector
             return dictionary.Get(key);
         }
 
+        /// <summary>The number of entries.</summary>
+        public static int GetSize<K, V>(this CacheDictionary<K, V> dictionary)
+        {
+            return dictionary.Size();
+        }
+
+        /// <summary>Removes the key (E with a key; E without one walks the keys).</summary>
+        public static bool E<K, V>(this CacheDictionary<K, V> dictionary, K key)
+        {
+            return dictionary.Remove(key);
+        }
+
         public static Enumerator2 E<K, V>(this CacheDictionary<K, V> dictionary)
         {
             return new KeyEnumerator(new List<K>(dictionary.Keys).ConvertAll(k => (object)k));

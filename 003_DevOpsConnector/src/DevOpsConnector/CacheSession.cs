@@ -75,12 +75,15 @@ namespace DevOpsConnector {
 			context.SetObject("dataaccess", access);
 			if (request != null) {
 				context.SetObject("request", request);
-				if (request.GetQuery() != null) context.SetObject("query", request.GetQuery());
+				// The operations read the statement's parser under "query".
+				if (request.GetQuery() != null) context.SetObject("query", request.GetQuery().GetQuery());
 				MutableRow input = context.CreateItem();
 				ObjectDictionary options = request.GetOptions();
 				foreach (string key in options.Keys) {
 					object value = options.Get(key);
-					input.SetAttr(key, value == null ? null : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+					// A list (TableType) is handed on as its comma-separated items.
+					System.Collections.IEnumerable list = value as System.Collections.IEnumerable;
+					input.SetAttr(key, value == null ? null : list != null && !(value is string) ? string.Join(",", System.Linq.Enumerable.Cast<object>(list)) : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
 				}
 				context.SetInputItem(input);
 			}

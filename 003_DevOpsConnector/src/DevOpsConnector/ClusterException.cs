@@ -3,5 +3,6 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal class ClusterException : Exception {
+		internal ClusterException(params object[] args) { }
 	}
 }

@@ -20,6 +20,7 @@ namespace DevOpsConnector {
 		public void Add(ColumnInfo column) { h(column); }
 
 		public ColumnInfo h(int index) { return R(index); }
+		public string X(int index) { throw new NotImplementedException("ColumnGroup.X"); }
 		public ColumnInfo GetColumn(int index) { return R(index); }
 		public ColumnInfo ColumnAt(int index) { return R(index); }
 
@@ -95,6 +96,15 @@ namespace DevOpsConnector {
 
 		protected internal override void pm(string a) {
 			throw new DataAccessException("SqlException", MessageFormatter.F("Invalid column name '{0}'", a));
+		}
+		internal dynamic IsSchemaOnly(params object[] args) { throw new NotImplementedException("ColumnGroup.IsSchemaOnly"); }
+		/// <summary>
+		/// The table's columns with the connection's PseudoColumns setting applied; without the
+		/// setting, the columns as they are.
+		/// </summary>
+		internal ColumnGroup P(string tableName, bool caseSensitive, string pseudoColumns) {
+			if (StringUtil.QL(pseudoColumns)) return this;
+			throw new NotImplementedException("ColumnGroup.P with PseudoColumns");
 		}
 	}
 }

@@ -206,5 +206,6 @@ namespace DevOpsConnector {
 		public virtual string[] ExtraInfoNamesByName(string name) {
 			return b(name).ListExtraInfoNames();
 		}
+		internal dynamic E(int a0, EvdeFen.Sql.TableInfo a1) { throw new NotImplementedException("ColumnInfoMap.E"); }
 	}
 }

@@ -134,7 +134,8 @@ namespace DevOpsConnector {
 		/// </summary>
 		public static TableInfo GetTableInfo(object source, string tableName, bool required) {
 			DevOpsConnection connection = ConnectionOf(source);
-			TableInfo[] tables = connection == null ? null : connection.GetTables(null, null, tableName);
+			// Tables and views: the views (work-item queries, backlogs) carry their address settings too.
+			TableInfo[] tables = connection == null ? null : connection.QueryTablesAndViews(null, null, tableName, true).X().ToArray();
 			if (tables != null) {
 				foreach (TableInfo table in tables) {
 					if (string.Equals(table.GetTableName(), tableName, StringComparison.OrdinalIgnoreCase)) {
@@ -410,5 +411,40 @@ namespace DevOpsConnector {
 		public static void I(DataRow2 properties, IDataConnection connection) {
 			ApplyConnectionDefaults(properties, connection);
 		}
+		/// <summary>
+		/// The query with the connection's API call columns (ShowAPICallColumn) added; without them,
+		/// the query as it is.
+		/// </summary>
+		internal static SQLQuery ApplyColumns(SQLQuery query, ColumnGroup apiCallColumns) {
+			if (apiCallColumns == null || apiCallColumns.y() == 0) return query;
+			throw new NotImplementedException("ColumnLister.ApplyColumns with API call columns");
+		}
+		internal static dynamic QB(params object[] args) { throw new NotImplementedException("ColumnLister.QB"); }
+		internal static dynamic Qk(params object[] args) { throw new NotImplementedException("ColumnLister.Qk"); }
+		internal static dynamic S(params object[] args) { throw new NotImplementedException("ColumnLister.S"); }
+		internal static dynamic U(params object[] args) { throw new NotImplementedException("ColumnLister.U"); }
+		internal static dynamic W(params object[] args) { throw new NotImplementedException("ColumnLister.W"); }
+		internal static dynamic Wj(params object[] args) { throw new NotImplementedException("ColumnLister.Wj"); }
+		internal static dynamic d(params object[] args) { throw new NotImplementedException("ColumnLister.d"); }
+		internal static dynamic dT(params object[] args) { throw new NotImplementedException("ColumnLister.dT"); }
+		internal static ColumnGroup h(object provider, string catalog, string schema, string table) { throw new NotImplementedException("ColumnLister.h"); }
+		// Logs the statement text (verbosity 2 and up; the caller checks the level).
+		internal static void h(DataConnection provider, string text, int executionMode) { provider.LogMessage(text, 2, null, null); }
+		// The statement text written to the log.
+		internal static string h(SqlParser parser) { return parser.GetOriginal(); }
+		internal static dynamic w(params object[] args) { throw new NotImplementedException("ColumnLister.w"); }
+		internal static dynamic X(IRequestContext a0, string a1, object a2, string a3) { throw new NotImplementedException("ColumnLister.X"); }
+		internal static dynamic X(IRequestContext a0, string a1, string a2, string a3) { throw new NotImplementedException("ColumnLister.X"); }
+		/// <summary>The name=value pairs of a connection string, by name.</summary>
+		internal static ObjectDictionary X(string connectionString) {
+			ObjectDictionary values = new ObjectDictionary();
+			ConnectionStringReader reader = new ConnectionStringReader(connectionString);
+			for (ConnectionStringPair pair = reader.ReadNext(); pair != null; pair = reader.ReadNext()) {
+				if (!StringUtil.QL(pair.Key)) values.G(pair.Key, pair.Value);
+			}
+			return values;
+		}
+		internal static dynamic T(EvdeFen.Sql.SqlCriteria a0, ItemList<string> a1, string a2, int a3) { throw new NotImplementedException("ColumnLister.T"); }
+		internal static dynamic T(EvdeFen.Sql.SqlConditionNode a0, ItemList<string> a1, string a2, int a3) { throw new NotImplementedException("ColumnLister.T"); }
 	}
 }

@@ -15,5 +15,6 @@ namespace DevOpsConnector {
 		void LogExecution( IDataStatement statement );
 		IResultSet ExecuteEvaluated( DataStatement statement, QueryParameterCollection parameters, int maxRows, bool recursive );
 		IResultSet ExecuteQuery( IDataStatement statement, QueryParameterCollection parameters, int maxRows );
+		ConnectionOptions GetOptions();
 	}
 }

@@ -34,5 +34,7 @@ namespace DevOpsConnector {
 			if (!needsQuotes) return value;
 			return "\"" + value.Replace("\"", "\"\"") + "\"";
 		}
+		internal void R(string key, string value) { SetProperty(key, value); }
+		internal string h() { return ToConnectionString(); }
 	}
 }

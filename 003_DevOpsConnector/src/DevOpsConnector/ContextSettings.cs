@@ -94,5 +94,6 @@ namespace DevOpsConnector {
 				return string.Compare(Convert.ToString(left, System.Globalization.CultureInfo.InvariantCulture), Convert.ToString(right, System.Globalization.CultureInfo.InvariantCulture), StringComparison.OrdinalIgnoreCase);
 			}
 		}
+		internal dynamic k(EvdeFen.Sql.DbOptions a0, string a1) { throw new NotImplementedException("ContextSettings.k"); }
 	}
 }

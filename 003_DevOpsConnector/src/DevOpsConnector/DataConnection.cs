@@ -44,5 +44,10 @@ namespace DevOpsConnector {
 		uint pr();
 		bool xV(DbOptions option, bool defaultValue);
 		IDataAccess xf();
+		DataSource GetQueryCache();
+		dynamic GetSettings(params object[] args);
+		dynamic Vm(params object[] args);
+		DataSource pA();
+		dynamic xC(params object[] args);
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class DataExportProperties {
+	internal class DataExportProperties : DevOpsConnection {
+		internal DataExportProperties(string label) : base(label) { }
 	}
 }

@@ -35,7 +35,9 @@ namespace DevOpsConnector {
 					ScriptItem input = scriptContext.GetInputItem();
 					foreach (string key in settings.Keys) {
 						object value = settings.Get(key);
-						input.SetAttr(key, value == null ? null : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+						// A list (TableType) is handed on as its comma-separated items.
+						System.Collections.IEnumerable list = value as System.Collections.IEnumerable;
+						input.SetAttr(key, value == null ? null : list != null && !(value is string) ? string.Join(",", System.Linq.Enumerable.Cast<object>(list)) : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
 					}
 				}
 				scriptContext.SetSink(row => rows.Dispatch((DataRow2)row));

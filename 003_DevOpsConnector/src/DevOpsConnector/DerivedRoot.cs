@@ -3,7 +3,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class DerivedRoot {
+	internal class DerivedRoot : CloneableExpression {
 		public virtual void BindContext(CommandContext command) {
 		}
 
@@ -14,5 +14,6 @@ namespace DevOpsConnector {
 		protected virtual CloneableExpression CloneNode() {
 			return default(CloneableExpression);
 		}
+		internal DerivedRoot(params object[] args) { }
 	}
 }

@@ -26,6 +26,12 @@ namespace DevOpsConnector {
     public PrimaryKeyInfo[] X(string catalog, string schema, string table) { return GetPrimaryKeys(catalog, schema, table); }
     public ProcedureDescriptor S(string catalog, string schema, string procedure, bool includeHidden) { return QueryProceduresInternal(catalog, schema, procedure, includeHidden); }
 
+    public TableInfoCollection P(string catalog, string schema, string table) { return QueryTables(catalog, schema, table); }
+    public bool PS() { throw new NotImplementedException("DevOpsConnection.PS"); }
+    public dynamic GetSettings(params object[] args) { throw new NotImplementedException("DevOpsConnection.GetSettings"); }
+    public dynamic Vm(params object[] args) { throw new NotImplementedException("DevOpsConnection.Vm"); }
+    public dynamic xC(params object[] args) { throw new NotImplementedException("DevOpsConnection.xC"); }
+
     NormalizationOption DataConnection.pK() { return GetNormalizationOption(); }
     object DataConnection.pV(Type type) { return GetExtensionInstance(type); }
     uint DataConnection.pr() { return GetCapabilityMask(); }

@@ -209,8 +209,8 @@ namespace DevOpsConnector
 					while(columns.MoveNext())
 					{
 						ColumnRef column = columns.Current;
-						CriteriaDisjunction criteria = keyMap.GetCriteria(column);
-						using(ItemEnumerator<ConditionGroup> groups = criteria.GetIterator())
+						CriteriaDisjunction disjunction = keyMap.GetCriteria(column);
+						using(ItemEnumerator<ConditionGroup> groups = disjunction.GetIterator())
 						{
 							while(groups.MoveNext())
 							{
@@ -354,8 +354,8 @@ namespace DevOpsConnector
 					while(keys.MoveNext())
 					{
 						ColumnRef column = keys.Current;
-						CriteriaDisjunction criteria = keyMap.GetCriteria(column);
-						using(ItemEnumerator<ConditionGroup> groups = criteria.GetIterator())
+						CriteriaDisjunction disjunction = keyMap.GetCriteria(column);
+						using(ItemEnumerator<ConditionGroup> groups = disjunction.GetIterator())
 						{
 							while(groups.MoveNext())
 							{

@@ -6,7 +6,7 @@ using System.Data;
 using EvdeFen.Sql;
 namespace DevOpsConnector
 {
-	internal sealed class SlicedResultSet : IResultSet
+	internal sealed class SlicedResultSet : IResultSet, IPageReader
 	{
 		public static bool useSyncExecution = false;
 
@@ -17,6 +17,19 @@ namespace DevOpsConnector
 		private SliceNode current = null;
 
 		private ColumnInfo[] metadata = null;
+
+		public SlicedResultSet(DataAccessBase dataAccess, IDataStatement statement, SQLQuery[] slices, QueryParameterCollection parameters, int maxRows, int code, string batchId, ObjectDictionary settings)
+		{
+			throw new NotImplementedException("SlicedResultSet over SQLQuery slices");
+		}
+
+		void IPageReader.Reset() { throw new NotImplementedException("SlicedResultSet.Reset"); }
+		bool IPageReader.HasNext() { throw new NotImplementedException("SlicedResultSet.HasNext"); }
+		string IPageReader.GetNextKey() { throw new NotImplementedException("SlicedResultSet.GetNextKey"); }
+		ItemList<DataRow2> IPageReader.FetchPage() { throw new NotImplementedException("SlicedResultSet.FetchPage"); }
+		ItemList<DataRow2> IPageReader.FetchAllRows() { throw new NotImplementedException("SlicedResultSet.FetchAllRows"); }
+		ColumnGroup IPageReader.GetMetadata() { throw new NotImplementedException("SlicedResultSet.GetMetadata"); }
+		Exception IPageReader.GetLastError() { throw new NotImplementedException("SlicedResultSet.GetLastError"); }
 
 		public SlicedResultSet(ItemList<SqlQueryStatement> queries, IDataAccess dataAccess, ConnectionContext context, QueryParameterCollection parameters, int maxRows, CommandContext commandContext, bool pushSlices)
 		{

@@ -2,6 +2,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class DistinctRewriter {
+	internal class DistinctRewriter : StatementVisitor {
+		internal DistinctRewriter(params object[] args) { }
 	}
 }

@@ -9,5 +9,9 @@ namespace DevOpsConnector {
 		public static DataAccessException R(string code, string message) {
 			return new DataAccessException(code, message);
 		}
+
+		public static DataAccessException R(string code, string message, object[] args) {
+			return new DataAccessException(code, args == null || args.Length == 0 ? message : string.Format(message, args));
+		}
 	}
 }

@@ -2341,7 +2341,7 @@ namespace DevOpsConnector {
         }
       }
       if (result == null) {
-        result = EvdeFen.Sql.SqlParser.GetDialectProcessor();
+        result = EvdeFen.Sql.SqlParser.GetRegisteredDialect();
       }
       return result;
     }
@@ -3098,7 +3098,7 @@ namespace DevOpsConnector {
       }
       string defaultCatalog = GetCatalogName();
       string defaultSchema = GetSchemaName();
-      SqlTextBuilder keyName = new SqlTextBuilder(30);
+      SqlTextBuilder keyName = new SqlTextBuilder();
       // Sequence numbers start at 1 and count every key column across all tables, not per table.
       short sequence = 1;
       for (int index = 0; index < columns.y(); index++) {
@@ -4318,6 +4318,7 @@ namespace DevOpsConnector {
     /// the loaded flag. Invalidate clears the flag, so the next Load reads everything again.
     /// </summary>
     protected internal sealed class ConnectionSettings {
+      public bool A;
       public int? DefaultColumnSize;
       public int? DefaultDecimalPrecision;
       public int? DefaultDecimalScale;

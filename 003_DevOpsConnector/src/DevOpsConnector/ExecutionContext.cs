@@ -50,5 +50,7 @@ namespace DevOpsConnector {
 		public ConnectionSettings3 GetConverter( bool source ) {
 			return source && connection != null ? connection.AsConnection().GetDateFormatter() : ConnectionSettings3.Default;
 		}
+		internal dynamic rK(params object[] args) { throw new NotImplementedException("ExecutionContext.rK"); }
+		internal dynamic rr(params object[] args) { throw new NotImplementedException("ExecutionContext.rr"); }
 	}
 }

@@ -69,6 +69,8 @@ namespace DevOpsConnector
             InitPageSize();
         }
 
+        public ConnectionOptions GetOptions() { return new ConnectionOptions(GetConnection()); }
+
         public DataConnection GetConnection()
         {
 

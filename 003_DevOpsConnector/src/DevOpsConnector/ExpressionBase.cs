@@ -6,7 +6,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class ExpressionBase {
+	internal class ExpressionBase : ColumnBinding {
 		public virtual void Ho(ColumnBinding parent, ColumnBinding child) {
 		}
 
@@ -72,5 +72,11 @@ namespace DevOpsConnector {
 
 		public virtual void Ke(int value) {
 		}
+		internal dynamic Kl(params object[] args) { throw new NotImplementedException("ExpressionBase.Kl"); }
+		internal dynamic R(params object[] args) { throw new NotImplementedException("ExpressionBase.R"); }
+		internal dynamic WD(params object[] args) { throw new NotImplementedException("ExpressionBase.WD"); }
+		internal dynamic WV(params object[] args) { throw new NotImplementedException("ExpressionBase.WV"); }
+		internal ExpressionBase(params object[] args) { }
+		protected internal dynamic Wx(params object[] args) { throw new NotImplementedException("ExpressionBase.Wx"); }
 	}
 }

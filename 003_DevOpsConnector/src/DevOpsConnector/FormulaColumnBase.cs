@@ -17,10 +17,12 @@ namespace DevOpsConnector {
 			public virtual ResultValue BindValue(CountingValue state, ResultValue value) {
 				return value;
 			}
+		internal dynamic R() { throw new NotImplementedException("RowBinderBase.R"); }
 		}
 
 		protected virtual FormulaColumnBase.RowBinderBase CreateBinder(ColumnBinding binding, ExecutionContext context) {
 			return default(FormulaColumnBase.RowBinderBase);
 		}
+		internal FormulaColumnBase(params object[] args) { }
 	}
 }

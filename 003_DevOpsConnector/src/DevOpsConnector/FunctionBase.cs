@@ -71,5 +71,6 @@ namespace DevOpsConnector {
 			return default(bool);
 		}
 
+		protected internal dynamic T(params object[] args) { throw new NotImplementedException("FunctionBase.T"); }
 	}
 }

@@ -2,6 +2,9 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class FunctionMap<T1, T2> {
+	/// <summary>
+	/// Functions or sources by upper-case name.
+	/// </summary>
+	internal class FunctionMap<T1, T2> : CacheDictionary<T1, T2> {
 	}
 }

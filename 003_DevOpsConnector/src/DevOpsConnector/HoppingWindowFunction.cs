@@ -2,6 +2,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class HoppingWindowFunction {
+	internal class HoppingWindowFunction : ColumnBinding {
+		internal HoppingWindowFunction(params object[] args) { }
 	}
 }

@@ -42,5 +42,6 @@ namespace DevOpsConnector {
 			if (StringUtil.QL(user) && StringUtil.QL(password)) return null;
 			return "Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes((user ?? "") + ":" + (password ?? "")));
 		}
+		internal dynamic f(params object[] args) { throw new NotImplementedException("HttpRequest.f"); }
 	}
 }

@@ -3,5 +3,7 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal interface IRowSetBase<T> {
+		dynamic Ds(params object[] args);
+		void Attach<U>(object source);
 	}
 }

@@ -3,5 +3,6 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal interface IRowSetSource {
+		dynamic GetRowList(params object[] args);
 	}
 }

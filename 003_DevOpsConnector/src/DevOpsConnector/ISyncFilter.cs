@@ -3,5 +3,7 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal interface ISyncFilter {
+		void TransformColumns(TransformEventArgs args);
+		void TransformRows(TransformEventArgs args);
 	}
 }

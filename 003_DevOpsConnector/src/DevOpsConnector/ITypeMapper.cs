@@ -20,5 +20,8 @@ namespace DevOpsConnector {
 		public bool c() {
 			return false;
 		}
+		internal dynamic a() { throw new NotImplementedException("ITypeMapper.a"); }
+		internal dynamic k() { throw new NotImplementedException("ITypeMapper.k"); }
+		internal dynamic n() { throw new NotImplementedException("ITypeMapper.n"); }
 	}
 }

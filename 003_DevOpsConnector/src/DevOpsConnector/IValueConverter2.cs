@@ -3,5 +3,6 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal interface IValueConverter2 {
+		object ConvertValue(object value, MergeOptions options);
 	}
 }

@@ -484,7 +484,7 @@ namespace DevOpsConnector {
 			for (int i = 0;  i < rowCount;  i++) {
 				// The collection is sized by the number of rows, although each one holds only one
 				// parameter per column.
-				QueryParameterCollection rowParameters = new QueryParameterCollection(rowCount);
+				QueryParameterCollection rowParameters = new QueryParameterCollection();
 				SqlExpression[] values = rows.Get(i);
 				// Values line up with columns by position: value v is bound to column v and typed
 				// by matched[v], so MatchColumns must return one entry per listed column, in the

@@ -3,5 +3,6 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal class JoinCollector {
+		internal JoinCollector(params object[] args) { }
 	}
 }

@@ -8,6 +8,9 @@ namespace DevOpsConnector
     /// </summary>
     sealed class JsonViewStore : ViewStoreBase, CachedPlan
     {
+        // Released by the plan cache (SynchronizedCache.ClearAll): the store holds no open resources.
+        public void HH() { }
+
         private string source;
         private bool hasSource;
         public static JsonViewStore GetOrCreate(DevOpsConnection context, string path)

@@ -11,5 +11,7 @@ namespace DevOpsConnector {
 		protected virtual int GetOffset(IRowSetBase<ExecutionContext> rowSet) {
 			return default(int);
 		}
+		internal dynamic GetResultSource(params object[] args) { throw new NotImplementedException("LimitOffsetBase.GetResultSource"); }
+		internal LimitOffsetBase(params object[] args) { }
 	}
 }

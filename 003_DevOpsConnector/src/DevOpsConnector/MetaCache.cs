@@ -2,7 +2,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class MetaCache {
+	internal class MetaCache : OW {
 		public virtual EvdeFen.Sql.SpParameterInfo[] xV(string catalog, string schema, string procedure) {
 			return default(EvdeFen.Sql.SpParameterInfo[]);
 		}
@@ -52,12 +52,23 @@ namespace DevOpsConnector {
 		public virtual void xz(EvdeFen.Sql.SqlTable table, EvdeFen.Sql.ColumnInfo[] columns) {
 		}
 
+		/// <summary>The lock object of one metadata key (kind, catalog, schema, table).</summary>
 		public virtual Object Vs(string catalog, string schema, string table, string name) {
-			return default(Object);
+			string key = (catalog ?? "") + "|" + (schema ?? "") + "|" + (table ?? "") + "|" + (name ?? "");
+			lock (locks) {
+				object gate;
+				if (!locks.TryGetValue(key, out gate)) {
+					gate = new object();
+					locks[key] = gate;
+				}
+				return gate;
+			}
 		}
+		private readonly System.Collections.Generic.Dictionary<string, object> locks = new System.Collections.Generic.Dictionary<string, object>();
 
+		/// <summary>The refresh marker of one metadata key: its lock object.</summary>
 		public virtual Object Vg(string catalog, string schema, string table, string name) {
-			return default(Object);
+			return Vs(catalog, schema, table, name);
 		}
 
 		public virtual long sj() {
@@ -95,5 +106,6 @@ namespace DevOpsConnector {
 		public virtual EvdeFen.Sql.ColumnInfo[] xt(string catalog, string schema, string table) {
 			return default(EvdeFen.Sql.ColumnInfo[]);
 		}
+		internal MetaCache(params object[] args) { }
 	}
 }

@@ -3,5 +3,7 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal class MetadataSchema {
+		internal dynamic dfy { get; set; }
+		internal dynamic j { get; set; }
 	}
 }

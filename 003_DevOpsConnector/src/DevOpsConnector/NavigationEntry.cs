@@ -3,5 +3,7 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal class NavigationEntry {
+		internal dynamic m { get; set; }
+		internal string t { get; set; }
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class NestedQueryTableNameRewriter {
+	internal class NestedQueryTableNameRewriter : StatementVisitor {
+		internal NestedQueryTableNameRewriter(params object[] args) { }
 	}
 }

@@ -1054,7 +1054,7 @@ namespace DevOpsConnector
                         {
                             throw ErrorFactory.R("", "The '{0}' operator is not supported. Only the '=' operator is supported for the view columns which are inputs of a stored procedure.", new object[]
                             {
-                                EvdeFen.Sql.SqlCriteria.GetOperatorAsString(comparison)
+                                new EvdeFen.Sql.SqlCriteria(null, comparison, null).GetOperatorAsString()
                             });
                         }
                         if (criteria.GetRight() is EvdeFen.Sql.SqlValueExpression)

@@ -2,6 +2,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class OffsetBinding {
+	internal class OffsetBinding : CellBinding {
+		internal OffsetBinding(params object[] args) { }
 	}
 }

@@ -3,5 +3,6 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal class ParameterSet {
+		internal dynamic gj(params object[] args) { throw new NotImplementedException("ParameterSet.gj"); }
 	}
 }

@@ -9,6 +9,9 @@ namespace DevOpsConnector
         {
         }
 
+        // The connection handed to the constructor (ProxyIDataAccess keeps it as _connection).
+        private DevOpsConnection _connObj { get { return (DevOpsConnection)_connection; } }
+
         /// <summary>
         /// execute Query
         /// </summary>

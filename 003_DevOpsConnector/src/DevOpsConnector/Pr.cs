@@ -3,5 +3,6 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal class Pr {
+		internal Pr(params object[] args) { }
 	}
 }

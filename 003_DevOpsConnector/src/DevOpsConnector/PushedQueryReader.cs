@@ -238,7 +238,7 @@ namespace DevOpsConnector
             DataStatement statement = context.WrapStatement(command.oD().rp(), parsers[0], command.oD().rW());
             if (ExecutionModel.TraceEnabled)
             {
-                EvdeFen.Sql.SqlSelectStatement select = parsers[0].GetSelect();
+                EvdeFen.Sql.SqlSelectStatement select = (EvdeFen.Sql.SqlSelectStatement)parsers[0].GetSelect();
                 string queryText = select == null ? parsers[0].GetOriginal() : select.ToString();
                 ExecutionModel.TraceMessage("*** Pushed query " + (behavior == 2 ? "(schema only) " : "") + "*** -> \n\t" +
                         queryText);

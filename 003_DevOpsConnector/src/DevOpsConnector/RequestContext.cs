@@ -92,7 +92,7 @@ namespace DevOpsConnector {
 			try {
 				entry.Invoke(operation, new object[] { this });
 			} catch (TargetInvocationException ex) {
-				throw ex.InnerException;
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
 			}
 		}
 

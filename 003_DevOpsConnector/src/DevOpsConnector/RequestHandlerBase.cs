@@ -30,5 +30,32 @@ namespace DevOpsConnector {
 			dcr = (DataConnection)context.Di("connection");
 			dcn = context.DU();
 		}
+		internal dynamic M(params object[] args) { throw new NotImplementedException("RequestHandlerBase.M"); }
+		internal static dynamic Z(params object[] args) { throw new NotImplementedException("RequestHandlerBase.Z"); }
+		internal static dynamic d(params object[] args) { throw new NotImplementedException("RequestHandlerBase.d"); }
+		internal static dynamic fA(params object[] args) { throw new NotImplementedException("RequestHandlerBase.fA"); }
+		protected internal dynamic r { get; set; }
+		// The OData protocol versions the handlers send (DataServiceVersion, MaxDataServiceVersion).
+		protected internal string dcs;
+		protected internal string dcx;
+		internal static dynamic y(params object[] args) { throw new NotImplementedException("RequestHandlerBase.y"); }
+		protected internal dynamic G(params object[] args) { throw new NotImplementedException("RequestHandlerBase.G"); }
+		protected internal dynamic O(params object[] args) { throw new NotImplementedException("RequestHandlerBase.O"); }
+		protected internal dynamic R(params object[] args) { throw new NotImplementedException("RequestHandlerBase.R"); }
+		protected internal dynamic g(params object[] args) { throw new NotImplementedException("RequestHandlerBase.g"); }
+		protected internal dynamic L(ColumnInfo[] columns, bool isNavigation, bool hasExpand) { throw new NotImplementedException("RequestHandlerBase.L"); }
+		protected internal string h() { throw new NotImplementedException("RequestHandlerBase.h"); }
+		protected internal dynamic k(params object[] args) { throw new NotImplementedException("RequestHandlerBase.k"); }
+		protected internal dynamic m(params object[] args) { throw new NotImplementedException("RequestHandlerBase.m"); }
+		protected internal dynamic J(params object[] args) { throw new NotImplementedException("RequestHandlerBase.J"); }
+		protected internal dynamic P(params object[] args) { throw new NotImplementedException("RequestHandlerBase.P"); }
+		protected internal static dynamic q(params object[] args) { throw new NotImplementedException("RequestHandlerBase.q"); }
+		protected internal dynamic s(params object[] args) { throw new NotImplementedException("RequestHandlerBase.s"); }
+		protected internal dynamic n(params object[] args) { throw new NotImplementedException("RequestHandlerBase.n"); }
+		protected internal dynamic B(params object[] args) { throw new NotImplementedException("RequestHandlerBase.B"); }
+		protected internal string E(int dataType) { throw new NotImplementedException("RequestHandlerBase.E"); }
+		protected internal dynamic v(params object[] args) { throw new NotImplementedException("RequestHandlerBase.v"); }
+		protected internal static dynamic w(params object[] args) { throw new NotImplementedException("RequestHandlerBase.w"); }
+		protected internal dynamic Y(params object[] args) { throw new NotImplementedException("RequestHandlerBase.Y"); }
 	}
 }

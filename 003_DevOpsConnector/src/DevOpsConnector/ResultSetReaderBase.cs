@@ -3,7 +3,15 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class ResultSetReaderBase<T> {
+	internal class ResultSetReaderBase<T> : IResultSource {
+		internal ResultSetReaderBase(SqlTable table, JoinType joinType, ExecutionContext2 executionContext) { }
+		public virtual dynamic AddPageWatcher(params object[] args) { throw new NotImplementedException("ResultSetReaderBase.AddPageWatcher"); }
+		public virtual dynamic CloseSource(params object[] args) { throw new NotImplementedException("ResultSetReaderBase.CloseSource"); }
+		public virtual dynamic FetchPage(params object[] args) { throw new NotImplementedException("ResultSetReaderBase.FetchPage"); }
+		public virtual dynamic GetColumnCount(params object[] args) { throw new NotImplementedException("ResultSetReaderBase.GetColumnCount"); }
+		public virtual dynamic GetColumns(params object[] args) { throw new NotImplementedException("ResultSetReaderBase.GetColumns"); }
+		public virtual dynamic GetPageSource(params object[] args) { throw new NotImplementedException("ResultSetReaderBase.GetPageSource"); }
+		public virtual dynamic GetRows(params object[] args) { throw new NotImplementedException("ResultSetReaderBase.GetRows"); }
 		protected virtual EvdeFen.Sql.ColumnInfo[] ReadMetadata(T resultSet, CommandContext command) {
 			return default(EvdeFen.Sql.ColumnInfo[]);
 		}
@@ -35,5 +43,6 @@ namespace DevOpsConnector {
 
 		protected virtual void RegisterTable(SqlTable table, CommandContext command, ColumnInfo[] columns) {
 		}
+		protected internal dynamic b(params object[] args) { throw new NotImplementedException("ResultSetReaderBase.b"); }
 	}
 }

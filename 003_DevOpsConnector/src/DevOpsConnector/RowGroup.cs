@@ -2,6 +2,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class RowGroup {
+	internal class RowGroup : CellKey {
+		internal RowGroup(params object[] args) { }
 	}
 }

@@ -42,5 +42,6 @@ namespace DevOpsConnector {
 		public int GetScale() { return 0; }
 		public bool IsNull() { return value == null; }
 		public bool Km() { return IsEmpty(); }
+		internal dynamic KA(params object[] args) { throw new NotImplementedException("RowValue.KA"); }
 	}
 }

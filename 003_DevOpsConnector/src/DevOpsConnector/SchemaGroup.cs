@@ -3,5 +3,6 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal class SchemaGroup {
+		internal dynamic P { get; set; }
 	}
 }

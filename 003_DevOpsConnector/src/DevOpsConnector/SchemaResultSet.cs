@@ -3,5 +3,6 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal class SchemaResultSet {
+		internal dynamic GetTask(params object[] args) { throw new NotImplementedException("SchemaResultSet.GetTask"); }
 	}
 }

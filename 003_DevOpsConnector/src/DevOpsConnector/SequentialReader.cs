@@ -113,6 +113,10 @@ namespace DevOpsConnector {
 			// folder holds none, the table's own script runs.
 			string scriptPath = state as string;
 			CacheEntry entry = StringUtil.QL(scriptPath) ? null : access.GetRequestFactory().Find(scriptPath);
+			if (entry == null && !StringUtil.QL(scriptPath)) {
+				// Without a Location the request's script is looked up among the shipped scripts.
+				entry = access.GetRequestFactory().k(System.IO.Path.GetFileName(scriptPath));
+			}
 			if (entry == null && !StringUtil.QL(table)) {
 				entry = access.GetRequestFactory().k(table + ".rsd");
 			}

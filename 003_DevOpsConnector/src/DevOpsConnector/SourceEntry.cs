@@ -3,5 +3,6 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal class SourceEntry {
+		internal dynamic ri(params object[] args) { throw new NotImplementedException("SourceEntry.ri"); }
 	}
 }

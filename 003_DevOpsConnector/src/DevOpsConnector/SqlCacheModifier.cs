@@ -3,5 +3,7 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal class SqlCacheModifier {
+		internal dynamic Modify(params object[] args) { throw new NotImplementedException("SqlCacheModifier.Modify"); }
+		internal SqlCacheModifier(params object[] args) { }
 	}
 }

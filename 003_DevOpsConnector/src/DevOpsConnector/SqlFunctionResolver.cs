@@ -531,7 +531,7 @@ namespace DevOpsConnector
 			}
 			if (StringHelper.EqualsIgnoreCase(name, "COUNT"))
 			{
-				return new CountFunction((!noTable) ? true : false);
+				return new CountFunction();
 			}
 			if (StringHelper.EqualsIgnoreCase(name, "BIG_COUNT"))
 			{
@@ -539,7 +539,7 @@ namespace DevOpsConnector
 			}
 			if (StringHelper.EqualsIgnoreCase(name, "SUM"))
 			{
-				return new SumFunction((!noTable) ? true : false);
+				return new SumFunction();
 			}
 			if (StringHelper.EqualsIgnoreCase(name, "AVG"))
 			{
@@ -547,11 +547,11 @@ namespace DevOpsConnector
 			}
 			if (StringHelper.EqualsIgnoreCase(name, "MIN"))
 			{
-				return new MinFunction((!noTable) ? true : false);
+				return new MinFunction();
 			}
 			if (StringHelper.EqualsIgnoreCase(name, "MAX"))
 			{
-				return new MaxFunction((!noTable) ? true : false);
+				return new MaxFunction();
 			}
 			return resolver.Lookup(name, 1, null);
 		}
@@ -592,7 +592,7 @@ namespace DevOpsConnector
 			}
 			if (StringHelper.EqualsIgnoreCase(name, "CASE"))
 			{
-				return new CaseFunction(true);
+				return new CaseFunction();
 			}
 			if (StringHelper.EqualsIgnoreCase(name, "CAST"))
 			{
@@ -604,7 +604,7 @@ namespace DevOpsConnector
 			}
 			if (StringHelper.EqualsIgnoreCase(name, "ISNULL"))
 			{
-				return new IsNullFunction(true);
+				return new IsNullFunction();
 			}
 			int retType = -99;
 			if (builtInFunctions.ContainsKey(name))

@@ -20,5 +20,8 @@ namespace DevOpsConnector {
 		protected virtual SqlQueryStatement RewriteSlicedQuery(IDataStatement dataStatement) {
 			return default(SqlQueryStatement);
 		}
+		internal dynamic Slice(params object[] args) { throw new NotImplementedException("SqlRewriterBase.Slice"); }
+		internal SqlRewriterBase(params object[] args) { }
+		protected internal dynamic SetSourceTable(params object[] args) { throw new NotImplementedException("SqlRewriterBase.SetSourceTable"); }
 	}
 }

@@ -556,5 +556,8 @@ namespace DevOpsConnector {
 				settings.SetAttribute(name, string.Join(";", paths));
 			}
 		}
+		internal static dynamic P(string a0) { throw new NotImplementedException("StringUtil.P"); }
+		internal static dynamic q(string a0, int a1, string a2, int a3) { throw new NotImplementedException("StringUtil.q"); }
+		internal static dynamic E(string a0, bool a1, char a2, bool a3, bool a4) { throw new NotImplementedException("StringUtil.E"); }
 	}
 }

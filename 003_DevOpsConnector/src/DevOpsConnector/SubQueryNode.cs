@@ -3,7 +3,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class SubQueryNode {
+	internal class SubQueryNode : CloneableExpression {
 		protected virtual CloneableExpression Clone(EvdeFen.Sql.SqlSubQueryExpression expression, string alias, RowContext rowContext, bool negated, ConnectionContext connection, ExecutionContext context) {
 			return default(CloneableExpression);
 		}
@@ -15,5 +15,8 @@ namespace DevOpsConnector {
 		protected virtual ResultValue ReadRows(EvdeFen.Sql.IResultSet resultSet) {
 			return default(ResultValue);
 		}
+		internal dynamic GetContext(params object[] args) { throw new NotImplementedException("SubQueryNode.GetContext"); }
+		internal dynamic GetRowValues(params object[] args) { throw new NotImplementedException("SubQueryNode.GetRowValues"); }
+		internal SubQueryNode(params object[] args) { }
 	}
 }

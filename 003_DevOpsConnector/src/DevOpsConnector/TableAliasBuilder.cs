@@ -3,5 +3,6 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal class TableAliasBuilder {
+		internal dynamic T { get; set; }
 	}
 }

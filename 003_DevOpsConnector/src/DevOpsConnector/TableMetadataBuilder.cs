@@ -56,7 +56,7 @@ namespace DevOpsConnector
 				MetadataSchema schema = RequestHandlerBase.Z(input, dcn);
 
 				//Ditto - previously, this was commented out entirely.
-				AddTableRows(schema, dcm, dcr, BaseUrl);
+				AddTableRows(schema, dcm, dcr.AsConnection(), BaseUrl);
 
 				//HACK - Up stream, this wasn't populated with the tested property. Patch in the fix.
 				if (StringUtil.QL(dcr.GetConnectionProperty("_DetectedODataVersion")))

@@ -53,5 +53,13 @@ namespace DevOpsConnector {
 		protected virtual EvdeFen.Sql.ColumnInfo[] BuildColumnInfos() {
 			return default(EvdeFen.Sql.ColumnInfo[]);
 		}
+		internal dynamic Kl(params object[] args) { throw new NotImplementedException("TableSourceBase.Kl"); }
+		internal dynamic gj(params object[] args) { throw new NotImplementedException("TableSourceBase.gj"); }
+		internal dynamic WA(params object[] args) { throw new NotImplementedException("TableSourceBase.WA"); }
+		internal dynamic WV(params object[] args) { throw new NotImplementedException("TableSourceBase.WV"); }
+		internal dynamic w(params object[] args) { throw new NotImplementedException("TableSourceBase.w"); }
+		internal TableSourceBase(params object[] args) { }
+		protected internal dynamic n(params object[] args) { throw new NotImplementedException("TableSourceBase.n"); }
+		protected internal dynamic q(params object[] args) { throw new NotImplementedException("TableSourceBase.q"); }
 	}
 }

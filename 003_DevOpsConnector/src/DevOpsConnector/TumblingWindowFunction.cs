@@ -2,6 +2,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class TumblingWindowFunction {
+	internal class TumblingWindowFunction : ColumnBinding {
+		internal TumblingWindowFunction(params object[] args) { }
 	}
 }

@@ -136,5 +136,8 @@ namespace DevOpsConnector {
 			int[] sizes = GetColumnSizes(null, dataType, columnSize, null, numericScale, false);
 			return new SpParameterInfo(ordinal, null, catalog, schema, procedure, parameterName, paramType, dataType, sizes[0], sizes[1], sizes[2], isNullable, isRequired, dataTypeName, description, properties == null ? new List<string>() : new List<string>(properties));
 		}
+		internal static dynamic b(params object[] args) { throw new NotImplementedException("TypeNameMapper.b"); }
+		internal static dynamic m { get; set; }
+		internal static dynamic G(string a0) { throw new NotImplementedException("TypeNameMapper.G"); }
 	}
 }

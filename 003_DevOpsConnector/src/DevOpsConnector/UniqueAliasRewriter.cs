@@ -2,6 +2,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class UniqueAliasRewriter {
+	internal class UniqueAliasRewriter : StatementVisitor {
+		internal UniqueAliasRewriter(params object[] args) { }
 	}
 }

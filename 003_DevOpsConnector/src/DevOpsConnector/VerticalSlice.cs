@@ -2,6 +2,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class VerticalSlice {
+	internal class VerticalSlice : SliceStatement {
+		internal VerticalSlice(params object[] args) { }
 	}
 }

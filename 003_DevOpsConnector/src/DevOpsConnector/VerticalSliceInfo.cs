@@ -13,5 +13,8 @@ namespace DevOpsConnector {
 			Skip
 		}
 
+		internal dynamic R(params object[] args) { throw new NotImplementedException("VerticalSliceInfo.R"); }
+		internal dynamic b(params object[] args) { throw new NotImplementedException("VerticalSliceInfo.b"); }
+		internal VerticalSliceInfo(params object[] args) { }
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class ZJ {
+	internal class ZJ : Zc {
+		internal ZJ(params object[] args) { }
 	}
 }

@@ -8,5 +8,6 @@ namespace DevOpsConnector {
 
 		protected internal virtual void AddOlapMetadata(ColumnMapping column) {
 		}
+		protected internal dynamic P(params object[] args) { throw new NotImplementedException("bGM.P"); }
 	}
 }

@@ -3,5 +3,6 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal class bkc {
+		internal dynamic h { get; set; }
 	}
 }

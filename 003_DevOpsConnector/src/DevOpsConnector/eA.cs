@@ -27,5 +27,6 @@ namespace DevOpsConnector {
 			if (result == 0) result = P(a.GetIndexName(), e.GetIndexName());
 			return result != 0 ? result : a.GetOrdinal().CompareTo(e.GetOrdinal());
 		}
+		internal dynamic G() { throw new NotImplementedException("eA.G"); }
 	}
 }

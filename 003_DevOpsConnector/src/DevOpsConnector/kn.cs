@@ -3,5 +3,6 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal class kn {
+		internal kn(params object[] args) { }
 	}
 }

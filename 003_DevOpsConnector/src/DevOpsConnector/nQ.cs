@@ -3,5 +3,6 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal class nQ : Exception {
+		internal nQ(params object[] args) { }
 	}
 }

@@ -10,6 +10,11 @@ namespace DevOpsConnector {
 		public ybU() : base(new PrimaryKeyInfo[0]) {
 		}
 
+		// The keys as an array (ColumnInfoMap.y counts them).
+		public new PrimaryKeyInfo[] y() {
+			return X().ToArray();
+		}
+
 		protected internal override string pz(PrimaryKeyInfo a) {
 			return a.GetColumnName();
 		}

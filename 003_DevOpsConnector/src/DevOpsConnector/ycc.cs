@@ -3,5 +3,6 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal class ycc {
+		internal dynamic pN(params object[] args) { throw new NotImplementedException("ycc.pN"); }
 	}
 }

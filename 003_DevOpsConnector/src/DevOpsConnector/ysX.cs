@@ -2,6 +2,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class ysX {
+	internal class ysX : PG {
+		internal ysX(params object[] args) { }
 	}
 }

@@ -1,12 +1,25 @@
+using System;
+using System.Text;
 using DevOpsConnector;
+using EvdeFen.Sql;
 
 namespace EvdeFen.Semantic.Options {
 	/// <summary>
-	/// The GetOAuthAccessToken operation: sends the token request. Apply lets a connector add its
-	/// own fields to the request body before it goes out.
+	/// The GetOAuthAccessToken operation: sends the token request (the authorization code grant,
+	/// with the procedure's Verifier as the code) to the access_token_url the connector wrote, and
+	/// returns the tokens. Apply lets a connector add its own fields to the request body before it
+	/// goes out.
 	/// </summary>
 	internal class GZI {
 		public virtual void Apply(IRequestContext context, byG body) {
+		}
+
+		public void Execute(IRequestContext context) {
+			byG body = new byG();
+			body.Ni().G("grant_type", "authorization_code");
+			body.Ni().G("code", context.DD("Verifier"));
+			body.Ni().G("redirect_uri", StringUtil.yG(context.DD("CallbackUrl"), context.DD("callbackurl")));
+			GZe.Send(context, body, this);
 		}
 	}
 }

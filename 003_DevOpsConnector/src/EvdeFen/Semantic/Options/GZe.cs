@@ -1,9 +1,43 @@
+using System;
+using System.Text;
 using DevOpsConnector;
+using EvdeFen.Sql;
 
 namespace EvdeFen.Semantic.Options {
 	/// <summary>
 	/// The RefreshOAuthAccessToken operation: trades a refresh token for a new access token.
 	/// </summary>
 	internal class GZe {
+		public void Execute(IRequestContext context) {
+			byG body = new byG();
+			body.Ni().G("grant_type", "refresh_token");
+			body.Ni().G("refresh_token", context.DD("OAuthRefreshToken"));
+			Send(context, body, null);
+		}
+
+		/// <summary>
+		/// Posts the form to access_token_url with the client's id and secret and returns
+		/// OAuthAccessToken, OAuthRefreshToken and ExpiresIn from the JSON reply.
+		/// </summary>
+		internal static void Send(IRequestContext context, byG body, GZI hook) {
+			string tokenUrl = context.DD("access_token_url");
+			if (StringUtil.QL(tokenUrl)) {
+				throw new DataAccessException("OAuth", "No token URL is configured: OAuth is not the authentication scheme of this connection.");
+			}
+			body.Ni().G("client_id", context.DD("oauthclientid"));
+			string secret = context.DD("oauthclientsecret");
+			if (!StringUtil.QL(secret)) body.Ni().G("client_secret", secret);
+			if (hook != null) hook.Apply(context, body);
+			HttpRequest request = new HttpRequest(context.CreateRow());
+			request.Gh(tokenUrl);
+			request.YJ("application/x-www-form-urlencoded");
+			HttpBody exchange = new HttpBody(request);
+			exchange.c(body.ToString());
+			object reply = GZr.Parse(Encoding.UTF8.GetString(new HttpExecutor().n(exchange, "POST")));
+			context.gl("OAuthAccessToken", GZr.Text(GZr.Value(reply, "access_token")));
+			context.gl("OAuthRefreshToken", GZr.Text(GZr.Value(reply, "refresh_token")));
+			context.gl("ExpiresIn", GZr.Text(GZr.Value(reply, "expires_in")));
+			context.Dj();
+		}
 	}
 }

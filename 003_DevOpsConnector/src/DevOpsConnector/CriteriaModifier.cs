@@ -1,7 +1,0 @@
-using System;
-using EvdeFen.Sql;
-
-namespace DevOpsConnector {
-	internal class CriteriaModifier {
-	}
-}

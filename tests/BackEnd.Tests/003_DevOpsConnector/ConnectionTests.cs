@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Linq;
+using DevOpsConnector;
+using EvdeFen.Sql;
+using Xunit;
+
+namespace BackEnd.Tests.DevOpsConnector
+{
+    public class ConnectionTests
+    {
+        [Fact]
+        public void StartOpensWithAPersonalAccessTokenAndConnectOnOpenListsTheProjects()
+        {
+            using (var session = new DevOpsSession())
+            {
+                var output = new StringWriter();
+                Assert.Equal(0, DevOpsStart.Run(session.ConnectionString("ConnectOnOpen=true"), new[] { "open" }, output));
+                Assert.Contains("Opened", output.ToString());
+                Assert.Equal(new[] { "GET /org/_apis/projects?api-version=6.0" }, session.Server.Requests.ToArray());
+            }
+        }
+
+        [Fact]
+        public void WithoutConnectOnOpenNothingIsSentAtOpen()
+        {
+            using (var session = new DevOpsSession())
+            {
+                DevOpsStart.Open(session.ConnectionString()).CloseConnection();
+                Assert.Empty(session.Server.Requests);
+            }
+        }
+
+        [Fact]
+        public void AWrongTokenFailsAtOpenWhenConnectOnOpenIsSet()
+        {
+            using (var session = new DevOpsSession())
+            {
+                var text = session.ConnectionString("ConnectOnOpen=true").Replace(session.Server.PersonalAccessToken, "wrong");
+                var error = Assert.Throws<DataAccessException>(() => DevOpsStart.Open(text));
+                Assert.Equal("401", error.GetCode());
+            }
+        }
+
+        [Theory]
+        [InlineData("AzureDevOpsServiceAPI=7.0;ConnectOnOpen=true", "Invalid AzureDevOpsServiceAPI connection String value. The values supported 5.1, 6.0")]
+        [InlineData("AuthScheme=OAuth;ConnectOnOpen=true", "On Premise Edition supports only Basic Auth Scheme.")]
+        public void SettingsTheServiceRefusesAreRejectedBeforeAnyRequest(string extra, string message)
+        {
+            using (var session = new DevOpsSession())
+            {
+                var error = Assert.Throws<DataAccessException>(() => DevOpsStart.Open(session.ConnectionString(extra)));
+                Assert.Equal(message, error.Message);
+                Assert.Empty(session.Server.Requests);
+            }
+        }
+    }
+}

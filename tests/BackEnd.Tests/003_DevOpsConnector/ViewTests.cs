@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DevOpsConnector;
+using Xunit;
+
+namespace BackEnd.Tests.DevOpsConnector
+{
+    /// <summary>Job 6: saved work-item queries and team backlogs listed as views, with their columns.</summary>
+    public class ViewTests
+    {
+        private static void AddTeamWithBacklog(DevOpsSession session)
+        {
+            string p = session.ProjectId;
+            session.Server.Add("/org/_apis/projects/" + p + "/teams", new Dictionary<string, object>
+                { { "id", "t1" }, { "name", "TeamA" }, { "url", session.Server.Url + "/org/_apis/projects/" + p + "/teams/t1" } });
+            var reference = new Dictionary<string, object> { { "name", "Title" }, { "referenceName", "System.Title" } };
+            session.Server.Add("/org/" + p + "/t1/_apis/work/backlogs", new Dictionary<string, object>
+                { { "id", "Stories" }, { "name", "Stories" }, { "columnFields", new object[] { new Dictionary<string, object> { { "columnFieldReference", reference } } } } });
+        }
+
+        [Fact]
+        public void StartListsQueriesAndBacklogsAsViewsWithTheirColumns()
+        {
+            using (var session = new DevOpsSession())
+            {
+                AddTeamWithBacklog(session);
+                session.Server.AddQuery(session.ProjectId, "Active Bugs", new[] { "System.Id", "System.Title", "System.State" }, "System.State", "Active");
+                string text = session.ConnectionString("ProjectId=" + session.ProjectId);
+
+                var views = new StringWriter();
+                DevOpsStart.Run(text, new[] { "schema", "Views" }, views);
+                Assert.Equal(new[] { "TableName", "Query_Active_Bugs", "Backlog_TeamA_Stories" }, Lines(views));
+
+                var queryColumns = new StringWriter();
+                DevOpsStart.Run(text, new[] { "schema", "Columns", "Query_Active_Bugs" }, queryColumns);
+                Assert.Equal(new[] { "ColumnName\tDataType\tIsKey", "Id\t16\tTrue", "Title\t16\tFalse", "State\t16\tFalse", "Url\t16\tFalse", "ProjectId\t16\tTrue" }, Lines(queryColumns));
+
+                var backlogColumns = new StringWriter();
+                DevOpsStart.Run(text, new[] { "schema", "Columns", "Backlog_TeamA_Stories" }, backlogColumns);
+                Assert.Equal(new[] { "ColumnName\tDataType\tIsKey", "Id\t16\tTrue", "Title\t16\tFalse", "ProjectId\t16\tTrue", "TeamId\t16\tTrue" }, Lines(backlogColumns));
+            }
+        }
+
+        [Fact]
+        public void WithoutTeamsOnlyTheQueriesAreViewsAndTablesListNoView()
+        {
+            using (var session = new DevOpsSession())
+            {
+                session.Server.AddQuery(session.ProjectId, "Mine", new[] { "System.Id" }, "System.AssignedTo", "me");
+                string text = session.ConnectionString("ProjectId=" + session.ProjectId);
+                var views = new StringWriter();
+                DevOpsStart.Run(text, new[] { "schema", "Views" }, views);
+                Assert.Equal(new[] { "TableName", "Query_Mine" }, Lines(views));
+                Assert.DoesNotContain(session.Server.Requests, r => r.Contains("/_apis/work/backlogs"));
+                var tables = new StringWriter();
+                DevOpsStart.Run(text, new[] { "schema", "Tables" }, tables);
+                Assert.Equal(new[] { "TableName" }, Lines(tables));
+            }
+        }
+
+        private static string[] Lines(StringWriter writer)
+        {
+            return writer.ToString().Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries).Select(l => l.TrimEnd('\r')).ToArray();
+        }
+    }
+}
