@@ -3,20 +3,29 @@
 // port chosen at run time) that keeps its records in memory and answers the calls the part makes:
 // the sign-in address (_forms/default.aspx?wa=wsignin1.0, user and password as a form, answered
 // with a FedAuth cookie); _vti_bin/client.svc (its bearer challenge names the realm); _api/contextinfo (the request digest); the service metadata
-// (_api/$metadata and _api/ProjectData/$metadata, from Metadata and ReportingMetadata); the
+// (_api/$metadata and _api/ProjectData/$metadata, from Metadata and ReportingMetadata: an entity
+// type with its properties and an entity set for each set the provider's table and view lists
+// name, DraftTasks and PublishedAssignments among them); the
 // reporting service document (_api/ProjectData, its entity sets); _api/ProjectServer/<Set> and
-// _api/ProjectData/<Set> with $select, $filter (eq, ne, gt, ge, lt, le, and, or), $orderby, $expand, $top
-// and $skip; the entities below a parent (Projects(guid'id')/Tasks, by the child's ProjectId);
+// _api/ProjectData/<Set> with $select, $filter (eq, ne, gt, ge, lt, le, and, or, not, startswith,
+// endswith, substringof, contains; guid'..' and datetime'..' values), $orderby, $expand, $top
+// and $skip; the entities below a parent (Projects(guid'id')/Tasks, by the child's ProjectId) and
+// one of them (Projects(guid'id')/Tasks(guid't'));
 // one entity (<Set>(guid'id')); POST, PATCH/MERGE (If-Match against the entity's ETag)
 // and DELETE; Projects(guid'id')/checkOut(), PATCH of .../Draft (the checked-out copy), POST to
 // .../Draft/<Set> (a new entity below the checked-out project), PATCH and DELETE of
 // .../Draft/<Set>(guid'id'),
 // .../Draft/checkIn(force), .../Draft/publish(checkIn) (the draft becomes the published project),
 // Stages/Add() and TimeSheetPeriods(guid'id')/createTimeSheet(), the period's timesheet
-// (TimeSheetPeriods(guid'id')/TimeSheet: GET, PATCH) and its lines (.../TimeSheet/Lines), and the
-// entities two levels down (Projects(guid'p')/Tasks(guid't')/Calendar by the task's CalendarId,
-// .../Assignments by their TaskId). Every _api call needs the
-// sign-in cookie or a bearer token; writes need the request digest.
+// (TimeSheetPeriods(guid'id')/TimeSheet: GET, PATCH) and its lines (.../TimeSheet/Lines: GET, POST;
+// .../Lines(guid'id'): GET, PATCH, DELETE), a single navigation one level down
+// (EnterpriseResources(guid'id')/Calendar by the resource's CalendarId) or kept in its parent (a
+// stage's ProjectDetailPages), the entities two levels down (Projects(guid'p')/Tasks(guid't')/Calendar
+// by the task's CalendarId, .../Assignments by their TaskId), and link fields in writes ("Phase/Id":
+// id points the stage's Phase at that entity). A collection with no records answers an empty list.
+// Every _api call needs the
+// sign-in cookie or a bearer token it issued (a bearer header without such a token is refused,
+// cookie or not); writes need the request digest.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -48,23 +57,29 @@ namespace Stubs.Project {
     private readonly HashSet<string> tokens = new HashSet<string>();
     public readonly string Digest = "digest-" + Guid.NewGuid().ToString("N");
     private readonly HashSet<string> sessions = new HashSet<string>();
-    /// <summary>The EDMX of _api/$metadata: the PS entity types and the SP container of entity sets.</summary>
-    public string Metadata =
-      "<?xml version=\"1.0\" encoding=\"utf-8\"?><edmx:Edmx Version=\"1.0\" xmlns:edmx=\"http://schemas.microsoft.com/ado/2007/06/edmx\"><edmx:DataServices>" +
-      "<Schema Namespace=\"PS\" xmlns=\"http://schemas.microsoft.com/ado/2009/11/edm\">" +
-      "<EntityType Name=\"DraftProject\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\" MaxLength=\"255\"/><Property Name=\"IsCheckedOut\" Type=\"Edm.Boolean\"/><Property Name=\"StartDate\" Type=\"Edm.DateTime\"/></EntityType>" +
-      "<EntityType Name=\"Stage\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/><Property Name=\"Description\" Type=\"Edm.String\"/><Property Name=\"Behavior\" Type=\"Edm.Int32\"/><Property Name=\"CheckInRequired\" Type=\"Edm.Boolean\"/><Property Name=\"LinkedPhase\" Type=\"Edm.Guid\"/><Property Name=\"LinkedWorkflowStatusPage\" Type=\"Edm.Guid\"/><Property Name=\"LinkedProjectDetailPages\" Type=\"Edm.String\"/></EntityType>" +
-      "<EntityType Name=\"EnterpriseResource\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/><Property Name=\"Email\" Type=\"Edm.String\"/></EntityType>" +
-      "<EntityType Name=\"DraftTask\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/></EntityType>" +
-      "<EntityType Name=\"Phase\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/></EntityType>" +
-      "<EntityType Name=\"Calendar\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/></EntityType>" +
-      "<EntityType Name=\"TimeSheetPeriod\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/><Property Name=\"Start\" Type=\"Edm.DateTime\"/></EntityType>" +
-      "<EntityType Name=\"TimeSheet\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"Name\" Type=\"Edm.String\"/><Property Name=\"Comments\" Type=\"Edm.String\"/></EntityType>" +
-      "<EntityType Name=\"TimeSheetLine\"><Key><PropertyRef Name=\"Id\"/></Key><Property Name=\"Id\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"TaskName\" Type=\"Edm.String\"/></EntityType>" +
-      "</Schema><Schema Namespace=\"SP\" xmlns=\"http://schemas.microsoft.com/ado/2009/11/edm\"><EntityContainer Name=\"ApiData\">" +
-      "<EntitySet Name=\"DraftProjects\" EntityType=\"PS.DraftProject\"/><EntitySet Name=\"Stages\" EntityType=\"PS.Stage\"/><EntitySet Name=\"Phases\" EntityType=\"PS.Phase\"/><EntitySet Name=\"DraftTasks\" EntityType=\"PS.DraftTask\"/><EntitySet Name=\"EnterpriseResources\" EntityType=\"PS.EnterpriseResource\"/>" +
-      "<EntitySet Name=\"Calendars\" EntityType=\"PS.Calendar\"/><EntitySet Name=\"TimeSheetPeriods\" EntityType=\"PS.TimeSheetPeriod\"/><EntitySet Name=\"TimeSheets\" EntityType=\"PS.TimeSheet\"/><EntitySet Name=\"TimeSheetLines\" EntityType=\"PS.TimeSheetLine\"/>" +
-      "</EntityContainer></Schema></edmx:DataServices></edmx:Edmx>";
+    /// <summary>
+    /// The EDMX of _api/$metadata: the PS entity types and the SP container of entity sets, one set
+    /// for each that the provider's table and view lists name (DraftTasks behind Tasks,
+    /// PublishedAssignments behind Tasks_Assignments...), each type with its properties.
+    /// </summary>
+    public string Metadata = Edmx("PS",
+      Type("DraftProject", "Id:Guid", "Name:String:255", "Description:String", "IsCheckedOut:Boolean", "StartDate:DateTime", "FinishDate:DateTime", "PercentComplete:Int32"),
+      Type("DraftTask", "Id:Guid", "Name:String:255", "Start:DateTime", "Finish:DateTime", "Duration:String", "PercentComplete:Int32", "IsMilestone:Boolean", "Notes:String"),
+      Type("PublishedTask", "Id:Guid", "Name:String:255", "Start:DateTime", "Finish:DateTime", "Duration:String", "PercentComplete:Int32", "IsMilestone:Boolean", "Notes:String"),
+      Type("DraftAssignment", "Id:Guid", "Start:DateTime", "Finish:DateTime", "Work:String", "PercentWorkComplete:Int32", "Notes:String"),
+      Type("PublishedAssignment", "Id:Guid", "Start:DateTime", "Finish:DateTime", "Work:String", "PercentWorkComplete:Int32", "Notes:String"),
+      Type("DraftProjectResource", "Id:Guid", "Name:String:255", "Email:String", "CanLevel:Boolean"),
+      Type("PublishedProjectResource", "Id:Guid", "Name:String:255", "Email:String", "CanLevel:Boolean"),
+      Type("DraftTaskLink", "Id:Guid", "DependencyType:Int32", "LinkLagDuration:String"),
+      Type("EnterpriseResource", "Id:Guid", "Name:String", "Email:String", "CanLevel:Boolean", "IsGeneric:Boolean"),
+      Type("Calendar", "Id:Guid", "Name:String", "IsStandardCalendar:Boolean", "Created:DateTime"),
+      Type("Phase", "Id:Guid", "Name:String", "Description:String"),
+      Type("Stage", "Id:Guid", "Name:String", "Description:String", "Behavior:Int32", "CheckInRequired:Boolean", "LinkedPhase:Guid", "LinkedWorkflowStatusPage:Guid", "LinkedProjectDetailPages:String"),
+      Type("Event", "Id:Int32", "Name:String", "SourceName:String"),
+      Type("ProjectDetailPage", "Id:Guid", "Name:String", "PageType:Int32"),
+      Type("TimeSheetPeriod", "Id:Guid", "Name:String", "Start:DateTime", "End:DateTime"),
+      Type("TimeSheet", "Id:Guid", "Name:String", "Comments:String", "Status:Int32"),
+      Type("TimeSheetLine", "Id:Guid", "TaskName:String", "ProjectName:String", "Comment:String")) ;
     /// <summary>The EDMX of _api/ProjectData/$metadata, the reporting data.</summary>
     public string ReportingMetadata =
       "<?xml version=\"1.0\" encoding=\"utf-8\"?><edmx:Edmx Version=\"1.0\" xmlns:edmx=\"http://schemas.microsoft.com/ado/2007/06/edmx\"><edmx:DataServices>" +
@@ -72,6 +87,28 @@ namespace Stubs.Project {
       "<EntityType Name=\"Project\"><Key><PropertyRef Name=\"ProjectId\"/></Key><Property Name=\"ProjectId\" Type=\"Edm.Guid\" Nullable=\"false\"/><Property Name=\"ProjectName\" Type=\"Edm.String\"/><Property Name=\"ProjectCost\" Type=\"Edm.Decimal\"/></EntityType>" +
       "<EntityContainer Name=\"ReportingData\"><EntitySet Name=\"Projects\" EntityType=\"ReportingData.Project\"/></EntityContainer>" +
       "</Schema></edmx:DataServices></edmx:Edmx>";
+
+    /// <summary>An entity type: Id is its key; each property as "Name:EdmType[:MaxLength]".</summary>
+    private static string Type(string name, params string[] properties) {
+      StringBuilder type = new StringBuilder("<EntityType Name=\"" + name + "\"><Key><PropertyRef Name=\"Id\"/></Key>");
+      foreach (string property in properties) {
+        string[] p = property.Split(':');
+        type.Append("<Property Name=\"" + p[0] + "\" Type=\"Edm." + p[1] + "\"" + (p[0] == "Id" ? " Nullable=\"false\"" : "") + (p.Length > 2 ? " MaxLength=\"" + p[2] + "\"" : "") + "/>");
+      }
+      return type.Append("</EntityType>").ToString();
+    }
+
+    /// <summary>The EDMX of the types, with an SP container holding one set per type (named as the provider's lists name them).</summary>
+    private static string Edmx(string ns, params string[] types) {
+      StringBuilder sets = new StringBuilder();
+      foreach (string type in types) {
+        string name = Regex.Match(type, "Name=\"(\\w+)\"").Groups[1].Value;
+        sets.Append("<EntitySet Name=\"" + (name.EndsWith("s") ? name : name + "s") + "\" EntityType=\"" + ns + "." + name + "\"/>");
+      }
+      return "<?xml version=\"1.0\" encoding=\"utf-8\"?><edmx:Edmx Version=\"1.0\" xmlns:edmx=\"http://schemas.microsoft.com/ado/2007/06/edmx\"><edmx:DataServices>" +
+        "<Schema Namespace=\"" + ns + "\" xmlns=\"http://schemas.microsoft.com/ado/2009/11/edm\">" + string.Concat(types) + "</Schema>" +
+        "<Schema Namespace=\"SP\" xmlns=\"http://schemas.microsoft.com/ado/2009/11/edm\"><EntityContainer Name=\"ApiData\">" + sets + "</EntityContainer></Schema></edmx:DataServices></edmx:Edmx>";
+    }
 
     public ProjectServer() {
       int port;
@@ -82,6 +119,9 @@ namespace Stubs.Project {
       Url = "http://127.0.0.1:" + port + "/sites/pwa/";
       listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
       listener.Start();
+      // The collections the service holds, empty until records are added.
+      foreach (string set in new[] { "Projects", "Tasks", "Assignments", "ProjectResources", "TaskLinks", "EnterpriseResources", "Calendars", "Phases", "Stages", "Events", "ProjectDetailPages", "TimeSheetPeriods", "TimeSheets", "TimeSheetLines" })
+        Sets[set] = new List<Dictionary<string, object>>();
       thread = new Thread(Loop) { IsBackground = true };
       thread.Start();
     }
@@ -274,15 +314,30 @@ namespace Stubs.Project {
         Reply(ctx, 200, Public(sheet, null));
         return;
       }
-      if ((m = Regex.Match(rest, @"^ProjectServer/TimeSheetPeriods\(guid'([^']+)'\)/TimeSheet(/Lines)?$", RegexOptions.IgnoreCase)).Success) {
+      if ((m = Regex.Match(rest, @"^ProjectServer/TimeSheetPeriods\(guid'([^']+)'\)/TimeSheet(/Lines(?:\(guid'([^']+)'\))?)?$", RegexOptions.IgnoreCase)).Success) {
         // The period's own timesheet (one entity, the TimeSheets record with that PeriodId; PATCH
-        // changes it) and its lines (the TimeSheetLines with that PeriodId).
+        // changes it) and its lines (the TimeSheetLines with that PeriodId: list, add, and one line
+        // read, changed or deleted).
         Dictionary<string, object> sheet;
         lock (gate) sheet = Sets.ContainsKey("TimeSheets") ? Sets["TimeSheets"].FirstOrDefault(r => string.Equals(Convert.ToString(r["PeriodId"]), m.Groups[1].Value, StringComparison.OrdinalIgnoreCase)) : null;
         if (sheet == null) { Reply(ctx, 404, Error("[-1, Microsoft.SharePoint.Client.ResourceNotFoundException] Cannot find resource for the request")); return; }
-        if (m.Groups[2].Success && method == "GET") {
-          List<Dictionary<string, object>> lines;
-          lock (gate) lines = Sets.ContainsKey("TimeSheetLines") ? Sets["TimeSheetLines"].Where(r => string.Equals(Convert.ToString(r["PeriodId"]), m.Groups[1].Value, StringComparison.OrdinalIgnoreCase)).ToList() : new List<Dictionary<string, object>>();
+        List<Dictionary<string, object>> lines;
+        lock (gate) lines = Sets["TimeSheetLines"].Where(r => string.Equals(Convert.ToString(r["PeriodId"]), m.Groups[1].Value, StringComparison.OrdinalIgnoreCase)).ToList();
+        Dictionary<string, object> line = m.Groups[3].Success ? lines.FirstOrDefault(r => string.Equals(Convert.ToString(r["Id"]), m.Groups[3].Value, StringComparison.OrdinalIgnoreCase)) : null;
+        if (m.Groups[3].Success && line == null) { Reply(ctx, 404, Error("[-1, Microsoft.SharePoint.Client.ResourceNotFoundException] Cannot find resource for the request")); return; }
+        if (line != null && method == "GET") {
+          Reply(ctx, 200, Public(line, (req.QueryString["$select"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)));
+        } else if (line != null && (method == "PATCH" || method == "MERGE")) {
+          lock (gate) foreach (KeyValuePair<string, object> e in (Dictionary<string, object>)json.DeserializeObject(body)) if (!e.Key.Equals("Id", StringComparison.OrdinalIgnoreCase) && !e.Key.Equals("PeriodId", StringComparison.OrdinalIgnoreCase)) line[e.Key] = e.Value;
+          Reply(ctx, 204, null);
+        } else if (line != null && method == "DELETE") {
+          lock (gate) Sets["TimeSheetLines"].Remove(line);
+          Reply(ctx, 204, null);
+        } else if (m.Groups[2].Success && line == null && method == "POST") {
+          Dictionary<string, object> values = (Dictionary<string, object>)json.DeserializeObject(body);
+          Dictionary<string, object> created = Add("TimeSheetLines", values.Where(e => !e.Key.Equals("PeriodId", StringComparison.OrdinalIgnoreCase)).SelectMany(e => new object[] { e.Key, e.Value }).Concat(new object[] { "PeriodId", m.Groups[1].Value }).ToArray());
+          Reply(ctx, 201, Public(created, null));
+        } else if (m.Groups[2].Success && line == null && method == "GET") {
           ReplyList(ctx, req, lines);
         } else if (!m.Groups[2].Success && method == "GET") {
           Reply(ctx, 200, Public(sheet, (req.QueryString["$select"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)));
@@ -292,6 +347,15 @@ namespace Stubs.Project {
         } else {
           Reply(ctx, 405, Error("Method not allowed"));
         }
+        return;
+      }
+      if ((m = Regex.Match(rest, @"^ProjectServer/(\w+)\(guid'([^']+)'\)/(\w+)\(guid'([^']+)'\)$", RegexOptions.IgnoreCase)).Success && method == "GET") {
+        // One entity below its parent: Projects(guid'p')/Tasks(guid't') is the task t of project p.
+        Dictionary<string, object> parent = Find(m.Groups[1].Value, m.Groups[2].Value);
+        Dictionary<string, object> item = Find(m.Groups[3].Value, m.Groups[4].Value);
+        string parentKey = m.Groups[1].Value.TrimEnd('s') + "Id";
+        if (parent == null || item == null || !string.Equals(Convert.ToString(item.ContainsKey(parentKey) ? item[parentKey] : null), m.Groups[2].Value, StringComparison.OrdinalIgnoreCase)) { Reply(ctx, 404, Error("[-1, Microsoft.SharePoint.Client.ResourceNotFoundException] Cannot find resource for the request")); return; }
+        Reply(ctx, 200, Public(item, (req.QueryString["$select"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries), (req.QueryString["$expand"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)));
         return;
       }
       if ((m = Regex.Match(rest, @"^ProjectServer/(\w+)\(guid'([^']+)'\)/(\w+)\(guid'([^']+)'\)/(\w+)$", RegexOptions.IgnoreCase)).Success && method == "GET") {
@@ -315,7 +379,22 @@ namespace Stubs.Project {
       }
       if ((m = Regex.Match(rest, @"^ProjectServer/(\w+)\(guid'([^']+)'\)/(\w+)$", RegexOptions.IgnoreCase)).Success && method == "GET") {
         // The entities below a parent: Projects(guid'id')/Tasks are the Tasks whose ProjectId is id.
-        if (Find(m.Groups[1].Value, m.Groups[2].Value) == null || !Sets.ContainsKey(m.Groups[3].Value)) { Reply(ctx, 404, Error("[-1, Microsoft.SharePoint.Client.ResourceNotFoundException] Cannot find resource for the request")); return; }
+        // A navigation kept in the parent (a stage's ProjectDetailPages) is answered from there; a
+        // single navigation (EnterpriseResources(guid'id')/Calendar) is the record the parent's
+        // CalendarId names.
+        Dictionary<string, object> owner = Find(m.Groups[1].Value, m.Groups[2].Value);
+        object kept;
+        if (owner != null && owner.TryGetValue(m.Groups[3].Value, out kept) && kept is object[]) {
+          ReplyList(ctx, req, ((object[])kept).Cast<Dictionary<string, object>>().ToList());
+          return;
+        }
+        if (owner != null && owner.ContainsKey(m.Groups[3].Value + "Id")) {
+          Dictionary<string, object> target = Find(m.Groups[3].Value + "s", Convert.ToString(owner[m.Groups[3].Value + "Id"]));
+          if (target == null) { Reply(ctx, 404, Error("[-1, Microsoft.SharePoint.Client.ResourceNotFoundException] Cannot find resource for the request")); return; }
+          Reply(ctx, 200, Public(target, (req.QueryString["$select"] ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)));
+          return;
+        }
+        if (owner == null || !Sets.ContainsKey(m.Groups[3].Value)) { Reply(ctx, 404, Error("[-1, Microsoft.SharePoint.Client.ResourceNotFoundException] Cannot find resource for the request")); return; }
         string parentKey = m.Groups[1].Value.Equals("TimeSheetPeriods", StringComparison.OrdinalIgnoreCase) ? "PeriodId" : m.Groups[1].Value.TrimEnd('s') + "Id";
         List<Dictionary<string, object>> children;
         lock (gate) children = Sets[m.Groups[3].Value].Where(r => r.ContainsKey(parentKey) && string.Equals(Convert.ToString(r[parentKey]), m.Groups[2].Value, StringComparison.OrdinalIgnoreCase)).ToList();
@@ -357,13 +436,29 @@ namespace Stubs.Project {
       if (method == "PATCH" || method == "MERGE" || (method == "POST" && req.Headers["X-HTTP-Method"] == "MERGE")) {
         Dictionary<string, object> values = (Dictionary<string, object>)json.DeserializeObject(body);
         lock (gate) {
-          foreach (KeyValuePair<string, object> e in values) if (!e.Key.Equals("Id", StringComparison.OrdinalIgnoreCase)) row[e.Key] = e.Value;
+          foreach (KeyValuePair<string, object> e in values) if (!e.Key.Equals("Id", StringComparison.OrdinalIgnoreCase)) SetField(row, e.Key, e.Value);
           row["__etag"] = (int)row["__etag"] + 1;
         }
         Reply(ctx, 204, null);
         return;
       }
       Reply(ctx, 405, Error("Method not allowed"));
+    }
+
+    /// <summary>
+    /// Sets a field of a record. A field named "Nav/Id" (a stage's Phase/Id, as the provider writes
+    /// its link columns) points the navigation at the entity of that id; a comma list, or a
+    /// navigation that holds several, points it at each.
+    /// </summary>
+    private static void SetField(Dictionary<string, object> row, string name, object value) {
+      if (!name.EndsWith("/Id", StringComparison.OrdinalIgnoreCase)) { row[name] = value; return; }
+      string nav = name.Substring(0, name.Length - 3);
+      object current;
+      row.TryGetValue(nav, out current);
+      string text = Convert.ToString(value, CultureInfo.InvariantCulture);
+      if (value == null) row.Remove(nav);
+      else if (current is object[] || text.Contains(",")) row[nav] = text.Split(',').Select(id => (object)new Dictionary<string, object> { { "Id", id.Trim() } }).ToArray();
+      else row[nav] = new Dictionary<string, object> { { "Id", text } };
     }
 
     /// <summary>Answers a list with the $filter, $orderby (as text), $skip, $top, $select and $expand of the request.</summary>
@@ -396,6 +491,8 @@ namespace Stubs.Project {
       string auth = req.Headers["Authorization"];
       if (auth != null && auth == "Bearer " + AccessToken) return true;
       lock (gate) if (auth != null && auth.StartsWith("Bearer ") && tokens.Contains(auth.Substring("Bearer ".Length))) return true;
+      // A bearer header that holds no token it issued is refused, cookie or not.
+      if (auth != null && auth.StartsWith("Bearer")) return false;
       Cookie fedAuth = req.Cookies["FedAuth"];
       lock (gate) return fedAuth != null && sessions.Contains(fedAuth.Value);
     }
@@ -419,7 +516,7 @@ namespace Stubs.Project {
       private Dictionary<string, object> row;
 
       public Filter(string text) {
-        foreach (Match t in Regex.Matches(text, @"guid'[^']*'|'(?:[^']|'')*'|\(|\)|[^\s()]+")) tokens.Add(t.Value);
+        foreach (Match t in Regex.Matches(text, @"guid'[^']*'|datetime'[^']*'|'(?:[^']|'')*'|\(|\)|,|[^\s(),]+")) tokens.Add(t.Value);
       }
 
       public bool Matches(Dictionary<string, object> r) { row = r; pos = 0; return Or(); }
@@ -430,6 +527,31 @@ namespace Stubs.Project {
       private bool Primary() {
         if (tokens[pos] == "(") { pos++; bool v = Or(); pos++; return v; }
         if (tokens[pos] == "not") { pos++; return !Primary(); }
+        if (pos + 1 < tokens.Count && tokens[pos + 1] == "(") {
+          // startswith(Field, 'v'), endswith(Field, 'v'), contains(Field, 'v'), substringof('v', Field),
+          // bare or compared with true/false.
+          string function = tokens[pos].ToLowerInvariant();
+          string first = tokens[pos + 2], second = tokens[pos + 4];
+          pos += 6;
+          bool substringOf = function == "substringof";
+          string name = substringOf ? second : first, value = (string)Literal(substringOf ? first : second);
+          object held;
+          row.TryGetValue(name, out held);
+          string text = Convert.ToString(held, CultureInfo.InvariantCulture) ?? "";
+          bool result;
+          switch (function) {
+            case "startswith": result = text.StartsWith(value, StringComparison.OrdinalIgnoreCase); break;
+            case "endswith": result = text.EndsWith(value, StringComparison.OrdinalIgnoreCase); break;
+            case "contains": case "substringof": result = text.IndexOf(value, StringComparison.OrdinalIgnoreCase) >= 0; break;
+            default: throw new InvalidOperationException("Unknown function " + function);
+          }
+          if (pos + 1 < tokens.Count && (tokens[pos] == "eq" || tokens[pos] == "ne")) {
+            bool wanted = tokens[pos + 1] == "true";
+            result = tokens[pos] == "eq" ? result == wanted : result != wanted;
+            pos += 2;
+          }
+          return result;
+        }
         string field = tokens[pos++], op = tokens[pos++], literal = tokens[pos++];
         object actual;
         row.TryGetValue(field, out actual);
@@ -449,6 +571,7 @@ namespace Stubs.Project {
       private static object Literal(string t) {
         if (t == "null") return null;
         if (t.StartsWith("guid'")) return t.Substring(5, t.Length - 6);
+        if (t.StartsWith("datetime'")) return DateTime.Parse(t.Substring(9, t.Length - 10), CultureInfo.InvariantCulture);
         if (t.StartsWith("'")) return t.Substring(1, t.Length - 2).Replace("''", "'");
         if (t == "true" || t == "false") return t == "true";
         return decimal.Parse(t, CultureInfo.InvariantCulture);
@@ -458,6 +581,7 @@ namespace Stubs.Project {
         if (a == null || b == null) return a == null && b == null ? 0 : (a == null ? -1 : 1);
         if (b is decimal) return Convert.ToDecimal(a, CultureInfo.InvariantCulture).CompareTo(b);
         if (b is bool) return Convert.ToBoolean(a).CompareTo(b);
+        if (b is DateTime) return DateTime.Parse(Convert.ToString(a, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture).CompareTo(b);
         return string.Compare(Convert.ToString(a, CultureInfo.InvariantCulture), (string)b, StringComparison.OrdinalIgnoreCase);
       }
     }

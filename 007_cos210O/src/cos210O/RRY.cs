@@ -27,7 +27,7 @@ namespace cos210O
 				throw new Uz("MSProject", "Please specify either the user and password or the authcookie to authenticate to MSProject.");
 			}
 			cookie = Rjl.T(settings.Fj("url"), settings.Fj("user"), settings.Fj("password"), settings);
-			context.Pw("cookie", cookie);
+			context.Pw("sps:cookie", cookie);
 			context.FO();
 		}
 

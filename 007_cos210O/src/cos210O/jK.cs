@@ -4,8 +4,8 @@ using cos210O;
 namespace EvdeFen.Http {
 	/// <summary>
 	/// The HTTP settings of one request, read from the request item: url, cookies, headers,
-	/// timeout, proxy and the server certificate to accept; y sets the Authorization header, JN
-	/// the Accept header and f the content type.
+	/// timeout, proxy, the server certificate to accept and the authentication asked for; y sets
+	/// the Authorization header, JN the Accept header and f the content type.
 	/// </summary>
 	internal class jK {
 		internal readonly jxh settings;
@@ -16,6 +16,11 @@ namespace EvdeFen.Http {
 		internal jK(jxh settings) {
 			this.settings = settings;
 			contentType = settings.Fj("contenttype");
+			// "authentication" Bearer with no token: an empty bearer header, which the site answers
+			// with its challenge (realm and client id) even to a signed-in caller.
+			if (string.Equals(settings.Fj("authentication"), "Bearer", StringComparison.OrdinalIgnoreCase)) {
+				authorization = "Bearer";
+			}
 		}
 
 		public void y(string value) {

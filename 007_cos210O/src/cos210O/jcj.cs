@@ -319,6 +319,8 @@ namespace cos210O {
 				return Run(parser);
 			}
 			SqlConditionNode criteria = select.GetCriteria();
+			List<string> counts = CountColumns(select);
+			bool countOnly = counts.Count > 0 && counts.Count == select.GetColumns().Size();
 			List<SqlColumn> added = new List<SqlColumn>();
 			if (!select.IsAsteriskQuery()) {
 				List<string> names = new List<string>();
@@ -351,12 +353,56 @@ namespace cos210O {
 				select.SetOffsetExpr(offsetExpr);
 			}
 			List<jxh> kept = new List<jxh>();
+			int matched = 0;
 			foreach (jxh row in rows) {
-				if (Test(criteria, row) && offset-- <= 0 && (limit < 0 || kept.Count < limit)) {
+				if (!Test(criteria, row)) {
+					continue;
+				}
+				matched++;
+				if (offset-- <= 0 && (limit < 0 || kept.Count < limit)) {
 					kept.Add(row);
 				}
 			}
+			// A COUNT counts the rows that meet the criteria here: one row for counts alone.
+			if (counts.Count > 0 && (!countOnly || added.Count > 0)) {
+				if (countOnly) {
+					kept = new List<jxh> { new jxh() };
+				}
+				foreach (jxh row in kept) {
+					foreach (string name in counts) {
+						row.RF(name, matched.ToString(System.Globalization.CultureInfo.InvariantCulture));
+					}
+				}
+			}
 			return kept.ToArray();
+		}
+
+		/// <summary>The values of a "column IN (...)" that the criteria hold (joined by AND), or null.</summary>
+		private static List<string> InValues(SqlConditionNode criteria, string columnName) {
+			SqlCondition condition = criteria as SqlCondition;
+			if (condition != null) {
+				return condition.GetLogicOp() != SqlLogicalOperator.And ? null : InValues(condition.GetLeft(), columnName) ?? InValues(condition.GetRight(), columnName);
+			}
+			SqlCriteria single = criteria as SqlCriteria;
+			if (single == null || single.GetOperator() != ComparisonType.IN || !(single.GetLeft() is SqlColumn) || !(single.GetRight() is SqlExpressionList) || !Bc.DY(((SqlColumn)single.GetLeft()).GetColumnName(), columnName)) {
+				return null;
+			}
+			List<string> values = new List<string>();
+			foreach (SqlExpression item in ((SqlExpressionList)single.GetRight()).GetExprList()) {
+				values.Add(item.Evaluate().GetValueAsString(null));
+			}
+			return values;
+		}
+
+		/// <summary>The COUNT columns of an ungrouped SELECT.</summary>
+		private static List<string> CountColumns(SqlQueryStatement select) {
+			List<string> counts = new List<string>();
+			foreach (SqlColumn column in select.GetColumns()) {
+				if (column is SqlFormulaColumn && Bc.DY(column.GetColumnName(), "count") && select.GetGroupBy().Size() == 0) {
+					counts.Add(column.GetColumnName());
+				}
+			}
+			return counts;
 		}
 
 		/// <summary>The names of the columns the criteria compare.</summary>
@@ -454,6 +500,19 @@ namespace cos210O {
 					return null;
 				}
 				List<List<KeyValuePair<string, string>>> next = new List<List<KeyValuePair<string, string>>>();
+				List<string> listed = InValues(criteria, keys[i]);
+				if (listed != null) {
+					// "key IN (...)" names the parents itself.
+					foreach (List<KeyValuePair<string, string>> known in parents) {
+						foreach (string value in listed) {
+							List<KeyValuePair<string, string>> values = new List<KeyValuePair<string, string>>(known);
+							values.Add(new KeyValuePair<string, string>(keys[i], value));
+							next.Add(values);
+						}
+					}
+					parents = next;
+					continue;
+				}
 				foreach (List<KeyValuePair<string, string>> known in parents) {
 					SqlParser parentQuery = new SqlParser("SELECT Id FROM [" + parentTable + "]");
 					parentQuery.GetSelect().SetCriteria(And(KnownCriteria(criteria, keys, i), Equal(known)));
@@ -465,16 +524,111 @@ namespace cos210O {
 				}
 				parents = next;
 			}
+			// A COUNT is counted in each slice: the counts add up to the count of the query, one row
+			// when the query selects counts alone, else set in every row.
+			List<string> counts = CountColumns(select);
+			long total = 0;
 			List<jxh> rows = new List<jxh>();
+			// LIMIT, OFFSET and ORDER BY hold for the rows of all slices together: each slice is read
+			// whole, and the rows are sorted and cut here.
+			int limit = select.GetLimit(), offset = Math.Max(select.GetOffset(), 0);
+			SqlExpression limitExpr = select.GetLimitExpr(), offsetExpr = select.GetOffsetExpr();
+			select.SetLimitExpr(null);
+			select.SetOffsetExpr(null);
+			// The ORDER BY columns are read as well, to sort by.
+			List<SqlColumn> added = new List<SqlColumn>();
+			if (!select.IsAsteriskQuery() && counts.Count == 0) {
+				foreach (SqlOrderSpec spec in select.GetOrderBy()) {
+					SqlColumn sortColumn = spec.GetExpr() as SqlColumn;
+					bool selected = sortColumn == null || sortColumn is SqlFormulaColumn;
+					foreach (SqlColumn column in select.GetColumns()) {
+						selected |= sortColumn != null && Bc.DY(column.GetColumnName(), sortColumn.GetColumnName());
+					}
+					if (!selected) {
+						SqlColumn column = new SqlGeneralColumn(sortColumn.GetColumnName());
+						added.Add(column);
+						select.GetColumns().Add(column);
+					}
+				}
+			}
 			try {
 				foreach (List<KeyValuePair<string, string>> values in parents) {
 					select.SetCriteria(And(criteria, Equal(values)));
-					rows.AddRange(Search(parser));
+					jxh[] slice;
+					try {
+						slice = Search(parser);
+					} catch (Pj) {
+						// The parent has no entity at that address (a period without a timesheet).
+						continue;
+					}
+					long sliceCount;
+					if (counts.Count > 0 && slice.Length > 0 && long.TryParse(slice[0].Fj(counts[0]), out sliceCount)) {
+						total += sliceCount;
+					}
+					rows.AddRange(slice);
 				}
 			} finally {
 				select.SetCriteria(criteria);
+				select.SetLimitExpr(limitExpr);
+				select.SetOffsetExpr(offsetExpr);
+				foreach (SqlColumn column in added) {
+					select.GetColumns().Remove(column);
+				}
+			}
+			if (select.GetOrderBy().Size() > 0 && counts.Count < select.GetColumns().Size()) {
+				rows = OrderBy(rows, select.GetOrderBy());
+			}
+			if (counts.Count < select.GetColumns().Size()) {
+				rows = rows.GetRange(Math.Min(offset, rows.Count), limit < 0 ? Math.Max(rows.Count - offset, 0) : Math.Min(limit, Math.Max(rows.Count - offset, 0)));
+			}
+			if (counts.Count > 0) {
+				if (counts.Count == select.GetColumns().Size()) {
+					rows = new List<jxh> { new jxh() };
+				}
+				foreach (jxh row in rows) {
+					foreach (string name in counts) {
+						row.RF(name, total.ToString(System.Globalization.CultureInfo.InvariantCulture));
+					}
+				}
 			}
 			return rows.ToArray();
+		}
+
+		/// <summary>The rows in the order of the ORDER BY columns (null first, numbers and dates by value, text without regard to case); equal rows keep their order.</summary>
+		private static List<jxh> OrderBy(List<jxh> rows, SqlCollection<SqlOrderSpec> order) {
+			List<KeyValuePair<int, jxh>> numbered = new List<KeyValuePair<int, jxh>>();
+			for (int i = 0; i < rows.Count; i++) {
+				numbered.Add(new KeyValuePair<int, jxh>(i, rows[i]));
+			}
+			numbered.Sort((a, b) => {
+				foreach (SqlOrderSpec spec in order) {
+					SqlColumn column = spec.GetExpr() as SqlColumn;
+					if (column == null) {
+						continue;
+					}
+					int compared = CompareValues(a.Value.Fj(column.GetColumnName()), b.Value.Fj(column.GetColumnName()));
+					if (compared != 0) {
+						return spec.GetOrder() == SortOrder.Desc ? -compared : compared;
+					}
+				}
+				return a.Key.CompareTo(b.Key);
+			});
+			return numbered.ConvertAll(pair => pair.Value);
+		}
+
+		private static int CompareValues(string a, string b) {
+			if (a == null || b == null) {
+				return a == null ? (b == null ? 0 : -1) : 1;
+			}
+			decimal x, y;
+			if (decimal.TryParse(a, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out x) && decimal.TryParse(b, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out y)) {
+				return x.CompareTo(y);
+			}
+			DateTime d, e;
+			if (DateTime.TryParse(a, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out d) && DateTime.TryParse(b, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out e)) {
+				return d.CompareTo(e);
+			}
+			return string.Compare(a, b, StringComparison.OrdinalIgnoreCase);
 		}
 
 		/// <summary>The "key = value" criteria of the keys before the index that the query's criteria give.</summary>

@@ -28,7 +28,10 @@ namespace cos210O {
 		private Wt columns;
 		private gcY<string, string> mappings;
 		private bool countOnly;
+		private bool inlineCount;
 		private int counted;
+		private int skipped;
+		private readonly List<jxh> held = new List<jxh>();
 
 		/// <summary>Runs the search of the context's SELECT.</summary>
 		public void T(jBV context) {
@@ -45,6 +48,10 @@ namespace cos210O {
 			// A SELECT of COUNT alone (the builder's count mode): the rows are counted as they are
 			// read and one row with the count is handed on.
 			countOnly = P.y() == "CountOnly";
+			// COUNT beside other columns (the builder's inline count) is the number of rows the
+			// query gives, set in each row: the rows are read to the end, counted, then handed on.
+			// Grouped counts are not built (the service takes no aggregates here).
+			inlineCount = P.y() == "InlineCount" && select.GetGroupBy().Size() == 0;
 			TableInfo table = RRc.n(context);
 			if (Bc.EE(O) && table != null && RRc.H(table)) {
 				// A navigation view is read at its address below its parents, as the slicer gives
@@ -66,10 +73,16 @@ namespace cos210O {
 			}
 			rowLimit = select.GetLimit();
 			l = Math.Max(select.GetOffset(), 0);
+			if (inlineCount) {
+				// The count takes in the rows before the OFFSET too: they are read and passed over here.
+				skipped = l;
+				l = 0;
+			}
 			gBj<string> fields = new gBj<string>();
 			foreach (ColumnInfo column in columns.y()) {
 				fields.Add(column.GetColumnName());
 			}
+			int fetchLimit = inlineCount ? -1 : rowLimit;
 			int page = 0;
 			do {
 				List<string> options = new List<string>();
@@ -81,13 +94,23 @@ namespace cos210O {
 					options.Add("$skip=" + l.ToString(CultureInfo.InvariantCulture));
 				}
 				int top = D ? pageSize : 0;
-				if (rowLimit >= 0 && (top == 0 || rowLimit - rowsHanded < top)) {
-					top = rowLimit - rowsHanded;
+				if (fetchLimit >= 0 && (top == 0 || fetchLimit - rowsHanded < top)) {
+					top = fetchLimit - rowsHanded;
 				}
 				pageRows = 0;
 				A(cze, false, null, O, string.Join("&", options.ToArray()), page++, false, top, null, fields);
 				l += pageRows;
-			} while (D && tl() && (rowLimit < 0 || rowsHanded < rowLimit));
+			} while (D && tl() && (fetchLimit < 0 || rowsHanded < fetchLimit));
+			if (inlineCount) {
+				foreach (jxh row in held) {
+					foreach (SqlColumn column in select.GetColumns()) {
+						if (column is SqlFormulaColumn && Bc.DY(column.GetColumnName(), "count")) {
+							row.RF(column.GetColumnName(), counted.ToString(CultureInfo.InvariantCulture));
+						}
+					}
+					I.PushItem(row);
+				}
+			}
 			if (countOnly) {
 				foreach (SqlColumn column in select.GetColumns()) {
 					I.Pw(column.GetColumnName(), counted.ToString(CultureInfo.InvariantCulture));
@@ -156,6 +179,13 @@ namespace cos210O {
 				counted++;
 				return;
 			}
+			if (inlineCount) {
+				counted++;
+				if (skipped > 0) {
+					skipped--;
+					return;
+				}
+			}
 			if (rowLimit >= 0 && rowsHanded >= rowLimit) {
 				return;
 			}
@@ -173,6 +203,10 @@ namespace cos210O {
 				}
 			}
 			rowsHanded++;
+			if (inlineCount) {
+				held.Add(row);
+				return;
+			}
 			I.FO();
 		}
 

@@ -141,8 +141,12 @@ namespace cos210O {
 					table.Columns.Add("COLUMN_NAME");
 					table.Columns.Add("REFERENCED_TABLE_NAME");
 					table.Columns.Add("REFERENCED_COLUMN_NAME");
-					foreach (ForeignKeyInfo k in access.GetForeignKeys(catalog, schema, name, 0) ?? new ForeignKeyInfo[0]) {
-						table.Rows.Add(k.GetFkName(), k.GetFkTableName(), k.GetFkColumnName(), k.GetPkTableName(), k.GetPkColumnName());
+					// With no table named, the keys of every table and view.
+					TableInfo[] keyOwners = name != null ? new TableInfo[] { new TableInfo(catalog, schema, name) } : access.GetTables(catalog, schema, null, null);
+					foreach (TableInfo owner in keyOwners ?? new TableInfo[0]) {
+						foreach (ForeignKeyInfo k in access.GetForeignKeys(catalog, schema, owner.GetTableName(), 0) ?? new ForeignKeyInfo[0]) {
+							table.Rows.Add(k.GetFkName(), k.GetFkTableName(), k.GetFkColumnName(), k.GetPkTableName(), k.GetPkColumnName());
+						}
 					}
 					return table;
 				case "procedures":

@@ -76,6 +76,17 @@ namespace BackEnd.Tests.cos210O {
     }
 
     [Fact]
+    public void SignInProcedures_GiveTheCookiesAndTheAuthorizationUrlOnASignedInConnection() {
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        Assert.StartsWith("FedAuth=", ExecOne(conn, "EXEC GetOnlineCookies")["cookie"]);
+        // The realm comes from the site's challenge to an empty bearer header, cookie or not.
+        string url = ExecOne(conn, "EXEC GetOAuthAuthorizationURL CallbackURL = 'http://127.0.0.1/cb'")["URL"];
+        Assert.StartsWith(f.Server.Url + "_layouts/15/OAuthAuthorize.aspx?client_id=", url);
+      }
+      Assert.Contains("GET /sites/pwa/_vti_bin/client.svc/", f.Server.Requests);
+    }
+
+    [Fact]
     public void GetSchema_ListsTablesAndViews() {
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
         DataTable tables = conn.GetSchema("Tables");
@@ -91,6 +102,10 @@ namespace BackEnd.Tests.cos210O {
         Assert.Contains("CheckOut", procedures);
         Assert.Contains("Publish", procedures);
         Assert.DoesNotContain("SYS_ACTIVATELICENSE", procedures);
+        // The foreign keys of every table and view, or of the one named.
+        Func<DataTable, string[]> keys = t => t.Rows.Cast<DataRow>().Select(r => r["TABLE_NAME"] + "." + r["COLUMN_NAME"] + ">" + r["REFERENCED_TABLE_NAME"] + "." + r["REFERENCED_COLUMN_NAME"]).ToArray();
+        Assert.Equal(new[] { "TimeSheets.PeriodId>TimeSheetPeriods.Id", "TimeSheetLines.PeriodId>TimeSheetPeriods.Id", "StageDetailPages.StageId>Stages.Id" }, keys(conn.GetSchema("ForeignKeys")));
+        Assert.Equal(new[] { "StageDetailPages.StageId>Stages.Id" }, keys(conn.GetSchema("ForeignKeys", new[] { null, null, "StageDetailPages" })));
       }
     }
 
@@ -149,6 +164,41 @@ namespace BackEnd.Tests.cos210O {
         Assert.Equal(new[] { (string)f.Server.Sets["Tasks"][2]["Id"] }, Select(conn, "SELECT TaskId FROM Tasks_Calendar WHERE ProjectId = @p", "TaskId", "p", tunnel));
       }
       Assert.Contains(f.Server.Requests, r => r.StartsWith("GET /sites/pwa/_api/ProjectServer/Projects(guid'" + tunnel + "')/Tasks(guid'" + f.Server.Sets["Tasks"][2]["Id"] + "')/Calendar"));
+    }
+
+    [Fact]
+    public void Views_HaveTheColumnsOfTheirEntitySets_NavigationViewsTheirIdAndNameBesideTheParentKeys() {
+      string task = (string)f.Server.Add("Tasks", "Name", "Piers", "ProjectId", f.ProjectId)["Id"];
+      string assignment = (string)f.Server.Add("Assignments", "ProjectId", f.ProjectId, "TaskId", task, "Work", "8h")["Id"];
+      f.Server.Add("Events", "Id", 7, "Name", "ProjectPublished", "SourceName", "Projects");
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        Func<string, string[]> columns = t => conn.GetSchema("Columns", new[] { null, null, t }).Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]).ToArray();
+        Assert.Equal(new[] { "Id", "Name", "SourceName" }, columns("Events"));
+        Assert.Equal(new[] { "Id", "Start", "Finish", "Work", "PercentWorkComplete", "Notes", "ProjectId" }, columns("Assignments"));
+        Assert.Equal(new[] { "Id", "ProjectId", "TaskId" }, columns("Tasks_Assignments"));
+        Assert.Equal(new[] { "Id", "Name", "ProjectId", "AssignmentId" }, columns("Assignment_Task"));
+        Assert.Equal(new[] { "ProjectPublished" }, Select(conn, "SELECT * FROM Events", "Name"));
+        Assert.Equal(new[] { "8h" }, Select(conn, "SELECT Work FROM Assignments", "Work"));
+        Assert.Equal(new[] { assignment }, Select(conn, "SELECT * FROM Tasks_Assignments", "Id"));
+        Assert.Equal(new[] { "Piers" }, Select(conn, "SELECT Name FROM Assignment_Task", "Name"));
+      }
+      Assert.Contains(f.Server.Requests, r => r.StartsWith("GET /sites/pwa/_api/ProjectServer/Projects(guid'" + f.ProjectId + "')/Tasks(guid'" + task + "')/Assignments?"));
+      Assert.Contains(f.Server.Requests, r => r.StartsWith("GET /sites/pwa/_api/ProjectServer/Projects(guid'" + f.ProjectId + "')/Assignments(guid'" + assignment + "')/Task?"));
+    }
+
+    [Fact]
+    public void Count_BesideOtherColumnsIsTheRowCount_OverASlicedTableOneCount() {
+      string tunnel = (string)f.Server.Sets["Projects"][1]["Id"];
+      f.Server.Add("Tasks", "Name", "Piers", "ProjectId", f.ProjectId);
+      f.Server.Add("Tasks", "Name", "Bore", "ProjectId", tunnel);
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        Assert.Equal(new[] { "2", "2" }, Select(conn, "SELECT Name, COUNT(*) FROM Projects", "COUNT"));
+        Assert.Equal(new[] { "2" }, Select(conn, "SELECT Name, COUNT(*) FROM Projects LIMIT 1 OFFSET 1", "COUNT"));
+        Assert.Equal(new[] { "2" }, Select(conn, "SELECT COUNT(*) FROM Tasks", "COUNT"));
+        // Criteria tested here count too.
+        f.Server.Sets["Projects"][0]["StartDate"] = "2026-01-05T00:00:00";
+        Assert.Equal(new[] { "1" }, Select(conn, "SELECT COUNT(*) FROM Projects WHERE StartDate IS NULL", "COUNT"));
+      }
     }
 
     [Fact]
@@ -234,6 +284,22 @@ namespace BackEnd.Tests.cos210O {
     }
 
     [Fact]
+    public void WritesToTimeSheetLines_GoBelowThePeriodsTimeSheetWithoutACheckOut() {
+      f.Server.Add("TimeSheets", "PeriodId", f.PeriodId, "Name", "My Timesheet");
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        IDataAccess access = ((Kz)conn.DataConnection).Bq();
+        access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("INSERT INTO TimeSheetLines (PeriodId, TaskName) VALUES (@per, 'Piers')"))), Values("per", f.PeriodId), 0);
+        string line = (string)Assert.Single(f.Server.Sets["TimeSheetLines"])["Id"];
+        access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("UPDATE TimeSheetLines SET Comment = 'done' WHERE Id = @id AND PeriodId = @per"))), Values("id", line, "per", f.PeriodId), 0);
+        Assert.Equal(new[] { "done" }, Select(conn, "SELECT Comment FROM TimeSheetLines", "Comment"));
+        access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("DELETE FROM TimeSheetLines WHERE Id = @id AND PeriodId = @per"))), Values("id", line, "per", f.PeriodId), 0);
+      }
+      Assert.Empty(f.Server.Sets["TimeSheetLines"]);
+      Assert.Contains("POST /sites/pwa/_api/ProjectServer/TimeSheetPeriods(guid'" + f.PeriodId + "')/TimeSheet/Lines", f.Server.Requests);
+      Assert.DoesNotContain(f.Server.Requests, r => r.Contains("checkOut()"));
+    }
+
+    [Fact]
     public void InsertAndDelete_OfAResource() {
       f.Server.Sets["EnterpriseResources"] = new List<Dictionary<string, object>>();
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
@@ -254,13 +320,13 @@ namespace BackEnd.Tests.cos210O {
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
         DataTable projects = conn.GetSchema("Columns", new[] { null, null, "Projects" });
         Dictionary<string, DataRow> byName = projects.Rows.Cast<DataRow>().ToDictionary(r => (string)r["COLUMN_NAME"]);
-        Assert.Equal(new[] { "Id", "Name", "IsCheckedOut", "StartDate" }, byName.Keys.ToArray());
+        Assert.Equal(new[] { "Id", "Name", "Description", "IsCheckedOut", "StartDate", "FinishDate", "PercentComplete" }, byName.Keys.ToArray());
         Assert.True((bool)byName["Id"]["IS_KEY"]);
         Assert.Equal((int)DbType.Guid, byName["Id"]["DATA_TYPE"]);
         Assert.Equal(255, byName["Name"]["COLUMN_SIZE"]);
         // A table below a parent gets the parent's key as a column; the one timesheet of a period has the period's key as its own.
         DataTable lines = conn.GetSchema("Columns", new[] { null, null, "TimeSheetLines" });
-        Assert.Equal(new[] { "Id", "TaskName", "PeriodId" }, lines.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]).ToArray());
+        Assert.Equal(new[] { "Id", "TaskName", "ProjectName", "Comment", "PeriodId" }, lines.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]).ToArray());
         DataRow sheetKey = conn.GetSchema("Columns", new[] { null, null, "TimeSheets" }).Rows[0];
         Assert.Equal("PeriodId", sheetKey["COLUMN_NAME"]);
         Assert.True((bool)sheetKey["IS_KEY"]);
@@ -301,6 +367,11 @@ namespace BackEnd.Tests.cos210O {
       // Read back, the links come from the expanded entities.
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
         Assert.Equal(new[] { phase }, Select(conn, "SELECT LinkedPhase FROM Stages", "LinkedPhase"));
+        // An UPDATE of a link column points the stage at another entity.
+        string other = (string)f.Server.Add("Phases", "Name", "Build")["Id"];
+        IDataAccess access = ((Kz)conn.DataConnection).Bq();
+        access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser("UPDATE Stages SET LinkedPhase = @ph WHERE Id = @id"))), Values("ph", other, "id", stage["Id"]), 0);
+        Assert.Equal(new[] { other }, Select(conn, "SELECT LinkedPhase FROM Stages", "LinkedPhase"));
       }
       Assert.Contains(f.Server.Requests, r => r.StartsWith("GET /sites/pwa/_api/ProjectServer/Stages?") && r.Contains("$expand=Phase"));
     }

@@ -137,6 +137,34 @@ namespace BackEnd.Tests.cos210O {
     }
 
     [Fact]
+    public void Slicer_OrdersAndLimitsTheRowsOfAllParentsTogether_TakesParentsFromIn_AndPassesOverAParentWithoutTheEntity() {
+      string tunnel = (string)f.Server.Sets["Projects"][1]["Id"];
+      f.Server.Add("Tasks", "Name", "Piers", "ProjectId", f.ProjectId, "PercentComplete", 50);
+      f.Server.Add("Tasks", "Name", "Deck", "ProjectId", f.ProjectId, "PercentComplete", 5);
+      f.Server.Add("Tasks", "Name", "Bore", "ProjectId", tunnel, "PercentComplete", 20);
+      string week2 = (string)f.Server.Add("TimeSheetPeriods", "Name", "Week 2")["Id"];
+      f.Server.Add("TimeSheets", "PeriodId", week2, "Name", "Second");
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        IResultSet rows = Execute(conn, "SELECT Name FROM Tasks ORDER BY PercentComplete LIMIT 2 OFFSET 1");
+        Assert.True(rows.Next());
+        Assert.Equal("Bore", rows.GetValue(0));
+        Assert.True(rows.Next());
+        Assert.Equal("Piers", rows.GetValue(0));
+        Assert.False(rows.Next());
+        // ProjectId IN (...) names the projects read.
+        IResultSet listed = Execute(conn, "SELECT Name FROM Tasks WHERE ProjectId IN (@t)", "t", tunnel);
+        Assert.True(listed.Next());
+        Assert.Equal("Bore", listed.GetValue(0));
+        Assert.False(listed.Next());
+        // Week 1 has no timesheet: its read is not found, and the other period's is still read.
+        IResultSet sheets = Execute(conn, "SELECT Name FROM TimeSheets");
+        Assert.True(sheets.Next());
+        Assert.Equal("Second", sheets.GetValue(0));
+        Assert.False(sheets.Next());
+      }
+    }
+
+    [Fact]
     public void StagesAddAndCreateTimeSheet_RefuseMissingOrOtherColumns() {
       Uz missing = Assert.Throws<Uz>(() => new RUY(new SqlParser("INSERT INTO Stages (Name, LinkedPhase) VALUES ('a', 'b')").GetInsert().GetColumns()));
       Assert.Contains("are required", missing.Message);
