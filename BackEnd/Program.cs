@@ -35,6 +35,8 @@ namespace BackEnd
                 { "rds210v", cs => new System.Data.CData.OData.ODataConnection(cs) },
                 { "010", cs => new System.Data.CData.REST.RESTConnection(cs) },
                 { "SharePointConnector", cs => new System.Data.CData.REST.RESTConnection(cs) },
+                { "012", cs => new System.Data.CData.SharePoint.SharePointConnection(cs) },
+                { "SharePointDataProvider", cs => new System.Data.CData.SharePoint.SharePointConnection(cs) },
                 { "011", cs => new System.Data.CData.Salesforce.SalesforceConnection(cs) },
                 { "SalesforceConnector", cs => new System.Data.CData.Salesforce.SalesforceConnection(cs) },
             };

@@ -3,7 +3,9 @@
 // port chosen at run time) that keeps its document libraries, folders and list-item attachments in
 // memory and answers the REST calls the part makes under <site>/_api: the site itself (test
 // connection), web/currentuser, lists (an Atom feed of the lists it holds), $metadata (an entity type a list), a list's Items (an Atom feed with $filter, $orderby, $top and paging; POST adds an item, POST Items(id) with X-HTTP-Method MERGE or DELETE changes or removes one), GetFileByServerRelativeUrl(...) with CheckIn, CheckOut, UndoCheckOut, copyTo and DELETE,
-// web/folders, and list items' AttachmentFiles add and delete. Other paths answer 404.
+// web/folders, list items' AttachmentFiles add and delete, and a list's roleassignments; and the SOAP web services under
+// <site>/_vti_bin/ (SharePointStandIn.Soap.cs): Lists, Copy, Versions, UserGroup and Views, on the
+// same lists, items and files. Other paths answer 404.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,7 +18,7 @@ using System.Web.Script.Serialization;
 
 namespace BackEnd.Tests.Stubs.SharePoint
 {
-    public sealed class SharePointStandIn : IDisposable
+    public sealed partial class SharePointStandIn : IDisposable
     {
         private sealed class StoredFile
         {
@@ -158,6 +160,14 @@ namespace BackEnd.Tests.Stubs.SharePoint
             {
                 requests.Add(request.HttpMethod + " " + path);
             }
+            if (path.StartsWith(site + "/_vti_bin/", StringComparison.OrdinalIgnoreCase) && request.HttpMethod == "POST")
+            {
+                lock (sync)
+                {
+                    AnswerSoap(context.Response, path.Substring(site.Length + "/_vti_bin/".Length), body);
+                }
+                return;
+            }
             if (!path.StartsWith(site + "/_api", StringComparison.OrdinalIgnoreCase))
             {
                 Write(context.Response, 404, "{}");
@@ -170,7 +180,12 @@ namespace BackEnd.Tests.Stubs.SharePoint
             Match attachment = Regex.Match(api, @"^/web/lists/GetByTitle\('(?<list>(?:[^']|'')*)'\)/items\((?<id>\d+)\)/AttachmentFiles(?:/add\(FileName='(?<add>(?:[^']|'')*)'\)|\('(?<name>(?:[^']|'')*)'\))$", RegexOptions.IgnoreCase);
             lock (sync)
             {
-                if (api == "" || api == "/" || api.Equals("/web/", StringComparison.OrdinalIgnoreCase) || api.Equals("/web", StringComparison.OrdinalIgnoreCase))
+                string assignments = request.HttpMethod == "GET" ? RoleAssignmentsJson(api) : null;
+                if (assignments != null)
+                {
+                    Write(context.Response, 200, assignments);
+                }
+                else if (api == "" || api == "/" || api.Equals("/web/", StringComparison.OrdinalIgnoreCase) || api.Equals("/web", StringComparison.OrdinalIgnoreCase))
                 {
                     Write(context.Response, 200, "{\"d\":{\"Title\":\"test\",\"Url\":" + new JavaScriptSerializer().Serialize(Url) + "}}");
                 }

@@ -7,7 +7,14 @@ namespace SharePointDataProvider
     {
         protected internal void M(RequestContext context, AuthProviderBase provider)
         {
-            throw new System.NotImplementedException();
+            d(context);
+            ConnectionParameters options = provider.BuildConnectionOptions(context);
+            AuthSettingsProvider settings = provider as AuthSettingsProvider;
+            if (settings != null)
+            {
+                options.HU("authurltype", settings.authUrl);
+            }
+            context.aT(new AuthorizationUrlOperation(), options);
         }
     }
 }

@@ -10,6 +10,12 @@ namespace SharePointDataProvider
         {
             ConnectionParameters options = new ConnectionParameters();
             options.CopyFrom(requestObject.mx());
+            if (options.mY("sensitiveurlparams") == null)
+            {
+                // The request parameters whose values are kept out of logs: none until a
+                // provider adds its own.
+                options.HU("sensitiveurlparams", "");
+            }
             return options;
         }
 

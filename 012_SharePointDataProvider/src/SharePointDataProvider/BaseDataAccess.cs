@@ -89,6 +89,20 @@ namespace SharePointDataProvider
                 rows = connection.RunScript(exec.GetProcedureName() + ".RSB", input, parser, commandParameters);
                 columns = ColumnsOf(rows);
             }
+            else if (connection.TableScript(parser.GetStatement().GetTableName()) != null)
+            {
+                // A table of the schema's own scripts (Users, Groups, Views...): its script runs
+                // the statement, the INSERT and UPDATE values as its inputs.
+                string table = parser.GetStatement().GetTableName();
+                SqlCollection<SqlColumn> given = type == StatementType.INSERT || type == StatementType.UPDATE ? parser.GetStatement().GetColumns() : null;
+                for (int i = 0; given != null && i < given.Size(); i++)
+                {
+                    SqlColumn value = given.Get(i);
+                    input.HU(value.GetColumnName(), value.GetValueExpr() == null ? null : value.GetValueExpr().Evaluate().GetValueAsString(null));
+                }
+                rows = connection.RunScript(table + ".RSD", input, parser, commandParameters, Method(type));
+                columns = type == StatementType.SELECT ? Selected(parser.GetSelect(), connection.GetColumns(null, null, table)) : ColumnsOf(rows);
+            }
             else
             {
                 string key = (rest ? "MELMETRO.SHAREPOINTRESTADOOPS." : "MELMETRO.SHAREPOINTADOOPS.") + OperationName(type, rest);
@@ -99,7 +113,7 @@ namespace SharePointDataProvider
                 }
                 string table = parser.GetStatement().GetTableName();
                 input.HU("tablename", table);
-                rows = connection.RunOperation(Activator.CreateInstance(operation, true), input, parser, commandParameters);
+                rows = type == StatementType.SELECT ? ReadPages(operation, input, parser, commandParameters) : connection.RunOperation(Activator.CreateInstance(operation, true), input, parser, commandParameters);
                 columns = type == StatementType.SELECT ? Selected(parser.GetSelect(), connection.GetColumns(null, null, table)) : ColumnsOf(rows);
             }
             RowList<ValueList> values = new RowList<ValueList>();
@@ -115,6 +129,30 @@ namespace SharePointDataProvider
             MetaResultSet result = new MetaResultSet(connection, columns, values);
             result.d(type == StatementType.SELECT ? -1 : rows.Length);
             return result;
+        }
+
+        /// <summary>
+        /// The rows of every page of a SELECT: while the last row of a page carries the marker of
+        /// the next (rows@next), the operation runs again from that marker, with the state store
+        /// (the rows pushed so far) of the pages before.
+        /// </summary>
+        private ScriptItem[] ReadPages(Type operation, ConnectionParameters input, SqlParser parser, QueryParameterCollection commandParameters)
+        {
+            List<ScriptItem> rows = new List<ScriptItem>();
+            Ko stateStore = new Ko();
+            string marker = null;
+            while (true)
+            {
+                ScriptItem[] page = connection.RunOperation(Activator.CreateInstance(operation, true), input, parser, commandParameters, stateStore);
+                rows.AddRange(page);
+                string next = page.Length == 0 ? null : page[page.Length - 1].GetAttr("rows@next");
+                if (StringHelper.qu(next) || next == marker)
+                {
+                    return rows.ToArray();
+                }
+                marker = next;
+                input.HU("rows@next", next);
+            }
         }
 
         /// <summary>The text of a value as the column's type; text that does not read as that type stays text.</summary>
@@ -156,6 +194,18 @@ namespace SharePointDataProvider
             return columns.ToArray();
         }
 
+        /// <summary>The script method of a statement: GET, POST, MERGE or DELETE.</summary>
+        private static string Method(StatementType type)
+        {
+            switch (type)
+            {
+                case StatementType.INSERT: return "POST";
+                case StatementType.UPDATE: return "MERGE";
+                case StatementType.DELETE: return "DELETE";
+            }
+            return "GET";
+        }
+
         private static string OperationName(StatementType type, bool rest)
         {
             switch (type)
@@ -191,7 +241,7 @@ namespace SharePointDataProvider
             }
             else
             {
-                connection.GetTables(null, null, null);
+                connection.RunScript("SYS_CONNECT.RSD", new ConnectionParameters());
             }
         }
 

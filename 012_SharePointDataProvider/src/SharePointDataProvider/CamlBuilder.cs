@@ -9,6 +9,15 @@ namespace SharePointDataProvider
     {
         private readonly StringBuilder text = new StringBuilder();
 
+        public CamlBuilder()
+        {
+        }
+
+        public CamlBuilder(string value)
+        {
+            text.Append(value);
+        }
+
         /// <summary>Appends the text.</summary>
         public CamlBuilder JJ(string value)
         {

@@ -80,7 +80,7 @@ namespace SharePointDataProvider {
 					selectColumns = statement.GetColumns();
 					// Only the first selected column is compared with "*". With omitAllColumns
 					// set, a star select produces an empty list.
-					if (selectColumns.Get(0).Equals("*")) {
+					if (selectColumns.Get(0).GetColumnName().Equals("*")) {
 						if (!omitAllColumns) {
 							count = columns.O();
 							for (i = 0; i < count; i++) {

@@ -66,7 +66,36 @@ namespace SharePointDataProvider
 
         public TableInfo[] GetTables(string catalog, string schema, string table)
         {
-            return ReadTables("TABLE", table);
+            List<TableInfo> tables = new List<TableInfo>(ReadTables("TABLE", table));
+            foreach (string name in SchemaRegistry.ForProvider(GetSchemaName()).GetSchemaNames())
+            {
+                string tableName = name.Substring(0, name.Length - 4);
+                ScriptDocument script = TableScript(tableName);
+                if (script != null && (table == null || StringHelper.qM(table, script.Info.Title)))
+                {
+                    tables.Add(new TableInfo(GetCatalogName(), GetSchemaName(), script.Info.Title, "TABLE", null, script.Info.Description, false, new List<string>()));
+                }
+            }
+            return tables.ToArray();
+        }
+
+        /// <summary>
+        /// The table script of the schema that serves the table (USERS.RSD for Users...), or null:
+        /// the lists of the site go through SYS_DATA; system and internal scripts serve no table.
+        /// </summary>
+        internal ScriptDocument TableScript(string table)
+        {
+            if (table == null || table.StartsWith("SYS_", StringComparison.OrdinalIgnoreCase))
+            {
+                return null;
+            }
+            string text = SchemaRegistry.ForProvider(GetSchemaName()).GetSchema(table + ".RSD");
+            if (text == null)
+            {
+                return null;
+            }
+            ScriptDocument script = ScriptDocument.Parse(table.ToUpperInvariant() + ".RSD", text);
+            return script.Info == null || StringHelper.qx(script.Info.Settings == null ? null : script.Info.Settings.Get("other:isinternal"), false) ? null : script;
         }
 
         public TableInfo[] GetViews(string catalog, string schema, string view)
@@ -95,6 +124,21 @@ namespace SharePointDataProvider
 
         public ColumnInfo[] GetColumns(string catalog, string schema, string table)
         {
+            if (table == null)
+            {
+                return new ColumnInfo[0];
+            }
+            ScriptDocument script = TableScript(table);
+            if (script != null)
+            {
+                List<ColumnInfo> attrs = new List<ColumnInfo>();
+                foreach (ScriptInfoField attr in script.Info.Attrs)
+                {
+                    attrs.Add(new ColumnInfo(attrs.Count, GetCatalogName(), GetSchemaName(), script.Info.Title, attr.Name.TrimEnd('#'), DataTypeOf(attr.Get("xs:type")), 0, 2000, 0, 0, false, false, false, true,
+                        StringHelper.qx(attr.Get("readonly"), false), StringHelper.qx(attr.Get("key"), false), false, attr.Get("desc"), null, new List<string>()));
+                }
+                return attrs.ToArray();
+            }
             ConnectionParameters input = new ConnectionParameters();
             input.HU("TableName", table);
             List<ColumnInfo> columns = new List<ColumnInfo>();
@@ -147,12 +191,19 @@ namespace SharePointDataProvider
 
         internal ScriptItem[] RunScript(string name, ConnectionParameters input, SqlParser query, QueryParameterCollection parameters)
         {
+            return RunScript(name, input, query, parameters, "GET");
+        }
+
+        /// <summary>Runs the script's blocks of the method (GET, POST, MERGE, DELETE).</summary>
+        internal ScriptItem[] RunScript(string name, ConnectionParameters input, SqlParser query, QueryParameterCollection parameters, string method)
+        {
             string text = SchemaRegistry.ForProvider(GetSchemaName()).GetSchema(name);
             if (text == null)
             {
                 throw ExceptionFactory.R("500", "The script {0} is not found.", name);
             }
             RequestContext context = NewContext(input, query, parameters);
+            context.Method = method;
             List<ScriptItem> rows = new List<ScriptItem>();
             context.SetSink(rows.Add);
             ScriptDocument.Parse(name, text).Run(context);
@@ -162,7 +213,14 @@ namespace SharePointDataProvider
         /// <summary>Runs an operation and returns the rows it pushes.</summary>
         internal ScriptItem[] RunOperation(object operation, ConnectionParameters input, SqlParser query, QueryParameterCollection parameters)
         {
+            return RunOperation(operation, input, query, parameters, new Ko());
+        }
+
+        /// <summary>Runs an operation with the state store the pages of one statement share.</summary>
+        internal ScriptItem[] RunOperation(object operation, ConnectionParameters input, SqlParser query, QueryParameterCollection parameters, Ko stateStore)
+        {
             RequestContext context = NewContext(null, query, parameters);
+            context.SetObject("statestore", stateStore);
             ConnectionParameters item = (ConnectionParameters)context.GetInputItem();
             if (input != null)
             {
@@ -219,6 +277,7 @@ namespace SharePointDataProvider
         /// <summary>The connection's temporary tables.</summary>
         public SchemaReader WJ()
         {
+            temporaryTables.connection = this;
             return temporaryTables;
         }
 

@@ -12,9 +12,14 @@ namespace SharePointDataProvider
     {
         private bool vector;
 
-        /// <summary>Sets the attribute.</summary>
+        /// <summary>Sets the attribute; "name#" adds a value after the ones name holds.</summary>
         public void HU(string name, string value)
         {
+            if (name.Length > 1 && name.EndsWith("#"))
+            {
+                AppendAttr(name.Substring(0, name.Length - 1), value);
+                return;
+            }
             SetAttr(name, value);
         }
 
@@ -87,11 +92,12 @@ namespace SharePointDataProvider
             }
         }
 
-        /// <summary>The row as a ResultRow.</summary>
+        /// <summary>The row as a ResultRow; what C() copies into that row comes into this item too.</summary>
         public ResultRow w()
         {
             ResultRow row = new ResultRow();
             row.CopyFrom(this);
+            row.Owner = this;
             return row;
         }
 

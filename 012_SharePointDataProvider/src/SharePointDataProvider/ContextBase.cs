@@ -1,9 +1,9 @@
 namespace SharePointDataProvider
 {
     /// <summary>
-    /// The connection context a table-valued function reads through.
+    /// The connection a table-valued function's reader runs its query on.
     /// </summary>
-    internal class ContextBase
+    internal class ContextBase : ConnectionInfo
     {
     }
 }

@@ -80,9 +80,13 @@ namespace SharePointDataProvider
             Execute(operation);
         }
 
-        /// <summary>A message for the log: the title and the text.</summary>
+        /// <summary>
+        /// Pushes the output item as an entry with a title and a text (as RSBContext.PushItem of
+        /// 010): the title and text name the entry; the row is the output item's attributes.
+        /// </summary>
         public void aP(string title, string message)
         {
+            PushItem();
         }
 
         /// <summary>A new item for the input of a call.</summary>
@@ -119,7 +123,29 @@ namespace SharePointDataProvider
                 op.Execute(this);
                 return;
             }
+            RSSBus.RSBOperation rsb = operation as RSSBus.RSBOperation;
+            if (rsb != null)
+            {
+                RunRsb(rsb);
+                return;
+            }
             base.Execute(operation);
+        }
+
+        /// <summary>
+        /// Runs one of 010's operations (an RSBOperation) with this context's input, objects
+        /// (connection, query, parameters, statestore) and sink: each row it pushes is pushed here.
+        /// </summary>
+        internal void RunRsb(RSSBus.RSBOperation operation)
+        {
+            RSSBus.RSBContext rsb = new RSSBus.RSBContext();
+            foreach (string name in new[] { "connection", "query", "parameters", "statestore", "FileUploadStream", "FileDownloadStream" })
+            {
+                rsb.SetObject(name, GetObject(name));
+            }
+            RSSBus.RSBItem input = new RSSBus.RSBItem();
+            input.CopyFrom(GetInputItem());
+            rsb.Call(operation, input, (System.Action<ScriptItem>)(row => PushItem(row)));
         }
     }
 }

@@ -36,9 +36,17 @@ namespace SharePointDataProvider
             return this;
         }
 
+        /// <summary>The item the row was read from (ConnectionParameters.w), or null.</summary>
+        internal ScriptItem Owner;
+
+        /// <summary>Copies the source's attributes into the row and into the item it was read from.</summary>
         public void C(ScriptItem source)
         {
             CopyFrom(source);
+            if (Owner != null)
+            {
+                Owner.CopyFrom(source);
+            }
         }
     }
 }

@@ -24,6 +24,14 @@ namespace SharePointDataProvider
             return rows.ToArray();
         }
 
+        /// <summary>The table of the connection's schema that the SqlTable names.</summary>
+        public SchemaTable F(SqlTable table)
+        {
+            return new SchemaTable(table.GetName(), connection == null ? new ColumnInfo[0] : connection.GetColumns(null, null, table.GetName()));
+        }
+
+        internal ConnectionInfo connection;
+
         /// <summary>Drops the table.</summary>
         public void v(string name)
         {

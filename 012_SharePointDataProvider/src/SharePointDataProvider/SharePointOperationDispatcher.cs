@@ -61,7 +61,7 @@ namespace SharePointDataProvider
             }
             else if (dispatcherOp.Equals("spsDownloadDocument"))
             {
-                result = new DownloadDocumentOperation();
+                result = new GetItemOperation();
             }
             else if (dispatcherOp.Equals("spsCheckInDocument"))
             {
@@ -73,7 +73,7 @@ namespace SharePointDataProvider
             }
             else if (dispatcherOp.Equals("spsCopyDocument"))
             {
-                result = new CopyDocumentOperation();
+                result = new CopyIntoItemsOperation();
             }
             else if (dispatcherOp.Equals("spsDeleteDocument"))
             {

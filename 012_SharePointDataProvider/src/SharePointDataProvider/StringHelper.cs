@@ -114,15 +114,14 @@ namespace SharePointDataProvider
             return value.ToString(CultureInfo.InvariantCulture);
         }
 
-        /// <summary>The URL with (or without) a closing "/".</summary>
-        public static string ql(string url, bool withSlash)
+        /// <summary>The URL without its closing "/" when trimSlash is set (its callers add the "/" before a path), else as given.</summary>
+        public static string ql(string url, bool trimSlash)
         {
             if (url == null)
             {
                 return null;
             }
-            url = url.TrimEnd('/');
-            return withSlash ? url + "/" : url;
+            return trimSlash ? url.TrimEnd('/') : url;
         }
 
         /// <summary>The exception's message.</summary>

@@ -254,6 +254,24 @@ namespace BackEnd.Tests.SharePointDataProvider
         }
 
         [Fact]
+        public void AuthorizationAndAdminConsentUrlsCarryTheAppAndTheSiteScope()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                ConnectionInfo connection = new SharePointConnection("URL=" + site.Url + ";Schema=REST;SharePointEdition=SharePoint OnPremise;OAuthClientId=app1;AzureTenant=contoso").CreateDataConnection();
+                string admin = Run(connection, "GETADMINCONSENTURL.RSB", "CallbackUrl", "http://127.0.0.1/cb", "State", "s1", "Scope", "AllSites.Manage").GetAttr("URL");
+                Assert.StartsWith("https://login.microsoftonline.com/contoso/v2.0/adminconsent?client_id=app1&redirect_uri=http%3a%2f%2f127.0.0.1%2fcb", admin);
+                Assert.True(admin.Contains("&scope=" + System.Web.HttpUtility.UrlEncode(site.Url + "/AllSites.Manage")), admin);
+                Assert.Contains("&state=s1", admin);
+                Assert.DoesNotContain("response_type", admin);
+
+                string user = Run(connection, "GETOAUTHAUTHORIZATIONURL.RSB", "CallbackUrl", "http://127.0.0.1/cb").GetAttr("URL");
+                Assert.StartsWith("https://login.microsoftonline.com/contoso/oauth2/v2.0/authorize?client_id=app1&response_type=code", user);
+                Assert.Empty(site.Requests);
+            }
+        }
+
+        [Fact]
         public void DataReaderLoadsTheRowsOfASelect()
         {
             using (SharePointStandIn site = new SharePointStandIn())

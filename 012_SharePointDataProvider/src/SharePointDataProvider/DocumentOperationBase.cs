@@ -1,0 +1,27 @@
+namespace SharePointDataProvider
+{
+    /// <summary>
+    /// The document procedures' address of the document: RemoteFile as a full URL, or Library and
+    /// RemoteFile (or Path, File) joined under the site.
+    /// </summary>
+    internal abstract class DocumentOperationBase : SoapServiceOperation
+    {
+        protected string DocumentUrl()
+        {
+            string remote = In("remotefile", "path", "file", "documentname");
+            if (remote.Contains("://"))
+            {
+                return remote;
+            }
+            string library = In("library", "documentlibrary");
+            string relative = StringHelper.qu(library) ? remote.TrimStart('/') : library.Trim('/') + "/" + remote.TrimStart('/');
+            return SiteUrl() + relative;
+        }
+
+        /// <summary>The document's server-relative path ("/sites/a/Docs/a.txt").</summary>
+        protected string DocumentPath()
+        {
+            return new System.Uri(DocumentUrl()).AbsolutePath;
+        }
+    }
+}

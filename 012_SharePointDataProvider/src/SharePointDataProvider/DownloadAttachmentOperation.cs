@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using System.Net;
+
+namespace SharePointDataProvider
+{
+    /// <summary>
+    /// spsDownloadAttachment and DownloadAttachment: reads an attachment (RemoteFile: its URL, or
+    /// its path under the site) and writes it to File, or, without File, outputs it as FileData
+    /// (base64 unless Encoding is NONE).
+    /// </summary>
+    internal class DownloadAttachmentOperation : IOperation
+    {
+        public void Execute(RequestContext context)
+        {
+            string remote = context.mV("remotefile") ?? "";
+            if (StringHelper.qu(remote))
+            {
+                throw ExceptionFactory.R("SharePoint Exception", "The input, '{0}' must be specified.", "RemoteFile");
+            }
+            if (!remote.Contains("://"))
+            {
+                string site = StringHelper.qd(context.mV("siteurl"), context.mV("url") ?? "");
+                Uri siteUri = new Uri(site.EndsWith("/") ? site : site + "/");
+                remote = remote.StartsWith("/") ? new Uri(siteUri, remote).ToString() : new Uri(siteUri, remote).ToString();
+            }
+            byte[] data;
+            using (WebClient client = new WebClient())
+            {
+                if (!StringHelper.qu(context.mV("OAuthAccessToken")))
+                {
+                    client.Headers["Authorization"] = "Bearer " + context.mV("OAuthAccessToken");
+                }
+                data = client.DownloadData(remote);
+            }
+            string file = context.mV("file");
+            if (!StringHelper.qu(file))
+            {
+                File.WriteAllBytes(file, data);
+            }
+            else
+            {
+                context.ab("filedata", StringHelper.qM(context.mV("encoding"), "NONE") ? System.Text.Encoding.UTF8.GetString(data) : Convert.ToBase64String(data));
+            }
+            context.ab("result", "true");
+            context.mV();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace SharePointDataProvider
+{
+    /// <summary>
+    /// The role assignments of a list (RoleAssignmentReader): _api/web/lists/GetByTitle(listName)/roleassignments, each with its MemberDeferred and RoleDefinitionBindingsDeferred links.
+    /// </summary>
+    internal class FFg : RestJsonOperation
+    {
+        protected override string Address()
+        {
+            return SiteUrl() + "_api/web/lists/GetByTitle('" + (In("listName") ?? "").Replace("'", "''") + "')/roleassignments";
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SharePointDataProvider
+{
+    /// <summary>
+    /// The sign-in of CookieConnector: the forms sign-in of spsGetCookie.
+    /// </summary>
+    internal class FFo : GetCookieOperation
+    {
+    }
+}

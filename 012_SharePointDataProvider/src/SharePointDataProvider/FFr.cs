@@ -1,0 +1,13 @@
+namespace SharePointDataProvider
+{
+    /// <summary>
+    /// The member of a role assignment: the address of its MemberDeferred link.
+    /// </summary>
+    internal class FFr : RestJsonOperation
+    {
+        protected override string Address()
+        {
+            return In("MemberDeferred");
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System.Text;
+using System.Xml;
+
+namespace SharePointDataProvider
+{
+    /// <summary>
+    /// spsListUsers: the users of the site, of a group or of a role (UserGroup).
+    /// </summary>
+    internal class ListUsersOperation : SoapServiceOperation
+    {
+        protected override string Service
+        {
+            get { return "UserGroup"; }
+        }
+
+        protected override void WriteParameters(StringBuilder body)
+        {
+            if (!StringHelper.qu(In("group"))) Param(body, "groupName", In("group"));
+            else if (!StringHelper.qu(In("role"))) Param(body, "roleName", In("role"));
+        }
+
+        protected override void ReadResponse(XmlDocument response)
+        {
+            PushElements(response, "User");
+        }
+
+        protected override string Method
+        {
+            get { return !StringHelper.qu(In("group")) ? "GetUserCollectionFromGroup" : !StringHelper.qu(In("role")) ? "GetUserCollectionFromRole" : "GetUserCollectionFromSite"; }
+        }
+    }
+}

@@ -1,0 +1,329 @@
+using System.Collections.Generic;
+using System.Data.CData.SharePoint;
+using BackEnd.Tests.Stubs.SharePoint;
+using EvdeFen.Script;
+using SharePointDataProvider;
+using Xunit;
+
+namespace BackEnd.Tests.SharePointDataProvider
+{
+    /// <summary>
+    /// The jobs of 012 over the SOAP schema (Lists, Copy, Versions, UserGroup and Views services),
+    /// from right behind the licence check, against the SharePoint stand-in of stubs/SharePoint.
+    /// </summary>
+    public class SharePointSoapTests
+    {
+        private static ConnectionInfo SoapConnection(SharePointStandIn site)
+        {
+            return new SharePointConnection("URL=" + site.Url + ";Schema=SOAP;SharePointEdition=SharePoint OnPremise;User=tester;Password=secret").CreateDataConnection();
+        }
+
+        private static EvdeFen.Sql.IResultSet Query(BaseDataAccess access, string sql)
+        {
+            return access.ExecuteQuery(access.CreateStatement(new EvdeFen.Sql.SQLQuery(new EvdeFen.Sql.SqlParser(sql))), null, 0);
+        }
+
+        private static List<string> Column(EvdeFen.Sql.IResultSet result, string name)
+        {
+            int index = System.Array.FindIndex(result.GetMetadata(), c => c.GetColumnName() == name);
+            List<string> values = new List<string>();
+            while (result.Next())
+            {
+                values.Add(System.Convert.ToString(result.GetValue(index)));
+            }
+            return values;
+        }
+
+        [Fact]
+        public void TestConnectionListsTheListsOverSoap()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                new BaseDataAccess(SoapConnection(site), null).TestConnection();
+                Assert.Contains("POST /sites/test/_vti_bin/Lists.asmx", site.Requests);
+            }
+        }
+
+        [Fact]
+        public void SelectFromAListWithCamlBuiltFromWhere()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddList("Tasks", "Tasks", 0);
+                site.AddField("Tasks", "Owner");
+                string[] owners = { "ann", "bob", "ann", "cy" };
+                for (int i = 0; i < owners.Length; i++)
+                {
+                    site.AddItem("Tasks", new Dictionary<string, string> { { "Title", "task " + (i + 1) }, { "Owner", owners[i] } });
+                }
+                BaseDataAccess access = new BaseDataAccess(SoapConnection(site), null);
+                Assert.Equal(new[] { "task 1", "task 3" }, Column(Query(access, "SELECT * FROM Tasks WHERE Owner = 'ann'"), "Title"));
+                Assert.Contains(site.SoapBodies, b => b.Contains("<GetListItems") && b.Contains("<Where><Eq><FieldRef Name='Owner'/>") && b.Contains(">ann</Value>"));
+                Assert.Equal(new[] { "task 1", "task 2", "task 3", "task 4" }, Column(Query(access, "SELECT Title FROM Tasks"), "Title"));
+
+                // With a page size, the pages are read in turn from each page's marker, and a LIMIT
+                // cuts the last page short.
+                BaseDataAccess paged = new BaseDataAccess(new SharePointConnection("URL=" + site.Url + ";Schema=SOAP;SharePointEdition=SharePoint OnPremise;PageSize=3").CreateDataConnection(), null);
+                int before = site.SoapBodies.Count;
+                Assert.Equal(new[] { "task 1", "task 2", "task 3", "task 4" }, Column(Query(paged, "SELECT Title FROM Tasks"), "Title"));
+                Assert.Contains(site.SoapBodies.GetRange(before, site.SoapBodies.Count - before), b => b.Contains("<Paging ListItemCollectionPositionNext=\"Paged=TRUE&amp;p_ID=3\""));
+                before = site.SoapBodies.Count;
+                Assert.Equal(new[] { "task 1", "task 2" }, Column(Query(paged, "SELECT Title FROM Tasks LIMIT 2"), "Title"));
+                Assert.Contains(site.SoapBodies.GetRange(before, site.SoapBodies.Count - before), b => b.Contains("<rowLimit>2</rowLimit>"));
+            }
+        }
+
+        [Fact]
+        public void InsertUpdateAndDeleteListItems()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddList("Tasks", "Tasks", 0);
+                site.AddField("Tasks", "Owner");
+                BaseDataAccess access = new BaseDataAccess(SoapConnection(site), null);
+                Assert.Equal(1, Query(access, "INSERT INTO Tasks (Title, Owner) VALUES ('first', 'ann')").GetRowsAffected());
+                Dictionary<string, string> stored = Assert.Single(site.Items("Tasks"));
+                Assert.Equal("ann", stored["Owner"]);
+                Query(access, "UPDATE Tasks SET Owner = 'bob' WHERE ID = " + stored["ID"]);
+                Assert.Equal("bob", site.Items("Tasks")[0]["Owner"]);
+                Query(access, "DELETE FROM Tasks WHERE ID = " + stored["ID"]);
+                Assert.Empty(site.Items("Tasks"));
+
+                // An item the list does not hold fails with the error text of its result.
+                System.Exception missing = Assert.ThrowsAny<System.Exception>(() => Query(access, "UPDATE Tasks SET Owner = 'cy' WHERE ID = 99"));
+                Assert.Contains("Item does not exist", missing.Message);
+            }
+        }
+
+        private static ScriptItem Run(ConnectionInfo connection, string procedure, params string[] inputs)
+        {
+            ConnectionParameters input = new ConnectionParameters();
+            for (int i = 0; i < inputs.Length; i += 2)
+            {
+                input.HU(inputs[i], inputs[i + 1]);
+            }
+            return Assert.Single(connection.RunScript(procedure, input));
+        }
+
+        [Fact]
+        public void CheckOutCheckInAndDiscardCheckOutADocument()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddLibrary("Docs");
+                site.AddFile("/sites/test/Docs/a.txt", "hello");
+                ConnectionInfo connection = SoapConnection(site);
+                Assert.Equal("true", Run(connection, "CHECKOUTDOCUMENT.RSB", "Library", "Docs", "RemoteFile", "a.txt").GetAttr("Result"));
+                Assert.True(site.IsCheckedOut("/sites/test/Docs/a.txt"));
+                Run(connection, "CHECKINDOCUMENT.RSB", "Library", "Docs", "RemoteFile", "a.txt", "Comment", "first");
+                Assert.False(site.IsCheckedOut("/sites/test/Docs/a.txt"));
+                Assert.Equal("first", site.CheckInComment("/sites/test/Docs/a.txt"));
+                Run(connection, "CHECKOUTDOCUMENT.RSB", "Library", "Docs", "RemoteFile", "a.txt");
+                Run(connection, "DISCARDCHECKOUTDOCUMENT.RSB", "Library", "Docs", "RemoteFile", "a.txt");
+                Assert.False(site.IsCheckedOut("/sites/test/Docs/a.txt"));
+
+                // The check-in made a second version; the versions are listed newest first.
+                EvdeFen.Sql.IResultSet versions = Query(new BaseDataAccess(connection, null), "SELECT * FROM FileVersions WHERE Library = 'Docs' AND File = 'a.txt'");
+                Assert.Equal(new[] { "first", "" }, Column(versions, "Comments"));
+            }
+        }
+
+        [Fact]
+        public void DownloadAndCopyADocument()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddLibrary("Docs");
+                site.AddLibrary("Archive");
+                site.AddFile("/sites/test/Docs/a.txt", "hello");
+                ConnectionInfo connection = SoapConnection(site);
+                string local = System.IO.Path.GetTempFileName();
+                try
+                {
+                    Assert.Equal("true", Run(connection, "DOWNLOADDOCUMENT.RSB", "Library", "Docs", "RemoteFile", "a.txt", "File", local).GetAttr("Result"));
+                    Assert.Equal("hello", System.IO.File.ReadAllText(local));
+                }
+                finally
+                {
+                    System.IO.File.Delete(local);
+                }
+                Assert.Equal("true", Run(connection, "COPYDOCUMENT.RSB", "DocumentLibrary", "Docs", "DocumentName", "a.txt", "NewDocumentLibrary", "Archive", "NewDocumentName", "b.txt").GetAttr("Result"));
+                Assert.True(site.HasFile("/sites/test/Archive/b.txt"));
+            }
+        }
+
+        [Fact]
+        public void AddAListWithAColumnAndDeleteIt()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                ConnectionInfo connection = SoapConnection(site);
+                Run(connection, "ADDLIST.RSB", "Name", "Orders", "Template", "GenericList", "Description", "orders");
+                Run(connection, "ADDLISTCOLUMN.RSB", "List", "Orders", "ColumnName", "Amount", "ColumnType", "Number");
+                Assert.Equal(new[] { "ID", "Title", "Modified", "Amount" }, System.Array.ConvertAll(connection.GetColumns(null, null, "Orders"), c => c.GetColumnName()));
+                Run(connection, "DELETELIST.RSB", "List", "Orders");
+                Assert.DoesNotContain("Orders", System.Array.ConvertAll(connection.GetTables(null, null, null), t => t.GetTableName()));
+            }
+        }
+
+        [Fact]
+        public void CreateAFolder()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddLibrary("Docs");
+                ConnectionParameters input = new ConnectionParameters();
+                input.HU("Library", "Docs");
+                input.HU("Name", "Reports");
+                Assert.NotEmpty(SoapConnection(site).RunScript("CREATEFOLDER.RSB", input));
+                Assert.Contains(site.SoapBodies, b => b.Contains("<Field Name=\"FSObjType\">1</Field>") && b.Contains(">Reports<"));
+            }
+        }
+
+        [Fact]
+        public void CreateSchemaWritesTheListsScript()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddList("Tasks", "Tasks", 0);
+                site.AddField("Tasks", "Owner");
+                string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "sp012_" + System.Guid.NewGuid().ToString("N"));
+                System.IO.Directory.CreateDirectory(folder);
+                try
+                {
+                    ScriptItem row = Run(SoapConnection(site), "CREATESCHEMA.RSB", "Table", "Tasks", "SchemaDirectory", folder);
+                    Assert.Equal("4", row.GetAttr("Columns"));
+                    string script = System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "Tasks.rsd"));
+                    Assert.Contains("<attr name='Owner' xs:type='string'", script);
+                    Assert.Contains("<attr name='ID' xs:type='integer'", script);
+                }
+                finally
+                {
+                    System.IO.Directory.Delete(folder, true);
+                }
+            }
+        }
+
+        [Fact]
+        public void AttachmentsOfAnItemAreListedAndDeleted()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddList("Tasks", "Tasks", 0);
+                int id = site.AddItem("Tasks", new Dictionary<string, string> { { "Title", "one" } });
+                site.AddAttachment("Tasks", id.ToString(), "a.txt", "data");
+                BaseDataAccess access = new BaseDataAccess(SoapConnection(site), null);
+                List<string> urls = Column(Query(access, "SELECT * FROM Attachments WHERE List = 'Tasks' AND ItemID = '" + id + "'"), "Url");
+                Assert.Equal(site.Url + "/Lists/Tasks/Attachments/" + id + "/a.txt", Assert.Single(urls));
+                Query(access, "DELETE FROM Attachments WHERE List = 'Tasks' AND ItemID = '" + id + "' AND Url = '" + urls[0] + "'");
+                Assert.False(site.HasAttachment("Tasks", id.ToString(), "a.txt"));
+            }
+        }
+
+        [Fact]
+        public void ValidTermsOfAManagedMetadataColumn()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddList("Tasks", "Tasks", 0);
+                site.AddTermField("Tasks", "Region", "store-1", "set-1", "North", "South");
+                BaseDataAccess access = new BaseDataAccess(SoapConnection(site), null);
+                Assert.Equal(new[] { "North", "South" }, Column(Query(access, "SELECT * FROM GetValidTerms WHERE List = 'Tasks' AND ColumnName = 'Region'"), "TermLabelValue"));
+                Assert.Contains(site.SoapBodies, b => b.Contains("<GetChildTermsInTermSet") && b.Contains("<sspId>store-1</sspId>") && b.Contains("<termId></termId>"));
+            }
+        }
+
+        [Fact]
+        public void PermissionsOfAListByRole()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddList("Tasks", "Tasks", 0);
+                site.AddUser("i:0#.w|ann", "Ann", "ann@example.org");
+                ConnectionInfo connection = SoapConnection(site);
+                BaseDataAccess access = new BaseDataAccess(connection, null);
+                Query(access, "INSERT INTO Roles (Name, Description, Permissions) VALUES ('Readers', 'read', '138612833')");
+                Run(connection, "ADDUSERTOROLE.RSB", "LoginName", "i:0#.w|ann", "Role", "Readers");
+                EvdeFen.Sql.IResultSet result = Query(access, "SELECT * FROM Permissions WHERE ObjectName = 'Tasks' AND ObjectType = 'List'");
+                Assert.Equal(new[] { "138612833" }, Column(result, "Mask"));
+
+                // With an item id, the members come from the list's role assignments (_api).
+                result = Query(access, "SELECT * FROM Permissions WHERE ObjectName = 'Tasks' AND ObjectType = 'List' AND ItemID = '1'");
+                Assert.Equal(new[] { "i:0#.w|ann" }, Column(result, "RoleName"));
+                Assert.Contains("GET /sites/test/_api/web/lists/GetByTitle('Tasks')/roleassignments", site.Requests);
+            }
+        }
+
+        [Fact]
+        public void SubSitesAndListsOfTheSite()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddSubSite("team");
+                site.AddLibrary("Docs");
+                BaseDataAccess access = new BaseDataAccess(SoapConnection(site), null);
+                Assert.Equal(new[] { site.Url + "/team" }, Column(Query(access, "SELECT * FROM SubSites"), "Url"));
+                Assert.Equal(new[] { "DocumentLibrary" }, Column(Query(access, "SELECT * FROM Lists"), "BaseTemplate"));
+            }
+        }
+
+        [Fact]
+        public void GroupsAndTheirMembers()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddUser("i:0#.w|ann", "Ann", "ann@example.org");
+                ConnectionInfo connection = SoapConnection(site);
+                BaseDataAccess access = new BaseDataAccess(connection, null);
+                Query(access, "INSERT INTO Groups (Name, Description) VALUES ('Editors', 'edit')");
+                Assert.Equal(new[] { "Editors" }, Column(Query(access, "SELECT * FROM Groups"), "Name"));
+                Run(connection, "ADDUSERTOGROUP.RSB", "LoginName", "i:0#.w|ann", "Group", "Editors");
+                Assert.Equal(new[] { "i:0#.w|ann" }, site.GroupMembers("Editors"));
+                Assert.Equal(new[] { "Ann" }, Column(Query(access, "SELECT * FROM Users WHERE [Group] = 'Editors'"), "Name"));
+                Query(access, "DELETE FROM Groups WHERE Name = 'Editors'");
+                Assert.Null(site.GroupMembers("Editors"));
+
+                // A SOAP fault fails with the server's error string.
+                System.Exception fault = Assert.ThrowsAny<System.Exception>(() => Query(access, "DELETE FROM Groups WHERE Name = 'Editors'"));
+                Assert.Contains("Group cannot be found.", fault.Message);
+            }
+        }
+
+        [Fact]
+        public void ViewsOfAList()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddList("Tasks", "Tasks", 0);
+                BaseDataAccess access = new BaseDataAccess(SoapConnection(site), null);
+                Query(access, "INSERT INTO Views (List, Name) VALUES ('Tasks', 'Mine')");
+                Assert.Equal(new[] { "All Items", "Mine" }, Column(Query(access, "SELECT * FROM Views WHERE List = 'Tasks'"), "Name"));
+            }
+        }
+
+        [Fact]
+        public void GetSchemaListsTheListsAndTheirFields()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddList("Tasks", "Tasks", 0);
+                site.AddField("Tasks", "Due Date");
+                ConnectionInfo connection = SoapConnection(site);
+                EvdeFen.Sql.TableInfo[] tables = connection.GetTables(null, null, null);
+                string[] names = System.Array.ConvertAll(tables, t => t.GetTableName());
+                Assert.Equal("Tasks", names[0]);
+                Assert.Contains("Users", names);
+                Assert.Contains(site.SoapBodies, b => b.Contains("<GetListCollection"));
+                EvdeFen.Sql.ColumnInfo[] columns = connection.GetColumns(null, null, "Tasks");
+                Assert.Equal(new[] { "ID", "Title", "Modified", "Due Date" }, System.Array.ConvertAll(columns, c => c.GetColumnName()));
+                Assert.True(columns[0].GetIsKey());
+                Assert.True(columns[0].GetIsReadonly());
+
+                // A table of the schema's own scripts takes its columns from the script.
+                columns = connection.GetColumns(null, null, "Groups");
+                Assert.Equal("Name", columns[0].GetColumnName());
+                Assert.True(columns[0].GetIsKey());
+            }
+        }
+    }
+}
