@@ -23,7 +23,7 @@ namespace bj210Q {
         }
 
         private static string Folder() {
-            return Path.Combine(Path.GetDirectoryName(new Uri(typeof(RsdSchema).Assembly.CodeBase).LocalPath), "Tables");
+            return Path.Combine(Path.GetDirectoryName(new Uri(typeof(RsdSchema).Assembly.CodeBase).LocalPath), "Tables", "bj210Q");
         }
 
         /// <summary>
