@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using EvdeFen.Cache;
 using EvdeFen.Script;
 using EvdeFen.Sql;
 
@@ -77,6 +78,13 @@ namespace SharePointDataProvider
             ConnectionParameters input = new ConnectionParameters();
             ScriptItem[] rows;
             ColumnInfo[] columns;
+            if (type == StatementType.CACHE || type == StatementType.REPLICATE)
+            {
+                // The query's rows go into the cache database (CacheProvider, CacheConnection);
+                // REPLICATE resumes from the newest value of the lists' modified columns.
+                string[] timeCheckColumns = connection.GetDbOption(DbOptions.ExtendedMetadataUniqueNames) as string[];
+                return new CacheExecutor(this, () => CacheDatabase.Create(connection)).Execute((SqlCacheStatement)parser.GetStatement(), commandParameters, table => timeCheckColumns);
+            }
             if (type == StatementType.EXEC)
             {
                 SqlExecStatement exec = (SqlExecStatement)parser.GetStatement();
