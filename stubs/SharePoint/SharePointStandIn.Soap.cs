@@ -24,7 +24,7 @@ using System.Security;
 using System.Text;
 using System.Xml;
 
-namespace BackEnd.Tests.Stubs.SharePoint
+namespace Stubs.SharePoint
 {
     public sealed partial class SharePointStandIn
     {

@@ -16,7 +16,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web.Script.Serialization;
 
-namespace BackEnd.Tests.Stubs.SharePoint
+namespace Stubs.SharePoint
 {
     public sealed partial class SharePointStandIn : IDisposable
     {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using BackEnd.Tests.Stubs.SharePoint;
+using Stubs.SharePoint;
 using RSSBus;
 using SharePointConnector;
 using Xunit;

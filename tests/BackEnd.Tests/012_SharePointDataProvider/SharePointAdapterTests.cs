@@ -3,7 +3,7 @@ using System.Data;
 using System.Data.CData.SharePoint;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using BackEnd.Tests.Stubs.SharePoint;
+using Stubs.SharePoint;
 using SharePointDataProvider;
 using Xunit;
 

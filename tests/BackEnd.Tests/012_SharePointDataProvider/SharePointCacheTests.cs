@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Data.CData.SharePoint;
-using BackEnd.Tests.Stubs.SharePoint;
+using Stubs.SharePoint;
 using Npgsql;
 using SharePointDataProvider;
 using Xunit;

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.Data.CData.SharePoint;
-using BackEnd.Tests.Stubs.SharePoint;
+using Stubs.SharePoint;
 using EvdeFen.Script;
 using SharePointDataProvider;
 using Xunit;
