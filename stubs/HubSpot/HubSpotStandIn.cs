@@ -1,7 +1,10 @@
 // Stand-in for the HubSpot REST API (api.hubapi.com), for 005_dho210N's tests and tries. Replaces: the remote v1/v2
 // objects (contacts, companies, deals, tickets, engagements, forms, products, line items), their v1/v2 property
 // definitions (a new portal's standard properties to start with), their CRM v3 objects, properties and object
-// schemas, and the OAuth token address /oauth/v1/token. The part names the fixed host, so this is the HTTP proxy
+// schemas, the content and file-manager listings (blogs, blog posts, pages, files, folders: filters name=,
+// name__contains=, name__in=, created__gt=..., limit and an offset index; replies with objects/total/limit/offset;
+// one by id), workflows (list, get, create, delete), email campaigns (listing with hasMore and the next offset, the
+// whole campaign by id), and the OAuth token address /oauth/v1/token. The part names the fixed host, so this is the HTTP proxy
 // that its ProxyServer/ProxyPort settings point at: a TcpListener on 127.0.0.1 (a free port) that
 // answers CONNECT, ends the TLS itself with the certificate it is given (the part accepts it through SSLServerCert),
 // and answers each request from records kept in memory: list with the paging sent (count/limit and
@@ -626,6 +629,7 @@ namespace Stubs.HubSpot
                 string content = end < 0 ? body.Substring(start) : body.Substring(start, end - start);
                 var file = Create("files", null);
                 file.Properties["name"] = fileName;
+                file.Properties["extension"] = Path.GetExtension(fileName).TrimStart('.');
                 file.Properties["content"] = content;
                 int optionsAt = body.IndexOf("name=\"options\"", StringComparison.Ordinal);
                 if (optionsAt >= 0)
@@ -648,6 +652,22 @@ namespace Stubs.HubSpot
                 List("files").Remove(file);
                 status = 204;
                 return null;
+            }
+            // content and file-manager listings and records
+            if (method == "GET" && s.Length >= 4 && s.Length <= 5 && s[1] == "api" && s[2] == "v2"
+                && ((s[0] == "content" && (s[3] == "blogs" || s[3] == "blog-posts" || s[3] == "pages")) || (s[0] == "filemanager" && (s[3] == "files" || s[3] == "folders"))))
+            {
+                return Content(s, query, out status);
+            }
+            // workflows: /automation/v2/workflows[/{id}]
+            if (s.Length >= 3 && s.Length <= 4 && s[0] == "automation" && s[1] == "v2" && s[2] == "workflows")
+            {
+                return Workflows(method, s, parsed, out status);
+            }
+            // email campaigns: /email/public/v1/campaigns[/{id}]
+            if (method == "GET" && s.Length >= 4 && s.Length <= 5 && s[0] == "email" && s[1] == "public" && s[2] == "v1" && s[3] == "campaigns")
+            {
+                return Campaigns(s, query, out status);
             }
             // workflow enrollment: /automation/v2/workflows/{id}/enrollments/contacts/{email}
             if (s.Length == 7 && s[0] == "automation" && s[1] == "v2" && s[2] == "workflows" && s[4] == "enrollments" && s[5] == "contacts")
@@ -1036,7 +1056,8 @@ namespace Stubs.HubSpot
                 return new JObject { ["engagement"] = engagement, ["metadata"] = metadata };
             };
             string tail = s.Length > 3 ? s[3] : null;
-            if (tail == "paged" && method == "GET")
+            // The base address lists as /paged does.
+            if ((tail == "paged" || tail == null) && method == "GET")
             {
                 bool more;
                 var page = Page(List("engagements"), query, "offset", out more);
@@ -1068,6 +1089,17 @@ namespace Stubs.HubSpot
                 {
                     return render(record);
                 }
+                if (method == "PUT" || method == "PATCH")
+                {
+                    foreach (var part in new[] { "engagement", "metadata" })
+                    {
+                        foreach (var p in ((JObject)body?[part] ?? new JObject()).Properties())
+                        {
+                            record.Properties[p.Name] = (string)p.Value;
+                        }
+                    }
+                    return render(record);
+                }
                 if (method == "DELETE")
                 {
                     List("engagements").Remove(record);
@@ -1077,6 +1109,161 @@ namespace Stubs.HubSpot
             }
             status = 404;
             return Error("No such address");
+        }
+
+        /// <summary>A record as the content, file-manager, workflow and campaign addresses give it: its id and its values.</summary>
+        private static JObject Flat(Record r)
+        {
+            var o = new JObject { ["id"] = long.Parse(r.Id) };
+            foreach (var p in r.Properties)
+            {
+                o[p.Key] = p.Value;
+            }
+            return o;
+        }
+
+        /// <summary>
+        /// /content/api/v2/{blogs|blog-posts|pages}[/{id}] and /filemanager/api/v2/{files|folders}[/{id}]: one record,
+        /// or those matching every filter sent (name=, name__ne=, name__contains=, name__in=a,b, created__gt/gte/lt/lte=),
+        /// "limit" of them (20 when none is sent) from the index "offset", with the total that match.
+        /// </summary>
+        private JToken Content(string[] s, Dictionary<string, string> query, out int status)
+        {
+            status = 200;
+            string store = s[3];
+            if (s.Length == 5)
+            {
+                var record = Find(store, s[4]);
+                if (record == null)
+                {
+                    status = 404;
+                    return Error("The " + store + " object " + s[4] + " does not exist");
+                }
+                return Flat(record);
+            }
+            var matches = List(store).Where(r => query.All(p => p.Key == "hapikey" || p.Key == "limit" || p.Key == "offset" || Filter(r, p.Key, p.Value))).ToList();
+            string value;
+            int limit = query.TryGetValue("limit", out value) ? int.Parse(value) : 20;
+            int offset = query.TryGetValue("offset", out value) && value.Length > 0 ? int.Parse(value) : 0;
+            return new JObject { ["objects"] = new JArray(matches.Skip(offset).Take(limit).Select(Flat)), ["total"] = matches.Count, ["limit"] = limit, ["offset"] = offset };
+        }
+
+        /// <summary>Whether a record holds for one content filter (name[__op]=value); values compare as numbers when both are.</summary>
+        private static bool Filter(Record r, string key, string value)
+        {
+            int at = key.IndexOf("__", StringComparison.Ordinal);
+            string name = at < 0 ? key : key.Substring(0, at);
+            string op = at < 0 ? "" : key.Substring(at + 2);
+            string have;
+            if (name == "id")
+            {
+                have = r.Id;
+            }
+            else
+            {
+                r.Properties.TryGetValue(name, out have);
+            }
+            if (op == "contains")
+            {
+                return have != null && have.IndexOf(value, StringComparison.OrdinalIgnoreCase) >= 0;
+            }
+            if (op == "in")
+            {
+                return value.Split(',').Contains(have);
+            }
+            if (have == null)
+            {
+                return op == "ne";
+            }
+            double a, b;
+            int cmp = double.TryParse(have, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out a)
+                && double.TryParse(value, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out b)
+                ? a.CompareTo(b) : string.CompareOrdinal(have, value);
+            switch (op)
+            {
+                case "": return cmp == 0;
+                case "ne": return cmp != 0;
+                case "gt": return cmp > 0;
+                case "gte": return cmp >= 0;
+                case "lt": return cmp < 0;
+                case "lte": return cmp <= 0;
+                default: return false;
+            }
+        }
+
+        /// <summary>/automation/v2/workflows: the list ({"workflows": [...]}) and create; /{id}: get and delete. A workflow created here is open to enrolment.</summary>
+        private JToken Workflows(string method, string[] s, JToken body, out int status)
+        {
+            status = 200;
+            if (s.Length == 3 && method == "GET")
+            {
+                return new JObject { ["workflows"] = new JArray(List("workflows").Select(Flat)) };
+            }
+            if (s.Length == 3 && method == "POST")
+            {
+                var record = new Record { Id = (_nextId++).ToString() };
+                foreach (var p in ((JObject)body ?? new JObject()).Properties())
+                {
+                    record.Properties[p.Name] = p.Value.Type == JTokenType.Boolean ? ((bool)p.Value ? "true" : "false") : (string)p.Value;
+                }
+                List("workflows").Add(record);
+                _workflows[record.Id] = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                return Flat(record);
+            }
+            var found = s.Length == 4 ? Find("workflows", s[3]) : null;
+            if (found == null)
+            {
+                status = 404;
+                return Error("workflow " + (s.Length == 4 ? s[3] : "") + " does not exist");
+            }
+            if (method == "GET")
+            {
+                return Flat(found);
+            }
+            if (method == "DELETE")
+            {
+                List("workflows").Remove(found);
+                _workflows.Remove(found.Id);
+                status = 204;
+                return null;
+            }
+            status = 404;
+            return Error("No such address");
+        }
+
+        /// <summary>
+        /// /email/public/v1/campaigns: the campaigns' ids, appId, appName and lastUpdatedTime, "limit" at a time from the
+        /// offset (the last id of the page before), with hasMore and the next offset; /{id}: the whole campaign.
+        /// </summary>
+        private JToken Campaigns(string[] s, Dictionary<string, string> query, out int status)
+        {
+            status = 200;
+            if (s.Length == 5)
+            {
+                var record = Find("campaigns", s[4]);
+                if (record == null)
+                {
+                    status = 404;
+                    return Error("campaign " + s[4] + " does not exist");
+                }
+                return Flat(record);
+            }
+            bool more;
+            var page = Page(List("campaigns"), query, "offset", out more);
+            var listed = new JArray(page.Select(r =>
+            {
+                var o = new JObject { ["id"] = long.Parse(r.Id) };
+                foreach (var name in new[] { "appId", "appName", "lastUpdatedTime" })
+                {
+                    string value;
+                    if (r.Properties.TryGetValue(name, out value))
+                    {
+                        o[name] = value;
+                    }
+                }
+                return o;
+            }));
+            return new JObject { ["campaigns"] = listed, ["hasMore"] = more, ["offset"] = page.Count == 0 ? "" : page.Last().Id };
         }
 
         private JToken Forms(string method, string[] s, JToken body, out int status)

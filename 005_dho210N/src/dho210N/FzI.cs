@@ -214,10 +214,11 @@ namespace dho210N {
       qR,
     }
 
-    public static dynamic V;
-    public static dynamic R;
-    public static dynamic cnr;
-    public static dynamic G;
+    /// <summary>HubSpotApi's error tables, as the handlers hand them on (FzL.X): message paths, type paths, rate-limit paths and values.</summary>
+    public static readonly string[] V = HubSpotApi.ErrorMessagePaths;
+    public static readonly string[] R = HubSpotApi.ErrorTypePaths;
+    public static readonly string[] cnr = HubSpotApi.RateLimitErrorPaths;
+    public static readonly string[] G = HubSpotApi.RateLimitErrorValues;
 
     /// <summary>
     /// The kinds whose operation the name alone does not give: a table's singular kind is the
@@ -232,7 +233,8 @@ namespace dho210N {
     /// CRMLineItemGetSingle and several at once at CRMBatchArchive / CRMLineItemBatchArchive;
     /// mw, mt and qw are the listings the connection test (LtF) reads one row of (contacts,
     /// events, settings); ContactListsById the lists read by id (Fzg: WHERE ListId = x / IN), ListDelete the
-    /// list the delete handler deletes.
+    /// list the delete handler deletes; EmailCampaignsRecentlyUpdated the recent campaigns (Fzg: WHERE
+    /// LastUpdatedTime > x).
     /// </summary>
     private static readonly System.Collections.Generic.Dictionary<iu, Operation> Named = new System.Collections.Generic.Dictionary<iu, Operation> {
       { iu.Contact, Operation.SelectContactProperties }, { iu.Company, Operation.SelectCompanyProperties },
@@ -246,6 +248,7 @@ namespace dho210N {
       { iu.CRMLineItemGetSingle, Operation.DeleteLineItems }, { iu.CRMLineItemBatchArchive, Operation.DeleteLineItemsBatch },
       { iu.mw, Operation.SelectContacts }, { iu.mt, Operation.SelectEvents }, { iu.qw, Operation.SelectSettings },
       { iu.ContactListsById, Operation.SelectContactListsByIds }, { iu.ListDelete, Operation.DeleteContactLists },
+      { iu.EmailCampaignsRecentlyUpdated, Operation.SelectRecentEmailCampaigns },
     };
 
     private static Operation OperationOf(iu kind) {
@@ -267,11 +270,23 @@ namespace dho210N {
       return Operation.None;
     }
 
+    /// <summary>
+    /// The tables whose kind LtL updates a record at (Engagements: "/" + id; Products, LineItems: the id
+    /// straight after the address's "/"): their kind's address is the record address, as the
+    /// plural kinds of Contacts, Companies, Deals and Tickets are; their rows and paging stay those of the listing.
+    /// </summary>
+    private static readonly System.Collections.Generic.Dictionary<iu, Operation> RecordAddresses = new System.Collections.Generic.Dictionary<iu, Operation> {
+      { iu.Engagements, Operation.UpdateEngagements }, { iu.Products, Operation.UpdateProducts },
+      { iu.LineItems, Operation.UpdateLineItems },
+    };
+
     /// <summary>The base address of a request kind; "" when HubSpotApi maps none.</summary>
     public static string H(iu kind) {
       // A record read's id follows the address after one "/" (Fzx.BuildUrl).
       if (Records.ContainsKey(kind))
         return HubSpotApi.GetUrl(Records[kind]).TrimEnd('/');
+      if (RecordAddresses.ContainsKey(kind))
+        return HubSpotApi.GetUrl(RecordAddresses[kind]);
       return HubSpotApi.GetUrl(Listing(kind));
     }
 

@@ -8,7 +8,7 @@ namespace dho210N {
   /// by id), resuming from the input's "rows@next" when an earlier call stopped after a page.
   /// The other tables: the criteria builder Fzg gives the address with the WHERE conditions it
   /// can carry, and HubSpotApiCall reads the rows at the address's row path, page by page while
-  /// the replies say there are more.
+  /// the replies say there are more (or, giving no more-flag, give a total and come back full).
   /// </summary>
   internal class HubSpotSelectOperation : IO {
     public void ez(FaC context) {
@@ -54,12 +54,25 @@ namespace dho210N {
       string asked = null;
       while (true) {
         offset = null;
+        int before = properties.Pushed;
         new HubSpotApiCall().ExecuteRequest(properties);
+        if (ax.LZ(offset) && properties.Value("has-more") == null)
+          offset = NextByTotal(properties, properties.Pushed - before, pageSize);
         if (ax.LZ(offset) || ax.LZ(offsetName) || offset == asked || (limit >= 0 && properties.Pushed >= limit))
           return;
         asked = offset;
         SetParameter(settings, offsetName, offset);
       }
+    }
+
+    /// <summary>
+    /// HubSpotSelect's rule for a reply that gives no more-flag: when it gives a total and the page
+    /// came back full, the next page is at the reply's offset plus the page size; else there is none.
+    /// </summary>
+    private static string NextByTotal(CommandProperties properties, int read, int pageSize) {
+      if (pageSize <= 0 || read != pageSize || ax.fV(properties.Value("total"), 0L) <= 0)
+        return null;
+      return (ax.fV(properties.Value("offset"), 0L) + pageSize).ToString();
     }
 
     /// <summary>Sets a request parameter, replacing the value it has.</summary>

@@ -171,6 +171,76 @@ namespace BackEnd.Tests.dho210N
                 Assert.Contains(_f.Query(connection, "SELECT * FROM Engagements").Rows.Cast<DataRow>(), r => (string)r["Id"] == engagement && (string)r["Body"] == "Called" && (string)r["Type"] == "NOTE");
                 Assert.Contains(_f.Query(connection, "SELECT Name FROM Forms").Rows.Cast<DataRow>(), r => (string)r["Name"] == "Signup");
             }
+
+            string blog = _f.Server.Add("blogs", "name", "News", "html_title", "News of the week");
+            string post = _f.Server.Add("blog-posts", "name", "Launch", "state", "PUBLISHED", "content_group_id", blog);
+            _f.Server.Add("blog-posts", "name", "Idea", "state", "DRAFT", "content_group_id", blog);
+            string page = _f.Server.Add("pages", "name", "Home", "slug", "home");
+            string folder = _f.Server.Add("folders", "name", "Images", "full_path", "/Images");
+            string workflow = _f.Server.Add("workflows", "name", "Welcome", "type", "DRIP_DELAY");
+            string campaign = _f.Server.Add("campaigns", "appId", "113", "appName", "Batch", "name", "Spring", "subject", "Hello");
+            string product = _f.Server.Add("products", "name", "Widget", "price", "9.5");
+            string lineItem = _f.Server.Add("line_items", "name", "Two widgets", "quantity", "2");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                // The content, file, workflow, campaign and CRM object tables have the columns of their table scripts.
+                Assert.Contains(_f.Query(connection, "SELECT * FROM Blogs").Rows.Cast<DataRow>(), r => (string)r["Id"] == blog && (string)r["HtmlTitle"] == "News of the week");
+                int sent = _f.Server.Requests.Count;
+                var published = _f.Query(connection, "SELECT Id, Name FROM BlogPosts WHERE State = 'PUBLISHED'");
+                Assert.Equal(post, Assert.Single(published.Rows.Cast<DataRow>())["Id"]);
+                Assert.StartsWith("GET /content/api/v2/blog-posts?state=PUBLISHED&limit=100&", Assert.Single(_f.Server.Requests.Skip(sent)));
+                sent = _f.Server.Requests.Count;
+                Assert.Equal("home", Assert.Single(_f.Query(connection, "SELECT Slug FROM Pages WHERE Id = @id", "id", long.Parse(page)).Rows.Cast<DataRow>())["Slug"]);
+                Assert.Equal(new[] { "GET /content/api/v2/pages/" + page + "?hapikey=" + _f.Server.ApiKey }, _f.Server.Requests.Skip(sent).ToArray());
+                Assert.Contains(_f.Query(connection, "SELECT * FROM Folders").Rows.Cast<DataRow>(), r => (string)r["Id"] == folder && (string)r["FullPath"] == "/Images");
+                Assert.Contains(_f.Query(connection, "SELECT Id, Name FROM Workflows").Rows.Cast<DataRow>(), r => (string)r["Id"] == workflow && (string)r["Name"] == "Welcome");
+                Assert.Equal("DRIP_DELAY", Assert.Single(_f.Query(connection, "SELECT Type FROM Workflows WHERE Id = @id", "id", long.Parse(workflow)).Rows.Cast<DataRow>())["Type"]);
+                // The campaigns' listing gives their ids and application; the campaign read by its Id gives the rest.
+                Assert.Contains(_f.Query(connection, "SELECT * FROM EmailCampaigns").Rows.Cast<DataRow>(), r => (string)r["Id"] == campaign && (string)r["AppName"] == "Batch");
+                var spring = Assert.Single(_f.Query(connection, "SELECT Name, Subject FROM EmailCampaigns WHERE Id = @id", "id", long.Parse(campaign)).Rows.Cast<DataRow>());
+                Assert.Equal("Spring", spring["Name"]);
+                Assert.Equal("Hello", spring["Subject"]);
+                Assert.Contains(_f.Query(connection, "SELECT Id, Name, Price FROM Products").Rows.Cast<DataRow>(), r => (string)r["Id"] == product && (string)r["Name"] == "Widget" && (string)r["Price"] == "9.5");
+                Assert.Contains(_f.Query(connection, "SELECT Id, Quantity FROM LineItems").Rows.Cast<DataRow>(), r => (string)r["Id"] == lineItem && (string)r["Quantity"] == "2");
+            }
+        }
+
+        [Fact]
+        public void ListingsThatGiveATotalPageWhileAPageComesFullAndTakeTheColumnFilters()
+        {
+            // The file listing gives no more-flag, only its total: the next page is asked for while a page comes full.
+            var reports = Enumerable.Range(1, 120).Select(i => _f.Server.Add("files", "name", "report " + i, "extension", "pdf")).ToList();
+            _f.Server.Add("files", "name", "report draft", "extension", "docx");
+            _f.Server.Add("files", "name", "photo", "extension", "pdf");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                int sent = _f.Server.Requests.Count;
+                var rows = _f.Query(connection, "SELECT Id, Name FROM Files WHERE Name LIKE '%report%' AND Extension = 'pdf'");
+                Assert.Equal(reports, rows.Rows.Cast<DataRow>().Select(r => (string)r["Id"]).ToList());
+                var calls = _f.Server.Requests.Skip(sent).ToList();
+                Assert.Equal(2, calls.Count);
+                Assert.StartsWith("GET /filemanager/api/v2/files?name__contains=report&extension=pdf&limit=100&", calls[0]);
+                Assert.DoesNotContain("offset=", calls[0]);
+                Assert.Contains("&offset=100", calls[1]);
+            }
+        }
+
+        [Fact]
+        public void UpdatesGoToTheRecordAddressOfTheirTable()
+        {
+            string engagement = _f.Server.Add("engagements", "type", "NOTE", "body", "Draft");
+            string product = _f.Server.Add("products", "name", "Widget", "price", "9");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                int sent = _f.Server.Requests.Count;
+                Assert.Equal(1, _f.NonQuery(connection, "UPDATE Engagements SET Body = 'Final' WHERE Id = @id", "id", long.Parse(engagement)));
+                Assert.Equal("Final", _f.Server.Get("engagements", engagement)["body"]);
+                Assert.Contains(_f.Server.Requests.Skip(sent), r => r.StartsWith("PUT /engagements/v1/engagements/" + engagement + "?"));
+                sent = _f.Server.Requests.Count;
+                Assert.Equal(1, _f.NonQuery(connection, "UPDATE Products SET Name = 'Gadget' WHERE Id = @id", "id", long.Parse(product)));
+                Assert.Equal("Gadget", _f.Server.Get("products", product)["name"]);
+                Assert.Contains(_f.Server.Requests.Skip(sent), r => r.StartsWith("PUT /crm-objects/v1/objects/products/" + product + "?"));
+            }
         }
 
         [Fact]
@@ -185,8 +255,8 @@ namespace BackEnd.Tests.dho210N
                 var tasks = _f.Query(connection, "SELECT Id, Subject FROM Engagements WHERE Type = 'TASK'");
                 Assert.Equal(ids, tasks.Rows.Cast<DataRow>().Select(r => (string)r["Id"]).Where(ids.Contains).ToList());
                 Assert.Equal("T260", tasks.Rows.Cast<DataRow>().Single(r => (string)r["Id"] == ids[259])["Subject"]);
-                Assert.Contains(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /engagements/v1/engagements/paged?limit=250&hapikey="));
-                Assert.Contains(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /engagements/v1/engagements/paged?limit=250&offset="));
+                Assert.Contains(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /engagements/v1/engagements?limit=250&hapikey="));
+                Assert.Contains(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /engagements/v1/engagements?limit=250&offset="));
 
                 sent = _f.Server.Requests.Count;
                 var one = _f.Query(connection, "SELECT Subject FROM Engagements WHERE Id = @id", "id", long.Parse(ids[7]));
