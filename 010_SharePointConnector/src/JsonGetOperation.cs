@@ -558,6 +558,9 @@ String info="";
         }
 
         StringUtil.wK(item, copy, false);
+        // The row is the output item itself (the readers fill it): empty it, so the count row
+        // holds the count alone and the row goes out once.
+        this.i.GetOutputItem().ClearAttrs(null);
         this.i.SetOutput("@affectedrows", "1");
         this.i.PushItem();
         StringUtil.wK(copy, this.i.GetOutputItem(), false);

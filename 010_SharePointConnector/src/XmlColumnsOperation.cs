@@ -220,10 +220,10 @@ namespace SharePointConnector {
           );
       }
       
-      // When a discovery URI is defined, the URIs are validated first. The discovery URI is then
-      // replaced by the first "uri" value the validation leaves on the request.
+      // Without a discovery URI, the URIs are validated first, and the first "uri" value the
+      // validation leaves on the request is the discovery URI (as in the JSON columns).
       if
-        (! StringUtil.xw(discoveryUri)) { 
+        (StringUtil.xw(discoveryUri)) { 
         PathResolver.
           ValidateUris(B,cre,R,G);
         discoveryUri= cre.GetAttr(

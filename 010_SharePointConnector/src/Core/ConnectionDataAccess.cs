@@ -198,8 +198,11 @@ namespace SharePointConnector
                             input.SetAttr(column.GetColumnName(), column.EvaluateValue().GetValueAsString());
                         }
                     }
-                    RSBItem[] rows = Run(procedure + ".RSB", "GET", input, parser);
-                    return new ItemResultSet(rows, null, -1);
+                    // A row holding only @affectedrows is the count the operation reports, not a result row.
+                    List<RSBItem> rows = new List<RSBItem>(Run(procedure + ".RSB", "GET", input, parser));
+                    RSBItem count = rows.Find(r => r.GetAttrCount("@affectedrows") > 0 && r.ListAttrs().Length == 1);
+                    rows.Remove(count);
+                    return new ItemResultSet(rows, null, count == null ? -1 : StringUtil.Pl(count.GetAttr("@affectedrows"), -1));
                 }
                 default:
                     throw new RSBException("500", "The statement is not supported: " + parser.GetOriginal());

@@ -245,6 +245,14 @@ namespace SharePointConnector
                 {
                     return File.ReadAllText(path);
                 }
+                // Else the name in any letter case: EXEC asks for X.RSB, the GET operations for X.rsb.
+                foreach (string file in Directory.GetFiles(location))
+                {
+                    if (string.Equals(Path.GetFileName(file), name, StringComparison.OrdinalIgnoreCase))
+                    {
+                        return File.ReadAllText(file);
+                    }
+                }
             }
             return ScriptRegistry.GetDefault().GetScript(name);
         }

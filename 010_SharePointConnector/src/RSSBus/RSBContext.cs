@@ -63,6 +63,28 @@ namespace RSSBus
             PushItem();
         }
 
+        /// <summary>
+        /// A registered operation, else a script named by its file name ("X.rsb", "X.rsd"): the
+        /// connection's (its Location folder, then the part's built-in scripts), or the part's
+        /// built-in one when no connection is set. Called with "@info" on the item, a script
+        /// answers with its info block (the procedure-column paths of the GET operations).
+        /// </summary>
+        public override object ResolveOperation(string name)
+        {
+            object operation = base.ResolveOperation(name);
+            if (operation == null && name != null
+                && (name.EndsWith(".rsb", System.StringComparison.OrdinalIgnoreCase) || name.EndsWith(".rsd", System.StringComparison.OrdinalIgnoreCase)))
+            {
+                SharePointConnector.CoreConnection connection = GetObject("connection") as SharePointConnector.CoreConnection;
+                string text = connection != null ? connection.FindScript(name) : SharePointConnector.ScriptRegistry.GetDefault().GetScript(name);
+                if (text != null)
+                {
+                    operation = ScriptDocument.Parse(name, text);
+                }
+            }
+            return operation;
+        }
+
         protected override void Execute(object operation)
         {
             RSBOperation op = operation as RSBOperation;

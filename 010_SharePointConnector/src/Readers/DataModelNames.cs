@@ -21,8 +21,11 @@ namespace SharePointConnector
 		/// <summary>The relational data model.</summary>
 		public static string crc = "RELATIONAL";
 
-		/// <summary>The document data model, upper case.</summary>
-		public static string X = "DOCUMENT";
+		/// <summary>
+		/// The model whose tables are one per path (parent and excluded paths), upper case: the
+		/// relational one, where the JSON operations compare with "RELATIONAL".
+		/// </summary>
+		public static string X = "RELATIONAL";
 
 		/// <summary>The request item (also read as Input).</summary>
 		public RSBItem cre;
@@ -124,8 +127,9 @@ namespace SharePointConnector
 		}
 
 		/// <summary>
-		/// Sets the repeat element of a flattened child table: the parent's path, joined with the
-		/// child's name under the document model; returns the path.
+		/// Sets the repeat elements of a table: the parent's path joined with the child's name, or
+		/// else each ';'-separated path of the xpath (one table over several paths, as the JSON
+		/// operations do); returns the path.
 		/// </summary>
 		public static string q(RSBItem item, string xpath, string parentName, string childName, string dataModel)
 		{
@@ -134,7 +138,11 @@ namespace SharePointConnector
 			{
 				path = path.TrimEnd('/') + "/" + childName;
 			}
-			item.SetAttr("repeatelement", path, 0);
+			string[] paths = StringUtil.xw(childName) ? StringUtil.wU(path, true, cra) : new[] { path };
+			for (int i = 0; i < paths.Length; i++)
+			{
+				item.SetAttr("repeatelement", paths[i], i);
+			}
 			return path;
 		}
 

@@ -25,6 +25,16 @@ namespace SharePointConnector
 			List<string> names = new List<string>();
 			Dictionary<string, string> paths = new Dictionary<string, string>();
 			ColumnTypeDetector detector = new ColumnTypeDetector();
+			List<string> rowPaths = new List<string>();
+			foreach (string repeat in Repeats(item))
+			{
+				rowPaths.Add(DocumentFactory.ToXPath(repeat).TrimEnd('/'));
+			}
+			// The paths of a relational table's child tables (excludecolumnpaths) are left out too.
+			for (int i = 0; i < item.GetAttrCount("excludecolumnpaths"); i++)
+			{
+				rowPaths.Add(DocumentFactory.ToXPath(item.GetAttr("excludecolumnpaths", i)).TrimEnd('/'));
+			}
 			foreach (string repeat in Repeats(item))
 			{
 				string rowPath = DocumentFactory.ToXPath(repeat).TrimEnd('/');
@@ -45,7 +55,9 @@ namespace SharePointConnector
 					}
 					foreach (XmlNode child in row.ChildNodes)
 					{
-						if (child.NodeType == XmlNodeType.Element)
+						// A child that is itself a row path (a deeper repeat element or a child table) gives
+						// rows, not a column.
+						if (child.NodeType == XmlNodeType.Element && !rowPaths.Contains(rowPath + "/" + child.Name))
 						{
 							Add(names, paths, child.Name, rowPath + "/" + child.Name);
 							if (child.SelectSingleNode("*") == null)

@@ -10,10 +10,16 @@ namespace BackEnd.Tests.SharePointConnector
 {
     public class RestProcedureTests
     {
-        private static Dictionary<string, string> Exec(CoreConnection core, string sql)
+        private static Dictionary<string, string> Exec(CoreConnection core, string sql, params string[] namesAndValues)
         {
+            // Values go in as @name parameters: namesAndValues holds name, value, name, value...
+            EvdeFen.Sql.QueryParameterCollection parameters = new EvdeFen.Sql.QueryParameterCollection();
+            for (int i = 0; i + 1 < namesAndValues.Length; i += 2)
+            {
+                parameters.Add(new EvdeFen.Sql.QueryParameter("@" + namesAndValues[i], namesAndValues[i + 1]));
+            }
             Dictionary<string, string> values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-            using (var reader = new RESTDataReader(core.ExecuteQuery(sql, null, 0), null, 0))
+            using (var reader = new RESTDataReader(core.ExecuteQuery(sql, parameters, 0), null, 0))
             {
                 Assert.True(reader.Read());
                 for (int i = 0; i < reader.FieldCount; i++)
@@ -33,7 +39,7 @@ namespace BackEnd.Tests.SharePointConnector
             {
                 string folder = RestFixture.TempFolder();
                 CoreConnection core = RestFixture.Open("URI=" + server.Url + settings);
-                Exec(core, "EXEC CreateSchema TableName = '" + table + "', FileLocation = '" + folder + "'");
+                Exec(core, "EXEC CreateSchema TableName = @table, FileLocation = @folder", "table", table, "folder", folder);
                 string script = File.ReadAllText(Path.Combine(folder, table + ".rsd"));
                 Assert.Contains("name", script);
                 Assert.Contains("age", script);
@@ -50,6 +56,36 @@ namespace BackEnd.Tests.SharePointConnector
                 CoreConnection core = RestFixture.Open("URI=" + server.Url + settings);
                 var refusal = Assert.ThrowsAny<Exception>(() => Exec(core, "EXEC CreateSchema " + arguments));
                 Assert.Contains(message, refusal.Message);
+            }
+        }
+
+        [Fact]
+        public void AProcedureScriptInTheLocationTakesItsColumnsAndParametersFromItsInfo()
+        {
+            // The GET operation asks the procedure's own script (NAME.rsb, run in @info mode) for
+            // its output columns; the parameters are the script's inputs.
+            using (var server = RestFixture.Server())
+            {
+                string folder = RestFixture.TempFolder();
+                File.WriteAllText(Path.Combine(folder, "PeopleNames.rsb"),
+                    "<api:script xmlns:api=\"http://apiscript.com/ns?v1\" xmlns:xs=\"http://www.evdefen.com/ns/rsbscript/2\" xmlns:other=\"http://apiscript.com/other?v1\">"
+                    + "<api:info title=\"PeopleNames\" desc=\"The names of the people.\"><input name=\"Tag\" required=\"true\" desc=\"A tag.\" />"
+                    + "<output name=\"FullName\" xs:type=\"string\" other:xPath=\"name\" /></api:info>"
+                    + "<api:set attr=\"XPath\" value=\"$.people\" /><api:call op=\"restadoGet\"><api:push /></api:call></api:script>");
+                CoreConnection core = RestFixture.Open("URI=" + server.Url + "people.json;Format=JSON;Location=" + folder);
+                using (var reader = new RESTDataReader(core.ExecuteQuery("EXEC PeopleNames Tag = 't'", null, 0), null, 0))
+                {
+                    Assert.Equal(new[] { "FullName" }, Enumerable.Range(0, reader.FieldCount).Select(reader.GetName));
+                    List<string> names = new List<string>();
+                    while (reader.Read())
+                    {
+                        names.Add(reader.GetString(0));
+                    }
+                    // The count row the operation pushes first is not a result row.
+                    Assert.Equal(Enumerable.Range(1, 5).Select(i => "Person " + i), names);
+                }
+                var parameters = core.GetProcedureParameters(null, null, "PeopleNames");
+                Assert.Equal("Tag", Assert.Single(parameters).GetParameterName());
             }
         }
 
@@ -86,9 +122,9 @@ namespace BackEnd.Tests.SharePointConnector
                 Assert.Contains("state=s1", url["URL"]);
                 var token = Exec(core, "EXEC GetOAuthAccessToken GrantType = 'CLIENT'");
                 Assert.StartsWith("at-", token["OAuthAccessToken"]);
-                var refreshed = Exec(core, "EXEC RefreshOAuthAccessToken OAuthRefreshToken = '" + token["OAuthRefreshToken"] + "'");
+                var refreshed = Exec(core, "EXEC RefreshOAuthAccessToken OAuthRefreshToken = @token", "token", token["OAuthRefreshToken"]);
                 Assert.NotEqual(token["OAuthAccessToken"], refreshed["OAuthAccessToken"]);
-                Assert.ThrowsAny<Exception>(() => Exec(core, "EXEC RefreshOAuthAccessToken OAuthRefreshToken = '" + token["OAuthRefreshToken"] + "'"));
+                Assert.ThrowsAny<Exception>(() => Exec(core, "EXEC RefreshOAuthAccessToken OAuthRefreshToken = @token", "token", token["OAuthRefreshToken"]));
             }
         }
     }

@@ -292,6 +292,46 @@ namespace BackEnd.Tests.SharePointConnector
             Assert.Equal(values.Split(','), read);
         }
 
+        private const string Shop = "<shop><order><id>1</id><item><sku>a</sku></item><item><sku>b</sku></item></order><order><id>2</id><item><sku>c</sku></item></order></shop>";
+
+        [Theory]
+        [InlineData("", "order", "order", "1/a,1/b,2/c")]
+        [InlineData("DataModel=Relational;", "order,item", "item", "a,b,c")]
+        public void AnXmlDocumentWithSeveralPathsIsReadAsItsDataModelSays(string model, string tables, string table, string values)
+        {
+            // One table over the paths, a row per innermost element carrying the outer element's
+            // values (as for JSON); the relational model gives a table per path.
+            string file = Path.Combine(RestFixture.TempFolder(), "shop.xml");
+            File.WriteAllText(file, Shop);
+            CoreConnection core = RestFixture.Open("URI=" + file + ";Format=XML;" + model + "XPath='/shop/order;/shop/order/item'");
+            Assert.Equal(tables.Split(','), core.GetSchemaTable("Tables", null).Rows.Cast<DataRow>().Select(r => (string)r["TABLE_NAME"]));
+            var read = new List<string>();
+            using (var reader = new RESTDataReader(core.ExecuteQuery("SELECT * FROM " + table, null, 0), table, 0))
+            {
+                while (reader.Read())
+                {
+                    read.Add(string.Join("/", Enumerable.Range(0, reader.FieldCount).Select(reader.GetString)));
+                }
+            }
+            Assert.Equal(values.Split(','), read);
+        }
+
+        [Theory]
+        [InlineData("json", "Format=JSON;XPath=$.people", "people", "{\"people\":[{\"name\":\"A\"}]}", "{\"people\":[{\"name\":\"B\",\"city\":\"Oslo\"}]}")]
+        [InlineData("xml", "Format=XML;XPath=/people/row", "row", "<people><row><name>A</name></row></people>", "<people><row><name>B</name><city>Oslo</city></row></people>")]
+        public void ColumnsAreSampledFromTheMetadataDiscoveryUri(string extension, string settings, string table, string first, string discovery)
+        {
+            // The columns come from the MetadataDiscoveryURI document, not from the first file of
+            // the URI's wildcard.
+            string folder = RestFixture.TempFolder();
+            File.WriteAllText(Path.Combine(folder, "a." + extension), first);
+            string sample = Path.Combine(RestFixture.TempFolder(), "sample." + extension);
+            File.WriteAllText(sample, discovery);
+            CoreConnection core = RestFixture.Open("URI=" + folder + "/*." + extension + ";MetadataDiscoveryURI=" + sample + ";" + settings);
+            DataTable columns = core.GetSchemaTable("Columns", new[] { null, null, table });
+            Assert.Contains("city", columns.Rows.Cast<DataRow>().Select(r => (string)r["COLUMN_NAME"]));
+        }
+
         [Fact]
         public void GetSchemaListsTheSampledTablesAndColumns()
         {

@@ -156,7 +156,7 @@ namespace BackEnd.Tests.SharePointDataProvider
 
                 Assert.Equal(1, Execute(access, "DELETE FROM Tasks WHERE Owner = 'cy'"));
                 Assert.Equal(new[] { "written" }, site.Items("Tasks").ConvertAll(i => i["Title"]));
-                Assert.Throws<ConnectorException>(() => Execute(access, "DELETE FROM Tasks WHERE ID = 9"));
+                Assert.Throws<global::SharePointDataProvider.ConnectorException>(() => Execute(access, "DELETE FROM Tasks WHERE ID = 9"));
             }
         }
 
