@@ -122,6 +122,21 @@ namespace DevOpsConnector
             return this.items.Count;
         }
 
+        public int Hm()
+        {
+            return this.GetCount();
+        }
+
+        public T am(int a)
+        {
+            return this.ItemAt(a);
+        }
+
+        public ItemEnumerator<T> j()
+        {
+            return this.GetIterator();
+        }
+
         public T[] ToArray()
         {
             return this.ToTypedArray(typeof(T));

@@ -5,7 +5,8 @@ namespace EvdeFen.Script
 {
     /// <summary>
     /// A script item: an ordered set of attributes, looked up in any letter case, each holding one or
-    /// more values. "name#N" names the N-th value (counting from 1) of a multi-valued attribute.
+    /// more values. "name#N" names the N-th value (counting from 1) of a multi-valued attribute;
+    /// setting "name#" adds a value to it.
     /// </summary>
     public class ScriptItem
     {
@@ -54,10 +55,16 @@ namespace EvdeFen.Script
 
         /// <summary>
         /// Replaces every value of the attribute with this one; "name#N" sets only the N-th value,
-        /// filling the values before it with empty strings.
+        /// filling the values before it with empty strings; "name#" (no number) adds the value after
+        /// the ones name holds, as multi-valued attributes are filled.
         /// </summary>
         public void SetAttr(string name, string value)
         {
+            if (name.Length > 1 && name[name.Length - 1] == '#')
+            {
+                AppendAttr(name.Substring(0, name.Length - 1), value);
+                return;
+            }
             int index;
             string baseName = SplitIndex(name, out index);
             Entry entry = GetOrAdd(baseName);

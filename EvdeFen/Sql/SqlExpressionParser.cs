@@ -407,10 +407,11 @@ namespace EvdeFen.Sql
                     {
                         return ParseNamed(tokenizer, statement);
                     }
-                    if (!GRAMMAR_KEYWORDS.Contains(token.Value) && !IsFollowedByOpen(tokenizer))
+                    if (!IsFollowedByOpen(tokenizer) && (!GRAMMAR_KEYWORDS.Contains(token.Value) || IsFollowedByComparison(tokenizer)))
                     {
                         // A keyword that no expression begins or joins with names a column here
-                        // (Values, Order, View...).
+                        // (Values, Order, View...); so does any keyword a comparison follows
+                        // (WHERE Group = 1), as no clause or expression goes on that way.
                         return ParseNamed(tokenizer, statement);
                     }
                     break;
@@ -471,6 +472,15 @@ namespace EvdeFen.Sql
             bool open = tokenizer.LookaheadToken2().Equals("(");
             tokenizer.Backtrack(start);
             return open;
+        }
+
+        private static bool IsFollowedByComparison(SqlTokenizer tokenizer)
+        {
+            int start = tokenizer.CurrentPosition();
+            tokenizer.NextToken();
+            bool comparison = ComparisonOf(tokenizer.LookaheadToken2()) != ComparisonType.NONE;
+            tokenizer.Backtrack(start);
+            return comparison;
         }
 
         /// <summary>

@@ -15,11 +15,6 @@ namespace SharePointDataProvider
         /// <summary>Sets the attribute; "name#" adds a value after the ones name holds.</summary>
         public void HU(string name, string value)
         {
-            if (name.Length > 1 && name.EndsWith("#"))
-            {
-                AppendAttr(name.Substring(0, name.Length - 1), value);
-                return;
-            }
             SetAttr(name, value);
         }
 

@@ -132,6 +132,28 @@ namespace BackEnd.Tests.ScriptRuntime
             Assert.Null(rows[0].GetAttr("Missing"));
         }
 
+        [Fact]
+        public void SettingNameHashAddsAValueThatEnumAndIndexRead()
+        {
+            ScriptDocument script = ScriptDocument.Parse("HEADERS.RSB",
+                "<rsb:script " + Ns + ">" +
+                "  <rsb:set attr=\"out.Header#\" value=\"Accept\"/>" +
+                "  <rsb:set attr=\"out.Header#\" value=\"Cookie\"/>" +
+                "  <rsb:enum attr=\"out.Header\"><rsb:set attr=\"out.Seen#\" value=\"[_index]:[_value]\"/></rsb:enum>" +
+                "  <rsb:set attr=\"out.Second\" value=\"[out.Header#2]\"/>" +
+                "  <rsb:push item=\"out\"/>" +
+                "</rsb:script>");
+            List<ScriptItem> rows = new List<ScriptItem>();
+
+            script.Run(NewContext(rows));
+
+            Assert.Equal(new[] { "Header", "Seen", "Second" }, rows[0].ListAttrs());
+            Assert.Equal("Accept", rows[0].GetAttr("Header"));
+            Assert.Equal("Cookie", rows[0].GetAttr("Second"));
+            Assert.Equal(2, rows[0].GetAttrCount("Seen"));
+            Assert.Equal("2:Cookie", rows[0].GetAttr("Seen", 1));
+        }
+
         /// <summary>
         /// Describes one object: its relationships as parallel comma-separated lists, its
         /// properties under the prefixes sps: and properties:.

@@ -190,6 +190,19 @@ namespace BackEnd.Tests.Engine
         }
 
         [Fact]
+        public void ClauseKeywordBeforeAComparison_IsAColumnName()
+        {
+            SqlParser parser = SqlParser.Parse("SELECT Name FROM Members WHERE Group = 'Owners' AND Left <> 1 GROUP BY Name ORDER BY Name");
+            SqlCriteria group = (SqlCriteria)((SqlCondition)parser.GetSelect().GetCriteria()).GetLeft();
+            Assert.Equal("Group", ((SqlColumn)group.GetLeft()).GetColumnName());
+            Assert.Equal(
+                "SELECT Name FROM Members WHERE [Group] = 'Owners' AND [Left] <> 1 GROUP BY Name ORDER BY Name",
+                RoundTrip(parser.GetOriginal()));
+            // Not followed by a comparison, the keyword still opens its clause.
+            Assert.Throws<SqlSyntaxException>(() => SqlParser.Parse("SELECT Name FROM Members WHERE Group BY Name"));
+        }
+
+        [Fact]
         public void CacheAndReplicate_AreReadAndWrittenBack()
         {
             SqlParser cache = SqlParser.Parse("CACHE Target WITH TRUNCATE, TRANSACTION = 't1' SELECT * FROM Src WHERE Id > 1");
