@@ -434,7 +434,7 @@ namespace SharePointConnector {
             while (index < this.rows.n()) {
                 batch.V("<Method ID=\"");
                 batch.M(index);
-                batch.V("");
+                batch.V("\" Cmd=\"");
                 condition = !moderate;
 
                 if (!condition) {

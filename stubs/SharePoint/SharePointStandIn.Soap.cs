@@ -5,11 +5,11 @@
 //  Lists: GetListCollection, GetList (ID, Title, Modified and the list's own fields), GetListItems (the
 //   CAML Where of the query: Eq, Neq, Gt, Geq, Lt, Leq, Contains, BeginsWith, IsNull, IsNotNull, In,
 //   And, Or; OrderBy; rowLimit and ListItemCollectionPositionNext paging), UpdateListItems (New,
-//   Update, Delete), AddList, DeleteList, UpdateList (new, updated and deleted fields),
-//   GetAttachmentCollection, DeleteAttachment, CheckInFile, CheckOutFile, UndoCheckOut.
+//   Update, Delete), AddList, DeleteList, UpdateList (list properties; new, updated and deleted fields),
+//   GetAttachmentCollection, AddAttachment, DeleteAttachment, CheckInFile, CheckOutFile, UndoCheckOut.
 //  Copy: CopyIntoItems (upload), CopyIntoItemsLocal (copy), GetItem (download). Versions: GetVersions.
 //  UserGroup: users, groups and roles of the site (Get*Collection*, AddGroup, RemoveGroup,
-//   AddUserToGroup, RemoveUserFromGroup, AddRole, RemoveRole, AddUserToRole, RemoveUserFromRole).
+//   AddUserToGroup, RemoveUserFromGroup, AddRole, UpdateRoleDefInfo, RemoveRole, AddUserToRole, RemoveUserFromRole).
 //  Views: GetViewCollection, AddView, DeleteView. Webs: GetWebCollection (the sub sites).
 //  Permissions: GetPermissionCollection (the members of the site's roles, on a list).
 //  And, for the role-assignment reads of _api (SharePointStandIn.cs calls RoleAssignmentsJson): a
@@ -42,6 +42,18 @@ namespace Stubs.SharePoint
             lock (sync)
             {
                 templates[title] = "101";
+            }
+        }
+
+        private readonly Dictionary<string, string> listProperties = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>A property of a list that UpdateList set (Description, EnableVersioning...); null when none was set.</summary>
+        public string ListProperty(string list, string name)
+        {
+            lock (sync)
+            {
+                string value;
+                return listProperties.TryGetValue(list + "|" + name, out value) ? value : null;
             }
         }
 
@@ -220,6 +232,15 @@ namespace Stubs.SharePoint
                         {
                             fields[list[0]].Add(field.Attributes["DisplayName"] != null ? field.Attributes["DisplayName"].Value : field.Attributes["Name"].Value);
                         }
+                        XmlNode properties = xmlArg("listProperties");
+                        XmlNode listNode = properties == null ? null : properties.SelectSingleNode("*[local-name()='List']");
+                        if (listNode != null)
+                        {
+                            foreach (XmlAttribute property in listNode.Attributes)
+                            {
+                                listProperties[list[0] + "|" + property.Name] = property.Value;
+                            }
+                        }
                         foreach (XmlNode field in SelectFields(xmlArg("deleteFields")))
                         {
                             string name = field.Attributes["Name"].Value;
@@ -239,6 +260,18 @@ namespace Stubs.SharePoint
                             }
                         }
                         return result.Append("</Attachments></GetAttachmentCollectionResult>").ToString();
+                    }
+                case "Lists.AddAttachment":
+                    {
+                        string[] list = FindList(arg("listName"));
+                        string itemId = arg("listItemID");
+                        List<Dictionary<string, string>> all;
+                        if (!listItems.TryGetValue(list[0], out all) || all.Find(i => i["ID"] == itemId) == null)
+                        {
+                            throw new InvalidOperationException("Item does not exist. It may have been deleted by another user.");
+                        }
+                        attachments[list[0] + "|" + itemId + "|" + arg("fileName")] = Convert.FromBase64String(arg("attachment") ?? "");
+                        return "<AddAttachmentResult>" + Esc("Lists/" + list[0] + "/Attachments/" + itemId + "/" + arg("fileName")) + "</AddAttachmentResult>";
                     }
                 case "Lists.DeleteAttachment":
                     {
@@ -353,6 +386,23 @@ namespace Stubs.SharePoint
                     roles[arg("roleName")] = new List<string>();
                     roleMasks[arg("roleName")] = string.IsNullOrEmpty(arg("permissionMask")) ? "0" : arg("permissionMask");
                     return "";
+                case "UserGroup.UpdateRoleDefInfo":
+                    {
+                        List<string> members;
+                        string old = arg("oldRoleName");
+                        if (!roles.TryGetValue(old, out members))
+                        {
+                            throw new InvalidOperationException("Role cannot be found.");
+                        }
+                        string name = string.IsNullOrEmpty(arg("roleName")) ? old : arg("roleName");
+                        string mask = string.IsNullOrEmpty(arg("permissionMask")) ? RoleMask(old) : arg("permissionMask");
+                        roles.Remove(old);
+                        roleMasks.Remove(old);
+                        roles[name] = members;
+                        roleMasks[name] = mask;
+                        roleDescriptions[name] = arg("description") ?? "";
+                        return "";
+                    }
                 case "UserGroup.RemoveRole":
                     if (!roles.Remove(arg("roleName")))
                     {
@@ -445,6 +495,19 @@ namespace Stubs.SharePoint
                     }
             }
             return null;
+        }
+
+        private readonly Dictionary<string, string> roleDescriptions = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>A role of the site as "description|permission mask"; null when the site has no such role.</summary>
+        public string RoleInfo(string role)
+        {
+            lock (sync)
+            {
+                string description;
+                roleDescriptions.TryGetValue(role, out description);
+                return roles.ContainsKey(role) ? description + "|" + RoleMask(role) : null;
+            }
         }
 
         private string RoleMask(string role)

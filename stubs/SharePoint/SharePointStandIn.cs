@@ -3,7 +3,7 @@
 // port chosen at run time) that keeps its document libraries, folders and list-item attachments in
 // memory and answers the REST calls the part makes under <site>/_api: the site itself (test
 // connection), web/currentuser, lists (an Atom feed of the lists it holds), $metadata (an entity type a list), a list's Items (an Atom feed with $filter, $orderby, $top and paging; POST adds an item, POST Items(id) with X-HTTP-Method MERGE or DELETE changes or removes one), GetFileByServerRelativeUrl(...) with CheckIn, CheckOut, UndoCheckOut, copyTo and DELETE,
-// web/folders, list items' AttachmentFiles add and delete, and a list's roleassignments; and the SOAP web services under
+// web/folders, a folder's Files/add (upload), list items' AttachmentFiles add and delete, and a list's roleassignments; and the SOAP web services under
 // <site>/_vti_bin/ (SharePointStandIn.Soap.cs): Lists, Copy, Versions, UserGroup and Views, on the
 // same lists, items and files. Other paths answer 404.
 using System;
@@ -177,6 +177,7 @@ namespace Stubs.SharePoint
             Match file = Regex.Match(api, @"^/web/GetFileByServerRelativeUrl\('(?<path>(?:[^']|'')*)'\)(?<action>/.*)?$", RegexOptions.IgnoreCase);
             Match items = Regex.Match(api.Split('?')[0], @"^/Web/Lists\(guid'(?<guid>[^']+)'\)/Items$", RegexOptions.IgnoreCase);
             Match item = Regex.Match(api, @"^/Web/Lists\(guid'(?<guid>[^']+)'\)/Items\((?<id>\d+)\)$", RegexOptions.IgnoreCase);
+            Match upload = Regex.Match(api, @"^/web/GetFolderByServerRelativeUrl\('(?<folder>(?:[^']|'')*)'\)/Files/add\(url='(?<name>(?:[^']|'')*)',overwrite=(?<overwrite>true|false)\)$", RegexOptions.IgnoreCase);
             Match attachment = Regex.Match(api, @"^/web/lists/GetByTitle\('(?<list>(?:[^']|'')*)'\)/items\((?<id>\d+)\)/AttachmentFiles(?:/add\(FileName='(?<add>(?:[^']|'')*)'\)|\('(?<name>(?:[^']|'')*)'\))$", RegexOptions.IgnoreCase);
             lock (sync)
             {
@@ -243,6 +244,19 @@ namespace Stubs.SharePoint
                 else if (file.Success)
                 {
                     AnswerFile(context.Response, request.HttpMethod, Normalize(file.Groups["path"].Value.Replace("''", "'")), file.Groups["action"].Value);
+                }
+                else if (upload.Success && request.HttpMethod == "POST")
+                {
+                    string target = Normalize(upload.Groups["folder"].Value.Replace("''", "'").TrimEnd('/') + "/" + upload.Groups["name"].Value.Replace("''", "'"));
+                    if (files.ContainsKey(target) && upload.Groups["overwrite"].Value.Equals("false", StringComparison.OrdinalIgnoreCase))
+                    {
+                        Write(context.Response, 400, "{\"error\":{\"message\":{\"value\":\"A file with the name " + target + " already exists.\"}}}");
+                    }
+                    else
+                    {
+                        files[target] = new StoredFile { Content = Encoding.UTF8.GetBytes(body) };
+                        Write(context.Response, 200, "{\"d\":{\"UniqueId\":\"" + Guid.NewGuid() + "\",\"Name\":" + new JavaScriptSerializer().Serialize(upload.Groups["name"].Value.Replace("''", "'")) + ",\"ServerRelativeUrl\":" + new JavaScriptSerializer().Serialize(target) + "}}");
+                    }
                 }
                 else if (api.Equals("/web/folders", StringComparison.OrdinalIgnoreCase) && request.HttpMethod == "POST")
                 {

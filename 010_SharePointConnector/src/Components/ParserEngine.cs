@@ -1,17 +1,23 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// ParserEngine: compile-level declaration; members are added from its callers.
+	/// The document under XmlReaderWrapper: kA parses a text, kh moves to a path ("/a/b/", prefixes
+	/// ignored, "[n]" the n-th child element), py gives the text there. ke, kq and ky keep options.
 	/// </summary>
 	internal class ParserEngine
 	{
+		private System.Xml.XmlDocument document;
+		private System.Xml.XmlNode cursor;
+		private readonly System.Collections.Generic.Dictionary<string, bool> options = new System.Collections.Generic.Dictionary<string, bool>();
+
 		public ParserEngine(SharePointConnector.XmlReaderWrapper arg0, object arg1)
 		{
 		}
 
 		public void Dispose()
 		{
-			throw new System.NotImplementedException("ParserEngine.Dispose");
+			document = null;
+			cursor = null;
 		}
 
 		public System.Collections.ArrayList ja()
@@ -41,7 +47,9 @@ namespace SharePointConnector
 
 		public void kA(string arg0)
 		{
-			throw new System.NotImplementedException("ParserEngine.kA");
+			document = new System.Xml.XmlDocument();
+			document.LoadXml(arg0);
+			cursor = document.DocumentElement;
 		}
 
 		public void kD(bool arg0)
@@ -51,7 +59,7 @@ namespace SharePointConnector
 
 		public void ke(bool arg0)
 		{
-			throw new System.NotImplementedException("ParserEngine.ke");
+			options["ke"] = arg0;
 		}
 
 		public bool kf(string arg0)
@@ -61,7 +69,37 @@ namespace SharePointConnector
 
 		public void kh(string arg0)
 		{
-			throw new System.NotImplementedException("ParserEngine.kh");
+			if (document == null)
+			{
+				return;
+			}
+			System.Xml.XmlNode node = document;
+			foreach (string step in arg0.Split('/'))
+			{
+				if (step.Length == 0)
+				{
+					continue;
+				}
+				int wanted = 0;
+				bool byIndex = step.StartsWith("[") && int.TryParse(step.Trim('[', ']'), out wanted);
+				string name = step.Substring(step.IndexOf(':') + 1);
+				System.Xml.XmlNode next = null;
+				int count = 0;
+				foreach (System.Xml.XmlNode child in node.ChildNodes)
+				{
+					if (child is System.Xml.XmlElement && (byIndex ? ++count == wanted : child.LocalName == name))
+					{
+						next = child;
+						break;
+					}
+				}
+				if (next == null)
+				{
+					throw new CryptoException(201, "XPath not found: " + arg0 + ".");
+				}
+				node = next;
+			}
+			cursor = node;
 		}
 
 		public string kl(string arg0)
@@ -76,12 +114,12 @@ namespace SharePointConnector
 
 		public void kq(bool arg0)
 		{
-			throw new System.NotImplementedException("ParserEngine.kq");
+			options["kq"] = arg0;
 		}
 
 		public void ky(bool arg0)
 		{
-			throw new System.NotImplementedException("ParserEngine.ky");
+			options["ky"] = arg0;
 		}
 
 		public string pa()
@@ -116,7 +154,7 @@ namespace SharePointConnector
 
 		public string py()
 		{
-			throw new System.NotImplementedException("ParserEngine.py");
+			return cursor == null ? "" : cursor.InnerText;
 		}
 
 		public void U(char[] arg0, int arg1, int arg2)

@@ -1,17 +1,19 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// SessionCore: compile-level declaration; members are added from its callers.
+	/// The UserGroup service client under SessionProxy, on the SOAP client ISessionOps (site,
+	/// sign-in, settings): r() holds the role records (ListResponseData: WebId the role's name,
+	/// ListId its description, TotalCount its permission mask, FileName a new name), e() updates
+	/// each role (UserGroup UpdateRoleDefInfo). V(int) keeps a setting.
 	/// </summary>
 	internal class SessionCore : ISessionOps
 	{
-		public SessionCore(SharePointConnector.SessionProxy arg0, object arg1)
-		{
-		}
+		private readonly System.Collections.ArrayList roles = new System.Collections.ArrayList();
+		private int mode;
 
-		public void a(string arg0)
+		public SessionCore(SharePointConnector.SessionProxy arg0, object arg1) : base(arg0, arg1)
 		{
-			throw new System.NotImplementedException("SessionCore.a");
+			service = "UserGroup";
 		}
 
 		public void a(string arg0, string arg1)
@@ -24,34 +26,25 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("SessionCore.b");
 		}
 
-		public void b(string arg0)
-		{
-			throw new System.NotImplementedException("SessionCore.b");
-		}
-
 		public void c()
 		{
 			throw new System.NotImplementedException("SessionCore.c");
 		}
 
-		public void D(string arg0)
-		{
-			throw new System.NotImplementedException("SessionCore.D");
-		}
-
-		public void Dispose()
-		{
-			throw new System.NotImplementedException("SessionCore.Dispose");
-		}
-
 		public void e()
 		{
-			throw new System.NotImplementedException("SessionCore.e");
-		}
-
-		public void EQ(SharePointConnector.CertificateData arg0)
-		{
-			throw new System.NotImplementedException("SessionCore.EQ");
+			foreach (ListResponseData role in roles)
+			{
+				lOh response = new lOh();
+				base.P();
+				r("UpdateRoleDefInfo", "directory/", response);
+				P("oldRoleName", role.GetWebId());
+				P("roleName", string.IsNullOrEmpty(role.GetFileName()) ? role.GetWebId() : role.GetFileName());
+				P("description", role.GetListId());
+				P("permissionMask", role.GetTotalCount().ToString(System.Globalization.CultureInfo.InvariantCulture));
+				h(E.M());
+				((ICryptoEngine)this).O();
+			}
 		}
 
 		public void F()
@@ -62,21 +55,6 @@ namespace SharePointConnector
 		public System.Collections.ArrayList g()
 		{
 			throw new System.NotImplementedException("SessionCore.g");
-		}
-
-		public void g(int arg0)
-		{
-			throw new System.NotImplementedException("SessionCore.g");
-		}
-
-		public void GZ(int arg0)
-		{
-			throw new System.NotImplementedException("SessionCore.GZ");
-		}
-
-		public ProxyOptions iy()
-		{
-			throw new System.NotImplementedException("SessionCore.iy");
 		}
 
 		public void k()
@@ -111,12 +89,7 @@ namespace SharePointConnector
 
 		public System.Collections.ArrayList r()
 		{
-			throw new System.NotImplementedException("SessionCore.r");
-		}
-
-		public FirewallOptions tV()
-		{
-			throw new System.NotImplementedException("SessionCore.tV");
+			return roles;
 		}
 
 		public void U()
@@ -141,22 +114,12 @@ namespace SharePointConnector
 
 		public void V(int arg0)
 		{
-			throw new System.NotImplementedException("SessionCore.V");
-		}
-
-		public void VG(SharePointConnector.NativeProxySettings arg0)
-		{
-			throw new System.NotImplementedException("SessionCore.VG");
+			mode = arg0;
 		}
 
 		public void w(string arg0)
 		{
 			throw new System.NotImplementedException("SessionCore.w");
-		}
-
-		public void wB(SharePointConnector.NativeAuthRequest arg0)
-		{
-			throw new System.NotImplementedException("SessionCore.wB");
 		}
 
 		public void X(string arg0)

@@ -1,62 +1,20 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// StreamCore: compile-level declaration; members are added from its callers.
+	/// The Lists service client under StreamProxy, on the SOAP client ISessionOps (site, sign-in,
+	/// settings): X(list, property, value) sets a property of a list (Lists UpdateList with
+	/// listProperties).
 	/// </summary>
-	internal class StreamCore
+	internal class StreamCore : ISessionOps
 	{
-		public StreamCore(SharePointConnector.StreamProxy arg0, object arg1)
+		public StreamCore(SharePointConnector.StreamProxy arg0, object arg1) : base(arg0, arg1)
 		{
-		}
-
-		public void a(string arg0)
-		{
-			throw new System.NotImplementedException("StreamCore.a");
-		}
-
-		public void b(string arg0)
-		{
-			throw new System.NotImplementedException("StreamCore.b");
-		}
-
-		public void D(string arg0)
-		{
-			throw new System.NotImplementedException("StreamCore.D");
-		}
-
-		public void Dispose()
-		{
-			throw new System.NotImplementedException("StreamCore.Dispose");
-		}
-
-		public int e()
-		{
-			throw new System.NotImplementedException("StreamCore.e");
-		}
-
-		public void EQ(SharePointConnector.CertificateData arg0)
-		{
-			throw new System.NotImplementedException("StreamCore.EQ");
+			service = "Lists";
 		}
 
 		public System.Collections.ArrayList g()
 		{
 			throw new System.NotImplementedException("StreamCore.g");
-		}
-
-		public void g(int arg0)
-		{
-			throw new System.NotImplementedException("StreamCore.g");
-		}
-
-		public void GZ(int arg0)
-		{
-			throw new System.NotImplementedException("StreamCore.GZ");
-		}
-
-		public ProxyOptions iy()
-		{
-			throw new System.NotImplementedException("StreamCore.iy");
 		}
 
 		public void J(string arg0)
@@ -74,7 +32,7 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("StreamCore.O");
 		}
 
-		public void P()
+		public new void P()
 		{
 			throw new System.NotImplementedException("StreamCore.P");
 		}
@@ -84,39 +42,21 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("StreamCore.s");
 		}
 
-		public void s(string arg0)
-		{
-			throw new System.NotImplementedException("StreamCore.s");
-		}
-
-		public FirewallOptions tV()
-		{
-			throw new System.NotImplementedException("StreamCore.tV");
-		}
-
-		public void U()
+		public new void U()
 		{
 			throw new System.NotImplementedException("StreamCore.U");
 		}
 
-		public void VG(SharePointConnector.NativeProxySettings arg0)
-		{
-			throw new System.NotImplementedException("StreamCore.VG");
-		}
-
-		public void wB(SharePointConnector.NativeAuthRequest arg0)
-		{
-			throw new System.NotImplementedException("StreamCore.wB");
-		}
-
-		public string WU(string arg0)
-		{
-			throw new System.NotImplementedException("StreamCore.WU");
-		}
-
 		public void X(string arg0, string arg1, string arg2)
 		{
-			throw new System.NotImplementedException("StreamCore.X");
+			lOh response = new lOh();
+			base.P();
+			b("UpdateList", response);
+			P("listName", arg0);
+			F("listProperties", "<List " + arg1 + "=\"" + System.Security.SecurityElement.Escape(arg2 ?? "") + "\" />");
+			P("listVersion", "");
+			h(E.M());
+			((ICryptoEngine)this).O();
 		}
 	}
 }

@@ -51,11 +51,11 @@ namespace RSSBus
         }
 
         /// <summary>
-        /// Pushes a row holding a result message and its description.
+        /// Pushes a row holding the entry's title and its description.
         /// </summary>
-        public void PushItem(string result, string description)
+        public void PushItem(string title, string description)
         {
-            SetOutput("result", result);
+            SetOutput("title", title);
             if (description != null)
             {
                 SetOutput("description", description);

@@ -7,6 +7,9 @@ namespace SharePointConnector
 	{
 		public DocumentLocation(string arg0, string arg1, string arg2)
 		{
+			SiteUrl = arg0;
+			Library = arg1;
+			Path = arg2;
 		}
 
 		public string Library;

@@ -1,23 +1,24 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// The row sets of a SharePoint list response (ListsService.GetResponseRows), by index.
+	/// The row sets of a SharePoint list response (ListsService.GetResponseRows), by index: c the
+	/// last one, g one by index, n the count.
 	/// </summary>
 	internal class lNb : ItemList
 	{
 		public object c()
 		{
-			throw new System.NotImplementedException("lNb.c");
+			return this[Count - 1];
 		}
 
 		public object g(int arg0)
 		{
-			throw new System.NotImplementedException("lNb.g");
+			return this[arg0];
 		}
 
 		public int n()
 		{
-			throw new System.NotImplementedException("lNb.n");
+			return Count;
 		}
 	}
 }

@@ -1,23 +1,25 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// ljh: compile-level declaration; members are added from its callers.
+	/// A file name of the SharePoint SOAP client: V sets it, b gives it, q its length.
 	/// </summary>
 	internal class ljh
 	{
+		private string value = "";
+
 		public string b()
 		{
-			throw new System.NotImplementedException("ljh.b");
+			return value;
 		}
 
 		public int q()
 		{
-			throw new System.NotImplementedException("ljh.q");
+			return value.Length;
 		}
 
 		public void V(string arg0)
 		{
-			throw new System.NotImplementedException("ljh.V");
+			value = arg0 ?? "";
 		}
 	}
 }

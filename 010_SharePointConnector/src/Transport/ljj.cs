@@ -1,28 +1,40 @@
+using System.Collections.Generic;
+
 namespace SharePointConnector
 {
 	/// <summary>
-	/// ljj: compile-level declaration; members are added from its callers.
+	/// A list of strings by position (the names, values and labels of an ItemRowSet): h the count,
+	/// l sets the count, NC sets a value, w reads one.
 	/// </summary>
 	internal class ljj
 	{
+		private readonly List<string> values = new List<string>();
+
 		public int h()
 		{
-			throw new System.NotImplementedException("ljj.h");
+			return values.Count;
 		}
 
 		public void l(int arg0)
 		{
-			throw new System.NotImplementedException("ljj.l");
+			while (values.Count < arg0)
+			{
+				values.Add(null);
+			}
+			if (values.Count > arg0)
+			{
+				values.RemoveRange(arg0, values.Count - arg0);
+			}
 		}
 
 		public void NC(int arg0, string arg1)
 		{
-			throw new System.NotImplementedException("ljj.NC");
+			values[arg0] = arg1;
 		}
 
 		public string w(int arg0)
 		{
-			throw new System.NotImplementedException("ljj.w");
+			return values[arg0];
 		}
 	}
 }

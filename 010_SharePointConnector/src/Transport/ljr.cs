@@ -1,28 +1,47 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// ljr: compile-level declaration; members are added from its callers.
+	/// One setting of a SOAP client (ICryptoEngine.w): "Name" reads it, "Name=Value" sets it. g(name)
+	/// tells whether it names that setting, g() whether it is a read, t the value, s the value as a
+	/// boolean.
 	/// </summary>
 	internal class ljr
 	{
+		internal readonly string name;
+		internal readonly string value;
+
+		internal ljr(string setting)
+		{
+			int equals = setting.IndexOf('=');
+			name = (equals < 0 ? setting : setting.Substring(0, equals)).Trim();
+			if (equals >= 0)
+			{
+				value = setting.Substring(equals + 1).Trim();
+				if (value.Length >= 2 && value[0] == '"' && value[value.Length - 1] == '"')
+				{
+					value = value.Substring(1, value.Length - 2);
+				}
+			}
+		}
+
 		public bool g()
 		{
-			throw new System.NotImplementedException("ljr.g");
+			return value == null;
 		}
 
 		public bool g(string arg0)
 		{
-			throw new System.NotImplementedException("ljr.g");
+			return string.Equals(name, arg0, System.StringComparison.OrdinalIgnoreCase);
 		}
 
 		public bool s()
 		{
-			throw new System.NotImplementedException("ljr.s");
+			return value != null && (value.Equals("true", System.StringComparison.OrdinalIgnoreCase) || value == "1");
 		}
 
 		public string t()
 		{
-			throw new System.NotImplementedException("ljr.t");
+			return value;
 		}
 	}
 }

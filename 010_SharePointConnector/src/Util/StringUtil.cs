@@ -224,9 +224,10 @@ namespace SharePointConnector
             throw new System.NotImplementedException("StringUtil.Bi");
         }
 
+        /// <summary>The text with the characters XML reserves escaped.</summary>
         public static string Bo(string arg0)
         {
-            throw new System.NotImplementedException("StringUtil.Bo");
+            return System.Security.SecurityElement.Escape(arg0);
         }
 
         public static void Bs(string arg0)
@@ -244,9 +245,26 @@ namespace SharePointConnector
             throw new System.NotImplementedException("StringUtil.Bv");
         }
 
+        /// <summary>The text with XML's character references (&amp;lt; &amp;#38; ...) read back; a lone "&amp;" stays.</summary>
         public static string BY(object arg0)
         {
-            throw new System.NotImplementedException("StringUtil.BY");
+            if (arg0 == null)
+            {
+                return null;
+            }
+            return System.Text.RegularExpressions.Regex.Replace(arg0.ToString(), "&(lt|gt|amp|quot|apos|#[0-9]+|#x[0-9a-fA-F]+);", m =>
+            {
+                switch (m.Groups[1].Value)
+                {
+                    case "lt": return "<";
+                    case "gt": return ">";
+                    case "amp": return "&";
+                    case "quot": return "\"";
+                    case "apos": return "'";
+                }
+                string code = m.Groups[1].Value.Substring(1);
+                return char.ConvertFromUtf32(code.StartsWith("x") ? Convert.ToInt32(code.Substring(1), 16) : int.Parse(code, System.Globalization.CultureInfo.InvariantCulture));
+            });
         }
 
         public static object Bz(string arg0)

@@ -1,19 +1,24 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// dEx: compile-level declaration; members are added from its callers.
+	/// The cursor of a SOAP client's response: f tells whether the last call succeeded, F() counts
+	/// the attributes of the element under the cursor, M() is the text the object holds (the
+	/// service URL, for a session's E).
 	/// </summary>
 	internal class dEx
 	{
-		public int F()
+		internal string text = "";
+
+		public virtual int F()
 		{
-			throw new System.NotImplementedException("dEx.F");
+			return 0;
 		}
 
 		public bool f;
-		public string M()
+
+		public virtual string M()
 		{
-			throw new System.NotImplementedException("dEx.M");
+			return text;
 		}
 	}
 }

@@ -50,9 +50,7 @@ namespace SharePointConnector
         public int VN(char value) { return text.ToString().LastIndexOf(value); }
 
         public override string ToString() { return M(); }
-        public void M(int arg0)
-        {
-            throw new System.NotImplementedException("lOh.M");
-        }
+        /// <summary>Appends the number.</summary>
+        public void M(int arg0) { text.Append(arg0.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
     }
 }

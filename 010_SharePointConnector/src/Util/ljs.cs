@@ -1,18 +1,20 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// ljs: compile-level declaration; members are added from its callers.
+	/// The bytes of a file the SharePoint SOAP client sends: y the data, e its length.
 	/// </summary>
 	internal class ljs
 	{
+		internal byte[] data = new byte[0];
+
 		public object e()
 		{
-			throw new System.NotImplementedException("ljs.e");
+			return data.Length;
 		}
 
 		public object y()
 		{
-			throw new System.NotImplementedException("ljs.y");
+			return data;
 		}
 	}
 }

@@ -302,5 +302,31 @@ namespace BackEnd.Tests.SharePointDataProvider
             Assert.Equal("a;b", copy["Password"]);
             Assert.Equal("me", copy["User"]);
         }
+
+        [Fact]
+        public void UploadDocumentOverRest()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddLibrary("Docs");
+                string file = System.IO.Path.GetTempFileName();
+                System.IO.File.WriteAllText(file, "report");
+                try
+                {
+                    ConnectionInfo connection = RestConnection(site);
+                    ScriptItem row = Run(connection, "UPLOADDOCUMENT.RSB", "RelativeUrl", "/sites/test/Docs", "InputFilePath", file, "FileName", "report.txt");
+                    Assert.Equal("Success", row.GetAttr("Status"));
+                    Assert.False(string.IsNullOrEmpty(row.GetAttr("Id")));
+                    Assert.True(site.HasFile("/sites/test/Docs/report.txt"));
+
+                    // The file is there and Overwrite is not set: the server refuses.
+                    Assert.Equal("Failure", Run(connection, "UPLOADDOCUMENT.RSB", "RelativeUrl", "/sites/test/Docs", "InputFilePath", file, "FileName", "report.txt").GetAttr("Status"));
+                }
+                finally
+                {
+                    System.IO.File.Delete(file);
+                }
+            }
+        }
     }
 }

@@ -325,5 +325,76 @@ namespace BackEnd.Tests.SharePointDataProvider
                 Assert.True(columns[0].GetIsKey());
             }
         }
+
+        [Fact]
+        public void UploadDocumentAndAddAttachmentSendTheFile()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddLibrary("Docs");
+                site.AddList("Tasks", "Tasks", 0);
+                int id = site.AddItem("Tasks", new Dictionary<string, string> { { "Title", "one" } });
+                string file = System.IO.Path.GetTempFileName();
+                System.IO.File.WriteAllText(file, "report");
+                try
+                {
+                    ConnectionInfo connection = SoapConnection(site);
+                    Assert.Equal("true", Run(connection, "UPLOADDOCUMENT.RSB", "Library", "Docs", "File", file, "Name", "report.txt").GetAttr("Result"));
+                    Assert.True(site.HasFile("/sites/test/Docs/report.txt"));
+
+                    ScriptItem row = Run(connection, "ADDATTACHMENT.RSB", "File", file, "List", "Tasks", "ItemId", id.ToString());
+                    Assert.True(site.HasAttachment("Tasks", id.ToString(), System.IO.Path.GetFileName(file)));
+                    Assert.Equal(site.Url + "/Lists/Tasks/Attachments/" + id + "/" + System.IO.Path.GetFileName(file), row.GetAttr("URL"));
+                }
+                finally
+                {
+                    System.IO.File.Delete(file);
+                }
+            }
+        }
+
+        [Fact]
+        public void ListItemsOperationReadsTheListOverSoap()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddList("Tasks", "Tasks", 0);
+                site.AddItem("Tasks", new Dictionary<string, string> { { "Title", "one" } });
+                site.AddItem("Tasks", new Dictionary<string, string> { { "Title", "two" } });
+                ConnectionParameters input = new ConnectionParameters();
+                input.HU("operationname", "spsListItems");
+                input.HU("list", "Tasks");
+                input.HU("internalname#", "Title");
+                ScriptItem[] rows = SoapConnection(site).RunOperation(new SharePointOperationDispatcher(), input, null, null);
+                Assert.Equal(new[] { "one", "two" }, System.Array.ConvertAll(rows, r => r.GetAttr("Title")));
+            }
+        }
+
+        [Fact]
+        public void UpdateListSetsTheListsProperties()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddList("Tasks", "Tasks", 0);
+                ScriptItem row = Run(SoapConnection(site), "UPDATELIST.RSB", "List", "Tasks", "Description", "team tasks", "EnableVersioning", "True");
+                Assert.Equal("success", row.GetAttr("Result"));
+                Assert.Equal("team tasks", site.ListProperty("Tasks", "Description"));
+                Assert.Equal("True", site.ListProperty("Tasks", "EnableVersioning"));
+                Assert.Contains(site.SoapBodies, b => b.Contains("<listProperties><List Description=\"team tasks\" /></listProperties>"));
+            }
+        }
+
+        [Fact]
+        public void UpdateRoleChangesItsDescriptionAndPermissions()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                BaseDataAccess access = new BaseDataAccess(SoapConnection(site), null);
+                Query(access, "INSERT INTO Roles (Name, Description, Permissions) VALUES ('Readers', 'read', '138612833')");
+                Query(access, "UPDATE Roles SET Description = 'read only', Permissions = '1' WHERE Name = 'Readers'");
+                Assert.Equal("read only|1", site.RoleInfo("Readers"));
+                Assert.Contains(site.SoapBodies, b => b.Contains("<UpdateRoleDefInfo xmlns=\"http://schemas.microsoft.com/sharepoint/soap/directory/\"><oldRoleName>Readers</oldRoleName>"));
+            }
+        }
     }
 }
