@@ -31,6 +31,19 @@ namespace EvdeFen.Cache
         private IDataAccess target;
 
         /// <summary>
+        /// The backup mode of the writes (QueryContext.U): 0 none; else a table the statement
+        /// drops or empties is backed up first and put back when the write fails.
+        /// </summary>
+        public int BackupMode;
+
+        /// <summary>
+        /// Whether the source takes its statements with the parameters' values bound into them
+        /// (a connector's own data access, which evaluates the statement itself) rather than as
+        /// parameters beside the statement.
+        /// </summary>
+        public bool BindSourceParameters;
+
+        /// <summary>
         /// createTarget makes a new, unconnected data access of the cache database; a statement
         /// outside a transaction connects one for itself and disconnects it when done.
         /// </summary>
@@ -149,6 +162,7 @@ namespace EvdeFen.Cache
             if (writer == null)
                 throw new DataAccessException("CacheStatement", "The cache database cannot take cached rows.");
             QueryContext context = new QueryContext();
+            context.U = BackupMode;
             if (cache.IsDropExisting())
                 context.y |= 1;
             if (cache.IsTruncate())
@@ -162,7 +176,10 @@ namespace EvdeFen.Cache
                 if (!cache.IsDropExisting() && !cache.IsTruncate() && timeCheckColumns != null)
                     select = ResumeAfterCached(select, table, timeCheckColumns(select.GetTable()), sourceParameters);
             }
-            IDataStatement statement = source.CreateStatement(new SQLQuery(new SqlParser(select), 1));
+            SqlParser sourceQuery = new SqlParser(select);
+            if (BindSourceParameters)
+                sourceQuery.BindParameters(sourceParameters);
+            IDataStatement statement = source.CreateStatement(new SQLQuery(sourceQuery, 1));
             IResultSet rows = source.ExecuteQuery(statement, sourceParameters, 0);
             try
             {

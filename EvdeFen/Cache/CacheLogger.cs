@@ -7,12 +7,13 @@ namespace EvdeFen.Cache
 {
     /// <summary>
     /// Writes a source result set into a table of a cache database. It makes the table from the
-    /// source columns when it is missing (or dropped by the drop-existing option), and then
-    /// writes the rows by the write mode: 3 inserts them into the table; 4 loads them into a
-    /// temporary table made like the cache table and, when the table is to be emptied first,
-    /// puts that table in its place, else merges it in; 1 (the incremental write) merges them
-    /// through a temporary table into the rows already there, matched by the key columns. A
-    /// table without key columns takes its rows by insert.
+    /// source columns when it is missing (or dropped by the drop-existing option), empties it
+    /// when asked, and then writes the rows by the write mode: 3 inserts them into the table;
+    /// 4 and 1 (the incremental write) load them into a temporary table made like the cache
+    /// table and merge that into the rows already there, matched by the key columns. A table
+    /// without key columns takes its rows by insert. With a backup mode (QueryContext.U), a table
+    /// to be dropped is kept renamed and a table to be emptied has its rows copied first, into
+    /// the table's backup; a failed write puts the table back as it was; a done one drops it.
     /// </summary>
     public class CacheLogger : IQueryCache
     {
@@ -59,9 +60,17 @@ namespace EvdeFen.Cache
             CacheResult result = new CacheResult();
             ColumnInfo[] source = resultSet.GetMetadata();
             ColumnInfo[] target = ReadColumns(table);
+            int backup = 0;
             if (target.Length > 0 && context.k(1))
             {
-                if (provider.HasCapability(4))
+                if (context.U != 0)
+                {
+                    Log(4, "Backup the table '{0}'", table.GetFullName());
+                    RenameBackup(table);
+                    backup = 1;
+                    target = new ColumnInfo[0];
+                }
+                else if (provider.HasCapability(4))
                 {
                     Log(4, "Drop the table '{0}'.", table.GetFullName());
                     provider.DropTable(table, true);
@@ -72,61 +81,120 @@ namespace EvdeFen.Cache
                     Log(2, "Skipped table dropping operation.");
                 }
             }
-            if (target.Length == 0)
-            {
-                if (!provider.HasCapability(1))
-                    throw new DataAccessException("CacheLogger", "The cache database does not allow creating the table '" + table.GetName() + "'.");
-                CreateTable(table, source);
-                result.TableCreated = true;
-                target = ReadColumns(table);
-                if (target.Length == 0)
-                    throw new DataAccessException("CacheLogger", "Unable to retrieve the column information of '" + table.GetName() + "' table from the cache database.");
-            }
-            int[] map = MapColumns(source, target, context.I);
-            int mode = q();
-            bool empty = context.O(1) && !result.TableCreated;
-            if (mode == 3 || !HasKey(target))
-            {
-                if (empty)
-                    DeleteRows(table);
-                result.RowsAffected = InsertRows(resultSet, table, target, map);
-                return result;
-            }
-            if (empty && mode != 4)
-                DeleteRows(table);
-            SqlTable temp = new SqlTable(table.GetCatalog(), table.GetSchema(), "evdefen_c_temp_" + table.GetName());
-            temp = provider.CreateTempTableFrom(table, temp, true, context);
-            bool swapped = false;
             try
             {
-                result.RowsAffected = InsertRows(resultSet, temp, target, map);
-                if (mode == 4 && empty)
+                if (target.Length == 0)
                 {
-                    Log(4, "Replace the table '{0}'.", table.GetFullName());
-                    provider.DropTable(table, false);
-                    Execute("ALTER TABLE " + BuildName(temp) + " RENAME TO " + Quote(table.GetName()), null);
-                    swapped = true;
+                    if (!provider.HasCapability(1))
+                        throw new DataAccessException("CacheLogger", "The cache database does not allow creating the table '" + table.GetName() + "'.");
+                    CreateTable(table, source);
+                    result.TableCreated = true;
+                    target = ReadColumns(table);
+                    if (target.Length == 0)
+                        throw new DataAccessException("CacheLogger", "Unable to retrieve the column information of '" + table.GetName() + "' table from the cache database.");
                 }
-                else
+                int[] map = MapColumns(source, target, context.I);
+                bool empty = context.O(1) && !result.TableCreated;
+                if (empty && context.U != 0)
                 {
-                    provider.MergeTables(temp, table);
+                    Log(4, "Backup the table '{0}'", table.GetFullName());
+                    CopyBackup(table);
+                    backup = 2;
                 }
+                if (empty)
+                    DeleteRows(table);
+                result.RowsAffected = WriteRows(resultSet, table, target, map, context);
+            }
+            catch (Exception)
+            {
+                if (backup != 0)
+                    RestoreBackup(table, backup, result.TableCreated);
+                throw;
+            }
+            if (backup != 0)
+                DropBackup(table);
+            return result;
+        }
+
+        /// <summary>
+        /// Inserts the rows (write mode 3, or a table without key columns); else loads them into
+        /// a temporary table made like the cache table and merges that into it by the key.
+        /// </summary>
+        private int WriteRows(IResultSet resultSet, SqlTable table, ColumnInfo[] target, int[] map, QueryContext context)
+        {
+            if (q() == 3 || !HasKey(target))
+                return InsertRows(resultSet, table, target, map);
+            SqlTable temp = new SqlTable(table.GetCatalog(), table.GetSchema(), "evdefen_c_temp_" + table.GetName());
+            temp = provider.CreateTempTableFrom(table, temp, true, context);
+            try
+            {
+                int rows = InsertRows(resultSet, temp, target, map);
+                provider.MergeTables(temp, table);
+                return rows;
             }
             finally
             {
-                if (!swapped)
+                try
                 {
-                    try
-                    {
-                        provider.DropTable(temp, true);
-                    }
-                    catch (Exception e)
-                    {
-                        Log(2, "Unable to drop the table '{0}': {1}", temp.GetFullName(), e.Message);
-                    }
+                    provider.DropTable(temp, true);
+                }
+                catch (Exception e)
+                {
+                    Log(2, "Unable to drop the table '{0}': {1}", temp.GetFullName(), e.Message);
                 }
             }
-            return result;
+        }
+
+        /// <summary>The backup of a table: the table's name with _evdefen_backup_table_ after it.</summary>
+        private static SqlTable BackupTable(SqlTable table)
+        {
+            return new SqlTable(table.GetCatalog(), table.GetSchema(), table.GetName() + "_evdefen_backup_table_");
+        }
+
+        /// <summary>The table dropped again is kept as its backup (renamed), a backup left before dropped first.</summary>
+        private void RenameBackup(SqlTable table)
+        {
+            provider.DropTable(BackupTable(table), true);
+            Execute("ALTER TABLE " + BuildName(table) + " RENAME TO " + Quote(BackupTable(table).GetName()), null);
+        }
+
+        /// <summary>The rows of the table emptied are kept in its backup (a copy), a backup left before dropped first.</summary>
+        private void CopyBackup(SqlTable table)
+        {
+            provider.DropTable(BackupTable(table), true);
+            Execute("CREATE TABLE " + BuildName(BackupTable(table)) + " AS SELECT * FROM " + BuildName(table), null);
+        }
+
+        /// <summary>
+        /// After a failed write, the table as it was: the renamed table takes its name back (the
+        /// table made in its place dropped), or the copied rows go back into the emptied table.
+        /// </summary>
+        private void RestoreBackup(SqlTable table, int backup, bool created)
+        {
+            Log(2, "Restore the table '{0}' from its backup.", table.GetFullName());
+            if (backup == 1)
+            {
+                if (created)
+                    provider.DropTable(table, true);
+                Execute("ALTER TABLE " + BuildName(BackupTable(table)) + " RENAME TO " + Quote(table.GetName()), null);
+                return;
+            }
+            Execute("DELETE FROM " + BuildName(table), null);
+            Execute("INSERT INTO " + BuildName(table) + " SELECT * FROM " + BuildName(BackupTable(table)), null);
+            DropBackup(table);
+        }
+
+        /// <summary>Drops the backup once the write is done; a failure is only logged.</summary>
+        private void DropBackup(SqlTable table)
+        {
+            try
+            {
+                provider.DropTable(BackupTable(table), true);
+            }
+            catch (Exception e)
+            {
+                Log(2, "Unable to drop the backup table of '{0}'. Error: {1}", table.GetFullName(), e.Message);
+            }
         }
 
         private ColumnInfo[] ReadColumns(SqlTable table)
@@ -144,7 +212,8 @@ namespace EvdeFen.Cache
         /// <summary>
         /// Makes the table with the source's columns, each typed by the cache database's own
         /// data types (its sys_datatypes table): the first type of the column's type code, else
-        /// the next wider number type, else its first text type. Key columns of the source become
+        /// the next wider number type, else its first text type; of several types of a code, the
+        /// first whose largest size holds the column's size. Key columns of the source become
         /// the table's key.
         /// </summary>
         protected virtual void CreateTable(SqlTable table, ColumnInfo[] columns)
@@ -197,7 +266,8 @@ namespace EvdeFen.Cache
         /// </summary>
         private static string TypeName(List<object[]> types, ColumnInfo column)
         {
-            object[] type = FindType(types, column.GetDataType()) ?? FindWiderType(types, column.GetDataType()) ?? FindType(types, 16);
+            int wanted = column.GetColumnSize() > 0 ? column.GetColumnSize() : column.GetPrecision();
+            object[] type = FindType(types, column.GetDataType(), wanted) ?? FindWiderType(types, column.GetDataType()) ?? FindType(types, 16, wanted);
             if (type == null)
                 throw new DataAccessException("CacheLogger", "The cache database has no data type for the column '" + column.GetColumnName() + "'.");
             string format = Convert.ToString(type[3], CultureInfo.InvariantCulture);
@@ -243,6 +313,23 @@ namespace EvdeFen.Cache
                     return type;
             }
             return null;
+        }
+
+        /// <summary>
+        /// The first type of the code whose largest size holds the size (0: any); else the first
+        /// type of the code.
+        /// </summary>
+        private static object[] FindType(List<object[]> types, int code, int size)
+        {
+            foreach (object[] type in types)
+            {
+                if (type[1] == null || Convert.ToInt32(type[1], CultureInfo.InvariantCulture) != code)
+                    continue;
+                long largest = type[2] == null ? 0 : Convert.ToInt64(type[2], CultureInfo.InvariantCulture);
+                if (size <= 0 || largest <= 0 || size <= largest)
+                    return type;
+            }
+            return FindType(types, code);
         }
 
         /// <summary>
@@ -311,6 +398,10 @@ namespace EvdeFen.Cache
                         if (map[i] < 0)
                             continue;
                         object value = resultSet.GetValue(map[i], target[i].GetDataType());
+                        // A date or timestamp the source hands as the engine's date-time value goes
+                        // to the provider as a DateTime (a time keeps it: the data access reads it).
+                        if (value is DevOpsConnector.IntervalValue && target[i].GetDataType() != 17)
+                            value = ((DevOpsConnector.IntervalValue)value).GetValue();
                         QueryParameter parameter = value == null ? new QueryParameter("p" + i, null) : new QueryParameter("p" + i, value);
                         parameter.SetDataType(target[i].GetDataType());
                         parameters.Add(parameter);

@@ -10,7 +10,8 @@ namespace EvdeFen.Cache
     /// The ADO.NET provider behind a cache database, found by its name (an invariant name such
     /// as "Npgsql" or "System.Data.SqlClient", an assembly name, or a connection type's full
     /// name), with the SQL form that database takes: its quoting (Qr), dialect (dN), its merge
-    /// statement (v) and the server version that first takes it (Qw).
+    /// statement (v) and the server version that first takes it (Qw). PostgreSQL merges by
+    /// INSERT ... ON CONFLICT, MySQL and MariaDB by INSERT ... ON DUPLICATE KEY UPDATE.
     /// </summary>
     public class ProviderTypeInfo
     {
@@ -75,7 +76,7 @@ namespace EvdeFen.Cache
 
         public virtual RebuildOptions GetRebuildOptions()
         {
-            return (IsPostgreSql() ? RebuildOptions.PostgreSQL : RebuildOptions.SQL).Clone();
+            return (IsPostgreSql() ? RebuildOptions.PostgreSQL : IsMySql() ? RebuildOptions.MySQL : RebuildOptions.SQL).Clone();
         }
 
         /// <summary>The statement text the provider is sent for a parsed statement.</summary>
@@ -93,7 +94,7 @@ namespace EvdeFen.Cache
         /// </summary>
         public virtual string Qw()
         {
-            return IsPostgreSql() ? "9.5" : null;
+            return IsPostgreSql() ? "9.5" : IsMySql() ? "4.1" : null;
         }
 
         /// <summary>
@@ -102,7 +103,7 @@ namespace EvdeFen.Cache
         /// </summary>
         public virtual string v(string target, string source, DevOpsConnector.ItemList<string> columns, int[] keyIndexes)
         {
-            if (!IsPostgreSql())
+            if (!IsPostgreSql() && !IsMySql())
                 return null;
             RebuildOptions quoting = Qr();
             List<string> names = new List<string>();
@@ -120,11 +121,24 @@ namespace EvdeFen.Cache
             for (int i = 0; i < names.Count; i++)
             {
                 if (Array.IndexOf(keyIndexes, i) < 0)
-                    updates.Add(names[i] + " = EXCLUDED." + names[i]);
+                    updates.Add(names[i] + (IsMySql() ? " = VALUES(" + names[i] + ")" : " = EXCLUDED." + names[i]));
+            }
+            if (IsMySql())
+            {
+                // MySQL and MariaDB: the key that matches makes the row an update.
+                if (updates.Count == 0)
+                    updates.Add(names[keyIndexes[0]] + " = " + names[keyIndexes[0]]);
+                return text.Append(" ON DUPLICATE KEY UPDATE ").Append(string.Join(", ", updates)).ToString();
             }
             text.Append(" ON CONFLICT (").Append(string.Join(", ", keys)).Append(")");
             text.Append(updates.Count == 0 ? " DO NOTHING" : " DO UPDATE SET " + string.Join(", ", updates));
             return text.ToString();
+        }
+
+        private bool IsMySql()
+        {
+            string name = (GetProviderName() ?? "").ToLowerInvariant();
+            return name.Contains("mysql") || name.Contains("maria");
         }
 
         private bool IsPostgreSql()

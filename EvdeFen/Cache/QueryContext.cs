@@ -6,7 +6,9 @@ namespace EvdeFen.Cache
     /// table, 2 add columns, 32 alter column types. Write flags (O): 1 empty the table first.
     /// Q is the write mode asked for (0: the writer's own), j forces the incremental (merge)
     /// write, G allows bulk writes, I matches column names case-sensitively, U is the backup
-    /// mode (0: none).
+    /// mode (0: none). KeyColumnMode 1 makes a column a key only when KeyColumnNames names it;
+    /// KeyColumnGroup is the caller's own group of key columns, when it names them;
+    /// TempTableKeyMode 1 makes a table copy (backup) without keys.
     /// </summary>
     public class QueryContext
     {
@@ -18,6 +20,10 @@ namespace EvdeFen.Cache
         public int U;
         public int TransferActions = 2;
         public int WriteFlags;
+        public int KeyColumnMode;
+        public string[] KeyColumnNames;
+        public object KeyColumnGroup;
+        public int TempTableKeyMode;
 
         /// <summary>A copy, so a write can change its options without changing the caller's.</summary>
         public QueryContext h()

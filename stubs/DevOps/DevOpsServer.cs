@@ -9,6 +9,10 @@
 //   JSON or JSON-Patch body, PATCH update, DELETE); files registered with AddFile (build logs,
 //   build report, release logs, test and pull-request attachments) for download;
 //   saved work-item queries ({project}/_apis/wit/queries and wiql/{id}, run over the stored work items);
+//   work items created at {project}/_apis/wit/workitems/$Type and changed only by a JSON-Patch
+//   array (anything else is refused with 400);
+//   {org}/_apis/wit/workitems?ids= over the work items of every project; a backlog's work items
+//   ({project}/{team}/_apis/work/backlogs/{id}/workItems) listed under "workItems";
 //   {org}/{project}/_odata/v1.0: $metadata, entity sets with $filter (eq ne gt ge lt le, and),
 //   $select, $orderby, $top, $skip, $count and next-link paging, and multipart $batch (POST,
 //   PATCH, PUT, DELETE, change sets); an OAuth token endpoint ({tenant}/oauth2/token and
@@ -27,9 +31,9 @@ using System.Web.Script.Serialization;
 
 namespace Stubs.DevOps {
   public sealed class DevOpsServer : IDisposable {
-    /// <summary>An Analytics (OData) entity set: its key, typed properties and rows.</summary>
+    /// <summary>An Analytics (OData) entity set: its entity type, key, typed properties and rows.</summary>
     public class EntitySet {
-      public string Name, Key;
+      public string Name, Type, Key;
       public List<KeyValuePair<string, string>> Properties = new List<KeyValuePair<string, string>>();
       public List<Dictionary<string, object>> Rows = new List<Dictionary<string, object>>();
       public int NextKey = 1;
@@ -154,8 +158,9 @@ namespace Stubs.DevOps {
       }
     }
 
-    public EntitySet AddEntitySet(string name, string key, params string[] propertiesAndTypes) {
-      EntitySet set = new EntitySet { Name = name, Key = key };
+    /// <summary>An entity set (WorkItems) of an entity type (WorkItem), its key and its properties as name, Edm type pairs.</summary>
+    public EntitySet AddEntitySet(string name, string entityType, string key, params string[] propertiesAndTypes) {
+      EntitySet set = new EntitySet { Name = name, Type = entityType, Key = key };
       for (int i = 0; i + 1 < propertiesAndTypes.Length; i += 2) {
         set.Properties.Add(new KeyValuePair<string, string>(propertiesAndTypes[i], propertiesAndTypes[i + 1]));
       }
@@ -300,7 +305,10 @@ namespace Stubs.DevOps {
           switch (method) {
             case "GET": ReplyJson(resp, 200, item); return;
             case "PATCH":
-            case "PUT": Apply(item, Deserialize(body)); ReplyJson(resp, 200, item); return;
+            case "PUT":
+              // Work items change only through a JSON-Patch array, as the service takes them.
+              if (parent.EndsWith("/_apis/wit/workitems", StringComparison.OrdinalIgnoreCase) && !(Deserialize(body) is object[])) { PatchRequired(resp); return; }
+              Apply(item, Deserialize(body)); ReplyJson(resp, 200, item); return;
             case "DELETE": parentRows.Remove(item); Reply(resp, 204, null, null); return;
           }
           ReplyJson(resp, 405, new Dictionary<string, object> { { "message", method + " not allowed" } });
@@ -310,6 +318,10 @@ namespace Stubs.DevOps {
         switch (method) {
           case "GET": {
             List<Dictionary<string, object>> rows = Collection(path);
+            // {org}/_apis/wit/workitems reads the work items of every project.
+            if (string.Equals(path, "/" + Organization + "/_apis/wit/workitems", StringComparison.OrdinalIgnoreCase)) {
+              rows = collections.Where(c => c.Key.EndsWith("/_apis/wit/workitems", StringComparison.OrdinalIgnoreCase)).SelectMany(c => c.Value).ToList();
+            }
             IEnumerable<Dictionary<string, object>> selected = rows;
             string ids;
             if (query.TryGetValue("ids", out ids)) {
@@ -323,7 +335,9 @@ namespace Stubs.DevOps {
             if (top >= 0 && skip + page.Count < all.Count) {
               resp.AddHeader("x-ms-continuationtoken", (skip + page.Count).ToString(CultureInfo.InvariantCulture));
             }
-            ReplyJson(resp, 200, new Dictionary<string, object> { { "count", page.Count }, { "value", page } });
+            // A backlog's work items ({project}/{team}/_apis/work/backlogs/{id}/workItems) come as "workItems".
+            bool backlogItems = path.IndexOf("/_apis/work/backlogs/", StringComparison.OrdinalIgnoreCase) >= 0 && path.EndsWith("/workItems", StringComparison.OrdinalIgnoreCase);
+            ReplyJson(resp, 200, new Dictionary<string, object> { { "count", page.Count }, { backlogItems ? "workItems" : "value", page } });
             return;
           }
           case "POST": {
@@ -331,6 +345,7 @@ namespace Stubs.DevOps {
             string target = path;
             Dictionary<string, object> created = new Dictionary<string, object>();
             if (id.StartsWith("$")) {
+              if (!(Deserialize(body) is object[])) { PatchRequired(resp); return; }
               target = parent;
               created["fields"] = new Dictionary<string, object> { { "System.WorkItemType", id.Substring(1) } };
             }
@@ -343,6 +358,10 @@ namespace Stubs.DevOps {
         }
         ReplyJson(resp, 404, new Dictionary<string, object> { { "message", "No record at " + path } });
       }
+    }
+
+    private void PatchRequired(HttpListenerResponse resp) {
+      ReplyJson(resp, 400, new Dictionary<string, object> { { "message", "A JSON Patch array is required." } });
     }
 
     private void Properties(HttpListenerResponse resp, string method, string projectId, string body) {
@@ -451,9 +470,15 @@ namespace Stubs.DevOps {
         if (query.TryGetValue("$filter", out filter)) rows = rows.Where(r => Matches(r, filter));
         string order;
         if (query.TryGetValue("$orderby", out order)) {
-          string[] parts = order.Split(' ');
-          bool desc = parts.Length > 1 && parts[1] == "desc";
-          rows = desc ? rows.OrderByDescending(r => Value(r, parts[0]), Comparer<object>.Default) : rows.OrderBy(r => Value(r, parts[0]), Comparer<object>.Default);
+          IOrderedEnumerable<Dictionary<string, object>> sorted = null;
+          foreach (string sortKey in order.Split(',')) {
+            string[] parts = sortKey.Trim().Split(' ');
+            bool desc = parts.Length > 1 && parts[1] == "desc";
+            Func<Dictionary<string, object>, object> by = r => Value(r, parts[0]);
+            sorted = sorted == null ? (desc ? rows.OrderByDescending(by, Comparer<object>.Default) : rows.OrderBy(by, Comparer<object>.Default))
+              : (desc ? sorted.ThenByDescending(by, Comparer<object>.Default) : sorted.ThenBy(by, Comparer<object>.Default));
+          }
+          rows = sorted;
         }
         List<Dictionary<string, object>> all = rows.ToList();
         int skip = Int(query, "$skip", 0);
@@ -523,12 +548,12 @@ namespace Stubs.DevOps {
       xml.Append("<Schema Namespace=\"Microsoft.VisualStudio.Services.Analytics.Model\" xmlns=\"http://docs.oasis-open.org/odata/ns/edm\">");
       lock (gate) {
         foreach (EntitySet set in Sets.Values) {
-          xml.Append("<EntityType Name=\"" + set.Name + "\"><Key><PropertyRef Name=\"" + set.Key + "\"/></Key>");
+          xml.Append("<EntityType Name=\"" + set.Type + "\"><Key><PropertyRef Name=\"" + set.Key + "\"/></Key>");
           foreach (KeyValuePair<string, string> p in set.Properties) xml.Append("<Property Name=\"" + p.Key + "\" Type=\"" + p.Value + "\"/>");
           xml.Append("</EntityType>");
         }
         xml.Append("<EntityContainer Name=\"Container\">");
-        foreach (EntitySet set in Sets.Values) xml.Append("<EntitySet Name=\"" + set.Name + "\" EntityType=\"Microsoft.VisualStudio.Services.Analytics.Model." + set.Name + "\"/>");
+        foreach (EntitySet set in Sets.Values) xml.Append("<EntitySet Name=\"" + set.Name + "\" EntityType=\"Microsoft.VisualStudio.Services.Analytics.Model." + set.Type + "\"/>");
       }
       xml.Append("</EntityContainer></Schema></edmx:DataServices></edmx:Edmx>");
       return xml.ToString();

@@ -5,9 +5,9 @@ namespace DevOpsConnector {
 	internal class AliasContext {
 		internal dynamic E { get; set; }
 		internal dynamic F { get; set; }
-		internal dynamic I { get; set; }
+		internal bool I { get; set; }
 		internal dynamic V { get; set; }
-		internal dynamic Z { get; set; }
+		internal bool Z { get; set; }
 		internal int bxc { get; set; }
 		internal dynamic bxe { get; set; }
 		internal dynamic bxh { get; set; }

@@ -57,6 +57,15 @@ namespace DevOpsConnector
       protected internal string BuildColumnsJson()
       {
          JsonWriter writer = new JsonWriter();
+         // A table whose script names other:contenttype application/json-patch+json (WorkItems)
+         // takes a JSON Patch: one "add" per column at "/" + its internal name; mirrored path
+         // values stay out. The content type goes with the request.
+         if (!StringUtil.IsNullOrEmpty(this.TableInfo.GetExtraInfo("other:contenttype")))
+         {
+            Settings.SetValue("contenttype", this.TableInfo.GetExtraInfo("other:contenttype"));
+         }
+         bool patch = StringUtil.EqualsIgnoreCase(Settings.GetValue("contenttype"), "application/json-patch+json");
+         System.Collections.Generic.List<string> operations = new System.Collections.Generic.List<string>();
          EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns = Parser.GetStatement().GetColumns();
          EvdeFen.Sql.SqlCollectionEnum<EvdeFen.Sql.SqlColumn> enumerator = columns.GetEnumerator();
 
@@ -79,7 +88,18 @@ namespace DevOpsConnector
                   {
                      string internalName;
                      internalName = !StringUtil.IsNullOrEmpty(info.GetExtraInfo("other:internalname")) ? info.GetExtraInfo("other:internalname") : columnName.ToLower();
-                     if (StringUtil.IsNullOrEmpty(info.GetExtraInfo("other:aggregate")))
+                     if (patch)
+                     {
+                        if (!StringUtil.ParseBool(info.GetExtraInfo("other:mirror"), false))
+                        {
+                           JsonWriter operation = new JsonWriter();
+                           operation.Write("/json/op", "add", TypeMap<ColumnValueType>.a);
+                           operation.Write("/json/path", "/" + internalName, TypeMap<ColumnValueType>.a);
+                           operation.Write("/json/value", value, ColumnLister.ToValueType(info.GetDataType(), TypeMap<ColumnValueType>.Default));
+                           operations.Add(operation.ToString());
+                        }
+                     }
+                     else if (StringUtil.IsNullOrEmpty(info.GetExtraInfo("other:aggregate")))
                      {
                         writer.Write("/json/" + internalName, value, ColumnLister.ToValueType(info.GetDataType(), TypeMap<ColumnValueType>.Default));
                      }
@@ -130,7 +150,7 @@ namespace DevOpsConnector
                ((System.IDisposable) enumerator).Dispose();
          }
             
-         string json = writer.ToString();
+         string json = patch ? "[" + string.Join(",", operations) + "]" : writer.ToString();
          return json;
       }
 

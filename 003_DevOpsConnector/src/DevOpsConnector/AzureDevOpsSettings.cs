@@ -46,6 +46,8 @@ namespace DevOpsConnector
             OperationTypes.c("MELMETRO.AZUREDEVOPSADOOPS.TESTCONNECTION", typeof(TestConnectionCommand));
             OperationTypes.c("MELMETRO.AZUREDEVOPSADOOPS.LISTCOLUMNS", typeof(ListColumnsCommand));
             OperationTypes.c("MELMETRO.AZUREDEVOPSADOOPS.LISTVIEWS", typeof(ListViewsCommand));
+            OperationTypes.c("MELMETRO.AZUREDEVOPSADOOPS.LISTTABLES", typeof(ListTablesCommand));
+            OperationTypes.c("MELMETRO.AZUREDEVOPSADOOPS.LISTTABLECOLUMNS", typeof(TableColumnsCommand));
             OperationTypes.c("COREOPS.CREATESCHEMA", typeof(nh));
             OperationTypes.c("MELMETRO.ANALYTICSADOOPS.TESTCONNECTION", typeof(AnalyticsTestConnectionCommand));
             OperationTypes.c("MELMETRO.ANALYTICSADOOPS.LISTVIEWS", typeof(AnalyticsListViewsCommand));

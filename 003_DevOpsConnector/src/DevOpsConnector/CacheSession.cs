@@ -28,11 +28,37 @@ namespace DevOpsConnector {
 		/// none.
 		/// </summary>
 		public CacheEntry k(string fileName) {
+			string path = Path.Combine(Folder(), fileName);
+			if (!File.Exists(path) && Directory.Exists(Folder())) {
+				// Table names are not case-sensitive: "projects" is Projects.rsd.
+				foreach (string file in Directory.GetFiles(Folder())) {
+					if (string.Equals(Path.GetFileName(file), fileName, StringComparison.OrdinalIgnoreCase)) path = file;
+				}
+			}
+			return Find(path);
+		}
+
+		/// <summary>
+		/// The folder the scripts are read from: Location, else Tables beside the assembly.
+		/// </summary>
+		public string Folder() {
 			string folder = connection == null ? null : connection.AsConnection() == null ? null : connection.AsConnection().PW();
 			if (StringUtil.QL(folder)) {
 				folder = Path.Combine(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath), "Tables");
+				// The Analytics schema (Schema=Analytics) ships its own system scripts.
+				if (connection != null && StringUtil.yr(connection.GetConnectionProperty("schema"), "Analytics")) folder = Path.Combine(folder, "Analytics");
 			}
-			return Find(Path.Combine(folder, fileName));
+			return folder;
+		}
+
+		/// <summary>
+		/// The table scripts of the folder (every .rsd but the sys_ scripts), ordered by name.
+		/// </summary>
+		public string[] TableScripts() {
+			if (!Directory.Exists(Folder())) return new string[0];
+			string[] paths = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(Directory.GetFiles(Folder(), "*.rsd"), path => !Path.GetFileName(path).StartsWith("sys_", StringComparison.OrdinalIgnoreCase)));
+			Array.Sort(paths, StringComparer.OrdinalIgnoreCase);
+			return paths;
 		}
 
 		/// <summary>
@@ -103,11 +129,16 @@ namespace DevOpsConnector {
 		}
 
 		/// <summary>
-		/// Runs the script on its own and returns the rows it pushed.
+		/// Runs the script on its own in @info mode and returns the rows it pushed: its summary
+		/// and one row per field (info:name, info:type...).
 		/// </summary>
 		public ItemList<DataRow2> X(CacheEntry entry) {
 			RowCollection rows = new RowCollection();
-			LoadEntry(CreateContext(null, rows), entry);
+			IRequestContext context = CreateContext(null, rows);
+			MutableRow input = ((RequestContext)context).CreateItem();
+			input.SetAttr("@info", "1");
+			((RequestContext)context).SetInputItem(input);
+			LoadEntry(context, entry);
 			return rows.TakeRows();
 		}
 

@@ -20,7 +20,8 @@ namespace DevOpsConnector {
 		public void Add(ColumnInfo column) { h(column); }
 
 		public ColumnInfo h(int index) { return R(index); }
-		public string X(int index) { throw new NotImplementedException("ColumnGroup.X"); }
+		/// <summary>The table of the column at the index.</summary>
+		public string X(int index) { return R(index).GetTableName(); }
 		public ColumnInfo GetColumn(int index) { return R(index); }
 		public ColumnInfo ColumnAt(int index) { return R(index); }
 

@@ -15,10 +15,16 @@ namespace DevOpsConnector {
 		}
 
 		/// <summary>
-		/// One text column per field name the rows carry, in the order they first appear; names of
-		/// markers (starting with '@') and of settings (holding ':') are left out.
+		/// The table's own columns when it has them (a REST table or view: the rows also carry the
+		/// reply's other values under their flattened names). Else one text column per field name
+		/// the rows carry, in the order they first appear; names of markers (starting with '@')
+		/// and of settings (holding ':') are left out.
 		/// </summary>
 		public static ColumnInfo[] CreateColumnInfos(DataConnection connection, string tableName, ItemList<DataRow2> rows) {
+			ColumnInfo[] known = TableColumns(connection, tableName);
+			if (known != null && known.Length > 0) {
+				return known;
+			}
 			List<string> names = new List<string>();
 			HashSet<string> seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 			for (int r = 0; rows != null && r < rows.GetCount(); r++) {
@@ -52,11 +58,38 @@ namespace DevOpsConnector {
 			return CreateColumnInfos(connection, tableName, schemaRows);
 		}
 
-		/// <summary>SELECT [each column] FROM [table].</summary>
+		private static ColumnInfo[] TableColumns(DataConnection connection, string tableName) {
+			DevOpsConnection devOps = connection as DevOpsConnection;
+			if (devOps == null || StringUtil.QL(tableName) || StringUtil.yr(tableName, "DUMMY")) {
+				return null;
+			}
+			try {
+				return devOps.GetColumns(null, null, tableName);
+			} catch (DataAccessException) {
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// SELECT [each column the statement names] FROM [table]: the statement's own columns
+		/// when it names plain columns of these, else every column.
+		/// </summary>
 		public static SqlQueryStatement BuildSelect(ColumnInfo[] columns, SqlTable table, bool distinct, SqlStatement statement) {
 			List<string> names = new List<string>();
-			foreach (ColumnInfo column in columns) {
-				names.Add(column.GetColumnName());
+			SqlQueryStatement query = statement as SqlQueryStatement;
+			if (query != null && query.GetColumns() != null) {
+				foreach (SqlColumn column in query.GetColumns()) {
+					if (column.GetType() != typeof(SqlGeneralColumn) || FindByName(columns, column.GetColumnName()) == null) {
+						names.Clear();
+						break;
+					}
+					names.Add(column.GetColumnName());
+				}
+			}
+			if (names.Count == 0) {
+				foreach (ColumnInfo column in columns) {
+					names.Add(column.GetColumnName());
+				}
 			}
 			return SelectOf(names, table == null ? "DUMMY" : table.GetName(), distinct).GetSelect();
 		}

@@ -71,7 +71,15 @@ namespace DevOpsConnector {
 			return type.ToString();
 		}
 
+		/// <summary>
+		/// Whether the statement's result is the rows it read: a query, or an INSERT, UPDATE or
+		/// DELETE of given values (its count comes with its rows). A write that takes its rows
+		/// from a SELECT (a batch from a temp table) reports through LastResultInfo instead.
+		/// </summary>
 		public static bool IsQueryStatement(SqlStatement statement) {
+			if (statement is SqlXsertStatement) return ((SqlXsertStatement)statement).GetSelect() == null;
+			if (statement is SqlUpdateStatement) return ((SqlUpdateStatement)statement).GetSelect() == null;
+			if (statement is SqlDeleteStatement) return ((SqlDeleteStatement)statement).GetSelect() == null;
 			return statement is SqlQueryStatement;
 		}
 
@@ -193,6 +201,13 @@ namespace DevOpsConnector {
 
 		public static bool dh(IRequestContext request) {
 			return RequestsType(request, "VIEW");
+		}
+
+		/// <summary>
+		/// Whether the request's TableType asks for tables (or asks for no type).
+		/// </summary>
+		public static bool RequestsTables(IRequestContext request) {
+			return RequestsType(request, "TABLE");
 		}
 
 		private static bool RequestsType(IRequestContext request, string type) {
@@ -421,6 +436,11 @@ namespace DevOpsConnector {
 		}
 		internal static dynamic QB(params object[] args) { throw new NotImplementedException("ColumnLister.QB"); }
 		internal static dynamic Qk(params object[] args) { throw new NotImplementedException("ColumnLister.Qk"); }
+		/// <summary>
+		/// Checks the first row of a read against the statement's columns; the feed's rows carry
+		/// their values by name, so nothing is changed.
+		/// </summary>
+		internal static void Qk(DataRow2 row, SqlCollection<SqlColumn> columns) { }
 		internal static dynamic S(params object[] args) { throw new NotImplementedException("ColumnLister.S"); }
 		internal static dynamic U(params object[] args) { throw new NotImplementedException("ColumnLister.U"); }
 		internal static dynamic W(params object[] args) { throw new NotImplementedException("ColumnLister.W"); }
@@ -434,7 +454,10 @@ namespace DevOpsConnector {
 		internal static string h(SqlParser parser) { return parser.GetOriginal(); }
 		internal static dynamic w(params object[] args) { throw new NotImplementedException("ColumnLister.w"); }
 		internal static dynamic X(IRequestContext a0, string a1, object a2, string a3) { throw new NotImplementedException("ColumnLister.X"); }
-		internal static dynamic X(IRequestContext a0, string a1, string a2, string a3) { throw new NotImplementedException("ColumnLister.X"); }
+		/// <summary>
+		/// The columns of a table, from the request's connection.
+		/// </summary>
+		internal static ColumnGroup X(IRequestContext request, string catalog, string schema, string tableName) { return GetColumns(ConnectionOf(request), tableName); }
 		/// <summary>The name=value pairs of a connection string, by name.</summary>
 		internal static ObjectDictionary X(string connectionString) {
 			ObjectDictionary values = new ObjectDictionary();

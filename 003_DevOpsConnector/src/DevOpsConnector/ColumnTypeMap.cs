@@ -15,8 +15,8 @@ namespace DevOpsConnector {
 		public string DataType;
 		public bool IsFixedLength;
 		public bool IsFixedPrecisionScale;
-		public int? MaximumScale;
-		public int? MinimumScale;
+		public string MaximumScale;
+		public string MinimumScale;
 		public string[] Aliases;
 
 		public int MaxSize { get { return ColumnSize; } set { ColumnSize = value; } }
@@ -29,8 +29,8 @@ namespace DevOpsConnector {
 		public string g { get { return DataType; } set { DataType = value; } }
 		public bool j { get { return IsFixedLength; } set { IsFixedLength = value; } }
 		public bool Q { get { return IsFixedPrecisionScale; } set { IsFixedPrecisionScale = value; } }
-		public int? D { get { return MaximumScale; } set { MaximumScale = value; } }
-		public int? p { get { return MinimumScale; } set { MinimumScale = value; } }
+		public string D { get { return MaximumScale; } set { MaximumScale = value; } }
+		public string p { get { return MinimumScale; } set { MinimumScale = value; } }
 		public string[] y { get { return Aliases; } set { Aliases = value; } }
 	}
 }

@@ -45,7 +45,9 @@ namespace DevOpsConnector {
 					}
 				} else {
 					IDataAccess access = connection.GetDataAccess();
-					IResultSet result = access.ExecuteQuery(access.CreateStatement(new SQLQuery(SqlParser.Parse(verb), (int)System.Data.CommandType.Text)), null, 0);
+					SqlParser parsed = SqlParser.Parse(verb);
+					IResultSet result = parsed.GetCache() != null ? connection.ExecuteCache(parsed.GetCache(), null)
+						: access.ExecuteQuery(access.CreateStatement(new SQLQuery(parsed, (int)System.Data.CommandType.Text)), null, 0);
 					ColumnInfo[] columns = result.GetMetadata();
 					string[] names = new string[columns.Length];
 					for (int i = 0; i < columns.Length; i++) names[i] = columns[i].GetColumnName();

@@ -15,7 +15,9 @@ namespace DevOpsConnector {
 	/// element at the result path (and under the sub path, when one is set) becomes a row: with
 	/// "usetransformsink" the row holds the columns of the table "transform:tableName" (each read
 	/// at its other:internalname path, mirrored columns from the input, aggregates from the whole
-	/// reply), else every value of the element under its flattened name.
+	/// reply), else every value of the element under its flattened name. When the elements hold
+	/// none under the sub path they are references, read by a second request (ReadByIds); a reply
+	/// with no elements at the result path already holds the items under the sub path.
 	/// </summary>
 	internal class ITypeRegistry : IOperation {
 		protected internal IRequestContext j;
@@ -93,7 +95,22 @@ namespace DevOpsConnector {
 				columns = connection == null || StringUtil.QL(tableName) ? null : ColumnLister.GetColumns(connection, tableName);
 			}
 			string subPath = op == null ? null : op.GetSubPath();
-			foreach (object element in GZr.Elements(document, resultPath)) {
+			List<object> elements = GZr.Elements(document, resultPath);
+			if (!StringUtil.QL(subPath) && elements.Count == 0) {
+				// The reply already holds the items (the batch read the WHERE's ids name): each
+				// item under the sub path is a row.
+				foreach (object item in GZr.Elements(document, subPath)) {
+					Push(context, reader, item, item, document, columns, input, op);
+				}
+				return;
+			}
+			if (!StringUtil.QL(subPath) && elements.Count > 0 && elements.TrueForAll(e => GZr.Elements(e, subPath).Count == 0)) {
+				// The elements are references (a work-item query gives ids): the rows are read
+				// by a second request, the table's batch read of those ids, under the sub path.
+				ReadByIds(context, reader, url, elements, subPath, columns, input, op);
+				return;
+			}
+			foreach (object element in elements) {
 				if (StringUtil.QL(subPath)) {
 					Push(context, reader, element, element, document, columns, input, op);
 					continue;
@@ -137,6 +154,62 @@ namespace DevOpsConnector {
 			ScriptContext script = context as ScriptContext;
 			if (script != null) {
 				script.PushItem((ScriptItem)row);
+			}
+		}
+
+		/// <summary>
+		/// Reads the referenced items: the table's first request path (other:get, such as
+		/// "_apis/wit/workitems?ids={ids}") below the organization of the first request, 200 ids a
+		/// request, each item under the sub path (/json/value) one row.
+		/// </summary>
+		private void ReadByIds(IRequestContext context, GZr reader, string url, List<object> elements, string subPath, ColumnGroup columns, DataRow2 input, IOperationSettings op) {
+			DevOpsConnection connection = context.GetObject("connection") as DevOpsConnection;
+			TableInfo table = connection == null ? null : ColumnLister.GetTableInfo(context, input.Dz("transform:tableName"), true);
+			string path = table == null ? null : StringUtil.ye(table.GetExtraInfo("other:get"), ";")[0];
+			string organization = "/" + input.Dz("Organization") + "/";
+			int at = url.IndexOf(organization, StringComparison.OrdinalIgnoreCase);
+			if (StringUtil.QL(path) || path.IndexOf("{ids}", StringComparison.OrdinalIgnoreCase) < 0 || at < 0) {
+				throw new DataAccessException("400", "The table has no request path for the items the reply names.");
+			}
+			int query = url.IndexOf('?');
+			string version = query < 0 ? null : System.Web.HttpUtility.ParseQueryString(url.Substring(query)).Get("api-version");
+			// The reference's id sits where the Id column reads it (target/id in a backlog's list).
+			string idPath = "id";
+			for (int i = 0; columns != null && i < columns.Size(); i++) {
+				if (StringUtil.yr(columns.h(i).GetColumnName(), "Id")) idPath = StringUtil.yG(columns.h(i).GetExtraInfo("other:internalname"), "id");
+			}
+			Dictionary<string, object> references = new Dictionary<string, object>();
+			for (int start = 0; start < elements.Count; start += 200) {
+				List<string> ids = new List<string>();
+				for (int i = start; i < elements.Count && i < start + 200; i++) {
+					string id = GZr.Text(GZr.Value(elements[i], idPath));
+					ids.Add(id);
+					references[id ?? ""] = elements[i];
+				}
+				string itemsUrl = url.Substring(0, at + organization.Length) + path.Replace("{ids}", Uri.EscapeDataString(string.Join(",", ids.ToArray())));
+				if (!StringUtil.QL(version)) {
+					itemsUrl += (itemsUrl.IndexOf('?') < 0 ? "?" : "&") + "api-version=" + version;
+				}
+				HttpRequest request = new HttpRequest(input);
+				request.Gh(itemsUrl);
+				request.YJ(StringUtil.yG(input.Dz("contenttype"), "application/json"));
+				HttpBody exchange = new HttpBody(request);
+				SessionInfo = exchange;
+				byte[] content;
+				try {
+					content = new HttpExecutor().n(exchange, "GET");
+				} catch (DataAccessException e) {
+					HandleStatus(exchange.StatusCode, e.P());
+					HandleError(e);
+					return;
+				}
+				object document = GZr.Parse(Encoding.UTF8.GetString(content));
+				foreach (object item in GZr.Elements(document, subPath)) {
+					// The item's own values first, then those of its reference.
+					object reference;
+					references.TryGetValue(GZr.Text(GZr.Value(item, "id")) ?? "", out reference);
+					Push(context, reader, reference ?? item, item, document, columns, input, op);
+				}
 			}
 		}
 

@@ -116,7 +116,7 @@ namespace DevOpsConnector
 
         /// <summary>
         /// Every view gets the same result paths: workItems for lists, value for sub-results, and
-        /// the root for a single item.
+        /// value for a single item too (one id is read through the ids batch, which gives a list).
         /// </summary>
         private void AddView(string name, string url, string type, string columnFormatUrls)
         {
@@ -127,7 +127,7 @@ namespace DevOpsConnector
             view.AddMapping("other:baseUrl", baseUrl);
             view.AddMapping("other:relativexPath", "/json/workItems");
             view.AddMapping("other:subrelativexPath", "/json/value");
-            view.AddMapping("other:singlerelativexPath", "/json");
+            view.AddMapping("other:singlerelativexPath", "/json/value");
             Views.Add(view);
         }
 

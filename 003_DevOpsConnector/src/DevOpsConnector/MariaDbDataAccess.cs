@@ -1,4 +1,5 @@
 using System;
+using EvdeFen.Cache;
 using EvdeFen.Sql;
 namespace DevOpsConnector {
 /// <summary>
@@ -6,14 +7,16 @@ namespace DevOpsConnector {
 /// </summary>
 internal class MariaDbDataAccess : RealDbDataAccess {
   private DatabaseConnection innerAccess;
+  // The MariaDB driver: the served MySqlConnector package, found by its assembly name.
+  private const string DriverName = "MySqlConnector";
 
   public MariaDbDataAccess(EvdeFen.Sql.IDataConnection connection) : base(connection) {
     bool aa = this.innerAccess != null;
     if (!aa) {
-      DriverLoader ad;
+      ProviderTypeInfo ad;
       try {
         // A load failure is rethrown with the driver error as the inner exception.
-        ad = DriverLoader.Load("System.Data.CData.MariaDB");
+        ad = ProviderTypeInfo.E(DriverName);
       } catch (System.Exception ex) {
         throw new System.Exception("[MariaDB] Creating CDATAMariaDBDataAccess is failed.", ex);
       }
@@ -28,8 +31,8 @@ internal class MariaDbDataAccess : RealDbDataAccess {
     return j;
   }
 
-  protected internal override DriverLoader CreateQueryProcessor(string j, string aa, CacheDictionary<string, string> ab)  {
-    DriverLoader ad = DriverLoader.Load("System.Data.CData.MariaDB");
+  protected internal override ProviderTypeInfo CreateQueryProcessor(string j, string aa, CacheDictionary<string, string> ab)  {
+    ProviderTypeInfo ad = ProviderTypeInfo.E(DriverName);
     return ad;
   }
 

@@ -3,13 +3,12 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	/// <summary>
-	/// Makes the metadata store of a connection's metadata cache. The stores that keep metadata
-	/// between calls (On, CachingMetaCache) are not written yet: the store made here holds
-	/// nothing, so every read misses and MetadataCacheContext asks the source.
+	/// Makes the metadata store of a connection's metadata cache: CachingMetaCache over the
+	/// in-memory store On, which keeps what MetadataCacheContext writes for the connection's life.
 	/// </summary>
 	internal class MetaCacheFactory {
 		internal MetaCache y(DataConnection connection) {
-			return new MetaCache(connection);
+			return new CachingMetaCache(new On(), connection);
 		}
 	}
 }

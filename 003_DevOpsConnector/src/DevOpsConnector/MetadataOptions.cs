@@ -23,8 +23,7 @@ internal class MetadataOptions : EvdeFen.Sql.SqlModifier {
     // only when one exists. Other column kinds go to the base visitor.
     bool e = !(column is EvdeFen.Sql.SqlWildcardColumn);
     if (!e) {
-      general = (EvdeFen.Sql.SqlWildcardColumn)column;
-      result = new EvdeFen.Sql.SqlWildcardColumn(RewriteTable(general.GetTable()));
+      result = new EvdeFen.Sql.SqlWildcardColumn(RewriteTable(((EvdeFen.Sql.SqlWildcardColumn)column).GetTable()));
     } else {
       e = !(column is EvdeFen.Sql.SqlGeneralColumn);
       if (!e) {
@@ -33,7 +32,7 @@ internal class MetadataOptions : EvdeFen.Sql.SqlModifier {
         if (!e) {
           result = new EvdeFen.Sql.SqlGeneralColumn(RewriteTable(general.GetTable()), general.GetColumnName(), general.GetAlias(), general.GetValueExpr());
         } else {
-          result = new EvdeFen.Sql.SqlGeneralColumn(RewriteTable(general.GetTable()), general.GetColumnName(), general.GetValueExpr());
+          result = new EvdeFen.Sql.SqlGeneralColumn(RewriteTable(general.GetTable()), general.GetColumnName(), null, general.GetValueExpr());
         }
       } else {
         result = base.Visit(column);

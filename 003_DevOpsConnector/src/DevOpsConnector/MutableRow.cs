@@ -39,8 +39,15 @@ namespace DevOpsConnector {
 		/// <summary>
 		/// Whether the row carries a metadata map (meta:nextpage, odata:count...), and the map.
 		/// </summary>
-		public bool Df() { return hasMetadata; }
-		public ObjectDictionary Dm() { return metadata; }
+		public bool Df() { return hasMetadata || ListAttrs("meta:*").Length > 0 || ListAttrs("odata:*").Length > 0; }
+		public ObjectDictionary Dm() {
+			// A copied row keeps its attributes only: its meta:/odata: values are its map then.
+			if (!hasMetadata) {
+				foreach (string name in ListAttrs("meta:*")) metadata.Put(name, GetAttr(name));
+				foreach (string name in ListAttrs("odata:*")) metadata.Put(name, GetAttr(name));
+			}
+			return metadata;
+		}
 		public void UH(bool value) { hasMetadata = value; }
 		public void Us(ObjectDictionary value) { metadata = value ?? new ObjectDictionary(); }
 		public void Ug(object value) { payload = value; }

@@ -30,6 +30,11 @@ namespace DevOpsConnector {
 		uint DataConnection.pr() { return GetMaxPacketSize(); }
 		bool DataConnection.xV(DbOptions option, bool defaultValue) { return GetBoolDbOption(option, defaultValue); }
 		IDataAccess DataConnection.xf() { return GetDataAccess(); }
+		DataSource DataConnection.GetQueryCache() { throw new Exception("Not implemented"); }
+		dynamic DataConnection.GetSettings(params object[] args) { throw new Exception("Not implemented"); }
+		dynamic DataConnection.Vm(params object[] args) { throw new Exception("Not implemented"); }
+		DataSource DataConnection.pA() { throw new Exception("Not implemented"); }
+		dynamic DataConnection.xC(params object[] args) { throw new Exception("Not implemented"); }
 
 		/// <summary>
 		/// The connection's properties as one connection string.

@@ -78,6 +78,23 @@ namespace DevOpsConnector {
 				return;
 			}
 			PushCriteria(O.GetCriteria());
+			SqlInsertStatement insert = O as SqlInsertStatement;
+			if (insert != null) {
+				// The inserted values fill the path's {names} (WorkItems' {projectId} and ${type}), under
+				// their filter names, as BuildWriteBody does for the rows of an INSERT ... SELECT.
+				for (int i = 0; i < insert.GetColumns().Size(); i++) {
+					string name = insert.GetColumns().Get(i).GetColumnName();
+					ColumnInfo info = H.Get(name);
+					string value = ColumnLister.GetColumnValue(insert.GetColumns(), name);
+					if (info == null || string.IsNullOrEmpty(value)) {
+						continue;
+					}
+					string filterName = !StringUtil.QL(info.GetExtraInfo("other:filtername")) ? info.GetExtraInfo("other:filtername") : StringUtil.NormalizeName(name);
+					if (!F.ContainsKey(filterName)) {
+						F.Put(filterName, new ColumnCondition(info.GetColumnName(), value, EvdeFen.Sql.ComparisonType.EQUAL, null));
+					}
+				}
+			}
 			SqlQueryStatement query = O as SqlQueryStatement;
 			if (query != null && query.GetOrderBy() != null) {
 				for (int i = 0; i < query.GetOrderBy().Size(); i++) {

@@ -8,19 +8,20 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using EvdeFen.Sql;
+using EvdeFen.Cache;
 using StatementType = EvdeFen.Sql.StatementType;
 
 namespace DevOpsConnector {
 	//----< Implements the RealDB data access layer.
 	// - Creates the statement according to SQLQuery object.
-	internal abstract class RealDbDataAccess : ITransferEngine, IDataAccessor, IDataAccess, IBatchOperationMgr {
+	internal abstract class RealDbDataAccess : IQueryCache, IConnectionSource, IDataAccessor, IDataAccess, IBatchOperationMgr {
 		protected internal TableOptions tableOptions = null;
 		protected internal IDataConnection dataConnection = null;
 		protected internal bool StoreGmtDateTime = false;
 		protected internal bool autoCommit = false;
 		protected internal bool StoreValueAsCaseSensitive = false;
 		protected internal bool UseUnicodeStrings = true;
-		protected internal DriverLoader queryProcessor = null;
+		protected internal ProviderTypeInfo queryProcessor = null;
 		protected internal int logLevel = 0;
 		private int commandTimeout = 30, affectedRowCount = 0, isolationLevel = -1;
 		protected internal int maxNameLength = -1;
@@ -29,7 +30,7 @@ namespace DevOpsConnector {
 		private DbTransaction transaction = null;
 		private ObjectDictionary connectionProperties = null;
 		private ChangeList typeMappings;
-		private ITransferEngine transferEngine;
+		private IQueryCache transferEngine;
 		private EvdeFen.Sql.IBatchOperationMgr batchManager;
 
 		protected internal MetadataOptions queryModifier = null;
@@ -51,7 +52,7 @@ namespace DevOpsConnector {
 
 		protected internal abstract string BuildConnectionString(CacheDictionary<string, string> j);
 
-		protected internal abstract DriverLoader CreateQueryProcessor(string j, string aa, CacheDictionary<string, string> ab);
+		protected internal abstract ProviderTypeInfo CreateQueryProcessor(string j, string aa, CacheDictionary<string, string> ab);
 
 		protected internal abstract MetadataOptions CreateQueryModifier();
 
@@ -523,14 +524,14 @@ namespace DevOpsConnector {
 
 			queryProcessor = CreateQueryProcessor(ab, ad, null);
 
-			string ae = AzureDevOpsSettings.sharedOptions.GetConfigAsString(DbOptions.AltQueryProcessor);
+			string ae = AzureDevOpsSettings.sharedOptions.GetConfigAsString(DbOptions.AltQueryProcessor, "");
 			if (ae.Length > 0) {
 				string[] af = StringUtil.ou(ae, true, ';');
-				queryProcessor.R(af);
+				queryProcessor.P(af);
 			}
 			
 			if (connection == null) {
-				connection = queryProcessor.S(ad);
+				connection = queryProcessor.L(ad);
 				OnConnectionCreated(connection);
 
 				// When called from CheckConnection (j is false), the connection object is created
@@ -988,7 +989,7 @@ namespace DevOpsConnector {
 				}
 
 				LogMessage(StringUtil.GI("Succeed to execute {0}, RowsAffected: {1}.", af, @as + ""), InfoLogLevel);
-				return new NonQueryResultSet(@as, null);
+				return new EvdeFen.Cache.NonQueryResult(@as, null);
 			}
 
 			try {
@@ -996,7 +997,7 @@ namespace DevOpsConnector {
 				// here only on failure.
 				DbDataReader dk = ak.ExecuteReader((CommandBehavior)ab);
 				if (dk == null) {
-					return new NonQueryResultSet(-1, null);
+					return new EvdeFen.Cache.NonQueryResult(-1, null);
 				}
 
 				LogMessage(StringUtil.GI("Succeed to execute {0}.", af), InfoLogLevel);
@@ -1069,10 +1070,10 @@ namespace DevOpsConnector {
 		/**
 		 * Writes the rows of the result set into the table.
 		 */
-		public virtual MergeResult WriteRows(EvdeFen.Sql.IResultSet j, EvdeFen.Sql.SqlTable aa, MergeOptions ab) {
+		public virtual CacheResult AdjustResultSet(EvdeFen.Sql.IResultSet j, EvdeFen.Sql.SqlTable aa, QueryContext ab) {
 			var ad = GetParentAccess();
 			if (ad != null) {
-				return ad.WriteRows(j, aa, ab);
+				return ad.AdjustResultSet(j, aa, ab);
 			}
 						
 			if (transferEngine == null) {
@@ -1081,33 +1082,33 @@ namespace DevOpsConnector {
 			
 			// The caller's options are copied through R(), so the flag changes below do not leak
 			// back to the caller.
-			MergeOptions ae = ab.R();
+			QueryContext ae = ab.h();
 			TableOptions af = GetTableOptions();
-			if (ae.d(4)) {
+			if (ae.m(4)) {
 				// With no operation list (U is null), bulk mode is allowed.
-				ae.bwj = af.U == null || StringUtil.yM(af.U, "bulkdelete") > -1;
+				ae.G = af.U == null || StringUtil.yM(af.U, "bulkdelete") > -1;
 			} else {
-				ae.bwj = af.U == null || StringUtil.yM(af.U, "bulkinsert") > -1;
+				ae.G = af.U == null || StringUtil.yM(af.U, "bulkinsert") > -1;
 			}
 
 			bool ai = false;
-			((CacheTableWriter)transferEngine).SetActionOverride(ab.bwn);
+			((CacheLogger)transferEngine).L(ab.Q);
 
-			int aj = ((CacheTableWriter)transferEngine).GetAction();
+			int aj = ((CacheLogger)transferEngine).q();
 			// Temp-table insert (action 4) is tried first. If it is not supported, incremental
 			// mode is forced and the writer's own action is validated instead.
-			if (!ae.bwk) {
+			if (!ae.j) {
 				Exception ak = this.ValidateTransferMode(4, ae);
 				if (ak == null) {
-					((CacheTableWriter)transferEngine).SetActionOverride(4);
+					((CacheLogger)transferEngine).L(4);
 
 					ai = true;
 				} else {
-					ae.bwk = true;
+					ae.j = true;
 					WriteLog(WarningLogLevel, "[" + this.GetUserConnectionId() + "|Q-Id]\t[SQL |Cache ] ", "Forced to apply the 'INCREMENTAL MODE' option. {0}", new String[] { StringUtil.LD(ak) });
 				}
 			} else {
-				((CacheTableWriter)transferEngine).SetActionOverride(0);
+				((CacheLogger)transferEngine).L(0);
 			}
 
 			if (!ai) {
@@ -1119,7 +1120,7 @@ namespace DevOpsConnector {
 
 			// For mode 1, the key names are gathered from result metadata, with the alias used in
 			// preference to the column name.
-			if (ab.bwr == 1) {
+			if (ab.KeyColumnMode == 1) {
 				ItemList<String> am = new ItemList<String>();
 				EvdeFen.Sql.ColumnInfo[] ao = j.GetMetadata();
 
@@ -1131,10 +1132,10 @@ namespace DevOpsConnector {
 					}
 				}
 
-				ae.bwt = am.ToTypedArray(typeof(string));
+				ae.KeyColumnNames = am.ToTypedArray(typeof(string));
 			}
 
-			return transferEngine.WriteRows(j, aa, ae);
+			return transferEngine.AdjustResultSet(j, aa, ae);
 		}
 
 		/**
@@ -1296,7 +1297,7 @@ namespace DevOpsConnector {
 		/// The invariant name of the ADO.NET provider this access loads.
 		/// </summary>
 		public string GetDriverName() {
-			return queryProcessor == null ? null : queryProcessor.S();
+			return queryProcessor == null ? null : queryProcessor.D();
 		}
 
 		public void SetSession(object session) {
@@ -1380,7 +1381,7 @@ namespace DevOpsConnector {
 			connectionInterceptor = j;
 		}
 
-		public virtual DataSetMetadata GetDataSetMetadata(MergeOptions j) {
+		public virtual DataSetMetadata GetDataSetMetadata(QueryContext j) {
 			var aa = GetParentAccess();
 			if (aa != null) {
 				return aa.GetDataSetMetadata(j);
@@ -1456,7 +1457,7 @@ namespace DevOpsConnector {
 			return connection;
 		}
 
-		public DriverLoader GetQueryProcessor() {
+		public ProviderTypeInfo GetQueryProcessor() {
 			var j = GetParentAccess();
 			if (j != null) {
 				return j.GetQueryProcessor();
@@ -1555,7 +1556,7 @@ namespace DevOpsConnector {
 			return j;
 		}
 
-		public virtual void MergeRows(EvdeFen.Sql.SqlTable j, EvdeFen.Sql.SqlTable aa, MergeOptions ab) {
+		public virtual void MergeRows(EvdeFen.Sql.SqlTable j, EvdeFen.Sql.SqlTable aa, QueryContext ab) {
 			var ad = GetParentAccess();
 			if (ad != null) {
 				ad.MergeRows(j, aa, ab);
@@ -1565,7 +1566,7 @@ namespace DevOpsConnector {
 			throw new UnsupportedOperationError(ExceptionFactory.S("The merge operation is not supported in {0} data base.", GetProviderName()));
 		}
 
-		public virtual void MergeRowsIntoTarget(EvdeFen.Sql.SqlTable j, EvdeFen.Sql.SqlTable aa, MergeOptions ab) {
+		public virtual void MergeRowsIntoTarget(EvdeFen.Sql.SqlTable j, EvdeFen.Sql.SqlTable aa, QueryContext ab) {
 			var ad = GetParentAccess();
 			if (ad != null) {
 				ad.MergeRowsIntoTarget(j, aa, ab);
@@ -1577,7 +1578,7 @@ namespace DevOpsConnector {
 
 		public virtual void DropTable(EvdeFen.Sql.SqlTable j, bool aa) {
 			string ab = "DROP TABLE " + (aa ? "IF EXISTS " : "") + j.GetFullName();
-			EvdeFen.Sql.SqlDropStatement ad = new EvdeFen.Sql.SqlDropStatement(new EvdeFen.Sql.SqlTokenizer(ab), queryProcessor.Vl());
+			EvdeFen.Sql.SqlDropStatement ad = new EvdeFen.Sql.SqlDropStatement(new EvdeFen.Sql.SqlTokenizer(ab), queryProcessor.dN());
 			SQLQuery ae = new EvdeFen.Sql.SQLQuery(new EvdeFen.Sql.SqlParser((EvdeFen.Sql.SqlStatement)ad), 1);
 
 			try {
@@ -1646,7 +1647,7 @@ namespace DevOpsConnector {
 			return ae;
 		}
 
-		public virtual void MergeUpdatedRows(EvdeFen.Sql.SqlTable j, EvdeFen.Sql.SqlTable aa, MergeOptions ab) {
+		public virtual void MergeUpdatedRows(EvdeFen.Sql.SqlTable j, EvdeFen.Sql.SqlTable aa, QueryContext ab) {
 			EvdeFen.Sql.ColumnInfo[] ad = GetColumns(j.GetCatalog(), j.GetSchema(), j.GetName());
 			EvdeFen.Sql.ColumnInfo ae = null;
 
@@ -1668,8 +1669,8 @@ namespace DevOpsConnector {
 
 			// Key columns come from the merge options' column group when tableOptions.r is set;
 			// otherwise they come from the target table's key metadata.
-			if (tableOptions.r && ab.Q != null) {
-				ColumnGroup ak = ab.Q;
+			if (tableOptions.r && ab.KeyColumnGroup != null) {
+				ColumnGroup ak = (ColumnGroup)ab.KeyColumnGroup;
 				int al = ak.y();
 				for (int am = 0; am < al; am++) {
 					if (ak.Pj(am)) {
@@ -1738,7 +1739,7 @@ namespace DevOpsConnector {
 			}
 		}
 
-		public virtual void MergeInsertOrUpdate(EvdeFen.Sql.SqlTable j, EvdeFen.Sql.SqlTable aa, MergeOptions ab) {
+		public virtual void MergeInsertOrUpdate(EvdeFen.Sql.SqlTable j, EvdeFen.Sql.SqlTable aa, QueryContext ab) {
 			EvdeFen.Sql.ColumnInfo[] ad = GetColumns(j.GetCatalog(), j.GetSchema(), j.GetName());
 			EvdeFen.Sql.ColumnInfo ae = null;
 			foreach (EvdeFen.Sql.ColumnInfo af in ad) {
@@ -1755,8 +1756,8 @@ namespace DevOpsConnector {
 			EvdeFen.Sql.ColumnInfo[] ai = GetColumns(aa.GetCatalog(), aa.GetSchema(), aa.GetName());
 			SqlTextBuilder aj = new SqlTextBuilder();
 
-			if (tableOptions.r && ab.Q != null) {
-				ColumnGroup ak = ab.Q;
+			if (tableOptions.r && ab.KeyColumnGroup != null) {
+				ColumnGroup ak = (ColumnGroup)ab.KeyColumnGroup;
 				int al = ak.y();
 				for (int am = 0; am < al; am++) {
 					if (ak.Pj(am)) {
@@ -1823,7 +1824,7 @@ namespace DevOpsConnector {
 			}
 		}
 
-		public virtual void MergeDeletedRows(EvdeFen.Sql.SqlTable j, EvdeFen.Sql.SqlTable aa, MergeOptions ab) {
+		public virtual void MergeDeletedRows(EvdeFen.Sql.SqlTable j, EvdeFen.Sql.SqlTable aa, QueryContext ab) {
 			EvdeFen.Sql.ColumnInfo[] ad = GetColumns(j.GetCatalog(), j.GetSchema(), j.GetName());
 			EvdeFen.Sql.ColumnInfo ae = null;
 			foreach (EvdeFen.Sql.ColumnInfo af in ad) {
@@ -1840,8 +1841,8 @@ namespace DevOpsConnector {
 			EvdeFen.Sql.ColumnInfo[] ai = GetColumns(aa.GetCatalog(), aa.GetSchema(), aa.GetName());
 			SqlTextBuilder aj = new SqlTextBuilder();
 			ItemList<String> ak = new ItemList<String>();
-			if (tableOptions.r && ab.Q != null) {
-				ColumnGroup al = ab.Q;
+			if (tableOptions.r && ab.KeyColumnGroup != null) {
+				ColumnGroup al = (ColumnGroup)ab.KeyColumnGroup;
 				int am = al.y();
 				for (int ao = 0; ao < am; ao++) {
 					if (al.Pj(ao)) {
@@ -1917,22 +1918,22 @@ namespace DevOpsConnector {
 			}
 		}
 
-		public virtual void MergeActiveRows(EvdeFen.Sql.SqlTable j, EvdeFen.Sql.SqlTable aa, MergeOptions ab) {
-			EvdeFen.Sql.SqlSelectStatement ad = new EvdeFen.Sql.SqlSelectStatement(queryProcessor.Vl());
+		public virtual void MergeActiveRows(EvdeFen.Sql.SqlTable j, EvdeFen.Sql.SqlTable aa, QueryContext ab) {
+			EvdeFen.Sql.SqlSelectStatement ad = new EvdeFen.Sql.SqlSelectStatement(queryProcessor.dN());
 			EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> ae = new EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn>();
 			ae.Add(new EvdeFen.Sql.SqlWildcardColumn());
 			ad.SetColumns(ae);
 			ad.SetTable(j);
 			ad.SetCriteria(new EvdeFen.Sql.SqlCriteria(new EvdeFen.Sql.SqlGeneralColumn("_cdatasync_deleted"), ComparisonType.EQUAL, new EvdeFen.Sql.SqlValueExpression(SqlValueType.BOOLEAN, StringUtil.Tv(ConvertTimeValue(false, 3, 0)))));
 
-			EvdeFen.Sql.SqlBuilder af = EvdeFen.Sql.SqlBuilder.CreateBuilder(queryProcessor.Vl());
+			EvdeFen.Sql.SqlBuilder af = EvdeFen.Sql.SqlBuilder.CreateBuilder(queryProcessor.dN());
 			af.SetStatement(ad);
 			string ai = af.Build();
 
 			SqlTextBuilder aj = new SqlTextBuilder();
 
-			if (tableOptions.r && ab.Q != null) {
-				ColumnGroup ak = ab.Q;
+			if (tableOptions.r && ab.KeyColumnGroup != null) {
+				ColumnGroup ak = (ColumnGroup)ab.KeyColumnGroup;
 				int al = ak.y();
 				for (int am = 0; am < al; am++) {
 					if (ak.Pj(am)) {
@@ -1979,13 +1980,13 @@ namespace DevOpsConnector {
 			}
 		}
 
-		public virtual void MergeDeleteRows(EvdeFen.Sql.SqlTable j, EvdeFen.Sql.SqlTable aa, MergeOptions ab) {
+		public virtual void MergeDeleteRows(EvdeFen.Sql.SqlTable j, EvdeFen.Sql.SqlTable aa, QueryContext ab) {
 			EvdeFen.Sql.ColumnInfo[] ad = GetColumns(aa.GetCatalog(), aa.GetSchema(), aa.GetName());
 			EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> ae = new EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn>();
 			ItemList<String> af = new ItemList<String>();
 
-			if (tableOptions.r && ab.Q != null) {
-				ColumnGroup ai = ab.Q;
+			if (tableOptions.r && ab.KeyColumnGroup != null) {
+				ColumnGroup ai = (ColumnGroup)ab.KeyColumnGroup;
 				int aj = ai.y();
 				for (int ak = 0; ak < aj; ak++) {
 					if (ai.Pj(ak)) {
@@ -2002,12 +2003,12 @@ namespace DevOpsConnector {
 				}
 			}
 
-			EvdeFen.Sql.SqlSelectStatement am = new EvdeFen.Sql.SqlSelectStatement(queryProcessor.Vl());
+			EvdeFen.Sql.SqlSelectStatement am = new EvdeFen.Sql.SqlSelectStatement(queryProcessor.dN());
 			am.SetColumns(ae);
 			am.SetTable(j);
 			am.SetCriteria(new EvdeFen.Sql.SqlCriteria(new EvdeFen.Sql.SqlGeneralColumn("_cdatasync_deleted"), ComparisonType.EQUAL, new EvdeFen.Sql.SqlValueExpression(SqlValueType.BOOLEAN, StringUtil.Tv(ConvertTimeValue(true, 3, 0)))));
 
-			EvdeFen.Sql.SqlBuilder ao = EvdeFen.Sql.SqlBuilder.CreateBuilder(queryProcessor.Vl());
+			EvdeFen.Sql.SqlBuilder ao = EvdeFen.Sql.SqlBuilder.CreateBuilder(queryProcessor.dN());
 			ao.SetStatement(am);
 			string aq = ao.Build();
 
@@ -2037,7 +2038,7 @@ namespace DevOpsConnector {
 			}
 		}
 
-		public virtual EvdeFen.Sql.SqlTable CreateTempTable(EvdeFen.Sql.SqlTable j, EvdeFen.Sql.SqlTable aa, bool ab, MergeOptions ad) {
+		public virtual EvdeFen.Sql.SqlTable CreateTempTable(EvdeFen.Sql.SqlTable j, EvdeFen.Sql.SqlTable aa, bool ab, QueryContext ad) {
 			RealDbDataAccess ae = GetParentAccess();
 			if (ae != null) {
 				EvdeFen.Sql.SqlTable af = ae.CreateTempTable(j, aa, ab, ad);
@@ -2084,7 +2085,7 @@ namespace DevOpsConnector {
 			ad.SetStatement(ab.GetStatement());
 			string af = ad.Build();
 
-			return queryProcessor.xU(EvdeFen.Sql.SqlParser.Parse(af));
+			return queryProcessor.Qe(EvdeFen.Sql.SqlParser.Parse(af));
 		}
 
 		public virtual void OnTableCleared(EvdeFen.Sql.SqlTable j) {
@@ -2204,7 +2205,7 @@ namespace DevOpsConnector {
 		}
 
 		protected internal virtual EvdeFen.Sql.RebuildOptions BuildRebuildOptions() {
-			EvdeFen.Sql.RebuildOptions j = queryProcessor.xr();
+			EvdeFen.Sql.RebuildOptions j = queryProcessor.Qr();
 			j.SetStoresLowercaseIdentifiers(StringUtil.yc(this.GetConnectionProperty("storeslowercaseidentifiers"), false));
 			j.SetStoresUpperCaseIdentifiers(StringUtil.yc(this.GetConnectionProperty("storesuppercaseidentifiers"), false));
 			return j;
@@ -2681,13 +2682,13 @@ namespace DevOpsConnector {
 		}
 
 		protected internal bool IsServerVersionSupported() {
-			string j = queryProcessor.N("dummy", "dummy", new ItemList<string>(), new int[0]);
+			string j = queryProcessor.v("dummy", "dummy", new ItemList<string>(), new int[0]);
 			if (StringUtil.QL(j)) {
 				return false;
 			}
 
 			try {
-				string aa = queryProcessor.xN();
+				string aa = queryProcessor.Qw();
 				if (aa == null) {
 					return false;
 				}
@@ -2722,7 +2723,7 @@ namespace DevOpsConnector {
 			return rebuildOptions.QuoteIdentifierWithDot(IdentifierHelper.I(j, rebuildOptions));
 		}
 
-		protected internal virtual ITransferEngine CreateVerbosityLogger() {
+		protected internal virtual IQueryCache CreateVerbosityLogger() {
 			string j = dataConnection.GetConnectionProperty("Verbosity");
 			int aa = ErrorLogLevel;
 			if (!StringUtil.QL(j)) {
@@ -2732,7 +2733,7 @@ namespace DevOpsConnector {
 				catch (DataAccessException) {
 				}
 			}
-			return new CacheTableWriter(this, dataConnection.GetLogger(), aa);
+			return new CacheLogger(this, dataConnection.GetLogger(), aa);
 		}
 
 		protected internal virtual bool IsSystemTable(string j) {
@@ -2813,7 +2814,7 @@ namespace DevOpsConnector {
 				return null;
 			}
 
-			string j = queryProcessor.S();
+			string j = queryProcessor.D();
 			DbProviderFactory aa = DbProviderFactories.GetFactory(j);
 			if (aa == null) {
 				LogMessage(StringUtil.GI("Getting the DbProviderFactory is failed. Driver:{0}", j), ErrorLogLevel);
@@ -2974,7 +2975,7 @@ namespace DevOpsConnector {
 
 		protected internal EvdeFen.Sql.IResultSet GetLastIdentityResultSet(EvdeFen.Sql.SqlTable j) {
 			if (j == null) {
-				return new EmptyResultSet(new EvdeFen.Sql.ColumnInfo[0]);
+				return new EvdeFen.Cache.EmptyResultSet(new EvdeFen.Sql.ColumnInfo[0]);
 			}
 
 			try {
@@ -3588,13 +3589,13 @@ namespace DevOpsConnector {
 			return 16;
 		}
 
-		protected internal virtual int[] BuildUpdateMapping(EvdeFen.Sql.ColumnInfo[] j, EvdeFen.Sql.ColumnInfo[] aa, MergeOptions ab) {
+		protected internal virtual int[] BuildUpdateMapping(EvdeFen.Sql.ColumnInfo[] j, EvdeFen.Sql.ColumnInfo[] aa, QueryContext ab) {
 			int[] ad = new int[aa.Length];
 			for (int ae = 0; ae < aa.Length; ae++) {
 				EvdeFen.Sql.ColumnInfo af = aa[ae];
 				// This maps by position. A matched column keeps its own index, so the source and
 				// target order must agree; -1 marks a column missing from the source.
-				int ai = SqlTableOperations.FindColumnIndex(j, af.GetColumnName(), ab.U);
+				int ai = SqlTableOperations.FindColumnIndex(j, af.GetColumnName(), ab.I);
 				if (ai != -1) {
 					ad[ae] = ae;
 				} else {
@@ -3699,8 +3700,8 @@ namespace DevOpsConnector {
 			return null;
 		}
 
-		protected internal Exception ValidateTransferMode(int j, MergeOptions aa) {
-			if (aa.d(2)) {
+		protected internal Exception ValidateTransferMode(int j, QueryContext aa) {
+			if (aa.m(2)) {
 				switch (j) {
 					case 2:
 						if (!SupportsDataOperations(8)) {
@@ -3728,19 +3729,19 @@ namespace DevOpsConnector {
 				}
 			}
 
-			if (aa.d(4)) {
+			if (aa.m(4)) {
 				if (!SupportsDataOperations(4)) {
 					return new Exception("The 'GET DELETE' transfer mode cannot proceed as it requires delete capabilities.");
 				}
 			}
 
-			if (aa.W != 0) {
-				if (aa.d(1) && aa.n(1)) {
+			if (aa.U != 0) {
+				if (aa.m(1) && aa.k(1)) {
 					if (!SupportsSchemaOperations(6)) {
 						return new Exception("The 'RENAME BACKUP MANAGER' cannot proceed as it requires drop table and rename table capabilities.");
 					}
 				}
-				if (aa.d(2) && aa.y(1)) {
+				if (aa.m(2) && aa.O(1)) {
 					if (!(SupportsSchemaOperations(5) && SupportsDataOperations(1))) {
 						return new Exception("The 'ROWS BACKUP MANAGER' cannot proceed as it requires create table, drop table and insert-select capabilities.");
 					}
@@ -3752,7 +3753,7 @@ namespace DevOpsConnector {
 
 		protected internal string EscapeSqlString(string j) {
 			int aa = j.Length;
-			SqlTextBuilder ab = new SqlTextBuilder(aa);
+			SqlTextBuilder ab = new SqlTextBuilder();
 			for (int ae = 0; ae < aa; ae++) {
 				char ad = j[ae];
 				if (ad == '\'') {
@@ -3952,6 +3953,39 @@ namespace DevOpsConnector {
 		public static int DefaultVerbosity = 1;
 		public static int DefaultRetryCount = 2;
 		public static int DefaultBatchSize = 3;
+
+		// The cache database as the shared cache writer (EvdeFen.Cache.CacheLogger) sees it.
+		SchemaOptions IConnectionSource.GetStatementFilter() {
+			return new SchemaOptions { I = GetTableOptions().U };
+		}
+
+		bool IConnectionSource.HasCapability(int capability) {
+			return SupportsSchemaOperations(capability);
+		}
+
+		bool IConnectionSource.HasDmlCapability(int capability) {
+			return SupportsDataOperations(capability);
+		}
+
+		ProviderTypeInfo IConnectionSource.GetDialect() {
+			return GetQueryProcessor();
+		}
+
+		SqlTable IConnectionSource.CreateTempTableFrom(SqlTable source, SqlTable target, bool temporary, QueryContext context) {
+			DropTable(target, true);
+			// The names are quoted, so the table keeps the case the writer names it in.
+			string create = "CREATE " + (temporary ? GetTemporaryKeyword(true) : "") + " TABLE " + BuildTableName(target) + " AS (SELECT * FROM " + BuildTableName(source) + " WHERE 1 = 0)";
+			ExecuteNonQueryStatement(new SQLQuery(new SqlParser(create, (SqlStatement)null, StatementType.UNKNOWN), 1), null, 0);
+			return target;
+		}
+
+		void IConnectionSource.MergeTables(SqlTable source, SqlTable target) {
+			MergeRows(source, target, new QueryContext());
+		}
+
+		void IConnectionSource.LogWithLogger(int level, string prefix, string message, string[] args) {
+			WriteLog(level, prefix, message, args);
+		}
 
 		internal sealed class BatchOperationManager : IBatchOperationMgr {
 			private RealDbDataAccess owner;

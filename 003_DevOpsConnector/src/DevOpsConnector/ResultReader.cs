@@ -22,6 +22,8 @@ namespace DevOpsConnector {
 		}
 
 		public bool q() { return reader.Read(); }
+		/// <summary>Closes the reader.</summary>
+		public void n() { reader.Close(); }
 		public bool Read() { return reader.Read(); }
 		public bool Next() { return reader.Read(); }
 
@@ -32,7 +34,10 @@ namespace DevOpsConnector {
 
 		public int n(string name, int fallback) {
 			object value = Value(name);
-			return value == null ? fallback : Convert.ToInt32(value, CultureInfo.InvariantCulture);
+			if (value == null) return fallback;
+			// A number past the int range (MariaDB gives LONGTEXT a length of 4294967295) is held at its end.
+			decimal number = Convert.ToDecimal(value, CultureInfo.InvariantCulture);
+			return number > int.MaxValue ? int.MaxValue : number < int.MinValue ? int.MinValue : (int)number;
 		}
 
 		public bool q(string name, bool fallback) {
@@ -99,6 +104,9 @@ namespace DevOpsConnector {
 			try {
 				ordinal = reader.GetOrdinal(name);
 			} catch (IndexOutOfRangeException) {
+				return null;
+			} catch (ArgumentException) {
+				// A DataTable's reader (GetSchema) says so for a column it does not have.
 				return null;
 			}
 			object value = reader.GetValue(ordinal);

@@ -1,8 +1,15 @@
 using System;
+using System.Collections.Generic;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
+	/// <summary>
+	/// One schema of a $metadata document: its namespace, its entity types and the entity sets and
+	/// singletons of its container (P).
+	/// </summary>
 	internal class SchemaGroup {
-		internal dynamic P { get; set; }
+		internal string Namespace;
+		internal List<bkc> Entities = new List<bkc>();
+		internal List<TableEntry> P { get; set; } = new List<TableEntry>();
 	}
 }

@@ -23,6 +23,7 @@ namespace DevOpsConnector {
 		private bool started;
 		private string nextKey;
 		private Exception lastError;
+		private ItemList<DataRow2> lastPage;
 
 		public SequentialReader(DataAccessBase access, DevOpsConnection connection, IRequestContext context, IDataStatement statement, SQLQuery query, QueryParameterCollection parameters, object state, ObjectDictionary options) {
 			this.access = access;
@@ -72,18 +73,16 @@ namespace DevOpsConnector {
 				lastError = e;
 				throw;
 			}
-			return rows.TakeRows();
+			lastPage = rows.TakeRows();
+			return lastPage;
 		}
 
+		/// <summary>
+		/// The rows read so far (the page FetchPage last returned); reading further pages is left
+		/// to the result set that holds this reader.
+		/// </summary>
 		public ItemList<DataRow2> FetchAllRows() {
-			ItemList<DataRow2> all = new ItemList<DataRow2>();
-			while (HasNext()) {
-				ItemList<DataRow2> page = FetchPage();
-				for (int i = 0; i < page.GetCount(); i++) {
-					all.Add(page.ItemAt(i));
-				}
-			}
-			return all;
+			return lastPage ?? new ItemList<DataRow2>();
 		}
 
 		public ColumnGroup GetMetadata() {

@@ -1,4 +1,5 @@
 using EvdeFen.Sql;
+using EvdeFen.Cache;
 
 using System;
 
@@ -43,7 +44,7 @@ namespace DevOpsConnector {
 		/// <param name="tableType"></param>
 		/// <param name="commitType"></param>
 		/// <param name="options"></param>
-		public static void CreateBackupTable(IDataAccessor statement, SqlTable table, ColumnInfo[] columns, string tableType, string commitType, MergeOptions options) {
+		public static void CreateBackupTable(IDataAccessor statement, SqlTable table, ColumnInfo[] columns, string tableType, string commitType, QueryContext options) {
 			SqlCollection<SqlColumnDefinition> columnDefinitionCollection = new SqlCollection<SqlColumnDefinition>();
 
 			for(int i = 0; i < columns.Length; i++) {
@@ -72,7 +73,7 @@ namespace DevOpsConnector {
 			sqlCreateTableStatement.SetTable(table);
 			sqlCreateTableStatement.SetTableType(tableType);
 			sqlCreateTableStatement.SetCommitType(commitType);
-			sqlCreateTableStatement.SetColumnDefinition(columnDefinitionCollection);
+			foreach (SqlColumnDefinition definition in columnDefinitionCollection) sqlCreateTableStatement.SetColumnDefinition(definition);
 
 			SqlBuilder sqlBuilder = SqlBuilder.CreateBuilder("Sqlite");
 			SQLQuery sqlQuery = new SQLQuery(SqlParser.Parse(sqlBuilder.Build(sqlCreateTableStatement)));
@@ -82,7 +83,7 @@ namespace DevOpsConnector {
 
 			try {
 				statementQuery = statement.CreateStatement(sqlQuery);
-				resultsQuery = statement.ExecuteQuery(statementQuery, new QueryParameterCollection());
+				resultsQuery = statement.ExecuteQuery(statementQuery, new QueryParameterCollection(), 0);
 
 			} finally {
 				// Close errors are ignored so they cannot replace an exception thrown by the
@@ -131,7 +132,7 @@ namespace DevOpsConnector {
 
 			try {
 				statementQuery = dataAccess.CreateStatement(sqlQuery);
-				resultsQuery = dataAccess.ExecuteQuery(statementQuery, new QueryParameterCollection());
+				resultsQuery = dataAccess.ExecuteQuery(statementQuery, new QueryParameterCollection(), 0);
 
 			} finally {
 				if(resultsQuery != null) {
@@ -168,7 +169,7 @@ namespace DevOpsConnector {
 
 			try {
 				statementQuery = connection.CreateStatement(sqlQuery);
-				resultsQuery = connection.ExecuteQuery(statementQuery, new QueryParameterCollection());
+				resultsQuery = connection.ExecuteQuery(statementQuery, new QueryParameterCollection(), 0);
 
 			} finally {
 				// These closes are not guarded, so a close failure propagates to the caller.
@@ -196,7 +197,7 @@ namespace DevOpsConnector {
 
 			try {
 				statementQuery = connection.CreateStatement(sqlQuery);
-				resultsQuery = connection.ExecuteQuery(statementQuery, new QueryParameterCollection());
+				resultsQuery = connection.ExecuteQuery(statementQuery, new QueryParameterCollection(), 0);
 
 			} finally {
 				if(resultsQuery != null) {
@@ -250,7 +251,7 @@ namespace DevOpsConnector {
 
 			try {
 				sourceStatementQuery = connection.CreateStatement(sqlQuery);
-				sourceResultsQuery = connection.ExecuteQuery(sourceStatementQuery, new QueryParameterCollection());
+				sourceResultsQuery = connection.ExecuteQuery(sourceStatementQuery, new QueryParameterCollection(), 0);
 
 			} finally {
 				if(sourceResultsQuery != null) {
@@ -277,7 +278,7 @@ namespace DevOpsConnector {
 		/// <param name="primaryKeys"></param>
 		/// <param name="tempTable"></param>
 		/// <param name="options"></param>
-		public static void MergeTable(RealDbDataAccess connection, SqlTable sourceTable, ColumnInfo[] primaryKeys, SqlTable tempTable, MergeOptions options) {
+		public static void MergeTable(RealDbDataAccess connection, SqlTable sourceTable, ColumnInfo[] primaryKeys, SqlTable tempTable, QueryContext options) {
 			string sourceTableName = connection.BuildTableName(sourceTable);
 			string sourceAlias = "S";
 			string tempTableName = connection.BuildTableName(tempTable);
@@ -338,7 +339,7 @@ namespace DevOpsConnector {
 			if(connection.tableOptions.UseKeyColumnGroup && options.KeyColumnGroup != null) {
 				keyCondition = new SqlTextBuilder();
 
-				ColumnGroup columnGroup = options.KeyColumnGroup;
+				ColumnGroup columnGroup = (ColumnGroup)options.KeyColumnGroup;
 				int count = columnGroup.Count();
 
 				for(int i = 0; i < count; i++) {
@@ -393,7 +394,7 @@ namespace DevOpsConnector {
 
 			try {
 				statementQuery = connection.CreateStatement(sqlQuery);
-				resultsQuery = connection.ExecuteQuery(statementQuery, new QueryParameterCollection());
+				resultsQuery = connection.ExecuteQuery(statementQuery, new QueryParameterCollection(), 0);
 
 			} finally {
 				if(resultsQuery != null) {
@@ -474,7 +475,7 @@ namespace DevOpsConnector {
 			}
 		}
 
-		public static bool IsKeyColumn(ColumnInfo columnInfo, MergeOptions options) {
+		public static bool IsKeyColumn(ColumnInfo columnInfo, QueryContext options) {
 			// In mode 1, a column is a key only if its name matches an entry of KeyColumnNames,
 			// ignoring case. A null list means there are no keys. In any other mode, the column's
 			// own key flag decides.

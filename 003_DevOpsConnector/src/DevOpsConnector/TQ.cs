@@ -1,11 +1,41 @@
 using System;
+using EvdeFen.Cache;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
+	/// <summary>
+	/// The cache data access factory of a connection: a data access of the cache database the
+	/// driver names, over the cache settings (providername, connectionstring, ...) the connection
+	/// hands it. A MariaDB driver name gets MariaDbDataAccess; any other is loaded by its name
+	/// (an invariant name such as Npgsql, or an assembly name such as MySqlConnector).
+	/// </summary>
 	internal class TQ {
-		internal dynamic X(params object[] args) { throw new NotImplementedException("TQ.X"); }
-		internal dynamic xp(params object[] args) { throw new NotImplementedException("TQ.xp"); }
-		internal dynamic y(params object[] args) { throw new NotImplementedException("TQ.y"); }
-		internal TQ(params object[] args) { }
+		private readonly DevOpsConnection connection;
+
+		internal TQ(DevOpsConnection connection) {
+			this.connection = connection;
+		}
+
+		/// <summary>The data access the cache statements write through.</summary>
+		internal IDataAccessor xp(string driver, ObjectDictionary settings) {
+			return Create(driver, settings);
+		}
+
+		/// <summary>The data access the cached tables are read through.</summary>
+		internal IDataAccessor y(string driver, ObjectDictionary settings) {
+			return Create(driver, settings);
+		}
+
+		/// <summary>Called when the connection's state is reset; the factory keeps no access.</summary>
+		internal void X() {
+		}
+
+		private IDataAccessor Create(string driver, ObjectDictionary settings) {
+			PostgresDataConnection properties = new PostgresDataConnection(settings, connection);
+			if (MariaDbDataAccess.IsSystemTable(driver)) {
+				return new MariaDbDataAccess(properties);
+			}
+			return new DatabaseConnection(properties, driver, ProviderTypeInfo.E(driver));
+		}
 	}
 }

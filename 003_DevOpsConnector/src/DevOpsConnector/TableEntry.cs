@@ -2,9 +2,12 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
+	/// <summary>
+	/// An entity set or singleton (H) of a $metadata container: its name (Q) and entity type (T).
+	/// </summary>
 	internal class TableEntry {
-		internal dynamic H { get; set; }
+		internal bool H { get; set; }
 		internal string Q { get; set; }
-		internal dynamic T { get; set; }
+		internal bkc T { get; set; }
 	}
 }

@@ -2,8 +2,18 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
+	/// <summary>
+	/// The parts of a feed URL: R the service root (the URL without a trailing slash), L its
+	/// scheme and host.
+	/// </summary>
 	internal static class UrlHelper {
-		internal static dynamic R(params object[] args) { throw new NotImplementedException("UrlHelper.R"); }
-		internal static dynamic L(DataConnection a0, string a1) { throw new NotImplementedException("UrlHelper.L"); }
+		internal static string R(DataConnection connection, string url) {
+			return url == null ? null : url.TrimEnd('/');
+		}
+
+		internal static string L(DataConnection connection, string url) {
+			Uri uri;
+			return Uri.TryCreate(url, UriKind.Absolute, out uri) ? uri.GetLeftPart(UriPartial.Authority) : null;
+		}
 	}
 }

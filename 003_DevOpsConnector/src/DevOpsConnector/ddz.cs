@@ -2,7 +2,11 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
+	/// <summary>
+	/// The state kept while one entity is mapped to a view's columns; Clear ends it. The mapping
+	/// here keeps none between views.
+	/// </summary>
 	internal static class ddz {
-		internal static dynamic Clear(params object[] args) { throw new NotImplementedException("ddz.Clear"); }
+		internal static void Clear() { }
 	}
 }

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace BackEnd.Tests.DevOpsConnector
 {
-    /// <summary>Job 6: saved work-item queries and team backlogs listed as views, with their columns.</summary>
+    /// <summary>Job 6: saved work-item queries and team backlogs listed as views, with their columns, and read.</summary>
     public class ViewTests
     {
         private static void AddTeamWithBacklog(DevOpsSession session)
@@ -55,7 +55,57 @@ namespace BackEnd.Tests.DevOpsConnector
                 Assert.DoesNotContain(session.Server.Requests, r => r.Contains("/_apis/work/backlogs"));
                 var tables = new StringWriter();
                 DevOpsStart.Run(text, new[] { "schema", "Tables" }, tables);
-                Assert.Equal(new[] { "TableName" }, Lines(tables));
+                Assert.DoesNotContain("Query_Mine", Lines(tables));
+            }
+        }
+
+        private static void AddWorkItems(DevOpsSession session)
+        {
+            string[] states = { "Active", "Closed", "Active" };
+            for (int i = 0; i < states.Length; i++)
+            {
+                session.Server.Add("/org/" + session.ProjectId + "/_apis/wit/workitems", new Dictionary<string, object>
+                    { { "id", 101 + i }, { "fields", new Dictionary<string, object> { { "System.Title", "bug" + (i + 1) }, { "System.State", states[i] } } } });
+            }
+        }
+
+        [Fact]
+        public void StartSelectsAQueryViewsWorkItemsByTheIdsTheQueryGives()
+        {
+            using (var session = new DevOpsSession())
+            {
+                AddWorkItems(session);
+                session.Server.AddQuery(session.ProjectId, "Active Bugs", new[] { "System.Id", "System.Title", "System.State" }, "System.State", "Active");
+                var rows = new StringWriter();
+                DevOpsStart.Run(session.ConnectionString("ProjectId=" + session.ProjectId), new[] { "SELECT Id, Title, State FROM Query_Active_Bugs" }, rows);
+                Assert.Equal(new[] { "Id\tTitle\tState", "101\tbug1\tActive", "103\tbug3\tActive" }, Lines(rows));
+                Assert.Contains("GET /org/_apis/wit/workitems?ids=101%2C103&api-version=6.0", session.Server.Requests);
+
+                // Ids the WHERE gives are read at once: the reply already holds the items.
+                var byIds = new StringWriter();
+                DevOpsStart.Run(session.ConnectionString("ProjectId=" + session.ProjectId), new[] { "SELECT Id, Title FROM Query_Active_Bugs WHERE Id IN (103)" }, byIds);
+                Assert.Equal(new[] { "Id\tTitle", "103\tbug3" }, Lines(byIds));
+                Assert.Contains("GET /org/_apis/wit/workitems?ids=103&api-version=6.0", session.Server.Requests);
+
+                // One id (Id = n) is one item.
+                var byId = new StringWriter();
+                DevOpsStart.Run(session.ConnectionString("ProjectId=" + session.ProjectId), new[] { "SELECT Id, Title FROM Query_Active_Bugs WHERE Id = 101" }, byId);
+                Assert.Equal(new[] { "Id\tTitle", "101\tbug1" }, Lines(byId));
+            }
+        }
+
+        [Fact]
+        public void ABacklogViewReadsItsItemsByTheirTargetIds()
+        {
+            using (var session = new DevOpsSession())
+            {
+                AddWorkItems(session);
+                AddTeamWithBacklog(session);
+                session.Server.Add("/org/" + session.ProjectId + "/t1/_apis/work/backlogs/Stories/workItems", new Dictionary<string, object>
+                    { { "target", new Dictionary<string, object> { { "id", 102 } } } });
+                var rows = new StringWriter();
+                DevOpsStart.Run(session.ConnectionString("ProjectId=" + session.ProjectId), new[] { "SELECT Id, Title FROM Backlog_TeamA_Stories" }, rows);
+                Assert.Equal(new[] { "Id\tTitle", "102\tbug2" }, Lines(rows));
             }
         }
 

@@ -28,7 +28,10 @@ namespace EvdeFen.Semantic.Options {
 			string secret = context.DD("oauthclientsecret");
 			if (!StringUtil.QL(secret)) body.Ni().G("client_secret", secret);
 			if (hook != null) hook.Apply(context, body);
-			HttpRequest request = new HttpRequest(context.CreateRow());
+			// The token request goes out the connection's way: its proxy and trusted server certificate.
+			DataRow2 settings = context.CreateRow();
+			foreach (string name in new[] { "ProxyAutoDetect", "ProxyServer", "ProxyPort", "SSLServerCert" }) settings.KU(name, context.DD(name));
+			HttpRequest request = new HttpRequest(settings);
 			request.Gh(tokenUrl);
 			request.YJ("application/x-www-form-urlencoded");
 			HttpBody exchange = new HttpBody(request);

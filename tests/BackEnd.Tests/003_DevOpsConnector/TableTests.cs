@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DevOpsConnector;
+using Xunit;
+
+namespace BackEnd.Tests.DevOpsConnector
+{
+    /// <summary>Jobs 2 and 3: the REST tables listed from their scripts, and SELECT on them with the project filter, WHERE in the URL and paging.</summary>
+    public class TableTests
+    {
+        internal static string[] Run(string connectionString, string request)
+        {
+            var output = new StringWriter();
+            DevOpsStart.Run(connectionString, request.StartsWith("schema") ? request.Split(' ') : new[] { request }, output);
+            return output.ToString().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(l => l.TrimEnd('\r')).ToArray();
+        }
+
+        private static void AddRecords(DevOpsSession session, string path, string key, int count)
+        {
+            for (int i = 1; i <= count; i++)
+            {
+                session.Server.Add(path, new Dictionary<string, object> { { key, i }, { key == "id" ? "name" : "title", "item" + i } });
+            }
+        }
+
+        [Fact]
+        public void StartListsTheTableScriptsAndATablesColumnsFromItsScript()
+        {
+            using (var session = new DevOpsSession())
+            {
+                string[] tables = Run(session.ConnectionString(), "schema Tables");
+                Assert.Contains("Projects", tables);
+                Assert.Contains("PullRequests", tables);
+                Assert.DoesNotContain(tables, t => t.StartsWith("sys_", StringComparison.OrdinalIgnoreCase));
+                // Table names are not case-sensitive; the columns come from the script's @info rows, without a request.
+                session.Server.Requests.Clear();
+                string[] columns = Run(session.ConnectionString(), "schema Columns projects");
+                Assert.Equal(new[] { "ColumnName\tDataType\tIsKey", "Id\t16\tTrue", "Name\t16\tFalse", "Description\t16\tFalse", "Url\t16\tFalse",
+                    "State\t16\tFalse", "Revision\t12\tFalse", "Visibility\t16\tFalse", "LastUpdateTime\t6\tFalse" }, columns);
+                Assert.Empty(session.Server.Requests);
+            }
+        }
+
+        [Fact]
+        public void ANameThatIsNeitherTableNorViewHasNoColumns()
+        {
+            using (var session = new DevOpsSession())
+            {
+                var error = Assert.ThrowsAny<Exception>(() => Run(session.ConnectionString("ProjectId=" + session.ProjectId), "schema Columns NoSuchTable"));
+                Assert.Contains("NoSuchTable", error.Message);
+            }
+        }
+
+        [Fact]
+        public void StartSelectsEveryPageOfAnOffsetPagedTable()
+        {
+            using (var session = new DevOpsSession())
+            {
+                session.Server.AddProject("Beta", "second");
+                session.Server.AddProject("Gamma", "third");
+                string[] rows = Run(session.ConnectionString("PageSize=2"), "SELECT Name, Description FROM Projects");
+                Assert.Equal(new[] { "Name\tDescription", "Alpha\tThe first project", "Beta\tsecond", "Gamma\tthird" }, rows);
+                Assert.Contains("GET /org/_apis/projects?$top=2&$skip=0&api-version=6.0", session.Server.Requests);
+                Assert.Contains("GET /org/_apis/projects?$top=2&$skip=2&api-version=6.0", session.Server.Requests);
+            }
+        }
+
+        [Fact]
+        public void AProjectTableLooksTheProjectUpAndFollowsTheContinuationToken()
+        {
+            using (var session = new DevOpsSession())
+            {
+                AddRecords(session, "/org/" + session.ProjectId + "/_apis/distributedtask/variablegroups", "id", 3);
+                string[] rows = Run(session.ConnectionString("PageSize=2"), "SELECT Id, Name, ProjectId FROM VariableGroups");
+                Assert.Equal(new[] { "Id\tName\tProjectId", "1\titem1\t" + session.ProjectId, "2\titem2\t" + session.ProjectId, "3\titem3\t" + session.ProjectId }, rows);
+                string list = "GET /org/" + session.ProjectId + "/_apis/distributedtask/variablegroups?$top=2&api-version=6.0-preview.1";
+                Assert.Contains(list, session.Server.Requests);
+                Assert.Contains(list + "&continuationToken=2", session.Server.Requests);
+            }
+        }
+
+        [Fact]
+        public void ARepositoryTableLooksTheRepositoryUpAndAKeyConditionGoesIntoThePath()
+        {
+            using (var session = new DevOpsSession())
+            {
+                string path = "/org/" + session.ProjectId + "/_apis/git/repositories/" + session.RepositoryId + "/pullrequests";
+                AddRecords(session, path, "pullRequestId", 3);
+                string[] all = Run(session.ConnectionString(), "SELECT PullRequestId, Title FROM PullRequests");
+                Assert.Equal(new[] { "PullRequestId\tTitle", "1\titem1", "2\titem2", "3\titem3" }, all);
+                Assert.Contains("GET /org/" + session.ProjectId + "/_apis/git/repositories?api-version=6.0", session.Server.Requests);
+
+                session.Server.Requests.Clear();
+                string[] one = Run(session.ConnectionString(), "SELECT * FROM PullRequests WHERE PullRequestId = 2");
+                Assert.Equal("PullRequestId\tTitle\tDescription\tStatus\tCreatedBy\tCreationDate\tSourceRefName\tTargetRefName\tMergeStatus\tRepositoryId\tProjectId", one[0]);
+                Assert.Equal(2, one.Length);
+                Assert.StartsWith("2\titem2\t", one[1]);
+                Assert.Contains(session.Server.Requests, r => r.StartsWith("GET " + path + "/2?"));
+            }
+        }
+
+        [Fact]
+        public void AConditionTheServiceCannotTakeIsTestedOnTheRowsItReturns()
+        {
+            using (var session = new DevOpsSession())
+            {
+                session.Server.AddProject("Beta", "second");
+                string[] rows = Run(session.ConnectionString(), "SELECT Name FROM Projects WHERE Name <> 'Alpha' OR Id = '" + session.ProjectId + "'");
+                Assert.Equal(new[] { "Name", "Alpha", "Beta" }, rows);
+                session.Server.Requests.Clear();
+                rows = Run(session.ConnectionString(), "SELECT Name FROM Projects WHERE Name <> 'Alpha' AND Id = '" + session.ProjectId + "'");
+                Assert.Equal(new[] { "Name" }, rows);
+                // The key condition still names the item's path; the name is not sent.
+                Assert.Contains(session.Server.Requests, r => r.StartsWith("GET /org/_apis/projects/" + session.ProjectId + "?"));
+                Assert.DoesNotContain(session.Server.Requests, r => r.Contains("Alpha"));
+            }
+        }
+
+        [Fact]
+        public void AnOrderAndALimitTheServiceCannotApplyAreAppliedToItsRows()
+        {
+            using (var session = new DevOpsSession())
+            {
+                session.Server.AddProject("Gamma", "third");
+                session.Server.AddProject("Beta", "second");
+                Assert.Equal(new[] { "Name", "Gamma", "Beta" }, Run(session.ConnectionString(), "SELECT Name FROM Projects ORDER BY Name DESC LIMIT 2"));
+                Assert.Equal(new[] { "Name", "Gamma" }, Run(session.ConnectionString(), "SELECT Name FROM Projects WHERE Name <> 'Beta' ORDER BY Name LIMIT 1 OFFSET 1"));
+            }
+        }
+
+        [Fact]
+        public void DistinctAndCountAreWorkedOutFromTheRowsTheServiceReturns()
+        {
+            using (var session = new DevOpsSession())
+            {
+                session.Server.AddProject("Beta", "second");
+                session.Server.AddProject("Gamma", "third");
+                Assert.Equal(new[] { "State", "wellFormed" }, Run(session.ConnectionString(), "SELECT DISTINCT State FROM Projects"));
+                Assert.Equal(new[] { "COUNT", "2" }, Run(session.ConnectionString(), "SELECT COUNT(*) FROM Projects WHERE Name <> 'Beta'"));
+            }
+        }
+
+        [Fact]
+        public void WorkItemsAreReadByTheIdsTheWhereGivesAndRefusedWithoutThem()
+        {
+            using (var session = new DevOpsSession())
+            {
+                var error = Assert.ThrowsAny<Exception>(() => Run(session.ConnectionString(), "SELECT Id, Title FROM WorkItems"));
+                Assert.Contains("Column Id is required to retrieve the results from WorkItems table", error.Message);
+                Assert.DoesNotContain(session.Server.Requests, r => r.Contains("/_apis/wit/workitems"));
+
+                string path = "/org/" + session.ProjectId + "/_apis/wit/workitems";
+                foreach (int id in new[] { 101, 102, 103 })
+                {
+                    session.Server.Add(path, new Dictionary<string, object> { { "id", id }, { "fields", new Dictionary<string, object> { { "System.Title", "bug" + id } } } });
+                }
+                Assert.Equal(new[] { "Id\tTitle", "101\tbug101", "103\tbug103" }, Run(session.ConnectionString(), "SELECT Id, Title FROM WorkItems WHERE Id IN (101, 103)"));
+                Assert.Contains("GET " + path + "?ids=101%2C103&api-version=6.0", session.Server.Requests);
+                Assert.Equal(new[] { "Id\tTitle", "102\tbug102" }, Run(session.ConnectionString(), "SELECT Id, Title FROM WorkItems WHERE Id = 102"));
+            }
+        }
+    }
+}
