@@ -1,10 +1,12 @@
 // Stand-in for the HubSpot REST API (api.hubapi.com), for 005_dho210N's tests and tries. Replaces: the remote v1/v2
-// objects (contacts, companies, deals, tickets, engagements, forms, products, line items), their v1/v2 property
-// definitions (a new portal's standard properties to start with), their CRM v3 objects, properties and object
-// schemas, the content and file-manager listings (blogs, blog posts, pages, files, folders: filters name=,
-// name__contains=, name__in=, created__gt=..., limit and an offset index; replies with objects/total/limit/offset;
-// one by id), workflows (list, get, create, delete), email campaigns (listing with hasMore and the next offset, the
-// whole campaign by id), and the OAuth token address /oauth/v1/token. The part names the fixed host, so this is the HTTP proxy
+// objects (contacts, companies, deals, tickets, engagements, forms, products, line items; the contacts of a list), their v1/v2 property
+// definitions (a new portal's standard properties to start with; listed, and read, changed or removed by name at
+// .../named/{name}), their CRM v3 objects, properties and object
+// schemas, the content-style listings (blogs, blog posts, pages, files, folders, blog authors, blog topics, comments,
+// domains, templates, URL mappings, marketing emails: filters name=, name__contains=, name__in=, created__gt=...,
+// limit and an offset index; replies with objects/total/limit/offset; one by id, changed by PUT, removed by DELETE), workflows (list, get, create, delete), email campaigns (listing with hasMore and the next offset, the
+// whole campaign by id), settings, events, email events, subscription types and statuses, deal pipelines, social
+// channels and broadcasts, form fields, calendar tasks, analytics views, e-commerce sync errors (Portal), the property groups of contacts, companies, deals and tickets, and the OAuth token address /oauth/v1/token. The part names the fixed host, so this is the HTTP proxy
 // that its ProxyServer/ProxyPort settings point at: a TcpListener on 127.0.0.1 (a free port) that
 // answers CONNECT, ends the TLS itself with the certificate it is given (the part accepts it through SSLServerCert),
 // and answers each request from records kept in memory: list with the paging sent (count/limit and
@@ -653,11 +655,13 @@ namespace Stubs.HubSpot
                 status = 204;
                 return null;
             }
-            // content and file-manager listings and records
-            if (method == "GET" && s.Length >= 4 && s.Length <= 5 && s[1] == "api" && s[2] == "v2"
-                && ((s[0] == "content" && (s[3] == "blogs" || s[3] == "blog-posts" || s[3] == "pages")) || (s[0] == "filemanager" && (s[3] == "files" || s[3] == "folders"))))
+            // content, file-manager, blog, comment, domain, template, URL-mapping and marketing-email listings and records
+            foreach (var listing in ContentListings)
             {
-                return Content(s, query, out status);
+                if (path == listing.Key || (path.StartsWith(listing.Key + "/") && path.IndexOf('/', listing.Key.Length + 1) < 0))
+                {
+                    return Content(method, listing.Value, path == listing.Key ? null : path.Substring(listing.Key.Length + 1), query, parsed, out status);
+                }
             }
             // workflows: /automation/v2/workflows[/{id}]
             if (s.Length >= 3 && s.Length <= 4 && s[0] == "automation" && s[1] == "v2" && s[2] == "workflows")
@@ -693,13 +697,56 @@ namespace Stubs.HubSpot
 
             // v1/v2 property definitions (/properties/v1/contacts/properties, /companies/v2/properties,
             // /properties/v1/deals/properties, /properties/v2/tickets/properties): the object's properties as an array.
-            if (method == "GET" && ((s.Length == 4 && s[0] == "properties" && s[3] == "properties") || (s.Length == 3 && s[0] == "companies" && s[2] == "properties")))
+            // POST there creates one.
+            if ((s.Length == 4 && s[0] == "properties" && s[3] == "properties") || (s.Length == 3 && s[0] == "companies" && s[2] == "properties"))
             {
                 string objectType = s[0] == "companies" ? "companies" : s[2];
-                return new JArray(Props(objectType).Select(x => new JObject { ["name"] = x["name"], ["label"] = x["label"], ["type"] = x["type"], ["fieldType"] = (string)x["type"] == "number" ? "number" : "text", ["description"] = x["label"] }));
+                if (method == "POST" && parsed is JObject)
+                {
+                    if (Props(objectType).Any(x => (string)x["name"] == (string)parsed["name"]))
+                    {
+                        status = 409;
+                        return Error("A property named '" + (string)parsed["name"] + "' already exists.");
+                    }
+                    Props(objectType).Add((JObject)parsed.DeepClone());
+                    return LegacyProperty((JObject)parsed);
+                }
+                return new JArray(Props(objectType).Select(LegacyProperty));
+            }
+            // one v1/v2 property definition by name (/properties/v1/contacts/properties/named/{name},
+            // /companies/v2/properties/named/{name}, ...): read it, change it (PUT, PATCH) or remove it (DELETE).
+            if ((s.Length == 6 && s[0] == "properties" && s[3] == "properties" && s[4] == "named") || (s.Length == 5 && s[0] == "companies" && s[2] == "properties" && s[3] == "named"))
+            {
+                string objectType = s[0] == "companies" ? "companies" : s[2];
+                string name = Uri.UnescapeDataString(s[s.Length - 1]);
+                var property = Props(objectType).FirstOrDefault(x => (string)x["name"] == name);
+                if (property == null)
+                {
+                    status = 404;
+                    return Error("property " + name + " does not exist");
+                }
+                if (method == "DELETE")
+                {
+                    Props(objectType).Remove(property);
+                    status = 204;
+                    return null;
+                }
+                if (method == "PUT" || method == "PATCH")
+                {
+                    foreach (var p in ((JObject)parsed ?? new JObject()).Properties().Where(x => x.Name != "name"))
+                    {
+                        property[p.Name] = p.Value;
+                    }
+                }
+                return LegacyProperty(property);
             }
 
             // v1/v2 addresses: the object type and the flavour of its replies.
+            JToken reply;
+            if (PropertyGroups(method, path, parsed, out reply, out status))
+            {
+                return reply;
+            }
             if (path.StartsWith("/contacts/v1/"))
             {
                 return Contacts(method, s, query, parsed, out status);
@@ -739,8 +786,275 @@ namespace Stubs.HubSpot
                     return owner;
                 }));
             }
+            if (Portal(method, s, query, parsed, out reply, out status))
+            {
+                return reply;
+            }
             status = 404;
             return Error("No such address: " + path);
+        }
+
+        /// <summary>The property-group addresses the part names, and the object type of each.</summary>
+        private static readonly Dictionary<string, string> GroupAddresses = new Dictionary<string, string>
+        {
+            { "/contacts/v1/groups", "contacts" }, { "/properties/v2/companies/groups", "companies" }, { "/deals/v1/groups", "deals" },
+            { "/properties/v1/deals/groups", "deals" }, { "/properties/v1/deals/v1/groups", "deals" }, { "/properties/v2/tickets/groups", "tickets" },
+        };
+
+        /// <summary>
+        /// Property groups (GroupAddresses): the object's groups (GET), a new one (POST); one by name at /{name} or
+        /// /named/{name}: read (GET), made or changed (PUT, POST, PATCH), removed (DELETE). False for other addresses.
+        /// </summary>
+        private bool PropertyGroups(string method, string path, JToken body, out JToken reply, out int status)
+        {
+            status = 200;
+            reply = null;
+            var address = GroupAddresses.Where(g => path == g.Key || path.StartsWith(g.Key + "/")).OrderByDescending(g => g.Key.Length).FirstOrDefault();
+            if (address.Key == null)
+            {
+                return false;
+            }
+            var groups = List("groups-" + address.Value);
+            string rest = path.Substring(address.Key.Length).Trim('/');
+            Func<Record, JObject> group = r => new JObject { ["name"] = r.Properties["name"], ["displayName"] = r.Properties.ContainsKey("displayName") ? r.Properties["displayName"] : null, ["displayOrder"] = r.Properties.ContainsKey("displayOrder") ? (JToken)int.Parse(r.Properties["displayOrder"]) : null };
+            string name = rest.StartsWith("named/") ? rest.Substring(6) : rest;
+            if (rest.Length == 0 && method == "GET")
+            {
+                reply = new JArray(groups.Select(group));
+                return true;
+            }
+            if (rest.Length == 0 && method != "POST")
+            {
+                status = 405;
+                reply = Error("Method not allowed");
+                return true;
+            }
+            if (rest.Length == 0)
+            {
+                name = (string)body?["name"];
+            }
+            name = Uri.UnescapeDataString(name ?? "");
+            var found = groups.FirstOrDefault(r => r.Properties["name"] == name);
+            if (method == "DELETE" || method == "GET")
+            {
+                if (found == null)
+                {
+                    status = 404;
+                    reply = Error("group " + name + " does not exist");
+                }
+                else if (method == "DELETE")
+                {
+                    groups.Remove(found);
+                    status = 204;
+                }
+                else
+                {
+                    reply = group(found);
+                }
+                return true;
+            }
+            if (found == null)
+            {
+                found = Create("groups-" + address.Value, null);
+                found.Properties["name"] = name;
+            }
+            foreach (var p in ((JObject)body ?? new JObject()).Properties().Where(x => x.Name != "name"))
+            {
+                found.Properties[p.Name] = (string)p.Value;
+            }
+            reply = group(found);
+            return true;
+        }
+
+        /// <summary>
+        /// The portal's other listings: settings (/settings/v1/settings: the list; POST/PUT ?name=&amp;value= set one,
+        /// DELETE ?name= removes it), events (/reports/v2/events), email events (/email/public/v1/events: recipient,
+        /// appId, campaignId, eventType, startTimestamp/endTimestamp on the time, "limit" from the offset, with hasMore
+        /// and the next offset), subscription types (/email/public/v1/subscriptions) and a contact's subscription
+        /// statuses (/{email}: GET, PUT), deal pipelines (/deals/v1/pipelines), social channels (/broadcast/v1/channels)
+        /// and broadcasts (/broadcast/v1/broadcasts: status, channelGuid, since on triggerAt, count from the index
+        /// offset; POST creates one; /{guid}: GET, DELETE), a form's fields (/forms/v2/fields/{guid}), calendar tasks
+        /// (/calendar/v1/events/task: eventDate from startDate to endDate, the other filters, "limit" of them), analytics
+        /// views (/analytics/v2/views) and e-commerce sync errors (/extensions/ecomm/v1/sync-errors[/app/{appId}]:
+        /// "limit" from the offset, with hasMore and the next offset). False when the address is none of these.
+        /// </summary>
+        private bool Portal(string method, string[] s, Dictionary<string, string> query, JToken body, out JToken reply, out int status)
+        {
+            status = 200;
+            reply = null;
+            string at = string.Join("/", s);
+            string value;
+            if (at == "settings/v1/settings")
+            {
+                query.TryGetValue("name", out value);
+                var setting = List("settings").FirstOrDefault(r => r.Properties["name"] == value);
+                if (method == "GET")
+                {
+                    reply = new JArray(List("settings").Select(r => new JObject { ["name"] = r.Properties["name"], ["value"] = r.Properties["value"] }));
+                }
+                else if ((method == "POST" || method == "PUT") && !string.IsNullOrEmpty(value))
+                {
+                    if (setting == null)
+                    {
+                        setting = Create("settings", null);
+                    }
+                    setting.Properties["name"] = value;
+                    setting.Properties["value"] = query.TryGetValue("value", out value) ? value : "";
+                    status = 204;
+                }
+                else if (method == "DELETE" && setting != null)
+                {
+                    List("settings").Remove(setting);
+                    status = 204;
+                }
+                else
+                {
+                    status = 404;
+                    reply = Error("No such setting");
+                }
+                return true;
+            }
+            if (s.Length == 4 && at.StartsWith("forms/v2/fields/") && method == "GET")
+            {
+                reply = new JArray(List("form-fields").Where(r => r.Properties["formGuid"] == s[3]).Select(r => { var o = Flat(r); o.Remove("id"); o.Remove("formGuid"); return o; }));
+                return true;
+            }
+            if (at == "calendar/v1/events/task" && method == "GET")
+            {
+                long from = query.TryGetValue("startDate", out value) ? long.Parse(value) : long.MinValue;
+                long to = query.TryGetValue("endDate", out value) ? long.Parse(value) : long.MaxValue;
+                var tasks = List("tasks").Where(r => long.Parse(r.Properties["eventDate"]) >= from && long.Parse(r.Properties["eventDate"]) <= to
+                    && query.All(p => p.Key == "hapikey" || p.Key == "limit" || p.Key == "startDate" || p.Key == "endDate" || Filter(r, p.Key, p.Value)));
+                reply = new JArray(tasks.Take(query.TryGetValue("limit", out value) ? int.Parse(value) : 100).Select(Flat));
+                return true;
+            }
+            if (at == "analytics/v2/views" && method == "GET")
+            {
+                reply = new JArray(List("views").Select(Flat));
+                return true;
+            }
+            if ((at == "extensions/ecomm/v1/sync-errors" || (s.Length == 6 && at.StartsWith("extensions/ecomm/v1/sync-errors/app/"))) && method == "GET")
+            {
+                bool more;
+                var errors = List("sync-errors").Where(r => s.Length < 6 || r.Properties["appId"] == s[5]).ToList();
+                var page = Page(errors, query, "offset", out more);
+                reply = new JObject { ["results"] = new JArray(page.Select(r => { var o = Flat(r); o.Remove("id"); o.Remove("appId"); return o; })), ["hasMore"] = more, ["offset"] = page.Count == 0 ? "" : page.Last().Id };
+                return true;
+            }
+            if (at == "reports/v2/events" && method == "GET")
+            {
+                reply = new JArray(List("events").Select(Flat));
+                return true;
+            }
+            if (at == "email/public/v1/events" && method == "GET")
+            {
+                var names = new Dictionary<string, string> { { "recipient", "recipient" }, { "appId", "appId" }, { "campaignId", "emailCampaignId" }, { "eventType", "type" } };
+                var matches = List("email-events").Where(r => names.All(n => !query.TryGetValue(n.Key, out value) || (r.Properties.ContainsKey(n.Value) && r.Properties[n.Value] == value))
+                    && (!query.TryGetValue("startTimestamp", out value) || long.Parse(r.Properties["created"]) >= long.Parse(value))
+                    && (!query.TryGetValue("endTimestamp", out value) || long.Parse(r.Properties["created"]) <= long.Parse(value))).ToList();
+                bool more;
+                var page = Page(matches, query, "offset", out more);
+                reply = new JObject { ["events"] = new JArray(page.Select(Flat)), ["hasMore"] = more, ["offset"] = page.Count == 0 ? "" : page.Last().Id };
+                return true;
+            }
+            if (at == "email/public/v1/subscriptions" && method == "GET")
+            {
+                reply = new JObject { ["subscriptionDefinitions"] = new JArray(List("subscription-types").Select(Flat)) };
+                return true;
+            }
+            if (s.Length == 5 && at.StartsWith("email/public/v1/subscriptions/"))
+            {
+                string email = Uri.UnescapeDataString(s[4]);
+                var statuses = List("subscription-statuses").Where(r => r.Properties["email"] == email).ToList();
+                if (method == "PUT")
+                {
+                    foreach (JObject change in (JArray)body["subscriptionStatuses"])
+                    {
+                        string id = (string)change["id"];
+                        var status1 = statuses.FirstOrDefault(r => r.Properties["typeId"] == id);
+                        if (status1 == null)
+                        {
+                            status1 = Create("subscription-statuses", null);
+                            status1.Properties["email"] = email;
+                            status1.Properties["typeId"] = id;
+                        }
+                        foreach (var p in change.Properties().Where(x => x.Name != "id"))
+                        {
+                            status1.Properties[p.Name] = p.Value.Type == JTokenType.Boolean ? ((bool)p.Value ? "true" : "false") : (string)p.Value;
+                        }
+                    }
+                    status = 204;
+                    return true;
+                }
+                reply = new JObject
+                {
+                    ["subscriptionStatuses"] = new JArray(statuses.Select(r =>
+                    {
+                        var o = new JObject { ["id"] = long.Parse(r.Properties["typeId"]) };
+                        foreach (var p in r.Properties.Where(x => x.Key != "email" && x.Key != "typeId"))
+                        {
+                            o[p.Key] = p.Value;
+                        }
+                        return o;
+                    }))
+                };
+                return true;
+            }
+            if (at == "deals/v1/pipelines" && method == "GET")
+            {
+                reply = new JArray(List("pipelines").Select(r => { var o = Flat(r); o.Remove("id"); o["pipelineId"] = r.Id; return o; }));
+                return true;
+            }
+            if (at == "broadcast/v1/channels" && method == "GET")
+            {
+                reply = new JArray(List("channels").Select(r => { var o = Flat(r); o.Remove("id"); o["channelGuid"] = r.Id; return o; }));
+                return true;
+            }
+            if (s.Length >= 3 && s.Length <= 4 && at.StartsWith("broadcast/v1/broadcasts"))
+            {
+                Func<Record, JObject> broadcast = r => new JObject
+                {
+                    ["broadcastGuid"] = r.Id, ["channelGuid"] = r.Properties["channelGuid"], ["status"] = r.Properties["status"],
+                    ["triggerAt"] = long.Parse(r.Properties["triggerAt"]), ["content"] = new JObject { ["body"] = r.Properties["body"] },
+                };
+                if (s.Length == 3 && method == "GET")
+                {
+                    var matches = List("broadcasts").Where(r => (!query.TryGetValue("status", out value) || r.Properties["status"] == value)
+                        && (!query.TryGetValue("channelGuid", out value) || r.Properties["channelGuid"] == value)
+                        && (!query.TryGetValue("since", out value) || long.Parse(r.Properties["triggerAt"]) >= long.Parse(value)));
+                    int count = query.TryGetValue("count", out value) ? int.Parse(value) : 100;
+                    int offset = query.TryGetValue("offset", out value) && value.Length > 0 ? int.Parse(value) : 0;
+                    reply = new JArray(matches.Skip(offset).Take(count).Select(broadcast));
+                    return true;
+                }
+                if (s.Length == 3 && method == "POST" && body is JObject)
+                {
+                    var created = Create("broadcasts", null);
+                    created.Properties["channelGuid"] = (string)body["channelGuid"];
+                    created.Properties["body"] = (string)body.SelectToken("content.body");
+                    created.Properties["triggerAt"] = (string)body["triggerAt"] ?? "0";
+                    created.Properties["status"] = "WAITING";
+                    reply = broadcast(created);
+                    return true;
+                }
+                var found = s.Length == 4 ? Find("broadcasts", s[3]) : null;
+                if (found == null)
+                {
+                    status = 404;
+                    reply = Error("broadcast does not exist");
+                }
+                else if (method == "DELETE")
+                {
+                    List("broadcasts").Remove(found);
+                    status = 204;
+                }
+                else
+                {
+                    reply = broadcast(found);
+                }
+                return true;
+            }
+            return false;
         }
 
         private JToken Token(string body, out int status)
@@ -794,6 +1108,12 @@ namespace Stubs.HubSpot
             var page = all.Skip(start).Take(size).ToList();
             more = start + page.Count < all.Count;
             return page;
+        }
+
+        /// <summary>A property definition as the v1/v2 addresses give it.</summary>
+        private static JObject LegacyProperty(JObject x)
+        {
+            return new JObject { ["name"] = x["name"], ["label"] = x["label"], ["type"] = x["type"], ["fieldType"] = x["fieldType"] ?? ((string)x["type"] == "number" ? "number" : "text"), ["description"] = x["description"] ?? x["label"], ["groupName"] = x["groupName"] };
         }
 
         /// <summary>v1/v2 property form: {"name": {"value": "..."}}.</summary>
@@ -898,6 +1218,41 @@ namespace Stubs.HubSpot
             {
                 return Lists(method, s, query, body, out status);
             }
+            // a list's contacts: /contacts/v1/lists/{id}/contacts/all (vidOffset paging), /{id}/add and /{id}/remove ({"vids": [...]})
+            if (s.Length >= 5 && s[2] == "lists" && s[3] != "all" && (s.Length == 6 ? s[4] == "contacts" && s[5] == "all" && method == "GET" : (s[4] == "add" || s[4] == "remove") && method == "POST"))
+            {
+                if (Find("lists", s[3]) == null)
+                {
+                    status = 404;
+                    return Error("list " + s[3] + " does not exist");
+                }
+                var members = List("list-members");
+                if (s.Length == 5)
+                {
+                    var changed = new JArray();
+                    foreach (string vid in ((JArray)body["vids"]).Select(v => (string)v))
+                    {
+                        var member = members.FirstOrDefault(r => r.Properties["listId"] == s[3] && r.Properties["vid"] == vid);
+                        if (s[4] == "add" && member == null && Find("contacts", vid) != null)
+                        {
+                            var added = Create("list-members", null);
+                            added.Properties["listId"] = s[3];
+                            added.Properties["vid"] = vid;
+                            changed.Add(long.Parse(vid));
+                        }
+                        else if (s[4] == "remove" && member != null)
+                        {
+                            members.Remove(member);
+                            changed.Add(long.Parse(vid));
+                        }
+                    }
+                    return new JObject { ["updated"] = changed, ["discarded"] = new JArray() };
+                }
+                var inList = List("contacts").Where(c => members.Any(r => r.Properties["listId"] == s[3] && r.Properties["vid"] == c.Id)).ToList();
+                bool more;
+                var page = Page(inList, query, "vidOffset", out more);
+                return new JObject { ["contacts"] = new JArray(page.Select(render)), ["has-more"] = more, ["vid-offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
+            }
             // /contacts/v1/lists/all/contacts/all
             if (s.Length == 6 && s[2] == "lists" && s[3] == "all" && method == "GET")
             {
@@ -956,6 +1311,17 @@ namespace Stubs.HubSpot
                 {
                     status = 404;
                     return Error("contact does not exist");
+                }
+                if (method == "GET" && s.Length == 6 && s[5] == "profile")
+                {
+                    // the profile also gives the lists the contact is in
+                    var profile = render(record);
+                    profile["list-memberships"] = new JArray(List("list-members").Where(m => m.Properties["vid"] == record.Id).Select(m => new JObject
+                    {
+                        ["static-list-id"] = long.Parse(m.Properties["listId"]), ["internal-list-id"] = long.Parse(m.Properties["listId"]),
+                        ["timestamp"] = long.Parse(m.Id), ["vid"] = long.Parse(record.Id), ["is-member"] = true,
+                    }));
+                    return profile;
                 }
                 if (method == "GET")
                 {
@@ -1122,24 +1488,52 @@ namespace Stubs.HubSpot
             return o;
         }
 
+        /// <summary>The listing addresses that answer as the content API does, and the store of each.</summary>
+        private static readonly Dictionary<string, string> ContentListings = new Dictionary<string, string>
+        {
+            { "/content/api/v2/blogs", "blogs" }, { "/content/api/v2/blog-posts", "blog-posts" }, { "/content/api/v2/pages", "pages" },
+            { "/filemanager/api/v2/files", "files" }, { "/filemanager/api/v2/folders", "folders" },
+            { "/blogs/v3/blog-authors", "blog-authors" }, { "/blogs/v3/topics", "topics" }, { "/comments/v3/comments", "comments" },
+            { "/cos-domains/v1/domains", "domains" }, { "/content/api/v2/templates", "templates" },
+            { "/url-mappings/v3/url-mappings", "url-mappings" }, { "/marketing-emails/v1/emails", "marketing-emails" },
+        };
+
         /// <summary>
-        /// /content/api/v2/{blogs|blog-posts|pages}[/{id}] and /filemanager/api/v2/{files|folders}[/{id}]: one record,
-        /// or those matching every filter sent (name=, name__ne=, name__contains=, name__in=a,b, created__gt/gte/lt/lte=),
-        /// "limit" of them (20 when none is sent) from the index "offset", with the total that match.
+        /// The content-style addresses (ContentListings) [/{id}]: one record (GET; PUT changes the values sent;
+        /// DELETE removes it), or those matching every filter sent (name=, name__ne=, name__contains=, name__in=a,b,
+        /// created__gt/gte/lt/lte=; query= for text in a comment), "limit" of them (20 when none is sent) from the index
+        /// "offset", with the total that match.
         /// </summary>
-        private JToken Content(string[] s, Dictionary<string, string> query, out int status)
+        private JToken Content(string method, string store, string id, Dictionary<string, string> query, JToken body, out int status)
         {
             status = 200;
-            string store = s[3];
-            if (s.Length == 5)
+            if (id != null)
             {
-                var record = Find(store, s[4]);
+                var record = Find(store, id);
                 if (record == null)
                 {
                     status = 404;
-                    return Error("The " + store + " object " + s[4] + " does not exist");
+                    return Error("The " + store + " object " + id + " does not exist");
+                }
+                if (method == "PUT")
+                {
+                    foreach (var p in ((JObject)body ?? new JObject()).Properties())
+                    {
+                        record.Properties[p.Name] = (string)p.Value;
+                    }
+                }
+                else if (method == "DELETE")
+                {
+                    List(store).Remove(record);
+                    status = 204;
+                    return null;
                 }
                 return Flat(record);
+            }
+            if (method != "GET")
+            {
+                status = 405;
+                return Error("Method not allowed");
             }
             var matches = List(store).Where(r => query.All(p => p.Key == "hapikey" || p.Key == "limit" || p.Key == "offset" || Filter(r, p.Key, p.Value))).ToList();
             string value;
@@ -1155,6 +1549,11 @@ namespace Stubs.HubSpot
             string name = at < 0 ? key : key.Substring(0, at);
             string op = at < 0 ? "" : key.Substring(at + 2);
             string have;
+            if (key == "query")
+            {
+                name = "comment";
+                op = "contains";
+            }
             if (name == "id")
             {
                 have = r.Id;
@@ -1232,8 +1631,8 @@ namespace Stubs.HubSpot
         }
 
         /// <summary>
-        /// /email/public/v1/campaigns: the campaigns' ids, appId, appName and lastUpdatedTime, "limit" at a time from the
-        /// offset (the last id of the page before), with hasMore and the next offset; /{id}: the whole campaign.
+        /// /email/public/v1/campaigns: the campaigns' ids, appId, appName and lastUpdatedTime, most recently updated first,
+        /// "limit" at a time from the offset (the last id of the page before), with hasMore and the next offset; /{id}: the whole campaign.
         /// </summary>
         private JToken Campaigns(string[] s, Dictionary<string, string> query, out int status)
         {
@@ -1249,7 +1648,7 @@ namespace Stubs.HubSpot
                 return Flat(record);
             }
             bool more;
-            var page = Page(List("campaigns"), query, "offset", out more);
+            var page = Page(List("campaigns").OrderByDescending(r => { string t; long v; return r.Properties.TryGetValue("lastUpdatedTime", out t) && long.TryParse(t, out v) ? v : long.MinValue; }).ToList(), query, "offset", out more);
             var listed = new JArray(page.Select(r =>
             {
                 var o = new JObject { ["id"] = long.Parse(r.Id) };

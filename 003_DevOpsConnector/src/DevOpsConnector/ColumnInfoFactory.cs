@@ -71,8 +71,8 @@ namespace DevOpsConnector {
 		}
 
 		/// <summary>
-		/// SELECT [each column the statement names] FROM [table]: the statement's own columns
-		/// when it names plain columns of these, else every column.
+		/// SELECT [each column the statement names] FROM [table]: the statement's own columns (with
+		/// their aliases) when it names plain columns of these, else every column.
 		/// </summary>
 		public static SqlQueryStatement BuildSelect(ColumnInfo[] columns, SqlTable table, bool distinct, SqlStatement statement) {
 			List<string> names = new List<string>();
@@ -86,12 +86,20 @@ namespace DevOpsConnector {
 					names.Add(column.GetColumnName());
 				}
 			}
+			bool own = names.Count > 0;
 			if (names.Count == 0) {
 				foreach (ColumnInfo column in columns) {
 					names.Add(column.GetColumnName());
 				}
 			}
-			return SelectOf(names, table == null ? "DUMMY" : table.GetName(), distinct).GetSelect();
+			SqlQueryStatement select = SelectOf(names, table == null ? "DUMMY" : table.GetName(), distinct).GetSelect();
+			// The statement's own columns keep the aliases it gives them.
+			for (int i = 0; own && i < names.Count; i++) {
+				if (query.GetColumns().Get(i).HasAlias()) {
+					select.GetColumns().Get(i).SetAlias(query.GetColumns().Get(i).GetAlias());
+				}
+			}
+			return select;
 		}
 
 		/// <summary>SELECT [each column of the view] FROM [name].</summary>

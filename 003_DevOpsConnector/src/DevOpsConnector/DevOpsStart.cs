@@ -50,7 +50,8 @@ namespace DevOpsConnector {
 						: access.ExecuteQuery(access.CreateStatement(new SQLQuery(parsed, (int)System.Data.CommandType.Text)), null, 0);
 					ColumnInfo[] columns = result.GetMetadata();
 					string[] names = new string[columns.Length];
-					for (int i = 0; i < columns.Length; i++) names[i] = columns[i].GetColumnName();
+					// A column is shown by the name a reader gives it: its alias where the SELECT names one.
+					for (int i = 0; i < columns.Length; i++) names[i] = StringUtil.yG(columns[i].GetColumnAlias(), columns[i].GetColumnName());
 					output.WriteLine(string.Join("\t", names));
 					while (result.Next()) {
 						string[] values = new string[columns.Length];

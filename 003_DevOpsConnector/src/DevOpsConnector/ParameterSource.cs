@@ -127,7 +127,7 @@ namespace DevOpsConnector {
 				ItemList<DataRow2> one = new ItemList<DataRow2>();
 				one.Add(total);
 				ConstantResultSet counts = new ConstantResultSet((DataConnection)connection, select, one);
-				counts.SetColumnResolver(new ColumnInfoFactory(new[] { new ColumnInfo(select.GetTable().GetName(), select.GetTable().GetName(), count.GetColumnName(), count.GetColumnName(), 11, 11) }));
+				counts.SetColumnResolver(new ColumnInfoFactory(new[] { new ColumnInfo(select.GetTable().GetName(), select.GetTable().GetName(), count.GetColumnName(), count.HasAlias() ? count.GetAlias() : count.GetColumnName(), 11, 11) }));
 				return counts;
 			}
 			if (select.IsDistinct()) {

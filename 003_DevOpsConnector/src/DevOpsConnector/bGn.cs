@@ -3,9 +3,10 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	/// <summary>
-	/// The query evaluation of the Analytics schema: the service runs a SELECT itself (Complete)
-	/// when its feed options carry all of it (plain columns, a WHERE of ANDed comparisons, plain
-	/// ORDER BY columns, LIMIT/OFFSET); anything else is for the engine (None).
+	/// The query evaluation of the Analytics schema: the service runs a SELECT of one entity set
+	/// itself (Complete) when its feed options carry all of it (plain columns, a WHERE of ANDed
+	/// comparisons, plain ORDER BY columns, LIMIT/OFFSET); otherwise it reads the set's rows with
+	/// what it can take and the engine does the rest (Partial). Unions are for the engine (None).
 	/// </summary>
 	internal class bGn : IQueryEvaluation {
 		private IDataConnection connection;
@@ -18,7 +19,7 @@ namespace DevOpsConnector {
 			ODataFeedOptions options = new ODataFeedOptions();
 			options.n(ColumnLister.GetColumns(connection as DevOpsConnection, select.GetTableName()));
 			options.T(select);
-			return new QueryEvaluationResult(options.h() ? ResultInfo.Complete : ResultInfo.None);
+			return new QueryEvaluationResult(options.h() ? ResultInfo.Complete : ResultInfo.Partial);
 		}
 
 		public IQueryEvaluationResult CanExecuteCUD(SQLQuery query) {

@@ -221,20 +221,27 @@ namespace dho210N {
     public static readonly string[] G = HubSpotApi.RateLimitErrorValues;
 
     /// <summary>
-    /// The kinds whose operation the name alone does not give: a table's singular kind is the
-    /// address of its property definitions (FzH reads the columns there), its plural kind the
-    /// address its records are created at (Fzs, LtL) and the address Fzg gives the table when no
-    /// condition picks another, which Fzx lists the ids at (one address per kind: GET lists,
-    /// POST creates); pq, pv and qR are the record addresses that
-    /// LtL updates contacts, companies and deals at, Delete the one HubSpotDeleteOperationResultHandler
-    /// deletes companies at, ContactsByVid the batch read of contacts by vid (Fzg: WHERE VID = x), FormByGuid
-    /// the form read by its guid (Fzg: WHERE GUID = x), FormsDeleteForm the form deleted by its guid;
-    /// the delete handler deletes one product or line item at CRMObjectGetSingle /
-    /// CRMLineItemGetSingle and several at once at CRMBatchArchive / CRMLineItemBatchArchive;
-    /// mw, mt and qw are the listings the connection test (LtF) reads one row of (contacts,
-    /// events, settings); ContactListsById the lists read by id (Fzg: WHERE ListId = x / IN), ListDelete the
-    /// list the delete handler deletes; EmailCampaignsRecentlyUpdated the recent campaigns (Fzg: WHERE
-    /// LastUpdatedTime > x).
+    /// The kinds whose operation the name alone does not give: a table's singular kind is the address of its property
+    /// definitions (FzH reads the columns there), its plural kind the address its records are created at (Fzs, LtL) and
+    /// the address Fzg gives the table when no condition picks another, which Fzx lists the ids at (one address per
+    /// kind: GET lists, POST creates); pq, pv and qR are the record addresses that LtL updates contacts, companies and
+    /// deals at, Delete the one HubSpotDeleteOperationResultHandler deletes companies at, ContactsByVid the batch read
+    /// of contacts by vid (Fzg: WHERE VID = x), FormByGuid the form read by its guid (Fzg: WHERE GUID = x),
+    /// FormsDeleteForm the form deleted by its guid; the delete handler deletes one product or line item at
+    /// CRMObjectGetSingle / CRMLineItemGetSingle and several at once at CRMBatchArchive / CRMLineItemBatchArchive; mw,
+    /// mt and qw are the listings the connection test (LtF) reads one row of (contacts, events, settings);
+    /// ContactListsById the lists read by id (Fzg: WHERE ListId = x / IN), ListDelete the list the delete handler
+    /// deletes; EmailCampaignsRecentlyUpdated the recent campaigns (Fzg: WHERE LastUpdatedTime > x); the delete
+    /// handler's kinds of the property, property-group, settings and social message tables (CompanyPropertiesUnique,
+    /// ContactPropertyGet...) and of marketing emails (CampaignDelete) their table's delete address; EmailSubscriptions
+    /// the address LtL and the delete handler PUT a subscription status at; EmailCampaignEvents the email events
+    /// listing; EmailSubscriptionTypes and EmailSubscriptionsByEmail the subscription definitions and a contact's
+    /// subscription statuses; SettingsCreate and pD the settings that Fzs creates and LtL changes; the social media
+    /// kinds the channels' and broadcasts' addresses; Tasks the calendar's tasks, DomainActivity the analytics views
+    /// (the kind Fzg gives AnalyticsViews), EcommerceSyncErrorsByApp an application's sync errors; ContactsInList,
+    /// ContactListContacts and ListDeleteFromList a list's contacts, the address Fzs adds a contact to a list at and
+    /// the one the delete handler removes it at; ContactListMembershipsByVid and ContactListMembershipsByList the lists a
+    /// contact is in (its profile) and the contacts of a list.
     /// </summary>
     private static readonly System.Collections.Generic.Dictionary<iu, Operation> Named = new System.Collections.Generic.Dictionary<iu, Operation> {
       { iu.Contact, Operation.SelectContactProperties }, { iu.Company, Operation.SelectCompanyProperties },
@@ -249,6 +256,21 @@ namespace dho210N {
       { iu.mw, Operation.SelectContacts }, { iu.mt, Operation.SelectEvents }, { iu.qw, Operation.SelectSettings },
       { iu.ContactListsById, Operation.SelectContactListsByIds }, { iu.ListDelete, Operation.DeleteContactLists },
       { iu.EmailCampaignsRecentlyUpdated, Operation.SelectRecentEmailCampaigns },
+      { iu.CompanyPropertiesUnique, Operation.DeleteCompanyProperties }, { iu.ContactPropertyGet, Operation.DeleteContactProperties },
+      { iu.ContactPropertyGroupsDeleteOne, Operation.DeleteContactPropertyGroups }, { iu.TicketPropertyDeleteGet, Operation.DeleteTicketProperties },
+      { iu.TicketPropertyGroupsDeleteGet, Operation.DeleteTicketPropertyGroups }, { iu.DealPropertiesUnique, Operation.DeleteDealProperties },
+      { iu.SettingsSingleEntity, Operation.DeleteSettings }, { iu.SocialMediaDeleteSocialGetStatusBasedOnGuid, Operation.DeleteSocialBroadcasts },
+      { iu.EmailSubscriptions, Operation.UpdateEmailSubscriptions }, { iu.EmailCampaignEvents, Operation.SelectEmailEvents },
+      { iu.CampaignDelete, Operation.DeleteMarketingEmails },
+      { iu.EmailSubscriptionTypes, Operation.SelectSubscriptionDefinitions }, { iu.EmailSubscriptionsByEmail, Operation.SelectSubscriptionStatuses },
+      { iu.SettingsCreate, Operation.InsertSettings }, { iu.pD, Operation.UpdateSettings },
+      { iu.SocialMediaChannels, Operation.SelectSocialChannels }, { iu.SocialMediaMessages, Operation.SelectSocialBroadcasts },
+      { iu.SocialMediaMessageByGuid, Operation.SelectSocialBroadcastById }, { iu.SocialMediaMessage, Operation.InsertSocialBroadcasts },
+      { iu.Tasks, Operation.SelectCalendarTasks }, { iu.DomainActivity, Operation.SelectAnalyticsViews },
+      { iu.EcommerceSyncErrorsByApp, Operation.SelectEcommerceAppSyncErrors },
+      { iu.ContactsInList, Operation.SelectListContacts }, { iu.ContactListContacts, Operation.InsertListContacts },
+      { iu.ListDeleteFromList, Operation.RemoveListContacts },
+      { iu.ContactListMembershipsByVid, Operation.SelectContactListMemberships }, { iu.ContactListMembershipsByList, Operation.SelectListContactIds },
     };
 
     private static Operation OperationOf(iu kind) {
@@ -296,20 +318,21 @@ namespace dho210N {
     }
 
     /// <summary>
-    /// The table kinds that Fzx reads in two phases (Contacts bs, Companies z, Deals K, Tickets Z):
-    /// the HubSpotApi listing their ids are read from, and the kind that reads one record by id.
+    /// The table kinds that Fzx reads in two phases (Contacts bs, Companies z, Deals K, Tickets Z; the recently
+    /// updated email campaigns, whose listing gives their ids and times): the HubSpotApi listing their ids are read
+    /// from, and the kind that reads one record by id.
     /// </summary>
     private static readonly System.Collections.Generic.Dictionary<iu, Operation> IdListings = new System.Collections.Generic.Dictionary<iu, Operation> {
       { iu.bs, Operation.SelectContacts }, { iu.z, Operation.SelectCompanies },
       { iu.K, Operation.SelectDeals }, { iu.Z, Operation.SelectTickets },
     };
     private static readonly System.Collections.Generic.Dictionary<iu, iu> ById = new System.Collections.Generic.Dictionary<iu, iu> {
-      { iu.bs, iu.bf }, { iu.z, iu.bz }, { iu.K, iu.bd }, { iu.Z, iu.I },
+      { iu.bs, iu.bf }, { iu.z, iu.bz }, { iu.K, iu.bd }, { iu.Z, iu.I }, { iu.EmailCampaignsRecentlyUpdated, iu.EmailCampaignById },
     };
     /// <summary>The single-record reads: the record's id follows the address (Fzx.BuildUrl).</summary>
     private static readonly System.Collections.Generic.Dictionary<iu, Operation> Records = new System.Collections.Generic.Dictionary<iu, Operation> {
       { iu.bf, Operation.SelectContactByVid }, { iu.bz, Operation.SelectCompanyById },
-      { iu.bd, Operation.SelectDealById }, { iu.I, Operation.SelectTicketById },
+      { iu.bd, Operation.SelectDealById }, { iu.I, Operation.SelectTicketById }, { iu.EmailCampaignById, Operation.SelectEmailCampaignById },
     };
 
     /// <summary>The table kind of a table Fzx reads (None for the others).</summary>

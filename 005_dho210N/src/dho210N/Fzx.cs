@@ -244,7 +244,7 @@ namespace dho210N {
 		private string BuildUrl(FzI.iu type, wUz<string> values) {
 			string url = "";
 			// These types fetch a single record, the first id, as a path segment.
-			if (type == FzI.iu.bf || type == FzI.iu.bd || type == FzI.iu.bz || type == FzI.iu.I) {
+			if (type == FzI.iu.bf || type == FzI.iu.bd || type == FzI.iu.bz || type == FzI.iu.I || type == FzI.iu.EmailCampaignById) {
 				url = FzI.H(type) + "/" + values.Qh(0) + "?";
 			} else if (type == FzI.iu.bc) {
 				urlBuilder.S(0);

@@ -5,7 +5,8 @@ namespace dho210N {
   /// <summary>
   /// The SELECT operation (registered as MELMETRO.HUBSPOTADOOPS.SELECT). Contacts, Companies,
   /// Deals and Tickets are read by the two-phase reader Fzx (ids page by page, then the records
-  /// by id), resuming from the input's "rows@next" when an earlier call stopped after a page.
+  /// by id), resuming from the input's "rows@next" when an earlier call stopped after a page; so are the email
+  /// campaigns updated since a time (WHERE LastUpdatedTime > x, Fzg's EmailCampaignsRecentlyUpdated).
   /// The other tables: the criteria builder Fzg gives the address with the WHERE conditions it
   /// can carry, and HubSpotApiCall reads the rows at the address's row path, page by page while
   /// the replies say there are more (or, giving no more-flag, give a total and come back full).
@@ -25,7 +26,20 @@ namespace dho210N {
       builder.S(columns);
       builder.X(connection.xR("ShowListMemberships", true));
       builder.k(select);
+      // The WHERE values (Fzg.X) go to the input item, where a table script gives the rows those the replies do not
+      // carry (EmailSubscriptions: the Email the statuses were read for).
+      Fdy criteria = builder.X().b();
+      while (criteria.vy()) {
+        string name = (string)criteria.vx();
+        context.Bj().jB(name, builder.X().V(name));
+      }
       FzI.iu endpoint = builder.E();
+      // LastUpdatedTime > x on the campaigns: the recently updated listing (newest first) gives the ids and times
+      // down to that time, and Fzx reads each campaign by its id.
+      if (endpoint == FzI.iu.EmailCampaignsRecentlyUpdated) {
+        new Fzx().E(endpoint, context, new FPF(), table, builder.S());
+        return;
+      }
       string url = builder.H();
       if (string.IsNullOrEmpty(url) || url == "?")
         throw LwV.D("Select", "The table {0} is not read by this operation.", table);

@@ -67,11 +67,24 @@ namespace BackEnd.Tests.DevOpsConnector
                 string text = session.ConnectionString("Schema=Analytics;ProjectId=" + session.ProjectId);
                 string set = "GET /org/" + session.ProjectId + "/_odata/v1.0/workitems";
                 Assert.Equal(new[] { "Title", "Item 2" }, Run(text, "SELECT Title FROM WorkItems WHERE WorkItemId = 2"));
-                Assert.Contains(set + "?$filter=WorkItemId%20eq%202", session.Server.Requests);
+                Assert.Contains(set + "?$select=Title%2CWorkItemId&$filter=WorkItemId%20eq%202", session.Server.Requests);
                 session.Server.Requests.Clear();
                 // OR is not written as $filter: every column is read ($select would drop WorkItemId) and the WHERE is applied here.
                 Assert.Equal(new[] { "Title", "Item 2", "Item 3" }, Run(text, "SELECT Title FROM WorkItems WHERE WorkItemId = 2 OR Title = 'Item 3'"));
                 Assert.Equal(new[] { set }, session.Server.Requests.Where(r => !r.EndsWith("$metadata")).ToArray());
+            }
+        }
+
+        [Fact]
+        public void AnOrderAndALimitTheFeedTakesGoAsOrderbyAndTopWithTheFilter()
+        {
+            using (var session = new DevOpsSession())
+            {
+                WorkItems(session, 3);
+                string text = session.ConnectionString("Schema=Analytics;ProjectId=" + session.ProjectId);
+                Assert.Equal(new[] { "Title", "Item 3" }, Run(text, "SELECT Title FROM WorkItems WHERE WorkItemId > 1 ORDER BY Title DESC LIMIT 1"));
+                Assert.Equal(new[] { "GET /org/" + session.ProjectId + "/_odata/v1.0/workitems?$select=Title%2CWorkItemId&$filter=WorkItemId%20gt%201&$orderby=Title%20desc&$top=1" },
+                    session.Server.Requests.Where(r => !r.EndsWith("$metadata")).ToArray());
             }
         }
 

@@ -143,6 +143,16 @@ namespace BackEnd.Tests.DevOpsConnector
         }
 
         [Fact]
+        public void AColumnIsHeadedByItsAliasWhetherTheServiceOrTheRowsHereAnswer()
+        {
+            using (var session = new DevOpsSession())
+            {
+                Assert.Equal(new[] { "n", "1" }, Run(session.ConnectionString(), "SELECT COUNT(*) AS n FROM Projects"));
+                Assert.Equal(new[] { "x", "Alpha" }, Run(session.ConnectionString(), "SELECT Name AS x FROM Projects"));
+            }
+        }
+
+        [Fact]
         public void WorkItemsAreReadByTheIdsTheWhereGivesAndRefusedWithoutThem()
         {
             using (var session = new DevOpsSession())

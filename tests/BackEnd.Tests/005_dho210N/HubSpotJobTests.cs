@@ -206,6 +206,111 @@ namespace BackEnd.Tests.dho210N
         }
 
         [Fact]
+        public void TheBlogAuthorsScriptSendsItsColumnFiltersAndPagesByTheTotal()
+        {
+            var authors = Enumerable.Range(1, 105).Select(i => _f.Server.Add("blog-authors", "fullName", "Writer " + i, "email", "w" + i + "@example.com")).ToList();
+            _f.Server.Add("blog-authors", "fullName", "Editor", "email", "e@example.com");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                int sent = _f.Server.Requests.Count;
+                var rows = _f.Query(connection, "SELECT Id, FullName FROM BlogAuthors WHERE FullName LIKE '%Writer%'");
+                Assert.Equal(authors, rows.Rows.Cast<DataRow>().Select(r => (string)r["Id"]).ToList());
+                var calls = _f.Server.Requests.Skip(sent).ToList();
+                Assert.Equal(2, calls.Count);
+                Assert.StartsWith("GET /blogs/v3/blog-authors?fullName__contains=Writer&limit=100&", calls[0]);
+                Assert.Contains("&offset=100", calls[1]);
+            }
+        }
+
+        [Fact]
+        public void CampaignsUpdatedSinceATimeAreReadFromTheRecentListingDownToThatTime()
+        {
+            string older = _f.Server.Add("campaigns", "appId", "113", "name", "Old", "lastUpdatedTime", "9000000000000");
+            string newer = _f.Server.Add("campaigns", "appId", "113", "name", "New", "lastUpdatedTime", "9000000005000");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                int sent = _f.Server.Requests.Count;
+                var rows = _f.Query(connection, "SELECT Id, Name, LastUpdatedTime FROM EmailCampaigns WHERE LastUpdatedTime > 9000000001000");
+                var row = Assert.Single(rows.Rows.Cast<DataRow>());
+                Assert.Equal(newer, row["Id"]);
+                Assert.Equal("New", row["Name"]);
+                Assert.Equal("9000000005000", row["LastUpdatedTime"]);
+                // The listing's ids stop at the first campaign not updated since; only the newer one is read by its id.
+                var calls = _f.Server.Requests.Skip(sent).ToList();
+                Assert.Equal(2, calls.Count);
+                Assert.StartsWith("GET /email/public/v1/campaigns?", calls[0]);
+                Assert.StartsWith("GET /email/public/v1/campaigns/" + newer + "?", calls[1]);
+                Assert.DoesNotContain(calls, r => r.Contains("/campaigns/" + older));
+            }
+        }
+
+        [Fact]
+        public void PropertyTablesAreWrittenAndDeletedAtTheirNamedAddresses()
+        {
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                Assert.Equal(1, _f.NonQuery(connection, "INSERT INTO ContactProperties (Name, Label, GroupName, Type, FieldType) VALUES ('shoe_size', 'Shoe size', 'contactinformation', 'number', 'number')"));
+                Assert.Equal("Shoe size", (string)_f.Server.Property("contacts", "shoe_size")["label"]);
+                int sent = _f.Server.Requests.Count;
+                Assert.Equal(1, _f.NonQuery(connection, "UPDATE ContactProperties SET Label = 'Size of shoe' WHERE Name = 'shoe_size'"));
+                Assert.Equal("Size of shoe", Assert.Single(_f.Query(connection, "SELECT Label FROM ContactProperties WHERE Name = 'shoe_size'").Rows.Cast<DataRow>())["Label"]);
+                Assert.Equal(1, _f.NonQuery(connection, "DELETE FROM ContactProperties WHERE Name = 'shoe_size'"));
+                Assert.Null(_f.Server.Property("contacts", "shoe_size"));
+                Assert.Contains(_f.Server.Requests.Skip(sent), r => r.StartsWith("PATCH /properties/v1/contacts/properties/named/shoe_size?"));
+                Assert.Contains(_f.Server.Requests.Skip(sent), r => r.StartsWith("DELETE /properties/v1/contacts/properties/named/shoe_size?"));
+
+                Assert.Equal(1, _f.NonQuery(connection, "INSERT INTO DealProperties (Name, Label, Type, FieldType) VALUES ('region', 'Region', 'string', 'text')"));
+                Assert.Equal(1, _f.NonQuery(connection, "DELETE FROM DealProperties WHERE Name = 'region'"));
+                Assert.Null(_f.Server.Property("deals", "region"));
+                Assert.StartsWith("DELETE /properties/v1/deals/properties/named/region?", _f.Server.Requests.Last());
+            }
+        }
+
+        [Fact]
+        public void SettingsAndSubscriptionsAreWrittenAtTheAddressesTheirHandlersName()
+        {
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                // Settings: the name and value go as parameters of the settings address.
+                Assert.Equal(1, _f.NonQuery(connection, "INSERT INTO Settings (Name, Value) VALUES ('zone', 'UTC')"));
+                Assert.Equal(1, _f.NonQuery(connection, "UPDATE Settings SET Value = 'CET' WHERE Name = 'zone'"));
+                Assert.Contains(_f.Query(connection, "SELECT Name, Value FROM Settings").Rows.Cast<DataRow>(), r => (string)r["Name"] == "zone" && (string)r["Value"] == "CET");
+                Assert.Equal(1, _f.NonQuery(connection, "DELETE FROM Settings WHERE Name = 'zone'"));
+                Assert.DoesNotContain(_f.Query(connection, "SELECT Name FROM Settings").Rows.Cast<DataRow>(), r => (string)r["Name"] == "zone");
+                Assert.Contains(_f.Server.Requests, r => r.StartsWith("DELETE /settings/v1/settings?name=zone&"));
+
+                // A contact's subscriptions: read and changed at the address of the email given in the WHERE, which the rows carry.
+                Assert.Equal(1, _f.NonQuery(connection, "UPDATE EmailSubscriptions SET IsSubscribed = true WHERE Email = 'sub@example.com' AND SubscriptionId = 7"));
+                Assert.Equal(1, _f.NonQuery(connection, "DELETE FROM EmailSubscriptions WHERE Email = 'sub@example.com' AND SubscriptionId = 7"));
+                var status = Assert.Single(_f.Query(connection, "SELECT Email, SubscriptionId, OptState FROM EmailSubscriptions WHERE Email = 'sub@example.com'").Rows.Cast<DataRow>());
+                Assert.Equal("sub@example.com", status["Email"]);
+                Assert.Equal("7", status["SubscriptionId"]);
+                Assert.Equal("OPT_OUT", status["OptState"]);
+                Assert.Contains(_f.Server.Requests, r => r.StartsWith("PUT /email/public/v1/subscriptions/sub%40example.com?"));
+            }
+        }
+
+        [Fact]
+        public void AListsContactsAreAddedReadAndRemovedAtTheListsAddresses()
+        {
+            string list = _f.Server.Add("lists", "name", "Visitors");
+            string ann = _f.Server.Add("contacts", "email", "ann@visit.example");
+            string bob = _f.Server.Add("contacts", "email", "bob@visit.example");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                Assert.Equal(1, _f.NonQuery(connection, "INSERT INTO ContactsInList (ListId, VID) VALUES (@l, @v)", "l", long.Parse(list), "v", long.Parse(ann)));
+                Assert.Equal(1, _f.NonQuery(connection, "INSERT INTO ContactsInList (ListId, VID) VALUES (@l, @v)", "l", long.Parse(list), "v", long.Parse(bob)));
+                Assert.Equal(1, _f.NonQuery(connection, "DELETE FROM ContactsInList WHERE ListId = @l AND VID = @v", "l", long.Parse(list), "v", long.Parse(ann)));
+                int sent = _f.Server.Requests.Count;
+                var row = Assert.Single(_f.Query(connection, "SELECT ListId, VID FROM ContactsInList WHERE ListId = @l", "l", long.Parse(list)).Rows.Cast<DataRow>());
+                Assert.Equal(list, row["ListId"]);
+                Assert.Equal(bob, row["VID"]);
+                Assert.StartsWith("GET /contacts/v1/lists/" + list + "/contacts/all?count=100&", Assert.Single(_f.Server.Requests.Skip(sent)));
+                Assert.Contains(_f.Server.Requests, r => r.StartsWith("POST /contacts/v1/lists/" + list + "/remove?"));
+            }
+        }
+
+        [Fact]
         public void ListingsThatGiveATotalPageWhileAPageComesFullAndTakeTheColumnFilters()
         {
             // The file listing gives no more-flag, only its total: the next page is asked for while a page comes full.

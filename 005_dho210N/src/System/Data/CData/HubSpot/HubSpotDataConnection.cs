@@ -41,7 +41,14 @@ namespace System.Data.CData.HubSpot {
       new string[] { "Products", "products" }, new string[] { "LineItems", "line_items" },
       new string[] { "Blogs", null }, new string[] { "BlogPosts", null }, new string[] { "Files", null },
       new string[] { "Folders", null }, new string[] { "Pages", null }, new string[] { "Owners", null },
-      new string[] { "Workflows", null }, new string[] { "ContactLists", null }, new string[] { "EmailCampaigns", null }
+      new string[] { "Workflows", null }, new string[] { "ContactLists", null }, new string[] { "EmailCampaigns", null },
+      new string[] { "BlogAuthors", null }, new string[] { "BlogTopics", null }, new string[] { "Comments", null }, new string[] { "Domains", null },
+      new string[] { "Templates", null }, new string[] { "UrlMappings", null }, new string[] { "MarketingEmails", null }, new string[] { "ContactProperties", null },
+      new string[] { "CompanyProperties", null }, new string[] { "DealProperties", null }, new string[] { "TicketProperties", null }, new string[] { "ContactPropertyGroups", null },
+      new string[] { "CompanyPropertyGroups", null }, new string[] { "DealPropertyGroups", null }, new string[] { "TicketPropertyGroups", null }, new string[] { "Settings", null },
+      new string[] { "Events", null }, new string[] { "EmailCampaignEvents", null }, new string[] { "EmailSubscriptionTypes", null }, new string[] { "EmailSubscriptions", null },
+      new string[] { "DealPipelines", null }, new string[] { "SocialMediaChannels", null }, new string[] { "SocialMediaMessages", null }, new string[] { "FormFields", null },
+      new string[] { "Tasks", null }, new string[] { "AnalyticsViews", null }, new string[] { "EcommerceSyncErrors", null }, new string[] { "ContactListMemberships", null }
     };
 
     public HubSpotDataConnection(string uri) : base(uri) {
