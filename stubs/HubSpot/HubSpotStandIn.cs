@@ -6,7 +6,8 @@
 // domains, templates, URL mappings, marketing emails: filters name=, name__contains=, name__in=, created__gt=...,
 // limit and an offset index; replies with objects/total/limit/offset; one by id, changed by PUT, removed by DELETE), workflows (list, get, create, delete), email campaigns (listing with hasMore and the next offset, the
 // whole campaign by id), settings, events, email events, subscription types and statuses, deal pipelines, social
-// channels and broadcasts, form fields, calendar tasks, analytics views, e-commerce sync errors (Portal), the property groups of contacts, companies, deals and tickets, and the OAuth token address /oauth/v1/token. The part names the fixed host, so this is the HTTP proxy
+// channels and broadcasts, form fields, calendar tasks, analytics views, e-commerce sync errors (Portal), a contact's form submissions and
+// identity profiles, the scheduled tasks of engagements, deal associations and CRM associations, the property groups of contacts, companies, deals and tickets, and the OAuth token address /oauth/v1/token. The part names the fixed host, so this is the HTTP proxy
 // that its ProxyServer/ProxyPort settings point at: a TcpListener on 127.0.0.1 (a free port) that
 // answers CONNECT, ends the TLS itself with the certificate it is given (the part accepts it through SSLServerCert),
 // and answers each request from records kept in memory: list with the paging sent (count/limit and
@@ -755,6 +756,27 @@ namespace Stubs.HubSpot
             {
                 return Legacy(method, s, 3, "companies", "companies", "companyId", "has-more", query, parsed, out status);
             }
+            // /deals/v1/deal/{dealId}/associations/{TYPE}?id=...: PUT associates the ids with the deal, DELETE removes them (204)
+            if (s.Length == 6 && path.StartsWith("/deals/v1/deal/") && s[4] == "associations" && (method == "PUT" || method == "DELETE"))
+            {
+                return Associate(method, "deal-associations", s[3], s[5], null, ((query.ContainsKey("id") ? query["id"] : "")).Split(','), out status);
+            }
+            // /crm-associations/v1/associations (PUT: create) and .../delete (PUT: remove), the body {fromObjectId, toObjectId,
+            // category, definitionId}; GET .../{fromObjectId}/HUBSPOT_DEFINED/{definitionId}: the ids associated (limit/offset, hasMore)
+            if (path.StartsWith("/crm-associations/v1/associations"))
+            {
+                if (method == "PUT" && body != null && (s.Length == 3 || (s.Length == 4 && s[3] == "delete")))
+                {
+                    return Associate(s.Length == 3 ? "PUT" : "DELETE", "crm-associations", (string)parsed["fromObjectId"], (string)parsed["definitionId"], (string)parsed["category"], new[] { (string)parsed["toObjectId"] }, out status);
+                }
+                if (method == "GET" && s.Length == 6 && s[4] == "HUBSPOT_DEFINED")
+                {
+                    bool more;
+                    var page = Page(List("crm-associations").Where(a => a.Properties["from"] == s[3] && a.Properties["type"] == s[5]).ToList(), query, "offset", out more);
+                    status = 200;
+                    return new JObject { ["results"] = new JArray(page.Select(a => long.Parse(a.Properties["to"]))), ["hasMore"] = more, ["offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
+                }
+            }
             if (path.StartsWith("/deals/v1/deal"))
             {
                 return Legacy(method, s, 3, "deals", "deals", "dealId", "hasMore", query, parsed, out status);
@@ -1253,6 +1275,13 @@ namespace Stubs.HubSpot
                 var page = Page(inList, query, "vidOffset", out more);
                 return new JObject { ["contacts"] = new JArray(page.Select(render)), ["has-more"] = more, ["vid-offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
             }
+            // /contacts/v1/lists/all/contacts/all/form-submissions and /identity-profiles: the contacts with those parts of their profile
+            if (s.Length == 7 && s[2] == "lists" && s[3] == "all" && (s[6] == "form-submissions" || s[6] == "identity-profiles") && method == "GET")
+            {
+                bool more;
+                var page = Page(List("contacts"), query, "vidOffset", out more);
+                return new JObject { ["contacts"] = new JArray(page.Select(r => ProfileParts(render(r), r, query))), ["has-more"] = more, ["vid-offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
+            }
             // /contacts/v1/lists/all/contacts/all
             if (s.Length == 6 && s[2] == "lists" && s[3] == "all" && method == "GET")
             {
@@ -1315,7 +1344,7 @@ namespace Stubs.HubSpot
                 if (method == "GET" && s.Length == 6 && s[5] == "profile")
                 {
                     // the profile also gives the lists the contact is in
-                    var profile = render(record);
+                    var profile = ProfileParts(render(record), record, query);
                     profile["list-memberships"] = new JArray(List("list-members").Where(m => m.Properties["vid"] == record.Id).Select(m => new JObject
                     {
                         ["static-list-id"] = long.Parse(m.Properties["listId"]), ["internal-list-id"] = long.Parse(m.Properties["listId"]),
@@ -1422,6 +1451,13 @@ namespace Stubs.HubSpot
                 return new JObject { ["engagement"] = engagement, ["metadata"] = metadata };
             };
             string tail = s.Length > 3 ? s[3] : null;
+            // /engagements/v1/engagements/paged/scheduledTasks: the scheduled tasks of the engagements (limit/offset, hasMore)
+            if (s.Length == 5 && tail == "paged" && s[4] == "scheduledTasks" && method == "GET")
+            {
+                bool more;
+                var page = Page(List("scheduled-tasks"), query, "offset", out more);
+                return new JObject { ["results"] = new JArray(page.Select(Flat)), ["hasMore"] = more, ["offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
+            }
             // The base address lists as /paged does.
             if ((tail == "paged" || tail == null) && method == "GET")
             {
@@ -1478,6 +1514,63 @@ namespace Stubs.HubSpot
         }
 
         /// <summary>A record as the content, file-manager, workflow and campaign addresses give it: its id and its values.</summary>
+        /// <summary>
+        /// A contact's form submissions (records of "form-submissions" whose vid is the contact's; formSubmissionMode all,
+        /// none, newest or oldest, all when not sent) and identity profile (its email) as its profile gives them.
+        /// </summary>
+        private JObject ProfileParts(JObject contact, Record record, Dictionary<string, string> query)
+        {
+            string mode;
+            query.TryGetValue("formSubmissionMode", out mode);
+            var submissions = List("form-submissions").Where(f => f.Properties["vid"] == record.Id)
+                .Select(f => { var o = Flat(f); o.Remove("id"); o.Remove("vid"); o["conversion-id"] = f.Id; return o; }).ToList();
+            if (mode == "none")
+                submissions.Clear();
+            else if ((mode == "newest" || mode == "oldest") && submissions.Count > 0)
+                submissions = new List<JObject> { mode == "newest" ? submissions.Last() : submissions.First() };
+            contact["form-submissions"] = new JArray(submissions);
+            string email;
+            record.Properties.TryGetValue("email", out email);
+            var identities = new JArray();
+            if (email != null)
+                identities.Add(new JObject { ["type"] = "EMAIL", ["value"] = email });
+            contact["identity-profiles"] = new JArray(new JObject { ["vid"] = long.Parse(record.Id), ["identities"] = identities });
+            return contact;
+        }
+
+        /// <summary>
+        /// Adds (PUT) or removes (DELETE) the associations of one object with others in a store of associations
+        /// (records from, type, to and category); a missing id or type is refused (400). 204 when done.
+        /// </summary>
+        private JToken Associate(string method, string store, string from, string type, string category, string[] to, out int status)
+        {
+            if (string.IsNullOrEmpty(from) || string.IsNullOrEmpty(type) || to.Any(string.IsNullOrEmpty))
+            {
+                status = 400;
+                return Error("The ids and the association type are required.");
+            }
+            var associations = List(store);
+            foreach (string id in to)
+            {
+                var found = associations.FirstOrDefault(a => a.Properties["from"] == from && a.Properties["type"] == type && a.Properties["to"] == id);
+                if (method == "PUT" && found == null)
+                {
+                    var added = new Record { Id = (_nextId++).ToString() };
+                    added.Properties["from"] = from;
+                    added.Properties["type"] = type;
+                    added.Properties["to"] = id;
+                    added.Properties["category"] = category ?? "";
+                    associations.Add(added);
+                }
+                else if (method == "DELETE" && found != null)
+                {
+                    associations.Remove(found);
+                }
+            }
+            status = 204;
+            return null;
+        }
+
         private static JObject Flat(Record r)
         {
             var o = new JObject { ["id"] = long.Parse(r.Id) };

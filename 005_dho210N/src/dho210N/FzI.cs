@@ -241,7 +241,10 @@ namespace dho210N {
     /// (the kind Fzg gives AnalyticsViews), EcommerceSyncErrorsByApp an application's sync errors; ContactsInList,
     /// ContactListContacts and ListDeleteFromList a list's contacts, the address Fzs adds a contact to a list at and
     /// the one the delete handler removes it at; ContactListMembershipsByVid and ContactListMembershipsByList the lists a
-    /// contact is in (its profile) and the contacts of a list.
+    /// contact is in (its profile) and the contacts of a list; EngagementScheduledTasks the scheduled tasks listing,
+    /// ContactFormSubmissionsByVid and ContactIdentityProfilesByVid the contact read by its vid (its profile);
+    /// DealAssociations and DealsDeleteAssociation, CRMAssociation and CRMDeleteAssociation the addresses Fzs and the
+    /// delete handler add and remove a deal's and a CRM object's associations at.
     /// </summary>
     private static readonly System.Collections.Generic.Dictionary<iu, Operation> Named = new System.Collections.Generic.Dictionary<iu, Operation> {
       { iu.Contact, Operation.SelectContactProperties }, { iu.Company, Operation.SelectCompanyProperties },
@@ -271,6 +274,10 @@ namespace dho210N {
       { iu.ContactsInList, Operation.SelectListContacts }, { iu.ContactListContacts, Operation.InsertListContacts },
       { iu.ListDeleteFromList, Operation.RemoveListContacts },
       { iu.ContactListMembershipsByVid, Operation.SelectContactListMemberships }, { iu.ContactListMembershipsByList, Operation.SelectListContactIds },
+      { iu.EngagementScheduledTasks, Operation.SelectScheduledTasks },
+      { iu.DealAssociations, Operation.InsertDealAssociations }, { iu.DealsDeleteAssociation, Operation.DeleteDealAssociations },
+      { iu.CRMAssociation, Operation.InsertAssociations }, { iu.CRMDeleteAssociation, Operation.DeleteAssociations },
+      { iu.ContactFormSubmissionsByVid, Operation.SelectContactFormSubmissionsById }, { iu.ContactIdentityProfilesByVid, Operation.SelectContactIdentityProfilesById },
     };
 
     private static Operation OperationOf(iu kind) {
@@ -309,7 +316,9 @@ namespace dho210N {
         return HubSpotApi.GetUrl(Records[kind]).TrimEnd('/');
       if (RecordAddresses.ContainsKey(kind))
         return HubSpotApi.GetUrl(RecordAddresses[kind]);
-      return HubSpotApi.GetUrl(Listing(kind));
+      // HubSpotApi's suffix follows the address, or its {0} id; an address ending in "/" takes the id after it (Fzg: + vid + "/profile").
+      string url = HubSpotApi.GetUrl(Listing(kind));
+      return url.EndsWith("/") ? url : url + HubSpotApi.GetUrlSuffix(Listing(kind));
     }
 
     /// <summary>The path of the rows in the reply of a request kind ("/json" when the reply is the row).</summary>

@@ -62,6 +62,8 @@ namespace dho210N {
         settings.jB("paramnames#", countName);
         settings.jB("paramvalues#", (limit > 0 && limit < pageSize ? limit : pageSize).ToString());
       }
+      // HubSpotSelect gives every listing its form-submission mode (SetFormSubmissionMode).
+      Fzz.E(table, connection, settings, builder.C());
       string offsetName = FzI.w(endpoint);
       string offset = null;
       CommandProperties properties = new CommandProperties(context, settings, () => offset = settings.BR("childpagingrow"));

@@ -311,6 +311,64 @@ namespace BackEnd.Tests.dho210N
         }
 
         [Fact]
+        public void ListingsTakeTheSuffixHubSpotApiGivesTheirAddressAndAContactsProfileByItsVid()
+        {
+            string ann = _f.Server.Add("contacts", "email", "ann@forms.example");
+            string bob = _f.Server.Add("contacts", "email", "bob@forms.example");
+            _f.Server.Add("form-submissions", "vid", ann, "title", "Signup");
+            _f.Server.Add("form-submissions", "vid", ann, "title", "Survey");
+            string engagement = _f.Server.Add("engagements", "type", "TASK");
+            _f.Server.Add("scheduled-tasks", "engagementId", engagement, "taskType", "REMINDER", "timestamp", "9000000000000");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                int sent = _f.Server.Requests.Count;
+                var rows = _f.Query(connection, "SELECT ContactVID, FormSubmissions FROM ContactFormSubmissions").Rows.Cast<DataRow>().ToList();
+                Assert.Contains("\"Survey\"", (string)rows.Single(r => r["ContactVID"].ToString() == ann)["FormSubmissions"]);
+                Assert.Equal("[]", rows.Single(r => r["ContactVID"].ToString() == bob)["FormSubmissions"]);
+                Assert.StartsWith("GET /contacts/v1/lists/all/contacts/all/form-submissions?count=100&formSubmissionMode=all&", _f.Server.Requests.Skip(sent).First());
+
+                // WHERE ContactVID = x reads that contact's profile.
+                sent = _f.Server.Requests.Count;
+                var profile = Assert.Single(_f.Query(connection, "SELECT IdentityProfiles FROM ContactIdentityProfiles WHERE ContactVID = @v", "v", long.Parse(bob)).Rows.Cast<DataRow>());
+                Assert.Contains("bob@forms.example", (string)profile["IdentityProfiles"]);
+                Assert.StartsWith("GET /contacts/v1/contact/vid/" + bob + "/profile?", Assert.Single(_f.Server.Requests.Skip(sent)));
+
+                sent = _f.Server.Requests.Count;
+                var task = Assert.Single(_f.Query(connection, "SELECT EngagementId, TaskType FROM EngagementScheduledTasks").Rows.Cast<DataRow>());
+                Assert.Equal("REMINDER", task["TaskType"]);
+                Assert.StartsWith("GET /engagements/v1/engagements/paged/scheduledTasks?limit=250&", Assert.Single(_f.Server.Requests.Skip(sent)));
+            }
+        }
+
+        [Fact]
+        public void AssociationsArePutAndRemovedAtTheAddressesTheirHandlersName()
+        {
+            string deal = _f.Server.Add("deals", "dealname", "Linked");
+            string contact = _f.Server.Add("contacts", "email", "linked@example.com");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                int sent = _f.Server.Requests.Count;
+                Assert.Equal(1, _f.NonQuery(connection, "INSERT INTO DealAssociations (DealId, AssociatedId, AssociationType) VALUES (@d, @c, 'contact')", "d", long.Parse(deal), "c", long.Parse(contact)));
+                Assert.Equal(1, _f.Server.Count("deal-associations"));
+                string put = Assert.Single(_f.Server.Requests.Skip(sent));
+                Assert.StartsWith("PUT /deals/v1/deal/" + deal + "/associations/CONTACT?", put);
+                Assert.Contains("id=" + contact, put);
+                Assert.Equal(1, _f.NonQuery(connection, "DELETE FROM DealAssociations WHERE DealId = @d AND AssociatedId = @c AND AssociationType = 'contact'", "d", long.Parse(deal), "c", long.Parse(contact)));
+                Assert.Equal(0, _f.Server.Count("deal-associations"));
+
+                // CRM associations: the ids and the definition go in the body, to the create address or to .../delete.
+                sent = _f.Server.Requests.Count;
+                Assert.Equal(1, _f.NonQuery(connection, "INSERT INTO CRMAssociations (FromObjectId, ToObjectId, Category, DefinitionId) VALUES (@c, @d, 'HUBSPOT_DEFINED', 4)", "c", long.Parse(contact), "d", long.Parse(deal)));
+                Assert.Equal(1, _f.Server.Count("crm-associations"));
+                Assert.StartsWith("PUT /crm-associations/v1/associations/?", Assert.Single(_f.Server.Requests.Skip(sent)));
+                sent = _f.Server.Requests.Count;
+                Assert.Equal(1, _f.NonQuery(connection, "DELETE FROM CRMAssociations WHERE FromObjectId = @c AND ToObjectId = @d AND Category = 'HUBSPOT_DEFINED' AND DefinitionId = 4", "c", long.Parse(contact), "d", long.Parse(deal)));
+                Assert.Equal(0, _f.Server.Count("crm-associations"));
+                Assert.StartsWith("PUT /crm-associations/v1/associations/delete?", Assert.Single(_f.Server.Requests.Skip(sent)));
+            }
+        }
+
+        [Fact]
         public void ListingsThatGiveATotalPageWhileAPageComesFullAndTakeTheColumnFilters()
         {
             // The file listing gives no more-flag, only its total: the next page is asked for while a page comes full.

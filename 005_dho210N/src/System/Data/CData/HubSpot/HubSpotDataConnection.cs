@@ -48,7 +48,9 @@ namespace System.Data.CData.HubSpot {
       new string[] { "CompanyPropertyGroups", null }, new string[] { "DealPropertyGroups", null }, new string[] { "TicketPropertyGroups", null }, new string[] { "Settings", null },
       new string[] { "Events", null }, new string[] { "EmailCampaignEvents", null }, new string[] { "EmailSubscriptionTypes", null }, new string[] { "EmailSubscriptions", null },
       new string[] { "DealPipelines", null }, new string[] { "SocialMediaChannels", null }, new string[] { "SocialMediaMessages", null }, new string[] { "FormFields", null },
-      new string[] { "Tasks", null }, new string[] { "AnalyticsViews", null }, new string[] { "EcommerceSyncErrors", null }, new string[] { "ContactListMemberships", null }
+      new string[] { "Tasks", null }, new string[] { "AnalyticsViews", null }, new string[] { "EcommerceSyncErrors", null }, new string[] { "ContactListMemberships", null },
+      new string[] { "EngagementScheduledTasks", null }, new string[] { "ContactFormSubmissions", null }, new string[] { "ContactIdentityProfiles", null },
+      new string[] { "DealAssociations", null }, new string[] { "CRMAssociations", null }
     };
 
     public HubSpotDataConnection(string uri) : base(uri) {
