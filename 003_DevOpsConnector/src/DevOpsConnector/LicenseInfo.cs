@@ -10,7 +10,7 @@ namespace DevOpsConnector {
 		private readonly int status;
 		private readonly string productCode;
 		private readonly string productId;
-		private bool valid = true;
+		private bool valid;
 		private readonly long[] counters = new long[8];
 
 		public LicenseInfo(string nodeId, string serial, bool beta, int status, string productCode, string productId) {
