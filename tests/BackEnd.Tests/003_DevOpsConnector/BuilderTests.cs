@@ -1,4 +1,8 @@
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing.Design;
+using System.Linq;
+using System.Windows.Forms;
 using System.Data.CData.AzureDevOps;
 using Xunit;
 
@@ -18,12 +22,47 @@ namespace BackEnd.Tests.DevOpsConnector
             Assert.Contains("azure dev ops service api=5.1", builder.ConnectionString);
         }
 
-        [Fact]
-        public void AboutEditorIsModalAndChangesNothing()
+        /// <summary>Runs the editor as the designer does; a dialog it opens is cancelled once it shows. The titles of the dialogs seen.</summary>
+        private static object EditCancelling(UITypeEditor editor, object value, List<string> seen)
         {
-            var editor = new AboutAzureDevOpsConnectionTypeEditor();
-            Assert.Equal(System.Drawing.Design.UITypeEditorEditStyle.Modal, editor.GetEditStyle((ITypeDescriptorContext)null));
-            Assert.Equal("about", editor.EditValue(null, null, "about"));
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    List<Form> modal = Application.OpenForms.Cast<Form>().Where(o => o.Modal).ToList();
+                    if (modal.Count > 0) timer.Stop();
+                    foreach (Form open in modal)
+                    {
+                        seen.Add(open.Text);
+                        open.DialogResult = DialogResult.Cancel;
+                    }
+                };
+                timer.Start();
+                return editor.EditValue(null, null, value);
+            }
+        }
+
+        [Fact]
+        public void BuilderShowsInThePropertyGridAndItsEditorsKeepTheValueWhenCancelled()
+        {
+            var builder = new AzureDevOpsConnectionStringBuilder("Organization=org;Logfile=/tmp/devops.log");
+            using (var form = new Form())
+            using (var grid = new PropertyGrid { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(grid);
+                grid.SelectedObject = builder;
+                form.Show();
+                Application.DoEvents();
+                Assert.NotNull(grid.SelectedGridItem);
+                form.Close();
+            }
+            var seen = new List<string>();
+            UITypeEditor files = Assert.IsType<FileSelector>(TypeDescriptor.GetProperties(builder)["Logfile"].GetEditor(typeof(UITypeEditor)));
+            Assert.Equal("/tmp/devops.log", EditCancelling(files, builder.Logfile, seen));
+            Assert.Single(seen);
+            // The About editor shows no dialog and hands the value back unchanged.
+            Assert.Equal("about", EditCancelling(new AboutAzureDevOpsConnectionTypeEditor(), "about", seen));
+            Assert.Single(seen);
         }
     }
 }

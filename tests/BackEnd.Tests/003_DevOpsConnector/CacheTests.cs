@@ -91,20 +91,24 @@ namespace BackEnd.Tests.DevOpsConnector
             Scalar(database, sql);
         }
 
-        private static object Scalar(string database, string sql)
+        private static object Scalar(string database, string sql, params object[] nameValues)
         {
             if (database == "PostgreSQL")
             {
                 using (NpgsqlConnection connection = new NpgsqlConnection(PostgresConnection(Database)))
                 {
                     connection.Open();
-                    return new NpgsqlCommand(sql, connection).ExecuteScalar();
+                    NpgsqlCommand command = new NpgsqlCommand(sql, connection);
+                    for (int i = 0; i + 1 < nameValues.Length; i += 2) command.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
+                    return command.ExecuteScalar();
                 }
             }
             using (MySqlConnector.MySqlConnection connection = new MySqlConnector.MySqlConnection(MariaDbConnection()))
             {
                 connection.Open();
-                return new MySqlConnector.MySqlCommand(sql, connection).ExecuteScalar();
+                MySqlConnector.MySqlCommand command = new MySqlConnector.MySqlCommand(sql, connection);
+                for (int i = 0; i + 1 < nameValues.Length; i += 2) command.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
+                return command.ExecuteScalar();
             }
         }
 
@@ -179,7 +183,7 @@ namespace BackEnd.Tests.DevOpsConnector
             using (var session = new DevOpsSession())
             {
                 Start(session.ConnectionString(CacheSettings("MariaDB", "Projects")), "CACHE SELECT * FROM Projects");
-                Func<string, object> type = column => Scalar("MariaDB", "SELECT COLUMN_TYPE FROM information_schema.COLUMNS WHERE TABLE_SCHEMA = '" + Database + "' AND TABLE_NAME = 'Projects' AND COLUMN_NAME = '" + column + "'");
+                Func<string, object> type = column => Scalar("MariaDB", "SELECT COLUMN_TYPE FROM information_schema.COLUMNS WHERE TABLE_SCHEMA = @schema AND TABLE_NAME = 'Projects' AND COLUMN_NAME = @column", "schema", Database, "column", column);
                 Assert.Equal("varchar(255)", type("Id"));
                 Assert.Equal("longtext", type("Description"));
                 Assert.Equal("bigint(20)", type("Revision"));

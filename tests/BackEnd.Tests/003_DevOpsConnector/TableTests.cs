@@ -17,6 +17,32 @@ namespace BackEnd.Tests.DevOpsConnector
             return output.ToString().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(l => l.TrimEnd('\r')).ToArray();
         }
 
+        /// <summary>Runs the statement as the start does, with its @name values bound as parameters: the header, then one line per row.</summary>
+        internal static string[] Run(string connectionString, string sql, params object[] nameValues)
+        {
+            var parameters = new EvdeFen.Sql.QueryParameterCollection();
+            for (int i = 0; i + 1 < nameValues.Length; i += 2) parameters.Add(new EvdeFen.Sql.QueryParameter((string)nameValues[i], nameValues[i + 1]));
+            DevOpsConnection connection = DevOpsStart.Open(connectionString);
+            try
+            {
+                EvdeFen.Sql.IDataAccess access = connection.GetDataAccess();
+                EvdeFen.Sql.SqlParser parsed = EvdeFen.Sql.SqlParser.Parse(sql);
+                // The values are bound before the data access, as the part's statement does (StatementBase.PrepareBindings):
+                // the rows the service returns are tested against the bound statement.
+                ColumnLister.P(parsed, parameters, null);
+                EvdeFen.Sql.IResultSet result = access.ExecuteQuery(access.CreateStatement(new EvdeFen.Sql.SQLQuery(parsed, (int)System.Data.CommandType.Text)), parameters, 0);
+                EvdeFen.Sql.ColumnInfo[] columns = result.GetMetadata();
+                var lines = new List<string> { string.Join("\t", columns.Select(c => string.IsNullOrEmpty(c.GetColumnAlias()) ? c.GetColumnName() : c.GetColumnAlias())) };
+                while (result.Next()) lines.Add(string.Join("\t", columns.Select((c, i) => Convert.ToString(result.GetValue(i)))));
+                result.Close();
+                return lines.ToArray();
+            }
+            finally
+            {
+                connection.CloseConnection();
+            }
+        }
+
         private static void AddRecords(DevOpsSession session, string path, string key, int count)
         {
             for (int i = 1; i <= count; i++)
@@ -107,10 +133,10 @@ namespace BackEnd.Tests.DevOpsConnector
             using (var session = new DevOpsSession())
             {
                 session.Server.AddProject("Beta", "second");
-                string[] rows = Run(session.ConnectionString(), "SELECT Name FROM Projects WHERE Name <> 'Alpha' OR Id = '" + session.ProjectId + "'");
+                string[] rows = Run(session.ConnectionString(), "SELECT Name FROM Projects WHERE Name <> 'Alpha' OR Id = @id", "id", session.ProjectId);
                 Assert.Equal(new[] { "Name", "Alpha", "Beta" }, rows);
                 session.Server.Requests.Clear();
-                rows = Run(session.ConnectionString(), "SELECT Name FROM Projects WHERE Name <> 'Alpha' AND Id = '" + session.ProjectId + "'");
+                rows = Run(session.ConnectionString(), "SELECT Name FROM Projects WHERE Name <> 'Alpha' AND Id = @id", "id", session.ProjectId);
                 Assert.Equal(new[] { "Name" }, rows);
                 // The key condition still names the item's path; the name is not sent.
                 Assert.Contains(session.Server.Requests, r => r.StartsWith("GET /org/_apis/projects/" + session.ProjectId + "?"));

@@ -19,11 +19,11 @@ namespace BackEnd.Tests.DevOpsConnector
                 Assert.Equal("third", gamma["description"]);
                 Assert.StartsWith(Convert.ToString(gamma["id"]) + "\tGamma\tthird", inserted[1]);
 
-                TableTests.Run(text, "UPDATE Projects SET Description = 'changed' WHERE Id = '" + session.ProjectId + "'");
+                TableTests.Run(text, "UPDATE Projects SET Description = 'changed' WHERE Id = @id", "id", session.ProjectId);
                 Assert.Contains("PATCH /org/_apis/projects/" + session.ProjectId + "?api-version=6.0", session.Server.Requests);
                 Assert.Equal("changed", session.Server.Records("/org/_apis/projects").Single(p => Convert.ToString(p["id"]) == session.ProjectId)["description"]);
 
-                TableTests.Run(text, "DELETE FROM Projects WHERE Id = '" + session.ProjectId + "'");
+                TableTests.Run(text, "DELETE FROM Projects WHERE Id = @id", "id", session.ProjectId);
                 Assert.Contains("DELETE /org/_apis/projects/" + session.ProjectId + "?api-version=6.0", session.Server.Requests);
                 Assert.Equal(new[] { "Gamma" }, session.Server.Records("/org/_apis/projects").Select(p => (string)p["name"]).ToArray());
             }
@@ -36,7 +36,7 @@ namespace BackEnd.Tests.DevOpsConnector
             {
                 string text = session.ConnectionString();
                 string path = "/org/" + session.ProjectId + "/_apis/wit/workitems";
-                string[] inserted = TableTests.Run(text, "INSERT INTO WorkItems (Title, WorkItemType, ProjectId) VALUES ('Crash', 'Bug', '" + session.ProjectId + "')");
+                string[] inserted = TableTests.Run(text, "INSERT INTO WorkItems (Title, WorkItemType, ProjectId) VALUES ('Crash', 'Bug', @project)", "project", session.ProjectId);
                 Assert.Contains("POST " + path + "/$Bug?api-version=6.0", session.Server.Requests);
                 var item = session.Server.Records(path).Single();
                 var fields = (System.Collections.Generic.Dictionary<string, object>)item["fields"];
@@ -45,7 +45,7 @@ namespace BackEnd.Tests.DevOpsConnector
                 Assert.False(item.ContainsKey("projectId"));
                 Assert.StartsWith(Convert.ToString(item["id"]), inserted[1]);
 
-                TableTests.Run(text, "UPDATE WorkItems SET State = 'Done' WHERE Id = " + item["id"] + " AND ProjectId = '" + session.ProjectId + "'");
+                TableTests.Run(text, "UPDATE WorkItems SET State = 'Done' WHERE Id = @id AND ProjectId = @project", "id", item["id"], "project", session.ProjectId);
                 Assert.Contains("PATCH " + path + "/" + item["id"] + "?api-version=6.0", session.Server.Requests);
                 Assert.Equal("Done", fields["System.State"]);
             }

@@ -38,9 +38,9 @@ namespace BackEnd.Tests.cos210O {
     }
 
     /// <summary>Runs the statement as the command does once the licence check has passed and returns its one row.</summary>
-    private static Dictionary<string, string> ExecOne(MicrosoftProjectConnection conn, string sql) {
+    private static Dictionary<string, string> ExecOne(MicrosoftProjectConnection conn, string sql, params object[] nameValues) {
       IDataAccess access = ((Kz)conn.DataConnection).Bq();
-      IResultSet result = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser(sql))), null, 0);
+      IResultSet result = access.ExecuteQuery(access.CreateStatement(new SQLQuery(new SqlParser(sql))), Values(nameValues), 0);
       Assert.True(result.Next());
       Dictionary<string, string> row = new Dictionary<string, string>();
       ColumnInfo[] columns = result.GetMetadata();
@@ -57,8 +57,8 @@ namespace BackEnd.Tests.cos210O {
           ";ProxyServer=127.0.0.1;ProxyPort=" + acs.Port + ";ProxyExceptions=127.0.0.1;SSLServerCert=" + thumbprint;
         Dictionary<string, string> token, refreshed;
         using (MicrosoftProjectConnection conn = f.Open(oauth)) {
-          token = ExecOne(conn, "EXEC GetOAuthAccessToken Verifier = '" + acs.IssueCode() + "'");
-          refreshed = ExecOne(conn, "EXEC RefreshOAuthAccessToken OAuthRefreshToken = '" + token["OAuthRefreshToken"] + "'");
+          token = ExecOne(conn, "EXEC GetOAuthAccessToken Verifier = @verifier", "verifier", acs.IssueCode());
+          refreshed = ExecOne(conn, "EXEC RefreshOAuthAccessToken OAuthRefreshToken = @token", "token", token["OAuthRefreshToken"]);
         }
         using (MicrosoftProjectConnection conn = f.Open(oauth + ";OAuthAccessToken=" + refreshed["OAuthAccessToken"])) {
           conn.TestConnection();

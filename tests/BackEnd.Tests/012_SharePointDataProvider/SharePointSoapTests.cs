@@ -23,6 +23,16 @@ namespace BackEnd.Tests.SharePointDataProvider
             return access.ExecuteQuery(access.CreateStatement(new EvdeFen.Sql.SQLQuery(new EvdeFen.Sql.SqlParser(sql))), null, 0);
         }
 
+        private static EvdeFen.Sql.IResultSet Query(BaseDataAccess access, string sql, params object[] nameValues)
+        {
+            EvdeFen.Sql.QueryParameterCollection parameters = new EvdeFen.Sql.QueryParameterCollection();
+            for (int i = 0; i + 1 < nameValues.Length; i += 2)
+            {
+                parameters.Add(new EvdeFen.Sql.QueryParameter((string)nameValues[i], nameValues[i + 1]));
+            }
+            return access.ExecuteQuery(access.CreateStatement(new EvdeFen.Sql.SQLQuery(new EvdeFen.Sql.SqlParser(sql))), parameters, 0);
+        }
+
         private static List<string> Column(EvdeFen.Sql.IResultSet result, string name)
         {
             int index = System.Array.FindIndex(result.GetMetadata(), c => c.GetColumnName() == name);
@@ -84,9 +94,9 @@ namespace BackEnd.Tests.SharePointDataProvider
                 Assert.Equal(1, Query(access, "INSERT INTO Tasks (Title, Owner) VALUES ('first', 'ann')").GetRowsAffected());
                 Dictionary<string, string> stored = Assert.Single(site.Items("Tasks"));
                 Assert.Equal("ann", stored["Owner"]);
-                Query(access, "UPDATE Tasks SET Owner = 'bob' WHERE ID = " + stored["ID"]);
+                Query(access, "UPDATE Tasks SET Owner = 'bob' WHERE ID = @id", "id", stored["ID"]);
                 Assert.Equal("bob", site.Items("Tasks")[0]["Owner"]);
-                Query(access, "DELETE FROM Tasks WHERE ID = " + stored["ID"]);
+                Query(access, "DELETE FROM Tasks WHERE ID = @id", "id", stored["ID"]);
                 Assert.Empty(site.Items("Tasks"));
 
                 // An item the list does not hold fails with the error text of its result.
@@ -213,9 +223,9 @@ namespace BackEnd.Tests.SharePointDataProvider
                 int id = site.AddItem("Tasks", new Dictionary<string, string> { { "Title", "one" } });
                 site.AddAttachment("Tasks", id.ToString(), "a.txt", "data");
                 BaseDataAccess access = new BaseDataAccess(SoapConnection(site), null);
-                List<string> urls = Column(Query(access, "SELECT * FROM Attachments WHERE List = 'Tasks' AND ItemID = '" + id + "'"), "Url");
+                List<string> urls = Column(Query(access, "SELECT * FROM Attachments WHERE List = 'Tasks' AND ItemID = @id", "id", id.ToString()), "Url");
                 Assert.Equal(site.Url + "/Lists/Tasks/Attachments/" + id + "/a.txt", Assert.Single(urls));
-                Query(access, "DELETE FROM Attachments WHERE List = 'Tasks' AND ItemID = '" + id + "' AND Url = '" + urls[0] + "'");
+                Query(access, "DELETE FROM Attachments WHERE List = 'Tasks' AND ItemID = @id AND Url = @url", "id", id.ToString(), "url", urls[0]);
                 Assert.False(site.HasAttachment("Tasks", id.ToString(), "a.txt"));
             }
         }
