@@ -2,6 +2,7 @@ using EvdeFen.Sql;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 
 namespace ProviderMetadata
@@ -1078,6 +1079,15 @@ namespace ProviderMetadata
 						sqlBuilder2.SetLimitOrTop(new SqlValueExpression(SqlValueType.NUMBER, "1"), null);
 						text = sqlBuilder2.Build();
 					}
+					else if (this.RowCap(query.GetQuery().GetSelect()) > 0)
+					{
+						// The trial row cap (axg, set on the DataSync_ OEM path), and MaxRows when the
+						// SELECT has no aggregation or GROUP BY, lower its limit (with QueryPassthrough on as well).
+						SqlBuilder capped = SqlBuilder.CreateBuilder("MySQL");
+						capped.SetStatement(query.GetQuery().GetStatement());
+						capped.SetLimitOrTop(new SqlValueExpression(SqlValueType.NUMBER, this.RowCap(query.GetQuery().GetSelect()).ToString()), query.GetQuery().GetSelect().GetOffsetExpr());
+						text = capped.Build();
+					}
 					else if (StringUtil.EW(this._dataConnection.GetConnectionProperty("QueryPassthrough"), false))
 					{
 						text = query.GetQuery().GetOriginal();
@@ -1185,6 +1195,24 @@ namespace ProviderMetadata
 				result = result2;
 			}
 			return result;
+		}
+
+		/// <summary>The row cap of a SELECT: the trial cap, or MaxRows when lower and the SELECT has no aggregation or GROUP BY; -1 when none is below the SELECT's own limit.</summary>
+		private int RowCap(SqlQueryStatement select)
+		{
+			ExtendedConnection connection = this._dataConnection as ExtendedConnection;
+			if (select == null || connection == null)
+			{
+				return -1;
+			}
+			int cap = connection.axg;
+			int maxRows = connection.df("MaxRows", -1);
+			bool aggregated = (select.GetGroupBy() != null && select.GetGroupBy().Size() > 0) || select.GetColumns().Any(column => column is SqlFormulaColumn && ((SqlFormulaColumn)column).IsAggregate());
+			if (maxRows > 0 && !aggregated && (cap <= 0 || maxRows < cap))
+			{
+				cap = maxRows;
+			}
+			return cap > 0 && (select.GetLimitExpr() == null || select.GetLimit() > cap) ? cap : -1;
 		}
 
 		private void ApplyNativeQuery(SQLQuery A_0)

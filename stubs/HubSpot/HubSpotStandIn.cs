@@ -46,6 +46,8 @@ namespace Stubs.HubSpot
 
         /// <summary>E-commerce import settings (importTriggerUri) by appId.</summary>
         private readonly Dictionary<string, string> _importTriggers = new Dictionary<string, string>();
+        /// <summary>E-commerce settings (the whole settings object) by appId ("" when none is given).</summary>
+        private readonly Dictionary<string, JObject> _ecommerceSettings = new Dictionary<string, JObject>();
 
         /// <summary>Workflows by id, each with the emails of the contacts enrolled.</summary>
         private readonly Dictionary<string, HashSet<string>> _workflows = new Dictionary<string, HashSet<string>>();
@@ -96,6 +98,15 @@ namespace Stubs.HubSpot
         {
             public string Id;
             public Dictionary<string, string> Properties = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        }
+
+        /// <summary>Sets an application's e-commerce settings (JSON), as a PUT to /extensions/ecomm/v1/settings?appId= does.</summary>
+        public void SetEcommerceSettings(string appId, string json)
+        {
+            lock (_lock)
+            {
+                _ecommerceSettings[appId] = JObject.Parse(json);
+            }
         }
 
         /// <summary>Adds a record of an object type and returns its id.</summary>
@@ -578,6 +589,29 @@ namespace Stubs.HubSpot
                     return Error("No import settings for app " + appId);
                 }
                 return new JObject { ["importTriggerUri"] = uri };
+            }
+            // e-commerce settings: /extensions/ecomm/v1/settings[?appId=]: GET the settings, PUT replaces them (the reply is the settings)
+            if (path == "/extensions/ecomm/v1/settings" && (method == "GET" || method == "PUT"))
+            {
+                string appId;
+                query.TryGetValue("appId", out appId);
+                appId = appId ?? "";
+                if (method == "PUT")
+                {
+                    if (!(parsed is JObject))
+                    {
+                        status = 400;
+                        return Error("The settings are required");
+                    }
+                    _ecommerceSettings[appId] = (JObject)parsed;
+                }
+                JObject settings;
+                if (!_ecommerceSettings.TryGetValue(appId, out settings))
+                {
+                    status = 404;
+                    return Error("No e-commerce settings for app " + appId);
+                }
+                return settings;
             }
             // sync messages: PUT /extensions/ecomm/v1/sync-messages/{objectType} with [{integratorObjectId, action, propertyNameToValues}]
             if (s.Length == 5 && path.StartsWith("/extensions/ecomm/v1/sync-messages/") && method == "PUT")

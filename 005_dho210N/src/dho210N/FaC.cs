@@ -68,9 +68,25 @@ namespace dho210N {
       // path) is itself the row.
       if (!found && json is JObject && ((JObject)json).Count > 0)
         rows.Add(json);
+      // Rows below the rows' path (Fzs: EcommerceSettings' property mappings) are split by the JSON writer.
+      List<FPF> items = new List<FPF>();
+      if (settings.BG("subrepeatpath") > 0 && found) {
+        JsonResultWriter writer = new JsonResultWriter(new CommandProperties(this, settings, null, items.Add));
+        EvdeFen.Sql.ArrayList<string> paths = new EvdeFen.Sql.ArrayList<string>(), repeat = new EvdeFen.Sql.ArrayList<string>();
+        for (int i = 0; i < settings.BG("subrepeatpath"); i++)
+          paths.Add(settings.jo("subrepeatpath", i));
+        writer.SetSubRepeatPath(paths);
+        repeat.Add(settings.BR("repeatelement"));
+        writer.SetSchema(new XPathSchema(), repeat, true);
+        writer.SetJsonContent(json.ToString());
+        rows.Clear();
+      }
       foreach (JToken row in rows) {
         FPF item = new FPF();
         Flatten(item, "", row);
+        items.Add(item);
+      }
+      foreach (FPF item in items) {
         FPF output = GetOutputItem();
         output.CopyFrom(item);
         // The listener gets a row of its own holding what the output item holds (the reply's

@@ -238,7 +238,8 @@ namespace dho210N {
     /// listing; EmailSubscriptionTypes and EmailSubscriptionsByEmail the subscription definitions and a contact's
     /// subscription statuses; SettingsCreate and pD the settings that Fzs creates and LtL changes; the social media
     /// kinds the channels' and broadcasts' addresses; Tasks the calendar's tasks, DomainActivity the analytics views
-    /// (the kind Fzg gives AnalyticsViews), EcommerceSyncErrorsByApp an application's sync errors; ContactsInList,
+    /// (the kind Fzg gives AnalyticsViews), EcommerceSyncErrorsByApp an application's sync errors, EcommerceSettingsByApp its
+    /// e-commerce settings (Fzg: + "?appId="); ContactsInList,
     /// ContactListContacts and ListDeleteFromList a list's contacts, the address Fzs adds a contact to a list at and
     /// the one the delete handler removes it at; ContactListMembershipsByVid and ContactListMembershipsByList the lists a
     /// contact is in (its profile) and the contacts of a list; EngagementScheduledTasks the scheduled tasks listing,
@@ -270,7 +271,7 @@ namespace dho210N {
       { iu.SocialMediaChannels, Operation.SelectSocialChannels }, { iu.SocialMediaMessages, Operation.SelectSocialBroadcasts },
       { iu.SocialMediaMessageByGuid, Operation.SelectSocialBroadcastById }, { iu.SocialMediaMessage, Operation.InsertSocialBroadcasts },
       { iu.Tasks, Operation.SelectCalendarTasks }, { iu.DomainActivity, Operation.SelectAnalyticsViews },
-      { iu.EcommerceSyncErrorsByApp, Operation.SelectEcommerceAppSyncErrors },
+      { iu.EcommerceSyncErrorsByApp, Operation.SelectEcommerceAppSyncErrors }, { iu.EcommerceSettingsByApp, Operation.SelectEcommerceSettingsDetails },
       { iu.ContactsInList, Operation.SelectListContacts }, { iu.ContactListContacts, Operation.InsertListContacts },
       { iu.ListDeleteFromList, Operation.RemoveListContacts },
       { iu.ContactListMembershipsByVid, Operation.SelectContactListMemberships }, { iu.ContactListMembershipsByList, Operation.SelectListContactIds },

@@ -64,9 +64,20 @@ namespace dho210N {
       }
       // HubSpotSelect gives every listing its form-submission mode (SetFormSubmissionMode).
       Fzz.E(table, connection, settings, builder.C());
+      // EcommerceSettings (HubSpotSelect): the rows are the property mappings of the four sync settings, which
+      // FzL.V turns into the table's columns (SettingType from the settings they are in, AppId from the WHERE).
+      Action<FPF> sink = null;
+      if (ax.fc(table, "EcommerceSettings")) {
+        settings.ee("subrepeatpath", repeat + "/productSyncSettings/properties", 0);
+        settings.ee("subrepeatpath", repeat + "/lineItemSyncSettings/properties", 1);
+        settings.ee("subrepeatpath", repeat + "/dealSyncSettings/properties", 2);
+        settings.ee("subrepeatpath", repeat + "/contactSyncSettings/properties", 3);
+        FzL mappings = new FzL { cmp = builder, cmo = StatementType.SELECT };
+        sink = row => { context.Bc().vm("*"); mappings.V(row, context); };
+      }
       string offsetName = FzI.w(endpoint);
       string offset = null;
-      CommandProperties properties = new CommandProperties(context, settings, () => offset = settings.BR("childpagingrow"));
+      CommandProperties properties = new CommandProperties(context, settings, () => offset = settings.BR("childpagingrow"), sink);
       string asked = null;
       while (true) {
         offset = null;

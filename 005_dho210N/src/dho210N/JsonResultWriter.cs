@@ -10,7 +10,8 @@ namespace dho210N {
   /// Turns a JSON reply into rows. Each element at a repeat path ("/json/results") is a row: its
   /// values under their paths ("engagement.id"), then the schema's paths below the repeat path
   /// give values under their names, the aggregate schema's paths the JSON text of what they hold. The schema's other paths ("/json/offset",
-  /// "/json/hasMore") are read once per reply as schema values. Rows go to the command's context.
+  /// "/json/hasMore") are read once per reply as schema values. With sub-repeat paths, the elements below a repeat
+  /// element are the rows (SetSubRepeatPath). Rows go to the command's context.
   /// Sink mode (the members below marked compile-only) is not written.
   /// </summary>
   internal class JsonResultWriter {
@@ -25,6 +26,7 @@ namespace dho210N {
     private XPathSchema schema = new XPathSchema();
     private XPathSchema aggregateSchema = new XPathSchema();
     private ArrayList<string> repeatElements = new ArrayList<string>();
+    private ArrayList<string> subRepeatPaths = new ArrayList<string>();
     private SchemaValues schemaValues = new SchemaValues();
     private List<FPF> pending = new List<FPF>();
     private bool closed;
@@ -47,7 +49,12 @@ namespace dho210N {
     public void SetSupportChildPaging(bool value) { }
     public void SetAggregateFormat(string value) { }
     public void SetReplicationMode(int mode) { }
-    public void SetSubRepeatPath(ArrayList<string> paths) { }
+    /// <summary>
+    /// The paths of rows below the repeat path ("/json/productSyncSettings/properties" below "/json"): each element
+    /// there is a row, with the values of the element it is in; an element of the repeat path gives no row of its
+    /// own when sub-repeat paths lie below the repeat path.
+    /// </summary>
+    public void SetSubRepeatPath(ArrayList<string> paths) { subRepeatPaths = paths; }
     public void SetIsSubRepeatUseOther(bool value) { }
     public void SetPushRepeatElement(bool value, string name) { }
 
@@ -92,9 +99,9 @@ namespace dho210N {
         foreach (JToken found in At(root, repeat)) {
           if (found is JArray) {
             foreach (JToken element in (JArray)found)
-              pending.Add(Row(element, repeat));
+              AddRows(element, repeat);
           } else if (found is JObject) {
-            pending.Add(Row(found, repeat));
+            AddRows(found, repeat);
           }
         }
       }
@@ -103,12 +110,67 @@ namespace dho210N {
       pending.Clear();
     }
 
-    private FPF Row(JToken element, string repeat) {
+    /// <summary>
+    /// The rows of an element of the repeat path: the element itself, or the elements of its sub-repeat paths. Sub
+    /// rows carry the element's values (without the sub rows' arrays) and their own under their path ("a/b" as
+    /// "a.b.name").
+    /// </summary>
+    private void AddRows(JToken element, string repeat) {
+      List<FPF> rows = new List<FPF>();
+      List<string> prefixes = new List<string>();
+      HashSet<string> fields = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+      foreach (string sub in subRepeatPaths) {
+        string relative = Under(sub, repeat);
+        if (relative == null)
+          continue;
+        string prefix = relative.Trim('/').Replace('/', '.');
+        prefixes.Add(prefix);
+        foreach (JToken found in At(element, relative))
+          foreach (JToken item in found is JArray ? (IEnumerable<JToken>)found : new[] { found }) {
+            FPF row = Row(element, repeat, sub);
+            FPF own = new FPF();
+            Flatten(own, "", item);
+            foreach (string name in own.ListAttrs()) {
+              fields.Add(name);
+              row.SetAttr(prefix + "." + name, own.GetAttr(name));
+            }
+            foreach (KeyValuePair<string, string> entry in schema.Entries) {
+              string path = Under(entry.Key, sub);
+              JToken value = path == null ? null : At(item, path).FirstOrDefault();
+              if (value != null)
+                row.SetAttr(entry.Value, Text(value));
+            }
+            rows.Add(row);
+          }
+      }
+      if (prefixes.Count == 0) {
+        pending.Add(Row(element, repeat, null));
+        return;
+      }
+      // The sub rows have one shape: a field any of them has, under every sub-repeat path, empty where the row has none.
+      foreach (FPF row in rows) {
+        foreach (string prefix in prefixes)
+          foreach (string field in fields)
+            if (row.GetAttrCount(prefix + "." + field) == 0)
+              row.SetAttr(prefix + "." + field, null);
+        pending.Add(row);
+      }
+    }
+
+    private FPF Row(JToken element, string repeat, string sub) {
       FPF row = new FPF();
       Flatten(row, "", element);
+      if (sub != null)
+        foreach (string path in subRepeatPaths) {
+          string relative = Under(path, repeat);
+          if (relative != null)
+            foreach (string attr in row.ListAttrs())
+              if (attr.StartsWith(relative.Trim('/').Replace('/', '.'), StringComparison.OrdinalIgnoreCase))
+                row.ClearAttrs(attr);
+        }
       foreach (KeyValuePair<string, string> entry in schema.Entries) {
         string relative = Under(entry.Key, repeat);
-        if (relative == null)
+        if (relative == null || (sub != null && subRepeatPaths.Any(p => Under(entry.Key, p) != null)))
           continue;
         JToken value = At(element, relative).FirstOrDefault();
         if (value != null)

@@ -249,6 +249,8 @@ namespace cos210O {
 			context.Ph("connection", connection);
 			if (parser.GetStatementType() == StatementType.SELECT) {
 				jxh[] rows = Sliced(parser) ?? Search(parser);
+				// The trial row cap (axn, set on the DataSync_ OEM path) bounds every SELECT.
+				if (connection.axn > 0 && rows.Length > connection.axn) Array.Resize(ref rows, connection.axn);
 				return new Rows(Columns(parser.GetSelect()), rows, -1);
 			}
 			if (parser.GetExec() != null) {

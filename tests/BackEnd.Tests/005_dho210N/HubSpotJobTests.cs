@@ -369,6 +369,33 @@ namespace BackEnd.Tests.dho210N
         }
 
         [Fact]
+        public void EcommerceSettingsGiveARowAMappingOfTheirFourSyncSettingsAndAreWrittenWhole()
+        {
+            _f.Server.SetEcommerceSettings("77", @"{""enabled"":true,""importOnInstall"":false,
+                ""productSyncSettings"":{""properties"":[{""propertyName"":""cost"",""dataType"":""NUMBER"",""targetHubspotProperty"":""price""},
+                                                       {""propertyName"":""title"",""dataType"":""STRING"",""targetHubspotProperty"":""name""}]},
+                ""lineItemSyncSettings"":{""properties"":[{""propertyName"":""qty"",""dataType"":""NUMBER"",""targetHubspotProperty"":""quantity""}]},
+                ""dealSyncSettings"":{""properties"":[{""propertyName"":""total"",""dataType"":""NUMBER"",""targetHubspotProperty"":""amount""}]},
+                ""contactSyncSettings"":{""properties"":[]}}");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                int sent = _f.Server.Requests.Count;
+                var rows = _f.Query(connection, "SELECT AppId, SettingType, PropertyName, DataType, TargetHubspotProperty, Enabled, ImportOnInstall FROM EcommerceSettings WHERE AppId = 77").Rows.Cast<DataRow>()
+                    .Select(r => string.Join("|", r["AppId"], r["SettingType"], r["PropertyName"], r["DataType"], r["TargetHubspotProperty"], r["Enabled"], r["ImportOnInstall"])).ToList();
+                Assert.Equal(new[] { "77|PRODUCT|cost|NUMBER|price|true|false", "77|PRODUCT|title|STRING|name|true|false",
+                    "77|LINE_ITEM|qty|NUMBER|quantity|true|false", "77|DEAL|total|NUMBER|amount|true|false" }, rows);
+                Assert.StartsWith("GET /extensions/ecomm/v1/settings?appId=77&", Assert.Single(_f.Server.Requests.Skip(sent)));
+
+                // INSERT PUTs the whole settings: the mapping in the sync settings its SettingType names, the others empty.
+                sent = _f.Server.Requests.Count;
+                Assert.Equal(1, _f.NonQuery(connection, "INSERT INTO EcommerceSettings (SettingType, PropertyName, DataType, TargetHubspotProperty, Enabled, ImportOnInstall) VALUES ('CONTACT', 'mail', 'STRING', 'email', 'true', 'true')"));
+                Assert.StartsWith("PUT /extensions/ecomm/v1/settings?", Assert.Single(_f.Server.Requests.Skip(sent)));
+                var written = Assert.Single(_f.Query(connection, "SELECT SettingType, PropertyName, TargetHubspotProperty, ImportOnInstall FROM EcommerceSettings").Rows.Cast<DataRow>());
+                Assert.Equal("CONTACT|mail|email|true", string.Join("|", written["SettingType"], written["PropertyName"], written["TargetHubspotProperty"], written["ImportOnInstall"]));
+            }
+        }
+
+        [Fact]
         public void ListingsThatGiveATotalPageWhileAPageComesFullAndTakeTheColumnFilters()
         {
             // The file listing gives no more-flag, only its total: the next page is asked for while a page comes full.

@@ -96,5 +96,36 @@ namespace BackEnd.Tests.ProviderMetadata
                 connection.Close();
             }
         }
+
+        [Fact]
+        public void MaxRowsBoundsSelectsWithoutAggregation()
+        {
+            MariaDbFixture.Admin("USE " + MariaDbFixture.Database + "; INSERT INTO cmd_items VALUES (1, 'a'), (2, 'b'), (3, 'c');");
+            MySQLConnection connection = new MySQLConnection("Server=" + MariaDbFixture.Host + ";Port=" + MariaDbFixture.Port + ";User=" + MariaDbFixture.User
+                + ";Password=" + MariaDbFixture.Password + ";Database=" + MariaDbFixture.Database + ";MaxRows=2");
+            // The engine connection Open would make from the connection string, opened behind the licence check.
+            connection.DataConnection.Open();
+            try
+            {
+                Assert.Equal(new[] { 1L, 2L }, Read(connection, "SELECT id FROM cmd_items ORDER BY id"));
+                Assert.Equal(new[] { 3L }, Read(connection, "SELECT id FROM cmd_items ORDER BY id LIMIT 5 OFFSET 2"));
+                Assert.Equal(3, Read(connection, "SELECT COUNT(*) FROM cmd_items GROUP BY name").Length);
+            }
+            finally
+            {
+                connection.Close();
+            }
+        }
+
+        private static long[] Read(MySQLConnection connection, string sql)
+        {
+            System.Collections.Generic.List<long> values = new System.Collections.Generic.List<long>();
+            using (MySQLDataReader reader = new MySQLCommand(sql, connection).ExecuteReader())
+            {
+                while (reader.Read())
+                    values.Add(Convert.ToInt64(reader.GetValue(0)));
+            }
+            return values.ToArray();
+        }
     }
 }

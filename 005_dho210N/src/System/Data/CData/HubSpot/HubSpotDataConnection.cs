@@ -50,7 +50,8 @@ namespace System.Data.CData.HubSpot {
       new string[] { "DealPipelines", null }, new string[] { "SocialMediaChannels", null }, new string[] { "SocialMediaMessages", null }, new string[] { "FormFields", null },
       new string[] { "Tasks", null }, new string[] { "AnalyticsViews", null }, new string[] { "EcommerceSyncErrors", null }, new string[] { "ContactListMemberships", null },
       new string[] { "EngagementScheduledTasks", null }, new string[] { "ContactFormSubmissions", null }, new string[] { "ContactIdentityProfiles", null },
-      new string[] { "DealAssociations", null }, new string[] { "CRMAssociations", null }
+      new string[] { "DealAssociations", null }, new string[] { "CRMAssociations", null },
+      new string[] { "EcommerceSettings", null }
     };
 
     public HubSpotDataConnection(string uri) : base(uri) {
