@@ -139,6 +139,21 @@ namespace BackEnd.Tests.dho210N
         }
 
         [Fact]
+        public void MaxRowsLimitsTheRowsOfASelect()
+        {
+            foreach (int i in Enumerable.Range(1, 5))
+            {
+                _f.Server.Add("companies", "name", "Max" + i);
+            }
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";MaxRows=3"))
+            {
+                Assert.Equal(3, _f.Query(connection, "SELECT CompanyId FROM Companies").Rows.Count);
+                // A lower LIMIT of the SELECT stays.
+                Assert.Equal(2, _f.Query(connection, "SELECT CompanyId FROM Companies LIMIT 2").Rows.Count);
+            }
+        }
+
+        [Fact]
         public void AnEqualityOnTheCompanyKeyReadsTheRecordAtItsAddress()
         {
             _f.Server.Add("companies", "name", "Other");

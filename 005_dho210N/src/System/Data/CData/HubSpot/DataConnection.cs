@@ -29,7 +29,7 @@ namespace System.Data.CData.HubSpot {
 
     public bool IsOpen { get; protected set; }
 
-    /// <summary>Rows a trial licence may read; unused while no licence passes.</summary>
+    /// <summary>Rows a trial licence may read (the SELECT results are cut to it); never set while no licence passes.</summary>
     public int TrialRowsLimit { get; set; } = -1;
 
     public int ConnectionTimeout {

@@ -282,6 +282,12 @@ namespace System.Data.CData.HubSpot {
           row.Delete();
       result.AcceptChanges();
       int limit = select.GetLimit();
+      // The trial row cap (set on the DataSync_ OEM path), and MaxRows when the SELECT has no aggregation or GROUP BY, lower its limit.
+      int maxRows = GetConnectionPropertyInt("MaxRows", -1);
+      if (maxRows > 0 && select.GetGroupBy().Size() == 0 && !select.GetColumns().Any(c => c is SqlFormulaColumn && ((SqlFormulaColumn)c).IsAggregate()) && (limit < 0 || maxRows < limit))
+        limit = maxRows;
+      if (TrialRowsLimit > 0 && (limit < 0 || TrialRowsLimit < limit))
+        limit = TrialRowsLimit;
       while (limit >= 0 && result.Rows.Count > limit)
         result.Rows.RemoveAt(result.Rows.Count - 1);
       return Project(result, select.GetColumns());
