@@ -202,11 +202,12 @@ namespace SharePointDataProvider
             {
                 throw ExceptionFactory.R("500", "The script {0} is not found.", name);
             }
-            RequestContext context = NewContext(input, query, parameters);
+            ScriptDocument script = ScriptDocument.Parse(name, text);
+            RequestContext context = NewContext(input, query, parameters, script.Info.Inputs);
             context.Method = method;
             List<ScriptItem> rows = new List<ScriptItem>();
             context.SetSink(rows.Add);
-            ScriptDocument.Parse(name, text).Run(context);
+            script.Run(context);
             return rows.ToArray();
         }
 
@@ -232,10 +233,12 @@ namespace SharePointDataProvider
         /// <summary>
         /// A context of this connection: the objects "connection", "query", "parameters" and
         /// "statestore", and the connection's settings (siteurl and url from URL) as its input,
-        /// with the input's values over them.
+        /// with the input's values over them. A setting named as one of the script's declared
+        /// inputs is left out: that input holds only the caller's value or its declared default.
         /// </summary>
-        private RequestContext NewContext(ConnectionParameters input, SqlParser query, QueryParameterCollection parameters)
+        private RequestContext NewContext(ConnectionParameters input, SqlParser query, QueryParameterCollection parameters, List<ScriptInfoField> declared = null)
         {
+            Predicate<string> own = n => declared != null && declared.Exists(f => string.Equals(f.Name, n, StringComparison.OrdinalIgnoreCase));
             RequestContext context = new RequestContext();
             context.SetObject("connection", this);
             context.SetObject("query", query);
@@ -244,10 +247,10 @@ namespace SharePointDataProvider
             ConnectionParameters item = new ConnectionParameters();
             foreach (KeyValuePair<string, string> property in properties)
             {
-                item.HU(property.Key, property.Value);
+                if (!own(property.Key)) item.HU(property.Key, property.Value);
             }
-            item.HU("siteurl", GetConnectionProperty("URL"));
-            item.HU("url", GetConnectionProperty("URL"));
+            if (!own("siteurl")) item.HU("siteurl", GetConnectionProperty("URL"));
+            if (!own("url")) item.HU("url", GetConnectionProperty("URL"));
             if (input != null)
             {
                 item.CopyFrom(input);

@@ -272,6 +272,22 @@ namespace BackEnd.Tests.SharePointDataProvider
         }
 
         [Fact]
+        public void ExecGetAdminConsentUrlWithoutAScopeAsksForAllSitesManage()
+        {
+            // The connection's Scope keeps its default (NONE): the script's own default applies.
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                BaseDataAccess access = new BaseDataAccess(RestConnection(site), null);
+                EvdeFen.Sql.IResultSet result = access.ExecuteQuery(access.CreateStatement(new EvdeFen.Sql.SQLQuery(new EvdeFen.Sql.SqlParser("EXEC GetAdminConsentURL CallbackUrl = 'http://127.0.0.1/cb'"))), null, 0);
+                int column = System.Array.FindIndex(result.GetMetadata(), c => c.GetColumnName() == "URL");
+                Assert.True(result.Next());
+                string url = (string)result.GetValue(column);
+                Assert.Contains("&scope=" + System.Web.HttpUtility.UrlEncode(site.Url + "/AllSites.Manage") + "&", url + "&");
+                Assert.False(result.Next());
+            }
+        }
+
+        [Fact]
         public void DataReaderLoadsTheRowsOfASelect()
         {
             using (SharePointStandIn site = new SharePointStandIn())
