@@ -8,9 +8,8 @@
 // whole campaign by id), settings, events, email events, subscription types and statuses, deal pipelines, social
 // channels and broadcasts, form fields, calendar tasks, analytics views, e-commerce sync errors (Portal), a contact's form submissions and
 // identity profiles, the scheduled tasks of engagements, deal associations and CRM associations, the property groups of contacts, companies, deals and tickets, and the OAuth token address /oauth/v1/token. The part names the fixed host, so this is the HTTP proxy
-// that its ProxyServer/ProxyPort settings point at: a TcpListener on 127.0.0.1 (a free port) that
-// answers CONNECT, ends the TLS itself with the certificate it is given (the part accepts it through SSLServerCert),
-// and answers each request from records kept in memory: list with the paging sent (count/limit and
+// that its ProxyServer/ProxyPort settings point at (the CONNECT handling and the TLS ending are
+// Stubs.Tls.TlsEndingProxy's), and answers each request from records kept in memory: list with the paging sent (count/limit and
 // vidOffset/offset/after), get by id, create, update, delete and batch delete. A call must carry hapikey=<ApiKey> or
 // "Authorization: Bearer <a token this server issued>".
 using System;
@@ -19,19 +18,15 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Security;
-using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using System.Threading;
 using Newtonsoft.Json.Linq;
+using Stubs.Tls;
 
 namespace Stubs.HubSpot
 {
-    public sealed class HubSpotStandIn : IDisposable
+    public sealed class HubSpotStandIn : TlsEndingProxy
     {
-        private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
-        private readonly X509Certificate2 _certificate;
         private readonly object _lock = new object();
         private long _nextId = 101;
 
@@ -69,9 +64,8 @@ namespace Stubs.HubSpot
         public string ClientId = "client-1";
         public string ClientSecret = "secret-1";
 
-        public HubSpotStandIn(X509Certificate2 certificate)
+        public HubSpotStandIn(X509Certificate2 certificate) : base(certificate)
         {
-            _certificate = certificate;
             // The properties a new portal has for its standard objects.
             AddProperty("contacts", "email", "string", "Email");
             AddProperty("contacts", "firstname", "string", "First Name");
@@ -82,16 +76,6 @@ namespace Stubs.HubSpot
             AddProperty("deals", "dealstage", "string", "Deal Stage");
             AddProperty("tickets", "subject", "string", "Ticket name");
             AddProperty("tickets", "content", "string", "Ticket description");
-            _listener.Start();
-            Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
-            new Thread(Serve) { IsBackground = true }.Start();
-        }
-
-        public int Port { get; }
-
-        public void Dispose()
-        {
-            _listener.Stop();
         }
 
         private sealed class Record
@@ -299,87 +283,19 @@ namespace Stubs.HubSpot
 
         // ---- transport ----
 
-        private void Serve()
+        protected override Reply Refuse(string authority)
         {
-            while (true)
-            {
-                TcpClient client;
-                try
-                {
-                    client = _listener.AcceptTcpClient();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                ThreadPool.QueueUserWorkItem(_ => Handle(client));
-            }
+            return authority.StartsWith("api.hubapi.com:", StringComparison.OrdinalIgnoreCase) ? null : new Reply(502, "application/json", "{\"message\":\"unknown host\"}");
         }
 
-        private void Handle(TcpClient client)
+        protected override bool KeepAlive
         {
-            using (client)
-            {
-                try
-                {
-                    var stream = client.GetStream();
-                    var head = ReadHead(stream);
-                    string[] requestLine = head[0].Split(' ');
-                    if (requestLine[0] != "CONNECT")
-                    {
-                        Write(stream, 405, Encoding.ASCII.GetBytes("{\"message\":\"only CONNECT\"}"));
-                        return;
-                    }
-                    if (!requestLine[1].StartsWith("api.hubapi.com:", StringComparison.OrdinalIgnoreCase))
-                    {
-                        Write(stream, 502, Encoding.ASCII.GetBytes("{\"message\":\"unknown host\"}"));
-                        return;
-                    }
-                    byte[] ok = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n");
-                    stream.Write(ok, 0, ok.Length);
-                    using (var tls = new SslStream(stream, false))
-                    {
-                        tls.AuthenticateAsServer(_certificate, false, System.Security.Authentication.SslProtocols.Tls12, false);
-                        while (true)
-                        {
-                            List<string> request;
-                            try
-                            {
-                                request = ReadHead(tls);
-                            }
-                            catch (IOException)
-                            {
-                                return;
-                            }
-                            if (!Answer(tls, request))
-                            {
-                                return;
-                            }
-                        }
-                    }
-                }
-                catch (Exception)
-                {
-                }
-            }
+            get { return true; }
         }
 
-        private bool Answer(Stream tls, List<string> head)
+        protected override Reply Answer(Request request)
         {
-            string[] requestLine = head[0].Split(' ');
-            var headers = head.Skip(1).Where(l => l.Contains(":")).ToDictionary(l => l.Substring(0, l.IndexOf(':')).Trim(), l => l.Substring(l.IndexOf(':') + 1).Trim(), StringComparer.OrdinalIgnoreCase);
-            string length;
-            byte[] body = new byte[headers.TryGetValue("Content-Length", out length) ? int.Parse(length) : 0];
-            for (int read = 0; read < body.Length;)
-            {
-                int n = tls.Read(body, read, body.Length - read);
-                if (n <= 0)
-                {
-                    break;
-                }
-                read += n;
-            }
-            string target = requestLine[1];
+            string target = request.Target;
             int q = target.IndexOf('?');
             string path = q < 0 ? target : target.Substring(0, q);
             var query = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -395,15 +311,15 @@ namespace Stubs.HubSpot
                     query[name] = (name == "vid" || name == "email" || name == "listId") && query.TryGetValue(name, out earlier) ? earlier + "," + value : value;
                 }
             }
-            Requests.Enqueue(requestLine[0] + " " + target);
-            string text = Encoding.UTF8.GetString(body);
+            Requests.Enqueue(request.Method + " " + target);
+            string text = Encoding.UTF8.GetString(request.Body);
             int status;
             JToken reply;
             lock (_lock)
             {
                 try
                 {
-                    reply = Route(requestLine[0], path, query, headers, text, out status);
+                    reply = Route(request.Method, path, query, request.Headers, text, out status);
                 }
                 catch (Exception ex)
                 {
@@ -411,49 +327,7 @@ namespace Stubs.HubSpot
                     reply = Error(ex.Message);
                 }
             }
-            Write(tls, status, Encoding.UTF8.GetBytes(reply == null ? "" : reply.ToString(Newtonsoft.Json.Formatting.None)));
-            string connection;
-            return !(headers.TryGetValue("Connection", out connection) && connection.Equals("close", StringComparison.OrdinalIgnoreCase));
-        }
-
-        private static List<string> ReadHead(Stream stream)
-        {
-            var lines = new List<string>();
-            var line = new StringBuilder();
-            while (true)
-            {
-                int b = stream.ReadByte();
-                if (b < 0)
-                {
-                    throw new IOException("closed");
-                }
-                if (b == '\n')
-                {
-                    string text = line.ToString().TrimEnd('\r');
-                    if (text.Length == 0)
-                    {
-                        if (lines.Count == 0)
-                        {
-                            continue;
-                        }
-                        return lines;
-                    }
-                    lines.Add(text);
-                    line.Clear();
-                }
-                else
-                {
-                    line.Append((char)b);
-                }
-            }
-        }
-
-        private static void Write(Stream stream, int status, byte[] body)
-        {
-            byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + " " + (status < 400 ? "OK" : "Error") + "\r\nContent-Type: application/json\r\nContent-Length: " + body.Length + "\r\n\r\n");
-            stream.Write(head, 0, head.Length);
-            stream.Write(body, 0, body.Length);
-            stream.Flush();
+            return new Reply(status, "application/json", reply == null ? "" : reply.ToString(Newtonsoft.Json.Formatting.None));
         }
 
         // ---- the API ----
