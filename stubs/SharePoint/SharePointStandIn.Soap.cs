@@ -10,7 +10,8 @@
 //  Copy: CopyIntoItems (upload), CopyIntoItemsLocal (copy), GetItem (download). Versions: GetVersions.
 //  UserGroup: users, groups and roles of the site (Get*Collection*, AddGroup, RemoveGroup,
 //   AddUserToGroup, RemoveUserFromGroup, AddRole, UpdateRoleDefInfo, RemoveRole, AddUserToRole, RemoveUserFromRole).
-//  Views: GetViewCollection, AddView, DeleteView. Webs: GetWebCollection (the sub sites).
+//  Views: GetViewCollection, AddView (its fields, query and row limit, which GetListItems applies when
+//   its viewName names the view and its own query, viewFields or rowLimit is empty), DeleteView. Webs: GetWebCollection (the sub sites).
 //  Permissions: GetPermissionCollection (the members of the site's roles, on a list).
 //  And, for the role-assignment reads of _api (SharePointStandIn.cs calls RoleAssignmentsJson): a
 //   list's roleassignments, an assignment's Member and RoleDefinitionBindings.
@@ -205,7 +206,7 @@ namespace Stubs.SharePoint
                         return result.Append("</Fields></List></GetListResult>").ToString();
                     }
                 case "Lists.GetListItems":
-                    return ListItemsSoap(FindList(arg("listName")), xmlArg("query"), arg("rowLimit"), xmlArg("queryOptions"));
+                    return ListItemsSoap(FindList(arg("listName")), arg("viewName"), xmlArg("query"), xmlArg("viewFields"), arg("rowLimit"), xmlArg("queryOptions"));
                 case "Lists.UpdateListItems":
                     return UpdateItemsSoap(FindList(arg("listName")), xmlArg("updates"));
                 case "Lists.AddList":
@@ -481,7 +482,10 @@ namespace Stubs.SharePoint
                 case "Views.AddView":
                     {
                         string id = "{" + Guid.NewGuid().ToString().ToUpperInvariant() + "}";
-                        ViewsOf(FindList(arg("listName"))[0]).Add(new[] { id, arg("viewName"), arg("makeViewDefault") == "true" ? "TRUE" : "FALSE" });
+                        XmlNode viewFields = xmlArg("viewFields"), viewQuery = xmlArg("query"), viewLimit = xmlArg("rowLimit");
+                        ViewsOf(FindList(arg("listName"))[0]).Add(new[] { id, arg("viewName"), arg("makeViewDefault") == "true" ? "TRUE" : "FALSE",
+                            string.Join(",", FieldRefs(viewFields)), viewQuery == null ? "" : viewQuery.InnerXml, viewLimit == null ? "" : viewLimit.InnerText.Trim(),
+                            viewLimit != null && viewLimit.SelectSingleNode(".//@Paged") != null && viewLimit.SelectSingleNode(".//@Paged").Value.Equals("TRUE", StringComparison.OrdinalIgnoreCase) ? "TRUE" : "FALSE" });
                         return "<AddViewResult><View Name=\"" + id + "\" DisplayName=\"" + Esc(arg("viewName")) + "\" /></AddViewResult>";
                     }
                 case "Views.DeleteView":
@@ -586,7 +590,7 @@ namespace Stubs.SharePoint
         {
             if (!views.ContainsKey(list))
             {
-                views[list] = new List<string[]> { new[] { "{" + Guid.NewGuid().ToString().ToUpperInvariant() + "}", "All Items", "TRUE" } };
+                views[list] = new List<string[]> { new[] { "{" + Guid.NewGuid().ToString().ToUpperInvariant() + "}", "All Items", "TRUE", "", "", "", "TRUE" } };
             }
             return views[list];
         }
@@ -645,15 +649,70 @@ namespace Stubs.SharePoint
         }
 
         /// <summary>
-        /// GetListItems: the items the CAML Where keeps, in the OrderBy order, rowLimit a page; the
-        /// next page's marker is "Paged=TRUE&amp;p_ID=&lt;position&gt;".
+        /// Adds a view to a list: its fields (comma separated; empty for all), its CAML query (the
+        /// Where and OrderBy elements) and its row limit (0 for none; paged or not). Returns its id.
         /// </summary>
-        private string ListItemsSoap(string[] list, XmlNode query, string rowLimit, XmlNode queryOptions)
+        public string AddView(string list, string name, string fields, string query, int rowLimit, bool paged)
+        {
+            lock (sync)
+            {
+                string id = "{" + Guid.NewGuid().ToString().ToUpperInvariant() + "}";
+                ViewsOf(FindList(list)[0]).Add(new[] { id, name, "FALSE", fields, query, rowLimit > 0 ? rowLimit.ToString(CultureInfo.InvariantCulture) : "", paged ? "TRUE" : "FALSE" });
+                return id;
+            }
+        }
+
+        private static List<string> FieldRefs(XmlNode viewFields)
+        {
+            List<string> names = new List<string>();
+            if (viewFields != null)
+            {
+                foreach (XmlNode field in viewFields.SelectNodes(".//*[local-name()='FieldRef']"))
+                {
+                    names.Add(FieldName(field.Attributes["Name"].Value));
+                }
+            }
+            return names;
+        }
+
+        /// <summary>
+        /// GetListItems: the items the CAML Where keeps, in the OrderBy order, rowLimit a page; the
+        /// next page's marker is "Paged=TRUE&amp;p_ID=&lt;position&gt;". A named view (by id or display
+        /// name) gives the query, the fields (with ID) and the row limit that the call leaves empty,
+        /// as SharePoint does; a view whose row limit is not paged gives no next-page marker.
+        /// </summary>
+        private string ListItemsSoap(string[] list, string viewName, XmlNode query, XmlNode viewFields, string rowLimit, XmlNode queryOptions)
         {
             List<Dictionary<string, string>> all;
             if (!listItems.TryGetValue(list[0], out all))
             {
                 all = new List<Dictionary<string, string>>();
+            }
+            List<string> fieldNames = new List<string>();
+            bool paged = true;
+            if (!string.IsNullOrEmpty(viewName))
+            {
+                string[] view = ViewsOf(list[0]).Find(v => string.Equals(v[0], viewName, StringComparison.OrdinalIgnoreCase) || string.Equals(v[1], viewName, StringComparison.OrdinalIgnoreCase));
+                if (view == null)
+                {
+                    throw new InvalidOperationException("The view does not exist.");
+                }
+                if ((query == null || query.SelectSingleNode(".//*[local-name()='Where' or local-name()='OrderBy']") == null) && view[4].Length > 0)
+                {
+                    XmlDocument viewQuery = new XmlDocument();
+                    viewQuery.LoadXml("<Query>" + view[4] + "</Query>");
+                    query = viewQuery.DocumentElement;
+                }
+                if (FieldRefs(viewFields).Count == 0 && view[3].Length > 0)
+                {
+                    fieldNames.AddRange(view[3].Split(','));
+                    fieldNames.Add("ID");
+                }
+                if (string.IsNullOrEmpty(rowLimit) && view[5].Length > 0)
+                {
+                    rowLimit = view[5];
+                    paged = view[6] == "TRUE";
+                }
             }
             XmlNode where = query == null ? null : query.SelectSingleNode(".//*[local-name()='Where']");
             List<Dictionary<string, string>> selected = all.FindAll(item => where == null || where.FirstChild == null || Caml(where.FirstChild as XmlElement, item));
@@ -674,14 +733,26 @@ namespace Stubs.SharePoint
             int limit = string.IsNullOrEmpty(rowLimit) ? 100 : int.Parse(rowLimit, CultureInfo.InvariantCulture);
             int end = Math.Min(selected.Count, start + limit);
             StringBuilder result = new StringBuilder("<GetListItemsResult><listitems xmlns:s=\"uuid:BDC6E3F0-6DA3-11d1-A2A3-00AA00C14882\" xmlns:rs=\"urn:schemas-microsoft-com:rowset\" xmlns:z=\"#RowsetSchema\"><rs:data ItemCount=\"" + (end - start) + "\"");
-            if (end < selected.Count)
+            if (end < selected.Count && paged)
             {
                 result.Append(" ListItemCollectionPositionNext=\"" + Esc("Paged=TRUE&p_ID=" + end) + "\"");
             }
             result.Append(">");
             for (int i = start; i < end; i++)
             {
-                result.Append(RowXml(selected[i]));
+                Dictionary<string, string> shown = selected[i];
+                if (fieldNames.Count > 0)
+                {
+                    shown = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                    foreach (KeyValuePair<string, string> field in selected[i])
+                    {
+                        if (fieldNames.Exists(n => string.Equals(n.Trim(), field.Key, StringComparison.OrdinalIgnoreCase)))
+                        {
+                            shown[field.Key] = field.Value;
+                        }
+                    }
+                }
+                result.Append(RowXml(shown));
             }
             return result.Append("</rs:data></listitems></GetListItemsResult>").ToString();
         }

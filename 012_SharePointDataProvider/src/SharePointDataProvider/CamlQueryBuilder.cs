@@ -365,7 +365,7 @@ namespace SharePointDataProvider {
 					} else {
 						columnName = column.GetColumnName();
 					}
-					pseudoColumns = SharePointProviderRegistry.OptionBuilder.GetConfigAsStringArray(DbOptions.PseudoColumns, new string[0]);
+					pseudoColumns = SharePointProviderRegistry.OptionBuilder.GetConfigAsStringArray(DbOptions.TABLE_VALID_QUALIFIERS, new string[0]);
 					for (i = 0; i < pseudoColumns.Length; i++) {
 						// Configured pseudo columns are connection options rather than list
 						// fields, so they never produce a server filter.

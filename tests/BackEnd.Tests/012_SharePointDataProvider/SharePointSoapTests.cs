@@ -312,6 +312,36 @@ namespace BackEnd.Tests.SharePointDataProvider
         }
 
         [Fact]
+        public void SelectThroughAViewOfAList()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddList("Tasks", "Tasks", 0);
+                site.AddField("Tasks", "Owner");
+                string[] owners = { "ann", "bob", "ann", "cy", "ann" };
+                for (int i = 0; i < owners.Length; i++)
+                {
+                    site.AddItem("Tasks", new Dictionary<string, string> { { "Title", "task " + (i + 1) }, { "Owner", owners[i] } });
+                }
+                string view = site.AddView("Tasks", "Ann's", "Title", "<Where><Eq><FieldRef Name='Owner'/><Value Type='Text'>ann</Value></Eq></Where><OrderBy><FieldRef Name='ID' Ascending='FALSE'/></OrderBy>", 0, false);
+                BaseDataAccess access = new BaseDataAccess(SoapConnection(site), null);
+
+                // The ViewId pseudo column names the view and builds no CAML: the view's query,
+                // order and fields apply.
+                EvdeFen.Sql.IResultSet result = Query(access, "SELECT * FROM Tasks WHERE ViewId = '" + view + "'");
+                int title = System.Array.FindIndex(result.GetMetadata(), c => c.GetColumnName() == "Title");
+                int owner = System.Array.FindIndex(result.GetMetadata(), c => c.GetColumnName() == "Owner");
+                List<string> rows = new List<string>();
+                while (result.Next())
+                {
+                    rows.Add(result.GetValue(title) + "|" + result.GetValue(owner));
+                }
+                Assert.Equal(new[] { "task 5|", "task 3|", "task 1|" }, rows);
+                Assert.Contains(site.SoapBodies, b => b.Contains("<GetListItems") && b.Contains("<viewName>" + view + "</viewName>") && b.Contains("<query></query>"));
+            }
+        }
+
+        [Fact]
         public void GetSchemaListsTheListsAndTheirFields()
         {
             using (SharePointStandIn site = new SharePointStandIn())
