@@ -232,8 +232,8 @@ namespace SharePointDataProvider
 
         /// <summary>
         /// A context of this connection: the objects "connection", "query", "parameters" and
-        /// "statestore", and the connection's settings (siteurl and url from URL) as its input,
-        /// with the input's values over them. A setting named as one of the script's declared
+        /// "statestore", the connection's settings as the item "_connection" and (with siteurl
+        /// and url from URL) as its input, with the input's values over them. A setting named as one of the script's declared
         /// inputs is left out: that input holds only the caller's value or its declared default.
         /// </summary>
         private RequestContext NewContext(ConnectionParameters input, SqlParser query, QueryParameterCollection parameters, List<ScriptInfoField> declared = null)
@@ -244,11 +244,13 @@ namespace SharePointDataProvider
             context.SetObject("query", query);
             context.SetObject("parameters", parameters);
             context.SetObject("statestore", new Ko());
-            ConnectionParameters item = new ConnectionParameters();
+            ConnectionParameters item = new ConnectionParameters(), settings = new ConnectionParameters();
             foreach (KeyValuePair<string, string> property in properties)
             {
+                settings.HU(property.Key, property.Value);
                 if (!own(property.Key)) item.HU(property.Key, property.Value);
             }
+            context.SetItem("_connection", settings);
             if (!own("siteurl")) item.HU("siteurl", GetConnectionProperty("URL"));
             if (!own("url")) item.HU("url", GetConnectionProperty("URL"));
             if (input != null)

@@ -367,6 +367,19 @@ namespace BackEnd.Tests.SharePointDataProvider
         }
 
         [Fact]
+        public void PseudoColumnsSettingAddsThePseudoColumnsToTheColumns()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddList("Tasks", "Tasks", 0);
+                System.Func<ConnectionInfo, string[]> names = c => System.Array.ConvertAll(c.GetColumns(null, null, "Tasks"), col => col.GetColumnName());
+                Assert.DoesNotContain("ViewId", names(SoapConnection(site)));
+                ConnectionInfo connection = new SharePointConnection("URL=" + site.Url + ";Schema=SOAP;SharePointEdition=SharePoint OnPremise;User=tester;Password=secret;PseudoColumns=*=*").CreateDataConnection();
+                Assert.Equal(new[] { "ID", "Title", "Modified", "CAMLQuery", "QueryOptions", "ViewId" }, names(connection));
+            }
+        }
+
+        [Fact]
         public void UploadDocumentAndAddAttachmentSendTheFile()
         {
             using (SharePointStandIn site = new SharePointStandIn())
