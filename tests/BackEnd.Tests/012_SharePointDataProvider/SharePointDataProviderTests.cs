@@ -95,6 +95,26 @@ namespace BackEnd.Tests.SharePointDataProvider
         }
 
         [Fact]
+        public void GetSchemaTablesAndColumnsOfTheLists()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddList("Tasks", "Tasks", 3);
+                site.AddList("Notes", "Notes", 0);
+                site.AddField("Tasks", "Due Date");
+                ConnectionInfo connection = RestConnection(site);
+                System.Data.DataTable tables = SharePointConnection.BuildSchema(connection, "Tables", null);
+                Assert.Equal(new[] { "Tasks", "Notes" }, System.Array.ConvertAll(tables.Select(), r => (string)r["TABLE_NAME"]));
+                Assert.Equal("TABLE", tables.Rows[0]["TABLE_TYPE"]);
+                System.Data.DataTable columns = SharePointConnection.BuildSchema(connection, "Columns", new[] { null, null, "Tasks" });
+                Assert.Equal(new[] { "ID", "Title", "Modified", "DueDate" }, System.Array.ConvertAll(columns.Select(), r => (string)r["COLUMN_NAME"]));
+                Assert.Equal((int)System.Data.DbType.Int32, columns.Rows[0]["DATA_TYPE"]);
+                Assert.Equal(true, columns.Rows[0]["IS_KEY"]);
+                Assert.Throws<System.InvalidOperationException>(() => new SharePointConnection("URL=" + site.Url).GetSchema("Tables"));
+            }
+        }
+
+        [Fact]
         public void SelectFromAListOverRest()
         {
             using (SharePointStandIn site = new SharePointStandIn())
