@@ -180,7 +180,7 @@ namespace Cluster.Failover {
     }
 
     public IDataStatement CreateStatement(SQLQuery query) {
-      return new XeroStatement(connection, query);
+      return new EvdeFen.Cache.DataStatement2(connection, query);
     }
 
     public PreparedResult PrepareQuery(IDataStatement statement) {

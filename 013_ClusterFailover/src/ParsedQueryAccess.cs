@@ -11,7 +11,7 @@ namespace Cluster.Failover {
     }
 
     public override IDataStatement CreateStatement(SQLQuery query) {
-      return new XeroStatement(Connection, query);
+      return new EvdeFen.Cache.DataStatement2(Connection, query);
     }
 
     public override IResultSet ExecuteQuery(IDataStatement statement, QueryParameterCollection commandParameters, int behavior) {

@@ -4,7 +4,8 @@ namespace EvdeFen.Cache
 {
     /// <summary>
     /// A statement of a cache database's data access: the query, its parameters and timeout.
-    /// The data access runs it; closing it holds nothing to free.
+    /// The data access runs it; closing it holds nothing to free. One copy for the parts whose data
+    /// access hands out a plain statement (010, 013 and the cache databases).
     /// </summary>
     public class DataStatement2 : IDataStatement
     {
@@ -22,7 +23,7 @@ namespace EvdeFen.Cache
         }
 
         public IDataConnection GetConnection() { return connection; }
-        public string GetUserStatementId() { return null; }
+        public string GetUserStatementId() { return query == null ? null : query.GetUserStatementId(); }
         public int GetTimeout() { return timeout; }
         public void SetTimeout(int timeout) { this.timeout = timeout; }
         public bool GetQueryPassThrough() { return passThrough; }

@@ -144,7 +144,7 @@ namespace SharePointConnector
 
         public override IDataStatement CreateStatement(SQLQuery query)
         {
-            return new DataStatement(_connection, query);
+            return new EvdeFen.Cache.DataStatement2(_connection, query);
         }
 
         public override IResultSet ExecuteQuery(IDataStatement statement, QueryParameterCollection commandParameters, int behavior)

@@ -203,7 +203,7 @@ namespace SharePointConnector
             {
                 parser.BindParameters(parameters);
             }
-            DataStatement statement = new DataStatement(this, new SQLQuery(parser));
+            EvdeFen.Cache.DataStatement2 statement = new EvdeFen.Cache.DataStatement2(this, new SQLQuery(parser));
             statement.SetQueryParameters(parameters);
             IResultSet result = Access.ExecuteQuery(statement, parameters, behavior);
             lastResult = new Hashtable();
