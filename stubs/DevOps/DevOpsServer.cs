@@ -68,6 +68,14 @@ namespace Stubs.DevOps {
     public int MaxPageSize = 0;
     public readonly List<string> IssuedAccessTokens = new List<string>();
     public readonly List<string> IssuedRefreshTokens = new List<string>();
+    private readonly HashSet<string> issuedCodes = new HashSet<string>();
+
+    /// <summary>What a user's sign-in at the authorize address gives the callback: a code for one token request.</summary>
+    public string IssueAuthorizationCode() {
+      string code = "code-" + Guid.NewGuid().ToString("N");
+      lock (gate) issuedCodes.Add(code);
+      return code;
+    }
 
     public DevOpsServer(string organization) {
       Organization = organization;
@@ -418,7 +426,7 @@ namespace Stubs.DevOps {
         bool ok;
         switch (grant) {
           case "client_credentials": ok = Get(form, "client_id") == ClientId && (Get(form, "client_secret") == ClientSecret || Get(form, "client_assertion") != null); break;
-          case "authorization_code": ok = Get(form, "client_id") == ClientId && !string.IsNullOrEmpty(Get(form, "code")); break;
+          case "authorization_code": ok = Get(form, "client_id") == ClientId && Get(form, "client_secret") == ClientSecret && issuedCodes.Remove(Get(form, "code") ?? ""); break;
           case "refresh_token": ok = IssuedRefreshTokens.Contains(Get(form, "refresh_token") ?? ""); break;
           default: ok = false; break;
         }

@@ -14,8 +14,8 @@
 //   PUT | PATCH /{collection}/{id}          updates the fields given.
 //   DELETE /{collection}/{id}               deletes the row.
 //   POST   /oauth2/token                    grant_type authorization_code (code issued by
-//          /oauth2/authorize), client_credentials, password or refresh_token; client_id and
-//          client_secret must match ClientId/ClientSecret. Answers access_token, refresh_token,
+//          /oauth2/authorize), client_credentials, password (username and password must match
+//          UserName/Password) or refresh_token; client_id and client_secret must match ClientId/ClientSecret. Answers access_token, refresh_token,
 //          token_type, expires_in.
 //   GET    /oauth2/authorize                answers 302 to redirect_uri with a code and the state.
 // With RequireToken set, data calls need "Authorization: Bearer <token issued here>" (401 else).
@@ -50,6 +50,7 @@ namespace Stubs.Rest {
     public readonly string Url;
     public string ClientId = "client";
     public string ClientSecret = "secret";
+    public string UserName = "user", Password = "secret";
     public bool RequireToken;
     /// <summary>Every request as "METHOD path?query", in order.</summary>
     public readonly List<string> Requests = new List<string>();
@@ -349,8 +350,10 @@ namespace Stubs.Rest {
             granted = refreshTokens.Remove(form["refresh_token"] ?? "");
             break;
           case "client_credentials":
-          case "password":
             granted = true;
+            break;
+          case "password":
+            granted = form["username"] == UserName && form["password"] == Password;
             break;
           default:
             Send(response, 400, "application/json", "{\"error\":\"unsupported_grant_type\"}");

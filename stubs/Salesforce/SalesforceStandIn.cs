@@ -34,6 +34,12 @@ namespace Stubs.Salesforce
         private readonly Dictionary<string, Dictionary<string, string>> jobs = new Dictionary<string, Dictionary<string, string>>();
         private readonly Dictionary<string, Dictionary<string, string>> batches = new Dictionary<string, Dictionary<string, string>>();
         private readonly Dictionary<string, string> results = new Dictionary<string, string>();
+        /// <summary>Deployments by id: the names of the files in the zip each was sent.</summary>
+        private readonly Dictionary<string, List<string>> deployments = new Dictionary<string, List<string>>();
+        /// <summary>Retrievals by id: the manifest types (name, members) each asked for.</summary>
+        private readonly Dictionary<string, List<KeyValuePair<string, List<string>>>> retrievals = new Dictionary<string, List<KeyValuePair<string, List<string>>>>();
+        /// <summary>Authorization codes handed out by a sign-in (IssueAuthorizationCode), each good for one token.</summary>
+        private readonly HashSet<string> codes = new HashSet<string>();
         private int nextId = 1;
         private int apiCalls;
 
@@ -43,6 +49,7 @@ namespace Stubs.Salesforce
         public string ClientId = "client";
         public string ClientSecret = "clientsecret";
         public string RefreshToken = "refresh-1";
+        public string OrganizationName = "Example Org";
         public readonly List<string> SoapMethods = new List<string>();
         /// <summary>The SOQL text of each query call, in order.</summary>
         public readonly List<string> Queries = new List<string>();
@@ -81,6 +88,14 @@ namespace Stubs.Salesforce
             string session = "00D000000000001!" + Guid.NewGuid().ToString("N");
             lock (sync) sessions.Add(session);
             return session;
+        }
+
+        /// <summary>What a user's sign-in at the authorize address gives the callback: a code for one token request.</summary>
+        public string IssueAuthorizationCode()
+        {
+            string code = Guid.NewGuid().ToString("N");
+            lock (sync) codes.Add(code);
+            return code;
         }
 
         private static FieldDef F(string name, string type, int length, bool externalId = false, string reference = null)
@@ -216,14 +231,14 @@ namespace Stubs.Salesforce
                     case "describeSObject": return DescribeSObject(Text(call, "sObjectType"));
                     case "convertLead": return ConvertLead(call);
                     case "merge": return Merge(call);
-                    case "getUserInfo": return Envelope("<getUserInfoResponse><result><userId>005000000000001AAA</userId><userName>" + E(User) + "</userName><userEmail>" + E(User) + "</userEmail><organizationId>00D000000000001AAA</organizationId><organizationName>Stand-in</organizationName></result></getUserInfoResponse>");
+                    case "getUserInfo": return Envelope("<getUserInfoResponse><result><userId>005000000000001AAA</userId><userName>" + E(User) + "</userName><userEmail>" + E(User) + "</userEmail><organizationId>00D000000000001AAA</organizationId><organizationName>" + E(OrganizationName) + "</organizationName></result></getUserInfoResponse>");
                     case "createMetadata": return MetadataChange(call, "create");
                     case "updateMetadata": return MetadataChange(call, "update");
                     case "deleteMetadata": return MetadataChange(call, "delete");
-                    case "deploy": return Envelope("<deployResponse><result><id>0Af000000000001AAA</id><done>false</done><state>Queued</state></result></deployResponse>");
-                    case "checkDeployStatus": return Envelope("<checkDeployStatusResponse><result><id>" + E(Text(call, "asyncProcessId")) + "</id><done>true</done><status>Succeeded</status><success>true</success><ignoreWarnings>false</ignoreWarnings><numberComponentErrors>0</numberComponentErrors><numberComponentsDeployed>1</numberComponentsDeployed><numberComponentsTotal>1</numberComponentsTotal><numberTestErrors>0</numberTestErrors><numberTestsCompleted>0</numberTestsCompleted><numberTestsTotal>0</numberTestsTotal><details><componentSuccesses><fullName>package.xml</fullName><success>true</success></componentSuccesses></details></result></checkDeployStatusResponse>");
-                    case "retrieve": return Envelope("<retrieveResponse><result><id>09S000000000001AAA</id><done>false</done><state>Queued</state></result></retrieveResponse>");
-                    case "checkRetrieveStatus": return Envelope("<checkRetrieveStatusResponse><result><id>" + E(Text(call, "asyncProcessId")) + "</id><done>true</done><status>Succeeded</status><success>true</success><zipFile>" + RetrieveZip() + "</zipFile></result></checkRetrieveStatusResponse>");
+                    case "deploy": return Deploy(call);
+                    case "checkDeployStatus": return CheckDeployStatus(Text(call, "asyncProcessId"));
+                    case "retrieve": return Retrieve(call);
+                    case "checkRetrieveStatus": return CheckRetrieveStatus(Text(call, "asyncProcessId"));
                     default: return Fault("INVALID_OPERATION", "Unknown method " + method);
                 }
             }
@@ -607,18 +622,74 @@ namespace Stubs.Salesforce
             return Envelope(xml.Append("</" + action + "MetadataResponse>").ToString());
         }
 
-        private static string RetrieveZip()
+        private TlsHttpResponse Deploy(XmlElement call)
         {
+            List<string> files = new List<string>();
+            using (ZipArchive zip = new ZipArchive(new MemoryStream(Convert.FromBase64String(Text(call, "ZipFile") ?? ""))))
+            {
+                files.AddRange(zip.Entries.Where(e => e.Length > 0 || !e.FullName.EndsWith("/")).Select(e => e.FullName));
+            }
+            string id = "0Af" + (nextId++).ToString("D15", CultureInfo.InvariantCulture);
+            deployments[id] = files;
+            return Envelope("<deployResponse><result><id>" + id + "</id><done>false</done><state>Queued</state></result></deployResponse>");
+        }
+
+        private TlsHttpResponse CheckDeployStatus(string id)
+        {
+            List<string> files;
+            if (id == null || !deployments.TryGetValue(id, out files)) throw new StandInError("INVALID_ID_FIELD", "invalid deploy id: " + id);
+            StringBuilder details = new StringBuilder();
+            foreach (string file in files) details.Append("<componentSuccesses><fullName>").Append(E(file)).Append("</fullName><success>true</success></componentSuccesses>");
+            return Envelope("<checkDeployStatusResponse><result><id>" + E(id) + "</id><done>true</done><status>Succeeded</status><success>true</success><ignoreWarnings>false</ignoreWarnings><numberComponentErrors>0</numberComponentErrors><numberComponentsDeployed>" + files.Count + "</numberComponentsDeployed><numberComponentsTotal>" + files.Count + "</numberComponentsTotal><numberTestErrors>0</numberTestErrors><numberTestsCompleted>0</numberTestsCompleted><numberTestsTotal>0</numberTestsTotal><details>" + details + "</details></result></checkDeployStatusResponse>");
+        }
+
+        private TlsHttpResponse Retrieve(XmlElement call)
+        {
+            List<KeyValuePair<string, List<string>>> types = new List<KeyValuePair<string, List<string>>>();
+            foreach (XmlElement type in call.GetElementsByTagName("types").OfType<XmlElement>())
+            {
+                types.Add(new KeyValuePair<string, List<string>>(Text(type, "name"), Children(type, "members").Select(m => m.InnerText).ToList()));
+            }
+            string id = "09S" + (nextId++).ToString("D15", CultureInfo.InvariantCulture);
+            retrievals[id] = types;
+            return Envelope("<retrieveResponse><result><id>" + id + "</id><done>false</done><state>Queued</state></result></retrieveResponse>");
+        }
+
+        /// <summary>
+        /// The zip of a retrieval: its package.xml, and for the CustomObject members asked for ("*" is every object)
+        /// the object's file with its fields, as the objects stand now.
+        /// </summary>
+        private TlsHttpResponse CheckRetrieveStatus(string id)
+        {
+            List<KeyValuePair<string, List<string>>> types;
+            if (id == null || !retrievals.TryGetValue(id, out types)) throw new StandInError("INVALID_ID_FIELD", "invalid retrieve id: " + id);
             using (MemoryStream stream = new MemoryStream())
             {
                 using (ZipArchive zip = new ZipArchive(stream, ZipArchiveMode.Create, true))
                 {
+                    StringBuilder package = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\"?><Package xmlns=\"http://soap.sforce.com/2006/04/metadata\">");
+                    foreach (KeyValuePair<string, List<string>> type in types)
+                    {
+                        package.Append("<types>");
+                        foreach (string member in type.Value) package.Append("<members>").Append(E(member)).Append("</members>");
+                        package.Append("<name>").Append(E(type.Key)).Append("</name></types>");
+                        if (type.Key != "CustomObject") continue;
+                        foreach (string name in objects.Keys.Where(k => type.Value.Contains("*") || type.Value.Contains(k, StringComparer.OrdinalIgnoreCase)))
+                        {
+                            using (StreamWriter writer = new StreamWriter(zip.CreateEntry("unpackaged/objects/" + name + ".object").Open()))
+                            {
+                                writer.Write("<?xml version=\"1.0\" encoding=\"UTF-8\"?><CustomObject xmlns=\"http://soap.sforce.com/2006/04/metadata\">");
+                                foreach (FieldDef field in objects[name]) writer.Write("<fields><fullName>" + E(field.Name) + "</fullName><label>" + E(field.Label) + "</label><type>" + E(field.Type) + "</type></fields>");
+                                writer.Write("</CustomObject>");
+                            }
+                        }
+                    }
                     using (StreamWriter writer = new StreamWriter(zip.CreateEntry("unpackaged/package.xml").Open()))
                     {
-                        writer.Write("<?xml version=\"1.0\" encoding=\"UTF-8\"?><Package xmlns=\"http://soap.sforce.com/2006/04/metadata\"><version>" + ApiVersion + "</version></Package>");
+                        writer.Write(package.Append("<version>" + ApiVersion + "</version></Package>").ToString());
                     }
                 }
-                return Convert.ToBase64String(stream.ToArray());
+                return Envelope("<checkRetrieveStatusResponse><result><id>" + E(id) + "</id><done>true</done><status>Succeeded</status><success>true</success><zipFile>" + Convert.ToBase64String(stream.ToArray()) + "</zipFile></result></checkRetrieveStatusResponse>");
             }
         }
 
@@ -645,7 +716,7 @@ namespace Stubs.Salesforce
             bool ok = form.ContainsKey("client_id") && form["client_id"] == ClientId;
             if (grant == "password") ok = ok && form.ContainsKey("username") && form["username"] == User && form["password"] == Password + SecurityToken;
             else if (grant == "refresh_token") ok = ok && form.ContainsKey("refresh_token") && form["refresh_token"] == RefreshToken;
-            else if (grant == "authorization_code") ok = ok && form.ContainsKey("code") && form["code"] == "code-1";
+            else if (grant == "authorization_code") ok = ok && form.ContainsKey("code") && codes.Remove(form["code"]);
             else ok = false;
             if (!ok) return Json(new Dictionary<string, object> { { "error", "invalid_grant" }, { "error_description", "authentication failure" } }, 400);
             return Json(new Dictionary<string, object> { { "access_token", IssueSession() }, { "refresh_token", RefreshToken }, { "instance_url", BaseUrl }, { "token_type", "Bearer" }, { "issued_at", "0" } });

@@ -297,6 +297,7 @@ namespace Stubs.SharePoint
                             {
                                 stored.CheckInComment = arg("comment");
                                 stored.Version++;
+                                stored.Made.Add(new KeyValuePair<DateTime, string>(DateTime.UtcNow, CurrentUserTitle()));
                             }
                         }
                         return "<" + method + "Result>" + (done ? "true" : "false") + "</" + method + "Result>";
@@ -335,7 +336,7 @@ namespace Stubs.SharePoint
                         StringBuilder result = new StringBuilder("<GetVersionsResult><results>");
                         for (int version = stored.Version; version >= 1; version--)
                         {
-                            result.Append("<result version=\"" + (version == stored.Version ? "@" : "") + version + ".0\" url=\"" + Esc(new Uri(new Uri(Url), Normalize(path)).ToString()) + "\" created=\"2026-01-0" + version + "T00:00:00Z\" createdBy=\"tester\" size=\"" + stored.Content.Length + "\" comments=\"" + Esc(version == stored.Version ? stored.CheckInComment ?? "" : "") + "\" />");
+                            result.Append("<result version=\"" + (version == stored.Version ? "@" : "") + version + ".0\" url=\"" + Esc(new Uri(new Uri(Url), Normalize(path)).ToString()) + "\" created=\"" + stored.Made[version - 1].Key.ToString("yyyy-MM-ddTHH:mm:ssZ", System.Globalization.CultureInfo.InvariantCulture) + "\" createdBy=\"" + Esc(stored.Made[version - 1].Value) + "\" size=\"" + stored.Content.Length + "\" comments=\"" + Esc(version == stored.Version ? stored.CheckInComment ?? "" : "") + "\" />");
                         }
                         return result.Append("</results></GetVersionsResult>").ToString();
                     }

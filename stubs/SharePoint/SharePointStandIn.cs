@@ -26,6 +26,8 @@ namespace Stubs.SharePoint
             public bool CheckedOut;
             public string CheckInComment;
             public int Version = 1;
+            /// <summary>When each version was made (the first when the file was stored), and by whom.</summary>
+            public readonly List<KeyValuePair<DateTime, string>> Made = new List<KeyValuePair<DateTime, string>> { new KeyValuePair<DateTime, string>(DateTime.UtcNow, "") };
         }
 
         private readonly HttpListener listener = new HttpListener();
@@ -39,6 +41,12 @@ namespace Stubs.SharePoint
         private readonly Dictionary<string, object> currentUser = new Dictionary<string, object>();
 
         /// <summary>Sets the user the site reports as signed in (web/currentuser).</summary>
+        private string CurrentUserTitle()
+        {
+            object title;
+            return currentUser.TryGetValue("Title", out title) ? (string)title : "";
+        }
+
         public void SetCurrentUser(int id, string title, string email, bool isSiteAdmin)
         {
             lock (sync)
@@ -66,6 +74,9 @@ namespace Stubs.SharePoint
 
         /// <summary>The site URL (no closing "/").</summary>
         public string Url { get; private set; }
+
+        /// <summary>The site's title, as the web address answers it.</summary>
+        public string Title = "Team Site";
 
         /// <summary>The requests answered, as "METHOD path".</summary>
         public List<string> Requests
@@ -188,7 +199,7 @@ namespace Stubs.SharePoint
                 }
                 else if (api == "" || api == "/" || api.Equals("/web/", StringComparison.OrdinalIgnoreCase) || api.Equals("/web", StringComparison.OrdinalIgnoreCase))
                 {
-                    Write(context.Response, 200, "{\"d\":{\"Title\":\"test\",\"Url\":" + new JavaScriptSerializer().Serialize(Url) + "}}");
+                    Write(context.Response, 200, "{\"d\":{\"Title\":" + new JavaScriptSerializer().Serialize(Title) + ",\"Url\":" + new JavaScriptSerializer().Serialize(Url) + "}}");
                 }
                 else if ((api.Equals("/lists", StringComparison.OrdinalIgnoreCase) || api.Equals("/web/lists", StringComparison.OrdinalIgnoreCase)) && request.HttpMethod == "GET")
                 {
@@ -322,6 +333,7 @@ namespace Stubs.SharePoint
                 stored.CheckedOut = false;
                 stored.CheckInComment = checkIn.Groups["comment"].Value.Replace("''", "'");
                 stored.Version++;
+                stored.Made.Add(new KeyValuePair<DateTime, string>(DateTime.UtcNow, CurrentUserTitle()));
                 Write(response, 200, "{}");
             }
             else if (action.Equals("/CheckOut()", StringComparison.OrdinalIgnoreCase))

@@ -1,4 +1,4 @@
 // The shared collections (ItemList<T>, ItemEnumerator<T>, CacheDictionary<K,V>) live in namespace DevOpsConnector.
 global using DevOpsConnector;
-// 010's licence context (linked from 010_SharePointConnector/src/RuntimeLicenseContext.cs), one copy.
+// The licence context 010 and 011 share (EvdeFen/Licensing/RuntimeLicenseContext.cs, first written in 010), one copy.
 global using RuntimeLicenseContext = SharePointConnector.RuntimeLicenseContext;

@@ -39,7 +39,7 @@ namespace BackEnd.Tests.DevOpsConnector
             {
                 string cloud = "Organization=org;AuthScheme=OAuth;OAuthClientId=client;OAuthClientSecret=secret;AzureTenant=contoso;CallbackURL=http://localhost:33333"
                     + Through(proxy, Path.Combine(session.Folder, "cert.pem"));
-                var granted = DevOpsStart.Procedure(DevOpsStart.Open(cloud), "GetOAuthAccessToken", Inputs("Verifier", "code-1")).Single();
+                var granted = DevOpsStart.Procedure(DevOpsStart.Open(cloud), "GetOAuthAccessToken", Inputs("Verifier", session.Server.IssueAuthorizationCode())).Single();
                 Assert.Contains(granted.GetValue("OAuthAccessToken"), session.Server.IssuedAccessTokens);
                 Assert.Equal("3600", granted.GetValue("ExpiresIn"));
 
@@ -66,7 +66,7 @@ namespace BackEnd.Tests.DevOpsConnector
                 Directory.CreateDirectory(other);
                 Certificate(other);
                 string cloud = "Organization=org;AuthScheme=OAuth;OAuthClientId=client;OAuthClientSecret=secret" + Through(proxy, Path.Combine(other, "cert.pem"));
-                Assert.Throws<DataAccessException>(() => DevOpsStart.Procedure(DevOpsStart.Open(cloud), "GetOAuthAccessToken", Inputs("Verifier", "code-1")));
+                Assert.Throws<DataAccessException>(() => DevOpsStart.Procedure(DevOpsStart.Open(cloud), "GetOAuthAccessToken", Inputs("Verifier", session.Server.IssueAuthorizationCode())));
                 Assert.Empty(session.Server.Requests);
                 Assert.Empty(session.Server.IssuedAccessTokens);
             }

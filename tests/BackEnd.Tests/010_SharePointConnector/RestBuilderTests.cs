@@ -10,17 +10,6 @@ namespace BackEnd.Tests.SharePointConnector
 {
     public class RestBuilderTests
     {
-        [Fact]
-        public void BuilderKeepsTypedSettingsInItsConnectionString()
-        {
-            var builder = new RESTConnectionStringBuilder();
-            builder.URI = "http://127.0.0.1:1/people.json";
-            builder.Format = "JSON";
-            var copy = new RESTConnectionStringBuilder(builder.ConnectionString);
-            Assert.Equal("http://127.0.0.1:1/people.json", copy["uri"]);
-            Assert.Equal("JSON", copy["format"]);
-        }
-
         private sealed class GridContext : ITypeDescriptorContext
         {
             public PropertyDescriptor PropertyDescriptor { get; set; }
@@ -42,6 +31,12 @@ namespace BackEnd.Tests.SharePointConnector
             PropertyDescriptor format = properties.Find("JSONFormat", false);
             var choices = format.Converter.GetStandardValues(new GridContext { PropertyDescriptor = format }).Cast<string>();
             Assert.Equal(new[] { "JSON", "JSONRows", "LDJSON" }, choices);
+            // What the grid sets, the connection string keeps.
+            builder.URI = "http://127.0.0.1:1/people.json";
+            builder.Format = "JSON";
+            var copy = new RESTConnectionStringBuilder(builder.ConnectionString);
+            Assert.Equal("http://127.0.0.1:1/people.json", copy["uri"]);
+            Assert.Equal("JSON", copy["format"]);
         }
 
         [Fact]

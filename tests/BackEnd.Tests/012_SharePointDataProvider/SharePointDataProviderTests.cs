@@ -61,40 +61,6 @@ namespace BackEnd.Tests.SharePointDataProvider
         }
 
         [Fact]
-        public void GetSchemaListsTheListsAsTables()
-        {
-            using (SharePointStandIn site = new SharePointStandIn())
-            {
-                site.AddList("Tasks", "Tasks", 3);
-                site.AddList("Project Docs", "Project_x0020_Docs", 0);
-                ConnectionInfo connection = RestConnection(site);
-                EvdeFen.Sql.TableInfo[] tables = connection.GetTables(null, null, null);
-                Assert.Equal(new[] { "Tasks", "Project Docs" }, System.Array.ConvertAll(tables, t => t.GetTableName()));
-                Assert.Equal("TasksListItem", tables[0].GetExtraInfo("entity"));
-                Assert.Equal("3", tables[0].GetExtraInfo("other:itemcount"));
-                Assert.EndsWith("/_api/Web/Lists(guid'", tables[1].GetExtraInfo("other:TableHref").Substring(0, tables[1].GetExtraInfo("other:TableHref").IndexOf("guid'") + 5));
-            }
-        }
-
-        [Fact]
-        public void GetSchemaListsTheFieldsOfAListAsColumns()
-        {
-            using (SharePointStandIn site = new SharePointStandIn())
-            {
-                site.AddList("Tasks", "Tasks", 3);
-                site.AddList("Notes", "Notes", 0);
-                site.AddField("Tasks", "Due Date");
-                ConnectionInfo connection = RestConnection(site);
-                EvdeFen.Sql.ColumnInfo[] columns = connection.GetColumns(null, null, "Tasks");
-                Assert.Equal(new[] { "ID", "Title", "Modified", "DueDate" }, System.Array.ConvertAll(columns, c => c.GetColumnName()));
-                Assert.True(columns[0].GetIsKey());
-                Assert.False(columns[1].GetIsKey());
-                Assert.Equal((int)System.Data.DbType.Int32, columns[0].GetDataType());
-                Assert.Equal((int)System.Data.DbType.DateTime, columns[2].GetDataType());
-            }
-        }
-
-        [Fact]
         public void GetSchemaTablesAndColumnsOfTheLists()
         {
             using (SharePointStandIn site = new SharePointStandIn())
@@ -106,10 +72,16 @@ namespace BackEnd.Tests.SharePointDataProvider
                 System.Data.DataTable tables = SharePointConnection.BuildSchema(connection, "Tables", null);
                 Assert.Equal(new[] { "Tasks", "Notes" }, System.Array.ConvertAll(tables.Select(), r => (string)r["TABLE_NAME"]));
                 Assert.Equal("TABLE", tables.Rows[0]["TABLE_TYPE"]);
+                EvdeFen.Sql.TableInfo[] infos = connection.GetTables(null, null, null);
+                Assert.Equal("TasksListItem", infos[0].GetExtraInfo("entity"));
+                Assert.Equal("3", infos[0].GetExtraInfo("other:itemcount"));
+                Assert.Contains("/_api/Web/Lists(guid'", infos[1].GetExtraInfo("other:TableHref"));
                 System.Data.DataTable columns = SharePointConnection.BuildSchema(connection, "Columns", new[] { null, null, "Tasks" });
                 Assert.Equal(new[] { "ID", "Title", "Modified", "DueDate" }, System.Array.ConvertAll(columns.Select(), r => (string)r["COLUMN_NAME"]));
                 Assert.Equal((int)System.Data.DbType.Int32, columns.Rows[0]["DATA_TYPE"]);
                 Assert.Equal(true, columns.Rows[0]["IS_KEY"]);
+                Assert.Equal(false, columns.Rows[1]["IS_KEY"]);
+                Assert.Equal((int)System.Data.DbType.DateTime, columns.Rows[2]["DATA_TYPE"]);
                 Assert.Throws<System.InvalidOperationException>(() => new SharePointConnection("URL=" + site.Url).GetSchema("Tables"));
             }
         }

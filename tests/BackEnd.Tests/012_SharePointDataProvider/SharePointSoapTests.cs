@@ -328,7 +328,7 @@ namespace BackEnd.Tests.SharePointDataProvider
 
                 // The ViewId pseudo column names the view and builds no CAML: the view's query,
                 // order and fields apply.
-                EvdeFen.Sql.IResultSet result = Query(access, "SELECT * FROM Tasks WHERE ViewId = '" + view + "'");
+                EvdeFen.Sql.IResultSet result = Query(access, "SELECT * FROM Tasks WHERE ViewId = @v", "v", view);
                 int title = System.Array.FindIndex(result.GetMetadata(), c => c.GetColumnName() == "Title");
                 int owner = System.Array.FindIndex(result.GetMetadata(), c => c.GetColumnName() == "Owner");
                 List<string> rows = new List<string>();

@@ -4,7 +4,7 @@ namespace SharePointConnector
 /// Supplies licence keys at runtime. The table is loaded once, keyed by assembly-qualified type
 /// name, and reused for every later lookup.
 /// </summary>
-internal sealed class RuntimeLicenseContext : System.ComponentModel.LicenseContext
+public sealed class RuntimeLicenseContext : System.ComponentModel.LicenseContext
 {
     internal System.Collections.Hashtable Licenses;
 
