@@ -1,5 +1,5 @@
 // Stand-in for the HubSpot REST API (api.hubapi.com), for 005_dho210N's tests and tries. Replaces: the remote v1/v2
-// objects (contacts, companies, deals, tickets, engagements, forms, products, line items; the contacts of a list), their v1/v2 property
+// objects (contacts, companies, deals, tickets, engagements, forms, products, line items; the contacts of a list; a contact's additional emails), their v1/v2 property
 // definitions (a new portal's standard properties to start with; listed, and read, changed or removed by name at
 // .../named/{name}), their CRM v3 objects, properties and object
 // schemas, the content-style listings (blogs, blog posts, pages, files, folders, blog authors, blog topics, comments,
@@ -7,7 +7,7 @@
 // limit and an offset index; replies with objects/total/limit/offset; one by id, changed by PUT, removed by DELETE), workflows (list, get, create, delete), email campaigns (listing with hasMore and the next offset, the
 // whole campaign by id), settings, events, email events, subscription types and statuses, deal pipelines, social
 // channels and broadcasts, form fields, calendar tasks, analytics views, e-commerce sync errors (Portal), a contact's form submissions and
-// identity profiles, the scheduled tasks of engagements, deal associations and CRM associations, the property groups of contacts, companies, deals and tickets, and the OAuth token address /oauth/v1/token. The part names the fixed host, so this is the HTTP proxy
+// identity profiles, the scheduled tasks of engagements, a form's submissions, the analytics reports, deal associations and CRM associations, the property groups of contacts, companies, deals and tickets, and the OAuth token address /oauth/v1/token. The part names the fixed host, so this is the HTTP proxy
 // that its ProxyServer/ProxyPort settings point at (the CONNECT handling and the TLS ending are
 // Stubs.Tls.TlsEndingProxy's), and answers each request from records kept in memory: list with the paging sent (count/limit and
 // vidOffset/offset/after), get by id, create, update, delete and batch delete. A call must carry hapikey=<ApiKey> or
@@ -685,6 +685,43 @@ namespace Stubs.HubSpot
                     return new JObject { ["results"] = new JArray(page.Select(a => long.Parse(a.Properties["to"]))), ["hasMore"] = more, ["offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
                 }
             }
+            // /analytics/v2/reports/{dimension}/total?start=&end= (yyyyMMdd): the measures of the records of "analytics" (date, dimension,
+            // breakdown, measures) of that dimension between the days, a breakdown a row, summed; limit (20 when none is sent) from the
+            // index offset, with the total
+            if (s.Length == 5 && path.StartsWith("/analytics/v2/reports/") && s[4] == "total" && method == "GET")
+            {
+                string from, to, offsetText, limitText;
+                query.TryGetValue("start", out from);
+                query.TryGetValue("end", out to);
+                var breakdowns = List("analytics")
+                    .Where(r => r.Properties["dimension"] == s[3] && string.CompareOrdinal(r.Properties["date"], from ?? "") >= 0 && string.CompareOrdinal(r.Properties["date"], to ?? "99999999") <= 0)
+                    .GroupBy(r => r.Properties["breakdown"])
+                    .Select(g =>
+                    {
+                        var o = new JObject { ["breakdown"] = g.Key };
+                        foreach (var p in g.SelectMany(r => r.Properties).Where(p => p.Key != "date" && p.Key != "dimension" && p.Key != "breakdown"))
+                            o[p.Key] = (o[p.Key] == null ? 0L : (long)o[p.Key]) + long.Parse(p.Value);
+                        return o;
+                    }).ToList();
+                int offset = query.TryGetValue("offset", out offsetText) ? int.Parse(offsetText) : 0;
+                int limit = query.TryGetValue("limit", out limitText) ? int.Parse(limitText) : 20;
+                status = 200;
+                return new JObject { ["breakdowns"] = new JArray(breakdowns.Skip(offset).Take(limit)), ["total"] = breakdowns.Count, ["offset"] = offset };
+            }
+            // /form-integrations/v1/submissions/forms/{guid}: a form's submissions (records of "submissions": formGuid, submittedAt,
+            // pageUrl, values as JSON), "limit" of them (20 when none is sent) after the id "after"; paging.next.after while more follow
+            if (s.Length == 5 && path.StartsWith("/form-integrations/v1/submissions/forms/") && method == "GET")
+            {
+                bool more;
+                var page = Page(List("submissions").Where(r => r.Properties["formGuid"] == s[4]).ToList(), new Dictionary<string, string>(query) { ["limit"] = query.ContainsKey("limit") ? query["limit"] : "20" }, "after", out more);
+                var submitted = new JObject { ["results"] = new JArray(page.Select(r => new JObject { ["submittedAt"] = long.Parse(r.Properties["submittedAt"]), ["pageUrl"] = r.Properties["pageUrl"], ["values"] = JArray.Parse(r.Properties["values"]) })) };
+                if (more)
+                {
+                    submitted["paging"] = new JObject { ["next"] = new JObject { ["after"] = page.Last().Id, ["link"] = "https://api.hubapi.com" + path + "?after=" + page.Last().Id } };
+                }
+                status = 200;
+                return submitted;
+            }
             if (path.StartsWith("/deals/v1/deal"))
             {
                 return Legacy(method, s, 3, "deals", "deals", "dealId", "hasMore", query, parsed, out status);
@@ -732,8 +769,8 @@ namespace Stubs.HubSpot
         };
 
         /// <summary>
-        /// Property groups (GroupAddresses): the object's groups (GET), a new one (POST); one by name at /{name} or
-        /// /named/{name}: read (GET), made or changed (PUT, POST, PATCH), removed (DELETE). False for other addresses.
+        /// Property groups (GroupAddresses): the object's groups (GET), a new one (POST); one by name at /{name} (contacts)
+        /// or /named/{name} (the others): read (GET), made or changed (PUT, POST, PATCH), removed (DELETE). False for other addresses.
         /// </summary>
         private bool PropertyGroups(string method, string path, JToken body, out JToken reply, out int status)
         {
@@ -748,6 +785,13 @@ namespace Stubs.HubSpot
             string rest = path.Substring(address.Key.Length).Trim('/');
             Func<Record, JObject> group = r => new JObject { ["name"] = r.Properties["name"], ["displayName"] = r.Properties.ContainsKey("displayName") ? r.Properties["displayName"] : null, ["displayOrder"] = r.Properties.ContainsKey("displayOrder") ? (JToken)int.Parse(r.Properties["displayOrder"]) : null };
             string name = rest.StartsWith("named/") ? rest.Substring(6) : rest;
+            // one group by name: /contacts/v1/groups/{name}; the others' at .../groups/named/{name} (HubSpotApi's addresses)
+            if (rest.Length > 0 && rest.StartsWith("named/") == (address.Key == "/contacts/v1/groups"))
+            {
+                status = 404;
+                reply = Error("No such address: " + path);
+                return true;
+            }
             if (rest.Length == 0 && method == "GET")
             {
                 reply = new JArray(groups.Select(group));
@@ -1134,6 +1178,20 @@ namespace Stubs.HubSpot
                 status = 204;
                 return null;
             }
+            if (s.Length == 4 && method == "POST")
+            {
+                var found = Find("lists", s[3]);
+                if (found == null)
+                {
+                    status = 404;
+                    return Error("list not found");
+                }
+                foreach (var p in ((JObject)body).Properties())
+                {
+                    found.Properties[p.Name] = p.Value.Type == JTokenType.Boolean ? ((bool)p.Value ? "true" : "false") : (string)p.Value;
+                }
+                return render(found);
+            }
             status = 404;
             return Error("No such address");
         }
@@ -1143,8 +1201,8 @@ namespace Stubs.HubSpot
             status = 200;
             Func<Record, JObject> render = r => new JObject { ["vid"] = long.Parse(r.Id), ["properties"] = LegacyProperties(r) };
             // Contact lists: /contacts/v1/lists (count/offset paging), /lists/dynamic and /lists/static,
-            // /lists/batch?listId=..., create and delete.
-            if (s.Length >= 3 && s[2] == "lists" && (s.Length == 3 || s[3] == "dynamic" || s[3] == "static" || s[3] == "batch" || (s.Length == 4 && method == "DELETE")))
+            // /lists/batch?listId=..., create, change (POST /lists/{id}) and delete.
+            if (s.Length >= 3 && s[2] == "lists" && (s.Length == 3 || s[3] == "dynamic" || s[3] == "static" || s[3] == "batch" || (s.Length == 4 && (method == "DELETE" || method == "POST"))))
             {
                 return Lists(method, s, query, body, out status);
             }
@@ -1183,19 +1241,12 @@ namespace Stubs.HubSpot
                 var page = Page(inList, query, "vidOffset", out more);
                 return new JObject { ["contacts"] = new JArray(page.Select(render)), ["has-more"] = more, ["vid-offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
             }
-            // /contacts/v1/lists/all/contacts/all/form-submissions and /identity-profiles: the contacts with those parts of their profile
-            if (s.Length == 7 && s[2] == "lists" && s[3] == "all" && (s[6] == "form-submissions" || s[6] == "identity-profiles") && method == "GET")
-            {
-                bool more;
-                var page = Page(List("contacts"), query, "vidOffset", out more);
-                return new JObject { ["contacts"] = new JArray(page.Select(r => ProfileParts(render(r), r, query))), ["has-more"] = more, ["vid-offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
-            }
-            // /contacts/v1/lists/all/contacts/all
+            // /contacts/v1/lists/all/contacts/all: the contacts with their form submissions (formSubmissionMode) and identity profiles
             if (s.Length == 6 && s[2] == "lists" && s[3] == "all" && method == "GET")
             {
                 bool more;
                 var page = Page(List("contacts"), query, "vidOffset", out more);
-                return new JObject { ["contacts"] = new JArray(page.Select(render)), ["has-more"] = more, ["vid-offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
+                return new JObject { ["contacts"] = new JArray(page.Select(r => ProfileParts(render(r), r, query))), ["has-more"] = more, ["vid-offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
             }
             // /contacts/v1/search/query?q= : contacts with a property value containing q
             if (s.Length == 4 && s[2] == "search" && s[3] == "query" && method == "GET")
@@ -1276,6 +1327,26 @@ namespace Stubs.HubSpot
                     return new JObject { ["vid"] = long.Parse(record.Id), ["deleted"] = true };
                 }
             }
+            // /contacts/v1/secondary-email/{vid}/email/{email}: PUT adds the address to the contact's additional emails
+            // (hs_additional_emails, ";" between them), DELETE removes it
+            if (s.Length == 6 && s[2] == "secondary-email" && s[4] == "email" && (method == "PUT" || method == "DELETE"))
+            {
+                var record = Find("contacts", s[3]);
+                if (record == null)
+                {
+                    status = 404;
+                    return Error("contact does not exist");
+                }
+                string email = Uri.UnescapeDataString(s[5]), have;
+                record.Properties.TryGetValue("hs_additional_emails", out have);
+                var emails = (have ?? "").Split(';').Where(e => e.Length > 0 && !string.Equals(e, email, StringComparison.OrdinalIgnoreCase)).ToList();
+                if (method == "PUT")
+                {
+                    emails.Add(email);
+                }
+                record.Properties["hs_additional_emails"] = string.Join(";", emails);
+                return new JObject { ["vid"] = long.Parse(record.Id), ["secondaryEmails"] = new JArray(emails) };
+            }
             status = 404;
             return Error("No such contacts address");
         }
@@ -1286,6 +1357,41 @@ namespace Stubs.HubSpot
             status = 200;
             Func<Record, JObject> render = r => new JObject { [idName] = long.Parse(r.Id), ["properties"] = LegacyProperties(r) };
             string tail = s.Length > depth ? s[depth] : null;
+            // A deal read by its id, or listed with includeAssociations=true, comes with the ids associated with it by type.
+            string include;
+            if (objectType == "deals" && ((tail != null && tail != "paged" && tail != "recent") || (query.TryGetValue("includeAssociations", out include) && include == "true")))
+            {
+                var plain = render;
+                render = r =>
+                {
+                    var o = plain(r);
+                    Func<string, JArray> ids = type => new JArray(List("deal-associations").Where(a => a.Properties["from"] == r.Id && a.Properties["type"] == type).Select(a => long.Parse(a.Properties["to"])));
+                    o["associations"] = new JObject { ["associatedVids"] = ids("CONTACT"), ["associatedCompanyIds"] = ids("COMPANY"), ["associatedDealIds"] = ids("DEAL") };
+                    return o;
+                };
+            }
+            // A deal listing with property=... gives those properties only, with their versions when propertiesWithHistory names them.
+            string only;
+            if (objectType == "deals" && query.TryGetValue("property", out only))
+            {
+                var full = render;
+                string history;
+                query.TryGetValue("propertiesWithHistory", out history);
+                render = r =>
+                {
+                    var o = full(r);
+                    var kept = new JObject();
+                    foreach (var p in ((JObject)o["properties"]).Properties().Where(p => p.Name == only))
+                    {
+                        var value = (JObject)p.Value.DeepClone();
+                        if (history == only)
+                            value["versions"] = new JArray(new JObject { ["name"] = only, ["value"] = value["value"], ["source"] = "API" });
+                        kept[p.Name] = value;
+                    }
+                    o["properties"] = kept;
+                    return o;
+                };
+            }
             if (tail == null && method == "POST")
             {
                 return render(Create(objectType, body));
@@ -1359,19 +1465,18 @@ namespace Stubs.HubSpot
                 return new JObject { ["engagement"] = engagement, ["metadata"] = metadata };
             };
             string tail = s.Length > 3 ? s[3] : null;
-            // /engagements/v1/engagements/paged/scheduledTasks: the scheduled tasks of the engagements (limit/offset, hasMore)
-            if (s.Length == 5 && tail == "paged" && s[4] == "scheduledTasks" && method == "GET")
-            {
-                bool more;
-                var page = Page(List("scheduled-tasks"), query, "offset", out more);
-                return new JObject { ["results"] = new JArray(page.Select(Flat)), ["hasMore"] = more, ["offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
-            }
-            // The base address lists as /paged does.
+            // The base address lists as /paged does; each engagement with its scheduled tasks (records of "scheduled-tasks" by engagementId).
             if ((tail == "paged" || tail == null) && method == "GET")
             {
                 bool more;
                 var page = Page(List("engagements"), query, "offset", out more);
-                return new JObject { ["results"] = new JArray(page.Select(render)), ["hasMore"] = more, ["offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
+                Func<Record, JObject> withTasks = r =>
+                {
+                    var o = render(r);
+                    o["scheduledTasks"] = new JArray(List("scheduled-tasks").Where(t => t.Properties["engagementId"] == r.Id).Select(t => { var x = Flat(t); x.Remove("id"); x["engagementId"] = long.Parse(r.Id); return x; }));
+                    return o;
+                };
+                return new JObject { ["results"] = new JArray(page.Select(withTasks)), ["hasMore"] = more, ["offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
             }
             if (tail == null && method == "POST")
             {
@@ -1500,8 +1605,8 @@ namespace Stubs.HubSpot
         };
 
         /// <summary>
-        /// The content-style addresses (ContentListings) [/{id}]: one record (GET; PUT changes the values sent;
-        /// DELETE removes it), or those matching every filter sent (name=, name__ne=, name__contains=, name__in=a,b,
+        /// The content-style addresses (ContentListings) [/{id}]: a new record (POST at the listing), one record (GET; PUT
+        /// changes the values sent; DELETE removes it), or those matching every filter sent (name=, name__ne=, name__contains=, name__in=a,b,
         /// created__gt/gte/lt/lte=; query= for text in a comment), "limit" of them (20 when none is sent) from the index
         /// "offset", with the total that match.
         /// </summary>
@@ -1530,6 +1635,15 @@ namespace Stubs.HubSpot
                     return null;
                 }
                 return Flat(record);
+            }
+            if (method == "POST")
+            {
+                var created = Create(store, null);
+                foreach (var p in ((JObject)body ?? new JObject()).Properties())
+                {
+                    created.Properties[p.Name] = (string)p.Value;
+                }
+                return Flat(created);
             }
             if (method != "GET")
             {

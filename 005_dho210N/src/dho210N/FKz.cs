@@ -1,8 +1,23 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
 
 namespace dho210N {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
+  /// <summary>Runs a statement of its own on the connection (LtL: the contact's current additional emails; LtO: the total count).</summary>
   internal class FKz {
-    public static dynamic N(params object[] a) { return null; }
+    /// <summary>The statement's rows, one item each, its columns as the item's values (null values left out).</summary>
+    public static FPF[] N(string sql, CC connection) {
+      DataTable table = ((System.Data.CData.HubSpot.DataConnection)connection).Execute(sql, new Dictionary<string, object>());
+      List<FPF> rows = new List<FPF>();
+      foreach (DataRow row in table.Rows) {
+        FPF item = new FPF();
+        foreach (DataColumn column in table.Columns)
+          if (row[column] != DBNull.Value)
+            item.jB(column.ColumnName, Convert.ToString(row[column], CultureInfo.InvariantCulture));
+        rows.Add(item);
+      }
+      return rows.ToArray();
+    }
   }
 }

@@ -225,7 +225,7 @@ namespace dho210N {
     /// definitions (FzH reads the columns there), its plural kind the address its records are created at (Fzs, LtL) and
     /// the address Fzg gives the table when no condition picks another, which Fzx lists the ids at (one address per
     /// kind: GET lists, POST creates); pq, pv and qR are the record addresses that LtL updates contacts, companies and
-    /// deals at, Delete the one HubSpotDeleteOperationResultHandler deletes companies at, ContactsByVid the batch read
+    /// deals at, nW the one it changes a contact's additional emails at, Delete the one HubSpotDeleteOperationResultHandler deletes companies at, ContactsByVid the batch read
     /// of contacts by vid (Fzg: WHERE VID = x), FormByGuid the form read by its guid (Fzg: WHERE GUID = x),
     /// FormsDeleteForm the form deleted by its guid; the delete handler deletes one product or line item at
     /// CRMObjectGetSingle / CRMLineItemGetSingle and several at once at CRMBatchArchive / CRMLineItemBatchArchive; mw,
@@ -233,7 +233,8 @@ namespace dho210N {
     /// ContactListsById the lists read by id (Fzg: WHERE ListId = x / IN), ListDelete the list the delete handler
     /// deletes; EmailCampaignsRecentlyUpdated the recent campaigns (Fzg: WHERE LastUpdatedTime > x); the delete
     /// handler's kinds of the property, property-group, settings and social message tables (CompanyPropertiesUnique,
-    /// ContactPropertyGet...) and of marketing emails (CampaignDelete) their table's delete address; EmailSubscriptions
+    /// ContactPropertyGet...) and of marketing emails (CampaignDelete) their table's delete address (LtL updates the
+    /// company and deal properties and property groups there too: HubSpotApi gives their updates the same address); EmailSubscriptions
     /// the address LtL and the delete handler PUT a subscription status at; EmailCampaignEvents the email events
     /// listing; EmailSubscriptionTypes and EmailSubscriptionsByEmail the subscription definitions and a contact's
     /// subscription statuses; SettingsCreate and pD the settings that Fzs creates and LtL changes; the social media
@@ -245,14 +246,16 @@ namespace dho210N {
     /// contact is in (its profile) and the contacts of a list; EngagementScheduledTasks the scheduled tasks listing,
     /// ContactFormSubmissionsByVid and ContactIdentityProfilesByVid the contact read by its vid (its profile);
     /// DealAssociations and DealsDeleteAssociation, CRMAssociation and CRMDeleteAssociation the addresses Fzs and the
-    /// delete handler add and remove a deal's and a CRM object's associations at.
+    /// delete handler add and remove a deal's and a CRM object's associations at; CRMAssociations the ids associated with
+    /// an object by a definition (Fzg formats the object and the definition into it); InsightsCurrentUsage, the kind Fzg
+    /// gives every analytics table, the analytics reports (HubSpotSelect formats the report's dimension and granularity in).
     /// </summary>
     private static readonly System.Collections.Generic.Dictionary<iu, Operation> Named = new System.Collections.Generic.Dictionary<iu, Operation> {
       { iu.Contact, Operation.SelectContactProperties }, { iu.Company, Operation.SelectCompanyProperties },
       { iu.Deal, Operation.SelectDealProperties }, { iu.Ticket, Operation.SelectTicketProperties },
       { iu.Contacts, Operation.InsertContacts }, { iu.Companies, Operation.InsertCompanies },
       { iu.Deals, Operation.InsertDeals }, { iu.Tickets, Operation.InsertTickets },
-      { iu.pq, Operation.UpdateContacts }, { iu.pv, Operation.UpdateCompanies }, { iu.qR, Operation.UpdateDeals },
+      { iu.pq, Operation.UpdateContacts }, { iu.pv, Operation.UpdateCompanies }, { iu.qR, Operation.UpdateDeals }, { iu.nW, Operation.UpdateContactSecondaryEmails },
       { iu.Delete, Operation.DeleteCompanies }, { iu.ContactsByVid, Operation.SelectContactsByVids },
       { iu.FormByGuid, Operation.SelectFormById }, { iu.FormsDeleteForm, Operation.DeleteForms },
       { iu.CRMObjectGetSingle, Operation.DeleteProducts }, { iu.CRMBatchArchive, Operation.DeleteProductsBatch },
@@ -278,6 +281,7 @@ namespace dho210N {
       { iu.EngagementScheduledTasks, Operation.SelectScheduledTasks },
       { iu.DealAssociations, Operation.InsertDealAssociations }, { iu.DealsDeleteAssociation, Operation.DeleteDealAssociations },
       { iu.CRMAssociation, Operation.InsertAssociations }, { iu.CRMDeleteAssociation, Operation.DeleteAssociations },
+      { iu.CRMAssociations, Operation.SelectAssociations }, { iu.InsightsCurrentUsage, Operation.SelectAnalyticsReports },
       { iu.ContactFormSubmissionsByVid, Operation.SelectContactFormSubmissionsById }, { iu.ContactIdentityProfilesByVid, Operation.SelectContactIdentityProfilesById },
     };
 
@@ -317,9 +321,17 @@ namespace dho210N {
         return HubSpotApi.GetUrl(Records[kind]).TrimEnd('/');
       if (RecordAddresses.ContainsKey(kind))
         return HubSpotApi.GetUrl(RecordAddresses[kind]);
-      // HubSpotApi's suffix follows the address, or its {0} id; an address ending in "/" takes the id after it (Fzg: + vid + "/profile").
-      string url = HubSpotApi.GetUrl(Listing(kind));
-      return url.EndsWith("/") ? url : url + HubSpotApi.GetUrlSuffix(Listing(kind));
+      // HubSpotApi's "suffix" is not part of the address (Fzg: vid + "/profile?" for the ...ById kinds that have one):
+      // it is the path of the rows below the reply's row path (l).
+      return HubSpotApi.GetUrl(Listing(kind));
+    }
+
+    /// <summary>
+    /// The path of the rows below a kind's row path ("/form-submissions" below "/json/contacts"); "" when the elements
+    /// at the row path are the rows. HubSpotSelect's ActionLookup.GetListPath: HubSpotApi's GetUrlSuffix.
+    /// </summary>
+    public static string l(iu kind) {
+      return HubSpotApi.GetUrlSuffix(Listing(kind));
     }
 
     /// <summary>The path of the rows in the reply of a request kind ("/json" when the reply is the row).</summary>

@@ -41,6 +41,14 @@ namespace dho210N {
         return;
       }
       string url = builder.H();
+      // DealAssociations and DealStages (HubSpotSelect: the deal listing, AllDeals, with its parameters): Fzg gives the
+      // tables the Deals kind, whose address is the one deals are created at; the deals are listed where Fzx lists them.
+      bool dealAssociations = ax.fc(table, "DealAssociations");
+      bool dealStages = ax.fc(table, "DealStages");
+      if ((dealAssociations || dealStages) && endpoint == FzI.iu.Deals) {
+        endpoint = FzI.T("Deals");
+        url = FzI.H(endpoint) + "?";
+      }
       if (string.IsNullOrEmpty(url) || url == "?")
         throw LwV.D("Select", "The table {0} is not read by this operation.", table);
 
@@ -55,6 +63,13 @@ namespace dho210N {
           settings.jB("staticnames#", column.GetColumnName());
         }
       }
+      // The analytics reports (HubSpotSelect.BuildAnalyticsUrl; FzF their rules): Fzg gives every analytics table one
+      // kind, whose address takes the report's dimension and the granularity.
+      int report = Array.FindIndex(FzF.Q, name => ax.fc(name, table));
+      string breakdownName = null;
+      bool byDate = false;
+      if (endpoint == FzI.iu.InsightsCurrentUsage && report >= 0)
+        breakdownName = AnalyticsUrl(report, url, builder, select, columns, settings, out byDate);
       int limit = builder.J() ? select.GetLimit() : -1;
       string countName = FzI.g(endpoint);
       int pageSize = FzI.k(endpoint);
@@ -64,9 +79,48 @@ namespace dho210N {
       }
       // HubSpotSelect gives every listing its form-submission mode (SetFormSubmissionMode).
       Fzz.E(table, connection, settings, builder.C());
+      // HubSpotSelect: the rows below the row path (ActionLookup.GetListPath): a contact's form submissions or identity
+      // profiles, an engagement's scheduled tasks, the values of a form's submissions.
+      string list = FzI.l(endpoint);
+      if (!ax.LZ(list))
+        settings.ee("subrepeatpath", repeat + list, 0);
+      Action<FPF> sink = null;
+      // DealStages (HubSpotSelect): the deals with their stage and its history, without their associations.
+      if (dealStages && endpoint == FzI.T("Deals")) {
+        settings.jB("paramnames#", "includeAssociations");
+        settings.jB("paramvalues#", "false");
+        settings.jB("paramnames#", "propertiesWithHistory");
+        settings.jB("paramvalues#", "dealstage");
+        settings.jB("paramnames#", "property");
+        settings.jB("paramvalues#", "dealstage");
+      }
+      if (dealAssociations) {
+        if (endpoint == FzI.T("Deals")) {
+          settings.jB("paramnames#", "includeAssociations");
+          settings.jB("paramvalues#", "true");
+        }
+        sink = row => GetAssociations(row, context);
+      }
+      // CRMAssociations (HubSpotSelect.WriteResultRows): a reply's results are the ids associated, each id a row with
+      // the object and the definition of the WHERE.
+      if (ax.fc(table, "CRMAssociations")) {
+        string from = builder.X().V("fromobjectid"), definition = builder.X().V("definitionid");
+        sink = row => WriteResultRows(row, from, definition, context);
+      }
+      // An analytics row (HubSpotSelect.ProcessRow): its breakdown under the report's column (and as its date when
+      // summarized by date), the drilldowns of the WHERE.
+      if (breakdownName != null) {
+        sink = row => {
+          row.jB(breakdownName, row.BR("breakdown"));
+          if (byDate)
+            row.jB("breakdowndate", row.BR("breakdown"));
+          row.jB("FirstDrilldown", (string)builder.ll().C("firstdrilldown"));
+          row.jB("SecondDrilldown", (string)builder.ll().C("seconddrilldown"));
+          context.PushItem(row);
+        };
+      }
       // EcommerceSettings (HubSpotSelect): the rows are the property mappings of the four sync settings, which
       // FzL.V turns into the table's columns (SettingType from the settings they are in, AppId from the WHERE).
-      Action<FPF> sink = null;
       if (ax.fc(table, "EcommerceSettings")) {
         settings.ee("subrepeatpath", repeat + "/productSyncSettings/properties", 0);
         settings.ee("subrepeatpath", repeat + "/lineItemSyncSettings/properties", 1);
@@ -83,6 +137,9 @@ namespace dho210N {
         offset = null;
         int before = properties.Pushed;
         new HubSpotApiCall().ExecuteRequest(properties);
+        // FormSubmissions (HubSpotSelect): a reply that gives the next page's "after" (paging.next.after, read as "offset") has more.
+        if (ax.LZ(offset) && ax.fc(table, "FormSubmissions"))
+          offset = properties.Value("offset");
         if (ax.LZ(offset) && properties.Value("has-more") == null)
           offset = NextByTotal(properties, properties.Pushed - before, pageSize);
         if (ax.LZ(offset) || ax.LZ(offsetName) || offset == asked || (limit >= 0 && properties.Pushed >= limit))
@@ -100,6 +157,123 @@ namespace dho210N {
       if (pageSize <= 0 || read != pageSize || ax.fV(properties.Value("total"), 0L) <= 0)
         return null;
       return (ax.fV(properties.Value("offset"), 0L) + pageSize).ToString();
+    }
+
+    /// <summary>
+    /// HubSpotSelect.WriteResultRows: the ids of a reply's results (a list), each a row: results and ToObjectId the id,
+    /// FromObjectId and DefinitionId those the address was built from.
+    /// </summary>
+    private static void WriteResultRows(FPF outer, string from, string definition, FaC context) {
+      string results = outer.BR("results");
+      if (results == null)
+        return;
+      foreach (string id in results.Trim('[', ']').Split(',')) {
+        string result = id.Trim().Trim('"');
+        if (result.Length == 0)
+          continue;
+        FPF row = new FPF();
+        row.jB("results", result);
+        row.jB("ToObjectId", result);
+        row.jB("FromObjectId", from);
+        row.jB("DefinitionId", definition);
+        context.PushItem(row);
+      }
+    }
+
+    /// <summary>
+    /// HubSpotSelect.GetAssociations: the companies and the contacts associated with a deal, each a row with the deal's id,
+    /// the id associated and COMPANY or CONTACT.
+    /// </summary>
+    private static void GetAssociations(FPF outer, FaC context) {
+      string dealId = outer.BR("dealId");
+      string[][] kinds = { new[] { outer.BR("associations_AssociatedCompanyIds"), "COMPANY" }, new[] { outer.BR("associations_AssociatedVids"), "CONTACT" } };
+      foreach (string[] kind in kinds) {
+        if (ax.LZ(kind[0]))
+          continue;
+        foreach (string id in kind[0].Trim('[', ']').Split(',')) {
+          string associated = id.Trim().Trim('"');
+          if (associated.Length == 0)
+            continue;
+          FPF row = new FPF();
+          row.jB("DealId", dealId);
+          row.jB("AssociatedId", associated);
+          row.jB("AssociationType", kind[1]);
+          context.PushItem(row);
+        }
+      }
+    }
+
+    /// <summary>
+    /// HubSpotSelect.BuildAnalyticsUrl: the report's address for its dimension (a column marked other:isdimension, else the
+    /// report's own) and the WHERE's granularity (total when none), checked against the report's rules (FzF); the
+    /// start and end days (yyyyMMdd) the WHERE does not give: the day before the end, or yesterday, to the day after
+    /// the start. Other than total, every member of the reply is a repeat element (its name pushed as the breakdown, or
+    /// as its date). Gives the report's breakdown column.
+    /// </summary>
+    private static string AnalyticsUrl(int report, string url, Fzg builder, SqlQueryStatement select, my columns, FPF settings, out bool byDate) {
+      string[] dimensions = { "standard-pages", "totals", "sessions", "event-completions", "forms", "social-assists" };
+      string[] names = { "StandardPages", "Totals", "Sessions", "EventCompletions", "Forms", "SocialAssists" };
+      string dimension = dimensions[report];
+      string column = names[report];
+      if (report <= 1) {
+        int count = 0;
+        bool wildcard = false;
+        foreach (SqlColumn selected in select.GetColumns()) {
+          if (selected is SqlWildcardColumn) {
+            wildcard = true;
+            break;
+          }
+          ColumnInfo info = columns.I(selected.GetColumnName());
+          if (info != null && ax.fM(info.GetExtraInfo("other:isdimension"), false)) {
+            if (count++ > 0)
+              throw LwV.D("500", "You have to specify only one dimension.");
+            column = info.GetColumnName();
+            dimension = info.GetExtraInfo("other:dimensionname");
+          }
+        }
+        if (wildcard || count == 0) {
+          dimension = dimensions[report];
+          column = names[report];
+        }
+      }
+      string granularity = builder.X().V("granularity");
+      if (ax.LZ(granularity))
+        granularity = "total";
+      FzF.H();
+      int period = FzF.p(granularity);
+      FzF.A(report, dimension);
+      wUz<string> filters = new wUz<string>();
+      Fdy keys = builder.ll().q();
+      while (keys.vy())
+        filters.Add((string)keys.vx());
+      FzF.t(report, period, filters);
+      byDate = granularity.ToLowerInvariant().StartsWith("summarize/");
+      if (granularity != "total") {
+        settings.jB("repeatelement", "/json/*");
+        settings.jB("pushrepeatelementname", byDate ? "breakdown" : "breakdowndate");
+      }
+      string start = (string)builder.ll().C("startdate"), end = (string)builder.ll().C("enddate");
+      DateTime reference;
+      if (ax.LZ(start)) {
+        reference = (ax.LZ(end) ? DateTime.Now : Day(end)).AddDays(-1);
+        settings.jB("paramnames#", "start");
+        settings.jB("paramvalues#", reference.ToString("yyyyMMdd"));
+      } else {
+        reference = Day(start);
+      }
+      if (ax.LZ(end)) {
+        settings.jB("paramnames#", "end");
+        settings.jB("paramvalues#", reference.AddDays(1).ToString("yyyyMMdd"));
+      }
+      settings.jB("url", string.Format(url, dimension, granularity));
+      return column;
+    }
+
+    /// <summary>A day the WHERE gives, as Fzg sends it (yyyyMMdd) or as a date.</summary>
+    private static DateTime Day(string value) {
+      DateTime day;
+      return DateTime.TryParseExact(value, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out day)
+        ? day : DateTime.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     /// <summary>Sets a request parameter, replacing the value it has.</summary>

@@ -85,7 +85,8 @@ namespace dho210N {
       schemaValues = new SchemaValues();
       properties.Values = schemaValues;
       foreach (KeyValuePair<string, string> entry in schema.Entries) {
-        if (repeatElements.Any(r => Under(entry.Key, r) != null))
+        // Below the root as the repeat path ("/json": the reply is the row), the paging values are the reply's as well.
+        if (repeatElements.Any(r => Under(entry.Key, r) != null && r.TrimEnd('/') != "/json"))
           continue;
         foreach (JToken found in At(root, entry.Key)) {
           if (found is JValue && ((JValue)found).Value != null) {
@@ -125,9 +126,25 @@ namespace dho210N {
           continue;
         string prefix = relative.Trim('/').Replace('/', '.');
         prefixes.Add(prefix);
-        foreach (JToken found in At(element, relative))
-          foreach (JToken item in found is JArray ? (IEnumerable<JToken>)found : new[] { found }) {
+        foreach (KeyValuePair<JToken, List<KeyValuePair<string, JToken>>> reached in Walk(element, relative.Trim('/').Split('/'), 0, "", new List<KeyValuePair<string, JToken>>()))
+          foreach (JToken item in reached.Key is JArray ? (IEnumerable<JToken>)reached.Key : new[] { reached.Key }) {
             FPF row = Row(element, repeat, sub);
+            // The members of the arrays on the way ("results" of "/results/values") give the row their values, as the
+            // repeat element does: under their path, and the schema's paths below them.
+            foreach (KeyValuePair<string, JToken> member in reached.Value) {
+              string at = member.Key.Replace('/', '.');
+              row.ClearAttrs(at);
+              Flatten(row, at, member.Value);
+              foreach (string attr in row.ListAttrs())
+                if (attr.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
+                  row.ClearAttrs(attr);
+              foreach (KeyValuePair<string, string> entry in schema.Entries) {
+                string path = Under(entry.Key, repeat.TrimEnd('/') + "/" + member.Key);
+                JToken value = path == null || Under(entry.Key, sub) != null ? null : At(member.Value, path).FirstOrDefault();
+                if (value != null)
+                  row.SetAttr(entry.Value, Text(value));
+              }
+            }
             FPF own = new FPF();
             Flatten(own, "", item);
             foreach (string name in own.ListAttrs()) {
@@ -183,6 +200,31 @@ namespace dho210N {
           row.SetAttr(entry.Value, value.ToString(Formatting.None));
       }
       return row;
+    }
+
+    /// <summary>
+    /// What a path's steps reach from an element ("results/values": the values of each member of results), each with the
+    /// members of the arrays passed on the way by the path they stand at ("results").
+    /// </summary>
+    private static IEnumerable<KeyValuePair<JToken, List<KeyValuePair<string, JToken>>>> Walk(JToken token, string[] steps, int index, string at, List<KeyValuePair<string, JToken>> chain) {
+      if (index == steps.Length) {
+        yield return new KeyValuePair<JToken, List<KeyValuePair<string, JToken>>>(token, chain);
+        yield break;
+      }
+      JToken next = token is JObject ? ((JObject)token)[steps[index]] : null;
+      if (next == null)
+        yield break;
+      string path = at.Length == 0 ? steps[index] : at + "/" + steps[index];
+      IEnumerable<JToken> members = index < steps.Length - 1 && next is JArray ? (IEnumerable<JToken>)next : new[] { next };
+      foreach (JToken member in members) {
+        List<KeyValuePair<string, JToken>> passed = chain;
+        if (member != next) {
+          passed = new List<KeyValuePair<string, JToken>>(chain);
+          passed.Add(new KeyValuePair<string, JToken>(path, member));
+        }
+        foreach (KeyValuePair<JToken, List<KeyValuePair<string, JToken>>> reached in Walk(member, steps, index + 1, path, passed))
+          yield return reached;
+      }
     }
 
     /// <summary>The part of a path below a repeat path ("/json/results/a/b" under "/json/results/" is "a/b"); null when it is not below it.</summary>

@@ -80,7 +80,7 @@ namespace dho210N
             }
             else if (FdH.F(cml, "CompanyProperties"))
             {
-                type = FzI.iu.CompanyProperties;
+                type = FzI.iu.CompanyPropertiesUnique;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
                 o = FzI.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
@@ -88,7 +88,7 @@ namespace dho210N
             }
             else if (FdH.F(cml, "CompanyPropertyGroups"))
             {
-                type = FzI.iu.CompanyPropertyGroups;
+                type = FzI.iu.CompanyPropertyGroupsDelete;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
                 o = FzI.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
@@ -127,7 +127,7 @@ namespace dho210N
             }
             else if (FdH.F(cml, "DealProperties"))
             {
-                type = FzI.iu.DealProperties;
+                type = FzI.iu.DealPropertiesUnique;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
                 o = FzI.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
@@ -135,7 +135,7 @@ namespace dho210N
             }
             else if (FdH.F(cml, "DealPropertyGroups"))
             {
-                type = FzI.iu.DealPropertyGroups;
+                type = FzI.iu.DealPropertyGroupsDelete;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
                 o = FzI.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();

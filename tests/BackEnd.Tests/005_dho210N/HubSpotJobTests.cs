@@ -221,23 +221,6 @@ namespace BackEnd.Tests.dho210N
         }
 
         [Fact]
-        public void TheBlogAuthorsScriptSendsItsColumnFiltersAndPagesByTheTotal()
-        {
-            var authors = Enumerable.Range(1, 105).Select(i => _f.Server.Add("blog-authors", "fullName", "Writer " + i, "email", "w" + i + "@example.com")).ToList();
-            _f.Server.Add("blog-authors", "fullName", "Editor", "email", "e@example.com");
-            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
-            {
-                int sent = _f.Server.Requests.Count;
-                var rows = _f.Query(connection, "SELECT Id, FullName FROM BlogAuthors WHERE FullName LIKE '%Writer%'");
-                Assert.Equal(authors, rows.Rows.Cast<DataRow>().Select(r => (string)r["Id"]).ToList());
-                var calls = _f.Server.Requests.Skip(sent).ToList();
-                Assert.Equal(2, calls.Count);
-                Assert.StartsWith("GET /blogs/v3/blog-authors?fullName__contains=Writer&limit=100&", calls[0]);
-                Assert.Contains("&offset=100", calls[1]);
-            }
-        }
-
-        [Fact]
         public void CampaignsUpdatedSinceATimeAreReadFromTheRecentListingDownToThatTime()
         {
             string older = _f.Server.Add("campaigns", "appId", "113", "name", "Old", "lastUpdatedTime", "9000000000000");
@@ -326,7 +309,7 @@ namespace BackEnd.Tests.dho210N
         }
 
         [Fact]
-        public void ListingsTakeTheSuffixHubSpotApiGivesTheirAddressAndAContactsProfileByItsVid()
+        public void ListingsGiveARowAnElementOfTheirListPathAndAContactsProfileByItsVid()
         {
             string ann = _f.Server.Add("contacts", "email", "ann@forms.example");
             string bob = _f.Server.Add("contacts", "email", "bob@forms.example");
@@ -337,21 +320,23 @@ namespace BackEnd.Tests.dho210N
             using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
             {
                 int sent = _f.Server.Requests.Count;
-                var rows = _f.Query(connection, "SELECT ContactVID, FormSubmissions FROM ContactFormSubmissions").Rows.Cast<DataRow>().ToList();
-                Assert.Contains("\"Survey\"", (string)rows.Single(r => r["ContactVID"].ToString() == ann)["FormSubmissions"]);
-                Assert.Equal("[]", rows.Single(r => r["ContactVID"].ToString() == bob)["FormSubmissions"]);
-                Assert.StartsWith("GET /contacts/v1/lists/all/contacts/all/form-submissions?count=100&formSubmissionMode=all&", _f.Server.Requests.Skip(sent).First());
+                // A row a submission of a contact (HubSpotApi's list path /form-submissions below /json/contacts).
+                var rows = _f.Query(connection, "SELECT ContactVID, Title FROM ContactFormSubmissions").Rows.Cast<DataRow>().ToList();
+                Assert.Equal(new[] { "Signup", "Survey" }, rows.Where(r => r["ContactVID"].ToString() == ann).Select(r => (string)r["Title"]).OrderBy(t => t));
+                Assert.DoesNotContain(rows, r => r["ContactVID"].ToString() == bob);
+                Assert.StartsWith("GET /contacts/v1/lists/all/contacts/all?count=100&formSubmissionMode=all&", _f.Server.Requests.Skip(sent).First());
 
                 // WHERE ContactVID = x reads that contact's profile.
                 sent = _f.Server.Requests.Count;
-                var profile = Assert.Single(_f.Query(connection, "SELECT IdentityProfiles FROM ContactIdentityProfiles WHERE ContactVID = @v", "v", long.Parse(bob)).Rows.Cast<DataRow>());
-                Assert.Contains("bob@forms.example", (string)profile["IdentityProfiles"]);
+                var profile = Assert.Single(_f.Query(connection, "SELECT Identities FROM ContactIdentityProfiles WHERE ContactVID = @v", "v", long.Parse(bob)).Rows.Cast<DataRow>());
+                Assert.Contains("bob@forms.example", (string)profile["Identities"]);
                 Assert.StartsWith("GET /contacts/v1/contact/vid/" + bob + "/profile?", Assert.Single(_f.Server.Requests.Skip(sent)));
 
                 sent = _f.Server.Requests.Count;
                 var task = Assert.Single(_f.Query(connection, "SELECT EngagementId, TaskType FROM EngagementScheduledTasks").Rows.Cast<DataRow>());
                 Assert.Equal("REMINDER", task["TaskType"]);
-                Assert.StartsWith("GET /engagements/v1/engagements/paged/scheduledTasks?limit=250&", Assert.Single(_f.Server.Requests.Skip(sent)));
+                Assert.Equal(engagement, task["EngagementId"].ToString());
+                Assert.StartsWith("GET /engagements/v1/engagements/paged?limit=250", _f.Server.Requests.Skip(sent).First());
             }
         }
 

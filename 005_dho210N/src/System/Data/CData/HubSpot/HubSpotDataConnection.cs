@@ -50,7 +50,7 @@ namespace System.Data.CData.HubSpot {
       new string[] { "DealPipelines", null }, new string[] { "SocialMediaChannels", null }, new string[] { "SocialMediaMessages", null }, new string[] { "FormFields", null },
       new string[] { "Tasks", null }, new string[] { "AnalyticsViews", null }, new string[] { "EcommerceSyncErrors", null }, new string[] { "ContactListMemberships", null },
       new string[] { "EngagementScheduledTasks", null }, new string[] { "ContactFormSubmissions", null }, new string[] { "ContactIdentityProfiles", null },
-      new string[] { "DealAssociations", null }, new string[] { "CRMAssociations", null },
+      new string[] { "DealAssociations", null }, new string[] { "CRMAssociations", null }, new string[] { "FormSubmissions", null },
       new string[] { "EcommerceSettings", null }
     };
 
@@ -480,13 +480,14 @@ namespace System.Data.CData.HubSpot {
     private DataTable Handle(object handler, SqlParser parser, string table, dho210N.FPF input) {
       dho210N.FaC context;
       List<EvdeFen.Script.ScriptItem> rows = Run(handler, parser, input, out context);
-      // A row that reports "@affectedrows" (LtL, the delete handler) gives a count, not a record.
+      // A row that reports "@affectedrows" (LtL, the delete handler) gives a count, not a record: the count of the
+      // call's one record, which LtL reports again after a contact's additional emails are changed, so the last one counts.
       int reported = 0;
       bool counted = false;
       foreach (EvdeFen.Script.ScriptItem row in rows.ToArray()) {
         int n;
         if (row.GetAttrCount("@affectedrows") > 0 && int.TryParse(row.GetAttr("@affectedrows"), out n)) {
-          reported += n;
+          reported = n;
           counted = true;
           rows.Remove(row);
         }

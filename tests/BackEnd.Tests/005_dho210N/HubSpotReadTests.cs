@@ -1,0 +1,141 @@
+using System;
+using System.Data;
+using System.Linq;
+using Xunit;
+
+namespace BackEnd.Tests.dho210N
+{
+    /// <summary>SELECT from the tables whose rows lie below the reply's row path or are bare ids (job 2 of 005).</summary>
+    public class HubSpotReadTests : IClassFixture<HubSpotFixture>
+    {
+        private readonly HubSpotFixture _f;
+
+        public HubSpotReadTests(HubSpotFixture fixture)
+        {
+            _f = fixture;
+        }
+
+        [Fact]
+        public void FormSubmissionsGiveARowAValueOfASubmissionAndPageByTheAfterCursor()
+        {
+            string first = _f.Server.Add("submissions", "formGuid", "g-1", "submittedAt", "1600000000000", "pageUrl", "https://site.example/a",
+                "values", "[{\"name\":\"email\",\"value\":\"u0@site.example\"},{\"name\":\"firstname\",\"value\":\"Ann\"}]");
+            for (int i = 1; i <= 20; i++)
+            {
+                _f.Server.Add("submissions", "formGuid", "g-1", "submittedAt", (1600000000000L + i).ToString(), "pageUrl", "https://site.example/b",
+                    "values", "[{\"name\":\"email\",\"value\":\"u" + i + "@site.example\"}]");
+            }
+            _f.Server.Add("submissions", "formGuid", "g-2", "submittedAt", "1", "pageUrl", "https://site.example/c", "values", "[{\"name\":\"email\",\"value\":\"other@site.example\"}]");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                int sent = _f.Server.Requests.Count;
+                var rows = _f.Query(connection, "SELECT FormGuid, SubmittedAt, PageUrl, Name, Value FROM FormSubmissions WHERE FormGuid = @g", "g", "g-1").Rows.Cast<DataRow>().ToList();
+                Assert.Equal(22, rows.Count);
+                Assert.All(rows, r => Assert.Equal("g-1", r["FormGuid"]));
+                // The submission's time and page go with each of its values.
+                var ann = Assert.Single(rows, r => (string)r["Name"] == "firstname");
+                Assert.Equal("Ann", ann["Value"]);
+                Assert.Equal(1600000000000L, Convert.ToInt64(ann["SubmittedAt"]));
+                Assert.Equal("https://site.example/a", ann["PageUrl"]);
+                var u20 = Assert.Single(rows, r => (string)r["Value"] == "u20@site.example");
+                Assert.Equal(1600000000020L, Convert.ToInt64(u20["SubmittedAt"]));
+                Assert.Equal("https://site.example/b", u20["PageUrl"]);
+                Assert.DoesNotContain(rows, r => (string)r["Value"] == "other@site.example");
+                // 20 a reply; the second request is sent with the reply's paging.next.after.
+                var requests = _f.Server.Requests.Skip(sent).ToList();
+                Assert.Equal(2, requests.Count);
+                Assert.StartsWith("GET /form-integrations/v1/submissions/forms/g-1?hapikey=", requests[0]);
+                Assert.StartsWith("GET /form-integrations/v1/submissions/forms/g-1?after=" + (long.Parse(first) + 19) + "&", requests[1]);
+            }
+        }
+
+        [Fact]
+        public void DealAssociationsAndDealStagesAreReadFromTheDealListing()
+        {
+            string deal = _f.Server.Add("deals", "dealname", "Associated", "dealstage", "closedwon");
+            string lone = _f.Server.Add("deals", "dealname", "Alone", "dealstage", "appointmentscheduled");
+            _f.Server.Add("deal-associations", "from", deal, "type", "CONTACT", "to", "801");
+            _f.Server.Add("deal-associations", "from", deal, "type", "CONTACT", "to", "802");
+            _f.Server.Add("deal-associations", "from", deal, "type", "COMPANY", "to", "901");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                int sent = _f.Server.Requests.Count;
+                var rows = _f.Query(connection, "SELECT DealId, AssociatedId, AssociationType FROM DealAssociations").Rows.Cast<DataRow>()
+                    .Select(r => r["DealId"] + " " + r["AssociatedId"] + " " + r["AssociationType"]).OrderBy(r => r).ToList();
+                Assert.Equal(new[] { deal + " 801 CONTACT", deal + " 802 CONTACT", deal + " 901 COMPANY" }, rows);
+                string listing = _f.Server.Requests.Skip(sent).First();
+                Assert.StartsWith("GET /deals/v1/deal/paged?", listing);
+                Assert.Contains("includeAssociations=true", listing);
+                Assert.Contains("limit=250", listing);
+
+                // WHERE DealId = x reads the deal at its address.
+                sent = _f.Server.Requests.Count;
+                var one = Assert.Single(_f.Query(connection, "SELECT AssociatedId, AssociationType FROM DealAssociations WHERE DealId = @d AND AssociationType = 'COMPANY'", "d", long.Parse(deal)).Rows.Cast<DataRow>());
+                Assert.Equal("901", one["AssociatedId"].ToString());
+                Assert.StartsWith("GET /deals/v1/deal/" + deal + "?", Assert.Single(_f.Server.Requests.Skip(sent)));
+                Assert.Empty(_f.Query(connection, "SELECT AssociatedId FROM DealAssociations WHERE DealId = @d", "d", long.Parse(lone)).Rows);
+
+                // DealStages: the deals of the same listing, with their stage and its history.
+                sent = _f.Server.Requests.Count;
+                var stages = _f.Query(connection, "SELECT * FROM DealStages");
+                Assert.Equal(2, stages.Rows.Count);
+                Assert.Contains("properties.dealstage.value", stages.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+                Assert.DoesNotContain("properties.dealname.value", stages.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+                Assert.StartsWith("GET /deals/v1/deal/paged?limit=250&includeAssociations=false&propertiesWithHistory=dealstage&property=dealstage&", _f.Server.Requests.Skip(sent).First());
+            }
+        }
+
+        [Fact]
+        public void AnalyticsTablesReadTheirReportsDimensionFromYesterdayToToday()
+        {
+            string yesterday = DateTime.Now.AddDays(-1).ToString("yyyyMMdd"), today = DateTime.Now.ToString("yyyyMMdd");
+            string before = DateTime.Now.AddDays(-2).ToString("yyyyMMdd");
+            _f.Server.Add("analytics", "date", yesterday, "dimension", "totals", "breakdown", "direct", "visits", "3");
+            _f.Server.Add("analytics", "date", yesterday, "dimension", "totals", "breakdown", "direct", "visits", "2");
+            _f.Server.Add("analytics", "date", yesterday, "dimension", "totals", "breakdown", "social", "visits", "4");
+            _f.Server.Add("analytics", "date", before, "dimension", "totals", "breakdown", "direct", "visits", "100");
+            _f.Server.Add("analytics", "date", yesterday, "dimension", "standard-pages", "breakdown", "/home", "visits", "7");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                int sent = _f.Server.Requests.Count;
+                var totals = _f.Query(connection, "SELECT * FROM AnalyticsBreakdowns").Rows.Cast<DataRow>().ToDictionary(r => (string)r["Totals"], r => Convert.ToInt64(r["visits"]));
+                Assert.Equal(2, totals.Count);
+                Assert.Equal(5L, totals["direct"]);
+                Assert.Equal(4L, totals["social"]);
+                Assert.StartsWith("GET /analytics/v2/reports/totals/total?start=" + yesterday + "&end=" + today + "&limit=500&", Assert.Single(_f.Server.Requests.Skip(sent)));
+
+                sent = _f.Server.Requests.Count;
+                var page = Assert.Single(_f.Query(connection, "SELECT * FROM AnalyticsContents").Rows.Cast<DataRow>());
+                Assert.Equal("/home", page["StandardPages"]);
+                Assert.StartsWith("GET /analytics/v2/reports/standard-pages/total?", Assert.Single(_f.Server.Requests.Skip(sent)));
+            }
+        }
+
+        [Fact]
+        public void CrmAssociationsGiveARowAnAssociatedIdAndPageWhileTheReplySaysMore()
+        {
+            string contact = _f.Server.Add("contacts", "email", "many@example.com");
+            for (int i = 0; i < 101; i++)
+            {
+                _f.Server.Add("crm-associations", "from", contact, "type", "4", "to", (5000 + i).ToString(), "category", "HUBSPOT_DEFINED");
+            }
+            _f.Server.Add("crm-associations", "from", contact, "type", "9", "to", "7777", "category", "HUBSPOT_DEFINED");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                int sent = _f.Server.Requests.Count;
+                var rows = _f.Query(connection, "SELECT FromObjectId, ToObjectId, DefinitionId FROM CRMAssociations WHERE DefinitionId = 4 AND FromObjectId = @c", "c", long.Parse(contact)).Rows.Cast<DataRow>().ToList();
+                Assert.Equal(Enumerable.Range(5000, 101).Select(i => (long)i), rows.Select(r => Convert.ToInt64(r["ToObjectId"])));
+                Assert.All(rows, r => Assert.Equal(contact, r["FromObjectId"].ToString()));
+                Assert.All(rows, r => Assert.Equal("4", r["DefinitionId"].ToString()));
+                var requests = _f.Server.Requests.Skip(sent).ToList();
+                Assert.Equal(2, requests.Count);
+                Assert.StartsWith("GET /crm-associations/v1/associations/" + contact + "/HUBSPOT_DEFINED/4?limit=100&hapikey=", requests[0]);
+                Assert.StartsWith("GET /crm-associations/v1/associations/" + contact + "/HUBSPOT_DEFINED/4?limit=100&offset=", requests[1]);
+
+                // Without the definition there is no address to read.
+                var error = Assert.ThrowsAny<Exception>(() => _f.Query(connection, "SELECT ToObjectId FROM CRMAssociations WHERE FromObjectId = @c", "c", long.Parse(contact)));
+                Assert.Contains("FromObjectId AND DefinitionId are required", error.Message);
+            }
+        }
+    }
+}
