@@ -7,7 +7,7 @@
 // limit and an offset index; replies with objects/total/limit/offset; one by id, changed by PUT, removed by DELETE), workflows (list, get, create, delete), email campaigns (listing with hasMore and the next offset, the
 // whole campaign by id), settings, events, email events, subscription types and statuses, deal pipelines, social
 // channels and broadcasts, form fields, calendar tasks, analytics views, e-commerce sync errors (Portal), a contact's form submissions and
-// identity profiles, the scheduled tasks of engagements, a form's submissions, the analytics reports, deal associations and CRM associations, the property groups of contacts, companies, deals and tickets, and the OAuth token address /oauth/v1/token. The part names the fixed host, so this is the HTTP proxy
+// identity profiles, the scheduled tasks of engagements, a form's submissions, the analytics reports, deal associations and CRM associations, the property groups of contacts, companies, deals and tickets, the versions of the v1/v2 objects' properties (each value set, newest first: propertyMode=value_and_history, propertiesWithHistory=), and the OAuth token address /oauth/v1/token. The part names the fixed host, so this is the HTTP proxy
 // that its ProxyServer/ProxyPort settings point at (the CONNECT handling and the TLS ending are
 // Stubs.Tls.TlsEndingProxy's), and answers each request from records kept in memory: list with the paging sent (count/limit and
 // vidOffset/offset/after), get by id, create, update, delete and batch delete. A call must carry hapikey=<ApiKey> or
@@ -81,7 +81,47 @@ namespace Stubs.HubSpot
         private sealed class Record
         {
             public string Id;
-            public Dictionary<string, string> Properties = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            public VersionedProperties Properties = new VersionedProperties();
+        }
+
+        private static long _clock = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+
+        /// <summary>
+        /// A record's properties, each keeping the values it took (newest first) with when it took them: the versions
+        /// a reply gives with propertyMode=value_and_history or propertiesWithHistory.
+        /// </summary>
+        private sealed class VersionedProperties : Dictionary<string, string>
+        {
+            public readonly Dictionary<string, List<JObject>> Versions = new Dictionary<string, List<JObject>>(StringComparer.OrdinalIgnoreCase);
+
+            public VersionedProperties() : base(StringComparer.OrdinalIgnoreCase) { }
+
+            public new string this[string name]
+            {
+                get { return base[name]; }
+                set
+                {
+                    base[name] = value;
+                    List<JObject> versions;
+                    if (!Versions.TryGetValue(name, out versions))
+                        Versions[name] = versions = new List<JObject>();
+                    foreach (var earlier in versions)
+                        earlier["selected"] = false;
+                    versions.Insert(0, new JObject { ["value"] = value, ["timestamp"] = System.Threading.Interlocked.Increment(ref _clock), ["source"] = "API", ["selected"] = true });
+                }
+            }
+        }
+
+        /// <summary>The v1/v2 properties of a record, those named (comma-separated) with their versions.</summary>
+        private static JObject WithVersions(Record r, JObject properties, string named)
+        {
+            foreach (var name in (named ?? "").Split(',').Where(n => n.Length > 0))
+            {
+                List<JObject> versions;
+                if (properties[name] is JObject && r.Properties.Versions.TryGetValue(name, out versions))
+                    properties[name]["versions"] = new JArray(versions.Select(v => v.DeepClone()));
+            }
+            return properties;
         }
 
         /// <summary>Sets an application's e-commerce settings (JSON), as a PUT to /extensions/ecomm/v1/settings?appId= does.</summary>
@@ -308,7 +348,7 @@ namespace Stubs.HubSpot
                     string value = eq < 0 ? "" : Uri.UnescapeDataString(pair.Substring(eq + 1).Replace('+', ' '));
                     // The batch reads repeat their key (vid=1&vid=2, email=a&email=b, listId=1&listId=2): kept as one comma list.
                     string earlier;
-                    query[name] = (name == "vid" || name == "email" || name == "listId") && query.TryGetValue(name, out earlier) ? earlier + "," + value : value;
+                    query[name] = (name == "vid" || name == "email" || name == "listId" || name == "propertiesWithHistory") && query.TryGetValue(name, out earlier) ? earlier + "," + value : value;
                 }
             }
             Requests.Enqueue(request.Method + " " + target);
@@ -707,6 +747,32 @@ namespace Stubs.HubSpot
                 int limit = query.TryGetValue("limit", out limitText) ? int.Parse(limitText) : 20;
                 status = 200;
                 return new JObject { ["breakdowns"] = new JArray(breakdowns.Skip(offset).Take(limit)), ["total"] = breakdowns.Count, ["offset"] = offset };
+            }
+            // /analytics/v2/reports/{dimension}/summarize/{daily|weekly|monthly}?start=&end=: the measures of that dimension's records
+            // between the days, summed by period, a member a period (named by its first day, yyyyMMdd).
+            if (s.Length == 6 && path.StartsWith("/analytics/v2/reports/") && s[4] == "summarize" && method == "GET")
+            {
+                string from, to;
+                query.TryGetValue("start", out from);
+                query.TryGetValue("end", out to);
+                Func<string, string> period = d =>
+                {
+                    var day = DateTime.ParseExact(d, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
+                    day = s[5] == "monthly" ? day.AddDays(1 - day.Day) : s[5] == "weekly" ? day.AddDays(-(((int)day.DayOfWeek + 6) % 7)) : day;
+                    return day.ToString("yyyyMMdd");
+                };
+                var periods = new JObject();
+                foreach (var g in List("analytics")
+                    .Where(r => r.Properties["dimension"] == s[3] && string.CompareOrdinal(r.Properties["date"], from ?? "") >= 0 && string.CompareOrdinal(r.Properties["date"], to ?? "99999999") <= 0)
+                    .GroupBy(r => period(r.Properties["date"])).OrderBy(g => g.Key))
+                {
+                    var o = new JObject();
+                    foreach (var p in g.SelectMany(r => r.Properties).Where(p => p.Key != "date" && p.Key != "dimension" && p.Key != "breakdown"))
+                        o[p.Key] = (o[p.Key] == null ? 0L : (long)o[p.Key]) + long.Parse(p.Value);
+                    periods[g.Key] = o;
+                }
+                status = 200;
+                return periods;
             }
             // /form-integrations/v1/submissions/forms/{guid}: a form's submissions (records of "submissions": formGuid, submittedAt,
             // pageUrl, values as JSON), "limit" of them (20 when none is sent) after the id "after"; paging.next.after while more follow
@@ -1199,7 +1265,10 @@ namespace Stubs.HubSpot
         private JToken Contacts(string method, string[] s, Dictionary<string, string> query, JToken body, out int status)
         {
             status = 200;
-            Func<Record, JObject> render = r => new JObject { ["vid"] = long.Parse(r.Id), ["properties"] = LegacyProperties(r) };
+            // propertyMode=value_and_history: every property with its versions.
+            string mode;
+            query.TryGetValue("propertyMode", out mode);
+            Func<Record, JObject> render = r => new JObject { ["vid"] = long.Parse(r.Id), ["properties"] = mode == "value_and_history" ? WithVersions(r, LegacyProperties(r), string.Join(",", r.Properties.Keys)) : LegacyProperties(r) };
             // Contact lists: /contacts/v1/lists (count/offset paging), /lists/dynamic and /lists/static,
             // /lists/batch?listId=..., create, change (POST /lists/{id}) and delete.
             if (s.Length >= 3 && s[2] == "lists" && (s.Length == 3 || s[3] == "dynamic" || s[3] == "static" || s[3] == "batch" || (s.Length == 4 && (method == "DELETE" || method == "POST"))))
@@ -1370,6 +1439,18 @@ namespace Stubs.HubSpot
                     return o;
                 };
             }
+            // A listing with propertiesWithHistory=... gives those properties with their versions.
+            string withHistory;
+            if (query.TryGetValue("propertiesWithHistory", out withHistory))
+            {
+                var plain = render;
+                render = r =>
+                {
+                    var o = plain(r);
+                    WithVersions(r, (JObject)o["properties"], withHistory);
+                    return o;
+                };
+            }
             // A deal listing with property=... gives those properties only, with their versions when propertiesWithHistory names them.
             string only;
             if (objectType == "deals" && query.TryGetValue("property", out only))
@@ -1384,9 +1465,9 @@ namespace Stubs.HubSpot
                     foreach (var p in ((JObject)o["properties"]).Properties().Where(p => p.Name == only))
                     {
                         var value = (JObject)p.Value.DeepClone();
-                        if (history == only)
-                            value["versions"] = new JArray(new JObject { ["name"] = only, ["value"] = value["value"], ["source"] = "API" });
                         kept[p.Name] = value;
+                        if (history == only)
+                            WithVersions(r, kept, only);
                     }
                     o["properties"] = kept;
                     return o;
@@ -1465,17 +1546,18 @@ namespace Stubs.HubSpot
                 return new JObject { ["engagement"] = engagement, ["metadata"] = metadata };
             };
             string tail = s.Length > 3 ? s[3] : null;
-            // The base address lists as /paged does; each engagement with its scheduled tasks (records of "scheduled-tasks" by engagementId).
+            // An engagement (listed, or read by its id) with its scheduled tasks (records of "scheduled-tasks" by engagementId).
+            Func<Record, JObject> withTasks = r =>
+            {
+                var o = render(r);
+                o["scheduledTasks"] = new JArray(List("scheduled-tasks").Where(t => t.Properties["engagementId"] == r.Id).Select(t => { var x = Flat(t); x.Remove("id"); x["engagementId"] = long.Parse(r.Id); return x; }));
+                return o;
+            };
+            // The base address lists as /paged does.
             if ((tail == "paged" || tail == null) && method == "GET")
             {
                 bool more;
                 var page = Page(List("engagements"), query, "offset", out more);
-                Func<Record, JObject> withTasks = r =>
-                {
-                    var o = render(r);
-                    o["scheduledTasks"] = new JArray(List("scheduled-tasks").Where(t => t.Properties["engagementId"] == r.Id).Select(t => { var x = Flat(t); x.Remove("id"); x["engagementId"] = long.Parse(r.Id); return x; }));
-                    return o;
-                };
                 return new JObject { ["results"] = new JArray(page.Select(withTasks)), ["hasMore"] = more, ["offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
             }
             if (tail == null && method == "POST")
@@ -1502,7 +1584,7 @@ namespace Stubs.HubSpot
                 }
                 if (method == "GET")
                 {
-                    return render(record);
+                    return withTasks(record);
                 }
                 if (method == "PUT" || method == "PATCH")
                 {

@@ -283,6 +283,11 @@ namespace dho210N {
       { iu.CRMAssociation, Operation.InsertAssociations }, { iu.CRMDeleteAssociation, Operation.DeleteAssociations },
       { iu.CRMAssociations, Operation.SelectAssociations }, { iu.InsightsCurrentUsage, Operation.SelectAnalyticsReports },
       { iu.ContactFormSubmissionsByVid, Operation.SelectContactFormSubmissionsById }, { iu.ContactIdentityProfilesByVid, Operation.SelectContactIdentityProfilesById },
+      // The property histories are read from their objects' listings (Fzg: a contact by its vid, contacts by vids);
+      // bc the contacts read by vids that Fzx packs into one address (vid=...&vid=...).
+      { iu.ContactPropertiesHistory, Operation.SelectContacts }, { iu.ContactPropertiesHistoryByVid, Operation.SelectContactByVid },
+      { iu.ContactPropertiesHistoryBatch, Operation.SelectContactsByIds }, { iu.bc, Operation.SelectContactsByIds },
+      { iu.DealPropertiesHistory, Operation.SelectDeals }, { iu.CompanyPropertiesHistory, Operation.SelectCompanies },
     };
 
     private static Operation OperationOf(iu kind) {
@@ -331,7 +336,8 @@ namespace dho210N {
     /// at the row path are the rows. HubSpotSelect's ActionLookup.GetListPath: HubSpotApi's GetUrlSuffix.
     /// </summary>
     public static string l(iu kind) {
-      return HubSpotApi.GetUrlSuffix(Listing(kind));
+      iu listed;
+      return HubSpotApi.GetUrlSuffix(Listing(ListedAs.TryGetValue(kind, out listed) ? listed : kind));
     }
 
     /// <summary>The path of the rows in the reply of a request kind ("/json" when the reply is the row).</summary>
@@ -340,21 +346,31 @@ namespace dho210N {
     }
 
     /// <summary>
-    /// The table kinds that Fzx reads in two phases (Contacts bs, Companies z, Deals K, Tickets Z; the recently
+    /// The table kinds that Fzx reads in two phases (Contacts bs, Companies z, Deals K, Tickets Z, ContactPropertiesHistory cmd, whose
+    /// contacts are read 25 by vid (bc) with their properties' versions; the recently
     /// updated email campaigns, whose listing gives their ids and times): the HubSpotApi listing their ids are read
     /// from, and the kind that reads one record by id.
     /// </summary>
     private static readonly System.Collections.Generic.Dictionary<iu, Operation> IdListings = new System.Collections.Generic.Dictionary<iu, Operation> {
       { iu.bs, Operation.SelectContacts }, { iu.z, Operation.SelectCompanies },
-      { iu.K, Operation.SelectDeals }, { iu.Z, Operation.SelectTickets },
+      { iu.K, Operation.SelectDeals }, { iu.Z, Operation.SelectTickets }, { iu.cmd, Operation.SelectContacts },
     };
     private static readonly System.Collections.Generic.Dictionary<iu, iu> ById = new System.Collections.Generic.Dictionary<iu, iu> {
-      { iu.bs, iu.bf }, { iu.z, iu.bz }, { iu.K, iu.bd }, { iu.Z, iu.I }, { iu.EmailCampaignsRecentlyUpdated, iu.EmailCampaignById },
+      { iu.bs, iu.bf }, { iu.z, iu.bz }, { iu.K, iu.bd }, { iu.Z, iu.I }, { iu.EmailCampaignsRecentlyUpdated, iu.EmailCampaignById }, { iu.cmd, iu.bc },
     };
     /// <summary>The single-record reads: the record's id follows the address (Fzx.BuildUrl).</summary>
     private static readonly System.Collections.Generic.Dictionary<iu, Operation> Records = new System.Collections.Generic.Dictionary<iu, Operation> {
       { iu.bf, Operation.SelectContactByVid }, { iu.bz, Operation.SelectCompanyById },
       { iu.bd, Operation.SelectDealById }, { iu.I, Operation.SelectTicketById }, { iu.EmailCampaignById, Operation.SelectEmailCampaignById },
+      { iu.EngagementScheduledTasksById, Operation.SelectEngagementById },
+    };
+    /// <summary>
+    /// The record reads whose rows lie below the record as below each record of a listing (Fzg: WHERE EngagementId = x
+    /// reads the engagement by its id, as EngagementById does; its scheduled tasks are the rows, as in the tasks listing):
+    /// the listing kind whose list path they take.
+    /// </summary>
+    private static readonly System.Collections.Generic.Dictionary<iu, iu> ListedAs = new System.Collections.Generic.Dictionary<iu, iu> {
+      { iu.EngagementScheduledTasksById, iu.EngagementScheduledTasks },
     };
 
     /// <summary>The table kind of a table Fzx reads (None for the others).</summary>

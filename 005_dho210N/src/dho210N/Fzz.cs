@@ -4,8 +4,8 @@ namespace dho210N {
   /// <summary>
   /// Request helpers of the two-phase reader (Fzx). E is the form-submission mode that
   /// HubSpotSelect.SetFormSubmissionMode gives its requests, for the handlers' settings item and
-  /// data connection. The other members are compile-only (plain, no behaviour yet): A maps the
-  /// history rows, w the query evaluator's checks (Fzb).
+  /// data connection; A maps the history rows. w (the query evaluator's checks, Fzb) is compile-only
+  /// (plain, no behaviour yet).
   /// </summary>
   internal class Fzz {
     /// <summary>
@@ -28,6 +28,15 @@ namespace dho210N {
     }
 
     public static dynamic w(params object[] a) { return null; }
-    public static dynamic A(params object[] a) { return null; }
+
+    /// <summary>
+    /// A history row names its property as the reply does ("firstname"); the table's column of that property
+    /// ("First Name", by its select name) takes its place (HubSpotSelect.SetColumnData).
+    /// </summary>
+    public static void A(FPF row, wQJ<string, string> columns) {
+      string property = row.BR("propertyname");
+      if (!ax.LZ(property) && columns.ContainsKey(property))
+        row.jB("propertyname", columns.V(property));
+    }
   }
 }

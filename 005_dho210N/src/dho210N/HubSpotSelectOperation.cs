@@ -10,10 +10,13 @@ namespace dho210N {
   /// The other tables: the criteria builder Fzg gives the address with the WHERE conditions it
   /// can carry, and HubSpotApiCall reads the rows at the address's row path, page by page while
   /// the replies say there are more (or, giving no more-flag, give a total and come back full).
+  /// The property histories are read as History says.
   /// </summary>
   internal class HubSpotSelectOperation : IO {
     public void ez(FaC context) {
       string table = context.Bi("tablename");
+      if (History(table, context))
+        return;
       FzI.iu kind = FzI.T(table);
       if (kind != FzI.iu.None) {
         new Fzx().E(kind, context, new FPF(), table, -1);
@@ -267,6 +270,133 @@ namespace dho210N {
       }
       settings.jB("url", string.Format(url, dimension, granularity));
       return column;
+    }
+
+    /// <summary>
+    /// The property histories (HubSpotSelect.ProcessPropertiesHistoryTables): a row of ContactPropertiesHistory,
+    /// DealPropertiesHistory or CompanyPropertiesHistory is a version of a property of a contact, deal or company, read
+    /// in sink mode (value_and_history; PropertyJsonWriter gives each version its property and its record's id) below
+    /// each property of the object's table (its other:relativexpath "/properties/x/value" as ".../x/versions"), its
+    /// property named as the table's column (Fzz.A). Fzg's PropertyName = / IN narrow the properties to those, != / NOT
+    /// IN leave those out, and without either all are read (Fzg: the filters "narrow" them; HubSpotSelect's test would
+    /// take none, its selected and unique column lists being the engine's). The contacts are read by Fzx (their ids from the listing, then 25 a request by vid); the deals
+    /// and companies from their listings, the properties asked as propertiesWithHistory (in several requests when they
+    /// are too many for one address, SplitProperties), each request paged by its offset. False for the other tables.
+    /// </summary>
+    private static bool History(string table, FaC context) {
+      string parent = ax.fc(table, "ContactPropertiesHistory") ? "Contacts" : ax.fc(table, "DealPropertiesHistory") ? "Deals"
+        : ax.fc(table, "CompanyPropertiesHistory") ? "Companies" : null;
+      if (parent == null)
+        return false;
+      CC connection = (CC)context.BW("connection");
+      Fzg builder = new Fzg();
+      builder.S(gg.p(context, table));
+      builder.X(connection.xR("ShowListMemberships", true));
+      builder.k(((SqlParser)context.BW("query")).GetSelect());
+      bool contacts = parent == "Contacts";
+      FzI.iu endpoint = builder.E();
+      string repeat = contacts ? FzI.q(FzI.iu.cmd) : FzI.q(endpoint);
+      FPF settings = new FPF();
+      wQJ<string, string> names = new wQJ<string, string>();
+      System.Collections.Generic.List<ColumnInfo> chosen = new System.Collections.Generic.List<ColumnInfo>();
+      foreach (ColumnInfo info in gg.w(context, parent)) {
+        string path = info.GetExtraInfo("other:relativexpath"), selectName = info.GetExtraInfo("other:selectname"), column = info.GetColumnName();
+        if (ax.LZ(path) || !path.StartsWith("/properties/"))
+          continue;
+        if (builder.k().jB() > 0 ? !builder.k().Exists(n => ax.fc(n, column)) : builder.O().Exists(n => ax.fc(n, column)))
+          continue;
+        if (!ax.LZ(selectName))
+          names.V(selectName, column);
+        settings.jB("propertyrepeatelement#", repeat + path.Replace("/value", "/versions"));
+        chosen.Add(info);
+      }
+      // No property, no rows (HubSpotSelect returns before any request).
+      if (settings.BG("propertyrepeatelement") == 0)
+        return true;
+      foreach (string id in builder.A())
+        settings.jB("idlist#", id);
+      if (contacts) {
+        new Fzx().U(FzI.iu.cmd, context, settings, table, -1, names);
+        return true;
+      }
+      string url = builder.H();
+      if (ax.LZ(url) || url == "?")
+        throw LwV.D("Select", "The table {0} is not read by this operation.", table);
+      settings.jB("setusesink", "true");
+      settings.jB("paramnames#", "propertyMode");
+      settings.jB("paramvalues#", "value_and_history");
+      string countName = FzI.g(endpoint);
+      if (!ax.LZ(countName) && FzI.k(endpoint) > 0) {
+        settings.jB("paramnames#", countName);
+        settings.jB("paramvalues#", FzI.k(endpoint).ToString());
+      }
+      System.Collections.Generic.Queue<string[]> pages = new System.Collections.Generic.Queue<string[]>();
+      System.Text.StringBuilder all = new System.Text.StringBuilder();
+      foreach (ColumnInfo info in chosen)
+        if (!ax.LZ(info.GetExtraInfo("other:selectname")))
+          all.Append("&propertiesWithHistory=" + info.GetExtraInfo("other:selectname"));
+      if (all.Length < MaxUrlLength && chosen.Count <= MaxProperties) {
+        foreach (ColumnInfo info in chosen)
+          if (!ax.LZ(info.GetExtraInfo("other:selectname"))) {
+            settings.jB("paramnames#", "propertiesWithHistory");
+            settings.jB("paramvalues#", info.GetExtraInfo("other:selectname"));
+          }
+        pages.Enqueue(new[] { url, null });
+      } else {
+        foreach (string part in SplitPropertyParameters(chosen, MaxUrlLength, MaxProperties, "propertiesWithHistory"))
+          pages.Enqueue(new[] { url + part, pages.Count == 0 ? null : "0" });
+      }
+      string idName = parent == "Deals" ? "dealId" : "companyId", last = null;
+      Action<FPF> sink = row => {
+        // HubSpotSelect.ProcessRow: the writer gives a record's id to the first version read of it; its other versions carry it on.
+        if (!ax.LZ(row.BR(idName)))
+          last = row.BR(idName);
+        row.jB(idName, last);
+        Fzz.A(row, names);
+        if (parent == "Deals" && ax.fc(row.BR("propertyname"), "DealID") && ax.LZ(row.BR("timestamp")))
+          return;
+        context.PushItem(row);
+      };
+      string offsetName = FzI.w(endpoint), offset = null;
+      CommandProperties properties = new CommandProperties(context, settings, () => offset = settings.BR("childpagingrow"), sink);
+      while (pages.Count > 0) {
+        string[] page = pages.Dequeue();
+        settings.jB("url", page[0]);
+        if (page[1] != null && !ax.LZ(offsetName))
+          SetParameter(settings, offsetName, page[1]);
+        offset = null;
+        new HubSpotApiCall().ExecuteRequest(properties);
+        // HubSpotSelect: a page that says there are more gives the next page of the same address at its offset.
+        if (!ax.LZ(offset) && offset != page[1])
+          pages.Enqueue(new[] { page[0], offset });
+      }
+      return true;
+    }
+
+    /// <summary>HubSpotSelect's bounds of one address's properties: its length and the count of its properties.</summary>
+    private const int MaxUrlLength = 7500, MaxProperties = 250;
+
+    /// <summary>
+    /// HubSpotSelect.SplitPropertyParameters: the properties as "&amp;name=x" parameters, in parts that each stay within
+    /// the length and count given.
+    /// </summary>
+    private static System.Collections.Generic.List<string> SplitPropertyParameters(System.Collections.Generic.List<ColumnInfo> properties, int maxLength, int maxCount, string type) {
+      System.Collections.Generic.List<string> parts = new System.Collections.Generic.List<string>();
+      System.Text.StringBuilder current = new System.Text.StringBuilder();
+      int count = 0;
+      foreach (ColumnInfo column in properties) {
+        string parameter = "&" + type + "=" + column.GetExtraInfo("other:selectname");
+        if (!(count <= maxCount && !((current + parameter).Length > maxLength))) {
+          parts.Add(current.ToString());
+          current = new System.Text.StringBuilder();
+          count = 1;
+        }
+        current.Append(parameter);
+        count++;
+      }
+      if (current.Length > 0)
+        parts.Add(current.ToString());
+      return parts;
     }
 
     /// <summary>A day the WHERE gives, as Fzg sends it (yyyyMMdd) or as a date.</summary>

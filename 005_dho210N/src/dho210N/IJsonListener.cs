@@ -6,7 +6,11 @@ using System.Text;
 using System;
 
 namespace dho210N {
-  /// <summary>Marks the classes of this part that take this role; written from its implementers, which call nothing on it.</summary>
+  /// <summary>
+  /// Listens to the elements of a JSON reply as the writer reads them in order (sink mode): EndElement at the end of
+  /// each value, with the writer's current path and text (PropertyJsonWriter).
+  /// </summary>
   internal interface IJsonListener {
+    void EndElement(string name);
   }
 }

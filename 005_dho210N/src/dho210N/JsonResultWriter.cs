@@ -12,7 +12,9 @@ namespace dho210N {
   /// give values under their names, the aggregate schema's paths the JSON text of what they hold. The schema's other paths ("/json/offset",
   /// "/json/hasMore") are read once per reply as schema values. With sub-repeat paths, the elements below a repeat
   /// element are the rows (SetSubRepeatPath). Rows go to the command's context.
-  /// Sink mode (the members below marked compile-only) is not written.
+  /// In sink mode (setusesink, a writer that listens to the elements: PropertyJsonWriter) the reply is read in
+  /// document order instead, each value an element end (EndElement), so values outside the rows (a contact's vid, a
+  /// deal's dealId) reach the rows that follow them.
   /// </summary>
   internal class JsonResultWriter {
     public const int UserDefinedMode = 1;
@@ -56,7 +58,12 @@ namespace dho210N {
     /// </summary>
     public void SetSubRepeatPath(ArrayList<string> paths) { subRepeatPaths = paths; }
     public void SetIsSubRepeatUseOther(bool value) { }
-    public void SetPushRepeatElement(bool value, string name) { }
+    /// <summary>
+    /// Where the repeat path ends in "*" (each member of an object: an analytics report by period), the name each row
+    /// gets its member's name under ("breakdowndate", "breakdown").
+    /// </summary>
+    public void SetPushRepeatElement(bool value, string name) { pushRepeatElement = value ? name : null; }
+    private string pushRepeatElement;
 
     /// <summary>The rows read and not yet handed on.</summary>
     public int GetPendingRowCount() { return pending.Count; }
@@ -84,6 +91,10 @@ namespace dho210N {
       }
       schemaValues = new SchemaValues();
       properties.Values = schemaValues;
+      if (this is IJsonListener && Utils.ToBool(properties.GetItem("setusesink"), false)) {
+        Sink(root);
+        return;
+      }
       foreach (KeyValuePair<string, string> entry in schema.Entries) {
         // Below the root as the repeat path ("/json": the reply is the row), the paging values are the reply's as well.
         if (repeatElements.Any(r => Under(entry.Key, r) != null && r.TrimEnd('/') != "/json"))
@@ -97,13 +108,18 @@ namespace dho210N {
         }
       }
       foreach (string repeat in repeatElements) {
-        foreach (JToken found in At(root, repeat)) {
-          if (found is JArray) {
-            foreach (JToken element in (JArray)found)
+        bool members = repeat.TrimEnd('/').EndsWith("/*");
+        foreach (JToken found in members ? At(root, repeat.TrimEnd('/').TrimEnd('*')).OfType<JObject>().SelectMany(o => o.Properties()) : At(root, repeat)) {
+          JToken value = found is JProperty ? ((JProperty)found).Value : found;
+          int before = pending.Count;
+          if (value is JArray) {
+            foreach (JToken element in (JArray)value)
               AddRows(element, repeat);
-          } else if (found is JObject) {
-            AddRows(found, repeat);
+          } else if (value is JObject) {
+            AddRows(value, repeat);
           }
+          for (int i = before; pushRepeatElement != null && found is JProperty && i < pending.Count; i++)
+            pending[i].SetAttr(pushRepeatElement, ((JProperty)found).Name);
         }
       }
       foreach (FPF row in pending)
@@ -277,12 +293,100 @@ namespace dho210N {
       }
     }
 
-    // Sink mode (PropertyJsonWriter with setusesink): compile-only, the streaming element events are not written.
-    public void EndElement(string name) { }
-    public dynamic currentPath;
-    public dynamic currentText;
-    public dynamic currentRow;
+    // Sink mode: the element being read (its path from "/json" and its text), the row of the repeat element it is
+    // in, and the rows' columns by name (one map for the rows of a reply).
+    public System.Text.StringBuilder currentPath = new System.Text.StringBuilder();
+    public System.Text.StringBuilder currentText = new System.Text.StringBuilder();
+    public ValueList currentRow;
     public bool inRepeatElement;
-    public dynamic columnIndexes;
+    public EvdeFen.Sql.HubSpot.NameIndexMap columnIndexes = new EvdeFen.Sql.HubSpot.NameIndexMap();
+    private string repeatAt;
+    private bool nullText;
+
+    /// <summary>
+    /// The end of a value: in a repeat element, the value of the row's column named by its path below the repeat
+    /// path ("source-type", "a.b"); outside, the value of the schema's path it stands at ("/json/offset").
+    /// </summary>
+    public void EndElement(string name) {
+      string path = currentPath.ToString();
+      string value = nullText ? null : currentText.ToString();
+      if (inRepeatElement) {
+        string column = path.Length > repeatAt.Length ? path.Substring(repeatAt.Length + 1).Replace('/', '.') : name;
+        object index = columnIndexes.Get(column);
+        if (index == null) {
+          index = columnIndexes.Size();
+          columnIndexes.Put(column, index);
+        }
+        currentRow.Set(value, (int)index);
+        return;
+      }
+      foreach (KeyValuePair<string, string> entry in schema.Entries)
+        if (value != null && string.Equals(entry.Key, path, StringComparison.OrdinalIgnoreCase)) {
+          if (!schemaValues.ContainsKey(entry.Value))
+            schemaValues.Put(entry.Value, new ArrayList<string>());
+          schemaValues.Get(entry.Value).Add(value);
+        }
+    }
+
+    /// <summary>Reads a reply in sink mode and hands on its rows, one a repeat element.</summary>
+    private void Sink(JToken root) {
+      columnIndexes = new EvdeFen.Sql.HubSpot.NameIndexMap();
+      Element(root, "/json", "json");
+      foreach (FPF row in pending)
+        properties.Push(row);
+      pending.Clear();
+    }
+
+    /// <summary>
+    /// One element, in document order: the members of an object and of an array each at their path (an array's at
+    /// the array's own); an element at a repeat path ("*" a step of any name) starts a row, which ends with it; inside
+    /// a row an array is one value, its JSON text.
+    /// </summary>
+    private void Element(JToken token, string path, string name) {
+      if (token is JArray && !inRepeatElement) {
+        foreach (JToken item in (JArray)token)
+          Element(item, path, name);
+        return;
+      }
+      bool starts = !inRepeatElement && repeatElements.Any(r => Matches(path, r));
+      if (starts) {
+        inRepeatElement = true;
+        repeatAt = path;
+        currentRow = new ValueList();
+      }
+      if (token is JObject) {
+        foreach (JProperty member in ((JObject)token).Properties())
+          Element(member.Value, path + "/" + member.Name, member.Name);
+      } else {
+        currentPath.Length = 0;
+        currentPath.Append(path);
+        currentText.Length = 0;
+        string text = Text(token);
+        nullText = text == null;
+        currentText.Append(text);
+        ((IJsonListener)this).EndElement(name);
+      }
+      if (starts) {
+        FPF row = new FPF();
+        foreach (KeyValuePair<string, object> column in columnIndexes.OrderBy(c => (int)c.Value)) {
+          object value = currentRow.Get((int)column.Value);
+          if ((int)column.Value < currentRow.Size())
+            row.SetAttr(column.Key, value is ValueList ? string.Join(",", (ValueList)value) : (string)value);
+        }
+        pending.Add(row);
+        inRepeatElement = false;
+        currentRow = null;
+      }
+    }
+
+    private static bool Matches(string path, string repeat) {
+      string[] have = path.Trim('/').Split('/'), want = repeat.Trim('/').Split('/');
+      if (have.Length != want.Length)
+        return false;
+      for (int i = 0; i < have.Length; i++)
+        if (want[i] != "*" && !string.Equals(have[i], want[i], StringComparison.OrdinalIgnoreCase))
+          return false;
+      return true;
+    }
   }
 }

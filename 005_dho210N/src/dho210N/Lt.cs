@@ -3,8 +3,11 @@ namespace dho210N {
   internal class Lt {
     private readonly Lw builder = new Lw();
 
-    public void g(bool compact) { }
+    private bool compact;
+
+    /// <summary>Whether ToString writes the object on one line (true) or indented.</summary>
+    public void g(bool compact) { this.compact = compact; }
     public void L(string path, string value) { builder.q(path, value, Fm<FO>.T); }
-    public override string ToString() { return builder.ToString(); }
+    public override string ToString() { return compact ? builder.ToString() : Newtonsoft.Json.Linq.JToken.Parse(builder.ToString()).ToString(Newtonsoft.Json.Formatting.Indented); }
   }
 }

@@ -137,5 +137,76 @@ namespace BackEnd.Tests.dho210N
                 Assert.Contains("FromObjectId AND DefinitionId are required", error.Message);
             }
         }
+
+        [Fact]
+        public void FormSubmissionsWithoutAFormAreReadPerFormOfTheFormsTable()
+        {
+            string signup = _f.Server.Add("forms", "name", "Signup per form");
+            string contact = _f.Server.Add("forms", "name", "Contact per form");
+            _f.Server.Add("submissions", "formGuid", signup, "submittedAt", "1", "pageUrl", "https://site.example/s", "values", "[{\"name\":\"email\",\"value\":\"s@site.example\"}]");
+            _f.Server.Add("submissions", "formGuid", contact, "submittedAt", "2", "pageUrl", "https://site.example/c", "values", "[{\"name\":\"email\",\"value\":\"c@site.example\"}]");
+            _f.Server.Add("submissions", "formGuid", "no-such-form", "submittedAt", "3", "pageUrl", "https://site.example/n", "values", "[{\"name\":\"email\",\"value\":\"n@site.example\"}]");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                int sent = _f.Server.Requests.Count;
+                var rows = _f.Query(connection, "SELECT FormGuid, Value FROM FormSubmissions").Rows.Cast<DataRow>().ToList();
+                Assert.Equal(signup, Assert.Single(rows, r => (string)r["Value"] == "s@site.example")["FormGuid"]);
+                Assert.Equal(contact, Assert.Single(rows, r => (string)r["Value"] == "c@site.example")["FormGuid"]);
+                Assert.DoesNotContain(rows, r => (string)r["Value"] == "n@site.example");
+                // The forms are listed, then each form's submissions are read at its address.
+                var requests = _f.Server.Requests.Skip(sent).ToList();
+                Assert.StartsWith("GET /forms/v2/forms?", requests[0]);
+                Assert.Contains(requests, r => r.StartsWith("GET /form-integrations/v1/submissions/forms/" + signup + "?"));
+                Assert.Contains(requests, r => r.StartsWith("GET /form-integrations/v1/submissions/forms/" + contact + "?"));
+            }
+        }
+
+        [Fact]
+        public void EngagementScheduledTasksOfOneEngagementAreReadFromTheEngagementById()
+        {
+            string engagement = _f.Server.Add("engagements", "type", "TASK", "timestamp", "1");
+            string other = _f.Server.Add("engagements", "type", "NOTE", "timestamp", "2");
+            _f.Server.Add("scheduled-tasks", "engagementId", engagement, "taskType", "REMINDER", "timestamp", "9000000000000");
+            _f.Server.Add("scheduled-tasks", "engagementId", engagement, "taskType", "FOLLOW_UP", "timestamp", "9000000000001");
+            _f.Server.Add("scheduled-tasks", "engagementId", other, "taskType", "OTHER", "timestamp", "9000000000002");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                int sent = _f.Server.Requests.Count;
+                var rows = _f.Query(connection, "SELECT EngagementId, TaskType, Timestamp FROM EngagementScheduledTasks WHERE EngagementId = @e", "e", long.Parse(engagement)).Rows.Cast<DataRow>().ToList();
+                Assert.Equal(new[] { "FOLLOW_UP", "REMINDER" }, rows.Select(r => (string)r["TaskType"]).OrderBy(t => t));
+                Assert.All(rows, r => Assert.Equal(engagement, r["EngagementId"].ToString()));
+                Assert.StartsWith("GET /engagements/v1/engagements/" + engagement + "?", Assert.Single(_f.Server.Requests.Skip(sent)));
+            }
+        }
+
+        [Fact]
+        public void AnalyticsTablesTakeTheDimensionColumnAndTheWheresDaysAndGranularityIntoTheReportsAddress()
+        {
+            _f.Server.Add("analytics", "date", "20250101", "dimension", "sources", "breakdown", "organic", "visits", "2");
+            _f.Server.Add("analytics", "date", "20250102", "dimension", "sources", "breakdown", "organic", "visits", "5");
+            _f.Server.Add("analytics", "date", "20250102", "dimension", "sources", "breakdown", "paid", "visits", "7");
+            _f.Server.Add("analytics", "date", "20250110", "dimension", "sources", "breakdown", "organic", "visits", "100");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                // The column selected names the dimension; the days go as start and end (yyyyMMdd).
+                int sent = _f.Server.Requests.Count;
+                var sources = _f.Query(connection, "SELECT Sources, visits, StartDate FROM AnalyticsBreakdowns WHERE StartDate = '2025-01-01' AND EndDate = '2025-01-03'")
+                    .Rows.Cast<DataRow>().ToDictionary(r => (string)r["Sources"], r => Convert.ToInt64(r["visits"]));
+                Assert.Equal(7L, sources["organic"]);
+                Assert.Equal(7L, sources["paid"]);
+                Assert.StartsWith("GET /analytics/v2/reports/sources/total?start=20250101&end=20250103&limit=500&", Assert.Single(_f.Server.Requests.Skip(sent)));
+
+                // A granularity other than total: each member of the reply a period, its name the row's breakdown date.
+                sent = _f.Server.Requests.Count;
+                var days = _f.Query(connection, "SELECT Sources, breakdowndate, visits, Granularity FROM AnalyticsBreakdowns WHERE Granularity = 'summarize/daily' AND StartDate = '2025-01-01' AND EndDate = '2025-01-03'")
+                    .Rows.Cast<DataRow>().Select(r => r["Sources"] + " " + r["breakdowndate"] + " " + r["visits"] + " " + r["Granularity"]).ToList();
+                Assert.Equal(new[] { "20250101 20250101 2 summarize/daily", "20250102 20250102 12 summarize/daily" }, days);
+                Assert.StartsWith("GET /analytics/v2/reports/sources/summarize/daily?start=20250101&end=20250103&", Assert.Single(_f.Server.Requests.Skip(sent)));
+
+                // The report's rules: one dimension; daily, weekly and monthly need the "filter" filter.
+                Assert.Contains("only one dimension", Assert.ThrowsAny<Exception>(() => _f.Query(connection, "SELECT Totals, Sources FROM AnalyticsBreakdowns")).Message);
+                Assert.Contains("required by the service: filter", Assert.ThrowsAny<Exception>(() => _f.Query(connection, "SELECT * FROM AnalyticsBreakdowns WHERE Granularity = 'daily'")).Message);
+            }
+        }
     }
 }

@@ -2,10 +2,12 @@ using System.Collections.Generic;
 using System;
 
 namespace EvdeFen.Sql.HubSpot {
-  /// <summary>Written from its callers in this part; its members are compile-only (plain, no behaviour yet).</summary>
-  internal class NameIndexMap {
-    public dynamic ContainsKey(params object[] a) { return null; }
-    public dynamic Put(params object[] a) { return null; }
-    public dynamic Get(params object[] a) { return null; }
+  /// <summary>The columns of rows by name (case ignored), each with its position in the rows' values.</summary>
+  internal class NameIndexMap : Dictionary<string, object> {
+    public NameIndexMap() : base(StringComparer.OrdinalIgnoreCase) { }
+    public void Put(string name, object index) { this[name] = index; }
+    /// <summary>The position of a column; null when there is none of that name.</summary>
+    public object Get(string name) { object index; return name != null && TryGetValue(name, out index) ? index : null; }
+    public int Size() { return Count; }
   }
 }

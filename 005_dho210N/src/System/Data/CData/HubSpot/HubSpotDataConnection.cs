@@ -51,7 +51,10 @@ namespace System.Data.CData.HubSpot {
       new string[] { "Tasks", null }, new string[] { "AnalyticsViews", null }, new string[] { "EcommerceSyncErrors", null }, new string[] { "ContactListMemberships", null },
       new string[] { "EngagementScheduledTasks", null }, new string[] { "ContactFormSubmissions", null }, new string[] { "ContactIdentityProfiles", null },
       new string[] { "DealAssociations", null }, new string[] { "CRMAssociations", null }, new string[] { "FormSubmissions", null },
-      new string[] { "EcommerceSettings", null }
+      new string[] { "EcommerceSettings", null }, new string[] { "AnalyticsContents", null }, new string[] { "AnalyticsBreakdowns", null },
+      new string[] { "AnalyticsSessions", null }, new string[] { "AnalyticsEventCompletions", null }, new string[] { "AnalyticsForms", null },
+      new string[] { "AnalyticsSocialAssists", null }, new string[] { "ContactPropertiesHistory", null }, new string[] { "DealPropertiesHistory", null },
+      new string[] { "CompanyPropertiesHistory", null }
     };
 
     public HubSpotDataConnection(string uri) : base(uri) {
@@ -274,7 +277,8 @@ namespace System.Data.CData.HubSpot {
       if (IsV3)
         result = V3Selected(parser, table);
       else
-        result = Selected(parser, table);
+        // The tables read per key of another table (FzC: FormSubmissions per form...) when the WHERE gives none.
+        result = dho210N.RestDataAccess.Table(new dho210N.FzC(this, new dho210N.RestDataAccess(this, null)).ExecuteQuery(new EvdeFen.Cache.DataStatement2(this, new SQLQuery(parser)), null, 0), TableName(table));
       // The conditions the request did not carry are checked on the rows read.
       SqlConditionNode where = select.GetCriteria();
       foreach (DataRow row in result.Rows.Cast<DataRow>().ToList())
@@ -322,11 +326,13 @@ namespace System.Data.CData.HubSpot {
     /// the values the rows hold): one call per page of rows where the operation stops after a page
     /// (Fzx), the next call resuming from the "rows@next" state the last row of a page carries.
     /// </summary>
-    private DataTable Selected(SqlParser parser, string table) {
+    internal DataTable Selected(SqlParser parser, string table) {
       ColumnInfo[] columns = dho210N.gg.X(this, TableName(table)).I();
       DataTable result = new DataTable(TableName(table));
       foreach (ColumnInfo c in columns)
         result.Columns.Add(c.GetColumnName(), typeof(string));
+      // The analytics reports' measures are the values the reply gives (no file names them).
+      bool measures = Array.Exists(dho210N.FzF.Q, t => string.Equals(t, table, StringComparison.OrdinalIgnoreCase));
       string next = null;
       while (true) {
         dho210N.FPF input = TableInput(TableName(table));
@@ -336,7 +342,7 @@ namespace System.Data.CData.HubSpot {
         foreach (EvdeFen.Script.ScriptItem item in Run(TableOperation(TableName(table), "GET", "MELMETRO.HUBSPOTADOOPS.SELECT"), parser, input)) {
           if (item.GetAttrCount("rows@next") > 0)
             state = item.GetAttr("rows@next");
-          if (columns.Length == 0)
+          if (columns.Length == 0 || measures)
             foreach (string attr in item.ListAttrs())
               if (attr != "rows@next" && !result.Columns.Contains(attr))
                 result.Columns.Add(attr, typeof(string));
