@@ -262,7 +262,7 @@ namespace Stubs.HubSpot
             }
             foreach (var p in (properties ?? new JObject()).Properties())
             {
-                record.Properties[p.Name] = (string)p.Value;
+                record.Properties[p.Name] = Text(p.Value);
             }
             AddSyncStatus(objectType, externalId, record.Id, 0);
         }
@@ -726,9 +726,9 @@ namespace Stubs.HubSpot
                 }
             }
             // /analytics/v2/reports/{dimension}/total?start=&end= (yyyyMMdd): the measures of the records of "analytics" (date, dimension,
-            // breakdown, measures) of that dimension between the days, a breakdown a row, summed; limit (20 when none is sent) from the
-            // index offset, with the total
-            if (s.Length == 5 && path.StartsWith("/analytics/v2/reports/") && s[4] == "total" && method == "GET")
+            // breakdown, measures) of that dimension between the days, a breakdown a row, summed, sorted by sort= (sortDir=ASC, else
+            // descending); limit (20 when none is sent) from the index offset, with the total
+            if (s.Length == 5 && path.StartsWith("/analytics/v2/reports/") && AnalyticsDimensions.Contains(s[3]) && s[4] == "total" && method == "GET")
             {
                 string from, to, offsetText, limitText;
                 query.TryGetValue("start", out from);
@@ -745,12 +745,15 @@ namespace Stubs.HubSpot
                     }).ToList();
                 int offset = query.TryGetValue("offset", out offsetText) ? int.Parse(offsetText) : 0;
                 int limit = query.TryGetValue("limit", out limitText) ? int.Parse(limitText) : 20;
+                string sort, sortDir;
+                if (query.TryGetValue("sort", out sort))
+                    breakdowns = (query.TryGetValue("sortDir", out sortDir) && sortDir == "ASC" ? breakdowns.OrderBy(o => (JValue)o[sort]) : breakdowns.OrderByDescending(o => (JValue)o[sort])).ToList();
                 status = 200;
                 return new JObject { ["breakdowns"] = new JArray(breakdowns.Skip(offset).Take(limit)), ["total"] = breakdowns.Count, ["offset"] = offset };
             }
             // /analytics/v2/reports/{dimension}/summarize/{daily|weekly|monthly}?start=&end=: the measures of that dimension's records
             // between the days, summed by period, a member a period (named by its first day, yyyyMMdd).
-            if (s.Length == 6 && path.StartsWith("/analytics/v2/reports/") && s[4] == "summarize" && method == "GET")
+            if (s.Length == 6 && path.StartsWith("/analytics/v2/reports/") && AnalyticsDimensions.Contains(s[3]) && s[4] == "summarize" && new[] { "daily", "weekly", "monthly" }.Contains(s[5]) && method == "GET")
             {
                 string from, to;
                 query.TryGetValue("start", out from);
@@ -827,6 +830,16 @@ namespace Stubs.HubSpot
             return Error("No such address: " + path);
         }
 
+        /// <summary>The analytics reports' dimensions (any other is not found).</summary>
+        private static readonly string[] AnalyticsDimensions = { "landing-pages", "standard-pages", "blog-posts", "listing-pages", "knowledge-articles", "pages",
+            "totals", "sources", "geolocation", "utm-campaigns", "utm-contents", "utm-mediums", "utm-sources", "utm-terms", "sessions", "event-completions", "forms", "social-assists" };
+
+        /// <summary>A posted value as the service keeps it: a string as it is, true or false, a number's digits, an object or a list as its JSON.</summary>
+        private static string Text(JToken value)
+        {
+            return value.Type == JTokenType.Boolean ? ((bool)value ? "true" : "false") : value is JContainer ? value.ToString(Newtonsoft.Json.Formatting.None) : (string)value;
+        }
+
         /// <summary>The property-group addresses the part names, and the object type of each.</summary>
         private static readonly Dictionary<string, string> GroupAddresses = new Dictionary<string, string>
         {
@@ -900,7 +913,7 @@ namespace Stubs.HubSpot
             }
             foreach (var p in ((JObject)body ?? new JObject()).Properties().Where(x => x.Name != "name"))
             {
-                found.Properties[p.Name] = (string)p.Value;
+                found.Properties[p.Name] = Text(p.Value);
             }
             reply = group(found);
             return true;
@@ -1020,7 +1033,7 @@ namespace Stubs.HubSpot
                         }
                         foreach (var p in change.Properties().Where(x => x.Name != "id"))
                         {
-                            status1.Properties[p.Name] = p.Value.Type == JTokenType.Boolean ? ((bool)p.Value ? "true" : "false") : (string)p.Value;
+                            status1.Properties[p.Name] = Text(p.Value);
                         }
                     }
                     status = 204;
@@ -1182,7 +1195,7 @@ namespace Stubs.HubSpot
             {
                 foreach (var p in ((JObject)list).Properties())
                 {
-                    r.Properties[p.Name] = (string)p.Value;
+                    r.Properties[p.Name] = Text(p.Value);
                 }
             }
         }
@@ -1213,7 +1226,7 @@ namespace Stubs.HubSpot
                 var record = new Record { Id = (_nextId++).ToString() };
                 foreach (var p in ((JObject)body).Properties())
                 {
-                    record.Properties[p.Name] = p.Value.Type == JTokenType.Boolean ? ((bool)p.Value ? "true" : "false") : (string)p.Value;
+                    record.Properties[p.Name] = Text(p.Value);
                 }
                 List("lists").Add(record);
                 return render(record);
@@ -1254,7 +1267,7 @@ namespace Stubs.HubSpot
                 }
                 foreach (var p in ((JObject)body).Properties())
                 {
-                    found.Properties[p.Name] = p.Value.Type == JTokenType.Boolean ? ((bool)p.Value ? "true" : "false") : (string)p.Value;
+                    found.Properties[p.Name] = Text(p.Value);
                 }
                 return render(found);
             }
@@ -1565,11 +1578,11 @@ namespace Stubs.HubSpot
                 var record = new Record { Id = (_nextId++).ToString() };
                 foreach (var p in ((JObject)body["engagement"] ?? new JObject()).Properties())
                 {
-                    record.Properties[p.Name] = (string)p.Value;
+                    record.Properties[p.Name] = Text(p.Value);
                 }
                 foreach (var p in ((JObject)body["metadata"] ?? new JObject()).Properties())
                 {
-                    record.Properties[p.Name] = (string)p.Value;
+                    record.Properties[p.Name] = Text(p.Value);
                 }
                 List("engagements").Add(record);
                 return render(record);
@@ -1592,7 +1605,7 @@ namespace Stubs.HubSpot
                     {
                         foreach (var p in ((JObject)body?[part] ?? new JObject()).Properties())
                         {
-                            record.Properties[p.Name] = (string)p.Value;
+                            record.Properties[p.Name] = Text(p.Value);
                         }
                     }
                     return render(record);
@@ -1707,7 +1720,7 @@ namespace Stubs.HubSpot
                 {
                     foreach (var p in ((JObject)body ?? new JObject()).Properties())
                     {
-                        record.Properties[p.Name] = (string)p.Value;
+                        record.Properties[p.Name] = Text(p.Value);
                     }
                 }
                 else if (method == "DELETE")
@@ -1723,7 +1736,7 @@ namespace Stubs.HubSpot
                 var created = Create(store, null);
                 foreach (var p in ((JObject)body ?? new JObject()).Properties())
                 {
-                    created.Properties[p.Name] = (string)p.Value;
+                    created.Properties[p.Name] = Text(p.Value);
                 }
                 return Flat(created);
             }
@@ -1800,7 +1813,7 @@ namespace Stubs.HubSpot
                 var record = new Record { Id = (_nextId++).ToString() };
                 foreach (var p in ((JObject)body ?? new JObject()).Properties())
                 {
-                    record.Properties[p.Name] = p.Value.Type == JTokenType.Boolean ? ((bool)p.Value ? "true" : "false") : (string)p.Value;
+                    record.Properties[p.Name] = Text(p.Value);
                 }
                 List("workflows").Add(record);
                 _workflows[record.Id] = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
@@ -1884,7 +1897,7 @@ namespace Stubs.HubSpot
                 var record = new Record { Id = Guid.NewGuid().ToString() };
                 foreach (var p in ((JObject)body).Properties())
                 {
-                    record.Properties[p.Name] = (string)p.Value;
+                    record.Properties[p.Name] = Text(p.Value);
                 }
                 List("forms").Add(record);
                 return render(record);
@@ -1903,7 +1916,7 @@ namespace Stubs.HubSpot
             {
                 foreach (var p in ((JObject)body).Properties())
                 {
-                    found.Properties[p.Name] = (string)p.Value;
+                    found.Properties[p.Name] = Text(p.Value);
                 }
                 return render(found);
             }

@@ -108,7 +108,7 @@ namespace HubSpotProvider
 				result = "https://api.hubapi.com/contacts/v1/contact/vid/{0}/profile";
 				break;
 			// This URL ends in "/" with no placeholder, so the caller appends the vid. The
-			// form-submission and identity-profile variants then add the suffix from GetUrlSuffix.
+			// form-submission and identity-profile variants read their rows at GetUrlSuffix's path in the reply.
 			case Operation.SelectContactFormSubmissionsById:
 			case Operation.SelectContactIdentityProfilesById:
 			case Operation.SelectContactByVid:
@@ -466,7 +466,7 @@ namespace HubSpotProvider
 			case Operation.SelectEvents:
 				result = "https://api.hubapi.com/reports/v2/events";
 				break;
-			// {0} is the form id. GetUrlSuffix adds "/results/values" after it.
+			// {0} is the form id. GetUrlSuffix gives "/results/values", the rows' path in the reply.
 			case Operation.SelectFormSubmissions:
 				result = "https://api.hubapi.com/form-integrations/v1/submissions/forms/{0}";
 				break;
@@ -610,7 +610,7 @@ namespace HubSpotProvider
 		}
 
 		/// <summary>
-		/// Returns the text the caller appends after the base URL and any id. It is empty when
+		/// Returns the rows' path inside the reply, below the data path. It is empty when
 		/// nothing is needed, including for every operation not listed.
 		/// </summary>
 		public static string GetUrlSuffix(Operation operation)

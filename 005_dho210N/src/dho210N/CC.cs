@@ -40,12 +40,8 @@ namespace dho210N {
     /// <summary>The tables of the connection's v3 schema; the source's data connection lists them.</summary>
     internal virtual waV D(string catalog, string schema, string table, bool refresh){ return new waV(); }
     public dynamic ev(params object[] a) { return null; }
-    /// <summary>The constraint types registered for the stored procedure being run (q), and its name.</summary>
-    internal string ConstraintTypes { get; private set; }
-    internal string ConstraintOperation { get; private set; }
-
-    /// <summary>Registers the constraint types of a stored procedure before the dispatcher runs it.</summary>
-    public void q(string constraintTypes, string operationName) { ConstraintTypes = constraintTypes; ConstraintOperation = operationName; }
+    /// <summary>Registers a stored procedure's constraint types before it runs: nothing reads them, so nothing is kept.</summary>
+    public void q(string constraintTypes, string operationName) { }
     public dynamic xG(params object[] a) { return null; }
   }
 }

@@ -44,11 +44,11 @@ namespace dho210N {
       }
     }
 
-    /// <summary>Whether the WHERE gives the column by an equality.</summary>
+    /// <summary>Whether the WHERE gives the column by an equality (under AND only: under OR it is not given).</summary>
     private static bool Given(SqlConditionNode node, string column) {
       SqlCondition condition = node as SqlCondition;
       if (condition != null)
-        return Given(condition.GetLeft(), column) || Given(condition.GetRight(), column);
+        return condition.GetLogicOp() == SqlLogicalOperator.And && (Given(condition.GetLeft(), column) || Given(condition.GetRight(), column));
       SqlCriteria criteria = node as SqlCriteria;
       return criteria != null && criteria.GetOperator() == ComparisonType.EQUAL && criteria.GetLeft() is SqlColumn
         && FdH.F(((SqlColumn)criteria.GetLeft()).GetColumnName(), column);

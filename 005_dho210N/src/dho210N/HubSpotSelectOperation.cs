@@ -78,7 +78,8 @@ namespace dho210N {
       int pageSize = FzI.k(endpoint);
       if (!ax.LZ(countName) && pageSize > 0) {
         settings.jB("paramnames#", countName);
-        settings.jB("paramvalues#", (limit > 0 && limit < pageSize ? limit : pageSize).ToString());
+        // DealAssociations asks full pages: its limit counts association rows, not deals (HubSpotSelect).
+        settings.jB("paramvalues#", (limit > 0 && limit < pageSize && !dealAssociations ? limit : pageSize).ToString());
       }
       // HubSpotSelect gives every listing its form-submission mode (SetFormSubmissionMode).
       Fzz.E(table, connection, settings, builder.C());
@@ -88,6 +89,7 @@ namespace dho210N {
       if (!ax.LZ(list))
         settings.ee("subrepeatpath", repeat + list, 0);
       Action<FPF> sink = null;
+      int sunk = 0;
       // DealStages (HubSpotSelect): the deals with their stage and its history, without their associations.
       if (dealStages && endpoint == FzI.T("Deals")) {
         settings.jB("paramnames#", "includeAssociations");
@@ -102,13 +104,14 @@ namespace dho210N {
           settings.jB("paramnames#", "includeAssociations");
           settings.jB("paramvalues#", "true");
         }
-        sink = row => GetAssociations(row, context);
+        sink = row => GetAssociations(row, context, limit, ref sunk);
       }
       // CRMAssociations (HubSpotSelect.WriteResultRows): a reply's results are the ids associated, each id a row with
       // the object and the definition of the WHERE.
-      if (ax.fc(table, "CRMAssociations")) {
+      bool crm = ax.fc(table, "CRMAssociations");
+      if (crm) {
         string from = builder.X().V("fromobjectid"), definition = builder.X().V("definitionid");
-        sink = row => WriteResultRows(row, from, definition, context);
+        sink = row => WriteResultRows(row, from, definition, context, limit, ref sunk);
       }
       // An analytics row (HubSpotSelect.ProcessRow): its breakdown under the report's column (and as its date when
       // summarized by date), the drilldowns of the WHERE.
@@ -145,7 +148,8 @@ namespace dho210N {
           offset = properties.Value("offset");
         if (ax.LZ(offset) && properties.Value("has-more") == null)
           offset = NextByTotal(properties, properties.Pushed - before, pageSize);
-        if (ax.LZ(offset) || ax.LZ(offsetName) || offset == asked || (limit >= 0 && properties.Pushed >= limit))
+        // The association sinks' limit counts the rows they push (HubSpotSelect's rows), the others' the reply's rows.
+        if (ax.LZ(offset) || ax.LZ(offsetName) || offset == asked || (limit >= 0 && (dealAssociations || crm ? sunk : properties.Pushed) >= limit))
           return;
         asked = offset;
         SetParameter(settings, offsetName, offset);
@@ -164,16 +168,17 @@ namespace dho210N {
 
     /// <summary>
     /// HubSpotSelect.WriteResultRows: the ids of a reply's results (a list), each a row: results and ToObjectId the id,
-    /// FromObjectId and DefinitionId those the address was built from.
+    /// FromObjectId and DefinitionId those the address was built from; pushed while the rows pushed are within the limit.
     /// </summary>
-    private static void WriteResultRows(FPF outer, string from, string definition, FaC context) {
+    private static void WriteResultRows(FPF outer, string from, string definition, FaC context, int limit, ref int pushed) {
       string results = outer.BR("results");
       if (results == null)
         return;
       foreach (string id in results.Trim('[', ']').Split(',')) {
         string result = id.Trim().Trim('"');
-        if (result.Length == 0)
+        if (result.Length == 0 || (limit >= 0 && pushed >= limit))
           continue;
+        pushed++;
         FPF row = new FPF();
         row.jB("results", result);
         row.jB("ToObjectId", result);
@@ -185,9 +190,9 @@ namespace dho210N {
 
     /// <summary>
     /// HubSpotSelect.GetAssociations: the companies and the contacts associated with a deal, each a row with the deal's id,
-    /// the id associated and COMPANY or CONTACT.
+    /// the id associated and COMPANY or CONTACT; pushed while the rows pushed are within the limit.
     /// </summary>
-    private static void GetAssociations(FPF outer, FaC context) {
+    private static void GetAssociations(FPF outer, FaC context, int limit, ref int pushed) {
       string dealId = outer.BR("dealId");
       string[][] kinds = { new[] { outer.BR("associations_AssociatedCompanyIds"), "COMPANY" }, new[] { outer.BR("associations_AssociatedVids"), "CONTACT" } };
       foreach (string[] kind in kinds) {
@@ -195,8 +200,9 @@ namespace dho210N {
           continue;
         foreach (string id in kind[0].Trim('[', ']').Split(',')) {
           string associated = id.Trim().Trim('"');
-          if (associated.Length == 0)
+          if (associated.Length == 0 || (limit >= 0 && pushed >= limit))
             continue;
+          pushed++;
           FPF row = new FPF();
           row.jB("DealId", dealId);
           row.jB("AssociatedId", associated);
@@ -218,26 +224,25 @@ namespace dho210N {
       string[] names = { "StandardPages", "Totals", "Sessions", "EventCompletions", "Forms", "SocialAssists" };
       string dimension = dimensions[report];
       string column = names[report];
-      if (report <= 1) {
-        int count = 0;
-        bool wildcard = false;
-        foreach (SqlColumn selected in select.GetColumns()) {
-          if (selected is SqlWildcardColumn) {
-            wildcard = true;
-            break;
-          }
-          ColumnInfo info = columns.I(selected.GetColumnName());
-          if (info != null && ax.fM(info.GetExtraInfo("other:isdimension"), false)) {
-            if (count++ > 0)
-              throw LwV.D("500", "You have to specify only one dimension.");
-            column = info.GetColumnName();
-            dimension = info.GetExtraInfo("other:dimensionname");
-          }
+      int count = 0;
+      bool wildcard = false;
+      foreach (SqlColumn selected in select.GetColumns()) {
+        if (selected is SqlWildcardColumn) {
+          wildcard = true;
+          break;
         }
-        if (wildcard || count == 0) {
-          dimension = dimensions[report];
-          column = names[report];
+        ColumnInfo info = columns.I(selected.GetColumnName());
+        if (info != null && ax.fM(info.GetExtraInfo("other:isdimension"), false)) {
+          if (count++ > 0)
+            throw LwV.D("500", "You have to specify only one dimension.");
+          column = info.GetColumnName();
+          dimension = info.GetExtraInfo("other:dimensionname");
         }
+      }
+      // Only the contents and breakdowns take the dimension selected; the others have their own.
+      if (report > 1 || wildcard || count == 0) {
+        dimension = dimensions[report];
+        column = names[report];
       }
       string granularity = builder.X().V("granularity");
       if (ax.LZ(granularity))
@@ -251,9 +256,19 @@ namespace dho210N {
         filters.Add((string)keys.vx());
       FzF.t(report, period, filters);
       byDate = granularity.ToLowerInvariant().StartsWith("summarize/");
-      if (granularity != "total") {
+      if (!ax.fc(granularity, "total")) {
         settings.jB("repeatelement", "/json/*");
         settings.jB("pushrepeatelementname", byDate ? "breakdown" : "breakdowndate");
+      }
+      // ORDER BY one column: the service sorts by the column's path in the reply (a measure not declared: its name).
+      SqlCollection<SqlOrderSpec> orderBy = select.GetOrderBy();
+      if (orderBy.Size() == 1) {
+        ColumnInfo sorted = columns.I(orderBy.Get(0).GetResolvedColumnName());
+        string path = sorted == null ? null : sorted.GetExtraInfo("other:relativexpath");
+        settings.jB("paramnames#", "sort");
+        settings.jB("paramvalues#", (ax.LZ(path) ? orderBy.Get(0).GetResolvedColumnName() : path).Replace("/", ""));
+        settings.jB("paramnames#", "sortDir");
+        settings.jB("paramvalues#", orderBy.Get(0).GetOrder() == SortOrder.Asc ? "ASC" : "DESC");
       }
       string start = (string)builder.ll().C("startdate"), end = (string)builder.ll().C("enddate");
       DateTime reference;
@@ -290,9 +305,11 @@ namespace dho210N {
         return false;
       CC connection = (CC)context.BW("connection");
       Fzg builder = new Fzg();
-      builder.S(gg.p(context, table));
+      my own = gg.p(context, table);
+      builder.S(own);
       builder.X(connection.xR("ShowListMemberships", true));
-      builder.k(((SqlParser)context.BW("query")).GetSelect());
+      SqlQueryStatement query = ((SqlParser)context.BW("query")).GetSelect();
+      builder.k(query);
       bool contacts = parent == "Contacts";
       FzI.iu endpoint = builder.E();
       string repeat = contacts ? FzI.q(FzI.iu.cmd) : FzI.q(endpoint);
@@ -335,7 +352,9 @@ namespace dho210N {
       foreach (ColumnInfo info in chosen)
         if (!ax.LZ(info.GetExtraInfo("other:selectname")))
           all.Append("&propertiesWithHistory=" + info.GetExtraInfo("other:selectname"));
-      if (all.Length < MaxUrlLength && chosen.Count <= MaxProperties) {
+      // HubSpotSelect counts its columns: the query's (* the table's) and the properties.
+      int counted = chosen.Count + System.Linq.Enumerable.Sum(query.GetColumns(), c => c is SqlWildcardColumn ? own.r() : 1);
+      if (all.Length < MaxUrlLength && counted <= MaxProperties) {
         foreach (ColumnInfo info in chosen)
           if (!ax.LZ(info.GetExtraInfo("other:selectname"))) {
             settings.jB("paramnames#", "propertiesWithHistory");

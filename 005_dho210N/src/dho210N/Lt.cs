@@ -3,11 +3,9 @@ namespace dho210N {
   internal class Lt {
     private readonly Lw builder = new Lw();
 
-    private bool compact;
-
-    /// <summary>Whether ToString writes the object on one line (true) or indented.</summary>
-    public void g(bool compact) { this.compact = compact; }
+    /// <summary>Whether ToString writes one line: its one caller asks for one line, which ToString always writes.</summary>
+    public void g(bool compact) { }
     public void L(string path, string value) { builder.q(path, value, Fm<FO>.T); }
-    public override string ToString() { return compact ? builder.ToString() : Newtonsoft.Json.Linq.JToken.Parse(builder.ToString()).ToString(Newtonsoft.Json.Formatting.Indented); }
+    public override string ToString() { return builder.ToString(); }
   }
 }

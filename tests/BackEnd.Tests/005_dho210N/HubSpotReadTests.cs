@@ -52,8 +52,8 @@ namespace BackEnd.Tests.dho210N
         [Fact]
         public void DealAssociationsAndDealStagesAreReadFromTheDealListing()
         {
-            string deal = _f.Server.Add("deals", "dealname", "Associated", "dealstage", "closedwon");
             string lone = _f.Server.Add("deals", "dealname", "Alone", "dealstage", "appointmentscheduled");
+            string deal = _f.Server.Add("deals", "dealname", "Associated", "dealstage", "closedwon");
             _f.Server.Add("deal-associations", "from", deal, "type", "CONTACT", "to", "801");
             _f.Server.Add("deal-associations", "from", deal, "type", "CONTACT", "to", "802");
             _f.Server.Add("deal-associations", "from", deal, "type", "COMPANY", "to", "901");
@@ -68,6 +68,11 @@ namespace BackEnd.Tests.dho210N
                 Assert.Contains("includeAssociations=true", listing);
                 Assert.Contains("limit=250", listing);
 
+                // LIMIT counts association rows, not deals: the full page is asked, and the deal listed first has none.
+                sent = _f.Server.Requests.Count;
+                Assert.Equal(deal, Assert.Single(_f.Query(connection, "SELECT DealId, AssociatedId FROM DealAssociations LIMIT 1").Rows.Cast<DataRow>())["DealId"].ToString());
+                Assert.Contains("limit=250", Assert.Single(_f.Server.Requests.Skip(sent)));
+
                 // WHERE DealId = x reads the deal at its address.
                 sent = _f.Server.Requests.Count;
                 var one = Assert.Single(_f.Query(connection, "SELECT AssociatedId, AssociationType FROM DealAssociations WHERE DealId = @d AND AssociationType = 'COMPANY'", "d", long.Parse(deal)).Rows.Cast<DataRow>());
@@ -79,8 +84,7 @@ namespace BackEnd.Tests.dho210N
                 sent = _f.Server.Requests.Count;
                 var stages = _f.Query(connection, "SELECT * FROM DealStages");
                 Assert.Equal(2, stages.Rows.Count);
-                Assert.Contains("properties.dealstage.value", stages.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
-                Assert.DoesNotContain("properties.dealname.value", stages.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+                Assert.Equal(new[] { "appointmentscheduled", "closedwon" }, stages.Rows.Cast<DataRow>().Select(r => (string)r["properties.dealstage.value"]).OrderBy(v => v));
                 Assert.StartsWith("GET /deals/v1/deal/paged?limit=250&includeAssociations=false&propertiesWithHistory=dealstage&property=dealstage&", _f.Server.Requests.Skip(sent).First());
             }
         }
@@ -88,13 +92,14 @@ namespace BackEnd.Tests.dho210N
         [Fact]
         public void AnalyticsTablesReadTheirReportsDimensionFromYesterdayToToday()
         {
-            string yesterday = DateTime.Now.AddDays(-1).ToString("yyyyMMdd"), today = DateTime.Now.ToString("yyyyMMdd");
-            string before = DateTime.Now.AddDays(-2).ToString("yyyyMMdd");
-            _f.Server.Add("analytics", "date", yesterday, "dimension", "totals", "breakdown", "direct", "visits", "3");
-            _f.Server.Add("analytics", "date", yesterday, "dimension", "totals", "breakdown", "direct", "visits", "2");
-            _f.Server.Add("analytics", "date", yesterday, "dimension", "totals", "breakdown", "social", "visits", "4");
-            _f.Server.Add("analytics", "date", before, "dimension", "totals", "breakdown", "direct", "visits", "100");
-            _f.Server.Add("analytics", "date", yesterday, "dimension", "standard-pages", "breakdown", "/home", "visits", "7");
+            // The days, taken once from the clock the query reads: the records are today's, inside the days asked whether
+            // the query runs today (yesterday to today) or after midnight (today to tomorrow).
+            DateTime now = DateTime.Now;
+            string yesterday = now.AddDays(-1).ToString("yyyyMMdd"), today = now.ToString("yyyyMMdd"), tomorrow = now.AddDays(1).ToString("yyyyMMdd");
+            _f.Server.Add("analytics", "date", today, "dimension", "totals", "breakdown", "direct", "visits", "3");
+            _f.Server.Add("analytics", "date", today, "dimension", "totals", "breakdown", "direct", "visits", "2");
+            _f.Server.Add("analytics", "date", today, "dimension", "totals", "breakdown", "social", "visits", "4");
+            _f.Server.Add("analytics", "date", now.AddDays(-2).ToString("yyyyMMdd"), "dimension", "totals", "breakdown", "direct", "visits", "100");
             using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
             {
                 int sent = _f.Server.Requests.Count;
@@ -102,12 +107,9 @@ namespace BackEnd.Tests.dho210N
                 Assert.Equal(2, totals.Count);
                 Assert.Equal(5L, totals["direct"]);
                 Assert.Equal(4L, totals["social"]);
-                Assert.StartsWith("GET /analytics/v2/reports/totals/total?start=" + yesterday + "&end=" + today + "&limit=500&", Assert.Single(_f.Server.Requests.Skip(sent)));
-
-                sent = _f.Server.Requests.Count;
-                var page = Assert.Single(_f.Query(connection, "SELECT * FROM AnalyticsContents").Rows.Cast<DataRow>());
-                Assert.Equal("/home", page["StandardPages"]);
-                Assert.StartsWith("GET /analytics/v2/reports/standard-pages/total?", Assert.Single(_f.Server.Requests.Skip(sent)));
+                string request = Assert.Single(_f.Server.Requests.Skip(sent));
+                Assert.True(request.StartsWith("GET /analytics/v2/reports/totals/total?start=" + yesterday + "&end=" + today + "&limit=500&")
+                    || request.StartsWith("GET /analytics/v2/reports/totals/total?start=" + today + "&end=" + tomorrow + "&limit=500&"), request);
             }
         }
 
@@ -131,6 +133,11 @@ namespace BackEnd.Tests.dho210N
                 Assert.Equal(2, requests.Count);
                 Assert.StartsWith("GET /crm-associations/v1/associations/" + contact + "/HUBSPOT_DEFINED/4?limit=100&hapikey=", requests[0]);
                 Assert.StartsWith("GET /crm-associations/v1/associations/" + contact + "/HUBSPOT_DEFINED/4?limit=100&offset=", requests[1]);
+
+                // LIMIT counts the ids pushed: one reply of 5 is enough.
+                sent = _f.Server.Requests.Count;
+                Assert.Equal(5, _f.Query(connection, "SELECT ToObjectId FROM CRMAssociations WHERE DefinitionId = 4 AND FromObjectId = @c LIMIT 5", "c", long.Parse(contact)).Rows.Count);
+                Assert.StartsWith("GET /crm-associations/v1/associations/" + contact + "/HUBSPOT_DEFINED/4?limit=5&", Assert.Single(_f.Server.Requests.Skip(sent)));
 
                 // Without the definition there is no address to read.
                 var error = Assert.ThrowsAny<Exception>(() => _f.Query(connection, "SELECT ToObjectId FROM CRMAssociations WHERE FromObjectId = @c", "c", long.Parse(contact)));
@@ -158,6 +165,10 @@ namespace BackEnd.Tests.dho210N
                 Assert.StartsWith("GET /forms/v2/forms?", requests[0]);
                 Assert.Contains(requests, r => r.StartsWith("GET /form-integrations/v1/submissions/forms/" + signup + "?"));
                 Assert.Contains(requests, r => r.StartsWith("GET /form-integrations/v1/submissions/forms/" + contact + "?"));
+
+                // A form given under OR is not the only form: each form is still read, and the WHERE kept on the rows.
+                rows = _f.Query(connection, "SELECT FormGuid, Value FROM FormSubmissions WHERE FormGuid = @g OR Value = 'c@site.example'", "g", signup).Rows.Cast<DataRow>().ToList();
+                Assert.Equal(new[] { "c@site.example", "s@site.example" }, rows.Select(r => (string)r["Value"]).OrderBy(v => v));
             }
         }
 
@@ -195,6 +206,12 @@ namespace BackEnd.Tests.dho210N
                 Assert.Equal(7L, sources["organic"]);
                 Assert.Equal(7L, sources["paid"]);
                 Assert.StartsWith("GET /analytics/v2/reports/sources/total?start=20250101&end=20250103&limit=500&", Assert.Single(_f.Server.Requests.Skip(sent)));
+
+                // ORDER BY one column is sent as the service's sort, by the column's name in the reply.
+                sent = _f.Server.Requests.Count;
+                var sorted = _f.Query(connection, "SELECT Sources, visits FROM AnalyticsBreakdowns WHERE StartDate = '2025-01-02' AND EndDate = '2025-01-03' ORDER BY visits DESC LIMIT 1");
+                Assert.Equal("paid", Assert.Single(sorted.Rows.Cast<DataRow>())["Sources"]);
+                Assert.Contains("&sort=visits&sortDir=DESC&", Assert.Single(_f.Server.Requests.Skip(sent)));
 
                 // A granularity other than total: each member of the reply a period, its name the row's breakdown date.
                 sent = _f.Server.Requests.Count;

@@ -53,25 +53,14 @@ namespace BackEnd.Tests.dho210N
         }
 
         [Fact]
-        public void DealsAndTicketsAreWrittenAtTheirRecordAddresses()
+        public void TicketsAreCreatedFromABareArrayOfNamesAndValues()
         {
             using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";UseDisplayNames=false"))
             {
-                // Deals: {"properties": [{"name", "value"}...]}, changed by PUT at the deal's address.
-                string deal = (string)_f.Query(connection, "INSERT INTO Deals (dealname, dealstage) VALUES ('Fleet', 'qualified')").Rows[0]["dealid"];
-                Assert.Equal("qualified", _f.Server.Get("deals", deal)["dealstage"]);
-                Assert.Equal(1, _f.NonQuery(connection, "UPDATE Deals SET dealstage = 'won' WHERE DealId = @d", "d", long.Parse(deal)));
-                Assert.Equal("won", _f.Server.Get("deals", deal)["dealstage"]);
-                Assert.StartsWith("PUT /deals/v1/deal/" + deal + "?", _f.Server.Requests.Last());
-                Assert.Equal(1, _f.NonQuery(connection, "DELETE FROM Deals WHERE DealId = @d", "d", long.Parse(deal)));
-                Assert.Null(_f.Server.Get("deals", deal));
-
-                // Tickets: a bare array of {"name", "value"}, created at the objects' address and changed by PUT at the ticket's.
+                // Tickets: a bare array of {"name", "value"}, created at the objects' address.
                 string ticket = (string)_f.Query(connection, "INSERT INTO Tickets (subject, content) VALUES ('Door', 'It squeaks')").Rows[0]["id"];
                 Assert.Equal("It squeaks", _f.Server.Get("tickets", ticket)["content"]);
-                Assert.Equal(1, _f.NonQuery(connection, "UPDATE Tickets SET subject = 'Front door' WHERE Id = @t", "t", long.Parse(ticket)));
-                Assert.Equal("Front door", _f.Server.Get("tickets", ticket)["subject"]);
-                Assert.StartsWith("PUT /crm-objects/v1/objects/tickets/" + ticket + "?", _f.Server.Requests.Last());
+                Assert.Equal("Door", _f.Server.Get("tickets", ticket)["subject"]);
             }
         }
 

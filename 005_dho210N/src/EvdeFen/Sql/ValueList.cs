@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace EvdeFen.Sql {
   /// <summary>
   /// The values of a row by position (the JSON writer's current row, PropertyJsonWriter.SetColumnValue): a value
-  /// set past the end grows the row; a position holding a list takes further values added to it.
+  /// set past the end grows the row.
   /// </summary>
   internal class ValueList : List<object> {
     public int Size() { return Count; }
