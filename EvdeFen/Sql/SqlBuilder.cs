@@ -441,12 +441,11 @@ namespace EvdeFen.Sql
                 }
                 buffer.Append(BuildTableName(alter.GetTable())).Append(dialect.BuildAlterAction(alter.GetAlterTableAction()));
             }
-            else if (statement is SqlCreateViewStatement || statement is SqlAlterViewStatement)
+            else if (statement is SqlViewStatement)
             {
-                SqlCreateViewStatement create = statement as SqlCreateViewStatement;
-                SqlAlterViewStatement alter = statement as SqlAlterViewStatement;
-                buffer.Append(create != null ? "CREATE " : "ALTER ");
-                if (create != null ? create.IsLocalView() : alter.IsLocalView())
+                SqlViewStatement view = (SqlViewStatement)statement;
+                buffer.Append(view is SqlCreateViewStatement ? "CREATE " : "ALTER ");
+                if (view.IsLocalView())
                 {
                     buffer.Append("LOCAL ");
                 }
@@ -462,7 +461,7 @@ namespace EvdeFen.Sql
                     buffer.Append(")");
                 }
                 buffer.Append(" AS ");
-                WriteQuery(create != null ? create.GetViewQuery() : alter.GetViewQuery(), buffer);
+                WriteQuery(view.GetViewQuery(), buffer);
             }
             else if (statement is SqlCacheStatement)
             {

@@ -1,9 +1,10 @@
 // Stand-in for the way to the fixed cloud hosts that the parts name (003_DevOpsConnector's Azure DevOps and sign-in
-// hosts, 005_dho210N's HubSpot API host, 006_bj210Q's Atlassian hosts, 007_cos210O's token service): the shared part
-// of their stand-ins. It is the HTTP proxy that a part's ProxyServer/ProxyPort settings point at: a TcpListener on
-// 127.0.0.1 (a free port) that answers CONNECT, ends the TLS itself with the certificate it is given (the part trusts
-// it through its SSLServerCert setting), reads each request and hands it to the stand-in built on it, which answers it
-// from its own records or forwards it (Forward) to a stand-in server on this machine.
+// hosts, 005_dho210N's HubSpot API host, 006_bj210Q's Atlassian hosts, 007_cos210O's token service, 013_ClusterFailover's
+// accounting API and sign-in hosts): the shared part of their stand-ins. It is the HTTP proxy that a part's
+// ProxyServer/ProxyPort settings point at: a TcpListener on 127.0.0.1 (a free port) that answers CONNECT, ends the TLS
+// itself with the certificate it is given (the part trusts it through its SSLServerCert setting), reads each request and
+// hands it to the stand-in built on it, which answers it from its own records or forwards it (Forward) to a stand-in
+// server on this machine.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -115,14 +116,20 @@ namespace Stubs.Tls {
       return request;
     }
 
-    /// <summary>Sends the request to the stand-in server at url + path and hands back its answer.</summary>
-    protected static Reply Forward(Request original, string url, string path) {
+    /// <summary>
+    /// Sends the request to the stand-in server at url + path and hands back its answer; headers that start with one of
+    /// the given prefixes go with it as well.
+    /// </summary>
+    protected static Reply Forward(Request original, string url, string path, params string[] alsoPassed) {
       HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url + path);
       request.Method = original.Method;
+      request.Proxy = null;
       foreach (KeyValuePair<string, string> header in original.Headers) {
         if (header.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase)) request.ContentType = header.Value;
         else if (header.Key.Equals("Accept", StringComparison.OrdinalIgnoreCase)) request.Accept = header.Value;
-        else if (header.Key.Equals("Authorization", StringComparison.OrdinalIgnoreCase) || header.Key.StartsWith("X-", StringComparison.OrdinalIgnoreCase) || header.Key.StartsWith("OData-", StringComparison.OrdinalIgnoreCase)) request.Headers[header.Key] = header.Value;
+        else if (header.Key.Equals("If-Modified-Since", StringComparison.OrdinalIgnoreCase)) request.IfModifiedSince = DateTime.Parse(header.Value, System.Globalization.CultureInfo.InvariantCulture);
+        else if (header.Key.Equals("Authorization", StringComparison.OrdinalIgnoreCase) || header.Key.StartsWith("X-", StringComparison.OrdinalIgnoreCase) || header.Key.StartsWith("OData-", StringComparison.OrdinalIgnoreCase)
+          || alsoPassed.Any(prefix => header.Key.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))) request.Headers[header.Key] = header.Value;
       }
       if (original.Body.Length > 0 || request.Method == "POST" || request.Method == "PUT") {
         using (Stream upload = request.GetRequestStream()) upload.Write(original.Body, 0, original.Body.Length);

@@ -7,21 +7,21 @@
 // (POST), delete. A call that names a tenant (xero-tenant-id) must name this server's tenant.
 // Stop() closes the port, to stand for a failed server.
 // XeroProxy (below) stands for the way to the API's fixed hosts (api.xero.com, identity.xero.com) that
-// the part names when no Server is set: the HTTP proxy its ProxyServer/ProxyPort settings point at, a
-// TcpListener on 127.0.0.1 that answers CONNECT, ends the TLS with the certificate it is given (the part
-// accepts it through SSLServerCert) and hands each request, path unchanged, to a XeroStandIn.
+// the part names when no Server is set: the HTTP proxy its ProxyServer/ProxyPort settings point at (the
+// CONNECT handling and the TLS ending are Stubs.Tls.TlsEndingProxy's; the part accepts the certificate
+// through SSLServerCert); it hands each request, path unchanged, to a XeroStandIn. Other hosts are refused.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Security;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
+using Stubs.Tls;
 
 namespace Stubs.Xero
 {
@@ -476,153 +476,25 @@ namespace Stubs.Xero
         }
     }
 
-    internal sealed class XeroProxy : IDisposable
+    internal sealed class XeroProxy : TlsEndingProxy
     {
-        private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        private static readonly string[] Hosts = { "api.xero.com", "identity.xero.com" };
         private readonly XeroStandIn server;
-        private readonly X509Certificate2 certificate;
 
-        /// <summary>The hosts reached through CONNECT, in order.</summary>
-        public readonly System.Collections.Concurrent.ConcurrentQueue<string> Connected = new System.Collections.Concurrent.ConcurrentQueue<string>();
-
-        public XeroProxy(XeroStandIn server, X509Certificate2 certificate)
+        public XeroProxy(XeroStandIn server, X509Certificate2 certificate) : base(certificate)
         {
             this.server = server;
-            this.certificate = certificate;
-            listener.Start();
-            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            new Thread(Serve) { IsBackground = true }.Start();
         }
 
-        public int Port { get; private set; }
-
-        public void Dispose()
+        protected override Reply Refuse(string authority)
         {
-            listener.Stop();
+            return Hosts.Contains(authority.Split(':')[0]) ? null : new Reply(403, "text/plain", "no such host");
         }
 
-        private void Serve()
+        /// <summary>Each request goes, path unchanged, to the stand-in; its tenant header (xero-tenant-id) goes with it.</summary>
+        protected override Reply Answer(Request request)
         {
-            while (true)
-            {
-                TcpClient client;
-                try
-                {
-                    client = listener.AcceptTcpClient();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                ThreadPool.QueueUserWorkItem(_ => Handle(client));
-            }
-        }
-
-        private void Handle(TcpClient client)
-        {
-            using (client)
-            {
-                try
-                {
-                    var stream = client.GetStream();
-                    string[] line = ReadHead(stream)[0].Split(' ');
-                    string host = line[1].Split(':')[0];
-                    if (line[0] != "CONNECT" || (host != "api.xero.com" && host != "identity.xero.com"))
-                    {
-                        Write(stream, 403, "text/plain", Encoding.ASCII.GetBytes("no such host"));
-                        return;
-                    }
-                    Connected.Enqueue(host);
-                    byte[] ok = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n");
-                    stream.Write(ok, 0, ok.Length);
-                    using (var tls = new SslStream(stream, false))
-                    {
-                        tls.AuthenticateAsServer(certificate, false, System.Security.Authentication.SslProtocols.Tls12, false);
-                        Forward(tls);
-                    }
-                }
-                catch (Exception)
-                {
-                    // The client has gone; there is no one left to answer.
-                }
-            }
-        }
-
-        private void Forward(Stream tls)
-        {
-            var head = ReadHead(tls);
-            string[] line = head[0].Split(' ');
-            var headers = head.Skip(1).Where(l => l.Contains(":")).ToDictionary(l => l.Substring(0, l.IndexOf(':')).Trim(), l => l.Substring(l.IndexOf(':') + 1).Trim(), StringComparer.OrdinalIgnoreCase);
-            string length;
-            byte[] body = new byte[headers.TryGetValue("Content-Length", out length) ? int.Parse(length, CultureInfo.InvariantCulture) : 0];
-            for (int read = 0; read < body.Length;)
-                read += tls.Read(body, read, body.Length - read);
-            var request = (HttpWebRequest)WebRequest.Create("http://" + server.Host + ":" + server.Port + line[1]);
-            request.Method = line[0];
-            request.Proxy = null;
-            foreach (var header in headers)
-            {
-                if (header.Key.Equals("Authorization", StringComparison.OrdinalIgnoreCase) || header.Key.StartsWith("xero-", StringComparison.OrdinalIgnoreCase))
-                    request.Headers[header.Key] = header.Value;
-                else if (header.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase))
-                    request.ContentType = header.Value;
-                else if (header.Key.Equals("Accept", StringComparison.OrdinalIgnoreCase))
-                    request.Accept = header.Value;
-                else if (header.Key.Equals("If-Modified-Since", StringComparison.OrdinalIgnoreCase))
-                    request.IfModifiedSince = DateTime.Parse(header.Value, CultureInfo.InvariantCulture);
-            }
-            if (body.Length > 0 || request.Method == "POST" || request.Method == "PUT")
-            {
-                using (var upload = request.GetRequestStream())
-                    upload.Write(body, 0, body.Length);
-            }
-            HttpWebResponse response;
-            try
-            {
-                response = (HttpWebResponse)request.GetResponse();
-            }
-            catch (WebException ex) when (ex.Response is HttpWebResponse)
-            {
-                response = (HttpWebResponse)ex.Response;
-            }
-            using (response)
-            using (var memory = new MemoryStream())
-            {
-                response.GetResponseStream().CopyTo(memory);
-                Write(tls, (int)response.StatusCode, response.ContentType, memory.ToArray());
-            }
-        }
-
-        private static List<string> ReadHead(Stream stream)
-        {
-            var lines = new List<string>();
-            var line = new StringBuilder();
-            while (true)
-            {
-                int b = stream.ReadByte();
-                if (b < 0)
-                    throw new IOException("closed");
-                if (b == '\n')
-                {
-                    string text = line.ToString().TrimEnd('\r');
-                    if (text.Length == 0)
-                        return lines;
-                    lines.Add(text);
-                    line.Clear();
-                }
-                else
-                {
-                    line.Append((char)b);
-                }
-            }
-        }
-
-        private static void Write(Stream stream, int status, string contentType, byte[] body)
-        {
-            byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + " " + (status < 400 ? "OK" : "Error") + "\r\nContent-Type: " + (contentType ?? "text/plain") + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
-            stream.Write(head, 0, head.Length);
-            stream.Write(body, 0, body.Length);
-            stream.Flush();
+            return Forward(request, "http://" + server.Host + ":" + server.Port, request.Target, "xero-");
         }
     }
 }

@@ -29,14 +29,7 @@ namespace dho210N {
         if (tables.TryGetValue(table, out found))
           return found;
       }
-      FaC context = new FaC();
-      context.Qs("connection", connection);
-      List<ScriptItem> rows = new List<ScriptItem>();
-      context.SetSink(rows.Add);
-      FPF input = new FPF();
-      input.jB("tablename", table);
-      context.Qd(new FzH(), input);
-      List<ColumnInfo> columns = Columns(connection, table, rows);
+      List<ColumnInfo> columns = Columns(connection, table, new FzH());
       if (columns.Count == 0)
         columns.AddRange(ScriptColumns(connection, table));
       my result = new my(columns);
@@ -45,8 +38,18 @@ namespace dho210N {
       return result;
     }
 
-    /// <summary>One column per row a column handler pushes (ColumnName, DataTypeName, IsReadOnly, IsKey, Description, "other:*").</summary>
-    private static List<ColumnInfo> Columns(CC connection, string table, List<ScriptItem> rows) {
+    /// <summary>
+    /// The column handler runs for the table on the connection; one column per row it pushes (ColumnName, DataTypeName,
+    /// IsReadOnly, IsKey, Description, "other:*").
+    /// </summary>
+    private static List<ColumnInfo> Columns(CC connection, string table, object handler) {
+      FaC context = new FaC();
+      context.Qs("connection", connection);
+      List<ScriptItem> rows = new List<ScriptItem>();
+      context.SetSink(rows.Add);
+      FPF input = new FPF();
+      input.jB("tablename", table);
+      context.Qd(handler, input);
       List<ColumnInfo> columns = new List<ColumnInfo>();
       foreach (ScriptItem row in rows) {
         List<string> extras = new List<string>();
@@ -79,15 +82,7 @@ namespace dho210N {
 
     /// <summary>The columns of a CRM v3 table, as the v3 column handler (LtK) gives them: the shared columns, then the object's properties.</summary>
     public static my k(IDataConnection connection, string catalog, string schema, string table) {
-      CC source = (CC)connection;
-      FaC context = new FaC();
-      context.Qs("connection", source);
-      List<ScriptItem> rows = new List<ScriptItem>();
-      context.SetSink(rows.Add);
-      FPF input = new FPF();
-      input.jB("tablename", table);
-      context.Qd(new LtK(), input);
-      return new my(Columns(source, table, rows));
+      return new my(Columns((CC)connection, table, new LtK()));
     }
 
     /// <summary>

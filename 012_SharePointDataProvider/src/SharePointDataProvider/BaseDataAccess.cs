@@ -57,7 +57,7 @@ namespace SharePointDataProvider
 
         public IDataStatement CreateStatement(SQLQuery query)
         {
-            return new Statement(connection, query);
+            return new DataStatement2(connection, query);
         }
 
         public PreparedResult PrepareQuery(IDataStatement statement)
@@ -260,36 +260,5 @@ namespace SharePointDataProvider
         public void CommitTransaction() { }
         public void RollbackTransaction() { }
         public void CancelQuery(IDataStatement statement) { }
-
-        /// <summary>A statement of the connection.</summary>
-        private sealed class Statement : IDataStatement
-        {
-            private readonly IDataConnection connection;
-            private SQLQuery query;
-            private QueryParameterCollection parameters;
-            private int timeout;
-            private bool passThrough;
-            private bool disableThreading;
-
-            public Statement(IDataConnection connection, SQLQuery query)
-            {
-                this.connection = connection;
-                this.query = query;
-            }
-
-            public IDataConnection GetConnection() { return connection; }
-            public string GetUserStatementId() { return null; }
-            public int GetTimeout() { return timeout; }
-            public void SetTimeout(int value) { timeout = value; }
-            public bool GetQueryPassThrough() { return passThrough; }
-            public void SetQueryPassThrough(bool value) { passThrough = value; }
-            public SQLQuery GetQuery() { return query; }
-            public void SetQuery(SQLQuery value) { query = value; }
-            public QueryParameterCollection GetQueryParameters() { return parameters; }
-            public void SetQueryParameters(QueryParameterCollection value) { parameters = value; }
-            public void Close() { }
-            public void SetDisableThreading(bool value) { disableThreading = value; }
-            public bool GetDisableThreading() { return disableThreading; }
-        }
     }
 }

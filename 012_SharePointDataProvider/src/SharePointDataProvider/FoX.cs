@@ -1,18 +1,12 @@
 using System.Text;
-using System.Xml;
 
 namespace SharePointDataProvider
 {
     /// <summary>
     /// spsDeleteView: removes a view of a list (Views DeleteView).
     /// </summary>
-    internal class FoX : SoapServiceOperation
+    internal class FoX : ViewOperation
     {
-        protected override string Service
-        {
-            get { return "Views"; }
-        }
-
         protected override string Method
         {
             get { return "DeleteView"; }
@@ -22,25 +16,6 @@ namespace SharePointDataProvider
         {
             Param(body, "listName", In("list"));
             Param(body, "viewName", In("viewid"));
-        }
-
-        protected override void ReadResponse(XmlDocument response)
-        {
-            foreach (XmlNode view in Elements(response, "View"))
-            {
-                context.ab("list", In("list"));
-                context.ab("viewid", Attr(view, "Name"));
-                context.ab("name", Attr(view, "DisplayName"));
-                context.ab("type", Attr(view, "Type"));
-                context.ab("isdefault", StringHelper.qx(Attr(view, "DefaultView"), false) ? "true" : "false");
-                context.mV();
-            }
-        }
-
-        private static string Attr(XmlNode node, string name)
-        {
-            XmlAttribute attribute = node.Attributes[name];
-            return attribute == null ? null : attribute.Value;
         }
     }
 }

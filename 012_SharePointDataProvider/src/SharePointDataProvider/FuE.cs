@@ -1,18 +1,12 @@
 using System.Text;
-using System.Xml;
 
 namespace SharePointDataProvider
 {
     /// <summary>
     /// spsListViews: the views of a list (Views GetViewCollection).
     /// </summary>
-    internal class FuE : SoapServiceOperation
+    internal class FuE : ViewOperation
     {
-        protected override string Service
-        {
-            get { return "Views"; }
-        }
-
         protected override string Method
         {
             get { return "GetViewCollection"; }
@@ -21,25 +15,6 @@ namespace SharePointDataProvider
         protected override void WriteParameters(StringBuilder body)
         {
             Param(body, "listName", In("list"));
-        }
-
-        protected override void ReadResponse(XmlDocument response)
-        {
-            foreach (XmlNode view in Elements(response, "View"))
-            {
-                context.ab("list", In("list"));
-                context.ab("viewid", Attr(view, "Name"));
-                context.ab("name", Attr(view, "DisplayName"));
-                context.ab("type", Attr(view, "Type"));
-                context.ab("isdefault", StringHelper.qx(Attr(view, "DefaultView"), false) ? "true" : "false");
-                context.mV();
-            }
-        }
-
-        private static string Attr(XmlNode node, string name)
-        {
-            XmlAttribute attribute = node.Attributes[name];
-            return attribute == null ? null : attribute.Value;
         }
     }
 }

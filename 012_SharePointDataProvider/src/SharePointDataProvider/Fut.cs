@@ -1,18 +1,12 @@
 using System.Text;
-using System.Xml;
 
 namespace SharePointDataProvider
 {
     /// <summary>
     /// spsUpdateView: changes a view of a list (Views UpdateView).
     /// </summary>
-    internal class Fut : SoapServiceOperation
+    internal class Fut : ViewOperation
     {
-        protected override string Service
-        {
-            get { return "Views"; }
-        }
-
         protected override string Method
         {
             get { return "UpdateView"; }
@@ -25,25 +19,6 @@ namespace SharePointDataProvider
             XmlParam(body, "viewProperties", "<View DisplayName=\"" + SecurityElementEscape(In("name", "title")) + "\" />");
             XmlParam(body, "query", In("query"));
             XmlParam(body, "viewFields", In("viewfields"));
-        }
-
-        protected override void ReadResponse(XmlDocument response)
-        {
-            foreach (XmlNode view in Elements(response, "View"))
-            {
-                context.ab("list", In("list"));
-                context.ab("viewid", Attr(view, "Name"));
-                context.ab("name", Attr(view, "DisplayName"));
-                context.ab("type", Attr(view, "Type"));
-                context.ab("isdefault", StringHelper.qx(Attr(view, "DefaultView"), false) ? "true" : "false");
-                context.mV();
-            }
-        }
-
-        private static string Attr(XmlNode node, string name)
-        {
-            XmlAttribute attribute = node.Attributes[name];
-            return attribute == null ? null : attribute.Value;
         }
     }
 }

@@ -32,6 +32,26 @@ namespace SharePointDataProvider
         }
 
         /// <summary>
+        /// GETs the url with the settings' connection, accepting the type given, and reads the
+        /// response as XML. A status other than 200 fails as an unrecognized response.
+        /// </summary>
+        protected internal System.Xml.XmlDocument GetXml(string url, string accept)
+        {
+            HttpRequest request = new HttpRequest(ddm);
+            request.wT(url);
+            request.qj(accept);
+            HttpResponseReader reader = new HttpResponseReader(request);
+            string text = reader.Send("GET");
+            if (reader.e() != 200)
+            {
+                throw new ConnectorException(reader.e().ToString(), "Unrecognized response from the server: " + reader.e() + ".");
+            }
+            System.Xml.XmlDocument document = new System.Xml.XmlDocument();
+            document.LoadXml(text);
+            return document;
+        }
+
+        /// <summary>
         /// Sends a GET to the settings' url and, when the settings name a repeat element
         /// (repeatElementXPath, "/feed/entry/"), pushes one row a repeated element, its values
         /// flattened (entry/content/properties/Title is "content_properties_Title", an attribute

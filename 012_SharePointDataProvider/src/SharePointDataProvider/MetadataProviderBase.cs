@@ -47,17 +47,7 @@ namespace SharePointDataProvider
         /// </summary>
         protected internal void y(RequestContext context)
         {
-            HttpRequest request = new HttpRequest(ddm);
-            request.wT(ddm.mY("url") + "/$metadata");
-            request.qj("application/xml");
-            HttpResponseReader reader = new HttpResponseReader(request);
-            string text = reader.Send("GET");
-            if (reader.e() != 200)
-            {
-                throw new ConnectorException(reader.e().ToString(), "Unrecognized response from the server: " + reader.e() + ".");
-            }
-            System.Xml.XmlDocument document = new System.Xml.XmlDocument();
-            document.LoadXml(text);
+            System.Xml.XmlDocument document = GetXml(ddm.mY("url") + "/$metadata", "application/xml");
             foreach (System.Xml.XmlElement entity in document.GetElementsByTagName("EntityType", "*"))
             {
                 TableDefinition definition = new TableDefinition();

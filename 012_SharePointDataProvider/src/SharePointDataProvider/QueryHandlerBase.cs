@@ -43,17 +43,7 @@ namespace SharePointDataProvider
             string url = href + (query.Length == 0 ? "" : (href.Contains("?") ? "&" : "?") + query);
             while (url != null && (limit < 0 || pushed < limit))
             {
-                HttpRequest request = new HttpRequest(ddm);
-                request.wT(url);
-                request.qj("application/atom+xml");
-                HttpResponseReader reader = new HttpResponseReader(request);
-                string text = reader.Send("GET");
-                if (reader.e() != 200)
-                {
-                    throw new ConnectorException(reader.e().ToString(), "Unrecognized response from the server: " + reader.e() + ".");
-                }
-                System.Xml.XmlDocument document = new System.Xml.XmlDocument();
-                document.LoadXml(text);
+                System.Xml.XmlDocument document = GetXml(url, "application/atom+xml");
                 url = null;
                 foreach (System.Xml.XmlNode node in document.DocumentElement.ChildNodes)
                 {

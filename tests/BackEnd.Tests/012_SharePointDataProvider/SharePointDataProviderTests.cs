@@ -19,7 +19,7 @@ namespace BackEnd.Tests.SharePointDataProvider
             return connection.CreateDataConnection();
         }
 
-        private static ScriptItem Run(ConnectionInfo connection, string procedure, params string[] inputs)
+        internal static ScriptItem Run(ConnectionInfo connection, string procedure, params string[] inputs)
         {
             ConnectionParameters input = new ConnectionParameters();
             for (int i = 0; i < inputs.Length; i += 2)

@@ -4,6 +4,7 @@ using Stubs.SharePoint;
 using EvdeFen.Script;
 using SharePointDataProvider;
 using Xunit;
+using static BackEnd.Tests.SharePointDataProvider.SharePointDataProviderTests;
 
 namespace BackEnd.Tests.SharePointDataProvider
 {
@@ -105,16 +106,6 @@ namespace BackEnd.Tests.SharePointDataProvider
             }
         }
 
-        private static ScriptItem Run(ConnectionInfo connection, string procedure, params string[] inputs)
-        {
-            ConnectionParameters input = new ConnectionParameters();
-            for (int i = 0; i < inputs.Length; i += 2)
-            {
-                input.HU(inputs[i], inputs[i + 1]);
-            }
-            return Assert.Single(connection.RunScript(procedure, input));
-        }
-
         [Fact]
         public void CheckOutCheckInAndDiscardCheckOutADocument()
         {
@@ -171,6 +162,8 @@ namespace BackEnd.Tests.SharePointDataProvider
                 Run(connection, "ADDLIST.RSB", "Name", "Orders", "Template", "GenericList", "Description", "orders");
                 Run(connection, "ADDLISTCOLUMN.RSB", "List", "Orders", "ColumnName", "Amount", "ColumnType", "Number");
                 Assert.Equal(new[] { "ID", "Title", "Modified", "Amount" }, System.Array.ConvertAll(connection.GetColumns(null, null, "Orders"), c => c.GetColumnName()));
+                Run(connection, "DELETELISTCOLUMN.RSB", "List", "Orders", "ColumnName", "Amount");
+                Assert.Equal(new[] { "ID", "Title", "Modified" }, System.Array.ConvertAll(connection.GetColumns(null, null, "Orders"), c => c.GetColumnName()));
                 Run(connection, "DELETELIST.RSB", "List", "Orders");
                 Assert.DoesNotContain("Orders", System.Array.ConvertAll(connection.GetTables(null, null, null), t => t.GetTableName()));
             }
