@@ -266,16 +266,19 @@ namespace ConnectorMetadata
                 if (column is SqlWildcardColumn)
                 {
                     result.Columns.Add(ExcelOperationBase.RowIdColumn);
+                    result.Types.Add(TypeOf(columns, ExcelOperationBase.RowIdColumn));
                     values.Add(new SqlGeneralColumn(ExcelOperationBase.RowIdColumn));
                     foreach (ColumnInfo info in columns)
                     {
                         if (ConnectionUtils.jI(info.GetColumnName(), ExcelOperationBase.RowIdColumn)) continue;
                         result.Columns.Add(info.GetColumnName());
+                        result.Types.Add(DataTypeNames.TypeOf(info.GetDataType()));
                         values.Add(new SqlGeneralColumn(info.GetColumnName()));
                     }
                     continue;
                 }
                 result.Columns.Add(string.IsNullOrEmpty(column.GetAlias()) ? column.GetColumnName() : column.GetAlias());
+                result.Types.Add(column is SqlGeneralColumn ? TypeOf(columns, column.GetColumnName()) : typeof(string));
                 values.Add(column);
             }
             foreach (Dictionary<string, string> record in records)
@@ -285,6 +288,13 @@ namespace ConnectorMetadata
                 result.Rows.Add(row);
             }
             return result;
+        }
+
+        /// <summary>The type the column listing gives a column; text where it lists none.</summary>
+        private static Type TypeOf(ColumnInfo[] columns, string name)
+        {
+            ColumnInfo info = Array.Find(columns, c => ConnectionUtils.jI(c.GetColumnName(), name));
+            return info == null ? typeof(string) : DataTypeNames.TypeOf(info.GetDataType());
         }
 
         private static string Lookup(Dictionary<string, string> record, string name)

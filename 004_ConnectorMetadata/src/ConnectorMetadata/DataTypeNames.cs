@@ -23,6 +23,19 @@ namespace ConnectorMetadata
             }
         }
 
+        /// <summary>The type of a code's values; unknown codes are text.</summary>
+        public static Type TypeOf(int code)
+        {
+            switch (code)
+            {
+                case 3: return typeof(bool);
+                case 6: return typeof(DateTime);
+                case 8: return typeof(double);
+                case 11: return typeof(int);
+                default: return typeof(string);
+            }
+        }
+
         public static string R(int code) { return FromCode(code); }
 
         /// <summary>The code of a type name; unknown names are text.</summary>

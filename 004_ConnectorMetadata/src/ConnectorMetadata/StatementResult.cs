@@ -14,9 +14,11 @@ namespace ConnectorMetadata
     {
         public readonly List<string> Columns = new List<string>();
         public readonly List<object[]> Rows = new List<object[]>();
+        /// <summary>The type of each column, as the part's column listing gives it; a column without one is text.</summary>
+        public readonly List<Type> Types = new List<Type>();
         public int RecordsAffected = -1;
 
-        /// <summary>The rows as a table of text columns.</summary>
+        /// <summary>The rows as a table, each column of its type.</summary>
         public DataTable ToDataTable()
         {
             DataTable table = new DataTable("Result");
@@ -24,9 +26,19 @@ namespace ConnectorMetadata
             {
                 string unique = name;
                 for (int n = 1; table.Columns.Contains(unique); n++) unique = name + n;
-                table.Columns.Add(unique, typeof(string));
+                table.Columns.Add(unique, table.Columns.Count < Types.Count ? Types[table.Columns.Count] : typeof(string));
             }
-            foreach (object[] row in Rows) table.Rows.Add(row);
+            foreach (object[] row in Rows)
+            {
+                object[] values = new object[row.Length];
+                for (int i = 0; i < row.Length; i++)
+                {
+                    Type type = table.Columns[i].DataType;
+                    values[i] = row[i] == null || (type != typeof(string) && "".Equals(row[i])) ? DBNull.Value
+                        : Convert.ChangeType(row[i], type, System.Globalization.CultureInfo.InvariantCulture);
+                }
+                table.Rows.Add(values);
+            }
             return table;
         }
     }

@@ -122,6 +122,19 @@ namespace BackEnd.Tests.ConnectorMetadata
         }
 
         [Fact]
+        public void The_reader_gives_each_column_the_type_the_column_listing_gives()
+        {
+            string path = Workbooks.People(Folder);
+            StatementResult result = Connect("Excel File=" + path + ";Header=true;TypeDetectionScheme=RowScan").Execute("SELECT Name, Age, Age + 1 AS Next FROM Sheet1 WHERE City = 'Rome'");
+            using (System.Data.Common.DbDataReader reader = new System.Data.CData.Excel.ExcelDataReader(result.ToDataTable(), result.RecordsAffected))
+            {
+                Assert.Equal(new[] { typeof(string), typeof(double), typeof(string) }, new[] { reader.GetFieldType(0), reader.GetFieldType(1), reader.GetFieldType(2) });
+                Assert.True(reader.Read());
+                Assert.Equal(25.0, reader.GetDouble(1));
+            }
+        }
+
+        [Fact]
         public void Create_table_adds_a_sheet_and_drop_table_removes_it()
         {
             string path = Workbooks.People(Folder);
