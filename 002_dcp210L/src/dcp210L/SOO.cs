@@ -12,6 +12,11 @@ namespace dcp210L {
 		public SOO(string name, Sjt type) {
 			column.Name = name;
 			column.Type = type.ToString();
+			if (type == Sjt.P) {
+				// The Access currency type: 19 digits, 4 of them after the decimal point.
+				column.Precision = 19;
+				column.Scale = 4;
+			}
 		}
 
 		/// <summary>The scale (digits after the decimal point).</summary>

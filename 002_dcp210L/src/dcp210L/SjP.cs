@@ -58,9 +58,13 @@ namespace dcp210L {
 			return null;
 		}
 
-		/// <summary>The column of that name; null when none.</summary>
+		/// <summary>The column of that name; an error when none.</summary>
 		public SOP ku(string name) {
-			return LO(name, false);
+			SOP column = LO(name, false);
+			if (column == null) {
+				throw new ArgumentException("Unknown column: " + name);
+			}
+			return column;
 		}
 
 		/// <summary>The number of rows.</summary>

@@ -32,7 +32,7 @@ namespace dcp210L {
 			return "plain file store";
 		}
 
-		/// <summary>The table of that name (any case), or null.</summary>
+		/// <summary>The table of that name (any case); null for a saved query's name; an error for any other name.</summary>
 		public SjP YN(string name) {
 			SjP table;
 			if (name == null) {
@@ -41,7 +41,10 @@ namespace dcp210L {
 			if (!tables.TryGetValue(name, out table)) {
 				StoredTable stored = store.Read(name);
 				if (stored == null) {
-					return null;
+					if (store.Queries().Exists(q => string.Equals(q.Name, name, StringComparison.OrdinalIgnoreCase))) {
+						return null;
+					}
+					throw new Exception("Table or view with name '" + name + "' does not exist.");
 				}
 				table = new SjP(this, stored, false);
 				tables[name] = table;

@@ -28,7 +28,9 @@ namespace dcp210L {
 		internal int aui = -1;
 
 		/// <summary>Value conversion settings of the connection (dates to UTC and such).</summary>
-		internal CX aul;
+		internal CX aul {
+			get { return vB(); }
+		}
 
 		internal Xv(string provider) {
 			this.provider = provider;
@@ -43,7 +45,6 @@ namespace dcp210L {
 			foreach (var pair in values) {
 				properties.Put(pair.Key, pair.Value == null ? null : Convert.ToString(pair.Value, CultureInfo.InvariantCulture));
 			}
-			aul = null;
 			compareMode = null;
 		}
 

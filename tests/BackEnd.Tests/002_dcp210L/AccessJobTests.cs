@@ -200,6 +200,20 @@ namespace BackEnd.Tests.dcp210L
         }
 
         [Fact]
+        public void DateParametersAndUnknownNames()
+        {
+            using (AccessFixture db = new AccessFixture())
+            using (AccessConnection connection = new AccessConnection(db.ConnectionString))
+            {
+                connection.Open();
+                Run(connection, "UPDATE Customers SET City = @when WHERE Id = 4", new AccessParameter("@when", new DateTime(2026, 12, 1))).Close();
+                Assert.Equal(new[] { "12/01/2026 00:00:00" }, Column(Run(connection, "SELECT City FROM Customers WHERE Id = 4"), "City"));
+                Assert.Equal("Table or view with name 'Suppliers' does not exist.", Assert.ThrowsAny<Exception>(() => Run(connection, "INSERT INTO Suppliers (Id) VALUES (1)")).Message);
+                Assert.Equal("Unknown column: Colour", Assert.ThrowsAny<Exception>(() => Run(connection, "INSERT INTO Customers (Name, Colour) VALUES ('Eve', 'red')")).Message);
+            }
+        }
+
+        [Fact]
         public void InsertFromASubSelect()
         {
             using (AccessFixture db = new AccessFixture())
@@ -219,10 +233,10 @@ namespace BackEnd.Tests.dcp210L
             {
                 connection.Open();
                 Run(connection, "CREATE TABLE Changes (Id INT, Balance MONEY)").Close();
-                Run(connection, "INSERT INTO Changes (Id, Balance) VALUES (1, 11)").Close();
+                Run(connection, "INSERT INTO Changes (Id, Balance) VALUES (1, 11.25)").Close();
                 Run(connection, "INSERT INTO Changes (Id, Balance) VALUES (3, 33)").Close();
                 Run(connection, "UPDATE Customers (Id, Balance) SELECT Id, Balance FROM Changes").Close();
-                Assert.Equal(new[] { "11", "40", "33", "0" }, Column(Run(connection, "SELECT Balance FROM Customers ORDER BY Id"), "Balance"));
+                Assert.Equal(new[] { "11.25", "40", "33", "0" }, Column(Run(connection, "SELECT Balance FROM Customers ORDER BY Id"), "Balance"));
 
                 Run(connection, "DELETE FROM Customers SELECT Id FROM Changes").Close();
                 Assert.Equal(new[] { "Bob", "Dee" }, Column(Run(connection, "SELECT Name FROM Customers ORDER BY Id"), "Name"));
