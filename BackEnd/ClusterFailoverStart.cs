@@ -10,7 +10,9 @@ namespace BackEnd
     /// opens itself with its data connection ClusterConnection2 over the "ado" catalog's
     /// DataConnection, set from the connection string as the part reads connection-string text
     /// (ConnectionStringParser), and the chain XeroDataAccessFactory builds, under the
-    /// FailoverDataAccess that switches a failed server of a Server/Port list for the next. A
+    /// FailoverDataAccess that switches a failed server of a Server/Port list for the next; with
+    /// AlternateServers, the chain runs under ClusterDataAccess, whose ServerClusterConnection
+    /// switches a failed server for the next its SwitchStrategy picks. A
     /// statement runs through the chain; an EXEC through ExecProcedureStatement; the schema
     /// collections are the part's system tables.
     /// </summary>
@@ -25,7 +27,12 @@ namespace BackEnd
             {
                 connection.SetConnectionProperty(pair.Key, pair.Value);
             }
-            var access = new FailoverDataAccess(XeroDataAccessFactory.CreateDataAccess(connection, DataAccessOptions.EnhancedQuery), connection);
+            var chain = XeroDataAccessFactory.CreateDataAccess(connection, DataAccessOptions.EnhancedQuery);
+            if (!StringHelper2.wa(connection.GetConnectionProperty("AlternateServers")))
+            {
+                chain = new ClusterDataAccess(connection, chain, new ServerClusterConnection(connection));
+            }
+            var access = new FailoverDataAccess(chain, connection);
             try
             {
                 access.Connect();

@@ -5,7 +5,7 @@ using System.Net.Sockets;
 namespace Cluster.Failover {
   /// <summary>
   /// One channel to a server of the cluster. A channel is closed, open, or blocked for a while
-  /// after a failed open; only open and closed channels can be selected. Opening reaches the server
+  /// after a failed open or measurement; only open and closed channels can be selected. Opening reaches the server
   /// over TCP, so a server that does not answer fails the open with a FatalException.
   /// </summary>
   internal class TransportChannel {
@@ -19,7 +19,8 @@ namespace Cluster.Failover {
     private readonly ChannelDescriptor descriptor;
     private int state = StateClosed;
     private long blockedUntil;
-    private long responseTime = -1;
+    /// <summary>Not yet measured: 0, so that the best-response strategy can pick the channel.</summary>
+    private long responseTime = 0;
     private bool transactionStateCurrent;
 
     public TransportChannel(ChannelDescriptor descriptor) {
@@ -95,11 +96,13 @@ namespace Cluster.Failover {
       responseTime = time;
     }
 
-    /// <summary>The time a connection to the server takes, in milliseconds, or -1 when it fails.</summary>
+    /// <summary>The time a connection to the server takes, in milliseconds, or -1 when it fails (and the channel is blocked).</summary>
     public long MeasureResponseTime() {
       try {
         return Connect();
       } catch (SocketException) {
+        state = StateBlocked;
+        blockedUntil = CurrentTime() + BlockTime;
         return -1;
       }
     }

@@ -112,23 +112,18 @@ namespace BackEnd.Tests.ClusterFailover
         }
 
         [Fact]
-        public void ClusterConnectSwitchesToAnAlternateServer()
+        public void StartSwitchesToAnAlternateServerByTheNamedStrategy()
         {
             using (var live = new XeroStandIn())
             {
-                var context = ProviderSettings.CreateConnection("ado");
-                context.SetConnectionProperty("Server", "127.0.0.1");
-                context.SetConnectionProperty("Port", XeroStandIn.FreePort().ToString());
-                context.SetConnectionProperty("AlternateServers", "127.0.0.1:" + live.Port);
-                context.SetConnectionProperty("OAuthAccessToken", live.IssueToken());
-                var cluster = new ServerClusterConnection(context);
-                var access = new ClusterDataAccess(context, new BaseDataAccess(context, null), cluster);
+                live.Add("Contacts", new System.Collections.Generic.Dictionary<string, string> { { "Name", "Bob" } });
+                var output = new System.IO.StringWriter();
+                var cs = "Server=127.0.0.1;Port=" + XeroStandIn.FreePort() + ";AlternateServers=127.0.0.1:" + live.Port
+                    + ";SwitchStrategy=bestResponse;OAuthAccessToken=" + live.IssueToken();
 
-                access.Connect();
+                Assert.Equal(0, global::BackEnd.Program.Run(new[] { "013", cs, "SELECT Name FROM Contacts" }, output));
 
-                Assert.Equal(live.Port.ToString(), context.GetConnectionProperty("Port"));
-                Assert.Equal(live.Port, cluster.GetCurrentChannel().GetDescriptor().Port);
-                Assert.True(live.Requests >= 1);
+                Assert.Equal("Name\nBob", output.ToString().Trim().Replace("\r", ""));
             }
         }
 
