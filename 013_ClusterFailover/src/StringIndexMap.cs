@@ -39,8 +39,9 @@ namespace Cluster.Failover {
       return values[key];
     }
 
+    /// <summary>Whether the key is present; a missing (null) key is not.</summary>
     public bool ContainsKey(K key) {
-      return values.ContainsKey(key);
+      return key != null && values.ContainsKey(key);
     }
 
     public bool Remove(K key) {

@@ -1,8 +1,8 @@
 // Stand-in for the accounting API server and its OAuth token address, for 013_ClusterFailover's
 // tests and tries. Replaces: the remote accounting REST/XML API (/api.xro/2.0/<Resource>), its
-// tenant list (/connections) and its token endpoint (/connect/token: client_credentials, and
+// tenant list (/connections, one tenant per Organisation record) and its token endpoint (/connect/token: client_credentials, and
 // refresh_token with a refresh token it issued, each good once). A small HttpListener on
-// 127.0.0.1 at a free port; records are kept in memory per resource, and every call is answered
+// 127.0.0.1 at a free port; records are kept in memory per resource (nested elements as sent), and every call is answered
 // from them: list (with the where filter, page and If-Modified-Since sent), get by id, create (PUT), create or update
 // (POST), delete. A call that names a tenant (xero-tenant-id) must name this server's tenant.
 // Stop() closes the port, to stand for a failed server.
@@ -215,8 +215,9 @@ namespace Stubs.Xero
 
             if (path == "/connections" && request.HttpMethod == "GET")
             {
-                Reply(context.Response, 200, "application/json",
-                    "[{\"tenantId\":\"" + TenantId + "\",\"tenantType\":\"ORGANISATION\",\"tenantName\":\"Stand-in Ltd\"}]");
+                // One tenant per Organisation record.
+                Reply(context.Response, 200, "application/json", "[" + string.Join(",", Records("Organisation").Select(o =>
+                    "{\"tenantId\":\"" + Value(o, "OrganisationID") + "\",\"tenantType\":\"ORGANISATION\",\"tenantName\":\"" + Value(o, "Name") + "\"}")) + "]");
                 return;
             }
 
@@ -254,7 +255,7 @@ namespace Stubs.Xero
                         if (query.TryGetValue("where", out where) && where.Length > 0)
                             rows = rows.Where(r => Matches(r, where));
                         // The list parameters: comma-separated values one field of a record must hold.
-                        foreach (var parameter in new[] { new[] { "Statuses", "Status" }, new[] { "InvoiceNumbers", "InvoiceNumber" }, new[] { "ContactIDs", "ContactID" }, new[] { "IDs", idName } })
+                        foreach (var parameter in new[] { new[] { "Statuses", "Status" }, new[] { "InvoiceNumbers", "InvoiceNumber" }, new[] { "ContactIDs", "Contact.ContactID" }, new[] { "IDs", idName } })
                         {
                             string values;
                             if (query.TryGetValue(parameter[0], out values) && values.Length > 0)
@@ -287,7 +288,8 @@ namespace Stubs.Xero
                         IEnumerable<XElement> items = posted.Name.LocalName == resource ? posted.Elements() : new[] { posted };
                         foreach (XElement item in items)
                         {
-                            var values = item.Elements().Where(e => !e.HasElements).ToDictionary(e => e.Name.LocalName, e => e.Value);
+                            // A nested element (an invoice's Contact, its LineItems) is kept as the XML it was sent as.
+                            var values = item.Elements().ToDictionary(e => e.Name.LocalName, e => e.HasElements ? e.ToString(SaveOptions.DisableFormatting) : e.Value);
                             string itemId = id ?? Value(values, idName);
                             Dictionary<string, string> existing = itemId == null ? null
                                 : Records(resource).FirstOrDefault(r => string.Equals(Value(r, idName), itemId, StringComparison.OrdinalIgnoreCase));
@@ -343,6 +345,10 @@ namespace Stubs.Xero
         private static string Value(Dictionary<string, string> record, string name)
         {
             string value;
+            // A dotted name reads inside a nested element: Contact.ContactID.
+            int dot = name.IndexOf('.');
+            if (dot > 0 && record.TryGetValue(name.Substring(0, dot), out value) && value.StartsWith("<", StringComparison.Ordinal))
+                return (string)XElement.Parse(value).Element(name.Substring(dot + 1));
             return record.TryGetValue(name, out value) ? value : null;
         }
 
@@ -448,7 +454,7 @@ namespace Stubs.Xero
         {
             var list = new XElement(resource);
             foreach (var row in rows)
-                list.Add(new XElement(Singular(resource), row.Select(p => new XElement(p.Key, p.Value))));
+                list.Add(new XElement(Singular(resource), row.Select(p => p.Value.StartsWith("<" + p.Key + ">", StringComparison.Ordinal) ? XElement.Parse(p.Value) : new XElement(p.Key, p.Value))));
             return new XElement("Response", new XElement("Status", "OK"), list).ToString(SaveOptions.DisableFormatting);
         }
 

@@ -240,6 +240,14 @@ namespace BackEnd.Tests.ClusterFailover
         }
 
         [Fact]
+        public void InvoiceWithALineItemIsWrittenAndReadBack()
+        {
+            Assert.Equal(1, Run("INSERT INTO Invoices (Type, ContactID, LineItem_Description, LineItem_Quantity) VALUES ('ACCREC', @contact, 'Widget', 2)", "contact", "c-1").GetRowsAffected());
+
+            Assert.Equal(new object[] { "c-1", "Widget" }, Rows(Run("SELECT ContactID, LineItem_Description FROM Invoices WHERE ContactID = @contact", "contact", "c-1")).Single());
+        }
+
+        [Fact]
         public void WritesWithoutTheKeyRunOncePerRowTheWherePicks()
         {
             AddContact("Bob", "bob1@example.org");
