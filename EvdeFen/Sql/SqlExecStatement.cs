@@ -30,7 +30,7 @@ namespace EvdeFen.Sql
                 position++;
                 SqlToken first = tokenizer.LookaheadToken2();
                 string name = null;
-                if (first.Kind == TokenKind.Identifier || first.Kind == TokenKind.Parameter)
+                if (first.Kind == TokenKind.Identifier || first.Kind == TokenKind.Parameter || first.Kind == TokenKind.Keyword)
                 {
                     int start = tokenizer.CurrentPosition();
                     tokenizer.NextToken();

@@ -280,7 +280,7 @@ namespace BackEnd.Tests.SharePointDataProvider
                 BaseDataAccess access = new BaseDataAccess(connection, null);
                 Query(access, "INSERT INTO Groups (Name, Description) VALUES ('Editors', 'edit')");
                 Assert.Equal(new[] { "Editors" }, Column(Query(access, "SELECT * FROM Groups"), "Name"));
-                Run(connection, "ADDUSERTOGROUP.RSB", "LoginName", "i:0#.w|ann", "Group", "Editors");
+                Query(access, "EXEC AddUserToGroup LoginName = 'i:0#.w|ann', Group = 'Editors'");
                 Assert.Equal(new[] { "i:0#.w|ann" }, site.GroupMembers("Editors"));
                 Assert.Equal(new[] { "Ann" }, Column(Query(access, "SELECT * FROM Users WHERE [Group] = 'Editors'"), "Name"));
                 Query(access, "DELETE FROM Groups WHERE Name = 'Editors'");
