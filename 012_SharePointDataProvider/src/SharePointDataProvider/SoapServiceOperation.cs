@@ -32,10 +32,16 @@ namespace SharePointDataProvider
         /// <summary>Writes the method's parameters (see Param and XmlParam).</summary>
         protected abstract void WriteParameters(StringBuilder body);
 
-        /// <summary>Reads the response; by default pushes one row with the result.</summary>
+        /// <summary>
+        /// Reads the response; by default pushes one row with the site's result: false where the
+        /// method answers false or an item's error code is not 0.
+        /// </summary>
         protected virtual void ReadResponse(XmlDocument response)
         {
-            context.ab("result", "true");
+            XmlNode result = FirstElement(response, Method + "Result");
+            XmlNode code = FirstElement(response, "ErrorCode");
+            bool failed = (result != null && StringHelper.qM(result.InnerText, "false")) || (code != null && code.InnerText != "0x00000000");
+            context.ab("result", failed ? "false" : "true");
             context.mV();
         }
 
