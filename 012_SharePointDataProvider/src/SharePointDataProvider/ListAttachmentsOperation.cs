@@ -30,7 +30,7 @@ namespace SharePointDataProvider
             {
                 string url = attachment.InnerText;
                 context.ab("url", url);
-                context.ab("filename", url.Substring(url.LastIndexOf('/') + 1));
+                context.ab("name", url.Substring(url.LastIndexOf('/') + 1));
                 context.ab("itemid", In("itemid", "id"));
                 context.mV();
             }

@@ -222,6 +222,7 @@ namespace BackEnd.Tests.SharePointDataProvider
                 BaseDataAccess access = new BaseDataAccess(SoapConnection(site), null);
                 List<string> urls = Column(Query(access, "SELECT * FROM Attachments WHERE List = 'Tasks' AND ItemID = @id", "id", id.ToString()), "Url");
                 Assert.Equal(site.Url + "/Lists/Tasks/Attachments/" + id + "/a.txt", Assert.Single(urls));
+                Assert.Equal(new[] { "a.txt" }, Column(Query(access, "SELECT * FROM Attachments WHERE List = 'Tasks' AND ItemID = @id", "id", id.ToString()), "Name"));
                 Query(access, "DELETE FROM Attachments WHERE List = 'Tasks' AND ItemID = @id AND Url = @url", "id", id.ToString(), "url", urls[0]);
                 Assert.False(site.HasAttachment("Tasks", id.ToString(), "a.txt"));
             }
