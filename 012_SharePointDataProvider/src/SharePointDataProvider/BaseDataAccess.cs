@@ -226,7 +226,7 @@ namespace SharePointDataProvider
             return type.ToString();
         }
 
-        /// <summary>The columns of a procedure's rows: the attributes of its first row.</summary>
+        /// <summary>The columns of a procedure's rows: the attributes of its first row but the paging marker rows@next.</summary>
         private static ColumnInfo[] ColumnsOf(ScriptItem[] rows)
         {
             List<ColumnInfo> columns = new List<ColumnInfo>();
@@ -234,7 +234,10 @@ namespace SharePointDataProvider
             {
                 foreach (string name in rows[0].ListAttrs())
                 {
-                    columns.Add(new ColumnInfo(name, (int)System.Data.DbType.String, 2000));
+                    if (name != "rows@next")
+                    {
+                        columns.Add(new ColumnInfo(name, (int)System.Data.DbType.String, 2000));
+                    }
                 }
             }
             return columns.ToArray();

@@ -179,10 +179,9 @@ namespace BackEnd.Tests.SharePointDataProvider
             using (SharePointStandIn site = new SharePointStandIn())
             {
                 site.AddLibrary("Docs");
-                ConnectionParameters input = new ConnectionParameters();
-                input.HU("Library", "Docs");
-                input.HU("Name", "Reports");
-                Assert.NotEmpty(SoapConnection(site).RunScript("CREATEFOLDER.RSB", input));
+                EvdeFen.Sql.IResultSet result = Query(new BaseDataAccess(SoapConnection(site), null), "EXEC CreateFolder Library = 'Docs', Name = 'Reports'");
+                Assert.Equal(new[] { "result", "title" }, System.Array.ConvertAll(result.GetMetadata(), c => c.GetColumnName()));
+                Assert.Equal(new[] { "true" }, Column(result, "result"));
                 Assert.Contains(site.SoapBodies, b => b.Contains("<Field Name=\"FSObjType\">1</Field>") && b.Contains(">Reports<"));
             }
         }
