@@ -70,7 +70,7 @@ namespace SharePointDataProvider
                     script.JJ("    <!--You may add to or remove from the columns below.-->\n");
                     commentWritten = true;
                 }
-                script.JJ("    <attr name='" + Escape(ExceptionHelper.qn(column.InternalName, false, true), true) + "' xs:type='" + column.GetXsdType() + keyAttribute + "' description='" + Escape(column.Description.Equals("") ? column.InternalName : column.Description, true) + "' readonly='true'other='" + Escape(column.SharePointType, true) + "'/>\n");
+                script.JJ("    <attr name='" + Escape(ExceptionHelper.qn(column.InternalName, false, true), true) + "' xs:type='" + column.GetXsdType() + keyAttribute + "' description='" + Escape(column.Description.Equals("") ? column.InternalName : column.Description, true) + "' readonly='true' other='" + Escape(column.SharePointType, true) + "'/>\n");
             }
             script.JJ("  </api:info>\n\n\n\n");
             script.JJ("<api:script method='GET'>\n");

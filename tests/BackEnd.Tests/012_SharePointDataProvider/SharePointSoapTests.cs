@@ -202,6 +202,7 @@ namespace BackEnd.Tests.SharePointDataProvider
                     string script = System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "Tasks.rsd"));
                     Assert.Contains("<attr name='Owner' xs:type='string'", script);
                     Assert.Contains("<attr name='ID' xs:type='integer'", script);
+                    Assert.Contains("readonly='true' other='Text'", script);
                 }
                 finally
                 {
