@@ -375,10 +375,11 @@ namespace Stubs.SharePoint
             foreach (string[] list in lists)
             {
                 string title = System.Security.SecurityElement.Escape(list[0]);
+                List<Dictionary<string, string>> held;
                 feed.Append("<entry><id>" + Url + "/_api/Web/Lists(guid'" + list[3] + "')</id><link rel=\"edit\" href=\"Web/Lists(guid'" + list[3] + "')\" />");
                 feed.Append("<content type=\"application/xml\"><m:properties><d:Title>" + title + "</d:Title>");
                 feed.Append("<d:ListItemEntityTypeFullName>SP.Data." + list[1] + "ListItem</d:ListItemEntityTypeFullName><d:EntityTypeName>" + list[1] + "</d:EntityTypeName>");
-                feed.Append("<d:ItemCount m:type=\"Edm.Int32\">" + list[2] + "</d:ItemCount></m:properties></content></entry>");
+                feed.Append("<d:ItemCount m:type=\"Edm.Int32\">" + (listItems.TryGetValue(list[0], out held) ? held.Count : 0) + "</d:ItemCount></m:properties></content></entry>");
             }
             feed.Append("</feed>");
             return feed.ToString();

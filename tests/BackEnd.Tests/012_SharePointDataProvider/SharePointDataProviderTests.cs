@@ -67,6 +67,7 @@ namespace BackEnd.Tests.SharePointDataProvider
             {
                 site.AddList("Tasks", "Tasks", 3);
                 site.AddList("Notes", "Notes", 0);
+                site.AddItem("Tasks", new System.Collections.Generic.Dictionary<string, string> { { "Title", "one" } });
                 site.AddField("Tasks", "Due Date");
                 ConnectionInfo connection = RestConnection(site);
                 System.Data.DataTable tables = SharePointConnection.BuildSchema(connection, "Tables", null);
@@ -74,7 +75,7 @@ namespace BackEnd.Tests.SharePointDataProvider
                 Assert.Equal("TABLE", tables.Rows[0]["TABLE_TYPE"]);
                 EvdeFen.Sql.TableInfo[] infos = connection.GetTables(null, null, null);
                 Assert.Equal("TasksListItem", infos[0].GetExtraInfo("entity"));
-                Assert.Equal("3", infos[0].GetExtraInfo("other:itemcount"));
+                Assert.Equal("1", infos[0].GetExtraInfo("other:itemcount"));
                 Assert.Contains("/_api/Web/Lists(guid'", infos[1].GetExtraInfo("other:TableHref"));
                 System.Data.DataTable columns = SharePointConnection.BuildSchema(connection, "Columns", new[] { null, null, "Tasks" });
                 Assert.Equal(new[] { "ID", "Title", "Modified", "DueDate" }, System.Array.ConvertAll(columns.Select(), r => (string)r["COLUMN_NAME"]));
