@@ -123,6 +123,10 @@ namespace BackEnd.Tests.SharePointDataProvider
                 Run(connection, "DISCARDCHECKOUTDOCUMENT.RSB", "Library", "Docs", "RemoteFile", "a.txt");
                 Assert.False(site.IsCheckedOut("/sites/test/Docs/a.txt"));
 
+                // The result is the site's: no check-out to undo, no document to delete.
+                Assert.Equal("false", Run(connection, "DISCARDCHECKOUTDOCUMENT.RSB", "Library", "Docs", "RemoteFile", "a.txt").GetAttr("Result"));
+                Assert.Equal("false", Run(connection, "DELETEDOCUMENT.RSB", "Library", "Docs", "Path", "missing.txt").GetAttr("Result"));
+
                 // The check-in made a second version; the versions are listed newest first.
                 EvdeFen.Sql.IResultSet versions = Query(new BaseDataAccess(connection, null), "SELECT * FROM FileVersions WHERE Library = 'Docs' AND File = 'a.txt'");
                 Assert.Equal(new[] { "first", "" }, Column(versions, "Comments"));
@@ -175,10 +179,9 @@ namespace BackEnd.Tests.SharePointDataProvider
             using (SharePointStandIn site = new SharePointStandIn())
             {
                 site.AddLibrary("Docs");
-                ConnectionParameters input = new ConnectionParameters();
-                input.HU("Library", "Docs");
-                input.HU("Name", "Reports");
-                Assert.NotEmpty(SoapConnection(site).RunScript("CREATEFOLDER.RSB", input));
+                EvdeFen.Sql.IResultSet result = Query(new BaseDataAccess(SoapConnection(site), null), "EXEC CreateFolder Library = 'Docs', Name = 'Reports'");
+                Assert.Equal(new[] { "result", "title" }, System.Array.ConvertAll(result.GetMetadata(), c => c.GetColumnName()));
+                Assert.Equal(new[] { "true" }, Column(result, "result"));
                 Assert.Contains(site.SoapBodies, b => b.Contains("<Field Name=\"FSObjType\">1</Field>") && b.Contains(">Reports<"));
             }
         }
@@ -199,6 +202,7 @@ namespace BackEnd.Tests.SharePointDataProvider
                     string script = System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "Tasks.rsd"));
                     Assert.Contains("<attr name='Owner' xs:type='string'", script);
                     Assert.Contains("<attr name='ID' xs:type='integer'", script);
+                    Assert.Contains("readonly='true' other='Text'", script);
                 }
                 finally
                 {
@@ -218,6 +222,7 @@ namespace BackEnd.Tests.SharePointDataProvider
                 BaseDataAccess access = new BaseDataAccess(SoapConnection(site), null);
                 List<string> urls = Column(Query(access, "SELECT * FROM Attachments WHERE List = 'Tasks' AND ItemID = @id", "id", id.ToString()), "Url");
                 Assert.Equal(site.Url + "/Lists/Tasks/Attachments/" + id + "/a.txt", Assert.Single(urls));
+                Assert.Equal(new[] { "a.txt" }, Column(Query(access, "SELECT * FROM Attachments WHERE List = 'Tasks' AND ItemID = @id", "id", id.ToString()), "Name"));
                 Query(access, "DELETE FROM Attachments WHERE List = 'Tasks' AND ItemID = @id AND Url = @url", "id", id.ToString(), "url", urls[0]);
                 Assert.False(site.HasAttachment("Tasks", id.ToString(), "a.txt"));
             }
@@ -280,7 +285,7 @@ namespace BackEnd.Tests.SharePointDataProvider
                 BaseDataAccess access = new BaseDataAccess(connection, null);
                 Query(access, "INSERT INTO Groups (Name, Description) VALUES ('Editors', 'edit')");
                 Assert.Equal(new[] { "Editors" }, Column(Query(access, "SELECT * FROM Groups"), "Name"));
-                Run(connection, "ADDUSERTOGROUP.RSB", "LoginName", "i:0#.w|ann", "Group", "Editors");
+                Query(access, "EXEC AddUserToGroup LoginName = 'i:0#.w|ann', Group = 'Editors'");
                 Assert.Equal(new[] { "i:0#.w|ann" }, site.GroupMembers("Editors"));
                 Assert.Equal(new[] { "Ann" }, Column(Query(access, "SELECT * FROM Users WHERE [Group] = 'Editors'"), "Name"));
                 Query(access, "DELETE FROM Groups WHERE Name = 'Editors'");
