@@ -1,8 +1,9 @@
 // Stand-in for an HTTP proxy that 014's SCWebClient is pointed at (its proxyURL): a TcpListener on 127.0.0.1 at a
-// free port. It reads each request (request line with an absolute address), records the address, and forwards the
-// request to this machine (127.0.0.1) at the address's port, whatever its host name, with "Host: 127.0.0.1:<port>"
-// and "Connection: close", then pipes the reply back. So a client can name a host that exists only behind the proxy
-// (the runtime sends requests for loopback addresses directly, bypassing any proxy).
+// free port (or a given one). It reads each request (request line with an absolute address), records the address,
+// and forwards the request to this machine (127.0.0.1) at the address's port, whatever its host name, with
+// "Host: 127.0.0.1:<port>" and "Connection: close", then pipes the reply back with "Proxy-Connection: close" (the
+// connection serves one request; the client opens a new one for the next). So a client can name a host that exists
+// only behind the proxy (the runtime sends requests for loopback addresses directly, bypassing any proxy).
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -15,10 +16,11 @@ namespace Stubs.DALRITRO
 {
     public sealed class ProxyServer : IDisposable
     {
-        private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
+        private readonly TcpListener _listener;
 
-        public ProxyServer()
+        public ProxyServer(int port = 0)
         {
+            _listener = new TcpListener(IPAddress.Loopback, port);
             _listener.Start();
             Address = "http://127.0.0.1:" + ((IPEndPoint)_listener.LocalEndpoint).Port + "/";
             new Thread(Serve) { IsBackground = true }.Start();
@@ -88,6 +90,8 @@ namespace Stubs.DALRITRO
                             serverStream.Write(buffer, 0, read);
                             contentLength -= read;
                         }
+                        var replyHead = Encoding.ASCII.GetBytes(ReadHead(serverStream) + "\r\nProxy-Connection: close\r\n\r\n");
+                        clientStream.Write(replyHead, 0, replyHead.Length);
                         serverStream.CopyTo(clientStream);
                     }
                 }
