@@ -25,9 +25,9 @@ namespace Stubs.DALRITRO
         private readonly ConcurrentDictionary<string, bool> _sessions = new ConcurrentDictionary<string, bool>();
         private readonly Thread _thread;
 
-        public RoadmapServer()
+        public RoadmapServer(int port = 0)
         {
-            var port = FreePort();
+            port = port == 0 ? FreePort() : port;
             BaseUri = "http://127.0.0.1:" + port + "/";
             _listener.Prefixes.Add(BaseUri);
             _listener.Start();

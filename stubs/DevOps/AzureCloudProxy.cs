@@ -14,7 +14,7 @@ namespace Stubs.DevOps {
     private static readonly string[] Hosts = { "dev.azure.com", "vsrm.dev.azure.com", "analytics.dev.azure.com", "login.microsoftonline.com" };
     private readonly DevOpsServer server;
 
-    public AzureCloudProxy(DevOpsServer server, X509Certificate2 certificate) : base(certificate) {
+    public AzureCloudProxy(DevOpsServer server, X509Certificate2 certificate, int port = 0) : base(certificate, port) {
       this.server = server;
     }
 

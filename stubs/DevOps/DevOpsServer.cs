@@ -77,9 +77,9 @@ namespace Stubs.DevOps {
       return code;
     }
 
-    public DevOpsServer(string organization) {
+    public DevOpsServer(string organization, int port = 0) {
       Organization = organization;
-      TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+      TcpListener probe = new TcpListener(IPAddress.Loopback, port);
       probe.Start();
       Port = ((IPEndPoint)probe.LocalEndpoint).Port;
       probe.Stop();

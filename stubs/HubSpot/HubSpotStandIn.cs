@@ -64,7 +64,7 @@ namespace Stubs.HubSpot
         public string ClientId = "client-1";
         public string ClientSecret = "secret-1";
 
-        public HubSpotStandIn(X509Certificate2 certificate) : base(certificate)
+        public HubSpotStandIn(X509Certificate2 certificate, int port = 0) : base(certificate, port)
         {
             // The properties a new portal has for its standard objects.
             AddProperty("contacts", "email", "string", "Email");

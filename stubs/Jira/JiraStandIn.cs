@@ -55,10 +55,10 @@ namespace Stubs.Jira {
 
         public string Url { get; }
 
-        public JiraStandIn() {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
+        public JiraStandIn(int port = 0) {
+            var probe = new TcpListener(IPAddress.Loopback, port);
             probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             Url = "http://127.0.0.1:" + port;
             _listener.Prefixes.Add(Url + "/");

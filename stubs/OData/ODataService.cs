@@ -45,7 +45,7 @@ namespace Stubs.OData {
     public string ClientId = "client", ClientSecret = "secret";
     public string IssuedAccessToken, IssuedRefreshToken;
 
-    public ODataService() {
+    public ODataService(int port = 0) {
       EntitySet people = new EntitySet { Name = "People", Type = "Stub.Person", Key = "Id" };
       people.Properties.Add(new KeyValuePair<string, string>("Id", "Edm.Int32"));
       people.Properties.Add(new KeyValuePair<string, string>("Name", "Edm.String"));
@@ -60,7 +60,7 @@ namespace Stubs.OData {
       Sets[people.Name] = people;
       Sets[orders.Name] = orders;
 
-      TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+      TcpListener probe = new TcpListener(IPAddress.Loopback, port);
       probe.Start();
       Port = ((IPEndPoint)probe.LocalEndpoint).Port;
       probe.Stop();

@@ -27,7 +27,7 @@ namespace Stubs.Project {
     /// <summary>The form of every token request, in order.</summary>
     public readonly ConcurrentQueue<Dictionary<string, string>> Forms = new ConcurrentQueue<Dictionary<string, string>>();
 
-    public AccessControlService(ProjectServer site, X509Certificate2 certificate) : base(certificate) {
+    public AccessControlService(ProjectServer site, X509Certificate2 certificate, int port = 0) : base(certificate, port) {
       this.site = site;
     }
 

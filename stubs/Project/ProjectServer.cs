@@ -110,9 +110,8 @@ namespace Stubs.Project {
         "<Schema Namespace=\"SP\" xmlns=\"http://schemas.microsoft.com/ado/2009/11/edm\"><EntityContainer Name=\"ApiData\">" + sets + "</EntityContainer></Schema></edmx:DataServices></edmx:Edmx>";
     }
 
-    public ProjectServer() {
-      int port;
-      TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+    public ProjectServer(int port = 0) {
+      TcpListener probe = new TcpListener(IPAddress.Loopback, port);
       probe.Start();
       port = ((IPEndPoint)probe.LocalEndpoint).Port;
       probe.Stop();

@@ -55,10 +55,10 @@ namespace Stubs.Rest {
     /// <summary>Every request as "METHOD path?query", in order.</summary>
     public readonly List<string> Requests = new List<string>();
 
-    public RestSourceServer() {
-      TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+    public RestSourceServer(int port = 0) {
+      TcpListener probe = new TcpListener(IPAddress.Loopback, port);
       probe.Start();
-      int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+      port = ((IPEndPoint)probe.LocalEndpoint).Port;
       probe.Stop();
       Url = "http://127.0.0.1:" + port + "/";
       listener.Prefixes.Add(Url);

@@ -64,7 +64,7 @@ namespace Stubs.Salesforce
             public string ReferenceTo;
         }
 
-        public SalesforceStandIn()
+        public SalesforceStandIn(int port = 0)
         {
             AddObject("Account", F("Name", "string", 255), F("Industry", "picklist", 40), F("AnnualRevenue", "currency", 0), F("NumberOfEmployees", "int", 0), F("AccountNumber__c", "string", 40, externalId: true), F("Description", "textarea", 32000));
             AddObject("Contact", F("FirstName", "string", 40), F("LastName", "string", 80), F("Email", "email", 80), F("AccountId", "reference", 18, reference: "Account"));
@@ -73,7 +73,7 @@ namespace Stubs.Salesforce
             AddObject("Attachment", F("Name", "string", 255), F("Body", "base64", 0), F("ParentId", "reference", 18, reference: "Account"), F("ContentType", "string", 120));
             AddObject("Document", F("Name", "string", 255), F("Body", "base64", 0), F("FolderId", "reference", 18, reference: "Folder"), F("Type", "string", 40), F("ContentType", "string", 120), F("Description", "string", 255));
             AddObject("ContentVersion", F("Title", "string", 255), F("PathOnClient", "string", 500), F("VersionData", "base64", 0), F("FileExtension", "string", 40), F("ContentDocumentId", "reference", 18, reference: "ContentDocument"), F("FirstPublishLocationId", "reference", 18, reference: "Account"));
-            server = new TlsHttpServer(Handle);
+            server = new TlsHttpServer(Handle, port);
         }
 
         public int Port { get { return server.Port; } }

@@ -43,11 +43,11 @@ namespace Stubs.Salesforce
 
         public int Port { get; private set; }
 
-        public TlsHttpServer(Func<TlsHttpRequest, TlsHttpResponse> handler)
+        public TlsHttpServer(Func<TlsHttpRequest, TlsHttpResponse> handler, int port = 0)
         {
             this.handler = handler;
             Certificate = CreateCertificate();
-            listener = new TcpListener(IPAddress.Loopback, 0);
+            listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             thread = new Thread(Loop) { IsBackground = true };

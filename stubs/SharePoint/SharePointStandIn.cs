@@ -59,11 +59,11 @@ namespace Stubs.SharePoint
             }
         }
 
-        public SharePointStandIn()
+        public SharePointStandIn(int port = 0)
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            TcpListener probe = new TcpListener(IPAddress.Loopback, port);
             probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             Url = "http://127.0.0.1:" + port + "/sites/test";
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");

@@ -19,14 +19,15 @@ using System.Threading;
 
 namespace Stubs.Tls {
   public abstract class TlsEndingProxy : IDisposable {
-    private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+    private readonly TcpListener listener;
     private readonly X509Certificate2 certificate;
 
     /// <summary>The hosts reached through CONNECT, in order.</summary>
     public readonly ConcurrentQueue<string> Connected = new ConcurrentQueue<string>();
 
-    protected TlsEndingProxy(X509Certificate2 certificate) {
+    protected TlsEndingProxy(X509Certificate2 certificate, int port = 0) {
       this.certificate = certificate;
+      listener = new TcpListener(IPAddress.Loopback, port);
       listener.Start();
       Port = ((IPEndPoint)listener.LocalEndpoint).Port;
       new Thread(Serve) { IsBackground = true }.Start();
