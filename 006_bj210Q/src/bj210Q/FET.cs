@@ -24,6 +24,17 @@ namespace bj210Q {
             }
         }
 
+        /// <summary>A statement on a table that is neither a table nor a view of the lists is refused (rows go into a temporary table by INSERT).</summary>
+        public override IResultSet ExecuteQuery(IDataStatement statement, QueryParameterCollection parameters, int behavior) {
+            SqlParser parser = statement.GetQuery().GetQuery();
+            string table = parser.GetStatement().GetTableName();
+            bool temp = parser.GetStatementType() == StatementType.INSERT && table != null && table.EndsWith("#TEMP", StringComparison.OrdinalIgnoreCase);
+            if (parser.GetStatementType() != StatementType.EXEC && table != null && !temp && GetTables(null, null, table, null).Length == 0) {
+                throw new Eq("500", "The table '" + table + "' does not exist.");
+            }
+            return base.ExecuteQuery(statement, parameters, behavior);
+        }
+
         /// <summary>The tables and views of the types asked for (TABLE, VIEW; every one without types), or the one named.</summary>
         public override TableInfo[] GetTables(string catalog, string schema, string table, string[] types) {
             var result = new List<TableInfo>();

@@ -1,4 +1,5 @@
 using System.Linq;
+using bj210Q;
 using Stubs.Jira;
 using Xunit;
 
@@ -18,6 +19,15 @@ namespace BackEnd.Tests.bj210Q {
                 Assert.Equal(new object[] { "PRJ-1" }, rows.Select(r => r["Key"]));
                 Assert.Equal("bug one", rows[0]["Title"]);
                 Assert.Contains(site.Requests, r => r.StartsWith("GET /rest/api/2/search?jql="));
+            }
+        }
+
+        [Fact]
+        public void AStatementOnATableThePartDoesNotListIsRefused() {
+            using (var site = new JiraStandIn()) {
+                var session = new JiraSession(JiraSession.Basic(site));
+                Assert.Equal("The table 'NoSuchTable' does not exist.", Assert.Throws<Eq>(() => session.Query("DELETE FROM NoSuchTable")).Message);
+                Assert.DoesNotContain(site.Requests, r => r.Contains("search"));
             }
         }
 
