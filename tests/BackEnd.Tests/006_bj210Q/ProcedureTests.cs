@@ -97,7 +97,7 @@ namespace BackEnd.Tests.bj210Q {
                 var ex = Assert.ThrowsAny<EvdeFenException>(() => new xAF().uZ(reused));
                 Assert.Contains("token_rejected", ex.Message);
 
-                var signed = session.Context(null, "OAuthVersion", "1.0", "token", refresh.Rows.Single().Cx("OAuthAccessToken"));
+                var signed = new JiraSession(connection + ";AuthScheme=OAuth;OAuthAccessToken=" + refresh.Rows.Single().Cx("OAuthAccessToken") + ";OAuthAccessTokenSecret=" + refresh.Rows.Single().Cx("OAuthAccessTokenSecret")).Context(null);
                 new xAW().uZ(signed);
                 Assert.Equal("admin", signed.Rows.Single().Cx("name"));
             }

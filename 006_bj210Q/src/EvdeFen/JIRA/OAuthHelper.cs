@@ -14,10 +14,6 @@ namespace EvdeFen.JIRA {
         public static void AddCommonOAuth2Properties(IDataConnection connection, NameValueCollection settings, string clientId, string clientSecret) {
             AddCommon(connection, settings, clientId, clientSecret);
             settings.Set("OAuthVersion", "2.0");
-            string token = connection.GetConnectionProperty("OAuthAccessToken");
-            if (!string.IsNullOrEmpty(token)) {
-                settings.Set("token", token);
-            }
         }
 
         private static void AddCommon(IDataConnection connection, NameValueCollection settings, string clientId, string clientSecret) {
@@ -26,6 +22,11 @@ namespace EvdeFen.JIRA {
                 if (!string.IsNullOrEmpty(value)) {
                     settings.Set(name, value);
                 }
+            }
+            // The requests are signed with (1.0) or carry (2.0) the access token.
+            string token = connection.GetConnectionProperty("OAuthAccessToken");
+            if (!string.IsNullOrEmpty(token)) {
+                settings.Set("token", token);
             }
             if (clientId != null) {
                 settings.Set("OAuthClientId", clientId);
