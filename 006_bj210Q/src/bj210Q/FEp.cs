@@ -49,6 +49,10 @@ namespace bj210Q {
                 case StatementType.INSERT:
                 case StatementType.UPDATE:
                 case StatementType.DELETE:
+                    if (parser.GetStatementType() == StatementType.INSERT && sql.GetTableName().EndsWith("#TEMP", StringComparison.OrdinalIgnoreCase)) {
+                        // The rows of a temporary table stay with the connection, for an INSERT ... SELECT from it.
+                        return new OperationRows(sql.GetTableName(), new List<koi>(), ((Sq)Connection).uB().Keep(parser.GetInsert()));
+                    }
                     kMG change = Run(parser.GetStatementType().ToString(), sql.GetTableName(), parser);
                     return new OperationRows(sql.GetTableName(), new List<koi>(), change.CC("RowsAffected") as int? ?? change.Rows.Count);
                 default:

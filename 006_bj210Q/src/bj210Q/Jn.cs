@@ -9,6 +9,9 @@ namespace bj210Q {
         public Jn() : this(new ColumnInfo[0]) { }
         public Jn(ColumnInfo[] columns) { this.columns = columns; }
         public ColumnInfo[] f() { return columns; }
-        public ColumnInfo U(string name) { return columns.FirstOrDefault(c => string.Equals(c.GetColumnName(), name, StringComparison.OrdinalIgnoreCase)); }
+        /// <summary>The column of that name; a name the table lacks is refused.</summary>
+        public ColumnInfo U(string name) { return Find(name) ?? throw new Eq("500", "The column '" + name + "' does not exist."); }
+        /// <summary>The column of that name, or null.</summary>
+        public ColumnInfo Find(string name) { return columns.FirstOrDefault(c => string.Equals(c.GetColumnName(), name, StringComparison.OrdinalIgnoreCase)); }
     }
 }

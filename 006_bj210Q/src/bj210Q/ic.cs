@@ -49,7 +49,7 @@ namespace bj210Q {
         /// <summary>A column type name as a type code: 16 string, 5 date, 6 datetime, 3 boolean, 8 integer, 9 decimal.</summary>
         internal static int TypeCode(string typeName) { return ZZ.r(typeName); }
         public static ColumnInfo t(string column, Jn table) {
-            return table.U(column) ?? new ColumnInfo(column, 16, 0);
+            return table.Find(column) ?? new ColumnInfo(column, 16, 0);
         }
         /// <summary>The table's metadata as the connection last listed it (ic.t keeps it there).</summary>
         public static TableInfo j(IDataConnection connection, string catalog, string schema, string table, bool a, bool b) {
@@ -100,11 +100,10 @@ namespace bj210Q {
             string op = new SqlCriteria(null, operation, null).GetOperatorAsString().Replace(' ', '_');
             return Vo.bs(supportedOperators, true, ",").Any(o => Vo.ao(o, op));
         }
-        /// <summary>The first template whose {placeholders} the parameters all fill, filled in (parameters used are removed).</summary>
+        /// <summary>The first template whose {placeholders} the parameters all fill, filled in (parameters used are removed); with none, a refusal naming what the templates need.</summary>
         public static string g(FMq<VV> parameters, string[] templates, bool encode) {
-            string best = templates[0];
             foreach (var template in templates.OrderByDescending(t => t.Count(c => c == '{'))) {
-                var names = System.Text.RegularExpressions.Regex.Matches(template, "\\{([^}]+)\\}").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value).ToList();
+                var names = Placeholders(template);
                 if (names.All(n => parameters.Any(p => Vo.ao(p.v, n) && p.Op == "="))) {
                     string link = template;
                     foreach (var name in names) {
@@ -115,7 +114,11 @@ namespace bj210Q {
                     return link;
                 }
             }
-            return best;
+            throw new Eq("500", string.Join(" or ", templates.Select(t => "'" + string.Join("' and '", Placeholders(t)) + "'")) + " is required for this operation.");
+        }
+        /// <summary>The names of a template's {placeholders}.</summary>
+        private static List<string> Placeholders(string template) {
+            return System.Text.RegularExpressions.Regex.Matches(template, "\\{([^}]+)\\}").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value).ToList();
         }
         /// <summary>The query string of the parameters, "?a=1&amp;b=2", or "" when there are none.</summary>
         public static string AQ(FMq<VV> parameters) {

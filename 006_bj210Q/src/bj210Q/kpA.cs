@@ -68,7 +68,7 @@ namespace bj210Q {
             if (column == null || criteria.GetOperator() != ComparisonType.EQUAL || criteria.GetRight() == null || !criteria.GetRight().IsEvaluatable()) {
                 return;
             }
-            ColumnInfo info = v.U(column.GetColumnName());
+            ColumnInfo info = v.Find(column.GetColumnName());
             if (info != null && !Vo.Sz(info.GetExtraInfo("other:urlname")) && cgk.Cx(info.GetColumnName()) == null) {
                 var value = criteria.GetRight().Evaluate();
                 cgk.wB(info.GetColumnName(), value == null || value.IsNull() ? null : value.GetValueAsString());

@@ -13,12 +13,20 @@ namespace bj210Q {
         public FMq<string> K(iG rows) { return BuildBulkUpdates(rows); }
         public string q() { return GetFileName(); }
 
-        /// <summary>Inserts the VALUES row, or each row of the INSERT's SELECT source (BF).</summary>
+        /// <summary>Inserts the VALUES row, or the rows of several VALUES rows or of the INSERT's SELECT source (BF).</summary>
         public override void uZ(kMG context) {
             Bm(context);
             Be();
             cgm = "post";
             var insert = cgj == null ? null : cgj.GetInsert();
+            if (insert != null && insert.GetValues().Size() > 1) {
+                // Several VALUES rows are read as the rows of a query of the insert's own columns.
+                var select = new SqlSelectStatement();
+                select.SetColumns(insert.GetColumns());
+                insert.SetSelect(select);
+                BF(new iG(rA.Names(insert), rA.Rows(insert)));
+                return;
+            }
             if (insert != null && insert.GetSelect() != null) {
                 BF(W.uB().v(new SqlTable(insert.GetSelect().GetTableName())));
                 return;

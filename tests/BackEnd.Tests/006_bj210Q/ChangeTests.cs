@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using bj210Q;
 using EvdeFen.Sql;
@@ -38,13 +36,15 @@ namespace BackEnd.Tests.bj210Q {
         public void BulkInsertSendsTheSourceRowsToIssueBulk() {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
-                var rows = new List<string[]> { new[] { "PRJ", "one" }, new[] { "PRJ", "two" }, new[] { "OTH", "three" } };
-                session.Connection.CR().Values.Ad("temp:Issues#TEMP", Tuple.Create(new[] { "ProjectKey", "Summary" }, rows));
+                session.Query("INSERT INTO Issues#TEMP (ProjectKey, Summary) VALUES ('PRJ', 'one'), ('PRJ', 'two')");
+                session.Query("INSERT INTO Issues#TEMP (Summary, ProjectKey) VALUES ('three', 'OTH')");
+                Assert.Empty(site.Issues);
 
                 var insert = session.Statement("Issues", "INSERT INTO Issues (ProjectKey, Summary) SELECT ProjectKey, Summary FROM [Issues#TEMP]");
                 new xAk().uZ(insert);
 
                 Assert.Equal(new[] { "one", "two", "three" }, site.Issues.Select(i => (string)i["fields"]["summary"]));
+                Assert.Equal("OTH", (string)site.Issues[2]["fields"]["project"]["key"]);
                 Assert.Single(site.Requests, r => r == "POST /rest/api/2/issue/bulk");
                 Assert.Equal(3, insert.Rows.Count);
             }
@@ -56,9 +56,8 @@ namespace BackEnd.Tests.bj210Q {
                 site.DeploymentType = "Cloud";
                 site.Password = "api-token-1";
                 var session = new JiraSession("Url=" + site.Url + ";User=admin;ApiToken=api-token-1");
-                session.Connection.CR().Values.Ad("temp:Issues#TEMP", Tuple.Create(new[] { "ProjectKey", "Summary" }, new List<string[]> { new[] { "PRJ", "one" }, new[] { "PRJ", "two" } }));
 
-                new xAk().uZ(session.Statement("Issues", "INSERT INTO Issues (ProjectKey, Summary) SELECT ProjectKey, Summary FROM [Issues#TEMP]"));
+                session.Query("INSERT INTO Issues (ProjectKey, Summary) VALUES ('PRJ', 'one'), ('PRJ', 'two')");
 
                 Assert.Equal(new[] { "one", "two" }, site.Issues.Select(i => (string)i["fields"]["summary"]));
                 Assert.Single(site.Requests, r => r == "POST /rest/api/3/issue/bulk");
@@ -71,6 +70,26 @@ namespace BackEnd.Tests.bj210Q {
                 var session = new JiraSession(JiraSession.Basic(site));
                 var update = session.Statement("Issues", "UPDATE Issues SET Summary = 'x' WHERE Key = 'PRJ-99'");
                 Assert.Throws<GS>(() => new xAT().uZ(update));
+            }
+        }
+
+        [Fact]
+        public void AWriteWithoutTheKeyIsRefused() {
+            using (var site = new JiraStandIn()) {
+                site.AddIssue("PRJ", "x");
+                var session = new JiraSession(JiraSession.Basic(site));
+                var ex = Assert.Throws<Eq>(() => session.Query("UPDATE Issues SET Summary = 'y' WHERE Summary = 'x'"));
+                Assert.Equal("'id' or 'key' is required for this operation.", ex.Message);
+                Assert.DoesNotContain(site.Requests, r => r.StartsWith("PUT "));
+            }
+        }
+
+        [Fact]
+        public void AnInsertNamingAnUnknownColumnIsRefused() {
+            using (var site = new JiraStandIn()) {
+                var session = new JiraSession(JiraSession.Basic(site));
+                var ex = Assert.Throws<Eq>(() => session.Query("INSERT INTO Issues (ProjectKey, Summary, Bogus) VALUES ('PRJ', 's', 'x')"));
+                Assert.Equal("The column 'Bogus' does not exist.", ex.Message);
             }
         }
 
