@@ -65,6 +65,19 @@ namespace BackEnd.Tests.dho210N
         }
 
         [Fact]
+        public void EachRowOfSeveralValuesOrOfAQueryIsACompanyOfItsOwn()
+        {
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";UseDisplayNames=false"))
+            {
+                var added = _f.Query(connection, "INSERT INTO Companies (name, domain) VALUES ('Alpha Mill', 'a.example'), ('Beta Mill', 'b.example')").Rows.Cast<DataRow>();
+                Assert.Equal(new[] { "a.example", "b.example" }, added.Select(r => _f.Server.Get("companies", (string)r["companyId"])["domain"]));
+                _f.Server.Add("owners", "firstName", "Olga");
+                _f.Server.Add("owners", "firstName", "Olaf");
+                Assert.Equal(2, _f.NonQuery(connection, "INSERT INTO Companies (name) SELECT FirstName FROM Owners WHERE FirstName LIKE 'Ol%'"));
+            }
+        }
+
+        [Fact]
         public void AContactsAdditionalEmailsAreReplacedOneAddressACall()
         {
             _f.Server.AddProperty("contacts", "hs_additional_emails", "string", "Additional email addresses");

@@ -399,9 +399,38 @@ namespace System.Data.CData.HubSpot {
     private DataTable Insert(SqlParser parser) {
       SqlInsertStatement insert = parser.GetInsert();
       string table = insert.GetTableName();
+      if (insert.GetSelect() != null || insert.GetValues().Size() > 1)
+        return InsertRows(insert, table);
       if (IsV3)
         return Handle(Registered("MELMETRO.HUBSPOTV3ADOOPS.INSERT"), parser, table, TableInput(table));
       return Handle(TableOperation(TableName(table), "POST", "MELMETRO.HUBSPOTADOOPS.INSERT"), parser, TableName(table), TableInput(TableName(table)));
+    }
+
+    /// <summary>
+    /// Each of several VALUES rows, or each row the query of an INSERT ... SELECT reads, is
+    /// inserted as an INSERT of its own, its values as parameters; the counts add up.
+    /// </summary>
+    private DataTable InsertRows(SqlInsertStatement insert, string table) {
+      DataTable source = insert.GetSelect() == null ? null : Query(new SqlParser(insert.GetSelect()));
+      List<string> names = insert.GetColumns().Select(c => c.GetColumnName()).ToList();
+      if (names.Count == 0 && source != null)
+        names = source.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToList();
+      string sql = "INSERT INTO [" + table.Replace("]", "]]") + "] (" + string.Join(", ", names.Select(n => "[" + n.Replace("]", "]]") + "]")) + ") VALUES (" + string.Join(", ", names.Select((n, i) => "@p" + i)) + ")";
+      DataTable result = new DataTable(table);
+      int inserted = 0;
+      for (int r = 0; r < (source == null ? insert.GetValues().Size() : source.Rows.Count); r++) {
+        SqlParser one = new SqlParser(sql);
+        QueryParameterCollection bound = new QueryParameterCollection();
+        for (int i = 0; i < names.Count; i++)
+          bound.Add(new QueryParameter("p" + i, source == null ? Value(insert.GetValues().Get(r)[i]) : source.Rows[r][i] == DBNull.Value ? null : source.Rows[r][i]));
+        one.BindParameters(bound);
+        DataTable added = Insert(one);
+        object count = added.ExtendedProperties["RecordsAffected"];
+        inserted += count is int ? (int)count : 0;
+        result.Merge(added);
+      }
+      result.ExtendedProperties["RecordsAffected"] = inserted;
+      return result;
     }
 
     /// <summary>
