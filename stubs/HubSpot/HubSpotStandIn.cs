@@ -1359,14 +1359,6 @@ namespace Stubs.HubSpot
                 }
                 return reply;
             }
-            // /contacts/v1/contact: GET lists the contacts as the part's SELECT reads them (the
-            // address its handlers name for the table, also the one contacts are created at).
-            if (s.Length == 3 && s[2] == "contact" && method == "GET")
-            {
-                bool more;
-                var page = Page(List("contacts"), query, "vidOffset", out more);
-                return new JObject { ["contacts"] = new JArray(page.Select(render)), ["has-more"] = more, ["vid-offset"] = page.Count == 0 ? 0 : long.Parse(page.Last().Id) };
-            }
             // /contacts/v1/contact
             if (s.Length == 3 && s[2] == "contact" && method == "POST")
             {
@@ -1490,8 +1482,7 @@ namespace Stubs.HubSpot
             {
                 return render(Create(objectType, body));
             }
-            // The base address lists as /paged does: the address the part's SELECT reads the table at.
-            if ((tail == "paged" || tail == null) && method == "GET")
+            if (tail == "paged" && method == "GET")
             {
                 bool more;
                 var page = Page(List(objectType), query, "offset", out more);
@@ -1566,8 +1557,7 @@ namespace Stubs.HubSpot
                 o["scheduledTasks"] = new JArray(List("scheduled-tasks").Where(t => t.Properties["engagementId"] == r.Id).Select(t => { var x = Flat(t); x.Remove("id"); x["engagementId"] = long.Parse(r.Id); return x; }));
                 return o;
             };
-            // The base address lists as /paged does.
-            if ((tail == "paged" || tail == null) && method == "GET")
+            if (tail == "paged" && method == "GET")
             {
                 bool more;
                 var page = Page(List("engagements"), query, "offset", out more);

@@ -222,9 +222,8 @@ namespace dho210N {
 
     /// <summary>
     /// The kinds whose operation the name alone does not give: a table's singular kind is the address of its property
-    /// definitions (FzH reads the columns there), its plural kind the address its records are created at (Fzs, LtL) and
-    /// the address Fzg gives the table when no condition picks another, which Fzx lists the ids at (one address per
-    /// kind: GET lists, POST creates); pq, pv and qR are the record addresses that LtL updates contacts, companies and
+    /// definitions (FzH reads the columns there), its plural kind the address its records are created at (Fzs, LtL),
+    /// also the kind Fzg gives the table when no condition picks another, which is read at the table's listing (Read); pq, pv and qR are the record addresses that LtL updates contacts, companies and
     /// deals at, nW the one it changes a contact's additional emails at, Delete the one HubSpotDeleteOperationResultHandler deletes companies at, ContactsByVid the batch read
     /// of contacts by vid (Fzg: WHERE VID = x), FormByGuid the form read by its guid (Fzg: WHERE GUID = x),
     /// FormsDeleteForm the form deleted by its guid; the delete handler deletes one product or line item at
@@ -312,12 +311,25 @@ namespace dho210N {
     /// <summary>
     /// The tables whose kind LtL updates a record at (Engagements: "/" + id; Products, LineItems: the id
     /// straight after the address's "/"): their kind's address is the record address, as the
-    /// plural kinds of Contacts, Companies, Deals and Tickets are; their rows and paging stay those of the listing.
+    /// plural kinds of Contacts, Companies, Deals and Tickets are; their rows, paging and address (Read) stay those of the listing.
     /// </summary>
     private static readonly System.Collections.Generic.Dictionary<iu, Operation> RecordAddresses = new System.Collections.Generic.Dictionary<iu, Operation> {
       { iu.Engagements, Operation.UpdateEngagements }, { iu.Products, Operation.UpdateProducts },
       { iu.LineItems, Operation.UpdateLineItems },
     };
+
+    /// <summary>The listings of the tables whose own kind (Fzg's when no condition picks another) H gives a create or update address.</summary>
+    private static readonly System.Collections.Generic.Dictionary<iu, Operation> TableListings = new System.Collections.Generic.Dictionary<iu, Operation> {
+      { iu.Contacts, Operation.SelectContacts }, { iu.Companies, Operation.SelectCompanies }, { iu.Deals, Operation.SelectDeals },
+      { iu.Tickets, Operation.SelectTickets }, { iu.Engagements, Operation.SelectEngagements }, { iu.Products, Operation.SelectProducts },
+      { iu.LineItems, Operation.SelectLineItems },
+    };
+
+    /// <summary>The address a table is read at, from the one Fzg gives (H + "?..."): for a table's own kind its listing.</summary>
+    public static string Read(string url, iu kind) {
+      Operation listing;
+      return TableListings.TryGetValue(kind, out listing) && url.StartsWith(H(kind) + "?") ? HubSpotApi.GetUrl(listing) + url.Substring(H(kind).Length) : url;
+    }
 
     /// <summary>The base address of a request kind; "" when HubSpotApi maps none.</summary>
     public static string H(iu kind) {

@@ -97,7 +97,7 @@ namespace dho210N {
 			bool showMemberships = ((CC) conn).xR("ShowListMemberships", true);
 			builder.X(showMemberships);
 			builder.k(parser.GetSelect());
-			string url = builder.H();
+			string url = FzI.Read(builder.H(), builder.E());
 			if (this.tableType == FzI.iu.cmd) {
 				request.jB("setusesink", "false");
 				// History rows are fetched 25 ids per batch instead of 100.

@@ -43,7 +43,7 @@ namespace dho210N {
         new Fzx().E(endpoint, context, new FPF(), table, builder.S());
         return;
       }
-      string url = builder.H();
+      string url = FzI.Read(builder.H(), endpoint);
       // DealAssociations and DealStages (HubSpotSelect: the deal listing, AllDeals, with its parameters): Fzg gives the
       // tables the Deals kind, whose address is the one deals are created at; the deals are listed where Fzx lists them.
       bool dealAssociations = ax.fc(table, "DealAssociations");

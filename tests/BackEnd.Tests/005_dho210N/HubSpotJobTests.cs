@@ -91,7 +91,7 @@ namespace BackEnd.Tests.dho210N
 
                 // A LIMIT without a WHERE asks for that many ids.
                 Assert.Equal(2, _f.Query(connection, "SELECT VID FROM Contacts LIMIT 2").Rows.Count);
-                Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /contacts/v1/contact?&count=2&"));
+                Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /contacts/v1/lists/all/contacts/all?&count=2&"));
 
                 var byEmail = _f.Query(connection, "SELECT VID FROM Contacts WHERE email = 'page2@example.com'");
                 Assert.Equal(ids[1], Assert.Single(byEmail.Rows.Cast<DataRow>())["VID"]);
@@ -119,7 +119,7 @@ namespace BackEnd.Tests.dho210N
             {
                 var read = _f.Query(connection, "SELECT VID FROM Contacts").Rows.Cast<DataRow>().Select(r => (string)r["VID"]).ToList();
                 Assert.Equal(ids, read.Where(ids.Contains).ToList());
-                Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /contacts/v1/contact?") && r.Contains("vidOffset="));
+                Assert.Contains(_f.Server.Requests, r => r.StartsWith("GET /contacts/v1/lists/all/contacts/all?") && r.Contains("vidOffset="));
             }
         }
 
@@ -134,7 +134,7 @@ namespace BackEnd.Tests.dho210N
                 Assert.Equal(ids, rows.Rows.Cast<DataRow>().Select(r => (string)r["CompanyId"]).ToList());
                 Assert.Equal("C55", rows.Rows[54]["Name"]);
                 // One listing call: the resumed call reads the rest of the saved ids, not the listing again.
-                Assert.Single(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /companies/v2/companies?&limit=55&"));
+                Assert.Single(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /companies/v2/companies/paged?&limit=55&"));
             }
         }
 
@@ -164,7 +164,7 @@ namespace BackEnd.Tests.dho210N
                 var rows = _f.Query(connection, "SELECT Name FROM Companies WHERE CompanyId = @id", "id", long.Parse(company));
                 Assert.Equal("Acme", Assert.Single(rows.Rows.Cast<DataRow>())["Name"]);
                 Assert.Contains(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /companies/v2/companies/" + company + "?"));
-                Assert.DoesNotContain(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /companies/v2/companies?"));
+                Assert.DoesNotContain(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /companies/v2/companies/paged?"));
             }
         }
 
@@ -445,8 +445,8 @@ namespace BackEnd.Tests.dho210N
                 var tasks = _f.Query(connection, "SELECT Id, Subject FROM Engagements WHERE Type = 'TASK'");
                 Assert.Equal(ids, tasks.Rows.Cast<DataRow>().Select(r => (string)r["Id"]).Where(ids.Contains).ToList());
                 Assert.Equal("T260", tasks.Rows.Cast<DataRow>().Single(r => (string)r["Id"] == ids[259])["Subject"]);
-                Assert.Contains(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /engagements/v1/engagements?limit=250&hapikey="));
-                Assert.Contains(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /engagements/v1/engagements?limit=250&offset="));
+                Assert.Contains(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /engagements/v1/engagements/paged?limit=250&hapikey="));
+                Assert.Contains(_f.Server.Requests.Skip(sent), r => r.StartsWith("GET /engagements/v1/engagements/paged?limit=250&offset="));
 
                 sent = _f.Server.Requests.Count;
                 var one = _f.Query(connection, "SELECT Subject FROM Engagements WHERE Id = @id", "id", long.Parse(ids[7]));
