@@ -634,6 +634,16 @@ namespace BackEnd.Tests.dho210N
         }
 
         [Fact]
+        public void TheV3SchemaRefusesATableItDoesNotHold()
+        {
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString() + ";Schema=HubSpotV3"))
+            {
+                Assert.Equal("The table proofer__c was not found.", Assert.ThrowsAny<Exception>(() => connection.GetSchema("Columns", new[] { null, null, "proofer__c" })).Message);
+                Assert.Equal("The table bakeries__c was not found.", Assert.ThrowsAny<Exception>(() => _f.Query(connection, "SELECT * FROM bakeries__c")).Message);
+            }
+        }
+
+        [Fact]
         public void TheV3SchemaPagesWithTheAfterCursorAndSearchesWithTheWhere()
         {
             string type = _f.Server.AddSchema("ship", "Ships");

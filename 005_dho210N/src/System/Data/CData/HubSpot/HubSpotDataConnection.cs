@@ -703,7 +703,8 @@ namespace System.Data.CData.HubSpot {
       result.Columns.Add("IS_KEY", typeof(bool));
       if (table != null && string.Equals(GetSchemaName(), "HubSpotV3", StringComparison.OrdinalIgnoreCase)) {
         // The CRM v3 tables' columns come from the part's v3 column handler (LtK): the shared
-        // columns of SharedColumnsInternal.rsd, then the object's properties.
+        // columns of SharedColumnsInternal.rsd, then the object's properties; a table the v3 tables do not hold is refused.
+        dho210N.gg.L(this, null, null, table, true, false);
         dho210N.FPF input = new dho210N.FPF();
         input.jB("tablename", table);
         foreach (EvdeFen.Script.ScriptItem row in Run(Registered("MELMETRO.HUBSPOTV3ADOOPS.LISTCOLUMNS"), null, input))
