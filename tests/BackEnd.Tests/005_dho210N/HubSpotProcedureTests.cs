@@ -28,6 +28,17 @@ namespace BackEnd.Tests.dho210N
         }
 
         [Fact]
+        public void AnUnknownProcedureIsRefused()
+        {
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                int sent = _f.Server.Requests.Count;
+                Assert.Equal("The stored procedure BakeBread does not exist.", Assert.ThrowsAny<Exception>(() => _f.Query(connection, "EXECUTE BakeBread")).Message);
+                Assert.Equal(sent, _f.Server.Requests.Count);
+            }
+        }
+
+        [Fact]
         public void UpdateWorkflowContactsEnrollsAndUnenrolls()
         {
             _f.Server.AddWorkflow("900");

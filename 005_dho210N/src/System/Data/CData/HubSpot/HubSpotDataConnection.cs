@@ -477,10 +477,16 @@ namespace System.Data.CData.HubSpot {
 
     // ---- stored procedures ----
 
-    /// <summary>The procedures that HubSpotSpecialCommandsHandler serves; HubSpotOperationDispatcher serves the others.</summary>
+    /// <summary>The procedures that HubSpotSpecialCommandsHandler serves.</summary>
     private static readonly string[] SpecialCommands = {
       "GetEcommerceTriggerURI", "SetEcommerceTriggerURI", "InsertEngagement", "ImportEcommercePages", "SendSyncMessages",
       "CheckObjectSyncStatus", "GetTotalCountFromRecent", "UpdateWorkflowContacts"
+    };
+
+    /// <summary>The procedures that HubSpotOperationDispatcher serves; any other name is refused.</summary>
+    private static readonly string[] DispatchedCommands = {
+      "GetOAuthAccessToken", "GetOAuthAuthorizationURL", "RefreshOAuthAccessToken", "GetTotalCountForQuery", "CreateSchema", "UploadFile",
+      "CreateCustomObject", "UpdateCustomObject", "DeleteCustomObject", "CreateCustomProperty", "UpdateCustomProperty", "DeleteCustomProperty", "DeleteFile"
     };
 
     /// <summary>
@@ -496,6 +502,8 @@ namespace System.Data.CData.HubSpot {
         input.SetAttr(argument.GetColumnName(), value == null ? null : Convert.ToString(value, Globalization.CultureInfo.InvariantCulture));
       }
       input.SetAttr("operationName", name);
+      if (!SpecialCommands.Concat(DispatchedCommands).Any(c => string.Equals(c, name, StringComparison.OrdinalIgnoreCase)))
+        throw new CDataException(400, "The stored procedure " + name + " does not exist.", null);
       object handler = SpecialCommands.Any(c => string.Equals(c, name, StringComparison.OrdinalIgnoreCase))
         ? (object)new dho210N.HubSpotSpecialCommandsHandler() : new dho210N.HubSpotOperationDispatcher();
       return Handle(handler, parser, name, input);
