@@ -399,9 +399,38 @@ namespace System.Data.CData.HubSpot {
     private DataTable Insert(SqlParser parser) {
       SqlInsertStatement insert = parser.GetInsert();
       string table = insert.GetTableName();
+      if (insert.GetSelect() != null || insert.GetValues().Size() > 1)
+        return InsertRows(insert, table);
       if (IsV3)
         return Handle(Registered("MELMETRO.HUBSPOTV3ADOOPS.INSERT"), parser, table, TableInput(table));
       return Handle(TableOperation(TableName(table), "POST", "MELMETRO.HUBSPOTADOOPS.INSERT"), parser, TableName(table), TableInput(TableName(table)));
+    }
+
+    /// <summary>
+    /// Each of several VALUES rows, or each row the query of an INSERT ... SELECT reads, is
+    /// inserted as an INSERT of its own, its values as parameters; the counts add up.
+    /// </summary>
+    private DataTable InsertRows(SqlInsertStatement insert, string table) {
+      DataTable source = insert.GetSelect() == null ? null : Query(new SqlParser(insert.GetSelect()));
+      List<string> names = insert.GetColumns().Select(c => c.GetColumnName()).ToList();
+      if (names.Count == 0 && source != null)
+        names = source.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToList();
+      string sql = "INSERT INTO [" + table.Replace("]", "]]") + "] (" + string.Join(", ", names.Select(n => "[" + n.Replace("]", "]]") + "]")) + ") VALUES (" + string.Join(", ", names.Select((n, i) => "@p" + i)) + ")";
+      DataTable result = new DataTable(table);
+      int inserted = 0;
+      for (int r = 0; r < (source == null ? insert.GetValues().Size() : source.Rows.Count); r++) {
+        SqlParser one = new SqlParser(sql);
+        QueryParameterCollection bound = new QueryParameterCollection();
+        for (int i = 0; i < names.Count; i++)
+          bound.Add(new QueryParameter("p" + i, source == null ? Value(insert.GetValues().Get(r)[i]) : source.Rows[r][i] == DBNull.Value ? null : source.Rows[r][i]));
+        one.BindParameters(bound);
+        DataTable added = Insert(one);
+        object count = added.ExtendedProperties["RecordsAffected"];
+        inserted += count is int ? (int)count : 0;
+        result.Merge(added);
+      }
+      result.ExtendedProperties["RecordsAffected"] = inserted;
+      return result;
     }
 
     /// <summary>
@@ -448,10 +477,16 @@ namespace System.Data.CData.HubSpot {
 
     // ---- stored procedures ----
 
-    /// <summary>The procedures that HubSpotSpecialCommandsHandler serves; HubSpotOperationDispatcher serves the others.</summary>
+    /// <summary>The procedures that HubSpotSpecialCommandsHandler serves.</summary>
     private static readonly string[] SpecialCommands = {
       "GetEcommerceTriggerURI", "SetEcommerceTriggerURI", "InsertEngagement", "ImportEcommercePages", "SendSyncMessages",
       "CheckObjectSyncStatus", "GetTotalCountFromRecent", "UpdateWorkflowContacts"
+    };
+
+    /// <summary>The procedures that HubSpotOperationDispatcher serves; any other name is refused.</summary>
+    private static readonly string[] DispatchedCommands = {
+      "GetOAuthAccessToken", "GetOAuthAuthorizationURL", "RefreshOAuthAccessToken", "GetTotalCountForQuery", "CreateSchema", "UploadFile",
+      "CreateCustomObject", "UpdateCustomObject", "DeleteCustomObject", "CreateCustomProperty", "UpdateCustomProperty", "DeleteCustomProperty", "DeleteFile"
     };
 
     /// <summary>
@@ -467,6 +502,8 @@ namespace System.Data.CData.HubSpot {
         input.SetAttr(argument.GetColumnName(), value == null ? null : Convert.ToString(value, Globalization.CultureInfo.InvariantCulture));
       }
       input.SetAttr("operationName", name);
+      if (!SpecialCommands.Concat(DispatchedCommands).Any(c => string.Equals(c, name, StringComparison.OrdinalIgnoreCase)))
+        throw new CDataException(400, "The stored procedure " + name + " does not exist.", null);
       object handler = SpecialCommands.Any(c => string.Equals(c, name, StringComparison.OrdinalIgnoreCase))
         ? (object)new dho210N.HubSpotSpecialCommandsHandler() : new dho210N.HubSpotOperationDispatcher();
       return Handle(handler, parser, name, input);
@@ -674,7 +711,8 @@ namespace System.Data.CData.HubSpot {
       result.Columns.Add("IS_KEY", typeof(bool));
       if (table != null && string.Equals(GetSchemaName(), "HubSpotV3", StringComparison.OrdinalIgnoreCase)) {
         // The CRM v3 tables' columns come from the part's v3 column handler (LtK): the shared
-        // columns of SharedColumnsInternal.rsd, then the object's properties.
+        // columns of SharedColumnsInternal.rsd, then the object's properties; a table the v3 tables do not hold is refused.
+        dho210N.gg.L(this, null, null, table, true, false);
         dho210N.FPF input = new dho210N.FPF();
         input.jB("tablename", table);
         foreach (EvdeFen.Script.ScriptItem row in Run(Registered("MELMETRO.HUBSPOTV3ADOOPS.LISTCOLUMNS"), null, input))
