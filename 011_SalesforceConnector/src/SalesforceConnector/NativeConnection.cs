@@ -370,10 +370,12 @@ namespace SalesforceConnector
             List<SqlConditionNode> local = select == null ? new List<SqlConditionNode>() : TakeLocalCriteria(select);
             SqlCollection<SqlColumn> shown = select == null ? null : select.GetColumns();
             int limit = select == null ? -1 : select.GetLimit(), offset = select == null ? -1 : select.GetOffset();
-            if (local.Count > 0)
+            bool here = local.Count > 0 || offset > 0;
+            if (here)
             {
-                // The service reads the rows without LIMIT and OFFSET, and with the columns the
-                // local conditions need; the conditions, then LIMIT and OFFSET, apply here.
+                // The service reads the rows without LIMIT and OFFSET (the SOQL carries no OFFSET),
+                // and with the columns the local conditions need; the conditions, then OFFSET and
+                // LIMIT, apply here.
                 select.SetLimitExpr(null);
                 select.SetOffsetExpr(null);
                 select.SetColumns(WithColumnsOf(shown, local));
@@ -385,9 +387,9 @@ namespace SalesforceConnector
             }
             finally
             {
-                if (local.Count > 0) select.SetColumns(shown);
+                if (here) select.SetColumns(shown);
             }
-            if (local.Count > 0) rows = ApplyLocally(rows, local, limit, offset);
+            if (here) rows = ApplyLocally(rows, local, limit, offset);
             // The trial row cap (MaxRows, set on the DataSync_ OEM path) bounds every SELECT.
             if (select != null && MaxRows > 0 && rows.Count > MaxRows) rows = rows.GetRange(0, MaxRows);
             return rows;

@@ -108,6 +108,16 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void OffsetSkipsItsRowsBeforeLimitTakesThem()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                DataTable table = SalesforceFixture.Query(connection, "SELECT Name FROM Account ORDER BY Name LIMIT 2 OFFSET 1");
+                Assert.Equal(new[] { "Globex", "Initech" }, table.Rows.Cast<DataRow>().Select(r => (string)r["Name"]).ToArray());
+            }
+        }
+
+        [Fact]
         public void AnInSubqueryConditionIsAppliedWithTheRowsOfItsOwnSelect()
         {
             var accounts = f.Service.Records("Account");
