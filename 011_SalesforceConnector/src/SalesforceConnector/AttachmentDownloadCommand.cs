@@ -40,7 +40,7 @@ internal class AttachmentDownloadCommand:ICommand,IExecutionContext {
           var row=(IResponseRecord)attachments.V(i);
           if (!StringUtil.dw(row.o("body"))&&!StringUtil.dw(row.o("name"))) {
             var fileName=StringUtil.L(row.o("name"));
-            var fullPath=localPath+"\\"+fileName;
+            var fullPath=System.IO.Path.Combine(localPath,fileName);
             String attachmentbase64=row.o("body");
             FileReader.W(context,StringUtil.AR(attachmentbase64),fullPath,2);
             context.BC("filename",fileName);

@@ -87,9 +87,9 @@ namespace SalesforceConnector
           }
           if (StringUtil.dw(input.lz("title")))
           {
-            // Without a title, the file name after the last backslash is used as the title,
-            // extension included.
-            title = StringHelper.W(fullPath, fullPath.LastIndexOf('\\') + 1);
+            // Without a title, the file name after the last backslash or path separator is used
+            // as the title, extension included.
+            title = StringHelper.W(fullPath, fullPath.LastIndexOfAny(new[] { '\\', System.IO.Path.DirectorySeparatorChar }) + 1);
           }
           else
           {

@@ -32,7 +32,7 @@ internal class ContentDownloadCommand:ICommand,IExecutionContext {
         var row=(IResponseRecord)versions.V(i);
         if (!StringUtil.dw(row.o("versiondata"))&&!StringUtil.dw(row.o("title"))) {
           var fileName=StringUtil.L(row.o("title"))+(StringUtil.dw(row.o("fileextension"))?"":"."+row.o("fileextension"));
-          var fullPath=localPath+"\\"+fileName;
+          var fullPath=System.IO.Path.Combine(localPath,fileName);
           String attachmentbase64=row.o("versiondata");
           FileReader.W(context,StringUtil.AR(attachmentbase64),fullPath,2);
           context.BC("filename",fileName);

@@ -40,7 +40,7 @@ internal class DocumentDownloadCommand:ICommand,IExecutionContext {
         var row=(IResponseRecord)documents.V(i);
         if (!StringUtil.dw(row.o("body"))&&!StringUtil.dw(row.o("name"))) {
           var fileName=StringUtil.L(row.o("name"));
-          var fullPath=localpath+"\\"+fileName;
+          var fullPath=System.IO.Path.Combine(localpath,fileName);
           String attachmentbase64=row.o("body");
           FileReader.W(context,StringUtil.AR(attachmentbase64),fullPath,2);
           context.BC("filename",fileName);

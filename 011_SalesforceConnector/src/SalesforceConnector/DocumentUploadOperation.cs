@@ -85,8 +85,8 @@ namespace SalesforceConnector
           }
           if (StringUtil.dw(input.lz("name")))
           {
-            // Without a name, the text after the last backslash of the path is used.
-            name = StringHelper.S(fullPath, fullPath.LastIndexOf('\\') + 1, fullPath.Length);
+            // Without a name, the text after the last backslash or path separator of the path is used.
+            name = StringHelper.S(fullPath, fullPath.LastIndexOfAny(new[] { '\\', System.IO.Path.DirectorySeparatorChar }) + 1, fullPath.Length);
           }
           else
           {

@@ -98,9 +98,9 @@ namespace SalesforceConnector
           }
           if (StringUtil.dw(input.lz("filename")))
           {
-            // Without a file name, the text after the last backslash of the path is used, e.g.
-            // "C:\docs\a.pdf" gives "a.pdf".
-            fileName = StringHelper.S(fullPath, fullPath.LastIndexOf('\\') + 1, fullPath.Length);
+            // Without a file name, the text after the last backslash or path separator of the
+            // path is used, e.g. "C:\docs\a.pdf" or "/docs/a.pdf" gives "a.pdf".
+            fileName = StringHelper.S(fullPath, fullPath.LastIndexOfAny(new[] { '\\', System.IO.Path.DirectorySeparatorChar }) + 1, fullPath.Length);
           }
           else
           {

@@ -145,10 +145,10 @@ namespace BackEnd.Tests.Salesforce
             Directory.CreateDirectory(target);
             using (SalesforceConnection connection = f.Connect())
             {
-                // The part names the attachment after the last backslash of the path, as on Windows.
-                SalesforceFixture.Procedure(connection, "UploadAttachment", "ObjectId", account, "FullPath", source.Replace('/', '\\'));
+                SalesforceFixture.Procedure(connection, "UploadAttachment", "ObjectId", account, "FullPath", source);
                 DataTable downloaded = SalesforceFixture.Procedure(connection, "DownloadAttachment", "ObjectId", account, "LocalPath", target);
                 Assert.Equal(new[] { "note.txt" }, Column(downloaded, "filename"));
+                Assert.Equal(new[] { Path.Combine(target, "note.txt") }, Column(downloaded, "fullpath"));
             }
             Assert.Equal("hello attachment", File.ReadAllText(Path.Combine(target, "note.txt")));
         }
