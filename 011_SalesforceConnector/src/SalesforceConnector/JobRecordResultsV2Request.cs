@@ -5,7 +5,8 @@ namespace SalesforceConnector
 {
     /// <summary>
     /// The records of a Bulk API v2 job by outcome (JobRecordResultsV2): the "jobid" input and
-    /// "recordstate" (successfulResults, failedResults or unprocessedrecords); one row per record.
+    /// "recordstate" (Successful, Failed or Unprocessed, sent as the service's successfulResults,
+    /// failedResults or unprocessedrecords); one row per record.
     /// </summary>
     internal class JobRecordResultsV2Request : SoapOperationBase, ICommand
     {
@@ -16,7 +17,8 @@ namespace SalesforceConnector
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "JobId", "JobRecordResultsV2");
             }
-            string state = StringUtil.Qn(context.ll("recordstate"), "successfulResults");
+            string state = StringUtil.Qn(context.ll("recordstate"), "Successful");
+            state = StringUtil.Qe(state, "Failed") ? "failedResults" : StringUtil.Qe(state, "Unprocessed") ? "unprocessedrecords" : StringUtil.Qe(state, "Successful") ? "successfulResults" : state;
             BulkApi.PushCsv(context, BulkApi.SendV2(this, context, "GET", "/jobs/ingest/" + jobId + "/" + state + "/", null, null));
         }
     }

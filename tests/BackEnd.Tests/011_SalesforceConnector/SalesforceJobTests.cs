@@ -208,7 +208,7 @@ namespace BackEnd.Tests.Salesforce
                 string job = Convert.ToString(SalesforceFixture.Procedure(connection, "CreateJobV2", "ObjectName", "Account", "Action", "insert").Rows[0]["id"]);
                 SalesforceFixture.Procedure(connection, "UploadJobDataV2", "JobId", job, "CSVFilePath", csv);
                 Assert.Equal("JobComplete", SalesforceFixture.Procedure(connection, "CloseJobV2", "JobId", job).Rows[0]["state"]);
-                DataTable results = SalesforceFixture.Query(connection, "SELECT * FROM JobRecordResultsV2 WHERE JobId = @JobId", "JobId", job);
+                DataTable results = SalesforceFixture.Query(connection, "SELECT * FROM JobRecordResultsV2 WHERE JobId = @JobId AND RecordState = 'Successful'", "JobId", job);
                 Assert.Equal(new[] { "true", "true" }, Column(results, "Success"));
             }
             Assert.Contains(f.Service.Records("Account"), r => r["Name"] == "Kent" && r["Industry"] == "Press");
