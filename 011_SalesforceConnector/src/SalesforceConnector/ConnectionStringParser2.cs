@@ -142,10 +142,10 @@ namespace SalesforceConnector
             return true;
         }
 
-        /// <summary>The size attributes of a schema column: columnsize, precision and scale.</summary>
+        /// <summary>The size attributes of a schema column, each after a space: columnsize, precision and scale.</summary>
         public static string X(int dataType, int columnSize, int precision, int scale)
         {
-            return "columnsize=\"" + columnSize + "\"" + (precision > 0 ? " precision=\"" + precision + "\"" : "") + (scale > 0 ? " scale=\"" + scale + "\"" : "");
+            return " columnsize=\"" + columnSize + "\"" + (precision > 0 ? " precision=\"" + precision + "\"" : "") + (scale > 0 ? " scale=\"" + scale + "\"" : "");
         }
 
         /// <summary>The date columns GetDeleted filters on.</summary>

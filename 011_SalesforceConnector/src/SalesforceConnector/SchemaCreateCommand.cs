@@ -86,7 +86,7 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
         schema
         .du("    <attr name='")
         .du(StringUtil.YF(columnName,false,true))
-        .du("'")
+        .du("' xs:type='"+TypeMapper.b(16)+"'")
         .du(ConnectionStringParser2.X(16,2000,0,0))
         .du("/>\n");
       }
@@ -95,7 +95,7 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
     schema.du("  </api:info>\n\n");
     schema.du("  <api:set attr='BatchSize' value='500'/>\n");
     schema.du("  <api:set attr='Query' value='")
-    .du(StringUtil.df(StringUtil.df(soql)))
+    .du(StringUtil.df(soql))
     .du("'/>\n");
     if (aliasMapping.x()>0) {
       schema.du("  <api:set attr='AliasMapping' value='")

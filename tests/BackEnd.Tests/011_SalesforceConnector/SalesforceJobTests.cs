@@ -181,6 +181,18 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void CreateSchemaWithAQueryWritesTypedColumnsAndTheQueryOnceEscaped()
+        {
+            using (SalesforceConnection connection = f.Connect("Location=" + folder + ";"))
+            {
+                SalesforceFixture.Procedure(connection, "CreateSchema", "TableName", "BigAccounts", "SOQL", "SELECT Name FROM Account WHERE NumberOfEmployees > 100");
+            }
+            string schema = File.ReadAllText(Path.Combine(folder, "BigAccounts.rsd"));
+            Assert.Contains("<attr name='Name' xs:type='string' columnsize=\"2000\"/>", schema);
+            Assert.Contains("value='SELECT Name FROM Account WHERE NumberOfEmployees &gt; 100'", schema);
+        }
+
+        [Fact]
         public void ReportsAreReadAndDescribedThroughTheAnalyticsApi()
         {
             string report = f.Service.AddReport("Accounts by size", "Account", "ACCOUNT.NAME", "Name", "INDUSTRY", "Industry", "EMPLOYEES", "NumberOfEmployees");
