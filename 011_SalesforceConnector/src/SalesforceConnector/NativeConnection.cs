@@ -239,7 +239,10 @@ namespace SalesforceConnector
             return Array.FindAll(tableCache, t => string.Equals(t.GetTableName(), table, StringComparison.OrdinalIgnoreCase));
         }
 
-        /// <summary>The columns of the table (LISTCOLUMNS), kept for the connection.</summary>
+        /// <summary>
+        /// The columns of the table (LISTCOLUMNS; those its script declares when the script stands
+        /// in Location), kept for the connection.
+        /// </summary>
         internal ColumnInfo[] ReadColumns(string table)
         {
             if (string.IsNullOrEmpty(table)) return new ColumnInfo[0];
@@ -248,13 +251,26 @@ namespace SalesforceConnector
             DataRow2 input = new DataRow2();
             input.Ie("tablename", table);
             List<ColumnInfo> columns = new List<ColumnInfo>();
-            foreach (DataRow2 row in RunOperation("LISTCOLUMNS", input, null))
+            string script = ViewScript(table);
+            foreach (DataRow2 row in script != null ? ScriptColumns(table, script) : RunOperation("LISTCOLUMNS", input, null))
             {
                 columns.Add(ToColumnInfo(columns.Count, table, row));
             }
             cached = columns.ToArray();
             columnCache[table] = cached;
             return cached;
+        }
+
+        /// <summary>The columns a table script declares (its attr lines), as LISTCOLUMNS gives them.</summary>
+        private static List<DataRow2> ScriptColumns(string table, string script)
+        {
+            List<DataRow2> rows = new List<DataRow2>();
+            foreach (EvdeFen.Script.ScriptInfoField attr in EvdeFen.Script.ScriptDocument.Parse(table, script).Info.Attrs)
+            {
+                DataRow2 row = new DataRow2();
+                rows.Add(row.Ie("ColumnName", attr.Name).Ie("DataTypeName", attr.Get("xs:type")).Ie("ColumnSize", attr.Get("columnsize")).Ie("IsKey", attr.Get("key")).Ie("IsReadOnly", attr.Get("readonly")).Ie("Description", attr.Description));
+            }
+            return rows;
         }
 
         /// <summary>Forgets the tables and columns read, after a CREATE, ALTER or DROP TABLE.</summary>
@@ -331,7 +347,7 @@ namespace SalesforceConnector
             {
                 return ToTable(RunProcedure(parser), null);
             }
-            if (type == StatementType.SELECT && ScriptRegistry.ForSalesforce().HasScript(parser.GetStatement().GetTableName().ToUpperInvariant() + ".RSD"))
+            if (type == StatementType.SELECT && (ScriptRegistry.ForSalesforce().HasScript(parser.GetStatement().GetTableName().ToUpperInvariant() + ".RSD") || ViewScript(parser.GetStatement().GetTableName()) != null))
             {
                 return ToTable(RunTableScript(parser), parser.GetStatement());
             }
@@ -594,15 +610,17 @@ namespace SalesforceConnector
         }
 
         /// <summary>
-        /// A SELECT from a table the ScriptRegistry serves (NAME.RSD): its script runs with the
-        /// Col = value conditions of the WHERE clause as inputs.
+        /// A SELECT from a table the ScriptRegistry serves (NAME.RSD), or whose script stands in
+        /// Location: its script runs with the Col = value conditions of the WHERE clause as inputs.
         /// </summary>
         private List<DataRow2> RunTableScript(SqlParser parser)
         {
             SqlStatement statement = parser.GetStatement();
             QueryParameterCollection inputs = new QueryParameterCollection();
             CollectInputs(statement.GetCriteria(), inputs);
-            return RunScript(statement.GetTableName().ToUpperInvariant() + ".RSD", inputs);
+            List<DataRow2> rows = RunScript(statement.GetTableName().ToUpperInvariant() + ".RSD", inputs, parser);
+            // The trial row cap (MaxRows) bounds these SELECTs too.
+            return MaxRows > 0 && rows.Count > MaxRows ? rows.GetRange(0, MaxRows) : rows;
         }
 
         private static void CollectInputs(SqlConditionNode criteria, QueryParameterCollection inputs)
@@ -643,6 +661,24 @@ namespace SalesforceConnector
             return RunScript(scriptName, arguments, null);
         }
 
+        /// <summary>
+        /// The text of the script of a table that stands in the Location folder (TABLE.rsd, in any
+        /// letter case) and is none of the service's objects: a view CreateSchema or
+        /// CreateReportSchema wrote. The script of an object there only describes it. Else null.
+        /// </summary>
+        private string ViewScript(string table)
+        {
+            string location = GetConnectionProperty("location");
+            if (!string.IsNullOrEmpty(location) && System.IO.Directory.Exists(location))
+            {
+                foreach (string file in System.IO.Directory.GetFiles(location))
+                {
+                    if (StringUtil.Qe(System.IO.Path.GetFileName(file), table + ".rsd") && ReadTables(table).Length == 0) return System.IO.File.ReadAllText(file);
+                }
+            }
+            return null;
+        }
+
         private List<DataRow2> RunScript(string scriptName, QueryParameterCollection arguments, SqlParser statement)
         {
             ScriptRegistry registry = ScriptRegistry.ForSalesforce();
@@ -659,7 +695,7 @@ namespace SalesforceConnector
             context.SetSink(row => rows.Add((DataRow2)row));
             try
             {
-                EvdeFen.Script.ScriptDocument.Parse(scriptName, registry.GetScript(scriptName)).Run(context);
+                EvdeFen.Script.ScriptDocument.Parse(scriptName, registry.GetScript(scriptName) ?? ViewScript(scriptName.Substring(0, scriptName.Length - 4))).Run(context);
             }
             catch (EvdeFen.Script.ScriptException e)
             {

@@ -196,7 +196,7 @@ namespace BackEnd.Tests.Salesforce
         public void ReportsAreReadAndDescribedThroughTheAnalyticsApi()
         {
             string report = f.Service.AddReport("Accounts by size", "Account", "ACCOUNT.NAME", "Name", "INDUSTRY", "Industry", "EMPLOYEES", "NumberOfEmployees");
-            using (SalesforceConnection connection = f.Connect())
+            using (SalesforceConnection connection = f.Connect("Location=" + folder + ";"))
             {
                 DataTable all = SalesforceFixture.Procedure(connection, "GetCustomReport", "reportId", report);
                 Assert.Equal(4, all.Rows.Count);
@@ -204,6 +204,8 @@ namespace BackEnd.Tests.Salesforce
                 Assert.Equal(new[] { "Initech", "Acme" }, Column(energy, "Name"));
                 Assert.Equal(new[] { "Globex", "Umbrella" }, Column(SalesforceFixture.Procedure(connection, "GetCustomReport", "reportId", report, "reportFilter", "WHERE INDUSTRY != 'Energy' ORDER BY EMPLOYEES"), "Name"));
                 SalesforceFixture.Procedure(connection, "CreateReportSchema", "ReportName", "BigAccounts", "ReportId", report, "OutputFolder", folder);
+                // The table its script in Location names is served.
+                Assert.Equal(new[] { "Acme", "Globex", "Initech", "Umbrella" }, Column(SalesforceFixture.Query(connection, "SELECT Name FROM BigAccounts"), "Name"));
             }
             string schema = File.ReadAllText(Path.Combine(folder, "BigAccounts.rsd"));
             Assert.Contains("other:internalName=\"ACCOUNT.NAME\"", schema);
