@@ -72,7 +72,7 @@ namespace Stubs.Salesforce
             AddObject("Opportunity", F("Name", "string", 120), F("StageName", "picklist", 40), F("AccountId", "reference", 18, reference: "Account"));
             AddObject("Attachment", F("Name", "string", 255), F("Body", "base64", 0), F("ParentId", "reference", 18, reference: "Account"), F("ContentType", "string", 120));
             AddObject("Document", F("Name", "string", 255), F("Body", "base64", 0), F("FolderId", "reference", 18, reference: "Folder"), F("Type", "string", 40), F("ContentType", "string", 120), F("Description", "string", 255));
-            AddObject("ContentVersion", F("Title", "string", 255), F("PathOnClient", "string", 500), F("VersionData", "base64", 0), F("FileExtension", "string", 40), F("ContentDocumentId", "reference", 18, reference: "ContentDocument"), F("FirstPublishLocationId", "reference", 18, reference: "Account"));
+            AddObject("ContentVersion", F("Title", "string", 255), F("PathOnClient", "string", 500), F("VersionData", "base64", 0), F("FileExtension", "string", 40), F("ContentDocumentId", "reference", 18, reference: "ContentDocument"), F("FirstPublishLocationId", "reference", 18, reference: "Account"), F("IsLatest", "boolean", 0));
             server = new TlsHttpServer(Handle);
         }
 
@@ -143,6 +143,15 @@ namespace Stubs.Salesforce
             record["Id"] = NewId(objectName);
             record["CreatedDate"] = now;
             record["LastModifiedDate"] = now;
+            if (objectName.Equals("ContentVersion", StringComparison.OrdinalIgnoreCase))
+            {
+                // A new version is its document's latest (a new document's, without ContentDocumentId),
+                // with the extension of its client path.
+                if (SoqlEvaluator.Get(record, "ContentDocumentId") == null) record["ContentDocumentId"] = NewId("ContentDocument");
+                foreach (var older in records[objectName].Where(r => SoqlEvaluator.Get(r, "ContentDocumentId") == record["ContentDocumentId"])) older["IsLatest"] = "false";
+                record["IsLatest"] = "true";
+                if (SoqlEvaluator.Get(record, "FileExtension") == null) record["FileExtension"] = Path.GetExtension(SoqlEvaluator.Get(record, "PathOnClient") ?? "").TrimStart('.');
+            }
             records[objectName].Add(record);
             return record["Id"];
         }
@@ -280,7 +289,7 @@ namespace Stubs.Salesforce
             try { query = SoqlEvaluator.Parse(soql, Table); }
             catch (FormatException ex) { throw new StandInError("MALFORMED_QUERY", ex.Message); }
             List<Dictionary<string, string>> table = Table(query.Object);
-            foreach (string field in query.Fields)
+            foreach (string field in query.Fields.Concat(query.WhereFields).Concat(query.CountField == null ? new string[0] : new[] { query.CountField }))
             {
                 if (!field.Contains(".") && !objects[query.Object].Any(f => f.Name.Equals(field, StringComparison.OrdinalIgnoreCase)))
                 {
@@ -298,6 +307,12 @@ namespace Stubs.Salesforce
             if (query.CountOnly)
             {
                 return Envelope("<queryResponse><result><done>true</done><queryLocator xsi:nil=\"true\"/><size>" + rows.Count + "</size></result></queryResponse>");
+            }
+            if (query.CountField != null)
+            {
+                // COUNT(field): one AggregateResult record, the records whose field is set.
+                string count = rows.Count(r => SoqlEvaluator.Get(r, query.CountField) != null).ToString(CultureInfo.InvariantCulture);
+                return Page("queryResponse", "AggregateResult", new List<Dictionary<string, string>> { new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { { "__type", "AggregateResult" }, { query.CountAlias, count } } }, 0, batchSize);
             }
             List<Dictionary<string, string>> projected = rows.Select(r => Project(query, r)).ToList();
             return Page("queryResponse", query.Object, projected, 0, batchSize);
@@ -571,6 +586,21 @@ namespace Stubs.Salesforce
             return Envelope("<mergeResponse><result><id>" + masterId + "</id>" + merged + "<success>true</success></result></mergeResponse>");
         }
 
+        /// <summary>The stand-in's type of a CustomField's metadata type (Number, Checkbox, DateTime, else text).</summary>
+        private static string FieldType(XmlElement item)
+        {
+            string type = (Text(item, "type") ?? "Text").ToLowerInvariant();
+            return type == "number" ? "double" : type == "checkbox" ? "boolean" : type == "datetime" ? "datetime" : "string";
+        }
+
+        /// <summary>The field of an Object.Field name, or null.</summary>
+        private FieldDef FindField(string fullName)
+        {
+            string[] parts = (fullName ?? "").Split('.');
+            string key = objects.Keys.FirstOrDefault(k => k.Equals(parts[0], StringComparison.OrdinalIgnoreCase));
+            return key == null || parts.Length != 2 ? null : objects[key].FirstOrDefault(f => f.Name.Equals(parts[1], StringComparison.OrdinalIgnoreCase));
+        }
+
         private TlsHttpResponse MetadataChange(XmlElement call, string action)
         {
             StringBuilder xml = new StringBuilder("<" + action + "MetadataResponse>");
@@ -613,10 +643,34 @@ namespace Stubs.Salesforce
                         string[] parts = fullName.Split('.');
                         string key = objects.Keys.FirstOrDefault(k => k.Equals(parts[0], StringComparison.OrdinalIgnoreCase));
                         if (key == null) throw new StandInError("INVALID_CROSS_REFERENCE_KEY", "no object " + parts[0]);
-                        string fieldType = (Text(item, "type") ?? "Text").ToLowerInvariant();
-                        objects[key].Add(F(parts[1], fieldType == "number" ? "double" : fieldType == "checkbox" ? "boolean" : fieldType == "datetime" ? "datetime" : "string", int.Parse(Text(item, "length") ?? "255", CultureInfo.InvariantCulture)));
+                        objects[key].Add(F(parts[1], FieldType(item), int.Parse(Text(item, "length") ?? "255", CultureInfo.InvariantCulture)));
                     }
-                    xml.Append("<result><fullName>").Append(E(fullName)).Append("</fullName><success>true</success></result>");
+                    string missing = null;
+                    if (action == "update" && type == "CustomField")
+                    {
+                        // The field takes the type, length and label sent.
+                        FieldDef field = FindField(fullName);
+                        if (field == null) missing = fullName;
+                        else
+                        {
+                            FieldDef changed = F(field.Name, FieldType(item), int.Parse(Text(item, "length") ?? field.Length.ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture));
+                            field.Type = changed.Type; field.SoapType = changed.SoapType; field.Length = changed.Length; field.Label = Text(item, "label") ?? field.Label;
+                        }
+                    }
+                    else if (action == "update" && type == "Profile")
+                    {
+                        // The profile's field permissions: a field it may not edit is read-only.
+                        foreach (XmlElement permission in Children(item, "fieldPermissions"))
+                        {
+                            FieldDef field = FindField(Text(permission, "field"));
+                            if (field == null) missing = Text(permission, "field");
+                            else field.Updateable = Text(permission, "editable") == "true";
+                        }
+                    }
+                    else if (action == "update" && type == "CustomObject" && FindField(fullName + ".Id") == null) missing = fullName;
+                    xml.Append("<result><fullName>").Append(E(fullName)).Append("</fullName><success>").Append(missing == null ? "true" : "false").Append("</success>");
+                    if (missing != null) xml.Append("<errors><message>").Append(E(missing + " not found")).Append("</message><statusCode>INVALID_CROSS_REFERENCE_KEY</statusCode></errors>");
+                    xml.Append("</result>");
                 }
             }
             return Envelope(xml.Append("</" + action + "MetadataResponse>").ToString());
@@ -913,6 +967,14 @@ namespace Stubs.Salesforce
             return result.ToString();
         }
 
+        /// <summary>The rows of a result CSV (RunDml's) that succeeded, or failed, under its header.</summary>
+        private static string ResultRows(string csv, bool success)
+        {
+            StringBuilder rows = new StringBuilder(csv.Substring(0, csv.IndexOf('\n') + 1));
+            foreach (var row in ParseCsv(csv).Where(r => SoqlEvaluator.Get(r, "Success") == (success ? "true" : "false"))) rows.Append(Csv(new[] { row["Id"], row["Success"], row["Created"], row["Error"] })).Append('\n');
+            return rows.ToString();
+        }
+
         private string QueryCsv(string soql)
         {
             SoqlQuery query = SoqlEvaluator.Parse(soql);
@@ -967,10 +1029,12 @@ namespace Stubs.Salesforce
                 string batchId = "751" + (nextId++).ToString("D15");
                 string result = current["operation"] == "query" ? QueryCsv(request.Body) : RunDml(current["object"], current["operation"], current.ContainsKey("externalIdFieldName") ? current["externalIdFieldName"] : null, ParseCsv(request.Body));
                 results[batchId] = result;
-                int count = result.Split('\n').Count(l => l.Length > 0) - 1;
-                Dictionary<string, string> batch = new Dictionary<string, string> { { "id", batchId }, { "jobId", current["id"] }, { "state", "Completed" }, { "numberRecordsProcessed", count.ToString(CultureInfo.InvariantCulture) }, { "numberRecordsFailed", "0" } };
+                List<Dictionary<string, string>> processed = ParseCsv(result);
+                int failed = processed.Count(r => SoqlEvaluator.Get(r, "Success") == "false");
+                Dictionary<string, string> batch = new Dictionary<string, string> { { "id", batchId }, { "jobId", current["id"] }, { "state", "Completed" }, { "numberRecordsProcessed", processed.Count.ToString(CultureInfo.InvariantCulture) }, { "numberRecordsFailed", failed.ToString(CultureInfo.InvariantCulture) } };
                 batches[batchId] = batch;
                 current["numberBatchesTotal"] = (int.Parse(current["numberBatchesTotal"]) + 1).ToString(CultureInfo.InvariantCulture);
+                current["numberRecordsProcessed"] = (int.Parse(current["numberRecordsProcessed"]) + processed.Count).ToString(CultureInfo.InvariantCulture);
                 return new TlsHttpResponse { Status = 201, ContentType = "application/xml", Body = JobXml(batch, "batchInfo") };
             }
             if (parts.Length == 6)
@@ -992,7 +1056,7 @@ namespace Stubs.Salesforce
 
         private TlsHttpResponse BulkV2(TlsHttpRequest request, string[] parts)
         {
-            // services, data, vNN, jobs, ingest|query, [id, [batches|successfulResults|failedResults|results]]
+            // services, data, vNN, jobs, ingest|query, [id, [batches|successfulResults|failedResults|unprocessedrecords|results]]
             bool ingest = parts[4] == "ingest";
             if (parts.Length == 5 && request.Method == "POST")
             {
@@ -1023,8 +1087,13 @@ namespace Stubs.Salesforce
             }
             string part = parts[6];
             if (part == "batches" && request.Method == "PUT") { current["_data"] += request.Body; return new TlsHttpResponse { Status = 201, ContentType = "text/plain", Body = "" }; }
-            if (part == "results" || part == "successfulResults") return new TlsHttpResponse { ContentType = "text/csv", Body = current.ContainsKey("_results") ? current["_results"] : "" };
-            return new TlsHttpResponse { ContentType = "text/csv", Body = "\"Id\",\"Error\"\n" };
+            string results = current.ContainsKey("_results") ? current["_results"] : "";
+            if (part == "results") return new TlsHttpResponse { ContentType = "text/csv", Body = results };
+            if (part == "successfulResults" || part == "failedResults") return new TlsHttpResponse { ContentType = "text/csv", Body = ResultRows(results, part == "successfulResults") };
+            // The records uploaded that no run took: all of them until the job completes.
+            string data = current.ContainsKey("_data") ? current["_data"] : "";
+            if (part == "unprocessedrecords") return new TlsHttpResponse { ContentType = "text/csv", Body = current["state"] == "JobComplete" ? data.Substring(0, data.IndexOf('\n') + 1) : data };
+            return Json(new object[] { new Dictionary<string, object> { { "errorCode", "NOT_FOUND" }, { "message", "The requested resource does not exist" } } }, 404);
         }
 
         public void Dispose()

@@ -1,5 +1,5 @@
 // Part of the Salesforce stand-in (tests only): runs the SOQL the part sends over the stand-in's
-// in-memory records (SELECT fields FROM object [WHERE ...] [ORDER BY ...] [LIMIT n] [OFFSET n];
+// in-memory records (SELECT fields, COUNT() or COUNT(field) [alias] FROM object [WHERE ...] [ORDER BY ...] [LIMIT n] [OFFSET n];
 // WHERE with AND, OR, NOT, parentheses, = != <> < > <= >=, LIKE, IN and IN (SELECT ...)). It replaces the query
 // engine of the Salesforce service.
 using System;
@@ -15,6 +15,8 @@ namespace Stubs.Salesforce
     {
         public List<string> Fields = new List<string>();
         public bool CountOnly;
+        /// <summary>COUNT(field) [alias]: the field counted and the name of the aggregate's column (expr0 without an alias).</summary>
+        public string CountField, CountAlias;
         public string Object;
         public Func<Dictionary<string, string>, bool> Where = r => true;
         public List<string> WhereFields = new List<string>();
@@ -26,7 +28,7 @@ namespace Stubs.Salesforce
     public sealed class SoqlEvaluator
     {
         private readonly List<string> tokens = new List<string>();
-        private readonly List<string> whereFields = new List<string>();
+        private List<string> whereFields = new List<string>();
         private int position;
 
         private Func<string, IEnumerable<Dictionary<string, string>>> tables;
@@ -74,8 +76,13 @@ namespace Stubs.Salesforce
                 string field = Next();
                 if (field.Equals("COUNT", StringComparison.OrdinalIgnoreCase) && Accept("("))
                 {
-                    Expect(")");
-                    query.CountOnly = true;
+                    if (Accept(")")) query.CountOnly = true;
+                    else
+                    {
+                        query.CountField = Next();
+                        Expect(")");
+                        query.CountAlias = Peek() != null && Peek() != "," && !Peek().Equals("FROM", StringComparison.OrdinalIgnoreCase) ? Next() : "expr0";
+                    }
                 }
                 else
                 {
@@ -85,8 +92,12 @@ namespace Stubs.Salesforce
             Expect("FROM");
             query.Object = Next();
             if (Accept("USING")) { Next(); Next(); }
+            // Each query, a semi-join's sub-select too, keeps the fields of its own WHERE.
+            List<string> outer = whereFields;
+            whereFields = new List<string>();
             if (Accept("WHERE")) query.Where = ParseOr();
             query.WhereFields = whereFields;
+            whereFields = outer;
             if (Accept("ORDER"))
             {
                 Expect("BY");
