@@ -262,7 +262,7 @@ namespace SalesforceConnector
             foreach (ColumnInfo column in columns)
             {
                 builder.du("    <attr name=\"").du(StringUtil.df(column.GetColumnName())).du("\" xs:type=\"").du(TypeMapper.b(column.GetDataType())).du("\"");
-                builder.du(" ").du(X(column.GetDataType(), column.GetColumnSize(), column.GetPrecision(), column.GetScale()));
+                builder.du(X(column.GetDataType(), column.GetColumnSize(), column.GetPrecision(), column.GetScale()));
                 builder.du(" key=\"").du(column.GetIsKey() ? "true" : "false").du("\" readonly=\"").du(readOnly || column.GetIsReadonly() ? "true" : "false").du("\"");
                 foreach (string name in column.ListExtraInfoNames())
                 {
