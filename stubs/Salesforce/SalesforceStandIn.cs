@@ -72,7 +72,7 @@ namespace Stubs.Salesforce
             AddObject("Opportunity", F("Name", "string", 120), F("StageName", "picklist", 40), F("AccountId", "reference", 18, reference: "Account"));
             AddObject("Attachment", F("Name", "string", 255), F("Body", "base64", 0), F("ParentId", "reference", 18, reference: "Account"), F("ContentType", "string", 120));
             AddObject("Document", F("Name", "string", 255), F("Body", "base64", 0), F("FolderId", "reference", 18, reference: "Folder"), F("Type", "string", 40), F("ContentType", "string", 120), F("Description", "string", 255));
-            AddObject("ContentVersion", F("Title", "string", 255), F("PathOnClient", "string", 500), F("VersionData", "base64", 0), F("FileExtension", "string", 40), F("ContentDocumentId", "reference", 18, reference: "ContentDocument"), F("FirstPublishLocationId", "reference", 18, reference: "Account"), F("IsLatest", "boolean", 0));
+            AddObject("ContentVersion", F("Title", "string", 255), F("PathOnClient", "string", 500), F("VersionData", "base64", 0), F("FileExtension", "string", 40), F("ContentDocumentId", "reference", 18, reference: "ContentDocument"), F("FirstPublishLocationId", "reference", 18, reference: "Account"));
             server = new TlsHttpServer(Handle);
         }
 
@@ -108,6 +108,8 @@ namespace Stubs.Salesforce
         {
             List<FieldDef> list = new List<FieldDef> { new FieldDef { Name = "Id", Type = "id", SoapType = "tns:ID", Length = 18, Label = name + " ID", Updateable = false, Nillable = false, Unique = true } };
             list.AddRange(fields);
+            // A content version also carries whether it is its document's latest (Insert sets it).
+            if (name == "ContentVersion") list.Add(F("IsLatest", "boolean", 0));
             list.Add(new FieldDef { Name = "CreatedDate", Type = "datetime", SoapType = "xsd:dateTime", Label = "Created Date", Updateable = false, Nillable = false });
             list.Add(new FieldDef { Name = "LastModifiedDate", Type = "datetime", SoapType = "xsd:dateTime", Label = "Last Modified Date", Updateable = false, Nillable = false });
             objects[name] = list;
