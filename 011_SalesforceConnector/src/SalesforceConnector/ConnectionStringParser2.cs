@@ -142,10 +142,10 @@ namespace SalesforceConnector
             return true;
         }
 
-        /// <summary>The size attributes of a schema column: columnsize, precision and scale.</summary>
+        /// <summary>The size attributes of a schema column, each after a space: columnsize, precision and scale.</summary>
         public static string X(int dataType, int columnSize, int precision, int scale)
         {
-            return "columnsize=\"" + columnSize + "\"" + (precision > 0 ? " precision=\"" + precision + "\"" : "") + (scale > 0 ? " scale=\"" + scale + "\"" : "");
+            return " columnsize=\"" + columnSize + "\"" + (precision > 0 ? " precision=\"" + precision + "\"" : "") + (scale > 0 ? " scale=\"" + scale + "\"" : "");
         }
 
         /// <summary>The date columns GetDeleted filters on.</summary>
@@ -262,7 +262,7 @@ namespace SalesforceConnector
             foreach (ColumnInfo column in columns)
             {
                 builder.du("    <attr name=\"").du(StringUtil.df(column.GetColumnName())).du("\" xs:type=\"").du(TypeMapper.b(column.GetDataType())).du("\"");
-                builder.du(" ").du(X(column.GetDataType(), column.GetColumnSize(), column.GetPrecision(), column.GetScale()));
+                builder.du(X(column.GetDataType(), column.GetColumnSize(), column.GetPrecision(), column.GetScale()));
                 builder.du(" key=\"").du(column.GetIsKey() ? "true" : "false").du("\" readonly=\"").du(readOnly || column.GetIsReadonly() ? "true" : "false").du("\"");
                 foreach (string name in column.ListExtraInfoNames())
                 {

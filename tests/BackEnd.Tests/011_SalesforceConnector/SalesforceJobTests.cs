@@ -145,10 +145,10 @@ namespace BackEnd.Tests.Salesforce
             Directory.CreateDirectory(target);
             using (SalesforceConnection connection = f.Connect())
             {
-                // The part names the attachment after the last backslash of the path, as on Windows.
-                SalesforceFixture.Procedure(connection, "UploadAttachment", "ObjectId", account, "FullPath", source.Replace('/', '\\'));
+                SalesforceFixture.Procedure(connection, "UploadAttachment", "ObjectId", account, "FullPath", source);
                 DataTable downloaded = SalesforceFixture.Procedure(connection, "DownloadAttachment", "ObjectId", account, "LocalPath", target);
                 Assert.Equal(new[] { "note.txt" }, Column(downloaded, "filename"));
+                Assert.Equal(new[] { Path.Combine(target, "note.txt") }, Column(downloaded, "fullpath"));
             }
             Assert.Equal("hello attachment", File.ReadAllText(Path.Combine(target, "note.txt")));
         }
@@ -181,10 +181,22 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void CreateSchemaWithAQueryWritesTypedColumnsAndTheQueryOnceEscaped()
+        {
+            using (SalesforceConnection connection = f.Connect("Location=" + folder + ";"))
+            {
+                SalesforceFixture.Procedure(connection, "CreateSchema", "TableName", "BigAccounts", "SOQL", "SELECT Name FROM Account WHERE NumberOfEmployees > 100");
+            }
+            string schema = File.ReadAllText(Path.Combine(folder, "BigAccounts.rsd"));
+            Assert.Contains("<attr name='Name' xs:type='string' columnsize=\"2000\"/>", schema);
+            Assert.Contains("value='SELECT Name FROM Account WHERE NumberOfEmployees &gt; 100'", schema);
+        }
+
+        [Fact]
         public void ReportsAreReadAndDescribedThroughTheAnalyticsApi()
         {
             string report = f.Service.AddReport("Accounts by size", "Account", "ACCOUNT.NAME", "Name", "INDUSTRY", "Industry", "EMPLOYEES", "NumberOfEmployees");
-            using (SalesforceConnection connection = f.Connect())
+            using (SalesforceConnection connection = f.Connect("Location=" + folder + ";"))
             {
                 DataTable all = SalesforceFixture.Procedure(connection, "GetCustomReport", "reportId", report);
                 Assert.Equal(4, all.Rows.Count);
@@ -192,6 +204,8 @@ namespace BackEnd.Tests.Salesforce
                 Assert.Equal(new[] { "Initech", "Acme" }, Column(energy, "Name"));
                 Assert.Equal(new[] { "Globex", "Umbrella" }, Column(SalesforceFixture.Procedure(connection, "GetCustomReport", "reportId", report, "reportFilter", "WHERE INDUSTRY != 'Energy' ORDER BY EMPLOYEES"), "Name"));
                 SalesforceFixture.Procedure(connection, "CreateReportSchema", "ReportName", "BigAccounts", "ReportId", report, "OutputFolder", folder);
+                // The table its script in Location names is served.
+                Assert.Equal(new[] { "Acme", "Globex", "Initech", "Umbrella" }, Column(SalesforceFixture.Query(connection, "SELECT Name FROM BigAccounts"), "Name"));
             }
             string schema = File.ReadAllText(Path.Combine(folder, "BigAccounts.rsd"));
             Assert.Contains("other:internalName=\"ACCOUNT.NAME\"", schema);
@@ -208,7 +222,7 @@ namespace BackEnd.Tests.Salesforce
                 string job = Convert.ToString(SalesforceFixture.Procedure(connection, "CreateJobV2", "ObjectName", "Account", "Action", "insert").Rows[0]["id"]);
                 SalesforceFixture.Procedure(connection, "UploadJobDataV2", "JobId", job, "CSVFilePath", csv);
                 Assert.Equal("JobComplete", SalesforceFixture.Procedure(connection, "CloseJobV2", "JobId", job).Rows[0]["state"]);
-                DataTable results = SalesforceFixture.Query(connection, "SELECT * FROM JobRecordResultsV2 WHERE JobId = @JobId", "JobId", job);
+                DataTable results = SalesforceFixture.Query(connection, "SELECT * FROM JobRecordResultsV2 WHERE JobId = @JobId AND RecordState = 'Successful'", "JobId", job);
                 Assert.Equal(new[] { "true", "true" }, Column(results, "Success"));
             }
             Assert.Contains(f.Service.Records("Account"), r => r["Name"] == "Kent" && r["Industry"] == "Press");
