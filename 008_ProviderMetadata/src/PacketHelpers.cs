@@ -46,19 +46,16 @@ namespace ProviderMetadata
         }
 
         /// <summary>
-        /// The engine type code of an information_schema DATA_TYPE name; flags[0] tells whether the
+        /// The MySQL type code of an information_schema DATA_TYPE name; flags[0] tells whether the
         /// type holds bytes rather than text.
         /// </summary>
         internal static int q(string dataType, bool[] flags)
         {
-            int mySqlType = PacketUtil.S(dataType, false);
             string name = (dataType ?? "").ToUpperInvariant();
             bool binary = name.Contains("BLOB") || name.Contains("BINARY") || name == "GEOMETRY";
             if (flags != null && flags.Length > 0)
                 flags[0] = binary;
-            if (name == "TINYINT" || name == "BOOL" || name == "BOOLEAN")
-                return 2;
-            return df(mySqlType, 0, false, binary);
+            return PacketUtil.S(dataType, false);
         }
 
         /// <summary>Writes a statement close command (COM_STMT_CLOSE).</summary>

@@ -36,11 +36,13 @@ namespace BackEnd.Tests.ProviderMetadata
                 ColumnInfo[] columns = session.GetColumns(db, null, "meta_parent");
                 Assert.Equal(new[] { "id", "code" }, columns.Select(c => c.GetColumnName()).ToArray());
                 Assert.True(columns[0].GetIsKey());
+                // The engine's type codes (DbType values): INT is Int32 (11), VARCHAR String (16).
+                Assert.Equal(new[] { 11, 16 }, columns.Select(c => c.GetDataType()).ToArray());
                 Assert.Contains("ux_code", dataAccess.GetIndexes(db, null, "meta_parent").Select(i => i.GetIndexName()));
                 Assert.Equal("id", dataAccess.GetPrimaryKeys(db, null, "meta_parent").Single().GetColumnName());
                 Assert.Contains("fk_parent", dataAccess.GetForeignKeys(db, null, "meta_child", 0).Select(f => f.GetFkName()));
                 Assert.Contains("meta_proc", session.GetProcedures(db, null, null).Select(p => p.GetProcedureName()));
-                Assert.Equal(new[] { "a", "b" }, session.GetProcedureParameters(db, null, "meta_proc").Select(p => p.GetParameterName()).ToArray());
+                Assert.Equal(new[] { "a:11", "b:11" }, session.GetProcedureParameters(db, null, "meta_proc").Select(p => p.GetParameterName() + ":" + p.GetDataType()).ToArray());
             }
             finally
             {
