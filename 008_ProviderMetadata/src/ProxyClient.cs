@@ -35,7 +35,11 @@ namespace ProviderMetadata
             return culture;
         }
 
-        /// <summary>The text as a value of the engine type; null stays null.</summary>
+        /// <summary>
+        /// The text as a value of the engine type; null stays null. Type 2 is the unsigned byte;
+        /// an integer beyond the signed range is an unsigned column's (its reader widens it) and
+        /// reads as the unsigned type.
+        /// </summary>
         public object V(string text, int type, int scale)
         {
             if (text == null)
@@ -43,15 +47,15 @@ namespace ProviderMetadata
             switch (type)
             {
                 case 1: return Encoding.UTF8.GetBytes(text);
-                case 2: return sbyte.Parse(text, NumberStyles.Integer, culture);
+                case 2: return byte.Parse(text, NumberStyles.Integer, culture);
                 case 3: return text == "1" || StringUtil.EX(text, "true") || (text != "0" && !StringUtil.EX(text, "false") && decimal.Parse(text, NumberStyles.Number, culture) != 0m);
                 case 5: return DateTime.Parse(text, culture, DateTimeStyles.None).Date;
                 case 6: return DateTime.Parse(text, culture, DateTimeStyles.None);
                 case 7: return decimal.Parse(text, NumberStyles.Float, culture);
                 case 8: return double.Parse(text, NumberStyles.Float, culture);
-                case 10: return short.Parse(text, NumberStyles.Integer, culture);
-                case 11: return int.Parse(text, NumberStyles.Integer, culture);
-                case 12: return long.Parse(text, NumberStyles.Integer, culture);
+                case 10: { short value; return short.TryParse(text, NumberStyles.Integer, culture, out value) ? (object)value : ushort.Parse(text, NumberStyles.Integer, culture); }
+                case 11: { int value; return int.TryParse(text, NumberStyles.Integer, culture, out value) ? (object)value : uint.Parse(text, NumberStyles.Integer, culture); }
+                case 12: { long value; return long.TryParse(text, NumberStyles.Integer, culture, out value) ? (object)value : ulong.Parse(text, NumberStyles.Integer, culture); }
                 case 15: return float.Parse(text, NumberStyles.Float, culture);
                 case 17: return TimeSpan.Parse(text, culture);
                 default: return text;
