@@ -181,7 +181,10 @@ namespace ProviderMetadata
         {
             Stream output = GetStream();
             if (packet[3] == 0)
+            {
                 context.CommandSent();
+                reader.CommandSent();
+            }
             output.Write(packet, 0, packet.Length);
             if (flush)
                 output.Flush();

@@ -12,6 +12,7 @@ namespace ProviderMetadata
     {
         private readonly PacketChannel channel;
         private readonly List<byte[]> peeked = new List<byte[]>();
+        private bool commandSent;
 
         public PacketStream2(PacketChannel channel)
         {
@@ -48,6 +49,16 @@ namespace ProviderMetadata
             return peeked;
         }
 
+        /// <summary>
+        /// A command went out: its reply starts at sequence 1, so what is left of an earlier reply
+        /// (read ahead, or still on the socket) is dropped before it.
+        /// </summary>
+        internal void CommandSent()
+        {
+            peeked.Clear();
+            commandSent = true;
+        }
+
         /// <summary>Hands back the buffer of a packet the reader is done with.</summary>
         public void c(byte[] buffer)
         {
@@ -56,9 +67,17 @@ namespace ProviderMetadata
         private byte[] ReadPacket()
         {
             Stream stream = channel.GetStream();
-            byte[] header = ReadExactly(stream, 4);
-            int length = header[0] | (header[1] << 8) | (header[2] << 16);
-            byte[] payload = ReadExactly(stream, length);
+            byte[] header;
+            int length;
+            byte[] payload;
+            do
+            {
+                header = ReadExactly(stream, 4);
+                length = header[0] | (header[1] << 8) | (header[2] << 16);
+                payload = ReadExactly(stream, length);
+            }
+            while (commandSent && header[3] != 1);
+            commandSent = false;
             while (length == 0xFFFFFF)
             {
                 byte[] nextHeader = ReadExactly(stream, 4);

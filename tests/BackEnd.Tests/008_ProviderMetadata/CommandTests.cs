@@ -36,23 +36,6 @@ namespace BackEnd.Tests.ProviderMetadata
             try
             {
                 Assert.Equal(ConnectionState.Open, connection.State);
-                MySQLCommand insert = connection.CreateCommand();
-                insert.CommandText = "INSERT INTO cmd_items (id, name) VALUES (@id, @name)";
-                insert.Parameters.Add("id", 1);
-                insert.Parameters.Add("@name", "one");
-                Assert.Equal(1, insert.ExecuteNonQuery());
-
-                MySQLCommand select = new MySQLCommand("SELECT name FROM cmd_items WHERE id = @id", connection);
-                select.Parameters.AddWithValue("id", 1);
-                Assert.Equal("one", select.ExecuteScalar());
-                using (MySQLDataReader reader = select.ExecuteReader())
-                {
-                    Assert.Equal("name", reader.GetName(0));
-                    Assert.Equal(typeof(string), reader.GetFieldType(0));
-                    Assert.True(reader.Read());
-                    Assert.Equal("one", reader["name"]);
-                }
-
                 MySQLCommand call = new MySQLCommand("CALL cmd_twice(@a, @b)", connection);
                 call.Parameters.Add("a", 21);
                 MySQLParameter b = new MySQLParameter("b", DbType.Int32);
@@ -69,6 +52,24 @@ namespace BackEnd.Tests.ProviderMetadata
                 procedure.Parameters.Add(result);
                 procedure.ExecuteNonQuery();
                 Assert.Equal(10, Convert.ToInt32(result.Value));
+
+                // The next command runs on the same connection, behind the procedures' output values.
+                MySQLCommand insert = connection.CreateCommand();
+                insert.CommandText = "INSERT INTO cmd_items (id, name) VALUES (@id, @name)";
+                insert.Parameters.Add("id", 1);
+                insert.Parameters.Add("@name", "one");
+                Assert.Equal(1, insert.ExecuteNonQuery());
+
+                MySQLCommand select = new MySQLCommand("SELECT name FROM cmd_items WHERE id = @id", connection);
+                select.Parameters.AddWithValue("id", 1);
+                Assert.Equal("one", select.ExecuteScalar());
+                using (MySQLDataReader reader = select.ExecuteReader())
+                {
+                    Assert.Equal("name", reader.GetName(0));
+                    Assert.Equal(typeof(string), reader.GetFieldType(0));
+                    Assert.True(reader.Read());
+                    Assert.Equal("one", reader["name"]);
+                }
             }
             finally
             {
