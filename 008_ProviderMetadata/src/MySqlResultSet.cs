@@ -106,6 +106,9 @@ namespace ProviderMetadata
         // code becomes a general data access error.
         if (value == (int) byte.MaxValue)
         {
+          // The error ends the reply: the result is finished, so closing it reads no more.
+          this.state = 2;
+          this.moreResults = false;
           ErrorPacket err = PacketHelpers.S((Asn1Reader) new PacketReader(numArray), this.sessionInfo.g(), this.sessionInfo.m());
           switch (err.L())
           {

@@ -91,6 +91,9 @@ namespace BackEnd.Tests.ProviderMetadata
                 }
                 Assert.Equal(0L, Convert.ToInt64(new MySQLCommand("SELECT COUNT(*) FROM cmd_items WHERE id = 2", connection).ExecuteScalar()));
                 Assert.Throws<MySQLException>(() => new MySQLCommand("SELECT * FROM no_such_table", connection).ExecuteReader());
+                // A query the command timeout kills (the server's error 1317) ends, and the connection goes on.
+                Assert.Throws<MySQLException>(() => new MySQLCommand("SELECT SLEEP(5)", connection) { CommandTimeout = 1 }.ExecuteScalar());
+                Assert.Equal(0L, Convert.ToInt64(new MySQLCommand("SELECT COUNT(*) FROM cmd_items", connection).ExecuteScalar()));
             }
             finally
             {
