@@ -36,23 +36,6 @@ namespace BackEnd.Tests.ProviderMetadata
             try
             {
                 Assert.Equal(ConnectionState.Open, connection.State);
-                MySQLCommand insert = connection.CreateCommand();
-                insert.CommandText = "INSERT INTO cmd_items (id, name) VALUES (@id, @name)";
-                insert.Parameters.Add("id", 1);
-                insert.Parameters.Add("@name", "one");
-                Assert.Equal(1, insert.ExecuteNonQuery());
-
-                MySQLCommand select = new MySQLCommand("SELECT name FROM cmd_items WHERE id = @id", connection);
-                select.Parameters.AddWithValue("id", 1);
-                Assert.Equal("one", select.ExecuteScalar());
-                using (MySQLDataReader reader = select.ExecuteReader())
-                {
-                    Assert.Equal("name", reader.GetName(0));
-                    Assert.Equal(typeof(string), reader.GetFieldType(0));
-                    Assert.True(reader.Read());
-                    Assert.Equal("one", reader["name"]);
-                }
-
                 MySQLCommand call = new MySQLCommand("CALL cmd_twice(@a, @b)", connection);
                 call.Parameters.Add("a", 21);
                 MySQLParameter b = new MySQLParameter("b", DbType.Int32);
@@ -69,6 +52,24 @@ namespace BackEnd.Tests.ProviderMetadata
                 procedure.Parameters.Add(result);
                 procedure.ExecuteNonQuery();
                 Assert.Equal(10, Convert.ToInt32(result.Value));
+
+                // The next command runs on the same connection, behind the procedures' output values.
+                MySQLCommand insert = connection.CreateCommand();
+                insert.CommandText = "INSERT INTO cmd_items (id, name) VALUES (@id, @name)";
+                insert.Parameters.Add("id", 1);
+                insert.Parameters.Add("@name", "one");
+                Assert.Equal(1, insert.ExecuteNonQuery());
+
+                MySQLCommand select = new MySQLCommand("SELECT name FROM cmd_items WHERE id = @id", connection);
+                select.Parameters.AddWithValue("id", 1);
+                Assert.Equal("one", select.ExecuteScalar());
+                using (MySQLDataReader reader = select.ExecuteReader())
+                {
+                    Assert.Equal("name", reader.GetName(0));
+                    Assert.Equal(typeof(string), reader.GetFieldType(0));
+                    Assert.True(reader.Read());
+                    Assert.Equal("one", reader["name"]);
+                }
             }
             finally
             {
@@ -90,6 +91,9 @@ namespace BackEnd.Tests.ProviderMetadata
                 }
                 Assert.Equal(0L, Convert.ToInt64(new MySQLCommand("SELECT COUNT(*) FROM cmd_items WHERE id = 2", connection).ExecuteScalar()));
                 Assert.Throws<MySQLException>(() => new MySQLCommand("SELECT * FROM no_such_table", connection).ExecuteReader());
+                // A query the command timeout kills (the server's error 1317) ends, and the connection goes on.
+                Assert.Throws<MySQLException>(() => new MySQLCommand("SELECT SLEEP(5)", connection) { CommandTimeout = 1 }.ExecuteScalar());
+                Assert.Equal(0L, Convert.ToInt64(new MySQLCommand("SELECT COUNT(*) FROM cmd_items", connection).ExecuteScalar()));
             }
             finally
             {
