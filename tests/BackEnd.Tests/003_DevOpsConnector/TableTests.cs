@@ -165,6 +165,22 @@ namespace BackEnd.Tests.DevOpsConnector
                 session.Server.AddProject("Gamma", "third");
                 Assert.Equal(new[] { "State", "wellFormed" }, Run(session.ConnectionString(), "SELECT DISTINCT State FROM Projects"));
                 Assert.Equal(new[] { "COUNT", "2" }, Run(session.ConnectionString(), "SELECT COUNT(*) FROM Projects WHERE Name <> 'Beta'"));
+                Assert.Equal(new[] { "COUNT", "1" }, Run(session.ConnectionString(), "SELECT COUNT(DISTINCT State) FROM Projects"));
+            }
+        }
+
+        [Fact]
+        public void GroupsAggregatesFunctionsAndJoinsAreWorkedOutFromTheRowsTheServiceReturns()
+        {
+            using (var session = new DevOpsSession())
+            {
+                session.Server.AddProject("Beta", "second");
+                AddRecords(session, "/org/" + session.ProjectId + "/_apis/distributedtask/variablegroups", "id", 2);
+                string cs = session.ConnectionString("ProjectId=" + session.ProjectId);
+                Assert.Equal(new[] { "State\tn\tMIN\tMAX", "wellFormed\t2\tAlpha\tBeta" }, Run(cs, "SELECT State, COUNT(*) AS n, MIN(Name), MAX(Name) FROM Projects GROUP BY State"));
+                Assert.Equal(new[] { "AVG", "1.5" }, Run(cs, "SELECT AVG(Id) FROM VariableGroups"));
+                Assert.Equal(new[] { "UPPER", "ALPHA", "BETA" }, Run(cs, "SELECT UPPER(Name) FROM Projects"));
+                Assert.Equal(new[] { "Name\tName", "item1\tAlpha", "item2\tAlpha" }, Run(cs, "SELECT v.Name, p.Name FROM VariableGroups v INNER JOIN Projects p ON v.ProjectId = p.Id"));
             }
         }
 
