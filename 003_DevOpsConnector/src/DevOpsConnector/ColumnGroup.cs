@@ -26,11 +26,10 @@ namespace DevOpsConnector {
 		public ColumnInfo ColumnAt(int index) { return R(index); }
 
 		/// <summary>
-		/// The column of that name, or null.
+		/// The column of that name; a missing name is an invalid column name.
 		/// </summary>
 		public ColumnInfo GetColumn(string name) {
-			int index = IndexOfName(name);
-			return index < 0 ? null : x.ItemAt(index);
+			return b(name);
 		}
 
 		public string S(int index) { return R(index).GetColumnName(); }

@@ -151,6 +151,10 @@ namespace DevOpsConnector {
 					}
 				}
 			}
+			// The connection's own listings (sys_tables, sys_tablecolumns...) are read from their scripts.
+			if (tableName != null && tableName.StartsWith("sys_", StringComparison.OrdinalIgnoreCase) && connection != null && new CacheSession(connection, null).k(tableName + ".rsd") != null) {
+				return new TableInfo(null, null, tableName);
+			}
 			if (required) {
 				throw new DataAccessException("404", "The table [" + tableName + "] does not exist.");
 			}

@@ -174,7 +174,7 @@ namespace DevOpsConnector {
 
 		/// <summary>The feed's name of a column: its other:internalname, else the column name.</summary>
 		private string FeedName(string columnName) {
-			ColumnInfo column = columns == null ? null : columns.GetColumn(columnName);
+			ColumnInfo column = columns == null || !columns.P(columnName) ? null : columns.GetColumn(columnName);
 			return column == null ? columnName : StringUtil.yG(column.GetExtraInfo("other:internalname"), column.GetColumnName());
 		}
 	}

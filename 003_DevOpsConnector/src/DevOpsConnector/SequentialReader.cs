@@ -111,6 +111,11 @@ namespace DevOpsConnector {
 			// The request names the script that runs it (sys_data.rsd for a query); where the
 			// folder holds none, the table's own script runs.
 			string scriptPath = state as string;
+			bool listing = table != null && table.StartsWith("sys_", StringComparison.OrdinalIgnoreCase);
+			if (listing) {
+				// The connection's own listings (sys_tables, sys_tablecolumns...) run their own script.
+				scriptPath = null;
+			}
 			CacheEntry entry = StringUtil.QL(scriptPath) ? null : access.GetRequestFactory().Find(scriptPath);
 			if (entry == null && !StringUtil.QL(scriptPath)) {
 				// Without a Location the request's script is looked up among the shipped scripts.
@@ -130,6 +135,11 @@ namespace DevOpsConnector {
 					script.GetInputItem().SetAttr("rows@next", pageKey);
 				} else {
 					script.GetInputItem().ClearAttrs("rows@next");
+				}
+				string described = listing ? ColumnLister.GetCriteriaValue(parser.GetStatement().GetCriteria(), "TableName") : null;
+				if (!StringUtil.QL(described)) {
+					// The table sys_tablecolumns describes is its script's input, as the schema request gives it.
+					script.GetInputItem().SetAttr("TableName", described);
 				}
 			}
 			foreach (string name in properties.Keys) {

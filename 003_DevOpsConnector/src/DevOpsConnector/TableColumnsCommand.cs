@@ -13,7 +13,7 @@ namespace DevOpsConnector
         public override void Process(IRequestContext conn)
         {
             string table = conn.GetString("TableName");
-            CacheEntry script = StringUtil.QL(table) || table.StartsWith("sys_", StringComparison.OrdinalIgnoreCase) ? null : new CacheSession((DevOpsConnection)conn.GetObject("connection"), null).k(table + ".rsd");
+            CacheEntry script = StringUtil.QL(table) ? null : new CacheSession((DevOpsConnection)conn.GetObject("connection"), null).k(table + ".rsd");
             if (script == null)
             {
                 Request = conn;

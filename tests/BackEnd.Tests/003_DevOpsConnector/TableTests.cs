@@ -70,6 +70,18 @@ namespace BackEnd.Tests.DevOpsConnector
         }
 
         [Fact]
+        public void TheListingsAreReadBySqlAsTheSchemaRequestsReadThem()
+        {
+            using (var session = new DevOpsSession())
+            {
+                Assert.Equal(new[] { "TableName", "PullRequestAttachments", "PullRequestReviewers", "PullRequests", "PullRequestWorkItems" },
+                    Run(session.ConnectionString(), "SELECT TableName FROM sys_tables WHERE TableName LIKE 'Pull%'"));
+                Assert.Equal(new[] { "ColumnName\tIsKey", "Id\tTrue", "Name\tFalse", "Description\tFalse", "Url\tFalse", "State\tFalse", "Revision\tFalse", "Visibility\tFalse", "LastUpdateTime\tFalse" },
+                    Run(session.ConnectionString(), "SELECT ColumnName, IsKey FROM sys_tablecolumns WHERE TableName = 'Projects'"));
+            }
+        }
+
+        [Fact]
         public void ANameThatIsNeitherTableNorViewHasNoColumns()
         {
             using (var session = new DevOpsSession())
