@@ -89,6 +89,19 @@ namespace BackEnd.Tests.DevOpsConnector
         }
 
         [Fact]
+        public void AWriteOnAViewIsRefusedAndSendsNothing()
+        {
+            using (var session = new DevOpsSession())
+            {
+                WorkItems(session, 1);
+                string text = session.ConnectionString("Schema=Analytics;ProjectId=" + session.ProjectId);
+                var ex = Assert.ThrowsAny<System.Exception>(() => Run(text, "UPDATE WorkItems SET Title = 'x' WHERE WorkItemId = 1"));
+                Assert.Contains("The read-only data source supports only SELECT queries.", ex.Message);
+                Assert.DoesNotContain(session.Server.Requests, r => !r.StartsWith("GET "));
+            }
+        }
+
+        [Fact]
         public void AViewWhoseEntitySetTheMetadataDoesNotDescribeHasNoColumns()
         {
             using (var session = new DevOpsSession())
