@@ -2,14 +2,20 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
+	/// <summary>
+	/// Builds the log target of a connection's settings (S): the log file, which j gives. The
+	/// product name (k), the log modules (P) and the line prefix (M) leave the file as it is.
+	/// </summary>
 	internal class kX {
-		internal dynamic M(params object[] args) { throw new NotImplementedException("kX.M"); }
-		internal static dynamic S(params object[] args) { throw new NotImplementedException("kX.S"); }
-		internal dynamic j(params object[] args) { throw new NotImplementedException("kX.j"); }
+		private readonly string target;
+		private kX(string target) { this.target = target; }
+		internal void M(string prefix) { }
+		internal static kX S(string logFile, int verbosity, string maxSize, int maxCount) { return new kX(logFile); }
+		internal string j() { return target; }
 		internal dynamic u(params object[] args) { throw new NotImplementedException("kX.u"); }
-		internal dynamic k(string a0) { throw new NotImplementedException("kX.k"); }
+		internal void k(string product) { }
 		internal dynamic c(rF a0) { throw new NotImplementedException("kX.c"); }
 		internal static dynamic E(string a0) { throw new NotImplementedException("kX.E"); }
-		internal dynamic P(string a0) { throw new NotImplementedException("kX.P"); }
+		internal void P(string modules) { }
 	}
 }

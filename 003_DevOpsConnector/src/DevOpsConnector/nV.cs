@@ -3,8 +3,9 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	internal class nV : nn {
-		internal nV(params object[] args) : base(args) { }
-		internal dynamic G() { throw new NotImplementedException("nV.G"); }
+		internal nV(string target, int verbosity) : base(target, verbosity) { }
+		/// <summary>Releases the log file: each line is written and closed as it is logged.</summary>
+		internal void G() { }
 		internal dynamic L(rF a0) { throw new NotImplementedException("nV.L"); }
 	}
 }

@@ -32,6 +32,20 @@ namespace BackEnd.Tests.DevOpsConnector
         }
 
         [Fact]
+        public void TheLogGoesToTheFileTheSettingsNameAtTheirVerbosity()
+        {
+            using (var session = new DevOpsSession())
+            {
+                string log = Path.Combine(session.Folder, "devops.log");
+                DevOpsStart.Open(session.ConnectionString("Logfile=" + log + ";Verbosity=3")).CloseConnection();
+                string text = File.ReadAllText(log);
+                Assert.Contains("Opened AzureDevOps connection.", text);
+                Assert.Contains("personalaccesstoken=*****", text);
+                Assert.DoesNotContain(session.Server.PersonalAccessToken, text);
+            }
+        }
+
+        [Fact]
         public void AWrongTokenFailsAtOpenWhenConnectOnOpenIsSet()
         {
             using (var session = new DevOpsSession())
