@@ -3,9 +3,10 @@
 // the OAuth token). It is the HTTP proxy that the part's ProxyServer/ProxyPort settings point at
 // (the CONNECT handling and the TLS ending are Stubs.Tls.TlsEndingProxy's), and hands each
 // request, path unchanged, to the DevOpsServer stand-in ({org}/_apis/..., {org}/{project}/_odata/...,
-// {tenant}/oauth2/token). Other hosts are refused.
+// {tenant}/oauth2/token), its links written with the cloud host the request came in on. Other hosts are refused.
 using System;
 using System.Linq;
+using System.Text;
 using System.Security.Cryptography.X509Certificates;
 using Stubs.Tls;
 
@@ -23,7 +24,10 @@ namespace Stubs.DevOps {
     }
 
     protected override Reply Answer(Request request) {
-      return Forward(request, server.Url, request.Target);
+      // The server's links (in its JSON) name the address the request came in on: https://{the cloud host}.
+      Reply reply = Forward(request, server.Url, request.Target);
+      if (reply.ContentType == null || reply.ContentType.IndexOf("json", StringComparison.OrdinalIgnoreCase) < 0) return reply;
+      return new Reply(reply.Status, reply.ContentType, Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(reply.Body).Replace(server.Url, "https://" + request.Host)));
     }
   }
 }

@@ -95,6 +95,22 @@ namespace BackEnd.Tests.DevOpsConnector
         }
 
         [Fact]
+        public void InTheCloudAQueryViewIsReadThroughTheProxy()
+        {
+            using (var session = new DevOpsSession())
+            using (var proxy = new Stubs.DevOps.AzureCloudProxy(session.Server, OAuthTests.Certificate(session.Folder)))
+            {
+                AddWorkItems(session);
+                session.Server.AddQuery(session.ProjectId, "Active Bugs", new[] { "System.Id", "System.Title" }, "System.State", "Active");
+                session.Server.IssuedAccessTokens.Add("at-cloud");
+                var rows = new StringWriter();
+                DevOpsStart.Run("Organization=org;AuthScheme=OAuth;OAuthClientId=client;OAuthAccessToken=at-cloud;ProjectId=" + session.ProjectId + ";ProxyAutoDetect=false;ProxyServer=127.0.0.1;ProxyPort="
+                    + proxy.Port + ";SSLServerCert=" + Path.Combine(session.Folder, "cert.pem"), new[] { "SELECT Id, Title FROM Query_Active_Bugs" }, rows);
+                Assert.Equal(new[] { "Id\tTitle", "101\tbug1", "103\tbug3" }, Lines(rows));
+            }
+        }
+
+        [Fact]
         public void ABacklogViewReadsItsItemsByTheirTargetIds()
         {
             using (var session = new DevOpsSession())
