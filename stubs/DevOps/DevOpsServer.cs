@@ -5,7 +5,8 @@
 // answers the REST calls the part makes:
 //   {org}/_apis/projects (list with $top/$skip or top/skip and the x-ms-continuationtoken header,
 //   get, properties read and JSON-Patch update), {org}/{project}/_apis/git/repositories, and any
-//   other _apis collection as a generic store (list with paging and ?ids=, get, POST create with a
+//   other _apis collection as a generic store (list with paging, ?ids= and any other parameter as a
+//   filter on the field it names; 404 for a collection it does not hold), get, POST create with a
 //   JSON or JSON-Patch body, PATCH update, DELETE); files registered with AddFile (build logs,
 //   build report, release logs, test and pull-request attachments) for download;
 //   saved work-item queries ({project}/_apis/wit/queries and wiql/{id}, run over the stored work items);
@@ -96,7 +97,7 @@ namespace Stubs.DevOps {
 
     // ---- seeding -------------------------------------------------------------------------
 
-    /// <summary>Adds a project to {org}/_apis/projects and returns its id.</summary>
+    /// <summary>Adds a project to {org}/_apis/projects, with its (empty) list of teams, and returns its id.</summary>
     public string AddProject(string name, string description) {
       string id = Guid.NewGuid().ToString();
       Dictionary<string, object> project = new Dictionary<string, object> {
@@ -105,6 +106,7 @@ namespace Stubs.DevOps {
         { "lastUpdateTime", DateTime.UtcNow.ToString("o", CultureInfo.InvariantCulture) }
       };
       Add("/" + Organization + "/_apis/projects", project);
+      Records("/" + Organization + "/_apis/projects/" + id + "/teams");
       return id;
     }
 
@@ -325,16 +327,24 @@ namespace Stubs.DevOps {
 
         switch (method) {
           case "GET": {
-            List<Dictionary<string, object>> rows = Collection(path);
+            List<Dictionary<string, object>> rows;
             // {org}/_apis/wit/workitems reads the work items of every project.
             if (string.Equals(path, "/" + Organization + "/_apis/wit/workitems", StringComparison.OrdinalIgnoreCase)) {
               rows = collections.Where(c => c.Key.EndsWith("/_apis/wit/workitems", StringComparison.OrdinalIgnoreCase)).SelectMany(c => c.Value).ToList();
+            } else if (!collections.TryGetValue(path, out rows)) {
+              ReplyJson(resp, 404, new Dictionary<string, object> { { "message", "No resource at " + path } });
+              return;
             }
             IEnumerable<Dictionary<string, object>> selected = rows;
             string ids;
             if (query.TryGetValue("ids", out ids)) {
               HashSet<string> wanted = new HashSet<string>(ids.Split(',').Select(s => s.Trim()));
               selected = rows.Where(r => wanted.Contains(IdOf(r)));
+            }
+            // Any other parameter is a filter on the field its last part names (searchCriteria.status: status).
+            foreach (KeyValuePair<string, string> filter in query.Where(q => !NotFilters.Contains(q.Key))) {
+              string field = filter.Key.Substring(filter.Key.LastIndexOf('.') + 1);
+              selected = selected.Where(r => string.Equals(Convert.ToString(Value(r, field), CultureInfo.InvariantCulture), filter.Value, StringComparison.OrdinalIgnoreCase));
             }
             List<Dictionary<string, object>> all = selected.ToList();
             int skip = Int(query, "$skip", Int(query, "skip", Int(query, "continuationToken", 0)));
@@ -707,6 +717,8 @@ namespace Stubs.DevOps {
       string value;
       return map.TryGetValue(name, out value) ? value : null;
     }
+
+    private static readonly HashSet<string> NotFilters = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "api-version", "ids", "$top", "$skip", "top", "skip", "continuationToken" };
 
     private static int Int(Dictionary<string, string> query, string name, int fallback) {
       string value;
