@@ -12,9 +12,10 @@ namespace DevOpsConnector {
 		}
 
 		/// <summary>
-		/// The about box changes nothing, so the value comes back as it was.
+		/// Shows the about box with the value; it changes nothing, so the value comes back as it was.
 		/// </summary>
 		public object EditValue(int kind, ITypeDescriptorContext context, IServiceProvider provider, object value) {
+			System.Windows.Forms.MessageBox.Show(Convert.ToString(value), "About");
 			return value;
 		}
 	}

@@ -60,9 +60,9 @@ namespace BackEnd.Tests.DevOpsConnector
             UITypeEditor files = Assert.IsType<FileSelector>(TypeDescriptor.GetProperties(builder)["Logfile"].GetEditor(typeof(UITypeEditor)));
             Assert.Equal("/tmp/devops.log", EditCancelling(files, builder.Logfile, seen));
             Assert.Single(seen);
-            // The About editor shows no dialog and hands the value back unchanged.
+            // The About editor shows its dialog and hands the value back unchanged.
             Assert.Equal("about", EditCancelling(new AboutAzureDevOpsConnectionTypeEditor(), "about", seen));
-            Assert.Single(seen);
+            Assert.Equal(new[] { "Open", "About" }, seen);
         }
     }
 }
