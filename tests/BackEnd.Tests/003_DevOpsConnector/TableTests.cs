@@ -193,6 +193,7 @@ namespace BackEnd.Tests.DevOpsConnector
                 Assert.Equal(new[] { "AVG", "1.5" }, Run(cs, "SELECT AVG(Id) FROM VariableGroups"));
                 Assert.Equal(new[] { "UPPER", "ALPHA", "BETA" }, Run(cs, "SELECT UPPER(Name) FROM Projects"));
                 Assert.Equal(new[] { "Name\tName", "item1\tAlpha", "item2\tAlpha" }, Run(cs, "SELECT v.Name, p.Name FROM VariableGroups v INNER JOIN Projects p ON v.ProjectId = p.Id"));
+                Assert.Contains("cannot be worked out", Assert.ThrowsAny<Exception>(() => Run(cs, "SELECT Name FROM Projects UNION SELECT Name FROM VariableGroups")).Message);
             }
         }
 
