@@ -70,6 +70,18 @@ namespace BackEnd.Tests.DevOpsConnector
         }
 
         [Fact]
+        public void TheListingsAreReadBySqlAsTheSchemaRequestsReadThem()
+        {
+            using (var session = new DevOpsSession())
+            {
+                Assert.Equal(new[] { "TableName", "PullRequestAttachments", "PullRequestReviewers", "PullRequests", "PullRequestWorkItems" },
+                    Run(session.ConnectionString(), "SELECT TableName FROM sys_tables WHERE TableName LIKE 'Pull%'"));
+                Assert.Equal(new[] { "ColumnName\tIsKey", "Id\tTrue", "Name\tFalse", "Description\tFalse", "Url\tFalse", "State\tFalse", "Revision\tFalse", "Visibility\tFalse", "LastUpdateTime\tFalse" },
+                    Run(session.ConnectionString(), "SELECT ColumnName, IsKey FROM sys_tablecolumns WHERE TableName = 'Projects'"));
+            }
+        }
+
+        [Fact]
         public void ANameThatIsNeitherTableNorViewHasNoColumns()
         {
             using (var session = new DevOpsSession())
@@ -165,6 +177,23 @@ namespace BackEnd.Tests.DevOpsConnector
                 session.Server.AddProject("Gamma", "third");
                 Assert.Equal(new[] { "State", "wellFormed" }, Run(session.ConnectionString(), "SELECT DISTINCT State FROM Projects"));
                 Assert.Equal(new[] { "COUNT", "2" }, Run(session.ConnectionString(), "SELECT COUNT(*) FROM Projects WHERE Name <> 'Beta'"));
+                Assert.Equal(new[] { "COUNT", "1" }, Run(session.ConnectionString(), "SELECT COUNT(DISTINCT State) FROM Projects"));
+            }
+        }
+
+        [Fact]
+        public void GroupsAggregatesFunctionsAndJoinsAreWorkedOutFromTheRowsTheServiceReturns()
+        {
+            using (var session = new DevOpsSession())
+            {
+                session.Server.AddProject("Beta", "second");
+                AddRecords(session, "/org/" + session.ProjectId + "/_apis/distributedtask/variablegroups", "id", 2);
+                string cs = session.ConnectionString("ProjectId=" + session.ProjectId);
+                Assert.Equal(new[] { "State\tn\tMIN\tMAX", "wellFormed\t2\tAlpha\tBeta" }, Run(cs, "SELECT State, COUNT(*) AS n, MIN(Name), MAX(Name) FROM Projects GROUP BY State"));
+                Assert.Equal(new[] { "AVG", "1.5" }, Run(cs, "SELECT AVG(Id) FROM VariableGroups"));
+                Assert.Equal(new[] { "UPPER", "ALPHA", "BETA" }, Run(cs, "SELECT UPPER(Name) FROM Projects"));
+                Assert.Equal(new[] { "Name\tName", "item1\tAlpha", "item2\tAlpha" }, Run(cs, "SELECT v.Name, p.Name FROM VariableGroups v INNER JOIN Projects p ON v.ProjectId = p.Id"));
+                Assert.Contains("cannot be worked out", Assert.ThrowsAny<Exception>(() => Run(cs, "SELECT Name FROM Projects UNION SELECT Name FROM VariableGroups")).Message);
             }
         }
 
