@@ -5,7 +5,8 @@
 //  Lists: GetListCollection, GetList (ID, Title, Modified and the list's own fields), GetListItems (the
 //   CAML Where of the query: Eq, Neq, Gt, Geq, Lt, Leq, Contains, BeginsWith, IsNull, IsNotNull, In,
 //   And, Or; OrderBy; rowLimit and ListItemCollectionPositionNext paging), UpdateListItems (New,
-//   Update, Delete), AddList, DeleteList, UpdateList (list properties; new, updated and deleted fields),
+//   Update, Delete; in a document library each file is an item with FileRef and FileLeafRef, and
+//   deleting it deletes the file), AddList, DeleteList, UpdateList (list properties; new, updated and deleted fields),
 //   GetAttachmentCollection, AddAttachment, DeleteAttachment, CheckInFile, CheckOutFile, UndoCheckOut.
 //  Copy: CopyIntoItems (upload), CopyIntoItemsLocal (copy), GetItem (download). Versions: GetVersions.
 //  UserGroup: users, groups and roles of the site (Get*Collection*, AddGroup, RemoveGroup,
@@ -684,6 +685,7 @@ namespace Stubs.SharePoint
         /// </summary>
         private string ListItemsSoap(string[] list, string viewName, XmlNode query, XmlNode viewFields, string rowLimit, XmlNode queryOptions)
         {
+            FileItems(list);
             List<Dictionary<string, string>> all;
             if (!listItems.TryGetValue(list[0], out all))
             {
@@ -837,9 +839,36 @@ namespace Stubs.SharePoint
             throw new InvalidOperationException("Unknown CAML element " + node.LocalName + ".");
         }
 
-        /// <summary>UpdateListItems: each Method of the batch (New, Update, Delete) in turn.</summary>
+        /// <summary>
+        /// A document library's files are its items, as on a SharePoint site: a file under the
+        /// library's folder has an item (ID, FileRef its server-relative URL, FileLeafRef its name),
+        /// given when the library's items are next read or updated, and the item goes with the file.
+        /// </summary>
+        private void FileItems(string[] list)
+        {
+            if (Template(list[0]) != "101")
+            {
+                return;
+            }
+            List<Dictionary<string, string>> all;
+            if (listItems.TryGetValue(list[0], out all))
+            {
+                all.RemoveAll(i => i.ContainsKey("FileRef") && !files.ContainsKey(i["FileRef"]));
+            }
+            string folder = Normalize(new Uri(Url).AbsolutePath + "/" + list[0]) + "/";
+            foreach (string path in files.Keys)
+            {
+                if (path.StartsWith(folder, StringComparison.OrdinalIgnoreCase) && (all == null || !all.Exists(i => string.Equals(Get(i, "FileRef"), path, StringComparison.OrdinalIgnoreCase))))
+                {
+                    AddItemLocked(list[0], new Dictionary<string, string> { { "FileRef", path }, { "FileLeafRef", path.Substring(path.LastIndexOf('/') + 1) } });
+                }
+            }
+        }
+
+        /// <summary>UpdateListItems: each Method of the batch (New, Update, Delete) in turn; deleting a library's file item deletes the file.</summary>
         private string UpdateItemsSoap(string[] list, XmlNode updates)
         {
+            FileItems(list);
             if (!listItems.ContainsKey(list[0]))
             {
                 listItems[list[0]] = new List<Dictionary<string, string>>();
@@ -881,6 +910,10 @@ namespace Stubs.SharePoint
                 else if (command == "Delete")
                 {
                     all.Remove(stored);
+                    if (stored.ContainsKey("FileRef"))
+                    {
+                        files.Remove(stored["FileRef"]);
+                    }
                 }
                 result.Append("<Result ID=\"" + method.Attributes["ID"].Value + "," + command + "\"><ErrorCode>" + code + "</ErrorCode>");
                 if (text != null)
