@@ -18,10 +18,10 @@ namespace SharePointDataProvider
             return SiteUrl() + relative;
         }
 
-        /// <summary>The document's server-relative path ("/sites/a/Docs/a.txt").</summary>
+        /// <summary>The document's server-relative path, unescaped as FileRef holds it ("/sites/a/Docs/a b.txt").</summary>
         protected string DocumentPath()
         {
-            return new System.Uri(DocumentUrl()).AbsolutePath;
+            return System.Uri.UnescapeDataString(new System.Uri(DocumentUrl()).AbsolutePath);
         }
     }
 }

@@ -123,12 +123,12 @@ namespace BackEnd.Tests.SharePointDataProvider
                 Run(connection, "DISCARDCHECKOUTDOCUMENT.RSB", "Library", "Docs", "RemoteFile", "a.txt");
                 Assert.False(site.IsCheckedOut("/sites/test/Docs/a.txt"));
 
-                // The result is the site's: no check-out to undo; a document deleted, then no document to delete.
+                // The result is the site's: no check-out to undo; a document deleted (found by its unescaped path), then none to delete.
                 Assert.Equal("false", Run(connection, "DISCARDCHECKOUTDOCUMENT.RSB", "Library", "Docs", "RemoteFile", "a.txt").GetAttr("Result"));
-                site.AddFile("/sites/test/Docs/b.txt", "old");
-                Assert.Equal("true", Run(connection, "DELETEDOCUMENT.RSB", "Library", "Docs", "Path", "b.txt").GetAttr("Result"));
-                Assert.False(site.HasFile("/sites/test/Docs/b.txt"));
-                Assert.Equal("false", Run(connection, "DELETEDOCUMENT.RSB", "Library", "Docs", "Path", "b.txt").GetAttr("Result"));
+                site.AddFile("/sites/test/Docs/old notes.txt", "old");
+                Assert.Equal("true", Run(connection, "DELETEDOCUMENT.RSB", "Library", "Docs", "Path", "old notes.txt").GetAttr("Result"));
+                Assert.False(site.HasFile("/sites/test/Docs/old notes.txt"));
+                Assert.Equal("false", Run(connection, "DELETEDOCUMENT.RSB", "Library", "Docs", "Path", "old notes.txt").GetAttr("Result"));
 
                 // The check-in made a second version; the versions are listed newest first.
                 EvdeFen.Sql.IResultSet versions = Query(new BaseDataAccess(connection, null), "SELECT * FROM FileVersions WHERE Library = 'Docs' AND File = 'a.txt'");
