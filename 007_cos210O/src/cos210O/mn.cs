@@ -46,8 +46,11 @@ namespace cos210O {
 			return new Wt(RRc.L(context).GetColumns(null, null, tableName));
 		}
 
-		/// <summary>The column of that name in the collection, or null.</summary>
+		/// <summary>The column of that name in the collection (null without one); an error when the table has no such column.</summary>
 		public static ColumnInfo HO(string name, Wt columns) {
+			if (columns != null && !columns.f(name)) {
+				throw new Uz("500", Bc.QL("Column '{0}' does not exist.", name));
+			}
 			return columns == null ? null : columns.c(name);
 		}
 

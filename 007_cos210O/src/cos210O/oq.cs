@@ -127,7 +127,7 @@ namespace cos210O {
 					table.Columns.Add("IS_KEY", typeof(bool));
 					table.Columns.Add("IS_READONLY", typeof(bool));
 					table.Columns.Add("ORDINAL_POSITION", typeof(int));
-					TableInfo[] owners = name != null ? new TableInfo[] { new TableInfo(catalog, schema, name) } : access.GetTables(catalog, schema, null, new string[] { "TABLE" });
+					TableInfo[] owners = name != null ? new TableInfo[] { new TableInfo(catalog, schema, name) } : access.GetTables(catalog, schema, null, null);
 					foreach (TableInfo owner in owners ?? new TableInfo[0]) {
 						int ordinal = 0;
 						foreach (ColumnInfo c in access.GetColumns(catalog, schema, owner.GetTableName()) ?? new ColumnInfo[0]) {

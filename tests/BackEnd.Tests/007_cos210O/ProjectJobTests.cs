@@ -98,6 +98,7 @@ namespace BackEnd.Tests.cos210O {
         Assert.Contains("Tasks_Calendar", viewNames);
         Assert.DoesNotContain("Projects", viewNames);
         Assert.All(tables.Rows.Cast<DataRow>(), r => Assert.Equal("TABLE", r["TABLE_TYPE"]));
+        Assert.Contains(conn.GetSchema("Columns").Rows.Cast<DataRow>(), r => (string)r["TABLE_NAME"] == "Tasks_Calendar");
         List<string> procedures = conn.GetSchema("Procedures").Rows.Cast<DataRow>().Select(r => (string)r["SPECIFIC_NAME"]).ToList();
         Assert.Contains("CheckOut", procedures);
         Assert.Contains("Publish", procedures);
@@ -208,6 +209,8 @@ namespace BackEnd.Tests.cos210O {
         Assert.Equal(new[] { "Bridge", "Tunnel" }, Select(conn, "SELECT Name FROM Projects WHERE StartDate IS NULL", "Name"));
         Assert.Equal(new[] { "Canal" }, Select(conn, "SELECT Name FROM Projects WHERE StartDate IS NOT NULL AND Name = 'Canal'", "Name"));
         Assert.Equal(new[] { "Tunnel" }, Select(conn, "SELECT Name FROM Projects WHERE StartDate IS NULL LIMIT 1 OFFSET 1", "Name"));
+        Exception unknown = Assert.ThrowsAny<Exception>(() => Select(conn, "SELECT Name FROM Projects WHERE Colour = 'red'", "Name"));
+        Assert.Equal("Column 'Colour' does not exist.", unknown.Message);
       }
       Assert.Contains(f.Server.Requests, r => r.StartsWith("GET /sites/pwa/_api/ProjectServer/Projects?$select=") && r.Contains("$filter=Name eq 'Canal'"));
     }
