@@ -8,8 +8,9 @@ namespace cos210O {
 	/// Base of the column listings: m reads the service metadata ($metadata beside the request
 	/// URL) into schemas, entity types and entity sets, Rj walks them, w turns the properties of
 	/// one entity type into columns of a table and tw pushes each column as a row (ColumnName,
-	/// TableName, DataType, ColumnSize, IsKey, IsNullable, IsReadOnly, Description, the service name
-	/// and type, other:internalkey for the entity's own keys, and the extra values of the column).
+	/// TableName, DataType, ColumnSize, IsKey, IsNullable, IsReadOnly, IsAutoIncrement,
+	/// Description, the service name and type, other:internalkey for the entity's own keys, and
+	/// the extra values of the column).
 	/// </summary>
 	internal class Rnn : jzB {
 		/// <summary>The columns of the table being listed.</summary>
@@ -142,6 +143,8 @@ namespace cos210O {
 			I.Pw("IsKey", column.R ? "true" : "false");
 			I.Pw("IsNullable", column.H ? "true" : "false");
 			I.Pw("IsReadOnly", column.S ? "true" : "false");
+			// The service's own keys (not those the listing marks with m) are assigned by the site on insert.
+			I.Pw("IsAutoIncrement", column.R && !column.m ? "true" : "false");
 			I.Pw("Description", column.o);
 			I.Pw("other:internalname", column.L);
 			I.Pw("other:internaldatatype", column.E);

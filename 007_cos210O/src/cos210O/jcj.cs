@@ -129,7 +129,7 @@ namespace cos210O {
 				}
 				int size;
 				int.TryParse(row.Fj("ColumnSize"), out size);
-				result.Add(new ColumnInfo(result.Count, connection.GetCatalogName(), connection.GetSchemaName(), row.Fj("TableName"), row.Fj("ColumnName"), (int)EdmType(row.Fj("DataType")), -1, size, 0, 0, false, false, false, Bc.DQ(row.Fj("IsNullable"), true), Bc.DQ(row.Fj("IsReadOnly"), false), Bc.DQ(row.Fj("IsKey"), false), false, row.Fj("Description"), null, extras));
+				result.Add(new ColumnInfo(result.Count, connection.GetCatalogName(), connection.GetSchemaName(), row.Fj("TableName"), row.Fj("ColumnName"), (int)EdmType(row.Fj("DataType")), -1, size, 0, 0, false, false, false, Bc.DQ(row.Fj("IsNullable"), true), Bc.DQ(row.Fj("IsReadOnly"), false), Bc.DQ(row.Fj("IsKey"), false), Bc.DQ(row.Fj("IsAutoIncrement"), false), row.Fj("Description"), null, extras));
 			}
 			return result.ToArray();
 		}
@@ -293,7 +293,8 @@ namespace cos210O {
 				Type write = RRz.U.n(Prefix + writeOperation);
 				jxh[] rows = context.PI(Activator.CreateInstance(write, true), new jxh());
 				object affected = context.Fu("rowsaffected");
-				return new Rows(new ColumnInfo[0], rows, affected is int ? (int)affected : rows.Length);
+				// The rows the write gives back (an INSERT's created entity, with the Id the site assigned) are read by the table's columns.
+				return new Rows(GetColumns(null, null, parser.GetStatement().GetTableName()), rows, affected is int ? (int)affected : rows.Length);
 			}
 			throw new Uz("500", "The statement is not supported: " + parser.GetStatementType() + ".");
 		}
@@ -700,7 +701,7 @@ namespace cos210O {
 			foreach (SqlColumn column in select.GetColumns()) {
 				ColumnInfo known = Array.Find(all, c => Bc.DY(c.GetColumnName(), column.GetColumnName()));
 				string alias = column.HasAlias() ? column.GetAlias() : column.GetColumnName();
-				columns.Add(new ColumnInfo(columns.Count, null, null, select.GetTableName(), select.GetTableName(), column.GetColumnName(), alias, known == null ? (int)System.Data.DbType.String : known.GetDataType(), -1, known == null ? 0 : known.GetColumnSize(), 0, 0, false, false, false, known == null || known.GetIsNullable(), known != null && known.GetIsReadOnly(), known != null && known.GetIsKey(), false, null, null, known == null ? null : known.GetExtraInfos()));
+				columns.Add(new ColumnInfo(columns.Count, null, null, select.GetTableName(), select.GetTableName(), column.GetColumnName(), alias, known == null ? (int)System.Data.DbType.String : known.GetDataType(), -1, known == null ? 0 : known.GetColumnSize(), 0, 0, false, false, false, known == null || known.GetIsNullable(), known != null && known.GetIsReadOnly(), known != null && known.GetIsKey(), known != null && known.GetIsAutoIncrement(), null, null, known == null ? null : known.GetExtraInfos()));
 			}
 			return columns.ToArray();
 		}

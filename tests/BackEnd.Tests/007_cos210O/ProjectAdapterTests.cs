@@ -47,6 +47,22 @@ namespace BackEnd.Tests.cos210O {
       }
     }
 
+    /// <summary>A command of the builder, run by the adapter behind the licence check.</summary>
+    private sealed class Command : MicrosoftProjectCommand {
+      public Command(MicrosoftProjectCommand command) : base(command) {
+      }
+
+      protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior) {
+        return Read(Connection, CommandText, DeriveParameters());
+      }
+
+      public override int ExecuteNonQuery() {
+        using (DbDataReader reader = ExecuteReader()) {
+          return reader.RecordsAffected;
+        }
+      }
+    }
+
     [Fact]
     public void AdapterFillsAndBuilderWritesTheUpdate() {
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
@@ -57,16 +73,17 @@ namespace BackEnd.Tests.cos210O {
         DataRow bridge = table.Select("Name = 'Bridge'")[0];
         Assert.Equal(f.ProjectId, Convert.ToString(bridge["Id"]));
 
-        MicrosoftProjectCommand update = new Builder(adapter, conn).GetUpdateCommand();
-        Assert.Equal("UPDATE [Projects] SET [Id] = @p1, [Name] = @p2 WHERE (([Id] = @p3))", update.CommandText);
+        Builder builder = new Builder(adapter, conn);
+        adapter.UpdateCommand = new Command(builder.GetUpdateCommand());
+        Assert.Equal("UPDATE [Projects] SET [Name] = @p1 WHERE (([Id] = @p2))", adapter.UpdateCommand.CommandText);
+        // The INSERT leaves out the key the site assigns; the new row reads it back.
+        adapter.InsertCommand = new Command(builder.GetInsertCommand()) { UpdatedRowSource = UpdateRowSource.FirstReturnedRecord };
+        Assert.Equal("INSERT INTO [Projects] ([Name]) VALUES (@p1)", adapter.InsertCommand.CommandText);
 
-        // The generated statement runs with the changed row's values.
         bridge["Name"] = "Bridge 3";
-        MicrosoftProjectCommand command = new MicrosoftProjectCommand(update.CommandText, conn);
-        foreach (MicrosoftProjectParameter parameter in update.Parameters) {
-          command.Parameters.Add(new MicrosoftProjectParameter(parameter.ParameterName, bridge[parameter.SourceColumn, parameter.SourceVersion]));
-        }
-        Read(conn, update.CommandText, command.DeriveParameters()).Close();
+        DataRow dam = table.Rows.Add(null, "Dam");
+        Assert.Equal(2, adapter.Update(table));
+        Assert.Equal("Dam", f.Server.Find("Projects", Convert.ToString(dam["Id"]))["Name"]);
       }
       Assert.Equal("Bridge 3", f.Server.Find("Projects", f.ProjectId)["Name"]);
       Assert.Equal("Tunnel", f.Server.Sets["Projects"][1]["Name"]);
