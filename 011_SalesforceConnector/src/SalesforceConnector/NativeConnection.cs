@@ -679,6 +679,23 @@ namespace SalesforceConnector
             return null;
         }
 
+        /// <summary>
+        /// The SELECT a view's script (CreateSchema) hands its Query to: that query, with the
+        /// statement's columns (unless *), its WHERE joined by AND, and its ORDER BY and LIMIT where
+        /// it gives them. Any other statement as it is.
+        /// </summary>
+        internal static SqlParser OnView(string query, SqlParser statement)
+        {
+            if (StringUtil.dw(query) || statement == null || statement.GetStatementType() != StatementType.SELECT) return statement;
+            SqlParser view = new SqlParser(query);
+            SqlQueryStatement on = (SqlQueryStatement)statement.GetStatement(), select = (SqlQueryStatement)view.GetStatement();
+            if (!on.IsAsteriskQuery()) select.SetColumns(on.GetColumns());
+            if (on.GetCriteria() != null) select.SetCriteria(select.GetCriteria() == null ? on.GetCriteria() : new SqlCondition(select.GetCriteria(), SqlLogicalOperator.And, on.GetCriteria()));
+            if (on.GetOrderBy().Size() > 0) select.SetOrderBy(on.GetOrderBy());
+            if (on.GetLimitExpr() != null) select.SetLimitExpr(on.GetLimitExpr());
+            return view;
+        }
+
         private List<DataRow2> RunScript(string scriptName, QueryParameterCollection arguments, SqlParser statement)
         {
             ScriptRegistry registry = ScriptRegistry.ForSalesforce();

@@ -186,6 +186,8 @@ namespace BackEnd.Tests.Salesforce
             using (SalesforceConnection connection = f.Connect("Location=" + folder + ";"))
             {
                 SalesforceFixture.Procedure(connection, "CreateSchema", "TableName", "BigAccounts", "SOQL", "SELECT Name FROM Account WHERE NumberOfEmployees > 100");
+                // The table serves its query's rows, with the statement's WHERE and ORDER BY on top.
+                Assert.Equal(new[] { "Initech", "Acme" }, Column(SalesforceFixture.Query(connection, "SELECT * FROM BigAccounts WHERE Name <> @name ORDER BY Name DESC", "name", "Umbrella"), "Name"));
             }
             string schema = File.ReadAllText(Path.Combine(folder, "BigAccounts.rsd"));
             Assert.Contains("<attr name='Name' xs:type='string' columnsize=\"2000\"/>", schema);
