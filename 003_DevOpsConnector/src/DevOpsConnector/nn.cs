@@ -27,7 +27,7 @@ namespace DevOpsConnector {
 		}
 		public void Log(int logLevel, string code, string message, string module, string subModule) { Log(logLevel, code, message); }
 		public void Log(int logLevel, string code, byte[] message, int offset, int length, string module, string subModule) { Log(logLevel, code, message, offset, length); }
-		public void Log(int logLevel, string code, string format, string[] args) { Log(logLevel, code, string.Format(format, (object[])args)); }
+		public void Log(int logLevel, string code, string format, string[] args) { Log(logLevel, code, args == null ? format : string.Format(format, (object[])args)); }
 		public void Log(int logLevel, string code, string format, string[] args, string module, string subModule) { Log(logLevel, code, format, args); }
 		public void LogException(int verbosity, string code, System.Exception ex) { Log(verbosity, code, ex.ToString()); }
 		public void Log(int logLevel, string code, byte[] message) { Log(logLevel, code, message, 0, message.Length); }
