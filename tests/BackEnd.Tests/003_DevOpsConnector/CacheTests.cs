@@ -132,10 +132,11 @@ namespace BackEnd.Tests.DevOpsConnector
             using (var session = new DevOpsSession())
             {
                 session.Server.AddProject("Beta", "The second project");
-                string text = session.ConnectionString(CacheSettings(database, "Projects") + ";Logfile=" + Path.Combine(session.Folder, "cache.log") + ";Verbosity=3");
+                string text = session.ConnectionString(CacheSettings(database, "Projects") + ";CacheCommandTimeout=45;Logfile=" + Path.Combine(session.Folder, "cache.log") + ";Verbosity=3");
                 DevOpsStart.Run(text, new[] { "CACHE SELECT * FROM Projects" }, new StringWriter());
                 Assert.Equal(2L, Convert.ToInt64(Scalar(database, "SELECT COUNT(*) FROM " + Q(database, "Projects"))));
                 Assert.Equal("The second project", Scalar(database, "SELECT " + Q(database, "Description") + " FROM " + Q(database, "Projects") + " WHERE " + Q(database, "Name") + " = 'Beta'"));
+                Assert.Equal("45", ((RealDbDataAccess)DevOpsStart.Open(text).CreateCacheDataAccess(true)).GetConnectionProperty("commandtimeout"));
             }
         }
 
