@@ -185,8 +185,9 @@ namespace SharePointConnector
                             input.SetAttr(column.GetColumnName(), column.EvaluateValue().GetValueAsString());
                         }
                     }
-                    RSBItem[] rows = RunTable(table, method, input, parser);
-                    return new ItemResultSet(rows, null, rows.Length == 0 ? 1 : rows.Length);
+                    // UPDATE and DELETE give the script the key the WHERE sets (id = 1 as _input.id).
+                    SharePointBatchUtil.ApplyQueryCriteria(parser, input);
+                    return Counted(RunTable(table, method, input, parser));
                 }
                 case StatementType.EXEC:
                 {
@@ -198,15 +199,23 @@ namespace SharePointConnector
                             input.SetAttr(column.GetColumnName(), column.EvaluateValue().GetValueAsString());
                         }
                     }
-                    // A row holding only @affectedrows is the count the operation reports, not a result row.
-                    List<RSBItem> rows = new List<RSBItem>(Run(procedure + ".RSB", "GET", input, parser));
-                    RSBItem count = rows.Find(r => r.GetAttrCount("@affectedrows") > 0 && r.ListAttrs().Length == 1);
-                    rows.Remove(count);
-                    return new ItemResultSet(rows, null, count == null ? -1 : StringUtil.Pl(count.GetAttr("@affectedrows"), -1));
+                    return Counted(Run(procedure + ".RSB", "GET", input, parser));
                 }
                 default:
                     throw new RSBException("500", "The statement is not supported: " + parser.GetOriginal());
             }
+        }
+
+        /// <summary>
+        /// The rows a script pushed; a row holding only @affectedrows is the count the operation
+        /// reports, not a result row.
+        /// </summary>
+        private static ItemResultSet Counted(RSBItem[] pushed)
+        {
+            List<RSBItem> rows = new List<RSBItem>(pushed);
+            RSBItem count = rows.Find(r => r.GetAttrCount("@affectedrows") > 0 && r.ListAttrs().Length == 1);
+            rows.Remove(count);
+            return new ItemResultSet(rows, null, count == null ? -1 : StringUtil.Pl(count.GetAttr("@affectedrows"), -1));
         }
 
         /// <summary>

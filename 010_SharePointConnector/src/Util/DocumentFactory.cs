@@ -51,6 +51,11 @@ namespace SharePointConnector
 		private static XmlDocument Parse(RSBItem item, string text, bool json)
 		{
 			string format = StringUtil.PT(item.GetAttr("format"), "");
+			if (text.Trim().Length == 0)
+			{
+				// An empty reply (a DELETE's 204 No Content) is a document without rows.
+				text = json || format.Equals("JSON", StringComparison.OrdinalIgnoreCase) ? "null" : "<empty />";
+			}
 			if (json && StringUtil.PY(item.GetAttr("jsonformat"), "LDJSON"))
 			{
 				// One document per line: read as the elements of one array at the root.

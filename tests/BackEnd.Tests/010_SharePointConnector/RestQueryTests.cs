@@ -263,6 +263,28 @@ namespace BackEnd.Tests.SharePointConnector
             }
         }
 
+        [Theory]
+        [InlineData("UPDATE people SET name = 'Changed' WHERE id = 2", "PUT /people/2", 5, -1)]
+        [InlineData("DELETE FROM people WHERE id = 2", "DELETE /people/2", 4, 1)]
+        public void ACustomScriptChangesTheRowItsWhereKeys(string sql, string request, int left, int count)
+        {
+            // The table's script gets the WHERE's id as _input.id. The count is the one its call
+            // reports: restadoGet reports 1 (the DELETE's empty reply has no rows), httpPost none.
+            using (var server = RestFixture.Server())
+            {
+                string folder = RestFixture.TempFolder();
+                File.WriteAllText(Path.Combine(folder, "people.rsd"), "<api:script xmlns:api=\"http://apiscript.com/ns?v1\">"
+                    + "<api:set attr=\"url\" value=\"" + server.Url + "people/[_input.id]\" /><api:set attr=\"uri\" value=\"[url]\" />"
+                    + "<api:script method=\"MERGE\"><api:set attr=\"method\" value=\"PUT\" /><api:set attr=\"data\" value=\"name=[_input.name]\" /><api:call op=\"httpPost\"><api:push /></api:call></api:script>"
+                    + "<api:script method=\"DELETE\"><api:set attr=\"method\" value=\"DELETE\" /><api:call op=\"restadoGet\"><api:push /></api:call></api:script></api:script>");
+                CoreConnection core = RestFixture.Open("URI=" + server.Url + "people.json;Format=JSON;XPath=$.people;Location=" + folder);
+                Assert.Equal(count, core.ExecuteQuery(sql, null, 0).GetRowsAffected());
+                Assert.Contains(request, server.Requests);
+                Assert.Equal(left, server.Rows("people").Count);
+                Assert.DoesNotContain(server.Rows("people"), r => (string)r["name"] == "Person 2");
+            }
+        }
+
         private const string Orders = "{\"orders\":[{\"id\":1,\"items\":[{\"sku\":\"a\"},{\"sku\":\"b\"}]},{\"id\":2,\"items\":[{\"sku\":\"c\"}]}]}";
 
         [Theory]
