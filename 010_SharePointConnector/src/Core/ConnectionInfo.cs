@@ -105,11 +105,14 @@ namespace SharePointConnector
             return names;
         }
 
-        /// <summary>The Location folder (the .rsd/.rsb scripts), as a full path; "" when unset.</summary>
+        /// <summary>
+        /// The Location folder (the .rsd/.rsb scripts), as a full path with %APPDATA% (the
+        /// builder's default) as this user's application-data folder; "" when unset.
+        /// </summary>
         public string st()
         {
             string location = GetConnectionProperty("location");
-            return string.IsNullOrEmpty(location) ? "" : System.IO.Path.GetFullPath(location);
+            return string.IsNullOrEmpty(location) ? "" : System.IO.Path.GetFullPath(location.Replace("%APPDATA%", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)));
         }
 
         public string ResolveLocation()

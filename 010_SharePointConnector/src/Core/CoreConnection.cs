@@ -237,7 +237,7 @@ namespace SharePointConnector
         /// </summary>
         public string FindScript(string name)
         {
-            string location = GetConnectionProperty("location");
+            string location = st();
             if (!string.IsNullOrEmpty(location) && Directory.Exists(location))
             {
                 string path = Path.Combine(location, name);
@@ -270,7 +270,7 @@ namespace SharePointConnector
             RSBContext context = new RSBContext();
             context.Method = method;
             context.Operations = OperationRegistry;
-            context.BaseDirectory = GetConnectionProperty("location");
+            context.BaseDirectory = st();
             context.SetObject("connection", this);
             context.SetObject("statestore", stateStore);
             if (query != null)

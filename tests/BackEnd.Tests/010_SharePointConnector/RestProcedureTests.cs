@@ -46,6 +46,23 @@ namespace BackEnd.Tests.SharePointConnector
             }
         }
 
+        [Fact]
+        public void CreateSchemaWithoutAFolderWritesToTheDefaultLocationInTheApplicationDataFolder()
+        {
+            // The builder's default Location is %APPDATA%\CData\REST Data Provider\Schema.
+            using (var server = RestFixture.Server())
+            {
+                var connection = new RESTConnection("URI=" + server.Url + "people.json;Format=JSON;XPath=$.people");
+                connection.Initialize();
+                connection._coreConnection.Connect();
+                string table = "people" + Guid.NewGuid().ToString("N");
+                Exec(connection._coreConnection, "EXEC CreateSchema TableName = @table", "table", table);
+                string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "CData", "REST Data Provider", "Schema", table + ".rsd");
+                Assert.True(File.Exists(file));
+                File.Delete(file);
+            }
+        }
+
         [Theory]
         [InlineData("people.csv;Format=CSV", "TableName = 'people', FileLocation = '/tmp'", "The Format parameter must be set to either XML or JSON.")]
         [InlineData("people.xml;Format=XML;XPath=/people/row", "TableName = 'row'", "You must set the FileLocation parameter for the schema file to be generated.")]
