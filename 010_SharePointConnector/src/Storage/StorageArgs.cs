@@ -39,9 +39,9 @@ namespace SharePointConnector
 		public virtual void OnCookie(string name, string val, string expires, string path, string domain, bool secure) { }
 		public System.Exception cph;
 
+		/// <summary>Close: the body is handed on whole, so nothing is held open.</summary>
 		public void J()
 		{
-			throw new System.NotImplementedException("StorageArgs.J");
 		}
 
 		public SharePointConnector.ITransformInput n()

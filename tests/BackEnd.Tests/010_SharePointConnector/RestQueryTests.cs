@@ -134,6 +134,14 @@ namespace BackEnd.Tests.SharePointConnector
             Assert.Contains("Invalid format specified in: [" + Path.Combine(folder, "schema.ini") + "]", refusal.Message);
         }
 
+        [Fact]
+        public void ACloudStoreRefusesWithItsOwnMessageWhenItCloses()
+        {
+            // Closing the store after the refusal hides nothing: Dropbox asks for its token.
+            var refusal = Assert.ThrowsAny<Exception>(() => RestFixture.Open("URI=dropbox://people.json;Format=JSON;XPath=$.people"));
+            Assert.StartsWith("You must provide the OAuth access token.", refusal.Message);
+        }
+
         [Theory]
         [InlineData("people.json;pagesize=2;pagesizeparam=pagesize;pageoffsetparam=offset", "offset=", 3)]
         [InlineData("people.json?pagesize=2;pagetokenpath=$.next_page_token;pagetokenparam=pagetoken", "pagetoken=", 2)]
