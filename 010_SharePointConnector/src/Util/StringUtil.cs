@@ -367,9 +367,10 @@ namespace SharePointConnector
             throw new System.NotImplementedException("StringUtil.xk");
         }
 
+        /// <summary>The text with its %XX escapes decoded.</summary>
         public static string xs(object arg0)
         {
-            throw new System.NotImplementedException("StringUtil.xs");
+            return Uri.UnescapeDataString(Convert.ToString(arg0) ?? "");
         }
 
         public static string xz(string arg0)

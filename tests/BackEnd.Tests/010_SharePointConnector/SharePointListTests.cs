@@ -111,19 +111,23 @@ namespace BackEnd.Tests.SharePointConnector
             }
         }
 
-        [Fact]
-        public void UploadDocumentPutsTheFileInTheLibrary()
+        [Theory]
+        [InlineData("report.txt", "/sites/test/Docs/report.txt")]
+        [InlineData("{site}Docs/report%20one.txt", "/sites/test/Docs/report one.txt")]
+        public void UploadDocumentPutsTheFileInTheLibrary(string name, string path)
         {
+            // A name given as the document's full address is read as the site, library and path.
             using (SharePointStandIn site = new SharePointStandIn())
             {
+                name = name.Replace("{site}", site.Url.TrimEnd('/') + "/");
                 site.AddLibrary("Docs");
                 string file = System.IO.Path.GetTempFileName();
                 System.IO.File.WriteAllText(file, "report text");
                 try
                 {
-                    RSBItem row = Assert.Single(Run(new UploadDocumentOperation(), site, "library", "Docs", "file", file, "name", "report.txt"));
+                    RSBItem row = Assert.Single(Run(new UploadDocumentOperation(), site, "library", "Docs", "file", file, "name", name));
                     Assert.Equal("true", row.GetAttr("result"));
-                    Assert.True(site.HasFile("/sites/test/Docs/report.txt"));
+                    Assert.True(site.HasFile(path));
                 }
                 finally
                 {
