@@ -134,6 +134,14 @@ namespace BackEnd.Tests.SharePointConnector
             Assert.Contains("Invalid format specified in: [" + Path.Combine(folder, "schema.ini") + "]", refusal.Message);
         }
 
+        [Fact]
+        public void ACloudStoreRefusesWithItsOwnMessageWhenItCloses()
+        {
+            // Closing the store after the refusal hides nothing: Dropbox asks for its token.
+            var refusal = Assert.ThrowsAny<Exception>(() => RestFixture.Open("URI=dropbox://people.json;Format=JSON;XPath=$.people"));
+            Assert.StartsWith("You must provide the OAuth access token.", refusal.Message);
+        }
+
         [Theory]
         [InlineData("people.json;pagesize=2;pagesizeparam=pagesize;pageoffsetparam=offset", "offset=", 3)]
         [InlineData("people.json?pagesize=2;pagetokenpath=$.next_page_token;pagetokenparam=pagetoken", "pagetoken=", 2)]
@@ -260,6 +268,28 @@ namespace BackEnd.Tests.SharePointConnector
                 Assert.Equal("500", refusal.Code);
                 Assert.StartsWith(message, refusal.Message);
                 Assert.Equal(5, server.Rows("people").Count);
+            }
+        }
+
+        [Theory]
+        [InlineData("UPDATE people SET name = 'Changed' WHERE id = 2", "PUT /people/2", 5, -1)]
+        [InlineData("DELETE FROM people WHERE id = 2", "DELETE /people/2", 4, 1)]
+        public void ACustomScriptChangesTheRowItsWhereKeys(string sql, string request, int left, int count)
+        {
+            // The table's script gets the WHERE's id as _input.id. The count is the one its call
+            // reports: restadoGet reports 1 (the DELETE's empty reply has no rows), httpPost none.
+            using (var server = RestFixture.Server())
+            {
+                string folder = RestFixture.TempFolder();
+                File.WriteAllText(Path.Combine(folder, "people.rsd"), "<api:script xmlns:api=\"http://apiscript.com/ns?v1\">"
+                    + "<api:set attr=\"url\" value=\"" + server.Url + "people/[_input.id]\" /><api:set attr=\"uri\" value=\"[url]\" />"
+                    + "<api:script method=\"MERGE\"><api:set attr=\"method\" value=\"PUT\" /><api:set attr=\"data\" value=\"name=[_input.name]\" /><api:call op=\"httpPost\"><api:push /></api:call></api:script>"
+                    + "<api:script method=\"DELETE\"><api:set attr=\"method\" value=\"DELETE\" /><api:call op=\"restadoGet\"><api:push /></api:call></api:script></api:script>");
+                CoreConnection core = RestFixture.Open("URI=" + server.Url + "people.json;Format=JSON;XPath=$.people;Location=" + folder);
+                Assert.Equal(count, core.ExecuteQuery(sql, null, 0).GetRowsAffected());
+                Assert.Contains(request, server.Requests);
+                Assert.Equal(left, server.Rows("people").Count);
+                Assert.DoesNotContain(server.Rows("people"), r => (string)r["name"] == "Person 2");
             }
         }
 
