@@ -277,18 +277,21 @@ namespace ProviderMetadata
             return encoding.GetString(reader.sN(reader.vG()));
         }
 
-        /// <summary>The engine type code of a MySQL type.</summary>
+        /// <summary>
+        /// The engine type code of a MySQL type; an UNSIGNED integer takes the unsigned code (Byte,
+        /// UInt16, UInt32, UInt64), a signed TINYINT SByte.
+        /// </summary>
         internal static int df(int mySqlType, int length, bool unsigned, bool binary)
         {
             switch (mySqlType)
             {
                 case 0:
                 case 246: return 7;
-                case 1: return 2;
-                case 2: return 10;
+                case 1: return unsigned ? 2 : 14;
+                case 2: return unsigned ? 18 : 10;
                 case 3:
-                case 9: return 11;
-                case 8: return 12;
+                case 9: return unsigned ? 19 : 11;
+                case 8: return unsigned ? 20 : 12;
                 case 4: return 15;
                 case 5: return 8;
                 case 7:

@@ -36,9 +36,9 @@ namespace ProviderMetadata
         }
 
         /// <summary>
-        /// The text as a value of the engine type; null stays null. Type 2 is the unsigned byte;
-        /// an integer beyond the signed range is an unsigned column's (its reader widens it) and
-        /// reads as the unsigned type.
+        /// The text as a value of the engine type; null stays null. The readers of the unsigned
+        /// types 18, 19 and 20 hold the value in the signed integer of the same width, so its text
+        /// is read as that integer and its bits taken as the unsigned type.
         /// </summary>
         public object V(string text, int type, int scale)
         {
@@ -53,11 +53,15 @@ namespace ProviderMetadata
                 case 6: return DateTime.Parse(text, culture, DateTimeStyles.None);
                 case 7: return decimal.Parse(text, NumberStyles.Float, culture);
                 case 8: return double.Parse(text, NumberStyles.Float, culture);
-                case 10: { short value; return short.TryParse(text, NumberStyles.Integer, culture, out value) ? (object)value : ushort.Parse(text, NumberStyles.Integer, culture); }
-                case 11: { int value; return int.TryParse(text, NumberStyles.Integer, culture, out value) ? (object)value : uint.Parse(text, NumberStyles.Integer, culture); }
-                case 12: { long value; return long.TryParse(text, NumberStyles.Integer, culture, out value) ? (object)value : ulong.Parse(text, NumberStyles.Integer, culture); }
+                case 10: return short.Parse(text, NumberStyles.Integer, culture);
+                case 11: return int.Parse(text, NumberStyles.Integer, culture);
+                case 12: return long.Parse(text, NumberStyles.Integer, culture);
+                case 14: return sbyte.Parse(text, NumberStyles.Integer, culture);
                 case 15: return float.Parse(text, NumberStyles.Float, culture);
                 case 17: return TimeSpan.Parse(text, culture);
+                case 18: return unchecked((ushort)short.Parse(text, NumberStyles.Integer, culture));
+                case 19: return unchecked((uint)int.Parse(text, NumberStyles.Integer, culture));
+                case 20: return unchecked((ulong)long.Parse(text, NumberStyles.Integer, culture));
                 default: return text;
             }
         }

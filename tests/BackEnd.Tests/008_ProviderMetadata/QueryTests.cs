@@ -19,9 +19,9 @@ namespace BackEnd.Tests.ProviderMetadata
             MariaDbFixture.Admin("USE " + MariaDbFixture.Database + ";"
                 + " DROP TABLE IF EXISTS typed;"
                 + " CREATE TABLE typed (id INT PRIMARY KEY, small SMALLINT, big BIGINT, price DECIMAL(10,2), ratio DOUBLE,"
-                + " name VARCHAR(40), born DATE, seen DATETIME, spent TIME, data BLOB, note TEXT, tiny TINYINT UNSIGNED, huge BIGINT UNSIGNED);"
-                + " INSERT INTO typed VALUES (1, -7, 9000000000, 12.34, 0.5, 'first', '2020-02-29', '2021-03-04 05:06:07', '01:02:03', x'00ff10', NULL, 1, 1),"
-                + " (2, 8, -1, 0.01, 2.25, 'zweite ü', '1999-12-31', '2000-01-01 00:00:00', '23:59:59', NULL, 'text', 200, 18446744073709551615);");
+                + " name VARCHAR(40), born DATE, seen DATETIME, spent TIME, data BLOB, note TEXT, tiny TINYINT UNSIGNED, huge BIGINT UNSIGNED, tally INT UNSIGNED);"
+                + " INSERT INTO typed VALUES (1, -7, 9000000000, 12.34, 0.5, 'first', '2020-02-29', '2021-03-04 05:06:07', '01:02:03', x'00ff10', NULL, 1, 1, 1),"
+                + " (2, 8, -1, 0.01, 2.25, 'zweite ü', '1999-12-31', '2000-01-01 00:00:00', '23:59:59', NULL, 'text', 200, 18446744073709551615, 7);");
         }
 
         [Fact]
@@ -40,7 +40,7 @@ namespace BackEnd.Tests.ProviderMetadata
                 IResultSet result = dataAccess.ExecuteQuery(statement, parameters, (int)CommandBehavior.Default);
                 using (MySQLDataReader reader = new MySQLDataReader(new MySQLCommand(), result, CommandBehavior.Default))
                 {
-                    Assert.Equal(13, reader.FieldCount);
+                    Assert.Equal(14, reader.FieldCount);
                     Assert.Equal("price", reader.GetName(3));
                     Assert.True(reader.Read());
                     Assert.Equal(2, reader.GetInt32(reader.GetOrdinal("id")));
@@ -56,6 +56,7 @@ namespace BackEnd.Tests.ProviderMetadata
                     Assert.Equal("text", reader.GetString(10));
                     Assert.Equal((byte)200, reader.GetValue(11));
                     Assert.Equal(ulong.MaxValue, reader.GetValue(12));
+                    Assert.Equal(7u, reader.GetValue(13));
                     Assert.False(reader.Read());
                 }
             }
