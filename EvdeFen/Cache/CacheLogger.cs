@@ -286,11 +286,13 @@ namespace EvdeFen.Cache
 
         /// <summary>
         /// For a whole or floating number type the database lacks, its next wider type (tinyint or
-        /// signed byte, smallint, integer, bigint; float, double); null for other types.
+        /// signed byte, smallint, integer, bigint; an unsigned type the signed ones above it, then
+        /// decimal; float, double); null for other types.
         /// </summary>
         private static object[] FindWiderType(List<object[]> types, int code)
         {
-            foreach (int[] order in new int[][] { new int[] { 2, 10, 11, 12 }, new int[] { 14, 10, 11, 12 }, new int[] { 15, 8 } })
+            foreach (int[] order in new int[][] { new int[] { 2, 10, 11, 12 }, new int[] { 14, 10, 11, 12 }, new int[] { 15, 8 },
+                new int[] { 18, 11, 12, 7 }, new int[] { 19, 12, 7 }, new int[] { 20, 7 } })
             {
                 int position = Array.IndexOf(order, code);
                 if (position < 0)
