@@ -229,9 +229,11 @@ namespace ProviderMetadata
 				case 11:
 				case 13:
 				case -99:
-					return value;
+					if (column.GetDataType() != 19)
+						return value;
+					break;
 			}
-			string s = StringUtil.BF(value);
+			string s = StringUtil.BF(column.GetDataType() == 19 ? (long)(uint)value : value);
 			return converter.V(s, type, column.GetScale());
 		}
 
@@ -337,9 +339,11 @@ namespace ProviderMetadata
 				case 10:
 				case 13:
 				case -99:
-					return value;
+					if (column.GetDataType() != 18)
+						return value;
+					break;
 			}
-			string s = StringUtil.BF(value);
+			string s = StringUtil.BF(column.GetDataType() == 18 ? (int)(ushort)value : value);
 			return converter.V(s, type, column.GetScale());
 		}
 
@@ -444,9 +448,11 @@ namespace ProviderMetadata
 				case 12:
 				case 13:
 				case -99:
-					return value;
+					if (column.GetDataType() != 20)
+						return value;
+					break;
 			}
-			string s = StringUtil.BR(value);
+			string s = StringUtil.BR(column.GetDataType() == 20 ? (object)(ulong)value : value);
 			return converter.V(s, type, column.GetScale());
 		}
 

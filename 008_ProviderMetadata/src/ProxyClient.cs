@@ -36,9 +36,7 @@ namespace ProviderMetadata
         }
 
         /// <summary>
-        /// The text as a value of the engine type; null stays null. The readers of the unsigned
-        /// types 18, 19 and 20 hold the value in the signed integer of the same width, so its text
-        /// is read as that integer and its bits taken as the unsigned type.
+        /// The text as a value of the engine type; null stays null.
         /// </summary>
         public object V(string text, int type, int scale)
         {
@@ -59,9 +57,9 @@ namespace ProviderMetadata
                 case 14: return sbyte.Parse(text, NumberStyles.Integer, culture);
                 case 15: return float.Parse(text, NumberStyles.Float, culture);
                 case 17: return TimeSpan.Parse(text, culture);
-                case 18: return unchecked((ushort)short.Parse(text, NumberStyles.Integer, culture));
-                case 19: return unchecked((uint)int.Parse(text, NumberStyles.Integer, culture));
-                case 20: return unchecked((ulong)long.Parse(text, NumberStyles.Integer, culture));
+                case 18: return ushort.Parse(text, NumberStyles.Integer, culture);
+                case 19: return uint.Parse(text, NumberStyles.Integer, culture);
+                case 20: return ulong.Parse(text, NumberStyles.Integer, culture);
                 default: return text;
             }
         }

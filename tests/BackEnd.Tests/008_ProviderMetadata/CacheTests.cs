@@ -39,8 +39,8 @@ namespace BackEnd.Tests.ProviderMetadata
             }
             Postgres("DROP TABLE IF EXISTS stock; DROP TABLE IF EXISTS stock_copy; DROP TABLE IF EXISTS notes_old; DROP TABLE IF EXISTS notes;");
             MariaDbFixture.Admin("USE " + MariaDbFixture.Database + "; DROP TABLE IF EXISTS stock; DROP TABLE IF EXISTS notes;"
-                + " CREATE TABLE stock (id INT PRIMARY KEY, name VARCHAR(30), qty INT, price DECIMAL(8,2), changed DATETIME, grade TINYINT) ENGINE=InnoDB;"
-                + " INSERT INTO stock VALUES (1, 'bolt', 5, 0.25, '2026-01-01 10:00:00', 1), (2, 'nut', 7, 0.10, '2026-01-02 10:00:00', 2);"
+                + " CREATE TABLE stock (id INT PRIMARY KEY, name VARCHAR(30), qty INT UNSIGNED, price DECIMAL(8,2), changed DATETIME, grade TINYINT) ENGINE=InnoDB;"
+                + " INSERT INTO stock VALUES (1, 'bolt', 5, 0.25, '2026-01-01 10:00:00', 1), (2, 'nut', 4294967295, 0.10, '2026-01-02 10:00:00', 2);"
                 + " CREATE TABLE notes (body VARCHAR(40)) ENGINE=InnoDB; INSERT INTO notes VALUES ('one'), ('two');");
         }
 
@@ -94,6 +94,7 @@ namespace BackEnd.Tests.ProviderMetadata
                 Assert.Equal(2L, PostgresScalar("SELECT COUNT(*) FROM stock"));
                 Assert.Equal("nut", PostgresScalar("SELECT name FROM stock WHERE id = 2"));
                 Assert.Equal(0.25m, PostgresScalar("SELECT price FROM stock WHERE id = 1"));
+                Assert.Equal(4294967295L, PostgresScalar("SELECT qty FROM stock WHERE id = 2"));
                 // PostgreSQL has no tinyint: the column takes the next wider type.
                 Assert.Equal("smallint", PostgresScalar("SELECT data_type FROM information_schema.columns WHERE table_name = 'stock' AND column_name = 'grade'"));
 
@@ -145,7 +146,7 @@ namespace BackEnd.Tests.ProviderMetadata
 
                 Assert.Equal(2, Run(connection, "CACHE SELECT * FROM stock"));
                 Assert.Equal(3L, PostgresScalar("SELECT COUNT(*) FROM stock"));
-                Assert.Equal(9, PostgresScalar("SELECT qty FROM stock WHERE id = 1"));
+                Assert.Equal(9L, PostgresScalar("SELECT qty FROM stock WHERE id = 1"));
                 Assert.Equal("washer", PostgresScalar("SELECT name FROM stock WHERE id = 3"));
 
                 Assert.Equal(2, Run(connection, "CACHE WITH TRUNCATE SELECT * FROM stock"));
@@ -201,8 +202,8 @@ namespace BackEnd.Tests.ProviderMetadata
 
                 Assert.Equal(2, Run(connection, "REPLICATE stock"));
                 Assert.Equal(3L, PostgresScalar("SELECT COUNT(*) FROM stock"));
-                Assert.Equal(5, PostgresScalar("SELECT qty FROM stock WHERE id = 1"));
-                Assert.Equal(70, PostgresScalar("SELECT qty FROM stock WHERE id = 2"));
+                Assert.Equal(5L, PostgresScalar("SELECT qty FROM stock WHERE id = 1"));
+                Assert.Equal(70L, PostgresScalar("SELECT qty FROM stock WHERE id = 2"));
             }
             finally
             {
