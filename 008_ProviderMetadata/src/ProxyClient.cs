@@ -36,9 +36,7 @@ namespace ProviderMetadata
         }
 
         /// <summary>
-        /// The text as a value of the engine type; null stays null. Type 2 is the unsigned byte;
-        /// an integer beyond the signed range is an unsigned column's (its reader widens it) and
-        /// reads as the unsigned type.
+        /// The text as a value of the engine type; null stays null.
         /// </summary>
         public object V(string text, int type, int scale)
         {
@@ -53,11 +51,15 @@ namespace ProviderMetadata
                 case 6: return DateTime.Parse(text, culture, DateTimeStyles.None);
                 case 7: return decimal.Parse(text, NumberStyles.Float, culture);
                 case 8: return double.Parse(text, NumberStyles.Float, culture);
-                case 10: { short value; return short.TryParse(text, NumberStyles.Integer, culture, out value) ? (object)value : ushort.Parse(text, NumberStyles.Integer, culture); }
-                case 11: { int value; return int.TryParse(text, NumberStyles.Integer, culture, out value) ? (object)value : uint.Parse(text, NumberStyles.Integer, culture); }
-                case 12: { long value; return long.TryParse(text, NumberStyles.Integer, culture, out value) ? (object)value : ulong.Parse(text, NumberStyles.Integer, culture); }
+                case 10: return short.Parse(text, NumberStyles.Integer, culture);
+                case 11: return int.Parse(text, NumberStyles.Integer, culture);
+                case 12: return long.Parse(text, NumberStyles.Integer, culture);
+                case 14: return sbyte.Parse(text, NumberStyles.Integer, culture);
                 case 15: return float.Parse(text, NumberStyles.Float, culture);
                 case 17: return TimeSpan.Parse(text, culture);
+                case 18: return ushort.Parse(text, NumberStyles.Integer, culture);
+                case 19: return uint.Parse(text, NumberStyles.Integer, culture);
+                case 20: return ulong.Parse(text, NumberStyles.Integer, culture);
                 default: return text;
             }
         }
