@@ -81,6 +81,12 @@ namespace SharePointConnector
 			handler.N();
 		}
 
+		/// <summary>An FTP download: the client hands the file's bytes whole.</summary>
+		public override void x(int direction, long transferred, int percent, byte[] data)
+		{
+			Deliver(data);
+		}
+
 		public void q(object arg0)
 		{
 			throw new System.NotImplementedException("StorageArgs.q");

@@ -30,7 +30,8 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("dOd.Qo");
 		}
 
-		public void x(int arg0, long arg1, int arg2, byte[] arg3)
+		/// <summary>An FTP transfer: direction, bytes so far, percent done and the data.</summary>
+		public virtual void x(int arg0, long arg1, int arg2, byte[] arg3)
 		{
 			throw new System.NotImplementedException("dOd.x");
 		}

@@ -10,9 +10,9 @@ using RSSBus;
 namespace SharePointConnector
 {
 	/// <summary>
-	/// Loads the documents the readers split into rows (an HTTP(S) address or a local file, XML or
-	/// JSON; JSON is read as XML under a "json" element, so "$.a.b" and "/json/a/b" name the same
-	/// node), and hands each repeat element to the callback as one row. Compile-level members for
+	/// Loads the documents the readers split into rows (an HTTP(S) address, a store's document or a
+	/// local file, XML or JSON; JSON is read as XML under a "json" element, so "$.a.b" and
+	/// "/json/a/b" name the same node), and hands each repeat element to the callback as one row. Compile-level members for
 	/// the XML handle calls follow.
 	/// </summary>
 	internal static class DocumentFactory
@@ -132,6 +132,23 @@ namespace SharePointConnector
 				{
 					throw new RSBException("getData", "HTTP request to " + uri + " failed: " + ex.Message, ex);
 				}
+			}
+			RSBItem storeItem = context.CreateItem();
+			StringUtil.wK(item, storeItem, false);
+			storeItem.SetAttr("URI", uri);
+			ConnectionSettings settings = new ConnectionSettings(context, storeItem);
+			if (ConnectionStringParser.IsRemoteStorage(settings.GetStorageType()))
+			{
+				// A store's document (ftp://, box://, ...) is read through its store into a temporary
+				// file, as the text reader reads it.
+				string temp = Path.GetTempFileName();
+				settings.SetBuffer(new TempFileWriter(temp, false));
+				IFileStore store = StorageFactory.GetInstance().Create(settings);
+				store.Download(new RemoteFileInfo(settings.GetStorageType(), settings.GetRemotePath()));
+				store.Close();
+				string text = File.ReadAllText(temp);
+				File.Delete(temp);
+				return text;
 			}
 			string path = uri.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(uri).LocalPath : uri;
 			if (!Path.IsPathRooted(path))

@@ -1,18 +1,27 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// lpQ: compile-level declaration; members are added from its callers.
+	/// lpQ: one entry of an FTP listing: its name (Em) and whether it is a directory (EY).
 	/// </summary>
 	internal class lpQ
 	{
+		private readonly string name;
+		private readonly bool directory;
+
+		public lpQ(string name, bool directory)
+		{
+			this.name = name;
+			this.directory = directory;
+		}
+
 		public string Em()
 		{
-			throw new System.NotImplementedException("lpQ.Em");
+			return name;
 		}
 
 		public bool EY()
 		{
-			throw new System.NotImplementedException("lpQ.EY");
+			return directory;
 		}
 	}
 }
