@@ -8,7 +8,7 @@ namespace SharePointConnector
 	/// <summary>
 	/// The streaming JSON reader. Text handed in (IRowWriter.K, D) is tokenised with Newtonsoft's
 	/// JsonTextReader into the reader's own events: ProcessToken for the root name "json", member
-	/// names, "{" and "["; HandleCommand for a scalar's text (strings keep their quotes);
+	/// names, "{" and "["; HandleCommand for a scalar's text (strings keep their quotes; the row values too after g(false));
 	/// OnEndToken for "}", "]" and "" (the end of an element). The open tokens are on x, the
 	/// element path ("/json/a/b") in akj. Rows open at the repeat element paths given to Begin
 	/// (ajw) and are pushed as vector items when their element ends: to the sink (y) when one is
@@ -64,7 +64,7 @@ namespace SharePointConnector
 		private string contentType;
 		private bool useContentType = true;
 		private string acceptContentType;
-		private bool flagG;
+		private bool flagG = true;
 		private bool flagN;
 		private bool flagP;
 		private bool flattenObjects = true;
@@ -73,6 +73,8 @@ namespace SharePointConnector
 		private int flattenRowLimit;
 		private int dropPrefixCount;
 		private string qualifyColumns = "none";
+		private string valuePath;
+		private string pathValue;
 
 		public virtual void Begin(StringList<string> list)
 		{
@@ -157,9 +159,10 @@ namespace SharePointConnector
 			}
 		}
 
+		/// <summary>A string's value is kept bare unless g(false) keeps its quotes (the readers that type columns by them).</summary>
 		public virtual void HandleCommand(string text)
 		{
-			akg = x.m() == 5 ? null : text;
+			akg = x.m() == 5 ? null : flagG && x.m() == 2 ? JsonConvert.DeserializeObject<string>(text) : text;
 			if (!K.P())
 			{
 				Q.mA(text);
@@ -171,7 +174,7 @@ namespace SharePointConnector
 			akt = arg0;
 		}
 
-		/// <summary>Pushes the open row as a vector item and closes it.</summary>
+		/// <summary>Pushes the open row as a vector item (to the sink y when one is bound) and closes it.</summary>
 		protected internal void PushRow()
 		{
 			RSSBus.RSBItem item = akt.GetOutputItem();
@@ -185,7 +188,9 @@ namespace SharePointConnector
 			}
 			else
 			{
+				// Emptied after, as a pushed row leaves it, so no value stays for the next row.
 				y.xH(akt);
+				item.ClearAttrs(null);
 			}
 		}
 
@@ -266,6 +271,10 @@ namespace SharePointConnector
 					text = "null";
 					break;
 			}
+			if (akj.ToString() == valuePath)
+			{
+				pathValue = Convert.ToString(reader.Value, System.Globalization.CultureInfo.InvariantCulture);
+			}
 			HandleCommand(text);
 			OnText(text);
 			ResultChecker checker = resultVisitor as ResultChecker;
@@ -334,11 +343,13 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("JsonItemParser.F");
 		}
 
+		/// <summary>The path of the value v gives after parsing (a next page's marker).</summary>
 		public void F(string arg0)
 		{
-			throw new System.NotImplementedException("JsonItemParser.F");
+			valuePath = arg0;
 		}
 
+		/// <summary>Whether string values are handed bare (true, the default) or with their quotes.</summary>
 		public void g(bool arg0)
 		{
 			flagG = arg0;
@@ -420,7 +431,7 @@ namespace SharePointConnector
 
 		public string v()
 		{
-			throw new System.NotImplementedException("JsonItemParser.v");
+			return pathValue;
 		}
 
 		public void w(string arg0, string arg1)

@@ -10,9 +10,10 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("HttpCommandRunner.q");
 		}
 
+		/// <summary>Sends the exchange with the method; the response body, as text.</summary>
 		public string v(SharePointConnector.HttpExecution arg0, string arg1)
 		{
-			throw new System.NotImplementedException("HttpCommandRunner.v");
+			return arg0.Send(arg1);
 		}
 	}
 }

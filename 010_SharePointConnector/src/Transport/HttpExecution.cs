@@ -82,9 +82,10 @@ namespace SharePointConnector
 			}
 		}
 
+		/// <summary>Sends the request with the method.</summary>
 		public void U(string arg0)
 		{
-			throw new System.NotImplementedException("HttpExecution.U");
+			Send(arg0);
 		}
 
 		/// <summary>Sends the request with POST.</summary>
@@ -99,7 +100,8 @@ namespace SharePointConnector
 			body = arg0 == null ? null : Encoding.UTF8.GetBytes(arg0);
 		}
 
-		private void Send(string method)
+		/// <summary>Sends the request with the method; the response body, as text.</summary>
+		internal string Send(string method)
 		{
 			request = (HttpWebRequest)WebRequest.Create(config.GetUrl());
 			request.Method = method;
@@ -176,6 +178,7 @@ namespace SharePointConnector
 				{
 					args.Deliver(data);
 				}
+				return Encoding.UTF8.GetString(data);
 			}
 		}
 	}

@@ -373,9 +373,10 @@ namespace SharePointConnector
             return Uri.UnescapeDataString(Convert.ToString(arg0) ?? "");
         }
 
+        /// <summary>The text without its surrounding white space.</summary>
         public static string xz(string arg0)
         {
-            throw new System.NotImplementedException("StringUtil.xz");
+            return arg0.Trim();
         }
 
         public static string YM(string arg0)
