@@ -1,22 +1,84 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Net;
+using System.Security.Cryptography;
+using System.Text;
+using System.Xml;
+
 namespace SharePointConnector
 {
 	/// <summary>
-	/// NativeHttpClient: compile-level declaration; members are added from its callers.
+	/// The Azure file-share client over the framework's HttpWebRequest: the account (w), its
+	/// access key (s, signed as a SharedKey) or a SharedAccessSignature option, the share (r) and
+	/// the Endpoint option (".core.windows.net") are kept; a fetches a file and hands its bytes to
+	/// the connection's record event, P lists a directory of the share into n (from the marker r
+	/// gives). The members no job calls stay compile-level declarations.
 	/// </summary>
-	internal class NativeHttpClient
+	internal class NativeHttpClient : ICryptoEngine
 	{
+		private readonly HttpConnection connection;
+		private string account, key, share, signature, endpoint = ".core.windows.net", marker;
+		private int timeout = 60;
+		private readonly ArrayList items = new ArrayList();
+
 		public NativeHttpClient(SharePointConnector.HttpConnection arg0, object arg1)
 		{
+			connection = arg0;
+		}
+
+		/// <summary>GET of the share's path with the query; a failure's message carries the service's error.</summary>
+		private byte[] Get(string path, string query)
+		{
+			string url = "https://" + account + ".file" + endpoint + "/" + share + "/" + Uri.EscapeUriString(path.TrimStart('/')) + "?" + query;
+			url = StringUtil.xw(signature) ? url.TrimEnd('?') : url + (query.Length > 0 ? "&" : "") + signature.TrimStart('?');
+			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+			request.Timeout = timeout * 1000;
+			string date = DateTime.UtcNow.ToString("R");
+			request.Headers["x-ms-date"] = date;
+			request.Headers["x-ms-version"] = "2019-02-02";
+			if (!StringUtil.xw(key))
+			{
+				// The SharedKey: the HMAC-SHA256, under the decoded key, of the GET's empty standard
+				// headers, its x-ms headers and the account's resource with the sorted parameters.
+				string toSign = "GET\n\n\n\n\n\n\n\n\n\n\n\nx-ms-date:" + date + "\nx-ms-version:2019-02-02\n/" + account + request.RequestUri.AbsolutePath;
+				string[] parameters = query.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
+				Array.Sort(parameters, StringComparer.Ordinal);
+				foreach (string parameter in parameters)
+				{
+					toSign += "\n" + parameter.Substring(0, parameter.IndexOf('=')) + ":" + Uri.UnescapeDataString(parameter.Substring(parameter.IndexOf('=') + 1));
+				}
+				using (HMACSHA256 hmac = new HMACSHA256(Convert.FromBase64String(key)))
+				{
+					request.Headers["Authorization"] = "SharedKey " + account + ":" + Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(toSign)));
+				}
+			}
+			try
+			{
+				using (WebResponse response = request.GetResponse())
+				using (MemoryStream data = new MemoryStream())
+				{
+					response.GetResponseStream().CopyTo(data);
+					return data.ToArray();
+				}
+			}
+			catch (WebException ex) when (ex.Response != null)
+			{
+				using (StreamReader reader = new StreamReader(ex.Response.GetResponseStream()))
+				{
+					throw new CryptoException(ex.Message + " " + reader.ReadToEnd());
+				}
+			}
 		}
 
 		public void a(string arg0)
 		{
-			throw new System.NotImplementedException("NativeHttpClient.a");
+			byte[] data = Get(arg0, "");
+			connection.OnRecord(0, 0, data.Length, data);
 		}
 
 		public void Dispose()
 		{
-			throw new System.NotImplementedException("NativeHttpClient.Dispose");
 		}
 
 		public void EQ(SharePointConnector.CertificateData arg0)
@@ -26,12 +88,11 @@ namespace SharePointConnector
 
 		public void Gj()
 		{
-			throw new System.NotImplementedException("NativeHttpClient.Gj");
 		}
 
 		public void GZ(int arg0)
 		{
-			throw new System.NotImplementedException("NativeHttpClient.GZ");
+			timeout = arg0;
 		}
 
 		public void hT(SharePointConnector.CertificateData arg0)
@@ -44,39 +105,51 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("NativeHttpClient.iy");
 		}
 
+		/// <summary>The settings the client starts with (O, k, r(bool)): the framework's own defaults stand for them.</summary>
 		public void k(string arg0)
 		{
-			throw new System.NotImplementedException("NativeHttpClient.k");
 		}
 
 		public System.Collections.ArrayList n()
 		{
-			throw new System.NotImplementedException("NativeHttpClient.n");
+			return items;
 		}
 
 		public void O(int arg0)
 		{
-			throw new System.NotImplementedException("NativeHttpClient.O");
 		}
 
+		/// <summary>Lists the directory (an entry's type is 0 for a file, 1 for a directory).</summary>
 		public void P(string arg0)
 		{
-			throw new System.NotImplementedException("NativeHttpClient.P");
+			XmlDocument list = new XmlDocument();
+			list.Load(new MemoryStream(Get(arg0, "restype=directory&comp=list" + (StringUtil.xw(marker) ? "" : "&marker=" + Uri.EscapeDataString(marker)))));
+			items.Clear();
+			foreach (XmlNode entry in list.SelectNodes("/EnumerationResults/Entries/*"))
+			{
+				items.Add(new ResponseItem(entry.SelectSingleNode("Name").InnerText, entry.Name == "File" ? 0 : 1));
+			}
+			XmlNode next = list.SelectSingleNode("/EnumerationResults/NextMarker");
+			marker = next == null ? null : next.InnerText;
 		}
 
 		public string r()
 		{
-			throw new System.NotImplementedException("NativeHttpClient.r");
+			return marker;
+		}
+
+		public void r(bool arg0)
+		{
 		}
 
 		public void r(object arg0)
 		{
-			throw new System.NotImplementedException("NativeHttpClient.r");
+			share = (string)arg0;
 		}
 
 		public void s(string arg0)
 		{
-			throw new System.NotImplementedException("NativeHttpClient.s");
+			key = arg0;
 		}
 
 		public FirewallOptions tV()
@@ -91,7 +164,27 @@ namespace SharePointConnector
 
 		public void w(string arg0)
 		{
-			throw new System.NotImplementedException("NativeHttpClient.w");
+			account = arg0;
+		}
+
+		/// <summary>The options: SharedAccessSignature and Endpoint are kept; the others change nothing here.</summary>
+		string ICryptoEngine.w(string arg0)
+		{
+			if (arg0.StartsWith("SharedAccessSignature="))
+				signature = arg0.Substring(22);
+			else if (arg0.StartsWith("Endpoint="))
+				endpoint = arg0.Substring(9);
+			return "";
+		}
+
+		object ICryptoEngine.J()
+		{
+			throw new System.NotImplementedException("NativeHttpClient.J");
+		}
+
+		void ICryptoEngine.O()
+		{
+			throw new System.NotImplementedException("NativeHttpClient.O");
 		}
 
 		public void wB(SharePointConnector.NativeAuthRequest arg0)

@@ -8,7 +8,7 @@ namespace SharePointConnector
 	/// with no handler, the bytes go to the request's temporary file (ConnectionSettings.SetBuffer).
 	/// n(store) keeps the outermost store that reads into it.
 	/// </summary>
-	internal class StorageArgs : ContentSource
+	internal class StorageArgs : ContentSource, IHttpEventListener
 	{
 		protected internal ConnectionSettings settings;
 
@@ -81,11 +81,18 @@ namespace SharePointConnector
 			handler.N();
 		}
 
-		/// <summary>An FTP download: the client hands the file's bytes whole.</summary>
+		/// <summary>An FTP download, or a file share's record: the client hands the file's bytes whole.</summary>
 		public override void x(int direction, long transferred, int percent, byte[] data)
 		{
 			Deliver(data);
 		}
+
+		/// <summary>The file-share client's other events (progress, log, status) change nothing here.</summary>
+		public void dW(int offset, int length, bool[] cancel) { }
+		public void i(string owner, string filterType, string path, int code, string text, long size, string info) { }
+		public void N(int level, string message, string logType) { }
+		public void xC(int direction, long transferred, long total, int percent) { }
+		public void xR(string name, string value, string extra, int code) { }
 
 		public void q(object arg0)
 		{

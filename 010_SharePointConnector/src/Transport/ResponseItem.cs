@@ -1,23 +1,33 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// ResponseItem: compile-level declaration; members are added from its callers.
+	/// ResponseItem: one entry of a file-share listing: its name (F), its modified time (g, not
+	/// given by the listing) and its type (P: 0 a file, 1 a directory).
 	/// </summary>
 	internal class ResponseItem
 	{
+		private readonly string name;
+		private readonly int type;
+
+		public ResponseItem(string name, int type)
+		{
+			this.name = name;
+			this.type = type;
+		}
+
 		public string F()
 		{
-			throw new System.NotImplementedException("ResponseItem.F");
+			return name;
 		}
 
 		public string g()
 		{
-			throw new System.NotImplementedException("ResponseItem.g");
+			return null;
 		}
 
 		public int P()
 		{
-			throw new System.NotImplementedException("ResponseItem.P");
+			return type;
 		}
 	}
 }

@@ -230,9 +230,10 @@ namespace SharePointConnector
             return System.Security.SecurityElement.Escape(arg0);
         }
 
+        /// <summary>Throws a FormatException when the text is not Base-64.</summary>
         public static void Bs(string arg0)
         {
-            throw new System.NotImplementedException("StringUtil.Bs");
+            Convert.FromBase64String(arg0);
         }
 
         public static object Bu(object arg0)
