@@ -11,7 +11,7 @@ namespace SharePointConnector
 	/// <summary>
 	/// The Azure file-share client over the framework's HttpWebRequest: the account (w), its
 	/// access key (s, signed as a SharedKey) or a SharedAccessSignature option, the share (r) and
-	/// the Endpoint option (".core.windows.net") are kept; a fetches a file and hands its bytes to
+	/// the Endpoint option (".core.windows.net") and the proxy's address (VG) are kept; a fetches a file and hands its bytes to
 	/// the connection's record event, P lists a directory of the share into n (from the marker r
 	/// gives). The members no job calls stay compile-level declarations.
 	/// </summary>
@@ -20,6 +20,8 @@ namespace SharePointConnector
 		private readonly HttpConnection connection;
 		private string account, key, share, signature, endpoint = ".core.windows.net", marker;
 		private int timeout = 60;
+		private NativeProxySettings proxy;
+		private readonly ProxyOptions proxyOptions = new ProxyOptions();
 		private readonly ArrayList items = new ArrayList();
 
 		public NativeHttpClient(SharePointConnector.HttpConnection arg0, object arg1)
@@ -34,6 +36,10 @@ namespace SharePointConnector
 			url = StringUtil.xw(signature) ? url.TrimEnd('?') : url + (query.Length > 0 ? "&" : "") + signature.TrimStart('?');
 			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 			request.Timeout = timeout * 1000;
+			if (proxy != null && !StringUtil.xw(proxy.Host))
+			{
+				request.Proxy = new WebProxy(proxy.Host, proxy.Port);
+			}
 			string date = DateTime.UtcNow.ToString("R");
 			request.Headers["x-ms-date"] = date;
 			request.Headers["x-ms-version"] = "2019-02-02";
@@ -100,9 +106,10 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("NativeHttpClient.hT");
 		}
 
+		/// <summary>The proxy's sign-in and SSL options: kept, not sent.</summary>
 		public ProxyOptions iy()
 		{
-			throw new System.NotImplementedException("NativeHttpClient.iy");
+			return proxyOptions;
 		}
 
 		/// <summary>The settings the client starts with (O, k, r(bool)): the framework's own defaults stand for them.</summary>
@@ -157,9 +164,10 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("NativeHttpClient.tV");
 		}
 
+		/// <summary>The proxy the requests go through.</summary>
 		public void VG(SharePointConnector.NativeProxySettings arg0)
 		{
-			throw new System.NotImplementedException("NativeHttpClient.VG");
+			proxy = arg0;
 		}
 
 		public void w(string arg0)
