@@ -142,6 +142,21 @@ namespace BackEnd.Tests.SharePointConnector
             Assert.StartsWith("You must provide the OAuth access token.", refusal.Message);
         }
 
+        [Fact]
+        public void SelectReadsTheDocumentsOfAnFtpFolder()
+        {
+            // The FTP store signs in with User and Password, lists the folder's IncludeFiles
+            // matches and downloads each.
+            using (var server = new Stubs.Ftp.FtpStandIn())
+            {
+                server.Files["/data/a.json"] = System.Text.Encoding.UTF8.GetBytes("{\"people\":[{\"name\":\"A1\"}]}");
+                server.Files["/data/b.json"] = System.Text.Encoding.UTF8.GetBytes("{\"people\":[{\"name\":\"B1\"}]}");
+                server.Files["/data/notes.txt"] = System.Text.Encoding.UTF8.GetBytes("not a document");
+                CoreConnection core = RestFixture.Open("URI=ftp://127.0.0.1:" + server.Port + "/data/;IncludeFiles=json;User=" + server.User + ";Password=" + server.Password + ";Format=JSON;XPath=$.people");
+                Assert.Equal(new[] { "A1", "B1" }, Names(core, "SELECT name FROM people ORDER BY name"));
+            }
+        }
+
         [Theory]
         [InlineData("people.json;pagesize=2;pagesizeparam=pagesize;pageoffsetparam=offset", "offset=", 3)]
         [InlineData("people.json?pagesize=2;pagetokenpath=$.next_page_token;pagetokenparam=pagetoken", "pagetoken=", 2)]
