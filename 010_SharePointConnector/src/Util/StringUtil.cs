@@ -230,9 +230,10 @@ namespace SharePointConnector
             return System.Security.SecurityElement.Escape(arg0);
         }
 
+        /// <summary>Throws a FormatException when the text is not Base-64.</summary>
         public static void Bs(string arg0)
         {
-            throw new System.NotImplementedException("StringUtil.Bs");
+            Convert.FromBase64String(arg0);
         }
 
         public static object Bu(object arg0)
@@ -373,9 +374,10 @@ namespace SharePointConnector
             return Uri.UnescapeDataString(Convert.ToString(arg0) ?? "");
         }
 
+        /// <summary>The text without its surrounding white space.</summary>
         public static string xz(string arg0)
         {
-            throw new System.NotImplementedException("StringUtil.xz");
+            return arg0.Trim();
         }
 
         public static string YM(string arg0)
