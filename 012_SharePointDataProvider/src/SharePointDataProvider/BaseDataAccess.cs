@@ -94,8 +94,9 @@ namespace SharePointDataProvider
                     SqlColumn argument = arguments.Get(i);
                     input.HU(argument.GetColumnName(), argument.GetValueExpr() == null ? null : argument.GetValueExpr().Evaluate().GetValueAsString(null));
                 }
-                rows = connection.RunScript(exec.GetProcedureName() + ".RSB", input, parser, commandParameters);
-                columns = ColumnsOf(rows);
+                string name = exec.GetProcedureName() + ".RSB";
+                rows = connection.RunScript(name, input, parser, commandParameters);
+                columns = ColumnsOf(rows, ScriptDocument.Parse(name, new ResourceReader(connection, null).g(name)).Info.Outputs);
             }
             else if (connection.TableScript(parser.GetStatement().GetTableName()) != null)
             {
@@ -226,15 +227,15 @@ namespace SharePointDataProvider
             return type.ToString();
         }
 
-        /// <summary>The columns of a procedure's rows: the attributes of its first row but the paging marker rows@next.</summary>
-        private static ColumnInfo[] ColumnsOf(ScriptItem[] rows)
+        /// <summary>The columns of a procedure's rows: the attributes of its first row but the paging marker rows@next; where its script declares outputs, only those.</summary>
+        private static ColumnInfo[] ColumnsOf(ScriptItem[] rows, List<ScriptInfoField> outputs = null)
         {
             List<ColumnInfo> columns = new List<ColumnInfo>();
             if (rows.Length > 0)
             {
                 foreach (string name in rows[0].ListAttrs())
                 {
-                    if (name != "rows@next")
+                    if (name != "rows@next" && (outputs == null || outputs.Count == 0 || outputs.Exists(o => StringHelper.qM(o.Name, name))))
                     {
                         columns.Add(new ColumnInfo(name, (int)System.Data.DbType.String, 2000));
                     }

@@ -183,7 +183,7 @@ namespace BackEnd.Tests.SharePointDataProvider
             {
                 site.AddLibrary("Docs");
                 EvdeFen.Sql.IResultSet result = Query(new BaseDataAccess(SoapConnection(site), null), "EXEC CreateFolder Library = 'Docs', Name = 'Reports'");
-                Assert.Equal(new[] { "result", "title" }, System.Array.ConvertAll(result.GetMetadata(), c => c.GetColumnName()));
+                Assert.Equal(new[] { "result" }, System.Array.ConvertAll(result.GetMetadata(), c => c.GetColumnName()));
                 Assert.Equal(new[] { "true" }, Column(result, "result"));
                 Assert.Contains(site.SoapBodies, b => b.Contains("<Field Name=\"FSObjType\">1</Field>") && b.Contains(">Reports<"));
             }
