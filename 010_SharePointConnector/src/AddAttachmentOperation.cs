@@ -60,7 +60,7 @@ namespace SharePointConnector
                 }
                 siteUrl = (siteUrl.EndsWith("/") ? siteUrl : (siteUrl + "/"));
                 this.context.SetOutput("url", siteUrl + reader.CurrentText());
-                this.context.SetOutput("success", "True");
+                this.context.SetOutput("result", "True");
                 this.context.PushItem();
             }
             catch (Exception ex)

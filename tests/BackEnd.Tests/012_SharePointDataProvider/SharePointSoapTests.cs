@@ -399,6 +399,7 @@ namespace BackEnd.Tests.SharePointDataProvider
                     ScriptItem row = Run(connection, "ADDATTACHMENT.RSB", "File", file, "List", "Tasks", "ItemId", id.ToString());
                     Assert.True(site.HasAttachment("Tasks", id.ToString(), System.IO.Path.GetFileName(file)));
                     Assert.Equal(site.Url + "/Lists/Tasks/Attachments/" + id + "/" + System.IO.Path.GetFileName(file), row.GetAttr("URL"));
+                    Assert.Equal("True", row.GetAttr("Result"));
                 }
                 finally
                 {
