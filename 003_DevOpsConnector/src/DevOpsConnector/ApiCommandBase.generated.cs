@@ -62,8 +62,8 @@ namespace DevOpsConnector
          Parser = (EvdeFen.Sql.SqlParser) context.GetObject("query");
          Settings = context.CreateRow();
          StringUtil.CopyValues(context.GetSettings(), Settings, false);
-         // Without a parsed statement, the table name comes from the "tablename" setting.
-         TableName = ((string.ReferenceEquals(Parser, null) || string.ReferenceEquals(Parser.GetStatement(), null)) ? Settings.GetValue("tablename") : Parser.GetStatement().GetTableName());
+         // Without a parsed statement, or for a listing (sys_tablecolumns...), the table name comes from the "tablename" setting.
+         TableName = ((string.ReferenceEquals(Parser, null) || string.ReferenceEquals(Parser.GetStatement(), null) || ColumnLister.IsMetadataQuery(context)) ? Settings.GetValue("tablename") : Parser.GetStatement().GetTableName());
          this.InitializeComponents();
          RegisterTypes();
          if (string.ReferenceEquals(OpSettings, null))

@@ -6,13 +6,26 @@ namespace DevOpsConnector
     /// <summary>
     /// The columns of a REST table: the fields its table script declares (read in @info mode,
     /// through the custom-columns route of ColumnMetadataHandler), with no request to the service.
-    /// A name that has no table script is a view, described by ListColumnsCommand.
+    /// A name that has no table script is a view, described by ListColumnsCommand; no name
+    /// describes every table and view.
     /// </summary>
     internal class TableColumnsCommand : ColumnMetadataHandler
     {
         public override void Process(IRequestContext conn)
         {
             string table = conn.GetString("TableName");
+            if (StringUtil.QL(table))
+            {
+                // Without a table, the columns of every table and view, each as its own request gives them.
+                foreach (TableInfo info in ((DevOpsConnection)conn.GetObject("connection")).QueryTablesAndViews(null, null, null, true).X())
+                {
+                    DataRow2 input = conn.CreateRow();
+                    StringUtil.CopyValues(conn.DU(), input, false);
+                    input.SetValue("TableName", info.GetTableName());
+                    conn.Invoke(new TableColumnsCommand(), input);
+                }
+                return;
+            }
             CacheEntry script = StringUtil.QL(table) ? null : new CacheSession((DevOpsConnection)conn.GetObject("connection"), null).k(table + ".rsd");
             if (script == null)
             {

@@ -82,6 +82,21 @@ namespace BackEnd.Tests.DevOpsConnector
         }
 
         [Fact]
+        public void WithoutATableTheColumnsOfEveryTableAndViewAreListed()
+        {
+            using (var session = new DevOpsSession())
+            {
+                session.Server.AddQuery(session.ProjectId, "Active Bugs", new[] { "System.Id", "System.Title" }, "System.State", "Active");
+                string text = session.ConnectionString("ProjectId=" + session.ProjectId);
+                string[] all = Run(text, "SELECT TableName, ColumnName FROM sys_tablecolumns");
+                Assert.Contains("Projects\tLastUpdateTime", all);
+                Assert.Contains("PullRequests\tTitle", all);
+                Assert.Contains("Query_Active_Bugs\tTitle", all);
+                Assert.Equal(all.Length, Run(text, "schema Columns").Length);
+            }
+        }
+
+        [Fact]
         public void ANameThatIsNeitherTableNorViewHasNoColumns()
         {
             using (var session = new DevOpsSession())
