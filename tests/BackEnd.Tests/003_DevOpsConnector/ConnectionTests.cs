@@ -32,6 +32,16 @@ namespace BackEnd.Tests.DevOpsConnector
         }
 
         [Fact]
+        public void EnableFIPSModeOpensWithTheFipsSetting()
+        {
+            using (var session = new DevOpsSession())
+            {
+                DevOpsStart.Open(session.ConnectionString("EnableFIPSMode=true")).CloseConnection();
+                Assert.True(ConnectionStringParser.UseFIPSCompliantAPI);
+            }
+        }
+
+        [Fact]
         public void TheLogGoesToTheFileTheSettingsNameAtTheirVerbosity()
         {
             using (var session = new DevOpsSession())
