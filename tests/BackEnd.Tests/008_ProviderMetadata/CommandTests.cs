@@ -102,6 +102,27 @@ namespace BackEnd.Tests.ProviderMetadata
         }
 
         [Fact]
+        public void CommandsAfterASelectRunOnTheConnectionInItsTransaction()
+        {
+            MySQLConnection connection = Connection();
+            try
+            {
+                object id = new MySQLCommand("SELECT CONNECTION_ID()", connection).ExecuteScalar();
+                using (MySQLTransaction transaction = connection.BeginTransaction(IsolationLevel.ReadCommitted))
+                {
+                    new MySQLCommand("INSERT INTO cmd_items (id, name) VALUES (3, 'three')", connection).ExecuteNonQuery();
+                    Assert.Equal(id, new MySQLCommand("SELECT CONNECTION_ID()", connection).ExecuteScalar());
+                    transaction.Rollback();
+                }
+                Assert.Equal(0L, Convert.ToInt64(new MySQLCommand("SELECT COUNT(*) FROM cmd_items WHERE id = 3", connection).ExecuteScalar()));
+            }
+            finally
+            {
+                connection.Close();
+            }
+        }
+
+        [Fact]
         public void MaxRowsBoundsSelectsWithoutAggregation()
         {
             MariaDbFixture.Admin("USE " + MariaDbFixture.Database + "; INSERT INTO cmd_items VALUES (1, 'a'), (2, 'b'), (3, 'c');");

@@ -38,7 +38,7 @@ namespace BackEnd.Tests.ProviderMetadata
                 name.SetDirection(0);
                 parameters.Add(name);
                 IResultSet result = dataAccess.ExecuteQuery(statement, parameters, (int)CommandBehavior.Default);
-                using (MySQLDataReader reader = new MySQLDataReader(new MySQLCommand(), result, CommandBehavior.Default))
+                using (MySQLDataReader reader = new MySQLDataReader(new MySQLCommand(), result, statement, CommandBehavior.Default))
                 {
                     Assert.Equal(14, reader.FieldCount);
                     Assert.Equal("price", reader.GetName(3));

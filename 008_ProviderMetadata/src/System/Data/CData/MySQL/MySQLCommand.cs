@@ -135,7 +135,8 @@ namespace System.Data.CData.MySQL
 
     public override int ExecuteNonQuery()
     {
-      IResultSet resultSet = Execute(CommandBehavior.Default);
+      IDataStatement executed;
+      IResultSet resultSet = Execute(CommandBehavior.Default, out executed);
       try
       {
         int rowsAffected = resultSet == null ? 0 : resultSet.GetRowsAffected();
@@ -148,6 +149,8 @@ namespace System.Data.CData.MySQL
       {
         if (resultSet != null)
           resultSet.Close();
+        if (executed != null)
+          executed.Close();
       }
     }
 
@@ -171,15 +174,18 @@ namespace System.Data.CData.MySQL
 
     protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
     {
-      IResultSet resultSet = Execute(behavior);
-      return new MySQLDataReader(this, resultSet, behavior);
+      IDataStatement executed;
+      IResultSet resultSet = Execute(behavior, out executed);
+      return new MySQLDataReader(this, resultSet, executed, behavior);
     }
 
     /// <summary>
-    /// Runs the command on the open connection and returns the engine's result.
+    /// Runs the command on the open connection and returns the engine's result, and the statement
+    /// that the caller closes once the result is read (a failed statement is closed here).
     /// </summary>
-    private IResultSet Execute(CommandBehavior behavior)
+    private IResultSet Execute(CommandBehavior behavior, out IDataStatement executed)
     {
+      executed = null;
       if (connection == null)
         throw new InvalidOperationException("The Connection property has not been initialized.");
       if (connection.State != ConnectionState.Open)
@@ -197,7 +203,14 @@ namespace System.Data.CData.MySQL
         statement = current;
         try
         {
-          return dataAccess.ExecuteQuery(current, BuildParameters(), (int)behavior);
+          IResultSet result = dataAccess.ExecuteQuery(current, BuildParameters(), (int)behavior);
+          executed = current;
+          return result;
+        }
+        catch
+        {
+          current.Close();
+          throw;
         }
         finally
         {

@@ -16,14 +16,16 @@ namespace System.Data.CData.MySQL
     private readonly MySQLCommand command;
     private readonly CommandBehavior behavior;
     private IResultSet resultSet;
+    private readonly IDataStatement statement;
     private ColumnInfo[] metadata;
     private bool closed;
     private bool outputRead;
 
-    internal MySQLDataReader(MySQLCommand command, IResultSet resultSet, CommandBehavior behavior)
+    internal MySQLDataReader(MySQLCommand command, IResultSet resultSet, IDataStatement statement, CommandBehavior behavior)
     {
       this.command = command;
       this.resultSet = resultSet;
+      this.statement = statement;
       this.behavior = behavior;
       this.metadata = resultSet == null ? new ColumnInfo[0] : (resultSet.GetMetadata() ?? new ColumnInfo[0]);
     }
@@ -109,6 +111,8 @@ namespace System.Data.CData.MySQL
         }
         resultSet.Close();
       }
+      if (statement != null)
+        statement.Close();
       if ((behavior & CommandBehavior.CloseConnection) != 0 && command.Connection != null)
         command.Connection.Close();
     }
