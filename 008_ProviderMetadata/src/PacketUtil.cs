@@ -387,9 +387,9 @@ namespace ProviderMetadata
 
         /// <summary>
         /// The size, precision and scale of a parameter: from the length and decimal texts when
-        /// given, else from the type name, e.g. decimal(10,2).
+        /// given, else from the type name, e.g. decimal(10,2). The precision text is the length's.
         /// </summary>
-        internal static int[] m(string typeName, string length, string decimals, string unused)
+        internal static int[] m(string typeName, string length, string precision, string decimals)
         {
             int size = StringUtil.z(length, -1);
             int scale = StringUtil.z(decimals, -1);

@@ -145,6 +145,24 @@ namespace BackEnd.Tests.ProviderMetadata
             }
         }
 
+        [Fact]
+        public void ProcedureParametersGiveTheDeclaredScale()
+        {
+            MariaDbFixture.Admin("USE " + MariaDbFixture.Database + "; DROP PROCEDURE IF EXISTS meta_amounts;"
+                + " CREATE PROCEDURE meta_amounts(IN nm VARCHAR(20), IN amt DECIMAL(8,3)) SELECT nm, amt;");
+            NativeSession session = MariaDbFixture.Session(MariaDbFixture.Password);
+            session.Open();
+            try
+            {
+                System.Data.DataTable parameters = new SchemaCollections(session).GetSchema("ProcedureParameters", new[] { MariaDbFixture.Database, null, "meta_amounts" });
+                Assert.Equal(new[] { "nm.0", "amt.3" }, Rows(parameters, "PARAMETER_NAME", "NUMERIC_SCALE"));
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
         private static string[] Rows(System.Data.DataTable table, string owner, string name)
         {
             return table.Rows.Cast<System.Data.DataRow>().Select(r => r[owner] + "." + r[name]).ToArray();
