@@ -110,6 +110,25 @@ namespace Stubs.SharePoint
             }
         }
 
+        /// <summary>Adds a group of the site, with no members.</summary>
+        public void AddGroup(string name)
+        {
+            lock (sync)
+            {
+                groups[name] = new List<string>();
+            }
+        }
+
+        /// <summary>Adds a role of the site: its name and description.</summary>
+        public void AddRole(string name, string description)
+        {
+            lock (sync)
+            {
+                roles[name] = new List<string>();
+                roleDescriptions[name] = description;
+            }
+        }
+
         /// <summary>The login names of a group's members, or null when there is no such group.</summary>
         public List<string> GroupMembers(string group)
         {

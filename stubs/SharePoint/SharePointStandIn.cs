@@ -2,7 +2,7 @@
 // SharePoint server that the part's URL setting points at: a small HttpListener on 127.0.0.1 (a free
 // port chosen at run time) that keeps its document libraries, folders and list-item attachments in
 // memory and answers the REST calls the part makes under <site>/_api: the site itself (test
-// connection), web/currentuser, lists (an Atom feed of the lists it holds), $metadata (an entity type a list), a list's Items (an Atom feed with $filter, $orderby, $top and paging; POST adds an item, POST Items(id) with X-HTTP-Method MERGE or DELETE changes or removes one), GetFileByServerRelativeUrl(...) with CheckIn, CheckOut, UndoCheckOut, copyTo and DELETE,
+// connection), web/currentuser, the sets web/lists (its lists), web/SiteUsers, web/SiteGroups, web/RoleDefinitions, files and a list item's AttachmentFiles (Atom feeds with $filter, $orderby and $top), $metadata (an entity type a list, and those sets with their types), a list's Items (an Atom feed with $filter, $orderby, $top and paging; POST adds an item, POST Items(id) with X-HTTP-Method MERGE or DELETE changes or removes one), GetFileByServerRelativeUrl(...) with CheckIn, CheckOut, UndoCheckOut, copyTo and DELETE,
 // web/folders, a folder's Files/add (upload), list items' AttachmentFiles add and delete, and a list's roleassignments; and the SOAP web services under
 // <site>/_vti_bin/ (SharePointStandIn.Soap.cs): Lists, Copy, Versions, UserGroup and Views, on the
 // same lists, items and files. Other paths answer 404.
@@ -201,9 +201,9 @@ namespace Stubs.SharePoint
                 {
                     Write(context.Response, 200, "{\"d\":{\"Title\":" + new JavaScriptSerializer().Serialize(Title) + ",\"Url\":" + new JavaScriptSerializer().Serialize(Url) + "}}");
                 }
-                else if ((api.Equals("/lists", StringComparison.OrdinalIgnoreCase) || api.Equals("/web/lists", StringComparison.OrdinalIgnoreCase)) && request.HttpMethod == "GET")
+                else if (SetRows(api.Split('?')[0]) != null && request.HttpMethod == "GET")
                 {
-                    WriteXml(context.Response, ListFeed());
+                    WriteXml(context.Response, SetFeed(api.Split('?')[0], request));
                 }
                 else if (items.Success && request.HttpMethod == "GET")
                 {
@@ -367,26 +367,121 @@ namespace Stubs.SharePoint
             }
         }
 
-        /// <summary>The lists as an Atom feed, one entry a list.</summary>
-        private string ListFeed()
+        /// <summary>
+        /// The entity sets of the site beside the list items, as $metadata describes them: the
+        /// set's name, its type (in the SP namespace) and the type's properties as "name:Edm type",
+        /// the first the key.
+        /// </summary>
+        private static readonly string[][] EntitySets =
         {
+            new[] { "Lists", "List", "Id:Edm.Guid", "Title:Edm.String", "EntityTypeName:Edm.String", "ListItemEntityTypeFullName:Edm.String", "ItemCount:Edm.Int32" },
+            new[] { "Users1", "User", "Id:Edm.Int32", "LoginName:Edm.String", "Title:Edm.String", "Email:Edm.String" },
+            new[] { "Groups1", "Group", "Id:Edm.Int32", "Title:Edm.String" },
+            new[] { "RoleDefinitions", "RoleDefinition", "Id:Edm.Int32", "Name:Edm.String", "Description:Edm.String" },
+            new[] { "Files", "File", "ServerRelativeUrl:Edm.String", "Name:Edm.String", "Length:Edm.Int64", "TimeLastModified:Edm.DateTime" },
+        };
+
+        /// <summary>
+        /// The rows of the set an _api path reads: web/lists (or lists), web/SiteUsers,
+        /// web/SiteGroups, web/RoleDefinitions, files, or a list item's AttachmentFiles; null for
+        /// another path.
+        /// </summary>
+        private List<Dictionary<string, string>> SetRows(string api)
+        {
+            List<Dictionary<string, string>> rows = new List<Dictionary<string, string>>();
+            Match attachmentFiles = Regex.Match(api, @"^/web/lists/GetByTitle\('(?<list>(?:[^']|'')*)'\)/items\((?<id>\d+)\)/AttachmentFiles$", RegexOptions.IgnoreCase);
+            if (api.Equals("/lists", StringComparison.OrdinalIgnoreCase) || api.Equals("/web/lists", StringComparison.OrdinalIgnoreCase))
+            {
+                foreach (string[] list in lists)
+                {
+                    List<Dictionary<string, string>> held;
+                    rows.Add(Row("Id", list[3], "Title", list[0], "EntityTypeName", list[1], "ListItemEntityTypeFullName", "SP.Data." + list[1] + "ListItem", "ItemCount", (listItems.TryGetValue(list[0], out held) ? held.Count : 0).ToString()));
+                }
+            }
+            else if (api.Equals("/web/SiteUsers", StringComparison.OrdinalIgnoreCase))
+            {
+                for (int i = 0; i < users.Count; i++)
+                {
+                    rows.Add(Row("Id", (i + 1).ToString(), "LoginName", users[i][0], "Title", users[i][1], "Email", users[i][2]));
+                }
+            }
+            else if (api.Equals("/web/SiteGroups", StringComparison.OrdinalIgnoreCase))
+            {
+                foreach (string group in groups.Keys)
+                {
+                    rows.Add(Row("Id", (rows.Count + 1).ToString(), "Title", group));
+                }
+            }
+            else if (api.Equals("/web/RoleDefinitions", StringComparison.OrdinalIgnoreCase))
+            {
+                foreach (string role in roles.Keys)
+                {
+                    string description;
+                    rows.Add(Row("Id", (1073741825 + rows.Count).ToString(), "Name", role, "Description", roleDescriptions.TryGetValue(role, out description) ? description : ""));
+                }
+            }
+            else if (api.Equals("/files", StringComparison.OrdinalIgnoreCase))
+            {
+                foreach (KeyValuePair<string, StoredFile> file in files)
+                {
+                    rows.Add(Row("ServerRelativeUrl", file.Key, "Name", file.Key.Substring(file.Key.LastIndexOf('/') + 1), "Length", file.Value.Content.Length.ToString(), "TimeLastModified", file.Value.Made[file.Value.Made.Count - 1].Key.ToString("yyyy-MM-ddTHH:mm:ssZ", System.Globalization.CultureInfo.InvariantCulture)));
+                }
+            }
+            else if (attachmentFiles.Success)
+            {
+                string prefix = attachmentFiles.Groups["list"].Value.Replace("''", "'") + "|" + attachmentFiles.Groups["id"].Value + "|";
+                foreach (string key in attachments.Keys)
+                {
+                    if (key.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
+                    {
+                        string name = key.Substring(prefix.Length);
+                        rows.Add(Row("FileName", name, "ServerRelativeUrl", "/Lists/" + prefix.Split('|')[0] + "/Attachments/" + attachmentFiles.Groups["id"].Value + "/" + name));
+                    }
+                }
+            }
+            else
+            {
+                return null;
+            }
+            return rows;
+        }
+
+        private static Dictionary<string, string> Row(params string[] values)
+        {
+            Dictionary<string, string> row = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            for (int i = 0; i < values.Length; i += 2)
+            {
+                row[values[i]] = values[i + 1];
+            }
+            return row;
+        }
+
+        /// <summary>
+        /// The rows of a set as an Atom feed, with the $filter, $orderby and $top of the request; a
+        /// list's entry carries its id and edit link.
+        /// </summary>
+        private string SetFeed(string api, HttpListenerRequest request)
+        {
+            List<Dictionary<string, string>> selected = Select(SetRows(api), request);
+            int top = request.QueryString["$top"] == null ? int.MaxValue : int.Parse(request.QueryString["$top"]);
             StringBuilder feed = new StringBuilder();
             feed.Append("<?xml version=\"1.0\" encoding=\"utf-8\"?><feed xmlns=\"http://www.w3.org/2005/Atom\" xmlns:d=\"http://schemas.microsoft.com/ado/2007/08/dataservices\" xmlns:m=\"http://schemas.microsoft.com/ado/2007/08/dataservices/metadata\">");
-            foreach (string[] list in lists)
+            for (int i = 0; i < Math.Min(selected.Count, top); i++)
             {
-                string title = System.Security.SecurityElement.Escape(list[0]);
-                List<Dictionary<string, string>> held;
-                feed.Append("<entry><id>" + Url + "/_api/Web/Lists(guid'" + list[3] + "')</id><link rel=\"edit\" href=\"Web/Lists(guid'" + list[3] + "')\" />");
-                feed.Append("<content type=\"application/xml\"><m:properties><d:Title>" + title + "</d:Title>");
-                feed.Append("<d:ListItemEntityTypeFullName>SP.Data." + list[1] + "ListItem</d:ListItemEntityTypeFullName><d:EntityTypeName>" + list[1] + "</d:EntityTypeName>");
-                feed.Append("<d:ItemCount m:type=\"Edm.Int32\">" + (listItems.TryGetValue(list[0], out held) ? held.Count : 0) + "</d:ItemCount></m:properties></content></entry>");
+                feed.Append("<entry>");
+                if (selected[i].ContainsKey("ListItemEntityTypeFullName"))
+                {
+                    feed.Append("<id>" + Url + "/_api/Web/Lists(guid'" + selected[i]["Id"] + "')</id><link rel=\"edit\" href=\"Web/Lists(guid'" + selected[i]["Id"] + "')\" />");
+                }
+                AppendProperties(feed, selected[i]);
+                feed.Append("</entry>");
             }
             feed.Append("</feed>");
             return feed.ToString();
         }
 
         /// <summary>The service metadata: one entity type a list (ID, Title, Modified and the
-        /// list's own fields).</summary>
+        /// list's own fields), and the types and entity sets of EntitySets.</summary>
         private string Metadata()
         {
             StringBuilder edmx = new StringBuilder();
@@ -401,7 +496,22 @@ namespace Stubs.SharePoint
                 }
                 edmx.Append("</EntityType>");
             }
-            edmx.Append("</Schema></edmx:DataServices></edmx:Edmx>");
+            edmx.Append("</Schema><Schema Namespace=\"SP\" xmlns=\"http://schemas.microsoft.com/ado/2009/11/edm\">");
+            foreach (string[] set in EntitySets)
+            {
+                edmx.Append("<EntityType Name=\"" + set[1] + "\"><Key><PropertyRef Name=\"" + set[2].Split(':')[0] + "\" /></Key>");
+                for (int i = 2; i < set.Length; i++)
+                {
+                    edmx.Append("<Property Name=\"" + set[i].Split(':')[0] + "\" Type=\"" + set[i].Split(':')[1] + "\" />");
+                }
+                edmx.Append("</EntityType>");
+            }
+            edmx.Append("<EntityContainer Name=\"ApiData\" m:IsDefaultEntityContainer=\"true\" xmlns:m=\"http://schemas.microsoft.com/ado/2007/08/dataservices/metadata\">");
+            foreach (string[] set in EntitySets)
+            {
+                edmx.Append("<EntitySet Name=\"" + set[0] + "\" EntityType=\"SP." + set[1] + "\" />");
+            }
+            edmx.Append("</EntityContainer></Schema></edmx:DataServices></edmx:Edmx>");
             return edmx.ToString();
         }
 
@@ -482,15 +592,7 @@ namespace Stubs.SharePoint
             {
                 all = new List<Dictionary<string, string>>();
             }
-            string filter = request.QueryString["$filter"];
-            List<Dictionary<string, string>> selected = all.FindAll(item => filter == null || new FilterReader(filter).Matches(item));
-            string orderBy = request.QueryString["$orderby"];
-            if (orderBy != null)
-            {
-                string[] parts = orderBy.Split(' ');
-                bool descending = parts.Length > 1 && parts[1] == "desc";
-                selected.Sort((a, b) => (descending ? -1 : 1) * Compare(Get(a, parts[0]), Get(b, parts[0])));
-            }
+            List<Dictionary<string, string>> selected = Select(all, request);
             int top = request.QueryString["$top"] == null ? int.MaxValue : int.Parse(request.QueryString["$top"]);
             int skip = request.QueryString["$skip"] == null ? 0 : int.Parse(request.QueryString["$skip"]);
             int end = Math.Min(Math.Min(selected.Count, top), skip + PageSize);
@@ -498,13 +600,9 @@ namespace Stubs.SharePoint
             feed.Append("<?xml version=\"1.0\" encoding=\"utf-8\"?><feed xmlns=\"http://www.w3.org/2005/Atom\" xmlns:d=\"http://schemas.microsoft.com/ado/2007/08/dataservices\" xmlns:m=\"http://schemas.microsoft.com/ado/2007/08/dataservices/metadata\">");
             for (int i = skip; i < end; i++)
             {
-                feed.Append("<entry><content type=\"application/xml\"><m:properties>");
-                foreach (KeyValuePair<string, string> field in selected[i])
-                {
-                    string name = System.Xml.XmlConvert.EncodeName(field.Key);
-                    feed.Append(field.Value == null ? "<d:" + name + " m:null=\"true\" />" : "<d:" + name + ">" + System.Security.SecurityElement.Escape(field.Value) + "</d:" + name + ">");
-                }
-                feed.Append("</m:properties></content></entry>");
+                feed.Append("<entry>");
+                AppendProperties(feed, selected[i]);
+                feed.Append("</entry>");
             }
             if (end < Math.Min(selected.Count, top))
             {
@@ -520,6 +618,33 @@ namespace Stubs.SharePoint
             }
             feed.Append("</feed>");
             return feed.ToString();
+        }
+
+        /// <summary>The rows the request asks for: those its $filter meets, in its $orderby order.</summary>
+        private static List<Dictionary<string, string>> Select(List<Dictionary<string, string>> all, HttpListenerRequest request)
+        {
+            string filter = request.QueryString["$filter"];
+            List<Dictionary<string, string>> selected = all.FindAll(item => filter == null || new FilterReader(filter).Matches(item));
+            string orderBy = request.QueryString["$orderby"];
+            if (orderBy != null)
+            {
+                string[] parts = orderBy.Split(' ');
+                bool descending = parts.Length > 1 && parts[1] == "desc";
+                selected.Sort((a, b) => (descending ? -1 : 1) * Compare(Get(a, parts[0]), Get(b, parts[0])));
+            }
+            return selected;
+        }
+
+        /// <summary>Appends an entry's content: the row's values as its properties.</summary>
+        private static void AppendProperties(StringBuilder feed, Dictionary<string, string> row)
+        {
+            feed.Append("<content type=\"application/xml\"><m:properties>");
+            foreach (KeyValuePair<string, string> field in row)
+            {
+                string name = System.Xml.XmlConvert.EncodeName(field.Key);
+                feed.Append(field.Value == null ? "<d:" + name + " m:null=\"true\" />" : "<d:" + name + ">" + System.Security.SecurityElement.Escape(field.Value) + "</d:" + name + ">");
+            }
+            feed.Append("</m:properties></content>");
         }
 
         private static string Get(Dictionary<string, string> item, string field)

@@ -43,11 +43,13 @@ namespace SharePointDataProvider
         /// <summary>
         /// Reads the site's service metadata (the settings' url + "/$metadata") and hands each
         /// entity type, with its properties as columns (the key properties flagged), to
-        /// ApplyUserGroupColumns.
+        /// ApplyUserGroupColumns; then each entity set, under its name, with the columns of the
+        /// entity type it names.
         /// </summary>
         protected internal void y(RequestContext context)
         {
             System.Xml.XmlDocument document = GetXml(ddm.mY("url") + "/$metadata", "application/xml");
+            System.Collections.Generic.Dictionary<string, TableDefinition> types = new System.Collections.Generic.Dictionary<string, TableDefinition>();
             foreach (System.Xml.XmlElement entity in document.GetElementsByTagName("EntityType", "*"))
             {
                 TableDefinition definition = new TableDefinition();
@@ -69,7 +71,16 @@ namespace SharePointDataProvider
                         definition.dhf.Add(column);
                     }
                 }
+                types[((System.Xml.XmlElement)entity.ParentNode).GetAttribute("Namespace") + "." + definition.u] = definition;
                 ApplyUserGroupColumns(new RowSet(), context, definition.u, definition, new ColumnSet(), new QueryOptions(), null);
+            }
+            foreach (System.Xml.XmlElement set in document.GetElementsByTagName("EntitySet", "*"))
+            {
+                TableDefinition definition;
+                if (types.TryGetValue(set.GetAttribute("EntityType"), out definition))
+                {
+                    ApplyUserGroupColumns(new RowSet(), context, set.GetAttribute("Name"), definition, new ColumnSet(), new QueryOptions(), null);
+                }
             }
         }
     }

@@ -129,6 +129,45 @@ namespace BackEnd.Tests.SharePointDataProvider
             return access.ExecuteQuery(access.CreateStatement(new EvdeFen.Sql.SQLQuery(new EvdeFen.Sql.SqlParser(sql))), null, 0).GetRowsAffected();
         }
 
+        /// <summary>The rows of a query, each its values as text.</summary>
+        private static System.Collections.Generic.List<string[]> Rows(BaseDataAccess access, string sql)
+        {
+            EvdeFen.Sql.IResultSet result = access.ExecuteQuery(access.CreateStatement(new EvdeFen.Sql.SQLQuery(new EvdeFen.Sql.SqlParser(sql))), null, 0);
+            System.Collections.Generic.List<string[]> rows = new System.Collections.Generic.List<string[]>();
+            while (result.Next())
+            {
+                string[] row = new string[result.GetMetadata().Length];
+                for (int i = 0; i < row.Length; i++)
+                {
+                    row[i] = System.Convert.ToString(result.GetValue(i));
+                }
+                rows.Add(row);
+            }
+            return rows;
+        }
+
+        [Fact]
+        public void ViewsOfTheSiteTakeTheColumnsOfTheirEntitySets()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddList("Tasks", "Tasks", 0);
+                site.AddUser("i:0#.w|ann", "Ann Lee", "ann@example.test");
+                site.AddGroup("Editors");
+                site.AddRole("Readers", "read");
+                site.AddFile("/Shared Documents/a.txt", "text");
+                ConnectionInfo connection = RestConnection(site);
+                System.Data.DataTable columns = SharePointConnection.BuildSchema(connection, "Columns", new[] { null, null, "Users" });
+                Assert.Equal(new[] { "Id", "LoginName", "Title", "Email" }, System.Array.ConvertAll(columns.Select(), r => (string)r["COLUMN_NAME"]));
+                BaseDataAccess access = new BaseDataAccess(connection, null);
+                Assert.Equal("Tasks", Assert.Single(Rows(access, "SELECT Title FROM Lists"))[0]);
+                Assert.Equal(new[] { "Ann Lee", "ann@example.test" }, Assert.Single(Rows(access, "SELECT Title, Email FROM Users")));
+                Assert.Equal("Editors", Assert.Single(Rows(access, "SELECT Title FROM Groups"))[0]);
+                Assert.Equal(new[] { "Readers", "read" }, Assert.Single(Rows(access, "SELECT Name, Description FROM Roles")));
+                Assert.Equal(new[] { "a.txt", "4" }, Assert.Single(Rows(access, "SELECT Name, Length FROM Files")));
+            }
+        }
+
         [Fact]
         public void InsertUpdateAndDeleteListItemsOverRest()
         {
