@@ -33,8 +33,12 @@ namespace SharePointDataProvider
                 href = table.GetExtraInfo("other:TableHref");
             }
             string query = "";
+            // A table whose path the WHERE clause fills (deq false): its rows carry the values of
+            // the columns that reflect the WHERE clause, which is checked on them, not sent.
+            ColumnInfo[] reflected = deq || statement == null ? new ColumnInfo[0] : System.Array.FindAll(ddt.GetColumns(null, null, statement.GetTableName()), c => StringHelper.qx(c.GetExtraInfo("other:reflectvalue"), false));
             if (b != null && statement != null)
             {
+                b.keepCriteria = !deq;
                 b.ApplyQueryOptions(statement);
                 query = b.BuildQueryString();
             }
@@ -71,6 +75,10 @@ namespace SharePointDataProvider
                                 row.HU(StringHelper.qd(FuX.w(property.LocalName), " ", ""), property.InnerText);
                             }
                         }
+                    }
+                    foreach (ColumnInfo column in reflected)
+                    {
+                        row.HU(column.GetColumnName(), CacheWriter.gs(statement.GetCriteria(), column.GetColumnName()));
                     }
                     if (b == null || b.ClientMatches(row))
                     {

@@ -25,6 +25,8 @@ namespace SharePointDataProvider
         protected internal bool V;
         /// <summary>The expand option ("ExpandAll" for lists).</summary>
         protected internal string f;
+        /// <summary>Whether the WHERE clause stays with the client (ClientMatches) instead of going as $filter.</summary>
+        protected internal bool keepCriteria;
         private string filter;
         private string orderBy;
         private int top = -1;
@@ -36,7 +38,7 @@ namespace SharePointDataProvider
             if (criteria != null)
             {
                 CamlBuilder query = new CamlBuilder();
-                if (RewriteExpression(query, null, criteria, false, null, null) == eK.Supported)
+                if (!keepCriteria && RewriteExpression(query, null, criteria, false, null, null) == eK.Supported)
                 {
                     filter = query.ToString();
                 }

@@ -169,6 +169,21 @@ namespace BackEnd.Tests.SharePointDataProvider
         }
 
         [Fact]
+        public void AttachmentsOfAnItemCarryTheListAndItemIdTheyWereReadFor()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddList("Projects", "Projects", 0);
+                string id = site.AddItem("Projects", new System.Collections.Generic.Dictionary<string, string> { { "Title", "Alpha" } }).ToString();
+                site.AddAttachment("Projects", id, "plan.txt", "the plan");
+                site.AddAttachment("Projects", id, "budget.txt", "the budget");
+                BaseDataAccess access = new BaseDataAccess(RestConnection(site), null);
+                System.Collections.Generic.List<string[]> rows = Rows(access, "SELECT FileName, ServerRelativeUrl, List, ItemID FROM Attachments WHERE List = 'Projects' AND ItemID = '" + id + "' AND FileName = 'plan.txt'");
+                Assert.Equal(new[] { "plan.txt", "/Lists/Projects/Attachments/" + id + "/plan.txt", "Projects", id }, Assert.Single(rows));
+            }
+        }
+
+        [Fact]
         public void InsertUpdateAndDeleteListItemsOverRest()
         {
             using (SharePointStandIn site = new SharePointStandIn())
