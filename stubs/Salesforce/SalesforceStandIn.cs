@@ -291,7 +291,7 @@ namespace Stubs.Salesforce
             try { query = SoqlEvaluator.Parse(soql, Table); }
             catch (FormatException ex) { throw new StandInError("MALFORMED_QUERY", ex.Message); }
             List<Dictionary<string, string>> table = Table(query.Object);
-            foreach (string field in query.Fields.Concat(query.WhereFields).Concat(query.CountField == null ? new string[0] : new[] { query.CountField }))
+            foreach (string field in query.Fields.Concat(query.WhereFields).Concat(query.Aggregates.Select(a => a.Field)))
             {
                 if (!field.Contains(".") && !objects[query.Object].Any(f => f.Name.Equals(field, StringComparison.OrdinalIgnoreCase)))
                 {
@@ -310,11 +310,10 @@ namespace Stubs.Salesforce
             {
                 return Envelope("<queryResponse><result><done>true</done><queryLocator xsi:nil=\"true\"/><size>" + rows.Count + "</size></result></queryResponse>");
             }
-            if (query.CountField != null)
+            if (query.Aggregates.Count > 0)
             {
-                // COUNT(field): one AggregateResult record, the records whose field is set.
-                string count = rows.Count(r => SoqlEvaluator.Get(r, query.CountField) != null).ToString(CultureInfo.InvariantCulture);
-                return Page("queryResponse", "AggregateResult", new List<Dictionary<string, string>> { new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { { "__type", "AggregateResult" }, { query.CountAlias, count } } }, 0, batchSize);
+                // Aggregates: one AggregateResult record a group, its GROUP BY fields and aggregates.
+                return Page("queryResponse", "AggregateResult", rows, 0, batchSize);
             }
             List<Dictionary<string, string>> projected = rows.Select(r => Project(query, r)).ToList();
             return Page("queryResponse", query.Object, projected, 0, batchSize);

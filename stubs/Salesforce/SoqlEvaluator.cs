@@ -1,5 +1,6 @@
 // Part of the Salesforce stand-in (tests only): runs the SOQL the part sends over the stand-in's
-// in-memory records (SELECT fields, COUNT() or COUNT(field) [alias] FROM object [WHERE ...] [ORDER BY ...] [LIMIT n] [OFFSET n];
+// in-memory records (SELECT fields, COUNT() or COUNT|COUNT_DISTINCT|SUM|AVG|MIN|MAX(field) [alias] FROM object [WHERE ...]
+// [GROUP BY fields] [ORDER BY ...] [LIMIT n] [OFFSET n]: an aggregate query gives one AggregateResult a group;
 // WHERE with AND, OR, NOT, parentheses, = != <> < > <= >=, LIKE, IN and IN (SELECT ...)). It replaces the query
 // engine of the Salesforce service.
 using System;
@@ -15,14 +16,20 @@ namespace Stubs.Salesforce
     {
         public List<string> Fields = new List<string>();
         public bool CountOnly;
-        /// <summary>COUNT(field) [alias]: the field counted and the name of the aggregate's column (expr0 without an alias).</summary>
-        public string CountField, CountAlias;
+        /// <summary>FUNCTION(field) [alias]: the aggregates, each named by its alias (expr0, expr1... without one).</summary>
+        public List<SoqlAggregate> Aggregates = new List<SoqlAggregate>();
+        public List<string> GroupBy = new List<string>();
         public string Object;
         public Func<Dictionary<string, string>, bool> Where = r => true;
         public List<string> WhereFields = new List<string>();
         public List<KeyValuePair<string, bool>> OrderBy = new List<KeyValuePair<string, bool>>();
         public int Limit = -1;
         public int Offset;
+    }
+
+    public sealed class SoqlAggregate
+    {
+        public string Function, Field, Alias;
     }
 
     public sealed class SoqlEvaluator
@@ -74,14 +81,15 @@ namespace Stubs.Salesforce
             do
             {
                 string field = Next();
-                if (field.Equals("COUNT", StringComparison.OrdinalIgnoreCase) && Accept("("))
+                if (Accept("("))
                 {
-                    if (Accept(")")) query.CountOnly = true;
+                    if (field.Equals("COUNT", StringComparison.OrdinalIgnoreCase) && Accept(")")) query.CountOnly = true;
                     else
                     {
-                        query.CountField = Next();
+                        SoqlAggregate aggregate = new SoqlAggregate { Function = field.ToUpperInvariant(), Field = Next() };
                         Expect(")");
-                        query.CountAlias = Peek() != null && Peek() != "," && !Peek().Equals("FROM", StringComparison.OrdinalIgnoreCase) ? Next() : "expr0";
+                        aggregate.Alias = Peek() != null && Peek() != "," && !Peek().Equals("FROM", StringComparison.OrdinalIgnoreCase) ? Next() : "expr" + query.Aggregates.Count(a => a.Alias.StartsWith("expr"));
+                        query.Aggregates.Add(aggregate);
                     }
                 }
                 else
@@ -98,6 +106,11 @@ namespace Stubs.Salesforce
             if (Accept("WHERE")) query.Where = ParseOr();
             query.WhereFields = whereFields;
             whereFields = outer;
+            if (Accept("GROUP"))
+            {
+                Expect("BY");
+                do { query.GroupBy.Add(Next()); } while (Accept(","));
+            }
             if (Accept("ORDER"))
             {
                 Expect("BY");
@@ -218,10 +231,11 @@ namespace Stubs.Salesforce
             return string.Compare(a, b, StringComparison.OrdinalIgnoreCase);
         }
 
-        /// <summary>The records the query selects, ordered and cut.</summary>
+        /// <summary>The records the query selects, or with aggregates one record a group, ordered and cut.</summary>
         public static List<Dictionary<string, string>> Run(SoqlQuery query, IEnumerable<Dictionary<string, string>> records)
         {
             IEnumerable<Dictionary<string, string>> rows = records.Where(query.Where);
+            if (query.Aggregates.Count > 0) rows = Group(query, rows.ToList());
             IOrderedEnumerable<Dictionary<string, string>> ordered = null;
             foreach (var spec in query.OrderBy)
             {
@@ -234,6 +248,36 @@ namespace Stubs.Salesforce
             rows = rows.Skip(query.Offset);
             if (query.Limit >= 0) rows = rows.Take(query.Limit);
             return rows.ToList();
+        }
+
+        /// <summary>One AggregateResult record a group of the GROUP BY fields (one in all without them): its fields and aggregates.</summary>
+        private static IEnumerable<Dictionary<string, string>> Group(SoqlQuery query, List<Dictionary<string, string>> rows)
+        {
+            var groups = query.GroupBy.Count == 0 ? new List<List<Dictionary<string, string>>> { rows }
+                : rows.GroupBy(r => string.Join("\u0001", query.GroupBy.Select(g => (Get(r, g) ?? "\u0002").ToLowerInvariant()))).Select(g => g.ToList()).ToList();
+            foreach (var group in groups)
+            {
+                var result = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { { "__type", "AggregateResult" } };
+                foreach (string field in query.GroupBy) result[field] = group.Count == 0 ? null : Get(group[0], field);
+                foreach (SoqlAggregate aggregate in query.Aggregates) result[aggregate.Alias] = Aggregate(aggregate, group.Select(r => Get(r, aggregate.Field)).Where(v => v != null).ToList());
+                yield return result;
+            }
+        }
+
+        private static string Aggregate(SoqlAggregate aggregate, List<string> values)
+        {
+            Comparer<string> comparer = Comparer<string>.Create(Compare);
+            Func<IEnumerable<double>> numbers = () => values.Select(v => double.Parse(v, NumberStyles.Float, CultureInfo.InvariantCulture));
+            switch (aggregate.Function)
+            {
+                case "COUNT": return values.Count.ToString(CultureInfo.InvariantCulture);
+                case "COUNT_DISTINCT": return values.Distinct(StringComparer.OrdinalIgnoreCase).Count().ToString(CultureInfo.InvariantCulture);
+                case "MIN": return values.Count == 0 ? null : values.OrderBy(v => v, comparer).First();
+                case "MAX": return values.Count == 0 ? null : values.OrderBy(v => v, comparer).Last();
+                case "SUM": return values.Count == 0 ? null : numbers().Sum().ToString(CultureInfo.InvariantCulture);
+                case "AVG": return values.Count == 0 ? null : numbers().Average().ToString(CultureInfo.InvariantCulture);
+                default: throw new FormatException("Unknown aggregate function " + aggregate.Function);
+            }
         }
     }
 }

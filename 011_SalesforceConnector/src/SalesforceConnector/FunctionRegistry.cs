@@ -6,12 +6,20 @@ namespace SalesforceConnector
 {
     /// <summary>
     /// The SQL functions the parser and the query builder know, by name in any letter case:
-    /// those the provider registers (S) and those a caller registers (Register). A connection's
-    /// function resolver is an instance over the same table.
+    /// the SQL aggregates the server evaluates, those the provider registers (S) and those a
+    /// caller registers (Register). A connection's function resolver is an instance over the same table.
     /// </summary>
     internal class FunctionRegistry : IFunctionResolver
     {
         private static readonly Dictionary<string, IFunction> functions = new Dictionary<string, IFunction>(StringComparer.OrdinalIgnoreCase);
+
+        static FunctionRegistry()
+        {
+            foreach (string name in new[] { "COUNT", "COUNT_DISTINCT", "SUM", "AVG", "MIN", "MAX" })
+            {
+                S(new BuiltinFunction(name, 11, 0, 1, true));
+            }
+        }
 
         public static void S(IFunction function)
         {

@@ -118,6 +118,16 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void AGroupByWithAnAggregateGivesOneRowAGroup()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                DataTable table = SalesforceFixture.Query(connection, "SELECT Industry, COUNT(Id) FROM Account GROUP BY Industry ORDER BY Industry");
+                Assert.Equal(new[] { "Energy 2", "Health 1", "Retail 1" }, table.Rows.Cast<DataRow>().Select(r => r[0] + " " + r[1]).ToArray());
+            }
+        }
+
+        [Fact]
         public void AnInSubqueryConditionIsAppliedWithTheRowsOfItsOwnSelect()
         {
             var accounts = f.Service.Records("Account");
