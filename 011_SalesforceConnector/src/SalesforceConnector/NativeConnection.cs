@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using EvdeFen.Sql;
 using StatementType = EvdeFen.Sql.StatementType;
 
@@ -405,7 +406,7 @@ namespace SalesforceConnector
             {
                 if (here) select.SetColumns(shown);
             }
-            if (here) rows = ApplyLocally(rows, local, limit, offset);
+            if (here) rows = ApplyLocally(rows, local, null, limit, offset);
             // The trial row cap (MaxRows, set on the DataSync_ OEM path) bounds every SELECT.
             if (select != null && MaxRows > 0 && rows.Count > MaxRows) rows = rows.GetRange(0, MaxRows);
             return rows;
@@ -495,13 +496,27 @@ namespace SalesforceConnector
             if (criteria != null) { ColumnsRead(criteria.GetLeft(), read); ColumnsRead(criteria.GetRight(), read); }
         }
 
-        /// <summary>The rows that meet every condition, then cut by OFFSET and LIMIT.</summary>
-        private List<DataRow2> ApplyLocally(List<DataRow2> rows, List<SqlConditionNode> conditions, int limit, int offset)
+        /// <summary>The rows that meet every condition, in the ORDER BY's order when one is given, then cut by OFFSET and LIMIT.</summary>
+        private List<DataRow2> ApplyLocally(List<DataRow2> rows, List<SqlConditionNode> conditions, SqlCollection<SqlOrderSpec> order, int limit, int offset)
         {
             List<DataRow2> kept = rows.FindAll(row => conditions.TrueForAll(condition => Matches(condition, row)));
+            if (order != null && order.Size() > 0) kept = kept.OrderBy(row => row, Comparer<DataRow2>.Create((a, b) => Compare(order, a, b))).ToList();
             if (offset > 0) kept = kept.GetRange(Math.Min(offset, kept.Count), kept.Count - Math.Min(offset, kept.Count));
             if (limit >= 0 && kept.Count > limit) kept = kept.GetRange(0, limit);
             return kept;
+        }
+
+        /// <summary>The two rows by the ORDER BY items, their values compared as a condition compares them (nulls first).</summary>
+        private static int Compare(SqlCollection<SqlOrderSpec> order, DataRow2 a, DataRow2 b)
+        {
+            foreach (SqlOrderSpec spec in order)
+            {
+                SqlExpression x = ValueIn(spec.GetExpr(), a), y = ValueIn(spec.GetExpr(), b);
+                bool xNull = x.Evaluate().IsNull(), yNull = y.Evaluate().IsNull();
+                int c = xNull || yNull ? (xNull ? 0 : 1) - (yNull ? 0 : 1) : new SqlCriteria(x, ComparisonType.SMALLER, y).Evaluate().GetValueAsBool() ? -1 : new SqlCriteria(y, ComparisonType.SMALLER, x).Evaluate().GetValueAsBool() ? 1 : 0;
+                if (c != 0) return spec.GetOrder() == SortOrder.Desc ? -c : c;
+            }
+            return 0;
         }
 
         private bool Matches(SqlConditionNode node, DataRow2 row)
@@ -612,13 +627,22 @@ namespace SalesforceConnector
         /// <summary>
         /// A SELECT from a table the ScriptRegistry serves (NAME.RSD), or whose script stands in
         /// Location: its script runs with the Col = value conditions of the WHERE clause as inputs.
+        /// The rows of a view's query (OnView) take the statement's WHERE, ORDER BY, OFFSET and LIMIT here.
         /// </summary>
         private List<DataRow2> RunTableScript(SqlParser parser)
         {
             SqlStatement statement = parser.GetStatement();
             QueryParameterCollection inputs = new QueryParameterCollection();
             CollectInputs(statement.GetCriteria(), inputs);
+            viewStatement = null;
             List<DataRow2> rows = RunScript(statement.GetTableName().ToUpperInvariant() + ".RSD", inputs, parser);
+            SqlQueryStatement select = statement as SqlQueryStatement;
+            if (viewStatement == parser && select != null)
+            {
+                List<SqlConditionNode> where = new List<SqlConditionNode>();
+                AndTerms(select.GetCriteria(), where);
+                rows = ApplyLocally(rows, where, select.GetOrderBy(), select.GetLimit(), select.GetOffset());
+            }
             // The trial row cap (MaxRows) bounds these SELECTs too.
             return MaxRows > 0 && rows.Count > MaxRows ? rows.GetRange(0, MaxRows) : rows;
         }
@@ -679,21 +703,18 @@ namespace SalesforceConnector
             return null;
         }
 
+        /// <summary>The SELECT on a view whose script handed its query to the SELECT operation (OnView).</summary>
+        private SqlParser viewStatement;
+
         /// <summary>
-        /// The SELECT a view's script (CreateSchema) hands its Query to: that query, with the
-        /// statement's columns (unless *), its WHERE joined by AND, and its ORDER BY and LIMIT where
-        /// it gives them. Any other statement as it is.
+        /// The SELECT a view's script (CreateSchema) hands its Query to: that query as it is, whose
+        /// rows RunTableScript cuts by the statement. Any other statement as it is.
         /// </summary>
-        internal static SqlParser OnView(string query, SqlParser statement)
+        internal SqlParser OnView(string query, SqlParser statement)
         {
             if (StringUtil.dw(query) || statement == null || statement.GetStatementType() != StatementType.SELECT) return statement;
-            SqlParser view = new SqlParser(query);
-            SqlQueryStatement on = (SqlQueryStatement)statement.GetStatement(), select = (SqlQueryStatement)view.GetStatement();
-            if (!on.IsAsteriskQuery()) select.SetColumns(on.GetColumns());
-            if (on.GetCriteria() != null) select.SetCriteria(select.GetCriteria() == null ? on.GetCriteria() : new SqlCondition(select.GetCriteria(), SqlLogicalOperator.And, on.GetCriteria()));
-            if (on.GetOrderBy().Size() > 0) select.SetOrderBy(on.GetOrderBy());
-            if (on.GetLimitExpr() != null) select.SetLimitExpr(on.GetLimitExpr());
-            return view;
+            viewStatement = statement;
+            return new SqlParser(query);
         }
 
         private List<DataRow2> RunScript(string scriptName, QueryParameterCollection arguments, SqlParser statement)

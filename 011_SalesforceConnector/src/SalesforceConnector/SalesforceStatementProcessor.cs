@@ -29,7 +29,7 @@ namespace SalesforceConnector
 			Connection = (EvdeFen.Sql.IDataConnection)a.lC("connection");
 			ConnectionObject = Connection.GetConnectionProperty("connectionobject");
 			Logger = Connection.GetLogger();
-			ParsedStatement = NativeConnection.OnView(a.ll("Query"), (EvdeFen.Sql.SqlParser)ExecutionContext.lC("query"));
+			ParsedStatement = ((NativeConnection)Connection).OnView(a.ll("Query"), (EvdeFen.Sql.SqlParser)ExecutionContext.lC("query"));
 			EvdeFen.Sql.IDataStatement d = (EvdeFen.Sql.IDataStatement)a.lC("statement");
 			bool e = false;
 			if (d != null)

@@ -195,6 +195,18 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void AStatementOnAViewWithALimitWorksOnTheViewsRows()
+        {
+            using (SalesforceConnection connection = f.Connect("Location=" + folder + ";"))
+            {
+                // The view holds Globex (Retail, 45), Umbrella (Health, 80) and Acme (Energy, 120); Initech (Energy, 300) is not in it.
+                SalesforceFixture.Procedure(connection, "CreateSchema", "TableName", "Small3", "SOQL", "SELECT Name, Industry, NumberOfEmployees FROM Account ORDER BY NumberOfEmployees LIMIT 3");
+                Assert.Equal(new[] { "Acme" }, Column(SalesforceFixture.Query(connection, "SELECT Name FROM Small3 WHERE Industry = 'Energy'"), "Name"));
+                Assert.Equal(new[] { "Globex", "Umbrella" }, Column(SalesforceFixture.Query(connection, "SELECT Name FROM Small3 ORDER BY Name LIMIT 2 OFFSET 1"), "Name"));
+            }
+        }
+
+        [Fact]
         public void ReportsAreReadAndDescribedThroughTheAnalyticsApi()
         {
             string report = f.Service.AddReport("Accounts by size", "Account", "ACCOUNT.NAME", "Name", "INDUSTRY", "Industry", "EMPLOYEES", "NumberOfEmployees");
