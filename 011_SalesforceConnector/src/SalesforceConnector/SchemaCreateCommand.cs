@@ -77,7 +77,7 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
     .du("' other:version='")
     .du("20")
     .du("' desc='")
-    .du(StringUtil.df(StringUtil.df(description.Replace("\\","\\\\"))))
+    .du(StringUtil.df(description.Replace("\\","\\\\")))
     .du("'>\n");
     schema.du("    <!-- You can modify the name, type, and column size here.  The name must match the values in the api:script block below -->\n");
     for (var i=0;i<resultColumns.n();i++) {

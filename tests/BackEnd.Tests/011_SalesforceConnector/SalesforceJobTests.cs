@@ -195,6 +195,17 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void CreateSchemaWritesTheTableDescriptionOnceEscaped()
+        {
+            using (SalesforceConnection connection = f.Connect("Location=" + folder + ";"))
+            {
+                SalesforceFixture.Procedure(connection, "CreateSchema", "TableName", "Core", "SOQL", "SELECT Name FROM Account", "TableDescription", "R&D <core>");
+            }
+            string schema = File.ReadAllText(Path.Combine(folder, "Core.rsd"));
+            Assert.Equal("R&D <core>", EvdeFen.Script.ScriptDocument.Parse("Core.rsd", schema).Info.Description);
+        }
+
+        [Fact]
         public void AStatementOnAViewWithALimitWorksOnTheViewsRows()
         {
             using (SalesforceConnection connection = f.Connect("Location=" + folder + ";"))
