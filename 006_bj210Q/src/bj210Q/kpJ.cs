@@ -25,6 +25,7 @@ namespace bj210Q {
                 select.SetColumns(insert.GetColumns());
                 insert.SetSelect(select);
                 BF(new iG(rA.Names(insert), rA.Rows(insert)));
+                kDp.v(cgi, insert.GetValues().Size());
                 return;
             }
             if (insert != null && insert.GetSelect() != null) {

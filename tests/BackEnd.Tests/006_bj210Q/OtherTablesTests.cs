@@ -200,6 +200,18 @@ namespace BackEnd.Tests.bj210Q {
         }
 
         [Fact]
+        public void SeveralCommentsInOneInsertAreReportedAsWritten() {
+            using (var site = new JiraStandIn()) {
+                site.AddIssue("PRJ", "one");
+                var output = new System.IO.StringWriter();
+
+                global::BackEnd.Program.Run(new[] { "006", JiraSession.Basic(site), "INSERT INTO Comments (IssueKey, Body) VALUES ('PRJ-1', 'a'), ('PRJ-1', 'b')" }, output);
+
+                Assert.Equal("2 row(s) affected", output.ToString().Trim());
+            }
+        }
+
+        [Fact]
         public void AVersionIsCreatedInTheProjectNamedAndNeedsOne() {
             using (var site = new JiraStandIn()) {
                 site.AddIssue("PRJ", "one");
