@@ -340,7 +340,7 @@ namespace bj210Q
             if(Vo.ao(((kpA)this).E, "Attachments")) {
             
                 this.cgm = "UPLOAD";
-                this.CopyAttachmentColumns();
+                this.CopyAttachmentColumns(this.cgj.GetStatement().GetColumns());
                 this.cgk.wB("filename", this.q());
             }
         
@@ -410,6 +410,14 @@ namespace bj210Q
                     }
                 }
             
+                // Each Attachments row is uploaded as a single row is.
+                if(Vo.ao(((kpA)this).E, "Attachments")) {
+                
+                    this.cgk.wB("requesttype", "UPLOAD");
+                    this.CopyAttachmentColumns(columns);
+                    this.cgk.wB("filename", this.q());
+                }
+            
                 ((xAM)((kpA)this).s).Lk(columns);
                 ((kpA)this).s.t();
                 this.cgk.wB("repeatelementxpath", ((kpA)this).a);
@@ -433,9 +441,7 @@ namespace bj210Q
             E.Add((object) row);
         }
         
-        private void CopyAttachmentColumns() {
-        
-            EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns = this.cgj.GetStatement().GetColumns();
+        private void CopyAttachmentColumns(EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns) {
         
             foreach(EvdeFen.Sql.SqlColumn column in columns) {
             

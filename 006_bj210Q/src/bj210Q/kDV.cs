@@ -94,6 +94,8 @@ namespace bj210Q {
             }
             BZ();
             bool upload = Vo.ao(chi.O(), "UPLOAD");
+            // A request sends the files that its own Sw adds, not those of an earlier request of this handler.
+            v.Files.Clear();
             Sw(postData);
             var web = (HttpWebRequest)WebRequest.Create(chi.uV());
             web.Method = upload ? "POST" : chi.O().ToUpperInvariant();

@@ -64,6 +64,21 @@ namespace BackEnd.Tests.bj210Q {
         }
 
         [Fact]
+        public void EachRowOfASeveralRowInsertIsUploaded() {
+            using (var site = new JiraStandIn()) {
+                var first = site.AddIssue("PRJ", "one");
+                var second = site.AddIssue("PRJ", "two");
+                var session = new JiraSession(JiraSession.Basic(site));
+                string a = Path.GetTempFileName(), b = Path.GetTempFileName();
+
+                session.Query("INSERT INTO Attachments (IssueKey, FilePath) VALUES ('PRJ-1', '" + a + "'), ('PRJ-2', '" + b + "')");
+
+                Assert.Equal(Path.GetFileName(a), (string)first["fields"]["attachment"].Single()["filename"]);
+                Assert.Equal(Path.GetFileName(b), (string)second["fields"]["attachment"].Single()["filename"]);
+            }
+        }
+
+        [Fact]
         public void UploadWithoutAnIssueIsRefused() {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
