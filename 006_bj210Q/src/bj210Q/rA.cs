@@ -8,12 +8,13 @@ namespace bj210Q {
     class rA {
         private readonly Sq connection;
         public rA(Sq connection) { this.connection = connection; }
-        /// <summary>The rows of a temporary table ("Issues#TEMP") that the connection holds.</summary>
+        /// <summary>The rows of a temporary table ("Issues#TEMP") that the connection holds; once read, the table is cleared.</summary>
         public iG v(SqlTable table) {
             var temp = connection.CR().Values.b("temp:" + table.GetName()) as Tuple<string[], List<string[]>>;
             if (temp == null) {
                 throw new Eq("500", "The table '" + table.GetName() + "' does not exist.");
             }
+            connection.CR().Values.Ad("temp:" + table.GetName(), null);
             return new iG(temp.Item1, temp.Item2);
         }
 

@@ -51,6 +51,19 @@ namespace BackEnd.Tests.bj210Q {
         }
 
         [Fact]
+        public void TemporaryRowsAreSentOnceAndThenCleared() {
+            using (var site = new JiraStandIn()) {
+                var session = new JiraSession(JiraSession.Basic(site));
+                session.Query("INSERT INTO Issues#TEMP (ProjectKey, Summary) VALUES ('PRJ', 'one'), ('PRJ', 'two')");
+                session.Query("INSERT INTO Issues (ProjectKey, Summary) SELECT ProjectKey, Summary FROM [Issues#TEMP]");
+                session.Query("INSERT INTO Issues#TEMP (ProjectKey, Summary) VALUES ('PRJ', 'three')");
+                session.Query("INSERT INTO Issues (ProjectKey, Summary) SELECT ProjectKey, Summary FROM [Issues#TEMP]");
+
+                Assert.Equal(new[] { "one", "two", "three" }, site.Issues.Select(i => (string)i["fields"]["summary"]));
+            }
+        }
+
+        [Fact]
         public void BulkInsertOnTheHostedEditionGoesToTheVersion3Address() {
             using (var site = new JiraStandIn()) {
                 site.DeploymentType = "Cloud";
