@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Security;
 using System.Text;
 
@@ -49,12 +50,23 @@ namespace Cluster.Failover {
       }
 
       internal XmlTree Child(string childName) {
+        // "LineItem[1]" is the second LineItem element (made up to it when missing); a name with
+        // no index is the first.
+        int index = 0;
+        int open = childName.IndexOf('[');
+        if (open > 0 && childName.EndsWith("]")) {
+          index = int.Parse(childName.Substring(open + 1, childName.Length - open - 2), CultureInfo.InvariantCulture);
+          childName = childName.Substring(0, open);
+        }
         foreach (XmlTree child in children) {
-          if (child.name == childName)
+          if (child.name == childName && index-- == 0)
             return child;
         }
-        XmlTree created = new XmlTree(childName);
-        children.Add(created);
+        XmlTree created = null;
+        for (; index >= 0; index--) {
+          created = new XmlTree(childName);
+          children.Add(created);
+        }
         return created;
       }
 
