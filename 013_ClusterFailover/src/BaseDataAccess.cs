@@ -192,7 +192,8 @@ namespace Cluster.Failover {
     /// values of the statement's method (SELECT GET, INSERT and UPSERT POST, UPDATE MERGE, DELETE
     /// DELETE) and the operation to run; the rows the operation emits are the result. A SELECT
     /// gives the table's columns; a write gives the count of rows it affected. An UPDATE or DELETE
-    /// whose WHERE does not name the key is run once for each row its WHERE picks.
+    /// whose WHERE names neither the key nor a line's Id ("2|key") is run once for each row its
+    /// WHERE picks.
     /// </summary>
     public IResultSet ExecuteQuery(IDataStatement statement, QueryParameterCollection commandParameters, int behavior) {
       SqlParser parser = statement.GetQuery().GetQuery();
@@ -217,7 +218,8 @@ namespace Cluster.Failover {
       List<SqlParser> runs = new List<SqlParser>();
       string key = GetKeyColumn(table);
       if ((type == StatementType.UPDATE || type == StatementType.DELETE) && key != null
-          && XeroFilterBuilder.GetColumnValueFromStatement(parser.GetStatement(), key) == null) {
+          && XeroFilterBuilder.GetColumnValueFromStatement(parser.GetStatement(), key) == null
+          && XeroFilterBuilder.GetColumnValueFromStatement(parser.GetStatement(), "Id") == null) {
         foreach (string value in SelectKeys(parser, table, key, commandParameters)) {
           SqlParser one = (SqlParser)parser.Clone();
           one.GetStatement().SetCriteria(new SqlCriteria(new SqlGeneralColumn(key), ComparisonType.EQUAL, new SqlValueExpression(SqlValueType.STRING, value)));

@@ -248,6 +248,19 @@ namespace BackEnd.Tests.ClusterFailover
         }
 
         [Fact]
+        public void InvoiceWithLineItemsIsUpdatedAndKeepsItsLines()
+        {
+            string id = server.Add("Invoices", new Dictionary<string, string> { { "Type", "ACCREC" }, { "Status", "DRAFT" },
+                { "LineItems", "<LineItems><LineItem><Description>Widget</Description></LineItem><LineItem><Description>Bolt</Description></LineItem></LineItems>" } })["InvoiceID"];
+
+            Assert.Equal(1, Run("UPDATE Invoices SET LineItem_Description = 'Nut' WHERE Id = @line", "line", "2|" + id).GetRowsAffected());
+            Assert.Equal(1, Run("UPDATE Invoices SET Status = 'AUTHORISED' WHERE InvoiceID = @id", "id", id).GetRowsAffected());
+
+            Assert.Equal(new[] { new object[] { "AUTHORISED", "Widget" }, new object[] { "AUTHORISED", "Nut" } },
+                Rows(Run("SELECT Status, LineItem_Description FROM Invoices WHERE InvoiceID = @id", "id", id)));
+        }
+
+        [Fact]
         public void WritesWithoutTheKeyRunOncePerRowTheWherePicks()
         {
             AddContact("Bob", "bob1@example.org");
