@@ -263,9 +263,10 @@ namespace SharePointConnector
 
 			public EntryCollector(string parent, ConnectionSettings settings)
 			{
-				// A null parent becomes empty, so paths are just the item names.
+				// A null parent becomes empty, so paths are just the item names. The path lookup
+				// (no parent) sees every entry: IncludeFiles and ExcludeFiles filter listings only.
 				parentPath = StringUtil.PT(parent, "");
-				entries = ConnectionStringParser.BuildFileFilter(settings);
+				entries = parent == null ? ConnectionStringParser.EmptyFileFilter() : ConnectionStringParser.BuildFileFilter(settings);
 			}
 
 			public FilteredItemList<RemoteFileInfo> GetEntries()

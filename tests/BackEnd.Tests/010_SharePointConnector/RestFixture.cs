@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Security.Cryptography.X509Certificates;
 using SharePointConnector;
 using Stubs.Rest;
 
@@ -27,6 +29,23 @@ namespace BackEnd.Tests.SharePointConnector
             CoreConnection core = new CoreConnection(connectionString);
             core.Connect();
             return core;
+        }
+
+        /// <summary>A self-signed certificate for the host (made with openssl) in a new folder: cert.pem, key.pem and server.pfx (password pw).</summary>
+        public static X509Certificate2 Certificate(string host, out string folder)
+        {
+            folder = TempFolder();
+            foreach (string arguments in new[] { "req -x509 -newkey rsa:2048 -keyout key.pem -out cert.pem -days 1 -nodes -subj /CN=" + host,
+                "pkcs12 -export -out server.pfx -inkey key.pem -in cert.pem -passout pass:pw -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1" })
+            {
+                var start = new ProcessStartInfo("openssl", arguments) { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true };
+                using (var process = Process.Start(start))
+                {
+                    process.StandardError.ReadToEnd();
+                    process.WaitForExit();
+                }
+            }
+            return new X509Certificate2(Path.Combine(folder, "server.pfx"), "pw");
         }
 
         public static string TempFolder()

@@ -157,6 +157,30 @@ namespace BackEnd.Tests.SharePointConnector
             }
         }
 
+        [Fact]
+        public void SelectReadsTheDocumentABoxUriNames()
+        {
+            // The named path is looked up folder by folder with every entry in sight: IncludeFiles
+            // filters listings, not a named document. The test itself trusts the stand-in's certificate.
+            string folder;
+            var certificate = RestFixture.Certificate("api.box.com", out folder);
+            var trust = System.Net.ServicePointManager.ServerCertificateValidationCallback;
+            System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, c, chain, errors) => errors == System.Net.Security.SslPolicyErrors.None || c.GetCertHashString() == certificate.GetCertHashString();
+            try
+            {
+                using (var box = new Stubs.Rest.BoxStandIn(certificate))
+                {
+                    box.Files["/docs/people.json"] = System.Text.Encoding.UTF8.GetBytes("{\"people\":[{\"name\":\"A1\"},{\"name\":\"B1\"}]}");
+                    CoreConnection core = RestFixture.Open("URI=box://docs/people.json;OAuthAccessToken=" + box.AccessToken + ";proxy_server=127.0.0.1;proxy_port=" + box.Port + ";Format=JSON;XPath=$.people");
+                    Assert.Equal(new[] { "A1", "B1" }, Names(core, "SELECT name FROM people"));
+                }
+            }
+            finally
+            {
+                System.Net.ServicePointManager.ServerCertificateValidationCallback = trust;
+            }
+        }
+
         [Theory]
         [InlineData("people.json;pagesize=2;pagesizeparam=pagesize;pageoffsetparam=offset", "offset=", 3)]
         [InlineData("people.json?pagesize=2;pagetokenpath=$.next_page_token;pagetokenparam=pagetoken", "pagetoken=", 2)]
