@@ -4,13 +4,19 @@
 // CWD (to a folder that holds files), TYPE, PASV, LIST (the folder's files and subfolders, in the
 // Unix listing form), RETR (a file; 550 when there is none) and QUIT; 530 before the sign-in, 502
 // to any other command. Each connection is served on its own thread.
+// With a Certificate it speaks TLS: AUTH TLS (before the sign-in; refused with 530 without a
+// certificate), or from the first byte when Implicit is set; PBSZ, and PROT P for TLS on the data
+// connections too. With ClientCertificateHash set, a TLS session needs the client certificate of
+// that hash (the session is ended otherwise).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 
 namespace Stubs.Ftp {
@@ -19,6 +25,9 @@ namespace Stubs.Ftp {
     public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
     public string User = "ftpuser";
     public string Password = "ftp-secret";
+    public X509Certificate2 Certificate;
+    public bool Implicit;
+    public string ClientCertificateHash;
 
     public FtpStandIn() {
       listener.Start();
@@ -45,17 +54,27 @@ namespace Stubs.Ftp {
 
     private void Serve(TcpClient client) {
       using (client)
-      using (NetworkStream stream = client.GetStream()) {
+      using (Stream stream = Implicit ? Secure(client.GetStream()) : client.GetStream()) {
+        if (stream == null) return;
         StreamReader reader = new StreamReader(stream, Encoding.ASCII);
         StreamWriter writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true };
         writer.WriteLine("220 Ready.");
         string user = null, folder = "/";
-        bool signedIn = false;
+        bool signedIn = false, privateData = false;
         TcpListener passive = null;
         for (string line = reader.ReadLine(); line != null; line = reader.ReadLine()) {
           string command = line.Split(' ')[0].ToUpperInvariant();
           string argument = line.Length > command.Length ? line.Substring(command.Length + 1) : "";
-          if (command == "USER") {
+          if (command == "AUTH" && Certificate != null && !(stream is SslStream)) {
+            writer.WriteLine("234 Starting TLS.");
+            Stream secured = Secure(stream);
+            if (secured == null) return;
+            reader = new StreamReader(secured, Encoding.ASCII);
+            writer = new StreamWriter(secured, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true };
+          } else if (command == "PBSZ" || (command == "PROT" && Certificate != null)) {
+            privateData = command == "PROT" ? argument.ToUpperInvariant() == "P" : privateData;
+            writer.WriteLine("200 " + command + " set.");
+          } else if (command == "USER") {
             user = argument;
             writer.WriteLine("331 Password required.");
           } else if (command == "PASS") {
@@ -90,8 +109,9 @@ namespace Stubs.Ftp {
               continue;
             }
             writer.WriteLine("150 Opening data connection.");
-            using (TcpClient transfer = passive.AcceptTcpClient()) {
-              transfer.GetStream().Write(data, 0, data.Length);
+            using (TcpClient transfer = passive.AcceptTcpClient())
+            using (Stream channel = privateData ? Secure(transfer.GetStream()) : transfer.GetStream()) {
+              if (channel != null) channel.Write(data, 0, data.Length);
             }
             passive.Stop();
             passive = null;
@@ -100,6 +120,17 @@ namespace Stubs.Ftp {
             writer.WriteLine("502 Command not implemented.");
           }
         }
+      }
+    }
+
+    /// <summary>The stream under TLS with the Certificate, and the client's certificate checked when asked for; null when the handshake fails.</summary>
+    private Stream Secure(Stream stream) {
+      SslStream tls = new SslStream(stream, true, (sender, presented, chain, errors) => ClientCertificateHash == null || (presented != null && presented.GetCertHashString() == ClientCertificateHash));
+      try {
+        tls.AuthenticateAsServer(Certificate, ClientCertificateHash != null, System.Security.Authentication.SslProtocols.Tls12, false);
+        return tls;
+      } catch (Exception) {
+        return null;
       }
     }
 

@@ -2,22 +2,29 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Net;
-using System.Text.RegularExpressions;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
+using FluentFTP;
 
 namespace SharePointConnector
 {
 	/// <summary>
-	/// The FTP client over the framework's FtpWebRequest: host (Ef), port (wy), user (Wa),
-	/// password (Wg), remote path (WO) and file (Ws), encryption mode (hC, 3 is none) and timeout
-	/// in seconds (GZ) are kept; O lists the remote path into Pr, q downloads the remote file and
-	/// hands its bytes to the connection's transfer event. Each request logs in anew, so nothing
-	/// is held open. The members no job calls stay compile-level declarations.
+	/// The FTP client over the served FluentFTP package: host (Ef), port (wy), user (Wa),
+	/// password (Wg), remote path (WO) and file (Ws), encryption mode (hC, 3 is none), timeout in
+	/// seconds (GZ), the server certificate to accept (hT, or any with the AcceptAnyServerCert
+	/// option) and the client certificate (EQ) are kept; O lists the remote path into Pr, q
+	/// downloads the remote file and hands its bytes to the connection's transfer event. Each
+	/// request logs in anew, so nothing is held open. A server certificate that neither the
+	/// framework nor these settings trust goes to the connection's certificate event. The members
+	/// no job calls stay compile-level declarations.
 	/// </summary>
 	internal class lpa : ICryptoEngine
 	{
 		private readonly FtpConnection connection;
 		private string host = "", user = "", password = "", path = "", file = "";
 		private int port = 21, mode = 3, timeout = 60;
+		private bool acceptAnyServerCert;
+		private X509Certificate2 serverCert, clientCert;
 		private readonly ArrayList entries = new ArrayList();
 
 		public lpa(SharePointConnector.FtpConnection arg0, object arg1)
@@ -25,20 +32,36 @@ namespace SharePointConnector
 			connection = arg0;
 		}
 
-		private FtpWebResponse Send(string method, string remote)
+		/// <summary>A signed-in client; failures of the package come out as CryptoException.</summary>
+		private T Send<T>(Func<FtpClient, T> request)
 		{
-			FtpWebRequest request = (FtpWebRequest) WebRequest.Create(new UriBuilder("ftp", host, port, remote).Uri);
-			request.Method = method;
-			request.Credentials = new NetworkCredential(StringUtil.xw(user) ? "anonymous" : user, password ?? "");
-			request.EnableSsl = mode != 3;
-			request.Timeout = timeout * 1000;
 			try
 			{
-				return (FtpWebResponse) request.GetResponse();
+				using (FtpClient client = new FtpClient(host, new NetworkCredential(StringUtil.xw(user) ? "anonymous" : user, password ?? ""), port))
+				{
+					client.Config.EncryptionMode = mode != 3 ? FtpEncryptionMode.Explicit : FtpEncryptionMode.None;
+					client.Config.ConnectTimeout = client.Config.ReadTimeout = client.Config.DataConnectionConnectTimeout = client.Config.DataConnectionReadTimeout = timeout * 1000;
+					if (clientCert != null)
+						client.Config.ClientCertificates.Add(clientCert);
+					client.ValidateCertificate += Validate;
+					client.Connect();
+					return request(client);
+				}
 			}
-			catch (WebException ex)
+			catch (Exception ex) when (ex is FluentFTP.Exceptions.FtpException || ex is IOException || ex is System.Security.Authentication.AuthenticationException || ex is TimeoutException || ex is System.Net.Sockets.SocketException)
 			{
-				throw new CryptoException(ex.Message);
+				throw new CryptoException(ex.InnerException != null && ex is FluentFTP.Exceptions.FtpException ? ex.Message + " " + ex.InnerException.Message : ex.Message);
+			}
+		}
+
+		private void Validate(FluentFTP.Client.BaseClient.BaseFtpClient control, FtpSslValidationEventArgs e)
+		{
+			e.Accept = acceptAnyServerCert || e.PolicyErrors == SslPolicyErrors.None || (serverCert != null && serverCert.GetCertHashString() == e.Certificate.GetCertHashString());
+			if (!e.Accept)
+			{
+				bool[] accept = { false };
+				connection.OnData(e.Certificate.GetRawCertData(), e.Certificate.Subject, e.Certificate.Issuer, e.PolicyErrors.ToString(), accept);
+				e.Accept = accept[0];
 			}
 		}
 
@@ -56,9 +79,27 @@ namespace SharePointConnector
 		{
 		}
 
+		/// <summary>The client certificate: a PFX file or blob, else the first of the user's (store type 1: the machine's) store that matches the subject ("*" any).</summary>
 		public void EQ(SharePointConnector.CertificateData arg0)
 		{
-			throw new System.NotImplementedException("lpa.EQ");
+			if (arg0.Bytes != null || StringUtil.z(arg0.Store))
+			{
+				clientCert = arg0.Bytes != null ? new X509Certificate2(arg0.Bytes, arg0.Password) : new X509Certificate2(arg0.Store, arg0.Password);
+				return;
+			}
+			X509Store store = new X509Store(arg0.Store, arg0.StoreType == 1 ? StoreLocation.LocalMachine : StoreLocation.CurrentUser);
+			store.Open(OpenFlags.ReadOnly);
+			foreach (X509Certificate2 candidate in store.Certificates)
+			{
+				if (candidate.HasPrivateKey && (StringUtil.xw(arg0.Subject) || arg0.Subject == "*" || candidate.Subject.IndexOf(arg0.Subject, StringComparison.OrdinalIgnoreCase) >= 0))
+				{
+					clientCert = candidate;
+					break;
+				}
+			}
+			store.Close();
+			if (clientCert == null)
+				throw new CryptoException("No client certificate matches '" + arg0.Subject + "' in the store " + arg0.Store + ".");
 		}
 
 		public void Gj()
@@ -75,9 +116,13 @@ namespace SharePointConnector
 			mode = arg0;
 		}
 
+		/// <summary>The server certificate to accept: a certificate file, or the certificate's bytes (PEM or DER).</summary>
 		public void hT(SharePointConnector.CertificateData arg0)
 		{
-			throw new System.NotImplementedException("lpa.hT");
+			string pem = arg0.Bytes != null ? System.Text.Encoding.ASCII.GetString(arg0.Bytes) : "";
+			if (pem.Contains("-----BEGIN"))
+				arg0.Bytes = Convert.FromBase64String(System.Text.RegularExpressions.Regex.Replace(pem, "-----[^-]+-----|\\s", ""));
+			serverCert = arg0.Bytes != null ? new X509Certificate2(arg0.Bytes) : new X509Certificate2(arg0.Name);
 		}
 
 		public void J()
@@ -99,19 +144,12 @@ namespace SharePointConnector
 		{
 		}
 
-		/// <summary>Lists the remote path (a Unix listing: a "d" first marks a directory, the name follows the date).</summary>
+		/// <summary>Lists the remote path: each entry's name and whether it is a directory.</summary>
 		public void O()
 		{
 			entries.Clear();
-			using (StreamReader reader = new StreamReader(Send(WebRequestMethods.Ftp.ListDirectoryDetails, path).GetResponseStream()))
-			{
-				for (string line = reader.ReadLine(); line != null; line = reader.ReadLine())
-				{
-					Match entry = Regex.Match(line, @"^(\S)\S*(?:\s+\S+){7}\s(.+)$");
-					if (entry.Success)
-						entries.Add(new lpQ(entry.Groups[2].Value, entry.Groups[1].Value == "d"));
-				}
-			}
+			foreach (FtpListItem entry in Send(client => client.GetListing(path)))
+				entries.Add(new lpQ(entry.Name, entry.Type == FtpObjectType.Directory));
 		}
 
 		public void P(SharePointConnector.NativeStream arg0)
@@ -129,10 +167,10 @@ namespace SharePointConnector
 		{
 			if (StringUtil.xw(file))
 				throw new CryptoException("Please specify a remote file.");
-			MemoryStream data = new MemoryStream();
-			using (Stream body = Send(WebRequestMethods.Ftp.DownloadFile, path.TrimEnd('/') + "/" + file).GetResponseStream())
-				body.CopyTo(data);
-			connection.OnBlock(1, data.Length, 100, data.ToArray());
+			byte[] data = null;
+			if (!Send(client => client.DownloadBytes(out data, path.TrimEnd('/') + "/" + file)))
+				throw new CryptoException("The remote file " + path.TrimEnd('/') + "/" + file + " could not be downloaded.");
+			connection.OnBlock(1, data.Length, 100, data);
 		}
 
 		public void t(string arg0)
@@ -192,9 +230,11 @@ namespace SharePointConnector
 			port = arg0;
 		}
 
-		/// <summary>Options (MaskSensitive, LogLevel, ...) change nothing in this client.</summary>
+		/// <summary>Options: AcceptAnyServerCert=true accepts any server certificate; the others (MaskSensitive, LogLevel, ...) change nothing in this client.</summary>
 		public string w(string arg0)
 		{
+			if (StringUtil.PY(arg0, "AcceptAnyServerCert=true"))
+				acceptAnyServerCert = true;
 			return "";
 		}
 

@@ -31,12 +31,12 @@ namespace BackEnd.Tests.SharePointConnector
             return core;
         }
 
-        /// <summary>A self-signed certificate for the host (made with openssl) in a new folder: cert.pem, key.pem and server.pfx (password pw).</summary>
+        /// <summary>A self-signed certificate for the host (made with openssl) in a new folder: cert.pem, key.pem and cert.pfx (password pw).</summary>
         public static X509Certificate2 Certificate(string host, out string folder)
         {
             folder = TempFolder();
             foreach (string arguments in new[] { "req -x509 -newkey rsa:2048 -keyout key.pem -out cert.pem -days 1 -nodes -subj /CN=" + host,
-                "pkcs12 -export -out server.pfx -inkey key.pem -in cert.pem -passout pass:pw -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1" })
+                "pkcs12 -export -out cert.pfx -inkey key.pem -in cert.pem -passout pass:pw -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1" })
             {
                 var start = new ProcessStartInfo("openssl", arguments) { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true };
                 using (var process = Process.Start(start))
@@ -45,7 +45,7 @@ namespace BackEnd.Tests.SharePointConnector
                     process.WaitForExit();
                 }
             }
-            return new X509Certificate2(Path.Combine(folder, "server.pfx"), "pw");
+            return new X509Certificate2(Path.Combine(folder, "cert.pfx"), "pw");
         }
 
         public static string TempFolder()

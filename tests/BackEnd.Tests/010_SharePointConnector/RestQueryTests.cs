@@ -158,6 +158,21 @@ namespace BackEnd.Tests.SharePointConnector
         }
 
         [Fact]
+        public void SelectReadsAnFtpsDocumentWithTheServerAndClientCertificatesSet()
+        {
+            // The server's self-signed certificate is accepted as SSLServerCert names it, and the
+            // server asks for the SSLClientCert (a PFX file).
+            string serverFolder, clientFolder;
+            using (var server = new Stubs.Ftp.FtpStandIn { Certificate = RestFixture.Certificate("127.0.0.1", out serverFolder), ClientCertificateHash = RestFixture.Certificate("client", out clientFolder).GetCertHashString() })
+            {
+                server.Files["/data/people.json"] = System.Text.Encoding.UTF8.GetBytes("{\"people\":[{\"name\":\"A1\"},{\"name\":\"B1\"}]}");
+                CoreConnection core = RestFixture.Open("URI=ftp://127.0.0.1:" + server.Port + "/data/people.json;User=" + server.User + ";Password=" + server.Password + ";SSLMode=EXPLICIT;SSLServerCert="
+                    + Path.Combine(serverFolder, "cert.pem") + ";SSLClientCert=" + Path.Combine(clientFolder, "cert.pfx") + ";SSLClientCertPassword=pw;Format=JSON;XPath=$.people");
+                Assert.Equal(new[] { "A1", "B1" }, Names(core, "SELECT name FROM people"));
+            }
+        }
+
+        [Fact]
         public void SelectReadsTheDocumentABoxUriNames()
         {
             // The named path is looked up folder by folder with every entry in sight: IncludeFiles
