@@ -92,14 +92,14 @@ namespace SharePointConnector
 
     public static void ConfigureFirewall(ConnectionConfigurator.IFirewallConfigurable firewall, ConnectionSettings settings)
     {
-      string server = settings.GetAttribute("firewall_server");
+      string server = settings.GetAttribute("FirewallServer");
       bool notMatched = StringUtil.xw(server);
       if (!notMatched)
       {
-        int port = settings.GetIntAttribute("firewall_port", 0);
-        string user = settings.GetAttribute("firewall_user");
-        string password = settings.GetAttribute("firewall_password");
-        string type = settings.GetStringAttribute("firewall_type", "");
+        int port = settings.GetIntAttribute("FirewallPort", 0);
+        string user = settings.GetAttribute("FirewallUser");
+        string password = settings.GetAttribute("FirewallPassword");
+        string type = settings.GetStringAttribute("FirewallType", "");
         firewall.ResetFirewall();
         firewall.SetFirewallServer(server);
         firewall.SetFirewallPort(port);

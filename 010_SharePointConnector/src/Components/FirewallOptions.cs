@@ -1,7 +1,7 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// The firewall settings a component's core holds (tV()): type, host, user, port, password.
+	/// The firewall settings a component's core holds (tV()): type (g), host (s), password (U), port (P), user (e).
 	/// </summary>
 	internal class FirewallOptions
 	{
@@ -19,10 +19,10 @@ namespace SharePointConnector
 
 		public void s(string value) { Host = value; }
 
-		public void U(string value) { User = value; }
+		public void U(string value) { Password = value; }
 
 		public void P(int value) { Port = value; }
 
-		public void e(string value) { Password = value; }
+		public void e(string value) { User = value; }
 	}
 }

@@ -12,8 +12,9 @@ namespace SharePointConnector
 	/// The FTP client over the served FluentFTP package: host (Ef), port (wy), user (Wa),
 	/// password (Wg), remote path (WO) and file (Ws), encryption mode (hC, 3 is none), timeout in
 	/// seconds (GZ), the server certificate to accept (hT, or any with the AcceptAnyServerCert
-	/// option) and the client certificate (EQ) are kept; O lists the remote path into Pr, q
-	/// downloads the remote file and hands its bytes to the connection's transfer event. Each
+	/// option), the client certificate (EQ) and the firewall (tV, wB) are kept; O lists the
+	/// remote path into Pr, q downloads the remote file and hands its bytes to the connection's
+	/// transfer event. Each
 	/// request logs in anew, so nothing is held open. A server certificate that neither the
 	/// framework nor these settings trust goes to the connection's certificate event. The members
 	/// no job calls stay compile-level declarations.
@@ -26,6 +27,7 @@ namespace SharePointConnector
 		private bool acceptAnyServerCert;
 		private X509Certificate2 serverCert, clientCert;
 		private readonly ArrayList entries = new ArrayList();
+		private FirewallOptions firewall = new FirewallOptions();
 
 		public lpa(SharePointConnector.FtpConnection arg0, object arg1)
 		{
@@ -37,7 +39,13 @@ namespace SharePointConnector
 		{
 			try
 			{
-				using (FtpClient client = new FtpClient(host, new NetworkCredential(StringUtil.xw(user) ? "anonymous" : user, password ?? ""), port))
+				NetworkCredential credentials = new NetworkCredential(StringUtil.xw(user) ? "anonymous" : user, password ?? "");
+				FtpProxyProfile profile = new FtpProxyProfile { ProxyHost = firewall.Host, ProxyPort = firewall.Port, FtpHost = host, FtpPort = port, FtpCredentials = credentials,
+					ProxyCredentials = StringUtil.xw(firewall.User) ? null : new NetworkCredential(firewall.User, firewall.Password ?? "") };
+				// The firewall types: 1 a tunnel (HTTP CONNECT), 2 SOCKS4, 3 SOCKS5; 0 (none) connects directly.
+				using (FtpClient client = StringUtil.xw(firewall.Host) || firewall.Type == 0 ? new FtpClient(host, credentials, port)
+					: firewall.Type == 1 ? new FluentFTP.Proxy.SyncProxy.FtpClientHttp11Proxy(profile)
+					: firewall.Type == 2 ? (FtpClient) new FluentFTP.Proxy.SyncProxy.FtpClientSocks4Proxy(profile) : new FluentFTP.Proxy.SyncProxy.FtpClientSocks5Proxy(profile))
 				{
 					client.Config.EncryptionMode = mode != 3 ? FtpEncryptionMode.Explicit : FtpEncryptionMode.None;
 					client.Config.ConnectTimeout = client.Config.ReadTimeout = client.Config.DataConnectionConnectTimeout = client.Config.DataConnectionReadTimeout = timeout * 1000;
@@ -180,7 +188,7 @@ namespace SharePointConnector
 
 		public FirewallOptions tV()
 		{
-			throw new System.NotImplementedException("lpa.tV");
+			return firewall;
 		}
 
 		public void U()
@@ -193,9 +201,10 @@ namespace SharePointConnector
 			user = arg0;
 		}
 
+		/// <summary>Starts the firewall settings anew (none).</summary>
 		public void wB(SharePointConnector.NativeAuthRequest arg0)
 		{
-			throw new System.NotImplementedException("lpa.wB");
+			firewall = new FirewallOptions();
 		}
 
 		public void Wg(string arg0)

@@ -173,6 +173,23 @@ namespace BackEnd.Tests.SharePointConnector
         }
 
         [Fact]
+        public void AnFtpDocumentIsReadThroughTheFirewallItsSettingsName()
+        {
+            // A SOCKS5 firewall on a closed port: the read goes to it, not directly to the server.
+            var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            closed.Start();
+            int port = ((System.Net.IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
+            using (var server = new Stubs.Ftp.FtpStandIn())
+            {
+                server.Files["/data/people.json"] = System.Text.Encoding.UTF8.GetBytes("{\"people\":[{\"name\":\"A1\"}]}");
+                var refusal = Assert.ThrowsAny<Exception>(() => RestFixture.Open("URI=ftp://127.0.0.1:" + server.Port + "/data/people.json;User=" + server.User + ";Password=" + server.Password
+                    + ";FirewallType=SOCKS5;FirewallServer=127.0.0.1;FirewallPort=" + port + ";Format=JSON;XPath=$.people"));
+                Assert.Contains("connect", refusal.Message);
+            }
+        }
+
+        [Fact]
         public void SelectReadsTheDocumentABoxUriNames()
         {
             // The named path is looked up folder by folder with every entry in sight: IncludeFiles
