@@ -5,9 +5,8 @@
 // Unix listing form), RETR (a file; 550 when there is none) and QUIT; 530 before the sign-in, 502
 // to any other command. Each connection is served on its own thread.
 // With a Certificate it speaks TLS: AUTH TLS (before the sign-in; refused with 530 without a
-// certificate), or from the first byte when Implicit is set; PBSZ, and PROT P for TLS on the data
-// connections too. With ClientCertificateHash set, a TLS session needs the client certificate of
-// that hash (the session is ended otherwise).
+// certificate), PBSZ, and PROT P for TLS on the data connections too. With ClientCertificateHash
+// set, a TLS session needs the client certificate of that hash (the session is ended otherwise).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,7 +25,6 @@ namespace Stubs.Ftp {
     public string User = "ftpuser";
     public string Password = "ftp-secret";
     public X509Certificate2 Certificate;
-    public bool Implicit;
     public string ClientCertificateHash;
 
     public FtpStandIn() {
@@ -54,8 +52,7 @@ namespace Stubs.Ftp {
 
     private void Serve(TcpClient client) {
       using (client)
-      using (Stream stream = Implicit ? Secure(client.GetStream()) : client.GetStream()) {
-        if (stream == null) return;
+      using (Stream stream = client.GetStream()) {
         StreamReader reader = new StreamReader(stream, Encoding.ASCII);
         StreamWriter writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true };
         writer.WriteLine("220 Ready.");

@@ -47,7 +47,9 @@ namespace SharePointConnector
 					: firewall.Type == 1 ? new FluentFTP.Proxy.SyncProxy.FtpClientHttp11Proxy(profile)
 					: firewall.Type == 2 ? (FtpClient) new FluentFTP.Proxy.SyncProxy.FtpClientSocks4Proxy(profile) : new FluentFTP.Proxy.SyncProxy.FtpClientSocks5Proxy(profile))
 				{
-					client.Config.EncryptionMode = mode != 3 ? FtpEncryptionMode.Explicit : FtpEncryptionMode.None;
+					// The modes: 0 AUTOMATIC (TLS when the server takes AUTH TLS, else plain), 1 IMPLICIT
+					// (TLS from the connect), 2 EXPLICIT (AUTH TLS), 3 NONE.
+					client.Config.EncryptionMode = mode == 0 ? FtpEncryptionMode.Auto : mode == 1 ? FtpEncryptionMode.Implicit : mode == 2 ? FtpEncryptionMode.Explicit : FtpEncryptionMode.None;
 					client.Config.ConnectTimeout = client.Config.ReadTimeout = client.Config.DataConnectionConnectTimeout = client.Config.DataConnectionReadTimeout = timeout * 1000;
 					if (clientCert != null)
 						client.Config.ClientCertificates.Add(clientCert);

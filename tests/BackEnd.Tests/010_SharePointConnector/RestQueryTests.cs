@@ -190,6 +190,20 @@ namespace BackEnd.Tests.SharePointConnector
         }
 
         [Fact]
+        public void AServerWithoutTlsIsReadInTheAutomaticSslModeTheConnectionFillsIn()
+        {
+            // The server refuses AUTH TLS, so the AUTOMATIC session goes on in plain.
+            using (var server = new Stubs.Ftp.FtpStandIn())
+            {
+                server.Files["/data/people.json"] = System.Text.Encoding.UTF8.GetBytes("{\"people\":[{\"name\":\"A1\"}]}");
+                var connection = new RESTConnection("URI=ftp://127.0.0.1:" + server.Port + "/data/people.json;User=" + server.User + ";Password=" + server.Password + ";Format=JSON;XPath=$.people");
+                connection.Initialize();
+                connection._coreConnection.Connect();
+                Assert.Equal(new[] { "A1" }, Names(connection._coreConnection, "SELECT name FROM people"));
+            }
+        }
+
+        [Fact]
         public void SelectReadsTheDocumentABoxUriNames()
         {
             // The named path is looked up folder by folder with every entry in sight: IncludeFiles
