@@ -157,6 +157,76 @@ namespace BackEnd.Tests.SharePointConnector
             }
         }
 
+        [Fact]
+        public void SelectReadsAnFtpsDocumentWithTheServerAndClientCertificatesSet()
+        {
+            // The server's self-signed certificate is accepted as SSLServerCert names it, and the
+            // server asks for the SSLClientCert (a PFX file).
+            string serverFolder, clientFolder;
+            using (var server = new Stubs.Ftp.FtpStandIn { Certificate = RestFixture.Certificate("127.0.0.1", out serverFolder), ClientCertificateHash = RestFixture.Certificate("client", out clientFolder).GetCertHashString() })
+            {
+                server.Files["/data/people.json"] = System.Text.Encoding.UTF8.GetBytes("{\"people\":[{\"name\":\"A1\"},{\"name\":\"B1\"}]}");
+                CoreConnection core = RestFixture.Open("URI=ftp://127.0.0.1:" + server.Port + "/data/people.json;User=" + server.User + ";Password=" + server.Password + ";SSLMode=EXPLICIT;SSLServerCert="
+                    + Path.Combine(serverFolder, "cert.pem") + ";SSLClientCert=" + Path.Combine(clientFolder, "cert.pfx") + ";SSLClientCertPassword=pw;Format=JSON;XPath=$.people");
+                Assert.Equal(new[] { "A1", "B1" }, Names(core, "SELECT name FROM people"));
+            }
+        }
+
+        [Fact]
+        public void AnFtpDocumentIsReadThroughTheFirewallItsSettingsName()
+        {
+            // A SOCKS5 firewall on a closed port: the read goes to it, not directly to the server.
+            var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            closed.Start();
+            int port = ((System.Net.IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
+            using (var server = new Stubs.Ftp.FtpStandIn())
+            {
+                server.Files["/data/people.json"] = System.Text.Encoding.UTF8.GetBytes("{\"people\":[{\"name\":\"A1\"}]}");
+                var refusal = Assert.ThrowsAny<Exception>(() => RestFixture.Open("URI=ftp://127.0.0.1:" + server.Port + "/data/people.json;User=" + server.User + ";Password=" + server.Password
+                    + ";FirewallType=SOCKS5;FirewallServer=127.0.0.1;FirewallPort=" + port + ";Format=JSON;XPath=$.people"));
+                Assert.Contains("connect", refusal.Message);
+            }
+        }
+
+        [Fact]
+        public void AServerWithoutTlsIsReadInTheAutomaticSslModeTheConnectionFillsIn()
+        {
+            // The server refuses AUTH TLS, so the AUTOMATIC session goes on in plain.
+            using (var server = new Stubs.Ftp.FtpStandIn())
+            {
+                server.Files["/data/people.json"] = System.Text.Encoding.UTF8.GetBytes("{\"people\":[{\"name\":\"A1\"}]}");
+                var connection = new RESTConnection("URI=ftp://127.0.0.1:" + server.Port + "/data/people.json;User=" + server.User + ";Password=" + server.Password + ";Format=JSON;XPath=$.people");
+                connection.Initialize();
+                connection._coreConnection.Connect();
+                Assert.Equal(new[] { "A1" }, Names(connection._coreConnection, "SELECT name FROM people"));
+            }
+        }
+
+        [Fact]
+        public void SelectReadsTheDocumentABoxUriNames()
+        {
+            // The named path is looked up folder by folder with every entry in sight: IncludeFiles
+            // filters listings, not a named document. The test itself trusts the stand-in's certificate.
+            string folder;
+            var certificate = RestFixture.Certificate("api.box.com", out folder);
+            var trust = System.Net.ServicePointManager.ServerCertificateValidationCallback;
+            System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, c, chain, errors) => errors == System.Net.Security.SslPolicyErrors.None || c.GetCertHashString() == certificate.GetCertHashString();
+            try
+            {
+                using (var box = new Stubs.Rest.BoxStandIn(certificate))
+                {
+                    box.Files["/docs/people.json"] = System.Text.Encoding.UTF8.GetBytes("{\"people\":[{\"name\":\"A1\"},{\"name\":\"B1\"}]}");
+                    CoreConnection core = RestFixture.Open("URI=box://docs/people.json;OAuthAccessToken=" + box.AccessToken + ";proxy_server=127.0.0.1;proxy_port=" + box.Port + ";Format=JSON;XPath=$.people");
+                    Assert.Equal(new[] { "A1", "B1" }, Names(core, "SELECT name FROM people"));
+                }
+            }
+            finally
+            {
+                System.Net.ServicePointManager.ServerCertificateValidationCallback = trust;
+            }
+        }
+
         [Theory]
         [InlineData("people.json;pagesize=2;pagesizeparam=pagesize;pageoffsetparam=offset", "offset=", 3)]
         [InlineData("people.json?pagesize=2;pagetokenpath=$.next_page_token;pagetokenparam=pagetoken", "pagetoken=", 2)]
