@@ -1,6 +1,6 @@
 // Stand-in for the FTP server that part 010_SharePointConnector reads through an ftp:// URI.
 // A TcpListener on 127.0.0.1 (free port chosen at run time) that keeps its files in memory by
-// path ("/data/people.json") and signs in one user (User, Password). It answers USER, PASS, PWD,
+// path ("/data/people.json") and signs in one user (User, Password) to its Home folder. It answers USER, PASS, PWD,
 // CWD (to a folder that holds files), TYPE, PASV, LIST (the folder's files and subfolders, in the
 // Unix listing form), RETR (a file; 550 when there is none) and QUIT; 530 before the sign-in, 502
 // to any other command. Each connection is served on its own thread.
@@ -24,6 +24,7 @@ namespace Stubs.Ftp {
     public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
     public string User = "ftpuser";
     public string Password = "ftp-secret";
+    public string Home = "/";
     public X509Certificate2 Certificate;
     public string ClientCertificateHash;
 
@@ -56,7 +57,7 @@ namespace Stubs.Ftp {
         StreamReader reader = new StreamReader(stream, Encoding.ASCII);
         StreamWriter writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true };
         writer.WriteLine("220 Ready.");
-        string user = null, folder = "/";
+        string user = null, folder = Home;
         bool signedIn = false, privateData = false;
         TcpListener passive = null;
         for (string line = reader.ReadLine(); line != null; line = reader.ReadLine()) {

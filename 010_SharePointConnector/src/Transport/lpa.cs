@@ -154,11 +154,11 @@ namespace SharePointConnector
 		{
 		}
 
-		/// <summary>Lists the remote path: each entry's name and whether it is a directory.</summary>
+		/// <summary>Lists the remote path (from the login folder, as an ftp:// URI's path is): each entry's name and whether it is a directory.</summary>
 		public void O()
 		{
 			entries.Clear();
-			foreach (FtpListItem entry in Send(client => client.GetListing(path)))
+			foreach (FtpListItem entry in Send(client => client.GetListing(path.TrimStart('/'))))
 				entries.Add(new lpQ(entry.Name, entry.Type == FtpObjectType.Directory));
 		}
 
@@ -172,14 +172,15 @@ namespace SharePointConnector
 			return entries;
 		}
 
-		/// <summary>Downloads the remote file; its bytes go whole to the connection's transfer event.</summary>
+		/// <summary>Downloads the remote file (from the login folder); its bytes go whole to the connection's transfer event.</summary>
 		public void q()
 		{
 			if (StringUtil.xw(file))
 				throw new CryptoException("Please specify a remote file.");
 			byte[] data = null;
-			if (!Send(client => client.DownloadBytes(out data, path.TrimEnd('/') + "/" + file)))
-				throw new CryptoException("The remote file " + path.TrimEnd('/') + "/" + file + " could not be downloaded.");
+			string remote = (path.TrimEnd('/') + "/" + file).TrimStart('/');
+			if (!Send(client => client.DownloadBytes(out data, remote)))
+				throw new CryptoException("The remote file " + remote + " could not be downloaded.");
 			connection.OnBlock(1, data.Length, 100, data);
 		}
 

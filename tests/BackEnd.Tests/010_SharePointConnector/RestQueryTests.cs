@@ -146,12 +146,12 @@ namespace BackEnd.Tests.SharePointConnector
         public void SelectReadsTheDocumentsOfAnFtpFolder()
         {
             // The FTP store signs in with User and Password, lists the folder's IncludeFiles
-            // matches and downloads each.
-            using (var server = new Stubs.Ftp.FtpStandIn())
+            // matches (the URI's path is taken from the login folder) and downloads each.
+            using (var server = new Stubs.Ftp.FtpStandIn { Home = "/home/ftpuser" })
             {
-                server.Files["/data/a.json"] = System.Text.Encoding.UTF8.GetBytes("{\"people\":[{\"name\":\"A1\"}]}");
-                server.Files["/data/b.json"] = System.Text.Encoding.UTF8.GetBytes("{\"people\":[{\"name\":\"B1\"}]}");
-                server.Files["/data/notes.txt"] = System.Text.Encoding.UTF8.GetBytes("not a document");
+                server.Files["/home/ftpuser/data/a.json"] = System.Text.Encoding.UTF8.GetBytes("{\"people\":[{\"name\":\"A1\"}]}");
+                server.Files["/home/ftpuser/data/b.json"] = System.Text.Encoding.UTF8.GetBytes("{\"people\":[{\"name\":\"B1\"}]}");
+                server.Files["/home/ftpuser/data/notes.txt"] = System.Text.Encoding.UTF8.GetBytes("not a document");
                 CoreConnection core = RestFixture.Open("URI=ftp://127.0.0.1:" + server.Port + "/data/;IncludeFiles=json;User=" + server.User + ";Password=" + server.Password + ";Format=JSON;XPath=$.people");
                 Assert.Equal(new[] { "A1", "B1" }, Names(core, "SELECT name FROM people ORDER BY name"));
             }
