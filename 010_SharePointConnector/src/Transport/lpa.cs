@@ -14,8 +14,7 @@ namespace SharePointConnector
 	/// seconds (GZ), the server certificate to accept (hT, or any with the AcceptAnyServerCert
 	/// option), the client certificate (EQ) and the firewall (tV, wB) are kept; O lists the
 	/// remote path into Pr, q downloads the remote file and hands its bytes to the connection's
-	/// transfer event. Each
-	/// request logs in anew, so nothing is held open. A server certificate that neither the
+	/// transfer event. Each request logs in anew, so nothing is held open. A server certificate that neither the
 	/// framework nor these settings trust goes to the connection's certificate event. The members
 	/// no job calls stay compile-level declarations.
 	/// </summary>
