@@ -23,9 +23,9 @@ namespace DevOpsConnector {
 					output.WriteLine("Opened");
 				} else if (StringUtil.yr(verb, "schema")) {
 					if (request.Length > 1 && StringUtil.yr(request[1], "Columns")) {
-						output.WriteLine("ColumnName\tDataType\tIsKey");
+						output.WriteLine("TableName\tColumnName\tDataType\tIsKey");
 						foreach (ColumnInfo column in connection.GetColumns(null, null, request.Length > 2 ? request[2] : null)) {
-							output.WriteLine(column.GetColumnName() + "\t" + column.GetDataType() + "\t" + column.GetIsKey());
+							output.WriteLine(column.GetTableName() + "\t" + column.GetColumnName() + "\t" + column.GetDataType() + "\t" + column.GetIsKey());
 						}
 					} else {
 						bool views = request.Length > 1 && StringUtil.yr(request[1], "Views");

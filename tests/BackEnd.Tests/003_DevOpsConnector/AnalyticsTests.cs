@@ -35,7 +35,7 @@ namespace BackEnd.Tests.DevOpsConnector
                 WorkItems(session, 2);
                 string text = session.ConnectionString("Schema=Analytics;ProjectId=" + session.ProjectId);
                 Assert.Contains("WorkItems", Run(text, "schema", "Views"));
-                Assert.Equal(new[] { "ColumnName\tDataType\tIsKey", "WorkItemId\t11\tTrue", "Title\t16\tFalse", "ChangedDate\t6\tFalse" }, Run(text, "schema", "Columns", "WorkItems"));
+                Assert.Equal(new[] { "TableName\tColumnName\tDataType\tIsKey", "WorkItems\tWorkItemId\t11\tTrue", "WorkItems\tTitle\t16\tFalse", "WorkItems\tChangedDate\t6\tFalse" }, Run(text, "schema", "Columns", "WorkItems"));
                 Assert.Equal(new[] { "WorkItemId\tTitle\tChangedDate", "1\tItem 1\t2026-01-01 08:00:00", "2\tItem 2\t2026-01-02 08:00:00" }, Run(text, "SELECT * FROM WorkItems"));
                 Assert.Contains(session.Server.Requests, r => r == "GET /org/" + session.ProjectId + "/_odata/v1.0/$metadata");
                 Assert.Contains(session.Server.Requests, r => r == "GET /org/" + session.ProjectId + "/_odata/v1.0/workitems");

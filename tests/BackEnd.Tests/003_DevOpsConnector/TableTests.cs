@@ -63,8 +63,8 @@ namespace BackEnd.Tests.DevOpsConnector
                 // Table names are not case-sensitive; the columns come from the script's @info rows, without a request.
                 session.Server.Requests.Clear();
                 string[] columns = Run(session.ConnectionString(), "schema Columns projects");
-                Assert.Equal(new[] { "ColumnName\tDataType\tIsKey", "Id\t16\tTrue", "Name\t16\tFalse", "Description\t16\tFalse", "Url\t16\tFalse",
-                    "State\t16\tFalse", "Revision\t12\tFalse", "Visibility\t16\tFalse", "LastUpdateTime\t6\tFalse" }, columns);
+                Assert.Equal(new[] { "TableName\tColumnName\tDataType\tIsKey", "Projects\tId\t16\tTrue", "Projects\tName\t16\tFalse", "Projects\tDescription\t16\tFalse",
+                    "Projects\tUrl\t16\tFalse", "Projects\tState\t16\tFalse", "Projects\tRevision\t12\tFalse", "Projects\tVisibility\t16\tFalse", "Projects\tLastUpdateTime\t6\tFalse" }, columns);
                 Assert.Empty(session.Server.Requests);
             }
         }
@@ -92,7 +92,8 @@ namespace BackEnd.Tests.DevOpsConnector
                 Assert.Contains("Projects\tLastUpdateTime", all);
                 Assert.Contains("PullRequests\tTitle", all);
                 Assert.Contains("Query_Active_Bugs\tTitle", all);
-                Assert.Equal(all.Length, Run(text, "schema Columns").Length);
+                // Each line of the start's listing names its column's table, as the rows of sys_tablecolumns do.
+                Assert.Equal(all, Run(text, "schema Columns").Select(l => string.Join("\t", l.Split('\t').Take(2))));
             }
         }
 

@@ -34,11 +34,13 @@ namespace BackEnd.Tests.DevOpsConnector
 
                 var queryColumns = new StringWriter();
                 DevOpsStart.Run(text, new[] { "schema", "Columns", "Query_Active_Bugs" }, queryColumns);
-                Assert.Equal(new[] { "ColumnName\tDataType\tIsKey", "Id\t16\tTrue", "Title\t16\tFalse", "State\t16\tFalse", "Url\t16\tFalse", "ProjectId\t16\tTrue" }, Lines(queryColumns));
+                Assert.Equal(new[] { "TableName\tColumnName\tDataType\tIsKey", "Query_Active_Bugs\tId\t16\tTrue", "Query_Active_Bugs\tTitle\t16\tFalse", "Query_Active_Bugs\tState\t16\tFalse",
+                    "Query_Active_Bugs\tUrl\t16\tFalse", "Query_Active_Bugs\tProjectId\t16\tTrue" }, Lines(queryColumns));
 
                 var backlogColumns = new StringWriter();
                 DevOpsStart.Run(text, new[] { "schema", "Columns", "Backlog_TeamA_Stories" }, backlogColumns);
-                Assert.Equal(new[] { "ColumnName\tDataType\tIsKey", "Id\t16\tTrue", "Title\t16\tFalse", "ProjectId\t16\tTrue", "TeamId\t16\tTrue" }, Lines(backlogColumns));
+                Assert.Equal(new[] { "TableName\tColumnName\tDataType\tIsKey", "Backlog_TeamA_Stories\tId\t16\tTrue", "Backlog_TeamA_Stories\tTitle\t16\tFalse",
+                    "Backlog_TeamA_Stories\tProjectId\t16\tTrue", "Backlog_TeamA_Stories\tTeamId\t16\tTrue" }, Lines(backlogColumns));
             }
         }
 
