@@ -29,7 +29,9 @@ namespace bj210Q {
                 return;
             }
             if (insert != null && insert.GetSelect() != null) {
-                BF(W.uB().v(new SqlTable(insert.GetSelect().GetTableName())));
+                var rows = W.uB().v(new SqlTable(insert.GetSelect().GetTableName()));
+                BF(rows);
+                kDp.v(cgi, rows.Count);
                 return;
             }
             Bk();

@@ -64,6 +64,20 @@ namespace BackEnd.Tests.bj210Q {
         }
 
         [Fact]
+        public void CommentsInsertedFromATemporaryTableAreReportedAsWritten() {
+            using (var site = new JiraStandIn()) {
+                site.AddIssue("PRJ", "one");
+                var session = new JiraSession(JiraSession.Basic(site));
+                session.Query("INSERT INTO Comments#TEMP (IssueKey, Body) VALUES ('PRJ-1', 'a'), ('PRJ-1', 'b')");
+
+                var insert = session.Statement("Comments", "INSERT INTO Comments (IssueKey, Body) SELECT IssueKey, Body FROM [Comments#TEMP]");
+                new xAk().uZ(insert);
+
+                Assert.Equal(2, insert.CC("RowsAffected"));
+            }
+        }
+
+        [Fact]
         public void BulkInsertOnTheHostedEditionGoesToTheVersion3Address() {
             using (var site = new JiraStandIn()) {
                 site.DeploymentType = "Cloud";
