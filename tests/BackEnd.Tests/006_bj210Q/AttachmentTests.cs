@@ -79,6 +79,21 @@ namespace BackEnd.Tests.bj210Q {
         }
 
         [Fact]
+        public void AnInsertedFileOrContentIsUploadedUnderTheNameGiven() {
+            using (var site = new JiraStandIn()) {
+                var issue = site.AddIssue("PRJ", "one");
+                var session = new JiraSession(JiraSession.Basic(site));
+                string local = Path.GetTempFileName();
+
+                session.Query("INSERT INTO Attachments (IssueKey, FilePath, Name) VALUES ('PRJ-1', '" + local + "', 'renamed.txt')");
+                session.Query("INSERT INTO Attachments (IssueKey, ContentEncoded, Name) VALUES ('PRJ-1', 'aGVsbG8=', 'hello.txt')");
+
+                Assert.Equal(new[] { "renamed.txt", "hello.txt" }, issue["fields"]["attachment"].Select(a => (string)a["filename"]));
+                Assert.Equal("hello", Encoding.UTF8.GetString(site.AttachmentContent[(string)issue["fields"]["attachment"][1]["id"]]));
+            }
+        }
+
+        [Fact]
         public void UploadWithoutAnIssueIsRefused() {
             using (var site = new JiraStandIn()) {
                 var session = new JiraSession(JiraSession.Basic(site));
