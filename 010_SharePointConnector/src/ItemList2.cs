@@ -395,14 +395,21 @@ namespace SharePointConnector
             }
         }
 
+        public void SetKeyType(string m)
+        {
+            SetKeyTypeIndex(KeyTypeIndex(m));
+        }
+
         /// <summary>
+        /// The index of a key store type's name (as SSLClientCertType and OAuthJWTCertType give it).
         /// Matching ignores case. The indexes run from 0 to 22 and then jump to 99 for "AUTO", so
         /// that value is not a continuation of the list.
         /// </summary>
-        public void SetKeyType(string m)
+        internal static int KeyTypeIndex(string m)
         {
             try
             {
+                int index;
                 if (m == null)
                 {
                     throw new CryptoException("The Enum string value can't be null.");
@@ -410,80 +417,81 @@ namespace SharePointConnector
                 switch (m.ToUpper())
                 {
                     case "USER":
-                        SetKeyTypeIndex(0);
+                        index = 0;
                         break;
                     case "MACHINE":
-                        SetKeyTypeIndex(1);
+                        index = 1;
                         break;
                     case "PFXFILE":
-                        SetKeyTypeIndex(2);
+                        index = 2;
                         break;
                     case "PFXBLOB":
-                        SetKeyTypeIndex(3);
+                        index = 3;
                         break;
                     case "JKSFILE":
-                        SetKeyTypeIndex(4);
+                        index = 4;
                         break;
                     case "JKSBLOB":
-                        SetKeyTypeIndex(5);
+                        index = 5;
                         break;
                     case "PEMKEY_FILE":
-                        SetKeyTypeIndex(6);
+                        index = 6;
                         break;
                     case "PEMKEY_BLOB":
-                        SetKeyTypeIndex(7);
+                        index = 7;
                         break;
                     case "PUBLIC_KEY_FILE":
-                        SetKeyTypeIndex(8);
+                        index = 8;
                         break;
                     case "PUBLIC_KEY_BLOB":
-                        SetKeyTypeIndex(9);
+                        index = 9;
                         break;
                     case "SSHPUBLIC_KEY_BLOB":
-                        SetKeyTypeIndex(10);
+                        index = 10;
                         break;
                     case "P7BFILE":
-                        SetKeyTypeIndex(11);
+                        index = 11;
                         break;
                     case "P7BBLOB":
-                        SetKeyTypeIndex(12);
+                        index = 12;
                         break;
                     case "SSHPUBLIC_KEY_FILE":
-                        SetKeyTypeIndex(13);
+                        index = 13;
                         break;
                     case "PPKFILE":
-                        SetKeyTypeIndex(14);
+                        index = 14;
                         break;
                     case "PPKBLOB":
-                        SetKeyTypeIndex(15);
+                        index = 15;
                         break;
                     case "XMLFILE":
-                        SetKeyTypeIndex(16);
+                        index = 16;
                         break;
                     case "XMLBLOB":
-                        SetKeyTypeIndex(17);
+                        index = 17;
                         break;
                     case "JWKFILE":
-                        SetKeyTypeIndex(18);
+                        index = 18;
                         break;
                     case "JWKBLOB":
-                        SetKeyTypeIndex(19);
+                        index = 19;
                         break;
                     case "SECURITY_KEY":
-                        SetKeyTypeIndex(20);
+                        index = 20;
                         break;
                     case "BCFKSFILE":
-                        SetKeyTypeIndex(21);
+                        index = 21;
                         break;
                     case "BCFKSBLOB":
-                        SetKeyTypeIndex(22);
+                        index = 22;
                         break;
                     case "AUTO":
-                        SetKeyTypeIndex(99);
+                        index = 99;
                         break;
                     default:
                         throw new CryptoException("The Enum string value '" + m + "' is invalid.");
                 }
+                return index;
             }
             catch (CryptoException e)
             {

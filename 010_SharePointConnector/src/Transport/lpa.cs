@@ -88,9 +88,11 @@ namespace SharePointConnector
 		{
 		}
 
-		/// <summary>The client certificate: a PFX file or blob, else the first of the user's (store type 1: the machine's) store that matches the subject ("*" any).</summary>
+		/// <summary>The client certificate: a PFX file or blob (store type 3, PFXBLOB: the PFX in base64), else the first of the user's (store type 1: the machine's) store that matches the subject ("*" any).</summary>
 		public void EQ(SharePointConnector.CertificateData arg0)
 		{
+			if (arg0.StoreType == 3 && arg0.Bytes == null)
+				arg0.Bytes = Convert.FromBase64String(arg0.Store);
 			if (arg0.Bytes != null || StringUtil.z(arg0.Store))
 			{
 				clientCert = arg0.Bytes != null ? new X509Certificate2(arg0.Bytes, arg0.Password) : new X509Certificate2(arg0.Store, arg0.Password);

@@ -173,6 +173,22 @@ namespace BackEnd.Tests.SharePointConnector
         }
 
         [Fact]
+        public void AnFtpsClientCertificateIsTakenAsSslClientCertTypeNamesIt()
+        {
+            // PFXBLOB: SSLClientCert is the PFX itself in base64; a type of no such name is refused by name.
+            string serverFolder, clientFolder;
+            using (var server = new Stubs.Ftp.FtpStandIn { Certificate = RestFixture.Certificate("127.0.0.1", out serverFolder), ClientCertificateHash = RestFixture.Certificate("client", out clientFolder).GetCertHashString() })
+            {
+                server.Files["/data/people.json"] = System.Text.Encoding.UTF8.GetBytes("{\"people\":[{\"name\":\"A1\"}]}");
+                string uri = "URI=ftp://127.0.0.1:" + server.Port + "/data/people.json;User=" + server.User + ";Password=" + server.Password + ";SSLMode=EXPLICIT;SSLServerCert=*;SSLClientCertPassword=pw;Format=JSON;XPath=$.people;SSLClientCert="
+                    + Convert.ToBase64String(File.ReadAllBytes(Path.Combine(clientFolder, "cert.pfx")));
+                Assert.Equal(new[] { "A1" }, Names(RestFixture.Open(uri + ";SSLClientCertType=PFXBLOB"), "SELECT name FROM people"));
+                var refusal = Assert.ThrowsAny<Exception>(() => RestFixture.Open(uri + ";SSLClientCertType=PFXBLOOB"));
+                Assert.Equal("The SSLClientCertType value 'PFXBLOOB' is invalid.", refusal.Message);
+            }
+        }
+
+        [Fact]
         public void AnFtpDocumentIsReadThroughTheFirewallItsSettingsName()
         {
             // A SOCKS5 firewall on a closed port: the read goes to it, not directly to the server.
