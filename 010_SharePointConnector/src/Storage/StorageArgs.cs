@@ -87,6 +87,18 @@ namespace SharePointConnector
 			Deliver(data);
 		}
 
+		/// <summary>A server certificate the client does not trust: accepted as the SSLServerCert setting names it, as a client with no listener checks it.</summary>
+		public override void x(byte[] certificate, string subject, string issuer, string status, bool[] accept)
+		{
+			try
+			{
+				accept[0] = BlobUploader.p(StringUtil.PT(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert")), settings.GetAttribute("Logfile"), certificate, accept[0]);
+			}
+			catch (RSSBus.RSBException)
+			{
+			}
+		}
+
 		/// <summary>The file-share client's other events (progress, log, status) change nothing here.</summary>
 		public void dW(int offset, int length, bool[] cancel) { }
 		public void i(string owner, string filterType, string path, int code, string text, long size, string info) { }

@@ -36,9 +36,10 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("dOd.x");
 		}
 
-		public void x(byte[] arg0, string arg1, string arg2, string arg3, bool[] arg4)
+		/// <summary>A server certificate the client does not trust (its bytes, subject, issuer and
+		/// status): a listener accepts it by setting arg4[0]; this one leaves it as the client judged it.</summary>
+		public virtual void x(byte[] arg0, string arg1, string arg2, string arg3, bool[] arg4)
 		{
-			throw new System.NotImplementedException("dOd.x");
 		}
 
 		public void Y(int arg0)

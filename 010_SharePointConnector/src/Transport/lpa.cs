@@ -15,7 +15,8 @@ namespace SharePointConnector
 	/// option), the client certificate (EQ) and the firewall (tV, wB) are kept; O lists the
 	/// remote path into Pr, q downloads the remote file and hands its bytes to the connection's
 	/// transfer event. Each request logs in anew, so nothing is held open. A server certificate that neither the
-	/// framework nor these settings trust goes to the connection's certificate event. The members
+	/// framework nor these settings trust goes to the connection's certificate event, and is refused
+	/// with a message that says so when that does not accept it. The members
 	/// no job calls stay compile-level declarations.
 	/// </summary>
 	internal class lpa : ICryptoEngine
@@ -24,6 +25,7 @@ namespace SharePointConnector
 		private string host = "", user = "", password = "", path = "", file = "";
 		private int port = 21, mode = 3, timeout = 60;
 		private bool acceptAnyServerCert;
+		private string refusal;
 		private X509Certificate2 serverCert, clientCert;
 		private readonly ArrayList entries = new ArrayList();
 		private FirewallOptions firewall = new FirewallOptions();
@@ -53,13 +55,14 @@ namespace SharePointConnector
 					if (clientCert != null)
 						client.Config.ClientCertificates.Add(clientCert);
 					client.ValidateCertificate += Validate;
+					refusal = null;
 					client.Connect();
 					return request(client);
 				}
 			}
 			catch (Exception ex) when (ex is FluentFTP.Exceptions.FtpException || ex is IOException || ex is System.Security.Authentication.AuthenticationException || ex is TimeoutException || ex is System.Net.Sockets.SocketException)
 			{
-				throw new CryptoException(ex.InnerException != null && ex is FluentFTP.Exceptions.FtpException ? ex.Message + " " + ex.InnerException.Message : ex.Message);
+				throw new CryptoException(refusal ?? (ex.InnerException != null && ex is FluentFTP.Exceptions.FtpException ? ex.Message + " " + ex.InnerException.Message : ex.Message));
 			}
 		}
 
@@ -71,6 +74,8 @@ namespace SharePointConnector
 				bool[] accept = { false };
 				connection.OnData(e.Certificate.GetRawCertData(), e.Certificate.Subject, e.Certificate.Issuer, e.PolicyErrors.ToString(), accept);
 				e.Accept = accept[0];
+				if (!e.Accept)
+					refusal = "The server certificate " + e.Certificate.Subject + " was refused: it is not trusted (" + e.PolicyErrors + ") and SSLServerCert does not name it.";
 			}
 		}
 
@@ -130,10 +135,16 @@ namespace SharePointConnector
 		/// <summary>The server certificate to accept: a certificate file, or the certificate's bytes (PEM or DER).</summary>
 		public void hT(SharePointConnector.CertificateData arg0)
 		{
+			serverCert = Certificate(arg0);
+		}
+
+		/// <summary>A certificate from its file, or from its bytes (PEM or DER).</summary>
+		internal static X509Certificate2 Certificate(SharePointConnector.CertificateData arg0)
+		{
 			string pem = arg0.Bytes != null ? System.Text.Encoding.ASCII.GetString(arg0.Bytes) : "";
 			if (pem.Contains("-----BEGIN"))
 				arg0.Bytes = Convert.FromBase64String(System.Text.RegularExpressions.Regex.Replace(pem, "-----[^-]+-----|\\s", ""));
-			serverCert = arg0.Bytes != null ? new X509Certificate2(arg0.Bytes) : new X509Certificate2(arg0.Name);
+			return arg0.Bytes != null ? new X509Certificate2(arg0.Bytes) : new X509Certificate2(arg0.Name);
 		}
 
 		public void J()

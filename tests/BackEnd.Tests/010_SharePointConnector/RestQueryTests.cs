@@ -189,6 +189,20 @@ namespace BackEnd.Tests.SharePointConnector
         }
 
         [Fact]
+        public void AnFtpsServerWhoseCertificateIsNotTrustedNorNamedIsRefusedByTheCertificateCheck()
+        {
+            string serverFolder, otherFolder;
+            RestFixture.Certificate("other", out otherFolder);
+            using (var server = new Stubs.Ftp.FtpStandIn { Certificate = RestFixture.Certificate("127.0.0.1", out serverFolder) })
+            {
+                server.Files["/data/people.json"] = System.Text.Encoding.UTF8.GetBytes("{\"people\":[{\"name\":\"A1\"}]}");
+                var refusal = Assert.ThrowsAny<Exception>(() => RestFixture.Open("URI=ftp://127.0.0.1:" + server.Port + "/data/people.json;User=" + server.User + ";Password=" + server.Password
+                    + ";SSLMode=EXPLICIT;SSLServerCert=" + Path.Combine(otherFolder, "cert.pem") + ";Format=JSON;XPath=$.people"));
+                Assert.StartsWith("The server certificate CN=127.0.0.1 was refused: it is not trusted", refusal.Message);
+            }
+        }
+
+        [Fact]
         public void AnFtpDocumentIsReadThroughTheFirewallItsSettingsName()
         {
             // A SOCKS5 firewall on a closed port: the read goes to it, not directly to the server.
