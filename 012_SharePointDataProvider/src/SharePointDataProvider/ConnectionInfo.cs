@@ -155,7 +155,7 @@ namespace SharePointDataProvider
         }
 
         /// <summary>The DbType number of a column's type name.</summary>
-        private static int DataTypeOf(string typeName)
+        internal static int DataTypeOf(string typeName)
         {
             switch ((typeName ?? "").ToLowerInvariant())
             {

@@ -4,11 +4,12 @@ using System.Data;
 namespace SharePointDataProvider
 {
     /// <summary>
-    /// Maps the data types of columns (DbType numbers) and of the source (Edm.* names).
+    /// Maps the data types of columns (DbType numbers) and of the source (Edm.* names, and the
+    /// scripts' type names: datetime, long, boolean...).
     /// </summary>
     internal static class TypeMapper
     {
-        /// <summary>The DbType number of a source type (Edm.String, Edm.Int32, Edm.Boolean...).</summary>
+        /// <summary>The DbType number of a source type (Edm.String, Edm.Int32, Edm.Boolean..., or a script's datetime, long, boolean...).</summary>
         public static int s(string sourceType)
         {
             switch ((sourceType ?? "").ToLowerInvariant())
@@ -22,7 +23,7 @@ namespace SharePointDataProvider
                 case "edm.guid": return (int)DbType.Guid;
                 case "edm.binary": return (int)DbType.Binary;
             }
-            return (int)DbType.String;
+            return ConnectionInfo.DataTypeOf(sourceType);
         }
 
         /// <summary>The CLR type of a column's DbType number.</summary>
