@@ -635,9 +635,10 @@ namespace Stubs.SharePoint
             return selected;
         }
 
-        /// <summary>Appends an entry's content: the row's values as its properties.</summary>
+        /// <summary>Appends an entry's updated time (the time of the answer, as SharePoint gives it) and its content: the row's values as its properties.</summary>
         private static void AppendProperties(StringBuilder feed, Dictionary<string, string> row)
         {
+            feed.Append("<updated>" + DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ", System.Globalization.CultureInfo.InvariantCulture) + "</updated>");
             feed.Append("<content type=\"application/xml\"><m:properties>");
             foreach (KeyValuePair<string, string> field in row)
             {

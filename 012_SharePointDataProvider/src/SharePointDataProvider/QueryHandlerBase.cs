@@ -19,8 +19,9 @@ namespace SharePointDataProvider
         /// <summary>
         /// Runs the SELECT of the context's query on the table's items (n, or the table's
         /// other:TableHref): the rewriter's $filter, $orderby and $top go with the request, the
-        /// feed's next links are followed, and each entry is pushed with its properties under
-        /// their column names (decoded, spaces removed) while the LIMIT allows.
+        /// feed's next links are followed, and each entry is pushed with its &lt;updated&gt; as
+        /// Updated and its properties under their column names (decoded, spaces removed) while
+        /// the LIMIT allows.
         /// </summary>
         public override void w(RequestContext context)
         {
@@ -66,6 +67,11 @@ namespace SharePointDataProvider
                     }
                     ConnectionParameters row = context.mr();
                     row.mo("*");
+                    System.Xml.XmlElement updated = element["updated", element.NamespaceURI];
+                    if (updated != null)
+                    {
+                        row.HU("Updated", updated.InnerText);
+                    }
                     foreach (System.Xml.XmlElement properties in element.GetElementsByTagName("properties", "*"))
                     {
                         foreach (System.Xml.XmlNode property in properties.ChildNodes)

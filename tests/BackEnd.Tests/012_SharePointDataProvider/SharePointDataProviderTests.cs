@@ -169,7 +169,7 @@ namespace BackEnd.Tests.SharePointDataProvider
         }
 
         [Fact]
-        public void AttachmentsOfAnItemCarryTheListAndItemIdTheyWereReadFor()
+        public void AttachmentsOfAnItemCarryTheListAndItemIdTheyWereReadForAndTheDateOfTheirEntry()
         {
             using (SharePointStandIn site = new SharePointStandIn())
             {
@@ -177,9 +177,17 @@ namespace BackEnd.Tests.SharePointDataProvider
                 string id = site.AddItem("Projects", new System.Collections.Generic.Dictionary<string, string> { { "Title", "Alpha" } }).ToString();
                 site.AddAttachment("Projects", id, "plan.txt", "the plan");
                 site.AddAttachment("Projects", id, "budget.txt", "the budget");
-                BaseDataAccess access = new BaseDataAccess(RestConnection(site), null);
+                ConnectionInfo connection = RestConnection(site);
+                BaseDataAccess access = new BaseDataAccess(connection, null);
                 System.Collections.Generic.List<string[]> rows = Rows(access, "SELECT FileName, ServerRelativeUrl, List, ItemID FROM Attachments WHERE List = 'Projects' AND ItemID = '" + id + "' AND FileName = 'plan.txt'");
                 Assert.Equal(new[] { "plan.txt", "/Lists/Projects/Attachments/" + id + "/plan.txt", "Projects", id }, Assert.Single(rows));
+
+                // Updated, typed datetime by the part's script, is the date of the feed's entry.
+                Assert.Equal((int)System.Data.DbType.DateTime, SharePointConnection.BuildSchema(connection, "Columns", new[] { null, null, "Attachments" }).Select("COLUMN_NAME = 'Updated'")[0]["DATA_TYPE"]);
+                System.DateTime before = System.DateTime.UtcNow.AddSeconds(-1);
+                EvdeFen.Sql.IResultSet result = access.ExecuteQuery(access.CreateStatement(new EvdeFen.Sql.SQLQuery(new EvdeFen.Sql.SqlParser("SELECT Updated FROM Attachments WHERE List = 'Projects' AND ItemID = '" + id + "' AND FileName = 'plan.txt'"))), null, 0);
+                Assert.True(result.Next());
+                Assert.InRange(Assert.IsType<System.DateTime>(result.GetValue(0)).ToUniversalTime(), before, System.DateTime.UtcNow.AddSeconds(1));
             }
         }
 
