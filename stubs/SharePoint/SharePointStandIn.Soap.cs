@@ -110,12 +110,12 @@ namespace Stubs.SharePoint
             }
         }
 
-        /// <summary>Adds a group of the site, with no members.</summary>
-        public void AddGroup(string name)
+        /// <summary>Adds a group of the site, with the members of the login names given (none when none is given).</summary>
+        public void AddGroup(string name, params string[] memberLogins)
         {
             lock (sync)
             {
-                groups[name] = new List<string>();
+                groups[name] = new List<string>(memberLogins);
             }
         }
 

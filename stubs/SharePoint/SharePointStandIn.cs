@@ -2,7 +2,7 @@
 // SharePoint server that the part's URL setting points at: a small HttpListener on 127.0.0.1 (a free
 // port chosen at run time) that keeps its document libraries, folders and list-item attachments in
 // memory and answers the REST calls the part makes under <site>/_api: the site itself (test
-// connection), web/currentuser, the sets web/lists (its lists), web/SiteUsers, web/SiteGroups, web/RoleDefinitions, files and a list item's AttachmentFiles (Atom feeds with $filter, $orderby and $top), $metadata (an entity type a list, and those sets with their types), a list's Items (an Atom feed with $filter, $orderby, $top and paging; POST adds an item, POST Items(id) with X-HTTP-Method MERGE or DELETE changes or removes one), GetFileByServerRelativeUrl(...) with CheckIn, CheckOut, UndoCheckOut, copyTo and DELETE,
+// connection), web/currentuser, the sets web/lists (its lists), web/SiteUsers, web/SiteGroups, a group's Users, web/RoleDefinitions, files and a list item's AttachmentFiles (Atom feeds with $filter, $orderby and $top), $metadata (an entity type a list, and those sets with their types), a list's Items (an Atom feed with $filter, $orderby, $top and paging; POST adds an item, POST Items(id) with X-HTTP-Method MERGE or DELETE changes or removes one), GetFileByServerRelativeUrl(...) with CheckIn, CheckOut, UndoCheckOut, copyTo and DELETE,
 // web/folders, a folder's Files/add (upload), list items' AttachmentFiles add and delete, and a list's roleassignments; and the SOAP web services under
 // <site>/_vti_bin/ (SharePointStandIn.Soap.cs): Lists, Copy, Versions, UserGroup and Views, on the
 // same lists, items and files. Other paths answer 404.
@@ -383,13 +383,15 @@ namespace Stubs.SharePoint
 
         /// <summary>
         /// The rows of the set an _api path reads: web/lists (or lists), web/SiteUsers,
-        /// web/SiteGroups, web/RoleDefinitions, files, or a list item's AttachmentFiles; null for
-        /// another path.
+        /// web/SiteGroups, a group's users (web/SiteGroups/GetById(id)/Users, the ids as
+        /// web/SiteGroups gives them), web/RoleDefinitions, files, or a list item's
+        /// AttachmentFiles; null for another path.
         /// </summary>
         private List<Dictionary<string, string>> SetRows(string api)
         {
             List<Dictionary<string, string>> rows = new List<Dictionary<string, string>>();
             Match attachmentFiles = Regex.Match(api, @"^/web/lists/GetByTitle\('(?<list>(?:[^']|'')*)'\)/items\((?<id>\d+)\)/AttachmentFiles$", RegexOptions.IgnoreCase);
+            Match groupUsers = Regex.Match(api, @"^/web/SiteGroups/GetById\((?<id>\d+)\)/Users$", RegexOptions.IgnoreCase);
             if (api.Equals("/lists", StringComparison.OrdinalIgnoreCase) || api.Equals("/web/lists", StringComparison.OrdinalIgnoreCase))
             {
                 foreach (string[] list in lists)
@@ -398,11 +400,15 @@ namespace Stubs.SharePoint
                     rows.Add(Row("Id", list[3], "Title", list[0], "EntityTypeName", list[1], "ListItemEntityTypeFullName", "SP.Data." + list[1] + "ListItem", "ItemCount", (listItems.TryGetValue(list[0], out held) ? held.Count : 0).ToString()));
                 }
             }
-            else if (api.Equals("/web/SiteUsers", StringComparison.OrdinalIgnoreCase))
+            else if (api.Equals("/web/SiteUsers", StringComparison.OrdinalIgnoreCase) || (groupUsers.Success && int.Parse(groupUsers.Groups["id"].Value) >= 1 && int.Parse(groupUsers.Groups["id"].Value) <= groups.Count))
             {
+                List<string> members = groupUsers.Success ? new List<List<string>>(groups.Values)[int.Parse(groupUsers.Groups["id"].Value) - 1] : null;
                 for (int i = 0; i < users.Count; i++)
                 {
-                    rows.Add(Row("Id", (i + 1).ToString(), "LoginName", users[i][0], "Title", users[i][1], "Email", users[i][2]));
+                    if (members == null || members.Contains(users[i][0]))
+                    {
+                        rows.Add(Row("Id", (i + 1).ToString(), "LoginName", users[i][0], "Title", users[i][1], "Email", users[i][2]));
+                    }
                 }
             }
             else if (api.Equals("/web/SiteGroups", StringComparison.OrdinalIgnoreCase))

@@ -84,13 +84,15 @@ namespace SharePointDataProvider
 					colInfo.A = true;
 				}
 			}
-			if (tablesByEntity.ContainsKey(tableName))
+			TableInfo entityTable = tablesByEntity.ContainsKey(tableName) ? tablesByEntity.l(tableName) : tablesByEntity.ContainsKey(builder.u) ? tablesByEntity.l(builder.u) : null;
+			if (entityTable != null)
 			{
-				base.ApplyUserGroupColumns(writer, request, tablesByEntity.l(tableName).GetTableName(), builder, options, describeColumnArgs, description);
-			}
-			else if (tablesByEntity.ContainsKey(builder.u))
-			{
-				base.ApplyUserGroupColumns(writer, request, tablesByEntity.l(builder.u).GetTableName(), builder, options, describeColumnArgs, description);
+				base.ApplyUserGroupColumns(writer, request, entityTable.GetTableName(), builder, options, describeColumnArgs, description);
+				if (StringHelper.qM(entityTable.GetTableName(), "Users") && !usersColumnsAdded)
+				{
+					AddColumnDefinition(ddl, @"Users", @"GroupId", "Edm.Int", "false", @"GroupId", @"The group id the user is added to.", "true");
+					usersColumnsAdded = true;
+				}
 			}
 			else if (StringHelper.qM(tableName, "Users") && !usersColumnsAdded)
 			{

@@ -158,7 +158,7 @@ namespace BackEnd.Tests.SharePointDataProvider
                 site.AddFile("/Shared Documents/a.txt", "text");
                 ConnectionInfo connection = RestConnection(site);
                 System.Data.DataTable columns = SharePointConnection.BuildSchema(connection, "Columns", new[] { null, null, "Users" });
-                Assert.Equal(new[] { "Id", "LoginName", "Title", "Email" }, System.Array.ConvertAll(columns.Select(), r => (string)r["COLUMN_NAME"]));
+                Assert.Equal(new[] { "Id", "LoginName", "Title", "Email", "GroupId" }, System.Array.ConvertAll(columns.Select(), r => (string)r["COLUMN_NAME"]));
                 BaseDataAccess access = new BaseDataAccess(connection, null);
                 Assert.Equal("Tasks", Assert.Single(Rows(access, "SELECT Title FROM Lists"))[0]);
                 Assert.Equal(new[] { "Ann Lee", "ann@example.test" }, Assert.Single(Rows(access, "SELECT Title, Email FROM Users")));
@@ -188,6 +188,19 @@ namespace BackEnd.Tests.SharePointDataProvider
                 EvdeFen.Sql.IResultSet result = access.ExecuteQuery(access.CreateStatement(new EvdeFen.Sql.SQLQuery(new EvdeFen.Sql.SqlParser("SELECT Updated FROM Attachments WHERE List = 'Projects' AND ItemID = '" + id + "' AND FileName = 'plan.txt'"))), null, 0);
                 Assert.True(result.Next());
                 Assert.InRange(Assert.IsType<System.DateTime>(result.GetValue(0)).ToUniversalTime(), before, System.DateTime.UtcNow.AddSeconds(1));
+            }
+        }
+
+        [Fact]
+        public void UsersOfAGroupCarryTheGroupIdTheyWereReadFor()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddUser("i:0#.w|ann", "Ann Lee", "ann@example.test");
+                site.AddUser("i:0#.w|bob", "Bob Ray", "bob@example.test");
+                site.AddGroup("Editors", "i:0#.w|bob");
+                BaseDataAccess access = new BaseDataAccess(RestConnection(site), null);
+                Assert.Equal(new[] { "Bob Ray", "1" }, Assert.Single(Rows(access, "SELECT Title, GroupId FROM Users WHERE GroupId = '1'")));
             }
         }
 
