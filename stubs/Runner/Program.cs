@@ -92,7 +92,7 @@ namespace Stubs.Runner
                 case "sharepoint":
                     var sharepoint = new SharePoint.SharePointStandIn(port);
                     started.Add(sharepoint);
-                    sharepoint.AddList("Tasks", "SP.Data.TasksListItem", 2);
+                    sharepoint.AddList("Tasks", "Tasks", 2);
                     sharepoint.AddItem("Tasks", new Dictionary<string, string> { { "Title", "First task" } });
                     sharepoint.AddItem("Tasks", new Dictionary<string, string> { { "Title", "Second task" } });
                     Console.WriteLine("SharePoint site: " + sharepoint.Url + " (list Tasks: two items)");
