@@ -158,7 +158,7 @@ namespace BackEnd.Tests.SharePointDataProvider
                 site.AddFile("/Shared Documents/a.txt", "text");
                 ConnectionInfo connection = RestConnection(site);
                 System.Data.DataTable columns = SharePointConnection.BuildSchema(connection, "Columns", new[] { null, null, "Users" });
-                Assert.Equal(new[] { "Id", "LoginName", "Title", "Email" }, System.Array.ConvertAll(columns.Select(), r => (string)r["COLUMN_NAME"]));
+                Assert.Equal(new[] { "Id", "LoginName", "Title", "Email", "GroupId" }, System.Array.ConvertAll(columns.Select(), r => (string)r["COLUMN_NAME"]));
                 BaseDataAccess access = new BaseDataAccess(connection, null);
                 Assert.Equal("Tasks", Assert.Single(Rows(access, "SELECT Title FROM Lists"))[0]);
                 Assert.Equal(new[] { "Ann Lee", "ann@example.test" }, Assert.Single(Rows(access, "SELECT Title, Email FROM Users")));
@@ -169,7 +169,7 @@ namespace BackEnd.Tests.SharePointDataProvider
         }
 
         [Fact]
-        public void AttachmentsOfAnItemCarryTheListAndItemIdTheyWereReadFor()
+        public void AttachmentsOfAnItemCarryTheListAndItemIdTheyWereReadForAndTheDateOfTheirEntry()
         {
             using (SharePointStandIn site = new SharePointStandIn())
             {
@@ -177,9 +177,30 @@ namespace BackEnd.Tests.SharePointDataProvider
                 string id = site.AddItem("Projects", new System.Collections.Generic.Dictionary<string, string> { { "Title", "Alpha" } }).ToString();
                 site.AddAttachment("Projects", id, "plan.txt", "the plan");
                 site.AddAttachment("Projects", id, "budget.txt", "the budget");
-                BaseDataAccess access = new BaseDataAccess(RestConnection(site), null);
+                ConnectionInfo connection = RestConnection(site);
+                BaseDataAccess access = new BaseDataAccess(connection, null);
                 System.Collections.Generic.List<string[]> rows = Rows(access, "SELECT FileName, ServerRelativeUrl, List, ItemID FROM Attachments WHERE List = 'Projects' AND ItemID = '" + id + "' AND FileName = 'plan.txt'");
                 Assert.Equal(new[] { "plan.txt", "/Lists/Projects/Attachments/" + id + "/plan.txt", "Projects", id }, Assert.Single(rows));
+
+                // Updated, typed datetime by the part's script, is the date of the feed's entry.
+                Assert.Equal((int)System.Data.DbType.DateTime, SharePointConnection.BuildSchema(connection, "Columns", new[] { null, null, "Attachments" }).Select("COLUMN_NAME = 'Updated'")[0]["DATA_TYPE"]);
+                System.DateTime before = System.DateTime.UtcNow.AddSeconds(-1);
+                EvdeFen.Sql.IResultSet result = access.ExecuteQuery(access.CreateStatement(new EvdeFen.Sql.SQLQuery(new EvdeFen.Sql.SqlParser("SELECT Updated FROM Attachments WHERE List = 'Projects' AND ItemID = '" + id + "' AND FileName = 'plan.txt'"))), null, 0);
+                Assert.True(result.Next());
+                Assert.InRange(Assert.IsType<System.DateTime>(result.GetValue(0)).ToUniversalTime(), before, System.DateTime.UtcNow.AddSeconds(1));
+            }
+        }
+
+        [Fact]
+        public void UsersOfAGroupCarryTheGroupIdTheyWereReadFor()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddUser("i:0#.w|ann", "Ann Lee", "ann@example.test");
+                site.AddUser("i:0#.w|bob", "Bob Ray", "bob@example.test");
+                site.AddGroup("Editors", "i:0#.w|bob");
+                BaseDataAccess access = new BaseDataAccess(RestConnection(site), null);
+                Assert.Equal(new[] { "Bob Ray", "1" }, Assert.Single(Rows(access, "SELECT Title, GroupId FROM Users WHERE GroupId = '1'")));
             }
         }
 
