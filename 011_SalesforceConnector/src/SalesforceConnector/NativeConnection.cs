@@ -814,11 +814,15 @@ namespace SalesforceConnector
             return ToTable(rows, select, "Result");
         }
 
-        /// <summary>The rows as a table; a SELECT names the columns (by alias) in the order it lists them.</summary>
+        /// <summary>
+        /// The rows as a table; a SELECT names the columns (by alias) in the order it lists them. A
+        /// plain field is read under its own name, as the SOQL carries no alias for it.
+        /// </summary>
         private static DataTable ToTable(List<DataRow2> rows, SqlStatement select, string name)
         {
             DataTable table = new DataTable(name);
             List<string> names = new List<string>();
+            Dictionary<string, string> fields = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             SqlCollection<SqlColumn> columns = select == null ? null : select.GetColumns();
             bool wildcard = false;
             for (int i = 0; columns != null && i < columns.Size(); i++)
@@ -826,6 +830,7 @@ namespace SalesforceConnector
                 SqlColumn column = columns.Get(i);
                 if (column is SqlWildcardColumn) { wildcard = true; continue; }
                 names.Add(column.HasAlias() ? column.GetAlias() : column.GetColumnName());
+                if (column is SqlGeneralColumn) fields[column.GetAlias()] = column.GetColumnName();
             }
             if (columns == null || wildcard)
             {
@@ -846,7 +851,8 @@ namespace SalesforceConnector
                 DataRow dataRow = table.NewRow();
                 foreach (DataColumn column in table.Columns)
                 {
-                    string value = row.lz(column.ColumnName);
+                    string field;
+                    string value = row.lz(fields.TryGetValue(column.ColumnName, out field) ? field : column.ColumnName);
                     dataRow[column] = value == null ? (object)DBNull.Value : value;
                 }
                 table.Rows.Add(dataRow);

@@ -118,6 +118,16 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void AFieldUnderAnAliasKeepsItsValues()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                DataTable table = SalesforceFixture.Query(connection, "SELECT Name AS N, Industry FROM Account WHERE Industry = 'Energy' ORDER BY Name");
+                Assert.Equal(new[] { "Acme Energy", "Initech Energy" }, table.Rows.Cast<DataRow>().Select(r => r["N"] + " " + r["Industry"]).ToArray());
+            }
+        }
+
+        [Fact]
         public void AGroupByWithAnAggregateGivesOneRowAGroup()
         {
             using (SalesforceConnection connection = f.Connect())
