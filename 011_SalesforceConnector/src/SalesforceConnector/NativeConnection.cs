@@ -627,7 +627,8 @@ namespace SalesforceConnector
         /// <summary>
         /// A SELECT from a table the ScriptRegistry serves (NAME.RSD), or whose script stands in
         /// Location: its script runs with the Col = value conditions of the WHERE clause as inputs.
-        /// The rows of a view's query (OnView) take the statement's WHERE, ORDER BY, OFFSET and LIMIT here.
+        /// The rows of a view's query (OnView) take the view's OFFSET and LIMIT, then the statement's
+        /// WHERE, ORDER BY, OFFSET and LIMIT here.
         /// </summary>
         private List<DataRow2> RunTableScript(SqlParser parser)
         {
@@ -641,7 +642,7 @@ namespace SalesforceConnector
             {
                 List<SqlConditionNode> where = new List<SqlConditionNode>();
                 AndTerms(select.GetCriteria(), where);
-                rows = ApplyLocally(rows, where, select.GetOrderBy(), select.GetLimit(), select.GetOffset());
+                rows = ApplyLocally(ApplyLocally(rows, new List<SqlConditionNode>(), null, viewLimit, viewOffset), where, select.GetOrderBy(), select.GetLimit(), select.GetOffset());
             }
             // The trial row cap (MaxRows) bounds these SELECTs too.
             return MaxRows > 0 && rows.Count > MaxRows ? rows.GetRange(0, MaxRows) : rows;
@@ -706,15 +707,23 @@ namespace SalesforceConnector
         /// <summary>The SELECT on a view whose script handed its query to the SELECT operation (OnView).</summary>
         private SqlParser viewStatement;
 
+        /// <summary>The LIMIT and OFFSET of that view's query, which RunTableScript applies to its rows.</summary>
+        private int viewLimit, viewOffset;
+
         /// <summary>
-        /// The SELECT a view's script (CreateSchema) hands its Query to: that query as it is, whose
-        /// rows RunTableScript cuts by the statement. Any other statement as it is.
+        /// The SELECT a view's script (CreateSchema) hands its Query to: that query as it is (without
+        /// OFFSET and LIMIT when it has an OFFSET, which the SOQL does not carry), whose rows
+        /// RunTableScript cuts by the view's OFFSET and LIMIT, then by the statement. Any other statement as it is.
         /// </summary>
         internal SqlParser OnView(string query, SqlParser statement)
         {
             if (StringUtil.dw(query) || statement == null || statement.GetStatementType() != StatementType.SELECT) return statement;
             viewStatement = statement;
-            return new SqlParser(query);
+            SqlParser view = new SqlParser(query);
+            viewLimit = view.GetSelect().GetLimit();
+            viewOffset = view.GetSelect().GetOffset();
+            if (viewOffset > 0) { view.GetSelect().SetLimitExpr(null); view.GetSelect().SetOffsetExpr(null); }
+            return view;
         }
 
         private List<DataRow2> RunScript(string scriptName, QueryParameterCollection arguments, SqlParser statement)

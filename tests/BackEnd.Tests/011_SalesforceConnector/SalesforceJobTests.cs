@@ -218,6 +218,16 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void AViewsOwnOffsetSkipsItsRows()
+        {
+            using (SalesforceConnection connection = f.Connect("Location=" + folder + ";"))
+            {
+                SalesforceFixture.Procedure(connection, "CreateSchema", "TableName", "Middle2", "SOQL", "SELECT Name FROM Account ORDER BY Name LIMIT 2 OFFSET 1");
+                Assert.Equal(new[] { "Initech", "Globex" }, Column(SalesforceFixture.Query(connection, "SELECT Name FROM Middle2 ORDER BY Name DESC"), "Name"));
+            }
+        }
+
+        [Fact]
         public void ReportsAreReadAndDescribedThroughTheAnalyticsApi()
         {
             string report = f.Service.AddReport("Accounts by size", "Account", "ACCOUNT.NAME", "Name", "INDUSTRY", "Industry", "EMPLOYEES", "NumberOfEmployees");
