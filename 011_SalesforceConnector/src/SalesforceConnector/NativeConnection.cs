@@ -818,18 +818,22 @@ namespace SalesforceConnector
             }
         }
 
-        private static DataTable ToTable(List<DataRow2> rows, SqlStatement select)
+        private DataTable ToTable(List<DataRow2> rows, SqlStatement select)
         {
             return ToTable(rows, select, "Result");
         }
 
         /// <summary>
         /// The rows as a table; a SELECT names the columns (by alias) in the order it lists them. A
-        /// plain field is read under its own name, as the SOQL carries no alias for it.
+        /// plain field is read under its own name, as the SOQL carries no alias for it, and takes
+        /// the type the table's metadata (GetColumns) gives it; any other column, and a column of a
+        /// table the ScriptRegistry serves, is text.
         /// </summary>
-        private static DataTable ToTable(List<DataRow2> rows, SqlStatement select, string name)
+        private DataTable ToTable(List<DataRow2> rows, SqlStatement select, string name)
         {
             DataTable table = new DataTable(name);
+            bool described = select != null && !ScriptRegistry.ForSalesforce().HasScript(select.GetTableName().ToUpperInvariant() + ".RSD");
+            ColumnInfo[] metadata = described ? GetColumns(null, null, select.GetTableName()) : new ColumnInfo[0];
             List<string> names = new List<string>();
             Dictionary<string, string> fields = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             SqlCollection<SqlColumn> columns = select == null ? null : select.GetColumns();
@@ -847,13 +851,15 @@ namespace SalesforceConnector
                 {
                     foreach (string attribute in row.lu())
                     {
-                        if (!names.Exists(n => string.Equals(n, attribute, StringComparison.OrdinalIgnoreCase))) names.Add(attribute);
+                        if (!names.Exists(n => string.Equals(n, attribute, StringComparison.OrdinalIgnoreCase))) { names.Add(attribute); fields[attribute] = attribute; }
                     }
                 }
             }
             foreach (string column in names)
             {
-                if (!table.Columns.Contains(column)) table.Columns.Add(column, typeof(string));
+                string field;
+                ColumnInfo info = fields.TryGetValue(column, out field) ? Array.Find(metadata, c => StringUtil.Qe(c.GetColumnName(), field)) : null;
+                if (!table.Columns.Contains(column)) table.Columns.Add(column, info == null ? typeof(string) : TypeMapper.FieldType(info.GetDataType()));
             }
             foreach (DataRow2 row in rows)
             {
@@ -862,7 +868,7 @@ namespace SalesforceConnector
                 {
                     string field;
                     string value = row.lz(fields.TryGetValue(column.ColumnName, out field) ? field : column.ColumnName);
-                    dataRow[column] = value == null ? (object)DBNull.Value : value;
+                    dataRow[column] = value == null ? DBNull.Value : TypeMapper.FieldValue(value, column.DataType);
                 }
                 table.Rows.Add(dataRow);
             }

@@ -1,4 +1,6 @@
+using System;
 using System.Data;
+using System.Globalization;
 using EvdeFen.Sql;
 
 namespace SalesforceConnector
@@ -46,6 +48,34 @@ namespace SalesforceConnector
                 case "binary": case "base64": return (int)DbType.Binary;
                 default: return (int)DbType.String;
             }
+        }
+
+        /// <summary>The .NET type of the values of a column of the code; text for any other (time, binary, the text types).</summary>
+        public static Type FieldType(int dataType)
+        {
+            switch ((DbType)dataType)
+            {
+                case DbType.Boolean: return typeof(bool);
+                case DbType.Int32: return typeof(int);
+                case DbType.Int64: return typeof(long);
+                case DbType.Decimal: return typeof(decimal);
+                case DbType.Double: return typeof(double);
+                case DbType.Date:
+                case DbType.DateTime: return typeof(DateTime);
+                default: return typeof(string);
+            }
+        }
+
+        /// <summary>
+        /// The service's text of a value as a value of the type (FieldType): numbers and dates read
+        /// invariantly, dates as UTC; no text (a bulk result's empty field) is no value.
+        /// </summary>
+        public static object FieldValue(string value, Type type)
+        {
+            if (value.Length == 0 && type != typeof(string)) return DBNull.Value;
+            if (type == typeof(DateTime)) return DateTime.Parse(value, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
+            if (type == typeof(decimal)) return decimal.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
+            return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
 
         public static bool IsNumeric(int dataType)

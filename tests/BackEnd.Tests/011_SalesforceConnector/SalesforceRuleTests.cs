@@ -128,6 +128,17 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void AResultColumnHasTheTypeTheMetadataGivesItsField()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                DataTable table = SalesforceFixture.Query(connection, "SELECT Name, NumberOfEmployees FROM Account WHERE Name = 'Initech'");
+                Assert.Equal(typeof(int), table.Columns["NumberOfEmployees"].DataType);
+                Assert.Equal(300, table.Rows[0]["NumberOfEmployees"]);
+            }
+        }
+
+        [Fact]
         public void AGroupByWithAnAggregateGivesOneRowAGroup()
         {
             using (SalesforceConnection connection = f.Connect())
