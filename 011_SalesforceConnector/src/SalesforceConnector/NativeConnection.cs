@@ -627,7 +627,8 @@ namespace SalesforceConnector
         /// <summary>
         /// A SELECT from a table the ScriptRegistry serves (NAME.RSD), or whose script stands in
         /// Location: its script runs with the Col = value conditions of the WHERE clause as inputs.
-        /// The rows of a view's query (OnView) take the statement's WHERE, ORDER BY, OFFSET and LIMIT here.
+        /// The rows of a view's query (OnView) take the view's OFFSET and LIMIT, then the statement's
+        /// WHERE, ORDER BY, OFFSET and LIMIT here.
         /// </summary>
         private List<DataRow2> RunTableScript(SqlParser parser)
         {
@@ -641,7 +642,7 @@ namespace SalesforceConnector
             {
                 List<SqlConditionNode> where = new List<SqlConditionNode>();
                 AndTerms(select.GetCriteria(), where);
-                rows = ApplyLocally(rows, where, select.GetOrderBy(), select.GetLimit(), select.GetOffset());
+                rows = ApplyLocally(ApplyLocally(rows, new List<SqlConditionNode>(), null, viewLimit, viewOffset), where, select.GetOrderBy(), select.GetLimit(), select.GetOffset());
             }
             // The trial row cap (MaxRows) bounds these SELECTs too.
             return MaxRows > 0 && rows.Count > MaxRows ? rows.GetRange(0, MaxRows) : rows;
@@ -706,15 +707,23 @@ namespace SalesforceConnector
         /// <summary>The SELECT on a view whose script handed its query to the SELECT operation (OnView).</summary>
         private SqlParser viewStatement;
 
+        /// <summary>The LIMIT and OFFSET of that view's query, which RunTableScript applies to its rows.</summary>
+        private int viewLimit, viewOffset;
+
         /// <summary>
-        /// The SELECT a view's script (CreateSchema) hands its Query to: that query as it is, whose
-        /// rows RunTableScript cuts by the statement. Any other statement as it is.
+        /// The SELECT a view's script (CreateSchema) hands its Query to: that query as it is (without
+        /// OFFSET and LIMIT when it has an OFFSET, which the SOQL does not carry), whose rows
+        /// RunTableScript cuts by the view's OFFSET and LIMIT, then by the statement. Any other statement as it is.
         /// </summary>
         internal SqlParser OnView(string query, SqlParser statement)
         {
             if (StringUtil.dw(query) || statement == null || statement.GetStatementType() != StatementType.SELECT) return statement;
             viewStatement = statement;
-            return new SqlParser(query);
+            SqlParser view = new SqlParser(query);
+            viewLimit = view.GetSelect().GetLimit();
+            viewOffset = view.GetSelect().GetOffset();
+            if (viewOffset > 0) { view.GetSelect().SetLimitExpr(null); view.GetSelect().SetOffsetExpr(null); }
+            return view;
         }
 
         private List<DataRow2> RunScript(string scriptName, QueryParameterCollection arguments, SqlParser statement)
@@ -809,16 +818,24 @@ namespace SalesforceConnector
             }
         }
 
-        private static DataTable ToTable(List<DataRow2> rows, SqlStatement select)
+        private DataTable ToTable(List<DataRow2> rows, SqlStatement select)
         {
             return ToTable(rows, select, "Result");
         }
 
-        /// <summary>The rows as a table; a SELECT names the columns (by alias) in the order it lists them.</summary>
-        private static DataTable ToTable(List<DataRow2> rows, SqlStatement select, string name)
+        /// <summary>
+        /// The rows as a table; a SELECT names the columns (by alias) in the order it lists them. A
+        /// plain field is read under its own name, as the SOQL carries no alias for it, and takes
+        /// the type the table's metadata (GetColumns) gives it; any other column, and a column of a
+        /// table the ScriptRegistry serves, is text.
+        /// </summary>
+        private DataTable ToTable(List<DataRow2> rows, SqlStatement select, string name)
         {
             DataTable table = new DataTable(name);
+            bool described = select != null && !ScriptRegistry.ForSalesforce().HasScript(select.GetTableName().ToUpperInvariant() + ".RSD");
+            ColumnInfo[] metadata = described ? GetColumns(null, null, select.GetTableName()) : new ColumnInfo[0];
             List<string> names = new List<string>();
+            Dictionary<string, string> fields = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             SqlCollection<SqlColumn> columns = select == null ? null : select.GetColumns();
             bool wildcard = false;
             for (int i = 0; columns != null && i < columns.Size(); i++)
@@ -826,6 +843,7 @@ namespace SalesforceConnector
                 SqlColumn column = columns.Get(i);
                 if (column is SqlWildcardColumn) { wildcard = true; continue; }
                 names.Add(column.HasAlias() ? column.GetAlias() : column.GetColumnName());
+                if (column is SqlGeneralColumn) fields[column.GetAlias()] = column.GetColumnName();
             }
             if (columns == null || wildcard)
             {
@@ -833,21 +851,24 @@ namespace SalesforceConnector
                 {
                     foreach (string attribute in row.lu())
                     {
-                        if (!names.Exists(n => string.Equals(n, attribute, StringComparison.OrdinalIgnoreCase))) names.Add(attribute);
+                        if (!names.Exists(n => string.Equals(n, attribute, StringComparison.OrdinalIgnoreCase))) { names.Add(attribute); fields[attribute] = attribute; }
                     }
                 }
             }
             foreach (string column in names)
             {
-                if (!table.Columns.Contains(column)) table.Columns.Add(column, typeof(string));
+                string field;
+                ColumnInfo info = fields.TryGetValue(column, out field) ? Array.Find(metadata, c => StringUtil.Qe(c.GetColumnName(), field)) : null;
+                if (!table.Columns.Contains(column)) table.Columns.Add(column, info == null ? typeof(string) : TypeMapper.FieldType(info.GetDataType()));
             }
             foreach (DataRow2 row in rows)
             {
                 DataRow dataRow = table.NewRow();
                 foreach (DataColumn column in table.Columns)
                 {
-                    string value = row.lz(column.ColumnName);
-                    dataRow[column] = value == null ? (object)DBNull.Value : value;
+                    string field;
+                    string value = row.lz(fields.TryGetValue(column.ColumnName, out field) ? field : column.ColumnName);
+                    dataRow[column] = value == null ? DBNull.Value : TypeMapper.FieldValue(value, column.DataType);
                 }
                 table.Rows.Add(dataRow);
             }

@@ -118,6 +118,27 @@ namespace BackEnd.Tests.Salesforce
         }
 
         [Fact]
+        public void AFieldUnderAnAliasKeepsItsValues()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                DataTable table = SalesforceFixture.Query(connection, "SELECT Name AS N, Industry FROM Account WHERE Industry = 'Energy' ORDER BY Name");
+                Assert.Equal(new[] { "Acme Energy", "Initech Energy" }, table.Rows.Cast<DataRow>().Select(r => r["N"] + " " + r["Industry"]).ToArray());
+            }
+        }
+
+        [Fact]
+        public void AResultColumnHasTheTypeTheMetadataGivesItsField()
+        {
+            using (SalesforceConnection connection = f.Connect())
+            {
+                DataTable table = SalesforceFixture.Query(connection, "SELECT Name, NumberOfEmployees FROM Account WHERE Name = 'Initech'");
+                Assert.Equal(typeof(int), table.Columns["NumberOfEmployees"].DataType);
+                Assert.Equal(300, table.Rows[0]["NumberOfEmployees"]);
+            }
+        }
+
+        [Fact]
         public void AGroupByWithAnAggregateGivesOneRowAGroup()
         {
             using (SalesforceConnection connection = f.Connect())
