@@ -90,43 +90,31 @@ namespace SharePointConnector
 				{
 					uri += (uri.Contains("?") ? "&" : "?") + Uri.EscapeDataString(item.GetAttr("paramname", i)) + "=" + Uri.EscapeDataString(item.GetAttr("paramvalue", i) ?? "");
 				}
-				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
-				request.Method = StringUtil.PT(item.GetAttr("method"), "GET").ToUpper();
+				// The request is set up as the schema's sample is (HttpRequestConfig: headers,
+				// authorization, proxy and firewall, certificates), with the item's method and data.
+				HttpRequestConfig config = new HttpRequestConfig(item);
+				config.SetUrl(uri);
 				string token = item.GetAttr("oauthaccesstoken");
 				if (!StringUtil.xw(token))
 				{
-					request.Headers["Authorization"] = "Bearer " + token;
+					config.SetAuthentication("Bearer " + token);
 				}
-				else if (!StringUtil.xw(item.GetAttr("user")))
-				{
-					request.Headers["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(item.GetAttr("user") + ":" + item.GetAttr("password")));
-				}
-				for (int i = 0; i < item.GetAttrCount("header:name"); i++)
-				{
-					request.Headers[item.GetAttr("header:name", i)] = item.GetAttr("header:value", i);
-				}
+				HttpExecution execution = new HttpExecution(config);
+				string method = StringUtil.PT(item.GetAttr("method"), "GET").ToUpper();
 				string data = item.GetAttr("data");
-				if (!StringUtil.xw(data) && request.Method != "GET")
+				if (!StringUtil.xw(data) && method != "GET")
 				{
-					byte[] body = Encoding.UTF8.GetBytes(data);
-					request.ContentType = StringUtil.PT(item.GetAttr("contenttype"), "application/x-www-form-urlencoded");
-					using (Stream stream = request.GetRequestStream())
-					{
-						stream.Write(body, 0, body.Length);
-					}
+					execution.v(data);
 				}
 				try
 				{
-					using (WebResponse response = request.GetResponse())
-					using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+					string text = execution.Send(method);
+					for (int i = 0; i < item.GetAttrCount("pushresponseheader"); i++)
 					{
-						for (int i = 0; i < item.GetAttrCount("pushresponseheader"); i++)
-						{
-							string header = item.GetAttr("pushresponseheader", i).ToLower();
-							headers[header] = response.Headers[header];
-						}
-						return reader.ReadToEnd();
+						string header = item.GetAttr("pushresponseheader", i).ToLower();
+						headers[header] = (string)execution.P()[header];
 					}
+					return text;
 				}
 				catch (WebException ex)
 				{

@@ -13,9 +13,17 @@ namespace SharePointConnector
     /// </summary>
     internal static class TableLookup
     {
+        /// <summary>The connection properties the request set-up reads under other names (proxy_server, firewall_server, sslcert, ...).</summary>
+        private static readonly string[,] RequestNames = {
+            { "proxyserver", "proxy_server" }, { "proxyport", "proxy_port" }, { "proxyautodetect", "proxy_auto" }, { "proxyuser", "proxy_user" },
+            { "proxypassword", "proxy_password" }, { "proxyauthscheme", "proxy_authscheme" }, { "proxyssltype", "proxy_ssltype" }, { "proxyexceptions", "proxy_exceptions" },
+            { "firewallserver", "firewall_server" }, { "firewallport", "firewall_port" }, { "firewalluser", "firewall_user" }, { "firewallpassword", "firewall_password" },
+            { "firewalltype", "firewall_type" }, { "sslservercert", "sslcert" } };
+
         /// <summary>
         /// Copies every connection property that has a value onto the item, keeping the attributes
-        /// the item already holds.
+        /// the item already holds; the proxy, firewall and server certificate settings also go under
+        /// the names the request set-up reads.
         /// </summary>
         public static void b(RSBItem item, IDataConnection connection)
         {
@@ -25,6 +33,14 @@ namespace SharePointConnector
                 if (!string.IsNullOrEmpty(value) && string.IsNullOrEmpty(item.GetAttr(name)))
                 {
                     item.SetAttr(name, value);
+                }
+            }
+            for (int i = 0; i < RequestNames.GetLength(0); i++)
+            {
+                string value = connection.GetConnectionProperty(RequestNames[i, 0]);
+                if (!string.IsNullOrEmpty(value) && string.IsNullOrEmpty(item.GetAttr(RequestNames[i, 1])))
+                {
+                    item.SetAttr(RequestNames[i, 1], value);
                 }
             }
         }

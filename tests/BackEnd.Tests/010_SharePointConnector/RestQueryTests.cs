@@ -189,6 +189,61 @@ namespace BackEnd.Tests.SharePointConnector
             }
         }
 
+        private const string TwoPeople = "{\"people\":[{\"name\":\"A1\"},{\"name\":\"B1\"}]}";
+
+        private static List<string> NamesThroughRESTConnection(string connectionString)
+        {
+            var connection = new RESTConnection(connectionString);
+            connection.Initialize();
+            connection._coreConnection.Connect();
+            return Names(connection._coreConnection, "SELECT name FROM people");
+        }
+
+        [Fact]
+        public void AnHttpDocumentIsSampledAndReadThroughTheProxyServerAndPort()
+        {
+            // The source's host is known only to the proxy, which answers the document itself.
+            using (var proxy = new DocumentServer(TwoPeople) { Tunnel = true })
+            {
+                Assert.Equal(new[] { "A1", "B1" }, NamesThroughRESTConnection("URI=http://source.invalid/people.json;ProxyAutoDetect=false;ProxyServer=127.0.0.1;ProxyPort=" + proxy.Port + ";Format=JSON;XPath=$.people"));
+                Assert.True(proxy.Requests.Count >= 2);
+                Assert.All(proxy.Requests, r => Assert.StartsWith("GET http://source.invalid/people.json", r));
+            }
+        }
+
+        [Theory]
+        [InlineData("file", false)]
+        [InlineData("pem", false)]
+        [InlineData("*", true)]
+        public void AnHttpsDocumentIsReadWithTheServerCertificateItsSettingNamesAndTheClientCertificate(string serverCert, bool clientCert)
+        {
+            // The source's certificate is self-signed; with clientCert it asks for the SSLClientCert (a PFX file).
+            string serverFolder, clientFolder = null;
+            using (var server = new DocumentServer(TwoPeople) { Certificate = RestFixture.Certificate("127.0.0.1", out serverFolder), ClientCertificateHash = clientCert ? RestFixture.Certificate("client", out clientFolder).GetCertHashString() : null })
+            {
+                string pem = File.ReadAllText(Path.Combine(serverFolder, "cert.pem"));
+                string settings = "SSLServerCert=" + (serverCert == "file" ? Path.Combine(serverFolder, "cert.pem") : serverCert == "pem" ? "'" + pem + "'" : serverCert)
+                    + (clientCert ? ";SSLClientCert=" + Path.Combine(clientFolder, "cert.pfx") + ";SSLClientCertPassword=pw" : "");
+                Assert.Equal(new[] { "A1", "B1" }, NamesThroughRESTConnection("URI=https://127.0.0.1:" + server.Port + "/people.json;" + settings + ";Format=JSON;XPath=$.people"));
+            }
+        }
+
+        [Theory]
+        [InlineData("https://source.invalid/people.json", "CONNECT source.invalid:443")]
+        public void AzureFilesAndHttpsAreReadThroughATunnelFirewall(string uri, string connect)
+        {
+            // The TUNNEL firewall is an HTTP CONNECT proxy (here it also ends the TLS); a SOCKS
+            // firewall, which the framework's HTTP client cannot go through, is refused by name.
+            string folder;
+            using (var firewall = new DocumentServer(TwoPeople) { Tunnel = true, Certificate = RestFixture.Certificate("source", out folder) })
+            {
+                string settings = "URI=" + uri + ";FirewallServer=127.0.0.1;FirewallPort=" + firewall.Port + ";SSLServerCert=*;Format=JSON;XPath=$.people;FirewallType=";
+                Assert.Equal(new[] { "A1", "B1" }, NamesThroughRESTConnection(settings + "TUNNEL"));
+                Assert.Contains(connect + " HTTP/1.1", firewall.Requests);
+                Assert.Contains("SOCKS5", Assert.ThrowsAny<Exception>(() => NamesThroughRESTConnection(settings + "SOCKS5")).Message);
+            }
+        }
+
         [Fact]
         public void AServerWithoutTlsIsReadInTheAutomaticSslModeTheConnectionFillsIn()
         {
