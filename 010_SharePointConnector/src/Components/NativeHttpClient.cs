@@ -2,7 +2,9 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Xml;
 
@@ -11,9 +13,12 @@ namespace SharePointConnector
 	/// <summary>
 	/// The Azure file-share client over the framework's HttpWebRequest: the account (w), its
 	/// access key (s, signed as a SharedKey) or a SharedAccessSignature option, the share (r) and
-	/// the Endpoint option (".core.windows.net") and the proxy's address (VG) are kept; a fetches a file and hands its bytes to
+	/// the Endpoint option (".core.windows.net"), the proxy (VG, iy), the firewall (tV, wB), the
+	/// server certificate to accept (hT, or any with the AcceptAnyServerCert option) and the client
+	/// certificate (EQ) are kept; a fetches a file and hands its bytes to
 	/// the connection's record event, P lists a directory of the share into n (from the marker r
-	/// gives). The members no job calls stay compile-level declarations.
+	/// gives). A server certificate that neither the framework nor these settings trust goes to the
+	/// connection's certificate event. The members no job calls stay compile-level declarations.
 	/// </summary>
 	internal class NativeHttpClient : ICryptoEngine
 	{
@@ -22,6 +27,9 @@ namespace SharePointConnector
 		private int timeout = 60;
 		private NativeProxySettings proxy;
 		private readonly ProxyOptions proxyOptions = new ProxyOptions();
+		private FirewallOptions firewall = new FirewallOptions();
+		private bool acceptAnyServerCert;
+		private X509Certificate2 serverCert, clientCert;
 		private readonly ArrayList items = new ArrayList();
 
 		public NativeHttpClient(SharePointConnector.HttpConnection arg0, object arg1)
@@ -36,10 +44,17 @@ namespace SharePointConnector
 			url = StringUtil.xw(signature) ? url.TrimEnd('?') : url + (query.Length > 0 ? "&" : "") + signature.TrimStart('?');
 			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 			request.Timeout = timeout * 1000;
-			if (proxy != null && !StringUtil.xw(proxy.Host))
+			IWebProxy through = HttpExecution.Proxy(firewall, proxy == null ? null : proxy.Host, proxy == null ? 0 : proxy.Port, proxyOptions.User, proxyOptions.Password);
+			if (through != null)
 			{
-				request.Proxy = new WebProxy(proxy.Host, proxy.Port);
+				request.Proxy = through;
 			}
+			if (clientCert != null)
+			{
+				request.ClientCertificates.Add(clientCert);
+			}
+			request.ServerCertificateValidationCallback = Validate;
+			request.ConnectionGroupName = acceptAnyServerCert + "|" + (serverCert == null ? "" : serverCert.Thumbprint) + "|" + (clientCert == null ? "" : clientCert.Thumbprint);
 			string date = DateTime.UtcNow.ToString("R");
 			request.Headers["x-ms-date"] = date;
 			request.Headers["x-ms-version"] = "2019-02-02";
@@ -77,6 +92,17 @@ namespace SharePointConnector
 			}
 		}
 
+		private bool Validate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors errors)
+		{
+			if (acceptAnyServerCert || HttpExecution.Accepts(serverCert, certificate, errors))
+			{
+				return true;
+			}
+			bool[] accept = { false };
+			connection.OnRawData(certificate.GetRawCertData(), certificate.Subject, certificate.Issuer, errors.ToString(), accept);
+			return accept[0];
+		}
+
 		public void a(string arg0)
 		{
 			byte[] data = Get(arg0, "");
@@ -89,7 +115,7 @@ namespace SharePointConnector
 
 		public void EQ(SharePointConnector.CertificateData arg0)
 		{
-			throw new System.NotImplementedException("NativeHttpClient.EQ");
+			clientCert = HttpExecution.ClientCertificate(arg0);
 		}
 
 		public void Gj()
@@ -103,10 +129,10 @@ namespace SharePointConnector
 
 		public void hT(SharePointConnector.CertificateData arg0)
 		{
-			throw new System.NotImplementedException("NativeHttpClient.hT");
+			serverCert = HttpExecution.ServerCertificate(arg0);
 		}
 
-		/// <summary>The proxy's sign-in and SSL options: kept, not sent.</summary>
+		/// <summary>The proxy's sign-in (sent to the proxy) and SSL options (kept, not sent).</summary>
 		public ProxyOptions iy()
 		{
 			return proxyOptions;
@@ -161,7 +187,7 @@ namespace SharePointConnector
 
 		public FirewallOptions tV()
 		{
-			throw new System.NotImplementedException("NativeHttpClient.tV");
+			return firewall;
 		}
 
 		/// <summary>The proxy the requests go through.</summary>
@@ -175,10 +201,12 @@ namespace SharePointConnector
 			account = arg0;
 		}
 
-		/// <summary>The options: SharedAccessSignature and Endpoint are kept; the others change nothing here.</summary>
+		/// <summary>The options: SharedAccessSignature, Endpoint and AcceptAnyServerCert=true are kept; the others change nothing here.</summary>
 		string ICryptoEngine.w(string arg0)
 		{
-			if (arg0.StartsWith("SharedAccessSignature="))
+			if (StringUtil.PY(arg0, "AcceptAnyServerCert=true"))
+				acceptAnyServerCert = true;
+			else if (arg0.StartsWith("SharedAccessSignature="))
 				signature = arg0.Substring(22);
 			else if (arg0.StartsWith("Endpoint="))
 				endpoint = arg0.Substring(9);
@@ -195,9 +223,10 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("NativeHttpClient.O");
 		}
 
+		/// <summary>Starts the firewall settings anew (none).</summary>
 		public void wB(SharePointConnector.NativeAuthRequest arg0)
 		{
-			throw new System.NotImplementedException("NativeHttpClient.wB");
+			firewall = new FirewallOptions();
 		}
 	}
 }

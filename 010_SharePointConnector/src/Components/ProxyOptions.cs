@@ -1,8 +1,8 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// The proxy settings a component's core holds (iy()): auth scheme, auto-detect, server, port,
-	/// user, SSL mode, password.
+	/// The proxy settings a component's core holds (iy()): auth scheme (q), auto-detect (c),
+	/// password (F), port (e), server (a), SSL mode (k), user (V).
 	/// </summary>
 	internal class ProxyOptions
 	{
@@ -24,14 +24,14 @@ namespace SharePointConnector
 
 		public void c(bool value) { AutoDetect = value; }
 
-		public void F(string value) { Server = value; }
+		public void F(string value) { Password = value; }
 
 		public void e(int value) { Port = value; }
 
-		public void a(string value) { User = value; }
+		public void a(string value) { Server = value; }
 
 		public void k(int value) { Ssl = value; }
 
-		public void V(string value) { Password = value; }
+		public void V(string value) { User = value; }
 	}
 }

@@ -229,6 +229,7 @@ namespace BackEnd.Tests.SharePointConnector
         }
 
         [Theory]
+        [InlineData("azurefile://share/people.json;AzureStorageAccount=account;AzureAccessKey=a2V5", "CONNECT account.file.core.windows.net:443")]
         [InlineData("https://source.invalid/people.json", "CONNECT source.invalid:443")]
         public void AzureFilesAndHttpsAreReadThroughATunnelFirewall(string uri, string connect)
         {
