@@ -29,7 +29,7 @@ namespace SharePointConnector
 			bool match;
 			try
 			{
-				match = !StringUtil.xw(arg0) && lpa.Certificate(new CertificateData(StringUtil.z(arg0) ? (object) arg0 : StringUtil.Tr(arg0))).GetCertHashString() == certificate.GetCertHashString();
+				match = !StringUtil.xw(arg0) && HttpExecution.ServerCertificate(new CertificateData(StringUtil.z(arg0) ? (object) arg0 : StringUtil.Tr(arg0))).GetCertHashString() == certificate.GetCertHashString();
 			}
 			catch (Exception ex) when (ex is CryptographicException || ex is FormatException)
 			{

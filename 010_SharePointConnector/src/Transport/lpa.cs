@@ -96,26 +96,7 @@ namespace SharePointConnector
 		/// <summary>The client certificate: a PFX file or blob (store type 3, PFXBLOB: the PFX in base64), else the first of the user's (store type 1: the machine's) store that matches the subject ("*" any).</summary>
 		public void EQ(SharePointConnector.CertificateData arg0)
 		{
-			if (arg0.StoreType == 3 && arg0.Bytes == null)
-				arg0.Bytes = Convert.FromBase64String(arg0.Store);
-			if (arg0.Bytes != null || StringUtil.z(arg0.Store))
-			{
-				clientCert = arg0.Bytes != null ? new X509Certificate2(arg0.Bytes, arg0.Password) : new X509Certificate2(arg0.Store, arg0.Password);
-				return;
-			}
-			X509Store store = new X509Store(arg0.Store, arg0.StoreType == 1 ? StoreLocation.LocalMachine : StoreLocation.CurrentUser);
-			store.Open(OpenFlags.ReadOnly);
-			foreach (X509Certificate2 candidate in store.Certificates)
-			{
-				if (candidate.HasPrivateKey && (StringUtil.xw(arg0.Subject) || arg0.Subject == "*" || candidate.Subject.IndexOf(arg0.Subject, StringComparison.OrdinalIgnoreCase) >= 0))
-				{
-					clientCert = candidate;
-					break;
-				}
-			}
-			store.Close();
-			if (clientCert == null)
-				throw new CryptoException("No client certificate matches '" + arg0.Subject + "' in the store " + arg0.Store + ".");
+			clientCert = HttpExecution.ClientCertificate(arg0);
 		}
 
 		public void Gj()
@@ -135,16 +116,7 @@ namespace SharePointConnector
 		/// <summary>The server certificate to accept: a certificate file, or the certificate's bytes (PEM or DER).</summary>
 		public void hT(SharePointConnector.CertificateData arg0)
 		{
-			serverCert = Certificate(arg0);
-		}
-
-		/// <summary>A certificate from its file, or from its bytes (PEM or DER).</summary>
-		internal static X509Certificate2 Certificate(SharePointConnector.CertificateData arg0)
-		{
-			string pem = arg0.Bytes != null ? System.Text.Encoding.ASCII.GetString(arg0.Bytes) : "";
-			if (pem.Contains("-----BEGIN"))
-				arg0.Bytes = Convert.FromBase64String(System.Text.RegularExpressions.Regex.Replace(pem, "-----[^-]+-----|\\s", ""));
-			return arg0.Bytes != null ? new X509Certificate2(arg0.Bytes) : new X509Certificate2(arg0.Name);
+			serverCert = HttpExecution.ServerCertificate(arg0);
 		}
 
 		public void J()
