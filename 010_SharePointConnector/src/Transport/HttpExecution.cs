@@ -222,7 +222,12 @@ namespace SharePointConnector
 			}
 			if (!StringUtil.xw(config.GetSslClientCert()))
 			{
-				request.ClientCertificates.Add(ClientCertificate(new CertificateData(StringUtil.Tk(config.GetSslClientCertType()), config.GetSslClientCert(), config.GetSslClientCertPassword(), config.GetSslClientCertSubject())));
+				int storeType = StringUtil.Tk(config.GetSslClientCertType());
+				if (storeType == -1)
+				{
+					throw new RSBException("", "The SSLClientCertType value '" + config.GetSslClientCertType() + "' is invalid.");
+				}
+				request.ClientCertificates.Add(ClientCertificate(new CertificateData(storeType, config.GetSslClientCert(), config.GetSslClientCertPassword(), config.GetSslClientCertSubject())));
 			}
 			foreach (System.Collections.DictionaryEntry header in config.GetHeaders())
 			{

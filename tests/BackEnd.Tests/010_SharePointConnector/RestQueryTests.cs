@@ -255,6 +255,11 @@ namespace BackEnd.Tests.SharePointConnector
                 string settings = "SSLServerCert=" + (serverCert == "file" ? Path.Combine(serverFolder, "cert.pem") : serverCert == "pem" ? "'" + pem + "'" : serverCert)
                     + (clientCert ? ";SSLClientCert=" + Path.Combine(clientFolder, "cert.pfx") + ";SSLClientCertPassword=pw" : "");
                 Assert.Equal(new[] { "A1", "B1" }, NamesThroughRESTConnection("URI=https://127.0.0.1:" + server.Port + "/people.json;" + settings + ";Format=JSON;XPath=$.people"));
+                if (clientCert)
+                {
+                    var refusal = Assert.ThrowsAny<Exception>(() => NamesThroughRESTConnection("URI=https://127.0.0.1:" + server.Port + "/people.json;" + settings + ";SSLClientCertType=PFXBLOOB;Format=JSON;XPath=$.people"));
+                    Assert.Equal("The SSLClientCertType value 'PFXBLOOB' is invalid.", refusal.Message);
+                }
             }
         }
 
