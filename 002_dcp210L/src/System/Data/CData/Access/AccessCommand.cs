@@ -87,7 +87,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
 
     public AccessCommand(string commandText, AccessConnection connection, AccessTransaction transaction)
     {
-      _sqlParsers = new Dictionary<string, global::EvdeFen.Sql.SqlParser>(StringComparer.CurrentCultureIgnoreCase);
+      _sqlParsers = new Dictionary<string, global::EvdeFen.Sql.SqlParser>(StringComparer.Ordinal);
       Connection = connection;
       CommandText = commandText;
       Transaction = transaction;
@@ -563,8 +563,8 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     }
 
     /// <summary>
-    /// Parsers are cached per command text, compared case-insensitively with the current culture,
-    /// so texts differing only in case share one parser.
+    /// Parsers are cached per command text, compared ordinally, so texts differing only in case
+    /// get separate parsers.
     /// </summary>
     internal override global::EvdeFen.Sql.SqlParser GetSqlParser(string commandText)
     {
