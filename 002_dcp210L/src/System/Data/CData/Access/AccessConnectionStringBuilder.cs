@@ -392,6 +392,7 @@ namespace System.Data.CData.Access {
       _Views = "";
       // Hidden values are dropped, but the provider list is kept because it never changes.
       _undocumentedProperties = null;
+      base.Clear();
     }
     
     /// <summary>
@@ -707,10 +708,15 @@ namespace System.Data.CData.Access {
       }
       // Keys that start with "_persist_" are accepted even though they are not in the provider
       // list. The key is stored in UndocumentedProperties with the current value, which is null at
-      // this point, so Convert.ToString gives an empty string. The Add call throws if the same key
-      // is read a second time.
+      // this point, so Convert.ToString gives an empty string. A later read returns the stored
+      // value.
       if (key.StartsWith("_persist_")) {
-        UndocumentedProperties.Add(key, Convert.ToString(value));
+        if (UndocumentedProperties.ContainsKey(key)) {
+          value = UndocumentedProperties[key];
+        }
+        else {
+          UndocumentedProperties.Add(key, Convert.ToString(value));
+        }
         return true;
       }
       return false;
