@@ -15,7 +15,7 @@ namespace dcp210L
         private int storedChecksum = 0;
         private static int nextId = 0;
         /// <summary>
-        /// Modulus used by Scramble; num*num stays inside long for any input below it.
+        /// Modulus used by Scramble; num*num stays inside ulong for any input whose size is below it.
         /// </summary>
         private static long modulus = 4294967291L;
         private int id = RjQ.nextId++;
@@ -123,7 +123,7 @@ namespace dcp210L
             long result;
             if (num < RjQ.modulus)
             {
-                long square = num * num % RjQ.modulus;
+                long square = (long)((ulong)Math.Abs(num) * (ulong)Math.Abs(num) % (ulong)RjQ.modulus);
                 result = ((num <= RjQ.modulus / 2L) ? square : (RjQ.modulus - square));
                 return result;
             }
