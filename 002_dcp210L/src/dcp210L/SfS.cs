@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using EvdeFen.Sql;
 
 namespace dcp210L
@@ -18,6 +19,7 @@ namespace dcp210L
 				// seenRows is created only in distinct mode, and its null or non-null state is the
 				// distinct flag.
 				this.seenRows = new Rki<int, object>();
+				this.rowsByHash = new Dictionary<int, List<object[]>>();
 			}
 		}
 
@@ -37,20 +39,27 @@ namespace dcp210L
 				{
 					// Rows are compared by a combined hash, starting at 1 and multiplying by 31
 					// for each column. For values with hashes 5 and 7: 31*(31*1+5)+7 = 1123. Rows
-					// with equal combined hashes count as the same row.
+					// with equal combined hashes are then compared value by value.
 					int hash = 1;
 					ColumnInfo[] metadata = this.GetMetadata();
+					object[] values = new object[metadata.Length];
 					for (int i = 0; i < metadata.Length; i++)
 					{
 						ColumnInfo columnInfo = metadata[i];
 						// Values are read by each column's ordinal in the inner set.
 						object value = this.inner.GetValue(columnInfo.GetOrdinal());
+						values[i] = value;
 						hash = 31 * hash + ((value == null) ? 0 : value.GetHashCode());
 					}
 					bool isNew = !this.seenRows.ContainsKey(hash);
 					if (isNew)
 					{
 						this.seenRows.d(hash, SfS.marker);
+						this.rowsByHash[hash] = new List<object[]>();
+					}
+					if (isNew || !SfS.ContainsRow(this.rowsByHash[hash], values))
+					{
+						this.rowsByHash[hash].Add(values);
 						return hasRow;
 					}
 					hasRow = this.inner.Next();
@@ -153,6 +162,25 @@ namespace dcp210L
 		private ColumnInfo[] metadata;
 
 		private Rki<int, object> seenRows;
+
+		private Dictionary<int, List<object[]>> rowsByHash;
+
+		private static bool ContainsRow(List<object[]> rows, object[] values)
+		{
+			foreach (object[] row in rows)
+			{
+				bool same = true;
+				for (int i = 0; i < values.Length && same; i++)
+				{
+					same = object.Equals(row[i], values[i]);
+				}
+				if (same)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
 
 		private static object marker = new object();
 	}
