@@ -68,9 +68,11 @@ namespace dcp210L
 		{
 			SqlStatement query = this.sqlQuery.GetQuery().GetStatement();
 			IList<SqlColumn> columns = query.GetColumns();
-			// This rebinds only the local parameter, so the caller never sees the expressions
-			// collected below.
-			expressions = new RtR<SqlExpression>();
+			// A local list is created only when the caller passes none to collect into.
+			if (expressions == null)
+			{
+				expressions = new RtR<SqlExpression>();
+			}
 			foreach (SqlColumn sqlColumn in columns)
 			{
 				columnNames.Add(new string[]
