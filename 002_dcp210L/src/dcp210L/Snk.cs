@@ -41,11 +41,11 @@ namespace dcp210L {
 		internal Sjb w(bool fr) {
 			try {
 				// When a reopen is requested and the open file reports the condition checked by
-				// mx, it is closed and the exception is caught below, so the file is reopened with
-				// the flag set and m_msg keeps the original message.
+				// mx, it is closed and reopened directly with the flag set, and m_msg keeps the
+				// original message.
 				if (fr && (_file != null) && _file.mx()) {
 					K();
-					throw new Exception(m_msg);
+					return OpenFile(true);
 				}
 				return OpenFile(false);
 			} catch (SjY fe) {
