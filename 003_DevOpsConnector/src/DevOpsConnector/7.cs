@@ -81,9 +81,9 @@ namespace DevOpsConnector
                             return null;
                         }
                         string alias = formula.GetAlias();
-                        // Each partition table is named after the aggregate. Two OVER columns
-                        // using the same aggregate therefore get the same table alias.
-                        string tableAlias = AliasHelper.Sanitize(formula.GetColumnName()) + "_partition";
+                        // Each partition table is named after the aggregate and its position, so
+                        // two OVER columns using the same aggregate get distinct table aliases.
+                        string tableAlias = AliasHelper.Sanitize(formula.GetColumnName()) + "_partition" + partitionTables.GetCount();
                         SqlFormulaColumn aggregate = new SqlFormulaColumn(formula.GetColumnName(), alias, formula.GetParameters());
                         SqlCollection<SqlColumn> subColumns = new SqlCollection<SqlColumn>();
                         subColumns.Add(aggregate);
@@ -455,7 +455,7 @@ namespace DevOpsConnector
         private System.Collections.Generic.HashSet<int> seenRows;
         private ColumnInfo[] topColumns;
         private ColumnInfo[] bottomColumns;
-        private bool readingBottom;
+        private bool readingBottom = true;
         private ConnectionSettings3 settings;
         private CacheDictionary<string, ItemList<ColumnInfo>> columnMap = new CacheDictionary<string, ItemList<ColumnInfo>>();
 
