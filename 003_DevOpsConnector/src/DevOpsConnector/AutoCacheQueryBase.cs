@@ -204,10 +204,10 @@ namespace DevOpsConnector {
   private EvdeFen.Sql.IResultSet ExecuteStoredProcedure() { if (parser.GetSelect() != null) { var sl = parser.GetSelect(); var nm = sl.GetTable(); if (null != nm) { if (nm.IsFunctionValueTable()) { if (StringUtil.yr("ExecSp", nm.GetName())) { var exp = nm.GetTableValueFunction().GetValues(); if (null != exp && 0 < exp.Size()) { cacheTable = ParamResolver.L(exp.Get(0)); } else { throw MessageFormatter.I("ExecSP", "There are no parameters specified in the ExecSP TableValueFunction."); } } } } }
     var sql = parser.GetSelect(); var cols = sql.GetColumns(); var meta = BuildProcedureColumns(cols); return new ResultSetBuilder(requestContext, null).G(meta, null, cacheTable); } private ColumnGroup BuildProcedureColumns(EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns) {
     // For a wildcard, only OUT parameters become columns, renumbered from 0 in parameter order.
-    // For a named column, the alias is matched against the OUT parameter names, and the index used
+    // For a named column, the column name is matched against the OUT parameter names, and the index used
     // is that parameter's position in the full parameter list.
     var pp = requestContext.QueryProcedureParameters(cacheTable.GetCatalog(), cacheTable.GetSchema(), cacheTable.GetName()); ColumnGroup zz = new ColumnGroup(); foreach (var ii in columns) { if (ii is EvdeFen.Sql.SqlWildcardColumn) { int xx = 0; foreach (var zp in pp.ToArray() ) { if (zp.GetParamType() == EvdeFen.Sql.DbParameterType.OUT) { zz.h(new EvdeFen.Sql.MetaInfo(xx++, zp.GetCatalogName(), zp.GetSchemaName(), zp.GetProcedureName(), zp.GetProcedureName(), zp.GetParameterName(), zp.GetParameterName(), zp.GetDataType(), 0, zp.GetColumnSize(), zp.GetPrecision(), zp.GetScale(), false, false, false, true, true, false, false, (System.Type)null, (EvdeFen.Sql.IDataComplexType)null, (EvdeFen.Sql.SqlParser)null)); } } } else {
-      var mm = ii.GetAlias();
+      var mm = ii.GetColumnName();
       var aa = ii.GetAlias();
       bool over = false;
       for (int x = 0; x < pp.y(); x++) { var jj = pp.R(x); if (jj.GetParamType() == EvdeFen.Sql.DbParameterType.OUT && StringUtil.yr(jj.GetParameterName(), mm)) {
