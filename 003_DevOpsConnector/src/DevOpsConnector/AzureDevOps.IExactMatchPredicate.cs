@@ -1166,6 +1166,7 @@ namespace DevOpsConnector
 
         protected override CData.Sql.ColumnInfo BuildColumnInfo(CommandContext context)
         {
+            base.BuildColumnInfo(context);
             // The row-number column is a nullable, read-only column with type code 11.
             CData.Sql.ColumnInfo info = new CData.Sql.MetaInfo(-1, "", "", "", "", this.WV(), this.WD(), 11, 0, 11, 0, 0, false, false, false, true, true, false, false, null, null, null);
             return info;
