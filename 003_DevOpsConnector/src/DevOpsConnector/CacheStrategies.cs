@@ -1031,6 +1031,7 @@ namespace DevOpsConnector
         WriteLog(5, LogCategory, StringUtil.GU("Failed to rollback transaction, error message: {0}", StringUtil.LD(ex)));
         throw ex;
       }
+      inTransaction = false;
     }
 
     /// <summary>
