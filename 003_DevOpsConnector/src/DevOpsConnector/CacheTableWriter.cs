@@ -541,7 +541,14 @@ namespace DevOpsConnector
 
 				if (columns[i].GetDataType() == 16)
 				{
-					sqlColumnDefinition.ColumnSize = string.Concat(columns[i].GetColumnSize() * opts.SizeMultiplier);
+					if (columns[i].GetColumnSize() == -1)
+					{
+						sqlColumnDefinition.ColumnSize = string.Concat(2147483647);
+					}
+					else
+					{
+						sqlColumnDefinition.ColumnSize = string.Concat(columns[i].GetColumnSize() * opts.SizeMultiplier);
+					}
 				}
 
 				if (this.Provider.GetTableOptions().SupportsUnsigned && StringUtil.ToBoolean(columnInfo.GetExtraInfo("isUnsigned"), false))
@@ -751,7 +758,6 @@ namespace DevOpsConnector
 							}, "META", "Schema");
 						}
 
-						continue;
 					}
 					else
 					{
@@ -1070,7 +1076,14 @@ namespace DevOpsConnector
 
 			if (columnInfo.GetDataType() == 16)
 			{
-				sqlColumnDefinition.ColumnSize = string.Concat((object)(columnInfo.GetColumnSize() * opts));
+				if (columnInfo.GetColumnSize() == -1)
+				{
+					sqlColumnDefinition.ColumnSize = string.Concat((object)2147483647);
+				}
+				else
+				{
+					sqlColumnDefinition.ColumnSize = string.Concat((object)(columnInfo.GetColumnSize() * opts));
+				}
 			}
 			else if (columnInfo.GetDataType() == 7)
 			{
