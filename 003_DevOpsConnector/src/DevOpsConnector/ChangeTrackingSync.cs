@@ -74,7 +74,8 @@ namespace DevOpsConnector
                     for (int i = 0; i < selectColumns.Size(); i++)
                     {
                         // Each named column is matched to the table's column by name. A column
-                        // with no match leaves a null slot in selectedColumns.
+                        // with no match, such as the version column, leaves a null slot that
+                        // BuildChangeQuery skips.
                         SqlColumn selectColumn = selectColumns.Get(i);
                         //如果该列为通用列 说明是select * 的情况
                         if (selectColumn is SqlWildcardColumn)
@@ -379,6 +380,10 @@ namespace DevOpsConnector
             int i;
             for (i = 0; i < columns.Length; i++)
             {
+                if (columns[i] == null)
+                {
+                    continue;
+                }
                 string columnName = Escape(columns[i].GetColumnName(), "]");
                 if (columns[i].GetIsKey())
                 {
