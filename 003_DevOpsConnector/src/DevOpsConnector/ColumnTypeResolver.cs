@@ -442,7 +442,7 @@ namespace DevOpsConnector
                     }
                     // For code 7, the scale limit is MaxPrecision, so the scale is cut down to the
                     // precision cap. For example, scale 30 with MaxPrecision 28 becomes 28.
-                    if (n > this.GetPrecisionLimit(d))
+                    if (this.GetPrecisionLimit(d) != -1 && n > this.GetPrecisionLimit(d))
                     {
                         n = this.GetPrecisionLimit(d);
                     }
@@ -1036,7 +1036,7 @@ namespace DevOpsConnector
                     {
                         v = MaxPrecision;
                     }
-                    if (x > this.GetPrecisionLimit(d))
+                    if (this.GetPrecisionLimit(d) != -1 && x > this.GetPrecisionLimit(d))
                     {
                         x = this.GetPrecisionLimit(d);
                     }
