@@ -56,7 +56,7 @@ namespace DevOpsConnector
 				List<string> list = new List<string>()
 				{
 					"=",
-					"AND",
+					"!=",
 					"<",
 					"<=",
 					">",
