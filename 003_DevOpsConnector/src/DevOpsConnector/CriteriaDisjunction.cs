@@ -314,9 +314,9 @@ internal class CriteriaDisjunction : ItemList<ConditionGroup> {
 						((IDisposable)conditionIterator).Dispose();
 					}
 				}
-				// condition carries over from the previous group, so an empty group after a
-				// non-empty one is not caught here and re-adds the previous node.
-				if (condition == null) {
+				// A group with no conditions is checked on its own conjunction, so an empty group
+				// in any position yields no filter.
+				if (conjunction == null) {
 					return null;
 				}
 				if (disjunction == null) {
