@@ -325,10 +325,10 @@ namespace DevOpsConnector {
                 while ((binlogEvent = reader.Qr()) != null) {
                     if (binlogEvent is RowsEvent) {
                         TableMapEvent tableMap = reader.S();
-                        // The schema name is compared with table.GetName() and the table name with
-                        // table.GetSchema(). Events for any other table are passed over through
+                        // The schema name is compared with table.GetSchema() and the table name with
+                        // table.GetName(). Events for any other table are passed over through
                         // reader.QC(); matching ones go through reader.Qh().
-                        if (!tableMap.SchemaName.Equals(table.GetName()) || !tableMap.TableName.Equals(table.GetSchema())) {
+                        if (!tableMap.SchemaName.Equals(table.GetSchema()) || !tableMap.TableName.Equals(table.GetName())) {
                             reader.QC();
                         } else {
                             reader.Qh();
@@ -410,6 +410,7 @@ namespace DevOpsConnector {
                 }
                 rowIndex++;
                 rowCount++;
+                return true;
             }
             return false;
         }
@@ -454,12 +455,12 @@ namespace DevOpsConnector {
             } else if (index == metadata.Length - 1) {
                 return logPosition;
             }
-            // A row image may hold fewer values than the requested index, for example when the
-            // event carries only some columns. Those columns read as null.
+            // A row image may hold fewer values than the column's table position, for example when
+            // the event carries only some columns. Those columns read as null.
+            index = columnMap[index];
             if (index >= rows.ItemAt(rowIndex).Length) {
                 return null;
             }
-            index = columnMap[index];
             object obj = rows.ItemAt(rowIndex)[index];
             if (obj == null) {
                 return null;
@@ -537,9 +538,9 @@ namespace DevOpsConnector {
                     TimestampParts timestamp = (TimestampParts)obj;
                     // 621355968000000000 is the tick count of 1970-01-01 in .NET ticks of 100 ns.
                     // Seconds are scaled by 10,000,000 ticks. Microseconds are multiplied by
-                    // 10,000 ticks here.
+                    // 10 ticks here.
                     long maxValue = 621355968000000000L;
-                    IntervalValue dateTime = new IntervalValue(maxValue + (long)timestamp.Seconds * 1000L * 10000L + (long)timestamp.Microseconds * 10000L);
+                    IntervalValue dateTime = new IntervalValue(maxValue + (long)timestamp.Seconds * 1000L * 10000L + (long)timestamp.Microseconds * 10L);
                     return dateTime;
                 }
                 return converter.GetValueAsRSBDateTime(obj, null);
