@@ -101,8 +101,12 @@ namespace DevOpsConnector
                 SqlDeleteStatement sdelete = new SqlDeleteStatement((Dialect)null);
                 sdelete.SetTable(table);
 
-                // If every index is -1 the condition stays null. Such a statement has no WHERE
-                // clause and applies to every row of the table.
+                // If every index is -1 the condition stays null. Such a statement would have no
+                // WHERE clause and apply to every row of the table, so it is refused.
+                if (whereColumns == null)
+                {
+                    throw new InvalidOperationException("No mapped column is available to build the delete condition.");
+                }
                 sdelete.SetCriteria(whereColumns);
 
                 expr = att.ResolveStatementText(sdelete);
