@@ -223,13 +223,13 @@ namespace DevOpsConnector
 										IBoundary boundary = ((BoundaryAccessor<IBoundary>)condition.GetAccessor()).GetBoundary();
 										AssertHelper.Check(boundary != null && (boundary.IsConstant() || !(boundary.GetOrdinal() < 0)), "Incorrect boundaries");
 										ResultValue value = boundary.Evaluate(row);
-										if(this.rowTypes != null)
+										if(boundaryTypes != null)
 										{
-											// Boundary values are converted to the row key's types
-											// and scales so that a boundary key and a row key
-											// built from equal values produce the same hash in
-											// Seek.
-											value = RowValueFactory.Convert(value, this.rowTypes[position], rowScales[position], keyMap.GetContext());
+											// Boundary values are converted to the boundary types
+											// and scales, as row keys are in BuildRowKey, so that
+											// a boundary key and a row key built from equal values
+											// produce the same hash in Seek.
+											value = RowValueFactory.Convert(value, boundaryTypes[position], boundaryScales[position], keyMap.GetContext());
 											position++;
 										}
 										
@@ -368,12 +368,16 @@ namespace DevOpsConnector
 										IBoundary boundary = ((BoundaryAccessor<IBoundary>)condition.GetAccessor()).GetBoundary();
 										AssertHelper.Check(boundary != null && (boundary.IsConstant() || !(boundary.GetOrdinal() < 0)), "Incorrect boundaries");
 										// Constant boundaries contribute no column to the IN list,
-										// and their slot in types stays 0 rather than taking the
-										// boundary type.
+										// and their slot in types is set to -1 so their values are
+										// skipped.
 										if(!boundary.IsConstant())
 										{
 											columns.Add(boundary.GetExpression());
 											types[index] = boundaryTypes[index];
+										}
+										else
+										{
+											types[index] = -1;
 										}
 										
 										break;
