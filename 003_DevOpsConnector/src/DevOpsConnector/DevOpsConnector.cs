@@ -77,6 +77,30 @@ namespace DevOpsConnector
 			private bool throwsKeyNotFound = false;
 			private int maxSliceSize = 10;
 			private bool asyncSlicing = false;
+			private Dictionary<int, List<List<Object>>> seenKeyValues = new Dictionary<int, List<List<Object>>>();
+			private bool AddSeenKey(int keyHash, List<Object> keyValues)
+			{
+				List<List<Object>> known;
+				if (!seenKeyValues.TryGetValue(keyHash, out known))
+				{
+					known = new List<List<Object>>();
+					seenKeyValues[keyHash] = known;
+				}
+				foreach (List<Object> other in known)
+				{
+					bool same = true;
+					for (int i = 0; i < other.Count && same; i++)
+					{
+						same = Object.Equals(other[i], keyValues[i]);
+					}
+					if (same)
+					{
+						return false;
+					}
+				}
+				known.Add(keyValues);
+				return true;
+			}
 			public SliceNode(IDataAccess dataAccess, ConnectionContext context, QueryParameterCollection parameters, int maxRows, CommandContext commandContext, bool pushSlices, bool needsKeyCheck)
 			{
 				this.context = context;
@@ -309,9 +333,10 @@ namespace DevOpsConnector
 						Object[] row = new Object[columns.Length];
 						// Key hash starts at 1 and folds key columns as 31*h + hash, so two key
 						// values a,b give 31*(31+a)+b. A row whose hash stays 1 (no grouping, or
-						// keys that hash out to 1) is always kept; distinct keys that collide on
-						// the same hash drop the later row.
+						// keys that hash out to 1) is always kept; otherwise only a repeat of the
+						// same key values drops the later row.
 						int keyHash = 1;
+						List<Object> keyValues = new List<Object>();
 						for (int index = 0; index < columns.Length; index++)
 						{
 							Object value = resultSet.GetValue(index);
@@ -319,6 +344,7 @@ namespace DevOpsConnector
 							if (groupByKey && columns[index].GetIsKey())
 							{
 								keyHash = 31 * keyHash + ((value == null) ? 0 : value.GetHashCode());
+								keyValues.Add(value);
 							}
 						}
 						if (keyHash == 1)
@@ -330,7 +356,7 @@ namespace DevOpsConnector
 							// seenKeys is shared by every slice of the result set, so a key
 							// already read in an earlier slice suppresses the row in later slices
 							// too; only the first row per key survives.
-							if (!seenKeys.Contains(keyHash))
+							if (AddSeenKey(keyHash, keyValues))
 							{
 								rows.Add(row);
 								seenKeys.Add(keyHash);
@@ -489,6 +515,7 @@ namespace DevOpsConnector
 			public void Reset()
 			{
 				ClearRows();
+				seenKeyValues.Clear();
 			}
 			public ColumnInfo[] GetColumns()
 			{
@@ -523,6 +550,7 @@ namespace DevOpsConnector
 				if (next != null)
 				{
 					next.groupByKey = groupByKey;
+					next.seenKeyValues = seenKeyValues;
 				}
 				return next;
 			}
@@ -621,6 +649,10 @@ namespace DevOpsConnector
 
 		public bool Rewind()
 		{
+			if (current != head)
+			{
+				Close();
+			}
 			current = head;
 			return head != null && head.StartFetch(seenKeys);
 		}
