@@ -58,7 +58,7 @@ namespace DevOpsConnector
 				// Source positions are resolved by column name once, before the loop, rather than
 				// for every row; -1 means the source has no such column.
 				int[] sourceIndexes = new int[columnInfos.Length];
-				for (int i = 0; i < columnIndexes.Length; ++i)
+				for (int i = 0; i < columnInfos.Length; ++i)
 				{
 					sourceIndexes[i] = SqlTableOperations.FindColumnIndex(rs.GetMetadata(), columnInfos[i].GetColumnName(), options.U);
 				}
@@ -97,7 +97,7 @@ namespace DevOpsConnector
                                     val = rs.GetValue(sourceIndex);
                                 }
                                 parameter.SetValue(val);
-                                parameter.SetDataType(columnInfos[keyIndices[i]].GetDataType());
+                                parameter.SetDataType(columnInfos[columnIndexes[keyIndices[i]]].GetDataType());
 
                                 if (this.T != null)
                                 {
