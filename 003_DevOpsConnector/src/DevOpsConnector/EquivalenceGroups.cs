@@ -10,7 +10,7 @@ internal class EquivalenceGroups : ItemList<HashSet<ColumnRef>> {
 
 	/// <summary>
 	/// If equivalent is already in a set, column joins it, merging column's own set into it when it
-	/// has one. Otherwise a new single-column set holds column alone and equivalent is not added.
+	/// has one. Otherwise a new set holds column and equivalent together.
 	/// </summary>
 	public void AddEquivalence(ColumnRef column, ColumnRef equivalent) {
 		HashSet<ColumnRef> target = null;
@@ -57,6 +57,7 @@ internal class EquivalenceGroups : ItemList<HashSet<ColumnRef>> {
 		else {
 			HashSet<ColumnRef> group = new HashSet<ColumnRef>();
 			group.Add(column);
+			group.Add(equivalent);
 			Add(group);
 		}
 	}
