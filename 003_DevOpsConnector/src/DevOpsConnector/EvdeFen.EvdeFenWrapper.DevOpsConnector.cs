@@ -64,7 +64,7 @@ namespace DevOpsConnector {
    }
    internal sealed class LeastFormula : SqlFunctionFormula {
       private ResultDataType resultDataType = null;
-      public LeastFormula( SqlFormulaColumn sqlColumn, ItemList<IFormula> arguFormula ) : base( sqlColumn, "GREATEST", arguFormula ) {
+      public LeastFormula( SqlFormulaColumn sqlColumn, ItemList<IFormula> arguFormula ) : base( sqlColumn, "LEAST", arguFormula ) {
       }
       public override object Evaluate( FormulaEvaluationContext context, IResultSet rset ) {
          object value = base.Evaluate( context, rset );
