@@ -1785,6 +1785,7 @@ namespace DevOpsConnector {
       connectionProperties = new CacheDictionary<string, object>();
       isOpen = false;
       dataAccess = null;
+      metadataAccess = null;
       numericFormatter = null;
       dateFormatter = null;
       cacheFactory = null;
