@@ -290,7 +290,7 @@ internal sealed class PagedDataReader: IPageReader, IRecordSource, IResultReader
 					resolved = false;
 					break;
 				}
-				keyColumns.Add(name);
+				keyColumns.Add(names.Get(n));
 			}
 		}
 	}
@@ -313,7 +313,11 @@ internal sealed class PagedDataReader: IPageReader, IRecordSource, IResultReader
 		hashes = new CacheDictionary<string, string>();
 		keys = new CacheDictionary<string, string>();
 		for (index = 0; index < page.GetCount() && index < duplicateCheckCount/2; index++) {
+			int before = page.GetCount();
 			CheckDuplicate(page, index, hashes, keys);
+			if (page.GetCount() < before) {
+				index--;
+			}
 		}
 		// When the page holds fewer rows than half the check count, this start index is past the
 		// end and the tail loop does nothing, so only the head loop checks rows. Otherwise the
@@ -324,7 +328,11 @@ internal sealed class PagedDataReader: IPageReader, IRecordSource, IResultReader
 			index = page.GetCount() - index;
 		}
 		for (; index < page.GetCount(); index++) {
+			int before = page.GetCount();
 			CheckDuplicate(page, index, hashes, keys);
+			if (page.GetCount() < before) {
+				index--;
+			}
 		}
 		previousHashes = hashes;
 		previousKeys = keys;
