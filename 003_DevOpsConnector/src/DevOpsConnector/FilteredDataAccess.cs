@@ -682,7 +682,8 @@ namespace DevOpsConnector
 			{
 				SqlTextBuilder builder = new SqlTextBuilder();
 				// Placeholders below are filled by StringUtil.GI: {0} target alias, {1} relation
-				// column, {2} source table, {3} subquery column, {4} WHERE text.
+				// column, {2} source table, {3} subquery column, {4} WHERE text; {0} falls back to the
+				// target table name when there is no alias.
 				string text = StringUtil.QL(this.tableAlias) ? ("[" + this.tableName + "]") : ("[" + this.tableName + "] AS [" + this.tableAlias + "]");
 				bool flag = this.relation.Kind == FilteredDataAccess.FilterKind.MultipleFilterStaticRSOnlyCriteria;
 				if (flag)
@@ -723,7 +724,7 @@ namespace DevOpsConnector
 				}
 				string sql = StringUtil.GI(builder.ToString(), new string[]
 				{
-					this.tableAlias,
+					StringUtil.QL(this.tableAlias) ? this.tableName : this.tableAlias,
 					this.relation.Alias,
 					this.relation.TableName,
 					this.relation.SubqueryColumn,
