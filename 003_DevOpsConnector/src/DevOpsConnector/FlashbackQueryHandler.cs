@@ -87,8 +87,8 @@ namespace DevOpsConnector
                                         else
                                         {
                                             // A named column that matches no table column leaves
-                                            // its slot null, and BuildVersionsQuery would then
-                                            // fail on that null entry.
+                                            // its slot null, and BuildVersionsQuery skips that
+                                            // null entry.
                                             foreach (ColumnInfo column in tableColumns)
                                             {
                                                 if (StringUtil.yr(column.GetColumnName(), selectColumn.GetColumnName()))
@@ -404,14 +404,14 @@ namespace DevOpsConnector
             // The alias "version" and the deleted flag column are what the sync layer reads back
             // from each row.
             builder.Uj("SELECT versions_startscn AS \"version\", ");
-            builder.Uj("CASE versions_operation when 'D' THEN 1 ELSE 0 END AS \"_cdatasync_deleted\", ");
+            builder.Uj("CASE versions_operation when 'D' THEN 1 ELSE 0 END AS \"_cdatasync_deleted\"");
             for (int i = 0; i < columns.Length; i++)
             {
-                builder.Uj("\"").Uj(columns[i].GetColumnName()).Uj("\"");
-                if (i < columns.Length - 1)
+                if (columns[i] == null)
                 {
-                    builder.Uj(", ");
+                    continue;
                 }
+                builder.Uj(", \"").Uj(columns[i].GetColumnName()).Uj("\"");
             }
             builder.Uj(" FROM ").Uj(info.TableName).Uj(" VERSIONS BETWEEN SCN ");
             builder.Uj((object)info.MinimumVersion).Uj(" AND ").Uj((object)info.CurrentVersion);
