@@ -168,7 +168,7 @@ namespace DevOpsConnector
 
             try
             {
-                MergeIntoTable(this, originalTable, columns, normalizedTempTable, colInfo);
+                MergeIntoTable(this, normalizedTempTable, columns, originalTable, colInfo);
             }
             catch (Exception ex)
             {
