@@ -125,7 +125,6 @@ namespace DevOpsConnector
                     string text2 = ((ServiceRoot != null) ? ServiceRoot : text) + suffix + (TrailingSlash ? "/" : "");
                     builder.Uj("POST ").Uj(text2).Uj(" HTTP/1.1\r\nHost: ")
                         .Uj(host)
-                        .Uj(suffix)
                         .Uj("\r\nAccept-Encoding: gzip, deflate\r\nContent-Type: ")
                         .Uj(contentType)
                         .Uj("\r\nContent-ID: ")
