@@ -76,8 +76,9 @@ namespace DevOpsConnector
 				this.Parser.Qr(q.GetTableName());
 				this.Parser.QX(q);
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				this.LastError = ex;
 			}
 			return base.sK(q);
 		}
