@@ -55,9 +55,9 @@ namespace DevOpsConnector
         public override void Dispatch(DataRow2 row)
         {
             // In team mode, rows without a url are dropped rather than collected. LoadBacklogs
-            // keeps isTeamList true, but isBacklogList is tested only after this check, so backlog
-            // rows that carry a url are collected here and never become backlog views.
-            if (this.isTeamList && !StringUtil.QL(row.Dz("url")))
+            // keeps isTeamList true, so this check also requires isBacklogList to be false, letting
+            // backlog rows that carry a url become backlog views.
+            if (this.isTeamList && !this.isBacklogList && !StringUtil.QL(row.Dz("url")))
             {
                 this.teams.Add(row);
             }
