@@ -597,7 +597,7 @@ namespace DevOpsConnector {
 					CacheDictionary<string, ItemList<ForeignKeyInfo>> dictionary = new CacheDictionary<string, ItemList<ForeignKeyInfo>> ();
 					for (int i = 0; i < partinfo.Length; i++) {
 						ForeignKeyInfo partInfo = partinfo [i];
-						string str = ResolveCatalog(pkCatalogName, partNo == 1 ? partInfo.GetFkCatalogName() : partInfo.GetPkSchemaName());
+						string str = ResolveCatalog(pkCatalogName, partNo == 1 ? partInfo.GetFkCatalogName() : partInfo.GetPkCatalogName());
 						string str2 = ResolveSchema(pkSchemaName, partNo == 1 ? partInfo.GetFkSchemaName() : partInfo.GetPkSchemaName());
 						string str3 = partNo == 1 ? partInfo.GetFkTableName() : partInfo.GetPkTableName();
 						string key = BuildCacheKey (str, str2, str3);
@@ -621,7 +621,7 @@ namespace DevOpsConnector {
 						}
 					}
 				} else {
-					string str = BuildCacheKey (ResolveCatalog(pkCatalogName, partNo == 1 ? partinfo[0].GetFkCatalogName() : partinfo[0].GetPkSchemaName()), ResolveSchema(pkSchemaName, partNo == 1 ? partinfo[0].GetFkSchemaName() : partinfo[0].GetPkSchemaName()), pkTablename);
+					string str = BuildCacheKey (ResolveCatalog(pkCatalogName, partNo == 1 ? partinfo[0].GetFkCatalogName() : partinfo[0].GetPkCatalogName()), ResolveSchema(pkSchemaName, partNo == 1 ? partinfo[0].GetFkSchemaName() : partinfo[0].GetPkSchemaName()), pkTablename);
 					PutForeignKeys (str, partNo, partinfo);
 				}
 			}
