@@ -317,16 +317,17 @@ namespace DevOpsConnector {
                   oTempMeta.W(qCatalog, qSchema, qTable, TableTypeForQuery, tableInfos);
                   this.phiDataContext.e(MessageFormatter2.F("Inserted table schema into MetaCache: Table: [{0}] TableType: [{1}] Success: {2} results", table == null ? "<NULL>" : table, TableTypeForQuery == null ? "<NULL>" : TableTypeForQuery[0], tableInfos == null ? 0 : tableInfos.Length), 2, "META", "Schema");
                 } finally { if (refreshObj != null) Monitor.Exit(refreshObj); }
+                if (this.IsFullMetadataForTypes(tableTypes))
+                  tableInfos = oTempMeta.m(catalog, schema, table, TableTypeForQuery);
                 //Just In case, filter for Table __AND__ View.
-                if (TableTypeForQuery != tableTypes)
+                if (TableTypeForQuery != tableTypes && tableInfos != null)
                   tableInfos = this.FilterByTableTypes(tableInfos, tableTypes);
 
               }
             } finally { if (obj != null) Monitor.Exit(obj); }
           } finally { }
           
-          // The filter step calls t.Length, so a null live result with a multi-type request would
-          // throw inside FilterByTableTypes.
+          // The filter step calls t.Length, so it is skipped when the result is null.
           return tableInfos;
         }
       }
@@ -927,6 +928,7 @@ namespace DevOpsConnector {
         bool bypassCacheColumnsCatalogSchemaTable = this.IsFullMetadataFor("Columns");        
         // For a full column fetch, all keys are cleared before the query and the store. The rows
         // that come back cover every table, not just the requested one.
+        string reqCatalog = catalog, reqSchema = schema, reqTable = table;
         if (bypassCacheColumnsCatalogSchemaTable) { catalog = schema = table = null; }
         object columnRootAsyncCheck = null;
         var columnAsyncCheck = oMeta.Vs("ROOT", null, null, null);        
@@ -945,6 +947,7 @@ namespace DevOpsConnector {
                 oMeta.VV(catalog, schema, table, ColumnsInfos);                
               }
               finally { if (sync != null) Monitor.Exit(sync); }
+              if (bypassCacheColumnsCatalogSchemaTable) ColumnsInfos = oMeta.xt(reqCatalog, reqSchema, reqTable);
               return ColumnsInfos;
             }
           } finally { if (obj != null) { Monitor.Exit(obj); } }
