@@ -481,6 +481,7 @@ namespace DevOpsConnector
                 // The last buffered row is emitted here, with flush set, once the search handler
                 // has delivered every row.
                 ProcessRow(pendingRow, true);
+                pendingRow = null;
                 if (keepPaging)
                 {
                     if (!StringUtil.QL(nextPageUrl) && !nextPageUrl.StartsWith("http"))
@@ -622,6 +623,8 @@ namespace DevOpsConnector
                     nextPageUrl = pendingNavigationUrl;
                 }
             }
+            ProcessRow(pendingRow, true);
+            pendingRow = null;
         }
 
         /// <summary>
@@ -642,6 +645,7 @@ namespace DevOpsConnector
                 else
                 {
                     url = StringHelper.w(url, 11);
+                    pendingNavigationUrl = "";
                 }
             }
             // A direct URL without $expand returns navigation rows themselves, so the navigation
