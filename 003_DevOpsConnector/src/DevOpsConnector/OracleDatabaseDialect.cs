@@ -231,7 +231,7 @@ namespace DevOpsConnector
             string origTableName = table.GetName();
             // Rows are inserted unless option flag 4 is set. The columns fetched above are not
             // used in building this statement.
-            string updateQuery = this.BuildSyncUpdateSql(tempTableName, origTableName, pkColumnName, !options.d(4));
+            string updateQuery = this.BuildSyncUpdateSql(origTableName, tempTableName, pkColumnName, !options.d(4));
             this.ExecuteNonQueryStatement(new SQLQuery(new SqlParser(updateQuery), 1), null, 0);
         }
         private string BuildSyncUpdateSql(string updateTable, string sourceTable, string keyColumn, bool insertRows)
