@@ -99,8 +99,11 @@ namespace DevOpsConnector {
 			// Indexes are marked unusable and primary keys disabled before the merge, then rebuilt
 			// after it, so the merge does not maintain them row by row. Both calls log and swallow
 			// their own errors, so the merge runs even if disabling failed.
-			RunStatement(mergeSql);
-			RebuildIndexes(target);
+			try {
+				RunStatement(mergeSql);
+			} finally {
+				RebuildIndexes(target);
+			}
 			// Only tables created by CreateTempTable on this provider are truncated. A failed
 			// truncate is logged and does not fail the merge, because the rows are already merged.
 			if (tempTableNames != null && tempTableNames.Contains(source.GetName())) {
