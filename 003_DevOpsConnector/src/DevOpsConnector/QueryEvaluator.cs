@@ -104,7 +104,7 @@ namespace DevOpsConnector
             if (select != null)
             {
                 SqlCollection<SqlTable> tables = select.GetTables();
-                if (tables != null && tables.Size() > 1 && CommaJoinsAllowed)
+                if (tables != null && tables.Size() > 1 && !CommaJoinsAllowed)
                 {
                     result.Restrict(ResultInfo.Partial);
                 }
@@ -397,7 +397,7 @@ namespace DevOpsConnector
                 }
                 foreach (SqlExpression parameter in formula.GetParameters())
                 {
-                    if (!this.IsCriteriaSupported(parameter))
+                    if (!this.IsCriteriaSupported(parameter) || !this.IsExpressionSupported(parameter))
                     {
                         return false;
                     }
