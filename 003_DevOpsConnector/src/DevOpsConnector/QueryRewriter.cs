@@ -48,7 +48,11 @@ namespace DevOpsConnector {
             }
 
             if (sqlStatement is SqlSelectUnionStatement) {
-                result = ExpandStatementWildcards(((SqlSelectUnionStatement)sqlStatement).GetLeft(), resultSet);
+                var unionStmt = (SqlSelectUnionStatement)sqlStatement;
+                var newUnion = new SqlSelectUnionStatement(ExpandStatementWildcards(unionStmt.GetLeft(), resultSet), unionStmt.GetDialectProcessor());
+                newUnion.SetUnionType(unionStmt.GetUnionType());
+                newUnion.SetRight(ExpandStatementWildcards(unionStmt.GetRight(), resultSet));
+                result = newUnion;
                 return result;
             }
 
@@ -401,6 +405,8 @@ namespace DevOpsConnector {
                                 foreach (SqlColumn testCol in cols) {
                                     newSelect.Add(testCol);
                                 }
+                            } else {
+                                newSelect.Add(t);
                             }
 
                         } else if (tableCache.k() > 0) // Don't expand a wildcard if no table is cached
@@ -415,6 +421,8 @@ namespace DevOpsConnector {
                                     }
                                 }
                             }
+                        } else {
+                            newSelect.Add(t);
                         }
                     } else {
                         newSelect.Add(t);
