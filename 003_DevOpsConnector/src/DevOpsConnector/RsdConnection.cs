@@ -216,7 +216,7 @@ namespace DevOpsConnector{
               string lastCatalog = null;
               string lastSchema = null;
               string lastTable = null;
-              foreach (EvdeFen.Sql.ColumnInfo column in columns){
+              foreach (EvdeFen.Sql.ColumnInfo column in (columns != null ? columns : new EvdeFen.Sql.ColumnInfo[0])){
                 if (!(StringUtil.yr(lastTable, column.GetTableName()) && StringUtil.yr(lastSchema, column.GetSchemaName()) && StringUtil.yr(lastCatalog, column.GetCatalogName()))){
                   this.GenerateSchemaFile(column.GetCatalogName(), column.GetSchemaName(), column.GetTableName());
                   lastCatalog = column.GetCatalogName();
@@ -309,7 +309,7 @@ namespace DevOpsConnector{
           bool isUnique = (isKey || StringUtil.yc(row.Dz("IsUnique"), false));
           // A derived name is built from catalog, schema and table, plus either "PRIMARYKEY" for
           // keys or the column name otherwise.
-          if (!StringUtil.QL(indexName)){
+          if (StringUtil.QL(indexName)){
             indexName = ColumnLister.y(catalogName,schemaName,table, (isKey ? "PRIMARYKEY" : columnName));
           }
           if (lastPositions.ContainsKey(indexName)){
