@@ -109,6 +109,11 @@ namespace DevOpsConnector
                 this.repositoryId = ColumnLister.Qh(this.Parser.GetStatement().GetCriteria(), "repositoryid");
                 ((PagedResponseHandler)this.TypeRegistry).SetContinuation(true);
             }
+            else if (StringUtil.yr(TableName, "CommitWorkItems"))
+            {
+                this.projectId = ColumnLister.Qh(this.Parser.GetStatement().GetCriteria(), "projectid");
+                this.repositoryId = ColumnLister.Qh(this.Parser.GetStatement().GetCriteria(), "repositoryid");
+            }
         }
 
         public override void BeforeRow(DataRow2 row)
@@ -156,7 +161,7 @@ namespace DevOpsConnector
                     {
                         Request.gl("id", row.Dz(idKey));
                         Request.gl("projectid", this.projectId);
-                        Request.gl("repositoryid", row.Dz("revision"));
+                        Request.gl("repositoryid", this.repositoryId);
                         Request.gl("commitid", row.Dz("commitid"));
                         Request.gl("Url", row.Dz(StringUtil.om(idKey, "id", "url")));
                         Request.Dj();
