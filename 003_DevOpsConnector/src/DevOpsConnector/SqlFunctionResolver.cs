@@ -476,7 +476,7 @@ namespace DevOpsConnector
 						if (unsupported.ItemAt(j) is SqlJoin)
 						{
 							SqlJoin sqlJoin = (SqlJoin)unsupported.ItemAt(j);
-							if (StringUtil.AreEqual(table.GetAlias(), sqlJoin.GetTable().GetAlias()))
+							if (table != null && StringUtil.AreEqual(table.GetAlias(), sqlJoin.GetTable().GetAlias()))
 							{
 								return true;
 							}
