@@ -138,7 +138,7 @@ namespace DevOpsConnector
             // True for versions above 8 only. The nvarchar max entry is added only for those
             // servers.
             isModernServer = !(serverVersion <= 8);
-            if (!isModernServer)
+            if (isModernServer)
             {
                 ColumnTypeMap nvarcharMaxType = new ColumnTypeMap();
                 nvarcharMaxType.H = "nvarchar";
@@ -170,7 +170,7 @@ namespace DevOpsConnector
             // Above version 8, varbinary gets a bounded entry and a max entry. Versions 8 and
             // below, and unknown versions, get image instead.
             isModernServer = !(serverVersion <= 8);
-            if (!isModernServer)
+            if (isModernServer)
             {
                 ColumnTypeMap varbinaryType = new ColumnTypeMap();
                 varbinaryType.H = "varbinary";
@@ -300,7 +300,7 @@ namespace DevOpsConnector
             // Above version 8, the server gets native date and time types. Otherwise both map to
             // datetime2.
             isModernServer = !(serverVersion <= 8);
-            if (!isModernServer)
+            if (isModernServer)
             {
                 ColumnTypeMap dateType = new ColumnTypeMap();
                 dateType.H = "date";
