@@ -158,7 +158,7 @@ internal abstract class StatementBase
                 this.InitializeStatement();
                 this.PrepareForExecution();
                 SQLQuery query = new SQLQuery(this.parser, this.resultType, (string)null, (string)null);
-                this.statement = dataAccess.CreateStatement(query);
+                this.statement = this.CreateStatement2(dataAccess, query);
                 QueryParameterCollection queryParameters = this.GetParameters();
                 this.statement.SetQueryParameters(queryParameters);
                 this.preparedResult = dataAccess.PrepareQuery(this.statement);
@@ -698,10 +698,10 @@ internal abstract class StatementBase
         for (int index = 0; index < d.Size(); ++index)
         {
             QueryParameter queryParameter = d.Get(index);
-            if (queryParameter != null)
+            if (queryParameter != null && queryParameter.GetName() != null)
             {
                 // A leading @ is skipped on both names before comparing, so @id matches id. A
-                // parameter with a null name throws here.
+                // parameter with a null name is not matched by name.
                 int num1 = e.StartsWith("@") ? 1 : 0;
                 string name = queryParameter.GetName();
                 int num2 = name.StartsWith("@") ? 1 : 0;
