@@ -62,7 +62,7 @@ namespace DevOpsConnector
 			String key;
 			// Stops at the first key whose value is empty or missing. Anything after that point is
 			// ignored rather than reported.
-			while ((key = tokenizer.ReadToken()) != null)
+			while ((key = tokenizer.ReadToken()) != null && key.Length > 0)
 			{
 				// A key that is not followed by "=" throws through Fail, and the message includes
 				// the whole source string.
@@ -125,6 +125,7 @@ namespace DevOpsConnector
 			{
 				SqlTextBuilder builder = new SqlTextBuilder();
 				tokenizer.ReadToken();
+				int start = tokenizer.GetPosition();
 				while (true)
 				{
 					// An unterminated quote ends the input; Expect then fails, because the next
@@ -137,14 +138,14 @@ namespace DevOpsConnector
 					if (token.Equals("\""))
 					{
 						tokenizer.ReadToken();
-						String quoted = builder.ToString();
+						String quoted = source.Substring(start, tokenizer.GetPosition() - 1 - start);
 						return quoted;
 					}
 					else
 					{
 						tokenizer.ReadToken();
-						// The tokenizer drops whitespace, so the quoted text "a b" comes back as
-						// "ab".
+						// The tokenizer drops whitespace, so the returned text is taken from the
+						// source between the quotes.
 						builder.Uj(token);
 					}
 				}
@@ -471,6 +472,7 @@ namespace DevOpsConnector
 			    return false;
 			}
 			
+			readNext:
 			if (!parentResultSet.Next())
 			{
 				return false;
@@ -492,13 +494,12 @@ namespace DevOpsConnector
 			// Operation 3 (no change record) is always skipped.
 			if (!this.hasKeys && !(operation == 0 || operation == 1))
 			{
-			    // Skipping recurses once per skipped source row, so a long run of skipped rows
-			    // deepens the stack.
-			    return this.Next();
+			    // Skipping jumps back to read the next source row.
+			    goto readNext;
 			}
 			if (operation == 3)
 			{
-			    return this.Next();
+			    goto readNext;
 			}
 			
 			this.isDeleted = (operation == 2);
@@ -516,7 +517,7 @@ namespace DevOpsConnector
 			// A change with no non-null values is treated as nothing to return and is skipped.
 			if (this.values.k() == 0)
 			{
-			    return this.Next();
+			    goto readNext;
 			}
 			
 			this.rowCount++;
@@ -963,6 +964,11 @@ namespace DevOpsConnector
     						{
     							this.Append(needColumn, '\'', column, value);
     						}
+    					}
+    					else if (inSingleQuote && i + 1 < this.rawData.Length && this.rawData[i + 1] == '\'')
+    					{
+    						this.Append(needColumn, '\'', column, value);
+    						i++;
     					}
     					else
     					{
