@@ -227,7 +227,7 @@ namespace DevOpsConnector
       {
         if (_innerRS is IStreamingReader)
         {
-          if (((IStreamingReader)_innerRS).IsNullAt(column, dataType))
+          if (((IStreamingReader)_innerRS).IsNullAt(columnSlots[column].Ordinal, dataType))
           {
             res = true;
           }
@@ -794,7 +794,7 @@ namespace DevOpsConnector
         // When the current part runs dry, the loop keeps reading pages. Empty pages are skipped. A
         // page that begins with a schema row marks the next result part, so Next stops and leaves
         // it for NextResult.
-        while (source.HasMore())
+        while (pageIndex >= page.GetCount() && source.HasMore())
         {
           ItemList<DataRow2> rr = source.ReadPage();
 
