@@ -33,7 +33,7 @@ namespace DevOpsConnector {
         private int SlotFor(int i) {
                 switch (i) {
                 case -99:
-                    return 19;
+                    return 1;
 
                 case 1:
                     return 0;
