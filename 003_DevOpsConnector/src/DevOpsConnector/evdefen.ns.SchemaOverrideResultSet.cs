@@ -192,8 +192,8 @@ namespace DevOpsConnector {
         public Object GetValue(int i) {
             {
                 IValueConverter2 fp;
+                ColumnInfo[] metadata = this.GetMetadata();
                 if (this.converters != null) {
-                    ColumnInfo[] metadata = this.GetMetadata();
                     fp = this.converters.Get(i, metadata[i].GetDataType());
                     if (fp != null) {
                         if (ValueConverterFactory.PassThrough.Equals(fp)) {
@@ -213,6 +213,7 @@ namespace DevOpsConnector {
         public Object GetValue(int i, int j) {
             {
                 IValueConverter2 fp;
+                this.GetMetadata();
                 if (this.converters != null) {
                     fp = this.converters.Get(i, j);
                     // Here PassThrough falls through to the inner two-argument call.
