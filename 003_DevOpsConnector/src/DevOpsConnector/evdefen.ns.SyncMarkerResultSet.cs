@@ -21,17 +21,15 @@ namespace DevOpsConnector {
         /// GetMetadata rebuilds its extended form.
         /// </summary>
         public string FindKeyColumnName() {
+            ColumnInfo[] cols;
             {
-                if (this.columns == null) {
-                    this.columns = this.inner.GetMetadata();
-                }
+                cols = this.inner.GetMetadata();
             }
-            var cols = this.columns;
             for (int i = 0, m = cols.Length; i < m; i += 1) {
                 if (cols[i].GetIsKey()) {
                     this.KeyColumnName = cols[i].GetColumnName();
-                    // Needed because the cache was filled with the inner metadata, which lacks the
-                    // three extra columns.
+                    // Cleared so that GetMetadata rebuilds its extended form with the three extra
+                    // columns.
                     this.columns = null;
                     break;
                 }
