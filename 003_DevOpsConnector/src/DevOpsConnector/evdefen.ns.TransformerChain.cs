@@ -42,8 +42,10 @@ namespace DevOpsConnector {
 
         public void TransformRows(TransformEventArgs args) {
             if (this.filters == null) return;
-            if (this.filters.GetCount() > 0) {
-                this.filters.ItemAt(0).TransformColumns(args);
+            using (ItemEnumerator<ISyncFilter> it = this.filters.GetIterator()) {
+                while (it.MoveNext()) {
+                    it.Current.TransformRows(args);
+                }
             }
         }
     }
