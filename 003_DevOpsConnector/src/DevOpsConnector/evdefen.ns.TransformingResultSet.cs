@@ -58,7 +58,7 @@ namespace DevOpsConnector {
                     }
                 }
             }
-            if (this.inner.Next()) {
+            while (this.inner.Next()) {
                 {
                     // The Row wrapper is made on the first row only. Later rows just swap in the
                     // refilled buffer.
@@ -77,18 +77,16 @@ namespace DevOpsConnector {
                     this.currentRow = this.eventArgs.Row;
                     return true;
                 } else if (this.eventArgs.TransformedRows.Length == 0) {
-                    // A dropped row moves straight on to the next inner row. This recurses once
-                    // for each dropped row in a row.
-                    return this.Next();
+                    // A dropped row moves straight on to the next inner row.
+                    continue;
                 } else {
                     this.pendingRows = this.eventArgs.TransformedRows;
                     this.pendingIndex = 0;
                     this.currentRow = this.pendingRows[0];
                     return true;
                 }
-            } else {
-                return false;
             }
+            return false;
         }
 
         public bool Absolute(int o) {
