@@ -382,6 +382,7 @@ static Regex regex = new Regex("\\s+");
 			// Dropping the dictionary discards every hidden-option value. It is recreated empty on
 			// next use.
 			_undocumentedProperties = null;
+			base.Clear();
 		}
 
 		/// <summary>
@@ -742,7 +743,11 @@ static Regex regex = new Regex("\\s+");
 			// A key starting with "_persist_" is accepted on read. It is recorded in the hidden
 			// values with the string form of a null value, which is empty.
 			if (key.StartsWith("_persist_")) {
-				UndocumentedProperties.Add(key, Convert.ToString(value));
+				if (UndocumentedProperties.ContainsKey(key)) {
+					value = UndocumentedProperties[key];
+				} else {
+					UndocumentedProperties.Add(key, Convert.ToString(value));
+				}
 				return true;
 			}
 			return false;
