@@ -407,9 +407,16 @@ namespace ConnectorMetadata
                                     }
                                     else
                                     {
-                                        condition = localname.Equals("t") && (this.state == 4);
+                                        condition = localname.Equals("t") && (this.state == 4 || this.state == 2);
                                         if (condition)
                                         {
+                                            // A t directly under text, with no run around it, is
+                                            // kept as a plain run on the comment.
+                                            if (this.state == 2)
+                                            {
+                                                this.cur_run = new TextRun();
+                                                this.cur_comment.AddRun(this.cur_run);
+                                            }
                                             this.cur_run.Text = u();
                                         }
                                         else
