@@ -269,10 +269,10 @@ namespace ConnectorMetadata
             {
                 properties.Cb("TypeDetectionScheme", typeDetectionScheme);
             }
-            // This block only runs when RowScanDepth is empty, so it passes an empty value. That
-            // overwrites the value set by the TypeDetectionScheme block above.
+            // This block only runs for "rowscan" with RowScanDepth empty, so the reader uses its
+            // own default depth; the -1 or 0 set by the TypeDetectionScheme block above is kept.
             string rowScanDepthValue = this.Connection.GetConnectionProperty("RowScanDepth");
-            if (ConnectionUtils.uH(rowScanDepthValue))
+            if (ConnectionUtils.uH(rowScanDepthValue) && ConnectionUtils.jI(detectionScheme, "rowscan"))
             {
                 properties.Cb("RowScanDepth", rowScanDepthValue);
             }
@@ -915,15 +915,15 @@ namespace ConnectorMetadata
             SqlToken token = s.LookaheadToken2();
             if (token.Kind == TokenKind.Identifier && token.Value.Contains("!"))
             {
-                // The token is consumed only after the identifier contains "!". A token with no
-                // "!" is left in place for the normal parser.
-                s.NextToken();
+                // The token is consumed only when the "!" suffix is "RTF". Any other token is
+                // left in place for the normal parser.
                 string text = token.Value;
                 int num = text.IndexOf('!');
                 string text2 = StringUtils.I(text, 0, num);
                 string text3 = StringUtils.F(text, num + 1);
                 if (ConnectionUtils.jI(text3, "RTF"))
                 {
+                    s.NextToken();
                     SqlCollection<SqlExpression> sqlCollection = new SqlCollection<SqlExpression>();
                     sqlCollection.Add(new SqlGeneralColumn(text2));
                     return new SqlFormulaColumn(text3, text2, sqlCollection);
