@@ -129,13 +129,6 @@ namespace ConnectorMetadata {
                         continue;
                     }
 
-                    // The offset counts down only over rows that reach this point, and that
-                    // includes rows later found to be empty.
-                    if (offset > 0) {
-                        offset--;
-                        continue;
-                    }
-
                     rowCount++;
                     ObjectList row = new ObjectList(columnMap.Count());
                     row.SetCount(columnMap.Count());
@@ -182,6 +175,14 @@ namespace ConnectorMetadata {
                     // The count was raised before the row's values were known, so it is lowered
                     // here to stop empty rows filling the page.
                     if (isEmpty && !showEmptyRows) {
+                        rowCount--;
+                        continue;
+                    }
+
+                    // The offset counts down only over rows that are kept, so empty rows do not
+                    // count toward it.
+                    if (offset > 0) {
+                        offset--;
                         rowCount--;
                         continue;
                     }
