@@ -572,8 +572,8 @@ namespace ConnectorMetadata
                 {
                     return null;
                 }
-                // Only the A1 path passes the sheet name through ParserHelpers.q before the
-                // lookup. The R1C1 path looks up the name as written.
+                // The A1 and R1C1 paths both pass the sheet name through ParserHelpers.q before
+                // the lookup.
                 sheetName = ParserHelpers.q(sheetName);
                 sheetIndex = context.dew.wH(sheetName);
                 if ((sheetIndex == -1))
@@ -766,6 +766,7 @@ namespace ConnectorMetadata
                 {
                     return null;
                 }
+                sheetName = ParserHelpers.q(sheetName);
                 sheetIndex = context.dew.wH(sheetName);
                 if ((sheetIndex == -1))
                 {
