@@ -456,6 +456,7 @@ namespace System.Data.CData.Excel {
 		/// property, add its default here too, or Clear will leave the old value in place.
 		/// </summary>
 		public override void Clear() {
+			base.Clear();
 			_AllowFormula = true;
 			_AuthKey = "";
 			_AuthScheme = "None";
