@@ -379,7 +379,6 @@ public class HubSpotConnection : CDataConnection, IDbConnection, IDisposable, IC
   	// non-null result either way.
   	if (this.DataConnection.GetDbMetaData(DbOptions.SupportTransaction, false)) {
   	    this.DataConnection.BeginTransaction((int) isolationLevel);
-  	    this.DataConnection.Commit();
   	    _transaction = new HubSpotTransaction(this, isolationLevel);
   	} else {
   	    _transaction = new HubSpotTransaction(this);
