@@ -137,7 +137,6 @@ namespace dho210N
            "OAuthOptionalScopes",
            "OAuth Optional Scopes",
            "string",
-           "",
            "content social automation files forms timeline e-commerce business-intelligence integration-sync tickets sales-email-read crm.objects.custom.read crm.schemas.custom.read crm.objects.feedback_submissions.read crm.schemas.deals.read crm.objects.owners.read crm.objects.contacts.write crm.objects.companies.write crm.lists.write crm.objects.companies.read crm.lists.read crm.objects.deals.read crm.schemas.contacts.read crm.objects.deals.write crm.schemas.companies.read",
            "",
            "A comma-separated set of optional scopes that give you permissions to your HubSpot account.",
