@@ -77,6 +77,7 @@ namespace dho210N {
 						break;
 					}
 				}
+				this.q = this.G.Position;
 			} else {
 				throw new System.IO.IOException("Seek/reset is not supported.");
 			}
