@@ -13,7 +13,9 @@ namespace dho210N {
 			this.V(query);
 			IResultSet result = base.ExecuteQuery(statement, parameters, flags);
 			if (error != null) {
-				throw error;
+				System.Exception pending = error;
+				error = null;
+				throw pending;
 			}
 			return result;
 		}
