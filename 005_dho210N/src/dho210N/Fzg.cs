@@ -637,10 +637,9 @@ namespace dho210N
 
 					if (ax.fc(column.l, "ExtraUrlParameters"))
 					{
-						// ExtraUrlParameters is recorded under the empty name, because name and
-						// value have not been set yet, and it returns before any push-down
-						// accounting.
-						filterValues.E(name.ToLower(), value);
+						// ExtraUrlParameters is recorded under its column name and value, and it
+						// returns before any push-down accounting.
+						filterValues.E(column.l.ToLower(), ax.fJ(operand.l, ""));
 						return;
 					}
 
@@ -1117,9 +1116,8 @@ namespace dho210N
 					}
 					else if (FdH.F(tableName, "ContactLists"))
 					{
-						// Precedence makes any IN criterion on this table use the ListId path,
-						// whatever the column.
-						if ((FdH.F(name, "ListId") && op == ComparisonType.EQUAL) || op == ComparisonType.IN)
+						// ListId equality and IN criteria use the ListId path.
+						if (FdH.F(name, "ListId") && (op == ComparisonType.EQUAL || op == ComparisonType.IN))
 						{
 							if (endpoint == FzI.iu.None)
 							{
@@ -1299,6 +1297,7 @@ namespace dho210N
 						{
 							endpoint = FzI.iu.Owners;
 							path.va(FzI.H(endpoint)).va("?");
+							startLength = path.t();
 						}
 
 						if (op == ComparisonType.EQUAL)
@@ -1325,6 +1324,7 @@ namespace dho210N
 						{
 							endpoint = FzI.iu.Pages;
 							path.va(FzI.H(endpoint) + "?");
+							startLength = path.t();
 						}
 					}
 					else if (FdH.F(tableName, "SocialMediaChannels"))
@@ -1342,9 +1342,9 @@ namespace dho210N
 							endpoint = FzI.iu.SocialMediaMessageByGuid;
 							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if ((FdH.F(name, "Status") || FdH.F(name, "ChannelGuid")) && op == ComparisonType.EQUAL ||
-								((FdH.F(name, "TriggerAt") && (op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL)) &&
-								(endpoint == FzI.iu.None || endpoint == FzI.iu.SocialMediaMessages)))
+						else if (((FdH.F(name, "Status") || FdH.F(name, "ChannelGuid")) && op == ComparisonType.EQUAL ||
+								(FdH.F(name, "TriggerAt") && (op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL))) &&
+								(endpoint == FzI.iu.None || endpoint == FzI.iu.SocialMediaMessages))
 						{
 							endpoint = FzI.iu.SocialMediaMessages;
 
@@ -1425,6 +1425,7 @@ namespace dho210N
 						{
 							endpoint = FzI.iu.ContactFormSubmissions;
 							path.va(FzI.H(endpoint) + "/?");
+							startLength = path.t();
 						}
 					}
 					else if (FdH.F(tableName, "ContactIdentityProfiles"))
@@ -1468,7 +1469,7 @@ namespace dho210N
 							{
 								endpoint = FzI.iu.Products;
 								request = FzI.H(endpoint) + "?";
-								startLength = path.t();
+								startLength = path.t() + request.Length;
 							}
 							path.va(request);
 						}
@@ -1493,7 +1494,7 @@ namespace dho210N
 							{
 								endpoint = FzI.iu.ContactPropertiesHistory;
 								request = FzI.H(endpoint) + "?";
-								startLength = path.t();
+								startLength = request.Length;
 							}
 
 							if (!ax.LZ(request))
@@ -1565,8 +1566,8 @@ namespace dho210N
 							{
 								endpoint = FzI.iu.DealPropertiesHistory;
 								request = FzI.H(endpoint) + "?";
-								// Unlike the other tables, this baseline is the length of the
-								// request text, not of the path.
+								// This baseline is the length of the request text, not of the
+								// path, because the path is cleared before the request is written.
 								startLength = request.Length;
 							}
 
@@ -1774,6 +1775,7 @@ namespace dho210N
 												// When the start-date option contains "false", the
 												// start date is recorded but never sent, so the
 												// criterion is not counted as pushed down.
+												serverSideFiltering = false;
 												return;
 											}
 										}
