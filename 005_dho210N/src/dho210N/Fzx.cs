@@ -203,7 +203,7 @@ namespace dho210N {
 						// its timestamp are dropped before the next loop.
 						if (this.nextPage.Equals("")) {
 							this.RemoveProcessedIds();
-							if (timestamps.jB() > 0) {
+							for (int removed = 0; removed < (this.baseType == FzI.iu.bc ? batchSize : 1) && timestamps.jB() > 0; removed++) {
 								timestamps.RemoveAt(0);
 							}
 						}
@@ -331,7 +331,7 @@ namespace dho210N {
 					}
 				} else if (rowCount == PageSize && this.baseType != FzI.iu.bc || rowCount == batchSize && this.baseType == FzI.iu.bc && ids.jB() > 0) {
 					this.RemoveProcessedIds();
-					if (timestamps.jB() > 0) {
+					for (int removed = 0; removed < (this.baseType == FzI.iu.bc ? batchSize : 1) && timestamps.jB() > 0; removed++) {
 						timestamps.RemoveAt(0);
 					}
 					this.nextPage = "IdList=" + JoinFrom(0, ids) + (timestamps.jB() > 0 ? ";TimestampList=" + JoinFrom(0, timestamps) : "");
