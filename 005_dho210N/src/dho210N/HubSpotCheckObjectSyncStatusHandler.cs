@@ -27,11 +27,11 @@ namespace dho210N
 		/// </summary>
 		public void fv(FPF row)
 		{
-			string val1 = v.Bc().BR("lastProcessedAt");
-			string val2 = v.Bc().BR("numErrors");
-            string val3 = v.Bc().BR("hubspotId");
-            string val4 = v.Bc().BR("objectType");
-            string val5 = v.Bc().BR("externalObjectId");
+			string val1 = row.BR("lastProcessedAt");
+			string val2 = row.BR("numErrors");
+            string val3 = row.BR("hubspotId");
+            string val4 = row.BR("objectType");
+            string val5 = row.BR("externalObjectId");
 
 			v.Qa("LastProcessedAt", val1);
 			v.Qa("NumErrors", val2);
