@@ -112,9 +112,9 @@ namespace dho210N
                     EvdeFen.Sql.IDataAccess baseAccess = new RestDataAccess(conn, null);
                     EvdeFen.Sql.IDataAccess joinAccess = new JoinDataAccess(conn, baseAccess);
                     EvdeFen.Sql.IDataAccess aggregateAccess = new AggregateDataAccess(conn, joinAccess);
-                    EvdeFen.Sql.IDataAccess overrideAccess = new OverrideDataAccess(conn, aggregateAccess);
-                    EvdeFen.Sql.IDataAccess filteredAccess = new FilterDataAccess(conn, overrideAccess);
-                    EvdeFen.Sql.IDataAccess customAccess = new HubSpotDataAccess(conn, filteredAccess);
+                    EvdeFen.Sql.IDataAccess filteredAccess = new FilterDataAccess(conn, aggregateAccess);
+                    EvdeFen.Sql.IDataAccess overrideAccess = new OverrideDataAccess(conn, filteredAccess);
+                    EvdeFen.Sql.IDataAccess customAccess = new HubSpotDataAccess(conn, overrideAccess);
                     return customAccess;
                 }
                 EvdeFen.Sql.IDataAccess baseAccess2 = new RestDataAccess(conn, null);
