@@ -271,11 +271,14 @@ namespace dho210N
                 }
             }
 
-            SendUpdateRequest();
-            // One affected row is always reported after the request finishes, whatever the
-            // response holds.
-            v.Qa("@affectedrows", "1");
-            v.BK();
+            if (!isDeleteEmail)
+            {
+                SendUpdateRequest();
+                // One affected row is always reported after the request finishes, whatever the
+                // response holds.
+                v.Qa("@affectedrows", "1");
+                v.BK();
+            }
         }
 
         private void SendUpdateRequest()
