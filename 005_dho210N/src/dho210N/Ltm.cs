@@ -220,6 +220,7 @@ namespace dho210N {
          else {
            // A rejected criterion still needs its columns fetched so it can be evaluated locally.
            TrackMaxUsedOrCount(filter, commit);
+           KeepWhereExpression(new FKx(expr, OperationRank.Where), commit);
          }
 
          return status;
@@ -489,7 +490,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
    private string getAssociationEndpointSingular(TableInfo m, string childtype) {
      // The singular object type is lowercased before its emptiness is checked; the table name is
      // used when it is empty.
-     string parentType = m.GetExtraInfo("other:objectTypeSingular").ToLower();
+     string parentType = (m.GetExtraInfo("other:objectTypeSingular") ?? "").ToLower();
      if (ax.LZ(parentType)){
        parentType= m.GetTableName().ToLower();
      }
