@@ -241,8 +241,8 @@ namespace EvdeFen.JIRA {
             // only when that cache is empty.
             CollectionHelper cookies = (CollectionHelper)Cache.Get(helperMem, "Cookies");
             if (cookies == null) {
-                string user = _settings.Get(@"user");
-                string password = _settings.Get(@"password");
+                string user = _connection.GetConnectionProperty("user");
+                string password = _connection.GetConnectionProperty("password");
                 string authHeader = "Basic " + StringHelper.Encode(user + ":" + password);
 
                 HttpRequestSettings req = new HttpRequestSettings(_settings);
@@ -256,7 +256,7 @@ namespace EvdeFen.JIRA {
                 req.GetCacheProperties().Add(@"JSESSIONID");
 
                 HttpRequest httpReq = new HttpRequest(req);
-                httpReq.SetPostData("os_username=" + user + "&os_password=" + password);
+                httpReq.SetPostData("os_username=" + Uri.EscapeDataString(user ?? "") + "&os_password=" + Uri.EscapeDataString(password ?? ""));
                 new HttpLoginUtility().Execute(httpReq, "post");
                 cookies = httpReq.GetResponseCookies();
                 Cache.Set(helperMem, "Cookies", cookies);
