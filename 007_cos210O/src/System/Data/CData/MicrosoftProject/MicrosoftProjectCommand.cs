@@ -99,9 +99,9 @@ namespace System.Data.CData.MicrosoftProject
 
     public MicrosoftProjectCommand(string commandText, MicrosoftProjectConnection connection, MicrosoftProjectTransaction transaction) : base()
     {
-      // Parsed statements are cached per command text, compared ignoring case under the current
-      // culture. Two texts that differ only in letter case therefore share one parser.
-      this._sqlParsers = new Dictionary<string, SqlParser>(StringComparer.CurrentCultureIgnoreCase);
+      // Parsed statements are cached per command text, compared ordinally. Two texts that differ
+      // only in letter case therefore get separate parsers.
+      this._sqlParsers = new Dictionary<string, SqlParser>(StringComparer.Ordinal);
       this.Connection = connection;
       this.CommandText = commandText;
       this.Transaction = transaction;
