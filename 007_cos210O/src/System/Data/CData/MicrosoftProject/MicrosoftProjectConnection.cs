@@ -645,6 +645,8 @@ namespace System.Data.CData.MicrosoftProject {
     public void SetSchemaDefinition(ISchemaDefinition schemaDefinition) {
       // Passing null clears any custom schema definition; otherwise it is wrapped before being
       // handed on.
+      if (avq == null)
+        Initialize();
       if (schemaDefinition == null)
         avq.HO(null);
       else
