@@ -847,7 +847,7 @@ internal sealed class ConnectionPropertyCatalog : WD {
 		props[729] = "";
 		props[730] = "9";
 		props[731] = "5";
-		props[732] = "AuthScheme=ADFS,AuthScheme=OneLogin,AuthScheme=OKTA";
+		props[732] = "AuthScheme=ADFS,OneLogin,OKTA";
 		props[733] = "";
 		props[734] = "";
 		props[735] = "SSODomain";
