@@ -416,7 +416,7 @@ namespace cos210O
                 bool isNavigation = Bc.DQ(column.GetExtraInfo("other:isnavigation"), false);
                 bool supportsSelect = Bc.DQ(column.GetExtraInfo("other:supportsselect"), true);
                 string navigationProperty = column.GetExtraInfo("other:navproperty");
-                if (!a && isNavigation && supportsSelect && !dcc.W.Contains((object)navigationProperty))
+                if (!a && isNavigation && supportsSelect && dcc.W.Contains((object)navigationProperty))
                 {
                     W(column, column.GetColumnName(), selectList, selectedNames, navigationProperty, true, odataVersion, dcc);
                     for (int expansion = 0; expansion < dcc.W.G(); expansion++)
@@ -1489,7 +1489,7 @@ namespace cos210O
         private string BuildLike(string column, string pattern)
         {
             string clause;
-            string value = pattern;
+            string value = pattern.Replace("'", "''");
             // '%v%' maps to contains() above version 3 and to substringof() with reversed
             // arguments otherwise; 'v%' maps to startswith, '%v' to endswith, and no wildcard to
             // eq.
