@@ -1092,7 +1092,8 @@ namespace ProviderMetadata
 					// hours wider than two digits still parse.
 					if (dotIndex > 0 && dotIndex < length - 1)
 					{
-						milliseconds = int.Parse(StringCutter.m(text, dotIndex + 1));
+						string fraction = StringCutter.m(text, dotIndex + 1);
+						milliseconds = (int)(int.Parse(fraction) * System.Math.Pow(10.0, (double)(3 - fraction.Length)));
 						seconds = int.Parse(StringCutter.I(text, dotIndex - 2, dotIndex));
 						minutes = int.Parse(StringCutter.I(text, dotIndex - 5, dotIndex - 3));
 						hours = int.Parse(StringCutter.I(text, 0, dotIndex - 6));
@@ -1106,7 +1107,7 @@ namespace ProviderMetadata
 					// When the hour part is negative, the other parts are negated too, so all
 					// TimeSpan components share one sign. For "-01:30:00", this gives -1h -30m
 					// rather than -1h +30m.
-					if (hours < 0)
+					if (hours < 0 || text.StartsWith("-"))
 					{
 						minutes = -minutes;
 						seconds = -seconds;
@@ -1391,7 +1392,7 @@ namespace ProviderMetadata
 					throw new DataAccessException("300", "When connecting with Azure AD Certificate Authentication and CODE grant type, the Callback Url must be specified!");
 				}
 				settings.Tr("param:redirect_uri", connection.GetConnectionProperty("CallbackUrl"));
-				settings.Tr("param:grant_type", "authorization_code ");
+				settings.Tr("param:grant_type", "authorization_code");
 			}
 			string text5 = connection.GetConnectionProperty(AzureRequest.S);
 			// The tenant is required because it forms the token audience.
