@@ -48,6 +48,7 @@ namespace ProviderMetadata
             else
             {
                 builder.F("SET ");
+                builder.F("@");
                 builder.F(returnParameter.GetName());
                 builder.F("=");
                 builder.F(procedureName.m());
