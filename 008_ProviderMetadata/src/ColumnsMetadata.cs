@@ -37,8 +37,8 @@ namespace ProviderMetadata {
             this.Columns[ColumnsMetadata.ReadOnlyIndex] = this.CreateBooleanColumn(ColumnsMetadata.ReadOnlyIndex, "IsReadOnly");
             this.Columns[ColumnsMetadata.KeyIndex] = this.CreateBooleanColumn(ColumnsMetadata.KeyIndex, "IsKey");
             this.Columns[ColumnsMetadata.PrecisionIndex] = this.CreateIntColumn(ColumnsMetadata.PrecisionIndex, "NumericPrecision");
-            this.Columns[ColumnsMetadata.HiddenIndex] = this.CreateBooleanColumn(ColumnsMetadata.KeyIndex, "IsHidden");
-            this.Columns[ColumnsMetadata.ArrayIndex] = this.CreateBooleanColumn(ColumnsMetadata.KeyIndex, "IsArray");
+            this.Columns[ColumnsMetadata.HiddenIndex] = this.CreateBooleanColumn(ColumnsMetadata.HiddenIndex, "IsHidden");
+            this.Columns[ColumnsMetadata.ArrayIndex] = this.CreateBooleanColumn(ColumnsMetadata.ArrayIndex, "IsArray");
             // IsPseudoColumn and IsOdbcTypeCode are flag columns: they act as query inputs that
             // change what is returned, not only as data.
             this.Columns[ColumnsMetadata.PseudoColumnIndex] = this.CreateFlagColumn(ColumnsMetadata.PseudoColumnIndex, "IsPseudoColumn", true);
