@@ -610,7 +610,7 @@ namespace ProviderMetadata
                         {
                             SqlTextBuilder builder = new SqlTextBuilder();
                             builder.sK(db2Options.QuoteIdentifierWithDot(foreignKey.Schema));
-                            builder.sK(db2Options.QuoteIdentifierWithDot(foreignKey.Table));
+                            builder.sK(".").sK(db2Options.QuoteIdentifierWithDot(foreignKey.Table));
                             builder.sK(".").sK(db2Options.QuoteIdentifierWithDot(foreignKey.Column));
                             builder.sK(".").sK(db2Options.QuoteIdentifierWithDot(foreignKey.Alias));
                             value = builder.ToString();
