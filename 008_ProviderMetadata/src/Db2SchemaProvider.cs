@@ -360,7 +360,7 @@ namespace ProviderMetadata
 					return (bool)value ? 1 : 0;
 				}
 			}
-			else if (dataType == 9) {
+			else if (dataType == 9 && value != null) {
 				return value.ToString();
 			}
 			else if (value == null && dataType == 1) {
@@ -411,11 +411,11 @@ namespace ProviderMetadata
 			if (StringUtil.StartsWithIgnoreCase(typeName, "DATE")) {
 				return 5;
 			}
-			if (StringUtil.StartsWithIgnoreCase(typeName, "TIME")) {
-				return 17;
-			}
 			if (StringUtil.StartsWithIgnoreCase(typeName, "TIMESTAMP")) {
 				return 6;
+			}
+			if (StringUtil.StartsWithIgnoreCase(typeName, "TIME")) {
+				return 17;
 			}
 			if (StringUtil.StartsWithIgnoreCase(typeName, "CHARACTER") || StringUtil.StartsWithIgnoreCase(typeName, "VARCHAR") || StringUtil.StartsWithIgnoreCase(typeName, "LONG VARCHAR") || StringUtil.StartsWithIgnoreCase(typeName, "CLOB")) {
 				return 16;
