@@ -249,7 +249,7 @@ namespace ProviderMetadata
 
         protected internal override string GetIdentitySql(string ah, string ap, string @as, string ay)
         {
-            string bh = ProviderMetadata.StringUtil.Format("SELECT @@Identity AS {1}", ah);
+            string bh = ProviderMetadata.StringUtil.Format("SELECT @@Identity AS {0}", ah);
             return bh;
         }
 
@@ -400,7 +400,7 @@ namespace ProviderMetadata
         {
             // Matching is a substring test that ignores case. A null or empty name is never
             // supported.
-            bool ap = !ProviderMetadata.StringUtil.IsNullOrEmpty(ah) && (ProviderMetadata.StringUtil.ContainsIgnoreCase(ah, "sqlite") || ProviderMetadata.StringUtil.ContainsIgnoreCase(ah, "System.Data.OleDb"));
+            bool ap = !ProviderMetadata.StringUtil.IsNullOrEmpty(ah) && ProviderMetadata.StringUtil.ContainsIgnoreCase(ah, "System.Data.OleDb");
             return ap;
         }
     }
