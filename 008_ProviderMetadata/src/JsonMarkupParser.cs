@@ -1587,7 +1587,7 @@ namespace ProviderMetadata {
 					if (path [i + 1] != '\'') {
 						result.sK ("[");
 					} else if (quotedAsSegments) {
-						if (i > 1 && path [i - 1] == ']') {
+						if (result.S (result.I () - 1) != '/') {
 							result.sK ("/");
 						}
 						result.sK ("[");
