@@ -253,7 +253,7 @@ namespace ProviderMetadata
                                 this.state.Begin(path);
                                 this.ColumnIndex++;
                             }
-                            test = this.SkipRows;
+                            test = !this.SkipRows;
                             if (!test)
                             {
                                 // Once data rows are reached in skip mode, EmitDataRows rebuilds
@@ -351,7 +351,7 @@ namespace ProviderMetadata
                             // Scalar tokens are added to an incomplete nested value under the
                             // pending name. Object and array tokens (types 0 and 1) and empty
                             // tokens are skipped.
-                            test = !StringUtil.IsNullOrEmpty(token) && (this.JsonReader.TokenType() == 0 || this.JsonReader.TokenType() == 1);
+                            test = StringUtil.IsNullOrEmpty(token) || this.JsonReader.TokenType() == 0 || this.JsonReader.TokenType() == 1;
                             if (!test)
                             {
                                 test = this.state.IsComplete();
