@@ -59,7 +59,7 @@ namespace ProviderMetadata
                 bool test = !this.IsRootLevel || !(valueType == XPathNodeKind<XPathNode>.RawType);
                 if (!test)
                 {
-                    test = value.Trim()[0] != '[' && value.Trim()[0] != '{';
+                    test = value.Trim().Length == 0 || (value.Trim()[0] != '[' && value.Trim()[0] != '{');
                     if (!test)
                     {
                         test = !this.AllowArrays;
