@@ -140,6 +140,18 @@ namespace ProviderMetadata {
                     EvdeFen.Sql.ForeignKeyInfo[] foreignKeyInfoArr = connection.GetForeignKeys(catalogName, schemaName, tableName, 1);
                     for (int i2 = 0; foreignKeyInfoArr != null && i2 < foreignKeyInfoArr.Length; i2++) {
                         EvdeFen.Sql.ForeignKeyInfo foreignKey1 = foreignKeyInfoArr[i2];
+                        if (columnNameInfo.Values != null) {
+                            if (!StringUtil.IsInSet(columnNameInfo.Values, foreignKey1.GetFkColumnName())) {
+                                continue;
+                            }
+                        }
+                        else {
+                            if (columnNameInfo.Value != null) {
+                                if (!StringUtil.IsLike(columnNameInfo.Value, foreignKey1.GetFkColumnName())) {
+                                    continue;
+                                }
+                            }
+                        }
                         ColumnItem values2 = new ColumnItem((this.Columns.Length));
                         values2.SetColumnCount(this.Columns.Length);
                         values2.Add(KeyColumnsMetadata.CatalogIndex, foreignKey1.GetFkCatalogName());
