@@ -40,6 +40,8 @@ namespace ProviderMetadata
 
 		private string translatedQuery;
 
+		private System.Collections.Generic.HashSet<string> insertedForeignKeys;
+
 		protected internal override void Prepare()
 		{
 			base.Prepare();
@@ -404,13 +406,18 @@ namespace ProviderMetadata
 			parameters.Add(new EvdeFen.Sql.QueryParameter("p3", 16, foreignKeyName));
 			parameters.Add(new EvdeFen.Sql.QueryParameter("p4", 11, ordinal));
 			this.RunStatement(cache, strs, parameters);
-			strs = BuildInsert(this.ToTable(ConstraintsTableName), BuildInsertColumns(ConstraintsColumns));
-			parameters = new EvdeFen.Sql.QueryParameterCollection();
-			parameters.Add(new EvdeFen.Sql.QueryParameter("p0", 16, foreignKeyName));
-			parameters.Add(new EvdeFen.Sql.QueryParameter("p1", 16, BuildId(new string[] { catalogName, schemaName, tableName })));
-			parameters.Add(new EvdeFen.Sql.QueryParameter("p2", 16, foreignKeyName));
-			parameters.Add(new EvdeFen.Sql.QueryParameter("p3", 16, "FOREIGN KEY"));
-			this.RunStatement(cache, strs, parameters);
+			string constraintTable = BuildId(new string[] { catalogName, schemaName, tableName });
+			// A key spanning several columns gets one constraint row, written with its first column.
+			if (this.insertedForeignKeys.Add(foreignKeyName + "\u0000" + constraintTable))
+			{
+				strs = BuildInsert(this.ToTable(ConstraintsTableName), BuildInsertColumns(ConstraintsColumns));
+				parameters = new EvdeFen.Sql.QueryParameterCollection();
+				parameters.Add(new EvdeFen.Sql.QueryParameter("p0", 16, foreignKeyName));
+				parameters.Add(new EvdeFen.Sql.QueryParameter("p1", 16, constraintTable));
+				parameters.Add(new EvdeFen.Sql.QueryParameter("p2", 16, foreignKeyName));
+				parameters.Add(new EvdeFen.Sql.QueryParameter("p3", 16, "FOREIGN KEY"));
+				this.RunStatement(cache, strs, parameters);
+			}
 			parameters.Clear();
 			strs = BuildInsert(this.ToTable(ConstraintColumnsTableName), BuildInsertColumns(ConstraintColumnsColumns));
 			parameters.Add(new EvdeFen.Sql.QueryParameter("p0", 16, foreignKeyName));
@@ -422,6 +429,7 @@ namespace ProviderMetadata
 		private void InsertForeignKeys(IConnectionSource cache)
 		{
 			EvdeFen.Sql.IResultSet resultSet = null;
+			this.insertedForeignKeys = new System.Collections.Generic.HashSet<string>();
 			try
 			{
 				// An index stays -1 when the source result lacks that column, and the matching
