@@ -38,7 +38,12 @@ namespace ProviderMetadata
 
         public static MockDataAccess ForConnection(EvdeFen.Sql.IDataConnection c)
         {
-            String lowerAlias = GetMockName(c).ToLower();
+            String mockName = GetMockName(c);
+            if (mockName == null)
+            {
+                return new MockDataAccess(c);
+            }
+            String lowerAlias = mockName.ToLower();
             // GetParameterDirection always returns an instance, so the branch below never runs and
             // the cached mock is never bound to c.
             MockDataAccess mockResultSet = MockDataAccess.GetParameterDirection(lowerAlias);
