@@ -732,7 +732,7 @@ namespace ProviderMetadata {
 				// SQLite's NOCASE folds only ASCII letters.
 				bool caseSensitive = P.StoreValueAsCaseSensitive;
 				if (!caseSensitive) {
-					visited = (SqlColumnDefinition)definition.Clone();
+					visited = (SqlColumnDefinition)visited.Clone();
 					visited.COLLATE = "NOCASE";
 				}
 				result = visited;
