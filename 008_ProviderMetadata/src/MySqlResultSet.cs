@@ -584,11 +584,13 @@ namespace ProviderMetadata
         case 0:
         case 246:
           // Decimal precision is taken from the display length minus the sign character when
-          // signed, minus the decimal point always; for example length 7 signed gives precision 5.
+          // signed, minus the decimal point when the scale is above zero; for example length 7 signed
+          // with scale 2 gives precision 5.
           columnPrecision = columnLength;
           if (!field.q())
             --columnPrecision;
-          --columnPrecision;
+          if (field.O > 0)
+            --columnPrecision;
           columnScale = field.O;
           columnLength = this.typeMap.GetColumnSize(typeFromMySqlType);
           break;
