@@ -564,7 +564,7 @@ namespace ProviderMetadata {
             if (StringUtil.em(typeName, "varchar", true)) {
                 return 16;
             } else if (StringUtil.EX("decimal", typeName)) {
-                return 8;
+                return 7;
             } else if (StringUtil.EX("date", typeName)) {
                 return 5;
             } else if (StringUtil.EX("time", typeName)) {
