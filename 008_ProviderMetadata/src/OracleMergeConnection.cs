@@ -165,11 +165,14 @@ namespace ProviderMetadata {
             string targetName = BuildTableName(RealDbDataAccess.TruncateTable(target, maxTableNameLength));
             string sourceName = BuildTableName(RealDbDataAccess.TruncateTable(source, maxTableNameLength));
             string mergeSql = BuildMergeSql(targetName, sourceName, columnNames, keyPositions);
-            // Indexes are disabled only around the MERGE; if the MERGE throws, RestoreIndexes is
-            // never reached and the indexes stay disabled.
+            // Indexes are disabled only around the MERGE; they are restored even if the MERGE
+            // throws.
             DisableIndexes(target);
-            ExecuteQueryNoResult(new SQLQuery(new SqlParser(mergeSql, null, StatementType.UNKNOWN), 1), null, 0);
-            this.RestoreIndexes(target);
+            try {
+                ExecuteQueryNoResult(new SQLQuery(new SqlParser(mergeSql, null, StatementType.UNKNOWN), 1), null, 0);
+            } finally {
+                this.RestoreIndexes(target);
+            }
             // Only staging tables created here are truncated, and a failure is logged rather than
             // thrown because the merge has already run.
             if (null != tempTableNames && tempTableNames.Contains(source.GetName())) {
@@ -224,7 +227,7 @@ namespace ProviderMetadata {
             if (!StringUtil.IsNullOrEmpty(ag.GetSchema())) {
                 // Single quotes are doubled because the schema and table names are put straight
                 // into the catalog query as literals.
-                sql.Append(" i.INDEX_OWNER='").Append(ag.GetSchema().Replace("'", "''")).Append("'");
+                sql.Append(" i.TABLE_OWNER='").Append(ag.GetSchema().Replace("'", "''")).Append("'");
             }
             if (!StringUtil.IsNullOrEmpty(ag.GetName()) && sql.Length() > 0) {
                 sql.Append(" AND ");
