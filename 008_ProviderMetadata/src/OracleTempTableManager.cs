@@ -177,9 +177,9 @@ namespace ProviderMetadata {
                 if (null == columns || columns.Length < 1) {
                     throw new Exception("Lack of the column information.");
                 }
-                // Below version 21 a null keyword is passed, so the table is created as an
-                // ordinary table.
-                string text = ((GetServerVersion().Major >= 21) ? "LOCAL TEMP" : null);
+                // Below version 21 the plain TEMP keyword is passed, so the table is still created
+                // as a temp table.
+                string text = ((GetServerVersion().Major >= 21) ? "LOCAL TEMP" : "TEMP");
                 ColumnMatcher.CreateTable(this, ft, columns, text, null);
             }
             catch (Exception ex2) {
