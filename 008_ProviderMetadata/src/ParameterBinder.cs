@@ -24,6 +24,11 @@ namespace ProviderMetadata
             {
                 return false;
             }
+            string schema = this.table.GetSchema();
+            if (schema != null && !StringCutter.q(schema, value.GetSchema()))
+            {
+                return false;
+            }
             return StringCutter.q(this.table.GetName(), value.GetName());
         }
 
