@@ -50,7 +50,7 @@ namespace ProviderMetadata {
             bool useOdbcTypeCode = StringUtil.ToBoolean(this.GetCriteriaValue(statement, "IsOdbcTypeCode", parameters), false);
             ParameterQueryOptions options = new ParameterQueryOptions();
             options.Param = true;
-            options.NeedType = false;
+            options.NeedType = true;
             // Sizes are not requested, but the Length cell is still written from GetColumnSize.
             options.NeedColumnSize = false;
             options.NeedPrecisionScale = true;
