@@ -382,7 +382,7 @@ namespace ProviderMetadata
 						// This compares the shared precision against the cap, not a value
 						// overridden above. A configured default precision larger than
 						// MaxPrecision is therefore still capped later, in the common path.
-						flag = MaxPrecision == -1 || !(shared.Precision > MaxPrecision);
+						flag = precision != -1 || MaxPrecision == -1 || !(shared.Precision > MaxPrecision);
 						if (!flag)
 						{
 							precision = MaxPrecision;
@@ -1017,7 +1017,7 @@ namespace ProviderMetadata
 						{
 							scaleValue = this.DefaultDecimalScale;
 						}
-						flag = MaxPrecision == -1 || !(shared.Precision > MaxPrecision);
+						flag = precisionValue != -1 || MaxPrecision == -1 || !(shared.Precision > MaxPrecision);
 						if (!flag)
 						{
 							precisionValue = MaxPrecision;
