@@ -504,7 +504,7 @@ namespace ProviderMetadata {
         Connection=dialect.L(text2);
         this.OnConnectionCreated(Connection);
         // autoCommit becomes true only when this call opened the connection. A lazy open through
-        // EnsureConnected creates the connection but does not open it.
+        // EnsureConnected also opens it, by way of Connect.
         if (open){
           if (Connection.State==System.Data.ConnectionState.Closed){
             try {
@@ -903,8 +903,8 @@ namespace ProviderMetadata {
         if (query.GetCommandType() == 4 || (query.GetQuery().IsStoredProcedure() && !this.GetStatementFilter().G))
         {
           int num = 0;
-          // This array is indexed by the position in the caller's collection (array[i]), not by
-          // command order. It is null only when there are no parameters, and that case never
+          // Entries are matched to caller parameters by name, or by position for unnamed ones.
+          // The array is null only when there are no parameters, and that case never
           // reaches the loops.
           SpParameterInfo[] array = this.GetStoredProcedureParameters(query, parameters);
           for (int i = 0; i < parameters.Size(); i++)
@@ -926,7 +926,7 @@ namespace ProviderMetadata {
               continue;
             }
             num++;
-            this.AddSpParam(command, queryParameter, array[i], num);
+            this.AddSpParam(command, queryParameter, FindParameterInfo(array, name, i), num);
           }
         }
         else
@@ -1359,7 +1359,7 @@ namespace ProviderMetadata {
       }
 
       if (Connection==null){
-        this.OpenConnection(false);
+        this.Connect();
       }
     }
 
@@ -1649,9 +1649,9 @@ namespace ProviderMetadata {
         {
           continue;
         }
-        // The row index column is skipped from the select list. If it is the first column, the
-        // list starts with ", ".
-        if (j > 0)
+        // The row index column is skipped from the select list. The separator is written only
+        // once a column has been added.
+        if (selectSql.I() > "SELECT ".Length)
         {
           selectSql.sK(", ");
         }
@@ -3200,6 +3200,34 @@ namespace ProviderMetadata {
       return null;
     }
 
+    private static SpParameterInfo FindParameterInfo(SpParameterInfo[] infos, string name, int index){
+      if (infos==null){
+        return null;
+      }
+
+      if (StringUtil.BH(name)){
+        return index<infos.Length?infos[index]:null;
+      }
+
+      string key=name.StartsWith("@")?StringUtil.Wr(name, '@'):name;
+      foreach (SpParameterInfo info in infos) {
+        if (info==null){
+          continue;
+        }
+
+        string infoName=info.GetParameterName();
+        if (!StringUtil.BH(infoName) && infoName.StartsWith("@")){
+          infoName=StringUtil.Wr(infoName, '@');
+        }
+
+        if (StringUtil.EX(infoName, key)){
+          return info;
+        }
+      }
+
+      return null;
+    }
+
     private IBatchOperationMgr GetBatchManager(){
       RealDbDataAccess access = this.GetDelegateAccess();
       if (access!=null){
@@ -4337,6 +4365,7 @@ namespace ProviderMetadata {
           logger.Log(InfoLevel, "[" + owner.GetUserConnectionId() + "|Q-Id]\t[SQL |Bulk  ] [RealDB Batch Manager]", "Starting to executing batch.", "SQL ", "Bulk  ");
         }
 
+        owner.updateErrors=null;
         int updated=0;
         int[] results=null;
         Exception error=null;
