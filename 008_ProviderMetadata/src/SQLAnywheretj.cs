@@ -436,7 +436,7 @@ where idx.index_category = 1");
 NULL as ReferencedCatalogName, up.user_name as ReferencedSchemaName, tp.table_name as ReferencedTableName,  cp.column_name as ReferencedColumnName
 FROM 
 sys.SYSFKEY as f
-right join sys.sysidxcol as i on f.foreign_index_id = i.index_id and f.foreign_table_id = i.table_id 
+join sys.sysidxcol as i on f.foreign_index_id = i.index_id and f.foreign_table_id = i.table_id 
 left join sys.SYSTAB tf on f.foreign_table_id = tf.table_id 
 left join sys.SYSTAB tp on f.primary_table_id = tp.table_id 
 left join sys.SYSTABCOL cf on i.column_id = cf.column_id and i.table_id = cf.table_id 
