@@ -176,7 +176,7 @@ namespace ProviderMetadata
 			this.EnsureConnected();
 			// Names starting with "##" are global temp tables. Their metadata is read from tempdb,
 			// with no schema filter.
-			bool flag = table.StartsWith("##");
+			bool flag = table != null && table.StartsWith("##");
 			if (flag)
 			{
 				catalog = "tempdb";
@@ -375,6 +375,7 @@ namespace ProviderMetadata
 				PrimaryKeyInfo value = this.ReadPrimaryKeyInfo(query);
 				keys.Add(value);
 			}
+			query.P();
 			PrimaryKeyInfo[] result = keys.W(typeof(PrimaryKeyInfo)) as PrimaryKeyInfo[];
 			return result;
 		}
@@ -687,7 +688,7 @@ namespace ProviderMetadata
 		{
 			// A single-row SELECT of @@IDENTITY is generated. The tableName argument is used as
 			// the alias of the selected column.
-			SqlBuilder sqlBuilder = SqlBuilder.CreateBuilder("Sqlite");
+			SqlBuilder sqlBuilder = SqlBuilder.CreateBuilder(this.dialect.dN());
 			sqlBuilder.SetBuildOptions(RebuildOptions.SQL);
 			sqlBuilder.SetStatement(new SqlSelectStatement(sqlBuilder.GetDialectProcessor()));
 			sqlBuilder.SetLimitOrTop(new SqlValueExpression(SqlValueType.NUMBER, "1"), null);
