@@ -72,11 +72,14 @@ namespace ProviderMetadata
                     ResponseStream fileStream = null;
                     try
                     {
-                        fileStream = new PayloadCompressor(localFilePath);
+                        if (this.IsRequestedFile(localFilePath))
+                        {
+                            fileStream = new PayloadCompressor(localFilePath);
+                        }
                         byte sequence = packet[3];
-                        byte[] buffer = new byte[((long)fileStream.R() > 1048564L) ? 1048568 : ((int)fileStream.R() + 4)];
+                        byte[] buffer = (fileStream == null) ? new byte[4] : new byte[((long)fileStream.R() > 1048564L) ? 1048568 : ((int)fileStream.R() + 4)];
                         int bytesRead;
-                        while ((bytesRead = fileStream.t(buffer, 4, buffer.Length - 4)) > 0)
+                        while (fileStream != null && (bytesRead = fileStream.t(buffer, 4, buffer.Length - 4)) > 0)
                         {
                             if (bytesRead < 1048564)
                             {
@@ -561,6 +564,16 @@ namespace ProviderMetadata
                 }
             }
             return builder.ToString();
+        }
+
+        private bool IsRequestedFile(string path)
+        {
+            string statement = this.statementBuilder.m();
+            if (string.IsNullOrEmpty(path) || statement == null || statement.IndexOf("LOCAL", StringComparison.OrdinalIgnoreCase) < 0)
+            {
+                return false;
+            }
+            return statement.IndexOf(path, StringComparison.Ordinal) >= 0 || statement.IndexOf(this.EscapeString(path), StringComparison.Ordinal) >= 0;
         }
 
         private bool IsNoBackslashEscapes()
