@@ -92,7 +92,7 @@ namespace ProviderMetadata
 
         public bool IsOutput()
         {
-            return this.direction == 2;
+            return this.direction == 2 || this.direction == 3;
         }
 
         public bool IsQuoted()
