@@ -116,8 +116,7 @@ namespace ProviderMetadata
 
     private void LoadOutputParameters()
     {
-      // Runs only once; later calls reuse the list even if the first attempt failed and left it
-      // empty.
+      // Runs only once; later calls reuse the list, and a failed attempt clears it and rethrows.
       if (this.constain != null)
         return;
       this.constain = new ParameterInfoList();
@@ -140,6 +139,8 @@ namespace ProviderMetadata
       }
       catch (Exception)
       {
+        this.constain = null;
+        throw;
       }
     }
   }
