@@ -193,7 +193,9 @@ namespace ProviderMetadata {
         }
         
         public void SignalWaiters() {
-            System.Threading.Monitor.PulseAll(this.socket);
+            lock (this.socket) {
+                System.Threading.Monitor.PulseAll(this.socket);
+            }
         }
         
         public void SetHostName(string host) {
