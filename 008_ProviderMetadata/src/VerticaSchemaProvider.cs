@@ -141,10 +141,8 @@ namespace ProviderMetadata {
         public override PrimaryKeyInfo[] GetPrimaryKeys(string catalog, string schema, string table) {
             this.EnsureConnected();
             LogMessage(ProviderMetadata.StringUtil.WD("Invoking getPrimaryKeys({0}, {1}, {2})", catalog, schema, table), RealDbDataAccess.InfoLevel);
-            // Schema and table are encoded with double quotes before being bound as filter values.
-            // The same encoded schema is then passed to ReadPrimaryKeys.
-            schema = this.EncodeIdentifier(schema);
-            table = this.EncodeIdentifier(table);
+            // Schema and table are bound as filter values as given.
+            // The same schema is then passed to ReadPrimaryKeys.
             QueryParameterCollection parameters = new QueryParameterCollection();
             SqlTextBuilder filter = new SqlTextBuilder();
 
@@ -193,8 +191,6 @@ namespace ProviderMetadata {
         public override ForeignKeyInfo[] GetForeignKeys(string catalog, string schema, string table, int keyType) {
             this.EnsureConnected();
             LogMessage(ProviderMetadata.StringUtil.WD("Invoking getForeignKeys({0}, {1}, {2}, {3})", catalog, schema, table, "" + keyType), RealDbDataAccess.InfoLevel);
-            schema = this.EncodeIdentifier(schema);
-            table = this.EncodeIdentifier(table);
             QueryParameterCollection parameters = new QueryParameterCollection();
             SqlTextBuilder filter = new SqlTextBuilder();
 
@@ -272,7 +268,7 @@ namespace ProviderMetadata {
 
         /// <summary>
         /// Returns the primary-key column names of one table, filtered the same way as GetColumns.
-        /// An empty table name returns an empty list without querying. The reader is not closed
+        /// An empty table name returns an empty list without querying. The reader is closed
         /// here.
         /// </summary>
         internal override ExpressionList<string> GetColumnNames(string catalog, string schema, string table) {
@@ -304,8 +300,17 @@ namespace ProviderMetadata {
                 sql.Append(filter.ToString());
                 ResultReader reader = ExecuteReaderQuery(sql.ToString(), parameters);
 
-                while (reader.S()) {
-                    keyColumns.Add(reader.J("column_name"));
+                if (reader != null) {
+                    try {
+                        while (reader.S()) {
+                            keyColumns.Add(reader.J("column_name"));
+                        }
+                    } finally {
+                        try {
+                            reader.P();
+                        } catch (Exception) {
+                        }
+                    }
                 }
             }
 
