@@ -530,7 +530,7 @@ internal sealed class XmlTextParser : ParserBase {
 
         EnsureOwnCharTable();
         for (index = 0; index < _rootFirstCharacter.Length; index++)
-            charTypes[_rootFirstCharacter[index]] |= 0x1;
+            charTypes[_rootFirstCharacter[index]] |= 0x4;
 
         nameChars = _rootFirstCharacter;
     }
@@ -1954,6 +1954,12 @@ internal sealed class XmlTextParser : ParserBase {
         while (true) {
             bool acbrack = ch == '>';
             if (ch == '&') {
+                if (!hasEscapedValue) {
+                    // prepare for escaped attribute value
+                    hasEscapedValue = true;
+                    valueBuilder.k(0);
+                }
+                tokenEnd = position - 1;
                 state = 15;
                 entityStart = position;
                 return;
