@@ -445,7 +445,9 @@ namespace System.Data.CData.OData {
 				return true;
 			}
 			else if(key.StartsWith("_persist_")) {
-				UndocumentedProperties.Add(key, Convert.ToString(value));
+				if(UndocumentedProperties.ContainsKey(key)) {
+					value = UndocumentedProperties[key];
+				}
 				return true;
 			}
 			
