@@ -97,9 +97,9 @@ namespace SharePointConnector
             catch (ConnectionException connectionException)
             {
                 SharePointConnectionBuilder.LogConnectionFailure(context, proxy, connectionException);
-                // Errors are raised only in itemcount mode with code 909. Otherwise the code goes
-                // on to produce output.
-                if (!StringUtil.xw(context.GetInput("itemcount")) && connectionException.I() == 909)
+                // Errors are always raised in single-item mode. In itemcount mode error 909 is
+                // logged and swallowed, so the SOAP response is still returned; others are raised.
+                if (StringUtil.xw(context.GetInput("itemcount")) || connectionException.I() != 909)
                 {
                     SharePointConnectionBuilder.ThrowMappedError(context, connectionException);
                 }
