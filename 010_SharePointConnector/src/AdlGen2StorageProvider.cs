@@ -84,12 +84,10 @@ namespace SharePointConnector
                 if (searchStart.EndsWith("/"))
                     searchStart = searchStart.Substring(0, searchStart.Length - 1);
 
-                string continuation;
+                string continuation = null;
 
                 do
                 {
-                    continuation = null;
-
                     string relPath = AdlGen2RequestUtil.BuildPath(settings.GetProperty("ADLGen2FileSystem"), searchStart, false);
                     string requestUrl = settings.GetProperty("ADLGen2Domain") + relPath + "?recursive=true";
 
@@ -98,18 +96,22 @@ namespace SharePointConnector
                         requestUrl = requestUrl + "&timeout=" + settings.GetAttribute("Timeout");
                     }
 
-                    // The continuation is taken from the previous response on this sender, which
-                    // for the first pass may be from an earlier call.
-                    HeaderMap responseHeaders = sender.GetResponseHeaders();
-                    if (responseHeaders != null && responseHeaders.ContainsKey("x-ms-continuation"))
+                    if (continuation != null)
                     {
-                        continuation = (string)responseHeaders.w("x-ms-continuation");
                         // A recursive delete may need several calls; the loop repeats while the
                         // service returns a continuation.
                         requestUrl = requestUrl + "&continuation=" + continuation;
                     }
 
                     sender.SendRequest(settings.GetItem(), requestUrl, settings.GetProperty("ADLGen2Account"), "DELETE", null);
+
+                    // The continuation is taken from the response to this request.
+                    continuation = null;
+                    HeaderMap responseHeaders = sender.GetResponseHeaders();
+                    if (responseHeaders != null && responseHeaders.ContainsKey("x-ms-continuation"))
+                    {
+                        continuation = (string)responseHeaders.w("x-ms-continuation");
+                    }
                 } while (continuation != null);
             }
             catch (Exception ex)
