@@ -56,7 +56,7 @@ namespace SharePointConnector
 			{
 				for (; enumerator.MoveNext();)
 				{
-					item = enumerator.get_Current();
+					item = enumerator.Current;
 					ResultWriter.g(item, context.GetOutputItem());
 					context.PushItem();
 				}
