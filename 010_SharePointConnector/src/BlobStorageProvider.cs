@@ -132,6 +132,7 @@ namespace SharePointConnector
         {
             string container = GetPathPart(path.g(), true);
             string blobPath = GetPathPart(path.g(), false);
+            if (blobPath == null) return false;
             // A trailing "/" is removed so a folder path names the object without the separator.
             if (blobPath.EndsWith("/")) blobPath = blobPath.Substring(0, blobPath.Length - 1);
 
