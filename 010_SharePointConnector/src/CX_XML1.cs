@@ -163,7 +163,7 @@ namespace SharePointConnector {
 							}
 							String[] str2 = StringUtil.wU(str1, true, "/");
 							Int32 n2 = str2.Length - 1;
-							String str3 = str;
+							String str3 = (n2 >= 0) ? str2[n2] : str;
 							if (n2 >= 0 && str2[n2].Equals(PathConstants.f)) {
 								n2--;
 								str3 = str2[n2];
@@ -221,7 +221,7 @@ namespace SharePointConnector {
 							// Deeper paths under this table are excluded, because they are emitted
 							// as their own tables. A trailing special segment is cut off (the last
 							// two characters) before the path is added.
-							if (_xPath.StartsWith(currentPath)) {
+							if (_xPath.StartsWith(currentPath + "/")) {
 								if (paths.b() > 0) {
 									paths.mA(DataModelNames.cra);
 								}
@@ -496,6 +496,9 @@ namespace SharePointConnector {
 			} else {
 				SendText(rawData);
 				CompleteCallback();
+				if (PendingException != null) {
+					throw PendingException;
+				}
 			}
 		}
 
