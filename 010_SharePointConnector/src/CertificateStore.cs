@@ -688,7 +688,7 @@ namespace SharePointConnector
         }
 
         /// <summary>
-        /// SetKey and UpdateRange both call the engine method n, while Update calls U.
+        /// SetKey calls the engine method n, while Update and UpdateRange call U.
         /// </summary>
         public void SetKey(byte[] m)
         {
@@ -706,7 +706,7 @@ namespace SharePointConnector
         {
             try
             {
-                im.n(ByteUtils.X(m,off,len));
+                im.U((byte[])ByteUtils.X(m,off,len));
             }
             catch (CryptoException e)
             {
