@@ -63,7 +63,7 @@ namespace SharePointConnector
 
 		public override void Bind(object sink)
 		{
-			bool accepted = sink != null && sink is IAuthCallback;
+			bool accepted = sink != null && sink is IJsonOperation;
 			if (accepted)
 			{
 				Processor.b((IJsonOperation)sink);
