@@ -21,6 +21,7 @@ namespace SharePointConnector
 		internal StringMap<string,int> ColumnIndexByName = new StringMap<string,int>();
 		internal int RowCounter = 0;
 		internal StringMap<string,string> ColumnAliases = new StringMap<string,string>();
+		private int ScannedKeyCount = 0;
 
 		public JsonStreamTableColumnsParser()
 		{
@@ -317,10 +318,11 @@ namespace SharePointConnector
 			{
 				RSBItem rSBItem = context.GetOutputItem();
 				// Column names are rebuilt only when no list exists yet or the current row has
-				// more keys than the list, so a later wider row widens the schema but a narrower
-				// row never shrinks it.
-				if(this.ColumnNames == null || this.ColumnNames.Length < ((HeaderMap)rSBItem.GetKeyIndex()).D())
+				// more keys than the row the list was built from, so a later wider row widens the
+				// schema but a narrower row never shrinks it.
+				if(this.ColumnNames == null || this.ScannedKeyCount < ((HeaderMap)rSBItem.GetKeyIndex()).D())
 				{
+					this.ScannedKeyCount = ((HeaderMap)rSBItem.GetKeyIndex()).D();
 					if(this.ExcludedPaths.QG() > 0)
 					{
 						StringList<string> keptColumns = new StringList<string>();
