@@ -156,7 +156,7 @@ namespace SharePointConnector
     {
       if (!StringUtil.xw(path))
       {
-        path = StringUtil.wL(path, "\\/+", "/");
+        path = StringUtil.wL(path, "[\\\\/]+", "/");
         if (!path.StartsWith("/"))
           path = "/" + path;
         if (path.EndsWith("/"))
