@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using RSSBus;
 
 namespace SharePointConnector
@@ -529,13 +530,14 @@ namespace SharePointConnector
 
 				if (dc != null)
 				{
-					// The folder itself is deleted only when the listing is empty; otherwise only
-					// the files are removed and the folders remain.
+					// The folder itself is deleted directly when the listing is empty; otherwise the
+					// files are removed first, then the subfolders deepest first.
 					if (dc.QG() == 0) 
 					{
 						return inner.DeleteItem(folder);
 					}
 
+					List<RemoteFileInfo> subFolders = new List<RemoteFileInfo>();
 					foreach (RemoteFileInfo entry in dc) {
 						if (entry.X()) 
 						{
@@ -543,9 +545,20 @@ namespace SharePointConnector
 								return false;
 							}
 						}
+						else
+						{
+							subFolders.Add(entry);
+						}
+					}
+
+					subFolders.Sort((a, b) => b.g().Length.CompareTo(a.g().Length));
+					foreach (RemoteFileInfo sub in subFolders) {
+						if (!inner.DeleteItem(sub)) {
+							return false;
+						}
 					}
 				}
-				return true;
+				return inner.DeleteItem(folder);
 			} catch (Exception ex) {
 				ConnectionStringParser.LogError(settings.GetLogger(), ex);
 			}
