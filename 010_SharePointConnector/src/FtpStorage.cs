@@ -88,7 +88,7 @@ namespace SharePointConnector
 
     public void UploadItem(RemoteFileInfo file, BodyStream content)
     {
-      // Upload failures are only logged, so the caller gets no exception when an upload fails.
+      // Upload failures are logged and then wrapped and thrown to the caller.
       try
       {
         this.client.SetFileName(this.GetRemotePath(file));
@@ -98,6 +98,7 @@ namespace SharePointConnector
       catch (Exception ex)
       {
         ConnectionStringParser.LogError(this.settings.GetLogger(), ex);
+        throw new AzureConfigException(ex);
       }
     }
 
