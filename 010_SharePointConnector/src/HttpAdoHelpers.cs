@@ -98,10 +98,20 @@ namespace SharePointConnector
             }
             else
             {
-                formerValues = StringSlicer.F(formerValues, 0, formerValues.LastIndexOf("}")).Trim() + "," + StringSlicer.P( inValue, 1 );
+                string head = StringSlicer.F(formerValues, 0, formerValues.LastIndexOf("}")).Trim();
+                formerValues = head + (head.EndsWith("{") ? "" : ",") + StringSlicer.P( inValue, 1 );
             }
             updatedString = formerValues;
             return updatedString;
+        }
+
+        /// <summary>
+        /// True when prefix equals path or ends where a new path segment or index of path begins.
+        /// </summary>
+        private static bool
+        IsPathOrAncestor(string path, string prefix)
+        {
+            return path.StartsWith(prefix) && (path.Length == prefix.Length || path[prefix.Length] == '/' || path[prefix.Length] == '[');
         }
 
         /// <summary>
@@ -176,12 +186,12 @@ namespace SharePointConnector
             reader.SetInput(basePath);                
             nodeType = reader.GetTokenType();
             bool matches = false;
-            // A prefix match on any schema path is enough to descend. Nodes that fall outside the
+            // A path prefix match on any schema path is enough to descend. Nodes that fall outside the
             // schema are copied whole instead of being merged.
             foreach (var obj in inputSchema)
             {
                 string str = (string)obj;
-                if (str.StartsWith(basePath))
+                if (IsPathOrAncestor(str, basePath))
                 {
                     matches = true;
                     break;
@@ -253,8 +263,8 @@ namespace SharePointConnector
             reader.SetInput(basePath);
             nodeType = reader.GetTokenType();
 
-            // Plain string prefix, so "/json/a" also matches a target path of "/json/ab".
-            if ( inputSchema.StartsWith(basePath))
+            // Path prefix by whole segments, so "/json/a" does not match a target path of "/json/ab".
+            if ( IsPathOrAncestor(inputSchema, basePath))
             {
                 if (nodeType == 1)
                 {
@@ -452,8 +462,8 @@ namespace SharePointConnector
                     reader.SetKeyName(formerData);
                     reader.MoveNext();
                     bool foundBasePath = false ;
-                    // The loop stops at the first path with an existing ancestor, and that single
-                    // hit switches the whole list to the schema merge.
+                    // Every path is rooted; any single path with an existing ancestor switches the
+                    // whole list to the schema merge.
                     for ( int i = 0; i < xpathStrings.U(); i++)
                     {
                         string xpathString = xpathStrings.s(i);
@@ -482,7 +492,6 @@ namespace SharePointConnector
                             }
                             basePath = StringSlicer.F(basePath, 0, basePath.LastIndexOf("/"));
                         }
-                        if ( foundBasePath ) break;
                     }
 
                     if ( foundBasePath )
