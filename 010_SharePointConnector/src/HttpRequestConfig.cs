@@ -184,7 +184,7 @@ internal class HttpRequestConfig {
         }
         // SetHttpVersion stores "1.1" when this attribute is empty. It throws for any value other
         // than 1, 1.0, 1.1 or 2.0.
-        this.SetHttpVersion(connectionStringAttributes.GetAttr("httpverions"));
+        this.SetHttpVersion(connectionStringAttributes.GetAttr("httpversion"));
         // The current limit is passed as the fallback, so an absent attribute keeps 102400 or
         // whatever was set before.
         SetTransferDataLimitFromString(connectionStringAttributes.GetAttr("TransferDataLimit"));
@@ -202,8 +202,8 @@ internal class HttpRequestConfig {
         this.AddBinaryContentType("application/x-protobuf");        // GRPC
         this.AddBinaryContentType("application/grpc");
         this.AddBinaryContentType("application/vnd.openxmlformats-officedocument.wordprocessingml.document");
-        this.AddBinaryContentType("application/vnd.openxmlformats-officedocument.spreadsheetml.document");
-        this.AddBinaryContentType("application/vnd.openxmlformats-officedocument.presentationml.document");
+        this.AddBinaryContentType("application/vnd.openxmlformats-officedocument.spreadsheetml.sheet");
+        this.AddBinaryContentType("application/vnd.openxmlformats-officedocument.presentationml.presentation");
         this.AddBinaryContentType("application/octet-stream");
         this.AddBinaryContentType("application/x-thrift");
     }
