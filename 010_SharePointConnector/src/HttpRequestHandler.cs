@@ -49,7 +49,7 @@ namespace SharePointConnector
 			}
 			catch (System.Exception e)
 			{
-				ReportError(e);
+				pendingError = e;
 			}
 			finally
 			{
