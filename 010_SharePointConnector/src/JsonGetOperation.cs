@@ -542,6 +542,8 @@ String info="";
           this.f.U(item);
         }
 
+        return;
+
       }
 
     }
