@@ -17,6 +17,7 @@ namespace SharePointConnector
 			// Each run starts with a fresh key index that maps "repeatelement" to position 0,
 			// matching the single value that EmitItem stores.
 			ajw.Clear();
+			lastPath = "";
 			keyIndex = new ColumnIndexMap();
 			keyIndex.D("repeatelement", 0);
 		}
