@@ -23,14 +23,17 @@ namespace SharePointConnector {
 			StringList<NameValuePair> query=new StringList<NameValuePair>();
 			if(useAppService) {
 				query.Add(new NameValuePair("api-version", "2017-09-01"));
-				// A client id is added only on the App Service path; the metadata path never sends
-				// one.
+				// A client id is added when configured; each endpoint names the parameter
+				// differently.
 				if(!StringUtil.xw(clientId)) {
 					query.Add(new NameValuePair("clientid", clientId));
 				}
 			}
 			else {
 				query.Add(new NameValuePair("api-version", "2018-02-01"));
+				if(!StringUtil.xw(clientId)) {
+					query.Add(new NameValuePair("client_id", clientId));
+				}
 			}
 			if(!StringUtil.xw(resource)) {
 				query.Add(new NameValuePair("resource", resource));
