@@ -110,8 +110,8 @@ namespace SharePointConnector {
           throw new RSBException("300", "When connecting with Azure AD Certificate Authentication and CODE grant type, the Callback Url must be specified!");
 
         item.SetAttr("param:redirect_uri", connection.GetConnectionProperty("CallbackUrl"));
-        // The value keeps its trailing space as written.
-        item.SetAttr("param:grant_type", "authorization_code ");
+        // The value is sent exactly as written.
+        item.SetAttr("param:grant_type", "authorization_code");
       }
       string tenant = connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting);
       // The tenant is checked after the grant type is set, so a missing tenant fails every
