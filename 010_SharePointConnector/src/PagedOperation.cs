@@ -53,6 +53,7 @@ namespace SharePointConnector
 			}
 			else
 			{
+				this.fetchedCount = 0;
 				context.Call(this.GetInnerOperation(), context.GetInputItem(), this, null);
 				// Covers results shorter than one page, which FireItem never flushes.
 				this.FlushPending();
