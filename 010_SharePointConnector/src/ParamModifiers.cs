@@ -365,7 +365,7 @@ namespace SharePointConnector
                             filterValue = tmv.GetColumnName();
                             pVal = item.GetAttr(filterValue);
                             if (pVal == null) {
-                                AddCriterion(tmv, "=", value);
+                                AddFilter(tmv, "=", value, true);
                             } else if (pVal.Equals(value)) {
                                 AddFilter(tmv, "=", pVal, true);
                             }
