@@ -648,10 +648,10 @@ namespace SharePointConnector
 
                 foreach (String uri in split) {
                     String[] resolvedURI = PathResolver.ResolveFilesWithOptions(uri, rsbContext, rsbItem, false, DELIMITER);
-                    // A location that resolves to nothing is kept as given. SetAttr replaces
-                    // values already appended, so earlier results can be lost here.
+                    // A location that resolves to nothing is kept as given, appended after
+                    // the results already gathered for earlier locations.
                     if (resolvedURI == null || resolvedURI.Length == 0)
-                        rsbItem.SetAttr("uri", uri);
+                        rsbItem.AppendAttr("uri", uri);
                     else {
                         foreach (String resolved in resolvedURI) {
                             rsbItem.AppendAttr("uri", resolved);
