@@ -43,9 +43,9 @@ internal class ProviderSettings {
     }
 
     public static void CopyS3Settings(RSBItem inputItem, IDataConnection connection) {
-      // The check reads AmazonS3Region on the item but writes Region. A region that credential
+      // The connection's AmazonS3Region fills Region only when the item has none. A region that credential
       // resolution returns then replaces any region set here.
-      if (StringUtil.xw(inputItem.GetAttr("AmazonS3Region")) && !StringUtil.xw(connection.GetConnectionProperty("AmazonS3Region"))) {
+      if (StringUtil.xw(inputItem.GetAttr("Region")) && !StringUtil.xw(connection.GetConnectionProperty("AmazonS3Region"))) {
         inputItem.SetAttr("Region", connection.GetConnectionProperty("AmazonS3Region"));
       }
 
@@ -209,14 +209,14 @@ internal class ProviderSettings {
       StringUtil.wK(oauthInput, txn, false);
     }
     /// <summary>
-    /// The callback is accepted but not passed on, so SharePoint REST results do not reach
+    /// The callback is passed on, so SharePoint REST results reach
     /// FireItem.
     /// </summary>
     public static void RunSpRestOperation(RSBContext context, RSBItem inputItem, RSBCallback callback) {
-      context.Call(new SpRestOperation(), inputItem);
+      context.Call(new SpRestOperation(), inputItem, callback);
     }
     public static void RunSpRestRefreshOperation(RSBContext context, RSBItem inputItem, RSBCallback callback) {
-      context.Call(new SpRestRefreshOperation(), inputItem);
+      context.Call(new SpRestRefreshOperation(), inputItem, callback);
     }
     public static void ApplyOneDriveSettings(RSBContext context, RSBItem txn) {
       var oauthInput = new TokenRequestBuilder().CreateRequestItem(context);
