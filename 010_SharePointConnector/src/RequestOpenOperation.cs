@@ -59,7 +59,7 @@ namespace SharePointConnector
 		{
 			// The sink must be an IAuthCallback to be bound, yet it is cast to IJsonOperation, so
 			// it has to implement both.
-			bool accepted = sink != null && sink is IAuthCallback;
+			bool accepted = sink != null && sink is IAuthCallback && sink is IJsonOperation;
 			if (accepted)
 			{
 				((JsonItemParser)Worker).b((IJsonOperation)sink);
