@@ -97,7 +97,7 @@ namespace SharePointConnector
         }
       }
       else if (expr is SqlConditionNot) 
-        return CollectColumnFilters(((SqlConditionNot)expr).GetCondition(), tableAlias);
+        return false;
       else if(expr is SqlCriteria)
       {
         var criteria = (SqlCriteria)expr;
@@ -245,6 +245,8 @@ namespace SharePointConnector
       {
         // State is reset on every Modify call, so each statement, including nested ones, gets the
         // restriction at most once.
+        bool savedApplied = restrictionApplied;
+        StringList<SqlTable> savedTables = tablesVisited;
         restrictionApplied = false;
         tablesVisited = new StringList<SqlTable>();
         bool rtnValue;
@@ -254,6 +256,8 @@ namespace SharePointConnector
           rtnValue = false;
         else
           rtnValue = base.Modify(statement);
+        restrictionApplied = savedApplied;
+        tablesVisited = savedTables;
         return rtnValue;
       }
       protected override SqlTable Visit(SqlTable table)
@@ -295,24 +299,36 @@ namespace SharePointConnector
       {
         PathBuilder builder = new PathBuilder();
         // A throwaway SELECT is built and parsed only to get its WHERE criteria. The placeholders
-        // are {0} alias, {1} column, {2} lookup table, {3} lookup column and {4} extra filter.
+        // are {0} alias, {1} column, {2} lookup table, {3} lookup column and {4} extra filter;
+        // {5} onward hold literal values.
         string tableReference = StringUtil.IsNullOrEmpty(tableAlias)
           ? "[" + tableName + "]"
           : "[" + tableName + "] AS [" + tableAlias + "]";
+        string[] literalValues = new string[0];
         if (restriction.Type == RestrictionType.Condition)
           builder.Append("Select * From ").Append(tableReference).Append(" {4}");
         else if (restriction.Type == RestrictionType.ConnectionProperty)
-          builder.Append("Select * From ").Append(tableReference).Append(" WHERE [{0}].[{1}] = '").Append(EscapeLiteral(connectionInfo.GetConnectionProperty(restriction.PropertyName))).Append("'");
+        {
+          literalValues = new string[] { EscapeLiteral(connectionInfo.GetConnectionProperty(restriction.PropertyName)) };
+          builder.Append("Select * From ").Append(tableReference).Append(" WHERE [{0}].[{1}] = '{5}'");
+        }
         else if (restriction.Type == RestrictionType.ValueList)
         {
+          literalValues = new string[restriction.Values.Length];
           builder.Append("Select * From ").Append(tableReference).Append(" WHERE [{0}].[{1}] IN (");
           for (int i = 0; i < restriction.Values.Length; i++)
-            builder.Append(i == 0 ? "" : ",").Append("'").Append(EscapeLiteral(restriction.Values[i])).Append("'");
+          {
+            literalValues[i] = EscapeLiteral(restriction.Values[i]);
+            builder.Append(i == 0 ? "" : ",").Append("'{" + (5 + i) + "}'");
+          }
           builder.Append(")");
         }
         else if (restriction.Type == RestrictionType.SubQuery)
           builder.Append("Select * From ").Append(tableReference).Append(" WHERE [{0}].[{1}] IN (SELECT [{2}].[{3}] FROM [{2}] {4})");
-        string query = StringUtil.Format(builder.ToString(), new string[] { tableAlias, restriction.ColumnName, restriction.LookupTable, restriction.LookupColumn, StringUtil.Coalesce(restriction.Filter, "") });
+        string[] formatArgs = new string[5 + literalValues.Length];
+        new string[] { tableAlias, restriction.ColumnName, restriction.LookupTable, restriction.LookupColumn, StringUtil.Coalesce(restriction.Filter, "") }.CopyTo(formatArgs, 0);
+        literalValues.CopyTo(formatArgs, 5);
+        string query = StringUtil.Format(builder.ToString(), formatArgs);
         SqlParser parser = SqlParser.Parse(query);
         // Table aliases are resolved during normalization so the extracted criteria refer to the
         // same table as the query they are merged into.
