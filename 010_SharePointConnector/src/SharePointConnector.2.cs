@@ -149,9 +149,9 @@ item.SetAttr("dropprefixcount", connection.GetConnectionProperty("DropPrefixCoun
 }
 m = StringUtil.IsEmpty(item.GetAttr("datamodel")) && !StringUtil.IsEmpty(connection.GetConnectionProperty("DataModel"));
 if(m) {
-// ToUpper() uses the current culture. Under a Turkish culture, for example, "relational" becomes
-// "RELATİONAL" and fails the check below.
-dataModel = connection.GetConnectionProperty("DataModel").ToUpper();
+// ToUpperInvariant() ignores the current culture, so "relational" becomes "RELATIONAL" under any
+// culture and passes the check below.
+dataModel = connection.GetConnectionProperty("DataModel").ToUpperInvariant();
 // Validation applies only to a value taken from the connection. A datamodel already set on the
 // item is passed through unchecked.
 m = dataModel.Equals("DOCUMENT") || dataModel.Equals("FLATTENEDDOCUMENTS") || dataModel.Equals("RELATIONAL");
@@ -166,7 +166,7 @@ m = StringUtil.IsEmpty(item.GetAttr("jsonformat")) && !StringUtil.IsEmpty(connec
 if(m) {
 // The same culture note and the same rule (only connection values are checked) apply as for
 // DataModel.
-jsonFormat = connection.GetConnectionProperty("JSONFormat").ToUpper();
+jsonFormat = connection.GetConnectionProperty("JSONFormat").ToUpperInvariant();
 m = jsonFormat.Equals("JSON") || jsonFormat.Equals("JSONROWS") || jsonFormat.Equals("LDJSON");
 if(! (m)) {
 throw new  RSSBus.RSBException("ProviderJSON","Invalid JSONFormat Specified: "+jsonFormat);
