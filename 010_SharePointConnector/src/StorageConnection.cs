@@ -100,9 +100,8 @@ namespace SharePointConnector {
 			} else if (connectionSettings.GetStorageType() == EntryKind.S3Compatible) {
 				this.pt(255);
 				SetOption("URL=" + url);
-				// Reads StorageBaseURL directly rather than the merged url, so a connection that
-				// only has CustomURL would fail here on a null value.
-				this.py(connectionSettings.GetAttribute("StorageBaseURL").StartsWith("https://"));
+				// Reads the merged url, so a connection that only has CustomURL is handled too.
+				this.py(url.StartsWith("https://"));
 			} else if (connectionSettings.GetStorageType() == EntryKind.Wasabi) {
 				this.pt(3);
 			} else if (connectionSettings.GetStorageType() == EntryKind.Oracle) {
