@@ -610,7 +610,7 @@ namespace SharePointConnector
                     file = path;
                 }
             }
-            else if (dotIndex < slashIndex && (dotIndex >= 0 || path.EndsWith("/")))
+            else if (dotIndex < slashIndex)
             {
                 folder = (path.EndsWith("/") ? path : (path + "/"));
             }
