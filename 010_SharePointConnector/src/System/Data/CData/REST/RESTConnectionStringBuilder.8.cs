@@ -753,7 +753,10 @@ namespace System.Data.CData.REST
                 // becomes "_persist_token" and takes this branch, so the entry is recorded under
                 // the lowercase name. This makes a lookup change the builder's state, unlike every
                 // other branch here.
-                UndocumentedProperties.Add(key, Convert.ToString(value));
+                if (UndocumentedProperties.ContainsKey(key))
+                    value = UndocumentedProperties[key];
+                else
+                    UndocumentedProperties.Add(key, Convert.ToString(value));
                 return true;
             }
             // For a name matching nothing above, value stays null from the start of the method,
