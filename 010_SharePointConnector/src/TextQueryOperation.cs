@@ -218,12 +218,16 @@ namespace SharePointConnector
             Error = e;
             return;
           }
-          ++rowCount;
           // skipNextRow lets one line through column setup but drops it from output, and only
           // once.
-          if (!(!skipNextRow && ((Options.csx == -1) || (rowCount <= Options.csx))))
+          if (skipNextRow)
           {
             skipNextRow = false;
+            return;
+          }
+          ++rowCount;
+          if (!((Options.csx == -1) || (rowCount <= Options.csx)))
+          {
             return;
           }
           ++pushedCount;
@@ -271,7 +275,7 @@ namespace SharePointConnector
           CloseWriter();
           Initialize();
         }
-        atStart = Decode(data, atStart, data.Length);
+        decodeStart = Decode(data, decodeStart, data.Length);
       }
     }
 
@@ -337,9 +341,16 @@ namespace SharePointConnector
         ((DelimitedWriter) this.Writer).P(Options.o);
       }
       loggedBytes = 0;
+      lineCount = 0;
+      rowCount = 0;
+      pushedCount = 0;
+      skipNextRow = false;
+      columnIndex = 0;
+      fieldCount = 0;
       columns = new HeaderMap();
       row = new ItemList();
       atStart = true;
+      decodeStart = true;
       rowHasData = false;
       int count = Context.GetInputCount("colname");
       columnNames = new String[count];
@@ -380,6 +391,10 @@ namespace SharePointConnector
     {
       StringList<RSBItem> schemaColumns = Options.G.GetColumns();
       int index = 0;
+      if (this.numericColumns.Length < schemaColumns.QG())
+      {
+        Array.Resize(ref this.numericColumns, schemaColumns.QG());
+      }
 
       foreach (RSBItem column in schemaColumns.k())
       {
@@ -432,11 +447,11 @@ namespace SharePointConnector
           baseName = (String) names.F(i);
         }
         String unique = baseName;
-        for (int suffix = 1; !StringUtil.xw(unique) && used.ContainsKey(unique); ++suffix)
+        for (int suffix = 1; !StringUtil.xw(unique) && used.ContainsKey(unique.ToLower()); ++suffix)
         {
           unique = baseName + suffix;
         }
-        // Names are stored lower-cased but looked up as given, so only exact-case repeats get a
+        // Names are stored and looked up lower-cased, so repeats differing only in case also get a
         // suffix here.
         used.Wu(unique.ToLower(), "");
         names.P(i, unique);
@@ -625,6 +640,7 @@ namespace SharePointConnector
     }
 
     private int loggedBytes = 0;
+    private bool decodeStart = true;
     private String[] columnNames = null;
     private int columnIndex = 0;
     private int rowCount = 0;
