@@ -308,9 +308,9 @@ namespace SharePointConnector
 			}
 			else 
 			{
-						// Non-empty names are escaped twice; null and empty names are returned as
+						// Non-empty names are escaped once; null and empty names are returned as
 						// given.
-						resPath = StringUtil.Escape(StringUtil.Escape(tableName));
+						resPath = StringUtil.Escape(tableName);
 			}
 
 			return resPath;
