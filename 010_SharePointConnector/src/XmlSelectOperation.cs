@@ -515,7 +515,7 @@ namespace SharePointConnector {
                 }
                 StringUtil.wK(item, copy,false);
                 B.SetOutput("@affectedrows",
-                  "1");
+                  affectedRows);
                 B.PushItem();
                 StringUtil.wK(copy, B.GetOutputItem(),
                   false);
