@@ -224,8 +224,8 @@ namespace SharePointConnector
                 // which is then base64 encoded into the header.
                 hash.SetAlgorithmIndex(13);
                 hash.SetFlag(false);
-                hash.Update(StringUtil.BJ(sKey));
-                hash.SetKey(StringUtil.Tr(toSign));
+                hash.SetKey(StringUtil.BJ(sKey));
+                hash.Update(StringUtil.Tr(toSign));
                 hash.Finish();
                 authStr = StringUtil.BN(hash.GetHash());
             }
