@@ -929,7 +929,7 @@ namespace SharePointConnector
                     {
                         // When "name" is empty, the lookup falls back to the upload path resolved
                         // earlier, so it finds the file that was just written.
-                        DocumentLocation listLocation = SharePointConnectionBuilder.ResolveResourceLocation(context.GetInput("siteurl"), context.GetInput("list"), ((StringUtil.xw(context.GetInput("name"))) ? (location.Path) : (context.GetInput("name"))));
+                        DocumentLocation listLocation = SharePointConnectionBuilder.ResolveResourceLocation(context.GetInput("siteurl"), StringUtil.PT(context.GetInput("list"), context.GetInput("library")), ((StringUtil.xw(context.GetInput("name"))) ? (location.Path) : (context.GetInput("name"))));
                         client.c(listLocation.Library);
 
                         client.ol(listLocation.Path);
