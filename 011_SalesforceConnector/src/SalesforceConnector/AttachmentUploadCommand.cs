@@ -165,12 +165,12 @@ namespace SalesforceConnector
                     // Each file becomes one sObjects element, and the Contenttype element is left
                     // out when the content type is empty.
                     soap.Append("<sObjects xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xsi:type='ns:Attachment' xmlns:ns='http://www.force.com/2009/06/asyncapi/dataload'>");
-                    soap.Append("<ns:Name>" + file.Name + "</ns:Name>");
-                    soap.Append("<ns:Body>" + file.Body + "</ns:Body>");
-                    soap.Append("<ns:Parentid>" + file.ParentId + "</ns:Parentid>");
+                    soap.Append("<ns:Name>" + System.Security.SecurityElement.Escape(file.Name) + "</ns:Name>");
+                    soap.Append("<ns:Body>" + System.Security.SecurityElement.Escape(file.Body) + "</ns:Body>");
+                    soap.Append("<ns:Parentid>" + System.Security.SecurityElement.Escape(file.ParentId) + "</ns:Parentid>");
                     if (!StringUtil.IsNullOrEmpty(file.ContentType))
                     {
-                        soap.Append("<ns:Contenttype>" + file.ContentType + "</ns:Contenttype>");
+                        soap.Append("<ns:Contenttype>" + System.Security.SecurityElement.Escape(file.ContentType) + "</ns:Contenttype>");
                     }
                     soap.Append("</sObjects>");
                 }
