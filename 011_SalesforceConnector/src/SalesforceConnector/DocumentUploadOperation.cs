@@ -60,7 +60,7 @@ namespace SalesforceConnector
       }
       else
       {
-        if (StringUtil.dw("folderid"))
+        if (StringUtil.dw(input.lz("folderid")))
         {
           throw new ConnectorException("The attribute FolderId is required.");
         }
