@@ -66,7 +66,7 @@ namespace SalesforceConnector
       }
       else
       {
-        if (StringUtil.dw("objectid"))
+        if (StringUtil.dw(input.lz("objectid")))
         {
           throw new ConnectorException("The attribute ObjectId is required.");
         }
