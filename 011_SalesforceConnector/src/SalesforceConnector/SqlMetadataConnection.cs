@@ -374,6 +374,10 @@ namespace SalesforceConnector {
             }
 
             if (tableTypes == null) {
+                if (tableTypeNames == null && viewTypeNames == null) {
+                    return QueryTables("SELECT * FROM sys_tables " + whereCond, null, parameters);
+                }
+
                 // the base model skips the retrieve the View
                 TableInfo[] tables = QueryTables("SELECT * FROM sys_tables " + whereCond, tableTypeNames, parameters);
                 TableInfo[] views = QueryTables("SELECT * FROM sys_tables " + whereCond, viewTypeNames, parameters);
