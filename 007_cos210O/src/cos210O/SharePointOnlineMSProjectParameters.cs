@@ -83,7 +83,7 @@ namespace cos210O {
 				"true", "", "16", "10", "", "", "", "Scope", "SSLServerCert", "SSL Server Cert", "string", "", 
 				"", "The certificate to be accepted from the server when connecting using TLS/SSL.", "false", "SSL", "true", "", "11", "20", "", "", 
 				"MULTILINE", "SSLServerCert", "SSODomain", "SSO Domain", "string", "", "", "The domain of the user when using single sign-on (SSO).", "false", "SSO", 
-				"true", "", "9", "5", "AuthScheme=ADFS,AuthScheme=OneLogin,AuthScheme=OKTA", "", "", "SSODomain", "SSOLoginURL", "SSO Login URL", "string", "", 
+				"true", "", "9", "5", "AuthScheme=ADFS,OneLogin,OKTA", "", "", "SSODomain", "SSOLoginURL", "SSO Login URL", "string", "", 
 				"", "The identity provider's login URL.", "false", "SSO", "true", "", "8", "5", "AuthScheme=ADFS,OKTA,PingFederate,Crowd", "", 
 				"", "SSOLoginURL", "SSOProperties", "SSO Properties", "string", "", "", "Additional properties required to connect to the identity provider in a semicolon-separated list.", "false", "SSO", 
 				"true", "", "10", "5", "AuthScheme=ADFS,OKTA,OneLogin,PingFederate,AzureAD", "", "", "SSOProperties", "State", "State", "string", "", 

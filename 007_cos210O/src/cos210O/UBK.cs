@@ -893,7 +893,7 @@ namespace cos210O {
                 "",
                 "9",
                 "5",
-                "AuthScheme=ADFS,AuthScheme=OneLogin,AuthScheme=OKTA",
+                "AuthScheme=ADFS,OneLogin,OKTA",
                 "",
                 "",
                 "SSODomain",

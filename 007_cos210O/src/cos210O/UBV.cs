@@ -534,7 +534,7 @@ namespace cos210O {
  props[473]="";
  props[474]="9";
  props[475]="5";
- props[476]="AuthScheme=ADFS,AuthScheme=OneLogin,AuthScheme=OKTA";
+ props[476]="AuthScheme=ADFS,OneLogin,OKTA";
  props[477]="";
  props[478]="";
  props[479]="SSODomain";

@@ -52,7 +52,7 @@ namespace cos210O {
                 "false", "SSL", "true", "", "11", "20", "", "", "MULTILINE", "SSLServerCert",
                 "SSODomain", "SSO Domain", "string", "", "",
                 "The domain of the user when using single sign-on (SSO).",
-                "false", "SSO", "true", "", "9", "5", "AuthScheme=ADFS,AuthScheme=OneLogin,AuthScheme=OKTA", "", "", "SSODomain",
+                "false", "SSO", "true", "", "9", "5", "AuthScheme=ADFS,OneLogin,OKTA", "", "", "SSODomain",
                 "SSOLoginURL", "SSO Login URL", "string", "", "",
                 "The identity provider's login URL.",
                 "false", "SSO", "true", "", "8", "5", "AuthScheme=ADFS,OKTA,PingFederate,Crowd", "", "", "SSOLoginURL",

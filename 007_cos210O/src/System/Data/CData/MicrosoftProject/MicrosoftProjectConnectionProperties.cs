@@ -567,7 +567,7 @@ internal sealed class MicrosoftProjectConnectionProperties : WD {
 		props[491] = "5";
 		// Here each alternative repeats "AuthScheme=", unlike the comma-only form used in other
 		// records. Both forms appear in the table.
-		props[492] = "AuthScheme=ADFS,AuthScheme=OneLogin,AuthScheme=OKTA";
+		props[492] = "AuthScheme=ADFS,OneLogin,OKTA";
 		props[493] = "";
 		props[494] = "";
 		props[495] = "SSODomain";
