@@ -625,6 +625,9 @@ namespace System.Data.CData.Access {
         /// Sets the schema definition to use.
         /// </summary>
         public void SetSchemaDefinition(ISchemaDefinition schemaDefinition) {
+            if ((this.L == null)) {
+                Initialize();
+            }
             if ((schemaDefinition == null)) {
                 L.l(null);
             }
