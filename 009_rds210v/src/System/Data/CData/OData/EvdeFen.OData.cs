@@ -637,10 +637,13 @@ namespace System.Data.CData.OData {
     }
     
     /// <summary>
-    /// A null definition clears the schema resolver. This needs an existing implementation, because
-    /// connectionImplementation is not created here.
+    /// A null definition clears the schema resolver. The implementation is built here when there is
+    /// none yet.
     /// </summary>
     public void SetSchemaDefinition(ISchemaDefinition schemaDefinition) {
+      if ((this.connectionImplementation == null)) {
+        this.Initialize();
+      }
       if ((schemaDefinition == null)) {
         this.connectionImplementation.SetSchemaResolver(null);
         return;
