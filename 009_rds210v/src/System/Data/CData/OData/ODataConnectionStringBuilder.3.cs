@@ -332,6 +332,7 @@ namespace System.Data.CData.OData {
       _Views = "";
       // Setting this to null drops any extra settings held outside the named properties.
       _undocumentedProperties = null;
+      base.Clear();
     }
 
     /// <summary>
