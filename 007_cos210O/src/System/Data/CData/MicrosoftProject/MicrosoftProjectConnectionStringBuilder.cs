@@ -952,6 +952,7 @@ namespace System.Data.CData.MicrosoftProject {
       _Verbosity = "1";
       _Views = "";
       _undocumentedProperties = null;
+      base.Clear();
     }
     
     /// <summary>
@@ -1817,10 +1818,15 @@ list.Add("Auth Cookie");
       }
       // Keys that start with "_persist_" are accepted even though they are not in the provider
       // list. The key is stored in UndocumentedProperties with the current value, which is null at
-      // this point, so Convert.ToString gives an empty string. The Add call throws if the same key
-      // is read a second time.
+      // this point, so Convert.ToString gives an empty string. A later read returns the stored
+      // value.
       if (key.StartsWith("_persist_")) {
-        UndocumentedProperties.Add(key, Convert.ToString(value));
+        if (UndocumentedProperties.ContainsKey(key)) {
+          value = UndocumentedProperties[key];
+        }
+        else {
+          UndocumentedProperties.Add(key, Convert.ToString(value));
+        }
         return true;
       }
       return false;
