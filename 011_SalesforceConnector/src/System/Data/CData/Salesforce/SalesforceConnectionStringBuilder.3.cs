@@ -118,6 +118,7 @@ namespace System.Data.CData.Salesforce {
 		  // Dropping the undocumented-property store means options that are not among the listed
 		  // keywords do not survive a Clear.
 		  _undocumentedProperties = null;
+		  base.Clear();
 		}
 
     public override ICollection Keys {

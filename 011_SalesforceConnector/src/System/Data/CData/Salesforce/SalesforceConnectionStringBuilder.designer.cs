@@ -487,7 +487,14 @@ namespace System.Data.CData.Salesforce
 			}
 			if (key.StartsWith("_persist_"))
 			{
-				UndocumentedProperties.Add(key, Convert.ToString(value));
+				if (UndocumentedProperties.ContainsKey(key))
+				{
+					value = UndocumentedProperties[key];
+				}
+				else
+				{
+					UndocumentedProperties.Add(key, Convert.ToString(value));
+				}
 				return true;
 			}
 			return false;
