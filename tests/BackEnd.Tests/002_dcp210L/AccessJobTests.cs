@@ -110,6 +110,29 @@ namespace BackEnd.Tests.dcp210L
         }
 
         [Fact]
+        public void DistinctRowSavedQueryKeepsDifferentRowsWithEqualCombinedHashes()
+        {
+            using (AccessFixture db = new AccessFixture())
+            {
+                Stubs.Access.AccessFileStore store = Stubs.Access.AccessFileStore.Open(db.Path);
+                Stubs.Access.StoredTable pairs = new Stubs.Access.StoredTable { Name = "Pairs" };
+                pairs.Columns.Add(new Stubs.Access.StoredColumn { Name = "A", Type = "LONG", Size = 4 });
+                pairs.Columns.Add(new Stubs.Access.StoredColumn { Name = "B", Type = "LONG", Size = 4 });
+                // (1, 0) and (0, 31) both combine to 31 * (31 + A) + B = 992.
+                pairs.Rows.Add(new object[] { 1, 0 });
+                pairs.Rows.Add(new object[] { 0, 31 });
+                pairs.Rows.Add(new object[] { 1, 0 });
+                store.Write(pairs);
+                store.WriteQueries(new List<Stubs.Access.StoredQuery> { new Stubs.Access.StoredQuery { Id = 1, Name = "DistinctPairs", Sql = "SELECT DISTINCTROW A, B FROM Pairs" } });
+                using (AccessConnection connection = new AccessConnection(db.ConnectionString))
+                {
+                    connection.Open();
+                    Assert.Equal(new[] { "1", "0" }, Column(Run(connection, "SELECT * FROM DistinctPairs"), "A"));
+                }
+            }
+        }
+
+        [Fact]
         public void OrderByNamesSelectListColumnsByPositionOrAlias()
         {
             using (AccessFixture db = new AccessFixture())

@@ -40,6 +40,15 @@ namespace BackEnd.Tests.bj210Q {
         }
 
         [Fact]
+        public void LdapLoginSendsAPasswordWithAnAmpersandWhole() {
+            using (var site = new JiraStandIn()) {
+                site.Password = "se&cret+1";
+                var session = new JiraSession(JiraSession.Basic(site, "AuthScheme=LDAP"));
+                Assert.Equal("JSESSIONID", session.Settings.Get("cookiename"));
+            }
+        }
+
+        [Fact]
         public void CloudSiteIsDetectedFromServerInfoAndTakesTheApiToken() {
             using (var site = new JiraStandIn()) {
                 site.DeploymentType = "Cloud";

@@ -143,6 +143,15 @@ namespace BackEnd.Tests.cos210O {
     }
 
     [Fact]
+    public void Select_LikeWithAQuoteInThePattern_FiltersOnTheWholeText() {
+      f.Server.Add("Projects", "Name", "O'Hare Link");
+      f.Server.Add("Projects", "Name", "Oslo Ring");
+      using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
+        Assert.Equal(new[] { "O'Hare Link" }, Select(conn, "SELECT Name FROM Projects WHERE Name LIKE 'O''Hare%'", "Name"));
+      }
+    }
+
+    [Fact]
     public void Select_FromATableBelowProjects_IsSlicedByProject() {
       string tunnel = (string)f.Server.Sets["Projects"][1]["Id"];
       f.Server.Add("Tasks", "Name", "Piers", "ProjectId", f.ProjectId);
