@@ -80,6 +80,13 @@ namespace DevOpsConnector
 
             String expr;
 
+            // If every index is -1 the condition stays null. Such a statement would have no
+            // WHERE clause and apply to every row of the table, so it is refused.
+            if (whereColumns == null)
+            {
+                throw new InvalidOperationException("No mapped column is available to build the delete condition.");
+            }
+
             // In soft-delete mode the rows are kept and the flag column "_cdatasync_deleted" is
             // set to true; the target table must already have that column.
             if (StringUtil.yr(options.bwm, "SoftDelete"))
@@ -101,12 +108,6 @@ namespace DevOpsConnector
                 SqlDeleteStatement sdelete = new SqlDeleteStatement((Dialect)null);
                 sdelete.SetTable(table);
 
-                // If every index is -1 the condition stays null. Such a statement would have no
-                // WHERE clause and apply to every row of the table, so it is refused.
-                if (whereColumns == null)
-                {
-                    throw new InvalidOperationException("No mapped column is available to build the delete condition.");
-                }
                 sdelete.SetCriteria(whereColumns);
 
                 expr = att.ResolveStatementText(sdelete);
