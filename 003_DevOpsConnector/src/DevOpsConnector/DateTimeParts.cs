@@ -506,11 +506,11 @@ namespace DevOpsConnector {
                     return StringUtil.Lc((string)obj);
                 }
                 return converter.y(obj, null);
-            // Only the hour, minute, second and microsecond parts are used. Days and the sign flag
-            // are not carried over.
+            // Only the hour, minute, second and microsecond parts are used; the microseconds go in
+            // as whole milliseconds. Days and the sign flag are not carried over.
             case 17: {
                 TimeParts timeParts = (TimeParts)obj;
-                TimeSpanParts result = TimeSpanParts.B(timeParts.Hours, timeParts.Minutes, timeParts.Seconds, timeParts.Microseconds);
+                TimeSpanParts result = TimeSpanParts.B(timeParts.Hours, timeParts.Minutes, timeParts.Seconds, timeParts.Microseconds / 1000);
                 return result;
             }
             case 5:
