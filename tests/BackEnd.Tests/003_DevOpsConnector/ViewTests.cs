@@ -127,6 +127,22 @@ namespace BackEnd.Tests.DevOpsConnector
             }
         }
 
+        [Fact]
+        public void ABacklogWhoseRowCarriesItsUrlIsListedAsAView()
+        {
+            using (var session = new DevOpsSession())
+            {
+                string p = session.ProjectId;
+                session.Server.Add("/org/_apis/projects/" + p + "/teams", new Dictionary<string, object>
+                    { { "id", "t1" }, { "name", "TeamA" }, { "url", session.Server.Url + "/org/_apis/projects/" + p + "/teams/t1" } });
+                session.Server.Add("/org/" + p + "/t1/_apis/work/backlogs", new Dictionary<string, object>
+                    { { "id", "Stories" }, { "name", "Stories" }, { "url", session.Server.Url + "/org/" + p + "/t1/_apis/work/backlogs/Stories" } });
+                var views = new StringWriter();
+                DevOpsStart.Run(session.ConnectionString("ProjectId=" + p), new[] { "schema", "Views" }, views);
+                Assert.Equal(new[] { "TableName", "Backlog_TeamA_Stories" }, Lines(views));
+            }
+        }
+
         private static string[] Lines(StringWriter writer)
         {
             return writer.ToString().Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries).Select(l => l.TrimEnd('\r')).ToArray();
