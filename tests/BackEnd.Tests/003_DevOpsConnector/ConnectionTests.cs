@@ -32,6 +32,25 @@ namespace BackEnd.Tests.DevOpsConnector
         }
 
         [Fact]
+        public void AConnectionClosedAndOpenedAgainListsTheViewsTheServerHasNow()
+        {
+            using (var session = new DevOpsSession())
+            {
+                session.Server.AddQuery(session.ProjectId, "Mine", new[] { "System.Id" }, "System.AssignedTo", "me");
+                string text = session.ConnectionString("AzureDevOpsServiceAPI=6.0;ProjectId=" + session.ProjectId);
+                DevOpsConnection connection = DevOpsStart.Open(text);
+                Assert.Equal(new[] { "Query_Mine" }, connection.GetViews(null, null, null).Select(t => t.GetTableName()).ToArray());
+                connection.CloseConnection();
+                session.Server.AddQuery(session.ProjectId, "Theirs", new[] { "System.Id" }, "System.AssignedTo", "you");
+                ObjectDictionary given = ColumnLister.X(text);
+                foreach (string name in given.Keys) connection.SetConnectionProperty(name, (string)given.Get(name));
+                connection.OpenConnection();
+                Assert.Equal(new[] { "Query_Mine", "Query_Theirs" }, connection.GetViews(null, null, null).Select(t => t.GetTableName()).ToArray());
+                connection.CloseConnection();
+            }
+        }
+
+        [Fact]
         public void EnableFIPSModeOpensWithTheFipsSetting()
         {
             using (var session = new DevOpsSession())
