@@ -1050,6 +1050,8 @@ namespace DevOpsConnector {
                   oMeta.W(qCatalog, qSchema, qTable, tableTypes, tableInfos);                    
                 }
                 finally { if (sync != null) Monitor.Exit(sync); }
+                if (this.IsFullMetadataForTypes(tableTypes))
+                  tableInfos = oMeta.m(catalog, schema, table, tableTypes);
               }
             } finally { if (obj != null) { Monitor.Exit(obj); } }
           } finally { }          
