@@ -22,6 +22,18 @@ namespace BackEnd.Tests.DevOpsConnector
             Assert.Contains("azure dev ops service api=5.1", builder.ConnectionString);
         }
 
+        /// <summary>A new connection string replaces the earlier one's keys; a "_persist_" key reads more than once.</summary>
+        [Fact]
+        public void BuilderTakesANewConnectionStringInPlaceOfTheEarlierOne()
+        {
+            var builder = new AzureDevOpsConnectionStringBuilder("Organization=org;PersonalAccessToken=abc");
+            builder.ConnectionString = "User=me";
+            Assert.Equal("user=me", builder.ConnectionString);
+            object value;
+            Assert.True(builder.TryGetValue("_persist_token", out value));
+            Assert.True(builder.TryGetValue("_persist_token", out value));
+        }
+
         /// <summary>Runs the editor as the designer does; a dialog it opens is cancelled once it shows. The titles of the dialogs seen.</summary>
         private static object EditCancelling(UITypeEditor editor, object value, List<string> seen)
         {
