@@ -2,8 +2,8 @@ using System.Data.Common;
 
 namespace System.Data.CData.HubSpot {
   /// <summary>
-  /// A transaction on the connection. HubSpot keeps no transactions, so Commit and Rollback only
-  /// end it.
+  /// A transaction on the connection. HubSpot keeps no transactions, so Commit commits only what the
+  /// data connection began, and Rollback only ends it.
   /// </summary>
   public sealed class HubSpotTransaction : DbTransaction {
     private HubSpotConnection connection;
@@ -26,6 +26,10 @@ namespace System.Data.CData.HubSpot {
     }
 
     public override void Commit() {
+      // A transaction begun on the data connection is committed there.
+      if (connection != null && connection.DataConnection.GetDbMetaData(EvdeFen.Sql.DbOptions.SupportTransaction, false)) {
+        connection.DataConnection.Commit();
+      }
       connection = null;
     }
 
