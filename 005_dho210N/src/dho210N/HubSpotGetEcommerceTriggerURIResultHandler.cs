@@ -24,7 +24,7 @@ namespace dho210N
         public void fv(FPF row)
         {
 
-            string val1 = v.Bc().BR("importTriggerUri");
+            string val1 = row.BR("importTriggerUri");
             v.Qa("ImportTriggerURI", val1);
             v.BK();
         }
