@@ -55,6 +55,18 @@ namespace BackEnd.Tests.ConnectorMetadata
         }
 
         [Fact]
+        public void An_offset_counts_only_the_rows_that_are_not_empty()
+        {
+            string path = System.IO.Path.Combine(Folder, "gaps.xlsx");
+            Workbooks.Create(path, new Dictionary<string, object[][]>
+            {
+                { "Gaps", new[] { new object[] { "Name" }, new object[] { "Ann" }, new object[] { null }, new object[] { "Bob" }, new object[] { "Cid" } } },
+            }, null);
+            ConnectionAdapter connection = Connect("Excel File=" + path + ";Header=true");
+            Assert.Equal(new List<string> { "Cid" }, Values(connection.Execute("SELECT Name FROM Gaps LIMIT 1 OFFSET 2"), "Name"));
+        }
+
+        [Fact]
         public void Insert_update_and_delete_rows_save_the_workbook()
         {
             string path = Workbooks.People(Folder);
