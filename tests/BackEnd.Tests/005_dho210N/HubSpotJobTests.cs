@@ -516,6 +516,18 @@ namespace BackEnd.Tests.dho210N
         }
 
         [Fact]
+        public void APageFilterTheListingDoesNotTakeLeavesTheLimitToTheFilteredRows()
+        {
+            _f.Server.Add("pages", "name", "Intro", "html_title", "First steps");
+            _f.Server.Add("pages", "name", "Prices", "html_title", "What it costs");
+            using (var connection = _f.OpenBehindLicence(_f.ApiKeyConnectionString()))
+            {
+                var pages = _f.Query(connection, "SELECT Name FROM Pages WHERE HtmlTitle = 'What it costs' LIMIT 1");
+                Assert.Equal(new[] { "Prices" }, pages.Rows.Cast<DataRow>().Select(r => (string)r["Name"]));
+            }
+        }
+
+        [Fact]
         public void ContactListsTakeTheirKindOrTheirIdsIntoTheAddress()
         {
             var ids = Enumerable.Range(1, 8).Select(i => _f.Server.Add("lists", "name", "L" + i, "dynamic", i % 2 == 0 ? "true" : "false")).ToList();
