@@ -11,6 +11,15 @@ namespace BackEnd.Tests.ConnectorMetadata
     public class BuilderAndLicenceTests
     {
         [Fact]
+        public void Clear_drops_every_setting_from_the_connection_string()
+        {
+            ExcelConnectionStringBuilder builder = new ExcelConnectionStringBuilder("Excel File=a.xlsx;Password=secret;Header=false");
+            builder.Clear();
+            Assert.Equal("", builder.ConnectionString);
+            Assert.Equal("", builder.ExcelFile);
+        }
+
+        [Fact]
         public void Builder_round_trips_settings_and_the_grid_shows_them()
         {
             ExcelConnectionStringBuilder builder = new ExcelConnectionStringBuilder("excelfile='C:\\data\\a;b.xlsx'; Header = false; OEMKey=abc");
