@@ -2163,6 +2163,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   /// Clears the contents of the System.Data.Common.DbConnectionStringBuilder instance.
   /// </summary>
   public override void Clear() {
+    base.Clear();
           // These defaults must stay equal to each property's DefaultValue attribute and to the
           // values restored in Remove. Otherwise the property grid, Clear and Remove disagree
           // about what "unset" means.
