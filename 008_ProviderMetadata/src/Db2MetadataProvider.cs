@@ -572,7 +572,7 @@ namespace ProviderMetadata
             {
                 result = ConvertTimeSpan((DataValueWrapper)value, StoreGmtDateTime);
             }
-            else if (dataType == 9)
+            else if (dataType == 9 && value != null)
             {
                 result = value.ToString();
             }
