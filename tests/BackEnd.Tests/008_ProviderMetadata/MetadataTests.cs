@@ -105,6 +105,31 @@ namespace BackEnd.Tests.ProviderMetadata
             }
         }
 
+        /// <summary>
+        /// sys_keycolumns applies the ColumnName filter to the foreign key rows as to the key rows.
+        /// </summary>
+        [Fact]
+        public void KeyColumnsFilterForeignKeysByColumnName()
+        {
+            NativeSession session = MariaDbFixture.Session(MariaDbFixture.Password);
+            session.Open();
+            try
+            {
+                MetadataDataAccess access = new MetadataDataAccess(session);
+                QueryParameterCollection parameters = new QueryParameterCollection();
+                parameters.Add(new QueryParameter("@db", MariaDbFixture.Database));
+                parameters.Add(new QueryParameter("@t", "meta_child"));
+                KeyColumnsMetadata keyColumns = new KeyColumnsMetadata();
+                keyColumns.EnsureInitialized();
+                SqlQueryStatement query = SqlParser.Parse("SELECT * FROM sys_keycolumns WHERE CatalogName = @db AND TableName = @t AND ColumnName = 'id'").GetSelect();
+                Assert.Equal(new[] { "id" }, keyColumns.GetRows(access, query, parameters).Select(r => r.BB("ColumnName")).ToArray());
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
         [Fact]
         public void GetSchemaCollectionsAsTables()
         {

@@ -65,5 +65,36 @@ namespace BackEnd.Tests.ProviderMetadata
                 session.Close();
             }
         }
+
+        /// <summary>
+        /// A TIME with microseconds keeps its fraction, and a negative TIME under one hour (hour
+        /// field "-00") stays negative.
+        /// </summary>
+        [Fact]
+        public void TimeKeepsItsFractionAndItsSign()
+        {
+            MariaDbFixture.Admin("USE " + MariaDbFixture.Database + "; DROP TABLE IF EXISTS timed;"
+                + " CREATE TABLE timed (id INT PRIMARY KEY, spent TIME(6));"
+                + " INSERT INTO timed VALUES (1, '01:02:03.250000'), (2, '-00:30:00');");
+            NativeSession session = MariaDbFixture.Session(MariaDbFixture.Password);
+            session.Open();
+            try
+            {
+                IDataAccess dataAccess = session.GetDataAccess();
+                IDataStatement statement = dataAccess.CreateStatement(new SQLQuery(SqlParser.Parse("SELECT spent FROM timed ORDER BY id"), 1));
+                IResultSet result = dataAccess.ExecuteQuery(statement, new QueryParameterCollection(), (int)CommandBehavior.Default);
+                using (MySQLDataReader reader = new MySQLDataReader(new MySQLCommand(), result, statement, CommandBehavior.Default))
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal(new TimeSpan(0, 1, 2, 3, 250), reader.GetValue(0));
+                    Assert.True(reader.Read());
+                    Assert.Equal(TimeSpan.FromMinutes(-30), reader.GetValue(0));
+                }
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
     }
 }
