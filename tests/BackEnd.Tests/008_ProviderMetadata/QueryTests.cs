@@ -67,6 +67,37 @@ namespace BackEnd.Tests.ProviderMetadata
         }
 
         /// <summary>
+        /// A DECIMAL with scale 0 has no decimal point in its display length, so its precision is
+        /// the declared one.
+        /// </summary>
+        [Fact]
+        public void DecimalWithScaleZeroGivesTheDeclaredPrecision()
+        {
+            MariaDbFixture.Admin("USE " + MariaDbFixture.Database + "; DROP TABLE IF EXISTS whole;"
+                + " CREATE TABLE whole (id INT PRIMARY KEY, amount DECIMAL(10,0)); INSERT INTO whole VALUES (1, 1234567890);");
+            NativeSession session = MariaDbFixture.Session(MariaDbFixture.Password);
+            session.Open();
+            try
+            {
+                IDataAccess dataAccess = session.GetDataAccess();
+                IDataStatement statement = dataAccess.CreateStatement(new SQLQuery(SqlParser.Parse("SELECT amount FROM whole"), 1));
+                IResultSet result = dataAccess.ExecuteQuery(statement, new QueryParameterCollection(), (int)CommandBehavior.Default);
+                try
+                {
+                    Assert.Equal(10, result.GetMetadata()[0].GetPrecision());
+                }
+                finally
+                {
+                    result.Close();
+                }
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
+        /// <summary>
         /// A TIME with microseconds keeps its fraction, and a negative TIME under one hour (hour
         /// field "-00") stays negative.
         /// </summary>
