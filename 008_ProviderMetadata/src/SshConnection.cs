@@ -122,7 +122,9 @@ namespace ProviderMetadata {
         }
         
         public void SignalSshWaiters() {
-            System.Threading.Monitor.PulseAll(this.sshClient);
+            lock (this.sshClient) {
+                System.Threading.Monitor.PulseAll(this.sshClient);
+            }
         }
         
         public void SetSshHostName(string host) {
