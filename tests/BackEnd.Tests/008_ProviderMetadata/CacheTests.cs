@@ -264,6 +264,29 @@ namespace BackEnd.Tests.ProviderMetadata
             }
         }
 
+        /// <summary>
+        /// The cache database's access reads a table's columns before any Connect: it opens its
+        /// connection itself.
+        /// </summary>
+        [Fact]
+        public void CacheAccessReadsColumnsWithoutAPriorConnect()
+        {
+            Postgres("CREATE TABLE stock (id INT PRIMARY KEY, name VARCHAR(30));");
+            NativeSession session = MariaDbFixture.Session(MariaDbFixture.Password);
+            session.SetConnectionProperty("CacheProvider", "Npgsql");
+            session.SetConnectionProperty("CacheConnection", CacheConnection(CacheDatabase));
+            RealDbDataAccess access = (RealDbDataAccess)session.CreateCacheDataAccess();
+            try
+            {
+                EvdeFen.Sql.ColumnInfo[] columns = access.GetColumns(null, "public", "stock");
+                Assert.Equal(new[] { "id", "name" }, Array.ConvertAll(columns, c => c.GetColumnName()));
+            }
+            finally
+            {
+                access.Disconnect();
+            }
+        }
+
         [Fact]
         public void CacheWithoutAProviderSaysWhichPropertyToSet()
         {
