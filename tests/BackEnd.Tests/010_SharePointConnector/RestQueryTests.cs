@@ -522,6 +522,17 @@ namespace BackEnd.Tests.SharePointConnector
             Assert.Equal(values.Split(','), read);
         }
 
+        [Fact]
+        public void RelationalTablesWhosePathsEndAlikeAreNamedByTheirOwnSegments()
+        {
+            // Paths with the same last element take names lengthened by their own outer
+            // elements, each segment once.
+            string file = Path.Combine(RestFixture.TempFolder(), "shelves.xml");
+            File.WriteAllText(file, "<shop><a><x><item>1</item></x></a><b><y><item>2</item></y></b><c><x><item>3</item></x></c></shop>");
+            CoreConnection core = RestFixture.Open("URI=" + file + ";Format=XML;DataModel=Relational;XPath='/shop/a/x/item;/shop/b/y/item;/shop/c/x/item'");
+            Assert.Equal(new[] { "y_item", "a_x_item", "c_x_item" }, core.GetSchemaTable("Tables", null).Rows.Cast<DataRow>().Select(r => (string)r["TABLE_NAME"]));
+        }
+
         [Theory]
         [InlineData("json", "Format=JSON;XPath=$.people", "people", "{\"people\":[{\"name\":\"A\"}]}", "{\"people\":[{\"name\":\"B\",\"city\":\"Oslo\"}]}")]
         [InlineData("xml", "Format=XML;XPath=/people/row", "row", "<people><row><name>A</name></row></people>", "<people><row><name>B</name><city>Oslo</city></row></people>")]

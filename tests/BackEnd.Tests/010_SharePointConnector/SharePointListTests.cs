@@ -111,6 +111,18 @@ namespace BackEnd.Tests.SharePointConnector
             }
         }
 
+        [Fact]
+        public void AddingItemsToAListTheSiteDoesNotHoldFails()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                AddTasks(site);
+                // The server's refusal is raised instead of a row that reports the item added.
+                System.Exception missing = Assert.ThrowsAny<System.Exception>(() => Run(new AddListItemsOperation(), site, "list", "Nope", "name#", "Title", "value#", "Plan"));
+                Assert.Contains("List does not exist.", missing.Message);
+            }
+        }
+
         [Theory]
         [InlineData("report.txt", "/sites/test/Docs/report.txt")]
         [InlineData("{site}Docs/report%20one.txt", "/sites/test/Docs/report one.txt")]
