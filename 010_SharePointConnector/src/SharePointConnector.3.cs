@@ -302,7 +302,7 @@ namespace SharePointConnector {
                             while (scan.MoveNext()) {
                                 string candidate = scan.Current;
                                 if (!candidate.Equals(path)) {
-                                    if (candidate.StartsWith(path)) {
+                                    if (candidate.StartsWith(path + "/")) {
                                         if (excludePaths.b() > 0) {
                                             excludePaths.mA(";");
                                         }
