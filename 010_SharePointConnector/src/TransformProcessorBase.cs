@@ -44,9 +44,9 @@ namespace SharePointConnector
 
 		public override void Bind(object sink)
 		{
-			// Checks for ITransformInput but casts to IJsonOperation, so the sink must implement
-			// both.
-			bool accepted = sink != null && sink is ITransformInput;
+			// The sink must be an ITransformInput to be bound, yet it is cast to IJsonOperation, so
+			// it has to implement both.
+			bool accepted = sink != null && sink is ITransformInput && sink is IJsonOperation;
 			if (accepted)
 			{
 				Transformer.k((IJsonOperation)sink);
