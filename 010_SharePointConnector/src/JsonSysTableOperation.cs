@@ -115,7 +115,7 @@ String info="";
     }
     else {
       String discoveryUri = m.GetAttr("metadatadiscoveryuri");
-      bool isRelational = StringUtil.PT(j.GetConnectionProperty("DataModel"), "DOCUMENT").ToUpper().Equals("RELATIONAL");
+      bool isRelational = StringUtil.PT(j.GetConnectionProperty("DataModel"), "DOCUMENT").ToUpperInvariant().Equals("RELATIONAL");
       String jsonPath = null;
       if (isRelational) {
         String excludePaths = null;

@@ -101,7 +101,7 @@ namespace SharePointConnector {
             }
             else if (!StringUtil.xw(m.GetAttr("uri", 0))) {
                 string metadataUri = m.GetAttr("uri", 0);
-                bool relational = StringUtil.PT(j.GetConnectionProperty("DataModel"), "DOCUMENT").ToUpper().Equals("RELATIONAL");
+                bool relational = StringUtil.PT(j.GetConnectionProperty("DataModel"), "DOCUMENT").ToUpperInvariant().Equals("RELATIONAL");
                 string separator = StringUtil.PT(j.GetConnectionProperty("PathSeparator"), "_");
                 PathBuilder jsonPathBuilder = new PathBuilder();
                 StringList<string> repeatPaths;
@@ -557,7 +557,7 @@ namespace SharePointConnector {
             if (StringUtil.xw(item.GetAttr("datamodel")) && !StringUtil.xw(connection.GetConnectionProperty("DataModel"))) {
                 // DataModel is uppercased before checking, so the property is case-insensitive.
                 // Values outside the three known names throw instead of being copied.
-                string dataModel = connection.GetConnectionProperty("DataModel").ToUpper();
+                string dataModel = connection.GetConnectionProperty("DataModel").ToUpperInvariant();
                 if (!(dataModel.ToUpper().Equals(DataModelNames.crb) || dataModel.ToUpper().Equals(DataModelNames.crc) || dataModel.ToUpper().Equals(DataModelNames.X))) {
                     throw new RSSBus.RSBException("JSONStreamTablesParser", "Invalid DataModel Specified: " + dataModel);
                 }

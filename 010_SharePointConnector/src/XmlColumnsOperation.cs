@@ -62,7 +62,7 @@ namespace SharePointConnector {
   }
   public void ExecuteLegacyColumns( RSSBus.RSBContext context) { string discoveryUri
       = cre.GetAttr("metadatadiscoveryuri");bool isDocument= StringUtil.PT(
-      crf.GetConnectionProperty("DataModel"), DataModelNames.crb).ToUpper().Equals(DataModelNames.X); string tableName = StringUtil.PT(
+      crf.GetConnectionProperty("DataModel"), DataModelNames.crb).ToUpperInvariant().Equals(DataModelNames.X); string tableName = StringUtil.PT(
       cre.GetAttr("tablename"),"");string xpath = null;
     if
       (StringUtil.PT(cre.GetAttr("XMLFormat"),"XML").ToUpper().Equals(

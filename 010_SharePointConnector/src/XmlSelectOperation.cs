@@ -303,10 +303,10 @@ namespace SharePointConnector {
               if (! StringUtil.xw(
                 cre.GetAttr("datamodel"))){ dataModel = StringUtil.PT(
                   cre.GetAttr("datamodel"),DataModelNames.crb);
-                isDocument = dataModel.ToUpper().Equals(DataModelNames.X);}else { 
+                isDocument = dataModel.ToUpperInvariant().Equals(DataModelNames.X);}else { 
                 dataModel = StringUtil.PT(crf.GetConnectionProperty(
                   "DataModel"),DataModelNames.crb);
-                isDocument = dataModel.ToUpper().Equals(DataModelNames.X);
+                isDocument = dataModel.ToUpperInvariant().Equals(DataModelNames.X);
               }
               ;
               EvdeFen.Sql.SqlStatement statement = A.GetStatement();
