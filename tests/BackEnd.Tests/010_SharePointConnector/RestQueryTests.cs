@@ -104,6 +104,27 @@ namespace BackEnd.Tests.SharePointConnector
             Assert.Equal(new[] { "Local 1", "Local 2" }, Names(core, "SELECT * FROM " + table));
         }
 
+        [Fact]
+        public void ACsvHeaderLongerThanOneReadBlockStillNamesTheColumns()
+        {
+            // The file is read in blocks of 8192 bytes; this header line ends in the second block.
+            string header = "name," + string.Join(",", Enumerable.Range(1, 1999).Select(i => "c" + i));
+            string values = "Ann," + string.Join(",", Enumerable.Range(1, 1999).Select(i => i.ToString()));
+            string file = Path.Combine(RestFixture.TempFolder(), "wide.csv");
+            File.WriteAllText(file, header + "\r\n" + values + "\r\n");
+            CoreConnection core = RestFixture.Open("URI=" + file + ";Format=CSV");
+            Assert.Equal(new[] { "Ann" }, Names(core, "SELECT name FROM wide"));
+        }
+
+        [Fact]
+        public void CsvHeaderNamesThatDifferOnlyInCaseKeepTheirOwnColumns()
+        {
+            string file = Path.Combine(RestFixture.TempFolder(), "pair.csv");
+            File.WriteAllText(file, "name,NAME\r\nAnn,Bob\r\n");
+            CoreConnection core = RestFixture.Open("URI=" + file + ";Format=CSV");
+            Assert.Equal(new[] { "Ann" }, Names(core, "SELECT name FROM pair"));
+        }
+
         [Theory]
         [InlineData("Format=Delimited(;)\r\nColNameHeader=False\r\nCol1=name Text\r\nCol2=city Text", "Ann;\"Oslo; Norway\"\r\nBob;Bergen\r\n")]
         [InlineData("Format=FixedLength\r\nColNameHeader=True\r\nCol1=name Text Width 5\r\nCol2=city Text Width 14", "NAME CITY\r\nAnn  Oslo; Norway\r\nBob  Bergen\r\n")]
