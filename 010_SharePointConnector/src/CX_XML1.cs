@@ -91,7 +91,7 @@ namespace SharePointConnector {
 				B.PushItem();
 				return;
 			}
-			Boolean flag1 = StringUtil.PT(crf.GetConnectionProperty("DataModel"), DataModelNames.crb).ToUpper().Equals(DataModelNames.X);
+			Boolean flag1 = StringUtil.PT(crf.GetConnectionProperty("DataModel"), DataModelNames.crb).ToUpperInvariant().Equals(DataModelNames.X);
 			String prefix = StringUtil.PT(crf.GetConnectionProperty("PathSeparator"), "_");
 			PathBuilder sb = new PathBuilder();
 			StringList<string> vs;

@@ -40,7 +40,7 @@ namespace SharePointConnector
 		{
 			String attr = StringUtil.PT(context.GetInput("TypeDetectionScheme"), "rowscan");
 			this.UseRowScan = StringUtil.PY(attr, "rowscan");
-			String input = StringUtil.PT(context.GetInput("DataModel"), "DOCUMENT").ToUpper();
+			String input = StringUtil.PT(context.GetInput("DataModel"), "DOCUMENT").ToUpperInvariant();
 			if(input.Equals("DOCUMENT"))
 			{
 				this.DataModelKind = 0;
@@ -662,7 +662,7 @@ namespace SharePointConnector
 		public void Exec (RSBContext context)
 		{
 			this.RowScanDepth = StringUtil.Pl (context.GetInput ("RowScanDepth"), 100);
-			String input = StringUtil.PT (context.GetInput ("DataModel"), "DOCUMENT").ToUpper ();
+			String input = StringUtil.PT (context.GetInput ("DataModel"), "DOCUMENT").ToUpperInvariant ();
 			if (input.Equals ("DOCUMENT")) {
 				this.DataModelKind = 0;
 			} else {
