@@ -1001,9 +1001,7 @@ internal sealed class ConnectionPropertyCatalog : ConnectionPropertyBase {
         props[893] = "";
         props[894] = "MULTILINE";
         props[895] = "SSLServerCert";
-        // Here the condition repeats the name inside the value list
-        // ("AuthScheme=ADFS,AuthScheme=OneLogin,..."), unlike the other records. A reader that
-        // splits the value part on commas will see entries such as "AuthScheme=OneLogin".
+        // SSODomain applies when AuthScheme is ADFS, OneLogin or OKTA.
         props[896] = "SSODomain";
         props[897] = "SSO Domain";
         props[898] = "string";
@@ -1016,7 +1014,7 @@ internal sealed class ConnectionPropertyCatalog : ConnectionPropertyBase {
         props[905] = "";
         props[906] = "9";
         props[907] = "5";
-        props[908] = "AuthScheme=ADFS,AuthScheme=OneLogin,AuthScheme=OKTA";
+        props[908] = "AuthScheme=ADFS,OneLogin,OKTA";
         props[909] = "";
         props[910] = "";
         props[911] = "SSODomain";

@@ -407,8 +407,6 @@ namespace SharePointDataProvider {
             a[336] = "SSODomain";
             a[337] = "SSO Domain";
             a[338] = "string";
-            // The value part here repeats the "AuthScheme=" prefix for each alternative. The other
-            // AuthScheme conditions list bare values after a single prefix.
             a[339] = "";
             a[340] = "";
             a[341] = "The domain of the user when using single sign-on (SSO).";
@@ -418,7 +416,7 @@ namespace SharePointDataProvider {
             a[345] = "";
             a[346] = "9";
             a[347] = "5";
-            a[348] = "AuthScheme=ADFS,AuthScheme=OneLogin,AuthScheme=OKTA";
+            a[348] = "AuthScheme=ADFS,OneLogin,OKTA";
             a[349] = "";
             a[350] = "";
             a[351] = "SSODomain";

@@ -1469,10 +1469,8 @@ namespace SharePointDataProvider {
             array[1305] = "";
             array[1306] = "9";
             array[1307] = "5";
-            // The SSO group uses category order 5. Its dependency strings are not all in the same
-            // shape: this one repeats "AuthScheme=" before each value, while the others list
-            // values after a single '='.
-            array[1308] = "AuthScheme=ADFS,AuthScheme=OneLogin,AuthScheme=OKTA";
+            // The SSO group uses category order 5.
+            array[1308] = "AuthScheme=ADFS,OneLogin,OKTA";
             array[1309] = "";
             array[1310] = "";
             array[1311] = "SSODomain";

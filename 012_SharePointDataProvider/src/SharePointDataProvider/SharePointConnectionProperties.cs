@@ -1291,7 +1291,7 @@ namespace SharePointDataProvider
 			b[1225] = "";
 			b[1226] = "9";
 			b[1227] = "5";
-			b[1228] = "AuthScheme=ADFS,AuthScheme=OneLogin,AuthScheme=OKTA";
+			b[1228] = "AuthScheme=ADFS,OneLogin,OKTA";
 			b[1229] = "";
 			b[1230] = "";
 			b[1231] = "SSODomain";

@@ -1258,9 +1258,7 @@ namespace SharePointDataProvider
             array[1161] = "";
             array[1162] = "9";
             array[1163] = "5";
-            // This condition repeats the name before each value, which is unlike the other
-            // records. A reader has to cope with both forms.
-            array[1164] = "AuthScheme=ADFS,AuthScheme=OneLogin,AuthScheme=OKTA";
+            array[1164] = "AuthScheme=ADFS,OneLogin,OKTA";
             array[1165] = "";
             array[1166] = "";
             array[1167] = "SSODomain";

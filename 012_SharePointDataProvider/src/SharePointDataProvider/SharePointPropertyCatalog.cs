@@ -1065,7 +1065,7 @@ String[] metadata = {
 ,""
 ,"9"
 ,"5"
-,"AuthScheme=ADFS,AuthScheme=OneLogin,AuthScheme=OKTA"
+,"AuthScheme=ADFS,OneLogin,OKTA"
 ,""
 ,""
 ,"SSODomain"
