@@ -532,9 +532,16 @@ namespace System.Data.CData.SharePoint {
 			// covers them.
 			if (key.StartsWith("_persist_"))
 			{
-				// Nothing has assigned value since it was set to null, so the entry stored here
-				// comes from a null value. The caller also gets null back through value.
-				UndocumentedProperties.Add(key, Convert.ToString(value));
+				// On the first read value is still null, so the entry stored here comes from a null
+				// value and the caller gets null back. A later read returns the stored value.
+				if (UndocumentedProperties.ContainsKey(key))
+				{
+					value = UndocumentedProperties[key];
+				}
+				else
+				{
+					UndocumentedProperties.Add(key, Convert.ToString(value));
+				}
 				return true;
 			}
 			// Reached only when every check above fails. The caller must treat value as null here.
