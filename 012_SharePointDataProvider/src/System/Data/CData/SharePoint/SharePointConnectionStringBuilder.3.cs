@@ -132,8 +132,8 @@ namespace System.Data.CData.SharePoint {
     }
 
     /// <summary>
-    /// Resets every backing field to its default without calling SetValue, so the stored connection
-    /// text is left as it was. The defaults here should match each property's DefaultValue
+    /// Resets every backing field to its default and empties the base dictionary, so no key of the
+    /// old connection text stays behind. The defaults here should match each property's DefaultValue
     /// attribute, for example Verbosity "1" and UseNTLMV1 false; otherwise designers will mark
     /// reset values as changed.
     /// </summary>
@@ -239,6 +239,7 @@ namespace System.Data.CData.SharePoint {
       // Setting this to null drops every option that is held outside the named fields, so after
       // Clear only the listed keywords keep values.
       _undocumentedProperties = null;
+      base.Clear();
     }
 
     /// <summary>
