@@ -69,7 +69,7 @@ namespace SharePointDataProvider
           if (overClause.GetFrameClause() != null)
             return (SqlQueryStatement) null;
           string prefix = sqlFormulaColumn1.GetAlias();
-          string partitionName = ParameterNameHelper.j(sqlFormulaColumn1.GetColumnName()) + "_partition";
+          string partitionName = ParameterNameHelper.j(sqlFormulaColumn1.GetColumnName()) + "_partition" + partitionTables.GetCount();
           SqlFormulaColumn sqlFormulaColumn2 = new SqlFormulaColumn(sqlFormulaColumn1.GetColumnName(), prefix, sqlFormulaColumn1.GetParameters());
           SqlCollection<SqlColumn> collection = new SqlCollection<SqlColumn>();
           collection.Add((SqlColumn) sqlFormulaColumn2);
