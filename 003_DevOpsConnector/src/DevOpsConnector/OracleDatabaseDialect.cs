@@ -213,8 +213,8 @@ namespace DevOpsConnector
                 {
                     throw new Exception("Lack of the column information.");
                 }
-                // Older servers get null here, so the backup table is created as a regular table.
-                string temporary = this.F().D >= 21 ? "LOCAL TEMP" : null;
+                // Older servers get the plain TEMP keyword, so the backup table is still a temp table.
+                string temporary = this.F().D >= 21 ? "LOCAL TEMP" : "TEMP";
                 SqlTableOperations.CreateBackupTable(this, tempSqlTable, columns, temporary, null, tempObjInfo);
             }
             catch (Exception ex)
