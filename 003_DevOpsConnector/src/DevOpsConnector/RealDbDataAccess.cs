@@ -1700,14 +1700,13 @@ namespace DevOpsConnector {
 			SqlTextBuilder @as = new SqlTextBuilder();
 			@as.Uj("SELECT ");
 
-			// The row-index column is skipped by name. When the first column is the skipped one,
-			// the "am > 0" test still writes a leading comma before the second column, so the
-			// row-index column must not come first.
+			// The row-index column is skipped by name. The separator is written only once a
+			// column has been added, so the skipped column may come anywhere.
 			for (int am = 0; am < ad.Length; am++) {
 				if (ad[am].GetColumnName().Equals("_cdc_temp_table_row_index")) {
 					continue;
 				}
-				if (am > 0) {
+				if (@as.L() > "SELECT ".Length) {
 					@as.Uj(", ");
 				}
 				@as.Uj("B.").Uj(QuoteIdentifier(ad[am].GetColumnName()));
@@ -1792,7 +1791,7 @@ namespace DevOpsConnector {
 				if (ad[am].GetColumnName().Equals("_cdc_temp_table_row_index")) {
 					continue;
 				}
-				if (am > 0) {
+				if (@as.L() > "SELECT ".Length) {
 					@as.Uj(", ");
 				}
 				@as.Uj("B.").Uj(QuoteIdentifier(ad[am].GetColumnName()));
