@@ -2325,8 +2325,7 @@ namespace DevOpsConnector {
 		[RowUpdatedHandler]
 		protected internal void OnRowUpdated(object j, RowUpdatedEventArgs aa) {
 			// Counts are summed across all adapter updates since the last CreateDataAdapter, which
-			// resets them to zero. The error text is never cleared here, so it builds up across
-			// batches.
+			// resets them to zero. The error text is cleared at the start of each batch.
 			affectedRowCount += aa.RecordsAffected;
 			if (aa.Errors != null) {
 				if (errorText == null) {
@@ -4083,6 +4082,7 @@ namespace DevOpsConnector {
 						               "Starting to executing batch.", "SQL ", "Bulk  ");
 				}
 
+				this.owner.errorText = null;
 				int j = 0;
 				int[] aa = null;
 				Exception ab = null;
