@@ -534,8 +534,8 @@ namespace DevOpsConnector {
 				connection = queryProcessor.L(ad);
 				OnConnectionCreated(connection);
 
-				// When called from CheckConnection (j is false), the connection object is created
-				// but not opened, and autocommit is not switched on.
+				// When j is false, the connection object is created but not opened, and autocommit
+				// is not switched on. Connect, and so CheckConnection, passes true.
 				if (j) {
 					if (GetTableOptions().x && customLogger != null) {
 						MethodInfo ai = connection.GetType().GetMethod("SetCustomLogger");
@@ -1412,7 +1412,7 @@ namespace DevOpsConnector {
 					 "The '{0}' connection is not opened", GetProviderName());
 			}
 			if (connection == null) {
-				EnsureConnection(false);
+				Connect();
 			}
 		}
 
