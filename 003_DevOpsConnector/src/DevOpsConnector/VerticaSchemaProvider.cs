@@ -203,10 +203,7 @@ namespace DevOpsConnector {
       ValidateConnection();
       this.LogMessage(StringUtil.GI("Invoking getPrimaryKeys({0}, {1}, {2})",new String[] {catalogName, schemaName, tableName}), RealDbDataAccess.InfoLogLevel);
       
-      // Schema and table names are encoded with the dialect before being bound as parameters. If
-      // encoding fails, the raw name is used.
-      schemaName = EncodeIdentifier(schemaName);
-      tableName = EncodeIdentifier(tableName);
+      // Schema and table names are bound as parameters as given.
       QueryParameterCollection queryParameters = new QueryParameterCollection();
       SqlTextBuilder whereClause = new SqlTextBuilder();
 
@@ -260,9 +257,6 @@ namespace DevOpsConnector {
     public override ForeignKeyInfo[] GetForeignKeys(string catalogName, string schemaName, string tableName, int foreignKeyType) {
       ValidateConnection();
       this.LogMessage(StringUtil.GI("Invoking getForeignKeys({0}, {1}, {2}, {3})", new String[] {catalogName, schemaName, tableName, "" + foreignKeyType}), RealDbDataAccess.InfoLogLevel);
-
-      schemaName = EncodeIdentifier(schemaName);
-      tableName = EncodeIdentifier(tableName);
 
       QueryParameterCollection queryParameters = new QueryParameterCollection();
       SqlTextBuilder whereClause = new SqlTextBuilder();
@@ -1052,7 +1046,7 @@ namespace DevOpsConnector {
     }
 
     /// <summary>
-    /// The dialect is shared by every instance. It is used to encode schema and table names.
+    /// The dialect is shared by every instance. It is used to build SQL text.
     /// </summary>
     private static Dialect dialect = new VerticaDialect();
 
