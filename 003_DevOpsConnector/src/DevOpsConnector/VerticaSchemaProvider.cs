@@ -367,10 +367,14 @@ namespace DevOpsConnector {
 
       ResultReader data = RunSimpleQuery(cmd.ToString(), queryParameters);
       
-      // The key column names are collected in the order the query returns them. This reader is not
-      // explicitly closed here.
-      for(;data.q();) {
-        keys.Add(data.R("column_name"));
+      // The key column names are collected in the order the query returns them. The reader is
+      // closed here.
+      try {
+        for(;data.q();) {
+          keys.Add(data.R("column_name"));
+        }
+      } finally {
+        data.n();
       }
 
       return(keys);
