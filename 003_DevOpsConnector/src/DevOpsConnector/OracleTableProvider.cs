@@ -143,7 +143,7 @@ namespace DevOpsConnector {
 			EvdeFen.Sql.SqlTable shortTable = RealDbDataAccess.TruncateTableName(table, maxTableNameLength);
 			SqlTextBuilder query = new SqlTextBuilder();
 			if (!StringUtil.QL(shortTable.GetSchema())) {
-				query.Uj(" i.INDEX_OWNER='").Uj(EscapeLiteral(shortTable.GetSchema())).Uj("'");
+				query.Uj(" i.TABLE_OWNER='").Uj(EscapeLiteral(shortTable.GetSchema())).Uj("'");
 			}
 			if (!StringUtil.QL(shortTable.GetName())) {
 				if (query.L() > 0) {
