@@ -2985,7 +2985,11 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
       }
       return true;
     } else if (key.StartsWith("_persist_")) {
-      UndocumentedProperties.Add(key, Convert.ToString(value));
+      if (UndocumentedProperties.ContainsKey(key)) {
+        value = UndocumentedProperties[key];
+      } else {
+        UndocumentedProperties.Add(key, Convert.ToString(value));
+      }
       return true;
     } else {
       // Only keys that match none of the branches return false. This is the signal the indexer
