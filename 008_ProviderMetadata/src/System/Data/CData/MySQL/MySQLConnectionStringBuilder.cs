@@ -2685,9 +2685,15 @@ public class MySQLConnectionStringBuilder : DbConnectionStringBuilder {
 			}
 			return true;
 		} else if (key.StartsWith("_persist_")) {
-			// Stores the text form of the out parameter at this point, not any value from the
-			// caller.
-			UndocumentedProperties.Add(key, Convert.ToString(value));
+			// The first read stores the text form of the out parameter at this point, not any value
+			// from the caller; a later read returns the stored value.
+			if (UndocumentedProperties.ContainsKey(key))
+			{
+				value = UndocumentedProperties[key];
+			} else
+			{
+				UndocumentedProperties.Add(key, Convert.ToString(value));
+			}
 			return true;
 		}
 		// The indexer getter turns this into an ArgumentException naming the key.
