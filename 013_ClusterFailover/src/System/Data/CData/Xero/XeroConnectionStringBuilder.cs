@@ -1975,7 +1975,10 @@ namespace System.Data.CData.Xero {
       // Names beginning with "_persist_" are accepted even though they are not in the undocumented
       // list.
       if (key.StartsWith("_persist_")) {
-        UndocumentedProperties.Add(key, Convert.ToString(value));
+        if (UndocumentedProperties.ContainsKey(key))
+          value = UndocumentedProperties[key];
+        else
+          UndocumentedProperties.Add(key, Convert.ToString(value));
         return true;
       }
       return false;
