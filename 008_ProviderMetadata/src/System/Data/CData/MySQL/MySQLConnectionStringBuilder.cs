@@ -1725,6 +1725,7 @@ public class MySQLConnectionStringBuilder : DbConnectionStringBuilder {
 		_Views =  "";
 		_ZeroDatesToNull =  true;
 		_undocumentedProperties = null;
+		base.Clear();
 	}
 
 	/// <summary>
