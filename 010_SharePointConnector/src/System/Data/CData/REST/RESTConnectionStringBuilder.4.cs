@@ -78,8 +78,8 @@ namespace System.Data.CData.REST {
         }
 
         /// <summary>
-        /// Resets only the backing fields; it does not call SetValue or base.Clear, so anything
-        /// already stored in the base dictionary under these names stays as it was. Each value here
+        /// Resets the backing fields without calling SetValue, then empties the base dictionary with
+        /// base.Clear, so no earlier value stays stored under these names. Each value here
         /// should match the DefaultValue attribute on the matching property, or designers will
         /// report a freshly cleared builder as changed.
         /// </summary>
@@ -241,6 +241,7 @@ namespace System.Data.CData.REST {
             // Setting this to null rather than an empty collection means code reading it after
             // Clear must handle null.
             _undocumentedProperties = null;
+            base.Clear();
         }
 
         /// <summary>
