@@ -1212,6 +1212,7 @@ namespace System.Data.CData.Xero {
     // Dropping the dictionary discards all undocumented values. The UndocumentedProperties getter
     // recreates it empty on next use.
     _undocumentedProperties = null;
+      base.Clear();
     }
 
     /// <summary>
