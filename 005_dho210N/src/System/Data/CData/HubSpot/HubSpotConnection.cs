@@ -648,9 +648,11 @@ public class HubSpotConnection : CDataConnection, IDbConnection, IDisposable, IC
   }
 
   /// <summary>
-  /// The data connection must already exist, otherwise this throws; null clears the definition.
+  /// The data connection is created first if it does not exist yet; null clears the definition.
   /// </summary>
   public void SetSchemaDefinition(ISchemaDefinition schemaDefinition) {
+      if (data_connection == null)
+          Initialize();
       if (schemaDefinition == null)
           data_connection.SetSchemaDefinition(null);
       else 
