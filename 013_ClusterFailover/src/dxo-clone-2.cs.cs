@@ -583,6 +583,7 @@ try {
  Log(5, LogCategory, StringHelper2.xe("Failed to rollback transaction, error message: {0}", StringHelper2.lK(ex)));
 throw ex;
 }
+ inTransaction = false;
 }
 
 /// <summary>
