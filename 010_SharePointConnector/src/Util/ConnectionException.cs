@@ -17,7 +17,7 @@ namespace SharePointConnector
         public int Code { get; private set; }
         public int I()
         {
-            throw new System.NotImplementedException("ConnectionException.I");
+            return Code;
         }
     }
 }
