@@ -98,31 +98,11 @@ namespace BackEnd.Tests.ProviderMetadata
                 Assert.Equal(new[] { "id" }, columns.GetRows(access, inSet, parameters).Select(r => r.BB("ColumnName")).ToArray());
                 SqlQueryStatement keysOnly = SqlParser.Parse("SELECT * FROM sys_tablecolumns WHERE CatalogName = @db AND TableName = @t AND IsKey = 'true'").GetSelect();
                 Assert.Equal(new[] { "id" }, columns.GetRows(access, keysOnly, parameters).Select(r => r.BB("ColumnName")).ToArray());
-            }
-            finally
-            {
-                session.Close();
-            }
-        }
-
-        /// <summary>
-        /// sys_keycolumns applies the ColumnName filter to the foreign key rows as to the key rows.
-        /// </summary>
-        [Fact]
-        public void KeyColumnsFilterForeignKeysByColumnName()
-        {
-            NativeSession session = MariaDbFixture.Session(MariaDbFixture.Password);
-            session.Open();
-            try
-            {
-                MetadataDataAccess access = new MetadataDataAccess(session);
-                QueryParameterCollection parameters = new QueryParameterCollection();
-                parameters.Add(new QueryParameter("@db", MariaDbFixture.Database));
-                parameters.Add(new QueryParameter("@t", "meta_child"));
+                // sys_keycolumns filters the foreign key rows by ColumnName as it does the key rows.
                 KeyColumnsMetadata keyColumns = new KeyColumnsMetadata();
                 keyColumns.EnsureInitialized();
-                SqlQueryStatement query = SqlParser.Parse("SELECT * FROM sys_keycolumns WHERE CatalogName = @db AND TableName = @t AND ColumnName = 'id'").GetSelect();
-                Assert.Equal(new[] { "id" }, keyColumns.GetRows(access, query, parameters).Select(r => r.BB("ColumnName")).ToArray());
+                SqlQueryStatement keyColumn = SqlParser.Parse("SELECT * FROM sys_keycolumns WHERE CatalogName = @db AND TableName = 'meta_child' AND ColumnName = 'id'").GetSelect();
+                Assert.Equal(new[] { "id" }, keyColumns.GetRows(access, keyColumn, parameters).Select(r => r.BB("ColumnName")).ToArray());
             }
             finally
             {

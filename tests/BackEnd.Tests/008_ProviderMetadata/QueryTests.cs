@@ -68,58 +68,29 @@ namespace BackEnd.Tests.ProviderMetadata
 
         /// <summary>
         /// A DECIMAL with scale 0 has no decimal point in its display length, so its precision is
-        /// the declared one.
+        /// the declared one. A TIME with microseconds keeps its fraction, and a negative TIME under
+        /// one hour (hour field "-00") stays negative.
         /// </summary>
         [Fact]
-        public void DecimalWithScaleZeroGivesTheDeclaredPrecision()
-        {
-            MariaDbFixture.Admin("USE " + MariaDbFixture.Database + "; DROP TABLE IF EXISTS whole;"
-                + " CREATE TABLE whole (id INT PRIMARY KEY, amount DECIMAL(10,0)); INSERT INTO whole VALUES (1, 1234567890);");
-            NativeSession session = MariaDbFixture.Session(MariaDbFixture.Password);
-            session.Open();
-            try
-            {
-                IDataAccess dataAccess = session.GetDataAccess();
-                IDataStatement statement = dataAccess.CreateStatement(new SQLQuery(SqlParser.Parse("SELECT amount FROM whole"), 1));
-                IResultSet result = dataAccess.ExecuteQuery(statement, new QueryParameterCollection(), (int)CommandBehavior.Default);
-                try
-                {
-                    Assert.Equal(10, result.GetMetadata()[0].GetPrecision());
-                }
-                finally
-                {
-                    result.Close();
-                }
-            }
-            finally
-            {
-                session.Close();
-            }
-        }
-
-        /// <summary>
-        /// A TIME with microseconds keeps its fraction, and a negative TIME under one hour (hour
-        /// field "-00") stays negative.
-        /// </summary>
-        [Fact]
-        public void TimeKeepsItsFractionAndItsSign()
+        public void DecimalPrecisionAndTimeFractionAndSignAreRead()
         {
             MariaDbFixture.Admin("USE " + MariaDbFixture.Database + "; DROP TABLE IF EXISTS timed;"
-                + " CREATE TABLE timed (id INT PRIMARY KEY, spent TIME(6));"
-                + " INSERT INTO timed VALUES (1, '01:02:03.250000'), (2, '-00:30:00');");
+                + " CREATE TABLE timed (id INT PRIMARY KEY, amount DECIMAL(10,0), spent TIME(6));"
+                + " INSERT INTO timed VALUES (1, 1234567890, '01:02:03.250000'), (2, 0, '-00:30:00');");
             NativeSession session = MariaDbFixture.Session(MariaDbFixture.Password);
             session.Open();
             try
             {
                 IDataAccess dataAccess = session.GetDataAccess();
-                IDataStatement statement = dataAccess.CreateStatement(new SQLQuery(SqlParser.Parse("SELECT spent FROM timed ORDER BY id"), 1));
+                IDataStatement statement = dataAccess.CreateStatement(new SQLQuery(SqlParser.Parse("SELECT amount, spent FROM timed ORDER BY id"), 1));
                 IResultSet result = dataAccess.ExecuteQuery(statement, new QueryParameterCollection(), (int)CommandBehavior.Default);
+                Assert.Equal(10, result.GetMetadata()[0].GetPrecision());
                 using (MySQLDataReader reader = new MySQLDataReader(new MySQLCommand(), result, statement, CommandBehavior.Default))
                 {
                     Assert.True(reader.Read());
-                    Assert.Equal(new TimeSpan(0, 1, 2, 3, 250), reader.GetValue(0));
+                    Assert.Equal(new TimeSpan(0, 1, 2, 3, 250), reader.GetValue(1));
                     Assert.True(reader.Read());
-                    Assert.Equal(TimeSpan.FromMinutes(-30), reader.GetValue(0));
+                    Assert.Equal(TimeSpan.FromMinutes(-30), reader.GetValue(1));
                 }
             }
             finally
