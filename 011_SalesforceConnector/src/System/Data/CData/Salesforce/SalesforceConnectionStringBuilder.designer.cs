@@ -491,10 +491,6 @@ namespace System.Data.CData.Salesforce
 				{
 					value = UndocumentedProperties[key];
 				}
-				else
-				{
-					UndocumentedProperties.Add(key, Convert.ToString(value));
-				}
 				return true;
 			}
 			return false;
