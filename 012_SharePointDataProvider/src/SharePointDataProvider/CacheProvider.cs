@@ -222,7 +222,7 @@ internal class CacheProvider : SqlStatementHandler
 		TempTableSpec spec = null;
 		try
 		{
-			spec = TempTableSpec.X(base.t.Wf(), ToOptionMap(base.o.GetCache().GetOptions()), null);
+			spec = TempTableSpec.X(base.t.Wf(), ToOptionMap((base.o.GetCache() != null) ? base.o.GetCache().GetOptions() : null), null);
 		}
 		catch (System.Exception ex)
 		{
