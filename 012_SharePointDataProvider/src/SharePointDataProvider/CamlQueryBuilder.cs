@@ -143,9 +143,9 @@ namespace SharePointDataProvider {
 				value = GetValue(criteria);
 				if (value != null) {
 					pattern = value.GetValueAsString("");
-					if (pattern.StartsWith("%") && pattern.EndsWith("%")) {
+					if (pattern.StartsWith("%") && pattern.EndsWith("%") && pattern.Trim('%').IndexOf('%') < 0) {
 						camlOperator = "Contains";
-					} else if (pattern.EndsWith("%")) {
+					} else if (pattern.EndsWith("%") && pattern.TrimEnd('%').IndexOf('%') < 0) {
 						camlOperator = "BeginsWith";
 					} else {
 						camlOperator = null;
@@ -159,12 +159,12 @@ namespace SharePointDataProvider {
 					if (StringSlicer.t(customOp, "BEGINSWITH")) {
 						camlOperator = "BeginsWith";
 					} else {
-						// Unrecognised operators return "" rather than null. The caller checks
-						// only for null, so this string goes on to BuildComparison.
-						camlOperator = "";
+						// Unrecognised operators return null, so the caller drops the criterion
+						// and it is evaluated on the client.
+						camlOperator = null;
 					}
 				} else {
-					camlOperator = "";
+					camlOperator = null;
 				}
 			}
 
