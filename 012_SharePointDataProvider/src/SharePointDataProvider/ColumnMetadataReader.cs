@@ -38,7 +38,8 @@ namespace SharePointDataProvider {
             // batch.
             pendingBatch.Clear();
             // Only a version view with a known original table reads its fields from that original
-            // list; everything else lists items of the requested list.
+            // list; everything else reads the fields of the requested list (ListItemsOperation is
+            // spsDescribeList, Lists GetList).
             if (this.isVersionView && !StringHelper.qu(f)) {
                 requestParams.HU("list", f);
                 ((DefinitionRegistrar)a).Go(new ListFieldsOperation(), requestParams, this);
