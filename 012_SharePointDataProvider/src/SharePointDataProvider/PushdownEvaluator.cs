@@ -139,9 +139,10 @@ namespace SharePointDataProvider {
 			return base.CanPushCriteria(expression);
 		}
 		protected internal override IQueryEvaluationResult EvaluateStatement(SqlQueryStatement statement) {
-			// This flag is reset on each evaluation because the evaluator instance may be reused
+			// These flags are reset on each evaluation because the evaluator instance may be reused
 			// across statements.
 			isVersionsTable = false;
+			this.fullClientFilter = false;
 			SqlTable table;
 			bool clientFilterDefault;
 			FilterResult filterMode;
