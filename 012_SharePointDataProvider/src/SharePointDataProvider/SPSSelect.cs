@@ -205,9 +205,8 @@ namespace SharePointDataProvider
                         int headerIndex = (int)headerContent.X(header);
                         if (value != null && headerIsCal[headerIndex] && value.IndexOf(";#") > -1)
                         {
-                            // Removes only the first two characters, the ";#" length, no matter
-                            // where the separator is found in the value.
-                            value = value.Substring(";#".Length);
+                            // Removes the prefix up to and including the first ";#" separator.
+                            value = value.Substring(value.IndexOf(";#") + ";#".Length);
                         }
                         row.Q(headerIndex, value);
                     }
