@@ -198,6 +198,7 @@ namespace SharePointDataProvider
             // skips all library and list resolution below.
             if ("spsListPermissions".Equals(dispatcherOp) && !StringHelper.qu(requestParams.mY("itemid")))
             {
+                pendingBatch.Clear();
                 ((DefinitionRegistrar)requestData).Go(new RoleAssignmentReader(), requestParams, this);
                 ApplyNextPageMarkers();
                 return;
