@@ -616,9 +616,9 @@ namespace SharePointDataProvider
         int columnCount = this.bottomResult.GetColumnCount();
         for (int columnIndex = 0; columnIndex < columnCount; ++columnIndex)
           row.Vn(new DataValue(this.ConvertBottomValue(columnIndex, this.bottomResult.GetValue(columnIndex)), this.topColumns[columnIndex].GetDataType()));
-        // For UNION, bottom rows whose key matches a top row are skipped. The key is the row's
+        // For UNION, bottom rows whose key matches a top row or an earlier bottom row are skipped. The key is the row's
         // hash code, so two different rows with the same hash are also dropped.
-        flag = this.seenRows != null && this.seenRows.Contains(this.GetRowKey(row));
+        flag = this.seenRows != null && !this.seenRows.Add(this.GetRowKey(row));
       }
       while (flag);
       return row;
@@ -626,11 +626,11 @@ namespace SharePointDataProvider
 
     private object ConvertBottomValue(int index, object value)
     {
-      // Values are converted only when the types differ. The conversion uses the bottom column's
-      // type and scale, while the row value is tagged with the top column's type.
+      // Values are converted only when the types differ. The conversion uses the top column's
+      // type and scale, matching the top column's type that the row value is tagged with.
       if (this.topColumns[index].GetDataType() == this.bottomColumns[index].GetDataType())
         return value;
-      return ValueConverter.h(true).N(ValueConverter.h(true).LK(value), this.bottomColumns[index].GetDataType(), this.bottomColumns[index].GetScale());
+      return ValueConverter.h(true).N(ValueConverter.h(true).LK(value), this.topColumns[index].GetDataType(), this.topColumns[index].GetScale());
     }
 
     private int GetRowKey(DataRow row)
