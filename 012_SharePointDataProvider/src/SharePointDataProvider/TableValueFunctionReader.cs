@@ -18,6 +18,7 @@ namespace SharePointDataProvider
 		private int functionParameterCount;
 		private int columnCount;
 		private ContextBase connectionContext;
+		private DataRow currentRow;
 
         public TableValueFunctionReader(string name, ParameterDescriptor descriptor, ContextBase context)
             : base(name, descriptor)
@@ -49,7 +50,7 @@ namespace SharePointDataProvider
 
         private IDataStatement CreateStatement()
         {
-            StatementBuilder builder = d(null);
+            StatementBuilder builder = d(currentRow);
             TypedValue[] arguments = new TypedValue[functionParameterCount];
             for (int i = 0; i < functionParameterCount; i++)
             {
@@ -159,6 +160,7 @@ namespace SharePointDataProvider
         }
         protected override IResultSet ExecuteReader(DataRow row)
         {
+            currentRow = row;
             IDataStatement dataStatement = CreateStatement();
             IResultSet resultSet = dataAccess.ExecuteQuery(dataStatement, queryParameters, 0);
             return resultSet;
