@@ -202,7 +202,7 @@ namespace SharePointDataProvider
             int nextIndex = columnIndex++;
             columnMap.h("rows@next", nextIndex);
             columnMap = EnsureSpecialColumns(columnMap);
-            // The loop also stops once limitReached is set. The row that sets the flag is still
+            // The loop also stops once limitReached is set. The row that sets the flag is not
             // pushed.
             for (int rowIndex = 0; rowIndex < pendingBatch.d() && !limitReached; rowIndex++)
             {
@@ -286,6 +286,7 @@ namespace SharePointDataProvider
                 if (this.maxRows > -1 && ((RowCounter)rowCounter).GetCount() >= this.maxRows)
                 {
                     limitReached = true;
+                    break;
                 }
                 if (!limitReached)
                 {
