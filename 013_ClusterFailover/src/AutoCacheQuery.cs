@@ -107,10 +107,10 @@ namespace Cluster.Failover
             IDataAccess accessor = GetDataAccess();
 
             // Reuse the prepared statement when the query is unchanged.
-            if (Statement != null && PreparedData != null && StringHelper2.EqualsIgnoreCase(Statement.GetQuery().GetQuery().GetOriginal(), Query.GetOriginal()))
+            if (Statement != null && PreparedData != null && string.Equals(Statement.GetQuery().GetQuery().GetOriginal(), Query.GetOriginal(), StringComparison.Ordinal))
             {
                 // The statement is reused only when a prepared one exists and the original text
-                // matches, ignoring case.
+                // matches exactly.
                 return accessor.ExecuteQuery(Statement, Parameters, blockSize);
             }
 
