@@ -271,8 +271,7 @@ namespace Cluster.Failover
         {
             IDataStatement result;
             // Unlike the other methods, this one checks inner rather than cluster and returns null
-            // when inner is null. The catch still calls into cluster, so a null cluster there
-            // would throw NullReferenceException on failover.
+            // when inner is null. Without a cluster, the catch rethrows the error without retrying.
             if (inner != null)
             {
                 try
@@ -281,7 +280,7 @@ namespace Cluster.Failover
                 }
                 catch (Exception ex)
                 {
-                    if (cluster.ShouldFailover(ex, inner))
+                    if (cluster != null && cluster.ShouldFailover(ex, inner))
                     {
                         inner.Disconnect();
                         inner.Connect();
@@ -435,7 +434,7 @@ namespace Cluster.Failover
                 catch (Exception ex)
                 {
                     // After Disconnect, this retry calls Reset without reconnecting. Note that
-                    // Reset does nothing at all when no cluster is attached.
+                    // Reset passes straight through when no cluster is attached.
                     if (cluster.ShouldFailover(ex, inner))
                     {
                         inner.Disconnect();
@@ -446,6 +445,10 @@ namespace Cluster.Failover
                         throw ex;
                     }
                 }
+            }
+            else if (inner != null)
+            {
+                inner.Reset();
             }
         }
         public void SetAutoCommit(bool autoCommit)
