@@ -24,6 +24,7 @@ namespace Cluster.Failover {
 		}
 
 		public void Normalize(EvdeFen.Sql.SqlStatement statement) {
+			this.rules = new ChannelList<NormalizationRule>();
 			AddRules(option);
 			// With debugging on, the statement is printed before the first rule and again after
 			// each rule with that rule's option, which shows which step changed what.
@@ -952,6 +953,9 @@ namespace Cluster.Failover {
 		/// recorded and the rule still uses whatever the detector found before the failure.
 		/// </summary>
 		protected internal override bool CanApply(EvdeFen.Sql.SqlStatement statement) {
+			if (!(statement is EvdeFen.Sql.SqlQueryStatement)) {
+				return false;
+			}
 			DistinctDetector detector = new DistinctDetector();
 			try {
 				statement.Accept(detector);
