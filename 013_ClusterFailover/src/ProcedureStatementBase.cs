@@ -263,11 +263,11 @@ namespace Cluster.Failover
           string pname = p.GetName();
           SpParameterInfo
             o = null;
-          // Names beginning with "?" are positional markers and are resolved against the
-          // supplied-parameter list. Any other name is resolved through the statement's parameter
-          // expressions.
+          // Names beginning with "?" are positional markers: the i-th supplied parameter takes the
+          // name of the i-th "?" among the statement's parameter expressions, the marker it is
+          // bound to. Any other name is resolved through the statement's parameter expressions.
           if (pname != null && pname.StartsWith("?"))
-            o = FindBoundParameter(pname, 1);
+            o = FindPositionalParameter(i);
           else if (o_Statement != null)
             o = FindExpressionParameter(pname, 0);
           if (o != null)
@@ -343,6 +343,23 @@ namespace Cluster.Failover
           if (i < oColumns.D())
             return ((ListAccessor<SpParameterInfo>)oColumns).n(i);
         }
+      }
+
+      return null;
+    }
+
+    protected internal SpParameterInfo FindPositionalParameter
+    (
+      int position
+    )
+    {
+      ExpressionList<SqlValueExpression> oValues = GetParameterExpressions();
+      ProcedureInfo oColumns = GetParameterProcedure();
+
+      for (int i = 0; i < oValues.LJ() && i < oColumns.D(); ++i)
+      {
+        if (oValues.KR(i).IsAnonymousParameter() && position-- == 0)
+          return ((ListAccessor<SpParameterInfo>)oColumns).n(i);
       }
 
       return null;
