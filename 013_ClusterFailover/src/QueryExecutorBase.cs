@@ -520,9 +520,9 @@ namespace Cluster.Failover
                 }
                 else
                 {
-                    // The column is looked up by its alias, case-insensitively, against the
+                    // The column is looked up by its name, case-insensitively, against the
                     // result-column parameter names.
-                    string columnName = column.GetAlias();
+                    string columnName = column.GetColumnName();
                     string alias = column.GetAlias();
 
                     // Get the related column from the result sets.
