@@ -344,7 +344,10 @@ namespace Cluster.Failover
         // Column-to-column comparisons and values unknown before execution cannot be sent to the
         // API and add no filter.
         if (otherEval is SqlGeneralColumn || !otherEval.IsEvaluatable())
+        {
+          qualified = true;
           return;
+        }
 
         string columnStr = gen.GetColumnName();      
         bool isAmbigruousFilter = false;
@@ -400,7 +403,10 @@ namespace Cluster.Failover
 
         SqlValue val =  otherEval.Evaluate();
         string strVal = (val.GetValueType() == SqlValueType.NULL ? null : val.GetValueAsString(""));
-
+        // IS NULL and IS NOT NULL come as IS and IS NOT with a NULL value, which the filter cannot
+        // write after an operator, so they take the IS_NULL way below.
+        if (strVal == null)
+          opType = ComparisonType.IS_NULL;
 
         SegmentBuilder sb = new SegmentBuilder();
         // Optional fields are null-guarded, for example (Reference!=null) AND (Reference=="abc").
@@ -480,6 +486,8 @@ namespace Cluster.Failover
         }
         else
         {
+          if (unsupInteger && !(opType == ComparisonType.LIKE && colType == StringColumnType))
+            return;
           if (colType == StringColumnType)
           {
             // translate SQL LIKE to LINQ syntax
@@ -527,11 +535,12 @@ namespace Cluster.Failover
     /// <summary>
     /// Converts a string value into the operand of a Xero filter. LIKE patterns
     /// become contains, startsWith or endsWith calls; null is returned when the
-    /// pattern cannot be expressed.
+    /// value or pattern cannot be expressed.
     /// </summary>
     private static string LikeToContains(string value, ComparisonType opType)
     {
-      if (value == null)
+      // A double quote would end the quoted operand early, so such a value is not sent either.
+      if (value == null || value.Contains("\""))
         return null;
 
       if (opType == ComparisonType.LIKE)
