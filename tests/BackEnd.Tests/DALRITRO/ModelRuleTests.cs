@@ -67,12 +67,12 @@ namespace BackEnd.Tests.DALRITROLibs
 
             Assert.Equal(Tuple.Create(0.0, 10.0), labels.GetIndexRange(0));
             Assert.Equal(Tuple.Create(10.0, 20.0), labels.GetIndexRange(1));
-            Assert.Equal(Tuple.Create(30.0, 30.0), labels.GetIndexRange(2));
+            Assert.Equal(Tuple.Create(20.0, 30.0), labels.GetIndexRange(2));
             Assert.Throws<ArgumentException>(() => labels.GetIndexRange(3));
             Assert.Equal("Low", labels.GetLabel(0));
             Assert.Equal("Medium", labels.GetLabel(15));
             Assert.Equal("High", labels.GetLabel(99));
-            Assert.Equal("", labels.GetLabel(25));
+            Assert.Equal("High", labels.GetLabel(25));
             Assert.Same(labels, labels[0].Parent);
 
             labels.Attribute.SetMinValue = true;

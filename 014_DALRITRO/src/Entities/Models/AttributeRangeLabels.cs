@@ -52,8 +52,8 @@ namespace DALRITRO.Entities.Models
         }
         /// <summary>
         /// Returns (min, max) for one label: the first runs from MinValue (or 0 when SetMinValue is
-        /// off) up to its Value, middle ones from the previous Value to their own, and the last is
-        /// the single point of its Value. Example: values 10, 20, 30 give (0,10), (10,20), (30,30).
+        /// off) up to its Value, and the others, the last too, from the previous Value to their own.
+        /// Example: values 10, 20, 30 give (0,10), (10,20), (20,30).
         /// </summary>
         public Tuple<double, double> GetIndexRange(int index)
         {
@@ -81,8 +81,8 @@ namespace DALRITRO.Entities.Models
             }
             else if (count == this.Count)
             {
-                min = this.Attribute.AttributeRangeLabels.ElementAt(index).Value;
-                max = min;
+                min = this.Attribute.AttributeRangeLabels.ElementAt(index - 1).Value;
+                max = this.Attribute.AttributeRangeLabels.ElementAt(index).Value;
             }
             else
             {
