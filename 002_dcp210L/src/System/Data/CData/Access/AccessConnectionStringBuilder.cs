@@ -707,15 +707,10 @@ namespace System.Data.CData.Access {
         return true;
       }
       // Keys that start with "_persist_" are accepted even though they are not in the provider
-      // list. The key is stored in UndocumentedProperties with the current value, which is null at
-      // this point, so Convert.ToString gives an empty string. A later read returns the stored
-      // value.
+      // list. A stored value is returned; otherwise value stays null.
       if (key.StartsWith("_persist_")) {
         if (UndocumentedProperties.ContainsKey(key)) {
           value = UndocumentedProperties[key];
-        }
-        else {
-          UndocumentedProperties.Add(key, Convert.ToString(value));
         }
         return true;
       }

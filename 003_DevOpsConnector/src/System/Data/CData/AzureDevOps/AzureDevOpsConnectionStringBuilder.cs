@@ -740,13 +740,11 @@ static Regex regex = new Regex("\\s+");
 				}
 				return true;
 			}
-			// A key starting with "_persist_" is accepted on read. It is recorded in the hidden
-			// values with the string form of a null value, which is empty.
+			// A key starting with "_persist_" is accepted on read. A stored value is returned;
+			// otherwise value stays null.
 			if (key.StartsWith("_persist_")) {
 				if (UndocumentedProperties.ContainsKey(key)) {
 					value = UndocumentedProperties[key];
-				} else {
-					UndocumentedProperties.Add(key, Convert.ToString(value));
 				}
 				return true;
 			}

@@ -2987,8 +2987,6 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
     } else if (key.StartsWith("_persist_")) {
       if (UndocumentedProperties.ContainsKey(key)) {
         value = UndocumentedProperties[key];
-      } else {
-        UndocumentedProperties.Add(key, Convert.ToString(value));
       }
       return true;
     } else {

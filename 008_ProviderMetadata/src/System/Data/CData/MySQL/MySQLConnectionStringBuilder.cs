@@ -2686,14 +2686,10 @@ public class MySQLConnectionStringBuilder : DbConnectionStringBuilder {
 			}
 			return true;
 		} else if (key.StartsWith("_persist_")) {
-			// The first read stores the text form of the out parameter at this point, not any value
-			// from the caller; a later read returns the stored value.
+			// A stored value is returned; otherwise value stays null.
 			if (UndocumentedProperties.ContainsKey(key))
 			{
 				value = UndocumentedProperties[key];
-			} else
-			{
-				UndocumentedProperties.Add(key, Convert.ToString(value));
 			}
 			return true;
 		}

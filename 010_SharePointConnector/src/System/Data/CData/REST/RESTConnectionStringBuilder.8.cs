@@ -16,10 +16,10 @@ namespace System.Data.CData.REST
         public override bool TryGetValue(string key, out object value)
         {
             // The parameter is overwritten with the normalized form, so every later test uses it,
-            // including the hidden-setting list and the persistence prefix, and any recorded name
-            // is stored in that form too. The caller's own string is not changed. Lowercasing with
-            // the invariant culture means the result does not depend on the current thread's
-            // culture. Any text matched by regex is removed before the lowercasing.
+            // including the hidden-setting list and the persistence prefix. The caller's own
+            // string is not changed. Lowercasing with the invariant culture means the result does
+            // not depend on the current thread's culture. Any text matched by regex is removed
+            // before the lowercasing.
             key = regex.Replace(key, string.Empty).ToLowerInvariant();
             // An out parameter must be assigned on every path. Setting it once here covers the
             // false return at the end, and each matching branch overwrites it.
@@ -750,13 +750,10 @@ namespace System.Data.CData.REST
             else if (key.StartsWith("_persist_"))
             {
                 // The prefix test runs on the lowercased key. For example, "_PERSIST_token"
-                // becomes "_persist_token" and takes this branch, so the entry is recorded under
-                // the lowercase name. This makes a lookup change the builder's state, unlike every
-                // other branch here.
+                // becomes "_persist_token" and takes this branch, so the entry is looked up under
+                // the lowercase name.
                 if (UndocumentedProperties.ContainsKey(key))
                     value = UndocumentedProperties[key];
-                else
-                    UndocumentedProperties.Add(key, Convert.ToString(value));
                 return true;
             }
             // For a name matching nothing above, value stays null from the start of the method,

@@ -532,15 +532,11 @@ namespace System.Data.CData.SharePoint {
 			// covers them.
 			if (key.StartsWith("_persist_"))
 			{
-				// On the first read value is still null, so the entry stored here comes from a null
-				// value and the caller gets null back. A later read returns the stored value.
+				// A stored entry, if any, is returned through value. Otherwise the caller gets
+				// null back through value.
 				if (UndocumentedProperties.ContainsKey(key))
 				{
 					value = UndocumentedProperties[key];
-				}
-				else
-				{
-					UndocumentedProperties.Add(key, Convert.ToString(value));
 				}
 				return true;
 			}

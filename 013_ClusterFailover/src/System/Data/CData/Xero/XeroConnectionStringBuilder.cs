@@ -1978,8 +1978,6 @@ namespace System.Data.CData.Xero {
       if (key.StartsWith("_persist_")) {
         if (UndocumentedProperties.ContainsKey(key))
           value = UndocumentedProperties[key];
-        else
-          UndocumentedProperties.Add(key, Convert.ToString(value));
         return true;
       }
       return false;
