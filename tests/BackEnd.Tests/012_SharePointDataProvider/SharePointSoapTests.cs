@@ -85,6 +85,21 @@ namespace BackEnd.Tests.SharePointDataProvider
         }
 
         [Fact]
+        public void SelectWithALikeThatCamlCannotSayKeepsTheMatchingRows()
+        {
+            using (SharePointStandIn site = new SharePointStandIn())
+            {
+                site.AddList("Tasks", "Tasks", 0);
+                site.AddItem("Tasks", new Dictionary<string, string> { { "Title", "task 1" } });
+                site.AddItem("Tasks", new Dictionary<string, string> { { "Title", "task 2" } });
+                BaseDataAccess access = new BaseDataAccess(SoapConnection(site), null);
+                // An inner wildcard is no BeginsWith 'tk', and NOT LIKE has no CAML element.
+                Assert.Equal(new[] { "task 1", "task 2" }, Column(Query(access, "SELECT Title FROM Tasks WHERE Title LIKE 't%k%'"), "Title"));
+                Assert.Equal(new[] { "task 1", "task 2" }, Column(Query(access, "SELECT Title FROM Tasks WHERE Title NOT LIKE 'x%'"), "Title"));
+            }
+        }
+
+        [Fact]
         public void InsertUpdateAndDeleteListItems()
         {
             using (SharePointStandIn site = new SharePointStandIn())
