@@ -850,8 +850,8 @@ return result;
 }
 
 /// <summary>
-/// While clustering is on, Server and Port are answered from the lists at the current serverIndex,
-/// so each new connect or test reaches the currently selected server.
+/// While clustering is on, Server and Port are answered from the lists at the current serverIndex (a
+/// single Port from the inner context), so each new connect or test reaches the selected server.
 /// </summary>
 public string GetConnectionProperty(string name) {
 string result;
@@ -860,7 +860,7 @@ if (!notServer) {
  result = servers.KR(serverIndex);
 }else
 {
- bool notPort = !clusterEnabled || !StringHelper2.pO(name, "Port");
+ bool notPort = !clusterEnabled || ports == null || !StringHelper2.pO(name, "Port");
 if (!notPort) {
  result = ports.KR(serverIndex);
 }else
@@ -1160,9 +1160,9 @@ continue;
  switched = true;
  message = new SegmentBuilder();
  server = servers.KR(serverIndex);
- // ports is indexed with the same serverIndex as servers, so both lists are expected to have
- // matching lengths when clustering is on.
- port = ports.KR(serverIndex);
+ // When a ports list is set, it is indexed with the same serverIndex as servers, so both lists are
+ // expected to have matching lengths; otherwise the single Port value is used.
+ port = GetConnectionProperty("Port");
  message.gE("Switch to Server [").gE(server).gE(":").gE(port).gE("], caused by [").gE(StringHelper2.lK(cause)).gE("]");
  logger = innerContext.GetLogger();
  proceed = logger == null;
