@@ -34,6 +34,16 @@ namespace BackEnd.Tests.ClusterFailover
         }
 
         [Fact]
+        public void Distinct_LeavesAnInsertWithADistinctSelectAsWritten()
+        {
+            List<Exception> errors = new List<Exception>();
+            Assert.Equal(
+                "INSERT INTO Contacts (Name) SELECT DISTINCT Name FROM Invoices",
+                Normalize("INSERT INTO Contacts (Name) SELECT DISTINCT Name FROM Invoices", errors, "Distinct"));
+            Assert.Empty(errors);
+        }
+
+        [Fact]
         public void ImplicitInnerJoin_TakesTheOnConditionFromTheWhere()
         {
             List<Exception> errors = new List<Exception>();
