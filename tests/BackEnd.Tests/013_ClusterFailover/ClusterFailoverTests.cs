@@ -88,6 +88,22 @@ namespace BackEnd.Tests.ClusterFailover
         }
 
         [Fact]
+        public void StartSwitchesBetweenServersThatShareOnePort()
+        {
+            using (var live = new XeroStandIn())
+            {
+                live.Add("Contacts", new System.Collections.Generic.Dictionary<string, string> { { "Name", "Bob" } });
+                var output = new System.IO.StringWriter();
+                // Nothing listens on 127.0.0.2, a loopback address too.
+                var cs = "Server=127.0.0.2,127.0.0.1;Port=" + live.Port + ";OAuthAccessToken=" + live.IssueToken();
+
+                Assert.Equal(0, global::BackEnd.Program.Run(new[] { "013", cs, "SELECT Name FROM Contacts" }, output));
+
+                Assert.Equal("Name\nBob", output.ToString().Trim().Replace("\r", ""));
+            }
+        }
+
+        [Fact]
         public void FailoverRethrowsWhenEveryServerIsDown()
         {
             var connection = Open("127.0.0.1,127.0.0.1", XeroStandIn.FreePort() + "," + XeroStandIn.FreePort(), "t");
