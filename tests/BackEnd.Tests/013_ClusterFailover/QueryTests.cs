@@ -159,6 +159,22 @@ namespace BackEnd.Tests.ClusterFailover
         }
 
         [Fact]
+        public void CriteriaTheApiFilterCannotHoldAreLeftToTheClient()
+        {
+            AddContact("Ann", "ann@example.org");
+            AddContact("bob@example.org", "bob@example.org");
+            AddContact("Say \"hi\"", "hi@example.org");
+            server.Add("Invoices", new Dictionary<string, string> { { "InvoiceNumber", "INV-1" }, { "Total", "10" } });
+            server.Add("Invoices", new Dictionary<string, string> { { "InvoiceNumber", "INV-2" } });
+            Func<string, IEnumerable<string>> first = sql => Rows(Run(sql)).Select(r => (string)r[0]);
+
+            Assert.Equal(new[] { "bob@example.org" }, first("SELECT Name FROM Contacts WHERE Name = EmailAddress LIMIT 1"));
+            Assert.Equal(new[] { "Say \"hi\"" }, first("SELECT Name FROM Contacts WHERE Name = 'Say \"hi\"'"));
+            Assert.Equal(new[] { "INV-2" }, first("SELECT InvoiceNumber FROM Invoices WHERE Total IS NULL"));
+            Assert.Equal(new[] { "INV-1" }, first("SELECT InvoiceNumber FROM Invoices WHERE Total LIKE '1%'"));
+        }
+
+        [Fact]
         public void AggregatesAreComputedOnTheClient()
         {
             AddContact("Bob", "bob1@example.org");
