@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.Common;
-using EvdeFen.Sql.Exp;
 using RSSBus;
 using EvdeFen.Sql;
 using System.Xml.Xsl;
