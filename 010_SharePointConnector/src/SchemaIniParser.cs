@@ -538,7 +538,7 @@ namespace SharePointConnector
         format = StringUtil.PT(schemaFile.a(sectionName, "Format"), format);
         maxScanRows = StringUtil.Pl(schemaFile.a(sectionName, "MaxScanRows"), maxScanRows);
         charset = StringUtil.PT(schemaFile.a(sectionName, "CharacterSet"), charset);
-        charset = xi.P(charset);
+        charset = CharsetNames.P(charset);
         string lowerFormat = format.ToLower();
         if (lowerFormat.Equals("csvdelimited"))
         {

@@ -4,7 +4,7 @@ namespace SharePointConnector
 	/// The charset names a schema.ini CharacterSet entry may give (ANSI, OEM, UNICODE), as the
 	/// encoding names the readers take; other names pass through.
 	/// </summary>
-	internal static class xi
+	internal static class CharsetNames
 	{
 		public static string P(string charset)
 		{
