@@ -33,7 +33,7 @@ namespace SharePointConnector
       this.Connection = ((ConnectionInfo) Context.GetObject("connection"));
       try
       {
-        new plW(this.Connection, this).jE();
+        new TextQueryRunner(this.Connection, this).jE();
       }
       catch (RSBException ex)
       {

@@ -3,11 +3,11 @@ namespace SharePointConnector
 	/// <summary>
 	/// Runs a text query operation on its connection.
 	/// </summary>
-	internal class plW
+	internal class TextQueryRunner
 	{
 		private readonly SharePointConnector.TextQueryOperation operation;
 
-		public plW(SharePointConnector.ConnectionInfo arg0, SharePointConnector.TextQueryOperation arg1)
+		public TextQueryRunner(SharePointConnector.ConnectionInfo arg0, SharePointConnector.TextQueryOperation arg1)
 		{
 			operation = arg1;
 		}
