@@ -79,13 +79,13 @@ namespace SharePointConnector
 
     public string GetEntryName(int index)
     {
-      string str = ((lpQ) this.client.Pr()[index]).Em();
+      string str = ((FtpListEntry) this.client.Pr()[index]).Em();
       return str;
     }
 
     public bool IsEntryDirectory(int index)
     {
-      bool flag = ((lpQ) this.client.Pr()[index]).EY();
+      bool flag = ((FtpListEntry) this.client.Pr()[index]).EY();
       return flag;
     }
 

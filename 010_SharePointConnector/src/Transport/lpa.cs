@@ -143,7 +143,7 @@ namespace SharePointConnector
 		{
 			entries.Clear();
 			foreach (FtpListItem entry in Send(client => client.GetListing(path.TrimStart('/'))))
-				entries.Add(new lpQ(entry.Name, entry.Type == FtpObjectType.Directory));
+				entries.Add(new FtpListEntry(entry.Name, entry.Type == FtpObjectType.Directory));
 		}
 
 		public void P(SharePointConnector.NativeStream arg0)

@@ -1,14 +1,14 @@
 namespace SharePointConnector
 {
 	/// <summary>
-	/// lpQ: one entry of an FTP listing: its name (Em) and whether it is a directory (EY).
+	/// FtpListEntry: one entry of an FTP listing: its name (Em) and whether it is a directory (EY).
 	/// </summary>
-	internal class lpQ
+	internal class FtpListEntry
 	{
 		private readonly string name;
 		private readonly bool directory;
 
-		public lpQ(string name, bool directory)
+		public FtpListEntry(string name, bool directory)
 		{
 			this.name = name;
 			this.directory = directory;
