@@ -53,7 +53,7 @@ namespace SharePointConnector {
         public void AddAttachment(string itemId, string fileName) {
             lOh response = new lOh();
             lOh shortName = new lOh();
-            ljs content = new ljs();
+            SoapFileContent content = new SoapFileContent();
             this.P();
             this.EnsureListName();
 

@@ -412,7 +412,7 @@ namespace SharePointConnector
 			cursor = node;
 		}
 
-		public void r(string arg0, SharePointConnector.ljs arg1)
+		public void r(string arg0, SharePointConnector.SoapFileContent arg1)
 		{
 			arg1.data = System.IO.File.ReadAllBytes(arg0);
 		}
@@ -428,7 +428,7 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("ISessionOps.s");
 		}
 
-		public void s(SharePointConnector.NativeStream arg0, SharePointConnector.ljs arg1)
+		public void s(SharePointConnector.NativeStream arg0, SharePointConnector.SoapFileContent arg1)
 		{
 			throw new System.NotImplementedException("ISessionOps.s");
 		}

@@ -3,7 +3,7 @@ namespace SharePointConnector
 	/// <summary>
 	/// The bytes of a file the SharePoint SOAP client sends: y the data, e its length.
 	/// </summary>
-	internal class ljs
+	internal class SoapFileContent
 	{
 		internal byte[] data = new byte[0];
 
