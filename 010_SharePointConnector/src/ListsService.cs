@@ -576,7 +576,7 @@ namespace SharePointConnector {
             this.connection.BE(code, message);
         }
 
-        protected internal override string ReadOption(ljr option) {
+        protected internal override string ReadOption(ClientOption option) {
             bool other = !option.g("RowLimit");
 
             if (!other) {

@@ -78,7 +78,7 @@ namespace SharePointConnector {
             }
         }
 
-        protected internal override string ReadOption(ljr option) {
+        protected internal override string ReadOption(ClientOption option) {
             string result = base.ReadOption(option);
             return result;
         }

@@ -41,7 +41,7 @@ namespace SharePointConnector
 		public virtual void OnError(int code, string message) { }
 
 		/// <summary>The settings the service does not hold itself: kept by name, "SOAPResponse" the last answer.</summary>
-		protected internal virtual string ReadOption(ljr option)
+		protected internal virtual string ReadOption(ClientOption option)
 		{
 			if (option.g("SOAPResponse"))
 			{
@@ -465,7 +465,7 @@ namespace SharePointConnector
 
 		public string w(string arg0)
 		{
-			return ReadOption(new ljr(arg0 ?? ""));
+			return ReadOption(new ClientOption(arg0 ?? ""));
 		}
 		public string WU(string arg0)
 		{

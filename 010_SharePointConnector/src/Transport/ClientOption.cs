@@ -5,12 +5,12 @@ namespace SharePointConnector
 	/// tells whether it names that setting, g() whether it is a read, t the value, s the value as a
 	/// boolean.
 	/// </summary>
-	internal class ljr
+	internal class ClientOption
 	{
 		internal readonly string name;
 		internal readonly string value;
 
-		internal ljr(string setting)
+		internal ClientOption(string setting)
 		{
 			int equals = setting.IndexOf('=');
 			name = (equals < 0 ? setting : setting.Substring(0, equals)).Trim();
