@@ -55,8 +55,8 @@ namespace SharePointConnector {
         }
 
         private int index;
-        private ljj ids = new ljj();
-        private ljj values = new ljj();
-        private ljj labels = new ljj();
+        private IndexedStringList ids = new IndexedStringList();
+        private IndexedStringList values = new IndexedStringList();
+        private IndexedStringList labels = new IndexedStringList();
     }
 }

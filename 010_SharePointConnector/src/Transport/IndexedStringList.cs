@@ -6,7 +6,7 @@ namespace SharePointConnector
 	/// A list of strings by position (the names, values and labels of an ItemRowSet): h the count,
 	/// l sets the count, NC sets a value, w reads one.
 	/// </summary>
-	internal class ljj
+	internal class IndexedStringList
 	{
 		private readonly List<string> values = new List<string>();
 
