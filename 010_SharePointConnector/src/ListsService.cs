@@ -822,7 +822,7 @@ namespace SharePointConnector {
         private lOh subfolder = new lOh();
         private lOh queryOptions = new lOh();
         private bool includeUnspecifiedFields;
-        private ljh localFile = new ljh();
+        private SoapFileName localFile = new SoapFileName();
         private lOh viewId = new lOh();
         private bool includeFieldsWithViewId;
         private bool escapeXml;

@@ -3,7 +3,7 @@ namespace SharePointConnector
 	/// <summary>
 	/// A file name of the SharePoint SOAP client: V sets it, b gives it, q its length.
 	/// </summary>
-	internal class ljh
+	internal class SoapFileName
 	{
 		private string value = "";
 
