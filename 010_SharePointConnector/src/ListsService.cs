@@ -529,8 +529,8 @@ namespace SharePointConnector {
             ((ICryptoEngine)this).O();
         }
 
-        public lNb GetResponseRows() {
-            lNb result = this.rows;
+        public ResponseRowSets GetResponseRows() {
+            ResponseRowSets result = this.rows;
             return result;
         }
 
@@ -829,7 +829,7 @@ namespace SharePointConnector {
         private bool useRawTagNames;
         private bool allowLocalFile;
         private bool dateInUtc;
-        private lNb rows = new lNb();
+        private ResponseRowSets rows = new ResponseRowSets();
         private NativeStream localStream = null;
     }
 }

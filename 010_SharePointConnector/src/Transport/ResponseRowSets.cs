@@ -4,7 +4,7 @@ namespace SharePointConnector
 	/// The row sets of a SharePoint list response (ListsService.GetResponseRows), by index: c the
 	/// last one, g one by index, n the count.
 	/// </summary>
-	internal class lNb : ItemList
+	internal class ResponseRowSets : ItemList
 	{
 		public object c()
 		{
