@@ -19,7 +19,7 @@ namespace SharePointConnector
 	/// reads ("Name") or sets ("Name=Value") a setting (ReadOption); "SOAPResponse" is the last
 	/// answer, "IncludedFields" the fields a GetListItems asks for.
 	/// </summary>
-	internal abstract class ISessionOps : dEx, ICryptoEngine
+	internal abstract class ISessionOps : ResponseCursor, ICryptoEngine
 	{
 		private const string SoapNs = "http://schemas.microsoft.com/sharepoint/soap/";
 
@@ -272,7 +272,7 @@ namespace SharePointConnector
 
 		public object dlv;
 
-		public dEx E = new dEx();
+		public ResponseCursor E = new ResponseCursor();
 
 		public void EL(string arg0)
 		{

@@ -5,7 +5,7 @@ namespace SharePointConnector
 	/// the attributes of the element under the cursor, M() is the text the object holds (the
 	/// service URL, for a session's E).
 	/// </summary>
-	internal class dEx
+	internal class ResponseCursor
 	{
 		internal string text = "";
 
