@@ -63,11 +63,11 @@ namespace SharePointConnector {
         }
 
         private int position;
-        private lOh name = new lOh();
-        private lOh title = new lOh();
-        private lOh label = new lOh();
-        private lOh value = new lOh();
-        private lOh key = new lOh();
-        private lOh path = new lOh();
+        private TextBuffer name = new TextBuffer();
+        private TextBuffer title = new TextBuffer();
+        private TextBuffer label = new TextBuffer();
+        private TextBuffer value = new TextBuffer();
+        private TextBuffer key = new TextBuffer();
+        private TextBuffer path = new TextBuffer();
     }
 }

@@ -70,10 +70,10 @@ namespace SharePointConnector {
 
         private long totalCount;
         private bool complete;
-        private lOh listId = new lOh();
-        private lOh itemId = new lOh();
-        private lOh webId = new lOh();
-        private lOh fileName = new lOh();
-        private lOh url = new lOh();
+        private TextBuffer listId = new TextBuffer();
+        private TextBuffer itemId = new TextBuffer();
+        private TextBuffer webId = new TextBuffer();
+        private TextBuffer fileName = new TextBuffer();
+        private TextBuffer url = new TextBuffer();
     }
 }

@@ -51,8 +51,8 @@ namespace SharePointConnector {
         }
 
         public void AddAttachment(string itemId, string fileName) {
-            lOh response = new lOh();
-            lOh shortName = new lOh();
+            TextBuffer response = new TextBuffer();
+            TextBuffer shortName = new TextBuffer();
             SoapFileContent content = new SoapFileContent();
             this.P();
             this.EnsureListName();
@@ -95,7 +95,7 @@ namespace SharePointConnector {
         }
 
         public void RemoveAttachment(string itemId, string url) {
-            lOh response = new lOh();
+            TextBuffer response = new TextBuffer();
             this.P();
             this.EnsureListName();
             this.b("DeleteAttachment", response);
@@ -112,8 +112,8 @@ namespace SharePointConnector {
         }
 
         public void GetAttachments(string itemId) {
-            lOh response = new lOh();
-            lOh path = new lOh();
+            TextBuffer response = new TextBuffer();
+            TextBuffer path = new TextBuffer();
             int index, count;
             this.P();
             this.EnsureListName();
@@ -128,8 +128,8 @@ namespace SharePointConnector {
             index = 0;
 
             while (index < count) {
-                lOh itemPath = new lOh();
-                lOh attachmentUrl = new lOh();
+                TextBuffer itemPath = new TextBuffer();
+                TextBuffer attachmentUrl = new TextBuffer();
                 itemPath.D(path.M());
                 itemPath.V("/[");
                 itemPath.M(index + 1);
@@ -144,8 +144,8 @@ namespace SharePointConnector {
         }
 
         public void GetVersions(string listId, string itemId, string fieldName) {
-            lOh response = new lOh();
-            lOh path = new lOh();
+            TextBuffer response = new TextBuffer();
+            TextBuffer path = new TextBuffer();
             int count, fieldIndex, index;
             this.P();
             this.b("GetVersionCollection", response);
@@ -192,10 +192,10 @@ namespace SharePointConnector {
         }
 
         public void GetListItems() {
-            lOh response = new lOh();
-            lOh path = new lOh();
-            lOh fields = new lOh();
-            lOh options, rawName;
+            TextBuffer response = new TextBuffer();
+            TextBuffer path = new TextBuffer();
+            TextBuffer fields = new TextBuffer();
+            TextBuffer options, rawName;
             int count, index;
             this.P();
             this.EnsureListName();
@@ -212,7 +212,7 @@ namespace SharePointConnector {
             this.OM(fields, this.useRawTagNames);
             this.F("viewFields", this.includeFieldsWithViewId ? fields.M() : this.viewId.h() > 0 ? "" : fields.M());
             this.P("rowLimit", this.rowLimit.M());
-            options = new lOh();
+            options = new TextBuffer();
             options.D("<QueryOptions>");
             condition = this.queryOptions.h() <= 0;
 
@@ -283,11 +283,11 @@ namespace SharePointConnector {
 
                     while (fieldIndex < ((ResponseCursor)this).F()) {
                         string name = this.F(fieldIndex);
-                        lOh converted = new lOh();
+                        TextBuffer converted = new TextBuffer();
                         condition = this.useRawTagNames;
 
                         if (!condition) {
-                            rawName = new lOh();
+                            rawName = new TextBuffer();
                             rawName.D(name);
                             w(rawName, converted);
                             name = converted.M();
@@ -369,9 +369,9 @@ namespace SharePointConnector {
             this.Vd(1);
         }
 
-        private void ResolvePath(string source, lOh target) {
-            lOh prefix = new lOh();
-            lOh suffix = new lOh();
+        private void ResolvePath(string source, TextBuffer target) {
+            TextBuffer prefix = new TextBuffer();
+            TextBuffer suffix = new TextBuffer();
             prefix.D(source);
             int slash = prefix.VV("/");
             int doubleSlash = prefix.VV("//");
@@ -400,11 +400,11 @@ namespace SharePointConnector {
         }
 
         private void SubmitBatch(string command) {
-            lOh batch = new lOh();
-            lOh fieldName = new lOh();
-            lOh encodedName = new lOh();
-            lOh response = new lOh();
-            lOh path = new lOh();
+            TextBuffer batch = new TextBuffer();
+            TextBuffer fieldName = new TextBuffer();
+            TextBuffer encodedName = new TextBuffer();
+            TextBuffer response = new TextBuffer();
+            TextBuffer path = new TextBuffer();
             int index;
 
             if (this.continueOnError) {
@@ -810,20 +810,20 @@ namespace SharePointConnector {
 
         private ConnectionBase connection = null;
         private bool returnItems;
-        private lOh listName = new lOh();
+        private TextBuffer listName = new TextBuffer();
         private bool moderate;
         private bool continueOnError;
         private bool expandRecurrence;
-        private lOh query = new lOh();
-        private lOh nextPosition = new lOh();
-        private lOh scope = new lOh();
-        private lOh rawEntry = new lOh();
-        private lOh rowLimit = new lOh();
-        private lOh subfolder = new lOh();
-        private lOh queryOptions = new lOh();
+        private TextBuffer query = new TextBuffer();
+        private TextBuffer nextPosition = new TextBuffer();
+        private TextBuffer scope = new TextBuffer();
+        private TextBuffer rawEntry = new TextBuffer();
+        private TextBuffer rowLimit = new TextBuffer();
+        private TextBuffer subfolder = new TextBuffer();
+        private TextBuffer queryOptions = new TextBuffer();
         private bool includeUnspecifiedFields;
         private SoapFileName localFile = new SoapFileName();
-        private lOh viewId = new lOh();
+        private TextBuffer viewId = new TextBuffer();
         private bool includeFieldsWithViewId;
         private bool escapeXml;
         private bool useRawTagNames;

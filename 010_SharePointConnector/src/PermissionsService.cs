@@ -16,10 +16,10 @@ namespace SharePointConnector {
         public void Init() {}
 
         public void GetPermissions(string objectName, string objectType) {
-            lOh response = new lOh();
-            lOh path = new lOh();
-            lOh memberId = new lOh();
-            lOh login = new lOh();
+            TextBuffer response = new TextBuffer();
+            TextBuffer path = new TextBuffer();
+            TextBuffer memberId = new TextBuffer();
+            TextBuffer login = new TextBuffer();
             int mask = 0;
             bool isUser = false, isGlobal = false;
             this.P();

@@ -35,7 +35,7 @@ namespace SharePointConnector
 		{
 			foreach (ListResponseData role in roles)
 			{
-				lOh response = new lOh();
+				TextBuffer response = new TextBuffer();
 				base.P();
 				r("UpdateRoleDefInfo", "directory/", response);
 				P("oldRoleName", role.GetWebId());

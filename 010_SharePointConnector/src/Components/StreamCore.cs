@@ -49,7 +49,7 @@ namespace SharePointConnector
 
 		public void X(string arg0, string arg1, string arg2)
 		{
-			lOh response = new lOh();
+			TextBuffer response = new TextBuffer();
 			base.P();
 			b("UpdateList", response);
 			P("listName", arg0);

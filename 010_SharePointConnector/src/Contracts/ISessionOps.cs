@@ -231,7 +231,7 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("ISessionOps.oW");
 		}
 
-		public void w(SharePointConnector.lOh arg0, SharePointConnector.lOh arg1)
+		public void w(SharePointConnector.TextBuffer arg0, SharePointConnector.TextBuffer arg1)
 		{
 			string name = arg0.M();
 			arg1.D(XmlConvert.DecodeName(name.StartsWith("ows_") ? name.Substring(4) : name));
@@ -247,7 +247,7 @@ namespace SharePointConnector
 			E.text = siteUrl.TrimEnd('/') + "/_vti_bin/" + (service ?? GetType().Name.Replace("Service", "")) + ".asmx";
 		}
 
-		public void a(SharePointConnector.lOh arg0, SharePointConnector.lOh arg1)
+		public void a(SharePointConnector.TextBuffer arg0, SharePointConnector.TextBuffer arg1)
 		{
 			arg1.D(arg0.M().Replace(" ", "_x0020_"));
 		}
@@ -351,7 +351,7 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("ISessionOps.O");
 		}
 
-		public void OM(SharePointConnector.lOh arg0, bool arg1)
+		public void OM(SharePointConnector.TextBuffer arg0, bool arg1)
 		{
 			arg0.t();
 			if (IncludedFields().Count > 0)
@@ -417,7 +417,7 @@ namespace SharePointConnector
 			arg1.data = System.IO.File.ReadAllBytes(arg0);
 		}
 
-		public void r(string arg0, string arg1, SharePointConnector.lOh arg2)
+		public void r(string arg0, string arg1, SharePointConnector.TextBuffer arg2)
 		{
 			b(arg0, arg2);
 			namespaceUri = SoapNs + arg1;
@@ -480,7 +480,7 @@ namespace SharePointConnector
 		{
 			cursor = document;
 		}
-		public void b(string arg0, SharePointConnector.lOh arg1)
+		public void b(string arg0, SharePointConnector.TextBuffer arg1)
 		{
 			method = arg0;
 			namespaceUri = SoapNs;

@@ -7,7 +7,7 @@ namespace SharePointConnector
     /// appends, VO appends XML-escaped, VA appends a path with its characters URL-escaped where a
     /// path needs it, M gives it.
     /// </summary>
-    internal class lOh
+    internal class TextBuffer
     {
         private readonly StringBuilder text = new StringBuilder();
 
