@@ -551,9 +551,9 @@ namespace SharePointConnector
                 }
                 // The column sits on the left in "col op value" and on the right in "value op
                 // col". When both sides are columns, the criterion is skipped.
-                if (leftQuery.R == TableLookup.xc.Form | leftQuery.R == TableLookup.xc.It)
+                if (leftQuery.R == TableLookup.OperandKind.Form | leftQuery.R == TableLookup.OperandKind.It)
                 {
-                    if (rightQuery.R == TableLookup.xc.Form | rightQuery.R == TableLookup.xc.It)
+                    if (rightQuery.R == TableLookup.OperandKind.Form | rightQuery.R == TableLookup.OperandKind.It)
                     {
                         return true;
                     }
@@ -561,7 +561,7 @@ namespace SharePointConnector
                     tmv = TableLookup.J(queryValueString, this.columnSet);
                     CapturePseudoColumn(tmv, rightQuery, cr);
 
-                    if ((rightQuery).R == TableLookup.xc.tE)
+                    if ((rightQuery).R == TableLookup.OperandKind.tE)
                     {
                         delimiter = StringUtil.PT(tmv.GetExtraInfo("inDelimiter"), ",");
                         // "multi" sends one parameter per IN value instead of one joined value.
@@ -591,14 +591,14 @@ namespace SharePointConnector
                 }
                 else
                 {
-                    if (!(rightQuery.R == TableLookup.xc.Form | rightQuery.R == TableLookup.xc.It))
+                    if (!(rightQuery.R == TableLookup.OperandKind.Form | rightQuery.R == TableLookup.OperandKind.It))
                     {
                         return true;
                     }
                     queryValueString = rightQuery.I;
                     tmv = TableLookup.J(queryValueString, this.columnSet);
                     CapturePseudoColumn(tmv, leftQuery, cr);
-                    if ((leftQuery).R == TableLookup.xc.tE)
+                    if ((leftQuery).R == TableLookup.OperandKind.tE)
                     {
                         delimiter = StringUtil.PT(tmv.GetExtraInfo("inDelimiter"), ",");
                         if (delimiter.Equals("multi"))

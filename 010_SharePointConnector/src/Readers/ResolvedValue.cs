@@ -17,6 +17,6 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("ResolvedValue.jH");
 		}
 
-		public TableLookup.xc R;
+		public TableLookup.OperandKind R;
 	}
 }

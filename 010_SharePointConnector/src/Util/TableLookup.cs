@@ -247,7 +247,7 @@ namespace SharePointConnector
         }
 
         /// <summary>What a side of a condition names: a column (Form), a literal (It), or a parameter (tE).</summary>
-        public enum xc
+        public enum OperandKind
         {
             Form,
             It,
