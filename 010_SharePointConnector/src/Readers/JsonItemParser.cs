@@ -398,7 +398,7 @@ namespace SharePointConnector
 			V = true;
 		}
 
-		/// <summary>Whether the reader keeps to the response's content type (Entities0 turns it off).</summary>
+		/// <summary>Whether the reader keeps to the response's content type (BoxFileProvider turns it off).</summary>
 		public void q(bool arg0)
 		{
 			useContentType = arg0;
