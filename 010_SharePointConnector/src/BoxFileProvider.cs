@@ -236,7 +236,7 @@ namespace SharePointConnector
 				if (operation != null) {
 					// Listing always issues GET regardless of the method argument, and the next
 					// page marker is read from the response.
-					string stringFromInput = new HttpCommandRunner().v(execution, "GET");
+					string stringFromInput = new HttpCommandRunner().Send(execution, "GET");
 
 					JsonItemParser parser = new JsonItemParser(settings.GetContext());
 					parser.F("/json/next_marker");

@@ -35,7 +35,7 @@ namespace SharePointConnector
 			string ret;
 			try
 			{
-				ret = new HttpCommandRunner().v(cnv, httpMethod);
+				ret = new HttpCommandRunner().Send(cnv, httpMethod);
 			}
 			finally
 			{

@@ -39,7 +39,7 @@ namespace SharePointConnector {
       }
       string response = null;
       try {
-        response = httpContext.v(httpData, "POST");
+        response = httpContext.Send(httpData, "POST");
       } catch(System.Exception ex) {
         if (!StringUtil.xw(response)) {
           throw new AzureConfigException(response);

@@ -211,7 +211,7 @@ namespace SharePointConnector
 
             try
             {
-                return new HttpCommandRunner().v(execution, method);
+                return new HttpCommandRunner().Send(execution, method);
             }
             finally
             {

@@ -11,7 +11,7 @@ namespace SharePointConnector
 		}
 
 		/// <summary>Sends the exchange with the method; the response body, as text.</summary>
-		public string v(SharePointConnector.HttpExecution arg0, string arg1)
+		public string Send(SharePointConnector.HttpExecution arg0, string arg1)
 		{
 			return arg0.Send(arg1);
 		}
