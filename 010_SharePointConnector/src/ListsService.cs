@@ -153,7 +153,7 @@ namespace SharePointConnector {
             this.P("strlistItemID", itemId);
             this.P("strFieldName", fieldName);
             base.h(this.E.M());
-            bool noResult = !((ResponseCursor)this).f;
+            bool noResult = !this.f;
 
             if (!noResult) {
                 path.D(response.M());
@@ -173,7 +173,7 @@ namespace SharePointConnector {
                     ItemRowSet row = (ItemRowSet)this.rows.c();
                     fieldIndex = 0;
 
-                    while (fieldIndex < ((ResponseCursor)this).F()) {
+                    while (fieldIndex < this.F()) {
                         string name = this.F(fieldIndex);
                         row.AddRow();
                         row.SetId(name);
@@ -260,7 +260,7 @@ namespace SharePointConnector {
             this.F("queryOptions", options.M());
             this.P("webID", "");
             base.h(this.E.M());
-            condition = !((ResponseCursor)this).f;
+            condition = !this.f;
 
             if (!condition) {
                 path.D(response.M());
@@ -281,7 +281,7 @@ namespace SharePointConnector {
                     ItemRowSet row = (ItemRowSet)this.rows.c();
                     int fieldIndex = 0;
 
-                    while (fieldIndex < ((ResponseCursor)this).F()) {
+                    while (fieldIndex < this.F()) {
                         string name = this.F(fieldIndex);
                         TextBuffer converted = new TextBuffer();
                         condition = this.useRawTagNames;
@@ -510,7 +510,7 @@ namespace SharePointConnector {
                         ItemRowSet row = (ItemRowSet)this.rows.c();
                         int fieldIndex = 0;
 
-                        while (fieldIndex < ((ResponseCursor)this).F()) {
+                        while (fieldIndex < this.F()) {
                             row.AddRow();
                             row.SetId(this.F(fieldIndex));
                             row.SetValue(X(fieldIndex));
