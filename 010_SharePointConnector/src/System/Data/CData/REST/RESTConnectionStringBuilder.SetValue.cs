@@ -7,8 +7,7 @@ namespace System.Data.CData.REST {
 		/// Returns the exception rather than throwing, so callers decide where to throw it.
 		/// </summary>
 		private Exception InvalidKeyword(string keyword) {
-			Exception e = new ArgumentException("Keyword not supported: '" + keyword + "'");
-			return e;
+			return new ArgumentException("Keyword not supported: '" + keyword + "'");
 		}
 		
 		private void SetValue(string key, Object value) {

@@ -20,8 +20,7 @@ namespace System.Data.CData.REST {
         [Category("Connection")]
         public string XMLFormat { 
           get{
-            string value = _XMLFormat;
-            return value;
+            return _XMLFormat;
           }
 
           // The field is set before SetValue so a read of XMLFormat made while SetValue runs
@@ -44,8 +43,7 @@ namespace System.Data.CData.REST {
         [Category("Connection")]
         public string XPath { 
           get{
-            string value = _XPath;
-            return value;
+            return _XPath;
           }
 
           // The field and the stored key are updated together, so XPath and this["XPath"] stay in

@@ -452,8 +452,7 @@ namespace System.Data.CData.REST
         public         string AccessKey {
         get
           {
-            string ret = _AccessKey;
-            return ret;
+            return _AccessKey;
           }
         set
           {
@@ -473,8 +472,7 @@ namespace System.Data.CData.REST
         public         string ApiKey {
         get
           {
-            string ret = _ApiKey;
-            return ret;
+            return _ApiKey;
           }
         set
           {
@@ -492,8 +490,7 @@ namespace System.Data.CData.REST
         public         string AuthKey {
         get
           {
-            string ret = _AuthKey;
-            return ret;
+            return _AuthKey;
           }
         set
           {
@@ -517,8 +514,7 @@ namespace System.Data.CData.REST
         public         string AuthScheme {
         get
           {
-            string ret = _AuthScheme;
-            return ret;
+            return _AuthScheme;
           }
         set
           {
@@ -536,8 +532,7 @@ namespace System.Data.CData.REST
         public         string AuthToken {
         get
           {
-            string ret = _AuthToken;
-            return ret;
+            return _AuthToken;
           }
         set
           {
@@ -559,8 +554,7 @@ namespace System.Data.CData.REST
         public         bool AutoCache {
         get
           {
-            bool ret = _AutoCache;
-            return ret;
+            return _AutoCache;
           }
         set
           {
@@ -583,8 +577,7 @@ namespace System.Data.CData.REST
         public         string AWSAccessKey {
         get
           {
-            string ret = _AWSAccessKey;
-            return ret;
+            return _AWSAccessKey;
           }
         set
           {
@@ -602,8 +595,7 @@ namespace System.Data.CData.REST
         public         string AWSPrincipalArn {
         get
           {
-            string ret = _AWSPrincipalArn;
-            return ret;
+            return _AWSPrincipalArn;
           }
         set
           {
@@ -628,8 +620,7 @@ namespace System.Data.CData.REST
         public         string AWSRegion {
         get
           {
-            string ret = _AWSRegion;
-            return ret;
+            return _AWSRegion;
           }
         set
           {
@@ -648,8 +639,7 @@ namespace System.Data.CData.REST
         public         string AWSRoleARN {
         get
           {
-            string ret = _AWSRoleARN;
-            return ret;
+            return _AWSRoleARN;
           }
         set
           {
@@ -668,8 +658,7 @@ namespace System.Data.CData.REST
         public         string AWSSecretKey {
         get
           {
-            string ret = _AWSSecretKey;
-            return ret;
+            return _AWSSecretKey;
           }
         set
           {
@@ -687,8 +676,7 @@ namespace System.Data.CData.REST
         public         string AWSSessionToken {
         get
           {
-            string ret = _AWSSessionToken;
-            return ret;
+            return _AWSSessionToken;
           }
         set
           {
@@ -707,8 +695,7 @@ namespace System.Data.CData.REST
         public         string AzureAccessKey {
         get
           {
-            string ret = _AzureAccessKey;
-            return ret;
+            return _AzureAccessKey;
           }
         set
           {
@@ -732,8 +719,7 @@ namespace System.Data.CData.REST
         public         string AzureEnvironment {
         get
           {
-            string ret = _AzureEnvironment;
-            return ret;
+            return _AzureEnvironment;
           }
         set
           {
@@ -752,8 +738,7 @@ namespace System.Data.CData.REST
         public         string AzureSharedAccessSignature {
         get
           {
-            string ret = _AzureSharedAccessSignature;
-            return ret;
+            return _AzureSharedAccessSignature;
           }
         set
           {
@@ -772,8 +757,7 @@ namespace System.Data.CData.REST
         public         string AzureStorageAccount {
         get
           {
-            string ret = _AzureStorageAccount;
-            return ret;
+            return _AzureStorageAccount;
           }
         set
           {
@@ -792,8 +776,7 @@ namespace System.Data.CData.REST
         public         string AzureTenant {
         get
           {
-            string ret = _AzureTenant;
-            return ret;
+            return _AzureTenant;
           }
         set
           {
@@ -815,8 +798,7 @@ namespace System.Data.CData.REST
         public         bool BackwardsCompatibilityMode {
         get
           {
-            bool ret = _BackwardsCompatibilityMode;
-            return ret;
+            return _BackwardsCompatibilityMode;
           }
         set
           {
@@ -834,8 +816,7 @@ namespace System.Data.CData.REST
         public         string BrowsableSchemas {
         get
           {
-            string ret = _BrowsableSchemas;
-            return ret;
+            return _BrowsableSchemas;
           }
         set
           {
@@ -857,8 +838,7 @@ namespace System.Data.CData.REST
         public         string CacheConnection {
         get
           {
-            string ret = _CacheConnection;
-            return ret;
+            return _CacheConnection;
           }
         set
           {
@@ -881,8 +861,7 @@ namespace System.Data.CData.REST
         public         string CacheLocation {
         get
           {
-            string ret = _CacheLocation;
-            return ret;
+            return _CacheLocation;
           }
         set
           {
@@ -900,8 +879,7 @@ namespace System.Data.CData.REST
         public         bool CacheMetadata {
         get
           {
-            bool ret = _CacheMetadata;
-            return ret;
+            return _CacheMetadata;
           }
         set
           {
@@ -919,8 +897,7 @@ namespace System.Data.CData.REST
         public         string CacheProvider {
         get
           {
-            string ret = _CacheProvider;
-            return ret;
+            return _CacheProvider;
           }
         set
           {
@@ -942,8 +919,7 @@ namespace System.Data.CData.REST
         public         int CacheTolerance {
         get
           {
-            int ret = _CacheTolerance;
-            return ret;
+            return _CacheTolerance;
           }
         set
           {
@@ -961,8 +937,7 @@ namespace System.Data.CData.REST
         public         string CallbackURL {
         get
           {
-            string ret = _CallbackURL;
-            return ret;
+            return _CallbackURL;
           }
         set
           {
@@ -980,8 +955,7 @@ namespace System.Data.CData.REST
         public         string Charset {
         get
           {
-            string ret = _Charset;
-            return ret;
+            return _Charset;
           }
         set
           {
@@ -999,8 +973,7 @@ namespace System.Data.CData.REST
         public         string ClientCulture {
         get
           {
-            string ret = _ClientCulture;
-            return ret;
+            return _ClientCulture;
           }
         set
           {
@@ -1021,8 +994,7 @@ namespace System.Data.CData.REST
         public         int ConnectionLifeTime {
         get
           {
-            int ret = _ConnectionLifeTime;
-            return ret;
+            return _ConnectionLifeTime;
           }
         set
           {
@@ -1040,8 +1012,7 @@ namespace System.Data.CData.REST
         public         string Culture {
         get
           {
-            string ret = _Culture;
-            return ret;
+            return _Culture;
           }
         set
           {
@@ -1060,8 +1031,7 @@ namespace System.Data.CData.REST
         public         string CustomHeaders {
         get
           {
-            string ret = _CustomHeaders;
-            return ret;
+            return _CustomHeaders;
           }
         set
           {
@@ -1079,8 +1049,7 @@ namespace System.Data.CData.REST
         public         string CustomUrlParams {
         get
           {
-            string ret = _CustomUrlParams;
-            return ret;
+            return _CustomUrlParams;
           }
         set
           {
@@ -1100,8 +1069,7 @@ namespace System.Data.CData.REST
         public         string DataModel {
         get
           {
-            string ret = _DataModel;
-            return ret;
+            return _DataModel;
           }
         set
           {
@@ -1121,8 +1089,7 @@ namespace System.Data.CData.REST
         public         string DataSource {
         get
           {
-            string ret = _DataSource;
-            return ret;
+            return _DataSource;
           }
         set
           {
@@ -1144,8 +1111,7 @@ namespace System.Data.CData.REST
         public         string DirectoryRetrievalDepth {
         get
           {
-            string ret = _DirectoryRetrievalDepth;
-            return ret;
+            return _DirectoryRetrievalDepth;
           }
         set
           {
@@ -1163,8 +1129,7 @@ namespace System.Data.CData.REST
         public         string ExcludeFiles {
         get
           {
-            string ret = _ExcludeFiles;
-            return ret;
+            return _ExcludeFiles;
           }
         set
           {
@@ -1187,8 +1152,7 @@ namespace System.Data.CData.REST
         public         string FirewallPassword {
         get
           {
-            string ret = _FirewallPassword;
-            return ret;
+            return _FirewallPassword;
           }
         set
           {
@@ -1210,8 +1174,7 @@ namespace System.Data.CData.REST
         public         int FirewallPort {
         get
           {
-            int ret = _FirewallPort;
-            return ret;
+            return _FirewallPort;
           }
         set
           {
@@ -1229,8 +1192,7 @@ namespace System.Data.CData.REST
         public         string FirewallServer {
         get
           {
-            string ret = _FirewallServer;
-            return ret;
+            return _FirewallServer;
           }
         set
           {
@@ -1254,8 +1216,7 @@ namespace System.Data.CData.REST
         public         string FirewallType {
         get
           {
-            string ret = _FirewallType;
-            return ret;
+            return _FirewallType;
           }
         set
           {
