@@ -84,14 +84,12 @@ namespace SharePointConnector
         /// </summary>
         public string GetSubject()
         {
-            string retVal = gm.Sp().of();
-            return retVal;
+            return gm.Sp().of();
         }
 
         public string GetIssuer()
         {
-            string retVal = gm.Sp().oC();
-            return retVal;
+            return gm.Sp().oC();
         }
 
         public void SetStoreNameBytes(byte[] m)
@@ -270,8 +268,7 @@ namespace SharePointConnector
         /// </summary>
         public byte[] GetKey()
         {
-            byte[] retVal = im.h();
-            return retVal;
+            return im.h();
         }
 
         public void SetKeyLength(int m)
@@ -356,8 +353,7 @@ namespace SharePointConnector
 
         public long GetSize()
         {
-            long retVal = im.V();
-            return retVal;
+            return im.V();
         }
 
         public void SetName(string m)
@@ -374,8 +370,7 @@ namespace SharePointConnector
 
         public string GetComment()
         {
-            string retVal = im.w();
-            return retVal;
+            return im.w();
         }
 
         public void SetPassword(string m)
@@ -683,8 +678,7 @@ namespace SharePointConnector
 
         public byte[] GetHash()
         {
-            byte[] retVal = im.s();
-            return retVal;
+            return im.s();
         }
 
         /// <summary>
@@ -827,8 +821,7 @@ namespace SharePointConnector
 
         public int GetEntryCount()
         {
-            int retVal = im.M().Count;
-            return retVal;
+            return im.M().Count;
         }
 
         /// <summary>
@@ -837,26 +830,22 @@ namespace SharePointConnector
         /// </summary>
         public long GetEntrySize(int idx)
         {
-            long retVal = ((ArchiveEntry) im.M()[idx]).q();
-            return retVal;
+            return ((ArchiveEntry) im.M()[idx]).q();
         }
 
         public String GetEntryName(int idx)
         {
-            string retVal = ((ArchiveEntry) im.M()[idx]).n();
-            return retVal;
+            return ((ArchiveEntry) im.M()[idx]).n();
         }
 
         public long GetEntryOffset(int idx)
         {
-            long retVal = ((ArchiveEntry) im.M()[idx]).D();
-            return retVal;
+            return ((ArchiveEntry) im.M()[idx]).D();
         }
 
         public String GetEntryComment(int idx)
         {
-            string retVal = ((ArchiveEntry) im.M()[idx]).M();
-            return retVal;
+            return ((ArchiveEntry) im.M()[idx]).M();
         }
 
         public void SetEntryName(int idx, string m)
@@ -873,14 +862,12 @@ namespace SharePointConnector
 
         public long GetEntryCompressedSize(int idx)
         {
-            long retVal = ((ArchiveEntry) im.M()[idx]).l();
-            return retVal;
+            return ((ArchiveEntry) im.M()[idx]).l();
         }
 
         public string GetPassword()
         {
-            string retVal = im.s();
-            return retVal;
+            return im.s();
         }
 
         public void SetName(string m)

@@ -55,8 +55,7 @@ namespace SharePointConnector
 		}
 		public int GetStatus()
 		{
-			int result = ((ISessionOps)connection).e();
-			return result;
+			return ((ISessionOps)connection).e();
 		}
 		public void SetTimeout(int timeout)
 		{
@@ -137,8 +136,7 @@ namespace SharePointConnector
 		}
 		public string GetSelection()
 		{
-			string result = connection.P();
-			return result;
+			return connection.P();
 		}
 		public void SetUrl(string buffer)
 		{
@@ -296,8 +294,7 @@ namespace SharePointConnector
 		}
 		public string GetServerName()
 		{
-			string result = connection.U();
-			return result;
+			return connection.U();
 		}
 		public void SetUserName(string buffer)
 		{
@@ -312,8 +309,7 @@ namespace SharePointConnector
 		}
 		public string GetConnectionString()
 		{
-			string result = connection.l();
-			return result;
+			return connection.l();
 		}
 		public void SetPassword(string buffer)
 		{
@@ -328,8 +324,7 @@ namespace SharePointConnector
 		}
 		public bool IsReadOnly()
 		{
-			bool result = connection.F();
-			return result;
+			return connection.F();
 		}
 		public void SetAutoCommit(bool buffer)
 		{
@@ -344,8 +339,7 @@ namespace SharePointConnector
 		}
 		public string GetUserAgent()
 		{
-			string result = connection.c();
-			return result;
+			return connection.c();
 		}
 		public void SetProxyServer(string buffer)
 		{
@@ -360,8 +354,7 @@ namespace SharePointConnector
 		}
 		public string GetAuthScheme()
 		{
-			string result = connection.J();
-			return result;
+			return connection.J();
 		}
 		public void SetCulture(string buffer)
 		{
@@ -376,8 +369,7 @@ namespace SharePointConnector
 		}
 		public string GetCulture()
 		{
-			string result = connection.X();
-			return result;
+			return connection.X();
 		}
 		public void SetEncoding(string v)
 		{
@@ -560,8 +552,7 @@ namespace SharePointConnector
 		}
 		public int GetAttachmentCount()
 		{
-			int result = core.a().Count;
-			return result;
+			return core.a().Count;
 		}
 		/// <summary>
 		/// The index goes straight into the attachment list, and an out-of-range index throws that
@@ -570,18 +561,15 @@ namespace SharePointConnector
 		/// </summary>
 		public long GetAttachmentSize(int buffer)
 		{
-			long result = ((AttachmentItem)core.a()[buffer]).q();
-			return result;
+			return ((AttachmentItem)core.a()[buffer]).q();
 		}
 		public long GetAttachmentCrc(int buffer)
 		{
-			long result = ((AttachmentItem)core.a()[buffer]).D();
-			return result;
+			return ((AttachmentItem)core.a()[buffer]).D();
 		}
 		public string GetAttachmentName(int buffer)
 		{
-			string result = ((AttachmentItem)core.a()[buffer]).M();
-			return result;
+			return ((AttachmentItem)core.a()[buffer]).M();
 		}
 		public void SetAttachmentType(int buffer, string str)
 		{
@@ -596,8 +584,7 @@ namespace SharePointConnector
 		}
 		public long GetAttachmentId(int buffer)
 		{
-			long result = ((AttachmentItem)core.a()[buffer]).l();
-			return result;
+			return ((AttachmentItem)core.a()[buffer]).l();
 		}
 		public void SetBuffered(bool b)
 		{
@@ -826,8 +813,7 @@ namespace SharePointConnector
 		}
 		public int GetColumnCount()
 		{
-			int result = core.q().Count;
-			return result;
+			return core.q().Count;
 		}
 		/// <summary>
 		/// The index is the position in core.q(), which must lie between 0 and GetColumnCount()
@@ -835,18 +821,15 @@ namespace SharePointConnector
 		/// </summary>
 		public string GetColumnName(int i)
 		{
-			string result = ((ElementNode)core.q()[i]).P();
-			return result;
+			return ((ElementNode)core.q()[i]).P();
 		}
 		public string GetColumnType(int i)
 		{
-			string result = ((ElementNode)core.q()[i]).l();
-			return result;
+			return ((ElementNode)core.q()[i]).l();
 		}
 		public string GetDefaultSchema()
 		{
-			string result = core.b();
-			return result;
+			return core.b();
 		}
 		public void SetDatabase(string q)
 		{
@@ -861,8 +844,7 @@ namespace SharePointConnector
 		}
 		public string GetSchemaName()
 		{
-			string result = core.I();
-			return result;
+			return core.I();
 		}
 		public void ResetSchema()
 		{
@@ -1051,23 +1033,19 @@ namespace SharePointConnector
 		}
 		public int GetFileCount()
 		{
-			int result = core.M().Count;
-			return result;
+			return core.M().Count;
 		}
 		public long GetFileSize(int buffer)
 		{
-			long result = ((FileItem2)core.M()[buffer]).q();
-			return result;
+			return ((FileItem2)core.M()[buffer]).q();
 		}
 		public long GetFileOffset(int buffer)
 		{
-			long result = ((FileItem2)core.M()[buffer]).D();
-			return result;
+			return ((FileItem2)core.M()[buffer]).D();
 		}
 		public string GetFileName(int buffer)
 		{
-			string result = ((FileItem2)core.M()[buffer]).M();
-			return result;
+			return ((FileItem2)core.M()[buffer]).M();
 		}
 		public void SetFileContentType(int buffer, string str)
 		{
@@ -1082,8 +1060,7 @@ namespace SharePointConnector
 		}
 		public long GetFileLength(int buffer)
 		{
-			long result = ((FileItem2)core.M()[buffer]).l();
-			return result;
+			return ((FileItem2)core.M()[buffer]).l();
 		}
 		public void SetStreaming(bool b)
 		{
@@ -1347,8 +1324,7 @@ namespace SharePointConnector
 		}
 		public byte[] GetBinaryValue()
 		{
-			byte[] result = core.k();
-			return result;
+			return core.k();
 		}
 		public void SetBufferSize(int size)
 		{
@@ -1536,8 +1512,7 @@ namespace SharePointConnector
 		}
 		public static string FormatMessage(string A_0, params object[] A_1)
 		{
-			string result = ErrorFormatter.w(ErrorCatalog.instance, A_0, A_1);
-			return result;
+			return ErrorFormatter.w(ErrorCatalog.instance, A_0, A_1);
 		}
 		public static System.Data.Common.DbException CreateDbException(int A_0, string A_1, params object[] A_2)
 		{
@@ -1550,13 +1525,11 @@ namespace SharePointConnector
 		}
 		public static System.Data.CData.REST.RESTException CreateError(int A_0)
 		{
-			System.Data.CData.REST.RESTException result = ErrorCatalog.CreateRestException(A_0, ErrorCatalog.GetDefaultMessage(A_0), null);
-			return result;
+			return ErrorCatalog.CreateRestException(A_0, ErrorCatalog.GetDefaultMessage(A_0), null);
 		}
 		public static System.Data.CData.REST.RESTException CreateErrorMessage(int A_0, string A_1)
 		{
-			System.Data.CData.REST.RESTException result = ErrorCatalog.CreateRestException(A_0, A_1, null);
-			return result;
+			return ErrorCatalog.CreateRestException(A_0, A_1, null);
 		}
 		/// <summary>
 		/// This walks the inner-exception chain and takes the code and state from the first

@@ -169,8 +169,7 @@ namespace SharePointConnector {
 		
 		public int GetItemCount()
 		{
-			int count = core.b().Count;
-			return count;
+			return core.b().Count;
 		}
 		
 		public string GetItemText(int index)
@@ -194,8 +193,7 @@ namespace SharePointConnector {
 		
 		public string GetItemLabel(int index)
 		{
-			string text = ((CallParameters)core.b()[index]).GetTitle();
-			return text;
+			return ((CallParameters)core.b()[index]).GetTitle();
 		}
 		
 		public void SetItemLabel(int index, string value)
@@ -211,8 +209,7 @@ namespace SharePointConnector {
 		
 		public string GetItemTitle(int index)
 		{
-			string text = ((CallParameters)core.b()[index]).GetValue();
-			return text;
+			return ((CallParameters)core.b()[index]).GetValue();
 		}
 		
 		public void SetItemTitle(int index, string value)
@@ -239,8 +236,7 @@ namespace SharePointConnector {
 		
 		public string GetItemNote(int index)
 		{
-			string text = ((CallParameters)core.b()[index]).GetKey();
-			return text;
+			return ((CallParameters)core.b()[index]).GetKey();
 		}
 		
 		public void SetItemTag(int index, string value)
@@ -256,8 +252,7 @@ namespace SharePointConnector {
 		
 		public int GetItemFlag(int index)
 		{
-			int position = ((CallParameters)core.b()[index]).GetPosition();
-			return position;
+			return ((CallParameters)core.b()[index]).GetPosition();
 		}
 		
 		public void SetItemRank(int index, int value)
@@ -383,8 +378,7 @@ namespace SharePointConnector {
 		
 		public string GetRecordName(int index)
 		{
-			string text = ((ListResponseData)core.r()[index]).GetListId();
-			return text;
+			return ((ListResponseData)core.r()[index]).GetListId();
 		}
 		
 		public void SetRecordName(int index, string value)
@@ -400,8 +394,7 @@ namespace SharePointConnector {
 		
 		public string GetRecordValue(int index)
 		{
-			string text = ((ListResponseData)core.r()[index]).GetWebId();
-			return text;
+			return ((ListResponseData)core.r()[index]).GetWebId();
 		}
 		
 		public void SetRecordValue(int index, string value)
@@ -499,8 +492,7 @@ namespace SharePointConnector {
 		
 		public string GetGroupName(int index)
 		{
-			string text = ((GroupItem)core.g()[index]).M();
-			return text;
+			return ((GroupItem)core.g()[index]).M();
 		}
 		
 		public void SetGroupName(int index, string value)
@@ -516,8 +508,7 @@ namespace SharePointConnector {
 		
 		public string GetGroupValue(int index)
 		{
-			string text = ((GroupItem)core.g()[index]).V();
-			return text;
+			return ((GroupItem)core.g()[index]).V();
 		}
 		
 		public void SetGroupValue(int index, string value)
@@ -533,8 +524,7 @@ namespace SharePointConnector {
 		
 		public string GetGroupTitle(int index)
 		{
-			string text = ((GroupItem)core.g()[index]).P();
-			return text;
+			return ((GroupItem)core.g()[index]).P();
 		}
 		
 		public void SetGroupTitle(int index, string value)
@@ -550,8 +540,7 @@ namespace SharePointConnector {
 		
 		public string GetGroupNote(int index)
 		{
-			string text = ((GroupItem)core.g()[index]).O();
-			return text;
+			return ((GroupItem)core.g()[index]).O();
 		}
 		
 		public void SetGroupNote(int index, string value)
@@ -887,8 +876,7 @@ namespace SharePointConnector {
 		
 		public int GetLevel()
 		{
-			int level = ((ISessionOps)service).e();
-			return level;
+			return ((ISessionOps)service).e();
 		}
 		
 		public void SetLevel(int level)
@@ -989,8 +977,7 @@ namespace SharePointConnector {
 		
 		public int GetItemCount()
 		{
-			int count = service.GetResponseRows().Count;
-			return count;
+			return service.GetResponseRows().Count;
 		}
 		
 		public int GetItemNumber(int index)
@@ -1024,8 +1011,7 @@ namespace SharePointConnector {
 		
 		public string GetItemText(int index)
 		{
-			string text = ((ItemRowSet)service.GetResponseRows()[index]).GetId();
-			return text;
+			return ((ItemRowSet)service.GetResponseRows()[index]).GetId();
 		}
 		
 		public void SetItemText(int index, string value)
@@ -1041,8 +1027,7 @@ namespace SharePointConnector {
 		
 		public string GetItemTitle(int index)
 		{
-			string text = ((ItemRowSet)service.GetResponseRows()[index]).GetValue();
-			return text;
+			return ((ItemRowSet)service.GetResponseRows()[index]).GetValue();
 		}
 		
 		public void SetItemKey(int index, string value)
@@ -1466,8 +1451,7 @@ namespace SharePointConnector {
 		
 		public int GetLevel()
 		{
-			int level = service.e();
-			return level;
+			return service.e();
 		}
 		
 		public void SetLevel(int level)
@@ -1803,8 +1787,7 @@ namespace SharePointConnector {
 		
 		public int GetLevel()
 		{
-			int level = core.e();
-			return level;
+			return core.e();
 		}
 		
 		public void SetLevel(int level)
@@ -1833,8 +1816,7 @@ namespace SharePointConnector {
 		
 		public int GetItemCount()
 		{
-			int count = core.g().Count;
-			return count;
+			return core.g().Count;
 		}
 		
 		public void SetItemText(int index, string value)
@@ -1879,20 +1861,17 @@ namespace SharePointConnector {
 		
 		public bool IsItemEnabled(int index)
 		{
-			bool flag = ((FlagItem)core.g()[index]).Ej();
-			return flag;
+			return ((FlagItem)core.g()[index]).Ej();
 		}
 		
 		public bool IsItemHidden(int index)
 		{
-			bool flag = ((FlagItem)core.g()[index]).Em();
-			return flag;
+			return ((FlagItem)core.g()[index]).Em();
 		}
 		
 		public int GetItemRank(int index)
 		{
-			int rank = ((FlagItem)core.g()[index]).EC();
-			return rank;
+			return ((FlagItem)core.g()[index]).EC();
 		}
 		
 		public void SetItemRank(int index, int value)
@@ -1919,8 +1898,7 @@ namespace SharePointConnector {
 		
 		public bool IsItemChecked(int index)
 		{
-			bool flag = ((FlagItem)core.g()[index]).EB();
-			return flag;
+			return ((FlagItem)core.g()[index]).EB();
 		}
 		
 		public void SetItemEnabled(int index, bool value)
@@ -1936,8 +1914,7 @@ namespace SharePointConnector {
 		
 		public bool IsItemLocked(int index)
 		{
-			bool flag = ((FlagItem)core.g()[index]).EN();
-			return flag;
+			return ((FlagItem)core.g()[index]).EN();
 		}
 		
 		public void SetItemLocked(int index, bool value)

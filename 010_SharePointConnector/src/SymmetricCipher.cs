@@ -204,8 +204,7 @@ namespace SharePointConnector
         /// </summary>
         public byte[] GetOutput()
         {
-            byte[] retVal = im.t();
-            return retVal;
+            return im.t();
         }
 
         public void SetPaddingIndex(int m)

@@ -59,20 +59,17 @@ public void SetNamespaceAware(bool value) {
 }
 
 public int AttributeCount() {
-  int value = hlsDomBuilder.jb().Count;
-  return value;
+  return hlsDomBuilder.jb().Count;
 
 }
 
 public string AttributeName(int index) {
-  string value = ((AttributeNode)(hlsDomBuilder.jb()[index])).a();
-  return value;
+  return ((AttributeNode)(hlsDomBuilder.jb()[index])).a();
 
 }
 
 public string AttributeValue(int index) {
-  string value = ((AttributeNode)(hlsDomBuilder.jb()[index])).P();
-  return value;
+  return ((AttributeNode)(hlsDomBuilder.jb()[index])).P();
 
 }
 
@@ -86,86 +83,72 @@ public void SetWhitespaceReporting(bool value) {
 }
 
 public int NamespaceCount() {
-  int value = hlsDomBuilder.jg().Count;
-  return value;
+  return hlsDomBuilder.jg().Count;
 
 }
 
 public string NamespacePrefix(int index) {
-  string value = ((ElementNode)(hlsDomBuilder.jg()[index])).P();
-  return value;
+  return ((ElementNode)(hlsDomBuilder.jg()[index])).P();
 
 }
 
 public string NamespaceUri(int index) {
-  string value = ((ElementNode)(hlsDomBuilder.jg()[index])).J();
-  return value;
+  return ((ElementNode)(hlsDomBuilder.jg()[index])).J();
 
 }
 
 public string NamespaceDeclName(int index) {
-  string value = ((ElementNode)(hlsDomBuilder.jg()[index])).c();
-  return value;
+  return ((ElementNode)(hlsDomBuilder.jg()[index])).c();
 
 }
 
 public string ResultText(int index) {
-  string value = ((ElementNode)(hlsDomBuilder.jg()[index])).l();
-  return value;
+  return ((ElementNode)(hlsDomBuilder.jg()[index])).l();
 
 }
 
 public int TextNodeCount() {
-  int value = hlsDomBuilder.ja().Count;
-  return value;
+  return hlsDomBuilder.ja().Count;
 
 }
 
 public string TextNodeName(int index) {
-  string value = ((TextNode)(hlsDomBuilder.ja()[index])).w();
-  return value;
+  return ((TextNode)(hlsDomBuilder.ja()[index])).w();
 
 }
 
 public string TextNodeValue(int index) {
-  string value = ((TextNode)(hlsDomBuilder.ja()[index])).s();
-  return value;
+  return ((TextNode)(hlsDomBuilder.ja()[index])).s();
 
 }
 
 public string TextNodeType(int index) {
-  string value = ((TextNode)(hlsDomBuilder.ja()[index])).U();
-  return value;
+  return ((TextNode)(hlsDomBuilder.ja()[index])).U();
 
 }
 
 public string TextNodePath(int index) {
-  string value = ((TextNode)(hlsDomBuilder.ja()[index])).P();
-  return value;
+  return ((TextNode)(hlsDomBuilder.ja()[index])).P();
 
 }
 
 public string CurrentName() {
-  string value = hlsDomBuilder.pl();
-  return value;
+  return hlsDomBuilder.pl();
 
 }
 
 public string CurrentPrefix() {
-  string value = hlsDomBuilder.pg();
-  return value;
+  return hlsDomBuilder.pg();
 
 }
 
 public string CurrentValue() {
-  string value = hlsDomBuilder.pa();
-  return value;
+  return hlsDomBuilder.pa();
 
 }
 
 public string CurrentPath() {
-  string value = hlsDomBuilder.pn();
-  return value;
+  return hlsDomBuilder.pn();
 
 }
 
@@ -179,20 +162,17 @@ public void SetPath(string xpath) {
 }
 
 public string CurrentNamespace() {
-  string value = hlsDomBuilder.pU();
-  return value;
+  return hlsDomBuilder.pU();
 
 }
 
 public string CurrentLocalName() {
-  string value = hlsDomBuilder.ph();
-  return value;
+  return hlsDomBuilder.ph();
 
 }
 
 public string CurrentText() {
-  string value = hlsDomBuilder.py();
-  return value;
+  return hlsDomBuilder.py();
 
 }
 
