@@ -75,8 +75,7 @@ namespace SharePointConnector
 
         public string Info()
         {
-            string _temp = GetDefaultName();
-            return _temp;
+            return GetDefaultName();
         }
 
         protected internal virtual string GetDefaultName()

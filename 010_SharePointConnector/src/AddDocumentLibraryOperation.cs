@@ -78,8 +78,7 @@ namespace SharePointConnector
 
         public string Info()
         {
-            string _temp = "";
-            return _temp;
+            return "";
         }
 
         public void f(int code, string message)

@@ -79,8 +79,7 @@ namespace SharePointConnector
 
         public string Info()
         {
-            string _temp = null;
-            return _temp;
+            return null;
         }
 
         public void R(string name, string title, string type, bool hidden, string id)

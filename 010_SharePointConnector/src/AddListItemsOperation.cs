@@ -123,8 +123,7 @@ namespace SharePointConnector
 
         public string Info()
         {
-            string _temp = "";
-            return _temp;
+            return "";
         }
 
         public void pB(string message)

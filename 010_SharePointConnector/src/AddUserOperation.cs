@@ -74,8 +74,7 @@ namespace SharePointConnector
 
         public string Info()
         {
-            string _temp = "";
-            return _temp;
+            return "";
         }
 
         public void Qv(int code, string message)

@@ -60,8 +60,7 @@ namespace SharePointConnector
 
         public string Info()
         {
-            string _temp = "";
-            return _temp;
+            return "";
         }
 
         public void QZ(int code, string message)

@@ -83,8 +83,7 @@ namespace SharePointConnector
 
 		public string Info()
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		/// <summary>

@@ -218,8 +218,7 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
     }
 
     public string Info() {
-      string empty = "";
-      return empty;
+      return "";
     }
 
     /// <summary>

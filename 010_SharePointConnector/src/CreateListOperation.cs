@@ -136,8 +136,7 @@ namespace SharePointConnector
 
         public string Info()
         {
-            string _temp = "";
-            return _temp;
+            return "";
         }
 
         public void R(string name, string title, string type, bool hidden, string id)

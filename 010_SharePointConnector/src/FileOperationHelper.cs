@@ -87,8 +87,7 @@ namespace SharePointConnector
         /// <returns>An xml string.</returns>
         public string Info()
         {
-			string xInfo = @"<rsb:info desc='Creates a text file, and optionally writes to it.'><ns prefix='file' name='http://www.rssbus.com/ns?FileOps/2.0'/><input name=force desc='If force is set to true, the operation will create missing directories.' values='true,false' def='true'/><input name=file desc='The name of the file to be created.' required=true/><input name=data desc='The data to be written in the file.' default=''/><input name=mode desc='The mode of writing.' values='truncate,append' default='truncate'/><input name=encoding desc='The encoding of the file.' default='UTF-8' /><output name=file desc='The full path of the file created.'/><output name=cdate desc='The creation date of the file.'/></rsb:info>";
-			return xInfo;
+			return @"<rsb:info desc='Creates a text file, and optionally writes to it.'><ns prefix='file' name='http://www.rssbus.com/ns?FileOps/2.0'/><input name=force desc='If force is set to true, the operation will create missing directories.' values='true,false' def='true'/><input name=file desc='The name of the file to be created.' required=true/><input name=data desc='The data to be written in the file.' default=''/><input name=mode desc='The mode of writing.' values='truncate,append' default='truncate'/><input name=encoding desc='The encoding of the file.' default='UTF-8' /><output name=file desc='The full path of the file created.'/><output name=cdate desc='The creation date of the file.'/></rsb:info>";
         }
 
         /// <summary>
@@ -209,8 +208,7 @@ namespace SharePointConnector
         /// <returns>An xml string.</returns>
         public string Info()
         {
-			string xInfo = @"<rsb:info desc='Deletes a file or directory.'><ns prefix='file' name='http://www.rssbus.com/ns?FileOps/2.0'/><input name=file desc='The name of the file or directory to be deleted.' required=true/><output name=file desc='The name of the file or directory that got deleted.'/></rsb:info>";
-			return xInfo;
+			return @"<rsb:info desc='Deletes a file or directory.'><ns prefix='file' name='http://www.rssbus.com/ns?FileOps/2.0'/><input name=file desc='The name of the file or directory to be deleted.' required=true/><output name=file desc='The name of the file or directory that got deleted.'/></rsb:info>";
         }
 
         /// <summary>

@@ -63,8 +63,7 @@ namespace SharePointConnector {
     }
 
     public string Info() {
-      string r = GetDescription();
-      return r;
+      return GetDescription();
     }
 
     public void pB(string url) {

@@ -21,8 +21,7 @@ namespace SharePointConnector {
     }
 
     public string Info() {
-      string r = "";
-      return r;
+      return "";
     }
 
     public void WriteFieldOutput(FieldMetadata field) {

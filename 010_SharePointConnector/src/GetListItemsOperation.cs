@@ -98,8 +98,7 @@ namespace SharePointConnector {
     }
 
     public string Info() {
-      string r = GetBaseFields();
-      return r;
+      return GetBaseFields();
     }
 
     public void pB(string url) {

@@ -34,8 +34,7 @@ namespace SharePointConnector {
     }
 
     public string Info() {
-      string r = "";
-      return r;
+      return "";
     }
 
     private void WritePrincipal(PrincipalInfo principal) {

@@ -4,8 +4,7 @@ using RSSBus;
 namespace SharePointConnector {
   class GetTermSetsOperation : RSSBus.RSBOperation {
     public string Info() {
-      string r = "";
-      return r;
+      return "";
     }
 
     public void Exec(RSSBus.RSBContext context) {

@@ -325,8 +325,7 @@ namespace SharePointConnector
 
 		public string Info()
 		{
-			string sReturn = "";
-			return sReturn;
+			return "";
 		}
 
 		public void Exec(RSSBus.RSBContext pContext)
@@ -428,8 +427,7 @@ namespace SharePointConnector
 
 		public string Info()
 		{
-			string sReturn = "";
-			return sReturn;
+			return "";
 		}
 
 		public void Exec(RSSBus.RSBContext pContext)
@@ -593,8 +591,7 @@ namespace SharePointConnector
 
 		public string Info()
 		{
-			string sReturn = "";
-			return sReturn;
+			return "";
 		}
 
 		public void Exec(RSSBus.RSBContext pContext)
@@ -1199,8 +1196,7 @@ namespace SharePointConnector
 
 		public string Info()
 		{
-			string sReturn = "";
-			return sReturn;
+			return "";
 		}
 
 		public void Exec(RSSBus.RSBContext pContext)

@@ -14,8 +14,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
     internal RSSBus.RSBItem[] ColumnItems;
 
     public String Info() {
-String info="";
- return info;
+ return "";
 }
 
   /// <summary>

@@ -32,8 +32,7 @@ namespace SharePointConnector
 
 		public string Info()
 		{
-			string info = "";
-			return info;
+			return "";
 		}
 
 		public void Exec(RSBContext context)
@@ -655,8 +654,7 @@ namespace SharePointConnector
 
 		public string Info ()
 		{
-			string info = "";
-			return info;
+			return "";
 		}
 
 		public void Exec (RSBContext context)

@@ -13,8 +13,7 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
     internal String SchemaName;
 
     public String Info() {
-String info="";
- return info;
+ return "";
 }
 
   public void Exec(RSSBus.RSBContext context) {

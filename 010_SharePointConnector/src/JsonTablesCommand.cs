@@ -6,8 +6,7 @@ namespace SharePointConnector {
         internal string SchemaName;
 
         public string Info() {
-            string info = "";
-            return info;
+            return "";
         }
 
         public void Exec(RSSBus.RSBContext context) {
@@ -470,8 +469,7 @@ namespace SharePointConnector {
 
     internal class TestConnectionCommand : BaseJsonOperation, RSSBus.RSBOperation {
         public string Info() {
-            string info = "";
-            return info;
+            return "";
         }
 
         /// <summary>

@@ -10,8 +10,7 @@ namespace SharePointConnector
    {
       public string Info()
       {
-         string info = "";
-         return info;
+         return "";
       }
       public void Exec(RSBContext context)
       {

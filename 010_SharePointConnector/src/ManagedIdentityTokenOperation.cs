@@ -83,8 +83,7 @@ namespace SharePointConnector {
 			}
 		}
 		public string Info() {
-			string info=null;
-			return info;
+			return null;
 		}
 	}
 }

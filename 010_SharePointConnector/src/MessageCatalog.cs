@@ -173,8 +173,7 @@ namespace SharePointConnector
 
         public string Info()
         {
-            string result = "";
-            return result;
+            return "";
         }
     }
 
@@ -326,8 +325,7 @@ namespace SharePointConnector
 
         public string Info()
         {
-            string result = "";
-            return result;
+            return "";
         }
 
         public void pB(string message) { }
@@ -453,8 +451,7 @@ namespace SharePointConnector
 
         public string Info()
         {
-            string result = "";
-            return result;
+            return "";
         }
 
         public void R(string list, string name, string type, bool required, string value) { }
@@ -570,8 +567,7 @@ namespace SharePointConnector
 
         public string Info()
         {
-            string result = null;
-            return result;
+            return null;
         }
 
         public void R(string list, string name, string type, bool required, string value)
@@ -667,8 +663,7 @@ namespace SharePointConnector
 
         public string Info()
         {
-            string result = "";
-            return result;
+            return "";
         }
     }
 
@@ -725,8 +720,7 @@ namespace SharePointConnector
 
         public string Info()
         {
-            string result = "";
-            return result;
+            return "";
         }
 
         public void Qv(int index, string text) { }
@@ -809,8 +803,7 @@ namespace SharePointConnector
 
         public string Info()
         {
-            string result = "";
-            return result;
+            return "";
         }
 
         public void QZ(int index, string text) { }
@@ -958,8 +951,7 @@ namespace SharePointConnector
 
         public string Info()
         {
-            string result = "";
-            return result;
+            return "";
         }
 
         public void OnStepStarted(int index, string text) { }

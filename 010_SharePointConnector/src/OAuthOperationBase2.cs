@@ -7,8 +7,7 @@ namespace SharePointConnector {
 		public virtual void Exec(RSSBus.RSBContext context) {
 		}
 		public string Info() {
-			string info="";
-			return info;
+			return "";
 		}
 	}
 }

@@ -15,8 +15,7 @@ namespace SharePointConnector
 	{
 		public string Info()
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		public void Exec(RSSBus.RSBContext context)

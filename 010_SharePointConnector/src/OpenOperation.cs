@@ -7,8 +7,7 @@ namespace SharePointConnector {
 //#########################################################################################
 internal class OpenOperation : RSBOperation {
     public string Info() {
-    string info = "";
-      return info;
+      return "";
 
   }
 
@@ -44,8 +43,7 @@ internal class OpenOperation : RSBOperation {
 //#########################################################################################
 internal class DomSearchOperation : RSBOperation {
     public string Info() {
-    string info = "";
-      return info;
+      return "";
 
   }
 

@@ -47,8 +47,7 @@ namespace SharePointConnector
 
             public string Info()
             {
-                string _temp = null;
-                return _temp;
+                return null;
             }
         }
     }

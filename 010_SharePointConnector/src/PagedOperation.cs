@@ -62,8 +62,7 @@ namespace SharePointConnector
 
 		public string Info()
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		public void FireItem(RSSBus.RSBItem item)

@@ -17,8 +17,7 @@ internal abstract class SchemaGeneratorBase : RSBOperation {
 	protected internal abstract String MethodBody(String method);
 	
 	public string Info() {
-		String info = null;
-		return info;
+		return null;
 	}
 	public void Exec(RSBContext context) {
 		CreateSchemaFile(context);

@@ -865,8 +865,7 @@ namespace SharePointConnector
 	{
 		public string Info()
 		{
-			string a = "";
-			return a;
+			return "";
 		}
 
 		public void Exec(RSBContext a)
@@ -886,8 +885,7 @@ namespace SharePointConnector
 	{
 		public string Info()
 		{
-			string a = "";
-			return a;
+			return "";
 		}
 
 		public void Exec(RSBContext a)
@@ -1076,8 +1074,7 @@ namespace SharePointConnector
 
 		public string Info()
 		{
-			string a = "";
-			return a;
+			return "";
 		}
 	}
 
@@ -1092,8 +1089,7 @@ namespace SharePointConnector
 
 		public string Info()
 		{
-			string a = "";
-			return a;
+			return "";
 		}
 	}
 
@@ -1101,8 +1097,7 @@ namespace SharePointConnector
 	{
 		public string Info()
 		{
-			string a = "";
-			return a;
+			return "";
 		}
 
 		public void Exec(RSBContext a)
@@ -1212,8 +1207,7 @@ namespace SharePointConnector
 	{
 		public string Info()
 		{
-			string a = "";
-			return a;
+			return "";
 		}
 
 		public void Exec(RSBContext a)
@@ -1251,8 +1245,7 @@ namespace SharePointConnector
 	{
 		public string Info()
 		{
-			string a = "";
-			return a;
+			return "";
 		}
 
 		public void Exec(RSBContext a)
@@ -1290,8 +1283,7 @@ namespace SharePointConnector
 	{
 		public string Info()
 		{
-			string a = "";
-			return a;
+			return "";
 		}
 
 		public void Exec(RSBContext a)

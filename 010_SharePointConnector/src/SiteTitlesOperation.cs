@@ -77,8 +77,7 @@ namespace SharePointConnector
 		public void dH(string id, string statusCode, string description, string payload) { }
 		public string Info()
 		{
-			string info = "";
-			return info;
+			return "";
 		}
 		 RSBContext currentContext;
 

@@ -59,8 +59,7 @@ namespace SharePointConnector
 		}
 		public string Info()
 		{
-			string info = "";
-			return info;
+			return "";
 		}
       public void Qu(int statusCode, string statusText)
       {

@@ -252,8 +252,7 @@ namespace SharePointConnector
 
     public String Info()
     {
-      string info = null;
-      return info;
+      return null;
     }
 
     public virtual void Finish()

@@ -16,8 +16,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
     #endregion
 
     public string Info() {
-    string info = "";
-      return info;
+      return "";
 
   }
 

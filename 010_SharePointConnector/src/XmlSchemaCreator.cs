@@ -462,8 +462,7 @@ namespace SharePointConnector
 		//Gets info about the operation, shown in the help for the operation.
 		public string Info()
 		{
-			string retInfo = @"";
-			return retInfo;
+			return @"";
 		}
 
 		/// <summary>
@@ -566,8 +565,7 @@ namespace SharePointConnector
 		///</summary>
 		public string Info()
 		{
-			string retInfo = @"";
-			return retInfo;
+			return @"";
 		}
 
 	}

@@ -8,8 +8,7 @@ namespace SharePointConnector {
 		internal String SchemaName;
 
 		public String Info() {
-			String ret = "";
-			return ret;
+			return "";
 		}
 
 		public void Exec(RSSBus.RSBContext context) {
@@ -333,8 +332,7 @@ namespace SharePointConnector {
 
 	internal class TestConnectionOperation : DataModelNames, RSSBus.RSBOperation {
 		public String Info() {
-			String ret = "";
-			return ret;
+			return "";
 		}
 
 		public void Exec(RSSBus.RSBContext context) {
@@ -385,8 +383,7 @@ namespace SharePointConnector {
 
 	internal class CloseHandleOperation : RSSBus.RSBOperation {
 		public String Info() {
-			String ret = "";
-			return ret;
+			return "";
 		}
 
 		public void Exec(RSSBus.RSBContext context) {
@@ -695,8 +692,7 @@ namespace SharePointConnector {
 
 	internal class DomGetOperation : RSSBus.RSBOperation {
 		public String Info() {
-			String ret = "";
-			return ret;
+			return "";
 		}
 
 		public void Exec(RSSBus.RSBContext context) {
@@ -757,8 +753,7 @@ namespace SharePointConnector {
 
 	internal class DomSearchOperation2 : RSSBus.RSBOperation {
 		public String Info() {
-			String ret = "";
-			return ret;
+			return "";
 		}
 
 		public void Exec(RSSBus.RSBContext context) {

@@ -8,8 +8,7 @@ namespace SharePointConnector {
 	//#########################################################################################
 	internal class XmlWriteOperation : RSBOperation {
 	    public string Info() {
-	string info = "";
-	      return info;
+	      return "";
 	
 	  }
 	
