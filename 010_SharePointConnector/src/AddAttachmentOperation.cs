@@ -80,14 +80,12 @@ namespace SharePointConnector
 
         protected internal virtual string GetDefaultName()
         {
-            string _temp = "";
-            return _temp;
+            return "";
         }
 
         protected internal virtual string GetDefaultPath()
         {
-            string _temp = "";
-            return _temp;
+            return "";
         }
 
         public void pB(string message)

@@ -184,14 +184,12 @@ namespace SharePointConnector
 
         public Exception GetFailure()
         {
-            Exception retVal = failure;
-            return retVal;
+            return failure;
         }
 
         public int GetCompletedCount()
         {
-            int retVal = completedCount;
-            return retVal;
+            return completedCount;
         }
 
         private int completedCount = 0;

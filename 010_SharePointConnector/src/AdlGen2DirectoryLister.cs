@@ -307,8 +307,7 @@ namespace SharePointConnector
 
         private static string GetEndpointSuffix(String sEndpoint)
 		{
-		    string retVal = StringUtil.PY(sEndpoint, "USGOVT") ? "dfs.core.usgovcloudapi.net" : "dfs.core.windows.net";
-			return retVal;
+			return StringUtil.PY(sEndpoint, "USGOVT") ? "dfs.core.usgovcloudapi.net" : "dfs.core.windows.net";
 		}
 
         #endregion

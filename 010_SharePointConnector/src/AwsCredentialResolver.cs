@@ -593,8 +593,7 @@ using System;
         }
 
         public static string FormatMessage(string format, params object[] args) {
-            string result = ErrorFormatter.Format(Instance, format, args);
-            return result;
+            return ErrorFormatter.Format(Instance, format, args);
         }
 
         public static RSBException CreateException(string errorCode, string errorMessage, params object[] args) {

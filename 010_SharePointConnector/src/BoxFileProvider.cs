@@ -324,8 +324,7 @@ namespace SharePointConnector
 
 		public FilteredItemList<RemoteFileInfo> ListItems(RemoteFileInfo folder)
 		{
-			FilteredItemList<RemoteFileInfo> dc = inner.ListItems(folder);
-			return dc;
+			return inner.ListItems(folder);
 		}
 
 		public void Flush()
@@ -335,8 +334,7 @@ namespace SharePointConnector
 
 		public bool DeleteItem(RemoteFileInfo file)
 		{
-			bool success = inner.DeleteItem(file);
-			return success;
+			return inner.DeleteItem(file);
 		}
 
 		public void CopyItem(RemoteFileInfo source, RemoteFileInfo target)
@@ -433,8 +431,7 @@ namespace SharePointConnector
 
 		public FilteredItemList<RemoteFileInfo> ListItems(RemoteFileInfo folder)
 		{
-			FilteredItemList<RemoteFileInfo> dc = inner.ListItems(folder);
-			return dc;
+			return inner.ListItems(folder);
 		}
 
 		public void Flush()

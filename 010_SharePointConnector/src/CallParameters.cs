@@ -5,33 +5,27 @@ namespace SharePointConnector {
         }
 
         public string GetName() {
-            string result = this.name.M();
-            return result;
+            return this.name.M();
         }
 
         public string GetTitle() {
-            string result = this.title.M();
-            return result;
+            return this.title.M();
         }
 
         public string GetValue() {
-            string result = this.value.M();
-            return result;
+            return this.value.M();
         }
 
         public string GetKey() {
-            string result = this.key.M();
-            return result;
+            return this.key.M();
         }
 
         public string GetPath() {
-            string result = this.path.M();
-            return result;
+            return this.path.M();
         }
 
         public int GetPosition() {
-            int result = this.position;
-            return result;
+            return this.position;
         }
 
         public void SetName(string a) {

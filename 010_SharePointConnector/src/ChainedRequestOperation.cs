@@ -93,8 +93,7 @@ namespace SharePointConnector
 
 		public override string ReadResult()
 		{
-			string result = Processor.v();
-			return result;
+			return Processor.v();
 		}
 	}
 }

@@ -91,14 +91,12 @@ namespace SharePointConnector
     /// </summary>
     public string GetEntryPath(int index)
     {
-      string path = (string) null;
-      return path;
+      return (string) null;
     }
 
     public string GetEntryModified(int index)
     {
-      string modified = (string) null;
-      return modified;
+      return (string) null;
     }
 
     public void AddProgressReporter(BodyStream stream)

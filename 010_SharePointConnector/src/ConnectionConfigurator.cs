@@ -411,8 +411,7 @@ namespace SharePointConnector
 
     public static string TrimTrailingSlash(string path)
     {
-      string result = !path.EndsWith("/") ? path : StringSlicer.F(path, 0, path.Length - 1);
-      return result;
+      return !path.EndsWith("/") ? path : StringSlicer.F(path, 0, path.Length - 1);
     }
 
     internal interface IProxyConfigurable : ConnectionConfigurator.ILogOptionSink

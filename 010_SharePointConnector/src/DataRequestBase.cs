@@ -214,13 +214,11 @@ namespace SharePointConnector {
     }
 
     public KeyValueMap<string, string> GetCookies() {
-      KeyValueMap<string, string> map = cookieValMap;
-      return map;
+      return cookieValMap;
     }
 
     public KeyValueMap<string, string> GetHeaders() {
-      KeyValueMap<string, string> map = headerValMap;
-      return map;
+      return headerValMap;
     }
   }
   

@@ -181,8 +181,7 @@ namespace SharePointConnector
 
 		public string GetJobName()
 		{
-			string returnValue = "DropboxAppendSessionJob-" + index;
-			return returnValue;
+			return "DropboxAppendSessionJob-" + index;
 		}
 	}
 	sealed class UploadSessionTracker : JobListener
@@ -209,14 +208,12 @@ namespace SharePointConnector
 
 		public Exception GetError()
 		{
-			Exception returnValue = error;
-			return returnValue;
+			return error;
 		}
 
 		public int GetCompletedCount()
 		{
-			int returnValue = completed;
-			return returnValue;
+			return completed;
 		}
 	}
 }

@@ -33,8 +33,7 @@ namespace SharePointConnector
 
     public FilteredItemList<RemoteFileInfo> ListItems(RemoteFileInfo rbFile)
     {
-      FilteredItemList<RemoteFileInfo> pagedResult = new FolderListing().ListFiles(this.settings, rbFile.g());
-      return pagedResult;
+      return new FolderListing().ListFiles(this.settings, rbFile.g());
     }
 
     public void Flush()

@@ -207,8 +207,7 @@ namespace SharePointConnector
 
 		public bool DeleteItem(RemoteFileInfo file)
 		{
-			bool result = false;
-			return result;
+			return false;
 		}
 
 		public void CopyItem(RemoteFileInfo source, RemoteFileInfo target)
@@ -552,32 +551,27 @@ namespace SharePointConnector
 
 		public string GetNextMarker()
 		{
-			string retVal = client.r();
-			return retVal;
+			return client.r();
 		}
 
 		public int GetItemCount()
 		{
-			int retVal = client.n().Count;
-			return retVal;
+			return client.n().Count;
 		}
 
 		public string GetItemModified(int index)
 		{
-			string retVal = ((ResponseItem)client.n()[index]).g();
-			return retVal;
+			return ((ResponseItem)client.n()[index]).g();
 		}
 
 		public string GetItemName(int index)
 		{
-			string retVal = ((ResponseItem)client.n()[index]).F();
-			return retVal;
+			return ((ResponseItem)client.n()[index]).F();
 		}
 
 		public Int32 GetItemType(int index)
 		{
-			Int32 retVal = ((ResponseItem)client.n()[index]).P();
-			return retVal;
+			return ((ResponseItem)client.n()[index]).P();
 		}
 
 		public void SetDirectory(string directory)

@@ -35,8 +35,7 @@ namespace SharePointConnector
 
     public bool DeleteItem(RemoteFileInfo file)
     {
-      bool deleted = this.inner.DeleteItem(file);
-      return deleted;
+      return this.inner.DeleteItem(file);
     }
 
     public void CopyItem(RemoteFileInfo file, RemoteFileInfo target)

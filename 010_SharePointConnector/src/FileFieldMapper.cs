@@ -13,14 +13,12 @@ namespace SharePointConnector
       /// </summary>
       protected internal override string GetBaseFields()
       {
-         string vars = "";
-         return vars;
+         return "";
       }
 
       protected internal override string GetExtraFields()
       {
-         string str = "_SourceUrl,File_x0020_Size,File_x0020_Type,_CheckinComment";
-         return str;
+         return "_SourceUrl,File_x0020_Size,File_x0020_Type,_CheckinComment";
       }
 
       /// <summary>

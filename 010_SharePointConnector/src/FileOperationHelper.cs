@@ -14,14 +14,12 @@ namespace SharePointConnector
     {
         public static string GetMessage(Exception e)
         {
-            string s = e.Message;
-            return s;
+            return e.Message;
         }
 
         public static string GetTimestamp()
         {
-            string timestamp = DateTimeValue.Now().Format("s");
-            return timestamp;
+            return DateTimeValue.Now().Format("s");
         }
 
         /// <summary>

@@ -73,20 +73,17 @@ namespace SharePointConnector
     /// </summary>
     public int GetEntryTotal()
     {
-      int count = this.client.Pr().Count;
-      return count;
+      return this.client.Pr().Count;
     }
 
     public string GetEntryName(int index)
     {
-      string str = ((FtpListEntry) this.client.Pr()[index]).Em();
-      return str;
+      return ((FtpListEntry) this.client.Pr()[index]).Em();
     }
 
     public bool IsEntryDirectory(int index)
     {
-      bool flag = ((FtpListEntry) this.client.Pr()[index]).EY();
-      return flag;
+      return ((FtpListEntry) this.client.Pr()[index]).EY();
     }
 
     public void ResetFirewall()

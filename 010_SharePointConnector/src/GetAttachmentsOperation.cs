@@ -7,13 +7,11 @@ namespace SharePointConnector {
     private ItemList attachmentUrls = new ItemList();
 
     protected internal virtual string GetDescription() {
-      string r = "";
-      return r;
+      return "";
     }
 
     protected internal virtual string GetTitle() {
-      string r = "";
-      return r;
+      return "";
     }
 
     private RSSBus.RSBContext currentContext;

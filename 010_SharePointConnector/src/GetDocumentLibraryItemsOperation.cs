@@ -4,13 +4,11 @@ using RSSBus;
 namespace SharePointConnector {
   class GetDocumentLibraryItemsOperation : GetListItemsOperation, RSSBus.RSBOperation {
     protected internal override string GetBaseFields() {
-      string r = "";
-      return r;
+      return "";
     }
 
     protected internal override string GetExtraFields() {
-      string r = ",File_x0020_Size,File_x0020_Type,CheckoutUser,_CheckinComment";
-      return r;
+      return ",File_x0020_Size,File_x0020_Type,CheckoutUser,_CheckinComment";
     }
 
     protected internal override void SetItemOutput(RSSBus.RSBContext context, string field, string value) {

@@ -4,13 +4,11 @@ using RSSBus;
 namespace SharePointConnector {
   class GetLinkItemsOperation : GetListItemsOperation, RSSBus.RSBOperation {
     protected internal override string GetBaseFields() {
-      string r = "";
-      return r;
+      return "";
     }
 
     protected internal override string GetExtraFields() {
-      string r = ",URL";
-      return r;
+      return ",URL";
     }
 
     protected internal override void SetItemOutput(RSSBus.RSBContext context, string field, string value) {

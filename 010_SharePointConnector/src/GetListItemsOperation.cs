@@ -6,13 +6,11 @@ namespace SharePointConnector {
     private int maxResults = -1;
 
     protected internal virtual string GetBaseFields() {
-      string r = "";
-      return r;
+      return "";
     }
 
     protected internal virtual string GetExtraFields() {
-      string r = "";
-      return r;
+      return "";
     }
 
     private RSSBus.RSBContext currentContext;

@@ -75,8 +75,7 @@ namespace SharePointConnector {
     }
 
     private bool IsTermSetRequest(RSSBus.RSBContext context) {
-      bool noTermId = StringUtil.xw(context.GetInput("termid"));
-      return noTermId;
+      return StringUtil.xw(context.GetInput("termid"));
     }
 
     private string BuildGetTermSetsEnvelope(string storeId, string termSetId, string lcid, string dateTime, string version) {

@@ -141,8 +141,7 @@ namespace SharePointConnector
 
 		protected internal virtual string GetHeaderName(int index)
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		/// <summary>
@@ -178,14 +177,12 @@ namespace SharePointConnector
 
 		private string MakeUniqueName(string name, int count)
 		{
-			string result = string.Concat(name, count);
-			return result;
+			return string.Concat(name, count);
 		}
 
 		protected internal virtual string GetPlaceholderName(int index)
 		{
-			string result = "";
-			return result;
+			return "";
 		}
 
 		/// <summary>
@@ -193,8 +190,7 @@ namespace SharePointConnector
 		/// </summary>
 		public override bool CanContinue()
 		{
-			bool result = hasHeader;
-			return result;
+			return hasHeader;
 		}
 
 		/// <summary>
@@ -202,14 +198,12 @@ namespace SharePointConnector
 		/// </summary>
 		public override bool BuffersRows()
 		{
-			bool result = isHeaderRow;
-			return result;
+			return isHeaderRow;
 		}
 
 		public override bool EmitsRows()
 		{
-			bool result = isHeaderRow;
-			return result;
+			return isHeaderRow;
 		}
 
 		/// <summary>

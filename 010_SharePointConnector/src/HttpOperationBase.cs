@@ -245,8 +245,7 @@ namespace SharePointConnector
 
 		public StringMap<string, string> GetHeaders()
 		{
-			StringMap<string, string> result = _Headers;
-			return result;
+			return _Headers;
 		}
 	}
 	#endregion
@@ -1112,8 +1111,7 @@ namespace SharePointConnector
 		}
 
 		public String ResolveValue(String sPath) {
-			String pReturn = null;
-			return pReturn;
+			return null;
 		}
 		
 		public string CurrentPath() { return GetRawValue(); }

@@ -81,8 +81,7 @@ namespace SharePointConnector
         /// </summary>
         public int GetCount()
         {
-            int retVal = im.kk().Count;
-            return retVal;
+            return im.kk().Count;
         }
 
         /// <summary>
@@ -200,8 +199,7 @@ namespace SharePointConnector
 
         public byte[] ReadBytes()
         {
-            byte[] retVal = im.w();
-            return retVal;
+            return im.w();
         }
 
         public void SetName(string m)
@@ -513,8 +511,7 @@ namespace SharePointConnector
 
         public string GetAlias()
         {
-            string retVal = im.g().oC();
-            return retVal;
+            return im.g().oC();
         }
 
         public void SetFlags(int m)
@@ -531,8 +528,7 @@ namespace SharePointConnector
 
         public byte[] GetKeyBytes()
         {
-            byte[] retVal = im.J();
-            return retVal;
+            return im.J();
         }
 
         /// <summary>
@@ -651,8 +647,7 @@ namespace SharePointConnector
         /// </summary>
         public string GetKeyPair()
         {
-            string retVal = im.q().oj();
-            return retVal;
+            return im.q().oj();
         }
 
         public String ExportKey(string str)

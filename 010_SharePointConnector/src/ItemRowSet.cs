@@ -7,23 +7,19 @@ namespace SharePointConnector {
         }
 
         public int GetCount() {
-            int result = this.ids.h();
-            return result;
+            return this.ids.h();
         }
 
         public string GetId() {
-            string result = this.ids.w(this.index);
-            return result;
+            return this.ids.w(this.index);
         }
 
         public string GetValue() {
-            string result = this.values.w(this.index);
-            return result;
+            return this.values.w(this.index);
         }
 
         public string GetLabel() {
-            string result = this.labels.w(this.index);
-            return result;
+            return this.labels.w(this.index);
         }
 
         public void Resize(int a) {
@@ -50,8 +46,7 @@ namespace SharePointConnector {
         }
 
         public object Clone() {
-            object result = MemberwiseClone();
-            return result;
+            return MemberwiseClone();
         }
 
         private int index;

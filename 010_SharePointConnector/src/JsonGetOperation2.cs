@@ -311,13 +311,11 @@ namespace SharePointConnector {
     }
 
     public ItemList2<string> GetFailedUris() {
-      ItemList2<string> list = FailedUris;
-      return list;
+      return FailedUris;
     }
 
     public ItemList2<string> GetFailureMessages() {
-      ItemList2<string> list = FailureMessages;
-      return list;
+      return FailureMessages;
     }
 
     internal bool PushRowsNext = false;

@@ -6,38 +6,31 @@ namespace SharePointConnector {
         }
 
         public string GetListId() {
-            string result = this.listId.M();
-            return result;
+            return this.listId.M();
         }
 
         public string GetItemId() {
-            string result = this.itemId.M();
-            return result;
+            return this.itemId.M();
         }
 
         public string GetWebId() {
-            string result = this.webId.M();
-            return result;
+            return this.webId.M();
         }
 
         public string GetUrl() {
-            string result = this.url.M();
-            return result;
+            return this.url.M();
         }
 
         public string GetFileName() {
-            string result = this.fileName.M();
-            return result;
+            return this.fileName.M();
         }
 
         public long GetTotalCount() {
-            long result = this.totalCount;
-            return result;
+            return this.totalCount;
         }
 
         public bool IsComplete() {
-            bool result = this.complete;
-            return result;
+            return this.complete;
         }
 
         public void SetListId(string a) {

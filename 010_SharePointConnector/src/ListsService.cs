@@ -16,8 +16,7 @@ namespace SharePointConnector {
         }
 
         public string GetServiceUrl() {
-            string result = this.localFile.b();
-            return result;
+            return this.localFile.b();
         }
 
         public void SetServiceUrl(string value) {
@@ -530,8 +529,7 @@ namespace SharePointConnector {
         }
 
         public ResponseRowSets GetResponseRows() {
-            ResponseRowSets result = this.rows;
-            return result;
+            return this.rows;
         }
 
         public void SetListName(string value) {

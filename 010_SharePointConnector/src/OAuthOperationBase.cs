@@ -123,8 +123,7 @@ namespace SharePointConnector {
     }
 
     public virtual string GetResource(IDataConnection connection, TokenRequestBuilder builder) {
-      string s = builder.GetResourceName();
-      return s;
+      return builder.GetResourceName();
     }
     public virtual void Exec(RSBContext context) {}
 

@@ -79,8 +79,7 @@ namespace SharePointConnector {
         }
 
         protected internal override string ReadOption(ClientOption option) {
-            string result = base.ReadOption(option);
-            return result;
+            return base.ReadOption(option);
         }
 
         private ChannelBase channel = null;

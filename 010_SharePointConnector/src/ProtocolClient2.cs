@@ -109,32 +109,27 @@ namespace SharePointConnector
 
     public string GetLastResponse()
     {
-      string response = client.V();
-      return response;
+      return client.V();
     }
 
     public int GetEntryCount()
     {
-      int count = client.s().Count;
-      return count;
+      return client.s().Count;
     }
 
     public string GetEntryName(int index)
     {
-      string name = ((NativeEntry)client.s()[index]).oW();
-      return name;
+      return ((NativeEntry)client.s()[index]).oW();
     }
 
     public string GetEntryPath(int index)
     {
-      string path = ((NativeEntry)client.s()[index]).oy();
-      return path;
+      return ((NativeEntry)client.s()[index]).oy();
     }
 
     public string GetEntryModified(int index)
     {
-      string modified = ((NativeEntry)client.s()[index]).oS();
-      return modified;
+      return ((NativeEntry)client.s()[index]).oS();
     }
 
     public void SetTransferMode(string value)

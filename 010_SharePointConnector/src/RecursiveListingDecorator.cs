@@ -20,8 +20,7 @@ namespace SharePointConnector
 
     public FilteredItemList<RemoteFileInfo> ListItems(RemoteFileInfo file)
     {
-      FilteredItemList<RemoteFileInfo> children = inner.ListItems(file);
-      return children;
+      return inner.ListItems(file);
     }
 
     public void Flush()
@@ -31,8 +30,7 @@ namespace SharePointConnector
 
     public bool DeleteItem(RemoteFileInfo file)
     {
-      bool exists = inner.DeleteItem(file);
-      return exists;
+      return inner.DeleteItem(file);
     }
 
     public void CopyItem(RemoteFileInfo source, RemoteFileInfo target)

@@ -40,56 +40,47 @@ namespace SharePointConnector
 
 		public string GetRequestMethod()
 		{
-			string result = requestType;
-			return result;
+			return requestType;
 		}
 
 		public StringMap<string, string> GetElementPaths()
 		{
-			StringMap<string, string> result = elementPaths;
-			return result;
+			return elementPaths;
 		}
 
 		public StringMap<string, string> GetAuthScheme()
 		{
-			StringMap<string, string> result = aggregatePaths;
-			return result;
+			return aggregatePaths;
 		}
 
 		public StringMap<string, string> GetDelimitedPaths()
 		{
-			StringMap<string, string> result = delimitedPaths;
-			return result;
+			return delimitedPaths;
 		}
 
 		public StringList<string> GetFirewallServer()
 		{
-			StringList<string> result = subRepeatElements;
-			return result;
+			return subRepeatElements;
 		}
 
 		public StringList<string> GetEncodingSensitiveAttributes()
 		{
-			StringList<string> result = repeatElementPaths;
-			return result;
+			return repeatElementPaths;
 		}
 
 		public string GetPostData()
 		{
-			string result = this.postData;
-			return result;
+			return this.postData;
 		}
 
 		public bool UsesTransformSink()
 		{
-			bool result = useTransformSink;
-			return result;
+			return useTransformSink;
 		}
 
 		public ProcessingMode GetContentType()
 		{
-			ProcessingMode result = this.Mode;
-			return result;
+			return this.Mode;
 		}
 
 		public void SetMode(ProcessingMode mode)

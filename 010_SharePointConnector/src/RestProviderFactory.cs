@@ -24,8 +24,7 @@ namespace SharePointConnector
 		{
 			get
 			{
-				bool result = false;
-				return result;
+				return false;
 			}
 		}
 
@@ -60,38 +59,31 @@ namespace SharePointConnector
 		}
 		public override DbCommand CreateCommand()
 		{
-			DbCommand result = new RestCommand();
-			return result;
+			return new RestCommand();
 		}
 		public override DbCommandBuilder CreateCommandBuilder()
 		{
-			DbCommandBuilder result = new RestCommandBuilder();
-			return result;
+			return new RestCommandBuilder();
 		}
 		public override DbConnection CreateConnection()
 		{
-			DbConnection result = new RestConnection();
-			return result;
+			return new RestConnection();
 		}
 		public override DbDataAdapter CreateDataAdapter()
 		{
-			DbDataAdapter result = new RestDataAdapter();
-			return result;
+			return new RestDataAdapter();
 		}
 		public override DbDataSourceEnumerator CreateDataSourceEnumerator()
 		{
-			DbDataSourceEnumerator result = new RestDataSourceEnumerator();
-			return result;
+			return new RestDataSourceEnumerator();
 		}
 		public override DbParameter CreateParameter()
 		{
-			DbParameter result = new RestParameter();
-			return result;
+			return new RestParameter();
 		}
 		public override DbConnectionStringBuilder CreateConnectionStringBuilder()
 		{
-			DbConnectionStringBuilder result = new RestConnectionStringBuilder();
-			return result;
+			return new RestConnectionStringBuilder();
 		}
 	}
 }

@@ -144,8 +144,7 @@ namespace SharePointConnector
     }
     public virtual bool IsEqualityOperator(ComparisonType op)
     {
-      bool rtnValue = op == ComparisonType.EQUAL || op == ComparisonType.IN;
-      return rtnValue;
+      return op == ComparisonType.EQUAL || op == ComparisonType.IN;
     }
     protected internal virtual string QualifyColumnName(string table, string column)
     {
@@ -168,8 +167,7 @@ namespace SharePointConnector
     }
     public virtual StringList<TableRestriction> GetRestrictionsForTable(string table)
     {
-      StringList<TableRestriction> rtnValue = null;
-      return rtnValue;
+      return null;
     }
     private static RestrictionType SelectRestrictionType(TableRestriction attributes, ConnectionInfo connectionInfo)
     {

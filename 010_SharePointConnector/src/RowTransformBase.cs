@@ -44,20 +44,17 @@ namespace SharePointConnector
 
 		public virtual bool CanContinue()
 		{
-			bool result = true;
-			return result;
+			return true;
 		}
 
 		public virtual bool EmitsRows()
 		{
-			bool result = this.emitRows;
-			return result;
+			return this.emitRows;
 		}
 
 		public virtual bool BuffersRows()
 		{
-			bool result = bufferRows;
-			return result;
+			return bufferRows;
 		}
 	}
 }

@@ -106,8 +106,7 @@ namespace SharePointConnector
 		/// </summary>
 		public Stream OpenWrite(string spath, string _mode_, bool bBinary)
 		{
-			Stream stream = this.Open(spath, _mode_ + "w", bBinary);
-			return stream;
+			return this.Open(spath, _mode_ + "w", bBinary);
 		}
 
         /// <summary>

@@ -1783,13 +1783,11 @@ namespace SharePointConnector {
     }
 
     public static string ToIsoDateTime(string text) {
-      string result = DateTimeValue.w(text, false, true).u().xR(IsoDateFormat);
-      return result;
+      return DateTimeValue.w(text, false, true).u().xR(IsoDateFormat);
     }
 
     public static string AttributeXPath(string name) {
-      string result = "./@" + name;
-      return result;
+      return "./@" + name;
     }
 
     /// <summary>

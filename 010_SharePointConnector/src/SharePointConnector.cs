@@ -120,8 +120,7 @@ namespace SharePointConnector
 
 		public int GetPagingType()
 		{
-			int b = mode;
-			return b;
+			return mode;
 		}
 
 		public bool HasMorePages(RSBItem b)

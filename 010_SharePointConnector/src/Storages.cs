@@ -45,8 +45,7 @@ namespace SharePointConnector
         /// </summary>
         public IFileStore Create(ConnectionSettings settings)
         {
-            IFileStore store = CreateProvider(settings, new StorageArgs(settings));
-            return store;
+            return CreateProvider(settings, new StorageArgs(settings));
         }
 
         public IFileStore CreateProvider(ConnectionSettings settings, StorageArgs args)
@@ -156,8 +155,7 @@ namespace SharePointConnector
         /// </summary>
         public bool IsSupportedUrl(String url, EvdeFen.Sql.IDataConnection connection)
         {
-            bool supported = this.Contains(supportedTypes, ConnectionStringParser.DetectStorageType(url, connection));
-            return supported;
+            return this.Contains(supportedTypes, ConnectionStringParser.DetectStorageType(url, connection));
         }
 
         /// <summary>

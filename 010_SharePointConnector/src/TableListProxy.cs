@@ -43,8 +43,7 @@ namespace SharePointConnector
     }
     public override SchemaInfo[] GetSchemas(string catalog)
     {
-      SchemaInfo[] returnValue = SchemaEntries;
-      return returnValue;
+      return SchemaEntries;
     }
   }
 }

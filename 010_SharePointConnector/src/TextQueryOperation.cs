@@ -58,8 +58,7 @@ namespace SharePointConnector
 
     public StringList<RSBItem> GetItems()
     {
-      StringList<RSBItem> items = null;
-      return items;
+      return null;
     }
 
     protected internal void RunQuery()

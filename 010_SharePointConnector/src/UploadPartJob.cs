@@ -29,8 +29,7 @@ namespace SharePointConnector
 
     public string GetJobName()
     {
-      string name = "AzureBlobUploadPartJob-" + partNumber;
-      return name;
+      return "AzureBlobUploadPartJob-" + partNumber;
     }
   }
 }

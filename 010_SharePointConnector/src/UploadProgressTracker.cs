@@ -36,14 +36,12 @@ namespace SharePointConnector
 
     public System.Exception GetFailure()
     {
-      System.Exception result = failure;
-      return result;
+      return failure;
     }
 
     public int GetCompletedCount()
     {
-      int result = completedCount;
-      return result;
+      return completedCount;
     }
   }
 }

@@ -17,14 +17,12 @@ namespace SharePointConnector
 
     public static String BuildAuthorizeUrl(String sHost, String sTenant, int nEndpoint)
     {
-      String str = UrlBuilder.BuildOAuthBase(sHost, sTenant, nEndpoint) + "authorize";
-      return str;
+      return UrlBuilder.BuildOAuthBase(sHost, sTenant, nEndpoint) + "authorize";
     }
 
     public static String BuildTokenUrl(String sHost, String sTenant, int nEndpoint)
     {
-      String str = UrlBuilder.BuildOAuthBase(sHost, sTenant, nEndpoint) + "token";
-      return str;
+      return UrlBuilder.BuildOAuthBase(sHost, sTenant, nEndpoint) + "token";
     }
 
     private static String BuildOAuthBase(String sHost, String sTenant, int nEndpoint)

@@ -36,8 +36,7 @@ namespace SharePointConnector {
 
 	
 	public bool IsSource(string id) {
-	  bool value = this.SourceKey != null && this.SourceKey.Equals(id);
-	  return value;
+	  return this.SourceKey != null && this.SourceKey.Equals(id);
 	
 	}
 	#endregion
