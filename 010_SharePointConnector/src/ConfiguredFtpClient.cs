@@ -91,12 +91,12 @@ namespace SharePointConnector
     /// </summary>
     public string GetEntryPath(int index)
     {
-      return (string) null;
+      return null;
     }
 
     public string GetEntryModified(int index)
     {
-      return (string) null;
+      return null;
     }
 
     public void AddProgressReporter(BodyStream stream)
