@@ -26,7 +26,7 @@ namespace SharePointConnector
             }
             // Reads the proxy's cookie value and sets it back when it is not blank.
             string cookies = proxy.Query("HttpCookies");
-            if (!StringUtil.xw(cookies))
+            if (!StringUtil.IsNullOrEmpty(cookies))
             {
                 proxy.Query("HttpCookies=" + cookies);
             }
@@ -54,7 +54,7 @@ namespace SharePointConnector
                 string siteUrl = context.GetInput("siteurl");
                 // siteurl is checked only after the upload, so a missing URL fails once the
                 // attachment already exists.
-                if (StringUtil.xw(siteUrl))
+                if (StringUtil.IsNullOrEmpty(siteUrl))
                 {
                     throw MessageCatalog.CreateException("SharePoint Exception", "URL is null or empty.", new object[0]);
                 }

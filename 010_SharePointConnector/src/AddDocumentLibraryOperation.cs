@@ -38,12 +38,12 @@ namespace SharePointConnector
             string file = context.GetInput("file");
             string name = context.GetInput("name");
             string comment = SharePointConnectionBuilder.GetInputOrDefault("comment", context, "");
-            if (StringUtil.xw(file))
+            if (StringUtil.IsNullOrEmpty(file))
             {
                 throw MessageCatalog.CreateException("SharePoint Exception", "The local filename is invalid.", new object[0]);
             }
             // With no name given, the local file name from the file service is used.
-            if (StringUtil.xw(name))
+            if (StringUtil.IsNullOrEmpty(name))
             {
                 RSBFileService fileService = (RSBFileService)context.GetService("file.service");
                 try

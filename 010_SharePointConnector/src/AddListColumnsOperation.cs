@@ -29,33 +29,33 @@ namespace SharePointConnector
                 int index = columns.GetItemCount() - 1;
                 columns.SetItemKey(index, columnName);
                 // When DisplayName is blank, the column name is used as the display name.
-                columns.SetItemLabel(index, StringUtil.xw(context.GetInput("DisplayName", i)) ? columnName : context.GetInput("DisplayName", i));
-                if (!StringUtil.xw(context.GetInput("DefaultValue", i)))
+                columns.SetItemLabel(index, StringUtil.IsNullOrEmpty(context.GetInput("DisplayName", i)) ? columnName : context.GetInput("DisplayName", i));
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("DefaultValue", i)))
                 {
                     columns.SetItemTitle(index, context.GetInput("DefaultValue", i));
                 }
-                if (!StringUtil.xw(context.GetInput("ColumnType", i)))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("ColumnType", i)))
                 {
                     columns.SetItemText(index, SharePointConnectionBuilder.MapFieldType(context.GetInput("ColumnType", i)));
                 }
-                if (!StringUtil.xw(context.GetInput("MaxLength", i)))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("MaxLength", i)))
                 {
                     // A MaxLength that cannot be parsed falls back to 2000.
                     int maxLength = StringUtil.Pl(context.GetInput("MaxLength", i), 2000);
                     columns.SetItemRank(index, maxLength);
                 }
-                if (!StringUtil.xw(context.GetInput("PrimaryKey", i)))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("PrimaryKey", i)))
                 {
                     // Boolean attributes that cannot be parsed count as false.
                     bool isPrimaryKey = StringUtil.PU(context.GetInput("PrimaryKey", i), false);
                     columns.SetItemEnabled(index, isPrimaryKey);
                 }
-                if (!StringUtil.xw(context.GetInput("ReadOnly", i)))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("ReadOnly", i)))
                 {
                     bool isReadOnly = StringUtil.PU(context.GetInput("ReadOnly", i), false);
                     columns.SetItemLocked(index, isReadOnly);
                 }
-                if (!StringUtil.xw(context.GetInput("Required", i)))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("Required", i)))
                 {
                     bool isRequired = StringUtil.PU(context.GetInput("Required", i), false);
                     columns.SetItemVisible(index, isRequired);

@@ -29,7 +29,7 @@ namespace SharePointConnector
             {
                 proxy.SetPrefix(context.GetInput("list"));
                 // ContinueOnError is passed through only when it is not blank.
-                if (!StringUtil.xw(context.GetInput("continueonerror")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("continueonerror")))
                 {
                     proxy.Query("ContinueOnError=" + context.GetInput("continueonerror"));
                 }
@@ -49,11 +49,11 @@ namespace SharePointConnector
             }
             try
             {
-                if (!StringUtil.xw(context.GetInput("subfolder")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("subfolder")))
                 {
                     proxy.Query("Subfolder=" + context.GetInput("subfolder"));
                 }
-                if (!StringUtil.xw(context.GetInput("itemcount")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("itemcount")))
                 {
                     // In itemcount mode, item i takes field f's value from the input named after
                     // fieldname[f], at index i.
@@ -99,13 +99,13 @@ namespace SharePointConnector
                 SharePointConnectionBuilder.LogConnectionFailure(context, proxy, connectionException);
                 // Errors are always raised in single-item mode. In itemcount mode error 909 is
                 // logged and swallowed, so the SOAP response is still returned; others are raised.
-                if (StringUtil.xw(context.GetInput("itemcount")) || connectionException.I() != 909)
+                if (StringUtil.IsNullOrEmpty(context.GetInput("itemcount")) || connectionException.I() != 909)
                 {
                     SharePointConnectionBuilder.ThrowMappedError(context, connectionException);
                 }
             }
             SharePointConnectionBuilder.LogConnectionDetails(context, proxy);
-            if (StringUtil.xw(context.GetInput("itemcount")))
+            if (StringUtil.IsNullOrEmpty(context.GetInput("itemcount")))
             {
                 // Single-item mode always reports one affected row and the ows_ID of the first
                 // returned row.

@@ -158,7 +158,7 @@ namespace SharePointConnector
             // names join onto it directly.
             item.SetAttr("Path", basePath.Length == 0 ? "/" : basePath);
             item.SetAttr("repeatelementxpath", "/json/FileStatuses/FileStatus");
-            if (!StringUtil.xw(basePath) && !basePath.EndsWith("/"))
+            if (!StringUtil.IsNullOrEmpty(basePath) && !basePath.EndsWith("/"))
             {
                 basePath += "/";
             }
@@ -176,7 +176,7 @@ namespace SharePointConnector
             bool isFile = StringUtil.PY(item.GetAttr("type"), "FILE");
             // A file entry with an empty suffix is the listed path itself being a file, so it is
             // left out.
-            bool isEmpty = isFile && StringUtil.xw(key);
+            bool isEmpty = isFile && StringUtil.IsNullOrEmpty(key);
             if (!isEmpty)
             {
                 results.Add(new RemoteFileInfo(EntryKind.HiveHDFSFile, basePath + key, key, isFile, StringUtil.PX(item.GetAttr("modificationtime"), -1L)));

@@ -32,7 +32,7 @@ namespace SharePointConnector
         public FilteredItemList<RemoteFileInfo> ListPaths(string root) 
         {
             results = ConnectionStringParser.BuildFileFilter(settings);
-            if (!StringUtil.xw(root))
+            if (!StringUtil.IsNullOrEmpty(root))
             {
                 // A trailing "/" is added so child names can be appended straight onto the prefix.
                 rootPrefix = root.EndsWith("/") ? root : root + "/";
@@ -100,7 +100,7 @@ namespace SharePointConnector
                 key += "/";
             }
 
-            long modifiedTime = !StringUtil.xw(item.GetAttr("lastmodified")) ? DateTimeValue.D(item.GetAttr("lastmodified")).YL() : -1;
+            long modifiedTime = !StringUtil.IsNullOrEmpty(item.GetAttr("lastmodified")) ? DateTimeValue.D(item.GetAttr("lastmodified")).YL() : -1;
 
             results.Add(new RemoteFileInfo(EntryKind.AzureDataLakeGen2Directory, key, relativeName, !isDirectory, modifiedTime));
         }
@@ -122,18 +122,18 @@ namespace SharePointConnector
 
             // The continuation path sends the directory without trimming the trailing slash,
             // unlike the first page.
-            if (!StringUtil.xw(path) && !StringUtil.xw(continuation))
+            if (!StringUtil.IsNullOrEmpty(path) && !StringUtil.IsNullOrEmpty(continuation))
             {
                 stripParent = true;
                 attributes.Add(new NameValuePair("continuation", continuation));
                 attributes.Add(new NameValuePair("directory", path));
             }
-            else if (!StringUtil.xw(path))
+            else if (!StringUtil.IsNullOrEmpty(path))
             {
                 stripParent = true;
                 attributes.Add(new NameValuePair("directory", AdlGen2RequestUtil.TrimTrailingSlash(path)));
             }
-            else if (!StringUtil.xw(continuation))
+            else if (!StringUtil.IsNullOrEmpty(continuation))
             {
                 attributes.Add(new NameValuePair("continuation", continuation));
             }
@@ -185,13 +185,13 @@ namespace SharePointConnector
 
 			String uriPath = new FileReader(surl).F();
 
-			if (!StringUtil.xw(uriPath) && uriPath.StartsWith("/"))
+			if (!StringUtil.IsNullOrEmpty(uriPath) && uriPath.StartsWith("/"))
                 uriPath = uriPath.Substring(1);
 			
 			// The resource part is "/account" followed by the decoded path, e.g.
 			// "/acct/fs/dir/file".
 			canonicalization.mA("/").mA(sAccount);
-			if (!StringUtil.xw(uriPath))
+			if (!StringUtil.IsNullOrEmpty(uriPath))
 				canonicalization.mA("/").mA(StringUtil.xM(uriPath));
 
             // Query parameters are signed sorted by name, one "\n" name:value line each, with
@@ -239,7 +239,7 @@ namespace SharePointConnector
         private static StringList<NameValuePair> getQueryParameterMap(String query) {
             StringList<NameValuePair> parameterMap = new StringList<NameValuePair>();
             int index;
-            if (!StringUtil.xw(query))
+            if (!StringUtil.IsNullOrEmpty(query))
             {
                 index = query.IndexOf('?');
                 if (index > -1)

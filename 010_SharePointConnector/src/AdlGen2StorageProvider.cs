@@ -91,7 +91,7 @@ namespace SharePointConnector
                     string relPath = AdlGen2RequestUtil.BuildPath(settings.GetProperty("ADLGen2FileSystem"), searchStart, false);
                     string requestUrl = settings.GetProperty("ADLGen2Domain") + relPath + "?recursive=true";
 
-                    if (!StringUtil.xw(settings.GetAttribute("Timeout")))
+                    if (!StringUtil.IsNullOrEmpty(settings.GetAttribute("Timeout")))
                     {
                         requestUrl = requestUrl + "&timeout=" + settings.GetAttribute("Timeout");
                     }

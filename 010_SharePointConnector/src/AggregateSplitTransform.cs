@@ -24,7 +24,7 @@ namespace SharePointConnector
 			for (int index = 0; index < columns.Length; index++)
 			{
 				column = columns[index];
-				bool skip = StringUtil.xw(column.GetExtraInfo("other:isInsideAggregate"));
+				bool skip = StringUtil.IsNullOrEmpty(column.GetExtraInfo("other:isInsideAggregate"));
 				if (!skip)
 				{
 					// The metadata holds "aggregate_field"; a value without '_' leaves parts[1]
@@ -47,7 +47,7 @@ namespace SharePointConnector
 			for (int index = 0; index < Mappings.U(); index++)
 			{
 				string[] mapping = Mappings.s(index);
-				bool skip = StringUtil.xw(row.GetAttr(mapping[1]));
+				bool skip = StringUtil.IsNullOrEmpty(row.GetAttr(mapping[1]));
 				if (!skip)
 				{
 					// Each mapping parses its aggregate again, even when several share the same

@@ -56,7 +56,7 @@ namespace SharePointConnector
             foreach (string section in configFile.xj())
             {
                 // Sections whose names are blank are skipped and never turn into a profile.
-                if (!StringUtil.xw(section))
+                if (!StringUtil.IsNullOrEmpty(section))
                 {
                     AwsConfigReader.Profile profile = new AwsConfigReader.Profile();
                     foreach (string key in configFile.r(section))

@@ -66,7 +66,7 @@ namespace SharePointConnector
       }
       else
       {
-        bool noLog = StringUtil.xw(logFile);
+        bool noLog = StringUtil.IsNullOrEmpty(logFile);
         if (!noLog)
         {
           ConnectionConfigurator.WriteHttpLog(settings, sensitiveUrlParams, logFile, level, message, logType);
@@ -102,14 +102,14 @@ namespace SharePointConnector
       string accessKey = settings.GetAttribute("accesskey");
       string sharedAccessSignature = settings.GetAttribute("AzureSharedAccessSignature");
       string token = settings.GetAttribute("token");
-      bool present = !StringUtil.xw(account);
+      bool present = !StringUtil.IsNullOrEmpty(account);
       if (!present)
       {
         throw new AzureConfigException("AzureStorageAccount is required to connect to Azure Blob Storage.");
       }
 
       client.SetServer(account);
-      bool empty = StringUtil.xw(accessKey);
+      bool empty = StringUtil.IsNullOrEmpty(accessKey);
       if (!empty)
       {
         try
@@ -125,14 +125,14 @@ namespace SharePointConnector
       }
       else
       {
-        empty = StringUtil.xw(sharedAccessSignature);
+        empty = StringUtil.IsNullOrEmpty(sharedAccessSignature);
         if (!empty)
         {
           client.SetOption("SharedAccessSignature=" + sharedAccessSignature);
         }
         else
         {
-          empty = StringUtil.xw(token);
+          empty = StringUtil.IsNullOrEmpty(token);
           if (!empty)
           {
             client.SetRemoteDirectory("Bearer " + token);

@@ -31,11 +31,11 @@ namespace SharePointConnector
 			{
 				item.SetAttr("scope", "https://datalake.azure.net//.default");
 			}
-			else if (StringUtil.xw(context.GetInput("scope")) && StringUtil.PY(operationId, "AdminAuthURL"))
+			else if (StringUtil.IsNullOrEmpty(context.GetInput("scope")) && StringUtil.PY(operationId, "AdminAuthURL"))
 			{
 				item.SetAttr("scope", "https://datalake.azure.net//.default");
 			}
-			else if (StringUtil.xw(context.GetInput("scope")))
+			else if (StringUtil.IsNullOrEmpty(context.GetInput("scope")))
 			{
 				item.SetAttr("scope", "https://datalake.azure.net//user_impersonation offline_access");
 			}

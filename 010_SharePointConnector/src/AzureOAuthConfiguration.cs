@@ -82,35 +82,35 @@ namespace SharePointConnector {
     {
       IDataConnection connection = (IDataConnection) context.GetObject("connection");
       authScheme = connection.GetConnectionProperty("authscheme");
-      if (!StringUtil.xw(connection.GetConnectionProperty("AzureADResource")))
+      if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("AzureADResource")))
       {
         Resource = connection.GetConnectionProperty("AzureADResource");
       }
       // Tenant lookup order: Tenant on the connection, then on the input, then AzureTenant on the
       // connection, then on the input.
-      if (!StringUtil.xw(connection.GetConnectionProperty(AzureOAuthConfiguration.TenantSetting)))
+      if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(AzureOAuthConfiguration.TenantSetting)))
       {
         this.Tenant = connection.GetConnectionProperty(AzureOAuthConfiguration.TenantSetting);
       }
-      else if (!StringUtil.xw(input.GetAttr(AzureOAuthConfiguration.TenantSetting)))
+      else if (!StringUtil.IsNullOrEmpty(input.GetAttr(AzureOAuthConfiguration.TenantSetting)))
       {
         this.Tenant = input.GetAttr(AzureOAuthConfiguration.TenantSetting);
       }
-      else if (!StringUtil.xw(connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting)))
+      else if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting)))
       {
         this.Tenant = connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting);
       }
-      else if (!StringUtil.xw(input.GetAttr(AzureOAuthConfiguration.AzureTenantSetting)))
+      else if (!StringUtil.IsNullOrEmpty(input.GetAttr(AzureOAuthConfiguration.AzureTenantSetting)))
       {
         this.Tenant = input.GetAttr(AzureOAuthConfiguration.AzureTenantSetting);
       }
-      if (!StringUtil.xw(connection.GetConnectionProperty(AzureOAuthConfiguration.AdfsServerSetting)))
+      if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(AzureOAuthConfiguration.AdfsServerSetting)))
       {
         ServerHost = StringUtil.JG(connection.GetConnectionProperty(AzureOAuthConfiguration.AdfsServerSetting), true);
       }
       // Endpoints are rebuilt after the tenant or ADFS host changes, and before the base loader so
       // any explicit URLs override them.
-      if (!StringUtil.xw(this.Tenant))
+      if (!StringUtil.IsNullOrEmpty(this.Tenant))
       {
         UpdateEndpoints();
       }
@@ -121,17 +121,17 @@ namespace SharePointConnector {
     protected internal override void ApplyTokenSettings(RSBContext context, RSBItem input)
     {
       // Takes the item's granttype only when none is set yet and the item actually has one.
-      if (!(GrantType != null || StringUtil.xw(input.GetAttr("granttype"))))
+      if (!(GrantType != null || StringUtil.IsNullOrEmpty(input.GetAttr("granttype"))))
       {
         GrantType = input.GetAttr("granttype");
       }
       // Resource takes priority over scope, and scope is left out for the PASSWORD grant.
-      if (!StringUtil.xw(Resource))
+      if (!StringUtil.IsNullOrEmpty(Resource))
       {
         input.SetAttr("oauthparam:resource", Resource);
         input.SetAttr("param:resource", Resource);
       }
-      else if (!StringUtil.xw(this.Scope) && !StringUtil.PY(GrantType, "PASSWORD"))
+      else if (!StringUtil.IsNullOrEmpty(this.Scope) && !StringUtil.PY(GrantType, "PASSWORD"))
       {
         input.SetAttr("oauthparam:scope", this.Scope);
         input.SetAttr("param:scope", this.Scope);
@@ -152,7 +152,7 @@ namespace SharePointConnector {
       {
         if (StringUtil.PY(endpointVersion, "2.0"))
         {
-          if (!(StringUtil.xw(this.Scope) || this.Scope.Contains("/.default") || !(this.Scope.IndexOf("https://") > -1))) {
+          if (!(StringUtil.IsNullOrEmpty(this.Scope) || this.Scope.Contains("/.default") || !(this.Scope.IndexOf("https://") > -1))) {
             string[] scopes = StringUtil.wF(this.Scope, true, ' ');
             for (int i = 0; i < scopes.Length; i++) {
               if (scopes[i].IndexOf("https://") == 0) {
@@ -187,7 +187,7 @@ namespace SharePointConnector {
     private void UpdateEndpoints()
     {
       int index = (StringUtil.PY(endpointVersion, "2.0")) ? 1 : 0;
-      if (!StringUtil.xw(ServerHost))
+      if (!StringUtil.IsNullOrEmpty(ServerHost))
       {
         index = 2;
         if (!(ServerHost.ToLower().StartsWith("http:") || ServerHost.ToLower().StartsWith("https:")))

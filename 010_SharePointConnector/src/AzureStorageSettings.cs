@@ -28,7 +28,7 @@ namespace SharePointConnector
 			CheckProperty("AccessKey");
 			CheckPropertyRequired("FileSystem", true);
 						CheckPropertyValue("AzureEnvironment", "GLOBAL" + "," + "CHINA" + "," + "USGOVT" + "," + "USGOVTDOD" + "," + "GERMANY");
-			if (! StringUtil.xw(Connection.GetConnectionProperty("SharedAccessSignature")))
+			if (! StringUtil.IsNullOrEmpty(Connection.GetConnectionProperty("SharedAccessSignature")))
 			{
 				string sas = Connection.GetConnectionProperty("SharedAccessSignature");
 				if (sas.StartsWith("?"))

@@ -33,8 +33,8 @@ namespace SharePointConnector
             // blob "a/b.txt"; a path with no "/" gives null for both and fails the checks below.
             string container = GetPathPart(path.g(), true);
             string blob = GetPathPart(path.g(), false);
-            if (StringUtil.xw(container)) throw new AzureConfigException("Could not find Blob container!");
-            if (StringUtil.xw(blob)) throw new AzureConfigException("Could not find Blob path!");
+            if (StringUtil.IsNullOrEmpty(container)) throw new AzureConfigException("Could not find Blob container!");
+            if (StringUtil.IsNullOrEmpty(blob)) throw new AzureConfigException("Could not find Blob path!");
             client.SetTransferMode(container);
             client.SetListener(args);
             client.SetTransferLog(blob);
@@ -54,7 +54,7 @@ namespace SharePointConnector
                 blobPath += "/";
             string container = GetPathPart(blobPath, true);
             string prefixPath = GetPathPart(blobPath, false);
-            if (StringUtil.xw(container)) throw new AzureConfigException("Could not find Blob container!");
+            if (StringUtil.IsNullOrEmpty(container)) throw new AzureConfigException("Could not find Blob container!");
 
             client.SetTransferMode(container);
             client.SetDirectory(prefixPath);
@@ -80,12 +80,12 @@ namespace SharePointConnector
                         // characters leaves the name relative to the listed folder.
                         string key = prefixPath != null ? client.GetEntryModified(i).Substring(prefixPath.Length) : client.GetEntryModified(i);
                         // Empty keys are skipped, which drops the entry for the folder itself.
-                        if (!StringUtil.xw(key))
+                        if (!StringUtil.IsNullOrEmpty(key))
                         {
                             // Size and modification time fall back to -1 when the client gives no
                             // value.
-                            long size = !StringUtil.xw(client.GetEntryPath(i)) ? DateTimeValue.D(client.GetEntryPath(i)).YL() : -1;
-                            long modifiedTime = !StringUtil.xw(client.GetEntryName(i)) ? DateTimeValue.D(client.GetEntryName(i)).YL() : -1;
+                            long size = !StringUtil.IsNullOrEmpty(client.GetEntryPath(i)) ? DateTimeValue.D(client.GetEntryPath(i)).YL() : -1;
+                            long modifiedTime = !StringUtil.IsNullOrEmpty(client.GetEntryName(i)) ? DateTimeValue.D(client.GetEntryName(i)).YL() : -1;
                             retVal.Add(new RemoteFileInfo(settings.GetStorageType(), container + "/" + client.GetEntryModified(i), key, true, size, modifiedTime));
                         }
                     }
@@ -97,12 +97,12 @@ namespace SharePointConnector
                         // This doesn't work for querying the directory contents. Need to strip off the preceding directory.
                         string key = prefixPath != null ? folder.Substring(prefixPath.Length) : folder;
                         //Folders have no size and no date time
-                        if (!StringUtil.xw(key))
+                        if (!StringUtil.IsNullOrEmpty(key))
                         {
                             retVal.Add(new RemoteFileInfo(settings.GetStorageType(), container + "/" + folder, key, false));
                         }
                     }
-                } while (!StringUtil.xw(client.GetLastResponse()));
+                } while (!StringUtil.IsNullOrEmpty(client.GetLastResponse()));
             }
             finally
             {

@@ -29,7 +29,7 @@ namespace SharePointConnector
             else
             {
                 // without a CallbackURL, use the default callback
-                if (StringUtil.xw(connection.GetConnectionProperty("callbackurl")))
+                if (StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("callbackurl")))
                 {
                     item.SetAttr("UseEvdeFenCallback", "true");
                     OAuthRequestBuilder.BuildOAuthV2Request(connection, item, BoxConnectionSettings.CloudID, BoxConnectionSettings.VaultClientSecret);
@@ -41,19 +41,19 @@ namespace SharePointConnector
                     OAuthRequestBuilder.BuildOAuthV2RequestWithRedirect(connection, item, BoxConnectionSettings.CloudID, BoxConnectionSettings.VaultClientSecret, "https://oauth.callback.example/oauth/");
                 }
             }
-            if (!StringUtil.xw(connection.GetConnectionProperty("OAuthAccessToken")))
+            if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("OAuthAccessToken")))
             {
                 item.SetAttr("accesstoken", connection.GetConnectionProperty("OAuthAccessToken"));
             }
-            if (!StringUtil.xw(connection.GetConnectionProperty("OAuthJWTSubjectType")))
+            if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("OAuthJWTSubjectType")))
             {
                 item.SetAttr("OAuthJWTSubjectType", connection.GetConnectionProperty("OAuthJWTSubjectType"));
             }
-            if (!StringUtil.xw(connection.GetConnectionProperty("OAuthJWTPublicKeyId")))
+            if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("OAuthJWTPublicKeyId")))
             {
                 item.SetAttr("OAuthJWTPublicKeyId", connection.GetConnectionProperty("OAuthJWTPublicKeyId"));
             }
-            if (!StringUtil.xw(connection.GetConnectionProperty("IncludeCustomFields")))
+            if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("IncludeCustomFields")))
             {
                 item.SetAttr("IncludeCustomFields", connection.GetConnectionProperty("IncludeCustomFields"));
             }

@@ -123,14 +123,14 @@ namespace SharePointConnector
         		query = new StringList<NameValuePair>();
 				query.Add(new NameValuePair("usemarker", "true"));
 				query.Add(new NameValuePair("fields", "id,name,type,created_at,modified_at"));
-				if (!StringUtil.xw(marker)) {
+				if (!StringUtil.IsNullOrEmpty(marker)) {
 					query.Add(new NameValuePair("marker", marker));
 				}
 
 				url = "https://api.box.com/2.0/folders/" + folderId + "/items" + TableLookup.UQ(query);
 
 				marker = this.Execute(url, "/json/entries", operation, null, "GET");
-			} while ((fetchAll && !StringUtil.xw(marker)));
+			} while ((fetchAll && !StringUtil.IsNullOrEmpty(marker)));
 
 			return marker;
 		}
@@ -138,7 +138,7 @@ namespace SharePointConnector
 		private RemoteFileInfo Resolve(RemoteFileInfo file)
 		{
 			// An empty path is the root, which always has Id "0".
-			if (StringUtil.xw(file.g())) {
+			if (StringUtil.IsNullOrEmpty(file.g())) {
 				file = new RemoteFileInfo(EntryKind.Box, "", "", false);
 				file.y("Id", "0");
 
@@ -147,7 +147,7 @@ namespace SharePointConnector
 
 			// Walks the path one segment at a time from the root, paging each folder until the
 			// segment is found; a missing segment ends the walk with null.
-			if (StringUtil.xw(file.t("Id"))) {
+			if (StringUtil.IsNullOrEmpty(file.t("Id"))) {
 				int idx = 0;
 				string[] names = StringUtil.wU(file.g(), true, "/");
 				string id = "0";
@@ -174,7 +174,7 @@ namespace SharePointConnector
 								break;
 							}
 						}
-					} while (!StringUtil.xw(marker) && found == null);
+					} while (!StringUtil.IsNullOrEmpty(marker) && found == null);
 
 					idx++;
 				} while (idx < names.Length && found != null);
@@ -288,8 +288,8 @@ namespace SharePointConnector
 					string name = item.GetAttr("name");
 					string path = this.parentPath + name;
 
-					long dt = !StringUtil.xw(item.GetAttr("modified_at")) ? DateTimeValue.D(item.GetAttr("modified_at")).YL() : -1;
-					long ct = !StringUtil.xw(item.GetAttr("created_at")) ? DateTimeValue.D(item.GetAttr("created_at")).YL() : -1;
+					long dt = !StringUtil.IsNullOrEmpty(item.GetAttr("modified_at")) ? DateTimeValue.D(item.GetAttr("modified_at")).YL() : -1;
+					long ct = !StringUtil.IsNullOrEmpty(item.GetAttr("created_at")) ? DateTimeValue.D(item.GetAttr("created_at")).YL() : -1;
 
 					RemoteFileInfo file = new RemoteFileInfo(EntryKind.Box, path, name, StringUtil.PY(item.GetAttr("type"), "file"), dt, ct);
 					file.y("Id", item.GetAttr("Id"));

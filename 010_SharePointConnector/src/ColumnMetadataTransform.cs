@@ -46,7 +46,7 @@ namespace SharePointConnector
 				name = names[index];
 				// Attributes missing from the key index, or with empty names, are skipped.
 				bool skip = !row.GetKeyIndex().ContainsKey(name) ||
-					StringUtil.xw(name);
+					StringUtil.IsNullOrEmpty(name);
 				if (!skip)
 				{
 					position = (int)row.GetKeyIndex()[name];
@@ -64,7 +64,7 @@ namespace SharePointConnector
 			string culture = context.GetInput("culture");
 			EvdeFen.Sql.IDataConnection connection;
 			string dateFormats;
-			bool skip = StringUtil.xw(culture);
+			bool skip = StringUtil.IsNullOrEmpty(culture);
 			if (!skip)
 			{
 				config.D = culture;
@@ -72,7 +72,7 @@ namespace SharePointConnector
 
 			connection = (EvdeFen.Sql.IDataConnection)context.GetObject("connection");
 			dateFormats = connection.GetConnectionProperty("PreferredDateFormats");
-			skip = StringUtil.xw(dateFormats);
+			skip = StringUtil.IsNullOrEmpty(dateFormats);
 			if (!skip)
 			{
 				config.atc = StringUtil.JU(dateFormats, true);
@@ -119,7 +119,7 @@ namespace SharePointConnector
 				this.ProcessRow(context.GetOutputItem());
 			}
 
-			flag = StringUtil.xw(this.primaryKey);
+			flag = StringUtil.IsNullOrEmpty(this.primaryKey);
 			if (!flag)
 			{
 				// The primary key is always written first with ordinal 1, typed as string when no

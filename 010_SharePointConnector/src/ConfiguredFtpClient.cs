@@ -34,7 +34,7 @@ namespace SharePointConnector
       this.SetPassword(settings.GetAttribute("password"));
       this.SetTimeout(settings.GetIntAttribute("Timeout", 60));
       string option = settings.GetAttribute("SSLMode");
-      if (!StringUtil.xw(option))
+      if (!StringUtil.IsNullOrEmpty(option))
       {
         if (StringUtil.PY(option, "IMPLICIT"))
           this.SetPort(990);
@@ -81,7 +81,7 @@ namespace SharePointConnector
     {
       if (this.contextListener != null)
         this.contextListener.Qo(code, message);
-      else if (!StringUtil.xw(this.logFile))
+      else if (!StringUtil.IsNullOrEmpty(this.logFile))
         ConnectionConfigurator.WriteLog(this.logFile, this.verbosity, code, message);
     }
 

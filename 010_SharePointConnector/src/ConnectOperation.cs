@@ -33,7 +33,7 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
       string protocol = "";
       // With an empty address, protocol stays empty and the request falls through to the generic
       // authorization or token operations.
-      if (!StringUtil.xw(uri)) {
+      if (!StringUtil.IsNullOrEmpty(uri)) {
         // Matching is by prefix and the branches are tested in order, so a more general prefix
         // placed earlier would catch addresses meant for a later one.
         if (uri.ToLower().StartsWith("box")) {
@@ -78,7 +78,7 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
           protocol = "ibmobjectstorage";
           ProviderSettings.ApplyIbmSettings(context, inputItem, c);
         }
-        else if (!StringUtil.xw(c.GetConnectionProperty("SSOProperties"))) {
+        else if (!StringUtil.IsNullOrEmpty(c.GetConnectionProperty("SSOProperties"))) {
           SsoConfiguration.ApplySsoProperties(c, inputItem);
           AuthSchemeKind provider = SsoConfiguration.ResolveAuthScheme(c);
           if ((uri.ToLower().StartsWith("s3") && provider == AuthSchemeKind.AmazonS3)) {
@@ -96,7 +96,7 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
         if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
           ProviderSettings.RunAuthorizationUrlOperation(context, inputItem);
         }
-        else if (!StringUtil.xw(inputItem.GetAttr("grant_type")) &&
+        else if (!StringUtil.IsNullOrEmpty(inputItem.GetAttr("grant_type")) &&
             inputItem.GetAttr("grant_type").Equals("REFRESH")) {
           inputItem.SetAttr("refresh_token", inputItem.GetAttr("oauthrefreshtoken"));
           ProviderSettings.RunGrantRefresh(context, inputItem);
@@ -199,7 +199,7 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
         context.Call(new GetAuthUrlOp(), inputItem);
       }
       else {
-        if (!StringUtil.xw(inputItem.GetAttr("grant_type")) &&
+        if (!StringUtil.IsNullOrEmpty(inputItem.GetAttr("grant_type")) &&
             inputItem.GetAttr("grant_type").Equals("REFRESH")) {
           // GrantType is set only for REFRESH; other grant types reach the token operation without
           // it.
@@ -226,11 +226,11 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
     /// kept.
     /// </summary>
     private static void ApplyGoogleDefaults(RSBItem inputItem) {
-      if (StringUtil.xw(inputItem.GetAttr("authmode")))
+      if (StringUtil.IsNullOrEmpty(inputItem.GetAttr("authmode")))
         inputItem.SetAttr("authmode", "WEB");
-      if (StringUtil.xw(inputItem.GetAttr("scope")))
+      if (StringUtil.IsNullOrEmpty(inputItem.GetAttr("scope")))
         inputItem.SetAttr("scope", "https://www.googleapis.com/auth/drive https://www.googleapis.com/auth/devstorage.full_control");
-      if (StringUtil.xw(inputItem.GetAttr("access_type")))
+      if (StringUtil.IsNullOrEmpty(inputItem.GetAttr("access_type")))
         inputItem.SetAttr("access_type", "OFFLINE");
     }
     private static void MapAuthorizeParams(RSBItem inputItem) {

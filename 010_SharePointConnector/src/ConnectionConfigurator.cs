@@ -33,8 +33,8 @@ namespace SharePointConnector
               entryPath += "/";
             }
 
-            long firstTime = !StringUtil.xw(session.GetEntryPath(index)) ? DateTimeValue.D(session.GetEntryPath(index)).YL() : -1L;
-            long secondTime = !StringUtil.xw(session.GetEntryModified(index)) ? DateTimeValue.D(session.GetEntryModified(index)).YL() : -1L;
+            long firstTime = !StringUtil.IsNullOrEmpty(session.GetEntryPath(index)) ? DateTimeValue.D(session.GetEntryPath(index)).YL() : -1L;
+            long secondTime = !StringUtil.IsNullOrEmpty(session.GetEntryModified(index)) ? DateTimeValue.D(session.GetEntryModified(index)).YL() : -1L;
             result.Add(new RemoteFileInfo(settings.GetStorageType(), entryPath, name, !isDirectory, firstTime, secondTime));
           }
         }
@@ -93,7 +93,7 @@ namespace SharePointConnector
     public static void ConfigureFirewall(ConnectionConfigurator.IFirewallConfigurable firewall, ConnectionSettings settings)
     {
       string server = settings.GetAttribute("FirewallServer");
-      bool notMatched = StringUtil.xw(server);
+      bool notMatched = StringUtil.IsNullOrEmpty(server);
       if (!notMatched)
       {
         int port = settings.GetIntAttribute("FirewallPort", 0);
@@ -103,7 +103,7 @@ namespace SharePointConnector
         firewall.ResetFirewall();
         firewall.SetFirewallServer(server);
         firewall.SetFirewallPort(port);
-        notMatched = StringUtil.xw(user);
+        notMatched = StringUtil.IsNullOrEmpty(user);
         if (!notMatched)
         {
           firewall.SetFirewallUser(user);
@@ -145,7 +145,7 @@ namespace SharePointConnector
     public static void ConfigureSsl(ConnectionConfigurator.ISslConfigurable ssl, ConnectionSettings settings)
     {
       string serverCert = StringUtil.PT(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert"));
-      bool notMatched = StringUtil.xw(serverCert);
+      bool notMatched = StringUtil.IsNullOrEmpty(serverCert);
       if (!notMatched)
       {
         notMatched = !serverCert.Equals("*");
@@ -167,7 +167,7 @@ namespace SharePointConnector
         }
       }
 
-      notMatched = StringUtil.xw(settings.GetAttribute("SSLClientCert"));
+      notMatched = StringUtil.IsNullOrEmpty(settings.GetAttribute("SSLClientCert"));
       if (!notMatched)
       {
         int storeType = StringUtil.Tk(settings.GetAttribute("SSLClientCertType"));
@@ -189,7 +189,7 @@ namespace SharePointConnector
       string sslType = "auto";
       string server = settings.GetAttribute("proxy_server");
       string auto = settings.GetStringAttribute("proxy_auto", "false").ToLower();
-      bool skip = StringUtil.xw(server) || auto.Equals("true");
+      bool skip = StringUtil.IsNullOrEmpty(server) || auto.Equals("true");
       if (!skip)
       {
         string user = settings.GetAttribute("proxy_user");
@@ -204,25 +204,25 @@ namespace SharePointConnector
         }
 
         proxy.SetProxy(server, settings.GetIntAttribute("proxy_port", 0));
-        skip = StringUtil.xw(authScheme);
+        skip = StringUtil.IsNullOrEmpty(authScheme);
         if (!skip)
         {
           proxy.SetProxyAuthTypeByName(authScheme.ToUpper());
         }
 
-        skip = StringUtil.xw(user);
+        skip = StringUtil.IsNullOrEmpty(user);
         if (!skip)
         {
           proxy.SetProxyUser(user);
         }
 
-        skip = StringUtil.xw(password);
+        skip = StringUtil.IsNullOrEmpty(password);
         if (!skip)
         {
           proxy.SetProxyPassword(password);
         }
 
-        skip = StringUtil.xw(authToken);
+        skip = StringUtil.IsNullOrEmpty(authToken);
         if (!skip)
         {
           proxy.SetOption("ProxyAuthorization=" + authToken);
@@ -355,7 +355,7 @@ namespace SharePointConnector
     public static StringList<string> GetSensitiveUrlParams(ConnectionSettings settings)
     {
       StringList<string> result;
-      bool empty = StringUtil.xw(settings.GetAttribute("sensitiveurlparams"));
+      bool empty = StringUtil.IsNullOrEmpty(settings.GetAttribute("sensitiveurlparams"));
       if (!empty)
       {
         result = StringUtil.Tx(StringUtil.JX(settings.GetAttribute("sensitiveurlparams"), ","));

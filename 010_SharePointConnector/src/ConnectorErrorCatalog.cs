@@ -34,7 +34,7 @@ namespace SharePointConnector
 			if (key.Equals(ErrorFormatter.q))
 			{
 				string value = customMessages.X(message);// lookup customized error message by message key(not error code)
-				if (!StringUtil.xw(value))
+				if (!StringUtil.IsNullOrEmpty(value))
 				{
 					result = value;
 				}

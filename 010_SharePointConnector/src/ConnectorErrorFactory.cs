@@ -26,7 +26,7 @@ namespace SharePointConnector
 			if (key.Equals(ErrorFormatter.q))
 			{
 				string f = customMessages.X(message);// lookup customized error message by message key(not error code)
-				if (!StringUtil.xw(f))
+				if (!StringUtil.IsNullOrEmpty(f))
 				{
 					result = f;
 				}

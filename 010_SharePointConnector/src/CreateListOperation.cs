@@ -48,57 +48,57 @@ namespace SharePointConnector
                 SharePointConnectionBuilder.LogConnectionDetails(context, lists);
                 // Each property is sent only when it is not blank, and each one is a separate
                 // server call, logged on its own.
-                if (!StringUtil.xw(context.GetInput("allowmultiresponses")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("allowmultiresponses")))
                 {
                     lists.Insert(listName, "AllowMultiResponses", context.GetInput("allowmultiresponses"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, lists);
                 }
-                if (!StringUtil.xw(context.GetInput("direction")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("direction")))
                 {
                     lists.Insert(listName, "Direction", context.GetInput("direction"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, lists);
                 }
-                if (!StringUtil.xw(context.GetInput("enableassignedtoemail")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("enableassignedtoemail")))
                 {
                     lists.Insert(listName, "EnableAssignedToEmail", context.GetInput("enableassignedtoemail"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, lists);
                 }
-                if (!StringUtil.xw(context.GetInput("enableattachments")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("enableattachments")))
                 {
                     lists.Insert(listName, "EnableAttachments", context.GetInput("enableattachments"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, lists);
                 }
-                if (!StringUtil.xw(context.GetInput("enablemoderation")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("enablemoderation")))
                 {
                     lists.Insert(listName, "EnableModeration", context.GetInput("enablemoderation"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, lists);
                 }
-                if (!StringUtil.xw(context.GetInput("enableversioning")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("enableversioning")))
                 {
                     lists.Insert(listName, "EnableVersioning", context.GetInput("enableversioning"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, lists);
                 }
-                if (!StringUtil.xw(context.GetInput("hidden")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("hidden")))
                 {
                     lists.Insert(listName, "Hidden", context.GetInput("hidden"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, lists);
                 }
-                if (!StringUtil.xw(context.GetInput("multipledatalist")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("multipledatalist")))
                 {
                     lists.Insert(listName, "MultipleDataList", context.GetInput("multipledatalist"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, lists);
                 }
-                if (!StringUtil.xw(context.GetInput("ordered")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("ordered")))
                 {
                     lists.Insert(listName, "Ordered", context.GetInput("ordered"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, lists);
                 }
-                if (!StringUtil.xw(context.GetInput("showuser")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("showuser")))
                 {
                     lists.Insert(listName, "ShowUser", context.GetInput("showuser"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, lists);
                 }
-                if (!StringUtil.xw(context.GetInput("columns")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("columns")))
                 {
                     // Parses the columns text into column rows. Each row becomes index i of the
                     // attributes passed to the nested call.

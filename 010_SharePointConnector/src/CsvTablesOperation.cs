@@ -19,7 +19,7 @@ namespace SharePointConnector
 			ConnectionInfo connection = (ConnectionInfo) context.GetObject("connection");
 			string uri = context.GetInputItem().GetAttr("uri");
 			string table = connection.GetConnectionProperty("TableName");
-			if (StringUtil.xw(table))
+			if (StringUtil.IsNullOrEmpty(table))
 			{
 				table = Path.GetFileNameWithoutExtension(StringUtil.g(StringUtil.PT(uri, "").Split('?')[0]));
 			}

@@ -76,11 +76,11 @@ namespace SharePointConnector
             string sas = item.GetAttr("AzureSharedAccessSignature");
 			// Authentication is chosen in order: bearer token first, then shared key, then shared
 			// access signature; only the first one present is used.
-			if (!StringUtil.xw(token))
+			if (!StringUtil.IsNullOrEmpty(token))
 			{
 				httpProperties.SetAuthentication("Bearer " + token);
 			}
-			else if (!StringUtil.xw(accesskey))
+			else if (!StringUtil.IsNullOrEmpty(accesskey))
 			{
 				if (extraHeaders == null)
 				{
@@ -100,7 +100,7 @@ namespace SharePointConnector
 				// header added after this call would not be signed.
 				httpProperties.SetAuthentication(AdlGen2RequestUtil.CreateAuthorization(accesskey, account, surl, httpMethod, (dataLength == -1) ? "" : StringUtil.xg(dataLength), "", extraHeaders));
 			}
-			else if (!StringUtil.xw(sas))
+			else if (!StringUtil.IsNullOrEmpty(sas))
 			{
 				// endpoint already has ? so need to append params with &
 				if (sas.StartsWith("?"))

@@ -21,11 +21,11 @@ namespace SharePointConnector {
       bool ignorecontenttype = StringUtil.PU(ctxt.GetInput("ignorecontenttype"), false);
       bool b_parse = !StringUtil.PU(ctxt.GetInput("parsedata"), true);
 
-      if (StringUtil.xw(inputText) && StringUtil.xw(reqtext)) {
+      if (StringUtil.IsNullOrEmpty(inputText) && StringUtil.IsNullOrEmpty(reqtext)) {
         throw new AzureConfigException("The uri or text attribute must be specified.");
       }
 
-      if (!StringUtil.xw(inputText)) {
+      if (!StringUtil.IsNullOrEmpty(inputText)) {
         bool threadFinished = false;
         try {
           EntryKind uriInfo = ConnectionStringParser.DetectStorageType(inputText, conn);
@@ -153,11 +153,11 @@ namespace SharePointConnector {
                 throw xmlexception;
               }
             } else if (Parser is JsonRowReader) {
-              if (!StringUtil.xw(((JsonRowReader)Parser).LookupValue("resultcodexpath"))) {
+              if (!StringUtil.IsNullOrEmpty(((JsonRowReader)Parser).LookupValue("resultcodexpath"))) {
                 if (!StringUtil.PY(((JsonRowReader)Parser).LookupValue("resultcodexpath"), ((JsonRowReader)Parser).LookupValue("resultsuccesscode"))) {
                   throw new RSSBus.RSBException("JSONGetOps", ((JsonRowReader)Parser).LookupValue(""));
                 }
-              } else if (!StringUtil.xw(((JsonRowReader)Parser).LookupValue(""))) {
+              } else if (!StringUtil.IsNullOrEmpty(((JsonRowReader)Parser).LookupValue(""))) {
                 throw new RSSBus.RSBException("JSONGetOps", ((JsonRowReader)Parser).LookupValue(""));
               }
             }

@@ -54,7 +54,7 @@ namespace SharePointConnector
       RSBContext context = settings.GetContext();
       ConnectionInfo connection = (ConnectionInfo) context.GetObject("connection");
       string str = (string) TableLookup.LP(connection.sC(), "TeamNamespaceID");
-      if (StringUtil.xw(str) && !StringUtil.xw(settings.GetAttribute("token")))
+      if (StringUtil.IsNullOrEmpty(str) && !StringUtil.IsNullOrEmpty(settings.GetAttribute("token")))
       {
         HttpRequestConfig context1 = new HttpRequestConfig(settings.GetItem());
         context1.SetUrl("https://api.dropboxapi.com/2/users/get_current_account");
@@ -68,7 +68,7 @@ namespace SharePointConnector
         reader.MoveNext();
         reader.SetInput("/json/root_info/root_namespace_id");
         str = StringUtil.Jv(reader.GetStringContent(), true);
-        if (StringUtil.xw(str))
+        if (StringUtil.IsNullOrEmpty(str))
           throw new RSBException("500", "Unable to obtain team namespace id!");
         TableLookup.y(connection.sC(), "TeamNamespaceID", (object) str);
       }

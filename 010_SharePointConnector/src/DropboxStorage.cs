@@ -54,7 +54,7 @@ namespace SharePointConnector
         this.execution = new HttpExecution(httpRequestConfig);
         this.execution.v("{\"path\": \"" + this.NormalizePath(rbFile.g()) + "\"}");
         string content = new HttpClient().q(this.execution);
-        if (!StringUtil.xw(content))
+        if (!StringUtil.IsNullOrEmpty(content))
         {
           JsonReaderWrapper reader = new JsonReaderWrapper();
           reader.SetTrackComments(true);
@@ -153,7 +153,7 @@ namespace SharePointConnector
     /// </summary>
     private string NormalizePath(string path)
     {
-      if (!StringUtil.xw(path))
+      if (!StringUtil.IsNullOrEmpty(path))
       {
         path = StringUtil.wL(path, "[\\\\/]+", "/");
         if (!path.StartsWith("/"))

@@ -44,14 +44,14 @@ namespace SharePointConnector
 			string accessSignature = this.settings.GetConnectionProperty("AzureSharedAccessSignature");
 
 			// The account is mandatory; authentication is checked only after it is set.
-			if (StringUtil.xw(azureAccount)) {
+			if (StringUtil.IsNullOrEmpty(azureAccount)) {
 				throw new AzureConfigException("AzureStorageAccount is required to connect to Azure File Storage.");
 			}
 			connection.SetAccount(azureAccount);
 
 			// The access key wins over a shared access signature when both are given; the
 			// signature is used only when the key is empty.
-			if (!StringUtil.xw(key)) {
+			if (!StringUtil.IsNullOrEmpty(key)) {
 				try {
 					// The decoded result is discarded; the call only proves the key is Base-64 so
 					// a bad key fails here with a readable message instead of later during
@@ -62,7 +62,7 @@ namespace SharePointConnector
 				}
 
 				connection.SetAccessKey(key);
-			} else if (!StringUtil.xw(accessSignature)) {
+			} else if (!StringUtil.IsNullOrEmpty(accessSignature)) {
 				connection.SetOption("SharedAccessSignature=" + accessSignature);
 			} else {
 				throw new AzureConfigException("One of the following properties is required to authenticate with Azure Blob Storage: \r\n" +
@@ -94,7 +94,7 @@ namespace SharePointConnector
 					// sent as a blank directory.
 					fileShare = StringSlicer.F(name, 0, idx);
 
-					if (StringUtil.xw(fileShare)) {
+					if (StringUtil.IsNullOrEmpty(fileShare)) {
 						throw new AzureConfigException("Could not find Azure file share!");
 					}
 				} else {
@@ -131,7 +131,7 @@ namespace SharePointConnector
 			string resourcePath = SplitPath(file.g(), false);
 
 			// A path with no slash names only a share, so there is no file to fetch.
-			if (StringUtil.xw(resourcePath))
+			if (StringUtil.IsNullOrEmpty(resourcePath))
 			{
 				throw new AzureConfigException("Could not find resource path!");
 			}
@@ -171,16 +171,16 @@ namespace SharePointConnector
 					{
 						string name = connection.GetItemName(idx);
 
-						if (!StringUtil.xw(name))
+						if (!StringUtil.IsNullOrEmpty(name))
 						{
 							// Items without a modified time get -1 instead of a parsed timestamp.
-							long modified = !StringUtil.xw(connection.GetItemModified(idx)) ? DateTimeValue.D(connection.GetItemModified(idx)).YL() : -1;
+							long modified = !StringUtil.IsNullOrEmpty(connection.GetItemModified(idx)) ? DateTimeValue.D(connection.GetItemModified(idx)).YL() : -1;
 							// An item type of 0 is passed as the file flag; anything else is
 							// passed as false.
 							files.Add(new RemoteFileInfo(this.settings.GetStorageType(), parentPath + name, name, connection.GetItemType(idx) == 0, modified));
 						}
 					}
-				} while (!StringUtil.xw(connection.GetNextMarker()));
+				} while (!StringUtil.IsNullOrEmpty(connection.GetNextMarker()));
 			}
 			catch (Exception e)
 			{
@@ -265,7 +265,7 @@ namespace SharePointConnector
 		{
 			if (eventListener == null)
 			{
-				if (!StringUtil.xw(this.logFile)) {
+				if (!StringUtil.IsNullOrEmpty(this.logFile)) {
 					ConnectionConfigurator.WriteHttpLog(this.settings, this.sensitiveParams, this.logFile, level, message, logType);
 				}
 			}

@@ -24,7 +24,7 @@ namespace SharePointConnector
             if (language.Equals(ErrorFormatter.q))
             {
                 string localized = messages.X(message);
-                if (!StringUtil.xw(localized))
+                if (!StringUtil.IsNullOrEmpty(localized))
                     result = localized;
             }
             return result;

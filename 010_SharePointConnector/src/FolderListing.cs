@@ -95,7 +95,7 @@ namespace SharePointConnector
         return;
       bool flag = outputItem.GetAttr(".tag").Equals("folder");
       // Folders carry no server_modified value, so their timestamp is stored as -1.
-      long num = !StringUtil.xw(outputItem.GetAttr("server_modified")) ? DateTimeValue.D(outputItem.GetAttr("server_modified")).YL() : -1L;
+      long num = !StringUtil.IsNullOrEmpty(outputItem.GetAttr("server_modified")) ? DateTimeValue.D(outputItem.GetAttr("server_modified")).YL() : -1L;
       this.items.Add(new RemoteFileInfo(EntryKind.Dropbox, FolderListing.TrimLeadingSlash(outputItem.GetAttr("path_lower")), FolderListing.TrimLeadingSlash(outputItem.GetAttr("path_display")), !flag, num));
     }
 
@@ -105,7 +105,7 @@ namespace SharePointConnector
     /// </summary>
     private static string NormalizePath(string path)
     {
-      if (!StringUtil.xw(path))
+      if (!StringUtil.IsNullOrEmpty(path))
       {
         if (path[0] != '/')
           path = "/" + path;

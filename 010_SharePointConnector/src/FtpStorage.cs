@@ -117,7 +117,7 @@ namespace SharePointConnector
     private string GetRemotePath(RemoteFileInfo file)
     {
       string path = file.g();
-      if (!StringUtil.xw(path) && !path.StartsWith("/"))
+      if (!StringUtil.IsNullOrEmpty(path) && !path.StartsWith("/"))
         path = "/" + path;
       return path;
     }

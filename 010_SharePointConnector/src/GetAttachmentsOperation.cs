@@ -19,11 +19,11 @@ namespace SharePointConnector {
       currentContext = context;
       string ListId = context.GetInput("list"); 
       string ListDisplayName = StringUtil.PT(context.GetInput("ListDisplayName"), ListId);
-      if (StringUtil.xw(ListId)) {
+      if (StringUtil.IsNullOrEmpty(ListId)) {
        ListId = context.GetInput("library");
       }
       string itemId = context.GetInput("itemid");
-      if (StringUtil.xw(ListId) || StringUtil.xw(itemId)) {
+      if (StringUtil.IsNullOrEmpty(ListId) || StringUtil.IsNullOrEmpty(itemId)) {
         throw new SharePointFault("07007", "SharePointException",  MessageCatalog.FormatMessage("Both a List and an ItemId must be specified to return Attachments.", new object[] {}));
       }
       ConnectionProxy utils = new ConnectionProxy(this);
@@ -34,7 +34,7 @@ namespace SharePointConnector {
       }
       utils.SetPrefix(ListId);
       string cookies = utils.Query("HttpCookies");
-      if (!StringUtil.xw(cookies)) {
+      if (!StringUtil.IsNullOrEmpty(cookies)) {
         utils.Query("HttpCookies=" + cookies);
       }
       try {
@@ -51,7 +51,7 @@ namespace SharePointConnector {
         currentContext.SetOutput("list", ListId);
         currentContext.SetOutput("ListDisplayName", ListDisplayName);
         currentContext.SetOutput("itemid", itemId);
-        if (StringUtil.xw(url)) {
+        if (StringUtil.IsNullOrEmpty(url)) {
           currentContext.SetOutput("name", "");
         } else {
           currentContext.SetOutput("name", parts[parts.Length - 1]);

@@ -9,7 +9,7 @@ namespace SharePointConnector {
       RestClient client = new RestClient(context, collector);
       client.g();
       string list = context.GetInput("list");
-      if (StringUtil.xw(list)) {
+      if (StringUtil.IsNullOrEmpty(list)) {
         throw MessageCatalog.CreateException("SharePointException", "A list name must be specified.", new object[] {});
       }
       string resource = client.k() + "/lists/getbytitle('{0}')/Fields";

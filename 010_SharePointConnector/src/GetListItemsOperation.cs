@@ -25,33 +25,33 @@ namespace SharePointConnector {
         StringUtil.SU(context, null);
         utils.Query("UsePlatformHTTPClient=true");
       }
-      if (StringUtil.xw(context.GetInput("list"))) {
+      if (StringUtil.IsNullOrEmpty(context.GetInput("list"))) {
         utils.SetPrefix(context.GetInput("library"));
       } else {
         utils.SetPrefix(context.GetInput("list"));
       }
       string fields = context.GetInput("fields");
-      if (!StringUtil.xw(fields)) {
+      if (!StringUtil.IsNullOrEmpty(fields)) {
         fields = fields.Equals("*") ? "" : context.GetInput("fields").Replace(" ", "_");
       }
-      if (!StringUtil.xw(context.GetInput("viewid"))) {
+      if (!StringUtil.IsNullOrEmpty(context.GetInput("viewid"))) {
         utils.Query("ViewId=" + context.GetInput("viewid"));
       }
-      if (!StringUtil.xw(context.GetInput("queryoptions"))) {
+      if (!StringUtil.IsNullOrEmpty(context.GetInput("queryoptions"))) {
         utils.Query("QueryOptions=" + context.GetInput("queryoptions"));
       }
       utils.Query("Subfolder=" + context.GetInput("subfolder"));
-      if (!StringUtil.xw(context.GetInput("expandrecurrence"))) {
+      if (!StringUtil.IsNullOrEmpty(context.GetInput("expandrecurrence"))) {
         utils.Query("ExpandRecurrence=" + StringUtil.PU(context.GetInput("expandrecurrence"), false));
       }
-      if (!StringUtil.xw(context.GetInput("itemmarker"))) {
+      if (!StringUtil.IsNullOrEmpty(context.GetInput("itemmarker"))) {
         utils.SetHeaderText(StringUtil.BY(context.GetInput("itemmarker")));
       }
-      if (!StringUtil.xw(context.GetInput("filter"))) {
+      if (!StringUtil.IsNullOrEmpty(context.GetInput("filter"))) {
         utils.SetOption(context.GetInput("filter"));
       }
       maxResults = -1;
-      if (!(StringUtil.xw(context.GetInput("maxresults")) || !StringUtil.xw(context.GetInput("viewid")))) {
+      if (!(StringUtil.IsNullOrEmpty(context.GetInput("maxresults")) || !StringUtil.IsNullOrEmpty(context.GetInput("viewid")))) {
         maxResults = StringUtil.YN(context.GetInput("maxresults"));
       }
       if (maxResults != -1) {
@@ -60,7 +60,7 @@ namespace SharePointConnector {
 
       string cookies = utils.Query("HttpCookies");
       utils.Query("IncludedFields=" + fields);
-      if (!StringUtil.xw(context.GetInput("folderoption"))) {
+      if (!StringUtil.IsNullOrEmpty(context.GetInput("folderoption"))) {
         string folderOption = SharePointConnectionBuilder.GetInputOrDefault("folderoption", context, "RecursiveAll").ToLower();
         if (folderOption.Equals("filesonly")) {
           utils.Query("Scope=FilesOnly");
@@ -73,7 +73,7 @@ namespace SharePointConnector {
       }
       try {
         utils.Query("ParseResponse=false");
-        if (!StringUtil.xw(cookies)) {
+        if (!StringUtil.IsNullOrEmpty(cookies)) {
           utils.Query("HttpCookies=" + cookies);
         }
         utils.Finish();
@@ -150,7 +150,7 @@ namespace SharePointConnector {
     }
 
     internal static string ParseLookupValue(string txt) {
-      if (StringUtil.xw(txt)) {
+      if (StringUtil.IsNullOrEmpty(txt)) {
         return txt;
       }
       int z = txt.IndexOf(";#");

@@ -17,7 +17,7 @@ namespace SharePointConnector {
       }
       principals.Clear();
       try {
-        if (!StringUtil.xw(context.GetInput("username"))) {
+        if (!StringUtil.IsNullOrEmpty(context.GetInput("username"))) {
           session.Rename(context.GetInput("username"));
         } else {
           session.Sync();

@@ -23,7 +23,7 @@ namespace SharePointConnector {
       string cookies = context.GetInput("cookies");
       HttpRequestConfig httpRequest = new HttpRequestConfig(context.GetInputItem());
       httpRequest.SetUrl(siteurl);
-      if (!StringUtil.xw(cookies)) {
+      if (!StringUtil.IsNullOrEmpty(cookies)) {
         string cookieName = StringSlicer.F(cookies, 0, cookies.IndexOf("="));
         string cookieValue = StringSlicer.P(cookies, (cookies.IndexOf("=") + 1));
         httpRequest.AddCookie(cookieName, cookieValue);
@@ -40,24 +40,24 @@ namespace SharePointConnector {
       try {
         response = httpContext.Send(httpData, "POST");
       } catch(System.Exception ex) {
-        if (!StringUtil.xw(response)) {
+        if (!StringUtil.IsNullOrEmpty(response)) {
           throw new AzureConfigException(response);
         }
         throw new AzureConfigException(ex);
       }
-      if (StringUtil.xw(response))
+      if (StringUtil.IsNullOrEmpty(response))
         return;
       XmlResponse gUtils = new XmlResponse(context, response);
       if (IsTermSetRequest(context)) {
         string soapResponse = StringUtil.BY(gUtils.t("/soap:Envelope/soap:Body/GetTermSetsResponse/GetTermSetsResult"));
         string timestampResponse = StringUtil.BY(gUtils.t("/soap:Envelope/soap:Body/GetTermSetsResponse/serverTermSetTimeStampXml"));
-        if (!StringUtil.xw(soapResponse)) {
+        if (!StringUtil.IsNullOrEmpty(soapResponse)) {
           gUtils = new XmlResponse(context, soapResponse);
           gUtils.b("DefaultOutputAll=true");
           ItemList termStores = gUtils.O("/Container/TermStore/T");
           WriteTerms(context, termStores);
         }
-        if (!StringUtil.xw(timestampResponse)) {
+        if (!StringUtil.IsNullOrEmpty(timestampResponse)) {
           gUtils = new XmlResponse(context, timestampResponse);
           gUtils.b("DefaultOutputAll=true");
           ItemList termSetIds = gUtils.O("/Container/Node");
@@ -65,7 +65,7 @@ namespace SharePointConnector {
         }
       } else {
         string soapResponse = StringUtil.BY(gUtils.t("/soap:Envelope/soap:Body/GetChildTermsInTermResponse/GetChildTermsInTermResult"));
-        if (!StringUtil.xw(soapResponse)) {
+        if (!StringUtil.IsNullOrEmpty(soapResponse)) {
           gUtils = new XmlResponse(context, soapResponse);
           gUtils.b("DefaultOutputAll=true");
           ItemList terms = gUtils.O("/TermStore/T");
@@ -75,7 +75,7 @@ namespace SharePointConnector {
     }
 
     private bool IsTermSetRequest(RSSBus.RSBContext context) {
-      return StringUtil.xw(context.GetInput("termid"));
+      return StringUtil.IsNullOrEmpty(context.GetInput("termid"));
     }
 
     private string BuildGetTermSetsEnvelope(string storeId, string termSetId, string lcid, string dateTime, string version) {
@@ -85,27 +85,27 @@ namespace SharePointConnector {
       sb.mA("<soap12:Body>");
       sb.mA("<GetTermSets xmlns=\"http://schemas.microsoft.com/sharepoint/taxonomy/soap/\">");
       sb.mA("<sharedServiceIds>");
-      if (!StringUtil.xw(storeId)) {
+      if (!StringUtil.IsNullOrEmpty(storeId)) {
         sb.mA(StringUtil.Bo("<sspIds><sspId>" + storeId + "</sspId></sspIds>"));
       }
       sb.mA("</sharedServiceIds>");
       sb.mA("<termSetIds>");
-      if (!StringUtil.xw(termSetId)) {     
+      if (!StringUtil.IsNullOrEmpty(termSetId)) {     
         sb.mA(StringUtil.Bo("<termSetIds><termSetId>" + termSetId + "</termSetId></termSetIds>"));
       }
       sb.mA("</termSetIds>");
       sb.mA("<lcid>");
-      if (!StringUtil.xw(lcid)) {
+      if (!StringUtil.IsNullOrEmpty(lcid)) {
         sb.mA(StringUtil.Bo(lcid));
       }
       sb.mA("</lcid>");
       sb.mA("<clientTimeStamps>");
-      if (!StringUtil.xw(dateTime)) {
+      if (!StringUtil.IsNullOrEmpty(dateTime)) {
         sb.mA(StringUtil.Bo("<dateTimes><dateTime>" + dateTime + "</dateTime></dateTimes>"));
       }
       sb.mA("</clientTimeStamps>");
       sb.mA("<clientVersions>");
-      if (!StringUtil.xw(version)) {
+      if (!StringUtil.IsNullOrEmpty(version)) {
         sb.mA(StringUtil.Bo("<versions><version>" + version + "</version></versions>"));
       }
       sb.mA("</clientVersions>");
@@ -121,22 +121,22 @@ namespace SharePointConnector {
       sb.mA("<soap12:Body>");
       sb.mA("<GetChildTermsInTerm xmlns=\"http://schemas.microsoft.com/sharepoint/taxonomy/soap/\">");
       sb.mA("");
-      if (!StringUtil.xw(storeId)) {
+      if (!StringUtil.IsNullOrEmpty(storeId)) {
         sb.mA(StringUtil.Bo(storeId));
       }
       sb.mA("");
       sb.mA("<termSetId>");
-      if (!StringUtil.xw(termSetId)) {
+      if (!StringUtil.IsNullOrEmpty(termSetId)) {
         sb.mA(StringUtil.Bo(termSetId));
       }
       sb.mA("</termSetId>");
       sb.mA("<lcid>");
-      if (!StringUtil.xw(lcid)) {
+      if (!StringUtil.IsNullOrEmpty(lcid)) {
         sb.mA(StringUtil.Bo(lcid));
       }
       sb.mA("</lcid>");
       sb.mA("<termId>");
-      if (!StringUtil.xw(termId)) {
+      if (!StringUtil.IsNullOrEmpty(termId)) {
         sb.mA(StringUtil.Bo(termId));
       }
       sb.mA("</termId>");

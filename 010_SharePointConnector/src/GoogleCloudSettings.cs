@@ -18,22 +18,22 @@ namespace SharePointConnector
             OAuthRequestBuilder.BuildOAuthV2RequestWithRedirect(connection, item, "<GOOGLE_CLOUD_CLIENT_ID>", "<GOOGLE_CLOUD_CLIENT_SECRET>", null);
             string clientId = connection.GetConnectionProperty("oauthclientid");
             string clientSecret = connection.GetConnectionProperty("oauthclientsecret");
-            if (StringUtil.xw(clientId) && StringUtil.xw(clientSecret))
+            if (StringUtil.IsNullOrEmpty(clientId) && StringUtil.IsNullOrEmpty(clientSecret))
             {
                 string CallbackUrl;
                 CallbackUrl = item.GetAttr("CallbackUrl");
-                if (StringUtil.xw(CallbackUrl))
+                if (StringUtil.IsNullOrEmpty(CallbackUrl))
                 {
                     CallbackUrl = connection.GetConnectionProperty("CallbackUrl");
                 }
-                if (StringUtil.xw(CallbackUrl) || StringUtil.PY("http://127.0.0.1/", CallbackUrl))
+                if (StringUtil.IsNullOrEmpty(CallbackUrl) || StringUtil.PY("http://127.0.0.1/", CallbackUrl))
                 {
                     CallbackUrl = "http://127.0.0.1:33332";
                 }
                 item.SetAttr("callback_url", "https://oauth.callback.example/oauth/");
                 item.SetAttr("state", CallbackUrl);
             }
-            if (!StringUtil.xw(connection.GetConnectionProperty("ProjectId")))
+            if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("ProjectId")))
             {
                 item.SetAttr("ProjectId", connection.GetConnectionProperty("ProjectId"));
             }
@@ -41,11 +41,11 @@ namespace SharePointConnector
             {
                 throw ConnectorErrorFactory.CreateConnectorError("OAuthException", "Connection property {0} is required", new object[] { "ProjectId" });
             }
-            if (!StringUtil.xw(connection.GetConnectionProperty("oauthaccesstoken")))
+            if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("oauthaccesstoken")))
             {
                 item.SetAttr("oauthaccesstoken", connection.GetConnectionProperty("oauthaccesstoken"));
             }
-            if (!StringUtil.xw(connection.GetConnectionProperty("SimpleUploadLimit")))
+            if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("SimpleUploadLimit")))
             {
                 item.SetAttr("SimpleUploadLimit", connection.GetConnectionProperty("SimpleUploadLimit"));
             }

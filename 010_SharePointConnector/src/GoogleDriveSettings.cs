@@ -25,7 +25,7 @@ namespace SharePointConnector
                 OAuthRequestBuilder.BuildOAuthV2RequestWithRedirect(connection, item, GoogleDriveSettings.ClientID, GoogleDriveSettings.ClientSecret, null);
 
             }
-            if (!StringUtil.xw(connection.GetConnectionProperty("TeamDriveSupport")))
+            if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("TeamDriveSupport")))
             {
                 item.SetAttr("TeamDriveSupport", connection.GetConnectionProperty("TeamDriveSupport"));
             }
@@ -33,11 +33,11 @@ namespace SharePointConnector
             {
                 item.SetAttr("TeamDriveSupport", "false");
             }
-            if (!StringUtil.xw(connection.GetConnectionProperty("oauthaccesstoken")))
+            if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("oauthaccesstoken")))
             {
                 item.SetAttr("oauthaccesstoken", connection.GetConnectionProperty("oauthaccesstoken"));
             }
-            if (!StringUtil.xw(connection.GetConnectionProperty("OfflineTestsTcl")))
+            if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("OfflineTestsTcl")))
             {
                 item.SetAttr("OfflineTestsTcl", connection.GetConnectionProperty("OfflineTestsTcl"));
             }
@@ -45,7 +45,7 @@ namespace SharePointConnector
             {
                 item.SetAttr("OfflineTestsTcl", "false");
             }
-            if (!StringUtil.xw(connection.GetConnectionProperty("RandomTclServerPort")))
+            if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("RandomTclServerPort")))
             {
                 item.SetAttr("RandomTclServerPort", connection.GetConnectionProperty("RandomTclServerPort"));
             }
@@ -53,7 +53,7 @@ namespace SharePointConnector
             {
                 item.SetAttr("RandomTclServerPort", "2000");
             }
-            if (!StringUtil.xw(connection.GetConnectionProperty("MaximumRequestRetries")))
+            if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("MaximumRequestRetries")))
             {
                 item.SetAttr("MaximumRequestRetries", connection.GetConnectionProperty("MaximumRequestRetries"));
             }
@@ -61,7 +61,7 @@ namespace SharePointConnector
             {
                 item.SetAttr("MaximumRequestRetries", "5");
             }
-            if (!StringUtil.xw(connection.GetConnectionProperty("RetryWaitTime")))
+            if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("RetryWaitTime")))
             {
                 item.SetAttr("RetryWaitTime", connection.GetConnectionProperty("RetryWaitTime"));
             }

@@ -32,15 +32,15 @@ namespace SharePointConnector
 			item.SetAttr("useEvdeFenCallback", "true");
 			item.SetAttr("oauthendpointversion", "2.0");
 
-			if (!StringUtil.xw(type) && StringUtil.PY(type, "CLIENT") || StringUtil.PY(connection.GetConnectionProperty("authscheme"), "azureServicePrincipal"))
+			if (!StringUtil.IsNullOrEmpty(type) && StringUtil.PY(type, "CLIENT") || StringUtil.PY(connection.GetConnectionProperty("authscheme"), "azureServicePrincipal"))
 			{
 				item.SetAttr("scope", "https://graph.microsoft.com/.default");
 			}
-			else if (StringUtil.xw(context.GetInput("scope")) && StringUtil.PY(operationId, "AdminAuthURL"))
+			else if (StringUtil.IsNullOrEmpty(context.GetInput("scope")) && StringUtil.PY(operationId, "AdminAuthURL"))
 			{
 				item.SetAttr("scope", "https://graph.microsoft.com/files.readwrite.all");
 			}
-			else if (StringUtil.xw(context.GetInput("scope")))
+			else if (StringUtil.IsNullOrEmpty(context.GetInput("scope")))
 			{
 				item.SetAttr("scope", "offline_access https://graph.microsoft.com/files.readwrite.all");
 			}

@@ -175,11 +175,11 @@ internal class HttpRequestConfig {
         SetSslClientCert(connectionStringAttributes.GetAttr("SSLClientCert"));
         SetSslClientCertPassword(connectionStringAttributes.GetAttr("SSLClientCertPassword"));
         // When the subject attribute fails the check, "*" is stored instead of the raw value.
-        SetSslClientCertSubject(StringUtil.xw(connectionStringAttributes.GetAttr("SSLClientCertSubject")) ? "*" : connectionStringAttributes.GetAttr("SSLClientCertSubject"));
+        SetSslClientCertSubject(StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("SSLClientCertSubject")) ? "*" : connectionStringAttributes.GetAttr("SSLClientCertSubject"));
         SetSslClientCertType(connectionStringAttributes.GetAttr("SSLClientCertType"));
 
         // get request / response properties:
-        if (StringUtil.xw(connectionStringAttributes.GetAttr("contenttype")) == false) {
+        if (StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("contenttype")) == false) {
             this.SetContentType(connectionStringAttributes.GetAttr("contenttype"));
         }
         // SetHttpVersion stores "1.1" when this attribute is empty. It throws for any value other
@@ -232,14 +232,14 @@ internal class HttpRequestConfig {
     private void ApplyLoggingProperties(RSSBus.RSBItem connectionStringAttributes) {
         // Every logging setting depends on the verbosity attribute. Without it, logfile, hiding
         // flags, connection id and both sensitive lists keep their previous values.
-        if (!StringUtil.xw(connectionStringAttributes.GetAttr("verbosity"))) {
+        if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("verbosity"))) {
             this.SetLogFile(connectionStringAttributes.GetAttr("logfile"));
             this.SetVerbosity(connectionStringAttributes.GetAttr("verbosity"));
             this.SetHidingRequest(StringUtil.PU(connectionStringAttributes.GetAttr("hidingrequest"), false));
             this.SetHidingResponse(StringUtil.PU(connectionStringAttributes.GetAttr("hidingreponse"), false));
             this.SetConnectionId(connectionStringAttributes.GetAttr("connectionid"));
             string strUrlSensitiveParams = connectionStringAttributes.GetAttr("sensitiveurlparams");
-            if (!StringUtil.xw(strUrlSensitiveParams)) {
+            if (!StringUtil.IsNullOrEmpty(strUrlSensitiveParams)) {
                 this.SetSensitiveUrlParams(strUrlSensitiveParams);
                 // With basic auth, the Authorization name is added after the list is replaced.
                 // This relies on ApplyAuthProperties having already run. It happens only when
@@ -248,23 +248,23 @@ internal class HttpRequestConfig {
                     this.sensitiveUrlParams.Add("Authorization");
             }
             string strResponseSensitiveAttrs = connectionStringAttributes.GetAttr("sensitiveresponseattributes");
-            if (!StringUtil.xw(strResponseSensitiveAttrs)) {
+            if (!StringUtil.IsNullOrEmpty(strResponseSensitiveAttrs)) {
                 this.SetSensitiveResponseAttributes(strResponseSensitiveAttrs);
             }
         }
     }
 
     private void ApplyMiscProperties(RSSBus.RSBItem connectionStringAttributes) {
-            if (!StringUtil.xw(connectionStringAttributes.GetAttr("attachfile"))) {
+            if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("attachfile"))) {
                 this.SetInputFile(connectionStringAttributes.GetAttr("attachfile"));
             }
-            if (!StringUtil.xw(connectionStringAttributes.GetAttr("charset"))) {
+            if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("charset"))) {
                 this.SetCharset(connectionStringAttributes.GetAttr("charset"));
             }
-            if (!StringUtil.xw(connectionStringAttributes.GetAttr("retryoncommonerror"))) {
+            if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("retryoncommonerror"))) {
                 this.SetRetryOnCommonError(StringUtil.PU(connectionStringAttributes.GetAttr("retryoncommonerror"), true));
             }
-            if (!StringUtil.xw(connectionStringAttributes.GetAttr("platformerrors"))) {
+            if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("platformerrors"))) {
                 // The values are copied into a fresh array, so platformErrors never shares the
                 // array returned here.
                 String[] staticPlatformErrors = StringUtil.JU(connectionStringAttributes.GetAttr("platformerrors"), true);
@@ -274,10 +274,10 @@ internal class HttpRequestConfig {
                 }
             }
             this.ApplyRetryRules(connectionStringAttributes);
-            if (!StringUtil.xw(connectionStringAttributes.GetAttr("encodingsensitiveattributes"))) {
+            if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("encodingsensitiveattributes"))) {
                 this.encodingSensitiveAttributes = StringUtil.PU(connectionStringAttributes.GetAttr("encodingsensitiveattributes"), false);
             }
-            if (!StringUtil.xw(connectionStringAttributes.GetAttr("encodingsensitivepostdata"))) {
+            if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("encodingsensitivepostdata"))) {
                 this.encodingSensitivePostData = StringUtil.PU(connectionStringAttributes.GetAttr("encodingsensitivepostdata"), false);
             }
 
@@ -291,7 +291,7 @@ internal class HttpRequestConfig {
             // Get the __genhttptestfile, if any:
             string strGenHttpTestFile = connectionStringAttributes.GetAttr("__genhttptestfile");
             string strGenHttpTestFileParams = connectionStringAttributes.GetAttr("__genhttptestfileparams");
-            if (!StringUtil.xw(strGenHttpTestFile)) {
+            if (!StringUtil.IsNullOrEmpty(strGenHttpTestFile)) {
                 // The params attribute is used only when a file name is present. Otherwise
                 // generatedTestFile keeps its earlier value.
                 this.generatedTestFile = TestFileSpec.e(strGenHttpTestFile, strGenHttpTestFileParams);
@@ -341,7 +341,7 @@ internal class HttpRequestConfig {
 
         // Set the internal keyword "`recordtofile`":
         String strRecordToFile = connectionStringAttributes.GetAttr("recordtofile");
-        if (!StringUtil.xw(strRecordToFile)) {
+        if (!StringUtil.IsNullOrEmpty(strRecordToFile)) {
             // The value is wrapped in double quotes. For example, recordtofile=out.txt becomes
             // RecordToFile="out.txt".
             AddInternalConfig("RecordToFile=\"" + strRecordToFile + "\"");
@@ -359,7 +359,7 @@ internal class HttpRequestConfig {
             AddInternalConfig("UsePlatformHTTPClient=true");
         }
 
-        if (!StringUtil.xw(connectionStringAttributes.GetAttr("SSLEnabledProtocols"))) {
+        if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("SSLEnabledProtocols"))) {
             AddInternalConfig("SSLEnabledProtocols=" + connectionStringAttributes.GetAttr("SSLEnabledProtocols"));
         }
 
@@ -367,7 +367,7 @@ internal class HttpRequestConfig {
             AddInternalConfig("PreAuthenticate=true");
         }
 
-        if (!StringUtil.xw(connectionStringAttributes.GetAttr("PostDataAfterNegotiate"))) {
+        if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("PostDataAfterNegotiate"))) {
             // This is added only when the attribute is present. When present, it is written as
             // PostDataAfterNegotiate=True or False from the parsed value.
             AddInternalConfig("PostDataAfterNegotiate=" + StringUtil.PU(connectionStringAttributes.GetAttr("PostDataAfterNegotiate"), true));
@@ -458,7 +458,7 @@ internal class HttpRequestConfig {
     /// <param name="responseType">e.g. application/json; charset=us-ascii</param>
     public bool IsTextContentType(string responseType) {
         // An empty content type counts as text.
-        if (StringUtil.xw(responseType)) {
+        if (StringUtil.IsNullOrEmpty(responseType)) {
             return true;
         } else {
             // e.g. "application/json; charset=us-ascii":
@@ -538,7 +538,7 @@ internal class HttpRequestConfig {
     /**
     * Check to see if there are any retrystatuscodes attributes.
     */
-    if (StringUtil.xw(connectionStringAttribs.GetAttr("retrystatuscodes")) == false) {
+    if (StringUtil.IsNullOrEmpty(connectionStringAttribs.GetAttr("retrystatuscodes")) == false) {
         String[] strStatusCodes = StringUtil.JU(connectionStringAttribs.GetAttr("retrystatuscodes"), true);
         // Each code is converted separately. For example, "429,503" yields a two-element array.
         this.retryStatusCodes = new int[strStatusCodes.Length];
@@ -547,7 +547,7 @@ internal class HttpRequestConfig {
             }
         }
 
-    if (StringUtil.xw(connectionStringAttribs.GetAttr("keynotfoundstatuscodes")) == false) {
+    if (StringUtil.IsNullOrEmpty(connectionStringAttribs.GetAttr("keynotfoundstatuscodes")) == false) {
         String[] strStatusCodes = StringUtil.JU(connectionStringAttribs.GetAttr("keynotfoundstatuscodes"), true);
         this.keyNotFoundStatusCodes = new int[strStatusCodes.Length];
             for (int i = 0; i < strStatusCodes.Length; i++) {
@@ -555,7 +555,7 @@ internal class HttpRequestConfig {
             }
         }
 
-    if (StringUtil.xw(connectionStringAttribs.GetAttr("errormessageencoding")) == false) {
+    if (StringUtil.IsNullOrEmpty(connectionStringAttribs.GetAttr("errormessageencoding")) == false) {
             this.SetErrorMessageEncoding(connectionStringAttribs.GetAttr("errormessageencoding"));
         }
 
@@ -578,7 +578,7 @@ internal class HttpRequestConfig {
                 // One match mode applies to every rule in this call. It is EQUALS unless
                 // retrymatch compares equal to CONTAINS.
                 String retryMatch = "EQUALS";
-                if (StringUtil.xw(connectionStringAttribs.GetAttr("retrymatch")) == false && StringUtil.PY(connectionStringAttribs.GetAttr("retrymatch"), "CONTAINS")) {
+                if (StringUtil.IsNullOrEmpty(connectionStringAttribs.GetAttr("retrymatch")) == false && StringUtil.PY(connectionStringAttribs.GetAttr("retrymatch"), "CONTAINS")) {
                     retryMatch = "CONTAINS";
                 }
 
@@ -798,7 +798,7 @@ public String GetHttpVersion() {
 public void SetHttpVersion(String value) {
     // The accepted inputs are fixed. "1" and "1.0" map to "1.0", while "1.1" and "2.0" are stored
     // as given. Anything else throws, and an empty value yields "1.1".
-    if (StringUtil.xw(value) == false) {
+    if (StringUtil.IsNullOrEmpty(value) == false) {
                 string cleanVersion = value;
                 if (cleanVersion.Equals("1.0") || cleanVersion.Equals("1")) {
                     this.httpVersion = "1.0";

@@ -102,7 +102,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
       else {
         // The jsonpath fallback only runs when no repeatelement is set. Each ';' part becomes a
         // repeatelement at index 0, 1, 2 and so on.
-        if (!StringUtil.xw(m.GetAttr("jsonpath"))) {
+        if (!StringUtil.IsNullOrEmpty(m.GetAttr("jsonpath"))) {
           int position = 0;
           String[] parts = StringUtil.wU(m.GetAttr("jsonpath"), true, ";");
           for (int p = 0; p < parts.Length; p++) {
@@ -135,7 +135,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
           // The suffix is appended before the emptiness check. Because of this, the check never
           // fails, even when the name is null or empty.
           procedureName = procedureName + ".rsb";
-          if (!StringUtil.xw(procedureName)) {
+          if (!StringUtil.IsNullOrEmpty(procedureName)) {
             m.SetAttr("@info", "");
             RSSBus.RSBItem[] items = this.i.GetFeed(procedureName, m, null);
             ItemList outputs = new ItemList();
@@ -166,7 +166,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
           // Otherwise the configured URI is kept.
           if (PathResolver.IsRemoteUri(m.GetAttr("uri"))) {
             String uri = PathResolver.GetInputOrTableUri(this.i, tableName);
-            if (!StringUtil.xw(uri)) {
+            if (!StringUtil.IsNullOrEmpty(uri)) {
               m.SetAttr("uri", uri);
             }
 
@@ -235,7 +235,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
         if (cqz.IsStoredProcedure()) {
           // Here the jsonpath split only applies to stored procedures that set no repeatelement.
           // Table queries pass jsonpath through flattening instead.
-          if (m.GetAttrCount("repeatelement") == 0 && !StringUtil.xw(m.GetAttr("jsonpath"))) {
+          if (m.GetAttrCount("repeatelement") == 0 && !StringUtil.IsNullOrEmpty(m.GetAttr("jsonpath"))) {
             int position = 0;
             String[] parts = StringUtil.wU(m.GetAttr("jsonpath"), true, ";");
             for (int p = 0; p < parts.Length; p++) {
@@ -255,7 +255,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
           }
 
           procedureName = procedureName + ".rsb";
-          if (!StringUtil.xw(procedureName)) {
+          if (!StringUtil.IsNullOrEmpty(procedureName)) {
             m.SetAttr("@info", "");
             RSSBus.RSBItem[] items = this.i.GetFeed(procedureName, m, null);
             ItemList outputs = new ItemList();
@@ -300,7 +300,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
 
           String dataModel;
           bool isRelational;
-          if (!StringUtil.xw(m.GetAttr("datamodel"))) {
+          if (!StringUtil.IsNullOrEmpty(m.GetAttr("datamodel"))) {
             dataModel = StringUtil.PT(m.GetAttr("datamodel"), "DOCUMENT");
             isRelational = dataModel.ToUpper().Equals("RELATIONAL");
           }
@@ -315,7 +315,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
             m.SetAttr("columnnamepath", info.GetExtraInfo("columnnamepath"));
             m.SetAttr("rowspath", info.GetExtraInfo("rowspath"));
             m.SetAttr("rowvaluepath", info.GetExtraInfo("rowvaluepath"));
-            if (StringUtil.xw(m.GetAttr("columnspath"))) {
+            if (StringUtil.IsNullOrEmpty(m.GetAttr("columnspath"))) {
               String[] parts = StringUtil.wU(m.GetAttr("jsonpath"), true, ";");
               if (parts != null) {
                 for (int p = 0; p < parts.Length; p++) {
@@ -376,7 +376,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
               String parentTableName = null;
               String parentTablePath = null;
               try {
-                if (!StringUtil.xw(childName)) {
+                if (!StringUtil.IsNullOrEmpty(childName)) {
                   info = TableLookup.F(context, childName, false);
                 }
 
@@ -387,7 +387,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
                 parentTablePath = info.GetExtraInfo("parenttablepath");
                 // When the child's own jsonpath already ends with the child name, the table is not
                 // treated as a vertical child of the parent.
-                if (jsonPath != null && !StringUtil.xw(childName) && jsonPath.EndsWith(childName)) {
+                if (jsonPath != null && !StringUtil.IsNullOrEmpty(childName) && jsonPath.EndsWith(childName)) {
                   parentName = "";
                   remainder = "";
                 }
@@ -396,7 +396,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
               catch (System.Exception) {
               }
 
-              if (!StringUtil.xw(parentName) && StringUtil.xw(jsonPath)) {
+              if (!StringUtil.IsNullOrEmpty(parentName) && StringUtil.IsNullOrEmpty(jsonPath)) {
                 try {
                   info = TableLookup.F(context, parentName, false);
                   jsonPath = info.GetExtraInfo("jsonpath");
@@ -404,29 +404,29 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
                 catch (System.Exception) {
                 }
 
-                if (StringUtil.xw(jsonPath)) {
+                if (StringUtil.IsNullOrEmpty(jsonPath)) {
                   jsonPath = m.GetAttr("jsonpath");
                 }
 
-                if (StringUtil.xw(jsonPath)) {
+                if (StringUtil.IsNullOrEmpty(jsonPath)) {
                   throw new RSSBus.RSBException("JSONGet", "Vertically flattening tables defined in RSD files is not permitted.  A JSONPath must be specified to vertically flatten this table.");
                 }
 
                 String parentPath = BaseJsonOperation.s(m, jsonPath, flattenMode, parentName, remainder, dataModel);
                 // The middle segments are appended to the computed parent path. For "a.b.c", "a"
                 // gives parentPath and the result is parentPath + ".b".
-                m.SetAttr("parenttablepath", StringUtil.xw(middle) ? parentPath : parentPath + "." + middle);
+                m.SetAttr("parenttablepath", StringUtil.IsNullOrEmpty(middle) ? parentPath : parentPath + "." + middle);
               }
               else {
-                if (StringUtil.xw(jsonPath)) {
+                if (StringUtil.IsNullOrEmpty(jsonPath)) {
                   jsonPath = m.GetAttr("jsonpath");
                 }
 
-                if (!StringUtil.xw(parentTableName)) {
+                if (!StringUtil.IsNullOrEmpty(parentTableName)) {
                   m.SetAttr("parenttablename", parentTableName);
                 }
 
-                if (!StringUtil.xw(parentTablePath)) {
+                if (!StringUtil.IsNullOrEmpty(parentTablePath)) {
                   m.SetAttr("parenttablepath", parentTablePath);
                 }
 
@@ -448,7 +448,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
               bool tableFound = false;
               String jsonPath = null;
               try {
-                if (!StringUtil.xw(parentName)) {
+                if (!StringUtil.IsNullOrEmpty(parentName)) {
                   info = TableLookup.F(context, parentName, false);
                 }
 
@@ -458,18 +458,18 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
               catch (System.Exception) {
               }
 
-              if (StringUtil.xw(jsonPath)) {
+              if (StringUtil.IsNullOrEmpty(jsonPath)) {
                 jsonPath = m.GetAttr("jsonpath");
               }
 
-              if (!StringUtil.xw(parentName)) {
+              if (!StringUtil.IsNullOrEmpty(parentName)) {
                 // Two errors are kept apart. One is a parent name that matches no table and has no
                 // jsonpath. The other is a table found without a jsonpath.
-                if (!tableFound && StringUtil.xw(jsonPath)) {
+                if (!tableFound && StringUtil.IsNullOrEmpty(jsonPath)) {
                   throw new RSSBus.RSBException("JSONGet", "Invalid vertical table specified for the provided JSONPaths.  The vertical table must start with the last element in the JSONPath.");
                 }
 
-                if (StringUtil.xw(jsonPath)) {
+                if (StringUtil.IsNullOrEmpty(jsonPath)) {
                   throw new RSSBus.RSBException("JSONGet", "Vertically flattening tables defined in RSD files is not permitted.  A JSONPath must be specified to vertically flatten this table.");
                 }
 
@@ -552,7 +552,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
     // be pushed below.
     if (!this.affectedRowsPushed) {
       String affectedRows = item.GetAttr("@affectedrows");
-      if (StringUtil.xw(affectedRows)) {
+      if (StringUtil.IsNullOrEmpty(affectedRows)) {
         RSSBus.RSBItem copy = this.i.CreateItem();
         if (item.IsVectorItem()) {
           copy.UseVectorItem(true);

@@ -66,13 +66,13 @@ namespace SharePointConnector {
         jj_mappings.D(ctxt.GetInput("elementmappath", l), ctxt.GetInput("elementmapname", l));
       }
 
-      if (!StringUtil.xw(ctxt.GetInput("resultcodexpath"))) {
+      if (!StringUtil.IsNullOrEmpty(ctxt.GetInput("resultcodexpath"))) {
         jj_mappings.D(ctxt.GetInput("resultcodexpath"), "resultcodexpath");
       }
-      if (!StringUtil.xw(ctxt.GetInput("resultsuccesscode"))) {
+      if (!StringUtil.IsNullOrEmpty(ctxt.GetInput("resultsuccesscode"))) {
         jj_mappings.D(ctxt.GetInput("resultsuccesscode"), "resultsuccesscode");
       }
-      if (!StringUtil.xw(ctxt.GetInput("errormsgxpath"))) {
+      if (!StringUtil.IsNullOrEmpty(ctxt.GetInput("errormsgxpath"))) {
         jj_mappings.D(ctxt.GetInput("errormsgxpath"), "errormsgxpath");
       }
     
@@ -159,7 +159,7 @@ namespace SharePointConnector {
         if (lastExecuted != null) {
           ((JsonRowReader)Parser).b(lastExecuted.SavedIndexes);
         }
-        if (!StringUtil.xw(ctxt.GetInput("errormsgxpath"))) {
+        if (!StringUtil.IsNullOrEmpty(ctxt.GetInput("errormsgxpath"))) {
           ((JsonRowReader)Parser).M(true);
         }
         HeaderMap mapping_repeattables = new HeaderMap();
@@ -173,7 +173,7 @@ namespace SharePointConnector {
         for(int j = 0; j < ctxt.GetInputItem().GetAttrCount("repeatelement"); j++) {
           repeatelements.Add(ctxt.GetInput("repeatelement", j));
         }
-        if (!StringUtil.xw(parentTablePath)) {
+        if (!StringUtil.IsNullOrEmpty(parentTablePath)) {
           repeatelements.Add(parentTablePath);
         }
         Parser.xQ(jj_mappings);
@@ -299,7 +299,7 @@ namespace SharePointConnector {
             string c;
             c = iter.Current;
             string v = item.GetAttr(c);
-            if (!StringUtil.xw(v)) {
+            if (!StringUtil.IsNullOrEmpty(v)) {
               v = StringUtil.YM(v);
               item.SetAttr(c, v);
             }

@@ -86,15 +86,15 @@ namespace SharePointConnector
 				}
 			}
 			HeaderMap resultPaths = new HeaderMap();
-			if(!(StringUtil.xw(context.GetInput("resultcodexpath"))))
+			if(!(StringUtil.IsNullOrEmpty(context.GetInput("resultcodexpath"))))
 			{
 				resultPaths.D((Object)context.GetInput("resultcodexpath"), (Object)"resultcodexpath");
 			}
-			if(!(StringUtil.xw(context.GetInput("resultsuccesscode"))))
+			if(!(StringUtil.IsNullOrEmpty(context.GetInput("resultsuccesscode"))))
 			{
 				resultPaths.D((Object)context.GetInput("resultsuccesscode"), (Object)"resultsuccesscode");
 			}
-			if(!(StringUtil.xw(context.GetInput("errormsgxpath"))))
+			if(!(StringUtil.IsNullOrEmpty(context.GetInput("errormsgxpath"))))
 			{
 				resultPaths.D((Object)context.GetInput("errormsgxpath"), (Object)"errormsgxpath");
 			}
@@ -211,7 +211,7 @@ namespace SharePointConnector
 							}
 						}
 					}
-					if(!(StringUtil.xw(relativePath)))
+					if(!(StringUtil.IsNullOrEmpty(relativePath)))
 					{
 						String pattern = DelimiterUtil.t(relativePath, this.PathDelimiter);
 						if(pattern.EndsWith(NameUtilities.W))
@@ -266,7 +266,7 @@ namespace SharePointConnector
 					context.SetOutput("DataTypeName", "string");
 					context.PushItem();
 				}
-				if(!(StringUtil.xw(this.ParentTableName)))
+				if(!(StringUtil.IsNullOrEmpty(this.ParentTableName)))
 				{
 					context.SetOutput("@isschema", "true");
 					context.SetOutput("TableName", context.GetInput("TableName"));
@@ -293,7 +293,7 @@ namespace SharePointConnector
 		{
 			RSBItem rSBItem = context.GetOutputItem();
 			string alias = rSBItem.GetAttr(StreamColumnsParser.w);
-			if (!(StringUtil.xw(alias)))
+			if (!(StringUtil.IsNullOrEmpty(alias)))
 			{
 				// Aliases are keyed by lower-case name so lookups ignore case while the original
 				// spelling is kept for output.
@@ -408,7 +408,7 @@ namespace SharePointConnector
 					}
 					String value = rSBItem.GetAttr(this.KeyIndexes[i], 0);
 					bool quoted = false;
-					if(!(StringUtil.xw(value)) && !(this.ColumnTypes.M(this.ColumnNames[i]).Equals("string")))
+					if(!(StringUtil.IsNullOrEmpty(value)) && !(this.ColumnTypes.M(this.ColumnNames[i]).Equals("string")))
 					{
 						int length = value.Length;
 						// Surrounding quotes are stripped only for columns not already typed
@@ -511,7 +511,7 @@ namespace SharePointConnector
 						// the key column name suffix.
 						if(((JsonTableWriter)this.Parser).GetSeenKeys().Contains(this.ColumnNames[i]))
 						{
-							if(!(StringUtil.xw(this.ParentTableName)))
+							if(!(StringUtil.IsNullOrEmpty(this.ParentTableName)))
 							{
 								context.SetOutput("References", this.FormatReference(this.ParentTableName, this.KeyColumnName));
 							}

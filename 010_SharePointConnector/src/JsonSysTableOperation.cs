@@ -34,7 +34,7 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
     // The older path reads every repeat element tag. Jsonpath parts become indexed repeatelement
     // values.
     m.SetAttr("getallrepeatelementtags", "TRUE");
-    if (!StringUtil.xw(m.GetAttr("jsonpath"))) {
+    if (!StringUtil.IsNullOrEmpty(m.GetAttr("jsonpath"))) {
       int position = 0;
       String[] parts = StringUtil.wU(m.GetAttr("jsonpath"), true, ";");
       for (int p = 0; p < parts.Length; p++) {
@@ -47,7 +47,7 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
 
     if (PathResolver.IsRemoteUri(m.GetAttr("uri"))) {
       String uri = PathResolver.ResolveTableUri(this.i, m, "JSON,TXT", this.i.GetInput("tablename"));
-      if (!StringUtil.xw(uri)) {
+      if (!StringUtil.IsNullOrEmpty(uri)) {
         m.SetAttr("URI", uri);
       }
 
@@ -62,7 +62,7 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
     // JSONROWS needs jsonpath even when the table definition supplies the paths. The lookup that
     // follows is optional, and failures are ignored.
     if (StringUtil.PT(m.GetAttr("JSONFormat"), "JSON").ToUpper().Equals("JSONROWS")) {
-      if (StringUtil.xw(m.GetAttr("JSONPath"))) {
+      if (StringUtil.IsNullOrEmpty(m.GetAttr("JSONPath"))) {
         throw new RSSBus.RSBException("JSONSysTableColumns", "A JSONPath value must be specified when using the " + m.GetAttr("JSONFormat").ToUpper() + " JSONFormat.");
       }
 
@@ -77,7 +77,7 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
       catch (System.Exception) {
       }
 
-      if (StringUtil.xw(m.GetAttr("columnspath"))) {
+      if (StringUtil.IsNullOrEmpty(m.GetAttr("columnspath"))) {
         // This split uses JX rather than wU, unlike the get operation.
         String[] parts = StringUtil.JX(m.GetAttr("jsonpath"), ";");
         for (int p = 0; p < parts.Length; p++) {
@@ -140,7 +140,7 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
 
         bool tableFound = false;
         try {
-          info = TableLookup.F(context, !StringUtil.xw(childName) ? childName : tableName, false);
+          info = TableLookup.F(context, !StringUtil.IsNullOrEmpty(childName) ? childName : tableName, false);
           discoveryUri = info.GetExtraInfo("metadatadiscoveryuri");
           StringUtil.PU(info.GetExtraInfo("pusherrorsinresultset"), false);
           jsonPath = info.GetExtraInfo("jsonpath");
@@ -148,7 +148,7 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
           parentTableName = info.GetExtraInfo("parenttablename");
           parentTablePath = info.GetExtraInfo("parenttablepath");
           m.SetAttr("repeatelement", jsonPath);
-          if (!StringUtil.xw(excludePaths)) {
+          if (!StringUtil.IsNullOrEmpty(excludePaths)) {
             String[] paths = StringUtil.JX(excludePaths, ";");
             for (int index = 0; index < paths.Length; index++) {
               m.SetAttr("excludecolumnpaths", paths[index], index);
@@ -165,7 +165,7 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
 
         // A child without its own jsonpath borrows the parent's, then the connection jsonpath. If
         // both are empty, this is an error.
-        if (StringUtil.xw(jsonPath) && !StringUtil.xw(parentName)) {
+        if (StringUtil.IsNullOrEmpty(jsonPath) && !StringUtil.IsNullOrEmpty(parentName)) {
           try {
             info = TableLookup.F(context, parentName, false);
             discoveryUri = info.GetExtraInfo("metadatadiscoveryuri");
@@ -175,22 +175,22 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
           catch (System.Exception) {
           }
 
-          if (StringUtil.xw(jsonPath)) {
+          if (StringUtil.IsNullOrEmpty(jsonPath)) {
             jsonPath = m.GetAttr("jsonpath");
           }
 
-          if (StringUtil.xw(jsonPath)) {
+          if (StringUtil.IsNullOrEmpty(jsonPath)) {
             throw new RSSBus.RSBException("JSONGet", "Vertically flattening tables defined in RSD files is not permitted.  A JSONPath must be specified to vertically flatten this table.");
           }
 
-          if (StringUtil.xw(discoveryUri)) {
+          if (StringUtil.IsNullOrEmpty(discoveryUri)) {
             PathResolver.ValidateUris(this.i, m, this.K, this.U);
             discoveryUri = m.GetAttr("uri", 0);
           }
 
           String flattenMode = BaseJsonOperation.k(m, discoveryUri);
           String parentPath = BaseJsonOperation.s(m, jsonPath, flattenMode, parentName, remainder, StringUtil.PT(j.GetConnectionProperty("DataModel"), "DOCUMENT"));
-          m.SetAttr("parenttablepath", StringUtil.xw(middle) ? parentPath : parentPath + "." + middle);
+          m.SetAttr("parenttablepath", StringUtil.IsNullOrEmpty(middle) ? parentPath : parentPath + "." + middle);
         }
         else {
           // A relational table that was not found, and that has no parent to fall back on, yields
@@ -212,7 +212,7 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
         }
 
         try {
-          info = TableLookup.F(context, !StringUtil.xw(parentName) ? parentName : tableName, false);
+          info = TableLookup.F(context, !StringUtil.IsNullOrEmpty(parentName) ? parentName : tableName, false);
           discoveryUri = info.GetExtraInfo("metadatadiscoveryuri");
           StringUtil.PU(info.GetExtraInfo("pusherrorsinresultset"), false);
           jsonPath = info.GetExtraInfo("jsonpath");
@@ -220,11 +220,11 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
         catch (System.Exception) {
         }
 
-        if (StringUtil.xw(jsonPath)) {
+        if (StringUtil.IsNullOrEmpty(jsonPath)) {
           jsonPath = m.GetAttr("jsonpath");
         }
 
-        if (StringUtil.xw(discoveryUri)) {
+        if (StringUtil.IsNullOrEmpty(discoveryUri)) {
           PathResolver.ValidateUris(this.i, m, this.K, this.U);
           discoveryUri = m.GetAttr("uri", 0);
         }
@@ -235,7 +235,7 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
 
       // When neither a table definition nor a validated URI gave a discovery URI, the first
       // configured URI is used.
-      if (StringUtil.xw(discoveryUri)) {
+      if (StringUtil.IsNullOrEmpty(discoveryUri)) {
         PathResolver.ValidateUris(this.i, m, this.K, this.U);
         discoveryUri = m.GetAttr("uri", 0);
       }

@@ -82,7 +82,7 @@ namespace SharePointConnector
 		}
 		public void SetIdColumn(string value)
 		{
-			if (!StringUtil.xw(value))
+			if (!StringUtil.IsNullOrEmpty(value))
 			{
 				idColumn = value;
 			}
@@ -111,7 +111,7 @@ namespace SharePointConnector
 		{
 			// A prefix already set is never overwritten. Otherwise the text after the last '/'
 			// becomes the prefix, so "a/b/items" gives "items".
-			if (!StringUtil.xw(fileName) && StringUtil.xw(prefix))
+			if (!StringUtil.IsNullOrEmpty(fileName) && StringUtil.IsNullOrEmpty(prefix))
 			{
 				string name = ConverterCore.e(fileName);
 				prefix = StringSlicer.P(name, name.LastIndexOf('/') + 1);
@@ -166,7 +166,7 @@ namespace SharePointConnector
 		}
 		public void SetRootName(string name)
 		{
-			if (StringUtil.xw(name))
+			if (StringUtil.IsNullOrEmpty(name))
 			{
 				rootName = "json";
 			}
@@ -317,7 +317,7 @@ namespace SharePointConnector
 			// When nothing is open yet, the id columns are added only after the base class has
 			// handled the end token, in case it opened one.
 			bool deferred = false;
-			if (includeRoot && StringUtil.xw(token))
+			if (includeRoot && StringUtil.IsNullOrEmpty(token))
 			{
 				try
 				{
@@ -339,7 +339,7 @@ namespace SharePointConnector
 				}
 			}
 			base.OnEndToken(token);
-			if (includeRoot && deferred && akf.F() && StringUtil.xw(token))
+			if (includeRoot && deferred && akf.F() && StringUtil.IsNullOrEmpty(token))
 			{
 				if (akj.b() == akf.w().Length)
 				{
@@ -396,7 +396,7 @@ namespace SharePointConnector
 			// keeps only the first path seen for the plain id column.
 			if (outputMode == 2)
 			{
-				if (!StringUtil.xw(prefix))
+				if (!StringUtil.IsNullOrEmpty(prefix))
 				{
 					string prefixedId = prefix + idColumn;
 					if (!seenKeys.Contains(prefixedId))

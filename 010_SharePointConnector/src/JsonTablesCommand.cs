@@ -33,7 +33,7 @@ namespace SharePointConnector {
         /// neither, nothing is pushed.
         /// </summary>
         public void PushTableRow(RSSBus.RSBContext context, string uri) {
-            if (!StringUtil.xw(j.GetConnectionProperty("TableName"))) {
+            if (!StringUtil.IsNullOrEmpty(j.GetConnectionProperty("TableName"))) {
                 i.SetOutput("BaseCatalogName", CatalogName);
                 i.SetOutput("BaseSchemaName", SchemaName);
                 i.SetOutput("tablename", j.GetConnectionProperty("TableName"));
@@ -41,7 +41,7 @@ namespace SharePointConnector {
                 i.SetOutput("other:uri", uri);
                 i.PushItem();
             }
-            else if (!StringUtil.xw(m.GetAttr("uri"))) {
+            else if (!StringUtil.IsNullOrEmpty(m.GetAttr("uri"))) {
                 i.SetOutput("BaseCatalogName", CatalogName);
                 i.SetOutput("BaseSchemaName", SchemaName);
                 i.SetOutput("tablename", "JSONData");
@@ -54,14 +54,14 @@ namespace SharePointConnector {
         public void PushJsonMetadataTables(RSSBus.RSBContext context) {
             // A metadata discovery URI, when set, replaces the item's uri. All later uri reads in
             // this method therefore use it.
-            if (!StringUtil.xw(m.GetAttr("metadatadiscoveryuri"))) {
+            if (!StringUtil.IsNullOrEmpty(m.GetAttr("metadatadiscoveryuri"))) {
                 m.SetAttr("uri", m.GetAttr("metadatadiscoveryuri"));
             }
             string defaultTableName = BaseJsonOperation.k(m, null);
             // JSONROWS describes rows and columns by prefixed paths and needs at least one
             // JSONPath, so it is rejected early without one.
             if (StringUtil.PT(j.GetConnectionProperty("JSONFormat"), "JSON").ToUpper().Equals("JSONROWS")) {
-                if (StringUtil.xw(m.GetAttr("JSONPath"))) {
+                if (StringUtil.IsNullOrEmpty(m.GetAttr("JSONPath"))) {
                     throw new RSSBus.RSBException("JSONSysTables", "A JSONPath value must be specified when using the " + j.GetConnectionProperty("JSONFormat").ToUpper() + " JSONFormat.");
                 }
                 i.SetOutput("BaseCatalogName", CatalogName);
@@ -98,7 +98,7 @@ namespace SharePointConnector {
                 if (PushErrorsInResultSet) { i.SetOutput("other:pusherrorsinresultset", "TRUE"); }
                 i.PushItem();
             }
-            else if (!StringUtil.xw(m.GetAttr("uri", 0))) {
+            else if (!StringUtil.IsNullOrEmpty(m.GetAttr("uri", 0))) {
                 string metadataUri = m.GetAttr("uri", 0);
                 bool relational = StringUtil.PT(j.GetConnectionProperty("DataModel"), "DOCUMENT").ToUpperInvariant().Equals("RELATIONAL");
                 string separator = StringUtil.PT(j.GetConnectionProperty("PathSeparator"), "_");
@@ -107,7 +107,7 @@ namespace SharePointConnector {
                 // Without a configured jsonpath, the repeat elements found by scanning the
                 // document become the paths. Either way, jsonPathBuilder holds them ';'-joined in
                 // "$." form.
-                if (StringUtil.xw(m.GetAttr("jsonpath"))) {
+                if (StringUtil.IsNullOrEmpty(m.GetAttr("jsonpath"))) {
                     RSSBus.RSBItem[] elements = i.GetFeed(new JsonStreamTablesParser(), m, null);
                     repeatPaths = new StringList<string>();
                     for (int index = 0; index < elements.Length; index++) {
@@ -137,7 +137,7 @@ namespace SharePointConnector {
                 string rootTableName = j.GetConnectionProperty("TableName");
                 // A TableName in document mode gives exactly one table under that name. Relational
                 // mode ignores TableName.
-                if (!(relational || StringUtil.xw(rootTableName))) {
+                if (!(relational || StringUtil.IsNullOrEmpty(rootTableName))) {
                     i.SetOutput("BaseCatalogName", CatalogName);
                     i.SetOutput("BaseSchemaName", SchemaName);
                     i.SetOutput("tablename", rootTableName);
@@ -343,7 +343,7 @@ namespace SharePointConnector {
                         }
                     }
                     string tableName = defaultTableName;
-                    if (!StringUtil.xw(commonPath)) {
+                    if (!StringUtil.IsNullOrEmpty(commonPath)) {
                         int slash = commonPath.LastIndexOf('/');
                         tableName = StringSlicer.P(commonPath, slash + 1);
                         // If the common path ends in an array marker, the table is named after the
@@ -489,7 +489,7 @@ namespace SharePointConnector {
                 if (tables != null && tables.Length > 0) {
                     j.GetColumns(tables[0].GetCatalogName(), tables[0].GetSchemaName(), tables[0].GetTableName());
                 }
-                else if (StringUtil.xw(uri)) {
+                else if (StringUtil.IsNullOrEmpty(uri)) {
                     throw new RSSBus.RSBException("TestConnection", "URI or DataSource must be set if schemas are not available in " + j.st());
                 }
             } catch (System.Exception ex) {
@@ -512,47 +512,47 @@ namespace SharePointConnector {
             // ConnectionInfo when Location is set.
             EvdeFen.Sql.IDataConnection connection = (EvdeFen.Sql.IDataConnection)context.GetObject("connection");
             TableLookup.b(item, connection);
-            if (!StringUtil.xw(connection.GetConnectionProperty("_userconnection"))) {
+            if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("_userconnection"))) {
                 item.SetAttr("connectionid", connection.GetConnectionProperty("_userconnection"));
             }
 
-            if (StringUtil.xw(item.GetAttr("filelocation")) && !StringUtil.xw(connection.GetConnectionProperty("Location"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("filelocation")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("Location"))) {
                 item.SetAttr("filelocation", ((ConnectionInfo)connection).st());
             }
 
-            if (StringUtil.xw(item.GetAttr("backwardscompatibilitymode")) && !StringUtil.xw(connection.GetConnectionProperty("BackwardsCompatibilityMode"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("backwardscompatibilitymode")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("BackwardsCompatibilityMode"))) {
                 item.SetAttr("backwardscompatibilitymode", connection.GetConnectionProperty("BackwardsCompatibilityMode"));
             }
 
             item.SetAttr("uriseparator", StringUtil.PT(connection.GetConnectionProperty("URISeparator"), ","));
-            if (StringUtil.xw(item.GetAttr("uri")) && !StringUtil.xw(connection.GetConnectionProperty("URI"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("uri")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("URI"))) {
                 item.SetAttr("uri", connection.GetConnectionProperty("URI"));
             }
 
             // This runs after uri is filled, so it sees the connection's URI when the item had
             // none.
             PathResolver.ConfigureConnection(context, item, connection);
-            if (StringUtil.xw(item.GetAttr("xpath")) && !StringUtil.xw(connection.GetConnectionProperty("XPath"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("xpath")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("XPath"))) {
                 item.SetAttr("xpath", connection.GetConnectionProperty("XPath"));
             }
 
-            if (StringUtil.xw(item.GetAttr("flattenarrays")) && !StringUtil.xw(connection.GetConnectionProperty("FlattenArrays"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("flattenarrays")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("FlattenArrays"))) {
                 item.SetAttr("flattenarrays", connection.GetConnectionProperty("FlattenArrays"));
             }
 
-            if (StringUtil.xw(item.GetAttr("flattenobjects")) && !StringUtil.xw(connection.GetConnectionProperty("FlattenObjects"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("flattenobjects")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("FlattenObjects"))) {
                 item.SetAttr("flattenobjects", connection.GetConnectionProperty("FlattenObjects"));
             }
 
-            if (StringUtil.xw(item.GetAttr("qualifycolumns")) && !StringUtil.xw(connection.GetConnectionProperty("QualifyColumns"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("qualifycolumns")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("QualifyColumns"))) {
                 item.SetAttr("qualifycolumns", connection.GetConnectionProperty("QualifyColumns"));
             }
 
-            if (StringUtil.xw(item.GetAttr("dropprefixcount")) && !StringUtil.xw(connection.GetConnectionProperty("DropPrefixCount"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("dropprefixcount")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("DropPrefixCount"))) {
                 item.SetAttr("dropprefixcount", connection.GetConnectionProperty("DropPrefixCount"));
             }
 
-            if (StringUtil.xw(item.GetAttr("datamodel")) && !StringUtil.xw(connection.GetConnectionProperty("DataModel"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("datamodel")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("DataModel"))) {
                 // DataModel is uppercased before checking, so the property is case-insensitive.
                 // Values outside the three known names throw instead of being copied.
                 string dataModel = connection.GetConnectionProperty("DataModel").ToUpperInvariant();
@@ -563,11 +563,11 @@ namespace SharePointConnector {
                 item.SetAttr("datamodel", dataModel);
             }
 
-            if (StringUtil.xw(item.GetAttr("pushattributes")) && !StringUtil.xw(connection.GetConnectionProperty("PushAttributes"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("pushattributes")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("PushAttributes"))) {
                 item.SetAttr("pushattributes", connection.GetConnectionProperty("PushAttributes"));
             }
 
-            if (StringUtil.xw(item.GetAttr("xmlformat")) && !StringUtil.xw(connection.GetConnectionProperty("XMLFormat"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("xmlformat")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("XMLFormat"))) {
                 string xmlFormat = connection.GetConnectionProperty("XMLFormat").ToUpper();
                 // Only XML and XMLTABLE are accepted, matched case-insensitively. The uppercased
                 // value is what gets stored.
@@ -578,97 +578,97 @@ namespace SharePointConnector {
                 item.SetAttr("xmlformat", xmlFormat);
             }
 
-            if (StringUtil.xw(item.GetAttr("rowscandepth")) && !StringUtil.xw(connection.GetConnectionProperty("RowScanDepth"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("rowscandepth")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("RowScanDepth"))) {
                 item.SetAttr("rowscandepth", connection.GetConnectionProperty("RowScanDepth"));
             }
 
-            if (StringUtil.xw(item.GetAttr("pagesize")) && !StringUtil.xw(connection.GetConnectionProperty("PageSize"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("pagesize")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("PageSize"))) {
                 item.SetAttr("pagesize", connection.GetConnectionProperty("PageSize"));
             }
 
-            if (StringUtil.xw(item.GetAttr("typedetectionscheme")) && !StringUtil.xw(connection.GetConnectionProperty("typedetectionscheme"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("typedetectionscheme")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("typedetectionscheme"))) {
                 item.SetAttr("typedetectionscheme", connection.GetConnectionProperty("typedetectionscheme"));
             }
 
-            if (StringUtil.xw(item.GetAttr("metadatadiscoveryuri")) && !StringUtil.xw(connection.GetConnectionProperty("MetadataDiscoveryURI"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("metadatadiscoveryuri")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("MetadataDiscoveryURI"))) {
                 item.SetAttr("metadatadiscoveryuri", connection.GetConnectionProperty("MetadataDiscoveryURI"));
             }
 
-            if (StringUtil.xw(item.GetAttr("tableidentificationoptions")) && !StringUtil.xw(connection.GetConnectionProperty("TableIdentificationOptions"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("tableidentificationoptions")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("TableIdentificationOptions"))) {
                 item.SetAttr("tableidentificationoptions", connection.GetConnectionProperty("TableIdentificationOptions").ToUpper());
             }
 
-            if (StringUtil.xw(item.GetAttr("pushkeycolumn")) && !StringUtil.xw(connection.GetConnectionProperty("PushKeyColumn"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("pushkeycolumn")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("PushKeyColumn"))) {
                 item.SetAttr("pushkeycolumn", connection.GetConnectionProperty("PushKeyColumn").ToUpper());
             }
 
-            if (StringUtil.xw(item.GetAttr("keycolumnname")) && !StringUtil.xw(connection.GetConnectionProperty("KeyColumnName"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("keycolumnname")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("KeyColumnName"))) {
                 item.SetAttr("keycolumnname", connection.GetConnectionProperty("KeyColumnName"));
             }
 
-            if (StringUtil.xw(item.GetAttr("columnprefixdelimiter")) && !StringUtil.xw(connection.GetConnectionProperty("ColumnPrefixDelimiter"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("columnprefixdelimiter")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("ColumnPrefixDelimiter"))) {
                 item.SetAttr("columnprefixdelimiter", connection.GetConnectionProperty("ColumnPrefixDelimiter"));
             }
 
-            if (StringUtil.xw(item.GetAttr("prefixcolumns")) && !StringUtil.xw(connection.GetConnectionProperty("PrefixColumns"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("prefixcolumns")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("PrefixColumns"))) {
                 item.SetAttr("prefixcolumns", connection.GetConnectionProperty("PrefixColumns").ToUpper());
             }
 
-            if (StringUtil.xw(item.GetAttr("pathdelimiter")) && !StringUtil.xw(connection.GetConnectionProperty("PathDelimiter"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("pathdelimiter")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("PathDelimiter"))) {
                 item.SetAttr("pathdelimiter", connection.GetConnectionProperty("PathDelimiter"));
             }
 
-            if (StringUtil.xw(item.GetAttr("identifyaggregates")) && !StringUtil.xw(connection.GetConnectionProperty("IdentifyAggregates"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("identifyaggregates")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("IdentifyAggregates"))) {
                 item.SetAttr("identifyaggregates", connection.GetConnectionProperty("IdentifyAggregates"));
             }
 
             // The connection's TableName is stored on the item as roottablename, under a different
             // key from the property.
-            if (StringUtil.xw(item.GetAttr("roottablename")) && !StringUtil.xw(connection.GetConnectionProperty("TableName"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("roottablename")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("TableName"))) {
                 item.SetAttr("roottablename", connection.GetConnectionProperty("TableName"));
             }
 
-            if (StringUtil.xw(item.GetAttr("enablepaging")) && !StringUtil.xw(connection.GetConnectionProperty("enablepaging"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("enablepaging")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("enablepaging"))) {
                 item.SetAttr("enablepaging", connection.GetConnectionProperty("enablepaging"));
             }
 
-            if (StringUtil.xw(item.GetAttr("sorttablecolumns")) && !StringUtil.xw(connection.GetConnectionProperty("sorttablecolumns"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("sorttablecolumns")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("sorttablecolumns"))) {
                 item.SetAttr("sorttablecolumns", connection.GetConnectionProperty("sorttablecolumns"));
             }
 
-            if (StringUtil.xw(item.GetAttr("sorttablecolumnsordinal")) && !StringUtil.xw(connection.GetConnectionProperty("sorttablecolumnsordinal"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("sorttablecolumnsordinal")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("sorttablecolumnsordinal"))) {
                 item.SetAttr("sorttablecolumnsordinal", connection.GetConnectionProperty("sorttablecolumnsordinal"));
             }
 
-            if (StringUtil.xw(item.GetAttr("includeresourcecolumns")) && !StringUtil.xw(connection.GetConnectionProperty("includeresourcecolumns"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("includeresourcecolumns")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("includeresourcecolumns"))) {
                 item.SetAttr("includeresourcecolumns", connection.GetConnectionProperty("includeresourcecolumns"));
             }
 
-            if (StringUtil.xw(item.GetAttr("generateschemaoptions")) && !StringUtil.xw(connection.GetConnectionProperty("generateschemaoptions"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("generateschemaoptions")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("generateschemaoptions"))) {
                 item.SetAttr("generateschemaoptions", connection.GetConnectionProperty("generateschemaoptions"));
             }
 
-            if (StringUtil.xw(item.GetAttr("ignorecontenttype")) && !StringUtil.xw(connection.GetConnectionProperty("IgnoreContentType"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("ignorecontenttype")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("IgnoreContentType"))) {
                 item.SetAttr("ignorecontenttype", connection.GetConnectionProperty("IgnoreContentType"));
             }
 
-            if (StringUtil.xw(item.GetAttr("flattenrowlimit")) && !StringUtil.xw(connection.GetConnectionProperty("flattenrowlimit"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("flattenrowlimit")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("flattenrowlimit"))) {
                 item.SetAttr("flattenrowlimit", connection.GetConnectionProperty("flattenrowlimit"));
             }
 
-            if (StringUtil.xw(item.GetAttr("accept")) && !StringUtil.xw(connection.GetConnectionProperty("Accept"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("accept")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("Accept"))) {
                 item.SetAttr("accept", connection.GetConnectionProperty("Accept"));
             }
 
-            if (StringUtil.xw(item.GetAttr("acceptcontenttype")) && !StringUtil.xw(connection.GetConnectionProperty("AcceptContentType"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("acceptcontenttype")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("AcceptContentType"))) {
                 item.SetAttr("acceptcontenttype", connection.GetConnectionProperty("AcceptContentType"));
             }
 
-            if (StringUtil.xw(item.GetAttr("encodepostdata")) && !StringUtil.xw(connection.GetConnectionProperty("encodepostdata"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("encodepostdata")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("encodepostdata"))) {
                 item.SetAttr("encodepostdata", connection.GetConnectionProperty("encodepostdata"));
             }
 
-            if (StringUtil.xw(item.GetAttr("followredirects")) && !StringUtil.xw(connection.GetConnectionProperty("FollowRedirects"))) {
+            if (StringUtil.IsNullOrEmpty(item.GetAttr("followredirects")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("FollowRedirects"))) {
                 item.SetAttr("followredirects", connection.GetConnectionProperty("FollowRedirects"));
             }
         }

@@ -50,7 +50,7 @@ namespace SharePointConnector {
         }
         RequestItem.SetAttr("itemid", itemId);
         // A file reference is passed on only when given.
-        if (!StringUtil.xw(c.GetInput("fileref"))) {
+        if (!StringUtil.IsNullOrEmpty(c.GetInput("fileref"))) {
           RequestItem.SetAttr("fileref", c.GetInput("fileref"));
         }
         RequestItem.SetAttr("list", listName);

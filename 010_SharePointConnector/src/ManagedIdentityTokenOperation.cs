@@ -18,24 +18,24 @@ namespace SharePointConnector {
 			string msiSecret=System.Environment.GetEnvironmentVariable("MSI_SECRET");
 			// The App Service endpoint is used only when both variables are non-empty; otherwise
 			// the VM metadata address is called.
-			bool useAppService=!StringUtil.xw(msiEndpoint) && !StringUtil.xw(msiSecret);
+			bool useAppService=!StringUtil.IsNullOrEmpty(msiEndpoint) && !StringUtil.IsNullOrEmpty(msiSecret);
 			string url=useAppService ? msiEndpoint : "http://169.254.169.254/metadata/identity/oauth2/token";
 			StringList<NameValuePair> query=new StringList<NameValuePair>();
 			if(useAppService) {
 				query.Add(new NameValuePair("api-version", "2017-09-01"));
 				// A client id is added when configured; each endpoint names the parameter
 				// differently.
-				if(!StringUtil.xw(clientId)) {
+				if(!StringUtil.IsNullOrEmpty(clientId)) {
 					query.Add(new NameValuePair("clientid", clientId));
 				}
 			}
 			else {
 				query.Add(new NameValuePair("api-version", "2018-02-01"));
-				if(!StringUtil.xw(clientId)) {
+				if(!StringUtil.IsNullOrEmpty(clientId)) {
 					query.Add(new NameValuePair("client_id", clientId));
 				}
 			}
-			if(!StringUtil.xw(resource)) {
+			if(!StringUtil.IsNullOrEmpty(resource)) {
 				query.Add(new NameValuePair("resource", resource));
 			}
 			request.SetUrl(url+TableLookup.UQ(query));

@@ -72,7 +72,7 @@ namespace SharePointConnector
 
                 // If no translation is registered for the key, the original English message is
                 // returned, so an unlisted message never comes back empty.
-                if (!StringUtil.xw(translated))
+                if (!StringUtil.IsNullOrEmpty(translated))
                     result = translated;
             }
             return result;
@@ -125,17 +125,17 @@ namespace SharePointConnector
                 // The item must exist before the indexed setters below address index 0.
                 sessionProxy.AddItem();
 
-                if (!StringUtil.xw(context.GetInput("name")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("name")))
                     sessionProxy.SetItemTitle(0, context.GetInput("name", 0));
-                if (!StringUtil.xw(context.GetInput("newname")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("newname")))
                     sessionProxy.SetItemNote(0, context.GetInput("newname", 0));
-                if (!StringUtil.xw(context.GetInput("description")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("description")))
                     sessionProxy.SetItemLabel(0, context.GetInput("description", 0));
-                if (!StringUtil.xw(context.GetInput("ownerlogin")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("ownerlogin")))
                     sessionProxy.SetItemTag(0, context.GetInput("ownerlogin", 0));
-                if (!StringUtil.xw(context.GetInput("defaultlogin")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("defaultlogin")))
                     sessionProxy.SetItemText(0, context.GetInput("defaultlogin", 0));
-                if (!StringUtil.xw(context.GetInput("ownertype")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("ownertype")))
                 {
                     // The comparison ignores case. "user" maps to rank 0, and any other non-empty
                     // value, not just "group", maps to rank 1.
@@ -206,7 +206,7 @@ namespace SharePointConnector
             {
                 // Every item added below is addressed relative to the list set here as the prefix.
                 proxy.SetPrefix(context.GetInput("list"));
-                if (!StringUtil.xw(context.GetInput("continueonerror")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("continueonerror")))
                     proxy.Query("ContinueOnError=" + context.GetInput("continueonerror"));
             }
             catch (ConnectionException ex)
@@ -225,7 +225,7 @@ namespace SharePointConnector
 
             try
             {
-                if (!StringUtil.xw(context.GetInput("itemcount")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("itemcount")))
                 {
                     // Batch mode adds one item per row, numbered 0 to itemCount-1. An itemcount of
                     // 0 adds nothing, and the flush still runs.
@@ -249,16 +249,16 @@ namespace SharePointConnector
                             var value = context.GetInput(proxy.GetItemText(row), row);
                             // An empty value becomes an empty string instead of going through
                             // StringUtil.Bo.
-                            value = !StringUtil.xw(value) ? StringUtil.Bo(value) : "";
+                            value = !StringUtil.IsNullOrEmpty(value) ? StringUtil.Bo(value) : "";
                             // "format" is indexed by field, not by row, and defaults to "String"
                             // when it is absent.
                             var format = StringUtil.PT(context.GetInput("format", field), "String");
-                            if (!StringUtil.xw(format))
+                            if (!StringUtil.IsNullOrEmpty(format))
                             {
                                 format = format.ToLower();
                                 // An empty datetime is left empty and not converted to the ISO
                                 // form.
-                                if (format.Equals("datetime") && !StringUtil.xw(value))
+                                if (format.Equals("datetime") && !StringUtil.IsNullOrEmpty(value))
                                     value = SharePointConnectionBuilder.ToIsoDateTime(value);
                                 else if (format.Equals("boolean"))
                                     value = StringUtil.PU(value, false) ? ("1") : ("0");
@@ -300,7 +300,7 @@ namespace SharePointConnector
                 // In batch mode, error 909 is logged and then swallowed, so the SOAP response is
                 // still returned. Every other error, and every error in single-item mode, is
                 // rethrown.
-                if (StringUtil.xw(context.GetInput("itemcount")) || ex.I() != 909)
+                if (StringUtil.IsNullOrEmpty(context.GetInput("itemcount")) || ex.I() != 909)
                     SharePointConnectionBuilder.ThrowMappedError(context, ex);
             }
 
@@ -308,7 +308,7 @@ namespace SharePointConnector
 
             // Batch mode returns the raw SOAP response. Single-item mode reports success with one
             // affected row.
-            if (!StringUtil.xw(context.GetInput("itemcount")))
+            if (!StringUtil.IsNullOrEmpty(context.GetInput("itemcount")))
             {
                 context.SetOutput("soapresponse", proxy.Query("SOAPResponse"));
                 context.PushItem();
@@ -376,62 +376,62 @@ namespace SharePointConnector
             string listName = context.GetInput("list");
             try
             {
-                if (!StringUtil.xw(context.GetInput("allowmultiresponses")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("allowmultiresponses")))
                 {
                     proxy.Insert(listName, "AllowMultiResponses", context.GetInput("allowmultiresponses"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, proxy);
                 }
-                if (!StringUtil.xw(context.GetInput("description")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("description")))
                 {
                     proxy.Insert(listName, "Description", context.GetInput("description"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, proxy);
                 }
-                if (!StringUtil.xw(context.GetInput("direction")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("direction")))
                 {
                     proxy.Insert(listName, "Direction", context.GetInput("direction"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, proxy);
                 }
-                if (!StringUtil.xw(context.GetInput("enableassignedtoemail")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("enableassignedtoemail")))
                 {
                     proxy.Insert(listName, "EnableAssignedToEmail", context.GetInput("enableassignedtoemail"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, proxy);
                 }
-                if (!StringUtil.xw(context.GetInput("enableattachments")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("enableattachments")))
                 {
                     proxy.Insert(listName, "EnableAttachments", context.GetInput("enableattachments"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, proxy);
                 }
-                if (!StringUtil.xw(context.GetInput("enablemoderation")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("enablemoderation")))
                 {
                     proxy.Insert(listName, "EnableModeration", context.GetInput("enablemoderation"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, proxy);
                 }
-                if (!StringUtil.xw(context.GetInput("enableversioning")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("enableversioning")))
                 {
                     proxy.Insert(listName, "EnableVersioning", context.GetInput("enableversioning"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, proxy);
                 }
-                if (!StringUtil.xw(context.GetInput("hidden")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("hidden")))
                 {
                     proxy.Insert(listName, "Hidden", context.GetInput("hidden"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, proxy);
                 }
-                if (!StringUtil.xw(context.GetInput("multipledatalist")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("multipledatalist")))
                 {
                     proxy.Insert(listName, "MultipleDataList", context.GetInput("multipledatalist"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, proxy);
                 }
-                if (!StringUtil.xw(context.GetInput("ordered")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("ordered")))
                 {
                     proxy.Insert(listName, "Ordered", context.GetInput("ordered"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, proxy);
                 }
-                if (!StringUtil.xw(context.GetInput("showuser")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("showuser")))
                 {
                     proxy.Insert(listName, "ShowUser", context.GetInput("showuser"));
                     SharePointConnectionBuilder.LogConnectionDetails(context, proxy);
                 }
-                if (!StringUtil.xw(context.GetInput("title")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("title")))
                 {
                     proxy.Insert(listName, "Title", context.GetInput("title"));
                 }
@@ -519,29 +519,29 @@ namespace SharePointConnector
 
             // Index 0 is the requested column, because the callback removes all the others before
             // it.
-            if (!StringUtil.xw(context.GetInput("DisplayName")))
+            if (!StringUtil.IsNullOrEmpty(context.GetInput("DisplayName")))
                 ListClient.SetItemLabel(0, context.GetInput("DisplayName"));
-            if (!StringUtil.xw(context.GetInput("DefaultValue")))
+            if (!StringUtil.IsNullOrEmpty(context.GetInput("DefaultValue")))
                 ListClient.SetItemTitle(0, context.GetInput("DefaultValue"));
-            if (!StringUtil.xw(context.GetInput("ColumnType")))
+            if (!StringUtil.IsNullOrEmpty(context.GetInput("ColumnType")))
                 ListClient.SetItemText(0, SharePointConnectionBuilder.MapFieldType(context.GetInput("ColumnType")));
-            if (!StringUtil.xw(context.GetInput("MaxLength")))
+            if (!StringUtil.IsNullOrEmpty(context.GetInput("MaxLength")))
             {
                 // A MaxLength that cannot be parsed falls back to 2000.
                 int maxLength = StringUtil.Pl(context.GetInput("MaxLength"), 2000);
                 ListClient.SetItemRank(0, maxLength);
             }
-            if (!StringUtil.xw(context.GetInput("PrimaryKey")))
+            if (!StringUtil.IsNullOrEmpty(context.GetInput("PrimaryKey")))
             {
                 bool primaryKey = StringUtil.PU(context.GetInput("PrimaryKey"), false);
                 ListClient.SetItemEnabled(0, primaryKey);
             }
-            if (!StringUtil.xw(context.GetInput("ReadOnly")))
+            if (!StringUtil.IsNullOrEmpty(context.GetInput("ReadOnly")))
             {
                 bool readOnly = StringUtil.PU(context.GetInput("ReadOnly"), false);
                 ListClient.SetItemLocked(0, readOnly);
             }
-            if (!StringUtil.xw(context.GetInput("Required")))
+            if (!StringUtil.IsNullOrEmpty(context.GetInput("Required")))
             {
                 bool required = StringUtil.PU(context.GetInput("Required"), false);
                 // "Required" is stored through the visible setter.
@@ -636,14 +636,14 @@ namespace SharePointConnector
             {
                 sessionProxy.AddRecord();
 
-                if (!StringUtil.xw(context.GetInput("name")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("name")))
                     sessionProxy.SetRecordValue(0, context.GetInput("name"));
-                if (!StringUtil.xw(context.GetInput("description")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("description")))
                     sessionProxy.SetRecordName(0, context.GetInput("description"));
                 // "permissions" is parsed as an integer by StringUtil.YN.
-                if (!StringUtil.xw(context.GetInput("permissions")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("permissions")))
                     sessionProxy.SetRecordNumber(0, StringUtil.YN(context.GetInput("permissions")));
-                if (!StringUtil.xw(context.GetInput("newname")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("newname")))
                     sessionProxy.SetRecordKey(0, context.GetInput("newname"));
                 sessionProxy.Start();
             }
@@ -691,13 +691,13 @@ namespace SharePointConnector
             {
                 sessionProxy.AddGroup();
 
-                if (!StringUtil.xw(context.GetInput("name")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("name")))
                     sessionProxy.SetGroupTitle(0, context.GetInput("name"));
-                if (!StringUtil.xw(context.GetInput("loginname")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("loginname")))
                     sessionProxy.SetGroupValue(0, context.GetInput("loginname"));
-                if (!StringUtil.xw(context.GetInput("email")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("email")))
                     sessionProxy.SetGroupName(0, context.GetInput("email"));
-                if (!StringUtil.xw(context.GetInput("notes")))
+                if (!StringUtil.IsNullOrEmpty(context.GetInput("notes")))
                     sessionProxy.SetGroupNote(0, context.GetInput("notes"));
                 sessionProxy.Stop();
             }
@@ -857,7 +857,7 @@ namespace SharePointConnector
 
             // If the resolved location has no file name, the name is taken from the local file
             // path through the file service.
-            if (StringUtil.xw(location.Path))
+            if (StringUtil.IsNullOrEmpty(location.Path))
             {
                 RSSBus.RSBFileService fileService = (RSSBus.RSBFileService)(context.GetService("file.service"));
                 try
@@ -883,7 +883,7 @@ namespace SharePointConnector
                 {
                     client.oK((Stream)((BodyStream)(uploadStream)));
                 }
-                else if (!StringUtil.xw(fileContent))
+                else if (!StringUtil.IsNullOrEmpty(fileContent))
                 {
                     // Inline content is turned into bytes with StringUtil.BJ and sent as a stream.
                     BodyStream stream = new MemoryContentStream(StringUtil.BJ(fileContent));
@@ -902,7 +902,7 @@ namespace SharePointConnector
 
                 // The item lookup runs only when "ReturnID" is present and matches "true".
                 // Otherwise the result holds just "result".
-                if (!(StringUtil.xw(context.GetInput("ReturnID")) || !StringUtil.PY(context.GetInput("ReturnID"), "true")))
+                if (!(StringUtil.IsNullOrEmpty(context.GetInput("ReturnID")) || !StringUtil.PY(context.GetInput("ReturnID"), "true")))
                 {
                     RSSBus.RSBItem item = SharePointConnectionBuilder.FetchItem(currentContext, (client.Yp("TransferredData")));
                     var attrs = item.ListAttrs();
@@ -922,7 +922,7 @@ namespace SharePointConnector
                     {
                         // When "name" is empty, the lookup falls back to the upload path resolved
                         // earlier, so it finds the file that was just written.
-                        DocumentLocation listLocation = SharePointConnectionBuilder.ResolveResourceLocation(context.GetInput("siteurl"), StringUtil.PT(context.GetInput("list"), context.GetInput("library")), ((StringUtil.xw(context.GetInput("name"))) ? (location.Path) : (context.GetInput("name"))));
+                        DocumentLocation listLocation = SharePointConnectionBuilder.ResolveResourceLocation(context.GetInput("siteurl"), StringUtil.PT(context.GetInput("list"), context.GetInput("library")), ((StringUtil.IsNullOrEmpty(context.GetInput("name"))) ? (location.Path) : (context.GetInput("name"))));
                         client.c(listLocation.Library);
 
                         client.ol(listLocation.Path);

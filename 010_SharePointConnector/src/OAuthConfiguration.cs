@@ -41,28 +41,28 @@ namespace SharePointConnector {
     protected internal virtual void LoadConnectionSettings(RSBContext context, RSBItem input)
     {
       IDataConnection connection = (IDataConnection)context.GetObject("connection");
-      if (!StringUtil.xw(connection.GetConnectionProperty("OAuthVersion"))) {
+      if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("OAuthVersion"))) {
         OAuthVersion = connection.GetConnectionProperty("OAuthVersion");
       }
-      if (!StringUtil.xw(connection.GetConnectionProperty("OAuthAuthorizationUrl"))) {
+      if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("OAuthAuthorizationUrl"))) {
         this.AuthorizationUrl = connection.GetConnectionProperty("OAuthAuthorizationUrl");
       }
-      if (!StringUtil.xw(connection.GetConnectionProperty("OAuthAccessTokenUrl"))) {
+      if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("OAuthAccessTokenUrl"))) {
         AccessTokenUrl = connection.GetConnectionProperty("OAuthAccessTokenUrl");
       }
-      if (!StringUtil.xw(connection.GetConnectionProperty("OAuthRequestTokenUrl"))) {
+      if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("OAuthRequestTokenUrl"))) {
         this.RequestTokenUrl = connection.GetConnectionProperty("OAuthRequestTokenUrl");
       }
-      if (!StringUtil.xw(connection.GetConnectionProperty("OAuthRefreshTokenURL"))) {
+      if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("OAuthRefreshTokenURL"))) {
         RefreshTokenUrl = connection.GetConnectionProperty("OAuthRefreshTokenURL");
       }
-      if (!StringUtil.xw(connection.GetConnectionProperty("authscheme")) && StringUtil.PY("AzurePassword", connection.GetConnectionProperty("authscheme"))) {
+      if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("authscheme")) && StringUtil.PY("AzurePassword", connection.GetConnectionProperty("authscheme"))) {
         GrantType = "Password";
       }
-      else if (!StringUtil.xw(connection.GetConnectionProperty("OAuthGrantType"))){
+      else if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("OAuthGrantType"))){
         GrantType = connection.GetConnectionProperty("OAuthGrantType");
       }
-      if (!StringUtil.xw(connection.GetConnectionProperty("oauthjwtcert"))){
+      if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("oauthjwtcert"))){
         JwtCertificate = connection.GetConnectionProperty("oauthjwtcert");
       }
     }
@@ -84,11 +84,11 @@ namespace SharePointConnector {
       input.SetAttr("callbackurl", CallbackUrl);
 
       // The grant type from the context input takes priority over the one on the request item.
-      if (!StringUtil.xw(context.GetInput("granttype")))
+      if (!StringUtil.IsNullOrEmpty(context.GetInput("granttype")))
       {
         GrantType = context.GetInput("granttype");
       }
-      else if (!StringUtil.xw(input.GetAttr("granttype")))
+      else if (!StringUtil.IsNullOrEmpty(input.GetAttr("granttype")))
       {
         GrantType = input.GetAttr("granttype");
       }
@@ -111,12 +111,12 @@ namespace SharePointConnector {
       input.SetAttr("granttype", GrantType);
 
       // Perform some validation
-      if (!StringUtil.xw(OAuthVersion) && OAuthVersion.Equals("1.0") && StringUtil.xw(this.RequestTokenUrl))
+      if (!StringUtil.IsNullOrEmpty(OAuthVersion) && OAuthVersion.Equals("1.0") && StringUtil.IsNullOrEmpty(this.RequestTokenUrl))
       {
         // Request Token
         throw OAuthErrors.y("GetOAuthAccessToken", "The OAuthRequestTokenURL must be specified when using OAuth version 1.0.");
       }
-      if (StringUtil.xw(AccessTokenUrl))
+      if (StringUtil.IsNullOrEmpty(AccessTokenUrl))
       {
         // Access Token
         throw OAuthErrors.y("GetOAuthAccessToken", "The OAuthAccessTokenURL must be specified.");
@@ -124,20 +124,20 @@ namespace SharePointConnector {
 
       // Only REFRESH, matched exactly and case-sensitively, swaps in the refresh URL, and only
       // when one is configured.
-      if ("REFRESH".Equals(GrantType) && !StringUtil.xw(RefreshTokenUrl))
+      if ("REFRESH".Equals(GrantType) && !StringUtil.IsNullOrEmpty(RefreshTokenUrl))
       {
         // IsRefreshing
         input.SetAttr("OAuthAccessTokenUrl", RefreshTokenUrl);
       }
       // Fires in all cases but these two
-      if (StringUtil.xw(JwtCertificate) && !StringUtil.PY(GrantType, "PASSWORD") && !StringUtil.PY(GrantType, "SAML_1") && (StringUtil.xw(ClientId) || StringUtil.xw(this.ClientSecret)))
+      if (StringUtil.IsNullOrEmpty(JwtCertificate) && !StringUtil.PY(GrantType, "PASSWORD") && !StringUtil.PY(GrantType, "SAML_1") && (StringUtil.IsNullOrEmpty(ClientId) || StringUtil.IsNullOrEmpty(this.ClientSecret)))
       {
         // Require Client Id
         throw OAuthErrors.y("GetOAuthAccessToken", "The OAuthClientId and OAuthClientSecret values must be specified.");
       }
 
       // Check for specific overrides
-      if (!StringUtil.xw(context.GetInput("authmode")))
+      if (!StringUtil.IsNullOrEmpty(context.GetInput("authmode")))
       {
         string mode = context.GetInput("authmode");
         // Any authmode other than "web", in any case, is treated as App.
@@ -152,23 +152,23 @@ namespace SharePointConnector {
       }
       // These context inputs replace the values already on the item, including a verifier set by
       // the SAML_1 path.
-      if (!StringUtil.xw(context.GetInput("Verifier")))
+      if (!StringUtil.IsNullOrEmpty(context.GetInput("Verifier")))
       {
         input.SetAttr("verifier", context.GetInput("Verifier"));
       }
-      if (!StringUtil.xw(context.GetInput("AuthToken")))
+      if (!StringUtil.IsNullOrEmpty(context.GetInput("AuthToken")))
       {
         input.SetAttr("AuthToken", context.GetInput("AuthToken"));
       }
-      if (!StringUtil.xw(context.GetInput("AuthSecret")))
+      if (!StringUtil.IsNullOrEmpty(context.GetInput("AuthSecret")))
       {
         input.SetAttr("AuthSecret", context.GetInput("AuthSecret"));
       }
-      if (!StringUtil.xw(context.GetInput("State")))
+      if (!StringUtil.IsNullOrEmpty(context.GetInput("State")))
       {
         input.SetAttr("State", context.GetInput("State"));
       }
-      if (!StringUtil.xw(context.GetInput("OAuthVersion")))
+      if (!StringUtil.IsNullOrEmpty(context.GetInput("OAuthVersion")))
       {
         input.SetAttr("OAuthVersion", context.GetInput("OAuthVersion"));
       }

@@ -102,17 +102,17 @@ namespace SharePointConnector {
     /// </summary>
     protected internal virtual bool ApplyProperty(string name, bool required, string allowedValues, bool trimSlash, string defaultValue, bool preferItem) {
       bool applied = true;
-      if (!StringUtil.xw(Connection.GetConnectionProperty(name))) {
-        string value = preferItem && !StringUtil.xw(Item.GetAttr(name)) ? Item.GetAttr(name) : Connection.GetConnectionProperty(name);
+      if (!StringUtil.IsNullOrEmpty(Connection.GetConnectionProperty(name))) {
+        string value = preferItem && !StringUtil.IsNullOrEmpty(Item.GetAttr(name)) ? Item.GetAttr(name) : Connection.GetConnectionProperty(name);
         value = NormalizeUrl(value, trimSlash);
         ValidateAllowedValue(name, value, allowedValues);
         Item.SetAttr(this.MapAttributeName(name), value);
       } else {
         // Missing and required throws only when no default is given; a default is applied instead.
-        if (required && StringUtil.xw(defaultValue)) {
+        if (required && StringUtil.IsNullOrEmpty(defaultValue)) {
           throw ExceptionBuilder.s("500", "{0} connection property is required.", new string[] { name });
         }
-        if (!StringUtil.xw(defaultValue)) {
+        if (!StringUtil.IsNullOrEmpty(defaultValue)) {
           Item.SetAttr(this.MapAttributeName(name), defaultValue);
         } else {
           applied = false;

@@ -28,28 +28,28 @@ namespace SharePointConnector {
         context.Call(new ManagedIdentityTokenOperation(), input);
         return;        
       } 
-      else if (StringUtil.PY("AzureServicePrincipal", authScheme) && StringUtil.xw(connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting))) {
+      else if (StringUtil.PY("AzureServicePrincipal", authScheme) && StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting))) {
         throw new RSBException("500", "When connecting with AzureServicePrincipal Authentication, the " + AzureOAuthConfiguration.AzureTenantSetting + " must be specified!");
       }
       string grantType=input.GetAttr("GrantType");
       string prompt = input.GetAttr("prompt");
       // An empty prompt falls back to select_account, and it is always sent in lower case.
-      if (StringUtil.xw(prompt)) prompt = "select_account";
+      if (StringUtil.IsNullOrEmpty(prompt)) prompt = "select_account";
       input.SetAttr("param:prompt", prompt.ToLower());
-      if (StringUtil.xw(grantType)) grantType = connection.GetConnectionProperty("OAuthGrantType");
-      if (StringUtil.PY(grantType, "CLIENT") && StringUtil.xw(connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting)))
+      if (StringUtil.IsNullOrEmpty(grantType)) grantType = connection.GetConnectionProperty("OAuthGrantType");
+      if (StringUtil.PY(grantType, "CLIENT") && StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting)))
         throw new RSBException("", "When using CLIENT OAuthGrantType, the " + AzureOAuthConfiguration.AzureTenantSetting + " must be specified!");
 
       AzureOAuthConfiguration config = new AzureOAuthConfiguration(trait, input);
       // Resource and scope overrides apply only to grant types other than CLIENT, SAML_1 and
       // password, and also when no grant type is set at all.
-      if (StringUtil.xw(grantType) || !(StringUtil.PY(grantType, "CLIENT") || StringUtil.PY(grantType, "SAML_1") || StringUtil.PY(grantType, "password"))) {
+      if (StringUtil.IsNullOrEmpty(grantType) || !(StringUtil.PY(grantType, "CLIENT") || StringUtil.PY(grantType, "SAML_1") || StringUtil.PY(grantType, "password"))) {
         config.ResourceOverride = builder.GetResourceOverride();
         config.ScopeOverride = builder.GetScopeOverride();
       }
       else {
         // A built-in client id is used only when neither the input nor the connection gives one.
-        if ((StringUtil.PY(grantType, "SAML_1") || StringUtil.PY(grantType, "password")) && StringUtil.xw(input.GetAttr("oauthclientid")) && StringUtil.xw(connection.GetConnectionProperty("oauthclientid"))){
+        if ((StringUtil.PY(grantType, "SAML_1") || StringUtil.PY(grantType, "password")) && StringUtil.IsNullOrEmpty(input.GetAttr("oauthclientid")) && StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("oauthclientid"))){
           input.SetAttr("oauthclientid", builder.GetClientId());
         }
       }
@@ -58,19 +58,19 @@ namespace SharePointConnector {
       // SAML_1 first fetches a WS-Trust assertion with the user and password, filled in from the
       // connection when the input has none, and then sends it as the encoded verifier.
       if (StringUtil.PY(grantType,"SAML_1")) {
-        if (StringUtil.xw(input.GetAttr("user")) && !StringUtil.xw(connection.GetConnectionProperty("user")))
+        if (StringUtil.IsNullOrEmpty(input.GetAttr("user")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("user")))
           input.SetAttr("user",connection.GetConnectionProperty("user"));
-        if (StringUtil.xw(input.GetAttr("password")) && !StringUtil.xw(connection.GetConnectionProperty("password")))
+        if (StringUtil.IsNullOrEmpty(input.GetAttr("password")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("password")))
           input.SetAttr("password", connection.GetConnectionProperty("password"));
         string str = WsTrustClient.n(input, input, connection);
-        if (StringUtil.xw(str))
+        if (StringUtil.IsNullOrEmpty(str))
           throw new RSBException("WSTrustAuth", "Failed to get ws-trust assertion.");
 
         input.SetAttr("verifier", StringUtil.BC(str));
       }
       // OAUTHJWT always signs, and the listed Azure schemes sign only when a JWT certificate is
       // configured.
-      if (StringUtil.PY(authScheme,"OAUTHJWT") || (StringUtil.Pe(new string[] { "AzureServicePrincipal", "AzureAd", "oauth", "auto", "AzureADOpenID" }, authScheme) && !StringUtil.xw(connection.GetConnectionProperty("oauthjwtcert")))) {
+      if (StringUtil.PY(authScheme,"OAUTHJWT") || (StringUtil.Pe(new string[] { "AzureServicePrincipal", "AzureAd", "oauth", "auto", "AzureADOpenID" }, authScheme) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("oauthjwtcert")))) {
         AddJwtAssertionParams(connection, input);
       }
       config.ExecuteStandard(context, input);
@@ -106,7 +106,7 @@ namespace SharePointConnector {
       }
       else if (StringUtil.PY(grantType, "code")) {
         string callbackUrl = connection.GetConnectionProperty("CallbackUrl");
-        if (StringUtil.xw(callbackUrl))
+        if (StringUtil.IsNullOrEmpty(callbackUrl))
           throw new RSBException("300", "When connecting with Azure AD Certificate Authentication and CODE grant type, the Callback Url must be specified!");
 
         item.SetAttr("param:redirect_uri", connection.GetConnectionProperty("CallbackUrl"));
@@ -116,7 +116,7 @@ namespace SharePointConnector {
       string tenant = connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting);
       // The tenant is checked after the grant type is set, so a missing tenant fails every
       // certificate flow here.
-      if (StringUtil.xw(tenant))
+      if (StringUtil.IsNullOrEmpty(tenant))
         throw new RSBException("300", "When connecting with Azure AD Certificate Authentication, the AzureTenant must be specified!");
 
       item.SetAttr("jwt_audience", "https://login.microsoftonline.com/" + tenant + "/oauth2/token");

@@ -66,7 +66,7 @@ namespace SharePointConnector {
 
       // When HTTPTestFile is set, the ID is the fixed text "guid" so test output stays the same
       // from run to run.
-      bool isTest = !StringUtil.xw(connection.GetConnectionProperty("HTTPTestFile"));
+      bool isTest = !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("HTTPTestFile"));
       string uuid = isTest ? "guid" :StringUtil.U();
 
       // The assertion is spliced in as raw text, so it has to stay well-formed XML for the

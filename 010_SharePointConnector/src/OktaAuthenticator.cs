@@ -24,7 +24,7 @@ namespace SharePointConnector
             SsoProperties properties = SsoConfiguration.ParseSsoProperties(connection);
 
             loginUrl = url;
-            if (StringUtil.xw(loginUrl))
+            if (StringUtil.IsNullOrEmpty(loginUrl))
                 throw new RSBException("OKTA", "The SSO Login URL must be specified when using OKTA.");
 
             try
@@ -40,9 +40,9 @@ namespace SharePointConnector
 
             user = SsoConfiguration.GetUser(connection, properties);
             password = SsoConfiguration.GetPassword(connection, properties);
-            if (StringUtil.xw(user))
+            if (StringUtil.IsNullOrEmpty(user))
                 throw ExceptionFactory.CreateException("OKTA", "User is required when using OKTA authentication scheme!");
-            if (StringUtil.xw(password))
+            if (StringUtil.IsNullOrEmpty(password))
                 throw ExceptionFactory.CreateException("OKTA", "Password is required when using OKTA authentication scheme!");
 
             mfaType = StringUtil.PT(properties.Lookup("MFAType"), "OktaVerify");
@@ -53,7 +53,7 @@ namespace SharePointConnector
         {
             string samlResponse;
             string cached = (string)GetSessionValue(connection.sC(), "OKTA_SAML_RESPONSE");
-            if (!StringUtil.xw(cached))
+            if (!StringUtil.IsNullOrEmpty(cached))
                 samlResponse = cached;
             else
             {
@@ -113,7 +113,7 @@ namespace SharePointConnector
                 reader.SetInput("/json/sessionToken");
                 string sessionToken = StringUtil.Jv(reader.GetStringContent(), true);
                 reader.SetInput("/json/expiresAt");
-                if (!StringUtil.xw(StringUtil.Jv(reader.GetStringContent(), true)))
+                if (!StringUtil.IsNullOrEmpty(StringUtil.Jv(reader.GetStringContent(), true)))
                     sessionExpiry = DateTimeValue.D(StringUtil.Jv(reader.GetStringContent(), true));
                 return new AuthnResponse(null, sessionToken);
             }
@@ -175,7 +175,7 @@ namespace SharePointConnector
                     if (reader.HasProperty("/json/sessionToken"))
                         sessionToken = StringUtil.Jv(reader.GetStringContent(), true);
                 }
-                if (StringUtil.xw(sessionToken))
+                if (StringUtil.IsNullOrEmpty(sessionToken))
                     throw new RSBException("[OKTA MFA Login]", "Unable to initiate MFA challenge.");
             }
             finally
@@ -198,12 +198,12 @@ namespace SharePointConnector
             config.SetUrl(url);
             config.SetAuthScheme("None");
 
-            if (!StringUtil.xw(apiToken))
+            if (!StringUtil.IsNullOrEmpty(apiToken))
                 config.SetAuthentication("SSWS " + apiToken);
 
             HttpExecution execution = new HttpExecution(config, true);
 
-            if (!StringUtil.xw(body))
+            if (!StringUtil.IsNullOrEmpty(body))
             {
                 execution.v(body);
                 config.SetContentType("application/json");

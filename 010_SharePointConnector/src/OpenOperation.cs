@@ -21,14 +21,14 @@ internal class OpenOperation : RSBOperation {
         throw new RSBException("Open", "Open requires Mode to be READ or WRITE");
       }
 
-      if (StringUtil.xw(uri) && StringUtil.xw(text)) {
+      if (StringUtil.IsNullOrEmpty(uri) && StringUtil.IsNullOrEmpty(text)) {
         throw new RSBException("Open", "URI or Text must be supplied.");
       }
 
-      if (!StringUtil.xw(uri)) {
+      if (!StringUtil.IsNullOrEmpty(uri)) {
         int m  = (mode.Equals("READ") ? 1 : 2);
         handle = DocumentFactory.w(m, rssbContext.GetInput("uri"), rssbContext.GetInput("schemafile"), rssbContext);
-      } else if (!StringUtil.xw(text)) {
+      } else if (!StringUtil.IsNullOrEmpty(text)) {
         handle = DocumentFactory.w(3, text, rssbContext.GetInput("schemafile"), rssbContext);
       }
 
@@ -50,7 +50,7 @@ internal class DomSearchOperation : RSBOperation {
     public void Exec(RSBContext rssbContext) {
       string xpath = rssbContext.GetInput("xpath");
 
-      if (StringUtil.xw(xpath)) {
+      if (StringUtil.IsNullOrEmpty(xpath)) {
         throw new RSBException("DOMSearch", "XPath required by DOMSearch operation");
       }
 
@@ -62,7 +62,7 @@ internal class DomSearchOperation : RSBOperation {
       string uri  = rssbContext.GetInput("uri");
       string text = rssbContext.GetInput("text");
 
-      if (!StringUtil.xw(uri)) {
+      if (!StringUtil.IsNullOrEmpty(uri)) {
         if (xml == null || !(xml).IsSource(uri)) {
           PathSearchDocument parser = CreatePathSearch(rssbContext, uri);
 
@@ -74,7 +74,7 @@ internal class DomSearchOperation : RSBOperation {
           handle = DocumentFactory.w(1, uri, rssbContext.GetInput("schemafile"), rssbContext);
           xml    = DocumentFactory.q(rssbContext, handle);
         }
-      } else if (!StringUtil.xw(text)) {
+      } else if (!StringUtil.IsNullOrEmpty(text)) {
         if (xml == null || !(xml).IsSource(text)) {
           PathSearchDocument parser = CreatePathSearch(rssbContext, text);
 
@@ -129,7 +129,7 @@ internal class DomSearchOperation : RSBOperation {
     private static PathSearchDocument CreatePathSearch(RSBContext rssbContext, string xml) {
       string xpath = rssbContext.GetInput("xpath");
 
-      if (!StringUtil.xw(xpath)) {
+      if (!StringUtil.IsNullOrEmpty(xpath)) {
         if ((xpath[0] == '/') && (xpath.LastIndexOf('/') > 1) && (xpath.IndexOf('[') < 0) && (xpath.IndexOf('@') < 0)) {
           string[] pathele = StringUtil.wF(StringSlicer.P(xpath, 1), true, '/');
 

@@ -45,7 +45,7 @@ namespace SharePointConnector
 
 			// A rows@next input means this is a later page: the count starts above the page size
 			// so every item goes straight out, skipping buffering and column registration.
-			bool hasNext = !StringUtil.xw(context.GetInput("rows@next"));
+			bool hasNext = !StringUtil.IsNullOrEmpty(context.GetInput("rows@next"));
 			if (hasNext)
 			{
 				this.fetchedCount = this.pageSize + 1;

@@ -90,7 +90,7 @@ namespace SharePointConnector
                 curVals = processed[i].Split(':');
                 // if no criteria are given, assume
                 // equality for the filter parameter.
-                if (curVals.Length == 1 || (curVals.Length == 2 && StringUtil.xw(curVals[1])))
+                if (curVals.Length == 1 || (curVals.Length == 2 && StringUtil.IsNullOrEmpty(curVals[1])))
                 {
                     values = new string[] 
                     {
@@ -198,7 +198,7 @@ namespace SharePointConnector
             string column = mdd.GetColumnName();
             string content;
 
-            if (!StringUtil.xw(mdd.GetExtraInfo("other:filter")))
+            if (!StringUtil.IsNullOrEmpty(mdd.GetExtraInfo("other:filter")))
             {
                 content = mdd.GetExtraInfo("other:filter");
                 if (!filters.ContainsKey(column))
@@ -206,7 +206,7 @@ namespace SharePointConnector
                     filters.Wu(column, new ParamFilterRule(content));
                 }
             }
-            if (!StringUtil.xw(mdd.GetExtraInfo("other:format")))
+            if (!StringUtil.IsNullOrEmpty(mdd.GetExtraInfo("other:format")))
             {
                 content = mdd.GetExtraInfo("other:format");
                 if (!formats.ContainsKey(column))
@@ -229,7 +229,7 @@ namespace SharePointConnector
         internal static 
         void WriteSelectedColumns(RSBItem columns, ColumnSet ti, EvdeFen.Sql.SqlStatement sqlu)
         {
-            if (!StringUtil.xw(columns.GetAttr("selectedcolumns")))
+            if (!StringUtil.IsNullOrEmpty(columns.GetAttr("selectedcolumns")))
             {
                 var columnsSelected = sqlu.GetColumns();
                 string columnNames = "";
@@ -246,7 +246,7 @@ namespace SharePointConnector
                     // null.
                     ColumnInfo c = ti.t(columnName);
                     string apiName = "";
-                    if (!StringUtil.xw(c.GetExtraInfo("other:apiname")))
+                    if (!StringUtil.IsNullOrEmpty(c.GetExtraInfo("other:apiname")))
                     {
                         apiName = c.GetExtraInfo("other:apiname");
                     }
@@ -255,7 +255,7 @@ namespace SharePointConnector
                         apiName = columnName;
                     }
 
-                    if (StringUtil.xw(columnNames))
+                    if (StringUtil.IsNullOrEmpty(columnNames))
                     {
                         
                         columnNames += apiName;
@@ -360,8 +360,8 @@ namespace SharePointConnector
                 tmv = cols[k];
                 if (tmv != null) {
                     value = tmv.GetExtraInfo("info:default");
-                    if (!StringUtil.xw(value)) {
-                        if (!StringUtil.xw(tmv.GetExtraInfo("other:filter"))) {
+                    if (!StringUtil.IsNullOrEmpty(value)) {
+                        if (!StringUtil.IsNullOrEmpty(tmv.GetExtraInfo("other:filter"))) {
                             filterValue = tmv.GetColumnName();
                             pVal = item.GetAttr(filterValue);
                             if (pVal == null) {
@@ -475,7 +475,7 @@ namespace SharePointConnector
             {
                 Tm = columns[i];
                 extra = StringUtil.PT(Tm.GetExtraInfo("other:filter"), "");
-                if (!StringUtil.xw(extra))
+                if (!StringUtil.IsNullOrEmpty(extra))
                 {
                     extra = extra.Trim();
                     if (extra.Contains(matchStr))
@@ -785,7 +785,7 @@ namespace SharePointConnector
                         }
                         else
                         {
-                            if (!StringUtil.xw(item.GetAttr(unsubstUse)))
+                            if (!StringUtil.IsNullOrEmpty(item.GetAttr(unsubstUse)))
                             {
                                 uri = uri.Replace(unsubstOrig, StringUtil.xh(item.GetAttr(unsubstUse)));
                             }

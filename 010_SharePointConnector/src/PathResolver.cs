@@ -10,7 +10,7 @@ namespace SharePointConnector
         {
             string[] files = null;
 
-            if (StringUtil.xw(Location))
+            if (StringUtil.IsNullOrEmpty(Location))
                 return null;
 
             if (Location.StartsWith("http://") || Location.StartsWith("https://"))
@@ -192,7 +192,7 @@ namespace SharePointConnector
                 // times, and the last one to match wins.
                 foreach (TableInfo info in allTables) {
                     String ExtraInfo = info.GetExtraInfo("other:uri");
-                    if (StringUtil.xw(ExtraInfo))
+                    if (StringUtil.IsNullOrEmpty(ExtraInfo))
                         continue;
 
                     // If the include files was set to a certain file, iterate through the include files, and if the file matches, compare the URL with it
@@ -400,7 +400,7 @@ namespace SharePointConnector
             string backslash_baseLoc = StringUtil.wI(baseLocation, "/", "\\").ToLower();
             foreach (TableInfo info in allTables) {
                 String ExtraInfo = info.GetExtraInfo("other:uri");
-                if (StringUtil.xw(ExtraInfo))
+                if (StringUtil.IsNullOrEmpty(ExtraInfo))
                     continue;
 
                 String location = StringUtil.wI(ExtraInfo, "/", "\\").ToLower();
@@ -440,7 +440,7 @@ namespace SharePointConnector
         /// </summary>
         public static bool IsRemoteUri(string path)
         {
-            if (StringUtil.xw(path))
+            if (StringUtil.IsNullOrEmpty(path))
                 return false;
 
             path = path.ToLower();
@@ -503,7 +503,7 @@ namespace SharePointConnector
             PathResolver.CopyConnectionProperty(Conn, rsbItem, "user");
             PathResolver.CopyConnectionProperty(Conn, rsbItem, "password");
             PathResolver.CopyConnectionProperty(Conn, rsbItem, "StorageBaseURL");
-            if (StringUtil.xw(rsbItem.GetAttr("StorageBaseURL")) && !StringUtil.xw(Conn.GetConnectionProperty("url"))) {
+            if (StringUtil.IsNullOrEmpty(rsbItem.GetAttr("StorageBaseURL")) && !StringUtil.IsNullOrEmpty(Conn.GetConnectionProperty("url"))) {
                 rsbItem.SetAttr("StorageBaseURL", Conn.GetConnectionProperty("url"));
             }
             PathResolver.CopyConnectionProperty(Conn, rsbItem, "IncludeFiles");
@@ -514,9 +514,9 @@ namespace SharePointConnector
             PathResolver.CopyConnectionProperty(Conn, rsbItem, "kerberostoken");
             // An authscheme already on the item is kept. Only a connection value fills it in, with
             // KERBEROSDELEGATION stored as PROPRIETARY.
-            if (StringUtil.xw(rsbItem.GetAttr("authscheme"))) {
+            if (StringUtil.IsNullOrEmpty(rsbItem.GetAttr("authscheme"))) {
                 string val = Conn.GetConnectionProperty("authscheme");
-                if (!StringUtil.xw(val)) {
+                if (!StringUtil.IsNullOrEmpty(val)) {
                     if (val.Equals("KERBEROSDELEGATION", StringComparison.OrdinalIgnoreCase))
                         val = "PROPRIETARY";
                     rsbItem.SetAttr("authscheme", val);
@@ -547,18 +547,18 @@ namespace SharePointConnector
                     ProviderSettings.ApplyGdriveSettings(rsbItem, Conn);
                     break;
                 case EntryKind.nativesp:
-                    if (StringUtil.xw(rsbItem.GetAttr("StorageBaseURL")) && !StringUtil.xw(Conn.GetConnectionProperty("SharepointUrl")))
+                    if (StringUtil.IsNullOrEmpty(rsbItem.GetAttr("StorageBaseURL")) && !StringUtil.IsNullOrEmpty(Conn.GetConnectionProperty("SharepointUrl")))
                         rsbItem.SetAttr("StorageBaseURL", Conn.GetConnectionProperty("SharepointUrl"));
                     break;
                 case EntryKind.sprest:
-                    if (StringUtil.xw(rsbItem.GetAttr("StorageBaseURL")) && !StringUtil.xw(Conn.GetConnectionProperty("SharepointUrl")))
+                    if (StringUtil.IsNullOrEmpty(rsbItem.GetAttr("StorageBaseURL")) && !StringUtil.IsNullOrEmpty(Conn.GetConnectionProperty("SharepointUrl")))
                         rsbItem.SetAttr("StorageBaseURL", Conn.GetConnectionProperty("SharepointUrl"));
-                    if (StringUtil.xw(rsbItem.GetAttr("sharepointedition")) && !StringUtil.xw(Conn.GetConnectionProperty("sharepointedition")))
+                    if (StringUtil.IsNullOrEmpty(rsbItem.GetAttr("sharepointedition")) && !StringUtil.IsNullOrEmpty(Conn.GetConnectionProperty("sharepointedition")))
                         rsbItem.SetAttr("sharepointedition", Conn.GetConnectionProperty("sharepointedition"));
 
                     // The SOAP variant needs all three values after the fallbacks above, or it
                     // fails before any request.
-                    if (StringUtil.xw(rsbItem.GetAttr("StorageBaseURL")) || StringUtil.xw(rsbItem.GetAttr("user")) || StringUtil.xw(rsbItem.GetAttr("password")))
+                    if (StringUtil.IsNullOrEmpty(rsbItem.GetAttr("StorageBaseURL")) || StringUtil.IsNullOrEmpty(rsbItem.GetAttr("user")) || StringUtil.IsNullOrEmpty(rsbItem.GetAttr("password")))
                         throw new RSSBus.RSBException("500", "StorageBaseURL, User and Password are required to connect to Sharepoint SOAP service.");
 
                     if (uri.EndsWith("://")) {
@@ -572,7 +572,7 @@ namespace SharePointConnector
                                   StringUtil.PY(rsbItem.GetAttr("authscheme"), "OneLogin") ||
                                   StringUtil.PY(rsbItem.GetAttr("authscheme"), "PingFederate");
                     if (isSSO) {
-                        if (!StringUtil.xw(Conn.GetConnectionProperty("SSOProperties")))
+                        if (!StringUtil.IsNullOrEmpty(Conn.GetConnectionProperty("SSOProperties")))
                             SsoConfiguration.ApplySsoProperties(Conn, rsbItem);
 
                         rsbItem.SetAttr("SiteURL", rsbItem.GetAttr("StorageBaseURL"));
@@ -630,7 +630,7 @@ namespace SharePointConnector
         {
             string same = Conn.GetConnectionProperty(Keyword);
             // A value already on the item always wins. Empty connection values are never copied.
-            if (StringUtil.xw(rsbItem.GetAttr(Keyword)) && !StringUtil.xw(same)) {
+            if (StringUtil.IsNullOrEmpty(rsbItem.GetAttr(Keyword)) && !StringUtil.IsNullOrEmpty(same)) {
                 rsbItem.SetAttr(Keyword, same);
             }
         }
@@ -719,7 +719,7 @@ namespace SharePointConnector
             string[] files = ResolveFileList(lookIn, rsbItem, findFirstMatch, DELIMITER);
 
             // files is null because of no singlefile exists, so find from directory search
-            if (files == null && !StringUtil.xw(lookIn)) {
+            if (files == null && !StringUtil.IsNullOrEmpty(lookIn)) {
                 String optionalExt = StringUtil.PT(rsbItem.GetAttr("IncludeFiles"), "").ToLower();
                 StringList<String> allFiles = new StringList<String>();
                 ConnectionSettings ctx = new ConnectionSettings(rsbContext, rsbItem, lookIn);
@@ -835,7 +835,7 @@ namespace SharePointConnector
             string toLook = StringUtil.wI(rsbItem.GetAttr("uri"), PathSeparators.J(), "/");
             // Without a separator the whole URI is one entry. Otherwise each part is handled in
             // turn and joined again with the same separator.
-            string[] listValues = StringUtil.xw(delimiter) ? new String[] { toLook } : StringUtil.JX(toLook, delimiter);
+            string[] listValues = StringUtil.IsNullOrEmpty(delimiter) ? new String[] { toLook } : StringUtil.JX(toLook, delimiter);
             if (listValues != null) {
                 PathBuilder sb = new PathBuilder();
                 for (int i = 0; i < listValues.Length; i++) {
@@ -850,7 +850,7 @@ namespace SharePointConnector
                         sb.mA(retResult);
                         // Google Drive entries that have no dot and no trailing separator get one
                         // only when Yw holds.
-                        if (!(StringUtil.xw(retResult) || retResult.IndexOf('.') >= 0 || retResult.EndsWith(PathSeparators.J()) || retResult.EndsWith(PathSeparators.J() + "*"))) {
+                        if (!(StringUtil.IsNullOrEmpty(retResult) || retResult.IndexOf('.') >= 0 || retResult.EndsWith(PathSeparators.J()) || retResult.EndsWith(PathSeparators.J() + "*"))) {
                             sb.mA(StringUtil.Yw(retResult) ? PathSeparators.J() : "");
                         }
                         continue;
@@ -873,7 +873,7 @@ namespace SharePointConnector
                     sb.mA(toSearch);
                     // An entry with no dot and no trailing slash is probed as a folder. If listing
                     // it finds files, a "/" is appended so that it is treated as a folder later.
-                    if (!(StringUtil.xw(toSearch) || hasExtension || toSearch.EndsWith("/") || toSearch.EndsWith("/*"))) {
+                    if (!(StringUtil.IsNullOrEmpty(toSearch) || hasExtension || toSearch.EndsWith("/") || toSearch.EndsWith("/*"))) {
                         String[] resolvedURI = PathResolver.ResolveFiles(toSearch + "/", rsbContext, rsbItem, false);
 
                         if (resolvedURI.Length > 0) { // has matches

@@ -42,7 +42,7 @@ namespace SharePointConnector
 				{
 					name = names.get_Current();
 					value = row.GetAttr(name);
-					skip = StringUtil.xw(value);
+					skip = StringUtil.IsNullOrEmpty(value);
 					if (!skip)
 					{
 						// Every '%' is removed, e.g. "12.5%" becomes "12.5"; the number is not

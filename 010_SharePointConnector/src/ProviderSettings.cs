@@ -11,33 +11,33 @@ internal class ProviderSettings {
     /// neither empty nor "disabled".
     /// </summary>
     public static void CopyOAuthSettings(RSBItem txn, IDataConnection connObject) {
-      if (!StringUtil.xw(txn.GetAttr("OAuthVersion"))) {
+      if (!StringUtil.IsNullOrEmpty(txn.GetAttr("OAuthVersion"))) {
         txn.SetAttr("version", txn.GetAttr("OAuthVersion"));
       }
-      else if ((StringUtil.xw(txn.GetAttr("version")) || txn.GetAttr("version").ToLower().Equals("disabled")) &&
-          !StringUtil.xw(connObject.GetConnectionProperty("OAuthVersion")) && !connObject.GetConnectionProperty("OAuthVersion").ToLower().Equals("disabled")) {
+      else if ((StringUtil.IsNullOrEmpty(txn.GetAttr("version")) || txn.GetAttr("version").ToLower().Equals("disabled")) &&
+          !StringUtil.IsNullOrEmpty(connObject.GetConnectionProperty("OAuthVersion")) && !connObject.GetConnectionProperty("OAuthVersion").ToLower().Equals("disabled")) {
         txn.SetAttr("version", connObject.GetConnectionProperty("OAuthVersion"));
       }
 
       // Each credential is copied from the connection only when the item does not already hold
       // one, so inputs supplied with the operation take priority.
-      if (StringUtil.xw(txn.GetAttr("token")) && !StringUtil.xw(connObject.GetConnectionProperty("OAuthAccessToken"))) {
+      if (StringUtil.IsNullOrEmpty(txn.GetAttr("token")) && !StringUtil.IsNullOrEmpty(connObject.GetConnectionProperty("OAuthAccessToken"))) {
         txn.SetAttr("token", connObject.GetConnectionProperty("OAuthAccessToken"));
       }
 
-      if (StringUtil.xw(txn.GetAttr("token_secret")) && !StringUtil.xw(connObject.GetConnectionProperty("OAuthAccessTokenSecret"))) {
+      if (StringUtil.IsNullOrEmpty(txn.GetAttr("token_secret")) && !StringUtil.IsNullOrEmpty(connObject.GetConnectionProperty("OAuthAccessTokenSecret"))) {
         txn.SetAttr("token_secret", connObject.GetConnectionProperty("OAuthAccessTokenSecret"));
       }
 
-      if (StringUtil.xw(txn.GetAttr("client_id")) && !StringUtil.xw(connObject.GetConnectionProperty("OAuthClientId"))) {
+      if (StringUtil.IsNullOrEmpty(txn.GetAttr("client_id")) && !StringUtil.IsNullOrEmpty(connObject.GetConnectionProperty("OAuthClientId"))) {
         txn.SetAttr("client_id", connObject.GetConnectionProperty("OAuthClientId"));
       }
 
-      if (StringUtil.xw(txn.GetAttr("client_secret")) && !StringUtil.xw(connObject.GetConnectionProperty("OAuthClientSecret"))) {
+      if (StringUtil.IsNullOrEmpty(txn.GetAttr("client_secret")) && !StringUtil.IsNullOrEmpty(connObject.GetConnectionProperty("OAuthClientSecret"))) {
         txn.SetAttr("client_secret", connObject.GetConnectionProperty("OAuthClientSecret"));
       }
 
-      if (StringUtil.xw(txn.GetAttr("launch_browser_cmd")) && !StringUtil.xw(connObject.GetConnectionProperty("OAuthLaunchBrowserCmd"))) {
+      if (StringUtil.IsNullOrEmpty(txn.GetAttr("launch_browser_cmd")) && !StringUtil.IsNullOrEmpty(connObject.GetConnectionProperty("OAuthLaunchBrowserCmd"))) {
         txn.SetAttr("launch_browser_cmd", connObject.GetConnectionProperty("OAuthLaunchBrowserCmd"));
       }
     }
@@ -45,15 +45,15 @@ internal class ProviderSettings {
     public static void CopyS3Settings(RSBItem inputItem, IDataConnection connection) {
       // The connection's AmazonS3Region fills Region only when the item has none. A region that credential
       // resolution returns then replaces any region set here.
-      if (StringUtil.xw(inputItem.GetAttr("Region")) && !StringUtil.xw(connection.GetConnectionProperty("AmazonS3Region"))) {
+      if (StringUtil.IsNullOrEmpty(inputItem.GetAttr("Region")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("AmazonS3Region"))) {
         inputItem.SetAttr("Region", connection.GetConnectionProperty("AmazonS3Region"));
       }
 
       AwsCredentialResolver.ResolveCredentials(inputItem, (ConnectionInfo)(object)connection);
-      if (!StringUtil.xw(inputItem.GetAttr("AWSResolvedRegion"))) {
+      if (!StringUtil.IsNullOrEmpty(inputItem.GetAttr("AWSResolvedRegion"))) {
         inputItem.SetAttr("Region", inputItem.GetAttr("AWSResolvedRegion"));
       }
-      else if (!StringUtil.xw(inputItem.GetAttr("Region"))) {
+      else if (!StringUtil.IsNullOrEmpty(inputItem.GetAttr("Region"))) {
         // When credential resolution gives no region, an existing Region is passed through
         // RegionResolver.F.
         inputItem.SetAttr("Region", RegionResolver.F(inputItem.GetAttr("Region")));
@@ -69,7 +69,7 @@ internal class ProviderSettings {
 
       if (adapter == EntryKind.OracleObjectStorage) {
         region = "us-ashburn-1";
-        if (StringUtil.xw(inputItem.GetAttr("OracleNamespace")) && !StringUtil.xw(connection.GetConnectionProperty("OracleNamespace"))) {
+        if (StringUtil.IsNullOrEmpty(inputItem.GetAttr("OracleNamespace")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("OracleNamespace"))) {
           inputItem.SetAttr("OracleNamespace", connection.GetConnectionProperty("OracleNamespace"));
         }
       }
@@ -80,12 +80,12 @@ internal class ProviderSettings {
       if (region != null) {
         inputItem.SetAttr("Region", StringUtil.PT(connection.GetConnectionProperty("Region"), region));
       }
-      else if (!StringUtil.xw(connection.GetConnectionProperty("Region"))) {
+      else if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("Region"))) {
         inputItem.SetAttr("Region", connection.GetConnectionProperty("Region"));
       }
 
       // Virtual hosting defaults to "true" only when neither the item nor the connection sets it.
-      if (StringUtil.xw(inputItem.GetAttr("UseVirtualHosting"))) {
+      if (StringUtil.IsNullOrEmpty(inputItem.GetAttr("UseVirtualHosting"))) {
           inputItem.SetAttr("UseVirtualHosting", StringUtil.PT(connection.GetConnectionProperty("UseVirtualHosting"), "true"));
       }
     }
@@ -138,19 +138,19 @@ internal class ProviderSettings {
       inputItem.SetAttr("account", StringUtil.PT(inputItem.GetAttr("account"), StringUtil.PT(connObject.GetConnectionProperty("AzureStorageAccount"), StringUtil.PT(connObject.GetConnectionProperty("AzureAccount"), connObject.GetConnectionProperty("Account")))));
       // The access key and the SAS are each taken from the connection only when the item lacks
       // them, with the Azure-prefixed property checked before the plain one.
-      if (StringUtil.xw(inputItem.GetAttr("accesskey"))) {
-        if (!StringUtil.xw(connObject.GetConnectionProperty("AzureAccessKey"))) {
+      if (StringUtil.IsNullOrEmpty(inputItem.GetAttr("accesskey"))) {
+        if (!StringUtil.IsNullOrEmpty(connObject.GetConnectionProperty("AzureAccessKey"))) {
           inputItem.SetAttr("accesskey", connObject.GetConnectionProperty("AzureAccessKey"));
         }
-        else if (!StringUtil.xw(connObject.GetConnectionProperty("accesskey"))) {
+        else if (!StringUtil.IsNullOrEmpty(connObject.GetConnectionProperty("accesskey"))) {
           inputItem.SetAttr("accesskey", connObject.GetConnectionProperty("accesskey"));
         }
       }
-      if (StringUtil.xw(inputItem.GetAttr("AzureSharedAccessSignature"))) {
-        if (!StringUtil.xw(connObject.GetConnectionProperty("AzureSharedAccessSignature"))) {
+      if (StringUtil.IsNullOrEmpty(inputItem.GetAttr("AzureSharedAccessSignature"))) {
+        if (!StringUtil.IsNullOrEmpty(connObject.GetConnectionProperty("AzureSharedAccessSignature"))) {
           inputItem.SetAttr("AzureSharedAccessSignature", connObject.GetConnectionProperty("AzureSharedAccessSignature"));
         }
-        else if (!StringUtil.xw(connObject.GetConnectionProperty("SharedAccessSignature"))) {
+        else if (!StringUtil.IsNullOrEmpty(connObject.GetConnectionProperty("SharedAccessSignature"))) {
           inputItem.SetAttr("AzureSharedAccessSignature", connObject.GetConnectionProperty("SharedAccessSignature"));
         }
       }
@@ -179,20 +179,20 @@ internal class ProviderSettings {
     }
     public static void ApplyDataLakeSettings(RSBItem txn, IDataConnection connection) {
       ApplyAzureAccountSettings(txn, connection);
-      if (StringUtil.xw(txn.GetAttr("generation"))) {
-        if (!StringUtil.xw(connection.GetConnectionProperty("AzureDataLakeStoreGeneration"))) {
+      if (StringUtil.IsNullOrEmpty(txn.GetAttr("generation"))) {
+        if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("AzureDataLakeStoreGeneration"))) {
           txn.SetAttr("generation", connection.GetConnectionProperty("AzureDataLakeStoreGeneration"));
         }
-        else if (!StringUtil.xw(connection.GetConnectionProperty("generation"))) {
+        else if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("generation"))) {
           txn.SetAttr("generation", connection.GetConnectionProperty("generation"));
         }
       }
 
-      if (StringUtil.xw(txn.GetAttr("filesystem"))) {
-        if (!StringUtil.xw(connection.GetConnectionProperty("AzureFileSystem"))) {
+      if (StringUtil.IsNullOrEmpty(txn.GetAttr("filesystem"))) {
+        if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("AzureFileSystem"))) {
           txn.SetAttr("filesystem", connection.GetConnectionProperty("AzureFileSystem"));
         }
-        else if (!StringUtil.xw(connection.GetConnectionProperty("filesystem"))) {
+        else if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("filesystem"))) {
           txn.SetAttr("filesystem", connection.GetConnectionProperty("filesystem"));
         }
       }

@@ -70,7 +70,7 @@ namespace SharePointConnector
             }
             // With no encoding, F reads the buffer; otherwise V sets the encoding first and g
             // returns the text in it.
-            if (StringUtil.xw(encoding))
+            if (StringUtil.IsNullOrEmpty(encoding))
             {
                 return Buffer.F();
             }

@@ -95,32 +95,32 @@ namespace SharePointConnector
 		public void LoadFrom(RSSBus.RSBItem item)
 		{
 			int index;
-			bool skip = !StringUtil.xw(requestType) || StringUtil.xw(item.GetAttr("requesttype"));
+			bool skip = !StringUtil.IsNullOrEmpty(requestType) || StringUtil.IsNullOrEmpty(item.GetAttr("requesttype"));
 			if (!skip)
 			{
 				requestType = item.GetAttr("requesttype");
 			}
 
-			skip = !StringUtil.xw(this.postData) || StringUtil.xw(item.GetAttr("postdata"));
+			skip = !StringUtil.IsNullOrEmpty(this.postData) || StringUtil.IsNullOrEmpty(item.GetAttr("postdata"));
 			if (!skip)
 			{
 				this.postData = item.GetAttr("postdata");
 			}
 
-			skip = !StringUtil.xw(baseUrl) || StringUtil.xw(item.GetAttr("baseurl"));
+			skip = !StringUtil.IsNullOrEmpty(baseUrl) || StringUtil.IsNullOrEmpty(item.GetAttr("baseurl"));
 			if (!skip)
 			{
 				baseUrl = item.GetAttr("baseurl");
 			}
 
-			skip = !StringUtil.xw(url) || StringUtil.xw(item.GetAttr("url"));
+			skip = !StringUtil.IsNullOrEmpty(url) || StringUtil.IsNullOrEmpty(item.GetAttr("url"));
 			if (!skip)
 			{
 				url = item.GetAttr("url");
 			}
 
 			// The flag can only go from false to true; once set, later items leave it alone.
-			skip = useTransformSink || StringUtil.xw(item.GetAttr("usetransformsink"));
+			skip = useTransformSink || StringUtil.IsNullOrEmpty(item.GetAttr("usetransformsink"));
 			if (!skip)
 			{
 				useTransformSink = StringUtil.PU(item.GetAttr("usetransformsink"), false);

@@ -15,7 +15,7 @@ namespace SharePointConnector
             reader.SetNamespaceAware(false);
             reader.SetHandler(this);
             reader.SelectPath(html);
-            if (StringUtil.xw(samlResponse))
+            if (StringUtil.IsNullOrEmpty(samlResponse))
                 throw new AzureConfigException("No SAML found in the HTML server response!");
             return samlResponse;
         }

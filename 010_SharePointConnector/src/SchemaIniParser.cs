@@ -90,12 +90,12 @@ namespace SharePointConnector
       if (kind != EntryKind.Http && kind != EntryKind.Https && kind != EntryKind.WebService)
       {
         isRemote = (kind != EntryKind.Local);
-        bool hasLocation = !StringUtil.xw(location);
+        bool hasLocation = !StringUtil.IsNullOrEmpty(location);
         if (hasLocation)
         {
           // A location that already names a file is used as-is; otherwise schema.ini is appended
           // to the folder.
-          if (!StringUtil.xw(StringUtil.J(location)))
+          if (!StringUtil.IsNullOrEmpty(StringUtil.J(location)))
           {
             schemaPath = location;
           }
@@ -376,7 +376,7 @@ namespace SharePointConnector
     //False indicates we should infer all our values as if there was no Schema.
     public bool EnsureSchemaFile(RSBContext context, RSBItem input)
     {
-      if (StringUtil.xw(schemaPath))
+      if (StringUtil.IsNullOrEmpty(schemaPath))
       {
         return false;
       }
@@ -475,7 +475,7 @@ namespace SharePointConnector
       // below.
       if (schemaFile.y("schema.ini"))
       {
-        hasColNameHeader = !StringUtil.xw(schemaFile.a("schema.ini", "ColNameHeader"));
+        hasColNameHeader = !StringUtil.IsNullOrEmpty(schemaFile.a("schema.ini", "ColNameHeader"));
         hasCharset = !String.IsNullOrEmpty(schemaFile.a("schema.ini", "CharacterSet"));
         hasFormat = !String.IsNullOrEmpty(schemaFile.a("schema.ini", "Format"));
         colNameHeader = StringUtil.PU(schemaFile.a("schema.ini", "ColNameHeader"), colNameHeader);
@@ -496,7 +496,7 @@ namespace SharePointConnector
         StringList<String> candidates = new StringList<String>();
         foreach (String section in sections)
         {
-          if (!(StringUtil.xw(section)) && (MatchesExtension(section, extensions)))
+          if (!(StringUtil.IsNullOrEmpty(section)) && (MatchesExtension(section, extensions)))
           {
             candidates.Add(section);
           }
@@ -531,9 +531,9 @@ namespace SharePointConnector
       if (found)
       {
         // The has* flags stay true if either the global or the table section set the value.
-        hasColNameHeader = !StringUtil.xw(schemaFile.a(sectionName, "ColNameHeader")) || hasColNameHeader;
-        hasCharset = !StringUtil.xw(schemaFile.a(sectionName, "CharacterSet")) || hasCharset;
-        hasFormat = !StringUtil.xw(schemaFile.a(sectionName, "Format")) || hasFormat;
+        hasColNameHeader = !StringUtil.IsNullOrEmpty(schemaFile.a(sectionName, "ColNameHeader")) || hasColNameHeader;
+        hasCharset = !StringUtil.IsNullOrEmpty(schemaFile.a(sectionName, "CharacterSet")) || hasCharset;
+        hasFormat = !StringUtil.IsNullOrEmpty(schemaFile.a(sectionName, "Format")) || hasFormat;
         colNameHeader = StringUtil.PU(schemaFile.a(sectionName, "ColNameHeader"), colNameHeader);
         format = StringUtil.PT(schemaFile.a(sectionName, "Format"), format);
         maxScanRows = StringUtil.Pl(schemaFile.a(sectionName, "MaxScanRows"), maxScanRows);

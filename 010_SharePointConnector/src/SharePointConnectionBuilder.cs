@@ -27,13 +27,13 @@ namespace SharePointConnector {
       connection.n(context.GetInput("password"));
 
       string ssoDomain = context.GetInput("ssodomain");
-      bool skip = StringUtil.xw(ssoDomain);
+      bool skip = StringUtil.IsNullOrEmpty(ssoDomain);
       if (!skip) {
         connection.Yp("SSODomain=" + ssoDomain);
       }
 
       string internalSecurityApi = context.GetInput("UseInternalSecurityAPI");
-      skip = StringUtil.xw(internalSecurityApi);
+      skip = StringUtil.IsNullOrEmpty(internalSecurityApi);
       if (!skip) {
         connection.Yp("UseInternalSecurityAPI=" + internalSecurityApi);
       }
@@ -48,7 +48,7 @@ namespace SharePointConnector {
       }
 
       string recordToFile = context.GetInput("recordtofile");
-      skip = StringUtil.xw(recordToFile);
+      skip = StringUtil.IsNullOrEmpty(recordToFile);
       if (!skip) {
         // The file name is wrapped in double quotes so that a path with spaces stays one value
         // inside the setting string.
@@ -60,7 +60,7 @@ namespace SharePointConnector {
 
       // A missing authscheme is treated as "none". The comparison is made on lower-cased text, so
       // "NTLM" and "ntlm" behave the same way.
-      string authScheme = !StringUtil.xw(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
+      string authScheme = !StringUtil.IsNullOrEmpty(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
       // The scheme values are basic 0, digest 1, proprietary 2, none 3, ntlm 4 and negotiate 5.
       // "forms" sets no numeric value and only sends FormBasedAuth. An unrecognized scheme leaves
       // the value untouched.
@@ -124,16 +124,16 @@ namespace SharePointConnector {
         connection.Yp("UseNTLMV2=" + useNtlmV2);
       }
 
-      skip = StringUtil.xw(context.GetInput("accesstoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("accesstoken"));
       if (!skip) {
         connection.Yp("Authorization=" + context.GetInput("accesstoken"));
       }
-      skip = StringUtil.xw(context.GetInput("kerberostoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("kerberostoken"));
       if (!skip) {
         connection.Yp("KerberosToken=" + context.GetInput("kerberostoken"));
       }
       string kerberosSpn = context.GetInput("kerberosspn");
-      skip = StringUtil.xw(kerberosSpn);
+      skip = StringUtil.IsNullOrEmpty(kerberosSpn);
       if (!skip) {
         connection.Yp("KerberosSPN=\"" + kerberosSpn + "\"");
       }
@@ -142,7 +142,7 @@ namespace SharePointConnector {
       bool useSso = StringUtil.PU(context.GetInput("usesso"), false);
       // Only the exact values "sharepointonline" and "online" count, and the comparison is
       // case-sensitive. Any other edition skips this block.
-      skip = StringUtil.xw(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
+      skip = StringUtil.IsNullOrEmpty(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
       if (!skip) {
         skip = !useSso;
         if (!skip) {
@@ -155,7 +155,7 @@ namespace SharePointConnector {
       }
 
       string cookies = context.GetInput("cookies");
-      skip = StringUtil.xw(cookies);
+      skip = StringUtil.IsNullOrEmpty(cookies);
       if (!skip) {
         // A cookies value of "*" is replaced by the cookies read for the site URL. When siteurl is
         // empty, an empty string is used.
@@ -175,7 +175,7 @@ namespace SharePointConnector {
       }
 
       string firewallServer = context.GetInput("firewall_server");
-      skip = StringUtil.xw(firewallServer);
+      skip = StringUtil.IsNullOrEmpty(firewallServer);
       if (!skip) {
         connection.Yi();
         connection.YW(context.GetInput("firewall_server"));
@@ -206,7 +206,7 @@ namespace SharePointConnector {
       // proxy_auto is read only when proxy_server is empty, so an explicit proxy server always
       // takes precedence.
       string proxyServer = context.GetInput("proxy_server");
-      skip = StringUtil.xw(proxyServer);
+      skip = StringUtil.IsNullOrEmpty(proxyServer);
       if (!skip) {
         connection.a();
         connection.oo(context.GetInput("proxy_server"));
@@ -214,7 +214,7 @@ namespace SharePointConnector {
         connection.Ym(context.GetInput("proxy_user"));
         connection.YN(context.GetInput("proxy_password"));
         connection.Yf(GetProxySslType(context));
-        skip = StringUtil.xw(context.GetInput("proxy_exceptions"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_exceptions"));
         if (!skip) {
           connection.Yp("ProxyExceptionsList=" + context.GetInput("proxy_exceptions"));
         }
@@ -222,7 +222,7 @@ namespace SharePointConnector {
         // The proxy scheme defaults to basic (0) when proxy_authscheme is empty. It uses the same
         // numbering as the site auth scheme. "forms" is not accepted here.
         string proxyAuthScheme = "basic";
-        skip = StringUtil.xw(context.GetInput("proxy_authscheme"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_authscheme"));
         if (!skip) {
           proxyAuthScheme = context.GetInput("proxy_authscheme").ToLower();
         }
@@ -262,22 +262,22 @@ namespace SharePointConnector {
         }
       }
       else {
-        skip = StringUtil.xw(context.GetInput("proxy_auto"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_auto"));
         if (!skip) {
           bool proxyAuto = StringUtil.PU(context.GetInput("proxy_auto"), false);
           connection.Yi(proxyAuto);
         }
       }
 
-      skip = StringUtil.xw(context.GetInput("SSLClientCert"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCert"));
       if (!skip) {
         // A cert type that cannot be resolved comes back as -1 and stops configuration with an
         // error that names the bad value. The password defaults to "" and the subject defaults to
         // "*".
         int certType = StringUtil.Tk(context.GetInput("SSLClientCertType"));
         string cert = context.GetInput("SSLClientCert");
-        string certPassword =  StringUtil.xw(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
-        string certSubject =  StringUtil.xw(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
+        string certPassword =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
+        string certSubject =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
         skip = !(certType == -1);
         if (!skip) {
           throw new AzureConfigException("The SSLClientCertType value '" + context.GetInput("SSLClientCertType") + "' is invalid.");
@@ -307,13 +307,13 @@ namespace SharePointConnector {
       connection.SetText(context.GetInput("password"));
 
       string ssoDomain = context.GetInput("ssodomain");
-      bool skip = StringUtil.xw(ssoDomain);
+      bool skip = StringUtil.IsNullOrEmpty(ssoDomain);
       if (!skip) {
         connection.Query("SSODomain=" + ssoDomain);
       }
 
       string internalSecurityApi = context.GetInput("UseInternalSecurityAPI");
-      skip = StringUtil.xw(internalSecurityApi);
+      skip = StringUtil.IsNullOrEmpty(internalSecurityApi);
       if (!skip) {
         connection.Query("UseInternalSecurityAPI=" + internalSecurityApi);
       }
@@ -326,7 +326,7 @@ namespace SharePointConnector {
       }
 
       string recordToFile = context.GetInput("recordtofile");
-      skip = StringUtil.xw(recordToFile);
+      skip = StringUtil.IsNullOrEmpty(recordToFile);
       if (!skip) {
         connection.Query("RecordToFile=\"" + recordToFile + "\"");
       }
@@ -334,7 +334,7 @@ namespace SharePointConnector {
       connection.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
       connection.Query("SSLIncludeCertChain=True");
 
-      string authScheme = !StringUtil.xw(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
+      string authScheme = !StringUtil.IsNullOrEmpty(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
       skip = !authScheme.Equals("basic");
       if (!skip) {
         connection.SetLevel(0);
@@ -391,23 +391,23 @@ namespace SharePointConnector {
         connection.Query("UseNTLMV2=" + useNtlmV2);
       }
 
-      skip = StringUtil.xw(context.GetInput("accesstoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("accesstoken"));
       if (!skip) {
         connection.Query("Authorization=" + context.GetInput("accesstoken"));
       }
-      skip = StringUtil.xw(context.GetInput("kerberostoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("kerberostoken"));
       if (!skip) {
         connection.Query("KerberosToken=" + context.GetInput("kerberostoken"));
       }
       string kerberosSpn = context.GetInput("kerberosspn");
-      skip = StringUtil.xw(kerberosSpn);
+      skip = StringUtil.IsNullOrEmpty(kerberosSpn);
       if (!skip) {
         connection.Query("KerberosSPN=\"" + kerberosSpn + "\"");
       }
 
       string edition = context.GetInput("edition");
       bool useSso = StringUtil.PU(context.GetInput("usesso"), false);
-      skip = StringUtil.xw(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
+      skip = StringUtil.IsNullOrEmpty(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
       if (!skip) {
         skip = !useSso;
         if (!skip) {
@@ -418,7 +418,7 @@ namespace SharePointConnector {
       }
 
       string cookies = context.GetInput("cookies");
-      skip = StringUtil.xw(cookies);
+      skip = StringUtil.IsNullOrEmpty(cookies);
       if (!skip) {
         skip = !cookies.Equals("*");
         if (!skip) {
@@ -434,7 +434,7 @@ namespace SharePointConnector {
       }
 
       string firewallServer = context.GetInput("firewall_server");
-      skip = StringUtil.xw(firewallServer);
+      skip = StringUtil.IsNullOrEmpty(firewallServer);
       if (!skip) {
         connection.Reset();
         connection.SetTextSetting(context.GetInput("firewall_server"));
@@ -461,7 +461,7 @@ namespace SharePointConnector {
       }
 
       string proxyServer = context.GetInput("proxy_server");
-      skip = StringUtil.xw(proxyServer);
+      skip = StringUtil.IsNullOrEmpty(proxyServer);
       if (!skip) {
         connection.Submit();
         connection.SetPropertyValue(context.GetInput("proxy_server"));
@@ -469,13 +469,13 @@ namespace SharePointConnector {
         connection.SetPropertyTag(context.GetInput("proxy_user"));
         connection.SetPropertyName(context.GetInput("proxy_password"));
         connection.SetPropertyRank(GetProxySslType(context));
-        skip = StringUtil.xw(context.GetInput("proxy_exceptions"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_exceptions"));
         if (!skip) {
           connection.Query("ProxyExceptionsList=" + context.GetInput("proxy_exceptions"));
         }
 
         string proxyAuthScheme = "basic";
-        skip = StringUtil.xw(context.GetInput("proxy_authscheme"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_authscheme"));
         if (!skip) {
           proxyAuthScheme = context.GetInput("proxy_authscheme").ToLower();
         }
@@ -515,19 +515,19 @@ namespace SharePointConnector {
         }
       }
       else {
-        skip = StringUtil.xw(context.GetInput("proxy_auto"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_auto"));
         if (!skip) {
           bool proxyAuto = StringUtil.PU(context.GetInput("proxy_auto"), false);
           connection.SetPropertyFlag(proxyAuto);
         }
       }
 
-      skip = StringUtil.xw(context.GetInput("SSLClientCert"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCert"));
       if (!skip) {
         int certType = StringUtil.Tk(context.GetInput("SSLClientCertType"));
         string cert = context.GetInput("SSLClientCert");
-        string certPassword =  StringUtil.xw(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
-        string certSubject =  StringUtil.xw(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
+        string certPassword =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
+        string certSubject =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
         skip = !(certType == -1);
         if (!skip) {
           throw new AzureConfigException("The SSLClientCertType value '" + context.GetInput("SSLClientCertType") + "' is invalid.");
@@ -556,13 +556,13 @@ namespace SharePointConnector {
       connection.SetLabelText(context.GetInput("password"));
 
       string ssoDomain = context.GetInput("ssodomain");
-      bool skip = StringUtil.xw(ssoDomain);
+      bool skip = StringUtil.IsNullOrEmpty(ssoDomain);
       if (!skip) {
         connection.Query("SSODomain=" + ssoDomain);
       }
 
       string internalSecurityApi = context.GetInput("UseInternalSecurityAPI");
-      skip = StringUtil.xw(internalSecurityApi);
+      skip = StringUtil.IsNullOrEmpty(internalSecurityApi);
       if (!skip) {
         connection.Query("UseInternalSecurityAPI=" + internalSecurityApi);
       }
@@ -575,7 +575,7 @@ namespace SharePointConnector {
       }
 
       string recordToFile = context.GetInput("recordtofile");
-      skip = StringUtil.xw(recordToFile);
+      skip = StringUtil.IsNullOrEmpty(recordToFile);
       if (!skip) {
         connection.Query("RecordToFile=\"" + recordToFile + "\"");
       }
@@ -583,7 +583,7 @@ namespace SharePointConnector {
       connection.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
       connection.Query("SSLIncludeCertChain=True");
 
-      string authScheme = !StringUtil.xw(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
+      string authScheme = !StringUtil.IsNullOrEmpty(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
       skip = !authScheme.Equals("basic");
       if (!skip) {
         connection.SetLevel(0);
@@ -640,23 +640,23 @@ namespace SharePointConnector {
         connection.Query("UseNTLMV2=" + useNtlmV2);
       }
 
-      skip = StringUtil.xw(context.GetInput("accesstoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("accesstoken"));
       if (!skip) {
         connection.Query("Authorization=" + context.GetInput("accesstoken"));
       }
-      skip = StringUtil.xw(context.GetInput("kerberostoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("kerberostoken"));
       if (!skip) {
         connection.Query("KerberosToken=" + context.GetInput("kerberostoken"));
       }
       string kerberosSpn = context.GetInput("kerberosspn");
-      skip = StringUtil.xw(kerberosSpn);
+      skip = StringUtil.IsNullOrEmpty(kerberosSpn);
       if (!skip) {
         connection.Query("KerberosSPN=\"" + kerberosSpn + "\"");
       }
 
       string edition = context.GetInput("edition");
       bool useSso = StringUtil.PU(context.GetInput("usesso"), false);
-      skip = StringUtil.xw(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
+      skip = StringUtil.IsNullOrEmpty(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
       if (!skip) {
         skip = !useSso;
         if (!skip) {
@@ -667,7 +667,7 @@ namespace SharePointConnector {
       }
 
       string cookies = context.GetInput("cookies");
-      skip = StringUtil.xw(cookies);
+      skip = StringUtil.IsNullOrEmpty(cookies);
       if (!skip) {
         skip = !cookies.Equals("*");
         if (!skip) {
@@ -683,7 +683,7 @@ namespace SharePointConnector {
       }
 
       string firewallServer = context.GetInput("firewall_server");
-      skip = StringUtil.xw(firewallServer);
+      skip = StringUtil.IsNullOrEmpty(firewallServer);
       if (!skip) {
         connection.Reset();
         connection.SetTextSetting(context.GetInput("firewall_server"));
@@ -710,7 +710,7 @@ namespace SharePointConnector {
       }
 
       string proxyServer = context.GetInput("proxy_server");
-      skip = StringUtil.xw(proxyServer);
+      skip = StringUtil.IsNullOrEmpty(proxyServer);
       if (!skip) {
         connection.Submit();
         connection.SetPropertyValue(context.GetInput("proxy_server"));
@@ -718,13 +718,13 @@ namespace SharePointConnector {
         connection.SetPropertyTag(context.GetInput("proxy_user"));
         connection.SetPropertyName(context.GetInput("proxy_password"));
         connection.SetPropertyRank(GetProxySslType(context));
-        skip = StringUtil.xw(context.GetInput("proxy_exceptions"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_exceptions"));
         if (!skip) {
           connection.Query("ProxyExceptionsList=" + context.GetInput("proxy_exceptions"));
         }
 
         string proxyAuthScheme = "basic";
-        skip = StringUtil.xw(context.GetInput("proxy_authscheme"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_authscheme"));
         if (!skip) {
           proxyAuthScheme = context.GetInput("proxy_authscheme").ToLower();
         }
@@ -764,19 +764,19 @@ namespace SharePointConnector {
         }
       }
       else {
-        skip = StringUtil.xw(context.GetInput("proxy_auto"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_auto"));
         if (!skip) {
           bool proxyAuto = StringUtil.PU(context.GetInput("proxy_auto"), false);
           connection.SetPropertyFlag(proxyAuto);
         }
       }
 
-      skip = StringUtil.xw(context.GetInput("SSLClientCert"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCert"));
       if (!skip) {
         int certType = StringUtil.Tk(context.GetInput("SSLClientCertType"));
         string cert = context.GetInput("SSLClientCert");
-        string certPassword =  StringUtil.xw(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
-        string certSubject =  StringUtil.xw(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
+        string certPassword =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
+        string certSubject =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
         skip = !(certType == -1);
         if (!skip) {
           throw new AzureConfigException("The SSLClientCertType value '" + context.GetInput("SSLClientCertType") + "' is invalid.");
@@ -807,13 +807,13 @@ namespace SharePointConnector {
       connection.SetHeaderText(context.GetInput("password"));
 
       string ssoDomain = context.GetInput("ssodomain");
-      bool skip = StringUtil.xw(ssoDomain);
+      bool skip = StringUtil.IsNullOrEmpty(ssoDomain);
       if (!skip) {
         connection.Query("SSODomain=" + ssoDomain);
       }
 
       string internalSecurityApi = context.GetInput("UseInternalSecurityAPI");
-      skip = StringUtil.xw(internalSecurityApi);
+      skip = StringUtil.IsNullOrEmpty(internalSecurityApi);
       if (!skip) {
         connection.Query("UseInternalSecurityAPI=" + internalSecurityApi);
       }
@@ -826,14 +826,14 @@ namespace SharePointConnector {
       }
 
       string recordToFile = context.GetInput("recordtofile");
-      skip = StringUtil.xw(recordToFile);
+      skip = StringUtil.IsNullOrEmpty(recordToFile);
       if (!skip) {
         connection.Query("RecordToFile=\"" + recordToFile + "\"");
       }
 
       connection.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
 
-      string authScheme = !StringUtil.xw(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
+      string authScheme = !StringUtil.IsNullOrEmpty(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
       skip = !authScheme.Equals("basic");
       if (!skip) {
         connection.SetLevel(0);
@@ -890,23 +890,23 @@ namespace SharePointConnector {
         connection.Query("UseNTLMV2=" + useNtlmV2);
       }
 
-      skip = StringUtil.xw(context.GetInput("accesstoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("accesstoken"));
       if (!skip) {
         connection.Query("Authorization=" + context.GetInput("accesstoken"));
       }
-      skip = StringUtil.xw(context.GetInput("kerberostoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("kerberostoken"));
       if (!skip) {
         connection.Query("KerberosToken=" + context.GetInput("kerberostoken"));
       }
       string kerberosSpn = context.GetInput("kerberosspn");
-      skip = StringUtil.xw(kerberosSpn);
+      skip = StringUtil.IsNullOrEmpty(kerberosSpn);
       if (!skip) {
         connection.Query("KerberosSPN=\"" + kerberosSpn + "\"");
       }
 
       string edition = context.GetInput("edition");
       bool useSso = StringUtil.PU(context.GetInput("usesso"), false);
-      skip = StringUtil.xw(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
+      skip = StringUtil.IsNullOrEmpty(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
       if (!skip) {
         skip = !useSso;
         if (!skip) {
@@ -917,7 +917,7 @@ namespace SharePointConnector {
       }
 
       string cookies = context.GetInput("cookies");
-      skip = StringUtil.xw(cookies);
+      skip = StringUtil.IsNullOrEmpty(cookies);
       if (!skip) {
         skip = !cookies.Equals("*");
         if (!skip) {
@@ -933,7 +933,7 @@ namespace SharePointConnector {
       }
 
       string firewallServer = context.GetInput("firewall_server");
-      skip = StringUtil.xw(firewallServer);
+      skip = StringUtil.IsNullOrEmpty(firewallServer);
       if (!skip) {
         connection.Reset();
         connection.SetTextSetting(context.GetInput("firewall_server"));
@@ -960,7 +960,7 @@ namespace SharePointConnector {
       }
 
       string proxyServer = context.GetInput("proxy_server");
-      skip = StringUtil.xw(proxyServer);
+      skip = StringUtil.IsNullOrEmpty(proxyServer);
       if (!skip) {
         connection.Submit();
         connection.SetPropertyValue(context.GetInput("proxy_server"));
@@ -968,13 +968,13 @@ namespace SharePointConnector {
         connection.SetPropertyTag(context.GetInput("proxy_user"));
         connection.SetPropertyName(context.GetInput("proxy_password"));
         connection.SetPropertyRank(GetProxySslType(context));
-        skip = StringUtil.xw(context.GetInput("proxy_exceptions"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_exceptions"));
         if (!skip) {
           connection.Query("ProxyExceptionsList=" + context.GetInput("proxy_exceptions"));
         }
 
         string proxyAuthScheme = "basic";
-        skip = StringUtil.xw(context.GetInput("proxy_authscheme"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_authscheme"));
         if (!skip) {
           proxyAuthScheme = context.GetInput("proxy_authscheme").ToLower();
         }
@@ -1014,19 +1014,19 @@ namespace SharePointConnector {
         }
       }
       else {
-        skip = StringUtil.xw(context.GetInput("proxy_auto"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_auto"));
         if (!skip) {
           bool proxyAuto = StringUtil.PU(context.GetInput("proxy_auto"), false);
           connection.SetPropertyFlag(proxyAuto);
         }
       }
 
-      skip = StringUtil.xw(context.GetInput("SSLClientCert"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCert"));
       if (!skip) {
         int certType = StringUtil.Tk(context.GetInput("SSLClientCertType"));
         string cert = context.GetInput("SSLClientCert");
-        string certPassword =  StringUtil.xw(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
-        string certSubject =  StringUtil.xw(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
+        string certPassword =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
+        string certSubject =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
         skip = !(certType == -1);
         if (!skip) {
           throw new AzureConfigException("The SSLClientCertType value '" + context.GetInput("SSLClientCertType") + "' is invalid.");
@@ -1040,7 +1040,7 @@ namespace SharePointConnector {
       // UseManagedSecurityAPI is sent only when the input is given. The value is parsed as a
       // boolean with false as the default, so unparsable text is sent as False.
       string managedSecurityApi = context.GetInput("UseManagedSecurityAPI");
-      skip = StringUtil.xw(managedSecurityApi);
+      skip = StringUtil.IsNullOrEmpty(managedSecurityApi);
       if (!skip) {
         connection.Query("UseManagedSecurityAPI=" + StringUtil.PU(managedSecurityApi, false));
       }
@@ -1066,7 +1066,7 @@ namespace SharePointConnector {
       connection.SetBaseUrl(context.GetInput("password"));
 
       string ssoDomain = context.GetInput("ssodomain");
-      bool skip = StringUtil.xw(ssoDomain);
+      bool skip = StringUtil.IsNullOrEmpty(ssoDomain);
       if (!skip) {
         connection.Translate("SSODomain=" + ssoDomain);
       }
@@ -1079,7 +1079,7 @@ namespace SharePointConnector {
       }
 
       string recordToFile = context.GetInput("recordtofile");
-      skip = StringUtil.xw(recordToFile);
+      skip = StringUtil.IsNullOrEmpty(recordToFile);
       if (!skip) {
         connection.Translate("RecordToFile=\"" + recordToFile + "\"");
       }
@@ -1087,7 +1087,7 @@ namespace SharePointConnector {
       connection.Translate("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
       connection.Translate("SSLIncludeCertChain=True");
 
-      string authScheme = !StringUtil.xw(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
+      string authScheme = !StringUtil.IsNullOrEmpty(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
       skip = !authScheme.Equals("basic");
       if (!skip) {
         connection.SetTimeout(0);
@@ -1144,23 +1144,23 @@ namespace SharePointConnector {
         connection.Translate("UseNTLMV2=" + useNtlmV2);
       }
 
-      skip = StringUtil.xw(context.GetInput("accesstoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("accesstoken"));
       if (!skip) {
         connection.Translate("Authorization=" + context.GetInput("accesstoken"));
       }
-      skip = StringUtil.xw(context.GetInput("kerberostoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("kerberostoken"));
       if (!skip) {
         connection.Translate("KerberosToken=" + context.GetInput("kerberostoken"));
       }
       string kerberosSpn = context.GetInput("kerberosspn");
-      skip = StringUtil.xw(kerberosSpn);
+      skip = StringUtil.IsNullOrEmpty(kerberosSpn);
       if (!skip) {
         connection.Translate("KerberosSPN=\"" + kerberosSpn + "\"");
       }
 
       string edition = context.GetInput("edition");
       bool useSso = StringUtil.PU(context.GetInput("usesso"), false);
-      skip = StringUtil.xw(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
+      skip = StringUtil.IsNullOrEmpty(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
       if (!skip) {
         skip = !useSso;
         if (!skip) {
@@ -1171,7 +1171,7 @@ namespace SharePointConnector {
       }
 
       string cookies = context.GetInput("cookies");
-      skip = StringUtil.xw(cookies);
+      skip = StringUtil.IsNullOrEmpty(cookies);
       if (!skip) {
         skip = !cookies.Equals("*");
         if (!skip) {
@@ -1187,7 +1187,7 @@ namespace SharePointConnector {
       }
 
       string firewallServer = context.GetInput("firewall_server");
-      skip = StringUtil.xw(firewallServer);
+      skip = StringUtil.IsNullOrEmpty(firewallServer);
       if (!skip) {
         connection.ResetState();
         connection.SetFilter(context.GetInput("firewall_server"));
@@ -1214,7 +1214,7 @@ namespace SharePointConnector {
       }
 
       string proxyServer = context.GetInput("proxy_server");
-      skip = StringUtil.xw(proxyServer);
+      skip = StringUtil.IsNullOrEmpty(proxyServer);
       if (!skip) {
         connection.ExecuteQuery();
         connection.SetName(context.GetInput("proxy_server"));
@@ -1222,13 +1222,13 @@ namespace SharePointConnector {
         connection.SetAlias(context.GetInput("proxy_user"));
         connection.SetLabel(context.GetInput("proxy_password"));
         connection.SetCount(GetProxySslType(context));
-        skip = StringUtil.xw(context.GetInput("proxy_exceptions"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_exceptions"));
         if (!skip) {
           connection.Translate("ProxyExceptionsList=" + context.GetInput("proxy_exceptions"));
         }
 
         string proxyAuthScheme = "basic";
-        skip = StringUtil.xw(context.GetInput("proxy_authscheme"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_authscheme"));
         if (!skip) {
           proxyAuthScheme = context.GetInput("proxy_authscheme").ToLower();
         }
@@ -1268,19 +1268,19 @@ namespace SharePointConnector {
         }
       }
       else {
-        skip = StringUtil.xw(context.GetInput("proxy_auto"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_auto"));
         if (!skip) {
           bool proxyAuto = StringUtil.PU(context.GetInput("proxy_auto"), false);
           connection.SetIncludeNulls(proxyAuto);
         }
       }
 
-      skip = StringUtil.xw(context.GetInput("SSLClientCert"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCert"));
       if (!skip) {
         int certType = StringUtil.Tk(context.GetInput("SSLClientCertType"));
         string cert = context.GetInput("SSLClientCert");
-        string certPassword =  StringUtil.xw(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
-        string certSubject =  StringUtil.xw(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
+        string certPassword =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
+        string certSubject =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
         skip = !(certType == -1);
         if (!skip) {
           throw new AzureConfigException("The SSLClientCertType value '" + context.GetInput("SSLClientCertType") + "' is invalid.");
@@ -1309,7 +1309,7 @@ namespace SharePointConnector {
       connection.SetHeaderText(context.GetInput("password"));
 
       string ssoDomain = context.GetInput("ssodomain");
-      bool skip = StringUtil.xw(ssoDomain);
+      bool skip = StringUtil.IsNullOrEmpty(ssoDomain);
       if (!skip) {
         connection.Query("SSODomain=" + ssoDomain);
       }
@@ -1322,7 +1322,7 @@ namespace SharePointConnector {
       }
 
       string recordToFile = context.GetInput("recordtofile");
-      skip = StringUtil.xw(recordToFile);
+      skip = StringUtil.IsNullOrEmpty(recordToFile);
       if (!skip) {
         connection.Query("RecordToFile=\"" + recordToFile + "\"");
       }
@@ -1330,7 +1330,7 @@ namespace SharePointConnector {
       connection.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
       connection.Query("SSLIncludeCertChain=True");
 
-      string authScheme = !StringUtil.xw(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
+      string authScheme = !StringUtil.IsNullOrEmpty(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
       skip = !authScheme.Equals("basic");
       if (!skip) {
         connection.SetLevel(0);
@@ -1387,23 +1387,23 @@ namespace SharePointConnector {
         connection.Query("UseNTLMV2=" + useNtlmV2);
       }
 
-      skip = StringUtil.xw(context.GetInput("accesstoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("accesstoken"));
       if (!skip) {
         connection.Query("Authorization=" + context.GetInput("accesstoken"));
       }
-      skip = StringUtil.xw(context.GetInput("kerberostoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("kerberostoken"));
       if (!skip) {
         connection.Query("KerberosToken=" + context.GetInput("kerberostoken"));
       }
       string kerberosSpn = context.GetInput("kerberosspn");
-      skip = StringUtil.xw(kerberosSpn);
+      skip = StringUtil.IsNullOrEmpty(kerberosSpn);
       if (!skip) {
         connection.Query("KerberosSPN=\"" + kerberosSpn + "\"");
       }
 
       string edition = context.GetInput("edition");
       bool useSso = StringUtil.PU(context.GetInput("usesso"), false);
-      skip = StringUtil.xw(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
+      skip = StringUtil.IsNullOrEmpty(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
       if (!skip) {
         skip = !useSso;
         if (!skip) {
@@ -1414,7 +1414,7 @@ namespace SharePointConnector {
       }
 
       string cookies = context.GetInput("cookies");
-      skip = StringUtil.xw(cookies);
+      skip = StringUtil.IsNullOrEmpty(cookies);
       if (!skip) {
         skip = !cookies.Equals("*");
         if (!skip) {
@@ -1430,7 +1430,7 @@ namespace SharePointConnector {
       }
 
       string firewallServer = context.GetInput("firewall_server");
-      skip = StringUtil.xw(firewallServer);
+      skip = StringUtil.IsNullOrEmpty(firewallServer);
       if (!skip) {
         connection.Reset();
         connection.SetTextSetting(context.GetInput("firewall_server"));
@@ -1457,7 +1457,7 @@ namespace SharePointConnector {
       }
 
       string proxyServer = context.GetInput("proxy_server");
-      skip = StringUtil.xw(proxyServer);
+      skip = StringUtil.IsNullOrEmpty(proxyServer);
       if (!skip) {
         connection.Submit();
         connection.SetPropertyValue(context.GetInput("proxy_server"));
@@ -1465,13 +1465,13 @@ namespace SharePointConnector {
         connection.SetPropertyTag(context.GetInput("proxy_user"));
         connection.SetPropertyName(context.GetInput("proxy_password"));
         connection.SetPropertyRank(GetProxySslType(context));
-        skip = StringUtil.xw(context.GetInput("proxy_exceptions"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_exceptions"));
         if (!skip) {
           connection.Query("ProxyExceptionsList=" + context.GetInput("proxy_exceptions"));
         }
 
         string proxyAuthScheme = "basic";
-        skip = StringUtil.xw(context.GetInput("proxy_authscheme"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_authscheme"));
         if (!skip) {
           proxyAuthScheme = context.GetInput("proxy_authscheme").ToLower();
         }
@@ -1511,19 +1511,19 @@ namespace SharePointConnector {
         }
       }
       else {
-        skip = StringUtil.xw(context.GetInput("proxy_auto"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_auto"));
         if (!skip) {
           bool proxyAuto = StringUtil.PU(context.GetInput("proxy_auto"), false);
           connection.SetPropertyFlag(proxyAuto);
         }
       }
 
-      skip = StringUtil.xw(context.GetInput("SSLClientCert"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCert"));
       if (!skip) {
         int certType = StringUtil.Tk(context.GetInput("SSLClientCertType"));
         string cert = context.GetInput("SSLClientCert");
-        string certPassword =  StringUtil.xw(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
-        string certSubject =  StringUtil.xw(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
+        string certPassword =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
+        string certSubject =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
         skip = !(certType == -1);
         if (!skip) {
           throw new AzureConfigException("The SSLClientCertType value '" + context.GetInput("SSLClientCertType") + "' is invalid.");
@@ -1547,7 +1547,7 @@ namespace SharePointConnector {
     public static void LogConnectionDetails(RSSBus.RSBContext context, ConnectionProxy connection) {
       try {
         string logFile = context.GetInput("logfile");
-        bool skip = StringUtil.xw(logFile);
+        bool skip = StringUtil.IsNullOrEmpty(logFile);
         if (!skip) {
           string connectionId = context.GetInput("ConnectionId");
           // The value 5 matches the one set for the negotiate scheme, so the Kerberos log is
@@ -1558,14 +1558,14 @@ namespace SharePointConnector {
           }
           // The NTLM user is logged for values 4 (ntlm) and 5 (negotiate), and only when the
           // connection reports a current user.
-          skip = connection.GetLevel() != 4 && connection.GetLevel() != 5 || StringUtil.xw(connection.Query("CurrentNTLMUser"));
+          skip = connection.GetLevel() != 4 && connection.GetLevel() != 5 || StringUtil.IsNullOrEmpty(connection.Query("CurrentNTLMUser"));
           if (!skip) {
             LogManager.h(logFile).O(3, "NTLM Current User:" + connection.Query("CurrentNTLMUser"));
           }
           // The recorded request and response text is logged at detail level 2, while the
           // authentication entries use level 3.
           string record = connection.Query("RecordToString");
-          skip = StringUtil.xw(record);
+          skip = StringUtil.IsNullOrEmpty(record);
           if (!skip) {
             LogManager.h(logFile).D(2, "[Connection: {0}]\t{1}", connectionId, StringUtil.Tw(record + "\r\n"));
           }
@@ -1578,19 +1578,19 @@ namespace SharePointConnector {
     public static void LogConnectionDetails(RSSBus.RSBContext context, SessionProxy connection) {
       try {
         string logFile = context.GetInput("logfile");
-        bool skip = StringUtil.xw(logFile);
+        bool skip = StringUtil.IsNullOrEmpty(logFile);
         if (!skip) {
           string connectionId = context.GetInput("ConnectionId");
           skip = !(connection.GetLevel() == 5);
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + connection.Query("KerberosLog"));
           }
-          skip = connection.GetLevel() != 4 && connection.GetLevel() != 5 || StringUtil.xw(connection.Query("CurrentNTLMUser"));
+          skip = connection.GetLevel() != 4 && connection.GetLevel() != 5 || StringUtil.IsNullOrEmpty(connection.Query("CurrentNTLMUser"));
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", "NTLM Current User:" + connection.Query("CurrentNTLMUser"));
           }
           string record = connection.Query("RecordToString");
-          skip = StringUtil.xw(record);
+          skip = StringUtil.IsNullOrEmpty(record);
           if (!skip) {
             LogManager.h(logFile).D(2, "[Connection: {0}]\t{1}", connectionId, StringUtil.Tw(record + "\r\n"));
           }
@@ -1603,19 +1603,19 @@ namespace SharePointConnector {
     public static void LogConnectionDetails(RSSBus.RSBContext context, DocumentClient connection) {
       try {
         string logFile = context.GetInput("logfile");
-        bool skip = StringUtil.xw(logFile);
+        bool skip = StringUtil.IsNullOrEmpty(logFile);
         if (!skip) {
           string connectionId = context.GetInput("ConnectionId");
           skip = !(connection.U() == 5);
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + connection.Yp("KerberosLog"));
           }
-          skip = connection.U() != 4 && connection.U() != 5 || StringUtil.xw(connection.Yp("CurrentNTLMUser"));
+          skip = connection.U() != 4 && connection.U() != 5 || StringUtil.IsNullOrEmpty(connection.Yp("CurrentNTLMUser"));
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", "NTLM Current User:" + connection.Yp("CurrentNTLMUser"));
           }
           string record = connection.Yp("RecordToString");
-          skip = StringUtil.xw(record);
+          skip = StringUtil.IsNullOrEmpty(record);
           if (!skip) {
             LogManager.h(logFile).D(2, "[Connection: {0}]\t{1}", connectionId, StringUtil.Tw(record + "\r\n"));
           }
@@ -1628,19 +1628,19 @@ namespace SharePointConnector {
     public static void LogConnectionDetails(RSSBus.RSBContext context, StreamProxy connection) {
       try {
         string logFile = context.GetInput("logfile");
-        bool skip = StringUtil.xw(logFile);
+        bool skip = StringUtil.IsNullOrEmpty(logFile);
         if (!skip) {
           string connectionId = context.GetInput("ConnectionId");
           skip = !(connection.GetLevel() == 5);
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + connection.Query("KerberosLog"));
           }
-          skip = connection.GetLevel() != 4 && connection.GetLevel() != 5 || StringUtil.xw(connection.Query("CurrentNTLMUser"));
+          skip = connection.GetLevel() != 4 && connection.GetLevel() != 5 || StringUtil.IsNullOrEmpty(connection.Query("CurrentNTLMUser"));
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", "NTLM Current User:" + connection.Query("CurrentNTLMUser"));
           }
           string record = connection.Query("RecordToString");
-          skip = StringUtil.xw(record);
+          skip = StringUtil.IsNullOrEmpty(record);
           if (!skip) {
             LogManager.h(logFile).D(2, "[Connection: {0}]\t{1}", connectionId, StringUtil.Tw(record + "\r\n"));
           }
@@ -1653,19 +1653,19 @@ namespace SharePointConnector {
     public static void LogConnectionDetails(RSSBus.RSBContext context, ChannelProxy connection) {
       try {
         string logFile = context.GetInput("logfile");
-        bool skip = StringUtil.xw(logFile);
+        bool skip = StringUtil.IsNullOrEmpty(logFile);
         if (!skip) {
           string connectionId = context.GetInput("ConnectionId");
           skip = !(connection.GetLevel() == 5);
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + connection.Query("KerberosLog"));
           }
-          skip = connection.GetLevel() != 4 && connection.GetLevel() != 5 || StringUtil.xw(connection.Query("CurrentNTLMUser"));
+          skip = connection.GetLevel() != 4 && connection.GetLevel() != 5 || StringUtil.IsNullOrEmpty(connection.Query("CurrentNTLMUser"));
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", "NTLM Current User:" + connection.Query("CurrentNTLMUser"));
           }
           string record = connection.Query("RecordToString");
-          skip = StringUtil.xw(record);
+          skip = StringUtil.IsNullOrEmpty(record);
           if (!skip) {
             LogManager.h(logFile).D(2, "[Connection: {0}]\t{1}", connectionId, StringUtil.Tw(record + "\r\n"));
           }
@@ -1682,7 +1682,7 @@ namespace SharePointConnector {
     public static void LogException(RSSBus.RSBContext context, Exception error) {
       try {
         string logFile = context.GetInput("logfile");
-        bool skip = StringUtil.xw(logFile);
+        bool skip = StringUtil.IsNullOrEmpty(logFile);
         if (!skip) {
           string connectionId = context.GetInput("ConnectionId");
           LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", connectionId, "\r\nError returned:" + error.Message);
@@ -1695,19 +1695,19 @@ namespace SharePointConnector {
     public static void LogConnectionDetails(RSSBus.RSBContext context, ConnectionWrapper connection) {
       try {
         string logFile = context.GetInput("logfile");
-        bool skip = StringUtil.xw(logFile);
+        bool skip = StringUtil.IsNullOrEmpty(logFile);
         if (!skip) {
           string connectionId = context.GetInput("ConnectionId");
           skip = !(connection.GetStatus() == 5);
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + connection.Translate("KerberosLog"));
           }
-          skip = connection.GetStatus() != 4 && connection.GetStatus() != 5 || StringUtil.xw(connection.Translate("CurrentNTLMUser"));
+          skip = connection.GetStatus() != 4 && connection.GetStatus() != 5 || StringUtil.IsNullOrEmpty(connection.Translate("CurrentNTLMUser"));
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", "NTLM Current User:" + connection.Translate("CurrentNTLMUser"));
           }
           string record = connection.Translate("RecordToString");
-          skip = StringUtil.xw(record);
+          skip = StringUtil.IsNullOrEmpty(record);
           if (!skip) {
             LogManager.h(logFile).D(2, "[Connection: {0}]\t{1}", connectionId, StringUtil.Tw(record + "\r\n"));
           }
@@ -1758,7 +1758,7 @@ namespace SharePointConnector {
     /// </summary>
     public static string NormalizeDateText(string text) {
       string result;
-      bool hasValue = !StringUtil.xw(text);
+      bool hasValue = !StringUtil.IsNullOrEmpty(text);
       if (!hasValue) {
         result = text;
       }
@@ -1867,7 +1867,7 @@ namespace SharePointConnector {
       HeaderMap templates;
       KeyEnumerator keys;
       string key, result;
-      bool hasValue = !StringUtil.xw(templateId);
+      bool hasValue = !StringUtil.IsNullOrEmpty(templateId);
       if (!hasValue) {
         result = templateId;
       }
@@ -1913,7 +1913,7 @@ namespace SharePointConnector {
       int count, i;
       DocumentLocation result;
       // With an empty path, the location is built directly from the three arguments, unchanged.
-      bool flag = !StringUtil.xw(path);
+      bool flag = !StringUtil.IsNullOrEmpty(path);
       if (!flag) {
         result = location;
       }
@@ -1991,11 +1991,11 @@ namespace SharePointConnector {
     /// </summary>
     public static string FormatFieldValue(string value, string type) {
       string text = value;
-      text = !StringUtil.xw(text) ? StringUtil.Bo(text) : "";
+      text = !StringUtil.IsNullOrEmpty(text) ? StringUtil.Bo(text) : "";
       int typeCode = StringUtil.Pl(type, 16);
       string result;
       // Empty text is never passed to ToIsoDateTime, so an empty date field stays "".
-      bool flag = typeCode != 6 || StringUtil.xw(text);
+      bool flag = typeCode != 6 || StringUtil.IsNullOrEmpty(text);
       if (!flag) {
         text = ToIsoDateTime(text);
       }
@@ -2017,7 +2017,7 @@ namespace SharePointConnector {
       string message = StringUtil.YQ(StringUtil.Td(error));
       // Messages with these codes fall through to the empty branch, so the caller carries on as if
       // nothing failed.
-      bool flag = !StringUtil.xw(message) && !message.Contains("0x82000006") && !message.Contains("0x80070002") && !message.Contains("0x80131600");
+      bool flag = !StringUtil.IsNullOrEmpty(message) && !message.Contains("0x82000006") && !message.Contains("0x80070002") && !message.Contains("0x80131600");
       if (!flag) {
       }
       else {
@@ -2025,7 +2025,7 @@ namespace SharePointConnector {
         // error. The first code found anywhere in the message wins, and the rest are not checked.
         string platformErrors = StringUtil.YQ(context.GetInput("PlatformErrors"));
         string[] errorCodes = null;
-        flag = StringUtil.xw(platformErrors);
+        flag = StringUtil.IsNullOrEmpty(platformErrors);
         if (!flag) {
           errorCodes = StringUtil.JU(platformErrors, true);
         }
@@ -2059,7 +2059,7 @@ namespace SharePointConnector {
 
     private static string GetSiteCookies(string siteUrl) {
       string cookies;
-      bool hasUrl = !StringUtil.xw(siteUrl);
+      bool hasUrl = !StringUtil.IsNullOrEmpty(siteUrl);
       if (!hasUrl) {
         cookies = "";
       }
@@ -2071,7 +2071,7 @@ namespace SharePointConnector {
 
     private static string AppendSubsite(string siteUrl, string subsite) {
       string result;
-      bool empty = StringUtil.xw(subsite);
+      bool empty = StringUtil.IsNullOrEmpty(subsite);
       if (!empty) {
         siteUrl += siteUrl.EndsWith("/") ? subsite : "/" + subsite;
       }
@@ -2154,7 +2154,7 @@ namespace SharePointConnector {
     /// </summary>
     public static string CapitalizeFirstLetter(string text) {
       string first, rest, result;
-      bool hasValue = !StringUtil.xw(text);
+      bool hasValue = !StringUtil.IsNullOrEmpty(text);
       if (!hasValue) {
         result = text;
       }
@@ -2175,7 +2175,7 @@ namespace SharePointConnector {
     /// exists at all.
     /// </summary>
     public static void RequireInput(string name, RSSBus.RSBContext context) {
-      bool present = !StringUtil.xw(context.GetInput(name));
+      bool present = !StringUtil.IsNullOrEmpty(context.GetInput(name));
       if (!present) {
         throw MessageCatalog.CreateException("SharePointException", "The input, '{0}' must be specified.", name);
       }
@@ -2197,7 +2197,7 @@ namespace SharePointConnector {
     public static string GetInputOrDefault(string name, RSSBus.RSBContext context, string defaultValue) {
       string value = context.GetInput(name);
       string result;
-      bool present = !StringUtil.xw(value);
+      bool present = !StringUtil.IsNullOrEmpty(value);
       if (!present) {
         value = defaultValue;
       }

@@ -126,7 +126,7 @@ namespace SharePointConnector
 		public bool HasMorePages(RSBItem b)
 		{
 			bool f;
-			if (!StringUtil.xw(HasMorePosition))
+			if (!StringUtil.IsNullOrEmpty(HasMorePosition))
 			{
 				try
 				{
@@ -193,19 +193,19 @@ namespace SharePointConnector
 				queryOffset = 0;
 			}
 
-			if (!StringUtil.xw(b.GetAttr("hasmorepath")))
+			if (!StringUtil.IsNullOrEmpty(b.GetAttr("hasmorepath")))
 			{
 				HasMorePosition = b.GetAttr("hasmorepath");
 				hasMorePaginationout = this.GetPathType(HasMorePosition);
 			}
 
-			if (!StringUtil.xw(b.GetAttr("pageurlpath")))
+			if (!StringUtil.IsNullOrEmpty(b.GetAttr("pageurlpath")))
 			{
 				mode = 4;
 				pageTokenPath = b.GetAttr("pageurlpath");
-				if (!StringUtil.xw(b.GetAttr("pagesize")))
+				if (!StringUtil.IsNullOrEmpty(b.GetAttr("pagesize")))
 				{
-					if (!StringUtil.xw(b.GetAttr("pagesizeparam")))
+					if (!StringUtil.IsNullOrEmpty(b.GetAttr("pagesizeparam")))
 					{
 						pageSize = StringUtil.Pl(b.GetAttr("pagesize"), 0);
 						pageSizeOut = b.GetAttr("pagesizeparam");
@@ -214,7 +214,7 @@ namespace SharePointConnector
 			}
 			else
 			{
-				if (!StringUtil.xw(b.GetAttr("pageoffsetparam")))
+				if (!StringUtil.IsNullOrEmpty(b.GetAttr("pageoffsetparam")))
 				{
 					mode = 1;
 					j = StringUtil.JX(b.GetAttr("pageoffsetparam"), ";");
@@ -230,7 +230,7 @@ namespace SharePointConnector
 
 					pageSizeOut = b.GetAttr("pagesizeparam");
 					pageSize = StringUtil.Pl(b.GetAttr("pagesize"), 0);
-					if (serverSizeLimit > 0 && pageSize > serverSizeLimit && !StringUtil.xw(pageSizeOut))
+					if (serverSizeLimit > 0 && pageSize > serverSizeLimit && !StringUtil.IsNullOrEmpty(pageSizeOut))
 					{
 						pageSize = serverSizeLimit;
 					}
@@ -247,7 +247,7 @@ namespace SharePointConnector
 				}
 				else
 				{
-					if (!StringUtil.xw(b.GetAttr("pagenumberparam")))
+					if (!StringUtil.IsNullOrEmpty(b.GetAttr("pagenumberparam")))
 					{
 						mode = 3;
 						n = StringUtil.JX(b.GetAttr("pagenumberparam"), ";");
@@ -263,16 +263,16 @@ namespace SharePointConnector
 
 						pageSizeOut = b.GetAttr("pagesizeparam");
 						pageSize = StringUtil.Pl(b.GetAttr("pagesize"), 0);
-						if (!StringUtil.xw(pageSizeOut) && pageSize == 0)
+						if (!StringUtil.IsNullOrEmpty(pageSizeOut) && pageSize == 0)
 						{
 							throw new RSBException("PagingInfo", "pagesize must be set to the desired page size if pagesizeparam is set.");
 						}
 					}
 					else
 					{
-						if (!StringUtil.xw(b.GetAttr("pagetokenpath")))
+						if (!StringUtil.IsNullOrEmpty(b.GetAttr("pagetokenpath")))
 						{
-							if (StringUtil.xw(b.GetAttr("pagetokenparam")))
+							if (StringUtil.IsNullOrEmpty(b.GetAttr("pagetokenparam")))
 							{
 								throw new RSBException("PagingInfo", "pagetokenpath must be accompanied by pagetokenparam which specifies the query parameter name of the paging token input.");
 							}
@@ -292,7 +292,7 @@ namespace SharePointConnector
 						}
 						else
 						{
-							if (!StringUtil.xw(b.GetAttr("pagetokenparam")) && StringUtil.xw(b.GetAttr("pagetokenpath")))
+							if (!StringUtil.IsNullOrEmpty(b.GetAttr("pagetokenparam")) && StringUtil.IsNullOrEmpty(b.GetAttr("pagetokenpath")))
 							{
 								throw new RSBException("PagingInfo", "pagetokenparam must be accompanied by pagetokenpath which specifies the xpath of the paging token output.");
 							}
@@ -338,19 +338,19 @@ namespace SharePointConnector
 				return;
 			}
 
-			if (!StringUtil.xw(pageParamOut))
+			if (!StringUtil.IsNullOrEmpty(pageParamOut))
 			{
 				this.dataFormatIn = this.GetPathType(pageParamOut);
 			}
 			else
 			{
-				if (!StringUtil.xw(pageTokenPath))
+				if (!StringUtil.IsNullOrEmpty(pageTokenPath))
 				{
 					this.dataFormatIn = this.GetPathType(pageTokenPath);
 				}
 			}
 
-			if (!StringUtil.xw(pageSizeOut))
+			if (!StringUtil.IsNullOrEmpty(pageSizeOut))
 			{
 				pageSizeContainerType = this.GetPathType(pageSizeOut);
 			}
@@ -371,7 +371,7 @@ namespace SharePointConnector
 					b.SetAttr("rowcolumnmapalias#", pageTokenPath);
 				}
 
-				if (!StringUtil.xw(HasMorePosition))
+				if (!StringUtil.IsNullOrEmpty(HasMorePosition))
 				{
 					switch (hasMorePaginationout)
 					{
@@ -401,7 +401,7 @@ namespace SharePointConnector
 			{
 				b.SetAttr("elementmappath#", pageTokenPath);
 				b.SetAttr("elementmapname#", "rows@next");
-				if (!StringUtil.xw(HasMorePosition))
+				if (!StringUtil.IsNullOrEmpty(HasMorePosition))
 				{
 					if (hasMorePaginationout == 3)
 					{
@@ -418,7 +418,7 @@ namespace SharePointConnector
 
 		private void MapHasMoreOutput(RSBItem b, bool c)
 		{
-			if (!StringUtil.xw(HasMorePosition))
+			if (!StringUtil.IsNullOrEmpty(HasMorePosition))
 			{
 				switch (hasMorePaginationout)
 				{
@@ -460,7 +460,7 @@ namespace SharePointConnector
 			{
 				case 2:
 				{
-					if (StringUtil.xw(pageTokenPath))
+					if (StringUtil.IsNullOrEmpty(pageTokenPath))
 					{
 						throw new RSBException("PagingInfo", "The path to the paging token has not been set. This is set via pagetokenout for the rows@next attribute.");
 					}
@@ -483,7 +483,7 @@ namespace SharePointConnector
 
 				case 4:
 				{
-					if (StringUtil.xw(pageTokenPath))
+					if (StringUtil.IsNullOrEmpty(pageTokenPath))
 					{
 						throw new RSBException("PagingInfo", "The path to the next page url has not been set. This is set via pageurlpath for the rows@next attribute.");
 					}
@@ -509,7 +509,7 @@ namespace SharePointConnector
 			string j;
 			string[] n;
 			System.Text.RegularExpressions.Regex u;
-			if (StringUtil.xw(b))
+			if (StringUtil.IsNullOrEmpty(b))
 			{
 				return "";
 			}
@@ -533,7 +533,7 @@ namespace SharePointConnector
 				b = nthElement;
 			}
 
-			if (StringUtil.xw(b))
+			if (StringUtil.IsNullOrEmpty(b))
 			{
 				return "";
 			}
@@ -551,7 +551,7 @@ namespace SharePointConnector
 					j = v.ToString();
 				}
 
-				if (!StringUtil.xw(j))
+				if (!StringUtil.IsNullOrEmpty(j))
 				{
 					return j;
 				}
@@ -593,7 +593,7 @@ namespace SharePointConnector
 					}
 					else
 					{
-						if (StringUtil.xw(b.GetAttr("rows@next")))
+						if (StringUtil.IsNullOrEmpty(b.GetAttr("rows@next")))
 						{
 							b.SetAttr("rows@next", StringUtil.xg(clientPosition + 1));
 						}
@@ -610,7 +610,7 @@ namespace SharePointConnector
 					}
 
 					c = ParseNextLink(b.GetAttr(pageTokenPath));
-					if (!StringUtil.xw(c))
+					if (!StringUtil.IsNullOrEmpty(c))
 					{
 						b.SetAttr("rows@next", c);
 					}
@@ -663,7 +663,7 @@ namespace SharePointConnector
 			{
 				case 0:
 				{
-					if (!StringUtil.xw(c))
+					if (!StringUtil.IsNullOrEmpty(c))
 					{
 						b.SetAttr("paramname#", c);
 						b.SetAttr("paramvalue#", f);
@@ -699,7 +699,7 @@ namespace SharePointConnector
 				{
 					case 0:
 					{
-						if (!StringUtil.xw(c.s(o)))
+						if (!StringUtil.IsNullOrEmpty(c.s(o)))
 						{
 							b.SetAttr("paramname#", c.s(o));
 							b.SetAttr("paramvalue#", f.s(o));
@@ -746,7 +746,7 @@ namespace SharePointConnector
 
 				case 2:
 				{
-					if (!StringUtil.xw(pageToken))
+					if (!StringUtil.IsNullOrEmpty(pageToken))
 					{
 						AddRequestParam(b, pageParamOut, pageToken, this.dataFormatIn, JsonFieldOptions<JsonValue>.ajk);
 					}
@@ -756,7 +756,7 @@ namespace SharePointConnector
 
 				case 1:
 				{
-					if (!StringUtil.xw(pageSizeOut))
+					if (!StringUtil.IsNullOrEmpty(pageSizeOut))
 					{
 						c = new ArnPairList<string>();
 						c.Add(pageParamOut);
@@ -782,7 +782,7 @@ namespace SharePointConnector
 
 				case 3:
 				{
-					if (!StringUtil.xw(pageSizeOut))
+					if (!StringUtil.IsNullOrEmpty(pageSizeOut))
 					{
 						c = new ArnPairList<string>();
 						c.Add(pageParamOut);
@@ -812,7 +812,7 @@ namespace SharePointConnector
 					{
 						if (baseUrl == null)
 						{
-							if (!StringUtil.xw(b.GetAttr("baseuri")))
+							if (!StringUtil.IsNullOrEmpty(b.GetAttr("baseuri")))
 							{
 								baseUrl = b.GetAttr("baseuri");
 							}
@@ -836,7 +836,7 @@ namespace SharePointConnector
 						}
 
 						b.SetAttr("uri", pageToken);
-						if (!(StringUtil.xw(pageSizeOut) || pageSizeContainerType == 0 || pageSizeContainerType == 2))
+						if (!(StringUtil.IsNullOrEmpty(pageSizeOut) || pageSizeContainerType == 0 || pageSizeContainerType == 2))
 						{
 							AddRequestParam(b, pageSizeOut, StringUtil.xg(pageSize), pageSizeContainerType, JsonFieldOptions<JsonValue>.ajl);
 						}
@@ -845,7 +845,7 @@ namespace SharePointConnector
 					{
 						if (pageSize > 0)
 						{
-							if (!StringUtil.xw(pageSizeOut))
+							if (!StringUtil.IsNullOrEmpty(pageSizeOut))
 							{
 								AddRequestParam(b, pageSizeOut, StringUtil.xg(pageSize), pageSizeContainerType, JsonFieldOptions<JsonValue>.ajl);
 							}
@@ -870,7 +870,7 @@ namespace SharePointConnector
 		public void Exec(RSBContext a)
 		{
 			string b = a.GetInput("pagetoken");
-			if (StringUtil.xw(b))
+			if (StringUtil.IsNullOrEmpty(b))
 			{
 				throw new AzureConfigException("PageToken input is required when calling PushPageToken");
 			}
@@ -904,13 +904,13 @@ namespace SharePointConnector
 		public static void CopyConnectionAttributes(RSBContext a, RSBItem b)
 		{
 			IDataConnection c = (IDataConnection) a.GetObject("connection");
-			bool d = !StringUtil.xw(b.GetAttr("format")) || StringUtil.xw(c.GetConnectionProperty("format"));
+			bool d = !StringUtil.IsNullOrEmpty(b.GetAttr("format")) || StringUtil.IsNullOrEmpty(c.GetConnectionProperty("format"));
 			if (!d)
 			{
 				b.SetAttr("format", c.GetConnectionProperty("format"));
 			}
 
-			d = !StringUtil.xw(b.GetAttr("xpath")) || StringUtil.xw(c.GetConnectionProperty("xpath"));
+			d = !StringUtil.IsNullOrEmpty(b.GetAttr("xpath")) || StringUtil.IsNullOrEmpty(c.GetConnectionProperty("xpath"));
 			if (!d)
 			{
 				b.SetAttr("xpath", c.GetConnectionProperty("xpath"));
@@ -1048,7 +1048,7 @@ namespace SharePointConnector
 			string b = "";
 			string c = this.RequestItem.GetAttr("format");
 			string d = this.RequestItem.GetAttr("xpath");
-			if (StringUtil.xw(c))
+			if (StringUtil.IsNullOrEmpty(c))
 			{
 				throw new RSBException("CreateSchema", "The Format parameter must be set to either XML or JSON.");
 			}
@@ -1112,7 +1112,7 @@ namespace SharePointConnector
 			string b = "";
 			string c = this.RequestItem.GetAttr("format");
 			string d = this.RequestItem.GetAttr("xpath");
-			if (!StringUtil.xw(c))
+			if (!StringUtil.IsNullOrEmpty(c))
 			{
 				if (c.Equals("JSON"))
 				{
@@ -1142,7 +1142,7 @@ namespace SharePointConnector
 			if (a.GetSelect() != null && a.GetSelect().GetCriteria() != null)
 			{
 				string b = a.GetSelect().GetTableName();
-				if (!StringUtil.xw(b))
+				if (!StringUtil.IsNullOrEmpty(b))
 				{
 					SqlConditionNode c = a.GetSelect().GetCriteria();
 					try
@@ -1155,7 +1155,7 @@ namespace SharePointConnector
 						}
 
 						string g = f[0].GetExtraInfo("queryslicercolumn");
-						if (StringUtil.xw(g))
+						if (StringUtil.IsNullOrEmpty(g))
 						{
 							return;
 						}
@@ -1189,7 +1189,7 @@ namespace SharePointConnector
 				foreach (TableInfo d in a)
 				{
 					string e = d.GetExtraInfo("queryslicercolumn");
-					if (!StringUtil.xw(e))
+					if (!StringUtil.IsNullOrEmpty(e))
 					{
 						string[] f = StringUtil.JX(e, ",");
 						w.Wu(d.GetTableName().ToLower(), f);
@@ -1215,7 +1215,7 @@ namespace SharePointConnector
 			string b = "";
 			string c = this.RequestItem.GetAttr("format");
 			string d = this.RequestItem.GetAttr("xpath");
-			if (!StringUtil.xw(c))
+			if (!StringUtil.IsNullOrEmpty(c))
 			{
 				if (c.Equals("JSON"))
 				{
@@ -1253,7 +1253,7 @@ namespace SharePointConnector
 			string b = "";
 			string c = this.RequestItem.GetAttr("format");
 			string d = this.RequestItem.GetAttr("xpath");
-			if (!StringUtil.xw(c))
+			if (!StringUtil.IsNullOrEmpty(c))
 			{
 				if (c.Equals("JSON"))
 				{
@@ -1291,7 +1291,7 @@ namespace SharePointConnector
 			string b = "";
 			string c = this.RequestItem.GetAttr("format");
 			string d = this.RequestItem.GetAttr("xpath");
-			if (!StringUtil.xw(c))
+			if (!StringUtil.IsNullOrEmpty(c))
 			{
 				if (c.Equals("JSON"))
 				{

@@ -17,21 +17,21 @@ namespace SharePointConnector
             {
                 if (name.Equals("SSOProvider") && !StringUtil.PU((string)connection.GetConnectionProperty("usesso"), false))
                         continue;
-                if (!StringUtil.xw(properties.Lookup(name)))
+                if (!StringUtil.IsNullOrEmpty(properties.Lookup(name)))
                 {
                     text = properties.Lookup(name);
                     break;
                 }
-                if (!StringUtil.xw((string)connection.GetConnectionProperty(name)))
+                if (!StringUtil.IsNullOrEmpty((string)connection.GetConnectionProperty(name)))
                 {
                     text = (string)connection.GetConnectionProperty(name);
                     break;
                 }
             }
-            if (StringUtil.xw(text))
+            if (StringUtil.IsNullOrEmpty(text))
                 text = (string)connection.GetConnectionProperty("authscheme");
             AuthSchemeKind result = AuthSchemeKind.None;
-            if (!StringUtil.xw(text))
+            if (!StringUtil.IsNullOrEmpty(text))
             {
                 if (StringUtil.PY(text, "OKTA"))
                     result = AuthSchemeKind.OKTA;
@@ -65,7 +65,7 @@ namespace SharePointConnector
 
         public static void ApplySsoProperties(IDataConnection connection, RSBItem item)
         {
-            if (!StringUtil.xw((string)connection.GetConnectionProperty("SSOProperties")))
+            if (!StringUtil.IsNullOrEmpty((string)connection.GetConnectionProperty("SSOProperties")))
             {
                 try
                 {
@@ -88,9 +88,9 @@ namespace SharePointConnector
             string[] names = new string[3] { "IdpSystemUserName", "SSOUser", "IdpUser" };
             foreach (string name in names)
             {
-                if (!StringUtil.xw(properties.Lookup(name)))
+                if (!StringUtil.IsNullOrEmpty(properties.Lookup(name)))
                     return properties.Lookup(name);
-                if (!StringUtil.xw((string)connection.GetConnectionProperty(name)))
+                if (!StringUtil.IsNullOrEmpty((string)connection.GetConnectionProperty(name)))
                     return (string)connection.GetConnectionProperty(name);
             }
             return (string)connection.GetConnectionProperty("user");
@@ -101,9 +101,9 @@ namespace SharePointConnector
             string[] names = new string[3] { "IdpSystemPassword", "SSOPassword", "IdPPassword" };
             foreach (string name in names)
             {
-                if (!StringUtil.xw(properties.Lookup(name)))
+                if (!StringUtil.IsNullOrEmpty(properties.Lookup(name)))
                     return properties.Lookup(name);
-                if (!StringUtil.xw((string)connection.GetConnectionProperty(name)))
+                if (!StringUtil.IsNullOrEmpty((string)connection.GetConnectionProperty(name)))
                     return (string)connection.GetConnectionProperty(name);
             }
             return (string)connection.GetConnectionProperty("password");
@@ -119,9 +119,9 @@ namespace SharePointConnector
             };
             foreach (string name in names)
             {
-                if (!StringUtil.xw(properties.Lookup(name)))
+                if (!StringUtil.IsNullOrEmpty(properties.Lookup(name)))
                     return properties.Lookup(name);
-                if (!StringUtil.xw((string)connection.GetConnectionProperty(name)))
+                if (!StringUtil.IsNullOrEmpty((string)connection.GetConnectionProperty(name)))
                     return (string)connection.GetConnectionProperty(name);
             }
             return (string)connection.GetConnectionProperty("SSOLoginUrl");
@@ -143,7 +143,7 @@ namespace SharePointConnector
             {
                 string text = (string)connection.GetConnectionProperty("SSOProperties");
                 SsoProperties properties = new SsoProperties();
-                if (!StringUtil.xw(text))
+                if (!StringUtil.IsNullOrEmpty(text))
                 {
                     ConnectionStringReader reader = new ConnectionStringReader(text);
                     ConnectionStringPair pair;

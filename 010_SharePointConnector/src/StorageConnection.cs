@@ -50,7 +50,7 @@ namespace SharePointConnector {
 				StringUtil.SU(connectionSettings.GetContext(), null);
 				SetOption("UsePlatformHTTPClient=true");
 			}
-			if (!StringUtil.xw(connectionSettings.GetAttribute("EncryptionPassword"))) {
+			if (!StringUtil.IsNullOrEmpty(connectionSettings.GetAttribute("EncryptionPassword"))) {
 				this.t(connectionSettings.GetAttribute("EncryptionPassword"));
 			}
 			ConnectionRegistry.U(connectionSettings.GetContext(), this);
@@ -84,7 +84,7 @@ namespace SharePointConnector {
 				responseHandler.N(level, message, logType);
 			} else {
 				// Without a log file, errors are dropped when no handler is set.
-				if (!StringUtil.xw(logFile)) {
+				if (!StringUtil.IsNullOrEmpty(logFile)) {
 					ConnectionConfigurator.WriteHttpLog(settings, sensitiveParams, logFile, level, message, logType);
 				}
 			}
@@ -94,7 +94,7 @@ namespace SharePointConnector {
 			string url = StringUtil.PT(connectionSettings.GetAttribute("StorageBaseURL"), connectionSettings.GetAttribute("CustomURL"));
 			if (connectionSettings.GetStorageType() == EntryKind.AmazonS3) {
 				this.pt(0);
-				if (!StringUtil.xw(url)) {
+				if (!StringUtil.IsNullOrEmpty(url)) {
 					SetOption("URL=" + url);
 				}
 			} else if (connectionSettings.GetStorageType() == EntryKind.S3Compatible) {
@@ -113,7 +113,7 @@ namespace SharePointConnector {
 		}
 		private void SetOptionIfPresent(string attribute, string option) {
 			string value = settings.GetAttribute(attribute);
-			if (!StringUtil.xw(value)) {
+			if (!StringUtil.IsNullOrEmpty(value)) {
 				SetOption(option + "=" + value);
 			}
 		}

@@ -314,7 +314,7 @@ namespace SharePointConnector
 
                 var account = regex.a(url).q() ? regex.a(url).s(1) : item.GetAttr("account");
 
-                if (!StringUtil.xw(account))
+                if (!StringUtil.IsNullOrEmpty(account))
                 {
                     item.SetAttr("account", account);
                 }
@@ -348,12 +348,12 @@ namespace SharePointConnector
                     remotePath = matches.s(2);
                 }
 
-                if (StringUtil.xw(filesystem))
+                if (StringUtil.IsNullOrEmpty(filesystem))
                 {
                     throw new AzureConfigException("Please specify the filesystem for the URI (e.g. abfss://myfilesystem/myuri)");
                 }
 
-                if (StringUtil.xw(account))
+                if (StringUtil.IsNullOrEmpty(account))
                 {
                     throw new AzureConfigException("The AzureAccount connection property is required for connecting to Azure Data Lake Gen2 storage.");
                 }
@@ -667,7 +667,7 @@ namespace SharePointConnector
         public static EntryKind DetectStorageType(string url, EvdeFen.Sql.IDataConnection connection)
         {
             var provider = EntryKind.None;
-            if (!StringUtil.xw(url))
+            if (!StringUtil.IsNullOrEmpty(url))
             {
                 if (url.ToLower().StartsWith("https://"))
                     provider = EntryKind.Https;
@@ -693,7 +693,7 @@ namespace SharePointConnector
                     if (connection != null)
                     {
                         String address = StringUtil.PT(connection.GetConnectionProperty("StorageBaseURL"), connection.GetConnectionProperty("CustomURL"));
-                        if (!StringUtil.xw(address) && !new RegexMatcher("(s3-|s3\\.)?(.*)\\.amazonaws\\.com").q(address))
+                        if (!StringUtil.IsNullOrEmpty(address) && !new RegexMatcher("(s3-|s3\\.)?(.*)\\.amazonaws\\.com").q(address))
                         {
                             provider = EntryKind.S3Compatible;
                         }
@@ -829,7 +829,7 @@ namespace SharePointConnector
         private static StringList<FilterCriterion> ParseFilterCriteria(string filter, ConnectionSettings settings)
         {
             StringList<FilterCriterion> criteria = new StringList<FilterCriterion>();
-            if (!StringUtil.xw(filter))
+            if (!StringUtil.IsNullOrEmpty(filter))
             {
                 var parts = SplitCriteria(filter);
                 using (ItemEnumerator<string> enumerator = parts.c())

@@ -146,7 +146,7 @@ namespace SharePointConnector
       rowHasData = true;
       // A field counts as null when it is empty and empty-as-null is on, when it reads "null" and
       // that option is on, or when it matches one of the comma-separated configured null values.
-      bool disable = ((Options.e && ("".Equals(text))) || ((Options.ctd && StringUtil.PY(text, "null"))) || ((!StringUtil.xw(Options.u) && StringUtil.Pe(StringUtil.JX(Options.u, ","), text))));
+      bool disable = ((Options.e && ("".Equals(text))) || ((Options.ctd && StringUtil.PY(text, "null"))) || ((!StringUtil.IsNullOrEmpty(Options.u) && StringUtil.Pe(StringUtil.JX(Options.u, ","), text))));
       if (atStart)
       {
         // While setting up columns, we want to avoid setting a value if requested by the configuration.
@@ -359,7 +359,7 @@ namespace SharePointConnector
       {
         columnNames[n] = Context.GetInput("colname", n);
         String dataType = Context.GetInput("datatype", n);
-        if ((!StringUtil.xw(dataType)) && (StringUtil.PY(dataType, "decimal")))
+        if ((!StringUtil.IsNullOrEmpty(dataType)) && (StringUtil.PY(dataType, "decimal")))
         {
           numericColumns[n] = true;
         }
@@ -440,12 +440,12 @@ namespace SharePointConnector
         {
           baseName = "Col" + i;
         }
-        if (!StringUtil.xw((String) names.F(i)))
+        if (!StringUtil.IsNullOrEmpty((String) names.F(i)))
         {
           baseName = (String) names.F(i);
         }
         String unique = baseName;
-        for (int suffix = 1; !StringUtil.xw(unique) && used.ContainsKey(unique.ToLower()); ++suffix)
+        for (int suffix = 1; !StringUtil.IsNullOrEmpty(unique) && used.ContainsKey(unique.ToLower()); ++suffix)
         {
           unique = baseName + suffix;
         }
@@ -530,7 +530,7 @@ namespace SharePointConnector
           if (Options.n)
           {
             String internalName = tableColumns.t(name) != null ? tableColumns.t(name).GetExtraInfo("other:internalname") : "";
-            if (!StringUtil.xw(internalName))
+            if (!StringUtil.IsNullOrEmpty(internalName))
             {
               // When table metadata gives an internal name, the column points at that name's
               // position in the header, or at its ColN slot when there is no header; a missing
@@ -610,7 +610,7 @@ namespace SharePointConnector
 
     private void Log(String message)
     {
-      if (!StringUtil.xw(Options.d))
+      if (!StringUtil.IsNullOrEmpty(Options.d))
       {
         LogManager.h(Options.d).O(3, "\r\n" + message);
       }

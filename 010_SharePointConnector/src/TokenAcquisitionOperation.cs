@@ -13,14 +13,14 @@ namespace SharePointConnector {
       var config = new AzureOAuthConfiguration(GetResource(connection, builder), input);
       // Overrides are skipped only when OAuthGrantType is exactly CLIENT, and an empty grant type
       // still applies them.
-      if (StringUtil.xw(connection.GetConnectionProperty("OAuthGrantType")) || !StringUtil.PY(connection.GetConnectionProperty("OAuthGrantType"), "CLIENT")) {
+      if (StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("OAuthGrantType")) || !StringUtil.PY(connection.GetConnectionProperty("OAuthGrantType"), "CLIENT")) {
         config.ResourceOverride = builder.GetResourceOverride();
         config.ScopeOverride = builder.GetScopeOverride();
       }
       config.UseEvdeFenCallback = StringUtil.PU(input.GetAttr("iscdataapp"), StringUtil.PU(input.GetAttr("UseEvdeFenCallback"), false));
       string prompt = input.GetAttr("prompt");
       // Same default as the token path, so the prompt is always set and in lower case.
-      if (StringUtil.xw(prompt)) prompt = "select_account";
+      if (StringUtil.IsNullOrEmpty(prompt)) prompt = "select_account";
       input.SetAttr("param:prompt", prompt.ToLower());
       config.ExecuteVariant(context, input);
     }

@@ -78,7 +78,7 @@ namespace SharePointConnector {
       // OpenID needs a tenant and the v2.0 endpoint, and the scope defaults to "openid
       // offline_access".
       if (StringUtil.PY(scheme, "AzureADOpenID")) {
-        if (StringUtil.xw(connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting)))
+        if (StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting)))
           throw new RSBException("300", "When connecting using the AzureADOpenID Authentication, the AzureTenant must be specified!");
         var scope = connection.GetConnectionProperty("scope");
         item.SetAttr("scope", StringUtil.PT(scope, "openid offline_access"));
@@ -95,7 +95,7 @@ namespace SharePointConnector {
       string cert = connection.GetConnectionProperty("oauthjwtcert");
       string certPassword = connection.GetConnectionProperty("OAuthJWTCertPassword");
       string subject = StringUtil.PT(connection.GetConnectionProperty("OAuthJWTSubject"), "*");
-      if (StringUtil.xw(cert))
+      if (StringUtil.IsNullOrEmpty(cert))
         throw new RSBException("300", "To connect with Azure AD Certificate Authentication, JWT connection properties are required.");
 
       string alias = null;

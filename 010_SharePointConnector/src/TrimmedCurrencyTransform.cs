@@ -42,7 +42,7 @@ namespace SharePointConnector
 					name = names.get_Current();
 					value = row.GetAttr(name);
 					// Empty values are left as they are.
-					skip = StringUtil.xw(value);
+					skip = StringUtil.IsNullOrEmpty(value);
 					if (!skip)
 					{
 						row.SetAttr(name, StringUtil.YM(row.GetAttr(name)));

@@ -29,7 +29,7 @@ namespace SharePointConnector
     {
       String str = UrlBuilder.GetLoginHost(sHost);
       // An empty tenant leaves the segment out, so the path starts directly at oauth2/.
-      if (!StringUtil.xw(sTenant))
+      if (!StringUtil.IsNullOrEmpty(sTenant))
       {
         str += sTenant;
         str += "/";
@@ -50,7 +50,7 @@ namespace SharePointConnector
     public static String BuildAdminConsentUrl(String sHost, String sTenant, int nEndpoint)
     {
       String str = UrlBuilder.GetLoginHost(sHost);
-      if (!StringUtil.xw(sTenant))
+      if (!StringUtil.IsNullOrEmpty(sTenant))
       {
         str += sTenant;
         str += "/";

@@ -27,8 +27,8 @@ namespace SharePointConnector {
   public void ExecuteDirect( RSSBus.RSBContext context) { 
     // A "rowscandepth" set on the request takes priority. The connection value fills it in only
     // when the request leaves it empty.
-    if (StringUtil.xw(
-      cre.GetAttr("rowscandepth"))&& ! StringUtil.xw(
+    if (StringUtil.IsNullOrEmpty(
+      cre.GetAttr("rowscandepth"))&& ! StringUtil.IsNullOrEmpty(
       crf.GetConnectionProperty("rowscandepth"))) 
       cre.SetAttr("rowscandepth",
       crf.GetConnectionProperty("rowscandepth"));
@@ -39,7 +39,7 @@ namespace SharePointConnector {
     // Each ';'-separated xpath becomes an indexed "repeatelement". Unlike the statement path, this
     // happens even when repeat elements are already set.
     if (!
-      StringUtil.xw(cre.GetAttr("xpath"))) {int index=0;
+      StringUtil.IsNullOrEmpty(cre.GetAttr("xpath"))) {int index=0;
       string [] paths= StringUtil.wU(cre.GetAttr("xpath"),
         true,";");
         int i=0,count=paths.Length;
@@ -55,7 +55,7 @@ namespace SharePointConnector {
 
     if (PathResolver.IsRemoteUri(
       cre.GetAttr("uri"))){ string uri = PathResolver.ResolveTableUri(B,cre,
-        "XML,TXT",B.GetInput("tablename")); if (! StringUtil.xw(
+        "XML,TXT",B.GetInput("tablename")); if (! StringUtil.IsNullOrEmpty(
         uri))cre.SetAttr("URI",uri);}
     B.Call(new
       XmlRowsOperation(),cre,this);
@@ -66,7 +66,7 @@ namespace SharePointConnector {
       cre.GetAttr("tablename"),"");string xpath = null;
     if
       (StringUtil.PT(cre.GetAttr("XMLFormat"),"XML").ToUpper().Equals(
-      "XMLTABLE")) { if (StringUtil.xw(
+      "XMLTABLE")) { if (StringUtil.IsNullOrEmpty(
         cre.GetAttr("XPath")))throw new
         RSSBus.RSBException("XMLSysTableColumns","An XPath value must be specified when using the "+
         cre.GetAttr("XMLFormat").ToUpper()+" XMLFormat.");EvdeFen.Sql.TableInfo
@@ -108,7 +108,7 @@ namespace SharePointConnector {
         try
         { 
           EvdeFen.Sql.TableInfo info = TableLookup.F(context,
-            !StringUtil.xw(lastName)?lastName:tableName,false);
+            !StringUtil.IsNullOrEmpty(lastName)?lastName:tableName,false);
           discoveryUri= 
             info.GetExtraInfo("metadatadiscoveryuri");
           xpath =
@@ -119,7 +119,7 @@ namespace SharePointConnector {
             info.GetExtraInfo("parenttablepath");
           cre.SetAttr("repeatelement",
             xpath);
-          if (! StringUtil.xw(excludePaths)) { 
+          if (! StringUtil.IsNullOrEmpty(excludePaths)) { 
             // The excluded paths are split on DataModelNames.cra, and each one is stored as an
             // indexed "excludecolumnpaths".
             string [] excluded = StringUtil.JX(excludePaths, DataModelNames.cra);
@@ -140,7 +140,7 @@ namespace SharePointConnector {
         { 
         }
         
-        if (StringUtil.xw(xpath) && ! StringUtil.xw(parentName))
+        if (StringUtil.IsNullOrEmpty(xpath) && ! StringUtil.IsNullOrEmpty(parentName))
         { 
           try
           { 
@@ -154,12 +154,12 @@ namespace SharePointConnector {
           catch (Exception)
           { }
             
-          if (StringUtil.xw(xpath))
+          if (StringUtil.IsNullOrEmpty(xpath))
           { 
             xpath = cre.GetAttr("xpath");
           }
           
-          if (StringUtil.xw(xpath))
+          if (StringUtil.IsNullOrEmpty(xpath))
           { 
             throw new RSSBus.RSBException("XMLGet",
               "Vertically flattening tables defined in RSD files is not permitted.  A XMLPath must be specified to vertically flatten this table."
@@ -170,7 +170,7 @@ namespace SharePointConnector {
             StringUtil.PT(crf.GetConnectionProperty(
             "DataModel"),DataModelNames.crb));
           cre.SetAttr("parenttablepath",
-            StringUtil.xw(middleName)?path:path+"."+middleName);
+            StringUtil.IsNullOrEmpty(middleName)?path:path+"."+middleName);
         }else { 
           // In the document model, a table that is not defined and has no parent to flatten yields
           // no columns and no error.
@@ -193,7 +193,7 @@ namespace SharePointConnector {
         { 
           EvdeFen.Sql.TableInfo
             info = TableLookup.F(context,
-            !StringUtil.xw(parentName)?parentName:tableName, false);
+            !StringUtil.IsNullOrEmpty(parentName)?parentName:tableName, false);
           discoveryUri = 
             info.GetExtraInfo("metadatadiscoveryuri");
           xpath = 
@@ -202,7 +202,7 @@ namespace SharePointConnector {
         catch (Exception)
         { }
         
-        if (StringUtil.xw(xpath))
+        if (StringUtil.IsNullOrEmpty(xpath))
         {
           xpath = cre.GetAttr("xpath");
         }
@@ -223,7 +223,7 @@ namespace SharePointConnector {
       // Without a discovery URI, the URIs are validated first, and the first "uri" value the
       // validation leaves on the request is the discovery URI (as in the JSON columns).
       if
-        (StringUtil.xw(discoveryUri)) { 
+        (StringUtil.IsNullOrEmpty(discoveryUri)) { 
         PathResolver.
           ValidateUris(B,cre,R,G);
         discoveryUri= cre.GetAttr(

@@ -20,7 +20,7 @@ namespace SharePointConnector {
 	
 	#region "Public Implementation" 
 	public string FindPrefixValue(string xpath) {
-		if (StringUtil.xw(xpath)) {
+		if (StringUtil.IsNullOrEmpty(xpath)) {
 			return null;
 		}
 

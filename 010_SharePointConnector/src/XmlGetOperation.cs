@@ -117,15 +117,15 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 					  SplitAggregateMap.Wu(rssbContext.GetInput("splitaggregatepath", i), rssbContext.GetInput("splitaggregatename", i));
 				  }
 			  }
-			  flag = !((StringUtil.xw(rssbContext.GetInput("resultcodexpath"))));
+			  flag = !((StringUtil.IsNullOrEmpty(rssbContext.GetInput("resultcodexpath"))));
 			  if (!(flag)) {
 				  elementMapping.D((object)rssbContext.GetInput("resultcodexpath"), (object)"resultcodexpath");
 			  }
-			  flag = !((StringUtil.xw(rssbContext.GetInput("resultsuccesscode"))));
+			  flag = !((StringUtil.IsNullOrEmpty(rssbContext.GetInput("resultsuccesscode"))));
 			  if (!(flag)) {
 				  elementMapping.D((object)rssbContext.GetInput("resultsuccesscode"), (object)"resultsuccesscode");
 			  }
-			  flag = !((StringUtil.xw(rssbContext.GetInput("errormsgxpath"))));
+			  flag = !((StringUtil.IsNullOrEmpty(rssbContext.GetInput("errormsgxpath"))));
 			  if (!(flag)) {
 				  elementMapping.D((object)rssbContext.GetInput("errormsgxpath"), (object)"errormsgxpath");
 			  }

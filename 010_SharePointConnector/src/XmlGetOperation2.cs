@@ -29,13 +29,13 @@ namespace SharePointConnector {
 
       HeaderMap jcols = new HeaderMap();
 
-      if (!StringUtil.xw(ctxt.GetInput("resultcodexpath"))) {
+      if (!StringUtil.IsNullOrEmpty(ctxt.GetInput("resultcodexpath"))) {
         jcols.D(ctxt.GetInput("resultcodexpath"), "resultcodexpath");
       }
-      if (!StringUtil.xw(ctxt.GetInput("resultsuccesscode"))) {
+      if (!StringUtil.IsNullOrEmpty(ctxt.GetInput("resultsuccesscode"))) {
         jcols.D(ctxt.GetInput("resultsuccesscode"), "resultsuccesscode");
       }
-      if (!StringUtil.xw(ctxt.GetInput("errormsgxpath"))) {
+      if (!StringUtil.IsNullOrEmpty(ctxt.GetInput("errormsgxpath"))) {
         jcols.D(ctxt.GetInput("errormsgxpath"), "errormsgxpath");
       }
       ItemList2<string> repeatelements = new ItemList2<string>();

@@ -31,14 +31,14 @@ namespace SharePointConnector {
 		public void EmitTableOutput(RSSBus.RSBContext context, String uri) {
 			// An explicit TableName always produces an item. Otherwise the default name is used
 			// only when both uri and xpath are set.
-			if (!StringUtil.xw(crf.GetConnectionProperty("TableName"))) {
+			if (!StringUtil.IsNullOrEmpty(crf.GetConnectionProperty("TableName"))) {
 				B.SetOutput("tablename", crf.GetConnectionProperty("TableName"));
 				B.SetOutput("other:uri", uri);
 				SetBaseOutputs();
 				B.PushItem();
 				return;
 			}
-			Boolean flag = StringUtil.xw(cre.GetAttr("uri")) || StringUtil.xw(cre.GetAttr("xpath"));
+			Boolean flag = StringUtil.IsNullOrEmpty(cre.GetAttr("uri")) || StringUtil.IsNullOrEmpty(cre.GetAttr("xpath"));
 			if (!flag) {
 				B.SetOutput("tablename", "XMLData");
 				B.SetOutput("other:uri", uri);
@@ -49,10 +49,10 @@ namespace SharePointConnector {
 
 		public void EmitMetadataTables(RSSBus.RSBContext context) {
 			// A separate discovery URI, when set, replaces uri for the rest of this operation.
-			if (!StringUtil.xw(cre.GetAttr("metadatadiscoveryuri"))) {
+			if (!StringUtil.IsNullOrEmpty(cre.GetAttr("metadatadiscoveryuri"))) {
 				cre.SetAttr("uri", cre.GetAttr("metadatadiscoveryuri"));
 			}
-			if (StringUtil.xw(cre.GetAttr("uri", 0))) {
+			if (StringUtil.IsNullOrEmpty(cre.GetAttr("uri", 0))) {
 				return;
 			}
 			String uri = cre.GetAttr("uri", 0);
@@ -61,7 +61,7 @@ namespace SharePointConnector {
 			// prefixes that select which output they fill; an entry without a prefix sets the rows
 			// path.
 			if (StringUtil.PT(crf.GetConnectionProperty("XMLFormat"), "XML").ToUpper().Equals("XMLTABLE")) {
-				if (StringUtil.xw(cre.GetAttr("XPath"))) {
+				if (StringUtil.IsNullOrEmpty(cre.GetAttr("XPath"))) {
 					throw new RSSBus.RSBException("XMLSysTables", "An XPath value must be specified when using the " + crf.GetConnectionProperty("XMLFormat").ToUpper() + " XMLFormat.");
 				}
 				B.SetOutput("BaseCatalogName", CatalogName);
@@ -96,7 +96,7 @@ namespace SharePointConnector {
 			StringList<string> vs;
 			// Without an XPath property, the repeat elements are discovered by reading the feed
 			// itself.
-			if (StringUtil.xw(crf.GetConnectionProperty("XPath"))) {
+			if (StringUtil.IsNullOrEmpty(crf.GetConnectionProperty("XPath"))) {
 				RSSBus.RSBItem[] itm = B.GetFeed(new FeedItemOperation(), cre, null);
 				vs = new StringList<string>();
 				for (int i = 0; i < itm.Length; i++) {
@@ -119,7 +119,7 @@ namespace SharePointConnector {
 			String table = crf.GetConnectionProperty("TableName");
 			// A fixed table name wins unless the relational model is on, in which case one table
 			// is made per path.
-			if (!(flag1 || StringUtil.xw(table))) {
+			if (!(flag1 || StringUtil.IsNullOrEmpty(table))) {
 				B.SetOutput("tablename", table);
 				B.SetOutput("other:metadatadiscoveryuri", uri);
 				if (sb.b() > 0) {
@@ -260,10 +260,10 @@ namespace SharePointConnector {
 				}
 			}
 			String tableName = attr;
-			if (!StringUtil.xw(parentPath)) {
+			if (!StringUtil.IsNullOrEmpty(parentPath)) {
 				Int32 n1 = parentPath.LastIndexOf('/');
 				tableName = StringSlicer.P(parentPath, n1 + 1);
-				if (StringUtil.xw(tableName)) {
+				if (StringUtil.IsNullOrEmpty(tableName)) {
 					tableName = attr;
 				} else if (tableName.Equals(PathConstants.f)) {
 					// A trailing special segment is dropped so the name comes from the segment
@@ -349,7 +349,7 @@ namespace SharePointConnector {
 				}
 				if (tables != null && tables.Length > 0) {
 					crf.GetColumns(tables[0].GetCatalogName(), tables[0].GetSchemaName(), tables[0].GetTableName());
-				} else if (StringUtil.xw(uri)) {
+				} else if (StringUtil.IsNullOrEmpty(uri)) {
 					throw new RSSBus.RSBException("TestConnection", "URI or DataSource must be set if schemas are not available in " + crf.st());
 				}
 			} catch (Exception e) {
@@ -388,7 +388,7 @@ namespace SharePointConnector {
 
 		public void Exec(RSSBus.RSBContext context) {
 			String handle = context.GetInput("handle");
-			if (StringUtil.xw(handle)) {
+			if (StringUtil.IsNullOrEmpty(handle)) {
 				throw new RSSBus.RSBException("Close", "Handle required by Close operation");
 			}
 			DocumentFactory.b(handle);
@@ -410,12 +410,12 @@ namespace SharePointConnector {
 			Boolean parseData = StringUtil.PU(context.GetInput("parsedata"), true);
 
 			// At least one of uri or text is required. When both are given, uri takes precedence.
-			if (StringUtil.xw(uri) && StringUtil.xw(rawData)) {
+			if (StringUtil.IsNullOrEmpty(uri) && StringUtil.IsNullOrEmpty(rawData)) {
 				throw new AzureConfigException("The uri or text attribute must be specified.");
 			}
 			Boolean failed = false;
 			Completed = false;
-			if (!StringUtil.xw(uri)) {
+			if (!StringUtil.IsNullOrEmpty(uri)) {
 				try {
 					try {
 						EntryKind kind = ConnectionStringParser.DetectStorageType(uri, connection);
@@ -708,7 +708,7 @@ namespace SharePointConnector {
 				Boolean recurseNodes = StringUtil.PA(context.GetInput("recursenodes"), false);
 				for (Int32 i = 0; i < context.GetInputCount("repeatelement"); i++) {
 					String elemName = StringUtil.PT(context.GetInput("repeatelement", i), "");
-					if (StringUtil.xw(elemName)) {
+					if (StringUtil.IsNullOrEmpty(elemName)) {
 						elements.Add("");
 					} else {
 						elements.P(DomHelper.b(data, elemName, recurseNodes));
@@ -722,7 +722,7 @@ namespace SharePointConnector {
 			Boolean itemMode = StringUtil.PY(StringUtil.PT(context.GetInput("repeatmode"), "ITEM"), "ITEM");
 			for (Int32 i = 0; i < elements.U(); i++) {
 				String baseElemName = elements.s(i);
-				if (!StringUtil.xw(baseElemName) && !baseElemName.EndsWith("/")) {
+				if (!StringUtil.IsNullOrEmpty(baseElemName) && !baseElemName.EndsWith("/")) {
 					baseElemName += "/";
 				}
 				KeyEnumerator enumerator = map.s();
@@ -761,14 +761,14 @@ namespace SharePointConnector {
 			String xpath = context.GetInput("xpath");
 			String handle;
 			ArnPairList<string> elements;
-			if (StringUtil.xw(xpath)) {
+			if (StringUtil.IsNullOrEmpty(xpath)) {
 				throw new RSSBus.RSBException("DOMSearch", "XPath required by DOMSearch operation");
 			}
 			xpath = xpath.Trim();
 			handle = context.GetInput("handle");
 			// With a handle, results are only path strings, and the cached document is left
 			// untouched.
-			if (!StringUtil.xw(handle)) {
+			if (!StringUtil.IsNullOrEmpty(handle)) {
 				elements = DomHelper.b(DocumentFactory.q(context, handle), xpath, recurseNodes);
 				for (Int32 i = 0; i < elements.U(); i++) {
 					context.SetOutput("xpath", elements.s(i));
@@ -780,14 +780,14 @@ namespace SharePointConnector {
 			DomDocument xm = (DomDocument) o;
 			String uri = context.GetInput("uri");
 			String stringData = context.GetInput("text");
-			if (!StringUtil.xw(uri)) {
+			if (!StringUtil.IsNullOrEmpty(uri)) {
 				// A cached document is reused only when it matches the given uri or text.
 				// Otherwise a new one is loaded, and its handle is closed at the end.
 				if (xm == null || !xm.IsSource(uri)) {
 					handle = DocumentFactory.w(1, uri, context.GetInput("schemafile"), context);
 					xm = DocumentFactory.q(context, handle);
 				}
-			} else if (!StringUtil.xw(stringData)) {
+			} else if (!StringUtil.IsNullOrEmpty(stringData)) {
 				if (xm == null || !xm.IsSource(stringData)) {
 					handle = DocumentFactory.w(3, stringData, context.GetInput("schemafile"), context);
 					xm = DocumentFactory.q(context, handle);

@@ -55,7 +55,7 @@ namespace SharePointConnector {
             // An explicit "repeatelement" wins over "xpath". Otherwise each ';'-separated path
             // becomes one indexed repeat element, so "a;b" gives index 0 = "a" and index 1 = "b".
             if
-              (cre.GetAttrCount("repeatelement")==0 && ! StringUtil.xw(
+              (cre.GetAttrCount("repeatelement")==0 && ! StringUtil.IsNullOrEmpty(
               cre.GetAttr("xpath"))) { 
               int index= 0;
               string [] paths = StringUtil.wU(cre.GetAttr("xpath"), true, ";");
@@ -82,7 +82,7 @@ namespace SharePointConnector {
               // After this append the name can never be empty, so the "Failed to get columns"
               // branch below does not run from this path.
               script+= ".rsb";
-              if (! StringUtil.xw(script)) { 
+              if (! StringUtil.IsNullOrEmpty(script)) { 
                 cre.SetAttr("@info","");
                 RSSBus.RSBItem[] feed = B.GetFeed(script,cre, null);
                 ItemList outputs = new ItemList();
@@ -119,7 +119,7 @@ namespace SharePointConnector {
               if (PathResolver.IsRemoteUri(
                 cre.GetAttr("uri"))){ string
                   uri = PathResolver.GetInputOrTableUri(B, tableName);
-                if (! StringUtil.xw(uri))
+                if (! StringUtil.IsNullOrEmpty(uri))
                   cre.SetAttr("uri",uri);
               }
               EvdeFen.Sql.ColumnInfo[] columnInfos = TableLookup.l(crf,table.GetCatalog(),
@@ -249,7 +249,7 @@ namespace SharePointConnector {
             if (A == null) {
               B.Call(new PassThroughOperation(), cre, this);
             } else if (A.IsStoredProcedure()) { 
-              if (cre.GetAttrCount("repeatelement")==0 && ! StringUtil.xw(
+              if (cre.GetAttrCount("repeatelement")==0 && ! StringUtil.IsNullOrEmpty(
                 cre.GetAttr("xpath"))) { 
                 int index = 0;
                 string [] paths = StringUtil.wU(cre.GetAttr("xpath"), true, ";");
@@ -271,7 +271,7 @@ namespace SharePointConnector {
                 script = A.
                   GetOriginal();
               script+= ".rsb";
-              if (! StringUtil.xw(script)) { 
+              if (! StringUtil.IsNullOrEmpty(script)) { 
                 cre.SetAttr("@info","");
                 RSSBus.RSBItem[] feed = B.GetFeed(script,cre, null);
                 ItemList outputs = new ItemList();
@@ -299,7 +299,7 @@ namespace SharePointConnector {
               bool isDocument;
               // A "datamodel" attribute on the request takes precedence over the connection's
               // DataModel property. An upper-case match with X selects the document model.
-              if (! StringUtil.xw(
+              if (! StringUtil.IsNullOrEmpty(
                 cre.GetAttr("datamodel"))){ dataModel = StringUtil.PT(
                   cre.GetAttr("datamodel"),DataModelNames.crb);
                 isDocument = dataModel.ToUpperInvariant().Equals(DataModelNames.X);}else { 
@@ -340,7 +340,7 @@ namespace SharePointConnector {
                   try
                   { 
                     EvdeFen.Sql.TableInfo
-                      lastInfo = TableLookup.F(context, !StringUtil.xw(lastName)?lastName:table.GetName(),
+                      lastInfo = TableLookup.F(context, !StringUtil.IsNullOrEmpty(lastName)?lastName:table.GetName(),
                       true);
                     xpath = 
                       lastInfo.GetExtraInfo("xpath");
@@ -348,7 +348,7 @@ namespace SharePointConnector {
                     // If the last segment's own xpath already ends with that segment, the table is
                     // defined directly. Clearing the parent and child names then skips the
                     // parent-based flattening below.
-                    if (xpath != null && ! StringUtil.xw(lastName)&& xpath.EndsWith(lastName)) { 
+                    if (xpath != null && ! StringUtil.IsNullOrEmpty(lastName)&& xpath.EndsWith(lastName)) { 
                       parentName = "";
                       childName = "";
                     }
@@ -363,7 +363,7 @@ namespace SharePointConnector {
                   // Lookup failures are swallowed so the xpath can fall back to the parent table
                   // and then to the request's "xpath". Only when all three are empty is the error
                   // raised.
-                  if (! StringUtil.xw(parentName) && StringUtil.xw(xpath)) { 
+                  if (! StringUtil.IsNullOrEmpty(parentName) && StringUtil.IsNullOrEmpty(xpath)) { 
                     try
                     { 
                       EvdeFen.Sql.TableInfo parentInfo = TableLookup.F(context, parentName,
@@ -375,13 +375,13 @@ namespace SharePointConnector {
                         ; }
                     
 
-                    if (StringUtil.xw(xpath))
+                    if (StringUtil.IsNullOrEmpty(xpath))
                     { 
                       xpath = cre.GetAttr("xpath");
                     }
                     
 
-                    if (StringUtil.xw(xpath))
+                    if (StringUtil.IsNullOrEmpty(xpath))
                     { 
                       throw new RSSBus.RSBException("XMLGet",
                         "Vertically flattening tables defined in RSD files is not permitted.  A XPath must be specified to vertically flatten this table."
@@ -392,14 +392,14 @@ namespace SharePointConnector {
                     string path = DataModelNames.q(cre, xpath, parentName, childName, dataModel);
                     // With three or more segments, the middle part is appended to the parent path.
                     // For "p.m.c", for example, this gives path + ".m".
-                    cre.SetAttr("parenttablepath", StringUtil.xw(middleName) ? path : path + "." + middleName);
+                    cre.SetAttr("parenttablepath", StringUtil.IsNullOrEmpty(middleName) ? path : path + "." + middleName);
                   }
                   else { 
-                    if (StringUtil.xw(xpath))
+                    if (StringUtil.IsNullOrEmpty(xpath))
                     { 
                       xpath = cre.GetAttr("xpath");
                     }
-                    if (!StringUtil.xw(parentTablePath))
+                    if (!StringUtil.IsNullOrEmpty(parentTablePath))
                     { 
                       cre.SetAttr("parenttablepath", parentTablePath);
                     }
@@ -421,29 +421,29 @@ namespace SharePointConnector {
                     xpath = null;
                   try { 
                     EvdeFen.Sql.TableInfo
-                      parentInfo = TableLookup.F(context, !StringUtil.xw(parentName)?parentName:table.GetName(),
+                      parentInfo = TableLookup.F(context, !StringUtil.IsNullOrEmpty(parentName)?parentName:table.GetName(),
                       false);
                     xpath = 
                     parentInfo.GetExtraInfo("xpath");found = true;
                   }catch(Exception){;
                   }
                     
-                  if (StringUtil.xw(xpath)){
+                  if (StringUtil.IsNullOrEmpty(xpath)){
                     xpath = cre.GetAttr("xpath");
                   }
                     
-                  if (!StringUtil.xw(parentName))
+                  if (!StringUtil.IsNullOrEmpty(parentName))
                   { 
                     // A dotted name whose parent was not found and which has no fallback xpath is
                     // rejected as an invalid vertical table.
-                    if (!found && StringUtil.xw(xpath))
+                    if (!found && StringUtil.IsNullOrEmpty(xpath))
                     { 
                       throw new RSSBus.RSBException("XMLGet", "Invalid vertical table specified for the provided XPaths.  The vertical table must start with the last element in the XPath."
                         );
                     }
                     
 
-                    if (StringUtil.xw(xpath))
+                    if (StringUtil.IsNullOrEmpty(xpath))
                     { 
                       throw new RSSBus.RSBException("XMLGet",
                         "Vertically flattening tables defined in RSD files is not permitted.  A XPath must be specified to vertically flatten this table."
@@ -506,7 +506,7 @@ namespace SharePointConnector {
             }if (! affectedRowsPushed) { 
               affectedRows=
                 item.GetAttr("@affectedrows");
-              if (! StringUtil.xw(affectedRows)) { 
+              if (! StringUtil.IsNullOrEmpty(affectedRows)) { 
                 copy=
                   B.CreateItem();
                 if (item.IsVectorItem()) { 

@@ -68,7 +68,7 @@ namespace SharePointConnector {
 	
 	        DocumentFactory.q(xml, addtype, name, value, namespaces);
 	      } finally {
-	        if (xml != null && StringUtil.xw(rssbContext.GetInput("handle"))) {
+	        if (xml != null && StringUtil.IsNullOrEmpty(rssbContext.GetInput("handle"))) {
 	          xml.q();
 	        }
 	      }

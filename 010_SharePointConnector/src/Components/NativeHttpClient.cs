@@ -41,7 +41,7 @@ namespace SharePointConnector
 		private byte[] Get(string path, string query)
 		{
 			string url = "https://" + account + ".file" + endpoint + "/" + share + "/" + Uri.EscapeUriString(path.TrimStart('/')) + "?" + query;
-			url = StringUtil.xw(signature) ? url.TrimEnd('?') : url + (query.Length > 0 ? "&" : "") + signature.TrimStart('?');
+			url = StringUtil.IsNullOrEmpty(signature) ? url.TrimEnd('?') : url + (query.Length > 0 ? "&" : "") + signature.TrimStart('?');
 			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 			request.Timeout = timeout * 1000;
 			IWebProxy through = HttpExecution.Proxy(firewall, proxy == null ? null : proxy.Host, proxy == null ? 0 : proxy.Port, proxyOptions.User, proxyOptions.Password);
@@ -58,7 +58,7 @@ namespace SharePointConnector
 			string date = DateTime.UtcNow.ToString("R");
 			request.Headers["x-ms-date"] = date;
 			request.Headers["x-ms-version"] = "2019-02-02";
-			if (!StringUtil.xw(key))
+			if (!StringUtil.IsNullOrEmpty(key))
 			{
 				// The SharedKey: the HMAC-SHA256, under the decoded key, of the GET's empty standard
 				// headers, its x-ms headers and the account's resource with the sorted parameters.
@@ -156,7 +156,7 @@ namespace SharePointConnector
 		public void P(string arg0)
 		{
 			XmlDocument list = new XmlDocument();
-			list.Load(new MemoryStream(Get(arg0, "restype=directory&comp=list" + (StringUtil.xw(marker) ? "" : "&marker=" + Uri.EscapeDataString(marker)))));
+			list.Load(new MemoryStream(Get(arg0, "restype=directory&comp=list" + (StringUtil.IsNullOrEmpty(marker) ? "" : "&marker=" + Uri.EscapeDataString(marker)))));
 			items.Clear();
 			foreach (XmlNode entry in list.SelectNodes("/EnumerationResults/Entries/*"))
 			{

@@ -87,7 +87,7 @@ namespace SharePointConnector
                 InitiateOAuth();
                 // With AuthScheme OAuth the requests carry the access token (HttpRequestConfig's
                 // "authentication" attribute, the Authorization header).
-                if (StringUtil.PY(GetConnectionProperty("authscheme"), "OAuth") && !StringUtil.xw(GetConnectionProperty("oauthaccesstoken")) && StringUtil.xw(GetConnectionProperty("authentication")))
+                if (StringUtil.PY(GetConnectionProperty("authscheme"), "OAuth") && !StringUtil.IsNullOrEmpty(GetConnectionProperty("oauthaccesstoken")) && StringUtil.IsNullOrEmpty(GetConnectionProperty("authentication")))
                 {
                     properties["authentication"] = "Bearer " + GetConnectionProperty("oauthaccesstoken");
                 }
@@ -105,13 +105,13 @@ namespace SharePointConnector
         private void InitiateOAuth()
         {
             string initiate = (GetConnectionProperty("initiateoauth") ?? "OFF").ToUpperInvariant();
-            if ((initiate != "GETANDREFRESH" && initiate != "REFRESH") || !StringUtil.xw(GetConnectionProperty("oauthaccesstoken")))
+            if ((initiate != "GETANDREFRESH" && initiate != "REFRESH") || !StringUtil.IsNullOrEmpty(GetConnectionProperty("oauthaccesstoken")))
             {
                 return;
             }
             QueryParameterCollection parameters = new QueryParameterCollection();
             string sql;
-            if (initiate == "REFRESH" || !StringUtil.xw(GetConnectionProperty("oauthrefreshtoken")))
+            if (initiate == "REFRESH" || !StringUtil.IsNullOrEmpty(GetConnectionProperty("oauthrefreshtoken")))
             {
                 sql = "EXEC RefreshOAuthAccessToken OAuthRefreshToken = @token";
                 parameters.Add(new EvdeFen.Sql.QueryParameter("@token", GetConnectionProperty("oauthrefreshtoken")));
@@ -129,7 +129,7 @@ namespace SharePointConnector
                 {
                     string name = columns[i].GetColumnName().ToLowerInvariant();
                     object value = result.GetValue(i);
-                    if ((name == "oauthaccesstoken" || name == "oauthrefreshtoken") && value != null && !StringUtil.xw(value.ToString()))
+                    if ((name == "oauthaccesstoken" || name == "oauthrefreshtoken") && value != null && !StringUtil.IsNullOrEmpty(value.ToString()))
                     {
                         properties[name] = value.ToString();
                     }

@@ -74,7 +74,7 @@ namespace SharePointConnector
 				uri = uri.Substring(0, end);
 			}
 			string name = System.IO.Path.GetFileNameWithoutExtension(uri.TrimEnd('/', '\\').Replace('\\', '/').Substring(uri.TrimEnd('/', '\\').Replace('\\', '/').LastIndexOf('/') + 1));
-			return StringUtil.xw(name) ? "JSONData" : name;
+			return StringUtil.IsNullOrEmpty(name) ? "JSONData" : name;
 		}
 
 		/// <summary>
@@ -85,7 +85,7 @@ namespace SharePointConnector
 		public static string s(RSBItem item, string jsonPath, string flattenMode, string parentName, string childName, string dataModel)
 		{
 			string parentPath = StringUtil.PT(jsonPath, "$");
-			string[] paths = StringUtil.xw(childName) ? StringUtil.wU(parentPath, true, ";") : new[] { parentPath.TrimEnd('.') + "." + childName };
+			string[] paths = StringUtil.IsNullOrEmpty(childName) ? StringUtil.wU(parentPath, true, ";") : new[] { parentPath.TrimEnd('.') + "." + childName };
 			for (int i = 0; i < paths.Length; i++)
 			{
 				item.SetAttr("repeatelement", paths[i], i);

@@ -102,7 +102,7 @@ namespace SharePointConnector
 		public static string b(RSBItem item, IDataConnection connection)
 		{
 			string model = item.GetAttr("datamodel");
-			if (StringUtil.xw(model) && connection != null)
+			if (StringUtil.IsNullOrEmpty(model) && connection != null)
 			{
 				model = connection.GetConnectionProperty("DataModel");
 			}
@@ -119,7 +119,7 @@ namespace SharePointConnector
 			foreach (string name in new[] { "uri", "xpath", "jsonpath", "repeatelement", "format", "datamodel" })
 			{
 				string value = table.GetExtraInfo(name);
-				if (!StringUtil.xw(value) && StringUtil.xw(item.GetAttr(name)))
+				if (!StringUtil.IsNullOrEmpty(value) && StringUtil.IsNullOrEmpty(item.GetAttr(name)))
 				{
 					item.SetAttr(name, value);
 				}
@@ -134,11 +134,11 @@ namespace SharePointConnector
 		public static string q(RSBItem item, string xpath, string parentName, string childName, string dataModel)
 		{
 			string path = StringUtil.PT(xpath, "");
-			if (!StringUtil.xw(childName) && !path.EndsWith("/" + childName))
+			if (!StringUtil.IsNullOrEmpty(childName) && !path.EndsWith("/" + childName))
 			{
 				path = path.TrimEnd('/') + "/" + childName;
 			}
-			string[] paths = StringUtil.xw(childName) ? StringUtil.wU(path, true, cra) : new[] { path };
+			string[] paths = StringUtil.IsNullOrEmpty(childName) ? StringUtil.wU(path, true, cra) : new[] { path };
 			for (int i = 0; i < paths.Length; i++)
 			{
 				item.SetAttr("repeatelement", paths[i], i);

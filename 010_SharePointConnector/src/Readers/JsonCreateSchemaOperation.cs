@@ -31,12 +31,12 @@ namespace SharePointConnector
 		{
 			RSBItem input = context.GetInputItem();
 			string tableName = input.GetAttr("TableName");
-			if (StringUtil.xw(tableName))
+			if (StringUtil.IsNullOrEmpty(tableName))
 			{
 				throw new RSBException("JSONCreateSchema", "The TableName parameter must be set.");
 			}
 			string jsonPath = StringUtil.PT(input.GetAttr("jsonpath"), input.GetAttr("XPath"));
-			if (input.GetAttrCount("repeatelement") == 0 && !StringUtil.xw(jsonPath))
+			if (input.GetAttrCount("repeatelement") == 0 && !StringUtil.IsNullOrEmpty(jsonPath))
 			{
 				string[] parts = StringUtil.wU(jsonPath, true, ";");
 				for (int i = 0; i < parts.Length; i++)
@@ -50,10 +50,10 @@ namespace SharePointConnector
 				throw new RSBException("JSONCreateSchema", "No columns were able to be identified when generating the schema.  Please ensure the URI maps to a valid JSON document and that the JSONPath is correct.");
 			}
 			string fileName = input.GetAttr("FileName");
-			if (StringUtil.xw(fileName))
+			if (StringUtil.IsNullOrEmpty(fileName))
 			{
 				string folder = input.GetAttr("FileLocation");
-				if (StringUtil.xw(folder))
+				if (StringUtil.IsNullOrEmpty(folder))
 				{
 					throw new RSBException("JSONCreateSchema", "You must set the FileLocation parameter for the schema file to be generated.");
 				}

@@ -375,7 +375,7 @@ namespace SharePointConnector
 		public void M(string arg0)
 		{
 			StringList<string> paths = new StringList<string>();
-			if (!StringUtil.xw(arg0))
+			if (!StringUtil.IsNullOrEmpty(arg0))
 			{
 				paths.Add(arg0);
 			}

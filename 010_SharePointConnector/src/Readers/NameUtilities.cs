@@ -12,7 +12,7 @@ namespace SharePointConnector
 		/// </summary>
 		public static string e(string path)
 		{
-			if (StringUtil.xw(path))
+			if (StringUtil.IsNullOrEmpty(path))
 			{
 				return path;
 			}

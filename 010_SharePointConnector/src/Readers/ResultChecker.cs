@@ -24,11 +24,11 @@ namespace SharePointConnector
 		/// <summary>A value read at a document path ("/json/a/b").</summary>
 		internal void Offer(string path, string value)
 		{
-			if (!StringUtil.xw(codePath) && path == codePath && code == null)
+			if (!StringUtil.IsNullOrEmpty(codePath) && path == codePath && code == null)
 			{
 				code = value;
 			}
-			if (!StringUtil.xw(messagePath) && path == messagePath && message == null)
+			if (!StringUtil.IsNullOrEmpty(messagePath) && path == messagePath && message == null)
 			{
 				message = value;
 			}
@@ -45,15 +45,15 @@ namespace SharePointConnector
 		/// </summary>
 		public RSSBus.RSBException l()
 		{
-			if (!StringUtil.xw(codePath) && code != null)
+			if (!StringUtil.IsNullOrEmpty(codePath) && code != null)
 			{
-				if (StringUtil.xw(successCode) || !StringUtil.PY(code, successCode))
+				if (StringUtil.IsNullOrEmpty(successCode) || !StringUtil.PY(code, successCode))
 				{
 					return new RSSBus.RSBException(code, StringUtil.PT(message, "The response holds the error code " + code + "."));
 				}
 				return null;
 			}
-			if (!StringUtil.xw(messagePath) && message != null)
+			if (!StringUtil.IsNullOrEmpty(messagePath) && message != null)
 			{
 				return new RSSBus.RSBException("JSONGetOps", message);
 			}

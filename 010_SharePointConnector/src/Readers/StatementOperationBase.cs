@@ -45,7 +45,7 @@ namespace SharePointConnector
 		public bool ExecuteBatch(string procedureName, RSBCallback callback)
 		{
 			CoreConnection core = Connection as CoreConnection;
-			if (core == null || StringUtil.xw(procedureName) || core.FindScript(procedureName) == null)
+			if (core == null || StringUtil.IsNullOrEmpty(procedureName) || core.FindScript(procedureName) == null)
 			{
 				return false;
 			}

@@ -44,7 +44,7 @@ namespace SharePointConnector
 			options.y = true;
 			options.cte = true;
 			options.csx = -1;
-			if (!StringUtil.xw(options.L))
+			if (!StringUtil.IsNullOrEmpty(options.L))
 			{
 				SchemaIniParser schema = new SchemaIniParser(options.L, arg1.GetAttr("filelocation"), null, (SessionStore)arg2, arg0.GetObject("connection") as ConnectionInfo, false, null);
 				if (schema.EnsureSchemaFile(arg0, arg1) && schema.LoadSchema())

@@ -29,13 +29,13 @@ namespace SharePointConnector
 			bool match;
 			try
 			{
-				match = !StringUtil.xw(arg0) && HttpExecution.ServerCertificate(new CertificateData(StringUtil.z(arg0) ? (object) arg0 : StringUtil.Tr(arg0))).GetCertHashString() == certificate.GetCertHashString();
+				match = !StringUtil.IsNullOrEmpty(arg0) && HttpExecution.ServerCertificate(new CertificateData(StringUtil.z(arg0) ? (object) arg0 : StringUtil.Tr(arg0))).GetCertHashString() == certificate.GetCertHashString();
 			}
 			catch (Exception ex) when (ex is CryptographicException || ex is FormatException)
 			{
 				throw new RSSBus.RSBException("", "The SSLServerCert value names no certificate: " + ex.Message);
 			}
-			if (!match && !StringUtil.xw(arg1))
+			if (!match && !StringUtil.IsNullOrEmpty(arg1))
 				LogManager.h(arg1).O(1, "The server certificate " + certificate.Subject + " was refused: it is not trusted and SSLServerCert does not name it.");
 			return match;
 		}

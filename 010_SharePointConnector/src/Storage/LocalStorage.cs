@@ -50,7 +50,7 @@ namespace SharePointConnector
 				execution = new HttpExecution(config);
 				execution.t(args);
 				string data = settings.GetAttribute("data");
-				if (!StringUtil.xw(data))
+				if (!StringUtil.IsNullOrEmpty(data))
 				{
 					execution.v(data);
 				}

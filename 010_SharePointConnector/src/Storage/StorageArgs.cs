@@ -20,7 +20,7 @@ namespace SharePointConnector
 		/// <summary>Decodes a response body; detected[0] tells whether a charset was found in it.</summary>
 		protected internal virtual string xv(byte[] data, string defaultCharset, bool[] detected, int[] offset)
 		{
-			Encoding encoding = StringUtil.xw(defaultCharset) ? Encoding.UTF8 : Encoding.GetEncoding(defaultCharset);
+			Encoding encoding = StringUtil.IsNullOrEmpty(defaultCharset) ? Encoding.UTF8 : Encoding.GetEncoding(defaultCharset);
 			int start = offset != null && offset.Length > 0 ? offset[0] : 0;
 			return encoding.GetString(data, start, data.Length - start);
 		}

@@ -14,7 +14,7 @@ namespace SharePointConnector
 
 		public CharsetDecoder(string arg0, object arg1)
 		{
-			decoder = Encoding.GetEncoding(StringUtil.xw(arg0) ? "utf-8" : arg0).GetDecoder();
+			decoder = Encoding.GetEncoding(StringUtil.IsNullOrEmpty(arg0) ? "utf-8" : arg0).GetDecoder();
 			if (arg1 is TextQueryOperation)
 			{
 				output = ((TextQueryOperation) arg1).WriteChars;

@@ -110,23 +110,23 @@ namespace SharePointConnector
 		/// </summary>
 		internal static IWebProxy Proxy(FirewallOptions firewall, string server, int port, string user, string password)
 		{
-			if (!StringUtil.xw(firewall.Host) && firewall.Type > 1)
+			if (!StringUtil.IsNullOrEmpty(firewall.Host) && firewall.Type > 1)
 			{
 				throw new CryptoException("FirewallType " + (firewall.Type == 2 ? "SOCKS4" : "SOCKS5") + " is not available for HTTP(S) requests; use a TUNNEL firewall or a proxy.");
 			}
-			if (!StringUtil.xw(firewall.Host) && firewall.Type == 1)
+			if (!StringUtil.IsNullOrEmpty(firewall.Host) && firewall.Type == 1)
 			{
 				server = firewall.Host;
 				port = firewall.Port;
 				user = firewall.User;
 				password = firewall.Password;
 			}
-			if (StringUtil.xw(server))
+			if (StringUtil.IsNullOrEmpty(server))
 			{
 				return null;
 			}
 			WebProxy proxy = new WebProxy(server, port);
-			if (!StringUtil.xw(user))
+			if (!StringUtil.IsNullOrEmpty(user))
 			{
 				proxy.Credentials = new NetworkCredential(user, password ?? "");
 			}
@@ -163,7 +163,7 @@ namespace SharePointConnector
 			{
 				foreach (X509Certificate2 candidate in store.Certificates)
 				{
-					if (candidate.HasPrivateKey && (StringUtil.xw(data.Subject) || data.Subject == "*" || candidate.Subject.IndexOf(data.Subject, StringComparison.OrdinalIgnoreCase) >= 0))
+					if (candidate.HasPrivateKey && (StringUtil.IsNullOrEmpty(data.Subject) || data.Subject == "*" || candidate.Subject.IndexOf(data.Subject, StringComparison.OrdinalIgnoreCase) >= 0))
 					{
 						return candidate;
 					}
@@ -185,19 +185,19 @@ namespace SharePointConnector
 			{
 				request.Timeout = config.GetTimeout() * 1000;
 			}
-			if (!StringUtil.xw(config.GetAccept()))
+			if (!StringUtil.IsNullOrEmpty(config.GetAccept()))
 			{
 				request.Accept = config.GetAccept();
 			}
-			if (!StringUtil.xw(config.GetUserAgent()))
+			if (!StringUtil.IsNullOrEmpty(config.GetUserAgent()))
 			{
 				request.UserAgent = config.GetUserAgent();
 			}
-			if (!StringUtil.xw(config.GetAuthentication()))
+			if (!StringUtil.IsNullOrEmpty(config.GetAuthentication()))
 			{
 				request.Headers["Authorization"] = config.GetAuthentication();
 			}
-			else if (!StringUtil.xw(config.GetUser()))
+			else if (!StringUtil.IsNullOrEmpty(config.GetUser()))
 			{
 				request.Headers["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(config.GetUser() + ":" + config.GetPassword()));
 			}
@@ -209,18 +209,18 @@ namespace SharePointConnector
 				request.Proxy = proxy;
 			}
 			string serverCert = config.GetSslCert();
-			if (!StringUtil.xw(serverCert))
+			if (!StringUtil.IsNullOrEmpty(serverCert))
 			{
 				// SSLServerCert: "*" accepts any certificate, else the certificate's file or PEM text.
 				X509Certificate2 expected = serverCert == "*" ? null : ServerCertificate(StringUtil.z(serverCert) ? new CertificateData(serverCert) : new CertificateData(StringUtil.Tr(serverCert)));
 				request.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => serverCert == "*" || Accepts(expected, certificate, errors);
 			}
-			if (!StringUtil.xw(serverCert) || !StringUtil.xw(config.GetSslClientCert()))
+			if (!StringUtil.IsNullOrEmpty(serverCert) || !StringUtil.IsNullOrEmpty(config.GetSslClientCert()))
 			{
 				// A connection another setting opened (and checked) is not taken for this one.
 				request.ConnectionGroupName = serverCert + "|" + config.GetSslClientCert();
 			}
-			if (!StringUtil.xw(config.GetSslClientCert()))
+			if (!StringUtil.IsNullOrEmpty(config.GetSslClientCert()))
 			{
 				int storeType = StringUtil.Tk(config.GetSslClientCertType());
 				if (storeType == -1)

@@ -40,11 +40,11 @@ namespace SharePointConnector
 		{
 			try
 			{
-				NetworkCredential credentials = new NetworkCredential(StringUtil.xw(user) ? "anonymous" : user, password ?? "");
+				NetworkCredential credentials = new NetworkCredential(StringUtil.IsNullOrEmpty(user) ? "anonymous" : user, password ?? "");
 				FtpProxyProfile profile = new FtpProxyProfile { ProxyHost = firewall.Host, ProxyPort = firewall.Port, FtpHost = host, FtpPort = port, FtpCredentials = credentials,
-					ProxyCredentials = StringUtil.xw(firewall.User) ? null : new NetworkCredential(firewall.User, firewall.Password ?? "") };
+					ProxyCredentials = StringUtil.IsNullOrEmpty(firewall.User) ? null : new NetworkCredential(firewall.User, firewall.Password ?? "") };
 				// The firewall types: 1 a tunnel (HTTP CONNECT), 2 SOCKS4, 3 SOCKS5; 0 (none) connects directly.
-				using (FtpClient client = StringUtil.xw(firewall.Host) || firewall.Type == 0 ? new FtpClient(host, credentials, port)
+				using (FtpClient client = StringUtil.IsNullOrEmpty(firewall.Host) || firewall.Type == 0 ? new FtpClient(host, credentials, port)
 					: firewall.Type == 1 ? new FluentFTP.Proxy.SyncProxy.FtpClientHttp11Proxy(profile)
 					: firewall.Type == 2 ? (FtpClient) new FluentFTP.Proxy.SyncProxy.FtpClientSocks4Proxy(profile) : new FluentFTP.Proxy.SyncProxy.FtpClientSocks5Proxy(profile))
 				{
@@ -159,7 +159,7 @@ namespace SharePointConnector
 		/// <summary>Downloads the remote file (from the login folder); its bytes go whole to the connection's transfer event.</summary>
 		public void q()
 		{
-			if (StringUtil.xw(file))
+			if (StringUtil.IsNullOrEmpty(file))
 				throw new CryptoException("Please specify a remote file.");
 			byte[] data = null;
 			string remote = (path.TrimEnd('/') + "/" + file).TrimStart('/');

@@ -27,7 +27,7 @@ namespace SharePointConnector
 		internal static XmlDocument Load(RSBContext context, RSBItem item, bool json)
 		{
 			string uri = item.GetAttr("uri", 0);
-			if (StringUtil.xw(uri))
+			if (StringUtil.IsNullOrEmpty(uri))
 			{
 				throw new RSBException("getData", "The URI must be set to the address or file of the document.");
 			}
@@ -95,14 +95,14 @@ namespace SharePointConnector
 				HttpRequestConfig config = new HttpRequestConfig(item);
 				config.SetUrl(uri);
 				string token = item.GetAttr("oauthaccesstoken");
-				if (!StringUtil.xw(token))
+				if (!StringUtil.IsNullOrEmpty(token))
 				{
 					config.SetAuthentication("Bearer " + token);
 				}
 				HttpExecution execution = new HttpExecution(config);
 				string method = StringUtil.PT(item.GetAttr("method"), "GET").ToUpper();
 				string data = item.GetAttr("data");
-				if (!StringUtil.xw(data) && method != "GET")
+				if (!StringUtil.IsNullOrEmpty(data) && method != "GET")
 				{
 					execution.v(data);
 				}
@@ -153,7 +153,7 @@ namespace SharePointConnector
 		/// <summary>A JSONPath ("$.a.b[*]") as the XPath of the loaded document ("/json/a/b").</summary>
 		internal static string ToXPath(string path)
 		{
-			if (StringUtil.xw(path))
+			if (StringUtil.IsNullOrEmpty(path))
 			{
 				return path;
 			}
@@ -222,7 +222,7 @@ namespace SharePointConnector
 				}
 				for (int i = 0; i < mapped; i++)
 				{
-					if (!StringUtil.xw(mapValues[i]))
+					if (!StringUtil.IsNullOrEmpty(mapValues[i]))
 					{
 						context.SetOutput(mapNames[i], mapValues[i]);
 					}
@@ -258,7 +258,7 @@ namespace SharePointConnector
 		private static string ValueAt(XmlNode row, string rowPath, string name, string path, bool json)
 		{
 			XmlNode node;
-			if (StringUtil.xw(path))
+			if (StringUtil.IsNullOrEmpty(path))
 			{
 				node = row.SelectSingleNode(XmlConvert.EncodeLocalName(name));
 			}

@@ -8,7 +8,7 @@ namespace SharePointConnector
 		/// <summary>An XPath in the form the XML readers compare: leading "/", no trailing "/".</summary>
 		public static string e(string xpath, bool rooted)
 		{
-			if (StringUtil.xw(xpath))
+			if (StringUtil.IsNullOrEmpty(xpath))
 			{
 				return xpath;
 			}

@@ -15,7 +15,6 @@ namespace SharePointConnector
     internal static class StringUtil
     {
         // ---- empty tests and defaults ----
-        public static bool xw(string s) { return string.IsNullOrEmpty(s); }
         public static bool IsEmpty(string s) { return string.IsNullOrEmpty(s); }
         public static bool IsNullOrEmpty(string s) { return string.IsNullOrEmpty(s); }
         public static bool IsNullOrWhiteSpace(string s) { return string.IsNullOrWhiteSpace(s); }
@@ -66,7 +65,7 @@ namespace SharePointConnector
         public static int Pl(string s, int def) { int n; return int.TryParse((s ?? "").Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? n : def; }
         public static int YN(string s) { return Pl(s, 0); }
         /// <summary>A key store type by name, as KeyStore.SetKeyType maps it (none given: USER, 0); -1 for a name it does not know.</summary>
-        public static int Tk(string s) { try { return xw(s) ? 0 : KeyStore.KeyTypeIndex(s); } catch (ConnectionException) { return -1; } }
+        public static int Tk(string s) { try { return IsNullOrEmpty(s) ? 0 : KeyStore.KeyTypeIndex(s); } catch (ConnectionException) { return -1; } }
         public static long PX(string s, long def) { long n; return long.TryParse((s ?? "").Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? n : def; }
         public static bool PU(string s, bool def)
         {
