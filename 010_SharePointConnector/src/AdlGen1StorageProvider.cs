@@ -173,7 +173,7 @@ namespace SharePointConnector
         public void FireItem(RSSBus.RSBItem item)
         {
             string key = item.GetAttr("pathSuffix");
-            bool isFile = StringUtil.PY(item.GetAttr("type"), "FILE");
+            bool isFile = StringUtil.EqualsIgnoreCase(item.GetAttr("type"), "FILE");
             // A file entry with an empty suffix is the listed path itself being a file, so it is
             // left out.
             bool isEmpty = isFile && StringUtil.IsNullOrEmpty(key);

@@ -307,7 +307,7 @@ namespace SharePointConnector
 
         private static string GetEndpointSuffix(String sEndpoint)
 		{
-			return StringUtil.PY(sEndpoint, "USGOVT") ? "dfs.core.usgovcloudapi.net" : "dfs.core.windows.net";
+			return StringUtil.EqualsIgnoreCase(sEndpoint, "USGOVT") ? "dfs.core.usgovcloudapi.net" : "dfs.core.windows.net";
 		}
 
         #endregion

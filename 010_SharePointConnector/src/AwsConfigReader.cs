@@ -66,7 +66,7 @@ namespace SharePointConnector
                             // Keys that are neither mapped nor credential_source are ignored.
                             profile.SetValue(keyMap.X(key), configFile.a(section, key));
                         }
-                        else if ("credential_source".Equals(key) && StringUtil.PY("Ec2InstanceMetadata", configFile.a(section, key)))
+                        else if ("credential_source".Equals(key) && StringUtil.EqualsIgnoreCase("Ec2InstanceMetadata", configFile.a(section, key)))
                         {
                             profile.SetValue("UseEC2Roles", "true");
                         }

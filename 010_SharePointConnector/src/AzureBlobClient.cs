@@ -149,21 +149,21 @@ namespace SharePointConnector
     {
       string environment = StringUtil.PT(settings.GetAttribute("AzureEnvironment"), "GLOBAL");
       string endpoint = ".core.windows.net";
-      bool notMatched = !StringUtil.PY(environment, "USGOVT") && !StringUtil.PY(environment, "USGOVTDOD");
+      bool notMatched = !StringUtil.EqualsIgnoreCase(environment, "USGOVT") && !StringUtil.EqualsIgnoreCase(environment, "USGOVTDOD");
       if (!notMatched)
       {
         endpoint = ".core.usgovcloudapi.net";
       }
       else
       {
-        notMatched = !StringUtil.PY(environment, "GERMANY");
+        notMatched = !StringUtil.EqualsIgnoreCase(environment, "GERMANY");
         if (!notMatched)
         {
           endpoint = ".core.cloudapi.de";
         }
         else
         {
-          notMatched = !StringUtil.PY(environment, "CHINA");
+          notMatched = !StringUtil.EqualsIgnoreCase(environment, "CHINA");
           if (!notMatched)
           {
             endpoint = ".core.chinacloudapi.cn";

@@ -27,11 +27,11 @@ namespace SharePointConnector
 			string type = connection.GetConnectionProperty("oauthgranttype");
 			item.SetAttr("oauthendpointversion", "2.0");
 			item.SetAttr("useEvdeFenCallback", "true");
-			if (StringUtil.PY(connection.GetConnectionProperty("authscheme"), "azureServicePrincipal") || StringUtil.PY(type, "CLIENT"))
+			if (StringUtil.EqualsIgnoreCase(connection.GetConnectionProperty("authscheme"), "azureServicePrincipal") || StringUtil.EqualsIgnoreCase(type, "CLIENT"))
 			{
 				item.SetAttr("scope", "https://datalake.azure.net//.default");
 			}
-			else if (StringUtil.IsNullOrEmpty(context.GetInput("scope")) && StringUtil.PY(operationId, "AdminAuthURL"))
+			else if (StringUtil.IsNullOrEmpty(context.GetInput("scope")) && StringUtil.EqualsIgnoreCase(operationId, "AdminAuthURL"))
 			{
 				item.SetAttr("scope", "https://datalake.azure.net//.default");
 			}

@@ -65,7 +65,7 @@ namespace SharePointConnector {
       UpdateEndpoints();
       AppendErrorPaths(input);
       // The v2.0 endpoint uses scope, and v1 uses resource.
-      if (StringUtil.PY(endpointVersion, "2.0")) {
+      if (StringUtil.EqualsIgnoreCase(endpointVersion, "2.0")) {
         this.Scope = input.GetAttr("scope");
       }
       else {
@@ -131,7 +131,7 @@ namespace SharePointConnector {
         input.SetAttr("oauthparam:resource", Resource);
         input.SetAttr("param:resource", Resource);
       }
-      else if (!StringUtil.IsNullOrEmpty(this.Scope) && !StringUtil.PY(GrantType, "PASSWORD"))
+      else if (!StringUtil.IsNullOrEmpty(this.Scope) && !StringUtil.EqualsIgnoreCase(GrantType, "PASSWORD"))
       {
         input.SetAttr("oauthparam:scope", this.Scope);
         input.SetAttr("param:scope", this.Scope);
@@ -140,7 +140,7 @@ namespace SharePointConnector {
       string scheme = StringUtil.PT(input.GetAttr("authscheme"), authScheme);
  
       base.ApplyTokenSettings(context, input);
-      if (StringUtil.PY(scheme, "AzureADOpenID")){
+      if (StringUtil.EqualsIgnoreCase(scheme, "AzureADOpenID")){
         input.SetAttr("oauth_use_jwt", "false");
       }
 
@@ -148,9 +148,9 @@ namespace SharePointConnector {
       // connection scheme.
       input.SetAttr("authscheme", "NONE");
       
-      if (GrantType != null && StringUtil.PY(GrantType, "CLIENT"))
+      if (GrantType != null && StringUtil.EqualsIgnoreCase(GrantType, "CLIENT"))
       {
-        if (StringUtil.PY(endpointVersion, "2.0"))
+        if (StringUtil.EqualsIgnoreCase(endpointVersion, "2.0"))
         {
           if (!(StringUtil.IsNullOrEmpty(this.Scope) || this.Scope.Contains("/.default") || !(this.Scope.IndexOf("https://") > -1))) {
             string[] scopes = StringUtil.wF(this.Scope, true, ' ');
@@ -172,7 +172,7 @@ namespace SharePointConnector {
       }
 
       // Service principal always forces the client grant, whatever was worked out above.
-      if (StringUtil.PY(authScheme, "azureServicePrincipal"))
+      if (StringUtil.EqualsIgnoreCase(authScheme, "azureServicePrincipal"))
       {
         GrantType = "CLIENT";
         input.SetAttr("other_options", " ");
@@ -186,7 +186,7 @@ namespace SharePointConnector {
 
     private void UpdateEndpoints()
     {
-      int index = (StringUtil.PY(endpointVersion, "2.0")) ? 1 : 0;
+      int index = (StringUtil.EqualsIgnoreCase(endpointVersion, "2.0")) ? 1 : 0;
       if (!StringUtil.IsNullOrEmpty(ServerHost))
       {
         index = 2;

@@ -34,11 +34,11 @@ namespace SharePointConnector
 		protected internal override string MapAttributeName(string name)
 		{
 			string a;
-			if (StringUtil.PY(name, "AzureAccount"))
+			if (StringUtil.EqualsIgnoreCase(name, "AzureAccount"))
 			{
 				a = "account";
 			}
-			else if (StringUtil.PY(name, "AzureTenantID") || (StringUtil.PY(name, "AzureTenant")))
+			else if (StringUtil.EqualsIgnoreCase(name, "AzureTenantID") || (StringUtil.EqualsIgnoreCase(name, "AzureTenant")))
 			{
 				a = "TenantID";
 			}

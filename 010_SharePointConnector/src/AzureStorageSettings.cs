@@ -9,7 +9,7 @@ namespace SharePointConnector
 
 		public override void ApplyAttributes()
 		{
-						if (StringUtil.PY(Connection.GetConnectionProperty("authscheme"), "oauth"))
+						if (StringUtil.EqualsIgnoreCase(Connection.GetConnectionProperty("authscheme"), "oauth"))
 			{
 				AuthMode = AuthMode2.InternalOAuth;
 				ClientId = "<AZURE_CLIENT_ID>";

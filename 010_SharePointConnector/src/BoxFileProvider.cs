@@ -167,7 +167,7 @@ namespace SharePointConnector
 						{							
 							// Names are compared with the same helper used for the type checks
 							// elsewhere, and the first match wins.
-							if (StringUtil.PY(entry.I(), names[idx])) {
+							if (StringUtil.EqualsIgnoreCase(entry.I(), names[idx])) {
 								id = entry.t("Id");
 
 								found = entry;
@@ -283,7 +283,7 @@ namespace SharePointConnector
 			{
 				RSSBus.RSBItem item = context.GetOutputItem();
 				// Only file and folder entries are kept; other entry types are skipped.
-				if (StringUtil.PY(item.GetAttr("type"), "file") || StringUtil.PY(item.GetAttr("type"), "folder"))
+				if (StringUtil.EqualsIgnoreCase(item.GetAttr("type"), "file") || StringUtil.EqualsIgnoreCase(item.GetAttr("type"), "folder"))
 				{
 					string name = item.GetAttr("name");
 					string path = this.parentPath + name;
@@ -291,7 +291,7 @@ namespace SharePointConnector
 					long dt = !StringUtil.IsNullOrEmpty(item.GetAttr("modified_at")) ? DateTimeValue.D(item.GetAttr("modified_at")).YL() : -1;
 					long ct = !StringUtil.IsNullOrEmpty(item.GetAttr("created_at")) ? DateTimeValue.D(item.GetAttr("created_at")).YL() : -1;
 
-					RemoteFileInfo file = new RemoteFileInfo(EntryKind.Box, path, name, StringUtil.PY(item.GetAttr("type"), "file"), dt, ct);
+					RemoteFileInfo file = new RemoteFileInfo(EntryKind.Box, path, name, StringUtil.EqualsIgnoreCase(item.GetAttr("type"), "file"), dt, ct);
 					file.y("Id", item.GetAttr("Id"));
 
 					entries.Add(file);

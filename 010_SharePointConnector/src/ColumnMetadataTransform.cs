@@ -143,8 +143,8 @@ namespace SharePointConnector
 				for (index = 0; index < namesByIndex.P(); index++)
 				{
 					name = namesByIndex.X(index);
-					flag = StringUtil.PY(name, "rows@next") ||
-						StringUtil.PY(name, this.primaryKey) ||
+					flag = StringUtil.EqualsIgnoreCase(name, "rows@next") ||
+						StringUtil.EqualsIgnoreCase(name, this.primaryKey) ||
 						name == null;
 					if (!flag)
 					{
@@ -160,8 +160,8 @@ namespace SharePointConnector
 				for (int position = 0; position < keys.Length; position++)
 				{
 					key = keys[position];
-					flag = StringUtil.PY(key, "rows@next") ||
-						StringUtil.PY(key, this.primaryKey);
+					flag = StringUtil.EqualsIgnoreCase(key, "rows@next") ||
+						StringUtil.EqualsIgnoreCase(key, this.primaryKey);
 					if (!flag)
 					{
 						this.PushColumn(context, detector.X().X(key), indexByName.X(key));
@@ -184,14 +184,14 @@ namespace SharePointConnector
 		{
 			context.GetOutputItem().ClearAttrs(null);
 			// With scheme "none" every column is reported as string.
-			string dataType = StringUtil.PY(typeDetectionScheme, "none")
+			string dataType = StringUtil.EqualsIgnoreCase(typeDetectionScheme, "none")
 				? "string"
 				: column.X();
 			string columnName = useSimpleNames
 				? StringUtil.q(this.simpleNames, StringUtil.xJ(column.c()), true)
 				: column.c();
 
-			bool flag = !StringUtil.PY(columnName, this.primaryKey);
+			bool flag = !StringUtil.EqualsIgnoreCase(columnName, this.primaryKey);
 			// A column matching the primary key is always given ordinal 1, whatever was passed in.
 			if (!flag)
 			{

@@ -36,7 +36,7 @@ namespace SharePointConnector
       string option = settings.GetAttribute("SSLMode");
       if (!StringUtil.IsNullOrEmpty(option))
       {
-        if (StringUtil.PY(option, "IMPLICIT"))
+        if (StringUtil.EqualsIgnoreCase(option, "IMPLICIT"))
           this.SetPort(990);
         this.SetEncryptionModeByName(option);
       }

@@ -91,9 +91,9 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
       string operation = context.GetInput("operation");
 
       // Protocols are compared against mixed-case names such as "GDrive" while the values set
-      // above are lower case, so these checks depend on StringUtil.PY treating them as equal.
-      if (StringUtil.PY(protocol, "box")) {
-        if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
+      // above are lower case, so these checks depend on StringUtil.EqualsIgnoreCase treating them as equal.
+      if (StringUtil.EqualsIgnoreCase(protocol, "box")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAuthorizationURL")) {
           ProviderSettings.RunAuthorizationUrlOperation(context, inputItem);
         }
         else if (!StringUtil.IsNullOrEmpty(inputItem.GetAttr("grant_type")) &&
@@ -108,12 +108,12 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
         }
         return;
       }
-      else if (StringUtil.PY(protocol, "GDrive") || StringUtil.PY(protocol, "GS")) {
+      else if (StringUtil.EqualsIgnoreCase(protocol, "GDrive") || StringUtil.EqualsIgnoreCase(protocol, "GS")) {
         // The authorize parameters are mapped before the defaults are filled in, and defaults only
         // fill attributes that are still empty.
         MapAuthorizeParams(inputItem);
         ApplyGoogleDefaults(inputItem);
-        if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAuthorizationURL")) {
           ProviderSettings.RunGoogleAuthOperation(context, inputItem, outerCallback);
         }
         else {
@@ -121,13 +121,13 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
         }
         return;
       }
-      else if (StringUtil.PY(protocol, "Dropbox")) {
+      else if (StringUtil.EqualsIgnoreCase(protocol, "Dropbox")) {
 
-        if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAuthorizationURL")) {
           ProviderSettings.RunDropboxOperation(context, inputItem, outerCallback);
           return;
         }
-        if (StringUtil.PY(operation, "RefreshOAuthAccessToken")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "RefreshOAuthAccessToken")) {
           ProviderSettings.RunTokenExchangeOperation(context, inputItem, outerCallback);
         }
         else {
@@ -135,8 +135,8 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
         }
         return;
       }
-      else if (StringUtil.PY(protocol, "SpRest")) {
-        if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
+      else if (StringUtil.EqualsIgnoreCase(protocol, "SpRest")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAuthorizationURL")) {
           ProviderSettings.RunSpRestOperation(context, inputItem, outerCallback);
           return;
         }
@@ -145,8 +145,8 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
         }
         return;
       }
-      else if (StringUtil.PY(protocol, "OneDrive")) {
-        if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
+      else if (StringUtil.EqualsIgnoreCase(protocol, "OneDrive")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAuthorizationURL")) {
           ProviderSettings.RunOneDriveOperation(context, inputItem, outerCallback);
           return;
         }
@@ -155,8 +155,8 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
         }
         return;
       }
-      else if (StringUtil.PY(protocol, "ADL") || StringUtil.PY(protocol, "ABFSS")) {
-        if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
+      else if (StringUtil.EqualsIgnoreCase(protocol, "ADL") || StringUtil.EqualsIgnoreCase(protocol, "ABFSS")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAuthorizationURL")) {
           ProviderSettings.RunAzureOperation(context, inputItem, outerCallback);
           return;
         }
@@ -165,8 +165,8 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
           return;
         }
       }
-      else if (StringUtil.PY(protocol, "S3")) {
-        if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
+      else if (StringUtil.EqualsIgnoreCase(protocol, "S3")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAuthorizationURL")) {
           ProviderSettings.RunS3Operation(context, inputItem, outerCallback);
           return;
         }
@@ -175,8 +175,8 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
           return;
         }
       }
-      else if (StringUtil.PY(protocol, "AzureBlob")) {
-        if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
+      else if (StringUtil.EqualsIgnoreCase(protocol, "AzureBlob")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAuthorizationURL")) {
           ProviderSettings.RunAzureBlobOperation(context, inputItem, outerCallback);
           return;
         }
@@ -185,17 +185,17 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
           return;
         }
       }
-      else if (StringUtil.PY(protocol, "ibmobjectstorage")) {
+      else if (StringUtil.EqualsIgnoreCase(protocol, "ibmobjectstorage")) {
         // IBM object storage acts only on GetOAuthAccessToken; any other operation returns without
         // making a call.
-        if (StringUtil.PY(operation, "GetOAuthAccessToken")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAccessToken")) {
           ProviderSettings.RunIbmOperation(context, inputItem, outerCallback);
         }
         return;
       }
 
       // The generic fallback, used when no provider matched. Its calls also pass no callback.
-      if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
+      if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAuthorizationURL")) {
         context.Call(new GetAuthUrlOp(), inputItem);
       }
       else {

@@ -323,7 +323,7 @@ namespace SharePointConnector
       {
         bool hideRequest = StringUtil.PU(settings.GetConnectionProperty("hidingrequest"), false);
         bool hideResponse = StringUtil.PU(settings.GetConnectionProperty("hidingreponse"), false);
-        bool shouldLog = (!hideRequest || !StringUtil.PY(logType, "RequestBody")) && (!hideResponse || !StringUtil.PY(logType, "ResponseBody"));
+        bool shouldLog = (!hideRequest || !StringUtil.EqualsIgnoreCase(logType, "RequestBody")) && (!hideResponse || !StringUtil.EqualsIgnoreCase(logType, "ResponseBody"));
         if (!shouldLog)
         {
           return;
@@ -332,14 +332,14 @@ namespace SharePointConnector
         bool encodeAttributes = StringUtil.PU(settings.GetConnectionProperty("encodingsensitiveattributes"), false);
         bool encodePostData = StringUtil.PU(settings.GetConnectionProperty("encodingsensitivepostdata"), false);
         bool mask;
-        if (StringUtil.PY(logType, "Info") || StringUtil.PY(logType, "RequestHeaders") || StringUtil.PY(logType, "ResponseHeaders") ||
-            (StringUtil.PY(logType, "RequestBody") && encodePostData))
+        if (StringUtil.EqualsIgnoreCase(logType, "Info") || StringUtil.EqualsIgnoreCase(logType, "RequestHeaders") || StringUtil.EqualsIgnoreCase(logType, "ResponseHeaders") ||
+            (StringUtil.EqualsIgnoreCase(logType, "RequestBody") && encodePostData))
         {
           mask = true;
         }
         else
         {
-          mask = StringUtil.PY(logType, "ResponseBody") && encodeAttributes;
+          mask = StringUtil.EqualsIgnoreCase(logType, "ResponseBody") && encodeAttributes;
         }
 
         if (mask)

@@ -154,7 +154,7 @@ namespace SharePointConnector {
               }
             } else if (Parser is JsonRowReader) {
               if (!StringUtil.IsNullOrEmpty(((JsonRowReader)Parser).LookupValue("resultcodexpath"))) {
-                if (!StringUtil.PY(((JsonRowReader)Parser).LookupValue("resultcodexpath"), ((JsonRowReader)Parser).LookupValue("resultsuccesscode"))) {
+                if (!StringUtil.EqualsIgnoreCase(((JsonRowReader)Parser).LookupValue("resultcodexpath"), ((JsonRowReader)Parser).LookupValue("resultsuccesscode"))) {
                   throw new RSSBus.RSBException("JSONGetOps", ((JsonRowReader)Parser).LookupValue(""));
                 }
               } else if (!StringUtil.IsNullOrEmpty(((JsonRowReader)Parser).LookupValue(""))) {
@@ -195,14 +195,14 @@ namespace SharePointConnector {
 
     public override void OnHeader(string name, string val) {
       base.OnHeader(name, val);
-      if (!StringUtil.PY(name, "Set-Cookie")) {
+      if (!StringUtil.EqualsIgnoreCase(name, "Set-Cookie")) {
         if (headerValMap.ContainsKey(name.ToLower())) {
           val = headerValMap.X(name.ToLower()) + "," + val;
         }
         headerValMap.Wu(name.ToLower(), val);
       }
 
-      if ((xmlHandler != null) && !b_ignoreContentType && StringUtil.PY(name, "Content-Type")) {
+      if ((xmlHandler != null) && !b_ignoreContentType && StringUtil.EqualsIgnoreCase(name, "Content-Type")) {
         xmlHandler.q(val);
       }
     }

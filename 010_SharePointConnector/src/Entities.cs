@@ -114,11 +114,11 @@ namespace SharePointConnector
 			string endpoint = ".core.windows.net";
 			// Both US government environments share one endpoint suffix; any unrecognised value
 			// falls through to the public suffix.
-			if (StringUtil.PY(azureEnv, "USGOVT") || StringUtil.PY(azureEnv, "USGOVTDOD")) {
+			if (StringUtil.EqualsIgnoreCase(azureEnv, "USGOVT") || StringUtil.EqualsIgnoreCase(azureEnv, "USGOVTDOD")) {
 				endpoint = ".core.usgovcloudapi.net";
-			} else if (StringUtil.PY(azureEnv, "GERMANY")) {
+			} else if (StringUtil.EqualsIgnoreCase(azureEnv, "GERMANY")) {
 				endpoint = ".core.cloudapi.de";
-			} else if (StringUtil.PY(azureEnv, "CHINA")) {
+			} else if (StringUtil.EqualsIgnoreCase(azureEnv, "CHINA")) {
 				endpoint = ".core.chinacloudapi.cn";
 			}
 

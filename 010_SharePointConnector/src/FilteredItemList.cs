@@ -82,7 +82,7 @@ namespace SharePointConnector {
 						}
 					} else {
 						string pattern = (string)criterion.Value;
-						if (StringUtil.PY(pattern, "NOEXT")) {
+						if (StringUtil.EqualsIgnoreCase(pattern, "NOEXT")) {
 							nameMatches |= item.I().IndexOf('.') == -1;
 						}
 						if (StringUtil.SY(pattern, item.I())) {

@@ -31,44 +31,44 @@ namespace SharePointConnector {
       string fieldType = null;
       string outputType = null;
       for (int i = 0 ; i < field.K.mB() ; i++) {
-        if (StringUtil.PY("TypeAsString", (string)field.K.F(i))) { // we only return info about some of the fields returned
+        if (StringUtil.EqualsIgnoreCase("TypeAsString", (string)field.K.F(i))) { // we only return info about some of the fields returned
           fieldType = (string)field.b.F(i);
           currentContext.SetOutput("type", (string)field.b.F(i));
-        } else if (StringUtil.PY("MaxLength", (string)field.K.F(i))) {
+        } else if (StringUtil.EqualsIgnoreCase("MaxLength", (string)field.K.F(i))) {
           currentContext.SetOutput("columnsize", (string)field.b.F(i));
-        } else if (StringUtil.PY("Title", (string)field.K.F(i))) {
+        } else if (StringUtil.EqualsIgnoreCase("Title", (string)field.K.F(i))) {
           currentContext.SetOutput("displayname", (string)field.b.F(i));
-        } else if (StringUtil.PY("InternalName", (string)field.K.F(i))) {
+        } else if (StringUtil.EqualsIgnoreCase("InternalName", (string)field.K.F(i))) {
           string name = (string)field.b.F(i);
           currentContext.SetOutput("name", (string)name);
-          if (StringUtil.PY("id", (string)name)) {
+          if (StringUtil.EqualsIgnoreCase("id", (string)name)) {
             currentContext.SetOutput("iskey", "true");
           } else {
             currentContext.SetOutput("iskey", "false");
           }
-        } else if (StringUtil.PY("Required", (string)field.K.F(i))) {
+        } else if (StringUtil.EqualsIgnoreCase("Required", (string)field.K.F(i))) {
           currentContext.SetOutput("isrequired", (string)field.b.F(i));
-        } else if (StringUtil.PY("Hidden", (string)field.K.F(i))) {
+        } else if (StringUtil.EqualsIgnoreCase("Hidden", (string)field.K.F(i))) {
           currentContext.SetOutput("hidden", (string)field.b.F(i));
-        } else if (StringUtil.PY("ReadOnlyField", (string)field.K.F(i))) {
+        } else if (StringUtil.EqualsIgnoreCase("ReadOnlyField", (string)field.K.F(i))) {
           currentContext.SetOutput("readonly", (string)field.b.F(i));
-        } else if (StringUtil.PY("FromBaseType", (string)field.K.F(i))) {
+        } else if (StringUtil.EqualsIgnoreCase("FromBaseType", (string)field.K.F(i))) {
           currentContext.SetOutput("frombasetype", (string)field.b.F(i));
-        } else if (StringUtil.PY("SspId", (string)field.K.F(i))) {
+        } else if (StringUtil.EqualsIgnoreCase("SspId", (string)field.K.F(i))) {
           termStoreId = (string)field.b.F(i);
-        } else if (StringUtil.PY("TermSetId", (string)field.K.F(i))) {
+        } else if (StringUtil.EqualsIgnoreCase("TermSetId", (string)field.K.F(i))) {
           termSetId = (string)field.b.F(i);
-        } else if (StringUtil.PY("AnchorId", (string)field.K.F(i))) {
+        } else if (StringUtil.EqualsIgnoreCase("AnchorId", (string)field.K.F(i))) {
           anchorId = (string)field.b.F(i);
-        } else if (StringUtil.PY("OutputType", (string)field.K.F(i))) {
+        } else if (StringUtil.EqualsIgnoreCase("OutputType", (string)field.K.F(i))) {
           outputType = (string)field.b.F(i);
         }
       }
-      if (StringUtil.PY(fieldType, "TaxonomyFieldType")) {
+      if (StringUtil.EqualsIgnoreCase(fieldType, "TaxonomyFieldType")) {
          currentContext.SetOutput("termstoreid", termStoreId);
          currentContext.SetOutput("termsetid", termSetId);
          currentContext.SetOutput("anchorid", anchorId);
-      } else if (StringUtil.PY(fieldType, "Calculated")) {
+      } else if (StringUtil.EqualsIgnoreCase(fieldType, "Calculated")) {
           currentContext.SetOutput("type", fieldType + "(" + FieldTypeFormatter.P(StringUtil.Pl(outputType, 2)) + ")");
       }
       currentContext.PushItem();

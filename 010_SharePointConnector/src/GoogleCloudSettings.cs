@@ -26,7 +26,7 @@ namespace SharePointConnector
                 {
                     CallbackUrl = connection.GetConnectionProperty("CallbackUrl");
                 }
-                if (StringUtil.IsNullOrEmpty(CallbackUrl) || StringUtil.PY("http://127.0.0.1/", CallbackUrl))
+                if (StringUtil.IsNullOrEmpty(CallbackUrl) || StringUtil.EqualsIgnoreCase("http://127.0.0.1/", CallbackUrl))
                 {
                     CallbackUrl = "http://127.0.0.1:33332";
                 }

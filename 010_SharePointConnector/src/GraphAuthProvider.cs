@@ -32,11 +32,11 @@ namespace SharePointConnector
 			item.SetAttr("useEvdeFenCallback", "true");
 			item.SetAttr("oauthendpointversion", "2.0");
 
-			if (!StringUtil.IsNullOrEmpty(type) && StringUtil.PY(type, "CLIENT") || StringUtil.PY(connection.GetConnectionProperty("authscheme"), "azureServicePrincipal"))
+			if (!StringUtil.IsNullOrEmpty(type) && StringUtil.EqualsIgnoreCase(type, "CLIENT") || StringUtil.EqualsIgnoreCase(connection.GetConnectionProperty("authscheme"), "azureServicePrincipal"))
 			{
 				item.SetAttr("scope", "https://graph.microsoft.com/.default");
 			}
-			else if (StringUtil.IsNullOrEmpty(context.GetInput("scope")) && StringUtil.PY(operationId, "AdminAuthURL"))
+			else if (StringUtil.IsNullOrEmpty(context.GetInput("scope")) && StringUtil.EqualsIgnoreCase(operationId, "AdminAuthURL"))
 			{
 				item.SetAttr("scope", "https://graph.microsoft.com/files.readwrite.all");
 			}

@@ -244,7 +244,7 @@ internal class HttpRequestConfig {
                 // With basic auth, the Authorization name is added after the list is replaced.
                 // This relies on ApplyAuthProperties having already run. It happens only when
                 // sensitiveurlparams itself is given.
-                if (this.authScheme != null && StringUtil.PY(this.authScheme, "basic"))
+                if (this.authScheme != null && StringUtil.EqualsIgnoreCase(this.authScheme, "basic"))
                     this.sensitiveUrlParams.Add("Authorization");
             }
             string strResponseSensitiveAttrs = connectionStringAttributes.GetAttr("sensitiveresponseattributes");
@@ -578,7 +578,7 @@ internal class HttpRequestConfig {
                 // One match mode applies to every rule in this call. It is EQUALS unless
                 // retrymatch compares equal to CONTAINS.
                 String retryMatch = "EQUALS";
-                if (StringUtil.IsNullOrEmpty(connectionStringAttribs.GetAttr("retrymatch")) == false && StringUtil.PY(connectionStringAttribs.GetAttr("retrymatch"), "CONTAINS")) {
+                if (StringUtil.IsNullOrEmpty(connectionStringAttribs.GetAttr("retrymatch")) == false && StringUtil.EqualsIgnoreCase(connectionStringAttribs.GetAttr("retrymatch"), "CONTAINS")) {
                     retryMatch = "CONTAINS";
                 }
 

@@ -116,7 +116,7 @@ namespace SharePointConnector
 		public virtual void p(string name, string value)
 		{
 			// if we're given the content-type, reinitialize the decoder with the provided encoding
-			if (StringUtil.PY(name, "Content-Type"))
+			if (StringUtil.EqualsIgnoreCase(name, "Content-Type"))
 			{
 				if (responseHandler != null)
 				{
@@ -129,7 +129,7 @@ namespace SharePointConnector
 					{
 						charset = StringSlicer.F(charset,0,charset.IndexOf(";"));
 					}
-					if (StringUtil.PY(charset, "windows-31j"))
+					if (StringUtil.EqualsIgnoreCase(charset, "windows-31j"))
 					{
 						charset = "shift_jis";
 					}

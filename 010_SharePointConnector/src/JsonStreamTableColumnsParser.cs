@@ -38,7 +38,7 @@ namespace SharePointConnector
 		public void Exec(RSBContext context)
 		{
 			String attr = StringUtil.PT(context.GetInput("TypeDetectionScheme"), "rowscan");
-			this.UseRowScan = StringUtil.PY(attr, "rowscan");
+			this.UseRowScan = StringUtil.EqualsIgnoreCase(attr, "rowscan");
 			String input = StringUtil.PT(context.GetInput("DataModel"), "DOCUMENT").ToUpperInvariant();
 			if(input.Equals("DOCUMENT"))
 			{
@@ -341,7 +341,7 @@ namespace SharePointConnector
 									{
 										break;
 									}
-									if(StringUtil.PY(excluded, column))
+									if(StringUtil.EqualsIgnoreCase(excluded, column))
 									{
 										column = null;
 										break;

@@ -575,7 +575,7 @@ namespace SharePointConnector
             // Non-matching columns are removed at index 0 until the match is found, and at index 1
             // after it, so the match stays at index 0. For example, with columns A, B (the target)
             // and C: A is removed at 0, B is kept at 0, and C is removed at 1.
-            if (StringUtil.PY(name, columnName))
+            if (StringUtil.EqualsIgnoreCase(name, columnName))
                 columnFound = true;
             else
                 ListClient.RemoveItemAt(columnFound ? (1) : (0));
@@ -590,7 +590,7 @@ namespace SharePointConnector
         public void H(string id, int itemCount, int template, string title, string description, string url, string created, int baseType, string modified)
         {
             // The list is matched by its title against the "list" input, not by its id.
-            if (StringUtil.PY(listName, title))
+            if (StringUtil.EqualsIgnoreCase(listName, title))
                 listFound = true;
         }
 
@@ -902,7 +902,7 @@ namespace SharePointConnector
 
                 // The item lookup runs only when "ReturnID" is present and matches "true".
                 // Otherwise the result holds just "result".
-                if (!(StringUtil.IsNullOrEmpty(context.GetInput("ReturnID")) || !StringUtil.PY(context.GetInput("ReturnID"), "true")))
+                if (!(StringUtil.IsNullOrEmpty(context.GetInput("ReturnID")) || !StringUtil.EqualsIgnoreCase(context.GetInput("ReturnID"), "true")))
                 {
                     RSSBus.RSBItem item = SharePointConnectionBuilder.FetchItem(currentContext, (client.Yp("TransferredData")));
                     var attrs = item.ListAttrs();
@@ -911,7 +911,7 @@ namespace SharePointConnector
                         String attrName = attrs[i];
                         // The "document_name" attribute is copied out twice: once as "FileRef" and
                         // once under its own name.
-                        if (StringUtil.PY("document_name", attrName))
+                        if (StringUtil.EqualsIgnoreCase("document_name", attrName))
                         {
                             context.SetOutput("FileRef", item.GetAttr(attrName));
                         }

@@ -56,7 +56,7 @@ namespace SharePointConnector {
       if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("OAuthRefreshTokenURL"))) {
         RefreshTokenUrl = connection.GetConnectionProperty("OAuthRefreshTokenURL");
       }
-      if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("authscheme")) && StringUtil.PY("AzurePassword", connection.GetConnectionProperty("authscheme"))) {
+      if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("authscheme")) && StringUtil.EqualsIgnoreCase("AzurePassword", connection.GetConnectionProperty("authscheme"))) {
         GrantType = "Password";
       }
       else if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("OAuthGrantType"))){
@@ -130,7 +130,7 @@ namespace SharePointConnector {
         input.SetAttr("OAuthAccessTokenUrl", RefreshTokenUrl);
       }
       // Fires in all cases but these two
-      if (StringUtil.IsNullOrEmpty(JwtCertificate) && !StringUtil.PY(GrantType, "PASSWORD") && !StringUtil.PY(GrantType, "SAML_1") && (StringUtil.IsNullOrEmpty(ClientId) || StringUtil.IsNullOrEmpty(this.ClientSecret)))
+      if (StringUtil.IsNullOrEmpty(JwtCertificate) && !StringUtil.EqualsIgnoreCase(GrantType, "PASSWORD") && !StringUtil.EqualsIgnoreCase(GrantType, "SAML_1") && (StringUtil.IsNullOrEmpty(ClientId) || StringUtil.IsNullOrEmpty(this.ClientSecret)))
       {
         // Require Client Id
         throw OAuthErrors.y("GetOAuthAccessToken", "The OAuthClientId and OAuthClientSecret values must be specified.");

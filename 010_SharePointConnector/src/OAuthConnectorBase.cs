@@ -142,7 +142,7 @@ namespace SharePointConnector {
         bool valid = false;
         string[] values = StringUtil.JX(allowedValues, ",");
         for (int i = 0; i < values.Length; i++) {
-          valid = valid || StringUtil.PY(values[i], value);
+          valid = valid || StringUtil.EqualsIgnoreCase(values[i], value);
         }
         if (!valid) {
           throw ExceptionBuilder.s("500", "The specified value: [{0}] is not valid for property: [{1}].", new string[] { value, name });

@@ -23,12 +23,12 @@ namespace SharePointConnector {
       string authScheme= connection.GetConnectionProperty("authscheme");      
       // Managed identity needs only the resource, so the OAuth configuration further down is
       // skipped.
-      if (StringUtil.PY(authScheme, "AzureMSI")) { // Resource Acquire for MSI Token
+      if (StringUtil.EqualsIgnoreCase(authScheme, "AzureMSI")) { // Resource Acquire for MSI Token
         input.SetAttr("Resource", trait);
         context.Call(new ManagedIdentityTokenOperation(), input);
         return;        
       } 
-      else if (StringUtil.PY("AzureServicePrincipal", authScheme) && StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting))) {
+      else if (StringUtil.EqualsIgnoreCase("AzureServicePrincipal", authScheme) && StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting))) {
         throw new RSBException("500", "When connecting with AzureServicePrincipal Authentication, the " + AzureOAuthConfiguration.AzureTenantSetting + " must be specified!");
       }
       string grantType=input.GetAttr("GrantType");
@@ -37,19 +37,19 @@ namespace SharePointConnector {
       if (StringUtil.IsNullOrEmpty(prompt)) prompt = "select_account";
       input.SetAttr("param:prompt", prompt.ToLower());
       if (StringUtil.IsNullOrEmpty(grantType)) grantType = connection.GetConnectionProperty("OAuthGrantType");
-      if (StringUtil.PY(grantType, "CLIENT") && StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting)))
+      if (StringUtil.EqualsIgnoreCase(grantType, "CLIENT") && StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting)))
         throw new RSBException("", "When using CLIENT OAuthGrantType, the " + AzureOAuthConfiguration.AzureTenantSetting + " must be specified!");
 
       AzureOAuthConfiguration config = new AzureOAuthConfiguration(trait, input);
       // Resource and scope overrides apply only to grant types other than CLIENT, SAML_1 and
       // password, and also when no grant type is set at all.
-      if (StringUtil.IsNullOrEmpty(grantType) || !(StringUtil.PY(grantType, "CLIENT") || StringUtil.PY(grantType, "SAML_1") || StringUtil.PY(grantType, "password"))) {
+      if (StringUtil.IsNullOrEmpty(grantType) || !(StringUtil.EqualsIgnoreCase(grantType, "CLIENT") || StringUtil.EqualsIgnoreCase(grantType, "SAML_1") || StringUtil.EqualsIgnoreCase(grantType, "password"))) {
         config.ResourceOverride = builder.GetResourceOverride();
         config.ScopeOverride = builder.GetScopeOverride();
       }
       else {
         // A built-in client id is used only when neither the input nor the connection gives one.
-        if ((StringUtil.PY(grantType, "SAML_1") || StringUtil.PY(grantType, "password")) && StringUtil.IsNullOrEmpty(input.GetAttr("oauthclientid")) && StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("oauthclientid"))){
+        if ((StringUtil.EqualsIgnoreCase(grantType, "SAML_1") || StringUtil.EqualsIgnoreCase(grantType, "password")) && StringUtil.IsNullOrEmpty(input.GetAttr("oauthclientid")) && StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("oauthclientid"))){
           input.SetAttr("oauthclientid", builder.GetClientId());
         }
       }
@@ -57,7 +57,7 @@ namespace SharePointConnector {
 
       // SAML_1 first fetches a WS-Trust assertion with the user and password, filled in from the
       // connection when the input has none, and then sends it as the encoded verifier.
-      if (StringUtil.PY(grantType,"SAML_1")) {
+      if (StringUtil.EqualsIgnoreCase(grantType,"SAML_1")) {
         if (StringUtil.IsNullOrEmpty(input.GetAttr("user")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("user")))
           input.SetAttr("user",connection.GetConnectionProperty("user"));
         if (StringUtil.IsNullOrEmpty(input.GetAttr("password")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("password")))
@@ -70,7 +70,7 @@ namespace SharePointConnector {
       }
       // OAUTHJWT always signs, and the listed Azure schemes sign only when a JWT certificate is
       // configured.
-      if (StringUtil.PY(authScheme,"OAUTHJWT") || (StringUtil.Pe(new string[] { "AzureServicePrincipal", "AzureAd", "oauth", "auto", "AzureADOpenID" }, authScheme) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("oauthjwtcert")))) {
+      if (StringUtil.EqualsIgnoreCase(authScheme,"OAUTHJWT") || (StringUtil.Pe(new string[] { "AzureServicePrincipal", "AzureAd", "oauth", "auto", "AzureADOpenID" }, authScheme) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("oauthjwtcert")))) {
         AddJwtAssertionParams(connection, input);
       }
       config.ExecuteStandard(context, input);
@@ -101,10 +101,10 @@ namespace SharePointConnector {
       string grantType=StringUtil.PT(item.GetAttr("GrantType"),connection.GetConnectionProperty("oauthgranttype"));
       // CLIENT, or the AzureServicePrincipal and OAuthJWT schemes, use client_credentials, while
       // CODE needs a callback URL.
-      if (StringUtil.PY(grantType, "CLIENT") || StringUtil.Pe(new string[] { "AzureServicePrincipal", "OAuthJWT" }, authscheme)) {
+      if (StringUtil.EqualsIgnoreCase(grantType, "CLIENT") || StringUtil.Pe(new string[] { "AzureServicePrincipal", "OAuthJWT" }, authscheme)) {
         item.SetAttr("param:grant_type", "client_credentials");
       }
-      else if (StringUtil.PY(grantType, "code")) {
+      else if (StringUtil.EqualsIgnoreCase(grantType, "code")) {
         string callbackUrl = connection.GetConnectionProperty("CallbackUrl");
         if (StringUtil.IsNullOrEmpty(callbackUrl))
           throw new RSBException("300", "When connecting with Azure AD Certificate Authentication and CODE grant type, the Callback Url must be specified!");

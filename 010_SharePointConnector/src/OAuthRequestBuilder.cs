@@ -133,7 +133,7 @@ namespace SharePointConnector {
 			string authScheme=connection.GetConnectionProperty("authscheme");
 			// With authscheme OAuthJWT, or auto plus a certificate, JWT is forced on and overrides
 			// any oauthusejwt value copied earlier.
-			if(StringUtil.PY(authScheme, "OAuthJWT") || (StringUtil.PY(authScheme, "auto") && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("OAuthJWTCert")))) {
+			if(StringUtil.EqualsIgnoreCase(authScheme, "OAuthJWT") || (StringUtil.EqualsIgnoreCase(authScheme, "auto") && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("OAuthJWTCert")))) {
 				item.SetAttr("oauth_use_jwt", "true");
 				item.SetAttr("oauth_use_jwt_cert_store", "true");
 			}

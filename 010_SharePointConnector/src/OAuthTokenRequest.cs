@@ -96,7 +96,7 @@ namespace SharePointConnector {
     /// </summary>
     private static string FindAttribute(XmlReaderWrapper reader, string name) {
       for (int i = 0; i < reader.NamespaceCount(); i++)
-        if (StringUtil.PY(name, reader.NamespacePrefix(i)))
+        if (StringUtil.EqualsIgnoreCase(name, reader.NamespacePrefix(i)))
           return reader.ResultText(i);
       return "";
     }

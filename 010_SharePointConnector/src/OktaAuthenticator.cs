@@ -170,7 +170,7 @@ namespace SharePointConnector
                 if (reader.HasProperty("/json/status"))
                 {
                     string status = StringUtil.Jv(reader.GetStringContent(), true);
-                    if (StringUtil.PY(status, "MFA_CHALLENGE"))
+                    if (StringUtil.EqualsIgnoreCase(status, "MFA_CHALLENGE"))
                         throw ExceptionFactory.CreateException("[OKTA MFA Login]", "MFA challenge initiated. We could not retrieve an access token, but we have executed a request for your MFA code. Please check your MFA device, extract the pass code and re-initiate the connection with pass code provided via MFAPassCode connection property.");
                     if (reader.HasProperty("/json/sessionToken"))
                         sessionToken = StringUtil.Jv(reader.GetStringContent(), true);
@@ -224,22 +224,22 @@ namespace SharePointConnector
         {
             string factorType = "";
             string provider = "";
-            if (StringUtil.PY(mfaType, "OktaVerify"))
+            if (StringUtil.EqualsIgnoreCase(mfaType, "OktaVerify"))
             {
                 factorType = "token:software:totp";
                 provider = "OKTA";
             }
-            else if (StringUtil.PY(mfaType, "GoogleAuthenticator"))
+            else if (StringUtil.EqualsIgnoreCase(mfaType, "GoogleAuthenticator"))
             {
                 factorType = "token:software:totp";
                 provider = "GOOGLE";
             }
-            else if (StringUtil.PY(mfaType, "Email"))
+            else if (StringUtil.EqualsIgnoreCase(mfaType, "Email"))
             {
                 factorType = "email";
                 provider = "OKTA";
             }
-            else if (StringUtil.PY(mfaType, "SMS"))
+            else if (StringUtil.EqualsIgnoreCase(mfaType, "SMS"))
             {
                 factorType = "sms";
                 provider = "OKTA";
@@ -248,7 +248,7 @@ namespace SharePointConnector
             for (int i = 0; i < authn.Factors.QG(); i++)
             {
                 MfaFactor factor = authn.Factors.Cf(i);
-                if (StringUtil.PY(factorType, factor.FactorType) && StringUtil.PY(factor.Provider, provider))
+                if (StringUtil.EqualsIgnoreCase(factorType, factor.FactorType) && StringUtil.EqualsIgnoreCase(factor.Provider, provider))
                     return factor;
             }
 

@@ -126,7 +126,7 @@ namespace SharePointConnector
 					for (; names.MoveNext();)
 					{
 						string name = names.get_Current();
-						bool isPaging = StringUtil.PY(name, "rows@next");
+						bool isPaging = StringUtil.EqualsIgnoreCase(name, "rows@next");
 						if (!isPaging)
 						{
 							// Ordinals count only the registered columns, so skipping rows@next

@@ -489,7 +489,7 @@ namespace SharePointConnector
                         }
                     }
                 }
-                if (StringUtil.PY(original, Tm.GetColumnName()))
+                if (StringUtil.EqualsIgnoreCase(original, Tm.GetColumnName()))
                 {
                     foundCriterion = true;
                 }

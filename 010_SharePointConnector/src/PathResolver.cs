@@ -127,7 +127,7 @@ namespace SharePointConnector
             // Resolution against the catalog runs unless the table name matches "streamedtable"
             // and the catalog check on "streamedtable" fails. In that case the base URI is used as
             // is.
-            if (!StringUtil.PY(tableName, "streamedtable") || new TableCatalog(allTables).D("streamedtable")) {
+            if (!StringUtil.EqualsIgnoreCase(tableName, "streamedtable") || new TableCatalog(allTables).D("streamedtable")) {
                 bool isIncludeSub = mconn.xv("IncludeSubdirectories", false);
                 bool isCloudLocation = PathResolver.IsRemoteUri(baseLocation);
 
@@ -391,7 +391,7 @@ namespace SharePointConnector
             if (!currentFileLocation.EndsWith("\\")) {
                 currentFileLocation = currentFileLocation + "\\";
             }
-            return StringUtil.PY(currentFileLocation, baseLocation);
+            return StringUtil.EqualsIgnoreCase(currentFileLocation, baseLocation);
         }
 
         private static HeaderMap BuildTableExtensionMap(TableInfo[] allTables, string[] filters, string baseLocation)
@@ -567,10 +567,10 @@ namespace SharePointConnector
                     rsbItem.SetAttr("URI", uri);
                     // These four schemes turn on SSO, which forces the SharepointOnline edition
                     // and uses the base URL as the site.
-                    bool isSSO = StringUtil.PY(rsbItem.GetAttr("authscheme"), "OKTA") ||
-                                  StringUtil.PY(rsbItem.GetAttr("authscheme"), "ADFS") ||
-                                  StringUtil.PY(rsbItem.GetAttr("authscheme"), "OneLogin") ||
-                                  StringUtil.PY(rsbItem.GetAttr("authscheme"), "PingFederate");
+                    bool isSSO = StringUtil.EqualsIgnoreCase(rsbItem.GetAttr("authscheme"), "OKTA") ||
+                                  StringUtil.EqualsIgnoreCase(rsbItem.GetAttr("authscheme"), "ADFS") ||
+                                  StringUtil.EqualsIgnoreCase(rsbItem.GetAttr("authscheme"), "OneLogin") ||
+                                  StringUtil.EqualsIgnoreCase(rsbItem.GetAttr("authscheme"), "PingFederate");
                     if (isSSO) {
                         if (!StringUtil.IsNullOrEmpty(Conn.GetConnectionProperty("SSOProperties")))
                             SsoConfiguration.ApplySsoProperties(Conn, rsbItem);
@@ -861,7 +861,7 @@ namespace SharePointConnector
                         // For Dropbox, Blob and Box, a bare root such as "box:/" gets a trailing
                         // "/". The dot check then looks at the name read by FileReader, not the
                         // whole URI.
-                        if (StringUtil.PY(toSearch + "/", GetServerRoot(toSearch))) {
+                        if (StringUtil.EqualsIgnoreCase(toSearch + "/", GetServerRoot(toSearch))) {
                             toSearch += "/";
                         }
 

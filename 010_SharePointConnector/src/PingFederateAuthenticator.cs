@@ -44,7 +44,7 @@ namespace SharePointConnector
             config.SetUrl(loginUrl);
             config.SetContentType("application/soap+xml");
             config.SetEncodingSensitivePostData(true);
-            if (StringUtil.PY(scheme, "Basic"))
+            if (StringUtil.EqualsIgnoreCase(scheme, "Basic"))
             {
                 config.SetAuthScheme("Basic");
                 config.SetAuthentication("Basic " + StringUtil.BC(user + ":" + password));

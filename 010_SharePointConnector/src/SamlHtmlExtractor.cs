@@ -26,7 +26,7 @@ namespace SharePointConnector
                 bool found = false;
                 for (int i = 0; i < reader.NamespaceCount(); i++)
                 {
-                    if (StringUtil.PY(reader.NamespacePrefix(i), "name") && StringUtil.PY(reader.ResultText(i), "SAMLResponse"))
+                    if (StringUtil.EqualsIgnoreCase(reader.NamespacePrefix(i), "name") && StringUtil.EqualsIgnoreCase(reader.ResultText(i), "SAMLResponse"))
                     {
                         found = true;
                         break;
@@ -36,7 +36,7 @@ namespace SharePointConnector
                 {
                     for (int j = 0; j < reader.NamespaceCount(); j++)
                     {
-                        if (StringUtil.PY(reader.NamespacePrefix(j), "value"))
+                        if (StringUtil.EqualsIgnoreCase(reader.NamespacePrefix(j), "value"))
                         {
                             samlResponse = reader.ResultText(j);
                             break;

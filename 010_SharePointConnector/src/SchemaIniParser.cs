@@ -509,7 +509,7 @@ namespace SharePointConnector
             try
             {
               String fileName = StringUtil.Yx(candidate);
-              if (StringUtil.PY(tableName, fileName))
+              if (StringUtil.EqualsIgnoreCase(tableName, fileName))
               {
                 sectionName = candidate;
                 break;
@@ -640,7 +640,7 @@ namespace SharePointConnector
       {
         // NOEXT matches only names without a dot and ends the search either way, so patterns after
         // it are never tried.
-        if (StringUtil.PY(pattern, "NOEXT"))
+        if (StringUtil.EqualsIgnoreCase(pattern, "NOEXT"))
         {
           return (fileName.IndexOf('.') == -1);
         }

@@ -165,7 +165,7 @@ namespace SharePointConnector {
         }
         // Cookies go to httpcookies only on the path tied to the on-premise edition with usesso
         // set. Every other combination sends them as SPOnlineSecurityCookies.
-        skip = !StringUtil.PY(edition, "sharepointonpremise") || !useSso;
+        skip = !StringUtil.EqualsIgnoreCase(edition, "sharepointonpremise") || !useSso;
         if (!skip) {
           connection.Yp("httpcookies=" + cookies);
         }
@@ -424,7 +424,7 @@ namespace SharePointConnector {
         if (!skip) {
           cookies = GetSiteCookies(context.GetInput("siteurl"));
         }
-        skip = !StringUtil.PY(edition, "sharepointonpremise") || !useSso;
+        skip = !StringUtil.EqualsIgnoreCase(edition, "sharepointonpremise") || !useSso;
         if (!skip) {
           connection.Query("httpcookies=" + cookies);
         }
@@ -673,7 +673,7 @@ namespace SharePointConnector {
         if (!skip) {
           cookies = GetSiteCookies(context.GetInput("siteurl"));
         }
-        skip = !StringUtil.PY(edition, "sharepointonpremise") || !useSso;
+        skip = !StringUtil.EqualsIgnoreCase(edition, "sharepointonpremise") || !useSso;
         if (!skip) {
           connection.Query("httpcookies=" + cookies);
         }
@@ -923,7 +923,7 @@ namespace SharePointConnector {
         if (!skip) {
           cookies = GetSiteCookies(context.GetInput("siteurl"));
         }
-        skip = !StringUtil.PY(edition, "sharepointonpremise") || !useSso;
+        skip = !StringUtil.EqualsIgnoreCase(edition, "sharepointonpremise") || !useSso;
         if (!skip) {
           connection.Query("httpcookies=" + cookies);
         }
@@ -1177,7 +1177,7 @@ namespace SharePointConnector {
         if (!skip) {
           cookies = GetSiteCookies(context.GetInput("siteurl"));
         }
-        skip = !StringUtil.PY(edition, "sharepointonpremise") || !useSso;
+        skip = !StringUtil.EqualsIgnoreCase(edition, "sharepointonpremise") || !useSso;
         if (!skip) {
           connection.Translate("httpcookies=" + cookies);
         }
@@ -1420,7 +1420,7 @@ namespace SharePointConnector {
         if (!skip) {
           cookies = GetSiteCookies(context.GetInput("siteurl"));
         }
-        skip = !StringUtil.PY(edition, "sharepointonpremise") || !useSso;
+        skip = !StringUtil.EqualsIgnoreCase(edition, "sharepointonpremise") || !useSso;
         if (!skip) {
           connection.Query("httpcookies=" + cookies);
         }
@@ -2086,22 +2086,22 @@ namespace SharePointConnector {
     private static int GetProxySslType(RSSBus.RSBContext context) {
       string sslType = context.GetInput("proxy_ssltype", 0);
       int result;
-      bool flag = !StringUtil.PY(sslType, "auto");
+      bool flag = !StringUtil.EqualsIgnoreCase(sslType, "auto");
       if (!flag) {
         result = 0;
       }
       else {
-        flag = !StringUtil.PY(sslType, "always");
+        flag = !StringUtil.EqualsIgnoreCase(sslType, "always");
         if (!flag) {
           result = 1;
         }
         else {
-          flag = !StringUtil.PY(sslType, "never");
+          flag = !StringUtil.EqualsIgnoreCase(sslType, "never");
           if (!flag) {
             result = 2;
           }
           else {
-            flag = !StringUtil.PY(sslType, "tunnel");
+            flag = !StringUtil.EqualsIgnoreCase(sslType, "tunnel");
             if (!flag) {
               result = 3;
             }
@@ -2120,22 +2120,22 @@ namespace SharePointConnector {
     /// </summary>
     public static string MapFieldType(string type) {
       string result;
-      bool flag = !StringUtil.PY("string", type) && !StringUtil.PY("varchar", type);
+      bool flag = !StringUtil.EqualsIgnoreCase("string", type) && !StringUtil.EqualsIgnoreCase("varchar", type);
       if (!flag) {
         result = "Text";
       }
       else {
-        flag = !StringUtil.PY("decimal", type) && !StringUtil.PY("double", type) && !StringUtil.PY("float", type);
+        flag = !StringUtil.EqualsIgnoreCase("decimal", type) && !StringUtil.EqualsIgnoreCase("double", type) && !StringUtil.EqualsIgnoreCase("float", type);
         if (!flag) {
           result = "Number";
         }
         else {
-          flag = !StringUtil.PY("datetime", type);
+          flag = !StringUtil.EqualsIgnoreCase("datetime", type);
           if (!flag) {
             result = "DateTime";
           }
           else {
-            flag = !StringUtil.PY("url", type);
+            flag = !StringUtil.EqualsIgnoreCase("url", type);
             if (!flag) {
               result = "URL";
             }

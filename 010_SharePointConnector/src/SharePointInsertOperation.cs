@@ -56,7 +56,7 @@ namespace SharePointConnector
 
 						foreach (SqlColumn column in columnCollection)
 						{
-							if ((column is SqlGeneralColumn && StringUtil.PY(columnName, column.GetColumnName())) && column.GetValueExpr() != null)
+							if ((column is SqlGeneralColumn && StringUtil.EqualsIgnoreCase(columnName, column.GetColumnName())) && column.GetValueExpr() != null)
 							{
 								if (column.IsValueNull())
 									columnValue = "";

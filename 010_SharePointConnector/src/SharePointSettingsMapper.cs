@@ -62,7 +62,7 @@ namespace SharePointConnector {
           ri.SetAttr("password", con.GetConnectionProperty("password"));
           usepassword = true;
         }
-        if (StringUtil.PY(ri.GetAttr("authscheme"), "NONE")) {
+        if (StringUtil.EqualsIgnoreCase(ri.GetAttr("authscheme"), "NONE")) {
           ri.SetAttr("authscheme", "NONE");
           usestsurl = true;
         }
@@ -124,7 +124,7 @@ namespace SharePointConnector {
 
           // "SharePoint OnPremise" with ADFS should be processed under SharePointOnline
           Boolean bIsSharePointOnPreimseWithADFS = edition.Equals("sharepointonpremise") && 
-                   (StringUtil.PY(con.GetConnectionProperty("authscheme"), "ADFS") || StringUtil.PU(con.GetConnectionProperty("usesso"), false));
+                   (StringUtil.EqualsIgnoreCase(con.GetConnectionProperty("authscheme"), "ADFS") || StringUtil.PU(con.GetConnectionProperty("usesso"), false));
           if (edition.Equals("sharepointonline") || edition.Equals("online") || bIsSharePointOnPreimseWithADFS) {
             // An empty or NTLM scheme is switched to BASIC for online editions; the comparison
             // with NTLM is case-sensitive.
@@ -203,10 +203,10 @@ namespace SharePointConnector {
       }
       public static Boolean UsesFederatedAuth(IDataConnection connection) {
         String Authscheme = connection.GetConnectionProperty("authscheme");
-        Boolean useSSO = ((StringUtil.PY(Authscheme, "ADFS")) || 
-                        (StringUtil.PY(Authscheme, "OneLogin")) ||  
-                        (StringUtil.PY(Authscheme, "OKTA")) || 
-                        (StringUtil.PY(Authscheme, "PingFederate")) || 
+        Boolean useSSO = ((StringUtil.EqualsIgnoreCase(Authscheme, "ADFS")) || 
+                        (StringUtil.EqualsIgnoreCase(Authscheme, "OneLogin")) ||  
+                        (StringUtil.EqualsIgnoreCase(Authscheme, "OKTA")) || 
+                        (StringUtil.EqualsIgnoreCase(Authscheme, "PingFederate")) || 
                         (StringUtil.PU(connection.GetConnectionProperty("usesso"),false)));
         return useSSO;
       }

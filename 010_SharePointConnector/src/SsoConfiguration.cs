@@ -33,15 +33,15 @@ namespace SharePointConnector
             AuthSchemeKind result = AuthSchemeKind.None;
             if (!StringUtil.IsNullOrEmpty(text))
             {
-                if (StringUtil.PY(text, "OKTA"))
+                if (StringUtil.EqualsIgnoreCase(text, "OKTA"))
                     result = AuthSchemeKind.OKTA;
-                else if (StringUtil.PY(text, "ADFS"))
+                else if (StringUtil.EqualsIgnoreCase(text, "ADFS"))
                     result = AuthSchemeKind.ADFS;
-                else if (StringUtil.PY(text, "AzureAD"))
+                else if (StringUtil.EqualsIgnoreCase(text, "AzureAD"))
                     result = AuthSchemeKind.AZUREAD;
-                else if (StringUtil.PY(text, "OneLogin"))
+                else if (StringUtil.EqualsIgnoreCase(text, "OneLogin"))
                     result = AuthSchemeKind.ONELOGIN;
-                else if (StringUtil.PY(text, "PingFederate"))
+                else if (StringUtil.EqualsIgnoreCase(text, "PingFederate"))
                     result = AuthSchemeKind.PingFederate;
             }
             return result;

@@ -146,7 +146,7 @@ namespace SharePointConnector
       rowHasData = true;
       // A field counts as null when it is empty and empty-as-null is on, when it reads "null" and
       // that option is on, or when it matches one of the comma-separated configured null values.
-      bool disable = ((Options.e && ("".Equals(text))) || ((Options.ctd && StringUtil.PY(text, "null"))) || ((!StringUtil.IsNullOrEmpty(Options.u) && StringUtil.Pe(StringUtil.JX(Options.u, ","), text))));
+      bool disable = ((Options.e && ("".Equals(text))) || ((Options.ctd && StringUtil.EqualsIgnoreCase(text, "null"))) || ((!StringUtil.IsNullOrEmpty(Options.u) && StringUtil.Pe(StringUtil.JX(Options.u, ","), text))));
       if (atStart)
       {
         // While setting up columns, we want to avoid setting a value if requested by the configuration.
@@ -359,7 +359,7 @@ namespace SharePointConnector
       {
         columnNames[n] = Context.GetInput("colname", n);
         String dataType = Context.GetInput("datatype", n);
-        if ((!StringUtil.IsNullOrEmpty(dataType)) && (StringUtil.PY(dataType, "decimal")))
+        if ((!StringUtil.IsNullOrEmpty(dataType)) && (StringUtil.EqualsIgnoreCase(dataType, "decimal")))
         {
           numericColumns[n] = true;
         }
@@ -397,7 +397,7 @@ namespace SharePointConnector
       foreach (RSBItem column in schemaColumns.k())
       {
         // Currency columns from the schema are treated as numeric, like decimal ones.
-        if (StringUtil.PY(column.GetAttr("DataTypeName"), "currency"))
+        if (StringUtil.EqualsIgnoreCase(column.GetAttr("DataTypeName"), "currency"))
         {
           this.numericColumns[index] = true;
         }
@@ -539,7 +539,7 @@ namespace SharePointConnector
             }
           }
           columns.D(name, value);
-          if (Options.q && StringUtil.PY(name, "RowNumber"))
+          if (Options.q && StringUtil.EqualsIgnoreCase(name, "RowNumber"))
           {
             rowNumberIndex = value;
           }

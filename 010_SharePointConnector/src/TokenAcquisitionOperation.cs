@@ -13,7 +13,7 @@ namespace SharePointConnector {
       var config = new AzureOAuthConfiguration(GetResource(connection, builder), input);
       // Overrides are skipped only when OAuthGrantType is exactly CLIENT, and an empty grant type
       // still applies them.
-      if (StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("OAuthGrantType")) || !StringUtil.PY(connection.GetConnectionProperty("OAuthGrantType"), "CLIENT")) {
+      if (StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("OAuthGrantType")) || !StringUtil.EqualsIgnoreCase(connection.GetConnectionProperty("OAuthGrantType"), "CLIENT")) {
         config.ResourceOverride = builder.GetResourceOverride();
         config.ScopeOverride = builder.GetScopeOverride();
       }

@@ -53,7 +53,7 @@ namespace SharePointConnector {
     public void ApplyPasswordGrant(RSBContext context, RSBItem item) {
       IDataConnection connection = (IDataConnection) context.GetObject("connection");
       
-      if (StringUtil.PY(connection.GetConnectionProperty("authscheme"), "AzurePassword")) {
+      if (StringUtil.EqualsIgnoreCase(connection.GetConnectionProperty("authscheme"), "AzurePassword")) {
         RSBItem trustResult = context.CreateItem();
         RSBItem trustInput = context.CreateItem();
         TableLookup.b(trustInput, connection);
@@ -77,7 +77,7 @@ namespace SharePointConnector {
       string scheme = StringUtil.PT(item.GetAttr("authscheme"), connection.GetConnectionProperty("authscheme"));
       // OpenID needs a tenant and the v2.0 endpoint, and the scope defaults to "openid
       // offline_access".
-      if (StringUtil.PY(scheme, "AzureADOpenID")) {
+      if (StringUtil.EqualsIgnoreCase(scheme, "AzureADOpenID")) {
         if (StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting)))
           throw new RSBException("300", "When connecting using the AzureADOpenID Authentication, the AzureTenant must be specified!");
         var scope = connection.GetConnectionProperty("scope");

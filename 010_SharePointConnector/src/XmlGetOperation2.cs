@@ -10,7 +10,7 @@ namespace SharePointConnector {
 
     public void Exec(RSSBus.RSBContext ctxt) {
       string typDetScheme = StringUtil.PT(ctxt.GetInput("TypeDetectionScheme"), "rowscan");
-      this.UseRowScan = StringUtil.PY(typDetScheme, "rowscan");
+      this.UseRowScan = StringUtil.EqualsIgnoreCase(typDetScheme, "rowscan");
       this.RowScanDepth = StringUtil.Pl(ctxt.GetInput("RowScanDepth"), 100);
       int fetchSize = StringUtil.Pl(ctxt.GetInput("PageSize"), 1000);
       if (this.RowScanDepth < fetchSize) {

@@ -629,7 +629,7 @@ namespace SharePointConnector {
 			base.p(name, value);
 			// Repeated headers are joined with commas under a lower-cased name. Set-Cookie is kept
 			// out of the map because commas can occur inside cookie values.
-			if (!StringUtil.PY(name, "Set-Cookie")) {
+			if (!StringUtil.EqualsIgnoreCase(name, "Set-Cookie")) {
 				if (this.headers.ContainsKey(name.ToLower())) {
 					value = this.headers.X(name.ToLower()) + "," + value;
 				}
@@ -719,7 +719,7 @@ namespace SharePointConnector {
 			}
 			// ITEM mode pushes one item per element, leaving out missing values. Other modes push
 			// a single item with indexed values, where missing values become empty strings.
-			Boolean itemMode = StringUtil.PY(StringUtil.PT(context.GetInput("repeatmode"), "ITEM"), "ITEM");
+			Boolean itemMode = StringUtil.EqualsIgnoreCase(StringUtil.PT(context.GetInput("repeatmode"), "ITEM"), "ITEM");
 			for (Int32 i = 0; i < elements.U(); i++) {
 				String baseElemName = elements.s(i);
 				if (!StringUtil.IsNullOrEmpty(baseElemName) && !baseElemName.EndsWith("/")) {

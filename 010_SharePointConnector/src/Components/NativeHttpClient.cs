@@ -204,7 +204,7 @@ namespace SharePointConnector
 		/// <summary>The options: SharedAccessSignature, Endpoint and AcceptAnyServerCert=true are kept; the others change nothing here.</summary>
 		string ICryptoEngine.w(string arg0)
 		{
-			if (StringUtil.PY(arg0, "AcceptAnyServerCert=true"))
+			if (StringUtil.EqualsIgnoreCase(arg0, "AcceptAnyServerCert=true"))
 				acceptAnyServerCert = true;
 			else if (arg0.StartsWith("SharedAccessSignature="))
 				signature = arg0.Substring(22);

@@ -87,7 +87,7 @@ namespace SharePointConnector
                 InitiateOAuth();
                 // With AuthScheme OAuth the requests carry the access token (HttpRequestConfig's
                 // "authentication" attribute, the Authorization header).
-                if (StringUtil.PY(GetConnectionProperty("authscheme"), "OAuth") && !StringUtil.IsNullOrEmpty(GetConnectionProperty("oauthaccesstoken")) && StringUtil.IsNullOrEmpty(GetConnectionProperty("authentication")))
+                if (StringUtil.EqualsIgnoreCase(GetConnectionProperty("authscheme"), "OAuth") && !StringUtil.IsNullOrEmpty(GetConnectionProperty("oauthaccesstoken")) && StringUtil.IsNullOrEmpty(GetConnectionProperty("authentication")))
                 {
                     properties["authentication"] = "Bearer " + GetConnectionProperty("oauthaccesstoken");
                 }

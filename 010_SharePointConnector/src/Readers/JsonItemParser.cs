@@ -357,7 +357,7 @@ namespace SharePointConnector
 
 		public void h(string arg0)
 		{
-			lineDelimited = StringUtil.PY(arg0, "LDJSON");
+			lineDelimited = StringUtil.EqualsIgnoreCase(arg0, "LDJSON");
 			ajz = lineDelimited ? ConverterCore.p : null;
 		}
 

@@ -47,7 +47,7 @@ namespace SharePointConnector
 		{
 			if (!StringUtil.IsNullOrEmpty(codePath) && code != null)
 			{
-				if (StringUtil.IsNullOrEmpty(successCode) || !StringUtil.PY(code, successCode))
+				if (StringUtil.IsNullOrEmpty(successCode) || !StringUtil.EqualsIgnoreCase(code, successCode))
 				{
 					return new RSSBus.RSBException(code, StringUtil.PT(message, "The response holds the error code " + code + "."));
 				}

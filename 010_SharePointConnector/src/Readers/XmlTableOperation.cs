@@ -76,7 +76,7 @@ namespace SharePointConnector
 			foreach (string name in names)
 			{
 				context.SetOutput("ColumnName", name);
-				context.SetOutput("SystemDataType", StringUtil.PY(item.GetAttr("typedetectionscheme"), "none") ? "string" : detector.M(name));
+				context.SetOutput("SystemDataType", StringUtil.EqualsIgnoreCase(item.GetAttr("typedetectionscheme"), "none") ? "string" : detector.M(name));
 				context.SetOutput("IsKey", "false");
 				context.SetOutput("IsReadOnly", "false");
 				context.SetOutput("other:xPath", paths[name]);

@@ -229,7 +229,7 @@ namespace SharePointConnector
 		/// <summary>Options: AcceptAnyServerCert=true accepts any server certificate; the others (MaskSensitive, LogLevel, ...) change nothing in this client.</summary>
 		public string w(string arg0)
 		{
-			if (StringUtil.PY(arg0, "AcceptAnyServerCert=true"))
+			if (StringUtil.EqualsIgnoreCase(arg0, "AcceptAnyServerCert=true"))
 				acceptAnyServerCert = true;
 			return "";
 		}

@@ -56,7 +56,7 @@ namespace SharePointConnector
 				// An empty reply (a DELETE's 204 No Content) is a document without rows.
 				text = json || format.Equals("JSON", StringComparison.OrdinalIgnoreCase) ? "null" : "<empty />";
 			}
-			if (json && StringUtil.PY(item.GetAttr("jsonformat"), "LDJSON"))
+			if (json && StringUtil.EqualsIgnoreCase(item.GetAttr("jsonformat"), "LDJSON"))
 			{
 				// One document per line: read as the elements of one array at the root.
 				List<string> lines = new List<string>();

@@ -29,10 +29,9 @@ namespace SharePointConnector
         public static string J(string s) { return (s ?? "").Trim(); }
 
         // ---- comparisons ----
-        public static bool PY(string a, string b) { return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
-        public static bool PQ(string a, string b) { return PY(a, b); }
-        public static bool EqualsIgnoreCase(string a, string b) { return PY(a, b); }
-        public static bool AreEqual(string a, string b) { return PY(a, b); }
+        public static bool EqualsIgnoreCase(string a, string b) { return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
+        public static bool PQ(string a, string b) { return EqualsIgnoreCase(a, b); }
+        public static bool AreEqual(string a, string b) { return EqualsIgnoreCase(a, b); }
         public static int Jl(string a, string b) { return string.Compare(a, b, StringComparison.OrdinalIgnoreCase); }
         /// <summary>True when s contains part.</summary>
         public static bool ww(string s, string part, bool ignoreCase)
@@ -50,7 +49,7 @@ namespace SharePointConnector
         /// <summary>True when the list holds s in any letter case.</summary>
         public static bool Pe(string[] list, string s)
         {
-            foreach (string item in list) { if (PY(item, s)) return true; }
+            foreach (string item in list) { if (EqualsIgnoreCase(item, s)) return true; }
             return false;
         }
         /// <summary>True when the name matches the wildcard pattern (* and ?).</summary>
@@ -71,7 +70,7 @@ namespace SharePointConnector
         {
             s = (s ?? "").Trim();
             if (s.Length == 0) return def;
-            return s == "1" || PY(s, "true") || PY(s, "yes") || PY(s, "on");
+            return s == "1" || EqualsIgnoreCase(s, "true") || EqualsIgnoreCase(s, "yes") || EqualsIgnoreCase(s, "on");
         }
         public static bool PA(string s, bool def) { return PU(s, def); }
         public static bool ToBool(string s, bool def) { return PU(s, def); }
