@@ -70,7 +70,7 @@ namespace SharePointConnector
                             string fieldName = context.GetInput("fieldname", field);
                             proxy.SetItemText(item, fieldName);
                             // A missing format for a field defaults to String.
-                            string fieldValue = SharePointConnectionBuilder.FormatFieldValue(context.GetInput(fieldName, item), StringUtil.PT(context.GetInput("format", field), "String"));
+                            string fieldValue = SharePointConnectionBuilder.FormatFieldValue(context.GetInput(fieldName, item), StringUtil.IfEmpty(context.GetInput("format", field), "String"));
                             proxy.SetItemKey(item, fieldValue);
                         }
                     }

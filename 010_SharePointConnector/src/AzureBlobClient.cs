@@ -13,7 +13,7 @@ namespace SharePointConnector
     public AzureBlobClient(ConnectionSettings settings)
     {
       this.settings = settings;
-      serverCert = StringUtil.PT(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert"));
+      serverCert = StringUtil.IfEmpty(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert"));
       logFile = settings.GetAttribute("Logfile");
       sensitiveUrlParams = ConnectionConfigurator.GetSensitiveUrlParams(settings);
       SetOption("FollowRedirects=1");
@@ -147,7 +147,7 @@ namespace SharePointConnector
 
     private static void ConfigureEndpoint(AzureBlobClient client, ConnectionSettings settings)
     {
-      string environment = StringUtil.PT(settings.GetAttribute("AzureEnvironment"), "GLOBAL");
+      string environment = StringUtil.IfEmpty(settings.GetAttribute("AzureEnvironment"), "GLOBAL");
       string endpoint = ".core.windows.net";
       bool notMatched = !StringUtil.EqualsIgnoreCase(environment, "USGOVT") && !StringUtil.EqualsIgnoreCase(environment, "USGOVTDOD");
       if (!notMatched)

@@ -40,7 +40,7 @@ namespace SharePointConnector {
     public AzureOAuthConfiguration(string resource, RSBItem input) {
       endpointVersion = input.GetAttr("oauthendpointversion");
       base.OAuthVersion = "2.0";
-      string environment = StringUtil.PT(input.GetAttr("AzureEnvironment"), "GLOBAL");
+      string environment = StringUtil.IfEmpty(input.GetAttr("AzureEnvironment"), "GLOBAL");
       // These static arrays are reassigned on every construction, so the last environment used
       // applies to all instances.
       AuthorizeUrls = new string[] {
@@ -137,7 +137,7 @@ namespace SharePointConnector {
         input.SetAttr("param:scope", this.Scope);
       }
 
-      string scheme = StringUtil.PT(input.GetAttr("authscheme"), authScheme);
+      string scheme = StringUtil.IfEmpty(input.GetAttr("authscheme"), authScheme);
  
       base.ApplyTokenSettings(context, input);
       if (StringUtil.EqualsIgnoreCase(scheme, "AzureADOpenID")){

@@ -266,7 +266,7 @@ namespace SharePointConnector
 			{
 				// A null parent becomes empty, so paths are just the item names. The path lookup
 				// (no parent) sees every entry: IncludeFiles and ExcludeFiles filter listings only.
-				parentPath = StringUtil.PT(parent, "");
+				parentPath = StringUtil.IfEmpty(parent, "");
 				entries = parent == null ? ConnectionStringParser.EmptyFileFilter() : ConnectionStringParser.BuildFileFilter(settings);
 			}
 

@@ -84,7 +84,7 @@ namespace SharePointConnector
 			rowsProcessed = 0;
 			tableName = context.GetInput("TableName");
 			useSimpleNames = StringUtil.PU(context.GetInput("UseSimpleNames"), false);
-			this.primaryKey = StringUtil.PT(context.GetInput("PrimaryKey"), "");
+			this.primaryKey = StringUtil.IfEmpty(context.GetInput("PrimaryKey"), "");
 			typeDetectionScheme = context.GetInput("TypeDetectionScheme");
 			namesByIndex = new StringMap<int, string>();
 			indexByName = new StringMap<string, int>();

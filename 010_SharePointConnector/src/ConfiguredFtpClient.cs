@@ -18,7 +18,7 @@ namespace SharePointConnector
     public ConfiguredFtpClient(ConnectionSettings settings)
     {
       // SSLServerCert takes precedence, with SSLCert as the fallback.
-      this.serverCert = StringUtil.PT(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert"));
+      this.serverCert = StringUtil.IfEmpty(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert"));
       this.logFile = settings.GetAttribute("Logfile");
       this.verbosity = StringUtil.Pl(settings.GetAttribute("Verbosity"), -1);
       // Settings are applied in order, so later values override earlier ones: an SSLMode overrides

@@ -11,9 +11,9 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
     public void Exec(RSBContext context) {
       operationContext = context;
       IDataConnection connection = (IDataConnection)context.GetObject("connection");
-      // The address comes from DataSource first, then URI, then the operation input; StringUtil.PT
+      // The address comes from DataSource first, then URI, then the operation input; StringUtil.IfEmpty
       // falls through to the next value when the earlier one is empty.
-      string uri = StringUtil.PT(connection.GetConnectionProperty("DataSource"), StringUtil.PT(connection.GetConnectionProperty("URI"), context.GetInput("URI")));
+      string uri = StringUtil.IfEmpty(connection.GetConnectionProperty("DataSource"), StringUtil.IfEmpty(connection.GetConnectionProperty("URI"), context.GetInput("URI")));
       RunProviderOperation(uri, connection, context, this);
     }
 

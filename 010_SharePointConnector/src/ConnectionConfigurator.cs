@@ -144,7 +144,7 @@ namespace SharePointConnector
 
     public static void ConfigureSsl(ConnectionConfigurator.ISslConfigurable ssl, ConnectionSettings settings)
     {
-      string serverCert = StringUtil.PT(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert"));
+      string serverCert = StringUtil.IfEmpty(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert"));
       bool notMatched = StringUtil.IsNullOrEmpty(serverCert);
       if (!notMatched)
       {

@@ -105,16 +105,16 @@ namespace SharePointConnector
                     RSBItem[] columns = ColumnReader.J(((ConnectionInfo)this.context.GetObject("connection")).AE(), context.GetInput("columns"), "", "", true, true);
                     for (int i = 0; i < columns.Length; i++)
                     {
-                        this.item.SetAttr("ColumnName", StringUtil.PT(columns[i].GetAttr("ColumnName"), ""), i);
-                        this.item.SetAttr("DisplayName", StringUtil.PT(columns[i].GetAttr("DisplayName"), ""), i);
-                        this.item.SetAttr("DefaultValue", StringUtil.PT(columns[i].GetAttr("DefaultValue"), ""), i);
-                        this.item.SetAttr("ColumnType", StringUtil.PT(columns[i].GetAttr("ColumnType"), ""), i);
+                        this.item.SetAttr("ColumnName", StringUtil.IfEmpty(columns[i].GetAttr("ColumnName"), ""), i);
+                        this.item.SetAttr("DisplayName", StringUtil.IfEmpty(columns[i].GetAttr("DisplayName"), ""), i);
+                        this.item.SetAttr("DefaultValue", StringUtil.IfEmpty(columns[i].GetAttr("DefaultValue"), ""), i);
+                        this.item.SetAttr("ColumnType", StringUtil.IfEmpty(columns[i].GetAttr("ColumnType"), ""), i);
                         // ColumnSize is renamed to MaxLength, which is the name
                         // AddListColumnsOperation reads.
-                        this.item.SetAttr("MaxLength", StringUtil.PT(columns[i].GetAttr("ColumnSize"), ""), i);
-                        this.item.SetAttr("PrimaryKey", StringUtil.PT(columns[i].GetAttr("PrimaryKey"), ""), i);
-                        this.item.SetAttr("ReadOnly", StringUtil.PT(columns[i].GetAttr("ReadOnly"), ""), i);
-                        this.item.SetAttr("Required", StringUtil.PT(columns[i].GetAttr("Required"), ""), i);
+                        this.item.SetAttr("MaxLength", StringUtil.IfEmpty(columns[i].GetAttr("ColumnSize"), ""), i);
+                        this.item.SetAttr("PrimaryKey", StringUtil.IfEmpty(columns[i].GetAttr("PrimaryKey"), ""), i);
+                        this.item.SetAttr("ReadOnly", StringUtil.IfEmpty(columns[i].GetAttr("ReadOnly"), ""), i);
+                        this.item.SetAttr("Required", StringUtil.IfEmpty(columns[i].GetAttr("Required"), ""), i);
                     }
                     ((IOperationCaller)context).Call(new AddListColumnsOperation(), this.item);
                 }

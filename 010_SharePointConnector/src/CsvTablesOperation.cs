@@ -21,7 +21,7 @@ namespace SharePointConnector
 			string table = connection.GetConnectionProperty("TableName");
 			if (StringUtil.IsNullOrEmpty(table))
 			{
-				table = Path.GetFileNameWithoutExtension(StringUtil.g(StringUtil.PT(uri, "").Split('?')[0]));
+				table = Path.GetFileNameWithoutExtension(StringUtil.g(StringUtil.IfEmpty(uri, "").Split('?')[0]));
 			}
 			context.SetOutput("BaseCatalogName", connection.GetCatalogName());
 			context.SetOutput("BaseSchemaName", connection.GetSchemaName());

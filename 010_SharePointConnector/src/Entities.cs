@@ -109,7 +109,7 @@ namespace SharePointConnector
 		{
 			// A missing AzureEnvironment attribute is treated as GLOBAL, which keeps the default
 			// public-cloud endpoint below.
-			string azureEnv = StringUtil.PT(config.GetAttribute("AzureEnvironment"), "GLOBAL");
+			string azureEnv = StringUtil.IfEmpty(config.GetAttribute("AzureEnvironment"), "GLOBAL");
 
 			string endpoint = ".core.windows.net";
 			// Both US government environments share one endpoint suffix; any unrecognised value
@@ -246,7 +246,7 @@ namespace SharePointConnector
 			this.settings = settings;
 
 			// SSLServerCert takes precedence; SSLCert is the fallback when it is empty.
-			this.sslServerCert = StringUtil.PT(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert"));
+			this.sslServerCert = StringUtil.IfEmpty(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert"));
 			this.logFile = settings.GetAttribute("Logfile");
 			this.sensitiveParams = ConnectionConfigurator.GetSensitiveUrlParams(settings);
 		}

@@ -112,7 +112,7 @@ namespace SharePointConnector
         if (path[path.Length - 1] == '/')
           path = StringSlicer.F(path, 0, path.Length - 1);
       }
-      return StringUtil.PT(path, "");
+      return StringUtil.IfEmpty(path, "");
     }
 
     private static string TrimLeadingSlash(string path)

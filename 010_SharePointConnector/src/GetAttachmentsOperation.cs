@@ -18,7 +18,7 @@ namespace SharePointConnector {
     public void Exec(RSSBus.RSBContext context) {
       currentContext = context;
       string ListId = context.GetInput("list"); 
-      string ListDisplayName = StringUtil.PT(context.GetInput("ListDisplayName"), ListId);
+      string ListDisplayName = StringUtil.IfEmpty(context.GetInput("ListDisplayName"), ListId);
       if (StringUtil.IsNullOrEmpty(ListId)) {
        ListId = context.GetInput("library");
       }

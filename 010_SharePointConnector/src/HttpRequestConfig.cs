@@ -225,7 +225,7 @@ internal class HttpRequestConfig {
         SetKerberosKeytabFile(connectionStringAttributes.GetAttr("kerberosKeytabFile"));
         // The fallback is the same list as the field default, so an absent attribute restores that
         // default.
-        SetKerberosEncryptionTypes(StringUtil.PT(connectionStringAttributes.GetAttr("kerberosEncryptionTypes"), "aes256-cts-hmac-sha1-96,aes128-cts-hmac-sha1-96,rc4-hmac,des-cbc-md5"));
+        SetKerberosEncryptionTypes(StringUtil.IfEmpty(connectionStringAttributes.GetAttr("kerberosEncryptionTypes"), "aes256-cts-hmac-sha1-96,aes128-cts-hmac-sha1-96,rc4-hmac,des-cbc-md5"));
         SetKerberosUseTcp(StringUtil.PA(connectionStringAttributes.GetAttr("kerberosUseTCP"), true));
     }
 
@@ -327,7 +327,7 @@ internal class HttpRequestConfig {
         this.firewallPassword = connectionStringAttributes.GetAttr("firewall_password");
         // The fallback is "", so firewallType is set from this call whether or not the attribute
         // exists.
-        this.firewallType = StringUtil.PT(connectionStringAttributes.GetAttr("firewall_type"), "");
+        this.firewallType = StringUtil.IfEmpty(connectionStringAttributes.GetAttr("firewall_type"), "");
     }
 
     private void ApplyInternalProperties(RSSBus.RSBItem connectionStringAttributes) {

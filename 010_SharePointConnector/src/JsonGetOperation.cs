@@ -48,7 +48,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
     // paging is on. Only the else branch resumes from saved state.
     if (entry == null || entry.S == null || this.G) {
       m.SetAttr("usevectoritems", "TRUE");
-      m.SetAttr("getallrepeatelementtags", StringUtil.PT(m.GetAttr("getallrepeatelementtags"), "FALSE"));
+      m.SetAttr("getallrepeatelementtags", StringUtil.IfEmpty(m.GetAttr("getallrepeatelementtags"), "FALSE"));
       // With paging on, rows are not pushed straight away, so FireItem can pass them through the
       // paging filter first.
       if (this.G) {
@@ -72,7 +72,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
         bool split = false;
         for (int index = 0; index < count; index++) {
           // IndexOf > 0 leaves a value that begins with ';' unsplit.
-          if (StringUtil.PT(m.GetAttr("repeatelement", index), "").IndexOf(';') > 0) {
+          if (StringUtil.IfEmpty(m.GetAttr("repeatelement", index), "").IndexOf(';') > 0) {
             String[] parts = StringUtil.wU(m.GetAttr("repeatelement", index), true, ";");
             for (int p = 0; p < parts.Length; p++) {
               String part = parts[p];
@@ -291,7 +291,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
           catch (System.Exception ex) {
             // JSONROWS reads its four paths from the table definition first. If columnspath is
             // still empty, they come from tagged jsonpath parts instead.
-            if (StringUtil.PT(m.GetAttr("jsonformat"), "JSON").ToUpper().Equals("JSONROWS")) {
+            if (StringUtil.IfEmpty(m.GetAttr("jsonformat"), "JSON").ToUpper().Equals("JSONROWS")) {
               throw new AzureConfigException(ex);
             }
 
@@ -301,16 +301,16 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
           String dataModel;
           bool isRelational;
           if (!StringUtil.IsNullOrEmpty(m.GetAttr("datamodel"))) {
-            dataModel = StringUtil.PT(m.GetAttr("datamodel"), "DOCUMENT");
+            dataModel = StringUtil.IfEmpty(m.GetAttr("datamodel"), "DOCUMENT");
             isRelational = dataModel.ToUpper().Equals("RELATIONAL");
           }
           else {
-            dataModel = StringUtil.PT(j.GetConnectionProperty("DataModel"), "DOCUMENT");
+            dataModel = StringUtil.IfEmpty(j.GetConnectionProperty("DataModel"), "DOCUMENT");
             isRelational = dataModel.ToUpper().Equals("RELATIONAL");
           }
 
           String flattenMode = BaseJsonOperation.k(m, null);
-          if (StringUtil.PT(m.GetAttr("jsonformat"), "JSON").ToUpper().Equals("JSONROWS")) {
+          if (StringUtil.IfEmpty(m.GetAttr("jsonformat"), "JSON").ToUpper().Equals("JSONROWS")) {
             m.SetAttr("columnspath", info.GetExtraInfo("columnspath"));
             m.SetAttr("columnnamepath", info.GetExtraInfo("columnnamepath"));
             m.SetAttr("rowspath", info.GetExtraInfo("rowspath"));

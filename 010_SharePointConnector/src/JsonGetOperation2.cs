@@ -53,7 +53,7 @@ namespace SharePointConnector {
 
       string parentTablePath = ctxt.GetInput("parenttablepath");
       int eventSkipLevel = JsonItemParser.DelimitedCollection;
-      string collectionMode = StringUtil.PT(ctxt.GetInput("collectionmode"), "DELIMITED");
+      string collectionMode = StringUtil.IfEmpty(ctxt.GetInput("collectionmode"), "DELIMITED");
       if (collectionMode.ToUpper().Equals("PUSHEACHENTRY")) {
         eventSkipLevel = JsonItemParser.PushEachEntry;
       }
@@ -97,7 +97,7 @@ namespace SharePointConnector {
       }
 
       int jsonFormat = 0;
-      System.String format = StringUtil.PT(ctxt.GetInput("JSONFormat"), "JSON").ToUpper();
+      System.String format = StringUtil.IfEmpty(ctxt.GetInput("JSONFormat"), "JSON").ToUpper();
       if (format.Equals("JSON")) {
         jsonFormat = 0;
       }
@@ -120,7 +120,7 @@ namespace SharePointConnector {
         StreamParser.O(ctxt.GetInput("rowvaluepath"));
         StreamParser.h(ctxt.GetInput("rowspath"));
         StreamParser.SS(false);
-        StreamParser.t(StringUtil.PT(ctxt.GetInput("qualifycolumns"), "none"));
+        StreamParser.t(StringUtil.IfEmpty(ctxt.GetInput("qualifycolumns"), "none"));
         StreamParser.z(StringUtil.Pl(ctxt.GetInput("dropprefixcount"), 0));
         StreamParser.SP(StringUtil.Pl(ctxt.GetInput("flattenrowlimit"), 0));
         HeaderMap flattenmappings = new HeaderMap();
@@ -137,21 +137,21 @@ namespace SharePointConnector {
         Parser.b(this);
         Parser.a(StringUtil.PU(ctxt.GetInput("getallrepeatelementtags"), false));
         Parser.J(eventSkipLevel);
-        Parser.t(StringUtil.PT(ctxt.GetInput("pathdelimiter"), ".")[0]);
-        Parser.a(StringUtil.PT(ctxt.GetInput("acceptcontenttype"), ""));
-        Parser.k(StringUtil.PT(ctxt.GetInput("valuedelimiter"), ","));
-        Parser.U(StringUtil.PT(ctxt.GetInput("qualifycolumns"), "none"));
+        Parser.t(StringUtil.IfEmpty(ctxt.GetInput("pathdelimiter"), ".")[0]);
+        Parser.a(StringUtil.IfEmpty(ctxt.GetInput("acceptcontenttype"), ""));
+        Parser.k(StringUtil.IfEmpty(ctxt.GetInput("valuedelimiter"), ","));
+        Parser.U(StringUtil.IfEmpty(ctxt.GetInput("qualifycolumns"), "none"));
         Parser.O(StringUtil.Pl(ctxt.GetInput("dropprefixcount"), 0));
         Parser.s(StringUtil.Pl(ctxt.GetInput("flattenrowlimit"), 0));
         Parser.n(StringUtil.PU(ctxt.GetInput("pushoutervaluerow"), false));
         Parser.WM(StringUtil.PU(ctxt.GetInput("pushrowsfornullrepeat"), true));
-        ((JsonRowReader)Parser).r(StringUtil.PT(ctxt.GetInput("datamodel"), ""));
+        ((JsonRowReader)Parser).r(StringUtil.IfEmpty(ctxt.GetInput("datamodel"), ""));
         ((JsonRowReader)Parser).e(false);
         ((JsonRowReader)Parser).g(false);
         ((JsonRowReader)Parser).P(StringUtil.PU(ctxt.GetInput("pushkeycolumn"), true));
-        ((JsonRowReader)Parser).h(StringUtil.PT(ctxt.GetInput("keycolumnname"), ""));
-        ((JsonRowReader)Parser).a(StringUtil.PT(ctxt.GetInput("keycolumntabledelimiter"), ":"));
-        ((JsonRowReader)Parser).k(StringUtil.PT(ctxt.GetInput("parenttablename"), ""));
+        ((JsonRowReader)Parser).h(StringUtil.IfEmpty(ctxt.GetInput("keycolumnname"), ""));
+        ((JsonRowReader)Parser).a(StringUtil.IfEmpty(ctxt.GetInput("keycolumntabledelimiter"), ":"));
+        ((JsonRowReader)Parser).k(StringUtil.IfEmpty(ctxt.GetInput("parenttablename"), ""));
         ((IParserContext)(JsonRowReader)Parser).n(parentTablePath);
         if (jsonFormat == 2) {
           Parser.h("LDJSON");

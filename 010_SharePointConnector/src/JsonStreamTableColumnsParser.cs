@@ -37,9 +37,9 @@ namespace SharePointConnector
 
 		public void Exec(RSBContext context)
 		{
-			String attr = StringUtil.PT(context.GetInput("TypeDetectionScheme"), "rowscan");
+			String attr = StringUtil.IfEmpty(context.GetInput("TypeDetectionScheme"), "rowscan");
 			this.UseRowScan = StringUtil.EqualsIgnoreCase(attr, "rowscan");
-			String input = StringUtil.PT(context.GetInput("DataModel"), "DOCUMENT").ToUpperInvariant();
+			String input = StringUtil.IfEmpty(context.GetInput("DataModel"), "DOCUMENT").ToUpperInvariant();
 			if(input.Equals("DOCUMENT"))
 			{
 				this.DataModelKind = 0;
@@ -62,7 +62,7 @@ namespace SharePointConnector
 					}
 				}
 			}
-			String input1 = StringUtil.PT(context.GetInput("JSONFormat"), "JSON").ToUpper();
+			String input1 = StringUtil.IfEmpty(context.GetInput("JSONFormat"), "JSON").ToUpper();
 			if(input1.Equals("JSON"))
 			{
 				this.JsonFormatKind = 0;
@@ -99,10 +99,10 @@ namespace SharePointConnector
 				resultPaths.D((Object)context.GetInput("errormsgxpath"), (Object)"errormsgxpath");
 			}
 			this.RowScanDepth = StringUtil.Pl(context.GetInput("RowScanDepth"), 100);
-			this.PathDelimiter = StringUtil.PT(context.GetInput("pathdelimiter"), ".")[0];
+			this.PathDelimiter = StringUtil.IfEmpty(context.GetInput("pathdelimiter"), ".")[0];
 			this.ParentTableName = context.GetInput("parenttablename");
-			this.KeyColumnName = StringUtil.PT(context.GetInput("keycolumnname"), "_id");
-			this.ColumnPrefixDelimiter = StringUtil.PT(context.GetInput("columnprefixdelimiter"), ":");
+			this.KeyColumnName = StringUtil.IfEmpty(context.GetInput("keycolumnname"), "_id");
+			this.ColumnPrefixDelimiter = StringUtil.IfEmpty(context.GetInput("columnprefixdelimiter"), ":");
 			bool flag = false;
 			if(this.JsonFormatKind == 1)
 			{
@@ -113,7 +113,7 @@ namespace SharePointConnector
 				((StreamColumnsParser)this.StreamParser).r(context.GetInput("columnnamepath"));
 				((StreamColumnsParser)this.StreamParser).O(context.GetInput("rowvaluepath"));
 				((StreamColumnsParser)this.StreamParser).h(context.GetInput("rowspath"));
-				((StreamColumnsParser)this.StreamParser).t(StringUtil.PT(context.GetInput("qualifycolumns"), "none"));
+				((StreamColumnsParser)this.StreamParser).t(StringUtil.IfEmpty(context.GetInput("qualifycolumns"), "none"));
 				((StreamColumnsParser)this.StreamParser).z(StringUtil.Pl(context.GetInput("dropprefixcount"), 0));
 				((StreamColumnsParser)this.StreamParser).SP(StringUtil.Pl(context.GetInput("flattenrowlimit"), 0));
 				((StreamColumnsParser)this.StreamParser).P();
@@ -124,7 +124,7 @@ namespace SharePointConnector
 				this.Parser.b((IJsonOperation)(this));
 				this.Parser.g(false);
 				this.Parser.t(this.PathDelimiter);
-				this.Parser.U(StringUtil.PT(context.GetInput("qualifycolumns"), "none"));
+				this.Parser.U(StringUtil.IfEmpty(context.GetInput("qualifycolumns"), "none"));
 				this.Parser.O(StringUtil.Pl(context.GetInput("dropprefixcount"), 0));
 				this.Parser.s(StringUtil.Pl(context.GetInput("flattenrowlimit"), 0));
 				this.Parser.WM(StringUtil.PU(context.GetInput("pushrowsfornullrepeat"), (Boolean)true));
@@ -132,15 +132,15 @@ namespace SharePointConnector
 				((JsonTableWriter)this.Parser).SetOutputMode(input);
 				((JsonTableWriter)this.Parser).SetIncludeRoot(StringUtil.PU(context.GetInput("pushkeycolumn"), (Boolean)true));
 				((JsonTableWriter)this.Parser).SetIdColumn(this.KeyColumnName);
-				((JsonTableWriter)this.Parser).SetTableMode(StringUtil.PT(context.GetInput("prefixcolumns"), "NONE"));
+				((JsonTableWriter)this.Parser).SetTableMode(StringUtil.IfEmpty(context.GetInput("prefixcolumns"), "NONE"));
 				((JsonTableWriter)this.Parser).SetSeparator(this.ColumnPrefixDelimiter);
 				((JsonTableWriter)this.Parser).SetPrefix(this.ParentTableName);
-				((JsonTableWriter)this.Parser).SetFileName(StringUtil.PT(context.GetInput("parenttablepath"), ""));
+				((JsonTableWriter)this.Parser).SetFileName(StringUtil.IfEmpty(context.GetInput("parenttablepath"), ""));
 				((JsonTableWriter)this.Parser).M(StringUtil.Pl(context.GetInput("FlattenArrays"), 0));
 				((JsonTableWriter)this.Parser).D(StringUtil.PU(context.GetInput("FlattenObjects"), true));
-				((JsonTableWriter)this.Parser).SetArrayFlags(StringUtil.PT(context.GetInput("tableidentificationoptions"), ""));
-				((JsonTableWriter)this.Parser).SetRootName(StringUtil.PT(context.GetInput("roottablename"), "json"));
-				((JsonTableWriter)this.Parser).a(StringUtil.PT(context.GetInput("acceptcontenttype"), ""));
+				((JsonTableWriter)this.Parser).SetArrayFlags(StringUtil.IfEmpty(context.GetInput("tableidentificationoptions"), ""));
+				((JsonTableWriter)this.Parser).SetRootName(StringUtil.IfEmpty(context.GetInput("roottablename"), "json"));
+				((JsonTableWriter)this.Parser).a(StringUtil.IfEmpty(context.GetInput("acceptcontenttype"), ""));
 				if(this.JsonFormatKind == 2)
 				{
 					this.Parser.h("LDJSON");
@@ -150,7 +150,7 @@ namespace SharePointConnector
 				{
 					flag = true;
 					elements.Add(context.GetInput("repeatelement", i));
-					if((StringUtil.PU(context.GetInput("pushrepeatelementname"), false)) && (StringUtil.PT(context.GetInput("repeatelement", i), "").EndsWith(NameUtilities.W)))
+					if((StringUtil.PU(context.GetInput("pushrepeatelementname"), false)) && (StringUtil.IfEmpty(context.GetInput("repeatelement", i), "").EndsWith(NameUtilities.W)))
 					{
 						String elementPath = NameUtilities.e(context.GetInput("repeatelement", i));
 						String[] segments = StringUtil.JA(elementPath, '/');
@@ -476,7 +476,7 @@ namespace SharePointConnector
 								columnName = prefix + StringSlicer.P(columnName, prefixEnd);
 							}
 						}
-						if(this.ElementNameIndex.D() > 0 && StringUtil.PT(this.Parser.f().X(this.ColumnNames[i]), "").EndsWith("[nameElement]"))
+						if(this.ElementNameIndex.D() > 0 && StringUtil.IfEmpty(this.Parser.f().X(this.ColumnNames[i]), "").EndsWith("[nameElement]"))
 						{
 							String path = this.Parser.f().X(this.ColumnNames[i]);
 							// 13 is the length of "[nameElement]", which is cut from the path
@@ -660,7 +660,7 @@ namespace SharePointConnector
 		public void Exec (RSBContext context)
 		{
 			this.RowScanDepth = StringUtil.Pl (context.GetInput ("RowScanDepth"), 100);
-			String input = StringUtil.PT (context.GetInput ("DataModel"), "DOCUMENT").ToUpperInvariant ();
+			String input = StringUtil.IfEmpty (context.GetInput ("DataModel"), "DOCUMENT").ToUpperInvariant ();
 			if (input.Equals ("DOCUMENT")) {
 				this.DataModelKind = 0;
 			} else {
@@ -676,8 +676,8 @@ namespace SharePointConnector
 			}
 			this.Parser = new JsonItemWriter (context);
 			this.Parser.b ((IJsonOperation)this);
-			((JsonItemWriter)this.Parser).SetOutputModes (StringUtil.PT (context.GetInput ("tableidentificationoptions"), ""));
-			this.Parser.h (StringUtil.PT (context.GetInput ("jsonformat"), "JSON"));
+			((JsonItemWriter)this.Parser).SetOutputModes (StringUtil.IfEmpty (context.GetInput ("tableidentificationoptions"), ""));
+			this.Parser.h (StringUtil.IfEmpty (context.GetInput ("jsonformat"), "JSON"));
 			this.Parser.M ("");
 			this.ExecuteRequest (context, context.GetInput ("uri", 0));
 			if (this.PendingError != null) {

@@ -57,11 +57,11 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
   }
 
   public void ExecuteColumnMetadata(RSSBus.RSBContext context) {
-    String tableName = StringUtil.PT(m.GetAttr("tablename"), "");
+    String tableName = StringUtil.IfEmpty(m.GetAttr("tablename"), "");
     EvdeFen.Sql.TableInfo info;
     // JSONROWS needs jsonpath even when the table definition supplies the paths. The lookup that
     // follows is optional, and failures are ignored.
-    if (StringUtil.PT(m.GetAttr("JSONFormat"), "JSON").ToUpper().Equals("JSONROWS")) {
+    if (StringUtil.IfEmpty(m.GetAttr("JSONFormat"), "JSON").ToUpper().Equals("JSONROWS")) {
       if (StringUtil.IsNullOrEmpty(m.GetAttr("JSONPath"))) {
         throw new RSSBus.RSBException("JSONSysTableColumns", "A JSONPath value must be specified when using the " + m.GetAttr("JSONFormat").ToUpper() + " JSONFormat.");
       }
@@ -114,7 +114,7 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
     }
     else {
       String discoveryUri = m.GetAttr("metadatadiscoveryuri");
-      bool isRelational = StringUtil.PT(j.GetConnectionProperty("DataModel"), "DOCUMENT").ToUpperInvariant().Equals("RELATIONAL");
+      bool isRelational = StringUtil.IfEmpty(j.GetConnectionProperty("DataModel"), "DOCUMENT").ToUpperInvariant().Equals("RELATIONAL");
       String jsonPath = null;
       if (isRelational) {
         String excludePaths = null;
@@ -189,7 +189,7 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
           }
 
           String flattenMode = BaseJsonOperation.k(m, discoveryUri);
-          String parentPath = BaseJsonOperation.s(m, jsonPath, flattenMode, parentName, remainder, StringUtil.PT(j.GetConnectionProperty("DataModel"), "DOCUMENT"));
+          String parentPath = BaseJsonOperation.s(m, jsonPath, flattenMode, parentName, remainder, StringUtil.IfEmpty(j.GetConnectionProperty("DataModel"), "DOCUMENT"));
           m.SetAttr("parenttablepath", StringUtil.IsNullOrEmpty(middle) ? parentPath : parentPath + "." + middle);
         }
         else {
@@ -230,7 +230,7 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
         }
 
         String flattenMode = BaseJsonOperation.k(m, discoveryUri);
-        BaseJsonOperation.s(m, jsonPath, flattenMode, parentName, remainder, StringUtil.PT(j.GetConnectionProperty("DataModel"), "DOCUMENT"));
+        BaseJsonOperation.s(m, jsonPath, flattenMode, parentName, remainder, StringUtil.IfEmpty(j.GetConnectionProperty("DataModel"), "DOCUMENT"));
       }
 
       // When neither a table definition nor a validated URI gave a discovery URI, the first

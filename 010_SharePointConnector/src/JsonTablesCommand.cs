@@ -60,7 +60,7 @@ namespace SharePointConnector {
             string defaultTableName = BaseJsonOperation.k(m, null);
             // JSONROWS describes rows and columns by prefixed paths and needs at least one
             // JSONPath, so it is rejected early without one.
-            if (StringUtil.PT(j.GetConnectionProperty("JSONFormat"), "JSON").ToUpper().Equals("JSONROWS")) {
+            if (StringUtil.IfEmpty(j.GetConnectionProperty("JSONFormat"), "JSON").ToUpper().Equals("JSONROWS")) {
                 if (StringUtil.IsNullOrEmpty(m.GetAttr("JSONPath"))) {
                     throw new RSSBus.RSBException("JSONSysTables", "A JSONPath value must be specified when using the " + j.GetConnectionProperty("JSONFormat").ToUpper() + " JSONFormat.");
                 }
@@ -100,8 +100,8 @@ namespace SharePointConnector {
             }
             else if (!StringUtil.IsNullOrEmpty(m.GetAttr("uri", 0))) {
                 string metadataUri = m.GetAttr("uri", 0);
-                bool relational = StringUtil.PT(j.GetConnectionProperty("DataModel"), "DOCUMENT").ToUpperInvariant().Equals("RELATIONAL");
-                string separator = StringUtil.PT(j.GetConnectionProperty("PathSeparator"), "_");
+                bool relational = StringUtil.IfEmpty(j.GetConnectionProperty("DataModel"), "DOCUMENT").ToUpperInvariant().Equals("RELATIONAL");
+                string separator = StringUtil.IfEmpty(j.GetConnectionProperty("PathSeparator"), "_");
                 PathBuilder jsonPathBuilder = new PathBuilder();
                 StringList<string> repeatPaths;
                 // Without a configured jsonpath, the repeat elements found by scanning the
@@ -392,7 +392,7 @@ namespace SharePointConnector {
                 // The prefix, up to and including the colon, is kept verbatim. Only the part after
                 // it goes through NameUtilities.e, so the prefix checks in PushJsonMetadataTables
                 // still match.
-                if (StringUtil.PT(j.GetConnectionProperty("JSONFormat"), "JSON").ToUpper().Equals("JSONROWS")) {
+                if (StringUtil.IfEmpty(j.GetConnectionProperty("JSONFormat"), "JSON").ToUpper().Equals("JSONROWS")) {
                     // IndexOf(...) > 0 rather than >= 0 means a ":$" or ":/" at the very start is
                     // not treated as a prefix. The whole entry is then passed through unchanged.
                     if (part.IndexOf(":$") > 0) {
@@ -524,7 +524,7 @@ namespace SharePointConnector {
                 item.SetAttr("backwardscompatibilitymode", connection.GetConnectionProperty("BackwardsCompatibilityMode"));
             }
 
-            item.SetAttr("uriseparator", StringUtil.PT(connection.GetConnectionProperty("URISeparator"), ","));
+            item.SetAttr("uriseparator", StringUtil.IfEmpty(connection.GetConnectionProperty("URISeparator"), ","));
             if (StringUtil.IsNullOrEmpty(item.GetAttr("uri")) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("URI"))) {
                 item.SetAttr("uri", connection.GetConnectionProperty("URI"));
             }

@@ -26,7 +26,7 @@ namespace SharePointConnector {
           if (catalog.D(table)) {
             listName = catalog.dp(table, "internaltablename");
             // Missing attributes are read as empty strings.
-            baseTemplate = StringUtil.PT(catalog.dp(table, "basetemplate"), "");
+            baseTemplate = StringUtil.IfEmpty(catalog.dp(table, "basetemplate"), "");
           }
         } catch (Exception ex) {
           throw MessageCatalog.CreateException("SharePoint Exception", ExceptionFormatter.e(ex));

@@ -252,7 +252,7 @@ namespace SharePointConnector
                             value = !StringUtil.IsNullOrEmpty(value) ? StringUtil.Bo(value) : "";
                             // "format" is indexed by field, not by row, and defaults to "String"
                             // when it is absent.
-                            var format = StringUtil.PT(context.GetInput("format", field), "String");
+                            var format = StringUtil.IfEmpty(context.GetInput("format", field), "String");
                             if (!StringUtil.IsNullOrEmpty(format))
                             {
                                 format = format.ToLower();
@@ -283,7 +283,7 @@ namespace SharePointConnector
 
                     for (int index = 0; index < valueCount; index++)
                     {
-                        String formatted = SharePointConnectionBuilder.FormatFieldValue(context.GetInput("value", index), StringUtil.PT(context.GetInput("format", index), "String"));
+                        String formatted = SharePointConnectionBuilder.FormatFieldValue(context.GetInput("value", index), StringUtil.IfEmpty(context.GetInput("format", index), "String"));
 
                         // Pairs are shifted by one so they do not overwrite the ID in slot 0.
                         proxy.SetItemRank(lastIndex, index + 1);
@@ -922,7 +922,7 @@ namespace SharePointConnector
                     {
                         // When "name" is empty, the lookup falls back to the upload path resolved
                         // earlier, so it finds the file that was just written.
-                        DocumentLocation listLocation = SharePointConnectionBuilder.ResolveResourceLocation(context.GetInput("siteurl"), StringUtil.PT(context.GetInput("list"), context.GetInput("library")), ((StringUtil.IsNullOrEmpty(context.GetInput("name"))) ? (location.Path) : (context.GetInput("name"))));
+                        DocumentLocation listLocation = SharePointConnectionBuilder.ResolveResourceLocation(context.GetInput("siteurl"), StringUtil.IfEmpty(context.GetInput("list"), context.GetInput("library")), ((StringUtil.IsNullOrEmpty(context.GetInput("name"))) ? (location.Path) : (context.GetInput("name"))));
                         client.c(listLocation.Library);
 
                         client.ol(listLocation.Path);

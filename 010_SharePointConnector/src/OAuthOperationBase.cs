@@ -80,7 +80,7 @@ namespace SharePointConnector {
     /// the client id when that is empty, and it is also used as sub and client_id.
     /// </summary>
     private static void AddJwtAssertionParams(IDataConnection connection, RSBItem item) {
-      string issuer = StringUtil.PT(connection.GetConnectionProperty("OAuthJWTIssuer"), connection.GetConnectionProperty("oauthclientid"));
+      string issuer = StringUtil.IfEmpty(connection.GetConnectionProperty("OAuthJWTIssuer"), connection.GetConnectionProperty("oauthclientid"));
       string authscheme = connection.GetConnectionProperty("authscheme");
       item.SetAttr("jwt_signature_algorithm", "RS256");
       item.SetAttr("jwt_extraHeaderParams", "x5t");
@@ -94,11 +94,11 @@ namespace SharePointConnector {
       item.SetAttr("jwt_extraClaimParams", "sub", 2);
       item.SetAttr("jwt_extraClaimParamsValue", issuer, 2);
       item.SetAttr("jwt_assertion_name", "client_assertion");
-      item.SetAttr("jwt_cert_subject", StringUtil.PT(connection.GetConnectionProperty("OAuthJWTSubject"),"*"));
+      item.SetAttr("jwt_cert_subject", StringUtil.IfEmpty(connection.GetConnectionProperty("OAuthJWTSubject"),"*"));
       item.SetAttr("jwt_issuer", issuer);
       item.SetAttr("param:client_id", issuer);
       item.SetAttr("param:client_assertion_type", "urn:ietf:params:oauth:client-assertion-type:jwt-bearer");
-      string grantType=StringUtil.PT(item.GetAttr("GrantType"),connection.GetConnectionProperty("oauthgranttype"));
+      string grantType=StringUtil.IfEmpty(item.GetAttr("GrantType"),connection.GetConnectionProperty("oauthgranttype"));
       // CLIENT, or the AzureServicePrincipal and OAuthJWT schemes, use client_credentials, while
       // CODE needs a callback URL.
       if (StringUtil.EqualsIgnoreCase(grantType, "CLIENT") || StringUtil.Pe(new string[] { "AzureServicePrincipal", "OAuthJWT" }, authscheme)) {

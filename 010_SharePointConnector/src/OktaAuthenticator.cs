@@ -36,7 +36,7 @@ namespace SharePointConnector
                 throw new AzureConfigException(StringUtil.Td(ex));
             }
 
-            apiToken = StringUtil.PT(properties.Lookup("OktaApiToken"), properties.Lookup("APIToken"));
+            apiToken = StringUtil.IfEmpty(properties.Lookup("OktaApiToken"), properties.Lookup("APIToken"));
 
             user = SsoConfiguration.GetUser(connection, properties);
             password = SsoConfiguration.GetPassword(connection, properties);
@@ -45,7 +45,7 @@ namespace SharePointConnector
             if (StringUtil.IsNullOrEmpty(password))
                 throw ExceptionFactory.CreateException("OKTA", "Password is required when using OKTA authentication scheme!");
 
-            mfaType = StringUtil.PT(properties.Lookup("MFAType"), "OktaVerify");
+            mfaType = StringUtil.IfEmpty(properties.Lookup("MFAType"), "OktaVerify");
             mfaPassCode = SsoConfiguration.GetMfaPassCode(connection, properties);
         }
 

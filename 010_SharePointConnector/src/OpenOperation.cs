@@ -15,7 +15,7 @@ internal class OpenOperation : RSBOperation {
       string uri = rssbContext.GetInput("uri");
       string text = rssbContext.GetInput("text");
       string handle = null;
-      string mode = StringUtil.PT(rssbContext.GetInput("mode"), "READ").ToUpper();
+      string mode = StringUtil.IfEmpty(rssbContext.GetInput("mode"), "READ").ToUpper();
 
       if (!mode.Equals("READ") && !mode.Equals("WRITE")) {
         throw new RSBException("Open", "Open requires Mode to be READ or WRITE");

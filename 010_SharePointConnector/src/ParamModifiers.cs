@@ -474,7 +474,7 @@ namespace SharePointConnector
             for (int i = 0; i < columns.Length; i++)
             {
                 Tm = columns[i];
-                extra = StringUtil.PT(Tm.GetExtraInfo("other:filter"), "");
+                extra = StringUtil.IfEmpty(Tm.GetExtraInfo("other:filter"), "");
                 if (!StringUtil.IsNullOrEmpty(extra))
                 {
                     extra = extra.Trim();
@@ -563,7 +563,7 @@ namespace SharePointConnector
 
                     if ((rightQuery).R == TableLookup.OperandKind.tE)
                     {
-                        delimiter = StringUtil.PT(tmv.GetExtraInfo("inDelimiter"), ",");
+                        delimiter = StringUtil.IfEmpty(tmv.GetExtraInfo("inDelimiter"), ",");
                         // "multi" sends one parameter per IN value instead of one joined value.
                         // For example, IN (1,2) becomes two params and does not become "1,2".
                         if (delimiter.Equals("multi"))
@@ -600,7 +600,7 @@ namespace SharePointConnector
                     CapturePseudoColumn(tmv, leftQuery, cr);
                     if ((leftQuery).R == TableLookup.OperandKind.tE)
                     {
-                        delimiter = StringUtil.PT(tmv.GetExtraInfo("inDelimiter"), ",");
+                        delimiter = StringUtil.IfEmpty(tmv.GetExtraInfo("inDelimiter"), ",");
                         if (delimiter.Equals("multi"))
                         {
                             var op2 = cr.GetOperatorAsString();

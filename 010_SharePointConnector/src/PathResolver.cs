@@ -16,7 +16,7 @@ namespace SharePointConnector
             if (Location.StartsWith("http://") || Location.StartsWith("https://"))
                 return new string[] { Location };
 
-            string includeFilesString = StringUtil.PT(rsbItem.GetAttr("IncludeFiles"), "").ToLower();
+            string includeFilesString = StringUtil.IfEmpty(rsbItem.GetAttr("IncludeFiles"), "").ToLower();
             string[] includeFileExts = StringUtil.JX(includeFilesString, ",");
 
             char separatorChar = Location.IndexOf('/', 1) > 0 ? '/' : '\\';
@@ -133,7 +133,7 @@ namespace SharePointConnector
 
                 // IncludeFiles falls back to Location, so the extension filters can be the
                 // location itself when the property is unset.
-                String includeFilesStr = StringUtil.PT(mconn.GetConnectionProperty("IncludeFiles"), Location);
+                String includeFilesStr = StringUtil.IfEmpty(mconn.GetConnectionProperty("IncludeFiles"), Location);
                 String[] include = includeFilesStr.Split(new char[] { ',' });
 
 
@@ -372,7 +372,7 @@ namespace SharePointConnector
             }
 
             // An unrecognised path yields an empty root, never null.
-            return StringUtil.PT(schema, "");
+            return StringUtil.IfEmpty(schema, "");
         }
 
         /// <summary>
@@ -480,9 +480,9 @@ namespace SharePointConnector
             TableLookup.b(rsbItem, Conn);
             // Precedence runs from the item's URI, to the connection's URI, to DataSource, and
             // finally to an empty string.
-            string uri = StringUtil.PT(rsbItem.GetAttr("URI"), Conn.GetConnectionProperty("URI"));
-            uri = StringUtil.PT(uri, Conn.GetConnectionProperty("DataSource"));
-            uri = StringUtil.PT(uri, "");
+            string uri = StringUtil.IfEmpty(rsbItem.GetAttr("URI"), Conn.GetConnectionProperty("URI"));
+            uri = StringUtil.IfEmpty(uri, Conn.GetConnectionProperty("DataSource"));
+            uri = StringUtil.IfEmpty(uri, "");
             if (uri.StartsWith("file://")) {
                 uri = uri.Replace("file://", "");
             }
@@ -580,7 +580,7 @@ namespace SharePointConnector
                         rsbItem.SetAttr("Edition", "SharepointOnline");
 
                         // SSODomain falls back to Domain when not set.
-                        rsbItem.SetAttr("SSODomain", StringUtil.PT(rsbItem.GetAttr("SSODomain"), rsbItem.GetAttr("Domain")));
+                        rsbItem.SetAttr("SSODomain", StringUtil.IfEmpty(rsbItem.GetAttr("SSODomain"), rsbItem.GetAttr("Domain")));
 
                         SharePointSettingsMapper.ApplyPersistedCookies(Context, rsbItem, (ConnectionInfo)Conn);
                     }
@@ -611,8 +611,8 @@ namespace SharePointConnector
                     break;
                 case EntryKind.googleCloudStorage:
                 case EntryKind.openstack:
-                    rsbItem.SetAttr("AccessKey", StringUtil.PT(Conn.GetConnectionProperty("AWSAccessKey"), Conn.GetConnectionProperty("AccessKey")));
-                    rsbItem.SetAttr("SecretKey", StringUtil.PT(Conn.GetConnectionProperty("AWSSecretKey"), Conn.GetConnectionProperty("SecretKey")));
+                    rsbItem.SetAttr("AccessKey", StringUtil.IfEmpty(Conn.GetConnectionProperty("AWSAccessKey"), Conn.GetConnectionProperty("AccessKey")));
+                    rsbItem.SetAttr("SecretKey", StringUtil.IfEmpty(Conn.GetConnectionProperty("AWSSecretKey"), Conn.GetConnectionProperty("SecretKey")));
                     break;
 
             }
@@ -720,7 +720,7 @@ namespace SharePointConnector
 
             // files is null because of no singlefile exists, so find from directory search
             if (files == null && !StringUtil.IsNullOrEmpty(lookIn)) {
-                String optionalExt = StringUtil.PT(rsbItem.GetAttr("IncludeFiles"), "").ToLower();
+                String optionalExt = StringUtil.IfEmpty(rsbItem.GetAttr("IncludeFiles"), "").ToLower();
                 StringList<String> allFiles = new StringList<String>();
                 ConnectionSettings ctx = new ConnectionSettings(rsbContext, rsbItem, lookIn);
                 IFileStore reader = StorageFactory.GetInstance().Create(ctx);

@@ -23,11 +23,11 @@ namespace SharePointConnector
             this.endpoint = endpoint;
             SsoProperties properties = SsoConfiguration.ParseSsoProperties(connection);
             loginUrl = SsoConfiguration.GetLoginUrl(connection, properties, AuthSchemeKind.PingFederate);
-            scheme = StringUtil.PT(properties.Lookup(""), properties.Lookup("IdPSystemScheme"));
-            sslClientCert = StringUtil.PT(properties.Lookup("SSLClientCert"), properties.Lookup("IdPSystemSSLClientCert"));
-            sslClientCertType = StringUtil.PT(properties.Lookup("SSLClientCertType"), properties.Lookup("IdPSystemSSLClientCertType"));
-            sslClientCertSubject = StringUtil.PT(properties.Lookup("SSLClientCertSubject"), properties.Lookup("IdPSystemSSLClientCertSubject"));
-            sslClientCertPassword = StringUtil.PT(properties.Lookup("SSLClientCertPassword"), properties.Lookup("IdPSystemSSLClientCertPassword"));
+            scheme = StringUtil.IfEmpty(properties.Lookup(""), properties.Lookup("IdPSystemScheme"));
+            sslClientCert = StringUtil.IfEmpty(properties.Lookup("SSLClientCert"), properties.Lookup("IdPSystemSSLClientCert"));
+            sslClientCertType = StringUtil.IfEmpty(properties.Lookup("SSLClientCertType"), properties.Lookup("IdPSystemSSLClientCertType"));
+            sslClientCertSubject = StringUtil.IfEmpty(properties.Lookup("SSLClientCertSubject"), properties.Lookup("IdPSystemSSLClientCertSubject"));
+            sslClientCertPassword = StringUtil.IfEmpty(properties.Lookup("SSLClientCertPassword"), properties.Lookup("IdPSystemSSLClientCertPassword"));
             user = SsoConfiguration.GetUser(connection, properties);
             password = SsoConfiguration.GetPassword(connection, properties);
         }

@@ -78,7 +78,7 @@ internal class ProviderSettings {
       }
 
       if (region != null) {
-        inputItem.SetAttr("Region", StringUtil.PT(connection.GetConnectionProperty("Region"), region));
+        inputItem.SetAttr("Region", StringUtil.IfEmpty(connection.GetConnectionProperty("Region"), region));
       }
       else if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("Region"))) {
         inputItem.SetAttr("Region", connection.GetConnectionProperty("Region"));
@@ -86,7 +86,7 @@ internal class ProviderSettings {
 
       // Virtual hosting defaults to "true" only when neither the item nor the connection sets it.
       if (StringUtil.IsNullOrEmpty(inputItem.GetAttr("UseVirtualHosting"))) {
-          inputItem.SetAttr("UseVirtualHosting", StringUtil.PT(connection.GetConnectionProperty("UseVirtualHosting"), "true"));
+          inputItem.SetAttr("UseVirtualHosting", StringUtil.IfEmpty(connection.GetConnectionProperty("UseVirtualHosting"), "true"));
       }
     }
     public static void ApplyConnectionDefaults(RSBItem txn, IDataConnection connObject) {
@@ -118,7 +118,7 @@ internal class ProviderSettings {
     }
     public static void ApplyDropboxTeamSettings(RSBItem txn, IDataConnection connection) {
       new DropboxSettings().Execute(null, connection, txn);
-      txn.SetAttr("IncludeTeamResources", StringUtil.PT(connection.GetConnectionProperty("IncludeDropboxTeamResources"), "false"));
+      txn.SetAttr("IncludeTeamResources", StringUtil.IfEmpty(connection.GetConnectionProperty("IncludeDropboxTeamResources"), "false"));
     }
     public static void ApplyDropboxConnection(RSBContext context, RSBItem inputItem) {
       new DropboxSettings().Execute(context, (IDataConnection)context.GetObject("connection"), inputItem);
@@ -135,7 +135,7 @@ internal class ProviderSettings {
     private static void ApplyAzureAccountSettings(RSBItem inputItem, IDataConnection connObject) {
       // The account comes from the first non-empty of: the item, AzureStorageAccount,
       // AzureAccount, Account.
-      inputItem.SetAttr("account", StringUtil.PT(inputItem.GetAttr("account"), StringUtil.PT(connObject.GetConnectionProperty("AzureStorageAccount"), StringUtil.PT(connObject.GetConnectionProperty("AzureAccount"), connObject.GetConnectionProperty("Account")))));
+      inputItem.SetAttr("account", StringUtil.IfEmpty(inputItem.GetAttr("account"), StringUtil.IfEmpty(connObject.GetConnectionProperty("AzureStorageAccount"), StringUtil.IfEmpty(connObject.GetConnectionProperty("AzureAccount"), connObject.GetConnectionProperty("Account")))));
       // The access key and the SAS are each taken from the connection only when the item lacks
       // them, with the Azure-prefixed property checked before the plain one.
       if (StringUtil.IsNullOrEmpty(inputItem.GetAttr("accesskey"))) {
@@ -157,7 +157,7 @@ internal class ProviderSettings {
 
       // AzureEnvironment is always overwritten from the connection, defaulting to GLOBAL, even if
       // the item already set it.
-      inputItem.SetAttr("AzureEnvironment", StringUtil.PT(connObject.GetConnectionProperty("AzureEnvironment"), "GLOBAL"));
+      inputItem.SetAttr("AzureEnvironment", StringUtil.IfEmpty(connObject.GetConnectionProperty("AzureEnvironment"), "GLOBAL"));
     }
 
     public static void ApplyStorageSource(RSBContext context, RSBItem inputItem) {
@@ -167,7 +167,7 @@ internal class ProviderSettings {
       new AzureOAuthSettings().Execute(null, (IDataConnection)context.GetObject("connection"), inputItem);
       inputItem.SetAttr("OAuthVersion", "2.0");
       // grant_type takes priority over oauthgranttype when filling GrantType.
-      inputItem.SetAttr("GrantType", StringUtil.PT(inputItem.GetAttr("grant_type"), inputItem.GetAttr("oauthgranttype")));
+      inputItem.SetAttr("GrantType", StringUtil.IfEmpty(inputItem.GetAttr("grant_type"), inputItem.GetAttr("oauthgranttype")));
     }
 
     public static void RunAzureOperation(RSBContext context, RSBItem inputItem, RSBCallback callback) {
@@ -198,7 +198,7 @@ internal class ProviderSettings {
       }
 
       txn.SetAttr("OAuthVersion", "2.0");
-      txn.SetAttr("GrantType", StringUtil.PT(txn.GetAttr("grant_type"), txn.GetAttr("oauthgranttype")));
+      txn.SetAttr("GrantType", StringUtil.IfEmpty(txn.GetAttr("grant_type"), txn.GetAttr("oauthgranttype")));
     }
     public static void ApplySpRestSettings(RSBItem txn, RSBContext context) {
       // Builds a fresh request item from the context, then merges it into txn. Merging without
@@ -243,13 +243,13 @@ internal class ProviderSettings {
     public static void RunS3RefreshOperation(RSBContext context, RSBItem txn, RSBCallback callback) {
       txn.SetAttr("OAuthVersion", "2.0");
       // A GrantType already on the item wins over grant_type.
-      txn.SetAttr("GrantType", StringUtil.PT(txn.GetAttr("GrantType"), txn.GetAttr("grant_type")));
+      txn.SetAttr("GrantType", StringUtil.IfEmpty(txn.GetAttr("GrantType"), txn.GetAttr("grant_type")));
       context.Call(new TokenIssueOperation(true), txn, callback);
     }
     public static void ApplyAdlSettings(RSBItem inputItem, IDataConnection connection) {
       ApplyAzureAccountSettings(inputItem, connection);
       inputItem.SetAttr("OAuthVersion", "2.0");
-      inputItem.SetAttr("GrantType", StringUtil.PT(inputItem.GetAttr("grant_type"), inputItem.GetAttr("oauthgranttype")));
+      inputItem.SetAttr("GrantType", StringUtil.IfEmpty(inputItem.GetAttr("grant_type"), inputItem.GetAttr("oauthgranttype")));
     }
     public static void RunAzureBlobOperation(RSBContext context, RSBItem inputItem, RSBCallback callback) {
       context.Call(new ResolveAuthOperation(), inputItem, callback);

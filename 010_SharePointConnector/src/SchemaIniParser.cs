@@ -62,7 +62,7 @@ namespace SharePointConnector
       connection = connectionInfo;
       //whether or not we might be aggregating (interested in several files with the same filter)
       aggregate = aggregateFiles;
-      extensions = StringUtil.PT(fileExtensions, "CSV,TXT,TAB");
+      extensions = StringUtil.IfEmpty(fileExtensions, "CSV,TXT,TAB");
 
       //There is one schema.ini file per directory being queried.
       bool noTable = (table == null);
@@ -84,7 +84,7 @@ namespace SharePointConnector
       columns = new StringList<RSBItem>();
       this.cache = sessionCache;
 
-      EntryKind kind = (ConnectionStringParser.DetectStorageType(StringUtil.PT(location, uri), null));
+      EntryKind kind = (ConnectionStringParser.DetectStorageType(StringUtil.IfEmpty(location, uri), null));
       // HTTP and web-service sources get no schema path, so EnsureSchemaFile returns false for
       // them.
       if (kind != EntryKind.Http && kind != EntryKind.Https && kind != EntryKind.WebService)
@@ -123,7 +123,7 @@ namespace SharePointConnector
               // separators turned into "/", and schema.ini placed there.
               String root = PathResolver.GetServerRoot(uri);
               String remainder = StringSlicer.P(uri, root.Length);
-              String folder = StringUtil.PT(StringUtil.Yh(remainder), "");
+              String folder = StringUtil.IfEmpty(StringUtil.Yh(remainder), "");
               String directory = root + StringUtil.wI(folder, PathSeparators.J(), "/");
               if (!directory.EndsWith("/"))
               {
@@ -479,9 +479,9 @@ namespace SharePointConnector
         hasCharset = !String.IsNullOrEmpty(schemaFile.a("schema.ini", "CharacterSet"));
         hasFormat = !String.IsNullOrEmpty(schemaFile.a("schema.ini", "Format"));
         colNameHeader = StringUtil.PU(schemaFile.a("schema.ini", "ColNameHeader"), colNameHeader);
-        format = StringUtil.PT(schemaFile.a("schema.ini", "Format"), format);
+        format = StringUtil.IfEmpty(schemaFile.a("schema.ini", "Format"), format);
         maxScanRows = StringUtil.Pl(schemaFile.a("schema.ini", "MaxScanRows"), maxScanRows);
-        charset = StringUtil.PT(schemaFile.a("schema.ini", "CharacterSet"), charset);
+        charset = StringUtil.IfEmpty(schemaFile.a("schema.ini", "CharacterSet"), charset);
       }
 
       if (aggregate)
@@ -535,9 +535,9 @@ namespace SharePointConnector
         hasCharset = !StringUtil.IsNullOrEmpty(schemaFile.a(sectionName, "CharacterSet")) || hasCharset;
         hasFormat = !StringUtil.IsNullOrEmpty(schemaFile.a(sectionName, "Format")) || hasFormat;
         colNameHeader = StringUtil.PU(schemaFile.a(sectionName, "ColNameHeader"), colNameHeader);
-        format = StringUtil.PT(schemaFile.a(sectionName, "Format"), format);
+        format = StringUtil.IfEmpty(schemaFile.a(sectionName, "Format"), format);
         maxScanRows = StringUtil.Pl(schemaFile.a(sectionName, "MaxScanRows"), maxScanRows);
-        charset = StringUtil.PT(schemaFile.a(sectionName, "CharacterSet"), charset);
+        charset = StringUtil.IfEmpty(schemaFile.a(sectionName, "CharacterSet"), charset);
         charset = CharsetNames.P(charset);
         string lowerFormat = format.ToLower();
         if (lowerFormat.Equals("csvdelimited"))

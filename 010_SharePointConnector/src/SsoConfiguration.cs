@@ -134,7 +134,7 @@ namespace SharePointConnector
 
         public static string GetMfaPassCode(IDataConnection connection, SsoProperties properties) 
         {
-            return StringUtil.PT(properties.Lookup("MFAPassCode"), StringUtil.PT((string)connection.GetConnectionProperty("MFAPassCode"), ""));
+            return StringUtil.IfEmpty(properties.Lookup("MFAPassCode"), StringUtil.IfEmpty((string)connection.GetConnectionProperty("MFAPassCode"), ""));
         }
 
         internal static SsoProperties ParseSsoProperties(IDataConnection connection)

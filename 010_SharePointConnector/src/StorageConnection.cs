@@ -15,7 +15,7 @@ namespace SharePointConnector {
 			responseHandler = null;
 			settings = connectionSettings;
 			// SSLServerCert is used when it is set; otherwise SSLCert is used.
-			sslServerCert = StringUtil.PT(connectionSettings.GetAttribute("SSLServerCert"), connectionSettings.GetAttribute("SSLCert"));
+			sslServerCert = StringUtil.IfEmpty(connectionSettings.GetAttribute("SSLServerCert"), connectionSettings.GetAttribute("SSLCert"));
 			logFile = connectionSettings.GetAttribute("Logfile");
 			sensitiveParams = ConnectionConfigurator.GetSensitiveUrlParams(connectionSettings);
 			// The storage type is chosen before the generic options and the pass-through
@@ -91,7 +91,7 @@ namespace SharePointConnector {
 		}
 		private void ConfigureStorageType(ConnectionSettings connectionSettings) {
 			// StorageBaseURL takes precedence over CustomURL.
-			string url = StringUtil.PT(connectionSettings.GetAttribute("StorageBaseURL"), connectionSettings.GetAttribute("CustomURL"));
+			string url = StringUtil.IfEmpty(connectionSettings.GetAttribute("StorageBaseURL"), connectionSettings.GetAttribute("CustomURL"));
 			if (connectionSettings.GetStorageType() == EntryKind.AmazonS3) {
 				this.pt(0);
 				if (!StringUtil.IsNullOrEmpty(url)) {

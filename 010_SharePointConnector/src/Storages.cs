@@ -226,7 +226,7 @@ namespace SharePointConnector
         private void Initialize(RSBItem source)
         {
             item = source;
-            charset = StringUtil.PT(item.GetAttr("charset"), "utf-8");
+            charset = StringUtil.IfEmpty(item.GetAttr("charset"), "utf-8");
             overrideCharset = StringUtil.PU(item.GetAttr("OverrideCharset"), false);
             // Any parse failure is turned into an RSBException, with HTTP 429/502/503/504/524
             // texts becoming retryable rules.
@@ -405,7 +405,7 @@ namespace SharePointConnector
 
         public string GetStringAttribute(string name, string defaultValue)
         {
-            return StringUtil.PT(GetAttribute(name), defaultValue);
+            return StringUtil.IfEmpty(GetAttribute(name), defaultValue);
         }
 
         public int GetAttributeCount(string name)
@@ -425,7 +425,7 @@ namespace SharePointConnector
 
         public string GetPropertyOrDefault(string name, string defaultValue)
         {
-            return StringUtil.PT(properties.X(name), defaultValue);
+            return StringUtil.IfEmpty(properties.X(name), defaultValue);
         }
 
         public string GetConnectionProperty(string name)
@@ -692,7 +692,7 @@ namespace SharePointConnector
                     // match amazonaws.com makes it S3Compatible.
                     if (connection != null)
                     {
-                        String address = StringUtil.PT(connection.GetConnectionProperty("StorageBaseURL"), connection.GetConnectionProperty("CustomURL"));
+                        String address = StringUtil.IfEmpty(connection.GetConnectionProperty("StorageBaseURL"), connection.GetConnectionProperty("CustomURL"));
                         if (!StringUtil.IsNullOrEmpty(address) && !new RegexMatcher("(s3-|s3\\.)?(.*)\\.amazonaws\\.com").q(address))
                         {
                             provider = EntryKind.S3Compatible;

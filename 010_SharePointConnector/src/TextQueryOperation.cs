@@ -317,7 +317,7 @@ namespace SharePointConnector
       // Options, charset and column hints are reloaded each time, so a reset via Write starts from
       // a clean state.
       Options = TextOptions.g(Context, Context.GetInputItem(), Connection.sC());
-      charset = StringUtil.PT(Connection.GetConnectionProperty("Charset"),"utf-8");
+      charset = StringUtil.IfEmpty(Connection.GetConnectionProperty("Charset"),"utf-8");
       if (Options.v)
       {
         StringList<RSBItem> schemaColumns = Options.G.GetColumns();

@@ -18,7 +18,7 @@ namespace SharePointConnector {
     }
     public virtual RSBItem BuildRequestItem(RSBContext context, RSBItem item) {      
       IDataConnection connection = (IDataConnection)context.GetObject("connection");
-      string AzureEnvironment = StringUtil.PT(connection.GetConnectionProperty("AzureEnvironment"), "GLOBAL");
+      string AzureEnvironment = StringUtil.IfEmpty(connection.GetConnectionProperty("AzureEnvironment"), "GLOBAL");
       item.SetAttr("AzureEnvironment", AzureEnvironment);
       
       TableLookup.b(item, connection);
@@ -74,14 +74,14 @@ namespace SharePointConnector {
     /// <param name="connection">The connection of the provider</param>
     /// <param name="item">The request item used to capture the state of the call</param>
     public void ApplyOpenIdScope(IDataConnection connection, RSBItem item) {
-      string scheme = StringUtil.PT(item.GetAttr("authscheme"), connection.GetConnectionProperty("authscheme"));
+      string scheme = StringUtil.IfEmpty(item.GetAttr("authscheme"), connection.GetConnectionProperty("authscheme"));
       // OpenID needs a tenant and the v2.0 endpoint, and the scope defaults to "openid
       // offline_access".
       if (StringUtil.EqualsIgnoreCase(scheme, "AzureADOpenID")) {
         if (StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting)))
           throw new RSBException("300", "When connecting using the AzureADOpenID Authentication, the AzureTenant must be specified!");
         var scope = connection.GetConnectionProperty("scope");
-        item.SetAttr("scope", StringUtil.PT(scope, "openid offline_access"));
+        item.SetAttr("scope", StringUtil.IfEmpty(scope, "openid offline_access"));
         item.SetAttr("oauthendpointversion", "2.0");
       }
     }
@@ -94,7 +94,7 @@ namespace SharePointConnector {
       int certType = StringUtil.Tk(connection.GetConnectionProperty("OAuthJWTCertType"));
       string cert = connection.GetConnectionProperty("oauthjwtcert");
       string certPassword = connection.GetConnectionProperty("OAuthJWTCertPassword");
-      string subject = StringUtil.PT(connection.GetConnectionProperty("OAuthJWTSubject"), "*");
+      string subject = StringUtil.IfEmpty(connection.GetConnectionProperty("OAuthJWTSubject"), "*");
       if (StringUtil.IsNullOrEmpty(cert))
         throw new RSBException("300", "To connect with Azure AD Certificate Authentication, JWT connection properties are required.");
 

@@ -61,11 +61,11 @@ namespace SharePointConnector {
       XmlRowsOperation(),cre,this);
   }
   public void ExecuteLegacyColumns( RSSBus.RSBContext context) { string discoveryUri
-      = cre.GetAttr("metadatadiscoveryuri");bool isDocument= StringUtil.PT(
-      crf.GetConnectionProperty("DataModel"), DataModelNames.crb).ToUpperInvariant().Equals(DataModelNames.X); string tableName = StringUtil.PT(
+      = cre.GetAttr("metadatadiscoveryuri");bool isDocument= StringUtil.IfEmpty(
+      crf.GetConnectionProperty("DataModel"), DataModelNames.crb).ToUpperInvariant().Equals(DataModelNames.X); string tableName = StringUtil.IfEmpty(
       cre.GetAttr("tablename"),"");string xpath = null;
     if
-      (StringUtil.PT(cre.GetAttr("XMLFormat"),"XML").ToUpper().Equals(
+      (StringUtil.IfEmpty(cre.GetAttr("XMLFormat"),"XML").ToUpper().Equals(
       "XMLTABLE")) { if (StringUtil.IsNullOrEmpty(
         cre.GetAttr("XPath")))throw new
         RSSBus.RSBException("XMLSysTableColumns","An XPath value must be specified when using the "+
@@ -167,7 +167,7 @@ namespace SharePointConnector {
           }
           
           string path = DataModelNames.q(cre,xpath,parentName,childName,
-            StringUtil.PT(crf.GetConnectionProperty(
+            StringUtil.IfEmpty(crf.GetConnectionProperty(
             "DataModel"),DataModelNames.crb));
           cre.SetAttr("parenttablepath",
             StringUtil.IsNullOrEmpty(middleName)?path:path+"."+middleName);
@@ -208,7 +208,7 @@ namespace SharePointConnector {
         }
         
         DataModelNames.q(cre,xpath,parentName,childName,
-          StringUtil.PT(crf.GetConnectionProperty(
+          StringUtil.IfEmpty(crf.GetConnectionProperty(
           "DataModel"),DataModelNames.crb));
       }
       

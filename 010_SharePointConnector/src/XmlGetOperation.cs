@@ -44,7 +44,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 			pageSize = Limit;
 		}
 
-		TextFormat = StringUtil.PT(rssbContext.GetInput("decoding"), "NONE").ToUpper();
+		TextFormat = StringUtil.IfEmpty(rssbContext.GetInput("decoding"), "NONE").ToUpper();
 		flag = !((StringSlicer.b(TextFormat, "NONE")));
 		if (!flag) {
 			ShouldFetch = false;
@@ -56,7 +56,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 		  Consumer.ds(this);
 			  Consumer.dV(pageSize);
 			  Consumer.X(StringUtil.PU(rssbContext.GetInput("usevectoritems"), false));
-			  Consumer.O(StringUtil.PT(rssbContext.GetInput("pushprefix"), ""));
+			  Consumer.O(StringUtil.IfEmpty(rssbContext.GetInput("pushprefix"), ""));
 			  Consumer.F(StringUtil.PU(rssbContext.GetInput("outputprefix"), false));
 			  Consumer.dQ(StringUtil.PU(rssbContext.GetInput("pushrepeatelementorder"), false));
 			  Consumer.dX(StringUtil.PU(rssbContext.GetInput("pushrowifmissingsubrepeat"), true));
@@ -92,7 +92,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 				  AggregatePaths.D((object)rssbContext.GetInput("aggregatepath", i), (object)rssbContext.GetInput("aggregatename", i));
 			  }
 			  Consumer.dc(AggregatePaths);
-			  Consumer.dK(StringUtil.PT(rssbContext.GetInput("aggregateformat"), DatabaseWriter.M));
+			  Consumer.dK(StringUtil.IfEmpty(rssbContext.GetInput("aggregateformat"), DatabaseWriter.M));
 			  HeaderMap delimitedCollection = new HeaderMap();
 			  flag = !((rssbContext.GetInputCount("delimitedpath") == rssbContext.GetInputCount("delimitedname")));
 			  if (!(flag)) {
@@ -104,7 +104,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 				  delimitedCollection.D((object)rssbContext.GetInput("delimitedpath", i), (object)rssbContext.GetInput("delimitedname", i));
 			  }
 			  Consumer.dd(delimitedCollection);
-			  Consumer.dY(StringUtil.PT(rssbContext.GetInput("fielddelimiter"), ","));
+			  Consumer.dY(StringUtil.IfEmpty(rssbContext.GetInput("fielddelimiter"), ","));
 			  SplitAggregateMap = new StringMap<string, string>();
 			  flag = !((rssbContext.GetInputCount("splitaggregatepath") == rssbContext.GetInputCount("splitaggregatename")));
 			  if (!(flag)) {
@@ -203,7 +203,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 				for (int i = 0;
 				i < n;
 				i++) {
-					string name = StringUtil.PT(Context.GetInput("aggregatename", i), "").ToLower();
+					string name = StringUtil.IfEmpty(Context.GetInput("aggregatename", i), "").ToLower();
 					bool parseColumnVector = false;
 					int parseColumnIndex = -1;
 					flag = !((useVectorItems));

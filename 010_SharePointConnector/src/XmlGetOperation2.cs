@@ -9,14 +9,14 @@ namespace SharePointConnector {
     }
 
     public void Exec(RSSBus.RSBContext ctxt) {
-      string typDetScheme = StringUtil.PT(ctxt.GetInput("TypeDetectionScheme"), "rowscan");
+      string typDetScheme = StringUtil.IfEmpty(ctxt.GetInput("TypeDetectionScheme"), "rowscan");
       this.UseRowScan = StringUtil.EqualsIgnoreCase(typDetScheme, "rowscan");
       this.RowScanDepth = StringUtil.Pl(ctxt.GetInput("RowScanDepth"), 100);
       int fetchSize = StringUtil.Pl(ctxt.GetInput("PageSize"), 1000);
       if (this.RowScanDepth < fetchSize) {
         fetchSize = this.RowScanDepth;
       }
-      PathDelimiter = StringUtil.PT(ctxt.GetInput("pathdelimiter"), "|").Substring(0,1);
+      PathDelimiter = StringUtil.IfEmpty(ctxt.GetInput("pathdelimiter"), "|").Substring(0,1);
       this.G = new ErrorReporter(ctxt);
       this.G.qU(this);
       this.G.qK(fetchSize);

@@ -60,7 +60,7 @@ namespace SharePointConnector {
 			// XMLTABLE format requires XPath entries. They may carry "name:", "value:" or "row:"
 			// prefixes that select which output they fill; an entry without a prefix sets the rows
 			// path.
-			if (StringUtil.PT(crf.GetConnectionProperty("XMLFormat"), "XML").ToUpper().Equals("XMLTABLE")) {
+			if (StringUtil.IfEmpty(crf.GetConnectionProperty("XMLFormat"), "XML").ToUpper().Equals("XMLTABLE")) {
 				if (StringUtil.IsNullOrEmpty(cre.GetAttr("XPath"))) {
 					throw new RSSBus.RSBException("XMLSysTables", "An XPath value must be specified when using the " + crf.GetConnectionProperty("XMLFormat").ToUpper() + " XMLFormat.");
 				}
@@ -90,8 +90,8 @@ namespace SharePointConnector {
 				B.PushItem();
 				return;
 			}
-			Boolean flag1 = StringUtil.PT(crf.GetConnectionProperty("DataModel"), DataModelNames.crb).ToUpperInvariant().Equals(DataModelNames.X);
-			String prefix = StringUtil.PT(crf.GetConnectionProperty("PathSeparator"), "_");
+			Boolean flag1 = StringUtil.IfEmpty(crf.GetConnectionProperty("DataModel"), DataModelNames.crb).ToUpperInvariant().Equals(DataModelNames.X);
+			String prefix = StringUtil.IfEmpty(crf.GetConnectionProperty("PathSeparator"), "_");
 			PathBuilder sb = new PathBuilder();
 			StringList<string> vs;
 			// Without an XPath property, the repeat elements are discovered by reading the feed
@@ -301,7 +301,7 @@ namespace SharePointConnector {
 			for (Int32 i = 0; i < strArrays1.Length; i++) {
 				String str1 = strArrays1[i];
 				String str2;
-				if (StringUtil.PT(crf.GetConnectionProperty("XMLFormat"), "XML").ToUpper().Equals("XMLTABLE")) {
+				if (StringUtil.IfEmpty(crf.GetConnectionProperty("XMLFormat"), "XML").ToUpper().Equals("XMLTABLE")) {
 					int num = str1.IndexOf(":/");
 					if (num > 0) {
 						str2 = StringSlicer.F(str1, 0, num + 1) + PathConstants.e(StringSlicer.P(str1, num + 1), true);
@@ -707,7 +707,7 @@ namespace SharePointConnector {
 			if (context.GetInputCount("repeatelement") > 0) {
 				Boolean recurseNodes = StringUtil.PA(context.GetInput("recursenodes"), false);
 				for (Int32 i = 0; i < context.GetInputCount("repeatelement"); i++) {
-					String elemName = StringUtil.PT(context.GetInput("repeatelement", i), "");
+					String elemName = StringUtil.IfEmpty(context.GetInput("repeatelement", i), "");
 					if (StringUtil.IsNullOrEmpty(elemName)) {
 						elements.Add("");
 					} else {
@@ -719,7 +719,7 @@ namespace SharePointConnector {
 			}
 			// ITEM mode pushes one item per element, leaving out missing values. Other modes push
 			// a single item with indexed values, where missing values become empty strings.
-			Boolean itemMode = StringUtil.EqualsIgnoreCase(StringUtil.PT(context.GetInput("repeatmode"), "ITEM"), "ITEM");
+			Boolean itemMode = StringUtil.EqualsIgnoreCase(StringUtil.IfEmpty(context.GetInput("repeatmode"), "ITEM"), "ITEM");
 			for (Int32 i = 0; i < elements.U(); i++) {
 				String baseElemName = elements.s(i);
 				if (!StringUtil.IsNullOrEmpty(baseElemName) && !baseElemName.EndsWith("/")) {

@@ -47,7 +47,7 @@ namespace SharePointConnector {
             // Everything after this point runs only on the first call for this iterator id, or
             // whenever paging is on.
             cre.SetAttr("usevectoritems","TRUE");
-            cre.SetAttr("getallrepeatelementtags",StringUtil.PT(
+            cre.SetAttr("getallrepeatelementtags",StringUtil.IfEmpty(
               cre.GetAttr("getallrepeatelementtags"),"FALSE"));
             if (! L)
               cre.SetAttr("pushrowsnext","FALSE");else 
@@ -162,12 +162,12 @@ namespace SharePointConnector {
                 format = "";
               if (columns !=null) { 
                 format=
-                StringUtil.PT(columns.dp(i,"other:valueformat"),"");
+                StringUtil.IfEmpty(columns.dp(i,"other:valueformat"),"");
                 if (format.ToLower().Equals(
                   "aggregate")) { 
                   string path=
-                  columns !=null? StringUtil.PT(columns.dp(i, "other:xPath"),"").ToLower(
-                  ):StringUtil.PT(columnItems[i].GetAttr(
+                  columns !=null? StringUtil.IfEmpty(columns.dp(i, "other:xPath"),"").ToLower(
+                  ):StringUtil.IfEmpty(columnItems[i].GetAttr(
                   "other:xPath"),"").ToLower();
                   string name = "";
                   if (columns !=null)name= columns.w(i);
@@ -185,12 +185,12 @@ namespace SharePointConnector {
                 
               }else { 
                 format =
-                StringUtil.PT(columnItems[i].GetAttr("other:valueformat"),"");
+                StringUtil.IfEmpty(columnItems[i].GetAttr("other:valueformat"),"");
                 if (format.ToLower().Equals(
                   "aggregate")) { 
                   string path=
-                  columns !=null? StringUtil.PT(columns.dp(i, "other:xPath"),"").ToLower(
-                  ):StringUtil.PT(columnItems[i].GetAttr(
+                  columns !=null? StringUtil.IfEmpty(columns.dp(i, "other:xPath"),"").ToLower(
+                  ):StringUtil.IfEmpty(columnItems[i].GetAttr(
                   "other:xPath"),"").ToLower();
                   string name = "";
                   if (columns !=null)name= columns.w(i);
@@ -300,10 +300,10 @@ namespace SharePointConnector {
               // A "datamodel" attribute on the request takes precedence over the connection's
               // DataModel property. An upper-case match with X selects the document model.
               if (! StringUtil.IsNullOrEmpty(
-                cre.GetAttr("datamodel"))){ dataModel = StringUtil.PT(
+                cre.GetAttr("datamodel"))){ dataModel = StringUtil.IfEmpty(
                   cre.GetAttr("datamodel"),DataModelNames.crb);
                 isDocument = dataModel.ToUpperInvariant().Equals(DataModelNames.X);}else { 
-                dataModel = StringUtil.PT(crf.GetConnectionProperty(
+                dataModel = StringUtil.IfEmpty(crf.GetConnectionProperty(
                   "DataModel"),DataModelNames.crb);
                 isDocument = dataModel.ToUpperInvariant().Equals(DataModelNames.X);
               }
@@ -312,7 +312,7 @@ namespace SharePointConnector {
               EvdeFen.Sql.SqlTable table =statement.GetTable();
               cre.SetAttr("query:table",table.GetName());
               if
-                (StringUtil.PT(cre.GetAttr("xmlformat"),"XML").ToUpper(
+                (StringUtil.IfEmpty(cre.GetAttr("xmlformat"),"XML").ToUpper(
                 ).Equals("XMLTABLE")) { EvdeFen.Sql.TableInfo
                   tableInfo = null; try { tableInfo = TableLookup.F(context, table.GetName(),true);}
                 catch (RSSBus.RSBException){throw;}

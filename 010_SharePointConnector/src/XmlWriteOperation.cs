@@ -16,7 +16,7 @@ namespace SharePointConnector {
 	      XmlHandle xml = DocumentFactory.n(rssbContext, rssbContext.GetInput("handle"));
 	
 	      try {
-	        string type = StringUtil.PT(rssbContext.GetInput("type"), "ELEMENT").ToUpper();
+	        string type = StringUtil.IfEmpty(rssbContext.GetInput("type"), "ELEMENT").ToUpper();
 	
 	        int addtype = -1;
 	

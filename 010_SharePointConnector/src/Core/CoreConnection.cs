@@ -119,7 +119,7 @@ namespace SharePointConnector
             else
             {
                 sql = "EXEC GetOAuthAccessToken GrantType = @grant";
-                parameters.Add(new EvdeFen.Sql.QueryParameter("@grant", StringUtil.PT(GetConnectionProperty("oauthgranttype"), "CODE")));
+                parameters.Add(new EvdeFen.Sql.QueryParameter("@grant", StringUtil.IfEmpty(GetConnectionProperty("oauthgranttype"), "CODE")));
             }
             IResultSet result = ExecuteQuery(sql, parameters, 0);
             ColumnInfo[] columns = result.GetMetadata();

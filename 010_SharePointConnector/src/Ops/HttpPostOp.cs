@@ -16,8 +16,8 @@ namespace SharePointConnector
 
         public void Exec(RSBContext context)
         {
-            HttpOps.Send(context, StringUtil.PT(context.GetInput("method"), "POST").ToUpperInvariant(), Encoding.UTF8.GetBytes(context.GetInput("data") ?? ""),
-                StringUtil.PT(context.GetInput("contenttype"), "application/x-www-form-urlencoded"));
+            HttpOps.Send(context, StringUtil.IfEmpty(context.GetInput("method"), "POST").ToUpperInvariant(), Encoding.UTF8.GetBytes(context.GetInput("data") ?? ""),
+                StringUtil.IfEmpty(context.GetInput("contenttype"), "application/x-www-form-urlencoded"));
         }
     }
 }

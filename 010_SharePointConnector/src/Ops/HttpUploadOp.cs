@@ -17,7 +17,7 @@ namespace SharePointConnector
         public void Exec(RSBContext context)
         {
             string file = context.MapPath(context.GetInput("file"));
-            HttpOps.Send(context, "POST", File.ReadAllBytes(file), StringUtil.PT(context.GetInput("contenttype"), "application/octet-stream"));
+            HttpOps.Send(context, "POST", File.ReadAllBytes(file), StringUtil.IfEmpty(context.GetInput("contenttype"), "application/octet-stream"));
         }
     }
 }

@@ -39,7 +39,7 @@ namespace SharePointConnector
 		{
 			i = context;
 			m = context.GetInputItem();
-			K = StringUtil.PT(m.GetAttr("uriseparator"), K);
+			K = StringUtil.IfEmpty(m.GetAttr("uriseparator"), K);
 			j = context.GetObject("connection") as ConnectionInfo;
 			cqz = context.GetObject("query") as SqlParser;
 		}
@@ -67,7 +67,7 @@ namespace SharePointConnector
 		/// </summary>
 		public static string k(RSBItem item, string discoveryUri)
 		{
-			string uri = StringUtil.PT(discoveryUri, item.GetAttr("uri", 0)) ?? "";
+			string uri = StringUtil.IfEmpty(discoveryUri, item.GetAttr("uri", 0)) ?? "";
 			int end = uri.IndexOfAny(new[] { '?', '#' });
 			if (end >= 0)
 			{
@@ -84,7 +84,7 @@ namespace SharePointConnector
 		/// </summary>
 		public static string s(RSBItem item, string jsonPath, string flattenMode, string parentName, string childName, string dataModel)
 		{
-			string parentPath = StringUtil.PT(jsonPath, "$");
+			string parentPath = StringUtil.IfEmpty(jsonPath, "$");
 			string[] paths = StringUtil.IsNullOrEmpty(childName) ? StringUtil.wU(parentPath, true, ";") : new[] { parentPath.TrimEnd('.') + "." + childName };
 			for (int i = 0; i < paths.Length; i++)
 			{
@@ -106,8 +106,8 @@ namespace SharePointConnector
 			string[] paths = new string[names.Length];
 			for (int n = 0; n < names.Length; n++)
 			{
-				names[n] = StringUtil.PT(columns[n].GetAttr("columnname"), columns[n].GetAttr("info:name"));
-				paths[n] = StringUtil.PT(columns[n].GetAttr("other:xPath"), columns[n].GetAttr("other:jsonpath"));
+				names[n] = StringUtil.IfEmpty(columns[n].GetAttr("columnname"), columns[n].GetAttr("info:name"));
+				paths[n] = StringUtil.IfEmpty(columns[n].GetAttr("other:xPath"), columns[n].GetAttr("other:jsonpath"));
 			}
 			DocumentFactory.PushRows(context, item, DocumentFactory.Load(context, item, true), names, paths, callback);
 		}
@@ -120,7 +120,7 @@ namespace SharePointConnector
 			for (int n = 0; n < names.Length; n++)
 			{
 				names[n] = columns.w(n);
-				paths[n] = StringUtil.PT(columns.dp(n, "other:xPath"), columns.dp(n, "other:jsonpath"));
+				paths[n] = StringUtil.IfEmpty(columns.dp(n, "other:xPath"), columns.dp(n, "other:jsonpath"));
 			}
 			DocumentFactory.PushRows(context, item, DocumentFactory.Load(context, item, true), names, paths, callback);
 		}

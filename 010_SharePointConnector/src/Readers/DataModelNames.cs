@@ -59,7 +59,7 @@ namespace SharePointConnector
 		{
 			B = context;
 			cre = context.GetInputItem();
-			R = StringUtil.PT(cre.GetAttr("uriseparator"), R);
+			R = StringUtil.IfEmpty(cre.GetAttr("uriseparator"), R);
 			Input = cre;
 			crf = context.GetObject("connection") as ConnectionInfo;
 			A = context.GetObject("query") as SqlParser;
@@ -106,7 +106,7 @@ namespace SharePointConnector
 			{
 				model = connection.GetConnectionProperty("DataModel");
 			}
-			return StringUtil.PT(model, crb);
+			return StringUtil.IfEmpty(model, crb);
 		}
 
 		/// <summary>Copies the table's document settings (its extra info) onto the item where unset.</summary>
@@ -133,7 +133,7 @@ namespace SharePointConnector
 		/// </summary>
 		public static string q(RSBItem item, string xpath, string parentName, string childName, string dataModel)
 		{
-			string path = StringUtil.PT(xpath, "");
+			string path = StringUtil.IfEmpty(xpath, "");
 			if (!StringUtil.IsNullOrEmpty(childName) && !path.EndsWith("/" + childName))
 			{
 				path = path.TrimEnd('/') + "/" + childName;
@@ -149,7 +149,7 @@ namespace SharePointConnector
 		/// <summary>Sorts the paths so that parents come before their children (relational model).</summary>
 		public static void q(StringList<string> paths, string dataModel)
 		{
-			if (StringUtil.PT(dataModel, crb).ToUpper().Equals(crc))
+			if (StringUtil.IfEmpty(dataModel, crb).ToUpper().Equals(crc))
 			{
 				paths.Sort((x, y) => x.Split('/').Length.CompareTo(y.Split('/').Length));
 			}
@@ -162,7 +162,7 @@ namespace SharePointConnector
 			string[] paths = new string[names.Length];
 			for (int i = 0; i < names.Length; i++)
 			{
-				names[i] = StringUtil.PT(columns[i].GetAttr("columnname"), columns[i].GetAttr("info:name"));
+				names[i] = StringUtil.IfEmpty(columns[i].GetAttr("columnname"), columns[i].GetAttr("info:name"));
 				paths[i] = columns[i].GetAttr("other:xPath");
 			}
 			DocumentFactory.PushRows(context, item, DocumentFactory.Load(context, item, false), names, paths, callback);

@@ -35,7 +35,7 @@ namespace SharePointConnector
 			{
 				throw new RSBException("JSONCreateSchema", "The TableName parameter must be set.");
 			}
-			string jsonPath = StringUtil.PT(input.GetAttr("jsonpath"), input.GetAttr("XPath"));
+			string jsonPath = StringUtil.IfEmpty(input.GetAttr("jsonpath"), input.GetAttr("XPath"));
 			if (input.GetAttrCount("repeatelement") == 0 && !StringUtil.IsNullOrEmpty(jsonPath))
 			{
 				string[] parts = StringUtil.wU(jsonPath, true, ";");
@@ -65,17 +65,17 @@ namespace SharePointConnector
 			foreach (RSBItem column in columns)
 			{
 				output.Append("    <attr name=\"").Append(Escape(column.GetAttr("ColumnName")))
-					.Append("\" xs:type=\"").Append(Escape(StringUtil.PT(column.GetAttr("DataTypeName"), "string")))
+					.Append("\" xs:type=\"").Append(Escape(StringUtil.IfEmpty(column.GetAttr("DataTypeName"), "string")))
 					.Append("\" readonly=\"").Append(StringUtil.PU(column.GetAttr("IsReadOnly"), false) ? "true" : "false")
 					.Append("\" key=\"").Append(StringUtil.PU(column.GetAttr("IsKey"), false) ? "true" : "false")
 					.Append("\" other:xPath=\"").Append(Escape(column.GetAttr("xPath") ?? column.GetAttr("ColumnName"))).Append("\" />\n");
 			}
 			output.Append("  </api:info>\n\n");
-			output.Append("  <api:set attr=\"DataModel\" value=\"").Append(Escape(StringUtil.PT(input.GetAttr("DataModel"), "DOCUMENT"))).Append("\" />\n");
+			output.Append("  <api:set attr=\"DataModel\" value=\"").Append(Escape(StringUtil.IfEmpty(input.GetAttr("DataModel"), "DOCUMENT"))).Append("\" />\n");
 			output.Append("  <api:set attr=\"URI\" value=\"").Append(Escape(input.GetAttr("URI"))).Append("\" />\n");
 			output.Append("  <api:set attr=\"JSONPath\" value=\"").Append(Escape(jsonPath)).Append("\" />\n\n");
 			output.Append("  <api:script method=\"GET\">\n");
-			output.Append("    <api:set attr=\"method\" value=\"").Append(Escape(StringUtil.PT(input.GetAttr("Method"), "GET").ToUpper())).Append("\"/>\n");
+			output.Append("    <api:set attr=\"method\" value=\"").Append(Escape(StringUtil.IfEmpty(input.GetAttr("Method"), "GET").ToUpper())).Append("\"/>\n");
 			output.Append("    <api:call op=\"jsonproviderGet\">\n      <api:push/>\n    </api:call>\n  </api:script>\n\n");
 			output.Append("</api:script>");
 			FileWriterBase.WriteFile(context, output.ToString(), fileName, 2);

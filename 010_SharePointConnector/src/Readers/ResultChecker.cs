@@ -49,7 +49,7 @@ namespace SharePointConnector
 			{
 				if (StringUtil.IsNullOrEmpty(successCode) || !StringUtil.EqualsIgnoreCase(code, successCode))
 				{
-					return new RSSBus.RSBException(code, StringUtil.PT(message, "The response holds the error code " + code + "."));
+					return new RSSBus.RSBException(code, StringUtil.IfEmpty(message, "The response holds the error code " + code + "."));
 				}
 				return null;
 			}

@@ -92,7 +92,7 @@ namespace SharePointConnector
 		{
 			try
 			{
-				accept[0] = BlobUploader.p(StringUtil.PT(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert")), settings.GetAttribute("Logfile"), certificate, accept[0]);
+				accept[0] = BlobUploader.p(StringUtil.IfEmpty(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert")), settings.GetAttribute("Logfile"), certificate, accept[0]);
 			}
 			catch (RSSBus.RSBException)
 			{

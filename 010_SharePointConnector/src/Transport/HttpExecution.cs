@@ -235,7 +235,7 @@ namespace SharePointConnector
 			}
 			if (body != null)
 			{
-				request.ContentType = StringUtil.PT(config.GetContentType(), "application/x-www-form-urlencoded");
+				request.ContentType = StringUtil.IfEmpty(config.GetContentType(), "application/x-www-form-urlencoded");
 				using (Stream output = request.GetRequestStream())
 				{
 					output.Write(body, 0, body.Length);

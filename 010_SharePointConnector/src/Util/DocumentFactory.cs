@@ -50,7 +50,7 @@ namespace SharePointConnector
 
 		private static XmlDocument Parse(RSBItem item, string text, bool json)
 		{
-			string format = StringUtil.PT(item.GetAttr("format"), "");
+			string format = StringUtil.IfEmpty(item.GetAttr("format"), "");
 			if (text.Trim().Length == 0)
 			{
 				// An empty reply (a DELETE's 204 No Content) is a document without rows.
@@ -100,7 +100,7 @@ namespace SharePointConnector
 					config.SetAuthentication("Bearer " + token);
 				}
 				HttpExecution execution = new HttpExecution(config);
-				string method = StringUtil.PT(item.GetAttr("method"), "GET").ToUpper();
+				string method = StringUtil.IfEmpty(item.GetAttr("method"), "GET").ToUpper();
 				string data = item.GetAttr("data");
 				if (!StringUtil.IsNullOrEmpty(data) && method != "GET")
 				{
@@ -185,7 +185,7 @@ namespace SharePointConnector
 			}
 			else
 			{
-				repeats = StringUtil.wU(StringUtil.PT(item.GetAttr("xpath"), item.GetAttr("jsonpath")), true, ";");
+				repeats = StringUtil.wU(StringUtil.IfEmpty(item.GetAttr("xpath"), item.GetAttr("jsonpath")), true, ";");
 			}
 			bool json = document.DocumentElement.FirstChild != null && document.DocumentElement.FirstChild.Name == "json";
 			// Values the paging maps out of the document (elementmappath# to elementmapname#, such

@@ -19,11 +19,10 @@ namespace SharePointConnector
         public static bool IsNullOrEmpty(string s) { return string.IsNullOrEmpty(s); }
         public static bool IsNullOrWhiteSpace(string s) { return string.IsNullOrWhiteSpace(s); }
         /// <summary>s, or def when s is empty.</summary>
-        public static string PT(string s, string def) { return string.IsNullOrEmpty(s) ? def : s; }
-        public static string IfEmpty(string s, string def) { return PT(s, def); }
-        public static string DefaultIfEmpty(string s, string def) { return PT(s, def); }
-        public static string GetString(string s, string def) { return PT(s, def); }
-        public static string Coalesce(string a, string b) { return PT(a, b); }
+        public static string IfEmpty(string s, string def) { return string.IsNullOrEmpty(s) ? def : s; }
+        public static string DefaultIfEmpty(string s, string def) { return IfEmpty(s, def); }
+        public static string GetString(string s, string def) { return IfEmpty(s, def); }
+        public static string Coalesce(string a, string b) { return IfEmpty(a, b); }
         /// <summary>s, or "" for null.</summary>
         public static string YQ(string s) { return s ?? ""; }
         public static string J(string s) { return (s ?? "").Trim(); }
