@@ -47,17 +47,17 @@ namespace SharePointConnector
                 if (!StringUtil.IsNullOrEmpty(context.GetInput("PrimaryKey", i)))
                 {
                     // Boolean attributes that cannot be parsed count as false.
-                    bool isPrimaryKey = StringUtil.PU(context.GetInput("PrimaryKey", i), false);
+                    bool isPrimaryKey = StringUtil.ToBool(context.GetInput("PrimaryKey", i), false);
                     columns.SetItemEnabled(index, isPrimaryKey);
                 }
                 if (!StringUtil.IsNullOrEmpty(context.GetInput("ReadOnly", i)))
                 {
-                    bool isReadOnly = StringUtil.PU(context.GetInput("ReadOnly", i), false);
+                    bool isReadOnly = StringUtil.ToBool(context.GetInput("ReadOnly", i), false);
                     columns.SetItemLocked(index, isReadOnly);
                 }
                 if (!StringUtil.IsNullOrEmpty(context.GetInput("Required", i)))
                 {
-                    bool isRequired = StringUtil.PU(context.GetInput("Required", i), false);
+                    bool isRequired = StringUtil.ToBool(context.GetInput("Required", i), false);
                     columns.SetItemVisible(index, isRequired);
                 }
                 // Every column is given weight 0, whatever the input says.

@@ -30,7 +30,7 @@ namespace SharePointConnector
             view.SetProxyServer(context.GetInput("name"));
             view.SetUserName(context.GetInput("fields"));
             // An isdefault value that cannot be parsed counts as false.
-            view.SetAutoCommit(StringUtil.PU(context.GetInput("isdefault"), false));
+            view.SetAutoCommit(StringUtil.ToBool(context.GetInput("isdefault"), false));
             view.SetCulture(context.GetInput("query"));
             // type defaults to HTML when it is not given.
             view.SetEncoding(SharePointConnectionBuilder.GetInputOrDefault("type", context, "HTML"));

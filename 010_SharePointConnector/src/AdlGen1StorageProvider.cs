@@ -85,7 +85,7 @@ namespace SharePointConnector
 				RSSBus.RSBItem[] items = this.settings.GetContext().GetFeed(new ListStatusOperation(), item);
 				// Returns true only when the first result carries Success=true; an empty result
 				// counts as failure.
-				return items != null && items.Length > 0 && StringUtil.PU(items[0].GetAttr("Success"), false);
+				return items != null && items.Length > 0 && StringUtil.ToBool(items[0].GetAttr("Success"), false);
 			}
 			catch (Exception ex)
 			{

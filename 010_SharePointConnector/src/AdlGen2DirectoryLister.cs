@@ -79,7 +79,7 @@ namespace SharePointConnector
         public void ProcessOutput(RSBContext obj)
         {
             RSSBus.RSBItem item = obj.GetOutputItem();
-            bool isDirectory = StringUtil.PU(item.GetAttr("isDirectory"), false);
+            bool isDirectory = StringUtil.ToBool(item.GetAttr("isDirectory"), false);
 
             String name = item.GetAttr("name");
             // With a directory set, names come back with their parent path, so only the part after

@@ -17,7 +17,7 @@ namespace SharePointConnector
       logFile = settings.GetAttribute("Logfile");
       sensitiveUrlParams = ConnectionConfigurator.GetSensitiveUrlParams(settings);
       SetOption("FollowRedirects=1");
-      SetOption("KeepAlive=" + StringUtil.Yz(StringUtil.PU(settings.GetConnectionProperty("UseHTTPKeepAlive"), true)));
+      SetOption("KeepAlive=" + StringUtil.Yz(StringUtil.ToBool(settings.GetConnectionProperty("UseHTTPKeepAlive"), true)));
       SetOption("SimpleUploadLimit=-1");
       string name;
       ItemEnumerator<string> names = settings.ListProperties().c();

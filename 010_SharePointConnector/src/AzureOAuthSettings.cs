@@ -12,7 +12,7 @@ namespace SharePointConnector
 			CheckProperty("Directory");
 			CheckProperty("ChunkSize");
 			CheckPropertyValue("AzureEnvironment", "GLOBAL,CHINA,GERMANY,USGOVT");
-			CheckPropertyRequired("Account", ! StringUtil.PU((string)item.GetAttr("StorageSourceMode"), false));
+			CheckPropertyRequired("Account", ! StringUtil.ToBool((string)item.GetAttr("StorageSourceMode"), false));
 			CheckProperty("AzureAccount");
 			CheckProperty("TenantID");
 			CheckProperty("AzureTenantID");

@@ -21,7 +21,7 @@ namespace SharePointConnector
         public static void ApplyBoxSettings(EvdeFen.Sql.IDataConnection connection, RSSBus.RSBItem item)
         {
             TableLookup.b(item, connection);
-            if (StringUtil.PU(item.GetAttr("IsEvdeFenApp"), false))
+            if (StringUtil.ToBool(item.GetAttr("IsEvdeFenApp"), false))
             {
                 item.SetAttr("UseEvdeFenCallback", "true");
                 OAuthRequestBuilder.BuildOAuthV2Request(connection, item, BoxConnectionSettings.ClientID, BoxConnectionSettings.ClientSecret);

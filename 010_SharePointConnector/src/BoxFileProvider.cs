@@ -455,7 +455,7 @@ namespace SharePointConnector
 			try {
 				bool result = true;
 
-				bool includeSubDir = StringUtil.PU(settings.GetAttribute("IncludeSubdirectories"), false);
+				bool includeSubDir = StringUtil.ToBool(settings.GetAttribute("IncludeSubdirectories"), false);
 				int subDirLevel = StringUtil.Pl(settings.GetAttribute("DirectoryRetrievalDepth"), -1);
 				string filesFilter = settings.GetAttribute("IncludeFiles");
 				string filesExcept = settings.GetAttribute("ExcludeFiles");
@@ -504,7 +504,7 @@ namespace SharePointConnector
 		private bool DeleteDirectoryFlat(RemoteFileInfo folder)
 		{
 			try {
-				bool includeSubDir = StringUtil.PU(settings.GetAttribute("IncludeSubdirectories"), false);
+				bool includeSubDir = StringUtil.ToBool(settings.GetAttribute("IncludeSubdirectories"), false);
 				int subDirLevel = StringUtil.Pl(settings.GetAttribute("DirectoryRetrievalDepth"), -1);
 				string filesFilter = settings.GetAttribute("IncludeFiles");
 				string filesExcept = settings.GetAttribute("ExcludeFiles");

@@ -60,7 +60,7 @@ namespace SharePointConnector
 		public override void Initialize(RSSBus.RSBContext context)
 		{
 			ParserConfig config = new ParserConfig();
-			config.P = StringUtil.PU(context.GetInput("PercentageToDecimal"), false);
+			config.P = StringUtil.ToBool(context.GetInput("PercentageToDecimal"), false);
 			string culture = context.GetInput("culture");
 			EvdeFen.Sql.IDataConnection connection;
 			string dateFormats;
@@ -83,7 +83,7 @@ namespace SharePointConnector
 			rowScanDepth = StringUtil.Pl(context.GetInput("RowScanDepth"), 100);
 			rowsProcessed = 0;
 			tableName = context.GetInput("TableName");
-			useSimpleNames = StringUtil.PU(context.GetInput("UseSimpleNames"), false);
+			useSimpleNames = StringUtil.ToBool(context.GetInput("UseSimpleNames"), false);
 			this.primaryKey = StringUtil.IfEmpty(context.GetInput("PrimaryKey"), "");
 			typeDetectionScheme = context.GetInput("TypeDetectionScheme");
 			namesByIndex = new StringMap<int, string>();

@@ -321,16 +321,16 @@ namespace SharePointConnector
     {
       try
       {
-        bool hideRequest = StringUtil.PU(settings.GetConnectionProperty("hidingrequest"), false);
-        bool hideResponse = StringUtil.PU(settings.GetConnectionProperty("hidingreponse"), false);
+        bool hideRequest = StringUtil.ToBool(settings.GetConnectionProperty("hidingrequest"), false);
+        bool hideResponse = StringUtil.ToBool(settings.GetConnectionProperty("hidingreponse"), false);
         bool shouldLog = (!hideRequest || !StringUtil.EqualsIgnoreCase(logType, "RequestBody")) && (!hideResponse || !StringUtil.EqualsIgnoreCase(logType, "ResponseBody"));
         if (!shouldLog)
         {
           return;
         }
 
-        bool encodeAttributes = StringUtil.PU(settings.GetConnectionProperty("encodingsensitiveattributes"), false);
-        bool encodePostData = StringUtil.PU(settings.GetConnectionProperty("encodingsensitivepostdata"), false);
+        bool encodeAttributes = StringUtil.ToBool(settings.GetConnectionProperty("encodingsensitiveattributes"), false);
+        bool encodePostData = StringUtil.ToBool(settings.GetConnectionProperty("encodingsensitivepostdata"), false);
         bool mask;
         if (StringUtil.EqualsIgnoreCase(logType, "Info") || StringUtil.EqualsIgnoreCase(logType, "RequestHeaders") || StringUtil.EqualsIgnoreCase(logType, "ResponseHeaders") ||
             (StringUtil.EqualsIgnoreCase(logType, "RequestBody") && encodePostData))

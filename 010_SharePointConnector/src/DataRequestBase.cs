@@ -18,8 +18,8 @@ namespace SharePointConnector {
 
       string filelocation = ctxt.GetInput("filelocation");
       string reqtext = ctxt.GetInput("text");
-      bool ignorecontenttype = StringUtil.PU(ctxt.GetInput("ignorecontenttype"), false);
-      bool b_parse = !StringUtil.PU(ctxt.GetInput("parsedata"), true);
+      bool ignorecontenttype = StringUtil.ToBool(ctxt.GetInput("ignorecontenttype"), false);
+      bool b_parse = !StringUtil.ToBool(ctxt.GetInput("parsedata"), true);
 
       if (StringUtil.IsNullOrEmpty(inputText) && StringUtil.IsNullOrEmpty(reqtext)) {
         throw new AzureConfigException("The uri or text attribute must be specified.");

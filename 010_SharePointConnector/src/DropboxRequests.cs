@@ -40,7 +40,7 @@ namespace SharePointConnector
       httpRequestConfig.ApplyRetryRulesFromMap(dictionary);
       // When team resources are included, each request is rooted at the team namespace instead of
       // the user's own root.
-      if (StringUtil.PU(settings.GetAttribute("IncludeTeamResources"), false))
+      if (StringUtil.ToBool(settings.GetAttribute("IncludeTeamResources"), false))
         httpRequestConfig.AddHeader("Dropbox-API-Path-Root", "{\".tag\": \"namespace_id\", \"namespace_id\": \"" + DropboxRequests.GetTeamNamespaceId(settings) + "\"}");
       return httpRequestConfig;
     }

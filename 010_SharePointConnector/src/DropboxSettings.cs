@@ -25,7 +25,7 @@ namespace SharePointConnector
         public override void Bind(RSSBus.RSBContext context, EvdeFen.Sql.IDataConnection connection, RSSBus.RSBItem item)
         {
             base.Bind(context, connection, item);
-            if (StringUtil.PU((string)item.GetAttr("IsEvdeFenApp"), false))
+            if (StringUtil.ToBool((string)item.GetAttr("IsEvdeFenApp"), false))
             {
                 UseCallback = true;
             }

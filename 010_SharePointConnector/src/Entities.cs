@@ -35,7 +35,7 @@ namespace SharePointConnector
 			connection.SetOption("FollowRedirects=1");
 
 			connection.SetTimeout(StringUtil.Pl(this.settings.GetConnectionProperty("Timeout"), 60));
-			connection.SetOption("KeepAlive=" + StringUtil.Yz(StringUtil.PU(config.GetConnectionProperty("UseHTTPKeepAlive"), true)));
+			connection.SetOption("KeepAlive=" + StringUtil.Yz(StringUtil.ToBool(config.GetConnectionProperty("UseHTTPKeepAlive"), true)));
 
 			connection.SetOption("TransferredDataLimit=10000000");
 

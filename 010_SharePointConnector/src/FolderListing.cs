@@ -21,7 +21,7 @@ namespace SharePointConnector
     public FilteredItemList<RemoteFileInfo> ListFiles(ConnectionSettings context, string path)
     {
       this.items = ConnectionStringParser.BuildFileFilter(context);
-      bool flag = StringUtil.PU(context.GetAttribute("IncludeSubdirectories"), false);
+      bool flag = StringUtil.ToBool(context.GetAttribute("IncludeSubdirectories"), false);
       path = FolderListing.NormalizePath(path);
       HttpRequestConfig httpRequestConfig = DropboxRequests.CreateRequest(context, false);
       do
@@ -90,7 +90,7 @@ namespace SharePointConnector
     {
       RSBItem outputItem = context.GetOutputItem();
       this.cursor = outputItem.GetAttr("cursor");
-      this.hasMore = StringUtil.PU(outputItem.GetAttr("has_more"), false);
+      this.hasMore = StringUtil.ToBool(outputItem.GetAttr("has_more"), false);
       if (outputItem.GetAttr(".tag") == null)
         return;
       bool flag = outputItem.GetAttr(".tag").Equals("folder");

@@ -42,7 +42,7 @@ namespace SharePointConnector {
       }
       utils.Query("Subfolder=" + context.GetInput("subfolder"));
       if (!StringUtil.IsNullOrEmpty(context.GetInput("expandrecurrence"))) {
-        utils.Query("ExpandRecurrence=" + StringUtil.PU(context.GetInput("expandrecurrence"), false));
+        utils.Query("ExpandRecurrence=" + StringUtil.ToBool(context.GetInput("expandrecurrence"), false));
       }
       if (!StringUtil.IsNullOrEmpty(context.GetInput("itemmarker"))) {
         utils.SetHeaderText(StringUtil.BY(context.GetInput("itemmarker")));

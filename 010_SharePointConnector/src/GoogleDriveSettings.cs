@@ -15,7 +15,7 @@ namespace SharePointConnector
         public static void ApplyDriveSettings(EvdeFen.Sql.IDataConnection connection, RSSBus.RSBItem item)
         {
             TableLookup.b(item, connection);
-            if (StringUtil.PU((string)item.GetAttr("IsEvdeFenApp"), false))
+            if (StringUtil.ToBool((string)item.GetAttr("IsEvdeFenApp"), false))
             {
                 item.SetAttr("UseEvdeFenCallback", "true");
                 OAuthRequestBuilder.BuildOAuthV2RequestWithRedirect(connection, item, "<GOOGLE_DRIVE_APP_CLIENT_ID>", "<GOOGLE_DRIVE_APP_CLIENT_SECRET>", null);

@@ -29,12 +29,12 @@ namespace SharePointConnector
 
 		public override void Initialize(RSSBus.RSBContext context)
 		{
-			hasHeader = StringUtil.PU(context.GetInput("header"), false);
-			pushDummy = StringUtil.PU(context.GetInput("transform:pushdummy"), false);
+			hasHeader = StringUtil.ToBool(context.GetInput("header"), false);
+			pushDummy = StringUtil.ToBool(context.GetInput("transform:pushdummy"), false);
 			columnIndex = new HeaderMap();
 			nameCounts = new HeaderMap();
 			this.RowsPending = false;
-			respectCase = StringUtil.PU(context.GetInput("transform:respectcase"), false);
+			respectCase = StringUtil.ToBool(context.GetInput("transform:respectcase"), false);
 		}
 
 		public override void ProcessRow(RSSBus.RSBItem row)

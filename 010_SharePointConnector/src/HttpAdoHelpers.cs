@@ -22,7 +22,7 @@ namespace SharePointConnector
                 if ( sqlParser.GetStatementType().Equals( EvdeFen.Sql.StatementType.SELECT ))
                 {
                     // is criteria suppression turned on? default is false
-                    if ( !StringUtil.PU(columns.GetAttr("SuppressFilter"), false ) )
+                    if ( !StringUtil.ToBool(columns.GetAttr("SuppressFilter"), false ) )
                     {
                         // suppression not on
                         SqlSelectStatement sqlSelect = (SqlSelectStatement)sqlParser.GetSelect();

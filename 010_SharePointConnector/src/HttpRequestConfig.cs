@@ -113,7 +113,7 @@ internal class HttpRequestConfig {
     /// </summary>
     public void Configure(RSSBus.RSBItem connectionStringAttributes) {
         try {
-            this.useHttpKeepAlive = StringUtil.PU(connectionStringAttributes.GetAttr("usehttpkeepalive"), true);
+            this.useHttpKeepAlive = StringUtil.ToBool(connectionStringAttributes.GetAttr("usehttpkeepalive"), true);
 
             // A url already set before this call is kept, so a later Configure never replaces it.
             if (this.url == null) {
@@ -189,13 +189,13 @@ internal class HttpRequestConfig {
         // whatever was set before.
         SetTransferDataLimitFromString(connectionStringAttributes.GetAttr("TransferDataLimit"));
         SetIfModifiedSince(connectionStringAttributes.GetAttr("ifmodifiedsince"));
-        SetFollowRedirects(StringUtil.PU(connectionStringAttributes.GetAttr("followredirects"), this.followRedirects));
+        SetFollowRedirects(StringUtil.ToBool(connectionStringAttributes.GetAttr("followredirects"), this.followRedirects));
         SetAccept(connectionStringAttributes.GetAttr("accept"));
         SetReferer(connectionStringAttributes.GetAttr("referer"));
         SetLocalFile(connectionStringAttributes.GetAttr("localfile"));
         this.SetContentEncoding(connectionStringAttributes.GetAttr("contentencoding"));
         SetHttpInBufferSize(StringUtil.Pl(connectionStringAttributes.GetAttr("HttpInBufferSize"), this.httpInBufferSize));
-        SetAllowGetWithPostData(StringUtil.PU(connectionStringAttributes.GetAttr("AllowGETwithPostData"), this.allowGetWithPostData));
+        SetAllowGetWithPostData(StringUtil.ToBool(connectionStringAttributes.GetAttr("AllowGETwithPostData"), this.allowGetWithPostData));
 
         // These types are registered on every Configure. Each maps to "binary", so
         // IsTextContentType returns false for them.
@@ -213,7 +213,7 @@ internal class HttpRequestConfig {
         SetUser(connectionStringAttributes.GetAttr("user"));
         SetPassword(connectionStringAttributes.GetAttr("password"));
         SetAuthScheme(connectionStringAttributes.GetAttr("authscheme"));
-        SetUseNtlmV1(StringUtil.PU(connectionStringAttributes.GetAttr("usentlmv1"), false));
+        SetUseNtlmV1(StringUtil.ToBool(connectionStringAttributes.GetAttr("usentlmv1"), false));
         SetAuthentication(connectionStringAttributes.GetAttr("authentication"));
         SetKerberosSpn(connectionStringAttributes.GetAttr("kerberosspn"));
         SetKerberosRealm(connectionStringAttributes.GetAttr("kerberosrealm"));
@@ -235,8 +235,8 @@ internal class HttpRequestConfig {
         if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("verbosity"))) {
             this.SetLogFile(connectionStringAttributes.GetAttr("logfile"));
             this.SetVerbosity(connectionStringAttributes.GetAttr("verbosity"));
-            this.SetHidingRequest(StringUtil.PU(connectionStringAttributes.GetAttr("hidingrequest"), false));
-            this.SetHidingResponse(StringUtil.PU(connectionStringAttributes.GetAttr("hidingreponse"), false));
+            this.SetHidingRequest(StringUtil.ToBool(connectionStringAttributes.GetAttr("hidingrequest"), false));
+            this.SetHidingResponse(StringUtil.ToBool(connectionStringAttributes.GetAttr("hidingreponse"), false));
             this.SetConnectionId(connectionStringAttributes.GetAttr("connectionid"));
             string strUrlSensitiveParams = connectionStringAttributes.GetAttr("sensitiveurlparams");
             if (!StringUtil.IsNullOrEmpty(strUrlSensitiveParams)) {
@@ -262,7 +262,7 @@ internal class HttpRequestConfig {
                 this.SetCharset(connectionStringAttributes.GetAttr("charset"));
             }
             if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("retryoncommonerror"))) {
-                this.SetRetryOnCommonError(StringUtil.PU(connectionStringAttributes.GetAttr("retryoncommonerror"), true));
+                this.SetRetryOnCommonError(StringUtil.ToBool(connectionStringAttributes.GetAttr("retryoncommonerror"), true));
             }
             if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("platformerrors"))) {
                 // The values are copied into a fresh array, so platformErrors never shares the
@@ -275,10 +275,10 @@ internal class HttpRequestConfig {
             }
             this.ApplyRetryRules(connectionStringAttributes);
             if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("encodingsensitiveattributes"))) {
-                this.encodingSensitiveAttributes = StringUtil.PU(connectionStringAttributes.GetAttr("encodingsensitiveattributes"), false);
+                this.encodingSensitiveAttributes = StringUtil.ToBool(connectionStringAttributes.GetAttr("encodingsensitiveattributes"), false);
             }
             if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("encodingsensitivepostdata"))) {
-                this.encodingSensitivePostData = StringUtil.PU(connectionStringAttributes.GetAttr("encodingsensitivepostdata"), false);
+                this.encodingSensitivePostData = StringUtil.ToBool(connectionStringAttributes.GetAttr("encodingsensitivepostdata"), false);
             }
 
             // Get the httptestfile:
@@ -286,7 +286,7 @@ internal class HttpRequestConfig {
 
             // The current value is passed as the fallback, so an absent attribute leaves the flag
             // unchanged.
-            this.httpTestFileIsByteData = StringUtil.PU(connectionStringAttributes.GetAttr("__httpTestFileIsByteData"), this.httpTestFileIsByteData);
+            this.httpTestFileIsByteData = StringUtil.ToBool(connectionStringAttributes.GetAttr("__httpTestFileIsByteData"), this.httpTestFileIsByteData);
 
             // Get the __genhttptestfile, if any:
             string strGenHttpTestFile = connectionStringAttributes.GetAttr("__genhttptestfile");
@@ -349,13 +349,13 @@ internal class HttpRequestConfig {
 
         // The two flags are exclusive here. When both are true, only UseInternalSecurityAPI=true
         // is added.
-        if (StringUtil.PU(connectionStringAttributes.GetAttr("UseInternalSecurityAPI"), false)) {
+        if (StringUtil.ToBool(connectionStringAttributes.GetAttr("UseInternalSecurityAPI"), false)) {
             AddInternalConfig("UseInternalSecurityAPI=true");
-        } else if (StringUtil.PU(connectionStringAttributes.GetAttr("UseManagedSecurityAPI"), false)) {
+        } else if (StringUtil.ToBool(connectionStringAttributes.GetAttr("UseManagedSecurityAPI"), false)) {
             AddInternalConfig("UseManagedSecurityAPI=true");
         }
 
-        if (StringUtil.PU(connectionStringAttributes.GetAttr("UsePlatformHTTP"), false)) {
+        if (StringUtil.ToBool(connectionStringAttributes.GetAttr("UsePlatformHTTP"), false)) {
             AddInternalConfig("UsePlatformHTTPClient=true");
         }
 
@@ -363,18 +363,18 @@ internal class HttpRequestConfig {
             AddInternalConfig("SSLEnabledProtocols=" + connectionStringAttributes.GetAttr("SSLEnabledProtocols"));
         }
 
-        if (StringUtil.PU(connectionStringAttributes.GetAttr("PreAuthenticate"), false)) {
+        if (StringUtil.ToBool(connectionStringAttributes.GetAttr("PreAuthenticate"), false)) {
             AddInternalConfig("PreAuthenticate=true");
         }
 
         if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("PostDataAfterNegotiate"))) {
             // This is added only when the attribute is present. When present, it is written as
             // PostDataAfterNegotiate=True or False from the parsed value.
-            AddInternalConfig("PostDataAfterNegotiate=" + StringUtil.PU(connectionStringAttributes.GetAttr("PostDataAfterNegotiate"), true));
+            AddInternalConfig("PostDataAfterNegotiate=" + StringUtil.ToBool(connectionStringAttributes.GetAttr("PostDataAfterNegotiate"), true));
         }
 
         // This entry is always added, with true as the fallback when the attribute is absent.
-        AddInternalConfig("AlwaysFireStartTransfer=" + StringUtil.PU(connectionStringAttributes.GetAttr("AlwaysFireStartTransfer"), true));
+        AddInternalConfig("AlwaysFireStartTransfer=" + StringUtil.ToBool(connectionStringAttributes.GetAttr("AlwaysFireStartTransfer"), true));
     }
 
     /*

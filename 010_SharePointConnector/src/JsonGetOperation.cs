@@ -23,7 +23,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
   /// </summary>
   public void Exec(RSSBus.RSBContext context) {
     w(context);
-    bool backwardsCompatible = StringUtil.PU(m.GetAttr("BackwardsCompatibilityMode"), false);
+    bool backwardsCompatible = StringUtil.ToBool(m.GetAttr("BackwardsCompatibilityMode"), false);
     if (backwardsCompatible) {
       this.ExecuteVectorized(context);
     }
@@ -41,7 +41,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
     // SELECT, SELECT INTO and stored procedures never do. The result is only the default for
     // enablepaging when that attribute is unset.
     bool isModification = cqz != null && cqz.GetStatementType() != EvdeFen.Sql.StatementType.SELECT && cqz.GetStatementType() != EvdeFen.Sql.StatementType.SELECTINTO && !cqz.IsStoredProcedure();
-    this.G = StringUtil.PU(m.GetAttr("enablepaging"), isModification);
+    this.G = StringUtil.ToBool(m.GetAttr("enablepaging"), isModification);
     StateStore store = (StateStore)context.GetObject("statestore");
     StateEntry entry = (StateEntry)store.jp(iteratorId);
     // A fresh read starts when no state is stored, when the stored entry has no iterator, or when
@@ -57,7 +57,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
       else {
         m.SetAttr("pushrowsnext", "TRUE");
       }
-      if (StringUtil.PU(m.GetAttr("indexxpathnodes"), true)) {
+      if (StringUtil.ToBool(m.GetAttr("indexxpathnodes"), true)) {
         m.SetAttr("indexparentnodes", "TRUE");
       }
       else {
@@ -210,7 +210,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
     String iteratorId = "JSON-" + TableLookup.Lg(context, m);
     m.SetAttr("iteratorid", iteratorId);
     bool isModification = cqz != null && cqz.GetStatementType() != EvdeFen.Sql.StatementType.SELECT && cqz.GetStatementType() != EvdeFen.Sql.StatementType.SELECTINTO && !cqz.IsStoredProcedure();
-    this.G = StringUtil.PU(m.GetAttr("enablepaging"), isModification);
+    this.G = StringUtil.ToBool(m.GetAttr("enablepaging"), isModification);
     StateStore store = (StateStore)context.GetObject("statestore");
     StateEntry entry = (StateEntry)store.jp(iteratorId);
     if (entry == null || entry.S == null || this.G) {

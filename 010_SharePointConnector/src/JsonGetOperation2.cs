@@ -17,15 +17,15 @@ namespace SharePointConnector {
       this.Context = ctxt;
       Logger = ((IDataConnection)Context.GetObject("connection")).GetLogger();
 
-      bool b_parseData = StringUtil.PU(ctxt.GetInput("parsedata"), true);
+      bool b_parseData = StringUtil.ToBool(ctxt.GetInput("parsedata"), true);
       if (!b_parseData) {
         ExecuteRequest(ctxt, ctxt.GetInput("uri", 0));
         return;
       }
       
-      bool b_doIndexing = StringUtil.PU(ctxt.GetInput("pageidcolumns"), false);
-      this.PushErrorsInResultSet = StringUtil.PU(ctxt.GetInput("pusherrorsinresultset"), false);
-      this.IncludeResourceColumns = StringUtil.PU(ctxt.GetInput("includeresourcecolumns"), false);
+      bool b_doIndexing = StringUtil.ToBool(ctxt.GetInput("pageidcolumns"), false);
+      this.PushErrorsInResultSet = StringUtil.ToBool(ctxt.GetInput("pusherrorsinresultset"), false);
+      this.IncludeResourceColumns = StringUtil.ToBool(ctxt.GetInput("includeresourcecolumns"), false);
 
       JsonIndexState lastExecuted = null;
       SessionStore store = null;
@@ -49,7 +49,7 @@ namespace SharePointConnector {
           PushResponseCookies[l] = sCookie;
         }
       }
-      PushRowsNext = StringUtil.PU(ctxt.GetInput("pushrowsnext"), false);
+      PushRowsNext = StringUtil.ToBool(ctxt.GetInput("pushrowsnext"), false);
 
       string parentTablePath = ctxt.GetInput("parenttablepath");
       int eventSkipLevel = JsonItemParser.DelimitedCollection;
@@ -135,7 +135,7 @@ namespace SharePointConnector {
       } else {
         Parser = new JsonRowReader(ctxt);
         Parser.b(this);
-        Parser.a(StringUtil.PU(ctxt.GetInput("getallrepeatelementtags"), false));
+        Parser.a(StringUtil.ToBool(ctxt.GetInput("getallrepeatelementtags"), false));
         Parser.J(eventSkipLevel);
         Parser.t(StringUtil.IfEmpty(ctxt.GetInput("pathdelimiter"), ".")[0]);
         Parser.a(StringUtil.IfEmpty(ctxt.GetInput("acceptcontenttype"), ""));
@@ -143,12 +143,12 @@ namespace SharePointConnector {
         Parser.U(StringUtil.IfEmpty(ctxt.GetInput("qualifycolumns"), "none"));
         Parser.O(StringUtil.Pl(ctxt.GetInput("dropprefixcount"), 0));
         Parser.s(StringUtil.Pl(ctxt.GetInput("flattenrowlimit"), 0));
-        Parser.n(StringUtil.PU(ctxt.GetInput("pushoutervaluerow"), false));
-        Parser.WM(StringUtil.PU(ctxt.GetInput("pushrowsfornullrepeat"), true));
+        Parser.n(StringUtil.ToBool(ctxt.GetInput("pushoutervaluerow"), false));
+        Parser.WM(StringUtil.ToBool(ctxt.GetInput("pushrowsfornullrepeat"), true));
         ((JsonRowReader)Parser).r(StringUtil.IfEmpty(ctxt.GetInput("datamodel"), ""));
         ((JsonRowReader)Parser).e(false);
         ((JsonRowReader)Parser).g(false);
-        ((JsonRowReader)Parser).P(StringUtil.PU(ctxt.GetInput("pushkeycolumn"), true));
+        ((JsonRowReader)Parser).P(StringUtil.ToBool(ctxt.GetInput("pushkeycolumn"), true));
         ((JsonRowReader)Parser).h(StringUtil.IfEmpty(ctxt.GetInput("keycolumnname"), ""));
         ((JsonRowReader)Parser).a(StringUtil.IfEmpty(ctxt.GetInput("keycolumntabledelimiter"), ":"));
         ((JsonRowReader)Parser).k(StringUtil.IfEmpty(ctxt.GetInput("parenttablename"), ""));

@@ -127,17 +127,17 @@ namespace SharePointConnector
 				this.Parser.U(StringUtil.IfEmpty(context.GetInput("qualifycolumns"), "none"));
 				this.Parser.O(StringUtil.Pl(context.GetInput("dropprefixcount"), 0));
 				this.Parser.s(StringUtil.Pl(context.GetInput("flattenrowlimit"), 0));
-				this.Parser.WM(StringUtil.PU(context.GetInput("pushrowsfornullrepeat"), (Boolean)true));
+				this.Parser.WM(StringUtil.ToBool(context.GetInput("pushrowsfornullrepeat"), (Boolean)true));
 				((JsonTableWriter)this.Parser).b(false);
 				((JsonTableWriter)this.Parser).SetOutputMode(input);
-				((JsonTableWriter)this.Parser).SetIncludeRoot(StringUtil.PU(context.GetInput("pushkeycolumn"), (Boolean)true));
+				((JsonTableWriter)this.Parser).SetIncludeRoot(StringUtil.ToBool(context.GetInput("pushkeycolumn"), (Boolean)true));
 				((JsonTableWriter)this.Parser).SetIdColumn(this.KeyColumnName);
 				((JsonTableWriter)this.Parser).SetTableMode(StringUtil.IfEmpty(context.GetInput("prefixcolumns"), "NONE"));
 				((JsonTableWriter)this.Parser).SetSeparator(this.ColumnPrefixDelimiter);
 				((JsonTableWriter)this.Parser).SetPrefix(this.ParentTableName);
 				((JsonTableWriter)this.Parser).SetFileName(StringUtil.IfEmpty(context.GetInput("parenttablepath"), ""));
 				((JsonTableWriter)this.Parser).M(StringUtil.Pl(context.GetInput("FlattenArrays"), 0));
-				((JsonTableWriter)this.Parser).D(StringUtil.PU(context.GetInput("FlattenObjects"), true));
+				((JsonTableWriter)this.Parser).D(StringUtil.ToBool(context.GetInput("FlattenObjects"), true));
 				((JsonTableWriter)this.Parser).SetArrayFlags(StringUtil.IfEmpty(context.GetInput("tableidentificationoptions"), ""));
 				((JsonTableWriter)this.Parser).SetRootName(StringUtil.IfEmpty(context.GetInput("roottablename"), "json"));
 				((JsonTableWriter)this.Parser).a(StringUtil.IfEmpty(context.GetInput("acceptcontenttype"), ""));
@@ -150,7 +150,7 @@ namespace SharePointConnector
 				{
 					flag = true;
 					elements.Add(context.GetInput("repeatelement", i));
-					if((StringUtil.PU(context.GetInput("pushrepeatelementname"), false)) && (StringUtil.IfEmpty(context.GetInput("repeatelement", i), "").EndsWith(NameUtilities.W)))
+					if((StringUtil.ToBool(context.GetInput("pushrepeatelementname"), false)) && (StringUtil.IfEmpty(context.GetInput("repeatelement", i), "").EndsWith(NameUtilities.W)))
 					{
 						String elementPath = NameUtilities.e(context.GetInput("repeatelement", i));
 						String[] segments = StringUtil.JA(elementPath, '/');
@@ -248,7 +248,7 @@ namespace SharePointConnector
 					ind ++;
 				}
 			}
-			bool flag2 = StringUtil.PU(context.GetInput("pushkeycolumn"), (Boolean)true);
+			bool flag2 = StringUtil.ToBool(context.GetInput("pushkeycolumn"), (Boolean)true);
 			// For the relational model, generated key columns are emitted first: the row key when
 			// repeat elements were given, then the parent reference key when a parent table is
 			// named.
@@ -436,9 +436,9 @@ namespace SharePointConnector
 		{
 			if(this.ColumnNames != null)
 			{
-				if(StringUtil.PU(context.GetInput("sorttablecolumns"), (Boolean)true))
+				if(StringUtil.ToBool(context.GetInput("sorttablecolumns"), (Boolean)true))
 				{
-					Boolean byOrdinal = StringUtil.PU(context.GetInput("sorttablecolumnsordinal"), (Boolean)false);
+					Boolean byOrdinal = StringUtil.ToBool(context.GetInput("sorttablecolumnsordinal"), (Boolean)false);
 					this.ColumnNames = StringUtil.JI(this.ColumnNames, byOrdinal);
 				}
 				bool hasArrayMap = this.Parser != null && ((JsonTableWriter)this.Parser).GetArrayMap().P() > 0;
@@ -576,7 +576,7 @@ namespace SharePointConnector
 					}
 					context.PushItem();
 				}
-				if(StringUtil.PU(context.GetInput("includeresourcecolumns"), false))
+				if(StringUtil.ToBool(context.GetInput("includeresourcecolumns"), false))
 				{
 					context.GetOutputItem().UseVectorItem(true);
 					context.GetOutputItem().ClearAttrs("*");

@@ -20,7 +20,7 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
     base.w(context);
     this.CatalogName = this.j.GetCatalogName();
     this.SchemaName = this.j.GetSchemaName();
-    bool backwardsCompatible = StringUtil.PU(m.GetAttr("BackwardsCompatibilityMode"), false);
+    bool backwardsCompatible = StringUtil.ToBool(m.GetAttr("BackwardsCompatibilityMode"), false);
     if (backwardsCompatible) {
       this.ExecuteDataSource(context);
     }
@@ -142,7 +142,7 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
         try {
           info = TableLookup.F(context, !StringUtil.IsNullOrEmpty(childName) ? childName : tableName, false);
           discoveryUri = info.GetExtraInfo("metadatadiscoveryuri");
-          StringUtil.PU(info.GetExtraInfo("pusherrorsinresultset"), false);
+          StringUtil.ToBool(info.GetExtraInfo("pusherrorsinresultset"), false);
           jsonPath = info.GetExtraInfo("jsonpath");
           excludePaths = info.GetExtraInfo("excludepaths");
           parentTableName = info.GetExtraInfo("parenttablename");
@@ -169,7 +169,7 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
           try {
             info = TableLookup.F(context, parentName, false);
             discoveryUri = info.GetExtraInfo("metadatadiscoveryuri");
-            StringUtil.PU(info.GetExtraInfo("pusherrorsinresultset"), false);
+            StringUtil.ToBool(info.GetExtraInfo("pusherrorsinresultset"), false);
             jsonPath = info.GetExtraInfo("jsonpath");
           }
           catch (System.Exception) {
@@ -214,7 +214,7 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
         try {
           info = TableLookup.F(context, !StringUtil.IsNullOrEmpty(parentName) ? parentName : tableName, false);
           discoveryUri = info.GetExtraInfo("metadatadiscoveryuri");
-          StringUtil.PU(info.GetExtraInfo("pusherrorsinresultset"), false);
+          StringUtil.ToBool(info.GetExtraInfo("pusherrorsinresultset"), false);
           jsonPath = info.GetExtraInfo("jsonpath");
         }
         catch (System.Exception) {

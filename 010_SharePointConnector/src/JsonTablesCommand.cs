@@ -17,7 +17,7 @@ namespace SharePointConnector {
             // null uri when none resolve. The other mode validates the URIs and lists tables from
             // the JSON structure.
             if (TableLookup.UD(i)) {
-                if (StringUtil.PU(m.GetAttr("BackwardsCompatibilityMode"), false)) {
+                if (StringUtil.ToBool(m.GetAttr("BackwardsCompatibilityMode"), false)) {
                     string[] files = PathResolver.ResolveFiles(m.GetAttr("URI", 0), i, m, true);
                     PushTableRow(context, files != null ? files[0] : null);
                 }

@@ -261,7 +261,7 @@ namespace SharePointConnector
                                 if (format.Equals("datetime") && !StringUtil.IsNullOrEmpty(value))
                                     value = SharePointConnectionBuilder.ToIsoDateTime(value);
                                 else if (format.Equals("boolean"))
-                                    value = StringUtil.PU(value, false) ? ("1") : ("0");
+                                    value = StringUtil.ToBool(value, false) ? ("1") : ("0");
                             }
                             proxy.SetItemKey(row, value);
                         }
@@ -533,17 +533,17 @@ namespace SharePointConnector
             }
             if (!StringUtil.IsNullOrEmpty(context.GetInput("PrimaryKey")))
             {
-                bool primaryKey = StringUtil.PU(context.GetInput("PrimaryKey"), false);
+                bool primaryKey = StringUtil.ToBool(context.GetInput("PrimaryKey"), false);
                 ListClient.SetItemEnabled(0, primaryKey);
             }
             if (!StringUtil.IsNullOrEmpty(context.GetInput("ReadOnly")))
             {
-                bool readOnly = StringUtil.PU(context.GetInput("ReadOnly"), false);
+                bool readOnly = StringUtil.ToBool(context.GetInput("ReadOnly"), false);
                 ListClient.SetItemLocked(0, readOnly);
             }
             if (!StringUtil.IsNullOrEmpty(context.GetInput("Required")))
             {
-                bool required = StringUtil.PU(context.GetInput("Required"), false);
+                bool required = StringUtil.ToBool(context.GetInput("Required"), false);
                 // "Required" is stored through the visible setter.
                 ListClient.SetItemVisible(0, required);
             }
@@ -773,7 +773,7 @@ namespace SharePointConnector
             wrapper.SetPassword(context.GetInput("viewid"));
             wrapper.SetUserName(context.GetInput("fields"));
             // "isdefault" is false when it is absent or cannot be read as a boolean.
-            wrapper.SetAutoCommit(StringUtil.PU(context.GetInput("isdefault"), false));
+            wrapper.SetAutoCommit(StringUtil.ToBool(context.GetInput("isdefault"), false));
             wrapper.SetCulture(context.GetInput("query"));
             wrapper.SetEncoding(context.GetInput("type"));
 

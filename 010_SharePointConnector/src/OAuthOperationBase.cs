@@ -53,7 +53,7 @@ namespace SharePointConnector {
           input.SetAttr("oauthclientid", builder.GetClientId());
         }
       }
-      config.UseEvdeFenCallback = StringUtil.PU(input.GetAttr("iscdataapp"), StringUtil.PU(input.GetAttr("UseEvdeFenCallback"), false));
+      config.UseEvdeFenCallback = StringUtil.ToBool(input.GetAttr("iscdataapp"), StringUtil.ToBool(input.GetAttr("UseEvdeFenCallback"), false));
 
       // SAML_1 first fetches a WS-Trust assertion with the user and password, filled in from the
       // connection when the input has none, and then sends it as the encoded verifier.

@@ -95,7 +95,7 @@ namespace SharePointConnector {
 				item.SetAttr("client_id", clientId);
 				item.SetAttr("client_secret", clientSecret);
 				item.SetAttr("IsEvdeFenOAuth", "true");
-				if(StringUtil.PU(item.GetAttr("UseEvdeFenCallback"), false)) {
+				if(StringUtil.ToBool(item.GetAttr("UseEvdeFenCallback"), false)) {
 					// The local callback is kept in state because callback_url is replaced on the
 					// next line; reversing these two lines would lose it.
 					item.SetAttr("state", item.GetAttr("callback_url"));

@@ -372,7 +372,7 @@ namespace SharePointConnector
                         }
                         // A pseudo column's default is reflected back only when no criterion has
                         // already reflected a value.
-                        if (StringUtil.PU(tmv.GetExtraInfo("other:pseudocolumn"), false)) {
+                        if (StringUtil.ToBool(tmv.GetExtraInfo("other:pseudocolumn"), false)) {
 
                             pKey = StringUtil.Yp(tmv.GetColumnName());
                             if (this.reflectedElements == null) {
@@ -432,7 +432,7 @@ namespace SharePointConnector
             {
                 try
                 {
-                    if (StringUtil.PU(query.GetExtraInfo("other:pseudocolumn"), false))
+                    if (StringUtil.ToBool(query.GetExtraInfo("other:pseudocolumn"), false))
                     {
                         op = content.GetOperatorAsString();
                         if (op.Equals("="))

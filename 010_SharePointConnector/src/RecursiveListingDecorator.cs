@@ -39,7 +39,7 @@ namespace SharePointConnector
       bool skip = !source.e();
       if (!skip)
       {
-        includeSubdirectories = StringUtil.PU(settings.GetAttribute("IncludeSubdirectories"), false);
+        includeSubdirectories = StringUtil.ToBool(settings.GetAttribute("IncludeSubdirectories"), false);
         int depth = StringUtil.Pl(settings.GetAttribute("DirectoryRetrievalDepth"), -1);
         StringList<RemoteFileInfo> children;
         try

@@ -123,7 +123,7 @@ namespace SharePointConnector
 			skip = useTransformSink || StringUtil.IsNullOrEmpty(item.GetAttr("usetransformsink"));
 			if (!skip)
 			{
-				useTransformSink = StringUtil.PU(item.GetAttr("usetransformsink"), false);
+				useTransformSink = StringUtil.ToBool(item.GetAttr("usetransformsink"), false);
 			}
 
 			// Lists and maps fill only while empty, so the whole set comes from the first item

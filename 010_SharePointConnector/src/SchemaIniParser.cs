@@ -478,7 +478,7 @@ namespace SharePointConnector
         hasColNameHeader = !StringUtil.IsNullOrEmpty(schemaFile.a("schema.ini", "ColNameHeader"));
         hasCharset = !String.IsNullOrEmpty(schemaFile.a("schema.ini", "CharacterSet"));
         hasFormat = !String.IsNullOrEmpty(schemaFile.a("schema.ini", "Format"));
-        colNameHeader = StringUtil.PU(schemaFile.a("schema.ini", "ColNameHeader"), colNameHeader);
+        colNameHeader = StringUtil.ToBool(schemaFile.a("schema.ini", "ColNameHeader"), colNameHeader);
         format = StringUtil.IfEmpty(schemaFile.a("schema.ini", "Format"), format);
         maxScanRows = StringUtil.Pl(schemaFile.a("schema.ini", "MaxScanRows"), maxScanRows);
         charset = StringUtil.IfEmpty(schemaFile.a("schema.ini", "CharacterSet"), charset);
@@ -534,7 +534,7 @@ namespace SharePointConnector
         hasColNameHeader = !StringUtil.IsNullOrEmpty(schemaFile.a(sectionName, "ColNameHeader")) || hasColNameHeader;
         hasCharset = !StringUtil.IsNullOrEmpty(schemaFile.a(sectionName, "CharacterSet")) || hasCharset;
         hasFormat = !StringUtil.IsNullOrEmpty(schemaFile.a(sectionName, "Format")) || hasFormat;
-        colNameHeader = StringUtil.PU(schemaFile.a(sectionName, "ColNameHeader"), colNameHeader);
+        colNameHeader = StringUtil.ToBool(schemaFile.a(sectionName, "ColNameHeader"), colNameHeader);
         format = StringUtil.IfEmpty(schemaFile.a(sectionName, "Format"), format);
         maxScanRows = StringUtil.Pl(schemaFile.a(sectionName, "MaxScanRows"), maxScanRows);
         charset = StringUtil.IfEmpty(schemaFile.a(sectionName, "CharacterSet"), charset);

@@ -81,7 +81,7 @@ namespace SharePointConnector {
       }
       if (replacementCmd != null) {
         fastMode = true;
-        bool UseDisplayNames = StringUtil.PU(Connection.GetConnectionProperty("UseDisplayNames"),false);
+        bool UseDisplayNames = StringUtil.ToBool(Connection.GetConnectionProperty("UseDisplayNames"),false);
 
         String sTempTable = "";
         sTempTable = replacementCmd.GetTableName();

@@ -112,13 +112,13 @@ namespace SharePointConnector {
 
       // UseSystemSSPI and UseNTLMV2 are sent only when true. A false value, or one that cannot be
       // parsed, sends nothing at all rather than "False".
-      bool useSystemSspi = StringUtil.PU(context.GetInput("usesystemsspi"), false);
+      bool useSystemSspi = StringUtil.ToBool(context.GetInput("usesystemsspi"), false);
       skip = !useSystemSspi;
       if (!skip) {
         connection.Yp("UseSystemSSPI=" + useSystemSspi);
       }
 
-      bool useNtlmV2 = StringUtil.PU(context.GetInput("usentlmv2"), false);
+      bool useNtlmV2 = StringUtil.ToBool(context.GetInput("usentlmv2"), false);
       skip = !useNtlmV2;
       if (!skip) {
         connection.Yp("UseNTLMV2=" + useNtlmV2);
@@ -139,7 +139,7 @@ namespace SharePointConnector {
       }
 
       string edition = context.GetInput("edition");
-      bool useSso = StringUtil.PU(context.GetInput("usesso"), false);
+      bool useSso = StringUtil.ToBool(context.GetInput("usesso"), false);
       // Only the exact values "sharepointonline" and "online" count, and the comparison is
       // case-sensitive. Any other edition skips this block.
       skip = StringUtil.IsNullOrEmpty(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
@@ -264,7 +264,7 @@ namespace SharePointConnector {
       else {
         skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_auto"));
         if (!skip) {
-          bool proxyAuto = StringUtil.PU(context.GetInput("proxy_auto"), false);
+          bool proxyAuto = StringUtil.ToBool(context.GetInput("proxy_auto"), false);
           connection.Yi(proxyAuto);
         }
       }
@@ -379,13 +379,13 @@ namespace SharePointConnector {
         }
       }
 
-      bool useSystemSspi = StringUtil.PU(context.GetInput("usesystemsspi"), false);
+      bool useSystemSspi = StringUtil.ToBool(context.GetInput("usesystemsspi"), false);
       skip = !useSystemSspi;
       if (!skip) {
         connection.Query("UseSystemSSPI=" + useSystemSspi);
       }
 
-      bool useNtlmV2 = StringUtil.PU(context.GetInput("usentlmv2"), false);
+      bool useNtlmV2 = StringUtil.ToBool(context.GetInput("usentlmv2"), false);
       skip = !useNtlmV2;
       if (!skip) {
         connection.Query("UseNTLMV2=" + useNtlmV2);
@@ -406,7 +406,7 @@ namespace SharePointConnector {
       }
 
       string edition = context.GetInput("edition");
-      bool useSso = StringUtil.PU(context.GetInput("usesso"), false);
+      bool useSso = StringUtil.ToBool(context.GetInput("usesso"), false);
       skip = StringUtil.IsNullOrEmpty(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
       if (!skip) {
         skip = !useSso;
@@ -517,7 +517,7 @@ namespace SharePointConnector {
       else {
         skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_auto"));
         if (!skip) {
-          bool proxyAuto = StringUtil.PU(context.GetInput("proxy_auto"), false);
+          bool proxyAuto = StringUtil.ToBool(context.GetInput("proxy_auto"), false);
           connection.SetPropertyFlag(proxyAuto);
         }
       }
@@ -628,13 +628,13 @@ namespace SharePointConnector {
         }
       }
 
-      bool useSystemSspi = StringUtil.PU(context.GetInput("usesystemsspi"), false);
+      bool useSystemSspi = StringUtil.ToBool(context.GetInput("usesystemsspi"), false);
       skip = !useSystemSspi;
       if (!skip) {
         connection.Query("UseSystemSSPI=" + useSystemSspi);
       }
 
-      bool useNtlmV2 = StringUtil.PU(context.GetInput("usentlmv2"), false);
+      bool useNtlmV2 = StringUtil.ToBool(context.GetInput("usentlmv2"), false);
       skip = !useNtlmV2;
       if (!skip) {
         connection.Query("UseNTLMV2=" + useNtlmV2);
@@ -655,7 +655,7 @@ namespace SharePointConnector {
       }
 
       string edition = context.GetInput("edition");
-      bool useSso = StringUtil.PU(context.GetInput("usesso"), false);
+      bool useSso = StringUtil.ToBool(context.GetInput("usesso"), false);
       skip = StringUtil.IsNullOrEmpty(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
       if (!skip) {
         skip = !useSso;
@@ -766,7 +766,7 @@ namespace SharePointConnector {
       else {
         skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_auto"));
         if (!skip) {
-          bool proxyAuto = StringUtil.PU(context.GetInput("proxy_auto"), false);
+          bool proxyAuto = StringUtil.ToBool(context.GetInput("proxy_auto"), false);
           connection.SetPropertyFlag(proxyAuto);
         }
       }
@@ -878,13 +878,13 @@ namespace SharePointConnector {
         }
       }
 
-      bool useSystemSspi = StringUtil.PU(context.GetInput("usesystemsspi"), false);
+      bool useSystemSspi = StringUtil.ToBool(context.GetInput("usesystemsspi"), false);
       skip = !useSystemSspi;
       if (!skip) {
         connection.Query("UseSystemSSPI=" + useSystemSspi);
       }
 
-      bool useNtlmV2 = StringUtil.PU(context.GetInput("usentlmv2"), false);
+      bool useNtlmV2 = StringUtil.ToBool(context.GetInput("usentlmv2"), false);
       skip = !useNtlmV2;
       if (!skip) {
         connection.Query("UseNTLMV2=" + useNtlmV2);
@@ -905,7 +905,7 @@ namespace SharePointConnector {
       }
 
       string edition = context.GetInput("edition");
-      bool useSso = StringUtil.PU(context.GetInput("usesso"), false);
+      bool useSso = StringUtil.ToBool(context.GetInput("usesso"), false);
       skip = StringUtil.IsNullOrEmpty(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
       if (!skip) {
         skip = !useSso;
@@ -1016,7 +1016,7 @@ namespace SharePointConnector {
       else {
         skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_auto"));
         if (!skip) {
-          bool proxyAuto = StringUtil.PU(context.GetInput("proxy_auto"), false);
+          bool proxyAuto = StringUtil.ToBool(context.GetInput("proxy_auto"), false);
           connection.SetPropertyFlag(proxyAuto);
         }
       }
@@ -1042,7 +1042,7 @@ namespace SharePointConnector {
       string managedSecurityApi = context.GetInput("UseManagedSecurityAPI");
       skip = StringUtil.IsNullOrEmpty(managedSecurityApi);
       if (!skip) {
-        connection.Query("UseManagedSecurityAPI=" + StringUtil.PU(managedSecurityApi, false));
+        connection.Query("UseManagedSecurityAPI=" + StringUtil.ToBool(managedSecurityApi, false));
       }
 
       skip = context.GetInputCount("internalconfig") <= 0;
@@ -1132,13 +1132,13 @@ namespace SharePointConnector {
         }
       }
 
-      bool useSystemSspi = StringUtil.PU(context.GetInput("usesystemsspi"), false);
+      bool useSystemSspi = StringUtil.ToBool(context.GetInput("usesystemsspi"), false);
       skip = !useSystemSspi;
       if (!skip) {
         connection.Translate("UseSystemSSPI=" + useSystemSspi);
       }
 
-      bool useNtlmV2 = StringUtil.PU(context.GetInput("usentlmv2"), false);
+      bool useNtlmV2 = StringUtil.ToBool(context.GetInput("usentlmv2"), false);
       skip = !useNtlmV2;
       if (!skip) {
         connection.Translate("UseNTLMV2=" + useNtlmV2);
@@ -1159,7 +1159,7 @@ namespace SharePointConnector {
       }
 
       string edition = context.GetInput("edition");
-      bool useSso = StringUtil.PU(context.GetInput("usesso"), false);
+      bool useSso = StringUtil.ToBool(context.GetInput("usesso"), false);
       skip = StringUtil.IsNullOrEmpty(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
       if (!skip) {
         skip = !useSso;
@@ -1270,7 +1270,7 @@ namespace SharePointConnector {
       else {
         skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_auto"));
         if (!skip) {
-          bool proxyAuto = StringUtil.PU(context.GetInput("proxy_auto"), false);
+          bool proxyAuto = StringUtil.ToBool(context.GetInput("proxy_auto"), false);
           connection.SetIncludeNulls(proxyAuto);
         }
       }
@@ -1375,13 +1375,13 @@ namespace SharePointConnector {
         }
       }
 
-      bool useSystemSspi = StringUtil.PU(context.GetInput("usesystemsspi"), false);
+      bool useSystemSspi = StringUtil.ToBool(context.GetInput("usesystemsspi"), false);
       skip = !useSystemSspi;
       if (!skip) {
         connection.Query("UseSystemSSPI=" + useSystemSspi);
       }
 
-      bool useNtlmV2 = StringUtil.PU(context.GetInput("usentlmv2"), false);
+      bool useNtlmV2 = StringUtil.ToBool(context.GetInput("usentlmv2"), false);
       skip = !useNtlmV2;
       if (!skip) {
         connection.Query("UseNTLMV2=" + useNtlmV2);
@@ -1402,7 +1402,7 @@ namespace SharePointConnector {
       }
 
       string edition = context.GetInput("edition");
-      bool useSso = StringUtil.PU(context.GetInput("usesso"), false);
+      bool useSso = StringUtil.ToBool(context.GetInput("usesso"), false);
       skip = StringUtil.IsNullOrEmpty(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
       if (!skip) {
         skip = !useSso;
@@ -1513,7 +1513,7 @@ namespace SharePointConnector {
       else {
         skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_auto"));
         if (!skip) {
-          bool proxyAuto = StringUtil.PU(context.GetInput("proxy_auto"), false);
+          bool proxyAuto = StringUtil.ToBool(context.GetInput("proxy_auto"), false);
           connection.SetPropertyFlag(proxyAuto);
         }
       }
@@ -2002,7 +2002,7 @@ namespace SharePointConnector {
       else {
         flag = !(typeCode == 3);
         if (!flag) {
-          text = StringUtil.PU(text, false) ? "1" : "0";
+          text = StringUtil.ToBool(text, false) ? "1" : "0";
         }
       }
       result = text;

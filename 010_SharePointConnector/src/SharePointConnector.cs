@@ -132,7 +132,7 @@ namespace SharePointConnector
 				{
 					if (hasMorePaginationout == 3)
 					{
-						if (!StringUtil.PU(b.GetAttr(HasMorePosition), true))
+						if (!StringUtil.ToBool(b.GetAttr(HasMorePosition), true))
 						{
 							b.SetAttr("rows@next", (string) null);
 							return false;
@@ -140,7 +140,7 @@ namespace SharePointConnector
 					}
 					else
 					{
-						if (!StringUtil.PU(b.GetAttr("hasmorepages"), true))
+						if (!StringUtil.ToBool(b.GetAttr("hasmorepages"), true))
 						{
 							b.SetAttr("rows@next", (string) null);
 							return false;

@@ -93,7 +93,7 @@ namespace SharePointConnector {
         // The flag is inverted: usentlmv1=true is sent as usentlmv2=false, and any other value as
         // usentlmv2=true. Nothing is set when the property is absent.
         if (!String.IsNullOrEmpty(con.GetConnectionProperty("usentlmv1"))) {
-          Boolean bUseNTLMv1 = StringUtil.PU(con.GetConnectionProperty("usentlmv1"), false);
+          Boolean bUseNTLMv1 = StringUtil.ToBool(con.GetConnectionProperty("usentlmv1"), false);
           if (bUseNTLMv1) {
             ri.SetAttr("usentlmv2", "false");
           } else {
@@ -124,7 +124,7 @@ namespace SharePointConnector {
 
           // "SharePoint OnPremise" with ADFS should be processed under SharePointOnline
           Boolean bIsSharePointOnPreimseWithADFS = edition.Equals("sharepointonpremise") && 
-                   (StringUtil.EqualsIgnoreCase(con.GetConnectionProperty("authscheme"), "ADFS") || StringUtil.PU(con.GetConnectionProperty("usesso"), false));
+                   (StringUtil.EqualsIgnoreCase(con.GetConnectionProperty("authscheme"), "ADFS") || StringUtil.ToBool(con.GetConnectionProperty("usesso"), false));
           if (edition.Equals("sharepointonline") || edition.Equals("online") || bIsSharePointOnPreimseWithADFS) {
             // An empty or NTLM scheme is switched to BASIC for online editions; the comparison
             // with NTLM is case-sensitive.
@@ -207,7 +207,7 @@ namespace SharePointConnector {
                         (StringUtil.EqualsIgnoreCase(Authscheme, "OneLogin")) ||  
                         (StringUtil.EqualsIgnoreCase(Authscheme, "OKTA")) || 
                         (StringUtil.EqualsIgnoreCase(Authscheme, "PingFederate")) || 
-                        (StringUtil.PU(connection.GetConnectionProperty("usesso"),false)));
+                        (StringUtil.ToBool(connection.GetConnectionProperty("usesso"),false)));
         return useSSO;
       }
     }

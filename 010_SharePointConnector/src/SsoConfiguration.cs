@@ -15,7 +15,7 @@ namespace SharePointConnector
             string text = null;
             foreach (string name in names)
             {
-                if (name.Equals("SSOProvider") && !StringUtil.PU((string)connection.GetConnectionProperty("usesso"), false))
+                if (name.Equals("SSOProvider") && !StringUtil.ToBool((string)connection.GetConnectionProperty("usesso"), false))
                         continue;
                 if (!StringUtil.IsNullOrEmpty(properties.Lookup(name)))
                 {

@@ -23,7 +23,7 @@ namespace SharePointConnector {
 			this.ConfigureStorageType(connectionSettings);
 			SetOption("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
 			SetOption("FollowRedirects=1");
-			SetOption(string.Concat("KeepAlive=", StringUtil.Yz(StringUtil.PU(connectionSettings.GetConnectionProperty("UseHTTPKeepAlive"), true))));
+			SetOption(string.Concat("KeepAlive=", StringUtil.Yz(StringUtil.ToBool(connectionSettings.GetConnectionProperty("UseHTTPKeepAlive"), true))));
 			SetOption("SimpleUploadLimit=-1");
 			ItemEnumerator<string> properties = connectionSettings.ListProperties().c();
 			try {

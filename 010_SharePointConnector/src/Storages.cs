@@ -227,7 +227,7 @@ namespace SharePointConnector
         {
             item = source;
             charset = StringUtil.IfEmpty(item.GetAttr("charset"), "utf-8");
-            overrideCharset = StringUtil.PU(item.GetAttr("OverrideCharset"), false);
+            overrideCharset = StringUtil.ToBool(item.GetAttr("OverrideCharset"), false);
             // Any parse failure is turned into an RSBException, with HTTP 429/502/503/504/524
             // texts becoming retryable rules.
             try {

@@ -332,7 +332,7 @@ namespace SharePointConnector
       }
       else
       {
-        this.Writer = new DelimitedWriter((IRowSource) this,Options.P, StringUtil.PU(Context.GetInput("TrimSpaces"), false), Options.S);
+        this.Writer = new DelimitedWriter((IRowSource) this,Options.P, StringUtil.ToBool(Context.GetInput("TrimSpaces"), false), Options.S);
         ((DelimitedWriter) this.Writer).U(Options.ctb);
         ((DelimitedWriter) this.Writer).V(Options.ctc);
         ((DelimitedWriter) this.Writer).M(Options.c);
@@ -370,7 +370,7 @@ namespace SharePointConnector
     {
       // If nothing was pushed but columns are known and pushempty is set, one row of empty strings
       // is sent so callers still get the column layout.
-      if ((rowCount == 0) && (columns.D() > 0) && StringUtil.PU(Context.GetInput("pushempty"), false))
+      if ((rowCount == 0) && (columns.D() > 0) && StringUtil.ToBool(Context.GetInput("pushempty"), false))
       {
         Context.GetOutputItem().UseVectorItem(true);
         ArnPairList<String> values = new ArnPairList<String>();

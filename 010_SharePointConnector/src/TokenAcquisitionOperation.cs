@@ -17,7 +17,7 @@ namespace SharePointConnector {
         config.ResourceOverride = builder.GetResourceOverride();
         config.ScopeOverride = builder.GetScopeOverride();
       }
-      config.UseEvdeFenCallback = StringUtil.PU(input.GetAttr("iscdataapp"), StringUtil.PU(input.GetAttr("UseEvdeFenCallback"), false));
+      config.UseEvdeFenCallback = StringUtil.ToBool(input.GetAttr("iscdataapp"), StringUtil.ToBool(input.GetAttr("UseEvdeFenCallback"), false));
       string prompt = input.GetAttr("prompt");
       // Same default as the token path, so the prompt is always set and in lower case.
       if (StringUtil.IsNullOrEmpty(prompt)) prompt = "select_account";

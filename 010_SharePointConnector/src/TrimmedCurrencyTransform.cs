@@ -22,7 +22,7 @@ namespace SharePointConnector
 			for (int index = 0; index < columns.Length; index++)
 			{
 				column = columns[index];
-				bool skip = !StringUtil.PU(column.GetExtraInfo("iscurrency"), false);
+				bool skip = !StringUtil.ToBool(column.GetExtraInfo("iscurrency"), false);
 				if (!skip)
 				{
 					currencyColumns.Add(column.GetColumnName());

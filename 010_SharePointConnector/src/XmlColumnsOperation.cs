@@ -19,7 +19,7 @@ namespace SharePointConnector {
     // or schema names.
     bool ready = TableLookup.UD(
       B);
-    if (! ready)return;catalogName = crf.GetCatalogName();schemaName = crf.GetSchemaName();bool compatibilityOff = ! StringUtil.PU(
+    if (! ready)return;catalogName = crf.GetCatalogName();schemaName = crf.GetSchemaName();bool compatibilityOff = ! StringUtil.ToBool(
       cre.GetAttr("BackwardsCompatibilityMode"), false);
     if (!compatibilityOff) {ExecuteDirect(context);}else { 
     ExecuteLegacyColumns(context);}

@@ -27,14 +27,14 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
     public void Exec(RSBContext rssbContext) {
 			Context = rssbContext;
 			bool flag;
-      bool parseData = StringUtil.PU(rssbContext.GetInput("parsedata"), true);
+      bool parseData = StringUtil.ToBool(rssbContext.GetInput("parsedata"), true);
       if (!parseData) {
         LoadResource(rssbContext);
         return;
       }
       HasResponseHeaders = rssbContext.GetInputCount("pushresponseheader") > 0;
 
-		pushRowsNext = StringUtil.PU(rssbContext.GetInput("pushrowsnext"), false);
+		pushRowsNext = StringUtil.ToBool(rssbContext.GetInput("pushrowsnext"), false);
 		Limit = StringUtil.Pl(rssbContext.GetInput("Limit"), 0);
 
 		int pageSize;
@@ -55,11 +55,11 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 		  Consumer = new DatabaseWriter(rssbContext);
 		  Consumer.ds(this);
 			  Consumer.dV(pageSize);
-			  Consumer.X(StringUtil.PU(rssbContext.GetInput("usevectoritems"), false));
+			  Consumer.X(StringUtil.ToBool(rssbContext.GetInput("usevectoritems"), false));
 			  Consumer.O(StringUtil.IfEmpty(rssbContext.GetInput("pushprefix"), ""));
-			  Consumer.F(StringUtil.PU(rssbContext.GetInput("outputprefix"), false));
-			  Consumer.dQ(StringUtil.PU(rssbContext.GetInput("pushrepeatelementorder"), false));
-			  Consumer.dX(StringUtil.PU(rssbContext.GetInput("pushrowifmissingsubrepeat"), true));
+			  Consumer.F(StringUtil.ToBool(rssbContext.GetInput("outputprefix"), false));
+			  Consumer.dQ(StringUtil.ToBool(rssbContext.GetInput("pushrepeatelementorder"), false));
+			  Consumer.dX(StringUtil.ToBool(rssbContext.GetInput("pushrowifmissingsubrepeat"), true));
 			  HeaderMap elementMapping = new HeaderMap();
 			  flag = !((rssbContext.GetInputCount("elementmappath") == rssbContext.GetInputCount("elementmapname")));
 			  if (!(flag)) {
@@ -135,7 +135,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 			  i++) {
 				  repeatElements.Add(rssbContext.GetInput("repeatelement", i));
 			  }
-			  Consumer.J(StringUtil.PU(rssbContext.GetInput("indexparentnodes"), true));
+			  Consumer.J(StringUtil.ToBool(rssbContext.GetInput("indexparentnodes"), true));
 			  StringList<string> subRepeatElements = new StringList<string>();
 			  for (int i = 0;
 			  i < rssbContext.GetInputItem().GetAttrCount("subrepeatelement");
@@ -143,7 +143,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 				  subRepeatElements.Add(rssbContext.GetInput("subrepeatelement", i));
 			  }
 			  Consumer.n(subRepeatElements);
-			  Consumer.y(elementMapping, repeatElements, StringUtil.PU(rssbContext.GetInput("getallrepeatelementtags"), true));
+			  Consumer.y(elementMapping, repeatElements, StringUtil.ToBool(rssbContext.GetInput("getallrepeatelementtags"), true));
 			  // Exec
 			  LoadResource(rssbContext);
 			  flag = !((PendingException != null));
@@ -180,7 +180,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 					Cancel();
 					return;
 				}
-				bool useVectorItems = StringUtil.PU(Context.GetInput("usevectoritems"), false);
+				bool useVectorItems = StringUtil.ToBool(Context.GetInput("usevectoritems"), false);
 				flag = !((pushRowsNext));
 				if (!(flag)) {
 					item.AppendAttr("rows@next", StringUtil.xg(RowCount));

@@ -43,7 +43,7 @@ namespace SharePointConnector {
         repeatelements.Add(ctxt.GetInput("repeatelement", j));
       }
 
-      this.G.n(StringUtil.PU(ctxt.GetInput("indexparentnodes"), true));
+      this.G.n(StringUtil.ToBool(ctxt.GetInput("indexparentnodes"), true));
 
       ItemList2<string> subrepeatelements = new ItemList2<string>();
       for(int l = 0; l < ctxt.GetInputItem().GetAttrCount("subrepeatelement"); l++) {
@@ -51,7 +51,7 @@ namespace SharePointConnector {
       }
       this.G.qx(subrepeatelements);
 
-      this.G.U(jcols, repeatelements, StringUtil.PU(ctxt.GetInput("getallrepeatelementtags"), true));
+      this.G.U(jcols, repeatelements, StringUtil.ToBool(ctxt.GetInput("getallrepeatelementtags"), true));
 
       base.q(ctxt);
       if (J != null) {
@@ -128,8 +128,8 @@ namespace SharePointConnector {
     }
 
     private void popTypes(RSSBus.RSBContext ctxt) {
-      if (StringUtil.PU(ctxt.GetInput("sorttablecolumns"), true)) {
-        bool sortOrdinal = StringUtil.PU(ctxt.GetInput("sorttablecolumnsordinal"), false);
+      if (StringUtil.ToBool(ctxt.GetInput("sorttablecolumns"), true)) {
+        bool sortOrdinal = StringUtil.ToBool(ctxt.GetInput("sorttablecolumnsordinal"), false);
         ColumnNames = StringUtil.JI(ColumnNames, sortOrdinal);
       }
 

@@ -18,7 +18,7 @@ namespace SharePointConnector {
 
 			// Compatibility mode reports a single table for the first resolved file only.
 			// Otherwise the URIs are validated and their errors can be pushed into the result set.
-			Boolean compat = StringUtil.PU(cre.GetAttr("BackwardsCompatibilityMode"), false);
+			Boolean compat = StringUtil.ToBool(cre.GetAttr("BackwardsCompatibilityMode"), false);
 			if (compat) {
 				String[] uriList = PathResolver.ResolveFiles(cre.GetAttr("URI", 0), B, cre, true);
 				EmitTableOutput(context, (uriList != null) ? uriList[0] : null);
@@ -407,7 +407,7 @@ namespace SharePointConnector {
 			String filelocation = context.GetInput("filelocation");
 			String uri = context.GetInput("uri");
 			String rawData = context.GetInput("text");
-			Boolean parseData = StringUtil.PU(context.GetInput("parsedata"), true);
+			Boolean parseData = StringUtil.ToBool(context.GetInput("parsedata"), true);
 
 			// At least one of uri or text is required. When both are given, uri takes precedence.
 			if (StringUtil.IsNullOrEmpty(uri) && StringUtil.IsNullOrEmpty(rawData)) {

@@ -22,7 +22,7 @@ namespace SharePointConnector {
         }
         public void Exec( RSSBus.RSBContext context) { 
           h(context);
-          bool compatibilityOff = ! StringUtil.PU(
+          bool compatibilityOff = ! StringUtil.ToBool(
             cre.GetAttr("BackwardsCompatibilityMode"), false);
           if (!compatibilityOff) {ExecuteStatement(context);}else { 
           ExecuteLegacy(context);}
@@ -33,7 +33,7 @@ namespace SharePointConnector {
           // Paging defaults on only for statements that are not SELECT, SELECT INTO or a stored
           // procedure. An explicit "enablepaging" attribute overrides this default.
           bool pagingDefault = A !=null&& A.GetStatementType()!= EvdeFen.Sql.StatementType.SELECT&& A.GetStatementType() != EvdeFen.Sql.StatementType.SELECTINTO&& ! A.IsStoredProcedure();
-          L= StringUtil.PU(cre.GetAttr("enablepaging"),pagingDefault);  StateStore store= (StateStore)context.GetObject("statestore");
+          L= StringUtil.ToBool(cre.GetAttr("enablepaging"),pagingDefault);  StateStore store= (StateStore)context.GetObject("statestore");
           CursorState state = (CursorState)store.jp(iteratorId);
           crg=
             state!=null?state.Iterator:null;
@@ -216,7 +216,7 @@ namespace SharePointConnector {
           string iteratorId = "XML-" + TableLookup.Lg(context,cre);
           cre.SetAttr("iteratorid",iteratorId);
           bool pagingDefault = A !=null&& A.GetStatementType()!= EvdeFen.Sql.StatementType.SELECT&& A.GetStatementType() != EvdeFen.Sql.StatementType.SELECTINTO&& ! A.IsStoredProcedure();
-          L= StringUtil.PU(cre.GetAttr("enablepaging"),pagingDefault);  StateStore store= (StateStore)context.GetObject("statestore");
+          L= StringUtil.ToBool(cre.GetAttr("enablepaging"),pagingDefault);  StateStore store= (StateStore)context.GetObject("statestore");
           CursorState state = (CursorState)store.jp(iteratorId);
           crg=
             state!=null?state.Iterator:null;

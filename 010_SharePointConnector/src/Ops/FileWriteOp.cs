@@ -13,7 +13,7 @@ namespace SharePointConnector
         public void Exec(RSBContext context)
         {
             string file = context.MapPath(context.GetInput("file"));
-            if (StringUtil.PU(context.GetInput("append"), false))
+            if (StringUtil.ToBool(context.GetInput("append"), false))
             {
                 File.AppendAllText(file, context.GetInput("data") ?? "");
             }

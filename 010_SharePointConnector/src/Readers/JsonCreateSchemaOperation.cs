@@ -66,8 +66,8 @@ namespace SharePointConnector
 			{
 				output.Append("    <attr name=\"").Append(Escape(column.GetAttr("ColumnName")))
 					.Append("\" xs:type=\"").Append(Escape(StringUtil.IfEmpty(column.GetAttr("DataTypeName"), "string")))
-					.Append("\" readonly=\"").Append(StringUtil.PU(column.GetAttr("IsReadOnly"), false) ? "true" : "false")
-					.Append("\" key=\"").Append(StringUtil.PU(column.GetAttr("IsKey"), false) ? "true" : "false")
+					.Append("\" readonly=\"").Append(StringUtil.ToBool(column.GetAttr("IsReadOnly"), false) ? "true" : "false")
+					.Append("\" key=\"").Append(StringUtil.ToBool(column.GetAttr("IsKey"), false) ? "true" : "false")
 					.Append("\" other:xPath=\"").Append(Escape(column.GetAttr("xPath") ?? column.GetAttr("ColumnName"))).Append("\" />\n");
 			}
 			output.Append("  </api:info>\n\n");

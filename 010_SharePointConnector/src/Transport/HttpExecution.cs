@@ -203,7 +203,7 @@ namespace SharePointConnector
 			}
 			FirewallOptions firewall = new FirewallOptions { Type = Math.Max(0, Array.IndexOf(new[] { "NONE", "TUNNEL", "SOCKS4", "SOCKS5" }, (config.GetFirewallType() ?? "").ToUpper())),
 				Host = config.GetFirewallServer(), Port = config.GetFirewallPort(), User = config.GetFirewallUser(), Password = config.GetFirewallPassword() };
-			IWebProxy proxy = Proxy(firewall, StringUtil.PU(config.GetProxyAuto(), false) ? null : config.GetProxyServer(), config.GetProxyPort(), config.GetProxyUser(), config.GetProxyPassword());
+			IWebProxy proxy = Proxy(firewall, StringUtil.ToBool(config.GetProxyAuto(), false) ? null : config.GetProxyServer(), config.GetProxyPort(), config.GetProxyUser(), config.GetProxyPassword());
 			if (proxy != null)
 			{
 				request.Proxy = proxy;

@@ -65,16 +65,15 @@ namespace SharePointConnector
         /// <summary>A key store type by name, as KeyStore.SetKeyType maps it (none given: USER, 0); -1 for a name it does not know.</summary>
         public static int Tk(string s) { try { return IsNullOrEmpty(s) ? 0 : KeyStore.KeyTypeIndex(s); } catch (ConnectionException) { return -1; } }
         public static long PX(string s, long def) { long n; return long.TryParse((s ?? "").Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? n : def; }
-        public static bool PU(string s, bool def)
+        public static bool ToBool(string s, bool def)
         {
             s = (s ?? "").Trim();
             if (s.Length == 0) return def;
             return s == "1" || EqualsIgnoreCase(s, "true") || EqualsIgnoreCase(s, "yes") || EqualsIgnoreCase(s, "on");
         }
-        public static bool PA(string s, bool def) { return PU(s, def); }
-        public static bool ToBool(string s, bool def) { return PU(s, def); }
-        public static bool ToBoolean(string s, bool def) { return PU(s, def); }
-        public static bool GetBool(string s, bool def) { return PU(s, def); }
+        public static bool PA(string s, bool def) { return ToBool(s, def); }
+        public static bool ToBoolean(string s, bool def) { return ToBool(s, def); }
+        public static bool GetBool(string s, bool def) { return ToBool(s, def); }
         public static string Yz(bool value) { return value ? "true" : "false"; }
         public static string xg(long value) { return value.ToString(CultureInfo.InvariantCulture); }
         public static string aug(long value) { return value.ToString(CultureInfo.InvariantCulture); }
