@@ -41,7 +41,7 @@ namespace SharePointConnector
                 if (!StringUtil.IsNullOrEmpty(context.GetInput("MaxLength", i)))
                 {
                     // A MaxLength that cannot be parsed falls back to 2000.
-                    int maxLength = StringUtil.Pl(context.GetInput("MaxLength", i), 2000);
+                    int maxLength = StringUtil.ParseInt(context.GetInput("MaxLength", i), 2000);
                     columns.SetItemRank(index, maxLength);
                 }
                 if (!StringUtil.IsNullOrEmpty(context.GetInput("PrimaryKey", i)))

@@ -25,7 +25,7 @@ namespace SharePointConnector
         {
             // Attribute wins over connection property; the default is 10, read as megabytes, so 10
             // gives 10 * 1024 * 1024 = 10485760 bytes per chunk.
-            int chunkSize = StringUtil.Pl(settings.GetAttribute("ChunkSize"), StringUtil.Pl(settings.GetConnectionProperty("ChunkSize"), 10));
+            int chunkSize = StringUtil.ParseInt(settings.GetAttribute("ChunkSize"), StringUtil.ParseInt(settings.GetConnectionProperty("ChunkSize"), 10));
             int chunkSizeMB = chunkSize*1024*1024;
 
             // create storage file name

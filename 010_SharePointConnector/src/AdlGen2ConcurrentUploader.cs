@@ -29,7 +29,7 @@ namespace SharePointConnector
         public void UploadConcurrently(string path, BodyStream copyStream)
         {
             // Chunk size is in megabytes; the default 10 gives 10485760 bytes per append.
-            int chunkSize = StringUtil.Pl(settings.GetAttribute("ChunkSize"), StringUtil.Pl(settings.GetConnectionProperty("ChunkSize"), 10));
+            int chunkSize = StringUtil.ParseInt(settings.GetAttribute("ChunkSize"), StringUtil.ParseInt(settings.GetConnectionProperty("ChunkSize"), 10));
                 int chunkSizeMB = chunkSize*1024*1024;
                 string relPath = AdlGen2RequestUtil.BuildPath(settings.GetProperty("ADLGen2FileSystem"), path, false);
                 string sUrl = settings.GetProperty("ADLGen2Domain") + relPath;

@@ -69,7 +69,7 @@ namespace SharePointConnector
                 {
                     client.Disconnect();
                     int cnt = client.GetEntryCount();
-                    int prefixesCount = StringUtil.Pl(client.SetOption("PrefixCount"), 0);
+                    int prefixesCount = StringUtil.ParseInt(client.SetOption("PrefixCount"), 0);
                     // A single entry equal to the prefix itself, with no sub-prefixes, means the
                     // path names a blob rather than a folder, so nothing is listed.
                     if (cnt == 1 && prefixesCount == 0 && prefixPath != null &&
@@ -184,7 +184,7 @@ namespace SharePointConnector
 
             // The attribute takes precedence over the connection property, and 64 is used when
             // neither parses; -1 selects a single-request upload instead of chunks.
-            int chunkSize = StringUtil.Pl(settings.GetAttribute("ChunkSize"), StringUtil.Pl(settings.GetConnectionProperty("ChunkSize"), 64));
+            int chunkSize = StringUtil.ParseInt(settings.GetAttribute("ChunkSize"), StringUtil.ParseInt(settings.GetConnectionProperty("ChunkSize"), 64));
             if (chunkSize == -1)
             {
                 // A separate client is used so the upload does not disturb the state of the shared

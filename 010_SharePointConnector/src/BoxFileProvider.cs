@@ -456,7 +456,7 @@ namespace SharePointConnector
 				bool result = true;
 
 				bool includeSubDir = StringUtil.ToBool(settings.GetAttribute("IncludeSubdirectories"), false);
-				int subDirLevel = StringUtil.Pl(settings.GetAttribute("DirectoryRetrievalDepth"), -1);
+				int subDirLevel = StringUtil.ParseInt(settings.GetAttribute("DirectoryRetrievalDepth"), -1);
 				string filesFilter = settings.GetAttribute("IncludeFiles");
 				string filesExcept = settings.GetAttribute("ExcludeFiles");
 				StringList<RemoteFileInfo> entries;
@@ -505,7 +505,7 @@ namespace SharePointConnector
 		{
 			try {
 				bool includeSubDir = StringUtil.ToBool(settings.GetAttribute("IncludeSubdirectories"), false);
-				int subDirLevel = StringUtil.Pl(settings.GetAttribute("DirectoryRetrievalDepth"), -1);
+				int subDirLevel = StringUtil.ParseInt(settings.GetAttribute("DirectoryRetrievalDepth"), -1);
 				string filesFilter = settings.GetAttribute("IncludeFiles");
 				string filesExcept = settings.GetAttribute("ExcludeFiles");
 				StringList<RemoteFileInfo> dc;

@@ -13,14 +13,14 @@ namespace SharePointConnector
 
     public void UploadChunked(string container, string blobName, BodyStream body)
     {
-      int chunkSize = StringUtil.Pl(settings.GetAttribute("ChunkSize"), StringUtil.Pl(settings.GetConnectionProperty("ChunkSize"), 64)) * 1024 * 1024;
+      int chunkSize = StringUtil.ParseInt(settings.GetAttribute("ChunkSize"), StringUtil.ParseInt(settings.GetConnectionProperty("ChunkSize"), 64)) * 1024 * 1024;
       AzureBlobClient client = new AzureBlobClient(settings);
       client.SetTransferMode(container);
       client.SetDebug(true);
       client.SetRemoteLimit(blobName, 0, 0L);
       int partCount = 0;
       UploadProgressTracker tracker = new UploadProgressTracker();
-      UploadScheduler scheduler = new UploadScheduler(tracker, StringUtil.Pl(settings.GetConnectionProperty("MaxThreads"), 5));
+      UploadScheduler scheduler = new UploadScheduler(tracker, StringUtil.ParseInt(settings.GetConnectionProperty("MaxThreads"), 5));
       while (true)
       {
         byte[] buffer = new byte[chunkSize];

@@ -80,7 +80,7 @@ namespace SharePointConnector
 
 			detector = new ColumnTypeDetector(config);
 			// Defaults to 100 rows when RowScanDepth is not given.
-			rowScanDepth = StringUtil.Pl(context.GetInput("RowScanDepth"), 100);
+			rowScanDepth = StringUtil.ParseInt(context.GetInput("RowScanDepth"), 100);
 			rowsProcessed = 0;
 			tableName = context.GetInput("TableName");
 			useSimpleNames = StringUtil.ToBool(context.GetInput("UseSimpleNames"), false);

@@ -20,7 +20,7 @@ namespace SharePointConnector
       // SSLServerCert takes precedence, with SSLCert as the fallback.
       this.serverCert = StringUtil.IfEmpty(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert"));
       this.logFile = settings.GetAttribute("Logfile");
-      this.verbosity = StringUtil.Pl(settings.GetAttribute("Verbosity"), -1);
+      this.verbosity = StringUtil.ParseInt(settings.GetAttribute("Verbosity"), -1);
       // Settings are applied in order, so later values override earlier ones: an SSLMode overrides
       // the encryption mode chosen by "secure", and IMPLICIT forces port 990 over the configured
       // port.

@@ -289,7 +289,7 @@ namespace SharePointConnector
 
     public static void ConfigureLogging(ConnectionConfigurator.ILogOptionSink sink, ConnectionSettings settings)
     {
-      int verbosity = StringUtil.Pl(settings.GetAttribute("Verbosity"), -1);
+      int verbosity = StringUtil.ParseInt(settings.GetAttribute("Verbosity"), -1);
       bool unset = (verbosity <= -1);
       if (!unset)
       {

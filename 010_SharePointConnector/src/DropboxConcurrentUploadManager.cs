@@ -19,7 +19,7 @@ namespace SharePointConnector
 		{
 			// The chunk size is in MiB; the item attribute wins over the connection property, and
 			// the default is 4.
-			int chunkSize = StringUtil.Pl(settings.GetAttribute("ChunkSize"), StringUtil.Pl(settings.GetConnectionProperty("ChunkSize"), 4));
+			int chunkSize = StringUtil.ParseInt(settings.GetAttribute("ChunkSize"), StringUtil.ParseInt(settings.GetConnectionProperty("ChunkSize"), 4));
 
 			// Chunks must be a nonzero multiple of 4 MiB; for example 8 gives 8388608-byte
 			// buffers.
@@ -36,7 +36,7 @@ namespace SharePointConnector
 
 			int count = 0;
 			UploadSessionTracker queue = new UploadSessionTracker();
-			UploadScheduler uploadThreadPool = new UploadScheduler(queue, StringUtil.Pl(settings.GetConnectionProperty("MaxThreads"), 5));
+			UploadScheduler uploadThreadPool = new UploadScheduler(queue, StringUtil.ParseInt(settings.GetConnectionProperty("MaxThreads"), 5));
 
 			while (true)
 			{

@@ -110,7 +110,7 @@ namespace SharePointConnector
     {
       // The item-level ChunkSize overrides the connection property, which defaults to 5. Only -1
       // selects the single-request upload; any other value uses the chunked uploader.
-      int chunkSize = StringUtil.Pl(this.settings.GetAttribute("ChunkSize"), StringUtil.Pl(this.settings.GetConnectionProperty("ChunkSize"), 5));
+      int chunkSize = StringUtil.ParseInt(this.settings.GetAttribute("ChunkSize"), StringUtil.ParseInt(this.settings.GetConnectionProperty("ChunkSize"), 5));
       if (chunkSize == -1)
       {
         HttpRequestConfig context = DropboxRequests.CreateRequest(this.settings, false);

@@ -34,7 +34,7 @@ namespace SharePointConnector
 			connection = new LoggingHttpConnection(config);
 			connection.SetOption("FollowRedirects=1");
 
-			connection.SetTimeout(StringUtil.Pl(this.settings.GetConnectionProperty("Timeout"), 60));
+			connection.SetTimeout(StringUtil.ParseInt(this.settings.GetConnectionProperty("Timeout"), 60));
 			connection.SetOption("KeepAlive=" + StringUtil.Yz(StringUtil.ToBool(config.GetConnectionProperty("UseHTTPKeepAlive"), true)));
 
 			connection.SetOption("TransferredDataLimit=10000000");

@@ -19,7 +19,7 @@ namespace SharePointConnector
 
     public void UploadInChunks(string bucket, string objectName, BodyStream content)
     {
-      int num1 = StringUtil.Pl(this.settings.GetAttribute("ChunkSize"), StringUtil.Pl(this.settings.GetConnectionProperty("ChunkSize"), 8));
+      int num1 = StringUtil.ParseInt(this.settings.GetAttribute("ChunkSize"), StringUtil.ParseInt(this.settings.GetConnectionProperty("ChunkSize"), 8));
       // ChunkSize is in megabytes and defaults to 8, so each chunk is 8,388,608 bytes.
       int num2 = num1 * 1024 * 1024;
       string sessionUrl = this.StartSession(bucket, objectName);

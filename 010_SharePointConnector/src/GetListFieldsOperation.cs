@@ -69,7 +69,7 @@ namespace SharePointConnector {
          currentContext.SetOutput("termsetid", termSetId);
          currentContext.SetOutput("anchorid", anchorId);
       } else if (StringUtil.EqualsIgnoreCase(fieldType, "Calculated")) {
-          currentContext.SetOutput("type", fieldType + "(" + FieldTypeFormatter.P(StringUtil.Pl(outputType, 2)) + ")");
+          currentContext.SetOutput("type", fieldType + "(" + FieldTypeFormatter.P(StringUtil.ParseInt(outputType, 2)) + ")");
       }
       currentContext.PushItem();
     }

@@ -166,7 +166,7 @@ namespace SharePointConnector
                 {
                     // The span from 2 to Length-1 takes the digits between "/[" and "]"; if
                     // parsing or replacing fails, that segment is left as it stands.
-                    uri = StringUtil.wI(uri, b, string.Format(useString, (StringUtil.Pl(StringSlicer.F(b, 2, b.Length - 1), 0) - 1)));
+                    uri = StringUtil.wI(uri, b, string.Format(useString, (StringUtil.ParseInt(StringSlicer.F(b, 2, b.Length - 1), 0) - 1)));
                 }
                 catch (RSSBus.RSBException) {}                
             }

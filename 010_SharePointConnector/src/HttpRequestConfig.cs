@@ -132,7 +132,7 @@ internal class HttpRequestConfig {
             ApplyLoggingProperties(connectionStringAttributes);
             ApplyMiscProperties(connectionStringAttributes);
             SetTimeout(
-                StringUtil.Pl(connectionStringAttributes.GetAttr("timeout"), this.timeout));
+                StringUtil.ParseInt(connectionStringAttributes.GetAttr("timeout"), this.timeout));
             ApplyProxyProperties(connectionStringAttributes);
             ApplyFirewallProperties(connectionStringAttributes);
             ApplyInternalProperties(connectionStringAttributes);
@@ -194,7 +194,7 @@ internal class HttpRequestConfig {
         SetReferer(connectionStringAttributes.GetAttr("referer"));
         SetLocalFile(connectionStringAttributes.GetAttr("localfile"));
         this.SetContentEncoding(connectionStringAttributes.GetAttr("contentencoding"));
-        SetHttpInBufferSize(StringUtil.Pl(connectionStringAttributes.GetAttr("HttpInBufferSize"), this.httpInBufferSize));
+        SetHttpInBufferSize(StringUtil.ParseInt(connectionStringAttributes.GetAttr("HttpInBufferSize"), this.httpInBufferSize));
         SetAllowGetWithPostData(StringUtil.ToBool(connectionStringAttributes.GetAttr("AllowGETwithPostData"), this.allowGetWithPostData));
 
         // These types are registered on every Configure. Each maps to "binary", so
@@ -306,7 +306,7 @@ internal class HttpRequestConfig {
         this.proxyAuto = connectionStringAttributes.GetAttr("proxy_auto");
         // The fallback here is 0, not the field default of -1. After Configure, a missing
         // proxy_port therefore reads as 0.
-        this.proxyPort = StringUtil.Pl(connectionStringAttributes.GetAttr("proxy_port"), 0);
+        this.proxyPort = StringUtil.ParseInt(connectionStringAttributes.GetAttr("proxy_port"), 0);
         this.proxyUser = connectionStringAttributes.GetAttr("proxy_user");
         this.proxyPassword = connectionStringAttributes.GetAttr("proxy_password");
         String ssltype = connectionStringAttributes.GetAttr("proxy_ssltype");
@@ -322,7 +322,7 @@ internal class HttpRequestConfig {
     private void ApplyFirewallProperties(RSSBus.RSBItem connectionStringAttributes) {
         // get firewall properties:
         this.firewallServer = connectionStringAttributes.GetAttr("firewall_server");
-        this.firewallPort = StringUtil.Pl(connectionStringAttributes.GetAttr("firewall_port"), 0);
+        this.firewallPort = StringUtil.ParseInt(connectionStringAttributes.GetAttr("firewall_port"), 0);
         this.firewallUser = connectionStringAttributes.GetAttr("firewall_user");
         this.firewallPassword = connectionStringAttributes.GetAttr("firewall_password");
         // The fallback is "", so firewallType is set from this call whether or not the attribute
@@ -591,11 +591,11 @@ internal class HttpRequestConfig {
                     // Max retries and wait time are optional per index. A rule whose index has no
                     // entry keeps the defaults RetryRule was constructed with.
                     if (connectionStringAttribs.GetAttrCount("errormaxreqretries") > i) {
-                        retryobj.O(StringUtil.Pl(connectionStringAttribs.GetAttr("errormaxreqretries", i), -1));
+                        retryobj.O(StringUtil.ParseInt(connectionStringAttribs.GetAttr("errormaxreqretries", i), -1));
             }
 
                     if (connectionStringAttribs.GetAttrCount("errorretrywaittime") > i) {
-                        retryobj.P(StringUtil.Pl(connectionStringAttribs.GetAttr("errorretrywaittime", i), -1));
+                        retryobj.P(StringUtil.ParseInt(connectionStringAttribs.GetAttr("errorretrywaittime", i), -1));
             }
 
             retryobj.h(retryMatch);
@@ -662,11 +662,11 @@ public void ApplyRetryRulesFromMap(StringMap<string, string[]> mapOfProps) {
 
                     // A missing or shorter array leaves that rule's retry count unset here.
                     if (errorMaxRetries != null && errorMaxRetries.Length > i) {
-                        retryobj.O(StringUtil.Pl(errorMaxRetries[i], -1));
+                        retryobj.O(StringUtil.ParseInt(errorMaxRetries[i], -1));
             }
 
                     if (errorRetryTime != null && errorRetryTime.Length > i) {
-                        retryobj.P(StringUtil.Pl(errorRetryTime[i], -1));
+                        retryobj.P(StringUtil.ParseInt(errorRetryTime[i], -1));
             }
 
             retryobj.h(retryMatch);
@@ -1143,7 +1143,7 @@ public int GetTransferDataLimit() {
 
 public void SetTransferDataLimitFromString(String value) {
     // The current limit is passed as the fallback value.
-    SetTransferDataLimit(StringUtil.Pl(value, this.transferDataLimit));
+    SetTransferDataLimit(StringUtil.ParseInt(value, this.transferDataLimit));
 }
 
 public void SetTransferDataLimit(int value) {
@@ -1204,7 +1204,7 @@ public int GetVerbosity() {
 
 public void SetVerbosity(String strValue) {
     // The fallback is 1, so the -1 field default remains only when SetVerbosity was never called.
-    this.verbosity = StringUtil.Pl(strValue, 1);
+    this.verbosity = StringUtil.ParseInt(strValue, 1);
 }
 
 private String GetUrlAttribute(RSSBus.RSBItem connectionStringAttributes) {

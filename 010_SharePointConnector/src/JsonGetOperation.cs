@@ -195,7 +195,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
       // Nothing is pushed once the iterator is exhausted.
       e = entry.S;
       if (e.HasNext()) {
-        P(m, StringUtil.Pl(m.GetAttr("pagesize"), 1000));
+        P(m, StringUtil.ParseInt(m.GetAttr("pagesize"), 1000));
       }
 
     }
@@ -515,7 +515,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
     else {
       e = entry.S;
       if (e.HasNext()) {
-        P(m, StringUtil.Pl(m.GetAttr("pagesize"), 1000));
+        P(m, StringUtil.ParseInt(m.GetAttr("pagesize"), 1000));
       }
       else {
         // The iterator is exhausted, so the shared get operation in state is handed to q.

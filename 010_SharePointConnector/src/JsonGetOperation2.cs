@@ -121,8 +121,8 @@ namespace SharePointConnector {
         StreamParser.h(ctxt.GetInput("rowspath"));
         StreamParser.SS(false);
         StreamParser.t(StringUtil.IfEmpty(ctxt.GetInput("qualifycolumns"), "none"));
-        StreamParser.z(StringUtil.Pl(ctxt.GetInput("dropprefixcount"), 0));
-        StreamParser.SP(StringUtil.Pl(ctxt.GetInput("flattenrowlimit"), 0));
+        StreamParser.z(StringUtil.ParseInt(ctxt.GetInput("dropprefixcount"), 0));
+        StreamParser.SP(StringUtil.ParseInt(ctxt.GetInput("flattenrowlimit"), 0));
         HeaderMap flattenmappings = new HeaderMap();
         if (ctxt.GetInputCount("rowcolumnmapname") != ctxt.GetInputCount("rowcolumnmapalias")) {
           throw new RSSBus.RSBException("JSONGetOps", "You must specify an rowcolumnmapname for each rowcolumnmapalias, and vice versa.");
@@ -141,8 +141,8 @@ namespace SharePointConnector {
         Parser.a(StringUtil.IfEmpty(ctxt.GetInput("acceptcontenttype"), ""));
         Parser.k(StringUtil.IfEmpty(ctxt.GetInput("valuedelimiter"), ","));
         Parser.U(StringUtil.IfEmpty(ctxt.GetInput("qualifycolumns"), "none"));
-        Parser.O(StringUtil.Pl(ctxt.GetInput("dropprefixcount"), 0));
-        Parser.s(StringUtil.Pl(ctxt.GetInput("flattenrowlimit"), 0));
+        Parser.O(StringUtil.ParseInt(ctxt.GetInput("dropprefixcount"), 0));
+        Parser.s(StringUtil.ParseInt(ctxt.GetInput("flattenrowlimit"), 0));
         Parser.n(StringUtil.ToBool(ctxt.GetInput("pushoutervaluerow"), false));
         Parser.WM(StringUtil.ToBool(ctxt.GetInput("pushrowsfornullrepeat"), true));
         ((JsonRowReader)Parser).r(StringUtil.IfEmpty(ctxt.GetInput("datamodel"), ""));

@@ -98,7 +98,7 @@ namespace SharePointConnector
 			{
 				resultPaths.D((Object)context.GetInput("errormsgxpath"), (Object)"errormsgxpath");
 			}
-			this.RowScanDepth = StringUtil.Pl(context.GetInput("RowScanDepth"), 100);
+			this.RowScanDepth = StringUtil.ParseInt(context.GetInput("RowScanDepth"), 100);
 			this.PathDelimiter = StringUtil.IfEmpty(context.GetInput("pathdelimiter"), ".")[0];
 			this.ParentTableName = context.GetInput("parenttablename");
 			this.KeyColumnName = StringUtil.IfEmpty(context.GetInput("keycolumnname"), "_id");
@@ -114,8 +114,8 @@ namespace SharePointConnector
 				((StreamColumnsParser)this.StreamParser).O(context.GetInput("rowvaluepath"));
 				((StreamColumnsParser)this.StreamParser).h(context.GetInput("rowspath"));
 				((StreamColumnsParser)this.StreamParser).t(StringUtil.IfEmpty(context.GetInput("qualifycolumns"), "none"));
-				((StreamColumnsParser)this.StreamParser).z(StringUtil.Pl(context.GetInput("dropprefixcount"), 0));
-				((StreamColumnsParser)this.StreamParser).SP(StringUtil.Pl(context.GetInput("flattenrowlimit"), 0));
+				((StreamColumnsParser)this.StreamParser).z(StringUtil.ParseInt(context.GetInput("dropprefixcount"), 0));
+				((StreamColumnsParser)this.StreamParser).SP(StringUtil.ParseInt(context.GetInput("flattenrowlimit"), 0));
 				((StreamColumnsParser)this.StreamParser).P();
 			}
 			else
@@ -125,8 +125,8 @@ namespace SharePointConnector
 				this.Parser.g(false);
 				this.Parser.t(this.PathDelimiter);
 				this.Parser.U(StringUtil.IfEmpty(context.GetInput("qualifycolumns"), "none"));
-				this.Parser.O(StringUtil.Pl(context.GetInput("dropprefixcount"), 0));
-				this.Parser.s(StringUtil.Pl(context.GetInput("flattenrowlimit"), 0));
+				this.Parser.O(StringUtil.ParseInt(context.GetInput("dropprefixcount"), 0));
+				this.Parser.s(StringUtil.ParseInt(context.GetInput("flattenrowlimit"), 0));
 				this.Parser.WM(StringUtil.ToBool(context.GetInput("pushrowsfornullrepeat"), (Boolean)true));
 				((JsonTableWriter)this.Parser).b(false);
 				((JsonTableWriter)this.Parser).SetOutputMode(input);
@@ -136,7 +136,7 @@ namespace SharePointConnector
 				((JsonTableWriter)this.Parser).SetSeparator(this.ColumnPrefixDelimiter);
 				((JsonTableWriter)this.Parser).SetPrefix(this.ParentTableName);
 				((JsonTableWriter)this.Parser).SetFileName(StringUtil.IfEmpty(context.GetInput("parenttablepath"), ""));
-				((JsonTableWriter)this.Parser).M(StringUtil.Pl(context.GetInput("FlattenArrays"), 0));
+				((JsonTableWriter)this.Parser).M(StringUtil.ParseInt(context.GetInput("FlattenArrays"), 0));
 				((JsonTableWriter)this.Parser).D(StringUtil.ToBool(context.GetInput("FlattenObjects"), true));
 				((JsonTableWriter)this.Parser).SetArrayFlags(StringUtil.IfEmpty(context.GetInput("tableidentificationoptions"), ""));
 				((JsonTableWriter)this.Parser).SetRootName(StringUtil.IfEmpty(context.GetInput("roottablename"), "json"));
@@ -659,7 +659,7 @@ namespace SharePointConnector
 
 		public void Exec (RSBContext context)
 		{
-			this.RowScanDepth = StringUtil.Pl (context.GetInput ("RowScanDepth"), 100);
+			this.RowScanDepth = StringUtil.ParseInt (context.GetInput ("RowScanDepth"), 100);
 			String input = StringUtil.IfEmpty (context.GetInput ("DataModel"), "DOCUMENT").ToUpperInvariant ();
 			if (input.Equals ("DOCUMENT")) {
 				this.DataModelKind = 0;

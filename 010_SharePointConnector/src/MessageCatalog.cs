@@ -528,7 +528,7 @@ namespace SharePointConnector
             if (!StringUtil.IsNullOrEmpty(context.GetInput("MaxLength")))
             {
                 // A MaxLength that cannot be parsed falls back to 2000.
-                int maxLength = StringUtil.Pl(context.GetInput("MaxLength"), 2000);
+                int maxLength = StringUtil.ParseInt(context.GetInput("MaxLength"), 2000);
                 ListClient.SetItemRank(0, maxLength);
             }
             if (!StringUtil.IsNullOrEmpty(context.GetInput("PrimaryKey")))

@@ -40,7 +40,7 @@ namespace SharePointConnector
       if (!skip)
       {
         includeSubdirectories = StringUtil.ToBool(settings.GetAttribute("IncludeSubdirectories"), false);
-        int depth = StringUtil.Pl(settings.GetAttribute("DirectoryRetrievalDepth"), -1);
+        int depth = StringUtil.ParseInt(settings.GetAttribute("DirectoryRetrievalDepth"), -1);
         StringList<RemoteFileInfo> children;
         try
         {

@@ -480,7 +480,7 @@ namespace SharePointConnector
         hasFormat = !String.IsNullOrEmpty(schemaFile.a("schema.ini", "Format"));
         colNameHeader = StringUtil.ToBool(schemaFile.a("schema.ini", "ColNameHeader"), colNameHeader);
         format = StringUtil.IfEmpty(schemaFile.a("schema.ini", "Format"), format);
-        maxScanRows = StringUtil.Pl(schemaFile.a("schema.ini", "MaxScanRows"), maxScanRows);
+        maxScanRows = StringUtil.ParseInt(schemaFile.a("schema.ini", "MaxScanRows"), maxScanRows);
         charset = StringUtil.IfEmpty(schemaFile.a("schema.ini", "CharacterSet"), charset);
       }
 
@@ -536,7 +536,7 @@ namespace SharePointConnector
         hasFormat = !StringUtil.IsNullOrEmpty(schemaFile.a(sectionName, "Format")) || hasFormat;
         colNameHeader = StringUtil.ToBool(schemaFile.a(sectionName, "ColNameHeader"), colNameHeader);
         format = StringUtil.IfEmpty(schemaFile.a(sectionName, "Format"), format);
-        maxScanRows = StringUtil.Pl(schemaFile.a(sectionName, "MaxScanRows"), maxScanRows);
+        maxScanRows = StringUtil.ParseInt(schemaFile.a(sectionName, "MaxScanRows"), maxScanRows);
         charset = StringUtil.IfEmpty(schemaFile.a(sectionName, "CharacterSet"), charset);
         charset = CharsetNames.P(charset);
         string lowerFormat = format.ToLower();

@@ -38,7 +38,7 @@ namespace SharePointConnector {
         connection.Yp("UseInternalSecurityAPI=" + internalSecurityApi);
       }
 
-      int verbosity = StringUtil.Pl(context.GetInput("verbosity"), 0);
+      int verbosity = StringUtil.ParseInt(context.GetInput("verbosity"), 0);
       // The log level is best effort, and a failure while applying it is ignored so that
       // configuration can go on.
       try {
@@ -318,7 +318,7 @@ namespace SharePointConnector {
         connection.Query("UseInternalSecurityAPI=" + internalSecurityApi);
       }
 
-      int verbosity = StringUtil.Pl(context.GetInput("verbosity"), 0);
+      int verbosity = StringUtil.ParseInt(context.GetInput("verbosity"), 0);
       try {
         connection.Query("LogLevel=" + MapLogLevel(verbosity));
       }
@@ -567,7 +567,7 @@ namespace SharePointConnector {
         connection.Query("UseInternalSecurityAPI=" + internalSecurityApi);
       }
 
-      int verbosity = StringUtil.Pl(context.GetInput("verbosity"), 0);
+      int verbosity = StringUtil.ParseInt(context.GetInput("verbosity"), 0);
       try {
         connection.Query("LogLevel=" + MapLogLevel(verbosity));
       }
@@ -818,7 +818,7 @@ namespace SharePointConnector {
         connection.Query("UseInternalSecurityAPI=" + internalSecurityApi);
       }
 
-      int verbosity = StringUtil.Pl(context.GetInput("verbosity"), 0);
+      int verbosity = StringUtil.ParseInt(context.GetInput("verbosity"), 0);
       try {
         connection.Query("LogLevel=" + MapLogLevel(verbosity));
       }
@@ -1071,7 +1071,7 @@ namespace SharePointConnector {
         connection.Translate("SSODomain=" + ssoDomain);
       }
 
-      int verbosity = StringUtil.Pl(context.GetInput("verbosity"), 0);
+      int verbosity = StringUtil.ParseInt(context.GetInput("verbosity"), 0);
       try {
         connection.Translate("LogLevel=" + MapLogLevel(verbosity));
       }
@@ -1314,7 +1314,7 @@ namespace SharePointConnector {
         connection.Query("SSODomain=" + ssoDomain);
       }
 
-      int verbosity = StringUtil.Pl(context.GetInput("verbosity"), 0);
+      int verbosity = StringUtil.ParseInt(context.GetInput("verbosity"), 0);
       try {
         connection.Query("LogLevel=" + MapLogLevel(verbosity));
       }
@@ -1992,7 +1992,7 @@ namespace SharePointConnector {
     public static string FormatFieldValue(string value, string type) {
       string text = value;
       text = !StringUtil.IsNullOrEmpty(text) ? StringUtil.Bo(text) : "";
-      int typeCode = StringUtil.Pl(type, 16);
+      int typeCode = StringUtil.ParseInt(type, 16);
       string result;
       // Empty text is never passed to ToIsoDateTime, so an empty date field stays "".
       bool flag = typeCode != 6 || StringUtil.IsNullOrEmpty(text);

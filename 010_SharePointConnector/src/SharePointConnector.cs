@@ -207,7 +207,7 @@ namespace SharePointConnector
 				{
 					if (!StringUtil.IsNullOrEmpty(b.GetAttr("pagesizeparam")))
 					{
-						pageSize = StringUtil.Pl(b.GetAttr("pagesize"), 0);
+						pageSize = StringUtil.ParseInt(b.GetAttr("pagesize"), 0);
 						pageSizeOut = b.GetAttr("pagesizeparam");
 					}
 				}
@@ -221,7 +221,7 @@ namespace SharePointConnector
 					pageParamOut = j[0];
 					if (j.Length > 1)
 					{
-						pageParamInc = StringUtil.Pl(j[1], 1);
+						pageParamInc = StringUtil.ParseInt(j[1], 1);
 					}
 					else
 					{
@@ -229,7 +229,7 @@ namespace SharePointConnector
 					}
 
 					pageSizeOut = b.GetAttr("pagesizeparam");
-					pageSize = StringUtil.Pl(b.GetAttr("pagesize"), 0);
+					pageSize = StringUtil.ParseInt(b.GetAttr("pagesize"), 0);
 					if (serverSizeLimit > 0 && pageSize > serverSizeLimit && !StringUtil.IsNullOrEmpty(pageSizeOut))
 					{
 						pageSize = serverSizeLimit;
@@ -254,7 +254,7 @@ namespace SharePointConnector
 						pageParamOut = n[0];
 						if (n.Length > 1)
 						{
-							pageParamInc = StringUtil.Pl(n[1], 1);
+							pageParamInc = StringUtil.ParseInt(n[1], 1);
 						}
 						else
 						{
@@ -262,7 +262,7 @@ namespace SharePointConnector
 						}
 
 						pageSizeOut = b.GetAttr("pagesizeparam");
-						pageSize = StringUtil.Pl(b.GetAttr("pagesize"), 0);
+						pageSize = StringUtil.ParseInt(b.GetAttr("pagesize"), 0);
 						if (!StringUtil.IsNullOrEmpty(pageSizeOut) && pageSize == 0)
 						{
 							throw new RSBException("PagingInfo", "pagesize must be set to the desired page size if pagesizeparam is set.");
@@ -632,7 +632,7 @@ namespace SharePointConnector
 
 				case 1:
 				{
-					clientPosition = StringUtil.Pl(b.GetInput("rows@next"), queryOffset);
+					clientPosition = StringUtil.ParseInt(b.GetInput("rows@next"), queryOffset);
 					if (clientPosition == 0 && pageParamInc > 0)
 					{
 						clientPosition = pageParamInc;
@@ -644,7 +644,7 @@ namespace SharePointConnector
 
 				case 3:
 				{
-					clientPosition = StringUtil.Pl(b.GetInput("rows@next"), pageParamInc);
+					clientPosition = StringUtil.ParseInt(b.GetInput("rows@next"), pageParamInc);
 					clientPositionCounter = 0;
 					break;
 				}
@@ -889,7 +889,7 @@ namespace SharePointConnector
 
 		public void Exec(RSBContext a)
 		{
-			int b = StringUtil.Pl(a.GetInput("Timeout"), -1);
+			int b = StringUtil.ParseInt(a.GetInput("Timeout"), -1);
 			if (b <= 0)
 			{
 				throw new AzureConfigException("Sleep requires an integer timeout above zero");

@@ -219,7 +219,7 @@ namespace SharePointConnector
             cancellation = (RSBCancellation) context.GetObject("cancellation");
             connection = (ConnectionInfo) this.context.GetObject("connection");
             logger = connection.GetLogger();
-            maxThreads = StringUtil.Pl(connection.GetConnectionProperty("MaxThreads"), 5);
+            maxThreads = StringUtil.ParseInt(connection.GetConnectionProperty("MaxThreads"), 5);
             Initialize(ItemFactory.V(item));
         }
 
@@ -286,7 +286,7 @@ namespace SharePointConnector
                 {
                     // The buffer size is rowScanDepth * 2048. With the default of 1000 that gives
                     // 2,048,000.
-                    int rowScanDepth = StringUtil.Pl(GetAttribute("RowScanDepth"), 1000);
+                    int rowScanDepth = StringUtil.ParseInt(GetAttribute("RowScanDepth"), 1000);
 
                     StringList<string> names = conn.ListConnectionPropertyNames();
                     using (ItemEnumerator<string> enumerator = names.c()) {
@@ -415,7 +415,7 @@ namespace SharePointConnector
 
         public int GetIntAttribute(string name, int defaultValue)
         {
-            return StringUtil.Pl(item.GetAttr(name), defaultValue);
+            return StringUtil.ParseInt(item.GetAttr(name), defaultValue);
         }
 
         public string GetProperty(string name)

@@ -326,7 +326,7 @@ namespace SharePointConnector
         int[] widths = new int[schemaColumns.QG()];
         for (int k = 0; k < schemaColumns.QG(); k++)
         {
-          widths[k] = StringUtil.Pl(schemaColumns.Cf(k).GetAttr("columnsize"), 0);
+          widths[k] = StringUtil.ParseInt(schemaColumns.Cf(k).GetAttr("columnsize"), 0);
         }
         this.Writer = new FixedWidthWriter(this, widths);
       }

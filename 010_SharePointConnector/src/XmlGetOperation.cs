@@ -35,10 +35,10 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
       HasResponseHeaders = rssbContext.GetInputCount("pushresponseheader") > 0;
 
 		pushRowsNext = StringUtil.ToBool(rssbContext.GetInput("pushrowsnext"), false);
-		Limit = StringUtil.Pl(rssbContext.GetInput("Limit"), 0);
+		Limit = StringUtil.ParseInt(rssbContext.GetInput("Limit"), 0);
 
 		int pageSize;
-		pageSize = StringUtil.Pl(rssbContext.GetInput("PageSize"), 1000);
+		pageSize = StringUtil.ParseInt(rssbContext.GetInput("PageSize"), 1000);
 		flag = !((Limit > 0 && Limit < pageSize));
 		if (!flag) {
 			pageSize = Limit;

@@ -11,8 +11,8 @@ namespace SharePointConnector {
     public void Exec(RSSBus.RSBContext ctxt) {
       string typDetScheme = StringUtil.IfEmpty(ctxt.GetInput("TypeDetectionScheme"), "rowscan");
       this.UseRowScan = StringUtil.EqualsIgnoreCase(typDetScheme, "rowscan");
-      this.RowScanDepth = StringUtil.Pl(ctxt.GetInput("RowScanDepth"), 100);
-      int fetchSize = StringUtil.Pl(ctxt.GetInput("PageSize"), 1000);
+      this.RowScanDepth = StringUtil.ParseInt(ctxt.GetInput("RowScanDepth"), 100);
+      int fetchSize = StringUtil.ParseInt(ctxt.GetInput("PageSize"), 1000);
       if (this.RowScanDepth < fetchSize) {
         fetchSize = this.RowScanDepth;
       }

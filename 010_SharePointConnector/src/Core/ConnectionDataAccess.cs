@@ -215,7 +215,7 @@ namespace SharePointConnector
             List<RSBItem> rows = new List<RSBItem>(pushed);
             RSBItem count = rows.Find(r => r.GetAttrCount("@affectedrows") > 0 && r.ListAttrs().Length == 1);
             rows.Remove(count);
-            return new ItemResultSet(rows, null, count == null ? -1 : StringUtil.Pl(count.GetAttr("@affectedrows"), -1));
+            return new ItemResultSet(rows, null, count == null ? -1 : StringUtil.ParseInt(count.GetAttr("@affectedrows"), -1));
         }
 
         /// <summary>

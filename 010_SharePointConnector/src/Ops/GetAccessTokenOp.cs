@@ -51,7 +51,7 @@ namespace SharePointConnector
             form["client_secret"] = OAuthHttp.First(input, "OAuthClientSecret", "AuthKey", "client_secret");
             form["scope"] = OAuthHttp.First(input, "Scope");
             OAuthHttp.AddExtras(input, form);
-            int timeout = StringUtil.Pl(input.GetAttr("timeout"), 60);
+            int timeout = StringUtil.ParseInt(input.GetAttr("timeout"), 60);
             string reply = OAuthHttp.Post(url, OAuthHttp.Encode(form), timeout <= 0 ? 60 : timeout);
             Dictionary<string, object> token = new JavaScriptSerializer().Deserialize<Dictionary<string, object>>(reply);
             context.SetOutput("OAuthAccessToken", Value(token, "access_token"));

@@ -21,7 +21,7 @@ namespace SharePointConnector
 		{
 			RSBItem item = context.GetInputItem();
 			XmlDocument document = DocumentFactory.Load(context, item, false);
-			int depth = StringUtil.Pl(item.GetAttr("rowscandepth"), 100);
+			int depth = StringUtil.ParseInt(item.GetAttr("rowscandepth"), 100);
 			List<string> names = new List<string>();
 			Dictionary<string, string> paths = new Dictionary<string, string>();
 			ColumnTypeDetector detector = new ColumnTypeDetector();

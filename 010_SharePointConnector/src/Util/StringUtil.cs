@@ -60,8 +60,8 @@ namespace SharePointConnector
         public static bool Tv(string s) { long n; return long.TryParse(s, out n); }
 
         // ---- numbers and flags ----
-        public static int Pl(string s, int def) { int n; return int.TryParse((s ?? "").Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? n : def; }
-        public static int YN(string s) { return Pl(s, 0); }
+        public static int ParseInt(string s, int def) { int n; return int.TryParse((s ?? "").Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? n : def; }
+        public static int YN(string s) { return ParseInt(s, 0); }
         /// <summary>A key store type by name, as KeyStore.SetKeyType maps it (none given: USER, 0); -1 for a name it does not know.</summary>
         public static int Tk(string s) { try { return IsNullOrEmpty(s) ? 0 : KeyStore.KeyTypeIndex(s); } catch (ConnectionException) { return -1; } }
         public static long PX(string s, long def) { long n; return long.TryParse((s ?? "").Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? n : def; }
