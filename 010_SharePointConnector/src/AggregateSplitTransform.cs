@@ -29,7 +29,7 @@ namespace SharePointConnector
 				{
 					// The metadata holds "aggregate_field"; a value without '_' leaves parts[1]
 					// missing and throws.
-					parts = StringUtil.JX(column.GetExtraInfo("other:isInsideAggregate"), "_");
+					parts = StringUtil.Split(column.GetExtraInfo("other:isInsideAggregate"), "_");
 					aggregateColumn = parts[0];
 					field = parts[1];
 					string[] mapping = new string[3];

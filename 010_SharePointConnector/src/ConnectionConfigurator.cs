@@ -358,7 +358,7 @@ namespace SharePointConnector
       bool empty = StringUtil.IsNullOrEmpty(settings.GetAttribute("sensitiveurlparams"));
       if (!empty)
       {
-        result = StringUtil.Tx(StringUtil.JX(settings.GetAttribute("sensitiveurlparams"), ","));
+        result = StringUtil.Tx(StringUtil.Split(settings.GetAttribute("sensitiveurlparams"), ","));
       }
       else
       {

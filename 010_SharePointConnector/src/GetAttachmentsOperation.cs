@@ -46,7 +46,7 @@ namespace SharePointConnector {
       SharePointConnectionBuilder.LogConnectionDetails(context, utils);
       for (int i = 0 ; i < attachmentUrls.mB() ; i++) {
         string url = (string)attachmentUrls.F(i);
-        string[] parts = StringUtil.JX(url, @"/");
+        string[] parts = StringUtil.Split(url, @"/");
         currentContext.SetOutput("url", (string)attachmentUrls.F(i));
         currentContext.SetOutput("list", ListId);
         currentContext.SetOutput("ListDisplayName", ListDisplayName);

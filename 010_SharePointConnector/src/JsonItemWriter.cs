@@ -28,7 +28,7 @@ namespace SharePointConnector
 			includeArrays = false;
 			if (modes != null)
 			{
-				foreach (string mode in StringUtil.JX(modes.ToUpper(), ","))
+				foreach (string mode in StringUtil.Split(modes.ToUpper(), ","))
 				{
 					if (mode.Equals("OBJECTS"))
 					{

@@ -78,8 +78,8 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
       }
 
       if (StringUtil.IsNullOrEmpty(m.GetAttr("columnspath"))) {
-        // This split uses JX rather than wU, unlike the get operation.
-        String[] parts = StringUtil.JX(m.GetAttr("jsonpath"), ";");
+        // This split uses Split rather than wU, unlike the get operation.
+        String[] parts = StringUtil.Split(m.GetAttr("jsonpath"), ";");
         for (int p = 0; p < parts.Length; p++) {
           String part = parts[p];
           if (part.StartsWith("column:")) {
@@ -149,7 +149,7 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
           parentTablePath = info.GetExtraInfo("parenttablepath");
           m.SetAttr("repeatelement", jsonPath);
           if (!StringUtil.IsNullOrEmpty(excludePaths)) {
-            String[] paths = StringUtil.JX(excludePaths, ";");
+            String[] paths = StringUtil.Split(excludePaths, ";");
             for (int index = 0; index < paths.Length; index++) {
               m.SetAttr("excludecolumnpaths", paths[index], index);
             }

@@ -145,7 +145,7 @@ namespace SharePointConnector
 			includeArrays = false;
 			if (flags != null)
 			{
-				foreach (string flag in StringUtil.JX(flags.ToUpper(), ","))
+				foreach (string flag in StringUtil.Split(flags.ToUpper(), ","))
 				{
 					if (flag.Equals("OBJECTS"))
 					{

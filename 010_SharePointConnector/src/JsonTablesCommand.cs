@@ -439,7 +439,7 @@ namespace SharePointConnector {
                     // The bracketing pass runs only when the full path contains a dot. Otherwise
                     // the slashes are swapped for dots directly below.
                     if (path.IndexOf('.') > 0) {
-                        string[] segments = StringUtil.JX(relative, "/");
+                        string[] segments = StringUtil.Split(relative, "/");
                         relative = "";
                         for (int index = 0; index < segments.Length; index++) {
                             string segment = segments[index];

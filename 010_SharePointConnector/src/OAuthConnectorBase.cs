@@ -140,7 +140,7 @@ namespace SharePointConnector {
       // comma-separated entry.
       if (allowedValues != null) {
         bool valid = false;
-        string[] values = StringUtil.JX(allowedValues, ",");
+        string[] values = StringUtil.Split(allowedValues, ",");
         for (int i = 0; i < values.Length; i++) {
           valid = valid || StringUtil.EqualsIgnoreCase(values[i], value);
         }

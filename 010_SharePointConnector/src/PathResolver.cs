@@ -17,7 +17,7 @@ namespace SharePointConnector
                 return new string[] { Location };
 
             string includeFilesString = StringUtil.IfEmpty(rsbItem.GetAttr("IncludeFiles"), "").ToLower();
-            string[] includeFileExts = StringUtil.JX(includeFilesString, ",");
+            string[] includeFileExts = StringUtil.Split(includeFilesString, ",");
 
             char separatorChar = Location.IndexOf('/', 1) > 0 ? '/' : '\\';
 
@@ -640,7 +640,7 @@ namespace SharePointConnector
             bool hasMultipleWildCards = false;
             // Backslashes are turned into "/" before splitting on delim, so each part is handled
             // in slash form.
-            string[] split = StringUtil.JX(StringUtil.wI(rsbItem.GetAttr("uri"), "\\", "/"), delim);
+            string[] split = StringUtil.Split(StringUtil.wI(rsbItem.GetAttr("uri"), "\\", "/"), delim);
             if (split != null) {
                 // More than one listed location always counts as multiple files.
                 if (split.Length > 1) hasMultipleWildCards = true;
@@ -755,7 +755,7 @@ namespace SharePointConnector
                 }
 
                 // The server root is passed so that relative listing results are prefixed with it.
-                files = PathResolver.FilterFiles(StringUtil.JX(optionalExt, ","), allFiles, PathResolver.GetServerRoot(lookIn));
+                files = PathResolver.FilterFiles(StringUtil.Split(optionalExt, ","), allFiles, PathResolver.GetServerRoot(lookIn));
             }
 
             return files;
@@ -835,7 +835,7 @@ namespace SharePointConnector
             string toLook = StringUtil.wI(rsbItem.GetAttr("uri"), PathSeparators.J(), "/");
             // Without a separator the whole URI is one entry. Otherwise each part is handled in
             // turn and joined again with the same separator.
-            string[] listValues = StringUtil.IsNullOrEmpty(delimiter) ? new String[] { toLook } : StringUtil.JX(toLook, delimiter);
+            string[] listValues = StringUtil.IsNullOrEmpty(delimiter) ? new String[] { toLook } : StringUtil.Split(toLook, delimiter);
             if (listValues != null) {
                 PathBuilder sb = new PathBuilder();
                 for (int i = 0; i < listValues.Length; i++) {

@@ -1931,7 +1931,7 @@ namespace SharePointConnector {
           // A relative path with a plain library name keeps the location built from the arguments.
           flag = !library.Contains("/");
           if (!flag) {
-            parts = StringUtil.JX(library, "/");
+            parts = StringUtil.Split(library, "/");
             flag = parts == null || !(parts.Length > 0);
             if (!flag) {
               count = parts.Length;

@@ -217,7 +217,7 @@ namespace SharePointConnector
 				if (!StringUtil.IsNullOrEmpty(b.GetAttr("pageoffsetparam")))
 				{
 					mode = 1;
-					j = StringUtil.JX(b.GetAttr("pageoffsetparam"), ";");
+					j = StringUtil.Split(b.GetAttr("pageoffsetparam"), ";");
 					pageParamOut = j[0];
 					if (j.Length > 1)
 					{
@@ -250,7 +250,7 @@ namespace SharePointConnector
 					if (!StringUtil.IsNullOrEmpty(b.GetAttr("pagenumberparam")))
 					{
 						mode = 3;
-						n = StringUtil.JX(b.GetAttr("pagenumberparam"), ";");
+						n = StringUtil.Split(b.GetAttr("pagenumberparam"), ";");
 						pageParamOut = n[0];
 						if (n.Length > 1)
 						{
@@ -1160,7 +1160,7 @@ namespace SharePointConnector
 							return;
 						}
 
-						string[] j = StringUtil.JX(g, ",");
+						string[] j = StringUtil.Split(g, ",");
 						int l = this.RequestItem.GetAttrCount("reflectedelementname");
 						foreach (string m in j)
 						{
@@ -1191,7 +1191,7 @@ namespace SharePointConnector
 					string e = d.GetExtraInfo("queryslicercolumn");
 					if (!StringUtil.IsNullOrEmpty(e))
 					{
-						string[] f = StringUtil.JX(e, ",");
+						string[] f = StringUtil.Split(e, ",");
 						w.Wu(d.GetTableName().ToLower(), f);
 					}
 				}

@@ -650,7 +650,7 @@ namespace SharePointConnector
                     for (int i = 0; i < pairs.Length; i++)
                     {
                         string pair = pairs[i];
-                        string[] keyValue = StringUtil.JX(pair, "=");
+                        string[] keyValue = StringUtil.Split(pair, "=");
                         // Option keys are lowercased, so lookups must use lowercase names. A pair
                         // without '=' fails and surfaces as the generic format error.
                         map.Wu(keyValue[0].ToLower(), keyValue[1]);

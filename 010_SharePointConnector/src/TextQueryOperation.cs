@@ -105,7 +105,7 @@ namespace SharePointConnector
       {
         try
         {
-          runner = new StreamQueryRunner((BodyStream) StringUtil.P(Context, path), (IDecodeSink) this, StringLengthHelper.O(path), StringUtil.JX(Options.csy, ","));
+          runner = new StreamQueryRunner((BodyStream) StringUtil.P(Context, path), (IDecodeSink) this, StringLengthHelper.O(path), StringUtil.Split(Options.csy, ","));
           runner.b();
         }
         finally
@@ -146,7 +146,7 @@ namespace SharePointConnector
       rowHasData = true;
       // A field counts as null when it is empty and empty-as-null is on, when it reads "null" and
       // that option is on, or when it matches one of the comma-separated configured null values.
-      bool disable = ((Options.e && ("".Equals(text))) || ((Options.ctd && StringUtil.EqualsIgnoreCase(text, "null"))) || ((!StringUtil.IsNullOrEmpty(Options.u) && StringUtil.Pe(StringUtil.JX(Options.u, ","), text))));
+      bool disable = ((Options.e && ("".Equals(text))) || ((Options.ctd && StringUtil.EqualsIgnoreCase(text, "null"))) || ((!StringUtil.IsNullOrEmpty(Options.u) && StringUtil.Pe(StringUtil.Split(Options.u, ","), text))));
       if (atStart)
       {
         // While setting up columns, we want to avoid setting a value if requested by the configuration.

@@ -122,7 +122,7 @@ namespace SharePointConnector {
           if (! StringUtil.IsNullOrEmpty(excludePaths)) { 
             // The excluded paths are split on DataModelNames.cra, and each one is stored as an
             // indexed "excludecolumnpaths".
-            string [] excluded = StringUtil.JX(excludePaths, DataModelNames.cra);
+            string [] excluded = StringUtil.Split(excludePaths, DataModelNames.cra);
             int i= 0, count =excluded.Length;
             while (i < count) { 
                 string excludedPath =

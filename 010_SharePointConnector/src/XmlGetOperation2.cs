@@ -181,7 +181,7 @@ namespace SharePointConnector {
     private string getXpathForPath(string thepath) {
       if (thepath.IndexOf('.') >= 0) {
         PathBuilder sb = new PathBuilder();
-        string[] parts = StringUtil.JX(thepath, PathDelimiter);
+        string[] parts = StringUtil.Split(thepath, PathDelimiter);
         int j;
         for (j=0 ; j<parts.Length ; j++) {
           if (parts[j].IndexOf('.') >= 0) {

@@ -89,13 +89,12 @@ namespace SharePointConnector
         public static string Format(string format, string[] args) { return Jb(format, args); }
         public static string JZ(string format, params object[] args) { return string.Format(format, args); }
         /// <summary>Splits on the separator, keeping empty parts.</summary>
-        public static string[] JX(string s, string separator) { return string.IsNullOrEmpty(s) ? new string[0] : s.Split(new[] { separator }, StringSplitOptions.None); }
-        public static string[] Split(string s, string separator) { return JX(s, separator); }
+        public static string[] Split(string s, string separator) { return string.IsNullOrEmpty(s) ? new string[0] : s.Split(new[] { separator }, StringSplitOptions.None); }
         /// <summary>Splits on the separator; with trim each part is trimmed and empty parts dropped.</summary>
         public static string[] wU(string s, bool trim, string separator)
         {
             List<string> parts = new List<string>();
-            foreach (string part in JX(s, separator))
+            foreach (string part in Split(s, separator))
             {
                 string p = trim ? part.Trim() : part;
                 if (!trim || p.Length > 0) parts.Add(p);

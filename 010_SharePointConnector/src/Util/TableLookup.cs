@@ -148,7 +148,7 @@ namespace SharePointConnector
         public static HeaderMap g(string text)
         {
             HeaderMap map = new HeaderMap();
-            foreach (string pair in StringUtil.JX(text, ";"))
+            foreach (string pair in StringUtil.Split(text, ";"))
             {
                 int eq = pair.IndexOf('=');
                 if (eq > 0)
