@@ -293,7 +293,7 @@ namespace SharePointConnector
 			String format = "{0}{1}{2}";
             // Joins base and relative path with one "/": ("fs", "dir/f", false) gives "fs/dir/f";
             // an empty or "/"-led relative path adds no separator.
-            string retVal = StringUtil.xM(StringUtil.Jb(format, (prependSlash && !basePath.StartsWith("/") ? "/" : "") + basePath, (relPath.StartsWith("/") || relPath.Length == 0) ? "" : "/", relPath));
+            string retVal = StringUtil.xM(StringUtil.Format(format, (prependSlash && !basePath.StartsWith("/") ? "/" : "") + basePath, (relPath.StartsWith("/") || relPath.Length == 0) ? "" : "/", relPath));
 
             return retVal;
         }
@@ -301,7 +301,7 @@ namespace SharePointConnector
         public static string BuildBaseUrl(String scheme, String account, String sEndpoint)
 		{
 			String format = "http{0}://{1}.{2}/";
-		    string retVal = StringUtil.Jb(format, (scheme.StartsWith("abfss://") ? "s" : ""), account, GetEndpointSuffix(sEndpoint));
+		    string retVal = StringUtil.Format(format, (scheme.StartsWith("abfss://") ? "s" : ""), account, GetEndpointSuffix(sEndpoint));
 			return retVal;
 		}
 

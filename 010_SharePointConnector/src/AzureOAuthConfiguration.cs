@@ -194,15 +194,15 @@ namespace SharePointConnector {
         {
           ServerHost = "https://" + ServerHost;
         }
-        this.AuthorizationUrl = StringUtil.Jb(AuthorizeUrls[index], ServerHost);
-        this.AccessTokenUrl = StringUtil.Jb(TokenUrls[index], ServerHost);
-        this.RefreshTokenUrl = StringUtil.Jb(RefreshTokenUrls[index], ServerHost);
+        this.AuthorizationUrl = StringUtil.Format(AuthorizeUrls[index], ServerHost);
+        this.AccessTokenUrl = StringUtil.Format(TokenUrls[index], ServerHost);
+        this.RefreshTokenUrl = StringUtil.Format(RefreshTokenUrls[index], ServerHost);
       }
       else
       {
-        this.AuthorizationUrl = StringUtil.Jb((!useAdminConsent) ? AuthorizeUrls[index] : AdminConsentUrls[index], this.Tenant);
-        this.AccessTokenUrl = StringUtil.Jb(TokenUrls[index], this.Tenant);
-        this.RefreshTokenUrl = StringUtil.Jb(RefreshTokenUrls[index], this.Tenant);
+        this.AuthorizationUrl = StringUtil.Format((!useAdminConsent) ? AuthorizeUrls[index] : AdminConsentUrls[index], this.Tenant);
+        this.AccessTokenUrl = StringUtil.Format(TokenUrls[index], this.Tenant);
+        this.RefreshTokenUrl = StringUtil.Format(RefreshTokenUrls[index], this.Tenant);
       }
     }
   }

@@ -13,7 +13,7 @@ namespace SharePointConnector {
         throw MessageCatalog.CreateException("SharePointException", "A list name must be specified.", new object[] {});
       }
       string resource = client.k() + "/lists/getbytitle('{0}')/Fields";
-      string response = StringUtil.Jb((string)resource, client.F(new string[] {list}));
+      string response = StringUtil.Format((string)resource, client.F(new string[] {list}));
       client.n(context, response, "GET", null);
       if (collector.I() != null) { 
         throw collector.I();

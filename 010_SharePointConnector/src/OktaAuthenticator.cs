@@ -189,7 +189,7 @@ namespace SharePointConnector
         private string GetSamlFromEmbedLink(HttpRequestConfig config, string sessionToken, string url)
         {
             string format = "{0}?sessionToken={1}";
-            string saml = SsoConfiguration.ExtractSamlFromHtml(SendRequest(StringUtil.Jb(format, url, sessionToken), null, "GET", config));
+            string saml = SsoConfiguration.ExtractSamlFromHtml(SendRequest(StringUtil.Format(format, url, sessionToken), null, "GET", config));
             return saml;
         }
 

@@ -455,7 +455,7 @@ namespace SharePointConnector
             }
             catch (System.IO.FileNotFoundException)
             {
-              throw new RSBException("SchemaIni", StringUtil.Jb("Cannot load schema file, the path: [{0}] does not exists.",new String[] {schemaPath}));
+              throw new RSBException("SchemaIni", StringUtil.Format("Cannot load schema file, the path: [{0}] does not exists.",new String[] {schemaPath}));
             }
           }
           else
@@ -468,7 +468,7 @@ namespace SharePointConnector
 
       if (schemaFile == null)
       {
-        throw new RSBException("SchemaIni", StringUtil.Jb("Cannot load schema file, the path: [{0}] does not exists.",new String[] {schemaPath}));
+        throw new RSBException("SchemaIni", StringUtil.Format("Cannot load schema file, the path: [{0}] does not exists.",new String[] {schemaPath}));
       }
 
       // Global [schema.ini] settings are applied first, then the table section overrides them
@@ -558,20 +558,20 @@ namespace SharePointConnector
           // character, becomes the separator.
           if (!(format.Contains("(") && format.Contains(")") && format.IndexOf("(") <= format.LastIndexOf(")")))
           {
-            throw new RSBException("SchemaIni", StringUtil.Jb("Invalid {0} specified in: [{1}] at section [{2}]", new string[] { "format", this.schemaPath, this.sectionName}));
+            throw new RSBException("SchemaIni", StringUtil.Format("Invalid {0} specified in: [{1}] at section [{2}]", new string[] { "format", this.schemaPath, this.sectionName}));
           }
 
           String delimiter = StringSlicer.Substring(format, format.IndexOf("(") + 1, format.LastIndexOf(")"));
           if (delimiter.Length < 1)
           {
-            throw new RSBException("SchemaIni", StringUtil.Jb("Invalid {0} specified in: [{1}] at section [{2}]", new string[] { "format", this.schemaPath, this.sectionName}));
+            throw new RSBException("SchemaIni", StringUtil.Format("Invalid {0} specified in: [{1}] at section [{2}]", new string[] { "format", this.schemaPath, this.sectionName}));
           }
 
           separator = delimiter;
         }
         else
         {
-          throw new RSBException("SchemaIni", StringUtil.Jb("Invalid {0} specified in: [{1}] at section [{2}]", new string[] { "format", this.schemaPath, this.sectionName}));
+          throw new RSBException("SchemaIni", StringUtil.Format("Invalid {0} specified in: [{1}] at section [{2}]", new string[] { "format", this.schemaPath, this.sectionName}));
         }
 
         //Iterate the Col values -> class name, other information and populate our column info.

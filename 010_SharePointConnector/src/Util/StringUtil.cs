@@ -84,9 +84,8 @@ namespace SharePointConnector
         public static string YJ(string s) { return ToUpper(s); }
         public static string wI(string s, string find, string replacement) { return s == null ? null : s.Replace(find, replacement); }
         public static string wL(string s, string pattern, string replacement) { return s == null ? null : Regex.Replace(s, pattern, replacement); }
-        public static string Jb(string format, string[] args) { return string.Format(format, (object[])args); }
-        public static string Jb(string format, string arg) { return string.Format(format, arg); }
-        public static string Format(string format, string[] args) { return Jb(format, args); }
+        public static string Format(string format, string[] args) { return string.Format(format, (object[])args); }
+        public static string Format(string format, string arg) { return string.Format(format, arg); }
         public static string JZ(string format, params object[] args) { return string.Format(format, args); }
         /// <summary>Splits on the separator, keeping empty parts.</summary>
         public static string[] Split(string s, string separator) { return string.IsNullOrEmpty(s) ? new string[0] : s.Split(new[] { separator }, StringSplitOptions.None); }
@@ -397,9 +396,9 @@ namespace SharePointConnector
         {
             new System.Uri(arg0, System.UriKind.Absolute);
         }
-        public static string Jb(string format, string arg0, string arg1) { return string.Format(format, arg0, arg1); }
+        public static string Format(string format, string arg0, string arg1) { return string.Format(format, arg0, arg1); }
 
-        public static string Jb(string format, string arg0, string arg1, string arg2) { return string.Format(format, arg0, arg1, arg2); }
+        public static string Format(string format, string arg0, string arg1, string arg2) { return string.Format(format, arg0, arg1, arg2); }
 
         public static string q(SharePointConnector.StringList<string> arg0, object arg1, bool arg2)
         {
