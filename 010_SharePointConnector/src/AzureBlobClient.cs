@@ -13,11 +13,11 @@ namespace SharePointConnector
     public AzureBlobClient(ConnectionSettings settings)
     {
       this.settings = settings;
-      serverCert = StringUtil.PT(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert"));
+      serverCert = StringUtil.IfEmpty(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert"));
       logFile = settings.GetAttribute("Logfile");
       sensitiveUrlParams = ConnectionConfigurator.GetSensitiveUrlParams(settings);
       SetOption("FollowRedirects=1");
-      SetOption("KeepAlive=" + StringUtil.Yz(StringUtil.PU(settings.GetConnectionProperty("UseHTTPKeepAlive"), true)));
+      SetOption("KeepAlive=" + StringUtil.Yz(StringUtil.ToBool(settings.GetConnectionProperty("UseHTTPKeepAlive"), true)));
       SetOption("SimpleUploadLimit=-1");
       string name;
       ItemEnumerator<string> names = settings.ListProperties().c();
@@ -66,7 +66,7 @@ namespace SharePointConnector
       }
       else
       {
-        bool noLog = StringUtil.xw(logFile);
+        bool noLog = StringUtil.IsNullOrEmpty(logFile);
         if (!noLog)
         {
           ConnectionConfigurator.WriteHttpLog(settings, sensitiveUrlParams, logFile, level, message, logType);
@@ -102,14 +102,14 @@ namespace SharePointConnector
       string accessKey = settings.GetAttribute("accesskey");
       string sharedAccessSignature = settings.GetAttribute("AzureSharedAccessSignature");
       string token = settings.GetAttribute("token");
-      bool present = !StringUtil.xw(account);
+      bool present = !StringUtil.IsNullOrEmpty(account);
       if (!present)
       {
         throw new AzureConfigException("AzureStorageAccount is required to connect to Azure Blob Storage.");
       }
 
       client.SetServer(account);
-      bool empty = StringUtil.xw(accessKey);
+      bool empty = StringUtil.IsNullOrEmpty(accessKey);
       if (!empty)
       {
         try
@@ -125,14 +125,14 @@ namespace SharePointConnector
       }
       else
       {
-        empty = StringUtil.xw(sharedAccessSignature);
+        empty = StringUtil.IsNullOrEmpty(sharedAccessSignature);
         if (!empty)
         {
           client.SetOption("SharedAccessSignature=" + sharedAccessSignature);
         }
         else
         {
-          empty = StringUtil.xw(token);
+          empty = StringUtil.IsNullOrEmpty(token);
           if (!empty)
           {
             client.SetRemoteDirectory("Bearer " + token);
@@ -147,23 +147,23 @@ namespace SharePointConnector
 
     private static void ConfigureEndpoint(AzureBlobClient client, ConnectionSettings settings)
     {
-      string environment = StringUtil.PT(settings.GetAttribute("AzureEnvironment"), "GLOBAL");
+      string environment = StringUtil.IfEmpty(settings.GetAttribute("AzureEnvironment"), "GLOBAL");
       string endpoint = ".core.windows.net";
-      bool notMatched = !StringUtil.PY(environment, "USGOVT") && !StringUtil.PY(environment, "USGOVTDOD");
+      bool notMatched = !StringUtil.EqualsIgnoreCase(environment, "USGOVT") && !StringUtil.EqualsIgnoreCase(environment, "USGOVTDOD");
       if (!notMatched)
       {
         endpoint = ".core.usgovcloudapi.net";
       }
       else
       {
-        notMatched = !StringUtil.PY(environment, "GERMANY");
+        notMatched = !StringUtil.EqualsIgnoreCase(environment, "GERMANY");
         if (!notMatched)
         {
           endpoint = ".core.cloudapi.de";
         }
         else
         {
-          notMatched = !StringUtil.PY(environment, "CHINA");
+          notMatched = !StringUtil.EqualsIgnoreCase(environment, "CHINA");
           if (!notMatched)
           {
             endpoint = ".core.chinacloudapi.cn";

@@ -40,7 +40,7 @@ namespace SharePointConnector {
     public AzureOAuthConfiguration(string resource, RSBItem input) {
       endpointVersion = input.GetAttr("oauthendpointversion");
       base.OAuthVersion = "2.0";
-      string environment = StringUtil.PT(input.GetAttr("AzureEnvironment"), "GLOBAL");
+      string environment = StringUtil.IfEmpty(input.GetAttr("AzureEnvironment"), "GLOBAL");
       // These static arrays are reassigned on every construction, so the last environment used
       // applies to all instances.
       AuthorizeUrls = new string[] {
@@ -65,7 +65,7 @@ namespace SharePointConnector {
       UpdateEndpoints();
       AppendErrorPaths(input);
       // The v2.0 endpoint uses scope, and v1 uses resource.
-      if (StringUtil.PY(endpointVersion, "2.0")) {
+      if (StringUtil.EqualsIgnoreCase(endpointVersion, "2.0")) {
         this.Scope = input.GetAttr("scope");
       }
       else {
@@ -82,35 +82,35 @@ namespace SharePointConnector {
     {
       IDataConnection connection = (IDataConnection) context.GetObject("connection");
       authScheme = connection.GetConnectionProperty("authscheme");
-      if (!StringUtil.xw(connection.GetConnectionProperty("AzureADResource")))
+      if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("AzureADResource")))
       {
         Resource = connection.GetConnectionProperty("AzureADResource");
       }
       // Tenant lookup order: Tenant on the connection, then on the input, then AzureTenant on the
       // connection, then on the input.
-      if (!StringUtil.xw(connection.GetConnectionProperty(AzureOAuthConfiguration.TenantSetting)))
+      if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(AzureOAuthConfiguration.TenantSetting)))
       {
         this.Tenant = connection.GetConnectionProperty(AzureOAuthConfiguration.TenantSetting);
       }
-      else if (!StringUtil.xw(input.GetAttr(AzureOAuthConfiguration.TenantSetting)))
+      else if (!StringUtil.IsNullOrEmpty(input.GetAttr(AzureOAuthConfiguration.TenantSetting)))
       {
         this.Tenant = input.GetAttr(AzureOAuthConfiguration.TenantSetting);
       }
-      else if (!StringUtil.xw(connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting)))
+      else if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting)))
       {
         this.Tenant = connection.GetConnectionProperty(AzureOAuthConfiguration.AzureTenantSetting);
       }
-      else if (!StringUtil.xw(input.GetAttr(AzureOAuthConfiguration.AzureTenantSetting)))
+      else if (!StringUtil.IsNullOrEmpty(input.GetAttr(AzureOAuthConfiguration.AzureTenantSetting)))
       {
         this.Tenant = input.GetAttr(AzureOAuthConfiguration.AzureTenantSetting);
       }
-      if (!StringUtil.xw(connection.GetConnectionProperty(AzureOAuthConfiguration.AdfsServerSetting)))
+      if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(AzureOAuthConfiguration.AdfsServerSetting)))
       {
         ServerHost = StringUtil.JG(connection.GetConnectionProperty(AzureOAuthConfiguration.AdfsServerSetting), true);
       }
       // Endpoints are rebuilt after the tenant or ADFS host changes, and before the base loader so
       // any explicit URLs override them.
-      if (!StringUtil.xw(this.Tenant))
+      if (!StringUtil.IsNullOrEmpty(this.Tenant))
       {
         UpdateEndpoints();
       }
@@ -121,26 +121,26 @@ namespace SharePointConnector {
     protected internal override void ApplyTokenSettings(RSBContext context, RSBItem input)
     {
       // Takes the item's granttype only when none is set yet and the item actually has one.
-      if (!(GrantType != null || StringUtil.xw(input.GetAttr("granttype"))))
+      if (!(GrantType != null || StringUtil.IsNullOrEmpty(input.GetAttr("granttype"))))
       {
         GrantType = input.GetAttr("granttype");
       }
       // Resource takes priority over scope, and scope is left out for the PASSWORD grant.
-      if (!StringUtil.xw(Resource))
+      if (!StringUtil.IsNullOrEmpty(Resource))
       {
         input.SetAttr("oauthparam:resource", Resource);
         input.SetAttr("param:resource", Resource);
       }
-      else if (!StringUtil.xw(this.Scope) && !StringUtil.PY(GrantType, "PASSWORD"))
+      else if (!StringUtil.IsNullOrEmpty(this.Scope) && !StringUtil.EqualsIgnoreCase(GrantType, "PASSWORD"))
       {
         input.SetAttr("oauthparam:scope", this.Scope);
         input.SetAttr("param:scope", this.Scope);
       }
 
-      string scheme = StringUtil.PT(input.GetAttr("authscheme"), authScheme);
+      string scheme = StringUtil.IfEmpty(input.GetAttr("authscheme"), authScheme);
  
       base.ApplyTokenSettings(context, input);
-      if (StringUtil.PY(scheme, "AzureADOpenID")){
+      if (StringUtil.EqualsIgnoreCase(scheme, "AzureADOpenID")){
         input.SetAttr("oauth_use_jwt", "false");
       }
 
@@ -148,11 +148,11 @@ namespace SharePointConnector {
       // connection scheme.
       input.SetAttr("authscheme", "NONE");
       
-      if (GrantType != null && StringUtil.PY(GrantType, "CLIENT"))
+      if (GrantType != null && StringUtil.EqualsIgnoreCase(GrantType, "CLIENT"))
       {
-        if (StringUtil.PY(endpointVersion, "2.0"))
+        if (StringUtil.EqualsIgnoreCase(endpointVersion, "2.0"))
         {
-          if (!(StringUtil.xw(this.Scope) || this.Scope.Contains("/.default") || !(this.Scope.IndexOf("https://") > -1))) {
+          if (!(StringUtil.IsNullOrEmpty(this.Scope) || this.Scope.Contains("/.default") || !(this.Scope.IndexOf("https://") > -1))) {
             string[] scopes = StringUtil.wF(this.Scope, true, ' ');
             for (int i = 0; i < scopes.Length; i++) {
               if (scopes[i].IndexOf("https://") == 0) {
@@ -172,7 +172,7 @@ namespace SharePointConnector {
       }
 
       // Service principal always forces the client grant, whatever was worked out above.
-      if (StringUtil.PY(authScheme, "azureServicePrincipal"))
+      if (StringUtil.EqualsIgnoreCase(authScheme, "azureServicePrincipal"))
       {
         GrantType = "CLIENT";
         input.SetAttr("other_options", " ");
@@ -186,23 +186,23 @@ namespace SharePointConnector {
 
     private void UpdateEndpoints()
     {
-      int index = (StringUtil.PY(endpointVersion, "2.0")) ? 1 : 0;
-      if (!StringUtil.xw(ServerHost))
+      int index = (StringUtil.EqualsIgnoreCase(endpointVersion, "2.0")) ? 1 : 0;
+      if (!StringUtil.IsNullOrEmpty(ServerHost))
       {
         index = 2;
         if (!(ServerHost.ToLower().StartsWith("http:") || ServerHost.ToLower().StartsWith("https:")))
         {
           ServerHost = "https://" + ServerHost;
         }
-        this.AuthorizationUrl = StringUtil.Jb(AuthorizeUrls[index], ServerHost);
-        this.AccessTokenUrl = StringUtil.Jb(TokenUrls[index], ServerHost);
-        this.RefreshTokenUrl = StringUtil.Jb(RefreshTokenUrls[index], ServerHost);
+        this.AuthorizationUrl = StringUtil.Format(AuthorizeUrls[index], ServerHost);
+        this.AccessTokenUrl = StringUtil.Format(TokenUrls[index], ServerHost);
+        this.RefreshTokenUrl = StringUtil.Format(RefreshTokenUrls[index], ServerHost);
       }
       else
       {
-        this.AuthorizationUrl = StringUtil.Jb((!useAdminConsent) ? AuthorizeUrls[index] : AdminConsentUrls[index], this.Tenant);
-        this.AccessTokenUrl = StringUtil.Jb(TokenUrls[index], this.Tenant);
-        this.RefreshTokenUrl = StringUtil.Jb(RefreshTokenUrls[index], this.Tenant);
+        this.AuthorizationUrl = StringUtil.Format((!useAdminConsent) ? AuthorizeUrls[index] : AdminConsentUrls[index], this.Tenant);
+        this.AccessTokenUrl = StringUtil.Format(TokenUrls[index], this.Tenant);
+        this.RefreshTokenUrl = StringUtil.Format(RefreshTokenUrls[index], this.Tenant);
       }
     }
   }

@@ -9,7 +9,7 @@ namespace SharePointConnector
 
 		public override void ApplyAttributes()
 		{
-						if (StringUtil.PY(Connection.GetConnectionProperty("authscheme"), "oauth"))
+						if (StringUtil.EqualsIgnoreCase(Connection.GetConnectionProperty("authscheme"), "oauth"))
 			{
 				AuthMode = AuthMode2.InternalOAuth;
 				ClientId = "<AZURE_CLIENT_ID>";
@@ -28,7 +28,7 @@ namespace SharePointConnector
 			CheckProperty("AccessKey");
 			CheckPropertyRequired("FileSystem", true);
 						CheckPropertyValue("AzureEnvironment", "GLOBAL" + "," + "CHINA" + "," + "USGOVT" + "," + "USGOVTDOD" + "," + "GERMANY");
-			if (! StringUtil.xw(Connection.GetConnectionProperty("SharedAccessSignature")))
+			if (! StringUtil.IsNullOrEmpty(Connection.GetConnectionProperty("SharedAccessSignature")))
 			{
 				string sas = Connection.GetConnectionProperty("SharedAccessSignature");
 				if (sas.StartsWith("?"))

@@ -46,7 +46,7 @@ namespace SharePointConnector
 				name = names[index];
 				// Attributes missing from the key index, or with empty names, are skipped.
 				bool skip = !row.GetKeyIndex().ContainsKey(name) ||
-					StringUtil.xw(name);
+					StringUtil.IsNullOrEmpty(name);
 				if (!skip)
 				{
 					position = (int)row.GetKeyIndex()[name];
@@ -60,11 +60,11 @@ namespace SharePointConnector
 		public override void Initialize(RSSBus.RSBContext context)
 		{
 			ParserConfig config = new ParserConfig();
-			config.P = StringUtil.PU(context.GetInput("PercentageToDecimal"), false);
+			config.P = StringUtil.ToBool(context.GetInput("PercentageToDecimal"), false);
 			string culture = context.GetInput("culture");
 			EvdeFen.Sql.IDataConnection connection;
 			string dateFormats;
-			bool skip = StringUtil.xw(culture);
+			bool skip = StringUtil.IsNullOrEmpty(culture);
 			if (!skip)
 			{
 				config.D = culture;
@@ -72,7 +72,7 @@ namespace SharePointConnector
 
 			connection = (EvdeFen.Sql.IDataConnection)context.GetObject("connection");
 			dateFormats = connection.GetConnectionProperty("PreferredDateFormats");
-			skip = StringUtil.xw(dateFormats);
+			skip = StringUtil.IsNullOrEmpty(dateFormats);
 			if (!skip)
 			{
 				config.atc = StringUtil.JU(dateFormats, true);
@@ -80,11 +80,11 @@ namespace SharePointConnector
 
 			detector = new ColumnTypeDetector(config);
 			// Defaults to 100 rows when RowScanDepth is not given.
-			rowScanDepth = StringUtil.Pl(context.GetInput("RowScanDepth"), 100);
+			rowScanDepth = StringUtil.ParseInt(context.GetInput("RowScanDepth"), 100);
 			rowsProcessed = 0;
 			tableName = context.GetInput("TableName");
-			useSimpleNames = StringUtil.PU(context.GetInput("UseSimpleNames"), false);
-			this.primaryKey = StringUtil.PT(context.GetInput("PrimaryKey"), "");
+			useSimpleNames = StringUtil.ToBool(context.GetInput("UseSimpleNames"), false);
+			this.primaryKey = StringUtil.IfEmpty(context.GetInput("PrimaryKey"), "");
 			typeDetectionScheme = context.GetInput("TypeDetectionScheme");
 			namesByIndex = new StringMap<int, string>();
 			indexByName = new StringMap<string, int>();
@@ -119,7 +119,7 @@ namespace SharePointConnector
 				this.ProcessRow(context.GetOutputItem());
 			}
 
-			flag = StringUtil.xw(this.primaryKey);
+			flag = StringUtil.IsNullOrEmpty(this.primaryKey);
 			if (!flag)
 			{
 				// The primary key is always written first with ordinal 1, typed as string when no
@@ -143,8 +143,8 @@ namespace SharePointConnector
 				for (index = 0; index < namesByIndex.P(); index++)
 				{
 					name = namesByIndex.X(index);
-					flag = StringUtil.PY(name, "rows@next") ||
-						StringUtil.PY(name, this.primaryKey) ||
+					flag = StringUtil.EqualsIgnoreCase(name, "rows@next") ||
+						StringUtil.EqualsIgnoreCase(name, this.primaryKey) ||
 						name == null;
 					if (!flag)
 					{
@@ -160,8 +160,8 @@ namespace SharePointConnector
 				for (int position = 0; position < keys.Length; position++)
 				{
 					key = keys[position];
-					flag = StringUtil.PY(key, "rows@next") ||
-						StringUtil.PY(key, this.primaryKey);
+					flag = StringUtil.EqualsIgnoreCase(key, "rows@next") ||
+						StringUtil.EqualsIgnoreCase(key, this.primaryKey);
 					if (!flag)
 					{
 						this.PushColumn(context, detector.X().X(key), indexByName.X(key));
@@ -184,14 +184,14 @@ namespace SharePointConnector
 		{
 			context.GetOutputItem().ClearAttrs(null);
 			// With scheme "none" every column is reported as string.
-			string dataType = StringUtil.PY(typeDetectionScheme, "none")
+			string dataType = StringUtil.EqualsIgnoreCase(typeDetectionScheme, "none")
 				? "string"
 				: column.X();
 			string columnName = useSimpleNames
 				? StringUtil.q(this.simpleNames, StringUtil.xJ(column.c()), true)
 				: column.c();
 
-			bool flag = !StringUtil.PY(columnName, this.primaryKey);
+			bool flag = !StringUtil.EqualsIgnoreCase(columnName, this.primaryKey);
 			// A column matching the primary key is always given ordinal 1, whatever was passed in.
 			if (!flag)
 			{

@@ -18,9 +18,9 @@ namespace SharePointConnector
     public ConfiguredFtpClient(ConnectionSettings settings)
     {
       // SSLServerCert takes precedence, with SSLCert as the fallback.
-      this.serverCert = StringUtil.PT(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert"));
+      this.serverCert = StringUtil.IfEmpty(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert"));
       this.logFile = settings.GetAttribute("Logfile");
-      this.verbosity = StringUtil.Pl(settings.GetAttribute("Verbosity"), -1);
+      this.verbosity = StringUtil.ParseInt(settings.GetAttribute("Verbosity"), -1);
       // Settings are applied in order, so later values override earlier ones: an SSLMode overrides
       // the encryption mode chosen by "secure", and IMPLICIT forces port 990 over the configured
       // port.
@@ -34,9 +34,9 @@ namespace SharePointConnector
       this.SetPassword(settings.GetAttribute("password"));
       this.SetTimeout(settings.GetIntAttribute("Timeout", 60));
       string option = settings.GetAttribute("SSLMode");
-      if (!StringUtil.xw(option))
+      if (!StringUtil.IsNullOrEmpty(option))
       {
-        if (StringUtil.PY(option, "IMPLICIT"))
+        if (StringUtil.EqualsIgnoreCase(option, "IMPLICIT"))
           this.SetPort(990);
         this.SetEncryptionModeByName(option);
       }
@@ -81,7 +81,7 @@ namespace SharePointConnector
     {
       if (this.contextListener != null)
         this.contextListener.Qo(code, message);
-      else if (!StringUtil.xw(this.logFile))
+      else if (!StringUtil.IsNullOrEmpty(this.logFile))
         ConnectionConfigurator.WriteLog(this.logFile, this.verbosity, code, message);
     }
 
@@ -91,14 +91,12 @@ namespace SharePointConnector
     /// </summary>
     public string GetEntryPath(int index)
     {
-      string path = (string) null;
-      return path;
+      return null;
     }
 
     public string GetEntryModified(int index)
     {
-      string modified = (string) null;
-      return modified;
+      return null;
     }
 
     public void AddProgressReporter(BodyStream stream)

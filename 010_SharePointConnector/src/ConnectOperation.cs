@@ -11,9 +11,9 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
     public void Exec(RSBContext context) {
       operationContext = context;
       IDataConnection connection = (IDataConnection)context.GetObject("connection");
-      // The address comes from DataSource first, then URI, then the operation input; StringUtil.PT
+      // The address comes from DataSource first, then URI, then the operation input; StringUtil.IfEmpty
       // falls through to the next value when the earlier one is empty.
-      string uri = StringUtil.PT(connection.GetConnectionProperty("DataSource"), StringUtil.PT(connection.GetConnectionProperty("URI"), context.GetInput("URI")));
+      string uri = StringUtil.IfEmpty(connection.GetConnectionProperty("DataSource"), StringUtil.IfEmpty(connection.GetConnectionProperty("URI"), context.GetInput("URI")));
       RunProviderOperation(uri, connection, context, this);
     }
 
@@ -33,7 +33,7 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
       string protocol = "";
       // With an empty address, protocol stays empty and the request falls through to the generic
       // authorization or token operations.
-      if (!StringUtil.xw(uri)) {
+      if (!StringUtil.IsNullOrEmpty(uri)) {
         // Matching is by prefix and the branches are tested in order, so a more general prefix
         // placed earlier would catch addresses meant for a later one.
         if (uri.ToLower().StartsWith("box")) {
@@ -78,7 +78,7 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
           protocol = "ibmobjectstorage";
           ProviderSettings.ApplyIbmSettings(context, inputItem, c);
         }
-        else if (!StringUtil.xw(c.GetConnectionProperty("SSOProperties"))) {
+        else if (!StringUtil.IsNullOrEmpty(c.GetConnectionProperty("SSOProperties"))) {
           SsoConfiguration.ApplySsoProperties(c, inputItem);
           AuthSchemeKind provider = SsoConfiguration.ResolveAuthScheme(c);
           if ((uri.ToLower().StartsWith("s3") && provider == AuthSchemeKind.AmazonS3)) {
@@ -91,12 +91,12 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
       string operation = context.GetInput("operation");
 
       // Protocols are compared against mixed-case names such as "GDrive" while the values set
-      // above are lower case, so these checks depend on StringUtil.PY treating them as equal.
-      if (StringUtil.PY(protocol, "box")) {
-        if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
+      // above are lower case, so these checks depend on StringUtil.EqualsIgnoreCase treating them as equal.
+      if (StringUtil.EqualsIgnoreCase(protocol, "box")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAuthorizationURL")) {
           ProviderSettings.RunAuthorizationUrlOperation(context, inputItem);
         }
-        else if (!StringUtil.xw(inputItem.GetAttr("grant_type")) &&
+        else if (!StringUtil.IsNullOrEmpty(inputItem.GetAttr("grant_type")) &&
             inputItem.GetAttr("grant_type").Equals("REFRESH")) {
           inputItem.SetAttr("refresh_token", inputItem.GetAttr("oauthrefreshtoken"));
           ProviderSettings.RunGrantRefresh(context, inputItem);
@@ -108,12 +108,12 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
         }
         return;
       }
-      else if (StringUtil.PY(protocol, "GDrive") || StringUtil.PY(protocol, "GS")) {
+      else if (StringUtil.EqualsIgnoreCase(protocol, "GDrive") || StringUtil.EqualsIgnoreCase(protocol, "GS")) {
         // The authorize parameters are mapped before the defaults are filled in, and defaults only
         // fill attributes that are still empty.
         MapAuthorizeParams(inputItem);
         ApplyGoogleDefaults(inputItem);
-        if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAuthorizationURL")) {
           ProviderSettings.RunGoogleAuthOperation(context, inputItem, outerCallback);
         }
         else {
@@ -121,13 +121,13 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
         }
         return;
       }
-      else if (StringUtil.PY(protocol, "Dropbox")) {
+      else if (StringUtil.EqualsIgnoreCase(protocol, "Dropbox")) {
 
-        if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAuthorizationURL")) {
           ProviderSettings.RunDropboxOperation(context, inputItem, outerCallback);
           return;
         }
-        if (StringUtil.PY(operation, "RefreshOAuthAccessToken")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "RefreshOAuthAccessToken")) {
           ProviderSettings.RunTokenExchangeOperation(context, inputItem, outerCallback);
         }
         else {
@@ -135,8 +135,8 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
         }
         return;
       }
-      else if (StringUtil.PY(protocol, "SpRest")) {
-        if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
+      else if (StringUtil.EqualsIgnoreCase(protocol, "SpRest")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAuthorizationURL")) {
           ProviderSettings.RunSpRestOperation(context, inputItem, outerCallback);
           return;
         }
@@ -145,8 +145,8 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
         }
         return;
       }
-      else if (StringUtil.PY(protocol, "OneDrive")) {
-        if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
+      else if (StringUtil.EqualsIgnoreCase(protocol, "OneDrive")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAuthorizationURL")) {
           ProviderSettings.RunOneDriveOperation(context, inputItem, outerCallback);
           return;
         }
@@ -155,8 +155,8 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
         }
         return;
       }
-      else if (StringUtil.PY(protocol, "ADL") || StringUtil.PY(protocol, "ABFSS")) {
-        if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
+      else if (StringUtil.EqualsIgnoreCase(protocol, "ADL") || StringUtil.EqualsIgnoreCase(protocol, "ABFSS")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAuthorizationURL")) {
           ProviderSettings.RunAzureOperation(context, inputItem, outerCallback);
           return;
         }
@@ -165,8 +165,8 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
           return;
         }
       }
-      else if (StringUtil.PY(protocol, "S3")) {
-        if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
+      else if (StringUtil.EqualsIgnoreCase(protocol, "S3")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAuthorizationURL")) {
           ProviderSettings.RunS3Operation(context, inputItem, outerCallback);
           return;
         }
@@ -175,8 +175,8 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
           return;
         }
       }
-      else if (StringUtil.PY(protocol, "AzureBlob")) {
-        if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
+      else if (StringUtil.EqualsIgnoreCase(protocol, "AzureBlob")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAuthorizationURL")) {
           ProviderSettings.RunAzureBlobOperation(context, inputItem, outerCallback);
           return;
         }
@@ -185,21 +185,21 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
           return;
         }
       }
-      else if (StringUtil.PY(protocol, "ibmobjectstorage")) {
+      else if (StringUtil.EqualsIgnoreCase(protocol, "ibmobjectstorage")) {
         // IBM object storage acts only on GetOAuthAccessToken; any other operation returns without
         // making a call.
-        if (StringUtil.PY(operation, "GetOAuthAccessToken")) {
+        if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAccessToken")) {
           ProviderSettings.RunIbmOperation(context, inputItem, outerCallback);
         }
         return;
       }
 
       // The generic fallback, used when no provider matched. Its calls also pass no callback.
-      if (StringUtil.PY(operation, "GetOAuthAuthorizationURL")) {
+      if (StringUtil.EqualsIgnoreCase(operation, "GetOAuthAuthorizationURL")) {
         context.Call(new GetAuthUrlOp(), inputItem);
       }
       else {
-        if (!StringUtil.xw(inputItem.GetAttr("grant_type")) &&
+        if (!StringUtil.IsNullOrEmpty(inputItem.GetAttr("grant_type")) &&
             inputItem.GetAttr("grant_type").Equals("REFRESH")) {
           // GrantType is set only for REFRESH; other grant types reach the token operation without
           // it.
@@ -218,8 +218,7 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
     }
 
     public string Info() {
-      string empty = "";
-      return empty;
+      return "";
     }
 
     /// <summary>
@@ -227,11 +226,11 @@ internal class ConnectOperation: RSBOperation, RSBCallback {
     /// kept.
     /// </summary>
     private static void ApplyGoogleDefaults(RSBItem inputItem) {
-      if (StringUtil.xw(inputItem.GetAttr("authmode")))
+      if (StringUtil.IsNullOrEmpty(inputItem.GetAttr("authmode")))
         inputItem.SetAttr("authmode", "WEB");
-      if (StringUtil.xw(inputItem.GetAttr("scope")))
+      if (StringUtil.IsNullOrEmpty(inputItem.GetAttr("scope")))
         inputItem.SetAttr("scope", "https://www.googleapis.com/auth/drive https://www.googleapis.com/auth/devstorage.full_control");
-      if (StringUtil.xw(inputItem.GetAttr("access_type")))
+      if (StringUtil.IsNullOrEmpty(inputItem.GetAttr("access_type")))
         inputItem.SetAttr("access_type", "OFFLINE");
     }
     private static void MapAuthorizeParams(RSBItem inputItem) {

@@ -33,8 +33,8 @@ namespace SharePointConnector
               entryPath += "/";
             }
 
-            long firstTime = !StringUtil.xw(session.GetEntryPath(index)) ? DateTimeValue.D(session.GetEntryPath(index)).YL() : -1L;
-            long secondTime = !StringUtil.xw(session.GetEntryModified(index)) ? DateTimeValue.D(session.GetEntryModified(index)).YL() : -1L;
+            long firstTime = !StringUtil.IsNullOrEmpty(session.GetEntryPath(index)) ? DateTimeValue.D(session.GetEntryPath(index)).YL() : -1L;
+            long secondTime = !StringUtil.IsNullOrEmpty(session.GetEntryModified(index)) ? DateTimeValue.D(session.GetEntryModified(index)).YL() : -1L;
             result.Add(new RemoteFileInfo(settings.GetStorageType(), entryPath, name, !isDirectory, firstTime, secondTime));
           }
         }
@@ -93,7 +93,7 @@ namespace SharePointConnector
     public static void ConfigureFirewall(ConnectionConfigurator.IFirewallConfigurable firewall, ConnectionSettings settings)
     {
       string server = settings.GetAttribute("FirewallServer");
-      bool notMatched = StringUtil.xw(server);
+      bool notMatched = StringUtil.IsNullOrEmpty(server);
       if (!notMatched)
       {
         int port = settings.GetIntAttribute("FirewallPort", 0);
@@ -103,7 +103,7 @@ namespace SharePointConnector
         firewall.ResetFirewall();
         firewall.SetFirewallServer(server);
         firewall.SetFirewallPort(port);
-        notMatched = StringUtil.xw(user);
+        notMatched = StringUtil.IsNullOrEmpty(user);
         if (!notMatched)
         {
           firewall.SetFirewallUser(user);
@@ -144,8 +144,8 @@ namespace SharePointConnector
 
     public static void ConfigureSsl(ConnectionConfigurator.ISslConfigurable ssl, ConnectionSettings settings)
     {
-      string serverCert = StringUtil.PT(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert"));
-      bool notMatched = StringUtil.xw(serverCert);
+      string serverCert = StringUtil.IfEmpty(settings.GetAttribute("SSLServerCert"), settings.GetAttribute("SSLCert"));
+      bool notMatched = StringUtil.IsNullOrEmpty(serverCert);
       if (!notMatched)
       {
         notMatched = !serverCert.Equals("*");
@@ -167,7 +167,7 @@ namespace SharePointConnector
         }
       }
 
-      notMatched = StringUtil.xw(settings.GetAttribute("SSLClientCert"));
+      notMatched = StringUtil.IsNullOrEmpty(settings.GetAttribute("SSLClientCert"));
       if (!notMatched)
       {
         int storeType = StringUtil.Tk(settings.GetAttribute("SSLClientCertType"));
@@ -189,7 +189,7 @@ namespace SharePointConnector
       string sslType = "auto";
       string server = settings.GetAttribute("proxy_server");
       string auto = settings.GetStringAttribute("proxy_auto", "false").ToLower();
-      bool skip = StringUtil.xw(server) || auto.Equals("true");
+      bool skip = StringUtil.IsNullOrEmpty(server) || auto.Equals("true");
       if (!skip)
       {
         string user = settings.GetAttribute("proxy_user");
@@ -204,25 +204,25 @@ namespace SharePointConnector
         }
 
         proxy.SetProxy(server, settings.GetIntAttribute("proxy_port", 0));
-        skip = StringUtil.xw(authScheme);
+        skip = StringUtil.IsNullOrEmpty(authScheme);
         if (!skip)
         {
           proxy.SetProxyAuthTypeByName(authScheme.ToUpper());
         }
 
-        skip = StringUtil.xw(user);
+        skip = StringUtil.IsNullOrEmpty(user);
         if (!skip)
         {
           proxy.SetProxyUser(user);
         }
 
-        skip = StringUtil.xw(password);
+        skip = StringUtil.IsNullOrEmpty(password);
         if (!skip)
         {
           proxy.SetProxyPassword(password);
         }
 
-        skip = StringUtil.xw(authToken);
+        skip = StringUtil.IsNullOrEmpty(authToken);
         if (!skip)
         {
           proxy.SetOption("ProxyAuthorization=" + authToken);
@@ -289,7 +289,7 @@ namespace SharePointConnector
 
     public static void ConfigureLogging(ConnectionConfigurator.ILogOptionSink sink, ConnectionSettings settings)
     {
-      int verbosity = StringUtil.Pl(settings.GetAttribute("Verbosity"), -1);
+      int verbosity = StringUtil.ParseInt(settings.GetAttribute("Verbosity"), -1);
       bool unset = (verbosity <= -1);
       if (!unset)
       {
@@ -321,25 +321,25 @@ namespace SharePointConnector
     {
       try
       {
-        bool hideRequest = StringUtil.PU(settings.GetConnectionProperty("hidingrequest"), false);
-        bool hideResponse = StringUtil.PU(settings.GetConnectionProperty("hidingreponse"), false);
-        bool shouldLog = (!hideRequest || !StringUtil.PY(logType, "RequestBody")) && (!hideResponse || !StringUtil.PY(logType, "ResponseBody"));
+        bool hideRequest = StringUtil.ToBool(settings.GetConnectionProperty("hidingrequest"), false);
+        bool hideResponse = StringUtil.ToBool(settings.GetConnectionProperty("hidingreponse"), false);
+        bool shouldLog = (!hideRequest || !StringUtil.EqualsIgnoreCase(logType, "RequestBody")) && (!hideResponse || !StringUtil.EqualsIgnoreCase(logType, "ResponseBody"));
         if (!shouldLog)
         {
           return;
         }
 
-        bool encodeAttributes = StringUtil.PU(settings.GetConnectionProperty("encodingsensitiveattributes"), false);
-        bool encodePostData = StringUtil.PU(settings.GetConnectionProperty("encodingsensitivepostdata"), false);
+        bool encodeAttributes = StringUtil.ToBool(settings.GetConnectionProperty("encodingsensitiveattributes"), false);
+        bool encodePostData = StringUtil.ToBool(settings.GetConnectionProperty("encodingsensitivepostdata"), false);
         bool mask;
-        if (StringUtil.PY(logType, "Info") || StringUtil.PY(logType, "RequestHeaders") || StringUtil.PY(logType, "ResponseHeaders") ||
-            (StringUtil.PY(logType, "RequestBody") && encodePostData))
+        if (StringUtil.EqualsIgnoreCase(logType, "Info") || StringUtil.EqualsIgnoreCase(logType, "RequestHeaders") || StringUtil.EqualsIgnoreCase(logType, "ResponseHeaders") ||
+            (StringUtil.EqualsIgnoreCase(logType, "RequestBody") && encodePostData))
         {
           mask = true;
         }
         else
         {
-          mask = StringUtil.PY(logType, "ResponseBody") && encodeAttributes;
+          mask = StringUtil.EqualsIgnoreCase(logType, "ResponseBody") && encodeAttributes;
         }
 
         if (mask)
@@ -355,10 +355,10 @@ namespace SharePointConnector
     public static StringList<string> GetSensitiveUrlParams(ConnectionSettings settings)
     {
       StringList<string> result;
-      bool empty = StringUtil.xw(settings.GetAttribute("sensitiveurlparams"));
+      bool empty = StringUtil.IsNullOrEmpty(settings.GetAttribute("sensitiveurlparams"));
       if (!empty)
       {
-        result = StringUtil.Tx(StringUtil.JX(settings.GetAttribute("sensitiveurlparams"), ","));
+        result = StringUtil.Tx(StringUtil.Split(settings.GetAttribute("sensitiveurlparams"), ","));
       }
       else
       {
@@ -411,8 +411,7 @@ namespace SharePointConnector
 
     public static string TrimTrailingSlash(string path)
     {
-      string result = !path.EndsWith("/") ? path : StringSlicer.F(path, 0, path.Length - 1);
-      return result;
+      return !path.EndsWith("/") ? path : StringSlicer.F(path, 0, path.Length - 1);
     }
 
     internal interface IProxyConfigurable : ConnectionConfigurator.ILogOptionSink

@@ -19,9 +19,9 @@ namespace SharePointConnector
 			ConnectionInfo connection = (ConnectionInfo) context.GetObject("connection");
 			string uri = context.GetInputItem().GetAttr("uri");
 			string table = connection.GetConnectionProperty("TableName");
-			if (StringUtil.xw(table))
+			if (StringUtil.IsNullOrEmpty(table))
 			{
-				table = Path.GetFileNameWithoutExtension(StringUtil.g(StringUtil.PT(uri, "").Split('?')[0]));
+				table = Path.GetFileNameWithoutExtension(StringUtil.g(StringUtil.IfEmpty(uri, "").Split('?')[0]));
 			}
 			context.SetOutput("BaseCatalogName", connection.GetCatalogName());
 			context.SetOutput("BaseSchemaName", connection.GetSchemaName());

@@ -18,14 +18,14 @@ namespace SharePointConnector {
 
       string filelocation = ctxt.GetInput("filelocation");
       string reqtext = ctxt.GetInput("text");
-      bool ignorecontenttype = StringUtil.PU(ctxt.GetInput("ignorecontenttype"), false);
-      bool b_parse = !StringUtil.PU(ctxt.GetInput("parsedata"), true);
+      bool ignorecontenttype = StringUtil.ToBool(ctxt.GetInput("ignorecontenttype"), false);
+      bool b_parse = !StringUtil.ToBool(ctxt.GetInput("parsedata"), true);
 
-      if (StringUtil.xw(inputText) && StringUtil.xw(reqtext)) {
+      if (StringUtil.IsNullOrEmpty(inputText) && StringUtil.IsNullOrEmpty(reqtext)) {
         throw new AzureConfigException("The uri or text attribute must be specified.");
       }
 
-      if (!StringUtil.xw(inputText)) {
+      if (!StringUtil.IsNullOrEmpty(inputText)) {
         bool threadFinished = false;
         try {
           EntryKind uriInfo = ConnectionStringParser.DetectStorageType(inputText, conn);
@@ -153,11 +153,11 @@ namespace SharePointConnector {
                 throw xmlexception;
               }
             } else if (Parser is JsonRowReader) {
-              if (!StringUtil.xw(((JsonRowReader)Parser).LookupValue("resultcodexpath"))) {
-                if (!StringUtil.PY(((JsonRowReader)Parser).LookupValue("resultcodexpath"), ((JsonRowReader)Parser).LookupValue("resultsuccesscode"))) {
+              if (!StringUtil.IsNullOrEmpty(((JsonRowReader)Parser).LookupValue("resultcodexpath"))) {
+                if (!StringUtil.EqualsIgnoreCase(((JsonRowReader)Parser).LookupValue("resultcodexpath"), ((JsonRowReader)Parser).LookupValue("resultsuccesscode"))) {
                   throw new RSSBus.RSBException("JSONGetOps", ((JsonRowReader)Parser).LookupValue(""));
                 }
-              } else if (!StringUtil.xw(((JsonRowReader)Parser).LookupValue(""))) {
+              } else if (!StringUtil.IsNullOrEmpty(((JsonRowReader)Parser).LookupValue(""))) {
                 throw new RSSBus.RSBException("JSONGetOps", ((JsonRowReader)Parser).LookupValue(""));
               }
             }
@@ -195,14 +195,14 @@ namespace SharePointConnector {
 
     public override void OnHeader(string name, string val) {
       base.OnHeader(name, val);
-      if (!StringUtil.PY(name, "Set-Cookie")) {
+      if (!StringUtil.EqualsIgnoreCase(name, "Set-Cookie")) {
         if (headerValMap.ContainsKey(name.ToLower())) {
           val = headerValMap.X(name.ToLower()) + "," + val;
         }
         headerValMap.Wu(name.ToLower(), val);
       }
 
-      if ((xmlHandler != null) && !b_ignoreContentType && StringUtil.PY(name, "Content-Type")) {
+      if ((xmlHandler != null) && !b_ignoreContentType && StringUtil.EqualsIgnoreCase(name, "Content-Type")) {
         xmlHandler.q(val);
       }
     }
@@ -214,13 +214,11 @@ namespace SharePointConnector {
     }
 
     public KeyValueMap<string, string> GetCookies() {
-      KeyValueMap<string, string> map = cookieValMap;
-      return map;
+      return cookieValMap;
     }
 
     public KeyValueMap<string, string> GetHeaders() {
-      KeyValueMap<string, string> map = headerValMap;
-      return map;
+      return headerValMap;
     }
   }
   

@@ -33,8 +33,7 @@ namespace SharePointConnector
 
     public FilteredItemList<RemoteFileInfo> ListItems(RemoteFileInfo rbFile)
     {
-      FilteredItemList<RemoteFileInfo> pagedResult = new FolderListing().ListFiles(this.settings, rbFile.g());
-      return pagedResult;
+      return new FolderListing().ListFiles(this.settings, rbFile.g());
     }
 
     public void Flush()
@@ -55,7 +54,7 @@ namespace SharePointConnector
         this.execution = new HttpExecution(httpRequestConfig);
         this.execution.v("{\"path\": \"" + this.NormalizePath(rbFile.g()) + "\"}");
         string content = new HttpClient().q(this.execution);
-        if (!StringUtil.xw(content))
+        if (!StringUtil.IsNullOrEmpty(content))
         {
           JsonReaderWrapper reader = new JsonReaderWrapper();
           reader.SetTrackComments(true);
@@ -111,7 +110,7 @@ namespace SharePointConnector
     {
       // The item-level ChunkSize overrides the connection property, which defaults to 5. Only -1
       // selects the single-request upload; any other value uses the chunked uploader.
-      int chunkSize = StringUtil.Pl(this.settings.GetAttribute("ChunkSize"), StringUtil.Pl(this.settings.GetConnectionProperty("ChunkSize"), 5));
+      int chunkSize = StringUtil.ParseInt(this.settings.GetAttribute("ChunkSize"), StringUtil.ParseInt(this.settings.GetConnectionProperty("ChunkSize"), 5));
       if (chunkSize == -1)
       {
         HttpRequestConfig context = DropboxRequests.CreateRequest(this.settings, false);
@@ -154,7 +153,7 @@ namespace SharePointConnector
     /// </summary>
     private string NormalizePath(string path)
     {
-      if (!StringUtil.xw(path))
+      if (!StringUtil.IsNullOrEmpty(path))
       {
         path = StringUtil.wL(path, "[\\\\/]+", "/");
         if (!path.StartsWith("/"))

@@ -21,7 +21,7 @@ namespace SharePointConnector
     public FilteredItemList<RemoteFileInfo> ListFiles(ConnectionSettings context, string path)
     {
       this.items = ConnectionStringParser.BuildFileFilter(context);
-      bool flag = StringUtil.PU(context.GetAttribute("IncludeSubdirectories"), false);
+      bool flag = StringUtil.ToBool(context.GetAttribute("IncludeSubdirectories"), false);
       path = FolderListing.NormalizePath(path);
       HttpRequestConfig httpRequestConfig = DropboxRequests.CreateRequest(context, false);
       do
@@ -90,12 +90,12 @@ namespace SharePointConnector
     {
       RSBItem outputItem = context.GetOutputItem();
       this.cursor = outputItem.GetAttr("cursor");
-      this.hasMore = StringUtil.PU(outputItem.GetAttr("has_more"), false);
+      this.hasMore = StringUtil.ToBool(outputItem.GetAttr("has_more"), false);
       if (outputItem.GetAttr(".tag") == null)
         return;
       bool flag = outputItem.GetAttr(".tag").Equals("folder");
       // Folders carry no server_modified value, so their timestamp is stored as -1.
-      long num = !StringUtil.xw(outputItem.GetAttr("server_modified")) ? DateTimeValue.D(outputItem.GetAttr("server_modified")).YL() : -1L;
+      long num = !StringUtil.IsNullOrEmpty(outputItem.GetAttr("server_modified")) ? DateTimeValue.D(outputItem.GetAttr("server_modified")).YL() : -1L;
       this.items.Add(new RemoteFileInfo(EntryKind.Dropbox, FolderListing.TrimLeadingSlash(outputItem.GetAttr("path_lower")), FolderListing.TrimLeadingSlash(outputItem.GetAttr("path_display")), !flag, num));
     }
 
@@ -105,14 +105,14 @@ namespace SharePointConnector
     /// </summary>
     private static string NormalizePath(string path)
     {
-      if (!StringUtil.xw(path))
+      if (!StringUtil.IsNullOrEmpty(path))
       {
         if (path[0] != '/')
           path = "/" + path;
         if (path[path.Length - 1] == '/')
           path = StringSlicer.F(path, 0, path.Length - 1);
       }
-      return StringUtil.PT(path, "");
+      return StringUtil.IfEmpty(path, "");
     }
 
     private static string TrimLeadingSlash(string path)

@@ -7,25 +7,23 @@ namespace SharePointConnector {
     private ItemList attachmentUrls = new ItemList();
 
     protected internal virtual string GetDescription() {
-      string r = "";
-      return r;
+      return "";
     }
 
     protected internal virtual string GetTitle() {
-      string r = "";
-      return r;
+      return "";
     }
 
     private RSSBus.RSBContext currentContext;
     public void Exec(RSSBus.RSBContext context) {
       currentContext = context;
       string ListId = context.GetInput("list"); 
-      string ListDisplayName = StringUtil.PT(context.GetInput("ListDisplayName"), ListId);
-      if (StringUtil.xw(ListId)) {
+      string ListDisplayName = StringUtil.IfEmpty(context.GetInput("ListDisplayName"), ListId);
+      if (StringUtil.IsNullOrEmpty(ListId)) {
        ListId = context.GetInput("library");
       }
       string itemId = context.GetInput("itemid");
-      if (StringUtil.xw(ListId) || StringUtil.xw(itemId)) {
+      if (StringUtil.IsNullOrEmpty(ListId) || StringUtil.IsNullOrEmpty(itemId)) {
         throw new SharePointFault("07007", "SharePointException",  MessageCatalog.FormatMessage("Both a List and an ItemId must be specified to return Attachments.", new object[] {}));
       }
       ConnectionProxy utils = new ConnectionProxy(this);
@@ -36,7 +34,7 @@ namespace SharePointConnector {
       }
       utils.SetPrefix(ListId);
       string cookies = utils.Query("HttpCookies");
-      if (!StringUtil.xw(cookies)) {
+      if (!StringUtil.IsNullOrEmpty(cookies)) {
         utils.Query("HttpCookies=" + cookies);
       }
       try {
@@ -48,12 +46,12 @@ namespace SharePointConnector {
       SharePointConnectionBuilder.LogConnectionDetails(context, utils);
       for (int i = 0 ; i < attachmentUrls.mB() ; i++) {
         string url = (string)attachmentUrls.F(i);
-        string[] parts = StringUtil.JX(url, @"/");
+        string[] parts = StringUtil.Split(url, @"/");
         currentContext.SetOutput("url", (string)attachmentUrls.F(i));
         currentContext.SetOutput("list", ListId);
         currentContext.SetOutput("ListDisplayName", ListDisplayName);
         currentContext.SetOutput("itemid", itemId);
-        if (StringUtil.xw(url)) {
+        if (StringUtil.IsNullOrEmpty(url)) {
           currentContext.SetOutput("name", "");
         } else {
           currentContext.SetOutput("name", parts[parts.Length - 1]);
@@ -63,8 +61,7 @@ namespace SharePointConnector {
     }
 
     public string Info() {
-      string r = GetDescription();
-      return r;
+      return GetDescription();
     }
 
     public void pB(string url) {

@@ -17,7 +17,7 @@ namespace SharePointConnector {
       }
       principals.Clear();
       try {
-        if (!StringUtil.xw(context.GetInput("username"))) {
+        if (!StringUtil.IsNullOrEmpty(context.GetInput("username"))) {
           session.Rename(context.GetInput("username"));
         } else {
           session.Sync();
@@ -34,8 +34,7 @@ namespace SharePointConnector {
     }
 
     public string Info() {
-      string r = "";
-      return r;
+      return "";
     }
 
     private void WritePrincipal(PrincipalInfo principal) {

@@ -113,7 +113,7 @@ internal class HttpRequestConfig {
     /// </summary>
     public void Configure(RSSBus.RSBItem connectionStringAttributes) {
         try {
-            this.useHttpKeepAlive = StringUtil.PU(connectionStringAttributes.GetAttr("usehttpkeepalive"), true);
+            this.useHttpKeepAlive = StringUtil.ToBool(connectionStringAttributes.GetAttr("usehttpkeepalive"), true);
 
             // A url already set before this call is kept, so a later Configure never replaces it.
             if (this.url == null) {
@@ -132,7 +132,7 @@ internal class HttpRequestConfig {
             ApplyLoggingProperties(connectionStringAttributes);
             ApplyMiscProperties(connectionStringAttributes);
             SetTimeout(
-                StringUtil.Pl(connectionStringAttributes.GetAttr("timeout"), this.timeout));
+                StringUtil.ParseInt(connectionStringAttributes.GetAttr("timeout"), this.timeout));
             ApplyProxyProperties(connectionStringAttributes);
             ApplyFirewallProperties(connectionStringAttributes);
             ApplyInternalProperties(connectionStringAttributes);
@@ -175,11 +175,11 @@ internal class HttpRequestConfig {
         SetSslClientCert(connectionStringAttributes.GetAttr("SSLClientCert"));
         SetSslClientCertPassword(connectionStringAttributes.GetAttr("SSLClientCertPassword"));
         // When the subject attribute fails the check, "*" is stored instead of the raw value.
-        SetSslClientCertSubject(StringUtil.xw(connectionStringAttributes.GetAttr("SSLClientCertSubject")) ? "*" : connectionStringAttributes.GetAttr("SSLClientCertSubject"));
+        SetSslClientCertSubject(StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("SSLClientCertSubject")) ? "*" : connectionStringAttributes.GetAttr("SSLClientCertSubject"));
         SetSslClientCertType(connectionStringAttributes.GetAttr("SSLClientCertType"));
 
         // get request / response properties:
-        if (StringUtil.xw(connectionStringAttributes.GetAttr("contenttype")) == false) {
+        if (StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("contenttype")) == false) {
             this.SetContentType(connectionStringAttributes.GetAttr("contenttype"));
         }
         // SetHttpVersion stores "1.1" when this attribute is empty. It throws for any value other
@@ -189,13 +189,13 @@ internal class HttpRequestConfig {
         // whatever was set before.
         SetTransferDataLimitFromString(connectionStringAttributes.GetAttr("TransferDataLimit"));
         SetIfModifiedSince(connectionStringAttributes.GetAttr("ifmodifiedsince"));
-        SetFollowRedirects(StringUtil.PU(connectionStringAttributes.GetAttr("followredirects"), this.followRedirects));
+        SetFollowRedirects(StringUtil.ToBool(connectionStringAttributes.GetAttr("followredirects"), this.followRedirects));
         SetAccept(connectionStringAttributes.GetAttr("accept"));
         SetReferer(connectionStringAttributes.GetAttr("referer"));
         SetLocalFile(connectionStringAttributes.GetAttr("localfile"));
         this.SetContentEncoding(connectionStringAttributes.GetAttr("contentencoding"));
-        SetHttpInBufferSize(StringUtil.Pl(connectionStringAttributes.GetAttr("HttpInBufferSize"), this.httpInBufferSize));
-        SetAllowGetWithPostData(StringUtil.PU(connectionStringAttributes.GetAttr("AllowGETwithPostData"), this.allowGetWithPostData));
+        SetHttpInBufferSize(StringUtil.ParseInt(connectionStringAttributes.GetAttr("HttpInBufferSize"), this.httpInBufferSize));
+        SetAllowGetWithPostData(StringUtil.ToBool(connectionStringAttributes.GetAttr("AllowGETwithPostData"), this.allowGetWithPostData));
 
         // These types are registered on every Configure. Each maps to "binary", so
         // IsTextContentType returns false for them.
@@ -213,7 +213,7 @@ internal class HttpRequestConfig {
         SetUser(connectionStringAttributes.GetAttr("user"));
         SetPassword(connectionStringAttributes.GetAttr("password"));
         SetAuthScheme(connectionStringAttributes.GetAttr("authscheme"));
-        SetUseNtlmV1(StringUtil.PU(connectionStringAttributes.GetAttr("usentlmv1"), false));
+        SetUseNtlmV1(StringUtil.ToBool(connectionStringAttributes.GetAttr("usentlmv1"), false));
         SetAuthentication(connectionStringAttributes.GetAttr("authentication"));
         SetKerberosSpn(connectionStringAttributes.GetAttr("kerberosspn"));
         SetKerberosRealm(connectionStringAttributes.GetAttr("kerberosrealm"));
@@ -225,46 +225,46 @@ internal class HttpRequestConfig {
         SetKerberosKeytabFile(connectionStringAttributes.GetAttr("kerberosKeytabFile"));
         // The fallback is the same list as the field default, so an absent attribute restores that
         // default.
-        SetKerberosEncryptionTypes(StringUtil.PT(connectionStringAttributes.GetAttr("kerberosEncryptionTypes"), "aes256-cts-hmac-sha1-96,aes128-cts-hmac-sha1-96,rc4-hmac,des-cbc-md5"));
+        SetKerberosEncryptionTypes(StringUtil.IfEmpty(connectionStringAttributes.GetAttr("kerberosEncryptionTypes"), "aes256-cts-hmac-sha1-96,aes128-cts-hmac-sha1-96,rc4-hmac,des-cbc-md5"));
         SetKerberosUseTcp(StringUtil.PA(connectionStringAttributes.GetAttr("kerberosUseTCP"), true));
     }
 
     private void ApplyLoggingProperties(RSSBus.RSBItem connectionStringAttributes) {
         // Every logging setting depends on the verbosity attribute. Without it, logfile, hiding
         // flags, connection id and both sensitive lists keep their previous values.
-        if (!StringUtil.xw(connectionStringAttributes.GetAttr("verbosity"))) {
+        if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("verbosity"))) {
             this.SetLogFile(connectionStringAttributes.GetAttr("logfile"));
             this.SetVerbosity(connectionStringAttributes.GetAttr("verbosity"));
-            this.SetHidingRequest(StringUtil.PU(connectionStringAttributes.GetAttr("hidingrequest"), false));
-            this.SetHidingResponse(StringUtil.PU(connectionStringAttributes.GetAttr("hidingreponse"), false));
+            this.SetHidingRequest(StringUtil.ToBool(connectionStringAttributes.GetAttr("hidingrequest"), false));
+            this.SetHidingResponse(StringUtil.ToBool(connectionStringAttributes.GetAttr("hidingreponse"), false));
             this.SetConnectionId(connectionStringAttributes.GetAttr("connectionid"));
             string strUrlSensitiveParams = connectionStringAttributes.GetAttr("sensitiveurlparams");
-            if (!StringUtil.xw(strUrlSensitiveParams)) {
+            if (!StringUtil.IsNullOrEmpty(strUrlSensitiveParams)) {
                 this.SetSensitiveUrlParams(strUrlSensitiveParams);
                 // With basic auth, the Authorization name is added after the list is replaced.
                 // This relies on ApplyAuthProperties having already run. It happens only when
                 // sensitiveurlparams itself is given.
-                if (this.authScheme != null && StringUtil.PY(this.authScheme, "basic"))
+                if (this.authScheme != null && StringUtil.EqualsIgnoreCase(this.authScheme, "basic"))
                     this.sensitiveUrlParams.Add("Authorization");
             }
             string strResponseSensitiveAttrs = connectionStringAttributes.GetAttr("sensitiveresponseattributes");
-            if (!StringUtil.xw(strResponseSensitiveAttrs)) {
+            if (!StringUtil.IsNullOrEmpty(strResponseSensitiveAttrs)) {
                 this.SetSensitiveResponseAttributes(strResponseSensitiveAttrs);
             }
         }
     }
 
     private void ApplyMiscProperties(RSSBus.RSBItem connectionStringAttributes) {
-            if (!StringUtil.xw(connectionStringAttributes.GetAttr("attachfile"))) {
+            if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("attachfile"))) {
                 this.SetInputFile(connectionStringAttributes.GetAttr("attachfile"));
             }
-            if (!StringUtil.xw(connectionStringAttributes.GetAttr("charset"))) {
+            if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("charset"))) {
                 this.SetCharset(connectionStringAttributes.GetAttr("charset"));
             }
-            if (!StringUtil.xw(connectionStringAttributes.GetAttr("retryoncommonerror"))) {
-                this.SetRetryOnCommonError(StringUtil.PU(connectionStringAttributes.GetAttr("retryoncommonerror"), true));
+            if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("retryoncommonerror"))) {
+                this.SetRetryOnCommonError(StringUtil.ToBool(connectionStringAttributes.GetAttr("retryoncommonerror"), true));
             }
-            if (!StringUtil.xw(connectionStringAttributes.GetAttr("platformerrors"))) {
+            if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("platformerrors"))) {
                 // The values are copied into a fresh array, so platformErrors never shares the
                 // array returned here.
                 String[] staticPlatformErrors = StringUtil.JU(connectionStringAttributes.GetAttr("platformerrors"), true);
@@ -274,11 +274,11 @@ internal class HttpRequestConfig {
                 }
             }
             this.ApplyRetryRules(connectionStringAttributes);
-            if (!StringUtil.xw(connectionStringAttributes.GetAttr("encodingsensitiveattributes"))) {
-                this.encodingSensitiveAttributes = StringUtil.PU(connectionStringAttributes.GetAttr("encodingsensitiveattributes"), false);
+            if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("encodingsensitiveattributes"))) {
+                this.encodingSensitiveAttributes = StringUtil.ToBool(connectionStringAttributes.GetAttr("encodingsensitiveattributes"), false);
             }
-            if (!StringUtil.xw(connectionStringAttributes.GetAttr("encodingsensitivepostdata"))) {
-                this.encodingSensitivePostData = StringUtil.PU(connectionStringAttributes.GetAttr("encodingsensitivepostdata"), false);
+            if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("encodingsensitivepostdata"))) {
+                this.encodingSensitivePostData = StringUtil.ToBool(connectionStringAttributes.GetAttr("encodingsensitivepostdata"), false);
             }
 
             // Get the httptestfile:
@@ -286,12 +286,12 @@ internal class HttpRequestConfig {
 
             // The current value is passed as the fallback, so an absent attribute leaves the flag
             // unchanged.
-            this.httpTestFileIsByteData = StringUtil.PU(connectionStringAttributes.GetAttr("__httpTestFileIsByteData"), this.httpTestFileIsByteData);
+            this.httpTestFileIsByteData = StringUtil.ToBool(connectionStringAttributes.GetAttr("__httpTestFileIsByteData"), this.httpTestFileIsByteData);
 
             // Get the __genhttptestfile, if any:
             string strGenHttpTestFile = connectionStringAttributes.GetAttr("__genhttptestfile");
             string strGenHttpTestFileParams = connectionStringAttributes.GetAttr("__genhttptestfileparams");
-            if (!StringUtil.xw(strGenHttpTestFile)) {
+            if (!StringUtil.IsNullOrEmpty(strGenHttpTestFile)) {
                 // The params attribute is used only when a file name is present. Otherwise
                 // generatedTestFile keeps its earlier value.
                 this.generatedTestFile = TestFileSpec.e(strGenHttpTestFile, strGenHttpTestFileParams);
@@ -306,7 +306,7 @@ internal class HttpRequestConfig {
         this.proxyAuto = connectionStringAttributes.GetAttr("proxy_auto");
         // The fallback here is 0, not the field default of -1. After Configure, a missing
         // proxy_port therefore reads as 0.
-        this.proxyPort = StringUtil.Pl(connectionStringAttributes.GetAttr("proxy_port"), 0);
+        this.proxyPort = StringUtil.ParseInt(connectionStringAttributes.GetAttr("proxy_port"), 0);
         this.proxyUser = connectionStringAttributes.GetAttr("proxy_user");
         this.proxyPassword = connectionStringAttributes.GetAttr("proxy_password");
         String ssltype = connectionStringAttributes.GetAttr("proxy_ssltype");
@@ -322,12 +322,12 @@ internal class HttpRequestConfig {
     private void ApplyFirewallProperties(RSSBus.RSBItem connectionStringAttributes) {
         // get firewall properties:
         this.firewallServer = connectionStringAttributes.GetAttr("firewall_server");
-        this.firewallPort = StringUtil.Pl(connectionStringAttributes.GetAttr("firewall_port"), 0);
+        this.firewallPort = StringUtil.ParseInt(connectionStringAttributes.GetAttr("firewall_port"), 0);
         this.firewallUser = connectionStringAttributes.GetAttr("firewall_user");
         this.firewallPassword = connectionStringAttributes.GetAttr("firewall_password");
         // The fallback is "", so firewallType is set from this call whether or not the attribute
         // exists.
-        this.firewallType = StringUtil.PT(connectionStringAttributes.GetAttr("firewall_type"), "");
+        this.firewallType = StringUtil.IfEmpty(connectionStringAttributes.GetAttr("firewall_type"), "");
     }
 
     private void ApplyInternalProperties(RSSBus.RSBItem connectionStringAttributes) {
@@ -341,7 +341,7 @@ internal class HttpRequestConfig {
 
         // Set the internal keyword "`recordtofile`":
         String strRecordToFile = connectionStringAttributes.GetAttr("recordtofile");
-        if (!StringUtil.xw(strRecordToFile)) {
+        if (!StringUtil.IsNullOrEmpty(strRecordToFile)) {
             // The value is wrapped in double quotes. For example, recordtofile=out.txt becomes
             // RecordToFile="out.txt".
             AddInternalConfig("RecordToFile=\"" + strRecordToFile + "\"");
@@ -349,32 +349,32 @@ internal class HttpRequestConfig {
 
         // The two flags are exclusive here. When both are true, only UseInternalSecurityAPI=true
         // is added.
-        if (StringUtil.PU(connectionStringAttributes.GetAttr("UseInternalSecurityAPI"), false)) {
+        if (StringUtil.ToBool(connectionStringAttributes.GetAttr("UseInternalSecurityAPI"), false)) {
             AddInternalConfig("UseInternalSecurityAPI=true");
-        } else if (StringUtil.PU(connectionStringAttributes.GetAttr("UseManagedSecurityAPI"), false)) {
+        } else if (StringUtil.ToBool(connectionStringAttributes.GetAttr("UseManagedSecurityAPI"), false)) {
             AddInternalConfig("UseManagedSecurityAPI=true");
         }
 
-        if (StringUtil.PU(connectionStringAttributes.GetAttr("UsePlatformHTTP"), false)) {
+        if (StringUtil.ToBool(connectionStringAttributes.GetAttr("UsePlatformHTTP"), false)) {
             AddInternalConfig("UsePlatformHTTPClient=true");
         }
 
-        if (!StringUtil.xw(connectionStringAttributes.GetAttr("SSLEnabledProtocols"))) {
+        if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("SSLEnabledProtocols"))) {
             AddInternalConfig("SSLEnabledProtocols=" + connectionStringAttributes.GetAttr("SSLEnabledProtocols"));
         }
 
-        if (StringUtil.PU(connectionStringAttributes.GetAttr("PreAuthenticate"), false)) {
+        if (StringUtil.ToBool(connectionStringAttributes.GetAttr("PreAuthenticate"), false)) {
             AddInternalConfig("PreAuthenticate=true");
         }
 
-        if (!StringUtil.xw(connectionStringAttributes.GetAttr("PostDataAfterNegotiate"))) {
+        if (!StringUtil.IsNullOrEmpty(connectionStringAttributes.GetAttr("PostDataAfterNegotiate"))) {
             // This is added only when the attribute is present. When present, it is written as
             // PostDataAfterNegotiate=True or False from the parsed value.
-            AddInternalConfig("PostDataAfterNegotiate=" + StringUtil.PU(connectionStringAttributes.GetAttr("PostDataAfterNegotiate"), true));
+            AddInternalConfig("PostDataAfterNegotiate=" + StringUtil.ToBool(connectionStringAttributes.GetAttr("PostDataAfterNegotiate"), true));
         }
 
         // This entry is always added, with true as the fallback when the attribute is absent.
-        AddInternalConfig("AlwaysFireStartTransfer=" + StringUtil.PU(connectionStringAttributes.GetAttr("AlwaysFireStartTransfer"), true));
+        AddInternalConfig("AlwaysFireStartTransfer=" + StringUtil.ToBool(connectionStringAttributes.GetAttr("AlwaysFireStartTransfer"), true));
     }
 
     /*
@@ -458,7 +458,7 @@ internal class HttpRequestConfig {
     /// <param name="responseType">e.g. application/json; charset=us-ascii</param>
     public bool IsTextContentType(string responseType) {
         // An empty content type counts as text.
-        if (StringUtil.xw(responseType)) {
+        if (StringUtil.IsNullOrEmpty(responseType)) {
             return true;
         } else {
             // e.g. "application/json; charset=us-ascii":
@@ -538,7 +538,7 @@ internal class HttpRequestConfig {
     /**
     * Check to see if there are any retrystatuscodes attributes.
     */
-    if (StringUtil.xw(connectionStringAttribs.GetAttr("retrystatuscodes")) == false) {
+    if (StringUtil.IsNullOrEmpty(connectionStringAttribs.GetAttr("retrystatuscodes")) == false) {
         String[] strStatusCodes = StringUtil.JU(connectionStringAttribs.GetAttr("retrystatuscodes"), true);
         // Each code is converted separately. For example, "429,503" yields a two-element array.
         this.retryStatusCodes = new int[strStatusCodes.Length];
@@ -547,7 +547,7 @@ internal class HttpRequestConfig {
             }
         }
 
-    if (StringUtil.xw(connectionStringAttribs.GetAttr("keynotfoundstatuscodes")) == false) {
+    if (StringUtil.IsNullOrEmpty(connectionStringAttribs.GetAttr("keynotfoundstatuscodes")) == false) {
         String[] strStatusCodes = StringUtil.JU(connectionStringAttribs.GetAttr("keynotfoundstatuscodes"), true);
         this.keyNotFoundStatusCodes = new int[strStatusCodes.Length];
             for (int i = 0; i < strStatusCodes.Length; i++) {
@@ -555,7 +555,7 @@ internal class HttpRequestConfig {
             }
         }
 
-    if (StringUtil.xw(connectionStringAttribs.GetAttr("errormessageencoding")) == false) {
+    if (StringUtil.IsNullOrEmpty(connectionStringAttribs.GetAttr("errormessageencoding")) == false) {
             this.SetErrorMessageEncoding(connectionStringAttribs.GetAttr("errormessageencoding"));
         }
 
@@ -578,7 +578,7 @@ internal class HttpRequestConfig {
                 // One match mode applies to every rule in this call. It is EQUALS unless
                 // retrymatch compares equal to CONTAINS.
                 String retryMatch = "EQUALS";
-                if (StringUtil.xw(connectionStringAttribs.GetAttr("retrymatch")) == false && StringUtil.PY(connectionStringAttribs.GetAttr("retrymatch"), "CONTAINS")) {
+                if (StringUtil.IsNullOrEmpty(connectionStringAttribs.GetAttr("retrymatch")) == false && StringUtil.EqualsIgnoreCase(connectionStringAttribs.GetAttr("retrymatch"), "CONTAINS")) {
                     retryMatch = "CONTAINS";
                 }
 
@@ -591,11 +591,11 @@ internal class HttpRequestConfig {
                     // Max retries and wait time are optional per index. A rule whose index has no
                     // entry keeps the defaults RetryRule was constructed with.
                     if (connectionStringAttribs.GetAttrCount("errormaxreqretries") > i) {
-                        retryobj.O(StringUtil.Pl(connectionStringAttribs.GetAttr("errormaxreqretries", i), -1));
+                        retryobj.O(StringUtil.ParseInt(connectionStringAttribs.GetAttr("errormaxreqretries", i), -1));
             }
 
                     if (connectionStringAttribs.GetAttrCount("errorretrywaittime") > i) {
-                        retryobj.P(StringUtil.Pl(connectionStringAttribs.GetAttr("errorretrywaittime", i), -1));
+                        retryobj.P(StringUtil.ParseInt(connectionStringAttribs.GetAttr("errorretrywaittime", i), -1));
             }
 
             retryobj.h(retryMatch);
@@ -662,11 +662,11 @@ public void ApplyRetryRulesFromMap(StringMap<string, string[]> mapOfProps) {
 
                     // A missing or shorter array leaves that rule's retry count unset here.
                     if (errorMaxRetries != null && errorMaxRetries.Length > i) {
-                        retryobj.O(StringUtil.Pl(errorMaxRetries[i], -1));
+                        retryobj.O(StringUtil.ParseInt(errorMaxRetries[i], -1));
             }
 
                     if (errorRetryTime != null && errorRetryTime.Length > i) {
-                        retryobj.P(StringUtil.Pl(errorRetryTime[i], -1));
+                        retryobj.P(StringUtil.ParseInt(errorRetryTime[i], -1));
             }
 
             retryobj.h(retryMatch);
@@ -798,7 +798,7 @@ public String GetHttpVersion() {
 public void SetHttpVersion(String value) {
     // The accepted inputs are fixed. "1" and "1.0" map to "1.0", while "1.1" and "2.0" are stored
     // as given. Anything else throws, and an empty value yields "1.1".
-    if (StringUtil.xw(value) == false) {
+    if (StringUtil.IsNullOrEmpty(value) == false) {
                 string cleanVersion = value;
                 if (cleanVersion.Equals("1.0") || cleanVersion.Equals("1")) {
                     this.httpVersion = "1.0";
@@ -1143,7 +1143,7 @@ public int GetTransferDataLimit() {
 
 public void SetTransferDataLimitFromString(String value) {
     // The current limit is passed as the fallback value.
-    SetTransferDataLimit(StringUtil.Pl(value, this.transferDataLimit));
+    SetTransferDataLimit(StringUtil.ParseInt(value, this.transferDataLimit));
 }
 
 public void SetTransferDataLimit(int value) {
@@ -1204,7 +1204,7 @@ public int GetVerbosity() {
 
 public void SetVerbosity(String strValue) {
     // The fallback is 1, so the -1 field default remains only when SetVerbosity was never called.
-    this.verbosity = StringUtil.Pl(strValue, 1);
+    this.verbosity = StringUtil.ParseInt(strValue, 1);
 }
 
 private String GetUrlAttribute(RSSBus.RSBItem connectionStringAttributes) {

@@ -7,23 +7,19 @@ namespace SharePointConnector {
         }
 
         public int GetCount() {
-            int result = this.ids.h();
-            return result;
+            return this.ids.h();
         }
 
         public string GetId() {
-            string result = this.ids.w(this.index);
-            return result;
+            return this.ids.w(this.index);
         }
 
         public string GetValue() {
-            string result = this.values.w(this.index);
-            return result;
+            return this.values.w(this.index);
         }
 
         public string GetLabel() {
-            string result = this.labels.w(this.index);
-            return result;
+            return this.labels.w(this.index);
         }
 
         public void Resize(int a) {
@@ -50,13 +46,12 @@ namespace SharePointConnector {
         }
 
         public object Clone() {
-            object result = MemberwiseClone();
-            return result;
+            return MemberwiseClone();
         }
 
         private int index;
-        private ljj ids = new ljj();
-        private ljj values = new ljj();
-        private ljj labels = new ljj();
+        private IndexedStringList ids = new IndexedStringList();
+        private IndexedStringList values = new IndexedStringList();
+        private IndexedStringList labels = new IndexedStringList();
     }
 }

@@ -14,8 +14,7 @@ internal class JsonGetOperation: BaseJsonOperation, RSSBus.RSBOperation, RSSBus.
     internal RSSBus.RSBItem[] ColumnItems;
 
     public String Info() {
-String info="";
- return info;
+ return "";
 }
 
   /// <summary>
@@ -24,7 +23,7 @@ String info="";
   /// </summary>
   public void Exec(RSSBus.RSBContext context) {
     w(context);
-    bool backwardsCompatible = StringUtil.PU(m.GetAttr("BackwardsCompatibilityMode"), false);
+    bool backwardsCompatible = StringUtil.ToBool(m.GetAttr("BackwardsCompatibilityMode"), false);
     if (backwardsCompatible) {
       this.ExecuteVectorized(context);
     }
@@ -42,14 +41,14 @@ String info="";
     // SELECT, SELECT INTO and stored procedures never do. The result is only the default for
     // enablepaging when that attribute is unset.
     bool isModification = cqz != null && cqz.GetStatementType() != EvdeFen.Sql.StatementType.SELECT && cqz.GetStatementType() != EvdeFen.Sql.StatementType.SELECTINTO && !cqz.IsStoredProcedure();
-    this.G = StringUtil.PU(m.GetAttr("enablepaging"), isModification);
+    this.G = StringUtil.ToBool(m.GetAttr("enablepaging"), isModification);
     StateStore store = (StateStore)context.GetObject("statestore");
     StateEntry entry = (StateEntry)store.jp(iteratorId);
     // A fresh read starts when no state is stored, when the stored entry has no iterator, or when
     // paging is on. Only the else branch resumes from saved state.
     if (entry == null || entry.S == null || this.G) {
       m.SetAttr("usevectoritems", "TRUE");
-      m.SetAttr("getallrepeatelementtags", StringUtil.PT(m.GetAttr("getallrepeatelementtags"), "FALSE"));
+      m.SetAttr("getallrepeatelementtags", StringUtil.IfEmpty(m.GetAttr("getallrepeatelementtags"), "FALSE"));
       // With paging on, rows are not pushed straight away, so FireItem can pass them through the
       // paging filter first.
       if (this.G) {
@@ -58,7 +57,7 @@ String info="";
       else {
         m.SetAttr("pushrowsnext", "TRUE");
       }
-      if (StringUtil.PU(m.GetAttr("indexxpathnodes"), true)) {
+      if (StringUtil.ToBool(m.GetAttr("indexxpathnodes"), true)) {
         m.SetAttr("indexparentnodes", "TRUE");
       }
       else {
@@ -73,7 +72,7 @@ String info="";
         bool split = false;
         for (int index = 0; index < count; index++) {
           // IndexOf > 0 leaves a value that begins with ';' unsplit.
-          if (StringUtil.PT(m.GetAttr("repeatelement", index), "").IndexOf(';') > 0) {
+          if (StringUtil.IfEmpty(m.GetAttr("repeatelement", index), "").IndexOf(';') > 0) {
             String[] parts = StringUtil.wU(m.GetAttr("repeatelement", index), true, ";");
             for (int p = 0; p < parts.Length; p++) {
               String part = parts[p];
@@ -103,7 +102,7 @@ String info="";
       else {
         // The jsonpath fallback only runs when no repeatelement is set. Each ';' part becomes a
         // repeatelement at index 0, 1, 2 and so on.
-        if (!StringUtil.xw(m.GetAttr("jsonpath"))) {
+        if (!StringUtil.IsNullOrEmpty(m.GetAttr("jsonpath"))) {
           int position = 0;
           String[] parts = StringUtil.wU(m.GetAttr("jsonpath"), true, ";");
           for (int p = 0; p < parts.Length; p++) {
@@ -136,7 +135,7 @@ String info="";
           // The suffix is appended before the emptiness check. Because of this, the check never
           // fails, even when the name is null or empty.
           procedureName = procedureName + ".rsb";
-          if (!StringUtil.xw(procedureName)) {
+          if (!StringUtil.IsNullOrEmpty(procedureName)) {
             m.SetAttr("@info", "");
             RSSBus.RSBItem[] items = this.i.GetFeed(procedureName, m, null);
             ItemList outputs = new ItemList();
@@ -167,7 +166,7 @@ String info="";
           // Otherwise the configured URI is kept.
           if (PathResolver.IsRemoteUri(m.GetAttr("uri"))) {
             String uri = PathResolver.GetInputOrTableUri(this.i, tableName);
-            if (!StringUtil.xw(uri)) {
+            if (!StringUtil.IsNullOrEmpty(uri)) {
               m.SetAttr("uri", uri);
             }
 
@@ -196,7 +195,7 @@ String info="";
       // Nothing is pushed once the iterator is exhausted.
       e = entry.S;
       if (e.HasNext()) {
-        P(m, StringUtil.Pl(m.GetAttr("pagesize"), 1000));
+        P(m, StringUtil.ParseInt(m.GetAttr("pagesize"), 1000));
       }
 
     }
@@ -211,7 +210,7 @@ String info="";
     String iteratorId = "JSON-" + TableLookup.Lg(context, m);
     m.SetAttr("iteratorid", iteratorId);
     bool isModification = cqz != null && cqz.GetStatementType() != EvdeFen.Sql.StatementType.SELECT && cqz.GetStatementType() != EvdeFen.Sql.StatementType.SELECTINTO && !cqz.IsStoredProcedure();
-    this.G = StringUtil.PU(m.GetAttr("enablepaging"), isModification);
+    this.G = StringUtil.ToBool(m.GetAttr("enablepaging"), isModification);
     StateStore store = (StateStore)context.GetObject("statestore");
     StateEntry entry = (StateEntry)store.jp(iteratorId);
     if (entry == null || entry.S == null || this.G) {
@@ -236,7 +235,7 @@ String info="";
         if (cqz.IsStoredProcedure()) {
           // Here the jsonpath split only applies to stored procedures that set no repeatelement.
           // Table queries pass jsonpath through flattening instead.
-          if (m.GetAttrCount("repeatelement") == 0 && !StringUtil.xw(m.GetAttr("jsonpath"))) {
+          if (m.GetAttrCount("repeatelement") == 0 && !StringUtil.IsNullOrEmpty(m.GetAttr("jsonpath"))) {
             int position = 0;
             String[] parts = StringUtil.wU(m.GetAttr("jsonpath"), true, ";");
             for (int p = 0; p < parts.Length; p++) {
@@ -256,7 +255,7 @@ String info="";
           }
 
           procedureName = procedureName + ".rsb";
-          if (!StringUtil.xw(procedureName)) {
+          if (!StringUtil.IsNullOrEmpty(procedureName)) {
             m.SetAttr("@info", "");
             RSSBus.RSBItem[] items = this.i.GetFeed(procedureName, m, null);
             ItemList outputs = new ItemList();
@@ -292,7 +291,7 @@ String info="";
           catch (System.Exception ex) {
             // JSONROWS reads its four paths from the table definition first. If columnspath is
             // still empty, they come from tagged jsonpath parts instead.
-            if (StringUtil.PT(m.GetAttr("jsonformat"), "JSON").ToUpper().Equals("JSONROWS")) {
+            if (StringUtil.IfEmpty(m.GetAttr("jsonformat"), "JSON").ToUpper().Equals("JSONROWS")) {
               throw new AzureConfigException(ex);
             }
 
@@ -301,22 +300,22 @@ String info="";
 
           String dataModel;
           bool isRelational;
-          if (!StringUtil.xw(m.GetAttr("datamodel"))) {
-            dataModel = StringUtil.PT(m.GetAttr("datamodel"), "DOCUMENT");
+          if (!StringUtil.IsNullOrEmpty(m.GetAttr("datamodel"))) {
+            dataModel = StringUtil.IfEmpty(m.GetAttr("datamodel"), "DOCUMENT");
             isRelational = dataModel.ToUpper().Equals("RELATIONAL");
           }
           else {
-            dataModel = StringUtil.PT(j.GetConnectionProperty("DataModel"), "DOCUMENT");
+            dataModel = StringUtil.IfEmpty(j.GetConnectionProperty("DataModel"), "DOCUMENT");
             isRelational = dataModel.ToUpper().Equals("RELATIONAL");
           }
 
           String flattenMode = BaseJsonOperation.k(m, null);
-          if (StringUtil.PT(m.GetAttr("jsonformat"), "JSON").ToUpper().Equals("JSONROWS")) {
+          if (StringUtil.IfEmpty(m.GetAttr("jsonformat"), "JSON").ToUpper().Equals("JSONROWS")) {
             m.SetAttr("columnspath", info.GetExtraInfo("columnspath"));
             m.SetAttr("columnnamepath", info.GetExtraInfo("columnnamepath"));
             m.SetAttr("rowspath", info.GetExtraInfo("rowspath"));
             m.SetAttr("rowvaluepath", info.GetExtraInfo("rowvaluepath"));
-            if (StringUtil.xw(m.GetAttr("columnspath"))) {
+            if (StringUtil.IsNullOrEmpty(m.GetAttr("columnspath"))) {
               String[] parts = StringUtil.wU(m.GetAttr("jsonpath"), true, ";");
               if (parts != null) {
                 for (int p = 0; p < parts.Length; p++) {
@@ -377,7 +376,7 @@ String info="";
               String parentTableName = null;
               String parentTablePath = null;
               try {
-                if (!StringUtil.xw(childName)) {
+                if (!StringUtil.IsNullOrEmpty(childName)) {
                   info = TableLookup.F(context, childName, false);
                 }
 
@@ -388,7 +387,7 @@ String info="";
                 parentTablePath = info.GetExtraInfo("parenttablepath");
                 // When the child's own jsonpath already ends with the child name, the table is not
                 // treated as a vertical child of the parent.
-                if (jsonPath != null && !StringUtil.xw(childName) && jsonPath.EndsWith(childName)) {
+                if (jsonPath != null && !StringUtil.IsNullOrEmpty(childName) && jsonPath.EndsWith(childName)) {
                   parentName = "";
                   remainder = "";
                 }
@@ -397,7 +396,7 @@ String info="";
               catch (System.Exception) {
               }
 
-              if (!StringUtil.xw(parentName) && StringUtil.xw(jsonPath)) {
+              if (!StringUtil.IsNullOrEmpty(parentName) && StringUtil.IsNullOrEmpty(jsonPath)) {
                 try {
                   info = TableLookup.F(context, parentName, false);
                   jsonPath = info.GetExtraInfo("jsonpath");
@@ -405,29 +404,29 @@ String info="";
                 catch (System.Exception) {
                 }
 
-                if (StringUtil.xw(jsonPath)) {
+                if (StringUtil.IsNullOrEmpty(jsonPath)) {
                   jsonPath = m.GetAttr("jsonpath");
                 }
 
-                if (StringUtil.xw(jsonPath)) {
+                if (StringUtil.IsNullOrEmpty(jsonPath)) {
                   throw new RSSBus.RSBException("JSONGet", "Vertically flattening tables defined in RSD files is not permitted.  A JSONPath must be specified to vertically flatten this table.");
                 }
 
                 String parentPath = BaseJsonOperation.s(m, jsonPath, flattenMode, parentName, remainder, dataModel);
                 // The middle segments are appended to the computed parent path. For "a.b.c", "a"
                 // gives parentPath and the result is parentPath + ".b".
-                m.SetAttr("parenttablepath", StringUtil.xw(middle) ? parentPath : parentPath + "." + middle);
+                m.SetAttr("parenttablepath", StringUtil.IsNullOrEmpty(middle) ? parentPath : parentPath + "." + middle);
               }
               else {
-                if (StringUtil.xw(jsonPath)) {
+                if (StringUtil.IsNullOrEmpty(jsonPath)) {
                   jsonPath = m.GetAttr("jsonpath");
                 }
 
-                if (!StringUtil.xw(parentTableName)) {
+                if (!StringUtil.IsNullOrEmpty(parentTableName)) {
                   m.SetAttr("parenttablename", parentTableName);
                 }
 
-                if (!StringUtil.xw(parentTablePath)) {
+                if (!StringUtil.IsNullOrEmpty(parentTablePath)) {
                   m.SetAttr("parenttablepath", parentTablePath);
                 }
 
@@ -449,7 +448,7 @@ String info="";
               bool tableFound = false;
               String jsonPath = null;
               try {
-                if (!StringUtil.xw(parentName)) {
+                if (!StringUtil.IsNullOrEmpty(parentName)) {
                   info = TableLookup.F(context, parentName, false);
                 }
 
@@ -459,18 +458,18 @@ String info="";
               catch (System.Exception) {
               }
 
-              if (StringUtil.xw(jsonPath)) {
+              if (StringUtil.IsNullOrEmpty(jsonPath)) {
                 jsonPath = m.GetAttr("jsonpath");
               }
 
-              if (!StringUtil.xw(parentName)) {
+              if (!StringUtil.IsNullOrEmpty(parentName)) {
                 // Two errors are kept apart. One is a parent name that matches no table and has no
                 // jsonpath. The other is a table found without a jsonpath.
-                if (!tableFound && StringUtil.xw(jsonPath)) {
+                if (!tableFound && StringUtil.IsNullOrEmpty(jsonPath)) {
                   throw new RSSBus.RSBException("JSONGet", "Invalid vertical table specified for the provided JSONPaths.  The vertical table must start with the last element in the JSONPath.");
                 }
 
-                if (StringUtil.xw(jsonPath)) {
+                if (StringUtil.IsNullOrEmpty(jsonPath)) {
                   throw new RSSBus.RSBException("JSONGet", "Vertically flattening tables defined in RSD files is not permitted.  A JSONPath must be specified to vertically flatten this table.");
                 }
 
@@ -516,7 +515,7 @@ String info="";
     else {
       e = entry.S;
       if (e.HasNext()) {
-        P(m, StringUtil.Pl(m.GetAttr("pagesize"), 1000));
+        P(m, StringUtil.ParseInt(m.GetAttr("pagesize"), 1000));
       }
       else {
         // The iterator is exhausted, so the shared get operation in state is handed to q.
@@ -553,7 +552,7 @@ String info="";
     // be pushed below.
     if (!this.affectedRowsPushed) {
       String affectedRows = item.GetAttr("@affectedrows");
-      if (StringUtil.xw(affectedRows)) {
+      if (StringUtil.IsNullOrEmpty(affectedRows)) {
         RSSBus.RSBItem copy = this.i.CreateItem();
         if (item.IsVectorItem()) {
           copy.UseVectorItem(true);

@@ -17,15 +17,15 @@ namespace SharePointConnector {
       this.Context = ctxt;
       Logger = ((IDataConnection)Context.GetObject("connection")).GetLogger();
 
-      bool b_parseData = StringUtil.PU(ctxt.GetInput("parsedata"), true);
+      bool b_parseData = StringUtil.ToBool(ctxt.GetInput("parsedata"), true);
       if (!b_parseData) {
         ExecuteRequest(ctxt, ctxt.GetInput("uri", 0));
         return;
       }
       
-      bool b_doIndexing = StringUtil.PU(ctxt.GetInput("pageidcolumns"), false);
-      this.PushErrorsInResultSet = StringUtil.PU(ctxt.GetInput("pusherrorsinresultset"), false);
-      this.IncludeResourceColumns = StringUtil.PU(ctxt.GetInput("includeresourcecolumns"), false);
+      bool b_doIndexing = StringUtil.ToBool(ctxt.GetInput("pageidcolumns"), false);
+      this.PushErrorsInResultSet = StringUtil.ToBool(ctxt.GetInput("pusherrorsinresultset"), false);
+      this.IncludeResourceColumns = StringUtil.ToBool(ctxt.GetInput("includeresourcecolumns"), false);
 
       JsonIndexState lastExecuted = null;
       SessionStore store = null;
@@ -49,11 +49,11 @@ namespace SharePointConnector {
           PushResponseCookies[l] = sCookie;
         }
       }
-      PushRowsNext = StringUtil.PU(ctxt.GetInput("pushrowsnext"), false);
+      PushRowsNext = StringUtil.ToBool(ctxt.GetInput("pushrowsnext"), false);
 
       string parentTablePath = ctxt.GetInput("parenttablepath");
       int eventSkipLevel = JsonItemParser.DelimitedCollection;
-      string collectionMode = StringUtil.PT(ctxt.GetInput("collectionmode"), "DELIMITED");
+      string collectionMode = StringUtil.IfEmpty(ctxt.GetInput("collectionmode"), "DELIMITED");
       if (collectionMode.ToUpper().Equals("PUSHEACHENTRY")) {
         eventSkipLevel = JsonItemParser.PushEachEntry;
       }
@@ -66,13 +66,13 @@ namespace SharePointConnector {
         jj_mappings.D(ctxt.GetInput("elementmappath", l), ctxt.GetInput("elementmapname", l));
       }
 
-      if (!StringUtil.xw(ctxt.GetInput("resultcodexpath"))) {
+      if (!StringUtil.IsNullOrEmpty(ctxt.GetInput("resultcodexpath"))) {
         jj_mappings.D(ctxt.GetInput("resultcodexpath"), "resultcodexpath");
       }
-      if (!StringUtil.xw(ctxt.GetInput("resultsuccesscode"))) {
+      if (!StringUtil.IsNullOrEmpty(ctxt.GetInput("resultsuccesscode"))) {
         jj_mappings.D(ctxt.GetInput("resultsuccesscode"), "resultsuccesscode");
       }
-      if (!StringUtil.xw(ctxt.GetInput("errormsgxpath"))) {
+      if (!StringUtil.IsNullOrEmpty(ctxt.GetInput("errormsgxpath"))) {
         jj_mappings.D(ctxt.GetInput("errormsgxpath"), "errormsgxpath");
       }
     
@@ -97,7 +97,7 @@ namespace SharePointConnector {
       }
 
       int jsonFormat = 0;
-      System.String format = StringUtil.PT(ctxt.GetInput("JSONFormat"), "JSON").ToUpper();
+      System.String format = StringUtil.IfEmpty(ctxt.GetInput("JSONFormat"), "JSON").ToUpper();
       if (format.Equals("JSON")) {
         jsonFormat = 0;
       }
@@ -120,9 +120,9 @@ namespace SharePointConnector {
         StreamParser.O(ctxt.GetInput("rowvaluepath"));
         StreamParser.h(ctxt.GetInput("rowspath"));
         StreamParser.SS(false);
-        StreamParser.t(StringUtil.PT(ctxt.GetInput("qualifycolumns"), "none"));
-        StreamParser.z(StringUtil.Pl(ctxt.GetInput("dropprefixcount"), 0));
-        StreamParser.SP(StringUtil.Pl(ctxt.GetInput("flattenrowlimit"), 0));
+        StreamParser.t(StringUtil.IfEmpty(ctxt.GetInput("qualifycolumns"), "none"));
+        StreamParser.z(StringUtil.ParseInt(ctxt.GetInput("dropprefixcount"), 0));
+        StreamParser.SP(StringUtil.ParseInt(ctxt.GetInput("flattenrowlimit"), 0));
         HeaderMap flattenmappings = new HeaderMap();
         if (ctxt.GetInputCount("rowcolumnmapname") != ctxt.GetInputCount("rowcolumnmapalias")) {
           throw new RSSBus.RSBException("JSONGetOps", "You must specify an rowcolumnmapname for each rowcolumnmapalias, and vice versa.");
@@ -135,23 +135,23 @@ namespace SharePointConnector {
       } else {
         Parser = new JsonRowReader(ctxt);
         Parser.b(this);
-        Parser.a(StringUtil.PU(ctxt.GetInput("getallrepeatelementtags"), false));
+        Parser.a(StringUtil.ToBool(ctxt.GetInput("getallrepeatelementtags"), false));
         Parser.J(eventSkipLevel);
-        Parser.t(StringUtil.PT(ctxt.GetInput("pathdelimiter"), ".")[0]);
-        Parser.a(StringUtil.PT(ctxt.GetInput("acceptcontenttype"), ""));
-        Parser.k(StringUtil.PT(ctxt.GetInput("valuedelimiter"), ","));
-        Parser.U(StringUtil.PT(ctxt.GetInput("qualifycolumns"), "none"));
-        Parser.O(StringUtil.Pl(ctxt.GetInput("dropprefixcount"), 0));
-        Parser.s(StringUtil.Pl(ctxt.GetInput("flattenrowlimit"), 0));
-        Parser.n(StringUtil.PU(ctxt.GetInput("pushoutervaluerow"), false));
-        Parser.WM(StringUtil.PU(ctxt.GetInput("pushrowsfornullrepeat"), true));
-        ((JsonRowReader)Parser).r(StringUtil.PT(ctxt.GetInput("datamodel"), ""));
+        Parser.t(StringUtil.IfEmpty(ctxt.GetInput("pathdelimiter"), ".")[0]);
+        Parser.a(StringUtil.IfEmpty(ctxt.GetInput("acceptcontenttype"), ""));
+        Parser.k(StringUtil.IfEmpty(ctxt.GetInput("valuedelimiter"), ","));
+        Parser.U(StringUtil.IfEmpty(ctxt.GetInput("qualifycolumns"), "none"));
+        Parser.O(StringUtil.ParseInt(ctxt.GetInput("dropprefixcount"), 0));
+        Parser.s(StringUtil.ParseInt(ctxt.GetInput("flattenrowlimit"), 0));
+        Parser.n(StringUtil.ToBool(ctxt.GetInput("pushoutervaluerow"), false));
+        Parser.WM(StringUtil.ToBool(ctxt.GetInput("pushrowsfornullrepeat"), true));
+        ((JsonRowReader)Parser).r(StringUtil.IfEmpty(ctxt.GetInput("datamodel"), ""));
         ((JsonRowReader)Parser).e(false);
         ((JsonRowReader)Parser).g(false);
-        ((JsonRowReader)Parser).P(StringUtil.PU(ctxt.GetInput("pushkeycolumn"), true));
-        ((JsonRowReader)Parser).h(StringUtil.PT(ctxt.GetInput("keycolumnname"), ""));
-        ((JsonRowReader)Parser).a(StringUtil.PT(ctxt.GetInput("keycolumntabledelimiter"), ":"));
-        ((JsonRowReader)Parser).k(StringUtil.PT(ctxt.GetInput("parenttablename"), ""));
+        ((JsonRowReader)Parser).P(StringUtil.ToBool(ctxt.GetInput("pushkeycolumn"), true));
+        ((JsonRowReader)Parser).h(StringUtil.IfEmpty(ctxt.GetInput("keycolumnname"), ""));
+        ((JsonRowReader)Parser).a(StringUtil.IfEmpty(ctxt.GetInput("keycolumntabledelimiter"), ":"));
+        ((JsonRowReader)Parser).k(StringUtil.IfEmpty(ctxt.GetInput("parenttablename"), ""));
         ((IParserContext)(JsonRowReader)Parser).n(parentTablePath);
         if (jsonFormat == 2) {
           Parser.h("LDJSON");
@@ -159,7 +159,7 @@ namespace SharePointConnector {
         if (lastExecuted != null) {
           ((JsonRowReader)Parser).b(lastExecuted.SavedIndexes);
         }
-        if (!StringUtil.xw(ctxt.GetInput("errormsgxpath"))) {
+        if (!StringUtil.IsNullOrEmpty(ctxt.GetInput("errormsgxpath"))) {
           ((JsonRowReader)Parser).M(true);
         }
         HeaderMap mapping_repeattables = new HeaderMap();
@@ -173,7 +173,7 @@ namespace SharePointConnector {
         for(int j = 0; j < ctxt.GetInputItem().GetAttrCount("repeatelement"); j++) {
           repeatelements.Add(ctxt.GetInput("repeatelement", j));
         }
-        if (!StringUtil.xw(parentTablePath)) {
+        if (!StringUtil.IsNullOrEmpty(parentTablePath)) {
           repeatelements.Add(parentTablePath);
         }
         Parser.xQ(jj_mappings);
@@ -299,7 +299,7 @@ namespace SharePointConnector {
             string c;
             c = iter.Current;
             string v = item.GetAttr(c);
-            if (!StringUtil.xw(v)) {
+            if (!StringUtil.IsNullOrEmpty(v)) {
               v = StringUtil.YM(v);
               item.SetAttr(c, v);
             }
@@ -311,13 +311,11 @@ namespace SharePointConnector {
     }
 
     public ItemList2<string> GetFailedUris() {
-      ItemList2<string> list = FailedUris;
-      return list;
+      return FailedUris;
     }
 
     public ItemList2<string> GetFailureMessages() {
-      ItemList2<string> list = FailureMessages;
-      return list;
+      return FailureMessages;
     }
 
     internal bool PushRowsNext = false;

@@ -13,15 +13,14 @@ internal class JsonSysTableOperation: BaseJsonOperation, RSSBus.RSBOperation, RS
     internal String SchemaName;
 
     public String Info() {
-String info="";
- return info;
+ return "";
 }
 
   public void Exec(RSSBus.RSBContext context) {
     base.w(context);
     this.CatalogName = this.j.GetCatalogName();
     this.SchemaName = this.j.GetSchemaName();
-    bool backwardsCompatible = StringUtil.PU(m.GetAttr("BackwardsCompatibilityMode"), false);
+    bool backwardsCompatible = StringUtil.ToBool(m.GetAttr("BackwardsCompatibilityMode"), false);
     if (backwardsCompatible) {
       this.ExecuteDataSource(context);
     }
@@ -35,7 +34,7 @@ String info="";
     // The older path reads every repeat element tag. Jsonpath parts become indexed repeatelement
     // values.
     m.SetAttr("getallrepeatelementtags", "TRUE");
-    if (!StringUtil.xw(m.GetAttr("jsonpath"))) {
+    if (!StringUtil.IsNullOrEmpty(m.GetAttr("jsonpath"))) {
       int position = 0;
       String[] parts = StringUtil.wU(m.GetAttr("jsonpath"), true, ";");
       for (int p = 0; p < parts.Length; p++) {
@@ -48,7 +47,7 @@ String info="";
 
     if (PathResolver.IsRemoteUri(m.GetAttr("uri"))) {
       String uri = PathResolver.ResolveTableUri(this.i, m, "JSON,TXT", this.i.GetInput("tablename"));
-      if (!StringUtil.xw(uri)) {
+      if (!StringUtil.IsNullOrEmpty(uri)) {
         m.SetAttr("URI", uri);
       }
 
@@ -58,12 +57,12 @@ String info="";
   }
 
   public void ExecuteColumnMetadata(RSSBus.RSBContext context) {
-    String tableName = StringUtil.PT(m.GetAttr("tablename"), "");
+    String tableName = StringUtil.IfEmpty(m.GetAttr("tablename"), "");
     EvdeFen.Sql.TableInfo info;
     // JSONROWS needs jsonpath even when the table definition supplies the paths. The lookup that
     // follows is optional, and failures are ignored.
-    if (StringUtil.PT(m.GetAttr("JSONFormat"), "JSON").ToUpper().Equals("JSONROWS")) {
-      if (StringUtil.xw(m.GetAttr("JSONPath"))) {
+    if (StringUtil.IfEmpty(m.GetAttr("JSONFormat"), "JSON").ToUpper().Equals("JSONROWS")) {
+      if (StringUtil.IsNullOrEmpty(m.GetAttr("JSONPath"))) {
         throw new RSSBus.RSBException("JSONSysTableColumns", "A JSONPath value must be specified when using the " + m.GetAttr("JSONFormat").ToUpper() + " JSONFormat.");
       }
 
@@ -78,9 +77,9 @@ String info="";
       catch (System.Exception) {
       }
 
-      if (StringUtil.xw(m.GetAttr("columnspath"))) {
-        // This split uses JX rather than wU, unlike the get operation.
-        String[] parts = StringUtil.JX(m.GetAttr("jsonpath"), ";");
+      if (StringUtil.IsNullOrEmpty(m.GetAttr("columnspath"))) {
+        // This split uses Split rather than wU, unlike the get operation.
+        String[] parts = StringUtil.Split(m.GetAttr("jsonpath"), ";");
         for (int p = 0; p < parts.Length; p++) {
           String part = parts[p];
           if (part.StartsWith("column:")) {
@@ -115,7 +114,7 @@ String info="";
     }
     else {
       String discoveryUri = m.GetAttr("metadatadiscoveryuri");
-      bool isRelational = StringUtil.PT(j.GetConnectionProperty("DataModel"), "DOCUMENT").ToUpperInvariant().Equals("RELATIONAL");
+      bool isRelational = StringUtil.IfEmpty(j.GetConnectionProperty("DataModel"), "DOCUMENT").ToUpperInvariant().Equals("RELATIONAL");
       String jsonPath = null;
       if (isRelational) {
         String excludePaths = null;
@@ -141,16 +140,16 @@ String info="";
 
         bool tableFound = false;
         try {
-          info = TableLookup.F(context, !StringUtil.xw(childName) ? childName : tableName, false);
+          info = TableLookup.F(context, !StringUtil.IsNullOrEmpty(childName) ? childName : tableName, false);
           discoveryUri = info.GetExtraInfo("metadatadiscoveryuri");
-          StringUtil.PU(info.GetExtraInfo("pusherrorsinresultset"), false);
+          StringUtil.ToBool(info.GetExtraInfo("pusherrorsinresultset"), false);
           jsonPath = info.GetExtraInfo("jsonpath");
           excludePaths = info.GetExtraInfo("excludepaths");
           parentTableName = info.GetExtraInfo("parenttablename");
           parentTablePath = info.GetExtraInfo("parenttablepath");
           m.SetAttr("repeatelement", jsonPath);
-          if (!StringUtil.xw(excludePaths)) {
-            String[] paths = StringUtil.JX(excludePaths, ";");
+          if (!StringUtil.IsNullOrEmpty(excludePaths)) {
+            String[] paths = StringUtil.Split(excludePaths, ";");
             for (int index = 0; index < paths.Length; index++) {
               m.SetAttr("excludecolumnpaths", paths[index], index);
             }
@@ -166,32 +165,32 @@ String info="";
 
         // A child without its own jsonpath borrows the parent's, then the connection jsonpath. If
         // both are empty, this is an error.
-        if (StringUtil.xw(jsonPath) && !StringUtil.xw(parentName)) {
+        if (StringUtil.IsNullOrEmpty(jsonPath) && !StringUtil.IsNullOrEmpty(parentName)) {
           try {
             info = TableLookup.F(context, parentName, false);
             discoveryUri = info.GetExtraInfo("metadatadiscoveryuri");
-            StringUtil.PU(info.GetExtraInfo("pusherrorsinresultset"), false);
+            StringUtil.ToBool(info.GetExtraInfo("pusherrorsinresultset"), false);
             jsonPath = info.GetExtraInfo("jsonpath");
           }
           catch (System.Exception) {
           }
 
-          if (StringUtil.xw(jsonPath)) {
+          if (StringUtil.IsNullOrEmpty(jsonPath)) {
             jsonPath = m.GetAttr("jsonpath");
           }
 
-          if (StringUtil.xw(jsonPath)) {
+          if (StringUtil.IsNullOrEmpty(jsonPath)) {
             throw new RSSBus.RSBException("JSONGet", "Vertically flattening tables defined in RSD files is not permitted.  A JSONPath must be specified to vertically flatten this table.");
           }
 
-          if (StringUtil.xw(discoveryUri)) {
+          if (StringUtil.IsNullOrEmpty(discoveryUri)) {
             PathResolver.ValidateUris(this.i, m, this.K, this.U);
             discoveryUri = m.GetAttr("uri", 0);
           }
 
           String flattenMode = BaseJsonOperation.k(m, discoveryUri);
-          String parentPath = BaseJsonOperation.s(m, jsonPath, flattenMode, parentName, remainder, StringUtil.PT(j.GetConnectionProperty("DataModel"), "DOCUMENT"));
-          m.SetAttr("parenttablepath", StringUtil.xw(middle) ? parentPath : parentPath + "." + middle);
+          String parentPath = BaseJsonOperation.s(m, jsonPath, flattenMode, parentName, remainder, StringUtil.IfEmpty(j.GetConnectionProperty("DataModel"), "DOCUMENT"));
+          m.SetAttr("parenttablepath", StringUtil.IsNullOrEmpty(middle) ? parentPath : parentPath + "." + middle);
         }
         else {
           // A relational table that was not found, and that has no parent to fall back on, yields
@@ -213,30 +212,30 @@ String info="";
         }
 
         try {
-          info = TableLookup.F(context, !StringUtil.xw(parentName) ? parentName : tableName, false);
+          info = TableLookup.F(context, !StringUtil.IsNullOrEmpty(parentName) ? parentName : tableName, false);
           discoveryUri = info.GetExtraInfo("metadatadiscoveryuri");
-          StringUtil.PU(info.GetExtraInfo("pusherrorsinresultset"), false);
+          StringUtil.ToBool(info.GetExtraInfo("pusherrorsinresultset"), false);
           jsonPath = info.GetExtraInfo("jsonpath");
         }
         catch (System.Exception) {
         }
 
-        if (StringUtil.xw(jsonPath)) {
+        if (StringUtil.IsNullOrEmpty(jsonPath)) {
           jsonPath = m.GetAttr("jsonpath");
         }
 
-        if (StringUtil.xw(discoveryUri)) {
+        if (StringUtil.IsNullOrEmpty(discoveryUri)) {
           PathResolver.ValidateUris(this.i, m, this.K, this.U);
           discoveryUri = m.GetAttr("uri", 0);
         }
 
         String flattenMode = BaseJsonOperation.k(m, discoveryUri);
-        BaseJsonOperation.s(m, jsonPath, flattenMode, parentName, remainder, StringUtil.PT(j.GetConnectionProperty("DataModel"), "DOCUMENT"));
+        BaseJsonOperation.s(m, jsonPath, flattenMode, parentName, remainder, StringUtil.IfEmpty(j.GetConnectionProperty("DataModel"), "DOCUMENT"));
       }
 
       // When neither a table definition nor a validated URI gave a discovery URI, the first
       // configured URI is used.
-      if (StringUtil.xw(discoveryUri)) {
+      if (StringUtil.IsNullOrEmpty(discoveryUri)) {
         PathResolver.ValidateUris(this.i, m, this.K, this.U);
         discoveryUri = m.GetAttr("uri", 0);
       }

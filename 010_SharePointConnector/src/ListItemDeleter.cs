@@ -26,7 +26,7 @@ namespace SharePointConnector {
           if (catalog.D(table)) {
             listName = catalog.dp(table, "internaltablename");
             // Missing attributes are read as empty strings.
-            baseTemplate = StringUtil.PT(catalog.dp(table, "basetemplate"), "");
+            baseTemplate = StringUtil.IfEmpty(catalog.dp(table, "basetemplate"), "");
           }
         } catch (Exception ex) {
           throw MessageCatalog.CreateException("SharePoint Exception", ExceptionFormatter.e(ex));
@@ -50,7 +50,7 @@ namespace SharePointConnector {
         }
         RequestItem.SetAttr("itemid", itemId);
         // A file reference is passed on only when given.
-        if (!StringUtil.xw(c.GetInput("fileref"))) {
+        if (!StringUtil.IsNullOrEmpty(c.GetInput("fileref"))) {
           RequestItem.SetAttr("fileref", c.GetInput("fileref"));
         }
         RequestItem.SetAttr("list", listName);

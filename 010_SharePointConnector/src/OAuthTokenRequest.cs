@@ -66,7 +66,7 @@ namespace SharePointConnector {
 
       // When HTTPTestFile is set, the ID is the fixed text "guid" so test output stays the same
       // from run to run.
-      bool isTest = !StringUtil.xw(connection.GetConnectionProperty("HTTPTestFile"));
+      bool isTest = !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("HTTPTestFile"));
       string uuid = isTest ? "guid" :StringUtil.U();
 
       // The assertion is spliced in as raw text, so it has to stay well-formed XML for the
@@ -96,7 +96,7 @@ namespace SharePointConnector {
     /// </summary>
     private static string FindAttribute(XmlReaderWrapper reader, string name) {
       for (int i = 0; i < reader.NamespaceCount(); i++)
-        if (StringUtil.PY(name, reader.NamespacePrefix(i)))
+        if (StringUtil.EqualsIgnoreCase(name, reader.NamespacePrefix(i)))
           return reader.ResultText(i);
       return "";
     }

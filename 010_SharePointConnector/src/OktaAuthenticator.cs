@@ -24,7 +24,7 @@ namespace SharePointConnector
             SsoProperties properties = SsoConfiguration.ParseSsoProperties(connection);
 
             loginUrl = url;
-            if (StringUtil.xw(loginUrl))
+            if (StringUtil.IsNullOrEmpty(loginUrl))
                 throw new RSBException("OKTA", "The SSO Login URL must be specified when using OKTA.");
 
             try
@@ -36,16 +36,16 @@ namespace SharePointConnector
                 throw new AzureConfigException(StringUtil.Td(ex));
             }
 
-            apiToken = StringUtil.PT(properties.Lookup("OktaApiToken"), properties.Lookup("APIToken"));
+            apiToken = StringUtil.IfEmpty(properties.Lookup("OktaApiToken"), properties.Lookup("APIToken"));
 
             user = SsoConfiguration.GetUser(connection, properties);
             password = SsoConfiguration.GetPassword(connection, properties);
-            if (StringUtil.xw(user))
+            if (StringUtil.IsNullOrEmpty(user))
                 throw ExceptionFactory.CreateException("OKTA", "User is required when using OKTA authentication scheme!");
-            if (StringUtil.xw(password))
+            if (StringUtil.IsNullOrEmpty(password))
                 throw ExceptionFactory.CreateException("OKTA", "Password is required when using OKTA authentication scheme!");
 
-            mfaType = StringUtil.PT(properties.Lookup("MFAType"), "OktaVerify");
+            mfaType = StringUtil.IfEmpty(properties.Lookup("MFAType"), "OktaVerify");
             mfaPassCode = SsoConfiguration.GetMfaPassCode(connection, properties);
         }
 
@@ -53,7 +53,7 @@ namespace SharePointConnector
         {
             string samlResponse;
             string cached = (string)GetSessionValue(connection.sC(), "OKTA_SAML_RESPONSE");
-            if (!StringUtil.xw(cached))
+            if (!StringUtil.IsNullOrEmpty(cached))
                 samlResponse = cached;
             else
             {
@@ -113,7 +113,7 @@ namespace SharePointConnector
                 reader.SetInput("/json/sessionToken");
                 string sessionToken = StringUtil.Jv(reader.GetStringContent(), true);
                 reader.SetInput("/json/expiresAt");
-                if (!StringUtil.xw(StringUtil.Jv(reader.GetStringContent(), true)))
+                if (!StringUtil.IsNullOrEmpty(StringUtil.Jv(reader.GetStringContent(), true)))
                     sessionExpiry = DateTimeValue.D(StringUtil.Jv(reader.GetStringContent(), true));
                 return new AuthnResponse(null, sessionToken);
             }
@@ -170,12 +170,12 @@ namespace SharePointConnector
                 if (reader.HasProperty("/json/status"))
                 {
                     string status = StringUtil.Jv(reader.GetStringContent(), true);
-                    if (StringUtil.PY(status, "MFA_CHALLENGE"))
+                    if (StringUtil.EqualsIgnoreCase(status, "MFA_CHALLENGE"))
                         throw ExceptionFactory.CreateException("[OKTA MFA Login]", "MFA challenge initiated. We could not retrieve an access token, but we have executed a request for your MFA code. Please check your MFA device, extract the pass code and re-initiate the connection with pass code provided via MFAPassCode connection property.");
                     if (reader.HasProperty("/json/sessionToken"))
                         sessionToken = StringUtil.Jv(reader.GetStringContent(), true);
                 }
-                if (StringUtil.xw(sessionToken))
+                if (StringUtil.IsNullOrEmpty(sessionToken))
                     throw new RSBException("[OKTA MFA Login]", "Unable to initiate MFA challenge.");
             }
             finally
@@ -189,7 +189,7 @@ namespace SharePointConnector
         private string GetSamlFromEmbedLink(HttpRequestConfig config, string sessionToken, string url)
         {
             string format = "{0}?sessionToken={1}";
-            string saml = SsoConfiguration.ExtractSamlFromHtml(SendRequest(StringUtil.Jb(format, url, sessionToken), null, "GET", config));
+            string saml = SsoConfiguration.ExtractSamlFromHtml(SendRequest(StringUtil.Format(format, url, sessionToken), null, "GET", config));
             return saml;
         }
 
@@ -198,12 +198,12 @@ namespace SharePointConnector
             config.SetUrl(url);
             config.SetAuthScheme("None");
 
-            if (!StringUtil.xw(apiToken))
+            if (!StringUtil.IsNullOrEmpty(apiToken))
                 config.SetAuthentication("SSWS " + apiToken);
 
             HttpExecution execution = new HttpExecution(config, true);
 
-            if (!StringUtil.xw(body))
+            if (!StringUtil.IsNullOrEmpty(body))
             {
                 execution.v(body);
                 config.SetContentType("application/json");
@@ -211,7 +211,7 @@ namespace SharePointConnector
 
             try
             {
-                return new HttpCommandRunner().v(execution, method);
+                return new HttpCommandRunner().Send(execution, method);
             }
             finally
             {
@@ -224,22 +224,22 @@ namespace SharePointConnector
         {
             string factorType = "";
             string provider = "";
-            if (StringUtil.PY(mfaType, "OktaVerify"))
+            if (StringUtil.EqualsIgnoreCase(mfaType, "OktaVerify"))
             {
                 factorType = "token:software:totp";
                 provider = "OKTA";
             }
-            else if (StringUtil.PY(mfaType, "GoogleAuthenticator"))
+            else if (StringUtil.EqualsIgnoreCase(mfaType, "GoogleAuthenticator"))
             {
                 factorType = "token:software:totp";
                 provider = "GOOGLE";
             }
-            else if (StringUtil.PY(mfaType, "Email"))
+            else if (StringUtil.EqualsIgnoreCase(mfaType, "Email"))
             {
                 factorType = "email";
                 provider = "OKTA";
             }
-            else if (StringUtil.PY(mfaType, "SMS"))
+            else if (StringUtil.EqualsIgnoreCase(mfaType, "SMS"))
             {
                 factorType = "sms";
                 provider = "OKTA";
@@ -248,7 +248,7 @@ namespace SharePointConnector
             for (int i = 0; i < authn.Factors.QG(); i++)
             {
                 MfaFactor factor = authn.Factors.Cf(i);
-                if (StringUtil.PY(factorType, factor.FactorType) && StringUtil.PY(factor.Provider, provider))
+                if (StringUtil.EqualsIgnoreCase(factorType, factor.FactorType) && StringUtil.EqualsIgnoreCase(factor.Provider, provider))
                     return factor;
             }
 

@@ -45,7 +45,7 @@ namespace SharePointConnector
 
 			// A rows@next input means this is a later page: the count starts above the page size
 			// so every item goes straight out, skipping buffering and column registration.
-			bool hasNext = !StringUtil.xw(context.GetInput("rows@next"));
+			bool hasNext = !StringUtil.IsNullOrEmpty(context.GetInput("rows@next"));
 			if (hasNext)
 			{
 				this.fetchedCount = this.pageSize + 1;
@@ -62,8 +62,7 @@ namespace SharePointConnector
 
 		public string Info()
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		public void FireItem(RSSBus.RSBItem item)
@@ -127,7 +126,7 @@ namespace SharePointConnector
 					for (; names.MoveNext();)
 					{
 						string name = names.get_Current();
-						bool isPaging = StringUtil.PY(name, "rows@next");
+						bool isPaging = StringUtil.EqualsIgnoreCase(name, "rows@next");
 						if (!isPaging)
 						{
 							// Ordinals count only the registered columns, so skipping rows@next

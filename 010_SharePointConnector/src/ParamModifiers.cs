@@ -90,7 +90,7 @@ namespace SharePointConnector
                 curVals = processed[i].Split(':');
                 // if no criteria are given, assume
                 // equality for the filter parameter.
-                if (curVals.Length == 1 || (curVals.Length == 2 && StringUtil.xw(curVals[1])))
+                if (curVals.Length == 1 || (curVals.Length == 2 && StringUtil.IsNullOrEmpty(curVals[1])))
                 {
                     values = new string[] 
                     {
@@ -198,7 +198,7 @@ namespace SharePointConnector
             string column = mdd.GetColumnName();
             string content;
 
-            if (!StringUtil.xw(mdd.GetExtraInfo("other:filter")))
+            if (!StringUtil.IsNullOrEmpty(mdd.GetExtraInfo("other:filter")))
             {
                 content = mdd.GetExtraInfo("other:filter");
                 if (!filters.ContainsKey(column))
@@ -206,7 +206,7 @@ namespace SharePointConnector
                     filters.Wu(column, new ParamFilterRule(content));
                 }
             }
-            if (!StringUtil.xw(mdd.GetExtraInfo("other:format")))
+            if (!StringUtil.IsNullOrEmpty(mdd.GetExtraInfo("other:format")))
             {
                 content = mdd.GetExtraInfo("other:format");
                 if (!formats.ContainsKey(column))
@@ -229,7 +229,7 @@ namespace SharePointConnector
         internal static 
         void WriteSelectedColumns(RSBItem columns, ColumnSet ti, EvdeFen.Sql.SqlStatement sqlu)
         {
-            if (!StringUtil.xw(columns.GetAttr("selectedcolumns")))
+            if (!StringUtil.IsNullOrEmpty(columns.GetAttr("selectedcolumns")))
             {
                 var columnsSelected = sqlu.GetColumns();
                 string columnNames = "";
@@ -246,7 +246,7 @@ namespace SharePointConnector
                     // null.
                     ColumnInfo c = ti.t(columnName);
                     string apiName = "";
-                    if (!StringUtil.xw(c.GetExtraInfo("other:apiname")))
+                    if (!StringUtil.IsNullOrEmpty(c.GetExtraInfo("other:apiname")))
                     {
                         apiName = c.GetExtraInfo("other:apiname");
                     }
@@ -255,7 +255,7 @@ namespace SharePointConnector
                         apiName = columnName;
                     }
 
-                    if (StringUtil.xw(columnNames))
+                    if (StringUtil.IsNullOrEmpty(columnNames))
                     {
                         
                         columnNames += apiName;
@@ -360,8 +360,8 @@ namespace SharePointConnector
                 tmv = cols[k];
                 if (tmv != null) {
                     value = tmv.GetExtraInfo("info:default");
-                    if (!StringUtil.xw(value)) {
-                        if (!StringUtil.xw(tmv.GetExtraInfo("other:filter"))) {
+                    if (!StringUtil.IsNullOrEmpty(value)) {
+                        if (!StringUtil.IsNullOrEmpty(tmv.GetExtraInfo("other:filter"))) {
                             filterValue = tmv.GetColumnName();
                             pVal = item.GetAttr(filterValue);
                             if (pVal == null) {
@@ -372,7 +372,7 @@ namespace SharePointConnector
                         }
                         // A pseudo column's default is reflected back only when no criterion has
                         // already reflected a value.
-                        if (StringUtil.PU(tmv.GetExtraInfo("other:pseudocolumn"), false)) {
+                        if (StringUtil.ToBool(tmv.GetExtraInfo("other:pseudocolumn"), false)) {
 
                             pKey = StringUtil.Yp(tmv.GetColumnName());
                             if (this.reflectedElements == null) {
@@ -432,7 +432,7 @@ namespace SharePointConnector
             {
                 try
                 {
-                    if (StringUtil.PU(query.GetExtraInfo("other:pseudocolumn"), false))
+                    if (StringUtil.ToBool(query.GetExtraInfo("other:pseudocolumn"), false))
                     {
                         op = content.GetOperatorAsString();
                         if (op.Equals("="))
@@ -474,8 +474,8 @@ namespace SharePointConnector
             for (int i = 0; i < columns.Length; i++)
             {
                 Tm = columns[i];
-                extra = StringUtil.PT(Tm.GetExtraInfo("other:filter"), "");
-                if (!StringUtil.xw(extra))
+                extra = StringUtil.IfEmpty(Tm.GetExtraInfo("other:filter"), "");
+                if (!StringUtil.IsNullOrEmpty(extra))
                 {
                     extra = extra.Trim();
                     if (extra.Contains(matchStr))
@@ -489,7 +489,7 @@ namespace SharePointConnector
                         }
                     }
                 }
-                if (StringUtil.PY(original, Tm.GetColumnName()))
+                if (StringUtil.EqualsIgnoreCase(original, Tm.GetColumnName()))
                 {
                     foundCriterion = true;
                 }
@@ -551,9 +551,9 @@ namespace SharePointConnector
                 }
                 // The column sits on the left in "col op value" and on the right in "value op
                 // col". When both sides are columns, the criterion is skipped.
-                if (leftQuery.R == TableLookup.xc.Form | leftQuery.R == TableLookup.xc.It)
+                if (leftQuery.R == TableLookup.OperandKind.Form | leftQuery.R == TableLookup.OperandKind.It)
                 {
-                    if (rightQuery.R == TableLookup.xc.Form | rightQuery.R == TableLookup.xc.It)
+                    if (rightQuery.R == TableLookup.OperandKind.Form | rightQuery.R == TableLookup.OperandKind.It)
                     {
                         return true;
                     }
@@ -561,9 +561,9 @@ namespace SharePointConnector
                     tmv = TableLookup.J(queryValueString, this.columnSet);
                     CapturePseudoColumn(tmv, rightQuery, cr);
 
-                    if ((rightQuery).R == TableLookup.xc.tE)
+                    if ((rightQuery).R == TableLookup.OperandKind.tE)
                     {
-                        delimiter = StringUtil.PT(tmv.GetExtraInfo("inDelimiter"), ",");
+                        delimiter = StringUtil.IfEmpty(tmv.GetExtraInfo("inDelimiter"), ",");
                         // "multi" sends one parameter per IN value instead of one joined value.
                         // For example, IN (1,2) becomes two params and does not become "1,2".
                         if (delimiter.Equals("multi"))
@@ -591,16 +591,16 @@ namespace SharePointConnector
                 }
                 else
                 {
-                    if (!(rightQuery.R == TableLookup.xc.Form | rightQuery.R == TableLookup.xc.It))
+                    if (!(rightQuery.R == TableLookup.OperandKind.Form | rightQuery.R == TableLookup.OperandKind.It))
                     {
                         return true;
                     }
                     queryValueString = rightQuery.I;
                     tmv = TableLookup.J(queryValueString, this.columnSet);
                     CapturePseudoColumn(tmv, leftQuery, cr);
-                    if ((leftQuery).R == TableLookup.xc.tE)
+                    if ((leftQuery).R == TableLookup.OperandKind.tE)
                     {
-                        delimiter = StringUtil.PT(tmv.GetExtraInfo("inDelimiter"), ",");
+                        delimiter = StringUtil.IfEmpty(tmv.GetExtraInfo("inDelimiter"), ",");
                         if (delimiter.Equals("multi"))
                         {
                             var op2 = cr.GetOperatorAsString();
@@ -785,7 +785,7 @@ namespace SharePointConnector
                         }
                         else
                         {
-                            if (!StringUtil.xw(item.GetAttr(unsubstUse)))
+                            if (!StringUtil.IsNullOrEmpty(item.GetAttr(unsubstUse)))
                             {
                                 uri = uri.Replace(unsubstOrig, StringUtil.xh(item.GetAttr(unsubstUse)));
                             }

@@ -10,14 +10,14 @@ namespace SharePointConnector
         {
             string[] files = null;
 
-            if (StringUtil.xw(Location))
+            if (StringUtil.IsNullOrEmpty(Location))
                 return null;
 
             if (Location.StartsWith("http://") || Location.StartsWith("https://"))
                 return new string[] { Location };
 
-            string includeFilesString = StringUtil.PT(rsbItem.GetAttr("IncludeFiles"), "").ToLower();
-            string[] includeFileExts = StringUtil.JX(includeFilesString, ",");
+            string includeFilesString = StringUtil.IfEmpty(rsbItem.GetAttr("IncludeFiles"), "").ToLower();
+            string[] includeFileExts = StringUtil.Split(includeFilesString, ",");
 
             char separatorChar = Location.IndexOf('/', 1) > 0 ? '/' : '\\';
 
@@ -127,13 +127,13 @@ namespace SharePointConnector
             // Resolution against the catalog runs unless the table name matches "streamedtable"
             // and the catalog check on "streamedtable" fails. In that case the base URI is used as
             // is.
-            if (!StringUtil.PY(tableName, "streamedtable") || new TableCatalog(allTables).D("streamedtable")) {
+            if (!StringUtil.EqualsIgnoreCase(tableName, "streamedtable") || new TableCatalog(allTables).D("streamedtable")) {
                 bool isIncludeSub = mconn.xv("IncludeSubdirectories", false);
                 bool isCloudLocation = PathResolver.IsRemoteUri(baseLocation);
 
                 // IncludeFiles falls back to Location, so the extension filters can be the
                 // location itself when the property is unset.
-                String includeFilesStr = StringUtil.PT(mconn.GetConnectionProperty("IncludeFiles"), Location);
+                String includeFilesStr = StringUtil.IfEmpty(mconn.GetConnectionProperty("IncludeFiles"), Location);
                 String[] include = includeFilesStr.Split(new char[] { ',' });
 
 
@@ -192,7 +192,7 @@ namespace SharePointConnector
                 // times, and the last one to match wins.
                 foreach (TableInfo info in allTables) {
                     String ExtraInfo = info.GetExtraInfo("other:uri");
-                    if (StringUtil.xw(ExtraInfo))
+                    if (StringUtil.IsNullOrEmpty(ExtraInfo))
                         continue;
 
                     // If the include files was set to a certain file, iterate through the include files, and if the file matches, compare the URL with it
@@ -372,7 +372,7 @@ namespace SharePointConnector
             }
 
             // An unrecognised path yields an empty root, never null.
-            return StringUtil.PT(schema, "");
+            return StringUtil.IfEmpty(schema, "");
         }
 
         /// <summary>
@@ -391,7 +391,7 @@ namespace SharePointConnector
             if (!currentFileLocation.EndsWith("\\")) {
                 currentFileLocation = currentFileLocation + "\\";
             }
-            return StringUtil.PY(currentFileLocation, baseLocation);
+            return StringUtil.EqualsIgnoreCase(currentFileLocation, baseLocation);
         }
 
         private static HeaderMap BuildTableExtensionMap(TableInfo[] allTables, string[] filters, string baseLocation)
@@ -400,7 +400,7 @@ namespace SharePointConnector
             string backslash_baseLoc = StringUtil.wI(baseLocation, "/", "\\").ToLower();
             foreach (TableInfo info in allTables) {
                 String ExtraInfo = info.GetExtraInfo("other:uri");
-                if (StringUtil.xw(ExtraInfo))
+                if (StringUtil.IsNullOrEmpty(ExtraInfo))
                     continue;
 
                 String location = StringUtil.wI(ExtraInfo, "/", "\\").ToLower();
@@ -440,7 +440,7 @@ namespace SharePointConnector
         /// </summary>
         public static bool IsRemoteUri(string path)
         {
-            if (StringUtil.xw(path))
+            if (StringUtil.IsNullOrEmpty(path))
                 return false;
 
             path = path.ToLower();
@@ -480,9 +480,9 @@ namespace SharePointConnector
             TableLookup.b(rsbItem, Conn);
             // Precedence runs from the item's URI, to the connection's URI, to DataSource, and
             // finally to an empty string.
-            string uri = StringUtil.PT(rsbItem.GetAttr("URI"), Conn.GetConnectionProperty("URI"));
-            uri = StringUtil.PT(uri, Conn.GetConnectionProperty("DataSource"));
-            uri = StringUtil.PT(uri, "");
+            string uri = StringUtil.IfEmpty(rsbItem.GetAttr("URI"), Conn.GetConnectionProperty("URI"));
+            uri = StringUtil.IfEmpty(uri, Conn.GetConnectionProperty("DataSource"));
+            uri = StringUtil.IfEmpty(uri, "");
             if (uri.StartsWith("file://")) {
                 uri = uri.Replace("file://", "");
             }
@@ -503,7 +503,7 @@ namespace SharePointConnector
             PathResolver.CopyConnectionProperty(Conn, rsbItem, "user");
             PathResolver.CopyConnectionProperty(Conn, rsbItem, "password");
             PathResolver.CopyConnectionProperty(Conn, rsbItem, "StorageBaseURL");
-            if (StringUtil.xw(rsbItem.GetAttr("StorageBaseURL")) && !StringUtil.xw(Conn.GetConnectionProperty("url"))) {
+            if (StringUtil.IsNullOrEmpty(rsbItem.GetAttr("StorageBaseURL")) && !StringUtil.IsNullOrEmpty(Conn.GetConnectionProperty("url"))) {
                 rsbItem.SetAttr("StorageBaseURL", Conn.GetConnectionProperty("url"));
             }
             PathResolver.CopyConnectionProperty(Conn, rsbItem, "IncludeFiles");
@@ -514,9 +514,9 @@ namespace SharePointConnector
             PathResolver.CopyConnectionProperty(Conn, rsbItem, "kerberostoken");
             // An authscheme already on the item is kept. Only a connection value fills it in, with
             // KERBEROSDELEGATION stored as PROPRIETARY.
-            if (StringUtil.xw(rsbItem.GetAttr("authscheme"))) {
+            if (StringUtil.IsNullOrEmpty(rsbItem.GetAttr("authscheme"))) {
                 string val = Conn.GetConnectionProperty("authscheme");
-                if (!StringUtil.xw(val)) {
+                if (!StringUtil.IsNullOrEmpty(val)) {
                     if (val.Equals("KERBEROSDELEGATION", StringComparison.OrdinalIgnoreCase))
                         val = "PROPRIETARY";
                     rsbItem.SetAttr("authscheme", val);
@@ -547,18 +547,18 @@ namespace SharePointConnector
                     ProviderSettings.ApplyGdriveSettings(rsbItem, Conn);
                     break;
                 case EntryKind.nativesp:
-                    if (StringUtil.xw(rsbItem.GetAttr("StorageBaseURL")) && !StringUtil.xw(Conn.GetConnectionProperty("SharepointUrl")))
+                    if (StringUtil.IsNullOrEmpty(rsbItem.GetAttr("StorageBaseURL")) && !StringUtil.IsNullOrEmpty(Conn.GetConnectionProperty("SharepointUrl")))
                         rsbItem.SetAttr("StorageBaseURL", Conn.GetConnectionProperty("SharepointUrl"));
                     break;
                 case EntryKind.sprest:
-                    if (StringUtil.xw(rsbItem.GetAttr("StorageBaseURL")) && !StringUtil.xw(Conn.GetConnectionProperty("SharepointUrl")))
+                    if (StringUtil.IsNullOrEmpty(rsbItem.GetAttr("StorageBaseURL")) && !StringUtil.IsNullOrEmpty(Conn.GetConnectionProperty("SharepointUrl")))
                         rsbItem.SetAttr("StorageBaseURL", Conn.GetConnectionProperty("SharepointUrl"));
-                    if (StringUtil.xw(rsbItem.GetAttr("sharepointedition")) && !StringUtil.xw(Conn.GetConnectionProperty("sharepointedition")))
+                    if (StringUtil.IsNullOrEmpty(rsbItem.GetAttr("sharepointedition")) && !StringUtil.IsNullOrEmpty(Conn.GetConnectionProperty("sharepointedition")))
                         rsbItem.SetAttr("sharepointedition", Conn.GetConnectionProperty("sharepointedition"));
 
                     // The SOAP variant needs all three values after the fallbacks above, or it
                     // fails before any request.
-                    if (StringUtil.xw(rsbItem.GetAttr("StorageBaseURL")) || StringUtil.xw(rsbItem.GetAttr("user")) || StringUtil.xw(rsbItem.GetAttr("password")))
+                    if (StringUtil.IsNullOrEmpty(rsbItem.GetAttr("StorageBaseURL")) || StringUtil.IsNullOrEmpty(rsbItem.GetAttr("user")) || StringUtil.IsNullOrEmpty(rsbItem.GetAttr("password")))
                         throw new RSSBus.RSBException("500", "StorageBaseURL, User and Password are required to connect to Sharepoint SOAP service.");
 
                     if (uri.EndsWith("://")) {
@@ -567,12 +567,12 @@ namespace SharePointConnector
                     rsbItem.SetAttr("URI", uri);
                     // These four schemes turn on SSO, which forces the SharepointOnline edition
                     // and uses the base URL as the site.
-                    bool isSSO = StringUtil.PY(rsbItem.GetAttr("authscheme"), "OKTA") ||
-                                  StringUtil.PY(rsbItem.GetAttr("authscheme"), "ADFS") ||
-                                  StringUtil.PY(rsbItem.GetAttr("authscheme"), "OneLogin") ||
-                                  StringUtil.PY(rsbItem.GetAttr("authscheme"), "PingFederate");
+                    bool isSSO = StringUtil.EqualsIgnoreCase(rsbItem.GetAttr("authscheme"), "OKTA") ||
+                                  StringUtil.EqualsIgnoreCase(rsbItem.GetAttr("authscheme"), "ADFS") ||
+                                  StringUtil.EqualsIgnoreCase(rsbItem.GetAttr("authscheme"), "OneLogin") ||
+                                  StringUtil.EqualsIgnoreCase(rsbItem.GetAttr("authscheme"), "PingFederate");
                     if (isSSO) {
-                        if (!StringUtil.xw(Conn.GetConnectionProperty("SSOProperties")))
+                        if (!StringUtil.IsNullOrEmpty(Conn.GetConnectionProperty("SSOProperties")))
                             SsoConfiguration.ApplySsoProperties(Conn, rsbItem);
 
                         rsbItem.SetAttr("SiteURL", rsbItem.GetAttr("StorageBaseURL"));
@@ -580,7 +580,7 @@ namespace SharePointConnector
                         rsbItem.SetAttr("Edition", "SharepointOnline");
 
                         // SSODomain falls back to Domain when not set.
-                        rsbItem.SetAttr("SSODomain", StringUtil.PT(rsbItem.GetAttr("SSODomain"), rsbItem.GetAttr("Domain")));
+                        rsbItem.SetAttr("SSODomain", StringUtil.IfEmpty(rsbItem.GetAttr("SSODomain"), rsbItem.GetAttr("Domain")));
 
                         SharePointSettingsMapper.ApplyPersistedCookies(Context, rsbItem, (ConnectionInfo)Conn);
                     }
@@ -611,8 +611,8 @@ namespace SharePointConnector
                     break;
                 case EntryKind.googleCloudStorage:
                 case EntryKind.openstack:
-                    rsbItem.SetAttr("AccessKey", StringUtil.PT(Conn.GetConnectionProperty("AWSAccessKey"), Conn.GetConnectionProperty("AccessKey")));
-                    rsbItem.SetAttr("SecretKey", StringUtil.PT(Conn.GetConnectionProperty("AWSSecretKey"), Conn.GetConnectionProperty("SecretKey")));
+                    rsbItem.SetAttr("AccessKey", StringUtil.IfEmpty(Conn.GetConnectionProperty("AWSAccessKey"), Conn.GetConnectionProperty("AccessKey")));
+                    rsbItem.SetAttr("SecretKey", StringUtil.IfEmpty(Conn.GetConnectionProperty("AWSSecretKey"), Conn.GetConnectionProperty("SecretKey")));
                     break;
 
             }
@@ -630,7 +630,7 @@ namespace SharePointConnector
         {
             string same = Conn.GetConnectionProperty(Keyword);
             // A value already on the item always wins. Empty connection values are never copied.
-            if (StringUtil.xw(rsbItem.GetAttr(Keyword)) && !StringUtil.xw(same)) {
+            if (StringUtil.IsNullOrEmpty(rsbItem.GetAttr(Keyword)) && !StringUtil.IsNullOrEmpty(same)) {
                 rsbItem.SetAttr(Keyword, same);
             }
         }
@@ -640,7 +640,7 @@ namespace SharePointConnector
             bool hasMultipleWildCards = false;
             // Backslashes are turned into "/" before splitting on delim, so each part is handled
             // in slash form.
-            string[] split = StringUtil.JX(StringUtil.wI(rsbItem.GetAttr("uri"), "\\", "/"), delim);
+            string[] split = StringUtil.Split(StringUtil.wI(rsbItem.GetAttr("uri"), "\\", "/"), delim);
             if (split != null) {
                 // More than one listed location always counts as multiple files.
                 if (split.Length > 1) hasMultipleWildCards = true;
@@ -719,8 +719,8 @@ namespace SharePointConnector
             string[] files = ResolveFileList(lookIn, rsbItem, findFirstMatch, DELIMITER);
 
             // files is null because of no singlefile exists, so find from directory search
-            if (files == null && !StringUtil.xw(lookIn)) {
-                String optionalExt = StringUtil.PT(rsbItem.GetAttr("IncludeFiles"), "").ToLower();
+            if (files == null && !StringUtil.IsNullOrEmpty(lookIn)) {
+                String optionalExt = StringUtil.IfEmpty(rsbItem.GetAttr("IncludeFiles"), "").ToLower();
                 StringList<String> allFiles = new StringList<String>();
                 ConnectionSettings ctx = new ConnectionSettings(rsbContext, rsbItem, lookIn);
                 IFileStore reader = StorageFactory.GetInstance().Create(ctx);
@@ -755,7 +755,7 @@ namespace SharePointConnector
                 }
 
                 // The server root is passed so that relative listing results are prefixed with it.
-                files = PathResolver.FilterFiles(StringUtil.JX(optionalExt, ","), allFiles, PathResolver.GetServerRoot(lookIn));
+                files = PathResolver.FilterFiles(StringUtil.Split(optionalExt, ","), allFiles, PathResolver.GetServerRoot(lookIn));
             }
 
             return files;
@@ -835,7 +835,7 @@ namespace SharePointConnector
             string toLook = StringUtil.wI(rsbItem.GetAttr("uri"), PathSeparators.J(), "/");
             // Without a separator the whole URI is one entry. Otherwise each part is handled in
             // turn and joined again with the same separator.
-            string[] listValues = StringUtil.xw(delimiter) ? new String[] { toLook } : StringUtil.JX(toLook, delimiter);
+            string[] listValues = StringUtil.IsNullOrEmpty(delimiter) ? new String[] { toLook } : StringUtil.Split(toLook, delimiter);
             if (listValues != null) {
                 PathBuilder sb = new PathBuilder();
                 for (int i = 0; i < listValues.Length; i++) {
@@ -850,7 +850,7 @@ namespace SharePointConnector
                         sb.mA(retResult);
                         // Google Drive entries that have no dot and no trailing separator get one
                         // only when Yw holds.
-                        if (!(StringUtil.xw(retResult) || retResult.IndexOf('.') >= 0 || retResult.EndsWith(PathSeparators.J()) || retResult.EndsWith(PathSeparators.J() + "*"))) {
+                        if (!(StringUtil.IsNullOrEmpty(retResult) || retResult.IndexOf('.') >= 0 || retResult.EndsWith(PathSeparators.J()) || retResult.EndsWith(PathSeparators.J() + "*"))) {
                             sb.mA(StringUtil.Yw(retResult) ? PathSeparators.J() : "");
                         }
                         continue;
@@ -861,7 +861,7 @@ namespace SharePointConnector
                         // For Dropbox, Blob and Box, a bare root such as "box:/" gets a trailing
                         // "/". The dot check then looks at the name read by FileReader, not the
                         // whole URI.
-                        if (StringUtil.PY(toSearch + "/", GetServerRoot(toSearch))) {
+                        if (StringUtil.EqualsIgnoreCase(toSearch + "/", GetServerRoot(toSearch))) {
                             toSearch += "/";
                         }
 
@@ -873,7 +873,7 @@ namespace SharePointConnector
                     sb.mA(toSearch);
                     // An entry with no dot and no trailing slash is probed as a folder. If listing
                     // it finds files, a "/" is appended so that it is treated as a folder later.
-                    if (!(StringUtil.xw(toSearch) || hasExtension || toSearch.EndsWith("/") || toSearch.EndsWith("/*"))) {
+                    if (!(StringUtil.IsNullOrEmpty(toSearch) || hasExtension || toSearch.EndsWith("/") || toSearch.EndsWith("/*"))) {
                         String[] resolvedURI = PathResolver.ResolveFiles(toSearch + "/", rsbContext, rsbItem, false);
 
                         if (resolvedURI.Length > 0) { // has matches

@@ -16,10 +16,10 @@ namespace SharePointConnector {
         public void Init() {}
 
         public void GetPermissions(string objectName, string objectType) {
-            lOh response = new lOh();
-            lOh path = new lOh();
-            lOh memberId = new lOh();
-            lOh login = new lOh();
+            TextBuffer response = new TextBuffer();
+            TextBuffer path = new TextBuffer();
+            TextBuffer memberId = new TextBuffer();
+            TextBuffer login = new TextBuffer();
             int mask = 0;
             bool isUser = false, isGlobal = false;
             this.P();
@@ -78,9 +78,8 @@ namespace SharePointConnector {
             }
         }
 
-        protected internal override string ReadOption(ljr option) {
-            string result = base.ReadOption(option);
-            return result;
+        protected internal override string ReadOption(ClientOption option) {
+            return base.ReadOption(option);
         }
 
         private ChannelBase channel = null;

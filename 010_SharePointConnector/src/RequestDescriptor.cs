@@ -40,56 +40,47 @@ namespace SharePointConnector
 
 		public string GetRequestMethod()
 		{
-			string result = requestType;
-			return result;
+			return requestType;
 		}
 
 		public StringMap<string, string> GetElementPaths()
 		{
-			StringMap<string, string> result = elementPaths;
-			return result;
+			return elementPaths;
 		}
 
 		public StringMap<string, string> GetAuthScheme()
 		{
-			StringMap<string, string> result = aggregatePaths;
-			return result;
+			return aggregatePaths;
 		}
 
 		public StringMap<string, string> GetDelimitedPaths()
 		{
-			StringMap<string, string> result = delimitedPaths;
-			return result;
+			return delimitedPaths;
 		}
 
 		public StringList<string> GetFirewallServer()
 		{
-			StringList<string> result = subRepeatElements;
-			return result;
+			return subRepeatElements;
 		}
 
 		public StringList<string> GetEncodingSensitiveAttributes()
 		{
-			StringList<string> result = repeatElementPaths;
-			return result;
+			return repeatElementPaths;
 		}
 
 		public string GetPostData()
 		{
-			string result = this.postData;
-			return result;
+			return this.postData;
 		}
 
 		public bool UsesTransformSink()
 		{
-			bool result = useTransformSink;
-			return result;
+			return useTransformSink;
 		}
 
 		public ProcessingMode GetContentType()
 		{
-			ProcessingMode result = this.Mode;
-			return result;
+			return this.Mode;
 		}
 
 		public void SetMode(ProcessingMode mode)
@@ -104,35 +95,35 @@ namespace SharePointConnector
 		public void LoadFrom(RSSBus.RSBItem item)
 		{
 			int index;
-			bool skip = !StringUtil.xw(requestType) || StringUtil.xw(item.GetAttr("requesttype"));
+			bool skip = !StringUtil.IsNullOrEmpty(requestType) || StringUtil.IsNullOrEmpty(item.GetAttr("requesttype"));
 			if (!skip)
 			{
 				requestType = item.GetAttr("requesttype");
 			}
 
-			skip = !StringUtil.xw(this.postData) || StringUtil.xw(item.GetAttr("postdata"));
+			skip = !StringUtil.IsNullOrEmpty(this.postData) || StringUtil.IsNullOrEmpty(item.GetAttr("postdata"));
 			if (!skip)
 			{
 				this.postData = item.GetAttr("postdata");
 			}
 
-			skip = !StringUtil.xw(baseUrl) || StringUtil.xw(item.GetAttr("baseurl"));
+			skip = !StringUtil.IsNullOrEmpty(baseUrl) || StringUtil.IsNullOrEmpty(item.GetAttr("baseurl"));
 			if (!skip)
 			{
 				baseUrl = item.GetAttr("baseurl");
 			}
 
-			skip = !StringUtil.xw(url) || StringUtil.xw(item.GetAttr("url"));
+			skip = !StringUtil.IsNullOrEmpty(url) || StringUtil.IsNullOrEmpty(item.GetAttr("url"));
 			if (!skip)
 			{
 				url = item.GetAttr("url");
 			}
 
 			// The flag can only go from false to true; once set, later items leave it alone.
-			skip = useTransformSink || StringUtil.xw(item.GetAttr("usetransformsink"));
+			skip = useTransformSink || StringUtil.IsNullOrEmpty(item.GetAttr("usetransformsink"));
 			if (!skip)
 			{
-				useTransformSink = StringUtil.PU(item.GetAttr("usetransformsink"), false);
+				useTransformSink = StringUtil.ToBool(item.GetAttr("usetransformsink"), false);
 			}
 
 			// Lists and maps fill only while empty, so the whole set comes from the first item

@@ -62,7 +62,7 @@ namespace SharePointConnector
       connection = connectionInfo;
       //whether or not we might be aggregating (interested in several files with the same filter)
       aggregate = aggregateFiles;
-      extensions = StringUtil.PT(fileExtensions, "CSV,TXT,TAB");
+      extensions = StringUtil.IfEmpty(fileExtensions, "CSV,TXT,TAB");
 
       //There is one schema.ini file per directory being queried.
       bool noTable = (table == null);
@@ -84,18 +84,18 @@ namespace SharePointConnector
       columns = new StringList<RSBItem>();
       this.cache = sessionCache;
 
-      EntryKind kind = (ConnectionStringParser.DetectStorageType(StringUtil.PT(location, uri), null));
+      EntryKind kind = (ConnectionStringParser.DetectStorageType(StringUtil.IfEmpty(location, uri), null));
       // HTTP and web-service sources get no schema path, so EnsureSchemaFile returns false for
       // them.
       if (kind != EntryKind.Http && kind != EntryKind.Https && kind != EntryKind.WebService)
       {
         isRemote = (kind != EntryKind.Local);
-        bool hasLocation = !StringUtil.xw(location);
+        bool hasLocation = !StringUtil.IsNullOrEmpty(location);
         if (hasLocation)
         {
           // A location that already names a file is used as-is; otherwise schema.ini is appended
           // to the folder.
-          if (!StringUtil.xw(StringUtil.J(location)))
+          if (!StringUtil.IsNullOrEmpty(StringUtil.J(location)))
           {
             schemaPath = location;
           }
@@ -123,7 +123,7 @@ namespace SharePointConnector
               // separators turned into "/", and schema.ini placed there.
               String root = PathResolver.GetServerRoot(uri);
               String remainder = StringSlicer.P(uri, root.Length);
-              String folder = StringUtil.PT(StringUtil.Yh(remainder), "");
+              String folder = StringUtil.IfEmpty(StringUtil.Yh(remainder), "");
               String directory = root + StringUtil.wI(folder, PathSeparators.J(), "/");
               if (!directory.EndsWith("/"))
               {
@@ -376,7 +376,7 @@ namespace SharePointConnector
     //False indicates we should infer all our values as if there was no Schema.
     public bool EnsureSchemaFile(RSBContext context, RSBItem input)
     {
-      if (StringUtil.xw(schemaPath))
+      if (StringUtil.IsNullOrEmpty(schemaPath))
       {
         return false;
       }
@@ -455,7 +455,7 @@ namespace SharePointConnector
             }
             catch (System.IO.FileNotFoundException)
             {
-              throw new RSBException("SchemaIni", StringUtil.Jb("Cannot load schema file, the path: [{0}] does not exists.",new String[] {schemaPath}));
+              throw new RSBException("SchemaIni", StringUtil.Format("Cannot load schema file, the path: [{0}] does not exists.",new String[] {schemaPath}));
             }
           }
           else
@@ -468,20 +468,20 @@ namespace SharePointConnector
 
       if (schemaFile == null)
       {
-        throw new RSBException("SchemaIni", StringUtil.Jb("Cannot load schema file, the path: [{0}] does not exists.",new String[] {schemaPath}));
+        throw new RSBException("SchemaIni", StringUtil.Format("Cannot load schema file, the path: [{0}] does not exists.",new String[] {schemaPath}));
       }
 
       // Global [schema.ini] settings are applied first, then the table section overrides them
       // below.
       if (schemaFile.y("schema.ini"))
       {
-        hasColNameHeader = !StringUtil.xw(schemaFile.a("schema.ini", "ColNameHeader"));
+        hasColNameHeader = !StringUtil.IsNullOrEmpty(schemaFile.a("schema.ini", "ColNameHeader"));
         hasCharset = !String.IsNullOrEmpty(schemaFile.a("schema.ini", "CharacterSet"));
         hasFormat = !String.IsNullOrEmpty(schemaFile.a("schema.ini", "Format"));
-        colNameHeader = StringUtil.PU(schemaFile.a("schema.ini", "ColNameHeader"), colNameHeader);
-        format = StringUtil.PT(schemaFile.a("schema.ini", "Format"), format);
-        maxScanRows = StringUtil.Pl(schemaFile.a("schema.ini", "MaxScanRows"), maxScanRows);
-        charset = StringUtil.PT(schemaFile.a("schema.ini", "CharacterSet"), charset);
+        colNameHeader = StringUtil.ToBool(schemaFile.a("schema.ini", "ColNameHeader"), colNameHeader);
+        format = StringUtil.IfEmpty(schemaFile.a("schema.ini", "Format"), format);
+        maxScanRows = StringUtil.ParseInt(schemaFile.a("schema.ini", "MaxScanRows"), maxScanRows);
+        charset = StringUtil.IfEmpty(schemaFile.a("schema.ini", "CharacterSet"), charset);
       }
 
       if (aggregate)
@@ -496,7 +496,7 @@ namespace SharePointConnector
         StringList<String> candidates = new StringList<String>();
         foreach (String section in sections)
         {
-          if (!(StringUtil.xw(section)) && (MatchesExtension(section, extensions)))
+          if (!(StringUtil.IsNullOrEmpty(section)) && (MatchesExtension(section, extensions)))
           {
             candidates.Add(section);
           }
@@ -509,7 +509,7 @@ namespace SharePointConnector
             try
             {
               String fileName = StringUtil.Yx(candidate);
-              if (StringUtil.PY(tableName, fileName))
+              if (StringUtil.EqualsIgnoreCase(tableName, fileName))
               {
                 sectionName = candidate;
                 break;
@@ -531,14 +531,14 @@ namespace SharePointConnector
       if (found)
       {
         // The has* flags stay true if either the global or the table section set the value.
-        hasColNameHeader = !StringUtil.xw(schemaFile.a(sectionName, "ColNameHeader")) || hasColNameHeader;
-        hasCharset = !StringUtil.xw(schemaFile.a(sectionName, "CharacterSet")) || hasCharset;
-        hasFormat = !StringUtil.xw(schemaFile.a(sectionName, "Format")) || hasFormat;
-        colNameHeader = StringUtil.PU(schemaFile.a(sectionName, "ColNameHeader"), colNameHeader);
-        format = StringUtil.PT(schemaFile.a(sectionName, "Format"), format);
-        maxScanRows = StringUtil.Pl(schemaFile.a(sectionName, "MaxScanRows"), maxScanRows);
-        charset = StringUtil.PT(schemaFile.a(sectionName, "CharacterSet"), charset);
-        charset = xi.P(charset);
+        hasColNameHeader = !StringUtil.IsNullOrEmpty(schemaFile.a(sectionName, "ColNameHeader")) || hasColNameHeader;
+        hasCharset = !StringUtil.IsNullOrEmpty(schemaFile.a(sectionName, "CharacterSet")) || hasCharset;
+        hasFormat = !StringUtil.IsNullOrEmpty(schemaFile.a(sectionName, "Format")) || hasFormat;
+        colNameHeader = StringUtil.ToBool(schemaFile.a(sectionName, "ColNameHeader"), colNameHeader);
+        format = StringUtil.IfEmpty(schemaFile.a(sectionName, "Format"), format);
+        maxScanRows = StringUtil.ParseInt(schemaFile.a(sectionName, "MaxScanRows"), maxScanRows);
+        charset = StringUtil.IfEmpty(schemaFile.a(sectionName, "CharacterSet"), charset);
+        charset = CharsetNames.P(charset);
         string lowerFormat = format.ToLower();
         if (lowerFormat.Equals("csvdelimited"))
         {
@@ -558,20 +558,20 @@ namespace SharePointConnector
           // character, becomes the separator.
           if (!(format.Contains("(") && format.Contains(")") && format.IndexOf("(") <= format.LastIndexOf(")")))
           {
-            throw new RSBException("SchemaIni", StringUtil.Jb("Invalid {0} specified in: [{1}] at section [{2}]", new string[] { "format", this.schemaPath, this.sectionName}));
+            throw new RSBException("SchemaIni", StringUtil.Format("Invalid {0} specified in: [{1}] at section [{2}]", new string[] { "format", this.schemaPath, this.sectionName}));
           }
 
           String delimiter = StringSlicer.Substring(format, format.IndexOf("(") + 1, format.LastIndexOf(")"));
           if (delimiter.Length < 1)
           {
-            throw new RSBException("SchemaIni", StringUtil.Jb("Invalid {0} specified in: [{1}] at section [{2}]", new string[] { "format", this.schemaPath, this.sectionName}));
+            throw new RSBException("SchemaIni", StringUtil.Format("Invalid {0} specified in: [{1}] at section [{2}]", new string[] { "format", this.schemaPath, this.sectionName}));
           }
 
           separator = delimiter;
         }
         else
         {
-          throw new RSBException("SchemaIni", StringUtil.Jb("Invalid {0} specified in: [{1}] at section [{2}]", new string[] { "format", this.schemaPath, this.sectionName}));
+          throw new RSBException("SchemaIni", StringUtil.Format("Invalid {0} specified in: [{1}] at section [{2}]", new string[] { "format", this.schemaPath, this.sectionName}));
         }
 
         //Iterate the Col values -> class name, other information and populate our column info.
@@ -640,7 +640,7 @@ namespace SharePointConnector
       {
         // NOEXT matches only names without a dot and ends the search either way, so patterns after
         // it are never tried.
-        if (StringUtil.PY(pattern, "NOEXT"))
+        if (StringUtil.EqualsIgnoreCase(pattern, "NOEXT"))
         {
           return (fileName.IndexOf('.') == -1);
         }

@@ -27,18 +27,18 @@ namespace SharePointConnector {
       connection.n(context.GetInput("password"));
 
       string ssoDomain = context.GetInput("ssodomain");
-      bool skip = StringUtil.xw(ssoDomain);
+      bool skip = StringUtil.IsNullOrEmpty(ssoDomain);
       if (!skip) {
         connection.Yp("SSODomain=" + ssoDomain);
       }
 
       string internalSecurityApi = context.GetInput("UseInternalSecurityAPI");
-      skip = StringUtil.xw(internalSecurityApi);
+      skip = StringUtil.IsNullOrEmpty(internalSecurityApi);
       if (!skip) {
         connection.Yp("UseInternalSecurityAPI=" + internalSecurityApi);
       }
 
-      int verbosity = StringUtil.Pl(context.GetInput("verbosity"), 0);
+      int verbosity = StringUtil.ParseInt(context.GetInput("verbosity"), 0);
       // The log level is best effort, and a failure while applying it is ignored so that
       // configuration can go on.
       try {
@@ -48,7 +48,7 @@ namespace SharePointConnector {
       }
 
       string recordToFile = context.GetInput("recordtofile");
-      skip = StringUtil.xw(recordToFile);
+      skip = StringUtil.IsNullOrEmpty(recordToFile);
       if (!skip) {
         // The file name is wrapped in double quotes so that a path with spaces stays one value
         // inside the setting string.
@@ -60,7 +60,7 @@ namespace SharePointConnector {
 
       // A missing authscheme is treated as "none". The comparison is made on lower-cased text, so
       // "NTLM" and "ntlm" behave the same way.
-      string authScheme = !StringUtil.xw(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
+      string authScheme = !StringUtil.IsNullOrEmpty(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
       // The scheme values are basic 0, digest 1, proprietary 2, none 3, ntlm 4 and negotiate 5.
       // "forms" sets no numeric value and only sends FormBasedAuth. An unrecognized scheme leaves
       // the value untouched.
@@ -112,37 +112,37 @@ namespace SharePointConnector {
 
       // UseSystemSSPI and UseNTLMV2 are sent only when true. A false value, or one that cannot be
       // parsed, sends nothing at all rather than "False".
-      bool useSystemSspi = StringUtil.PU(context.GetInput("usesystemsspi"), false);
+      bool useSystemSspi = StringUtil.ToBool(context.GetInput("usesystemsspi"), false);
       skip = !useSystemSspi;
       if (!skip) {
         connection.Yp("UseSystemSSPI=" + useSystemSspi);
       }
 
-      bool useNtlmV2 = StringUtil.PU(context.GetInput("usentlmv2"), false);
+      bool useNtlmV2 = StringUtil.ToBool(context.GetInput("usentlmv2"), false);
       skip = !useNtlmV2;
       if (!skip) {
         connection.Yp("UseNTLMV2=" + useNtlmV2);
       }
 
-      skip = StringUtil.xw(context.GetInput("accesstoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("accesstoken"));
       if (!skip) {
         connection.Yp("Authorization=" + context.GetInput("accesstoken"));
       }
-      skip = StringUtil.xw(context.GetInput("kerberostoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("kerberostoken"));
       if (!skip) {
         connection.Yp("KerberosToken=" + context.GetInput("kerberostoken"));
       }
       string kerberosSpn = context.GetInput("kerberosspn");
-      skip = StringUtil.xw(kerberosSpn);
+      skip = StringUtil.IsNullOrEmpty(kerberosSpn);
       if (!skip) {
         connection.Yp("KerberosSPN=\"" + kerberosSpn + "\"");
       }
 
       string edition = context.GetInput("edition");
-      bool useSso = StringUtil.PU(context.GetInput("usesso"), false);
+      bool useSso = StringUtil.ToBool(context.GetInput("usesso"), false);
       // Only the exact values "sharepointonline" and "online" count, and the comparison is
       // case-sensitive. Any other edition skips this block.
-      skip = StringUtil.xw(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
+      skip = StringUtil.IsNullOrEmpty(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
       if (!skip) {
         skip = !useSso;
         if (!skip) {
@@ -155,7 +155,7 @@ namespace SharePointConnector {
       }
 
       string cookies = context.GetInput("cookies");
-      skip = StringUtil.xw(cookies);
+      skip = StringUtil.IsNullOrEmpty(cookies);
       if (!skip) {
         // A cookies value of "*" is replaced by the cookies read for the site URL. When siteurl is
         // empty, an empty string is used.
@@ -165,7 +165,7 @@ namespace SharePointConnector {
         }
         // Cookies go to httpcookies only on the path tied to the on-premise edition with usesso
         // set. Every other combination sends them as SPOnlineSecurityCookies.
-        skip = !StringUtil.PY(edition, "sharepointonpremise") || !useSso;
+        skip = !StringUtil.EqualsIgnoreCase(edition, "sharepointonpremise") || !useSso;
         if (!skip) {
           connection.Yp("httpcookies=" + cookies);
         }
@@ -175,7 +175,7 @@ namespace SharePointConnector {
       }
 
       string firewallServer = context.GetInput("firewall_server");
-      skip = StringUtil.xw(firewallServer);
+      skip = StringUtil.IsNullOrEmpty(firewallServer);
       if (!skip) {
         connection.Yi();
         connection.YW(context.GetInput("firewall_server"));
@@ -206,7 +206,7 @@ namespace SharePointConnector {
       // proxy_auto is read only when proxy_server is empty, so an explicit proxy server always
       // takes precedence.
       string proxyServer = context.GetInput("proxy_server");
-      skip = StringUtil.xw(proxyServer);
+      skip = StringUtil.IsNullOrEmpty(proxyServer);
       if (!skip) {
         connection.a();
         connection.oo(context.GetInput("proxy_server"));
@@ -214,7 +214,7 @@ namespace SharePointConnector {
         connection.Ym(context.GetInput("proxy_user"));
         connection.YN(context.GetInput("proxy_password"));
         connection.Yf(GetProxySslType(context));
-        skip = StringUtil.xw(context.GetInput("proxy_exceptions"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_exceptions"));
         if (!skip) {
           connection.Yp("ProxyExceptionsList=" + context.GetInput("proxy_exceptions"));
         }
@@ -222,7 +222,7 @@ namespace SharePointConnector {
         // The proxy scheme defaults to basic (0) when proxy_authscheme is empty. It uses the same
         // numbering as the site auth scheme. "forms" is not accepted here.
         string proxyAuthScheme = "basic";
-        skip = StringUtil.xw(context.GetInput("proxy_authscheme"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_authscheme"));
         if (!skip) {
           proxyAuthScheme = context.GetInput("proxy_authscheme").ToLower();
         }
@@ -262,22 +262,22 @@ namespace SharePointConnector {
         }
       }
       else {
-        skip = StringUtil.xw(context.GetInput("proxy_auto"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_auto"));
         if (!skip) {
-          bool proxyAuto = StringUtil.PU(context.GetInput("proxy_auto"), false);
+          bool proxyAuto = StringUtil.ToBool(context.GetInput("proxy_auto"), false);
           connection.Yi(proxyAuto);
         }
       }
 
-      skip = StringUtil.xw(context.GetInput("SSLClientCert"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCert"));
       if (!skip) {
         // A cert type that cannot be resolved comes back as -1 and stops configuration with an
         // error that names the bad value. The password defaults to "" and the subject defaults to
         // "*".
         int certType = StringUtil.Tk(context.GetInput("SSLClientCertType"));
         string cert = context.GetInput("SSLClientCert");
-        string certPassword =  StringUtil.xw(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
-        string certSubject =  StringUtil.xw(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
+        string certPassword =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
+        string certSubject =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
         skip = !(certType == -1);
         if (!skip) {
           throw new AzureConfigException("The SSLClientCertType value '" + context.GetInput("SSLClientCertType") + "' is invalid.");
@@ -307,18 +307,18 @@ namespace SharePointConnector {
       connection.SetText(context.GetInput("password"));
 
       string ssoDomain = context.GetInput("ssodomain");
-      bool skip = StringUtil.xw(ssoDomain);
+      bool skip = StringUtil.IsNullOrEmpty(ssoDomain);
       if (!skip) {
         connection.Query("SSODomain=" + ssoDomain);
       }
 
       string internalSecurityApi = context.GetInput("UseInternalSecurityAPI");
-      skip = StringUtil.xw(internalSecurityApi);
+      skip = StringUtil.IsNullOrEmpty(internalSecurityApi);
       if (!skip) {
         connection.Query("UseInternalSecurityAPI=" + internalSecurityApi);
       }
 
-      int verbosity = StringUtil.Pl(context.GetInput("verbosity"), 0);
+      int verbosity = StringUtil.ParseInt(context.GetInput("verbosity"), 0);
       try {
         connection.Query("LogLevel=" + MapLogLevel(verbosity));
       }
@@ -326,7 +326,7 @@ namespace SharePointConnector {
       }
 
       string recordToFile = context.GetInput("recordtofile");
-      skip = StringUtil.xw(recordToFile);
+      skip = StringUtil.IsNullOrEmpty(recordToFile);
       if (!skip) {
         connection.Query("RecordToFile=\"" + recordToFile + "\"");
       }
@@ -334,7 +334,7 @@ namespace SharePointConnector {
       connection.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
       connection.Query("SSLIncludeCertChain=True");
 
-      string authScheme = !StringUtil.xw(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
+      string authScheme = !StringUtil.IsNullOrEmpty(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
       skip = !authScheme.Equals("basic");
       if (!skip) {
         connection.SetLevel(0);
@@ -379,35 +379,35 @@ namespace SharePointConnector {
         }
       }
 
-      bool useSystemSspi = StringUtil.PU(context.GetInput("usesystemsspi"), false);
+      bool useSystemSspi = StringUtil.ToBool(context.GetInput("usesystemsspi"), false);
       skip = !useSystemSspi;
       if (!skip) {
         connection.Query("UseSystemSSPI=" + useSystemSspi);
       }
 
-      bool useNtlmV2 = StringUtil.PU(context.GetInput("usentlmv2"), false);
+      bool useNtlmV2 = StringUtil.ToBool(context.GetInput("usentlmv2"), false);
       skip = !useNtlmV2;
       if (!skip) {
         connection.Query("UseNTLMV2=" + useNtlmV2);
       }
 
-      skip = StringUtil.xw(context.GetInput("accesstoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("accesstoken"));
       if (!skip) {
         connection.Query("Authorization=" + context.GetInput("accesstoken"));
       }
-      skip = StringUtil.xw(context.GetInput("kerberostoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("kerberostoken"));
       if (!skip) {
         connection.Query("KerberosToken=" + context.GetInput("kerberostoken"));
       }
       string kerberosSpn = context.GetInput("kerberosspn");
-      skip = StringUtil.xw(kerberosSpn);
+      skip = StringUtil.IsNullOrEmpty(kerberosSpn);
       if (!skip) {
         connection.Query("KerberosSPN=\"" + kerberosSpn + "\"");
       }
 
       string edition = context.GetInput("edition");
-      bool useSso = StringUtil.PU(context.GetInput("usesso"), false);
-      skip = StringUtil.xw(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
+      bool useSso = StringUtil.ToBool(context.GetInput("usesso"), false);
+      skip = StringUtil.IsNullOrEmpty(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
       if (!skip) {
         skip = !useSso;
         if (!skip) {
@@ -418,13 +418,13 @@ namespace SharePointConnector {
       }
 
       string cookies = context.GetInput("cookies");
-      skip = StringUtil.xw(cookies);
+      skip = StringUtil.IsNullOrEmpty(cookies);
       if (!skip) {
         skip = !cookies.Equals("*");
         if (!skip) {
           cookies = GetSiteCookies(context.GetInput("siteurl"));
         }
-        skip = !StringUtil.PY(edition, "sharepointonpremise") || !useSso;
+        skip = !StringUtil.EqualsIgnoreCase(edition, "sharepointonpremise") || !useSso;
         if (!skip) {
           connection.Query("httpcookies=" + cookies);
         }
@@ -434,7 +434,7 @@ namespace SharePointConnector {
       }
 
       string firewallServer = context.GetInput("firewall_server");
-      skip = StringUtil.xw(firewallServer);
+      skip = StringUtil.IsNullOrEmpty(firewallServer);
       if (!skip) {
         connection.Reset();
         connection.SetTextSetting(context.GetInput("firewall_server"));
@@ -461,7 +461,7 @@ namespace SharePointConnector {
       }
 
       string proxyServer = context.GetInput("proxy_server");
-      skip = StringUtil.xw(proxyServer);
+      skip = StringUtil.IsNullOrEmpty(proxyServer);
       if (!skip) {
         connection.Submit();
         connection.SetPropertyValue(context.GetInput("proxy_server"));
@@ -469,13 +469,13 @@ namespace SharePointConnector {
         connection.SetPropertyTag(context.GetInput("proxy_user"));
         connection.SetPropertyName(context.GetInput("proxy_password"));
         connection.SetPropertyRank(GetProxySslType(context));
-        skip = StringUtil.xw(context.GetInput("proxy_exceptions"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_exceptions"));
         if (!skip) {
           connection.Query("ProxyExceptionsList=" + context.GetInput("proxy_exceptions"));
         }
 
         string proxyAuthScheme = "basic";
-        skip = StringUtil.xw(context.GetInput("proxy_authscheme"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_authscheme"));
         if (!skip) {
           proxyAuthScheme = context.GetInput("proxy_authscheme").ToLower();
         }
@@ -515,19 +515,19 @@ namespace SharePointConnector {
         }
       }
       else {
-        skip = StringUtil.xw(context.GetInput("proxy_auto"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_auto"));
         if (!skip) {
-          bool proxyAuto = StringUtil.PU(context.GetInput("proxy_auto"), false);
+          bool proxyAuto = StringUtil.ToBool(context.GetInput("proxy_auto"), false);
           connection.SetPropertyFlag(proxyAuto);
         }
       }
 
-      skip = StringUtil.xw(context.GetInput("SSLClientCert"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCert"));
       if (!skip) {
         int certType = StringUtil.Tk(context.GetInput("SSLClientCertType"));
         string cert = context.GetInput("SSLClientCert");
-        string certPassword =  StringUtil.xw(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
-        string certSubject =  StringUtil.xw(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
+        string certPassword =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
+        string certSubject =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
         skip = !(certType == -1);
         if (!skip) {
           throw new AzureConfigException("The SSLClientCertType value '" + context.GetInput("SSLClientCertType") + "' is invalid.");
@@ -556,18 +556,18 @@ namespace SharePointConnector {
       connection.SetLabelText(context.GetInput("password"));
 
       string ssoDomain = context.GetInput("ssodomain");
-      bool skip = StringUtil.xw(ssoDomain);
+      bool skip = StringUtil.IsNullOrEmpty(ssoDomain);
       if (!skip) {
         connection.Query("SSODomain=" + ssoDomain);
       }
 
       string internalSecurityApi = context.GetInput("UseInternalSecurityAPI");
-      skip = StringUtil.xw(internalSecurityApi);
+      skip = StringUtil.IsNullOrEmpty(internalSecurityApi);
       if (!skip) {
         connection.Query("UseInternalSecurityAPI=" + internalSecurityApi);
       }
 
-      int verbosity = StringUtil.Pl(context.GetInput("verbosity"), 0);
+      int verbosity = StringUtil.ParseInt(context.GetInput("verbosity"), 0);
       try {
         connection.Query("LogLevel=" + MapLogLevel(verbosity));
       }
@@ -575,7 +575,7 @@ namespace SharePointConnector {
       }
 
       string recordToFile = context.GetInput("recordtofile");
-      skip = StringUtil.xw(recordToFile);
+      skip = StringUtil.IsNullOrEmpty(recordToFile);
       if (!skip) {
         connection.Query("RecordToFile=\"" + recordToFile + "\"");
       }
@@ -583,7 +583,7 @@ namespace SharePointConnector {
       connection.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
       connection.Query("SSLIncludeCertChain=True");
 
-      string authScheme = !StringUtil.xw(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
+      string authScheme = !StringUtil.IsNullOrEmpty(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
       skip = !authScheme.Equals("basic");
       if (!skip) {
         connection.SetLevel(0);
@@ -628,35 +628,35 @@ namespace SharePointConnector {
         }
       }
 
-      bool useSystemSspi = StringUtil.PU(context.GetInput("usesystemsspi"), false);
+      bool useSystemSspi = StringUtil.ToBool(context.GetInput("usesystemsspi"), false);
       skip = !useSystemSspi;
       if (!skip) {
         connection.Query("UseSystemSSPI=" + useSystemSspi);
       }
 
-      bool useNtlmV2 = StringUtil.PU(context.GetInput("usentlmv2"), false);
+      bool useNtlmV2 = StringUtil.ToBool(context.GetInput("usentlmv2"), false);
       skip = !useNtlmV2;
       if (!skip) {
         connection.Query("UseNTLMV2=" + useNtlmV2);
       }
 
-      skip = StringUtil.xw(context.GetInput("accesstoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("accesstoken"));
       if (!skip) {
         connection.Query("Authorization=" + context.GetInput("accesstoken"));
       }
-      skip = StringUtil.xw(context.GetInput("kerberostoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("kerberostoken"));
       if (!skip) {
         connection.Query("KerberosToken=" + context.GetInput("kerberostoken"));
       }
       string kerberosSpn = context.GetInput("kerberosspn");
-      skip = StringUtil.xw(kerberosSpn);
+      skip = StringUtil.IsNullOrEmpty(kerberosSpn);
       if (!skip) {
         connection.Query("KerberosSPN=\"" + kerberosSpn + "\"");
       }
 
       string edition = context.GetInput("edition");
-      bool useSso = StringUtil.PU(context.GetInput("usesso"), false);
-      skip = StringUtil.xw(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
+      bool useSso = StringUtil.ToBool(context.GetInput("usesso"), false);
+      skip = StringUtil.IsNullOrEmpty(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
       if (!skip) {
         skip = !useSso;
         if (!skip) {
@@ -667,13 +667,13 @@ namespace SharePointConnector {
       }
 
       string cookies = context.GetInput("cookies");
-      skip = StringUtil.xw(cookies);
+      skip = StringUtil.IsNullOrEmpty(cookies);
       if (!skip) {
         skip = !cookies.Equals("*");
         if (!skip) {
           cookies = GetSiteCookies(context.GetInput("siteurl"));
         }
-        skip = !StringUtil.PY(edition, "sharepointonpremise") || !useSso;
+        skip = !StringUtil.EqualsIgnoreCase(edition, "sharepointonpremise") || !useSso;
         if (!skip) {
           connection.Query("httpcookies=" + cookies);
         }
@@ -683,7 +683,7 @@ namespace SharePointConnector {
       }
 
       string firewallServer = context.GetInput("firewall_server");
-      skip = StringUtil.xw(firewallServer);
+      skip = StringUtil.IsNullOrEmpty(firewallServer);
       if (!skip) {
         connection.Reset();
         connection.SetTextSetting(context.GetInput("firewall_server"));
@@ -710,7 +710,7 @@ namespace SharePointConnector {
       }
 
       string proxyServer = context.GetInput("proxy_server");
-      skip = StringUtil.xw(proxyServer);
+      skip = StringUtil.IsNullOrEmpty(proxyServer);
       if (!skip) {
         connection.Submit();
         connection.SetPropertyValue(context.GetInput("proxy_server"));
@@ -718,13 +718,13 @@ namespace SharePointConnector {
         connection.SetPropertyTag(context.GetInput("proxy_user"));
         connection.SetPropertyName(context.GetInput("proxy_password"));
         connection.SetPropertyRank(GetProxySslType(context));
-        skip = StringUtil.xw(context.GetInput("proxy_exceptions"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_exceptions"));
         if (!skip) {
           connection.Query("ProxyExceptionsList=" + context.GetInput("proxy_exceptions"));
         }
 
         string proxyAuthScheme = "basic";
-        skip = StringUtil.xw(context.GetInput("proxy_authscheme"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_authscheme"));
         if (!skip) {
           proxyAuthScheme = context.GetInput("proxy_authscheme").ToLower();
         }
@@ -764,19 +764,19 @@ namespace SharePointConnector {
         }
       }
       else {
-        skip = StringUtil.xw(context.GetInput("proxy_auto"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_auto"));
         if (!skip) {
-          bool proxyAuto = StringUtil.PU(context.GetInput("proxy_auto"), false);
+          bool proxyAuto = StringUtil.ToBool(context.GetInput("proxy_auto"), false);
           connection.SetPropertyFlag(proxyAuto);
         }
       }
 
-      skip = StringUtil.xw(context.GetInput("SSLClientCert"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCert"));
       if (!skip) {
         int certType = StringUtil.Tk(context.GetInput("SSLClientCertType"));
         string cert = context.GetInput("SSLClientCert");
-        string certPassword =  StringUtil.xw(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
-        string certSubject =  StringUtil.xw(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
+        string certPassword =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
+        string certSubject =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
         skip = !(certType == -1);
         if (!skip) {
           throw new AzureConfigException("The SSLClientCertType value '" + context.GetInput("SSLClientCertType") + "' is invalid.");
@@ -807,18 +807,18 @@ namespace SharePointConnector {
       connection.SetHeaderText(context.GetInput("password"));
 
       string ssoDomain = context.GetInput("ssodomain");
-      bool skip = StringUtil.xw(ssoDomain);
+      bool skip = StringUtil.IsNullOrEmpty(ssoDomain);
       if (!skip) {
         connection.Query("SSODomain=" + ssoDomain);
       }
 
       string internalSecurityApi = context.GetInput("UseInternalSecurityAPI");
-      skip = StringUtil.xw(internalSecurityApi);
+      skip = StringUtil.IsNullOrEmpty(internalSecurityApi);
       if (!skip) {
         connection.Query("UseInternalSecurityAPI=" + internalSecurityApi);
       }
 
-      int verbosity = StringUtil.Pl(context.GetInput("verbosity"), 0);
+      int verbosity = StringUtil.ParseInt(context.GetInput("verbosity"), 0);
       try {
         connection.Query("LogLevel=" + MapLogLevel(verbosity));
       }
@@ -826,14 +826,14 @@ namespace SharePointConnector {
       }
 
       string recordToFile = context.GetInput("recordtofile");
-      skip = StringUtil.xw(recordToFile);
+      skip = StringUtil.IsNullOrEmpty(recordToFile);
       if (!skip) {
         connection.Query("RecordToFile=\"" + recordToFile + "\"");
       }
 
       connection.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
 
-      string authScheme = !StringUtil.xw(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
+      string authScheme = !StringUtil.IsNullOrEmpty(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
       skip = !authScheme.Equals("basic");
       if (!skip) {
         connection.SetLevel(0);
@@ -878,35 +878,35 @@ namespace SharePointConnector {
         }
       }
 
-      bool useSystemSspi = StringUtil.PU(context.GetInput("usesystemsspi"), false);
+      bool useSystemSspi = StringUtil.ToBool(context.GetInput("usesystemsspi"), false);
       skip = !useSystemSspi;
       if (!skip) {
         connection.Query("UseSystemSSPI=" + useSystemSspi);
       }
 
-      bool useNtlmV2 = StringUtil.PU(context.GetInput("usentlmv2"), false);
+      bool useNtlmV2 = StringUtil.ToBool(context.GetInput("usentlmv2"), false);
       skip = !useNtlmV2;
       if (!skip) {
         connection.Query("UseNTLMV2=" + useNtlmV2);
       }
 
-      skip = StringUtil.xw(context.GetInput("accesstoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("accesstoken"));
       if (!skip) {
         connection.Query("Authorization=" + context.GetInput("accesstoken"));
       }
-      skip = StringUtil.xw(context.GetInput("kerberostoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("kerberostoken"));
       if (!skip) {
         connection.Query("KerberosToken=" + context.GetInput("kerberostoken"));
       }
       string kerberosSpn = context.GetInput("kerberosspn");
-      skip = StringUtil.xw(kerberosSpn);
+      skip = StringUtil.IsNullOrEmpty(kerberosSpn);
       if (!skip) {
         connection.Query("KerberosSPN=\"" + kerberosSpn + "\"");
       }
 
       string edition = context.GetInput("edition");
-      bool useSso = StringUtil.PU(context.GetInput("usesso"), false);
-      skip = StringUtil.xw(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
+      bool useSso = StringUtil.ToBool(context.GetInput("usesso"), false);
+      skip = StringUtil.IsNullOrEmpty(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
       if (!skip) {
         skip = !useSso;
         if (!skip) {
@@ -917,13 +917,13 @@ namespace SharePointConnector {
       }
 
       string cookies = context.GetInput("cookies");
-      skip = StringUtil.xw(cookies);
+      skip = StringUtil.IsNullOrEmpty(cookies);
       if (!skip) {
         skip = !cookies.Equals("*");
         if (!skip) {
           cookies = GetSiteCookies(context.GetInput("siteurl"));
         }
-        skip = !StringUtil.PY(edition, "sharepointonpremise") || !useSso;
+        skip = !StringUtil.EqualsIgnoreCase(edition, "sharepointonpremise") || !useSso;
         if (!skip) {
           connection.Query("httpcookies=" + cookies);
         }
@@ -933,7 +933,7 @@ namespace SharePointConnector {
       }
 
       string firewallServer = context.GetInput("firewall_server");
-      skip = StringUtil.xw(firewallServer);
+      skip = StringUtil.IsNullOrEmpty(firewallServer);
       if (!skip) {
         connection.Reset();
         connection.SetTextSetting(context.GetInput("firewall_server"));
@@ -960,7 +960,7 @@ namespace SharePointConnector {
       }
 
       string proxyServer = context.GetInput("proxy_server");
-      skip = StringUtil.xw(proxyServer);
+      skip = StringUtil.IsNullOrEmpty(proxyServer);
       if (!skip) {
         connection.Submit();
         connection.SetPropertyValue(context.GetInput("proxy_server"));
@@ -968,13 +968,13 @@ namespace SharePointConnector {
         connection.SetPropertyTag(context.GetInput("proxy_user"));
         connection.SetPropertyName(context.GetInput("proxy_password"));
         connection.SetPropertyRank(GetProxySslType(context));
-        skip = StringUtil.xw(context.GetInput("proxy_exceptions"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_exceptions"));
         if (!skip) {
           connection.Query("ProxyExceptionsList=" + context.GetInput("proxy_exceptions"));
         }
 
         string proxyAuthScheme = "basic";
-        skip = StringUtil.xw(context.GetInput("proxy_authscheme"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_authscheme"));
         if (!skip) {
           proxyAuthScheme = context.GetInput("proxy_authscheme").ToLower();
         }
@@ -1014,19 +1014,19 @@ namespace SharePointConnector {
         }
       }
       else {
-        skip = StringUtil.xw(context.GetInput("proxy_auto"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_auto"));
         if (!skip) {
-          bool proxyAuto = StringUtil.PU(context.GetInput("proxy_auto"), false);
+          bool proxyAuto = StringUtil.ToBool(context.GetInput("proxy_auto"), false);
           connection.SetPropertyFlag(proxyAuto);
         }
       }
 
-      skip = StringUtil.xw(context.GetInput("SSLClientCert"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCert"));
       if (!skip) {
         int certType = StringUtil.Tk(context.GetInput("SSLClientCertType"));
         string cert = context.GetInput("SSLClientCert");
-        string certPassword =  StringUtil.xw(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
-        string certSubject =  StringUtil.xw(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
+        string certPassword =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
+        string certSubject =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
         skip = !(certType == -1);
         if (!skip) {
           throw new AzureConfigException("The SSLClientCertType value '" + context.GetInput("SSLClientCertType") + "' is invalid.");
@@ -1040,9 +1040,9 @@ namespace SharePointConnector {
       // UseManagedSecurityAPI is sent only when the input is given. The value is parsed as a
       // boolean with false as the default, so unparsable text is sent as False.
       string managedSecurityApi = context.GetInput("UseManagedSecurityAPI");
-      skip = StringUtil.xw(managedSecurityApi);
+      skip = StringUtil.IsNullOrEmpty(managedSecurityApi);
       if (!skip) {
-        connection.Query("UseManagedSecurityAPI=" + StringUtil.PU(managedSecurityApi, false));
+        connection.Query("UseManagedSecurityAPI=" + StringUtil.ToBool(managedSecurityApi, false));
       }
 
       skip = context.GetInputCount("internalconfig") <= 0;
@@ -1066,12 +1066,12 @@ namespace SharePointConnector {
       connection.SetBaseUrl(context.GetInput("password"));
 
       string ssoDomain = context.GetInput("ssodomain");
-      bool skip = StringUtil.xw(ssoDomain);
+      bool skip = StringUtil.IsNullOrEmpty(ssoDomain);
       if (!skip) {
         connection.Translate("SSODomain=" + ssoDomain);
       }
 
-      int verbosity = StringUtil.Pl(context.GetInput("verbosity"), 0);
+      int verbosity = StringUtil.ParseInt(context.GetInput("verbosity"), 0);
       try {
         connection.Translate("LogLevel=" + MapLogLevel(verbosity));
       }
@@ -1079,7 +1079,7 @@ namespace SharePointConnector {
       }
 
       string recordToFile = context.GetInput("recordtofile");
-      skip = StringUtil.xw(recordToFile);
+      skip = StringUtil.IsNullOrEmpty(recordToFile);
       if (!skip) {
         connection.Translate("RecordToFile=\"" + recordToFile + "\"");
       }
@@ -1087,7 +1087,7 @@ namespace SharePointConnector {
       connection.Translate("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
       connection.Translate("SSLIncludeCertChain=True");
 
-      string authScheme = !StringUtil.xw(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
+      string authScheme = !StringUtil.IsNullOrEmpty(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
       skip = !authScheme.Equals("basic");
       if (!skip) {
         connection.SetTimeout(0);
@@ -1132,35 +1132,35 @@ namespace SharePointConnector {
         }
       }
 
-      bool useSystemSspi = StringUtil.PU(context.GetInput("usesystemsspi"), false);
+      bool useSystemSspi = StringUtil.ToBool(context.GetInput("usesystemsspi"), false);
       skip = !useSystemSspi;
       if (!skip) {
         connection.Translate("UseSystemSSPI=" + useSystemSspi);
       }
 
-      bool useNtlmV2 = StringUtil.PU(context.GetInput("usentlmv2"), false);
+      bool useNtlmV2 = StringUtil.ToBool(context.GetInput("usentlmv2"), false);
       skip = !useNtlmV2;
       if (!skip) {
         connection.Translate("UseNTLMV2=" + useNtlmV2);
       }
 
-      skip = StringUtil.xw(context.GetInput("accesstoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("accesstoken"));
       if (!skip) {
         connection.Translate("Authorization=" + context.GetInput("accesstoken"));
       }
-      skip = StringUtil.xw(context.GetInput("kerberostoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("kerberostoken"));
       if (!skip) {
         connection.Translate("KerberosToken=" + context.GetInput("kerberostoken"));
       }
       string kerberosSpn = context.GetInput("kerberosspn");
-      skip = StringUtil.xw(kerberosSpn);
+      skip = StringUtil.IsNullOrEmpty(kerberosSpn);
       if (!skip) {
         connection.Translate("KerberosSPN=\"" + kerberosSpn + "\"");
       }
 
       string edition = context.GetInput("edition");
-      bool useSso = StringUtil.PU(context.GetInput("usesso"), false);
-      skip = StringUtil.xw(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
+      bool useSso = StringUtil.ToBool(context.GetInput("usesso"), false);
+      skip = StringUtil.IsNullOrEmpty(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
       if (!skip) {
         skip = !useSso;
         if (!skip) {
@@ -1171,13 +1171,13 @@ namespace SharePointConnector {
       }
 
       string cookies = context.GetInput("cookies");
-      skip = StringUtil.xw(cookies);
+      skip = StringUtil.IsNullOrEmpty(cookies);
       if (!skip) {
         skip = !cookies.Equals("*");
         if (!skip) {
           cookies = GetSiteCookies(context.GetInput("siteurl"));
         }
-        skip = !StringUtil.PY(edition, "sharepointonpremise") || !useSso;
+        skip = !StringUtil.EqualsIgnoreCase(edition, "sharepointonpremise") || !useSso;
         if (!skip) {
           connection.Translate("httpcookies=" + cookies);
         }
@@ -1187,7 +1187,7 @@ namespace SharePointConnector {
       }
 
       string firewallServer = context.GetInput("firewall_server");
-      skip = StringUtil.xw(firewallServer);
+      skip = StringUtil.IsNullOrEmpty(firewallServer);
       if (!skip) {
         connection.ResetState();
         connection.SetFilter(context.GetInput("firewall_server"));
@@ -1214,7 +1214,7 @@ namespace SharePointConnector {
       }
 
       string proxyServer = context.GetInput("proxy_server");
-      skip = StringUtil.xw(proxyServer);
+      skip = StringUtil.IsNullOrEmpty(proxyServer);
       if (!skip) {
         connection.ExecuteQuery();
         connection.SetName(context.GetInput("proxy_server"));
@@ -1222,13 +1222,13 @@ namespace SharePointConnector {
         connection.SetAlias(context.GetInput("proxy_user"));
         connection.SetLabel(context.GetInput("proxy_password"));
         connection.SetCount(GetProxySslType(context));
-        skip = StringUtil.xw(context.GetInput("proxy_exceptions"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_exceptions"));
         if (!skip) {
           connection.Translate("ProxyExceptionsList=" + context.GetInput("proxy_exceptions"));
         }
 
         string proxyAuthScheme = "basic";
-        skip = StringUtil.xw(context.GetInput("proxy_authscheme"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_authscheme"));
         if (!skip) {
           proxyAuthScheme = context.GetInput("proxy_authscheme").ToLower();
         }
@@ -1268,19 +1268,19 @@ namespace SharePointConnector {
         }
       }
       else {
-        skip = StringUtil.xw(context.GetInput("proxy_auto"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_auto"));
         if (!skip) {
-          bool proxyAuto = StringUtil.PU(context.GetInput("proxy_auto"), false);
+          bool proxyAuto = StringUtil.ToBool(context.GetInput("proxy_auto"), false);
           connection.SetIncludeNulls(proxyAuto);
         }
       }
 
-      skip = StringUtil.xw(context.GetInput("SSLClientCert"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCert"));
       if (!skip) {
         int certType = StringUtil.Tk(context.GetInput("SSLClientCertType"));
         string cert = context.GetInput("SSLClientCert");
-        string certPassword =  StringUtil.xw(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
-        string certSubject =  StringUtil.xw(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
+        string certPassword =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
+        string certSubject =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
         skip = !(certType == -1);
         if (!skip) {
           throw new AzureConfigException("The SSLClientCertType value '" + context.GetInput("SSLClientCertType") + "' is invalid.");
@@ -1309,12 +1309,12 @@ namespace SharePointConnector {
       connection.SetHeaderText(context.GetInput("password"));
 
       string ssoDomain = context.GetInput("ssodomain");
-      bool skip = StringUtil.xw(ssoDomain);
+      bool skip = StringUtil.IsNullOrEmpty(ssoDomain);
       if (!skip) {
         connection.Query("SSODomain=" + ssoDomain);
       }
 
-      int verbosity = StringUtil.Pl(context.GetInput("verbosity"), 0);
+      int verbosity = StringUtil.ParseInt(context.GetInput("verbosity"), 0);
       try {
         connection.Query("LogLevel=" + MapLogLevel(verbosity));
       }
@@ -1322,7 +1322,7 @@ namespace SharePointConnector {
       }
 
       string recordToFile = context.GetInput("recordtofile");
-      skip = StringUtil.xw(recordToFile);
+      skip = StringUtil.IsNullOrEmpty(recordToFile);
       if (!skip) {
         connection.Query("RecordToFile=\"" + recordToFile + "\"");
       }
@@ -1330,7 +1330,7 @@ namespace SharePointConnector {
       connection.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
       connection.Query("SSLIncludeCertChain=True");
 
-      string authScheme = !StringUtil.xw(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
+      string authScheme = !StringUtil.IsNullOrEmpty(context.GetInput("authscheme")) ? context.GetInput("authscheme").ToLower() : "none";
       skip = !authScheme.Equals("basic");
       if (!skip) {
         connection.SetLevel(0);
@@ -1375,35 +1375,35 @@ namespace SharePointConnector {
         }
       }
 
-      bool useSystemSspi = StringUtil.PU(context.GetInput("usesystemsspi"), false);
+      bool useSystemSspi = StringUtil.ToBool(context.GetInput("usesystemsspi"), false);
       skip = !useSystemSspi;
       if (!skip) {
         connection.Query("UseSystemSSPI=" + useSystemSspi);
       }
 
-      bool useNtlmV2 = StringUtil.PU(context.GetInput("usentlmv2"), false);
+      bool useNtlmV2 = StringUtil.ToBool(context.GetInput("usentlmv2"), false);
       skip = !useNtlmV2;
       if (!skip) {
         connection.Query("UseNTLMV2=" + useNtlmV2);
       }
 
-      skip = StringUtil.xw(context.GetInput("accesstoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("accesstoken"));
       if (!skip) {
         connection.Query("Authorization=" + context.GetInput("accesstoken"));
       }
-      skip = StringUtil.xw(context.GetInput("kerberostoken"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("kerberostoken"));
       if (!skip) {
         connection.Query("KerberosToken=" + context.GetInput("kerberostoken"));
       }
       string kerberosSpn = context.GetInput("kerberosspn");
-      skip = StringUtil.xw(kerberosSpn);
+      skip = StringUtil.IsNullOrEmpty(kerberosSpn);
       if (!skip) {
         connection.Query("KerberosSPN=\"" + kerberosSpn + "\"");
       }
 
       string edition = context.GetInput("edition");
-      bool useSso = StringUtil.PU(context.GetInput("usesso"), false);
-      skip = StringUtil.xw(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
+      bool useSso = StringUtil.ToBool(context.GetInput("usesso"), false);
+      skip = StringUtil.IsNullOrEmpty(edition) || !edition.Equals("sharepointonline") && !edition.Equals("online");
       if (!skip) {
         skip = !useSso;
         if (!skip) {
@@ -1414,13 +1414,13 @@ namespace SharePointConnector {
       }
 
       string cookies = context.GetInput("cookies");
-      skip = StringUtil.xw(cookies);
+      skip = StringUtil.IsNullOrEmpty(cookies);
       if (!skip) {
         skip = !cookies.Equals("*");
         if (!skip) {
           cookies = GetSiteCookies(context.GetInput("siteurl"));
         }
-        skip = !StringUtil.PY(edition, "sharepointonpremise") || !useSso;
+        skip = !StringUtil.EqualsIgnoreCase(edition, "sharepointonpremise") || !useSso;
         if (!skip) {
           connection.Query("httpcookies=" + cookies);
         }
@@ -1430,7 +1430,7 @@ namespace SharePointConnector {
       }
 
       string firewallServer = context.GetInput("firewall_server");
-      skip = StringUtil.xw(firewallServer);
+      skip = StringUtil.IsNullOrEmpty(firewallServer);
       if (!skip) {
         connection.Reset();
         connection.SetTextSetting(context.GetInput("firewall_server"));
@@ -1457,7 +1457,7 @@ namespace SharePointConnector {
       }
 
       string proxyServer = context.GetInput("proxy_server");
-      skip = StringUtil.xw(proxyServer);
+      skip = StringUtil.IsNullOrEmpty(proxyServer);
       if (!skip) {
         connection.Submit();
         connection.SetPropertyValue(context.GetInput("proxy_server"));
@@ -1465,13 +1465,13 @@ namespace SharePointConnector {
         connection.SetPropertyTag(context.GetInput("proxy_user"));
         connection.SetPropertyName(context.GetInput("proxy_password"));
         connection.SetPropertyRank(GetProxySslType(context));
-        skip = StringUtil.xw(context.GetInput("proxy_exceptions"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_exceptions"));
         if (!skip) {
           connection.Query("ProxyExceptionsList=" + context.GetInput("proxy_exceptions"));
         }
 
         string proxyAuthScheme = "basic";
-        skip = StringUtil.xw(context.GetInput("proxy_authscheme"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_authscheme"));
         if (!skip) {
           proxyAuthScheme = context.GetInput("proxy_authscheme").ToLower();
         }
@@ -1511,19 +1511,19 @@ namespace SharePointConnector {
         }
       }
       else {
-        skip = StringUtil.xw(context.GetInput("proxy_auto"));
+        skip = StringUtil.IsNullOrEmpty(context.GetInput("proxy_auto"));
         if (!skip) {
-          bool proxyAuto = StringUtil.PU(context.GetInput("proxy_auto"), false);
+          bool proxyAuto = StringUtil.ToBool(context.GetInput("proxy_auto"), false);
           connection.SetPropertyFlag(proxyAuto);
         }
       }
 
-      skip = StringUtil.xw(context.GetInput("SSLClientCert"));
+      skip = StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCert"));
       if (!skip) {
         int certType = StringUtil.Tk(context.GetInput("SSLClientCertType"));
         string cert = context.GetInput("SSLClientCert");
-        string certPassword =  StringUtil.xw(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
-        string certSubject =  StringUtil.xw(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
+        string certPassword =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertPassword")) ? "" : context.GetInput("SSLClientCertPassword");
+        string certSubject =  StringUtil.IsNullOrEmpty(context.GetInput("SSLClientCertSubject")) ? "*" : context.GetInput("SSLClientCertSubject");
         skip = !(certType == -1);
         if (!skip) {
           throw new AzureConfigException("The SSLClientCertType value '" + context.GetInput("SSLClientCertType") + "' is invalid.");
@@ -1547,7 +1547,7 @@ namespace SharePointConnector {
     public static void LogConnectionDetails(RSSBus.RSBContext context, ConnectionProxy connection) {
       try {
         string logFile = context.GetInput("logfile");
-        bool skip = StringUtil.xw(logFile);
+        bool skip = StringUtil.IsNullOrEmpty(logFile);
         if (!skip) {
           string connectionId = context.GetInput("ConnectionId");
           // The value 5 matches the one set for the negotiate scheme, so the Kerberos log is
@@ -1558,14 +1558,14 @@ namespace SharePointConnector {
           }
           // The NTLM user is logged for values 4 (ntlm) and 5 (negotiate), and only when the
           // connection reports a current user.
-          skip = connection.GetLevel() != 4 && connection.GetLevel() != 5 || StringUtil.xw(connection.Query("CurrentNTLMUser"));
+          skip = connection.GetLevel() != 4 && connection.GetLevel() != 5 || StringUtil.IsNullOrEmpty(connection.Query("CurrentNTLMUser"));
           if (!skip) {
             LogManager.h(logFile).O(3, "NTLM Current User:" + connection.Query("CurrentNTLMUser"));
           }
           // The recorded request and response text is logged at detail level 2, while the
           // authentication entries use level 3.
           string record = connection.Query("RecordToString");
-          skip = StringUtil.xw(record);
+          skip = StringUtil.IsNullOrEmpty(record);
           if (!skip) {
             LogManager.h(logFile).D(2, "[Connection: {0}]\t{1}", connectionId, StringUtil.Tw(record + "\r\n"));
           }
@@ -1578,19 +1578,19 @@ namespace SharePointConnector {
     public static void LogConnectionDetails(RSSBus.RSBContext context, SessionProxy connection) {
       try {
         string logFile = context.GetInput("logfile");
-        bool skip = StringUtil.xw(logFile);
+        bool skip = StringUtil.IsNullOrEmpty(logFile);
         if (!skip) {
           string connectionId = context.GetInput("ConnectionId");
           skip = !(connection.GetLevel() == 5);
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + connection.Query("KerberosLog"));
           }
-          skip = connection.GetLevel() != 4 && connection.GetLevel() != 5 || StringUtil.xw(connection.Query("CurrentNTLMUser"));
+          skip = connection.GetLevel() != 4 && connection.GetLevel() != 5 || StringUtil.IsNullOrEmpty(connection.Query("CurrentNTLMUser"));
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", "NTLM Current User:" + connection.Query("CurrentNTLMUser"));
           }
           string record = connection.Query("RecordToString");
-          skip = StringUtil.xw(record);
+          skip = StringUtil.IsNullOrEmpty(record);
           if (!skip) {
             LogManager.h(logFile).D(2, "[Connection: {0}]\t{1}", connectionId, StringUtil.Tw(record + "\r\n"));
           }
@@ -1603,19 +1603,19 @@ namespace SharePointConnector {
     public static void LogConnectionDetails(RSSBus.RSBContext context, DocumentClient connection) {
       try {
         string logFile = context.GetInput("logfile");
-        bool skip = StringUtil.xw(logFile);
+        bool skip = StringUtil.IsNullOrEmpty(logFile);
         if (!skip) {
           string connectionId = context.GetInput("ConnectionId");
           skip = !(connection.U() == 5);
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + connection.Yp("KerberosLog"));
           }
-          skip = connection.U() != 4 && connection.U() != 5 || StringUtil.xw(connection.Yp("CurrentNTLMUser"));
+          skip = connection.U() != 4 && connection.U() != 5 || StringUtil.IsNullOrEmpty(connection.Yp("CurrentNTLMUser"));
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", "NTLM Current User:" + connection.Yp("CurrentNTLMUser"));
           }
           string record = connection.Yp("RecordToString");
-          skip = StringUtil.xw(record);
+          skip = StringUtil.IsNullOrEmpty(record);
           if (!skip) {
             LogManager.h(logFile).D(2, "[Connection: {0}]\t{1}", connectionId, StringUtil.Tw(record + "\r\n"));
           }
@@ -1628,19 +1628,19 @@ namespace SharePointConnector {
     public static void LogConnectionDetails(RSSBus.RSBContext context, StreamProxy connection) {
       try {
         string logFile = context.GetInput("logfile");
-        bool skip = StringUtil.xw(logFile);
+        bool skip = StringUtil.IsNullOrEmpty(logFile);
         if (!skip) {
           string connectionId = context.GetInput("ConnectionId");
           skip = !(connection.GetLevel() == 5);
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + connection.Query("KerberosLog"));
           }
-          skip = connection.GetLevel() != 4 && connection.GetLevel() != 5 || StringUtil.xw(connection.Query("CurrentNTLMUser"));
+          skip = connection.GetLevel() != 4 && connection.GetLevel() != 5 || StringUtil.IsNullOrEmpty(connection.Query("CurrentNTLMUser"));
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", "NTLM Current User:" + connection.Query("CurrentNTLMUser"));
           }
           string record = connection.Query("RecordToString");
-          skip = StringUtil.xw(record);
+          skip = StringUtil.IsNullOrEmpty(record);
           if (!skip) {
             LogManager.h(logFile).D(2, "[Connection: {0}]\t{1}", connectionId, StringUtil.Tw(record + "\r\n"));
           }
@@ -1653,19 +1653,19 @@ namespace SharePointConnector {
     public static void LogConnectionDetails(RSSBus.RSBContext context, ChannelProxy connection) {
       try {
         string logFile = context.GetInput("logfile");
-        bool skip = StringUtil.xw(logFile);
+        bool skip = StringUtil.IsNullOrEmpty(logFile);
         if (!skip) {
           string connectionId = context.GetInput("ConnectionId");
           skip = !(connection.GetLevel() == 5);
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + connection.Query("KerberosLog"));
           }
-          skip = connection.GetLevel() != 4 && connection.GetLevel() != 5 || StringUtil.xw(connection.Query("CurrentNTLMUser"));
+          skip = connection.GetLevel() != 4 && connection.GetLevel() != 5 || StringUtil.IsNullOrEmpty(connection.Query("CurrentNTLMUser"));
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", "NTLM Current User:" + connection.Query("CurrentNTLMUser"));
           }
           string record = connection.Query("RecordToString");
-          skip = StringUtil.xw(record);
+          skip = StringUtil.IsNullOrEmpty(record);
           if (!skip) {
             LogManager.h(logFile).D(2, "[Connection: {0}]\t{1}", connectionId, StringUtil.Tw(record + "\r\n"));
           }
@@ -1682,7 +1682,7 @@ namespace SharePointConnector {
     public static void LogException(RSSBus.RSBContext context, Exception error) {
       try {
         string logFile = context.GetInput("logfile");
-        bool skip = StringUtil.xw(logFile);
+        bool skip = StringUtil.IsNullOrEmpty(logFile);
         if (!skip) {
           string connectionId = context.GetInput("ConnectionId");
           LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", connectionId, "\r\nError returned:" + error.Message);
@@ -1695,19 +1695,19 @@ namespace SharePointConnector {
     public static void LogConnectionDetails(RSSBus.RSBContext context, ConnectionWrapper connection) {
       try {
         string logFile = context.GetInput("logfile");
-        bool skip = StringUtil.xw(logFile);
+        bool skip = StringUtil.IsNullOrEmpty(logFile);
         if (!skip) {
           string connectionId = context.GetInput("ConnectionId");
           skip = !(connection.GetStatus() == 5);
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + connection.Translate("KerberosLog"));
           }
-          skip = connection.GetStatus() != 4 && connection.GetStatus() != 5 || StringUtil.xw(connection.Translate("CurrentNTLMUser"));
+          skip = connection.GetStatus() != 4 && connection.GetStatus() != 5 || StringUtil.IsNullOrEmpty(connection.Translate("CurrentNTLMUser"));
           if (!skip) {
             LogManager.h(logFile).D(3, "[Connection: {0}]\t{1}", "NTLM Current User:" + connection.Translate("CurrentNTLMUser"));
           }
           string record = connection.Translate("RecordToString");
-          skip = StringUtil.xw(record);
+          skip = StringUtil.IsNullOrEmpty(record);
           if (!skip) {
             LogManager.h(logFile).D(2, "[Connection: {0}]\t{1}", connectionId, StringUtil.Tw(record + "\r\n"));
           }
@@ -1758,7 +1758,7 @@ namespace SharePointConnector {
     /// </summary>
     public static string NormalizeDateText(string text) {
       string result;
-      bool hasValue = !StringUtil.xw(text);
+      bool hasValue = !StringUtil.IsNullOrEmpty(text);
       if (!hasValue) {
         result = text;
       }
@@ -1783,13 +1783,11 @@ namespace SharePointConnector {
     }
 
     public static string ToIsoDateTime(string text) {
-      string result = DateTimeValue.w(text, false, true).u().xR(IsoDateFormat);
-      return result;
+      return DateTimeValue.w(text, false, true).u().xR(IsoDateFormat);
     }
 
     public static string AttributeXPath(string name) {
-      string result = "./@" + name;
-      return result;
+      return "./@" + name;
     }
 
     /// <summary>
@@ -1869,7 +1867,7 @@ namespace SharePointConnector {
       HeaderMap templates;
       KeyEnumerator keys;
       string key, result;
-      bool hasValue = !StringUtil.xw(templateId);
+      bool hasValue = !StringUtil.IsNullOrEmpty(templateId);
       if (!hasValue) {
         result = templateId;
       }
@@ -1915,7 +1913,7 @@ namespace SharePointConnector {
       int count, i;
       DocumentLocation result;
       // With an empty path, the location is built directly from the three arguments, unchanged.
-      bool flag = !StringUtil.xw(path);
+      bool flag = !StringUtil.IsNullOrEmpty(path);
       if (!flag) {
         result = location;
       }
@@ -1933,7 +1931,7 @@ namespace SharePointConnector {
           // A relative path with a plain library name keeps the location built from the arguments.
           flag = !library.Contains("/");
           if (!flag) {
-            parts = StringUtil.JX(library, "/");
+            parts = StringUtil.Split(library, "/");
             flag = parts == null || !(parts.Length > 0);
             if (!flag) {
               count = parts.Length;
@@ -1993,18 +1991,18 @@ namespace SharePointConnector {
     /// </summary>
     public static string FormatFieldValue(string value, string type) {
       string text = value;
-      text = !StringUtil.xw(text) ? StringUtil.Bo(text) : "";
-      int typeCode = StringUtil.Pl(type, 16);
+      text = !StringUtil.IsNullOrEmpty(text) ? StringUtil.Bo(text) : "";
+      int typeCode = StringUtil.ParseInt(type, 16);
       string result;
       // Empty text is never passed to ToIsoDateTime, so an empty date field stays "".
-      bool flag = typeCode != 6 || StringUtil.xw(text);
+      bool flag = typeCode != 6 || StringUtil.IsNullOrEmpty(text);
       if (!flag) {
         text = ToIsoDateTime(text);
       }
       else {
         flag = !(typeCode == 3);
         if (!flag) {
-          text = StringUtil.PU(text, false) ? "1" : "0";
+          text = StringUtil.ToBool(text, false) ? "1" : "0";
         }
       }
       result = text;
@@ -2019,7 +2017,7 @@ namespace SharePointConnector {
       string message = StringUtil.YQ(StringUtil.Td(error));
       // Messages with these codes fall through to the empty branch, so the caller carries on as if
       // nothing failed.
-      bool flag = !StringUtil.xw(message) && !message.Contains("0x82000006") && !message.Contains("0x80070002") && !message.Contains("0x80131600");
+      bool flag = !StringUtil.IsNullOrEmpty(message) && !message.Contains("0x82000006") && !message.Contains("0x80070002") && !message.Contains("0x80131600");
       if (!flag) {
       }
       else {
@@ -2027,7 +2025,7 @@ namespace SharePointConnector {
         // error. The first code found anywhere in the message wins, and the rest are not checked.
         string platformErrors = StringUtil.YQ(context.GetInput("PlatformErrors"));
         string[] errorCodes = null;
-        flag = StringUtil.xw(platformErrors);
+        flag = StringUtil.IsNullOrEmpty(platformErrors);
         if (!flag) {
           errorCodes = StringUtil.JU(platformErrors, true);
         }
@@ -2061,7 +2059,7 @@ namespace SharePointConnector {
 
     private static string GetSiteCookies(string siteUrl) {
       string cookies;
-      bool hasUrl = !StringUtil.xw(siteUrl);
+      bool hasUrl = !StringUtil.IsNullOrEmpty(siteUrl);
       if (!hasUrl) {
         cookies = "";
       }
@@ -2073,7 +2071,7 @@ namespace SharePointConnector {
 
     private static string AppendSubsite(string siteUrl, string subsite) {
       string result;
-      bool empty = StringUtil.xw(subsite);
+      bool empty = StringUtil.IsNullOrEmpty(subsite);
       if (!empty) {
         siteUrl += siteUrl.EndsWith("/") ? subsite : "/" + subsite;
       }
@@ -2088,22 +2086,22 @@ namespace SharePointConnector {
     private static int GetProxySslType(RSSBus.RSBContext context) {
       string sslType = context.GetInput("proxy_ssltype", 0);
       int result;
-      bool flag = !StringUtil.PY(sslType, "auto");
+      bool flag = !StringUtil.EqualsIgnoreCase(sslType, "auto");
       if (!flag) {
         result = 0;
       }
       else {
-        flag = !StringUtil.PY(sslType, "always");
+        flag = !StringUtil.EqualsIgnoreCase(sslType, "always");
         if (!flag) {
           result = 1;
         }
         else {
-          flag = !StringUtil.PY(sslType, "never");
+          flag = !StringUtil.EqualsIgnoreCase(sslType, "never");
           if (!flag) {
             result = 2;
           }
           else {
-            flag = !StringUtil.PY(sslType, "tunnel");
+            flag = !StringUtil.EqualsIgnoreCase(sslType, "tunnel");
             if (!flag) {
               result = 3;
             }
@@ -2122,22 +2120,22 @@ namespace SharePointConnector {
     /// </summary>
     public static string MapFieldType(string type) {
       string result;
-      bool flag = !StringUtil.PY("string", type) && !StringUtil.PY("varchar", type);
+      bool flag = !StringUtil.EqualsIgnoreCase("string", type) && !StringUtil.EqualsIgnoreCase("varchar", type);
       if (!flag) {
         result = "Text";
       }
       else {
-        flag = !StringUtil.PY("decimal", type) && !StringUtil.PY("double", type) && !StringUtil.PY("float", type);
+        flag = !StringUtil.EqualsIgnoreCase("decimal", type) && !StringUtil.EqualsIgnoreCase("double", type) && !StringUtil.EqualsIgnoreCase("float", type);
         if (!flag) {
           result = "Number";
         }
         else {
-          flag = !StringUtil.PY("datetime", type);
+          flag = !StringUtil.EqualsIgnoreCase("datetime", type);
           if (!flag) {
             result = "DateTime";
           }
           else {
-            flag = !StringUtil.PY("url", type);
+            flag = !StringUtil.EqualsIgnoreCase("url", type);
             if (!flag) {
               result = "URL";
             }
@@ -2156,7 +2154,7 @@ namespace SharePointConnector {
     /// </summary>
     public static string CapitalizeFirstLetter(string text) {
       string first, rest, result;
-      bool hasValue = !StringUtil.xw(text);
+      bool hasValue = !StringUtil.IsNullOrEmpty(text);
       if (!hasValue) {
         result = text;
       }
@@ -2177,7 +2175,7 @@ namespace SharePointConnector {
     /// exists at all.
     /// </summary>
     public static void RequireInput(string name, RSSBus.RSBContext context) {
-      bool present = !StringUtil.xw(context.GetInput(name));
+      bool present = !StringUtil.IsNullOrEmpty(context.GetInput(name));
       if (!present) {
         throw MessageCatalog.CreateException("SharePointException", "The input, '{0}' must be specified.", name);
       }
@@ -2199,7 +2197,7 @@ namespace SharePointConnector {
     public static string GetInputOrDefault(string name, RSSBus.RSBContext context, string defaultValue) {
       string value = context.GetInput(name);
       string result;
-      bool present = !StringUtil.xw(value);
+      bool present = !StringUtil.IsNullOrEmpty(value);
       if (!present) {
         value = defaultValue;
       }

@@ -15,7 +15,7 @@ namespace SharePointConnector {
 			responseHandler = null;
 			settings = connectionSettings;
 			// SSLServerCert is used when it is set; otherwise SSLCert is used.
-			sslServerCert = StringUtil.PT(connectionSettings.GetAttribute("SSLServerCert"), connectionSettings.GetAttribute("SSLCert"));
+			sslServerCert = StringUtil.IfEmpty(connectionSettings.GetAttribute("SSLServerCert"), connectionSettings.GetAttribute("SSLCert"));
 			logFile = connectionSettings.GetAttribute("Logfile");
 			sensitiveParams = ConnectionConfigurator.GetSensitiveUrlParams(connectionSettings);
 			// The storage type is chosen before the generic options and the pass-through
@@ -23,7 +23,7 @@ namespace SharePointConnector {
 			this.ConfigureStorageType(connectionSettings);
 			SetOption("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
 			SetOption("FollowRedirects=1");
-			SetOption(string.Concat("KeepAlive=", StringUtil.Yz(StringUtil.PU(connectionSettings.GetConnectionProperty("UseHTTPKeepAlive"), true))));
+			SetOption(string.Concat("KeepAlive=", StringUtil.Yz(StringUtil.ToBool(connectionSettings.GetConnectionProperty("UseHTTPKeepAlive"), true))));
 			SetOption("SimpleUploadLimit=-1");
 			ItemEnumerator<string> properties = connectionSettings.ListProperties().c();
 			try {
@@ -50,7 +50,7 @@ namespace SharePointConnector {
 				StringUtil.SU(connectionSettings.GetContext(), null);
 				SetOption("UsePlatformHTTPClient=true");
 			}
-			if (!StringUtil.xw(connectionSettings.GetAttribute("EncryptionPassword"))) {
+			if (!StringUtil.IsNullOrEmpty(connectionSettings.GetAttribute("EncryptionPassword"))) {
 				this.t(connectionSettings.GetAttribute("EncryptionPassword"));
 			}
 			ConnectionRegistry.U(connectionSettings.GetContext(), this);
@@ -84,17 +84,17 @@ namespace SharePointConnector {
 				responseHandler.N(level, message, logType);
 			} else {
 				// Without a log file, errors are dropped when no handler is set.
-				if (!StringUtil.xw(logFile)) {
+				if (!StringUtil.IsNullOrEmpty(logFile)) {
 					ConnectionConfigurator.WriteHttpLog(settings, sensitiveParams, logFile, level, message, logType);
 				}
 			}
 		}
 		private void ConfigureStorageType(ConnectionSettings connectionSettings) {
 			// StorageBaseURL takes precedence over CustomURL.
-			string url = StringUtil.PT(connectionSettings.GetAttribute("StorageBaseURL"), connectionSettings.GetAttribute("CustomURL"));
+			string url = StringUtil.IfEmpty(connectionSettings.GetAttribute("StorageBaseURL"), connectionSettings.GetAttribute("CustomURL"));
 			if (connectionSettings.GetStorageType() == EntryKind.AmazonS3) {
 				this.pt(0);
-				if (!StringUtil.xw(url)) {
+				if (!StringUtil.IsNullOrEmpty(url)) {
 					SetOption("URL=" + url);
 				}
 			} else if (connectionSettings.GetStorageType() == EntryKind.S3Compatible) {
@@ -113,7 +113,7 @@ namespace SharePointConnector {
 		}
 		private void SetOptionIfPresent(string attribute, string option) {
 			string value = settings.GetAttribute(attribute);
-			if (!StringUtil.xw(value)) {
+			if (!StringUtil.IsNullOrEmpty(value)) {
 				SetOption(option + "=" + value);
 			}
 		}

@@ -45,8 +45,7 @@ namespace SharePointConnector
         /// </summary>
         public IFileStore Create(ConnectionSettings settings)
         {
-            IFileStore store = CreateProvider(settings, new StorageArgs(settings));
-            return store;
+            return CreateProvider(settings, new StorageArgs(settings));
         }
 
         public IFileStore CreateProvider(ConnectionSettings settings, StorageArgs args)
@@ -156,8 +155,7 @@ namespace SharePointConnector
         /// </summary>
         public bool IsSupportedUrl(String url, EvdeFen.Sql.IDataConnection connection)
         {
-            bool supported = this.Contains(supportedTypes, ConnectionStringParser.DetectStorageType(url, connection));
-            return supported;
+            return this.Contains(supportedTypes, ConnectionStringParser.DetectStorageType(url, connection));
         }
 
         /// <summary>
@@ -221,15 +219,15 @@ namespace SharePointConnector
             cancellation = (RSBCancellation) context.GetObject("cancellation");
             connection = (ConnectionInfo) this.context.GetObject("connection");
             logger = connection.GetLogger();
-            maxThreads = StringUtil.Pl(connection.GetConnectionProperty("MaxThreads"), 5);
+            maxThreads = StringUtil.ParseInt(connection.GetConnectionProperty("MaxThreads"), 5);
             Initialize(ItemFactory.V(item));
         }
 
         private void Initialize(RSBItem source)
         {
             item = source;
-            charset = StringUtil.PT(item.GetAttr("charset"), "utf-8");
-            overrideCharset = StringUtil.PU(item.GetAttr("OverrideCharset"), false);
+            charset = StringUtil.IfEmpty(item.GetAttr("charset"), "utf-8");
+            overrideCharset = StringUtil.ToBool(item.GetAttr("OverrideCharset"), false);
             // Any parse failure is turned into an RSBException, with HTTP 429/502/503/504/524
             // texts becoming retryable rules.
             try {
@@ -288,7 +286,7 @@ namespace SharePointConnector
                 {
                     // The buffer size is rowScanDepth * 2048. With the default of 1000 that gives
                     // 2,048,000.
-                    int rowScanDepth = StringUtil.Pl(GetAttribute("RowScanDepth"), 1000);
+                    int rowScanDepth = StringUtil.ParseInt(GetAttribute("RowScanDepth"), 1000);
 
                     StringList<string> names = conn.ListConnectionPropertyNames();
                     using (ItemEnumerator<string> enumerator = names.c()) {
@@ -316,7 +314,7 @@ namespace SharePointConnector
 
                 var account = regex.a(url).q() ? regex.a(url).s(1) : item.GetAttr("account");
 
-                if (!StringUtil.xw(account))
+                if (!StringUtil.IsNullOrEmpty(account))
                 {
                     item.SetAttr("account", account);
                 }
@@ -350,12 +348,12 @@ namespace SharePointConnector
                     remotePath = matches.s(2);
                 }
 
-                if (StringUtil.xw(filesystem))
+                if (StringUtil.IsNullOrEmpty(filesystem))
                 {
                     throw new AzureConfigException("Please specify the filesystem for the URI (e.g. abfss://myfilesystem/myuri)");
                 }
 
-                if (StringUtil.xw(account))
+                if (StringUtil.IsNullOrEmpty(account))
                 {
                     throw new AzureConfigException("The AzureAccount connection property is required for connecting to Azure Data Lake Gen2 storage.");
                 }
@@ -407,7 +405,7 @@ namespace SharePointConnector
 
         public string GetStringAttribute(string name, string defaultValue)
         {
-            return StringUtil.PT(GetAttribute(name), defaultValue);
+            return StringUtil.IfEmpty(GetAttribute(name), defaultValue);
         }
 
         public int GetAttributeCount(string name)
@@ -417,7 +415,7 @@ namespace SharePointConnector
 
         public int GetIntAttribute(string name, int defaultValue)
         {
-            return StringUtil.Pl(item.GetAttr(name), defaultValue);
+            return StringUtil.ParseInt(item.GetAttr(name), defaultValue);
         }
 
         public string GetProperty(string name)
@@ -427,7 +425,7 @@ namespace SharePointConnector
 
         public string GetPropertyOrDefault(string name, string defaultValue)
         {
-            return StringUtil.PT(properties.X(name), defaultValue);
+            return StringUtil.IfEmpty(properties.X(name), defaultValue);
         }
 
         public string GetConnectionProperty(string name)
@@ -652,7 +650,7 @@ namespace SharePointConnector
                     for (int i = 0; i < pairs.Length; i++)
                     {
                         string pair = pairs[i];
-                        string[] keyValue = StringUtil.JX(pair, "=");
+                        string[] keyValue = StringUtil.Split(pair, "=");
                         // Option keys are lowercased, so lookups must use lowercase names. A pair
                         // without '=' fails and surfaces as the generic format error.
                         map.Wu(keyValue[0].ToLower(), keyValue[1]);
@@ -669,7 +667,7 @@ namespace SharePointConnector
         public static EntryKind DetectStorageType(string url, EvdeFen.Sql.IDataConnection connection)
         {
             var provider = EntryKind.None;
-            if (!StringUtil.xw(url))
+            if (!StringUtil.IsNullOrEmpty(url))
             {
                 if (url.ToLower().StartsWith("https://"))
                     provider = EntryKind.Https;
@@ -694,8 +692,8 @@ namespace SharePointConnector
                     // match amazonaws.com makes it S3Compatible.
                     if (connection != null)
                     {
-                        String address = StringUtil.PT(connection.GetConnectionProperty("StorageBaseURL"), connection.GetConnectionProperty("CustomURL"));
-                        if (!StringUtil.xw(address) && !new RegexMatcher("(s3-|s3\\.)?(.*)\\.amazonaws\\.com").q(address))
+                        String address = StringUtil.IfEmpty(connection.GetConnectionProperty("StorageBaseURL"), connection.GetConnectionProperty("CustomURL"));
+                        if (!StringUtil.IsNullOrEmpty(address) && !new RegexMatcher("(s3-|s3\\.)?(.*)\\.amazonaws\\.com").q(address))
                         {
                             provider = EntryKind.S3Compatible;
                         }
@@ -831,7 +829,7 @@ namespace SharePointConnector
         private static StringList<FilterCriterion> ParseFilterCriteria(string filter, ConnectionSettings settings)
         {
             StringList<FilterCriterion> criteria = new StringList<FilterCriterion>();
-            if (!StringUtil.xw(filter))
+            if (!StringUtil.IsNullOrEmpty(filter))
             {
                 var parts = SplitCriteria(filter);
                 using (ItemEnumerator<string> enumerator = parts.c())

@@ -33,7 +33,7 @@ namespace SharePointConnector
       this.Connection = ((ConnectionInfo) Context.GetObject("connection"));
       try
       {
-        new plW(this.Connection, this).jE();
+        new TextQueryRunner(this.Connection, this).jE();
       }
       catch (RSBException ex)
       {
@@ -58,8 +58,7 @@ namespace SharePointConnector
 
     public StringList<RSBItem> GetItems()
     {
-      StringList<RSBItem> items = null;
-      return items;
+      return null;
     }
 
     protected internal void RunQuery()
@@ -106,7 +105,7 @@ namespace SharePointConnector
       {
         try
         {
-          runner = new StreamQueryRunner((BodyStream) StringUtil.P(Context, path), (IDecodeSink) this, StringLengthHelper.O(path), StringUtil.JX(Options.csy, ","));
+          runner = new StreamQueryRunner((BodyStream) StringUtil.P(Context, path), (IDecodeSink) this, StringLengthHelper.O(path), StringUtil.Split(Options.csy, ","));
           runner.b();
         }
         finally
@@ -147,7 +146,7 @@ namespace SharePointConnector
       rowHasData = true;
       // A field counts as null when it is empty and empty-as-null is on, when it reads "null" and
       // that option is on, or when it matches one of the comma-separated configured null values.
-      bool disable = ((Options.e && ("".Equals(text))) || ((Options.ctd && StringUtil.PY(text, "null"))) || ((!StringUtil.xw(Options.u) && StringUtil.Pe(StringUtil.JX(Options.u, ","), text))));
+      bool disable = ((Options.e && ("".Equals(text))) || ((Options.ctd && StringUtil.EqualsIgnoreCase(text, "null"))) || ((!StringUtil.IsNullOrEmpty(Options.u) && StringUtil.Pe(StringUtil.Split(Options.u, ","), text))));
       if (atStart)
       {
         // While setting up columns, we want to avoid setting a value if requested by the configuration.
@@ -252,8 +251,7 @@ namespace SharePointConnector
 
     public String Info()
     {
-      string info = null;
-      return info;
+      return null;
     }
 
     public virtual void Finish()
@@ -319,7 +317,7 @@ namespace SharePointConnector
       // Options, charset and column hints are reloaded each time, so a reset via Write starts from
       // a clean state.
       Options = TextOptions.g(Context, Context.GetInputItem(), Connection.sC());
-      charset = StringUtil.PT(Connection.GetConnectionProperty("Charset"),"utf-8");
+      charset = StringUtil.IfEmpty(Connection.GetConnectionProperty("Charset"),"utf-8");
       if (Options.v)
       {
         StringList<RSBItem> schemaColumns = Options.G.GetColumns();
@@ -328,13 +326,13 @@ namespace SharePointConnector
         int[] widths = new int[schemaColumns.QG()];
         for (int k = 0; k < schemaColumns.QG(); k++)
         {
-          widths[k] = StringUtil.Pl(schemaColumns.Cf(k).GetAttr("columnsize"), 0);
+          widths[k] = StringUtil.ParseInt(schemaColumns.Cf(k).GetAttr("columnsize"), 0);
         }
         this.Writer = new FixedWidthWriter(this, widths);
       }
       else
       {
-        this.Writer = new DelimitedWriter((IRowSource) this,Options.P, StringUtil.PU(Context.GetInput("TrimSpaces"), false), Options.S);
+        this.Writer = new DelimitedWriter((IRowSource) this,Options.P, StringUtil.ToBool(Context.GetInput("TrimSpaces"), false), Options.S);
         ((DelimitedWriter) this.Writer).U(Options.ctb);
         ((DelimitedWriter) this.Writer).V(Options.ctc);
         ((DelimitedWriter) this.Writer).M(Options.c);
@@ -361,7 +359,7 @@ namespace SharePointConnector
       {
         columnNames[n] = Context.GetInput("colname", n);
         String dataType = Context.GetInput("datatype", n);
-        if ((!StringUtil.xw(dataType)) && (StringUtil.PY(dataType, "decimal")))
+        if ((!StringUtil.IsNullOrEmpty(dataType)) && (StringUtil.EqualsIgnoreCase(dataType, "decimal")))
         {
           numericColumns[n] = true;
         }
@@ -372,7 +370,7 @@ namespace SharePointConnector
     {
       // If nothing was pushed but columns are known and pushempty is set, one row of empty strings
       // is sent so callers still get the column layout.
-      if ((rowCount == 0) && (columns.D() > 0) && StringUtil.PU(Context.GetInput("pushempty"), false))
+      if ((rowCount == 0) && (columns.D() > 0) && StringUtil.ToBool(Context.GetInput("pushempty"), false))
       {
         Context.GetOutputItem().UseVectorItem(true);
         ArnPairList<String> values = new ArnPairList<String>();
@@ -399,7 +397,7 @@ namespace SharePointConnector
       foreach (RSBItem column in schemaColumns.k())
       {
         // Currency columns from the schema are treated as numeric, like decimal ones.
-        if (StringUtil.PY(column.GetAttr("DataTypeName"), "currency"))
+        if (StringUtil.EqualsIgnoreCase(column.GetAttr("DataTypeName"), "currency"))
         {
           this.numericColumns[index] = true;
         }
@@ -442,12 +440,12 @@ namespace SharePointConnector
         {
           baseName = "Col" + i;
         }
-        if (!StringUtil.xw((String) names.F(i)))
+        if (!StringUtil.IsNullOrEmpty((String) names.F(i)))
         {
           baseName = (String) names.F(i);
         }
         String unique = baseName;
-        for (int suffix = 1; !StringUtil.xw(unique) && used.ContainsKey(unique.ToLower()); ++suffix)
+        for (int suffix = 1; !StringUtil.IsNullOrEmpty(unique) && used.ContainsKey(unique.ToLower()); ++suffix)
         {
           unique = baseName + suffix;
         }
@@ -532,7 +530,7 @@ namespace SharePointConnector
           if (Options.n)
           {
             String internalName = tableColumns.t(name) != null ? tableColumns.t(name).GetExtraInfo("other:internalname") : "";
-            if (!StringUtil.xw(internalName))
+            if (!StringUtil.IsNullOrEmpty(internalName))
             {
               // When table metadata gives an internal name, the column points at that name's
               // position in the header, or at its ColN slot when there is no header; a missing
@@ -541,7 +539,7 @@ namespace SharePointConnector
             }
           }
           columns.D(name, value);
-          if (Options.q && StringUtil.PY(name, "RowNumber"))
+          if (Options.q && StringUtil.EqualsIgnoreCase(name, "RowNumber"))
           {
             rowNumberIndex = value;
           }
@@ -612,7 +610,7 @@ namespace SharePointConnector
 
     private void Log(String message)
     {
-      if (!StringUtil.xw(Options.d))
+      if (!StringUtil.IsNullOrEmpty(Options.d))
       {
         LogManager.h(Options.d).O(3, "\r\n" + message);
       }

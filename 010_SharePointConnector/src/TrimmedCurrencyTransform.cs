@@ -22,7 +22,7 @@ namespace SharePointConnector
 			for (int index = 0; index < columns.Length; index++)
 			{
 				column = columns[index];
-				bool skip = !StringUtil.PU(column.GetExtraInfo("iscurrency"), false);
+				bool skip = !StringUtil.ToBool(column.GetExtraInfo("iscurrency"), false);
 				if (!skip)
 				{
 					currencyColumns.Add(column.GetColumnName());
@@ -42,7 +42,7 @@ namespace SharePointConnector
 					name = names.get_Current();
 					value = row.GetAttr(name);
 					// Empty values are left as they are.
-					skip = StringUtil.xw(value);
+					skip = StringUtil.IsNullOrEmpty(value);
 					if (!skip)
 					{
 						row.SetAttr(name, StringUtil.YM(row.GetAttr(name)));

@@ -17,21 +17,19 @@ namespace SharePointConnector
 
     public static String BuildAuthorizeUrl(String sHost, String sTenant, int nEndpoint)
     {
-      String str = UrlBuilder.BuildOAuthBase(sHost, sTenant, nEndpoint) + "authorize";
-      return str;
+      return UrlBuilder.BuildOAuthBase(sHost, sTenant, nEndpoint) + "authorize";
     }
 
     public static String BuildTokenUrl(String sHost, String sTenant, int nEndpoint)
     {
-      String str = UrlBuilder.BuildOAuthBase(sHost, sTenant, nEndpoint) + "token";
-      return str;
+      return UrlBuilder.BuildOAuthBase(sHost, sTenant, nEndpoint) + "token";
     }
 
     private static String BuildOAuthBase(String sHost, String sTenant, int nEndpoint)
     {
       String str = UrlBuilder.GetLoginHost(sHost);
       // An empty tenant leaves the segment out, so the path starts directly at oauth2/.
-      if (!StringUtil.xw(sTenant))
+      if (!StringUtil.IsNullOrEmpty(sTenant))
       {
         str += sTenant;
         str += "/";
@@ -52,7 +50,7 @@ namespace SharePointConnector
     public static String BuildAdminConsentUrl(String sHost, String sTenant, int nEndpoint)
     {
       String str = UrlBuilder.GetLoginHost(sHost);
-      if (!StringUtil.xw(sTenant))
+      if (!StringUtil.IsNullOrEmpty(sTenant))
       {
         str += sTenant;
         str += "/";

@@ -16,8 +16,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
     #endregion
 
     public string Info() {
-    string info = "";
-      return info;
+      return "";
 
   }
 
@@ -28,24 +27,24 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
     public void Exec(RSBContext rssbContext) {
 			Context = rssbContext;
 			bool flag;
-      bool parseData = StringUtil.PU(rssbContext.GetInput("parsedata"), true);
+      bool parseData = StringUtil.ToBool(rssbContext.GetInput("parsedata"), true);
       if (!parseData) {
         LoadResource(rssbContext);
         return;
       }
       HasResponseHeaders = rssbContext.GetInputCount("pushresponseheader") > 0;
 
-		pushRowsNext = StringUtil.PU(rssbContext.GetInput("pushrowsnext"), false);
-		Limit = StringUtil.Pl(rssbContext.GetInput("Limit"), 0);
+		pushRowsNext = StringUtil.ToBool(rssbContext.GetInput("pushrowsnext"), false);
+		Limit = StringUtil.ParseInt(rssbContext.GetInput("Limit"), 0);
 
 		int pageSize;
-		pageSize = StringUtil.Pl(rssbContext.GetInput("PageSize"), 1000);
+		pageSize = StringUtil.ParseInt(rssbContext.GetInput("PageSize"), 1000);
 		flag = !((Limit > 0 && Limit < pageSize));
 		if (!flag) {
 			pageSize = Limit;
 		}
 
-		TextFormat = StringUtil.PT(rssbContext.GetInput("decoding"), "NONE").ToUpper();
+		TextFormat = StringUtil.IfEmpty(rssbContext.GetInput("decoding"), "NONE").ToUpper();
 		flag = !((StringSlicer.b(TextFormat, "NONE")));
 		if (!flag) {
 			ShouldFetch = false;
@@ -56,11 +55,11 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 		  Consumer = new DatabaseWriter(rssbContext);
 		  Consumer.ds(this);
 			  Consumer.dV(pageSize);
-			  Consumer.X(StringUtil.PU(rssbContext.GetInput("usevectoritems"), false));
-			  Consumer.O(StringUtil.PT(rssbContext.GetInput("pushprefix"), ""));
-			  Consumer.F(StringUtil.PU(rssbContext.GetInput("outputprefix"), false));
-			  Consumer.dQ(StringUtil.PU(rssbContext.GetInput("pushrepeatelementorder"), false));
-			  Consumer.dX(StringUtil.PU(rssbContext.GetInput("pushrowifmissingsubrepeat"), true));
+			  Consumer.X(StringUtil.ToBool(rssbContext.GetInput("usevectoritems"), false));
+			  Consumer.O(StringUtil.IfEmpty(rssbContext.GetInput("pushprefix"), ""));
+			  Consumer.F(StringUtil.ToBool(rssbContext.GetInput("outputprefix"), false));
+			  Consumer.dQ(StringUtil.ToBool(rssbContext.GetInput("pushrepeatelementorder"), false));
+			  Consumer.dX(StringUtil.ToBool(rssbContext.GetInput("pushrowifmissingsubrepeat"), true));
 			  HeaderMap elementMapping = new HeaderMap();
 			  flag = !((rssbContext.GetInputCount("elementmappath") == rssbContext.GetInputCount("elementmapname")));
 			  if (!(flag)) {
@@ -93,7 +92,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 				  AggregatePaths.D((object)rssbContext.GetInput("aggregatepath", i), (object)rssbContext.GetInput("aggregatename", i));
 			  }
 			  Consumer.dc(AggregatePaths);
-			  Consumer.dK(StringUtil.PT(rssbContext.GetInput("aggregateformat"), DatabaseWriter.M));
+			  Consumer.dK(StringUtil.IfEmpty(rssbContext.GetInput("aggregateformat"), DatabaseWriter.M));
 			  HeaderMap delimitedCollection = new HeaderMap();
 			  flag = !((rssbContext.GetInputCount("delimitedpath") == rssbContext.GetInputCount("delimitedname")));
 			  if (!(flag)) {
@@ -105,7 +104,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 				  delimitedCollection.D((object)rssbContext.GetInput("delimitedpath", i), (object)rssbContext.GetInput("delimitedname", i));
 			  }
 			  Consumer.dd(delimitedCollection);
-			  Consumer.dY(StringUtil.PT(rssbContext.GetInput("fielddelimiter"), ","));
+			  Consumer.dY(StringUtil.IfEmpty(rssbContext.GetInput("fielddelimiter"), ","));
 			  SplitAggregateMap = new StringMap<string, string>();
 			  flag = !((rssbContext.GetInputCount("splitaggregatepath") == rssbContext.GetInputCount("splitaggregatename")));
 			  if (!(flag)) {
@@ -118,15 +117,15 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 					  SplitAggregateMap.Wu(rssbContext.GetInput("splitaggregatepath", i), rssbContext.GetInput("splitaggregatename", i));
 				  }
 			  }
-			  flag = !((StringUtil.xw(rssbContext.GetInput("resultcodexpath"))));
+			  flag = !((StringUtil.IsNullOrEmpty(rssbContext.GetInput("resultcodexpath"))));
 			  if (!(flag)) {
 				  elementMapping.D((object)rssbContext.GetInput("resultcodexpath"), (object)"resultcodexpath");
 			  }
-			  flag = !((StringUtil.xw(rssbContext.GetInput("resultsuccesscode"))));
+			  flag = !((StringUtil.IsNullOrEmpty(rssbContext.GetInput("resultsuccesscode"))));
 			  if (!(flag)) {
 				  elementMapping.D((object)rssbContext.GetInput("resultsuccesscode"), (object)"resultsuccesscode");
 			  }
-			  flag = !((StringUtil.xw(rssbContext.GetInput("errormsgxpath"))));
+			  flag = !((StringUtil.IsNullOrEmpty(rssbContext.GetInput("errormsgxpath"))));
 			  if (!(flag)) {
 				  elementMapping.D((object)rssbContext.GetInput("errormsgxpath"), (object)"errormsgxpath");
 			  }
@@ -136,7 +135,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 			  i++) {
 				  repeatElements.Add(rssbContext.GetInput("repeatelement", i));
 			  }
-			  Consumer.J(StringUtil.PU(rssbContext.GetInput("indexparentnodes"), true));
+			  Consumer.J(StringUtil.ToBool(rssbContext.GetInput("indexparentnodes"), true));
 			  StringList<string> subRepeatElements = new StringList<string>();
 			  for (int i = 0;
 			  i < rssbContext.GetInputItem().GetAttrCount("subrepeatelement");
@@ -144,7 +143,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 				  subRepeatElements.Add(rssbContext.GetInput("subrepeatelement", i));
 			  }
 			  Consumer.n(subRepeatElements);
-			  Consumer.y(elementMapping, repeatElements, StringUtil.PU(rssbContext.GetInput("getallrepeatelementtags"), true));
+			  Consumer.y(elementMapping, repeatElements, StringUtil.ToBool(rssbContext.GetInput("getallrepeatelementtags"), true));
 			  // Exec
 			  LoadResource(rssbContext);
 			  flag = !((PendingException != null));
@@ -181,7 +180,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 					Cancel();
 					return;
 				}
-				bool useVectorItems = StringUtil.PU(Context.GetInput("usevectoritems"), false);
+				bool useVectorItems = StringUtil.ToBool(Context.GetInput("usevectoritems"), false);
 				flag = !((pushRowsNext));
 				if (!(flag)) {
 					item.AppendAttr("rows@next", StringUtil.xg(RowCount));
@@ -204,7 +203,7 @@ internal class XmlGetOperation : ResourceLoader, RSSBus.RSBOperation, IXmlOperat
 				for (int i = 0;
 				i < n;
 				i++) {
-					string name = StringUtil.PT(Context.GetInput("aggregatename", i), "").ToLower();
+					string name = StringUtil.IfEmpty(Context.GetInput("aggregatename", i), "").ToLower();
 					bool parseColumnVector = false;
 					int parseColumnIndex = -1;
 					flag = !((useVectorItems));

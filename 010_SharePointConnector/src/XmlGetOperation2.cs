@@ -9,14 +9,14 @@ namespace SharePointConnector {
     }
 
     public void Exec(RSSBus.RSBContext ctxt) {
-      string typDetScheme = StringUtil.PT(ctxt.GetInput("TypeDetectionScheme"), "rowscan");
-      this.UseRowScan = StringUtil.PY(typDetScheme, "rowscan");
-      this.RowScanDepth = StringUtil.Pl(ctxt.GetInput("RowScanDepth"), 100);
-      int fetchSize = StringUtil.Pl(ctxt.GetInput("PageSize"), 1000);
+      string typDetScheme = StringUtil.IfEmpty(ctxt.GetInput("TypeDetectionScheme"), "rowscan");
+      this.UseRowScan = StringUtil.EqualsIgnoreCase(typDetScheme, "rowscan");
+      this.RowScanDepth = StringUtil.ParseInt(ctxt.GetInput("RowScanDepth"), 100);
+      int fetchSize = StringUtil.ParseInt(ctxt.GetInput("PageSize"), 1000);
       if (this.RowScanDepth < fetchSize) {
         fetchSize = this.RowScanDepth;
       }
-      PathDelimiter = StringUtil.PT(ctxt.GetInput("pathdelimiter"), "|").Substring(0,1);
+      PathDelimiter = StringUtil.IfEmpty(ctxt.GetInput("pathdelimiter"), "|").Substring(0,1);
       this.G = new ErrorReporter(ctxt);
       this.G.qU(this);
       this.G.qK(fetchSize);
@@ -29,13 +29,13 @@ namespace SharePointConnector {
 
       HeaderMap jcols = new HeaderMap();
 
-      if (!StringUtil.xw(ctxt.GetInput("resultcodexpath"))) {
+      if (!StringUtil.IsNullOrEmpty(ctxt.GetInput("resultcodexpath"))) {
         jcols.D(ctxt.GetInput("resultcodexpath"), "resultcodexpath");
       }
-      if (!StringUtil.xw(ctxt.GetInput("resultsuccesscode"))) {
+      if (!StringUtil.IsNullOrEmpty(ctxt.GetInput("resultsuccesscode"))) {
         jcols.D(ctxt.GetInput("resultsuccesscode"), "resultsuccesscode");
       }
-      if (!StringUtil.xw(ctxt.GetInput("errormsgxpath"))) {
+      if (!StringUtil.IsNullOrEmpty(ctxt.GetInput("errormsgxpath"))) {
         jcols.D(ctxt.GetInput("errormsgxpath"), "errormsgxpath");
       }
       ItemList2<string> repeatelements = new ItemList2<string>();
@@ -43,7 +43,7 @@ namespace SharePointConnector {
         repeatelements.Add(ctxt.GetInput("repeatelement", j));
       }
 
-      this.G.n(StringUtil.PU(ctxt.GetInput("indexparentnodes"), true));
+      this.G.n(StringUtil.ToBool(ctxt.GetInput("indexparentnodes"), true));
 
       ItemList2<string> subrepeatelements = new ItemList2<string>();
       for(int l = 0; l < ctxt.GetInputItem().GetAttrCount("subrepeatelement"); l++) {
@@ -51,7 +51,7 @@ namespace SharePointConnector {
       }
       this.G.qx(subrepeatelements);
 
-      this.G.U(jcols, repeatelements, StringUtil.PU(ctxt.GetInput("getallrepeatelementtags"), true));
+      this.G.U(jcols, repeatelements, StringUtil.ToBool(ctxt.GetInput("getallrepeatelementtags"), true));
 
       base.q(ctxt);
       if (J != null) {
@@ -128,8 +128,8 @@ namespace SharePointConnector {
     }
 
     private void popTypes(RSSBus.RSBContext ctxt) {
-      if (StringUtil.PU(ctxt.GetInput("sorttablecolumns"), true)) {
-        bool sortOrdinal = StringUtil.PU(ctxt.GetInput("sorttablecolumnsordinal"), false);
+      if (StringUtil.ToBool(ctxt.GetInput("sorttablecolumns"), true)) {
+        bool sortOrdinal = StringUtil.ToBool(ctxt.GetInput("sorttablecolumnsordinal"), false);
         ColumnNames = StringUtil.JI(ColumnNames, sortOrdinal);
       }
 
@@ -181,7 +181,7 @@ namespace SharePointConnector {
     private string getXpathForPath(string thepath) {
       if (thepath.IndexOf('.') >= 0) {
         PathBuilder sb = new PathBuilder();
-        string[] parts = StringUtil.JX(thepath, PathDelimiter);
+        string[] parts = StringUtil.Split(thepath, PathDelimiter);
         int j;
         for (j=0 ; j<parts.Length ; j++) {
           if (parts[j].IndexOf('.') >= 0) {

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.Common;
-using EvdeFen.Sql.Exp;
 using RSSBus;
 using EvdeFen.Sql;
 using System.Xml.Xsl;
@@ -23,7 +22,7 @@ namespace SharePointConnector {
         }
         public void Exec( RSSBus.RSBContext context) { 
           h(context);
-          bool compatibilityOff = ! StringUtil.PU(
+          bool compatibilityOff = ! StringUtil.ToBool(
             cre.GetAttr("BackwardsCompatibilityMode"), false);
           if (!compatibilityOff) {ExecuteStatement(context);}else { 
           ExecuteLegacy(context);}
@@ -34,7 +33,7 @@ namespace SharePointConnector {
           // Paging defaults on only for statements that are not SELECT, SELECT INTO or a stored
           // procedure. An explicit "enablepaging" attribute overrides this default.
           bool pagingDefault = A !=null&& A.GetStatementType()!= EvdeFen.Sql.StatementType.SELECT&& A.GetStatementType() != EvdeFen.Sql.StatementType.SELECTINTO&& ! A.IsStoredProcedure();
-          L= StringUtil.PU(cre.GetAttr("enablepaging"),pagingDefault);  StateStore store= (StateStore)context.GetObject("statestore");
+          L= StringUtil.ToBool(cre.GetAttr("enablepaging"),pagingDefault);  StateStore store= (StateStore)context.GetObject("statestore");
           CursorState state = (CursorState)store.jp(iteratorId);
           crg=
             state!=null?state.Iterator:null;
@@ -48,7 +47,7 @@ namespace SharePointConnector {
             // Everything after this point runs only on the first call for this iterator id, or
             // whenever paging is on.
             cre.SetAttr("usevectoritems","TRUE");
-            cre.SetAttr("getallrepeatelementtags",StringUtil.PT(
+            cre.SetAttr("getallrepeatelementtags",StringUtil.IfEmpty(
               cre.GetAttr("getallrepeatelementtags"),"FALSE"));
             if (! L)
               cre.SetAttr("pushrowsnext","FALSE");else 
@@ -56,7 +55,7 @@ namespace SharePointConnector {
             // An explicit "repeatelement" wins over "xpath". Otherwise each ';'-separated path
             // becomes one indexed repeat element, so "a;b" gives index 0 = "a" and index 1 = "b".
             if
-              (cre.GetAttrCount("repeatelement")==0 && ! StringUtil.xw(
+              (cre.GetAttrCount("repeatelement")==0 && ! StringUtil.IsNullOrEmpty(
               cre.GetAttr("xpath"))) { 
               int index= 0;
               string [] paths = StringUtil.wU(cre.GetAttr("xpath"), true, ";");
@@ -83,7 +82,7 @@ namespace SharePointConnector {
               // After this append the name can never be empty, so the "Failed to get columns"
               // branch below does not run from this path.
               script+= ".rsb";
-              if (! StringUtil.xw(script)) { 
+              if (! StringUtil.IsNullOrEmpty(script)) { 
                 cre.SetAttr("@info","");
                 RSSBus.RSBItem[] feed = B.GetFeed(script,cre, null);
                 ItemList outputs = new ItemList();
@@ -120,7 +119,7 @@ namespace SharePointConnector {
               if (PathResolver.IsRemoteUri(
                 cre.GetAttr("uri"))){ string
                   uri = PathResolver.GetInputOrTableUri(B, tableName);
-                if (! StringUtil.xw(uri))
+                if (! StringUtil.IsNullOrEmpty(uri))
                   cre.SetAttr("uri",uri);
               }
               EvdeFen.Sql.ColumnInfo[] columnInfos = TableLookup.l(crf,table.GetCatalog(),
@@ -163,12 +162,12 @@ namespace SharePointConnector {
                 format = "";
               if (columns !=null) { 
                 format=
-                StringUtil.PT(columns.dp(i,"other:valueformat"),"");
+                StringUtil.IfEmpty(columns.dp(i,"other:valueformat"),"");
                 if (format.ToLower().Equals(
                   "aggregate")) { 
                   string path=
-                  columns !=null? StringUtil.PT(columns.dp(i, "other:xPath"),"").ToLower(
-                  ):StringUtil.PT(columnItems[i].GetAttr(
+                  columns !=null? StringUtil.IfEmpty(columns.dp(i, "other:xPath"),"").ToLower(
+                  ):StringUtil.IfEmpty(columnItems[i].GetAttr(
                   "other:xPath"),"").ToLower();
                   string name = "";
                   if (columns !=null)name= columns.w(i);
@@ -186,12 +185,12 @@ namespace SharePointConnector {
                 
               }else { 
                 format =
-                StringUtil.PT(columnItems[i].GetAttr("other:valueformat"),"");
+                StringUtil.IfEmpty(columnItems[i].GetAttr("other:valueformat"),"");
                 if (format.ToLower().Equals(
                   "aggregate")) { 
                   string path=
-                  columns !=null? StringUtil.PT(columns.dp(i, "other:xPath"),"").ToLower(
-                  ):StringUtil.PT(columnItems[i].GetAttr(
+                  columns !=null? StringUtil.IfEmpty(columns.dp(i, "other:xPath"),"").ToLower(
+                  ):StringUtil.IfEmpty(columnItems[i].GetAttr(
                   "other:xPath"),"").ToLower();
                   string name = "";
                   if (columns !=null)name= columns.w(i);
@@ -217,7 +216,7 @@ namespace SharePointConnector {
           string iteratorId = "XML-" + TableLookup.Lg(context,cre);
           cre.SetAttr("iteratorid",iteratorId);
           bool pagingDefault = A !=null&& A.GetStatementType()!= EvdeFen.Sql.StatementType.SELECT&& A.GetStatementType() != EvdeFen.Sql.StatementType.SELECTINTO&& ! A.IsStoredProcedure();
-          L= StringUtil.PU(cre.GetAttr("enablepaging"),pagingDefault);  StateStore store= (StateStore)context.GetObject("statestore");
+          L= StringUtil.ToBool(cre.GetAttr("enablepaging"),pagingDefault);  StateStore store= (StateStore)context.GetObject("statestore");
           CursorState state = (CursorState)store.jp(iteratorId);
           crg=
             state!=null?state.Iterator:null;
@@ -250,7 +249,7 @@ namespace SharePointConnector {
             if (A == null) {
               B.Call(new PassThroughOperation(), cre, this);
             } else if (A.IsStoredProcedure()) { 
-              if (cre.GetAttrCount("repeatelement")==0 && ! StringUtil.xw(
+              if (cre.GetAttrCount("repeatelement")==0 && ! StringUtil.IsNullOrEmpty(
                 cre.GetAttr("xpath"))) { 
                 int index = 0;
                 string [] paths = StringUtil.wU(cre.GetAttr("xpath"), true, ";");
@@ -272,7 +271,7 @@ namespace SharePointConnector {
                 script = A.
                   GetOriginal();
               script+= ".rsb";
-              if (! StringUtil.xw(script)) { 
+              if (! StringUtil.IsNullOrEmpty(script)) { 
                 cre.SetAttr("@info","");
                 RSSBus.RSBItem[] feed = B.GetFeed(script,cre, null);
                 ItemList outputs = new ItemList();
@@ -300,11 +299,11 @@ namespace SharePointConnector {
               bool isDocument;
               // A "datamodel" attribute on the request takes precedence over the connection's
               // DataModel property. An upper-case match with X selects the document model.
-              if (! StringUtil.xw(
-                cre.GetAttr("datamodel"))){ dataModel = StringUtil.PT(
+              if (! StringUtil.IsNullOrEmpty(
+                cre.GetAttr("datamodel"))){ dataModel = StringUtil.IfEmpty(
                   cre.GetAttr("datamodel"),DataModelNames.crb);
                 isDocument = dataModel.ToUpperInvariant().Equals(DataModelNames.X);}else { 
-                dataModel = StringUtil.PT(crf.GetConnectionProperty(
+                dataModel = StringUtil.IfEmpty(crf.GetConnectionProperty(
                   "DataModel"),DataModelNames.crb);
                 isDocument = dataModel.ToUpperInvariant().Equals(DataModelNames.X);
               }
@@ -313,7 +312,7 @@ namespace SharePointConnector {
               EvdeFen.Sql.SqlTable table =statement.GetTable();
               cre.SetAttr("query:table",table.GetName());
               if
-                (StringUtil.PT(cre.GetAttr("xmlformat"),"XML").ToUpper(
+                (StringUtil.IfEmpty(cre.GetAttr("xmlformat"),"XML").ToUpper(
                 ).Equals("XMLTABLE")) { EvdeFen.Sql.TableInfo
                   tableInfo = null; try { tableInfo = TableLookup.F(context, table.GetName(),true);}
                 catch (RSSBus.RSBException){throw;}
@@ -341,7 +340,7 @@ namespace SharePointConnector {
                   try
                   { 
                     EvdeFen.Sql.TableInfo
-                      lastInfo = TableLookup.F(context, !StringUtil.xw(lastName)?lastName:table.GetName(),
+                      lastInfo = TableLookup.F(context, !StringUtil.IsNullOrEmpty(lastName)?lastName:table.GetName(),
                       true);
                     xpath = 
                       lastInfo.GetExtraInfo("xpath");
@@ -349,7 +348,7 @@ namespace SharePointConnector {
                     // If the last segment's own xpath already ends with that segment, the table is
                     // defined directly. Clearing the parent and child names then skips the
                     // parent-based flattening below.
-                    if (xpath != null && ! StringUtil.xw(lastName)&& xpath.EndsWith(lastName)) { 
+                    if (xpath != null && ! StringUtil.IsNullOrEmpty(lastName)&& xpath.EndsWith(lastName)) { 
                       parentName = "";
                       childName = "";
                     }
@@ -364,7 +363,7 @@ namespace SharePointConnector {
                   // Lookup failures are swallowed so the xpath can fall back to the parent table
                   // and then to the request's "xpath". Only when all three are empty is the error
                   // raised.
-                  if (! StringUtil.xw(parentName) && StringUtil.xw(xpath)) { 
+                  if (! StringUtil.IsNullOrEmpty(parentName) && StringUtil.IsNullOrEmpty(xpath)) { 
                     try
                     { 
                       EvdeFen.Sql.TableInfo parentInfo = TableLookup.F(context, parentName,
@@ -376,13 +375,13 @@ namespace SharePointConnector {
                         ; }
                     
 
-                    if (StringUtil.xw(xpath))
+                    if (StringUtil.IsNullOrEmpty(xpath))
                     { 
                       xpath = cre.GetAttr("xpath");
                     }
                     
 
-                    if (StringUtil.xw(xpath))
+                    if (StringUtil.IsNullOrEmpty(xpath))
                     { 
                       throw new RSSBus.RSBException("XMLGet",
                         "Vertically flattening tables defined in RSD files is not permitted.  A XPath must be specified to vertically flatten this table."
@@ -393,14 +392,14 @@ namespace SharePointConnector {
                     string path = DataModelNames.q(cre, xpath, parentName, childName, dataModel);
                     // With three or more segments, the middle part is appended to the parent path.
                     // For "p.m.c", for example, this gives path + ".m".
-                    cre.SetAttr("parenttablepath", StringUtil.xw(middleName) ? path : path + "." + middleName);
+                    cre.SetAttr("parenttablepath", StringUtil.IsNullOrEmpty(middleName) ? path : path + "." + middleName);
                   }
                   else { 
-                    if (StringUtil.xw(xpath))
+                    if (StringUtil.IsNullOrEmpty(xpath))
                     { 
                       xpath = cre.GetAttr("xpath");
                     }
-                    if (!StringUtil.xw(parentTablePath))
+                    if (!StringUtil.IsNullOrEmpty(parentTablePath))
                     { 
                       cre.SetAttr("parenttablepath", parentTablePath);
                     }
@@ -422,29 +421,29 @@ namespace SharePointConnector {
                     xpath = null;
                   try { 
                     EvdeFen.Sql.TableInfo
-                      parentInfo = TableLookup.F(context, !StringUtil.xw(parentName)?parentName:table.GetName(),
+                      parentInfo = TableLookup.F(context, !StringUtil.IsNullOrEmpty(parentName)?parentName:table.GetName(),
                       false);
                     xpath = 
                     parentInfo.GetExtraInfo("xpath");found = true;
                   }catch(Exception){;
                   }
                     
-                  if (StringUtil.xw(xpath)){
+                  if (StringUtil.IsNullOrEmpty(xpath)){
                     xpath = cre.GetAttr("xpath");
                   }
                     
-                  if (!StringUtil.xw(parentName))
+                  if (!StringUtil.IsNullOrEmpty(parentName))
                   { 
                     // A dotted name whose parent was not found and which has no fallback xpath is
                     // rejected as an invalid vertical table.
-                    if (!found && StringUtil.xw(xpath))
+                    if (!found && StringUtil.IsNullOrEmpty(xpath))
                     { 
                       throw new RSSBus.RSBException("XMLGet", "Invalid vertical table specified for the provided XPaths.  The vertical table must start with the last element in the XPath."
                         );
                     }
                     
 
-                    if (StringUtil.xw(xpath))
+                    if (StringUtil.IsNullOrEmpty(xpath))
                     { 
                       throw new RSSBus.RSBException("XMLGet",
                         "Vertically flattening tables defined in RSD files is not permitted.  A XPath must be specified to vertically flatten this table."
@@ -507,7 +506,7 @@ namespace SharePointConnector {
             }if (! affectedRowsPushed) { 
               affectedRows=
                 item.GetAttr("@affectedrows");
-              if (! StringUtil.xw(affectedRows)) { 
+              if (! StringUtil.IsNullOrEmpty(affectedRows)) { 
                 copy=
                   B.CreateItem();
                 if (item.IsVectorItem()) { 

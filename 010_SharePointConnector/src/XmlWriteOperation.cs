@@ -8,8 +8,7 @@ namespace SharePointConnector {
 	//#########################################################################################
 	internal class XmlWriteOperation : RSBOperation {
 	    public string Info() {
-	string info = "";
-	      return info;
+	      return "";
 	
 	  }
 	
@@ -17,7 +16,7 @@ namespace SharePointConnector {
 	      XmlHandle xml = DocumentFactory.n(rssbContext, rssbContext.GetInput("handle"));
 	
 	      try {
-	        string type = StringUtil.PT(rssbContext.GetInput("type"), "ELEMENT").ToUpper();
+	        string type = StringUtil.IfEmpty(rssbContext.GetInput("type"), "ELEMENT").ToUpper();
 	
 	        int addtype = -1;
 	
@@ -69,7 +68,7 @@ namespace SharePointConnector {
 	
 	        DocumentFactory.q(xml, addtype, name, value, namespaces);
 	      } finally {
-	        if (xml != null && StringUtil.xw(rssbContext.GetInput("handle"))) {
+	        if (xml != null && StringUtil.IsNullOrEmpty(rssbContext.GetInput("handle"))) {
 	          xml.q();
 	        }
 	      }

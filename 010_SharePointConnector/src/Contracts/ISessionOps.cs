@@ -19,7 +19,7 @@ namespace SharePointConnector
 	/// reads ("Name") or sets ("Name=Value") a setting (ReadOption); "SOAPResponse" is the last
 	/// answer, "IncludedFields" the fields a GetListItems asks for.
 	/// </summary>
-	internal abstract class ISessionOps : dEx, ICryptoEngine
+	internal abstract class ISessionOps : ResponseCursor, ICryptoEngine
 	{
 		private const string SoapNs = "http://schemas.microsoft.com/sharepoint/soap/";
 
@@ -41,7 +41,7 @@ namespace SharePointConnector
 		public virtual void OnError(int code, string message) { }
 
 		/// <summary>The settings the service does not hold itself: kept by name, "SOAPResponse" the last answer.</summary>
-		protected internal virtual string ReadOption(ljr option)
+		protected internal virtual string ReadOption(ClientOption option)
 		{
 			if (option.g("SOAPResponse"))
 			{
@@ -231,7 +231,7 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("ISessionOps.oW");
 		}
 
-		public void w(SharePointConnector.lOh arg0, SharePointConnector.lOh arg1)
+		public void w(SharePointConnector.TextBuffer arg0, SharePointConnector.TextBuffer arg1)
 		{
 			string name = arg0.M();
 			arg1.D(XmlConvert.DecodeName(name.StartsWith("ows_") ? name.Substring(4) : name));
@@ -247,7 +247,7 @@ namespace SharePointConnector
 			E.text = siteUrl.TrimEnd('/') + "/_vti_bin/" + (service ?? GetType().Name.Replace("Service", "")) + ".asmx";
 		}
 
-		public void a(SharePointConnector.lOh arg0, SharePointConnector.lOh arg1)
+		public void a(SharePointConnector.TextBuffer arg0, SharePointConnector.TextBuffer arg1)
 		{
 			arg1.D(arg0.M().Replace(" ", "_x0020_"));
 		}
@@ -272,7 +272,7 @@ namespace SharePointConnector
 
 		public object dlv;
 
-		public dEx E = new dEx();
+		public ResponseCursor E = new ResponseCursor();
 
 		public void EL(string arg0)
 		{
@@ -351,7 +351,7 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("ISessionOps.O");
 		}
 
-		public void OM(SharePointConnector.lOh arg0, bool arg1)
+		public void OM(SharePointConnector.TextBuffer arg0, bool arg1)
 		{
 			arg0.t();
 			if (IncludedFields().Count > 0)
@@ -412,12 +412,12 @@ namespace SharePointConnector
 			cursor = node;
 		}
 
-		public void r(string arg0, SharePointConnector.ljs arg1)
+		public void r(string arg0, SharePointConnector.SoapFileContent arg1)
 		{
 			arg1.data = System.IO.File.ReadAllBytes(arg0);
 		}
 
-		public void r(string arg0, string arg1, SharePointConnector.lOh arg2)
+		public void r(string arg0, string arg1, SharePointConnector.TextBuffer arg2)
 		{
 			b(arg0, arg2);
 			namespaceUri = SoapNs + arg1;
@@ -428,7 +428,7 @@ namespace SharePointConnector
 			throw new System.NotImplementedException("ISessionOps.s");
 		}
 
-		public void s(SharePointConnector.NativeStream arg0, SharePointConnector.ljs arg1)
+		public void s(SharePointConnector.NativeStream arg0, SharePointConnector.SoapFileContent arg1)
 		{
 			throw new System.NotImplementedException("ISessionOps.s");
 		}
@@ -465,7 +465,7 @@ namespace SharePointConnector
 
 		public string w(string arg0)
 		{
-			return ReadOption(new ljr(arg0 ?? ""));
+			return ReadOption(new ClientOption(arg0 ?? ""));
 		}
 		public string WU(string arg0)
 		{
@@ -480,7 +480,7 @@ namespace SharePointConnector
 		{
 			cursor = document;
 		}
-		public void b(string arg0, SharePointConnector.lOh arg1)
+		public void b(string arg0, SharePointConnector.TextBuffer arg1)
 		{
 			method = arg0;
 			namespaceUri = SoapNs;

@@ -59,7 +59,7 @@ namespace SharePointConnector
 		{
 			B = context;
 			cre = context.GetInputItem();
-			R = StringUtil.PT(cre.GetAttr("uriseparator"), R);
+			R = StringUtil.IfEmpty(cre.GetAttr("uriseparator"), R);
 			Input = cre;
 			crf = context.GetObject("connection") as ConnectionInfo;
 			A = context.GetObject("query") as SqlParser;
@@ -102,11 +102,11 @@ namespace SharePointConnector
 		public static string b(RSBItem item, IDataConnection connection)
 		{
 			string model = item.GetAttr("datamodel");
-			if (StringUtil.xw(model) && connection != null)
+			if (StringUtil.IsNullOrEmpty(model) && connection != null)
 			{
 				model = connection.GetConnectionProperty("DataModel");
 			}
-			return StringUtil.PT(model, crb);
+			return StringUtil.IfEmpty(model, crb);
 		}
 
 		/// <summary>Copies the table's document settings (its extra info) onto the item where unset.</summary>
@@ -119,7 +119,7 @@ namespace SharePointConnector
 			foreach (string name in new[] { "uri", "xpath", "jsonpath", "repeatelement", "format", "datamodel" })
 			{
 				string value = table.GetExtraInfo(name);
-				if (!StringUtil.xw(value) && StringUtil.xw(item.GetAttr(name)))
+				if (!StringUtil.IsNullOrEmpty(value) && StringUtil.IsNullOrEmpty(item.GetAttr(name)))
 				{
 					item.SetAttr(name, value);
 				}
@@ -133,12 +133,12 @@ namespace SharePointConnector
 		/// </summary>
 		public static string q(RSBItem item, string xpath, string parentName, string childName, string dataModel)
 		{
-			string path = StringUtil.PT(xpath, "");
-			if (!StringUtil.xw(childName) && !path.EndsWith("/" + childName))
+			string path = StringUtil.IfEmpty(xpath, "");
+			if (!StringUtil.IsNullOrEmpty(childName) && !path.EndsWith("/" + childName))
 			{
 				path = path.TrimEnd('/') + "/" + childName;
 			}
-			string[] paths = StringUtil.xw(childName) ? StringUtil.wU(path, true, cra) : new[] { path };
+			string[] paths = StringUtil.IsNullOrEmpty(childName) ? StringUtil.wU(path, true, cra) : new[] { path };
 			for (int i = 0; i < paths.Length; i++)
 			{
 				item.SetAttr("repeatelement", paths[i], i);
@@ -149,7 +149,7 @@ namespace SharePointConnector
 		/// <summary>Sorts the paths so that parents come before their children (relational model).</summary>
 		public static void q(StringList<string> paths, string dataModel)
 		{
-			if (StringUtil.PT(dataModel, crb).ToUpper().Equals(crc))
+			if (StringUtil.IfEmpty(dataModel, crb).ToUpper().Equals(crc))
 			{
 				paths.Sort((x, y) => x.Split('/').Length.CompareTo(y.Split('/').Length));
 			}
@@ -162,7 +162,7 @@ namespace SharePointConnector
 			string[] paths = new string[names.Length];
 			for (int i = 0; i < names.Length; i++)
 			{
-				names[i] = StringUtil.PT(columns[i].GetAttr("columnname"), columns[i].GetAttr("info:name"));
+				names[i] = StringUtil.IfEmpty(columns[i].GetAttr("columnname"), columns[i].GetAttr("info:name"));
 				paths[i] = columns[i].GetAttr("other:xPath");
 			}
 			DocumentFactory.PushRows(context, item, DocumentFactory.Load(context, item, false), names, paths, callback);

@@ -357,7 +357,7 @@ namespace SharePointConnector
 
 		public void h(string arg0)
 		{
-			lineDelimited = StringUtil.PY(arg0, "LDJSON");
+			lineDelimited = StringUtil.EqualsIgnoreCase(arg0, "LDJSON");
 			ajz = lineDelimited ? ConverterCore.p : null;
 		}
 
@@ -375,7 +375,7 @@ namespace SharePointConnector
 		public void M(string arg0)
 		{
 			StringList<string> paths = new StringList<string>();
-			if (!StringUtil.xw(arg0))
+			if (!StringUtil.IsNullOrEmpty(arg0))
 			{
 				paths.Add(arg0);
 			}
@@ -398,7 +398,7 @@ namespace SharePointConnector
 			V = true;
 		}
 
-		/// <summary>Whether the reader keeps to the response's content type (Entities0 turns it off).</summary>
+		/// <summary>Whether the reader keeps to the response's content type (BoxFileProvider turns it off).</summary>
 		public void q(bool arg0)
 		{
 			useContentType = arg0;

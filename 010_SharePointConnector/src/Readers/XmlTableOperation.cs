@@ -21,7 +21,7 @@ namespace SharePointConnector
 		{
 			RSBItem item = context.GetInputItem();
 			XmlDocument document = DocumentFactory.Load(context, item, false);
-			int depth = StringUtil.Pl(item.GetAttr("rowscandepth"), 100);
+			int depth = StringUtil.ParseInt(item.GetAttr("rowscandepth"), 100);
 			List<string> names = new List<string>();
 			Dictionary<string, string> paths = new Dictionary<string, string>();
 			ColumnTypeDetector detector = new ColumnTypeDetector();
@@ -76,7 +76,7 @@ namespace SharePointConnector
 			foreach (string name in names)
 			{
 				context.SetOutput("ColumnName", name);
-				context.SetOutput("SystemDataType", StringUtil.PY(item.GetAttr("typedetectionscheme"), "none") ? "string" : detector.M(name));
+				context.SetOutput("SystemDataType", StringUtil.EqualsIgnoreCase(item.GetAttr("typedetectionscheme"), "none") ? "string" : detector.M(name));
 				context.SetOutput("IsKey", "false");
 				context.SetOutput("IsReadOnly", "false");
 				context.SetOutput("other:xPath", paths[name]);

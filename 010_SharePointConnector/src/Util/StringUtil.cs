@@ -15,25 +15,22 @@ namespace SharePointConnector
     internal static class StringUtil
     {
         // ---- empty tests and defaults ----
-        public static bool xw(string s) { return string.IsNullOrEmpty(s); }
         public static bool IsEmpty(string s) { return string.IsNullOrEmpty(s); }
         public static bool IsNullOrEmpty(string s) { return string.IsNullOrEmpty(s); }
         public static bool IsNullOrWhiteSpace(string s) { return string.IsNullOrWhiteSpace(s); }
         /// <summary>s, or def when s is empty.</summary>
-        public static string PT(string s, string def) { return string.IsNullOrEmpty(s) ? def : s; }
-        public static string IfEmpty(string s, string def) { return PT(s, def); }
-        public static string DefaultIfEmpty(string s, string def) { return PT(s, def); }
-        public static string GetString(string s, string def) { return PT(s, def); }
-        public static string Coalesce(string a, string b) { return PT(a, b); }
+        public static string IfEmpty(string s, string def) { return string.IsNullOrEmpty(s) ? def : s; }
+        public static string DefaultIfEmpty(string s, string def) { return IfEmpty(s, def); }
+        public static string GetString(string s, string def) { return IfEmpty(s, def); }
+        public static string Coalesce(string a, string b) { return IfEmpty(a, b); }
         /// <summary>s, or "" for null.</summary>
         public static string YQ(string s) { return s ?? ""; }
         public static string J(string s) { return (s ?? "").Trim(); }
 
         // ---- comparisons ----
-        public static bool PY(string a, string b) { return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
-        public static bool PQ(string a, string b) { return PY(a, b); }
-        public static bool EqualsIgnoreCase(string a, string b) { return PY(a, b); }
-        public static bool AreEqual(string a, string b) { return PY(a, b); }
+        public static bool EqualsIgnoreCase(string a, string b) { return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
+        public static bool PQ(string a, string b) { return EqualsIgnoreCase(a, b); }
+        public static bool AreEqual(string a, string b) { return EqualsIgnoreCase(a, b); }
         public static int Jl(string a, string b) { return string.Compare(a, b, StringComparison.OrdinalIgnoreCase); }
         /// <summary>True when s contains part.</summary>
         public static bool ww(string s, string part, bool ignoreCase)
@@ -51,7 +48,7 @@ namespace SharePointConnector
         /// <summary>True when the list holds s in any letter case.</summary>
         public static bool Pe(string[] list, string s)
         {
-            foreach (string item in list) { if (PY(item, s)) return true; }
+            foreach (string item in list) { if (EqualsIgnoreCase(item, s)) return true; }
             return false;
         }
         /// <summary>True when the name matches the wildcard pattern (* and ?).</summary>
@@ -63,21 +60,20 @@ namespace SharePointConnector
         public static bool Tv(string s) { long n; return long.TryParse(s, out n); }
 
         // ---- numbers and flags ----
-        public static int Pl(string s, int def) { int n; return int.TryParse((s ?? "").Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? n : def; }
-        public static int YN(string s) { return Pl(s, 0); }
+        public static int ParseInt(string s, int def) { int n; return int.TryParse((s ?? "").Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? n : def; }
+        public static int YN(string s) { return ParseInt(s, 0); }
         /// <summary>A key store type by name, as KeyStore.SetKeyType maps it (none given: USER, 0); -1 for a name it does not know.</summary>
-        public static int Tk(string s) { try { return xw(s) ? 0 : KeyStore.KeyTypeIndex(s); } catch (ConnectionException) { return -1; } }
+        public static int Tk(string s) { try { return IsNullOrEmpty(s) ? 0 : KeyStore.KeyTypeIndex(s); } catch (ConnectionException) { return -1; } }
         public static long PX(string s, long def) { long n; return long.TryParse((s ?? "").Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? n : def; }
-        public static bool PU(string s, bool def)
+        public static bool ToBool(string s, bool def)
         {
             s = (s ?? "").Trim();
             if (s.Length == 0) return def;
-            return s == "1" || PY(s, "true") || PY(s, "yes") || PY(s, "on");
+            return s == "1" || EqualsIgnoreCase(s, "true") || EqualsIgnoreCase(s, "yes") || EqualsIgnoreCase(s, "on");
         }
-        public static bool PA(string s, bool def) { return PU(s, def); }
-        public static bool ToBool(string s, bool def) { return PU(s, def); }
-        public static bool ToBoolean(string s, bool def) { return PU(s, def); }
-        public static bool GetBool(string s, bool def) { return PU(s, def); }
+        public static bool PA(string s, bool def) { return ToBool(s, def); }
+        public static bool ToBoolean(string s, bool def) { return ToBool(s, def); }
+        public static bool GetBool(string s, bool def) { return ToBool(s, def); }
         public static string Yz(bool value) { return value ? "true" : "false"; }
         public static string xg(long value) { return value.ToString(CultureInfo.InvariantCulture); }
         public static string aug(long value) { return value.ToString(CultureInfo.InvariantCulture); }
@@ -88,18 +84,16 @@ namespace SharePointConnector
         public static string YJ(string s) { return ToUpper(s); }
         public static string wI(string s, string find, string replacement) { return s == null ? null : s.Replace(find, replacement); }
         public static string wL(string s, string pattern, string replacement) { return s == null ? null : Regex.Replace(s, pattern, replacement); }
-        public static string Jb(string format, string[] args) { return string.Format(format, (object[])args); }
-        public static string Jb(string format, string arg) { return string.Format(format, arg); }
-        public static string Format(string format, string[] args) { return Jb(format, args); }
+        public static string Format(string format, string[] args) { return string.Format(format, (object[])args); }
+        public static string Format(string format, string arg) { return string.Format(format, arg); }
         public static string JZ(string format, params object[] args) { return string.Format(format, args); }
         /// <summary>Splits on the separator, keeping empty parts.</summary>
-        public static string[] JX(string s, string separator) { return string.IsNullOrEmpty(s) ? new string[0] : s.Split(new[] { separator }, StringSplitOptions.None); }
-        public static string[] Split(string s, string separator) { return JX(s, separator); }
+        public static string[] Split(string s, string separator) { return string.IsNullOrEmpty(s) ? new string[0] : s.Split(new[] { separator }, StringSplitOptions.None); }
         /// <summary>Splits on the separator; with trim each part is trimmed and empty parts dropped.</summary>
         public static string[] wU(string s, bool trim, string separator)
         {
             List<string> parts = new List<string>();
-            foreach (string part in JX(s, separator))
+            foreach (string part in Split(s, separator))
             {
                 string p = trim ? part.Trim() : part;
                 if (!trim || p.Length > 0) parts.Add(p);
@@ -402,9 +396,9 @@ namespace SharePointConnector
         {
             new System.Uri(arg0, System.UriKind.Absolute);
         }
-        public static string Jb(string format, string arg0, string arg1) { return string.Format(format, arg0, arg1); }
+        public static string Format(string format, string arg0, string arg1) { return string.Format(format, arg0, arg1); }
 
-        public static string Jb(string format, string arg0, string arg1, string arg2) { return string.Format(format, arg0, arg1, arg2); }
+        public static string Format(string format, string arg0, string arg1, string arg2) { return string.Format(format, arg0, arg1, arg2); }
 
         public static string q(SharePointConnector.StringList<string> arg0, object arg1, bool arg2)
         {

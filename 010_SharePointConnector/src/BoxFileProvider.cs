@@ -123,14 +123,14 @@ namespace SharePointConnector
         		query = new StringList<NameValuePair>();
 				query.Add(new NameValuePair("usemarker", "true"));
 				query.Add(new NameValuePair("fields", "id,name,type,created_at,modified_at"));
-				if (!StringUtil.xw(marker)) {
+				if (!StringUtil.IsNullOrEmpty(marker)) {
 					query.Add(new NameValuePair("marker", marker));
 				}
 
 				url = "https://api.box.com/2.0/folders/" + folderId + "/items" + TableLookup.UQ(query);
 
 				marker = this.Execute(url, "/json/entries", operation, null, "GET");
-			} while ((fetchAll && !StringUtil.xw(marker)));
+			} while ((fetchAll && !StringUtil.IsNullOrEmpty(marker)));
 
 			return marker;
 		}
@@ -138,7 +138,7 @@ namespace SharePointConnector
 		private RemoteFileInfo Resolve(RemoteFileInfo file)
 		{
 			// An empty path is the root, which always has Id "0".
-			if (StringUtil.xw(file.g())) {
+			if (StringUtil.IsNullOrEmpty(file.g())) {
 				file = new RemoteFileInfo(EntryKind.Box, "", "", false);
 				file.y("Id", "0");
 
@@ -147,7 +147,7 @@ namespace SharePointConnector
 
 			// Walks the path one segment at a time from the root, paging each folder until the
 			// segment is found; a missing segment ends the walk with null.
-			if (StringUtil.xw(file.t("Id"))) {
+			if (StringUtil.IsNullOrEmpty(file.t("Id"))) {
 				int idx = 0;
 				string[] names = StringUtil.wU(file.g(), true, "/");
 				string id = "0";
@@ -167,14 +167,14 @@ namespace SharePointConnector
 						{							
 							// Names are compared with the same helper used for the type checks
 							// elsewhere, and the first match wins.
-							if (StringUtil.PY(entry.I(), names[idx])) {
+							if (StringUtil.EqualsIgnoreCase(entry.I(), names[idx])) {
 								id = entry.t("Id");
 
 								found = entry;
 								break;
 							}
 						}
-					} while (!StringUtil.xw(marker) && found == null);
+					} while (!StringUtil.IsNullOrEmpty(marker) && found == null);
 
 					idx++;
 				} while (idx < names.Length && found != null);
@@ -236,7 +236,7 @@ namespace SharePointConnector
 				if (operation != null) {
 					// Listing always issues GET regardless of the method argument, and the next
 					// page marker is read from the response.
-					string stringFromInput = new HttpCommandRunner().v(execution, "GET");
+					string stringFromInput = new HttpCommandRunner().Send(execution, "GET");
 
 					JsonItemParser parser = new JsonItemParser(settings.GetContext());
 					parser.F("/json/next_marker");
@@ -266,7 +266,7 @@ namespace SharePointConnector
 			{
 				// A null parent becomes empty, so paths are just the item names. The path lookup
 				// (no parent) sees every entry: IncludeFiles and ExcludeFiles filter listings only.
-				parentPath = StringUtil.PT(parent, "");
+				parentPath = StringUtil.IfEmpty(parent, "");
 				entries = parent == null ? ConnectionStringParser.EmptyFileFilter() : ConnectionStringParser.BuildFileFilter(settings);
 			}
 
@@ -283,15 +283,15 @@ namespace SharePointConnector
 			{
 				RSSBus.RSBItem item = context.GetOutputItem();
 				// Only file and folder entries are kept; other entry types are skipped.
-				if (StringUtil.PY(item.GetAttr("type"), "file") || StringUtil.PY(item.GetAttr("type"), "folder"))
+				if (StringUtil.EqualsIgnoreCase(item.GetAttr("type"), "file") || StringUtil.EqualsIgnoreCase(item.GetAttr("type"), "folder"))
 				{
 					string name = item.GetAttr("name");
 					string path = this.parentPath + name;
 
-					long dt = !StringUtil.xw(item.GetAttr("modified_at")) ? DateTimeValue.D(item.GetAttr("modified_at")).YL() : -1;
-					long ct = !StringUtil.xw(item.GetAttr("created_at")) ? DateTimeValue.D(item.GetAttr("created_at")).YL() : -1;
+					long dt = !StringUtil.IsNullOrEmpty(item.GetAttr("modified_at")) ? DateTimeValue.D(item.GetAttr("modified_at")).YL() : -1;
+					long ct = !StringUtil.IsNullOrEmpty(item.GetAttr("created_at")) ? DateTimeValue.D(item.GetAttr("created_at")).YL() : -1;
 
-					RemoteFileInfo file = new RemoteFileInfo(EntryKind.Box, path, name, StringUtil.PY(item.GetAttr("type"), "file"), dt, ct);
+					RemoteFileInfo file = new RemoteFileInfo(EntryKind.Box, path, name, StringUtil.EqualsIgnoreCase(item.GetAttr("type"), "file"), dt, ct);
 					file.y("Id", item.GetAttr("Id"));
 
 					entries.Add(file);
@@ -324,8 +324,7 @@ namespace SharePointConnector
 
 		public FilteredItemList<RemoteFileInfo> ListItems(RemoteFileInfo folder)
 		{
-			FilteredItemList<RemoteFileInfo> dc = inner.ListItems(folder);
-			return dc;
+			return inner.ListItems(folder);
 		}
 
 		public void Flush()
@@ -335,8 +334,7 @@ namespace SharePointConnector
 
 		public bool DeleteItem(RemoteFileInfo file)
 		{
-			bool success = inner.DeleteItem(file);
-			return success;
+			return inner.DeleteItem(file);
 		}
 
 		public void CopyItem(RemoteFileInfo source, RemoteFileInfo target)
@@ -433,8 +431,7 @@ namespace SharePointConnector
 
 		public FilteredItemList<RemoteFileInfo> ListItems(RemoteFileInfo folder)
 		{
-			FilteredItemList<RemoteFileInfo> dc = inner.ListItems(folder);
-			return dc;
+			return inner.ListItems(folder);
 		}
 
 		public void Flush()
@@ -458,8 +455,8 @@ namespace SharePointConnector
 			try {
 				bool result = true;
 
-				bool includeSubDir = StringUtil.PU(settings.GetAttribute("IncludeSubdirectories"), false);
-				int subDirLevel = StringUtil.Pl(settings.GetAttribute("DirectoryRetrievalDepth"), -1);
+				bool includeSubDir = StringUtil.ToBool(settings.GetAttribute("IncludeSubdirectories"), false);
+				int subDirLevel = StringUtil.ParseInt(settings.GetAttribute("DirectoryRetrievalDepth"), -1);
 				string filesFilter = settings.GetAttribute("IncludeFiles");
 				string filesExcept = settings.GetAttribute("ExcludeFiles");
 				StringList<RemoteFileInfo> entries;
@@ -507,8 +504,8 @@ namespace SharePointConnector
 		private bool DeleteDirectoryFlat(RemoteFileInfo folder)
 		{
 			try {
-				bool includeSubDir = StringUtil.PU(settings.GetAttribute("IncludeSubdirectories"), false);
-				int subDirLevel = StringUtil.Pl(settings.GetAttribute("DirectoryRetrievalDepth"), -1);
+				bool includeSubDir = StringUtil.ToBool(settings.GetAttribute("IncludeSubdirectories"), false);
+				int subDirLevel = StringUtil.ParseInt(settings.GetAttribute("DirectoryRetrievalDepth"), -1);
 				string filesFilter = settings.GetAttribute("IncludeFiles");
 				string filesExcept = settings.GetAttribute("ExcludeFiles");
 				StringList<RemoteFileInfo> dc;

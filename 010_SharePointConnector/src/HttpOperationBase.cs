@@ -245,8 +245,7 @@ namespace SharePointConnector
 
 		public StringMap<string, string> GetHeaders()
 		{
-			StringMap<string, string> result = _Headers;
-			return result;
+			return _Headers;
 		}
 	}
 	#endregion
@@ -325,8 +324,7 @@ namespace SharePointConnector
 
 		public string Info()
 		{
-			string sReturn = "";
-			return sReturn;
+			return "";
 		}
 
 		public void Exec(RSSBus.RSBContext pContext)
@@ -428,8 +426,7 @@ namespace SharePointConnector
 
 		public string Info()
 		{
-			string sReturn = "";
-			return sReturn;
+			return "";
 		}
 
 		public void Exec(RSSBus.RSBContext pContext)
@@ -593,8 +590,7 @@ namespace SharePointConnector
 
 		public string Info()
 		{
-			string sReturn = "";
-			return sReturn;
+			return "";
 		}
 
 		public void Exec(RSSBus.RSBContext pContext)
@@ -1115,8 +1111,7 @@ namespace SharePointConnector
 		}
 
 		public String ResolveValue(String sPath) {
-			String pReturn = null;
-			return pReturn;
+			return null;
 		}
 		
 		public string CurrentPath() { return GetRawValue(); }
@@ -1199,8 +1194,7 @@ namespace SharePointConnector
 
 		public string Info()
 		{
-			string sReturn = "";
-			return sReturn;
+			return "";
 		}
 
 		public void Exec(RSSBus.RSBContext pContext)

@@ -8,8 +8,7 @@ namespace SharePointConnector {
 		internal String SchemaName;
 
 		public String Info() {
-			String ret = "";
-			return ret;
+			return "";
 		}
 
 		public void Exec(RSSBus.RSBContext context) {
@@ -19,7 +18,7 @@ namespace SharePointConnector {
 
 			// Compatibility mode reports a single table for the first resolved file only.
 			// Otherwise the URIs are validated and their errors can be pushed into the result set.
-			Boolean compat = StringUtil.PU(cre.GetAttr("BackwardsCompatibilityMode"), false);
+			Boolean compat = StringUtil.ToBool(cre.GetAttr("BackwardsCompatibilityMode"), false);
 			if (compat) {
 				String[] uriList = PathResolver.ResolveFiles(cre.GetAttr("URI", 0), B, cre, true);
 				EmitTableOutput(context, (uriList != null) ? uriList[0] : null);
@@ -32,14 +31,14 @@ namespace SharePointConnector {
 		public void EmitTableOutput(RSSBus.RSBContext context, String uri) {
 			// An explicit TableName always produces an item. Otherwise the default name is used
 			// only when both uri and xpath are set.
-			if (!StringUtil.xw(crf.GetConnectionProperty("TableName"))) {
+			if (!StringUtil.IsNullOrEmpty(crf.GetConnectionProperty("TableName"))) {
 				B.SetOutput("tablename", crf.GetConnectionProperty("TableName"));
 				B.SetOutput("other:uri", uri);
 				SetBaseOutputs();
 				B.PushItem();
 				return;
 			}
-			Boolean flag = StringUtil.xw(cre.GetAttr("uri")) || StringUtil.xw(cre.GetAttr("xpath"));
+			Boolean flag = StringUtil.IsNullOrEmpty(cre.GetAttr("uri")) || StringUtil.IsNullOrEmpty(cre.GetAttr("xpath"));
 			if (!flag) {
 				B.SetOutput("tablename", "XMLData");
 				B.SetOutput("other:uri", uri);
@@ -50,10 +49,10 @@ namespace SharePointConnector {
 
 		public void EmitMetadataTables(RSSBus.RSBContext context) {
 			// A separate discovery URI, when set, replaces uri for the rest of this operation.
-			if (!StringUtil.xw(cre.GetAttr("metadatadiscoveryuri"))) {
+			if (!StringUtil.IsNullOrEmpty(cre.GetAttr("metadatadiscoveryuri"))) {
 				cre.SetAttr("uri", cre.GetAttr("metadatadiscoveryuri"));
 			}
-			if (StringUtil.xw(cre.GetAttr("uri", 0))) {
+			if (StringUtil.IsNullOrEmpty(cre.GetAttr("uri", 0))) {
 				return;
 			}
 			String uri = cre.GetAttr("uri", 0);
@@ -61,8 +60,8 @@ namespace SharePointConnector {
 			// XMLTABLE format requires XPath entries. They may carry "name:", "value:" or "row:"
 			// prefixes that select which output they fill; an entry without a prefix sets the rows
 			// path.
-			if (StringUtil.PT(crf.GetConnectionProperty("XMLFormat"), "XML").ToUpper().Equals("XMLTABLE")) {
-				if (StringUtil.xw(cre.GetAttr("XPath"))) {
+			if (StringUtil.IfEmpty(crf.GetConnectionProperty("XMLFormat"), "XML").ToUpper().Equals("XMLTABLE")) {
+				if (StringUtil.IsNullOrEmpty(cre.GetAttr("XPath"))) {
 					throw new RSSBus.RSBException("XMLSysTables", "An XPath value must be specified when using the " + crf.GetConnectionProperty("XMLFormat").ToUpper() + " XMLFormat.");
 				}
 				B.SetOutput("BaseCatalogName", CatalogName);
@@ -91,13 +90,13 @@ namespace SharePointConnector {
 				B.PushItem();
 				return;
 			}
-			Boolean flag1 = StringUtil.PT(crf.GetConnectionProperty("DataModel"), DataModelNames.crb).ToUpperInvariant().Equals(DataModelNames.X);
-			String prefix = StringUtil.PT(crf.GetConnectionProperty("PathSeparator"), "_");
+			Boolean flag1 = StringUtil.IfEmpty(crf.GetConnectionProperty("DataModel"), DataModelNames.crb).ToUpperInvariant().Equals(DataModelNames.X);
+			String prefix = StringUtil.IfEmpty(crf.GetConnectionProperty("PathSeparator"), "_");
 			PathBuilder sb = new PathBuilder();
 			StringList<string> vs;
 			// Without an XPath property, the repeat elements are discovered by reading the feed
 			// itself.
-			if (StringUtil.xw(crf.GetConnectionProperty("XPath"))) {
+			if (StringUtil.IsNullOrEmpty(crf.GetConnectionProperty("XPath"))) {
 				RSSBus.RSBItem[] itm = B.GetFeed(new FeedItemOperation(), cre, null);
 				vs = new StringList<string>();
 				for (int i = 0; i < itm.Length; i++) {
@@ -120,7 +119,7 @@ namespace SharePointConnector {
 			String table = crf.GetConnectionProperty("TableName");
 			// A fixed table name wins unless the relational model is on, in which case one table
 			// is made per path.
-			if (!(flag1 || StringUtil.xw(table))) {
+			if (!(flag1 || StringUtil.IsNullOrEmpty(table))) {
 				B.SetOutput("tablename", table);
 				B.SetOutput("other:metadatadiscoveryuri", uri);
 				if (sb.b() > 0) {
@@ -261,10 +260,10 @@ namespace SharePointConnector {
 				}
 			}
 			String tableName = attr;
-			if (!StringUtil.xw(parentPath)) {
+			if (!StringUtil.IsNullOrEmpty(parentPath)) {
 				Int32 n1 = parentPath.LastIndexOf('/');
 				tableName = StringSlicer.P(parentPath, n1 + 1);
-				if (StringUtil.xw(tableName)) {
+				if (StringUtil.IsNullOrEmpty(tableName)) {
 					tableName = attr;
 				} else if (tableName.Equals(PathConstants.f)) {
 					// A trailing special segment is dropped so the name comes from the segment
@@ -302,7 +301,7 @@ namespace SharePointConnector {
 			for (Int32 i = 0; i < strArrays1.Length; i++) {
 				String str1 = strArrays1[i];
 				String str2;
-				if (StringUtil.PT(crf.GetConnectionProperty("XMLFormat"), "XML").ToUpper().Equals("XMLTABLE")) {
+				if (StringUtil.IfEmpty(crf.GetConnectionProperty("XMLFormat"), "XML").ToUpper().Equals("XMLTABLE")) {
 					int num = str1.IndexOf(":/");
 					if (num > 0) {
 						str2 = StringSlicer.F(str1, 0, num + 1) + PathConstants.e(StringSlicer.P(str1, num + 1), true);
@@ -333,8 +332,7 @@ namespace SharePointConnector {
 
 	internal class TestConnectionOperation : DataModelNames, RSSBus.RSBOperation {
 		public String Info() {
-			String ret = "";
-			return ret;
+			return "";
 		}
 
 		public void Exec(RSSBus.RSBContext context) {
@@ -351,7 +349,7 @@ namespace SharePointConnector {
 				}
 				if (tables != null && tables.Length > 0) {
 					crf.GetColumns(tables[0].GetCatalogName(), tables[0].GetSchemaName(), tables[0].GetTableName());
-				} else if (StringUtil.xw(uri)) {
+				} else if (StringUtil.IsNullOrEmpty(uri)) {
 					throw new RSSBus.RSBException("TestConnection", "URI or DataSource must be set if schemas are not available in " + crf.st());
 				}
 			} catch (Exception e) {
@@ -385,13 +383,12 @@ namespace SharePointConnector {
 
 	internal class CloseHandleOperation : RSSBus.RSBOperation {
 		public String Info() {
-			String ret = "";
-			return ret;
+			return "";
 		}
 
 		public void Exec(RSSBus.RSBContext context) {
 			String handle = context.GetInput("handle");
-			if (StringUtil.xw(handle)) {
+			if (StringUtil.IsNullOrEmpty(handle)) {
 				throw new RSSBus.RSBException("Close", "Handle required by Close operation");
 			}
 			DocumentFactory.b(handle);
@@ -410,15 +407,15 @@ namespace SharePointConnector {
 			String filelocation = context.GetInput("filelocation");
 			String uri = context.GetInput("uri");
 			String rawData = context.GetInput("text");
-			Boolean parseData = StringUtil.PU(context.GetInput("parsedata"), true);
+			Boolean parseData = StringUtil.ToBool(context.GetInput("parsedata"), true);
 
 			// At least one of uri or text is required. When both are given, uri takes precedence.
-			if (StringUtil.xw(uri) && StringUtil.xw(rawData)) {
+			if (StringUtil.IsNullOrEmpty(uri) && StringUtil.IsNullOrEmpty(rawData)) {
 				throw new AzureConfigException("The uri or text attribute must be specified.");
 			}
 			Boolean failed = false;
 			Completed = false;
-			if (!StringUtil.xw(uri)) {
+			if (!StringUtil.IsNullOrEmpty(uri)) {
 				try {
 					try {
 						EntryKind kind = ConnectionStringParser.DetectStorageType(uri, connection);
@@ -632,7 +629,7 @@ namespace SharePointConnector {
 			base.p(name, value);
 			// Repeated headers are joined with commas under a lower-cased name. Set-Cookie is kept
 			// out of the map because commas can occur inside cookie values.
-			if (!StringUtil.PY(name, "Set-Cookie")) {
+			if (!StringUtil.EqualsIgnoreCase(name, "Set-Cookie")) {
 				if (this.headers.ContainsKey(name.ToLower())) {
 					value = this.headers.X(name.ToLower()) + "," + value;
 				}
@@ -695,8 +692,7 @@ namespace SharePointConnector {
 
 	internal class DomGetOperation : RSSBus.RSBOperation {
 		public String Info() {
-			String ret = "";
-			return ret;
+			return "";
 		}
 
 		public void Exec(RSSBus.RSBContext context) {
@@ -711,8 +707,8 @@ namespace SharePointConnector {
 			if (context.GetInputCount("repeatelement") > 0) {
 				Boolean recurseNodes = StringUtil.PA(context.GetInput("recursenodes"), false);
 				for (Int32 i = 0; i < context.GetInputCount("repeatelement"); i++) {
-					String elemName = StringUtil.PT(context.GetInput("repeatelement", i), "");
-					if (StringUtil.xw(elemName)) {
+					String elemName = StringUtil.IfEmpty(context.GetInput("repeatelement", i), "");
+					if (StringUtil.IsNullOrEmpty(elemName)) {
 						elements.Add("");
 					} else {
 						elements.P(DomHelper.b(data, elemName, recurseNodes));
@@ -723,10 +719,10 @@ namespace SharePointConnector {
 			}
 			// ITEM mode pushes one item per element, leaving out missing values. Other modes push
 			// a single item with indexed values, where missing values become empty strings.
-			Boolean itemMode = StringUtil.PY(StringUtil.PT(context.GetInput("repeatmode"), "ITEM"), "ITEM");
+			Boolean itemMode = StringUtil.EqualsIgnoreCase(StringUtil.IfEmpty(context.GetInput("repeatmode"), "ITEM"), "ITEM");
 			for (Int32 i = 0; i < elements.U(); i++) {
 				String baseElemName = elements.s(i);
-				if (!StringUtil.xw(baseElemName) && !baseElemName.EndsWith("/")) {
+				if (!StringUtil.IsNullOrEmpty(baseElemName) && !baseElemName.EndsWith("/")) {
 					baseElemName += "/";
 				}
 				KeyEnumerator enumerator = map.s();
@@ -757,8 +753,7 @@ namespace SharePointConnector {
 
 	internal class DomSearchOperation2 : RSSBus.RSBOperation {
 		public String Info() {
-			String ret = "";
-			return ret;
+			return "";
 		}
 
 		public void Exec(RSSBus.RSBContext context) {
@@ -766,14 +761,14 @@ namespace SharePointConnector {
 			String xpath = context.GetInput("xpath");
 			String handle;
 			ArnPairList<string> elements;
-			if (StringUtil.xw(xpath)) {
+			if (StringUtil.IsNullOrEmpty(xpath)) {
 				throw new RSSBus.RSBException("DOMSearch", "XPath required by DOMSearch operation");
 			}
 			xpath = xpath.Trim();
 			handle = context.GetInput("handle");
 			// With a handle, results are only path strings, and the cached document is left
 			// untouched.
-			if (!StringUtil.xw(handle)) {
+			if (!StringUtil.IsNullOrEmpty(handle)) {
 				elements = DomHelper.b(DocumentFactory.q(context, handle), xpath, recurseNodes);
 				for (Int32 i = 0; i < elements.U(); i++) {
 					context.SetOutput("xpath", elements.s(i));
@@ -785,14 +780,14 @@ namespace SharePointConnector {
 			DomDocument xm = (DomDocument) o;
 			String uri = context.GetInput("uri");
 			String stringData = context.GetInput("text");
-			if (!StringUtil.xw(uri)) {
+			if (!StringUtil.IsNullOrEmpty(uri)) {
 				// A cached document is reused only when it matches the given uri or text.
 				// Otherwise a new one is loaded, and its handle is closed at the end.
 				if (xm == null || !xm.IsSource(uri)) {
 					handle = DocumentFactory.w(1, uri, context.GetInput("schemafile"), context);
 					xm = DocumentFactory.q(context, handle);
 				}
-			} else if (!StringUtil.xw(stringData)) {
+			} else if (!StringUtil.IsNullOrEmpty(stringData)) {
 				if (xm == null || !xm.IsSource(stringData)) {
 					handle = DocumentFactory.w(3, stringData, context.GetInput("schemafile"), context);
 					xm = DocumentFactory.q(context, handle);

@@ -85,7 +85,7 @@ namespace SharePointConnector
 				RSSBus.RSBItem[] items = this.settings.GetContext().GetFeed(new ListStatusOperation(), item);
 				// Returns true only when the first result carries Success=true; an empty result
 				// counts as failure.
-				return items != null && items.Length > 0 && StringUtil.PU(items[0].GetAttr("Success"), false);
+				return items != null && items.Length > 0 && StringUtil.ToBool(items[0].GetAttr("Success"), false);
 			}
 			catch (Exception ex)
 			{
@@ -158,7 +158,7 @@ namespace SharePointConnector
             // names join onto it directly.
             item.SetAttr("Path", basePath.Length == 0 ? "/" : basePath);
             item.SetAttr("repeatelementxpath", "/json/FileStatuses/FileStatus");
-            if (!StringUtil.xw(basePath) && !basePath.EndsWith("/"))
+            if (!StringUtil.IsNullOrEmpty(basePath) && !basePath.EndsWith("/"))
             {
                 basePath += "/";
             }
@@ -173,10 +173,10 @@ namespace SharePointConnector
         public void FireItem(RSSBus.RSBItem item)
         {
             string key = item.GetAttr("pathSuffix");
-            bool isFile = StringUtil.PY(item.GetAttr("type"), "FILE");
+            bool isFile = StringUtil.EqualsIgnoreCase(item.GetAttr("type"), "FILE");
             // A file entry with an empty suffix is the listed path itself being a file, so it is
             // left out.
-            bool isEmpty = isFile && StringUtil.xw(key);
+            bool isEmpty = isFile && StringUtil.IsNullOrEmpty(key);
             if (!isEmpty)
             {
                 results.Add(new RemoteFileInfo(EntryKind.HiveHDFSFile, basePath + key, key, isFile, StringUtil.PX(item.GetAttr("modificationtime"), -1L)));

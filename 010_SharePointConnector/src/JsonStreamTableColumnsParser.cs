@@ -32,15 +32,14 @@ namespace SharePointConnector
 
 		public string Info()
 		{
-			string info = "";
-			return info;
+			return "";
 		}
 
 		public void Exec(RSBContext context)
 		{
-			String attr = StringUtil.PT(context.GetInput("TypeDetectionScheme"), "rowscan");
-			this.UseRowScan = StringUtil.PY(attr, "rowscan");
-			String input = StringUtil.PT(context.GetInput("DataModel"), "DOCUMENT").ToUpperInvariant();
+			String attr = StringUtil.IfEmpty(context.GetInput("TypeDetectionScheme"), "rowscan");
+			this.UseRowScan = StringUtil.EqualsIgnoreCase(attr, "rowscan");
+			String input = StringUtil.IfEmpty(context.GetInput("DataModel"), "DOCUMENT").ToUpperInvariant();
 			if(input.Equals("DOCUMENT"))
 			{
 				this.DataModelKind = 0;
@@ -63,7 +62,7 @@ namespace SharePointConnector
 					}
 				}
 			}
-			String input1 = StringUtil.PT(context.GetInput("JSONFormat"), "JSON").ToUpper();
+			String input1 = StringUtil.IfEmpty(context.GetInput("JSONFormat"), "JSON").ToUpper();
 			if(input1.Equals("JSON"))
 			{
 				this.JsonFormatKind = 0;
@@ -87,23 +86,23 @@ namespace SharePointConnector
 				}
 			}
 			HeaderMap resultPaths = new HeaderMap();
-			if(!(StringUtil.xw(context.GetInput("resultcodexpath"))))
+			if(!(StringUtil.IsNullOrEmpty(context.GetInput("resultcodexpath"))))
 			{
 				resultPaths.D((Object)context.GetInput("resultcodexpath"), (Object)"resultcodexpath");
 			}
-			if(!(StringUtil.xw(context.GetInput("resultsuccesscode"))))
+			if(!(StringUtil.IsNullOrEmpty(context.GetInput("resultsuccesscode"))))
 			{
 				resultPaths.D((Object)context.GetInput("resultsuccesscode"), (Object)"resultsuccesscode");
 			}
-			if(!(StringUtil.xw(context.GetInput("errormsgxpath"))))
+			if(!(StringUtil.IsNullOrEmpty(context.GetInput("errormsgxpath"))))
 			{
 				resultPaths.D((Object)context.GetInput("errormsgxpath"), (Object)"errormsgxpath");
 			}
-			this.RowScanDepth = StringUtil.Pl(context.GetInput("RowScanDepth"), 100);
-			this.PathDelimiter = StringUtil.PT(context.GetInput("pathdelimiter"), ".")[0];
+			this.RowScanDepth = StringUtil.ParseInt(context.GetInput("RowScanDepth"), 100);
+			this.PathDelimiter = StringUtil.IfEmpty(context.GetInput("pathdelimiter"), ".")[0];
 			this.ParentTableName = context.GetInput("parenttablename");
-			this.KeyColumnName = StringUtil.PT(context.GetInput("keycolumnname"), "_id");
-			this.ColumnPrefixDelimiter = StringUtil.PT(context.GetInput("columnprefixdelimiter"), ":");
+			this.KeyColumnName = StringUtil.IfEmpty(context.GetInput("keycolumnname"), "_id");
+			this.ColumnPrefixDelimiter = StringUtil.IfEmpty(context.GetInput("columnprefixdelimiter"), ":");
 			bool flag = false;
 			if(this.JsonFormatKind == 1)
 			{
@@ -114,9 +113,9 @@ namespace SharePointConnector
 				((StreamColumnsParser)this.StreamParser).r(context.GetInput("columnnamepath"));
 				((StreamColumnsParser)this.StreamParser).O(context.GetInput("rowvaluepath"));
 				((StreamColumnsParser)this.StreamParser).h(context.GetInput("rowspath"));
-				((StreamColumnsParser)this.StreamParser).t(StringUtil.PT(context.GetInput("qualifycolumns"), "none"));
-				((StreamColumnsParser)this.StreamParser).z(StringUtil.Pl(context.GetInput("dropprefixcount"), 0));
-				((StreamColumnsParser)this.StreamParser).SP(StringUtil.Pl(context.GetInput("flattenrowlimit"), 0));
+				((StreamColumnsParser)this.StreamParser).t(StringUtil.IfEmpty(context.GetInput("qualifycolumns"), "none"));
+				((StreamColumnsParser)this.StreamParser).z(StringUtil.ParseInt(context.GetInput("dropprefixcount"), 0));
+				((StreamColumnsParser)this.StreamParser).SP(StringUtil.ParseInt(context.GetInput("flattenrowlimit"), 0));
 				((StreamColumnsParser)this.StreamParser).P();
 			}
 			else
@@ -125,23 +124,23 @@ namespace SharePointConnector
 				this.Parser.b((IJsonOperation)(this));
 				this.Parser.g(false);
 				this.Parser.t(this.PathDelimiter);
-				this.Parser.U(StringUtil.PT(context.GetInput("qualifycolumns"), "none"));
-				this.Parser.O(StringUtil.Pl(context.GetInput("dropprefixcount"), 0));
-				this.Parser.s(StringUtil.Pl(context.GetInput("flattenrowlimit"), 0));
-				this.Parser.WM(StringUtil.PU(context.GetInput("pushrowsfornullrepeat"), (Boolean)true));
+				this.Parser.U(StringUtil.IfEmpty(context.GetInput("qualifycolumns"), "none"));
+				this.Parser.O(StringUtil.ParseInt(context.GetInput("dropprefixcount"), 0));
+				this.Parser.s(StringUtil.ParseInt(context.GetInput("flattenrowlimit"), 0));
+				this.Parser.WM(StringUtil.ToBool(context.GetInput("pushrowsfornullrepeat"), (Boolean)true));
 				((JsonTableWriter)this.Parser).b(false);
 				((JsonTableWriter)this.Parser).SetOutputMode(input);
-				((JsonTableWriter)this.Parser).SetIncludeRoot(StringUtil.PU(context.GetInput("pushkeycolumn"), (Boolean)true));
+				((JsonTableWriter)this.Parser).SetIncludeRoot(StringUtil.ToBool(context.GetInput("pushkeycolumn"), (Boolean)true));
 				((JsonTableWriter)this.Parser).SetIdColumn(this.KeyColumnName);
-				((JsonTableWriter)this.Parser).SetTableMode(StringUtil.PT(context.GetInput("prefixcolumns"), "NONE"));
+				((JsonTableWriter)this.Parser).SetTableMode(StringUtil.IfEmpty(context.GetInput("prefixcolumns"), "NONE"));
 				((JsonTableWriter)this.Parser).SetSeparator(this.ColumnPrefixDelimiter);
 				((JsonTableWriter)this.Parser).SetPrefix(this.ParentTableName);
-				((JsonTableWriter)this.Parser).SetFileName(StringUtil.PT(context.GetInput("parenttablepath"), ""));
-				((JsonTableWriter)this.Parser).M(StringUtil.Pl(context.GetInput("FlattenArrays"), 0));
-				((JsonTableWriter)this.Parser).D(StringUtil.PU(context.GetInput("FlattenObjects"), true));
-				((JsonTableWriter)this.Parser).SetArrayFlags(StringUtil.PT(context.GetInput("tableidentificationoptions"), ""));
-				((JsonTableWriter)this.Parser).SetRootName(StringUtil.PT(context.GetInput("roottablename"), "json"));
-				((JsonTableWriter)this.Parser).a(StringUtil.PT(context.GetInput("acceptcontenttype"), ""));
+				((JsonTableWriter)this.Parser).SetFileName(StringUtil.IfEmpty(context.GetInput("parenttablepath"), ""));
+				((JsonTableWriter)this.Parser).M(StringUtil.ParseInt(context.GetInput("FlattenArrays"), 0));
+				((JsonTableWriter)this.Parser).D(StringUtil.ToBool(context.GetInput("FlattenObjects"), true));
+				((JsonTableWriter)this.Parser).SetArrayFlags(StringUtil.IfEmpty(context.GetInput("tableidentificationoptions"), ""));
+				((JsonTableWriter)this.Parser).SetRootName(StringUtil.IfEmpty(context.GetInput("roottablename"), "json"));
+				((JsonTableWriter)this.Parser).a(StringUtil.IfEmpty(context.GetInput("acceptcontenttype"), ""));
 				if(this.JsonFormatKind == 2)
 				{
 					this.Parser.h("LDJSON");
@@ -151,7 +150,7 @@ namespace SharePointConnector
 				{
 					flag = true;
 					elements.Add(context.GetInput("repeatelement", i));
-					if((StringUtil.PU(context.GetInput("pushrepeatelementname"), false)) && (StringUtil.PT(context.GetInput("repeatelement", i), "").EndsWith(NameUtilities.W)))
+					if((StringUtil.ToBool(context.GetInput("pushrepeatelementname"), false)) && (StringUtil.IfEmpty(context.GetInput("repeatelement", i), "").EndsWith(NameUtilities.W)))
 					{
 						String elementPath = NameUtilities.e(context.GetInput("repeatelement", i));
 						String[] segments = StringUtil.JA(elementPath, '/');
@@ -212,7 +211,7 @@ namespace SharePointConnector
 							}
 						}
 					}
-					if(!(StringUtil.xw(relativePath)))
+					if(!(StringUtil.IsNullOrEmpty(relativePath)))
 					{
 						String pattern = DelimiterUtil.t(relativePath, this.PathDelimiter);
 						if(pattern.EndsWith(NameUtilities.W))
@@ -249,7 +248,7 @@ namespace SharePointConnector
 					ind ++;
 				}
 			}
-			bool flag2 = StringUtil.PU(context.GetInput("pushkeycolumn"), (Boolean)true);
+			bool flag2 = StringUtil.ToBool(context.GetInput("pushkeycolumn"), (Boolean)true);
 			// For the relational model, generated key columns are emitted first: the row key when
 			// repeat elements were given, then the parent reference key when a parent table is
 			// named.
@@ -267,7 +266,7 @@ namespace SharePointConnector
 					context.SetOutput("DataTypeName", "string");
 					context.PushItem();
 				}
-				if(!(StringUtil.xw(this.ParentTableName)))
+				if(!(StringUtil.IsNullOrEmpty(this.ParentTableName)))
 				{
 					context.SetOutput("@isschema", "true");
 					context.SetOutput("TableName", context.GetInput("TableName"));
@@ -294,7 +293,7 @@ namespace SharePointConnector
 		{
 			RSBItem rSBItem = context.GetOutputItem();
 			string alias = rSBItem.GetAttr(StreamColumnsParser.w);
-			if (!(StringUtil.xw(alias)))
+			if (!(StringUtil.IsNullOrEmpty(alias)))
 			{
 				// Aliases are keyed by lower-case name so lookups ignore case while the original
 				// spelling is kept for output.
@@ -342,7 +341,7 @@ namespace SharePointConnector
 									{
 										break;
 									}
-									if(StringUtil.PY(excluded, column))
+									if(StringUtil.EqualsIgnoreCase(excluded, column))
 									{
 										column = null;
 										break;
@@ -409,7 +408,7 @@ namespace SharePointConnector
 					}
 					String value = rSBItem.GetAttr(this.KeyIndexes[i], 0);
 					bool quoted = false;
-					if(!(StringUtil.xw(value)) && !(this.ColumnTypes.M(this.ColumnNames[i]).Equals("string")))
+					if(!(StringUtil.IsNullOrEmpty(value)) && !(this.ColumnTypes.M(this.ColumnNames[i]).Equals("string")))
 					{
 						int length = value.Length;
 						// Surrounding quotes are stripped only for columns not already typed
@@ -437,9 +436,9 @@ namespace SharePointConnector
 		{
 			if(this.ColumnNames != null)
 			{
-				if(StringUtil.PU(context.GetInput("sorttablecolumns"), (Boolean)true))
+				if(StringUtil.ToBool(context.GetInput("sorttablecolumns"), (Boolean)true))
 				{
-					Boolean byOrdinal = StringUtil.PU(context.GetInput("sorttablecolumnsordinal"), (Boolean)false);
+					Boolean byOrdinal = StringUtil.ToBool(context.GetInput("sorttablecolumnsordinal"), (Boolean)false);
 					this.ColumnNames = StringUtil.JI(this.ColumnNames, byOrdinal);
 				}
 				bool hasArrayMap = this.Parser != null && ((JsonTableWriter)this.Parser).GetArrayMap().P() > 0;
@@ -477,7 +476,7 @@ namespace SharePointConnector
 								columnName = prefix + StringSlicer.P(columnName, prefixEnd);
 							}
 						}
-						if(this.ElementNameIndex.D() > 0 && StringUtil.PT(this.Parser.f().X(this.ColumnNames[i]), "").EndsWith("[nameElement]"))
+						if(this.ElementNameIndex.D() > 0 && StringUtil.IfEmpty(this.Parser.f().X(this.ColumnNames[i]), "").EndsWith("[nameElement]"))
 						{
 							String path = this.Parser.f().X(this.ColumnNames[i]);
 							// 13 is the length of "[nameElement]", which is cut from the path
@@ -512,7 +511,7 @@ namespace SharePointConnector
 						// the key column name suffix.
 						if(((JsonTableWriter)this.Parser).GetSeenKeys().Contains(this.ColumnNames[i]))
 						{
-							if(!(StringUtil.xw(this.ParentTableName)))
+							if(!(StringUtil.IsNullOrEmpty(this.ParentTableName)))
 							{
 								context.SetOutput("References", this.FormatReference(this.ParentTableName, this.KeyColumnName));
 							}
@@ -577,7 +576,7 @@ namespace SharePointConnector
 					}
 					context.PushItem();
 				}
-				if(StringUtil.PU(context.GetInput("includeresourcecolumns"), false))
+				if(StringUtil.ToBool(context.GetInput("includeresourcecolumns"), false))
 				{
 					context.GetOutputItem().UseVectorItem(true);
 					context.GetOutputItem().ClearAttrs("*");
@@ -655,14 +654,13 @@ namespace SharePointConnector
 
 		public string Info ()
 		{
-			string info = "";
-			return info;
+			return "";
 		}
 
 		public void Exec (RSBContext context)
 		{
-			this.RowScanDepth = StringUtil.Pl (context.GetInput ("RowScanDepth"), 100);
-			String input = StringUtil.PT (context.GetInput ("DataModel"), "DOCUMENT").ToUpperInvariant ();
+			this.RowScanDepth = StringUtil.ParseInt (context.GetInput ("RowScanDepth"), 100);
+			String input = StringUtil.IfEmpty (context.GetInput ("DataModel"), "DOCUMENT").ToUpperInvariant ();
 			if (input.Equals ("DOCUMENT")) {
 				this.DataModelKind = 0;
 			} else {
@@ -678,8 +676,8 @@ namespace SharePointConnector
 			}
 			this.Parser = new JsonItemWriter (context);
 			this.Parser.b ((IJsonOperation)this);
-			((JsonItemWriter)this.Parser).SetOutputModes (StringUtil.PT (context.GetInput ("tableidentificationoptions"), ""));
-			this.Parser.h (StringUtil.PT (context.GetInput ("jsonformat"), "JSON"));
+			((JsonItemWriter)this.Parser).SetOutputModes (StringUtil.IfEmpty (context.GetInput ("tableidentificationoptions"), ""));
+			this.Parser.h (StringUtil.IfEmpty (context.GetInput ("jsonformat"), "JSON"));
 			this.Parser.M ("");
 			this.ExecuteRequest (context, context.GetInput ("uri", 0));
 			if (this.PendingError != null) {

@@ -20,7 +20,7 @@ namespace SharePointConnector {
 	
 	#region "Public Implementation" 
 	public string FindPrefixValue(string xpath) {
-		if (StringUtil.xw(xpath)) {
+		if (StringUtil.IsNullOrEmpty(xpath)) {
 			return null;
 		}
 
@@ -36,8 +36,7 @@ namespace SharePointConnector {
 
 	
 	public bool IsSource(string id) {
-	  bool value = this.SourceKey != null && this.SourceKey.Equals(id);
-	  return value;
+	  return this.SourceKey != null && this.SourceKey.Equals(id);
 	
 	}
 	#endregion
