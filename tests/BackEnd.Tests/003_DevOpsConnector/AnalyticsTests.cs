@@ -7,7 +7,7 @@ using Xunit;
 
 namespace BackEnd.Tests.DevOpsConnector
 {
-    /// <summary>Job 4: the Analytics (OData) schema, its views' columns from the service's $metadata, and a SELECT on a view.</summary>
+    /// <summary>The Analytics (OData) schema, its views' columns from the service's $metadata, and a SELECT on a view.</summary>
     public class AnalyticsTests
     {
         private static Stubs.DevOps.DevOpsServer.EntitySet WorkItems(DevOpsSession session, int rows)

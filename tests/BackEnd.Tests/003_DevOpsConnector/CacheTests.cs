@@ -9,7 +9,7 @@ using Xunit;
 namespace BackEnd.Tests.DevOpsConnector
 {
     /// <summary>
-    /// Job 8: CACHE and REPLICATE from a DevOps connection into a PostgreSQL and a MariaDB
+    /// CACHE and REPLICATE from a DevOps connection into a PostgreSQL and a MariaDB
     /// database of this machine (the tests' own, made here when missing), through the
     /// connection's cache data access (CacheProvider, CacheConnection) and the shared cache
     /// engine.

@@ -10,7 +10,7 @@ using Xunit;
 namespace BackEnd.Tests.DevOpsConnector
 {
     /// <summary>
-    /// Jobs 1 and 7 in the cloud edition: the OAuth token procedures and the opening of a connection signed in with the token,
+    /// In the cloud edition: the OAuth token procedures and the opening of a connection signed in with the token,
     /// each reaching the fixed cloud hosts (login.microsoftonline.com, dev.azure.com) only through the part's
     /// ProxyServer/ProxyPort settings, trusting the TLS-ending proxy stand-in by its SSLServerCert setting.
     /// </summary>

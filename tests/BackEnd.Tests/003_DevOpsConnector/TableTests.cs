@@ -7,7 +7,7 @@ using Xunit;
 
 namespace BackEnd.Tests.DevOpsConnector
 {
-    /// <summary>Jobs 2 and 3: the REST tables listed from their scripts, and SELECT on them with the project filter, WHERE in the URL and paging.</summary>
+    /// <summary>The REST tables listed from their scripts, and SELECT on them with the project filter, WHERE in the URL and paging.</summary>
     public class TableTests
     {
         internal static string[] Run(string connectionString, string request)

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace BackEnd.Tests.DevOpsConnector
 {
-    /// <summary>Job 6: saved work-item queries and team backlogs listed as views, with their columns, and read.</summary>
+    /// <summary>Saved work-item queries and team backlogs listed as views, with their columns, and read.</summary>
     public class ViewTests
     {
         private static void AddTeamWithBacklog(DevOpsSession session)

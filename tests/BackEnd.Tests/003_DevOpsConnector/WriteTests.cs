@@ -4,7 +4,7 @@ using Xunit;
 
 namespace BackEnd.Tests.DevOpsConnector
 {
-    /// <summary>Job 5 (REST): INSERT, UPDATE and DELETE on a REST table, each one request to the table's write path.</summary>
+    /// <summary>INSERT, UPDATE and DELETE on a REST table, each one request to the table's write path.</summary>
     public class WriteTests
     {
         [Fact]
