@@ -5,7 +5,7 @@ namespace DevOpsConnector {
 	/// <summary>
 	/// The JSON reader of one request, for the request context it runs in.
 	/// </summary>
-	internal class GZA : GZr {
+	internal class GZA : JsonReplyReader {
 		private readonly IRequestContext context;
 
 		public GZA(IRequestContext context) {

@@ -24,7 +24,7 @@ namespace DevOpsConnector {
 		protected internal HttpBody SessionInfo;
 		protected internal DataAccessException cyz;
 
-		public virtual GZr CreateReader() {
+		public virtual JsonReplyReader CreateReader() {
 			return new GZA(j);
 		}
 
@@ -82,11 +82,11 @@ namespace DevOpsConnector {
 				return;
 			}
 
-			object document = GZr.Parse(Encoding.UTF8.GetString(content));
+			object document = JsonReplyReader.Parse(Encoding.UTF8.GetString(content));
 			if (document == null) {
 				return;
 			}
-			GZr reader = CreateReader();
+			JsonReplyReader reader = CreateReader();
 			bool transform = StringUtil.yc(input.Dz("usetransformsink"), false);
 			ColumnGroup columns = null;
 			if (transform) {
@@ -95,16 +95,16 @@ namespace DevOpsConnector {
 				columns = connection == null || StringUtil.QL(tableName) ? null : ColumnLister.GetColumns(connection, tableName);
 			}
 			string subPath = op == null ? null : op.GetSubPath();
-			List<object> elements = GZr.Elements(document, resultPath);
+			List<object> elements = JsonReplyReader.Elements(document, resultPath);
 			if (!StringUtil.QL(subPath) && elements.Count == 0) {
 				// The reply already holds the items (the batch read the WHERE's ids name): each
 				// item under the sub path is a row.
-				foreach (object item in GZr.Elements(document, subPath)) {
+				foreach (object item in JsonReplyReader.Elements(document, subPath)) {
 					Push(context, reader, item, item, document, columns, input, op);
 				}
 				return;
 			}
-			if (!StringUtil.QL(subPath) && elements.Count > 0 && elements.TrueForAll(e => GZr.Elements(e, subPath).Count == 0)) {
+			if (!StringUtil.QL(subPath) && elements.Count > 0 && elements.TrueForAll(e => JsonReplyReader.Elements(e, subPath).Count == 0)) {
 				// The elements are references (a work-item query gives ids): the rows are read
 				// by a second request, the table's batch read of those ids, under the sub path.
 				ReadByIds(context, reader, url, elements, subPath, columns, input, op);
@@ -115,13 +115,13 @@ namespace DevOpsConnector {
 					Push(context, reader, element, element, document, columns, input, op);
 					continue;
 				}
-				foreach (object child in GZr.Elements(element, subPath)) {
+				foreach (object child in JsonReplyReader.Elements(element, subPath)) {
 					Push(context, reader, element, child, document, columns, input, op);
 				}
 			}
 		}
 
-		private void Push(IRequestContext context, GZr reader, object parent, object element, object document, ColumnGroup columns, DataRow2 input, IOperationSettings op) {
+		private void Push(IRequestContext context, JsonReplyReader reader, object parent, object element, object document, ColumnGroup columns, DataRow2 input, IOperationSettings op) {
 			DataRow2 row = context.CreateRow();
 			if (!ReferenceEquals(parent, element)) {
 				reader.Flatten(parent, null, row);
@@ -135,16 +135,16 @@ namespace DevOpsConnector {
 					string aggregate = op == null ? null : op.GetAggregatePaths().Get(name);
 					string delimited = op == null ? null : op.GetDelimitedPaths().Get(name);
 					if (!StringUtil.QL(aggregate)) {
-						value = GZr.Text(GZr.Value(document, aggregate.StartsWith("/json") ? aggregate.Substring(5) : aggregate));
+						value = JsonReplyReader.Text(JsonReplyReader.Value(document, aggregate.StartsWith("/json") ? aggregate.Substring(5) : aggregate));
 					} else if (StringUtil.yc(column.GetExtraInfo("other:mirror"), false) && !StringUtil.QL(input.Dz(name.ToLower()))) {
 						value = input.Dz(name.ToLower());
 					} else {
 						string path = StringUtil.yG(column.GetExtraInfo("other:internalname"), name);
-						object node = GZr.Value(element, path);
+						object node = JsonReplyReader.Value(element, path);
 						if (node == null && !ReferenceEquals(parent, element)) {
-							node = GZr.Value(parent, path);
+							node = JsonReplyReader.Value(parent, path);
 						}
-						value = !StringUtil.QL(delimited) && node is object[] ? Join((object[])node, delimited) : GZr.Text(node);
+						value = !StringUtil.QL(delimited) && node is object[] ? Join((object[])node, delimited) : JsonReplyReader.Text(node);
 					}
 					if (value != null) {
 						row.KU(name, value);
@@ -162,7 +162,7 @@ namespace DevOpsConnector {
 		/// "_apis/wit/workitems?ids={ids}") below the organization of the first request, 200 ids a
 		/// request, each item under the sub path (/json/value) one row.
 		/// </summary>
-		private void ReadByIds(IRequestContext context, GZr reader, string url, List<object> elements, string subPath, ColumnGroup columns, DataRow2 input, IOperationSettings op) {
+		private void ReadByIds(IRequestContext context, JsonReplyReader reader, string url, List<object> elements, string subPath, ColumnGroup columns, DataRow2 input, IOperationSettings op) {
 			DevOpsConnection connection = context.GetObject("connection") as DevOpsConnection;
 			TableInfo table = connection == null ? null : ColumnLister.GetTableInfo(context, input.Dz("transform:tableName"), true);
 			string path = table == null ? null : StringUtil.ye(table.GetExtraInfo("other:get"), ";")[0];
@@ -182,7 +182,7 @@ namespace DevOpsConnector {
 			for (int start = 0; start < elements.Count; start += 200) {
 				List<string> ids = new List<string>();
 				for (int i = start; i < elements.Count && i < start + 200; i++) {
-					string id = GZr.Text(GZr.Value(elements[i], idPath));
+					string id = JsonReplyReader.Text(JsonReplyReader.Value(elements[i], idPath));
 					ids.Add(id);
 					references[id ?? ""] = elements[i];
 				}
@@ -203,11 +203,11 @@ namespace DevOpsConnector {
 					HandleError(e);
 					return;
 				}
-				object document = GZr.Parse(Encoding.UTF8.GetString(content));
-				foreach (object item in GZr.Elements(document, subPath)) {
+				object document = JsonReplyReader.Parse(Encoding.UTF8.GetString(content));
+				foreach (object item in JsonReplyReader.Elements(document, subPath)) {
 					// The item's own values first, then those of its reference.
 					object reference;
-					references.TryGetValue(GZr.Text(GZr.Value(item, "id")) ?? "", out reference);
+					references.TryGetValue(JsonReplyReader.Text(JsonReplyReader.Value(item, "id")) ?? "", out reference);
 					Push(context, reader, reference ?? item, item, document, columns, input, op);
 				}
 			}
@@ -216,7 +216,7 @@ namespace DevOpsConnector {
 		private static string Join(object[] items, string path) {
 			List<string> values = new List<string>();
 			foreach (object item in items) {
-				string text = GZr.Text(GZr.Value(item, path));
+				string text = JsonReplyReader.Text(JsonReplyReader.Value(item, path));
 				if (text != null) {
 					values.Add(text);
 				}

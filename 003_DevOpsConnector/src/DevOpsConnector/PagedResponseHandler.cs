@@ -17,7 +17,7 @@ namespace DevOpsConnector {
 		/// </summary>
 		private bool continuation = false;
 
-		public override GZr CreateReader() {
+		public override JsonReplyReader CreateReader() {
 			var action = new GZA(j);
 			if (continuation) {
 				action.r.I(']');

@@ -35,11 +35,11 @@ namespace DevOpsConnector {
 				request.G(input.KD("header:name", i), input.KD("header:value", i));
 			}
 			byte[] content = new HttpExecutor().n(new HttpBody(request), "GET");
-			object document = GZr.Parse(Encoding.UTF8.GetString(content));
-			string count = GZr.Text(GZr.Value(document, "@odata.count"));
-			string next = GZr.Text(GZr.Value(document, "@odata.nextLink"));
-			GZr reader = new GZA(context);
-			foreach (object entity in GZr.Elements(document, "/json/value")) {
+			object document = JsonReplyReader.Parse(Encoding.UTF8.GetString(content));
+			string count = JsonReplyReader.Text(JsonReplyReader.Value(document, "@odata.count"));
+			string next = JsonReplyReader.Text(JsonReplyReader.Value(document, "@odata.nextLink"));
+			JsonReplyReader reader = new GZA(context);
+			foreach (object entity in JsonReplyReader.Elements(document, "/json/value")) {
 				DataRow2 row = context.CreateRow();
 				reader.Flatten(entity, null, row);
 				if (count != null) row.KU("odata:count", count);

@@ -36,10 +36,10 @@ namespace EvdeFen.Semantic.Options {
 			request.YJ("application/x-www-form-urlencoded");
 			HttpBody exchange = new HttpBody(request);
 			exchange.c(body.ToString());
-			object reply = GZr.Parse(Encoding.UTF8.GetString(new HttpExecutor().n(exchange, "POST")));
-			context.gl("OAuthAccessToken", GZr.Text(GZr.Value(reply, "access_token")));
-			context.gl("OAuthRefreshToken", GZr.Text(GZr.Value(reply, "refresh_token")));
-			context.gl("ExpiresIn", GZr.Text(GZr.Value(reply, "expires_in")));
+			object reply = JsonReplyReader.Parse(Encoding.UTF8.GetString(new HttpExecutor().n(exchange, "POST")));
+			context.gl("OAuthAccessToken", JsonReplyReader.Text(JsonReplyReader.Value(reply, "access_token")));
+			context.gl("OAuthRefreshToken", JsonReplyReader.Text(JsonReplyReader.Value(reply, "refresh_token")));
+			context.gl("ExpiresIn", JsonReplyReader.Text(JsonReplyReader.Value(reply, "expires_in")));
 			context.Dj();
 		}
 	}

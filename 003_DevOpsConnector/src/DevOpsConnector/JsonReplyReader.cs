@@ -12,7 +12,7 @@ namespace DevOpsConnector {
 	/// names leading to it, joined by the separator ('_' by default, so "author_name" and
 	/// "workItems_0_id"). Value reads a single value by a '/'-separated path ("author/name").
 	/// </summary>
-	internal class GZr {
+	internal class JsonReplyReader {
 		/// <summary>How names are built: the separator (I) and whether array items take their index (S).</summary>
 		internal sealed class Naming {
 			public char Separator = '_';
