@@ -25,7 +25,7 @@ namespace DevOpsConnector {
 		protected internal DataAccessException cyz;
 
 		public virtual JsonReplyReader CreateReader() {
-			return new GZA(j);
+			return new RequestJsonReader(j);
 		}
 
 		public virtual void HandleHeader(string name, string value) {

@@ -18,7 +18,7 @@ namespace DevOpsConnector {
 		private bool continuation = false;
 
 		public override JsonReplyReader CreateReader() {
-			var action = new GZA(j);
+			var action = new RequestJsonReader(j);
 			if (continuation) {
 				action.r.I(']');
 				action.r.S(false);

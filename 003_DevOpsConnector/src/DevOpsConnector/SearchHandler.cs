@@ -38,7 +38,7 @@ namespace DevOpsConnector {
 			object document = JsonReplyReader.Parse(Encoding.UTF8.GetString(content));
 			string count = JsonReplyReader.Text(JsonReplyReader.Value(document, "@odata.count"));
 			string next = JsonReplyReader.Text(JsonReplyReader.Value(document, "@odata.nextLink"));
-			JsonReplyReader reader = new GZA(context);
+			JsonReplyReader reader = new RequestJsonReader(context);
 			foreach (object entity in JsonReplyReader.Elements(document, "/json/value")) {
 				DataRow2 row = context.CreateRow();
 				reader.Flatten(entity, null, row);

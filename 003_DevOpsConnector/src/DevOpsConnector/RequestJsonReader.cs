@@ -5,10 +5,10 @@ namespace DevOpsConnector {
 	/// <summary>
 	/// The JSON reader of one request, for the request context it runs in.
 	/// </summary>
-	internal class GZA : JsonReplyReader {
+	internal class RequestJsonReader : JsonReplyReader {
 		private readonly IRequestContext context;
 
-		public GZA(IRequestContext context) {
+		public RequestJsonReader(IRequestContext context) {
 			this.context = context;
 		}
 
