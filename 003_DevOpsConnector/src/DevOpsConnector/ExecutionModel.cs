@@ -113,7 +113,7 @@ namespace DevOpsConnector
         public DataStatement WrapStatement(IDataStatement statement, SqlParser parser, QueryBindings bindings)
         {
             // The 1 passed to SQLQuery is kept unchanged from the source.
-            return new Gyk(statement, new SQLQuery(parser, 1), bindings);
+            return new WrappedStatement(statement, new SQLQuery(parser, 1), bindings);
         }
 
         public virtual IResultSource BuildJoin(SqlStatement statement, SqlTable table, JoinType joinType)

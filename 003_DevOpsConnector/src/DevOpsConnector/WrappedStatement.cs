@@ -6,8 +6,8 @@ namespace DevOpsConnector {
 	/// The statement ExecutionModel.WrapStatement builds: the user's statement with the engine's
 	/// rewritten query and its bindings.
 	/// </summary>
-	internal class Gyk : DataStatement {
-		public Gyk( IDataStatement statement, SQLQuery query, QueryBindings bindings ) : base( statement, query, bindings ) {
+	internal class WrappedStatement : DataStatement {
+		public WrappedStatement( IDataStatement statement, SQLQuery query, QueryBindings bindings ) : base( statement, query, bindings ) {
 		}
 	}
 }
