@@ -455,7 +455,7 @@ namespace DevOpsConnector {
     }
 
     public virtual EvdeFen.Sql.IndexInfo[] GetIndexes(string catalog, string schema, string table) {
-      LP options = new LP();
+      IndexQueryOptions options = new IndexQueryOptions();
       options.I = false;
       options.X = false;
       options.M = false;
@@ -3296,7 +3296,7 @@ namespace DevOpsConnector {
     /// When the source returns no indexes, ColumnLister.w supplies them for the same table
     /// arguments.
     /// </summary>
-    internal EvdeFen.Sql.IndexInfo[] QueryIndexInfos(string catalog, string schema, string table, LP options) {
+    internal EvdeFen.Sql.IndexInfo[] QueryIndexInfos(string catalog, string schema, string table, IndexQueryOptions options) {
       PT catalogPattern = PT.k(catalog, "CatalogName", options.e);
       PT schemaPattern = PT.k(schema, "SchemaName", options.e);
       PT tablePattern = PT.k(table, "TableName", options.e);

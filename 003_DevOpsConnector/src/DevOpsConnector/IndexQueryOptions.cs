@@ -6,7 +6,7 @@ namespace DevOpsConnector {
 	/// How indexes are listed: I, X and M pick which kinds are included, e whether the name
 	/// patterns are matched as patterns.
 	/// </summary>
-	internal class LP {
+	internal class IndexQueryOptions {
 		public bool I;
 		public bool X;
 		public bool M;
