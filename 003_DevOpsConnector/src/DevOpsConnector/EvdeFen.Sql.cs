@@ -464,7 +464,7 @@ namespace DevOpsConnector {
     }
 
     public virtual EvdeFen.Sql.PrimaryKeyInfo[] GetPrimaryKeys(string catalog, string schema, string table) {
-      Ln options = new Ln();
+      PrimaryKeyQueryOptions options = new PrimaryKeyQueryOptions();
       return QueryPrimaryKeyInfos(catalog, schema, table, options);
     }
 
@@ -3019,7 +3019,7 @@ namespace DevOpsConnector {
     /// catalog_schema_table_PRIMARYKEY, where missing parts fall back to the current defaults. For
     /// example, C, S and T give "C_S_T_PRIMARYKEY".
     /// </summary>
-    internal EvdeFen.Sql.PrimaryKeyInfo[] QueryPrimaryKeyInfos(string catalog, string schema, string table, Ln options) {
+    internal EvdeFen.Sql.PrimaryKeyInfo[] QueryPrimaryKeyInfos(string catalog, string schema, string table, PrimaryKeyQueryOptions options) {
       if (TypeNameMapper.y(catalog, schema, table)) {
         return new EvdeFen.Sql.PrimaryKeyInfo[0];
       }

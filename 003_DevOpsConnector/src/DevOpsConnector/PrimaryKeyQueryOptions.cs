@@ -2,7 +2,7 @@ namespace DevOpsConnector {
 	/// <summary>
 	/// Flags of a metadata request (set by the caller, read by the list it makes).
 	/// </summary>
-	internal class Ln {
+	internal class PrimaryKeyQueryOptions {
 		public bool T;
 		public bool d;
 		public bool h;
