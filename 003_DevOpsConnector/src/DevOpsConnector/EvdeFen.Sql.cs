@@ -469,7 +469,7 @@ namespace DevOpsConnector {
     }
 
     public virtual EvdeFen.Sql.SpInfo[] GetProcedures(string catalog, string schema, string procedure) {
-      LW options = new LW();
+      ProcedureQueryOptions options = new ProcedureQueryOptions();
       options.s = false;
       options.m = true;
       options.t = false;
@@ -1730,7 +1730,7 @@ namespace DevOpsConnector {
     }
 
     internal ProcedureDescriptor QueryProceduresInternal(string catalog, string schema, string procedure, bool includeHidden) {
-      LW options = new LW();
+      ProcedureQueryOptions options = new ProcedureQueryOptions();
       options.s = false;
       options.m = includeHidden;
       options.t = AzureDevOpsSettings.sharedOptions.GetConfigAsBoolean(EvdeFen.Sql.DbOptions.SortProcedures, true);
@@ -3171,7 +3171,7 @@ namespace DevOpsConnector {
     /// In full-metadata mode, every procedure is fetched and filtered here. Otherwise the procedure
     /// name is never sent to the server; the name pattern is always applied afterwards.
     /// </summary>
-    internal EvdeFen.Sql.SpInfo[] QueryProcedureInfos(string catalog, string schema, string procedure, LW options) {
+    internal EvdeFen.Sql.SpInfo[] QueryProcedureInfos(string catalog, string schema, string procedure, ProcedureQueryOptions options) {
       EvdeFen.Sql.IDataAccess access = this.GetMetadataAccess();
       PT catalogPattern = PT.k(catalog, "CatalogName", options.V);
       PT schemaPattern = PT.k(schema, "SchemaName", options.V);
@@ -3256,7 +3256,7 @@ namespace DevOpsConnector {
         // With no exact procedure name, the per-procedure path runs when options.F and expansion
         // are set. Procedures are then listed first, and their parameters are fetched one by one.
         if (procedureValue == null && options.F && GetBoolOption(EvdeFen.Sql.DbOptions.ExpandCatalogSchemas, true)) {
-          LW procedureOptions = new LW();
+          ProcedureQueryOptions procedureOptions = new ProcedureQueryOptions();
           procedureOptions.s = GetBoolOption(EvdeFen.Sql.DbOptions.ExpandCatalogSchemas, true);
           procedureOptions.m = options.Y;
           procedureOptions.t = false;

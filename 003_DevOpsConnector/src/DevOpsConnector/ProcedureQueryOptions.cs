@@ -2,7 +2,7 @@ namespace DevOpsConnector {
 	/// <summary>
 	/// Flags of a metadata request (set by the caller, read by the list it makes).
 	/// </summary>
-	internal class LW {
+	internal class ProcedureQueryOptions {
 		public bool V;
 		public bool m;
 		public bool s;
