@@ -478,7 +478,7 @@ namespace DevOpsConnector {
     }
 
     public virtual EvdeFen.Sql.SpParameterInfo[] GetProcedureParametersWithReturn(string catalog, string schema, string procedure) {
-      LO options = new LO();
+      ProcedureParameterQueryOptions options = new ProcedureParameterQueryOptions();
       options.F = false;
       options.Y = true;
       options.I = true;
@@ -487,7 +487,7 @@ namespace DevOpsConnector {
     }
 
     public virtual EvdeFen.Sql.SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure) {
-      LO options = new LO();
+      ProcedureParameterQueryOptions options = new ProcedureParameterQueryOptions();
       options.F = false;
       options.Y = true;
       options.I = false;
@@ -536,7 +536,7 @@ namespace DevOpsConnector {
     }
 
     public ParameterInfoList QueryProcedureParameters(string catalog, string schema, string procedure) {
-      LO options = new LO();
+      ProcedureParameterQueryOptions options = new ProcedureParameterQueryOptions();
       options.F = true;
       options.Y = false;
       options.I = true;
@@ -549,7 +549,7 @@ namespace DevOpsConnector {
     }
 
     public ParameterInfoList QueryProcedureParameterDetails(string catalog, string schema, string procedure) {
-      LO options = new LO();
+      ProcedureParameterQueryOptions options = new ProcedureParameterQueryOptions();
       options.F = true;
       options.Y = false;
       options.I = false;
@@ -3227,7 +3227,7 @@ namespace DevOpsConnector {
     /// Parameters are filtered on Direction. Values 5 and 3 are always added as filters. The 6
     /// filter is added only when options.I is false and the pattern kind is a client-side one.
     /// </summary>
-    internal EvdeFen.Sql.SpParameterInfo[] QueryProcedureParamInfos(string catalog, string schema, string procedure, LO options) {
+    internal EvdeFen.Sql.SpParameterInfo[] QueryProcedureParamInfos(string catalog, string schema, string procedure, ProcedureParameterQueryOptions options) {
       EvdeFen.Sql.IDataAccess access = this.GetMetadataAccess();
       PT catalogPattern = PT.k(catalog, "CatalogName", options.H);
       PT schemaPattern = PT.k(schema, "SchemaName", options.H);
