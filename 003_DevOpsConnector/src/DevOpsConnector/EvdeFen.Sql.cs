@@ -51,8 +51,8 @@ namespace DevOpsConnector {
     private Le logFactory = null;
     private SchemaProviderBase schemaFilter = null;
     private Zc profile = null;
-    internal Lh emptyValueMode = Lh.T;
-    internal Lh nullValueMode = Lh.bdo;
+    internal ValueMode emptyValueMode = ValueMode.T;
+    internal ValueMode nullValueMode = ValueMode.bdo;
     private bool isSuspended = false;
     private Regex whitespacePattern = new Regex("\\s+");
     public static object SyncRoot = new object();
@@ -2428,10 +2428,10 @@ namespace DevOpsConnector {
     /// </summary>
     private void LoadValueModes() {
       if (connectionProperties.ContainsKey((object)"emptyvaluemode")) {
-        emptyValueMode = Lh.P((string)connectionProperties.P("emptyvaluemode"));
+        emptyValueMode = ValueMode.P((string)connectionProperties.P("emptyvaluemode"));
       }
       if (connectionProperties.ContainsKey((object)"nullvaluemode")) {
-        nullValueMode = Lh.b((string)connectionProperties.P("nullvaluemode"));
+        nullValueMode = ValueMode.b((string)connectionProperties.P("nullvaluemode"));
       }
     }
 

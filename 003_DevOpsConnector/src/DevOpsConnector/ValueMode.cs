@@ -7,22 +7,22 @@ namespace DevOpsConnector {
 	/// null one (NullValueMode, bdo by default: it stays null); P and b read a mode from its
 	/// setting, the default when the setting is empty.
 	/// </summary>
-	internal class Lh {
-		public static readonly Lh T = new Lh("EmptyAsEmpty");
-		public static readonly Lh bdo = new Lh("NullAsNull");
+	internal class ValueMode {
+		public static readonly ValueMode T = new ValueMode("EmptyAsEmpty");
+		public static readonly ValueMode bdo = new ValueMode("NullAsNull");
 
 		private readonly string name;
 
-		private Lh(string name) {
+		private ValueMode(string name) {
 			this.name = name;
 		}
 
-		public static Lh P(string setting) {
-			return StringUtil.QL(setting) ? T : new Lh(setting);
+		public static ValueMode P(string setting) {
+			return StringUtil.QL(setting) ? T : new ValueMode(setting);
 		}
 
-		public static Lh b(string setting) {
-			return StringUtil.QL(setting) ? bdo : new Lh(setting);
+		public static ValueMode b(string setting) {
+			return StringUtil.QL(setting) ? bdo : new ValueMode(setting);
 		}
 
 		public override string ToString() {
