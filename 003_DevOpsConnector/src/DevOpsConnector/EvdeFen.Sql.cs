@@ -3149,12 +3149,12 @@ namespace DevOpsConnector {
       if (2 == kind) {
         EvdeFen.Sql.ColumnInfo[] keyColumns = this.GetKeyColumns(catalog, schema, table);
         EvdeFen.Sql.TableInfo[] allTables = GetTables(catalog, schema, null);
-        PA references = new PA();
+        ForeignKeyMap references = new ForeignKeyMap();
         foreach (EvdeFen.Sql.TableInfo info in allTables) {
           references.u(BuildForeignKeysFromReferences(info.GetCatalogName(), info.GetSchemaName(), info.GetTableName()));
         }
         EvdeFen.Sql.ForeignKeyInfo[] candidates = references.R();
-        PA matches = new PA();
+        ForeignKeyMap matches = new ForeignKeyMap();
         foreach (EvdeFen.Sql.ColumnInfo column in keyColumns) {
           foreach (EvdeFen.Sql.ForeignKeyInfo candidate in candidates) {
             if (StringUtil.yr(column.GetColumnName(), candidate.GetPkColumnName()) && StringUtil.yr(column.GetTableName(), candidate.GetPkTableName())) {
@@ -3571,13 +3571,13 @@ namespace DevOpsConnector {
 
     private EvdeFen.Sql.ForeignKeyInfo[] BuildForeignKeysFromReferences(string catalog, string schema, string table) {
       ColumnGroup columns = this.QueryColumnsInternal(catalog, schema, table, true);
-      PA keys = null;
+      ForeignKeyMap keys = null;
       ObjectDictionary cache = new ObjectDictionary();
       for (int index = 0; index < columns.y(); index++) {
         EvdeFen.Sql.ColumnInfo column = columns.h(index);
         if (!StringUtil.QL(column.GetReference())) {
           if (keys == null) {
-            keys = new PA();
+            keys = new ForeignKeyMap();
           }
           keys.u(ColumnLister.Wj(column, cache));
         }

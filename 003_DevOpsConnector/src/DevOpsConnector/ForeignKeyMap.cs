@@ -5,8 +5,8 @@ namespace DevOpsConnector {
 	/// <summary>
 	/// Foreign keys, by key name.
 	/// </summary>
-	internal class PA : ColumnInfoMap<ForeignKeyInfo> {
-		public PA() : base(new ForeignKeyInfo[0]) {
+	internal class ForeignKeyMap : ColumnInfoMap<ForeignKeyInfo> {
+		public ForeignKeyMap() : base(new ForeignKeyInfo[0]) {
 		}
 
 		public ForeignKeyInfo[] R() {
