@@ -3024,7 +3024,7 @@ namespace DevOpsConnector {
         return new EvdeFen.Sql.PrimaryKeyInfo[0];
       }
       EvdeFen.Sql.IDataAccess access = this.GetMetadataAccess();
-      ybU keys = new ybU();
+      PrimaryKeyMap keys = new PrimaryKeyMap();
       ColumnGroup columns = new ColumnGroup();
       PT catalogPattern = PT.k(catalog, "CatalogName", options.h);
       PT schemaPattern = PT.k(schema, "SchemaName", options.h);

@@ -6,8 +6,8 @@ namespace DevOpsConnector {
 	/// The primary-key columns of a table, by column name; filtered on CatalogName, SchemaName and
 	/// TableName.
 	/// </summary>
-	internal class ybU : ColumnInfoMap<PrimaryKeyInfo> {
-		public ybU() : base(new PrimaryKeyInfo[0]) {
+	internal class PrimaryKeyMap : ColumnInfoMap<PrimaryKeyInfo> {
+		public PrimaryKeyMap() : base(new PrimaryKeyInfo[0]) {
 		}
 
 		// The keys as an array (ColumnInfoMap.y counts them).
