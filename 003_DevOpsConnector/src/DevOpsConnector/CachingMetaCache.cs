@@ -8,11 +8,11 @@ namespace DevOpsConnector
     /// </summary>
     internal sealed class CachingMetaCache : MetaCache
     {
-        private On inner;
+        private InMemoryMetadataStore inner;
         private object syncRoot = new object();
         private CacheDictionary<string, EvdeFen.Sql.ColumnInfo[]> columnCache;
 
-        public CachingMetaCache(On source, DataConnection connection)
+        public CachingMetaCache(InMemoryMetadataStore source, DataConnection connection)
             : base(connection)
         {
             inner = source;

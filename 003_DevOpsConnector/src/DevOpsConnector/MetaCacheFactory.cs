@@ -4,11 +4,11 @@ using EvdeFen.Sql;
 namespace DevOpsConnector {
 	/// <summary>
 	/// Makes the metadata store of a connection's metadata cache: CachingMetaCache over the
-	/// in-memory store On, which keeps what MetadataCacheContext writes for the connection's life.
+	/// in-memory store InMemoryMetadataStore, which keeps what MetadataCacheContext writes for the connection's life.
 	/// </summary>
 	internal class MetaCacheFactory {
 		internal MetaCache y(DataConnection connection) {
-			return new CachingMetaCache(new On(), connection);
+			return new CachingMetaCache(new InMemoryMetadataStore(), connection);
 		}
 	}
 }
