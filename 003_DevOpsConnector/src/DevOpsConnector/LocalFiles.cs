@@ -7,7 +7,7 @@ namespace DevOpsConnector {
 	/// Reads and writes the local files the part keeps (downloads, runtime settings). Mode 2
 	/// replaces a file that is there; any other mode keeps it and fails.
 	/// </summary>
-	internal static class PF {
+	internal static class LocalFiles {
 		public static void S(object context, byte[] content, string path, int mode) {
 			using (FileStream stream = new FileStream(path, mode == 2 ? FileMode.Create : FileMode.CreateNew, FileAccess.Write)) {
 				stream.Write(content, 0, content.Length);
