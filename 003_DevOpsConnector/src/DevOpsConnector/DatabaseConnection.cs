@@ -5,7 +5,7 @@ using EvdeFen.Sql;
 namespace DevOpsConnector {
 	/// <summary>
 	/// A cache database reached through the ADO.NET provider its loader names: the data access the
-	/// cache factory (TQ) makes for a CacheProvider, and the inner access that MariaDbDataAccess
+	/// cache factory (CacheAccessFactory) makes for a CacheProvider, and the inner access that MariaDbDataAccess
 	/// hands its work to. Its connection string is the connection's connectionstring setting.
 	/// </summary>
 	internal class DatabaseConnection : RealDbDataAccess {

@@ -20,7 +20,7 @@ namespace DevOpsConnector {
     private EvdeFen.Sql.ILogger logger;
     private IMetadataProvider schemaCache;
     private DataSource queryCache;
-    private TQ cacheFactory;
+    private CacheAccessFactory cacheFactory;
     private ISyncFilter callbackHandler;
     private EvdeFen.Sql.RebuildOptions rebuildOptions;
     private uint capabilityMask;
@@ -593,7 +593,7 @@ namespace DevOpsConnector {
     /// </summary>
     public IDataAccessor CreateCacheDataAccess(bool forWrite) {
       if (cacheFactory == null) {
-        cacheFactory = new TQ(this);
+        cacheFactory = new CacheAccessFactory(this);
       }
       string driver = GetCacheProvider().v();
       if (StringUtil.QL(driver)) {

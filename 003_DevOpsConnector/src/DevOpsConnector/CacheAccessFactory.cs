@@ -9,10 +9,10 @@ namespace DevOpsConnector {
 	/// hands it. A MariaDB driver name gets MariaDbDataAccess; any other is loaded by its name
 	/// (an invariant name such as Npgsql, or an assembly name such as MySqlConnector).
 	/// </summary>
-	internal class TQ {
+	internal class CacheAccessFactory {
 		private readonly DevOpsConnection connection;
 
-		internal TQ(DevOpsConnection connection) {
+		internal CacheAccessFactory(DevOpsConnection connection) {
 			this.connection = connection;
 		}
 
