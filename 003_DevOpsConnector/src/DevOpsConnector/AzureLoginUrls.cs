@@ -6,7 +6,7 @@ namespace DevOpsConnector {
 	/// USGOVTDOD) for a tenant: L the authorization URL, J the token URL; version 1 uses the
 	/// oauth2 endpoints, 2 the oauth2/v2.0 ones.
 	/// </summary>
-	internal static class brr {
+	internal static class AzureLoginUrls {
 		public static string L(string environment, string tenant, int version) {
 			return Host(environment) + "/" + tenant + (version == 2 ? "/oauth2/v2.0/authorize" : "/oauth2/authorize");
 		}
