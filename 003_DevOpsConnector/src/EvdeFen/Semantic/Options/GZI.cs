@@ -11,11 +11,11 @@ namespace EvdeFen.Semantic.Options {
 	/// goes out.
 	/// </summary>
 	internal class GZI {
-		public virtual void Apply(IRequestContext context, byG body) {
+		public virtual void Apply(IRequestContext context, TokenRequestBody body) {
 		}
 
 		public void Execute(IRequestContext context) {
-			byG body = new byG();
+			TokenRequestBody body = new TokenRequestBody();
 			body.Ni().G("grant_type", "authorization_code");
 			body.Ni().G("code", context.DD("Verifier"));
 			body.Ni().G("redirect_uri", StringUtil.yG(context.DD("CallbackUrl"), context.DD("callbackurl")));

@@ -9,7 +9,7 @@ namespace EvdeFen.Semantic.Options {
 	/// </summary>
 	internal class GZe {
 		public void Execute(IRequestContext context) {
-			byG body = new byG();
+			TokenRequestBody body = new TokenRequestBody();
 			body.Ni().G("grant_type", "refresh_token");
 			body.Ni().G("refresh_token", context.DD("OAuthRefreshToken"));
 			Send(context, body, null);
@@ -19,7 +19,7 @@ namespace EvdeFen.Semantic.Options {
 		/// Posts the form to access_token_url with the client's id and secret and returns
 		/// OAuthAccessToken, OAuthRefreshToken and ExpiresIn from the JSON reply.
 		/// </summary>
-		internal static void Send(IRequestContext context, byG body, GZI hook) {
+		internal static void Send(IRequestContext context, TokenRequestBody body, GZI hook) {
 			string tokenUrl = context.DD("access_token_url");
 			if (StringUtil.QL(tokenUrl)) {
 				throw new DataAccessException("OAuth", "No token URL is configured: OAuth is not the authentication scheme of this connection.");

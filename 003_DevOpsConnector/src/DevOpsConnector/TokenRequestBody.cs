@@ -5,7 +5,7 @@ namespace DevOpsConnector {
 	/// <summary>
 	/// The form body of a token request: Ni gives its fields, name to value.
 	/// </summary>
-	internal class byG {
+	internal class TokenRequestBody {
 		private readonly ObjectDictionary fields = new ObjectDictionary();
 
 		internal ObjectDictionary Ni() { return fields; }
