@@ -40,7 +40,7 @@ namespace DevOpsConnector
             P(context);
         }
 
-        protected internal override void ApplyEntityMapping(MetadataSchema schema, IRequestContext context, string tableName, bkc entity, SchemaGroup group, TableEntry table, string ns)
+        protected internal override void ApplyEntityMapping(MetadataSchema schema, IRequestContext context, string tableName, EntityTypeEntry entity, SchemaGroup group, TableEntry table, string ns)
         {
             if (!this.entityNames.ContainsKey(entity.h))
             {

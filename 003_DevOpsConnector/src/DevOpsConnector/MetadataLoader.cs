@@ -39,7 +39,7 @@ namespace DevOpsConnector {
 			MetadataSchema result = new MetadataSchema();
 			string version = (string)document.Root.Attribute("Version");
 			if (!StringUtil.QL(version)) result.j = (int)double.Parse(version, System.Globalization.CultureInfo.InvariantCulture);
-			var types = new System.Collections.Generic.Dictionary<string, bkc>(StringComparer.OrdinalIgnoreCase);
+			var types = new System.Collections.Generic.Dictionary<string, EntityTypeEntry>(StringComparer.OrdinalIgnoreCase);
 			var sets = new System.Collections.Generic.List<System.Tuple<SchemaGroup, TableEntry, string>>();
 			foreach (System.Xml.Linq.XElement element in document.Descendants()) {
 				if (element.Name.LocalName != "Schema") continue;
@@ -47,7 +47,7 @@ namespace DevOpsConnector {
 				result.dfy.Add(group);
 				foreach (System.Xml.Linq.XElement child in element.Elements()) {
 					if (child.Name.LocalName == "EntityType") {
-						bkc entity = new bkc { h = (string)child.Attribute("Name") };
+						EntityTypeEntry entity = new EntityTypeEntry { h = (string)child.Attribute("Name") };
 						var keys = new System.Collections.Generic.HashSet<string>();
 						foreach (System.Xml.Linq.XElement key in child.Descendants()) {
 							if (key.Name.LocalName == "PropertyRef") keys.Add((string)key.Attribute("Name"));
@@ -76,7 +76,7 @@ namespace DevOpsConnector {
 			}
 			// The entity type of a set may sit in another schema of the document.
 			foreach (var set in sets) {
-				bkc entity;
+				EntityTypeEntry entity;
 				if (set.Item3 != null && types.TryGetValue(set.Item3, out entity)) set.Item2.T = entity;
 			}
 			return result;

@@ -9,7 +9,7 @@ namespace DevOpsConnector {
 	/// </summary>
 	internal class SchemaGroup {
 		internal string Namespace;
-		internal List<bkc> Entities = new List<bkc>();
+		internal List<EntityTypeEntry> Entities = new List<EntityTypeEntry>();
 		internal List<TableEntry> P { get; set; } = new List<TableEntry>();
 	}
 }

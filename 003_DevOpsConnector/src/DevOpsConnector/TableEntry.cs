@@ -8,6 +8,6 @@ namespace DevOpsConnector {
 	internal class TableEntry {
 		internal bool H { get; set; }
 		internal string Q { get; set; }
-		internal bkc T { get; set; }
+		internal EntityTypeEntry T { get; set; }
 	}
 }

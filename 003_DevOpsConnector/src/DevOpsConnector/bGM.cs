@@ -8,7 +8,7 @@ namespace DevOpsConnector {
 	/// type (for the table the request names, or every table) with its OLAP tags.
 	/// </summary>
 	internal class bGM : RequestHandlerBase {
-		protected internal virtual void ApplyEntityMapping(MetadataSchema schema, IRequestContext context, string tableName, bkc entity, SchemaGroup group, TableEntry table, string ns) {
+		protected internal virtual void ApplyEntityMapping(MetadataSchema schema, IRequestContext context, string tableName, EntityTypeEntry entity, SchemaGroup group, TableEntry table, string ns) {
 			string wanted = dcn.Dz("tablename");
 			if (!StringUtil.QL(wanted) && !StringUtil.yr(wanted, tableName)) {
 				return;

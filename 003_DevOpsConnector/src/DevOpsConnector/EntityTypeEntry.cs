@@ -7,7 +7,7 @@ namespace DevOpsConnector {
 	/// An entity type of a $metadata document: its name (h), its properties as columns and its
 	/// navigation properties (k).
 	/// </summary>
-	internal class bkc {
+	internal class EntityTypeEntry {
 		internal string h { get; set; }
 		internal List<ColumnMapping> Properties = new List<ColumnMapping>();
 		internal List<NavigationEntry> k = new List<NavigationEntry>();
