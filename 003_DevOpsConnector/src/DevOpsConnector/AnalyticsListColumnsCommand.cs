@@ -6,7 +6,7 @@ namespace DevOpsConnector
     /// Lists columns only for analytics entities that are backed by a listed view. Each view is
     /// used once and then removed.
     /// </summary>
-    internal class AnalyticsListColumnsCommand : bGM, IOperation
+    internal class AnalyticsListColumnsCommand : MetadataColumnLister, IOperation
     {
         private CacheDictionary<string, string> entityNames = new CacheDictionary<string, string>();
 

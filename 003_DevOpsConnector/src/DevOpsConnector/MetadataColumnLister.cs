@@ -7,7 +7,7 @@ namespace DevOpsConnector {
 	/// with its entity type to ApplyEntityMapping, which writes one column row per property of the
 	/// type (for the table the request names, or every table) with its OLAP tags.
 	/// </summary>
-	internal class bGM : RequestHandlerBase {
+	internal class MetadataColumnLister : RequestHandlerBase {
 		protected internal virtual void ApplyEntityMapping(MetadataSchema schema, IRequestContext context, string tableName, EntityTypeEntry entity, SchemaGroup group, TableEntry table, string ns) {
 			string wanted = dcn.Dz("tablename");
 			if (!StringUtil.QL(wanted) && !StringUtil.yr(wanted, tableName)) {
