@@ -19,7 +19,7 @@ namespace DevOpsConnector
                 "Views",
                 "Columns"
             });
-            builder.Config(EvdeFen.Sql.DbOptions.QueryEvaluation, typeof(bGn));
+            builder.Config(EvdeFen.Sql.DbOptions.QueryEvaluation, typeof(AnalyticsQueryEvaluation));
             y("analytics", builder);
         }
 

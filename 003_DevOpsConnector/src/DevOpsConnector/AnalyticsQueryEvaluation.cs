@@ -8,7 +8,7 @@ namespace DevOpsConnector {
 	/// comparisons, plain ORDER BY columns, LIMIT/OFFSET); otherwise it reads the set's rows with
 	/// what it can take and the engine does the rest (Partial). Unions are for the engine (None).
 	/// </summary>
-	internal class bGn : IQueryEvaluation {
+	internal class AnalyticsQueryEvaluation : IQueryEvaluation {
 		private IDataConnection connection;
 
 		public IQueryEvaluationResult CanExecute(SQLQuery query) {
