@@ -52,7 +52,7 @@ namespace DevOpsConnector
                 if (entity.h.Equals(views.ItemAt(i).GetExtraInfo("entity")))
                 {
                     base.ApplyEntityMapping(schema, context, views.ItemAt(i).GetTableName(), entity, group, table, ns);
-                    ddz.Clear();
+                    EntityMappingState.Clear();
                     views.RemoveAt(i);
                 }
             }

@@ -6,7 +6,7 @@ namespace DevOpsConnector {
 	/// The state kept while one entity is mapped to a view's columns; Clear ends it. The mapping
 	/// here keeps none between views.
 	/// </summary>
-	internal static class ddz {
+	internal static class EntityMappingState {
 		internal static void Clear() { }
 	}
 }
