@@ -40,7 +40,7 @@ namespace DevOpsConnector {
     private string userDefinedViewsPath;
     private string[] hiddenProperties;
     private static Pk tokenStoreFactory;
-    private PG tokenStore;
+    private TokenStore tokenStore;
     public int sequenceNumber = -1;
     protected internal CacheDictionary<string, object> connectionProperties = new CacheDictionary<string, object>();
     protected internal DataSettings PropertyBag = new DataSettings();
@@ -247,7 +247,7 @@ namespace DevOpsConnector {
     /// Maps each store name to its configured location. The built-in keys are "credentials" and
     /// "oauth". Empty properties are left out of the map.
     /// </summary>
-    private PG CreateDefaultTokenStore() {
+    private TokenStore CreateDefaultTokenStore() {
       CacheDictionary<string, string> locations = new CacheDictionary<string, string>();
       string[] stores = this.GetStringArrayOption(EvdeFen.Sql.DbOptions.CustomTokenStores);
       if (stores != null) {
@@ -269,7 +269,7 @@ namespace DevOpsConnector {
       return new ysX(this, locations);
     }
 
-    public PG GetTokenStore() {
+    public TokenStore GetTokenStore() {
       return tokenStore;
     }
 

@@ -2,7 +2,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class ysX : PG {
+	internal class ysX : TokenStore {
 		internal ysX(params object[] args) { }
 	}
 }
