@@ -266,7 +266,7 @@ namespace DevOpsConnector {
       if (!StringUtil.QL(oauthSettings)) {
         locations.c("oauth", oauthSettings);
       }
-      return new ysX(this, locations);
+      return new DefaultTokenStore(this, locations);
     }
 
     public TokenStore GetTokenStore() {

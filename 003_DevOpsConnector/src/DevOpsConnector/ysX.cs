@@ -1,8 +1,0 @@
-using System;
-using EvdeFen.Sql;
-
-namespace DevOpsConnector {
-	internal class ysX : TokenStore {
-		internal ysX(params object[] args) { }
-	}
-}
