@@ -975,7 +975,7 @@ namespace DevOpsConnector {
     /// </summary>
     public EvdeFen.Sql.ILogger GetLogger() {
       if (logger == null && logFactory != null) {
-        logger = new nn(logFactory, this.GetLogVerbosity());
+        logger = new FileLogger(logFactory, this.GetLogVerbosity());
       }
       return logger;
     }

@@ -2,7 +2,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class nV : nn {
+	internal class nV : FileLogger {
 		internal nV(string target, int verbosity) : base(target, verbosity) { }
 		/// <summary>Releases the log file: each line is written and closed as it is logged.</summary>
 		internal void G() { }

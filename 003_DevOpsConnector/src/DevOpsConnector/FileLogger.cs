@@ -7,12 +7,12 @@ namespace DevOpsConnector {
 	/// The connection's logger: each message at or below the verbosity is appended to the log
 	/// file (the Logfile setting) as one line, after its time.
 	/// </summary>
-	internal class nn : EvdeFen.Sql.ILogger {
+	internal class FileLogger : EvdeFen.Sql.ILogger {
 		private static readonly object gate = new object();
 		private readonly string path;
 		private readonly int verbosity;
 
-		internal nn(object target, int verbosity) {
+		internal FileLogger(object target, int verbosity) {
 			path = target as string;
 			this.verbosity = verbosity;
 		}
