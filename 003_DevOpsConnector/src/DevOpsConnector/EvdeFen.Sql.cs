@@ -47,7 +47,7 @@ namespace DevOpsConnector {
     private string instanceTag = UniqueIdGenerator.NewId();
     private string userConnectionId = null;
     private bool isOpen = false;
-    private rF logEventSink = null;
+    private LogEventSink logEventSink = null;
     private Le logFactory = null;
     private SchemaProviderBase schemaFilter = null;
     private Zc profile = null;
@@ -749,7 +749,7 @@ namespace DevOpsConnector {
     /// If the current logger supports it, the sink is attached in place. Otherwise the whole logger
     /// is rebuilt, which can create one where there was none.
     /// </summary>
-    public void SetLogEventSink(rF sink) {
+    public void SetLogEventSink(LogEventSink sink) {
       logEventSink = sink;
       if (logger is nV) {
         ((nV)logger).L(sink);

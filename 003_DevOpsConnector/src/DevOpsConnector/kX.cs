@@ -14,7 +14,7 @@ namespace DevOpsConnector {
 		internal string j() { return target; }
 		internal dynamic u(params object[] args) { throw new NotImplementedException("kX.u"); }
 		internal void k(string product) { }
-		internal dynamic c(rF a0) { throw new NotImplementedException("kX.c"); }
+		internal dynamic c(LogEventSink a0) { throw new NotImplementedException("kX.c"); }
 		internal static dynamic E(string a0) { throw new NotImplementedException("kX.E"); }
 		internal void P(string modules) { }
 	}

@@ -6,6 +6,6 @@ namespace DevOpsConnector {
 		internal nV(string target, int verbosity) : base(target, verbosity) { }
 		/// <summary>Releases the log file: each line is written and closed as it is logged.</summary>
 		internal void G() { }
-		internal dynamic L(rF a0) { throw new NotImplementedException("nV.L"); }
+		internal dynamic L(LogEventSink a0) { throw new NotImplementedException("nV.L"); }
 	}
 }
