@@ -48,7 +48,7 @@ namespace DevOpsConnector {
     private string userConnectionId = null;
     private bool isOpen = false;
     private LogEventSink logEventSink = null;
-    private Le logFactory = null;
+    private LogFactory logFactory = null;
     private SchemaProviderBase schemaFilter = null;
     private Zc profile = null;
     internal ValueMode emptyValueMode = ValueMode.T;
