@@ -7,7 +7,7 @@ namespace DevOpsConnector
     /// Connection options for the analytics provider: it exposes tables, views and columns, and
     /// uses its own query evaluation type.
     /// </summary>
-    internal class ProviderOptions : ykO
+    internal class ProviderOptions : SchemaOptionsExtension
     {
         public override void Initialize()
         {

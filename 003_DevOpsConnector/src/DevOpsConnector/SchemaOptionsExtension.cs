@@ -8,7 +8,7 @@ namespace DevOpsConnector {
 	/// GetConfig answers an option from the set of the connection's schema (GetDefaultSchema)
 	/// where that set configures it, else from the shared options.
 	/// </summary>
-	internal class ykO : IProviderOptionsExtension, ISupportConnection {
+	internal class SchemaOptionsExtension : IProviderOptionsExtension, ISupportConnection {
 		private IDataConnection connection;
 		private readonly Dictionary<string, DbOptionBuilder> schemas = new Dictionary<string, DbOptionBuilder>(StringComparer.OrdinalIgnoreCase);
 
