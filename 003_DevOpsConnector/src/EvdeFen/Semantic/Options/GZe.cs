@@ -19,7 +19,7 @@ namespace EvdeFen.Semantic.Options {
 		/// Posts the form to access_token_url with the client's id and secret and returns
 		/// OAuthAccessToken, OAuthRefreshToken and ExpiresIn from the JSON reply.
 		/// </summary>
-		internal static void Send(IRequestContext context, TokenRequestBody body, GZI hook) {
+		internal static void Send(IRequestContext context, TokenRequestBody body, GetOAuthAccessTokenOperation hook) {
 			string tokenUrl = context.DD("access_token_url");
 			if (StringUtil.QL(tokenUrl)) {
 				throw new DataAccessException("OAuth", "No token URL is configured: OAuth is not the authentication scheme of this connection.");

@@ -10,7 +10,7 @@ namespace EvdeFen.Semantic.Options {
 	/// returns the tokens. Apply lets a connector add its own fields to the request body before it
 	/// goes out.
 	/// </summary>
-	internal class GZI {
+	internal class GetOAuthAccessTokenOperation {
 		public virtual void Apply(IRequestContext context, TokenRequestBody body) {
 		}
 
