@@ -19,7 +19,7 @@ namespace DevOpsConnector {
 				context.gi(new ResourceParameterHandler(), Settings);
 
 			} else if (StringUtil.yr(operation, "GetOAuthAuthorizationURL")) {
-				context.gi(new GZU(), Settings);
+				context.gi(new GetOAuthAuthorizationUrlOperation(), Settings);
 
 			} else if (StringUtil.yr(operation, "RefreshOAuthAccessToken")) {
 				context.gi(new GZe(), Settings);

@@ -8,7 +8,7 @@ namespace EvdeFen.Semantic.Options {
 	/// the settings the connector wrote (authorize_url, oauthclientid, callbackurl) and the
 	/// procedure's CallbackUrl and State, and returns it as URL.
 	/// </summary>
-	internal class GZU {
+	internal class GetOAuthAuthorizationUrlOperation {
 		public void Execute(IRequestContext context) {
 			string authorizeUrl = context.DD("authorize_url");
 			if (StringUtil.QL(authorizeUrl)) {
