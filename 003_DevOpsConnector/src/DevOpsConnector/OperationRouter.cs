@@ -22,7 +22,7 @@ namespace DevOpsConnector {
 				context.gi(new GetOAuthAuthorizationUrlOperation(), Settings);
 
 			} else if (StringUtil.yr(operation, "RefreshOAuthAccessToken")) {
-				context.gi(new GZe(), Settings);
+				context.gi(new RefreshOAuthAccessTokenOperation(), Settings);
 			} else if (StringUtil.yr(operation, "SetProjectProperties")) {
 				context.gi(new ProjectPropertyWriter(), Settings);
 			} else if (StringUtil.yr(operation, "DownloadReleaseLogs")) {

@@ -19,7 +19,7 @@ namespace EvdeFen.Semantic.Options {
 			body.Ni().G("grant_type", "authorization_code");
 			body.Ni().G("code", context.DD("Verifier"));
 			body.Ni().G("redirect_uri", StringUtil.yG(context.DD("CallbackUrl"), context.DD("callbackurl")));
-			GZe.Send(context, body, this);
+			RefreshOAuthAccessTokenOperation.Send(context, body, this);
 		}
 	}
 }

@@ -7,7 +7,7 @@ namespace EvdeFen.Semantic.Options {
 	/// <summary>
 	/// The RefreshOAuthAccessToken operation: trades a refresh token for a new access token.
 	/// </summary>
-	internal class GZe {
+	internal class RefreshOAuthAccessTokenOperation {
 		public void Execute(IRequestContext context) {
 			TokenRequestBody body = new TokenRequestBody();
 			body.Ni().G("grant_type", "refresh_token");
