@@ -48,7 +48,7 @@ namespace DevOpsConnector
             OperationTypes.c("MELMETRO.AZUREDEVOPSADOOPS.LISTVIEWS", typeof(ListViewsCommand));
             OperationTypes.c("MELMETRO.AZUREDEVOPSADOOPS.LISTTABLES", typeof(ListTablesCommand));
             OperationTypes.c("MELMETRO.AZUREDEVOPSADOOPS.LISTTABLECOLUMNS", typeof(TableColumnsCommand));
-            OperationTypes.c("COREOPS.CREATESCHEMA", typeof(nh));
+            OperationTypes.c("COREOPS.CREATESCHEMA", typeof(CreateSchemaOperation));
             OperationTypes.c("MELMETRO.ANALYTICSADOOPS.TESTCONNECTION", typeof(AnalyticsTestConnectionCommand));
             OperationTypes.c("MELMETRO.ANALYTICSADOOPS.LISTVIEWS", typeof(AnalyticsListViewsCommand));
             OperationTypes.c("MELMETRO.ANALYTICSADOOPS.LISTCOLUMNS", typeof(AnalyticsListColumnsCommand));
