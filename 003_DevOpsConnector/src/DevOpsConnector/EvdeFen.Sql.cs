@@ -2966,7 +2966,7 @@ namespace DevOpsConnector {
               columns.u(access.GetColumns(info.GetCatalogName(), info.GetSchemaName(), info.GetTableName()));
             }
             catch (Exception ex) {
-              throw new nQ("Columns", StringUtil.LD(ex), ex);
+              throw new MetadataQueryException("Columns", StringUtil.LD(ex), ex);
             }
           }
         }
@@ -3064,7 +3064,7 @@ namespace DevOpsConnector {
               }
             }
             catch (Exception ex) {
-              throw new nQ("PrimaryKeys", StringUtil.LD(ex), ex);
+              throw new MetadataQueryException("PrimaryKeys", StringUtil.LD(ex), ex);
             }
           }
         }

@@ -1,8 +1,0 @@
-using System;
-using EvdeFen.Sql;
-
-namespace DevOpsConnector {
-	internal class nQ : Exception {
-		internal nQ(params object[] args) { }
-	}
-}
