@@ -87,13 +87,13 @@ namespace DevOpsConnector {
 		/// <summary>
 		/// Keeps only the records every filter accepts.
 		/// </summary>
-		public void T(ItemList<PT> filters) {
+		public void T(ItemList<MetadataFilter> filters) {
 			ItemList<TInfo> kept = new ItemList<TInfo>();
 			for (int i = 0; i < x.GetCount(); i++) {
 				TInfo item = x.ItemAt(i);
 				bool accepted = true;
 				for (int j = 0; j < filters.GetCount() && accepted; j++) {
-					PT filter = filters.ItemAt(j);
+					MetadataFilter filter = filters.ItemAt(j);
 					accepted = f(item, filter.N, filter.V, filter.Field);
 				}
 				if (accepted) kept.Add(item);

@@ -2778,10 +2778,10 @@ namespace DevOpsConnector {
     internal EvdeFen.Sql.TableInfo[] QueryTableInfosFiltered(string catalog, string schema, string table, string[] tableTypes, ExpansionOptions options) {
       EvdeFen.Sql.IDataAccess access = this.GetMetadataAccess();
       TableInfoCollection tables = new TableInfoCollection();
-      ItemList<PT> filters = new ItemList<PT>();
-      PT catalogPattern = PT.k(catalog, "CatalogName", options.e);
-      PT schemaPattern = PT.k(schema, "SchemaName", options.e);
-      PT tablePattern = PT.k(table, "TableName", options.e);
+      ItemList<MetadataFilter> filters = new ItemList<MetadataFilter>();
+      MetadataFilter catalogPattern = MetadataFilter.k(catalog, "CatalogName", options.e);
+      MetadataFilter schemaPattern = MetadataFilter.k(schema, "SchemaName", options.e);
+      MetadataFilter tablePattern = MetadataFilter.k(table, "TableName", options.e);
       if (!GetBoolOption(EvdeFen.Sql.DbOptions.SupportMetaQueryFilter, false)) {
         tables.u(access.GetTables(catalog, schema, table, tableTypes));
       }
@@ -2893,7 +2893,7 @@ namespace DevOpsConnector {
       // When options.a is false, a 1001 filter is added on TableName.
       if (!options.a) {
         filters.Clear();
-        filters.Add(new PT(1001, null, null, "TableName"));
+        filters.Add(new MetadataFilter(1001, null, null, "TableName"));
         tables.T(filters);
       }
       if (options.n) {
@@ -2921,10 +2921,10 @@ namespace DevOpsConnector {
         access = this.GetMetadataAccess();
       }
       ColumnGroup columns = new ColumnGroup();
-      PT catalogPattern = PT.k(catalog, "CatalogName", options.o);
-      PT schemaPattern = PT.k(schema, "SchemaName", options.o);
-      PT tablePattern = PT.k(table, "TableName", options.o);
-      ItemList<PT> filters = new ItemList<PT>();
+      MetadataFilter catalogPattern = MetadataFilter.k(catalog, "CatalogName", options.o);
+      MetadataFilter schemaPattern = MetadataFilter.k(schema, "SchemaName", options.o);
+      MetadataFilter tablePattern = MetadataFilter.k(table, "TableName", options.o);
+      ItemList<MetadataFilter> filters = new ItemList<MetadataFilter>();
       if (!GetBoolOption(EvdeFen.Sql.DbOptions.SupportMetaQueryFilter, false)) {
         columns.u(access.GetColumns(catalog, schema, table));
       }
@@ -2984,10 +2984,10 @@ namespace DevOpsConnector {
         }
       }
       if (!options.b) {
-        filters.Add(new PT(1001, null, null, "TableName"));
+        filters.Add(new MetadataFilter(1001, null, null, "TableName"));
       }
       if (!options.R) {
-        filters.Add(new PT(1002, null, null, "TableName"));
+        filters.Add(new MetadataFilter(1002, null, null, "TableName"));
       }
       columns.T(filters);
       // The API call columns are appended after the last real column, with ordinals continuing
@@ -3026,10 +3026,10 @@ namespace DevOpsConnector {
       EvdeFen.Sql.IDataAccess access = this.GetMetadataAccess();
       PrimaryKeyMap keys = new PrimaryKeyMap();
       ColumnGroup columns = new ColumnGroup();
-      PT catalogPattern = PT.k(catalog, "CatalogName", options.h);
-      PT schemaPattern = PT.k(schema, "SchemaName", options.h);
-      PT tablePattern = PT.k(table, "TableName", options.h);
-      ItemList<PT> filters = new ItemList<PT>();
+      MetadataFilter catalogPattern = MetadataFilter.k(catalog, "CatalogName", options.h);
+      MetadataFilter schemaPattern = MetadataFilter.k(schema, "SchemaName", options.h);
+      MetadataFilter tablePattern = MetadataFilter.k(table, "TableName", options.h);
+      ItemList<MetadataFilter> filters = new ItemList<MetadataFilter>();
       if (!GetBoolOption(EvdeFen.Sql.DbOptions.SupportMetaQueryFilter, false)) {
         keys.u(access.GetPrimaryKeys(catalog, schema, table));
       }
@@ -3173,11 +3173,11 @@ namespace DevOpsConnector {
     /// </summary>
     internal EvdeFen.Sql.SpInfo[] QueryProcedureInfos(string catalog, string schema, string procedure, ProcedureQueryOptions options) {
       EvdeFen.Sql.IDataAccess access = this.GetMetadataAccess();
-      PT catalogPattern = PT.k(catalog, "CatalogName", options.V);
-      PT schemaPattern = PT.k(schema, "SchemaName", options.V);
-      PT procedurePattern = PT.k(procedure, "ProcedureName", options.V);
+      MetadataFilter catalogPattern = MetadataFilter.k(catalog, "CatalogName", options.V);
+      MetadataFilter schemaPattern = MetadataFilter.k(schema, "SchemaName", options.V);
+      MetadataFilter procedurePattern = MetadataFilter.k(procedure, "ProcedureName", options.V);
       ProcedureDescriptor procedures = new ProcedureDescriptor();
-      ItemList<PT> filters = new ItemList<PT>();
+      ItemList<MetadataFilter> filters = new ItemList<MetadataFilter>();
       if (!GetBoolOption(EvdeFen.Sql.DbOptions.SupportMetaQueryFilter, false)) {
         procedures.u(access.GetProcedures(catalog, schema, procedure));
       }
@@ -3214,7 +3214,7 @@ namespace DevOpsConnector {
         filters.Add(procedurePattern);
       }
       if (!options.m) {
-        filters.Add(new PT(1001, null, null, "ProcedureName"));
+        filters.Add(new MetadataFilter(1001, null, null, "ProcedureName"));
       }
       procedures.T(filters);
       if (options.t) {
@@ -3229,11 +3229,11 @@ namespace DevOpsConnector {
     /// </summary>
     internal EvdeFen.Sql.SpParameterInfo[] QueryProcedureParamInfos(string catalog, string schema, string procedure, ProcedureParameterQueryOptions options) {
       EvdeFen.Sql.IDataAccess access = this.GetMetadataAccess();
-      PT catalogPattern = PT.k(catalog, "CatalogName", options.H);
-      PT schemaPattern = PT.k(schema, "SchemaName", options.H);
-      PT procedurePattern = PT.k(procedure, "ProcedureName", options.H);
+      MetadataFilter catalogPattern = MetadataFilter.k(catalog, "CatalogName", options.H);
+      MetadataFilter schemaPattern = MetadataFilter.k(schema, "SchemaName", options.H);
+      MetadataFilter procedurePattern = MetadataFilter.k(procedure, "ProcedureName", options.H);
       ParameterInfoList parameters = new ParameterInfoList();
-      ItemList<PT> filters = new ItemList<PT>();
+      ItemList<MetadataFilter> filters = new ItemList<MetadataFilter>();
       if (!GetBoolOption(EvdeFen.Sql.DbOptions.SupportMetaQueryFilter, false)) {
         parameters.u(access.GetProcedureParameters(catalog, schema, procedure));
       }
@@ -3281,13 +3281,13 @@ namespace DevOpsConnector {
         }
       }
       if (!options.I) {
-        PT returnFilter = new PT(6, "6", null, "Direction");
+        MetadataFilter returnFilter = new MetadataFilter(6, "6", null, "Direction");
         if (IsClientSideFilter(returnFilter)) {
           filters.Add(returnFilter);
         }
       }
-      filters.Add(new PT(6, "5", null, "Direction"));
-      filters.Add(new PT(6, "3", null, "Direction"));
+      filters.Add(new MetadataFilter(6, "5", null, "Direction"));
+      filters.Add(new MetadataFilter(6, "3", null, "Direction"));
       parameters.T(filters);
       return parameters.ToArray();
     }
@@ -3297,14 +3297,14 @@ namespace DevOpsConnector {
     /// arguments.
     /// </summary>
     internal EvdeFen.Sql.IndexInfo[] QueryIndexInfos(string catalog, string schema, string table, IndexQueryOptions options) {
-      PT catalogPattern = PT.k(catalog, "CatalogName", options.e);
-      PT schemaPattern = PT.k(schema, "SchemaName", options.e);
-      PT tablePattern = PT.k(table, "TableName", options.e);
+      MetadataFilter catalogPattern = MetadataFilter.k(catalog, "CatalogName", options.e);
+      MetadataFilter schemaPattern = MetadataFilter.k(schema, "SchemaName", options.e);
+      MetadataFilter tablePattern = MetadataFilter.k(table, "TableName", options.e);
       string catalogValue = catalogPattern.N == 1 ? catalogPattern.V : null;
       string schemaValue = schemaPattern.N == 1 ? schemaPattern.V : null;
       string tableValue = tablePattern.N == 1 ? tablePattern.V : null;
       eA indexes = new eA();
-      ItemList<PT> filters = new ItemList<PT>();
+      ItemList<MetadataFilter> filters = new ItemList<MetadataFilter>();
       EvdeFen.Sql.IDataAccess access = this.GetMetadataAccess();
       EvdeFen.Sql.IndexInfo[] found;
       if (!GetBoolOption(EvdeFen.Sql.DbOptions.SupportMetaQueryFilter, false)) {
@@ -3366,8 +3366,8 @@ namespace DevOpsConnector {
     /// duplicates.
     /// </summary>
     private EvdeFen.Sql.SchemaInfo[] ExpandSchemas(string catalog, string schema) {
-      PT catalogPattern = PT.k(catalog, "CatalogName", true);
-      PT schemaPattern = PT.k(schema, "SchemaName", true);
+      MetadataFilter catalogPattern = MetadataFilter.k(catalog, "CatalogName", true);
+      MetadataFilter schemaPattern = MetadataFilter.k(schema, "SchemaName", true);
       string catalogValue = catalogPattern.N == 1 ? catalogPattern.V : null;
       string schemaValue = schemaPattern.N == 1 ? schemaPattern.V : null;
       EvdeFen.Sql.CatalogInfo[] catalogs = null;
@@ -3456,7 +3456,7 @@ namespace DevOpsConnector {
         // Pattern filters apply only when schemas were listed. An explicit schema is taken as
         // given.
         if (schemaValue == null) {
-          ItemList<PT> filters = new ItemList<PT>();
+          ItemList<MetadataFilter> filters = new ItemList<MetadataFilter>();
           if (catalogPattern.N != 0) {
             filters.Add(catalogPattern);
           }
@@ -3655,7 +3655,7 @@ namespace DevOpsConnector {
     /// Pattern kinds 2, 3, 4 and 6 are matched here after the fetch. Kind 1 goes to the server as
     /// an exact value. Kind 0 adds no filter.
     /// </summary>
-    private static bool IsClientSideFilter(PT pattern) {
+    private static bool IsClientSideFilter(MetadataFilter pattern) {
       return pattern.N == 4 || pattern.N == 2 || pattern.N == 3 || pattern.N == 6;
     }
 

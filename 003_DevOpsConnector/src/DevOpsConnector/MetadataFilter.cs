@@ -6,13 +6,13 @@ namespace DevOpsConnector {
 	/// value, 1001/1002 the collections' own tests), the value V and the field it tests. k builds
 	/// the filter for a catalog/schema/table argument.
 	/// </summary>
-	internal class PT {
+	internal class MetadataFilter {
 		public int N;
 		public string V;
 		public string Escape;
 		public string Field;
 
-		public PT(int kind, string value, string escape, string field) {
+		public MetadataFilter(int kind, string value, string escape, string field) {
 			this.N = kind;
 			this.V = value;
 			this.Escape = escape;
@@ -23,10 +23,10 @@ namespace DevOpsConnector {
 		/// No value gives kind 0; a value holding % or _ gives a LIKE pattern (2) when patterns are
 		/// allowed; any other value an exact name (1).
 		/// </summary>
-		public static PT k(string value, string field, bool allowPatterns) {
-			if (value == null) return new PT(0, null, null, field);
-			if (allowPatterns && value.IndexOfAny(new[] { '%', '_' }) >= 0) return new PT(2, value, null, field);
-			return new PT(1, value, null, field);
+		public static MetadataFilter k(string value, string field, bool allowPatterns) {
+			if (value == null) return new MetadataFilter(0, null, null, field);
+			if (allowPatterns && value.IndexOfAny(new[] { '%', '_' }) >= 0) return new MetadataFilter(2, value, null, field);
+			return new MetadataFilter(1, value, null, field);
 		}
 	}
 }
