@@ -19,25 +19,25 @@ namespace DevOpsConnector {
 		/// Scope columns are Identity. The table's slice column is Identity for "single" and Column
 		/// for "multiple". Anything else, including an unknown slice type, is Skip.
 		/// </summary>
-		public static VerticalSliceInfo.Dh GetSliceType(EvdeFen.Sql.TableInfo table, string columnName) {
+		public static VerticalSliceInfo.SliceType GetSliceType(EvdeFen.Sql.TableInfo table, string columnName) {
 			var sliceColumn = table.GetExtraInfo("other:sliceColumn");
 			var sliceType = table.GetExtraInfo("other:sliceType");
 			if (StringUtil.yk(ScopeColumnNames, StringUtil.Tj(columnName))) {
-				return VerticalSliceInfo.Dh.Identity;
+				return VerticalSliceInfo.SliceType.Identity;
 			} else if (StringUtil.yr(sliceColumn, columnName)) {
 				if (StringUtil.yr("single", sliceType)) {
-					return VerticalSliceInfo.Dh.Identity;
+					return VerticalSliceInfo.SliceType.Identity;
 				} else if (StringUtil.yr("multiple", sliceType)) {
-					return VerticalSliceInfo.Dh.Column;
+					return VerticalSliceInfo.SliceType.Column;
 				}
 			}
-			return VerticalSliceInfo.Dh.Skip;
+			return VerticalSliceInfo.SliceType.Skip;
 		}
 		
 		protected internal override object GetPageResult(String tableName, String columnName) {
 			var size = -1;
 			EvdeFen.Sql.TableInfo table = null;
-			var action = VerticalSliceInfo.Dh.Skip;
+			var action = VerticalSliceInfo.SliceType.Skip;
 			try {
 				table = ColumnLister.R(this.blg, tableName, true);
 			} catch (Exception) {
@@ -46,8 +46,8 @@ namespace DevOpsConnector {
 			action = GetSliceType(table, columnName);
 			// The id column of Query_ and Backlogs_ tables is also sliced by column, 200 values
 			// per page.
-			if (action == VerticalSliceInfo.Dh.Column || (StringUtil.yr(columnName, "id") && (StringUtil.oK(tableName, "Query_", true) || StringUtil.oK(tableName, "Backlogs_", true)))) {
-				action = VerticalSliceInfo.Dh.Column;
+			if (action == VerticalSliceInfo.SliceType.Column || (StringUtil.yr(columnName, "id") && (StringUtil.oK(tableName, "Query_", true) || StringUtil.oK(tableName, "Backlogs_", true)))) {
+				action = VerticalSliceInfo.SliceType.Column;
 				size = 200;
 			}
 			return new VerticalSliceInfo(action, size);

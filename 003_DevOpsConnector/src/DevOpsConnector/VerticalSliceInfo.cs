@@ -7,7 +7,7 @@ namespace DevOpsConnector {
 		/// How a column slices a query: one value per query (Identity), a list of values
 		/// (Column), or not at all (Skip).
 		/// </summary>
-		internal enum Dh {
+		internal enum SliceType {
 			Identity,
 			Column,
 			Skip
