@@ -36,7 +36,7 @@ namespace DevOpsConnector
             CData.Sql.SqlTable table = tables.ItemAt(0);
             CData.Sql.SqlColumn wildcard = new CData.Sql.SqlWildcardColumn(table);
             this.wildcardColumn = wildcard;
-            ColumnBinding binding = new IdentifierChecks.DT(0, wildcard.GetColumnName(), table);
+            ColumnBinding binding = new IdentifierChecks.PositionalColumnBinding(0, wildcard.GetColumnName(), table);
             ItemList<IBoundary> boundaries = this.O((RowContext)binding, (CData.Sql.SqlCollection<CData.Sql.SqlColumn>)null, (CData.Sql.SqlJoin)null, false, tables);
             ItemEnumerator<IBoundary> enumerator = boundaries.GetIterator();
 

@@ -38,8 +38,8 @@ namespace DevOpsConnector {
 		internal static dynamic CheckAmbiguousColumn(params object[] args) { throw new NotImplementedException("IdentifierChecks.CheckAmbiguousColumn"); }
 		internal static dynamic IsAggregateName(params object[] args) { throw new NotImplementedException("IdentifierChecks.IsAggregateName"); }
 		/// <summary>A binding of one column of a table by its position.</summary>
-		internal sealed class DT : ColumnBinding {
-			internal DT(int ordinal, string columnName, SqlTable table) { }
+		internal sealed class PositionalColumnBinding : ColumnBinding {
+			internal PositionalColumnBinding(int ordinal, string columnName, SqlTable table) { }
 		}
 		internal static ItemList<SqlTable> O(SqlTable table) { throw new NotImplementedException("IdentifierChecks.O"); }
 		internal static dynamic a(params object[] args) { throw new NotImplementedException("IdentifierChecks.a"); }
