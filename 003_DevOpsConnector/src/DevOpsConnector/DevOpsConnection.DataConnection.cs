@@ -2,7 +2,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-  // DevOpsConnection (EvdeFen.Sql.cs) under the other names its callers use.
+  // DevOpsConnection (DevOpsConnection.cs) under the other names its callers use.
   internal partial class DevOpsConnection {
     public bool Vf(string name, bool defaultValue) { return GetBoolConnectionProperty(name, defaultValue); }
     public void e(string message, int level, string module, string subModule) { LogMessage(message, level, module, subModule); }
