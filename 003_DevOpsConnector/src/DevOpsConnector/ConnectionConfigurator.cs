@@ -54,8 +54,8 @@ namespace DevOpsConnector {
 					// and token URLs.
 					var azureEnvironment = (StringUtil.yG(connection.GetConnectionProperty("AzureEnvironment"), "GLOBAL")).ToUpper();
 					var azureTenant = StringUtil.yG(connection.GetConnectionProperty("AzureTenant"), "common");
-					AuthorizeUrl = AzureLoginUrls.L(azureEnvironment, azureTenant, 1);
-					AccessTokenUrl = AzureLoginUrls.J(azureEnvironment, azureTenant, 1);
+					AuthorizeUrl = AzureLoginUrls.AuthorizeUrl(azureEnvironment, azureTenant, 1);
+					AccessTokenUrl = AzureLoginUrls.TokenUrl(azureEnvironment, azureTenant, 1);
 				} else if (StringUtil.yr(connection.GetConnectionProperty("authscheme"), "Basic")) {
 					CopyPropertyOptional("PersonalAccessToken", true);
 					this.AuthType = AuthTypeKind.Basic;
