@@ -51,8 +51,8 @@ namespace DevOpsConnector {
     private LogFactory logFactory = null;
     private SchemaProviderBase schemaFilter = null;
     private Zc profile = null;
-    internal ValueMode emptyValueMode = ValueMode.T;
-    internal ValueMode nullValueMode = ValueMode.bdo;
+    internal ValueMode emptyValueMode = ValueMode.EmptyAsEmpty;
+    internal ValueMode nullValueMode = ValueMode.NullAsNull;
     private bool isSuspended = false;
     private Regex whitespacePattern = new Regex("\\s+");
     public static object SyncRoot = new object();
@@ -2428,10 +2428,10 @@ namespace DevOpsConnector {
     /// </summary>
     private void LoadValueModes() {
       if (connectionProperties.ContainsKey((object)"emptyvaluemode")) {
-        emptyValueMode = ValueMode.P((string)connectionProperties.P("emptyvaluemode"));
+        emptyValueMode = ValueMode.ForEmptyValues((string)connectionProperties.P("emptyvaluemode"));
       }
       if (connectionProperties.ContainsKey((object)"nullvaluemode")) {
-        nullValueMode = ValueMode.b((string)connectionProperties.P("nullvaluemode"));
+        nullValueMode = ValueMode.ForNullValues((string)connectionProperties.P("nullvaluemode"));
       }
     }
 
