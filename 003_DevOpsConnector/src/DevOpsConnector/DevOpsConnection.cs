@@ -2162,7 +2162,7 @@ namespace DevOpsConnector {
         if (!file.I()) {
           throw MessageFormatter.I("ConnectionException", "Loading runtime settings failed. The file specified does not exist. File: {0}.", new object[] { path });
         }
-        string content = LocalFiles.G(ColumnLister.dT(this), path, 2);
+        string content = LocalFiles.Read(ColumnLister.dT(this), path, 2);
         int start = 0;
         while (start < content.Length && char.IsWhiteSpace(content[start])) {
           start++;

@@ -27,7 +27,7 @@ namespace DevOpsConnector {
 			char last = fileLocation[fileLocation.Length - 1];
 			var folder = last == '\\' || last == '/' ? fileLocation : fileLocation + "\\";
 			var path = folder + GetLocalFileName(folder, FileName);
-			LocalFiles.S(context, content, path, 2);
+			LocalFiles.Write(context, content, path, 2);
 			context.gl("Status", "Success");
 			context.Dj();
 		}
