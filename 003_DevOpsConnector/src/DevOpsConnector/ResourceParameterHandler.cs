@@ -10,7 +10,7 @@ namespace DevOpsConnector {
 		public override void Apply(IRequestContext context, TokenRequestBody body) {
 			// The resource is added only when it is not empty.
 			if (!StringUtil.QL(context.DD("resource"))) {
-				body.Ni().G("resource", context.DD("resource"));
+				body.Fields().G("resource", context.DD("resource"));
 			}
 		}
 	}

@@ -3,12 +3,12 @@ using EvdeFen.Sql;
 
 namespace DevOpsConnector {
 	/// <summary>
-	/// The form body of a token request: Ni gives its fields, name to value.
+	/// The form body of a token request: Fields gives its fields, name to value.
 	/// </summary>
 	internal class TokenRequestBody {
 		private readonly ObjectDictionary fields = new ObjectDictionary();
 
-		internal ObjectDictionary Ni() { return fields; }
+		internal ObjectDictionary Fields() { return fields; }
 
 		/// <summary>The fields as application/x-www-form-urlencoded text.</summary>
 		public override string ToString() {

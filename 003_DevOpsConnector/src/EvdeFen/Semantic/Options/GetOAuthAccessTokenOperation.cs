@@ -16,9 +16,9 @@ namespace EvdeFen.Semantic.Options {
 
 		public void Execute(IRequestContext context) {
 			TokenRequestBody body = new TokenRequestBody();
-			body.Ni().G("grant_type", "authorization_code");
-			body.Ni().G("code", context.DD("Verifier"));
-			body.Ni().G("redirect_uri", StringUtil.yG(context.DD("CallbackUrl"), context.DD("callbackurl")));
+			body.Fields().G("grant_type", "authorization_code");
+			body.Fields().G("code", context.DD("Verifier"));
+			body.Fields().G("redirect_uri", StringUtil.yG(context.DD("CallbackUrl"), context.DD("callbackurl")));
 			RefreshOAuthAccessTokenOperation.Send(context, body, this);
 		}
 	}

@@ -10,8 +10,8 @@ namespace EvdeFen.Semantic.Options {
 	internal class RefreshOAuthAccessTokenOperation {
 		public void Execute(IRequestContext context) {
 			TokenRequestBody body = new TokenRequestBody();
-			body.Ni().G("grant_type", "refresh_token");
-			body.Ni().G("refresh_token", context.DD("OAuthRefreshToken"));
+			body.Fields().G("grant_type", "refresh_token");
+			body.Fields().G("refresh_token", context.DD("OAuthRefreshToken"));
 			Send(context, body, null);
 		}
 
@@ -24,9 +24,9 @@ namespace EvdeFen.Semantic.Options {
 			if (StringUtil.QL(tokenUrl)) {
 				throw new DataAccessException("OAuth", "No token URL is configured: OAuth is not the authentication scheme of this connection.");
 			}
-			body.Ni().G("client_id", context.DD("oauthclientid"));
+			body.Fields().G("client_id", context.DD("oauthclientid"));
 			string secret = context.DD("oauthclientsecret");
-			if (!StringUtil.QL(secret)) body.Ni().G("client_secret", secret);
+			if (!StringUtil.QL(secret)) body.Fields().G("client_secret", secret);
 			if (hook != null) hook.Apply(context, body);
 			// The token request goes out the connection's way: its proxy and trusted server certificate.
 			DataRow2 settings = context.CreateRow();
