@@ -2779,9 +2779,9 @@ namespace DevOpsConnector {
       EvdeFen.Sql.IDataAccess access = this.GetMetadataAccess();
       TableInfoCollection tables = new TableInfoCollection();
       ItemList<MetadataFilter> filters = new ItemList<MetadataFilter>();
-      MetadataFilter catalogPattern = MetadataFilter.k(catalog, "CatalogName", options.e);
-      MetadataFilter schemaPattern = MetadataFilter.k(schema, "SchemaName", options.e);
-      MetadataFilter tablePattern = MetadataFilter.k(table, "TableName", options.e);
+      MetadataFilter catalogPattern = MetadataFilter.FromArgument(catalog, "CatalogName", options.e);
+      MetadataFilter schemaPattern = MetadataFilter.FromArgument(schema, "SchemaName", options.e);
+      MetadataFilter tablePattern = MetadataFilter.FromArgument(table, "TableName", options.e);
       if (!GetBoolOption(EvdeFen.Sql.DbOptions.SupportMetaQueryFilter, false)) {
         tables.u(access.GetTables(catalog, schema, table, tableTypes));
       }
@@ -2921,9 +2921,9 @@ namespace DevOpsConnector {
         access = this.GetMetadataAccess();
       }
       ColumnGroup columns = new ColumnGroup();
-      MetadataFilter catalogPattern = MetadataFilter.k(catalog, "CatalogName", options.o);
-      MetadataFilter schemaPattern = MetadataFilter.k(schema, "SchemaName", options.o);
-      MetadataFilter tablePattern = MetadataFilter.k(table, "TableName", options.o);
+      MetadataFilter catalogPattern = MetadataFilter.FromArgument(catalog, "CatalogName", options.o);
+      MetadataFilter schemaPattern = MetadataFilter.FromArgument(schema, "SchemaName", options.o);
+      MetadataFilter tablePattern = MetadataFilter.FromArgument(table, "TableName", options.o);
       ItemList<MetadataFilter> filters = new ItemList<MetadataFilter>();
       if (!GetBoolOption(EvdeFen.Sql.DbOptions.SupportMetaQueryFilter, false)) {
         columns.u(access.GetColumns(catalog, schema, table));
@@ -3026,9 +3026,9 @@ namespace DevOpsConnector {
       EvdeFen.Sql.IDataAccess access = this.GetMetadataAccess();
       PrimaryKeyMap keys = new PrimaryKeyMap();
       ColumnGroup columns = new ColumnGroup();
-      MetadataFilter catalogPattern = MetadataFilter.k(catalog, "CatalogName", options.h);
-      MetadataFilter schemaPattern = MetadataFilter.k(schema, "SchemaName", options.h);
-      MetadataFilter tablePattern = MetadataFilter.k(table, "TableName", options.h);
+      MetadataFilter catalogPattern = MetadataFilter.FromArgument(catalog, "CatalogName", options.h);
+      MetadataFilter schemaPattern = MetadataFilter.FromArgument(schema, "SchemaName", options.h);
+      MetadataFilter tablePattern = MetadataFilter.FromArgument(table, "TableName", options.h);
       ItemList<MetadataFilter> filters = new ItemList<MetadataFilter>();
       if (!GetBoolOption(EvdeFen.Sql.DbOptions.SupportMetaQueryFilter, false)) {
         keys.u(access.GetPrimaryKeys(catalog, schema, table));
@@ -3173,9 +3173,9 @@ namespace DevOpsConnector {
     /// </summary>
     internal EvdeFen.Sql.SpInfo[] QueryProcedureInfos(string catalog, string schema, string procedure, ProcedureQueryOptions options) {
       EvdeFen.Sql.IDataAccess access = this.GetMetadataAccess();
-      MetadataFilter catalogPattern = MetadataFilter.k(catalog, "CatalogName", options.V);
-      MetadataFilter schemaPattern = MetadataFilter.k(schema, "SchemaName", options.V);
-      MetadataFilter procedurePattern = MetadataFilter.k(procedure, "ProcedureName", options.V);
+      MetadataFilter catalogPattern = MetadataFilter.FromArgument(catalog, "CatalogName", options.V);
+      MetadataFilter schemaPattern = MetadataFilter.FromArgument(schema, "SchemaName", options.V);
+      MetadataFilter procedurePattern = MetadataFilter.FromArgument(procedure, "ProcedureName", options.V);
       ProcedureDescriptor procedures = new ProcedureDescriptor();
       ItemList<MetadataFilter> filters = new ItemList<MetadataFilter>();
       if (!GetBoolOption(EvdeFen.Sql.DbOptions.SupportMetaQueryFilter, false)) {
@@ -3229,9 +3229,9 @@ namespace DevOpsConnector {
     /// </summary>
     internal EvdeFen.Sql.SpParameterInfo[] QueryProcedureParamInfos(string catalog, string schema, string procedure, ProcedureParameterQueryOptions options) {
       EvdeFen.Sql.IDataAccess access = this.GetMetadataAccess();
-      MetadataFilter catalogPattern = MetadataFilter.k(catalog, "CatalogName", options.H);
-      MetadataFilter schemaPattern = MetadataFilter.k(schema, "SchemaName", options.H);
-      MetadataFilter procedurePattern = MetadataFilter.k(procedure, "ProcedureName", options.H);
+      MetadataFilter catalogPattern = MetadataFilter.FromArgument(catalog, "CatalogName", options.H);
+      MetadataFilter schemaPattern = MetadataFilter.FromArgument(schema, "SchemaName", options.H);
+      MetadataFilter procedurePattern = MetadataFilter.FromArgument(procedure, "ProcedureName", options.H);
       ParameterInfoList parameters = new ParameterInfoList();
       ItemList<MetadataFilter> filters = new ItemList<MetadataFilter>();
       if (!GetBoolOption(EvdeFen.Sql.DbOptions.SupportMetaQueryFilter, false)) {
@@ -3297,9 +3297,9 @@ namespace DevOpsConnector {
     /// arguments.
     /// </summary>
     internal EvdeFen.Sql.IndexInfo[] QueryIndexInfos(string catalog, string schema, string table, IndexQueryOptions options) {
-      MetadataFilter catalogPattern = MetadataFilter.k(catalog, "CatalogName", options.e);
-      MetadataFilter schemaPattern = MetadataFilter.k(schema, "SchemaName", options.e);
-      MetadataFilter tablePattern = MetadataFilter.k(table, "TableName", options.e);
+      MetadataFilter catalogPattern = MetadataFilter.FromArgument(catalog, "CatalogName", options.e);
+      MetadataFilter schemaPattern = MetadataFilter.FromArgument(schema, "SchemaName", options.e);
+      MetadataFilter tablePattern = MetadataFilter.FromArgument(table, "TableName", options.e);
       string catalogValue = catalogPattern.N == 1 ? catalogPattern.V : null;
       string schemaValue = schemaPattern.N == 1 ? schemaPattern.V : null;
       string tableValue = tablePattern.N == 1 ? tablePattern.V : null;
@@ -3366,8 +3366,8 @@ namespace DevOpsConnector {
     /// duplicates.
     /// </summary>
     private EvdeFen.Sql.SchemaInfo[] ExpandSchemas(string catalog, string schema) {
-      MetadataFilter catalogPattern = MetadataFilter.k(catalog, "CatalogName", true);
-      MetadataFilter schemaPattern = MetadataFilter.k(schema, "SchemaName", true);
+      MetadataFilter catalogPattern = MetadataFilter.FromArgument(catalog, "CatalogName", true);
+      MetadataFilter schemaPattern = MetadataFilter.FromArgument(schema, "SchemaName", true);
       string catalogValue = catalogPattern.N == 1 ? catalogPattern.V : null;
       string schemaValue = schemaPattern.N == 1 ? schemaPattern.V : null;
       EvdeFen.Sql.CatalogInfo[] catalogs = null;
