@@ -17,17 +17,17 @@ namespace DevOpsConnector {
 		}
 
 		/// <summary>The data access the cache statements write through.</summary>
-		internal IDataAccessor xp(string driver, ObjectDictionary settings) {
+		internal IDataAccessor CreateWriteAccess(string driver, ObjectDictionary settings) {
 			return Create(driver, settings);
 		}
 
 		/// <summary>The data access the cached tables are read through.</summary>
-		internal IDataAccessor y(string driver, ObjectDictionary settings) {
+		internal IDataAccessor CreateReadAccess(string driver, ObjectDictionary settings) {
 			return Create(driver, settings);
 		}
 
 		/// <summary>Called when the connection's state is reset; the factory keeps no access.</summary>
-		internal void X() {
+		internal void Reset() {
 		}
 
 		private IDataAccessor Create(string driver, ObjectDictionary settings) {

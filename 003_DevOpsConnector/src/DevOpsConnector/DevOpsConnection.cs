@@ -626,9 +626,9 @@ namespace DevOpsConnector {
       }
       SetCacheOption(settings, "schema", this.GetCacheSchema());
       if (forWrite) {
-        return cacheFactory.xp(driver, settings);
+        return cacheFactory.CreateWriteAccess(driver, settings);
       }
-      return cacheFactory.y(driver, settings);
+      return cacheFactory.CreateReadAccess(driver, settings);
     }
 
     public CacheDictionary<string, ColumnGroup> GetStatementViews(EvdeFen.Sql.SqlStatement statement) {
@@ -1774,7 +1774,7 @@ namespace DevOpsConnector {
         ((EvdeFen.Sql.ISupportClose)metadataAccess).Close();
       }
       if (cacheFactory != null) {
-        cacheFactory.X();
+        cacheFactory.Reset();
       }
       if (profile != null) {
         profile.gD();
