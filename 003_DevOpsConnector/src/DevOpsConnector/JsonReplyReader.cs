@@ -13,16 +13,16 @@ namespace DevOpsConnector {
 	/// "workItems_0_id"). Value reads a single value by a '/'-separated path ("author/name").
 	/// </summary>
 	internal class JsonReplyReader {
-		/// <summary>How names are built: the separator (I) and whether array items take their index (S).</summary>
+		/// <summary>How names are built: the separator (SetSeparator) and whether array items take their index (SetIndexArrays).</summary>
 		internal sealed class Naming {
 			public char Separator = '_';
 			public bool IndexArrays = true;
 
-			public void I(char separator) { Separator = separator; }
-			public void S(bool indexArrays) { IndexArrays = indexArrays; }
+			public void SetSeparator(char separator) { Separator = separator; }
+			public void SetIndexArrays(bool indexArrays) { IndexArrays = indexArrays; }
 		}
 
-		public readonly Naming r = new Naming();
+		public readonly Naming naming = new Naming();
 
 		public static object Parse(string text) {
 			if (string.IsNullOrEmpty(text) || text.Trim().Length == 0) {
@@ -99,14 +99,14 @@ namespace DevOpsConnector {
 			IDictionary<string, object> map = element as IDictionary<string, object>;
 			if (map != null) {
 				foreach (KeyValuePair<string, object> entry in map) {
-					Flatten(entry.Value, prefix == null ? entry.Key : prefix + r.Separator + entry.Key, row);
+					Flatten(entry.Value, prefix == null ? entry.Key : prefix + naming.Separator + entry.Key, row);
 				}
 				return;
 			}
 			object[] items = element as object[];
 			if (items != null) {
 				for (int i = 0; i < items.Length; i++) {
-					Flatten(items[i], r.IndexArrays ? (prefix == null ? i.ToString(CultureInfo.InvariantCulture) : prefix + r.Separator + i) : prefix, row);
+					Flatten(items[i], naming.IndexArrays ? (prefix == null ? i.ToString(CultureInfo.InvariantCulture) : prefix + naming.Separator + i) : prefix, row);
 				}
 				return;
 			}

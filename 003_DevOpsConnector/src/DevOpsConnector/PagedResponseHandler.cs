@@ -20,10 +20,10 @@ namespace DevOpsConnector {
 		public override JsonReplyReader CreateReader() {
 			var action = new RequestJsonReader(j);
 			if (continuation) {
-				action.r.I(']');
-				action.r.S(false);
+				action.naming.SetSeparator(']');
+				action.naming.SetIndexArrays(false);
 			} else {
-				action.r.I('_');
+				action.naming.SetSeparator('_');
 			}
 			continuation = false;
 
