@@ -1195,7 +1195,7 @@ namespace DevOpsConnector {
       if (type == typeof(EvdeFen.Sql.IFunctionResolver)) {
         return extensions.FunctionResolverExtension;
       }
-      if (type == typeof(eD)) {
+      if (type == typeof(BulkInfoColumnsExtension)) {
         return extensions.BulkInfoColumns;
       }
       if (type == typeof(EvdeFen.Sql.ITableTypeExtension)) {
@@ -1278,7 +1278,7 @@ namespace DevOpsConnector {
       return extensions == null ? null : extensions.DataTypeExtension;
     }
 
-    public eD GetBulkInfoColumns() {
+    public BulkInfoColumnsExtension GetBulkInfoColumns() {
       return extensions == null ? null : extensions.BulkInfoColumns;
     }
 
@@ -2390,7 +2390,7 @@ namespace DevOpsConnector {
         object option = GetRawOption(EvdeFen.Sql.DbOptions.ExternalBulkInfoColumns);
         if (option is Type) {
           extensionType = (Type)option;
-          eD bulkColumns = extensionType == null ? null : (eD)Activator.CreateInstance(extensionType);
+          BulkInfoColumnsExtension bulkColumns = extensionType == null ? null : (BulkInfoColumnsExtension)Activator.CreateInstance(extensionType);
           AttachConnection(bulkColumns);
           extensions.BulkInfoColumns = bulkColumns;
         }
@@ -4523,7 +4523,7 @@ namespace DevOpsConnector {
       public EvdeFen.Sql.IProviderOptionsExtension ProviderOptions;
       public EvdeFen.Sql.IDataTypeExtension DataTypeExtension;
       public EvdeFen.Sql.IFunctionResolver FunctionResolverExtension;
-      public eD BulkInfoColumns;
+      public BulkInfoColumnsExtension BulkInfoColumns;
       public WO CustomCapabilities;
       public EvdeFen.Sql.ITableTypeExtension TableTypeExtension;
 
