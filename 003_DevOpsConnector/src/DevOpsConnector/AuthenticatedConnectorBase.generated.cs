@@ -100,44 +100,37 @@ namespace DevOpsConnector
       /// </summary>
       protected internal bool CopyProperty(string name)
       {
-         bool copied = CopyPropertyOptional(name, false);
-         return copied;
+         return CopyPropertyOptional(name, false);
       }
 
       protected internal bool SetPropertyValue(string name,string allowedValues)
       {
-         bool copied = CopyPropertyWithFallback(name, false, allowedValues);
-         return copied;
+         return CopyPropertyWithFallback(name, false, allowedValues);
       }
 
       protected internal bool CopyPropertyOptional(string name,bool required)
       {
-         bool copied = this.CopyPropertyFull(name, required, (string) null, false);
-         return copied;
+         return this.CopyPropertyFull(name, required, (string) null, false);
       }
 
       protected internal bool CopyPropertyWithFallback(string name,bool required,string allowedValues)
       {
-         bool copied = this.CopyPropertyFull(name, required, allowedValues, false);
-         return copied;
+         return this.CopyPropertyFull(name, required, allowedValues, false);
       }
 
       protected internal bool CopyPropertyUsingDefault(string name,bool required,bool trimSlash)
       {
-         bool copied = this.CopyPropertyFull(name, required, (string) null, trimSlash);
-         return copied;
+         return this.CopyPropertyFull(name, required, (string) null, trimSlash);
       }
 
       protected internal bool CopyPropertyFull(string name,bool required,string allowedValues,bool trimSlash)
       {
-         bool copied = CopyPropertyInternal(name, required, allowedValues, trimSlash, null);
-         return copied;
+         return CopyPropertyInternal(name, required, allowedValues, trimSlash, null);
       }
 
       protected internal bool CopyPropertyInternal(string name,bool required,string allowedValues,bool trimSlash,string defaultValue)
       {
-         bool copied = SetConnectionProperty(name, required, allowedValues, trimSlash, defaultValue, true);
-         return copied;
+         return SetConnectionProperty(name, required, allowedValues, trimSlash, defaultValue, true);
       }
 
       /// <summary>
@@ -171,8 +164,7 @@ namespace DevOpsConnector
                found = false;
             }
          }
-         bool result = found;
-         return result;
+         return found;
       }
 
       protected internal virtual string NormalizeUrl(string url,bool trimSlash)
@@ -195,8 +187,7 @@ namespace DevOpsConnector
 
       protected internal virtual string GetSettingName(string name)
       {
-         string settingName = name;
-         return settingName;
+         return name;
       }
 
       /// <summary>

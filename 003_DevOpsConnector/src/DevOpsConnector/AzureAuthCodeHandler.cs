@@ -5,8 +5,7 @@ namespace DevOpsConnector
 	{
 		public string GetLabel()
 		{
-			string select = "";
-			return select;
+			return "";
 		}
 
 

@@ -136,8 +136,7 @@ namespace DevOpsConnector
 
 		public virtual string GetResource(EvdeFen.Sql.IDataConnection dataConnection, AzureAuthenticator b)
 		{
-			string resource = b.GetAuthorizationUrl();
-			return resource;
+			return b.GetAuthorizationUrl();
 		}
 
 		public virtual void Execute(IRequestContext exec)
@@ -147,9 +146,7 @@ namespace DevOpsConnector
 
 		public string GetLabel()
 		{
-			string select = "";
-
-			return select;
+			return "";
 		}
 	}
 }

@@ -29,9 +29,7 @@ namespace DevOpsConnector
 			DataRow2 properties = input.Dl();
 			StringUtil.oC(input.DU(), properties, true); //Get connection config - if it exists
 
-			DataRow2 result = AddCommonAuthParameters(input, properties);
-
-			return result;
+			return AddCommonAuthParameters(input, properties);
 		}
 
 		/// <summary>
@@ -56,8 +54,7 @@ namespace DevOpsConnector
 			//2. Authscheme = AzureADOpenID
 			this.AddOpenIdParameters(connection, properties);
 
-			DataRow2 result = properties;
-			return result;
+			return properties;
 		}
 
 		/// <summary>
@@ -65,8 +62,7 @@ namespace DevOpsConnector
 		/// <returns> The OAuth Access Cookie Name </returns>
 		public virtual string GetAuthorizationUrl()
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		/// <summary>
@@ -74,8 +70,7 @@ namespace DevOpsConnector
 		/// <returns> The Code Origin </returns>
 		public virtual string GetTokenUrl()
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		/// <summary>
@@ -83,8 +78,7 @@ namespace DevOpsConnector
 		/// <returns> The Token Origin </returns>
 		public virtual string GetLoginUrl()
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		/// <summary>
@@ -92,8 +86,7 @@ namespace DevOpsConnector
 		/// <returns> The Code Path </returns>
 		public virtual string GetUserInfoUrl()
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		/// <summary>
@@ -185,8 +178,7 @@ namespace DevOpsConnector
 			jwt = builder.P();
 
 			//Return base64'ed JSON payload
-			string result = StringUtil.QW(StringUtil.QI(StringUtil.Lc(jwt)));
-			return result;
+			return StringUtil.QW(StringUtil.QI(StringUtil.Lc(jwt)));
 		}
 	}
 }

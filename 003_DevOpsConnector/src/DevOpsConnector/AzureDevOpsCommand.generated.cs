@@ -150,8 +150,7 @@ namespace DevOpsConnector
                ((System.IDisposable) enumerator).Dispose();
          }
             
-         string json = patch ? "[" + string.Join(",", operations) + "]" : writer.ToString();
-         return json;
+         return patch ? "[" + string.Join(",", operations) + "]" : writer.ToString();
       }
 
       /// <summary>
@@ -322,8 +321,7 @@ namespace DevOpsConnector
          {
             throw ErrorMessages.Create("500", StringUtil.Format("No Project configured for the organization : {0}", new string[] { settings.GetValue("Organization") }), new object[0]);
          }
-         string result = projectId;
-         return result;
+         return projectId;
       }
 
       public string UpdateProjectId()
@@ -331,8 +329,7 @@ namespace DevOpsConnector
          string resolved;
          resolved = ResolveProjectId(Request, Settings, (PagedResponseHandler) TypeRegistry, projectId);
          ((ServiceQuery) base.QueryBuilder).SetProjectIdValue(resolved);
-         string result = resolved;
-         return result;
+         return resolved;
       }
 
       /// <summary>
@@ -374,8 +371,7 @@ namespace DevOpsConnector
          {
             throw ErrorMessages.Create("500", StringUtil.Format("No Repository configured for the project : {0}", new string[] { projectId }), new object[0]);
          }
-         string result = repositoryId;
-         return result;
+         return repositoryId;
       }
 
       public string UpdateRepositoryId()
@@ -383,8 +379,7 @@ namespace DevOpsConnector
          string resolved;
          resolved = ResolveRepositoryId(Request, Settings, (PagedResponseHandler) TypeRegistry, projectId, this.repositoryId);
          ((ServiceQuery) base.QueryBuilder).SetRepositoryIdValue(this.repositoryId);
-         string result = resolved;
-         return result;
+         return resolved;
       }
 
       /// <summary>

@@ -7,8 +7,7 @@ namespace DevOpsConnector
 	{
 		public string GetLabel()
 		{
-			string select = "";
-			return select;
+			return "";
 		}
 
 		public void Execute(IRequestContext exec)

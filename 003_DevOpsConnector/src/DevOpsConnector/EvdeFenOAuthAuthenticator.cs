@@ -51,14 +51,12 @@ namespace DevOpsConnector
 
 		public override string GetTokenUrl()
 		{
-			string result = "";
-			return result;
+			return "";
 		}
 
 		public override string GetLoginUrl()
 		{
-			string result = "";
-			return result;
+			return "";
 		}
 	}
 }

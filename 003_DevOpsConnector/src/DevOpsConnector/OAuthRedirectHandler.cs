@@ -32,8 +32,7 @@ namespace DevOpsConnector
 
 		public virtual string GetAuthUrl(EvdeFen.Sql.IDataConnection a, AzureAuthenticator b)
 		{
-			string resource = b.GetAuthorizationUrl();
-			return resource;
+			return b.GetAuthorizationUrl();
 		}
 
 		public virtual void Execute(IRequestContext a)
@@ -43,9 +42,7 @@ namespace DevOpsConnector
 
 		public string GetLabel()
 		{
-			string select = "";
-
-			return select;
+			return "";
 		}
 	}
 }
