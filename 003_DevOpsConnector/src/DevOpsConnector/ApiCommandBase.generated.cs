@@ -133,8 +133,7 @@ namespace DevOpsConnector
                }
             }
          }
-         string payload = isXml ? xmlBuilder.ToString() : jsonWriter.ToString();
-         return payload;
+         return isXml ? xmlBuilder.ToString() : jsonWriter.ToString();
       }
 
       /// <summary>
@@ -155,8 +154,7 @@ namespace DevOpsConnector
                supported = type == EvdeFen.Sql.StatementType.DELETE;
                break;
          }
-         bool result = supported;
-         return result;
+         return supported;
       }
 
       /// <summary>
@@ -179,8 +177,7 @@ namespace DevOpsConnector
       public DataRow2[] FetchRows(IOperation operation,DataRow2 input,IOperationSettings settings)
       {
          Request.SetAttribute("OpSettings", settings);
-         DataRow2[] rows = Request.Query(operation, input);
-         return rows;
+         return Request.Query(operation, input);
       }
 
       protected internal virtual void RegisterTypes()

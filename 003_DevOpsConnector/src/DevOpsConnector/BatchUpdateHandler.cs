@@ -10,9 +10,7 @@ namespace DevOpsConnector
 	{
 		public string GetLabel()
 		{
-			string select = "";
-
-			return select;
+			return "";
 		}
 
 		public void Execute(IRequestContext exec)

@@ -109,8 +109,7 @@ namespace DevOpsConnector
 
       public string GetContinuationToken()
       {
-         string token = null;
-         return token;
+         return null;
       }
 
       protected internal ValueList<DataRow2> PendingRows = new ValueList<DataRow2>();

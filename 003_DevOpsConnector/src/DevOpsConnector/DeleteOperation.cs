@@ -14,8 +14,7 @@ namespace DevOpsConnector
 
         public string GetRequestBody()
         {
-            string identifier = "";
-            return identifier;
+            return "";
         }
 
         public void Execute(IRequestContext context)

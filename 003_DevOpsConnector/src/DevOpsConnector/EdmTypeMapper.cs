@@ -18,8 +18,7 @@ namespace DevOpsConnector
 		/// <returns> corresponding OData type </returns>
 		public static string ToEdmType(string parameterType)
 		{
-			string edmType = ToEdmTypeFromCode(TypeNameMapper.n(parameterType));
-			return edmType;
+			return ToEdmTypeFromCode(TypeNameMapper.n(parameterType));
 		}
 
 		/// <summary>
@@ -65,8 +64,7 @@ namespace DevOpsConnector
 				edmType = "Edm.Binary";
 			}
 
-			string result = edmType;
-			return result;
+			return edmType;
 		}
 
 		/// <summary>
@@ -115,8 +113,7 @@ namespace DevOpsConnector
 				typeName = "binary";
 			}
 
-			string result = typeName;
-			return result;
+			return typeName;
 		}
 
 		/// <summary>
@@ -169,8 +166,7 @@ namespace DevOpsConnector
 				typeCode = 16;
 			}
 
-			int result = typeCode;
-			return result;
+			return typeCode;
 		}
 
 		/// <summary>

@@ -8,8 +8,7 @@ namespace DevOpsConnector {
 /// </summary>
 internal sealed class ExecProcedureCommand:StoredProcedureCommand {
 	protected internal override SqlTable GetProcedureTable() {
-		SqlTable table = parser.GetExec().GetTable();
-		return table;
+		return parser.GetExec().GetTable();
 	}
 
 	protected internal override void ValidateBindings() {

@@ -120,8 +120,7 @@ namespace DevOpsConnector
 
 		public string GetNullText()
 		{
-			string continueInfo = null;
-			return continueInfo;
+			return null;
 		}
 
 		public abstract void OnNoStatement();

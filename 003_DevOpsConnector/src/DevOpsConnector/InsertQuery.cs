@@ -230,8 +230,7 @@ namespace DevOpsConnector {
 				result.Close();
 			}
 
-			IResultSet wrapped = new ResultSetBuilder(requestContext, null).SetRowsAffected(rowsAffected).Build();
-			return wrapped;
+			return new ResultSetBuilder(requestContext, null).SetRowsAffected(rowsAffected).Build();
 		}
 
 		public override bool ApplyRewrites() {
@@ -245,13 +244,11 @@ namespace DevOpsConnector {
 				}
 			}
 
-			bool applied = base.ApplyRewrites();
-			return applied;
+			return base.ApplyRewrites();
 		}
 
 		protected internal virtual bool HasSelectSource() {
-			bool hasSelect = parser != null && parser.GetInsert() != null && parser.GetInsert().GetSelect() != null;
-			return hasSelect;
+			return parser != null && parser.GetInsert() != null && parser.GetInsert().GetSelect() != null;
 		}
 
 		protected internal virtual SqlTable GetSelectTable() {
@@ -268,8 +265,7 @@ namespace DevOpsConnector {
 		}
 
 		protected internal virtual bool IsBulkMode() {
-			bool bulk = StringUtil.EqualsIgnoreCase("General", requestContext.GetStringOption(DbOptions.BatchOperationMode)) || StringUtil.ContainsIgnoreCase(requestContext.GetBulkOperations(parser.GetStatement()), "BULK_INSERT");
-			return bulk;
+			return StringUtil.EqualsIgnoreCase("General", requestContext.GetStringOption(DbOptions.BatchOperationMode)) || StringUtil.ContainsIgnoreCase(requestContext.GetBulkOperations(parser.GetStatement()), "BULK_INSERT");
 		}
 
 		protected internal virtual string BuildInsertFromTemp(SqlCollection<SqlColumn> columns, ColumnInfo[] columnInfos) {
@@ -278,8 +274,7 @@ namespace DevOpsConnector {
 
 			SqlTextBuilder sql = new SqlTextBuilder();
 			sql.Append("INSERT INTO ").Append(builder.BuildTable(this.cacheTable)).Append(" (").Append(columnList).Append(") ").Append("SELECT ").Append("" + columnList).Append(" FROM " + builder.BuildTable(EvdeFen.Sql.SqlUtilities.BuildTempTable(this.cacheTable)));
-			string text = sql.ToString();
-			return text;
+			return sql.ToString();
 		}
 
 		protected internal virtual int DetermineInsertMode(IDataMetadata metadata, SqlStatement sqlStatement) {
@@ -331,8 +326,7 @@ namespace DevOpsConnector {
 				BatchSize = BatchHelper.GetMaxBatchSize(requestContext, 1);
 			}
 
-			int size = BatchSize;
-			return size;
+			return BatchSize;
 		}
 
 		protected internal ColumnInfo[] GetColumnMetadata(IDataMetadata metadata) {
@@ -342,8 +336,7 @@ namespace DevOpsConnector {
 				this.TargetColumns = metadata.GetColumnMetadata(this.cacheTable.GetCatalog(), this.cacheTable.GetSchema(), this.cacheTable.GetName());
 			}
 
-			ColumnInfo[] columns = this.TargetColumns;
-			return columns;
+			return this.TargetColumns;
 		}
 
 		protected internal IResultSet ExecuteStatement(SqlParser sqlParser, QueryParameterCollection queryParameters) {
@@ -362,8 +355,7 @@ namespace DevOpsConnector {
 			SQLQuery query = new SQLQuery(sqlParser, this.GetResultType(), null, null);
 			this.statement = this.CreateStatement2(dataAccess, query);
 
-			IResultSet result = dataAccess.ExecuteQuery(this.statement, queryParameters, this.GetExecutionMode());
-			return result;
+			return dataAccess.ExecuteQuery(this.statement, queryParameters, this.GetExecutionMode());
 		}
 
 		protected internal void ClearBatchResults() {
@@ -401,8 +393,7 @@ namespace DevOpsConnector {
 				}
 			}
 
-			IResultSet result = new ResultSetBuilder(this.requestContext, null).SetRowsAffected(affected).Build();
-			return result;
+			return new ResultSetBuilder(this.requestContext, null).SetRowsAffected(affected).Build();
 		}
 
 		protected internal TableInfo[] GetViewMetadata(IDataMetadata metadata) {
@@ -434,8 +425,7 @@ namespace DevOpsConnector {
 				}
 			}
 
-			TableInfo[] views = metadata.GetViewMetadata(catalog, schema, cacheTable.GetName());
-			return views;
+			return metadata.GetViewMetadata(catalog, schema, cacheTable.GetName());
 		}
 
 		private IResultSet ExecuteWithBatchManager() {
@@ -528,8 +518,7 @@ namespace DevOpsConnector {
 				batchManager.ClearBatch();
 			}
 
-			IResultSet result = new ResultSetBuilder(this.requestContext, null).SetRowsAffected(affected).Build();
-			return result;
+			return new ResultSetBuilder(this.requestContext, null).SetRowsAffected(affected).Build();
 		}
 
 		private IResultSet ExecuteBulkInsert() {
@@ -604,8 +593,7 @@ namespace DevOpsConnector {
 				}
 
 				// The column-info argument is not used by BuildInsertFromTemp, so null is passed.
-				IResultSet result = this.ExecuteAndCount(SqlParser.Parse(this.BuildInsertFromTemp(columns, null)), null);
-				return result;
+				return this.ExecuteAndCount(SqlParser.Parse(this.BuildInsertFromTemp(columns, null)), null);
 			}
 			finally {
 				dataSource.DropTable(table);
@@ -669,8 +657,7 @@ namespace DevOpsConnector {
 				}
 			}
 
-			IResultSet result = new ResultSetBuilder(this.requestContext, null).SetRowsAffected(affected).Build();
-			return result;
+			return new ResultSetBuilder(this.requestContext, null).SetRowsAffected(affected).Build();
 		}
 
 		private ColumnInfo[] MatchColumns(SqlCollection<SqlColumn> columns, ColumnInfo[] tableColumns) {
@@ -689,8 +676,7 @@ namespace DevOpsConnector {
 				}
 			}
 
-			ColumnInfo[] result = matched.ToArray();
-			return result;
+			return matched.ToArray();
 		}
 
 		private ColumnInfo[] BuildColumnsFromValues(SqlCollection<SqlColumn> sqlColumns) {
@@ -705,8 +691,7 @@ namespace DevOpsConnector {
 				columns.Add(new ColumnInfo(tableName, tableName, columnName, columnName, value.GetDataType(), resolver.DefaultColumnSizeFor(value.GetDataType())));
 			}
 
-			ColumnInfo[] result = columns.ToArray();
-			return result;
+			return columns.ToArray();
 		}
 
 		private void InvalidateTableCache() {

@@ -41,9 +41,7 @@ namespace DevOpsConnector
 
 		public string GetLabel()
 		{
-			string select = null;
-
-			return select;
+			return null;
 		}
 
 		private static void WritePage(IPageReader reader, IRequestContext exec, int maxRows)

@@ -193,8 +193,7 @@ namespace DevOpsConnector
 				}
 			}
 
-			string res = valStr.ToString();
-			return res;
+			return valStr.ToString();
 		}
 
 		public override string ToString()
@@ -248,8 +247,7 @@ namespace DevOpsConnector
 		private static string PadTwoDigits(int num)
 		{
 			string numStr = "" + num;
-			string res = numStr.Length == 1 ? "0" + numStr : numStr;
-			return res;
+			return numStr.Length == 1 ? "0" + numStr : numStr;
 		}
 	}
 }

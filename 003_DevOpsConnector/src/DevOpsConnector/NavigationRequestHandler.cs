@@ -9,9 +9,7 @@ namespace DevOpsConnector
 		protected internal bool IsSingleValued = false;
 		public string GetLabel()
 		{
-			string select = "";
-
-			return select;
+			return "";
 		}
 
 		public void Execute(IRequestContext exec)
@@ -69,8 +67,7 @@ namespace DevOpsConnector
 
 		public string BuildKeyPredicate(string type, string id, double version, string idseparator, bool convGMT, string timezone, string DATETIMEPREFIX, string DATETIMESUFFIX, string decimalseparator, bool urlEncode)
 		{
-			string value = ODataKeyFormatter.h(type, id, version, idseparator, convGMT, timezone, DATETIMEPREFIX, DATETIMESUFFIX, decimalseparator, urlEncode);
-			return value;
+			return ODataKeyFormatter.h(type, id, version, idseparator, convGMT, timezone, DATETIMEPREFIX, DATETIMESUFFIX, decimalseparator, urlEncode);
 		}
 
 		public void Dispatch(DataRow2 responses)

@@ -43,8 +43,7 @@ namespace DevOpsConnector
 
         public string GetNamespacePrefix()
 		{
-			string prefix = "";
-			return prefix;
+			return "";
 		}
 
         public void ExecuteQuery4(IRequestContext context)
@@ -556,8 +555,7 @@ namespace DevOpsConnector
 
         protected internal virtual bool UseClientSidePaging()
         {
-            bool enabled = dcr.Vf("UseClientSidePaging", false);
-            return enabled;
+            return dcr.Vf("UseClientSidePaging", false);
         }
 
         /// <summary>
@@ -592,8 +590,7 @@ namespace DevOpsConnector
                     }
                 }
             }
-            string result = selectList;
-            return result;
+            return selectList;
         }
 
         /// <summary>
@@ -975,8 +972,7 @@ namespace DevOpsConnector
             {
                 builder.X(0, 11, "");
             }
-            string result = builder.ToString();
-            return result;
+            return builder.ToString();
         }
 
         private static string ResolveUrl(string baseUrl, string url)

@@ -126,9 +126,7 @@ namespace DevOpsConnector
 
 		public virtual bool ShouldPage()
 		{
-			bool pagable = true;
-
-			return pagable;
+			return true;
 		}
 
 		public virtual void RegisterTypes()
@@ -164,9 +162,7 @@ namespace DevOpsConnector
 
 		public string GetNullText()
 		{
-			string continueInfo = null;
-
-			return continueInfo;
+			return null;
 		}
 
 	}

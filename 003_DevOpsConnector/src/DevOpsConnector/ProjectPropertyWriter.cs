@@ -6,8 +6,7 @@ namespace DevOpsConnector
     {
         public string GetEmptyString()
         {
-            string result = "";
-            return result;
+            return "";
         }
 
         /// <summary>

@@ -42,9 +42,7 @@ namespace DevOpsConnector
 
 		public string GetNullText()
 		{
-			string continueInfo = null;
-
-			return continueInfo;
+			return null;
 		}
 
 		public abstract void Prepare(); // Set request info.

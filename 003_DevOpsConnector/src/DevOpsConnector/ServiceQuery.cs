@@ -132,8 +132,7 @@ namespace DevOpsConnector {
 		}
 
 		public String GetLastErrorMessage() {
-			var errMsg = StringUtil.LD(lastError);
-			return errMsg;
+			return StringUtil.LD(lastError);
 		}
 
 		/// <summary>

@@ -69,8 +69,7 @@ namespace DevOpsConnector
 
 		public string GetNullText()
 		{
-			string continueInfo = null;
-			return continueInfo;
+			return null;
 		}
 	}
 

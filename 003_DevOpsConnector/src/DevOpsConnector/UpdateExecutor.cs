@@ -97,10 +97,9 @@ namespace DevOpsConnector {
 		}
 		
 		protected internal override bool HasSelectSource() {
-			bool shouldbatch = (parser != null &&
+			return (parser != null &&
 								parser.GetUpdate() != null &&
 								parser.GetUpdate().GetSelect() != null);
-			return shouldbatch;
 		}
 		
 		protected internal override SqlTable GetSelectTable() {
@@ -109,8 +108,7 @@ namespace DevOpsConnector {
 				return null;
 			}
 			SqlQueryStatement select = parser.GetUpdate().GetSelect();
-			SqlTable selectFromTable = select.GetTable();
-			return selectFromTable;
+			return select.GetTable();
 		}
 		
 		protected internal override bool IsBulkMode() {
@@ -138,8 +136,7 @@ namespace DevOpsConnector {
 			sqlb.Append("(SELECT ").Append(selectColumns).Append(" FROM ");
 			sqlb.Append(builder.BuildTable(SqlUtilities.BuildTempTable(this.cacheTable)));
 			sqlb.Append(")");
-			string selectAllRecordWithSelectedColumn = sqlb.ToString();
-			return selectAllRecordWithSelectedColumn;
+			return sqlb.ToString();
 		}
 		
 		protected internal override int DetermineInsertMode(IDataMetadata metadata, SqlStatement stat) {
@@ -263,8 +260,7 @@ namespace DevOpsConnector {
 			builder.SetUpdateStatement(update);
 			builder.SetUpdateColumns(setKColumn);
 			builder.SetCriteria(null);
-			string modifier = builder.Build();
-			return modifier;
+			return builder.Build();
 		}
 		
 		/**
@@ -293,8 +289,7 @@ namespace DevOpsConnector {
 			}
 			SqlBuilder builder = SqlBuilder.CreateBuilder();
 			builder.SetStatement(select);
-			string modifier = builder.Build();
-			return modifier;
+			return builder.Build();
 		}
 		
 		private IResultSet GetResulSet() {
@@ -626,8 +621,7 @@ namespace DevOpsConnector {
 			// Columns are ordered as updated non-keys first, then keys, to match the column order
 			// of the temporary table.
 			nonKeys.AddRange(keys);
-			ColumnInfo[] result = nonKeys.ToTypedArray(typeof(ColumnInfo));
-			return result;
+			return nonKeys.ToTypedArray(typeof(ColumnInfo));
 		}
 
 		private void buildParams(SqlCollection<SqlColumn> setcols, ColumnInfo[] cols, ObjectDictionary dp, ChangeList metadata) {

@@ -43,8 +43,7 @@ namespace DevOpsConnector
 
 		public string GetNullText()
 		{
-			string continueInfo = null;
-			return continueInfo;
+			return null;
 		}
 
 		public virtual void PublishViews()

@@ -229,22 +229,19 @@ namespace DevOpsConnector
 		protected internal static bool NeedsQuotes(ColumnInfo ci)
 		{
 			var nonNumTypes = new[] {16, 6, 5};
-			bool retVal = nonNumTypes.Contains(ci.GetDataType());
-			return retVal;
+			return nonNumTypes.Contains(ci.GetDataType());
 		}
 
 		protected internal static string NormalizeText(string input)
 		{
 			IntervalValue dt = IntervalValue.O(input, false, true);
-			string str = dt.VA("");
-			return str;
+			return dt.VA("");
 		}
 
 		protected internal static bool IsDecimalType(ColumnInfo ci)
 		{
 			var validType = new[] {5, 6};
-			bool result = validType.Contains(ci.GetDataType());
-			return result;
+			return validType.Contains(ci.GetDataType());
 		}
 	}
 }
