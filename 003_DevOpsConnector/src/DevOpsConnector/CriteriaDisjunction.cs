@@ -19,8 +19,7 @@ internal class CriteriaDisjunction : ItemList<ConditionGroup> {
 	}
 
 	public ColumnRef GetColumn() {
-		ColumnRef column = Column;
-		return column;
+		return Column;
 	}
 
 	/// <summary>
@@ -226,8 +225,7 @@ internal class CriteriaDisjunction : ItemList<ConditionGroup> {
 	/// Compares with a, not Equals, unlike IsColumnComparison.
 	/// </summary>
 	public bool IsSameColumn(CriteriaDisjunction other) {
-		bool same = Column.a(other.Column) == 0;
-		return same;
+		return Column.a(other.Column) == 0;
 	}
 
 	/// <summary>

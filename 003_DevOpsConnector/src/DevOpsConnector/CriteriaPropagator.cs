@@ -103,8 +103,7 @@ internal class CriteriaPropagator : ItemList<ColumnKeyMap> {
 	}
 
 	public EquivalenceGroups GetEquivalences() {
-		EquivalenceGroups result = this.equivalences;
-		return result;
+		return this.equivalences;
 	}
 }
 

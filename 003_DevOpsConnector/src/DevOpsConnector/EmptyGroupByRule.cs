@@ -20,8 +20,7 @@ namespace DevOpsConnector
 		/// </summary>
 		protected internal override bool IsApplicable(SqlStatement statement)
 		{
-			bool result = NormalizationRule.IsQueryWithColumnsAndTable(statement) && ((SqlQueryStatement)statement).GetGroupBy() != null && ((SqlQueryStatement)statement).GetGroupBy().Size() == 1;
-			return result;
+			return NormalizationRule.IsQueryWithColumnsAndTable(statement) && ((SqlQueryStatement)statement).GetGroupBy() != null && ((SqlQueryStatement)statement).GetGroupBy().Size() == 1;
 		}
 	}
 }

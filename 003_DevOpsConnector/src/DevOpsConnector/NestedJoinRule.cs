@@ -20,8 +20,7 @@ namespace DevOpsConnector
 		}
 		protected internal override bool IsApplicable(SqlStatement statement)
 		{
-			bool result = NormalizationRule.IsQueryWithColumnsAndTable(statement);
-			return result;
+			return NormalizationRule.IsQueryWithColumnsAndTable(statement);
 		}
 	}
 }

@@ -53,8 +53,7 @@ namespace DevOpsConnector
 		}
 		public NormalizationOptions GetOption()
 		{
-			NormalizationOptions result = this.option;
-			return result;
+			return this.option;
 		}
 	}
 }

@@ -30,8 +30,7 @@ namespace DevOpsConnector
 		/// </summary>
 		protected internal override bool IsApplicable(SqlStatement statement)
 		{
-			bool result = statement is SqlQueryStatement || statement is SqlUpdateStatement;
-			return result;
+			return statement is SqlQueryStatement || statement is SqlUpdateStatement;
 		}
 	}
 }

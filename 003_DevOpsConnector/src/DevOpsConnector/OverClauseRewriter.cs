@@ -188,8 +188,7 @@ namespace DevOpsConnector
 
         public static bool IsCrossApplyAlias(SqlTable table)
         {
-            bool result = table != null && table.GetName() != null && table.GetName().StartsWith("_ca1234567890");
-            return result;
+            return table != null && table.GetName() != null && table.GetName().StartsWith("_ca1234567890");
         }
 
         /// <summary>
@@ -246,8 +245,7 @@ namespace DevOpsConnector
                 aliases.Pop();
                 columnLists.Pop();
             }
-            SqlTable result = changed ? new SqlTable(table.GetCatalog(), table.GetSchema(), table.GetName(), table.GetAlias(), table.GetJoin(), table.GetNestedJoin(), table.GetQuery(), table.GetTableValueFunction(), chain, null) : table;
-            return result;
+            return changed ? new SqlTable(table.GetCatalog(), table.GetSchema(), table.GetName(), table.GetAlias(), table.GetJoin(), table.GetNestedJoin(), table.GetQuery(), table.GetTableValueFunction(), chain, null) : table;
         }
 
         private static void QualifyParameters(SqlFormulaColumn function, TrackingStack<string> aliases, TrackingStack<string[]> columnLists)
@@ -293,8 +291,7 @@ namespace DevOpsConnector
                     expression = column;
                 }
             }
-            SqlExpression result = expression;
-            return result;
+            return expression;
         }
 
         public CrossApplyRewriter(IDataStatement statement, IFunctionResolver resolver) : base(statement, resolver)
@@ -405,8 +402,7 @@ namespace DevOpsConnector
                     SqlTable applyTable = new SqlTable(null, null, "_ca1234567890" + sequence++, alias, join, null, select, null, null, null);
                     join = new SqlJoin(JoinType.INNER, applyTable, null);
                 }
-                SqlTable result = new SqlTable(table.GetCatalog(), table.GetSchema(), table.GetName(), table.GetAlias(), join, null, null, null, null, null);
-                return result;
+                return new SqlTable(table.GetCatalog(), table.GetSchema(), table.GetName(), table.GetAlias(), join, null, null, null, null, null);
             }
             finally
             {
@@ -441,8 +437,7 @@ namespace DevOpsConnector
         /// </summary>
         protected override ResultPlan CreateQueryPlan(ConnectionContext context, DataStatement statement, bool flag)
         {
-            ResultPlan plan = base.CreateQueryPlan(context, statement, false);
-            return plan;
+            return base.CreateQueryPlan(context, statement, false);
         }
     }
 
@@ -536,8 +531,7 @@ namespace DevOpsConnector
             {
                 ExecutionModel.TraceExit(error, bottomResults);
             }
-            IResultSet result = topResults;
-            return result;
+            return topResults;
         }
 
         protected override ColumnInfo[] ReadMetadata(IResultSet resultSet, CommandContext command)
@@ -733,8 +727,7 @@ namespace DevOpsConnector
 
         private int GetRowHash(ReaderRequest row)
         {
-            int hash = row.GetHashCode();
-            return hash;
+            return row.GetHashCode();
         }
 
         /// <summary>

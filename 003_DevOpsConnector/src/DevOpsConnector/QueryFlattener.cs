@@ -389,8 +389,7 @@ namespace DevOpsConnector {
           if (!QueryFlattener.ReferencesAlias(aliases, sqlColumn1)) {
             continue;
           }
-          bool flag = true;
-          return flag;
+          return true;
         }
       }
       finally {
@@ -727,8 +726,7 @@ namespace DevOpsConnector {
           if (!StringUtil.yr(sqlGeneralColumn.GetColumnName(), sqlColumn.GetAlias())) {
             continue;
           }
-          bool flag = true;
-          return flag;
+          return true;
         }
       }
       finally {

@@ -210,8 +210,7 @@ namespace DevOpsConnector {
                 }
             }
             
-            bool result = foundSelect;
-            return result;
+            return foundSelect;
         }
         private static bool ConditionContainsAsterisk(SqlConditionNode condition) {
             var foundSelect = false;
@@ -224,8 +223,7 @@ namespace DevOpsConnector {
             }
 
 
-            var result = foundSelect;
-            return result;
+            return foundSelect;
         }
 
         private static SqlTable RewriteTable(SqlTable t, CacheDictionary<string, ColumnGroup> columnCache, StatementBase advisor, CacheDictionary<string, SqlCollection<SqlColumn>> tableCache, ItemList<string> tableAliases, bool isExactMetadataMode) {
@@ -479,12 +477,10 @@ namespace DevOpsConnector {
                 return result;
             }
             public bool Accept(SqlTable target, TablePartType type) {
-                bool result = TablePartType.Pivot != type;
-                return result;
+                return TablePartType.Pivot != type;
             }
             public bool Unwind(SqlTable target, TablePartType type) {
-                bool result = false;
-                return result;
+                return false;
             }
         }
         private sealed class WildcardExpander : SqlModifier {
@@ -522,8 +518,7 @@ namespace DevOpsConnector {
                         }
                     }
                 }
-                var result = modified ? newList : list;
-                return result;
+                return modified ? newList : list;
             }
             protected override SqlColumn Visit(SqlColumn column) {
                 SqlColumn result;
@@ -539,8 +534,7 @@ namespace DevOpsConnector {
                     result = base.Visit(column);
                 }
 
-                var result1 = result;
-                return result1;
+                return result;
             }
 
             protected override SqlTable Visit(SqlTable table) {
@@ -556,13 +550,11 @@ namespace DevOpsConnector {
                     result = base.Visit(table);
                 }
 
-                var result1 = result;
-                return result1;
+                return result;
             }
             protected override bool Modify(SqlStatement sqlStmt) {
                 this.context.SetStatement(sqlStmt);
-                bool result = base.Modify(sqlStmt);
-                return result;
+                return base.Modify(sqlStmt);
             }
         }
         private sealed class ColumnCollector : ColumnVisitor {
@@ -577,8 +569,7 @@ namespace DevOpsConnector {
             }
 
             public SqlCollection<SqlColumn> GetColumns() {
-                SqlCollection<SqlColumn> result = columns;
-                return result;
+                return columns;
             }
 
             public void AddVisibleColumn(ColumnMetaReader dataContext, SqlTable t, SqlColumn column, ColumnInfo colInfo) {

@@ -23,8 +23,7 @@ namespace DevOpsConnector
 		}
 		protected internal override bool IsApplicable(SqlStatement statement)
 		{
-			bool result = NormalizationRule.IsQueryWithColumnsAndTable(statement);
-			return result;
+			return NormalizationRule.IsQueryWithColumnsAndTable(statement);
 		}
 	}
 }
