@@ -60,26 +60,22 @@ namespace DevOpsConnector
 
         public override EvdeFen.Sql.CatalogInfo[] sD()
         {
-            EvdeFen.Sql.CatalogInfo[] r = inner.sD();
-            return r;
+            return inner.sD();
         }
 
         public override EvdeFen.Sql.SchemaInfo[] Hj(string catalog)
         {
-            EvdeFen.Sql.SchemaInfo[] r = inner.Hj(catalog);
-            return r;
+            return inner.Hj(catalog);
         }
 
         public override EvdeFen.Sql.TableInfo[] m(string catalog, string schema, string table, string[] types)
         {
-            EvdeFen.Sql.TableInfo[] r = inner.m(catalog, schema, table, types);
-            return r;
+            return inner.m(catalog, schema, table, types);
         }
 
         public override EvdeFen.Sql.SpInfo[] Vz(string catalog, string schema, string procedure)
         {
-            EvdeFen.Sql.SpInfo[] r = inner.Vz(catalog, schema, procedure);
-            return r;
+            return inner.Vz(catalog, schema, procedure);
         }
 
         public override EvdeFen.Sql.ColumnInfo[] xt(string catalog, string schema, string table)
@@ -104,26 +100,22 @@ namespace DevOpsConnector
 
         public override EvdeFen.Sql.SpParameterInfo[] xV(string catalog, string schema, string procedure)
         {
-            EvdeFen.Sql.SpParameterInfo[] r = inner.xV(catalog, schema, procedure);
-            return r;
+            return inner.xV(catalog, schema, procedure);
         }
 
         public override EvdeFen.Sql.IndexInfo[] xx(string catalog, string schema, string table)
         {
-            EvdeFen.Sql.IndexInfo[] r = inner.xx(catalog, schema, table);
-            return r;
+            return inner.xx(catalog, schema, table);
         }
 
         public override EvdeFen.Sql.PrimaryKeyInfo[] xp(string catalog, string schema, string table)
         {
-            EvdeFen.Sql.PrimaryKeyInfo[] r = inner.xp(catalog, schema, table);
-            return r;
+            return inner.xp(catalog, schema, table);
         }
 
         public override EvdeFen.Sql.ForeignKeyInfo[] z(string catalog, string schema, string table, int keyType)
         {
-            EvdeFen.Sql.ForeignKeyInfo[] r = inner.z(catalog, schema, table, keyType);
-            return r;
+            return inner.z(catalog, schema, table, keyType);
         }
 
         public override void Hi(EvdeFen.Sql.CatalogInfo[] catalogs)

@@ -14,26 +14,22 @@ namespace DevOpsConnector
         public ItemList<String> names = null;
 		public string GetName()
 		{
-			string a = this.name;
-			return a;
+			return this.name;
 		}
 
 		public ColumnLister.QueryCategory GetKind()
 		{
-			ColumnLister.QueryCategory a = this.kind;
-			return a;
+			return this.kind;
 		}
 
 		public EvdeFen.Sql.ColumnInfo GetColumnInfo()
 		{
-			EvdeFen.Sql.ColumnInfo a = this.columnInfo;
-			return a;
+			return this.columnInfo;
 		}
 
 		public ItemList<string> GetNames()
 		{
-			ItemList<string> a = this.names;
-			return a;
+			return this.names;
 		}
 
 		public void SetName(string a)

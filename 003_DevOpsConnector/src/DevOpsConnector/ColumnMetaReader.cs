@@ -16,8 +16,7 @@ internal sealed class ColumnMetaReader {
 	}
 
 	public SqlStatement GetStatement() {
-		SqlStatement statement = this.analyzer.GetStatement();
-		return statement;
+		return this.analyzer.GetStatement();
 	}
 
 	/// <summary>
@@ -37,8 +36,7 @@ internal sealed class ColumnMetaReader {
 		MetaInfoCollector collector = new MetaInfoCollector();
 		this.analyzer.VisitColumn(column, collector);
 		// Returns only the first entry for the column, or null when the analyzer reports none.
-		MetaInfo result = collector.Results.GetCount() > 0 ? collector.Results.ItemAt(0) : null;
-		return result;
+		return collector.Results.GetCount() > 0 ? collector.Results.ItemAt(0) : null;
 	}
 
 	internal sealed class MetaInfoCollector:ColumnVisitor {

@@ -16,9 +16,7 @@ namespace DevOpsConnector
 
 		public string GetNullText()
 		{
-			string continueInfo = null;
-
-			return continueInfo;
+			return null;
 		}
 
 		public virtual void Process(IRequestContext conn)
@@ -114,9 +112,7 @@ namespace DevOpsConnector
 
 		public virtual ObjectDictionary CreateColumnCollection()
 		{
-			ObjectDictionary result = new ObjectDictionary(); 
-
-			return result;
+			return new ObjectDictionary();
 		}
 		public virtual void GetApiVersion() 
 		{

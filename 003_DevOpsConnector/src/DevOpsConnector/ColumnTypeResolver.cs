@@ -173,8 +173,7 @@ namespace DevOpsConnector
             int u = ParseSizeValue(f);
             int v = ParseSizeValue(i);
             int x = ParseSizeValue(n);
-            ResultDataType z = ResolveDataType(d, u, v, x, t);
-            return z;
+            return ResolveDataType(d, u, v, x, t);
         }
 
         /// <summary>

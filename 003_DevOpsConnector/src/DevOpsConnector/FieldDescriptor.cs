@@ -12,20 +12,17 @@ namespace DevOpsConnector
 
 		public string GetName()
 		{
-			string result = this.name;
-			return result;
+			return this.name;
 		}
 
 		public string GetQualifier()
 		{
-			string result = this.qualifier;
-			return result;
+			return this.qualifier;
 		}
 
 		public string GetAlias()
 		{
-			string result = this.alias;
-			return result;
+			return this.alias;
 		}
 
 		public void SetAlias(string value)
@@ -35,8 +32,7 @@ namespace DevOpsConnector
 
 		public string GetValue()
 		{
-			string result = this.value;
-			return result;
+			return this.value;
 		}
 
 		public void SetValue(string a)
@@ -46,8 +42,7 @@ namespace DevOpsConnector
 
 		public ObjectDictionary GetMap()
 		{
-			ObjectDictionary result = this.map;
-			return result;
+			return this.map;
 		}
 
 		/// <summary>

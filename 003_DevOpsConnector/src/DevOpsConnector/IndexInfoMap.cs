@@ -13,8 +13,7 @@ namespace DevOpsConnector
 
         public EvdeFen.Sql.IndexInfo[] G()
         {
-            EvdeFen.Sql.IndexInfo[] r = x.n();
-            return r;
+            return x.n();
         }
 
         /// <summary>
@@ -96,8 +95,7 @@ namespace DevOpsConnector
         /// </summary>
         protected internal override string pz(EvdeFen.Sql.IndexInfo info)
         {
-            string s = null;
-            return s;
+            return null;
         }
     }
 }

@@ -1190,12 +1190,11 @@ namespace DevOpsConnector {
 				schema = schema != null ? schema : this.defaultSchema;
 				break;
 			}
-			string[] strArray = new string[] {
+			return new string[] {
 				catalog,
 				schema,
 				name
 			};
-			return strArray;
 		}
 	}
 }

@@ -730,8 +730,7 @@ namespace DevOpsConnector {
     }
 
     internal MetaCache GetMetaCache() {
-      MetaCache metaContext = this.phiMetaCache;
-      return metaContext;
+      return this.phiMetaCache;
     }
 
     protected internal bool IsFullMetadataFor(string s) {

@@ -43,8 +43,7 @@ internal class MetadataOptions : EvdeFen.Sql.SqlModifier {
 
   protected override EvdeFen.Sql.SqlTable Visit(EvdeFen.Sql.SqlTable table)  {
     // Rewriting before the base visit means the base visitor only sees the stripped qualifiers.
-    EvdeFen.Sql.SqlTable b = base.Visit(RewriteTable(table));
-    return b;
+    return base.Visit(RewriteTable(table));
   }
 
   protected override EvdeFen.Sql.SqlColumnDefinition Visit(EvdeFen.Sql.SqlColumnDefinition definition)  {

@@ -67,9 +67,7 @@ namespace DevOpsConnector
 		/// </summary>
 		protected internal override bool ApplyViewOperation(int varient, string name, SqlQueryStatement query)
 		{
-			bool returnValue = false;
-
-			return returnValue;
+			return false;
 		}
 	}
 

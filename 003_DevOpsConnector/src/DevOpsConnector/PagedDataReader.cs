@@ -119,14 +119,12 @@ internal sealed class PagedDataReader: IPageReader, IRecordSource, IResultReader
 
 
 	public bool HasNext() {
-		bool result = this.useCache ? cacheSource.HasNext() : this.clientSource.HasNext();
-		return result;
+		return this.useCache ? cacheSource.HasNext() : this.clientSource.HasNext();
 	}
 
 
 	public string GetNextKey() {
-		string result = this.useCache ? cacheSource.GetNextKey() : this.clientSource.GetNextKey();
-		return result;
+		return this.useCache ? cacheSource.GetNextKey() : this.clientSource.GetNextKey();
 	}
 
 
@@ -170,20 +168,17 @@ internal sealed class PagedDataReader: IPageReader, IRecordSource, IResultReader
 
 
 	public ItemList<DataRow2> FetchAllRows() {
-		ItemList<DataRow2> result = this.useCache ? cacheSource.FetchAllRows() : this.clientSource.FetchAllRows();
-		return result;
+		return this.useCache ? cacheSource.FetchAllRows() : this.clientSource.FetchAllRows();
 	}
 
 
 	public ColumnGroup GetMetadata() {
-		ColumnGroup result = this.useCache ? cacheSource.GetMetadata() : this.clientSource.GetMetadata();
-		return result;
+		return this.useCache ? cacheSource.GetMetadata() : this.clientSource.GetMetadata();
 	}
 
 
 	public System.Exception GetLastError() {
-		System.Exception result = lastError;
-		return result;
+		return lastError;
 	}
 
 
@@ -386,8 +381,7 @@ internal class IndexInfoLoader: IOperation {
 	private DevOpsConnection connection;
 
 	public string GetDefaultName() {
-		string name = null;
-		return name;
+		return null;
 	}
 
 	/// <summary>

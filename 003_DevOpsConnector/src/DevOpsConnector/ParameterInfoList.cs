@@ -14,8 +14,7 @@ internal class ParameterInfoList : ColumnInfoMap<SpParameterInfo>  {
 	}
 
 	public SpParameterInfo ParameterAt(int index) {
-		SpParameterInfo parameter = R(index);
-		return parameter;
+		return R(index);
 	}
 
 	public SpParameterInfo ParameterInfoAt(int index) {
@@ -23,73 +22,59 @@ internal class ParameterInfoList : ColumnInfoMap<SpParameterInfo>  {
 	}
 
 	public SpParameterInfo ParameterNamed(string name) {
-		SpParameterInfo parameter = base.b(name);
-		return parameter;
+		return base.b(name);
 	}
 
 	public string ParameterId(int index) {
-		string result = R(index).GetId();
-		return result;
+		return R(index).GetId();
 	}
 
 	public string ParameterCatalogName(int index) {
-		string result = R(index).GetCatalogName();
-		return result;
+		return R(index).GetCatalogName();
 	}
 
 	public string ParameterSchemaName(int index) {
-		string result = R(index).GetSchemaName();
-		return result;
+		return R(index).GetSchemaName();
 	}
 
 	public string ParameterProcedureName(int index) {
-		string result = R(index).GetProcedureName();
-		return result;
+		return R(index).GetProcedureName();
 	}
 
 	public string ParameterName(int index) {
-		string result = R(index).GetParameterName();
-		return result;
+		return R(index).GetParameterName();
 	}
 
 	public int ParameterDataType(int index) {
-		int result = R(index).GetDataType();
-		return result;
+		return R(index).GetDataType();
 	}
 
 	public int ParameterColumnSize(int index) {
-		int result = R(index).GetColumnSize();
-		return result;
+		return R(index).GetColumnSize();
 	}
 
 	public int ParameterType(int index) {
-		int result = R(index).GetParamType();
-		return result;
+		return R(index).GetParamType();
 	}
 
 	public int ParameterOrdinal(int index) {
-		int result = R(index).GetOrdinal();
-		return result;
+		return R(index).GetOrdinal();
 	}
 
 	public override string ExtraInfoAt(int index, string key) {
-		string result = R(index).GetExtraInfo(key);
-		return result;
+		return R(index).GetExtraInfo(key);
 	}
 
 	public override string ExtraInfoByName(string name, string key) {
-		string result = b(name).GetExtraInfo(key);
-		return result;
+		return b(name).GetExtraInfo(key);
 	}
 
 	public override string[] ExtraInfoNamesAt(int index, string key) {
-		string[] result = R(index).ListExtraInfoNames();
-		return result;
+		return R(index).ListExtraInfoNames();
 	}
 
 	public override string[] ExtraInfoNamesByName(string name) {
-		string[] result = b(name).ListExtraInfoNames();
-		return result;
+		return b(name).ListExtraInfoNames();
 	}
 
 	/// <summary>
@@ -143,8 +128,7 @@ internal class ParameterInfoList : ColumnInfoMap<SpParameterInfo>  {
 	/// this name in any procedure wins.
 	/// </summary>
 	public int FindIndexByName(string parameterName) {
-		int result = FindIndexByProcedureAndName(null, parameterName);
-		return result;
+		return FindIndexByProcedureAndName(null, parameterName);
 	}
 
 	/// <summary>
@@ -171,13 +155,11 @@ internal class ParameterInfoList : ColumnInfoMap<SpParameterInfo>  {
 	}
 
 	public SpParameterInfo[] ToArray() {
-		SpParameterInfo[] result = ListConverter.n();
-		return result;
+		return ListConverter.n();
 	}
 
 	protected internal override string GetParameterKey(SpParameterInfo parameter) {
-		string result = parameter.GetParameterName();
-		return result;
+		return parameter.GetParameterName();
 	}
 
 	/// <summary>

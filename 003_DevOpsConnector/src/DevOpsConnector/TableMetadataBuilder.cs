@@ -8,8 +8,7 @@ namespace DevOpsConnector
 
 		public string GetDisplayName()
 		{
-			string result = "";
-			return result;
+			return "";
 		}
 
 		/// <summary>

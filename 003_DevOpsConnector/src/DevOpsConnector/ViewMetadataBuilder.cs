@@ -13,8 +13,7 @@ namespace DevOpsConnector
 	{
 		public string GetDisplayName()
 		{
-			string result = "";
-			return result;
+			return "";
 		}
 
 		/// <summary>

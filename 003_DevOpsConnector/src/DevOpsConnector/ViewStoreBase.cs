@@ -40,8 +40,7 @@ namespace DevOpsConnector
 		{
 			LoadViews();
 
-			string[] result = this.viewNames;
-			return result;
+			return this.viewNames;
 		}
 
 		/// <summary>
