@@ -25,8 +25,7 @@ namespace DevOpsConnector {
             if (!NumberParser.TryParse(a[0], dArr)) {
                 NumberParser.ReportInvalid("ABS", a[0]);
             }
-            string repl = System.Convert.ToString(System.Math.Abs(dArr[0]));
-            return repl;
+            return System.Convert.ToString(System.Math.Abs(dArr[0]));
         }
     }
 }

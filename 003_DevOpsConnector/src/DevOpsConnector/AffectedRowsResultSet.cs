@@ -13,8 +13,7 @@ namespace DevOpsConnector
 
         public override int GetRowsAffected()
         {
-            int result = affectedRows;
-            return result;
+            return affectedRows;
         }
 
         private int affectedRows = 0;

@@ -57,8 +57,7 @@ namespace DevOpsConnector
             {
                 throw new System.Exception(ErrorMessage);
             }
-            ResultValue argValue = (ResultValue)arg;
-            return argValue;
+            return (ResultValue)arg;
         }
 
         /**
@@ -101,8 +100,7 @@ namespace DevOpsConnector
             var normalization = EvdeFen.Sql.NormalizationOption.BuildNormalizationOption(EvdeFen.Sql.NormalizationOption.DEFAULT_NORMALIZATIONS);
             EvdeFen.Sql.SqlParser.Normalize(parser, (EvdeFen.Sql.IDataConnection)this.connection, normalization);
 
-            var statement = this.dataAccess.CreateStatement(new EvdeFen.Sql.SQLQuery(parser, 1));
-            return statement;
+            return this.dataAccess.CreateStatement(new EvdeFen.Sql.SQLQuery(parser, 1));
         }
 
         /**
@@ -195,8 +193,7 @@ namespace DevOpsConnector
         protected override EvdeFen.Sql.IResultSet ExecuteReader(ReaderRequest request)
         {
             var statement = this.BuildStatement();
-            var resultSet = this.dataAccess.ExecuteQuery(statement, this.queryParameters, 0);
-            return resultSet;
+            return this.dataAccess.ExecuteQuery(statement, this.queryParameters, 0);
         }
 
         /**
@@ -208,8 +205,7 @@ namespace DevOpsConnector
             // wrapped with the type of column index.
             var rType = resultSet.GetMetadata()[index].GetDataType();
             Object rValue = resultSet.GetValue(index, rType);
-            var rExpValue = new RowValue(rValue, rType, this.context.rU());
-            return rExpValue;
+            return new RowValue(rValue, rType, this.context.rU());
         }
     }
 
@@ -221,78 +217,63 @@ namespace DevOpsConnector
     {
         public IDataAccess GetNext()
         {
-            IDataAccess result = null;
-            return result;
+            return null;
         }
         public int GetIsolationLevel()
         {
-            int result = 0;
-            return result;
+            return 0;
         }
         public bool GetAutoCommit()
         {
-            bool result = false;
-            return result;
+            return false;
         }
         public CatalogInfo[] GetCatalogs()
         {
-            CatalogInfo[] result = new CatalogInfo[0];
-            return result;
+            return new CatalogInfo[0];
         }
         public SchemaInfo[] GetSchemas(string catalog)
         {
-            SchemaInfo[] result = new SchemaInfo[0];
-            return result;
+            return new SchemaInfo[0];
         }
         public TableInfo[] GetTables(string catalog, string schema, string table, string[] types)
         {
-            TableInfo[] result = new TableInfo[0];
-            return result;
+            return new TableInfo[0];
         }
         public ColumnInfo[] GetColumns(string catalog, string schema, string table)
         {
-            ColumnInfo[] result = new ColumnInfo[0];
-            return result;
+            return new ColumnInfo[0];
         }
         public PrimaryKeyInfo[] GetPrimaryKeys(string catalog, string schema, string table)
         {
-            PrimaryKeyInfo[] result = new PrimaryKeyInfo[0];
-            return result;
+            return new PrimaryKeyInfo[0];
         }
         public ForeignKeyInfo[] GetForeignKeys(string catalog, string schema, string table, int type)
         {
-            ForeignKeyInfo[] result = new ForeignKeyInfo[0];
-            return result;
+            return new ForeignKeyInfo[0];
         }
         public IndexInfo[] GetIndexes(string catalog, string schema, string table)
         {
-            IndexInfo[] result = new IndexInfo[0];
-            return result;
+            return new IndexInfo[0];
         }
         public SpInfo[] GetProcedures(string catalog, string schema, string procedure)
         {
-            SpInfo[] result = new SpInfo[0];
-            return result;
+            return new SpInfo[0];
         }
         public SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure)
         {
-            SpParameterInfo[] result = new SpParameterInfo[0];
-            return result;
+            return new SpParameterInfo[0];
         }
         public IDataStatement CreateStatement(SQLQuery query)
         {
-            IDataStatement result = null;
-            return result;
+            return null;
         }
         public PreparedResult PrepareQuery(IDataStatement statement)
         {
-            PreparedResult result = null;
-            return result;
+            return null;
         }
         public IResultSet ExecuteQuery(IDataStatement statement, QueryParameterCollection parameters, int mode)
         {
-            IResultSet result = null;
-            return result;
+            return null;
         }
         public void TestConnection()
         {

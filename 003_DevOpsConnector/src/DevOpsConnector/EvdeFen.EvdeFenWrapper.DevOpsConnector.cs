@@ -8,8 +8,7 @@ namespace DevOpsConnector {
       /// otherwise.
       /// </summary>
       public override object Evaluate( FormulaEvaluationContext context, IResultSet rset ) {
-         object rowNumber = ((ContextSettings)(object)context).GetRowNumber();
-         return rowNumber;
+         return ((ContextSettings)(object)context).GetRowNumber();
       }
    }
    internal sealed class NegateFormula : SqlFunctionFormula {
@@ -23,8 +22,7 @@ namespace DevOpsConnector {
          if ( this.resultDataType == null ) {
             this.resultDataType = this.GetArgument( 0 ).GetResultDataType( context );
          }
-         ResultDataType result = this.resultDataType;
-         return result;
+         return this.resultDataType;
       }
    }
    internal sealed class GreatestFormula : SqlFunctionFormula {
@@ -38,8 +36,7 @@ namespace DevOpsConnector {
       public override object Evaluate( FormulaEvaluationContext context, IResultSet rset ) {
          object value = base.Evaluate( context, rset );
          ResultDataType resultType = value == null ? null : this.GetResultDataType( context );
-         object obj = value == null ? null : context.GetConverter().GetValueAsObject( value, resultType.DataType, resultType.Scale, null );
-         return obj;
+         return value == null ? null : context.GetConverter().GetValueAsObject( value, resultType.DataType, resultType.Scale, null );
       }
       /// <summary>
       /// The type of the first argument is replaced whenever a later argument ranks above it by
@@ -58,8 +55,7 @@ namespace DevOpsConnector {
                throw MessageFormatter.CreateException( "Formula", "Invalid GREATEST expression.", new object[0] );
             }
          }
-         ResultDataType result = this.resultDataType;
-         return result;
+         return this.resultDataType;
       }
    }
    internal sealed class LeastFormula : SqlFunctionFormula {
@@ -69,8 +65,7 @@ namespace DevOpsConnector {
       public override object Evaluate( FormulaEvaluationContext context, IResultSet rset ) {
          object value = base.Evaluate( context, rset );
          ResultDataType resultType = value == null ? null : this.GetResultDataType( context );
-         object obj = value == null ? null : context.GetConverter().GetValueAsObject( value, resultType.DataType, resultType.Scale, null );
-         return obj;
+         return value == null ? null : context.GetConverter().GetValueAsObject( value, resultType.DataType, resultType.Scale, null );
       }
       /// <summary>
       /// The type is chosen the same way as for GREATEST: by precedence over all arguments, and it
@@ -89,8 +84,7 @@ namespace DevOpsConnector {
                throw MessageFormatter.CreateException( "Formula", "Invalid LEAST expression.", new object[0] );
             }
          }
-         ResultDataType result = this.resultDataType;
-         return result;
+         return this.resultDataType;
       }
    }
    internal sealed class ExpressionFormula : SqlFunctionFormula {
@@ -128,8 +122,7 @@ namespace DevOpsConnector {
             int[] resultSizes = TypeNameMapper.GetColumnSizes( context.GetConnection(), dataType, null, null, null, false );
             this.resultDataType = new ResultDataType( dataType, resultSizes[ 0 ], resultSizes[ 1 ], resultSizes[ 2 ] );
          }
-         ResultDataType result = this.resultDataType;
-         return result;
+         return this.resultDataType;
       }
       /// <summary>
       /// The value is always converted to the computed type, including when it is null.
@@ -137,8 +130,7 @@ namespace DevOpsConnector {
       public override object Evaluate( FormulaEvaluationContext context, IResultSet rset ) {
          object value = base.Evaluate( context, rset );
          ResultDataType resultDataType = this.GetResultDataType( context );
-         object result = context.GetConverter().GetValueAsObject( value, resultDataType.DataType, resultDataType.Scale, null );
-         return result;
+         return context.GetConverter().GetValueAsObject( value, resultDataType.DataType, resultDataType.Scale, null );
       }
    }
    internal sealed class SumFormula : SqlFunctionFormula {
@@ -169,8 +161,7 @@ namespace DevOpsConnector {
                this.sumResultDataType = new ResultDataType( resultDataType, resultSizes[ 0 ], resultSizes[ 1 ], resultSizes[ 2 ] );
             }
          }
-         ResultDataType result = this.sumResultDataType;
-         return result;
+         return this.sumResultDataType;
       }
    }
    internal sealed class AverageFormula : SqlFunctionFormula {
@@ -202,8 +193,7 @@ namespace DevOpsConnector {
                this.avgResultDataType = new ResultDataType( resultDataType, resultSizes[ 0 ], resultSizes[ 1 ], resultSizes[ 2 ] );
             }
          }
-         ResultDataType result = this.avgResultDataType;
-         return result;
+         return this.avgResultDataType;
       }
    }
    internal sealed class CastFormula : SqlFunctionFormula {
@@ -294,8 +284,7 @@ namespace DevOpsConnector {
                throw MessageFormatter.CreateException( "Formula", "Invalid CASE expression.", new object[0] );
             }
          }
-         ResultDataType result = this.dataType;
-         return result;
+         return this.dataType;
       }
    }
    internal sealed class ModuloFormula : SqlFunctionFormula {
@@ -328,8 +317,7 @@ namespace DevOpsConnector {
             int[] resultSizes = TypeNameMapper.GetColumnSizes( context.GetConnection(), resultDataType, null, null, null, false );
             this.resultDataType = new ResultDataType( resultDataType, resultSizes[ 0 ], resultSizes[ 1 ], resultSizes[ 2 ] );
          }
-         ResultDataType result = this.resultDataType;
-         return result;
+         return this.resultDataType;
       }
    }
    internal sealed class CaseFormula : SqlFunctionFormula {
@@ -356,8 +344,7 @@ namespace DevOpsConnector {
                   base.sqlColumn.GetAlias()
                });
             }
-            object obj = rset.GetValue( columnInfo.GetOrdinal() );
-            return obj;
+            return rset.GetValue( columnInfo.GetOrdinal() );
          }
          object evalResult = this.EvaluateCases( context, rset );
          object result;
@@ -395,15 +382,13 @@ namespace DevOpsConnector {
                }
             }
          }
-         ResultDataType result = this.resultDataType;
-         return result;
+         return this.resultDataType;
       }
       /// <summary>
       /// CASE always reports itself as non-constant, even when every branch is a literal.
       /// </summary>
       public override bool ResultIsConstant() {
-         bool result = false;
-         return result;
+         return false;
       }
       /// <summary>
       /// There are two forms. With a case operand, the operand is evaluated once and compared for
@@ -428,8 +413,7 @@ namespace DevOpsConnector {
                   // Equality goes through the context comparer, so a null operand matches only if
                   // that comparer treats null as equal.
                   if ( context.GetComparer().Compare( caseValue, condResult, ComparisonType.EQUAL ) ) {
-                     object obj = caseStatement.Result().Evaluate(context, rset);
-                     return obj;
+                     return caseStatement.Result().Evaluate(context, rset);
                   }
                } else {
                   object condResult = caseStatement.Evaluate( context, rset );
@@ -437,8 +421,7 @@ namespace DevOpsConnector {
                   // yields null still count as a match and return null, instead of falling through
                   // to ELSE.
                   if ( WhenThenPair.Unmatched != condResult ) {
-                     object obj = condResult;
-                     return obj;
+                     return condResult;
                   }
                }
             }
@@ -470,8 +453,7 @@ namespace DevOpsConnector {
          return result;
       }
       public override ResultDataType GetResultDataType( FormulaEvaluationContext context ) {
-         ResultDataType resultType = ResultDataType.BOOLEAN;
-         return resultType;
+         return ResultDataType.BOOLEAN;
       }
    }
    internal sealed class LogicalFormula : FormulaBase {
@@ -499,8 +481,7 @@ namespace DevOpsConnector {
          return result;
       }
       public override ResultDataType GetResultDataType( FormulaEvaluationContext context ) {
-         ResultDataType resultType = ResultDataType.BOOLEAN;
-         return resultType;
+         return ResultDataType.BOOLEAN;
       }
    }
    internal sealed class ComparisonFormula : FormulaBase {
@@ -549,12 +530,10 @@ namespace DevOpsConnector {
          }
          object rightResult = this.rightHandFormula.Evaluate( context, rset );
          // The comparer returns a bool, which is boxed here as the result.
-         object result = context.GetComparer().Compare( anRow, rightResult, this.comparisonType );
-         return result;
+         return context.GetComparer().Compare( anRow, rightResult, this.comparisonType );
       }
       public override ResultDataType GetResultDataType( FormulaEvaluationContext context ) {
-         ResultDataType resultType = ResultDataType.BOOLEAN;
-         return resultType;
+         return ResultDataType.BOOLEAN;
       }
    }
    internal sealed class ConstantFormula : FormulaBase {
@@ -563,20 +542,17 @@ namespace DevOpsConnector {
          this.value = value;
       }
       public override object Evaluate( FormulaEvaluationContext context, IResultSet rset ) {
-         object result = this.value;
-         return result;
+         return this.value;
       }
       /// <summary>
       /// A constant has no type of its own, so null is returned. Callers that read DataType from it
       /// would fail.
       /// </summary>
       public override ResultDataType GetResultDataType( FormulaEvaluationContext context ) {
-         ResultDataType resultType = null;
-         return resultType;
+         return null;
       }
       public override bool ResultIsConstant() {
-         bool result = true;
-         return result;
+         return true;
       }
    }
    internal sealed class WhenThenPair : FormulaBase {
@@ -592,12 +568,10 @@ namespace DevOpsConnector {
          this.thenFormula = thenFormula;
       }
       public IFormula Condition() {
-         IFormula result = this.whenFormula;
-         return result;
+         return this.whenFormula;
       }
       public IFormula Result() {
-         IFormula result = this.thenFormula;
-         return result;
+         return this.thenFormula;
       }
       /// <summary>
       /// A boxed true takes the fast path. Any other value is converted to a boolean, and a value
@@ -616,8 +590,7 @@ namespace DevOpsConnector {
          return result;
       }
       public override ResultDataType GetResultDataType( FormulaEvaluationContext context ) {
-         ResultDataType thenResultType = this.thenFormula.GetResultDataType( context );
-         return thenResultType;
+         return this.thenFormula.GetResultDataType( context );
       }
    }
    internal sealed class ArithmeticFormula : FormulaBase {
@@ -703,16 +676,14 @@ namespace DevOpsConnector {
                this.resultDataType = rightType;
             }
          }
-         ResultDataType result = this.resultDataType;
-         return result;
+         return this.resultDataType;
       }
       /// <summary>
       /// The sum is constant only when both operands are; a single row-dependent side makes the
       /// whole expression vary per row.
       /// </summary>
       public override bool ResultIsConstant() {
-         bool result = this.leftHandFormula.ResultIsConstant() && this.rightHandFormula.ResultIsConstant();
-         return result;
+         return this.leftHandFormula.ResultIsConstant() && this.rightHandFormula.ResultIsConstant();
       }
       /// <summary>
       /// Values that cannot be converted become 0. Integer division or modulus by zero then throws
@@ -812,8 +783,7 @@ namespace DevOpsConnector {
          if ( this.resultDataType == null ) {
             this.resultDataType = this.GetArgument( 0 ).GetResultDataType( context );
          }
-         ResultDataType result = this.resultDataType;
-         return result;
+         return this.resultDataType;
       }
    }
 }

@@ -74,8 +74,7 @@ namespace DevOpsConnector
         public DataConnection GetConnection()
         {
 
-            DataConnection result = connection;
-            return result;
+            return connection;
         }
 
         public IQueryEvaluationResult EvaluateQuery(SQLQuery query)
@@ -101,14 +100,12 @@ namespace DevOpsConnector
         }
         public ContextInfo GetPageSettings()
         {
-            ContextInfo result = settings;
-            return result;
+            return settings;
         }
         public IDataAccess GetDataAccess()
         {
 
-            IDataAccess result = GetConnection().GetDataAccess();
-            return result;
+            return GetConnection().GetDataAccess();
         }
         public DataStatement WrapStatement(IDataStatement statement, SqlParser parser, QueryBindings bindings)
         {
@@ -120,8 +117,7 @@ namespace DevOpsConnector
         {
             // A union always gets a local join source, even when the next layer is a
             // ConnectionContext.
-            IResultSource result = DelegatesToNext(statement) ? ((ConnectionContext)next).BuildJoin(statement, table, joinType) : CreateJoin(statement, table, joinType);
-            return result;
+            return DelegatesToNext(statement) ? ((ConnectionContext)next).BuildJoin(statement, table, joinType) : CreateJoin(statement, table, joinType);
         }
 
         /// <summary>
@@ -476,8 +472,7 @@ namespace DevOpsConnector
             {
                 TraceExit(error, cursor);
             }
-            IResultSet result = cursor;
-            return result;
+            return cursor;
         }
         /// <summary>
         /// Emulates UPDATE ... FROM. It selects the assigned values followed by all target columns,
@@ -673,8 +668,7 @@ namespace DevOpsConnector
         public virtual IDataAccess GetNext()
         {
 
-            IDataAccess result = next;
-            return result;
+            return next;
         }
 
         /// <summary>
@@ -865,8 +859,7 @@ namespace DevOpsConnector
         /// </summary>
         bool DelegatesToNext(SqlStatement statement)
         {
-            bool result = nextIsContext && !(statement is SqlSelectUnionStatement);
-            return result;
+            return nextIsContext && !(statement is SqlSelectUnionStatement);
         }
 
         /// <summary>
@@ -897,8 +890,7 @@ namespace DevOpsConnector
             {
                 // Compares the statement type with SELECT. Any other type, such as UPDATE, returns
                 // false.
-                bool result = ((Enum) query.GetQuery().GetStatementType()).CompareTo(StatementType.SELECT) == 0;
-                return result;
+                return ((Enum) query.GetQuery().GetStatementType()).CompareTo(StatementType.SELECT) == 0;
             }
         }
 
@@ -923,20 +915,17 @@ namespace DevOpsConnector
 
         public PreparedResult PrepareQuery(IDataStatement statement)
         {
-            PreparedResult result = null;
-            return result;
+            return null;
         }
 
         public CatalogInfo[] GetCatalogs()
         {
-            CatalogInfo[] result = GetCatalogsCore();
-            return result;
+            return GetCatalogsCore();
         }
 
         public SchemaInfo[] GetSchemas(string catalog)
         {
-            SchemaInfo[] result = GetSchemasCore(catalog);
-            return result;
+            return GetSchemasCore(catalog);
         }
 
         public void TestConnection()
@@ -946,8 +935,7 @@ namespace DevOpsConnector
 
         public bool GetAutoCommit()
         {
-            bool result = GetAutoCommitCore();
-            return result;
+            return GetAutoCommitCore();
         }
 
         public void SetAutoCommit(bool autoCommit)
@@ -972,8 +960,7 @@ namespace DevOpsConnector
 
         public int GetIsolationLevel()
         {
-            int result = GetIsolationLevelCore();
-            return result;
+            return GetIsolationLevelCore();
         }
 
         public void SetIsolationLevel(int level)
@@ -987,8 +974,7 @@ namespace DevOpsConnector
 
         public TableInfo[] GetTables(string catalog, string schema, string table, string[] types)
         {
-            TableInfo[] result = GetTablesCore(catalog, schema, table, types);
-            return result;
+            return GetTablesCore(catalog, schema, table, types);
         }
 
         /// <summary>
@@ -1010,32 +996,27 @@ namespace DevOpsConnector
 
         public PrimaryKeyInfo[] GetPrimaryKeys(string catalog, string schema, string table)
         {
-            PrimaryKeyInfo[] result = GetPrimaryKeysCore(catalog, schema, table);
-            return result;
+            return GetPrimaryKeysCore(catalog, schema, table);
         }
 
         public ForeignKeyInfo[] GetForeignKeys(string catalog, string schema, string table, int mode)
         {
-            ForeignKeyInfo[] result = GetForeignKeysCore(catalog, schema, table, mode);
-            return result;
+            return GetForeignKeysCore(catalog, schema, table, mode);
         }
 
         public IndexInfo[] GetIndexes(string catalog, string schema, string table)
         {
-            IndexInfo[] result = GetIndexesCore(catalog, schema, table);
-            return result;
+            return GetIndexesCore(catalog, schema, table);
         }
 
         public SpInfo[] GetProcedures(string catalog, string schema, string procedure)
         {
-            SpInfo[] result = GetProceduresCore(catalog, schema, procedure);
-            return result;
+            return GetProceduresCore(catalog, schema, procedure);
         }
 
         public SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure)
         {
-            SpParameterInfo[] result = GetProcedureParametersCore(catalog, schema, procedure);
-            return result;
+            return GetProcedureParametersCore(catalog, schema, procedure);
         }
 
         public void CancelQuery(IDataStatement statement)
@@ -1045,15 +1026,13 @@ namespace DevOpsConnector
 
         protected ExecutionContext2 GetCancellation()
         {
-            ExecutionContext2 result = cancellation;
-            return result;
+            return cancellation;
         }
 
         protected virtual bool GetAutoCommitCore()
         {
             AssertHelper.Check(next != null, "You should override the method: onGetAutoCommit");
-            bool result = next.GetAutoCommit();
-            return result;
+            return next.GetAutoCommit();
         }
 
         protected virtual void SetAutoCommitCore(bool autoCommit)
@@ -1083,8 +1062,7 @@ namespace DevOpsConnector
         protected virtual int GetIsolationLevelCore()
         {
             AssertHelper.Check(next != null, "You should override the method: onGetIsolationLevel");
-            int result = next.GetIsolationLevel();
-            return result;
+            return next.GetIsolationLevel();
         }
 
         protected virtual void SetIsolationLevelCore(int level)
@@ -1096,63 +1074,54 @@ namespace DevOpsConnector
         protected virtual TableInfo[] GetTablesCore(string catalog, string schema, string table, string[] types)
         {
             AssertHelper.Check(next != null, "You should override the method: onGetTables");
-            TableInfo[] result = next.GetTables(catalog, schema, table, types);
-            return result;
+            return next.GetTables(catalog, schema, table, types);
         }
 
         protected virtual ColumnInfo[] GetColumnsCore(string catalog, string schema, string table)
         {
             AssertHelper.Check(next != null, "You should override the method: onGetColumns");
-            ColumnInfo[] result = next.GetColumns(catalog, schema, table);
-            return result;
+            return next.GetColumns(catalog, schema, table);
         }
 
         protected virtual PrimaryKeyInfo[] GetPrimaryKeysCore(string catalog, string schema, string table)
         {
             AssertHelper.Check(next != null, "You should override the method: getPrimaryKeys");
-            PrimaryKeyInfo[] result = next.GetPrimaryKeys(catalog, schema, table);
-            return result;
+            return next.GetPrimaryKeys(catalog, schema, table);
         }
 
         protected ForeignKeyInfo[] GetForeignKeysCore(string catalog, string schema, string table, int mode)
         {
             AssertHelper.Check(next != null, "You should override the method: getForeignKeys");
-            ForeignKeyInfo[] result = next.GetForeignKeys(catalog, schema, table, mode);
-            return result;
+            return next.GetForeignKeys(catalog, schema, table, mode);
         }
 
         protected IndexInfo[] GetIndexesCore(string catalog, string schema, string table)
         {
             AssertHelper.Check(next != null, "You should override the method: onGetIndexes");
-            IndexInfo[] result = next.GetIndexes(catalog, schema, table);
-            return result;
+            return next.GetIndexes(catalog, schema, table);
         }
 
         protected virtual SpInfo[] GetProceduresCore(string catalog, string schema, string procedure)
         {
             AssertHelper.Check(next != null, "You should override the method: onGetProcedures");
-            SpInfo[] result = next.GetProcedures(catalog, schema, procedure);
-            return result;
+            return next.GetProcedures(catalog, schema, procedure);
         }
 
         protected virtual SpParameterInfo[] GetProcedureParametersCore(string catalog, string schema, string procedure)
         {
             AssertHelper.Check(next != null, "You should override the method: onGetProcedureParameters");
-            SpParameterInfo[] result = next.GetProcedureParameters(catalog, schema, procedure);
-            return result;
+            return next.GetProcedureParameters(catalog, schema, procedure);
         }
 
         public virtual CatalogInfo[] GetCatalogsCore()
         {
-            CatalogInfo[] result = next.GetCatalogs();
-            return result;
+            return next.GetCatalogs();
         }
 
         public virtual SchemaInfo[] GetSchemasCore(string catalog)
         {
 
-            SchemaInfo[] result = next.GetSchemas(catalog);
-            return result;
+            return next.GetSchemas(catalog);
         }
 
         public virtual void TestConnectionCore()

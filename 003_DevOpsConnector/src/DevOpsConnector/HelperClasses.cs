@@ -13,115 +13,97 @@ namespace DevOpsConnector
 		// Return data provider name.
 		public override string GetProviderName()
 		{
-			string result = "Sap.Data.SQLAnywhere";
-			return result;
+			return "Sap.Data.SQLAnywhere";
 		}
 
 		// Return SQL Dialect
 		public override Dialect GetDialect()
 		{
-			Dialect result = SqlAnywhereProviderInfo.dialect;
-			return result;
+			return SqlAnywhereProviderInfo.dialect;
 		}
 
 		// Customized rebuild option.
 		public override RebuildOptions GetRebuildOptions()
 		{
-			RebuildOptions result = SqlAnywhereProviderInfo.ProviderRebuildOptions;
-			return result;
+			return SqlAnywhereProviderInfo.ProviderRebuildOptions;
 		}
 
 		public override string GetCatalogPrefix()
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		public override string GetSchemaPrefix()
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		public override string GetQuotePrefix()
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		public override string GetTableSuffix()
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		public override string GetRemarksText()
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		protected internal override int GetMaxIdentifierLength()
 		{
-			int result = 0;
-			return result;
+			return 0;
 		}
 
 		public override string GetSequenceName()
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		public override string GetAutoIncrementClause()
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		public override string GetDefaultValueClause()
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		public override string FormatDataTypeName(bool flag, int size)
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		public override bool SupportsCatalogs()
 		{
 			// This matches the schema provider, which clears every catalog argument.
-			bool result = false;
-			return result;
+			return false;
 		}
 
 		public override bool SupportsSchemas()
 		{
-			bool result = false;
-			return result;
+			return false;
 		}
 
 		public override bool SupportsRebuild()
 		{
-			bool result = false;
-			return result;
+			return false;
 		}
 
 		public override string GetQuotedName(string first, string second)
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 
 		protected internal override DriverLoader CreateProviderInfo()
 		{
 			// Each call creates a new descriptor, but all descriptors share the static dialect and
 			// rebuild options.
-			DriverLoader result = new SqlAnywhereProviderInfo();
-			return result;
+			return new SqlAnywhereProviderInfo();
 		}
 
 		/// <summary>
@@ -236,8 +218,7 @@ namespace DevOpsConnector
 					}
 				}
 			}
-			string result = builder.ToString();
-			return result;
+			return builder.ToString();
 		}
 		
 		// Builds a Table object, according to data source specific rules.
@@ -246,8 +227,7 @@ namespace DevOpsConnector
 			SqlBuilder builder = SqlBuilder.CreateBuilder();
 			// Table names use the same bracket quoting as the column names in the ALTER fragments.
 			builder.SetBuildOptions(DefaultRebuildOptions);
-			string result = builder.BuildTable(table);
-			return result;
+			return builder.BuildTable(table);
 		}
 
 		/// <summary>

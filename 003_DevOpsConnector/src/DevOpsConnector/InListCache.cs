@@ -20,8 +20,7 @@ namespace DevOpsConnector
 		
 		public string Lookup(int ordinal, string functionName, EvdeFen.Sql.IDataConnection connection)
 		{
-			string clause = this.index != null ? ((KeyedRowMap)this.index).BuildInClause(new ColumnFormula(ordinal, functionName, connection)) : null;
-			return clause;
+			return this.index != null ? ((KeyedRowMap)this.index).BuildInClause(new ColumnFormula(ordinal, functionName, connection)) : null;
 		}
 		
 		public void Rewind(ReaderRequest row)
@@ -83,8 +82,7 @@ namespace DevOpsConnector
 		
 		public int RowCount()
 		{
-			int count = this.index != null ? this.index.Count() : GetCount();
-			return count;
+			return this.index != null ? this.index.Count() : GetCount();
 		}
 		
 		public override void Clear()
@@ -132,8 +130,7 @@ namespace DevOpsConnector
 			
 			public override int GetHashCode()
 			{
-				int hash = base.GetHashCode();
-				return hash;
+				return base.GetHashCode();
 			}
 		}
 		
@@ -488,8 +485,7 @@ namespace DevOpsConnector
 			EvdeFen.Sql.SqlFormulaColumn column = new EvdeFen.Sql.SqlFormulaColumn(functionName, parameters);
 			EvdeFen.Sql.IFormula formula = FormulaBuilder.Instance.Build(column);
 			EvdeFen.Sql.FormulaEvaluationContext formulaContext = ((DataConnection)connection).GetFormulaContext();
-			EvdeFen.Sql.IFunction resolved = formula.GetFunction(formulaContext);
-			return resolved;
+			return formula.GetFunction(formulaContext);
 		}
 		
 		public int GetOrdinal()
@@ -559,32 +555,27 @@ namespace DevOpsConnector
 		
 		private MetadataReader CreateMetadataReader()
 		{
-			MetadataReader reader = new MetadataReader(context);
-			return reader;
+			return new MetadataReader(context);
 		}
 		
 		private LimitOffsetBase CreatePager(CommandContext options, bool union)
 		{
-			LimitOffsetBase pager = union ? new PagingProvider(context, connectionContext, options) : new LimitOffsetBase(context, connectionContext, options);
-			return pager;
+			return union ? new PagingProvider(context, connectionContext, options) : new LimitOffsetBase(context, connectionContext, options);
 		}
 		
 		private IdentifierChecks CreateQueryBuilder(ExecutionContext executionContext, EvdeFen.Sql.SqlStatement statement)
 		{
-			IdentifierChecks builder = new IdentifierChecks(executionContext, connectionContext, statement, null);
-			return builder;
+			return new IdentifierChecks(executionContext, connectionContext, statement, null);
 		}
 		
 		private UnionQueryBuilder CreateUnionBuilder(ExecutionContext executionContext, EvdeFen.Sql.SqlStatement statement)
 		{
-			UnionQueryBuilder builder = new UnionQueryBuilder(executionContext, connectionContext, statement, null);
-			return builder;
+			return new UnionQueryBuilder(executionContext, connectionContext, statement, null);
 		}
 		
 		private object ReadCell(int column)
 		{
-			object value = this.source == null ? null : this.source.GetRows().GetRowList()[cursor].ItemAt(column).GetValue();
-			return value;
+			return this.source == null ? null : this.source.GetRows().GetRowList()[cursor].ItemAt(column).GetValue();
 		}
 		
 		private void Prepare()
@@ -630,15 +621,13 @@ namespace DevOpsConnector
 			
 			LimitOffsetBase pager = this.CreatePager(metadataReader.GetCommandContext(), query is EvdeFen.Sql.SqlSelectUnionStatement);
 			rowSet.Attach<IResultSource>(pager);
-			IResultSource result = pager.GetResultSource();
-			return result;
+			return pager.GetResultSource();
 		}
 		
 		private IRowSetBase<ExecutionContext> CreateRowSet(ExecutionContext executionContext)
 		{
 			EvdeFen.Sql.SqlQueryStatement query = executionContext.GetStatement().GetQuery().GetQuery().GetSelect();
-			IRowSetBase<ExecutionContext> rowSet = query is EvdeFen.Sql.SqlSelectUnionStatement ? (IRowSetBase<ExecutionContext>)CreateUnionBuilder(executionContext, query) : CreateQueryBuilder(executionContext, query);
-			return rowSet;
+			return query is EvdeFen.Sql.SqlSelectUnionStatement ? (IRowSetBase<ExecutionContext>)CreateUnionBuilder(executionContext, query) : CreateQueryBuilder(executionContext, query);
 		}
 		
 		private bool Reset()
@@ -658,8 +647,7 @@ namespace DevOpsConnector
 		private int GetRowCount()
 		{
 			IRowSetSource rows = this.source == null ? null : this.source.GetRows();
-			int count = rows == null ? 0 : rows.GetRowList().Count;
-			return count;
+			return rows == null ? 0 : rows.GetRowList().Count;
 		}
 		
 		private bool FetchNextPage()
@@ -670,8 +658,7 @@ namespace DevOpsConnector
 			bool first = firstPage;
 			// Only the first fetch after Open or Reset passes true to FetchPage.
 			firstPage = false;
-			bool fetched = this.source.FetchPage(first);
-			return fetched;
+			return this.source.FetchPage(first);
 		}
 		
 		public bool Next()
@@ -700,15 +687,13 @@ namespace DevOpsConnector
 		
 		public bool Previous()
 		{
-			bool moved = false;
-			return moved;
+			return false;
 		}
 		
 		public EvdeFen.Sql.ColumnInfo[] GetMetadata()
 		{
 			EvdeFen.Sql.ColumnInfo[] columns = this.source.GetColumns();
-			EvdeFen.Sql.ColumnInfo[] result = columns;
-			return result;
+			return columns;
 		}
 		
 		public void Close()
@@ -718,8 +703,7 @@ namespace DevOpsConnector
 		
 		public int GetRowsAffected()
 		{
-			int affected = -1;
-			return affected;
+			return -1;
 		}
 		
 		public bool Absolute(int row)
@@ -737,14 +721,12 @@ namespace DevOpsConnector
 		public int GetColumnCount()
 		{
 			int count = this.source.GetColumnCount();
-			int result = count;
-			return result;
+			return count;
 		}
 		
 		public object GetValue(int column)
 		{
-			object value = GetValue(column, GetMetadata()[column].GetDataType());
-			return value;
+			return GetValue(column, GetMetadata()[column].GetDataType());
 		}
 		
 		public object GetValue(int column, int dataType)
@@ -811,8 +793,7 @@ namespace DevOpsConnector
 				return text;
 			}
 			int scale = columns[column].GetScale();
-			object converted = context.GetConverter(true).FromText(text, dataType, scale);
-			return converted;
+			return context.GetConverter(true).FromText(text, dataType, scale);
 		}
 		
 		public void AddNextPageWatcher(EvdeFen.Sql.INextPageWatcher watcher)
@@ -822,8 +803,7 @@ namespace DevOpsConnector
 		
 		public PageSource GetPageSource()
 		{
-			PageSource pageSource = this.source.GetPageSource();
-			return pageSource;
+			return this.source.GetPageSource();
 		}
 	}
 	
@@ -835,14 +815,12 @@ namespace DevOpsConnector
 		
 		protected override CloneableExpression Clone(EvdeFen.Sql.SqlSubQueryExpression expression, string alias, RowContext rowContext, bool negated, ConnectionContext connection, ExecutionContext context)
 		{
-			CloneableExpression copy = new SingleColumnSubQuery(expression, alias, rowContext, negated, connection, context);
-			return copy;
+			return new SingleColumnSubQuery(expression, alias, rowContext, negated, connection, context);
 		}
 		
 		protected override bool MatchesColumnCount(EvdeFen.Sql.IResultSet resultSet)
 		{
-			bool matches = resultSet.GetColumnCount() == 1;
-			return matches;
+			return resultSet.GetColumnCount() == 1;
 		}
 		
 		protected override ResultValue ReadRows(EvdeFen.Sql.IResultSet resultSet)
@@ -861,20 +839,17 @@ namespace DevOpsConnector
 				}
 			}
 			
-			var result = rows;
-			return result;
+			return rows;
 		}
 		
 		public string GetInClause()
 		{
-			string clause = this.BuildInList();
-			return clause;
+			return this.BuildInList();
 		}
 		
 		public ItemList<ItemList<EvdeFen.Sql.SqlExpression>> GetKeyRows()
 		{
-			ItemList<ItemList<EvdeFen.Sql.SqlExpression>> rows = BuildSqlValues();
-			return rows;
+			return BuildSqlValues();
 		}
 		
 		protected virtual ItemList<ItemList<EvdeFen.Sql.SqlExpression>> BuildSqlValues()
@@ -974,14 +949,12 @@ namespace DevOpsConnector
 		
 		protected override CloneableExpression Clone(EvdeFen.Sql.SqlSubQueryExpression expression, string alias, RowContext rowContext, bool negated, ConnectionContext connection, ExecutionContext context)
 		{
-			CloneableExpression copy = new MultiColumnSubQuery(expression, alias, rowContext, negated, connection, context, columnCount);
-			return copy;
+			return new MultiColumnSubQuery(expression, alias, rowContext, negated, connection, context, columnCount);
 		}
 		
 		protected override bool MatchesColumnCount(EvdeFen.Sql.IResultSet resultSet)
 		{
-			bool matches = resultSet.GetColumnCount() == columnCount;
-			return matches;
+			return resultSet.GetColumnCount() == columnCount;
 		}
 		
 		protected override ResultValue ReadRows(EvdeFen.Sql.IResultSet resultSet)
@@ -1019,8 +992,7 @@ namespace DevOpsConnector
 					enumerator.Dispose();
 				}
 			}
-			var result = rows;
-			return result;
+			return rows;
 		}
 		
 		protected override string BuildInList()

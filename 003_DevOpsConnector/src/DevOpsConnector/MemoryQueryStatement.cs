@@ -13,8 +13,7 @@ namespace DevOpsConnector {
 			EvdeFen.Sql.IDataAccess dataAccess = requestContext.xm(false);
 			string memoryQueryStr = parser.GetMemoryQuery().GetQuery();
 			statement = dataAccess.CreateStatement(new EvdeFen.Sql.SQLQuery(new EvdeFen.Sql.SqlParser(memoryQueryStr, null, EvdeFen.Sql.StatementType.SELECT), 1));
-			EvdeFen.Sql.IResultSet result = dataAccess.ExecuteQuery(statement, parameters, 0);
-			return result;
+			return dataAccess.ExecuteQuery(statement, parameters, 0);
 		}
 	}
 }

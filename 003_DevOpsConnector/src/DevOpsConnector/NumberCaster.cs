@@ -14,8 +14,7 @@ namespace DevOpsConnector {
 				// The culture is set on the shared converter before each call. Any failure,
 				// including a bad culture name, is rethrown keeping only its message.
 				ConnectionSettings3.Converter.SetCulture(new System.Globalization.CultureInfo(options.CultureName));
-				object converted = ConnectionSettings3.Converter.ToText(value);
-				return converted;
+				return ConnectionSettings3.Converter.ToText(value);
 
 			} catch(Exception exception) {
 				throw new DataAccessException("NumberValueCast", exception.Message);

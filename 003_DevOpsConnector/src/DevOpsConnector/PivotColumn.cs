@@ -98,13 +98,11 @@ internal sealed class PivotColumn : TableSourceBase {
 	protected override EvdeFen.Sql.IResultSet CreateResultSet(ReaderRequest rows) {
 		// Only the last row of the request is pivoted.
 		this.resultSet.LoadRow(rows.gj(rows.Count - 1));
-		EvdeFen.Sql.IResultSet result = this.resultSet;
-		return result;
+		return this.resultSet;
 	}
 
 	protected override ResultValue ReadCell(EvdeFen.Sql.IResultSet set, int index) {
-		ResultValue value = (ResultValue)set.GetValue(index);
-		return value;
+		return (ResultValue)set.GetValue(index);
 	}
 }
 

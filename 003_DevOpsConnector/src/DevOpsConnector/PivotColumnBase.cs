@@ -18,14 +18,12 @@ internal abstract class PivotColumnBase : ExpressionBase {
 	}
 
 	protected ExecutionContext GetBindingContext() {
-		ExecutionContext result = this.context;
-		return result;
+		return this.context;
 	}
 
 	protected override EvdeFen.Sql.ColumnInfo GetColumnInfo(int index, int mode) {
 		// Uses the info built in InitializeFrom once set, otherwise falls back to R.
-		EvdeFen.Sql.ColumnInfo result = (this.columnInfo != null) ? this.columnInfo : this.R(index);
-		return result;
+		return (this.columnInfo != null) ? this.columnInfo : this.R(index);
 	}
 
 	/// <summary>
@@ -53,8 +51,7 @@ internal abstract class PivotColumnBase : ExpressionBase {
 		if (this.slots == null) {
 			this.slots = new ItemList<ColumnBinding>();
 		}
-		ItemList<ColumnBinding> result = this.slots;
-		return result;
+		return this.slots;
 	}
 
 	public override bool AllSlotsValid() {
@@ -80,13 +77,11 @@ internal abstract class PivotColumnBase : ExpressionBase {
 	}
 
 	protected override ResultValue ReadValueFromRow(ReaderRequest rows) {
-		ResultValue value = this.ComputeValue(rows);
-		return value;
+		return this.ComputeValue(rows);
 	}
 
 	public override ResultValue ReadCellValue(ReaderRequest rows) {
-		ResultValue value = this.ComputeFallbackValue(rows);
-		return value;
+		return this.ComputeFallbackValue(rows);
 	}
 
 	protected abstract EvdeFen.Sql.ColumnInfo BuildColumnInfo(CommandContext p0);

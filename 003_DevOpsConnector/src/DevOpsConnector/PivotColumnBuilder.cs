@@ -9,8 +9,7 @@ internal sealed class PivotColumnBuilder : FormulaColumnBase {
 	/// Each binder's state holds a BindingMap keyed by pivot value.
 	/// </summary>
 	protected override FormulaColumnBase.RowBinderBase CreateBinder(ColumnBinding binding, ExecutionContext context) {
-		FormulaColumnBase.RowBinderBase binder = new PivotColumnBuilder.PivotRowBinder(binding.HY(-1, 1), context);
-		return binder;
+		return new PivotColumnBuilder.PivotRowBinder(binding.HY(-1, 1), context);
 	}
 
 	private sealed class PivotRowBinder : FormulaColumnBase.RowBinderBase {
@@ -26,8 +25,7 @@ internal sealed class PivotColumnBuilder : FormulaColumnBase {
 				BindingMap bindings = new BindingMap(this.R());
 				state.KA(bindings);
 			}
-			CountingValue result = state;
-			return result;
+			return state;
 		}
 
 		/// <summary>
@@ -49,8 +47,7 @@ internal sealed class PivotColumnBuilder : FormulaColumnBase {
 				binding = bindings.Yg(key);
 			}
 			binding.Ws(cellValue);
-			ResultValue result = state;
-			return result;
+			return state;
 		}
 	}
 }

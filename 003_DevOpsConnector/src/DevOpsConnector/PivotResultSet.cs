@@ -59,8 +59,7 @@ internal sealed class PivotResultSet : EvdeFen.Sql.IResultSet {
 	}
 
 	public bool Previous() {
-		bool result = false;
-		return result;
+		return false;
 	}
 
 	/// <summary>
@@ -99,8 +98,7 @@ internal sealed class PivotResultSet : EvdeFen.Sql.IResultSet {
 	}
 
 	public EvdeFen.Sql.ColumnInfo[] GetMetadata() {
-		EvdeFen.Sql.ColumnInfo[] result = this.columns;
-		return result;
+		return this.columns;
 	}
 
 	/// <summary>
@@ -119,18 +117,15 @@ internal sealed class PivotResultSet : EvdeFen.Sql.IResultSet {
 	}
 
 	public object GetValue(int index, int type) {
-		object value = this.GetValue(index);
-		return value;
+		return this.GetValue(index);
 	}
 
 	public int GetColumnCount() {
-		int count = this.columns.Length;
-		return count;
+		return this.columns.Length;
 	}
 
 	public int GetRowsAffected() {
-		int result = 0;
-		return result;
+		return 0;
 	}
 
 	public void AddNextPageWatcher(EvdeFen.Sql.INextPageWatcher watcher) {

@@ -125,8 +125,7 @@ namespace DevOpsConnector {
         }
       }
 
-      ItemList<RowContext> result = flat;
-      return result;
+      return flat;
     }
 
     private bool HasRootNode(RowContext node) {
@@ -289,7 +288,7 @@ namespace DevOpsConnector {
         extraInfo.Add("");
       }
 
-      ColumnInfo result = new MetaInfo(column.GetOrdinal(),
+      return new MetaInfo(column.GetOrdinal(),
           column.GetCatalogName(),
           column.GetSchemaName(),
           column.GetTableName(),
@@ -311,7 +310,6 @@ namespace DevOpsConnector {
           column.GetDescription(),
           column.GetReference(),
           extraInfo);
-      return result;
     }
 
     private CacheDictionary<SqlTable, ItemList<IBoundary>> GroupResultsByTable(SqlTable table, ItemList<SqlTable> tables) {
@@ -356,8 +354,7 @@ namespace DevOpsConnector {
     }
 
     public bool GetKeepAll() {
-      bool value = this.keepAll;
-      return value;
+      return this.keepAll;
     }
 
     public void SetSources(FunctionMap<string, SourceEntry> map, bool tail) {
@@ -449,8 +446,7 @@ namespace DevOpsConnector {
     }
 
     public ExecutionContext GetContext() {
-      ExecutionContext result = context;
-      return result;
+      return context;
     }
 
     private ItemList<IBoundary> GatherBoundaries(RowContext node) {
@@ -467,8 +463,7 @@ namespace DevOpsConnector {
         found.Add((IBoundary)node);
       }
 
-      ItemList<IBoundary> result = found;
-      return result;
+      return found;
     }
 
     private SqlTextBuilder AppendTableName(SqlTextBuilder builder, SqlTable table) {
@@ -513,8 +508,7 @@ namespace DevOpsConnector {
     }
 
     private string[] GetTableClauses(ItemList<SqlTable> tables, string alias) {
-      string[] result = columnScope.h(BuildItemList(), tables, alias);
-      return result;
+      return columnScope.h(BuildItemList(), tables, alias);
     }
 
     public void RegisterTable(SqlTable table) {
@@ -607,13 +601,11 @@ namespace DevOpsConnector {
     }
 
     public int GetActiveCount() {
-      int count = activeCount;
-      return count;
+      return activeCount;
     }
 
     public int GetPivotLevel() {
-      int level = pivotLevel;
-      return level;
+      return pivotLevel;
     }
 
     public void SetPivotLevel(int level) {
@@ -621,8 +613,7 @@ namespace DevOpsConnector {
     }
 
     public int GetDepth() {
-      int value = this.depth;
-      return value;
+      return this.depth;
     }
 
     public void SetDepth(int value) {
@@ -630,18 +621,15 @@ namespace DevOpsConnector {
     }
 
     public ItemList<RowContext> GetHeadChain() {
-      ItemList<RowContext> chain = headChain;
-      return chain;
+      return headChain;
     }
 
     public ItemList<RowContext> GetTailChain() {
-      ItemList<RowContext> chain = this.tailChain;
-      return chain;
+      return this.tailChain;
     }
 
     public ItemList<SqlTable> GetTableSet(int key) {
-      ItemList<SqlTable> tables = tableSets.P(key);
-      return tables;
+      return tableSets.P(key);
     }
 
     public void SetTableSet(int key, ItemList<SqlTable> tables) {
@@ -664,8 +652,7 @@ namespace DevOpsConnector {
     }
 
     public bool IsResolved(SqlTable table) {
-      bool resolved = columnScope.u(table);
-      return resolved;
+      return columnScope.u(table);
     }
 
     public void SetTableAlias(SqlTable table, string alias) {
@@ -684,13 +671,11 @@ namespace DevOpsConnector {
     }
 
     public EvdeFen.Sql.QueryParameterCollection GetQueryParameters(SqlTable table) {
-      EvdeFen.Sql.QueryParameterCollection parameters = columnScope.M(table);
-      return parameters;
+      return columnScope.M(table);
     }
 
     public ColumnKeyMap GetResultRange(SqlTable table, int index) {
-      ColumnKeyMap range = columnScope.S(table, index, null);
-      return range;
+      return columnScope.S(table, index, null);
     }
 
     public SqlParser[] ParseSelect(bool distinct, SqlTable table, DataConnection connection) {
@@ -955,8 +940,7 @@ namespace DevOpsConnector {
         }
       }
 
-      ItemList<IBoundary> found = results;
-      return found;
+      return results;
     }
 
     public SqlQueryStatement BuildPivotQuery(SqlQueryStatement statement, SqlTable table, string[] columnNames) {
@@ -1118,8 +1102,7 @@ namespace DevOpsConnector {
 
       statement.SetTable(source);
 
-      SqlQueryStatement result = new MockedQuery((SqlSelectStatement)statement, false, true);
-      return result;
+      return new MockedQuery((SqlSelectStatement)statement, false, true);
     }
 
     private SqlCollection<SqlColumn> ColumnsOf(SqlExpression[] expressions) {
@@ -1130,8 +1113,7 @@ namespace DevOpsConnector {
         }
       }
 
-      SqlCollection<SqlColumn> result = columns;
-      return result;
+      return columns;
     }
 
     private SqlCollection<SqlColumn> CollectAggregateColumns(SqlColumn column, SqlCollection<SqlColumn> collected) {
@@ -1155,13 +1137,11 @@ namespace DevOpsConnector {
         }
       }
 
-      SqlCollection<SqlColumn> result = collected;
-      return result;
+      return collected;
     }
 
     private bool SameColumnName(SqlColumn first, SqlColumn second) {
-      bool same = StringHelpers.EqualsIgnoreCase(first.GetColumnName(), second.GetColumnName());
-      return same;
+      return StringHelpers.EqualsIgnoreCase(first.GetColumnName(), second.GetColumnName());
     }
 
     public void SetSelectColumns(SqlCollection<SqlColumn> columns) {
@@ -1173,15 +1153,13 @@ namespace DevOpsConnector {
     }
 
     public QueryBindings GetClauses(SqlQueryStatement statement) {
-      QueryBindings bindings = this.clauses.P(statement);
-      return bindings;
+      return this.clauses.P(statement);
     }
 
     public sealed class ItemOrderComparer : IComparer<RowContext> {
       public int Compare(RowContext first, RowContext second) {
         // Orders the nodes by WN(), ascending.
-        int difference = first.WN() - second.WN();
-        return difference;
+        return first.WN() - second.WN();
       }
     }
 

@@ -9,19 +9,16 @@ namespace DevOpsConnector {
 		}
 
 		public bool Previous() {
-			bool bool_Renamed = source.Previous();
-			return bool_Renamed;
+			return source.Previous();
 		}
 
 		public bool Next() {
 			rowIndex++;
-			bool bool_Renamed = source.Next();
-			return bool_Renamed;
+			return source.Next();
 		}
 
 		public bool Absolute(int rows) {
-			bool bool_Renamed = source.Absolute(rows);
-			return bool_Renamed;
+			return source.Absolute(rows);
 		}
 
 		public void Close() {
@@ -93,8 +90,7 @@ namespace DevOpsConnector {
 		/// </summary>
 		/// <returns>the count of the records that were affected by the statement</returns>
 		public int GetRowsAffected() {
-			int affected = source.GetRowsAffected();
-			return affected;
+			return source.GetRowsAffected();
 		}
 
 		public void AddNextPageWatcher(EvdeFen.Sql.INextPageWatcher watcher) {

@@ -74,14 +74,12 @@ namespace DevOpsConnector
         protected override CData.Sql.SqlCollection<CData.Sql.SqlExpression> GetExpressions(CData.Sql.SqlStatement statement)
         {
             // A union has no expression list of its own, so null is returned.
-            CData.Sql.SqlCollection<CData.Sql.SqlExpression> expressions = null;
-            return expressions;
+            return null;
         }
 
         protected override CData.Sql.SqlCollection<CData.Sql.SqlOrderSpec> GetOrderBy2(CData.Sql.SqlStatement statement)
         {
-            CData.Sql.SqlCollection<CData.Sql.SqlOrderSpec> orderBy = ((CData.Sql.SqlSelectUnionStatement)statement).GetOrderBy();
-            return orderBy;
+            return ((CData.Sql.SqlSelectUnionStatement)statement).GetOrderBy();
         }
 
         protected override void ApplyTables(CData.Sql.SqlStatement statement, ItemList<CData.Sql.SqlTable> tables)
@@ -104,8 +102,7 @@ namespace DevOpsConnector
 
         protected override CData.Sql.SqlTable ResolveTable(CData.Sql.SqlStatement statement, CData.Sql.SqlTable table)
         {
-            CData.Sql.SqlTable result = table;
-            return result;
+            return table;
         }
 
         protected override void ApplyJoins(ItemList<CData.Sql.SqlTable> tables)
@@ -133,15 +130,13 @@ namespace DevOpsConnector
         protected override int GetLimit(IRowSetBase<ExecutionContext> rowSet)
         {
             CData.Sql.SqlSelectUnionStatement union = (CData.Sql.SqlSelectUnionStatement)rowSet.Ds();
-            int limit = union.GetLimit();
-            return limit;
+            return union.GetLimit();
         }
 
         protected override int GetOffset(IRowSetBase<ExecutionContext> rowSet)
         {
             CData.Sql.SqlSelectUnionStatement union = (CData.Sql.SqlSelectUnionStatement)rowSet.Ds();
-            int offset = union.GetOffset();
-            return offset;
+            return union.GetOffset();
         }
     }
 
@@ -263,14 +258,12 @@ namespace DevOpsConnector
 
         protected override CData.Sql.IResultSet CreateResultSet(ReaderRequest request)
         {
-            CData.Sql.IResultSet resultSet = new FormulaResultSet(sourceColumnNames, n(request), w());
-            return resultSet;
+            return new FormulaResultSet(sourceColumnNames, n(request), w());
         }
 
         protected override ResultValue GetRowValue(CData.Sql.IResultSet resultSet, int index)
         {
-            ResultValue value = (ResultValue)resultSet.GetValue(index);
-            return value;
+            return (ResultValue)resultSet.GetValue(index);
         }
     }
 
@@ -290,9 +283,7 @@ namespace DevOpsConnector
 
         public bool Previous()
         {
-            bool moved = false;
-
-            return moved;
+            return false;
         }
 
         public bool Next()
@@ -343,8 +334,7 @@ namespace DevOpsConnector
 
         public CData.Sql.ColumnInfo[] GetMetadata()
         {
-            CData.Sql.ColumnInfo[] result = metadata;
-            return result;
+            return metadata;
         }
 
         public object GetValue(int index)
@@ -368,20 +358,17 @@ namespace DevOpsConnector
 
         public object GetValue(int index, int type)
         {
-            object value = GetValue(index);
-            return value;
+            return GetValue(index);
         }
 
         public int GetColumnCount()
         {
-            int count = metadata.Length;
-            return count;
+            return metadata.Length;
         }
 
         public int GetRowsAffected()
         {
-            int count = 0;
-            return count;
+            return 0;
         }
 
         public void AddNextPageWatcher(CData.Sql.INextPageWatcher watcher)
@@ -397,26 +384,22 @@ namespace DevOpsConnector
         /// </summary>
         public static int CompareIgnoreCase(string first, string second)
         {
-            int result = string.Compare(first, second, true);
-            return result;
+            return string.Compare(first, second, true);
         }
 
         public static int CompareNoCase(string first, string second)
         {
-            int result = string.Compare(first, second, true);
-            return result;
+            return string.Compare(first, second, true);
         }
 
         public static bool EqualsIgnoreCase(string first, string second)
         {
-            bool result = CompareIgnoreCase(first, second) == 0;
-            return result;
+            return CompareIgnoreCase(first, second) == 0;
         }
 
         public static bool IsNullOrEmpty(string value)
         {
-            bool result = value == null || value.Length == 0;
-            return result;
+            return value == null || value.Length == 0;
         }
 
         public StringHelpers()
@@ -443,8 +426,7 @@ namespace DevOpsConnector
 
         public long GetCount()
         {
-            long result = count;
-            return result;
+            return count;
         }
     }
 
@@ -462,8 +444,7 @@ namespace DevOpsConnector
 
         public ResultValue GetValue()
         {
-            ResultValue result = total;
-            return result;
+            return total;
         }
 
         public void SetValue(ResultValue value)
@@ -495,8 +476,7 @@ namespace DevOpsConnector
         public override bool IsEmpty()
         {
             // A value is reported empty when nothing is pending, whatever the base value holds.
-            bool empty = pendingValues.GetCount() == 0;
-            return empty;
+            return pendingValues.GetCount() == 0;
         }
 
         public override void AddValue(object value)
@@ -610,21 +590,17 @@ namespace DevOpsConnector
         {
             // A VALUES list is recognised as a function value table with this fixed name, compared
             // without regard to case.
-            bool result = table.IsFunctionValueTable() && StringHelpers.EqualsIgnoreCase(table.GetName(), "VALUES_DERIVED_TABLE");
-            return result;
+            return table.IsFunctionValueTable() && StringHelpers.EqualsIgnoreCase(table.GetName(), "VALUES_DERIVED_TABLE");
         }
 
         public static CData.Sql.IResultSet Create(SqlTableValues values)
         {
-            CData.Sql.IResultSet resultSet = new ValuesResultSet(values.GetColumns(), values.GetValues());
-            return resultSet;
+            return new ValuesResultSet(values.GetColumns(), values.GetValues());
         }
 
         public bool Previous()
         {
-            bool moved = false;
-
-            return moved;
+            return false;
         }
 
         public bool Next()
@@ -632,9 +608,7 @@ namespace DevOpsConnector
             // Unlike FormulaResultSet, this Next moves the position even past the end. A GetValue
             // call after Next has returned false reads beyond the list.
             position++;
-            bool moved = position < this.rows.GetCount();
-
-            return moved;
+            return position < this.rows.GetCount();
         }
 
         public bool Absolute(int row)
@@ -661,33 +635,28 @@ namespace DevOpsConnector
 
         public CData.Sql.ColumnInfo[] GetMetadata()
         {
-            CData.Sql.ColumnInfo[] result = metadata;
-            return result;
+            return metadata;
         }
 
         public object GetValue(int index)
         {
             // The index is checked against the column count, but the position is not checked.
-            object value = index >= 0 && index < GetColumnCount() ? this.rows.ItemAt(position)[index] : null;
-            return value;
+            return index >= 0 && index < GetColumnCount() ? this.rows.ItemAt(position)[index] : null;
         }
 
         public object GetValue(int index, int type)
         {
-            object value = index >= 0 && index < GetColumnCount() ? this.rows.ItemAt(position)[index] : null;
-            return value;
+            return index >= 0 && index < GetColumnCount() ? this.rows.ItemAt(position)[index] : null;
         }
 
         public int GetColumnCount()
         {
-            int count = metadata.Length;
-            return count;
+            return metadata.Length;
         }
 
         public int GetRowsAffected()
         {
-            int count = -1;
-            return count;
+            return -1;
         }
 
         public void AddNextPageWatcher(CData.Sql.INextPageWatcher watcher)
@@ -707,8 +676,7 @@ namespace DevOpsConnector
 
         private string GetSliceAlias(int index)
         {
-            string alias = AliasHelper.F("VST_") + index;
-            return alias;
+            return AliasHelper.F("VST_") + index;
         }
 
         private void CollectKeyColumns(CData.Sql.SqlTable table, CData.Sql.SqlCollection<CData.Sql.SqlColumn> keyColumns, ParameterSource source)
@@ -1007,8 +975,7 @@ namespace DevOpsConnector
 
         protected override ResultPlan CreateStatement(ConnectionContext connection, DataStatement statement, bool prepared)
         {
-            ResultPlan plan = base.CreateStatement(connection, statement, false);
-            return plan;
+            return base.CreateStatement(connection, statement, false);
         }
     }
 
@@ -1063,8 +1030,7 @@ namespace DevOpsConnector
 
         public CData.Sql.SqlFormulaColumn GetFormulaColumn()
         {
-            CData.Sql.SqlFormulaColumn result = this.formulaColumn;
-            return result;
+            return this.formulaColumn;
         }
 
         protected WindowFunctionBase(CData.Sql.SqlFormulaColumn column, string name, RowContext context)
@@ -1095,8 +1061,7 @@ namespace DevOpsConnector
 
             // The base version only binds the child slots and reports no column info. Subclasses
             // supply the real metadata.
-            CData.Sql.ColumnInfo info = null;
-            return info;
+            return null;
         }
 
         protected override ResultValue ComputeValue(ReaderRequest request)
@@ -1121,8 +1086,7 @@ namespace DevOpsConnector
                 }
             }
 
-            ResultValue result = ComputeFromValues(values, null);
-            return result;
+            return ComputeFromValues(values, null);
         }
 
         protected override ResultValue ComputeFallbackValue(ReaderRequest request)
@@ -1147,8 +1111,7 @@ namespace DevOpsConnector
                 }
             }
 
-            ResultValue result = ComputeFromRows(values);
-            return result;
+            return ComputeFromRows(values);
         }
     }
 
@@ -1168,20 +1131,17 @@ namespace DevOpsConnector
         {
             base.BuildColumnInfo(context);
             // The row-number column is a nullable, read-only column with type code 11.
-            CData.Sql.ColumnInfo info = new CData.Sql.MetaInfo(-1, "", "", "", "", this.WV(), this.WD(), 11, 0, 11, 0, 0, false, false, false, true, true, false, false, null, null, null);
-            return info;
+            return new CData.Sql.MetaInfo(-1, "", "", "", "", this.WV(), this.WD(), 11, 0, 11, 0, 0, false, false, false, true, true, false, false, null, null, null);
         }
 
         protected override ResultValue ComputeFromValues(ItemList<ResultValue> values, object state)
         {
-            ResultValue result = values.ItemAt(0);
-            return result;
+            return values.ItemAt(0);
         }
 
         protected override ResultValue ComputeFromRows(ItemList<ResultValue> values)
         {
-            ResultValue result = values.ItemAt(0);
-            return result;
+            return values.ItemAt(0);
         }
 
         public override void SetRowNumber(int value)
@@ -1196,8 +1156,7 @@ namespace DevOpsConnector
 
         public override int GetRowNumber()
         {
-            int result = this.rowNumber;
-            return result;
+            return this.rowNumber;
         }
 
         public sealed class RowNumberNode : DerivedRoot
@@ -1224,14 +1183,12 @@ namespace DevOpsConnector
 
             public override ResultValue Evaluate(ReaderRequest request)
             {
-                ResultValue value = new RowValue((object)request.oH(), 11, context.rU());
-                return value;
+                return new RowValue((object)request.oH(), 11, context.rU());
             }
 
             protected override CloneableExpression CloneNode()
             {
-                CloneableExpression clone = new RowNumberWindow.RowNumberNode(this);
-                return clone;
+                return new RowNumberWindow.RowNumberNode(this);
             }
         }
     }

@@ -82,8 +82,7 @@ namespace DevOpsConnector
 
     public int GetRowIndex()
     {
-      int res = rowIndex;
-      return res;
+      return rowIndex;
     }
 
     public override bool Previous()
@@ -208,14 +207,12 @@ namespace DevOpsConnector
     {
       // -99 means no type was requested. The value then comes back in the column's own type, from
       // its ColumnInfo, or as the raw formula result.
-      object res = GetColumnValue(column, -99, -1);
-      return res;
+      return GetColumnValue(column, -99, -1);
     }
 
     public override object GetValue(int column, int dataType)
     {
-      object res = GetColumnValue(column, dataType, -1);
-      return res;
+      return GetColumnValue(column, dataType, -1);
     }
 
     public bool IsNullAt(int column, int dataType)
@@ -633,9 +630,7 @@ namespace DevOpsConnector
       EvdeFen.Sql.ResultDataType rdt = formula.GetResultDataType(rowState);
       // Computed columns carry only the alias as name, the formula's result type and sizes, and
       // fixed flags. Neither catalog, schema nor table is set.
-      EvdeFen.Sql.ColumnInfo colInfo = new EvdeFen.Sql.MetaInfo(fieldIdx, "", "", null, null, col.GetAlias(), col.GetAlias(), rdt.DataType, 0, rdt.ColumnSize, rdt.Precision, rdt.Scale, false, false, false, true, true, false, false, null, null, null);
-
-      return colInfo;
+      return new EvdeFen.Sql.MetaInfo(fieldIdx, "", "", null, null, col.GetAlias(), col.GetAlias(), rdt.DataType, 0, rdt.ColumnSize, rdt.Precision, rdt.Scale, false, false, false, true, true, false, false, null, null, null);
     }
 
     private EvdeFen.Sql.ColumnInfo CreateColumnInfo(int fieldIdx, string tableName, SqlColumn col)
@@ -1529,8 +1524,7 @@ namespace DevOpsConnector
 
     public ItemList<EmptyIteratorException> GetErrors()
     {
-      ItemList<EmptyIteratorException> list = this.errors;
-      return list;
+      return this.errors;
     }
 
 

@@ -17,8 +17,7 @@ namespace DevOpsConnector {
         }
 
         public IValueConverter2 Get(int i, int j) {
-            var val = converters[i * SlotsPerColumn + this.SlotFor(j)];
-            return val;
+            return converters[i * SlotsPerColumn + this.SlotFor(j)];
         }
 
         public void Set(int i, int k,

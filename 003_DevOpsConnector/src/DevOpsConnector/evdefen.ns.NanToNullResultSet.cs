@@ -16,18 +16,15 @@ namespace DevOpsConnector {
         }
 
         public bool Previous() {
-                var val = this.inner.Previous();
-                return val;
+                return this.inner.Previous();
         }
 
         public bool Next() {
-            var val = this.inner.Next();
-            return val;
+            return this.inner.Next();
         }
 
         public bool Absolute(int i) {
-            var val = this.inner.Absolute(i);
-            return val;
+            return this.inner.Absolute(i);
         }
 
         public void Close() {
@@ -35,30 +32,25 @@ namespace DevOpsConnector {
         }
 
         public ColumnInfo[] GetMetadata() {
-            var val = this.inner.GetMetadata();
-            return val;
+            return this.inner.GetMetadata();
         }
 
         public Object GetValue(int i) {
             var val = this.inner.GetValue(i);
-            var val1 = this.ToNullIfNotFinite(val);
-            return val1;
+            return this.ToNullIfNotFinite(val);
         }
 
         public Object GetValue(int i, int j) {
             var val = this.inner.GetValue(i, j);
-            var val1 = this.ToNullIfNotFinite(val);
-            return val1;
+            return this.ToNullIfNotFinite(val);
         }
 
         public int GetColumnCount() {
-            var val = this.inner.GetColumnCount();
-            return val;
+            return this.inner.GetColumnCount();
         }
 
         public int GetRowsAffected() {
-            var val = this.inner.GetRowsAffected();
-            return val;
+            return this.inner.GetRowsAffected();
         }
 
         public void AddNextPageWatcher(INextPageWatcher onpw) {

@@ -32,8 +32,7 @@ namespace DevOpsConnector {
     internal sealed class PassThroughConverter : IValueConverter2 {
         public object ConvertValue(object obj,
             MergeOptions options) {
-            var val = obj;
-            return val;
+            return obj;
         }
     }
 }

@@ -28,18 +28,15 @@ namespace DevOpsConnector {
         }
 
         public bool Previous() {
-            var val = this.inner.Previous();
-            return val;
+            return this.inner.Previous();
         }
 
         public bool Next() {
-            var val = this.inner.Next();
-            return val;
+            return this.inner.Next();
         }
 
         public bool Absolute(int i) {
-            var val = this.inner.Absolute(i);
-            return val;
+            return this.inner.Absolute(i);
         }
 
         public void Close() {
@@ -206,8 +203,7 @@ namespace DevOpsConnector {
                     }
                 }
             }
-            var val = this.inner.GetValue(i);
-            return val;
+            return this.inner.GetValue(i);
         }
 
         public Object GetValue(int i, int j) {
@@ -222,18 +218,15 @@ namespace DevOpsConnector {
                     }
                 }
             }
-            var val = this.inner.GetValue(i, j);
-            return val;
+            return this.inner.GetValue(i, j);
         }
 
         public int GetColumnCount() {
-            var val = this.inner.GetColumnCount();
-            return val;
+            return this.inner.GetColumnCount();
         }
 
         public int GetRowsAffected() {
-            var val = this.inner.GetRowsAffected();
-            return val;
+            return this.inner.GetRowsAffected();
         }
 
         public void AddNextPageWatcher(INextPageWatcher onpw) {

@@ -39,18 +39,15 @@ namespace DevOpsConnector {
         }
 
         public bool Previous() {
-            var val = this.inner.Previous();
-            return val;
+            return this.inner.Previous();
         }
 
         public bool Next() {
-            var val = this.inner.Next();
-            return val;
+            return this.inner.Next();
         }
 
         public bool Absolute(int i) {
-            var val = this.inner.Absolute(i);
-            return val;
+            return this.inner.Absolute(i);
         }
 
         public void Close() {
@@ -132,13 +129,11 @@ namespace DevOpsConnector {
         }
 
         public int GetColumnCount() {
-            var val = this.inner.GetColumnCount() + 1;
-            return val;
+            return this.inner.GetColumnCount() + 1;
         }
 
         public int GetRowsAffected() {
-            var val = this.inner.GetRowsAffected();
-            return val;
+            return this.inner.GetRowsAffected();
         }
 
         public void AddNextPageWatcher(INextPageWatcher onpw) {

@@ -35,8 +35,7 @@ namespace DevOpsConnector {
         }
 
         public bool Previous() {
-            var val = false;
-            return val;
+            return false;
         }
 
         /// <summary>
@@ -90,8 +89,7 @@ namespace DevOpsConnector {
         }
 
         public bool Absolute(int o) {
-            var val = false;
-            return val;
+            return false;
         }
 
         public void Close() {
@@ -117,13 +115,11 @@ namespace DevOpsConnector {
         public Object GetValue(int i) {
             // Reads from the current row; the data-type argument of the two-argument overload is
             // ignored.
-            var val = this.currentRow.Values[i];
-            return val;
+            return this.currentRow.Values[i];
         }
 
         public Object GetValue(int i, int j) {
-            var val = this.currentRow.Values[i];
-            return val;
+            return this.currentRow.Values[i];
         }
 
         /// <summary>
@@ -139,8 +135,7 @@ namespace DevOpsConnector {
         }
 
         public int GetRowsAffected() {
-            var val = this.inner.GetRowsAffected();
-            return val;
+            return this.inner.GetRowsAffected();
         }
 
         public void AddNextPageWatcher(INextPageWatcher o) {
