@@ -167,8 +167,7 @@ namespace DevOpsConnector {
         mc[j] = EvdeFen.Sql.MetaInfo.CreateFrom(j, changed.GetTableName(), columnAlias, col.GetColumnName(), alias, changed);
        }
       }
-      var more = new ColumnOverrideResultSet(provider, rs, mc);
-      return more;
+      return new ColumnOverrideResultSet(provider, rs, mc);
      }
    }
    return ExecuteWithCache();
@@ -195,7 +194,7 @@ namespace DevOpsConnector {
    if (null != xd.bqj && StringUtil.QL(xd.bqj.bww))xd.bqj.bww = provider.GetCacheProvider().v();
    if (null != xd.bqj && StringUtil.QL(xd.bqj.bwx))xd.bqj.bwx = provider.GetCacheProvider().E();
    xd.ExecuteQuery2(new EvdeFen.Sql.QueryParameterCollection());
-  } protected internal EvdeFen.Sql.SqlParser GetParser2( ) {EvdeFen.Sql.SqlParser nn= GetNamedParser(null); return nn;}
+  } protected internal EvdeFen.Sql.SqlParser GetParser2( ) {return GetNamedParser(null);}
   protected internal EvdeFen.Sql.SqlParser GetNamedParser(string name) { GetColumnCache(); if (null == parser.GetSelect() || false == parser.GetSelect().IsAsteriskQuery()) {return parser; } return QueryRewriter.BindConnection(parser, this); }
   /// <summary>
   /// ExecSp must be given at least one argument. The first argument is resolved to the procedure,
@@ -227,7 +226,7 @@ namespace DevOpsConnector {
    }
    private static bool HasFunctionValueTable(EvdeFen.Sql.SqlParser query) { if (null != query.GetSelect()) { var sq=query.GetSelect(); var ta=sq.GetTable(); if (null != ta && ta.IsFunctionValueTable()) { return true; } } return false; }
   internal sealed class TableSchemaMatcher : EvdeFen.Sql.SqlModifier {
-   public TableSchemaMatcher(string schema) { this.schemaName = schema; matched = false; } public bool WasMatched( ) {var lyy = matched; return lyy;} protected override EvdeFen.Sql.SqlTable Visit(EvdeFen.Sql.SqlTable body) {
+   public TableSchemaMatcher(string schema) { this.schemaName = schema; matched = false; } public bool WasMatched( ) {return matched;} protected override EvdeFen.Sql.SqlTable Visit(EvdeFen.Sql.SqlTable body) {
     var and = body; if (StringUtil.yr(body.GetSchema(), this.schemaName)) { matched = true; } and = base.Visit(and); return and; }
     private bool matched; private string schemaName;
   } } internal class CriteriaAwareQuery : AutoCacheQueryBase {
@@ -352,14 +351,13 @@ namespace DevOpsConnector {
     hp.Add(df);
    }
    ld.SetCreateColumns(hp);
-   var nn = ld.Build();
-   return nn;
+   return ld.Build();
   } private static string MapTypeName(EvdeFen.Sql.ColumnType type) { switch (type) { case EvdeFen.Sql.ColumnType.TEXT: return "VARCHAR"; case EvdeFen.Sql.ColumnType.INT: return "INT"; case EvdeFen.Sql.ColumnType.LONG: return "BIGINT"; case EvdeFen.Sql.ColumnType.SHORT: return "SMALLINT"; case EvdeFen.Sql.ColumnType.BOOLEAN: return "BIT"; case EvdeFen.Sql.ColumnType.SINGLE: return "FLOAT"; case EvdeFen.Sql.ColumnType.DOUBLE: return "DOUBLE"; case EvdeFen.Sql.ColumnType.DECIMAL: return "DECIMAL"; case EvdeFen.Sql.ColumnType.TIMESTAMP: return "TIMESTAMP"; case EvdeFen.Sql.ColumnType.DATE: return "DATE"; case EvdeFen.Sql.ColumnType.TIME: return "TIME"; case EvdeFen.Sql.ColumnType.BYTEARRAY: return "BINARY"; default: return "VARCHAR";} }
    private static string BuildInsertSql(EvdeFen.Sql.SqlTable e, EvdeFen.Sql.ColumnInfo[] f) { EvdeFen.Sql.SqlBuilder ld =EvdeFen.Sql.SqlBuilder.CreateBuilder();ld.SetStatement(new EvdeFen.Sql.SqlInsertStatement(ld.GetDialectProcessor())); ld.SetTable(e); EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> rs =new EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn>();
      // The same collection supplies both the column list and the values. Each value is a "?"
      // placeholder bound in column order.
      for (int j = 0; j < f.Length; j++) { var b0 = f[j]; rs.Add(new EvdeFen.Sql.SqlGeneralColumn(b0.GetColumnAlias(),new EvdeFen.Sql.SqlValueExpression("?"))); }
-     ld.SetColumns(rs);  ld.SetValues(rs);  var nn = ld.Build();  return nn; } private static EvdeFen.Sql.QueryParameterCollection CreateParameters(EvdeFen.Sql.ColumnInfo[] columns) {
+     ld.SetColumns(rs);  ld.SetValues(rs);  return ld.Build(); } private static EvdeFen.Sql.QueryParameterCollection CreateParameters(EvdeFen.Sql.ColumnInfo[] columns) {
       EvdeFen.Sql.QueryParameterCollection rs = new EvdeFen.Sql.QueryParameterCollection();
       for (var j = 0; j < columns.Length; j++) { var col = columns[j]; rs.Add(new EvdeFen.Sql.QueryParameter(col.GetColumnAlias(), col.GetDataType(), (System.Object)null)); }
       return rs;

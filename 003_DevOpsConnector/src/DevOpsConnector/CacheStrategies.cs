@@ -317,8 +317,7 @@ namespace DevOpsConnector
     /// <returns>The chained IDataAccess object.</returns>
     public IDataAccess GetNext()
     {
-      IDataAccess result = innerAccess;
-        return result;
+      return innerAccess;
     }
 
     /// <summary>
@@ -1091,10 +1090,9 @@ namespace DevOpsConnector
       // Returns null instead of throwing when the inner object does not implement
       // IRelationalDataAccess. These relational calls bypass the interceptor and are never
       // retried.
-      IResultSet result = (this.innerAccess is IRelationalDataAccess)
+      return (this.innerAccess is IRelationalDataAccess)
         ? ((IRelationalDataAccess)this.innerAccess).GetRelationalCatalogs(filter)
         : null;
-      return result;
     }
 
     /// <summary>
@@ -1104,8 +1102,7 @@ namespace DevOpsConnector
     /// <returns>The data set of the metadata.</returns>
     public IResultSet GetRelationalUsers(string filter)
     {
-      IResultSet result = (this.innerAccess is IRelationalDataAccess) ? ((IRelationalDataAccess)this.innerAccess).GetRelationalUsers(filter) : null;
-      return result;
+      return (this.innerAccess is IRelationalDataAccess) ? ((IRelationalDataAccess)this.innerAccess).GetRelationalUsers(filter) : null;
     }
 
     /// <summary>
@@ -1213,8 +1210,7 @@ namespace DevOpsConnector
             throw ex.InnerException;
           }
         }
-        object result = obj;
-        return result;
+        return obj;
       }
     }
   }

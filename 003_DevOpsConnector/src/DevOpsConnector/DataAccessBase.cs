@@ -81,8 +81,7 @@ namespace DevOpsConnector
 
 		public IDataAccess GetNext()
 		{
-			IDataAccess temp = this.innerAccess;
-			return temp;
+			return this.innerAccess;
 		}
 
 		/// <summary>
@@ -103,8 +102,7 @@ namespace DevOpsConnector
 				stmt = new DataStatement2(this.connection, query);
 			}
 
-			IDataStatement ret = stmt;
-			return ret;
+			return stmt;
 		}
 
 		/// <summary>
@@ -165,14 +163,12 @@ namespace DevOpsConnector
                 IRequestContext context = session.CreateContext(request, rows);
                 session.LoadEntry(context, entry);
             }
-            ItemList<DataRow2> result = rows.TakeRows();
-			return result;
+            return rows.TakeRows();
 		}
 
 		public IDataConnection GetConnection()
 		{
-			IDataConnection temp = this.connection;
-			return temp;
+			return this.connection;
 		}
 
 		public void CancelQuery(IDataStatement stmt)
@@ -859,8 +855,7 @@ namespace DevOpsConnector
 			{
 				throw errors.ItemAt(0);
 			}
-			ItemList<DataRow2> result = executor.QueryRows();
-			return result;
+			return executor.QueryRows();
 		}
 
 		protected internal ItemList<DataRow2> q(IDataStatement stmt, SQLQuery query, QueryParameterCollection parameters, int maxRows, object state, ObjectDictionary settings, int flags, ConnectionFlag flag)
@@ -882,8 +877,7 @@ namespace DevOpsConnector
 			{
 				text = x;
 			}
-			string value = text;
-			return value;
+			return text;
 		}
 
 		protected internal string GetSchemaOrDefault(string x)
@@ -969,18 +963,15 @@ namespace DevOpsConnector
 				string text = pairs.ItemAt(i);
 				if (name.Equals(text, StringComparison.OrdinalIgnoreCase))
 				{
-					int result = i;
-					return result;
+					return i;
 				}
 			}
-			int notFound = -1;
-			return notFound;
+			return -1;
 		}
 
 		public virtual global::DataAccessBase CreateRequestSender(IRequestContext context, object state, ObjectDictionary settings)
 		{
-			global::DataAccessBase result = new DefaultRequestExecutor(this.GetRequestFactory(), context, state, settings);
-			return result;
+			return new DefaultRequestExecutor(this.GetRequestFactory(), context, state, settings);
 		}
 
 		internal virtual global::DataAccessBase CreateHttpRequest(IRequestContext context, object state, SQLQuery query, ObjectDictionary settings, IEventBase events)
@@ -1136,8 +1127,7 @@ namespace DevOpsConnector
 		private SpParameterInfo FindParameter(ParameterInfoList list, string name)
 		{
 			int i = list.FindIndexByName(name);
-			SpParameterInfo info = (i > -1) ? list.ParameterInfoAt(i) : null;
-			return info;
+			return (i > -1) ? list.ParameterInfoAt(i) : null;
 		}
     }
 }

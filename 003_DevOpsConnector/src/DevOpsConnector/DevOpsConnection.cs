@@ -4132,8 +4132,7 @@ namespace DevOpsConnector {
       }
 
       public override EvdeFen.Sql.ForeignKeyInfo[] GetForeignKeys(string catalog, string schema, string table, int kind) {
-        EvdeFen.Sql.ForeignKeyInfo[] keys = this.GetNext().GetForeignKeys(catalog, schema, table, kind);
-        return keys;
+        return this.GetNext().GetForeignKeys(catalog, schema, table, kind);
       }
 
       /// <summary>
@@ -4417,8 +4416,7 @@ namespace DevOpsConnector {
       }
 
       private string ReadLogModules(DevOpsConnection connection) {
-        string modules = connection.GetConnectionProperty("Logmodules");
-        return modules;
+        return connection.GetConnectionProperty("Logmodules");
       }
 
       private string ReadLogFile(DevOpsConnection connection) {

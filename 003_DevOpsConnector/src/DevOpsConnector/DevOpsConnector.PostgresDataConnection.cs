@@ -23,13 +23,11 @@ namespace DevOpsConnector
 		}
 		public string GetCatalogName()
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 		public string GetSchemaName()
 		{
-			string result = null;
-			return result;
+			return null;
 		}
 		public ItemList<string> ListConnectionPropertyNames()
 		{
@@ -39,8 +37,7 @@ namespace DevOpsConnector
 			{
 				names.Add((string)enumerator.UY());
 			}
-			ItemList<string> result = names;
-			return result;
+			return names;
 		}
 		public EvdeFen.Sql.IDataAccess GetDataAccess()
 		{
@@ -65,8 +62,7 @@ namespace DevOpsConnector
 		public string GetConnectionProperty(string name)
 		{
 			// Names are lower-cased before lookup; a null name throws.
-			string result = (string)this.properties.T(name.ToLower());
-			return result;
+			return (string)this.properties.T(name.ToLower());
 		}
 		public void SetConnectionProperty(string name, string value)
 		{
@@ -108,16 +104,14 @@ namespace DevOpsConnector
 		}
 		public object GetDbOption(EvdeFen.Sql.DbOptions option)
 		{
-			object result = null;
-			return result;
+			return null;
 		}
 		public void RegisterFunction(EvdeFen.Sql.IFunction function)
 		{
 		}
 		public EvdeFen.Sql.IFunctionResolver GetFunctionResolver(EvdeFen.Sql.SqlStatement statement)
 		{
-			EvdeFen.Sql.IFunctionResolver result = null;
-			return result;
+			return null;
 		}
 		public EvdeFen.Sql.IQueryEvaluation GetQueryEvaluation()
 		{
@@ -332,8 +326,7 @@ namespace DevOpsConnector
 		/// </summary>
 		public bool GetBoolDbOption(EvdeFen.Sql.DbOptions option, bool defaultValue)
 		{
-			bool result = defaultValue;
-			return result;
+			return defaultValue;
 		}
 		public int GetIntDbOption(EvdeFen.Sql.DbOptions option, int defaultValue)
 		{

@@ -361,8 +361,7 @@ namespace DevOpsConnector
 
 		public virtual bool IsEqualityOperator(ComparisonType Op)
 		{
-			bool result = Op == ComparisonType.EQUAL || Op == ComparisonType.IN;
-			return result;
+			return Op == ComparisonType.EQUAL || Op == ComparisonType.IN;
 		}
 
 		protected internal virtual string MakeKey(string TableAlias, string ColumnName)
@@ -370,8 +369,7 @@ namespace DevOpsConnector
 			ColumnName = StringUtil.yG(ColumnName, "");
 			// With no alias the key is just the column name; otherwise it is "alias.column", e.g.
 			// "w.State".
-			string result = StringUtil.Tj(StringUtil.QL(TableAlias) ? ColumnName : (TableAlias + "." + ColumnName));
-			return result;
+			return StringUtil.Tj(StringUtil.QL(TableAlias) ? ColumnName : (TableAlias + "." + ColumnName));
 		}
 
 		/// <summary>
@@ -742,8 +740,7 @@ namespace DevOpsConnector
 				);
 				// Only the WHERE of the generated SELECT is kept; the SELECT exists just so the
 				// text can be parsed as a condition.
-				SqlConditionNode whereClause = sqlParser.GetSelect().GetCriteria();
-				return whereClause;
+				return sqlParser.GetSelect().GetCriteria();
 			}
 
 			private bool injected;

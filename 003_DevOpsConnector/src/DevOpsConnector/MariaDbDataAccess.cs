@@ -27,19 +27,16 @@ internal class MariaDbDataAccess : RealDbDataAccess {
   }
 
   protected internal override string GetProviderName()  {
-    string j = "MariaDB";
-    return j;
+    return "MariaDB";
   }
 
   protected internal override ProviderTypeInfo CreateQueryProcessor(string j, string aa, CacheDictionary<string, string> ab)  {
-    ProviderTypeInfo ad = ProviderTypeInfo.E(DriverName);
-    return ad;
+    return ProviderTypeInfo.E(DriverName);
   }
 
   protected internal override MetadataOptions CreateQueryModifier()  {
     // The modifier comes from the driver connection.
-    MetadataOptions j = this.innerAccess.CreateQueryModifier();
-    return j;
+    return this.innerAccess.CreateQueryModifier();
   }
 
   protected internal override string BuildConnectionString(CacheDictionary<string, string> j)  {
@@ -49,8 +46,7 @@ internal class MariaDbDataAccess : RealDbDataAccess {
 
   public static bool IsSystemTable(string j)  {
     // Null or empty names give false. Both names are matched ignoring case.
-    bool aa = !StringUtil.IsNullOrEmpty(j) && (StringUtil.EqualsIgnoreCase(j, "mariadb") || StringUtil.EqualsIgnoreCase(j, "System.Data.CData.MariaDB"));
-    return aa;
+    return !StringUtil.IsNullOrEmpty(j) && (StringUtil.EqualsIgnoreCase(j, "mariadb") || StringUtil.EqualsIgnoreCase(j, "System.Data.CData.MariaDB"));
   }
 }
 }

@@ -463,8 +463,7 @@ namespace DevOpsConnector
         /// <returns></returns>
         private long GetScnRange(string startScn, string endScn)
         {
-            long range = StringUtil.ToInt64(startScn, long.MaxValue) - StringUtil.ToInt64(endScn, long.MaxValue);
-            return range;
+            return StringUtil.ToInt64(startScn, long.MaxValue) - StringUtil.ToInt64(endScn, long.MaxValue);
         }
 
         /// <summary>
@@ -587,9 +586,7 @@ namespace DevOpsConnector
             SqlBuilder sqlBuilder = SqlBuilder.CreateBuilder();
             sqlBuilder.SetBuildOptions(options);
 
-            string sql = sqlBuilder.Build(SqlParser.Parse(select).GetStatement());
-
-            return sql;
+            return sqlBuilder.Build(SqlParser.Parse(select).GetStatement());
         }
     }
 
@@ -720,9 +717,7 @@ namespace DevOpsConnector
             {
                 change = false;
             }
-            MetaInfo ci = new MetaInfo(ciSM.GetOrdinal(), ciSM.GetCatalogName(), ciSM.GetSchemaName(), ciSM.GetTableName(), ciSM.GetTableName(), ciSM.GetColumnName(), ciSM.GetColumnName(), ciSM.GetDataType(), ciSM.GetBinaryDataType(), change ? ciSM.GetColumnSize() : DefaultPrecision, change ? ciSM.GetPrecision() : DefaultPrecision, change ? ciSM.GetScale() : DefaultScale, false, false, false, true, false, false, false, ciSM.GetDescription(), ciSM.GetReference(), InfoUtilities.GetExtraInfo(ciSM));
-
-            return ci;
+            return new MetaInfo(ciSM.GetOrdinal(), ciSM.GetCatalogName(), ciSM.GetSchemaName(), ciSM.GetTableName(), ciSM.GetTableName(), ciSM.GetColumnName(), ciSM.GetColumnName(), ciSM.GetDataType(), ciSM.GetBinaryDataType(), change ? ciSM.GetColumnSize() : DefaultPrecision, change ? ciSM.GetPrecision() : DefaultPrecision, change ? ciSM.GetScale() : DefaultScale, false, false, false, true, false, false, false, ciSM.GetDescription(), ciSM.GetReference(), InfoUtilities.GetExtraInfo(ciSM));
         }
 
         private MetaInfo GetSyncMetaInfo(ColumnInfo ciSM, string catalogName, string schemaName, string tableName, string tableAlias)

@@ -13,8 +13,7 @@ namespace DevOpsConnector
 
 		public override long Read(byte[] buffer, int offset, int count)
 		{
-			long result = BufferAccess.I(buffer, offset, count);
-			return result;
+			return BufferAccess.I(buffer, offset, count);
 		}
 	}
 }

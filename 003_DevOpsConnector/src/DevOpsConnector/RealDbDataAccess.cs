@@ -379,9 +379,7 @@ namespace DevOpsConnector {
 		 * Returns the SQL that reads the last identity value.
 		 */
 		protected internal virtual string GetIdentityValueSql(string j, string aa, string ab, string ad) {
-			string ae = null;
-
-			return ae;
+			return null;
 		}
 
 		/**
@@ -1288,9 +1286,7 @@ namespace DevOpsConnector {
 		}
 
 		public IDataAccess GetNext() {
-			IDataAccess j = null;
-
-			return j;
+			return null;
 		}
 
 		/// <summary>
@@ -1429,23 +1425,19 @@ namespace DevOpsConnector {
 		}
 
 		public int[] ExecuteBatch() {
-			int[] j = GetBatchManager().ExecuteBatch();
-			return j;
+			return GetBatchManager().ExecuteBatch();
 		}
 
 		public int GetBatchAffectedRows(int j) {
-			int aa = GetBatchManager().GetBatchAffectedRows(j);
-			return aa;
+			return GetBatchManager().GetBatchAffectedRows(j);
 		}
 
 		public Exception GetBatchError(int j) {
-			Exception aa = GetBatchManager().GetBatchError(j);
-			return aa;
+			return GetBatchManager().GetBatchError(j);
 		}
 
 		public int GetBatchCount() {
-			int j = GetBatchManager().GetBatchCount();
-			return j;
+			return GetBatchManager().GetBatchCount();
 		}
 
 		public DbConnection GetConnection() {
@@ -1631,9 +1623,7 @@ namespace DevOpsConnector {
 		}
 
 		public virtual EvdeFen.Sql.SqlTable ResolveDeltaTable(EvdeFen.Sql.SqlTable j, string aa, ItemList<String> ab) {
-			EvdeFen.Sql.SqlTable ad = null;
-
-			return ad;
+			return null;
 		}
 
 		public string BuildTempTableSuffix(string j, string aa, string ab) {
@@ -1643,8 +1633,7 @@ namespace DevOpsConnector {
 			// Int32.MinValue, negating it overflows and stays negative, so the suffix can then
 			// start with a minus sign.
 			int ad = (j + "_" + aa + "_" + ab).GetHashCode();
-			string ae = "" + (ad > 0 ? ad : -ad);
-			return ae;
+			return "" + (ad > 0 ? ad : -ad);
 		}
 
 		public virtual void MergeUpdatedRows(EvdeFen.Sql.SqlTable j, EvdeFen.Sql.SqlTable aa, QueryContext ab) {
@@ -2040,8 +2029,7 @@ namespace DevOpsConnector {
 		public virtual EvdeFen.Sql.SqlTable CreateTempTable(EvdeFen.Sql.SqlTable j, EvdeFen.Sql.SqlTable aa, bool ab, QueryContext ad) {
 			RealDbDataAccess ae = GetParentAccess();
 			if (ae != null) {
-				EvdeFen.Sql.SqlTable af = ae.CreateTempTable(j, aa, ab, ad);
-				return af;
+				return ae.CreateTempTable(j, aa, ab, ad);
 			}			
 
 			throw new UnsupportedOperationError(ExceptionFactory.S("The create temp table operation is not supported in {0} data base.", GetProviderName()));
@@ -2146,9 +2134,7 @@ namespace DevOpsConnector {
 		}
 
 		internal virtual ItemList<string> GetPrimaryKeyColumnNames(string j, string aa, string ab) {
-			ItemList<string> ad = new ItemList<string>();
-
-			return ad;
+			return new ItemList<string>();
 		}
 
 		protected internal ResultReader RunSimpleQuery(string j, EvdeFen.Sql.QueryParameterCollection aa) {
@@ -4164,8 +4150,7 @@ namespace DevOpsConnector {
 			}
 
 			public int GetBatchCount() {
-				int j = this.batchCount;
-				return j;
+				return this.batchCount;
 			}
 
 			private void PrepareInsertCommand(string j, EvdeFen.Sql.QueryParameterCollection aa) {

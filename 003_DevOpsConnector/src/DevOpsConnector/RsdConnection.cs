@@ -141,8 +141,7 @@ namespace DevOpsConnector{
       }else{
         throw MessageFormatter.I("ConnectionException", "Invalid object name \'{0}\'.", "sys_catalogs.rsd");
       }
-      EvdeFen.Sql.CatalogInfo[] result = catalogs.ToArray();
-      return result;
+      return catalogs.ToArray();
     }
     /// <summary>
     /// Same merge order as GetCatalogs. Every non-null field of a row is passed along as a
@@ -175,16 +174,13 @@ namespace DevOpsConnector{
       }else{
         throw MessageFormatter.I("ConnectionException", "Invalid object name \'{0}\'.", "sys_schemas.rsd");
       }
-      EvdeFen.Sql.SchemaInfo[] result = schemas.ToArray();
-      return result;
+      return schemas.ToArray();
     }
     public override EvdeFen.Sql.TableInfo[] GetTables(string catalog,string schema,string table,string[] tableTypes){
       EvdeFen.Sql.TableInfo[] scriptTables = GetTablesFromScript(catalog,schema,table,tableTypes);
       // A script result wins even when it is an empty array. innerAccess is asked only when no
       // sys_tables script is found.
-      EvdeFen.Sql.TableInfo[] result = 
-        (scriptTables != null ? scriptTables : (innerAccess != null ? innerAccess.GetTables(catalog,schema,table,tableTypes) : new EvdeFen.Sql.TableInfo[0]));
-      return result;
+      return (scriptTables != null ? scriptTables : (innerAccess != null ? innerAccess.GetTables(catalog,schema,table,tableTypes) : new EvdeFen.Sql.TableInfo[0]));
     }
     public override EvdeFen.Sql.ColumnInfo[] GetColumns(string catalog,string schema,string table){
       EvdeFen.Sql.ColumnInfo[] columns = GetColumnsFromScript(catalog,schema,table);
@@ -237,8 +233,7 @@ namespace DevOpsConnector{
         }
       }
      
-      EvdeFen.Sql.ColumnInfo[] result = (columns != null ? columns : new EvdeFen.Sql.ColumnInfo[0]);
-      return result;
+      return (columns != null ? columns : new EvdeFen.Sql.ColumnInfo[0]);
     }
     public override EvdeFen.Sql.PrimaryKeyInfo[] GetPrimaryKeys(string catalog,string schema,string table){
       return (innerAccess != null ? innerAccess.GetPrimaryKeys(catalog,schema,table) : (EvdeFen.Sql.PrimaryKeyInfo[])null);
@@ -248,8 +243,7 @@ namespace DevOpsConnector{
       if (innerAccess != null){
         keys = innerAccess.GetForeignKeys(catalog,schema,table,keyType);
       }
-      EvdeFen.Sql.ForeignKeyInfo[] result = keys;
-      return result;
+      return keys;
     }
     public override EvdeFen.Sql.IndexInfo[] GetIndexes(string catalog,string schema,string table){
       List<EvdeFen.Sql.IndexInfo> indexes = new List<EvdeFen.Sql.IndexInfo>();
@@ -329,8 +323,7 @@ namespace DevOpsConnector{
         // Unlike most metadata calls, indexes have no innerAccess fallback.
         throw new UnsupportedOperationError("Get_indexes is not supported.");
       }
-      EvdeFen.Sql.IndexInfo[] result = indexes.ToArray();
-      return result;
+      return indexes.ToArray();
     }
     public override EvdeFen.Sql.SpInfo[] GetProcedures(string catalog,string schema,string procedure){
       List<EvdeFen.Sql.SpInfo> procedures = new List<EvdeFen.Sql.SpInfo>();
@@ -386,8 +379,7 @@ namespace DevOpsConnector{
           }
         }
       }
-      EvdeFen.Sql.SpInfo[] result = procedures.ToArray();
-      return result;
+      return procedures.ToArray();
     }
     public override EvdeFen.Sql.SpParameterInfo[] GetProcedureParameters(string catalog,string schema,string procedure){
       string script = GetScriptPath("sys_spparams");
@@ -439,14 +431,11 @@ namespace DevOpsConnector{
             parameters.Add(TypeNameMapper.Y(GetCatalogOrDefault(catalogName), GetSchemaOrDefault(schemaName), procedureName, parameterName, direction, isNullable, isRequired, dataTypeName, columnSize, numericScale, description, ordinal++, properties));
           }
         }
-        EvdeFen.Sql.SpParameterInfo[] result = parameters.ToArray();
-        return result;
+        return parameters.ToArray();
       }else if (innerAccess != null){
-        EvdeFen.Sql.SpParameterInfo[] innerParameters = innerAccess.GetProcedureParameters(catalog,schema,procedure);
-        return innerParameters;
+        return innerAccess.GetProcedureParameters(catalog,schema,procedure);
       }
-      EvdeFen.Sql.SpParameterInfo[] empty = new EvdeFen.Sql.SpParameterInfo[0];
-      return empty;
+      return new EvdeFen.Sql.SpParameterInfo[0];
     }
     public override EvdeFen.Sql.IResultSet ExecuteQuery(EvdeFen.Sql.IDataStatement statement,EvdeFen.Sql.QueryParameterCollection parameters,int mode){
       EvdeFen.Sql.IResultSet result = null;
@@ -510,8 +499,7 @@ namespace DevOpsConnector{
           result = innerAccess.ExecuteQuery(statement,parameters,mode);
         }
       }
-      EvdeFen.Sql.IResultSet finalResult = result;
-      return finalResult;
+      return result;
     }
     /// <summary>
     /// innerAccess is tested first, so its failure stops the test. Then a configured
@@ -592,8 +580,7 @@ namespace DevOpsConnector{
     }
 
     protected override EvdeFen.Sql.IResultSet ExecuteStatement(EvdeFen.Sql.IDataStatement statement, EvdeFen.Sql.SQLQuery query, EvdeFen.Sql.QueryParameterCollection parameters, int mode, string script, ObjectDictionary args){
-      EvdeFen.Sql.IResultSet result = base.ExecuteStatement(statement, query, parameters, mode, script, args);
-      return result;
+      return base.ExecuteStatement(statement, query, parameters, mode, script, args);
     }
 
     /// <summary>
@@ -743,8 +730,7 @@ namespace DevOpsConnector{
         EvdeFen.Sql.ColumnInfo column = EvdeFen.Sql.ColumnInfo.CreateFrom(hidden, ordinal++, hidden.GetCatalogName(), hidden.GetSchemaName(), hidden.GetTableName(), hidden.GetTableAlias(), hidden.GetColumnName(), hidden.GetColumnAlias(), hidden.GetDataType(), hidden.GetBinaryDataType(), hidden.GetColumnSize(), hidden.GetPrecision(), hidden.GetScale(), hidden.GetIsDbGenerated(), hidden.GetIsOwnedByDB(), hidden.GetIsHidden(), hidden.GetIsNullable(), hidden.GetIsReadonly(), hidden.GetIsKey(), hidden.GetIsAutoIncrement(), hidden.GetDescription(), hidden.GetReference());
         columns.Add(column);
       }
-      EvdeFen.Sql.ColumnInfo[] result = columns.ToArray();
-      return result;
+      return columns.ToArray();
     }
     private EvdeFen.Sql.ColumnInfo[] GetColumnsFromScript(string catalog, string schema, string table) {
       ItemList<DataRow2> rows = new ItemList<DataRow2>();
@@ -847,8 +833,7 @@ namespace DevOpsConnector{
             tables.Add(new EvdeFen.Sql.TableInfo(GetCatalogOrDefault(catalogName), GetSchemaOrDefault(schemaName), tableName, tableType, null, description, isHidden, properties));
           }
         }
-        EvdeFen.Sql.TableInfo[] result = tables.ToArray();
-        return result;
+        return tables.ToArray();
       }
       return null;
     }
@@ -1045,8 +1030,7 @@ namespace DevOpsConnector{
           properties.Add(row.KD(name,0));
         }
       }
-      ItemList<string> result = properties;
-      return result;
+      return properties;
     }
     /// <summary>
     /// Lazily fills the shared list of 18 column property names once per process. There is no

@@ -13,8 +13,7 @@ namespace DevOpsConnector
 
 		public override long Read(byte[] buffer, int offset, int count)
 		{
-			long result = BufferAccess.Z(buffer, offset, count);
-			return result;
+			return BufferAccess.Z(buffer, offset, count);
 		}
 	}
 }

@@ -54,8 +54,7 @@ namespace DevOpsConnector
 				}
 			}
 
-			CatalogInfo[] result = catalogList.X();
-			return result;
+			return catalogList.X();
 		}
 
 		public override SchemaInfo[] GetSchemas(string catalog)
