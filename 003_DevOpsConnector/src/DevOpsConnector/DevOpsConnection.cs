@@ -282,15 +282,15 @@ namespace DevOpsConnector {
     /// nullable, size and precision fall back to false, 255 and 65535 when the text is empty.
     /// Results are sorted.
     /// </summary>
-    public static LA[] GetTypeInfoList(string provider) {
+    public static DataTypeRow[] GetTypeInfoList(string provider) {
       if (StringUtil.QL(provider)) {
         provider = "ado";
       }
       ProviderConnection reader = ConnectionSettings2.FindConnection(provider);
       if (reader == null) {
-        return new LA[0];
+        return new DataTypeRow[0];
       }
-      ItemList<LA> types = new ItemList<LA>();
+      ItemList<DataTypeRow> types = new ItemList<DataTypeRow>();
       while (reader.J()) {
         string nullableText = reader.y(6);
         string sizeText = reader.y(11);
@@ -321,11 +321,11 @@ namespace DevOpsConnector {
             catch (Exception) {
             }
           }
-          types.Add(new LA(reader.y(0), reader.y(7), reader.y(1), reader.y(2), reader.y(3), reader.y(5), reader.y(4), reader.y(15), reader.y(16), reader.y(17), nullable, size, precision));
+          types.Add(new DataTypeRow(reader.y(0), reader.y(7), reader.y(1), reader.y(2), reader.y(3), reader.y(5), reader.y(4), reader.y(15), reader.y(16), reader.y(17), nullable, size, precision));
         }
       }
-      types.Sort(new Comparison<LA>(LA.S));
-      return types.ToTypedArray(typeof(LA));
+      types.Sort(new Comparison<DataTypeRow>(DataTypeRow.S));
+      return types.ToTypedArray(typeof(DataTypeRow));
     }
 
     /// <summary>

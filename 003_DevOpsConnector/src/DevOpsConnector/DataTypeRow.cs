@@ -2,8 +2,8 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class LA {
+	internal class DataTypeRow {
 		internal static dynamic S { get; set; }
-		internal LA(params object[] args) { }
+		internal DataTypeRow(params object[] args) { }
 	}
 }
