@@ -209,9 +209,9 @@ namespace DevOpsConnector
         public override Object Vg(string catalog, string schema, string table, string name)
         {
             Object r;
-            if (inner is OP)
+            if (inner is MetadataStore)
             {
-                r = ((OP)inner).Vg(catalog, schema, table, name);
+                r = ((MetadataStore)inner).Vg(catalog, schema, table, name);
             }
             else
             {

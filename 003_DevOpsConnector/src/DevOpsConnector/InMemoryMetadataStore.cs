@@ -10,7 +10,7 @@ namespace DevOpsConnector {
 	/// Tables and columns stored under a wider key (no table: every table of the source) answer a
 	/// read of one table by its name. sl (close) forgets everything.
 	/// </summary>
-	internal class InMemoryMetadataStore : OP {
+	internal class InMemoryMetadataStore : MetadataStore {
 		private readonly Dictionary<string, Array> rows = new Dictionary<string, Array>(StringComparer.OrdinalIgnoreCase);
 
 		private static string Key(string kind, params string[] parts) {

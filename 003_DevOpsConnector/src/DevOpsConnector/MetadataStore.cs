@@ -2,6 +2,6 @@ using System;
 using EvdeFen.Sql;
 
 namespace DevOpsConnector {
-	internal class OP : MetaCache {
+	internal class MetadataStore : MetaCache {
 	}
 }
