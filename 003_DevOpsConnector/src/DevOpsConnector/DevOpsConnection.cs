@@ -2092,7 +2092,7 @@ namespace DevOpsConnector {
             builder.c(logEventSink);
           }
           if (customLog != null && !(customLog is string)) {
-            builder.u(new kn(customLog));
+            builder.u(new CustomLogTarget(customLog));
           }
           builder.P(logModules);
           string prefix = GetConnectionProperty("LogPrefix");

@@ -1,8 +1,0 @@
-using System;
-using EvdeFen.Sql;
-
-namespace DevOpsConnector {
-	internal class kn {
-		internal kn(params object[] args) { }
-	}
-}
