@@ -94,7 +94,7 @@ namespace DevOpsConnector {
 				bool accepted = true;
 				for (int j = 0; j < filters.GetCount() && accepted; j++) {
 					MetadataFilter filter = filters.ItemAt(j);
-					accepted = f(item, filter.N, filter.V, filter.Field);
+					accepted = f(item, filter.Kind, filter.Value, filter.Field);
 				}
 				if (accepted) kept.Add(item);
 			}

@@ -2829,18 +2829,18 @@ namespace DevOpsConnector {
             }
           }
         }
-        string catalogValue = catalogPattern.N == 1 ? catalogPattern.V : null;
-        string schemaValue = schemaPattern.N == 1 ? schemaPattern.V : null;
-        string tableValue = tablePattern.N == 1 ? tablePattern.V : null;
+        string catalogValue = catalogPattern.Kind == 1 ? catalogPattern.Value : null;
+        string schemaValue = schemaPattern.Kind == 1 ? schemaPattern.Value : null;
+        string tableValue = tablePattern.Kind == 1 ? tablePattern.Value : null;
         if (fullTypes.GetCount() > 0) {
           tables.u(access.GetTables(catalogValue, schemaValue, tableValue, fullTypes.ToArray()));
-          if (catalogPattern.N != 0) {
+          if (catalogPattern.Kind != 0) {
             filters.Add(catalogPattern);
           }
-          if (schemaPattern.N != 0) {
+          if (schemaPattern.Kind != 0) {
             filters.Add(schemaPattern);
           }
-          if (tablePattern.N != 0) {
+          if (tablePattern.Kind != 0) {
             filters.Add(tablePattern);
           }
           if (filters.GetCount() > 0) {
@@ -2862,7 +2862,7 @@ namespace DevOpsConnector {
           // Exact-filter support, or a pseudo-table provider, puts back a name of pattern kind 1
           // for the server.
           if (exactFilter || pseudoTables) {
-            tableValue = tablePattern.N == 1 ? tablePattern.V : null;
+            tableValue = tablePattern.Kind == 1 ? tablePattern.Value : null;
           }
           string[] types = filteredTypes.ToArray();
           // When schemas are expanded, tables are fetched for each schema that ExpandSchemas
@@ -2929,24 +2929,24 @@ namespace DevOpsConnector {
         columns.u(access.GetColumns(catalog, schema, table));
       }
       else if (access is yyX) {
-        columns.u(access.GetColumns(catalogPattern.V, schemaPattern.V, tablePattern.V));
+        columns.u(access.GetColumns(catalogPattern.Value, schemaPattern.Value, tablePattern.Value));
       }
       else if (IndexOfIgnoreCase((string[])GetDbOption(EvdeFen.Sql.DbOptions.QueryFullMetadata), "Columns") > -1) {
-        columns.u(access.GetColumns(catalogPattern.V, schemaPattern.V, tablePattern.V));
-        if (catalogPattern.N != 0) {
+        columns.u(access.GetColumns(catalogPattern.Value, schemaPattern.Value, tablePattern.Value));
+        if (catalogPattern.Kind != 0) {
           filters.Add(catalogPattern);
         }
-        if (schemaPattern.N != 0) {
+        if (schemaPattern.Kind != 0) {
           filters.Add(schemaPattern);
         }
-        if (tablePattern.N != 0) {
+        if (tablePattern.Kind != 0) {
           filters.Add(tablePattern);
         }
       }
       else {
-        string catalogValue = catalogPattern.N == 1 ? catalogPattern.V : null;
-        string schemaValue = schemaPattern.N == 1 ? schemaPattern.V : null;
-        string tableValue = tablePattern.N == 1 ? tablePattern.V : null;
+        string catalogValue = catalogPattern.Kind == 1 ? catalogPattern.Value : null;
+        string schemaValue = schemaPattern.Kind == 1 ? schemaPattern.Value : null;
+        string tableValue = tablePattern.Kind == 1 ? tablePattern.Value : null;
         // A table name with no exact value triggers the per-table fallback. It runs only when
         // options.k is set and expansion is on. Columns are then fetched table by table and view
         // by view. A per-table failure is rethrown with the "Columns" kind.
@@ -3034,9 +3034,9 @@ namespace DevOpsConnector {
         keys.u(access.GetPrimaryKeys(catalog, schema, table));
       }
       else {
-        string catalogValue = catalogPattern.N == 1 ? catalogPattern.V : null;
-        string schemaValue = schemaPattern.N == 1 ? schemaPattern.V : null;
-        string tableValue = tablePattern.N == 1 ? tablePattern.V : null;
+        string catalogValue = catalogPattern.Kind == 1 ? catalogPattern.Value : null;
+        string schemaValue = schemaPattern.Kind == 1 ? schemaPattern.Value : null;
+        string tableValue = tablePattern.Kind == 1 ? tablePattern.Value : null;
         if (options.d && GetBoolOption(EvdeFen.Sql.DbOptions.ExpandCatalogSchemas, true)) {
           ExpansionOptions expansion = new ExpansionOptions();
           expansion.R = GetBoolOption(EvdeFen.Sql.DbOptions.ExpandCatalogSchemas, true);
@@ -3183,19 +3183,19 @@ namespace DevOpsConnector {
       }
       else if (IndexOfIgnoreCase((string[])GetDbOption(EvdeFen.Sql.DbOptions.QueryFullMetadata), "Procedures") > -1) {
         procedures.u(access.GetProcedures(null, null, null));
-        if (catalogPattern.N != 0) {
+        if (catalogPattern.Kind != 0) {
           filters.Add(catalogPattern);
         }
-        if (schemaPattern.N != 0) {
+        if (schemaPattern.Kind != 0) {
           filters.Add(schemaPattern);
         }
-        if (procedurePattern.N != 0) {
+        if (procedurePattern.Kind != 0) {
           filters.Add(procedurePattern);
         }
       }
       else {
-        string catalogValue = catalogPattern.N == 1 ? catalogPattern.V : null;
-        string schemaValue = schemaPattern.N == 1 ? schemaPattern.V : null;
+        string catalogValue = catalogPattern.Kind == 1 ? catalogPattern.Value : null;
+        string schemaValue = schemaPattern.Kind == 1 ? schemaPattern.Value : null;
         string procedureValue = null;
         if (options.s) {
           foreach (EvdeFen.Sql.SchemaInfo schemaInfo in this.ExpandSchemas(catalog, schema)) {
@@ -3239,20 +3239,20 @@ namespace DevOpsConnector {
       }
       else if (IndexOfIgnoreCase((string[])GetDbOption(EvdeFen.Sql.DbOptions.QueryFullMetadata), "SPParameters") > -1) {
         parameters.u(access.GetProcedureParameters(null, null, null));
-        if (catalogPattern.N != 0) {
+        if (catalogPattern.Kind != 0) {
           filters.Add(catalogPattern);
         }
-        if (schemaPattern.N != 0) {
+        if (schemaPattern.Kind != 0) {
           filters.Add(schemaPattern);
         }
-        if (procedurePattern.N != 0) {
+        if (procedurePattern.Kind != 0) {
           filters.Add(procedurePattern);
         }
       }
       else {
-        string catalogValue = catalogPattern.N == 1 ? catalogPattern.V : null;
-        string schemaValue = schemaPattern.N == 1 ? schemaPattern.V : null;
-        string procedureValue = procedurePattern.N == 1 ? procedurePattern.V : null;
+        string catalogValue = catalogPattern.Kind == 1 ? catalogPattern.Value : null;
+        string schemaValue = schemaPattern.Kind == 1 ? schemaPattern.Value : null;
+        string procedureValue = procedurePattern.Kind == 1 ? procedurePattern.Value : null;
         // With no exact procedure name, the per-procedure path runs when options.F and expansion
         // are set. Procedures are then listed first, and their parameters are fetched one by one.
         if (procedureValue == null && options.F && GetBoolOption(EvdeFen.Sql.DbOptions.ExpandCatalogSchemas, true)) {
@@ -3300,9 +3300,9 @@ namespace DevOpsConnector {
       MetadataFilter catalogPattern = MetadataFilter.FromArgument(catalog, "CatalogName", options.e);
       MetadataFilter schemaPattern = MetadataFilter.FromArgument(schema, "SchemaName", options.e);
       MetadataFilter tablePattern = MetadataFilter.FromArgument(table, "TableName", options.e);
-      string catalogValue = catalogPattern.N == 1 ? catalogPattern.V : null;
-      string schemaValue = schemaPattern.N == 1 ? schemaPattern.V : null;
-      string tableValue = tablePattern.N == 1 ? tablePattern.V : null;
+      string catalogValue = catalogPattern.Kind == 1 ? catalogPattern.Value : null;
+      string schemaValue = schemaPattern.Kind == 1 ? schemaPattern.Value : null;
+      string tableValue = tablePattern.Kind == 1 ? tablePattern.Value : null;
       eA indexes = new eA();
       ItemList<MetadataFilter> filters = new ItemList<MetadataFilter>();
       EvdeFen.Sql.IDataAccess access = this.GetMetadataAccess();
@@ -3368,8 +3368,8 @@ namespace DevOpsConnector {
     private EvdeFen.Sql.SchemaInfo[] ExpandSchemas(string catalog, string schema) {
       MetadataFilter catalogPattern = MetadataFilter.FromArgument(catalog, "CatalogName", true);
       MetadataFilter schemaPattern = MetadataFilter.FromArgument(schema, "SchemaName", true);
-      string catalogValue = catalogPattern.N == 1 ? catalogPattern.V : null;
-      string schemaValue = schemaPattern.N == 1 ? schemaPattern.V : null;
+      string catalogValue = catalogPattern.Kind == 1 ? catalogPattern.Value : null;
+      string schemaValue = schemaPattern.Kind == 1 ? schemaPattern.Value : null;
       EvdeFen.Sql.CatalogInfo[] catalogs = null;
       SchemaList schemas = new SchemaList();
       bool multipleCatalogs = GetBoolOption(EvdeFen.Sql.DbOptions.SupportsMultipleCatalogs, false);
@@ -3457,10 +3457,10 @@ namespace DevOpsConnector {
         // given.
         if (schemaValue == null) {
           ItemList<MetadataFilter> filters = new ItemList<MetadataFilter>();
-          if (catalogPattern.N != 0) {
+          if (catalogPattern.Kind != 0) {
             filters.Add(catalogPattern);
           }
-          if (schemaPattern.N != 0) {
+          if (schemaPattern.Kind != 0) {
             filters.Add(schemaPattern);
           }
           if (filters.GetCount() > 0) {
@@ -3656,7 +3656,7 @@ namespace DevOpsConnector {
     /// an exact value. Kind 0 adds no filter.
     /// </summary>
     private static bool IsClientSideFilter(MetadataFilter pattern) {
-      return pattern.N == 4 || pattern.N == 2 || pattern.N == 3 || pattern.N == 6;
+      return pattern.Kind == 4 || pattern.Kind == 2 || pattern.Kind == 3 || pattern.Kind == 6;
     }
 
     /// <summary>

@@ -2,19 +2,19 @@ using System;
 
 namespace DevOpsConnector {
 	/// <summary>
-	/// One filter of a metadata list: the kind N (0 none, 1 exact name, 2 LIKE pattern, 6 exact
-	/// value, 1001/1002 the collections' own tests), the value V and the field it tests. FromArgument builds
+	/// One filter of a metadata list: the Kind (0 none, 1 exact name, 2 LIKE pattern, 6 exact
+	/// value, 1001/1002 the collections' own tests), the Value and the Field it tests. FromArgument builds
 	/// the filter for a catalog/schema/table argument.
 	/// </summary>
 	internal class MetadataFilter {
-		public int N;
-		public string V;
+		public int Kind;
+		public string Value;
 		public string Escape;
 		public string Field;
 
 		public MetadataFilter(int kind, string value, string escape, string field) {
-			this.N = kind;
-			this.V = value;
+			this.Kind = kind;
+			this.Value = value;
 			this.Escape = escape;
 			this.Field = field;
 		}
