@@ -6,7 +6,7 @@ namespace DevOpsConnector
     /// Lists columns only for analytics entities that are backed by a listed view. Each view is
     /// used once and then removed.
     /// </summary>
-    internal class AnalyticsListColumnsCommand : bGM, IOperation
+    internal class AnalyticsListColumnsCommand : MetadataColumnLister, IOperation
     {
         private CacheDictionary<string, string> entityNames = new CacheDictionary<string, string>();
 
@@ -40,7 +40,7 @@ namespace DevOpsConnector
             P(context);
         }
 
-        protected internal override void ApplyEntityMapping(MetadataSchema schema, IRequestContext context, string tableName, bkc entity, SchemaGroup group, TableEntry table, string ns)
+        protected internal override void ApplyEntityMapping(MetadataSchema schema, IRequestContext context, string tableName, EntityTypeEntry entity, SchemaGroup group, TableEntry table, string ns)
         {
             if (!this.entityNames.ContainsKey(entity.h))
             {
@@ -52,7 +52,7 @@ namespace DevOpsConnector
                 if (entity.h.Equals(views.ItemAt(i).GetExtraInfo("entity")))
                 {
                     base.ApplyEntityMapping(schema, context, views.ItemAt(i).GetTableName(), entity, group, table, ns);
-                    ddz.Clear();
+                    EntityMappingState.Clear();
                     views.RemoveAt(i);
                 }
             }

@@ -19,10 +19,10 @@ namespace DevOpsConnector {
 				context.gi(new ResourceParameterHandler(), Settings);
 
 			} else if (StringUtil.yr(operation, "GetOAuthAuthorizationURL")) {
-				context.gi(new GZU(), Settings);
+				context.gi(new GetOAuthAuthorizationUrlOperation(), Settings);
 
 			} else if (StringUtil.yr(operation, "RefreshOAuthAccessToken")) {
-				context.gi(new GZe(), Settings);
+				context.gi(new RefreshOAuthAccessTokenOperation(), Settings);
 			} else if (StringUtil.yr(operation, "SetProjectProperties")) {
 				context.gi(new ProjectPropertyWriter(), Settings);
 			} else if (StringUtil.yr(operation, "DownloadReleaseLogs")) {

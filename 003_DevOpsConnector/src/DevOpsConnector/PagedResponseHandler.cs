@@ -17,13 +17,13 @@ namespace DevOpsConnector {
 		/// </summary>
 		private bool continuation = false;
 
-		public override GZr CreateReader() {
-			var action = new GZA(j);
+		public override JsonReplyReader CreateReader() {
+			var action = new RequestJsonReader(j);
 			if (continuation) {
-				action.r.I(']');
-				action.r.S(false);
+				action.naming.SetSeparator(']');
+				action.naming.SetIndexArrays(false);
 			} else {
-				action.r.I('_');
+				action.naming.SetSeparator('_');
 			}
 			continuation = false;
 
