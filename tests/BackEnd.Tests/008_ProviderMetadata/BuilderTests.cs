@@ -8,7 +8,7 @@ using Xunit;
 namespace BackEnd.Tests.ProviderMetadata
 {
     /// <summary>
-    /// Job 8: MySQLConnectionStringBuilder, its type converter (the candidate values of a
+    /// MySQLConnectionStringBuilder, its type converter (the candidate values of a
     /// property), its property sorter (the order of the provider's property table) and the
     /// designer editors named on its properties.
     /// </summary>

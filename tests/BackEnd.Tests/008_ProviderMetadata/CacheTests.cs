@@ -7,7 +7,7 @@ using Xunit;
 namespace BackEnd.Tests.ProviderMetadata
 {
     /// <summary>
-    /// Job 7: CACHE and REPLICATE statements run on a MySQL connection write the rows of the
+    /// CACHE and REPLICATE statements run on a MySQL connection write the rows of the
     /// MariaDB tables into a PostgreSQL database (the PostgreSQL server on this machine, in a
     /// database the tests make) through the part's PostgreSQL cache target.
     /// </summary>

@@ -6,7 +6,7 @@ using Xunit;
 namespace BackEnd.Tests.ProviderMetadata
 {
     /// <summary>
-    /// Job 1: open and close with the authentication the server asks for, TestConnection, and the
+    /// Open and close with the authentication the server asks for, TestConnection, and the
     /// server's error for a wrong password. These start behind the licence check: they open the
     /// engine connection that MySQLConnection.Open opens once its licence passes.
     /// </summary>

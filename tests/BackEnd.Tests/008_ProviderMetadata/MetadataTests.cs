@@ -6,7 +6,7 @@ using Xunit;
 namespace BackEnd.Tests.ProviderMetadata
 {
     /// <summary>
-    /// Job 5: tables, views, columns, indexes, keys and procedures, read from information_schema
+    /// Tables, views, columns, indexes, keys and procedures, read from information_schema
     /// by the data access behind the engine connection.
     /// </summary>
     public class MetadataTests : IClassFixture<MariaDbFixture>

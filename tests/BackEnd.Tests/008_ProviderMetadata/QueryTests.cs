@@ -8,7 +8,7 @@ using Xunit;
 namespace BackEnd.Tests.ProviderMetadata
 {
     /// <summary>
-    /// Job 2: a SELECT with parameters, read through MySQLDataReader with the column types the
+    /// A SELECT with parameters, read through MySQLDataReader with the column types the
     /// readers of AssemblySource decode. The statement runs on the engine connection that
     /// MySQLConnection opens once its licence passes.
     /// </summary>

@@ -6,7 +6,7 @@ using Xunit;
 namespace BackEnd.Tests.ProviderMetadata
 {
     /// <summary>
-    /// Jobs 3 and 6: INSERT, UPDATE and DELETE with their affected row counts, and transactions
+    /// INSERT, UPDATE and DELETE with their affected row counts, and transactions
     /// that commit and roll back, on the engine connection that MySQLConnection opens once its
     /// licence passes.
     /// </summary>
