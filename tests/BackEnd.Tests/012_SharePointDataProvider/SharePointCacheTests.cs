@@ -8,7 +8,7 @@ using Xunit;
 namespace BackEnd.Tests.SharePointDataProvider
 {
     /// <summary>
-    /// Job 6: CACHE and REPLICATE statements write the rows of a list into the PostgreSQL cache
+    /// CACHE and REPLICATE statements write the rows of a list into the PostgreSQL cache
     /// database (CacheProvider, CacheConnection), from right behind the licence check.
     /// </summary>
     public class SharePointCacheTests
