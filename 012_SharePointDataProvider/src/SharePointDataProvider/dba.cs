@@ -597,19 +597,19 @@ namespace SharePointDataProvider
             IOperation operation = null;
             if (operationName.Equals("spsListViews"))
             {
-                operation = new FuE();
+                operation = new ListViewsOperation();
             }
             else if (operationName.Equals("spsAddView"))
             {
-                operation = new Foo();
+                operation = new AddViewOperation();
             }
             else if (operationName.Equals("spsUpdateView"))
             {
-                operation = new Fut();
+                operation = new UpdateViewOperation();
             }
             else if (operationName.Equals("spsDeleteView"))
             {
-                operation = new FoX();
+                operation = new DeleteViewOperation();
             }
             else
             {

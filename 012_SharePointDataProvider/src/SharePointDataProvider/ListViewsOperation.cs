@@ -5,7 +5,7 @@ namespace SharePointDataProvider
     /// <summary>
     /// spsListViews: the views of a list (Views GetViewCollection).
     /// </summary>
-    internal class FuE : ViewOperation
+    internal class ListViewsOperation : ViewOperation
     {
         protected override string Method
         {

@@ -5,7 +5,7 @@ namespace SharePointDataProvider
     /// <summary>
     /// spsAddView: adds a view to a list (Views AddView).
     /// </summary>
-    internal class Foo : ViewOperation
+    internal class AddViewOperation : ViewOperation
     {
         protected override string Method
         {

@@ -5,7 +5,7 @@ namespace SharePointDataProvider
     /// <summary>
     /// spsDeleteView: removes a view of a list (Views DeleteView).
     /// </summary>
-    internal class FoX : ViewOperation
+    internal class DeleteViewOperation : ViewOperation
     {
         protected override string Method
         {

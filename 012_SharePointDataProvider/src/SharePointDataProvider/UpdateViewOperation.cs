@@ -5,7 +5,7 @@ namespace SharePointDataProvider
     /// <summary>
     /// spsUpdateView: changes a view of a list (Views UpdateView).
     /// </summary>
-    internal class Fut : ViewOperation
+    internal class UpdateViewOperation : ViewOperation
     {
         protected override string Method
         {
