@@ -835,7 +835,7 @@ namespace SharePointDataProvider
                 throw ExceptionFactory.R("SharePoint Exception", "The ObjectName must be specified.", new string[0]);
             }
             requestParams.HU("listName", objectName);
-            ((DefinitionRegistrar)(object)context).Go((IOperation)new FFg(), requestParams, (IResultSink)assignments);
+            ((DefinitionRegistrar)(object)context).Go((IOperation)new RoleAssignmentsOperation(), requestParams, (IResultSink)assignments);
             // For each assignment, the member and its role bindings are fetched with two separate
             // calls. Both calls reuse requestParams, so values from the previous assignment are
             // overwritten.
@@ -850,12 +850,12 @@ namespace SharePointDataProvider
                     throw ExceptionFactory.R("SharePoint Exception", "The member URI of the Role Assignment does not find.");
                 }
                 requestParams.HU("MemberDeferred", assignment.mY("MemberDeferred"));
-                ((DefinitionRegistrar)(object)context).Go((IOperation)new FFr(), requestParams, (IResultSink)collector);
+                ((DefinitionRegistrar)(object)context).Go((IOperation)new RoleAssignmentMemberOperation(), requestParams, (IResultSink)collector);
                 // LoadMember must run before the roles call. It empties the pending list, so
                 // CollectRoles receives only the role rows.
                 collector.LoadMember();
                 requestParams.HU("roledefinitionbindingsdeferred", assignment.mY("roledefinitionbindingsdeferred"));
-                ((DefinitionRegistrar)(object)context).Go((IOperation)new FFq(), requestParams, (IResultSink)collector);
+                ((DefinitionRegistrar)(object)context).Go((IOperation)new RoleDefinitionBindingsOperation(), requestParams, (IResultSink)collector);
                 collector.CollectRoles();
                 context.ab("MemberID", collector.member.s("id"));
                 context.ab("Mask", collector.GetPermissionMask());

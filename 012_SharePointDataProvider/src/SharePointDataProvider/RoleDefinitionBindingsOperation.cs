@@ -3,7 +3,7 @@ namespace SharePointDataProvider
     /// <summary>
     /// The role definitions bound by a role assignment: the address of its RoleDefinitionBindingsDeferred link.
     /// </summary>
-    internal class FFq : RestJsonOperation
+    internal class RoleDefinitionBindingsOperation : RestJsonOperation
     {
         protected override string Address()
         {

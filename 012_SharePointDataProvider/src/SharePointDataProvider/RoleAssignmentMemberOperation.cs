@@ -3,7 +3,7 @@ namespace SharePointDataProvider
     /// <summary>
     /// The member of a role assignment: the address of its MemberDeferred link.
     /// </summary>
-    internal class FFr : RestJsonOperation
+    internal class RoleAssignmentMemberOperation : RestJsonOperation
     {
         protected override string Address()
         {

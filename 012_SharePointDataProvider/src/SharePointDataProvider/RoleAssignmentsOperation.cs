@@ -3,7 +3,7 @@ namespace SharePointDataProvider
     /// <summary>
     /// The role assignments of a list (RoleAssignmentReader): _api/web/lists/GetByTitle(listName)/roleassignments, each with its MemberDeferred and RoleDefinitionBindingsDeferred links.
     /// </summary>
-    internal class FFg : RestJsonOperation
+    internal class RoleAssignmentsOperation : RestJsonOperation
     {
         protected override string Address()
         {
