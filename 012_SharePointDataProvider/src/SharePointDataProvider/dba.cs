@@ -170,7 +170,7 @@ namespace SharePointDataProvider
             // OnResultReceived appends to pendingBatch, so it is cleared first to keep rows from an
             // earlier call out of this page.
             pendingBatch.Clear();
-            ((DefinitionRegistrar)(object)context).Go((IOperation)new FFj(), requestParams, (IResultSink)this);
+            ((DefinitionRegistrar)(object)context).Go((IOperation)new SelectListItemsOperation(), requestParams, (IResultSink)this);
             this.FetchRows();
         }
 

@@ -9,7 +9,7 @@ namespace SharePointDataProvider
     /// page marker (itemmarker). One row an item, its fields lower-cased without "ows_", each
     /// with the marker of the next page as itemmarker.
     /// </summary>
-    internal class FFj : SoapServiceOperation
+    internal class SelectListItemsOperation : SoapServiceOperation
     {
         protected override string Service
         {
