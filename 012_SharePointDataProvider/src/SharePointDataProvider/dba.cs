@@ -784,7 +784,7 @@ namespace SharePointDataProvider
                 }
                 requestParams.HU("lcid", context.mV("localeid"));
                 pendingBatch.Clear();
-                ((DefinitionRegistrar)(object)context).Go((IOperation)new FFm(), requestParams, (IResultSink)this);
+                ((DefinitionRegistrar)(object)context).Go((IOperation)new ChildTermsOperation(), requestParams, (IResultSink)this);
                 CopyValidTerms();
             }
         }

@@ -8,7 +8,7 @@ namespace SharePointDataProvider
     /// with the term store, the term set, the anchor term and the locale; one row a term, its id
     /// (a9), label (a32) and whether the label is the default one (a31).
     /// </summary>
-    internal class FFm : SoapServiceOperation
+    internal class ChildTermsOperation : SoapServiceOperation
     {
         protected override string Service
         {
