@@ -688,7 +688,7 @@ namespace SharePointDataProvider
         public void Connect(RequestContext context, ConnectionParameters parameters)
         {
             base.connection = (ConnectionInfo)context.mb("connection");
-            ((DefinitionRegistrar)(object)context).Go((IOperation)new FFo(), parameters, (IResultSink)this);
+            ((DefinitionRegistrar)(object)context).Go((IOperation)new CookieSignInOperation(), parameters, (IResultSink)this);
             try
             {
                 // Only the first returned row is used. An empty result leaves authCookie and

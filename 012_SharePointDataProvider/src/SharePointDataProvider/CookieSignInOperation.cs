@@ -3,7 +3,7 @@ namespace SharePointDataProvider
     /// <summary>
     /// The sign-in of CookieConnector: the forms sign-in of spsGetCookie.
     /// </summary>
-    internal class FFo : GetCookieOperation
+    internal class CookieSignInOperation : GetCookieOperation
     {
     }
 }
