@@ -78,7 +78,7 @@ namespace SharePointDataProvider
                         {
                             if (property is System.Xml.XmlElement && !StringHelper.qM(((System.Xml.XmlElement)property).GetAttribute("null", "http://schemas.microsoft.com/ado/2007/08/dataservices/metadata"), "true"))
                             {
-                                row.HU(StringHelper.qd(FuX.w(property.LocalName), " ", ""), property.InnerText);
+                                row.HU(StringHelper.qd(XmlNameDecoder.Decode(property.LocalName), " ", ""), property.InnerText);
                             }
                         }
                     }

@@ -55,7 +55,7 @@ namespace SharePointDataProvider
 		
 		protected internal override string NormalizeName(string word)
 		{
-			word = StringHelper.qd(FuX.w(word), @" ", "");
+			word = StringHelper.qd(XmlNameDecoder.Decode(word), @" ", "");
 			string dataType = base.NormalizeName(word);
 			return dataType;
 		}
