@@ -568,20 +568,20 @@ namespace SharePointDataProvider
                         SqlExpression valueExpr = column.GetValueExpr();
                         if ((valueExpr != null) && (!valueExpr.IsEvaluatable()))
                         {
-                            validationError = wd.h(ExceptionFactory.d, "The value in set clause could not be evaluated.");
+                            validationError = ValidationErrorText.Format(ExceptionFactory.d, "The value in set clause could not be evaluated.");
                             return false;
                         }
                     }
                     else
                     {
-                        validationError = wd.h(ExceptionFactory.d, "The column in set clause MUST be the general column.");
+                        validationError = ValidationErrorText.Format(ExceptionFactory.d, "The column in set clause MUST be the general column.");
                         return false;
                     }
                 }
             }
             else
             {
-                validationError = wd.h(ExceptionFactory.d, "The statement is not an UPDATE statement.");
+                validationError = ValidationErrorText.Format(ExceptionFactory.d, "The statement is not an UPDATE statement.");
                 return false;
             }
             return true;

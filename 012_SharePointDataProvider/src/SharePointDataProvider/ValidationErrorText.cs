@@ -3,9 +3,9 @@ namespace SharePointDataProvider
     /// <summary>
     /// The text of a validation error: its code and message.
     /// </summary>
-    internal static class wd
+    internal static class ValidationErrorText
     {
-        public static string h(string code, string message)
+        public static string Format(string code, string message)
         {
             return code + ": " + message;
         }
