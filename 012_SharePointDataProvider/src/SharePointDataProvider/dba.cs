@@ -741,7 +741,7 @@ namespace SharePointDataProvider
             string termStoreId, termSetId, anchorId;
             if (StringHelper.qu(listName) || StringHelper.qu(columnName))
             {
-                throw new nXn("07007", "SharePointException", ExceptionFactory.h("Both a List and an ColumnName must be specified to return GetValidTerms."));
+                throw new SqlStateException("07007", "SharePointException", ExceptionFactory.h("Both a List and an ColumnName must be specified to return GetValidTerms."));
             }
             pendingBatch.Clear();
             ((DefinitionRegistrar)(object)context).Go((IOperation)new ListItemsOperation(), requestParams, (IResultSink)this);

@@ -3,11 +3,11 @@ namespace SharePointDataProvider
     /// <summary>
     /// An error with an SQL state ("07007": a required value is missing), a code and a message.
     /// </summary>
-    internal class nXn : ConnectorException
+    internal class SqlStateException : ConnectorException
     {
         private readonly string sqlState;
 
-        public nXn(string sqlState, string code, string message) : base(code, message)
+        public SqlStateException(string sqlState, string code, string message) : base(code, message)
         {
             this.sqlState = sqlState;
         }
