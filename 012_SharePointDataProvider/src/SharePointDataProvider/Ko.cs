@@ -7,17 +7,17 @@ namespace SharePointDataProvider
     /// </summary>
     internal class Ko
     {
-        private readonly Dictionary<string, dm> values = new Dictionary<string, dm>(System.StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, RowCounterBase> values = new Dictionary<string, RowCounterBase>(System.StringComparer.OrdinalIgnoreCase);
 
         /// <summary>The value under the name, or null.</summary>
-        public dm rP(string name)
+        public RowCounterBase rP(string name)
         {
-            dm value;
+            RowCounterBase value;
             return values.TryGetValue(name, out value) ? value : null;
         }
 
         /// <summary>Keeps the value under the name.</summary>
-        public void Wk(string name, dm value)
+        public void Wk(string name, RowCounterBase value)
         {
             values[name] = value;
         }

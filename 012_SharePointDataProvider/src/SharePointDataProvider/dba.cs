@@ -5,7 +5,7 @@ namespace SharePointDataProvider
 {
     internal class SelectCommand : SqlOperationBase, IOperation, IResultSink
     {
-        internal dm rowCounter;
+        internal RowCounterBase rowCounter;
 
         public void Execute(RequestContext context)
         {
@@ -410,7 +410,7 @@ namespace SharePointDataProvider
     /// <summary>
     /// The page row count kept in the state store. Reset leaves the count as it is.
     /// </summary>
-    internal sealed class RowCounter : dm
+    internal sealed class RowCounter : RowCounterBase
     {
         private int count;
 

@@ -3,7 +3,7 @@ namespace SharePointDataProvider
     /// <summary>
     /// Counts the rows a statement affected (RowCounter).
     /// </summary>
-    internal abstract class dm
+    internal abstract class RowCounterBase
     {
     }
 }
