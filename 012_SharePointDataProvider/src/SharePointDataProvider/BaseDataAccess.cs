@@ -148,7 +148,7 @@ namespace SharePointDataProvider
         private ScriptItem[] ReadPages(Type operation, ConnectionParameters input, SqlParser parser, QueryParameterCollection commandParameters)
         {
             List<ScriptItem> rows = new List<ScriptItem>();
-            Ko stateStore = new Ko();
+            StatementStateStore stateStore = new StatementStateStore();
             string marker = null;
             while (true)
             {

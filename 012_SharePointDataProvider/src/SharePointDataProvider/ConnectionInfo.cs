@@ -214,11 +214,11 @@ namespace SharePointDataProvider
         /// <summary>Runs an operation and returns the rows it pushes.</summary>
         internal ScriptItem[] RunOperation(object operation, ConnectionParameters input, SqlParser query, QueryParameterCollection parameters)
         {
-            return RunOperation(operation, input, query, parameters, new Ko());
+            return RunOperation(operation, input, query, parameters, new StatementStateStore());
         }
 
         /// <summary>Runs an operation with the state store the pages of one statement share.</summary>
-        internal ScriptItem[] RunOperation(object operation, ConnectionParameters input, SqlParser query, QueryParameterCollection parameters, Ko stateStore)
+        internal ScriptItem[] RunOperation(object operation, ConnectionParameters input, SqlParser query, QueryParameterCollection parameters, StatementStateStore stateStore)
         {
             RequestContext context = NewContext(null, query, parameters);
             context.SetObject("statestore", stateStore);
@@ -243,7 +243,7 @@ namespace SharePointDataProvider
             context.SetObject("connection", this);
             context.SetObject("query", query);
             context.SetObject("parameters", parameters);
-            context.SetObject("statestore", new Ko());
+            context.SetObject("statestore", new StatementStateStore());
             ConnectionParameters item = new ConnectionParameters(), settings = new ConnectionParameters();
             foreach (KeyValuePair<string, string> property in properties)
             {

@@ -14,15 +14,15 @@ namespace SharePointDataProvider
             string edition = StringHelper.qd(requestParams.mY("edition"), "");
             string tableName = table.GetName();
             int rowsPushed;
-            Ko stateStore = (Ko)context.mb("statestore");
+            StatementStateStore stateStore = (StatementStateStore)context.mb("statestore");
             // The row counter lives in the state store under "rowspushed", so the total survives
             // across page requests. Each page call reuses the same counter instead of starting
             // again from zero.
-            rowCounter = stateStore.rP("rowspushed");
+            rowCounter = stateStore.Get("rowspushed");
             if (rowCounter == null)
             {
                 rowCounter = new RowCounter();
-                stateStore.Wk("rowspushed", rowCounter);
+                stateStore.Set("rowspushed", rowCounter);
             }
             rowsPushed = ((RowCounter)rowCounter).GetCount();
             requestParams.HU("tablename", tableName);
