@@ -241,7 +241,7 @@ namespace System.Data.CData.SharePoint {
 		/// </summary>
 		public string ConnectionString {
 			get {
-                StringBuilderCS190200 builderCS190200 = new StringBuilderCS190200();
+                ConnectionStringWriter writer = new ConnectionStringWriter();
 				string keyName;
 				object defVal;
 				
@@ -261,7 +261,7 @@ namespace System.Data.CData.SharePoint {
 						// depend on the machine's locale. For example, CacheTolerance 600 is
 						// written as "600" and a bool as "True" under any culture. A null value is
 						// passed on as null rather than as the empty string.
-						builderCS190200.Append(propertyName, this[propertyName] == null ? null : Convert.ToString(this[propertyName], System.Globalization.CultureInfo.InvariantCulture));
+						writer.Append(propertyName, this[propertyName] == null ? null : Convert.ToString(this[propertyName], System.Globalization.CultureInfo.InvariantCulture));
 					}
 					
 				}
@@ -275,14 +275,14 @@ namespace System.Data.CData.SharePoint {
 					string propertyName = keyName.ToLowerInvariant();
 					
 					if (this.UndocumentedProperties.ContainsKey(propertyName)) {
-						builderCS190200.Append(propertyName, this.UndocumentedProperties[propertyName]);
+						writer.Append(propertyName, this.UndocumentedProperties[propertyName]);
 					}
 					
 				}
 
 				// The same builder type is used by the setter below, so a string that is read, set
 				// and read again keeps the same form.
-				return builderCS190200.Build();
+				return writer.Build();
 			}
 			// Setting the string replaces every key held by the base dictionary. The typed backing
 			// fields are not updated here, so those fields and the dictionary can differ after
@@ -298,7 +298,7 @@ namespace System.Data.CData.SharePoint {
 					// quoting and separators are normalized before the base splits the string into
 					// keys.
 					ConnectionStringParser parser = new ConnectionStringParser(value);
-					StringBuilderCS190200 builderCS190200 = new StringBuilderCS190200();
+					ConnectionStringWriter writer = new ConnectionStringWriter();
 					
 					ConnectionProperty tempVar32;
 					
@@ -307,10 +307,10 @@ namespace System.Data.CData.SharePoint {
 					// and the builder decides which one is kept.
 					while (null != (tempVar32 = parser.NextProperty()))
                     {
-						builderCS190200.Append(tempVar32.Name, tempVar32.Value);
+						writer.Append(tempVar32.Name, tempVar32.Value);
 					}
 					
-					base.ConnectionString = builderCS190200.Build();
+					base.ConnectionString = writer.Build();
 				}
 			}
 		}

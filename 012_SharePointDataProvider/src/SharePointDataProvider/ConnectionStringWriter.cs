@@ -6,7 +6,7 @@ namespace SharePointDataProvider
     /// Writes name=value pairs as a connection string, quoting a value that holds ';', '=',
     /// quotes or surrounding spaces.
     /// </summary>
-    internal class StringBuilderCS190200
+    internal class ConnectionStringWriter
     {
         private readonly StringBuilder text = new StringBuilder();
 
