@@ -104,7 +104,7 @@ namespace SharePointDataProvider {
 		
     #region Logging Methods
     
-    public static void WriteSettings(RequestContext context, uEE client) {
+    public static void WriteSettings(RequestContext context, SessionProxy client) {
       
       RequireInput("siteurl", context);
       
@@ -284,7 +284,7 @@ namespace SharePointDataProvider {
       
     }
     
-    public static void WriteSettingsToBuffer(RequestContext context, uEi client) {
+    public static void WriteSettingsToBuffer(RequestContext context, ConnectionProxy client) {
       
       RequireInput("siteurl", context);
       
@@ -464,7 +464,7 @@ namespace SharePointDataProvider {
       
     }
     
-    public static void WriteSettingsWithUtcDate(RequestContext context, uEh client) {
+    public static void WriteSettingsWithUtcDate(RequestContext context, StreamProxy client) {
       
       RequireInput("siteurl", context);
       
@@ -645,7 +645,7 @@ namespace SharePointDataProvider {
       
     }
     
-    public static void WriteSettingsWithSync(RequestContext context, uEm client) {
+    public static void WriteSettingsWithSync(RequestContext context, ChannelProxy client) {
       
       RequireInput("siteurl", context);
       
@@ -830,7 +830,7 @@ namespace SharePointDataProvider {
       
     }
     
-    public static void WriteSettingsLegacy(RequestContext context, uEc client) {
+    public static void WriteSettingsLegacy(RequestContext context, ConnectionWrapper client) {
       
       RequireInput("siteurl", context);
       
@@ -1004,7 +1004,7 @@ namespace SharePointDataProvider {
       
     }
     
-    public static void WriteSettingsCompact(RequestContext context, uEr client) {
+    public static void WriteSettingsCompact(RequestContext context, DocumentClient client) {
       
       RequireInput("siteurl", context);
       
@@ -1178,7 +1178,7 @@ namespace SharePointDataProvider {
       
     }
 
-    public static void LogConnectionDetails(RequestContext context, uEh client) {
+    public static void LogConnectionDetails(RequestContext context, StreamProxy client) {
       
       try {
         string logFile = context.mV("logfile");
@@ -1200,7 +1200,7 @@ namespace SharePointDataProvider {
       
     }
     
-    public static void LogConnectionDetailsToBuffer(RequestContext context, uEi client) {
+    public static void LogConnectionDetailsToBuffer(RequestContext context, ConnectionProxy client) {
       
       try {
         string logFile = context.mV("logfile");
@@ -1222,7 +1222,7 @@ namespace SharePointDataProvider {
       
     }
     
-    public static void LogConnectionDetailsBasic(RequestContext context, uEE client) {
+    public static void LogConnectionDetailsBasic(RequestContext context, SessionProxy client) {
       
       try {
         string logFile = context.mV("logfile");
@@ -1244,7 +1244,7 @@ namespace SharePointDataProvider {
       
     }
 
-    public static void LogConnectionDetailsManaged(RequestContext context, uEm client) {
+    public static void LogConnectionDetailsManaged(RequestContext context, ChannelProxy client) {
       
       try {
         string logFile = context.mV("logfile");
@@ -1266,7 +1266,7 @@ namespace SharePointDataProvider {
       
     }
     
-    public static void LogConnectionDetailsCompact(RequestContext context, uEr client) {
+    public static void LogConnectionDetailsCompact(RequestContext context, DocumentClient client) {
       
       try {
         string logFile = context.mV("logfile");
@@ -1299,7 +1299,7 @@ namespace SharePointDataProvider {
       }
     }
 
-    public static void LogConnectionDetailsLegacy(RequestContext context, uEc client) {
+    public static void LogConnectionDetailsLegacy(RequestContext context, ConnectionWrapper client) {
       
       try {
         string logFile = context.mV("logfile");
@@ -1321,32 +1321,32 @@ namespace SharePointDataProvider {
       
     }
 
-    public static void LogFailureWithDetails(RequestContext context, uEh client, Exception exception) {
+    public static void LogFailureWithDetails(RequestContext context, StreamProxy client, Exception exception) {
       LogConnectionDetails(context, client);
       LogError(context, exception);
     }
 
-    public static void LogFailureBuffered(RequestContext context, uEi client, Exception exception) {
+    public static void LogFailureBuffered(RequestContext context, ConnectionProxy client, Exception exception) {
       LogConnectionDetailsToBuffer(context, client);
       LogError(context, exception);
     }
 
-    public static void LogFailureBasic(RequestContext context, uEE client, Exception exception) {
+    public static void LogFailureBasic(RequestContext context, SessionProxy client, Exception exception) {
       LogConnectionDetailsBasic(context, client);
       LogError(context, exception);
     }
 
-    public static void LogFailureManaged(RequestContext context, uEm client, Exception exception) {
+    public static void LogFailureManaged(RequestContext context, ChannelProxy client, Exception exception) {
       LogConnectionDetailsManaged(context, client);
       LogError(context, exception);
     }
 
-    public static void LogFailureLegacy(RequestContext context, uEc client, Exception exception) {
+    public static void LogFailureLegacy(RequestContext context, ConnectionWrapper client, Exception exception) {
       LogConnectionDetailsLegacy(context, client);
       LogError(context, exception);
     }
 
-    public static void LogFailureCompact(RequestContext context, uEr client, Exception exception) {
+    public static void LogFailureCompact(RequestContext context, DocumentClient client, Exception exception) {
       LogConnectionDetailsCompact(context, client);
       LogError(context, exception);
     }

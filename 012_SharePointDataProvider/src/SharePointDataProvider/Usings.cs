@@ -4,10 +4,10 @@ global using DefinitionRegistrar = SharePointDataProvider.RequestContext;
 global using ResultWrapper = SharePointDataProvider.ConnectionParameters;
 global using ExceptionHelper = SharePointDataProvider.StringHelper;
 global using DataAccessException = EvdeFen.Sql.DataAccessException;
-// 010's protocol clients, under the names 012's files give them.
-global using uEE = SharePointConnector.SessionProxy;
-global using uEi = SharePointConnector.ConnectionProxy;
-global using uEh = SharePointConnector.StreamProxy;
-global using uEm = SharePointConnector.ChannelProxy;
-global using uEc = SharePointConnector.ConnectionWrapper;
-global using uEr = SharePointConnector.DocumentClient;
+// 010's protocol clients.
+global using SessionProxy = SharePointConnector.SessionProxy;
+global using ConnectionProxy = SharePointConnector.ConnectionProxy;
+global using StreamProxy = SharePointConnector.StreamProxy;
+global using ChannelProxy = SharePointConnector.ChannelProxy;
+global using ConnectionWrapper = SharePointConnector.ConnectionWrapper;
+global using DocumentClient = SharePointConnector.DocumentClient;
