@@ -592,7 +592,7 @@ namespace SharePointDataProvider
 
     internal class ViewCommand : SqlOperationBase, IOperation, IResultSink
     {
-        public static IOperation GetParentPath(string operationName)
+        public static IOperation CreateViewOperation(string operationName)
         {
             IOperation operation = null;
             if (operationName.Equals("spsListViews"))
@@ -642,7 +642,7 @@ namespace SharePointDataProvider
                 requestParams.HU("viewid", idParts[1]);
             }
             pendingBatch.Clear();
-            ((DefinitionRegistrar)(object)context).Go(GetParentPath(operationName), requestParams, (IResultSink)this);
+            ((DefinitionRegistrar)(object)context).Go(CreateViewOperation(operationName), requestParams, (IResultSink)this);
             // The LIMIT is read only after the call and only when it can be evaluated. It stays -1
             // otherwise.
             if (!(queryParser == null || queryParser.GetSelect() == null || queryParser.GetSelect().GetLimitExpr() == null || !queryParser.GetSelect().GetLimitExpr().IsEvaluatable()))
