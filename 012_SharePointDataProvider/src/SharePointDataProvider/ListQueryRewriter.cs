@@ -34,12 +34,12 @@ namespace SharePointDataProvider
 			includeAll = value;
 		}
 
-		protected internal override QueryRewriterBase.eK RewriteExpression(CamlBuilder theQuery, CamlBuilder rawQuery, SqlExpression currentExpression, 
+		protected internal override QueryRewriterBase.RewriteResult RewriteExpression(CamlBuilder theQuery, CamlBuilder rawQuery, SqlExpression currentExpression, 
 			bool option, StringMap<string, string> values, string builder)
 		{
 			if (currentExpression is SqlConditionNot)
 			{
-				return QueryRewriterBase.eK.Unsupported;
+				return QueryRewriterBase.RewriteResult.Unsupported;
 			}
 			return base.RewriteExpression(theQuery, rawQuery, currentExpression, option, values, builder);
 		}

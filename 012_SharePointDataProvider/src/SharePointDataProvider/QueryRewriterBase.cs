@@ -15,7 +15,7 @@ namespace SharePointDataProvider
     internal abstract class QueryRewriterBase
     {
         /// <summary>How an expression was rewritten.</summary>
-        internal enum eK
+        internal enum RewriteResult
         {
             Supported,
             Unsupported
@@ -38,7 +38,7 @@ namespace SharePointDataProvider
             if (criteria != null)
             {
                 CamlBuilder query = new CamlBuilder();
-                if (!keepCriteria && RewriteExpression(query, null, criteria, false, null, null) == eK.Supported)
+                if (!keepCriteria && RewriteExpression(query, null, criteria, false, null, null) == RewriteResult.Supported)
                 {
                     filter = query.ToString();
                 }
@@ -84,37 +84,37 @@ namespace SharePointDataProvider
             }
         }
 
-        protected internal virtual eK RewriteExpression(CamlBuilder theQuery, CamlBuilder rawQuery, SqlExpression currentExpression, bool option, StringMap<string, string> values, string builder)
+        protected internal virtual RewriteResult RewriteExpression(CamlBuilder theQuery, CamlBuilder rawQuery, SqlExpression currentExpression, bool option, StringMap<string, string> values, string builder)
         {
             SqlCondition condition = currentExpression as SqlCondition;
             if (condition != null)
             {
                 CamlBuilder left = new CamlBuilder();
                 CamlBuilder right = new CamlBuilder();
-                if (RewriteExpression(left, rawQuery, condition.GetLeft(), option, values, builder) != eK.Supported || RewriteExpression(right, rawQuery, condition.GetRight(), option, values, builder) != eK.Supported)
+                if (RewriteExpression(left, rawQuery, condition.GetLeft(), option, values, builder) != RewriteResult.Supported || RewriteExpression(right, rawQuery, condition.GetRight(), option, values, builder) != RewriteResult.Supported)
                 {
-                    return eK.Unsupported;
+                    return RewriteResult.Unsupported;
                 }
                 theQuery.JJ("(").JJ(left.ToString()).JJ(condition.GetLogicOp() == SqlLogicalOperator.Or ? " or " : " and ").JJ(right.ToString()).JJ(")");
-                return eK.Supported;
+                return RewriteResult.Supported;
             }
             SqlCriteria criteria = currentExpression as SqlCriteria;
             SqlColumn column = criteria == null ? null : criteria.GetLeft() as SqlColumn;
             if (column == null || !(column is SqlGeneralColumn))
             {
-                return eK.Unsupported;
+                return RewriteResult.Unsupported;
             }
             string name = column.GetColumnName();
             ComparisonType op = criteria.GetOperator();
             if (op == ComparisonType.IS_NULL || op == ComparisonType.IS_NOT_NULL)
             {
                 theQuery.JJ(name).JJ(op == ComparisonType.IS_NULL ? " eq null" : " ne null");
-                return eK.Supported;
+                return RewriteResult.Supported;
             }
             SqlValueExpression valueExpression = criteria.GetRight() as SqlValueExpression;
             if (valueExpression == null)
             {
-                return eK.Unsupported;
+                return RewriteResult.Unsupported;
             }
             SqlValue value = valueExpression.Evaluate();
             if (op == ComparisonType.LIKE)
@@ -123,7 +123,7 @@ namespace SharePointDataProvider
                 string inner = pattern.Trim('%');
                 if (inner.IndexOfAny(new[] { '%', '_' }) >= 0)
                 {
-                    return eK.Unsupported;
+                    return RewriteResult.Unsupported;
                 }
                 if (pattern.StartsWith("%") && pattern.EndsWith("%") && pattern.Length > 1)
                 {
@@ -139,17 +139,17 @@ namespace SharePointDataProvider
                 }
                 else
                 {
-                    return eK.Unsupported;
+                    return RewriteResult.Unsupported;
                 }
-                return eK.Supported;
+                return RewriteResult.Supported;
             }
             string odataOp = ODataOperator(op);
             if (odataOp == null)
             {
-                return eK.Unsupported;
+                return RewriteResult.Unsupported;
             }
             theQuery.JJ(name).JJ(" ").JJ(odataOp).JJ(" ").JJ(Literal(value));
-            return eK.Supported;
+            return RewriteResult.Supported;
         }
 
         private static string ODataOperator(ComparisonType op)
