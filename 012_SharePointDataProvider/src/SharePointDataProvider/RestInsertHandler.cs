@@ -1,5 +1,5 @@
 namespace SharePointDataProvider {
-    class OAuthHandler : OAuthHandlerBase, IOperation {
+    class RestInsertHandler : RestInsertHandlerBase, IOperation {
         public void Execute(RequestContext f) {
             base.d(f);
             // These three flags are reset before the connection is configured and the call is
