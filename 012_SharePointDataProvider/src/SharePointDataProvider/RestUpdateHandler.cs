@@ -1,7 +1,7 @@
 using System;
 using EvdeFen.Sql;
 namespace SharePointDataProvider {
-    class BatchUpdateHandler : BatchHandlerBase, IOperation {
+    class RestUpdateHandler : RestUpdateHandlerBase, IOperation {
         public void Execute(RequestContext f) {
             d(f);
             this.ddp = false;
