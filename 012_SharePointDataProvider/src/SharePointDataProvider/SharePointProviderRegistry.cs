@@ -84,7 +84,7 @@ namespace SharePointDataProvider
 			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTESEARCH", typeof(SelectQueryHandler));
 			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTEINSERT", typeof(RestInsertHandler));
 			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTEUPDATE", typeof(RestUpdateHandler));
-			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTEDELETE", typeof(ApiUrlHandler));
+			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTEDELETE", typeof(RestDeleteHandler));
 			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.GETADMINOAUTHAUTHORIZATIONURL", typeof(AdminAuthHandler));
 
 			SqlParser.RegisterDialectProcessor(new SharePointDialectProcessor());

@@ -1,6 +1,6 @@
 using EvdeFen.Sql;
 namespace SharePointDataProvider {
-    class ApiUrlHandler : ApiHandlerBase, IOperation {
+    class RestDeleteHandler : RestDeleteHandlerBase, IOperation {
         public void Execute(RequestContext f) {
             d(f);
             AuthSettingsProvider.ConfigureConnection(ddt, f, ddm);
