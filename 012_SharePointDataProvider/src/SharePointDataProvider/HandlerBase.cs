@@ -10,13 +10,13 @@ namespace SharePointDataProvider
     internal abstract class HandlerBase
     {
         /// <summary>The request settings (url, repeatElementXPath, ...).</summary>
-        protected internal ConnectionParameters ddm;
+        protected internal ConnectionParameters requestSettings;
         /// <summary>The connection.</summary>
-        protected internal ConnectionInfo ddt;
+        protected internal ConnectionInfo siteConnection;
         /// <summary>The site's base URL, ending in "/".</summary>
-        protected internal string ddn;
+        protected internal string siteUrl;
         /// <summary>The context the handler runs in.</summary>
-        protected internal RequestContext ddl;
+        protected internal RequestContext handlerContext;
         protected internal bool ddp = true;
         protected internal bool ddq = true;
         protected internal bool dej = true;
@@ -24,11 +24,11 @@ namespace SharePointDataProvider
         /// <summary>Prepares the handler for the request in context.</summary>
         public virtual void d(RequestContext context)
         {
-            ddl = context;
-            ddm = new ConnectionParameters();
-            ddm.CopyFrom(context.mx());
-            ddt = (ConnectionInfo)context.mb("connection");
-            ddn = ddt == null ? "" : ddt.GetSiteUrl();
+            handlerContext = context;
+            requestSettings = new ConnectionParameters();
+            requestSettings.CopyFrom(context.mx());
+            siteConnection = (ConnectionInfo)context.mb("connection");
+            siteUrl = siteConnection == null ? "" : siteConnection.GetSiteUrl();
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace SharePointDataProvider
         /// </summary>
         protected internal System.Xml.XmlDocument GetXml(string url, string accept)
         {
-            HttpRequest request = new HttpRequest(ddm);
+            HttpRequest request = new HttpRequest(requestSettings);
             request.wT(url);
             request.qj(accept);
             HttpResponseReader reader = new HttpResponseReader(request);
@@ -59,12 +59,12 @@ namespace SharePointDataProvider
         /// </summary>
         public virtual void w(RequestContext context)
         {
-            HttpRequest request = new HttpRequest(ddm);
-            request.wT(ddm.mY("url"));
+            HttpRequest request = new HttpRequest(requestSettings);
+            request.wT(requestSettings.mY("url"));
             request.qj("application/atom+xml");
-            if (!StringHelper.qu(ddm.mY("header:name")))
+            if (!StringHelper.qu(requestSettings.mY("header:name")))
             {
-                request.GetHeaders()[ddm.mY("header:name")] = ddm.mY("header:value");
+                request.GetHeaders()[requestSettings.mY("header:name")] = requestSettings.mY("header:value");
             }
             HttpResponseReader reader = new HttpResponseReader(request);
             string text = reader.Send("GET");
@@ -72,7 +72,7 @@ namespace SharePointDataProvider
             {
                 throw new ConnectorException(reader.e().ToString(), "Unrecognized response from the server: " + reader.e() + ".");
             }
-            string repeat = ddm.mY("repeatElementXPath");
+            string repeat = requestSettings.mY("repeatElementXPath");
             if (StringHelper.qu(repeat))
             {
                 return;
@@ -137,13 +137,13 @@ namespace SharePointDataProvider
         /// <summary>The list item URL of the statement's table (its other:TableHref).</summary>
         protected internal string ItemsUrl(string table)
         {
-            return CacheWriter.o(ddt, null, null, table, true, true).GetExtraInfo("other:TableHref");
+            return CacheWriter.o(siteConnection, null, null, table, true, true).GetExtraInfo("other:TableHref");
         }
 
         /// <summary>The item type of the statement's table ("SP.Data.TasksListItem").</summary>
         protected internal string ItemType(string table)
         {
-            return "SP.Data." + CacheWriter.o(ddt, null, null, table, true, true).GetExtraInfo("entity");
+            return "SP.Data." + CacheWriter.o(siteConnection, null, null, table, true, true).GetExtraInfo("entity");
         }
 
         /// <summary>
@@ -153,13 +153,13 @@ namespace SharePointDataProvider
         /// </summary>
         protected internal string SendJson(string url, string method, string body)
         {
-            HttpRequest request = new HttpRequest(ddm);
+            HttpRequest request = new HttpRequest(requestSettings);
             request.wT(url);
             request.qj("application/json;odata=verbose");
             request.O("application/json;odata=verbose");
-            if (!StringHelper.qu(ddm.mY("header:name")))
+            if (!StringHelper.qu(requestSettings.mY("header:name")))
             {
-                request.GetHeaders()[ddm.mY("header:name")] = ddm.mY("header:value");
+                request.GetHeaders()[requestSettings.mY("header:name")] = requestSettings.mY("header:value");
             }
             if (method != "POST")
             {
@@ -229,7 +229,7 @@ namespace SharePointDataProvider
             select.SetTable(statement.GetTable());
             select.SetCriteria(statement.GetCriteria());
             RequestContext search = new RequestContext();
-            search.SetObject("connection", ddt);
+            search.SetObject("connection", siteConnection);
             search.SetObject("query", new EvdeFen.Sql.SqlParser(select));
             foreach (EvdeFen.Script.ScriptItem row in search.Query(new SelectQueryHandler(), context.mx()))
             {

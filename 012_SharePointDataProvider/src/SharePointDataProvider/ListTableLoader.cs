@@ -27,13 +27,13 @@ namespace SharePointDataProvider
 		{
 			((HandlerBase)this).d(requestObject);
 			ddp = false;
-			AuthSettingsProvider.ConfigureConnection((IDataConnection)ddt, requestObject, ddm);
-			ddm.HU("url", ddn + "_api");
+			AuthSettingsProvider.ConfigureConnection((IDataConnection)siteConnection, requestObject, requestSettings);
+			requestSettings.HU("url", siteUrl + "_api");
 			
 			lists = new ItemList<ConnectionParameters>();
-			ddm.HU("url", ddn + "_api/lists");
-			ddm.HU("repeatElementXPath", "/feed/entry/");
-			ddl.Go(new ListCollectionReader(), ddm, this);
+			requestSettings.HU("url", siteUrl + "_api/lists");
+			requestSettings.HU("repeatElementXPath", "/feed/entry/");
+			handlerContext.Go(new ListCollectionReader(), requestSettings, this);
 			
 			// Process the lists.
 			foreach (ConnectionParameters list in lists)
@@ -44,7 +44,7 @@ namespace SharePointDataProvider
 				{
 					entityType = StringHelper.qg(entityType, @"SP.Data.", "");
 				}
-				string href = ddn + "_api/" + list.mY("link@href") + "/Items";
+				string href = siteUrl + "_api/" + list.mY("link@href") + "/Items";
 				this.WriteTable(requestObject, listTitle, href, @"EntitySet",
 				       entityType, list.mY("content_properties_EntityTypeName"), list.mY("content_properties_ItemCount"));
 			}
@@ -70,8 +70,8 @@ namespace SharePointDataProvider
 		
 		private void WriteTable(RequestContext requestObject, string name, string href, string entityKind, string entity, string entityTypeName, string itemCount)
 		{
-			requestObject.ab("BaseCatalogName", ddt.GetCatalogName());
-			requestObject.ab("BaseSchemaName", ddt.GetSchemaName());
+			requestObject.ab("BaseCatalogName", siteConnection.GetCatalogName());
+			requestObject.ab("BaseSchemaName", siteConnection.GetSchemaName());
 			requestObject.ab("TableName", name);
 			requestObject.ab("TableType", @"TABLE");
 

@@ -33,8 +33,8 @@ namespace SharePointDataProvider
                 request.ab("other:internalcolumnname", column.H);
                 request.ab("TableName", tableName);
                 request.ab("DataTypeName", HandlerBase.y(TypeMapper.s(column.Type)));
-                request.ab("BaseCatalogName", ddt.GetCatalogName());
-                request.ab("BaseSchemaName", ddt.GetSchemaName());
+                request.ab("BaseCatalogName", siteConnection.GetCatalogName());
+                request.ab("BaseSchemaName", siteConnection.GetSchemaName());
                 request.ab("Description", description);
                 request.mV();
             }
@@ -48,7 +48,7 @@ namespace SharePointDataProvider
         /// </summary>
         protected internal void y(RequestContext context)
         {
-            System.Xml.XmlDocument document = GetXml(ddm.mY("url") + "/$metadata", "application/xml");
+            System.Xml.XmlDocument document = GetXml(requestSettings.mY("url") + "/$metadata", "application/xml");
             System.Collections.Generic.Dictionary<string, TableDefinition> types = new System.Collections.Generic.Dictionary<string, TableDefinition>();
             foreach (System.Xml.XmlElement entity in document.GetElementsByTagName("EntityType", "*"))
             {

@@ -9,61 +9,61 @@ namespace SharePointDataProvider {
         /// </summary>
         public void Execute(RequestContext f) {
             d(f);
-            AuthSettingsProvider.ConfigureConnection(ddt, f, ddm);
+            AuthSettingsProvider.ConfigureConnection(siteConnection, f, requestSettings);
             string ab = f.mV("operationName");
             if (StringHelper.qM(ab, "GetOAuthAccessToken")) {
                 // A client-credentials grant is used only when the grant type is CLIENT and the
                 // auth scheme is SharePointOAuth; every other case uses the refresh-token grant.
-                if (StringHelper.qM(ddm.mY("granttype"), "CLIENT") && StringHelper.qM(ddt.GetConnectionProperty("authscheme"), "SharePointOAuth")) {
-                    f.aT(new ClientCredentialsGrant(), ddm);
+                if (StringHelper.qM(requestSettings.mY("granttype"), "CLIENT") && StringHelper.qM(siteConnection.GetConnectionProperty("authscheme"), "SharePointOAuth")) {
+                    f.aT(new ClientCredentialsGrant(), requestSettings);
                 }
                 else {
-                    f.aT(new RefreshTokenGrant(), ddm);
+                    f.aT(new RefreshTokenGrant(), requestSettings);
                 }
             }
             else if (StringHelper.qM(ab, "GetOAuthAuthorizationURL")) {
-                f.aT(new AuthorizationUrlOperation(), ddm);
+                f.aT(new AuthorizationUrlOperation(), requestSettings);
             }
             else if (StringHelper.qM(ab, "RefreshOAuthAccessToken")) {
                 // Refreshing forces the grant type to REFRESH, whatever the caller passed.
-                ddm.HU("granttype", "REFRESH");
-                f.aT(new RefreshTokenGrant(), ddm);
+                requestSettings.HU("granttype", "REFRESH");
+                f.aT(new RefreshTokenGrant(), requestSettings);
             }
             else if (StringHelper.qM(ab, "DownloadDocument")) {
-                f.aT(new DownloadDocumentOperation(), ddm);
+                f.aT(new DownloadDocumentOperation(), requestSettings);
             }
             else if (StringHelper.qM(ab, "DownloadAttachment")) {
-                f.aT(new DownloadAttachmentOperation(), ddm);
+                f.aT(new DownloadAttachmentOperation(), requestSettings);
             }
             else if (StringHelper.qM(ab, "GetCurrentUser")) {
-                f.aT(new CurrentUserOperation(), ddm);
+                f.aT(new CurrentUserOperation(), requestSettings);
             }
             else if (StringHelper.qM(ab, "CreateFolder")) {
-                f.aT(new FolderCreator(), ddm);
+                f.aT(new FolderCreator(), requestSettings);
             }
             else if (StringHelper.qM(ab, "UploadDocument")) {
-                f.aT(new UploadDocumentOperation(), ddm);
+                f.aT(new UploadDocumentOperation(), requestSettings);
             }
             else if (StringHelper.qM(ab, "DeleteDocument")) {
-                f.aT(new DocumentDeleter(), ddm);
+                f.aT(new DocumentDeleter(), requestSettings);
             }
             else if (StringHelper.qM(ab, "CheckInDocument")) {
-                f.aT(new DocumentCheckIn(), ddm);
+                f.aT(new DocumentCheckIn(), requestSettings);
             }
             else if (StringHelper.qM(ab, "CheckOutDocument")) {
-                f.aT(new DocumentCheckOut(), ddm);
+                f.aT(new DocumentCheckOut(), requestSettings);
             }
             else if (StringHelper.qM(ab, "CopyDocument")) {
-                f.aT(new FileCopier(), ddm);
+                f.aT(new FileCopier(), requestSettings);
             }
             else if (StringHelper.qM(ab, "DiscardCheckOutDocument")) {
-                f.aT(new DocumentUndoCheckOut(), ddm);
+                f.aT(new DocumentUndoCheckOut(), requestSettings);
             }
             else if (StringHelper.qM(ab, "AddAttachment")) {
-                f.aT(new AttachmentUploader(), ddm);
+                f.aT(new AttachmentUploader(), requestSettings);
             }
             else if (StringHelper.qM(ab, "DeleteAttachment")) {
-                f.aT(new AttachmentDeleter(), ddm);
+                f.aT(new AttachmentDeleter(), requestSettings);
             }
         }
     }

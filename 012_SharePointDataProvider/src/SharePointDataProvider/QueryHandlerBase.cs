@@ -30,13 +30,13 @@ namespace SharePointDataProvider
             string href = n;
             if (StringHelper.qu(href) && statement != null)
             {
-                TableInfo table = CacheWriter.o(ddt, null, null, statement.GetTableName(), true, true);
+                TableInfo table = CacheWriter.o(siteConnection, null, null, statement.GetTableName(), true, true);
                 href = table.GetExtraInfo("other:TableHref");
             }
             string query = "";
             // A table whose path the WHERE clause fills (deq false): its rows carry the values of
             // the columns that reflect the WHERE clause, which is checked on them, not sent.
-            ColumnInfo[] reflected = deq || statement == null ? new ColumnInfo[0] : System.Array.FindAll(ddt.GetColumns(null, null, statement.GetTableName()), c => StringHelper.qx(c.GetExtraInfo("other:reflectvalue"), false));
+            ColumnInfo[] reflected = deq || statement == null ? new ColumnInfo[0] : System.Array.FindAll(siteConnection.GetColumns(null, null, statement.GetTableName()), c => StringHelper.qx(c.GetExtraInfo("other:reflectvalue"), false));
             if (b != null && statement != null)
             {
                 b.keepCriteria = !deq;

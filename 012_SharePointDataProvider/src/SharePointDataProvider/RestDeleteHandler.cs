@@ -3,9 +3,9 @@ namespace SharePointDataProvider {
     class RestDeleteHandler : RestDeleteHandlerBase, IOperation {
         public void Execute(RequestContext f) {
             d(f);
-            AuthSettingsProvider.ConfigureConnection(ddt, f, ddm);
+            AuthSettingsProvider.ConfigureConnection(siteConnection, f, requestSettings);
             // Requests go to the site's _api endpoint.
-            ddm.HU("url", ddn + "_api");
+            requestSettings.HU("url", siteUrl + "_api");
             l(f);
         }
     }

@@ -7,8 +7,8 @@ namespace SharePointDataProvider {
             this.ddp = false;
             this.ddq = false;
             this.dej = false;
-            AuthSettingsProvider.ConfigureConnection(this.ddt, f, this.ddm);
-            this.ddm.HU("url", this.ddn + "_api");
+            AuthSettingsProvider.ConfigureConnection(this.siteConnection, f, this.requestSettings);
+            this.requestSettings.HU("url", this.siteUrl + "_api");
             this.w(f);
         }
     }

@@ -5,16 +5,16 @@ namespace SharePointDataProvider {
         public void Execute(RequestContext f) {
             d(f);
             this.ddp = false;
-            AuthSettingsProvider.ConfigureConnection(ddt, f, ddm);
-            ddm.HU("url", ddn + "_api");
+            AuthSettingsProvider.ConfigureConnection(siteConnection, f, requestSettings);
+            requestSettings.HU("url", siteUrl + "_api");
             SqlParser ab = (SqlParser)f.mb("query");
             // A batch update driven by a select must be filtered by at least one key column, or it
             // is rejected before any request is sent.
             if (ab.GetUpdate().GetSelect() != null) {
                 ColumnMapping ae = null;
                 try {
-                    SchemaTable table = ddt.WJ().F(new SqlTable(ab.GetUpdate().GetSelect().GetTable().GetName()));
-                    ae = new ColumnMapping(table, ab.GetUpdate().GetSelect().GetColumns(), ab.GetUpdate().GetColumns(), ab.GetUpdate().GetTable(), ddt);
+                    SchemaTable table = siteConnection.WJ().F(new SqlTable(ab.GetUpdate().GetSelect().GetTable().GetName()));
+                    ae = new ColumnMapping(table, ab.GetUpdate().GetSelect().GetColumns(), ab.GetUpdate().GetColumns(), ab.GetUpdate().GetTable(), siteConnection);
                 }
                 catch (Exception af) {
                     throw new BatchException(ExceptionDetails.w(af));

@@ -8,14 +8,14 @@ namespace SharePointDataProvider {
             // Sets the date format, the 5000 value and the flag before the query is rewritten.
             this.des = 5000;
             this.M = true;
-            AuthSettingsProvider.ConfigureConnection(this.ddt, f, this.ddm);
+            AuthSettingsProvider.ConfigureConnection(this.siteConnection, f, this.requestSettings);
             SqlParser ab = (SqlParser)f.mb("query");
             if (ab != null && ab.GetStatement() != null) {
                 string ae = ab.GetStatement().GetTableName();
                 TableInfo af = CacheWriter.F(f, ae, true);
                 this.b = new ListQueryRewriter();
-                ((ListQueryRewriter)this.b).SetIncludeAll(StringHelper.qx(this.ddt.GetConnectionProperty("DisableFilterLimit"), false));
-                ((ListQueryRewriter)this.b).SetCurrentTable(CacheWriter.o(this.ddt, null, null, ae, true, false));
+                ((ListQueryRewriter)this.b).SetIncludeAll(StringHelper.qx(this.siteConnection.GetConnectionProperty("DisableFilterLimit"), false));
+                ((ListQueryRewriter)this.b).SetCurrentTable(CacheWriter.o(this.siteConnection, null, null, ae, true, false));
                 // These tables have no list of their own; their request path comes from the
                 // table's "other:tablehref" template, filled in with values from the WHERE clause.
                 if (StringHelper.qM(ae, "Attachments") || StringHelper.qM(ae, "RoleAssignments") || StringHelper.qM(ae, "RoleAssignmentMember") || StringHelper.qM(ae, "RoleDefinitionBindings") || StringHelper.qM(ae, "Subsites") || StringHelper.qM(ae, "Users")) {
@@ -39,21 +39,21 @@ namespace SharePointDataProvider {
                         // a List (or GroupId), the second with it.
                         string[] bb = StringHelper.nw(af.GetExtraInfo("other:tablehref"), ";");
                         if (StringHelper.qM(ae, "RoleAssignments")) {
-                            this.n = this.del = this.ddn + (StringHelper.qu(ah) ? bb[0] : StringHelper.qg(bb[1], "{List}", ah));
+                            this.n = this.del = this.siteUrl + (StringHelper.qu(ah) ? bb[0] : StringHelper.qg(bb[1], "{List}", ah));
                         }
                         else if (StringHelper.qM(ae, "RoleAssignmentMember") || StringHelper.qM(ae, "RoleDefinitionBindings")) {
-                            this.n = this.del = this.ddn + (StringHelper.qu(ah) ? StringHelper.qg(bb[0], "{PrincipalId}", ba) : StringHelper.qg(StringHelper.qg(bb[1], "{PrincipalId}", ba), "{List}", ah));
+                            this.n = this.del = this.siteUrl + (StringHelper.qu(ah) ? StringHelper.qg(bb[0], "{PrincipalId}", ba) : StringHelper.qg(StringHelper.qg(bb[1], "{PrincipalId}", ba), "{List}", ah));
                         }
                         else {
-                            this.n = this.del = this.ddn + (StringHelper.qu(ax) ? bb[0] : StringHelper.qg(bb[1], "{GroupId}", ax));
+                            this.n = this.del = this.siteUrl + (StringHelper.qu(ax) ? bb[0] : StringHelper.qg(bb[1], "{GroupId}", ax));
                         }
                     }
                 }
             }
-            this.ddm.HU("url", this.ddn + "_api");
+            this.requestSettings.HU("url", this.siteUrl + "_api");
             // Caps the generated select list at 1500 characters.
-            this.ddm.HU("maxselectlength", "1500");
-            this.ddm.HU("setIndexParentNodes", "true");
+            this.requestSettings.HU("maxselectlength", "1500");
+            this.requestSettings.HU("setIndexParentNodes", "true");
             this.w(f);
         }
     }

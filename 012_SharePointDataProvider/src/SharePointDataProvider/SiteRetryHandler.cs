@@ -11,9 +11,9 @@ namespace SharePointDataProvider
 		{
 			this.d(requestObject);
 			
-			AuthSettingsProvider.ConfigureConnection((IDataConnection)ddt, requestObject, ddm);
-			bool isOnPremise = StringHelper.qM(ddm.mY("edition"), @"sharepointonpremise");
-			ddm.HU("url", ddn + "_api/" + ( isOnPremise ? "web/" : ""));
+			AuthSettingsProvider.ConfigureConnection((IDataConnection)siteConnection, requestObject, requestSettings);
+			bool isOnPremise = StringHelper.qM(requestSettings.mY("edition"), @"sharepointonpremise");
+			requestSettings.HU("url", siteUrl + "_api/" + ( isOnPremise ? "web/" : ""));
 			
 			try {
 				this.u(requestObject);

@@ -10,8 +10,8 @@ namespace SharePointDataProvider
 			this.d(requestObject);
 			ddq = false;
 			dfp = false;
-			AuthSettingsProvider.ConfigureConnection((IDataConnection)ddt, requestObject, ddm);
-			ddm.HU("url", ddn + "_api");
+			AuthSettingsProvider.ConfigureConnection((IDataConnection)siteConnection, requestObject, requestSettings);
+			requestSettings.HU("url", siteUrl + "_api");
 
 			// Load resource file definitions.
 			AddResourceColumns(@"Attachments", @"AttachmentsInternal.rsd");
@@ -27,12 +27,12 @@ namespace SharePointDataProvider
 
 				if (StringHelper.qu(tableName))
 				{
-					foreach (TableInfo tableInfo in ddt.GetTables(null, null, null))
+					foreach (TableInfo tableInfo in siteConnection.GetTables(null, null, null))
 					{
 						tablesByEntity.N(tableInfo.GetExtraInfo("entity"), tableInfo);
 					}
 					
-					foreach (TableInfo viewInfo in ddt.GetViews(null, null, null))
+					foreach (TableInfo viewInfo in siteConnection.GetViews(null, null, null))
 					{
 						if (viewInfo.GetExtraInfo("entity") != null)
 						{
@@ -64,11 +64,11 @@ namespace SharePointDataProvider
 		{
 			if (StringHelper.qM("Files", describeTableArgs.S) && !describeTableArgs.G)
 			{
-				ddl.ab("other:supportsorderby", "false");
+				handlerContext.ab("other:supportsorderby", "false");
 			}
 			else if (StringHelper.qM("Documents", describeTableArgs.S) && StringHelper.qM(describeTableArgs.d, "LinkFilename"))
 			{
-				ddl.ab("other:supportsfilter", "false");
+				handlerContext.ab("other:supportsfilter", "false");
 			}
 			if (!StringHelper.qb(new string[] { "Attachments", "Subsites", "RoleAssignments", "RoleAssignmentMember", "RoleDefinitionBindings"}, describeTableArgs.S, true))
 			{
@@ -90,21 +90,21 @@ namespace SharePointDataProvider
 				base.ApplyUserGroupColumns(writer, request, entityTable.GetTableName(), builder, options, describeColumnArgs, description);
 				if (StringHelper.qM(entityTable.GetTableName(), "Users") && !usersColumnsAdded)
 				{
-					AddColumnDefinition(ddl, @"Users", @"GroupId", "Edm.Int", "false", @"GroupId", @"The group id the user is added to.", "true");
+					AddColumnDefinition(handlerContext, @"Users", @"GroupId", "Edm.Int", "false", @"GroupId", @"The group id the user is added to.", "true");
 					usersColumnsAdded = true;
 				}
 			}
 			else if (StringHelper.qM(tableName, "Users") && !usersColumnsAdded)
 			{
-				AddColumnDefinition(ddl, @"Users", @"LoginName", "Edm.String", "false", @"LoginName", @"The login name of the user.", "false");
-				AddColumnDefinition(ddl, @"Users", @"Title", "Edm.String", "false", @"Title", @"The Title of the user.", "false");
-				AddColumnDefinition(ddl, @"Users", @"IsHiddenInUI", "Edm.Boolean", "false", @"IsHiddenInUI", @"A boolean indicating if the user is hidden in UI.", "false");
-				AddColumnDefinition(ddl, @"Users", @"GroupId", "Edm.Int", "false", @"GroupId", @"The group id the user is added to.", "true");
+				AddColumnDefinition(handlerContext, @"Users", @"LoginName", "Edm.String", "false", @"LoginName", @"The login name of the user.", "false");
+				AddColumnDefinition(handlerContext, @"Users", @"Title", "Edm.String", "false", @"Title", @"The Title of the user.", "false");
+				AddColumnDefinition(handlerContext, @"Users", @"IsHiddenInUI", "Edm.Boolean", "false", @"IsHiddenInUI", @"A boolean indicating if the user is hidden in UI.", "false");
+				AddColumnDefinition(handlerContext, @"Users", @"GroupId", "Edm.Int", "false", @"GroupId", @"The group id the user is added to.", "true");
 				usersColumnsAdded = true;
 			}
 			else if (StringHelper.qM(tableName, "Groups") && !groupsColumnsAdded)
 			{
-				AddColumnDefinition(ddl, @"Groups", @"Id", "Edm.Int", "false", @"Id", @"The Group Id", "false");
+				AddColumnDefinition(handlerContext, @"Groups", @"Id", "Edm.Int", "false", @"Id", @"The Group Id", "false");
 				groupsColumnsAdded = true;
 			}
 		}
@@ -119,7 +119,7 @@ namespace SharePointDataProvider
 		{
 			try
 			{
-				ResourceReader reader = new ResourceReader(ddt, null);
+				ResourceReader reader = new ResourceReader(siteConnection, null);
 				ItemList<ConnectionParameters> resourceDefs = reader.j(reader.g(resourceName));
 
 				foreach (ConnectionParameters resourceDef in resourceDefs)
@@ -127,7 +127,7 @@ namespace SharePointDataProvider
 					string resourceType = resourceDef.mY("info:type");
 					if (resourceType != null && (StringSlicer.t(resourceType, "data") || StringSlicer.t(resourceType, "input")))
 					{
-						AddColumnDefinition(ddl, tableName,
+						AddColumnDefinition(handlerContext, tableName,
 							resourceDef.mY("info:name"),
 							resourceDef.mY("info:datatype"),
 							resourceDef.mY("info:iskey"),
@@ -154,8 +154,8 @@ namespace SharePointDataProvider
 			request.ab("other:internalcolumnname", internalColumnName);
 			request.ab("TableName", tableName); 
 			request.ab("DataTypeName", HandlerBase.y(TypeMapper.s(dataType)));
-			request.ab("BaseCatalogName", ddt.GetCatalogName());
-			request.ab("BaseSchemaName", ddt.GetSchemaName());
+			request.ab("BaseCatalogName", siteConnection.GetCatalogName());
+			request.ab("BaseSchemaName", siteConnection.GetSchemaName());
 			request.ab("Description", description);
 			request.mV();
 		}

@@ -10,11 +10,11 @@ namespace SharePointDataProvider
 		public void Execute(RequestContext requestObject)
 		{
 			this.d(requestObject);
-			AuthSettingsProvider.ConfigureConnection((IDataConnection)ddt, requestObject, ddm);
-			ddm.HU("url", ddn + "_api");
+			AuthSettingsProvider.ConfigureConnection((IDataConnection)siteConnection, requestObject, requestSettings);
+			requestSettings.HU("url", siteUrl + "_api");
 			
 			// The easy ones first.
-			this.WriteView(requestObject, @"Groups", ddn + "_api/web/SiteGroups", @"EntitySet", 
+			this.WriteView(requestObject, @"Groups", siteUrl + "_api/web/SiteGroups", @"EntitySet", 
 			       @"Groups1"
 				);
 
@@ -22,23 +22,23 @@ namespace SharePointDataProvider
 			       @"Users1"
 				);
 				
-			this.WriteView(requestObject, @"Roles", ddn + "_api/web/RoleDefinitions", @"EntitySet",
+			this.WriteView(requestObject, @"Roles", siteUrl + "_api/web/RoleDefinitions", @"EntitySet",
 			       @"RoleDefinitions"
 				);
 				
-			this.WriteView(requestObject, @"Files", ddn + "_api/files", @"EntitySet", 
+			this.WriteView(requestObject, @"Files", siteUrl + "_api/files", @"EntitySet", 
 			       @"Files"
 				);
 				
-			this.WriteView(requestObject, @"Lists", ddn + "_api/web/Lists", @"EntitySet", 
+			this.WriteView(requestObject, @"Lists", siteUrl + "_api/web/Lists", @"EntitySet", 
 			       @"Lists"
 				);
 				
-			this.WriteView(requestObject, @"Attachments", ddn + "_api/web/lists/getbytitle('{List}')/items({ItemID})/AttachmentFiles", @"EntitySet", 
+			this.WriteView(requestObject, @"Attachments", siteUrl + "_api/web/lists/getbytitle('{List}')/items({ItemID})/AttachmentFiles", @"EntitySet", 
 			       @"AttachmentFiles"
 				);
 				
-			this.WriteView(requestObject, @"SubSites", ddn + @"_api/web/webs", @"EntitySet", 
+			this.WriteView(requestObject, @"SubSites", siteUrl + @"_api/web/webs", @"EntitySet", 
 			       @"Webs"
 				);
 				
@@ -58,8 +58,8 @@ namespace SharePointDataProvider
 		
 		private void WriteView(RequestContext requestObject, string name, string href, string entityKind, string entity)
 		{
-			requestObject.ab("BaseCatalogName", ddt.GetCatalogName());
-			requestObject.ab("BaseSchemaName", ddt.GetSchemaName());
+			requestObject.ab("BaseCatalogName", siteConnection.GetCatalogName());
+			requestObject.ab("BaseSchemaName", siteConnection.GetSchemaName());
 			requestObject.ab("TableName", name);
 			requestObject.ab("TableType", @"VIEW");
 
