@@ -85,16 +85,16 @@ namespace ProviderMetadata
 			mConnection= aConn;
 
 			// The proxy and session option come from the extended connection, either directly or
-			// wrapped inside ot. Otherwise a new proxy client is created. The session option stays
+			// wrapped inside WrappedConnection. Otherwise a new proxy client is created. The session option stays
 			// "0" when the wrapped connection is not extended.
 			if (mConnection is ExtendedConnection)
 			{
 				proxyClient = ((ExtendedConnection)mConnection).CQ();
 				value = ((ExtendedConnection)mConnection).YQ();
 			}
-			else if (mConnection is ot)
+			else if (mConnection is WrappedConnection)
 			{
-				EvdeFen.Sql.IDataConnection drive=((ot)mConnection).x();
+				EvdeFen.Sql.IDataConnection drive=((WrappedConnection)mConnection).x();
                 if (drive is ExtendedConnection)
                 {
                     proxyClient = ((ExtendedConnection)drive).CQ();
@@ -190,15 +190,15 @@ namespace ProviderMetadata
             
             mSession.D(aSessionOption);
 
-            ot mysqlConn;
+            WrappedConnection mysqlConn;
             bcc sshClient;
             ConnectionContext invokable;
 
-            // Only for an ot connection does the channel get the bcc client, plus the qH context
+            // Only for a WrappedConnection does the channel get the bcc client, plus the qH context
             // when the inner connection is one.
-            if (mConnection is ot)
+            if (mConnection is WrappedConnection)
             {
-                mysqlConn = (ot)mConnection;
+                mysqlConn = (WrappedConnection)mConnection;
                 sshClient = new bcc(mysqlConn, mLog);
                 invokable = mysqlConn.x();
                 if (invokable is qH)

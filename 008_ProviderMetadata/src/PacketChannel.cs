@@ -164,7 +164,7 @@ namespace ProviderMetadata
             return client != null && client.Connected;
         }
 
-        /// <summary>Sets the SSH client of a wrapped connection (ot) that the socket goes through.</summary>
+        /// <summary>Sets the SSH client of a wrapped connection (WrappedConnection) that the socket goes through.</summary>
         public void W(bcc client)
         {
             sshClient = client;
