@@ -191,19 +191,19 @@ namespace ProviderMetadata
             mSession.D(aSessionOption);
 
             WrappedConnection mysqlConn;
-            bcc sshClient;
+            SshCallbacks sshClient;
             ConnectionContext invokable;
 
-            // Only for a WrappedConnection does the channel get the bcc client, plus the qH context
+            // Only for a WrappedConnection does the channel get the SshCallbacks client, plus the SshCallbackContext context
             // when the inner connection is one.
             if (mConnection is WrappedConnection)
             {
                 mysqlConn = (WrappedConnection)mConnection;
-                sshClient = new bcc(mysqlConn, mLog);
+                sshClient = new SshCallbacks(mysqlConn, mLog);
                 invokable = mysqlConn.x();
-                if (invokable is qH)
+                if (invokable is SshCallbackContext)
                 {
-                    sshClient.J((qH)invokable);
+                    sshClient.J((SshCallbackContext)invokable);
                 }
                 mSession.W(sshClient);
             }

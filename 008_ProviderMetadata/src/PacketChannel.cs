@@ -43,7 +43,7 @@ namespace ProviderMetadata
         private string sshPassword;
         private string sshUser;
         private string sshAuthMode;
-        private bcc sshClient;
+        private SshCallbacks sshClient;
 
         public PacketChannel(string host, int port)
         {
@@ -165,7 +165,7 @@ namespace ProviderMetadata
         }
 
         /// <summary>Sets the SSH client of a wrapped connection (WrappedConnection) that the socket goes through.</summary>
-        public void W(bcc client)
+        public void W(SshCallbacks client)
         {
             sshClient = client;
         }

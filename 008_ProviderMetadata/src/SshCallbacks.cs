@@ -4,19 +4,19 @@ namespace ProviderMetadata
     /// The SSH callbacks of a wrapped connection (WrappedConnection): they log to the session's log and report
     /// to the context that J sets.
     /// </summary>
-    internal class bcc
+    internal class SshCallbacks
     {
         private readonly WrappedConnection connection;
         private readonly SqlLogger log;
-        private qH context;
+        private SshCallbackContext context;
 
-        public bcc(WrappedConnection connection, SqlLogger log)
+        public SshCallbacks(WrappedConnection connection, SqlLogger log)
         {
             this.connection = connection;
             this.log = log;
         }
 
-        public void J(qH value)
+        public void J(SshCallbackContext value)
         {
             context = value;
         }
