@@ -9,7 +9,7 @@ namespace ProviderMetadata
     {
         private StateHolder state;
         private bool running;
-        private int maxInFlight = bcg.daf;
+        private int maxInFlight = ProtocolLimits.daf;
 
         /// <summary>Sets the state of the statement about to run.</summary>
         public void D(StateHolder holder)

@@ -60,7 +60,7 @@ namespace ProviderMetadata
 
         private ParameterBuilder firewallPassword = new ParameterBuilder();
 
-        private int maxInFlight = bcg.daf;
+        private int maxInFlight = ProtocolLimits.daf;
 
         private int serverTimeoutForNetReadWrite = -1;
 

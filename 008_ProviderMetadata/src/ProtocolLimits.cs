@@ -3,7 +3,7 @@ namespace ProviderMetadata
     /// <summary>
     /// Protocol limits: daf is the default number of requests a channel keeps in flight.
     /// </summary>
-    internal static class bcg
+    internal static class ProtocolLimits
     {
         internal const int daf = 1;
     }
