@@ -878,7 +878,7 @@ namespace ProviderMetadata
                     byte packetLen5 = startEvent[4];
                     if (packetLen5 == 255)
                     {
-                        ErrorPacket mpu = PacketHelpers.S(new PacketReader(startEvent), connectionState.g(), bgl.m);
+                        ErrorPacket mpu = PacketHelpers.S(new PacketReader(startEvent), connectionState.g(), ProtocolDefaults.DefaultEncoding);
                         if (mpu.L() == 1053)
                         {
                             throw new BadStatementException("Handshake", mpu.Y());
@@ -971,7 +971,7 @@ namespace ProviderMetadata
                     {
                         PacketReader packetReader = new PacketReader(answer);
                         packetReader.si(5);
-                        authPluginType = PacketHelpers.c(packetReader, bgl.m, 1);
+                        authPluginType = PacketHelpers.c(packetReader, ProtocolDefaults.DefaultEncoding, 1);
 
                         // The clear-password switch keeps the original challenge. Every other
                         // plugin rereads it from the switch packet and drops its final terminator
@@ -1055,7 +1055,7 @@ namespace ProviderMetadata
                 else 
                 if (firstByte == 255)
                 {
-                    ErrorPacket sq = PacketHelpers.S(new PacketReader(answer), connectionState.g(), bgl.m);
+                    ErrorPacket sq = PacketHelpers.S(new PacketReader(answer), connectionState.g(), ProtocolDefaults.DefaultEncoding);
                     string errorMessage = sq.Y();
 
                     mLog.Log(0, "Error", errorMessage);

@@ -88,7 +88,7 @@ namespace ProviderMetadata
                 reader.sy();
                 error.sqlState = Encoding.ASCII.GetString(reader.sN(5));
             }
-            error.message = (encoding ?? bgl.m).GetString(reader.sN(reader.vG()));
+            error.message = (encoding ?? ProtocolDefaults.DefaultEncoding).GetString(reader.sN(reader.vG()));
             return error;
         }
 
@@ -104,7 +104,7 @@ namespace ProviderMetadata
             if (reader.vG() >= 2)
                 ok.warnings = (int)reader.ReadFixed(2);
             if (reader.vG() > 0)
-                ok.info = (encoding ?? bgl.m).GetString(reader.sN(reader.vG()));
+                ok.info = (encoding ?? ProtocolDefaults.DefaultEncoding).GetString(reader.sN(reader.vG()));
             return ok;
         }
 

@@ -70,7 +70,7 @@ namespace ProviderMetadata
         /// <summary>Writes the handshake response (protocol 41).</summary>
         internal static void S(string authPlugin, byte[] challenge, int challengeLength, int serverFlags, int clientFlags, int maxPacketSize, string user, string password, string database, int collation, CharsetInfo charset, PacketWriter writer)
         {
-            Encoding encoding = charset == null ? bgl.m : charset.S();
+            Encoding encoding = charset == null ? ProtocolDefaults.DefaultEncoding : charset.S();
             int flags = serverFlags == 0 ? clientFlags : clientFlags & serverFlags;
             writer.k(flags, 4);
             writer.k(maxPacketSize, 4);
@@ -283,7 +283,7 @@ namespace ProviderMetadata
         internal static void m(string sql, CharsetInfo charset, PacketWriter writer)
         {
             writer.x(3);
-            writer.c((charset == null ? bgl.m : charset.S()).GetBytes(sql ?? ""));
+            writer.c((charset == null ? ProtocolDefaults.DefaultEncoding : charset.S()).GetBytes(sql ?? ""));
         }
 
         /// <summary>
