@@ -1087,7 +1087,7 @@ namespace ProviderMetadata
 
 		private byte[] AuthenticateWindows( int aNtlmVersion, string aDomainUser, string aPassword, byte aFromAuthenticationPacketSequence)
         {
-            mko ntlmNegotiateBuilder = new mko();
+            NtlmAuthenticator ntlmNegotiateBuilder = new NtlmAuthenticator();
             byte[] ntlmAuthenticationBuilder;
             
             ntlmNegotiateBuilder.D(aDomainUser);
@@ -1099,7 +1099,7 @@ namespace ProviderMetadata
             byte[] authenticationMessage;
             PacketWriter clientSwitch = new PacketWriter();
             byte[] clientSwitchAuth;
-            bgz mediaDecoder;
+            AuthMoreDataReader mediaDecoder;
             byte[] mediaPacket;
             SpnegoTargetToken converter;
             byte[] typeBuffer;
@@ -1116,7 +1116,7 @@ namespace ProviderMetadata
             // unchanged as the final answer.
             if (PacketHelpers.D(authenticationMessage) == 1) 
             {
-                mediaDecoder = new bgz(authenticationMessage);
+                mediaDecoder = new AuthMoreDataReader(authenticationMessage);
                 mediaDecoder.E();
                 // The next sequence number is the received one plus one. The second read advances
                 // past a field that is not used.
@@ -1137,7 +1137,7 @@ namespace ProviderMetadata
                 body = mSession.W().V(true);
                 if (PacketHelpers.D(body) == 1)
                 {
-                    mediaDecoder = new bgz(body);
+                    mediaDecoder = new AuthMoreDataReader(body);
                     mediaDecoder.E();
                     aFromAuthenticationPacketSequence = (byte)(mediaDecoder.a() + 1);
                     mediaDecoder.a();

@@ -6,7 +6,7 @@ namespace ProviderMetadata
     /// challenge, V answers it and J() is the authenticate message. NTLM is not available here:
     /// I refuses, so Windows authentication fails with a DataAccessException.
     /// </summary>
-    internal class mko
+    internal class NtlmAuthenticator
     {
         private string user;
         private string password;

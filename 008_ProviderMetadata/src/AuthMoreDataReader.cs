@@ -5,9 +5,9 @@ namespace ProviderMetadata
     /// length bytes, a reads one byte (the sequence number, then the 0x01 marker), g returns the
     /// rest, the token.
     /// </summary>
-    internal class bgz : Asn1Reader
+    internal class AuthMoreDataReader : Asn1Reader
     {
-        public bgz(byte[] packet) : base(packet)
+        public AuthMoreDataReader(byte[] packet) : base(packet)
         {
         }
 
