@@ -1260,7 +1260,7 @@ namespace ProviderMetadata
 				if (!StringUtil.BH(text))
 				{
 					ExpressionList<ConnectionSettings> list = new ExpressionList<ConnectionSettings>();
-					ConnectionSettings value = new blP(new EntityAnnotations(), true);
+					ConnectionSettings value = new ElementSettings(new EntityAnnotations(), true);
 					value.Tr(text, A_2);
 					list.Add(value);
 					ConnectionContext context = (ConnectionContext)this._dataConnection;

@@ -4,12 +4,12 @@ namespace ProviderMetadata
     /// An item made from an element: the settings start as the element row's values, each under
     /// its column's name; readOnly tells whether the item may be changed after that.
     /// </summary>
-    internal class blP : ConnectionSettings
+    internal class ElementSettings : ConnectionSettings
     {
         private readonly EntityAnnotations element;
         private readonly bool readOnly;
 
-        public blP(EntityAnnotations element, bool readOnly)
+        public ElementSettings(EntityAnnotations element, bool readOnly)
         {
             this.element = element;
             this.readOnly = readOnly;
