@@ -45,7 +45,7 @@ namespace ProviderMetadata
         public abstract ExtendedConnection Cr();
 
         /// <summary>The tracker of generated keys.</summary>
-        public abstract go CH();
+        public abstract LastWriteKeys CH();
 
         /// <summary>Logs the message at the level under the category and subcategory.</summary>
         public void i(string message, int level, string category, string subcategory)

@@ -270,12 +270,12 @@ namespace ProviderMetadata
         }
 
         /// <summary>The keys that this connection's last INSERT generated.</summary>
-        public override go CH()
+        public override LastWriteKeys CH()
         {
             return generatedKeys;
         }
 
-        private readonly go generatedKeys = new go();
+        private readonly LastWriteKeys generatedKeys = new LastWriteKeys();
 
         /// <summary>The columns of the table; the options say which details the caller needs.</summary>
         internal ColumnInfo[] L(string catalog, string schema, string table, ColumnQueryOptions options)

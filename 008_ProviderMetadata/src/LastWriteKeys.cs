@@ -5,7 +5,7 @@ namespace ProviderMetadata
     /// the key items (one ConnectionSettings per row: key column and value) and the rows
     /// changed; t is the target that L was last given.
     /// </summary>
-    internal class go
+    internal class LastWriteKeys
     {
         private CommandBase command;
         private string target;
