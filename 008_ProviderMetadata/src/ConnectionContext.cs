@@ -5,7 +5,7 @@ namespace ProviderMetadata
     /// <summary>
     /// An engine connection that runs operations in a context: its properties and options, its
     /// log (i), the connection it belongs to (Cr) and the tracker of the keys its writes
-    /// generate (CH).
+    /// generate (GetLastWriteKeys).
     /// </summary>
     internal abstract class ConnectionContext : IDataConnection
     {
@@ -45,7 +45,7 @@ namespace ProviderMetadata
         public abstract ExtendedConnection Cr();
 
         /// <summary>The tracker of generated keys.</summary>
-        public abstract LastWriteKeys CH();
+        public abstract LastWriteKeys GetLastWriteKeys();
 
         /// <summary>Logs the message at the level under the category and subcategory.</summary>
         public void i(string message, int level, string category, string subcategory)

@@ -270,7 +270,7 @@ namespace ProviderMetadata
         }
 
         /// <summary>The keys that this connection's last INSERT generated.</summary>
-        public override LastWriteKeys CH()
+        public override LastWriteKeys GetLastWriteKeys()
         {
             return generatedKeys;
         }

@@ -1264,7 +1264,7 @@ namespace ProviderMetadata
 					value.Tr(text, A_2);
 					list.Add(value);
 					ConnectionContext context = (ConnectionContext)this._dataConnection;
-					LastWriteKeys tracker = context.CH();
+					LastWriteKeys tracker = context.GetLastWriteKeys();
 					tracker.L(CommandBase.W(context, A_0, 1), tracker.t(), list, A_1);
 				}
 			}
