@@ -1619,7 +1619,7 @@ column ) ;
     testFileParams = connection . GetConnectionProperty ( "GenerateHTTPTestFileParams" ) ;
     if ( !StringUtil . BH ( testFile ) ) {
       // The generated test file is built only when a path is given. The params may be null.
-      request . Qg ( kU . m ( testFile , testFileParams ) ) ;
+      request . Qg ( HttpTestFile . Create ( testFile , testFileParams ) ) ;
     }
     request . Jg ( connection . GetConnectionProperty ( "user" ) ) ;
     request . QV ( connection . GetConnectionProperty ( "password" ) ) ;
