@@ -836,7 +836,7 @@ column ) ;
     return info ;
   }
   public static string BuildQueryString (
-   ExpressionList < dd > items )
+   ExpressionList < QueryStringPair > items )
   {
     String result = BuildQueryBody ( items , true ) ;
     return result ;
@@ -846,7 +846,7 @@ column ) ;
   /// encode is set. Names are never encoded.
   /// </summary>
   public static string BuildQueryBody (
-   ExpressionList < dd > items ,
+   ExpressionList < QueryStringPair > items ,
    bool encode )
   {
     string query = "" ;
@@ -857,7 +857,7 @@ column ) ;
     for ( int i = 0 ;
  i < count ;
  i ++ ) {
-      string pair = items . jC ( i ) . v + "=" + ( encode ? StringUtil . Bs ( items . jC ( i ) . Q ) : items . jC ( i ) . Q ) ;
+      string pair = items . jC ( i ) . Name + "=" + ( encode ? StringUtil . Bs ( items . jC ( i ) . Value ) : items . jC ( i ) . Value ) ;
       query += ( i ==
  count - 1 ) ? pair : ( pair + "&" ) ;
     }
