@@ -9,7 +9,7 @@ namespace BackEnd.Tests.ProviderMetadata
 {
     /// <summary>
     /// A SELECT with parameters, read through MySQLDataReader with the column types the
-    /// readers of AssemblySource decode. The statement runs on the engine connection that
+    /// readers of TextColumnReader.cs decode. The statement runs on the engine connection that
     /// MySQLConnection opens once its licence passes.
     /// </summary>
     public class QueryTests : IClassFixture<MariaDbFixture>
