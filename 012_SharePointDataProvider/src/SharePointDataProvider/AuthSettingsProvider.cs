@@ -36,7 +36,7 @@ namespace SharePointDataProvider
 			IDataConnection connection = (IDataConnection) requestObject.mb("connection");
 			string connectionUrl = StringHelper.ql(connection.GetConnectionProperty(@"URL"), true);
 			CamlBuilder scope = new CamlBuilder();
-			if (!StringHelper.qu(oAuthReqInfo.mY("scope")))
+			if (!StringHelper.IsNullOrEmpty(oAuthReqInfo.mY("scope")))
 			{
 				string[] scopeRaw = StringHelper.qh(oAuthReqInfo.mY("scope"), true, ' ');
 				for (int i = 0; i < scopeRaw.Length; i++)
@@ -89,7 +89,7 @@ namespace SharePointDataProvider
 
 		public static void ConfigureConnection(IDataConnection conn, RequestContext connection, ConnectionParameters ar)
 		{
-			if (StringHelper.qu(ar.mY("url")))
+			if (StringHelper.IsNullOrEmpty(ar.mY("url")))
 			{
 				// The URL is required for general operation and connections.
 				throw ExceptionFactory.R("500", @"The URL is required", new object[0]);
@@ -112,8 +112,8 @@ namespace SharePointDataProvider
 			if (SharePointAuthHelper.UsesFederatedAuth(conn))
 			{
 				ar.HU("UseSSO", "true");
-				if(StringHelper.qu(conn.GetConnectionProperty("_ssoCookie"))){
-					if (!StringHelper.qu(conn.GetConnectionProperty("SSODomain")))
+				if(StringHelper.IsNullOrEmpty(conn.GetConnectionProperty("_ssoCookie"))){
+					if (!StringHelper.IsNullOrEmpty(conn.GetConnectionProperty("SSODomain")))
 						ar.HU("SSODomain", conn.GetConnectionProperty("SSODomain"));
 					ar.HU("siteurl", ar.mY("url"));
 					ar.HU("SSOLoginUrl", conn.GetConnectionProperty("SSOLoginUrl"));
@@ -152,13 +152,13 @@ namespace SharePointDataProvider
 					throw new ConnectorException("300", "To connect to Sharepoint Online using the REST schema AuthScheme should be set to OAuth, SharePointOAuth, AzureServicePrincipal or OAuthJWT.");
 				}
 
-				if(isAzureSP && StringHelper.qu(conn.GetConnectionProperty("oauthjwtcert")) && StringHelper.qM(oauthGrantType, "CLIENT")) {
+				if(isAzureSP && StringHelper.IsNullOrEmpty(conn.GetConnectionProperty("oauthjwtcert")) && StringHelper.qM(oauthGrantType, "CLIENT")) {
 					throw new ConnectorException("300", "Please provide OAuthJWTCert and OAuthJWTCertType connection properties while using AzureAD App for Client Credentials");
 				}
 
 				// Set some reasonable defaults for common cases, more cumbersome to set this than override as needed.
-				if(StringHelper.qu(ar.mY("scope"))) {
-					if ((!StringHelper.qu(scope) && !StringHelper.qM(scope, "NONE")) || !StringHelper.qu(ar.mY("scope")))
+				if(StringHelper.IsNullOrEmpty(ar.mY("scope"))) {
+					if ((!StringHelper.IsNullOrEmpty(scope) && !StringHelper.qM(scope, "NONE")) || !StringHelper.IsNullOrEmpty(ar.mY("scope")))
 					{
 						ar.HU("scope", conn.GetConnectionProperty("scope"));
 					} else

@@ -21,7 +21,7 @@ namespace SharePointDataProvider
             }
             url.Append("&redirect_uri=").Append(HttpUtility.UrlEncode(context.mV("callbackurl") ?? ""));
             url.Append("&scope=").Append(HttpUtility.UrlEncode(context.mV("scope") ?? ""));
-            if (!StringHelper.qu(context.mV("state")))
+            if (!StringHelper.IsNullOrEmpty(context.mV("state")))
             {
                 url.Append("&state=").Append(HttpUtility.UrlEncode(context.mV("state")));
             }

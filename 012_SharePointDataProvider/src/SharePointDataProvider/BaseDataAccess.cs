@@ -155,7 +155,7 @@ namespace SharePointDataProvider
                 ScriptItem[] page = connection.RunOperation(Activator.CreateInstance(operation, true), input, parser, commandParameters, stateStore);
                 rows.AddRange(page);
                 string next = page.Length == 0 ? null : page[page.Length - 1].GetAttr("rows@next");
-                if (StringHelper.qu(next) || next == marker)
+                if (StringHelper.IsNullOrEmpty(next) || next == marker)
                 {
                     return rows.ToArray();
                 }

@@ -14,19 +14,19 @@ namespace SharePointDataProvider
         public static IDataAccess Create(ConnectionInfo connection)
         {
             string provider = connection.GetConnectionProperty("CacheProvider");
-            if (StringHelper.qu(provider))
+            if (StringHelper.IsNullOrEmpty(provider))
             {
                 throw new DataAccessException("CacheException", "No provider for the cache database was configured. Set this with the CacheProvider property.");
             }
             string connectionString = connection.GetConnectionProperty("CacheConnection");
-            if (StringHelper.qu(connectionString))
+            if (StringHelper.IsNullOrEmpty(connectionString))
             {
                 throw new DataAccessException("CacheException", "The connection string to the cache was not configured. Set this with the CacheConnection property.");
             }
             ProviderMetadata::ProviderMetadata.ArgumentDictionary settings = new ProviderMetadata::ProviderMetadata.ArgumentDictionary();
             settings.S("providername", provider);
             settings.S("connectionstring", connectionString);
-            if (!StringHelper.qu(connection.GetConnectionProperty("CacheCommandTimeout")))
+            if (!StringHelper.IsNullOrEmpty(connection.GetConnectionProperty("CacheCommandTimeout")))
             {
                 settings.S("commandtimeout", connection.GetConnectionProperty("CacheCommandTimeout"));
             }

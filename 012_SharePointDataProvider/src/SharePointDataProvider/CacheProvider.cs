@@ -129,7 +129,7 @@ internal class CacheProvider : SqlStatementHandler
 		{
 			// With no transaction id, a private bulk connection is opened once and reused; it is
 			// kept until ReleaseBulkTransfer disconnects it.
-			if (StringHelper.qu(transactionId))
+			if (StringHelper.IsNullOrEmpty(transactionId))
 			{
 				if (cacheAccess == null && bulkTransfer == null)
 				{
@@ -228,7 +228,7 @@ internal class CacheProvider : SqlStatementHandler
 		{
 			throw new System.Exception(StringHelper.wv(ex));
 		}
-		if (StringHelper.qu(spec.f))
+		if (StringHelper.IsNullOrEmpty(spec.f))
 		{
 			spec.f = "evdefen_c_temp";
 		}
@@ -307,7 +307,7 @@ internal class CacheProvider : SqlStatementHandler
 		LoadSettings.E = spec.g;
 		// n is true only when no transaction id is given; the transaction-size check in
 		// ValidateCacheStatement applies only in that case.
-		LoadSettings.n = StringHelper.qu(cacheStatement.GetTransactionId());
+		LoadSettings.n = StringHelper.IsNullOrEmpty(cacheStatement.GetTransactionId());
 		LoadSettings.T = ((!spec.U) ? 1 : 0);
 		LoadSettings.K = spec.cap;
 		LoadSettings.c = spec.bzz;
@@ -334,7 +334,7 @@ internal class CacheProvider : SqlStatementHandler
 
 	private EvdeFen.Sql.IResultSet OpenTransaction(string transactionId)
 	{
-		if (StringHelper.qu(transactionId))
+		if (StringHelper.IsNullOrEmpty(transactionId))
 		{
 			throw ErrorMessages.B("ExecutionException", "Transaction Id was missing.");
 		}
@@ -375,7 +375,7 @@ internal class CacheProvider : SqlStatementHandler
 
 	private EvdeFen.Sql.IResultSet CommitTransaction(string transactionId)
 	{
-		if (StringHelper.qu(transactionId))
+		if (StringHelper.IsNullOrEmpty(transactionId))
 		{
 			throw ErrorMessages.B("ExecutionException", "Transaction Id was missing.");
 		}
@@ -416,7 +416,7 @@ internal class CacheProvider : SqlStatementHandler
 
 	private EvdeFen.Sql.IResultSet RollbackTransaction(string transactionId)
 	{
-		if (StringHelper.qu(transactionId))
+		if (StringHelper.IsNullOrEmpty(transactionId))
 		{
 			throw ErrorMessages.B("ExecutionException", "Transaction Id was missing.");
 		}
@@ -457,7 +457,7 @@ internal class CacheProvider : SqlStatementHandler
 
 	private EvdeFen.Sql.IResultSet RenameTable(EvdeFen.Sql.SqlTable table, string newTableName)
 	{
-		if (table == null || StringHelper.qu(table.GetName()) || StringHelper.qu(newTableName))
+		if (table == null || StringHelper.IsNullOrEmpty(table.GetName()) || StringHelper.IsNullOrEmpty(newTableName))
 		{
 			throw new System.Exception("Cannot rename table without original name and new name");
 		}
@@ -749,7 +749,7 @@ internal class CacheProvider : SqlStatementHandler
 	{
 		// A file path already present in LoadSettings is left alone, and null is returned so that
 		// DeleteTempFile does nothing and the existing file is not removed.
-		if (!StringHelper.qu(LoadSettings.bzo))
+		if (!StringHelper.IsNullOrEmpty(LoadSettings.bzo))
 		{
 			return null;
 		}
@@ -761,7 +761,7 @@ internal class CacheProvider : SqlStatementHandler
 
 	private void DeleteTempFile(string filePath)
 	{
-		if (!StringHelper.qu(filePath))
+		if (!StringHelper.IsNullOrEmpty(filePath))
 		{
 			TempTableHelper.j(filePath);
 		}
@@ -801,7 +801,7 @@ internal class CacheProvider : SqlStatementHandler
 
 	private EvdeFen.Sql.IDataAccess GetTransaction(string transactionId)
 	{
-		if (!StringHelper.qu(transactionId))
+		if (!StringHelper.IsNullOrEmpty(transactionId))
 		{
 			string ptrKey = StringHelper.qf(transactionId);
 			bool lockTaken = false;
@@ -886,7 +886,7 @@ internal class CacheProvider : SqlStatementHandler
 					{
 					}
 				}
-				if (!StringHelper.qu(identifierPattern))
+				if (!StringHelper.IsNullOrEmpty(identifierPattern))
 				{
 					normalizer.Wq(identifierPattern);
 				}

@@ -39,7 +39,7 @@ namespace SharePointDataProvider {
 						condition = BuildConditionXml(statement, statement.GetCriteria(), columns, serverType);
 					}
 				}
-				if (!StringHelper.qu(condition)) {
+				if (!StringHelper.IsNullOrEmpty(condition)) {
 					where = StringHelper.nl("<Where>{0}</Where>", condition.ToString());
 				}
 				if (statement != null && statement.GetOrderBy() != null) {
@@ -57,7 +57,7 @@ namespace SharePointDataProvider {
 							}
 						}
 					}
-					if (!StringHelper.qu(orderBy)) {
+					if (!StringHelper.IsNullOrEmpty(orderBy)) {
 						orderBy = "<OrderBy>" + orderBy + "</OrderBy>";
 					} else {
 						// The default ID ordering applies only when an ORDER BY clause exists but
@@ -155,7 +155,7 @@ namespace SharePointDataProvider {
 				}
 			} else {
 				customOp = criteria.GetCustomOp();
-				if (!StringHelper.qu(customOp)) {
+				if (!StringHelper.IsNullOrEmpty(customOp)) {
 					if (StringSlicer.t(customOp, "BEGINSWITH")) {
 						camlOperator = "BeginsWith";
 					} else {
@@ -381,7 +381,7 @@ namespace SharePointDataProvider {
 					} else {
 						throw ExceptionFactory.R("SharePointException", "The {0} column is not found.", columnName);
 					}
-					dataType = StringHelper.qu(dataSourceType) ? "text" : dataSourceType.ToLower();
+					dataType = StringHelper.IsNullOrEmpty(dataSourceType) ? "text" : dataSourceType.ToLower();
 					op = criteria.GetOperator();
 					values = new ItemList<string>();
 					if (op == ComparisonType.IN) {

@@ -31,7 +31,7 @@ namespace SharePointDataProvider
         protected override void ReadResponse(XmlDocument response)
         {
             XmlNode result = FirstElement(response, "GetChildTermsInTermSetResult");
-            if (result == null || StringHelper.qu(result.InnerText))
+            if (result == null || StringHelper.IsNullOrEmpty(result.InnerText))
             {
                 return;
             }

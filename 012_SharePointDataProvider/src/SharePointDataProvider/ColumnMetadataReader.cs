@@ -30,7 +30,7 @@ namespace SharePointDataProvider {
             }
             // When the schema record has no internal name for the list, the list name given by the
             // caller is used as both the list and the query table.
-            if (StringHelper.qu(requestParams.mY("list"))) {
+            if (StringHelper.IsNullOrEmpty(requestParams.mY("list"))) {
                 requestParams.HU("list", k);
                 requestParams.HU("query:table", k);
             }
@@ -40,7 +40,7 @@ namespace SharePointDataProvider {
             // Only a version view with a known original table reads its fields from that original
             // list; everything else reads the fields of the requested list (ListItemsOperation is
             // spsDescribeList, Lists GetList).
-            if (this.isVersionView && !StringHelper.qu(f)) {
+            if (this.isVersionView && !StringHelper.IsNullOrEmpty(f)) {
                 requestParams.HU("list", f);
                 ((DefinitionRegistrar)a).Go(new ListFieldsOperation(), requestParams, this);
                 string ab = requestParams.mY("edition");
@@ -94,7 +94,7 @@ namespace SharePointDataProvider {
             // Calculated fields keep per-type mapping unless "calculateddatatype" names a type
             // other than "calculated"; an empty setting counts as "calculated".
             string ax = this.connection.GetConnectionProperty("calculateddatatype");
-            if (StringHelper.qu(ax)) {
+            if (StringHelper.IsNullOrEmpty(ax)) {
                 ax = "Calculated";
             }
             ax = ax.ToLower();
@@ -108,7 +108,7 @@ namespace SharePointDataProvider {
                 string bm = bb.mY("name");
                 // The display name is used only with usedisplaynames on; otherwise, or when the
                 // display name is empty, the internal name is used.
-                if (StringHelper.qu(bk) || !af) {
+                if (StringHelper.IsNullOrEmpty(bk) || !af) {
                     bk = bm;
                 }
                 // With display names on, a field shown as "title" is kept only when its internal

@@ -61,7 +61,7 @@ namespace SharePointDataProvider
                     throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
                 }
                 requestParams.HU("itemid", itemId);
-                if (!ExceptionHelper.qu(context.mV("fileref")))
+                if (!ExceptionHelper.IsNullOrEmpty(context.mV("fileref")))
                 {
                     requestParams.HU("fileref", context.mV("fileref"));
                 }

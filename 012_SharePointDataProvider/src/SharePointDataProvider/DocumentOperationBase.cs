@@ -14,7 +14,7 @@ namespace SharePointDataProvider
                 return remote;
             }
             string library = In("library", "documentlibrary");
-            string relative = StringHelper.qu(library) ? remote.TrimStart('/') : library.Trim('/') + "/" + remote.TrimStart('/');
+            string relative = StringHelper.IsNullOrEmpty(library) ? remote.TrimStart('/') : library.Trim('/') + "/" + remote.TrimStart('/');
             return SiteUrl() + relative;
         }
 

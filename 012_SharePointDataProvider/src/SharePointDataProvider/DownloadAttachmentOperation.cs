@@ -14,7 +14,7 @@ namespace SharePointDataProvider
         public void Execute(RequestContext context)
         {
             string remote = context.mV("remotefile") ?? "";
-            if (StringHelper.qu(remote))
+            if (StringHelper.IsNullOrEmpty(remote))
             {
                 throw ExceptionFactory.R("SharePoint Exception", "The input, '{0}' must be specified.", "RemoteFile");
             }
@@ -27,14 +27,14 @@ namespace SharePointDataProvider
             byte[] data;
             using (WebClient client = new WebClient())
             {
-                if (!StringHelper.qu(context.mV("OAuthAccessToken")))
+                if (!StringHelper.IsNullOrEmpty(context.mV("OAuthAccessToken")))
                 {
                     client.Headers["Authorization"] = "Bearer " + context.mV("OAuthAccessToken");
                 }
                 data = client.DownloadData(remote);
             }
             string file = context.mV("file");
-            if (!StringHelper.qu(file))
+            if (!StringHelper.IsNullOrEmpty(file))
             {
                 File.WriteAllBytes(file, data);
             }

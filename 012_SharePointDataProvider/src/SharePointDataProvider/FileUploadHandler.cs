@@ -57,7 +57,7 @@ namespace SharePointDataProvider
 				iRestCall.ac("FileUploadStream", property);
 			}
 			// At least one of File or FileContent must be present.
-			if (StringHelper.qu(restParameter2) && StringHelper.qu(restParameter))
+			if (StringHelper.IsNullOrEmpty(restParameter2) && StringHelper.IsNullOrEmpty(restParameter))
 			{
 				throw new ConnectorException("500", "One of File or FileContent must be specified.");
 			}
@@ -70,7 +70,7 @@ namespace SharePointDataProvider
 			((DefinitionRegistrar)iRestCall).Go(new SharePointOperationDispatcher(), restMethodCallParameters, this);
 			// Metadata is applied only when the upload returned an ID and at least one
 			// MetadataName was given. Names and values must come in equal numbers.
-			if (!StringHelper.qu(this.processedRowId) && num != 0)
+			if (!StringHelper.IsNullOrEmpty(this.processedRowId) && num != 0)
 			{
 				if (num != num2)
 				{

@@ -34,7 +34,7 @@ namespace SharePointDataProvider
             byte[] content = Convert.FromBase64String(stream == null ? "" : stream.InnerText);
             string localFile = In("localfile");
             Stream target = context.mb("FileDownloadStream") as Stream;
-            if (!StringHelper.qu(localFile))
+            if (!StringHelper.IsNullOrEmpty(localFile))
             {
                 File.WriteAllBytes(localFile, content);
             }

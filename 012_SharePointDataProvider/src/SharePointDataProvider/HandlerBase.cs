@@ -62,7 +62,7 @@ namespace SharePointDataProvider
             HttpRequest request = new HttpRequest(requestSettings);
             request.wT(requestSettings.mY("url"));
             request.qj("application/atom+xml");
-            if (!StringHelper.qu(requestSettings.mY("header:name")))
+            if (!StringHelper.IsNullOrEmpty(requestSettings.mY("header:name")))
             {
                 request.GetHeaders()[requestSettings.mY("header:name")] = requestSettings.mY("header:value");
             }
@@ -73,7 +73,7 @@ namespace SharePointDataProvider
                 throw new ConnectorException(reader.e().ToString(), "Unrecognized response from the server: " + reader.e() + ".");
             }
             string repeat = requestSettings.mY("repeatElementXPath");
-            if (StringHelper.qu(repeat))
+            if (StringHelper.IsNullOrEmpty(repeat))
             {
                 return;
             }
@@ -157,7 +157,7 @@ namespace SharePointDataProvider
             request.wT(url);
             request.qj("application/json;odata=verbose");
             request.O("application/json;odata=verbose");
-            if (!StringHelper.qu(requestSettings.mY("header:name")))
+            if (!StringHelper.IsNullOrEmpty(requestSettings.mY("header:name")))
             {
                 request.GetHeaders()[requestSettings.mY("header:name")] = requestSettings.mY("header:value");
             }

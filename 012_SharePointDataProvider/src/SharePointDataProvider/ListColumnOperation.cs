@@ -38,10 +38,10 @@ namespace SharePointDataProvider
             Attribute(field, "DisplayName", In("displayname", "columnname"));
             Attribute(field, "Type", StringHelper.qd(In("columntype"), "Text"));
             Attribute(field, "MaxLength", In("maxlength"));
-            Attribute(field, "Required", StringHelper.qu(In("required")) ? "" : StringHelper.qx(In("required"), false) ? "TRUE" : "FALSE");
-            Attribute(field, "ReadOnly", StringHelper.qu(In("readonly")) ? "" : StringHelper.qx(In("readonly"), false) ? "TRUE" : "FALSE");
+            Attribute(field, "Required", StringHelper.IsNullOrEmpty(In("required")) ? "" : StringHelper.qx(In("required"), false) ? "TRUE" : "FALSE");
+            Attribute(field, "ReadOnly", StringHelper.IsNullOrEmpty(In("readonly")) ? "" : StringHelper.qx(In("readonly"), false) ? "TRUE" : "FALSE");
             field.Append(">");
-            if (!StringHelper.qu(In("defaultvalue")))
+            if (!StringHelper.IsNullOrEmpty(In("defaultvalue")))
             {
                 field.Append("<Default>").Append(SecurityElementEscape(In("defaultvalue"))).Append("</Default>");
             }
@@ -50,7 +50,7 @@ namespace SharePointDataProvider
 
         private static void Attribute(StringBuilder field, string name, string value)
         {
-            if (!StringHelper.qu(value))
+            if (!StringHelper.IsNullOrEmpty(value))
             {
                 field.Append(' ').Append(name).Append("=\"").Append(SecurityElementEscape(value)).Append('"');
             }

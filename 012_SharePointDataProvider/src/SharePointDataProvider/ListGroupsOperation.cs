@@ -15,7 +15,7 @@ namespace SharePointDataProvider
 
         protected override void WriteParameters(StringBuilder body)
         {
-            if (!StringHelper.qu(In("username"))) Param(body, "userLoginName", In("username"));
+            if (!StringHelper.IsNullOrEmpty(In("username"))) Param(body, "userLoginName", In("username"));
         }
 
         protected override void ReadResponse(XmlDocument response)
@@ -25,7 +25,7 @@ namespace SharePointDataProvider
 
         protected override string Method
         {
-            get { return !StringHelper.qu(In("username")) ? "GetGroupCollectionFromUser" : "GetGroupCollectionFromSite"; }
+            get { return !StringHelper.IsNullOrEmpty(In("username")) ? "GetGroupCollectionFromUser" : "GetGroupCollectionFromSite"; }
         }
     }
 }

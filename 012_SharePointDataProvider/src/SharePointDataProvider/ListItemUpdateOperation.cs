@@ -60,7 +60,7 @@ namespace SharePointDataProvider
                 {
                     Field(batch, input.GetAttr("name", field), input.GetAttr("value", field));
                 }
-                if (Command == "Delete" && !StringHelper.qu(In("fileref")))
+                if (Command == "Delete" && !StringHelper.IsNullOrEmpty(In("fileref")))
                 {
                     Field(batch, "FileRef", In("fileref"));
                 }

@@ -15,8 +15,8 @@ namespace SharePointDataProvider
 
         protected override void WriteParameters(StringBuilder body)
         {
-            if (!StringHelper.qu(In("username"))) Param(body, "userLoginName", In("username"));
-            else if (!StringHelper.qu(In("groupname"))) Param(body, "groupName", In("groupname"));
+            if (!StringHelper.IsNullOrEmpty(In("username"))) Param(body, "userLoginName", In("username"));
+            else if (!StringHelper.IsNullOrEmpty(In("groupname"))) Param(body, "groupName", In("groupname"));
         }
 
         protected override void ReadResponse(XmlDocument response)
@@ -26,7 +26,7 @@ namespace SharePointDataProvider
 
         protected override string Method
         {
-            get { return !StringHelper.qu(In("username")) ? "GetRoleCollectionFromUser" : !StringHelper.qu(In("groupname")) ? "GetRoleCollectionFromGroup" : "GetRoleCollectionFromWeb"; }
+            get { return !StringHelper.IsNullOrEmpty(In("username")) ? "GetRoleCollectionFromUser" : !StringHelper.IsNullOrEmpty(In("groupname")) ? "GetRoleCollectionFromGroup" : "GetRoleCollectionFromWeb"; }
         }
     }
 }

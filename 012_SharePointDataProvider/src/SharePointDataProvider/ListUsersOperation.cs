@@ -15,8 +15,8 @@ namespace SharePointDataProvider
 
         protected override void WriteParameters(StringBuilder body)
         {
-            if (!StringHelper.qu(In("group"))) Param(body, "groupName", In("group"));
-            else if (!StringHelper.qu(In("role"))) Param(body, "roleName", In("role"));
+            if (!StringHelper.IsNullOrEmpty(In("group"))) Param(body, "groupName", In("group"));
+            else if (!StringHelper.IsNullOrEmpty(In("role"))) Param(body, "roleName", In("role"));
         }
 
         protected override void ReadResponse(XmlDocument response)
@@ -26,7 +26,7 @@ namespace SharePointDataProvider
 
         protected override string Method
         {
-            get { return !StringHelper.qu(In("group")) ? "GetUserCollectionFromGroup" : !StringHelper.qu(In("role")) ? "GetUserCollectionFromRole" : "GetUserCollectionFromSite"; }
+            get { return !StringHelper.IsNullOrEmpty(In("group")) ? "GetUserCollectionFromGroup" : !StringHelper.IsNullOrEmpty(In("role")) ? "GetUserCollectionFromRole" : "GetUserCollectionFromSite"; }
         }
     }
 }

@@ -22,7 +22,7 @@ namespace SharePointDataProvider
         {
             string file = In("file", "remotefile", "fileref");
             string library = In("library");
-            Param(body, "fileName", file.Contains("://") || StringHelper.qu(library) ? file : SiteUrl() + library.Trim('/') + "/" + file.TrimStart('/'));
+            Param(body, "fileName", file.Contains("://") || StringHelper.IsNullOrEmpty(library) ? file : SiteUrl() + library.Trim('/') + "/" + file.TrimStart('/'));
         }
 
         protected override void ReadResponse(XmlDocument response)

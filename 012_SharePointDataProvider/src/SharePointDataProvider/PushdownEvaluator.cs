@@ -92,7 +92,7 @@ namespace SharePointDataProvider {
 
 								// A comparison whose value is empty, or whose parameter value is
 								// unknown, is kept client-side.
-								unfilterable = StringHelper.qu(valueText);
+								unfilterable = StringHelper.IsNullOrEmpty(valueText);
 							} else if (criteria.GetRight() is SqlExpressionList) {
 								unfilterable = criteria.GetOperator() != ComparisonType.IN;
 							}
@@ -106,7 +106,7 @@ namespace SharePointDataProvider {
 									valueText = valueExpression.GetParameterValueAsString();
 								}
 
-								unfilterable = StringHelper.qu(valueText);
+								unfilterable = StringHelper.IsNullOrEmpty(valueText);
 							} else if (criteria.GetLeft() is SqlExpressionList) {
 								unfilterable = criteria.GetOperator() != ComparisonType.IN;
 							}

@@ -28,7 +28,7 @@ namespace SharePointDataProvider
             SqlParser parser = (SqlParser)context.mb("query");
             SqlQueryStatement statement = parser == null ? null : parser.GetStatement() as SqlQueryStatement;
             string href = n;
-            if (StringHelper.qu(href) && statement != null)
+            if (StringHelper.IsNullOrEmpty(href) && statement != null)
             {
                 TableInfo table = CacheWriter.o(siteConnection, null, null, statement.GetTableName(), true, true);
                 href = table.GetExtraInfo("other:TableHref");

@@ -27,7 +27,7 @@ namespace SharePointDataProvider
         protected string SiteUrl()
         {
             string site = StringHelper.qd(In("siteurl"), In("url") ?? "");
-            if (StringHelper.qu(site))
+            if (StringHelper.IsNullOrEmpty(site))
             {
                 ConnectionInfo connection = context.mb("connection") as ConnectionInfo;
                 site = connection == null ? "" : connection.GetSiteUrl();
@@ -41,7 +41,7 @@ namespace SharePointDataProvider
             HttpRequest request = new HttpRequest(requestContext.mx());
             request.wT(Address());
             request.qj("application/json;odata=verbose");
-            if (!StringHelper.qu(In("OAuthAccessToken")))
+            if (!StringHelper.IsNullOrEmpty(In("OAuthAccessToken")))
             {
                 request.y("Bearer " + In("OAuthAccessToken"));
             }

@@ -68,7 +68,7 @@ namespace SharePointDataProvider
                 // With no id given, the ids to read come from the original list, starting after
                 // the incoming "rows@next" marker. The marker found there is kept for the last
                 // output row.
-                if (StringHelper.qu(id))
+                if (StringHelper.IsNullOrEmpty(id))
                 {
                     ItemCollector getChanges = GetChangedItems();
                     RowList<string> changedRows = getChanges.GetCollectedIds();
@@ -244,7 +244,7 @@ namespace SharePointDataProvider
             requestParams.WW("internalname", "ID", 0);
 
             //Get the lastest change version number for updation filter.
-            if (!StringHelper.qu(requestParams.mY("rows@next")))
+            if (!StringHelper.IsNullOrEmpty(requestParams.mY("rows@next")))
             {
                 requestParams.HU("itemmarker", requestParams.mY("rows@next"));
             }
@@ -266,7 +266,7 @@ namespace SharePointDataProvider
                 ItemIds.Add((rowData).mY("id"));
 
                 string markerCandidate = rowData.mY("itemmarker");
-                if (StringHelper.qu(markerCandidate) == false && (StringHelper.qu(LastVersion) == true || !StringHelper.qM(LastVersion, markerCandidate)))
+                if (StringHelper.IsNullOrEmpty(markerCandidate) == false && (StringHelper.IsNullOrEmpty(LastVersion) == true || !StringHelper.qM(LastVersion, markerCandidate)))
                 {
                     LastVersion = markerCandidate;
                 }

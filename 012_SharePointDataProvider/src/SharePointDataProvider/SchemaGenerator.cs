@@ -32,7 +32,7 @@ namespace SharePointDataProvider
                 description = "The SharePoint table " + table;
             }
             string schemaFile = "";
-            if (!ExceptionHelper.qu(request.mV("schemadirectory")))
+            if (!ExceptionHelper.IsNullOrEmpty(request.mV("schemadirectory")))
             {
                 schemaFile = request.mV("schemadirectory");
             }
@@ -40,7 +40,7 @@ namespace SharePointDataProvider
             {
                 schemaFile = connection.tW();
             }
-            if (ExceptionHelper.qu(schemaFile))
+            if (ExceptionHelper.IsNullOrEmpty(schemaFile))
             {
                 throw ExceptionFactory.R("SharePoint Exception", "You must specify the Location connection string property or specify the Schema Directory where the schema file will be written.");
             }
@@ -102,7 +102,7 @@ namespace SharePointDataProvider
         }
         private string Escape(string value, bool escapeBrackets)
         {
-            if (!ExceptionHelper.qu(value))
+            if (!ExceptionHelper.IsNullOrEmpty(value))
             {
                 value = ExceptionHelper.ns(ExceptionHelper.ns(value));
                 if (escapeBrackets)

@@ -59,12 +59,12 @@ namespace SharePointDataProvider
             }
             // When the schema has no internal name for the table, the SQL table name is sent as
             // the list name.
-            if (StringHelper.qu(requestParams.mY("list")))
+            if (StringHelper.IsNullOrEmpty(requestParams.mY("list")))
             {
                 requestParams.HU("list", tableName);
                 requestParams.HU("query:table", tableName);
             }
-            if (!StringHelper.qu(context.mV("id")))
+            if (!StringHelper.IsNullOrEmpty(context.mV("id")))
             {
                 requestParams.HU("rec:id", context.mV("id"));
             }
@@ -74,7 +74,7 @@ namespace SharePointDataProvider
             }
             // A marker from the previous page continues the paging. An external list without a
             // marker starts with "Paged=TRUE" instead.
-            if (!StringHelper.qu(requestParams.mY("rows@next")))
+            if (!StringHelper.IsNullOrEmpty(requestParams.mY("rows@next")))
             {
                 requestParams.HU("itemmarker", requestParams.mY("rows@next"));
             }
@@ -127,11 +127,11 @@ namespace SharePointDataProvider
                 columnCache = new ColumnCache(CacheWriter.O((IDataConnection)this.connection, table.GetCatalog(), table.GetSchema(), queryParser.GetStatement().GetResolvedTableName(table.GetName())));
                 bool useDefaultView = true;
                 string viewId = requestParams.mY("viewid");
-                if (!StringHelper.qu(viewId))
+                if (!StringHelper.IsNullOrEmpty(viewId))
                 {
                     useDefaultView = false;
                 }
-                if (!StringHelper.qu(requestParams.mY("CAMLQuery")))
+                if (!StringHelper.IsNullOrEmpty(requestParams.mY("CAMLQuery")))
                 {
                     requestParams.HU("filter", requestParams.mY("CAMLQuery"));
                 }
@@ -139,7 +139,7 @@ namespace SharePointDataProvider
                 {
                     requestParams.HU("filter", base.fieldValues.BuildViewQuery("CAMLQuery", this.queryParser.GetSelect(), columnCache, requestParams.mY("edition"), useDefaultView, this.isOnlineLargeList, includeLookups));
                 }
-                if (!StringHelper.qu(context.mV("SPSelectColumns")))
+                if (!StringHelper.IsNullOrEmpty(context.mV("SPSelectColumns")))
                 {
                     requestParams.HU("fields", context.mV("SPSelectColumns"));
                 }
@@ -152,11 +152,11 @@ namespace SharePointDataProvider
             {
                 throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
             }
-            if (!StringHelper.qu(context.mV("QueryOptions")))
+            if (!StringHelper.IsNullOrEmpty(context.mV("QueryOptions")))
             {
                 requestParams.HU("queryoptions", context.mV("QueryOptions"));
             }
-            if (!StringHelper.qu(this.connection.GetConnectionProperty("pagesize")))
+            if (!StringHelper.IsNullOrEmpty(this.connection.GetConnectionProperty("pagesize")))
             {
                 int pageSize = StringHelper.qq(this.connection.GetConnectionProperty("pagesize"), -1);
                 // The last page is cut down so the total never goes past the LIMIT. For example,
@@ -181,7 +181,7 @@ namespace SharePointDataProvider
             int pageSize = 1000;
             bool limitReached = false;
             bool createIdColumns = StringHelper.qx(this.connection.GetConnectionProperty("createidcolumns"), true);
-            if (!StringHelper.qu(this.connection.GetConnectionProperty("pagesize")))
+            if (!StringHelper.IsNullOrEmpty(this.connection.GetConnectionProperty("pagesize")))
             {
                 pageSize = StringHelper.qT(this.connection.GetConnectionProperty("pagesize"));
             }
@@ -623,13 +623,13 @@ namespace SharePointDataProvider
             Initialize(context);
             string operationName;
             string[] idParts;
-            if (StringHelper.qu(context.mV("operationname")))
+            if (StringHelper.IsNullOrEmpty(context.mV("operationname")))
             {
                 throw ExceptionFactory.R("SharePointException", "The input, '{0}' must be specified.", "operationname");
             }
             operationName = context.mV("operationname");
             requestParams.HU("nextpage", requestParams.mY("rows@next"));
-            if (!StringHelper.qu(context.mV("id")))
+            if (!StringHelper.IsNullOrEmpty(context.mV("id")))
             {
                 // The id has the form "list|viewid", the same form CopyViewRows writes back. Any
                 // other number of parts is rejected.
@@ -739,7 +739,7 @@ namespace SharePointDataProvider
             string columnName = requestParams.mY("columnname");
             string listName = requestParams.mY("list");
             string termStoreId, termSetId, anchorId;
-            if (StringHelper.qu(listName) || StringHelper.qu(columnName))
+            if (StringHelper.IsNullOrEmpty(listName) || StringHelper.IsNullOrEmpty(columnName))
             {
                 throw new SqlStateException("07007", "SharePointException", ExceptionFactory.h("Both a List and an ColumnName must be specified to return GetValidTerms."));
             }
@@ -755,15 +755,15 @@ namespace SharePointDataProvider
                 // ids. Empty attributes stay as empty strings.
                 if (field.s("name").ToLower().Equals(columnName.ToLower()))
                 {
-                    if (!StringHelper.qu(field.s("termstoreid")))
+                    if (!StringHelper.IsNullOrEmpty(field.s("termstoreid")))
                     {
                         termStoreId = field.s("termstoreid");
                     }
-                    if (!StringHelper.qu(field.s("termsetid")))
+                    if (!StringHelper.IsNullOrEmpty(field.s("termsetid")))
                     {
                         termSetId = field.s("termsetid");
                     }
-                    if (!StringHelper.qu(field.s("anchorid")))
+                    if (!StringHelper.IsNullOrEmpty(field.s("anchorid")))
                     {
                         anchorId = field.s("anchorid");
                     }
@@ -772,7 +772,7 @@ namespace SharePointDataProvider
             }
             // The term lookup runs only when both the store id and the set id were found.
             // Otherwise no rows are returned.
-            if (!(StringHelper.qu(termStoreId) || StringHelper.qu(termSetId)))
+            if (!(StringHelper.IsNullOrEmpty(termStoreId) || StringHelper.IsNullOrEmpty(termSetId)))
             {
                 requestParams.HU("termstoreid", termStoreId);
                 requestParams.HU("termsetid", termSetId);
@@ -795,7 +795,7 @@ namespace SharePointDataProvider
             {
                 ResultRow term = (ResultRow)pendingBatch.M(rowIndex);
                 // Terms without an id are skipped.
-                if (StringHelper.qu(term.s("id")))
+                if (StringHelper.IsNullOrEmpty(term.s("id")))
                 {
                     continue;
                 }
@@ -830,7 +830,7 @@ namespace SharePointDataProvider
             ItemCollector assignments = new ItemCollector();
             Initialize(context);
             string objectName = context.mV("ObjectName");
-            if (StringHelper.qu(objectName))
+            if (StringHelper.IsNullOrEmpty(objectName))
             {
                 throw ExceptionFactory.R("SharePoint Exception", "The ObjectName must be specified.", new string[0]);
             }
@@ -845,7 +845,7 @@ namespace SharePointDataProvider
                 MemberCollector collector = new MemberCollector();
                 // Without the member URI the member cannot be fetched, so the whole read fails
                 // instead of skipping that assignment.
-                if (StringHelper.qu(assignment.mY("MemberDeferred")))
+                if (StringHelper.IsNullOrEmpty(assignment.mY("MemberDeferred")))
                 {
                     throw ExceptionFactory.R("SharePoint Exception", "The member URI of the Role Assignment does not find.");
                 }

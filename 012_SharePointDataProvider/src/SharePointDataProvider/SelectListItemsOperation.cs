@@ -26,14 +26,14 @@ namespace SharePointDataProvider
             Param(body, "listName", In("list"));
             Param(body, "viewName", In("viewid"));
             string filter = In("filter");
-            XmlParam(body, "query", StringHelper.qu(filter) ? "" : filter.StartsWith("<Query") ? filter : "<Query>" + filter + "</Query>");
+            XmlParam(body, "query", StringHelper.IsNullOrEmpty(filter) ? "" : filter.StartsWith("<Query") ? filter : "<Query>" + filter + "</Query>");
             StringBuilder fields = new StringBuilder();
             string names = In("fields");
-            if (!StringHelper.qu(names) && names.StartsWith("<"))
+            if (!StringHelper.IsNullOrEmpty(names) && names.StartsWith("<"))
             {
                 fields.Append(names);
             }
-            else if (!StringHelper.qu(names) && names != "*")
+            else if (!StringHelper.IsNullOrEmpty(names) && names != "*")
             {
                 fields.Append("<ViewFields>");
                 foreach (string name in names.Split(','))
@@ -48,14 +48,14 @@ namespace SharePointDataProvider
             XmlParam(body, "viewFields", fields.ToString());
             Param(body, "rowLimit", In("maxresults"));
             StringBuilder options = new StringBuilder("<QueryOptions>");
-            if (!StringHelper.qu(In("queryoptions")))
+            if (!StringHelper.IsNullOrEmpty(In("queryoptions")))
             {
                 options.Append(In("queryoptions"));
             }
             else
             {
                 string marker = In("itemmarker");
-                if (!StringHelper.qu(marker) && marker != "Paged=TRUE")
+                if (!StringHelper.IsNullOrEmpty(marker) && marker != "Paged=TRUE")
                 {
                     options.Append("<Paging ListItemCollectionPositionNext=\"").Append(SecurityElementEscape(marker)).Append("\" />");
                 }

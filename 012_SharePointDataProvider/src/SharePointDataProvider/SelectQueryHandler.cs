@@ -25,10 +25,10 @@ namespace SharePointDataProvider {
                     string ax = CacheWriter.gs(ab.GetStatement().GetCriteria(), "groupid");
                     string ba = CacheWriter.gs(ab.GetStatement().GetCriteria(), "PrincipalId");
                     // Attachments cannot be addressed without both a List and an ItemId.
-                    if ((StringHelper.qu(ah) || StringHelper.qu(ak)) && StringHelper.qM(ae, "Attachments")) {
+                    if ((StringHelper.IsNullOrEmpty(ah) || StringHelper.IsNullOrEmpty(ak)) && StringHelper.qM(ae, "Attachments")) {
                         throw new ConnectorException("500", "Both a List and an ItemId must be specified to return Attachments.");
                     }
-                    if ((StringHelper.qM(ae, "RoleAssignmentMember") || StringHelper.qM(ae, "RoleDefinitionBindings")) && StringHelper.qu(ba)) {
+                    if ((StringHelper.qM(ae, "RoleAssignmentMember") || StringHelper.qM(ae, "RoleDefinitionBindings")) && StringHelper.IsNullOrEmpty(ba)) {
                         throw new ConnectorException("500", "PrincipalId must be specified to return " + ae);
                     }
                     if (StringHelper.qM(ae, "Attachments") || StringHelper.qM(ae, "Subsites")) {
@@ -39,13 +39,13 @@ namespace SharePointDataProvider {
                         // a List (or GroupId), the second with it.
                         string[] bb = StringHelper.nw(af.GetExtraInfo("other:tablehref"), ";");
                         if (StringHelper.qM(ae, "RoleAssignments")) {
-                            this.n = this.del = this.siteUrl + (StringHelper.qu(ah) ? bb[0] : StringHelper.qg(bb[1], "{List}", ah));
+                            this.n = this.del = this.siteUrl + (StringHelper.IsNullOrEmpty(ah) ? bb[0] : StringHelper.qg(bb[1], "{List}", ah));
                         }
                         else if (StringHelper.qM(ae, "RoleAssignmentMember") || StringHelper.qM(ae, "RoleDefinitionBindings")) {
-                            this.n = this.del = this.siteUrl + (StringHelper.qu(ah) ? StringHelper.qg(bb[0], "{PrincipalId}", ba) : StringHelper.qg(StringHelper.qg(bb[1], "{PrincipalId}", ba), "{List}", ah));
+                            this.n = this.del = this.siteUrl + (StringHelper.IsNullOrEmpty(ah) ? StringHelper.qg(bb[0], "{PrincipalId}", ba) : StringHelper.qg(StringHelper.qg(bb[1], "{PrincipalId}", ba), "{List}", ah));
                         }
                         else {
-                            this.n = this.del = this.siteUrl + (StringHelper.qu(ax) ? bb[0] : StringHelper.qg(bb[1], "{GroupId}", ax));
+                            this.n = this.del = this.siteUrl + (StringHelper.IsNullOrEmpty(ax) ? bb[0] : StringHelper.qg(bb[1], "{GroupId}", ax));
                         }
                     }
                 }

@@ -16,23 +16,23 @@ namespace SharePointDataProvider
 			String SharePointEdition;
 			bool isOAuth;
 
-			if(!StringHelper.qu(_cxn.GetConnectionProperty("url"))){
+			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("url"))){
 				txparams.HU("siteurl", _cxn.GetConnectionProperty("url"));
 			}else{
 				throw ExceptionFactory.R("SharePoint Exception", "The site URL cannot be empty.", new object[0]);
 			}
-			if(StringHelper.qu(txparams.mY("stsurl")) && !StringHelper.qu(_cxn.GetConnectionProperty("stsurl"))){
+			if(StringHelper.IsNullOrEmpty(txparams.mY("stsurl")) && !StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("stsurl"))){
 				txparams.HU("stsurl", _cxn.GetConnectionProperty("stsurl"));
 			}
-			if(StringHelper.qu(txparams.mY("user")) && !StringHelper.qu(_cxn.GetConnectionProperty("user"))){
+			if(StringHelper.IsNullOrEmpty(txparams.mY("user")) && !StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("user"))){
 				txparams.HU("user", _cxn.GetConnectionProperty("user"));
 			}
-			if(!StringHelper.qu(_cxn.GetConnectionProperty("ssodomain"))){
+			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("ssodomain"))){
 				txparams.HU("ssodomain", _cxn.GetConnectionProperty("ssodomain"));
 			}
 			hasProp = UsesFederatedAuth(_cxn);
 			txparams.HU("UseSSO", StringHelper.qa(hasProp));
-			if(!StringHelper.qu(_cxn.GetConnectionProperty("authscheme"))){
+			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("authscheme"))){
 				ret = _cxn.GetConnectionProperty("authscheme").ToUpper();
 				if(ret.Equals("OAUTH")){
 					throw ExceptionFactory.R("SharePoint Exception", "AuthScheme=OAuth is only supported on Sharepoint Online and when Schema=REST.", new object[0]);
@@ -43,9 +43,9 @@ namespace SharePointDataProvider
 				txparams.HU("authscheme", ret);
 			}
 
-			if(!StringHelper.qu(txparams.mY("password"))) {
+			if(!StringHelper.IsNullOrEmpty(txparams.mY("password"))) {
 				hasPassword = true;
-			}else if(!StringHelper.qu(_cxn.GetConnectionProperty("password"))){
+			}else if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("password"))){
 				txparams.HU("password", _cxn.GetConnectionProperty("password"));
 				hasPassword = true;
 			}
@@ -53,33 +53,33 @@ namespace SharePointDataProvider
 				txparams.HU("authscheme", "NONE");
 			}
 
-			if(!StringHelper.qu(_cxn.GetConnectionProperty("kerberosspn"))){
+			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("kerberosspn"))){
 				txparams.HU("kerberosspn", _cxn.GetConnectionProperty("kerberosspn"));
 			}
 
-			if(!StringHelper.qu(_cxn.GetConnectionProperty("accesstoken"))){
+			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("accesstoken"))){
 				txparams.HU("accesstoken", _cxn.GetConnectionProperty("accesstoken"));
 			}
 
-			if(!StringHelper.qu(_cxn.GetConnectionProperty("oauthclientid"))){
+			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("oauthclientid"))){
 				txparams.HU("client_id", _cxn.GetConnectionProperty("oauthclientid"));
 			}
 
-			if(!StringHelper.qu(_cxn.GetConnectionProperty("oauthclientsecret"))){
+			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("oauthclientsecret"))){
 				txparams.HU("client_secret", _cxn.GetConnectionProperty("oauthclientsecret"));
 			}
 
-			if(!StringHelper.qu(_cxn.GetConnectionProperty("CallbackUrl"))){
+			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("CallbackUrl"))){
 				txparams.HU("CallbackUrl", _cxn.GetConnectionProperty("CallbackUrl"));
 			}
 
-			if(!StringHelper.qu(_cxn.GetConnectionProperty("folderoption"))){
+			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("folderoption"))){
 				txparams.HU("folderoption", _cxn.GetConnectionProperty("folderoption"));
 			}else{
 				txparams.HU("folderoption", "RecursiveAll");
 			}
 
-			if(!StringHelper.qu(_cxn.GetConnectionProperty("usentlmv1"))){
+			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("usentlmv1"))){
 				useOAuth = StringHelper.qx(_cxn.GetConnectionProperty("usentlmv1"),false);
 				if(useOAuth){
 					txparams.HU("usentlmv2", "false");
@@ -88,21 +88,21 @@ namespace SharePointDataProvider
 				}
 			}
 
-			if(!StringHelper.qu(_cxn.GetConnectionProperty("usedisplaynames"))){
+			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("usedisplaynames"))){
 				txparams.HU("usedisplaynames",_cxn.GetConnectionProperty("usedisplaynames"));
 			}
 
-			if(!StringHelper.qu(_cxn.GetConnectionProperty("_subsite"))){
+			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("_subsite"))){
 				txparams.HU("_subsite",_cxn.GetConnectionProperty("_subsite"));
 			}
 
 			CacheWriter.g(txparams, _cxn);
 			oauthTokenProp = _cxn.GetConnectionProperty("_userconnection");
-			if(!StringHelper.qu(oauthTokenProp)){
+			if(!StringHelper.IsNullOrEmpty(oauthTokenProp)){
 				txparams.HU("ConnectionId",oauthTokenProp);
 			}
 
-			if(!StringHelper.qu(_cxn.GetConnectionProperty("sharepointedition"))){
+			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("sharepointedition"))){
 				SharePointEdition = _cxn.GetConnectionProperty("sharepointedition").ToLower();
 				SharePointEdition = SharePointEdition.Replace(" ","");
 				txparams.HU("edition",SharePointEdition);
@@ -110,12 +110,12 @@ namespace SharePointDataProvider
 				isOAuth = SharePointEdition.Equals("sharepointonpremise") && (StringHelper.qM(_cxn.GetConnectionProperty("authscheme"), "ADFS") || StringHelper.qx(_cxn.GetConnectionProperty("usesso"), false));
 				if((SharePointEdition.Equals("sharepointonline") || SharePointEdition.Equals("online")) || isOAuth){
 					//Online requires BASIC
-					if(StringHelper.qu(_cxn.GetConnectionProperty("authscheme")) || _cxn.GetConnectionProperty("authscheme").Equals("NTLM")){
+					if(StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("authscheme")) || _cxn.GetConnectionProperty("authscheme").Equals("NTLM")){
 						txparams.HU("authscheme", "BASIC");
 					}
-					if(StringHelper.qu(_cxn.GetConnectionProperty("authcookie"))){
+					if(StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("authcookie"))){
 						//SSO
-						if((!hasProp) && (StringHelper.qu(_cxn.GetConnectionProperty("user")) || !hasPassword)){
+						if((!hasProp) && (StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("user")) || !hasPassword)){
 							throw ExceptionFactory.R("SharePoint Exception", "You must either set an auth cookie or specify a username and password to connect to SharePoint Online.", new object[0]);
 						}
 						//Set SSO properties
@@ -152,7 +152,7 @@ namespace SharePointDataProvider
 			ConnectionInfo _cxn = (ConnectionInfo) semanticiy.mb("connection");
 			string refresh= "old";
 
-			if(!StringHelper.qu(_cxn.GetConnectionProperty("_persist_expires"))){
+			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("_persist_expires"))){
 				long total = long.Parse(_cxn.GetConnectionProperty("_persist_expires"));
 				long current = (long) (new TimeSpan((DateTime.UtcNow.Ticks - new DateTime(1970, 1, 1).Ticks))).TotalMinutes;
 

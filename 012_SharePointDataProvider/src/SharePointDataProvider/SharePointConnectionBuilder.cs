@@ -116,12 +116,12 @@ namespace SharePointDataProvider {
       client.SetText(context.mV("password"));
 
         string ssoDomain = context.mV("ssodomain");
-        if (!StringHelper.qu(ssoDomain)) {
+        if (!StringHelper.IsNullOrEmpty(ssoDomain)) {
           client.Query("SSODomain=" + ssoDomain);
         }
 
         string internalSecurityApi = context.mV("UseInternalSecurityAPI");
-        if (!StringHelper.qu(internalSecurityApi)) {
+        if (!StringHelper.IsNullOrEmpty(internalSecurityApi)) {
           client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
@@ -132,13 +132,13 @@ namespace SharePointDataProvider {
         }
 
         string recordToFile = context.mV("recordtofile");
-        if (!StringHelper.qu(recordToFile)) {
+        if (!StringHelper.IsNullOrEmpty(recordToFile)) {
           client.Query("RecordToFile=\"" + recordToFile + "\"");
         }
         client.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
         client.Query("SSLIncludeCertChain=True");
 
-          string authScheme = (!StringHelper.qu(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
+          string authScheme = (!StringHelper.IsNullOrEmpty(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
             client.SetLevel(0);
           } else
@@ -173,22 +173,22 @@ namespace SharePointDataProvider {
             client.Query("UseNTLMV2=" + useNtlmV2);
           }
 
-          if (!StringHelper.qu(context.mV("accesstoken"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("accesstoken"))) {
             client.Query("Authorization=" + context.mV("accesstoken"));
           }
 
-          if (!StringHelper.qu(context.mV("kerberostoken"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("kerberostoken"))) {
             client.Query("KerberosToken=" + context.mV("kerberostoken"));
           }
 
           string kerberosSpn = context.mV("kerberosspn");
-          if (!StringHelper.qu(kerberosSpn)) {
+          if (!StringHelper.IsNullOrEmpty(kerberosSpn)) {
             client.Query("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
           string edition = context.mV("edition");
           bool useSso = StringHelper.qx(context.mV("usesso"), false);
-          if (!StringHelper.qu(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
+          if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Query("SPOnlineSSO=true");
               client.Query("FollowRedirects=1");
@@ -196,7 +196,7 @@ namespace SharePointDataProvider {
             client.SetLevel(7);
           }
           string cookies = context.mV("cookies");
-          if (!StringHelper.qu(cookies)) {
+          if (!StringHelper.IsNullOrEmpty(cookies)) {
             if (cookies.Equals("*")) {
               cookies = GetCookies(context.mV("siteurl"));
             }
@@ -207,7 +207,7 @@ namespace SharePointDataProvider {
             }
           }
         string firewallServer = context.mV("firewall_server");
-        if (!StringHelper.qu(firewallServer)) {
+        if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Reset();
           client.SetTextSetting(context.mV("firewall_server"));
           client.SetCodeSetting((int) BooleanConverter.t(context.mV("firewall_port")));
@@ -225,18 +225,18 @@ namespace SharePointDataProvider {
           }
         }
         string proxyServer = context.mV("proxy_server");
-        if (!StringHelper.qu(proxyServer)) {
+        if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.Submit();
           client.SetPropertyValue(context.mV("proxy_server"));
           client.SetPropertyCode((int) BooleanConverter.t(context.mV("proxy_port")));
           client.SetPropertyTag(context.mV("proxy_user"));
           client.SetPropertyName(context.mV("proxy_password"));
           client.SetPropertyRank(GetProxySslType(context));
-          if (!StringHelper.qu(context.mV("proxy_exceptions"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_exceptions"))) {
             client.Query("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
-          if (!StringHelper.qu(context.mV("proxy_authscheme"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_authscheme"))) {
             proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
@@ -259,17 +259,17 @@ namespace SharePointDataProvider {
           }
                       
         } else {
-          if (!StringHelper.qu(context.mV("proxy_auto"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_auto"))) {
             bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
             client.SetPropertyFlag(proxyAuto);
           }
         }
 
-          if (!StringHelper.qu(context.mV("SSLClientCert"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCert"))) {
             int certType = StringHelper.xd(context.mV("SSLClientCertType"));
             string certStore = context.mV("SSLClientCert");
-            string certPassword = (!StringHelper.qu(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
-            string certSubject = (!StringHelper.qu(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
+            string certPassword = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
+            string certSubject = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
             if (certType == -1) {
               throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
             }
@@ -296,12 +296,12 @@ namespace SharePointDataProvider {
       client.SetLabelText(context.mV("password"));
 
         string ssoDomain = context.mV("ssodomain");
-        if (!StringHelper.qu(ssoDomain)) {
+        if (!StringHelper.IsNullOrEmpty(ssoDomain)) {
           client.Query("SSODomain=" + ssoDomain);
         }
 
         string internalSecurityApi = context.mV("UseInternalSecurityAPI");
-        if (!StringHelper.qu(internalSecurityApi)) {
+        if (!StringHelper.IsNullOrEmpty(internalSecurityApi)) {
           client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
@@ -312,13 +312,13 @@ namespace SharePointDataProvider {
         }
 
         string recordToFile = context.mV("recordtofile");
-        if (!StringHelper.qu(recordToFile)) {
+        if (!StringHelper.IsNullOrEmpty(recordToFile)) {
           client.Query("RecordToFile=\"" + recordToFile + "\"");
         }
         client.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
         client.Query("SSLIncludeCertChain=True");
 
-          string authScheme = (!StringHelper.qu(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
+          string authScheme = (!StringHelper.IsNullOrEmpty(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
             client.SetLevel(0);
           } else
@@ -353,22 +353,22 @@ namespace SharePointDataProvider {
             client.Query("UseNTLMV2=" + useNtlmV2);
           }
 
-          if (!StringHelper.qu(context.mV("accesstoken"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("accesstoken"))) {
             client.Query("Authorization=" + context.mV("accesstoken"));
           }
 
-          if (!StringHelper.qu(context.mV("kerberostoken"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("kerberostoken"))) {
             client.Query("KerberosToken=" + context.mV("kerberostoken"));
           }
 
           string kerberosSpn = context.mV("kerberosspn");
-          if (!StringHelper.qu(kerberosSpn)) {
+          if (!StringHelper.IsNullOrEmpty(kerberosSpn)) {
             client.Query("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
           string edition = context.mV("edition");
           bool useSso = StringHelper.qx(context.mV("usesso"), false);
-          if (!StringHelper.qu(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
+          if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Query("SPOnlineSSO=true");
               client.Query("FollowRedirects=1");
@@ -376,7 +376,7 @@ namespace SharePointDataProvider {
             client.SetLevel(7);
           }
           string cookies = context.mV("cookies");
-          if (!StringHelper.qu(cookies)) {
+          if (!StringHelper.IsNullOrEmpty(cookies)) {
             if (cookies.Equals("*")) {
               cookies = GetCookies(context.mV("siteurl"));
             }
@@ -387,7 +387,7 @@ namespace SharePointDataProvider {
             }
           }
         string firewallServer = context.mV("firewall_server");
-        if (!StringHelper.qu(firewallServer)) {
+        if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Reset();
           client.SetTextSetting(context.mV("firewall_server"));
           client.SetCodeSetting((int) BooleanConverter.t(context.mV("firewall_port")));
@@ -405,18 +405,18 @@ namespace SharePointDataProvider {
           }
         }
         string proxyServer = context.mV("proxy_server");
-        if (!StringHelper.qu(proxyServer)) {
+        if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.Submit();
           client.SetPropertyValue(context.mV("proxy_server"));
           client.SetPropertyCode((int) BooleanConverter.t(context.mV("proxy_port")));
           client.SetPropertyTag(context.mV("proxy_user"));
           client.SetPropertyName(context.mV("proxy_password"));
           client.SetPropertyRank(GetProxySslType(context));
-          if (!StringHelper.qu(context.mV("proxy_exceptions"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_exceptions"))) {
             client.Query("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
-          if (!StringHelper.qu(context.mV("proxy_authscheme"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_authscheme"))) {
             proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
@@ -439,17 +439,17 @@ namespace SharePointDataProvider {
           }
                       
         } else {
-          if (!StringHelper.qu(context.mV("proxy_auto"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_auto"))) {
             bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
             client.SetPropertyFlag(proxyAuto);
           }
         }
 
-          if (!StringHelper.qu(context.mV("SSLClientCert"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCert"))) {
             int certType = StringHelper.xd(context.mV("SSLClientCertType"));
             string certStore = context.mV("SSLClientCert");
-            string certPassword = (!StringHelper.qu(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
-            string certSubject = (!StringHelper.qu(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
+            string certPassword = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
+            string certSubject = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
             if (certType == -1) {
               throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
             }
@@ -476,12 +476,12 @@ namespace SharePointDataProvider {
       client.SetHeaderText(context.mV("password"));
 
         string ssoDomain = context.mV("ssodomain");
-        if (!StringHelper.qu(ssoDomain)) {
+        if (!StringHelper.IsNullOrEmpty(ssoDomain)) {
           client.Query("SSODomain=" + ssoDomain);
         }
 
         string internalSecurityApi = context.mV("UseInternalSecurityAPI");
-        if (!StringHelper.qu(internalSecurityApi)) {
+        if (!StringHelper.IsNullOrEmpty(internalSecurityApi)) {
           client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
@@ -492,13 +492,13 @@ namespace SharePointDataProvider {
         }
 
         string recordToFile = context.mV("recordtofile");
-        if (!StringHelper.qu(recordToFile)) {
+        if (!StringHelper.IsNullOrEmpty(recordToFile)) {
           client.Query("RecordToFile=\"" + recordToFile + "\"");
         }
         client.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
         client.Query("SSLIncludeCertChain=True");
 
-          string authScheme = (!StringHelper.qu(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
+          string authScheme = (!StringHelper.IsNullOrEmpty(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
             client.SetLevel(0);
           } else
@@ -533,22 +533,22 @@ namespace SharePointDataProvider {
             client.Query("UseNTLMV2=" + useNtlmV2);
           }
 
-          if (!StringHelper.qu(context.mV("accesstoken"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("accesstoken"))) {
             client.Query("Authorization=" + context.mV("accesstoken"));
           }
 
-          if (!StringHelper.qu(context.mV("kerberostoken"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("kerberostoken"))) {
             client.Query("KerberosToken=" + context.mV("kerberostoken"));
           }
 
           string kerberosSpn = context.mV("kerberosspn");
-          if (!StringHelper.qu(kerberosSpn)) {
+          if (!StringHelper.IsNullOrEmpty(kerberosSpn)) {
             client.Query("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
           string edition = context.mV("edition");
           bool useSso = StringHelper.qx(context.mV("usesso"), false);
-          if (!StringHelper.qu(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
+          if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Query("SPOnlineSSO=true");
               client.Query("FollowRedirects=1");
@@ -556,7 +556,7 @@ namespace SharePointDataProvider {
             client.SetLevel(7);
           }
           string cookies = context.mV("cookies");
-          if (!StringHelper.qu(cookies)) {
+          if (!StringHelper.IsNullOrEmpty(cookies)) {
             if (cookies.Equals("*")) {
               cookies = GetCookies(context.mV("siteurl"));
             }
@@ -567,7 +567,7 @@ namespace SharePointDataProvider {
             }
           }
         string firewallServer = context.mV("firewall_server");
-        if (!StringHelper.qu(firewallServer)) {
+        if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Reset();
           client.SetTextSetting(context.mV("firewall_server"));
           client.SetCodeSetting((int) BooleanConverter.t(context.mV("firewall_port")));
@@ -585,18 +585,18 @@ namespace SharePointDataProvider {
           }
         }
         string proxyServer = context.mV("proxy_server");
-        if (!StringHelper.qu(proxyServer)) {
+        if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.Submit();
           client.SetPropertyValue(context.mV("proxy_server"));
           client.SetPropertyCode((int) BooleanConverter.t(context.mV("proxy_port")));
           client.SetPropertyTag(context.mV("proxy_user"));
           client.SetPropertyName(context.mV("proxy_password"));
           client.SetPropertyRank(GetProxySslType(context));
-          if (!StringHelper.qu(context.mV("proxy_exceptions"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_exceptions"))) {
             client.Query("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
-          if (!StringHelper.qu(context.mV("proxy_authscheme"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_authscheme"))) {
             proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
@@ -619,17 +619,17 @@ namespace SharePointDataProvider {
           }
                       
         } else {
-          if (!StringHelper.qu(context.mV("proxy_auto"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_auto"))) {
             bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
             client.SetPropertyFlag(proxyAuto);
           }
         }
 
-          if (!StringHelper.qu(context.mV("SSLClientCert"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCert"))) {
             int certType = StringHelper.xd(context.mV("SSLClientCertType"));
             string certStore = context.mV("SSLClientCert");
-            string certPassword = (!StringHelper.qu(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
-            string certSubject = (!StringHelper.qu(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
+            string certPassword = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
+            string certSubject = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
             if (certType == -1) {
               throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
             }
@@ -657,12 +657,12 @@ namespace SharePointDataProvider {
       client.SetHeaderText(context.mV("password"));
 
         string ssoDomain = context.mV("ssodomain");
-        if (!StringHelper.qu(ssoDomain)) {
+        if (!StringHelper.IsNullOrEmpty(ssoDomain)) {
           client.Query("SSODomain=" + ssoDomain);
         }
 
         string internalSecurityApi = context.mV("UseInternalSecurityAPI");
-        if (!StringHelper.qu(internalSecurityApi)) {
+        if (!StringHelper.IsNullOrEmpty(internalSecurityApi)) {
           client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
@@ -673,12 +673,12 @@ namespace SharePointDataProvider {
         }
 
         string recordToFile = context.mV("recordtofile");
-        if (!StringHelper.qu(recordToFile)) {
+        if (!StringHelper.IsNullOrEmpty(recordToFile)) {
           client.Query("RecordToFile=\"" + recordToFile + "\"");
         }
         client.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
 
-          string authScheme = (!StringHelper.qu(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
+          string authScheme = (!StringHelper.IsNullOrEmpty(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
             client.SetLevel(0);
           } else
@@ -713,22 +713,22 @@ namespace SharePointDataProvider {
             client.Query("UseNTLMV2=" + useNtlmV2);
           }
 
-          if (!StringHelper.qu(context.mV("accesstoken"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("accesstoken"))) {
             client.Query("Authorization=" + context.mV("accesstoken"));
           }
 
-          if (!StringHelper.qu(context.mV("kerberostoken"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("kerberostoken"))) {
             client.Query("KerberosToken=" + context.mV("kerberostoken"));
           }
 
           string kerberosSpn = context.mV("kerberosspn");
-          if (!StringHelper.qu(kerberosSpn)) {
+          if (!StringHelper.IsNullOrEmpty(kerberosSpn)) {
             client.Query("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
           string edition = context.mV("edition");
           bool useSso = StringHelper.qx(context.mV("usesso"), false);
-          if (!StringHelper.qu(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
+          if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Query("SPOnlineSSO=true");
               client.Query("FollowRedirects=1");
@@ -736,7 +736,7 @@ namespace SharePointDataProvider {
             client.SetLevel(7);
           }
           string cookies = context.mV("cookies");
-          if (!StringHelper.qu(cookies)) {
+          if (!StringHelper.IsNullOrEmpty(cookies)) {
             if (cookies.Equals("*")) {
               cookies = GetCookies(context.mV("siteurl"));
             }
@@ -747,7 +747,7 @@ namespace SharePointDataProvider {
             }
           }
         string firewallServer = context.mV("firewall_server");
-        if (!StringHelper.qu(firewallServer)) {
+        if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Reset();
           client.SetTextSetting(context.mV("firewall_server"));
           client.SetCodeSetting((int) BooleanConverter.t(context.mV("firewall_port")));
@@ -765,18 +765,18 @@ namespace SharePointDataProvider {
           }
         }
         string proxyServer = context.mV("proxy_server");
-        if (!StringHelper.qu(proxyServer)) {
+        if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.Submit();
           client.SetPropertyValue(context.mV("proxy_server"));
           client.SetPropertyCode((int) BooleanConverter.t(context.mV("proxy_port")));
           client.SetPropertyTag(context.mV("proxy_user"));
           client.SetPropertyName(context.mV("proxy_password"));
           client.SetPropertyRank(GetProxySslType(context));
-          if (!StringHelper.qu(context.mV("proxy_exceptions"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_exceptions"))) {
             client.Query("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
-          if (!StringHelper.qu(context.mV("proxy_authscheme"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_authscheme"))) {
             proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
@@ -799,17 +799,17 @@ namespace SharePointDataProvider {
           }
                       
         } else {
-          if (!StringHelper.qu(context.mV("proxy_auto"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_auto"))) {
             bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
             client.SetPropertyFlag(proxyAuto);
           }
         }
 
-          if (!StringHelper.qu(context.mV("SSLClientCert"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCert"))) {
             int certType = StringHelper.xd(context.mV("SSLClientCertType"));
             string certStore = context.mV("SSLClientCert");
-            string certPassword = (!StringHelper.qu(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
-            string certSubject = (!StringHelper.qu(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
+            string certPassword = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
+            string certSubject = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
             if (certType == -1) {
               throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
             }
@@ -818,7 +818,7 @@ namespace SharePointDataProvider {
         client.Query("SynchronizeEvents=false");
         client.Query("SSLIncludeCertChain=True");
         string managedSecurityApi = context.mV("UseManagedSecurityAPI");
-        if (!StringHelper.qu(managedSecurityApi)) {
+        if (!StringHelper.IsNullOrEmpty(managedSecurityApi)) {
           client.Query("UseManagedSecurityAPI=" + StringHelper.qx(managedSecurityApi, false));
         }
         if (context.mH("internalconfig") > 0) {
@@ -842,7 +842,7 @@ namespace SharePointDataProvider {
       client.SetBaseUrl(context.mV("password"));
 
         string ssoDomain = context.mV("ssodomain");
-        if (!StringHelper.qu(ssoDomain)) {
+        if (!StringHelper.IsNullOrEmpty(ssoDomain)) {
           client.Translate("SSODomain=" + ssoDomain);
         }
 
@@ -853,13 +853,13 @@ namespace SharePointDataProvider {
         }
 
         string recordToFile = context.mV("recordtofile");
-        if (!StringHelper.qu(recordToFile)) {
+        if (!StringHelper.IsNullOrEmpty(recordToFile)) {
           client.Translate("RecordToFile=\"" + recordToFile + "\"");
         }
         client.Translate("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
         client.Translate("SSLIncludeCertChain=True");
 
-          string authScheme = (!StringHelper.qu(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
+          string authScheme = (!StringHelper.IsNullOrEmpty(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
             client.SetTimeout(0);
           } else
@@ -894,22 +894,22 @@ namespace SharePointDataProvider {
             client.Translate("UseNTLMV2=" + useNtlmV2);
           }
 
-          if (!StringHelper.qu(context.mV("accesstoken"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("accesstoken"))) {
             client.Translate("Authorization=" + context.mV("accesstoken"));
           }
 
-          if (!StringHelper.qu(context.mV("kerberostoken"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("kerberostoken"))) {
             client.Translate("KerberosToken=" + context.mV("kerberostoken"));
           }
 
           string kerberosSpn = context.mV("kerberosspn");
-          if (!StringHelper.qu(kerberosSpn)) {
+          if (!StringHelper.IsNullOrEmpty(kerberosSpn)) {
             client.Translate("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
           string edition = context.mV("edition");
           bool useSso = StringHelper.qx(context.mV("usesso"), false);
-          if (!StringHelper.qu(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
+          if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Translate("SPOnlineSSO=true");
               client.Translate("FollowRedirects=1");
@@ -917,7 +917,7 @@ namespace SharePointDataProvider {
             client.SetTimeout(7);
           }
           string cookies = context.mV("cookies");
-          if (!StringHelper.qu(cookies)) {
+          if (!StringHelper.IsNullOrEmpty(cookies)) {
             if (cookies.Equals("*")) {
               cookies = GetCookies(context.mV("siteurl"));
             }
@@ -928,7 +928,7 @@ namespace SharePointDataProvider {
             }
           }
         string firewallServer = context.mV("firewall_server");
-        if (!StringHelper.qu(firewallServer)) {
+        if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.ResetState();
           client.SetFilter(context.mV("firewall_server"));
           client.SetOffset((int) BooleanConverter.t(context.mV("firewall_port")));
@@ -946,18 +946,18 @@ namespace SharePointDataProvider {
           }
         }
         string proxyServer = context.mV("proxy_server");
-        if (!StringHelper.qu(proxyServer)) {
+        if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.ExecuteQuery();
           client.SetName(context.mV("proxy_server"));
           client.SetIndex((int) BooleanConverter.t(context.mV("proxy_port")));
           client.SetAlias(context.mV("proxy_user"));
           client.SetLabel(context.mV("proxy_password"));
           client.SetCount(GetProxySslType(context));
-          if (!StringHelper.qu(context.mV("proxy_exceptions"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_exceptions"))) {
             client.Translate("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
-          if (!StringHelper.qu(context.mV("proxy_authscheme"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_authscheme"))) {
             proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
@@ -979,17 +979,17 @@ namespace SharePointDataProvider {
             client.SetMaxResults(5);
           }
         } else {
-          if (!StringHelper.qu(context.mV("proxy_auto"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_auto"))) {
             bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
             client.SetIncludeNulls(proxyAuto);
           }
         }
 
-          if (!StringHelper.qu(context.mV("SSLClientCert"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCert"))) {
             int certType = StringHelper.xd(context.mV("SSLClientCertType"));
             string certStore = context.mV("SSLClientCert");
-            string certPassword = (!StringHelper.qu(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
-            string certSubject = (!StringHelper.qu(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
+            string certPassword = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
+            string certSubject = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
             if (certType == -1) {
               throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
             }
@@ -1016,7 +1016,7 @@ namespace SharePointDataProvider {
       client.n(context.mV("password"));
 
         string ssoDomain = context.mV("ssodomain");
-        if (!StringHelper.qu(ssoDomain)) {
+        if (!StringHelper.IsNullOrEmpty(ssoDomain)) {
           client.Yp("SSODomain=" + ssoDomain);
         }
 
@@ -1027,13 +1027,13 @@ namespace SharePointDataProvider {
         }
 
         string recordToFile = context.mV("recordtofile");
-        if (!StringHelper.qu(recordToFile)) {
+        if (!StringHelper.IsNullOrEmpty(recordToFile)) {
           client.Yp("RecordToFile=\"" + recordToFile + "\"");
         }
         client.Yp("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
         client.Yp("SSLIncludeCertChain=True");
 
-          string authScheme = (!StringHelper.qu(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
+          string authScheme = (!StringHelper.IsNullOrEmpty(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
             client.a(0);
           } else
@@ -1068,22 +1068,22 @@ namespace SharePointDataProvider {
             client.Yp("UseNTLMV2=" + useNtlmV2);
           }
 
-          if (!StringHelper.qu(context.mV("accesstoken"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("accesstoken"))) {
             client.Yp("Authorization=" + context.mV("accesstoken"));
           }
 
-          if (!StringHelper.qu(context.mV("kerberostoken"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("kerberostoken"))) {
             client.Yp("KerberosToken=" + context.mV("kerberostoken"));
           }
 
           string kerberosSpn = context.mV("kerberosspn");
-          if (!StringHelper.qu(kerberosSpn)) {
+          if (!StringHelper.IsNullOrEmpty(kerberosSpn)) {
             client.Yp("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
           string edition = context.mV("edition");
           bool useSso = StringHelper.qx(context.mV("usesso"), false);
-          if (!StringHelper.qu(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
+          if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Yp("SPOnlineSSO=true");
               client.Yp("FollowRedirects=1");
@@ -1091,7 +1091,7 @@ namespace SharePointDataProvider {
             client.a(7);
           }
           string cookies = context.mV("cookies");
-          if (!StringHelper.qu(cookies)) {
+          if (!StringHelper.IsNullOrEmpty(cookies)) {
             if (cookies.Equals("*")) {
               cookies = GetCookies(context.mV("siteurl"));
             }
@@ -1102,7 +1102,7 @@ namespace SharePointDataProvider {
             }
           }
         string firewallServer = context.mV("firewall_server");
-        if (!StringHelper.qu(firewallServer)) {
+        if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Yi();
           client.YW(context.mV("firewall_server"));
           client.YC((int) BooleanConverter.t(context.mV("firewall_port")));
@@ -1120,18 +1120,18 @@ namespace SharePointDataProvider {
           }
         }
         string proxyServer = context.mV("proxy_server");
-        if (!StringHelper.qu(proxyServer)) {
+        if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.a();
           client.oo(context.mV("proxy_server"));
           client.oU((int) BooleanConverter.t(context.mV("proxy_port")));
           client.Ym(context.mV("proxy_user"));
           client.YN(context.mV("proxy_password"));
           client.Yf(GetProxySslType(context));
-          if (!StringHelper.qu(context.mV("proxy_exceptions"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_exceptions"))) {
             client.Yp("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
-          if (!StringHelper.qu(context.mV("proxy_authscheme"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_authscheme"))) {
             proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
@@ -1153,17 +1153,17 @@ namespace SharePointDataProvider {
             client.z(5);
           }
         } else {
-          if (!StringHelper.qu(context.mV("proxy_auto"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_auto"))) {
             bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
             client.Yi(proxyAuto);
           }
         }
 
-          if (!StringHelper.qu(context.mV("SSLClientCert"))) {
+          if (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCert"))) {
             int certType = StringHelper.xd(context.mV("SSLClientCertType"));
             string certStore = context.mV("SSLClientCert");
-            string certPassword = (!StringHelper.qu(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
-            string certSubject = (!StringHelper.qu(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
+            string certPassword = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
+            string certSubject = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
             if (certType == -1) {
               throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
             }
@@ -1182,16 +1182,16 @@ namespace SharePointDataProvider {
       
       try {
         string logFile = context.mV("logfile");
-        if (!StringHelper.qu(logFile)) {
+        if (!StringHelper.IsNullOrEmpty(logFile)) {
           string connectionId = context.mV("ConnectionId");
           if (client.GetLevel() == AuthSchemeNegotiate) {
             TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
-          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.qu(client.Query("CurrentNTLMUser"))) {
+          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.IsNullOrEmpty(client.Query("CurrentNTLMUser"))) {
             TraceLogger2.j(logFile).w(3, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
           }
           string record = client.Query("RecordToString");
-          if (!StringHelper.qu(record)) {
+          if (!StringHelper.IsNullOrEmpty(record)) {
             TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
         }
@@ -1204,16 +1204,16 @@ namespace SharePointDataProvider {
       
       try {
         string logFile = context.mV("logfile");
-        if (!StringHelper.qu(logFile)) {
+        if (!StringHelper.IsNullOrEmpty(logFile)) {
           string connectionId = context.mV("ConnectionId");
           if (client.GetLevel() == AuthSchemeNegotiate) {
             TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
-          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.qu(client.Query("CurrentNTLMUser"))) {
+          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.IsNullOrEmpty(client.Query("CurrentNTLMUser"))) {
             TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
           }
           string record = client.Query("RecordToString");
-          if (!StringHelper.qu(record)) {
+          if (!StringHelper.IsNullOrEmpty(record)) {
             TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
         }
@@ -1226,16 +1226,16 @@ namespace SharePointDataProvider {
       
       try {
         string logFile = context.mV("logfile");
-        if (!StringHelper.qu(logFile)) {
+        if (!StringHelper.IsNullOrEmpty(logFile)) {
           string connectionId = context.mV("ConnectionId");
           if (client.GetLevel() == AuthSchemeNegotiate) {
             TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
-          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.qu(client.Query("CurrentNTLMUser"))) {
+          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.IsNullOrEmpty(client.Query("CurrentNTLMUser"))) {
             TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
           }
           string record = client.Query("RecordToString");
-          if (!StringHelper.qu(record)) {
+          if (!StringHelper.IsNullOrEmpty(record)) {
             TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
         }
@@ -1248,16 +1248,16 @@ namespace SharePointDataProvider {
       
       try {
         string logFile = context.mV("logfile");
-        if (!StringHelper.qu(logFile)) {
+        if (!StringHelper.IsNullOrEmpty(logFile)) {
           string connectionId = context.mV("ConnectionId");
           if (client.GetLevel() == AuthSchemeNegotiate) {
             TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
-          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.qu(client.Query("CurrentNTLMUser"))) {
+          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.IsNullOrEmpty(client.Query("CurrentNTLMUser"))) {
             TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
           }
           string record = client.Query("RecordToString");
-          if (!StringHelper.qu(record)) {
+          if (!StringHelper.IsNullOrEmpty(record)) {
             TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
         }
@@ -1270,16 +1270,16 @@ namespace SharePointDataProvider {
       
       try {
         string logFile = context.mV("logfile");
-        if (!StringHelper.qu(logFile)) {
+        if (!StringHelper.IsNullOrEmpty(logFile)) {
           string connectionId = context.mV("ConnectionId");
           if (client.U() == AuthSchemeNegotiate) {
             TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Yp("KerberosLog"));
           }
-          if ((client.U() == AuthSchemeNtlm || client.U() == AuthSchemeNegotiate) && !StringHelper.qu(client.Yp("CurrentNTLMUser"))) {
+          if ((client.U() == AuthSchemeNtlm || client.U() == AuthSchemeNegotiate) && !StringHelper.IsNullOrEmpty(client.Yp("CurrentNTLMUser"))) {
             TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Yp("CurrentNTLMUser"));
           }
           string record = client.Yp("RecordToString");
-          if (!StringHelper.qu(record)) {
+          if (!StringHelper.IsNullOrEmpty(record)) {
             TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
         }
@@ -1291,7 +1291,7 @@ namespace SharePointDataProvider {
     public static void LogError(RequestContext context, Exception exception) {
       try {
         string logFile = context.mV("logfile");
-        if (!StringHelper.qu(logFile)) {
+        if (!StringHelper.IsNullOrEmpty(logFile)) {
           string connectionId = context.mV("ConnectionId");
           TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nError returned:" + exception.Message);
         }
@@ -1303,16 +1303,16 @@ namespace SharePointDataProvider {
       
       try {
         string logFile = context.mV("logfile");
-        if (!StringHelper.qu(logFile)) {
+        if (!StringHelper.IsNullOrEmpty(logFile)) {
           string connectionId = context.mV("ConnectionId");
           if (client.GetStatus() == AuthSchemeNegotiate) {
             TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Translate("KerberosLog"));
           }
-          if ((client.GetStatus() == AuthSchemeNtlm || client.GetStatus() == AuthSchemeNegotiate) && !StringHelper.qu(client.Translate("CurrentNTLMUser"))) {
+          if ((client.GetStatus() == AuthSchemeNtlm || client.GetStatus() == AuthSchemeNegotiate) && !StringHelper.IsNullOrEmpty(client.Translate("CurrentNTLMUser"))) {
             TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Translate("CurrentNTLMUser"));
           }
           string record = client.Translate("RecordToString");
-          if (!StringHelper.qu(record)) {
+          if (!StringHelper.IsNullOrEmpty(record)) {
             TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
         }
@@ -1358,7 +1358,7 @@ namespace SharePointDataProvider {
     /// Inserts date separators into a compact date value and formats it in the US date-time format.
     /// </summary>
     public static string NormalizeCompactDate(string value) {
-      if (StringHelper.qu(value)) {
+      if (StringHelper.IsNullOrEmpty(value)) {
         return value;
       }
 
@@ -1462,7 +1462,7 @@ namespace SharePointDataProvider {
 		/// <param name="templateId">The list ID to match.</param>
     /// <returns>Built-in list name, or <code>null</code> if the list is not built-in.</returns>
     public static string FindListTemplateName(string templateId) {
-      if (StringHelper.qu(templateId)) {
+      if (StringHelper.IsNullOrEmpty(templateId)) {
         return templateId;
       }
 
@@ -1500,7 +1500,7 @@ namespace SharePointDataProvider {
     public static SiteLocation CreateSiteLocation(string siteUrl, string subUrl, string fileUrl) {
       SiteLocation location = new SiteLocation(siteUrl, subUrl, fileUrl);
 
-      if (StringHelper.qu(fileUrl)) {
+      if (StringHelper.IsNullOrEmpty(fileUrl)) {
         return location;
       }
 
@@ -1550,13 +1550,13 @@ namespace SharePointDataProvider {
     
     public static string FormatFieldValue(string value, string fieldType) {
       string result = value;
-      if (!StringHelper.qu(result)) {
+      if (!StringHelper.IsNullOrEmpty(result)) {
         result = StringHelper.ns(result);
       } else {
         result = "";
       }
       int num = StringHelper.qq(fieldType, 16);
-      if (num == 6 && !StringHelper.qu(result)) {
+      if (num == 6 && !StringHelper.IsNullOrEmpty(result)) {
         result = DecodeValue(result);
       } else
           if (num == 3) {
@@ -1575,12 +1575,12 @@ namespace SharePointDataProvider {
     public static void ThrowMappedException(RequestContext context, System.Exception exception) {
 
       string str = StringHelper.qR(StringHelper.wv(exception));
-      if (StringHelper.qu(str) || str.Contains("0x82000006") || str.Contains("0x80070002") || str.Contains("0x80131600")) {
+      if (StringHelper.IsNullOrEmpty(str) || str.Contains("0x82000006") || str.Contains("0x80070002") || str.Contains("0x80131600")) {
         return;
       }
       string platformErrors = StringHelper.qR(context.mV("PlatformErrors"));
       string[] errorCodes = null;
-      if (!StringHelper.qu(platformErrors)) {
+      if (!StringHelper.IsNullOrEmpty(platformErrors)) {
         errorCodes = StringHelper.nd(platformErrors, true);
       }
       System.Exception t = null;
@@ -1604,7 +1604,7 @@ namespace SharePointDataProvider {
     /// </summary>
     /// <param name="url">The URL string to use for retrieving cookies.</param>
     private static string GetCookies(string url) {
-      if (StringHelper.qu(url)) {
+      if (StringHelper.IsNullOrEmpty(url)) {
         return "";
       } else {
         return PathResolver.Q(url);
@@ -1617,7 +1617,7 @@ namespace SharePointDataProvider {
     /// <param name="url">The original URL value to append to.</param>
     /// <param name="subsite">The sub site URL to append.</param>
     private static string AppendSubsite(string url, string subsite) {
-      if (!StringHelper.qu(subsite)) {
+      if (!StringHelper.IsNullOrEmpty(subsite)) {
       	url += (url.EndsWith("/")) ? subsite : "/" + subsite;
       }
       return url;
@@ -1678,7 +1678,7 @@ namespace SharePointDataProvider {
     /// </summary>
     /// <param name="value">The string to convert</param>
     public static string CapitalizeFirst(string value) {
-      if (StringHelper.qu(value)) {
+      if (StringHelper.IsNullOrEmpty(value)) {
         return value;
       }
       
@@ -1693,7 +1693,7 @@ namespace SharePointDataProvider {
     }
 
     public static void RequireInput(string name, RequestContext context) {
-      if (StringHelper.qu(context.mV(name))) {
+      if (StringHelper.IsNullOrEmpty(context.mV(name))) {
         throw ExceptionFactory.R("SharePointException", "The input, '{0}' must be specified.", name);
       }
     }
@@ -1706,7 +1706,7 @@ namespace SharePointDataProvider {
     
     public static string GetSettingOrDefault(string name, RequestContext context, string defaultValue) {
       string text = context.mV(name);
-      if (StringHelper.qu(text)) {
+      if (StringHelper.IsNullOrEmpty(text)) {
         text = defaultValue;
       }
       return text;

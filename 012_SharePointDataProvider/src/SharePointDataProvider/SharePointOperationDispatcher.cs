@@ -196,7 +196,7 @@ namespace SharePointDataProvider
             string dispatcherOp = requestData.mV("operationname");
             // A permissions request that carries an item id reads that item's role assignments and
             // skips all library and list resolution below.
-            if ("spsListPermissions".Equals(dispatcherOp) && !StringHelper.qu(requestParams.mY("itemid")))
+            if ("spsListPermissions".Equals(dispatcherOp) && !StringHelper.IsNullOrEmpty(requestParams.mY("itemid")))
             {
                 pendingBatch.Clear();
                 ((DefinitionRegistrar)requestData).Go(new RoleAssignmentReader(), requestParams, this);
@@ -214,7 +214,7 @@ namespace SharePointDataProvider
                 tableName = StringSlicer.p(tableName, 0, tableName.IndexOf("/"));
             }
 
-            if (!StringHelper.qu(tableName))
+            if (!StringHelper.IsNullOrEmpty(tableName))
             {
                 try
                 {
@@ -223,7 +223,7 @@ namespace SharePointDataProvider
                     ISchemaRecord tablesInfo = new ISchemaRecord(base.connection.GetTables(null, null, null));
                     // The lookup key is lower-cased but the attribute reads use tableName as
                     // given.
-                    if (tablesInfo.s(tableName.ToLower()) && "DocumentLibrary".Equals(tablesInfo.GJ(tableName, "basetemplate")) && !StringHelper.qu(tablesInfo.GJ(tableName, "defaultviewurl")))
+                    if (tablesInfo.s(tableName.ToLower()) && "DocumentLibrary".Equals(tablesInfo.GJ(tableName, "basetemplate")) && !StringHelper.IsNullOrEmpty(tablesInfo.GJ(tableName, "defaultviewurl")))
                     {
                         String defaultViewUrl = tablesInfo.GJ(tableName, "defaultviewurl");
                         if (defaultViewUrl.IndexOf("/Forms/") > 0)
@@ -252,7 +252,7 @@ namespace SharePointDataProvider
             }
 
             String tableNameToQuery = requestParams.mY("list");
-            if (!StringHelper.qu(tableNameToQuery))
+            if (!StringHelper.IsNullOrEmpty(tableNameToQuery))
             {
                 // The display name is kept under "table" before "list" is replaced by the internal
                 // name.
@@ -275,7 +275,7 @@ namespace SharePointDataProvider
                 // Insert, update and delete statements fed by a sub-select are rejected.
                 throw ExceptionFactory.R("SharePoint Exception", ExceptionFactory.h("The batch operation is not supported for the '{0}' table.", tn));
             }
-            if (StringHelper.qu(requestData.mV("operationname"))) { throw ExceptionFactory.R("SharePointException", "The input, '{0}' must be specified.", "operationname"); }
+            if (StringHelper.IsNullOrEmpty(requestData.mV("operationname"))) { throw ExceptionFactory.R("SharePointException", "The input, '{0}' must be specified.", "operationname"); }
 
             // The caller's "rows@next" marker is passed on as "nextpage" so the operation can
             // resume from it.
@@ -308,7 +308,7 @@ namespace SharePointDataProvider
                 ResultRow item = ((ResultWrapper)serviceContext.mr()).w();
                 item.C(record.A());
 
-                if (!StringHelper.qu(record.s("nextpage")))
+                if (!StringHelper.IsNullOrEmpty(record.s("nextpage")))
                 {
                     string[] nextpage = StringHelper.nw(record.s("nextpage"), "\n");
                     // A two-line marker holds a limit on its second line. When that limit equals
@@ -380,7 +380,7 @@ namespace SharePointDataProvider
                         continue;
                     }
                     String columnValue = CacheWriter.gc(statementColumns, columnName);
-                    string internalName = StringHelper.qu(column.GetExtraInfo("internalcolumnname")) ? columnName : column.GetExtraInfo("internalcolumnname");
+                    string internalName = StringHelper.IsNullOrEmpty(column.GetExtraInfo("internalcolumnname")) ? columnName : column.GetExtraInfo("internalcolumnname");
 
                     // Columns listed as null are sent as empty strings, even when the statement
                     // also gives them a value.

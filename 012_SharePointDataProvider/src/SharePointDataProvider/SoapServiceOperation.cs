@@ -64,7 +64,7 @@ namespace SharePointDataProvider
             foreach (string name in names)
             {
                 string value = input.mY(name);
-                if (!StringHelper.qu(value))
+                if (!StringHelper.IsNullOrEmpty(value))
                 {
                     return value;
                 }
@@ -76,7 +76,7 @@ namespace SharePointDataProvider
         protected string SiteUrl()
         {
             string site = In("siteurl", "url");
-            if (StringHelper.qu(site))
+            if (StringHelper.IsNullOrEmpty(site))
             {
                 ConnectionInfo connection = context.mb("connection") as ConnectionInfo;
                 site = connection == null ? "" : connection.GetSiteUrl();
@@ -125,7 +125,7 @@ namespace SharePointDataProvider
             request.O("text/xml; charset=utf-8");
             request.GetHeaders()["SOAPAction"] = MethodNamespace + Method;
             string user = In("user");
-            if (!StringHelper.qu(user))
+            if (!StringHelper.IsNullOrEmpty(user))
             {
                 request.y("Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + In("password"))));
             }

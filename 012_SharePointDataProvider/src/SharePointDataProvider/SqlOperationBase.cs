@@ -43,7 +43,7 @@ namespace SharePointDataProvider
                 // continueonerror is copied from the sink's parameters only when non-empty. This
                 // casts the sink to the concrete command class for each mode, so the sink passed
                 // in must match the operation name.
-                if (!ExceptionHelper.qu(((UpdateCommand)sink).requestParams.mY("continueonerror")))
+                if (!ExceptionHelper.IsNullOrEmpty(((UpdateCommand)sink).requestParams.mY("continueonerror")))
                 {
                     requestParams.HU("continueonerror", ((UpdateCommand)sink).requestParams.mY("continueonerror"));
                 }
@@ -52,7 +52,7 @@ namespace SharePointDataProvider
             else if (operationName.Equals("spsDelete"))
             {
                 mode = "delete";
-                if (!ExceptionHelper.qu(((DeleteItemsOperation)sink).requestParams.mY("continueonerror")))
+                if (!ExceptionHelper.IsNullOrEmpty(((DeleteItemsOperation)sink).requestParams.mY("continueonerror")))
                 {
                     requestParams.HU("continueonerror", ((DeleteItemsOperation)sink).requestParams.mY("continueonerror"));
                 }
@@ -61,7 +61,7 @@ namespace SharePointDataProvider
             else if (operationName.Equals("spsInsert"))
             {
                 mode = "insert";
-                if (!ExceptionHelper.qu(((InsertListItemOperation)sink).requestParams.mY("continueonerror")))
+                if (!ExceptionHelper.IsNullOrEmpty(((InsertListItemOperation)sink).requestParams.mY("continueonerror")))
                 {
                     requestParams.HU("continueonerror", ((InsertListItemOperation)sink).requestParams.mY("continueonerror"));
                 }
@@ -294,7 +294,7 @@ info.GetDataType());
         /// </summary>
         protected internal string TrimLookupValue(string value)
         {
-            if (!ExceptionHelper.qu(value))
+            if (!ExceptionHelper.IsNullOrEmpty(value))
             {
                 int index = value.IndexOf(";#");
                 if (index >= 0)
@@ -322,7 +322,7 @@ info.GetDataType());
         protected internal static string GetParentPath(string path)
         {
             string parent;
-            if (!(ExceptionHelper.qu(path) || !path.Contains("/")))
+            if (!(ExceptionHelper.IsNullOrEmpty(path) || !path.Contains("/")))
             {
                 parent = StringSlicer.p(path, 0, path.LastIndexOf("/"));
             }
@@ -377,7 +377,7 @@ EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
         protected internal static string[] ParseValues(RequestContext context, string value)
         {
             string[] result;
-            if (ExceptionHelper.qu(value))
+            if (ExceptionHelper.IsNullOrEmpty(value))
             {
                 result = new string[0];
             }

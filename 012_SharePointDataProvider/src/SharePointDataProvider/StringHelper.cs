@@ -14,7 +14,7 @@ namespace SharePointDataProvider
     internal static class StringHelper
     {
         /// <summary>Whether s is null or empty.</summary>
-        public static bool qu(string s)
+        public static bool IsNullOrEmpty(string s)
         {
             return string.IsNullOrEmpty(s);
         }

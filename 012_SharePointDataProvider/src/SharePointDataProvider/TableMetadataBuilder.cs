@@ -25,7 +25,7 @@ namespace SharePointDataProvider
 			{
 				string tableName = requestObject.mV("tablename");
 
-				if (StringHelper.qu(tableName))
+				if (StringHelper.IsNullOrEmpty(tableName))
 				{
 					foreach (TableInfo tableInfo in siteConnection.GetTables(null, null, null))
 					{

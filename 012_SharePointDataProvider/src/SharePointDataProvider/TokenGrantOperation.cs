@@ -24,7 +24,7 @@ namespace SharePointDataProvider
 
         protected static void Field(StringBuilder form, string name, string value)
         {
-            if (StringHelper.qu(value))
+            if (StringHelper.IsNullOrEmpty(value))
             {
                 return;
             }
