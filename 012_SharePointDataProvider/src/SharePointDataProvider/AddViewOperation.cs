@@ -20,7 +20,7 @@ namespace SharePointDataProvider
             XmlParam(body, "query", In("query"));
             XmlParam(body, "rowLimit", "<RowLimit Paged=\"TRUE\">" + StringHelper.qd(In("rowlimit"), "100") + "</RowLimit>");
             Param(body, "type", StringHelper.qd(In("type"), "HTML"));
-            Param(body, "makeViewDefault", StringHelper.qx(In("default"), false) ? "true" : "false");
+            Param(body, "makeViewDefault", StringHelper.ToBoolean(In("default"), false) ? "true" : "false");
         }
     }
 }

@@ -52,10 +52,10 @@ namespace SharePointDataProvider
 				oAuthReqInfo.HU("scope", connectionUrl + "/AllSites.Manage");
 			}
 
-			if (StringHelper.qM(this.authUrl, @"AuthURL") || StringHelper.qM(this.authUrl, @"AccessToken"))
+			if (StringHelper.EqualsIgnoreCase(this.authUrl, @"AuthURL") || StringHelper.EqualsIgnoreCase(this.authUrl, @"AccessToken"))
 			{
 				oAuthReqInfo.HU("scope", scope + " offline_access");
-			} else if (StringHelper.qM(this.authUrl, @"AdminAuthURL")) {
+			} else if (StringHelper.EqualsIgnoreCase(this.authUrl, @"AdminAuthURL")) {
 				// Just hard override:
 				oAuthReqInfo.HU("scope", scope.ToString());
 			}
@@ -97,7 +97,7 @@ namespace SharePointDataProvider
 	
 			string edition = conn.GetConnectionProperty("sharepointedition").Replace(" ", "");
 			ar.HU("edition", edition);
-			if (StringHelper.qM(edition, "SharepointOnPremise"))
+			if (StringHelper.EqualsIgnoreCase(edition, "SharepointOnPremise"))
 			{
 				SharePointAuthHelper.ApplyConnectionProperties(connection, ar, (ConnectionInfo)conn);
 			} else {
@@ -140,30 +140,30 @@ namespace SharePointDataProvider
 				string authscheme = ar.mY(@"");
 
 				bool isOauth = StringHelper.qh(new string[] { @"OAUTH", @"AzureAD" }, @"OAUTH");
-				bool isOauthJwt = StringHelper.qM(authscheme, @"OAUTHJWT");
-				bool isAzureSP = StringHelper.qM(authscheme, @"AzureServicePrincipal");
+				bool isOauthJwt = StringHelper.EqualsIgnoreCase(authscheme, @"OAUTHJWT");
+				bool isAzureSP = StringHelper.EqualsIgnoreCase(authscheme, @"AzureServicePrincipal");
 
 				// Use the OAuthGrantType for more selective authentication options.
 				string oauthGrantType = conn.GetConnectionProperty("oauthgranttype");
 				string scope = conn.GetConnectionProperty("scope");
-				if(((!isOauth && !isOauthJwt && !isAzureSP) && (!StringHelper.qM(authscheme, @"SharepointOauth"))))
+				if(((!isOauth && !isOauthJwt && !isAzureSP) && (!StringHelper.EqualsIgnoreCase(authscheme, @"SharepointOauth"))))
 				{
 					// This edition requires Oauth
 					throw new ConnectorException("300", "To connect to Sharepoint Online using the REST schema AuthScheme should be set to OAuth, SharePointOAuth, AzureServicePrincipal or OAuthJWT.");
 				}
 
-				if(isAzureSP && StringHelper.IsNullOrEmpty(conn.GetConnectionProperty("oauthjwtcert")) && StringHelper.qM(oauthGrantType, "CLIENT")) {
+				if(isAzureSP && StringHelper.IsNullOrEmpty(conn.GetConnectionProperty("oauthjwtcert")) && StringHelper.EqualsIgnoreCase(oauthGrantType, "CLIENT")) {
 					throw new ConnectorException("300", "Please provide OAuthJWTCert and OAuthJWTCertType connection properties while using AzureAD App for Client Credentials");
 				}
 
 				// Set some reasonable defaults for common cases, more cumbersome to set this than override as needed.
 				if(StringHelper.IsNullOrEmpty(ar.mY("scope"))) {
-					if ((!StringHelper.IsNullOrEmpty(scope) && !StringHelper.qM(scope, "NONE")) || !StringHelper.IsNullOrEmpty(ar.mY("scope")))
+					if ((!StringHelper.IsNullOrEmpty(scope) && !StringHelper.EqualsIgnoreCase(scope, "NONE")) || !StringHelper.IsNullOrEmpty(ar.mY("scope")))
 					{
 						ar.HU("scope", conn.GetConnectionProperty("scope"));
 					} else
 					{
-						if (isOauthJwt || isAzureSP || StringHelper.qM(oauthGrantType, "CLIENT"))
+						if (isOauthJwt || isAzureSP || StringHelper.EqualsIgnoreCase(oauthGrantType, "CLIENT"))
 						{
 							ar.HU("scope", ".default");
 						} else

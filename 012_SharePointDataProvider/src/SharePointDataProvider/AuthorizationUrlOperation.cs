@@ -12,7 +12,7 @@ namespace SharePointDataProvider
     {
         public void Execute(RequestContext context)
         {
-            bool admin = StringHelper.qM(context.mV("authurltype"), "AdminAuthURL");
+            bool admin = StringHelper.EqualsIgnoreCase(context.mV("authurltype"), "AdminAuthURL");
             StringBuilder url = new StringBuilder("https://login.microsoftonline.com/" + StringHelper.qd(context.mV("azuretenant"), "common") + (admin ? "/v2.0/adminconsent" : "/oauth2/v2.0/authorize"));
             url.Append("?client_id=").Append(HttpUtility.UrlEncode(context.mV("oauthclientid") ?? ""));
             if (!admin)

@@ -37,11 +37,11 @@ namespace SharePointDataProvider
         public TableInfo[] GetTables(string catalog, string schema, string table, string[] types)
         {
             List<TableInfo> tables = new List<TableInfo>();
-            if (types == null || Array.Exists(types, t => StringHelper.qM(t, "TABLE")))
+            if (types == null || Array.Exists(types, t => StringHelper.EqualsIgnoreCase(t, "TABLE")))
             {
                 tables.AddRange(connection.GetTables(catalog, schema, table));
             }
-            if (types == null || Array.Exists(types, t => StringHelper.qM(t, "VIEW")))
+            if (types == null || Array.Exists(types, t => StringHelper.EqualsIgnoreCase(t, "VIEW")))
             {
                 tables.AddRange(connection.GetViews(catalog, schema, table));
             }
@@ -74,7 +74,7 @@ namespace SharePointDataProvider
                 parser.BindParameters(commandParameters);
             }
             StatementType type = parser.GetStatementType();
-            bool rest = StringHelper.qM(connection.GetSchemaName(), "REST");
+            bool rest = StringHelper.EqualsIgnoreCase(connection.GetSchemaName(), "REST");
             ConnectionParameters input = new ConnectionParameters();
             ScriptItem[] rows;
             ColumnInfo[] columns;
@@ -193,7 +193,7 @@ namespace SharePointDataProvider
             SqlCollection<SqlColumn> named = select.GetColumns();
             for (int i = 0; i < named.Size(); i++)
             {
-                ColumnInfo column = Array.Find(tableColumns, c => StringHelper.qM(c.GetColumnName(), named.Get(i).GetColumnName()));
+                ColumnInfo column = Array.Find(tableColumns, c => StringHelper.EqualsIgnoreCase(c.GetColumnName(), named.Get(i).GetColumnName()));
                 if (column == null)
                 {
                     throw ExceptionFactory.R("500", "The column {0} is not found.", named.Get(i).GetColumnName());
@@ -235,7 +235,7 @@ namespace SharePointDataProvider
             {
                 foreach (string name in rows[0].ListAttrs())
                 {
-                    if (name != "rows@next" && (outputs == null || outputs.Count == 0 || outputs.Exists(o => StringHelper.qM(o.Name, name))))
+                    if (name != "rows@next" && (outputs == null || outputs.Count == 0 || outputs.Exists(o => StringHelper.EqualsIgnoreCase(o.Name, name))))
                     {
                         columns.Add(new ColumnInfo(name, (int)System.Data.DbType.String, 2000));
                     }
@@ -246,7 +246,7 @@ namespace SharePointDataProvider
 
         public void TestConnection()
         {
-            bool rest = StringHelper.qM(connection.GetSchemaName(), "REST");
+            bool rest = StringHelper.EqualsIgnoreCase(connection.GetSchemaName(), "REST");
             if (rest)
             {
                 connection.RunOperation(new SiteRetryHandler(), new ConnectionParameters(), null, null);

@@ -17,7 +17,7 @@ namespace SharePointDataProvider
         /// <summary>The text as a boolean ("true", "1", "yes").</summary>
         public static bool K(string s)
         {
-            return StringHelper.qx(s, false);
+            return StringHelper.ToBoolean(s, false);
         }
     }
 }

@@ -619,7 +619,7 @@ internal class CacheProvider : SqlStatementHandler
 		}
 		// With change data capture, SoftDeleteResultSet is added only when both flags are set;
 		// without it, ChangeCaptureResultSet always wraps the rows.
-		if (StringHelper.qM(LoadSettings.M, "SoftDelete"))
+		if (StringHelper.EqualsIgnoreCase(LoadSettings.M, "SoftDelete"))
 		{
 			if (changeDataCapture)
 			{

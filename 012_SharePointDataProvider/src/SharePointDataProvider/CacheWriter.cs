@@ -36,7 +36,7 @@ namespace SharePointDataProvider
         {
             foreach (TableInfo info in connection.GetTables(catalog, schema, table))
             {
-                if (StringHelper.qM(info.GetTableName(), table))
+                if (StringHelper.EqualsIgnoreCase(info.GetTableName(), table))
                 {
                     return info;
                 }
@@ -45,7 +45,7 @@ namespace SharePointDataProvider
             {
                 foreach (TableInfo info in connection.GetViews(catalog, schema, table))
                 {
-                    if (StringHelper.qM(info.GetTableName(), table))
+                    if (StringHelper.EqualsIgnoreCase(info.GetTableName(), table))
                     {
                         return info;
                     }
@@ -64,7 +64,7 @@ namespace SharePointDataProvider
             SqlCriteria criterion = criteria as SqlCriteria;
             if (criterion != null)
             {
-                if (criterion.GetOperator() == ComparisonType.EQUAL && criterion.GetLeft() is SqlColumn && StringHelper.qM(((SqlColumn)criterion.GetLeft()).GetColumnName(), column))
+                if (criterion.GetOperator() == ComparisonType.EQUAL && criterion.GetLeft() is SqlColumn && StringHelper.EqualsIgnoreCase(((SqlColumn)criterion.GetLeft()).GetColumnName(), column))
                 {
                     SqlValueExpression value = criterion.GetRight() as SqlValueExpression;
                     return value == null ? null : value.Evaluate().GetValueAsString(null);
@@ -85,7 +85,7 @@ namespace SharePointDataProvider
             for (int i = 0; i < columns.Size(); i++)
             {
                 SqlColumn setColumn = columns.Get(i);
-                if (StringHelper.qM(setColumn.GetColumnName(), column))
+                if (StringHelper.EqualsIgnoreCase(setColumn.GetColumnName(), column))
                 {
                     return setColumn.GetValueExpr() == null ? null : setColumn.GetValueExpr().Evaluate().GetValueAsString(null);
                 }
@@ -127,7 +127,7 @@ namespace SharePointDataProvider
             }
             for (int i = 0; i < count; i++)
             {
-                if (StringHelper.qM(context.aJ("TableType", i), type))
+                if (StringHelper.EqualsIgnoreCase(context.aJ("TableType", i), type))
                 {
                     return true;
                 }

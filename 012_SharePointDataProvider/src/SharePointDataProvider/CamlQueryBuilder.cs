@@ -369,7 +369,7 @@ namespace SharePointDataProvider {
 					for (i = 0; i < pseudoColumns.Length; i++) {
 						// Configured pseudo columns are connection options rather than list
 						// fields, so they never produce a server filter.
-						if (StringHelper.qM(columnName, pseudoColumns[i])) {
+						if (StringHelper.EqualsIgnoreCase(columnName, pseudoColumns[i])) {
 							return null;
 						}
 					}

@@ -31,7 +31,7 @@ namespace SharePointDataProvider
         {
             for (int i = 0; i < columns.Length; i++)
             {
-                if (StringHelper.qM(columns[i].GetColumnName(), name) || (alias != null && StringHelper.qM(columns[i].GetColumnName(), alias)))
+                if (StringHelper.EqualsIgnoreCase(columns[i].GetColumnName(), name) || (alias != null && StringHelper.EqualsIgnoreCase(columns[i].GetColumnName(), alias)))
                 {
                     return i;
                 }

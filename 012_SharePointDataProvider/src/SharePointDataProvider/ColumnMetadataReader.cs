@@ -19,7 +19,7 @@ namespace SharePointDataProvider {
                     requestParams.HU("list", x.GJ(k, "internaltablename"));
                     requestParams.HU("query:table", x.GJ(k, "internaltablename"));
                     l = StringHelper.qd(x.GJ(k, "basetemplate"), "");
-                    this.isVersionView = StringHelper.qx(x.GJ(k, "isversionview"), false);
+                    this.isVersionView = StringHelper.ToBoolean(x.GJ(k, "isversionview"), false);
                     if (this.isVersionView) {
                         f = x.GJ(k, "originaltablename");
                     }
@@ -84,13 +84,13 @@ namespace SharePointDataProvider {
         public void BuildColumnMetadata(string a, string f) {
             ItemList<ConnectionParameters> k = new ItemList<ConnectionParameters>();
             StringMap<string, ItemList<ConnectionParameters>> l = new StringMap<string, ItemList<ConnectionParameters>>();
-            bool x = StringHelper.qx(this.connection.GetConnectionProperty("showhiddencolumns"), false);
-            bool z = StringHelper.qx(this.connection.GetConnectionProperty("showpredefinedcolumns"), true);
-            bool ab = StringHelper.qx(this.connection.GetConnectionProperty("usesimplenames"), false);
-            bool ae = StringHelper.qx(this.connection.GetConnectionProperty("IncludeLookupColumns"), true);
-            bool af = StringHelper.qx(this.connection.GetConnectionProperty("usedisplaynames"), false);
-            bool ah = StringHelper.qx(this.connection.GetConnectionProperty("createidcolumns"), true);
-            bool ak = StringHelper.qx(this.connection.GetConnectionProperty("appendInternalName"), false);
+            bool x = StringHelper.ToBoolean(this.connection.GetConnectionProperty("showhiddencolumns"), false);
+            bool z = StringHelper.ToBoolean(this.connection.GetConnectionProperty("showpredefinedcolumns"), true);
+            bool ab = StringHelper.ToBoolean(this.connection.GetConnectionProperty("usesimplenames"), false);
+            bool ae = StringHelper.ToBoolean(this.connection.GetConnectionProperty("IncludeLookupColumns"), true);
+            bool af = StringHelper.ToBoolean(this.connection.GetConnectionProperty("usedisplaynames"), false);
+            bool ah = StringHelper.ToBoolean(this.connection.GetConnectionProperty("createidcolumns"), true);
+            bool ak = StringHelper.ToBoolean(this.connection.GetConnectionProperty("appendInternalName"), false);
             // Calculated fields keep per-type mapping unless "calculateddatatype" names a type
             // other than "calculated"; an empty setting counts as "calculated".
             string ax = this.connection.GetConnectionProperty("calculateddatatype");
@@ -100,9 +100,9 @@ namespace SharePointDataProvider {
             ax = ax.ToLower();
             for (int i = 0; i < pendingBatch.d(); i++) {
                 ConnectionParameters bb = (ConnectionParameters)pendingBatch.M(i);
-                bool bc = StringHelper.qx(bb.mY("iskey"), false);
-                bool be = StringHelper.qx(bb.mY("hidden"), false);
-                bool bf = StringHelper.qx(bb.mY("frombasetype"), false);
+                bool bc = StringHelper.ToBoolean(bb.mY("iskey"), false);
+                bool be = StringHelper.ToBoolean(bb.mY("hidden"), false);
+                bool bf = StringHelper.ToBoolean(bb.mY("frombasetype"), false);
                 int bi = StringHelper.qq(bb.mY("columnsize"), 0);
                 string bk = bb.mY("displayname");
                 string bm = bb.mY("name");
@@ -154,11 +154,11 @@ namespace SharePointDataProvider {
                         bo.HU("IsKey", StringHelper.qa(bc));
                     }
                     // The basename field is reported as writable whatever its readonly flag says.
-                    if (StringHelper.qM("basename", bm)) {
+                    if (StringHelper.EqualsIgnoreCase("basename", bm)) {
                         bo.HU("IsReadOnly", "false");
                     }
                     else {
-                        bo.HU("IsReadOnly", StringHelper.qa(StringHelper.qx(bb.mY("readonly"), false)));
+                        bo.HU("IsReadOnly", StringHelper.qa(StringHelper.ToBoolean(bb.mY("readonly"), false)));
                     }
                     bo.HU("internalcolumnname", bm);
                     bo.HU("ColumnName", bk);
@@ -228,7 +228,7 @@ namespace SharePointDataProvider {
                         bo.HU("other:displayname", bk);
                         bo.HU("Filterable", bb.mY("filterable"));
                         bo.HU("IsKey", StringHelper.qa(bc));
-                        bo.HU("IsReadOnly", StringHelper.qa(StringHelper.qx(bb.mY("readonly"), false)));
+                        bo.HU("IsReadOnly", StringHelper.qa(StringHelper.ToBoolean(bb.mY("readonly"), false)));
                         bo.HU("internalcolumnname", bm);
                         bo.HU("ColumnName", bk);
                         bo.HU("Description", "The id value of " + bm + ".");
@@ -259,7 +259,7 @@ namespace SharePointDataProvider {
                     for (int ce = 0; ce < cb.Hm(); ce++) {
                         ConnectionParameters bo = cb.am(ce);
                         string cf = bo.mY("other:displayname");
-                        if (ak && af && StringHelper.qx(bo.mY("other:frombasetype"), false)) {
+                        if (ak && af && StringHelper.ToBoolean(bo.mY("other:frombasetype"), false)) {
                             cf = cf + "_" + bo.mY("internalcolumnname");
                         }
                         else if (ce > 0) {
@@ -314,7 +314,7 @@ namespace SharePointDataProvider {
         /// Key fields go to the front of the batch, so keys come before other columns.
         /// </summary>
         public void OnResultReceived(ConnectionParameters a) {
-            if (StringHelper.qx(a.mY("iskey"), false)) {
+            if (StringHelper.ToBoolean(a.mY("iskey"), false)) {
                 pendingBatch.X(a, 0);
             }
             else {

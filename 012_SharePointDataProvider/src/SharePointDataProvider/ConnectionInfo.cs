@@ -71,7 +71,7 @@ namespace SharePointDataProvider
             {
                 string tableName = name.Substring(0, name.Length - 4);
                 ScriptDocument script = TableScript(tableName);
-                if (script != null && (table == null || StringHelper.qM(table, script.Info.Title)))
+                if (script != null && (table == null || StringHelper.EqualsIgnoreCase(table, script.Info.Title)))
                 {
                     tables.Add(new TableInfo(GetCatalogName(), GetSchemaName(), script.Info.Title, "TABLE", null, script.Info.Description, false, new List<string>()));
                 }
@@ -95,7 +95,7 @@ namespace SharePointDataProvider
                 return null;
             }
             ScriptDocument script = ScriptDocument.Parse(table.ToUpperInvariant() + ".RSD", text);
-            return script.Info == null || StringHelper.qx(script.Info.Settings == null ? null : script.Info.Settings.Get("other:isinternal"), false) ? null : script;
+            return script.Info == null || StringHelper.ToBoolean(script.Info.Settings == null ? null : script.Info.Settings.Get("other:isinternal"), false) ? null : script;
         }
 
         public TableInfo[] GetViews(string catalog, string schema, string view)
@@ -135,7 +135,7 @@ namespace SharePointDataProvider
                 foreach (ScriptInfoField attr in script.Info.Attrs)
                 {
                     attrs.Add(new ColumnInfo(attrs.Count, GetCatalogName(), GetSchemaName(), script.Info.Title, attr.Name.TrimEnd('#'), DataTypeOf(attr.Get("xs:type")), 0, 2000, 0, 0, false, false, false, true,
-                        StringHelper.qx(attr.Get("readonly"), false), StringHelper.qx(attr.Get("key"), false), false, attr.Get("desc"), null, new List<string>()));
+                        StringHelper.ToBoolean(attr.Get("readonly"), false), StringHelper.ToBoolean(attr.Get("key"), false), false, attr.Get("desc"), null, new List<string>()));
                 }
                 return attrs.ToArray();
             }
@@ -144,12 +144,12 @@ namespace SharePointDataProvider
             List<ColumnInfo> columns = new List<ColumnInfo>();
             foreach (ScriptItem row in RunScript("SYS_TABLECOLUMNS.RSD", input))
             {
-                if (row.GetAttr("TableName") != null && table != null && !StringHelper.qM(row.GetAttr("TableName"), table))
+                if (row.GetAttr("TableName") != null && table != null && !StringHelper.EqualsIgnoreCase(row.GetAttr("TableName"), table))
                 {
                     continue;
                 }
                 columns.Add(new ColumnInfo(columns.Count, GetCatalogName(), GetSchemaName(), table, row.GetAttr("ColumnName"), DataTypeOf(row.GetAttr("DataTypeName") ?? row.GetAttr("SystemDataType")), 0, 2000, 0, 0, false, false, false, true,
-                    StringHelper.qx(row.GetAttr("IsReadOnly"), false), StringHelper.qx(row.GetAttr("IsKey") ?? row.GetAttr("iskey"), false), false, row.GetAttr("Description"), null, Extras(row)));
+                    StringHelper.ToBoolean(row.GetAttr("IsReadOnly"), false), StringHelper.ToBoolean(row.GetAttr("IsKey") ?? row.GetAttr("iskey"), false), false, row.GetAttr("Description"), null, Extras(row)));
             }
             return columns.ToArray();
         }
@@ -289,7 +289,7 @@ namespace SharePointDataProvider
         /// <summary>A boolean setting, or the default.</summary>
         public bool nD(string name, bool defaultValue)
         {
-            return StringHelper.qx(GetConnectionProperty(name), defaultValue);
+            return StringHelper.ToBoolean(GetConnectionProperty(name), defaultValue);
         }
 
         /// <summary>The folder schema files are written to (Location setting).</summary>

@@ -55,7 +55,7 @@ row.s("_dlc_DocIdUrl"));
             connection.SetConnectionProperty("_subsite", SqlOperationBase.GetParentPath(library));
             readingMetadata = false;
             ConnectionParameters parameters = RecordFactory.A();
-            this.returnId = ExceptionHelper.qx(request.mV("ReturnID"), false);
+            this.returnId = ExceptionHelper.ToBoolean(request.mV("ReturnID"), false);
             int metadataCount = request.mH("MetadataName");
             if (this.returnId)
             {

@@ -533,12 +533,12 @@ namespace SharePointDataProvider
 		}
 		/// <summary>
 		/// Runs for each new page of a result set returned by ExecuteQuery. The
-		/// "_nextpage_ensureoauth" setting read through E is passed to qx with true, and E() runs
-		/// only when qx returns true.
+		/// "_nextpage_ensureoauth" setting read through E is passed to ToBoolean with true, and E() runs
+		/// only when ToBoolean returns true.
 		/// </summary>
 		public void OnNextPage(object state)
 		{
-			if (ExceptionHelper.qx(this.E("_nextpage_ensureoauth"), true))
+			if (ExceptionHelper.ToBoolean(this.E("_nextpage_ensureoauth"), true))
 			{
 				this.E();
 			}

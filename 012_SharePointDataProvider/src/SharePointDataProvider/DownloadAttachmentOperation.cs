@@ -40,7 +40,7 @@ namespace SharePointDataProvider
             }
             else
             {
-                context.ab("filedata", StringHelper.qM(context.mV("encoding"), "NONE") ? System.Text.Encoding.UTF8.GetString(data) : Convert.ToBase64String(data));
+                context.ab("filedata", StringHelper.EqualsIgnoreCase(context.mV("encoding"), "NONE") ? System.Text.Encoding.UTF8.GetString(data) : Convert.ToBase64String(data));
             }
             context.ab("result", "true");
             context.mV();

@@ -43,7 +43,7 @@ namespace SharePointDataProvider
 			ConnectionParameters restMethodCallParameters = RecordFactory.A();
 			int num = iRestCall.mH("MetadataName");
 			int num2 = iRestCall.mH("MetadataValue");
-			this.returnId = StringHelper.qx(iRestCall.mV("ReturnID"), false);
+			this.returnId = StringHelper.ToBoolean(iRestCall.mV("ReturnID"), false);
 			if (this.returnId)
 			{
 				restMethodCallParameters.HU("ReturnID", "True");

@@ -11,7 +11,7 @@ namespace SharePointDataProvider
 
 		protected internal override bool IsColumnSupported(SqlColumn column)
 		{
-			if (column is SqlFormulaColumn && StringHelper.qM("count", column.GetColumnName()))
+			if (column is SqlFormulaColumn && StringHelper.EqualsIgnoreCase("count", column.GetColumnName()))
 			{
 				return false;
 			}

@@ -44,7 +44,7 @@ namespace SharePointDataProvider
             }
             else
             {
-                context.ab("filedata", StringHelper.qM(In("encoding"), "NONE") ? Encoding.UTF8.GetString(content) : Convert.ToBase64String(content));
+                context.ab("filedata", StringHelper.EqualsIgnoreCase(In("encoding"), "NONE") ? Encoding.UTF8.GetString(content) : Convert.ToBase64String(content));
             }
             context.ab("result", "true");
             context.mV();

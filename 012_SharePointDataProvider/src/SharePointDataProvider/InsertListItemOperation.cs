@@ -64,10 +64,10 @@ namespace SharePointDataProvider
                         // Loop through the specified column values 
                         foreach (EvdeFen.Sql.SqlColumn currentColumnObject in columnList)
                         {
-                            // Names are matched with StringHelper.qM, and the first matching
+                            // Names are matched with StringHelper.EqualsIgnoreCase, and the first matching
                             // general column that has a value expression wins.
                             if (currentColumnObject is EvdeFen.Sql.SqlGeneralColumn
-                                && StringHelper.qM(currentColumnName, currentColumnObject.GetColumnName())
+                                && StringHelper.EqualsIgnoreCase(currentColumnName, currentColumnObject.GetColumnName())
                                 && currentColumnObject.GetValueExpr() != null)
                             {
                                 if (currentColumnObject.IsValueNull())

@@ -38,8 +38,8 @@ namespace SharePointDataProvider
             Attribute(field, "DisplayName", In("displayname", "columnname"));
             Attribute(field, "Type", StringHelper.qd(In("columntype"), "Text"));
             Attribute(field, "MaxLength", In("maxlength"));
-            Attribute(field, "Required", StringHelper.IsNullOrEmpty(In("required")) ? "" : StringHelper.qx(In("required"), false) ? "TRUE" : "FALSE");
-            Attribute(field, "ReadOnly", StringHelper.IsNullOrEmpty(In("readonly")) ? "" : StringHelper.qx(In("readonly"), false) ? "TRUE" : "FALSE");
+            Attribute(field, "Required", StringHelper.IsNullOrEmpty(In("required")) ? "" : StringHelper.ToBoolean(In("required"), false) ? "TRUE" : "FALSE");
+            Attribute(field, "ReadOnly", StringHelper.IsNullOrEmpty(In("readonly")) ? "" : StringHelper.ToBoolean(In("readonly"), false) ? "TRUE" : "FALSE");
             field.Append(">");
             if (!StringHelper.IsNullOrEmpty(In("defaultvalue")))
             {

@@ -17,7 +17,7 @@ namespace SharePointDataProvider
 				return;
 			}
 			
-			if (StringHelper.qx(currentTable.GetExtraInfo("other:islist"), false) || StringHelper.qM("Lists", currentTable.GetTableName()))
+			if (StringHelper.ToBoolean(currentTable.GetExtraInfo("other:islist"), false) || StringHelper.EqualsIgnoreCase("Lists", currentTable.GetTableName()))
 			{
 				f = "ExpandAll";
 			}

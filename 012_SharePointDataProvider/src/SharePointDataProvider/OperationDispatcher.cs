@@ -11,58 +11,58 @@ namespace SharePointDataProvider {
             d(f);
             AuthSettingsProvider.ConfigureConnection(siteConnection, f, requestSettings);
             string ab = f.mV("operationName");
-            if (StringHelper.qM(ab, "GetOAuthAccessToken")) {
+            if (StringHelper.EqualsIgnoreCase(ab, "GetOAuthAccessToken")) {
                 // A client-credentials grant is used only when the grant type is CLIENT and the
                 // auth scheme is SharePointOAuth; every other case uses the refresh-token grant.
-                if (StringHelper.qM(requestSettings.mY("granttype"), "CLIENT") && StringHelper.qM(siteConnection.GetConnectionProperty("authscheme"), "SharePointOAuth")) {
+                if (StringHelper.EqualsIgnoreCase(requestSettings.mY("granttype"), "CLIENT") && StringHelper.EqualsIgnoreCase(siteConnection.GetConnectionProperty("authscheme"), "SharePointOAuth")) {
                     f.aT(new ClientCredentialsGrant(), requestSettings);
                 }
                 else {
                     f.aT(new RefreshTokenGrant(), requestSettings);
                 }
             }
-            else if (StringHelper.qM(ab, "GetOAuthAuthorizationURL")) {
+            else if (StringHelper.EqualsIgnoreCase(ab, "GetOAuthAuthorizationURL")) {
                 f.aT(new AuthorizationUrlOperation(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "RefreshOAuthAccessToken")) {
+            else if (StringHelper.EqualsIgnoreCase(ab, "RefreshOAuthAccessToken")) {
                 // Refreshing forces the grant type to REFRESH, whatever the caller passed.
                 requestSettings.HU("granttype", "REFRESH");
                 f.aT(new RefreshTokenGrant(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "DownloadDocument")) {
+            else if (StringHelper.EqualsIgnoreCase(ab, "DownloadDocument")) {
                 f.aT(new DownloadDocumentOperation(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "DownloadAttachment")) {
+            else if (StringHelper.EqualsIgnoreCase(ab, "DownloadAttachment")) {
                 f.aT(new DownloadAttachmentOperation(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "GetCurrentUser")) {
+            else if (StringHelper.EqualsIgnoreCase(ab, "GetCurrentUser")) {
                 f.aT(new CurrentUserOperation(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "CreateFolder")) {
+            else if (StringHelper.EqualsIgnoreCase(ab, "CreateFolder")) {
                 f.aT(new FolderCreator(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "UploadDocument")) {
+            else if (StringHelper.EqualsIgnoreCase(ab, "UploadDocument")) {
                 f.aT(new UploadDocumentOperation(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "DeleteDocument")) {
+            else if (StringHelper.EqualsIgnoreCase(ab, "DeleteDocument")) {
                 f.aT(new DocumentDeleter(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "CheckInDocument")) {
+            else if (StringHelper.EqualsIgnoreCase(ab, "CheckInDocument")) {
                 f.aT(new DocumentCheckIn(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "CheckOutDocument")) {
+            else if (StringHelper.EqualsIgnoreCase(ab, "CheckOutDocument")) {
                 f.aT(new DocumentCheckOut(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "CopyDocument")) {
+            else if (StringHelper.EqualsIgnoreCase(ab, "CopyDocument")) {
                 f.aT(new FileCopier(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "DiscardCheckOutDocument")) {
+            else if (StringHelper.EqualsIgnoreCase(ab, "DiscardCheckOutDocument")) {
                 f.aT(new DocumentUndoCheckOut(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "AddAttachment")) {
+            else if (StringHelper.EqualsIgnoreCase(ab, "AddAttachment")) {
                 f.aT(new AttachmentUploader(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "DeleteAttachment")) {
+            else if (StringHelper.EqualsIgnoreCase(ab, "DeleteAttachment")) {
                 f.aT(new AttachmentDeleter(), requestSettings);
             }
         }

@@ -62,9 +62,9 @@ namespace SharePointDataProvider {
 					if (criteria.GetOperator() == ComparisonType.EQUAL) {
 						// On a _Versions table, only an equality join on id is pushed down; every
 						// other criterion is marked for client evaluation.
-						if (criteria.GetRight() is SqlGeneralColumn && StringHelper.qM(criteria.GetResolvedRightName(), "id")) {
+						if (criteria.GetRight() is SqlGeneralColumn && StringHelper.EqualsIgnoreCase(criteria.GetResolvedRightName(), "id")) {
 							return true;
-						} else if (criteria.GetLeft() is SqlGeneralColumn && StringHelper.qM(criteria.GetResolvedLeftName(), "id")) {
+						} else if (criteria.GetLeft() is SqlGeneralColumn && StringHelper.EqualsIgnoreCase(criteria.GetResolvedLeftName(), "id")) {
 							return true;
 						}
 					}
@@ -116,8 +116,8 @@ namespace SharePointDataProvider {
 							if (columnInfo != null) {
 								// Columns flagged as not filterable, and Lookup_Id columns, cannot
 								// be filtered on the server.
-								if(!StringHelper.qx(columnInfo.GetExtraInfo("Filterable"), true) ||
-									StringHelper.qM("Lookup_Id", columnInfo.GetExtraInfo("other:datasourcedatatype")) ||
+								if(!StringHelper.ToBoolean(columnInfo.GetExtraInfo("Filterable"), true) ||
+									StringHelper.EqualsIgnoreCase("Lookup_Id", columnInfo.GetExtraInfo("other:datasourcedatatype")) ||
 									unfilterable) {
 									B(expression);
 									return false;
@@ -220,7 +220,7 @@ namespace SharePointDataProvider {
 				enabled = false;
 				if (criteria.GetLeft() is SqlGeneralColumn) {
 					column = (SqlGeneralColumn) criteria.GetLeft();
-					if (StringHelper.qM(column.GetColumnName(), "FullClientFilter")) {
+					if (StringHelper.EqualsIgnoreCase(column.GetColumnName(), "FullClientFilter")) {
 						isFilterOption = true;
 						if (criteria.GetRight() is SqlValueExpression) {
 							valueExpression = (SqlValueExpression) criteria.GetRight();
@@ -233,7 +233,7 @@ namespace SharePointDataProvider {
 					}
 				} else if (criteria.GetRight() is SqlGeneralColumn) {
 					column = (SqlGeneralColumn) criteria.GetRight();
-					if (StringHelper.qM(column.GetColumnName(), "FullClientFilter")) {
+					if (StringHelper.EqualsIgnoreCase(column.GetColumnName(), "FullClientFilter")) {
 						isFilterOption = true;
 						if (criteria.GetLeft() is SqlValueExpression) {
 							valueExpression = (SqlValueExpression) criteria.GetLeft();

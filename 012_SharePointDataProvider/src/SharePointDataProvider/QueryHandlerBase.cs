@@ -36,7 +36,7 @@ namespace SharePointDataProvider
             string query = "";
             // A table whose path the WHERE clause fills (deq false): its rows carry the values of
             // the columns that reflect the WHERE clause, which is checked on them, not sent.
-            ColumnInfo[] reflected = deq || statement == null ? new ColumnInfo[0] : System.Array.FindAll(siteConnection.GetColumns(null, null, statement.GetTableName()), c => StringHelper.qx(c.GetExtraInfo("other:reflectvalue"), false));
+            ColumnInfo[] reflected = deq || statement == null ? new ColumnInfo[0] : System.Array.FindAll(siteConnection.GetColumns(null, null, statement.GetTableName()), c => StringHelper.ToBoolean(c.GetExtraInfo("other:reflectvalue"), false));
             if (b != null && statement != null)
             {
                 b.keepCriteria = !deq;
@@ -76,7 +76,7 @@ namespace SharePointDataProvider
                     {
                         foreach (System.Xml.XmlNode property in properties.ChildNodes)
                         {
-                            if (property is System.Xml.XmlElement && !StringHelper.qM(((System.Xml.XmlElement)property).GetAttribute("null", "http://schemas.microsoft.com/ado/2007/08/dataservices/metadata"), "true"))
+                            if (property is System.Xml.XmlElement && !StringHelper.EqualsIgnoreCase(((System.Xml.XmlElement)property).GetAttribute("null", "http://schemas.microsoft.com/ado/2007/08/dataservices/metadata"), "true"))
                             {
                                 row.HU(StringHelper.qd(XmlNameDecoder.Decode(property.LocalName), " ", ""), property.InnerText);
                             }

@@ -11,7 +11,7 @@ namespace SharePointDataProvider
         protected override void WriteGrant(StringBuilder form)
         {
             string refreshToken = StringHelper.qd(In("oauthrefreshtoken"), "");
-            if (StringHelper.qM(In("granttype"), "REFRESH") || !StringHelper.IsNullOrEmpty(refreshToken))
+            if (StringHelper.EqualsIgnoreCase(In("granttype"), "REFRESH") || !StringHelper.IsNullOrEmpty(refreshToken))
             {
                 Field(form, "grant_type", "refresh_token");
                 Field(form, "refresh_token", refreshToken);

@@ -18,7 +18,7 @@ namespace SharePointDataProvider
             ISchemaRecord tableList = connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
             if (tableList.s(tableName))
             {
-                bool isVersionView = StringHelper.qx(tableList.GJ(tableName, "isversionview"), false);
+                bool isVersionView = StringHelper.ToBoolean(tableList.GJ(tableName, "isversionview"), false);
                 if (isVersionView) { requestData.mU(new ListItemsRestOperation()); }
                 else { requestData.mU(new SelectCommand()); }
             }
@@ -60,7 +60,7 @@ namespace SharePointDataProvider
             string tableName = table.GetName();
             ISchemaRecord tablesInfo = base.connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
 
-            if (tablesInfo.s(tableName) && StringHelper.qx(tablesInfo.GJ(tableName, "isversionview"), false))
+            if (tablesInfo.s(tableName) && StringHelper.ToBoolean(tablesInfo.GJ(tableName, "isversionview"), false))
             {
                 requestParams.HU("originaltablename", tablesInfo.GJ(tableName, "originaltablename"));
                 requestParams.HU("listid", tablesInfo.GJ(tableName, "originaltableid"));
@@ -266,7 +266,7 @@ namespace SharePointDataProvider
                 ItemIds.Add((rowData).mY("id"));
 
                 string markerCandidate = rowData.mY("itemmarker");
-                if (StringHelper.IsNullOrEmpty(markerCandidate) == false && (StringHelper.IsNullOrEmpty(LastVersion) == true || !StringHelper.qM(LastVersion, markerCandidate)))
+                if (StringHelper.IsNullOrEmpty(markerCandidate) == false && (StringHelper.IsNullOrEmpty(LastVersion) == true || !StringHelper.EqualsIgnoreCase(LastVersion, markerCandidate)))
                 {
                     LastVersion = markerCandidate;
                 }

@@ -96,7 +96,7 @@ namespace SharePointDataProvider
             column.SharePointType = result.mY("type");
             column.InternalName = result.mY("name");
             column.DisplayName = result.mY("displayname");
-            column.IsRequired = ExceptionHelper.qx(result.mY("isrequired"), false);
+            column.IsRequired = ExceptionHelper.ToBoolean(result.mY("isrequired"), false);
             column.Description = "An automatically generated column representing the " + column.DisplayName + " field in SharePoint.";
             this.columns.Add(column);
         }

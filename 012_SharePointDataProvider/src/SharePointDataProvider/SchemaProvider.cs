@@ -15,7 +15,7 @@ namespace SharePointDataProvider
             List<PropertyEntry> entries = new List<PropertyEntry>();
             for (int i = 0; i + 15 < slots.Length; i += 16)
             {
-                if (!string.IsNullOrEmpty(slots[i]) && (name == null || StringHelper.qM(slots[i], name)))
+                if (!string.IsNullOrEmpty(slots[i]) && (name == null || StringHelper.EqualsIgnoreCase(slots[i], name)))
                 {
                     entries.Add(new PropertyEntry(slots[i]));
                 }

@@ -120,7 +120,7 @@ namespace SharePointDataProvider
             {
                 throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
             }
-            bool includeLookups = StringHelper.qx(this.connection.GetConnectionProperty("IncludeLookupColumns"), true);
+            bool includeLookups = StringHelper.ToBoolean(this.connection.GetConnectionProperty("IncludeLookupColumns"), true);
             ColumnCache columnCache;
             try
             {
@@ -180,7 +180,7 @@ namespace SharePointDataProvider
             // the row position when recurrences are expanded.
             int pageSize = 1000;
             bool limitReached = false;
-            bool createIdColumns = StringHelper.qx(this.connection.GetConnectionProperty("createidcolumns"), true);
+            bool createIdColumns = StringHelper.ToBoolean(this.connection.GetConnectionProperty("createidcolumns"), true);
             if (!StringHelper.IsNullOrEmpty(this.connection.GetConnectionProperty("pagesize")))
             {
                 pageSize = StringHelper.qT(this.connection.GetConnectionProperty("pagesize"));
@@ -267,7 +267,7 @@ namespace SharePointDataProvider
                                     value = null;
                                 }
                             }
-                            else if (StringHelper.qM("file", dataType))
+                            else if (StringHelper.EqualsIgnoreCase("file", dataType))
                             {
                                 if (value.IndexOf(";#") > 0)
                                 {
@@ -860,7 +860,7 @@ namespace SharePointDataProvider
                 context.ab("MemberID", collector.member.s("id"));
                 context.ab("Mask", collector.GetPermissionMask());
                 // Members of any type other than "sp.user" are reported as global.
-                bool isUser = StringHelper.qM(collector.member.s("type"), "sp.user");
+                bool isUser = StringHelper.EqualsIgnoreCase(collector.member.s("type"), "sp.user");
                 context.ab("MemberIsUser", isUser.ToString());
                 context.ab("MemberGlobal", (!isUser).ToString());
                 context.ab("RoleName", collector.member.s("loginname"));

@@ -59,7 +59,7 @@ namespace SharePointDataProvider
                 {
                     options.Append("<Paging ListItemCollectionPositionNext=\"").Append(SecurityElementEscape(marker)).Append("\" />");
                 }
-                if (StringHelper.qx(In("expandrecurrence"), false))
+                if (StringHelper.ToBoolean(In("expandrecurrence"), false))
                 {
                     options.Append("<ExpandRecurrence>TRUE</ExpandRecurrence>");
                 }

@@ -49,7 +49,7 @@ namespace SharePointDataProvider
 				txparams.HU("password", _cxn.GetConnectionProperty("password"));
 				hasPassword = true;
 			}
-			if(StringHelper.qM(txparams.mY(SharePointProperties.AUTH_SCHEME.Name), "NONE")){
+			if(StringHelper.EqualsIgnoreCase(txparams.mY(SharePointProperties.AUTH_SCHEME.Name), "NONE")){
 				txparams.HU("authscheme", "NONE");
 			}
 
@@ -80,7 +80,7 @@ namespace SharePointDataProvider
 			}
 
 			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("usentlmv1"))){
-				useOAuth = StringHelper.qx(_cxn.GetConnectionProperty("usentlmv1"),false);
+				useOAuth = StringHelper.ToBoolean(_cxn.GetConnectionProperty("usentlmv1"),false);
 				if(useOAuth){
 					txparams.HU("usentlmv2", "false");
 				}else{
@@ -107,7 +107,7 @@ namespace SharePointDataProvider
 				SharePointEdition = SharePointEdition.Replace(" ","");
 				txparams.HU("edition",SharePointEdition);
 
-				isOAuth = SharePointEdition.Equals("sharepointonpremise") && (StringHelper.qM(_cxn.GetConnectionProperty("authscheme"), "ADFS") || StringHelper.qx(_cxn.GetConnectionProperty("usesso"), false));
+				isOAuth = SharePointEdition.Equals("sharepointonpremise") && (StringHelper.EqualsIgnoreCase(_cxn.GetConnectionProperty("authscheme"), "ADFS") || StringHelper.ToBoolean(_cxn.GetConnectionProperty("usesso"), false));
 				if((SharePointEdition.Equals("sharepointonline") || SharePointEdition.Equals("online")) || isOAuth){
 					//Online requires BASIC
 					if(StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("authscheme")) || _cxn.GetConnectionProperty("authscheme").Equals("NTLM")){
@@ -167,7 +167,7 @@ namespace SharePointDataProvider
 
 		public static bool UsesFederatedAuth(IDataConnection cxn){
 			string authscheme = cxn.GetConnectionProperty("authscheme");
-			bool ret = StringHelper.qM(authscheme, "ADFS") || StringHelper.qM(authscheme, "OneLogin") || StringHelper.qM(authscheme, "OKTA") || StringHelper.qM(authscheme, "PingFederate") || StringHelper.qx(cxn.GetConnectionProperty("usesso"), false);
+			bool ret = StringHelper.EqualsIgnoreCase(authscheme, "ADFS") || StringHelper.EqualsIgnoreCase(authscheme, "OneLogin") || StringHelper.EqualsIgnoreCase(authscheme, "OKTA") || StringHelper.EqualsIgnoreCase(authscheme, "PingFederate") || StringHelper.ToBoolean(cxn.GetConnectionProperty("usesso"), false);
 			return ret;
 		}
 	}

@@ -163,12 +163,12 @@ namespace SharePointDataProvider {
                       if (authScheme.Equals("forms")) {
             client.Query("FormBasedAuth=True");
           }
-          bool useSystemSspi = StringHelper.qx(context.mV("usesystemsspi"), false);
+          bool useSystemSspi = StringHelper.ToBoolean(context.mV("usesystemsspi"), false);
           if (useSystemSspi) {
             client.Query("UseSystemSSPI=" + useSystemSspi);
           }
 
-          bool useNtlmV2 = StringHelper.qx(context.mV("udssousentlmv2"), false);
+          bool useNtlmV2 = StringHelper.ToBoolean(context.mV("udssousentlmv2"), false);
           if (useNtlmV2) {
             client.Query("UseNTLMV2=" + useNtlmV2);
           }
@@ -187,7 +187,7 @@ namespace SharePointDataProvider {
           }
 
           string edition = context.mV("edition");
-          bool useSso = StringHelper.qx(context.mV("usesso"), false);
+          bool useSso = StringHelper.ToBoolean(context.mV("usesso"), false);
           if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Query("SPOnlineSSO=true");
@@ -200,7 +200,7 @@ namespace SharePointDataProvider {
             if (cookies.Equals("*")) {
               cookies = GetCookies(context.mV("siteurl"));
             }
-            if (StringHelper.qM(edition, "sharepointonpremise") && useSso) {
+            if (StringHelper.EqualsIgnoreCase(edition, "sharepointonpremise") && useSso) {
               client.Query("httpcookies=" + cookies);
             } else {
               client.Query("SPOnlineSecurityCookies=" + cookies);
@@ -260,7 +260,7 @@ namespace SharePointDataProvider {
                       
         } else {
           if (!StringHelper.IsNullOrEmpty(context.mV("proxy_auto"))) {
-            bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
+            bool proxyAuto = StringHelper.ToBoolean(context.mV("proxy_auto"), false);
             client.SetPropertyFlag(proxyAuto);
           }
         }
@@ -343,12 +343,12 @@ namespace SharePointDataProvider {
                       if (authScheme.Equals("forms")) {
             client.Query("FormBasedAuth=True");
           }
-          bool useSystemSspi = StringHelper.qx(context.mV("usesystemsspi"), false);
+          bool useSystemSspi = StringHelper.ToBoolean(context.mV("usesystemsspi"), false);
           if (useSystemSspi) {
             client.Query("UseSystemSSPI=" + useSystemSspi);
           }
 
-          bool useNtlmV2 = StringHelper.qx(context.mV("udssousentlmv2"), false);
+          bool useNtlmV2 = StringHelper.ToBoolean(context.mV("udssousentlmv2"), false);
           if (useNtlmV2) {
             client.Query("UseNTLMV2=" + useNtlmV2);
           }
@@ -367,7 +367,7 @@ namespace SharePointDataProvider {
           }
 
           string edition = context.mV("edition");
-          bool useSso = StringHelper.qx(context.mV("usesso"), false);
+          bool useSso = StringHelper.ToBoolean(context.mV("usesso"), false);
           if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Query("SPOnlineSSO=true");
@@ -380,7 +380,7 @@ namespace SharePointDataProvider {
             if (cookies.Equals("*")) {
               cookies = GetCookies(context.mV("siteurl"));
             }
-            if (StringHelper.qM(edition, "sharepointonpremise") && useSso) {
+            if (StringHelper.EqualsIgnoreCase(edition, "sharepointonpremise") && useSso) {
               client.Query("httpcookies=" + cookies);
             } else {
               client.Query("SPOnlineSecurityCookies=" + cookies);
@@ -440,7 +440,7 @@ namespace SharePointDataProvider {
                       
         } else {
           if (!StringHelper.IsNullOrEmpty(context.mV("proxy_auto"))) {
-            bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
+            bool proxyAuto = StringHelper.ToBoolean(context.mV("proxy_auto"), false);
             client.SetPropertyFlag(proxyAuto);
           }
         }
@@ -523,12 +523,12 @@ namespace SharePointDataProvider {
                       if (authScheme.Equals("forms")) {
             client.Query("FormBasedAuth=True");
           }
-          bool useSystemSspi = StringHelper.qx(context.mV("usesystemsspi"), false);
+          bool useSystemSspi = StringHelper.ToBoolean(context.mV("usesystemsspi"), false);
           if (useSystemSspi) {
             client.Query("UseSystemSSPI=" + useSystemSspi);
           }
 
-          bool useNtlmV2 = StringHelper.qx(context.mV("udssousentlmv2"), false);
+          bool useNtlmV2 = StringHelper.ToBoolean(context.mV("udssousentlmv2"), false);
           if (useNtlmV2) {
             client.Query("UseNTLMV2=" + useNtlmV2);
           }
@@ -547,7 +547,7 @@ namespace SharePointDataProvider {
           }
 
           string edition = context.mV("edition");
-          bool useSso = StringHelper.qx(context.mV("usesso"), false);
+          bool useSso = StringHelper.ToBoolean(context.mV("usesso"), false);
           if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Query("SPOnlineSSO=true");
@@ -560,7 +560,7 @@ namespace SharePointDataProvider {
             if (cookies.Equals("*")) {
               cookies = GetCookies(context.mV("siteurl"));
             }
-            if (StringHelper.qM(edition, "sharepointonpremise") && useSso) {
+            if (StringHelper.EqualsIgnoreCase(edition, "sharepointonpremise") && useSso) {
               client.Query("httpcookies=" + cookies);
             } else {
               client.Query("SPOnlineSecurityCookies=" + cookies);
@@ -620,7 +620,7 @@ namespace SharePointDataProvider {
                       
         } else {
           if (!StringHelper.IsNullOrEmpty(context.mV("proxy_auto"))) {
-            bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
+            bool proxyAuto = StringHelper.ToBoolean(context.mV("proxy_auto"), false);
             client.SetPropertyFlag(proxyAuto);
           }
         }
@@ -703,12 +703,12 @@ namespace SharePointDataProvider {
                       if (authScheme.Equals("forms")) {
             client.Query("FormBasedAuth=True");
           }
-          bool useSystemSspi = StringHelper.qx(context.mV("usesystemsspi"), false);
+          bool useSystemSspi = StringHelper.ToBoolean(context.mV("usesystemsspi"), false);
           if (useSystemSspi) {
             client.Query("UseSystemSSPI=" + useSystemSspi);
           }
 
-          bool useNtlmV2 = StringHelper.qx(context.mV("udssousentlmv2"), false);
+          bool useNtlmV2 = StringHelper.ToBoolean(context.mV("udssousentlmv2"), false);
           if (useNtlmV2) {
             client.Query("UseNTLMV2=" + useNtlmV2);
           }
@@ -727,7 +727,7 @@ namespace SharePointDataProvider {
           }
 
           string edition = context.mV("edition");
-          bool useSso = StringHelper.qx(context.mV("usesso"), false);
+          bool useSso = StringHelper.ToBoolean(context.mV("usesso"), false);
           if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Query("SPOnlineSSO=true");
@@ -740,7 +740,7 @@ namespace SharePointDataProvider {
             if (cookies.Equals("*")) {
               cookies = GetCookies(context.mV("siteurl"));
             }
-            if (StringHelper.qM(edition, "sharepointonpremise") && useSso) {
+            if (StringHelper.EqualsIgnoreCase(edition, "sharepointonpremise") && useSso) {
               client.Query("httpcookies=" + cookies);
             } else {
               client.Query("SPOnlineSecurityCookies=" + cookies);
@@ -800,7 +800,7 @@ namespace SharePointDataProvider {
                       
         } else {
           if (!StringHelper.IsNullOrEmpty(context.mV("proxy_auto"))) {
-            bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
+            bool proxyAuto = StringHelper.ToBoolean(context.mV("proxy_auto"), false);
             client.SetPropertyFlag(proxyAuto);
           }
         }
@@ -819,7 +819,7 @@ namespace SharePointDataProvider {
         client.Query("SSLIncludeCertChain=True");
         string managedSecurityApi = context.mV("UseManagedSecurityAPI");
         if (!StringHelper.IsNullOrEmpty(managedSecurityApi)) {
-          client.Query("UseManagedSecurityAPI=" + StringHelper.qx(managedSecurityApi, false));
+          client.Query("UseManagedSecurityAPI=" + StringHelper.ToBoolean(managedSecurityApi, false));
         }
         if (context.mH("internalconfig") > 0) {
           int configCount = context.mH("internalconfig");
@@ -884,12 +884,12 @@ namespace SharePointDataProvider {
                       if (authScheme.Equals("forms")) {
             client.Translate("FormBasedAuth=True");
           }
-          bool useSystemSspi = StringHelper.qx(context.mV("usesystemsspi"), false);
+          bool useSystemSspi = StringHelper.ToBoolean(context.mV("usesystemsspi"), false);
           if (useSystemSspi) {
             client.Translate("UseSystemSSPI=" + useSystemSspi);
           }
 
-          bool useNtlmV2 = StringHelper.qx(context.mV("udssousentlmv2"), false);
+          bool useNtlmV2 = StringHelper.ToBoolean(context.mV("udssousentlmv2"), false);
           if (useNtlmV2) {
             client.Translate("UseNTLMV2=" + useNtlmV2);
           }
@@ -908,7 +908,7 @@ namespace SharePointDataProvider {
           }
 
           string edition = context.mV("edition");
-          bool useSso = StringHelper.qx(context.mV("usesso"), false);
+          bool useSso = StringHelper.ToBoolean(context.mV("usesso"), false);
           if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Translate("SPOnlineSSO=true");
@@ -921,7 +921,7 @@ namespace SharePointDataProvider {
             if (cookies.Equals("*")) {
               cookies = GetCookies(context.mV("siteurl"));
             }
-            if (StringHelper.qM(edition, "sharepointonpremise") && useSso) {
+            if (StringHelper.EqualsIgnoreCase(edition, "sharepointonpremise") && useSso) {
               client.Translate("httpcookies=" + cookies);
             } else {
               client.Translate("SPOnlineSecurityCookies=" + cookies);
@@ -980,7 +980,7 @@ namespace SharePointDataProvider {
           }
         } else {
           if (!StringHelper.IsNullOrEmpty(context.mV("proxy_auto"))) {
-            bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
+            bool proxyAuto = StringHelper.ToBoolean(context.mV("proxy_auto"), false);
             client.SetIncludeNulls(proxyAuto);
           }
         }
@@ -1058,12 +1058,12 @@ namespace SharePointDataProvider {
                       if (authScheme.Equals("forms")) {
             client.Yp("FormBasedAuth=True");
           }
-          bool useSystemSspi = StringHelper.qx(context.mV("usesystemsspi"), false);
+          bool useSystemSspi = StringHelper.ToBoolean(context.mV("usesystemsspi"), false);
           if (useSystemSspi) {
             client.Yp("UseSystemSSPI=" + useSystemSspi);
           }
 
-          bool useNtlmV2 = StringHelper.qx(context.mV("udssousentlmv2"), false);
+          bool useNtlmV2 = StringHelper.ToBoolean(context.mV("udssousentlmv2"), false);
           if (useNtlmV2) {
             client.Yp("UseNTLMV2=" + useNtlmV2);
           }
@@ -1082,7 +1082,7 @@ namespace SharePointDataProvider {
           }
 
           string edition = context.mV("edition");
-          bool useSso = StringHelper.qx(context.mV("usesso"), false);
+          bool useSso = StringHelper.ToBoolean(context.mV("usesso"), false);
           if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Yp("SPOnlineSSO=true");
@@ -1095,7 +1095,7 @@ namespace SharePointDataProvider {
             if (cookies.Equals("*")) {
               cookies = GetCookies(context.mV("siteurl"));
             }
-            if (StringHelper.qM(edition, "sharepointonpremise") && useSso) {
+            if (StringHelper.EqualsIgnoreCase(edition, "sharepointonpremise") && useSso) {
               client.Yp("httpcookies=" + cookies);
             } else {
               client.Yp("SPOnlineSecurityCookies=" + cookies);
@@ -1154,7 +1154,7 @@ namespace SharePointDataProvider {
           }
         } else {
           if (!StringHelper.IsNullOrEmpty(context.mV("proxy_auto"))) {
-            bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
+            bool proxyAuto = StringHelper.ToBoolean(context.mV("proxy_auto"), false);
             client.Yi(proxyAuto);
           }
         }
@@ -1560,7 +1560,7 @@ namespace SharePointDataProvider {
         result = DecodeValue(result);
       } else
           if (num == 3) {
-        result = (StringHelper.qx(result, false) ? "1" : "0");
+        result = (StringHelper.ToBoolean(result, false) ? "1" : "0");
       }
       return result;
     }
@@ -1629,16 +1629,16 @@ namespace SharePointDataProvider {
     /// <param name="context">The information object.</param>
     private static int GetProxySslType(RequestContext context) {
       string text = context.aJ("proxy_ssltype", 0);
-      if (StringHelper.qM(text, "auto")) {
+      if (StringHelper.EqualsIgnoreCase(text, "auto")) {
         return 0;
       } else {
-        if (StringHelper.qM(text, "always")) {
+        if (StringHelper.EqualsIgnoreCase(text, "always")) {
           return 1;
         } else {
-          if (StringHelper.qM(text, "never")) {
+          if (StringHelper.EqualsIgnoreCase(text, "never")) {
             return 2;
           } else {
-            if (StringHelper.qM(text, "tunnel")) {
+            if (StringHelper.EqualsIgnoreCase(text, "tunnel")) {
               return 3;
             }
           }
@@ -1654,19 +1654,19 @@ namespace SharePointDataProvider {
     /// </summary>
     /// <param name="tmpType">The field type.</param>
     public static string MapFieldType(string tmpType) {
-      if (StringHelper.qM("string", tmpType) || StringHelper.qM("varchar", tmpType)) {
+      if (StringHelper.EqualsIgnoreCase("string", tmpType) || StringHelper.EqualsIgnoreCase("varchar", tmpType)) {
         return "Text";
       }
       
-      if (StringHelper.qM("decimal", tmpType) || StringHelper.qM("double", tmpType) || StringHelper.qM("float", tmpType)) {
+      if (StringHelper.EqualsIgnoreCase("decimal", tmpType) || StringHelper.EqualsIgnoreCase("double", tmpType) || StringHelper.EqualsIgnoreCase("float", tmpType)) {
         return "Number";
       }
       
-      if (StringHelper.qM("datetime", tmpType)) {
+      if (StringHelper.EqualsIgnoreCase("datetime", tmpType)) {
         return "DateTime";
       }
       
-      if (StringHelper.qM("url", tmpType)) {
+      if (StringHelper.EqualsIgnoreCase("url", tmpType)) {
         return "URL";
       }
       

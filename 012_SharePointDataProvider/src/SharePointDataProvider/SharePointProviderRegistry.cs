@@ -41,9 +41,9 @@ namespace SharePointDataProvider
 			FunctionRegistry.g(new SubstringOfDefinition("SUBSTRINGOF", 3, 2, 2, false));
 		}
 		private static bool isRestFlow(IDataConnection conn){
-			bool rest = StringHelper.qM("REST", conn.GetConnectionProperty("schema"));
+			bool rest = StringHelper.EqualsIgnoreCase("REST", conn.GetConnectionProperty("schema"));
 			string edition = conn.GetConnectionProperty("SharepointEdition").Replace(" ","");
-			if(rest && StringHelper.qM(edition, "SharepointOnline") && !SharePointAuthHelper.UsesFederatedAuth(conn)){
+			if(rest && StringHelper.EqualsIgnoreCase(edition, "SharepointOnline") && !SharePointAuthHelper.UsesFederatedAuth(conn)){
 				return true;
 			}else{
 				return false;

@@ -12,7 +12,7 @@ namespace SharePointDataProvider
 			this.d(requestObject);
 			
 			AuthSettingsProvider.ConfigureConnection((IDataConnection)siteConnection, requestObject, requestSettings);
-			bool isOnPremise = StringHelper.qM(requestSettings.mY("edition"), @"sharepointonpremise");
+			bool isOnPremise = StringHelper.EqualsIgnoreCase(requestSettings.mY("edition"), @"sharepointonpremise");
 			requestSettings.HU("url", siteUrl + "_api/" + ( isOnPremise ? "web/" : ""));
 			
 			try {

@@ -40,7 +40,7 @@ namespace SharePointDataProvider
         {
             XmlNode result = FirstElement(response, Method + "Result");
             XmlNode code = FirstElement(response, "ErrorCode");
-            bool failed = (result != null && StringHelper.qM(result.InnerText, "false")) || (code != null && code.InnerText != "0x00000000");
+            bool failed = (result != null && StringHelper.EqualsIgnoreCase(result.InnerText, "false")) || (code != null && code.InnerText != "0x00000000");
             context.ab("result", failed ? "false" : "true");
             context.mV();
         }

@@ -70,7 +70,7 @@ namespace SharePointDataProvider
             if (select != null)
             {
                 handled = true;
-                bool useDisplayNames = ExceptionHelper.qx(this.connection.GetConnectionProperty("UseDisplayNames"), false);
+                bool useDisplayNames = ExceptionHelper.ToBoolean(this.connection.GetConnectionProperty("UseDisplayNames"), false);
                 string tempTable = select.GetTableName();
                 if (tempTable.Equals(""))
                 {
@@ -437,7 +437,7 @@ EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
                     while (enumerator.MoveNext())
                     {
                         EvdeFen.Sql.QueryParameter parameter = enumerator.Current;
-                        if (ExceptionHelper.qM(parameter.GetName(), name))
+                        if (ExceptionHelper.EqualsIgnoreCase(parameter.GetName(), name))
                         {
                             return parameter.GetOriginalValue();
                         }

@@ -20,13 +20,13 @@ namespace SharePointDataProvider
         }
 
         /// <summary>Whether the strings are equal, ignoring case.</summary>
-        public static bool qM(string a, string b)
+        public static bool EqualsIgnoreCase(string a, string b)
         {
             return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>s as a boolean ("true", "false", "1", "0", "yes", "no"), or the default.</summary>
-        public static bool qx(string s, bool defaultValue)
+        public static bool ToBoolean(string s, bool defaultValue)
         {
             if (string.IsNullOrEmpty(s))
             {
@@ -43,7 +43,7 @@ namespace SharePointDataProvider
         /// <summary>s as a boolean, or the default.</summary>
         public static bool qw(string s, bool defaultValue)
         {
-            return qx(s, defaultValue);
+            return ToBoolean(s, defaultValue);
         }
 
         /// <summary>s with every oldValue replaced by newValue; null stays null.</summary>

@@ -20,7 +20,7 @@ namespace SharePointDataProvider {
         }
         public void AddTableDescriptors() {
             ListTemplateMap a = new ListTemplateMap();
-            bool e = StringHelper.qx(this.connection.GetConnectionProperty("usesimplenames"), false);
+            bool e = StringHelper.ToBoolean(this.connection.GetConnectionProperty("usesimplenames"), false);
             for (int f = 0;f < pendingBatch.d(); f++) {
                 ResultRow k = (ResultRow)pendingBatch.M(f);
                 string l = "";
@@ -61,7 +61,7 @@ namespace SharePointDataProvider {
         }
         public void AddVersionDescriptors() {
             ListTemplateMap a = new ListTemplateMap();
-            bool e = StringHelper.qx(this.connection.GetConnectionProperty("usesimplenames"), false);
+            bool e = StringHelper.ToBoolean(this.connection.GetConnectionProperty("usesimplenames"), false);
             for (int f = 0;f < pendingBatch.d(); f++) {
                 ResultRow k = (ResultRow)pendingBatch.M(f);
                 string l;

@@ -62,11 +62,11 @@ namespace SharePointDataProvider
 
 		protected internal override void ApplyOptions(RequestOptions describeTableArgs)
 		{
-			if (StringHelper.qM("Files", describeTableArgs.S) && !describeTableArgs.G)
+			if (StringHelper.EqualsIgnoreCase("Files", describeTableArgs.S) && !describeTableArgs.G)
 			{
 				handlerContext.ab("other:supportsorderby", "false");
 			}
-			else if (StringHelper.qM("Documents", describeTableArgs.S) && StringHelper.qM(describeTableArgs.d, "LinkFilename"))
+			else if (StringHelper.EqualsIgnoreCase("Documents", describeTableArgs.S) && StringHelper.EqualsIgnoreCase(describeTableArgs.d, "LinkFilename"))
 			{
 				handlerContext.ab("other:supportsfilter", "false");
 			}
@@ -80,7 +80,7 @@ namespace SharePointDataProvider
 		{
 			foreach (RowRecord colInfo in builder.dhf)
 			{
-				if(StringHelper.qM(colInfo.H, @"Id")) {
+				if(StringHelper.EqualsIgnoreCase(colInfo.H, @"Id")) {
 					colInfo.A = true;
 				}
 			}
@@ -88,13 +88,13 @@ namespace SharePointDataProvider
 			if (entityTable != null)
 			{
 				base.ApplyUserGroupColumns(writer, request, entityTable.GetTableName(), builder, options, describeColumnArgs, description);
-				if (StringHelper.qM(entityTable.GetTableName(), "Users") && !usersColumnsAdded)
+				if (StringHelper.EqualsIgnoreCase(entityTable.GetTableName(), "Users") && !usersColumnsAdded)
 				{
 					AddColumnDefinition(handlerContext, @"Users", @"GroupId", "Edm.Int", "false", @"GroupId", @"The group id the user is added to.", "true");
 					usersColumnsAdded = true;
 				}
 			}
-			else if (StringHelper.qM(tableName, "Users") && !usersColumnsAdded)
+			else if (StringHelper.EqualsIgnoreCase(tableName, "Users") && !usersColumnsAdded)
 			{
 				AddColumnDefinition(handlerContext, @"Users", @"LoginName", "Edm.String", "false", @"LoginName", @"The login name of the user.", "false");
 				AddColumnDefinition(handlerContext, @"Users", @"Title", "Edm.String", "false", @"Title", @"The Title of the user.", "false");
@@ -102,7 +102,7 @@ namespace SharePointDataProvider
 				AddColumnDefinition(handlerContext, @"Users", @"GroupId", "Edm.Int", "false", @"GroupId", @"The group id the user is added to.", "true");
 				usersColumnsAdded = true;
 			}
-			else if (StringHelper.qM(tableName, "Groups") && !groupsColumnsAdded)
+			else if (StringHelper.EqualsIgnoreCase(tableName, "Groups") && !groupsColumnsAdded)
 			{
 				AddColumnDefinition(handlerContext, @"Groups", @"Id", "Edm.Int", "false", @"Id", @"The Group Id", "false");
 				groupsColumnsAdded = true;

@@ -21,7 +21,7 @@ namespace SharePointDataProvider
             }
             string folder = StringHelper.qg(StringHelper.qZ(StringHelper.qg(context.mV("RelativeUrl"), "'", "''")), "+", "%20");
             string fileName = StringHelper.qg(StringHelper.qZ(StringHelper.qg(context.mV("FileName"), "'", "''")), "+", "%20");
-            string overwrite = ExceptionHelper.qx(context.mV("Overwrite"), false) ? "true" : "false";
+            string overwrite = ExceptionHelper.ToBoolean(context.mV("Overwrite"), false) ? "true" : "false";
             try
             {
                 ByteBuffer buffer = new ByteBuffer();

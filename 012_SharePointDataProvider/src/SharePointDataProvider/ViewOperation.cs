@@ -22,7 +22,7 @@ namespace SharePointDataProvider
                 context.ab("viewid", Attr(view, "Name"));
                 context.ab("name", Attr(view, "DisplayName"));
                 context.ab("type", Attr(view, "Type"));
-                context.ab("isdefault", StringHelper.qx(Attr(view, "DefaultView"), false) ? "true" : "false");
+                context.ab("isdefault", StringHelper.ToBoolean(Attr(view, "DefaultView"), false) ? "true" : "false");
                 context.mV();
             }
         }
