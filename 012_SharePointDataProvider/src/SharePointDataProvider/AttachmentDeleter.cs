@@ -10,11 +10,11 @@ namespace SharePointDataProvider
 		public void Execute(RequestContext requestObject)
 		{
 			string url = requestObject.mV("Url");
-			string listTitle = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("ListTitle"), "'", "''")), "+", "%20"); 
+			string listTitle = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.mV("ListTitle"), "'", "''")), "+", "%20"); 
 			string itemId = requestObject.mV("ItemId");
-			string fileName = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("FileName"), "'", "''")), "+", "%20");
+			string fileName = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.mV("FileName"), "'", "''")), "+", "%20");
 
-			this.urlTemplate = StringHelper.nl(this.urlTemplate, url, listTitle, itemId, fileName);
+			this.urlTemplate = StringHelper.Format(this.urlTemplate, url, listTitle, itemId, fileName);
 			HttpRequest httpReq = new HttpRequest(requestObject.mx());
 			HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
 

@@ -18,13 +18,13 @@ namespace SharePointDataProvider
 		{
 			// The route to the item and file must already be set from interested columns (e.g. ListTitle, ItemId, FileName); 
 			string url = requestObject.mV("Url");
-			string listTitle = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("ListTitle"), "'", "''")), "+", "%20"); 
+			string listTitle = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.mV("ListTitle"), "'", "''")), "+", "%20"); 
 			string itemId = requestObject.mV("ItemId");
-			string fileName = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("FileName"), "'", "''")), "+", "%20");
+			string fileName = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.mV("FileName"), "'", "''")), "+", "%20");
 			string inputFilePath = requestObject.mV("InputFilePath");
 
 			try {
-				this.urlTemplate = StringHelper.nl(this.urlTemplate, url, listTitle, itemId, fileName);
+				this.urlTemplate = StringHelper.Format(this.urlTemplate, url, listTitle, itemId, fileName);
 				ByteBuffer buffer = new ByteBuffer();
 				byte[] data = StringHelper.M(SchemaFileWriter.I(requestObject, inputFilePath, 2));
 				buffer.B(data, 0, data.Length);

@@ -40,7 +40,7 @@ namespace SharePointDataProvider {
 					}
 				}
 				if (!StringHelper.IsNullOrEmpty(condition)) {
-					where = StringHelper.nl("<Where>{0}</Where>", condition.ToString());
+					where = StringHelper.Format("<Where>{0}</Where>", condition.ToString());
 				}
 				if (statement != null && statement.GetOrderBy() != null) {
 					orderSpecs = statement.GetOrderBy();
@@ -53,7 +53,7 @@ namespace SharePointDataProvider {
 								// Order value 0 is treated as ascending; every other value becomes
 								// Ascending='False'. Sort columns not found in the column cache
 								// are skipped without an error.
-								orderBy += StringHelper.nl("<FieldRef Name='{0}' Ascending='{1}'/>", columnName, orderSpec.GetOrder() == 0 ? "True" : "False");
+								orderBy += StringHelper.Format("<FieldRef Name='{0}' Ascending='{1}'/>", columnName, orderSpec.GetOrder() == 0 ? "True" : "False");
 							}
 						}
 					}
@@ -273,22 +273,22 @@ namespace SharePointDataProvider {
 			int i;
 			string valueXml, result;
 			if (camlOperator.Equals("IsNull") || camlOperator.Equals("IsNotNull")) {
-				result = StringHelper.nl("<{0}><FieldRef Name='{1}'/></{0}>", camlOperator, columnName);
+				result = StringHelper.Format("<{0}><FieldRef Name='{1}'/></{0}>", camlOperator, columnName);
 			} else if (camlOperator.Equals("In")) {
 				builder = new CamlBuilder();
 				// Only online servers receive a native <In> element. Other servers get nested <Or>
 				// pairs of <Eq>: for values a,b,c the output is <Or><Or>Eq(a)Eq(b)</Or>Eq(c)</Or>,
 				// because <Or> accepts exactly two children.
 				if (IsOnline(serverType)) {
-					builder.JJ(StringHelper.nl("<{0}><FieldRef Name='{1}'/><Values>", camlOperator, columnName));
+					builder.JJ(StringHelper.Format("<{0}><FieldRef Name='{1}'/><Values>", camlOperator, columnName));
 					for (i = 0; i < values.Hm(); i++) {
-						builder.JJ(StringHelper.nl("<Value Type='{0}'>{1}</Value>", dataType, values.am(i)));
+						builder.JJ(StringHelper.Format("<Value Type='{0}'>{1}</Value>", dataType, values.am(i)));
 					}
-					builder.JJ(StringHelper.nl("</Values></{0}>", camlOperator));
+					builder.JJ(StringHelper.Format("</Values></{0}>", camlOperator));
 				} else {
 					for (i = 0; i < values.Hm(); i++) {
-						builder.JJ(StringHelper.nl("<Eq><FieldRef Name='{0}'/>", columnName));
-						builder.JJ(StringHelper.nl("<Value Type='{0}'>{1}</Value></Eq>", dataType, values.am(i)));
+						builder.JJ(StringHelper.Format("<Eq><FieldRef Name='{0}'/>", columnName));
+						builder.JJ(StringHelper.Format("<Value Type='{0}'>{1}</Value></Eq>", dataType, values.am(i)));
 						if (i > 0) {
 							// The opening <Or> is inserted at position 0 so that it wraps
 							// everything built so far together with the Eq just appended.
@@ -303,17 +303,17 @@ namespace SharePointDataProvider {
 				if (dataType.Equals("datetime")) {
 					// Without IncludeTimeValue the server compares only the date part. StorageTZ
 					// signals that the value is in storage (UTC) time.
-					valueXml = StringHelper.nl("<Value IncludeTimeValue='TRUE' StorageTZ='TRUE' Type='{0}'>{1}</Value>", dataType, values.am(0));
+					valueXml = StringHelper.Format("<Value IncludeTimeValue='TRUE' StorageTZ='TRUE' Type='{0}'>{1}</Value>", dataType, values.am(0));
 				} else {
-					valueXml = StringHelper.nl("<Value Type='{0}'>{1}</Value>", dataType, values.am(0));
+					valueXml = StringHelper.Format("<Value Type='{0}'>{1}</Value>", dataType, values.am(0));
 				}
 
 				// Lookup, user and taxonomy id columns compare on the numeric lookup id, not on
 				// the display text.
 				if (dataType.Equals("user_id") || dataType.Equals("lookup_id") || dataType.Equals("taxonomyfieldtype_id")) {
-					result = StringHelper.nl("<{0}><FieldRef Name='{1}' LookupId='TRUE'/>{2}</{0}>", camlOperator, columnName, valueXml);
+					result = StringHelper.Format("<{0}><FieldRef Name='{1}' LookupId='TRUE'/>{2}</{0}>", camlOperator, columnName, valueXml);
 				} else {
-					result = StringHelper.nl("<{0}><FieldRef Name='{1}'/>{2}</{0}>", camlOperator, columnName, valueXml);
+					result = StringHelper.Format("<{0}><FieldRef Name='{1}'/>{2}</{0}>", camlOperator, columnName, valueXml);
 				}
 			}
 

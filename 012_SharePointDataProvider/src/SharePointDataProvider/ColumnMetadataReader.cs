@@ -103,7 +103,7 @@ namespace SharePointDataProvider {
                 bool bc = StringHelper.ToBoolean(bb.mY("iskey"), false);
                 bool be = StringHelper.ToBoolean(bb.mY("hidden"), false);
                 bool bf = StringHelper.ToBoolean(bb.mY("frombasetype"), false);
-                int bi = StringHelper.qq(bb.mY("columnsize"), 0);
+                int bi = StringHelper.ToInt(bb.mY("columnsize"), 0);
                 string bk = bb.mY("displayname");
                 string bm = bb.mY("name");
                 // The display name is used only with usedisplaynames on; otherwise, or when the

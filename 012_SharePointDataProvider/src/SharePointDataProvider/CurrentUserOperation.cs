@@ -12,7 +12,7 @@ namespace SharePointDataProvider
 		{
 			string url = requestObject.mV("Url");
 			try {
-				this.urlTemplate = StringHelper.nl(this.urlTemplate, url);
+				this.urlTemplate = StringHelper.Format(this.urlTemplate, url);
 				HttpRequest httpReq = new HttpRequest(requestObject.mx());
 				HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
 

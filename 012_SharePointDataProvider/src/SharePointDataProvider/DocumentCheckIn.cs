@@ -10,11 +10,11 @@ namespace SharePointDataProvider
 		public void Execute(RequestContext requestObject)
 		{
 			string url = requestObject.mV("Url");
-			string relativeUrl = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("RelativeUrl"), "'", "''")), "+", "%20"); 
-			string docName = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("DocumentName"), "'", "''")), "+", "%20");
-			string comment = StringHelper.qg(requestObject.mV("Comment"), "'", "''");
+			string relativeUrl = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.mV("RelativeUrl"), "'", "''")), "+", "%20"); 
+			string docName = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.mV("DocumentName"), "'", "''")), "+", "%20");
+			string comment = StringHelper.Replace(requestObject.mV("Comment"), "'", "''");
 
-			this.urlTemplate = StringHelper.nl(this.urlTemplate, url, relativeUrl, docName, comment);
+			this.urlTemplate = StringHelper.Format(this.urlTemplate, url, relativeUrl, docName, comment);
 			HttpRequest httpReq = new HttpRequest(requestObject.mx());
 			HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
 

@@ -10,10 +10,10 @@ namespace SharePointDataProvider
 		public void Execute(RequestContext requestObject)
 		{
 			string url = requestObject.mV("Url");
-			string relativeUrl = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("RelativeUrl"), "'", "''")), "+", "%20"); 
-			string docName = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("DocumentName"), "'", "''")), "+", "%20");
+			string relativeUrl = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.mV("RelativeUrl"), "'", "''")), "+", "%20"); 
+			string docName = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.mV("DocumentName"), "'", "''")), "+", "%20");
 
-			this.urlTemplate = StringHelper.nl(this.urlTemplate, url, relativeUrl, docName);
+			this.urlTemplate = StringHelper.Format(this.urlTemplate, url, relativeUrl, docName);
 			HttpRequest httpReq = new HttpRequest(requestObject.mx());
 			HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
 

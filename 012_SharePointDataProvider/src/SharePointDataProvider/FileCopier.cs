@@ -10,10 +10,10 @@ namespace SharePointDataProvider
 		public void Execute(RequestContext requestObject)
 		{
 			string url = requestObject.mV("Url");
-			string srcFileRelativeUrl = StringHelper.qg(requestObject.mV("SourceFileRelativeUrl"), " ", "%20"); 
-			string destFileRelativeUrl = StringHelper.qg(requestObject.mV("DestFileRelativeUrl"), " ", "%20");
+			string srcFileRelativeUrl = StringHelper.Replace(requestObject.mV("SourceFileRelativeUrl"), " ", "%20"); 
+			string destFileRelativeUrl = StringHelper.Replace(requestObject.mV("DestFileRelativeUrl"), " ", "%20");
 
-			this.urlTemplate = StringHelper.nl(this.urlTemplate, url, srcFileRelativeUrl, destFileRelativeUrl);
+			this.urlTemplate = StringHelper.Format(this.urlTemplate, url, srcFileRelativeUrl, destFileRelativeUrl);
 			HttpRequest httpReq = new HttpRequest(requestObject.mx());
 			HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
 

@@ -18,11 +18,11 @@ namespace SharePointDataProvider
 		{
 			// The route to the folder must already be set from interested columns (e.g. FolderName); 
 			string url = requestObject.mV("Url");
-			string folderName = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("FolderName"), "'", "''")), "+", "%20"); 
-			string relativeUrl = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("RelativeUrl"), "'", "''")), "+", "%20"); 
+			string folderName = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.mV("FolderName"), "'", "''")), "+", "%20"); 
+			string relativeUrl = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.mV("RelativeUrl"), "'", "''")), "+", "%20"); 
 
 			try {
-				this.urlTemplate = StringHelper.nl(this.urlTemplate, url);
+				this.urlTemplate = StringHelper.Format(this.urlTemplate, url);
 				HttpRequest httpReq = new HttpRequest(requestObject.mx());
 				HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
 

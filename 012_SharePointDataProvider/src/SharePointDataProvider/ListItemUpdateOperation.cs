@@ -27,7 +27,7 @@ namespace SharePointDataProvider
         protected override void WriteParameters(StringBuilder body)
         {
             StringBuilder batch = new StringBuilder("<Batch OnError=\"Continue\">");
-            int rows = StringHelper.qq(In("itemcount"), 0);
+            int rows = StringHelper.ToInt(In("itemcount"), 0);
             int fieldCount = input.GetAttrCount("fieldname");
             if (rows > 0 && fieldCount > 0)
             {

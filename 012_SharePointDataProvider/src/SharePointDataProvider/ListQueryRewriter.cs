@@ -12,7 +12,7 @@ namespace SharePointDataProvider
 		}
 		public override void ApplyQueryOptions(SqlQueryStatement statement)
 		{
-			if (StringHelper.qq(currentTable.GetExtraInfo("other:itemcount"), 0) >= 4950 && !includeAll)
+			if (StringHelper.ToInt(currentTable.GetExtraInfo("other:itemcount"), 0) >= 4950 && !includeAll)
 			{
 				return;
 			}

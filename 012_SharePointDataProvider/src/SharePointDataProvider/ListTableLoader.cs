@@ -42,7 +42,7 @@ namespace SharePointDataProvider
 				string entityType = list.mY("content_properties_ListItemEntityTypeFullName");
 				if (StringHelper.y(entityType, "SP.Data.", true))
 				{
-					entityType = StringHelper.qg(entityType, @"SP.Data.", "");
+					entityType = StringHelper.Replace(entityType, @"SP.Data.", "");
 				}
 				string href = siteUrl + "_api/" + list.mY("link@href") + "/Items";
 				this.WriteTable(requestObject, listTitle, href, @"EntitySet",

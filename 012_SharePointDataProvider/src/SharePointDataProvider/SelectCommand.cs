@@ -47,7 +47,7 @@ namespace SharePointDataProvider
                     // Online lists with at least 4950 items are flagged so the filter builder can
                     // treat them as large lists. An item count that cannot be read counts as 0 and
                     // never sets the flag.
-                    if ((edition.Equals("sharepointonline") || edition.Equals("online")) && StringHelper.qq(schema.GJ(tableName, "itemcount"), 0) >= 4950)
+                    if ((edition.Equals("sharepointonline") || edition.Equals("online")) && StringHelper.ToInt(schema.GJ(tableName, "itemcount"), 0) >= 4950)
                     {
                         isOnlineLargeList = true;
                     }
@@ -158,7 +158,7 @@ namespace SharePointDataProvider
             }
             if (!StringHelper.IsNullOrEmpty(this.connection.GetConnectionProperty("pagesize")))
             {
-                int pageSize = StringHelper.qq(this.connection.GetConnectionProperty("pagesize"), -1);
+                int pageSize = StringHelper.ToInt(this.connection.GetConnectionProperty("pagesize"), -1);
                 // The last page is cut down so the total never goes past the LIMIT. For example,
                 // with LIMIT 100, 80 rows already pushed and pagesize 50, maxresults becomes 20.
                 if (this.maxRows > -1 && rowsPushed + pageSize > this.maxRows)

@@ -39,13 +39,13 @@ namespace SharePointDataProvider {
                         // a List (or GroupId), the second with it.
                         string[] bb = StringHelper.nw(af.GetExtraInfo("other:tablehref"), ";");
                         if (StringHelper.EqualsIgnoreCase(ae, "RoleAssignments")) {
-                            this.n = this.del = this.siteUrl + (StringHelper.IsNullOrEmpty(ah) ? bb[0] : StringHelper.qg(bb[1], "{List}", ah));
+                            this.n = this.del = this.siteUrl + (StringHelper.IsNullOrEmpty(ah) ? bb[0] : StringHelper.Replace(bb[1], "{List}", ah));
                         }
                         else if (StringHelper.EqualsIgnoreCase(ae, "RoleAssignmentMember") || StringHelper.EqualsIgnoreCase(ae, "RoleDefinitionBindings")) {
-                            this.n = this.del = this.siteUrl + (StringHelper.IsNullOrEmpty(ah) ? StringHelper.qg(bb[0], "{PrincipalId}", ba) : StringHelper.qg(StringHelper.qg(bb[1], "{PrincipalId}", ba), "{List}", ah));
+                            this.n = this.del = this.siteUrl + (StringHelper.IsNullOrEmpty(ah) ? StringHelper.Replace(bb[0], "{PrincipalId}", ba) : StringHelper.Replace(StringHelper.Replace(bb[1], "{PrincipalId}", ba), "{List}", ah));
                         }
                         else {
-                            this.n = this.del = this.siteUrl + (StringHelper.IsNullOrEmpty(ax) ? bb[0] : StringHelper.qg(bb[1], "{GroupId}", ax));
+                            this.n = this.del = this.siteUrl + (StringHelper.IsNullOrEmpty(ax) ? bb[0] : StringHelper.Replace(bb[1], "{GroupId}", ax));
                         }
                     }
                 }

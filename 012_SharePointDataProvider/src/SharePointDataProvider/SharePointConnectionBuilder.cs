@@ -125,7 +125,7 @@ namespace SharePointDataProvider {
           client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
-        int verbosity = StringHelper.qq(context.mV("verbosity"), 0);
+        int verbosity = StringHelper.ToInt(context.mV("verbosity"), 0);
         try {
           client.Query("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
@@ -305,7 +305,7 @@ namespace SharePointDataProvider {
           client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
-        int verbosity = StringHelper.qq(context.mV("verbosity"), 0);
+        int verbosity = StringHelper.ToInt(context.mV("verbosity"), 0);
         try {
           client.Query("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
@@ -485,7 +485,7 @@ namespace SharePointDataProvider {
           client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
-        int verbosity = StringHelper.qq(context.mV("verbosity"), 0);
+        int verbosity = StringHelper.ToInt(context.mV("verbosity"), 0);
         try {
           client.Query("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
@@ -666,7 +666,7 @@ namespace SharePointDataProvider {
           client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
-        int verbosity = StringHelper.qq(context.mV("verbosity"), 0);
+        int verbosity = StringHelper.ToInt(context.mV("verbosity"), 0);
         try {
           client.Query("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
@@ -846,7 +846,7 @@ namespace SharePointDataProvider {
           client.Translate("SSODomain=" + ssoDomain);
         }
 
-        int verbosity = StringHelper.qq(context.mV("verbosity"), 0);
+        int verbosity = StringHelper.ToInt(context.mV("verbosity"), 0);
         try {
           client.Translate("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
@@ -1020,7 +1020,7 @@ namespace SharePointDataProvider {
           client.Yp("SSODomain=" + ssoDomain);
         }
 
-        int verbosity = StringHelper.qq(context.mV("verbosity"), 0);
+        int verbosity = StringHelper.ToInt(context.mV("verbosity"), 0);
         try {
           client.Yp("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
@@ -1555,7 +1555,7 @@ namespace SharePointDataProvider {
       } else {
         result = "";
       }
-      int num = StringHelper.qq(fieldType, 16);
+      int num = StringHelper.ToInt(fieldType, 16);
       if (num == 6 && !StringHelper.IsNullOrEmpty(result)) {
         result = DecodeValue(result);
       } else

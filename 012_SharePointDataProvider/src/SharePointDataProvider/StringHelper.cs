@@ -47,7 +47,7 @@ namespace SharePointDataProvider
         }
 
         /// <summary>s with every oldValue replaced by newValue; null stays null.</summary>
-        public static string qg(string s, string oldValue, string newValue)
+        public static string Replace(string s, string oldValue, string newValue)
         {
             return s == null || string.IsNullOrEmpty(oldValue) ? s : s.Replace(oldValue, newValue ?? "");
         }
@@ -55,7 +55,7 @@ namespace SharePointDataProvider
         /// <summary>s with every oldValue replaced by newValue.</summary>
         public static string qd(string s, string oldValue, string newValue)
         {
-            return qg(s, oldValue, newValue);
+            return Replace(s, oldValue, newValue);
         }
 
         /// <summary>s, or the fallback when s is null or empty.</summary>
@@ -65,19 +65,19 @@ namespace SharePointDataProvider
         }
 
         /// <summary>The format with {0}, {1}... filled in.</summary>
-        public static string nl(string format, params object[] args)
+        public static string Format(string format, params object[] args)
         {
             return string.Format(CultureInfo.InvariantCulture, format, args);
         }
 
         /// <summary>s URL-encoded (spaces as "+").</summary>
-        public static string qZ(string s)
+        public static string UrlEncode(string s)
         {
             return s == null ? null : System.Web.HttpUtility.UrlEncode(s);
         }
 
         /// <summary>s as an integer, or the default.</summary>
-        public static int qq(string s, int defaultValue)
+        public static int ToInt(string s, int defaultValue)
         {
             int value;
             return int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
@@ -93,13 +93,13 @@ namespace SharePointDataProvider
         /// <summary>s as an integer, 0 when it is not one.</summary>
         public static int xd(string s)
         {
-            return qq(s, 0);
+            return ToInt(s, 0);
         }
 
         /// <summary>s as an integer, 0 when it is not one.</summary>
         public static int qT(string s)
         {
-            return qq(s, 0);
+            return ToInt(s, 0);
         }
 
         /// <summary>"true" or "false".</summary>

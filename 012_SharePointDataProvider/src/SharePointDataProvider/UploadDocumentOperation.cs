@@ -19,8 +19,8 @@ namespace SharePointDataProvider
                 context.RunRsb(this);
                 return;
             }
-            string folder = StringHelper.qg(StringHelper.qZ(StringHelper.qg(context.mV("RelativeUrl"), "'", "''")), "+", "%20");
-            string fileName = StringHelper.qg(StringHelper.qZ(StringHelper.qg(context.mV("FileName"), "'", "''")), "+", "%20");
+            string folder = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(context.mV("RelativeUrl"), "'", "''")), "+", "%20");
+            string fileName = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(context.mV("FileName"), "'", "''")), "+", "%20");
             string overwrite = ExceptionHelper.ToBoolean(context.mV("Overwrite"), false) ? "true" : "false";
             try
             {
@@ -33,7 +33,7 @@ namespace SharePointDataProvider
                 httpReq.y("Bearer " + context.mV("OAuthAccessToken"));
                 httpReq.qj("application/json;odata=verbose");
                 httpReq.O("application/json;odata=verbose");
-                httpReq.wT(StringHelper.nl(UrlTemplate, context.mV("Url"), folder, fileName, overwrite));
+                httpReq.wT(StringHelper.Format(UrlTemplate, context.mV("Url"), folder, fileName, overwrite));
                 httpReqData.q(buffer.t());
                 string response = new HttpSender().I(httpReqData, "POST");
                 if (httpReqData.e() == 200)
