@@ -9,7 +9,7 @@ namespace ProviderMetadata
 
         public void A(string setting)
         {
-            UseFipsCompliantApi = StringUtil.EX(setting, "UseFIPSCompliantAPI=true");
+            UseFipsCompliantApi = StringUtil.EqualsIgnoreCase(setting, "UseFIPSCompliantAPI=true");
         }
     }
 }

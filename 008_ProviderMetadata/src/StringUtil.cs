@@ -23,7 +23,7 @@ namespace ProviderMetadata
         }
 
         /// <summary>Equality ignoring case; two nulls are equal.</summary>
-        internal static bool EX(string a, string b)
+        internal static bool EqualsIgnoreCase(string a, string b)
         {
             return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
         }
@@ -65,7 +65,7 @@ namespace ProviderMetadata
                 return -1;
             for (int i = 0; i < values.Length; i++)
             {
-                if (EX(values[i], value))
+                if (EqualsIgnoreCase(values[i], value))
                     return i;
             }
             return -1;
@@ -114,9 +114,9 @@ namespace ProviderMetadata
             if (value == null || BH(value.ToString()))
                 return defaultValue;
             string text = value.ToString().Trim();
-            if (EX(text, "true") || EX(text, "yes") || EX(text, "on") || text == "1")
+            if (EqualsIgnoreCase(text, "true") || EqualsIgnoreCase(text, "yes") || EqualsIgnoreCase(text, "on") || text == "1")
                 return true;
-            if (EX(text, "false") || EX(text, "no") || EX(text, "off") || text == "0")
+            if (EqualsIgnoreCase(text, "false") || EqualsIgnoreCase(text, "no") || EqualsIgnoreCase(text, "off") || text == "0")
                 return false;
             return defaultValue;
         }
@@ -182,7 +182,7 @@ namespace ProviderMetadata
             if (set == null)
                 return false;
             foreach (string item in set)
-                if (EX(item, value))
+                if (EqualsIgnoreCase(item, value))
                     return true;
             return false;
         }

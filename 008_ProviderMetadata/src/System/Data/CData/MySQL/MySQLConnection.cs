@@ -88,7 +88,7 @@ namespace System.Data.CData.MySQL
                     for (; ; ) {
                         LicenseRecord ele;
                         if ((ele = builder.b()) == null) { break; }
-                        if (StringUtil.EX("OEMKey", ele.r)) {
+                        if (StringUtil.EqualsIgnoreCase("OEMKey", ele.r)) {
                             string oemKey = ele.X;
                             if (oemKey != null) {
                                 if (LicenseValidator.Y(oemKey)) {
