@@ -16,7 +16,7 @@ namespace ProviderMetadata
         {
             // Null or empty names are rejected before any comparison. Two provider names are
             // accepted.
-            return !StringUtil.BH(providerName) && (StringUtil.Eh(providerName, "db2") || StringUtil.Eh(providerName, "System.Data.CData.DB2"));
+            return !StringUtil.BH(providerName) && (StringUtil.NameEquals(providerName, "db2") || StringUtil.NameEquals(providerName, "System.Data.CData.DB2"));
         }
 
         protected internal override EvdeFen.Sql.RebuildOptions CreateRebuildOptions()

@@ -90,7 +90,7 @@ namespace ProviderMetadata {
         }
 
         public static bool IsFileMakerProvider(string provider) {
-            bool result = !StringUtil.BH(provider) && (StringUtil.Eh(provider, "System.Data.Odbc:FileMaker") || StringUtil.Eh(provider, "FileMaker"));
+            bool result = !StringUtil.BH(provider) && (StringUtil.NameEquals(provider, "System.Data.Odbc:FileMaker") || StringUtil.NameEquals(provider, "FileMaker"));
             return result;
         }
 

@@ -131,7 +131,7 @@ namespace ProviderMetadata
         public static Boolean IsTestConnection(String key)
         {
             // Only a key equal to "test" counts, as decided by Eh; null or empty never does.
-            return !ProviderMetadata.StringUtil.BH(key) && ProviderMetadata.StringUtil.Eh(key, "test");
+            return !ProviderMetadata.StringUtil.BH(key) && ProviderMetadata.StringUtil.NameEquals(key, "test");
         }
 
         private static String GetMockName(IDataConnection dataConnection)

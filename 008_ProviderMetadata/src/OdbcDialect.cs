@@ -586,7 +586,7 @@ namespace ProviderMetadata {
 
         public static bool IsOdbcProvider(string provider) {
             // A null or empty provider name never matches.
-            bool result = !StringUtil.BH(provider) && StringUtil.Eh(provider, "System.Data.Odbc");
+            bool result = !StringUtil.BH(provider) && StringUtil.NameEquals(provider, "System.Data.Odbc");
             return result;
         }
 

@@ -51,7 +51,7 @@ namespace ProviderMetadata {
 						while(basePath.EndsWith("/")) {
 							basePath = StringCutter.I(basePath,0,basePath.Length-1);
 						}
-						link = StringUtil.Eh(config.h(""),"ON")?"https":"http";
+						link = StringUtil.NameEquals(config.h(""),"ON")?"https":"http";
 						link = link + "://" + config.X("host") + basePath;
 					}
 					RootDocument.O("servers").R().c().k("url",link).x().W();
@@ -108,7 +108,7 @@ namespace ProviderMetadata {
 					String description = GetAnnotationValue(action,"odata:pdescription",i);
 					String mode = GetAnnotationValue(action,"odata:pmode",i);
 					String defaultValue = GetAnnotationValue(action,"odata:pdefault",i);
-					if (StringUtil.Eh(mode,"input")) {
+					if (StringUtil.NameEquals(mode,"input")) {
 						if (inputs==null) {
 							inputs = new JsonObjectBuilder();
 						}
@@ -125,7 +125,7 @@ namespace ProviderMetadata {
 							inputs.k("default",defaultValue);
 						}
 						inputs.x();
-					} else if (StringUtil.Eh(mode,"output")) {
+					} else if (StringUtil.NameEquals(mode,"output")) {
 						if (outputs==null) {
 							outputs = new JsonObjectBuilder();
 						}
@@ -225,7 +225,7 @@ namespace ProviderMetadata {
 				JsonObjectBuilder path = new JsonObjectBuilder();
 				path.c();
 				for (int i = 0; i<methods.Length;i++) {
-					if (StringUtil.Eh(methods[i],"get")) {
+					if (StringUtil.NameEquals(methods[i],"get")) {
 						path.O("get").c();
 						path.k("summary","Return " + table);
 						path.k("description","Returns records from the " + table + " entity that match the specified query parameters.  All records will be returned when no parameters are specified.");
@@ -304,7 +304,7 @@ namespace ProviderMetadata {
 						path.x();
 						WriteSecurity(path);
 						path.x();
-					} else if (StringUtil.Eh(methods[i],"post")) {
+					} else if (StringUtil.NameEquals(methods[i],"post")) {
 						path.O("post").c();
 						path.k("summary","Create " + table);
 						path.k("description","Creates a new " + table + " object with the specified parameters.");
@@ -336,7 +336,7 @@ namespace ProviderMetadata {
 						path.x();
 						WriteSecurity(path);
 						path.x();
-					} else if (keyless && StringUtil.Eh(methods[i],"delete")) {
+					} else if (keyless && StringUtil.NameEquals(methods[i],"delete")) {
 						path.O("delete").c();
 						path.k("summary","Delete " + table);
 						path.k("description","Deletes the specified " + table + " object.");
@@ -348,7 +348,7 @@ namespace ProviderMetadata {
 						path.x().F(GetErrorResponseCode(),ErrorResponse,false).x();
 						WriteSecurity(path);
 						path.x();
-					} else if (keyless && StringUtil.Eh(methods[i],"put")) {
+					} else if (keyless && StringUtil.NameEquals(methods[i],"put")) {
 						path.O("put").c();
 						path.k("summary","Update " + table);
 						path.k("description","Updates the specified " + table + " object.");
@@ -376,7 +376,7 @@ namespace ProviderMetadata {
 
 				// count
 				for (int i = 0; i<methods.Length;i++) {
-					if (StringUtil.Eh(methods[i],"get")) {
+					if (StringUtil.NameEquals(methods[i],"get")) {
 						path.n().c().O("get").c();
 						path.k("summary","Return count of " + table);
 						path.k("description","Returns count of records from the " + table + " entity that match the specified query parameters.  All count will be returned when no parameters are specified.");
@@ -433,7 +433,7 @@ namespace ProviderMetadata {
 
 					path.n().c();
 					for (int i = 0; i<methods.Length;i++) {
-						if (StringUtil.Eh(methods[i],"get")) {
+						if (StringUtil.NameEquals(methods[i],"get")) {
 							path.O("get").c();
 							path.k("summary","Return a single " + table);
 							path.k("description","Returns a single " + table + " object using the specified key.");
@@ -464,7 +464,7 @@ namespace ProviderMetadata {
 							path.x();
 							WriteSecurity(path);
 							path.x(); // get
-						} else if (StringUtil.Eh(methods[i],"delete")) {
+						} else if (StringUtil.NameEquals(methods[i],"delete")) {
 							path.O("delete").c();
 							path.k("summary","Delete " + table);
 							path.k("description","Deletes the specified " + table + " object.");
@@ -482,7 +482,7 @@ namespace ProviderMetadata {
 							path.x();
 							WriteSecurity(path);
 							path.x(); // delete
-						} else if (StringUtil.Eh(methods[i],"put")) {
+						} else if (StringUtil.NameEquals(methods[i],"put")) {
 							path.O("put").c();
 							path.k("summary","Update " + table);
 							path.k("description","Updates the specified " + table + " object.");
@@ -525,7 +525,7 @@ namespace ProviderMetadata {
 
 					//property_value
 					for (int i = 0; i<methods.Length;i++) {
-						if (StringUtil.Eh(methods[i],"get")) {
+						if (StringUtil.NameEquals(methods[i],"get")) {
 							path.n().c().O("get").c();
 							path.k("summary","Return specified property value of specified " + table);
 							path.k("description","Returns property value of "+table+" object using the specified key and property name.");

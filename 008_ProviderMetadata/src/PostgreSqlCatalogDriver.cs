@@ -515,7 +515,7 @@ namespace ProviderMetadata
 
 		protected internal override int MapSqlTypeName(string text)
 		{
-			bool flag = StringUtil.Eh(text, "int2");
+			bool flag = StringUtil.NameEquals(text, "int2");
 			int result;
 			if (flag)
 			{
@@ -523,35 +523,35 @@ namespace ProviderMetadata
 			}
 			else
 			{
-				flag = StringUtil.Eh(text, "int4");
+				flag = StringUtil.NameEquals(text, "int4");
 				if (flag)
 				{
 					result = 11;
 				}
 				else
 				{
-					flag = StringUtil.Eh(text, "int8");
+					flag = StringUtil.NameEquals(text, "int8");
 					if (flag)
 					{
 						result = 12;
 					}
 					else
 					{
-						flag = StringUtil.Eh(text, "float4");
+						flag = StringUtil.NameEquals(text, "float4");
 						if (flag)
 						{
 							result = 15;
 						}
 						else
 						{
-							flag = StringUtil.Eh(text, "float8");
+							flag = StringUtil.NameEquals(text, "float8");
 							if (flag)
 							{
 								result = 8;
 							}
 							else
 							{
-								flag = StringUtil.Eh(text, "bytea");
+								flag = StringUtil.NameEquals(text, "bytea");
 								if (flag)
 								{
 									result = 1;

@@ -119,19 +119,19 @@ namespace ProviderMetadata {
     }
 
     protected internal virtual int MapSqlTypeName(string typeName){
-      if (StringUtil.Eh(typeName, "bigint")){
+      if (StringUtil.NameEquals(typeName, "bigint")){
         return 12;
       }
 
-      if (StringUtil.Eh(typeName, "smallint")){
+      if (StringUtil.NameEquals(typeName, "smallint")){
         return 10;
       }
 
-      if (StringUtil.Eh(typeName, "tinyint")){
+      if (StringUtil.NameEquals(typeName, "tinyint")){
         return 2;
       }
 
-      if (StringUtil.Eh(typeName, "number")||StringUtil.Eh(typeName, "numeric")){
+      if (StringUtil.NameEquals(typeName, "number")||StringUtil.NameEquals(typeName, "numeric")){
         return 7;
       }
 
@@ -256,15 +256,15 @@ namespace ProviderMetadata {
     }
 
     protected internal virtual int GetParameterDirection(string mode){
-      if (StringUtil.Eh("IN", mode)){
+      if (StringUtil.NameEquals("IN", mode)){
         return 1;
       }
 
-      if (StringUtil.Eh("OUT", mode)){
+      if (StringUtil.NameEquals("OUT", mode)){
         return 4;
       }
 
-      if (StringUtil.Eh("INOUT", mode)||StringUtil.Eh("IN/OUT", mode)){
+      if (StringUtil.NameEquals("INOUT", mode)||StringUtil.NameEquals("IN/OUT", mode)){
         return 2;
       }
 
@@ -2499,15 +2499,15 @@ namespace ProviderMetadata {
     }
 
     protected internal int GetParameterMode(string mode){
-      if (StringUtil.Eh("IN", mode)){
+      if (StringUtil.NameEquals("IN", mode)){
         return 1;
       }
 
-      if (StringUtil.Eh("OUT", mode)){
+      if (StringUtil.NameEquals("OUT", mode)){
         return 4;
       }
 
-      if (StringUtil.Eh("INOUT", mode)||StringUtil.Eh("IN/OUT", mode)){
+      if (StringUtil.NameEquals("INOUT", mode)||StringUtil.NameEquals("IN/OUT", mode)){
         return 2;
       }
 

@@ -471,7 +471,7 @@ left join sys.sysuser up on tp.creator = up.user_id
 		/// </summary>
 		public static bool IsSqlAnywhereConnection(String providerName) {
 			
-			return !StringUtil.BH(providerName) && StringUtil.Eh(providerName, "Sap.Data.SQLAnywhere");
+			return !StringUtil.BH(providerName) && StringUtil.NameEquals(providerName, "Sap.Data.SQLAnywhere");
 		}
 		
 		/// <summary>

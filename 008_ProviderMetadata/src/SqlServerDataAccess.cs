@@ -140,7 +140,7 @@ namespace ProviderMetadata
 				SpInfo sp = procedures[num];
 				// When no schema is given, procedures in sys and INFORMATION_SCHEMA are dropped.
 				// When a schema is given, everything the base returned is kept.
-				if (!StringUtil.BH(schema) || !StringUtil.Eh("sys", sp.GetSchemaName()) && !StringUtil.Eh("INFORMATION_SCHEMA", sp.GetSchemaName()))
+				if (!StringUtil.BH(schema) || !StringUtil.NameEquals("sys", sp.GetSchemaName()) && !StringUtil.NameEquals("INFORMATION_SCHEMA", sp.GetSchemaName()))
 				{
 					list.Add(sp);
 				}
@@ -158,7 +158,7 @@ namespace ProviderMetadata
 			while (num < array.Length)
 			{
 				SpParameterInfo spParameterInfo = array[num];
-				if (!StringUtil.BH(schema) || !StringUtil.Eh("sys", spParameterInfo.GetSchemaName()) && !StringUtil.Eh("INFORMATION_SCHEMA", spParameterInfo.GetSchemaName()))
+				if (!StringUtil.BH(schema) || !StringUtil.NameEquals("sys", spParameterInfo.GetSchemaName()) && !StringUtil.NameEquals("INFORMATION_SCHEMA", spParameterInfo.GetSchemaName()))
 				{
 					// A leading '@' is stripped from parameter names. BuildSpParameterInfo adds
 					// '@' back only inside the composite id.
@@ -568,7 +568,7 @@ namespace ProviderMetadata
 			TableInfo result;
 			// When no schema is given, tables in the system schemas are filtered out by returning
 			// null.
-			if (StringUtil.BH(schema) && (StringUtil.Eh("sys", tableInfo.GetSchemaName()) || StringUtil.Eh("INFORMATION_SCHEMA", tableInfo.GetSchemaName())))
+			if (StringUtil.BH(schema) && (StringUtil.NameEquals("sys", tableInfo.GetSchemaName()) || StringUtil.NameEquals("INFORMATION_SCHEMA", tableInfo.GetSchemaName())))
 			{
 				result = null;
 			}
@@ -754,49 +754,49 @@ namespace ProviderMetadata
 		protected internal override int MapSqlTypeName(string dataTypeName)
 		{
 			int result;
-			if (StringUtil.Eh(dataTypeName, "bit"))
+			if (StringUtil.NameEquals(dataTypeName, "bit"))
 			{
 				result = 3;
 			}
 			else
 			{
-				if (StringUtil.Eh(dataTypeName, "datetimeoffset"))
+				if (StringUtil.NameEquals(dataTypeName, "datetimeoffset"))
 				{
 					result = 6;
 				}
 				else
 				{
-					if (StringUtil.Eh(dataTypeName, "datetime2"))
+					if (StringUtil.NameEquals(dataTypeName, "datetime2"))
 					{
 						result = 6;
 					}
 					else
 					{
-						if (StringUtil.Eh(dataTypeName, "smalldatetime"))
+						if (StringUtil.NameEquals(dataTypeName, "smalldatetime"))
 						{
 							result = 6;
 						}
 						else
 						{
-							if (StringUtil.Eh(dataTypeName, "money"))
+							if (StringUtil.NameEquals(dataTypeName, "money"))
 							{
 								result = 7;
 							}
 							else
 							{
-								if (StringUtil.Eh(dataTypeName, "smallmoney"))
+								if (StringUtil.NameEquals(dataTypeName, "smallmoney"))
 								{
 									result = 7;
 								}
 								else
 								{
-									if (StringUtil.Eh(dataTypeName, "varbinary"))
+									if (StringUtil.NameEquals(dataTypeName, "varbinary"))
 									{
 										result = 1;
 									}
 									else
 									{
-										if (StringUtil.Eh(dataTypeName, "binary"))
+										if (StringUtil.NameEquals(dataTypeName, "binary"))
 										{
 											result = 1;
 										}
@@ -878,85 +878,85 @@ namespace ProviderMetadata
 		protected internal int GetSqlTypeCode(string dataType)
 		{
 			int result;
-			if (StringUtil.Eh(dataType, "bit"))
+			if (StringUtil.NameEquals(dataType, "bit"))
 			{
 				result = 3;
 			}
 			else
 			{
-				if (StringUtil.Eh(dataType, "datetimeoffset") || StringUtil.Eh(dataType, "datetime2") || StringUtil.Eh(dataType, "datetime") || StringUtil.Eh(dataType, "smalldatetime"))
+				if (StringUtil.NameEquals(dataType, "datetimeoffset") || StringUtil.NameEquals(dataType, "datetime2") || StringUtil.NameEquals(dataType, "datetime") || StringUtil.NameEquals(dataType, "smalldatetime"))
 				{
 					result = 6;
 				}
 				else
 				{
-					if (StringUtil.Eh(dataType, "date"))
+					if (StringUtil.NameEquals(dataType, "date"))
 					{
 						result = 5;
 					}
 					else
 					{
-						if (StringUtil.Eh(dataType, "time"))
+						if (StringUtil.NameEquals(dataType, "time"))
 						{
 							result = 17;
 						}
 						else
 						{
-							if (StringUtil.Eh(dataType, "decimal") || StringUtil.Eh(dataType, "money") || StringUtil.Eh(dataType, "smallmoney") || StringUtil.Eh(dataType, "numeric"))
+							if (StringUtil.NameEquals(dataType, "decimal") || StringUtil.NameEquals(dataType, "money") || StringUtil.NameEquals(dataType, "smallmoney") || StringUtil.NameEquals(dataType, "numeric"))
 							{
 								result = 7;
 							}
 							else
 							{
-								if (StringUtil.Eh(dataType, "varbinary") || StringUtil.Eh(dataType, "binary") || StringUtil.Eh(dataType, "hierarchyid") || StringUtil.Eh(dataType, "image") || StringUtil.Eh(dataType, "geography") || StringUtil.Eh(dataType, "timestamp"))
+								if (StringUtil.NameEquals(dataType, "varbinary") || StringUtil.NameEquals(dataType, "binary") || StringUtil.NameEquals(dataType, "hierarchyid") || StringUtil.NameEquals(dataType, "image") || StringUtil.NameEquals(dataType, "geography") || StringUtil.NameEquals(dataType, "timestamp"))
 								{
 									result = 1;
 								}
 								else
 								{
-									if (StringUtil.Eh(dataType, "bigint"))
+									if (StringUtil.NameEquals(dataType, "bigint"))
 									{
 										result = 12;
 									}
 									else
 									{
-										if (StringUtil.Eh(dataType, "int"))
+										if (StringUtil.NameEquals(dataType, "int"))
 										{
 											result = 11;
 										}
 										else
 										{
-											if (StringUtil.Eh(dataType, "smallint"))
+											if (StringUtil.NameEquals(dataType, "smallint"))
 											{
 												result = 10;
 											}
 											else
 											{
-												if (StringUtil.Eh(dataType, "tinyint"))
+												if (StringUtil.NameEquals(dataType, "tinyint"))
 												{
 													result = 2;
 												}
 												else
 												{
-													if (StringUtil.Eh(dataType, "real"))
+													if (StringUtil.NameEquals(dataType, "real"))
 													{
 														result = 15;
 													}
 													else
 													{
-														if (StringUtil.Eh(dataType, "float"))
+														if (StringUtil.NameEquals(dataType, "float"))
 														{
 															result = 8;
 														}
 														else
 														{
-															if (StringUtil.Eh(dataType, "uniqueidentifier"))
+															if (StringUtil.NameEquals(dataType, "uniqueidentifier"))
 															{
 																result = 9;
 															}
 															else
 															{
-																if (StringUtil.Eh(dataType, "char") || StringUtil.Eh(dataType, "nchar") || StringUtil.Eh(dataType, "varchar") || StringUtil.Eh(dataType, "nvarchar") || StringUtil.Eh(dataType, "text") || StringUtil.Eh(dataType, "ntext"))
+																if (StringUtil.NameEquals(dataType, "char") || StringUtil.NameEquals(dataType, "nchar") || StringUtil.NameEquals(dataType, "varchar") || StringUtil.NameEquals(dataType, "nvarchar") || StringUtil.NameEquals(dataType, "text") || StringUtil.NameEquals(dataType, "ntext"))
 																{
 																	result = 16;
 																}
@@ -1550,7 +1550,7 @@ namespace ProviderMetadata
 		{
 			// Provider names are matched against three fixed names. Null or blank input returns
 			// false.
-			bool result = !StringUtil.BH(providerName) && (StringUtil.Eh(providerName, "microsoft sql server") || StringUtil.Eh(providerName, "System.Data.SqlClient") || StringUtil.Eh(providerName, "Microsoft.Data.SqlClient"));
+			bool result = !StringUtil.BH(providerName) && (StringUtil.NameEquals(providerName, "microsoft sql server") || StringUtil.NameEquals(providerName, "System.Data.SqlClient") || StringUtil.NameEquals(providerName, "Microsoft.Data.SqlClient"));
 			return result;
 		}
 
@@ -2013,7 +2013,7 @@ namespace ProviderMetadata
 				if (column is SqlFormulaColumn)
 				{
 					SqlFormulaColumn sqlFormulaColumn = (SqlFormulaColumn)column;
-					if (StringUtil.Eh(sqlFormulaColumn.GetColumnName(), "charindex"))
+					if (StringUtil.NameEquals(sqlFormulaColumn.GetColumnName(), "charindex"))
 					{
 						SqlCollection<SqlExpression> parameters = sqlFormulaColumn.GetParameters();
 						SqlExpression first = parameters.Get(0);
@@ -2046,7 +2046,7 @@ namespace ProviderMetadata
 			{
 				// Only a formula named "search" is rewritten to CONTAINS. For any other formula
 				// this returns null, and callers treat null as "not rewritten".
-				if (StringUtil.Eh(formula.GetColumnName(), "search"))
+				if (StringUtil.NameEquals(formula.GetColumnName(), "search"))
 				{
 					SqlFormulaColumn result;
 					if (formula.HasAlias())

@@ -113,7 +113,7 @@ namespace ProviderMetadata
     string bp = null;
     // The name's last character decides the kind: a name ending in "1" is a procedure, anything
     // else a function.
-    bh = !ProviderMetadata.StringUtil.Eh("1", bo.ToCharArray()[bo.Length - 1].ToString());
+    bh = !ProviderMetadata.StringUtil.NameEquals("1", bo.ToCharArray()[bo.Length - 1].ToString());
     if (!bh) {
       bp = "PROCEDURE";
     } else {
@@ -181,7 +181,7 @@ namespace ProviderMetadata
   public static bool IsSqlServerOdbc(string ah) {
     // The match is against the whole provider key "System.Data.Odbc:SQLServer"; null or empty
     // never matches.
-    bool ap = !ProviderMetadata.StringUtil.BH(ah) && ProviderMetadata.StringUtil.Eh(ah, "System.Data.Odbc:SQLServer");
+    bool ap = !ProviderMetadata.StringUtil.BH(ah) && ProviderMetadata.StringUtil.NameEquals(ah, "System.Data.Odbc:SQLServer");
     return ap;
   }
   private string BuildWithLimit(EvdeFen.Sql.SqlParser ah, EvdeFen.Sql.RebuildOptions ap, EvdeFen.Sql.Dialect @as) {
@@ -297,46 +297,46 @@ namespace ProviderMetadata
   /// gets 16.
   /// </summary>
   private int GetSqlTypeCode(string ah) {
-    if (ProviderMetadata.StringUtil.Eh(ah, "bit")) {
+    if (ProviderMetadata.StringUtil.NameEquals(ah, "bit")) {
       return 3;
     }
-    if (ProviderMetadata.StringUtil.Eh(ah, "datetimeoffset") || ProviderMetadata.StringUtil.Eh(ah, "datetime2") || ProviderMetadata.StringUtil.Eh(ah, "datetime") || ProviderMetadata.StringUtil.Eh(ah, "smalldatetime")) {
+    if (ProviderMetadata.StringUtil.NameEquals(ah, "datetimeoffset") || ProviderMetadata.StringUtil.NameEquals(ah, "datetime2") || ProviderMetadata.StringUtil.NameEquals(ah, "datetime") || ProviderMetadata.StringUtil.NameEquals(ah, "smalldatetime")) {
       return 6;
     }
-    if (ProviderMetadata.StringUtil.Eh(ah, "date")) {
+    if (ProviderMetadata.StringUtil.NameEquals(ah, "date")) {
       return 5;
     }
-    if (ProviderMetadata.StringUtil.Eh(ah, "time")) {
+    if (ProviderMetadata.StringUtil.NameEquals(ah, "time")) {
       return 17;
     }
-    if (ProviderMetadata.StringUtil.Eh(ah, "decimal") || ProviderMetadata.StringUtil.Eh(ah, "money") || ProviderMetadata.StringUtil.Eh(ah, "smallmoney") || ProviderMetadata.StringUtil.Eh(ah, "numeric")) {
+    if (ProviderMetadata.StringUtil.NameEquals(ah, "decimal") || ProviderMetadata.StringUtil.NameEquals(ah, "money") || ProviderMetadata.StringUtil.NameEquals(ah, "smallmoney") || ProviderMetadata.StringUtil.NameEquals(ah, "numeric")) {
       return 7;
     }
-    if (ProviderMetadata.StringUtil.Eh(ah, "varbinary") || ProviderMetadata.StringUtil.Eh(ah, "binary") || ProviderMetadata.StringUtil.Eh(ah, "hierarchyid") || ProviderMetadata.StringUtil.Eh(ah, "image") || ProviderMetadata.StringUtil.Eh(ah, "geography") || ProviderMetadata.StringUtil.Eh(ah, "timestamp")) {
+    if (ProviderMetadata.StringUtil.NameEquals(ah, "varbinary") || ProviderMetadata.StringUtil.NameEquals(ah, "binary") || ProviderMetadata.StringUtil.NameEquals(ah, "hierarchyid") || ProviderMetadata.StringUtil.NameEquals(ah, "image") || ProviderMetadata.StringUtil.NameEquals(ah, "geography") || ProviderMetadata.StringUtil.NameEquals(ah, "timestamp")) {
       return 1;
     }
-    if (ProviderMetadata.StringUtil.Eh(ah, "bigint")) {
+    if (ProviderMetadata.StringUtil.NameEquals(ah, "bigint")) {
       return 12;
     }
-    if (ProviderMetadata.StringUtil.Eh(ah, "int")) {
+    if (ProviderMetadata.StringUtil.NameEquals(ah, "int")) {
       return 11;
     }
-    if (ProviderMetadata.StringUtil.Eh(ah, "smallint")) {
+    if (ProviderMetadata.StringUtil.NameEquals(ah, "smallint")) {
       return 10;
     }
-    if (ProviderMetadata.StringUtil.Eh(ah, "tinyint")) {
+    if (ProviderMetadata.StringUtil.NameEquals(ah, "tinyint")) {
       return 2;
     }
-    if (ProviderMetadata.StringUtil.Eh(ah, "real")) {
+    if (ProviderMetadata.StringUtil.NameEquals(ah, "real")) {
       return 15;
     }
-    if (ProviderMetadata.StringUtil.Eh(ah, "float")) {
+    if (ProviderMetadata.StringUtil.NameEquals(ah, "float")) {
       return 8;
     }
-    if (ProviderMetadata.StringUtil.Eh(ah, "uniqueidentifier")) {
+    if (ProviderMetadata.StringUtil.NameEquals(ah, "uniqueidentifier")) {
       return 9;
     }
-    if (ProviderMetadata.StringUtil.Eh(ah, "char") || ProviderMetadata.StringUtil.Eh(ah, "nchar") || ProviderMetadata.StringUtil.Eh(ah, "varchar") || ProviderMetadata.StringUtil.Eh(ah, "nvarchar") || ProviderMetadata.StringUtil.Eh(ah, "text") || ProviderMetadata.StringUtil.Eh(ah, "ntext")) {
+    if (ProviderMetadata.StringUtil.NameEquals(ah, "char") || ProviderMetadata.StringUtil.NameEquals(ah, "nchar") || ProviderMetadata.StringUtil.NameEquals(ah, "varchar") || ProviderMetadata.StringUtil.NameEquals(ah, "nvarchar") || ProviderMetadata.StringUtil.NameEquals(ah, "text") || ProviderMetadata.StringUtil.NameEquals(ah, "ntext")) {
       return 16;
     }
     return 16;

@@ -675,7 +675,7 @@ namespace ProviderMetadata {
 		public static bool IsSqliteProvider(string providerName) {
 			// Null or empty names are never SQLite; otherwise the short name or the full
 			// connection type name matches.
-			bool result = !(StringUtil.BH(providerName)) && (StringUtil.Eh(providerName, "sqlite") || StringUtil.Eh(providerName, "Community.CsharpSqlite.SQLiteClient.SqliteConnection"));
+			bool result = !(StringUtil.BH(providerName)) && (StringUtil.NameEquals(providerName, "sqlite") || StringUtil.NameEquals(providerName, "Community.CsharpSqlite.SQLiteClient.SqliteConnection"));
 			return result;
 		}
 

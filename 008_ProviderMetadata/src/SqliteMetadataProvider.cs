@@ -542,7 +542,7 @@ null);
       protected internal override int MapSqlTypeName(string typeName) {
          // Any type name matching "blob" maps to type code 1, the same code the BLOB entry uses in
          // the type list. All other names go to the base mapping.
-         return StringUtil.Eh(typeName, "blob") ? 1 : base.MapSqlTypeName(typeName);
+         return StringUtil.NameEquals(typeName, "blob") ? 1 : base.MapSqlTypeName(typeName);
       }
 
       protected internal override string BuildTableName(SqlTable table) {
@@ -590,7 +590,7 @@ null);
 
       public static bool IsSqliteProvider(string providerName) {
          // A null or empty provider name returns false. Otherwise either name matches.
-         return !StringUtil.BH(providerName) && (StringUtil.Eh(providerName, "sqlite") || StringUtil.Eh(providerName, "System.Data.SQLite"));
+         return !StringUtil.BH(providerName) && (StringUtil.NameEquals(providerName, "sqlite") || StringUtil.NameEquals(providerName, "System.Data.SQLite"));
       }
 
       private sealed class IndexOfRewriter : QueryModifier {

@@ -370,7 +370,7 @@ namespace ProviderMetadata
         }
 
         /// <summary>Equality ignoring case (the name-comparison form).</summary>
-        internal static bool Eh(string a, string b)
+        internal static bool NameEquals(string a, string b)
         {
             return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
         }

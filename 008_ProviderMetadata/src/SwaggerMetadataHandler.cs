@@ -42,7 +42,7 @@ namespace ProviderMetadata {
                 var config = service.S();
                 if (config != null) {
                     RootDocument.k("host", config.X("host"));
-                    RootDocument.O("schemes").R().F(StringUtil.Eh(config.h(""), "ON") ? "https" : "http").W();
+                    RootDocument.O("schemes").R().F(StringUtil.NameEquals(config.h(""), "ON") ? "https" : "http").W();
                     var basePath = config.E();
                     var index = StringUtil.BN(basePath).LastIndexOf("$swagger");
                     if (index > 0) {
@@ -64,11 +64,11 @@ namespace ProviderMetadata {
         }
         public void WriteEntry(RequestContext request, EntityAnnotations entity) {
             var type = entity.W("odata:type");
-            if (StringUtil.Eh("action", type)) {
+            if (StringUtil.NameEquals("action", type)) {
                 WriteAction(entity);
-            } else if (StringUtil.Eh("singleton", type)) {
+            } else if (StringUtil.NameEquals("singleton", type)) {
                 WriteEntitySet(entity, true);
-            } else if (StringUtil.Eh("table", type)) {
+            } else if (StringUtil.NameEquals("table", type)) {
                 WriteEntitySet(entity, false);
             }
         }
@@ -111,7 +111,7 @@ namespace ProviderMetadata {
                     var description = GetAnnotationValue(entity, "odata:pdescription", i);
                     var mode = GetAnnotationValue(entity, "odata:pmode", i);
                     var defaultValue = GetAnnotationValue(entity, "odata:pdefault", i);
-                    if (StringUtil.Eh(mode, "input")) {
+                    if (StringUtil.NameEquals(mode, "input")) {
                         if (inputs == null) {
                             inputs = new JsonObjectBuilder();
                         }
@@ -126,7 +126,7 @@ namespace ProviderMetadata {
                             inputs.k("default", defaultValue);
                         }
                         inputs.x();
-                    } else if (StringUtil.Eh(mode, "output")) {
+                    } else if (StringUtil.NameEquals(mode, "output")) {
                         if (outputs == null) {
                             outputs = new JsonObjectBuilder();
                         }
@@ -214,7 +214,7 @@ namespace ProviderMetadata {
                 var operations = new JsonObjectBuilder();
                 operations.c();
                 for (int i = 0; i < methods.Length; i++) {
-                    if (StringUtil.Eh(methods[i], "get")) {
+                    if (StringUtil.NameEquals(methods[i], "get")) {
                         operations.O("get").c();
                         operations.k("summary", "Return " + table);
                         operations.k("description", ("Returns records from the " + table + " entity that match the specified query parameters.  All records will be returned when no parameters are specified."));
@@ -251,7 +251,7 @@ namespace ProviderMetadata {
                         operations.x();
                         WriteSecurity(operations);
                         operations.x();
-                    } else if (StringUtil.Eh(methods[i], "post")) {
+                    } else if (StringUtil.NameEquals(methods[i], "post")) {
                         operations.O("post").c();
                         operations.k("summary", ("Create " + table));
                         operations.k("description", ("Creates a new " + table + " object with the specified parameters."));
@@ -279,7 +279,7 @@ namespace ProviderMetadata {
                         operations.x();
                         WriteSecurity(operations);
                         operations.x();
-                    } else if (isSingleton && StringUtil.Eh(methods[i], "delete")) {
+                    } else if (isSingleton && StringUtil.NameEquals(methods[i], "delete")) {
                         operations.O("delete").c();
                         operations.k("summary", ("Delete " + table));
                         operations.k("description", ("Deletes the specified " + table + " object."));
@@ -292,7 +292,7 @@ namespace ProviderMetadata {
                         operations.x();
                         WriteSecurity(operations);
                         operations.x();
-                    } else if (isSingleton && StringUtil.Eh(methods[i], "put")) {
+                    } else if (isSingleton && StringUtil.NameEquals(methods[i], "put")) {
                         operations.O("put").c();
                         operations.k("summary", ("Update " + table));
                         operations.k("description", ("Updates the specified " + table + " object."));
@@ -313,7 +313,7 @@ namespace ProviderMetadata {
                 operations.x();
                 Paths.F(("/" + table), operations.ToString(), false);
                 for (int i = 0; i < methods.Length; i++) {
-                    if (StringUtil.Eh(methods[i], "get")) {
+                    if (StringUtil.NameEquals(methods[i], "get")) {
                         operations.n().c().O("get").c();
                         operations.k("summary", "Return count of " + table);
                         operations.k("description", ("Returns count of records from the " + table + " entity that match the specified query parameters.  All count will be returned when no parameters are specified."));
@@ -358,7 +358,7 @@ namespace ProviderMetadata {
                     keyPath = (StringCutter.I(keyPath, 0, keyPath.Length - 1) + ")");
                     operations.n().c();
                     for (int i = 0; i < methods.Length; i++) {
-                        if (StringUtil.Eh(methods[i], "get")) {
+                        if (StringUtil.NameEquals(methods[i], "get")) {
                             operations.O("get").c();
                             operations.k("summary", ("Return a single " + table));
                             operations.k("description", ("Returns a single " + table + " object using the specified key."));
@@ -386,7 +386,7 @@ namespace ProviderMetadata {
                             operations.x();
                             WriteSecurity(operations);
                             operations.x();
-                        } else if (StringUtil.Eh(methods[i], "delete")) {
+                        } else if (StringUtil.NameEquals(methods[i], "delete")) {
                             operations.O("delete").c();
                             operations.k("summary", ("Delete " + table));
                             operations.k("description", ("Deletes the specified " + table + " object."));
@@ -401,7 +401,7 @@ namespace ProviderMetadata {
                             operations.x();
                             WriteSecurity(operations);
                             operations.x();
-                        } else if (StringUtil.Eh(methods[i], "put")) {
+                        } else if (StringUtil.NameEquals(methods[i], "put")) {
                             operations.O("put").c();
                             operations.k("summary", ("Update " + table));
                             operations.k("description", ("Updates the specified " + table + " object."));
@@ -436,7 +436,7 @@ namespace ProviderMetadata {
                     operations.x();
                     Paths.F(keyPath, operations.ToString(), false);
                     for (int i = 0; i < methods.Length; i++) {
-                        if (StringUtil.Eh(methods[i], "get")) {
+                        if (StringUtil.NameEquals(methods[i], "get")) {
                             operations.n().c().O("get").c();
                             operations.k("summary", ("Return specified property value of specified " + table));
                             operations.k("description", ("Returns property value of " + table + " object using the specified key and property name."));
@@ -534,22 +534,22 @@ namespace ProviderMetadata {
         protected internal static void MapEdmType(string dataType, string[] typeInfo) {
             var type = "string";
             string format = null;
-            if (StringUtil.Eh(dataType, "int")) {
+            if (StringUtil.NameEquals(dataType, "int")) {
                 type = "integer";
                 format = "int32";
-            } else if (StringUtil.Eh(dataType, "long")) {
+            } else if (StringUtil.NameEquals(dataType, "long")) {
                 type = "integer";
                 format = "int64";
-            } else if (StringUtil.Eh(dataType, "double")) {
+            } else if (StringUtil.NameEquals(dataType, "double")) {
                 type = "number";
                 format = "double";
-            } else if (StringUtil.Eh(dataType, "boolean") || StringUtil.Eh(dataType, "bool")) {
+            } else if (StringUtil.NameEquals(dataType, "boolean") || StringUtil.NameEquals(dataType, "bool")) {
                 type = "boolean";
-            } else if (StringUtil.Eh(dataType, "decimal")) {
+            } else if (StringUtil.NameEquals(dataType, "decimal")) {
                 type = "number";
-            } else if (StringUtil.Eh(dataType, "date")) {
+            } else if (StringUtil.NameEquals(dataType, "date")) {
                 format = "date";
-            } else if (StringUtil.Eh(dataType, "datetime")) {
+            } else if (StringUtil.NameEquals(dataType, "datetime")) {
                 format = "date-time";
             }
             typeInfo[0] = type;

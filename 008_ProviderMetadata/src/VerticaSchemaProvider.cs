@@ -862,7 +862,7 @@ namespace ProviderMetadata {
         }
 
         public static bool IsVerticaClient(string providerName) {
-            bool isVertica = !ProviderMetadata.StringUtil.BH(providerName) && ProviderMetadata.StringUtil.Eh(providerName, "Vertica.Data.VerticaClient");
+            bool isVertica = !ProviderMetadata.StringUtil.BH(providerName) && ProviderMetadata.StringUtil.NameEquals(providerName, "Vertica.Data.VerticaClient");
             return isVertica;
         }
 
