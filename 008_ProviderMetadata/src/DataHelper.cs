@@ -1364,7 +1364,7 @@ column ) ;
    tableName = parts [ 2 ] ;
  }
  string key ;
- key = StringUtil . Bp ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( tableCatalog , tableSchema , tableName ) ) ) ;
+ key = StringUtil . ToPropertyKey ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( tableCatalog , tableSchema , tableName ) ) ) ;
  map . S (
   ( object ) key , ( object ) pair . X ) ;
       }
@@ -1373,20 +1373,20 @@ column ) ;
     // Lookup runs from most to least qualified: catalog.schema.table, then schema.table, then
     // table alone. The first match wins.
     string lookupKey ;
-    lookupKey = StringUtil . Bp (
+    lookupKey = StringUtil . ToPropertyKey (
      builder . BuildTable ( new EvdeFen . Sql . SqlTable ( catalog , schema , table ) ) ) ;
     bool found = false ;
     if ( map . ContainsKey ( lookupKey ) ) {
       found = true ;
     }
     if ( !found ) {
-      lookupKey = StringUtil . Bp ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( ( string ) null , schema , table ) ) ) ;
+      lookupKey = StringUtil . ToPropertyKey ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( ( string ) null , schema , table ) ) ) ;
       if ( map . ContainsKey ( lookupKey ) ) {
  found = true ;
       }
     }
     if ( !found ) {
-      lookupKey = StringUtil . Bp ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( table ) ) ) ;
+      lookupKey = StringUtil . ToPropertyKey ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( table ) ) ) ;
       if ( map . ContainsKey ( lookupKey ) ) {
  found = true ;
       }

@@ -29,7 +29,7 @@ namespace ProviderMetadata
         }
 
         /// <summary>The property name in the form the property bags keep: lower case.</summary>
-        internal static string Bp(string name)
+        internal static string ToPropertyKey(string name)
         {
             return name == null ? null : name.ToLowerInvariant();
         }
