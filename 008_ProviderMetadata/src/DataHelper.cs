@@ -1501,10 +1501,10 @@ column ) ;
     request . BQ ( connection . YQ ( ) ) ;
     request . BJ ( connection . Yr ( ) ) ;
     // An unparsable or blank Timeout keeps the request's current value from Er().
-    request . Jy ( StringUtil . z ( connection . GetConnectionProperty ( "Timeout" ) , request . Er ( ) ) ) ;
+    request . Jy ( StringUtil . ToInt ( connection . GetConnectionProperty ( "Timeout" ) , request . Er ( ) ) ) ;
     request . QF ( connection . GetConnectionProperty ( "ProxyServer" ) ) ;
     request . Qp ( connection . GetConnectionProperty ( "ProxyAutoDetect" ) ) ;
-    request . Qu ( StringUtil . z ( connection . GetConnectionProperty ( "ProxyPort" ) , 0 ) ) ;
+    request . Qu ( StringUtil . ToInt ( connection . GetConnectionProperty ( "ProxyPort" ) , 0 ) ) ;
     request . Qk ( connection . GetConnectionProperty ( "ProxyUser" ) ) ;
     request . QM ( connection . GetConnectionProperty ( "ProxyPassword" ) ) ;
     request . QR ( StringUtil . Ef (
@@ -1512,7 +1512,7 @@ column ) ;
     request . QA ( connection . GetConnectionProperty ( "ProxyAuthScheme" ) ) ;
     request . QN ( connection . GetConnectionProperty ( "ProxyExceptions" ) ) ;
     request . BI ( connection . GetConnectionProperty ( "FirewallServer" ) ) ;
-    request . By ( StringUtil . z ( connection . GetConnectionProperty ( "FirewallPort" ) , 0 ) ) ;
+    request . By ( StringUtil . ToInt ( connection . GetConnectionProperty ( "FirewallPort" ) , 0 ) ) ;
     request . BV ( connection . GetConnectionProperty ( "FirewallUser" ) ) ;
     request . Be ( connection . GetConnectionProperty ( "FirewallPassword" ) ) ;
     request . Bg ( StringUtil . Ef ( connection . GetConnectionProperty ( "FirewallType" ) , "" ) ) ;

@@ -57,7 +57,7 @@ namespace ProviderMetadata
         public override EvdeFen.Sql.SchemaInfo[] GetSchemas(string catalog)
         {
             EnsureConnected();
-            LogMessage(StringUtil.WD("Invoking getSchemas({0})", new string[]
+            LogMessage(StringUtil.Format("Invoking getSchemas({0})", new string[]
             {
                 catalog
             }), InfoLevel);
@@ -68,7 +68,7 @@ namespace ProviderMetadata
         public override EvdeFen.Sql.ColumnInfo[] GetColumns(string catalog, string schema, string table)
         {
             EnsureConnected();
-            LogMessage(StringUtil.WD("Invoking getColumns({0}, {1}, {2})", new string[]
+            LogMessage(StringUtil.Format("Invoking getColumns({0}, {1}, {2})", new string[]
             {
                 catalog,
                 schema,
@@ -149,7 +149,7 @@ namespace ProviderMetadata
         public override EvdeFen.Sql.PrimaryKeyInfo[] GetPrimaryKeys(string catalog, string schema, string table)
         {
             EnsureConnected();
-            LogMessage(StringUtil.WD("Invoking getPrimaryKeys({0}, {1}, {2})", new string[]
+            LogMessage(StringUtil.Format("Invoking getPrimaryKeys({0}, {1}, {2})", new string[]
             {
                 catalog,
                 schema,
@@ -162,7 +162,7 @@ namespace ProviderMetadata
         public override EvdeFen.Sql.ForeignKeyInfo[] GetForeignKeys(string catalog, string schema, string table, int keyType)
         {
             EnsureConnected();
-            LogMessage(StringUtil.WD("Invoking getForeignKeys({0}, {1}, {2}, {3})", new string[]
+            LogMessage(StringUtil.Format("Invoking getForeignKeys({0}, {1}, {2}, {3})", new string[]
             {
                 catalog,
                 schema,
@@ -239,7 +239,7 @@ namespace ProviderMetadata
             // CREATE TABLE ... LIKE copies the source's column definitions into the temp table, so
             // the later merge can use matching columns.
             string sql = "CREATE TABLE {0} LIKE {1}";
-            ExecuteQueryNoResult(new EvdeFen.Sql.SQLQuery(new EvdeFen.Sql.SqlParser(StringUtil.WD(sql, new string[]
+            ExecuteQueryNoResult(new EvdeFen.Sql.SQLQuery(new EvdeFen.Sql.SqlParser(StringUtil.Format(sql, new string[]
             {
                 tempName,
                 sourceName
@@ -310,7 +310,7 @@ namespace ProviderMetadata
             // column id on table T gives SELECT MAX(id) AS id FROM T, or upper-cased names when
             // the options store upper case.
             string sql = "SELECT MAX({0}) AS {0} FROM {1}";
-            string result = StringUtil.WD(sql, new string[]
+            string result = StringUtil.Format(sql, new string[]
             {
                 columnName,
                 tableName

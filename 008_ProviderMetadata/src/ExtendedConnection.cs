@@ -173,7 +173,7 @@ namespace ProviderMetadata
 
         internal int GetConnectionTimeout()
         {
-            return StringUtil.z(GetConnectionProperty("timeout"), 30);
+            return StringUtil.ToInt(GetConnectionProperty("timeout"), 30);
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace ProviderMetadata
         /// </summary>
         internal int df(string name, int defaultValue)
         {
-            return StringUtil.z(GetConnectionProperty(name), defaultValue);
+            return StringUtil.ToInt(GetConnectionProperty(name), defaultValue);
         }
 
         internal void n(SchemaDefinitionBase definition)
@@ -227,7 +227,7 @@ namespace ProviderMetadata
                 return defaultValue;
             if (value is int)
                 return (int)value;
-            return StringUtil.z(value.ToString(), defaultValue);
+            return StringUtil.ToInt(value.ToString(), defaultValue);
         }
 
         /// <summary>True when statements go to the server as written (QueryPassthrough).</summary>

@@ -418,7 +418,7 @@ namespace ProviderMetadata
             }
             else if (str.D("NTLMVersion"))
             {
-                ntlmVersion = StringUtil.z(aSettingValue, 1);
+                ntlmVersion = StringUtil.ToInt(aSettingValue, 1);
             }
             else if (str.D("convertdatetimetogmt"))
             {
@@ -473,7 +473,7 @@ namespace ProviderMetadata
 					mSession.V(sslClientCertType, sslClientCert, sslClientCertPassword, sslClientCertSubject);
 				mSession.O(sslServerCert);
 
-				int xx = StringUtil.z(mConnection.GetConnectionProperty("SSLEnabledProtocols"), 0);
+				int xx = StringUtil.ToInt(mConnection.GetConnectionProperty("SSLEnabledProtocols"), 0);
   
 				if (xx > 0)
 				{
@@ -840,15 +840,15 @@ namespace ProviderMetadata
                     string[] versions = StringUtil.Wm(text2, ".");
                     if (versions.Length >= 1)
                     {
-                        serverMajor = StringUtil.z(versions[0], -1);
+                        serverMajor = StringUtil.ToInt(versions[0], -1);
                     }
                     if (versions.Length >= 2)
                     {
-                        serverMinor = StringUtil.z(versions[1], -1);
+                        serverMinor = StringUtil.ToInt(versions[1], -1);
                     }
                     if (versions.Length >= 3)
                     {
-                        serverBuild = StringUtil.z(versions[2], -1);
+                        serverBuild = StringUtil.ToInt(versions[2], -1);
                     }
                 }
                 catch (DataAccessException) { }
@@ -1351,9 +1351,9 @@ namespace ProviderMetadata
                         }
                         i++;
                     }
-                    int major = StringUtil.z(StringCutter.I(version, 0, firstDot), 0);
-                    int minor = StringUtil.z(StringCutter.I(version, firstDot + 1, secondDot), 0);
-                    int build = StringUtil.z(StringCutter.I(version, secondDot + 1, indexBeforeDash), 0);
+                    int major = StringUtil.ToInt(StringCutter.I(version, 0, firstDot), 0);
+                    int minor = StringUtil.ToInt(StringCutter.I(version, firstDot + 1, secondDot), 0);
+                    int build = StringUtil.ToInt(StringCutter.I(version, secondDot + 1, indexBeforeDash), 0);
                     // The status byte sits at offset 5 for servers at or above 5.5.16 and at
                     // offset 4 below that. For example, "8.0.33-log" parses as 8/0/33 and reads
                     // byte 5, while "5.5.9" parses as 5/5/9 and reads byte 4. The build number

@@ -536,54 +536,54 @@ namespace ProviderMetadata
 					case 1:
 						dataType = 2;
 						columnSize = typeMap.GetColumnSize(dataType);
-						precision = StringUtil.z((string)resultSet.GetValue(num9, 16), -1);
+						precision = StringUtil.ToInt((string)resultSet.GetValue(num9, 16), -1);
 						scale = 0;
 						break;
 					case 2:
 					case 13:
 						dataType = 10;
 						columnSize = typeMap.GetColumnSize(dataType);
-						precision = StringUtil.z((string)resultSet.GetValue(num9, 16), -1);
+						precision = StringUtil.ToInt((string)resultSet.GetValue(num9, 16), -1);
 						scale = 0;
 						break;
 					case 3:
 					case 9:
 						dataType = 11;
 						columnSize = typeMap.GetColumnSize(dataType);
-						precision = StringUtil.z((string)resultSet.GetValue(num9, 16), -1);
+						precision = StringUtil.ToInt((string)resultSet.GetValue(num9, 16), -1);
 						scale = 0;
 						break;
 					// For type code 16, precision and size both come from NUMERIC_PRECISION, and
 					// -1 is used when it is missing.
 					case 16:
 						dataType = 3;
-						precision = (columnSize = StringUtil.z((string)resultSet.GetValue(num9, 16), -1));
+						precision = (columnSize = StringUtil.ToInt((string)resultSet.GetValue(num9, 16), -1));
 						scale = -1;
 						break;
 					case 8:
 						dataType = 12;
 						columnSize = typeMap.GetColumnSize(dataType);
-						precision = StringUtil.z((string)resultSet.GetValue(num9, 16), -1);
+						precision = StringUtil.ToInt((string)resultSet.GetValue(num9, 16), -1);
 						scale = 0;
 						break;
 					case 4:
 						dataType = 15;
 						columnSize = typeMap.GetColumnSize(dataType);
-						precision = StringUtil.z((string)resultSet.GetValue(num9, 16), -1);
-						scale = StringUtil.z((string)resultSet.GetValue(num10, 16), -1);
+						precision = StringUtil.ToInt((string)resultSet.GetValue(num9, 16), -1);
+						scale = StringUtil.ToInt((string)resultSet.GetValue(num10, 16), -1);
 						break;
 					case 5:
 						dataType = 8;
 						columnSize = typeMap.GetColumnSize(dataType);
-						precision = StringUtil.z((string)resultSet.GetValue(num9, 16), -1);
-						scale = StringUtil.z((string)resultSet.GetValue(num10, 16), -1);
+						precision = StringUtil.ToInt((string)resultSet.GetValue(num9, 16), -1);
+						scale = StringUtil.ToInt((string)resultSet.GetValue(num10, 16), -1);
 						break;
 					case 0:
 					case 246:
 						dataType = 7;
 						columnSize = typeMap.GetColumnSize(dataType);
-						precision = StringUtil.z((string)resultSet.GetValue(num9, 16), -1);
-						scale = StringUtil.z((string)resultSet.GetValue(num10, 16), -1);
+						precision = StringUtil.ToInt((string)resultSet.GetValue(num9, 16), -1);
+						scale = StringUtil.ToInt((string)resultSet.GetValue(num10, 16), -1);
 						break;
 					// Fixed sizes are used here: 10 for this group, 19 for the next and 8 for the
 					// one after.
@@ -609,17 +609,17 @@ namespace ProviderMetadata
 						break;
 					case 254:
 						dataType = (array[0] ? 1 : 16);
-						precision = (columnSize = StringUtil.z((string)resultSet.GetValue(num8, 16), -1));
+						precision = (columnSize = StringUtil.ToInt((string)resultSet.GetValue(num8, 16), -1));
 						scale = -1;
 						break;
 					case 253:
 						dataType = (array[0] ? 1 : 16);
-						precision = (columnSize = StringUtil.z((string)resultSet.GetValue(num8, 16), -1));
+						precision = (columnSize = StringUtil.ToInt((string)resultSet.GetValue(num8, 16), -1));
 						scale = -1;
 						break;
 					case 249:
 						dataType = (array[0] ? 1 : 16);
-						precision = (columnSize = StringUtil.z((string)resultSet.GetValue(num8, 16), -1));
+						precision = (columnSize = StringUtil.ToInt((string)resultSet.GetValue(num8, 16), -1));
 						scale = -1;
 						break;
 					// For these types a failed or missing length becomes -1, and any length of -1
@@ -630,7 +630,7 @@ namespace ProviderMetadata
 						dataType = (array[0] ? 1 : 16);
 						try
 						{
-							precision = (columnSize = StringUtil.z((string)resultSet.GetValue(num8, 16), -1));
+							precision = (columnSize = StringUtil.ToInt((string)resultSet.GetValue(num8, 16), -1));
 						}
 						catch (Exception)
 						{
@@ -645,7 +645,7 @@ namespace ProviderMetadata
 					case 247:
 					case 248:
 						dataType = 16;
-						precision = (columnSize = StringUtil.z((string)resultSet.GetValue(num8, 16), -1));
+						precision = (columnSize = StringUtil.ToInt((string)resultSet.GetValue(num8, 16), -1));
 						scale = -1;
 						break;
 					case 255:
@@ -758,7 +758,7 @@ namespace ProviderMetadata
 					// NON_UNIQUE of 0, or a value that does not parse, makes the index unique. An
 					// index named PRIMARY is marked as the primary key.
 					bool isNonUnique = true;
-					if (StringUtil.z((string)resultSet.GetValue(num4, 16), 0) == 0)
+					if (StringUtil.ToInt((string)resultSet.GetValue(num4, 16), 0) == 0)
 					{
 						isNonUnique = false;
 					}
@@ -768,8 +768,8 @@ namespace ProviderMetadata
 					{
 						isPrimaryKey = true;
 					}
-					int type = StringUtil.z((string)resultSet.GetValue(num7, 16), 3);
-					int ordinalPosition = StringUtil.z((string)resultSet.GetValue(num8, 16), 0);
+					int type = StringUtil.ToInt((string)resultSet.GetValue(num7, 16), 3);
+					int ordinalPosition = StringUtil.ToInt((string)resultSet.GetValue(num8, 16), 0);
 					string columnName = (string)resultSet.GetValue(num9, 16);
 					string ascOrDesc = (string)resultSet.GetValue(num10, 16);
 					// SEQ_IN_INDEX is 1-based, so it is shifted to a 0-based position. A value
@@ -1745,7 +1745,7 @@ namespace ProviderMetadata
 			// connection string, read as a whole number with -1 when it does not parse. For
 			// example, "8.0.33" gives 8 and selects the newer query. "5.7.40" gives 5 and selects
 			// the legacy query, as does anything that does not parse.
-			string text = (StringUtil.z(StringCutter.I(mainVersion, 0, mainVersion.IndexOf(".")), -1) >= 8) ? this.foreignKeyQuery : this.legacyForeignKeyQuery;
+			string text = (StringUtil.ToInt(StringCutter.I(mainVersion, 0, mainVersion.IndexOf(".")), -1) >= 8) ? this.foreignKeyQuery : this.legacyForeignKeyQuery;
 			DataStatement dataStatement = null;
 			if (foreignKeyType == 2)
 			{
@@ -1756,7 +1756,7 @@ namespace ProviderMetadata
 				// side; any other value filters on the referencing side.
 				array[0] = PacketUtil.P(this._dataConnection) ? (StringUtil.BH(pkSchema) ? "1" : ("A.REFERENCED_TABLE_SCHEMA = " + MySqlDataAccess.QuoteString(pkSchema, "'"))) : (StringUtil.BH(pkCatalog) ? "1" : ("A.REFERENCED_TABLE_SCHEMA = " + MySqlDataAccess.QuoteString(pkCatalog, "'")));
 				array[1] = (StringUtil.BH(pkTable) ? "1" : ("A.REFERENCED_TABLE_NAME = " + MySqlDataAccess.QuoteString(pkTable, "'")));
-				dataStatement = new DataStatement(StringUtil.WD(text2, array), 1, this.Connection);
+				dataStatement = new DataStatement(StringUtil.Format(text2, array), 1, this.Connection);
 			}
 			else
 			{
@@ -1764,7 +1764,7 @@ namespace ProviderMetadata
 				string[] array2 = new string[2];
 				array2[0] = (PacketUtil.P(this._dataConnection) ? (StringUtil.BH(pkSchema) ? "1" : ("A.TABLE_SCHEMA = " + MySqlDataAccess.QuoteString(pkSchema, "'"))) : (StringUtil.BH(pkCatalog) ? "1" : ("A.TABLE_SCHEMA = " + MySqlDataAccess.QuoteString(pkCatalog, "'"))));
 				array2[1] = (StringUtil.BH(pkTable) ? "1" : ("A.TABLE_NAME = " + MySqlDataAccess.QuoteString(pkTable, "'")));
-				dataStatement = new DataStatement(StringUtil.WD(text3, array2), 1, this.Connection);
+				dataStatement = new DataStatement(StringUtil.Format(text3, array2), 1, this.Connection);
 			}
 			MySqlResultSet resultSet = dataStatement.GetExecutor();
 			try
@@ -1837,13 +1837,13 @@ namespace ProviderMetadata
 			{
 				text = "127.0.0.1";
 			}
-			int port = StringUtil.z(A_0.GetConnectionProperty("port"), 3306);
+			int port = StringUtil.ToInt(A_0.GetConnectionProperty("port"), 3306);
 			string databaseName = A_0.GetConnectionProperty("database");
 			string user = A_0.GetConnectionProperty("user");
 			string password = A_0.GetConnectionProperty("password");
 			bool useSsh = StringUtil.EW(A_0.GetConnectionProperty("UseSSH"), false);
 			string sshServer = A_0.GetConnectionProperty("SSHServer");
-			int sshPort = StringUtil.z(A_0.GetConnectionProperty("SSHPort"), 22);
+			int sshPort = StringUtil.ToInt(A_0.GetConnectionProperty("SSHPort"), 22);
 			string sshUser = A_0.GetConnectionProperty("SSHUser");
 			string sshPassword = A_0.GetConnectionProperty("SSHPassword");
 			string sshFingerPrint = A_0.GetConnectionProperty("SSHServerFingerPrint");
@@ -2326,11 +2326,11 @@ namespace ProviderMetadata
 					int datetimePrecision = 0;
 					if (A_3)
 					{
-						datetimePrecision = StringUtil.z((string)resultSet.GetValue(num9, 16), -1);
+						datetimePrecision = StringUtil.ToInt((string)resultSet.GetValue(num9, 16), -1);
 					}
-					int precision = StringUtil.z((string)resultSet.GetValue(num7, 16), -1);
-					int scale = StringUtil.z((string)resultSet.GetValue(num8, 16), -1);
-					int characterLength = StringUtil.z((string)resultSet.GetValue(num6, 16), -1);
+					int precision = StringUtil.ToInt((string)resultSet.GetValue(num7, 16), -1);
+					int scale = StringUtil.ToInt((string)resultSet.GetValue(num8, 16), -1);
+					int characterLength = StringUtil.ToInt((string)resultSet.GetValue(num6, 16), -1);
 					int dataType;
 					int size;
 					switch (typeCode)

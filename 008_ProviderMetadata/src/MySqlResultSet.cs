@@ -339,7 +339,7 @@ namespace ProviderMetadata
         string providerType = column.GetExtraInfo("MySQLProviderType");
         if (providerType != null)
         {
-          int mySqlType = StringUtil.z(providerType, -1);
+          int mySqlType = StringUtil.ToInt(providerType, -1);
           if (mySqlType == 249 || mySqlType == 250 || mySqlType == 251)
             sourceType = 16;
         }

@@ -80,14 +80,14 @@ namespace ProviderMetadata {
                 // limit 10 the query ends "OFFSET 20 ROWS FETCH FIRST 10 ROWS ONLY".
                 if (select.GetLimitExpr() != null && select.GetOffsetExpr() != null) {
                     text =
-                        StringUtil.WD("{0} OFFSET {1} ROWS FETCH FIRST {2} ROWS ONLY",
+                        StringUtil.Format("{0} OFFSET {1} ROWS FETCH FIRST {2} ROWS ONLY",
                             new[] {sql, select.GetOffset().ToString(), select.GetLimit().ToString()});
                 } else {
                     if (select.GetLimitExpr() != null) {
-                        text = StringUtil.WD("{0} FETCH FIRST {1} ROWS ONLY", new[] {sql, select.GetLimit().ToString()});
+                        text = StringUtil.Format("{0} FETCH FIRST {1} ROWS ONLY", new[] {sql, select.GetLimit().ToString()});
                     } else {
                         if (select.GetOffsetExpr() != null) {
-                            text = StringUtil.WD("{0} OFFSET {1} ROWS", new[] {sql, select.GetOffset().ToString()});
+                            text = StringUtil.Format("{0} OFFSET {1} ROWS", new[] {sql, select.GetOffset().ToString()});
                         } else {
                             text = sql;
                         }
@@ -166,7 +166,7 @@ namespace ProviderMetadata {
                 // The qualified name has the form [catalog].[schema].[procedure].[@name], with "@"
                 // added in front of the column name.
                 info = new SpParameterInfo(ordinal,
-                    StringUtil.WD("[{0}].[{1}].[{2}].[@{3}]", new[] {catalog, schema, procedureName, columnName}), catalog, schema, procedureName, columnName, columnType, dataType, columnSize,
+                    StringUtil.Format("[{0}].[{1}].[{2}].[@{3}]", new[] {catalog, schema, procedureName, columnName}), catalog, schema, procedureName, columnName, columnType, dataType, columnSize,
                     PrecisionMapper.R(dataType, columnSize), reader.Y("NUM_PREC_RADIX"), false, false, GetDataTypeName2(dataType), null, null);
             }
 

@@ -189,7 +189,7 @@ namespace ProviderMetadata {
 					bool isKey = StringUtil.EW(GetAnnotationValue(entitySet,"odata:iskey",i),false);
 					bool isNullable = StringUtil.EW(GetAnnotationValue(entitySet,"odata:isnullable",i),true);
 					String dataType = GetAnnotationValue(entitySet,"odata:cdatatype",i);
-					int size = StringUtil.z(GetAnnotationValue(entitySet,"odata:csize",i),-1);
+					int size = StringUtil.ToInt(GetAnnotationValue(entitySet,"odata:csize",i),-1);
 					String description = GetAnnotationValue(entitySet,"odata:cdescription",i);
 					properties.O(columnName).c();
 					properties.k("description",description);

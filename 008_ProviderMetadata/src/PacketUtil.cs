@@ -391,8 +391,8 @@ namespace ProviderMetadata
         /// </summary>
         internal static int[] m(string typeName, string length, string precision, string decimals)
         {
-            int size = StringUtil.z(length, -1);
-            int scale = StringUtil.z(decimals, -1);
+            int size = StringUtil.ToInt(length, -1);
+            int scale = StringUtil.ToInt(decimals, -1);
             string name = typeName ?? "";
             int open = name.IndexOf('(');
             int close = name.IndexOf(')');
@@ -400,9 +400,9 @@ namespace ProviderMetadata
             {
                 string[] parts = name.Substring(open + 1, close - open - 1).Split(',');
                 if (size < 0)
-                    size = StringUtil.z(parts[0], -1);
+                    size = StringUtil.ToInt(parts[0], -1);
                 if (scale < 0 && parts.Length > 1)
-                    scale = StringUtil.z(parts[1], -1);
+                    scale = StringUtil.ToInt(parts[1], -1);
             }
             return new int[] { size, size, scale < 0 ? 0 : scale };
         }

@@ -46,7 +46,7 @@ namespace ProviderMetadata
 		public override SchemaInfo[] GetSchemas(string catalog)
 		{
 			this.EnsureConnected();
-			this.LogMessage(StringUtil.WD("Invoking getSchemas({0})", new string[]
+			this.LogMessage(StringUtil.Format("Invoking getSchemas({0})", new string[]
 			{
 				catalog
 			}), RealDbDataAccess.InfoLevel);
@@ -56,7 +56,7 @@ namespace ProviderMetadata
 		public override SpInfo[] GetProcedures(string catalog, string schema, string procedure)
 		{
 			this.EnsureConnected();
-			this.LogMessage(StringUtil.WD("Invoking getProcedures({0}, {1})", new string[]
+			this.LogMessage(StringUtil.Format("Invoking getProcedures({0}, {1})", new string[]
 			{
 				catalog,
 				schema
@@ -73,7 +73,7 @@ namespace ProviderMetadata
 		public override SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure)
 		{
 			this.EnsureConnected();
-			this.LogMessage(StringUtil.WD("Invoking getProcedureParameters({0}, {1}, {2})", new string[]
+			this.LogMessage(StringUtil.Format("Invoking getProcedureParameters({0}, {1}, {2})", new string[]
 			{
 				catalog,
 				schema,
@@ -100,7 +100,7 @@ namespace ProviderMetadata
 		public override ColumnInfo[] GetColumns(string catalog, string schema, string table)
 		{
 			this.EnsureConnected();
-			this.LogMessage(StringUtil.WD("Invoking getColumns({0}, {1}, {2})", new string[]
+			this.LogMessage(StringUtil.Format("Invoking getColumns({0}, {1}, {2})", new string[]
 			{
 				catalog,
 				schema,
@@ -118,7 +118,7 @@ namespace ProviderMetadata
 		public override PrimaryKeyInfo[] GetPrimaryKeys(string catalog, string schema, string table)
 		{
 			this.EnsureConnected();
-			this.LogMessage(StringUtil.WD("Invoking getPrimaryKeys({0}, {1}, {2})", new string[]
+			this.LogMessage(StringUtil.Format("Invoking getPrimaryKeys({0}, {1}, {2})", new string[]
 			{
 				catalog,
 				schema,
@@ -184,7 +184,7 @@ namespace ProviderMetadata
 		public override ForeignKeyInfo[] GetForeignKeys(string catalog, string schema, string table, int mode)
 		{
 			this.EnsureConnected();
-			this.LogMessage(StringUtil.WD("Invoking getForeignKeys({0}, {1}, {2}, {3})", new string[]
+			this.LogMessage(StringUtil.Format("Invoking getForeignKeys({0}, {1}, {2}, {3})", new string[]
 			{
 				catalog,
 				schema,
@@ -258,7 +258,7 @@ namespace ProviderMetadata
 
 		internal override ExpressionList<string> GetColumnNames(string catalog, string schema, string table)
 		{
-			this.LogMessage(StringUtil.WD("Invoking getPrimaryKeys({0}, {1}, {2})", new string[]
+			this.LogMessage(StringUtil.Format("Invoking getPrimaryKeys({0}, {1}, {2})", new string[]
 			{
 				catalog,
 				schema,
@@ -333,13 +333,13 @@ namespace ProviderMetadata
 			bool flag = overwrite;
 			if (flag)
 			{
-				string query = StringUtil.WD("DROP TABLE IF EXISTS {0};\n", new string[]
+				string query = StringUtil.Format("DROP TABLE IF EXISTS {0};\n", new string[]
 				{
 					tableRef
 				});
 				this.ExecuteQueryNoResult(new SQLQuery(new SqlParser(query, null, EvdeFen.Sql.StatementType.UNKNOWN), 1), null, 0);
 			}
-			string query2 = StringUtil.WD("CREATE TABLE {0} ( LIKE {1} INCLUDING ALL);", new string[]
+			string query2 = StringUtil.Format("CREATE TABLE {0} ( LIKE {1} INCLUDING ALL);", new string[]
 			{
 				tableRef,
 				tableRef2
@@ -465,7 +465,7 @@ namespace ProviderMetadata
 				column,
 				this.BuildTableName(new SqlTable(catalog, schema, table))
 			};
-			return StringUtil.WD(pattern, args);
+			return StringUtil.Format(pattern, args);
 		}
 
 		protected internal override IQueryCache CreateLogger()

@@ -1631,7 +1631,7 @@ namespace ProviderMetadata
 							// The -1 passed here is the fallback, so a string the parser falls
 							// back on yields -1, meaning "not specified". A parse exception is
 							// rethrown as a ProcedureException.
-							parsed = StringUtil.z((string)value, -1);
+							parsed = StringUtil.ToInt((string)value, -1);
 						}
 						catch (System.Exception ex)
 						{
@@ -1742,7 +1742,7 @@ namespace ProviderMetadata
 			string value = connection.GetConnectionProperty(name);
 			try
 			{
-				return StringUtil.z(value, -1);
+				return StringUtil.ToInt(value, -1);
 			}
 			catch (System.Exception)
 			{
@@ -1760,7 +1760,7 @@ namespace ProviderMetadata
 			string value = connection.GetConnectionProperty(name);
 			try
 			{
-				return StringUtil.z(value, defaultValue);
+				return StringUtil.ToInt(value, defaultValue);
 			}
 			catch (System.Exception)
 			{

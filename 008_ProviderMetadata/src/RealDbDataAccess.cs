@@ -345,7 +345,7 @@ namespace ProviderMetadata {
       array[1]=text2;
       array[2]=text;
       array[3]=text3;
-      SpParameterInfo result=new SpParameterInfo(ordinal, StringUtil.WD(format, array), catalog, text2, text, text3, num3, num, num2, PrecisionMapper.R(num, num2), reader.Y("numeric_scale"), false, false, GetDataTypeName2(num), null, null);
+      SpParameterInfo result=new SpParameterInfo(ordinal, StringUtil.Format(format, array), catalog, text2, text, text3, num3, num, num2, PrecisionMapper.R(num, num2), reader.Y("numeric_scale"), false, false, GetDataTypeName2(num), null, null);
       return result;
     }
 
@@ -359,7 +359,7 @@ namespace ProviderMetadata {
       string[] array=new string[2];
       array[0]=parameter.GetName();
       array[1]=parameter.GetValueAsString();
-      LogMessage(StringUtil.WD(format, array), InfoLevel);
+      LogMessage(StringUtil.Format(format, array), InfoLevel);
       System.Data.DbType dbType=MapDbType((System.Data.DbType)parameter.GetDataType());
       object value=ConvertParameterValue(parameter, parameter.GetDataType());
       string name=parameter.GetName();
@@ -375,7 +375,7 @@ namespace ProviderMetadata {
       string[] array=new string[2];
       array[0]=parameter.GetName();
       array[1]=parameter.GetValueAsString();
-      LogMessage(StringUtil.WD(format, array), InfoLevel);
+      LogMessage(StringUtil.Format(format, array), InfoLevel);
       string name=parameter.GetName();
       if (StringUtil.BH(name) && parameterInfo!=null){
         name=parameterInfo.GetParameterName();
@@ -483,7 +483,7 @@ namespace ProviderMetadata {
         dataConnection=this.CreateConnectionProxy((ExtendedConnection)dataConnection);
       }
 
-      commandTimeout=StringUtil.z(this.dataConnection.GetConnectionProperty("commandtimeout"), 30);
+      commandTimeout=StringUtil.ToInt(this.dataConnection.GetConnectionProperty("commandtimeout"), 30);
       string text=this.dataConnection.GetConnectionProperty("providername");
       if (StringUtil.BH(text)){
         text=this.dataConnection.GetConnectionProperty("cacheprovider");
@@ -513,7 +513,7 @@ namespace ProviderMetadata {
             catch (Exception ex){
               string[] args=new string[1];
               args[0]=ex.Message;
-              throw new DataAccessException("EnsureConnection", StringUtil.WD("Connection open failed: {0}", args), ex);
+              throw new DataAccessException("EnsureConnection", StringUtil.Format("Connection open failed: {0}", args), ex);
             }
           }
 
@@ -646,7 +646,7 @@ namespace ProviderMetadata {
       string[] array=new string[2];
       array[0]=catalog;
       array[1]=schema;
-      LogMessage(StringUtil.WD(text, array), InfoLevel);
+      LogMessage(StringUtil.Format(text, array), InfoLevel);
       TableInfo[] tables=new TableInfo[0];
       TableInfo[] views=new TableInfo[0];
       // A null types array means both tables and views.
@@ -697,7 +697,7 @@ namespace ProviderMetadata {
       array[0]=catalog;
       array[1]=schema;
       array[2]=table;
-      LogMessage(StringUtil.WD(text, array), InfoLevel);
+      LogMessage(StringUtil.Format(text, array), InfoLevel);
       ExpressionList<string> keyColumns= this.GetColumnNames(catalog, schema, table);
       ResultReader reader=new ResultReader(this.Connection.GetSchema("Columns", new string[3]{
         catalog,
@@ -737,7 +737,7 @@ namespace ProviderMetadata {
       array[0]=catalog;
       array[1]=schema;
       array[2]=table;
-      LogMessage(StringUtil.WD(text, array), InfoLevel);
+      LogMessage(StringUtil.Format(text, array), InfoLevel);
       ResultReader reader=null;
       // The Indexes restriction count differs per provider, so it is read from
       // MetaDataCollections. The restrictions are catalog, schema and table, trimmed from the left
@@ -795,7 +795,7 @@ namespace ProviderMetadata {
       array[0]=catalog;
       array[1]=schema;
       array[2]=procedure;
-      LogMessage(StringUtil.WD(text, array), InfoLevel);
+      LogMessage(StringUtil.Format(text, array), InfoLevel);
       ResultReader reader=new ResultReader(this.Connection.GetSchema("Procedures", new string[2]{
         catalog,
         schema
@@ -815,7 +815,7 @@ namespace ProviderMetadata {
       array[0]=catalog;
       array[1]=schema;
       array[2]=procedure;
-      LogMessage(StringUtil.WD(text, array), InfoLevel);
+      LogMessage(StringUtil.Format(text, array), InfoLevel);
       ResultReader reader=new ResultReader(this.Connection.GetSchema("ProcedureParameters", new string[3]{
         catalog,
         schema,
@@ -957,7 +957,7 @@ namespace ProviderMetadata {
           string[] array2 = new string[2];
           array2[0] = text;
           array2[1] = StringUtil.Jx(ex);
-          this.LogMessage(StringUtil.WD(message, array2), ErrorLevel);
+          this.LogMessage(StringUtil.Format(message, array2), ErrorLevel);
           throw;
         }
         finally
@@ -974,7 +974,7 @@ namespace ProviderMetadata {
               string[] array3 = new string[2];
               array3[0] = text;
               array3[1] = StringUtil.Jx(closeError);
-              this.LogMessage(StringUtil.WD(message2, array3), ErrorLevel);
+              this.LogMessage(StringUtil.Format(message2, array3), ErrorLevel);
             }
             command = null;
           }
@@ -989,7 +989,7 @@ namespace ProviderMetadata {
         string[] array4 = new string[2];
         array4[0] = text;
         array4[1] = num2.ToString();
-        this.LogMessage(StringUtil.WD(message3, array4), InfoLevel);
+        this.LogMessage(StringUtil.Format(message3, array4), InfoLevel);
         return new NonQueryResult(num2, null);
       }
       try
@@ -1002,7 +1002,7 @@ namespace ProviderMetadata {
         string message4 = "Succeed to execute {0}.";
         string[] array5 = new string[1];
         array5[0] = text;
-        this.LogMessage(StringUtil.WD(message4, array5), InfoLevel);
+        this.LogMessage(StringUtil.Format(message4, array5), InfoLevel);
         return new DataReaderResultSet(command, dbDataReader, query.GetQuery().GetStatement(), -1, this);
       }
       catch (Exception ex)
@@ -1011,7 +1011,7 @@ namespace ProviderMetadata {
         string[] array6 = new string[2];
         array6[0] = text;
         array6[1] = StringUtil.Jx(ex);
-        this.LogMessage(StringUtil.WD(message5, array6), ErrorLevel);
+        this.LogMessage(StringUtil.Format(message5, array6), ErrorLevel);
         if (command != null)
         {
           try
@@ -1024,7 +1024,7 @@ namespace ProviderMetadata {
             string[] array7 = new string[2];
             array7[0] = text;
             array7[1] = StringUtil.Jx(ex);
-            this.LogMessage(StringUtil.WD(message6, array7), ErrorLevel);
+            this.LogMessage(StringUtil.Format(message6, array7), ErrorLevel);
           }
           command = null;
         }
@@ -2081,7 +2081,7 @@ namespace ProviderMetadata {
         string[] array=new string[2];
         array[0]=args.Errors.Message;
         array[1]=this.affectedCount.ToString();
-        this.updateErrors.sK(StringUtil.WD(format, array));
+        this.updateErrors.sK(StringUtil.Format(format, array));
       }
     }
 
@@ -2182,7 +2182,7 @@ namespace ProviderMetadata {
             string format="CatalogInfo Catalog:{0}";
             string[] array=new string[1];
             array[0]=text;
-            LogMessage(StringUtil.WD(format, array), InfoLevel);
+            LogMessage(StringUtil.Format(format, array), InfoLevel);
             catalogs.Add(text);
           }
         }
@@ -2219,7 +2219,7 @@ namespace ProviderMetadata {
                 string[] array=new string[2];
                 array[0]=schemaInfo.GetCatalogName();
                 array[1]=schemaInfo.GetSchemaName();
-                LogMessage(StringUtil.WD(format, array), InfoLevel);
+                LogMessage(StringUtil.Format(format, array), InfoLevel);
                 flag=true;
               }
             }
@@ -2247,7 +2247,7 @@ namespace ProviderMetadata {
       args[0]=catalog;
       args[1]=schema;
       args[2]=string.Concat(isTable);
-      LogMessage(StringUtil.WD("Invoking getTables({0}, {1}, {2})", args), InfoLevel);
+      LogMessage(StringUtil.Format("Invoking getTables({0}, {1}, {2})", args), InfoLevel);
       ExpressionList<TableInfo> tables= new ExpressionList<TableInfo>();
       if (reader!=null){
         try {
@@ -2261,7 +2261,7 @@ namespace ProviderMetadata {
               array[0]=tableInfo.GetCatalogName();
               array[1]=tableInfo.GetSchemaName();
               array[2]=tableInfo.GetTableName();
-              LogMessage(StringUtil.WD(format, array), InfoLevel);
+              LogMessage(StringUtil.Format(format, array), InfoLevel);
               tables.Add(tableInfo);
             }
           }
@@ -2296,7 +2296,7 @@ namespace ProviderMetadata {
               array[3]=string.Concat(columnInfo.GetColumnSize());
               array[4]=string.Concat(columnInfo.GetPrecision());
               array[5]=string.Concat(columnInfo.GetScale());
-              LogMessage(StringUtil.WD(format, array), InfoLevel);
+              LogMessage(StringUtil.Format(format, array), InfoLevel);
               columns.Add(columnInfo);
             }
           }
@@ -2330,7 +2330,7 @@ namespace ProviderMetadata {
               array[0]=spInfo.GetCatalogName();
               array[1]=spInfo.GetSchemaName();
               array[2]=spInfo.GetProcedureName();
-              LogMessage(StringUtil.WD(format, array), InfoLevel);
+              LogMessage(StringUtil.Format(format, array), InfoLevel);
               procedures.Add(spInfo);
             }
           }
@@ -2362,7 +2362,7 @@ namespace ProviderMetadata {
               array[1]=spParameterInfo.GetParameterName();
               array[2]=spParameterInfo.GetDataTypeName();
               array[3]=string.Concat(spParameterInfo.GetDataType());
-              LogMessage(StringUtil.WD(format, array), InfoLevel);
+              LogMessage(StringUtil.Format(format, array), InfoLevel);
               parameters.Add(spParameterInfo);
             }
           }
@@ -2395,7 +2395,7 @@ namespace ProviderMetadata {
               array[3]=primaryKeyInfo.GetColumnName();
               array[4]=primaryKeyInfo.GetKeyName();
               array[5]=string.Concat(primaryKeyInfo.GetKeySeq());
-              LogMessage(StringUtil.WD(format, array), InfoLevel);
+              LogMessage(StringUtil.Format(format, array), InfoLevel);
               keys.Add(primaryKeyInfo);
             }
           }
@@ -2433,7 +2433,7 @@ namespace ProviderMetadata {
               array[8]=foreignKeyInfo.GetFkColumnName();
               array[9]=foreignKeyInfo.GetPkName();
               array[10]=foreignKeyInfo.GetFkName();
-              LogMessage(StringUtil.WD(format, array), InfoLevel);
+              LogMessage(StringUtil.Format(format, array), InfoLevel);
               keys.Add(foreignKeyInfo);
             }
           }
@@ -2567,7 +2567,7 @@ namespace ProviderMetadata {
       int num=ErrorLevel;
       if (!StringUtil.BH(text)){
         try {
-          num=StringUtil.z(text, num);
+          num=StringUtil.ToInt(text, num);
         }
         catch (DataAccessException){
         }
@@ -2814,8 +2814,8 @@ namespace ProviderMetadata {
       if (factory==null){
         string[] args=new string[1];
         args[0]=text;
-        LogMessage(StringUtil.WD("Getting the DbProviderFactory is failed. Driver:{0}", args), ErrorLevel);
-        throw this.CreateException(StringUtil.WD("Getting the DbProviderFactory is failed. Driver:{0}", args));
+        LogMessage(StringUtil.Format("Getting the DbProviderFactory is failed. Driver:{0}", args), ErrorLevel);
+        throw this.CreateException(StringUtil.Format("Getting the DbProviderFactory is failed. Driver:{0}", args));
       }
 
       DbDataAdapter dbDataAdapter=factory.CreateDataAdapter();
@@ -3000,7 +3000,7 @@ namespace ProviderMetadata {
             }
             else
             {
-              originalValue = StringUtil.z(valueAsString4, 0);
+              originalValue = StringUtil.ToInt(valueAsString4, 0);
             }
           }
           break;
@@ -3364,7 +3364,7 @@ namespace ProviderMetadata {
               array[3]=string.Concat(columnInfo.GetColumnSize());
               array[4]=string.Concat(columnInfo.GetPrecision());
               array[5]=string.Concat(columnInfo.GetScale());
-              LogMessage(StringUtil.WD(format, array), InfoLevel);
+              LogMessage(StringUtil.Format(format, array), InfoLevel);
               columns.Add(columnInfo);
             }
           }
@@ -3671,9 +3671,9 @@ namespace ProviderMetadata {
         }
 
         int maxPrecision=typeInfo.O;
-        int maxScale=StringUtil.z(typeInfo.e, -1);
-        int precision=StringUtil.z(length, -1);
-        int scaleValue=StringUtil.z(scale, -1);
+        int maxScale=StringUtil.ToInt(typeInfo.e, -1);
+        int precision=StringUtil.ToInt(length, -1);
+        int scaleValue=StringUtil.ToInt(scale, -1);
         if (typeInfo.X){
           precision=maxPrecision;
           scaleValue=maxScale;
@@ -3715,7 +3715,7 @@ namespace ProviderMetadata {
         else{
           bool hasPrecision=!StringUtil.BH(typeInfo.i) && typeInfo.i.Contains("precision");
           int maxPrecision=typeInfo.O;
-          int precision=StringUtil.z(length, -1);
+          int precision=StringUtil.ToInt(length, -1);
           if (typeInfo.X){
             precision=maxPrecision;
           }
@@ -3753,7 +3753,7 @@ namespace ProviderMetadata {
           }
         }
         else if (hasLength){
-          int size=StringUtil.z(length, -1);
+          int size=StringUtil.ToInt(length, -1);
           parameters=new string[1];
           if (size<1){
             parameters[0]=string.Concat(typeInfo.O);
@@ -4288,7 +4288,7 @@ namespace ProviderMetadata {
         if (logger!=null){
           args=new string[1];
           args[0]=parser.GetOriginal();
-          logger.Log(InfoLevel, "[" + owner.GetUserConnectionId() + "|Q-Id]\t[SQL |Bulk  ] [RealDB Batch Manager]", StringUtil.WD("Add batch. SQL: {0}", args), "SQL ", "Bulk  ");
+          logger.Log(InfoLevel, "[" + owner.GetUserConnectionId() + "|Q-Id]\t[SQL |Bulk  ] [RealDB Batch Manager]", StringUtil.Format("Add batch. SQL: {0}", args), "SQL ", "Bulk  ");
         }
 
         // The first batch fixes the SQL text and the parameter columns. Later batches with
@@ -4304,10 +4304,10 @@ namespace ProviderMetadata {
           args[0]=parser.GetOriginal();
           args[1]=this.queryText;
           if (logger!=null){
-            logger.Log(ErrorLevel, "[RealDB Batch Manager]", StringUtil.WD(format, args));
+            logger.Log(ErrorLevel, "[RealDB Batch Manager]", StringUtil.Format(format, args));
           }
 
-          throw new Exception(StringUtil.WD(format, args));
+          throw new Exception(StringUtil.Format(format, args));
         }
 
         DataRow row=this.table.NewRow();
@@ -4319,10 +4319,10 @@ namespace ProviderMetadata {
             args=new string[1];
             args[0]=parameter.GetName();
             if (logger!=null){
-              logger.Log(ErrorLevel, "[RealDB Batch Manager]", StringUtil.WD(format, args));
+              logger.Log(ErrorLevel, "[RealDB Batch Manager]", StringUtil.Format(format, args));
             }
 
-            throw new Exception(StringUtil.WD(format, args));
+            throw new Exception(StringUtil.Format(format, args));
           }
 
           row[parameter.GetName()]=owner.ConvertParameterValue(parameter, parameter.GetDataType());
@@ -4405,7 +4405,7 @@ namespace ProviderMetadata {
           if (logger!=null){
             args=new string[1];
             args[0]=owner.updateErrors.ToString();
-            logger.Log(ErrorLevel, "[RealDB Batch Manager]", StringUtil.WD("Executing batch is failed. Error: {0}", args));
+            logger.Log(ErrorLevel, "[RealDB Batch Manager]", StringUtil.Format("Executing batch is failed. Error: {0}", args));
           }
 
           throw new Exception(owner.updateErrors.ToString());
@@ -4415,7 +4415,7 @@ namespace ProviderMetadata {
           if (logger!=null){
             args=new string[1];
             args[0]=StringUtil.Jx(error);
-            logger.Log(ErrorLevel, "[RealDB Batch Manager]", StringUtil.WD("Executing batch is failed. Error: {0}", args));
+            logger.Log(ErrorLevel, "[RealDB Batch Manager]", StringUtil.Format("Executing batch is failed. Error: {0}", args));
           }
 
           throw error;
@@ -4424,7 +4424,7 @@ namespace ProviderMetadata {
         if (logger!=null){
           args=new string[1];
           args[0]=string.Concat(updated);
-          logger.Log(InfoLevel, "[" + owner.GetUserConnectionId() + "|Q-Id]\t[SQL |Bulk  ] [RealDB Batch Manager]", StringUtil.WD("Executing batch is finished. Effected Rows: {0}", args), "SQL ", "Bulk  ");
+          logger.Log(InfoLevel, "[" + owner.GetUserConnectionId() + "|Q-Id]\t[SQL |Bulk  ] [RealDB Batch Manager]", StringUtil.Format("Executing batch is finished. Effected Rows: {0}", args), "SQL ", "Bulk  ");
         }
 
         return affectedRows;

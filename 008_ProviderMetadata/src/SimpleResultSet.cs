@@ -56,7 +56,7 @@ namespace ProviderMetadata
     /// <summary>
     /// Every ordinal returns the same parsed number, with 0 as its fallback.
     /// </summary>
-    public override object GetValue(int ordinal) => this.scalarText == null ? (object) null : (object) StringUtil.z(this.scalarText, 0);
+    public override object GetValue(int ordinal) => this.scalarText == null ? (object) null : (object) StringUtil.ToInt(this.scalarText, 0);
 
     public override object GetValue(int ordinal, int sourceType) => this.GetValue(ordinal);
 

@@ -30,7 +30,7 @@ namespace ProviderMetadata {
 			table = NormalizeIdentifier(table);
 			
 			EnsureConnected();
-			LogMessage(StringUtil.WD("Invoking getColumns({0}, {1}, {2})", new String[] { catalog, schema, table }), RealDbDataAccess.InfoLevel);
+			LogMessage(StringUtil.Format("Invoking getColumns({0}, {1}, {2})", new String[] { catalog, schema, table }), RealDbDataAccess.InfoLevel);
 			// Keys are read first so ReadColumns can flag key columns. A null result leaves the
 			// list empty, and no column is flagged.
 			PrimaryKeyInfo[] primaryKeys = GetPrimaryKeys(catalog, schema, table);
@@ -57,7 +57,7 @@ namespace ProviderMetadata {
 		public override SpInfo[] GetProcedures(String catalog, String schema, String name) {
 			catalog = null;
 			EnsureConnected();
-			LogMessage(StringUtil.WD("Invoking getProcedures({0}, {1}, {2})", new String[] { catalog, schema, name }), RealDbDataAccess.InfoLevel);
+			LogMessage(StringUtil.Format("Invoking getProcedures({0}, {1}, {2})", new String[] { catalog, schema, name }), RealDbDataAccess.InfoLevel);
 			ResultReader rows = new ResultReader(Connection.GetSchema("Procedures", new String[] { schema}));
 			
 			return ReadProcedures(rows, catalog, schema, name);
@@ -66,7 +66,7 @@ namespace ProviderMetadata {
 		public override SpParameterInfo[] GetProcedureParameters(String catalog, String schema, String name) {
 			catalog = null;
 			EnsureConnected();
-			LogMessage(StringUtil.WD("Invoking getProcedureParameters({0}, {1}, {2})", new String[] { catalog, schema, name }), RealDbDataAccess.InfoLevel);
+			LogMessage(StringUtil.Format("Invoking getProcedureParameters({0}, {1}, {2})", new String[] { catalog, schema, name }), RealDbDataAccess.InfoLevel);
 			ResultReader rows = new ResultReader(Connection.GetSchema("ProcedureParameters", new String[] { schema, name}));
 
 			return ReadProcedureParameters(rows, catalog, schema, name);
@@ -74,13 +74,13 @@ namespace ProviderMetadata {
 		
 		public override PrimaryKeyInfo[] GetPrimaryKeys(String catalog, String schema, String table) {
 			EnsureConnected();
-			LogMessage(StringUtil.WD("Invoking getPrimaryKeys({0}, {1}, {2})", new String[] { catalog, schema, table }), RealDbDataAccess.InfoLevel);
+			LogMessage(StringUtil.Format("Invoking getPrimaryKeys({0}, {1}, {2})", new String[] { catalog, schema, table }), RealDbDataAccess.InfoLevel);
 			return ReadPrimaryKeys(catalog, schema, table);
 		}
 		
 		public override ForeignKeyInfo[] GetForeignKeys(String catalog, String schema, String table, int ty) {
 			EnsureConnected();
-			LogMessage(StringUtil.WD("Invoking getForeignKeys({0}, {1}, {2}, {3})", new String[] { catalog, schema, table, ""+ty }), RealDbDataAccess.InfoLevel);
+			LogMessage(StringUtil.Format("Invoking getForeignKeys({0}, {1}, {2}, {3})", new String[] { catalog, schema, table, ""+ty }), RealDbDataAccess.InfoLevel);
 			return ReadForeignKeys(catalog, schema, table, ty);
 		}
 		 
@@ -622,7 +622,7 @@ left join sys.sysuser up on tp.creator = up.user_id
 			if(limit != null) {
 				b.sK("TOP ").sK(limit.Evaluate().GetValueAsString(""));
 				if(offset != null) {
-					int offsetValue = StringUtil.z(offset.Evaluate().GetValueAsString(""),0);
+					int offsetValue = StringUtil.ToInt(offset.Evaluate().GetValueAsString(""),0);
 					// START AT counts rows from 1, so skipping 10 rows means starting at row 11.
 					// With limit 20 and offset 10 the result is "TOP 20 START AT 11 ". An offset
 					// of 0 or less adds no START AT.

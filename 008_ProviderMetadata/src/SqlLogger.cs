@@ -108,7 +108,7 @@ namespace ProviderMetadata
 
         public void Log(int level, string category, string format, string[] values)
         {
-            string message = StringUtil.WD(format, values);
+            string message = StringUtil.Format(format, values);
             this.Log(level, category, message);
         }
 

@@ -68,7 +68,7 @@ namespace ProviderMetadata
 				// One CatalogInfo is created per row of the "DataBases" schema collection. The
 				// "database_name" column is read as a string, so a non-string value becomes null.
 				array[num] = new CatalogInfo(schemaRow["database_name"] as string, null);
-				this.LogMessage(StringUtil.WD("CatalogInfo Catalog:{0}", new string[]
+				this.LogMessage(StringUtil.Format("CatalogInfo Catalog:{0}", new string[]
 				{
 					array[num].GetCatalogName()
 				}), RealDbDataAccess.InfoLevel);
@@ -81,7 +81,7 @@ namespace ProviderMetadata
 		public override SchemaInfo[] GetSchemas(string catalog)
 		{
 			this.EnsureConnected();
-			this.LogMessage(StringUtil.WD("Invoking getSchemas({0})", new string[]
+			this.LogMessage(StringUtil.Format("Invoking getSchemas({0})", new string[]
 			{
 				catalog
 			}), RealDbDataAccess.InfoLevel);
@@ -108,7 +108,7 @@ namespace ProviderMetadata
 							// A repeat is logged and then skipped.
 							if (StringUtil.EqualsIgnoreCase(schemaInfo.GetCatalogName(), schemaInfo2.GetCatalogName()) && StringUtil.EqualsIgnoreCase(schemaInfo.GetSchemaName(), schemaInfo2.GetSchemaName()))
 							{
-								this.LogMessage(StringUtil.WD("SchemaInfo Catalog:{0}, Schema:{1}", new string[]
+								this.LogMessage(StringUtil.Format("SchemaInfo Catalog:{0}, Schema:{1}", new string[]
 								{
 									schemaInfo.GetCatalogName(),
 									schemaInfo.GetSchemaName()
@@ -182,7 +182,7 @@ namespace ProviderMetadata
 				catalog = "tempdb";
 				schema = null;
 			}
-			this.LogMessage(StringUtil.WD("Invoking getColumns({0}, {1}, {2})", new string[]
+			this.LogMessage(StringUtil.Format("Invoking getColumns({0}, {1}, {2})", new string[]
 			{
 				catalog,
 				schema,
@@ -865,7 +865,7 @@ namespace ProviderMetadata
 			}
 			int paramType = this.GetParameterDirection(rs.J("parameter_mode"));
 			int ordinalPosition = rs.Y("ordinal_position");
-			SpParameterInfo result = new SpParameterInfo(ordinalPosition, StringUtil.WD("[{0}].[{1}].[{2}].[@{3}]", new string[]
+			SpParameterInfo result = new SpParameterInfo(ordinalPosition, StringUtil.Format("[{0}].[{1}].[{2}].[@{3}]", new string[]
 			{
 				catalog,
 				schema2,
@@ -1095,7 +1095,7 @@ namespace ProviderMetadata
 					ReNameTableAction reNameTableAction = (ReNameTableAction)sqlAlterTableStatement.GetAlterTableAction();
 					// Renames go through sp_rename. The N'...' literals have their single quotes
 					// doubled by EscapeQuotes, and the new name is passed unqualified.
-					text = StringUtil.WD("EXEC sp_rename N'{0}', N'{1}'", new string[]
+					text = StringUtil.Format("EXEC sp_rename N'{0}', N'{1}'", new string[]
 					{
 						this.EscapeQuotes(this.BuildTableName(sqlAlterTableStatement.GetTable())),
 						this.EscapeQuotes(base.NormalizeIdentifier(reNameTableAction.GetNameToTable().GetName()))
@@ -1108,7 +1108,7 @@ namespace ProviderMetadata
 					// For a column rename, sp_rename needs table.column as the first argument
 					// together with the 'COLUMN' type.
 					string text2 = this.EscapeQuotes(this.BuildTableName(sqlAlterTableStatement.GetTable()) + "." + this.rebuildOptions.QuoteIdentifierWithDot(this.EncodeIdentifier(reNameColumnAction.GetSrcColumn().GetColumnName())));
-					text = StringUtil.WD("EXEC sp_rename N'{0}', N'{1}', 'COLUMN'", new string[]
+					text = StringUtil.Format("EXEC sp_rename N'{0}', N'{1}', 'COLUMN'", new string[]
 					{
 						text2,
 						this.EscapeQuotes(base.NormalizeIdentifier(reNameColumnAction.GetNameToColumn().GetColumnName()))

@@ -17,7 +17,7 @@ namespace ProviderMetadata
   public override EvdeFen.Sql.ColumnInfo[] GetColumns(string ah, string ap, string @as) {
     this.EnsureConnected();
     string cw = "Invoking getColumns({0}, {1}, {2})";
-    LogMessage(ProviderMetadata.StringUtil.WD(cw, new string[] { ah, ap, @as }), RealDbDataAccess.InfoLevel);
+    LogMessage(ProviderMetadata.StringUtil.Format(cw, new string[] { ah, ap, @as }), RealDbDataAccess.InfoLevel);
     // The catalog prefix is empty when no catalog is given, so the query reads INFORMATION_SCHEMA
     // of the connection's current database.
     string ay = ProviderMetadata.StringUtil.BH(ah) ? "" : QuoteTableName(ah) + ".";
@@ -57,7 +57,7 @@ namespace ProviderMetadata
         // sp_rename takes the names inside N'...' literals, so embedded single quotes are doubled.
         cp[0] = this.EscapeQuotes(BuildTableName(ap.GetTable()));
         cp[1] = this.EscapeQuotes(this.NormalizeIdentifier(@as.GetNameToTable().GetName()));
-        return ProviderMetadata.StringUtil.WD(cw, cp);
+        return ProviderMetadata.StringUtil.Format(cw, cp);
       }
       ch = !(ap.GetAlterTableAction() is EvdeFen.Sql.ReNameColumnAction);
       if (!ch) {
@@ -69,7 +69,7 @@ namespace ProviderMetadata
         string[] cu = new string[2];
         cu[0] = bh;
         cu[1] = this.EscapeQuotes(this.NormalizeIdentifier(ay.GetNameToColumn().GetColumnName()));
-        return ProviderMetadata.StringUtil.WD(dh, cu);
+        return ProviderMetadata.StringUtil.Format(dh, cu);
       }
     } else {
       ch = ah == null || !(ah is EvdeFen.Sql.SqlSelectStatement);

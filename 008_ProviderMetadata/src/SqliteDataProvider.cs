@@ -245,7 +245,7 @@ namespace ProviderMetadata {
 			this.EnsureConnected();
 
 			string message = "Invoking getSchemas({0})";
-			LogMessage(StringUtil.WD(message, catalog), RealDbDataAccess.InfoLevel);
+			LogMessage(StringUtil.Format(message, catalog), RealDbDataAccess.InfoLevel);
 
 			SchemaInfo[] result;
 			// Check for this catalog
@@ -256,7 +256,7 @@ namespace ProviderMetadata {
 			}
 			else {
 				string singleMessage = "Single Schema. Catalog:{0}, Schema:{1}";
-				LogMessage(StringUtil.WD(singleMessage, "EvdeFen", this.GetProviderName()), RealDbDataAccess.InfoLevel);
+				LogMessage(StringUtil.Format(singleMessage, "EvdeFen", this.GetProviderName()), RealDbDataAccess.InfoLevel);
 				SchemaInfo[] schemas = new SchemaInfo[1];
 				schemas[0] = new SchemaInfo("EvdeFen", this.GetProviderName(), null);
 				result = schemas;
@@ -269,7 +269,7 @@ namespace ProviderMetadata {
 			this.EnsureConnected();
 
 			string message = "Invoking getTables({0}, {1})";
-			LogMessage(StringUtil.WD(message, catalog, schema), RealDbDataAccess.InfoLevel);
+			LogMessage(StringUtil.Format(message, catalog, schema), RealDbDataAccess.InfoLevel);
 
 			DbConnection connection = Connection;
 
@@ -288,7 +288,7 @@ namespace ProviderMetadata {
 			this.EnsureConnected();
 
 			string message = "Invoking getColumns({0}, {1}, {2})";
-			LogMessage(StringUtil.WD(message, catalog, schema, table), RealDbDataAccess.InfoLevel);
+			LogMessage(StringUtil.Format(message, catalog, schema, table), RealDbDataAccess.InfoLevel);
 
 			DbConnection connection = Connection;
 			ResultReader reader;
@@ -310,7 +310,7 @@ namespace ProviderMetadata {
 			this.EnsureConnected();
 
 			string message = "Invoking GetPrimaryKeys({0}, {1}, {2})";
-			LogMessage(StringUtil.WD(message, catalog, schema, table), RealDbDataAccess.InfoLevel);
+			LogMessage(StringUtil.Format(message, catalog, schema, table), RealDbDataAccess.InfoLevel);
 
 			PrimaryKeyInfo[] result = this.GetSqlitePrimaryKeyInfos(table);
 
@@ -321,7 +321,7 @@ namespace ProviderMetadata {
 			this.EnsureConnected();
 
 			string message = "Invoking GetForeignKeys({0}, {1}, {2})";
-			LogMessage(StringUtil.WD(message, catalog, schema, table), RealDbDataAccess.InfoLevel);
+			LogMessage(StringUtil.Format(message, catalog, schema, table), RealDbDataAccess.InfoLevel);
 
 			ForeignKeyInfo[] result = GetSqliteForeignKeyInfos(table, foreignKeyType);
 			return result;
@@ -331,7 +331,7 @@ namespace ProviderMetadata {
 			this.EnsureConnected();
 
 			string message = "Invoking getProcedures({0}, {1})";
-			LogMessage(StringUtil.WD(message, catalog, schema), RealDbDataAccess.InfoLevel);
+			LogMessage(StringUtil.Format(message, catalog, schema), RealDbDataAccess.InfoLevel);
 
 			// SQLite has no stored procedures, so this is always empty.
 			SpInfo[] result = new SpInfo[0];
@@ -342,7 +342,7 @@ namespace ProviderMetadata {
 			this.EnsureConnected();
 
 			string message = "Invoking getProcedureParameters({0}, {1}, {2})";
-			LogMessage(StringUtil.WD(message, catalog, schema, procedure), RealDbDataAccess.InfoLevel);
+			LogMessage(StringUtil.Format(message, catalog, schema, procedure), RealDbDataAccess.InfoLevel);
 
 			SpParameterInfo[] result = new SpParameterInfo[0];
 			return result;
@@ -453,7 +453,7 @@ namespace ProviderMetadata {
 
 					if ((column != null)) {
 						string message = "GetColumnInfosFromResultSet Name:{0}, Type:{1}, TypeCode:{2}";
-						LogMessage(StringUtil.WD(message, column.GetColumnName(), column.GetDataTypeName(), "" + column.GetDataType()), RealDbDataAccess.InfoLevel);
+						LogMessage(StringUtil.Format(message, column.GetColumnName(), column.GetDataTypeName(), "" + column.GetDataType()), RealDbDataAccess.InfoLevel);
 						columns.Add(column);
 					}
 				}
@@ -530,7 +530,7 @@ namespace ProviderMetadata {
 			// Gives the highest value, not the last inserted one. For column id on table t: SELECT
 			// MAX(id) AS id FROM t, which is NULL on an empty table.
 			string format = "SELECT MAX({0}) AS {1} FROM {2}";
-			string result = StringUtil.WD(format, column, column, BuildTableName(new SqlTable(catalog, schema, table)));
+			string result = StringUtil.Format(format, column, column, BuildTableName(new SqlTable(catalog, schema, table)));
 			return result;
 		}
 
@@ -542,7 +542,7 @@ namespace ProviderMetadata {
 			bool empty = StringUtil.BH(verbosity);
 			if (!empty) {
 				try {
-					level = StringUtil.z(verbosity, level);
+					level = StringUtil.ToInt(verbosity, level);
 				} catch (DataAccessException) {
 					//do nothing...
 				}

@@ -35,7 +35,7 @@ namespace ProviderMetadata
          }
       public override SchemaInfo[] GetSchemas(string catalog) {
             this.EnsureConnected();
-            this.LogMessage(StringUtil.WD("Invoking getSchemas({0})", new String[]{
+            this.LogMessage(StringUtil.Format("Invoking getSchemas({0})", new String[]{
                catalog
             }), RealDbDataAccess.InfoLevel);
             SchemaInfo[] schemas;
@@ -44,7 +44,7 @@ namespace ProviderMetadata
             if (catalog != null && !StringUtil.EqualsIgnoreCase(catalog, "EvdeFen")) {
                schemas = new SchemaInfo[0];
             } else {
-               this.LogMessage(StringUtil.WD("Single Schema. Catalog:{0}, Schema:{1}", new String[]{
+               this.LogMessage(StringUtil.Format("Single Schema. Catalog:{0}, Schema:{1}", new String[]{
                   "EvdeFen",
                   this.GetProviderName()
                }), RealDbDataAccess.InfoLevel);
@@ -148,7 +148,7 @@ namespace ProviderMetadata
             string newTableName = this.BuildTableName(newTable);
             string ownerTableName = this.BuildTableName(ownerTable);
             if (recreateIfExists) {
-               String dropSql = StringUtil.WD("DROP TABLE IF EXISTS {0};\n", new String[]{
+               String dropSql = StringUtil.Format("DROP TABLE IF EXISTS {0};\n", new String[]{
                   newTableName
                });
                // Dropping first keeps the CREATE below from failing when the table already exists.
@@ -158,7 +158,7 @@ namespace ProviderMetadata
 
             // CREATE TABLE AS SELECT copies the column names and the rows of the owner table. It
             // does not copy keys or constraints.
-            String createSql = StringUtil.WD("CREATE TABLE {0} AS SELECT * FROM {1};", new String[]{
+            String createSql = StringUtil.Format("CREATE TABLE {0} AS SELECT * FROM {1};", new String[]{
                newTableName,
                ownerTableName
             });
@@ -167,7 +167,7 @@ namespace ProviderMetadata
          }
       protected internal override TableInfo[] GetTablesOfType(string catalog, string schema, bool isTable) {
             this.EnsureConnected();
-            this.LogMessage(StringUtil.WD("Invoking getTables({0}, {1})", new String[]{
+            this.LogMessage(StringUtil.Format("Invoking getTables({0}, {1})", new String[]{
                catalog,
                schema
             }), RealDbDataAccess.InfoLevel);
@@ -192,7 +192,7 @@ namespace ProviderMetadata
       }
       public override ColumnInfo[] GetColumns(string catalog, string schema, string table) {
             this.EnsureConnected();
-            this.LogMessage(StringUtil.WD("Invoking getColumns({0}, {1}, {2})", new String[]{
+            this.LogMessage(StringUtil.Format("Invoking getColumns({0}, {1}, {2})", new String[]{
                catalog,
                schema,
                table
@@ -206,7 +206,7 @@ namespace ProviderMetadata
 
       public override SpInfo[] GetProcedures(string catalog, string schema, string procedure) {
             this.EnsureConnected();
-            this.LogMessage(StringUtil.WD("Invoking getProcedures({0}, {1})", new String[]{
+            this.LogMessage(StringUtil.Format("Invoking getProcedures({0}, {1})", new String[]{
                catalog,
                schema
             }), RealDbDataAccess.InfoLevel);
@@ -217,7 +217,7 @@ namespace ProviderMetadata
 
       public override SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure) {
             this.EnsureConnected();
-            this.LogMessage(StringUtil.WD("Invoking getProcedureParameters({0}, {1}, {2})", new String[]{
+            this.LogMessage(StringUtil.Format("Invoking getProcedureParameters({0}, {1}, {2})", new String[]{
                catalog,
                schema,
                procedure
@@ -312,7 +312,7 @@ null);
          // The identity value is read as the current maximum of the column, aliased back to the
          // column's own name.
          String template = "SELECT MAX({0}) AS {1} FROM {2}";
-         return StringUtil.WD(template, new String[]{
+         return StringUtil.Format(template, new String[]{
             identityColumn,
             identityColumn,
             this.BuildTableName(new SqlTable(catalog, schema, table))
@@ -368,7 +368,7 @@ null);
          // An empty verbosity, or one that fails to parse, leaves the level at ErrorLevel.
          if (!StringUtil.BH(verbosity)) {
             try {
-               level = StringUtil.z(verbosity, level);
+               level = StringUtil.ToInt(verbosity, level);
             } catch (DataAccessException) {
             }
          }
@@ -580,7 +580,7 @@ null);
                   property.SetValue(connection, true, (Object[])null);
                }
             } catch (Exception ex) {
-               this.LogMessage(StringUtil.WD("Setting ParseViaFramework is failed. Error:{0}", new String[]{
+               this.LogMessage(StringUtil.Format("Setting ParseViaFramework is failed. Error:{0}", new String[]{
                   StringUtil.Jx(ex)
                }), RealDbDataAccess.InfoLevel);
             }

@@ -83,7 +83,7 @@ namespace ProviderMetadata
             return "";
         }
 
-        internal static int z(string value, int defaultValue)
+        internal static int ToInt(string value, int defaultValue)
         {
             int result;
             if (value != null && int.TryParse(value.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out result))
@@ -143,7 +143,7 @@ namespace ProviderMetadata
         }
 
         /// <summary>Fills the {0}, {1}... places of the format.</summary>
-        internal static string WD(string format, params object[] args)
+        internal static string Format(string format, params object[] args)
         {
             if (args == null)
                 return format;

@@ -179,7 +179,7 @@ namespace ProviderMetadata {
                     var isKey = StringUtil.EW(GetAnnotationValue(entity, "odata:iskey", i), false);
                     var isNullable = StringUtil.EW(GetAnnotationValue(entity, "odata:isnullable", i), true);
                     var dataType = GetAnnotationValue(entity, "odata:cdatatype", i);
-                    var size = StringUtil.z(GetAnnotationValue(entity, "odata:csize", i), -1);
+                    var size = StringUtil.ToInt(GetAnnotationValue(entity, "odata:csize", i), -1);
                     var description = GetAnnotationValue(entity, "odata:cdescription", i);
                     schema.O(columnName).c();
                     schema.k("description", description);

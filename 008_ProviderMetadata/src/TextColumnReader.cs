@@ -841,7 +841,7 @@ namespace ProviderMetadata
 			string text = encoding.GetString(buffer, offset, length);
 			// Zero dates become null only when zeroDateAsNull is set. Otherwise the parse below
 			// runs on them.
-			if (zeroDateAsNull && TextColumnReader.IsZeroDate(text, StringUtil.z(column.GetExtraInfo("MySQLProviderType"), -1)))
+			if (zeroDateAsNull && TextColumnReader.IsZeroDate(text, StringUtil.ToInt(column.GetExtraInfo("MySQLProviderType"), -1)))
 			{
 				return null;
 			}

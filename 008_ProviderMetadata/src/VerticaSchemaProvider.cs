@@ -26,7 +26,7 @@ namespace ProviderMetadata {
 
         public override SchemaInfo[] GetSchemas(string catalog) {
             this.EnsureConnected();
-            LogMessage(ProviderMetadata.StringUtil.WD("Invoking getSchemas({0})", catalog), RealDbDataAccess.InfoLevel);
+            LogMessage(ProviderMetadata.StringUtil.Format("Invoking getSchemas({0})", catalog), RealDbDataAccess.InfoLevel);
             SchemaInfo[] schemas = this.ReadSchemas(ExecuteReaderQuery("SELECT s.schema_name AS TABLE_SCHEM, d.database_name AS TABLE_CAT FROM v_catalog.schemata AS s LEFT JOIN v_catalog.databases AS d ON s.schema_owner = d.owner_name",
                 (QueryParameterCollection) null), catalog);
             return schemas;
@@ -44,7 +44,7 @@ namespace ProviderMetadata {
         /// </summary>
         public override ColumnInfo[] GetColumns(string catalog, string schema, string table) {
             this.EnsureConnected();
-            LogMessage(ProviderMetadata.StringUtil.WD("Invoking getColumns({0}, {1}, {2})", catalog, schema, table), RealDbDataAccess.InfoLevel);
+            LogMessage(ProviderMetadata.StringUtil.Format("Invoking getColumns({0}, {1}, {2})", catalog, schema, table), RealDbDataAccess.InfoLevel);
             ExpressionList<string> primaryKeys = this.GetColumnNames(catalog, schema, table);
             QueryParameterCollection parameters = new QueryParameterCollection();
             StringBuilder filter = new StringBuilder();
@@ -118,7 +118,7 @@ namespace ProviderMetadata {
 
                         ColumnInfo column = BuildColumnInfo(reader, primaryKeys, rowDatabase, rowSchema, table);
                         if (column != null) {
-                            LogMessage(ProviderMetadata.StringUtil.WD("ColumnInfo Name:{0}, TypeName:{1}, TypeCode:{2}, Size:{3}, Precision:{4}, Scale:{5}", column.GetColumnName(),
+                            LogMessage(ProviderMetadata.StringUtil.Format("ColumnInfo Name:{0}, TypeName:{1}, TypeCode:{2}, Size:{3}, Precision:{4}, Scale:{5}", column.GetColumnName(),
                                 column.GetDataTypeName(), "" + column.GetDataType(), "" + column.GetColumnSize(), "" + column.GetPrecision(), "" + column.GetScale()), RealDbDataAccess.InfoLevel);
                             columns.Add(column);
                         }
@@ -140,7 +140,7 @@ namespace ProviderMetadata {
 
         public override PrimaryKeyInfo[] GetPrimaryKeys(string catalog, string schema, string table) {
             this.EnsureConnected();
-            LogMessage(ProviderMetadata.StringUtil.WD("Invoking getPrimaryKeys({0}, {1}, {2})", catalog, schema, table), RealDbDataAccess.InfoLevel);
+            LogMessage(ProviderMetadata.StringUtil.Format("Invoking getPrimaryKeys({0}, {1}, {2})", catalog, schema, table), RealDbDataAccess.InfoLevel);
             // Schema and table are bound as filter values as given.
             // The same schema is then passed to ReadPrimaryKeys.
             QueryParameterCollection parameters = new QueryParameterCollection();
@@ -190,7 +190,7 @@ namespace ProviderMetadata {
 
         public override ForeignKeyInfo[] GetForeignKeys(string catalog, string schema, string table, int keyType) {
             this.EnsureConnected();
-            LogMessage(ProviderMetadata.StringUtil.WD("Invoking getForeignKeys({0}, {1}, {2}, {3})", catalog, schema, table, "" + keyType), RealDbDataAccess.InfoLevel);
+            LogMessage(ProviderMetadata.StringUtil.Format("Invoking getForeignKeys({0}, {1}, {2}, {3})", catalog, schema, table, "" + keyType), RealDbDataAccess.InfoLevel);
             QueryParameterCollection parameters = new QueryParameterCollection();
             SqlTextBuilder filter = new SqlTextBuilder();
 
@@ -272,7 +272,7 @@ namespace ProviderMetadata {
         /// here.
         /// </summary>
         internal override ExpressionList<string> GetColumnNames(string catalog, string schema, string table) {
-            LogMessage(ProviderMetadata.StringUtil.WD("Invoking GetPrimaryKeysInternal({0}, {1}, {2})", catalog, schema, table), RealDbDataAccess.InfoLevel);
+            LogMessage(ProviderMetadata.StringUtil.Format("Invoking GetPrimaryKeysInternal({0}, {1}, {2})", catalog, schema, table), RealDbDataAccess.InfoLevel);
             ExpressionList<string> keyColumns = new ExpressionList<string>();
 
             if (!ProviderMetadata.StringUtil.BH(table)) {
