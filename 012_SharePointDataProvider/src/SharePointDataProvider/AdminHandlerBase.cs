@@ -12,7 +12,7 @@ namespace SharePointDataProvider
             AuthSettingsProvider settings = provider as AuthSettingsProvider;
             if (settings != null)
             {
-                options.HU("authurltype", settings.authUrl);
+                options.SetValue("authurltype", settings.authUrl);
             }
             context.aT(new AuthorizationUrlOperation(), options);
         }

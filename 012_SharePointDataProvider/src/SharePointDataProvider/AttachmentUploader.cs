@@ -67,7 +67,7 @@ namespace SharePointDataProvider
 		public void ProcessResponse(RequestContext requestObject)
 		{
 			// Set constants.
-			string relativeUrl = requestObject.mr().mY("ServerRelativeUrl");
+			string relativeUrl = requestObject.mr().GetValue("ServerRelativeUrl");
 			
 			// Remove irrelevant info.
 			requestObject.mr().mP().Clear();

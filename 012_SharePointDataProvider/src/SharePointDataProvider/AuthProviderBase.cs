@@ -10,11 +10,11 @@ namespace SharePointDataProvider
         {
             ConnectionParameters options = new ConnectionParameters();
             options.CopyFrom(requestObject.mx());
-            if (options.mY("sensitiveurlparams") == null)
+            if (options.GetValue("sensitiveurlparams") == null)
             {
                 // The request parameters whose values are kept out of logs: none until a
                 // provider adds its own.
-                options.HU("sensitiveurlparams", "");
+                options.SetValue("sensitiveurlparams", "");
             }
             return options;
         }

@@ -20,12 +20,12 @@ namespace SharePointDataProvider
 		public override ConnectionParameters BuildConnectionOptions(RequestContext requestObject)
 		{
 			ConnectionParameters oAuthReqInfo = base.BuildConnectionOptions(requestObject);			
-			oAuthReqInfo.HU("useEvdeFenCallback", "true");
+			oAuthReqInfo.SetValue("useEvdeFenCallback", "true");
 
 			// Set the sensitive attributes.
 			this.AddSensitiveUrlParams(oAuthReqInfo, @"client_secret,code,refresh_token");
 			this.ApplySensitiveAttributes(oAuthReqInfo, @"access_token,refresh_token");
-			oAuthReqInfo.HU("oauthendpointversion", @"2.0");
+			oAuthReqInfo.SetValue("oauthendpointversion", @"2.0");
 			this.ApplyScopes(oAuthReqInfo, requestObject);
 
 			return oAuthReqInfo;
@@ -36,9 +36,9 @@ namespace SharePointDataProvider
 			IDataConnection connection = (IDataConnection) requestObject.mb("connection");
 			string connectionUrl = StringHelper.ql(connection.GetConnectionProperty(@"URL"), true);
 			CamlBuilder scope = new CamlBuilder();
-			if (!StringHelper.IsNullOrEmpty(oAuthReqInfo.mY("scope")))
+			if (!StringHelper.IsNullOrEmpty(oAuthReqInfo.GetValue("scope")))
 			{
-				string[] scopeRaw = StringHelper.qh(oAuthReqInfo.mY("scope"), true, ' ');
+				string[] scopeRaw = StringHelper.qh(oAuthReqInfo.GetValue("scope"), true, ' ');
 				for (int i = 0; i < scopeRaw.Length; i++)
 				{
 					scope.JJ(connectionUrl).JJ("/").JJ(scopeRaw[i]);
@@ -49,30 +49,30 @@ namespace SharePointDataProvider
 				}
 			} else {
 				// Then update the scope to include specific url.
-				oAuthReqInfo.HU("scope", connectionUrl + "/AllSites.Manage");
+				oAuthReqInfo.SetValue("scope", connectionUrl + "/AllSites.Manage");
 			}
 
 			if (StringHelper.EqualsIgnoreCase(this.authUrl, @"AuthURL") || StringHelper.EqualsIgnoreCase(this.authUrl, @"AccessToken"))
 			{
-				oAuthReqInfo.HU("scope", scope + " offline_access");
+				oAuthReqInfo.SetValue("scope", scope + " offline_access");
 			} else if (StringHelper.EqualsIgnoreCase(this.authUrl, @"AdminAuthURL")) {
 				// Just hard override:
-				oAuthReqInfo.HU("scope", scope.ToString());
+				oAuthReqInfo.SetValue("scope", scope.ToString());
 			}
 		}
 
 		public void ApplySensitiveAttributes(ConnectionParameters oAuthReqInfo, string sensitiveAttributes)
 		{
-			oAuthReqInfo.HU("encodingsensitiveattributes", "true");
-			oAuthReqInfo.HU("sensitiveresponseattributes", sensitiveAttributes);
+			oAuthReqInfo.SetValue("encodingsensitiveattributes", "true");
+			oAuthReqInfo.SetValue("sensitiveresponseattributes", sensitiveAttributes);
 		}
 		
 		public void AddSensitiveUrlParams(ConnectionParameters oAuthReqInfo, string sensitiveUrlParams)
 		{
-			string currentSensitiveUrlParams = oAuthReqInfo.mY("sensitiveurlparams");
-			oAuthReqInfo.HU("encodingsensitivepostdata", "true");
+			string currentSensitiveUrlParams = oAuthReqInfo.GetValue("sensitiveurlparams");
+			oAuthReqInfo.SetValue("encodingsensitivepostdata", "true");
 			currentSensitiveUrlParams += currentSensitiveUrlParams.Length == 0 ? sensitiveUrlParams : "," + sensitiveUrlParams;
-			oAuthReqInfo.HU("sensitiveurlparams", currentSensitiveUrlParams);
+			oAuthReqInfo.SetValue("sensitiveurlparams", currentSensitiveUrlParams);
 		}
 		
 		public override string GetDefaultClientSecret()
@@ -89,14 +89,14 @@ namespace SharePointDataProvider
 
 		public static void ConfigureConnection(IDataConnection conn, RequestContext connection, ConnectionParameters ar)
 		{
-			if (StringHelper.IsNullOrEmpty(ar.mY("url")))
+			if (StringHelper.IsNullOrEmpty(ar.GetValue("url")))
 			{
 				// The URL is required for general operation and connections.
 				throw ExceptionFactory.R("500", @"The URL is required", new object[0]);
 			}
 	
 			string edition = conn.GetConnectionProperty("sharepointedition").Replace(" ", "");
-			ar.HU("edition", edition);
+			ar.SetValue("edition", edition);
 			if (StringHelper.EqualsIgnoreCase(edition, "SharepointOnPremise"))
 			{
 				SharePointAuthHelper.ApplyConnectionProperties(connection, ar, (ConnectionInfo)conn);
@@ -111,33 +111,33 @@ namespace SharePointDataProvider
 			// we fall back on SSO authentication.
 			if (SharePointAuthHelper.UsesFederatedAuth(conn))
 			{
-				ar.HU("UseSSO", "true");
+				ar.SetValue("UseSSO", "true");
 				if(StringHelper.IsNullOrEmpty(conn.GetConnectionProperty("_ssoCookie"))){
 					if (!StringHelper.IsNullOrEmpty(conn.GetConnectionProperty("SSODomain")))
-						ar.HU("SSODomain", conn.GetConnectionProperty("SSODomain"));
-					ar.HU("siteurl", ar.mY("url"));
-					ar.HU("SSOLoginUrl", conn.GetConnectionProperty("SSOLoginUrl"));
-					ar.HU("SSOProperties", conn.GetConnectionProperty("SSOProperties"));
+						ar.SetValue("SSODomain", conn.GetConnectionProperty("SSODomain"));
+					ar.SetValue("siteurl", ar.GetValue("url"));
+					ar.SetValue("SSOLoginUrl", conn.GetConnectionProperty("SSOLoginUrl"));
+					ar.SetValue("SSOProperties", conn.GetConnectionProperty("SSOProperties"));
 					CookieConnector cookieConnector = new CookieConnector();
 
 					// SSO authenticate
 					cookieConnector.Connect(connection, ar);
 
-					ar.HU("header:name", "Cookie");
-					ar.HU("header:value", cookieConnector.authCookie);
+					ar.SetValue("header:name", "Cookie");
+					ar.SetValue("header:value", cookieConnector.authCookie);
 					try {
 						conn.SetConnectionProperty("_ssoCookie", cookieConnector.authCookie);
 					} catch (Exception e) {
 						throw new ConnectorException("500", StringHelper.wv(e));
 					}
 				} else {
-					ar.HU("header:name", "Cookie");
-					ar.HU("header:value", conn.GetConnectionProperty("_ssoCookie"));
+					ar.SetValue("header:name", "Cookie");
+					ar.SetValue("header:value", conn.GetConnectionProperty("_ssoCookie"));
 				}
 				
 				
 			} else {
-				string authscheme = ar.mY(@"");
+				string authscheme = ar.GetValue(@"");
 
 				bool isOauth = StringHelper.qh(new string[] { @"OAUTH", @"AzureAD" }, @"OAUTH");
 				bool isOauthJwt = StringHelper.EqualsIgnoreCase(authscheme, @"OAUTHJWT");
@@ -157,25 +157,25 @@ namespace SharePointDataProvider
 				}
 
 				// Set some reasonable defaults for common cases, more cumbersome to set this than override as needed.
-				if(StringHelper.IsNullOrEmpty(ar.mY("scope"))) {
-					if ((!StringHelper.IsNullOrEmpty(scope) && !StringHelper.EqualsIgnoreCase(scope, "NONE")) || !StringHelper.IsNullOrEmpty(ar.mY("scope")))
+				if(StringHelper.IsNullOrEmpty(ar.GetValue("scope"))) {
+					if ((!StringHelper.IsNullOrEmpty(scope) && !StringHelper.EqualsIgnoreCase(scope, "NONE")) || !StringHelper.IsNullOrEmpty(ar.GetValue("scope")))
 					{
-						ar.HU("scope", conn.GetConnectionProperty("scope"));
+						ar.SetValue("scope", conn.GetConnectionProperty("scope"));
 					} else
 					{
 						if (isOauthJwt || isAzureSP || StringHelper.EqualsIgnoreCase(oauthGrantType, "CLIENT"))
 						{
-							ar.HU("scope", ".default");
+							ar.SetValue("scope", ".default");
 						} else
 						{
-							ar.HU("scope", "AllSites.Manage");
+							ar.SetValue("scope", "AllSites.Manage");
 						}
 					}
 				}
 
-				ar.HU(ConnectionPropertyKeys.g, StringHelper.qd(conn.GetConnectionProperty(ConnectionPropertyKeys.g), conn.GetConnectionProperty(ConnectionPropertyKeys.W)));
-				ar.HU("authscheme", "NONE");
-				ar.HU("version", "2.0");
+				ar.SetValue(ConnectionPropertyKeys.g, StringHelper.qd(conn.GetConnectionProperty(ConnectionPropertyKeys.g), conn.GetConnectionProperty(ConnectionPropertyKeys.W)));
+				ar.SetValue("authscheme", "NONE");
+				ar.SetValue("version", "2.0");
 			}
 		}
 	}

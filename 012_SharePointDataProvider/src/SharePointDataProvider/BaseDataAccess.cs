@@ -92,7 +92,7 @@ namespace SharePointDataProvider
                 for (int i = 0; arguments != null && i < arguments.Size(); i++)
                 {
                     SqlColumn argument = arguments.Get(i);
-                    input.HU(argument.GetColumnName(), argument.GetValueExpr() == null ? null : argument.GetValueExpr().Evaluate().GetValueAsString(null));
+                    input.SetValue(argument.GetColumnName(), argument.GetValueExpr() == null ? null : argument.GetValueExpr().Evaluate().GetValueAsString(null));
                 }
                 string name = exec.GetProcedureName() + ".RSB";
                 rows = connection.RunScript(name, input, parser, commandParameters);
@@ -107,7 +107,7 @@ namespace SharePointDataProvider
                 for (int i = 0; given != null && i < given.Size(); i++)
                 {
                     SqlColumn value = given.Get(i);
-                    input.HU(value.GetColumnName(), value.GetValueExpr() == null ? null : value.GetValueExpr().Evaluate().GetValueAsString(null));
+                    input.SetValue(value.GetColumnName(), value.GetValueExpr() == null ? null : value.GetValueExpr().Evaluate().GetValueAsString(null));
                 }
                 rows = connection.RunScript(table + ".RSD", input, parser, commandParameters, Method(type));
                 columns = type == StatementType.SELECT ? Selected(parser.GetSelect(), connection.GetColumns(null, null, table)) : ColumnsOf(rows);
@@ -121,7 +121,7 @@ namespace SharePointDataProvider
                     throw ExceptionFactory.R("500", "The statement is not supported: {0}", parser.GetOriginal());
                 }
                 string table = parser.GetStatement().GetTableName();
-                input.HU("tablename", table);
+                input.SetValue("tablename", table);
                 rows = type == StatementType.SELECT ? ReadPages(operation, input, parser, commandParameters) : connection.RunOperation(Activator.CreateInstance(operation, true), input, parser, commandParameters);
                 columns = type == StatementType.SELECT ? Selected(parser.GetSelect(), connection.GetColumns(null, null, table)) : ColumnsOf(rows);
             }
@@ -160,7 +160,7 @@ namespace SharePointDataProvider
                     return rows.ToArray();
                 }
                 marker = next;
-                input.HU("rows@next", next);
+                input.SetValue("rows@next", next);
             }
         }
 

@@ -99,9 +99,9 @@ namespace SharePointDataProvider
         {
             foreach (string name in connection.ListConnectionPropertyNames())
             {
-                if (settings.mY(name) == null)
+                if (settings.GetValue(name) == null)
                 {
-                    settings.HU(name, connection.GetConnectionProperty(name));
+                    settings.SetValue(name, connection.GetConnectionProperty(name));
                 }
             }
         }

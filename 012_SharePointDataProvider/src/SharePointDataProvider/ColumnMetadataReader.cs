@@ -9,15 +9,15 @@ namespace SharePointDataProvider {
             Initialize(a);
             string f = "";
             string k = a.mV("List");
-            requestParams.HU("List", a.mV("List"));
+            requestParams.SetValue("List", a.mV("List"));
             string l = "";
             try {
                 // A failed schema lookup becomes a connector exception, so later steps never run
                 // with half-filled request parameters.
                 ISchemaRecord x = this.connection.E(null, null, k, true);
                 if (x.s(k)) {
-                    requestParams.HU("list", x.GJ(k, "internaltablename"));
-                    requestParams.HU("query:table", x.GJ(k, "internaltablename"));
+                    requestParams.SetValue("list", x.GJ(k, "internaltablename"));
+                    requestParams.SetValue("query:table", x.GJ(k, "internaltablename"));
                     l = StringHelper.qd(x.GJ(k, "basetemplate"), "");
                     this.isVersionView = StringHelper.ToBoolean(x.GJ(k, "isversionview"), false);
                     if (this.isVersionView) {
@@ -30,9 +30,9 @@ namespace SharePointDataProvider {
             }
             // When the schema record has no internal name for the list, the list name given by the
             // caller is used as both the list and the query table.
-            if (StringHelper.IsNullOrEmpty(requestParams.mY("list"))) {
-                requestParams.HU("list", k);
-                requestParams.HU("query:table", k);
+            if (StringHelper.IsNullOrEmpty(requestParams.GetValue("list"))) {
+                requestParams.SetValue("list", k);
+                requestParams.SetValue("query:table", k);
             }
             // Fields from earlier calls are cleared first, because OnResultReceived appends to this same
             // batch.
@@ -41,31 +41,31 @@ namespace SharePointDataProvider {
             // list; everything else reads the fields of the requested list (ListItemsOperation is
             // spsDescribeList, Lists GetList).
             if (this.isVersionView && !StringHelper.IsNullOrEmpty(f)) {
-                requestParams.HU("list", f);
+                requestParams.SetValue("list", f);
                 ((DefinitionRegistrar)a).Go(new ListFieldsOperation(), requestParams, this);
-                string ab = requestParams.mY("edition");
+                string ab = requestParams.GetValue("edition");
                 // The VersionID and VersionLabel columns are added only for the "sharepointonline"
                 // and "online" editions; other editions get just the fields of the original list.
                 if (ab.Equals("sharepointonline") || ab.Equals("online")) {
                     ConnectionParameters af = RecordFactory.A();
-                    af.HU("hidden", "false");
-                    af.HU("iskey", "false");
-                    af.HU("isreadonly", "true");
-                    af.HU("name", "VersionID");
-                    af.HU("displayname", "Version ID");
-                    af.HU("description", "The version id of current item.");
-                    af.HU("type", "integer");
-                    af.HU("IsNullable", "true");
+                    af.SetValue("hidden", "false");
+                    af.SetValue("iskey", "false");
+                    af.SetValue("isreadonly", "true");
+                    af.SetValue("name", "VersionID");
+                    af.SetValue("displayname", "Version ID");
+                    af.SetValue("description", "The version id of current item.");
+                    af.SetValue("type", "integer");
+                    af.SetValue("IsNullable", "true");
                     pendingBatch.Add(af);
                     ConnectionParameters ah = RecordFactory.A();
-                    ah.HU("hidden", "false");
-                    ah.HU("iskey", "false");
-                    ah.HU("isreadonly", "true");
-                    ah.HU("name", "VersionLabel");
-                    ah.HU("displayname", "Version Label");
-                    ah.HU("description", "The version label of current item.");
-                    ah.HU("type", "text");
-                    ah.HU("IsNullable", "true");
+                    ah.SetValue("hidden", "false");
+                    ah.SetValue("iskey", "false");
+                    ah.SetValue("isreadonly", "true");
+                    ah.SetValue("name", "VersionLabel");
+                    ah.SetValue("displayname", "Version Label");
+                    ah.SetValue("description", "The version label of current item.");
+                    ah.SetValue("type", "text");
+                    ah.SetValue("IsNullable", "true");
                     pendingBatch.Add(ah);
                 }
             }
@@ -100,12 +100,12 @@ namespace SharePointDataProvider {
             ax = ax.ToLower();
             for (int i = 0; i < pendingBatch.d(); i++) {
                 ConnectionParameters bb = (ConnectionParameters)pendingBatch.M(i);
-                bool bc = StringHelper.ToBoolean(bb.mY("iskey"), false);
-                bool be = StringHelper.ToBoolean(bb.mY("hidden"), false);
-                bool bf = StringHelper.ToBoolean(bb.mY("frombasetype"), false);
-                int bi = StringHelper.ToInt(bb.mY("columnsize"), 0);
-                string bk = bb.mY("displayname");
-                string bm = bb.mY("name");
+                bool bc = StringHelper.ToBoolean(bb.GetValue("iskey"), false);
+                bool be = StringHelper.ToBoolean(bb.GetValue("hidden"), false);
+                bool bf = StringHelper.ToBoolean(bb.GetValue("frombasetype"), false);
+                int bi = StringHelper.ToInt(bb.GetValue("columnsize"), 0);
+                string bk = bb.GetValue("displayname");
+                string bm = bb.GetValue("name");
                 // The display name is used only with usedisplaynames on; otherwise, or when the
                 // display name is empty, the internal name is used.
                 if (StringHelper.IsNullOrEmpty(bk) || !af) {
@@ -130,7 +130,7 @@ namespace SharePointDataProvider {
                     else {
                         bk = StringHelper.nh(bk);
                     }
-                    string bn = bb.mY("type").ToLower();
+                    string bn = bb.GetValue("type").ToLower();
                     ConnectionParameters bo = serviceContext.mH();
                     // User and lookup fields are dropped entirely when IncludeLookupColumns is
                     // false, so no _ID column is made for them either.
@@ -139,77 +139,77 @@ namespace SharePointDataProvider {
                             continue;
                         }
                     }
-                    bo.HU("BaseCatalogName", this.connection.GetCatalogName());
-                    bo.HU("BaseSchemaName", this.connection.GetSchemaName());
-                    bo.HU("hidden", StringHelper.qa(be));
-                    bo.HU("other:frombasetype", StringHelper.qa(bf));
-                    bo.HU("other:datasourcedatatype", bb.mY("type"));
-                    bo.HU("other:displayname", bk);
+                    bo.SetValue("BaseCatalogName", this.connection.GetCatalogName());
+                    bo.SetValue("BaseSchemaName", this.connection.GetSchemaName());
+                    bo.SetValue("hidden", StringHelper.qa(be));
+                    bo.SetValue("other:frombasetype", StringHelper.qa(bf));
+                    bo.SetValue("other:datasourcedatatype", bb.GetValue("type"));
+                    bo.SetValue("other:displayname", bk);
                     // In a document library FileRef is reported as the key, since it identifies
                     // the file.
                     if (f.Equals("DocumentLibrary") && bk.ToLower().Equals("fileref")) {
-                        bo.HU("IsKey", "true");
+                        bo.SetValue("IsKey", "true");
                     }
                     else {
-                        bo.HU("IsKey", StringHelper.qa(bc));
+                        bo.SetValue("IsKey", StringHelper.qa(bc));
                     }
                     // The basename field is reported as writable whatever its readonly flag says.
                     if (StringHelper.EqualsIgnoreCase("basename", bm)) {
-                        bo.HU("IsReadOnly", "false");
+                        bo.SetValue("IsReadOnly", "false");
                     }
                     else {
-                        bo.HU("IsReadOnly", StringHelper.qa(StringHelper.ToBoolean(bb.mY("readonly"), false)));
+                        bo.SetValue("IsReadOnly", StringHelper.qa(StringHelper.ToBoolean(bb.GetValue("readonly"), false)));
                     }
-                    bo.HU("internalcolumnname", bm);
-                    bo.HU("ColumnName", bk);
-                    bo.HU("Description", bk + " of type " + bb.mY("type"));
+                    bo.SetValue("internalcolumnname", bm);
+                    bo.SetValue("ColumnName", bk);
+                    bo.SetValue("Description", bk + " of type " + bb.GetValue("type"));
                     if (bn.StartsWith("calculated") && !ax.Equals("calculated")) {
-                        bo.HU("DataTypeName", ax);
+                        bo.SetValue("DataTypeName", ax);
                     }
                     else if (bn.Equals("number") || bn.Equals("calculated(number)")) {
-                        bo.HU("DataTypeName", "double");
+                        bo.SetValue("DataTypeName", "double");
                     }
                     else if (bn.Equals("currency") || bn.Equals("calculated(currency)")) {
-                        bo.HU("DataTypeName", "decimal");
+                        bo.SetValue("DataTypeName", "decimal");
                     }
                     else if ((bn.Equals("integer") || bn.Equals("counter")) && !a.ToLower().Equals("calendar")) {
-                        bo.HU("DataTypeName", "int");
+                        bo.SetValue("DataTypeName", "int");
                     }
                     else if (bn.Equals("boolean")) {
-                        bo.HU("DataTypeName", "boolean");
+                        bo.SetValue("DataTypeName", "boolean");
                     }
                     else if (bn.Equals("datetime") || bn.Equals("calculated(datetime)")) {
-                        bo.HU("DataTypeName", "datetime");
+                        bo.SetValue("DataTypeName", "datetime");
                     }
                     else if (bn.Equals("note")) {
-                        bo.HU("DataTypeName", "string");
+                        bo.SetValue("DataTypeName", "string");
                         // Note fields report the largest int value (2147483647) as their size,
                         // meaning unbounded text.
-                        bo.HU("ColumnSize", 2147483647 + "");
+                        bo.SetValue("ColumnSize", 2147483647 + "");
                     }
                     else if (bn.Equals("text")) {
-                        bo.HU("DataTypeName", "string");
-                        bo.HU("ColumnSize", "255");
+                        bo.SetValue("DataTypeName", "string");
+                        bo.SetValue("ColumnSize", "255");
                     }
                     else {
-                        bo.HU("DataTypeName", "string");
+                        bo.SetValue("DataTypeName", "string");
                         if (bi > 0) {
-                            bo.HU("ColumnSize", StringHelper.ql(bi));
+                            bo.SetValue("ColumnSize", StringHelper.ql(bi));
                         }
                     }
                     // Page content columns of the "pages" list are capped at 10000, overriding any
                     // size set above.
                     if (a.ToLower().Equals("pages") && (StringHelper.nd(bk).ToLower().Equals("page_content") || StringHelper.nd(bk).ToLower().Equals("publishingpagecontent"))) {
-                        bo.HU("ColumnSize", "10000");
+                        bo.SetValue("ColumnSize", "10000");
                     }
-                    bo.HU("IsNullable", StringHelper.qa(!bc));
+                    bo.SetValue("IsNullable", StringHelper.qa(!bc));
                     k.Add(bo);
                     // Columns are grouped by display name so that duplicates can be renamed after
                     // every field has been seen.
                     if (l.l(bk) == null) {
                         ItemList<ConnectionParameters> bq = new ItemList<ConnectionParameters>();
                         bq.Add(bo);
-                        l.N(bo.mY("other:displayname"), bq);
+                        l.N(bo.GetValue("other:displayname"), bq);
                     }
                     else {
                         ItemList<ConnectionParameters> bq = l.l(bk);
@@ -220,25 +220,25 @@ namespace SharePointDataProvider {
                     if (ah && (bn.Equals("lookupmulti") || bn.Equals("lookup") || bn.Equals("user") || bn.Equals("taxonomyfieldtype"))) {
                         bo = serviceContext.mH();
                         bk += "_ID";
-                        bo.HU("BaseCatalogName", this.connection.GetCatalogName());
-                        bo.HU("BaseSchemaName", this.connection.GetSchemaName());
-                        bo.HU("hidden", StringHelper.qa(be));
-                        bo.HU("other:frombasetype", StringHelper.qa(bf));
-                        bo.HU("other:datasourcedatatype", bb.mY("type") + "_id");
-                        bo.HU("other:displayname", bk);
-                        bo.HU("Filterable", bb.mY("filterable"));
-                        bo.HU("IsKey", StringHelper.qa(bc));
-                        bo.HU("IsReadOnly", StringHelper.qa(StringHelper.ToBoolean(bb.mY("readonly"), false)));
-                        bo.HU("internalcolumnname", bm);
-                        bo.HU("ColumnName", bk);
-                        bo.HU("Description", "The id value of " + bm + ".");
-                        bo.HU("DataTypeName", "int");
-                        bo.HU("IsNullable", StringHelper.qa(!bc));
+                        bo.SetValue("BaseCatalogName", this.connection.GetCatalogName());
+                        bo.SetValue("BaseSchemaName", this.connection.GetSchemaName());
+                        bo.SetValue("hidden", StringHelper.qa(be));
+                        bo.SetValue("other:frombasetype", StringHelper.qa(bf));
+                        bo.SetValue("other:datasourcedatatype", bb.GetValue("type") + "_id");
+                        bo.SetValue("other:displayname", bk);
+                        bo.SetValue("Filterable", bb.GetValue("filterable"));
+                        bo.SetValue("IsKey", StringHelper.qa(bc));
+                        bo.SetValue("IsReadOnly", StringHelper.qa(StringHelper.ToBoolean(bb.GetValue("readonly"), false)));
+                        bo.SetValue("internalcolumnname", bm);
+                        bo.SetValue("ColumnName", bk);
+                        bo.SetValue("Description", "The id value of " + bm + ".");
+                        bo.SetValue("DataTypeName", "int");
+                        bo.SetValue("IsNullable", StringHelper.qa(!bc));
                         k.Add(bo);
                         if (l.l(bk) == null) {
                             ItemList<ConnectionParameters> bq = new ItemList<ConnectionParameters>();
                             bq.Add(bo);
-                            l.N(bo.mY("other:displayname"), bq);
+                            l.N(bo.GetValue("other:displayname"), bq);
                         }
                         else {
                             ItemList<ConnectionParameters> bq = l.l(bk);
@@ -258,15 +258,15 @@ namespace SharePointDataProvider {
                     ItemList<ConnectionParameters> cb = l.l(by);
                     for (int ce = 0; ce < cb.Hm(); ce++) {
                         ConnectionParameters bo = cb.am(ce);
-                        string cf = bo.mY("other:displayname");
-                        if (ak && af && StringHelper.ToBoolean(bo.mY("other:frombasetype"), false)) {
-                            cf = cf + "_" + bo.mY("internalcolumnname");
+                        string cf = bo.GetValue("other:displayname");
+                        if (ak && af && StringHelper.ToBoolean(bo.GetValue("other:frombasetype"), false)) {
+                            cf = cf + "_" + bo.GetValue("internalcolumnname");
                         }
                         else if (ce > 0) {
                             cf = cf + (ce + 1);
                         }
-                        bo.HU("other:displayname", cf);
-                        bo.HU("ColumnName", cf);
+                        bo.SetValue("other:displayname", cf);
+                        bo.SetValue("ColumnName", cf);
                     }
                 }
             }
@@ -314,7 +314,7 @@ namespace SharePointDataProvider {
         /// Key fields go to the front of the batch, so keys come before other columns.
         /// </summary>
         public void OnResultReceived(ConnectionParameters a) {
-            if (StringHelper.ToBoolean(a.mY("iskey"), false)) {
+            if (StringHelper.ToBoolean(a.GetValue("iskey"), false)) {
                 pendingBatch.X(a, 0);
             }
             else {

@@ -107,7 +107,7 @@ namespace SharePointDataProvider
         private TableInfo[] ReadTables(string tableType, string name)
         {
             ConnectionParameters input = new ConnectionParameters();
-            input.HU("TableType", tableType);
+            input.SetValue("TableType", tableType);
             List<TableInfo> tables = new List<TableInfo>();
             foreach (ScriptItem row in RunScript("SYS_TABLES.RSD", input))
             {
@@ -140,7 +140,7 @@ namespace SharePointDataProvider
                 return attrs.ToArray();
             }
             ConnectionParameters input = new ConnectionParameters();
-            input.HU("TableName", table);
+            input.SetValue("TableName", table);
             List<ColumnInfo> columns = new List<ColumnInfo>();
             foreach (ScriptItem row in RunScript("SYS_TABLECOLUMNS.RSD", input))
             {
@@ -247,12 +247,12 @@ namespace SharePointDataProvider
             ConnectionParameters item = new ConnectionParameters(), settings = new ConnectionParameters();
             foreach (KeyValuePair<string, string> property in properties)
             {
-                settings.HU(property.Key, property.Value);
-                if (!own(property.Key)) item.HU(property.Key, property.Value);
+                settings.SetValue(property.Key, property.Value);
+                if (!own(property.Key)) item.SetValue(property.Key, property.Value);
             }
             context.SetItem("_connection", settings);
-            if (!own("siteurl")) item.HU("siteurl", GetConnectionProperty("URL"));
-            if (!own("url")) item.HU("url", GetConnectionProperty("URL"));
+            if (!own("siteurl")) item.SetValue("siteurl", GetConnectionProperty("URL"));
+            if (!own("url")) item.SetValue("url", GetConnectionProperty("URL"));
             if (input != null)
             {
                 item.CopyFrom(input);

@@ -13,7 +13,7 @@ namespace SharePointDataProvider
         private bool vector;
 
         /// <summary>Sets the attribute; "name#" adds a value after the ones name holds.</summary>
-        public void HU(string name, string value)
+        public void SetValue(string name, string value)
         {
             SetAttr(name, value);
         }
@@ -25,7 +25,7 @@ namespace SharePointDataProvider
         }
 
         /// <summary>The attribute's value, or null.</summary>
-        public string mY(string name)
+        public string GetValue(string name)
         {
             return GetAttr(name);
         }

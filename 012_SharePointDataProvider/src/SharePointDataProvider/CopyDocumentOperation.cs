@@ -59,17 +59,17 @@ row.s("_dlc_DocIdUrl"));
             int metadataCount = request.mH("MetadataName");
             if (this.returnId)
             {
-                parameters.HU("ReturnID", "True");
+                parameters.SetValue("ReturnID", "True");
             }
             string newLibrary = request.mV("NewLibrary");
             string documentName = request.mV("DocumentName");
-            parameters.HU("Library", library);
-            parameters.HU("list", library);
-            parameters.HU("DocumentName", documentName);
-            parameters.HU("NewDocumentName", request.mV("NewDocumentName"));
-            parameters.HU("NewLibrary", newLibrary);
-            parameters.HU("NewList", newLibrary);
-            parameters.HU("operationname", "spsCopyDocument");
+            parameters.SetValue("Library", library);
+            parameters.SetValue("list", library);
+            parameters.SetValue("DocumentName", documentName);
+            parameters.SetValue("NewDocumentName", request.mV("NewDocumentName"));
+            parameters.SetValue("NewLibrary", newLibrary);
+            parameters.SetValue("NewList", newLibrary);
+            parameters.SetValue("operationname", "spsCopyDocument");
             ((DefinitionRegistrar)(object)request).Go(new SharePointOperationDispatcher(), parameters, this);
             // Switched only after the copy call has returned, so any callback from now on is
             // treated as a metadata row.
@@ -122,8 +122,8 @@ string documentName)
             {
                 ConnectionParameters parameters = RecordFactory.A();
                 string table = SqlOperationBase.GetLastSegment(library);
-                parameters.HU("operationname", "spsListItems");
-                parameters.HU("table", table);
+                parameters.SetValue("operationname", "spsListItems");
+                parameters.SetValue("table", table);
                 EvdeFen.Sql.SqlBuilder builder = EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
                 builder.SetStatement(new EvdeFen.Sql.SqlSelectStatement((EvdeFen.Sql.Dialect)null));
                 EvdeFen.Sql.SqlTable sqlTable = new EvdeFen.Sql.SqlTable(table);
@@ -159,7 +159,7 @@ EvdeFen.Sql.SqlValueExpression(new EvdeFen.Sql.SqlValue(EvdeFen.Sql.SqlValueType
                     while (names.MoveNext())
                     {
                         string name = names.Current;
-                        result.N(name, sourceItem.mY(name));
+                        result.N(name, sourceItem.GetValue(name));
                     }
                 }
                 finally

@@ -40,10 +40,10 @@ namespace SharePointDataProvider
 		public void ProcessResponse(RequestContext requestObject)
 		{
 			ConnectionParameters user = requestObject.mr();
-			string id = user.mY("Id");
-			string title = user.mY("Title");
-			string email = user.mY("Email");
-			string isSiteAdmin = user.mY("IsSiteAdmin");
+			string id = user.GetValue("Id");
+			string title = user.GetValue("Title");
+			string email = user.GetValue("Email");
+			string isSiteAdmin = user.GetValue("IsSiteAdmin");
 			user.mo("*");
 			requestObject.ab("Id", id);
 			requestObject.ab("Title", title);

@@ -47,11 +47,11 @@ namespace SharePointDataProvider
                         // in the request parameters, typically from WHERE key = value.
                         if (column.GetIsKey())
                         {
-                            if (requestParams.mY(columnName) == null)
+                            if (requestParams.GetValue(columnName) == null)
                             {
                                 throw ExceptionFactory.R("SharePoint Exception", "Specify the {0} to delete data from {1}.", new object[] { columnName, tableName });
                             }
-                            itemId = requestParams.mY(columnName);
+                            itemId = requestParams.GetValue(columnName);
                             break;
                         }
                     }
@@ -60,12 +60,12 @@ namespace SharePointDataProvider
                 {
                     throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
                 }
-                requestParams.HU("itemid", itemId);
+                requestParams.SetValue("itemid", itemId);
                 if (!ExceptionHelper.IsNullOrEmpty(context.mV("fileref")))
                 {
-                    requestParams.HU("fileref", context.mV("fileref"));
+                    requestParams.SetValue("fileref", context.mV("fileref"));
                 }
-                requestParams.HU("list", listName);
+                requestParams.SetValue("list", listName);
                 ((DefinitionRegistrar)(object)context).aT(new DeleteItemOperation(), requestParams);
             }
             else

@@ -29,12 +29,12 @@ namespace SharePointDataProvider
             {
                 request.ac("FileDownloadStream", fileParameter);
             }
-            parameters.HU("LocalFile", localFile);
-            parameters.HU("Library", library);
-            parameters.HU("list", library);
-            parameters.HU("Name", request.mV("Name"));
-            parameters.HU("RemoteFile", request.mV("RemoteFile"));
-            parameters.HU("operationname", "spsDownloadDocument");
+            parameters.SetValue("LocalFile", localFile);
+            parameters.SetValue("Library", library);
+            parameters.SetValue("list", library);
+            parameters.SetValue("Name", request.mV("Name"));
+            parameters.SetValue("RemoteFile", request.mV("RemoteFile"));
+            parameters.SetValue("operationname", "spsDownloadDocument");
             ((DefinitionRegistrar)(object)request).Go(new SharePointOperationDispatcher(), parameters, this);
         }
     }

@@ -26,9 +26,9 @@ namespace SharePointDataProvider
 			httpReqData.j();
 			if (httpReqData.e() == 200)
 			{
-				requestObject.mr().HU("Status", "Success");
+				requestObject.mr().SetValue("Status", "Success");
 			} else {
-				requestObject.mr().HU("Status", "Failure");
+				requestObject.mr().SetValue("Status", "Failure");
 			}
 
 			requestObject.mV();

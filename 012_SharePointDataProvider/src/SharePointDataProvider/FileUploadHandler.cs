@@ -46,7 +46,7 @@ namespace SharePointDataProvider
 			this.returnId = StringHelper.ToBoolean(iRestCall.mV("ReturnID"), false);
 			if (this.returnId)
 			{
-				restMethodCallParameters.HU("ReturnID", "True");
+				restMethodCallParameters.SetValue("ReturnID", "True");
 			}
 			string restParameter = iRestCall.mV("File");
 			string restParameter2 = iRestCall.mV("FileContent");
@@ -61,12 +61,12 @@ namespace SharePointDataProvider
 			{
 				throw new ConnectorException("500", "One of File or FileContent must be specified.");
 			}
-			restMethodCallParameters.HU("File", restParameter);
-			restMethodCallParameters.HU("FileContent", restParameter2);
-			restMethodCallParameters.HU("Library", text);
-			restMethodCallParameters.HU("list", text);
-			restMethodCallParameters.HU("Name", iRestCall.mV("Name"));
-			restMethodCallParameters.HU("operationname", "spsUploadDocument");
+			restMethodCallParameters.SetValue("File", restParameter);
+			restMethodCallParameters.SetValue("FileContent", restParameter2);
+			restMethodCallParameters.SetValue("Library", text);
+			restMethodCallParameters.SetValue("list", text);
+			restMethodCallParameters.SetValue("Name", iRestCall.mV("Name"));
+			restMethodCallParameters.SetValue("operationname", "spsUploadDocument");
 			((DefinitionRegistrar)iRestCall).Go(new SharePointOperationDispatcher(), restMethodCallParameters, this);
 			// Metadata is applied only when the upload returned an ID and at least one
 			// MetadataName was given. Names and values must come in equal numbers.

@@ -66,7 +66,7 @@ namespace SharePointDataProvider
 		public void ProcessResponse(RequestContext requestObject)
 		{
 			// Set constants.
-			string uniqueId = requestObject.mr().mY("UniqueId");
+			string uniqueId = requestObject.mr().GetValue("UniqueId");
 			
 			// Remove irrelevant info.
 			requestObject.mr().mP().Clear();

@@ -60,11 +60,11 @@ namespace SharePointDataProvider
         public virtual void w(RequestContext context)
         {
             HttpRequest request = new HttpRequest(requestSettings);
-            request.wT(requestSettings.mY("url"));
+            request.wT(requestSettings.GetValue("url"));
             request.qj("application/atom+xml");
-            if (!StringHelper.IsNullOrEmpty(requestSettings.mY("header:name")))
+            if (!StringHelper.IsNullOrEmpty(requestSettings.GetValue("header:name")))
             {
-                request.GetHeaders()[requestSettings.mY("header:name")] = requestSettings.mY("header:value");
+                request.GetHeaders()[requestSettings.GetValue("header:name")] = requestSettings.GetValue("header:value");
             }
             HttpResponseReader reader = new HttpResponseReader(request);
             string text = reader.Send("GET");
@@ -72,7 +72,7 @@ namespace SharePointDataProvider
             {
                 throw new ConnectorException(reader.e().ToString(), "Unrecognized response from the server: " + reader.e() + ".");
             }
-            string repeat = requestSettings.mY("repeatElementXPath");
+            string repeat = requestSettings.GetValue("repeatElementXPath");
             if (StringHelper.IsNullOrEmpty(repeat))
             {
                 return;
@@ -113,9 +113,9 @@ namespace SharePointDataProvider
         {
             foreach (System.Xml.XmlAttribute attribute in element.Attributes)
             {
-                if (attribute.Prefix != "xmlns" && attribute.LocalName != "xmlns" && path.Length > 0 && row.mY(path + "@" + attribute.LocalName) == null)
+                if (attribute.Prefix != "xmlns" && attribute.LocalName != "xmlns" && path.Length > 0 && row.GetValue(path + "@" + attribute.LocalName) == null)
                 {
-                    row.HU(path + "@" + attribute.LocalName, attribute.Value);
+                    row.SetValue(path + "@" + attribute.LocalName, attribute.Value);
                 }
             }
             bool leaf = true;
@@ -128,9 +128,9 @@ namespace SharePointDataProvider
                     Flatten(childElement, path.Length == 0 ? childElement.LocalName : path + "_" + childElement.LocalName, row);
                 }
             }
-            if (leaf && path.Length > 0 && row.mY(path) == null)
+            if (leaf && path.Length > 0 && row.GetValue(path) == null)
             {
-                row.HU(path, element.InnerText);
+                row.SetValue(path, element.InnerText);
             }
         }
 
@@ -157,9 +157,9 @@ namespace SharePointDataProvider
             request.wT(url);
             request.qj("application/json;odata=verbose");
             request.O("application/json;odata=verbose");
-            if (!StringHelper.IsNullOrEmpty(requestSettings.mY("header:name")))
+            if (!StringHelper.IsNullOrEmpty(requestSettings.GetValue("header:name")))
             {
-                request.GetHeaders()[requestSettings.mY("header:name")] = requestSettings.mY("header:value");
+                request.GetHeaders()[requestSettings.GetValue("header:name")] = requestSettings.GetValue("header:value");
             }
             if (method != "POST")
             {

@@ -39,8 +39,8 @@ namespace SharePointDataProvider
                     throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(exp));
                 }
                 // Build the SPS request.
-                requestParams.HU("id", itemId);
-                requestParams.HU("list", listname);
+                requestParams.SetValue("id", itemId);
+                requestParams.SetValue("list", listname);
                 try
                 {
                     // Add a place-holder for the columns and the column values
@@ -90,11 +90,11 @@ namespace SharePointDataProvider
                         // given.
                         if (!columnInfo.GetIsReadonly() && valueString != null)
                         {
-                            requestParams.HU("name#", columnInfo.GetExtraInfo("internalcolumnname"));
-                            requestParams.HU("value#", valueString);
+                            requestParams.SetValue("name#", columnInfo.GetExtraInfo("internalcolumnname"));
+                            requestParams.SetValue("value#", valueString);
                             // The data type is sent as its string form so the service can
                             // interpret the value text.
-                            requestParams.HU("format#", "" + columnInfo.GetDataType());
+                            requestParams.SetValue("format#", "" + columnInfo.GetDataType());
                         }
                     }
                 }

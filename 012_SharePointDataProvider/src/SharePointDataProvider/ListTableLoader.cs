@@ -28,25 +28,25 @@ namespace SharePointDataProvider
 			((HandlerBase)this).d(requestObject);
 			ddp = false;
 			AuthSettingsProvider.ConfigureConnection((IDataConnection)siteConnection, requestObject, requestSettings);
-			requestSettings.HU("url", siteUrl + "_api");
+			requestSettings.SetValue("url", siteUrl + "_api");
 			
 			lists = new ItemList<ConnectionParameters>();
-			requestSettings.HU("url", siteUrl + "_api/lists");
-			requestSettings.HU("repeatElementXPath", "/feed/entry/");
+			requestSettings.SetValue("url", siteUrl + "_api/lists");
+			requestSettings.SetValue("repeatElementXPath", "/feed/entry/");
 			handlerContext.Go(new ListCollectionReader(), requestSettings, this);
 			
 			// Process the lists.
 			foreach (ConnectionParameters list in lists)
 			{
-				string listTitle = list.mY("content_properties_title");
-				string entityType = list.mY("content_properties_ListItemEntityTypeFullName");
+				string listTitle = list.GetValue("content_properties_title");
+				string entityType = list.GetValue("content_properties_ListItemEntityTypeFullName");
 				if (StringHelper.y(entityType, "SP.Data.", true))
 				{
 					entityType = StringHelper.Replace(entityType, @"SP.Data.", "");
 				}
-				string href = siteUrl + "_api/" + list.mY("link@href") + "/Items";
+				string href = siteUrl + "_api/" + list.GetValue("link@href") + "/Items";
 				this.WriteTable(requestObject, listTitle, href, @"EntitySet",
-				       entityType, list.mY("content_properties_EntityTypeName"), list.mY("content_properties_ItemCount"));
+				       entityType, list.GetValue("content_properties_EntityTypeName"), list.GetValue("content_properties_ItemCount"));
 			}
 		}
 

@@ -48,7 +48,7 @@ namespace SharePointDataProvider
         /// </summary>
         protected internal void y(RequestContext context)
         {
-            System.Xml.XmlDocument document = GetXml(requestSettings.mY("url") + "/$metadata", "application/xml");
+            System.Xml.XmlDocument document = GetXml(requestSettings.GetValue("url") + "/$metadata", "application/xml");
             System.Collections.Generic.Dictionary<string, TableDefinition> types = new System.Collections.Generic.Dictionary<string, TableDefinition>();
             foreach (System.Xml.XmlElement entity in document.GetElementsByTagName("EntityType", "*"))
             {

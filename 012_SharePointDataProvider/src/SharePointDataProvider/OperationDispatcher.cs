@@ -14,7 +14,7 @@ namespace SharePointDataProvider {
             if (StringHelper.EqualsIgnoreCase(ab, "GetOAuthAccessToken")) {
                 // A client-credentials grant is used only when the grant type is CLIENT and the
                 // auth scheme is SharePointOAuth; every other case uses the refresh-token grant.
-                if (StringHelper.EqualsIgnoreCase(requestSettings.mY("granttype"), "CLIENT") && StringHelper.EqualsIgnoreCase(siteConnection.GetConnectionProperty("authscheme"), "SharePointOAuth")) {
+                if (StringHelper.EqualsIgnoreCase(requestSettings.GetValue("granttype"), "CLIENT") && StringHelper.EqualsIgnoreCase(siteConnection.GetConnectionProperty("authscheme"), "SharePointOAuth")) {
                     f.aT(new ClientCredentialsGrant(), requestSettings);
                 }
                 else {
@@ -26,7 +26,7 @@ namespace SharePointDataProvider {
             }
             else if (StringHelper.EqualsIgnoreCase(ab, "RefreshOAuthAccessToken")) {
                 // Refreshing forces the grant type to REFRESH, whatever the caller passed.
-                requestSettings.HU("granttype", "REFRESH");
+                requestSettings.SetValue("granttype", "REFRESH");
                 f.aT(new RefreshTokenGrant(), requestSettings);
             }
             else if (StringHelper.EqualsIgnoreCase(ab, "DownloadDocument")) {

@@ -17,7 +17,7 @@ namespace SharePointDataProvider
             try
             {
                 SqlParser parser = SqlParser.Parse(query);
-                result.HU("statementtype", parser.GetStatement().GetType().Name);
+                result.SetValue("statementtype", parser.GetStatement().GetType().Name);
             }
             catch (Exception ex)
             {

@@ -70,7 +70,7 @@ namespace SharePointDataProvider
                     System.Xml.XmlElement updated = element["updated", element.NamespaceURI];
                     if (updated != null)
                     {
-                        row.HU("Updated", updated.InnerText);
+                        row.SetValue("Updated", updated.InnerText);
                     }
                     foreach (System.Xml.XmlElement properties in element.GetElementsByTagName("properties", "*"))
                     {
@@ -78,13 +78,13 @@ namespace SharePointDataProvider
                         {
                             if (property is System.Xml.XmlElement && !StringHelper.EqualsIgnoreCase(((System.Xml.XmlElement)property).GetAttribute("null", "http://schemas.microsoft.com/ado/2007/08/dataservices/metadata"), "true"))
                             {
-                                row.HU(StringHelper.qd(XmlNameDecoder.Decode(property.LocalName), " ", ""), property.InnerText);
+                                row.SetValue(StringHelper.qd(XmlNameDecoder.Decode(property.LocalName), " ", ""), property.InnerText);
                             }
                         }
                     }
                     foreach (ColumnInfo column in reflected)
                     {
-                        row.HU(column.GetColumnName(), CacheWriter.gs(statement.GetCriteria(), column.GetColumnName()));
+                        row.SetValue(column.GetColumnName(), CacheWriter.gs(statement.GetCriteria(), column.GetColumnName()));
                     }
                     if (b == null || b.ClientMatches(row))
                     {

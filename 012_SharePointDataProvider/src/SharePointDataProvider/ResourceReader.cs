@@ -42,13 +42,13 @@ namespace SharePointDataProvider
             foreach (ScriptInfoField field in list)
             {
                 ConnectionParameters item = new ConnectionParameters();
-                item.HU("info:name", field.Name);
-                item.HU("info:type", type);
-                item.HU("info:datatype", field.Get("xs:type") ?? "string");
-                item.HU("info:iskey", field.Get("key") ?? "false");
-                item.HU("info:description", field.Description);
-                item.HU("other:internalcolumnname", field.Get("other:internalcolumnname"));
-                item.HU("other:reflectvalue", field.Get("other:reflectvalue"));
+                item.SetValue("info:name", field.Name);
+                item.SetValue("info:type", type);
+                item.SetValue("info:datatype", field.Get("xs:type") ?? "string");
+                item.SetValue("info:iskey", field.Get("key") ?? "false");
+                item.SetValue("info:description", field.Description);
+                item.SetValue("other:internalcolumnname", field.Get("other:internalcolumnname"));
+                item.SetValue("other:reflectvalue", field.Get("other:reflectvalue"));
                 fields.Add(item);
             }
         }

@@ -5,7 +5,7 @@ namespace SharePointDataProvider {
             d(f);
             AuthSettingsProvider.ConfigureConnection(siteConnection, f, requestSettings);
             // Requests go to the site's _api endpoint.
-            requestSettings.HU("url", siteUrl + "_api");
+            requestSettings.SetValue("url", siteUrl + "_api");
             l(f);
         }
     }

@@ -8,7 +8,7 @@ namespace SharePointDataProvider {
             this.ddq = false;
             this.dej = false;
             AuthSettingsProvider.ConfigureConnection(this.siteConnection, f, this.requestSettings);
-            this.requestSettings.HU("url", this.siteUrl + "_api");
+            this.requestSettings.SetValue("url", this.siteUrl + "_api");
             this.w(f);
         }
     }

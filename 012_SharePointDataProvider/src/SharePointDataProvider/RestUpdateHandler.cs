@@ -6,7 +6,7 @@ namespace SharePointDataProvider {
             d(f);
             this.ddp = false;
             AuthSettingsProvider.ConfigureConnection(siteConnection, f, requestSettings);
-            requestSettings.HU("url", siteUrl + "_api");
+            requestSettings.SetValue("url", siteUrl + "_api");
             SqlParser ab = (SqlParser)f.mb("query");
             // A batch update driven by a select must be filtered by at least one key column, or it
             // is rejected before any request is sent.

@@ -62,9 +62,9 @@ namespace SharePointDataProvider
 
             if (tablesInfo.s(tableName) && StringHelper.ToBoolean(tablesInfo.GJ(tableName, "isversionview"), false))
             {
-                requestParams.HU("originaltablename", tablesInfo.GJ(tableName, "originaltablename"));
-                requestParams.HU("listid", tablesInfo.GJ(tableName, "originaltableid"));
-                String id = requestParams.mY("id");
+                requestParams.SetValue("originaltablename", tablesInfo.GJ(tableName, "originaltablename"));
+                requestParams.SetValue("listid", tablesInfo.GJ(tableName, "originaltableid"));
+                String id = requestParams.GetValue("id");
                 // With no id given, the ids to read come from the original list, starting after
                 // the incoming "rows@next" marker. The marker found there is kept for the last
                 // output row.
@@ -102,7 +102,7 @@ namespace SharePointDataProvider
             // Marks which columns are calculated so that their "prefix;#" value form can be cut
             // down before output.
             bool[] headerIsCal;
-            string edition = requestParams.mY("edition");
+            string edition = requestParams.GetValue("edition");
             // Throws when no edition parameter is present.
             bool isOnline = edition.Equals("sharepointonline") || edition.Equals("online");
             try
@@ -127,16 +127,16 @@ namespace SharePointDataProvider
                     headerContent.h(info.GetColumnName(), columnCounter);
                     headerIsCal[columnCounter] = StringHelper.Z(info.GetExtraInfo("other:datasourcedatatype"), "Calculate", true);
 
-                    requestParams.HU("internalname#", internalname);
+                    requestParams.SetValue("internalname#", internalname);
                     if (wildcardSelect)
                     {
                         //When user uses wildcard, save all of the values in select.
-                        requestParams.HU("fieldName#", dataSource);
+                        requestParams.SetValue("fieldName#", dataSource);
                     }
                     else if (selectedColumns.Contains((info.GetColumnName().ToLower())))
                     {
                         //Otherwise save only the selected fields.
-                        requestParams.HU("fieldName#", dataSource);
+                        requestParams.SetValue("fieldName#", dataSource);
                     }
                     columnCounter++;
                 }
@@ -152,7 +152,7 @@ namespace SharePointDataProvider
             //One request is sent per item.
             for (int i = 0; i < itemIds.w(); i++)
             {
-                requestParams.HU("itemid", itemIds.I(i));
+                requestParams.SetValue("itemid", itemIds.I(i));
                 //Start to clear cache at each row.
                 pendingBatch.Clear();
 
@@ -238,15 +238,15 @@ namespace SharePointDataProvider
         /// <returns>The collector holding the item ids and the latest item marker.</returns>
         private ItemCollector GetChangedItems()
         {
-            requestParams.HU("list", requestParams.mY("originaltablename"));
-            requestParams.HU("fields", "ID");
+            requestParams.SetValue("list", requestParams.GetValue("originaltablename"));
+            requestParams.SetValue("fields", "ID");
             // Asks only for the ID field, mapped as internal name "ID" at position 0.
             requestParams.WW("internalname", "ID", 0);
 
             //Get the lastest change version number for updation filter.
-            if (!StringHelper.IsNullOrEmpty(requestParams.mY("rows@next")))
+            if (!StringHelper.IsNullOrEmpty(requestParams.GetValue("rows@next")))
             {
-                requestParams.HU("itemmarker", requestParams.mY("rows@next"));
+                requestParams.SetValue("itemmarker", requestParams.GetValue("rows@next"));
             }
 
             ItemCollector rowIdsToReturn = new ItemCollector();
@@ -263,9 +263,9 @@ namespace SharePointDataProvider
             String LastVersion = "";
             public void OnResultReceived(ConnectionParameters rowData)
             {
-                ItemIds.Add((rowData).mY("id"));
+                ItemIds.Add((rowData).GetValue("id"));
 
-                string markerCandidate = rowData.mY("itemmarker");
+                string markerCandidate = rowData.GetValue("itemmarker");
                 if (StringHelper.IsNullOrEmpty(markerCandidate) == false && (StringHelper.IsNullOrEmpty(LastVersion) == true || !StringHelper.EqualsIgnoreCase(LastVersion, markerCandidate)))
                 {
                     LastVersion = markerCandidate;

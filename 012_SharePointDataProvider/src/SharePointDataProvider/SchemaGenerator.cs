@@ -23,7 +23,7 @@ namespace SharePointDataProvider
             ConnectionInfo connection = (ConnectionInfo)request.mb("connection");
             SharePointAuthHelper.ApplyConnectionProperties(request, parameters, connection);
             string table = request.mV("table");
-            parameters.HU("list", table);
+            parameters.SetValue("list", table);
             this.columns = new ValueList();
             ((DefinitionRegistrar)(object)request).Go(new ListItemsOperation(), parameters, this);
             string description = context.mV("TableDescription");
@@ -93,10 +93,10 @@ namespace SharePointDataProvider
         public void OnResultReceived(ConnectionParameters result)
         {
             SchemaGenerator.ColumnDefinition column = new SchemaGenerator.ColumnDefinition();
-            column.SharePointType = result.mY("type");
-            column.InternalName = result.mY("name");
-            column.DisplayName = result.mY("displayname");
-            column.IsRequired = ExceptionHelper.ToBoolean(result.mY("isrequired"), false);
+            column.SharePointType = result.GetValue("type");
+            column.InternalName = result.GetValue("name");
+            column.DisplayName = result.GetValue("displayname");
+            column.IsRequired = ExceptionHelper.ToBoolean(result.GetValue("isrequired"), false);
             column.Description = "An automatically generated column representing the " + column.DisplayName + " field in SharePoint.";
             this.columns.Add(column);
         }

@@ -11,7 +11,7 @@ namespace SharePointDataProvider
         {
             Initialize(context);
             SqlTable table = queryParser.GetStatement().GetTable();
-            string edition = StringHelper.qd(requestParams.mY("edition"), "");
+            string edition = StringHelper.qd(requestParams.GetValue("edition"), "");
             string tableName = table.GetName();
             int rowsPushed;
             StatementStateStore stateStore = (StatementStateStore)context.mb("statestore");
@@ -25,19 +25,19 @@ namespace SharePointDataProvider
                 stateStore.Set("rowspushed", rowCounter);
             }
             rowsPushed = ((RowCounter)rowCounter).GetCount();
-            requestParams.HU("tablename", tableName);
+            requestParams.SetValue("tablename", tableName);
             bool isExternalList = false;
             try
             {
                 ISchemaRecord schema = this.connection.B(table.GetCatalog(), table.GetSchema(), tableName);
                 if (schema.s(tableName))
                 {
-                    requestParams.HU("list", schema.GJ(tableName, "internaltablename"));
-                    requestParams.HU("query:table", schema.GJ(tableName, "internaltablename"));
+                    requestParams.SetValue("list", schema.GJ(tableName, "internaltablename"));
+                    requestParams.SetValue("query:table", schema.GJ(tableName, "internaltablename"));
                     string baseTemplate = StringHelper.qd(schema.GJ(tableName, "basetemplate"), "");
                     if (baseTemplate.Equals("Events"))
                     {
-                        requestParams.HU("expandrecurrence", "True");
+                        requestParams.SetValue("expandrecurrence", "True");
                         expandRecurrence = true;
                     }
                     else if (baseTemplate.Equals("ExternalList"))
@@ -59,14 +59,14 @@ namespace SharePointDataProvider
             }
             // When the schema has no internal name for the table, the SQL table name is sent as
             // the list name.
-            if (StringHelper.IsNullOrEmpty(requestParams.mY("list")))
+            if (StringHelper.IsNullOrEmpty(requestParams.GetValue("list")))
             {
-                requestParams.HU("list", tableName);
-                requestParams.HU("query:table", tableName);
+                requestParams.SetValue("list", tableName);
+                requestParams.SetValue("query:table", tableName);
             }
             if (!StringHelper.IsNullOrEmpty(context.mV("id")))
             {
-                requestParams.HU("rec:id", context.mV("id"));
+                requestParams.SetValue("rec:id", context.mV("id"));
             }
             if (queryParser != null && queryParser.GetSelect().GetLimitExpr() != null)
             {
@@ -74,13 +74,13 @@ namespace SharePointDataProvider
             }
             // A marker from the previous page continues the paging. An external list without a
             // marker starts with "Paged=TRUE" instead.
-            if (!StringHelper.IsNullOrEmpty(requestParams.mY("rows@next")))
+            if (!StringHelper.IsNullOrEmpty(requestParams.GetValue("rows@next")))
             {
-                requestParams.HU("itemmarker", requestParams.mY("rows@next"));
+                requestParams.SetValue("itemmarker", requestParams.GetValue("rows@next"));
             }
             else if (isExternalList)
             {
-                requestParams.HU("itemmarker", "Paged=TRUE");
+                requestParams.SetValue("itemmarker", "Paged=TRUE");
             }
             // Earlier pages have already delivered the full LIMIT, so no further request is sent
             // and no rows are added.
@@ -113,7 +113,7 @@ namespace SharePointDataProvider
                         columnNames.h(internalName.ToLower(), names);
                         columnTypes.h(internalName.ToLower(), types);
                     }
-                    requestParams.HU("internalname#", internalName);
+                    requestParams.SetValue("internalname#", internalName);
                 }
             }
             catch (Exception ex)
@@ -126,26 +126,26 @@ namespace SharePointDataProvider
             {
                 columnCache = new ColumnCache(CacheWriter.O((IDataConnection)this.connection, table.GetCatalog(), table.GetSchema(), queryParser.GetStatement().GetResolvedTableName(table.GetName())));
                 bool useDefaultView = true;
-                string viewId = requestParams.mY("viewid");
+                string viewId = requestParams.GetValue("viewid");
                 if (!StringHelper.IsNullOrEmpty(viewId))
                 {
                     useDefaultView = false;
                 }
-                if (!StringHelper.IsNullOrEmpty(requestParams.mY("CAMLQuery")))
+                if (!StringHelper.IsNullOrEmpty(requestParams.GetValue("CAMLQuery")))
                 {
-                    requestParams.HU("filter", requestParams.mY("CAMLQuery"));
+                    requestParams.SetValue("filter", requestParams.GetValue("CAMLQuery"));
                 }
                 else
                 {
-                    requestParams.HU("filter", base.fieldValues.BuildViewQuery("CAMLQuery", this.queryParser.GetSelect(), columnCache, requestParams.mY("edition"), useDefaultView, this.isOnlineLargeList, includeLookups));
+                    requestParams.SetValue("filter", base.fieldValues.BuildViewQuery("CAMLQuery", this.queryParser.GetSelect(), columnCache, requestParams.GetValue("edition"), useDefaultView, this.isOnlineLargeList, includeLookups));
                 }
                 if (!StringHelper.IsNullOrEmpty(context.mV("SPSelectColumns")))
                 {
-                    requestParams.HU("fields", context.mV("SPSelectColumns"));
+                    requestParams.SetValue("fields", context.mV("SPSelectColumns"));
                 }
                 else
                 {
-                    requestParams.HU("fields", base.fieldValues.BuildViewQuery("SPSelectColumns", this.queryParser.GetSelect(), columnCache, requestParams.mY("edition"), useDefaultView, this.isOnlineLargeList, includeLookups));
+                    requestParams.SetValue("fields", base.fieldValues.BuildViewQuery("SPSelectColumns", this.queryParser.GetSelect(), columnCache, requestParams.GetValue("edition"), useDefaultView, this.isOnlineLargeList, includeLookups));
                 }
             }
             catch (Exception ex)
@@ -154,7 +154,7 @@ namespace SharePointDataProvider
             }
             if (!StringHelper.IsNullOrEmpty(context.mV("QueryOptions")))
             {
-                requestParams.HU("queryoptions", context.mV("QueryOptions"));
+                requestParams.SetValue("queryoptions", context.mV("QueryOptions"));
             }
             if (!StringHelper.IsNullOrEmpty(this.connection.GetConnectionProperty("pagesize")))
             {
@@ -165,7 +165,7 @@ namespace SharePointDataProvider
                 {
                     pageSize = this.maxRows - rowsPushed;
                 }
-                requestParams.HU("maxresults", pageSize.ToString());
+                requestParams.SetValue("maxresults", pageSize.ToString());
             }
             // OnResultReceived appends to pendingBatch, so it is cleared first to keep rows from an
             // earlier call out of this page.
@@ -478,7 +478,7 @@ namespace SharePointDataProvider
                 {
                     throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
                 }
-                requestParams.HU("list", listName);
+                requestParams.SetValue("list", listName);
                 // Columns named in this comma-separated, lowercased list are sent with an empty
                 // value, which takes priority over any value in the statement.
                 string clearedText = this.fieldValues.d(this.queryParser.GetStatement()).ToLower();
@@ -500,15 +500,15 @@ namespace SharePointDataProvider
                             string newValue = CacheWriter.gc(statementColumns, columnName);
                             if (clearedColumns.IndexOf(columnName.ToLower()) != -1)
                             {
-                                requestParams.HU("name#", column.GetExtraInfo("internalcolumnname"));
-                                requestParams.HU("value#", "");
-                                requestParams.HU("format#", column.GetDataType().ToString());
+                                requestParams.SetValue("name#", column.GetExtraInfo("internalcolumnname"));
+                                requestParams.SetValue("value#", "");
+                                requestParams.SetValue("format#", column.GetDataType().ToString());
                             }
                             else if (newValue != null)
                             {
-                                requestParams.HU("name#", column.GetExtraInfo("internalcolumnname"));
-                                requestParams.HU("value#", newValue);
-                                requestParams.HU("format#", column.GetDataType().ToString());
+                                requestParams.SetValue("name#", column.GetExtraInfo("internalcolumnname"));
+                                requestParams.SetValue("value#", newValue);
+                                requestParams.SetValue("format#", column.GetDataType().ToString());
                             }
                         }
                         else
@@ -518,9 +518,9 @@ namespace SharePointDataProvider
                             // earlier one.
                             if (column.GetIsKey() && !columnName.Equals("FileRef"))
                             {
-                                if (requestParams.mY(columnName) != null)
+                                if (requestParams.GetValue(columnName) != null)
                                 {
-                                    itemId = requestParams.mY(columnName);
+                                    itemId = requestParams.GetValue(columnName);
                                 }
                                 else
                                 {
@@ -534,7 +534,7 @@ namespace SharePointDataProvider
                 {
                     throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
                 }
-                requestParams.HU("itemid", itemId);
+                requestParams.SetValue("itemid", itemId);
                 ((DefinitionRegistrar)(object)context).aT((IOperation)new UpdateItemOperation(), requestParams);
             }
             else
@@ -628,7 +628,7 @@ namespace SharePointDataProvider
                 throw ExceptionFactory.R("SharePointException", "The input, '{0}' must be specified.", "operationname");
             }
             operationName = context.mV("operationname");
-            requestParams.HU("nextpage", requestParams.mY("rows@next"));
+            requestParams.SetValue("nextpage", requestParams.GetValue("rows@next"));
             if (!StringHelper.IsNullOrEmpty(context.mV("id")))
             {
                 // The id has the form "list|viewid", the same form CopyViewRows writes back. Any
@@ -638,8 +638,8 @@ namespace SharePointDataProvider
                 {
                     throw ExceptionFactory.R("SharePoint Exception", "Invalid Id.");
                 }
-                requestParams.HU("list", idParts[0]);
-                requestParams.HU("viewid", idParts[1]);
+                requestParams.SetValue("list", idParts[0]);
+                requestParams.SetValue("viewid", idParts[1]);
             }
             pendingBatch.Clear();
             ((DefinitionRegistrar)(object)context).Go(CreateViewOperation(operationName), requestParams, (IResultSink)this);
@@ -736,8 +736,8 @@ namespace SharePointDataProvider
         public void Execute(RequestContext context)
         {
             Initialize(context);
-            string columnName = requestParams.mY("columnname");
-            string listName = requestParams.mY("list");
+            string columnName = requestParams.GetValue("columnname");
+            string listName = requestParams.GetValue("list");
             string termStoreId, termSetId, anchorId;
             if (StringHelper.IsNullOrEmpty(listName) || StringHelper.IsNullOrEmpty(columnName))
             {
@@ -774,15 +774,15 @@ namespace SharePointDataProvider
             // Otherwise no rows are returned.
             if (!(StringHelper.IsNullOrEmpty(termStoreId) || StringHelper.IsNullOrEmpty(termSetId)))
             {
-                requestParams.HU("termstoreid", termStoreId);
-                requestParams.HU("termsetid", termSetId);
+                requestParams.SetValue("termstoreid", termStoreId);
+                requestParams.SetValue("termsetid", termSetId);
                 // An anchor id containing "0000" or "0-0" is not sent as termid, so the whole term
                 // set is queried.
                 if ((anchorId.IndexOf("0000") == -1) && (anchorId.IndexOf("0-0") == -1))
                 {
-                    requestParams.HU("termid", anchorId);
+                    requestParams.SetValue("termid", anchorId);
                 }
-                requestParams.HU("lcid", context.mV("localeid"));
+                requestParams.SetValue("lcid", context.mV("localeid"));
                 pendingBatch.Clear();
                 ((DefinitionRegistrar)(object)context).Go((IOperation)new ChildTermsOperation(), requestParams, (IResultSink)this);
                 CopyValidTerms();
@@ -834,7 +834,7 @@ namespace SharePointDataProvider
             {
                 throw ExceptionFactory.R("SharePoint Exception", "The ObjectName must be specified.", new string[0]);
             }
-            requestParams.HU("listName", objectName);
+            requestParams.SetValue("listName", objectName);
             ((DefinitionRegistrar)(object)context).Go((IOperation)new RoleAssignmentsOperation(), requestParams, (IResultSink)assignments);
             // For each assignment, the member and its role bindings are fetched with two separate
             // calls. Both calls reuse requestParams, so values from the previous assignment are
@@ -845,16 +845,16 @@ namespace SharePointDataProvider
                 MemberCollector collector = new MemberCollector();
                 // Without the member URI the member cannot be fetched, so the whole read fails
                 // instead of skipping that assignment.
-                if (StringHelper.IsNullOrEmpty(assignment.mY("MemberDeferred")))
+                if (StringHelper.IsNullOrEmpty(assignment.GetValue("MemberDeferred")))
                 {
                     throw ExceptionFactory.R("SharePoint Exception", "The member URI of the Role Assignment does not find.");
                 }
-                requestParams.HU("MemberDeferred", assignment.mY("MemberDeferred"));
+                requestParams.SetValue("MemberDeferred", assignment.GetValue("MemberDeferred"));
                 ((DefinitionRegistrar)(object)context).Go((IOperation)new RoleAssignmentMemberOperation(), requestParams, (IResultSink)collector);
                 // LoadMember must run before the roles call. It empties the pending list, so
                 // CollectRoles receives only the role rows.
                 collector.LoadMember();
-                requestParams.HU("roledefinitionbindingsdeferred", assignment.mY("roledefinitionbindingsdeferred"));
+                requestParams.SetValue("roledefinitionbindingsdeferred", assignment.GetValue("roledefinitionbindingsdeferred"));
                 ((DefinitionRegistrar)(object)context).Go((IOperation)new RoleDefinitionBindingsOperation(), requestParams, (IResultSink)collector);
                 collector.CollectRoles();
                 context.ab("MemberID", collector.member.s("id"));
@@ -921,7 +921,7 @@ namespace SharePointDataProvider
                 foreach (object item in roles)
                 {
                     ConnectionParameters role = (ConnectionParameters)item;
-                    mask |= StringHelper.qn(role.mY("PermissionLow"), 0L);
+                    mask |= StringHelper.qn(role.GetValue("PermissionLow"), 0L);
                 }
                 string text = "" + mask;
                 return text;

@@ -50,10 +50,10 @@ namespace SharePointDataProvider {
                     }
                 }
             }
-            this.requestSettings.HU("url", this.siteUrl + "_api");
+            this.requestSettings.SetValue("url", this.siteUrl + "_api");
             // Caps the generated select list at 1500 characters.
-            this.requestSettings.HU("maxselectlength", "1500");
-            this.requestSettings.HU("setIndexParentNodes", "true");
+            this.requestSettings.SetValue("maxselectlength", "1500");
+            this.requestSettings.SetValue("setIndexParentNodes", "true");
             this.w(f);
         }
     }

@@ -17,21 +17,21 @@ namespace SharePointDataProvider
 			bool isOAuth;
 
 			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("url"))){
-				txparams.HU("siteurl", _cxn.GetConnectionProperty("url"));
+				txparams.SetValue("siteurl", _cxn.GetConnectionProperty("url"));
 			}else{
 				throw ExceptionFactory.R("SharePoint Exception", "The site URL cannot be empty.", new object[0]);
 			}
-			if(StringHelper.IsNullOrEmpty(txparams.mY("stsurl")) && !StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("stsurl"))){
-				txparams.HU("stsurl", _cxn.GetConnectionProperty("stsurl"));
+			if(StringHelper.IsNullOrEmpty(txparams.GetValue("stsurl")) && !StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("stsurl"))){
+				txparams.SetValue("stsurl", _cxn.GetConnectionProperty("stsurl"));
 			}
-			if(StringHelper.IsNullOrEmpty(txparams.mY("user")) && !StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("user"))){
-				txparams.HU("user", _cxn.GetConnectionProperty("user"));
+			if(StringHelper.IsNullOrEmpty(txparams.GetValue("user")) && !StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("user"))){
+				txparams.SetValue("user", _cxn.GetConnectionProperty("user"));
 			}
 			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("ssodomain"))){
-				txparams.HU("ssodomain", _cxn.GetConnectionProperty("ssodomain"));
+				txparams.SetValue("ssodomain", _cxn.GetConnectionProperty("ssodomain"));
 			}
 			hasProp = UsesFederatedAuth(_cxn);
-			txparams.HU("UseSSO", StringHelper.qa(hasProp));
+			txparams.SetValue("UseSSO", StringHelper.qa(hasProp));
 			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("authscheme"))){
 				ret = _cxn.GetConnectionProperty("authscheme").ToUpper();
 				if(ret.Equals("OAUTH")){
@@ -40,78 +40,78 @@ namespace SharePointDataProvider
 				if(ret.Equals("KERBEROSDELEGATION")){
 					ret = "PROPRIETARY";
 				}
-				txparams.HU("authscheme", ret);
+				txparams.SetValue("authscheme", ret);
 			}
 
-			if(!StringHelper.IsNullOrEmpty(txparams.mY("password"))) {
+			if(!StringHelper.IsNullOrEmpty(txparams.GetValue("password"))) {
 				hasPassword = true;
 			}else if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("password"))){
-				txparams.HU("password", _cxn.GetConnectionProperty("password"));
+				txparams.SetValue("password", _cxn.GetConnectionProperty("password"));
 				hasPassword = true;
 			}
-			if(StringHelper.EqualsIgnoreCase(txparams.mY(SharePointProperties.AUTH_SCHEME.Name), "NONE")){
-				txparams.HU("authscheme", "NONE");
+			if(StringHelper.EqualsIgnoreCase(txparams.GetValue(SharePointProperties.AUTH_SCHEME.Name), "NONE")){
+				txparams.SetValue("authscheme", "NONE");
 			}
 
 			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("kerberosspn"))){
-				txparams.HU("kerberosspn", _cxn.GetConnectionProperty("kerberosspn"));
+				txparams.SetValue("kerberosspn", _cxn.GetConnectionProperty("kerberosspn"));
 			}
 
 			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("accesstoken"))){
-				txparams.HU("accesstoken", _cxn.GetConnectionProperty("accesstoken"));
+				txparams.SetValue("accesstoken", _cxn.GetConnectionProperty("accesstoken"));
 			}
 
 			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("oauthclientid"))){
-				txparams.HU("client_id", _cxn.GetConnectionProperty("oauthclientid"));
+				txparams.SetValue("client_id", _cxn.GetConnectionProperty("oauthclientid"));
 			}
 
 			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("oauthclientsecret"))){
-				txparams.HU("client_secret", _cxn.GetConnectionProperty("oauthclientsecret"));
+				txparams.SetValue("client_secret", _cxn.GetConnectionProperty("oauthclientsecret"));
 			}
 
 			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("CallbackUrl"))){
-				txparams.HU("CallbackUrl", _cxn.GetConnectionProperty("CallbackUrl"));
+				txparams.SetValue("CallbackUrl", _cxn.GetConnectionProperty("CallbackUrl"));
 			}
 
 			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("folderoption"))){
-				txparams.HU("folderoption", _cxn.GetConnectionProperty("folderoption"));
+				txparams.SetValue("folderoption", _cxn.GetConnectionProperty("folderoption"));
 			}else{
-				txparams.HU("folderoption", "RecursiveAll");
+				txparams.SetValue("folderoption", "RecursiveAll");
 			}
 
 			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("usentlmv1"))){
 				useOAuth = StringHelper.ToBoolean(_cxn.GetConnectionProperty("usentlmv1"),false);
 				if(useOAuth){
-					txparams.HU("usentlmv2", "false");
+					txparams.SetValue("usentlmv2", "false");
 				}else{
-					txparams.HU("usentlmv2", "true");
+					txparams.SetValue("usentlmv2", "true");
 				}
 			}
 
 			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("usedisplaynames"))){
-				txparams.HU("usedisplaynames",_cxn.GetConnectionProperty("usedisplaynames"));
+				txparams.SetValue("usedisplaynames",_cxn.GetConnectionProperty("usedisplaynames"));
 			}
 
 			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("_subsite"))){
-				txparams.HU("_subsite",_cxn.GetConnectionProperty("_subsite"));
+				txparams.SetValue("_subsite",_cxn.GetConnectionProperty("_subsite"));
 			}
 
 			CacheWriter.g(txparams, _cxn);
 			oauthTokenProp = _cxn.GetConnectionProperty("_userconnection");
 			if(!StringHelper.IsNullOrEmpty(oauthTokenProp)){
-				txparams.HU("ConnectionId",oauthTokenProp);
+				txparams.SetValue("ConnectionId",oauthTokenProp);
 			}
 
 			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("sharepointedition"))){
 				SharePointEdition = _cxn.GetConnectionProperty("sharepointedition").ToLower();
 				SharePointEdition = SharePointEdition.Replace(" ","");
-				txparams.HU("edition",SharePointEdition);
+				txparams.SetValue("edition",SharePointEdition);
 
 				isOAuth = SharePointEdition.Equals("sharepointonpremise") && (StringHelper.EqualsIgnoreCase(_cxn.GetConnectionProperty("authscheme"), "ADFS") || StringHelper.ToBoolean(_cxn.GetConnectionProperty("usesso"), false));
 				if((SharePointEdition.Equals("sharepointonline") || SharePointEdition.Equals("online")) || isOAuth){
 					//Online requires BASIC
 					if(StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("authscheme")) || _cxn.GetConnectionProperty("authscheme").Equals("NTLM")){
-						txparams.HU("authscheme", "BASIC");
+						txparams.SetValue("authscheme", "BASIC");
 					}
 					if(StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("authcookie"))){
 						//SSO
@@ -119,8 +119,8 @@ namespace SharePointDataProvider
 							throw ExceptionFactory.R("SharePoint Exception", "You must either set an auth cookie or specify a username and password to connect to SharePoint Online.", new object[0]);
 						}
 						//Set SSO properties
-						txparams.HU("SSOLoginUrl",_cxn.GetConnectionProperty("SSOLoginUrl"));
-						txparams.HU("SSOProperties",_cxn.GetConnectionProperty("SSOProperties"));
+						txparams.SetValue("SSOLoginUrl",_cxn.GetConnectionProperty("SSOLoginUrl"));
+						txparams.SetValue("SSOProperties",_cxn.GetConnectionProperty("SSOProperties"));
 						PersistAuthCookie(input, txparams, _cxn);
 					}
 				}
@@ -132,20 +132,20 @@ namespace SharePointDataProvider
 				CookieConnector cloudFlow = new CookieConnector();
 				cloudFlow.Connect(input, txparams);
 				try{
-					txparams.HU("cookies", cloudFlow.authCookie);
+					txparams.SetValue("cookies", cloudFlow.authCookie);
 					_cxn.SetConnectionProperty("_persist_authcookie", cloudFlow.authCookie);
 				}catch(System.Exception err){
 					throw ExceptionFactory.R("SharePoint Exception", "Connection set property error, Property: {0} , Value: {1}", new object[] { "_persist_authcookie", "********" });
 				}
 
 				try{
-					txparams.HU("expires", cloudFlow.cookieExpires);
+					txparams.SetValue("expires", cloudFlow.cookieExpires);
 					_cxn.SetConnectionProperty("_persist_expires", cloudFlow.cookieExpires);
 				}catch(System.Exception err){
 					throw ExceptionFactory.R("SharePoint Exception", "Connection set property error, Property: {0} , Value: {1}", new object[] { "_persist_expires", cloudFlow.cookieExpires });
 				}
 			}else{
-				txparams.HU("cookies", _cxn.GetConnectionProperty("_persist_authcookie"));
+				txparams.SetValue("cookies", _cxn.GetConnectionProperty("_persist_authcookie"));
 			}
 		}
 		public static string GetCookieAgeState(RequestContext semanticiy){

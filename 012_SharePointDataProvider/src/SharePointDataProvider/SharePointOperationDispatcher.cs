@@ -196,7 +196,7 @@ namespace SharePointDataProvider
             string dispatcherOp = requestData.mV("operationname");
             // A permissions request that carries an item id reads that item's role assignments and
             // skips all library and list resolution below.
-            if ("spsListPermissions".Equals(dispatcherOp) && !StringHelper.IsNullOrEmpty(requestParams.mY("itemid")))
+            if ("spsListPermissions".Equals(dispatcherOp) && !StringHelper.IsNullOrEmpty(requestParams.GetValue("itemid")))
             {
                 pendingBatch.Clear();
                 ((DefinitionRegistrar)requestData).Go(new RoleAssignmentReader(), requestParams, this);
@@ -241,7 +241,7 @@ namespace SharePointDataProvider
                             // The library parameter is rewritten only for document libraries with
                             // a "/Forms/" view url, and the folder split off earlier is added back
                             // on.
-                            requestParams.HU("library", tableName);
+                            requestParams.SetValue("library", tableName);
                         }
                     }
                 }
@@ -251,18 +251,18 @@ namespace SharePointDataProvider
                 }
             }
 
-            String tableNameToQuery = requestParams.mY("list");
+            String tableNameToQuery = requestParams.GetValue("list");
             if (!StringHelper.IsNullOrEmpty(tableNameToQuery))
             {
                 // The display name is kept under "table" before "list" is replaced by the internal
                 // name.
-                requestParams.HU("table", tableNameToQuery);
+                requestParams.SetValue("table", tableNameToQuery);
                 try
                 {
                     // Find the internal names of the tables
                     // so that these can be used in the URI.
                     ISchemaRecord tablesInfo = new ISchemaRecord(base.connection.GetTables(null, null, null));
-                    if (tablesInfo.s(tableNameToQuery.ToLower())) { requestParams.HU("list", tablesInfo.GJ(tableNameToQuery.ToLower(), "internaltablename")); requestParams.HU("ListDisplayName", tableNameToQuery); }
+                    if (tablesInfo.s(tableNameToQuery.ToLower())) { requestParams.SetValue("list", tablesInfo.GJ(tableNameToQuery.ToLower(), "internaltablename")); requestParams.SetValue("ListDisplayName", tableNameToQuery); }
                 }
                 catch (System.Exception exp)
                 {
@@ -279,8 +279,8 @@ namespace SharePointDataProvider
 
             // The caller's "rows@next" marker is passed on as "nextpage" so the operation can
             // resume from it.
-            requestParams.HU("nextpage", requestParams.mY("rows@next"));
-            AddColumnValues(requestParams.mY("list"), requestParams);
+            requestParams.SetValue("nextpage", requestParams.GetValue("rows@next"));
+            AddColumnValues(requestParams.GetValue("list"), requestParams);
 
             // Rows left from earlier calls are cleared before the operation adds its own rows
             // through OnResultReceived.
@@ -386,11 +386,11 @@ namespace SharePointDataProvider
                     // also gives them a value.
                     if (nullColumns.IndexOf(columnName.ToLower()) != -1)
                     {
-                        parameters.HU(internalName, "");
+                        parameters.SetValue(internalName, "");
                     }
                     else if (columnValue != null)
                     {
-                        parameters.HU(internalName, columnValue);
+                        parameters.SetValue(internalName, columnValue);
                         continue;
                     }
                 }

@@ -12,8 +12,8 @@ namespace SharePointDataProvider
 			this.d(requestObject);
 			
 			AuthSettingsProvider.ConfigureConnection((IDataConnection)siteConnection, requestObject, requestSettings);
-			bool isOnPremise = StringHelper.EqualsIgnoreCase(requestSettings.mY("edition"), @"sharepointonpremise");
-			requestSettings.HU("url", siteUrl + "_api/" + ( isOnPremise ? "web/" : ""));
+			bool isOnPremise = StringHelper.EqualsIgnoreCase(requestSettings.GetValue("edition"), @"sharepointonpremise");
+			requestSettings.SetValue("url", siteUrl + "_api/" + ( isOnPremise ? "web/" : ""));
 			
 			try {
 				this.u(requestObject);

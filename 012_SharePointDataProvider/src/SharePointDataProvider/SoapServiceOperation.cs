@@ -55,7 +55,7 @@ namespace SharePointDataProvider
         /// <summary>The value of the input, or null.</summary>
         protected string In(string name)
         {
-            return input.mY(name);
+            return input.GetValue(name);
         }
 
         /// <summary>The value of the first input of the names that is set, or "".</summary>
@@ -63,7 +63,7 @@ namespace SharePointDataProvider
         {
             foreach (string name in names)
             {
-                string value = input.mY(name);
+                string value = input.GetValue(name);
                 if (!StringHelper.IsNullOrEmpty(value))
                 {
                     return value;

@@ -25,7 +25,7 @@ namespace SharePointDataProvider
             this.fieldValues = new CamlQueryBuilder();
             SharePointAuthHelper.ApplyConnectionProperties(context, requestParams, this.connection);
             AddCriteriaParameters(queryParser, requestParams);
-            requestParams.HU("preauthenticate", "true");
+            requestParams.SetValue("preauthenticate", "true");
         }
         /// <summary>
         /// Returns false when the statement is not a batch (no SELECT from a temporary table), so
@@ -43,27 +43,27 @@ namespace SharePointDataProvider
                 // continueonerror is copied from the sink's parameters only when non-empty. This
                 // casts the sink to the concrete command class for each mode, so the sink passed
                 // in must match the operation name.
-                if (!ExceptionHelper.IsNullOrEmpty(((UpdateCommand)sink).requestParams.mY("continueonerror")))
+                if (!ExceptionHelper.IsNullOrEmpty(((UpdateCommand)sink).requestParams.GetValue("continueonerror")))
                 {
-                    requestParams.HU("continueonerror", ((UpdateCommand)sink).requestParams.mY("continueonerror"));
+                    requestParams.SetValue("continueonerror", ((UpdateCommand)sink).requestParams.GetValue("continueonerror"));
                 }
                 select = queryParser.GetUpdate().GetSelect();
             }
             else if (operationName.Equals("spsDelete"))
             {
                 mode = "delete";
-                if (!ExceptionHelper.IsNullOrEmpty(((DeleteItemsOperation)sink).requestParams.mY("continueonerror")))
+                if (!ExceptionHelper.IsNullOrEmpty(((DeleteItemsOperation)sink).requestParams.GetValue("continueonerror")))
                 {
-                    requestParams.HU("continueonerror", ((DeleteItemsOperation)sink).requestParams.mY("continueonerror"));
+                    requestParams.SetValue("continueonerror", ((DeleteItemsOperation)sink).requestParams.GetValue("continueonerror"));
                 }
                 select = queryParser.GetDelete().GetSelect();
             }
             else if (operationName.Equals("spsInsert"))
             {
                 mode = "insert";
-                if (!ExceptionHelper.IsNullOrEmpty(((InsertListItemOperation)sink).requestParams.mY("continueonerror")))
+                if (!ExceptionHelper.IsNullOrEmpty(((InsertListItemOperation)sink).requestParams.GetValue("continueonerror")))
                 {
-                    requestParams.HU("continueonerror", ((InsertListItemOperation)sink).requestParams.mY("continueonerror"));
+                    requestParams.SetValue("continueonerror", ((InsertListItemOperation)sink).requestParams.GetValue("continueonerror"));
                 }
                 select = queryParser.GetInsert().GetSelect();
             }
@@ -103,8 +103,8 @@ namespace SharePointDataProvider
                 {
                     throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
                 }
-                requestParams.HU("List", tableName);
-                requestParams.HU("ItemCount", string.Concat(rows.Length));
+                requestParams.SetValue("List", tableName);
+                requestParams.SetValue("ItemCount", string.Concat(rows.Length));
                 ValueList fieldNames = new ValueList();
                 // Rows become indexed parameters. Each distinct column is registered once as
                 // fieldname/format at the next index, and each value is stored under the
@@ -131,7 +131,7 @@ namespace SharePointDataProvider
                         string key = entry.Name.ToLower();
                         // With UseDisplayNames the row is keyed by the display column name;
                         // otherwise it is keyed by the internal name.
-                        string value = row.mY(useDisplayNames ? columnName :
+                        string value = row.GetValue(useDisplayNames ? columnName :
 entry.Name);
                         // A null value is detected by reference to the shared sentinel and sent as
                         // an empty string.
@@ -156,12 +156,12 @@ entry.Name);
                 {
                     // A non-empty itemid is required by the operation; the per-row IDs travel in
                     // the indexed parameters instead.
-                    requestParams.HU("itemid", "placeholder");
+                    requestParams.SetValue("itemid", "placeholder");
                     ((DefinitionRegistrar)(object)serviceContext).Go(new UpdateItemOperation(), requestParams, sink);
                 }
                 else if (mode.Equals("delete"))
                 {
-                    requestParams.HU("itemid", "placeholder");
+                    requestParams.SetValue("itemid", "placeholder");
                     ((DefinitionRegistrar)(object)serviceContext).Go(new DeleteItemOperation(), requestParams, sink);
                 }
                 if (pendingBatch.d() == 0)
@@ -215,12 +215,12 @@ entry.Name);
             for (int i = 0; i < items.Hm(); i++)
             {
                 ConnectionParameters item = items.am(i);
-                string methodId = item.mY("methodid");
-                string errorCode = item.mY("errorcode");
+                string methodId = item.GetValue("methodid");
+                string errorCode = item.GetValue("errorcode");
                 // Success means exactly the code "0x00000000"; any other code, including a missing
                 // one, counts as failure.
                 bool success = errorCode.Equals("0x00000000");
-                string errorText = item.mY("errortext");
+                string errorText = item.GetValue("errortext");
                 string errorDescription = errorText;
                 // The Result ID has the form "<id>,<command>", so the text before the first comma
                 // is kept; for example "3,Update" gives "3".
@@ -342,10 +342,10 @@ info.GetDataType());
             {
                 ConnectionParameters parameters = RecordFactory.A();
                 string table = GetLastSegment(library);
-                parameters.HU("operationname", "spsUpdate");
-                parameters.HU("ID", itemId);
-                parameters.HU("library", library);
-                parameters.HU("table", table);
+                parameters.SetValue("operationname", "spsUpdate");
+                parameters.SetValue("ID", itemId);
+                parameters.SetValue("library", library);
+                parameters.SetValue("table", table);
                 EvdeFen.Sql.SqlBuilder builder =
 EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
                 builder.SetStatement(new EvdeFen.Sql.SqlUpdateStatement((EvdeFen.Sql.Dialect)null));
@@ -355,7 +355,7 @@ EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
                 while (keys.JG())
                 {
                     string name = (string)keys.Jn();
-                    parameters.HU(name, values.l(name));
+                    parameters.SetValue(name, values.l(name));
                     columns.Add(new EvdeFen.Sql.SqlGeneralColumn(name,
 (EvdeFen.Sql.SqlExpression)new EvdeFen.Sql.SqlValueExpression(new EvdeFen.Sql.SqlValue(EvdeFen.Sql.SqlValueType.STRING, values.l(name)))));
                 }
@@ -394,7 +394,7 @@ EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
                 string[] values = new string[count];
                 for (int i = 0; i < count; i++)
                 {
-                    values[i] = items.am(i).mY("_");
+                    values[i] = items.am(i).GetValue("_");
                 }
                 result = values;
             }
@@ -481,7 +481,7 @@ EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
                     EvdeFen.Sql.SqlGeneralColumn column = (EvdeFen.Sql.SqlGeneralColumn)((object)criteria.GetLeft());
                     EvdeFen.Sql.SqlValueExpression valueExpression = (EvdeFen.Sql.SqlValueExpression)((object)criteria.GetRight());
                     string value = valueExpression.Evaluate().GetValueAsString("");
-                    parameters.HU(column.GetColumnName(), value);
+                    parameters.SetValue(column.GetColumnName(), value);
                 }
             }
             else if ((object)condition is EvdeFen.Sql.SqlCondition)

@@ -11,7 +11,7 @@ namespace SharePointDataProvider
 			ddq = false;
 			dfp = false;
 			AuthSettingsProvider.ConfigureConnection((IDataConnection)siteConnection, requestObject, requestSettings);
-			requestSettings.HU("url", siteUrl + "_api");
+			requestSettings.SetValue("url", siteUrl + "_api");
 
 			// Load resource file definitions.
 			AddResourceColumns(@"Attachments", @"AttachmentsInternal.rsd");
@@ -124,16 +124,16 @@ namespace SharePointDataProvider
 
 				foreach (ConnectionParameters resourceDef in resourceDefs)
 				{
-					string resourceType = resourceDef.mY("info:type");
+					string resourceType = resourceDef.GetValue("info:type");
 					if (resourceType != null && (StringSlicer.t(resourceType, "data") || StringSlicer.t(resourceType, "input")))
 					{
 						AddColumnDefinition(handlerContext, tableName,
-							resourceDef.mY("info:name"),
-							resourceDef.mY("info:datatype"),
-							resourceDef.mY("info:iskey"),
-							resourceDef.mY("other:internalcolumnname"),
-							resourceDef.mY("info:description"),
-							resourceDef.mY("other:reflectvalue")
+							resourceDef.GetValue("info:name"),
+							resourceDef.GetValue("info:datatype"),
+							resourceDef.GetValue("info:iskey"),
+							resourceDef.GetValue("other:internalcolumnname"),
+							resourceDef.GetValue("info:description"),
+							resourceDef.GetValue("other:reflectvalue")
 						);
 					}
 				}

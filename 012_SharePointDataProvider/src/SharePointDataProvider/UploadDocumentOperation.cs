@@ -57,7 +57,7 @@ namespace SharePointDataProvider
 
         public void ProcessResponse(RequestContext context)
         {
-            string id = context.mr().mY("UniqueId");
+            string id = context.mr().GetValue("UniqueId");
             context.mr().mP().Clear();
             context.mr().mo("*");
             context.ab("Id", id);

@@ -11,7 +11,7 @@ namespace SharePointDataProvider
 		{
 			this.d(requestObject);
 			AuthSettingsProvider.ConfigureConnection((IDataConnection)siteConnection, requestObject, requestSettings);
-			requestSettings.HU("url", siteUrl + "_api");
+			requestSettings.SetValue("url", siteUrl + "_api");
 			
 			// The easy ones first.
 			this.WriteView(requestObject, @"Groups", siteUrl + "_api/web/SiteGroups", @"EntitySet", 

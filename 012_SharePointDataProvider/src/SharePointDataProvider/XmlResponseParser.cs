@@ -75,10 +75,10 @@ namespace SharePointDataProvider
                 ConnectionParameters item = new ConnectionParameters();
                 if (paths == null)
                 {
-                    item.HU("_", element.InnerText);
+                    item.SetValue("_", element.InnerText);
                     foreach (XmlAttribute attribute in element.Attributes)
                     {
-                        item.HU(NameOf(attribute), attribute.Value);
+                        item.SetValue(NameOf(attribute), attribute.Value);
                     }
                 }
                 else
@@ -88,7 +88,7 @@ namespace SharePointDataProvider
                         string value = ValueAt(element, entry.Key);
                         if (value != null)
                         {
-                            item.HU((string)entry.Value, value);
+                            item.SetValue((string)entry.Value, value);
                         }
                     }
                 }

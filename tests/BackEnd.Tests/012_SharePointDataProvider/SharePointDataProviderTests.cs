@@ -24,7 +24,7 @@ namespace BackEnd.Tests.SharePointDataProvider
             ConnectionParameters input = new ConnectionParameters();
             for (int i = 0; i < inputs.Length; i += 2)
             {
-                input.HU(inputs[i], inputs[i + 1]);
+                input.SetValue(inputs[i], inputs[i + 1]);
             }
             ScriptItem[] rows = connection.RunScript(procedure, input);
             Assert.Single(rows);

@@ -432,9 +432,9 @@ namespace BackEnd.Tests.SharePointDataProvider
                 site.AddItem("Tasks", new Dictionary<string, string> { { "Title", "one" } });
                 site.AddItem("Tasks", new Dictionary<string, string> { { "Title", "two" } });
                 ConnectionParameters input = new ConnectionParameters();
-                input.HU("operationname", "spsListItems");
-                input.HU("list", "Tasks");
-                input.HU("internalname#", "Title");
+                input.SetValue("operationname", "spsListItems");
+                input.SetValue("list", "Tasks");
+                input.SetValue("internalname#", "Title");
                 ScriptItem[] rows = SoapConnection(site).RunOperation(new SharePointOperationDispatcher(), input, null, null);
                 Assert.Equal(new[] { "one", "two" }, System.Array.ConvertAll(rows, r => r.GetAttr("Title")));
             }
