@@ -28,12 +28,12 @@ namespace SharePointDataProvider
         protected override void ReadResponse(XmlDocument response)
         {
             XmlNode list = FirstElement(response, "List");
-            context.ab("result", "true");
+            context.SetOutputValue("result", "true");
             if (list != null && list.Attributes["ID"] != null)
             {
-                context.ab("id", list.Attributes["ID"].Value);
+                context.SetOutputValue("id", list.Attributes["ID"].Value);
             }
-            context.mV();
+            context.PushOutput();
         }
 
         /// <summary>The number of a template name (GenericList 100, DocumentLibrary 101...).</summary>

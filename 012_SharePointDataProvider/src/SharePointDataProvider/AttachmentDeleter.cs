@@ -9,16 +9,16 @@ namespace SharePointDataProvider
 
 		public void Execute(RequestContext requestObject)
 		{
-			string url = requestObject.mV("Url");
-			string listTitle = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.mV("ListTitle"), "'", "''")), "+", "%20"); 
-			string itemId = requestObject.mV("ItemId");
-			string fileName = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.mV("FileName"), "'", "''")), "+", "%20");
+			string url = requestObject.GetInputValue("Url");
+			string listTitle = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.GetInputValue("ListTitle"), "'", "''")), "+", "%20"); 
+			string itemId = requestObject.GetInputValue("ItemId");
+			string fileName = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.GetInputValue("FileName"), "'", "''")), "+", "%20");
 
 			this.urlTemplate = StringHelper.Format(this.urlTemplate, url, listTitle, itemId, fileName);
 			HttpRequest httpReq = new HttpRequest(requestObject.mx());
 			HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
 
-			httpReq.y("Bearer " + requestObject.mV("OAuthAccessToken"));
+			httpReq.y("Bearer " + requestObject.GetInputValue("OAuthAccessToken"));
 			httpReq.qj("application/json;odata=verbose");
 			httpReq.O("application/json;odata=verbose");
 
@@ -32,7 +32,7 @@ namespace SharePointDataProvider
 				requestObject.mr().SetValue("Status", "Failure");
 			}
 
-			requestObject.mV();
+			requestObject.PushOutput();
 		}
 
 		public string GetSourceTag()

@@ -17,11 +17,11 @@ namespace SharePointDataProvider
 		public void Execute(RequestContext requestObject)
 		{
 			// The route to the item and file must already be set from interested columns (e.g. ListTitle, ItemId, FileName); 
-			string url = requestObject.mV("Url");
-			string listTitle = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.mV("ListTitle"), "'", "''")), "+", "%20"); 
-			string itemId = requestObject.mV("ItemId");
-			string fileName = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.mV("FileName"), "'", "''")), "+", "%20");
-			string inputFilePath = requestObject.mV("InputFilePath");
+			string url = requestObject.GetInputValue("Url");
+			string listTitle = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.GetInputValue("ListTitle"), "'", "''")), "+", "%20"); 
+			string itemId = requestObject.GetInputValue("ItemId");
+			string fileName = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.GetInputValue("FileName"), "'", "''")), "+", "%20");
+			string inputFilePath = requestObject.GetInputValue("InputFilePath");
 
 			try {
 				this.urlTemplate = StringHelper.Format(this.urlTemplate, url, listTitle, itemId, fileName);
@@ -32,7 +32,7 @@ namespace SharePointDataProvider
 				HttpRequest httpReq = new HttpRequest(requestObject.mx());
 				HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
 
-				httpReq.y("Bearer " + requestObject.mV("OAuthAccessToken"));
+				httpReq.y("Bearer " + requestObject.GetInputValue("OAuthAccessToken"));
 				httpReq.qj("application/json;odata=verbose");
 				httpReq.O("application/json;odata=verbose");
 				httpReq.wT(this.urlTemplate);
@@ -48,8 +48,8 @@ namespace SharePointDataProvider
 					responseWriter.X(response, "/json/d");
 				}				
 			} catch (Exception) {
-				requestObject.ab("Status", "Failure");
-				requestObject.mV();
+				requestObject.SetOutputValue("Status", "Failure");
+				requestObject.PushOutput();
 			}
 		}
 
@@ -74,10 +74,10 @@ namespace SharePointDataProvider
 			requestObject.mr().mo("*");
 			
 			// Write new columns.
-			requestObject.ab("RelativeUrl", relativeUrl);		
+			requestObject.SetOutputValue("RelativeUrl", relativeUrl);		
 			
-			requestObject.ab("Status", "Success");
-			requestObject.mV();
+			requestObject.SetOutputValue("Status", "Success");
+			requestObject.PushOutput();
 		}
 		
 		#endregion

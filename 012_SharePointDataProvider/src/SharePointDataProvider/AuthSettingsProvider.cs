@@ -33,7 +33,7 @@ namespace SharePointDataProvider
 
 		public void ApplyScopes(ConnectionParameters oAuthReqInfo, RequestContext requestObject)
 		{
-			IDataConnection connection = (IDataConnection) requestObject.mb("connection");
+			IDataConnection connection = (IDataConnection) requestObject.GetNamedObject("connection");
 			string connectionUrl = StringHelper.ql(connection.GetConnectionProperty(@"URL"), true);
 			CamlBuilder scope = new CamlBuilder();
 			if (!StringHelper.IsNullOrEmpty(oAuthReqInfo.GetValue("scope")))

@@ -12,25 +12,25 @@ namespace SharePointDataProvider
     {
         public void Execute(RequestContext context)
         {
-            bool admin = StringHelper.EqualsIgnoreCase(context.mV("authurltype"), "AdminAuthURL");
-            StringBuilder url = new StringBuilder("https://login.microsoftonline.com/" + StringHelper.qd(context.mV("azuretenant"), "common") + (admin ? "/v2.0/adminconsent" : "/oauth2/v2.0/authorize"));
-            url.Append("?client_id=").Append(HttpUtility.UrlEncode(context.mV("oauthclientid") ?? ""));
+            bool admin = StringHelper.EqualsIgnoreCase(context.GetInputValue("authurltype"), "AdminAuthURL");
+            StringBuilder url = new StringBuilder("https://login.microsoftonline.com/" + StringHelper.qd(context.GetInputValue("azuretenant"), "common") + (admin ? "/v2.0/adminconsent" : "/oauth2/v2.0/authorize"));
+            url.Append("?client_id=").Append(HttpUtility.UrlEncode(context.GetInputValue("oauthclientid") ?? ""));
             if (!admin)
             {
                 url.Append("&response_type=code");
             }
-            url.Append("&redirect_uri=").Append(HttpUtility.UrlEncode(context.mV("callbackurl") ?? ""));
-            url.Append("&scope=").Append(HttpUtility.UrlEncode(context.mV("scope") ?? ""));
-            if (!StringHelper.IsNullOrEmpty(context.mV("state")))
+            url.Append("&redirect_uri=").Append(HttpUtility.UrlEncode(context.GetInputValue("callbackurl") ?? ""));
+            url.Append("&scope=").Append(HttpUtility.UrlEncode(context.GetInputValue("scope") ?? ""));
+            if (!StringHelper.IsNullOrEmpty(context.GetInputValue("state")))
             {
-                url.Append("&state=").Append(HttpUtility.UrlEncode(context.mV("state")));
+                url.Append("&state=").Append(HttpUtility.UrlEncode(context.GetInputValue("state")));
             }
             if (!admin)
             {
-                url.Append("&prompt=").Append(HttpUtility.UrlEncode(StringHelper.qd(context.mV("prompt"), "select_account")));
+                url.Append("&prompt=").Append(HttpUtility.UrlEncode(StringHelper.qd(context.GetInputValue("prompt"), "select_account")));
             }
-            context.ab("URL", url.ToString());
-            context.mV();
+            context.SetOutputValue("URL", url.ToString());
+            context.PushOutput();
         }
     }
 }

@@ -29,7 +29,7 @@ namespace SharePointDataProvider
         /// throwIfMissing is false.</summary>
         public static TableInfo F(RequestContext context, string table, bool throwIfMissing)
         {
-            return o((IDataConnection)context.mb("connection"), null, null, table, true, throwIfMissing);
+            return o((IDataConnection)context.GetNamedObject("connection"), null, null, table, true, throwIfMissing);
         }
 
         public static TableInfo o(IDataConnection connection, string catalog, string schema, string table, bool includeViews, bool throwIfMissing)

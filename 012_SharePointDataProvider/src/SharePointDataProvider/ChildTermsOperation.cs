@@ -40,10 +40,10 @@ namespace SharePointDataProvider
             foreach (XmlNode term in Elements(terms, "T"))
             {
                 XmlNode label = FirstElement(term, "TL");
-                context.ab("id", term.Attributes["a9"] == null ? "" : term.Attributes["a9"].Value);
-                context.ab("termlabelvalue", label == null || label.Attributes["a32"] == null ? "" : label.Attributes["a32"].Value);
-                context.ab("isdefaultlabel", label == null || label.Attributes["a31"] == null ? "" : label.Attributes["a31"].Value);
-                context.mV();
+                context.SetOutputValue("id", term.Attributes["a9"] == null ? "" : term.Attributes["a9"].Value);
+                context.SetOutputValue("termlabelvalue", label == null || label.Attributes["a32"] == null ? "" : label.Attributes["a32"].Value);
+                context.SetOutputValue("isdefaultlabel", label == null || label.Attributes["a31"] == null ? "" : label.Attributes["a31"].Value);
+                context.PushOutput();
             }
         }
     }

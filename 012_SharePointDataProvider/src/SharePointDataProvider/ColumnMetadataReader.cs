@@ -8,8 +8,8 @@ namespace SharePointDataProvider {
         public void Execute(RequestContext a) {
             Initialize(a);
             string f = "";
-            string k = a.mV("List");
-            requestParams.SetValue("List", a.mV("List"));
+            string k = a.GetInputValue("List");
+            requestParams.SetValue("List", a.GetInputValue("List"));
             string l = "";
             try {
                 // A failed schema lookup becomes a connector exception, so later steps never run
@@ -278,7 +278,7 @@ namespace SharePointDataProvider {
                     ConnectionParameters ck = serviceContext.mr();
                     ck.mo("*");
                     ck.mZ(bo);
-                    serviceContext.mV();
+                    serviceContext.PushOutput();
                 }
             }
         }

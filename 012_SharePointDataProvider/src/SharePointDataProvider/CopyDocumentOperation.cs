@@ -20,19 +20,19 @@ namespace SharePointDataProvider
             if (!readingMetadata)
             {
                 ResultRow row = ((ResultWrapper)(object)result).w();
-                context.ab("result", row.s("result"));
+                context.SetOutputValue("result", row.s("result"));
                 newItemId = row.s("ID");
                 if (this.returnId)
                 {
-                    context.ab("ID", newItemId);
-                    context.ab("_dlc_DocId", row.s("_dlc_DocId"));
-                    context.ab("_dlc_DocIdUrl",
+                    context.SetOutputValue("ID", newItemId);
+                    context.SetOutputValue("_dlc_DocId", row.s("_dlc_DocId"));
+                    context.SetOutputValue("_dlc_DocIdUrl",
 row.s("_dlc_DocIdUrl"));
-                    context.ab("vti_author", row.s("vti_author"));
-                    context.ab("vti_etag", row.s("vti_etag"));
-                    context.ab("FileRef", row.s("FileRef"));
+                    context.SetOutputValue("vti_author", row.s("vti_author"));
+                    context.SetOutputValue("vti_etag", row.s("vti_etag"));
+                    context.SetOutputValue("FileRef", row.s("FileRef"));
                 }
-                context.mV();
+                context.PushOutput();
             }
             else
             {
@@ -48,25 +48,25 @@ row.s("_dlc_DocIdUrl"));
         public void Execute(RequestContext request)
         {
             context = request;
-            string library = request.mV("library");
-            ConnectionInfo connection = (ConnectionInfo)request.mb("connection");
+            string library = request.GetInputValue("library");
+            ConnectionInfo connection = (ConnectionInfo)request.GetNamedObject("connection");
             // The subsite is the library path minus its last segment, for example "site/Docs"
             // gives "site". A bare library name gives an empty subsite.
             connection.SetConnectionProperty("_subsite", SqlOperationBase.GetParentPath(library));
             readingMetadata = false;
             ConnectionParameters parameters = RecordFactory.A();
-            this.returnId = ExceptionHelper.ToBoolean(request.mV("ReturnID"), false);
+            this.returnId = ExceptionHelper.ToBoolean(request.GetInputValue("ReturnID"), false);
             int metadataCount = request.mH("MetadataName");
             if (this.returnId)
             {
                 parameters.SetValue("ReturnID", "True");
             }
-            string newLibrary = request.mV("NewLibrary");
-            string documentName = request.mV("DocumentName");
+            string newLibrary = request.GetInputValue("NewLibrary");
+            string documentName = request.GetInputValue("DocumentName");
             parameters.SetValue("Library", library);
             parameters.SetValue("list", library);
             parameters.SetValue("DocumentName", documentName);
-            parameters.SetValue("NewDocumentName", request.mV("NewDocumentName"));
+            parameters.SetValue("NewDocumentName", request.GetInputValue("NewDocumentName"));
             parameters.SetValue("NewLibrary", newLibrary);
             parameters.SetValue("NewList", newLibrary);
             parameters.SetValue("operationname", "spsCopyDocument");
@@ -81,7 +81,7 @@ row.s("_dlc_DocIdUrl"));
                 // the raw string is used as one column name.
                 if (metadataCount == 1)
                 {
-                    string metadataName = request.mV("MetadataName");
+                    string metadataName = request.GetInputValue("MetadataName");
                     try
                     {
                         string[] names = SqlOperationBase.ParseValues(request, metadataName);

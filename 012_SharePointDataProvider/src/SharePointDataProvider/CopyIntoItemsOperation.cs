@@ -41,9 +41,9 @@ namespace SharePointDataProvider
                 XmlAttribute message = result == null ? null : result.Attributes["ErrorMessage"];
                 throw new ConnectorException(code == null ? "500" : code.Value, message == null ? "The document was not copied." : message.Value);
             }
-            context.ab("result", "true");
-            context.ab("FileRef", new System.Uri(Destination()).AbsolutePath);
-            context.mV();
+            context.SetOutputValue("result", "true");
+            context.SetOutputValue("FileRef", new System.Uri(Destination()).AbsolutePath);
+            context.PushOutput();
         }
     }
 }

@@ -10,13 +10,13 @@ namespace SharePointDataProvider
 
 		public void Execute(RequestContext requestObject)
 		{
-			string url = requestObject.mV("Url");
+			string url = requestObject.GetInputValue("Url");
 			try {
 				this.urlTemplate = StringHelper.Format(this.urlTemplate, url);
 				HttpRequest httpReq = new HttpRequest(requestObject.mx());
 				HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
 
-				httpReq.y("Bearer " + requestObject.mV("OAuthAccessToken"));
+				httpReq.y("Bearer " + requestObject.GetInputValue("OAuthAccessToken"));
 				httpReq.qj("application/json;odata=verbose");
 				httpReq.wT(this.urlTemplate);
 
@@ -45,11 +45,11 @@ namespace SharePointDataProvider
 			string email = user.GetValue("Email");
 			string isSiteAdmin = user.GetValue("IsSiteAdmin");
 			user.mo("*");
-			requestObject.ab("Id", id);
-			requestObject.ab("Title", title);
-			requestObject.ab("Email", email);
-			requestObject.ab("IsSiteAdmin", isSiteAdmin);
-			requestObject.mV();
+			requestObject.SetOutputValue("Id", id);
+			requestObject.SetOutputValue("Title", title);
+			requestObject.SetOutputValue("Email", email);
+			requestObject.SetOutputValue("IsSiteAdmin", isSiteAdmin);
+			requestObject.PushOutput();
 		}
 	}
 }

@@ -45,8 +45,8 @@ namespace SharePointDataProvider
             XmlNode row = FirstElement(response, "row");
             if (row == null)
             {
-                context.ab("result", "false");
-                context.mV();
+                context.SetOutputValue("result", "false");
+                context.PushOutput();
                 return;
             }
             id = row.Attributes["ows_ID"].Value;

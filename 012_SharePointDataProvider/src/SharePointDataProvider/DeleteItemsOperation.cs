@@ -61,9 +61,9 @@ namespace SharePointDataProvider
                     throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
                 }
                 requestParams.SetValue("itemid", itemId);
-                if (!ExceptionHelper.IsNullOrEmpty(context.mV("fileref")))
+                if (!ExceptionHelper.IsNullOrEmpty(context.GetInputValue("fileref")))
                 {
-                    requestParams.SetValue("fileref", context.mV("fileref"));
+                    requestParams.SetValue("fileref", context.GetInputValue("fileref"));
                 }
                 requestParams.SetValue("list", listName);
                 ((DefinitionRegistrar)(object)context).aT(new DeleteItemOperation(), requestParams);

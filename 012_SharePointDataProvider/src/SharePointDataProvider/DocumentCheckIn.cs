@@ -9,16 +9,16 @@ namespace SharePointDataProvider
 
 		public void Execute(RequestContext requestObject)
 		{
-			string url = requestObject.mV("Url");
-			string relativeUrl = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.mV("RelativeUrl"), "'", "''")), "+", "%20"); 
-			string docName = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.mV("DocumentName"), "'", "''")), "+", "%20");
-			string comment = StringHelper.Replace(requestObject.mV("Comment"), "'", "''");
+			string url = requestObject.GetInputValue("Url");
+			string relativeUrl = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.GetInputValue("RelativeUrl"), "'", "''")), "+", "%20"); 
+			string docName = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.GetInputValue("DocumentName"), "'", "''")), "+", "%20");
+			string comment = StringHelper.Replace(requestObject.GetInputValue("Comment"), "'", "''");
 
 			this.urlTemplate = StringHelper.Format(this.urlTemplate, url, relativeUrl, docName, comment);
 			HttpRequest httpReq = new HttpRequest(requestObject.mx());
 			HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
 
-			httpReq.y("Bearer " + requestObject.mV("OAuthAccessToken"));
+			httpReq.y("Bearer " + requestObject.GetInputValue("OAuthAccessToken"));
 			httpReq.qj("application/json;odata=verbose");
 			httpReq.O("application/json;odata=verbose");
 
@@ -32,7 +32,7 @@ namespace SharePointDataProvider
 				requestObject.mr().SetValue("Status", "Failure");
 			}
 
-			requestObject.mV();
+			requestObject.PushOutput();
 		}
 
 		public string GetSourceTag()

@@ -13,37 +13,37 @@ namespace SharePointDataProvider
     {
         public void Execute(RequestContext context)
         {
-            string remote = context.mV("remotefile") ?? "";
+            string remote = context.GetInputValue("remotefile") ?? "";
             if (StringHelper.IsNullOrEmpty(remote))
             {
                 throw ExceptionFactory.R("SharePoint Exception", "The input, '{0}' must be specified.", "RemoteFile");
             }
             if (!remote.Contains("://"))
             {
-                string site = StringHelper.qd(context.mV("siteurl"), context.mV("url") ?? "");
+                string site = StringHelper.qd(context.GetInputValue("siteurl"), context.GetInputValue("url") ?? "");
                 Uri siteUri = new Uri(site.EndsWith("/") ? site : site + "/");
                 remote = remote.StartsWith("/") ? new Uri(siteUri, remote).ToString() : new Uri(siteUri, remote).ToString();
             }
             byte[] data;
             using (WebClient client = new WebClient())
             {
-                if (!StringHelper.IsNullOrEmpty(context.mV("OAuthAccessToken")))
+                if (!StringHelper.IsNullOrEmpty(context.GetInputValue("OAuthAccessToken")))
                 {
-                    client.Headers["Authorization"] = "Bearer " + context.mV("OAuthAccessToken");
+                    client.Headers["Authorization"] = "Bearer " + context.GetInputValue("OAuthAccessToken");
                 }
                 data = client.DownloadData(remote);
             }
-            string file = context.mV("file");
+            string file = context.GetInputValue("file");
             if (!StringHelper.IsNullOrEmpty(file))
             {
                 File.WriteAllBytes(file, data);
             }
             else
             {
-                context.ab("filedata", StringHelper.EqualsIgnoreCase(context.mV("encoding"), "NONE") ? System.Text.Encoding.UTF8.GetString(data) : Convert.ToBase64String(data));
+                context.SetOutputValue("filedata", StringHelper.EqualsIgnoreCase(context.GetInputValue("encoding"), "NONE") ? System.Text.Encoding.UTF8.GetString(data) : Convert.ToBase64String(data));
             }
-            context.ab("result", "true");
-            context.mV();
+            context.SetOutputValue("result", "true");
+            context.PushOutput();
         }
     }
 }

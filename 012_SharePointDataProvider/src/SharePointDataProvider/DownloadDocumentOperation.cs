@@ -9,8 +9,8 @@ namespace SharePointDataProvider
         public void OnResultReceived(ConnectionParameters result)
         {
             ResultRow row = ((ResultWrapper)(object)result).w();
-            context.ab("result", row.s("result"));
-            context.mV();
+            context.SetOutputValue("result", row.s("result"));
+            context.PushOutput();
         }
         public string GetDefaultSource()
         {
@@ -19,11 +19,11 @@ namespace SharePointDataProvider
         public void Execute(RequestContext request)
         {
             context = request;
-            string library = request.mV("Library");
-            ConnectionInfo connection = (ConnectionInfo)request.mb("connection");
+            string library = request.GetInputValue("Library");
+            ConnectionInfo connection = (ConnectionInfo)request.GetNamedObject("connection");
             connection.SetConnectionProperty("_subsite", SqlOperationBase.GetParentPath(library));
             ConnectionParameters parameters = RecordFactory.A();
-            string localFile = request.mV("File");
+            string localFile = request.GetInputValue("File");
             object fileParameter = SqlOperationBase.GetParameterValue(request, "File");
             if (fileParameter is FileContent)
             {
@@ -32,8 +32,8 @@ namespace SharePointDataProvider
             parameters.SetValue("LocalFile", localFile);
             parameters.SetValue("Library", library);
             parameters.SetValue("list", library);
-            parameters.SetValue("Name", request.mV("Name"));
-            parameters.SetValue("RemoteFile", request.mV("RemoteFile"));
+            parameters.SetValue("Name", request.GetInputValue("Name"));
+            parameters.SetValue("RemoteFile", request.GetInputValue("RemoteFile"));
             parameters.SetValue("operationname", "spsDownloadDocument");
             ((DefinitionRegistrar)(object)request).Go(new SharePointOperationDispatcher(), parameters, this);
         }

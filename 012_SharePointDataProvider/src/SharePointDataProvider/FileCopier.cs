@@ -9,15 +9,15 @@ namespace SharePointDataProvider
 
 		public void Execute(RequestContext requestObject)
 		{
-			string url = requestObject.mV("Url");
-			string srcFileRelativeUrl = StringHelper.Replace(requestObject.mV("SourceFileRelativeUrl"), " ", "%20"); 
-			string destFileRelativeUrl = StringHelper.Replace(requestObject.mV("DestFileRelativeUrl"), " ", "%20");
+			string url = requestObject.GetInputValue("Url");
+			string srcFileRelativeUrl = StringHelper.Replace(requestObject.GetInputValue("SourceFileRelativeUrl"), " ", "%20"); 
+			string destFileRelativeUrl = StringHelper.Replace(requestObject.GetInputValue("DestFileRelativeUrl"), " ", "%20");
 
 			this.urlTemplate = StringHelper.Format(this.urlTemplate, url, srcFileRelativeUrl, destFileRelativeUrl);
 			HttpRequest httpReq = new HttpRequest(requestObject.mx());
 			HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
 
-			httpReq.y("Bearer " + requestObject.mV("OAuthAccessToken"));
+			httpReq.y("Bearer " + requestObject.GetInputValue("OAuthAccessToken"));
 			httpReq.qj("application/json;odata=verbose");
 			httpReq.O("application/json;odata=verbose");
 
@@ -31,7 +31,7 @@ namespace SharePointDataProvider
 				requestObject.mr().SetValue("Status", "Failure");
 			}
 
-			requestObject.mV();
+			requestObject.PushOutput();
 		}
 
 		public string GetSourceTag()

@@ -11,18 +11,18 @@ namespace SharePointDataProvider
 		public void OnResultReceived(ConnectionParameters iTuple)
 		{
 			ResultRow row = ((ResultWrapper)iTuple).w();
-			this.context.ab("result", row.s("result"));
+			this.context.SetOutputValue("result", row.s("result"));
 			this.processedRowId = row.s("ID");
 			if (this.returnId)
 			{
-				this.context.ab("ID", this.processedRowId);
-				this.context.ab("_dlc_DocId", row.s("_dlc_DocId"));
-				this.context.ab("_dlc_DocIdUrl", row.s("_dlc_DocIdUrl"));
-				this.context.ab("vti_author", row.s("vti_author"));
-				this.context.ab("vti_etag", row.s("vti_etag"));
-				this.context.ab("FileRef", row.s("FileRef"));
+				this.context.SetOutputValue("ID", this.processedRowId);
+				this.context.SetOutputValue("_dlc_DocId", row.s("_dlc_DocId"));
+				this.context.SetOutputValue("_dlc_DocIdUrl", row.s("_dlc_DocIdUrl"));
+				this.context.SetOutputValue("vti_author", row.s("vti_author"));
+				this.context.SetOutputValue("vti_etag", row.s("vti_etag"));
+				this.context.SetOutputValue("FileRef", row.s("FileRef"));
 			}
-			this.context.mV();
+			this.context.PushOutput();
 		}
 		public string GetDefaultPrefix()
 		{
@@ -36,20 +36,20 @@ namespace SharePointDataProvider
 		public void Execute(RequestContext iRestCall)
 		{
 			this.context = iRestCall;
-			string text = iRestCall.mV("Library");
-			ConnectionInfo connection = (ConnectionInfo)iRestCall.mb("connection");
+			string text = iRestCall.GetInputValue("Library");
+			ConnectionInfo connection = (ConnectionInfo)iRestCall.GetNamedObject("connection");
 			// The library path's parent becomes the subsite, so the upload goes to the right site.
 			connection.SetConnectionProperty("_subsite", SqlOperationBase.GetParentPath(text));
 			ConnectionParameters restMethodCallParameters = RecordFactory.A();
 			int num = iRestCall.mH("MetadataName");
 			int num2 = iRestCall.mH("MetadataValue");
-			this.returnId = StringHelper.ToBoolean(iRestCall.mV("ReturnID"), false);
+			this.returnId = StringHelper.ToBoolean(iRestCall.GetInputValue("ReturnID"), false);
 			if (this.returnId)
 			{
 				restMethodCallParameters.SetValue("ReturnID", "True");
 			}
-			string restParameter = iRestCall.mV("File");
-			string restParameter2 = iRestCall.mV("FileContent");
+			string restParameter = iRestCall.GetInputValue("File");
+			string restParameter2 = iRestCall.GetInputValue("FileContent");
 			Object property = SqlOperationBase.GetParameterValue(iRestCall, "File");
 			if (property is FileContent)
 			{
@@ -65,7 +65,7 @@ namespace SharePointDataProvider
 			restMethodCallParameters.SetValue("FileContent", restParameter2);
 			restMethodCallParameters.SetValue("Library", text);
 			restMethodCallParameters.SetValue("list", text);
-			restMethodCallParameters.SetValue("Name", iRestCall.mV("Name"));
+			restMethodCallParameters.SetValue("Name", iRestCall.GetInputValue("Name"));
 			restMethodCallParameters.SetValue("operationname", "spsUploadDocument");
 			((DefinitionRegistrar)iRestCall).Go(new SharePointOperationDispatcher(), restMethodCallParameters, this);
 			// Metadata is applied only when the upload returned an ID and at least one
@@ -83,8 +83,8 @@ namespace SharePointDataProvider
 					{
 						// A single name may be a list of values; if parsing it fails, the raw name
 						// and value are used as one pair.
-						string[] array = SqlOperationBase.ParseValues(iRestCall, iRestCall.mV("MetadataName"));
-						string[] array2 = SqlOperationBase.ParseValues(iRestCall, iRestCall.mV("MetadataValue"));
+						string[] array = SqlOperationBase.ParseValues(iRestCall, iRestCall.GetInputValue("MetadataName"));
+						string[] array2 = SqlOperationBase.ParseValues(iRestCall, iRestCall.GetInputValue("MetadataValue"));
 						if (array.Length != array2.Length)
 						{
 							throw ExceptionFactory.R("SharePoint Exception", "Each MetadataName must have a corresponding MetadataValue.", new object[0]);
@@ -96,7 +96,7 @@ namespace SharePointDataProvider
 					}
 					catch (ConnectorException)
 					{
-						metadata.N(iRestCall.mV("MetadataName"), iRestCall.mV("MetadataValue"));
+						metadata.N(iRestCall.GetInputValue("MetadataName"), iRestCall.GetInputValue("MetadataValue"));
 					}
 				}
 				else

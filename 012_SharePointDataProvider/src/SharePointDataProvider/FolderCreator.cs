@@ -17,16 +17,16 @@ namespace SharePointDataProvider
 		public void Execute(RequestContext requestObject)
 		{
 			// The route to the folder must already be set from interested columns (e.g. FolderName); 
-			string url = requestObject.mV("Url");
-			string folderName = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.mV("FolderName"), "'", "''")), "+", "%20"); 
-			string relativeUrl = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.mV("RelativeUrl"), "'", "''")), "+", "%20"); 
+			string url = requestObject.GetInputValue("Url");
+			string folderName = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.GetInputValue("FolderName"), "'", "''")), "+", "%20"); 
+			string relativeUrl = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.GetInputValue("RelativeUrl"), "'", "''")), "+", "%20"); 
 
 			try {
 				this.urlTemplate = StringHelper.Format(this.urlTemplate, url);
 				HttpRequest httpReq = new HttpRequest(requestObject.mx());
 				HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
 
-				httpReq.y("Bearer " + requestObject.mV("OAuthAccessToken"));
+				httpReq.y("Bearer " + requestObject.GetInputValue("OAuthAccessToken"));
 				httpReq.qj("application/json;odata=verbose");
 				httpReq.O("application/json;odata=verbose");
 				
@@ -47,8 +47,8 @@ namespace SharePointDataProvider
 					responseWriter.X(response, "/json/d");
 				}				
 			} catch (Exception) {
-				requestObject.ab("Status", "Failure");
-				requestObject.mV();
+				requestObject.SetOutputValue("Status", "Failure");
+				requestObject.PushOutput();
 			}
 		}
 
@@ -73,10 +73,10 @@ namespace SharePointDataProvider
 			requestObject.mr().mo("*");
 			
 			// Write new columns.
-			requestObject.ab("Id", uniqueId);		
+			requestObject.SetOutputValue("Id", uniqueId);		
 			
-			requestObject.ab("Status", "Success");
-			requestObject.mV();
+			requestObject.SetOutputValue("Status", "Success");
+			requestObject.PushOutput();
 		}
 		
 		#endregion

@@ -33,9 +33,9 @@ namespace SharePointDataProvider
             {
                 throw new ConnectorException(code.InnerText, "The sign-in failed: " + code.InnerText + ".");
             }
-            context.ab("cookie", name == null ? "" : name.InnerText);
-            context.ab("result", code == null ? "" : code.InnerText);
-            context.mV();
+            context.SetOutputValue("cookie", name == null ? "" : name.InnerText);
+            context.SetOutputValue("result", code == null ? "" : code.InnerText);
+            context.PushOutput();
         }
     }
 }

@@ -33,7 +33,7 @@ namespace SharePointDataProvider
             XmlNode stream = FirstElement(response, "Stream");
             byte[] content = Convert.FromBase64String(stream == null ? "" : stream.InnerText);
             string localFile = In("localfile");
-            Stream target = context.mb("FileDownloadStream") as Stream;
+            Stream target = context.GetNamedObject("FileDownloadStream") as Stream;
             if (!StringHelper.IsNullOrEmpty(localFile))
             {
                 File.WriteAllBytes(localFile, content);
@@ -44,10 +44,10 @@ namespace SharePointDataProvider
             }
             else
             {
-                context.ab("filedata", StringHelper.EqualsIgnoreCase(In("encoding"), "NONE") ? Encoding.UTF8.GetString(content) : Convert.ToBase64String(content));
+                context.SetOutputValue("filedata", StringHelper.EqualsIgnoreCase(In("encoding"), "NONE") ? Encoding.UTF8.GetString(content) : Convert.ToBase64String(content));
             }
-            context.ab("result", "true");
-            context.mV();
+            context.SetOutputValue("result", "true");
+            context.PushOutput();
         }
     }
 }

@@ -27,7 +27,7 @@ namespace SharePointDataProvider
             handlerContext = context;
             requestSettings = new ConnectionParameters();
             requestSettings.CopyFrom(context.mx());
-            siteConnection = (ConnectionInfo)context.mb("connection");
+            siteConnection = (ConnectionInfo)context.GetNamedObject("connection");
             siteUrl = siteConnection == null ? "" : siteConnection.GetSiteUrl();
         }
 
@@ -87,7 +87,7 @@ namespace SharePointDataProvider
                 ConnectionParameters row = context.mr();
                 row.mo("*");
                 Flatten(element, "", row);
-                context.mV();
+                context.PushOutput();
             }
         }
 

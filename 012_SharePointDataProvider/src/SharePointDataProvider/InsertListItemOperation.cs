@@ -14,7 +14,7 @@ namespace SharePointDataProvider
         {
             Initialize(requestData);
             string dispatcherQueryOperation = "spsInsert";
-            string itemId = requestData.mV("id");
+            string itemId = requestData.GetInputValue("id");
 
             string dataRequestTableName = queryParser.GetStatement().GetTable().GetName();
             if (dataRequestTableName == null) { throw ExceptionFactory.R("Insert", "The list in which the item is to be inserted must be specified."); }

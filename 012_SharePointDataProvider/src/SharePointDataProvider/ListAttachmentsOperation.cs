@@ -29,10 +29,10 @@ namespace SharePointDataProvider
             foreach (XmlNode attachment in Elements(response, "Attachment"))
             {
                 string url = attachment.InnerText;
-                context.ab("url", url);
-                context.ab("name", url.Substring(url.LastIndexOf('/') + 1));
-                context.ab("itemid", In("itemid", "id"));
-                context.mV();
+                context.SetOutputValue("url", url);
+                context.SetOutputValue("name", url.Substring(url.LastIndexOf('/') + 1));
+                context.SetOutputValue("itemid", In("itemid", "id"));
+                context.PushOutput();
             }
         }
     }

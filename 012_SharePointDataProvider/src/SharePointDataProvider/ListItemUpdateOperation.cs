@@ -100,7 +100,7 @@ namespace SharePointDataProvider
                     {
                         if (attribute.LocalName.StartsWith("ows_"))
                         {
-                            context.ab(attribute.LocalName.Substring(4), attribute.Value);
+                            context.SetOutputValue(attribute.LocalName.Substring(4), attribute.Value);
                         }
                     }
                 }
@@ -109,10 +109,10 @@ namespace SharePointDataProvider
                 {
                     throw new ConnectorException(errorCode, text == null ? "The list item was not written." : text.InnerText);
                 }
-                context.ab("errorcode", errorCode);
-                context.ab("errortext", text == null ? "" : text.InnerText);
-                context.ab("soapresponse", response.OuterXml);
-                context.mV();
+                context.SetOutputValue("errorcode", errorCode);
+                context.SetOutputValue("errortext", text == null ? "" : text.InnerText);
+                context.SetOutputValue("soapresponse", response.OuterXml);
+                context.PushOutput();
             }
         }
     }

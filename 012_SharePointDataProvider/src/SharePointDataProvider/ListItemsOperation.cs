@@ -28,18 +28,18 @@ namespace SharePointDataProvider
             foreach (XmlNode field in Elements(response, "Field"))
             {
                 string name = Attr(field, "Name");
-                context.ab("name", name);
-                context.ab("displayname", Attr(field, "DisplayName"));
-                context.ab("type", Attr(field, "Type"));
-                context.ab("hidden", StringHelper.qd(Attr(field, "Hidden"), "false"));
-                context.ab("readonly", StringHelper.qd(Attr(field, "ReadOnly"), "false"));
-                context.ab("isreadonly", StringHelper.qd(Attr(field, "ReadOnly"), "false"));
-                context.ab("frombasetype", StringHelper.qd(Attr(field, "FromBaseType"), "false"));
-                context.ab("required", StringHelper.qd(Attr(field, "Required"), "false"));
-                context.ab("columnsize", Attr(field, "MaxLength"));
-                context.ab("description", Attr(field, "Description"));
-                context.ab("iskey", name == "ID" ? "true" : "false");
-                context.ab("filterable", StringHelper.qd(Attr(field, "Filterable"), "true"));
+                context.SetOutputValue("name", name);
+                context.SetOutputValue("displayname", Attr(field, "DisplayName"));
+                context.SetOutputValue("type", Attr(field, "Type"));
+                context.SetOutputValue("hidden", StringHelper.qd(Attr(field, "Hidden"), "false"));
+                context.SetOutputValue("readonly", StringHelper.qd(Attr(field, "ReadOnly"), "false"));
+                context.SetOutputValue("isreadonly", StringHelper.qd(Attr(field, "ReadOnly"), "false"));
+                context.SetOutputValue("frombasetype", StringHelper.qd(Attr(field, "FromBaseType"), "false"));
+                context.SetOutputValue("required", StringHelper.qd(Attr(field, "Required"), "false"));
+                context.SetOutputValue("columnsize", Attr(field, "MaxLength"));
+                context.SetOutputValue("description", Attr(field, "Description"));
+                context.SetOutputValue("iskey", name == "ID" ? "true" : "false");
+                context.SetOutputValue("filterable", StringHelper.qd(Attr(field, "Filterable"), "true"));
                 // A managed-metadata field names its term store, term set and anchor term among
                 // the properties of its customization.
                 foreach (XmlNode property in field.SelectNodes(".//*[local-name()='Property']"))
@@ -50,10 +50,10 @@ namespace SharePointDataProvider
                     string target = propertyName == "SspId" ? "termstoreid" : propertyName == "TermSetId" ? "termsetid" : propertyName == "AnchorId" ? "anchorid" : null;
                     if (target != null && value != null)
                     {
-                        context.ab(target, value.InnerText);
+                        context.SetOutputValue(target, value.InnerText);
                     }
                 }
-                context.mV();
+                context.PushOutput();
             }
         }
 

@@ -70,19 +70,19 @@ namespace SharePointDataProvider
 		
 		private void WriteTable(RequestContext requestObject, string name, string href, string entityKind, string entity, string entityTypeName, string itemCount)
 		{
-			requestObject.ab("BaseCatalogName", siteConnection.GetCatalogName());
-			requestObject.ab("BaseSchemaName", siteConnection.GetSchemaName());
-			requestObject.ab("TableName", name);
-			requestObject.ab("TableType", @"TABLE");
+			requestObject.SetOutputValue("BaseCatalogName", siteConnection.GetCatalogName());
+			requestObject.SetOutputValue("BaseSchemaName", siteConnection.GetSchemaName());
+			requestObject.SetOutputValue("TableName", name);
+			requestObject.SetOutputValue("TableType", @"TABLE");
 
-			requestObject.ab("other:TableRealName", name);
-			requestObject.ab("other:TableHref", href);
-			requestObject.ab("other:TableKind", entityKind);
-			requestObject.ab("entity", entity);
-			requestObject.ab("other:entitytypename", entityTypeName);
-			requestObject.ab("other:itemcount", itemCount);
-			requestObject.ab("other:islist", "true");
-			requestObject.mV();
+			requestObject.SetOutputValue("other:TableRealName", name);
+			requestObject.SetOutputValue("other:TableHref", href);
+			requestObject.SetOutputValue("other:TableKind", entityKind);
+			requestObject.SetOutputValue("entity", entity);
+			requestObject.SetOutputValue("other:entitytypename", entityTypeName);
+			requestObject.SetOutputValue("other:itemcount", itemCount);
+			requestObject.SetOutputValue("other:islist", "true");
+			requestObject.PushOutput();
 		}
 		
 		public string GetSourceTag()

@@ -27,13 +27,13 @@ namespace SharePointDataProvider
         {
             foreach (XmlNode list in Elements(response, "List"))
             {
-                context.ab("title", Attr(list, "Title"));
-                context.ab("id", Attr(list, "ID"));
-                context.ab("itemcount", Attr(list, "ItemCount"));
-                context.ab("description", Attr(list, "Description"));
-                context.ab("basetemplate", TemplateName(Attr(list, "ServerTemplate")));
-                context.ab("defaultviewurl", Attr(list, "DefaultViewUrl"));
-                context.mV();
+                context.SetOutputValue("title", Attr(list, "Title"));
+                context.SetOutputValue("id", Attr(list, "ID"));
+                context.SetOutputValue("itemcount", Attr(list, "ItemCount"));
+                context.SetOutputValue("description", Attr(list, "Description"));
+                context.SetOutputValue("basetemplate", TemplateName(Attr(list, "ServerTemplate")));
+                context.SetOutputValue("defaultviewurl", Attr(list, "DefaultViewUrl"));
+                context.PushOutput();
             }
         }
 

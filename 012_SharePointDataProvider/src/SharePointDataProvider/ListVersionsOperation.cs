@@ -29,15 +29,15 @@ namespace SharePointDataProvider
         {
             foreach (XmlNode version in Elements(response, "result"))
             {
-                context.ab("id", Attr(version, "version").TrimStart('@'));
-                context.ab("comments", Attr(version, "comments"));
-                context.ab("createby", Attr(version, "createdBy"));
-                context.ab("date", Attr(version, "created"));
-                context.ab("size", Attr(version, "size"));
-                context.ab("url", Attr(version, "url"));
-                context.ab("library", In("library"));
-                context.ab("file", In("file", "remotefile", "fileref"));
-                context.mV();
+                context.SetOutputValue("id", Attr(version, "version").TrimStart('@'));
+                context.SetOutputValue("comments", Attr(version, "comments"));
+                context.SetOutputValue("createby", Attr(version, "createdBy"));
+                context.SetOutputValue("date", Attr(version, "created"));
+                context.SetOutputValue("size", Attr(version, "size"));
+                context.SetOutputValue("url", Attr(version, "url"));
+                context.SetOutputValue("library", In("library"));
+                context.SetOutputValue("file", In("file", "remotefile", "fileref"));
+                context.PushOutput();
             }
         }
 

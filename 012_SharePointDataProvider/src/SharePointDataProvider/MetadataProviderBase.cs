@@ -27,16 +27,16 @@ namespace SharePointDataProvider
                 columnArgs.d = column.H;
                 columnArgs.G = true;
                 ApplyOptions(columnArgs);
-                request.ab("columnname", column.H);
-                request.ab("other:datasourcedatatype", column.Type);
-                request.ab("iskey", StringHelper.qa(column.A));
-                request.ab("other:internalcolumnname", column.H);
-                request.ab("TableName", tableName);
-                request.ab("DataTypeName", HandlerBase.y(TypeMapper.s(column.Type)));
-                request.ab("BaseCatalogName", siteConnection.GetCatalogName());
-                request.ab("BaseSchemaName", siteConnection.GetSchemaName());
-                request.ab("Description", description);
-                request.mV();
+                request.SetOutputValue("columnname", column.H);
+                request.SetOutputValue("other:datasourcedatatype", column.Type);
+                request.SetOutputValue("iskey", StringHelper.qa(column.A));
+                request.SetOutputValue("other:internalcolumnname", column.H);
+                request.SetOutputValue("TableName", tableName);
+                request.SetOutputValue("DataTypeName", HandlerBase.y(TypeMapper.s(column.Type)));
+                request.SetOutputValue("BaseCatalogName", siteConnection.GetCatalogName());
+                request.SetOutputValue("BaseSchemaName", siteConnection.GetSchemaName());
+                request.SetOutputValue("Description", description);
+                request.PushOutput();
             }
         }
 

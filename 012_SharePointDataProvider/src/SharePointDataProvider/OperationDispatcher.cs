@@ -10,7 +10,7 @@ namespace SharePointDataProvider {
         public void Execute(RequestContext f) {
             d(f);
             AuthSettingsProvider.ConfigureConnection(siteConnection, f, requestSettings);
-            string ab = f.mV("operationName");
+            string ab = f.GetInputValue("operationName");
             if (StringHelper.EqualsIgnoreCase(ab, "GetOAuthAccessToken")) {
                 // A client-credentials grant is used only when the grant type is CLIENT and the
                 // auth scheme is SharePointOAuth; every other case uses the refresh-token grant.

@@ -25,7 +25,7 @@ namespace SharePointDataProvider
         /// </summary>
         public override void w(RequestContext context)
         {
-            SqlParser parser = (SqlParser)context.mb("query");
+            SqlParser parser = (SqlParser)context.GetNamedObject("query");
             SqlQueryStatement statement = parser == null ? null : parser.GetStatement() as SqlQueryStatement;
             string href = n;
             if (StringHelper.IsNullOrEmpty(href) && statement != null)
@@ -88,7 +88,7 @@ namespace SharePointDataProvider
                     }
                     if (b == null || b.ClientMatches(row))
                     {
-                        context.mV();
+                        context.PushOutput();
                         pushed++;
                     }
                 }

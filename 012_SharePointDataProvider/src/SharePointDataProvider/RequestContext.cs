@@ -10,13 +10,13 @@ namespace SharePointDataProvider
     internal class RequestContext : ScriptContext<ConnectionParameters>
     {
         /// <summary>The input's value, or null.</summary>
-        public string mV(string name)
+        public string GetInputValue(string name)
         {
             return GetInput(name);
         }
 
         /// <summary>Pushes the output item.</summary>
-        public void mV()
+        public void PushOutput()
         {
             PushItem();
         }
@@ -32,12 +32,12 @@ namespace SharePointDataProvider
             return GetInputCount(name);
         }
 
-        public void ab(string name, string value)
+        public void SetOutputValue(string name, string value)
         {
             SetOutput(name, value);
         }
 
-        public object mb(string name)
+        public object GetNamedObject(string name)
         {
             return GetObject(name);
         }

@@ -10,13 +10,13 @@ namespace SharePointDataProvider
     {
         public override void l(RequestContext context)
         {
-            SqlParser parser = (SqlParser)context.mb("query");
+            SqlParser parser = (SqlParser)context.GetNamedObject("query");
             string url = ItemsUrl(parser.GetStatement().GetTableName());
             foreach (string id in ItemIds(context, parser))
             {
                 SendJson(url + "(" + id + ")", "DELETE", null);
-                context.ab("ID", id);
-                context.mV();
+                context.SetOutputValue("ID", id);
+                context.PushOutput();
             }
         }
     }

@@ -11,7 +11,7 @@ namespace SharePointDataProvider
     {
         public override void w(RequestContext context)
         {
-            SqlParser parser = (SqlParser)context.mb("query");
+            SqlParser parser = (SqlParser)context.GetNamedObject("query");
             SqlXsertStatement insert = (SqlXsertStatement)parser.GetStatement();
             string table = insert.GetTableName();
             string url = ItemsUrl(table);
@@ -33,7 +33,7 @@ namespace SharePointDataProvider
                 string response = SendJson(url, "POST", ItemJson(type, names, values));
                 ResponseWriter writer = new ResponseWriter(context);
                 writer.X(response, "/json/d");
-                context.mV();
+                context.PushOutput();
             }
         }
     }

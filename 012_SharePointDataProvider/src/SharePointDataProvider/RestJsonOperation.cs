@@ -20,7 +20,7 @@ namespace SharePointDataProvider
 
         protected string In(string name)
         {
-            return context.mV(name);
+            return context.GetInputValue(name);
         }
 
         /// <summary>The site's URL, ending in "/".</summary>
@@ -29,7 +29,7 @@ namespace SharePointDataProvider
             string site = StringHelper.qd(In("siteurl"), In("url") ?? "");
             if (StringHelper.IsNullOrEmpty(site))
             {
-                ConnectionInfo connection = context.mb("connection") as ConnectionInfo;
+                ConnectionInfo connection = context.GetNamedObject("connection") as ConnectionInfo;
                 site = connection == null ? "" : connection.GetSiteUrl();
             }
             return site.EndsWith("/") ? site : site + "/";
@@ -86,24 +86,24 @@ namespace SharePointDataProvider
                 {
                     if (field.Value != null && !(field.Value is object[]))
                     {
-                        context.ab(field.Key, field.Value is bool ? StringHelper.qa((bool)field.Value) : System.Convert.ToString(field.Value, CultureInfo.InvariantCulture));
+                        context.SetOutputValue(field.Key, field.Value is bool ? StringHelper.qa((bool)field.Value) : System.Convert.ToString(field.Value, CultureInfo.InvariantCulture));
                     }
                 }
                 else if (child.TryGetValue("__deferred", out value) && value is IDictionary<string, object>)
                 {
-                    context.ab(field.Key + "Deferred", System.Convert.ToString(((IDictionary<string, object>)value)["uri"], CultureInfo.InvariantCulture));
+                    context.SetOutputValue(field.Key + "Deferred", System.Convert.ToString(((IDictionary<string, object>)value)["uri"], CultureInfo.InvariantCulture));
                 }
                 else if (field.Key == "__metadata" && child.TryGetValue("type", out value))
                 {
-                    context.ab("type", System.Convert.ToString(value, CultureInfo.InvariantCulture).ToLowerInvariant());
+                    context.SetOutputValue("type", System.Convert.ToString(value, CultureInfo.InvariantCulture).ToLowerInvariant());
                 }
                 else if (field.Key == "BasePermissions")
                 {
-                    if (child.TryGetValue("Low", out value)) context.ab("PermissionLow", System.Convert.ToString(value, CultureInfo.InvariantCulture));
-                    if (child.TryGetValue("High", out value)) context.ab("PermissionHigh", System.Convert.ToString(value, CultureInfo.InvariantCulture));
+                    if (child.TryGetValue("Low", out value)) context.SetOutputValue("PermissionLow", System.Convert.ToString(value, CultureInfo.InvariantCulture));
+                    if (child.TryGetValue("High", out value)) context.SetOutputValue("PermissionHigh", System.Convert.ToString(value, CultureInfo.InvariantCulture));
                 }
             }
-            context.mV();
+            context.PushOutput();
         }
     }
 }

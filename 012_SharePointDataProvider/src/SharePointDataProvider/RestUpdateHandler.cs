@@ -7,7 +7,7 @@ namespace SharePointDataProvider {
             this.ddp = false;
             AuthSettingsProvider.ConfigureConnection(siteConnection, f, requestSettings);
             requestSettings.SetValue("url", siteUrl + "_api");
-            SqlParser ab = (SqlParser)f.mb("query");
+            SqlParser ab = (SqlParser)f.GetNamedObject("query");
             // A batch update driven by a select must be filtered by at least one key column, or it
             // is rejected before any request is sent.
             if (ab.GetUpdate().GetSelect() != null) {

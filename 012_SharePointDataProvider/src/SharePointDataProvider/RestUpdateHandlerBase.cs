@@ -11,7 +11,7 @@ namespace SharePointDataProvider
     {
         public override void w(RequestContext context)
         {
-            SqlParser parser = (SqlParser)context.mb("query");
+            SqlParser parser = (SqlParser)context.GetNamedObject("query");
             SqlStatement update = parser.GetStatement();
             string table = update.GetTableName();
             string url = ItemsUrl(table);
@@ -27,8 +27,8 @@ namespace SharePointDataProvider
             foreach (string id in ItemIds(context, parser))
             {
                 SendJson(url + "(" + id + ")", "MERGE", body);
-                context.ab("ID", id);
-                context.mV();
+                context.SetOutputValue("ID", id);
+                context.PushOutput();
             }
         }
     }

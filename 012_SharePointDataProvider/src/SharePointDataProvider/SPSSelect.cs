@@ -10,10 +10,10 @@ namespace SharePointDataProvider
     {
         public void Execute(RequestContext requestData)
         {
-            SqlParser parser = (SqlParser)requestData.mb("query");
+            SqlParser parser = (SqlParser)requestData.GetNamedObject("query");
             SqlTable table = parser.GetStatement().GetTable();
 
-            ConnectionInfo connection = (ConnectionInfo)requestData.mb("connection");
+            ConnectionInfo connection = (ConnectionInfo)requestData.GetNamedObject("connection");
             string tableName = table.GetName();
             ISchemaRecord tableList = connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
             if (tableList.s(tableName))
@@ -220,7 +220,7 @@ namespace SharePointDataProvider
                     //Set rows@next to the latest version here.
                     row.Q((int)headerContent.X("rows@next"), lastItemMarker);
                 }
-                serviceContext.mV();
+                serviceContext.PushOutput();
             }
         }
 

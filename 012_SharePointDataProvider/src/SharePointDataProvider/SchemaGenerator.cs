@@ -20,21 +20,21 @@ namespace SharePointDataProvider
             context = request;
             ConnectionParameters parameters = request.mH();
             parameters.mZ(request.mx());
-            ConnectionInfo connection = (ConnectionInfo)request.mb("connection");
+            ConnectionInfo connection = (ConnectionInfo)request.GetNamedObject("connection");
             SharePointAuthHelper.ApplyConnectionProperties(request, parameters, connection);
-            string table = request.mV("table");
+            string table = request.GetInputValue("table");
             parameters.SetValue("list", table);
             this.columns = new ValueList();
             ((DefinitionRegistrar)(object)request).Go(new ListItemsOperation(), parameters, this);
-            string description = context.mV("TableDescription");
+            string description = context.GetInputValue("TableDescription");
             if (!(description != null && !description.Equals("")))
             {
                 description = "The SharePoint table " + table;
             }
             string schemaFile = "";
-            if (!ExceptionHelper.IsNullOrEmpty(request.mV("schemadirectory")))
+            if (!ExceptionHelper.IsNullOrEmpty(request.GetInputValue("schemadirectory")))
             {
-                schemaFile = request.mV("schemadirectory");
+                schemaFile = request.GetInputValue("schemadirectory");
             }
             else
             {
@@ -85,9 +85,9 @@ namespace SharePointDataProvider
             script.JJ("\n</api:script>\n\n\n");
             script.JJ("</api:script>");
             SchemaFileWriter.b(context, script.ToString(), schemaFile, 2, false);
-            context.ab("result", "success");
-            context.ab("schemafile", schemaFile);
-            context.ab("columns", string.Concat(this.columns.d()));
+            context.SetOutputValue("result", "success");
+            context.SetOutputValue("schemafile", schemaFile);
+            context.SetOutputValue("columns", string.Concat(this.columns.d()));
             context.aP("Schema: " + table + ".rsd", "The schema " + schemaFile + " was created.");
         }
         public void OnResultReceived(ConnectionParameters result)

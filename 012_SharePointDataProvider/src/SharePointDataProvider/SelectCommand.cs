@@ -14,7 +14,7 @@ namespace SharePointDataProvider
             string edition = StringHelper.qd(requestParams.GetValue("edition"), "");
             string tableName = table.GetName();
             int rowsPushed;
-            StatementStateStore stateStore = (StatementStateStore)context.mb("statestore");
+            StatementStateStore stateStore = (StatementStateStore)context.GetNamedObject("statestore");
             // The row counter lives in the state store under "rowspushed", so the total survives
             // across page requests. Each page call reuses the same counter instead of starting
             // again from zero.
@@ -64,9 +64,9 @@ namespace SharePointDataProvider
                 requestParams.SetValue("list", tableName);
                 requestParams.SetValue("query:table", tableName);
             }
-            if (!StringHelper.IsNullOrEmpty(context.mV("id")))
+            if (!StringHelper.IsNullOrEmpty(context.GetInputValue("id")))
             {
-                requestParams.SetValue("rec:id", context.mV("id"));
+                requestParams.SetValue("rec:id", context.GetInputValue("id"));
             }
             if (queryParser != null && queryParser.GetSelect().GetLimitExpr() != null)
             {
@@ -139,9 +139,9 @@ namespace SharePointDataProvider
                 {
                     requestParams.SetValue("filter", base.fieldValues.BuildViewQuery("CAMLQuery", this.queryParser.GetSelect(), columnCache, requestParams.GetValue("edition"), useDefaultView, this.isOnlineLargeList, includeLookups));
                 }
-                if (!StringHelper.IsNullOrEmpty(context.mV("SPSelectColumns")))
+                if (!StringHelper.IsNullOrEmpty(context.GetInputValue("SPSelectColumns")))
                 {
-                    requestParams.SetValue("fields", context.mV("SPSelectColumns"));
+                    requestParams.SetValue("fields", context.GetInputValue("SPSelectColumns"));
                 }
                 else
                 {
@@ -152,9 +152,9 @@ namespace SharePointDataProvider
             {
                 throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
             }
-            if (!StringHelper.IsNullOrEmpty(context.mV("QueryOptions")))
+            if (!StringHelper.IsNullOrEmpty(context.GetInputValue("QueryOptions")))
             {
-                requestParams.SetValue("queryoptions", context.mV("QueryOptions"));
+                requestParams.SetValue("queryoptions", context.GetInputValue("QueryOptions"));
             }
             if (!StringHelper.IsNullOrEmpty(this.connection.GetConnectionProperty("pagesize")))
             {
@@ -310,7 +310,7 @@ namespace SharePointDataProvider
                 }
                 ((RowCounter)rowCounter).Increment();
                 serviceContext.mr().JG(values);
-                serviceContext.mV();
+                serviceContext.PushOutput();
             }
         }
 
@@ -329,7 +329,7 @@ namespace SharePointDataProvider
             else if (name.Equals("author"))
             {
                 values.R((int)columnMap.X("createdby"), TrimLookupValue(value));
-                serviceContext.ab("createdby", TrimLookupValue(value));
+                serviceContext.SetOutputValue("createdby", TrimLookupValue(value));
             }
             else if (name.Equals("_uiversionstring"))
             {
@@ -623,17 +623,17 @@ namespace SharePointDataProvider
             Initialize(context);
             string operationName;
             string[] idParts;
-            if (StringHelper.IsNullOrEmpty(context.mV("operationname")))
+            if (StringHelper.IsNullOrEmpty(context.GetInputValue("operationname")))
             {
                 throw ExceptionFactory.R("SharePointException", "The input, '{0}' must be specified.", "operationname");
             }
-            operationName = context.mV("operationname");
+            operationName = context.GetInputValue("operationname");
             requestParams.SetValue("nextpage", requestParams.GetValue("rows@next"));
-            if (!StringHelper.IsNullOrEmpty(context.mV("id")))
+            if (!StringHelper.IsNullOrEmpty(context.GetInputValue("id")))
             {
                 // The id has the form "list|viewid", the same form CopyViewRows writes back. Any
                 // other number of parts is rejected.
-                idParts = StringHelper.nw(context.mV("id"), "|");
+                idParts = StringHelper.nw(context.GetInputValue("id"), "|");
                 if (idParts.Length != 2)
                 {
                     throw ExceptionFactory.R("SharePoint Exception", "Invalid Id.");
@@ -660,8 +660,8 @@ namespace SharePointDataProvider
                 ResultRow target = ((ResultWrapper)(object)this.serviceContext.mr()).w();
                 target.C(source.A());
                 // The composite id lets a later call pass the row back to this command.
-                serviceContext.ab("id", source.s("list") + "|" + source.s("viewid"));
-                serviceContext.mV();
+                serviceContext.SetOutputValue("id", source.s("list") + "|" + source.s("viewid"));
+                serviceContext.PushOutput();
             }
         }
 
@@ -687,7 +687,7 @@ namespace SharePointDataProvider
 
         public void Connect(RequestContext context, ConnectionParameters parameters)
         {
-            base.connection = (ConnectionInfo)context.mb("connection");
+            base.connection = (ConnectionInfo)context.GetNamedObject("connection");
             ((DefinitionRegistrar)(object)context).Go((IOperation)new CookieSignInOperation(), parameters, (IResultSink)this);
             try
             {
@@ -782,7 +782,7 @@ namespace SharePointDataProvider
                 {
                     requestParams.SetValue("termid", anchorId);
                 }
-                requestParams.SetValue("lcid", context.mV("localeid"));
+                requestParams.SetValue("lcid", context.GetInputValue("localeid"));
                 pendingBatch.Clear();
                 ((DefinitionRegistrar)(object)context).Go((IOperation)new ChildTermsOperation(), requestParams, (IResultSink)this);
                 CopyValidTerms();
@@ -801,7 +801,7 @@ namespace SharePointDataProvider
                 }
                 ResultRow target = ((ResultWrapper)(object)serviceContext.mr()).w();
                 target.C(term.A());
-                serviceContext.mV();
+                serviceContext.PushOutput();
             }
         }
 
@@ -829,7 +829,7 @@ namespace SharePointDataProvider
         {
             ItemCollector assignments = new ItemCollector();
             Initialize(context);
-            string objectName = context.mV("ObjectName");
+            string objectName = context.GetInputValue("ObjectName");
             if (StringHelper.IsNullOrEmpty(objectName))
             {
                 throw ExceptionFactory.R("SharePoint Exception", "The ObjectName must be specified.", new string[0]);
@@ -857,14 +857,14 @@ namespace SharePointDataProvider
                 requestParams.SetValue("roledefinitionbindingsdeferred", assignment.GetValue("roledefinitionbindingsdeferred"));
                 ((DefinitionRegistrar)(object)context).Go((IOperation)new RoleDefinitionBindingsOperation(), requestParams, (IResultSink)collector);
                 collector.CollectRoles();
-                context.ab("MemberID", collector.member.s("id"));
-                context.ab("Mask", collector.GetPermissionMask());
+                context.SetOutputValue("MemberID", collector.member.s("id"));
+                context.SetOutputValue("Mask", collector.GetPermissionMask());
                 // Members of any type other than "sp.user" are reported as global.
                 bool isUser = StringHelper.EqualsIgnoreCase(collector.member.s("type"), "sp.user");
-                context.ab("MemberIsUser", isUser.ToString());
-                context.ab("MemberGlobal", (!isUser).ToString());
-                context.ab("RoleName", collector.member.s("loginname"));
-                context.mV();
+                context.SetOutputValue("MemberIsUser", isUser.ToString());
+                context.SetOutputValue("MemberGlobal", (!isUser).ToString());
+                context.SetOutputValue("RoleName", collector.member.s("loginname"));
+                context.PushOutput();
             }
         }
 

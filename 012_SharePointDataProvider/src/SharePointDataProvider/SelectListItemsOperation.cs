@@ -78,13 +78,13 @@ namespace SharePointDataProvider
                 foreach (XmlAttribute attribute in row.Attributes)
                 {
                     string name = attribute.LocalName.StartsWith("ows_") ? attribute.LocalName.Substring(4) : attribute.LocalName;
-                    context.ab(name.ToLower(), attribute.Value);
+                    context.SetOutputValue(name.ToLower(), attribute.Value);
                 }
                 if (next != null)
                 {
-                    context.ab("itemmarker", next.Value);
+                    context.SetOutputValue("itemmarker", next.Value);
                 }
-                context.mV();
+                context.PushOutput();
             }
         }
     }

@@ -9,7 +9,7 @@ namespace SharePointDataProvider {
             this.des = 5000;
             this.M = true;
             AuthSettingsProvider.ConfigureConnection(this.siteConnection, f, this.requestSettings);
-            SqlParser ab = (SqlParser)f.mb("query");
+            SqlParser ab = (SqlParser)f.GetNamedObject("query");
             if (ab != null && ab.GetStatement() != null) {
                 string ae = ab.GetStatement().GetTableName();
                 TableInfo af = CacheWriter.F(f, ae, true);

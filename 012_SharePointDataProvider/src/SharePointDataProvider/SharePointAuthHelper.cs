@@ -149,7 +149,7 @@ namespace SharePointDataProvider
 			}
 		}
 		public static string GetCookieAgeState(RequestContext semanticiy){
-			ConnectionInfo _cxn = (ConnectionInfo) semanticiy.mb("connection");
+			ConnectionInfo _cxn = (ConnectionInfo) semanticiy.GetNamedObject("connection");
 			string refresh= "old";
 
 			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("_persist_expires"))){

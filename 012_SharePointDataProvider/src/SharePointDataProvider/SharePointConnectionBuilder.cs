@@ -108,37 +108,37 @@ namespace SharePointDataProvider {
       
       RequireInput("siteurl", context);
       
-      client.SetDescription(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
+      client.SetDescription(AppendSubsite(context.GetInputValue("siteurl"), context.GetInputValue(SubsiteSuffix)));
       
       client.SetTimeoutSeconds((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
 
-      client.SetHeader(context.mV("user"));
-      client.SetText(context.mV("password"));
+      client.SetHeader(context.GetInputValue("user"));
+      client.SetText(context.GetInputValue("password"));
 
-        string ssoDomain = context.mV("ssodomain");
+        string ssoDomain = context.GetInputValue("ssodomain");
         if (!StringHelper.IsNullOrEmpty(ssoDomain)) {
           client.Query("SSODomain=" + ssoDomain);
         }
 
-        string internalSecurityApi = context.mV("UseInternalSecurityAPI");
+        string internalSecurityApi = context.GetInputValue("UseInternalSecurityAPI");
         if (!StringHelper.IsNullOrEmpty(internalSecurityApi)) {
           client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
-        int verbosity = StringHelper.ToInt(context.mV("verbosity"), 0);
+        int verbosity = StringHelper.ToInt(context.GetInputValue("verbosity"), 0);
         try {
           client.Query("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
         }
 
-        string recordToFile = context.mV("recordtofile");
+        string recordToFile = context.GetInputValue("recordtofile");
         if (!StringHelper.IsNullOrEmpty(recordToFile)) {
           client.Query("RecordToFile=\"" + recordToFile + "\"");
         }
         client.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
         client.Query("SSLIncludeCertChain=True");
 
-          string authScheme = (!StringHelper.IsNullOrEmpty(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
+          string authScheme = (!StringHelper.IsNullOrEmpty(context.GetInputValue("authscheme"))) ? ((context.GetInputValue("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
             client.SetLevel(0);
           } else
@@ -163,31 +163,31 @@ namespace SharePointDataProvider {
                       if (authScheme.Equals("forms")) {
             client.Query("FormBasedAuth=True");
           }
-          bool useSystemSspi = StringHelper.ToBoolean(context.mV("usesystemsspi"), false);
+          bool useSystemSspi = StringHelper.ToBoolean(context.GetInputValue("usesystemsspi"), false);
           if (useSystemSspi) {
             client.Query("UseSystemSSPI=" + useSystemSspi);
           }
 
-          bool useNtlmV2 = StringHelper.ToBoolean(context.mV("udssousentlmv2"), false);
+          bool useNtlmV2 = StringHelper.ToBoolean(context.GetInputValue("udssousentlmv2"), false);
           if (useNtlmV2) {
             client.Query("UseNTLMV2=" + useNtlmV2);
           }
 
-          if (!StringHelper.IsNullOrEmpty(context.mV("accesstoken"))) {
-            client.Query("Authorization=" + context.mV("accesstoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("accesstoken"))) {
+            client.Query("Authorization=" + context.GetInputValue("accesstoken"));
           }
 
-          if (!StringHelper.IsNullOrEmpty(context.mV("kerberostoken"))) {
-            client.Query("KerberosToken=" + context.mV("kerberostoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("kerberostoken"))) {
+            client.Query("KerberosToken=" + context.GetInputValue("kerberostoken"));
           }
 
-          string kerberosSpn = context.mV("kerberosspn");
+          string kerberosSpn = context.GetInputValue("kerberosspn");
           if (!StringHelper.IsNullOrEmpty(kerberosSpn)) {
             client.Query("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
-          string edition = context.mV("edition");
-          bool useSso = StringHelper.ToBoolean(context.mV("usesso"), false);
+          string edition = context.GetInputValue("edition");
+          bool useSso = StringHelper.ToBoolean(context.GetInputValue("usesso"), false);
           if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Query("SPOnlineSSO=true");
@@ -195,10 +195,10 @@ namespace SharePointDataProvider {
             }
             client.SetLevel(7);
           }
-          string cookies = context.mV("cookies");
+          string cookies = context.GetInputValue("cookies");
           if (!StringHelper.IsNullOrEmpty(cookies)) {
             if (cookies.Equals("*")) {
-              cookies = GetCookies(context.mV("siteurl"));
+              cookies = GetCookies(context.GetInputValue("siteurl"));
             }
             if (StringHelper.EqualsIgnoreCase(edition, "sharepointonpremise") && useSso) {
               client.Query("httpcookies=" + cookies);
@@ -206,13 +206,13 @@ namespace SharePointDataProvider {
               client.Query("SPOnlineSecurityCookies=" + cookies);
             }
           }
-        string firewallServer = context.mV("firewall_server");
+        string firewallServer = context.GetInputValue("firewall_server");
         if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Reset();
-          client.SetTextSetting(context.mV("firewall_server"));
-          client.SetCodeSetting((int) BooleanConverter.t(context.mV("firewall_port")));
-          client.SetValueSetting(context.mV("firewall_user"));
-          client.SetNameSetting(context.mV("firewall_password"));
+          client.SetTextSetting(context.GetInputValue("firewall_server"));
+          client.SetCodeSetting((int) BooleanConverter.t(context.GetInputValue("firewall_port")));
+          client.SetValueSetting(context.GetInputValue("firewall_user"));
+          client.SetNameSetting(context.GetInputValue("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
           if (firewallType.Equals("TUNNEL")) {
             client.SetIntSetting(1);
@@ -224,20 +224,20 @@ namespace SharePointDataProvider {
             client.SetIntSetting(3);
           }
         }
-        string proxyServer = context.mV("proxy_server");
+        string proxyServer = context.GetInputValue("proxy_server");
         if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.Submit();
-          client.SetPropertyValue(context.mV("proxy_server"));
-          client.SetPropertyCode((int) BooleanConverter.t(context.mV("proxy_port")));
-          client.SetPropertyTag(context.mV("proxy_user"));
-          client.SetPropertyName(context.mV("proxy_password"));
+          client.SetPropertyValue(context.GetInputValue("proxy_server"));
+          client.SetPropertyCode((int) BooleanConverter.t(context.GetInputValue("proxy_port")));
+          client.SetPropertyTag(context.GetInputValue("proxy_user"));
+          client.SetPropertyName(context.GetInputValue("proxy_password"));
           client.SetPropertyRank(GetProxySslType(context));
-          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_exceptions"))) {
-            client.Query("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_exceptions"))) {
+            client.Query("ProxyExceptionsList=" + context.GetInputValue("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
-          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_authscheme"))) {
-            proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_authscheme"))) {
+            proxyAuthScheme = (context.GetInputValue("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
             client.SetPropertyInt(0);
@@ -259,19 +259,19 @@ namespace SharePointDataProvider {
           }
                       
         } else {
-          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_auto"))) {
-            bool proxyAuto = StringHelper.ToBoolean(context.mV("proxy_auto"), false);
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_auto"))) {
+            bool proxyAuto = StringHelper.ToBoolean(context.GetInputValue("proxy_auto"), false);
             client.SetPropertyFlag(proxyAuto);
           }
         }
 
-          if (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCert"))) {
-            int certType = StringHelper.xd(context.mV("SSLClientCertType"));
-            string certStore = context.mV("SSLClientCert");
-            string certPassword = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
-            string certSubject = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCert"))) {
+            int certType = StringHelper.xd(context.GetInputValue("SSLClientCertType"));
+            string certStore = context.GetInputValue("SSLClientCert");
+            string certPassword = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertPassword"))) ? (context.GetInputValue("SSLClientCertPassword")) : "";
+            string certSubject = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertSubject"))) ? (context.GetInputValue("SSLClientCertSubject")) : "*";
             if (certType == -1) {
-              throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
+              throw new BatchException("The SSLClientCertType value '" + context.GetInputValue("SSLClientCertType") + "' is invalid.");
             }
             client.AddEntry(certType, certStore, certPassword, certSubject);
           }
@@ -288,37 +288,37 @@ namespace SharePointDataProvider {
       
       RequireInput("siteurl", context);
       
-      client.SetDescription(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
+      client.SetDescription(AppendSubsite(context.GetInputValue("siteurl"), context.GetInputValue(SubsiteSuffix)));
       
       client.SetTimeoutSeconds((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
       
-      client.SetHeader(context.mV("user"));
-      client.SetLabelText(context.mV("password"));
+      client.SetHeader(context.GetInputValue("user"));
+      client.SetLabelText(context.GetInputValue("password"));
 
-        string ssoDomain = context.mV("ssodomain");
+        string ssoDomain = context.GetInputValue("ssodomain");
         if (!StringHelper.IsNullOrEmpty(ssoDomain)) {
           client.Query("SSODomain=" + ssoDomain);
         }
 
-        string internalSecurityApi = context.mV("UseInternalSecurityAPI");
+        string internalSecurityApi = context.GetInputValue("UseInternalSecurityAPI");
         if (!StringHelper.IsNullOrEmpty(internalSecurityApi)) {
           client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
-        int verbosity = StringHelper.ToInt(context.mV("verbosity"), 0);
+        int verbosity = StringHelper.ToInt(context.GetInputValue("verbosity"), 0);
         try {
           client.Query("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
         }
 
-        string recordToFile = context.mV("recordtofile");
+        string recordToFile = context.GetInputValue("recordtofile");
         if (!StringHelper.IsNullOrEmpty(recordToFile)) {
           client.Query("RecordToFile=\"" + recordToFile + "\"");
         }
         client.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
         client.Query("SSLIncludeCertChain=True");
 
-          string authScheme = (!StringHelper.IsNullOrEmpty(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
+          string authScheme = (!StringHelper.IsNullOrEmpty(context.GetInputValue("authscheme"))) ? ((context.GetInputValue("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
             client.SetLevel(0);
           } else
@@ -343,31 +343,31 @@ namespace SharePointDataProvider {
                       if (authScheme.Equals("forms")) {
             client.Query("FormBasedAuth=True");
           }
-          bool useSystemSspi = StringHelper.ToBoolean(context.mV("usesystemsspi"), false);
+          bool useSystemSspi = StringHelper.ToBoolean(context.GetInputValue("usesystemsspi"), false);
           if (useSystemSspi) {
             client.Query("UseSystemSSPI=" + useSystemSspi);
           }
 
-          bool useNtlmV2 = StringHelper.ToBoolean(context.mV("udssousentlmv2"), false);
+          bool useNtlmV2 = StringHelper.ToBoolean(context.GetInputValue("udssousentlmv2"), false);
           if (useNtlmV2) {
             client.Query("UseNTLMV2=" + useNtlmV2);
           }
 
-          if (!StringHelper.IsNullOrEmpty(context.mV("accesstoken"))) {
-            client.Query("Authorization=" + context.mV("accesstoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("accesstoken"))) {
+            client.Query("Authorization=" + context.GetInputValue("accesstoken"));
           }
 
-          if (!StringHelper.IsNullOrEmpty(context.mV("kerberostoken"))) {
-            client.Query("KerberosToken=" + context.mV("kerberostoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("kerberostoken"))) {
+            client.Query("KerberosToken=" + context.GetInputValue("kerberostoken"));
           }
 
-          string kerberosSpn = context.mV("kerberosspn");
+          string kerberosSpn = context.GetInputValue("kerberosspn");
           if (!StringHelper.IsNullOrEmpty(kerberosSpn)) {
             client.Query("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
-          string edition = context.mV("edition");
-          bool useSso = StringHelper.ToBoolean(context.mV("usesso"), false);
+          string edition = context.GetInputValue("edition");
+          bool useSso = StringHelper.ToBoolean(context.GetInputValue("usesso"), false);
           if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Query("SPOnlineSSO=true");
@@ -375,10 +375,10 @@ namespace SharePointDataProvider {
             }
             client.SetLevel(7);
           }
-          string cookies = context.mV("cookies");
+          string cookies = context.GetInputValue("cookies");
           if (!StringHelper.IsNullOrEmpty(cookies)) {
             if (cookies.Equals("*")) {
-              cookies = GetCookies(context.mV("siteurl"));
+              cookies = GetCookies(context.GetInputValue("siteurl"));
             }
             if (StringHelper.EqualsIgnoreCase(edition, "sharepointonpremise") && useSso) {
               client.Query("httpcookies=" + cookies);
@@ -386,13 +386,13 @@ namespace SharePointDataProvider {
               client.Query("SPOnlineSecurityCookies=" + cookies);
             }
           }
-        string firewallServer = context.mV("firewall_server");
+        string firewallServer = context.GetInputValue("firewall_server");
         if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Reset();
-          client.SetTextSetting(context.mV("firewall_server"));
-          client.SetCodeSetting((int) BooleanConverter.t(context.mV("firewall_port")));
-          client.SetValueSetting(context.mV("firewall_user"));
-          client.SetNameSetting(context.mV("firewall_password"));
+          client.SetTextSetting(context.GetInputValue("firewall_server"));
+          client.SetCodeSetting((int) BooleanConverter.t(context.GetInputValue("firewall_port")));
+          client.SetValueSetting(context.GetInputValue("firewall_user"));
+          client.SetNameSetting(context.GetInputValue("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
           if (firewallType.Equals("TUNNEL")) {
             client.SetIntSetting(1);
@@ -404,20 +404,20 @@ namespace SharePointDataProvider {
             client.SetIntSetting(3);
           }
         }
-        string proxyServer = context.mV("proxy_server");
+        string proxyServer = context.GetInputValue("proxy_server");
         if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.Submit();
-          client.SetPropertyValue(context.mV("proxy_server"));
-          client.SetPropertyCode((int) BooleanConverter.t(context.mV("proxy_port")));
-          client.SetPropertyTag(context.mV("proxy_user"));
-          client.SetPropertyName(context.mV("proxy_password"));
+          client.SetPropertyValue(context.GetInputValue("proxy_server"));
+          client.SetPropertyCode((int) BooleanConverter.t(context.GetInputValue("proxy_port")));
+          client.SetPropertyTag(context.GetInputValue("proxy_user"));
+          client.SetPropertyName(context.GetInputValue("proxy_password"));
           client.SetPropertyRank(GetProxySslType(context));
-          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_exceptions"))) {
-            client.Query("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_exceptions"))) {
+            client.Query("ProxyExceptionsList=" + context.GetInputValue("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
-          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_authscheme"))) {
-            proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_authscheme"))) {
+            proxyAuthScheme = (context.GetInputValue("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
             client.SetPropertyInt(0);
@@ -439,19 +439,19 @@ namespace SharePointDataProvider {
           }
                       
         } else {
-          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_auto"))) {
-            bool proxyAuto = StringHelper.ToBoolean(context.mV("proxy_auto"), false);
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_auto"))) {
+            bool proxyAuto = StringHelper.ToBoolean(context.GetInputValue("proxy_auto"), false);
             client.SetPropertyFlag(proxyAuto);
           }
         }
 
-          if (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCert"))) {
-            int certType = StringHelper.xd(context.mV("SSLClientCertType"));
-            string certStore = context.mV("SSLClientCert");
-            string certPassword = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
-            string certSubject = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCert"))) {
+            int certType = StringHelper.xd(context.GetInputValue("SSLClientCertType"));
+            string certStore = context.GetInputValue("SSLClientCert");
+            string certPassword = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertPassword"))) ? (context.GetInputValue("SSLClientCertPassword")) : "";
+            string certSubject = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertSubject"))) ? (context.GetInputValue("SSLClientCertSubject")) : "*";
             if (certType == -1) {
-              throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
+              throw new BatchException("The SSLClientCertType value '" + context.GetInputValue("SSLClientCertType") + "' is invalid.");
             }
             client.AddEntry(certType, certStore, certPassword, certSubject);
           }
@@ -468,37 +468,37 @@ namespace SharePointDataProvider {
       
       RequireInput("siteurl", context);
       
-      client.SetDescription(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
+      client.SetDescription(AppendSubsite(context.GetInputValue("siteurl"), context.GetInputValue(SubsiteSuffix)));
       
       client.SetTimeoutSeconds((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
       
-      client.SetHeader(context.mV("user"));
-      client.SetHeaderText(context.mV("password"));
+      client.SetHeader(context.GetInputValue("user"));
+      client.SetHeaderText(context.GetInputValue("password"));
 
-        string ssoDomain = context.mV("ssodomain");
+        string ssoDomain = context.GetInputValue("ssodomain");
         if (!StringHelper.IsNullOrEmpty(ssoDomain)) {
           client.Query("SSODomain=" + ssoDomain);
         }
 
-        string internalSecurityApi = context.mV("UseInternalSecurityAPI");
+        string internalSecurityApi = context.GetInputValue("UseInternalSecurityAPI");
         if (!StringHelper.IsNullOrEmpty(internalSecurityApi)) {
           client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
-        int verbosity = StringHelper.ToInt(context.mV("verbosity"), 0);
+        int verbosity = StringHelper.ToInt(context.GetInputValue("verbosity"), 0);
         try {
           client.Query("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
         }
 
-        string recordToFile = context.mV("recordtofile");
+        string recordToFile = context.GetInputValue("recordtofile");
         if (!StringHelper.IsNullOrEmpty(recordToFile)) {
           client.Query("RecordToFile=\"" + recordToFile + "\"");
         }
         client.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
         client.Query("SSLIncludeCertChain=True");
 
-          string authScheme = (!StringHelper.IsNullOrEmpty(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
+          string authScheme = (!StringHelper.IsNullOrEmpty(context.GetInputValue("authscheme"))) ? ((context.GetInputValue("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
             client.SetLevel(0);
           } else
@@ -523,31 +523,31 @@ namespace SharePointDataProvider {
                       if (authScheme.Equals("forms")) {
             client.Query("FormBasedAuth=True");
           }
-          bool useSystemSspi = StringHelper.ToBoolean(context.mV("usesystemsspi"), false);
+          bool useSystemSspi = StringHelper.ToBoolean(context.GetInputValue("usesystemsspi"), false);
           if (useSystemSspi) {
             client.Query("UseSystemSSPI=" + useSystemSspi);
           }
 
-          bool useNtlmV2 = StringHelper.ToBoolean(context.mV("udssousentlmv2"), false);
+          bool useNtlmV2 = StringHelper.ToBoolean(context.GetInputValue("udssousentlmv2"), false);
           if (useNtlmV2) {
             client.Query("UseNTLMV2=" + useNtlmV2);
           }
 
-          if (!StringHelper.IsNullOrEmpty(context.mV("accesstoken"))) {
-            client.Query("Authorization=" + context.mV("accesstoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("accesstoken"))) {
+            client.Query("Authorization=" + context.GetInputValue("accesstoken"));
           }
 
-          if (!StringHelper.IsNullOrEmpty(context.mV("kerberostoken"))) {
-            client.Query("KerberosToken=" + context.mV("kerberostoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("kerberostoken"))) {
+            client.Query("KerberosToken=" + context.GetInputValue("kerberostoken"));
           }
 
-          string kerberosSpn = context.mV("kerberosspn");
+          string kerberosSpn = context.GetInputValue("kerberosspn");
           if (!StringHelper.IsNullOrEmpty(kerberosSpn)) {
             client.Query("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
-          string edition = context.mV("edition");
-          bool useSso = StringHelper.ToBoolean(context.mV("usesso"), false);
+          string edition = context.GetInputValue("edition");
+          bool useSso = StringHelper.ToBoolean(context.GetInputValue("usesso"), false);
           if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Query("SPOnlineSSO=true");
@@ -555,10 +555,10 @@ namespace SharePointDataProvider {
             }
             client.SetLevel(7);
           }
-          string cookies = context.mV("cookies");
+          string cookies = context.GetInputValue("cookies");
           if (!StringHelper.IsNullOrEmpty(cookies)) {
             if (cookies.Equals("*")) {
-              cookies = GetCookies(context.mV("siteurl"));
+              cookies = GetCookies(context.GetInputValue("siteurl"));
             }
             if (StringHelper.EqualsIgnoreCase(edition, "sharepointonpremise") && useSso) {
               client.Query("httpcookies=" + cookies);
@@ -566,13 +566,13 @@ namespace SharePointDataProvider {
               client.Query("SPOnlineSecurityCookies=" + cookies);
             }
           }
-        string firewallServer = context.mV("firewall_server");
+        string firewallServer = context.GetInputValue("firewall_server");
         if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Reset();
-          client.SetTextSetting(context.mV("firewall_server"));
-          client.SetCodeSetting((int) BooleanConverter.t(context.mV("firewall_port")));
-          client.SetValueSetting(context.mV("firewall_user"));
-          client.SetNameSetting(context.mV("firewall_password"));
+          client.SetTextSetting(context.GetInputValue("firewall_server"));
+          client.SetCodeSetting((int) BooleanConverter.t(context.GetInputValue("firewall_port")));
+          client.SetValueSetting(context.GetInputValue("firewall_user"));
+          client.SetNameSetting(context.GetInputValue("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
           if (firewallType.Equals("TUNNEL")) {
             client.SetIntSetting(1);
@@ -584,20 +584,20 @@ namespace SharePointDataProvider {
             client.SetIntSetting(3);
           }
         }
-        string proxyServer = context.mV("proxy_server");
+        string proxyServer = context.GetInputValue("proxy_server");
         if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.Submit();
-          client.SetPropertyValue(context.mV("proxy_server"));
-          client.SetPropertyCode((int) BooleanConverter.t(context.mV("proxy_port")));
-          client.SetPropertyTag(context.mV("proxy_user"));
-          client.SetPropertyName(context.mV("proxy_password"));
+          client.SetPropertyValue(context.GetInputValue("proxy_server"));
+          client.SetPropertyCode((int) BooleanConverter.t(context.GetInputValue("proxy_port")));
+          client.SetPropertyTag(context.GetInputValue("proxy_user"));
+          client.SetPropertyName(context.GetInputValue("proxy_password"));
           client.SetPropertyRank(GetProxySslType(context));
-          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_exceptions"))) {
-            client.Query("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_exceptions"))) {
+            client.Query("ProxyExceptionsList=" + context.GetInputValue("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
-          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_authscheme"))) {
-            proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_authscheme"))) {
+            proxyAuthScheme = (context.GetInputValue("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
             client.SetPropertyInt(0);
@@ -619,19 +619,19 @@ namespace SharePointDataProvider {
           }
                       
         } else {
-          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_auto"))) {
-            bool proxyAuto = StringHelper.ToBoolean(context.mV("proxy_auto"), false);
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_auto"))) {
+            bool proxyAuto = StringHelper.ToBoolean(context.GetInputValue("proxy_auto"), false);
             client.SetPropertyFlag(proxyAuto);
           }
         }
 
-          if (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCert"))) {
-            int certType = StringHelper.xd(context.mV("SSLClientCertType"));
-            string certStore = context.mV("SSLClientCert");
-            string certPassword = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
-            string certSubject = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCert"))) {
+            int certType = StringHelper.xd(context.GetInputValue("SSLClientCertType"));
+            string certStore = context.GetInputValue("SSLClientCert");
+            string certPassword = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertPassword"))) ? (context.GetInputValue("SSLClientCertPassword")) : "";
+            string certSubject = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertSubject"))) ? (context.GetInputValue("SSLClientCertSubject")) : "*";
             if (certType == -1) {
-              throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
+              throw new BatchException("The SSLClientCertType value '" + context.GetInputValue("SSLClientCertType") + "' is invalid.");
             }
             client.AddEntry(certType, certStore, certPassword, certSubject);
           }
@@ -649,36 +649,36 @@ namespace SharePointDataProvider {
       
       RequireInput("siteurl", context);
       
-      client.SetDescription(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
+      client.SetDescription(AppendSubsite(context.GetInputValue("siteurl"), context.GetInputValue(SubsiteSuffix)));
       
       client.SetTimeoutSeconds((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
       
-      client.SetHeader(context.mV("user"));
-      client.SetHeaderText(context.mV("password"));
+      client.SetHeader(context.GetInputValue("user"));
+      client.SetHeaderText(context.GetInputValue("password"));
 
-        string ssoDomain = context.mV("ssodomain");
+        string ssoDomain = context.GetInputValue("ssodomain");
         if (!StringHelper.IsNullOrEmpty(ssoDomain)) {
           client.Query("SSODomain=" + ssoDomain);
         }
 
-        string internalSecurityApi = context.mV("UseInternalSecurityAPI");
+        string internalSecurityApi = context.GetInputValue("UseInternalSecurityAPI");
         if (!StringHelper.IsNullOrEmpty(internalSecurityApi)) {
           client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
-        int verbosity = StringHelper.ToInt(context.mV("verbosity"), 0);
+        int verbosity = StringHelper.ToInt(context.GetInputValue("verbosity"), 0);
         try {
           client.Query("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
         }
 
-        string recordToFile = context.mV("recordtofile");
+        string recordToFile = context.GetInputValue("recordtofile");
         if (!StringHelper.IsNullOrEmpty(recordToFile)) {
           client.Query("RecordToFile=\"" + recordToFile + "\"");
         }
         client.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
 
-          string authScheme = (!StringHelper.IsNullOrEmpty(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
+          string authScheme = (!StringHelper.IsNullOrEmpty(context.GetInputValue("authscheme"))) ? ((context.GetInputValue("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
             client.SetLevel(0);
           } else
@@ -703,31 +703,31 @@ namespace SharePointDataProvider {
                       if (authScheme.Equals("forms")) {
             client.Query("FormBasedAuth=True");
           }
-          bool useSystemSspi = StringHelper.ToBoolean(context.mV("usesystemsspi"), false);
+          bool useSystemSspi = StringHelper.ToBoolean(context.GetInputValue("usesystemsspi"), false);
           if (useSystemSspi) {
             client.Query("UseSystemSSPI=" + useSystemSspi);
           }
 
-          bool useNtlmV2 = StringHelper.ToBoolean(context.mV("udssousentlmv2"), false);
+          bool useNtlmV2 = StringHelper.ToBoolean(context.GetInputValue("udssousentlmv2"), false);
           if (useNtlmV2) {
             client.Query("UseNTLMV2=" + useNtlmV2);
           }
 
-          if (!StringHelper.IsNullOrEmpty(context.mV("accesstoken"))) {
-            client.Query("Authorization=" + context.mV("accesstoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("accesstoken"))) {
+            client.Query("Authorization=" + context.GetInputValue("accesstoken"));
           }
 
-          if (!StringHelper.IsNullOrEmpty(context.mV("kerberostoken"))) {
-            client.Query("KerberosToken=" + context.mV("kerberostoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("kerberostoken"))) {
+            client.Query("KerberosToken=" + context.GetInputValue("kerberostoken"));
           }
 
-          string kerberosSpn = context.mV("kerberosspn");
+          string kerberosSpn = context.GetInputValue("kerberosspn");
           if (!StringHelper.IsNullOrEmpty(kerberosSpn)) {
             client.Query("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
-          string edition = context.mV("edition");
-          bool useSso = StringHelper.ToBoolean(context.mV("usesso"), false);
+          string edition = context.GetInputValue("edition");
+          bool useSso = StringHelper.ToBoolean(context.GetInputValue("usesso"), false);
           if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Query("SPOnlineSSO=true");
@@ -735,10 +735,10 @@ namespace SharePointDataProvider {
             }
             client.SetLevel(7);
           }
-          string cookies = context.mV("cookies");
+          string cookies = context.GetInputValue("cookies");
           if (!StringHelper.IsNullOrEmpty(cookies)) {
             if (cookies.Equals("*")) {
-              cookies = GetCookies(context.mV("siteurl"));
+              cookies = GetCookies(context.GetInputValue("siteurl"));
             }
             if (StringHelper.EqualsIgnoreCase(edition, "sharepointonpremise") && useSso) {
               client.Query("httpcookies=" + cookies);
@@ -746,13 +746,13 @@ namespace SharePointDataProvider {
               client.Query("SPOnlineSecurityCookies=" + cookies);
             }
           }
-        string firewallServer = context.mV("firewall_server");
+        string firewallServer = context.GetInputValue("firewall_server");
         if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Reset();
-          client.SetTextSetting(context.mV("firewall_server"));
-          client.SetCodeSetting((int) BooleanConverter.t(context.mV("firewall_port")));
-          client.SetValueSetting(context.mV("firewall_user"));
-          client.SetNameSetting(context.mV("firewall_password"));
+          client.SetTextSetting(context.GetInputValue("firewall_server"));
+          client.SetCodeSetting((int) BooleanConverter.t(context.GetInputValue("firewall_port")));
+          client.SetValueSetting(context.GetInputValue("firewall_user"));
+          client.SetNameSetting(context.GetInputValue("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
           if (firewallType.Equals("TUNNEL")) {
             client.SetIntSetting(1);
@@ -764,20 +764,20 @@ namespace SharePointDataProvider {
             client.SetIntSetting(3);
           }
         }
-        string proxyServer = context.mV("proxy_server");
+        string proxyServer = context.GetInputValue("proxy_server");
         if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.Submit();
-          client.SetPropertyValue(context.mV("proxy_server"));
-          client.SetPropertyCode((int) BooleanConverter.t(context.mV("proxy_port")));
-          client.SetPropertyTag(context.mV("proxy_user"));
-          client.SetPropertyName(context.mV("proxy_password"));
+          client.SetPropertyValue(context.GetInputValue("proxy_server"));
+          client.SetPropertyCode((int) BooleanConverter.t(context.GetInputValue("proxy_port")));
+          client.SetPropertyTag(context.GetInputValue("proxy_user"));
+          client.SetPropertyName(context.GetInputValue("proxy_password"));
           client.SetPropertyRank(GetProxySslType(context));
-          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_exceptions"))) {
-            client.Query("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_exceptions"))) {
+            client.Query("ProxyExceptionsList=" + context.GetInputValue("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
-          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_authscheme"))) {
-            proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_authscheme"))) {
+            proxyAuthScheme = (context.GetInputValue("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
             client.SetPropertyInt(0);
@@ -799,25 +799,25 @@ namespace SharePointDataProvider {
           }
                       
         } else {
-          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_auto"))) {
-            bool proxyAuto = StringHelper.ToBoolean(context.mV("proxy_auto"), false);
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_auto"))) {
+            bool proxyAuto = StringHelper.ToBoolean(context.GetInputValue("proxy_auto"), false);
             client.SetPropertyFlag(proxyAuto);
           }
         }
 
-          if (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCert"))) {
-            int certType = StringHelper.xd(context.mV("SSLClientCertType"));
-            string certStore = context.mV("SSLClientCert");
-            string certPassword = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
-            string certSubject = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCert"))) {
+            int certType = StringHelper.xd(context.GetInputValue("SSLClientCertType"));
+            string certStore = context.GetInputValue("SSLClientCert");
+            string certPassword = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertPassword"))) ? (context.GetInputValue("SSLClientCertPassword")) : "";
+            string certSubject = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertSubject"))) ? (context.GetInputValue("SSLClientCertSubject")) : "*";
             if (certType == -1) {
-              throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
+              throw new BatchException("The SSLClientCertType value '" + context.GetInputValue("SSLClientCertType") + "' is invalid.");
             }
             client.AddEntry(certType, certStore, certPassword, certSubject);
           }
         client.Query("SynchronizeEvents=false");
         client.Query("SSLIncludeCertChain=True");
-        string managedSecurityApi = context.mV("UseManagedSecurityAPI");
+        string managedSecurityApi = context.GetInputValue("UseManagedSecurityAPI");
         if (!StringHelper.IsNullOrEmpty(managedSecurityApi)) {
           client.Query("UseManagedSecurityAPI=" + StringHelper.ToBoolean(managedSecurityApi, false));
         }
@@ -834,32 +834,32 @@ namespace SharePointDataProvider {
       
       RequireInput("siteurl", context);
       
-      client.SetCatalog(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
+      client.SetCatalog(AppendSubsite(context.GetInputValue("siteurl"), context.GetInputValue(SubsiteSuffix)));
       
       client.SetBatchSize((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
       
-      client.SetSchema(context.mV("user"));
-      client.SetBaseUrl(context.mV("password"));
+      client.SetSchema(context.GetInputValue("user"));
+      client.SetBaseUrl(context.GetInputValue("password"));
 
-        string ssoDomain = context.mV("ssodomain");
+        string ssoDomain = context.GetInputValue("ssodomain");
         if (!StringHelper.IsNullOrEmpty(ssoDomain)) {
           client.Translate("SSODomain=" + ssoDomain);
         }
 
-        int verbosity = StringHelper.ToInt(context.mV("verbosity"), 0);
+        int verbosity = StringHelper.ToInt(context.GetInputValue("verbosity"), 0);
         try {
           client.Translate("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
         }
 
-        string recordToFile = context.mV("recordtofile");
+        string recordToFile = context.GetInputValue("recordtofile");
         if (!StringHelper.IsNullOrEmpty(recordToFile)) {
           client.Translate("RecordToFile=\"" + recordToFile + "\"");
         }
         client.Translate("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
         client.Translate("SSLIncludeCertChain=True");
 
-          string authScheme = (!StringHelper.IsNullOrEmpty(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
+          string authScheme = (!StringHelper.IsNullOrEmpty(context.GetInputValue("authscheme"))) ? ((context.GetInputValue("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
             client.SetTimeout(0);
           } else
@@ -884,31 +884,31 @@ namespace SharePointDataProvider {
                       if (authScheme.Equals("forms")) {
             client.Translate("FormBasedAuth=True");
           }
-          bool useSystemSspi = StringHelper.ToBoolean(context.mV("usesystemsspi"), false);
+          bool useSystemSspi = StringHelper.ToBoolean(context.GetInputValue("usesystemsspi"), false);
           if (useSystemSspi) {
             client.Translate("UseSystemSSPI=" + useSystemSspi);
           }
 
-          bool useNtlmV2 = StringHelper.ToBoolean(context.mV("udssousentlmv2"), false);
+          bool useNtlmV2 = StringHelper.ToBoolean(context.GetInputValue("udssousentlmv2"), false);
           if (useNtlmV2) {
             client.Translate("UseNTLMV2=" + useNtlmV2);
           }
 
-          if (!StringHelper.IsNullOrEmpty(context.mV("accesstoken"))) {
-            client.Translate("Authorization=" + context.mV("accesstoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("accesstoken"))) {
+            client.Translate("Authorization=" + context.GetInputValue("accesstoken"));
           }
 
-          if (!StringHelper.IsNullOrEmpty(context.mV("kerberostoken"))) {
-            client.Translate("KerberosToken=" + context.mV("kerberostoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("kerberostoken"))) {
+            client.Translate("KerberosToken=" + context.GetInputValue("kerberostoken"));
           }
 
-          string kerberosSpn = context.mV("kerberosspn");
+          string kerberosSpn = context.GetInputValue("kerberosspn");
           if (!StringHelper.IsNullOrEmpty(kerberosSpn)) {
             client.Translate("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
-          string edition = context.mV("edition");
-          bool useSso = StringHelper.ToBoolean(context.mV("usesso"), false);
+          string edition = context.GetInputValue("edition");
+          bool useSso = StringHelper.ToBoolean(context.GetInputValue("usesso"), false);
           if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Translate("SPOnlineSSO=true");
@@ -916,10 +916,10 @@ namespace SharePointDataProvider {
             }
             client.SetTimeout(7);
           }
-          string cookies = context.mV("cookies");
+          string cookies = context.GetInputValue("cookies");
           if (!StringHelper.IsNullOrEmpty(cookies)) {
             if (cookies.Equals("*")) {
-              cookies = GetCookies(context.mV("siteurl"));
+              cookies = GetCookies(context.GetInputValue("siteurl"));
             }
             if (StringHelper.EqualsIgnoreCase(edition, "sharepointonpremise") && useSso) {
               client.Translate("httpcookies=" + cookies);
@@ -927,13 +927,13 @@ namespace SharePointDataProvider {
               client.Translate("SPOnlineSecurityCookies=" + cookies);
             }
           }
-        string firewallServer = context.mV("firewall_server");
+        string firewallServer = context.GetInputValue("firewall_server");
         if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.ResetState();
-          client.SetFilter(context.mV("firewall_server"));
-          client.SetOffset((int) BooleanConverter.t(context.mV("firewall_port")));
-          client.SetHeader(context.mV("firewall_user"));
-          client.SetSort(context.mV("firewall_password"));
+          client.SetFilter(context.GetInputValue("firewall_server"));
+          client.SetOffset((int) BooleanConverter.t(context.GetInputValue("firewall_port")));
+          client.SetHeader(context.GetInputValue("firewall_user"));
+          client.SetSort(context.GetInputValue("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
           if (firewallType.Equals("TUNNEL")) {
             client.SetPageSize(1);
@@ -945,20 +945,20 @@ namespace SharePointDataProvider {
             client.SetPageSize(3);
           }
         }
-        string proxyServer = context.mV("proxy_server");
+        string proxyServer = context.GetInputValue("proxy_server");
         if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.ExecuteQuery();
-          client.SetName(context.mV("proxy_server"));
-          client.SetIndex((int) BooleanConverter.t(context.mV("proxy_port")));
-          client.SetAlias(context.mV("proxy_user"));
-          client.SetLabel(context.mV("proxy_password"));
+          client.SetName(context.GetInputValue("proxy_server"));
+          client.SetIndex((int) BooleanConverter.t(context.GetInputValue("proxy_port")));
+          client.SetAlias(context.GetInputValue("proxy_user"));
+          client.SetLabel(context.GetInputValue("proxy_password"));
           client.SetCount(GetProxySslType(context));
-          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_exceptions"))) {
-            client.Translate("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_exceptions"))) {
+            client.Translate("ProxyExceptionsList=" + context.GetInputValue("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
-          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_authscheme"))) {
-            proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_authscheme"))) {
+            proxyAuthScheme = (context.GetInputValue("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
             client.SetMaxResults(0);
@@ -979,19 +979,19 @@ namespace SharePointDataProvider {
             client.SetMaxResults(5);
           }
         } else {
-          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_auto"))) {
-            bool proxyAuto = StringHelper.ToBoolean(context.mV("proxy_auto"), false);
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_auto"))) {
+            bool proxyAuto = StringHelper.ToBoolean(context.GetInputValue("proxy_auto"), false);
             client.SetIncludeNulls(proxyAuto);
           }
         }
 
-          if (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCert"))) {
-            int certType = StringHelper.xd(context.mV("SSLClientCertType"));
-            string certStore = context.mV("SSLClientCert");
-            string certPassword = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
-            string certSubject = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCert"))) {
+            int certType = StringHelper.xd(context.GetInputValue("SSLClientCertType"));
+            string certStore = context.GetInputValue("SSLClientCert");
+            string certPassword = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertPassword"))) ? (context.GetInputValue("SSLClientCertPassword")) : "";
+            string certSubject = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertSubject"))) ? (context.GetInputValue("SSLClientCertSubject")) : "*";
             if (certType == -1) {
-              throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
+              throw new BatchException("The SSLClientCertType value '" + context.GetInputValue("SSLClientCertType") + "' is invalid.");
             }
             client.AddParameter(certType, certStore, certPassword, certSubject);
           }
@@ -1008,32 +1008,32 @@ namespace SharePointDataProvider {
       
       RequireInput("siteurl", context);
       
-      client.ox(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
+      client.ox(AppendSubsite(context.GetInputValue("siteurl"), context.GetInputValue(SubsiteSuffix)));
       
       client.om((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
       
-      client.oj(context.mV("user"));
-      client.n(context.mV("password"));
+      client.oj(context.GetInputValue("user"));
+      client.n(context.GetInputValue("password"));
 
-        string ssoDomain = context.mV("ssodomain");
+        string ssoDomain = context.GetInputValue("ssodomain");
         if (!StringHelper.IsNullOrEmpty(ssoDomain)) {
           client.Yp("SSODomain=" + ssoDomain);
         }
 
-        int verbosity = StringHelper.ToInt(context.mV("verbosity"), 0);
+        int verbosity = StringHelper.ToInt(context.GetInputValue("verbosity"), 0);
         try {
           client.Yp("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
         }
 
-        string recordToFile = context.mV("recordtofile");
+        string recordToFile = context.GetInputValue("recordtofile");
         if (!StringHelper.IsNullOrEmpty(recordToFile)) {
           client.Yp("RecordToFile=\"" + recordToFile + "\"");
         }
         client.Yp("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
         client.Yp("SSLIncludeCertChain=True");
 
-          string authScheme = (!StringHelper.IsNullOrEmpty(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
+          string authScheme = (!StringHelper.IsNullOrEmpty(context.GetInputValue("authscheme"))) ? ((context.GetInputValue("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
             client.a(0);
           } else
@@ -1058,31 +1058,31 @@ namespace SharePointDataProvider {
                       if (authScheme.Equals("forms")) {
             client.Yp("FormBasedAuth=True");
           }
-          bool useSystemSspi = StringHelper.ToBoolean(context.mV("usesystemsspi"), false);
+          bool useSystemSspi = StringHelper.ToBoolean(context.GetInputValue("usesystemsspi"), false);
           if (useSystemSspi) {
             client.Yp("UseSystemSSPI=" + useSystemSspi);
           }
 
-          bool useNtlmV2 = StringHelper.ToBoolean(context.mV("udssousentlmv2"), false);
+          bool useNtlmV2 = StringHelper.ToBoolean(context.GetInputValue("udssousentlmv2"), false);
           if (useNtlmV2) {
             client.Yp("UseNTLMV2=" + useNtlmV2);
           }
 
-          if (!StringHelper.IsNullOrEmpty(context.mV("accesstoken"))) {
-            client.Yp("Authorization=" + context.mV("accesstoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("accesstoken"))) {
+            client.Yp("Authorization=" + context.GetInputValue("accesstoken"));
           }
 
-          if (!StringHelper.IsNullOrEmpty(context.mV("kerberostoken"))) {
-            client.Yp("KerberosToken=" + context.mV("kerberostoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("kerberostoken"))) {
+            client.Yp("KerberosToken=" + context.GetInputValue("kerberostoken"));
           }
 
-          string kerberosSpn = context.mV("kerberosspn");
+          string kerberosSpn = context.GetInputValue("kerberosspn");
           if (!StringHelper.IsNullOrEmpty(kerberosSpn)) {
             client.Yp("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
-          string edition = context.mV("edition");
-          bool useSso = StringHelper.ToBoolean(context.mV("usesso"), false);
+          string edition = context.GetInputValue("edition");
+          bool useSso = StringHelper.ToBoolean(context.GetInputValue("usesso"), false);
           if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Yp("SPOnlineSSO=true");
@@ -1090,10 +1090,10 @@ namespace SharePointDataProvider {
             }
             client.a(7);
           }
-          string cookies = context.mV("cookies");
+          string cookies = context.GetInputValue("cookies");
           if (!StringHelper.IsNullOrEmpty(cookies)) {
             if (cookies.Equals("*")) {
-              cookies = GetCookies(context.mV("siteurl"));
+              cookies = GetCookies(context.GetInputValue("siteurl"));
             }
             if (StringHelper.EqualsIgnoreCase(edition, "sharepointonpremise") && useSso) {
               client.Yp("httpcookies=" + cookies);
@@ -1101,13 +1101,13 @@ namespace SharePointDataProvider {
               client.Yp("SPOnlineSecurityCookies=" + cookies);
             }
           }
-        string firewallServer = context.mV("firewall_server");
+        string firewallServer = context.GetInputValue("firewall_server");
         if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Yi();
-          client.YW(context.mV("firewall_server"));
-          client.YC((int) BooleanConverter.t(context.mV("firewall_port")));
-          client.YQ(context.mV("firewall_user"));
-          client.Yj(context.mV("firewall_password"));
+          client.YW(context.GetInputValue("firewall_server"));
+          client.YC((int) BooleanConverter.t(context.GetInputValue("firewall_port")));
+          client.YQ(context.GetInputValue("firewall_user"));
+          client.Yj(context.GetInputValue("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
           if (firewallType.Equals("TUNNEL")) {
             client.YA(1);
@@ -1119,20 +1119,20 @@ namespace SharePointDataProvider {
             client.YA(3);
           }
         }
-        string proxyServer = context.mV("proxy_server");
+        string proxyServer = context.GetInputValue("proxy_server");
         if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.a();
-          client.oo(context.mV("proxy_server"));
-          client.oU((int) BooleanConverter.t(context.mV("proxy_port")));
-          client.Ym(context.mV("proxy_user"));
-          client.YN(context.mV("proxy_password"));
+          client.oo(context.GetInputValue("proxy_server"));
+          client.oU((int) BooleanConverter.t(context.GetInputValue("proxy_port")));
+          client.Ym(context.GetInputValue("proxy_user"));
+          client.YN(context.GetInputValue("proxy_password"));
           client.Yf(GetProxySslType(context));
-          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_exceptions"))) {
-            client.Yp("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_exceptions"))) {
+            client.Yp("ProxyExceptionsList=" + context.GetInputValue("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
-          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_authscheme"))) {
-            proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_authscheme"))) {
+            proxyAuthScheme = (context.GetInputValue("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
             client.z(0);
@@ -1153,19 +1153,19 @@ namespace SharePointDataProvider {
             client.z(5);
           }
         } else {
-          if (!StringHelper.IsNullOrEmpty(context.mV("proxy_auto"))) {
-            bool proxyAuto = StringHelper.ToBoolean(context.mV("proxy_auto"), false);
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_auto"))) {
+            bool proxyAuto = StringHelper.ToBoolean(context.GetInputValue("proxy_auto"), false);
             client.Yi(proxyAuto);
           }
         }
 
-          if (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCert"))) {
-            int certType = StringHelper.xd(context.mV("SSLClientCertType"));
-            string certStore = context.mV("SSLClientCert");
-            string certPassword = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
-            string certSubject = (!StringHelper.IsNullOrEmpty(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCert"))) {
+            int certType = StringHelper.xd(context.GetInputValue("SSLClientCertType"));
+            string certStore = context.GetInputValue("SSLClientCert");
+            string certPassword = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertPassword"))) ? (context.GetInputValue("SSLClientCertPassword")) : "";
+            string certSubject = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertSubject"))) ? (context.GetInputValue("SSLClientCertSubject")) : "*";
             if (certType == -1) {
-              throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
+              throw new BatchException("The SSLClientCertType value '" + context.GetInputValue("SSLClientCertType") + "' is invalid.");
             }
             client.xE(certType, certStore, certPassword, certSubject);
           }
@@ -1181,9 +1181,9 @@ namespace SharePointDataProvider {
     public static void LogConnectionDetails(RequestContext context, StreamProxy client) {
       
       try {
-        string logFile = context.mV("logfile");
+        string logFile = context.GetInputValue("logfile");
         if (!StringHelper.IsNullOrEmpty(logFile)) {
-          string connectionId = context.mV("ConnectionId");
+          string connectionId = context.GetInputValue("ConnectionId");
           if (client.GetLevel() == AuthSchemeNegotiate) {
             TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
@@ -1203,9 +1203,9 @@ namespace SharePointDataProvider {
     public static void LogConnectionDetailsToBuffer(RequestContext context, ConnectionProxy client) {
       
       try {
-        string logFile = context.mV("logfile");
+        string logFile = context.GetInputValue("logfile");
         if (!StringHelper.IsNullOrEmpty(logFile)) {
-          string connectionId = context.mV("ConnectionId");
+          string connectionId = context.GetInputValue("ConnectionId");
           if (client.GetLevel() == AuthSchemeNegotiate) {
             TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
@@ -1225,9 +1225,9 @@ namespace SharePointDataProvider {
     public static void LogConnectionDetailsBasic(RequestContext context, SessionProxy client) {
       
       try {
-        string logFile = context.mV("logfile");
+        string logFile = context.GetInputValue("logfile");
         if (!StringHelper.IsNullOrEmpty(logFile)) {
-          string connectionId = context.mV("ConnectionId");
+          string connectionId = context.GetInputValue("ConnectionId");
           if (client.GetLevel() == AuthSchemeNegotiate) {
             TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
@@ -1247,9 +1247,9 @@ namespace SharePointDataProvider {
     public static void LogConnectionDetailsManaged(RequestContext context, ChannelProxy client) {
       
       try {
-        string logFile = context.mV("logfile");
+        string logFile = context.GetInputValue("logfile");
         if (!StringHelper.IsNullOrEmpty(logFile)) {
-          string connectionId = context.mV("ConnectionId");
+          string connectionId = context.GetInputValue("ConnectionId");
           if (client.GetLevel() == AuthSchemeNegotiate) {
             TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
@@ -1269,9 +1269,9 @@ namespace SharePointDataProvider {
     public static void LogConnectionDetailsCompact(RequestContext context, DocumentClient client) {
       
       try {
-        string logFile = context.mV("logfile");
+        string logFile = context.GetInputValue("logfile");
         if (!StringHelper.IsNullOrEmpty(logFile)) {
-          string connectionId = context.mV("ConnectionId");
+          string connectionId = context.GetInputValue("ConnectionId");
           if (client.U() == AuthSchemeNegotiate) {
             TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Yp("KerberosLog"));
           }
@@ -1290,9 +1290,9 @@ namespace SharePointDataProvider {
     
     public static void LogError(RequestContext context, Exception exception) {
       try {
-        string logFile = context.mV("logfile");
+        string logFile = context.GetInputValue("logfile");
         if (!StringHelper.IsNullOrEmpty(logFile)) {
-          string connectionId = context.mV("ConnectionId");
+          string connectionId = context.GetInputValue("ConnectionId");
           TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nError returned:" + exception.Message);
         }
       } catch (Exception) {
@@ -1302,9 +1302,9 @@ namespace SharePointDataProvider {
     public static void LogConnectionDetailsLegacy(RequestContext context, ConnectionWrapper client) {
       
       try {
-        string logFile = context.mV("logfile");
+        string logFile = context.GetInputValue("logfile");
         if (!StringHelper.IsNullOrEmpty(logFile)) {
-          string connectionId = context.mV("ConnectionId");
+          string connectionId = context.GetInputValue("ConnectionId");
           if (client.GetStatus() == AuthSchemeNegotiate) {
             TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Translate("KerberosLog"));
           }
@@ -1578,7 +1578,7 @@ namespace SharePointDataProvider {
       if (StringHelper.IsNullOrEmpty(str) || str.Contains("0x82000006") || str.Contains("0x80070002") || str.Contains("0x80131600")) {
         return;
       }
-      string platformErrors = StringHelper.qR(context.mV("PlatformErrors"));
+      string platformErrors = StringHelper.qR(context.GetInputValue("PlatformErrors"));
       string[] errorCodes = null;
       if (!StringHelper.IsNullOrEmpty(platformErrors)) {
         errorCodes = StringHelper.nd(platformErrors, true);
@@ -1693,7 +1693,7 @@ namespace SharePointDataProvider {
     }
 
     public static void RequireInput(string name, RequestContext context) {
-      if (StringHelper.IsNullOrEmpty(context.mV(name))) {
+      if (StringHelper.IsNullOrEmpty(context.GetInputValue(name))) {
         throw ExceptionFactory.R("SharePointException", "The input, '{0}' must be specified.", name);
       }
     }
@@ -1705,7 +1705,7 @@ namespace SharePointDataProvider {
     }
     
     public static string GetSettingOrDefault(string name, RequestContext context, string defaultValue) {
-      string text = context.mV(name);
+      string text = context.GetInputValue(name);
       if (StringHelper.IsNullOrEmpty(text)) {
         text = defaultValue;
       }

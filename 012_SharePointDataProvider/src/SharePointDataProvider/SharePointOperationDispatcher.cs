@@ -193,7 +193,7 @@ namespace SharePointDataProvider
         {
             // Set results to empty
             base.Initialize(requestData);
-            string dispatcherOp = requestData.mV("operationname");
+            string dispatcherOp = requestData.GetInputValue("operationname");
             // A permissions request that carries an item id reads that item's role assignments and
             // skips all library and list resolution below.
             if ("spsListPermissions".Equals(dispatcherOp) && !StringHelper.IsNullOrEmpty(requestParams.GetValue("itemid")))
@@ -204,7 +204,7 @@ namespace SharePointDataProvider
                 return;
             }
 
-            string tableName = requestData.mV("library") == null ? "" : requestData.mV("library");
+            string tableName = requestData.GetInputValue("library") == null ? "" : requestData.GetInputValue("library");
             string folderName = "";
             // Splits "library/folder" only when the slash is neither first nor last, so "Docs/Sub"
             // gives table "Docs" and folder "Sub", while "/Docs" and "Docs/" stay unsplit.
@@ -275,7 +275,7 @@ namespace SharePointDataProvider
                 // Insert, update and delete statements fed by a sub-select are rejected.
                 throw ExceptionFactory.R("SharePoint Exception", ExceptionFactory.h("The batch operation is not supported for the '{0}' table.", tn));
             }
-            if (StringHelper.IsNullOrEmpty(requestData.mV("operationname"))) { throw ExceptionFactory.R("SharePointException", "The input, '{0}' must be specified.", "operationname"); }
+            if (StringHelper.IsNullOrEmpty(requestData.GetInputValue("operationname"))) { throw ExceptionFactory.R("SharePointException", "The input, '{0}' must be specified.", "operationname"); }
 
             // The caller's "rows@next" marker is passed on as "nextpage" so the operation can
             // resume from it.
@@ -320,13 +320,13 @@ namespace SharePointDataProvider
                         bool previous = pageLimit == limit;
                         if (previous)
                         {
-                            serviceContext.mV();
+                            serviceContext.PushOutput();
                             break;
                         }
                     }
                 }
-                serviceContext.ab("rows@next", record.s("nextpage"));
-                serviceContext.mV();
+                serviceContext.SetOutputValue("rows@next", record.s("nextpage"));
+                serviceContext.PushOutput();
             }
         }
 

@@ -41,8 +41,8 @@ namespace SharePointDataProvider
             XmlNode result = FirstElement(response, Method + "Result");
             XmlNode code = FirstElement(response, "ErrorCode");
             bool failed = (result != null && StringHelper.EqualsIgnoreCase(result.InnerText, "false")) || (code != null && code.InnerText != "0x00000000");
-            context.ab("result", failed ? "false" : "true");
-            context.mV();
+            context.SetOutputValue("result", failed ? "false" : "true");
+            context.PushOutput();
         }
 
         public virtual void Execute(RequestContext requestContext)
@@ -78,7 +78,7 @@ namespace SharePointDataProvider
             string site = In("siteurl", "url");
             if (StringHelper.IsNullOrEmpty(site))
             {
-                ConnectionInfo connection = context.mb("connection") as ConnectionInfo;
+                ConnectionInfo connection = context.GetNamedObject("connection") as ConnectionInfo;
                 site = connection == null ? "" : connection.GetSiteUrl();
             }
             return site.EndsWith("/") ? site : site + "/";
@@ -171,9 +171,9 @@ namespace SharePointDataProvider
                 foreach (XmlAttribute attribute in node.Attributes)
                 {
                     string name = attribute.LocalName.StartsWith("ows_") ? attribute.LocalName.Substring(4) : attribute.LocalName;
-                    context.ab(name, attribute.Value);
+                    context.SetOutputValue(name, attribute.Value);
                 }
-                context.mV();
+                context.PushOutput();
             }
         }
     }

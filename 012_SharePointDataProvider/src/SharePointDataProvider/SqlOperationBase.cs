@@ -18,10 +18,10 @@ namespace SharePointDataProvider
             // parameters. preauthenticate is set last.
             requestParams = context.mH();
             ExceptionHelper.ql(context.mx(), requestParams, false);
-            this.connection = (ConnectionInfo)context.mb("connection");
-            queryParser = (EvdeFen.Sql.SqlParser)context.mb("query");
+            this.connection = (ConnectionInfo)context.GetNamedObject("connection");
+            queryParser = (EvdeFen.Sql.SqlParser)context.GetNamedObject("query");
             queryParameters =
-(EvdeFen.Sql.QueryParameterCollection)context.mb("parameters");
+(EvdeFen.Sql.QueryParameterCollection)context.GetNamedObject("parameters");
             this.fieldValues = new CamlQueryBuilder();
             SharePointAuthHelper.ApplyConnectionProperties(context, requestParams, this.connection);
             AddCriteriaParameters(queryParser, requestParams);
@@ -427,7 +427,7 @@ EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
         /// </summary>
         protected internal static object GetParameterValue(RequestContext context, string name)
         {
-            object parameters = context.mb("parameters");
+            object parameters = context.GetNamedObject("parameters");
             if (parameters is EvdeFen.Sql.QueryParameterCollection)
             {
                 EvdeFen.Sql.QueryParameterCollection collection = (EvdeFen.Sql.QueryParameterCollection)parameters;

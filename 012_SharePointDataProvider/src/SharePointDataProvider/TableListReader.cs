@@ -33,30 +33,30 @@ namespace SharePointDataProvider {
                 // Names are made unique within one pass; the version pass uses its own map, so it
                 // keeps the same base names as the tables.
                 l = MakeUnique(l, a);
-                serviceContext.ab("tablename", l);
-                serviceContext.ab("TableType", "TABLE");
-                serviceContext.ab("originaltablename", "");
-                serviceContext.ab("isversionview", "false");
+                serviceContext.SetOutputValue("tablename", l);
+                serviceContext.SetOutputValue("TableType", "TABLE");
+                serviceContext.SetOutputValue("originaltablename", "");
+                serviceContext.SetOutputValue("isversionview", "false");
                 // Keeps the list's id and title so later column and query requests can reach the
                 // list even after the name has been simplified or made unique.
-                serviceContext.ab("originaltableid", k.s("id"));
-                serviceContext.ab("internaltablename", k.s("title"));
-                serviceContext.ab("itemcount", k.s("itemcount"));
+                serviceContext.SetOutputValue("originaltableid", k.s("id"));
+                serviceContext.SetOutputValue("internaltablename", k.s("title"));
+                serviceContext.SetOutputValue("itemcount", k.s("itemcount"));
                 if (k.s("basetemplate") != null) {
-                    serviceContext.ab("basetemplate", k.s("basetemplate"));
+                    serviceContext.SetOutputValue("basetemplate", k.s("basetemplate"));
                 }
                 else {
-                    serviceContext.ab("basetemplate", "");
+                    serviceContext.SetOutputValue("basetemplate", "");
                 }
                 if (k.s("defaultviewurl") != null) {
-                    serviceContext.ab("defaultviewurl", k.s("defaultviewurl"));
+                    serviceContext.SetOutputValue("defaultviewurl", k.s("defaultviewurl"));
                 }
                 else {
-                    serviceContext.ab("defaultviewurl", "");
+                    serviceContext.SetOutputValue("defaultviewurl", "");
                 }
-                serviceContext.ab("BaseCatalogName", this.connection.GetCatalogName());
-                serviceContext.ab("BaseSchemaName", this.connection.GetSchemaName());
-                serviceContext.mV();
+                serviceContext.SetOutputValue("BaseCatalogName", this.connection.GetCatalogName());
+                serviceContext.SetOutputValue("BaseSchemaName", this.connection.GetSchemaName());
+                serviceContext.PushOutput();
             }
         }
         public void AddVersionDescriptors() {
@@ -75,28 +75,28 @@ namespace SharePointDataProvider {
                 // The view name is the table name plus "_Versions", and originaltablename points
                 // back at the list. ColumnMetadataReader uses this link to read the original
                 // list's fields.
-                serviceContext.ab("internaltablename", k.s("title") + "_Versions");
-                serviceContext.ab("tablename", l + "_Versions");
-                serviceContext.ab("originaltablename", k.s("title"));
-                serviceContext.ab("isversionview", "true");
-                serviceContext.ab("originaltableid", k.s("id"));
-                serviceContext.ab("TableType", "VIEW");
-                serviceContext.ab("itemcount", k.s("itemcount"));
+                serviceContext.SetOutputValue("internaltablename", k.s("title") + "_Versions");
+                serviceContext.SetOutputValue("tablename", l + "_Versions");
+                serviceContext.SetOutputValue("originaltablename", k.s("title"));
+                serviceContext.SetOutputValue("isversionview", "true");
+                serviceContext.SetOutputValue("originaltableid", k.s("id"));
+                serviceContext.SetOutputValue("TableType", "VIEW");
+                serviceContext.SetOutputValue("itemcount", k.s("itemcount"));
                 if (k.s("basetemplate") != null) {
-                    serviceContext.ab("basetemplate", k.s("basetemplate"));
+                    serviceContext.SetOutputValue("basetemplate", k.s("basetemplate"));
                 }
                 else {
-                    serviceContext.ab("basetemplate", "");
+                    serviceContext.SetOutputValue("basetemplate", "");
                 }
                 if (k.s("defaultviewurl") != null) {
-                    serviceContext.ab("defaultviewurl", k.s("defaultviewurl"));
+                    serviceContext.SetOutputValue("defaultviewurl", k.s("defaultviewurl"));
                 }
                 else {
-                    serviceContext.ab("defaultviewurl", "");
+                    serviceContext.SetOutputValue("defaultviewurl", "");
                 }
-                serviceContext.ab("BaseCatalogName", this.connection.GetCatalogName());
-                serviceContext.ab("BaseSchemaName", this.connection.GetSchemaName());
-                serviceContext.mV();
+                serviceContext.SetOutputValue("BaseCatalogName", this.connection.GetCatalogName());
+                serviceContext.SetOutputValue("BaseSchemaName", this.connection.GetSchemaName());
+                serviceContext.PushOutput();
             }
         }
         public string GetDefaultPrefix() {

@@ -23,7 +23,7 @@ namespace SharePointDataProvider
 
 			try
 			{
-				string tableName = requestObject.mV("tablename");
+				string tableName = requestObject.GetInputValue("tablename");
 
 				if (StringHelper.IsNullOrEmpty(tableName))
 				{
@@ -64,11 +64,11 @@ namespace SharePointDataProvider
 		{
 			if (StringHelper.EqualsIgnoreCase("Files", describeTableArgs.S) && !describeTableArgs.G)
 			{
-				handlerContext.ab("other:supportsorderby", "false");
+				handlerContext.SetOutputValue("other:supportsorderby", "false");
 			}
 			else if (StringHelper.EqualsIgnoreCase("Documents", describeTableArgs.S) && StringHelper.EqualsIgnoreCase(describeTableArgs.d, "LinkFilename"))
 			{
-				handlerContext.ab("other:supportsfilter", "false");
+				handlerContext.SetOutputValue("other:supportsfilter", "false");
 			}
 			if (!StringHelper.qb(new string[] { "Attachments", "Subsites", "RoleAssignments", "RoleAssignmentMember", "RoleDefinitionBindings"}, describeTableArgs.S, true))
 			{
@@ -147,17 +147,17 @@ namespace SharePointDataProvider
 		protected internal void AddColumnDefinition(RequestContext request, string tableName, string columnName, string dataType, string isKey, 
 			string internalColumnName, string description, string reflectValue)
 		{
-			request.ab("columnname", columnName);
-			request.ab("other:datasourcedatatype", dataType);
-			request.ab("iskey", isKey);
-			request.ab("other:reflectvalue", reflectValue);
-			request.ab("other:internalcolumnname", internalColumnName);
-			request.ab("TableName", tableName); 
-			request.ab("DataTypeName", HandlerBase.y(TypeMapper.s(dataType)));
-			request.ab("BaseCatalogName", siteConnection.GetCatalogName());
-			request.ab("BaseSchemaName", siteConnection.GetSchemaName());
-			request.ab("Description", description);
-			request.mV();
+			request.SetOutputValue("columnname", columnName);
+			request.SetOutputValue("other:datasourcedatatype", dataType);
+			request.SetOutputValue("iskey", isKey);
+			request.SetOutputValue("other:reflectvalue", reflectValue);
+			request.SetOutputValue("other:internalcolumnname", internalColumnName);
+			request.SetOutputValue("TableName", tableName); 
+			request.SetOutputValue("DataTypeName", HandlerBase.y(TypeMapper.s(dataType)));
+			request.SetOutputValue("BaseCatalogName", siteConnection.GetCatalogName());
+			request.SetOutputValue("BaseSchemaName", siteConnection.GetSchemaName());
+			request.SetOutputValue("Description", description);
+			request.PushOutput();
 		}
 		
 		private StringMap<string, TableInfo> tablesByEntity = new StringMap<string, TableInfo>();

@@ -19,7 +19,7 @@ namespace SharePointDataProvider
 
         protected string In(string name)
         {
-            return context.mV(name);
+            return context.GetInputValue(name);
         }
 
         protected static void Field(StringBuilder form, string name, string value)
@@ -57,10 +57,10 @@ namespace SharePointDataProvider
                 throw new ConnectorException(reader.e().ToString(), "The token request failed: " + text);
             }
             object value;
-            context.ab("OAuthAccessToken", System.Convert.ToString(token["access_token"]));
-            context.ab("OAuthRefreshToken", token.TryGetValue("refresh_token", out value) ? System.Convert.ToString(value) : "");
-            context.ab("ExpiresIn", token.TryGetValue("expires_in", out value) ? System.Convert.ToString(value) : "");
-            context.mV();
+            context.SetOutputValue("OAuthAccessToken", System.Convert.ToString(token["access_token"]));
+            context.SetOutputValue("OAuthRefreshToken", token.TryGetValue("refresh_token", out value) ? System.Convert.ToString(value) : "");
+            context.SetOutputValue("ExpiresIn", token.TryGetValue("expires_in", out value) ? System.Convert.ToString(value) : "");
+            context.PushOutput();
         }
     }
 }

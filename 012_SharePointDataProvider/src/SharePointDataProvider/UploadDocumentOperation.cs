@@ -14,26 +14,26 @@ namespace SharePointDataProvider
 
         public void Execute(RequestContext context)
         {
-            if (context.mV("RelativeUrl") == null)
+            if (context.GetInputValue("RelativeUrl") == null)
             {
                 context.RunRsb(this);
                 return;
             }
-            string folder = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(context.mV("RelativeUrl"), "'", "''")), "+", "%20");
-            string fileName = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(context.mV("FileName"), "'", "''")), "+", "%20");
-            string overwrite = ExceptionHelper.ToBoolean(context.mV("Overwrite"), false) ? "true" : "false";
+            string folder = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(context.GetInputValue("RelativeUrl"), "'", "''")), "+", "%20");
+            string fileName = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(context.GetInputValue("FileName"), "'", "''")), "+", "%20");
+            string overwrite = ExceptionHelper.ToBoolean(context.GetInputValue("Overwrite"), false) ? "true" : "false";
             try
             {
                 ByteBuffer buffer = new ByteBuffer();
-                byte[] data = StringHelper.M(SchemaFileWriter.I(context, context.mV("InputFilePath"), 2));
+                byte[] data = StringHelper.M(SchemaFileWriter.I(context, context.GetInputValue("InputFilePath"), 2));
                 buffer.B(data, 0, data.Length);
 
                 HttpRequest httpReq = new HttpRequest(context.mx());
                 HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
-                httpReq.y("Bearer " + context.mV("OAuthAccessToken"));
+                httpReq.y("Bearer " + context.GetInputValue("OAuthAccessToken"));
                 httpReq.qj("application/json;odata=verbose");
                 httpReq.O("application/json;odata=verbose");
-                httpReq.wT(StringHelper.Format(UrlTemplate, context.mV("Url"), folder, fileName, overwrite));
+                httpReq.wT(StringHelper.Format(UrlTemplate, context.GetInputValue("Url"), folder, fileName, overwrite));
                 httpReqData.q(buffer.t());
                 string response = new HttpSender().I(httpReqData, "POST");
                 if (httpReqData.e() == 200)
@@ -44,14 +44,14 @@ namespace SharePointDataProvider
                 }
                 else
                 {
-                    context.ab("Status", "Failure");
-                    context.mV();
+                    context.SetOutputValue("Status", "Failure");
+                    context.PushOutput();
                 }
             }
             catch (Exception)
             {
-                context.ab("Status", "Failure");
-                context.mV();
+                context.SetOutputValue("Status", "Failure");
+                context.PushOutput();
             }
         }
 
@@ -60,9 +60,9 @@ namespace SharePointDataProvider
             string id = context.mr().GetValue("UniqueId");
             context.mr().mP().Clear();
             context.mr().mo("*");
-            context.ab("Id", id);
-            context.ab("Status", "Success");
-            context.mV();
+            context.SetOutputValue("Id", id);
+            context.SetOutputValue("Status", "Success");
+            context.PushOutput();
         }
     }
 }

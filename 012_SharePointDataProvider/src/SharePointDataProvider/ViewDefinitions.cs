@@ -58,16 +58,16 @@ namespace SharePointDataProvider
 		
 		private void WriteView(RequestContext requestObject, string name, string href, string entityKind, string entity)
 		{
-			requestObject.ab("BaseCatalogName", siteConnection.GetCatalogName());
-			requestObject.ab("BaseSchemaName", siteConnection.GetSchemaName());
-			requestObject.ab("TableName", name);
-			requestObject.ab("TableType", @"VIEW");
+			requestObject.SetOutputValue("BaseCatalogName", siteConnection.GetCatalogName());
+			requestObject.SetOutputValue("BaseSchemaName", siteConnection.GetSchemaName());
+			requestObject.SetOutputValue("TableName", name);
+			requestObject.SetOutputValue("TableType", @"VIEW");
 
-			requestObject.ab("other:TableRealName", name);
-			requestObject.ab("other:TableHref", href);
-			requestObject.ab("other:TableKind", entityKind);
-			requestObject.ab("entity", entity);
-			requestObject.mV();
+			requestObject.SetOutputValue("other:TableRealName", name);
+			requestObject.SetOutputValue("other:TableHref", href);
+			requestObject.SetOutputValue("other:TableKind", entityKind);
+			requestObject.SetOutputValue("entity", entity);
+			requestObject.PushOutput();
 		}
 		
 		#endregion

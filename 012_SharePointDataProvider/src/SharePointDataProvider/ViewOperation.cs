@@ -18,12 +18,12 @@ namespace SharePointDataProvider
         {
             foreach (XmlNode view in Elements(response, "View"))
             {
-                context.ab("list", In("list"));
-                context.ab("viewid", Attr(view, "Name"));
-                context.ab("name", Attr(view, "DisplayName"));
-                context.ab("type", Attr(view, "Type"));
-                context.ab("isdefault", StringHelper.ToBoolean(Attr(view, "DefaultView"), false) ? "true" : "false");
-                context.mV();
+                context.SetOutputValue("list", In("list"));
+                context.SetOutputValue("viewid", Attr(view, "Name"));
+                context.SetOutputValue("name", Attr(view, "DisplayName"));
+                context.SetOutputValue("type", Attr(view, "Type"));
+                context.SetOutputValue("isdefault", StringHelper.ToBoolean(Attr(view, "DefaultView"), false) ? "true" : "false");
+                context.PushOutput();
             }
         }
 
