@@ -7,7 +7,7 @@ namespace SharePointDataProvider
     {
         protected internal void M(RequestContext context, AuthProviderBase provider)
         {
-            d(context);
+            PrepareRequest(context);
             ConnectionParameters options = provider.BuildConnectionOptions(context);
             AuthSettingsProvider settings = provider as AuthSettingsProvider;
             if (settings != null)

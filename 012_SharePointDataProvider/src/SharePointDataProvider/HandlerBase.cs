@@ -3,7 +3,7 @@ using EvdeFen.Sql;
 namespace SharePointDataProvider
 {
     /// <summary>
-    /// The REST plumbing the _api handlers share: d() takes the request settings, the connection
+    /// The REST plumbing the _api handlers share: PrepareRequest() takes the request settings, the connection
     /// and the site's base URL from the context; w()/l()/u() send the request that the settings
     /// describe and push the rows of its response.
     /// </summary>
@@ -22,7 +22,7 @@ namespace SharePointDataProvider
         protected internal bool dej = true;
 
         /// <summary>Prepares the handler for the request in context.</summary>
-        public virtual void d(RequestContext context)
+        public virtual void PrepareRequest(RequestContext context)
         {
             handlerContext = context;
             requestSettings = new ConnectionParameters();

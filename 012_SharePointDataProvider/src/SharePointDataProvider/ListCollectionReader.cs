@@ -8,7 +8,7 @@ namespace SharePointDataProvider
     {
         public void Execute(RequestContext context)
         {
-            d(context);
+            PrepareRequest(context);
             w(context);
         }
     }

@@ -25,7 +25,7 @@ namespace SharePointDataProvider
 
 		private void LoadLists(RequestContext requestObject)
 		{
-			((HandlerBase)this).d(requestObject);
+			((HandlerBase)this).PrepareRequest(requestObject);
 			ddp = false;
 			AuthSettingsProvider.ConfigureConnection((IDataConnection)siteConnection, requestObject, requestSettings);
 			requestSettings.SetValue("url", siteUrl + "_api");

@@ -8,7 +8,7 @@ namespace SharePointDataProvider {
         /// Sends a stored operation, by name, to its handler. An unknown name does nothing.
         /// </summary>
         public void Execute(RequestContext f) {
-            d(f);
+            PrepareRequest(f);
             AuthSettingsProvider.ConfigureConnection(siteConnection, f, requestSettings);
             string ab = f.GetInputValue("operationName");
             if (StringHelper.EqualsIgnoreCase(ab, "GetOAuthAccessToken")) {

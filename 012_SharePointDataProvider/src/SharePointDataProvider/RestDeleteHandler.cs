@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 namespace SharePointDataProvider {
     class RestDeleteHandler : RestDeleteHandlerBase, IOperation {
         public void Execute(RequestContext f) {
-            d(f);
+            PrepareRequest(f);
             AuthSettingsProvider.ConfigureConnection(siteConnection, f, requestSettings);
             // Requests go to the site's _api endpoint.
             requestSettings.SetValue("url", siteUrl + "_api");

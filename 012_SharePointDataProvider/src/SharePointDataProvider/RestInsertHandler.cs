@@ -1,7 +1,7 @@
 namespace SharePointDataProvider {
     class RestInsertHandler : RestInsertHandlerBase, IOperation {
         public void Execute(RequestContext f) {
-            base.d(f);
+            base.PrepareRequest(f);
             // These three flags are reset before the connection is configured and the call is
             // made.
             this.ddp = false;

@@ -3,7 +3,7 @@ using EvdeFen.Sql;
 namespace SharePointDataProvider {
     class RestUpdateHandler : RestUpdateHandlerBase, IOperation {
         public void Execute(RequestContext f) {
-            d(f);
+            PrepareRequest(f);
             this.ddp = false;
             AuthSettingsProvider.ConfigureConnection(siteConnection, f, requestSettings);
             requestSettings.SetValue("url", siteUrl + "_api");

@@ -3,7 +3,7 @@ using EvdeFen.Sql;
 namespace SharePointDataProvider {
     class SelectQueryHandler : QueryHandlerBase, IOperation {
         public void Execute(RequestContext f) {
-            base.d(f);
+            base.PrepareRequest(f);
             this.F("yyyy-MM-dd'T'HH:mm:ss.fffzzz");
             // Sets the date format, the 5000 value and the flag before the query is rewritten.
             this.des = 5000;

@@ -9,7 +9,7 @@ namespace SharePointDataProvider
 
 		public void Execute(RequestContext requestObject)
 		{
-			this.d(requestObject);
+			this.PrepareRequest(requestObject);
 			
 			AuthSettingsProvider.ConfigureConnection((IDataConnection)siteConnection, requestObject, requestSettings);
 			bool isOnPremise = StringHelper.EqualsIgnoreCase(requestSettings.GetValue("edition"), @"sharepointonpremise");

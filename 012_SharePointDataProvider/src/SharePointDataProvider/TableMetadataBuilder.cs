@@ -7,7 +7,7 @@ namespace SharePointDataProvider
 	{
 		public void Execute(RequestContext requestObject)
 		{
-			this.d(requestObject);
+			this.PrepareRequest(requestObject);
 			ddq = false;
 			dfp = false;
 			AuthSettingsProvider.ConfigureConnection((IDataConnection)siteConnection, requestObject, requestSettings);
