@@ -92,7 +92,7 @@ namespace SharePointDataProvider
 			if (StringHelper.IsNullOrEmpty(ar.GetValue("url")))
 			{
 				// The URL is required for general operation and connections.
-				throw ExceptionFactory.R("500", @"The URL is required", new object[0]);
+				throw ExceptionFactory.Create("500", @"The URL is required", new object[0]);
 			}
 	
 			string edition = conn.GetConnectionProperty("sharepointedition").Replace(" ", "");

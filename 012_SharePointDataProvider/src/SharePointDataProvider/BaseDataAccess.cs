@@ -118,7 +118,7 @@ namespace SharePointDataProvider
                 Type operation = SharePointProviderRegistry.OperationTypes.l(key);
                 if (operation == null)
                 {
-                    throw ExceptionFactory.R("500", "The statement is not supported: {0}", parser.GetOriginal());
+                    throw ExceptionFactory.Create("500", "The statement is not supported: {0}", parser.GetOriginal());
                 }
                 string table = parser.GetStatement().GetTableName();
                 input.SetValue("tablename", table);
@@ -196,7 +196,7 @@ namespace SharePointDataProvider
                 ColumnInfo column = Array.Find(tableColumns, c => StringHelper.EqualsIgnoreCase(c.GetColumnName(), named.Get(i).GetColumnName()));
                 if (column == null)
                 {
-                    throw ExceptionFactory.R("500", "The column {0} is not found.", named.Get(i).GetColumnName());
+                    throw ExceptionFactory.Create("500", "The column {0} is not found.", named.Get(i).GetColumnName());
                 }
                 columns.Add(column);
             }

@@ -53,7 +53,7 @@ namespace SharePointDataProvider
             }
             if (throwIfMissing)
             {
-                throw ExceptionFactory.R("500", "The table {0} is not found.", table);
+                throw ExceptionFactory.Create("500", "The table {0} is not found.", table);
             }
             return null;
         }

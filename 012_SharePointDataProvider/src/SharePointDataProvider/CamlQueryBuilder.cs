@@ -379,7 +379,7 @@ namespace SharePointDataProvider {
 						columnName = StringHelper.qd(columnInfo.GetExtraInfo("internalcolumnname"), columnName);
 						dataSourceType = columnInfo.GetExtraInfo("other:datasourcedatatype");
 					} else {
-						throw ExceptionFactory.R("SharePointException", "The {0} column is not found.", columnName);
+						throw ExceptionFactory.Create("SharePointException", "The {0} column is not found.", columnName);
 					}
 					dataType = StringHelper.IsNullOrEmpty(dataSourceType) ? "text" : dataSourceType.ToLower();
 					op = criteria.GetOperator();

@@ -200,7 +200,7 @@ namespace SharePointDataProvider
             string text = SchemaRegistry.ForProvider(GetSchemaName()).GetSchema(name);
             if (text == null)
             {
-                throw ExceptionFactory.R("500", "The script {0} is not found.", name);
+                throw ExceptionFactory.Create("500", "The script {0} is not found.", name);
             }
             ScriptDocument script = ScriptDocument.Parse(name, text);
             RequestContext context = NewContext(input, query, parameters, script.Info.Inputs);

@@ -19,7 +19,7 @@ namespace SharePointDataProvider
             // Only a null name is rejected here; an empty name passes this check.
             if (tableName == null)
             {
-                throw ExceptionFactory.R("Delete", "The list must be specified.");
+                throw ExceptionFactory.Create("Delete", "The list must be specified.");
             }
             if (!ExecuteBatchOperation(operationName, this))
             {
@@ -34,7 +34,7 @@ namespace SharePointDataProvider
                 }
                 catch (System.Exception ex)
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
                 }
                 try
                 {
@@ -49,7 +49,7 @@ namespace SharePointDataProvider
                         {
                             if (requestParams.GetValue(columnName) == null)
                             {
-                                throw ExceptionFactory.R("SharePoint Exception", "Specify the {0} to delete data from {1}.", new object[] { columnName, tableName });
+                                throw ExceptionFactory.Create("SharePoint Exception", "Specify the {0} to delete data from {1}.", new object[] { columnName, tableName });
                             }
                             itemId = requestParams.GetValue(columnName);
                             break;
@@ -58,7 +58,7 @@ namespace SharePointDataProvider
                 }
                 catch (System.Exception ex)
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
                 }
                 requestParams.SetValue("itemid", itemId);
                 if (!ExceptionHelper.IsNullOrEmpty(context.GetInputValue("fileref")))

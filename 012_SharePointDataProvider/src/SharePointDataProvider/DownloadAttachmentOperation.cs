@@ -16,7 +16,7 @@ namespace SharePointDataProvider
             string remote = context.GetInputValue("remotefile") ?? "";
             if (StringHelper.IsNullOrEmpty(remote))
             {
-                throw ExceptionFactory.R("SharePoint Exception", "The input, '{0}' must be specified.", "RemoteFile");
+                throw ExceptionFactory.Create("SharePoint Exception", "The input, '{0}' must be specified.", "RemoteFile");
             }
             if (!remote.Contains("://"))
             {

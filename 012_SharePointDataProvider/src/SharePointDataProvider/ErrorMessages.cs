@@ -8,12 +8,12 @@ namespace SharePointDataProvider
         /// <summary>The message with {0}, {1}... filled in.</summary>
         public static string A(string message, params object[] args)
         {
-            return ExceptionFactory.h(message, args);
+            return ExceptionFactory.FormatMessage(message, args);
         }
 
         public static ConnectorException B(string code, string message, params object[] args)
         {
-            return ExceptionFactory.R(code, message, args);
+            return ExceptionFactory.Create(code, message, args);
         }
     }
 }

@@ -11,18 +11,18 @@ namespace SharePointDataProvider
         /// <summary>The code of a failed validation.</summary>
         public static readonly string d = "ValidationException";
 
-        public static ConnectorException R(object code, string message, params object[] args)
+        public static ConnectorException Create(object code, string message, params object[] args)
         {
-            return new ConnectorException(Convert.ToString(code, CultureInfo.InvariantCulture), h(message, args));
+            return new ConnectorException(Convert.ToString(code, CultureInfo.InvariantCulture), FormatMessage(message, args));
         }
 
-        public static ConnectorException R(object code, string message, Exception inner)
+        public static ConnectorException Create(object code, string message, Exception inner)
         {
             return new ConnectorException(Convert.ToString(code, CultureInfo.InvariantCulture), message, inner);
         }
 
         /// <summary>The message with {0}, {1}... filled in.</summary>
-        public static string h(string message, params object[] args)
+        public static string FormatMessage(string message, params object[] args)
         {
             return args == null || args.Length == 0 ? message : string.Format(CultureInfo.InvariantCulture, message, args);
         }

@@ -74,7 +74,7 @@ namespace SharePointDataProvider
 			{
 				if (num != num2)
 				{
-					throw ExceptionFactory.R("SharePoint Exception", "Each MetadataName must have a corresponding MetadataValue.", new object[0]);
+					throw ExceptionFactory.Create("SharePoint Exception", "Each MetadataName must have a corresponding MetadataValue.", new object[0]);
 				}
 				StringMap<string, string> metadata = new StringMap<string, string>();
 				if (num == 1)
@@ -87,7 +87,7 @@ namespace SharePointDataProvider
 						string[] array2 = SqlOperationBase.ParseValues(iRestCall, iRestCall.GetInputValue("MetadataValue"));
 						if (array.Length != array2.Length)
 						{
-							throw ExceptionFactory.R("SharePoint Exception", "Each MetadataName must have a corresponding MetadataValue.", new object[0]);
+							throw ExceptionFactory.Create("SharePoint Exception", "Each MetadataName must have a corresponding MetadataValue.", new object[0]);
 						}
 						for (int i = 0; i < array.Length; i++)
 						{

@@ -17,7 +17,7 @@ namespace SharePointDataProvider
             string itemId = requestData.GetInputValue("id");
 
             string dataRequestTableName = queryParser.GetStatement().GetTable().GetName();
-            if (dataRequestTableName == null) { throw ExceptionFactory.R("Insert", "The list in which the item is to be inserted must be specified."); }
+            if (dataRequestTableName == null) { throw ExceptionFactory.Create("Insert", "The list in which the item is to be inserted must be specified."); }
             bool mustRethrow = false;
 
             // When the batch path handles the statement, its rows land in pendingBatch through
@@ -36,7 +36,7 @@ namespace SharePointDataProvider
                 }
                 catch (System.Exception exp)
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(exp));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(exp));
                 }
                 // Build the SPS request.
                 requestParams.SetValue("id", itemId);
@@ -100,7 +100,7 @@ namespace SharePointDataProvider
                 }
                 catch (System.Exception exp)
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(exp));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(exp));
                 }
                 ((DefinitionRegistrar)requestData).aT(new InsertItemOperation(), requestParams);
             }

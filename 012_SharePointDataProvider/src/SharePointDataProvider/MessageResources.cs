@@ -7,7 +7,7 @@ namespace SharePointDataProvider
     {
         public static string A(string message, params object[] args)
         {
-            return ExceptionFactory.h(message, args);
+            return ExceptionFactory.FormatMessage(message, args);
         }
     }
 }

@@ -84,7 +84,7 @@ namespace SharePointDataProvider
             }
             else
             {
-                throw ExceptionFactory.R("SharePoint Exception", "The '{0}' table is not supported in REST API.", tableName);
+                throw ExceptionFactory.Create("SharePoint Exception", "The '{0}' table is not supported in REST API.", tableName);
             }
         }
 
@@ -146,7 +146,7 @@ namespace SharePointDataProvider
             }
             catch (System.Exception exp)
             {
-                throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(exp));
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(exp));
             }
 
             //One request is sent per item.

@@ -42,7 +42,7 @@ namespace SharePointDataProvider
             }
             if (ExceptionHelper.IsNullOrEmpty(schemaFile))
             {
-                throw ExceptionFactory.R("SharePoint Exception", "You must specify the Location connection string property or specify the Schema Directory where the schema file will be written.");
+                throw ExceptionFactory.Create("SharePoint Exception", "You must specify the Location connection string property or specify the Schema Directory where the schema file will be written.");
             }
             // A separator is appended only when missing, so both "dir" and "dir/" give
             // "dir/<table>.rsd".

@@ -55,7 +55,7 @@ namespace SharePointDataProvider
             }
             catch (Exception ex)
             {
-                throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
             }
             // When the schema has no internal name for the table, the SQL table name is sent as
             // the list name.
@@ -118,7 +118,7 @@ namespace SharePointDataProvider
             }
             catch (Exception ex)
             {
-                throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
             }
             bool includeLookups = StringHelper.ToBoolean(this.connection.GetConnectionProperty("IncludeLookupColumns"), true);
             ColumnCache columnCache;
@@ -150,7 +150,7 @@ namespace SharePointDataProvider
             }
             catch (Exception ex)
             {
-                throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
             }
             if (!StringHelper.IsNullOrEmpty(context.GetInputValue("QueryOptions")))
             {
@@ -304,7 +304,7 @@ namespace SharePointDataProvider
                         // returned silently.
                         if (!((this.maxRows > 0) && ((rowIndex + 1) >= this.maxRows)) && pageSize == (rowIndex + 1))
                         {
-                            throw ExceptionFactory.R("SharePoint Exception", "There may be additional results to return that were missed by the query. Specify a higher page size to get all results.");
+                            throw ExceptionFactory.Create("SharePoint Exception", "There may be additional results to return that were missed by the query. Specify a higher page size to get all results.");
                         }
                     }
                 }
@@ -446,14 +446,14 @@ namespace SharePointDataProvider
             string listName;
             if (tableName == null)
             {
-                throw ExceptionFactory.R("Update", "The list must be specified.");
+                throw ExceptionFactory.Create("Update", "The list must be specified.");
             }
             batched = false;
             // The whole statement is checked before any batching or request, so a bad SET clause
             // never reaches the server.
             if (!ValidateStatement(queryParser.GetStatement()))
             {
-                throw ExceptionFactory.R("SharePointException", "The {0} query is invalid. Error: {1}", new string[] { queryParser.GetOriginal(), validationError });
+                throw ExceptionFactory.Create("SharePointException", "The {0} query is invalid. Error: {1}", new string[] { queryParser.GetOriginal(), validationError });
             }
             batched = ExecuteBatchOperation(operationName, this);
             if (!batched)
@@ -476,7 +476,7 @@ namespace SharePointDataProvider
                 }
                 catch (Exception ex)
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
                 }
                 requestParams.SetValue("list", listName);
                 // Columns named in this comma-separated, lowercased list are sent with an empty
@@ -524,7 +524,7 @@ namespace SharePointDataProvider
                                 }
                                 else
                                 {
-                                    throw ExceptionFactory.R("Update", "Specify the {0} column  to update data in the {1} table.", new string[] { columnName, tableName });
+                                    throw ExceptionFactory.Create("Update", "Specify the {0} column  to update data in the {1} table.", new string[] { columnName, tableName });
                                 }
                             }
                         }
@@ -532,7 +532,7 @@ namespace SharePointDataProvider
                 }
                 catch (Exception ex)
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
                 }
                 requestParams.SetValue("itemid", itemId);
                 ((DefinitionRegistrar)(object)context).aT((IOperation)new UpdateItemOperation(), requestParams);
@@ -625,7 +625,7 @@ namespace SharePointDataProvider
             string[] idParts;
             if (StringHelper.IsNullOrEmpty(context.GetInputValue("operationname")))
             {
-                throw ExceptionFactory.R("SharePointException", "The input, '{0}' must be specified.", "operationname");
+                throw ExceptionFactory.Create("SharePointException", "The input, '{0}' must be specified.", "operationname");
             }
             operationName = context.GetInputValue("operationname");
             requestParams.SetValue("nextpage", requestParams.GetValue("rows@next"));
@@ -636,7 +636,7 @@ namespace SharePointDataProvider
                 idParts = StringHelper.nw(context.GetInputValue("id"), "|");
                 if (idParts.Length != 2)
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", "Invalid Id.");
+                    throw ExceptionFactory.Create("SharePoint Exception", "Invalid Id.");
                 }
                 requestParams.SetValue("list", idParts[0]);
                 requestParams.SetValue("viewid", idParts[1]);
@@ -718,7 +718,7 @@ namespace SharePointDataProvider
             {
                 // Any failure while reading the row is reported as this single message, without
                 // the inner exception.
-                throw ExceptionFactory.R("SharePoint Exception", "Connection set property failed.");
+                throw ExceptionFactory.Create("SharePoint Exception", "Connection set property failed.");
             }
             // Results are cleared so the next Connect does not read this call's row.
             this.results.Clear();
@@ -741,7 +741,7 @@ namespace SharePointDataProvider
             string termStoreId, termSetId, anchorId;
             if (StringHelper.IsNullOrEmpty(listName) || StringHelper.IsNullOrEmpty(columnName))
             {
-                throw new SqlStateException("07007", "SharePointException", ExceptionFactory.h("Both a List and an ColumnName must be specified to return GetValidTerms."));
+                throw new SqlStateException("07007", "SharePointException", ExceptionFactory.FormatMessage("Both a List and an ColumnName must be specified to return GetValidTerms."));
             }
             pendingBatch.Clear();
             ((DefinitionRegistrar)(object)context).Go((IOperation)new ListItemsOperation(), requestParams, (IResultSink)this);
@@ -832,7 +832,7 @@ namespace SharePointDataProvider
             string objectName = context.GetInputValue("ObjectName");
             if (StringHelper.IsNullOrEmpty(objectName))
             {
-                throw ExceptionFactory.R("SharePoint Exception", "The ObjectName must be specified.", new string[0]);
+                throw ExceptionFactory.Create("SharePoint Exception", "The ObjectName must be specified.", new string[0]);
             }
             requestParams.SetValue("listName", objectName);
             ((DefinitionRegistrar)(object)context).Go((IOperation)new RoleAssignmentsOperation(), requestParams, (IResultSink)assignments);
@@ -847,7 +847,7 @@ namespace SharePointDataProvider
                 // instead of skipping that assignment.
                 if (StringHelper.IsNullOrEmpty(assignment.GetValue("MemberDeferred")))
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", "The member URI of the Role Assignment does not find.");
+                    throw ExceptionFactory.Create("SharePoint Exception", "The member URI of the Role Assignment does not find.");
                 }
                 requestParams.SetValue("MemberDeferred", assignment.GetValue("MemberDeferred"));
                 ((DefinitionRegistrar)(object)context).Go((IOperation)new RoleAssignmentMemberOperation(), requestParams, (IResultSink)collector);
@@ -892,7 +892,7 @@ namespace SharePointDataProvider
                 // Exactly one member row is required. Zero or several rows fail the read.
                 if (pending.d() != 1)
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", "The member of the Role Assignment does not find.");
+                    throw ExceptionFactory.Create("SharePoint Exception", "The member of the Role Assignment does not find.");
                 }
                 member = ((ResultWrapper)pending.M(0)).w();
                 pending.Clear();

@@ -19,7 +19,7 @@ namespace SharePointDataProvider
 			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("url"))){
 				txparams.SetValue("siteurl", _cxn.GetConnectionProperty("url"));
 			}else{
-				throw ExceptionFactory.R("SharePoint Exception", "The site URL cannot be empty.", new object[0]);
+				throw ExceptionFactory.Create("SharePoint Exception", "The site URL cannot be empty.", new object[0]);
 			}
 			if(StringHelper.IsNullOrEmpty(txparams.GetValue("stsurl")) && !StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("stsurl"))){
 				txparams.SetValue("stsurl", _cxn.GetConnectionProperty("stsurl"));
@@ -35,7 +35,7 @@ namespace SharePointDataProvider
 			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("authscheme"))){
 				ret = _cxn.GetConnectionProperty("authscheme").ToUpper();
 				if(ret.Equals("OAUTH")){
-					throw ExceptionFactory.R("SharePoint Exception", "AuthScheme=OAuth is only supported on Sharepoint Online and when Schema=REST.", new object[0]);
+					throw ExceptionFactory.Create("SharePoint Exception", "AuthScheme=OAuth is only supported on Sharepoint Online and when Schema=REST.", new object[0]);
 				}
 				if(ret.Equals("KERBEROSDELEGATION")){
 					ret = "PROPRIETARY";
@@ -116,7 +116,7 @@ namespace SharePointDataProvider
 					if(StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("authcookie"))){
 						//SSO
 						if((!hasProp) && (StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("user")) || !hasPassword)){
-							throw ExceptionFactory.R("SharePoint Exception", "You must either set an auth cookie or specify a username and password to connect to SharePoint Online.", new object[0]);
+							throw ExceptionFactory.Create("SharePoint Exception", "You must either set an auth cookie or specify a username and password to connect to SharePoint Online.", new object[0]);
 						}
 						//Set SSO properties
 						txparams.SetValue("SSOLoginUrl",_cxn.GetConnectionProperty("SSOLoginUrl"));
@@ -135,14 +135,14 @@ namespace SharePointDataProvider
 					txparams.SetValue("cookies", cloudFlow.authCookie);
 					_cxn.SetConnectionProperty("_persist_authcookie", cloudFlow.authCookie);
 				}catch(System.Exception err){
-					throw ExceptionFactory.R("SharePoint Exception", "Connection set property error, Property: {0} , Value: {1}", new object[] { "_persist_authcookie", "********" });
+					throw ExceptionFactory.Create("SharePoint Exception", "Connection set property error, Property: {0} , Value: {1}", new object[] { "_persist_authcookie", "********" });
 				}
 
 				try{
 					txparams.SetValue("expires", cloudFlow.cookieExpires);
 					_cxn.SetConnectionProperty("_persist_expires", cloudFlow.cookieExpires);
 				}catch(System.Exception err){
-					throw ExceptionFactory.R("SharePoint Exception", "Connection set property error, Property: {0} , Value: {1}", new object[] { "_persist_expires", cloudFlow.cookieExpires });
+					throw ExceptionFactory.Create("SharePoint Exception", "Connection set property error, Property: {0} , Value: {1}", new object[] { "_persist_expires", cloudFlow.cookieExpires });
 				}
 			}else{
 				txparams.SetValue("cookies", _cxn.GetConnectionProperty("_persist_authcookie"));

@@ -1694,13 +1694,13 @@ namespace SharePointDataProvider {
 
     public static void RequireInput(string name, RequestContext context) {
       if (StringHelper.IsNullOrEmpty(context.GetInputValue(name))) {
-        throw ExceptionFactory.R("SharePointException", "The input, '{0}' must be specified.", name);
+        throw ExceptionFactory.Create("SharePointException", "The input, '{0}' must be specified.", name);
       }
     }
     
     public static void RequireIntInput(string name, RequestContext context) {
       if (context.mH(name) == 0) {
-        throw ExceptionFactory.R("SharePointException", "The input, '{0}' must be specified.", name);
+        throw ExceptionFactory.Create("SharePointException", "The input, '{0}' must be specified.", name);
       }
     }
     

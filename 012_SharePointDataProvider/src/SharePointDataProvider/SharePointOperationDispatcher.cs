@@ -247,7 +247,7 @@ namespace SharePointDataProvider
                 }
                 catch (System.Exception exp)
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(exp));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(exp));
                 }
             }
 
@@ -266,16 +266,16 @@ namespace SharePointDataProvider
                 }
                 catch (System.Exception exp)
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(exp));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(exp));
                 }
             }
             if (IsBatchOperation())
             {
                 String tn = queryParser.GetStatement().GetTableName();
                 // Insert, update and delete statements fed by a sub-select are rejected.
-                throw ExceptionFactory.R("SharePoint Exception", ExceptionFactory.h("The batch operation is not supported for the '{0}' table.", tn));
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionFactory.FormatMessage("The batch operation is not supported for the '{0}' table.", tn));
             }
-            if (StringHelper.IsNullOrEmpty(requestData.GetInputValue("operationname"))) { throw ExceptionFactory.R("SharePointException", "The input, '{0}' must be specified.", "operationname"); }
+            if (StringHelper.IsNullOrEmpty(requestData.GetInputValue("operationname"))) { throw ExceptionFactory.Create("SharePointException", "The input, '{0}' must be specified.", "operationname"); }
 
             // The caller's "rows@next" marker is passed on as "nextpage" so the operation can
             // resume from it.

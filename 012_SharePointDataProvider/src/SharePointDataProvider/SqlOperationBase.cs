@@ -101,7 +101,7 @@ namespace SharePointDataProvider
                 }
                 catch (System.Exception ex)
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
                 }
                 requestParams.SetValue("List", tableName);
                 requestParams.SetValue("ItemCount", string.Concat(rows.Length));
@@ -284,7 +284,7 @@ info.GetDataType());
             }
             catch (System.Exception ex)
             {
-                throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
             }
             return columns;
         }
@@ -367,7 +367,7 @@ EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
             }
             catch (System.Exception ex)
             {
-                throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
             }
         }
         /// <summary>

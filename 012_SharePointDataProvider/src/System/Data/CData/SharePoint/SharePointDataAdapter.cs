@@ -295,7 +295,7 @@ namespace System.Data.CData.SharePoint {
 		/// <returns>Returns a ProviderException.</returns>
 		protected override DbException CreateDbException(string message, Exception innerException)
 		{
-			return ExceptionFactory.R(500, message, innerException);
+			return ExceptionFactory.Create(500, message, innerException);
 		}
 
 		protected override ConnectionBase GetConnection()
