@@ -8,7 +8,7 @@ namespace SharePointDataProvider
     internal static class BooleanConverter
     {
         /// <summary>The text as a number; 0 when it is not one.</summary>
-        public static long t(string s)
+        public static long ToLong(string s)
         {
             long value;
             return long.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : 0;

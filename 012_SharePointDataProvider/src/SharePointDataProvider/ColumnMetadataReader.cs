@@ -26,7 +26,7 @@ namespace SharePointDataProvider {
                 }
             }
             catch (Exception exception) {
-                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(exception), new object[0]);
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(exception), new object[0]);
             }
             // When the schema record has no internal name for the list, the list name given by the
             // caller is used as both the list and the query table.

@@ -173,7 +173,7 @@ EvdeFen.Sql.SqlValueExpression(new EvdeFen.Sql.SqlValue(EvdeFen.Sql.SqlValueType
             }
             catch (System.Exception ex)
             {
-                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(ex));
             }
             return values;
         }

@@ -31,7 +31,7 @@ namespace SharePointDataProvider
 				// The retry is a recursive call, so it repeats the access check too; it stops only
 				// when fb() returns 0, so fb() must eventually reach 0 or the recursion never
 				// ends. Any other exception is rethrown unchanged.
-				if (ExceptionHelper.wg(ex, typeof(TransientException)) && this.fb() != 0)
+				if (ExceptionHelper.HasCause(ex, typeof(TransientException)) && this.fb() != 0)
 				{
 					this.fo();
 					result = this.GetAutoCommit();
@@ -55,7 +55,7 @@ namespace SharePointDataProvider
 			}
 			catch (DataAccessException ex)
 			{
-				if (ExceptionHelper.wg(ex, typeof(TransientException)) && this.fb() != 0)
+				if (ExceptionHelper.HasCause(ex, typeof(TransientException)) && this.fb() != 0)
 				{
 					this.fo();
 					this.SetAutoCommit(autoCommit);
@@ -78,7 +78,7 @@ namespace SharePointDataProvider
 			}
 			catch (DataAccessException ex)
 			{
-				if (ExceptionHelper.wg(ex, typeof(TransientException)) && this.fb() != 0)
+				if (ExceptionHelper.HasCause(ex, typeof(TransientException)) && this.fb() != 0)
 				{
 					this.fo();
 					this.BeginTransaction();
@@ -101,7 +101,7 @@ namespace SharePointDataProvider
 			}
 			catch (DataAccessException ex)
 			{
-				if (ExceptionHelper.wg(ex, typeof(TransientException)) && this.fb() != 0)
+				if (ExceptionHelper.HasCause(ex, typeof(TransientException)) && this.fb() != 0)
 				{
 					this.fo();
 					this.CommitTransaction();
@@ -124,7 +124,7 @@ namespace SharePointDataProvider
 			}
 			catch (DataAccessException ex)
 			{
-				if (ExceptionHelper.wg(ex, typeof(TransientException)) && this.fb() != 0)
+				if (ExceptionHelper.HasCause(ex, typeof(TransientException)) && this.fb() != 0)
 				{
 					this.fo();
 					this.RollbackTransaction();
@@ -154,7 +154,7 @@ namespace SharePointDataProvider
 			}
 			catch (DataAccessException ex)
 			{
-				if (ExceptionHelper.wg(ex, typeof(TransientException)) && this.fb() != 0)
+				if (ExceptionHelper.HasCause(ex, typeof(TransientException)) && this.fb() != 0)
 				{
 					this.fo();
 					result = this.GetIsolationLevel();
@@ -178,7 +178,7 @@ namespace SharePointDataProvider
 			}
 			catch (DataAccessException ex)
 			{
-				if (ExceptionHelper.wg(ex, typeof(TransientException)) && this.fb() != 0)
+				if (ExceptionHelper.HasCause(ex, typeof(TransientException)) && this.fb() != 0)
 				{
 					this.fo();
 					this.SetIsolationLevel(level);
@@ -217,7 +217,7 @@ namespace SharePointDataProvider
 			}
 			catch (DataAccessException ex)
 			{
-				if (ExceptionHelper.wg(ex, typeof(TransientException)) && this.fb() != 0)
+				if (ExceptionHelper.HasCause(ex, typeof(TransientException)) && this.fb() != 0)
 				{
 					this.fo();
 					result = this.GetCatalogs();
@@ -244,7 +244,7 @@ namespace SharePointDataProvider
 			}
 			catch (DataAccessException ex)
 			{
-				if (ExceptionHelper.wg(ex, typeof(TransientException)) && this.fb() != 0)
+				if (ExceptionHelper.HasCause(ex, typeof(TransientException)) && this.fb() != 0)
 				{
 					this.fo();
 					result = this.GetSchemas(catalog);
@@ -269,7 +269,7 @@ namespace SharePointDataProvider
 			}
 			catch (DataAccessException ex)
 			{
-				if (ExceptionHelper.wg(ex, typeof(TransientException)) && this.fb() != 0)
+				if (ExceptionHelper.HasCause(ex, typeof(TransientException)) && this.fb() != 0)
 				{
 					this.fo();
 					result = this.GetTables(catalog, schema, table, tableTypes);
@@ -294,7 +294,7 @@ namespace SharePointDataProvider
 			}
 			catch (DataAccessException ex)
 			{
-				if (ExceptionHelper.wg(ex, typeof(TransientException)) && this.fb() != 0)
+				if (ExceptionHelper.HasCause(ex, typeof(TransientException)) && this.fb() != 0)
 				{
 					this.fo();
 					result = this.GetColumns(catalog, schema, table);
@@ -348,7 +348,7 @@ namespace SharePointDataProvider
 			}
 			catch (DataAccessException ex)
 			{
-				if (ExceptionHelper.wg(ex, typeof(TransientException)) && this.fb() != 0)
+				if (ExceptionHelper.HasCause(ex, typeof(TransientException)) && this.fb() != 0)
 				{
 					this.fo();
 					result = this.GetIndexes(catalog, schema, table);
@@ -373,7 +373,7 @@ namespace SharePointDataProvider
 			}
 			catch (DataAccessException ex)
 			{
-				if (ExceptionHelper.wg(ex, typeof(TransientException)) && this.fb() != 0)
+				if (ExceptionHelper.HasCause(ex, typeof(TransientException)) && this.fb() != 0)
 				{
 					this.fo();
 					result = this.GetProcedures(catalog, schema, procedure);
@@ -398,7 +398,7 @@ namespace SharePointDataProvider
 			}
 			catch (DataAccessException ex)
 			{
-				if (ExceptionHelper.wg(ex, typeof(TransientException)) && this.fb() != 0)
+				if (ExceptionHelper.HasCause(ex, typeof(TransientException)) && this.fb() != 0)
 				{
 					this.fo();
 					result = this.GetProcedureParameters(catalog, schema, procedure);
@@ -460,7 +460,7 @@ namespace SharePointDataProvider
 			}
 			catch (DataAccessException ex)
 			{
-				if (ExceptionHelper.wg(ex, typeof(TransientException)) && this.fb() != 0)
+				if (ExceptionHelper.HasCause(ex, typeof(TransientException)) && this.fb() != 0)
 				{
 					this.fo();
 					// The retry may run the statement a second time on the inner source.
@@ -485,7 +485,7 @@ namespace SharePointDataProvider
 			}
 			catch (DataAccessException ex)
 			{
-				if (ExceptionHelper.wg(ex, typeof(TransientException)) && this.fb() != 0)
+				if (ExceptionHelper.HasCause(ex, typeof(TransientException)) && this.fb() != 0)
 				{
 					this.fo();
 					this.TestConnection();
@@ -510,7 +510,7 @@ namespace SharePointDataProvider
 			}
 			catch (DataAccessException ex)
 			{
-				if (ExceptionHelper.wg(ex, typeof(TransientException)) && this.fb() != 0)
+				if (ExceptionHelper.HasCause(ex, typeof(TransientException)) && this.fb() != 0)
 				{
 					this.fo();
 					this.Connect();

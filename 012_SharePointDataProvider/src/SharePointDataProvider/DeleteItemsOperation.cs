@@ -34,7 +34,7 @@ namespace SharePointDataProvider
                 }
                 catch (System.Exception ex)
                 {
-                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(ex));
                 }
                 try
                 {
@@ -58,7 +58,7 @@ namespace SharePointDataProvider
                 }
                 catch (System.Exception ex)
                 {
-                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(ex));
                 }
                 requestParams.SetValue("itemid", itemId);
                 if (!ExceptionHelper.IsNullOrEmpty(context.GetInputValue("fileref")))

@@ -7,7 +7,7 @@ namespace SharePointDataProvider
     /// </summary>
     internal static class ExceptionDetails
     {
-        public static string w(Exception ex)
+        public static string GetMessage(Exception ex)
         {
             return ex == null ? "" : ex.Message;
         }

@@ -36,7 +36,7 @@ namespace SharePointDataProvider
                 }
                 catch (System.Exception exp)
                 {
-                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(exp));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(exp));
                 }
                 // Build the SPS request.
                 requestParams.SetValue("id", itemId);
@@ -100,7 +100,7 @@ namespace SharePointDataProvider
                 }
                 catch (System.Exception exp)
                 {
-                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(exp));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(exp));
                 }
                 ((DefinitionRegistrar)requestData).aT(new InsertItemOperation(), requestParams);
             }

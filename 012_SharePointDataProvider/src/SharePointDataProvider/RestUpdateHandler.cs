@@ -17,7 +17,7 @@ namespace SharePointDataProvider {
                     ae = new ColumnMapping(table, ab.GetUpdate().GetSelect().GetColumns(), ab.GetUpdate().GetColumns(), ab.GetUpdate().GetTable(), siteConnection);
                 }
                 catch (Exception af) {
-                    throw new BatchException(ExceptionDetails.w(af));
+                    throw new BatchException(ExceptionDetails.GetMessage(af));
                 }
                 bool ah = false;
                 foreach (ColumnInfo ak in ae.bep) {

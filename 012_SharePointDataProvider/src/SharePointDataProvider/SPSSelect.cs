@@ -146,7 +146,7 @@ namespace SharePointDataProvider
             }
             catch (System.Exception exp)
             {
-                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(exp));
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(exp));
             }
 
             //One request is sent per item.

@@ -55,7 +55,7 @@ namespace SharePointDataProvider
             }
             catch (Exception ex)
             {
-                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(ex));
             }
             // When the schema has no internal name for the table, the SQL table name is sent as
             // the list name.
@@ -118,7 +118,7 @@ namespace SharePointDataProvider
             }
             catch (Exception ex)
             {
-                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(ex));
             }
             bool includeLookups = StringHelper.ToBoolean(this.connection.GetConnectionProperty("IncludeLookupColumns"), true);
             ColumnCache columnCache;
@@ -150,7 +150,7 @@ namespace SharePointDataProvider
             }
             catch (Exception ex)
             {
-                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(ex));
             }
             if (!StringHelper.IsNullOrEmpty(context.GetInputValue("QueryOptions")))
             {
@@ -476,7 +476,7 @@ namespace SharePointDataProvider
                 }
                 catch (Exception ex)
                 {
-                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(ex));
                 }
                 requestParams.SetValue("list", listName);
                 // Columns named in this comma-separated, lowercased list are sent with an empty
@@ -532,7 +532,7 @@ namespace SharePointDataProvider
                 }
                 catch (Exception ex)
                 {
-                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(ex));
                 }
                 requestParams.SetValue("itemid", itemId);
                 ((DefinitionRegistrar)(object)context).aT((IOperation)new UpdateItemOperation(), requestParams);

@@ -110,7 +110,7 @@ namespace SharePointDataProvider {
       
       client.SetDescription(AppendSubsite(context.GetInputValue("siteurl"), context.GetInputValue(SubsiteSuffix)));
       
-      client.SetTimeoutSeconds((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
+      client.SetTimeoutSeconds((int) BooleanConverter.ToLong(GetSettingOrDefault("timeout", context, "60")));
 
       client.SetHeader(context.GetInputValue("user"));
       client.SetText(context.GetInputValue("password"));
@@ -210,7 +210,7 @@ namespace SharePointDataProvider {
         if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Reset();
           client.SetTextSetting(context.GetInputValue("firewall_server"));
-          client.SetCodeSetting((int) BooleanConverter.t(context.GetInputValue("firewall_port")));
+          client.SetCodeSetting((int) BooleanConverter.ToLong(context.GetInputValue("firewall_port")));
           client.SetValueSetting(context.GetInputValue("firewall_user"));
           client.SetNameSetting(context.GetInputValue("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
@@ -228,7 +228,7 @@ namespace SharePointDataProvider {
         if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.Submit();
           client.SetPropertyValue(context.GetInputValue("proxy_server"));
-          client.SetPropertyCode((int) BooleanConverter.t(context.GetInputValue("proxy_port")));
+          client.SetPropertyCode((int) BooleanConverter.ToLong(context.GetInputValue("proxy_port")));
           client.SetPropertyTag(context.GetInputValue("proxy_user"));
           client.SetPropertyName(context.GetInputValue("proxy_password"));
           client.SetPropertyRank(GetProxySslType(context));
@@ -290,7 +290,7 @@ namespace SharePointDataProvider {
       
       client.SetDescription(AppendSubsite(context.GetInputValue("siteurl"), context.GetInputValue(SubsiteSuffix)));
       
-      client.SetTimeoutSeconds((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
+      client.SetTimeoutSeconds((int) BooleanConverter.ToLong(GetSettingOrDefault("timeout", context, "60")));
       
       client.SetHeader(context.GetInputValue("user"));
       client.SetLabelText(context.GetInputValue("password"));
@@ -390,7 +390,7 @@ namespace SharePointDataProvider {
         if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Reset();
           client.SetTextSetting(context.GetInputValue("firewall_server"));
-          client.SetCodeSetting((int) BooleanConverter.t(context.GetInputValue("firewall_port")));
+          client.SetCodeSetting((int) BooleanConverter.ToLong(context.GetInputValue("firewall_port")));
           client.SetValueSetting(context.GetInputValue("firewall_user"));
           client.SetNameSetting(context.GetInputValue("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
@@ -408,7 +408,7 @@ namespace SharePointDataProvider {
         if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.Submit();
           client.SetPropertyValue(context.GetInputValue("proxy_server"));
-          client.SetPropertyCode((int) BooleanConverter.t(context.GetInputValue("proxy_port")));
+          client.SetPropertyCode((int) BooleanConverter.ToLong(context.GetInputValue("proxy_port")));
           client.SetPropertyTag(context.GetInputValue("proxy_user"));
           client.SetPropertyName(context.GetInputValue("proxy_password"));
           client.SetPropertyRank(GetProxySslType(context));
@@ -470,7 +470,7 @@ namespace SharePointDataProvider {
       
       client.SetDescription(AppendSubsite(context.GetInputValue("siteurl"), context.GetInputValue(SubsiteSuffix)));
       
-      client.SetTimeoutSeconds((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
+      client.SetTimeoutSeconds((int) BooleanConverter.ToLong(GetSettingOrDefault("timeout", context, "60")));
       
       client.SetHeader(context.GetInputValue("user"));
       client.SetHeaderText(context.GetInputValue("password"));
@@ -570,7 +570,7 @@ namespace SharePointDataProvider {
         if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Reset();
           client.SetTextSetting(context.GetInputValue("firewall_server"));
-          client.SetCodeSetting((int) BooleanConverter.t(context.GetInputValue("firewall_port")));
+          client.SetCodeSetting((int) BooleanConverter.ToLong(context.GetInputValue("firewall_port")));
           client.SetValueSetting(context.GetInputValue("firewall_user"));
           client.SetNameSetting(context.GetInputValue("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
@@ -588,7 +588,7 @@ namespace SharePointDataProvider {
         if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.Submit();
           client.SetPropertyValue(context.GetInputValue("proxy_server"));
-          client.SetPropertyCode((int) BooleanConverter.t(context.GetInputValue("proxy_port")));
+          client.SetPropertyCode((int) BooleanConverter.ToLong(context.GetInputValue("proxy_port")));
           client.SetPropertyTag(context.GetInputValue("proxy_user"));
           client.SetPropertyName(context.GetInputValue("proxy_password"));
           client.SetPropertyRank(GetProxySslType(context));
@@ -651,7 +651,7 @@ namespace SharePointDataProvider {
       
       client.SetDescription(AppendSubsite(context.GetInputValue("siteurl"), context.GetInputValue(SubsiteSuffix)));
       
-      client.SetTimeoutSeconds((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
+      client.SetTimeoutSeconds((int) BooleanConverter.ToLong(GetSettingOrDefault("timeout", context, "60")));
       
       client.SetHeader(context.GetInputValue("user"));
       client.SetHeaderText(context.GetInputValue("password"));
@@ -750,7 +750,7 @@ namespace SharePointDataProvider {
         if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Reset();
           client.SetTextSetting(context.GetInputValue("firewall_server"));
-          client.SetCodeSetting((int) BooleanConverter.t(context.GetInputValue("firewall_port")));
+          client.SetCodeSetting((int) BooleanConverter.ToLong(context.GetInputValue("firewall_port")));
           client.SetValueSetting(context.GetInputValue("firewall_user"));
           client.SetNameSetting(context.GetInputValue("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
@@ -768,7 +768,7 @@ namespace SharePointDataProvider {
         if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.Submit();
           client.SetPropertyValue(context.GetInputValue("proxy_server"));
-          client.SetPropertyCode((int) BooleanConverter.t(context.GetInputValue("proxy_port")));
+          client.SetPropertyCode((int) BooleanConverter.ToLong(context.GetInputValue("proxy_port")));
           client.SetPropertyTag(context.GetInputValue("proxy_user"));
           client.SetPropertyName(context.GetInputValue("proxy_password"));
           client.SetPropertyRank(GetProxySslType(context));
@@ -836,7 +836,7 @@ namespace SharePointDataProvider {
       
       client.SetCatalog(AppendSubsite(context.GetInputValue("siteurl"), context.GetInputValue(SubsiteSuffix)));
       
-      client.SetBatchSize((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
+      client.SetBatchSize((int) BooleanConverter.ToLong(GetSettingOrDefault("timeout", context, "60")));
       
       client.SetSchema(context.GetInputValue("user"));
       client.SetBaseUrl(context.GetInputValue("password"));
@@ -931,7 +931,7 @@ namespace SharePointDataProvider {
         if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.ResetState();
           client.SetFilter(context.GetInputValue("firewall_server"));
-          client.SetOffset((int) BooleanConverter.t(context.GetInputValue("firewall_port")));
+          client.SetOffset((int) BooleanConverter.ToLong(context.GetInputValue("firewall_port")));
           client.SetHeader(context.GetInputValue("firewall_user"));
           client.SetSort(context.GetInputValue("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
@@ -949,7 +949,7 @@ namespace SharePointDataProvider {
         if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.ExecuteQuery();
           client.SetName(context.GetInputValue("proxy_server"));
-          client.SetIndex((int) BooleanConverter.t(context.GetInputValue("proxy_port")));
+          client.SetIndex((int) BooleanConverter.ToLong(context.GetInputValue("proxy_port")));
           client.SetAlias(context.GetInputValue("proxy_user"));
           client.SetLabel(context.GetInputValue("proxy_password"));
           client.SetCount(GetProxySslType(context));
@@ -1010,7 +1010,7 @@ namespace SharePointDataProvider {
       
       client.ox(AppendSubsite(context.GetInputValue("siteurl"), context.GetInputValue(SubsiteSuffix)));
       
-      client.om((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
+      client.om((int) BooleanConverter.ToLong(GetSettingOrDefault("timeout", context, "60")));
       
       client.oj(context.GetInputValue("user"));
       client.n(context.GetInputValue("password"));
@@ -1105,7 +1105,7 @@ namespace SharePointDataProvider {
         if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Yi();
           client.YW(context.GetInputValue("firewall_server"));
-          client.YC((int) BooleanConverter.t(context.GetInputValue("firewall_port")));
+          client.YC((int) BooleanConverter.ToLong(context.GetInputValue("firewall_port")));
           client.YQ(context.GetInputValue("firewall_user"));
           client.Yj(context.GetInputValue("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
@@ -1123,7 +1123,7 @@ namespace SharePointDataProvider {
         if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.a();
           client.oo(context.GetInputValue("proxy_server"));
-          client.oU((int) BooleanConverter.t(context.GetInputValue("proxy_port")));
+          client.oU((int) BooleanConverter.ToLong(context.GetInputValue("proxy_port")));
           client.Ym(context.GetInputValue("proxy_user"));
           client.YN(context.GetInputValue("proxy_password"));
           client.Yf(GetProxySslType(context));

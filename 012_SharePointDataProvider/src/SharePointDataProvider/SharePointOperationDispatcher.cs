@@ -247,7 +247,7 @@ namespace SharePointDataProvider
                 }
                 catch (System.Exception exp)
                 {
-                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(exp));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(exp));
                 }
             }
 
@@ -266,7 +266,7 @@ namespace SharePointDataProvider
                 }
                 catch (System.Exception exp)
                 {
-                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(exp));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(exp));
                 }
             }
             if (IsBatchOperation())

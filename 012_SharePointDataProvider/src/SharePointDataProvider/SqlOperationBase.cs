@@ -87,7 +87,7 @@ namespace SharePointDataProvider
                 }
                 catch (System.Exception ex)
                 {
-                    throw new DataAccessException("", ExceptionDetails.w(ex));
+                    throw new DataAccessException("", ExceptionDetails.GetMessage(ex));
                 }
                 try
                 {
@@ -101,7 +101,7 @@ namespace SharePointDataProvider
                 }
                 catch (System.Exception ex)
                 {
-                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(ex));
                 }
                 requestParams.SetValue("List", tableName);
                 requestParams.SetValue("ItemCount", string.Concat(rows.Length));
@@ -194,7 +194,7 @@ entry.Name);
             }
             catch (System.Exception ex)
             {
-                throw new DataAccessException("", ExceptionDetails.w(ex));
+                throw new DataAccessException("", ExceptionDetails.GetMessage(ex));
             }
             string soapResponse = ((ResultRow)results.M(0)).s("soapresponse");
             pendingBatch.Clear();
@@ -256,7 +256,7 @@ entry.Name);
                 }
                 catch (System.Exception ex)
                 {
-                    throw new DataAccessException("", ExceptionDetails.w(ex));
+                    throw new DataAccessException("", ExceptionDetails.GetMessage(ex));
                 }
             }
         }
@@ -284,7 +284,7 @@ info.GetDataType());
             }
             catch (System.Exception ex)
             {
-                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(ex));
             }
             return columns;
         }
@@ -367,7 +367,7 @@ EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
             }
             catch (System.Exception ex)
             {
-                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.w(ex));
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(ex));
             }
         }
         /// <summary>

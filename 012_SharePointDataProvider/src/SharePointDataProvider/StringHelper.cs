@@ -272,7 +272,7 @@ namespace SharePointDataProvider
             }
         }
         /// <summary>Whether the exception, or one of its causes, is of the type.</summary>
-        public static bool wg(Exception ex, Type type)
+        public static bool HasCause(Exception ex, Type type)
         {
             for (Exception e = ex; e != null; e = e.InnerException)
             {
