@@ -199,7 +199,7 @@ internal class DataHelper
    if ( propertyName != null && propertyName . StartsWith ( "intconfig" ) ) {
      string configName ;
      string configValue ;
-     configName = StringCutter . m ( propertyName , "IntConfig" . Length ) ;
+     configName = StringCutter . SubstringFrom ( propertyName , "IntConfig" . Length ) ;
      configValue = connection . GetConnectionProperty ( propertyName ) ;
      // Internal config entries go under the repeating key "internalconfig#" as name=value. An
      // empty name or value throws.
@@ -284,10 +284,10 @@ internal class DataHelper
       string part = parts [ i ] . Trim ( ) ;
       if ( part . IndexOf ( '=' ) > - 1 ) {
  string name , value ;
- name = StringCutter . I ( part , 0 , part . IndexOf ( '=' ) ) ;
+ name = StringCutter . SubstringBetween ( part , 0 , part . IndexOf ( '=' ) ) ;
  value = "" ;
  if ( part . IndexOf ( '=' ) < part . Length - 1 ) {
-   value = StringCutter . m ( part , part . IndexOf ( '=' ) + 1 ) ;
+   value = StringCutter . SubstringFrom ( part , part . IndexOf ( '=' ) + 1 ) ;
  }
  // The index is the piece's position in the split list, counting skipped pieces. For "a=1;x;b=2",
  // b goes to index 2.
@@ -1659,11 +1659,11 @@ column ) ;
  // Cookies are split on ';'. A piece without '=' is skipped, and "a=" gives an empty value.
  if ( cookie . IndexOf ( '=' ) > - 1 ) {
    string cookieName ;
-   cookieName = StringCutter . I ( cookie , 0 , cookie . IndexOf ( '=' ) ) ;
+   cookieName = StringCutter . SubstringBetween ( cookie , 0 , cookie . IndexOf ( '=' ) ) ;
    string cookieValue;
    cookieValue = "";
    if ( cookie . IndexOf ( '=' ) < cookie . Length - 1 ) {
-     cookieValue = StringCutter . m ( cookie , cookie . IndexOf ( '=' ) + 1 ) ;
+     cookieValue = StringCutter . SubstringFrom ( cookie , cookie . IndexOf ( '=' ) + 1 ) ;
    }
    request . m ( cookieName , cookieValue ) ;
  }
@@ -1748,7 +1748,7 @@ column ) ;
    if ( propertyName != null && propertyName . StartsWith ( "intconfig" ) ) {
      string configName ;
      string configValue ;
-     configName = StringCutter . m ( propertyName , "IntConfig" . Length ) ;
+     configName = StringCutter . SubstringFrom ( propertyName , "IntConfig" . Length ) ;
      configValue = connection . GetConnectionProperty ( propertyName ) ;
      if ( !StringUtil . BH ( configName ) && !StringUtil . BH ( configValue ) ) request . BB (
      configName + "=" + configValue ) ; else throw new DataAccessException ( "Connection Exception" , "Internal config name and value cannot be empty." ) ;
@@ -1817,7 +1817,7 @@ column ) ;
     foreach ( string name in names ) {
       entries .
       Add (
-       StringCutter . m ( name , 9 ) + "=" + context . GetConnectionProperty ( name ) ) ;
+       StringCutter . SubstringFrom ( name , 9 ) + "=" + context . GetConnectionProperty ( name ) ) ;
     }
     return entries ;
   }

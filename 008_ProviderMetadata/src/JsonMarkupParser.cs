@@ -295,13 +295,13 @@ namespace ProviderMetadata {
 				path = "/json" + path;
 			}
 			if (path.EndsWith ("/")) {
-				path = StringCutter.I (path, 0, path.Length - 1);
+				path = StringCutter.SubstringBetween (path, 0, path.Length - 1);
 			}
 			int start = 0;
 			int found = path.IndexOf ("[0]");
 			pathBuffer.U (0);
 			while (found > 0) {
-				pathBuffer.sK (StringCutter.I (path, start, found));
+				pathBuffer.sK (StringCutter.SubstringBetween (path, start, found));
 				// A "[0]" index is dropped only when all of these hold: it is not a trailing index
 				// the caller asked to keep, it is not directly followed by another bracket, it is
 				// not directly preceded by one, and firstIndex is not zero. So "/json/a[0]/b"
@@ -313,7 +313,7 @@ namespace ProviderMetadata {
 				start = found + 3;
 				found = path.IndexOf ("[0]", start);
 				if (found < 0) {
-					pathBuffer.sK (StringCutter.m (path, start));
+					pathBuffer.sK (StringCutter.SubstringFrom (path, start));
 				}
 			}
 			if (pathBuffer.I () > 0) {
@@ -324,8 +324,8 @@ namespace ProviderMetadata {
 			// Splits adjacent brackets into separate segments everywhere except the last segment,
 			// so "/json/a[0][1]/b" becomes "/json/a[0]/[1]/b". This matches the "/[i]" segments
 			// that ProcessToken pushes for nested array elements.
-			pathBuffer.sK (StringCutter.I (path, 0, lastSlash).Replace ("][", "]/["));
-			pathBuffer.sK (StringCutter.m (path, lastSlash));
+			pathBuffer.sK (StringCutter.SubstringBetween (path, 0, lastSlash).Replace ("][", "]/["));
+			pathBuffer.sK (StringCutter.SubstringFrom (path, lastSlash));
 			path = pathBuffer.ToString ();
 			pathBuffer.U (0);
 			segmentBuffer.U (0);
@@ -566,15 +566,15 @@ namespace ProviderMetadata {
 				int baseSlash = BasePath.LastIndexOf ('/');
 				int lastSlash = path.LastIndexOf ('/');
 				if (lastSlash > baseSlash && lastSlash != path.Length - 1) {
-					name = StringCutter.m (path, baseSlash + 1);
+					name = StringCutter.SubstringFrom (path, baseSlash + 1);
 					// Removes the first segment after the base, which is the repeating element
 					// itself.
-					name = StringCutter.m (name, name.IndexOf ('/') + 1);
+					name = StringCutter.SubstringFrom (name, name.IndexOf ('/') + 1);
 					if (ignoreIndexes) {
 						while (name.IndexOf ('[') == 0) {
-							name = StringCutter.m (name, name.IndexOf (']') + 1);
+							name = StringCutter.SubstringFrom (name, name.IndexOf (']') + 1);
 							if (name.IndexOf ('/') == 0) {
-								name = StringCutter.m (name, 1);
+								name = StringCutter.SubstringFrom (name, 1);
 							}
 						}
 					}
@@ -842,7 +842,7 @@ namespace ProviderMetadata {
 				if (valueBuilder.I () > 0 && (token.Equals ("{") || token.Equals ("["))) {
 					string name = CurrentColumnName ();
 					if (UsePathNames && PathBuilder.S (PathBuilder.I () - 1) == ']') {
-						name = StringCutter.I (name, 0, name.LastIndexOf (pathSeparator));
+						name = StringCutter.SubstringBetween (name, 0, name.LastIndexOf (pathSeparator));
 					}
 					SetValue (name, valueBuilder.ToString ());
 				}
@@ -1098,7 +1098,7 @@ namespace ProviderMetadata {
 											if (parentIndex > 0) {
 												indexSuffix.U (0);
 												indexSuffix.sK (pathSeparator).sK ((object)parentIndex);
-												name = StringCutter.I (name, 0, name.Length - indexSuffix.I ());
+												name = StringCutter.SubstringBetween (name, 0, name.Length - indexSuffix.I ());
 											}
 										}
 										if (!IsFlattened ()) {
@@ -1123,7 +1123,7 @@ namespace ProviderMetadata {
 										if (parentIndex > 0) {
 											indexSuffix.U (0);
 											indexSuffix.sK (pathSeparator).sK ((object)parentIndex);
-											column = StringCutter.I (column, 0, column.Length - indexSuffix.I ());
+											column = StringCutter.SubstringBetween (column, 0, column.Length - indexSuffix.I ());
 										}
 									}
 									if (!IsFlattened ()) {
@@ -1260,7 +1260,7 @@ namespace ProviderMetadata {
 					column = CurrentColumnName ();
 				}
 				if (InRow) {
-					if (NamePathBuilder.ToString ().Equals (RowPath + "/" + StringCutter.m (column, column.IndexOf (pathSeparator) + 1))) {
+					if (NamePathBuilder.ToString ().Equals (RowPath + "/" + StringCutter.SubstringFrom (column, column.IndexOf (pathSeparator) + 1))) {
 						pad = false;
 					}
 				} else if (NamePathBuilder.ToString ().Equals (BasePath + "/" + column)) {
@@ -1571,7 +1571,7 @@ namespace ProviderMetadata {
 			if (path.IndexOf ('$') != 0) {
 				return path;
 			}
-			path = StringCutter.m (path, 1);
+			path = StringCutter.SubstringFrom (path, 1);
 			SqlTextBuilder result = new SqlTextBuilder ("/");
 			bool inQuotes = false;
 			char previous = '/';

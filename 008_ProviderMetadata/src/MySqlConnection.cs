@@ -937,7 +937,7 @@ namespace ProviderMetadata
                     int connectorServerNameEndIndex = serverNameSub.IndexOf(".mysql");
                     if (connectorServerNameEndIndex > 1)
                     {
-                        string serverName = StringCutter.I(serverNameSub, 0, connectorServerNameEndIndex);
+                        string serverName = StringCutter.SubstringBetween(serverNameSub, 0, connectorServerNameEndIndex);
                         string userNameSub = userid.ToString();
                         userid.c(userNameSub + "@" + serverName );
                     }
@@ -1351,9 +1351,9 @@ namespace ProviderMetadata
                         }
                         i++;
                     }
-                    int major = StringUtil.ToInt(StringCutter.I(version, 0, firstDot), 0);
-                    int minor = StringUtil.ToInt(StringCutter.I(version, firstDot + 1, secondDot), 0);
-                    int build = StringUtil.ToInt(StringCutter.I(version, secondDot + 1, indexBeforeDash), 0);
+                    int major = StringUtil.ToInt(StringCutter.SubstringBetween(version, 0, firstDot), 0);
+                    int minor = StringUtil.ToInt(StringCutter.SubstringBetween(version, firstDot + 1, secondDot), 0);
+                    int build = StringUtil.ToInt(StringCutter.SubstringBetween(version, secondDot + 1, indexBeforeDash), 0);
                     // The status byte sits at offset 5 for servers at or above 5.5.16 and at
                     // offset 4 below that. For example, "8.0.33-log" parses as 8/0/33 and reads
                     // byte 5, while "5.5.9" parses as 5/5/9 and reads byte 4. The build number
@@ -1646,67 +1646,67 @@ namespace ProviderMetadata
         {
             if (aValue != null)
             {
-                if (StringCutter.q(aValue, "USER"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "USER"))
                 {
                     return 0;
                 }
-                if (StringCutter.q(aValue, "MACHINE"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "MACHINE"))
                 {
                     return 1;
                 }
-                if (StringCutter.q(aValue, "PFXFILE"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "PFXFILE"))
                 {
                     return 2;
                 }
-                if (StringCutter.q(aValue, "PFXBLOB"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "PFXBLOB"))
                 {
                     return 3;
                 }
-                if (StringCutter.q(aValue, "JKSFILE"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "JKSFILE"))
                 {
                     return 4;
                 }
-                if (StringCutter.q(aValue, "JKSBLOB"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "JKSBLOB"))
                 {
                     return 5;
                 }
-                if (StringCutter.q(aValue, "PEMKEY_FILE"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "PEMKEY_FILE"))
                 {
                     return 6;
                 }
-                if (StringCutter.q(aValue, "PEMKEY_BLOB"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "PEMKEY_BLOB"))
                 {
                     return 7;
                 }
-                if (StringCutter.q(aValue, "PUBLIC_KEY_FILE"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "PUBLIC_KEY_FILE"))
                 {
                     return 8;
                 }
-                if (StringCutter.q(aValue, "PUBLIC_KEY_BLOB"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "PUBLIC_KEY_BLOB"))
                 {
                     return 9;
                 }
-                if (StringCutter.q(aValue, "SSHPUBLIC_KEY_FILE"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "SSHPUBLIC_KEY_FILE"))
                 {
                     return 13;
                 }
-                if (StringCutter.q(aValue, "SSHPUBLIC_KEY_BLOB"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "SSHPUBLIC_KEY_BLOB"))
                 {
                     return 10;
                 }
-                if (StringCutter.q(aValue, "P7BFILE"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "P7BFILE"))
                 {
                     return 11;
                 }
-                if (StringCutter.q(aValue, "PPKFILE"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "PPKFILE"))
                 {
                     return 14;
                 }
-                if (StringCutter.q(aValue, "XMLFILE"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "XMLFILE"))
                 {
                     return 16;
                 }
-                if (StringCutter.q(aValue, "XMLBLOB"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "XMLBLOB"))
                 {
                     return 17;
                 }

@@ -1745,7 +1745,7 @@ namespace ProviderMetadata
 			// connection string, read as a whole number with -1 when it does not parse. For
 			// example, "8.0.33" gives 8 and selects the newer query. "5.7.40" gives 5 and selects
 			// the legacy query, as does anything that does not parse.
-			string text = (StringUtil.ToInt(StringCutter.I(mainVersion, 0, mainVersion.IndexOf(".")), -1) >= 8) ? this.foreignKeyQuery : this.legacyForeignKeyQuery;
+			string text = (StringUtil.ToInt(StringCutter.SubstringBetween(mainVersion, 0, mainVersion.IndexOf(".")), -1) >= 8) ? this.foreignKeyQuery : this.legacyForeignKeyQuery;
 			DataStatement dataStatement = null;
 			if (foreignKeyType == 2)
 			{
@@ -2177,11 +2177,11 @@ namespace ProviderMetadata
 								// BOOLEAN parameters are sent with code 16. DATETIME text is
 								// reformatted to "yyyy-MM-dd HH:mm:ss", for example 2024-01-02
 								// 03:04:05. A null value keeps code 254.
-								if (StringCutter.q(dataTypeName, "BOOLEAN"))
+								if (StringCutter.EqualsIgnoreCase(dataTypeName, "BOOLEAN"))
 								{
 									item = 16;
 								}
-								else if (StringCutter.q(dataTypeName, "DATETIME"))
+								else if (StringCutter.EqualsIgnoreCase(dataTypeName, "DATETIME"))
 								{
 									text = DataValueWrapper.W(text).ds("yyyy-MM-dd HH:mm:ss");
 								}

@@ -68,8 +68,8 @@ namespace ProviderMetadata {
                             throw new DataAccessException("OAuthConnection", "Invalid OAuth parameter. Use the syntax paramname=value.");
                         }
                         String param = oauthParams[i];
-                        String name = StringCutter.I(param, 0, oauthParams[i].IndexOf("="));
-                        String value = StringCutter.I(param, (oauthParams[i].IndexOf("=") + 1), oauthParams[i].Length);
+                        String name = StringCutter.SubstringBetween(param, 0, oauthParams[i].IndexOf("="));
+                        String value = StringCutter.SubstringBetween(param, (oauthParams[i].IndexOf("=") + 1), oauthParams[i].Length);
                         if ((StringUtil.BH(settings.BB((@"OAuthParam:" + name))) == true)) {
                             settings.Tr((@"OAuthParam:" + name), value);
                         }
@@ -82,13 +82,13 @@ namespace ProviderMetadata {
                     settings.Tr("GrantType", grantType);
                 }
                 if (((!(StringUtil.BH(grantType)) 
-                            && (StringCutter.q(grantType, "PASSWORD") == true)) 
+                            && (StringCutter.EqualsIgnoreCase(grantType, "PASSWORD") == true)) 
                             && ((StringUtil.BH(settings.BB("user")) == true) 
                             && (StringUtil.BH(parent.BB("User")) == false)))) {
                     settings.Tr("user", parent.BB("User"));
                 }
                 if (((!(StringUtil.BH(grantType)) 
-                            && (StringCutter.q(grantType, "PASSWORD") == true)) 
+                            && (StringCutter.EqualsIgnoreCase(grantType, "PASSWORD") == true)) 
                             && ((StringUtil.BH(settings.BB("password")) == true) 
                             && (StringUtil.BH(parent.BB("Password")) == false)))) {
                     settings.Tr("password", parent.BB("Password"));

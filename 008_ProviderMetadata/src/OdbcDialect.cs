@@ -516,7 +516,7 @@ namespace ProviderMetadata {
                     // The trailing comma is removed: two inputs and a return value give "{? = CALL
                     // name(?,?)}". Without parameters no parentheses are added.
                     if (!StringUtil.BH(argumentPart)) {
-                        argumentPart = "(" + StringCutter.I(argumentPart, 0, argumentPart.Length - 1) + ")";
+                        argumentPart = "(" + StringCutter.SubstringBetween(argumentPart, 0, argumentPart.Length - 1) + ")";
                     }
                 }
 

@@ -46,10 +46,10 @@ namespace ProviderMetadata {
 						String basePath = config.E();
 						int index = StringUtil.BN(basePath).LastIndexOf("$oas");
 						if (index > 0) {
-							basePath = StringCutter.I(basePath,0,index);
+							basePath = StringCutter.SubstringBetween(basePath,0,index);
 						}
 						while(basePath.EndsWith("/")) {
-							basePath = StringCutter.I(basePath,0,basePath.Length-1);
+							basePath = StringCutter.SubstringBetween(basePath,0,basePath.Length-1);
 						}
 						link = StringUtil.NameEquals(config.h(""),"ON")?"https":"http";
 						link = link + "://" + config.X("host") + basePath;
@@ -429,7 +429,7 @@ namespace ProviderMetadata {
 						}
 						keyPath = keyPath + "'{" + key + "}'" + ",";
 					}
-					keyPath = StringCutter.I(keyPath,0,keyPath.Length-1) + ")";
+					keyPath = StringCutter.SubstringBetween(keyPath,0,keyPath.Length-1) + ")";
 
 					path.n().c();
 					for (int i = 0; i<methods.Length;i++) {

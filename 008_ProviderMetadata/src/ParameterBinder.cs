@@ -20,16 +20,16 @@ namespace ProviderMetadata
         public bool IsSameTable(SqlTable value)
         {
             string catalog = this.table.GetCatalog();
-            if (catalog != null && !StringCutter.q(catalog, value.GetCatalog()))
+            if (catalog != null && !StringCutter.EqualsIgnoreCase(catalog, value.GetCatalog()))
             {
                 return false;
             }
             string schema = this.table.GetSchema();
-            if (schema != null && !StringCutter.q(schema, value.GetSchema()))
+            if (schema != null && !StringCutter.EqualsIgnoreCase(schema, value.GetSchema()))
             {
                 return false;
             }
-            return StringCutter.q(this.table.GetName(), value.GetName());
+            return StringCutter.EqualsIgnoreCase(this.table.GetName(), value.GetName());
         }
 
         public CachedList<StatementParameter> GetParameters()

@@ -4189,7 +4189,7 @@ namespace ProviderMetadata {
       string text=name;
       if (maxLength>0 && text.Length > maxLength){
         string text2="_" + ((uint)text.GetHashCode() % 65535u).ToString("X4");
-        text=StringCutter.I(text, 0, maxLength - text2.Length);
+        text=StringCutter.SubstringBetween(text, 0, maxLength - text2.Length);
         text+=text2;
       }
 

@@ -1799,7 +1799,7 @@ namespace ProviderMetadata
 				int num = text.IndexOf(';');
 				if (num >= 0)
 				{
-					text = StringCutter.I(text, 0, num);
+					text = StringCutter.SubstringBetween(text, 0, num);
 				}
 			}
 			string result = text;

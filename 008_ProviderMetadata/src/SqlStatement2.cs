@@ -588,12 +588,12 @@ namespace ProviderMetadata
             {
                 if (name.StartsWith("@"))
                 {
-                    name = StringCutter.m(name, 1);
+                    name = StringCutter.SubstringFrom(name, 1);
                 }
                 for (int i = 0; i < this.parameters.Tr(); i++)
                 {
                     StatementParameter parameter = this.parameters.jC(i);
-                    if (StringCutter.q(name, parameter.GetName()))
+                    if (StringCutter.EqualsIgnoreCase(name, parameter.GetName()))
                     {
                         return parameter;
                     }
@@ -620,7 +620,7 @@ namespace ProviderMetadata
                         {
                             if (sqlToken.Value.IndexOf('`') > -1)
                             {
-                                builder.sK(StringCutter.I(statement, start, position));
+                                builder.sK(StringCutter.SubstringBetween(statement, start, position));
                                 string str = sqlToken.Value.Replace("`", "``");
                                 builder.sK(" `").sK(str).sK("`");
                                 start = sqlTokenizer.CurrentPosition();
@@ -629,7 +629,7 @@ namespace ProviderMetadata
                     }
                     if (start < statement.Length)
                     {
-                        builder.sK(StringCutter.I(statement, start, statement.Length));
+                        builder.sK(StringCutter.SubstringBetween(statement, start, statement.Length));
                     }
                 }
                 result = builder.ToString();

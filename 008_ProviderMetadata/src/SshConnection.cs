@@ -189,7 +189,7 @@ namespace ProviderMetadata {
             if (((setting != null) 
                         && (setting.IndexOf("SSLEnabledProtocols=") != -1))) {
                 try {
-                    this.sslEnabledProtocols = StringUtil.ToInt(StringCutter.m(setting, "SSLEnabledProtocols=".Length), this.sslEnabledProtocols);
+                    this.sslEnabledProtocols = StringUtil.ToInt(StringCutter.SubstringFrom(setting, "SSLEnabledProtocols=".Length), this.sslEnabledProtocols);
                 }
                 catch (DataAccessException) {
                 }

@@ -8,19 +8,19 @@ namespace ProviderMetadata
     internal static class StringCutter
     {
         /// <summary>The text from start up to (not including) end.</summary>
-        internal static string I(string value, int start, int end)
+        internal static string SubstringBetween(string value, int start, int end)
         {
             return value.Substring(start, end - start);
         }
 
         /// <summary>The text from start to its end.</summary>
-        internal static string m(string value, int start)
+        internal static string SubstringFrom(string value, int start)
         {
             return value.Substring(start);
         }
 
         /// <summary>Equality ignoring case.</summary>
-        internal static bool q(string a, string b)
+        internal static bool EqualsIgnoreCase(string a, string b)
         {
             return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
         }

@@ -46,10 +46,10 @@ namespace ProviderMetadata {
                     var basePath = config.E();
                     var index = StringUtil.BN(basePath).LastIndexOf("$swagger");
                     if (index > 0) {
-                        basePath = StringCutter.I(basePath, 0, index);
+                        basePath = StringCutter.SubstringBetween(basePath, 0, index);
                     }
                     while (basePath.EndsWith("/")) {
-                        basePath = StringCutter.I(basePath, 0, basePath.Length - 1);
+                        basePath = StringCutter.SubstringBetween(basePath, 0, basePath.Length - 1);
                     }
                     if (!StringUtil.BH(basePath)) {
                         RootDocument.k("basePath", basePath);
@@ -355,7 +355,7 @@ namespace ProviderMetadata {
                         }
                         keyPath = (keyPath + ("\'{" + keyName + "}\'" + ","));
                     }
-                    keyPath = (StringCutter.I(keyPath, 0, keyPath.Length - 1) + ")");
+                    keyPath = (StringCutter.SubstringBetween(keyPath, 0, keyPath.Length - 1) + ")");
                     operations.n().c();
                     for (int i = 0; i < methods.Length; i++) {
                         if (StringUtil.NameEquals(methods[i], "get")) {

@@ -84,7 +84,7 @@ namespace ProviderMetadata
 					text = "0000-00-00 00:00:00.0000";
 					break;
 			}
-			if (value != null && (text == null || !StringCutter.q(value, text)))
+			if (value != null && (text == null || !StringCutter.EqualsIgnoreCase(value, text)))
 			{
 				return false;
 			}
@@ -1092,17 +1092,17 @@ namespace ProviderMetadata
 					// hours wider than two digits still parse.
 					if (dotIndex > 0 && dotIndex < length - 1)
 					{
-						string fraction = StringCutter.m(text, dotIndex + 1);
+						string fraction = StringCutter.SubstringFrom(text, dotIndex + 1);
 						milliseconds = (int)(int.Parse(fraction) * System.Math.Pow(10.0, (double)(3 - fraction.Length)));
-						seconds = int.Parse(StringCutter.I(text, dotIndex - 2, dotIndex));
-						minutes = int.Parse(StringCutter.I(text, dotIndex - 5, dotIndex - 3));
-						hours = int.Parse(StringCutter.I(text, 0, dotIndex - 6));
+						seconds = int.Parse(StringCutter.SubstringBetween(text, dotIndex - 2, dotIndex));
+						minutes = int.Parse(StringCutter.SubstringBetween(text, dotIndex - 5, dotIndex - 3));
+						hours = int.Parse(StringCutter.SubstringBetween(text, 0, dotIndex - 6));
 					}
 					else
 					{
-						seconds = int.Parse(StringCutter.m(text, length - 2));
-						minutes = int.Parse(StringCutter.I(text, length - 5, length - 3));
-						hours = int.Parse(StringCutter.I(text, 0, length - 6));
+						seconds = int.Parse(StringCutter.SubstringFrom(text, length - 2));
+						minutes = int.Parse(StringCutter.SubstringBetween(text, length - 5, length - 3));
+						hours = int.Parse(StringCutter.SubstringBetween(text, 0, length - 6));
 					}
 					// When the hour part is negative, the other parts are negated too, so all
 					// TimeSpan components share one sign. For "-01:30:00", this gives -1h -30m
