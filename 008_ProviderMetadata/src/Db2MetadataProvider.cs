@@ -141,7 +141,7 @@ namespace ProviderMetadata
             {
                 // Every failure is rethrown as a DataAccessException, with the original formatted
                 // into the message.
-                throw new DataAccessException("DB2DataContext", ExceptionFormatter.W(original));
+                throw new DataAccessException("DB2DataContext", ExceptionFormatter.GetMessage(original));
             }
             return result;
         }

@@ -9,7 +9,7 @@ namespace ProviderMetadata
     {
         internal static string S(Exception e)
         {
-            return ExceptionFormatter.W(e);
+            return ExceptionFormatter.GetMessage(e);
         }
     }
 }

@@ -7,14 +7,14 @@ namespace ProviderMetadata
     /// </summary>
     internal static class ExceptionFormatter
     {
-        internal static string W(Exception e)
+        internal static string GetMessage(Exception e)
         {
             return e == null ? "" : e.Message;
         }
 
         internal static string Format(Exception e)
         {
-            return W(e);
+            return GetMessage(e);
         }
     }
 }

@@ -32,7 +32,7 @@ namespace ProviderMetadata {
 				ProcedureInfo = X.O(catalog, schema, name);
 			}
 			catch (Exception ex) {
-				throw new DataAccessException("StoredProcedureStatement", ExceptionFormatter.W(ex), ex);
+				throw new DataAccessException("StoredProcedureStatement", ExceptionFormatter.GetMessage(ex), ex);
 			}
 		}
 	}

@@ -45,7 +45,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			finally
 			{
@@ -70,7 +70,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 		}
 
@@ -87,7 +87,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 		}
 
@@ -104,7 +104,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 		}
 
@@ -121,7 +121,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 		}
 
@@ -174,7 +174,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 		}
 
@@ -366,7 +366,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			finally
 			{
@@ -429,7 +429,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			finally
 			{
@@ -690,7 +690,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			finally
 			{
@@ -780,7 +780,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			finally
 			{
@@ -844,7 +844,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			finally
 			{
@@ -954,7 +954,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			return result;
 		}
@@ -1190,7 +1190,7 @@ namespace ProviderMetadata
 				}
 				catch (DataAccessException ex)
 				{
-					throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+					throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 				}
 				result = result2;
 			}
@@ -1422,7 +1422,7 @@ namespace ProviderMetadata
 				{
 					throw innerException;
 				}
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 		}
 
@@ -1538,7 +1538,7 @@ namespace ProviderMetadata
 				}
 				catch (DataAccessException ex)
 				{
-					throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+					throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 				}
 				// Results are flattened in request order, with each request contributing D()
 				// entries. For example, requests holding 3 and 2 sets fill indices 0–2, then 3–4
@@ -1723,7 +1723,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			finally
 			{
@@ -1926,7 +1926,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			return result;
 		}
@@ -1954,7 +1954,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			finally
 			{
@@ -2474,7 +2474,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			finally
 			{

@@ -133,7 +133,7 @@ namespace ProviderMetadata
       {
         ParameterBuilder messageBuilder = new ParameterBuilder();
         messageBuilder.c(ExceptionFactory.W("Invalid row packet.", new object[0]));
-        messageBuilder.F(ExceptionFormatter.W(ex));
+        messageBuilder.F(ExceptionFormatter.GetMessage(ex));
         throw new DataAccessException("QueryResult", messageBuilder.m());
       }
       return this.rowBuffer.P != null;
@@ -403,7 +403,7 @@ namespace ProviderMetadata
       }
       catch (Exception ex)
       {
-        throw new DataAccessException("", ExceptionFormatter.W(ex));
+        throw new DataAccessException("", ExceptionFormatter.GetMessage(ex));
       }
     }
 

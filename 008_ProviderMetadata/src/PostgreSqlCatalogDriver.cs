@@ -285,7 +285,7 @@ namespace ProviderMetadata
 				}
 				catch (Exception ex)
 				{
-					throw new DataAccessException("GetPrimaryKeysMetaData", ExceptionFormatter.W(ex));
+					throw new DataAccessException("GetPrimaryKeysMetaData", ExceptionFormatter.GetMessage(ex));
 				}
 				// ReadPrimaryKeyNames reads the rows and then closes the reader.
 				result2 = this.ReadPrimaryKeyNames(reader, catalog, schema, table);

@@ -359,7 +359,7 @@ namespace ProviderMetadata {
 				ProcedureInfo = X.O(catalog, schema, name);
 			}
 			catch (Exception ex) {
-				throw new DataAccessException("StoredProcedureStatement", ExceptionFormatter.W(ex), ex);
+				throw new DataAccessException("StoredProcedureStatement", ExceptionFormatter.GetMessage(ex), ex);
 			}
 			// With no parsed statement or an EXEC form, every declared parameter counts as bound
 			// and no expressions are kept.

@@ -3376,7 +3376,7 @@ namespace ProviderMetadata {
         }
       }
       catch (Exception ex){
-        throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.W(ex));
+        throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.GetMessage(ex));
       }
 
       LogMessage("Success getEvdeFenColumnInfos. Count:" + columns.Tr(), InfoLevel);
@@ -3437,7 +3437,7 @@ namespace ProviderMetadata {
         }
       }
       catch (Exception ex){
-        throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.W(ex));
+        throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.GetMessage(ex));
       }
 
       LogMessage("Success getEvdeFenPrimaryKeyInfos. Count:" + keys.Tr(), InfoLevel);
@@ -3552,7 +3552,7 @@ namespace ProviderMetadata {
         }
       }
       catch (Exception ex){
-        throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.W(ex));
+        throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.GetMessage(ex));
       }
 
       LogMessage("Success getEvdeFenForeignKeyInfos. Count:" + keys.Tr(), InfoLevel);
@@ -3584,7 +3584,7 @@ namespace ProviderMetadata {
         }
       }
       catch (Exception ex){
-        throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.W(ex));
+        throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.GetMessage(ex));
       }
 
       LogMessage("Success getSqlitePrimaryKeyInfos. Count:" + keys.Tr(), InfoLevel);
@@ -3643,7 +3643,7 @@ namespace ProviderMetadata {
       }
       catch (Exception ex){
         if (!StringUtil.em(StringUtil.Jx(ex), "query does not return results", true)){
-          throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.W(ex));
+          throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.GetMessage(ex));
         }
       }
 

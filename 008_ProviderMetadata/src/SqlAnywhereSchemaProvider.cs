@@ -390,7 +390,7 @@ where idx.index_category = 1");
 			} catch (Exception e) {
 				// The reader is closed in the inner finally before any error is wrapped, so a
 				// failed read never leaves it open.
-				throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.W(e));
+				throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.GetMessage(e));
 			}
 			LogMessage("Success getPrimaryKeyInfos. Count:" + cdiprimarykeys.Tr(), RealDbDataAccess.InfoLevel);
 			return cdiprimarykeys.W(typeof(PrimaryKeyInfo));
@@ -460,7 +460,7 @@ left join sys.sysuser up on tp.creator = up.user_id
 					}
 				}
 			} catch (Exception e) {
-				throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.W(e));
+				throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.GetMessage(e));
 			}
 			LogMessage("Success getEvdeFenForeignKeyInfos. Count:" + foreignkeys.Tr(), RealDbDataAccess.InfoLevel);
 			return foreignkeys.W(typeof(ForeignKeyInfo));

@@ -123,7 +123,7 @@ namespace ProviderMetadata
                 return;
             }
             string fullName = exception.GetType().FullName;
-            this.Log(level, category, ExceptionFormatter.W(exception) + "\r\n" + fullName + "\r\n" + StringUtil.Je(exception));
+            this.Log(level, category, ExceptionFormatter.GetMessage(exception) + "\r\n" + fullName + "\r\n" + StringUtil.Je(exception));
         }
 
         public void LogWithNumber(int level, string category, string message, int number)

@@ -372,7 +372,7 @@ namespace ProviderMetadata {
                 }
                 catch (DataAccessException ex) {
                     if ((this.owner.logger != null)) {
-                        this.owner.logger.Log(0, this.owner.logPrefix, ExceptionFormatter.W(ex), "TCP", "RECEIVE");
+                        this.owner.logger.Log(0, this.owner.logPrefix, ExceptionFormatter.GetMessage(ex), "TCP", "RECEIVE");
                     }
                 }
                 if ((this.owner.logger != null)) {

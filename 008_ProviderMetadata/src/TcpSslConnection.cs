@@ -261,7 +261,7 @@ namespace ProviderMetadata {
                 }
                 catch (Exception ex) {
                     if ((this.logger != null)) {
-                        this.logger.Log(0, this.logPrefix, ExceptionFormatter.W(ex), "TCP", "");
+                        this.logger.Log(0, this.logPrefix, ExceptionFormatter.GetMessage(ex), "TCP", "");
                     }
                 }
             }
