@@ -766,7 +766,7 @@ column ) ;
     try {
       columns = connection . GetColumns ( catalog , schema , table ) ;
     } catch ( Exception ex ) {
-      throw new DataAccessException ( "ListColumns" , StringUtil . Jx ( ex ) , ex ) ;
+      throw new DataAccessException ( "ListColumns" , StringUtil . ExceptionMessage ( ex ) , ex ) ;
     }
     if ( columns == null || columns . Length == 0 ) {
       throw ProcedureException . c ( "ListColumns" , "A table could not be found that matches {0}." , table ) ;
@@ -818,7 +818,7 @@ column ) ;
  tables = new TableInfoSet ( connection . GetTables ( catalog , schema , table ) ) ;
  views = includeViews ? new TableInfoSet ( connection . GetViews ( catalog , schema , table ) ) : new TableInfoSet ( ) ;
       } catch ( Exception ex ) {
- throw new DataAccessException ( "ListTables" , StringUtil . Jx ( ex ) , ex ) ;
+ throw new DataAccessException ( "ListTables" , StringUtil . ExceptionMessage ( ex ) , ex ) ;
       }
     }
     if ( !tables . S ( table ) && !( includeViews && views . S ( table ) ) ) {
@@ -930,7 +930,7 @@ column ) ;
       isPseudo = false ;
       try {
  isPseudo = StringUtil .
- EW ( column . GetExtraInfo ( "IsPseudoColumn" ) , false ) ;
+ ParseBoolean ( column . GetExtraInfo ( "IsPseudoColumn" ) , false ) ;
       } catch ( Exception ) {
       }
       // Pseudo columns are written as input lines after a blank line, below the real columns.
@@ -1323,7 +1323,7 @@ column ) ;
       result . m ( defaultList ) ;
     } catch ( Exception ex ) {
       if ( logger != null ) {
- logger . Log ( 2 , "[ |Q-Id]\t[META|Schema] " , StringFormatter . W ( "Warning: {0}" , StringUtil . Jx ( ex ) ) , "META" , "Schema" ) ;
+ logger . Log ( 2 , "[ |Q-Id]\t[META|Schema] " , StringFormatter . W ( "Warning: {0}" , StringUtil . ExceptionMessage ( ex ) ) , "META" , "Schema" ) ;
       }
     }
     string [ ] array ;
@@ -1486,7 +1486,7 @@ column ) ;
    ExtendedConnection connection )
   {
     HttpRequestSettings request = new HttpRequestSettings ( ) ;
-    request . Jp ( StringUtil . EW (
+    request . Jp ( StringUtil . ParseBoolean (
      connection . GetConnectionProperty ( "UseHTTPKeepAlive" ) , true ) ) ;
     string url = connection . GetConnectionProperty ( "url" ) ;
     if ( !StringUtil . BH ( url ) ) {
@@ -1593,7 +1593,7 @@ column ) ;
       request . k ( connection . GetConnectionProperty ( "charset" ) ) ;
     }
     if ( !StringUtil . BH ( connection . GetConnectionProperty ( "retryoncommonerror" ) ) ) {
-      request . Qs ( StringUtil . EW ( connection . GetConnectionProperty ( "retryoncommonerror" ) , true ) ) ;
+      request . Qs ( StringUtil . ParseBoolean ( connection . GetConnectionProperty ( "retryoncommonerror" ) , true ) ) ;
     }
     // This lower-case property name is read separately from "PlatformErrors" above and passes its
     // value through StringUtil.WW. When both are set, both results are handed to Qz in turn.
@@ -1603,16 +1603,16 @@ column ) ;
       request . Qz ( errors ) ;
     }
     if ( !StringUtil . BH ( connection . GetConnectionProperty ( "encodingsensitiveattributes" ) ) ) {
-      request . BL ( StringUtil . EW (
+      request . BL ( StringUtil . ParseBoolean (
        connection . GetConnectionProperty ( "encodingsensitiveattributes" ) , false ) ) ;
     }
     if ( !StringUtil . BH ( connection . GetConnectionProperty ( "encodingsensitivepostdata" ) ) ) {
-      request . Bd ( StringUtil . EW (
+      request . Bd ( StringUtil . ParseBoolean (
        connection . GetConnectionProperty ( "encodingsensitivepostdata" ) , false ) ) ;
     }
     request . Bu ( connection . GetConnectionProperty ( "HTTPTestFile" ) ) ;
     // The byte-data flag defaults to the request's current qL() value when the property is blank.
-    request . BF ( StringUtil . EW (
+    request . BF ( StringUtil . ParseBoolean (
      connection . GetConnectionProperty ( "HttpTestFileIsByteData" ) , request . qL ( ) ) ) ;
     string testFile, testFileParams;
     testFile = connection . GetConnectionProperty ( "GenerateHTTPTestFile" ) ;
@@ -1673,8 +1673,8 @@ column ) ;
     if ( !StringUtil . BH ( connection . GetConnectionProperty ( "Verbosity" ) ) ) {
       request . QI ( connection . GetConnectionProperty ( "Logfile" ) ) ;
       request . JA ( connection . GetConnectionProperty ( "Verbosity" ) ) ;
-      request . BN ( StringUtil . EW ( connection . GetConnectionProperty ( "hidingrequest" ) , false ) ) ;
-      request . BM ( StringUtil . EW ( connection . GetConnectionProperty ( "hidingreponse" ) , false ) ) ;
+      request . BN ( StringUtil . ParseBoolean ( connection . GetConnectionProperty ( "hidingrequest" ) , false ) ) ;
+      request . BM ( StringUtil . ParseBoolean ( connection . GetConnectionProperty ( "hidingreponse" ) , false ) ) ;
       SqlTextBuilder sensitiveNames;
       sensitiveNames = new SqlTextBuilder ( ) ;
       {
@@ -1719,26 +1719,26 @@ column ) ;
     }
     // UseInternalSecurityAPI wins. UseManagedSecurityAPI is checked only when the internal one is
     // not true.
-    if ( StringUtil . EW ( connection . GetConnectionProperty ( "UseInternalSecurityAPI" ) , false ) ) {
+    if ( StringUtil . ParseBoolean ( connection . GetConnectionProperty ( "UseInternalSecurityAPI" ) , false ) ) {
       request . BB ( "UseInternalSecurityAPI=true" ) ;
-    } else if ( StringUtil . EW ( connection . GetConnectionProperty ( "UseManagedSecurityAPI" ) , false ) ) {
+    } else if ( StringUtil . ParseBoolean ( connection . GetConnectionProperty ( "UseManagedSecurityAPI" ) , false ) ) {
       request . BB ( "UseManagedSecurityAPI=true" ) ;
     }
-    if ( StringUtil . EW ( connection . GetConnectionProperty ( "UsePlatformHTTP" ) , false ) ) {
+    if ( StringUtil . ParseBoolean ( connection . GetConnectionProperty ( "UsePlatformHTTP" ) , false ) ) {
       request . BB ( "UsePlatformHTTPClient=true" ) ;
     }
     if ( !StringUtil . BH ( connection . GetConnectionProperty ( "SSLEnabledProtocols" ) ) ) {
       request . BB ( "SSLEnabledProtocols=" + connection . GetConnectionProperty ( "SSLEnabledProtocols" ) ) ;
     }
-    if ( StringUtil . EW ( connection . GetConnectionProperty ( "PreAuthenticate" ) , false ) ) {
+    if ( StringUtil . ParseBoolean ( connection . GetConnectionProperty ( "PreAuthenticate" ) , false ) ) {
       request . BB ( "PreAuthenticate=true" ) ;
     }
     if ( !StringUtil . BH ( connection . GetConnectionProperty ( "PostDataAfterNegotiate" ) ) ) {
       request . BB ( "PostDataAfterNegotiate=" + StringUtil .
-      EW ( connection . GetConnectionProperty ( "PostDataAfterNegotiate" ) , true ) ) ;
+      ParseBoolean ( connection . GetConnectionProperty ( "PostDataAfterNegotiate" ) , true ) ) ;
     }
     // Always sent, defaulting to true when the property is blank.
-    request . BB ( "AlwaysFireStartTransfer=" + StringUtil . EW ( connection . GetConnectionProperty ( "AlwaysFireStartTransfer" ) , true ) ) ;
+    request . BB ( "AlwaysFireStartTransfer=" + StringUtil . ParseBoolean ( connection . GetConnectionProperty ( "AlwaysFireStartTransfer" ) , true ) ) ;
     {
  foreach ( string propertyName in connection . ListConnectionPropertyNames ( ) )
  {
@@ -2006,7 +2006,7 @@ column ) ;
       if ( logger != null ) {
  logger .
  Log (
-  2 , "[ |Q-Id]\t[INFO|Messag] " , StringFormatter . W ( "Warning: {0}" , StringUtil . Jx ( ex ) ) , "INFO" , "Messag" ) ;
+  2 , "[ |Q-Id]\t[INFO|Messag] " , StringFormatter . W ( "Warning: {0}" , StringUtil . ExceptionMessage ( ex ) ) , "INFO" , "Messag" ) ;
       }
     }
     string result ;

@@ -623,7 +623,7 @@ namespace ProviderMetadata
                 annotations.Add("SystemDataType");
                 annotations.Add(GetDataTypeName2(dataType));
                 // IsNullable is read as text, with false as the default when it cannot be read.
-                columns.Add(new EvdeFen.Sql.ColumnInfo(reader.Y("Ordinal"), catalogName, schemaName, tableName, columnName, dataType, 2, length, reader.Y("NumericPrecision"), reader.Y("NumericScale"), reader.x("IsGeneratedColumn"), true, reader.x("IsHidden"), StringUtil.EW(reader.J("IsNullable"), false), reader.x("IsReadOnly"), reader.x("IsKey"), reader.x("IsAutoIncrement"), reader.J("Description"), value, annotations));
+                columns.Add(new EvdeFen.Sql.ColumnInfo(reader.Y("Ordinal"), catalogName, schemaName, tableName, columnName, dataType, 2, length, reader.Y("NumericPrecision"), reader.Y("NumericScale"), reader.x("IsGeneratedColumn"), true, reader.x("IsHidden"), StringUtil.ParseBoolean(reader.J("IsNullable"), false), reader.x("IsReadOnly"), reader.x("IsKey"), reader.x("IsAutoIncrement"), reader.J("Description"), value, annotations));
             }
             return columns.W(typeof(EvdeFen.Sql.ColumnInfo));
         }

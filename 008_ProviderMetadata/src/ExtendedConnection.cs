@@ -139,7 +139,7 @@ namespace ProviderMetadata
                 return defaultValue;
             if (value is bool)
                 return (bool)value;
-            return StringUtil.EW(value.ToString(), defaultValue);
+            return StringUtil.ParseBoolean(value.ToString(), defaultValue);
         }
 
         /// <summary>
@@ -233,13 +233,13 @@ namespace ProviderMetadata
         /// <summary>True when statements go to the server as written (QueryPassthrough).</summary>
         internal bool YB()
         {
-            return StringUtil.EW(GetConnectionProperty("QueryPassthrough"), false);
+            return StringUtil.ParseBoolean(GetConnectionProperty("QueryPassthrough"), false);
         }
 
         /// <summary>The bool property, or the default when it is not set.</summary>
         internal bool du(string name, bool defaultValue)
         {
-            return StringUtil.EW(GetConnectionProperty(name), defaultValue);
+            return StringUtil.ParseBoolean(GetConnectionProperty(name), defaultValue);
         }
 
         /// <summary>

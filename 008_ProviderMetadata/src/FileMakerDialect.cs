@@ -48,7 +48,7 @@ namespace ProviderMetadata {
             // ROWID from FileMaker_Fields stands in for the ordinal, and catalog and schema are
             // null because FileMaker_Fields gives neither.
             ColumnInfo column = new ColumnInfo(reader.Y("ROWID"), null, null, table, columnName, dataType, 0, columnSize,
-                PrecisionMapper.R(dataType, columnSize), reader.Y("NUM_PREC_RADIX"), false, true, false, StringUtil.EW(reader.J("IS_NULLABLE"), false),
+                PrecisionMapper.R(dataType, columnSize), reader.Y("NUM_PREC_RADIX"), false, true, false, StringUtil.ParseBoolean(reader.J("IS_NULLABLE"), false),
                 reader.x("ISREADONLY"), keys.Contains(columnName), false, null, null, attributes);
             return column;
         }

@@ -198,10 +198,10 @@ namespace ProviderMetadata {
 			} catch (Exception ex) {
 				// Parse failures are rethrown with the service status text "500". Messages that
 				// mention invalid JSON get the extra hint.
-				if (StringUtil.Jx (ex).Contains ("Invalid JSON")) {
-					throw JsonErrorFactory.CreateException ("500", "{0} Expected json, but could not parse the response.", new object[] { StringUtil.Jx (ex) });
+				if (StringUtil.ExceptionMessage (ex).Contains ("Invalid JSON")) {
+					throw JsonErrorFactory.CreateException ("500", "{0} Expected json, but could not parse the response.", new object[] { StringUtil.ExceptionMessage (ex) });
 				}
-				throw new DataAccessException ("500", StringUtil.Jx (ex));
+				throw new DataAccessException ("500", StringUtil.ExceptionMessage (ex));
 			}
 		}
 
@@ -210,10 +210,10 @@ namespace ProviderMetadata {
 			try {
 				Reader.u (buffer, offset, count);
 			} catch (Exception ex) {
-				if (StringUtil.Jx (ex).Contains ("Invalid JSON")) {
-					throw JsonErrorFactory.CreateException ("500", "{0} Expected json, but could not parse the response.", new object[] { StringUtil.Jx (ex) });
+				if (StringUtil.ExceptionMessage (ex).Contains ("Invalid JSON")) {
+					throw JsonErrorFactory.CreateException ("500", "{0} Expected json, but could not parse the response.", new object[] { StringUtil.ExceptionMessage (ex) });
 				}
-				throw new DataAccessException ("500", StringUtil.Jx (ex));
+				throw new DataAccessException ("500", StringUtil.ExceptionMessage (ex));
 			}
 		}
 
@@ -370,7 +370,7 @@ namespace ProviderMetadata {
 				if (PendingError is DataAccessException) {
 					throw (DataAccessException)PendingError;
 				}
-				throw new DataAccessException ("JSON parsing error.", StringUtil.Jx (PendingError));
+				throw new DataAccessException ("JSON parsing error.", StringUtil.ExceptionMessage (PendingError));
 			}
 		}
 

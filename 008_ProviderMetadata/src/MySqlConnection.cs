@@ -260,7 +260,7 @@ namespace ProviderMetadata
             }
             else if (str.D("ZeroDatesToNull"))
             {
-                convertZeroDatetime = StringUtil.EW(aSettingValue, false);
+                convertZeroDatetime = StringUtil.ParseBoolean(aSettingValue, false);
             }
             else if (str.D("SSLClientCert"))
             {
@@ -391,11 +391,11 @@ namespace ProviderMetadata
             }
             else if (str.D("useSSL"))
             {
-                useSSL = StringUtil.EW(aSettingValue, false);
+                useSSL = StringUtil.ParseBoolean(aSettingValue, false);
             }
             else if (str.D("useSSH"))
             {
-                useSSH = StringUtil.EW(aSettingValue, false);
+                useSSH = StringUtil.ParseBoolean(aSettingValue, false);
             }
             else if (str.D("server"))
             {
@@ -403,7 +403,7 @@ namespace ProviderMetadata
             }
             else if (str.D("IntegratedSecurity"))
             {
-                if (StringUtil.EW(aSettingValue, false))
+                if (StringUtil.ParseBoolean(aSettingValue, false))
                 {
                     throw ExceptionFactory.k("", "The option '{0}' is not supported.", new object[] { "IntegratedSecurity" });
                 }
@@ -422,15 +422,15 @@ namespace ProviderMetadata
             }
             else if (str.D("convertdatetimetogmt"))
             {
-                convertDateTimeToGmt = StringUtil.EW(aSettingValue, false);
+                convertDateTimeToGmt = StringUtil.ParseBoolean(aSettingValue, false);
             }
         }
 
 		public void ApplySessionSettings()
         {
-            connectionState.U(StringUtil.EW(mConnection.GetConnectionProperty("AllowUserVariables"), false));
+            connectionState.U(StringUtil.ParseBoolean(mConnection.GetConnectionProperty("AllowUserVariables"), false));
 
-            connectionState.m(StringUtil.EW(mConnection.GetConnectionProperty("RewriteBatchedStatements"), true));
+            connectionState.m(StringUtil.ParseBoolean(mConnection.GetConnectionProperty("RewriteBatchedStatements"), true));
 
             bool flag = useSSL;
 

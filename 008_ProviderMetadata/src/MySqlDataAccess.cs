@@ -1088,7 +1088,7 @@ namespace ProviderMetadata
 						capped.SetLimitOrTop(new SqlValueExpression(SqlValueType.NUMBER, this.RowCap(query.GetQuery().GetSelect()).ToString()), query.GetQuery().GetSelect().GetOffsetExpr());
 						text = capped.Build();
 					}
-					else if (StringUtil.EW(this._dataConnection.GetConnectionProperty("QueryPassthrough"), false))
+					else if (StringUtil.ParseBoolean(this._dataConnection.GetConnectionProperty("QueryPassthrough"), false))
 					{
 						text = query.GetQuery().GetOriginal();
 					}
@@ -1220,7 +1220,7 @@ namespace ProviderMetadata
 			// NativeQuery rewriting applies only when QueryPassthrough is off and the SELECT reads
 			// from a table-valued function named NativeQuery. Every other query passes through
 			// unchanged.
-			bool flag = StringUtil.EW(this._dataConnection.GetConnectionProperty("QueryPassthrough"), false) || A_0.GetQuery() == null || A_0.GetQuery().GetSelect() == null || A_0.GetQuery().GetSelect().GetTable() == null || !A_0.GetQuery().GetSelect().GetTable().IsFunctionValueTable() || !StringUtil.EqualsIgnoreCase(A_0.GetQuery().GetSelect().GetTable().GetName(), "NativeQuery");
+			bool flag = StringUtil.ParseBoolean(this._dataConnection.GetConnectionProperty("QueryPassthrough"), false) || A_0.GetQuery() == null || A_0.GetQuery().GetSelect() == null || A_0.GetQuery().GetSelect().GetTable() == null || !A_0.GetQuery().GetSelect().GetTable().IsFunctionValueTable() || !StringUtil.EqualsIgnoreCase(A_0.GetQuery().GetSelect().GetTable().GetName(), "NativeQuery");
 			if (flag)
 			{
 				return;
@@ -1291,7 +1291,7 @@ namespace ProviderMetadata
 						// A placeholder with no supplied value is allowed only when
 						// AllowUserVariables is on. It is then passed through by name as text;
 						// otherwise the count-mismatch error is thrown.
-						if (!StringUtil.EW(this._dataConnection.GetConnectionProperty("AllowUserVariables"), false))
+						if (!StringUtil.ParseBoolean(this._dataConnection.GetConnectionProperty("AllowUserVariables"), false))
 						{
 							throw new DataAccessException("DataContext", "The number of parameter names and values do not match.");
 						}
@@ -1338,7 +1338,7 @@ namespace ProviderMetadata
 					}
 					else
 					{
-						if (!StringUtil.EW(this._dataConnection.GetConnectionProperty("AllowUserVariables"), false))
+						if (!StringUtil.ParseBoolean(this._dataConnection.GetConnectionProperty("AllowUserVariables"), false))
 						{
 							throw new DataAccessException("DataContext", "The number of parameter names and values do not match.");
 						}
@@ -1841,7 +1841,7 @@ namespace ProviderMetadata
 			string databaseName = A_0.GetConnectionProperty("database");
 			string user = A_0.GetConnectionProperty("user");
 			string password = A_0.GetConnectionProperty("password");
-			bool useSsh = StringUtil.EW(A_0.GetConnectionProperty("UseSSH"), false);
+			bool useSsh = StringUtil.ParseBoolean(A_0.GetConnectionProperty("UseSSH"), false);
 			string sshServer = A_0.GetConnectionProperty("SSHServer");
 			int sshPort = StringUtil.ToInt(A_0.GetConnectionProperty("SSHPort"), 22);
 			string sshUser = A_0.GetConnectionProperty("SSHUser");
@@ -1990,7 +1990,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("Statement", StringUtil.Jx(ex));
+				throw new DataAccessException("Statement", StringUtil.ExceptionMessage(ex));
 			}
 			return result;
 		}
@@ -2047,7 +2047,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("Statement", StringUtil.Jx(ex));
+				throw new DataAccessException("Statement", StringUtil.ExceptionMessage(ex));
 			}
 			result = null;
 			return result;
@@ -2533,7 +2533,7 @@ namespace ProviderMetadata
 			}
 			catch (Exception ex)
 			{
-				throw new Exception("Test connection failed, error: " + StringUtil.Jx(ex));
+				throw new Exception("Test connection failed, error: " + StringUtil.ExceptionMessage(ex));
 			}
 			finally
 			{

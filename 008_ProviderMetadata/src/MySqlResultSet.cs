@@ -564,7 +564,7 @@ namespace ProviderMetadata
       if (field.i == (byte) 13)
       {
         string connectionProperty = this.commandContext.GetDataConnection().GetConnectionProperty("YearIsDateType");
-        if (!StringUtil.EW((object) connectionProperty, true))
+        if (!StringUtil.ParseBoolean((object) connectionProperty, true))
           typeFromMySqlType = 10;
       }
       int columnLength = field.a;
@@ -664,7 +664,7 @@ namespace ProviderMetadata
       extraInfo.Add("SystemDataType");
       extraInfo.Add(dbcTypeFromMySqlType);
       extraInfo.Add("IsUnsigned");
-      bool reportSignedTypes = StringUtil.EW((object) this.commandContext.GetDataConnection().GetConnectionProperty("ReportSignedTypes"), false);
+      bool reportSignedTypes = StringUtil.ParseBoolean((object) this.commandContext.GetDataConnection().GetConnectionProperty("ReportSignedTypes"), false);
       // Reported as unsigned only when the field is unsigned and "ReportSignedTypes" is off.
       extraInfo.Add(!field.q() ? "false" : (reportSignedTypes ? "false" : "true"));
       extraInfo.Add("MySQLProviderType");
@@ -693,7 +693,7 @@ namespace ProviderMetadata
         case 2:
         case 10:
           // Types 2 and 10 become 10 unless "YearIsDateType" resolves true.
-          if (!StringUtil.EW((object) this.commandContext.GetDataConnection().GetConnectionProperty("YearIsDateType"), true))
+          if (!StringUtil.ParseBoolean((object) this.commandContext.GetDataConnection().GetConnectionProperty("YearIsDateType"), true))
             sourceType = 10;
           break;
         case 3:
@@ -787,7 +787,7 @@ namespace ProviderMetadata
       if (column == null)
         return false;
       string extraInfo = column.GetExtraInfo("IsUnsigned");
-      return StringUtil.EW((object) extraInfo, false);
+      return StringUtil.ParseBoolean((object) extraInfo, false);
     }
   }
 }

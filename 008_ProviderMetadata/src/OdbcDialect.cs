@@ -198,7 +198,7 @@ namespace ProviderMetadata {
             }
 
             ColumnInfo column = new ColumnInfo(reader.Y("ORDINAL_POSITION"), catalog, schema, table, columnName, dataType, 0, columnSize,
-                PrecisionMapper.R(dataType, columnSize), reader.Y("NUM_PREC_RADIX"), false, true, false, StringUtil.EW(reader.J("IS_NULLABLE"), false),
+                PrecisionMapper.R(dataType, columnSize), reader.Y("NUM_PREC_RADIX"), false, true, false, StringUtil.ParseBoolean(reader.J("IS_NULLABLE"), false),
                 reader.x("ISREADONLY"), keys.Contains(columnName), isIdentity, null, null, attributes);
             return column;
         }
@@ -216,7 +216,7 @@ namespace ProviderMetadata {
                 version = this.GetServerVersion().S;
             } catch (Exception ex) {
                 LogError(WarningLevel, "[ODBC] Retrieveing server version is failed. Error:{0}",
-                    new[] {StringUtil.Jx(ex)});
+                    new[] {StringUtil.ExceptionMessage(ex)});
             }
 
             TypeInfo varcharType;

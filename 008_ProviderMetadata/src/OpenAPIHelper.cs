@@ -104,7 +104,7 @@ namespace ProviderMetadata {
 			if (parameterNames != null && parameterNames.J() > 0) {
 				for (int i = 0; i < parameterNames.J(); i++) {
 					String parameterName = (String)parameterNames.Y(i);
-					bool isRequired = StringUtil.EW(GetAnnotationValue(action,"odata:prequired",i),false);
+					bool isRequired = StringUtil.ParseBoolean(GetAnnotationValue(action,"odata:prequired",i),false);
 					String description = GetAnnotationValue(action,"odata:pdescription",i);
 					String mode = GetAnnotationValue(action,"odata:pmode",i);
 					String defaultValue = GetAnnotationValue(action,"odata:pdefault",i);
@@ -186,8 +186,8 @@ namespace ProviderMetadata {
 				string[] typeInfo = new String[2];
 				for (int i = 0; i<columns.J();i++) {
 					String columnName = ODataTools.FE((String)columns.Y(i));
-					bool isKey = StringUtil.EW(GetAnnotationValue(entitySet,"odata:iskey",i),false);
-					bool isNullable = StringUtil.EW(GetAnnotationValue(entitySet,"odata:isnullable",i),true);
+					bool isKey = StringUtil.ParseBoolean(GetAnnotationValue(entitySet,"odata:iskey",i),false);
+					bool isNullable = StringUtil.ParseBoolean(GetAnnotationValue(entitySet,"odata:isnullable",i),true);
 					String dataType = GetAnnotationValue(entitySet,"odata:cdatatype",i);
 					int size = StringUtil.ToInt(GetAnnotationValue(entitySet,"odata:csize",i),-1);
 					String description = GetAnnotationValue(entitySet,"odata:cdescription",i);

@@ -18,7 +18,7 @@ namespace ProviderMetadata
         /// </summary>
         internal static bool P(IDataConnection connection)
         {
-            return connection != null && StringUtil.EW(connection.GetConnectionProperty("DatabaseIsSchema"), false);
+            return connection != null && StringUtil.ParseBoolean(connection.GetConnectionProperty("DatabaseIsSchema"), false);
         }
 
         /// <summary>Reads the server's initial handshake (protocol 10).</summary>

@@ -55,7 +55,7 @@ namespace ProviderMetadata {
         l_cancel.ExecuteUpdate();
       } catch (Exception e) {
         if (l_NetworkClient != null && l_NetworkClient.GetLoggerIfEnabled() != null) {
-          l_NetworkClient.GetLoggerIfEnabled().Log(0, "", StringUtil.Jx(e));
+          l_NetworkClient.GetLoggerIfEnabled().Log(0, "", StringUtil.ExceptionMessage(e));
         }
       } finally {
         // Always closes the extra connection; a close failure is logged instead of thrown.
@@ -64,7 +64,7 @@ namespace ProviderMetadata {
             l_NetworkClient.Close();
           } catch (Exception e) {
             if (l_NetworkClient.GetLoggerIfEnabled() != null) {
-              l_NetworkClient.GetLoggerIfEnabled().Log(0, "", StringUtil.Jx(e));
+              l_NetworkClient.GetLoggerIfEnabled().Log(0, "", StringUtil.ExceptionMessage(e));
             }
           }
         }

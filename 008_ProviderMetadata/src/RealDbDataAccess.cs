@@ -313,7 +313,7 @@ namespace ProviderMetadata {
       annotations.Add("isSearchable");
       annotations.Add(text5);
       if (num ==3) {num2=1;}
-      ColumnInfo result=new ColumnInfo(reader.Y("ordinal_position"), text, text2, text3, text4, num, 0, num2, PrecisionMapper.R(num, num2), reader.Y("numeric_scale"), false, true, false, StringUtil.EW(reader.J("is_nullable"), false), reader.x("ISREADONLY"), keyColumns.Contains(text4), flag, (string)null, (string)null, (IList<string>)annotations);
+      ColumnInfo result=new ColumnInfo(reader.Y("ordinal_position"), text, text2, text3, text4, num, 0, num2, PrecisionMapper.R(num, num2), reader.Y("numeric_scale"), false, true, false, StringUtil.ParseBoolean(reader.J("is_nullable"), false), reader.x("ISREADONLY"), keyColumns.Contains(text4), flag, (string)null, (string)null, (IList<string>)annotations);
       return result;
     }
 
@@ -429,7 +429,7 @@ namespace ProviderMetadata {
         int level=ErrorLevel;
         string message="Opening connection is failed. Error:";
         string[] array=new string[1];
-        array[0]=StringUtil.Jx(ex);
+        array[0]=StringUtil.ExceptionMessage(ex);
         this.LogError(level,message,array);
         // Only a connection this object owns is closed on failure. It is nulled even when Close
         // throws, so a later Connect can retry.
@@ -534,11 +534,11 @@ namespace ProviderMetadata {
       queryModifier=this.CreateQueryModifier();
       rebuildOptions=this.CreateRebuildOptions();
       typeInfos=this.BuildTypeInfoList();
-      StoreGmtDateTime=StringUtil.EW(this.GetConnectionProperty("storegmtdatetime"), false);
+      StoreGmtDateTime=StringUtil.ParseBoolean(this.GetConnectionProperty("storegmtdatetime"), false);
       // The property key is spelled "storevalueascaesensitive", so configuration must use that
       // exact key.
-      StoreValueAsCaseSensitive=StringUtil.EW(this.GetConnectionProperty("storevalueascaesensitive"), true);
-      UseUnicodeString=StringUtil.EW(this.GetConnectionProperty("useunicodestring"), true);
+      StoreValueAsCaseSensitive=StringUtil.ParseBoolean(this.GetConnectionProperty("storevalueascaesensitive"), true);
+      UseUnicodeString=StringUtil.ParseBoolean(this.GetConnectionProperty("useunicodestring"), true);
       LogError(ErrorLevel, "The connection is open.", new string[0]);
     }
 
@@ -612,8 +612,8 @@ namespace ProviderMetadata {
       }
 
       if (error!=null){
-        this.LogMessage("Error testConnection. ERROR:" + StringUtil.Jx(error), InfoLevel);
-        throw new TestConnectionException("Test Connection: " + StringUtil.Jx(error));
+        this.LogMessage("Error testConnection. ERROR:" + StringUtil.ExceptionMessage(error), InfoLevel);
+        throw new TestConnectionException("Test Connection: " + StringUtil.ExceptionMessage(error));
       }
     }
 
@@ -835,14 +835,14 @@ namespace ProviderMetadata {
       string text=null;
       // With QueryPassthrough on, the original text is sent unchanged. No rewriting or parameter
       // validation takes place, and an empty query is rejected.
-      if (!StringUtil.EW(this.dataConnection.GetConnectionProperty("QueryPassthrough"), false))
+      if (!StringUtil.ParseBoolean(this.dataConnection.GetConnectionProperty("QueryPassthrough"), false))
       {
         text = this.ResolveSqlText(query);
         if (query.GetCommandType() == 4)
         {
           // Parameter validation replaces the caller's collection with one built from server
           // metadata, ordered as the procedure declares its parameters.
-          if (StringUtil.EW(this.GetConnectionProperty("validatestoredprocedureparameters"), true))
+          if (StringUtil.ParseBoolean(this.GetConnectionProperty("validatestoredprocedureparameters"), true))
           {
             parameters = this.ValidateProcedureParameters(text, parameters);
           }
@@ -956,7 +956,7 @@ namespace ProviderMetadata {
           string message = "Failed to execute {0}, {1}.";
           string[] array2 = new string[2];
           array2[0] = text;
-          array2[1] = StringUtil.Jx(ex);
+          array2[1] = StringUtil.ExceptionMessage(ex);
           this.LogMessage(StringUtil.Format(message, array2), ErrorLevel);
           throw;
         }
@@ -973,7 +973,7 @@ namespace ProviderMetadata {
               string message2 = "Failed to close statement {0}, {1}.";
               string[] array3 = new string[2];
               array3[0] = text;
-              array3[1] = StringUtil.Jx(closeError);
+              array3[1] = StringUtil.ExceptionMessage(closeError);
               this.LogMessage(StringUtil.Format(message2, array3), ErrorLevel);
             }
             command = null;
@@ -1010,7 +1010,7 @@ namespace ProviderMetadata {
         string message5 = "Failed to execute {0}, {1}.";
         string[] array6 = new string[2];
         array6[0] = text;
-        array6[1] = StringUtil.Jx(ex);
+        array6[1] = StringUtil.ExceptionMessage(ex);
         this.LogMessage(StringUtil.Format(message5, array6), ErrorLevel);
         if (command != null)
         {
@@ -1023,7 +1023,7 @@ namespace ProviderMetadata {
             string message6 = "Failed to close statement {0}, {1}.";
             string[] array7 = new string[2];
             array7[0] = text;
-            array7[1] = StringUtil.Jx(ex);
+            array7[1] = StringUtil.ExceptionMessage(ex);
             this.LogMessage(StringUtil.Format(message6, array7), ErrorLevel);
           }
           command = null;
@@ -1103,7 +1103,7 @@ namespace ProviderMetadata {
           string text="[" + this.GetUserConnectionId() + "|Q-Id]\t[SQL |Cache ] ";
           string format="Forced to apply the 'INCREMENTAL MODE' option. {0}";
           string[] array=new string[1];
-          array[0]=StringUtil.Jx(ex);
+          array[0]=StringUtil.ExceptionMessage(ex);
           this.LogWithLogger(level,text,format,array);
         }
       }
@@ -1538,7 +1538,7 @@ namespace ProviderMetadata {
         this.ExecuteQueryNoResult(query, null, 0);
       }
       catch (Exception ex){
-        throw new DataAccessException("[CDC Destination]", "Failed to drop table '" + table.GetFullName() + "', error: " + StringUtil.Jx(ex), ex);
+        throw new DataAccessException("[CDC Destination]", "Failed to drop table '" + table.GetFullName() + "', error: " + StringUtil.ExceptionMessage(ex), ex);
       }
     }
 
@@ -1557,7 +1557,7 @@ namespace ProviderMetadata {
         ExecuteQueryNoResult(new SQLQuery(new SqlParser(statement, (SqlStatement)null, EvdeFen.Sql.StatementType.UNKNOWN), 1), null, 0);
       }
       catch (Exception ex){
-        throw new DataAccessException("[CDC Destination]", "Failed to create the temp table, table: '" + fullName + "', error: " + StringUtil.Jx(ex), ex);
+        throw new DataAccessException("[CDC Destination]", "Failed to create the temp table, table: '" + fullName + "', error: " + StringUtil.ExceptionMessage(ex), ex);
       }
     }
 
@@ -1960,8 +1960,8 @@ namespace ProviderMetadata {
 
     protected internal virtual RebuildOptions CreateRebuildOptions(){
       RebuildOptions options=dialect.Qr();
-      options.SetStoresLowercaseIdentifiers(StringUtil.EW(GetConnectionProperty("storeslowercaseidentifiers"), false));
-      options.SetStoresUpperCaseIdentifiers(StringUtil.EW(GetConnectionProperty("storesuppercaseidentifiers"), false));
+      options.SetStoresLowercaseIdentifiers(StringUtil.ParseBoolean(GetConnectionProperty("storeslowercaseidentifiers"), false));
+      options.SetStoresUpperCaseIdentifiers(StringUtil.ParseBoolean(GetConnectionProperty("storesuppercaseidentifiers"), false));
       return options;
     }
 
@@ -2907,7 +2907,7 @@ namespace ProviderMetadata {
       }
       object originalValue = parameter.GetOriginalValue();
       int options = 0;
-      if (StringUtil.EW(this.GetConnectionProperty("replaceinvaliddateswithnull"), false))
+      if (StringUtil.ParseBoolean(this.GetConnectionProperty("replaceinvaliddateswithnull"), false))
       {
         options = InvalidDateReplacement;
       }
@@ -2929,7 +2929,7 @@ namespace ProviderMetadata {
         case 3:
           if (!(originalValue is bool))
           {
-            originalValue = StringUtil.EW(parameter.GetValueAsString(), false);
+            originalValue = StringUtil.ParseBoolean(parameter.GetValueAsString(), false);
           }
           break;
         case 5:
@@ -3064,7 +3064,7 @@ namespace ProviderMetadata {
       catch (Exception ex) {
         string[] args=new string[2];
         args[0]=table.GetFullName();
-        args[1]=StringUtil.Jx(ex);
+        args[1]=StringUtil.ExceptionMessage(ex);
         this.LogWithLogger(4, "[" + this.GetUserConnectionId() + "|Q-Id]\t[SQL |Cache ]  [Execute GetLastResultSet] ", "Getting \"{0}\" LastResultSet failed. Error:{1}", args);
       }
 
@@ -3259,7 +3259,7 @@ namespace ProviderMetadata {
         LogWithLogger(InfoLevel, "", format, array);
       }
       catch (Exception ex){
-        LogWithLogger(InfoLevel, "[" + this.GetUserConnectionId() + "|Q-Id]\t[SQL |Cache ] ", "Failed to retrieve the driver's DataSourceInformation: " + StringUtil.Jx(ex), (string[])null);
+        LogWithLogger(InfoLevel, "[" + this.GetUserConnectionId() + "|Q-Id]\t[SQL |Cache ] ", "Failed to retrieve the driver's DataSourceInformation: " + StringUtil.ExceptionMessage(ex), (string[])null);
       }
     }
 
@@ -3297,7 +3297,7 @@ namespace ProviderMetadata {
       annotations.Add(reader.J("DataTypeName"));
       annotations.Add("isSearchable");
       annotations.Add(searchable);
-      ColumnInfo result=new ColumnInfo(reader.Y("Ordinal"), text, text2, text3, text4, dataType, 0, length, reader.Y("NumericPrecision"), reader.Y("NumericScale"), reader.x("IsGeneratedColumn"), true, reader.x("IsHidden"), StringUtil.EW(reader.J("IsNullable"), true), reader.x("IsReadOnly"), keyColumns == null ? reader.x("IsKey") : keyColumns.Contains(text4), reader.x("IsAutoIncrement"), reader.J("Description"), (string)null, (IList<string>)annotations);
+      ColumnInfo result=new ColumnInfo(reader.Y("Ordinal"), text, text2, text3, text4, dataType, 0, length, reader.Y("NumericPrecision"), reader.Y("NumericScale"), reader.x("IsGeneratedColumn"), true, reader.x("IsHidden"), StringUtil.ParseBoolean(reader.J("IsNullable"), true), reader.x("IsReadOnly"), keyColumns == null ? reader.x("IsKey") : keyColumns.Contains(text4), reader.x("IsAutoIncrement"), reader.J("Description"), (string)null, (IList<string>)annotations);
       return result;
     }
 
@@ -3642,7 +3642,7 @@ namespace ProviderMetadata {
         }
       }
       catch (Exception ex){
-        if (!StringUtil.em(StringUtil.Jx(ex), "query does not return results", true)){
+        if (!StringUtil.em(StringUtil.ExceptionMessage(ex), "query does not return results", true)){
           throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.GetMessage(ex));
         }
       }
@@ -4089,7 +4089,7 @@ namespace ProviderMetadata {
         return null;
       }
 
-      if (!StringUtil.EW(this.GetConnectionProperty("validatestoredprocedureparameters"), true)){
+      if (!StringUtil.ParseBoolean(this.GetConnectionProperty("validatestoredprocedureparameters"), true)){
         return new SpParameterInfo[parameters.Size()];
       }
 
@@ -4414,7 +4414,7 @@ namespace ProviderMetadata {
         if (error!=null){
           if (logger!=null){
             args=new string[1];
-            args[0]=StringUtil.Jx(error);
+            args[0]=StringUtil.ExceptionMessage(error);
             logger.Log(ErrorLevel, "[RealDB Batch Manager]", StringUtil.Format("Executing batch is failed. Error: {0}", args));
           }
 

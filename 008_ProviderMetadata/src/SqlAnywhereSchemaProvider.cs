@@ -137,7 +137,7 @@ namespace ProviderMetadata {
 			try {
 				version = GetServerVersion().S;
 			} catch (Exception e) {
-				LogError(RealDbDataAccess.WarningLevel, "[Sql Server] Retrieveing server version is failed. Error:{0}", new string[] { StringUtil.Jx(e) });
+				LogError(RealDbDataAccess.WarningLevel, "[Sql Server] Retrieveing server version is failed. Error:{0}", new string[] { StringUtil.ExceptionMessage(e) });
 			}
 			
 			dataTypes.Add(new TypeInfo() {

@@ -336,7 +336,7 @@ namespace ProviderMetadata
 			}
 			catch (Exception ex)
 			{
-				throw new DataAccessException("[CDC Destination]", "Failed to create the temp table, table: '" + fullName + "', error: " + StringUtil.Jx(ex), ex);
+				throw new DataAccessException("[CDC Destination]", "Failed to create the temp table, table: '" + fullName + "', error: " + StringUtil.ExceptionMessage(ex), ex);
 			}
 		}
 
@@ -457,7 +457,7 @@ namespace ProviderMetadata
 			{
 				// If the handler fails to initialize, the failure is logged and null is returned
 				// instead of throwing, so callers must handle null.
-				this.LogMessage("Creating the SQLServerBulkCopy is failed. Exception: " + StringUtil.Jx(arg), RealDbDataAccess.WarningLevel);
+				this.LogMessage("Creating the SQLServerBulkCopy is failed. Exception: " + StringUtil.ExceptionMessage(arg), RealDbDataAccess.WarningLevel);
 				result = null;
 			}
 			return result;
@@ -666,7 +666,7 @@ namespace ProviderMetadata
 			{
 				num = 1;
 			}
-			ColumnInfo result = new ColumnInfo(resultSet.Y("ordinal_position"), text, text2, text3, text4, systemDataType, 0, num, PrecisionMapper.R(systemDataType, num), resultSet.Y("numeric_scale"), flag2, true, flag3, StringUtil.EW(resultSet.J("is_nullable"), false), readOnly, flag4, flag, (string)null, (string)null, props);
+			ColumnInfo result = new ColumnInfo(resultSet.Y("ordinal_position"), text, text2, text3, text4, systemDataType, 0, num, PrecisionMapper.R(systemDataType, num), resultSet.Y("numeric_scale"), flag2, true, flag3, StringUtil.ParseBoolean(resultSet.J("is_nullable"), false), readOnly, flag4, flag, (string)null, (string)null, props);
 			return result;
 		}
 
@@ -1175,7 +1175,7 @@ namespace ProviderMetadata
 			{
 				this.LogError(RealDbDataAccess.WarningLevel, "[Sql Server] Retrieveing server version is failed. Error:{0}", new string[]
 				{
-					StringUtil.Jx(arg)
+					StringUtil.ExceptionMessage(arg)
 				});
 			}
 			list.Add(new TypeInfo
@@ -2201,7 +2201,7 @@ namespace ProviderMetadata
 						{
 							obj = sqlValue.GetValueAsBool(false);
 							int compensatory = 0;
-							if (StringUtil.EW(P.GetConnectionProperty("replaceinvaliddateswithnull"), false))
+							if (StringUtil.ParseBoolean(P.GetConnectionProperty("replaceinvaliddateswithnull"), false))
 							{
 								compensatory = RealDbDataAccess.InvalidDateReplacement;
 							}

@@ -162,7 +162,7 @@ namespace ProviderMetadata
       // Bit columns always get size 1.
       cw = 1;
     }
-    EvdeFen.Sql.ColumnInfo ey = new EvdeFen.Sql.ColumnInfo(ah.Y("ordinal_position"), bo, bp, bs, bu, dh, 0, cw, PrecisionMapper.R(dh, cw), ah.Y("numeric_scale"), cp, true, cu, ProviderMetadata.StringUtil.EW(ah.J("is_nullable"), false), eh, dw, ch, null, null, ((System.Collections.Generic.IList<string>) ew));
+    EvdeFen.Sql.ColumnInfo ey = new EvdeFen.Sql.ColumnInfo(ah.Y("ordinal_position"), bo, bp, bs, bu, dh, 0, cw, PrecisionMapper.R(dh, cw), ah.Y("numeric_scale"), cp, true, cu, ProviderMetadata.StringUtil.ParseBoolean(ah.J("is_nullable"), false), eh, dw, ch, null, null, ((System.Collections.Generic.IList<string>) ew));
     return ey;
   }
   protected internal override string GetProviderName() {

@@ -404,7 +404,7 @@ namespace ProviderMetadata
                 throw ExceptionFactory.k("Statement", "Failure closing statement. Statement id: {0}, error: {1}", new object[]
                 {
                     id,
-                    StringUtil.Jx(ex)
+                    StringUtil.ExceptionMessage(ex)
                 });
             }
         }

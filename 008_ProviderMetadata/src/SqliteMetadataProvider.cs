@@ -581,7 +581,7 @@ null);
                }
             } catch (Exception ex) {
                this.LogMessage(StringUtil.Format("Setting ParseViaFramework is failed. Error:{0}", new String[]{
-                  StringUtil.Jx(ex)
+                  StringUtil.ExceptionMessage(ex)
                }), RealDbDataAccess.InfoLevel);
             }
          }

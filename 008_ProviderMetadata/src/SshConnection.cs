@@ -337,7 +337,7 @@ namespace ProviderMetadata {
                 }
                 catch (Exception ex) {
                     if ((this.owner.logger != null)) {
-                        this.owner.logger.Log(4, this.owner.logPrefix, (@"SSHChannelData," + StringUtil.Jx(ex)), "TCP", "RECEIVE");
+                        this.owner.logger.Log(4, this.owner.logPrefix, (@"SSHChannelData," + StringUtil.ExceptionMessage(ex)), "TCP", "RECEIVE");
                     }
                 }
             }
@@ -424,7 +424,7 @@ namespace ProviderMetadata {
                 }
                 catch (Exception ex) {
                     if ((this.logger != null)) {
-                        this.logger.Log(4, this.logPrefix, (@"SSHChannelData," + StringUtil.Jx(ex)), "TCP", "RECEIVE");
+                        this.logger.Log(4, this.logPrefix, (@"SSHChannelData," + StringUtil.ExceptionMessage(ex)), "TCP", "RECEIVE");
                     }
                 }
                 return;
@@ -437,7 +437,7 @@ namespace ProviderMetadata {
             }
             catch (Exception ex) {
                 if ((this.logger != null)) {
-                    this.logger.Log(4, this.logPrefix, (@"SSHChannelData," + StringUtil.Jx(ex)), "TCP", "RECEIVE");
+                    this.logger.Log(4, this.logPrefix, (@"SSHChannelData," + StringUtil.ExceptionMessage(ex)), "TCP", "RECEIVE");
                 }
             }
         }

@@ -107,7 +107,7 @@ namespace ProviderMetadata
         /// <summary>
         /// true/false, yes/no, on/off or 1/0, ignoring case; anything else gives the default.
         /// </summary>
-        internal static bool EW(object value, bool defaultValue)
+        internal static bool ParseBoolean(object value, bool defaultValue)
         {
             if (value is bool)
                 return (bool)value;
@@ -123,7 +123,7 @@ namespace ProviderMetadata
 
         internal static bool EE(string value, bool defaultValue)
         {
-            return EW(value, defaultValue);
+            return ParseBoolean(value, defaultValue);
         }
 
         /// <summary>The value as invariant text.</summary>
@@ -156,19 +156,19 @@ namespace ProviderMetadata
         }
 
         /// <summary>The message of the error.</summary>
-        internal static string Jx(Exception e)
+        internal static string ExceptionMessage(Exception e)
         {
             return e == null ? "" : e.Message;
         }
 
         internal static string GetMessage(Exception e)
         {
-            return Jx(e);
+            return ExceptionMessage(e);
         }
 
         internal static bool ToBoolean(string value, bool defaultValue)
         {
-            return EW(value, defaultValue);
+            return ParseBoolean(value, defaultValue);
         }
 
         internal static bool IsEmpty(string value)

@@ -107,7 +107,7 @@ namespace ProviderMetadata {
             if ((parameterNames != null) && (parameterNames.J() > 0)) {
                 for (int i = 0; i < parameterNames.J(); i++) {
                     var name = (string)parameterNames.Y(i);
-                    var isRequired = StringUtil.EW(GetAnnotationValue(entity, "odata:prequired", i), false);
+                    var isRequired = StringUtil.ParseBoolean(GetAnnotationValue(entity, "odata:prequired", i), false);
                     var description = GetAnnotationValue(entity, "odata:pdescription", i);
                     var mode = GetAnnotationValue(entity, "odata:pmode", i);
                     var defaultValue = GetAnnotationValue(entity, "odata:pdefault", i);
@@ -176,8 +176,8 @@ namespace ProviderMetadata {
                 var typeInfo = new string[] { null, null };
                 for (int i = 0; i < columns.J(); i++) {
                     var columnName = ODataTools.FE((string)columns.Y(i));
-                    var isKey = StringUtil.EW(GetAnnotationValue(entity, "odata:iskey", i), false);
-                    var isNullable = StringUtil.EW(GetAnnotationValue(entity, "odata:isnullable", i), true);
+                    var isKey = StringUtil.ParseBoolean(GetAnnotationValue(entity, "odata:iskey", i), false);
+                    var isNullable = StringUtil.ParseBoolean(GetAnnotationValue(entity, "odata:isnullable", i), true);
                     var dataType = GetAnnotationValue(entity, "odata:cdatatype", i);
                     var size = StringUtil.ToInt(GetAnnotationValue(entity, "odata:csize", i), -1);
                     var description = GetAnnotationValue(entity, "odata:cdescription", i);

@@ -80,7 +80,7 @@ namespace ProviderMetadata {
                 }
                 catch (Exception ex) {
                     if ((this.logger != null)) {
-                        this.logger.Log(4, "SSLServerCert File", StringUtil.Jx(ex), "TCP", "");
+                        this.logger.Log(4, "SSLServerCert File", StringUtil.ExceptionMessage(ex), "TCP", "");
                     }
                 }
             }
@@ -105,7 +105,7 @@ namespace ProviderMetadata {
                 }
                 catch (Exception ex) {
                     if ((this.logger != null)) {
-                        this.logger.Log(4, "SSLServerCert Encoded", StringUtil.Jx(ex), "TCP", "");
+                        this.logger.Log(4, "SSLServerCert Encoded", StringUtil.ExceptionMessage(ex), "TCP", "");
                     }
                 }
             }
@@ -114,7 +114,7 @@ namespace ProviderMetadata {
             }
             catch (Exception ex) {
                 if ((this.logger != null)) {
-                    this.logger.Log(4, "SSLServerCACert", StringUtil.Jx(ex), "TCP", "");
+                    this.logger.Log(4, "SSLServerCACert", StringUtil.ExceptionMessage(ex), "TCP", "");
                 }
             }
         }
@@ -301,7 +301,7 @@ namespace ProviderMetadata {
                         this.lastError = ((DataAccessException)(ex));
                     }
                     else {
-                        this.lastError = new DataAccessException(null, StringUtil.Jx(ex), ex);
+                        this.lastError = new DataAccessException(null, StringUtil.ExceptionMessage(ex), ex);
                     }
                 }
                 return;
@@ -320,7 +320,7 @@ namespace ProviderMetadata {
                     this.lastError = ((DataAccessException)(ex));
                 }
                 else {
-                    this.lastError = new DataAccessException(null, StringUtil.Jx(ex), ex);
+                    this.lastError = new DataAccessException(null, StringUtil.ExceptionMessage(ex), ex);
                 }
             }
         }

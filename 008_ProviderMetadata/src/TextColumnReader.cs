@@ -1311,7 +1311,7 @@ namespace ProviderMetadata
 			{
 				settings.Tr("oauthclientid", source.sA());
 			}
-			request.Q = StringUtil.EW(settings.BB("iscdataapp"), StringUtil.EW(settings.BB("UseEvdeFenCallback"), false));
+			request.Q = StringUtil.ParseBoolean(settings.BB("iscdataapp"), StringUtil.ParseBoolean(settings.BB("UseEvdeFenCallback"), false));
 			if (StringUtil.EqualsIgnoreCase(grantType, "SAML_1"))
 			{
 				// User and password already in the settings take precedence over connection
@@ -1452,7 +1452,7 @@ namespace ProviderMetadata
 				((AuthRequestBase)request).j = source.sw();
 				request.a = source.sN();
 			}
-			request.Q = StringUtil.EW(settings.BB("iscdataapp"), StringUtil.EW(settings.BB("UseEvdeFenCallback"), false));
+			request.Q = StringUtil.ParseBoolean(settings.BB("iscdataapp"), StringUtil.ParseBoolean(settings.BB("UseEvdeFenCallback"), false));
 			// With no prompt configured, the account chooser is requested.
 			connectionProperty = settings.BB("prompt");
 			if (StringUtil.BH(connectionProperty))

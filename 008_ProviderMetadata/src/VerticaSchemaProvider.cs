@@ -348,7 +348,7 @@ namespace ProviderMetadata {
                     errorText = "Failed to retrieve the source table schema";
                     string providerName = this.GetProviderName();
                     string format = "Failed to merge temp table '{0}' to table '{1}'. Error message: [{2}].";
-                    string detail = error != null ? ProviderMetadata.StringUtil.Jx(error) : errorText;
+                    string detail = error != null ? ProviderMetadata.StringUtil.ExceptionMessage(error) : errorText;
 
                     throw ErrorFormatter2.S(providerName, format, source.GetFullName(), this.BuildTableName(targetTable), detail);
                 }
@@ -360,7 +360,7 @@ namespace ProviderMetadata {
                 Exception caught = ex;
                 string providerName = this.GetProviderName();
                 string format = "Failed to merge temp table '{0}' to table '{1}'. Error message: [{2}].";
-                string detail = ProviderMetadata.StringUtil.Jx(caught);
+                string detail = ProviderMetadata.StringUtil.ExceptionMessage(caught);
                 throw ErrorFormatter2.S(providerName, format, source.GetFullName(), this.BuildTableName(targetTable), detail);
             }
         }
