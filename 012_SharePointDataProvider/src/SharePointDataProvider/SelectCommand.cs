@@ -170,7 +170,7 @@ namespace SharePointDataProvider
             // OnResultReceived appends to pendingBatch, so it is cleared first to keep rows from an
             // earlier call out of this page.
             pendingBatch.Clear();
-            ((DefinitionRegistrar)(object)context).Go((IOperation)new SelectListItemsOperation(), requestParams, (IResultSink)this);
+            context.Go(new SelectListItemsOperation(), requestParams, this);
             this.FetchRows();
         }
 
@@ -535,7 +535,7 @@ namespace SharePointDataProvider
                     throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(ex));
                 }
                 requestParams.SetValue("itemid", itemId);
-                ((DefinitionRegistrar)(object)context).aT((IOperation)new UpdateItemOperation(), requestParams);
+                context.aT(new UpdateItemOperation(), requestParams);
             }
             else
             {
@@ -642,7 +642,7 @@ namespace SharePointDataProvider
                 requestParams.SetValue("viewid", idParts[1]);
             }
             pendingBatch.Clear();
-            ((DefinitionRegistrar)(object)context).Go(CreateViewOperation(operationName), requestParams, (IResultSink)this);
+            context.Go(CreateViewOperation(operationName), requestParams, this);
             // The LIMIT is read only after the call and only when it can be evaluated. It stays -1
             // otherwise.
             if (!(queryParser == null || queryParser.GetSelect() == null || queryParser.GetSelect().GetLimitExpr() == null || !queryParser.GetSelect().GetLimitExpr().IsEvaluatable()))
@@ -688,7 +688,7 @@ namespace SharePointDataProvider
         public void Connect(RequestContext context, ConnectionParameters parameters)
         {
             base.connection = (ConnectionInfo)context.GetNamedObject("connection");
-            ((DefinitionRegistrar)(object)context).Go((IOperation)new CookieSignInOperation(), parameters, (IResultSink)this);
+            context.Go(new CookieSignInOperation(), parameters, this);
             try
             {
                 // Only the first returned row is used. An empty result leaves authCookie and
@@ -744,7 +744,7 @@ namespace SharePointDataProvider
                 throw new SqlStateException("07007", "SharePointException", ExceptionFactory.FormatMessage("Both a List and an ColumnName must be specified to return GetValidTerms."));
             }
             pendingBatch.Clear();
-            ((DefinitionRegistrar)(object)context).Go((IOperation)new ListItemsOperation(), requestParams, (IResultSink)this);
+            context.Go(new ListItemsOperation(), requestParams, this);
             termStoreId = "";
             termSetId = "";
             anchorId = "";
@@ -784,7 +784,7 @@ namespace SharePointDataProvider
                 }
                 requestParams.SetValue("lcid", context.GetInputValue("localeid"));
                 pendingBatch.Clear();
-                ((DefinitionRegistrar)(object)context).Go((IOperation)new ChildTermsOperation(), requestParams, (IResultSink)this);
+                context.Go(new ChildTermsOperation(), requestParams, this);
                 CopyValidTerms();
             }
         }
@@ -835,7 +835,7 @@ namespace SharePointDataProvider
                 throw ExceptionFactory.Create("SharePoint Exception", "The ObjectName must be specified.", new string[0]);
             }
             requestParams.SetValue("listName", objectName);
-            ((DefinitionRegistrar)(object)context).Go((IOperation)new RoleAssignmentsOperation(), requestParams, (IResultSink)assignments);
+            context.Go(new RoleAssignmentsOperation(), requestParams, assignments);
             // For each assignment, the member and its role bindings are fetched with two separate
             // calls. Both calls reuse requestParams, so values from the previous assignment are
             // overwritten.
@@ -850,12 +850,12 @@ namespace SharePointDataProvider
                     throw ExceptionFactory.Create("SharePoint Exception", "The member URI of the Role Assignment does not find.");
                 }
                 requestParams.SetValue("MemberDeferred", assignment.GetValue("MemberDeferred"));
-                ((DefinitionRegistrar)(object)context).Go((IOperation)new RoleAssignmentMemberOperation(), requestParams, (IResultSink)collector);
+                context.Go(new RoleAssignmentMemberOperation(), requestParams, collector);
                 // LoadMember must run before the roles call. It empties the pending list, so
                 // CollectRoles receives only the role rows.
                 collector.LoadMember();
                 requestParams.SetValue("roledefinitionbindingsdeferred", assignment.GetValue("roledefinitionbindingsdeferred"));
-                ((DefinitionRegistrar)(object)context).Go((IOperation)new RoleDefinitionBindingsOperation(), requestParams, (IResultSink)collector);
+                context.Go(new RoleDefinitionBindingsOperation(), requestParams, collector);
                 collector.CollectRoles();
                 context.SetOutputValue("MemberID", collector.member.s("id"));
                 context.SetOutputValue("Mask", collector.GetPermissionMask());
