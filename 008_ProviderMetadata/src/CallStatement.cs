@@ -1,6 +1,6 @@
 namespace ProviderMetadata
 {
-    internal sealed class CallStatement : SqlStatement2
+    internal sealed class CallStatement : TextCommand
     {
         public CallStatement()
         {

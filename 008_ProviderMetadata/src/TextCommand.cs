@@ -3,9 +3,9 @@ using EvdeFen.Sql;
 
 namespace ProviderMetadata
 {
-    internal class SqlStatement2
+    internal class TextCommand
     {
-        public SqlStatement2()
+        public TextCommand()
         {
             this.parameters = new ExpressionList<StatementParameter>();
         }
