@@ -868,7 +868,7 @@ namespace ProviderMetadata
             try
             {
                 byte packetLen4 = 1;
-                PacketStream2 src = mSession.W();
+                PacketInputStream src = mSession.W();
                 byte[] startEvent = src.V(false);
                 int sourceLen = startEvent.Length;
 
