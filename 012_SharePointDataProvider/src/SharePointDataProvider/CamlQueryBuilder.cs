@@ -24,7 +24,7 @@ namespace SharePointDataProvider {
 			int count, i;
 			ColumnInfo selectInfo;
 			string result;
-			if (StringSlicer.t(queryType, CamlQueryType)) {
+			if (StringSlicer.EqualsIgnoreCase(queryType, CamlQueryType)) {
 				query = "";
 				where = "";
 				orderBy = "";
@@ -74,7 +74,7 @@ namespace SharePointDataProvider {
 					query = "<Query>" + where + orderBy + "</Query>";
 				}
 				result = query;
-			} else if (StringSlicer.t(queryType, SelectColumnsQueryType)) {
+			} else if (StringSlicer.EqualsIgnoreCase(queryType, SelectColumnsQueryType)) {
 				selectBuilder = new CamlBuilder();
 				if (statement != null && statement.GetColumns() != null) {
 					selectColumns = statement.GetColumns();
@@ -156,7 +156,7 @@ namespace SharePointDataProvider {
 			} else {
 				customOp = criteria.GetCustomOp();
 				if (!StringHelper.IsNullOrEmpty(customOp)) {
-					if (StringSlicer.t(customOp, "BEGINSWITH")) {
+					if (StringSlicer.EqualsIgnoreCase(customOp, "BEGINSWITH")) {
 						camlOperator = "BeginsWith";
 					} else {
 						// Unrecognised operators return null, so the caller drops the criterion
@@ -408,7 +408,7 @@ namespace SharePointDataProvider {
 						if (dataType.Contains("(") && dataType.EndsWith(")")) {
 							// For a calculated column the inner result type is used. For example,
 							// "calculated(number)" becomes "number".
-							dataType = StringSlicer.p(dataType, dataType.IndexOf("(") + 1, dataType.IndexOf(")"));
+							dataType = StringSlicer.SubstringBetween(dataType, dataType.IndexOf("(") + 1, dataType.IndexOf(")"));
 						} else {
 							dataType = "Calculated";
 						}

@@ -294,7 +294,7 @@ namespace SharePointDataProvider {
         bool IsTitleColumn(string a) {
             bool f = false;
             for (int k = 0;k < titleColumnNames.Length; k++) {
-                f |= StringSlicer.t(a, titleColumnNames[k]);
+                f |= StringSlicer.EqualsIgnoreCase(a, titleColumnNames[k]);
             }
             return f;
         }
@@ -306,7 +306,7 @@ namespace SharePointDataProvider {
         bool IsTitleColumnWithInternalName(string a, string f) {
             bool k = false;
             for (int l = 0;l < titleColumnNames.Length; l++) {
-                k |= StringSlicer.t(a, titleColumnNames[l]) && StringSlicer.t(f, titleInternalNames[l]);
+                k |= StringSlicer.EqualsIgnoreCase(a, titleColumnNames[l]) && StringSlicer.EqualsIgnoreCase(f, titleInternalNames[l]);
             }
             return k;
         }

@@ -184,7 +184,7 @@ namespace SharePointDataProvider {
 				select = U.GetQuery().GetSelect();
 				tableName = select.GetTableName();
 				foreach (string excluded in tables) {
-					if (StringSlicer.t(tableName, excluded)) {
+					if (StringSlicer.EqualsIgnoreCase(tableName, excluded)) {
 						return true;
 					}
 				}

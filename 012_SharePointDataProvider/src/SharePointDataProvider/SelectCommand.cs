@@ -249,14 +249,14 @@ namespace SharePointDataProvider
                             {
                                 if (value.IndexOf(";#") > 0)
                                 {
-                                    value = StringSlicer.u(value, value.IndexOf(";#") + 2);
+                                    value = StringSlicer.SubstringFrom(value, value.IndexOf(";#") + 2);
                                 }
                             }
                             else if (createIdColumns && (dataType.Equals("user_id") || dataType.Equals("lookup_id") || dataType.Equals("taxonomyfieldtype_id") || dataType.Equals("lookupmulti_id")))
                             {
                                 if (value.IndexOf(";#") > 0)
                                 {
-                                    value = StringSlicer.p(value, 0, value.IndexOf(";#"));
+                                    value = StringSlicer.SubstringBetween(value, 0, value.IndexOf(";#"));
                                     if (!StringHelper.xb(value))
                                     {
                                         value = null;
@@ -271,7 +271,7 @@ namespace SharePointDataProvider
                             {
                                 if (value.IndexOf(";#") > 0)
                                 {
-                                    value = StringSlicer.u(value, value.IndexOf(";#") + 2);
+                                    value = StringSlicer.SubstringFrom(value, value.IndexOf(";#") + 2);
                                 }
                             }
                             // Each SQL column is written at its own index. MapSpecialColumn then

@@ -1363,7 +1363,7 @@ namespace SharePointDataProvider {
       }
 
       if (value.IndexOf("-") < 0 && value.Length > 8) {
-        value = StringSlicer.p(value, 0, 4) + "-" + StringSlicer.p(value, 4, 6) + "-" + StringSlicer.p(value, 6, 8) + StringSlicer.u(value, 8);
+        value = StringSlicer.SubstringBetween(value, 0, 4) + "-" + StringSlicer.SubstringBetween(value, 4, 6) + "-" + StringSlicer.SubstringBetween(value, 6, 8) + StringSlicer.SubstringFrom(value, 8);
       }
 			
 			try {
@@ -1511,8 +1511,8 @@ namespace SharePointDataProvider {
           strippedUrl = StringHelper.nq(fileUrl);
           upperUrl = strippedUrl.ToUpper();
           location = new SiteLocation();
-          location.y = StringSlicer.u(strippedUrl, (upperUrl.IndexOf(subUrl.ToUpper()) + subUrl.Length) + 1);
-          location.w = StringSlicer.p(strippedUrl, 0, upperUrl.IndexOf(subUrl.ToUpper()));
+          location.y = StringSlicer.SubstringFrom(strippedUrl, (upperUrl.IndexOf(subUrl.ToUpper()) + subUrl.Length) + 1);
+          location.w = StringSlicer.SubstringBetween(strippedUrl, 0, upperUrl.IndexOf(subUrl.ToUpper()));
           location.u = subUrl;
       } else {
         if (subUrl.Contains("/")) {
@@ -1682,11 +1682,11 @@ namespace SharePointDataProvider {
         return value;
       }
       
-      string text = StringHelper.qf(StringSlicer.p(value, 0, 1));
+      string text = StringHelper.qf(StringSlicer.SubstringBetween(value, 0, 1));
       
       string text2 = "";
       if (value.Length > 1) {
-        text2 = StringHelper.qR(StringSlicer.u(value, 1));
+        text2 = StringHelper.qR(StringSlicer.SubstringFrom(value, 1));
       }
 
       return text + text2;

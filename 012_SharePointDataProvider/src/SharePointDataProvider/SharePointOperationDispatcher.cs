@@ -210,8 +210,8 @@ namespace SharePointDataProvider
             // gives table "Docs" and folder "Sub", while "/Docs" and "Docs/" stay unsplit.
             if (tableName.IndexOf("/") > 0 && tableName.IndexOf("/") < tableName.Length - 1)
             {
-                folderName = StringSlicer.u(tableName, tableName.IndexOf("/") + 1);
-                tableName = StringSlicer.p(tableName, 0, tableName.IndexOf("/"));
+                folderName = StringSlicer.SubstringFrom(tableName, tableName.IndexOf("/") + 1);
+                tableName = StringSlicer.SubstringBetween(tableName, 0, tableName.IndexOf("/"));
             }
 
             if (!StringHelper.IsNullOrEmpty(tableName))
@@ -231,9 +231,9 @@ namespace SharePointDataProvider
                             // The library's own path is taken from its default view url, so
                             // "/sites/a/Shared Documents/Forms/AllItems.aspx" becomes "Shared
                             // Documents" once the last segment is kept.
-                            tableName = StringSlicer.p(defaultViewUrl, 1, defaultViewUrl.IndexOf("/Forms"));
+                            tableName = StringSlicer.SubstringBetween(defaultViewUrl, 1, defaultViewUrl.IndexOf("/Forms"));
                             if (tableName.IndexOf("/") > -1 && !tableName.EndsWith("/"))
-                                tableName = StringSlicer.u(tableName, tableName.LastIndexOf("/") + 1);
+                                tableName = StringSlicer.SubstringFrom(tableName, tableName.LastIndexOf("/") + 1);
                             if (folderName.Length > 0)
                             {
                                 tableName = tableName + "/" + folderName;

@@ -224,7 +224,7 @@ entry.Name);
                 string errorDescription = errorText;
                 // The Result ID has the form "<id>,<command>", so the text before the first comma
                 // is kept; for example "3,Update" gives "3".
-                string id = StringSlicer.p(methodId, 0, methodId.IndexOf(","));
+                string id = StringSlicer.SubstringBetween(methodId, 0, methodId.IndexOf(","));
                 ConnectionParameters record = RecordFactory.A();
                 record.Jf(true);
                 ValueList values = new ValueList();
@@ -299,7 +299,7 @@ info.GetDataType());
                 int index = value.IndexOf(";#");
                 if (index >= 0)
                 {
-                    value = StringSlicer.p(value, 0, index + 2);
+                    value = StringSlicer.SubstringBetween(value, 0, index + 2);
                 }
             }
             return value;
@@ -312,7 +312,7 @@ info.GetDataType());
         {
             if (path.Contains("/"))
             {
-                path = StringSlicer.p(path, path.LastIndexOf('/') + 1, path.Length);
+                path = StringSlicer.SubstringBetween(path, path.LastIndexOf('/') + 1, path.Length);
             }
             return path;
         }
@@ -324,7 +324,7 @@ info.GetDataType());
             string parent;
             if (!(ExceptionHelper.IsNullOrEmpty(path) || !path.Contains("/")))
             {
-                parent = StringSlicer.p(path, 0, path.LastIndexOf("/"));
+                parent = StringSlicer.SubstringBetween(path, 0, path.LastIndexOf("/"));
             }
             else
             {

@@ -8,19 +8,19 @@ namespace SharePointDataProvider
     internal static class StringSlicer
     {
         /// <summary>The characters from begin up to (not including) end.</summary>
-        public static string p(string s, int begin, int end)
+        public static string SubstringBetween(string s, int begin, int end)
         {
             return s.Substring(begin, end - begin);
         }
 
         /// <summary>The characters from begin to the end.</summary>
-        public static string u(string s, int begin)
+        public static string SubstringFrom(string s, int begin)
         {
             return s.Substring(begin);
         }
 
         /// <summary>Whether the two strings are equal, ignoring case.</summary>
-        public static bool t(string a, string b)
+        public static bool EqualsIgnoreCase(string a, string b)
         {
             return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
         }

@@ -125,7 +125,7 @@ namespace SharePointDataProvider
 				foreach (ConnectionParameters resourceDef in resourceDefs)
 				{
 					string resourceType = resourceDef.GetValue("info:type");
-					if (resourceType != null && (StringSlicer.t(resourceType, "data") || StringSlicer.t(resourceType, "input")))
+					if (resourceType != null && (StringSlicer.EqualsIgnoreCase(resourceType, "data") || StringSlicer.EqualsIgnoreCase(resourceType, "input")))
 					{
 						AddColumnDefinition(handlerContext, tableName,
 							resourceDef.GetValue("info:name"),
