@@ -128,7 +128,7 @@ namespace SharePointDataProvider
 					try {
 						conn.SetConnectionProperty("_ssoCookie", cookieConnector.authCookie);
 					} catch (Exception e) {
-						throw new ConnectorException("500", StringHelper.wv(e));
+						throw new ConnectorException("500", StringHelper.GetMessage(e));
 					}
 				} else {
 					ar.SetValue("header:name", "Cookie");

@@ -226,7 +226,7 @@ internal class CacheProvider : SqlStatementHandler
 		}
 		catch (System.Exception ex)
 		{
-			throw new System.Exception(StringHelper.wv(ex));
+			throw new System.Exception(StringHelper.GetMessage(ex));
 		}
 		if (StringHelper.IsNullOrEmpty(spec.f))
 		{
@@ -345,9 +345,9 @@ internal class CacheProvider : SqlStatementHandler
 		Monitor.Enter(obj = openTransactions, ref lockTaken);
 		try
 		{
-			// Transaction ids are keyed through StringHelper.qf, so open, commit, rollback and
+			// Transaction ids are keyed through StringHelper.ToUpper, so open, commit, rollback and
 			// lookup must all use the same key form or a transaction could not be found again.
-			string ptrKey = StringHelper.qf(transactionId);
+			string ptrKey = StringHelper.ToUpper(transactionId);
 			if (openTransactions.ContainsKey(ptrKey))
 			{
 				throw ErrorMessages.B("ExecutionException", "Transaction [{0}] is already open.", new object[1] { transactionId });
@@ -384,7 +384,7 @@ internal class CacheProvider : SqlStatementHandler
 		Monitor.Enter(obj = openTransactions, ref lockTaken);
 		try
 		{
-			string text = StringHelper.qf(transactionId);
+			string text = StringHelper.ToUpper(transactionId);
 			EvdeFen.Sql.IDataAccess iDataAccess;
 			if (openTransactions.ContainsKey(text))
 			{
@@ -425,7 +425,7 @@ internal class CacheProvider : SqlStatementHandler
 		Monitor.Enter(obj = openTransactions, ref lockTaken);
 		try
 		{
-			string text = StringHelper.qf(transactionId);
+			string text = StringHelper.ToUpper(transactionId);
 			EvdeFen.Sql.IDataAccess iDataAccess;
 			if (openTransactions.ContainsKey(text))
 			{
@@ -488,7 +488,7 @@ internal class CacheProvider : SqlStatementHandler
 		{
 			if (P != null)
 			{
-				P.Log(1, "[" + base.t.tt() + "|Q-Id]\t[SQL |Transc] ", "Error: " + StringHelper.wv(ex), "SQL ", "Transc");
+				P.Log(1, "[" + base.t.tt() + "|Q-Id]\t[SQL |Transc] ", "Error: " + StringHelper.GetMessage(ex), "SQL ", "Transc");
 			}
 			throw;
 		}
@@ -567,7 +567,7 @@ internal class CacheProvider : SqlStatementHandler
 			if (filterColumns && !hasJoins)
 			{
 				EvdeFen.Sql.SqlTable table = cacheStatement.GetTable();
-				string key = StringHelper.qR(table.GetFullName());
+				string key = StringHelper.TrimOrEmpty(table.GetFullName());
 				// Source column lists are cached per table for this provider instance, so a
 				// repeated cache of the same table does not query the metadata again.
 				if (!columnCaches.ContainsKey(key))
@@ -660,7 +660,7 @@ internal class CacheProvider : SqlStatementHandler
 		{
 			if (P != null)
 			{
-				P.Log(0, "[" + base.t.tt() + "|Q-Id]\t[META|Cache ] ", "Cache failed: " + StringHelper.wv(ex), "META", "Cache ");
+				P.Log(0, "[" + base.t.tt() + "|Q-Id]\t[META|Cache ] ", "Cache failed: " + StringHelper.GetMessage(ex), "META", "Cache ");
 			}
 			throw;
 		}
@@ -726,7 +726,7 @@ internal class CacheProvider : SqlStatementHandler
 		{
 			if (P != null)
 			{
-				P.Log(0, "[" + base.t.tt() + "|Q-Id]\t[META|Cache ] ", "Delete from Cache failed: " + StringHelper.wv(ex), "META", "Cache ");
+				P.Log(0, "[" + base.t.tt() + "|Q-Id]\t[META|Cache ] ", "Delete from Cache failed: " + StringHelper.GetMessage(ex), "META", "Cache ");
 			}
 			throw;
 		}
@@ -803,7 +803,7 @@ internal class CacheProvider : SqlStatementHandler
 	{
 		if (!StringHelper.IsNullOrEmpty(transactionId))
 		{
-			string ptrKey = StringHelper.qf(transactionId);
+			string ptrKey = StringHelper.ToUpper(transactionId);
 			bool lockTaken = false;
 			StringMap<string, EvdeFen.Sql.IDataAccess> obj;
 			Monitor.Enter(obj = openTransactions, ref lockTaken);
@@ -860,7 +860,7 @@ internal class CacheProvider : SqlStatementHandler
 				{
 					if (P != null)
 					{
-						P.Log(3, "[" + base.t.tt() + "|Q-Id]\t[{1}|{2}]", " Unable to get the identifier pattern to normalize the column name, error: {0}", new string[] { StringHelper.wv(ex), "META", "Cache " }, "META", "Cache ");
+						P.Log(3, "[" + base.t.tt() + "|Q-Id]\t[{1}|{2}]", " Unable to get the identifier pattern to normalize the column name, error: {0}", new string[] { StringHelper.GetMessage(ex), "META", "Cache " }, "META", "Cache ");
 					}
 				}
 				finally
@@ -918,7 +918,7 @@ internal class CacheProvider : SqlStatementHandler
 		if (rowCounter.I != null)
 		{
 			row.Add("");
-			row.Add(StringHelper.wv(rowCounter.I));
+			row.Add(StringHelper.GetMessage(rowCounter.I));
 		}
 		else
 		{

@@ -141,8 +141,8 @@ namespace SharePointDataProvider {
                     }
                     bo.SetValue("BaseCatalogName", this.connection.GetCatalogName());
                     bo.SetValue("BaseSchemaName", this.connection.GetSchemaName());
-                    bo.SetValue("hidden", StringHelper.qa(be));
-                    bo.SetValue("other:frombasetype", StringHelper.qa(bf));
+                    bo.SetValue("hidden", StringHelper.ToBooleanText(be));
+                    bo.SetValue("other:frombasetype", StringHelper.ToBooleanText(bf));
                     bo.SetValue("other:datasourcedatatype", bb.GetValue("type"));
                     bo.SetValue("other:displayname", bk);
                     // In a document library FileRef is reported as the key, since it identifies
@@ -151,14 +151,14 @@ namespace SharePointDataProvider {
                         bo.SetValue("IsKey", "true");
                     }
                     else {
-                        bo.SetValue("IsKey", StringHelper.qa(bc));
+                        bo.SetValue("IsKey", StringHelper.ToBooleanText(bc));
                     }
                     // The basename field is reported as writable whatever its readonly flag says.
                     if (StringHelper.EqualsIgnoreCase("basename", bm)) {
                         bo.SetValue("IsReadOnly", "false");
                     }
                     else {
-                        bo.SetValue("IsReadOnly", StringHelper.qa(StringHelper.ToBoolean(bb.GetValue("readonly"), false)));
+                        bo.SetValue("IsReadOnly", StringHelper.ToBooleanText(StringHelper.ToBoolean(bb.GetValue("readonly"), false)));
                     }
                     bo.SetValue("internalcolumnname", bm);
                     bo.SetValue("ColumnName", bk);
@@ -202,7 +202,7 @@ namespace SharePointDataProvider {
                     if (a.ToLower().Equals("pages") && (StringHelper.nd(bk).ToLower().Equals("page_content") || StringHelper.nd(bk).ToLower().Equals("publishingpagecontent"))) {
                         bo.SetValue("ColumnSize", "10000");
                     }
-                    bo.SetValue("IsNullable", StringHelper.qa(!bc));
+                    bo.SetValue("IsNullable", StringHelper.ToBooleanText(!bc));
                     k.Add(bo);
                     // Columns are grouped by display name so that duplicates can be renamed after
                     // every field has been seen.
@@ -222,18 +222,18 @@ namespace SharePointDataProvider {
                         bk += "_ID";
                         bo.SetValue("BaseCatalogName", this.connection.GetCatalogName());
                         bo.SetValue("BaseSchemaName", this.connection.GetSchemaName());
-                        bo.SetValue("hidden", StringHelper.qa(be));
-                        bo.SetValue("other:frombasetype", StringHelper.qa(bf));
+                        bo.SetValue("hidden", StringHelper.ToBooleanText(be));
+                        bo.SetValue("other:frombasetype", StringHelper.ToBooleanText(bf));
                         bo.SetValue("other:datasourcedatatype", bb.GetValue("type") + "_id");
                         bo.SetValue("other:displayname", bk);
                         bo.SetValue("Filterable", bb.GetValue("filterable"));
-                        bo.SetValue("IsKey", StringHelper.qa(bc));
-                        bo.SetValue("IsReadOnly", StringHelper.qa(StringHelper.ToBoolean(bb.GetValue("readonly"), false)));
+                        bo.SetValue("IsKey", StringHelper.ToBooleanText(bc));
+                        bo.SetValue("IsReadOnly", StringHelper.ToBooleanText(StringHelper.ToBoolean(bb.GetValue("readonly"), false)));
                         bo.SetValue("internalcolumnname", bm);
                         bo.SetValue("ColumnName", bk);
                         bo.SetValue("Description", "The id value of " + bm + ".");
                         bo.SetValue("DataTypeName", "int");
-                        bo.SetValue("IsNullable", StringHelper.qa(!bc));
+                        bo.SetValue("IsNullable", StringHelper.ToBooleanText(!bc));
                         k.Add(bo);
                         if (l.l(bk) == null) {
                             ItemList<ConnectionParameters> bq = new ItemList<ConnectionParameters>();

@@ -32,7 +32,7 @@ namespace SharePointDataProvider
 					throw new ConnectorException(httpReqData.e().ToString(), "The current user could not be read: " + response);
 				}
 			} catch (System.Net.WebException e) {
-				throw new ConnectorException("500", StringHelper.wv(e));
+				throw new ConnectorException("500", StringHelper.GetMessage(e));
 			}
 		}
 

@@ -40,7 +40,7 @@ namespace SharePointDataProvider
 		
 		protected internal override string GetDefaultSchema()
 		{
-			string schema = StringHelper.qR(this.GetDataConnection().GetConnectionProperty("schema"));
+			string schema = StringHelper.TrimOrEmpty(this.GetDataConnection().GetConnectionProperty("schema"));
 			return schema;
 		}
 	}

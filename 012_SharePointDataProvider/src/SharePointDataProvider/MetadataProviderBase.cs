@@ -29,7 +29,7 @@ namespace SharePointDataProvider
                 ApplyOptions(columnArgs);
                 request.SetOutputValue("columnname", column.H);
                 request.SetOutputValue("other:datasourcedatatype", column.Type);
-                request.SetOutputValue("iskey", StringHelper.qa(column.A));
+                request.SetOutputValue("iskey", StringHelper.ToBooleanText(column.A));
                 request.SetOutputValue("other:internalcolumnname", column.H);
                 request.SetOutputValue("TableName", tableName);
                 request.SetOutputValue("DataTypeName", HandlerBase.y(TypeMapper.s(column.Type)));

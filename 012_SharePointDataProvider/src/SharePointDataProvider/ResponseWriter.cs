@@ -47,7 +47,7 @@ namespace SharePointDataProvider
                 {
                     continue;
                 }
-                output.SetValue(field.Key, field.Value is bool ? StringHelper.qa((bool)field.Value) : System.Convert.ToString(field.Value, CultureInfo.InvariantCulture));
+                output.SetValue(field.Key, field.Value is bool ? StringHelper.ToBooleanText((bool)field.Value) : System.Convert.ToString(field.Value, CultureInfo.InvariantCulture));
             }
             if (handler != null)
             {

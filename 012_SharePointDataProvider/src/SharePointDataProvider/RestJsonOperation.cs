@@ -86,7 +86,7 @@ namespace SharePointDataProvider
                 {
                     if (field.Value != null && !(field.Value is object[]))
                     {
-                        context.SetOutputValue(field.Key, field.Value is bool ? StringHelper.qa((bool)field.Value) : System.Convert.ToString(field.Value, CultureInfo.InvariantCulture));
+                        context.SetOutputValue(field.Key, field.Value is bool ? StringHelper.ToBooleanText((bool)field.Value) : System.Convert.ToString(field.Value, CultureInfo.InvariantCulture));
                     }
                 }
                 else if (child.TryGetValue("__deferred", out value) && value is IDictionary<string, object>)

@@ -54,7 +54,7 @@ namespace SharePointDataProvider
             foreach (SqlColumn column in columnCollection)
             {
                 if (column is SqlWildcardColumn) { wildcardSelect = true; }
-                else if (column is SqlGeneralColumn) { selectedColumnList.Add((StringHelper.qR(column.GetColumnName()))); }
+                else if (column is SqlGeneralColumn) { selectedColumnList.Add((StringHelper.TrimOrEmpty(column.GetColumnName()))); }
             }
 
             string tableName = table.GetName();
@@ -114,7 +114,7 @@ namespace SharePointDataProvider
                 foreach (EvdeFen.Sql.ColumnInfo info in infos)
                 {
                     String dataSource = StringHelper.qd(info.GetExtraInfo("internalcolumnname"), info.GetColumnName());
-                    String internalname = StringHelper.qR(dataSource);
+                    String internalname = StringHelper.TrimOrEmpty(dataSource);
                     //Column_Name may not unique currently.
                     if (headerMapping.ContainsKey(internalname))
                     {

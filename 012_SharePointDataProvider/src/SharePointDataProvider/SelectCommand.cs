@@ -193,7 +193,7 @@ namespace SharePointDataProvider
                 ValueList names = (ValueList)columnNames.X(groups.Jn());
                 for (int i = 0; i < names.d(); i++)
                 {
-                    columnMap.h(StringHelper.qR((string)names.M(i)), columnIndex);
+                    columnMap.h(StringHelper.TrimOrEmpty((string)names.M(i)), columnIndex);
                     columnIndex++;
                 }
             }
@@ -276,7 +276,7 @@ namespace SharePointDataProvider
                             }
                             // Each SQL column is written at its own index. MapSpecialColumn then
                             // copies some fields into the derived columns.
-                            values.Q((int)columnMap.X(StringHelper.qR(columnName)), value);
+                            values.Q((int)columnMap.X(StringHelper.TrimOrEmpty(columnName)), value);
                             values = MapSpecialColumn(columnMap, values, columnName, value);
                         }
                     }

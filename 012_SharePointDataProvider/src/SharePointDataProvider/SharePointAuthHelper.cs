@@ -31,7 +31,7 @@ namespace SharePointDataProvider
 				txparams.SetValue("ssodomain", _cxn.GetConnectionProperty("ssodomain"));
 			}
 			hasProp = UsesFederatedAuth(_cxn);
-			txparams.SetValue("UseSSO", StringHelper.qa(hasProp));
+			txparams.SetValue("UseSSO", StringHelper.ToBooleanText(hasProp));
 			if(!StringHelper.IsNullOrEmpty(_cxn.GetConnectionProperty("authscheme"))){
 				ret = _cxn.GetConnectionProperty("authscheme").ToUpper();
 				if(ret.Equals("OAUTH")){

@@ -1574,11 +1574,11 @@ namespace SharePointDataProvider {
     /// <exception cref="System.Exception">A web exception with platform stack trace</exception>
     public static void ThrowMappedException(RequestContext context, System.Exception exception) {
 
-      string str = StringHelper.qR(StringHelper.wv(exception));
+      string str = StringHelper.TrimOrEmpty(StringHelper.GetMessage(exception));
       if (StringHelper.IsNullOrEmpty(str) || str.Contains("0x82000006") || str.Contains("0x80070002") || str.Contains("0x80131600")) {
         return;
       }
-      string platformErrors = StringHelper.qR(context.GetInputValue("PlatformErrors"));
+      string platformErrors = StringHelper.TrimOrEmpty(context.GetInputValue("PlatformErrors"));
       string[] errorCodes = null;
       if (!StringHelper.IsNullOrEmpty(platformErrors)) {
         errorCodes = StringHelper.nd(platformErrors, true);
@@ -1682,11 +1682,11 @@ namespace SharePointDataProvider {
         return value;
       }
       
-      string text = StringHelper.qf(StringSlicer.SubstringBetween(value, 0, 1));
+      string text = StringHelper.ToUpper(StringSlicer.SubstringBetween(value, 0, 1));
       
       string text2 = "";
       if (value.Length > 1) {
-        text2 = StringHelper.qR(StringSlicer.SubstringFrom(value, 1));
+        text2 = StringHelper.TrimOrEmpty(StringSlicer.SubstringFrom(value, 1));
       }
 
       return text + text2;

@@ -18,7 +18,7 @@ namespace SharePointDataProvider
 			try {
 				this.u(requestObject);
 			} catch (ConnectorException e) {
-				if (!isOnPremise || !StringHelper.wv(e).Contains("Unrecognized response from the server")) {
+				if (!isOnPremise || !StringHelper.GetMessage(e).Contains("Unrecognized response from the server")) {
 					
 					// Rethrow, unless connecting to an on-premise edition.
 					throw e;

@@ -381,7 +381,7 @@ EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
             {
                 result = new string[0];
             }
-            else if (!ExceptionHelper.qf(value).StartsWith("<VALUES>"))
+            else if (!ExceptionHelper.ToUpper(value).StartsWith("<VALUES>"))
             {
                 result = new string[] { value };
             }

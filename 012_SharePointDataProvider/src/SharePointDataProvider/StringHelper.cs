@@ -103,7 +103,7 @@ namespace SharePointDataProvider
         }
 
         /// <summary>"true" or "false".</summary>
-        public static string qa(bool value)
+        public static string ToBooleanText(bool value)
         {
             return value ? "true" : "false";
         }
@@ -125,13 +125,13 @@ namespace SharePointDataProvider
         }
 
         /// <summary>The exception's message.</summary>
-        public static string wv(Exception ex)
+        public static string GetMessage(Exception ex)
         {
             return ex == null ? "" : ex.Message;
         }
 
         /// <summary>s trimmed; "" for null.</summary>
-        public static string qR(string s)
+        public static string TrimOrEmpty(string s)
         {
             return s == null ? "" : s.Trim();
         }
@@ -143,7 +143,7 @@ namespace SharePointDataProvider
         }
 
         /// <summary>s in upper case.</summary>
-        public static string qf(string s)
+        public static string ToUpper(string s)
         {
             return s == null ? null : s.ToUpperInvariant();
         }
