@@ -14,7 +14,7 @@ namespace SharePointDataProvider {
             try {
                 // A failed schema lookup becomes a connector exception, so later steps never run
                 // with half-filled request parameters.
-                ISchemaRecord x = this.connection.E(null, null, k, true);
+                TableInfoLookup x = this.connection.E(null, null, k, true);
                 if (x.s(k)) {
                     requestParams.SetValue("list", x.GJ(k, "internaltablename"));
                     requestParams.SetValue("query:table", x.GJ(k, "internaltablename"));

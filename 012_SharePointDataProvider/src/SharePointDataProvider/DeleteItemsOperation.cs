@@ -26,7 +26,7 @@ namespace SharePointDataProvider
                 string listName = null;
                 try
                 {
-                    ISchemaRecord tables = new ISchemaRecord(this.connection.GetTables(null, null, null));
+                    TableInfoLookup tables = new TableInfoLookup(this.connection.GetTables(null, null, null));
                     if (tables.s(tableName))
                     {
                         listName = tables.GJ(tableName, "internaltablename");

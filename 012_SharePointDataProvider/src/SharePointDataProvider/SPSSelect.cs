@@ -15,7 +15,7 @@ namespace SharePointDataProvider
 
             ConnectionInfo connection = (ConnectionInfo)requestData.GetNamedObject("connection");
             string tableName = table.GetName();
-            ISchemaRecord tableList = connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
+            TableInfoLookup tableList = connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
             if (tableList.s(tableName))
             {
                 bool isVersionView = StringHelper.ToBoolean(tableList.GJ(tableName, "isversionview"), false);
@@ -58,7 +58,7 @@ namespace SharePointDataProvider
             }
 
             string tableName = table.GetName();
-            ISchemaRecord tablesInfo = base.connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
+            TableInfoLookup tablesInfo = base.connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
 
             if (tablesInfo.s(tableName) && StringHelper.ToBoolean(tablesInfo.GJ(tableName, "isversionview"), false))
             {

@@ -29,7 +29,7 @@ namespace SharePointDataProvider
             bool isExternalList = false;
             try
             {
-                ISchemaRecord schema = this.connection.B(table.GetCatalog(), table.GetSchema(), tableName);
+                TableInfoLookup schema = this.connection.B(table.GetCatalog(), table.GetSchema(), tableName);
                 if (schema.s(tableName))
                 {
                     requestParams.SetValue("list", schema.GJ(tableName, "internaltablename"));

@@ -8,11 +8,11 @@ namespace SharePointDataProvider
     /// The tables of a metadata lookup by name (case-insensitive), with their extra infos
     /// (internaltablename, basetemplate, isversionview...).
     /// </summary>
-    internal class ISchemaRecord
+    internal class TableInfoLookup
     {
         private readonly Dictionary<string, TableInfo> tables = new Dictionary<string, TableInfo>(StringComparer.OrdinalIgnoreCase);
 
-        public ISchemaRecord(TableInfo[] tableInfos)
+        public TableInfoLookup(TableInfo[] tableInfos)
         {
             if (tableInfos != null)
             {
