@@ -16,12 +16,12 @@ namespace SharePointDataProvider {
                 // with half-filled request parameters.
                 TableInfoLookup x = this.connection.E(null, null, k, true);
                 if (x.s(k)) {
-                    requestParams.SetValue("list", x.GJ(k, "internaltablename"));
-                    requestParams.SetValue("query:table", x.GJ(k, "internaltablename"));
-                    l = StringHelper.qd(x.GJ(k, "basetemplate"), "");
-                    this.isVersionView = StringHelper.ToBoolean(x.GJ(k, "isversionview"), false);
+                    requestParams.SetValue("list", x.GetExtraInfo(k, "internaltablename"));
+                    requestParams.SetValue("query:table", x.GetExtraInfo(k, "internaltablename"));
+                    l = StringHelper.qd(x.GetExtraInfo(k, "basetemplate"), "");
+                    this.isVersionView = StringHelper.ToBoolean(x.GetExtraInfo(k, "isversionview"), false);
                     if (this.isVersionView) {
-                        f = x.GJ(k, "originaltablename");
+                        f = x.GetExtraInfo(k, "originaltablename");
                     }
                 }
             }

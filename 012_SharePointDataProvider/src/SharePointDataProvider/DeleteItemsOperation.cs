@@ -29,7 +29,7 @@ namespace SharePointDataProvider
                     TableInfoLookup tables = new TableInfoLookup(this.connection.GetTables(null, null, null));
                     if (tables.s(tableName))
                     {
-                        listName = tables.GJ(tableName, "internaltablename");
+                        listName = tables.GetExtraInfo(tableName, "internaltablename");
                     }
                 }
                 catch (System.Exception ex)

@@ -18,7 +18,7 @@ namespace SharePointDataProvider
             TableInfoLookup tableList = connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
             if (tableList.s(tableName))
             {
-                bool isVersionView = StringHelper.ToBoolean(tableList.GJ(tableName, "isversionview"), false);
+                bool isVersionView = StringHelper.ToBoolean(tableList.GetExtraInfo(tableName, "isversionview"), false);
                 if (isVersionView) { requestData.mU(new ListItemsRestOperation()); }
                 else { requestData.mU(new SelectCommand()); }
             }
@@ -60,10 +60,10 @@ namespace SharePointDataProvider
             string tableName = table.GetName();
             TableInfoLookup tablesInfo = base.connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
 
-            if (tablesInfo.s(tableName) && StringHelper.ToBoolean(tablesInfo.GJ(tableName, "isversionview"), false))
+            if (tablesInfo.s(tableName) && StringHelper.ToBoolean(tablesInfo.GetExtraInfo(tableName, "isversionview"), false))
             {
-                requestParams.SetValue("originaltablename", tablesInfo.GJ(tableName, "originaltablename"));
-                requestParams.SetValue("listid", tablesInfo.GJ(tableName, "originaltableid"));
+                requestParams.SetValue("originaltablename", tablesInfo.GetExtraInfo(tableName, "originaltablename"));
+                requestParams.SetValue("listid", tablesInfo.GetExtraInfo(tableName, "originaltableid"));
                 String id = requestParams.GetValue("id");
                 // With no id given, the ids to read come from the original list, starting after
                 // the incoming "rows@next" marker. The marker found there is kept for the last

@@ -32,9 +32,9 @@ namespace SharePointDataProvider
                 TableInfoLookup schema = this.connection.B(table.GetCatalog(), table.GetSchema(), tableName);
                 if (schema.s(tableName))
                 {
-                    requestParams.SetValue("list", schema.GJ(tableName, "internaltablename"));
-                    requestParams.SetValue("query:table", schema.GJ(tableName, "internaltablename"));
-                    string baseTemplate = StringHelper.qd(schema.GJ(tableName, "basetemplate"), "");
+                    requestParams.SetValue("list", schema.GetExtraInfo(tableName, "internaltablename"));
+                    requestParams.SetValue("query:table", schema.GetExtraInfo(tableName, "internaltablename"));
+                    string baseTemplate = StringHelper.qd(schema.GetExtraInfo(tableName, "basetemplate"), "");
                     if (baseTemplate.Equals("Events"))
                     {
                         requestParams.SetValue("expandrecurrence", "True");
@@ -47,7 +47,7 @@ namespace SharePointDataProvider
                     // Online lists with at least 4950 items are flagged so the filter builder can
                     // treat them as large lists. An item count that cannot be read counts as 0 and
                     // never sets the flag.
-                    if ((edition.Equals("sharepointonline") || edition.Equals("online")) && StringHelper.ToInt(schema.GJ(tableName, "itemcount"), 0) >= 4950)
+                    if ((edition.Equals("sharepointonline") || edition.Equals("online")) && StringHelper.ToInt(schema.GetExtraInfo(tableName, "itemcount"), 0) >= 4950)
                     {
                         isOnlineLargeList = true;
                     }

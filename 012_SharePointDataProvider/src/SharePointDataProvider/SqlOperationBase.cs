@@ -96,7 +96,7 @@ namespace SharePointDataProvider
                     TableInfoLookup tables = new TableInfoLookup(this.connection.GetTables(null, null, null));
                     if (tables.s(tableName))
                     {
-                        tableName = tables.GJ(tableName, "internaltablename");
+                        tableName = tables.GetExtraInfo(tableName, "internaltablename");
                     }
                 }
                 catch (System.Exception ex)

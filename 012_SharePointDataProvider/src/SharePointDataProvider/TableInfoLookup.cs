@@ -33,7 +33,7 @@ namespace SharePointDataProvider
         }
 
         /// <summary>An extra info of the table, or null.</summary>
-        public string GJ(string tableName, string infoName)
+        public string GetExtraInfo(string tableName, string infoName)
         {
             TableInfo table;
             return tableName != null && tables.TryGetValue(tableName, out table) ? table.GetExtraInfo(infoName) : null;
