@@ -27,7 +27,7 @@ namespace SharePointDataProvider
                 try
                 {
                     TableInfoLookup tables = new TableInfoLookup(this.connection.GetTables(null, null, null));
-                    if (tables.s(tableName))
+                    if (tables.ContainsTable(tableName))
                     {
                         listName = tables.GetExtraInfo(tableName, "internaltablename");
                     }

@@ -32,7 +32,7 @@ namespace SharePointDataProvider
                     TableInfoLookup tablesInfo = new TableInfoLookup(base.connection.GetTables(null, null, null));
                     // If the table is not in the schema, listname stays null and the request is
                     // sent with a null list.
-                    if (tablesInfo.s(dataRequestTableName)) { listname = tablesInfo.GetExtraInfo(dataRequestTableName, "internaltablename"); }
+                    if (tablesInfo.ContainsTable(dataRequestTableName)) { listname = tablesInfo.GetExtraInfo(dataRequestTableName, "internaltablename"); }
                 }
                 catch (System.Exception exp)
                 {

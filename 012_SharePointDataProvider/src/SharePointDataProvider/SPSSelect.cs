@@ -16,7 +16,7 @@ namespace SharePointDataProvider
             ConnectionInfo connection = (ConnectionInfo)requestData.GetNamedObject("connection");
             string tableName = table.GetName();
             TableInfoLookup tableList = connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
-            if (tableList.s(tableName))
+            if (tableList.ContainsTable(tableName))
             {
                 bool isVersionView = StringHelper.ToBoolean(tableList.GetExtraInfo(tableName, "isversionview"), false);
                 if (isVersionView) { requestData.mU(new ListItemsRestOperation()); }
@@ -60,7 +60,7 @@ namespace SharePointDataProvider
             string tableName = table.GetName();
             TableInfoLookup tablesInfo = base.connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
 
-            if (tablesInfo.s(tableName) && StringHelper.ToBoolean(tablesInfo.GetExtraInfo(tableName, "isversionview"), false))
+            if (tablesInfo.ContainsTable(tableName) && StringHelper.ToBoolean(tablesInfo.GetExtraInfo(tableName, "isversionview"), false))
             {
                 requestParams.SetValue("originaltablename", tablesInfo.GetExtraInfo(tableName, "originaltablename"));
                 requestParams.SetValue("listid", tablesInfo.GetExtraInfo(tableName, "originaltableid"));

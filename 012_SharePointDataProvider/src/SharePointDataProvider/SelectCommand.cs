@@ -30,7 +30,7 @@ namespace SharePointDataProvider
             try
             {
                 TableInfoLookup schema = this.connection.B(table.GetCatalog(), table.GetSchema(), tableName);
-                if (schema.s(tableName))
+                if (schema.ContainsTable(tableName))
                 {
                     requestParams.SetValue("list", schema.GetExtraInfo(tableName, "internaltablename"));
                     requestParams.SetValue("query:table", schema.GetExtraInfo(tableName, "internaltablename"));

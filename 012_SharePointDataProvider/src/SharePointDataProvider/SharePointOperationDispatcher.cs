@@ -223,7 +223,7 @@ namespace SharePointDataProvider
                     TableInfoLookup tablesInfo = new TableInfoLookup(base.connection.GetTables(null, null, null));
                     // The lookup key is lower-cased but the attribute reads use tableName as
                     // given.
-                    if (tablesInfo.s(tableName.ToLower()) && "DocumentLibrary".Equals(tablesInfo.GetExtraInfo(tableName, "basetemplate")) && !StringHelper.IsNullOrEmpty(tablesInfo.GetExtraInfo(tableName, "defaultviewurl")))
+                    if (tablesInfo.ContainsTable(tableName.ToLower()) && "DocumentLibrary".Equals(tablesInfo.GetExtraInfo(tableName, "basetemplate")) && !StringHelper.IsNullOrEmpty(tablesInfo.GetExtraInfo(tableName, "defaultviewurl")))
                     {
                         String defaultViewUrl = tablesInfo.GetExtraInfo(tableName, "defaultviewurl");
                         if (defaultViewUrl.IndexOf("/Forms/") > 0)
@@ -262,7 +262,7 @@ namespace SharePointDataProvider
                     // Find the internal names of the tables
                     // so that these can be used in the URI.
                     TableInfoLookup tablesInfo = new TableInfoLookup(base.connection.GetTables(null, null, null));
-                    if (tablesInfo.s(tableNameToQuery.ToLower())) { requestParams.SetValue("list", tablesInfo.GetExtraInfo(tableNameToQuery.ToLower(), "internaltablename")); requestParams.SetValue("ListDisplayName", tableNameToQuery); }
+                    if (tablesInfo.ContainsTable(tableNameToQuery.ToLower())) { requestParams.SetValue("list", tablesInfo.GetExtraInfo(tableNameToQuery.ToLower(), "internaltablename")); requestParams.SetValue("ListDisplayName", tableNameToQuery); }
                 }
                 catch (System.Exception exp)
                 {

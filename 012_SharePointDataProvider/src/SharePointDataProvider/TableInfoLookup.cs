@@ -27,7 +27,7 @@ namespace SharePointDataProvider
         }
 
         /// <summary>Whether the table is known.</summary>
-        public bool s(string tableName)
+        public bool ContainsTable(string tableName)
         {
             return tableName != null && tables.ContainsKey(tableName);
         }
