@@ -6,7 +6,7 @@ namespace SharePointDataProvider {
 		/// The columns an INSERT or UPDATE sets to NULL, comma-separated; they are sent with an
 		/// empty value.
 		/// </summary>
-		public string d(SqlStatement statement) {
+		public string GetNullColumnNames(SqlStatement statement) {
 			string result = "";
 			SqlCollection<SqlColumn> columns = statement.GetColumns();
 			for (int i = 0; columns != null && i < columns.Size(); i++) {

@@ -481,7 +481,7 @@ namespace SharePointDataProvider
                 requestParams.SetValue("list", listName);
                 // Columns named in this comma-separated, lowercased list are sent with an empty
                 // value, which takes priority over any value in the statement.
-                string clearedText = this.fieldValues.d(this.queryParser.GetStatement()).ToLower();
+                string clearedText = this.fieldValues.GetNullColumnNames(this.queryParser.GetStatement()).ToLower();
                 RowList<string> clearedColumns = StringHelper.wT(StringSlicer.O(clearedText, ","));
                 try
                 {

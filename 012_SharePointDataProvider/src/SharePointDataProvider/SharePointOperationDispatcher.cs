@@ -366,7 +366,7 @@ namespace SharePointDataProvider
         {
             if (queryParser != null && (queryParser.GetInsert() != null || queryParser.GetUpdate() != null))
             {
-                string nullColumnList = fieldValues.d(queryParser.GetStatement()).ToLower();
+                string nullColumnList = fieldValues.GetNullColumnNames(queryParser.GetStatement()).ToLower();
                 RowList<string> nullColumns = StringHelper.wT(StringSlicer.O(nullColumnList, ","));
 
                 ColumnInfo[] columns = CacheWriter.O(base.connection, null, null, listName);
