@@ -186,7 +186,7 @@ internal class DataHelper
  string grantMode ;
  grantMode = connection . GetConnectionProperty ( "oauthpasswordgrantmode" ) ;
  // Only the "Basic" grant mode adds an option. Any other value writes nothing.
- if ( StringUtil . EX ( grantMode , "Basic" ) ) {
+ if ( StringUtil . EqualsIgnoreCase ( grantMode , "Basic" ) ) {
    settings . Tr ( "other_options" , "useBasicAuthToGetToken" ) ;
  }
     }
@@ -199,7 +199,7 @@ internal class DataHelper
    if ( propertyName != null && propertyName . StartsWith ( "intconfig" ) ) {
      string configName ;
      string configValue ;
-     configName = StringCutter . m ( propertyName , "IntConfig" . Length ) ;
+     configName = StringCutter . SubstringFrom ( propertyName , "IntConfig" . Length ) ;
      configValue = connection . GetConnectionProperty ( propertyName ) ;
      // Internal config entries go under the repeating key "internalconfig#" as name=value. An
      // empty name or value throws.
@@ -264,7 +264,7 @@ internal class DataHelper
     string appName ;
     appName = connection . GetConnectionProperty ( "EvdeFenApp" ) ;
     // The app markers are set only for these four app names.
-    if ( StringUtil . EX ( appName , "CloudHub" ) || StringUtil . EX ( appName , "DataSync" ) || StringUtil . EX ( appName , "ArcESB" ) || StringUtil . EX ( appName , "APIServer" ) ) {
+    if ( StringUtil . EqualsIgnoreCase ( appName , "CloudHub" ) || StringUtil . EqualsIgnoreCase ( appName , "DataSync" ) || StringUtil . EqualsIgnoreCase ( appName , "ArcESB" ) || StringUtil . EqualsIgnoreCase ( appName , "APIServer" ) ) {
  settings . Tr ( "isEvdeFenApp" , "true" ) ;
  settings . Tr ( "EvdeFenApp" , appName ) ;
     }
@@ -284,10 +284,10 @@ internal class DataHelper
       string part = parts [ i ] . Trim ( ) ;
       if ( part . IndexOf ( '=' ) > - 1 ) {
  string name , value ;
- name = StringCutter . I ( part , 0 , part . IndexOf ( '=' ) ) ;
+ name = StringCutter . SubstringBetween ( part , 0 , part . IndexOf ( '=' ) ) ;
  value = "" ;
  if ( part . IndexOf ( '=' ) < part . Length - 1 ) {
-   value = StringCutter . m ( part , part . IndexOf ( '=' ) + 1 ) ;
+   value = StringCutter . SubstringFrom ( part , part . IndexOf ( '=' ) + 1 ) ;
  }
  // The index is the piece's position in the split list, counting skipped pieces. For "a=1;x;b=2",
  // b goes to index 2.
@@ -683,7 +683,7 @@ internal class DataHelper
      for ( int i = 0 ;
  i < catalog . g ( ) ;
  i ++ ) {
-       if ( StringUtil . EX ( catalog . P ( i ) . GetColumnName ( ) , column . GetColumnName ( ) ) ) {
+       if ( StringUtil . EqualsIgnoreCase ( catalog . P ( i ) . GetColumnName ( ) , column . GetColumnName ( ) ) ) {
  found = true ;
  break ;
        }
@@ -766,7 +766,7 @@ column ) ;
     try {
       columns = connection . GetColumns ( catalog , schema , table ) ;
     } catch ( Exception ex ) {
-      throw new DataAccessException ( "ListColumns" , StringUtil . Jx ( ex ) , ex ) ;
+      throw new DataAccessException ( "ListColumns" , StringUtil . ExceptionMessage ( ex ) , ex ) ;
     }
     if ( columns == null || columns . Length == 0 ) {
       throw ProcedureException . c ( "ListColumns" , "A table could not be found that matches {0}." , table ) ;
@@ -818,7 +818,7 @@ column ) ;
  tables = new TableInfoSet ( connection . GetTables ( catalog , schema , table ) ) ;
  views = includeViews ? new TableInfoSet ( connection . GetViews ( catalog , schema , table ) ) : new TableInfoSet ( ) ;
       } catch ( Exception ex ) {
- throw new DataAccessException ( "ListTables" , StringUtil . Jx ( ex ) , ex ) ;
+ throw new DataAccessException ( "ListTables" , StringUtil . ExceptionMessage ( ex ) , ex ) ;
       }
     }
     if ( !tables . S ( table ) && !( includeViews && views . S ( table ) ) ) {
@@ -836,7 +836,7 @@ column ) ;
     return info ;
   }
   public static string BuildQueryString (
-   ExpressionList < dd > items )
+   ExpressionList < QueryStringPair > items )
   {
     String result = BuildQueryBody ( items , true ) ;
     return result ;
@@ -846,7 +846,7 @@ column ) ;
   /// encode is set. Names are never encoded.
   /// </summary>
   public static string BuildQueryBody (
-   ExpressionList < dd > items ,
+   ExpressionList < QueryStringPair > items ,
    bool encode )
   {
     string query = "" ;
@@ -857,7 +857,7 @@ column ) ;
     for ( int i = 0 ;
  i < count ;
  i ++ ) {
-      string pair = items . jC ( i ) . v + "=" + ( encode ? StringUtil . Bs ( items . jC ( i ) . Q ) : items . jC ( i ) . Q ) ;
+      string pair = items . jC ( i ) . Name + "=" + ( encode ? StringUtil . Bs ( items . jC ( i ) . Value ) : items . jC ( i ) . Value ) ;
       query += ( i ==
  count - 1 ) ? pair : ( pair + "&" ) ;
     }
@@ -930,7 +930,7 @@ column ) ;
       isPseudo = false ;
       try {
  isPseudo = StringUtil .
- EW ( column . GetExtraInfo ( "IsPseudoColumn" ) , false ) ;
+ ParseBoolean ( column . GetExtraInfo ( "IsPseudoColumn" ) , false ) ;
       } catch ( Exception ) {
       }
       // Pseudo columns are written as input lines after a blank line, below the real columns.
@@ -1003,7 +1003,7 @@ column ) ;
       }
     }
     script . sK ( BuildMethodScript ( "GET" , getOperation ) ) ;
-    if ( !StringUtil . EX ( table . GetTableType ( ) , "VIEW" ) ) {
+    if ( !StringUtil . EqualsIgnoreCase ( table . GetTableType ( ) , "VIEW" ) ) {
       script . sK ( BuildMethodScript ( "POST" , postOperation ) ) ;
       script . sK ( BuildMethodScript ( "MERGE" , mergeOperation ) ) ;
       script . sK ( BuildMethodScript ( "DELETE" , deleteOperation ) ) ;
@@ -1185,7 +1185,7 @@ column ) ;
    string tableType )
   {
     string result = "";
-    if ( !StringUtil . EX ( tableType , "VIEW" ) ) {
+    if ( !StringUtil . EqualsIgnoreCase ( tableType , "VIEW" ) ) {
       result = column . GetIsReadonly ( ) ? "true" : "false";
     }
     return result ;
@@ -1323,7 +1323,7 @@ column ) ;
       result . m ( defaultList ) ;
     } catch ( Exception ex ) {
       if ( logger != null ) {
- logger . Log ( 2 , "[ |Q-Id]\t[META|Schema] " , StringFormatter . W ( "Warning: {0}" , StringUtil . Jx ( ex ) ) , "META" , "Schema" ) ;
+ logger . Log ( 2 , "[ |Q-Id]\t[META|Schema] " , StringFormatter . W ( "Warning: {0}" , StringUtil . ExceptionMessage ( ex ) ) , "META" , "Schema" ) ;
       }
     }
     string [ ] array ;
@@ -1364,7 +1364,7 @@ column ) ;
    tableName = parts [ 2 ] ;
  }
  string key ;
- key = StringUtil . Bp ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( tableCatalog , tableSchema , tableName ) ) ) ;
+ key = StringUtil . ToPropertyKey ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( tableCatalog , tableSchema , tableName ) ) ) ;
  map . S (
   ( object ) key , ( object ) pair . X ) ;
       }
@@ -1373,20 +1373,20 @@ column ) ;
     // Lookup runs from most to least qualified: catalog.schema.table, then schema.table, then
     // table alone. The first match wins.
     string lookupKey ;
-    lookupKey = StringUtil . Bp (
+    lookupKey = StringUtil . ToPropertyKey (
      builder . BuildTable ( new EvdeFen . Sql . SqlTable ( catalog , schema , table ) ) ) ;
     bool found = false ;
     if ( map . ContainsKey ( lookupKey ) ) {
       found = true ;
     }
     if ( !found ) {
-      lookupKey = StringUtil . Bp ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( ( string ) null , schema , table ) ) ) ;
+      lookupKey = StringUtil . ToPropertyKey ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( ( string ) null , schema , table ) ) ) ;
       if ( map . ContainsKey ( lookupKey ) ) {
  found = true ;
       }
     }
     if ( !found ) {
-      lookupKey = StringUtil . Bp ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( table ) ) ) ;
+      lookupKey = StringUtil . ToPropertyKey ( builder . BuildTable ( new EvdeFen . Sql . SqlTable ( table ) ) ) ;
       if ( map . ContainsKey ( lookupKey ) ) {
  found = true ;
       }
@@ -1486,7 +1486,7 @@ column ) ;
    ExtendedConnection connection )
   {
     HttpRequestSettings request = new HttpRequestSettings ( ) ;
-    request . Jp ( StringUtil . EW (
+    request . Jp ( StringUtil . ParseBoolean (
      connection . GetConnectionProperty ( "UseHTTPKeepAlive" ) , true ) ) ;
     string url = connection . GetConnectionProperty ( "url" ) ;
     if ( !StringUtil . BH ( url ) ) {
@@ -1501,10 +1501,10 @@ column ) ;
     request . BQ ( connection . YQ ( ) ) ;
     request . BJ ( connection . Yr ( ) ) ;
     // An unparsable or blank Timeout keeps the request's current value from Er().
-    request . Jy ( StringUtil . z ( connection . GetConnectionProperty ( "Timeout" ) , request . Er ( ) ) ) ;
+    request . Jy ( StringUtil . ToInt ( connection . GetConnectionProperty ( "Timeout" ) , request . Er ( ) ) ) ;
     request . QF ( connection . GetConnectionProperty ( "ProxyServer" ) ) ;
     request . Qp ( connection . GetConnectionProperty ( "ProxyAutoDetect" ) ) ;
-    request . Qu ( StringUtil . z ( connection . GetConnectionProperty ( "ProxyPort" ) , 0 ) ) ;
+    request . Qu ( StringUtil . ToInt ( connection . GetConnectionProperty ( "ProxyPort" ) , 0 ) ) ;
     request . Qk ( connection . GetConnectionProperty ( "ProxyUser" ) ) ;
     request . QM ( connection . GetConnectionProperty ( "ProxyPassword" ) ) ;
     request . QR ( StringUtil . Ef (
@@ -1512,7 +1512,7 @@ column ) ;
     request . QA ( connection . GetConnectionProperty ( "ProxyAuthScheme" ) ) ;
     request . QN ( connection . GetConnectionProperty ( "ProxyExceptions" ) ) ;
     request . BI ( connection . GetConnectionProperty ( "FirewallServer" ) ) ;
-    request . By ( StringUtil . z ( connection . GetConnectionProperty ( "FirewallPort" ) , 0 ) ) ;
+    request . By ( StringUtil . ToInt ( connection . GetConnectionProperty ( "FirewallPort" ) , 0 ) ) ;
     request . BV ( connection . GetConnectionProperty ( "FirewallUser" ) ) ;
     request . Be ( connection . GetConnectionProperty ( "FirewallPassword" ) ) ;
     request . Bg ( StringUtil . Ef ( connection . GetConnectionProperty ( "FirewallType" ) , "" ) ) ;
@@ -1593,7 +1593,7 @@ column ) ;
       request . k ( connection . GetConnectionProperty ( "charset" ) ) ;
     }
     if ( !StringUtil . BH ( connection . GetConnectionProperty ( "retryoncommonerror" ) ) ) {
-      request . Qs ( StringUtil . EW ( connection . GetConnectionProperty ( "retryoncommonerror" ) , true ) ) ;
+      request . Qs ( StringUtil . ParseBoolean ( connection . GetConnectionProperty ( "retryoncommonerror" ) , true ) ) ;
     }
     // This lower-case property name is read separately from "PlatformErrors" above and passes its
     // value through StringUtil.WW. When both are set, both results are handed to Qz in turn.
@@ -1603,23 +1603,23 @@ column ) ;
       request . Qz ( errors ) ;
     }
     if ( !StringUtil . BH ( connection . GetConnectionProperty ( "encodingsensitiveattributes" ) ) ) {
-      request . BL ( StringUtil . EW (
+      request . BL ( StringUtil . ParseBoolean (
        connection . GetConnectionProperty ( "encodingsensitiveattributes" ) , false ) ) ;
     }
     if ( !StringUtil . BH ( connection . GetConnectionProperty ( "encodingsensitivepostdata" ) ) ) {
-      request . Bd ( StringUtil . EW (
+      request . Bd ( StringUtil . ParseBoolean (
        connection . GetConnectionProperty ( "encodingsensitivepostdata" ) , false ) ) ;
     }
     request . Bu ( connection . GetConnectionProperty ( "HTTPTestFile" ) ) ;
     // The byte-data flag defaults to the request's current qL() value when the property is blank.
-    request . BF ( StringUtil . EW (
+    request . BF ( StringUtil . ParseBoolean (
      connection . GetConnectionProperty ( "HttpTestFileIsByteData" ) , request . qL ( ) ) ) ;
     string testFile, testFileParams;
     testFile = connection . GetConnectionProperty ( "GenerateHTTPTestFile" ) ;
     testFileParams = connection . GetConnectionProperty ( "GenerateHTTPTestFileParams" ) ;
     if ( !StringUtil . BH ( testFile ) ) {
       // The generated test file is built only when a path is given. The params may be null.
-      request . Qg ( kU . m ( testFile , testFileParams ) ) ;
+      request . Qg ( HttpTestFile . Create ( testFile , testFileParams ) ) ;
     }
     request . Jg ( connection . GetConnectionProperty ( "user" ) ) ;
     request . QV ( connection . GetConnectionProperty ( "password" ) ) ;
@@ -1659,11 +1659,11 @@ column ) ;
  // Cookies are split on ';'. A piece without '=' is skipped, and "a=" gives an empty value.
  if ( cookie . IndexOf ( '=' ) > - 1 ) {
    string cookieName ;
-   cookieName = StringCutter . I ( cookie , 0 , cookie . IndexOf ( '=' ) ) ;
+   cookieName = StringCutter . SubstringBetween ( cookie , 0 , cookie . IndexOf ( '=' ) ) ;
    string cookieValue;
    cookieValue = "";
    if ( cookie . IndexOf ( '=' ) < cookie . Length - 1 ) {
-     cookieValue = StringCutter . m ( cookie , cookie . IndexOf ( '=' ) + 1 ) ;
+     cookieValue = StringCutter . SubstringFrom ( cookie , cookie . IndexOf ( '=' ) + 1 ) ;
    }
    request . m ( cookieName , cookieValue ) ;
  }
@@ -1673,8 +1673,8 @@ column ) ;
     if ( !StringUtil . BH ( connection . GetConnectionProperty ( "Verbosity" ) ) ) {
       request . QI ( connection . GetConnectionProperty ( "Logfile" ) ) ;
       request . JA ( connection . GetConnectionProperty ( "Verbosity" ) ) ;
-      request . BN ( StringUtil . EW ( connection . GetConnectionProperty ( "hidingrequest" ) , false ) ) ;
-      request . BM ( StringUtil . EW ( connection . GetConnectionProperty ( "hidingreponse" ) , false ) ) ;
+      request . BN ( StringUtil . ParseBoolean ( connection . GetConnectionProperty ( "hidingrequest" ) , false ) ) ;
+      request . BM ( StringUtil . ParseBoolean ( connection . GetConnectionProperty ( "hidingreponse" ) , false ) ) ;
       SqlTextBuilder sensitiveNames;
       sensitiveNames = new SqlTextBuilder ( ) ;
       {
@@ -1707,7 +1707,7 @@ column ) ;
   sensitiveNames . ToString ( ) ) ;
  // Under basic authentication the Authorization header is added to the hidden list, so credentials
  // stay out of the log.
- if ( request . E ( ) != null && StringUtil . EX ( request . E ( ) , "basic" ) ) {
+ if ( request . E ( ) != null && StringUtil . EqualsIgnoreCase ( request . E ( ) , "basic" ) ) {
    request . Ey ( ) . Add ( "Authorization" ) ;
  }
       }
@@ -1719,26 +1719,26 @@ column ) ;
     }
     // UseInternalSecurityAPI wins. UseManagedSecurityAPI is checked only when the internal one is
     // not true.
-    if ( StringUtil . EW ( connection . GetConnectionProperty ( "UseInternalSecurityAPI" ) , false ) ) {
+    if ( StringUtil . ParseBoolean ( connection . GetConnectionProperty ( "UseInternalSecurityAPI" ) , false ) ) {
       request . BB ( "UseInternalSecurityAPI=true" ) ;
-    } else if ( StringUtil . EW ( connection . GetConnectionProperty ( "UseManagedSecurityAPI" ) , false ) ) {
+    } else if ( StringUtil . ParseBoolean ( connection . GetConnectionProperty ( "UseManagedSecurityAPI" ) , false ) ) {
       request . BB ( "UseManagedSecurityAPI=true" ) ;
     }
-    if ( StringUtil . EW ( connection . GetConnectionProperty ( "UsePlatformHTTP" ) , false ) ) {
+    if ( StringUtil . ParseBoolean ( connection . GetConnectionProperty ( "UsePlatformHTTP" ) , false ) ) {
       request . BB ( "UsePlatformHTTPClient=true" ) ;
     }
     if ( !StringUtil . BH ( connection . GetConnectionProperty ( "SSLEnabledProtocols" ) ) ) {
       request . BB ( "SSLEnabledProtocols=" + connection . GetConnectionProperty ( "SSLEnabledProtocols" ) ) ;
     }
-    if ( StringUtil . EW ( connection . GetConnectionProperty ( "PreAuthenticate" ) , false ) ) {
+    if ( StringUtil . ParseBoolean ( connection . GetConnectionProperty ( "PreAuthenticate" ) , false ) ) {
       request . BB ( "PreAuthenticate=true" ) ;
     }
     if ( !StringUtil . BH ( connection . GetConnectionProperty ( "PostDataAfterNegotiate" ) ) ) {
       request . BB ( "PostDataAfterNegotiate=" + StringUtil .
-      EW ( connection . GetConnectionProperty ( "PostDataAfterNegotiate" ) , true ) ) ;
+      ParseBoolean ( connection . GetConnectionProperty ( "PostDataAfterNegotiate" ) , true ) ) ;
     }
     // Always sent, defaulting to true when the property is blank.
-    request . BB ( "AlwaysFireStartTransfer=" + StringUtil . EW ( connection . GetConnectionProperty ( "AlwaysFireStartTransfer" ) , true ) ) ;
+    request . BB ( "AlwaysFireStartTransfer=" + StringUtil . ParseBoolean ( connection . GetConnectionProperty ( "AlwaysFireStartTransfer" ) , true ) ) ;
     {
  foreach ( string propertyName in connection . ListConnectionPropertyNames ( ) )
  {
@@ -1748,7 +1748,7 @@ column ) ;
    if ( propertyName != null && propertyName . StartsWith ( "intconfig" ) ) {
      string configName ;
      string configValue ;
-     configName = StringCutter . m ( propertyName , "IntConfig" . Length ) ;
+     configName = StringCutter . SubstringFrom ( propertyName , "IntConfig" . Length ) ;
      configValue = connection . GetConnectionProperty ( propertyName ) ;
      if ( !StringUtil . BH ( configName ) && !StringUtil . BH ( configValue ) ) request . BB (
      configName + "=" + configValue ) ; else throw new DataAccessException ( "Connection Exception" , "Internal config name and value cannot be empty." ) ;
@@ -1817,7 +1817,7 @@ column ) ;
     foreach ( string name in names ) {
       entries .
       Add (
-       StringCutter . m ( name , 9 ) + "=" + context . GetConnectionProperty ( name ) ) ;
+       StringCutter . SubstringFrom ( name , 9 ) + "=" + context . GetConnectionProperty ( name ) ) ;
     }
     return entries ;
   }
@@ -1840,25 +1840,25 @@ column ) ;
     try {
       HashComputer hasher;
       hasher = new HashComputer ( );
-      if ( StringUtil . EX (
+      if ( StringUtil . EqualsIgnoreCase (
       algorithm , "SHA-1" ) ) {
  algorithm = "SHA1" ;
-      } else if ( StringUtil . EX ( algorithm , "SHA-256" ) ) {
+      } else if ( StringUtil . EqualsIgnoreCase ( algorithm , "SHA-256" ) ) {
  algorithm = "SHA256" ;
-      } else if ( StringUtil . EX ( algorithm , "SHA-384" ) ) {
+      } else if ( StringUtil . EqualsIgnoreCase ( algorithm , "SHA-384" ) ) {
  algorithm = "SHA384" ;
-      } else if ( StringUtil . EX ( algorithm , "SHA-512" ) ) {
+      } else if ( StringUtil . EqualsIgnoreCase ( algorithm , "SHA-512" ) ) {
  algorithm = "SHA512" ;
-      } else if ( StringUtil . EX ( algorithm , "SHA3-224" ) ) {
+      } else if ( StringUtil . EqualsIgnoreCase ( algorithm , "SHA3-224" ) ) {
  hasher . D ( "SHA3Version=2" ) ;
  algorithm = "SHA3_224" ;
-      } else if ( StringUtil . EX ( algorithm , "SHA3-256" ) ) {
+      } else if ( StringUtil . EqualsIgnoreCase ( algorithm , "SHA3-256" ) ) {
  hasher . D ( "SHA3Version=2" ) ;
  algorithm = "SHA3_256" ;
-      } else if ( StringUtil . EX ( algorithm , "SHA3-384" ) ) {
+      } else if ( StringUtil . EqualsIgnoreCase ( algorithm , "SHA3-384" ) ) {
  hasher . D ( "SHA3Version=2" ) ;
  algorithm = "SHA3_384" ;
-      } else if ( StringUtil . EX ( algorithm , "SHA3-512" ) ) {
+      } else if ( StringUtil . EqualsIgnoreCase ( algorithm , "SHA3-512" ) ) {
  hasher . D ( "SHA3Version=2" ) ;
  algorithm = "SHA3_512" ;
       }
@@ -2006,7 +2006,7 @@ column ) ;
       if ( logger != null ) {
  logger .
  Log (
-  2 , "[ |Q-Id]\t[INFO|Messag] " , StringFormatter . W ( "Warning: {0}" , StringUtil . Jx ( ex ) ) , "INFO" , "Messag" ) ;
+  2 , "[ |Q-Id]\t[INFO|Messag] " , StringFormatter . W ( "Warning: {0}" , StringUtil . ExceptionMessage ( ex ) ) , "INFO" , "Messag" ) ;
       }
     }
     string result ;

@@ -16,7 +16,7 @@ namespace ProviderMetadata
         {
             // Null or empty names are rejected before any comparison. Two provider names are
             // accepted.
-            return !StringUtil.BH(providerName) && (StringUtil.Eh(providerName, "db2") || StringUtil.Eh(providerName, "System.Data.CData.DB2"));
+            return !StringUtil.BH(providerName) && (StringUtil.NameEquals(providerName, "db2") || StringUtil.NameEquals(providerName, "System.Data.CData.DB2"));
         }
 
         protected internal override EvdeFen.Sql.RebuildOptions CreateRebuildOptions()
@@ -57,7 +57,7 @@ namespace ProviderMetadata
         public override EvdeFen.Sql.SchemaInfo[] GetSchemas(string catalog)
         {
             EnsureConnected();
-            LogMessage(StringUtil.WD("Invoking getSchemas({0})", new string[]
+            LogMessage(StringUtil.Format("Invoking getSchemas({0})", new string[]
             {
                 catalog
             }), InfoLevel);
@@ -68,7 +68,7 @@ namespace ProviderMetadata
         public override EvdeFen.Sql.ColumnInfo[] GetColumns(string catalog, string schema, string table)
         {
             EnsureConnected();
-            LogMessage(StringUtil.WD("Invoking getColumns({0}, {1}, {2})", new string[]
+            LogMessage(StringUtil.Format("Invoking getColumns({0}, {1}, {2})", new string[]
             {
                 catalog,
                 schema,
@@ -141,7 +141,7 @@ namespace ProviderMetadata
             {
                 // Every failure is rethrown as a DataAccessException, with the original formatted
                 // into the message.
-                throw new DataAccessException("DB2DataContext", ExceptionFormatter.W(original));
+                throw new DataAccessException("DB2DataContext", ExceptionFormatter.GetMessage(original));
             }
             return result;
         }
@@ -149,7 +149,7 @@ namespace ProviderMetadata
         public override EvdeFen.Sql.PrimaryKeyInfo[] GetPrimaryKeys(string catalog, string schema, string table)
         {
             EnsureConnected();
-            LogMessage(StringUtil.WD("Invoking getPrimaryKeys({0}, {1}, {2})", new string[]
+            LogMessage(StringUtil.Format("Invoking getPrimaryKeys({0}, {1}, {2})", new string[]
             {
                 catalog,
                 schema,
@@ -162,7 +162,7 @@ namespace ProviderMetadata
         public override EvdeFen.Sql.ForeignKeyInfo[] GetForeignKeys(string catalog, string schema, string table, int keyType)
         {
             EnsureConnected();
-            LogMessage(StringUtil.WD("Invoking getForeignKeys({0}, {1}, {2}, {3})", new string[]
+            LogMessage(StringUtil.Format("Invoking getForeignKeys({0}, {1}, {2}, {3})", new string[]
             {
                 catalog,
                 schema,
@@ -239,7 +239,7 @@ namespace ProviderMetadata
             // CREATE TABLE ... LIKE copies the source's column definitions into the temp table, so
             // the later merge can use matching columns.
             string sql = "CREATE TABLE {0} LIKE {1}";
-            ExecuteQueryNoResult(new EvdeFen.Sql.SQLQuery(new EvdeFen.Sql.SqlParser(StringUtil.WD(sql, new string[]
+            ExecuteQueryNoResult(new EvdeFen.Sql.SQLQuery(new EvdeFen.Sql.SqlParser(StringUtil.Format(sql, new string[]
             {
                 tempName,
                 sourceName
@@ -310,7 +310,7 @@ namespace ProviderMetadata
             // column id on table T gives SELECT MAX(id) AS id FROM T, or upper-cased names when
             // the options store upper case.
             string sql = "SELECT MAX({0}) AS {0} FROM {1}";
-            string result = StringUtil.WD(sql, new string[]
+            string result = StringUtil.Format(sql, new string[]
             {
                 columnName,
                 tableName
@@ -606,7 +606,7 @@ namespace ProviderMetadata
                         QualifiedName foreignKey = keys[keyIndex];
                         // The first reference whose column name matches is used, and the loop
                         // stops there. Columns without a match keep a null reference.
-                        if (StringUtil.EX(foreignKey.Catalog, columnName))
+                        if (StringUtil.EqualsIgnoreCase(foreignKey.Catalog, columnName))
                         {
                             SqlTextBuilder builder = new SqlTextBuilder();
                             builder.sK(db2Options.QuoteIdentifierWithDot(foreignKey.Schema));
@@ -623,7 +623,7 @@ namespace ProviderMetadata
                 annotations.Add("SystemDataType");
                 annotations.Add(GetDataTypeName2(dataType));
                 // IsNullable is read as text, with false as the default when it cannot be read.
-                columns.Add(new EvdeFen.Sql.ColumnInfo(reader.Y("Ordinal"), catalogName, schemaName, tableName, columnName, dataType, 2, length, reader.Y("NumericPrecision"), reader.Y("NumericScale"), reader.x("IsGeneratedColumn"), true, reader.x("IsHidden"), StringUtil.EW(reader.J("IsNullable"), false), reader.x("IsReadOnly"), reader.x("IsKey"), reader.x("IsAutoIncrement"), reader.J("Description"), value, annotations));
+                columns.Add(new EvdeFen.Sql.ColumnInfo(reader.Y("Ordinal"), catalogName, schemaName, tableName, columnName, dataType, 2, length, reader.Y("NumericPrecision"), reader.Y("NumericScale"), reader.x("IsGeneratedColumn"), true, reader.x("IsHidden"), StringUtil.ParseBoolean(reader.J("IsNullable"), false), reader.x("IsReadOnly"), reader.x("IsKey"), reader.x("IsAutoIncrement"), reader.J("Description"), value, annotations));
             }
             return columns.W(typeof(EvdeFen.Sql.ColumnInfo));
         }
@@ -756,7 +756,7 @@ namespace ProviderMetadata
                 if (expression is EvdeFen.Sql.SqlFormulaColumn)
                 {
                     EvdeFen.Sql.SqlFormulaColumn sqlFormulaColumn = (EvdeFen.Sql.SqlFormulaColumn)expression;
-                    if (StringUtil.EX(sqlFormulaColumn.GetColumnName(), "INDEXOF"))
+                    if (StringUtil.EqualsIgnoreCase(sqlFormulaColumn.GetColumnName(), "INDEXOF"))
                     {
                         EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlExpression> parameters = sqlFormulaColumn.GetParameters();
                         EvdeFen.Sql.SqlExpression first = parameters.Get(0);
@@ -781,7 +781,7 @@ namespace ProviderMetadata
                 if (column is EvdeFen.Sql.SqlFormulaColumn)
                 {
                     EvdeFen.Sql.SqlFormulaColumn sqlFormulaColumn = (EvdeFen.Sql.SqlFormulaColumn)column;
-                    if (StringUtil.EX(sqlFormulaColumn.GetColumnName(), "INDEXOF"))
+                    if (StringUtil.EqualsIgnoreCase(sqlFormulaColumn.GetColumnName(), "INDEXOF"))
                     {
                         EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlExpression> parameters = sqlFormulaColumn.GetParameters();
                         EvdeFen.Sql.SqlExpression first = parameters.Get(0);

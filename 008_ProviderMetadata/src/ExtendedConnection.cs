@@ -54,7 +54,7 @@ namespace ProviderMetadata
         internal void U(ArgumentDictionary values)
         {
             foreach (System.Collections.DictionaryEntry entry in values)
-                properties.Put(StringUtil.Bp((string)entry.Key), entry.Value == null ? null : entry.Value.ToString());
+                properties.Put(StringUtil.ToPropertyKey((string)entry.Key), entry.Value == null ? null : entry.Value.ToString());
         }
 
         internal void S(LogHandler handler)
@@ -139,7 +139,7 @@ namespace ProviderMetadata
                 return defaultValue;
             if (value is bool)
                 return (bool)value;
-            return StringUtil.EW(value.ToString(), defaultValue);
+            return StringUtil.ParseBoolean(value.ToString(), defaultValue);
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace ProviderMetadata
 
         internal int GetConnectionTimeout()
         {
-            return StringUtil.z(GetConnectionProperty("timeout"), 30);
+            return StringUtil.ToInt(GetConnectionProperty("timeout"), 30);
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace ProviderMetadata
         /// </summary>
         internal int df(string name, int defaultValue)
         {
-            return StringUtil.z(GetConnectionProperty(name), defaultValue);
+            return StringUtil.ToInt(GetConnectionProperty(name), defaultValue);
         }
 
         internal void n(SchemaDefinitionBase definition)
@@ -227,19 +227,19 @@ namespace ProviderMetadata
                 return defaultValue;
             if (value is int)
                 return (int)value;
-            return StringUtil.z(value.ToString(), defaultValue);
+            return StringUtil.ToInt(value.ToString(), defaultValue);
         }
 
         /// <summary>True when statements go to the server as written (QueryPassthrough).</summary>
         internal bool YB()
         {
-            return StringUtil.EW(GetConnectionProperty("QueryPassthrough"), false);
+            return StringUtil.ParseBoolean(GetConnectionProperty("QueryPassthrough"), false);
         }
 
         /// <summary>The bool property, or the default when it is not set.</summary>
         internal bool du(string name, bool defaultValue)
         {
-            return StringUtil.EW(GetConnectionProperty(name), defaultValue);
+            return StringUtil.ParseBoolean(GetConnectionProperty(name), defaultValue);
         }
 
         /// <summary>
@@ -270,12 +270,12 @@ namespace ProviderMetadata
         }
 
         /// <summary>The keys that this connection's last INSERT generated.</summary>
-        public override go CH()
+        public override LastWriteKeys GetLastWriteKeys()
         {
             return generatedKeys;
         }
 
-        private readonly go generatedKeys = new go();
+        private readonly LastWriteKeys generatedKeys = new LastWriteKeys();
 
         /// <summary>The columns of the table; the options say which details the caller needs.</summary>
         internal ColumnInfo[] L(string catalog, string schema, string table, ColumnQueryOptions options)
@@ -372,14 +372,14 @@ namespace ProviderMetadata
         public override string GetConnectionProperty(string name)
         {
             string value;
-            if (name != null && properties.TryGetValue(StringUtil.Bp(name), out value))
+            if (name != null && properties.TryGetValue(StringUtil.ToPropertyKey(name), out value))
                 return value;
             return null;
         }
 
         public override void SetConnectionProperty(string name, string value)
         {
-            properties.Put(StringUtil.Bp(name), value);
+            properties.Put(StringUtil.ToPropertyKey(name), value);
         }
 
         public override CatalogInfo[] GetCatalogs()

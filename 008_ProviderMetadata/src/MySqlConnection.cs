@@ -60,7 +60,7 @@ namespace ProviderMetadata
 
         private ParameterBuilder firewallPassword = new ParameterBuilder();
 
-        private int maxInFlight = bcg.daf;
+        private int maxInFlight = ProtocolLimits.daf;
 
         private int serverTimeoutForNetReadWrite = -1;
 
@@ -85,16 +85,16 @@ namespace ProviderMetadata
 			mConnection= aConn;
 
 			// The proxy and session option come from the extended connection, either directly or
-			// wrapped inside ot. Otherwise a new proxy client is created. The session option stays
+			// wrapped inside WrappedConnection. Otherwise a new proxy client is created. The session option stays
 			// "0" when the wrapped connection is not extended.
 			if (mConnection is ExtendedConnection)
 			{
 				proxyClient = ((ExtendedConnection)mConnection).CQ();
 				value = ((ExtendedConnection)mConnection).YQ();
 			}
-			else if (mConnection is ot)
+			else if (mConnection is WrappedConnection)
 			{
-				EvdeFen.Sql.IDataConnection drive=((ot)mConnection).x();
+				EvdeFen.Sql.IDataConnection drive=((WrappedConnection)mConnection).x();
                 if (drive is ExtendedConnection)
                 {
                     proxyClient = ((ExtendedConnection)drive).CQ();
@@ -190,20 +190,20 @@ namespace ProviderMetadata
             
             mSession.D(aSessionOption);
 
-            ot mysqlConn;
-            bcc sshClient;
+            WrappedConnection mysqlConn;
+            SshCallbacks sshClient;
             ConnectionContext invokable;
 
-            // Only for an ot connection does the channel get the bcc client, plus the qH context
+            // Only for a WrappedConnection does the channel get the SshCallbacks client, plus the SshCallbackContext context
             // when the inner connection is one.
-            if (mConnection is ot)
+            if (mConnection is WrappedConnection)
             {
-                mysqlConn = (ot)mConnection;
-                sshClient = new bcc(mysqlConn, mLog);
+                mysqlConn = (WrappedConnection)mConnection;
+                sshClient = new SshCallbacks(mysqlConn, mLog);
                 invokable = mysqlConn.x();
-                if (invokable is qH)
+                if (invokable is SshCallbackContext)
                 {
-                    sshClient.J((qH)invokable);
+                    sshClient.J((SshCallbackContext)invokable);
                 }
                 mSession.W(sshClient);
             }
@@ -218,7 +218,7 @@ namespace ProviderMetadata
                 mSession.t(anSshClientCertPassword);
                 // sshAuthMode was reset to null above, so when this runs from Configure the SSH
                 // password is always set.
-                if (StringUtil.BH(sshAuthMode) || StringUtil.EX("Password", sshAuthMode))
+                if (StringUtil.BH(sshAuthMode) || StringUtil.EqualsIgnoreCase("Password", sshAuthMode))
                 {
                     mSession.L(anSshPassword);
                 }
@@ -260,7 +260,7 @@ namespace ProviderMetadata
             }
             else if (str.D("ZeroDatesToNull"))
             {
-                convertZeroDatetime = StringUtil.EW(aSettingValue, false);
+                convertZeroDatetime = StringUtil.ParseBoolean(aSettingValue, false);
             }
             else if (str.D("SSLClientCert"))
             {
@@ -391,11 +391,11 @@ namespace ProviderMetadata
             }
             else if (str.D("useSSL"))
             {
-                useSSL = StringUtil.EW(aSettingValue, false);
+                useSSL = StringUtil.ParseBoolean(aSettingValue, false);
             }
             else if (str.D("useSSH"))
             {
-                useSSH = StringUtil.EW(aSettingValue, false);
+                useSSH = StringUtil.ParseBoolean(aSettingValue, false);
             }
             else if (str.D("server"))
             {
@@ -403,7 +403,7 @@ namespace ProviderMetadata
             }
             else if (str.D("IntegratedSecurity"))
             {
-                if (StringUtil.EW(aSettingValue, false))
+                if (StringUtil.ParseBoolean(aSettingValue, false))
                 {
                     throw ExceptionFactory.k("", "The option '{0}' is not supported.", new object[] { "IntegratedSecurity" });
                 }
@@ -418,19 +418,19 @@ namespace ProviderMetadata
             }
             else if (str.D("NTLMVersion"))
             {
-                ntlmVersion = StringUtil.z(aSettingValue, 1);
+                ntlmVersion = StringUtil.ToInt(aSettingValue, 1);
             }
             else if (str.D("convertdatetimetogmt"))
             {
-                convertDateTimeToGmt = StringUtil.EW(aSettingValue, false);
+                convertDateTimeToGmt = StringUtil.ParseBoolean(aSettingValue, false);
             }
         }
 
 		public void ApplySessionSettings()
         {
-            connectionState.U(StringUtil.EW(mConnection.GetConnectionProperty("AllowUserVariables"), false));
+            connectionState.U(StringUtil.ParseBoolean(mConnection.GetConnectionProperty("AllowUserVariables"), false));
 
-            connectionState.m(StringUtil.EW(mConnection.GetConnectionProperty("RewriteBatchedStatements"), true));
+            connectionState.m(StringUtil.ParseBoolean(mConnection.GetConnectionProperty("RewriteBatchedStatements"), true));
 
             bool flag = useSSL;
 
@@ -473,7 +473,7 @@ namespace ProviderMetadata
 					mSession.V(sslClientCertType, sslClientCert, sslClientCertPassword, sslClientCertSubject);
 				mSession.O(sslServerCert);
 
-				int xx = StringUtil.z(mConnection.GetConnectionProperty("SSLEnabledProtocols"), 0);
+				int xx = StringUtil.ToInt(mConnection.GetConnectionProperty("SSLEnabledProtocols"), 0);
   
 				if (xx > 0)
 				{
@@ -514,7 +514,7 @@ namespace ProviderMetadata
 
             if (useSSH)
             {
-                if (!StringUtil.BH(sshClientCert) && StringUtil.EX("PUBLIC_KEY", sshAuthMode))
+                if (!StringUtil.BH(sshClientCert) && StringUtil.EqualsIgnoreCase("PUBLIC_KEY", sshAuthMode))
                 {
                     mSession.I(sshClientCertType, sshClientCert, sshClientCertPassword, sshClientCertSubject);
                 }
@@ -591,7 +591,7 @@ namespace ProviderMetadata
             // The list is cleared before loading, so a failure leaves it empty rather than partly
             // filled.
             aParams.Clear();
-            SqlStatement2 command = new SqlStatement2();
+            TextCommand command = new TextCommand();
             command.Initialize(connectionState, query.m(), GetLogger());
             MySqlResultSet reader = new MySqlResultSet(null, this);
             try
@@ -840,15 +840,15 @@ namespace ProviderMetadata
                     string[] versions = StringUtil.Wm(text2, ".");
                     if (versions.Length >= 1)
                     {
-                        serverMajor = StringUtil.z(versions[0], -1);
+                        serverMajor = StringUtil.ToInt(versions[0], -1);
                     }
                     if (versions.Length >= 2)
                     {
-                        serverMinor = StringUtil.z(versions[1], -1);
+                        serverMinor = StringUtil.ToInt(versions[1], -1);
                     }
                     if (versions.Length >= 3)
                     {
-                        serverBuild = StringUtil.z(versions[2], -1);
+                        serverBuild = StringUtil.ToInt(versions[2], -1);
                     }
                 }
                 catch (DataAccessException) { }
@@ -868,7 +868,7 @@ namespace ProviderMetadata
             try
             {
                 byte packetLen4 = 1;
-                PacketStream2 src = mSession.W();
+                PacketInputStream src = mSession.W();
                 byte[] startEvent = src.V(false);
                 int sourceLen = startEvent.Length;
 
@@ -878,7 +878,7 @@ namespace ProviderMetadata
                     byte packetLen5 = startEvent[4];
                     if (packetLen5 == 255)
                     {
-                        ErrorPacket mpu = PacketHelpers.S(new PacketReader(startEvent), connectionState.g(), bgl.m);
+                        ErrorPacket mpu = PacketHelpers.S(new PacketReader(startEvent), connectionState.g(), ProtocolDefaults.DefaultEncoding);
                         if (mpu.L() == 1053)
                         {
                             throw new BadStatementException("Handshake", mpu.Y());
@@ -925,7 +925,7 @@ namespace ProviderMetadata
 
                 PacketWriter cmd = new PacketWriter();
 				string json = mConnection.GetConnectionProperty("authscheme");
-                if (StringUtil.EX(json, "AzureAD" ) || StringUtil.EX(json, "AzurePassword") || StringUtil.EX(json, "AzureMSI"))
+                if (StringUtil.EqualsIgnoreCase(json, "AzureAD" ) || StringUtil.EqualsIgnoreCase(json, "AzurePassword") || StringUtil.EqualsIgnoreCase(json, "AzureMSI"))
                 {
                     // For these schemes an OAuth access token replaces the password before the
                     // response packet is built.
@@ -937,7 +937,7 @@ namespace ProviderMetadata
                     int connectorServerNameEndIndex = serverNameSub.IndexOf(".mysql");
                     if (connectorServerNameEndIndex > 1)
                     {
-                        string serverName = StringCutter.I(serverNameSub, 0, connectorServerNameEndIndex);
+                        string serverName = StringCutter.SubstringBetween(serverNameSub, 0, connectorServerNameEndIndex);
                         string userNameSub = userid.ToString();
                         userid.c(userNameSub + "@" + serverName );
                     }
@@ -971,32 +971,32 @@ namespace ProviderMetadata
                     {
                         PacketReader packetReader = new PacketReader(answer);
                         packetReader.si(5);
-                        authPluginType = PacketHelpers.c(packetReader, bgl.m, 1);
+                        authPluginType = PacketHelpers.c(packetReader, ProtocolDefaults.DefaultEncoding, 1);
 
                         // The clear-password switch keeps the original challenge. Every other
                         // plugin rereads it from the switch packet and drops its final terminator
                         // byte.
-                        if (!StringUtil.EX(PacketHelpers.j, authPluginType))
+                        if (!StringUtil.EqualsIgnoreCase(PacketHelpers.j, authPluginType))
                         {
                             challenge = packetReader.sN(packetReader.vG() - 1);
                         }
-                        if (StringUtil.EX(PacketHelpers.G, authPluginType))
+                        if (StringUtil.EqualsIgnoreCase(PacketHelpers.G, authPluginType))
                         {
                             answer = AuthenticateOldPassword(password.m(), challenge, packetLen4);
                         }
-                        else if (StringUtil.EX(PacketHelpers.b, authPluginType))
+                        else if (StringUtil.EqualsIgnoreCase(PacketHelpers.b, authPluginType))
                         {
                             answer = AuthenticateNativePassword(password.m(), challenge, packetLen4);
                         }
-                        else if (StringUtil.EX(PacketHelpers.o, authPluginType))
+                        else if (StringUtil.EqualsIgnoreCase(PacketHelpers.o, authPluginType))
                         {
                             answer = AuthenticateCachingSha2Password(password.m(), challenge, packetLen4, 101, flag);
                         }
-                        else if (StringUtil.EX(PacketHelpers.x, authPluginType))
+                        else if (StringUtil.EqualsIgnoreCase(PacketHelpers.x, authPluginType))
                         {
                             answer = AuthenticateSha256Password(password.m(), challenge, packetLen4, flag);
                         }
-                        else if (StringUtil.EX(PacketHelpers.j, authPluginType))
+                        else if (StringUtil.EqualsIgnoreCase(PacketHelpers.j, authPluginType))
                         {
                             // This plugin sends the password unhashed, so it is refused unless TLS
                             // is active.
@@ -1009,7 +1009,7 @@ namespace ProviderMetadata
                             }
                             answer = AuthenticateClearPassword(password.m(), packetLen4);
                         }
-                        else if (StringUtil.EX(PacketHelpers.f, authPluginType))
+                        else if (StringUtil.EqualsIgnoreCase(PacketHelpers.f, authPluginType))
                         {
                             answer = AuthenticateWindows(ntlmVersion, domain.m() + "\\" + integratedSecurityUser.m(), password.m(), packetLen4);
                         }
@@ -1028,7 +1028,7 @@ namespace ProviderMetadata
                     // continues here, starting from the state byte read at offset 5.
                     if (firstByte == 1)
                     {
-                        if (StringUtil.EX(PacketHelpers.o, authPluginType))
+                        if (StringUtil.EqualsIgnoreCase(PacketHelpers.o, authPluginType))
                         {
                             PacketReader packetReader = new PacketReader(answer);
                             packetReader.si(5);
@@ -1055,7 +1055,7 @@ namespace ProviderMetadata
                 else 
                 if (firstByte == 255)
                 {
-                    ErrorPacket sq = PacketHelpers.S(new PacketReader(answer), connectionState.g(), bgl.m);
+                    ErrorPacket sq = PacketHelpers.S(new PacketReader(answer), connectionState.g(), ProtocolDefaults.DefaultEncoding);
                     string errorMessage = sq.Y();
 
                     mLog.Log(0, "Error", errorMessage);
@@ -1087,7 +1087,7 @@ namespace ProviderMetadata
 
 		private byte[] AuthenticateWindows( int aNtlmVersion, string aDomainUser, string aPassword, byte aFromAuthenticationPacketSequence)
         {
-            mko ntlmNegotiateBuilder = new mko();
+            NtlmAuthenticator ntlmNegotiateBuilder = new NtlmAuthenticator();
             byte[] ntlmAuthenticationBuilder;
             
             ntlmNegotiateBuilder.D(aDomainUser);
@@ -1099,7 +1099,7 @@ namespace ProviderMetadata
             byte[] authenticationMessage;
             PacketWriter clientSwitch = new PacketWriter();
             byte[] clientSwitchAuth;
-            bgz mediaDecoder;
+            AuthMoreDataReader mediaDecoder;
             byte[] mediaPacket;
             SpnegoTargetToken converter;
             byte[] typeBuffer;
@@ -1116,7 +1116,7 @@ namespace ProviderMetadata
             // unchanged as the final answer.
             if (PacketHelpers.D(authenticationMessage) == 1) 
             {
-                mediaDecoder = new bgz(authenticationMessage);
+                mediaDecoder = new AuthMoreDataReader(authenticationMessage);
                 mediaDecoder.E();
                 // The next sequence number is the received one plus one. The second read advances
                 // past a field that is not used.
@@ -1137,7 +1137,7 @@ namespace ProviderMetadata
                 body = mSession.W().V(true);
                 if (PacketHelpers.D(body) == 1)
                 {
-                    mediaDecoder = new bgz(body);
+                    mediaDecoder = new AuthMoreDataReader(body);
                     mediaDecoder.E();
                     aFromAuthenticationPacketSequence = (byte)(mediaDecoder.a() + 1);
                     mediaDecoder.a();
@@ -1351,9 +1351,9 @@ namespace ProviderMetadata
                         }
                         i++;
                     }
-                    int major = StringUtil.z(StringCutter.I(version, 0, firstDot), 0);
-                    int minor = StringUtil.z(StringCutter.I(version, firstDot + 1, secondDot), 0);
-                    int build = StringUtil.z(StringCutter.I(version, secondDot + 1, indexBeforeDash), 0);
+                    int major = StringUtil.ToInt(StringCutter.SubstringBetween(version, 0, firstDot), 0);
+                    int minor = StringUtil.ToInt(StringCutter.SubstringBetween(version, firstDot + 1, secondDot), 0);
+                    int build = StringUtil.ToInt(StringCutter.SubstringBetween(version, secondDot + 1, indexBeforeDash), 0);
                     // The status byte sits at offset 5 for servers at or above 5.5.16 and at
                     // offset 4 below that. For example, "8.0.33-log" parses as 8/0/33 and reads
                     // byte 5, while "5.5.9" parses as 5/5/9 and reads byte 4. The build number
@@ -1434,7 +1434,7 @@ namespace ProviderMetadata
             MySqlResultSet reader = new MySqlResultSet(null, this);
             try
             {
-                SqlStatement2 command = new SqlStatement2();
+                TextCommand command = new TextCommand();
                 command.Initialize(connectionState, "SHOW VARIABLES", mLog);
                 command.Execute(reader);
                 while (reader.Next())
@@ -1467,7 +1467,7 @@ namespace ProviderMetadata
             {
                 innerCharacterSetName.c(connectionState.a(serverCharsetIndex));
             }
-            SqlStatement2 command = new SqlStatement2();
+            TextCommand command = new TextCommand();
 
             ParameterBuilder str = new ParameterBuilder();
 
@@ -1488,7 +1488,7 @@ namespace ProviderMetadata
 
             command.ExecuteCore(null, false);
 
-            SqlStatement2 command3 = new SqlStatement2();
+            TextCommand command3 = new TextCommand();
 
             // This asks the server to send results without converting them.
             command3.Initialize(connectionState, "SET character_set_results=NULL", mLog);
@@ -1500,7 +1500,7 @@ namespace ProviderMetadata
             MySqlResultSet reader = new MySqlResultSet(null, this);
             try
             {
-                SqlStatement2 command2 = new SqlStatement2();
+                TextCommand command2 = new TextCommand();
                 command2.Initialize(connectionState, "SHOW COLLATION", mLog);
                 command2.Execute(reader);
                 while (reader.Next())
@@ -1526,7 +1526,7 @@ namespace ProviderMetadata
 
         private void ApplyServerTimeouts()
         {
-            SqlStatement2 command = new SqlStatement2();
+            TextCommand command = new TextCommand();
 
             SqlTextBuilder batchGenerator = new SqlTextBuilder();
             // The -1 defaults mean "not configured", so that setting is left out of the batch. The
@@ -1570,7 +1570,7 @@ namespace ProviderMetadata
             // zone. Any other non-blank ServerTimeZone is used as given. Otherwise the server's
             // time_zone is used, and when it is "SYSTEM", system_time_zone is used instead. The
             // machine's zone is the last fallback.
-            if (StringUtil.EX(aValue, "LOCAL" ))
+            if (StringUtil.EqualsIgnoreCase(aValue, "LOCAL" ))
             {
                 fallbackTzName = tzname;
 
@@ -1581,7 +1581,7 @@ namespace ProviderMetadata
             else
             {
                 String variableTZ = connectionState.z("time_zone");
-                if (StringUtil.EX("SYSTEM", variableTZ))
+                if (StringUtil.EqualsIgnoreCase("SYSTEM", variableTZ))
                 {
                     string systemTZVariable = connectionState.z("system_time_zone");
                     mLog.Log(2, "Connection", "The system_time_zone is " + systemTZVariable );
@@ -1600,7 +1600,7 @@ namespace ProviderMetadata
 
         private void UseDatabase(string dbName)
         {
-            SqlStatement2 command = new SqlStatement2();
+            TextCommand command = new TextCommand();
             ParameterBuilder str = new ParameterBuilder();
             ParameterBuilder userSchema= new ParameterBuilder();
             userSchema.c(dbName);
@@ -1646,67 +1646,67 @@ namespace ProviderMetadata
         {
             if (aValue != null)
             {
-                if (StringCutter.q(aValue, "USER"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "USER"))
                 {
                     return 0;
                 }
-                if (StringCutter.q(aValue, "MACHINE"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "MACHINE"))
                 {
                     return 1;
                 }
-                if (StringCutter.q(aValue, "PFXFILE"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "PFXFILE"))
                 {
                     return 2;
                 }
-                if (StringCutter.q(aValue, "PFXBLOB"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "PFXBLOB"))
                 {
                     return 3;
                 }
-                if (StringCutter.q(aValue, "JKSFILE"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "JKSFILE"))
                 {
                     return 4;
                 }
-                if (StringCutter.q(aValue, "JKSBLOB"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "JKSBLOB"))
                 {
                     return 5;
                 }
-                if (StringCutter.q(aValue, "PEMKEY_FILE"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "PEMKEY_FILE"))
                 {
                     return 6;
                 }
-                if (StringCutter.q(aValue, "PEMKEY_BLOB"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "PEMKEY_BLOB"))
                 {
                     return 7;
                 }
-                if (StringCutter.q(aValue, "PUBLIC_KEY_FILE"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "PUBLIC_KEY_FILE"))
                 {
                     return 8;
                 }
-                if (StringCutter.q(aValue, "PUBLIC_KEY_BLOB"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "PUBLIC_KEY_BLOB"))
                 {
                     return 9;
                 }
-                if (StringCutter.q(aValue, "SSHPUBLIC_KEY_FILE"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "SSHPUBLIC_KEY_FILE"))
                 {
                     return 13;
                 }
-                if (StringCutter.q(aValue, "SSHPUBLIC_KEY_BLOB"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "SSHPUBLIC_KEY_BLOB"))
                 {
                     return 10;
                 }
-                if (StringCutter.q(aValue, "P7BFILE"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "P7BFILE"))
                 {
                     return 11;
                 }
-                if (StringCutter.q(aValue, "PPKFILE"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "PPKFILE"))
                 {
                     return 14;
                 }
-                if (StringCutter.q(aValue, "XMLFILE"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "XMLFILE"))
                 {
                     return 16;
                 }
-                if (StringCutter.q(aValue, "XMLBLOB"))
+                if (StringCutter.EqualsIgnoreCase(aValue, "XMLBLOB"))
                 {
                     return 17;
                 }

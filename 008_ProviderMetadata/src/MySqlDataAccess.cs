@@ -45,7 +45,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			finally
 			{
@@ -70,7 +70,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 		}
 
@@ -87,7 +87,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 		}
 
@@ -104,7 +104,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 		}
 
@@ -121,7 +121,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 		}
 
@@ -174,7 +174,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 		}
 
@@ -191,13 +191,13 @@ namespace ProviderMetadata
 				// This uses the same Azure token rule as Connect. With no token and initiateoauth
 				// OFF, an empty result replaces the not-open error, so callers must accept an
 				// empty result here.
-				if (StringUtil.EX(connectionProperty, "AzureAD") || StringUtil.EX(connectionProperty, "AzurePassword") || StringUtil.EX(connectionProperty, "AzureMSI"))
+				if (StringUtil.EqualsIgnoreCase(connectionProperty, "AzureAD") || StringUtil.EqualsIgnoreCase(connectionProperty, "AzurePassword") || StringUtil.EqualsIgnoreCase(connectionProperty, "AzureMSI"))
 				{
 					string connectionProperty2 = this._dataConnection.GetConnectionProperty("initiateoauth");
 					string connectionProperty3 = this._dataConnection.GetConnectionProperty("oauthaccesstoken");
 					if (StringUtil.BH(connectionProperty3))
 					{
-						if (StringUtil.EX(connectionProperty2, "OFF"))
+						if (StringUtil.EqualsIgnoreCase(connectionProperty2, "OFF"))
 						{
 							result = new CatalogInfo[0];
 							return result;
@@ -229,13 +229,13 @@ namespace ProviderMetadata
 				string connectionProperty = this._dataConnection.GetConnectionProperty("authscheme");
 				// This uses the same Azure token rule as Connect. With no token and OFF, an empty
 				// array is returned.
-				if (StringUtil.EX(connectionProperty, "AzureAD") || StringUtil.EX(connectionProperty, "AzurePassword") || StringUtil.EX(connectionProperty, "AzureMSI"))
+				if (StringUtil.EqualsIgnoreCase(connectionProperty, "AzureAD") || StringUtil.EqualsIgnoreCase(connectionProperty, "AzurePassword") || StringUtil.EqualsIgnoreCase(connectionProperty, "AzureMSI"))
 				{
 					string connectionProperty2 = this._dataConnection.GetConnectionProperty("initiateoauth");
 					string connectionProperty3 = this._dataConnection.GetConnectionProperty("oauthaccesstoken");
 					if (StringUtil.BH(connectionProperty3))
 					{
-						if (StringUtil.EX(connectionProperty2, "OFF"))
+						if (StringUtil.EqualsIgnoreCase(connectionProperty2, "OFF"))
 						{
 							result = new SchemaInfo[0];
 							return result;
@@ -282,15 +282,15 @@ namespace ProviderMetadata
 			for (int i = 0; i < array2.Length; i++)
 			{
 				string text = array2[i];
-				if (StringUtil.EX("TABLE", text))
+				if (StringUtil.EqualsIgnoreCase("TABLE", text))
 				{
 					tables.Y(this.GetBaseTables(catalog, schema, table, "TABLE"));
 				}
-				else if (StringUtil.EX("VIEW", text))
+				else if (StringUtil.EqualsIgnoreCase("VIEW", text))
 				{
 					tables.Y(this.GetViews(catalog, schema, table));
 				}
-				else if (StringUtil.EX("SYSTEM VIEW", text))
+				else if (StringUtil.EqualsIgnoreCase("SYSTEM VIEW", text))
 				{
 					tables.Y(this.GetBaseTables(catalog, schema, table, "SYSTEM VIEW"));
 				}
@@ -315,11 +315,11 @@ namespace ProviderMetadata
 				text = this.Connection.GetDatabaseName();
 			}
 			string text2 = null;
-			if (StringUtil.EX("TABLE", tableType))
+			if (StringUtil.EqualsIgnoreCase("TABLE", tableType))
 			{
 				text2 = "(TABLE_TYPE='BASE TABLE' OR TABLE_TYPE='SYSTEM VERSIONED')";
 			}
-			else if (StringUtil.EX("SYSTEM VIEW", tableType))
+			else if (StringUtil.EqualsIgnoreCase("SYSTEM VIEW", tableType))
 			{
 				text2 = "TABLE_TYPE='SYSTEM VIEW'";
 			}
@@ -366,7 +366,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			finally
 			{
@@ -429,7 +429,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			finally
 			{
@@ -506,8 +506,8 @@ namespace ProviderMetadata
 					string text4 = text2;
 					text4 = text4.ToLower();
 					string columnName = (string)resultSet.GetValue(num3, 16);
-					bool isNullable = StringUtil.EX("YES", (string)resultSet.GetValue(num6, 16));
-					bool isKey = StringUtil.EX("PRI", (string)resultSet.GetValue(num7, 16));
+					bool isNullable = StringUtil.EqualsIgnoreCase("YES", (string)resultSet.GetValue(num6, 16));
+					bool isKey = StringUtil.EqualsIgnoreCase("PRI", (string)resultSet.GetValue(num7, 16));
 					string tableName = (string)resultSet.GetValue(num2, 16);
 					string text6 = (string)resultSet.GetValue(num, 16);
 					if (previousTable != null && previousTable != text6 + "." + tableName)
@@ -536,54 +536,54 @@ namespace ProviderMetadata
 					case 1:
 						dataType = 2;
 						columnSize = typeMap.GetColumnSize(dataType);
-						precision = StringUtil.z((string)resultSet.GetValue(num9, 16), -1);
+						precision = StringUtil.ToInt((string)resultSet.GetValue(num9, 16), -1);
 						scale = 0;
 						break;
 					case 2:
 					case 13:
 						dataType = 10;
 						columnSize = typeMap.GetColumnSize(dataType);
-						precision = StringUtil.z((string)resultSet.GetValue(num9, 16), -1);
+						precision = StringUtil.ToInt((string)resultSet.GetValue(num9, 16), -1);
 						scale = 0;
 						break;
 					case 3:
 					case 9:
 						dataType = 11;
 						columnSize = typeMap.GetColumnSize(dataType);
-						precision = StringUtil.z((string)resultSet.GetValue(num9, 16), -1);
+						precision = StringUtil.ToInt((string)resultSet.GetValue(num9, 16), -1);
 						scale = 0;
 						break;
 					// For type code 16, precision and size both come from NUMERIC_PRECISION, and
 					// -1 is used when it is missing.
 					case 16:
 						dataType = 3;
-						precision = (columnSize = StringUtil.z((string)resultSet.GetValue(num9, 16), -1));
+						precision = (columnSize = StringUtil.ToInt((string)resultSet.GetValue(num9, 16), -1));
 						scale = -1;
 						break;
 					case 8:
 						dataType = 12;
 						columnSize = typeMap.GetColumnSize(dataType);
-						precision = StringUtil.z((string)resultSet.GetValue(num9, 16), -1);
+						precision = StringUtil.ToInt((string)resultSet.GetValue(num9, 16), -1);
 						scale = 0;
 						break;
 					case 4:
 						dataType = 15;
 						columnSize = typeMap.GetColumnSize(dataType);
-						precision = StringUtil.z((string)resultSet.GetValue(num9, 16), -1);
-						scale = StringUtil.z((string)resultSet.GetValue(num10, 16), -1);
+						precision = StringUtil.ToInt((string)resultSet.GetValue(num9, 16), -1);
+						scale = StringUtil.ToInt((string)resultSet.GetValue(num10, 16), -1);
 						break;
 					case 5:
 						dataType = 8;
 						columnSize = typeMap.GetColumnSize(dataType);
-						precision = StringUtil.z((string)resultSet.GetValue(num9, 16), -1);
-						scale = StringUtil.z((string)resultSet.GetValue(num10, 16), -1);
+						precision = StringUtil.ToInt((string)resultSet.GetValue(num9, 16), -1);
+						scale = StringUtil.ToInt((string)resultSet.GetValue(num10, 16), -1);
 						break;
 					case 0:
 					case 246:
 						dataType = 7;
 						columnSize = typeMap.GetColumnSize(dataType);
-						precision = StringUtil.z((string)resultSet.GetValue(num9, 16), -1);
-						scale = StringUtil.z((string)resultSet.GetValue(num10, 16), -1);
+						precision = StringUtil.ToInt((string)resultSet.GetValue(num9, 16), -1);
+						scale = StringUtil.ToInt((string)resultSet.GetValue(num10, 16), -1);
 						break;
 					// Fixed sizes are used here: 10 for this group, 19 for the next and 8 for the
 					// one after.
@@ -609,17 +609,17 @@ namespace ProviderMetadata
 						break;
 					case 254:
 						dataType = (array[0] ? 1 : 16);
-						precision = (columnSize = StringUtil.z((string)resultSet.GetValue(num8, 16), -1));
+						precision = (columnSize = StringUtil.ToInt((string)resultSet.GetValue(num8, 16), -1));
 						scale = -1;
 						break;
 					case 253:
 						dataType = (array[0] ? 1 : 16);
-						precision = (columnSize = StringUtil.z((string)resultSet.GetValue(num8, 16), -1));
+						precision = (columnSize = StringUtil.ToInt((string)resultSet.GetValue(num8, 16), -1));
 						scale = -1;
 						break;
 					case 249:
 						dataType = (array[0] ? 1 : 16);
-						precision = (columnSize = StringUtil.z((string)resultSet.GetValue(num8, 16), -1));
+						precision = (columnSize = StringUtil.ToInt((string)resultSet.GetValue(num8, 16), -1));
 						scale = -1;
 						break;
 					// For these types a failed or missing length becomes -1, and any length of -1
@@ -630,7 +630,7 @@ namespace ProviderMetadata
 						dataType = (array[0] ? 1 : 16);
 						try
 						{
-							precision = (columnSize = StringUtil.z((string)resultSet.GetValue(num8, 16), -1));
+							precision = (columnSize = StringUtil.ToInt((string)resultSet.GetValue(num8, 16), -1));
 						}
 						catch (Exception)
 						{
@@ -645,7 +645,7 @@ namespace ProviderMetadata
 					case 247:
 					case 248:
 						dataType = 16;
-						precision = (columnSize = StringUtil.z((string)resultSet.GetValue(num8, 16), -1));
+						precision = (columnSize = StringUtil.ToInt((string)resultSet.GetValue(num8, 16), -1));
 						scale = -1;
 						break;
 					case 255:
@@ -671,7 +671,7 @@ namespace ProviderMetadata
 						for (int i = 0; i < array3.Length; i++)
 						{
 							string extra = array3[i];
-							if (StringUtil.EX("AUTO_INCREMENT", extra))
+							if (StringUtil.EqualsIgnoreCase("AUTO_INCREMENT", extra))
 							{
 								isAutoIncrement = true;
 								break;
@@ -690,7 +690,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			finally
 			{
@@ -758,18 +758,18 @@ namespace ProviderMetadata
 					// NON_UNIQUE of 0, or a value that does not parse, makes the index unique. An
 					// index named PRIMARY is marked as the primary key.
 					bool isNonUnique = true;
-					if (StringUtil.z((string)resultSet.GetValue(num4, 16), 0) == 0)
+					if (StringUtil.ToInt((string)resultSet.GetValue(num4, 16), 0) == 0)
 					{
 						isNonUnique = false;
 					}
 					string indexName = (string)resultSet.GetValue(num6, 16);
 					bool isPrimaryKey = false;
-					if (StringUtil.EX(indexName, "PRIMARY"))
+					if (StringUtil.EqualsIgnoreCase(indexName, "PRIMARY"))
 					{
 						isPrimaryKey = true;
 					}
-					int type = StringUtil.z((string)resultSet.GetValue(num7, 16), 3);
-					int ordinalPosition = StringUtil.z((string)resultSet.GetValue(num8, 16), 0);
+					int type = StringUtil.ToInt((string)resultSet.GetValue(num7, 16), 3);
+					int ordinalPosition = StringUtil.ToInt((string)resultSet.GetValue(num8, 16), 0);
 					string columnName = (string)resultSet.GetValue(num9, 16);
 					string ascOrDesc = (string)resultSet.GetValue(num10, 16);
 					// SEQ_IN_INDEX is 1-based, so it is shifted to a 0-based position. A value
@@ -780,7 +780,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			finally
 			{
@@ -844,7 +844,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			finally
 			{
@@ -904,13 +904,13 @@ namespace ProviderMetadata
 				string connectionProperty = this._dataConnection.GetConnectionProperty("authscheme");
 				// This uses the same Azure token rule as Connect. With no token and OFF, the
 				// result is null, so callers must handle a null statement.
-				if (StringUtil.EX(connectionProperty, "AzureAD") || StringUtil.EX(connectionProperty, "AzurePassword") || StringUtil.EX(connectionProperty, "AzureMSI"))
+				if (StringUtil.EqualsIgnoreCase(connectionProperty, "AzureAD") || StringUtil.EqualsIgnoreCase(connectionProperty, "AzurePassword") || StringUtil.EqualsIgnoreCase(connectionProperty, "AzureMSI"))
 				{
 					string connectionProperty2 = this._dataConnection.GetConnectionProperty("initiateoauth");
 					string connectionProperty3 = this._dataConnection.GetConnectionProperty("oauthaccesstoken");
 					if (StringUtil.BH(connectionProperty3))
 					{
-						if (StringUtil.EX(connectionProperty2, "OFF"))
+						if (StringUtil.EqualsIgnoreCase(connectionProperty2, "OFF"))
 						{
 							result = null;
 							return result;
@@ -954,7 +954,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			return result;
 		}
@@ -1088,7 +1088,7 @@ namespace ProviderMetadata
 						capped.SetLimitOrTop(new SqlValueExpression(SqlValueType.NUMBER, this.RowCap(query.GetQuery().GetSelect()).ToString()), query.GetQuery().GetSelect().GetOffsetExpr());
 						text = capped.Build();
 					}
-					else if (StringUtil.EW(this._dataConnection.GetConnectionProperty("QueryPassthrough"), false))
+					else if (StringUtil.ParseBoolean(this._dataConnection.GetConnectionProperty("QueryPassthrough"), false))
 					{
 						text = query.GetQuery().GetOriginal();
 					}
@@ -1190,7 +1190,7 @@ namespace ProviderMetadata
 				}
 				catch (DataAccessException ex)
 				{
-					throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+					throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 				}
 				result = result2;
 			}
@@ -1220,7 +1220,7 @@ namespace ProviderMetadata
 			// NativeQuery rewriting applies only when QueryPassthrough is off and the SELECT reads
 			// from a table-valued function named NativeQuery. Every other query passes through
 			// unchanged.
-			bool flag = StringUtil.EW(this._dataConnection.GetConnectionProperty("QueryPassthrough"), false) || A_0.GetQuery() == null || A_0.GetQuery().GetSelect() == null || A_0.GetQuery().GetSelect().GetTable() == null || !A_0.GetQuery().GetSelect().GetTable().IsFunctionValueTable() || !StringUtil.EX(A_0.GetQuery().GetSelect().GetTable().GetName(), "NativeQuery");
+			bool flag = StringUtil.ParseBoolean(this._dataConnection.GetConnectionProperty("QueryPassthrough"), false) || A_0.GetQuery() == null || A_0.GetQuery().GetSelect() == null || A_0.GetQuery().GetSelect().GetTable() == null || !A_0.GetQuery().GetSelect().GetTable().IsFunctionValueTable() || !StringUtil.EqualsIgnoreCase(A_0.GetQuery().GetSelect().GetTable().GetName(), "NativeQuery");
 			if (flag)
 			{
 				return;
@@ -1260,11 +1260,11 @@ namespace ProviderMetadata
 				if (!StringUtil.BH(text))
 				{
 					ExpressionList<ConnectionSettings> list = new ExpressionList<ConnectionSettings>();
-					ConnectionSettings value = new blP(new EntityAnnotations(), true);
+					ConnectionSettings value = new ElementSettings(new EntityAnnotations(), true);
 					value.Tr(text, A_2);
 					list.Add(value);
 					ConnectionContext context = (ConnectionContext)this._dataConnection;
-					go tracker = context.CH();
+					LastWriteKeys tracker = context.GetLastWriteKeys();
 					tracker.L(CommandBase.W(context, A_0, 1), tracker.t(), list, A_1);
 				}
 			}
@@ -1291,7 +1291,7 @@ namespace ProviderMetadata
 						// A placeholder with no supplied value is allowed only when
 						// AllowUserVariables is on. It is then passed through by name as text;
 						// otherwise the count-mismatch error is thrown.
-						if (!StringUtil.EW(this._dataConnection.GetConnectionProperty("AllowUserVariables"), false))
+						if (!StringUtil.ParseBoolean(this._dataConnection.GetConnectionProperty("AllowUserVariables"), false))
 						{
 							throw new DataAccessException("DataContext", "The number of parameter names and values do not match.");
 						}
@@ -1318,7 +1318,7 @@ namespace ProviderMetadata
 				// declared parameter must appear, or the count-mismatch error is thrown.
 				foreach (SqlColumn sqlColumn in A_1.GetColumns())
 				{
-					if (StringUtil.EX(spParameterInfo.GetParameterName(), sqlColumn.GetColumnName()))
+					if (StringUtil.EqualsIgnoreCase(spParameterInfo.GetParameterName(), sqlColumn.GetColumnName()))
 					{
 						sqlGeneralColumn = (SqlGeneralColumn)sqlColumn;
 						break;
@@ -1338,7 +1338,7 @@ namespace ProviderMetadata
 					}
 					else
 					{
-						if (!StringUtil.EW(this._dataConnection.GetConnectionProperty("AllowUserVariables"), false))
+						if (!StringUtil.ParseBoolean(this._dataConnection.GetConnectionProperty("AllowUserVariables"), false))
 						{
 							throw new DataAccessException("DataContext", "The number of parameter names and values do not match.");
 						}
@@ -1384,13 +1384,13 @@ namespace ProviderMetadata
 			// For the Azure schemes, an empty access token with initiateoauth OFF returns without
 			// opening anything and leaves Connection null. An empty token with any other setting
 			// throws.
-			if (StringUtil.EX(connectionProperty, "AzureAD") || StringUtil.EX(connectionProperty, "AzurePassword") || StringUtil.EX(connectionProperty, "AzureMSI"))
+			if (StringUtil.EqualsIgnoreCase(connectionProperty, "AzureAD") || StringUtil.EqualsIgnoreCase(connectionProperty, "AzurePassword") || StringUtil.EqualsIgnoreCase(connectionProperty, "AzureMSI"))
 			{
 				string connectionProperty2 = this._dataConnection.GetConnectionProperty("oauthaccesstoken");
 				string connectionProperty3 = this._dataConnection.GetConnectionProperty("initiateoauth");
 				if (StringUtil.BH(connectionProperty2))
 				{
-					if (StringUtil.EX(connectionProperty3, "OFF"))
+					if (StringUtil.EqualsIgnoreCase(connectionProperty3, "OFF"))
 					{
 						return;
 					}
@@ -1422,7 +1422,7 @@ namespace ProviderMetadata
 				{
 					throw innerException;
 				}
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 		}
 
@@ -1467,7 +1467,7 @@ namespace ProviderMetadata
 			// parameter sets.
 			ExecutionRequest request = (this.batches.Tr() > 0) ? this.batches.jC(this.batches.Tr() - 1) : null;
 			SqlParser sqlParser = (request == null) ? null : request.n();
-			if (sqlParser == null || !StringUtil.EX(sqlParser.GetOriginal(), query.GetOriginal()))
+			if (sqlParser == null || !StringUtil.EqualsIgnoreCase(sqlParser.GetOriginal(), query.GetOriginal()))
 			{
 				DataStatement dataStatement = null;
 				if (query.GetStatement() != null)
@@ -1538,7 +1538,7 @@ namespace ProviderMetadata
 				}
 				catch (DataAccessException ex)
 				{
-					throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+					throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 				}
 				// Results are flattened in request order, with each request contributing D()
 				// entries. For example, requests holding 3 and 2 sets fill indices 0–2, then 3–4
@@ -1723,7 +1723,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			finally
 			{
@@ -1745,7 +1745,7 @@ namespace ProviderMetadata
 			// connection string, read as a whole number with -1 when it does not parse. For
 			// example, "8.0.33" gives 8 and selects the newer query. "5.7.40" gives 5 and selects
 			// the legacy query, as does anything that does not parse.
-			string text = (StringUtil.z(StringCutter.I(mainVersion, 0, mainVersion.IndexOf(".")), -1) >= 8) ? this.foreignKeyQuery : this.legacyForeignKeyQuery;
+			string text = (StringUtil.ToInt(StringCutter.SubstringBetween(mainVersion, 0, mainVersion.IndexOf(".")), -1) >= 8) ? this.foreignKeyQuery : this.legacyForeignKeyQuery;
 			DataStatement dataStatement = null;
 			if (foreignKeyType == 2)
 			{
@@ -1756,7 +1756,7 @@ namespace ProviderMetadata
 				// side; any other value filters on the referencing side.
 				array[0] = PacketUtil.P(this._dataConnection) ? (StringUtil.BH(pkSchema) ? "1" : ("A.REFERENCED_TABLE_SCHEMA = " + MySqlDataAccess.QuoteString(pkSchema, "'"))) : (StringUtil.BH(pkCatalog) ? "1" : ("A.REFERENCED_TABLE_SCHEMA = " + MySqlDataAccess.QuoteString(pkCatalog, "'")));
 				array[1] = (StringUtil.BH(pkTable) ? "1" : ("A.REFERENCED_TABLE_NAME = " + MySqlDataAccess.QuoteString(pkTable, "'")));
-				dataStatement = new DataStatement(StringUtil.WD(text2, array), 1, this.Connection);
+				dataStatement = new DataStatement(StringUtil.Format(text2, array), 1, this.Connection);
 			}
 			else
 			{
@@ -1764,7 +1764,7 @@ namespace ProviderMetadata
 				string[] array2 = new string[2];
 				array2[0] = (PacketUtil.P(this._dataConnection) ? (StringUtil.BH(pkSchema) ? "1" : ("A.TABLE_SCHEMA = " + MySqlDataAccess.QuoteString(pkSchema, "'"))) : (StringUtil.BH(pkCatalog) ? "1" : ("A.TABLE_SCHEMA = " + MySqlDataAccess.QuoteString(pkCatalog, "'"))));
 				array2[1] = (StringUtil.BH(pkTable) ? "1" : ("A.TABLE_NAME = " + MySqlDataAccess.QuoteString(pkTable, "'")));
-				dataStatement = new DataStatement(StringUtil.WD(text3, array2), 1, this.Connection);
+				dataStatement = new DataStatement(StringUtil.Format(text3, array2), 1, this.Connection);
 			}
 			MySqlResultSet resultSet = dataStatement.GetExecutor();
 			try
@@ -1837,13 +1837,13 @@ namespace ProviderMetadata
 			{
 				text = "127.0.0.1";
 			}
-			int port = StringUtil.z(A_0.GetConnectionProperty("port"), 3306);
+			int port = StringUtil.ToInt(A_0.GetConnectionProperty("port"), 3306);
 			string databaseName = A_0.GetConnectionProperty("database");
 			string user = A_0.GetConnectionProperty("user");
 			string password = A_0.GetConnectionProperty("password");
-			bool useSsh = StringUtil.EW(A_0.GetConnectionProperty("UseSSH"), false);
+			bool useSsh = StringUtil.ParseBoolean(A_0.GetConnectionProperty("UseSSH"), false);
 			string sshServer = A_0.GetConnectionProperty("SSHServer");
-			int sshPort = StringUtil.z(A_0.GetConnectionProperty("SSHPort"), 22);
+			int sshPort = StringUtil.ToInt(A_0.GetConnectionProperty("SSHPort"), 22);
 			string sshUser = A_0.GetConnectionProperty("SSHUser");
 			string sshPassword = A_0.GetConnectionProperty("SSHPassword");
 			string sshFingerPrint = A_0.GetConnectionProperty("SSHServerFingerPrint");
@@ -1926,7 +1926,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			return result;
 		}
@@ -1954,7 +1954,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			finally
 			{
@@ -1976,7 +1976,7 @@ namespace ProviderMetadata
 			{
 				PacketHelpers.dy(writer, A_0, A_1, session.b());
 				byte[] packet = PacketHelpers.t(writer.ve(), 0);
-				PacketStream2 response = channel.t(packet, true);
+				PacketInputStream response = channel.t(packet, true);
 				if (response == null)
 				{
 					throw new DataAccessException("Statement", "No expected response packet from server.");
@@ -1990,7 +1990,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("Statement", StringUtil.Jx(ex));
+				throw new DataAccessException("Statement", StringUtil.ExceptionMessage(ex));
 			}
 			return result;
 		}
@@ -2005,7 +2005,7 @@ namespace ProviderMetadata
 			{
 				PacketHelpers.dy(writer, A_0, A_1, session.b());
 				byte[] packet = PacketHelpers.t(writer.ve(), 0);
-				PacketStream2 response = channel.t(packet, true);
+				PacketInputStream response = channel.t(packet, true);
 				if (response == null)
 				{
 					throw new DataAccessException("Statement", "No expected response packet from server.");
@@ -2047,7 +2047,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("Statement", StringUtil.Jx(ex));
+				throw new DataAccessException("Statement", StringUtil.ExceptionMessage(ex));
 			}
 			result = null;
 			return result;
@@ -2177,11 +2177,11 @@ namespace ProviderMetadata
 								// BOOLEAN parameters are sent with code 16. DATETIME text is
 								// reformatted to "yyyy-MM-dd HH:mm:ss", for example 2024-01-02
 								// 03:04:05. A null value keeps code 254.
-								if (StringCutter.q(dataTypeName, "BOOLEAN"))
+								if (StringCutter.EqualsIgnoreCase(dataTypeName, "BOOLEAN"))
 								{
 									item = 16;
 								}
-								else if (StringCutter.q(dataTypeName, "DATETIME"))
+								else if (StringCutter.EqualsIgnoreCase(dataTypeName, "DATETIME"))
 								{
 									text = DataValueWrapper.W(text).ds("yyyy-MM-dd HH:mm:ss");
 								}
@@ -2326,11 +2326,11 @@ namespace ProviderMetadata
 					int datetimePrecision = 0;
 					if (A_3)
 					{
-						datetimePrecision = StringUtil.z((string)resultSet.GetValue(num9, 16), -1);
+						datetimePrecision = StringUtil.ToInt((string)resultSet.GetValue(num9, 16), -1);
 					}
-					int precision = StringUtil.z((string)resultSet.GetValue(num7, 16), -1);
-					int scale = StringUtil.z((string)resultSet.GetValue(num8, 16), -1);
-					int characterLength = StringUtil.z((string)resultSet.GetValue(num6, 16), -1);
+					int precision = StringUtil.ToInt((string)resultSet.GetValue(num7, 16), -1);
+					int scale = StringUtil.ToInt((string)resultSet.GetValue(num8, 16), -1);
+					int characterLength = StringUtil.ToInt((string)resultSet.GetValue(num6, 16), -1);
 					int dataType;
 					int size;
 					switch (typeCode)
@@ -2474,7 +2474,7 @@ namespace ProviderMetadata
 			}
 			catch (DataAccessException ex)
 			{
-				throw new DataAccessException("DataContext", ExceptionFormatter.W(ex));
+				throw new DataAccessException("DataContext", ExceptionFormatter.GetMessage(ex));
 			}
 			finally
 			{
@@ -2492,15 +2492,15 @@ namespace ProviderMetadata
 		private int ParseParameterMode(string A_0)
 		{
 			int result;
-			if (StringUtil.EX(A_0, "IN"))
+			if (StringUtil.EqualsIgnoreCase(A_0, "IN"))
 			{
 				result = 1;
 			}
-			else if (StringUtil.EX(A_0, "OUT"))
+			else if (StringUtil.EqualsIgnoreCase(A_0, "OUT"))
 			{
 				result = 4;
 			}
-			else if (StringUtil.EX(A_0, "INOUT"))
+			else if (StringUtil.EqualsIgnoreCase(A_0, "INOUT"))
 			{
 				result = 2;
 			}
@@ -2533,7 +2533,7 @@ namespace ProviderMetadata
 			}
 			catch (Exception ex)
 			{
-				throw new Exception("Test connection failed, error: " + StringUtil.Jx(ex));
+				throw new Exception("Test connection failed, error: " + StringUtil.ExceptionMessage(ex));
 			}
 			finally
 			{

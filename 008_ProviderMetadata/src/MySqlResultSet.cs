@@ -13,7 +13,7 @@ namespace ProviderMetadata
   {
     private ProxyClient proxyClient;
     protected internal ProtocolSession sessionInfo;
-    private PacketStream2 packetStream;
+    private PacketInputStream packetStream;
     /// <summary>
     /// State codes as this class uses them: 0 means no header has been read, 1 means an OK result
     /// with no rows, 2 means the server returned an error, and 3 means rows are being streamed.
@@ -48,7 +48,7 @@ namespace ProviderMetadata
     {
       // Starts in state 0 with no session or stream; Initialize must be called again with real
       // ones before any packet is read.
-      this.Initialize((ProtocolSession) null, (PacketStream2) null);
+      this.Initialize((ProtocolSession) null, (PacketInputStream) null);
       this.statement = stmt;
       this.commandContext = conn;
       this.proxyClient = this.commandContext != null ? this.commandContext.GetProxyClient() : (ProxyClient) null;
@@ -133,7 +133,7 @@ namespace ProviderMetadata
       {
         ParameterBuilder messageBuilder = new ParameterBuilder();
         messageBuilder.c(ExceptionFactory.W("Invalid row packet.", new object[0]));
-        messageBuilder.F(ExceptionFormatter.W(ex));
+        messageBuilder.F(ExceptionFormatter.GetMessage(ex));
         throw new DataAccessException("QueryResult", messageBuilder.m());
       }
       return this.rowBuffer.P != null;
@@ -218,7 +218,7 @@ namespace ProviderMetadata
       ColumnReaderBase reader;
       // The unsigned flag comes from the "IsUnsigned" extra info written by BuildColumnInfo, so
       // that writer and this reader must use the same key and value text.
-      bool isUnsigned = StringUtil.EX("true", metaInfo.GetExtraInfo("IsUnsigned"));
+      bool isUnsigned = StringUtil.EqualsIgnoreCase("true", metaInfo.GetExtraInfo("IsUnsigned"));
       switch (metaInfo.GetDataType())
       {
         case 14:
@@ -278,7 +278,7 @@ namespace ProviderMetadata
         case 12:
           // Type 12 tagged as BIT is read as binary; an unsigned 12 is read as text, because no
           // wider integer reader is used for it.
-          if (StringUtil.EX("BIT", metaInfo.GetExtraInfo("SystemDataType")))
+          if (StringUtil.EqualsIgnoreCase("BIT", metaInfo.GetExtraInfo("SystemDataType")))
           {
             reader = new BinaryColumnReader(charset.S(), metaInfo, this.proxyClient);
           }
@@ -321,7 +321,7 @@ namespace ProviderMetadata
         default:
           // Unknown types fall back to text unless the server type code is 16, which is read as
           // binary.
-          reader = !StringUtil.EX(16.ToString(), metaInfo.GetExtraInfo("MySQLProviderType")) ? (ColumnReaderBase) new TextColumnReader(charset.S(), metaInfo, this.proxyClient) : (ColumnReaderBase) new BinaryColumnReader(charset.S(), metaInfo, this.proxyClient);
+          reader = !StringUtil.EqualsIgnoreCase(16.ToString(), metaInfo.GetExtraInfo("MySQLProviderType")) ? (ColumnReaderBase) new TextColumnReader(charset.S(), metaInfo, this.proxyClient) : (ColumnReaderBase) new BinaryColumnReader(charset.S(), metaInfo, this.proxyClient);
           break;
       }
       return reader;
@@ -339,7 +339,7 @@ namespace ProviderMetadata
         string providerType = column.GetExtraInfo("MySQLProviderType");
         if (providerType != null)
         {
-          int mySqlType = StringUtil.z(providerType, -1);
+          int mySqlType = StringUtil.ToInt(providerType, -1);
           if (mySqlType == 249 || mySqlType == 250 || mySqlType == 251)
             sourceType = 16;
         }
@@ -365,7 +365,7 @@ namespace ProviderMetadata
 
     public object GetLastInsertId() => this.lastInsertId;
 
-    public void Initialize(ProtocolSession conn, PacketStream2 qh)
+    public void Initialize(ProtocolSession conn, PacketInputStream qh)
     {
       this.sessionInfo = conn;
       this.packetStream = qh;
@@ -403,7 +403,7 @@ namespace ProviderMetadata
       }
       catch (Exception ex)
       {
-        throw new DataAccessException("", ExceptionFormatter.W(ex));
+        throw new DataAccessException("", ExceptionFormatter.GetMessage(ex));
       }
     }
 
@@ -564,7 +564,7 @@ namespace ProviderMetadata
       if (field.i == (byte) 13)
       {
         string connectionProperty = this.commandContext.GetDataConnection().GetConnectionProperty("YearIsDateType");
-        if (!StringUtil.EW((object) connectionProperty, true))
+        if (!StringUtil.ParseBoolean((object) connectionProperty, true))
           typeFromMySqlType = 10;
       }
       int columnLength = field.a;
@@ -664,7 +664,7 @@ namespace ProviderMetadata
       extraInfo.Add("SystemDataType");
       extraInfo.Add(dbcTypeFromMySqlType);
       extraInfo.Add("IsUnsigned");
-      bool reportSignedTypes = StringUtil.EW((object) this.commandContext.GetDataConnection().GetConnectionProperty("ReportSignedTypes"), false);
+      bool reportSignedTypes = StringUtil.ParseBoolean((object) this.commandContext.GetDataConnection().GetConnectionProperty("ReportSignedTypes"), false);
       // Reported as unsigned only when the field is unsigned and "ReportSignedTypes" is off.
       extraInfo.Add(!field.q() ? "false" : (reportSignedTypes ? "false" : "true"));
       extraInfo.Add("MySQLProviderType");
@@ -693,7 +693,7 @@ namespace ProviderMetadata
         case 2:
         case 10:
           // Types 2 and 10 become 10 unless "YearIsDateType" resolves true.
-          if (!StringUtil.EW((object) this.commandContext.GetDataConnection().GetConnectionProperty("YearIsDateType"), true))
+          if (!StringUtil.ParseBoolean((object) this.commandContext.GetDataConnection().GetConnectionProperty("YearIsDateType"), true))
             sourceType = 10;
           break;
         case 3:
@@ -787,7 +787,7 @@ namespace ProviderMetadata
       if (column == null)
         return false;
       string extraInfo = column.GetExtraInfo("IsUnsigned");
-      return StringUtil.EW((object) extraInfo, false);
+      return StringUtil.ParseBoolean((object) extraInfo, false);
     }
   }
 }

@@ -80,14 +80,14 @@ namespace ProviderMetadata {
                 // limit 10 the query ends "OFFSET 20 ROWS FETCH FIRST 10 ROWS ONLY".
                 if (select.GetLimitExpr() != null && select.GetOffsetExpr() != null) {
                     text =
-                        StringUtil.WD("{0} OFFSET {1} ROWS FETCH FIRST {2} ROWS ONLY",
+                        StringUtil.Format("{0} OFFSET {1} ROWS FETCH FIRST {2} ROWS ONLY",
                             new[] {sql, select.GetOffset().ToString(), select.GetLimit().ToString()});
                 } else {
                     if (select.GetLimitExpr() != null) {
-                        text = StringUtil.WD("{0} FETCH FIRST {1} ROWS ONLY", new[] {sql, select.GetLimit().ToString()});
+                        text = StringUtil.Format("{0} FETCH FIRST {1} ROWS ONLY", new[] {sql, select.GetLimit().ToString()});
                     } else {
                         if (select.GetOffsetExpr() != null) {
-                            text = StringUtil.WD("{0} OFFSET {1} ROWS", new[] {sql, select.GetOffset().ToString()});
+                            text = StringUtil.Format("{0} OFFSET {1} ROWS", new[] {sql, select.GetOffset().ToString()});
                         } else {
                             text = sql;
                         }
@@ -121,7 +121,7 @@ namespace ProviderMetadata {
         protected internal override SpInfo BuildSpInfo(ResultReader reader, string catalog, string schemaName) {
             string schema = reader.W("PROCEDURE_SCHEM", schemaName);
             SpInfo info;
-            if (StringUtil.EX("sys", schema)) {
+            if (StringUtil.EqualsIgnoreCase("sys", schema)) {
                 info = null;
             } else {
                 string procedureName = reader.J("PROCEDURE_NAME");
@@ -140,7 +140,7 @@ namespace ProviderMetadata {
             procedureName = procedureName.Trim().Substring(0, procedureName.Length - 2);
             string schema = reader.W("PROCEDURE_SCHEM", schemaName);
             SpParameterInfo info;
-            if (StringUtil.EX("sys", schema)) {
+            if (StringUtil.EqualsIgnoreCase("sys", schema)) {
                 info = null;
             } else {
                 string columnName = reader.J("COLUMN_NAME");
@@ -166,7 +166,7 @@ namespace ProviderMetadata {
                 // The qualified name has the form [catalog].[schema].[procedure].[@name], with "@"
                 // added in front of the column name.
                 info = new SpParameterInfo(ordinal,
-                    StringUtil.WD("[{0}].[{1}].[{2}].[@{3}]", new[] {catalog, schema, procedureName, columnName}), catalog, schema, procedureName, columnName, columnType, dataType, columnSize,
+                    StringUtil.Format("[{0}].[{1}].[{2}].[@{3}]", new[] {catalog, schema, procedureName, columnName}), catalog, schema, procedureName, columnName, columnType, dataType, columnSize,
                     PrecisionMapper.R(dataType, columnSize), reader.Y("NUM_PREC_RADIX"), false, false, GetDataTypeName2(dataType), null, null);
             }
 
@@ -198,7 +198,7 @@ namespace ProviderMetadata {
             }
 
             ColumnInfo column = new ColumnInfo(reader.Y("ORDINAL_POSITION"), catalog, schema, table, columnName, dataType, 0, columnSize,
-                PrecisionMapper.R(dataType, columnSize), reader.Y("NUM_PREC_RADIX"), false, true, false, StringUtil.EW(reader.J("IS_NULLABLE"), false),
+                PrecisionMapper.R(dataType, columnSize), reader.Y("NUM_PREC_RADIX"), false, true, false, StringUtil.ParseBoolean(reader.J("IS_NULLABLE"), false),
                 reader.x("ISREADONLY"), keys.Contains(columnName), isIdentity, null, null, attributes);
             return column;
         }
@@ -216,7 +216,7 @@ namespace ProviderMetadata {
                 version = this.GetServerVersion().S;
             } catch (Exception ex) {
                 LogError(WarningLevel, "[ODBC] Retrieveing server version is failed. Error:{0}",
-                    new[] {StringUtil.Jx(ex)});
+                    new[] {StringUtil.ExceptionMessage(ex)});
             }
 
             TypeInfo varcharType;
@@ -506,7 +506,7 @@ namespace ProviderMetadata {
                         // A direction-3 parameter named RETURN_VALUE becomes a leading "? = ";
                         // every other parameter adds one "?" placeholder.
                         if (parameters.Get(i).GetDirection() == 3 &&
-                            StringUtil.EX(parameters.Get(i).GetName(), "RETURN_VALUE")) {
+                            StringUtil.EqualsIgnoreCase(parameters.Get(i).GetName(), "RETURN_VALUE")) {
                             returnPart = "? = ";
                         } else {
                             argumentPart += "?,";
@@ -516,7 +516,7 @@ namespace ProviderMetadata {
                     // The trailing comma is removed: two inputs and a return value give "{? = CALL
                     // name(?,?)}". Without parameters no parentheses are added.
                     if (!StringUtil.BH(argumentPart)) {
-                        argumentPart = "(" + StringCutter.I(argumentPart, 0, argumentPart.Length - 1) + ")";
+                        argumentPart = "(" + StringCutter.SubstringBetween(argumentPart, 0, argumentPart.Length - 1) + ")";
                     }
                 }
 
@@ -563,21 +563,21 @@ namespace ProviderMetadata {
         protected internal override int MapSqlTypeName(string typeName) {
             if (StringUtil.em(typeName, "varchar", true)) {
                 return 16;
-            } else if (StringUtil.EX("decimal", typeName)) {
+            } else if (StringUtil.EqualsIgnoreCase("decimal", typeName)) {
                 return 7;
-            } else if (StringUtil.EX("date", typeName)) {
+            } else if (StringUtil.EqualsIgnoreCase("date", typeName)) {
                 return 5;
-            } else if (StringUtil.EX("time", typeName)) {
+            } else if (StringUtil.EqualsIgnoreCase("time", typeName)) {
                 return 17;
-            } else if (StringUtil.EX("timestamp", typeName)) {
+            } else if (StringUtil.EqualsIgnoreCase("timestamp", typeName)) {
                 return 6;
-            } else if (StringUtil.EX("binary", typeName) || StringUtil.EX("container", typeName)) {
+            } else if (StringUtil.EqualsIgnoreCase("binary", typeName) || StringUtil.EqualsIgnoreCase("container", typeName)) {
                 return 1;
-            } else if (StringUtil.EX("int", typeName)) {
+            } else if (StringUtil.EqualsIgnoreCase("int", typeName)) {
                 return 11;
-            } else if (StringUtil.EX("bigint", typeName)) {
+            } else if (StringUtil.EqualsIgnoreCase("bigint", typeName)) {
                 return 12;
-            } else if (StringUtil.EX("bit", typeName)) {
+            } else if (StringUtil.EqualsIgnoreCase("bit", typeName)) {
                 return 3;
             } else {
                 return 16;
@@ -586,7 +586,7 @@ namespace ProviderMetadata {
 
         public static bool IsOdbcProvider(string provider) {
             // A null or empty provider name never matches.
-            bool result = !StringUtil.BH(provider) && StringUtil.Eh(provider, "System.Data.Odbc");
+            bool result = !StringUtil.BH(provider) && StringUtil.NameEquals(provider, "System.Data.Odbc");
             return result;
         }
 

@@ -19,7 +19,7 @@ namespace ProviderMetadata
         private int port;
         private TcpClient client;
         private Stream stream;
-        private PacketStream2 reader;
+        private PacketInputStream reader;
         private readonly ChannelContext context = new ChannelContext();
         private IDataConnection connection;
         private SqlLogger logger;
@@ -43,7 +43,7 @@ namespace ProviderMetadata
         private string sshPassword;
         private string sshUser;
         private string sshAuthMode;
-        private bcc sshClient;
+        private SshCallbacks sshClient;
 
         public PacketChannel(string host, int port)
         {
@@ -75,7 +75,7 @@ namespace ProviderMetadata
         /// <summary>Applies a name=value setting of the channel.</summary>
         public void h(string setting)
         {
-            if (StringUtil.EX(setting, "UseIPv6=true"))
+            if (StringUtil.EqualsIgnoreCase(setting, "UseIPv6=true"))
                 useIPv6 = true;
         }
 
@@ -141,7 +141,7 @@ namespace ProviderMetadata
                 }
                 client.EndConnect(pending);
                 stream = client.GetStream();
-                reader = new PacketStream2(this);
+                reader = new PacketInputStream(this);
             }
             catch (SocketException e)
             {
@@ -155,7 +155,7 @@ namespace ProviderMetadata
         public void E()
         {
             if (reader == null && stream != null)
-                reader = new PacketStream2(this);
+                reader = new PacketInputStream(this);
         }
 
         /// <summary>True while the socket is open.</summary>
@@ -164,20 +164,20 @@ namespace ProviderMetadata
             return client != null && client.Connected;
         }
 
-        /// <summary>Sets the SSH client of a wrapped connection (ot) that the socket goes through.</summary>
-        public void W(bcc client)
+        /// <summary>Sets the SSH client of a wrapped connection (WrappedConnection) that the socket goes through.</summary>
+        public void W(SshCallbacks client)
         {
             sshClient = client;
         }
 
         /// <summary>The stream of packets received.</summary>
-        public PacketStream2 W()
+        public PacketInputStream W()
         {
             return reader;
         }
 
         /// <summary>Sends a packet and returns the stream its reply comes on.</summary>
-        public PacketStream2 t(byte[] packet, bool flush)
+        public PacketInputStream t(byte[] packet, bool flush)
         {
             Stream output = GetStream();
             if (packet[3] == 0)
@@ -210,7 +210,7 @@ namespace ProviderMetadata
             if (certificate == null || StringUtil.BH(sslServerCert))
                 return false;
             X509Certificate2 cert = new X509Certificate2(certificate);
-            return StringUtil.EX(cert.Thumbprint, sslServerCert.Replace(":", "").Replace(" ", "")) || StringUtil.EX(cert.Subject, sslServerCert);
+            return StringUtil.EqualsIgnoreCase(cert.Thumbprint, sslServerCert.Replace(":", "").Replace(" ", "")) || StringUtil.EqualsIgnoreCase(cert.Subject, sslServerCert);
         }
 
         /// <summary>What the channel keeps about the statement in flight.</summary>

@@ -18,7 +18,7 @@ namespace ProviderMetadata
         /// </summary>
         internal static bool P(IDataConnection connection)
         {
-            return connection != null && StringUtil.EW(connection.GetConnectionProperty("DatabaseIsSchema"), false);
+            return connection != null && StringUtil.ParseBoolean(connection.GetConnectionProperty("DatabaseIsSchema"), false);
         }
 
         /// <summary>Reads the server's initial handshake (protocol 10).</summary>
@@ -70,7 +70,7 @@ namespace ProviderMetadata
         /// <summary>Writes the handshake response (protocol 41).</summary>
         internal static void S(string authPlugin, byte[] challenge, int challengeLength, int serverFlags, int clientFlags, int maxPacketSize, string user, string password, string database, int collation, CharsetInfo charset, PacketWriter writer)
         {
-            Encoding encoding = charset == null ? bgl.m : charset.S();
+            Encoding encoding = charset == null ? ProtocolDefaults.DefaultEncoding : charset.S();
             int flags = serverFlags == 0 ? clientFlags : clientFlags & serverFlags;
             writer.k(flags, 4);
             writer.k(maxPacketSize, 4);
@@ -105,11 +105,11 @@ namespace ProviderMetadata
 
         private static byte[] AuthData(string authPlugin, byte[] seed, string password)
         {
-            if (StringUtil.EX(authPlugin, PacketHelpers.o))
+            if (StringUtil.EqualsIgnoreCase(authPlugin, PacketHelpers.o))
                 return g(seed, password);
-            if (StringUtil.EX(authPlugin, PacketHelpers.G))
+            if (StringUtil.EqualsIgnoreCase(authPlugin, PacketHelpers.G))
                 return q(seed.Length > 8 ? Prefix(seed, 8) : seed, password);
-            if (StringUtil.EX(authPlugin, PacketHelpers.b) || StringUtil.BH(authPlugin))
+            if (StringUtil.EqualsIgnoreCase(authPlugin, PacketHelpers.b) || StringUtil.BH(authPlugin))
                 return Y(seed, password);
             return new byte[0];
         }
@@ -283,7 +283,7 @@ namespace ProviderMetadata
         internal static void m(string sql, CharsetInfo charset, PacketWriter writer)
         {
             writer.x(3);
-            writer.c((charset == null ? bgl.m : charset.S()).GetBytes(sql ?? ""));
+            writer.c((charset == null ? ProtocolDefaults.DefaultEncoding : charset.S()).GetBytes(sql ?? ""));
         }
 
         /// <summary>
@@ -391,8 +391,8 @@ namespace ProviderMetadata
         /// </summary>
         internal static int[] m(string typeName, string length, string precision, string decimals)
         {
-            int size = StringUtil.z(length, -1);
-            int scale = StringUtil.z(decimals, -1);
+            int size = StringUtil.ToInt(length, -1);
+            int scale = StringUtil.ToInt(decimals, -1);
             string name = typeName ?? "";
             int open = name.IndexOf('(');
             int close = name.IndexOf(')');
@@ -400,9 +400,9 @@ namespace ProviderMetadata
             {
                 string[] parts = name.Substring(open + 1, close - open - 1).Split(',');
                 if (size < 0)
-                    size = StringUtil.z(parts[0], -1);
+                    size = StringUtil.ToInt(parts[0], -1);
                 if (scale < 0 && parts.Length > 1)
-                    scale = StringUtil.z(parts[1], -1);
+                    scale = StringUtil.ToInt(parts[1], -1);
             }
             return new int[] { size, size, scale < 0 ? 0 : scale };
         }

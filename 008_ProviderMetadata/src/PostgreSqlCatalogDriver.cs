@@ -46,7 +46,7 @@ namespace ProviderMetadata
 		public override SchemaInfo[] GetSchemas(string catalog)
 		{
 			this.EnsureConnected();
-			this.LogMessage(StringUtil.WD("Invoking getSchemas({0})", new string[]
+			this.LogMessage(StringUtil.Format("Invoking getSchemas({0})", new string[]
 			{
 				catalog
 			}), RealDbDataAccess.InfoLevel);
@@ -56,7 +56,7 @@ namespace ProviderMetadata
 		public override SpInfo[] GetProcedures(string catalog, string schema, string procedure)
 		{
 			this.EnsureConnected();
-			this.LogMessage(StringUtil.WD("Invoking getProcedures({0}, {1})", new string[]
+			this.LogMessage(StringUtil.Format("Invoking getProcedures({0}, {1})", new string[]
 			{
 				catalog,
 				schema
@@ -73,7 +73,7 @@ namespace ProviderMetadata
 		public override SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure)
 		{
 			this.EnsureConnected();
-			this.LogMessage(StringUtil.WD("Invoking getProcedureParameters({0}, {1}, {2})", new string[]
+			this.LogMessage(StringUtil.Format("Invoking getProcedureParameters({0}, {1}, {2})", new string[]
 			{
 				catalog,
 				schema,
@@ -100,7 +100,7 @@ namespace ProviderMetadata
 		public override ColumnInfo[] GetColumns(string catalog, string schema, string table)
 		{
 			this.EnsureConnected();
-			this.LogMessage(StringUtil.WD("Invoking getColumns({0}, {1}, {2})", new string[]
+			this.LogMessage(StringUtil.Format("Invoking getColumns({0}, {1}, {2})", new string[]
 			{
 				catalog,
 				schema,
@@ -118,7 +118,7 @@ namespace ProviderMetadata
 		public override PrimaryKeyInfo[] GetPrimaryKeys(string catalog, string schema, string table)
 		{
 			this.EnsureConnected();
-			this.LogMessage(StringUtil.WD("Invoking getPrimaryKeys({0}, {1}, {2})", new string[]
+			this.LogMessage(StringUtil.Format("Invoking getPrimaryKeys({0}, {1}, {2})", new string[]
 			{
 				catalog,
 				schema,
@@ -184,7 +184,7 @@ namespace ProviderMetadata
 		public override ForeignKeyInfo[] GetForeignKeys(string catalog, string schema, string table, int mode)
 		{
 			this.EnsureConnected();
-			this.LogMessage(StringUtil.WD("Invoking getForeignKeys({0}, {1}, {2}, {3})", new string[]
+			this.LogMessage(StringUtil.Format("Invoking getForeignKeys({0}, {1}, {2}, {3})", new string[]
 			{
 				catalog,
 				schema,
@@ -258,7 +258,7 @@ namespace ProviderMetadata
 
 		internal override ExpressionList<string> GetColumnNames(string catalog, string schema, string table)
 		{
-			this.LogMessage(StringUtil.WD("Invoking getPrimaryKeys({0}, {1}, {2})", new string[]
+			this.LogMessage(StringUtil.Format("Invoking getPrimaryKeys({0}, {1}, {2})", new string[]
 			{
 				catalog,
 				schema,
@@ -285,7 +285,7 @@ namespace ProviderMetadata
 				}
 				catch (Exception ex)
 				{
-					throw new DataAccessException("GetPrimaryKeysMetaData", ExceptionFormatter.W(ex));
+					throw new DataAccessException("GetPrimaryKeysMetaData", ExceptionFormatter.GetMessage(ex));
 				}
 				// ReadPrimaryKeyNames reads the rows and then closes the reader.
 				result2 = this.ReadPrimaryKeyNames(reader, catalog, schema, table);
@@ -333,13 +333,13 @@ namespace ProviderMetadata
 			bool flag = overwrite;
 			if (flag)
 			{
-				string query = StringUtil.WD("DROP TABLE IF EXISTS {0};\n", new string[]
+				string query = StringUtil.Format("DROP TABLE IF EXISTS {0};\n", new string[]
 				{
 					tableRef
 				});
 				this.ExecuteQueryNoResult(new SQLQuery(new SqlParser(query, null, EvdeFen.Sql.StatementType.UNKNOWN), 1), null, 0);
 			}
-			string query2 = StringUtil.WD("CREATE TABLE {0} ( LIKE {1} INCLUDING ALL);", new string[]
+			string query2 = StringUtil.Format("CREATE TABLE {0} ( LIKE {1} INCLUDING ALL);", new string[]
 			{
 				tableRef,
 				tableRef2
@@ -431,7 +431,7 @@ namespace ProviderMetadata
 		protected internal override ColumnInfo BuildColumnInfo(ResultReader row, ExpressionList<string> primaryKeys, string catalog, string schema, string table)
 		{
 			ColumnInfo columnInfo = base.BuildColumnInfo(row, primaryKeys, catalog, schema, table);
-			bool flag = StringUtil.EX(row.J("data_type"), "numeric");
+			bool flag = StringUtil.EqualsIgnoreCase(row.J("data_type"), "numeric");
 			bool flag2 = StringUtil.em(row.J("column_default"), "nextval(", true);
 			bool flag3 = flag || flag2;
 			ColumnInfo result;
@@ -465,7 +465,7 @@ namespace ProviderMetadata
 				column,
 				this.BuildTableName(new SqlTable(catalog, schema, table))
 			};
-			return StringUtil.WD(pattern, args);
+			return StringUtil.Format(pattern, args);
 		}
 
 		protected internal override IQueryCache CreateLogger()
@@ -515,7 +515,7 @@ namespace ProviderMetadata
 
 		protected internal override int MapSqlTypeName(string text)
 		{
-			bool flag = StringUtil.Eh(text, "int2");
+			bool flag = StringUtil.NameEquals(text, "int2");
 			int result;
 			if (flag)
 			{
@@ -523,35 +523,35 @@ namespace ProviderMetadata
 			}
 			else
 			{
-				flag = StringUtil.Eh(text, "int4");
+				flag = StringUtil.NameEquals(text, "int4");
 				if (flag)
 				{
 					result = 11;
 				}
 				else
 				{
-					flag = StringUtil.Eh(text, "int8");
+					flag = StringUtil.NameEquals(text, "int8");
 					if (flag)
 					{
 						result = 12;
 					}
 					else
 					{
-						flag = StringUtil.Eh(text, "float4");
+						flag = StringUtil.NameEquals(text, "float4");
 						if (flag)
 						{
 							result = 15;
 						}
 						else
 						{
-							flag = StringUtil.Eh(text, "float8");
+							flag = StringUtil.NameEquals(text, "float8");
 							if (flag)
 							{
 								result = 8;
 							}
 							else
 							{
-								flag = StringUtil.Eh(text, "bytea");
+								flag = StringUtil.NameEquals(text, "bytea");
 								if (flag)
 								{
 									result = 1;

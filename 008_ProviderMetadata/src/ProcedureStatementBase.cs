@@ -302,7 +302,7 @@ namespace ProviderMetadata {
 				if (table != null) {
 					string[] names = LicenseProcedures;
 					for (int i = 0; i < names.Length; i++) {
-						if (StringUtil.EX(names[i], table.GetName())) {
+						if (StringUtil.EqualsIgnoreCase(names[i], table.GetName())) {
 							procedureKind = 0;
 						}
 					}
@@ -359,7 +359,7 @@ namespace ProviderMetadata {
 				ProcedureInfo = X.O(catalog, schema, name);
 			}
 			catch (Exception ex) {
-				throw new DataAccessException("StoredProcedureStatement", ExceptionFormatter.W(ex), ex);
+				throw new DataAccessException("StoredProcedureStatement", ExceptionFormatter.GetMessage(ex), ex);
 			}
 			// With no parsed statement or an EXEC form, every declared parameter counts as bound
 			// and no expressions are kept.

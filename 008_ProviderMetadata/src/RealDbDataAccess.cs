@@ -119,19 +119,19 @@ namespace ProviderMetadata {
     }
 
     protected internal virtual int MapSqlTypeName(string typeName){
-      if (StringUtil.Eh(typeName, "bigint")){
+      if (StringUtil.NameEquals(typeName, "bigint")){
         return 12;
       }
 
-      if (StringUtil.Eh(typeName, "smallint")){
+      if (StringUtil.NameEquals(typeName, "smallint")){
         return 10;
       }
 
-      if (StringUtil.Eh(typeName, "tinyint")){
+      if (StringUtil.NameEquals(typeName, "tinyint")){
         return 2;
       }
 
-      if (StringUtil.Eh(typeName, "number")||StringUtil.Eh(typeName, "numeric")){
+      if (StringUtil.NameEquals(typeName, "number")||StringUtil.NameEquals(typeName, "numeric")){
         return 7;
       }
 
@@ -256,15 +256,15 @@ namespace ProviderMetadata {
     }
 
     protected internal virtual int GetParameterDirection(string mode){
-      if (StringUtil.Eh("IN", mode)){
+      if (StringUtil.NameEquals("IN", mode)){
         return 1;
       }
 
-      if (StringUtil.Eh("OUT", mode)){
+      if (StringUtil.NameEquals("OUT", mode)){
         return 4;
       }
 
-      if (StringUtil.Eh("INOUT", mode)||StringUtil.Eh("IN/OUT", mode)){
+      if (StringUtil.NameEquals("INOUT", mode)||StringUtil.NameEquals("IN/OUT", mode)){
         return 2;
       }
 
@@ -279,7 +279,7 @@ namespace ProviderMetadata {
     protected internal virtual SchemaInfo BuildSchemaInfo(ResultReader reader, string catalog){
       string text = this.GetCatalogName2(reader);
       string text2=this.GetSchemaName2(reader);
-      if (catalog==null||StringUtil.EX(catalog, text)){
+      if (catalog==null||StringUtil.EqualsIgnoreCase(catalog, text)){
         return new SchemaInfo(text, text2, null);
       }
 
@@ -313,7 +313,7 @@ namespace ProviderMetadata {
       annotations.Add("isSearchable");
       annotations.Add(text5);
       if (num ==3) {num2=1;}
-      ColumnInfo result=new ColumnInfo(reader.Y("ordinal_position"), text, text2, text3, text4, num, 0, num2, PrecisionMapper.R(num, num2), reader.Y("numeric_scale"), false, true, false, StringUtil.EW(reader.J("is_nullable"), false), reader.x("ISREADONLY"), keyColumns.Contains(text4), flag, (string)null, (string)null, (IList<string>)annotations);
+      ColumnInfo result=new ColumnInfo(reader.Y("ordinal_position"), text, text2, text3, text4, num, 0, num2, PrecisionMapper.R(num, num2), reader.Y("numeric_scale"), false, true, false, StringUtil.ParseBoolean(reader.J("is_nullable"), false), reader.x("ISREADONLY"), keyColumns.Contains(text4), flag, (string)null, (string)null, (IList<string>)annotations);
       return result;
     }
 
@@ -345,7 +345,7 @@ namespace ProviderMetadata {
       array[1]=text2;
       array[2]=text;
       array[3]=text3;
-      SpParameterInfo result=new SpParameterInfo(ordinal, StringUtil.WD(format, array), catalog, text2, text, text3, num3, num, num2, PrecisionMapper.R(num, num2), reader.Y("numeric_scale"), false, false, GetDataTypeName2(num), null, null);
+      SpParameterInfo result=new SpParameterInfo(ordinal, StringUtil.Format(format, array), catalog, text2, text, text3, num3, num, num2, PrecisionMapper.R(num, num2), reader.Y("numeric_scale"), false, false, GetDataTypeName2(num), null, null);
       return result;
     }
 
@@ -359,7 +359,7 @@ namespace ProviderMetadata {
       string[] array=new string[2];
       array[0]=parameter.GetName();
       array[1]=parameter.GetValueAsString();
-      LogMessage(StringUtil.WD(format, array), InfoLevel);
+      LogMessage(StringUtil.Format(format, array), InfoLevel);
       System.Data.DbType dbType=MapDbType((System.Data.DbType)parameter.GetDataType());
       object value=ConvertParameterValue(parameter, parameter.GetDataType());
       string name=parameter.GetName();
@@ -375,7 +375,7 @@ namespace ProviderMetadata {
       string[] array=new string[2];
       array[0]=parameter.GetName();
       array[1]=parameter.GetValueAsString();
-      LogMessage(StringUtil.WD(format, array), InfoLevel);
+      LogMessage(StringUtil.Format(format, array), InfoLevel);
       string name=parameter.GetName();
       if (StringUtil.BH(name) && parameterInfo!=null){
         name=parameterInfo.GetParameterName();
@@ -429,7 +429,7 @@ namespace ProviderMetadata {
         int level=ErrorLevel;
         string message="Opening connection is failed. Error:";
         string[] array=new string[1];
-        array[0]=StringUtil.Jx(ex);
+        array[0]=StringUtil.ExceptionMessage(ex);
         this.LogError(level,message,array);
         // Only a connection this object owns is closed on failure. It is nulled even when Close
         // throws, so a later Connect can retry.
@@ -483,7 +483,7 @@ namespace ProviderMetadata {
         dataConnection=this.CreateConnectionProxy((ExtendedConnection)dataConnection);
       }
 
-      commandTimeout=StringUtil.z(this.dataConnection.GetConnectionProperty("commandtimeout"), 30);
+      commandTimeout=StringUtil.ToInt(this.dataConnection.GetConnectionProperty("commandtimeout"), 30);
       string text=this.dataConnection.GetConnectionProperty("providername");
       if (StringUtil.BH(text)){
         text=this.dataConnection.GetConnectionProperty("cacheprovider");
@@ -513,7 +513,7 @@ namespace ProviderMetadata {
             catch (Exception ex){
               string[] args=new string[1];
               args[0]=ex.Message;
-              throw new DataAccessException("EnsureConnection", StringUtil.WD("Connection open failed: {0}", args), ex);
+              throw new DataAccessException("EnsureConnection", StringUtil.Format("Connection open failed: {0}", args), ex);
             }
           }
 
@@ -534,11 +534,11 @@ namespace ProviderMetadata {
       queryModifier=this.CreateQueryModifier();
       rebuildOptions=this.CreateRebuildOptions();
       typeInfos=this.BuildTypeInfoList();
-      StoreGmtDateTime=StringUtil.EW(this.GetConnectionProperty("storegmtdatetime"), false);
+      StoreGmtDateTime=StringUtil.ParseBoolean(this.GetConnectionProperty("storegmtdatetime"), false);
       // The property key is spelled "storevalueascaesensitive", so configuration must use that
       // exact key.
-      StoreValueAsCaseSensitive=StringUtil.EW(this.GetConnectionProperty("storevalueascaesensitive"), true);
-      UseUnicodeString=StringUtil.EW(this.GetConnectionProperty("useunicodestring"), true);
+      StoreValueAsCaseSensitive=StringUtil.ParseBoolean(this.GetConnectionProperty("storevalueascaesensitive"), true);
+      UseUnicodeString=StringUtil.ParseBoolean(this.GetConnectionProperty("useunicodestring"), true);
       LogError(ErrorLevel, "The connection is open.", new string[0]);
     }
 
@@ -612,8 +612,8 @@ namespace ProviderMetadata {
       }
 
       if (error!=null){
-        this.LogMessage("Error testConnection. ERROR:" + StringUtil.Jx(error), InfoLevel);
-        throw new TestConnectionException("Test Connection: " + StringUtil.Jx(error));
+        this.LogMessage("Error testConnection. ERROR:" + StringUtil.ExceptionMessage(error), InfoLevel);
+        throw new TestConnectionException("Test Connection: " + StringUtil.ExceptionMessage(error));
       }
     }
 
@@ -646,7 +646,7 @@ namespace ProviderMetadata {
       string[] array=new string[2];
       array[0]=catalog;
       array[1]=schema;
-      LogMessage(StringUtil.WD(text, array), InfoLevel);
+      LogMessage(StringUtil.Format(text, array), InfoLevel);
       TableInfo[] tables=new TableInfo[0];
       TableInfo[] views=new TableInfo[0];
       // A null types array means both tables and views.
@@ -658,11 +658,11 @@ namespace ProviderMetadata {
       }
 
       for (int i=0;i<types.Length;i++){
-        if (StringUtil.EX("TABLE", types[i])){
+        if (StringUtil.EqualsIgnoreCase("TABLE", types[i])){
           tables=this.GetTablesOfType(catalog, schema, true);
         }
 
-        if (StringUtil.EX("VIEW", types[i])){
+        if (StringUtil.EqualsIgnoreCase("VIEW", types[i])){
           views=this.GetTablesOfType(catalog, schema, false);
         }
       }
@@ -672,7 +672,7 @@ namespace ProviderMetadata {
       // matches.
       if (!StringUtil.BH(table)){
         foreach (TableInfo tableInfo in all) {
-          if (StringUtil.EX(tableInfo.GetTableName(), table)){
+          if (StringUtil.EqualsIgnoreCase(tableInfo.GetTableName(), table)){
             TableInfo[] result=new TableInfo[1];
             result[0]=tableInfo;
             return result;
@@ -697,7 +697,7 @@ namespace ProviderMetadata {
       array[0]=catalog;
       array[1]=schema;
       array[2]=table;
-      LogMessage(StringUtil.WD(text, array), InfoLevel);
+      LogMessage(StringUtil.Format(text, array), InfoLevel);
       ExpressionList<string> keyColumns= this.GetColumnNames(catalog, schema, table);
       ResultReader reader=new ResultReader(this.Connection.GetSchema("Columns", new string[3]{
         catalog,
@@ -737,7 +737,7 @@ namespace ProviderMetadata {
       array[0]=catalog;
       array[1]=schema;
       array[2]=table;
-      LogMessage(StringUtil.WD(text, array), InfoLevel);
+      LogMessage(StringUtil.Format(text, array), InfoLevel);
       ResultReader reader=null;
       // The Indexes restriction count differs per provider, so it is read from
       // MetaDataCollections. The restrictions are catalog, schema and table, trimmed from the left
@@ -795,7 +795,7 @@ namespace ProviderMetadata {
       array[0]=catalog;
       array[1]=schema;
       array[2]=procedure;
-      LogMessage(StringUtil.WD(text, array), InfoLevel);
+      LogMessage(StringUtil.Format(text, array), InfoLevel);
       ResultReader reader=new ResultReader(this.Connection.GetSchema("Procedures", new string[2]{
         catalog,
         schema
@@ -815,7 +815,7 @@ namespace ProviderMetadata {
       array[0]=catalog;
       array[1]=schema;
       array[2]=procedure;
-      LogMessage(StringUtil.WD(text, array), InfoLevel);
+      LogMessage(StringUtil.Format(text, array), InfoLevel);
       ResultReader reader=new ResultReader(this.Connection.GetSchema("ProcedureParameters", new string[3]{
         catalog,
         schema,
@@ -835,14 +835,14 @@ namespace ProviderMetadata {
       string text=null;
       // With QueryPassthrough on, the original text is sent unchanged. No rewriting or parameter
       // validation takes place, and an empty query is rejected.
-      if (!StringUtil.EW(this.dataConnection.GetConnectionProperty("QueryPassthrough"), false))
+      if (!StringUtil.ParseBoolean(this.dataConnection.GetConnectionProperty("QueryPassthrough"), false))
       {
         text = this.ResolveSqlText(query);
         if (query.GetCommandType() == 4)
         {
           // Parameter validation replaces the caller's collection with one built from server
           // metadata, ordered as the procedure declares its parameters.
-          if (StringUtil.EW(this.GetConnectionProperty("validatestoredprocedureparameters"), true))
+          if (StringUtil.ParseBoolean(this.GetConnectionProperty("validatestoredprocedureparameters"), true))
           {
             parameters = this.ValidateProcedureParameters(text, parameters);
           }
@@ -853,7 +853,7 @@ namespace ProviderMetadata {
       {
         if (StringUtil.BH(query.GetQuery().GetOriginal()))
         {
-          throw ErrorFormatter2.S(this.GetProviderName(), "The query string is empty.", new object[0]);
+          throw CacheMessageFormatter.S(this.GetProviderName(), "The query string is empty.", new object[0]);
         }
         text = query.GetQuery().GetOriginal();
       }
@@ -956,8 +956,8 @@ namespace ProviderMetadata {
           string message = "Failed to execute {0}, {1}.";
           string[] array2 = new string[2];
           array2[0] = text;
-          array2[1] = StringUtil.Jx(ex);
-          this.LogMessage(StringUtil.WD(message, array2), ErrorLevel);
+          array2[1] = StringUtil.ExceptionMessage(ex);
+          this.LogMessage(StringUtil.Format(message, array2), ErrorLevel);
           throw;
         }
         finally
@@ -973,8 +973,8 @@ namespace ProviderMetadata {
               string message2 = "Failed to close statement {0}, {1}.";
               string[] array3 = new string[2];
               array3[0] = text;
-              array3[1] = StringUtil.Jx(closeError);
-              this.LogMessage(StringUtil.WD(message2, array3), ErrorLevel);
+              array3[1] = StringUtil.ExceptionMessage(closeError);
+              this.LogMessage(StringUtil.Format(message2, array3), ErrorLevel);
             }
             command = null;
           }
@@ -989,7 +989,7 @@ namespace ProviderMetadata {
         string[] array4 = new string[2];
         array4[0] = text;
         array4[1] = num2.ToString();
-        this.LogMessage(StringUtil.WD(message3, array4), InfoLevel);
+        this.LogMessage(StringUtil.Format(message3, array4), InfoLevel);
         return new NonQueryResult(num2, null);
       }
       try
@@ -1002,7 +1002,7 @@ namespace ProviderMetadata {
         string message4 = "Succeed to execute {0}.";
         string[] array5 = new string[1];
         array5[0] = text;
-        this.LogMessage(StringUtil.WD(message4, array5), InfoLevel);
+        this.LogMessage(StringUtil.Format(message4, array5), InfoLevel);
         return new DataReaderResultSet(command, dbDataReader, query.GetQuery().GetStatement(), -1, this);
       }
       catch (Exception ex)
@@ -1010,8 +1010,8 @@ namespace ProviderMetadata {
         string message5 = "Failed to execute {0}, {1}.";
         string[] array6 = new string[2];
         array6[0] = text;
-        array6[1] = StringUtil.Jx(ex);
-        this.LogMessage(StringUtil.WD(message5, array6), ErrorLevel);
+        array6[1] = StringUtil.ExceptionMessage(ex);
+        this.LogMessage(StringUtil.Format(message5, array6), ErrorLevel);
         if (command != null)
         {
           try
@@ -1023,8 +1023,8 @@ namespace ProviderMetadata {
             string message6 = "Failed to close statement {0}, {1}.";
             string[] array7 = new string[2];
             array7[0] = text;
-            array7[1] = StringUtil.Jx(ex);
-            this.LogMessage(StringUtil.WD(message6, array7), ErrorLevel);
+            array7[1] = StringUtil.ExceptionMessage(ex);
+            this.LogMessage(StringUtil.Format(message6, array7), ErrorLevel);
           }
           command = null;
         }
@@ -1103,7 +1103,7 @@ namespace ProviderMetadata {
           string text="[" + this.GetUserConnectionId() + "|Q-Id]\t[SQL |Cache ] ";
           string format="Forced to apply the 'INCREMENTAL MODE' option. {0}";
           string[] array=new string[1];
-          array[0]=StringUtil.Jx(ex);
+          array[0]=StringUtil.ExceptionMessage(ex);
           this.LogWithLogger(level,text,format,array);
         }
       }
@@ -1355,7 +1355,7 @@ namespace ProviderMetadata {
         string format="The '{0}' connection is not opened";
         object[] array=new object[1];
         array[0]=this.GetProviderName();
-        throw ErrorFormatter2.S(providerName, format, array);
+        throw CacheMessageFormatter.S(providerName, format, array);
       }
 
       if (Connection==null){
@@ -1527,7 +1527,7 @@ namespace ProviderMetadata {
       string text="The merge operation is not supported in {0} data base.";
       object[] array=new object[1];
       array[0]=this.GetProviderName();
-      throw new UnsupportedOperationException(ErrorFormatter2.E(text, array));
+      throw new UnsupportedOperationException(CacheMessageFormatter.E(text, array));
     }
 
     public virtual void DropTable(SqlTable table, bool ifExists){
@@ -1538,7 +1538,7 @@ namespace ProviderMetadata {
         this.ExecuteQueryNoResult(query, null, 0);
       }
       catch (Exception ex){
-        throw new DataAccessException("[CDC Destination]", "Failed to drop table '" + table.GetFullName() + "', error: " + StringUtil.Jx(ex), ex);
+        throw new DataAccessException("[CDC Destination]", "Failed to drop table '" + table.GetFullName() + "', error: " + StringUtil.ExceptionMessage(ex), ex);
       }
     }
 
@@ -1557,7 +1557,7 @@ namespace ProviderMetadata {
         ExecuteQueryNoResult(new SQLQuery(new SqlParser(statement, (SqlStatement)null, EvdeFen.Sql.StatementType.UNKNOWN), 1), null, 0);
       }
       catch (Exception ex){
-        throw new DataAccessException("[CDC Destination]", "Failed to create the temp table, table: '" + fullName + "', error: " + StringUtil.Jx(ex), ex);
+        throw new DataAccessException("[CDC Destination]", "Failed to create the temp table, table: '" + fullName + "', error: " + StringUtil.ExceptionMessage(ex), ex);
       }
     }
 
@@ -1792,7 +1792,7 @@ namespace ProviderMetadata {
       string text="The create temp table operation is not supported in {0} data base.";
       object[] array=new object[1];
       array[0]=this.GetProviderName();
-      throw new UnsupportedOperationException(ErrorFormatter2.E(text, array));
+      throw new UnsupportedOperationException(CacheMessageFormatter.E(text, array));
     }
 
     public virtual DbCommand PrepareUpsertCommand(SqlTable table, ColumnInfo[] columns, out System.Data.DataTable dataTable){
@@ -1805,7 +1805,7 @@ namespace ProviderMetadata {
       object[] array=new object[2];
       array[0]="Prepare Upsert Statement";
       array[1]=this.GetProviderName();
-      throw new UnsupportedOperationException(ErrorFormatter2.E(text, array));
+      throw new UnsupportedOperationException(CacheMessageFormatter.E(text, array));
     }
 
     public virtual void SetUpsertParameters(System.Data.DataTable dataTable, object[] values){
@@ -1819,7 +1819,7 @@ namespace ProviderMetadata {
       object[] array=new object[2];
       array[0]="Set Upsert Statement Parameters";
       array[1]=this.GetProviderName();
-      throw new UnsupportedOperationException(ErrorFormatter2.E(text, array));
+      throw new UnsupportedOperationException(CacheMessageFormatter.E(text, array));
     }
 
     public virtual string BuildSqlText(SqlStatement statement){
@@ -1960,8 +1960,8 @@ namespace ProviderMetadata {
 
     protected internal virtual RebuildOptions CreateRebuildOptions(){
       RebuildOptions options=dialect.Qr();
-      options.SetStoresLowercaseIdentifiers(StringUtil.EW(GetConnectionProperty("storeslowercaseidentifiers"), false));
-      options.SetStoresUpperCaseIdentifiers(StringUtil.EW(GetConnectionProperty("storesuppercaseidentifiers"), false));
+      options.SetStoresLowercaseIdentifiers(StringUtil.ParseBoolean(GetConnectionProperty("storeslowercaseidentifiers"), false));
+      options.SetStoresUpperCaseIdentifiers(StringUtil.ParseBoolean(GetConnectionProperty("storesuppercaseidentifiers"), false));
       return options;
     }
 
@@ -2081,7 +2081,7 @@ namespace ProviderMetadata {
         string[] array=new string[2];
         array[0]=args.Errors.Message;
         array[1]=this.affectedCount.ToString();
-        this.updateErrors.sK(StringUtil.WD(format, array));
+        this.updateErrors.sK(StringUtil.Format(format, array));
       }
     }
 
@@ -2182,7 +2182,7 @@ namespace ProviderMetadata {
             string format="CatalogInfo Catalog:{0}";
             string[] array=new string[1];
             array[0]=text;
-            LogMessage(StringUtil.WD(format, array), InfoLevel);
+            LogMessage(StringUtil.Format(format, array), InfoLevel);
             catalogs.Add(text);
           }
         }
@@ -2214,12 +2214,12 @@ namespace ProviderMetadata {
             bool flag=false;
             for (int i=0;i<schemas.Tr();i++){
               SchemaInfo schemaInfo2=schemas.jC(i);
-              if (StringUtil.EX(schemaInfo.GetCatalogName(), schemaInfo2.GetCatalogName()) && StringUtil.EX(schemaInfo.GetSchemaName(), schemaInfo2.GetSchemaName())){
+              if (StringUtil.EqualsIgnoreCase(schemaInfo.GetCatalogName(), schemaInfo2.GetCatalogName()) && StringUtil.EqualsIgnoreCase(schemaInfo.GetSchemaName(), schemaInfo2.GetSchemaName())){
                 string format="SchemaInfo Catalog:{0}, Schema:{1}";
                 string[] array=new string[2];
                 array[0]=schemaInfo.GetCatalogName();
                 array[1]=schemaInfo.GetSchemaName();
-                LogMessage(StringUtil.WD(format, array), InfoLevel);
+                LogMessage(StringUtil.Format(format, array), InfoLevel);
                 flag=true;
               }
             }
@@ -2247,7 +2247,7 @@ namespace ProviderMetadata {
       args[0]=catalog;
       args[1]=schema;
       args[2]=string.Concat(isTable);
-      LogMessage(StringUtil.WD("Invoking getTables({0}, {1}, {2})", args), InfoLevel);
+      LogMessage(StringUtil.Format("Invoking getTables({0}, {1}, {2})", args), InfoLevel);
       ExpressionList<TableInfo> tables= new ExpressionList<TableInfo>();
       if (reader!=null){
         try {
@@ -2261,7 +2261,7 @@ namespace ProviderMetadata {
               array[0]=tableInfo.GetCatalogName();
               array[1]=tableInfo.GetSchemaName();
               array[2]=tableInfo.GetTableName();
-              LogMessage(StringUtil.WD(format, array), InfoLevel);
+              LogMessage(StringUtil.Format(format, array), InfoLevel);
               tables.Add(tableInfo);
             }
           }
@@ -2296,7 +2296,7 @@ namespace ProviderMetadata {
               array[3]=string.Concat(columnInfo.GetColumnSize());
               array[4]=string.Concat(columnInfo.GetPrecision());
               array[5]=string.Concat(columnInfo.GetScale());
-              LogMessage(StringUtil.WD(format, array), InfoLevel);
+              LogMessage(StringUtil.Format(format, array), InfoLevel);
               columns.Add(columnInfo);
             }
           }
@@ -2324,13 +2324,13 @@ namespace ProviderMetadata {
             catalog=this.GetProcedureCatalog(reader);
             SpInfo spInfo=this.BuildSpInfo(reader, catalog, schema);
             // An empty procedure name keeps every row.
-            if (spInfo!=null && (StringUtil.BH(procedure)||StringUtil.EX(spInfo.GetProcedureName(), procedure))){
+            if (spInfo!=null && (StringUtil.BH(procedure)||StringUtil.EqualsIgnoreCase(spInfo.GetProcedureName(), procedure))){
               string format="SpInfo Catalog:{0}, Schema:{1}, Name:{2}";
               string[] array=new string[3];
               array[0]=spInfo.GetCatalogName();
               array[1]=spInfo.GetSchemaName();
               array[2]=spInfo.GetProcedureName();
-              LogMessage(StringUtil.WD(format, array), InfoLevel);
+              LogMessage(StringUtil.Format(format, array), InfoLevel);
               procedures.Add(spInfo);
             }
           }
@@ -2362,7 +2362,7 @@ namespace ProviderMetadata {
               array[1]=spParameterInfo.GetParameterName();
               array[2]=spParameterInfo.GetDataTypeName();
               array[3]=string.Concat(spParameterInfo.GetDataType());
-              LogMessage(StringUtil.WD(format, array), InfoLevel);
+              LogMessage(StringUtil.Format(format, array), InfoLevel);
               parameters.Add(spParameterInfo);
             }
           }
@@ -2395,7 +2395,7 @@ namespace ProviderMetadata {
               array[3]=primaryKeyInfo.GetColumnName();
               array[4]=primaryKeyInfo.GetKeyName();
               array[5]=string.Concat(primaryKeyInfo.GetKeySeq());
-              LogMessage(StringUtil.WD(format, array), InfoLevel);
+              LogMessage(StringUtil.Format(format, array), InfoLevel);
               keys.Add(primaryKeyInfo);
             }
           }
@@ -2433,7 +2433,7 @@ namespace ProviderMetadata {
               array[8]=foreignKeyInfo.GetFkColumnName();
               array[9]=foreignKeyInfo.GetPkName();
               array[10]=foreignKeyInfo.GetFkName();
-              LogMessage(StringUtil.WD(format, array), InfoLevel);
+              LogMessage(StringUtil.Format(format, array), InfoLevel);
               keys.Add(foreignKeyInfo);
             }
           }
@@ -2499,15 +2499,15 @@ namespace ProviderMetadata {
     }
 
     protected internal int GetParameterMode(string mode){
-      if (StringUtil.Eh("IN", mode)){
+      if (StringUtil.NameEquals("IN", mode)){
         return 1;
       }
 
-      if (StringUtil.Eh("OUT", mode)){
+      if (StringUtil.NameEquals("OUT", mode)){
         return 4;
       }
 
-      if (StringUtil.Eh("INOUT", mode)||StringUtil.Eh("IN/OUT", mode)){
+      if (StringUtil.NameEquals("INOUT", mode)||StringUtil.NameEquals("IN/OUT", mode)){
         return 2;
       }
 
@@ -2567,7 +2567,7 @@ namespace ProviderMetadata {
       int num=ErrorLevel;
       if (!StringUtil.BH(text)){
         try {
-          num=StringUtil.z(text, num);
+          num=StringUtil.ToInt(text, num);
         }
         catch (DataAccessException){
         }
@@ -2577,14 +2577,14 @@ namespace ProviderMetadata {
     }
 
     protected internal virtual bool IsSystemTable(string tableName){
-      return StringUtil.EX(tableName, "sys_datatypes");
+      return StringUtil.EqualsIgnoreCase(tableName, "sys_datatypes");
     }
 
     protected internal virtual IResultSet ExecuteMetadataQuery(SqlParser parser, QueryParameterCollection parameters, int behavior){
       SqlQueryStatement select=parser.GetSelect();
       if (select == null)
       {
-        throw ErrorFormatter2.S(this.GetProviderName(), "The '{0}' metadata query does not support. Such as SELECT * FROM sys_datatypes.", new object[]
+        throw CacheMessageFormatter.S(this.GetProviderName(), "The '{0}' metadata query does not support. Such as SELECT * FROM sys_datatypes.", new object[]
         {
           parser.GetOriginal()
         });
@@ -2592,7 +2592,7 @@ namespace ProviderMetadata {
       SqlTable table=select.GetTable();
       if (table.IsNestedQueryTable() || table.GetJoin() != null)
       {
-        throw ErrorFormatter2.S(this.GetProviderName(), "The '{0}' metadata query does not support. Such as SELECT * FROM sys_datatypes.", new object[]
+        throw CacheMessageFormatter.S(this.GetProviderName(), "The '{0}' metadata query does not support. Such as SELECT * FROM sys_datatypes.", new object[]
         {
           parser.GetOriginal()
         });
@@ -2600,7 +2600,7 @@ namespace ProviderMetadata {
       SqlCollection<SqlColumn> columns=select.GetColumns();
       if (columns.Size()!=1)
       {
-        throw ErrorFormatter2.S(this.GetProviderName(), "The '{0}' metadata query does not support. Such as SELECT * FROM sys_datatypes.", new object[]
+        throw CacheMessageFormatter.S(this.GetProviderName(), "The '{0}' metadata query does not support. Such as SELECT * FROM sys_datatypes.", new object[]
         {
           parser.GetOriginal()
         });
@@ -2608,16 +2608,16 @@ namespace ProviderMetadata {
       SqlColumn column=columns.Get(0);
       if (!(column is SqlWildcardColumn))
       {
-        throw ErrorFormatter2.S(this.GetProviderName(), "The '{0}' metadata query does not support. Such as SELECT * FROM sys_datatypes.", new object[]
+        throw CacheMessageFormatter.S(this.GetProviderName(), "The '{0}' metadata query does not support. Such as SELECT * FROM sys_datatypes.", new object[]
         {
           parser.GetOriginal()
         });
       }
-      if (StringUtil.EX(table.GetName(), "sys_datatypes"))
+      if (StringUtil.EqualsIgnoreCase(table.GetName(), "sys_datatypes"))
       {
         return BuildTypeInfoResultSet(this.typeInfos);
       }
-      throw ErrorFormatter2.S(this.GetProviderName(), "The '{0}' system table does not support.", new object[]
+      throw CacheMessageFormatter.S(this.GetProviderName(), "The '{0}' system table does not support.", new object[]
       {
         table.GetName()
       });
@@ -2814,8 +2814,8 @@ namespace ProviderMetadata {
       if (factory==null){
         string[] args=new string[1];
         args[0]=text;
-        LogMessage(StringUtil.WD("Getting the DbProviderFactory is failed. Driver:{0}", args), ErrorLevel);
-        throw this.CreateException(StringUtil.WD("Getting the DbProviderFactory is failed. Driver:{0}", args));
+        LogMessage(StringUtil.Format("Getting the DbProviderFactory is failed. Driver:{0}", args), ErrorLevel);
+        throw this.CreateException(StringUtil.Format("Getting the DbProviderFactory is failed. Driver:{0}", args));
       }
 
       DbDataAdapter dbDataAdapter=factory.CreateDataAdapter();
@@ -2876,7 +2876,7 @@ namespace ProviderMetadata {
         }
 
         foreach (string alias in typeInfo.aun) {
-          if (StringUtil.EX(alias, typeName)){
+          if (StringUtil.EqualsIgnoreCase(alias, typeName)){
             result.Add(typeInfo);
             break;
           }
@@ -2907,7 +2907,7 @@ namespace ProviderMetadata {
       }
       object originalValue = parameter.GetOriginalValue();
       int options = 0;
-      if (StringUtil.EW(this.GetConnectionProperty("replaceinvaliddateswithnull"), false))
+      if (StringUtil.ParseBoolean(this.GetConnectionProperty("replaceinvaliddateswithnull"), false))
       {
         options = InvalidDateReplacement;
       }
@@ -2929,7 +2929,7 @@ namespace ProviderMetadata {
         case 3:
           if (!(originalValue is bool))
           {
-            originalValue = StringUtil.EW(parameter.GetValueAsString(), false);
+            originalValue = StringUtil.ParseBoolean(parameter.GetValueAsString(), false);
           }
           break;
         case 5:
@@ -3000,7 +3000,7 @@ namespace ProviderMetadata {
             }
             else
             {
-              originalValue = StringUtil.z(valueAsString4, 0);
+              originalValue = StringUtil.ToInt(valueAsString4, 0);
             }
           }
           break;
@@ -3064,7 +3064,7 @@ namespace ProviderMetadata {
       catch (Exception ex) {
         string[] args=new string[2];
         args[0]=table.GetFullName();
-        args[1]=StringUtil.Jx(ex);
+        args[1]=StringUtil.ExceptionMessage(ex);
         this.LogWithLogger(4, "[" + this.GetUserConnectionId() + "|Q-Id]\t[SQL |Cache ]  [Execute GetLastResultSet] ", "Getting \"{0}\" LastResultSet failed. Error:{1}", args);
       }
 
@@ -3131,7 +3131,7 @@ namespace ProviderMetadata {
 
       bool hasReturnValue=false;
       if (infos.Length>0){
-        hasReturnValue=StringUtil.EX(infos[0].GetParameterName(), "RETURN_VALUE") && infos[0].GetParamType()==5;
+        hasReturnValue=StringUtil.EqualsIgnoreCase(infos[0].GetParameterName(), "RETURN_VALUE") && infos[0].GetParamType()==5;
       }
 
       QueryParameterCollection result=new QueryParameterCollection();
@@ -3185,13 +3185,13 @@ namespace ProviderMetadata {
       for (int i=0;i<parameters.Size();i++){
         QueryParameter parameter=parameters.Get(i);
         string parameterName=parameter.GetName();
-        if (StringUtil.EX(parameterName, name)){
+        if (StringUtil.EqualsIgnoreCase(parameterName, name)){
           return parameter;
         }
 
         if (!StringUtil.BH(parameterName) && parameterName.StartsWith("@")){
           parameterName=StringUtil.Wr(parameterName, '@');
-          if (StringUtil.EX(parameterName, name)){
+          if (StringUtil.EqualsIgnoreCase(parameterName, name)){
             return parameter;
           }
         }
@@ -3220,7 +3220,7 @@ namespace ProviderMetadata {
           infoName=StringUtil.Wr(infoName, '@');
         }
 
-        if (StringUtil.EX(infoName, key)){
+        if (StringUtil.EqualsIgnoreCase(infoName, key)){
           return info;
         }
       }
@@ -3259,7 +3259,7 @@ namespace ProviderMetadata {
         LogWithLogger(InfoLevel, "", format, array);
       }
       catch (Exception ex){
-        LogWithLogger(InfoLevel, "[" + this.GetUserConnectionId() + "|Q-Id]\t[SQL |Cache ] ", "Failed to retrieve the driver's DataSourceInformation: " + StringUtil.Jx(ex), (string[])null);
+        LogWithLogger(InfoLevel, "[" + this.GetUserConnectionId() + "|Q-Id]\t[SQL |Cache ] ", "Failed to retrieve the driver's DataSourceInformation: " + StringUtil.ExceptionMessage(ex), (string[])null);
       }
     }
 
@@ -3297,7 +3297,7 @@ namespace ProviderMetadata {
       annotations.Add(reader.J("DataTypeName"));
       annotations.Add("isSearchable");
       annotations.Add(searchable);
-      ColumnInfo result=new ColumnInfo(reader.Y("Ordinal"), text, text2, text3, text4, dataType, 0, length, reader.Y("NumericPrecision"), reader.Y("NumericScale"), reader.x("IsGeneratedColumn"), true, reader.x("IsHidden"), StringUtil.EW(reader.J("IsNullable"), true), reader.x("IsReadOnly"), keyColumns == null ? reader.x("IsKey") : keyColumns.Contains(text4), reader.x("IsAutoIncrement"), reader.J("Description"), (string)null, (IList<string>)annotations);
+      ColumnInfo result=new ColumnInfo(reader.Y("Ordinal"), text, text2, text3, text4, dataType, 0, length, reader.Y("NumericPrecision"), reader.Y("NumericScale"), reader.x("IsGeneratedColumn"), true, reader.x("IsHidden"), StringUtil.ParseBoolean(reader.J("IsNullable"), true), reader.x("IsReadOnly"), keyColumns == null ? reader.x("IsKey") : keyColumns.Contains(text4), reader.x("IsAutoIncrement"), reader.J("Description"), (string)null, (IList<string>)annotations);
       return result;
     }
 
@@ -3364,7 +3364,7 @@ namespace ProviderMetadata {
               array[3]=string.Concat(columnInfo.GetColumnSize());
               array[4]=string.Concat(columnInfo.GetPrecision());
               array[5]=string.Concat(columnInfo.GetScale());
-              LogMessage(StringUtil.WD(format, array), InfoLevel);
+              LogMessage(StringUtil.Format(format, array), InfoLevel);
               columns.Add(columnInfo);
             }
           }
@@ -3376,7 +3376,7 @@ namespace ProviderMetadata {
         }
       }
       catch (Exception ex){
-        throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.W(ex));
+        throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.GetMessage(ex));
       }
 
       LogMessage("Success getEvdeFenColumnInfos. Count:" + columns.Tr(), InfoLevel);
@@ -3437,7 +3437,7 @@ namespace ProviderMetadata {
         }
       }
       catch (Exception ex){
-        throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.W(ex));
+        throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.GetMessage(ex));
       }
 
       LogMessage("Success getEvdeFenPrimaryKeyInfos. Count:" + keys.Tr(), InfoLevel);
@@ -3552,7 +3552,7 @@ namespace ProviderMetadata {
         }
       }
       catch (Exception ex){
-        throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.W(ex));
+        throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.GetMessage(ex));
       }
 
       LogMessage("Success getEvdeFenForeignKeyInfos. Count:" + keys.Tr(), InfoLevel);
@@ -3584,7 +3584,7 @@ namespace ProviderMetadata {
         }
       }
       catch (Exception ex){
-        throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.W(ex));
+        throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.GetMessage(ex));
       }
 
       LogMessage("Success getSqlitePrimaryKeyInfos. Count:" + keys.Tr(), InfoLevel);
@@ -3629,7 +3629,7 @@ namespace ProviderMetadata {
           reader=ExecuteReaderQuery(sql.ToString(), new QueryParameterCollection());
           while (reader.S()) {
             string target=reader.J("table");
-            if (referencedTable==null || StringUtil.EX(target, referencedTable)){
+            if (referencedTable==null || StringUtil.EqualsIgnoreCase(target, referencedTable)){
               ForeignKeyInfo key=new ForeignKeyInfo((short)(reader.F("seq") + 1), this.GetCatalogName2(reader), GetSchemaName2(reader), reader.J("table"), reader.J("to"), this.GetCatalogName2(reader), GetSchemaName2(reader), table, reader.J("from"), null, null, 5, null);
               keys.Add(key);
             }
@@ -3642,8 +3642,8 @@ namespace ProviderMetadata {
         }
       }
       catch (Exception ex){
-        if (!StringUtil.em(StringUtil.Jx(ex), "query does not return results", true)){
-          throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.W(ex));
+        if (!StringUtil.em(StringUtil.ExceptionMessage(ex), "query does not return results", true)){
+          throw new DataAccessException("RealDbDataAccess", ExceptionFormatter.GetMessage(ex));
         }
       }
 
@@ -3671,9 +3671,9 @@ namespace ProviderMetadata {
         }
 
         int maxPrecision=typeInfo.O;
-        int maxScale=StringUtil.z(typeInfo.e, -1);
-        int precision=StringUtil.z(length, -1);
-        int scaleValue=StringUtil.z(scale, -1);
+        int maxScale=StringUtil.ToInt(typeInfo.e, -1);
+        int precision=StringUtil.ToInt(length, -1);
+        int scaleValue=StringUtil.ToInt(scale, -1);
         if (typeInfo.X){
           precision=maxPrecision;
           scaleValue=maxScale;
@@ -3715,7 +3715,7 @@ namespace ProviderMetadata {
         else{
           bool hasPrecision=!StringUtil.BH(typeInfo.i) && typeInfo.i.Contains("precision");
           int maxPrecision=typeInfo.O;
-          int precision=StringUtil.z(length, -1);
+          int precision=StringUtil.ToInt(length, -1);
           if (typeInfo.X){
             precision=maxPrecision;
           }
@@ -3753,7 +3753,7 @@ namespace ProviderMetadata {
           }
         }
         else if (hasLength){
-          int size=StringUtil.z(length, -1);
+          int size=StringUtil.ToInt(length, -1);
           parameters=new string[1];
           if (size<1){
             parameters[0]=string.Concat(typeInfo.O);
@@ -3776,73 +3776,73 @@ namespace ProviderMetadata {
     }
 
     protected internal static int MapTypeNameToCode(string typeName){
-      if (StringUtil.EX(typeName, "BINARY")){
+      if (StringUtil.EqualsIgnoreCase(typeName, "BINARY")){
         return 1;
       }
 
-      if (StringUtil.EX(typeName, "BIT")){
+      if (StringUtil.EqualsIgnoreCase(typeName, "BIT")){
         return 3;
       }
 
-      if (StringUtil.EX(typeName, "DATE")){
+      if (StringUtil.EqualsIgnoreCase(typeName, "DATE")){
         return 5;
       }
 
-      if (StringUtil.EX(typeName, "TIMESTAMP")){
+      if (StringUtil.EqualsIgnoreCase(typeName, "TIMESTAMP")){
         return 6;
       }
 
-      // TIMESTAMP is checked before TIME. Whether order matters depends on how StringUtil.EX
+      // TIMESTAMP is checked before TIME. Whether order matters depends on how StringUtil.EqualsIgnoreCase
       // compares.
-      if (StringUtil.EX(typeName, "TIME")){
+      if (StringUtil.EqualsIgnoreCase(typeName, "TIME")){
         return 17;
       }
 
-      if (StringUtil.EX(typeName, "DECIMAL")){
+      if (StringUtil.EqualsIgnoreCase(typeName, "DECIMAL")){
         return 7;
       }
 
-      if (StringUtil.EX(typeName, "DOUBLE")){
+      if (StringUtil.EqualsIgnoreCase(typeName, "DOUBLE")){
         return 8;
       }
 
-      if (StringUtil.EX(typeName, "SMALLINT")){
+      if (StringUtil.EqualsIgnoreCase(typeName, "SMALLINT")){
         return 10;
       }
 
-      if (StringUtil.EX(typeName, "INTEGER")){
+      if (StringUtil.EqualsIgnoreCase(typeName, "INTEGER")){
         return 11;
       }
 
-      if (StringUtil.EX(typeName, "BIGINT")){
+      if (StringUtil.EqualsIgnoreCase(typeName, "BIGINT")){
         return 12;
       }
 
-      if (StringUtil.EX(typeName, "FLOAT")){
+      if (StringUtil.EqualsIgnoreCase(typeName, "FLOAT")){
         return 15;
       }
 
-      if (StringUtil.EX(typeName, "UUID")){
+      if (StringUtil.EqualsIgnoreCase(typeName, "UUID")){
         return 9;
       }
 
-      if (StringUtil.EX(typeName, "VARCHAR")){
+      if (StringUtil.EqualsIgnoreCase(typeName, "VARCHAR")){
         return 16;
       }
 
-      if (StringUtil.EX(typeName, "UNSIGNED TINYINT")){
+      if (StringUtil.EqualsIgnoreCase(typeName, "UNSIGNED TINYINT")){
         return 1002;
       }
 
-      if (StringUtil.EX(typeName, "UNSIGNED SMALLINT")){
+      if (StringUtil.EqualsIgnoreCase(typeName, "UNSIGNED SMALLINT")){
         return 1010;
       }
 
-      if (StringUtil.EX(typeName, "UNSIGNED INTEGER")){
+      if (StringUtil.EqualsIgnoreCase(typeName, "UNSIGNED INTEGER")){
         return 1011;
       }
 
-      if (StringUtil.EX(typeName, "UNSIGNED BIGINT")){
+      if (StringUtil.EqualsIgnoreCase(typeName, "UNSIGNED BIGINT")){
         return 1012;
       }
 
@@ -4089,7 +4089,7 @@ namespace ProviderMetadata {
         return null;
       }
 
-      if (!StringUtil.EW(this.GetConnectionProperty("validatestoredprocedureparameters"), true)){
+      if (!StringUtil.ParseBoolean(this.GetConnectionProperty("validatestoredprocedureparameters"), true)){
         return new SpParameterInfo[parameters.Size()];
       }
 
@@ -4189,7 +4189,7 @@ namespace ProviderMetadata {
       string text=name;
       if (maxLength>0 && text.Length > maxLength){
         string text2="_" + ((uint)text.GetHashCode() % 65535u).ToString("X4");
-        text=StringCutter.I(text, 0, maxLength - text2.Length);
+        text=StringCutter.SubstringBetween(text, 0, maxLength - text2.Length);
         text+=text2;
       }
 
@@ -4288,7 +4288,7 @@ namespace ProviderMetadata {
         if (logger!=null){
           args=new string[1];
           args[0]=parser.GetOriginal();
-          logger.Log(InfoLevel, "[" + owner.GetUserConnectionId() + "|Q-Id]\t[SQL |Bulk  ] [RealDB Batch Manager]", StringUtil.WD("Add batch. SQL: {0}", args), "SQL ", "Bulk  ");
+          logger.Log(InfoLevel, "[" + owner.GetUserConnectionId() + "|Q-Id]\t[SQL |Bulk  ] [RealDB Batch Manager]", StringUtil.Format("Add batch. SQL: {0}", args), "SQL ", "Bulk  ");
         }
 
         // The first batch fixes the SQL text and the parameter columns. Later batches with
@@ -4298,16 +4298,16 @@ namespace ProviderMetadata {
           string sql=owner.BuildSqlText(parser.GetStatement());
           this.InitializeAdapter(sql, parameters);
         }
-        else if (!StringUtil.EX(this.queryText, parser.GetOriginal())){
+        else if (!StringUtil.EqualsIgnoreCase(this.queryText, parser.GetOriginal())){
           string format="The query string is different in the batch. Current:{0}, Previous:{1}";
           args=new string[2];
           args[0]=parser.GetOriginal();
           args[1]=this.queryText;
           if (logger!=null){
-            logger.Log(ErrorLevel, "[RealDB Batch Manager]", StringUtil.WD(format, args));
+            logger.Log(ErrorLevel, "[RealDB Batch Manager]", StringUtil.Format(format, args));
           }
 
-          throw new Exception(StringUtil.WD(format, args));
+          throw new Exception(StringUtil.Format(format, args));
         }
 
         DataRow row=this.table.NewRow();
@@ -4319,10 +4319,10 @@ namespace ProviderMetadata {
             args=new string[1];
             args[0]=parameter.GetName();
             if (logger!=null){
-              logger.Log(ErrorLevel, "[RealDB Batch Manager]", StringUtil.WD(format, args));
+              logger.Log(ErrorLevel, "[RealDB Batch Manager]", StringUtil.Format(format, args));
             }
 
-            throw new Exception(StringUtil.WD(format, args));
+            throw new Exception(StringUtil.Format(format, args));
           }
 
           row[parameter.GetName()]=owner.ConvertParameterValue(parameter, parameter.GetDataType());
@@ -4405,7 +4405,7 @@ namespace ProviderMetadata {
           if (logger!=null){
             args=new string[1];
             args[0]=owner.updateErrors.ToString();
-            logger.Log(ErrorLevel, "[RealDB Batch Manager]", StringUtil.WD("Executing batch is failed. Error: {0}", args));
+            logger.Log(ErrorLevel, "[RealDB Batch Manager]", StringUtil.Format("Executing batch is failed. Error: {0}", args));
           }
 
           throw new Exception(owner.updateErrors.ToString());
@@ -4414,8 +4414,8 @@ namespace ProviderMetadata {
         if (error!=null){
           if (logger!=null){
             args=new string[1];
-            args[0]=StringUtil.Jx(error);
-            logger.Log(ErrorLevel, "[RealDB Batch Manager]", StringUtil.WD("Executing batch is failed. Error: {0}", args));
+            args[0]=StringUtil.ExceptionMessage(error);
+            logger.Log(ErrorLevel, "[RealDB Batch Manager]", StringUtil.Format("Executing batch is failed. Error: {0}", args));
           }
 
           throw error;
@@ -4424,7 +4424,7 @@ namespace ProviderMetadata {
         if (logger!=null){
           args=new string[1];
           args[0]=string.Concat(updated);
-          logger.Log(InfoLevel, "[" + owner.GetUserConnectionId() + "|Q-Id]\t[SQL |Bulk  ] [RealDB Batch Manager]", StringUtil.WD("Executing batch is finished. Effected Rows: {0}", args), "SQL ", "Bulk  ");
+          logger.Log(InfoLevel, "[" + owner.GetUserConnectionId() + "|Q-Id]\t[SQL |Bulk  ] [RealDB Batch Manager]", StringUtil.Format("Executing batch is finished. Effected Rows: {0}", args), "SQL ", "Bulk  ");
         }
 
         return affectedRows;

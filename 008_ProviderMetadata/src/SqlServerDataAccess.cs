@@ -68,7 +68,7 @@ namespace ProviderMetadata
 				// One CatalogInfo is created per row of the "DataBases" schema collection. The
 				// "database_name" column is read as a string, so a non-string value becomes null.
 				array[num] = new CatalogInfo(schemaRow["database_name"] as string, null);
-				this.LogMessage(StringUtil.WD("CatalogInfo Catalog:{0}", new string[]
+				this.LogMessage(StringUtil.Format("CatalogInfo Catalog:{0}", new string[]
 				{
 					array[num].GetCatalogName()
 				}), RealDbDataAccess.InfoLevel);
@@ -81,7 +81,7 @@ namespace ProviderMetadata
 		public override SchemaInfo[] GetSchemas(string catalog)
 		{
 			this.EnsureConnected();
-			this.LogMessage(StringUtil.WD("Invoking getSchemas({0})", new string[]
+			this.LogMessage(StringUtil.Format("Invoking getSchemas({0})", new string[]
 			{
 				catalog
 			}), RealDbDataAccess.InfoLevel);
@@ -96,7 +96,7 @@ namespace ProviderMetadata
 					string string2 = query.J("TABLE_SCHEMA");
 					// When a catalog is given, rows from other catalogs are skipped by comparing
 					// with EX.
-					if (catalog == null || StringUtil.EX(catalog, @string))
+					if (catalog == null || StringUtil.EqualsIgnoreCase(catalog, @string))
 					{
 						SchemaInfo schemaInfo = new SchemaInfo(@string, string2, null);
 						bool flag = false;
@@ -106,9 +106,9 @@ namespace ProviderMetadata
 							SchemaInfo schemaInfo2 = collection.jC(num);
 							// Duplicate catalog and schema pairs in the rows are added only once.
 							// A repeat is logged and then skipped.
-							if (StringUtil.EX(schemaInfo.GetCatalogName(), schemaInfo2.GetCatalogName()) && StringUtil.EX(schemaInfo.GetSchemaName(), schemaInfo2.GetSchemaName()))
+							if (StringUtil.EqualsIgnoreCase(schemaInfo.GetCatalogName(), schemaInfo2.GetCatalogName()) && StringUtil.EqualsIgnoreCase(schemaInfo.GetSchemaName(), schemaInfo2.GetSchemaName()))
 							{
-								this.LogMessage(StringUtil.WD("SchemaInfo Catalog:{0}, Schema:{1}", new string[]
+								this.LogMessage(StringUtil.Format("SchemaInfo Catalog:{0}, Schema:{1}", new string[]
 								{
 									schemaInfo.GetCatalogName(),
 									schemaInfo.GetSchemaName()
@@ -140,7 +140,7 @@ namespace ProviderMetadata
 				SpInfo sp = procedures[num];
 				// When no schema is given, procedures in sys and INFORMATION_SCHEMA are dropped.
 				// When a schema is given, everything the base returned is kept.
-				if (!StringUtil.BH(schema) || !StringUtil.Eh("sys", sp.GetSchemaName()) && !StringUtil.Eh("INFORMATION_SCHEMA", sp.GetSchemaName()))
+				if (!StringUtil.BH(schema) || !StringUtil.NameEquals("sys", sp.GetSchemaName()) && !StringUtil.NameEquals("INFORMATION_SCHEMA", sp.GetSchemaName()))
 				{
 					list.Add(sp);
 				}
@@ -158,7 +158,7 @@ namespace ProviderMetadata
 			while (num < array.Length)
 			{
 				SpParameterInfo spParameterInfo = array[num];
-				if (!StringUtil.BH(schema) || !StringUtil.Eh("sys", spParameterInfo.GetSchemaName()) && !StringUtil.Eh("INFORMATION_SCHEMA", spParameterInfo.GetSchemaName()))
+				if (!StringUtil.BH(schema) || !StringUtil.NameEquals("sys", spParameterInfo.GetSchemaName()) && !StringUtil.NameEquals("INFORMATION_SCHEMA", spParameterInfo.GetSchemaName()))
 				{
 					// A leading '@' is stripped from parameter names. BuildSpParameterInfo adds
 					// '@' back only inside the composite id.
@@ -182,7 +182,7 @@ namespace ProviderMetadata
 				catalog = "tempdb";
 				schema = null;
 			}
-			this.LogMessage(StringUtil.WD("Invoking getColumns({0}, {1}, {2})", new string[]
+			this.LogMessage(StringUtil.Format("Invoking getColumns({0}, {1}, {2})", new string[]
 			{
 				catalog,
 				schema,
@@ -254,7 +254,7 @@ namespace ProviderMetadata
 			bool flag = this.IsServerVersionSupported();
 			if (!flag)
 			{
-				throw new UnsupportedOperationException(ErrorFormatter2.E("The merge operation is not supported in {0} data base.", new object[]
+				throw new UnsupportedOperationException(CacheMessageFormatter.E("The merge operation is not supported in {0} data base.", new object[]
 				{
 					this.GetProviderName()
 				}));
@@ -336,7 +336,7 @@ namespace ProviderMetadata
 			}
 			catch (Exception ex)
 			{
-				throw new DataAccessException("[CDC Destination]", "Failed to create the temp table, table: '" + fullName + "', error: " + StringUtil.Jx(ex), ex);
+				throw new DataAccessException("[CDC Destination]", "Failed to create the temp table, table: '" + fullName + "', error: " + StringUtil.ExceptionMessage(ex), ex);
 			}
 		}
 
@@ -457,7 +457,7 @@ namespace ProviderMetadata
 			{
 				// If the handler fails to initialize, the failure is logged and null is returned
 				// instead of throwing, so callers must handle null.
-				this.LogMessage("Creating the SQLServerBulkCopy is failed. Exception: " + StringUtil.Jx(arg), RealDbDataAccess.WarningLevel);
+				this.LogMessage("Creating the SQLServerBulkCopy is failed. Exception: " + StringUtil.ExceptionMessage(arg), RealDbDataAccess.WarningLevel);
 				result = null;
 			}
 			return result;
@@ -543,7 +543,7 @@ namespace ProviderMetadata
 		protected internal override ProviderTypeInfo CreateDialect(string providerName, string name, ConnectionProperties<string, string> connectionProps)
 		{
 			ProviderTypeInfo result;
-			if (StringUtil.EX(providerName, "Microsoft.Data.SqlClient"))
+			if (StringUtil.EqualsIgnoreCase(providerName, "Microsoft.Data.SqlClient"))
 			{
 				result = ProviderTypeInfo.E("Microsoft.Data.SqlClient");
 			}
@@ -568,7 +568,7 @@ namespace ProviderMetadata
 			TableInfo result;
 			// When no schema is given, tables in the system schemas are filtered out by returning
 			// null.
-			if (StringUtil.BH(schema) && (StringUtil.Eh("sys", tableInfo.GetSchemaName()) || StringUtil.Eh("INFORMATION_SCHEMA", tableInfo.GetSchemaName())))
+			if (StringUtil.BH(schema) && (StringUtil.NameEquals("sys", tableInfo.GetSchemaName()) || StringUtil.NameEquals("INFORMATION_SCHEMA", tableInfo.GetSchemaName())))
 			{
 				result = null;
 			}
@@ -666,7 +666,7 @@ namespace ProviderMetadata
 			{
 				num = 1;
 			}
-			ColumnInfo result = new ColumnInfo(resultSet.Y("ordinal_position"), text, text2, text3, text4, systemDataType, 0, num, PrecisionMapper.R(systemDataType, num), resultSet.Y("numeric_scale"), flag2, true, flag3, StringUtil.EW(resultSet.J("is_nullable"), false), readOnly, flag4, flag, (string)null, (string)null, props);
+			ColumnInfo result = new ColumnInfo(resultSet.Y("ordinal_position"), text, text2, text3, text4, systemDataType, 0, num, PrecisionMapper.R(systemDataType, num), resultSet.Y("numeric_scale"), flag2, true, flag3, StringUtil.ParseBoolean(resultSet.J("is_nullable"), false), readOnly, flag4, flag, (string)null, (string)null, props);
 			return result;
 		}
 
@@ -704,7 +704,7 @@ namespace ProviderMetadata
 		{
 			string result;
 			// xml columns are always reported as not searchable.
-			bool flag = StringUtil.EX("xml", dataType);
+			bool flag = StringUtil.EqualsIgnoreCase("xml", dataType);
 			if (flag)
 			{
 				result = "false";
@@ -754,49 +754,49 @@ namespace ProviderMetadata
 		protected internal override int MapSqlTypeName(string dataTypeName)
 		{
 			int result;
-			if (StringUtil.Eh(dataTypeName, "bit"))
+			if (StringUtil.NameEquals(dataTypeName, "bit"))
 			{
 				result = 3;
 			}
 			else
 			{
-				if (StringUtil.Eh(dataTypeName, "datetimeoffset"))
+				if (StringUtil.NameEquals(dataTypeName, "datetimeoffset"))
 				{
 					result = 6;
 				}
 				else
 				{
-					if (StringUtil.Eh(dataTypeName, "datetime2"))
+					if (StringUtil.NameEquals(dataTypeName, "datetime2"))
 					{
 						result = 6;
 					}
 					else
 					{
-						if (StringUtil.Eh(dataTypeName, "smalldatetime"))
+						if (StringUtil.NameEquals(dataTypeName, "smalldatetime"))
 						{
 							result = 6;
 						}
 						else
 						{
-							if (StringUtil.Eh(dataTypeName, "money"))
+							if (StringUtil.NameEquals(dataTypeName, "money"))
 							{
 								result = 7;
 							}
 							else
 							{
-								if (StringUtil.Eh(dataTypeName, "smallmoney"))
+								if (StringUtil.NameEquals(dataTypeName, "smallmoney"))
 								{
 									result = 7;
 								}
 								else
 								{
-									if (StringUtil.Eh(dataTypeName, "varbinary"))
+									if (StringUtil.NameEquals(dataTypeName, "varbinary"))
 									{
 										result = 1;
 									}
 									else
 									{
-										if (StringUtil.Eh(dataTypeName, "binary"))
+										if (StringUtil.NameEquals(dataTypeName, "binary"))
 										{
 											result = 1;
 										}
@@ -827,7 +827,7 @@ namespace ProviderMetadata
 		protected internal override int MapClrTypeName(Type type)
 		{
 			int result;
-			if (StringUtil.EX(type.Name, "sqlhierarchyid"))
+			if (StringUtil.EqualsIgnoreCase(type.Name, "sqlhierarchyid"))
 			{
 				result = 1;
 			}
@@ -865,7 +865,7 @@ namespace ProviderMetadata
 			}
 			int paramType = this.GetParameterDirection(rs.J("parameter_mode"));
 			int ordinalPosition = rs.Y("ordinal_position");
-			SpParameterInfo result = new SpParameterInfo(ordinalPosition, StringUtil.WD("[{0}].[{1}].[{2}].[@{3}]", new string[]
+			SpParameterInfo result = new SpParameterInfo(ordinalPosition, StringUtil.Format("[{0}].[{1}].[{2}].[@{3}]", new string[]
 			{
 				catalog,
 				schema2,
@@ -878,85 +878,85 @@ namespace ProviderMetadata
 		protected internal int GetSqlTypeCode(string dataType)
 		{
 			int result;
-			if (StringUtil.Eh(dataType, "bit"))
+			if (StringUtil.NameEquals(dataType, "bit"))
 			{
 				result = 3;
 			}
 			else
 			{
-				if (StringUtil.Eh(dataType, "datetimeoffset") || StringUtil.Eh(dataType, "datetime2") || StringUtil.Eh(dataType, "datetime") || StringUtil.Eh(dataType, "smalldatetime"))
+				if (StringUtil.NameEquals(dataType, "datetimeoffset") || StringUtil.NameEquals(dataType, "datetime2") || StringUtil.NameEquals(dataType, "datetime") || StringUtil.NameEquals(dataType, "smalldatetime"))
 				{
 					result = 6;
 				}
 				else
 				{
-					if (StringUtil.Eh(dataType, "date"))
+					if (StringUtil.NameEquals(dataType, "date"))
 					{
 						result = 5;
 					}
 					else
 					{
-						if (StringUtil.Eh(dataType, "time"))
+						if (StringUtil.NameEquals(dataType, "time"))
 						{
 							result = 17;
 						}
 						else
 						{
-							if (StringUtil.Eh(dataType, "decimal") || StringUtil.Eh(dataType, "money") || StringUtil.Eh(dataType, "smallmoney") || StringUtil.Eh(dataType, "numeric"))
+							if (StringUtil.NameEquals(dataType, "decimal") || StringUtil.NameEquals(dataType, "money") || StringUtil.NameEquals(dataType, "smallmoney") || StringUtil.NameEquals(dataType, "numeric"))
 							{
 								result = 7;
 							}
 							else
 							{
-								if (StringUtil.Eh(dataType, "varbinary") || StringUtil.Eh(dataType, "binary") || StringUtil.Eh(dataType, "hierarchyid") || StringUtil.Eh(dataType, "image") || StringUtil.Eh(dataType, "geography") || StringUtil.Eh(dataType, "timestamp"))
+								if (StringUtil.NameEquals(dataType, "varbinary") || StringUtil.NameEquals(dataType, "binary") || StringUtil.NameEquals(dataType, "hierarchyid") || StringUtil.NameEquals(dataType, "image") || StringUtil.NameEquals(dataType, "geography") || StringUtil.NameEquals(dataType, "timestamp"))
 								{
 									result = 1;
 								}
 								else
 								{
-									if (StringUtil.Eh(dataType, "bigint"))
+									if (StringUtil.NameEquals(dataType, "bigint"))
 									{
 										result = 12;
 									}
 									else
 									{
-										if (StringUtil.Eh(dataType, "int"))
+										if (StringUtil.NameEquals(dataType, "int"))
 										{
 											result = 11;
 										}
 										else
 										{
-											if (StringUtil.Eh(dataType, "smallint"))
+											if (StringUtil.NameEquals(dataType, "smallint"))
 											{
 												result = 10;
 											}
 											else
 											{
-												if (StringUtil.Eh(dataType, "tinyint"))
+												if (StringUtil.NameEquals(dataType, "tinyint"))
 												{
 													result = 2;
 												}
 												else
 												{
-													if (StringUtil.Eh(dataType, "real"))
+													if (StringUtil.NameEquals(dataType, "real"))
 													{
 														result = 15;
 													}
 													else
 													{
-														if (StringUtil.Eh(dataType, "float"))
+														if (StringUtil.NameEquals(dataType, "float"))
 														{
 															result = 8;
 														}
 														else
 														{
-															if (StringUtil.Eh(dataType, "uniqueidentifier"))
+															if (StringUtil.NameEquals(dataType, "uniqueidentifier"))
 															{
 																result = 9;
 															}
 															else
 															{
-																if (StringUtil.Eh(dataType, "char") || StringUtil.Eh(dataType, "nchar") || StringUtil.Eh(dataType, "varchar") || StringUtil.Eh(dataType, "nvarchar") || StringUtil.Eh(dataType, "text") || StringUtil.Eh(dataType, "ntext"))
+																if (StringUtil.NameEquals(dataType, "char") || StringUtil.NameEquals(dataType, "nchar") || StringUtil.NameEquals(dataType, "varchar") || StringUtil.NameEquals(dataType, "nvarchar") || StringUtil.NameEquals(dataType, "text") || StringUtil.NameEquals(dataType, "ntext"))
 																{
 																	result = 16;
 																}
@@ -1027,7 +1027,7 @@ namespace ProviderMetadata
 						}
 						else
 						{
-							throw ErrorFormatter2.S("RealDbException", "Data time [{0}] does not fall within the expected range.", new object[]
+							throw CacheMessageFormatter.S("RealDbException", "Data time [{0}] does not fall within the expected range.", new object[]
 							{
 								value.ToString()
 							});
@@ -1095,7 +1095,7 @@ namespace ProviderMetadata
 					ReNameTableAction reNameTableAction = (ReNameTableAction)sqlAlterTableStatement.GetAlterTableAction();
 					// Renames go through sp_rename. The N'...' literals have their single quotes
 					// doubled by EscapeQuotes, and the new name is passed unqualified.
-					text = StringUtil.WD("EXEC sp_rename N'{0}', N'{1}'", new string[]
+					text = StringUtil.Format("EXEC sp_rename N'{0}', N'{1}'", new string[]
 					{
 						this.EscapeQuotes(this.BuildTableName(sqlAlterTableStatement.GetTable())),
 						this.EscapeQuotes(base.NormalizeIdentifier(reNameTableAction.GetNameToTable().GetName()))
@@ -1108,7 +1108,7 @@ namespace ProviderMetadata
 					// For a column rename, sp_rename needs table.column as the first argument
 					// together with the 'COLUMN' type.
 					string text2 = this.EscapeQuotes(this.BuildTableName(sqlAlterTableStatement.GetTable()) + "." + this.rebuildOptions.QuoteIdentifierWithDot(this.EncodeIdentifier(reNameColumnAction.GetSrcColumn().GetColumnName())));
-					text = StringUtil.WD("EXEC sp_rename N'{0}', N'{1}', 'COLUMN'", new string[]
+					text = StringUtil.Format("EXEC sp_rename N'{0}', N'{1}', 'COLUMN'", new string[]
 					{
 						text2,
 						this.EscapeQuotes(base.NormalizeIdentifier(reNameColumnAction.GetNameToColumn().GetColumnName()))
@@ -1175,7 +1175,7 @@ namespace ProviderMetadata
 			{
 				this.LogError(RealDbDataAccess.WarningLevel, "[Sql Server] Retrieveing server version is failed. Error:{0}", new string[]
 				{
-					StringUtil.Jx(arg)
+					StringUtil.ExceptionMessage(arg)
 				});
 			}
 			list.Add(new TypeInfo
@@ -1550,7 +1550,7 @@ namespace ProviderMetadata
 		{
 			// Provider names are matched against three fixed names. Null or blank input returns
 			// false.
-			bool result = !StringUtil.BH(providerName) && (StringUtil.Eh(providerName, "microsoft sql server") || StringUtil.Eh(providerName, "System.Data.SqlClient") || StringUtil.Eh(providerName, "Microsoft.Data.SqlClient"));
+			bool result = !StringUtil.BH(providerName) && (StringUtil.NameEquals(providerName, "microsoft sql server") || StringUtil.NameEquals(providerName, "System.Data.SqlClient") || StringUtil.NameEquals(providerName, "Microsoft.Data.SqlClient"));
 			return result;
 		}
 
@@ -1564,7 +1564,7 @@ namespace ProviderMetadata
 				// 1, which turns on is_hidden in GetColumns.
 				reader.S();
 				var text = reader.J("edition");
-				if (StringUtil.EX(text, SqlAzure))
+				if (StringUtil.EqualsIgnoreCase(text, SqlAzure))
 				{
 					return 1;
 				}
@@ -1618,7 +1618,7 @@ namespace ProviderMetadata
 			string result;
 			// An empty argument (as opposed to null) yields a null catalog and filters the
 			// excluded names with "in". This query is ordered by catalog, then by schema.
-			if (StringUtil.EX(schema, ""))
+			if (StringUtil.EqualsIgnoreCase(schema, ""))
 			{
 				text4 += "null 'TABLE_CATALOG' ";
 			}
@@ -1645,7 +1645,7 @@ namespace ProviderMetadata
 				text4 += " END 'TABLE_CATALOG' ";
 			}
 			text4 = text4 + "   from " + text2;
-			if (StringUtil.EX(schema, ""))
+			if (StringUtil.EqualsIgnoreCase(schema, ""))
 			{
 				string text5 = text4;
 				text4 = string.Concat(new string[]
@@ -1799,7 +1799,7 @@ namespace ProviderMetadata
 				int num = text.IndexOf(';');
 				if (num >= 0)
 				{
-					text = StringCutter.I(text, 0, num);
+					text = StringCutter.SubstringBetween(text, 0, num);
 				}
 			}
 			string result = text;
@@ -2013,7 +2013,7 @@ namespace ProviderMetadata
 				if (column is SqlFormulaColumn)
 				{
 					SqlFormulaColumn sqlFormulaColumn = (SqlFormulaColumn)column;
-					if (StringUtil.Eh(sqlFormulaColumn.GetColumnName(), "charindex"))
+					if (StringUtil.NameEquals(sqlFormulaColumn.GetColumnName(), "charindex"))
 					{
 						SqlCollection<SqlExpression> parameters = sqlFormulaColumn.GetParameters();
 						SqlExpression first = parameters.Get(0);
@@ -2023,7 +2023,7 @@ namespace ProviderMetadata
 						result = new SqlFormulaColumn(sqlFormulaColumn.GetColumnName(), sqlFormulaColumn.GetAlias(), parameters);
 						return result;
 					}
-					if (StringUtil.EX(sqlFormulaColumn.GetColumnName(), "INDEXOF"))
+					if (StringUtil.EqualsIgnoreCase(sqlFormulaColumn.GetColumnName(), "INDEXOF"))
 					{
 						SqlCollection<SqlExpression> parameters2 = sqlFormulaColumn.GetParameters();
 						SqlExpression first2 = parameters2.Get(0);
@@ -2046,7 +2046,7 @@ namespace ProviderMetadata
 			{
 				// Only a formula named "search" is rewritten to CONTAINS. For any other formula
 				// this returns null, and callers treat null as "not rewritten".
-				if (StringUtil.Eh(formula.GetColumnName(), "search"))
+				if (StringUtil.NameEquals(formula.GetColumnName(), "search"))
 				{
 					SqlFormulaColumn result;
 					if (formula.HasAlias())
@@ -2201,7 +2201,7 @@ namespace ProviderMetadata
 						{
 							obj = sqlValue.GetValueAsBool(false);
 							int compensatory = 0;
-							if (StringUtil.EW(P.GetConnectionProperty("replaceinvaliddateswithnull"), false))
+							if (StringUtil.ParseBoolean(P.GetConnectionProperty("replaceinvaliddateswithnull"), false))
 							{
 								compensatory = RealDbDataAccess.InvalidDateReplacement;
 							}
@@ -2215,7 +2215,7 @@ namespace ProviderMetadata
 				else if (expr is SqlFormulaColumn)
 				{
 					SqlFormulaColumn sqlFormulaColumn = (SqlFormulaColumn)expr;
-					if (StringUtil.EX(sqlFormulaColumn.GetColumnName(), "INDEXOF"))
+					if (StringUtil.EqualsIgnoreCase(sqlFormulaColumn.GetColumnName(), "INDEXOF"))
 					{
 						// The same INDEXOF rewrite as in Visit(SqlColumn), applied to expressions
 						// that appear outside the select list.

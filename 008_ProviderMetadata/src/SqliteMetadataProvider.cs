@@ -35,16 +35,16 @@ namespace ProviderMetadata
          }
       public override SchemaInfo[] GetSchemas(string catalog) {
             this.EnsureConnected();
-            this.LogMessage(StringUtil.WD("Invoking getSchemas({0})", new String[]{
+            this.LogMessage(StringUtil.Format("Invoking getSchemas({0})", new String[]{
                catalog
             }), RealDbDataAccess.InfoLevel);
             SchemaInfo[] schemas;
             // A null catalog, or the single fixed catalog name, yields the one schema. Any other
             // catalog yields an empty array.
-            if (catalog != null && !StringUtil.EX(catalog, "EvdeFen")) {
+            if (catalog != null && !StringUtil.EqualsIgnoreCase(catalog, "EvdeFen")) {
                schemas = new SchemaInfo[0];
             } else {
-               this.LogMessage(StringUtil.WD("Single Schema. Catalog:{0}, Schema:{1}", new String[]{
+               this.LogMessage(StringUtil.Format("Single Schema. Catalog:{0}, Schema:{1}", new String[]{
                   "EvdeFen",
                   this.GetProviderName()
                }), RealDbDataAccess.InfoLevel);
@@ -148,7 +148,7 @@ namespace ProviderMetadata
             string newTableName = this.BuildTableName(newTable);
             string ownerTableName = this.BuildTableName(ownerTable);
             if (recreateIfExists) {
-               String dropSql = StringUtil.WD("DROP TABLE IF EXISTS {0};\n", new String[]{
+               String dropSql = StringUtil.Format("DROP TABLE IF EXISTS {0};\n", new String[]{
                   newTableName
                });
                // Dropping first keeps the CREATE below from failing when the table already exists.
@@ -158,7 +158,7 @@ namespace ProviderMetadata
 
             // CREATE TABLE AS SELECT copies the column names and the rows of the owner table. It
             // does not copy keys or constraints.
-            String createSql = StringUtil.WD("CREATE TABLE {0} AS SELECT * FROM {1};", new String[]{
+            String createSql = StringUtil.Format("CREATE TABLE {0} AS SELECT * FROM {1};", new String[]{
                newTableName,
                ownerTableName
             });
@@ -167,7 +167,7 @@ namespace ProviderMetadata
          }
       protected internal override TableInfo[] GetTablesOfType(string catalog, string schema, bool isTable) {
             this.EnsureConnected();
-            this.LogMessage(StringUtil.WD("Invoking getTables({0}, {1})", new String[]{
+            this.LogMessage(StringUtil.Format("Invoking getTables({0}, {1})", new String[]{
                catalog,
                schema
             }), RealDbDataAccess.InfoLevel);
@@ -192,7 +192,7 @@ namespace ProviderMetadata
       }
       public override ColumnInfo[] GetColumns(string catalog, string schema, string table) {
             this.EnsureConnected();
-            this.LogMessage(StringUtil.WD("Invoking getColumns({0}, {1}, {2})", new String[]{
+            this.LogMessage(StringUtil.Format("Invoking getColumns({0}, {1}, {2})", new String[]{
                catalog,
                schema,
                table
@@ -206,7 +206,7 @@ namespace ProviderMetadata
 
       public override SpInfo[] GetProcedures(string catalog, string schema, string procedure) {
             this.EnsureConnected();
-            this.LogMessage(StringUtil.WD("Invoking getProcedures({0}, {1})", new String[]{
+            this.LogMessage(StringUtil.Format("Invoking getProcedures({0}, {1})", new String[]{
                catalog,
                schema
             }), RealDbDataAccess.InfoLevel);
@@ -217,7 +217,7 @@ namespace ProviderMetadata
 
       public override SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procedure) {
             this.EnsureConnected();
-            this.LogMessage(StringUtil.WD("Invoking getProcedureParameters({0}, {1}, {2})", new String[]{
+            this.LogMessage(StringUtil.Format("Invoking getProcedureParameters({0}, {1}, {2})", new String[]{
                catalog,
                schema,
                procedure
@@ -312,7 +312,7 @@ null);
          // The identity value is read as the current maximum of the column, aliased back to the
          // column's own name.
          String template = "SELECT MAX({0}) AS {1} FROM {2}";
-         return StringUtil.WD(template, new String[]{
+         return StringUtil.Format(template, new String[]{
             identityColumn,
             identityColumn,
             this.BuildTableName(new SqlTable(catalog, schema, table))
@@ -368,7 +368,7 @@ null);
          // An empty verbosity, or one that fails to parse, leaves the level at ErrorLevel.
          if (!StringUtil.BH(verbosity)) {
             try {
-               level = StringUtil.z(verbosity, level);
+               level = StringUtil.ToInt(verbosity, level);
             } catch (DataAccessException) {
             }
          }
@@ -542,7 +542,7 @@ null);
       protected internal override int MapSqlTypeName(string typeName) {
          // Any type name matching "blob" maps to type code 1, the same code the BLOB entry uses in
          // the type list. All other names go to the base mapping.
-         return StringUtil.Eh(typeName, "blob") ? 1 : base.MapSqlTypeName(typeName);
+         return StringUtil.NameEquals(typeName, "blob") ? 1 : base.MapSqlTypeName(typeName);
       }
 
       protected internal override string BuildTableName(SqlTable table) {
@@ -560,7 +560,7 @@ null);
          // Both spellings of the key are checked, so a data source starting with a backslash is
          // detected whichever form the connection string uses.
          foreach (string key in builder.Keys) {
-            if (StringUtil.EX("datasource", key) || StringUtil.EX("data source", key)) {
+            if (StringUtil.EqualsIgnoreCase("datasource", key) || StringUtil.EqualsIgnoreCase("data source", key)) {
                string value = builder[key] as string;
                // A leading backslash marks a UNC network path. Only such paths switch on
                // ParseViaFramework.
@@ -580,8 +580,8 @@ null);
                   property.SetValue(connection, true, (Object[])null);
                }
             } catch (Exception ex) {
-               this.LogMessage(StringUtil.WD("Setting ParseViaFramework is failed. Error:{0}", new String[]{
-                  StringUtil.Jx(ex)
+               this.LogMessage(StringUtil.Format("Setting ParseViaFramework is failed. Error:{0}", new String[]{
+                  StringUtil.ExceptionMessage(ex)
                }), RealDbDataAccess.InfoLevel);
             }
          }
@@ -590,7 +590,7 @@ null);
 
       public static bool IsSqliteProvider(string providerName) {
          // A null or empty provider name returns false. Otherwise either name matches.
-         return !StringUtil.BH(providerName) && (StringUtil.Eh(providerName, "sqlite") || StringUtil.Eh(providerName, "System.Data.SQLite"));
+         return !StringUtil.BH(providerName) && (StringUtil.NameEquals(providerName, "sqlite") || StringUtil.NameEquals(providerName, "System.Data.SQLite"));
       }
 
       private sealed class IndexOfRewriter : QueryModifier {
@@ -603,7 +603,7 @@ null);
             // expression passes through the base visitor unchanged.
             if (expression is SqlFormulaColumn) {
                SqlFormulaColumn formula = (SqlFormulaColumn)expression;
-               if (StringUtil.EX(formula.GetColumnName(), "INDEXOF")) {
+               if (StringUtil.EqualsIgnoreCase(formula.GetColumnName(), "INDEXOF")) {
                   // INSTR in SQLite is 1-based and returns 0 when the substring is absent.
                   // Subtracting 1 gives INDEXOF a 0-based result that is -1 when nothing is found.
                   // For example, INSTR('abc','b') = 2 becomes 1, and INSTR('abc','z') = 0 becomes
@@ -621,7 +621,7 @@ null);
             SqlColumn result;
             if (column is SqlFormulaColumn) {
                SqlFormulaColumn formula = (SqlFormulaColumn)column;
-               if (StringUtil.EX(formula.GetColumnName(), "INDEXOF")) {
+               if (StringUtil.EqualsIgnoreCase(formula.GetColumnName(), "INDEXOF")) {
                   // This is the same INSTR-minus-1 rewrite as for expressions, wrapped as a column
                   // so INDEXOF is also translated in select lists. Keep both Visit overloads in
                   // step.

@@ -189,7 +189,7 @@ namespace ProviderMetadata {
             if (((setting != null) 
                         && (setting.IndexOf("SSLEnabledProtocols=") != -1))) {
                 try {
-                    this.sslEnabledProtocols = StringUtil.z(StringCutter.m(setting, "SSLEnabledProtocols=".Length), this.sslEnabledProtocols);
+                    this.sslEnabledProtocols = StringUtil.ToInt(StringCutter.SubstringFrom(setting, "SSLEnabledProtocols=".Length), this.sslEnabledProtocols);
                 }
                 catch (DataAccessException) {
                 }
@@ -337,7 +337,7 @@ namespace ProviderMetadata {
                 }
                 catch (Exception ex) {
                     if ((this.owner.logger != null)) {
-                        this.owner.logger.Log(4, this.owner.logPrefix, (@"SSHChannelData," + StringUtil.Jx(ex)), "TCP", "RECEIVE");
+                        this.owner.logger.Log(4, this.owner.logPrefix, (@"SSHChannelData," + StringUtil.ExceptionMessage(ex)), "TCP", "RECEIVE");
                     }
                 }
             }
@@ -372,7 +372,7 @@ namespace ProviderMetadata {
                 }
                 catch (DataAccessException ex) {
                     if ((this.owner.logger != null)) {
-                        this.owner.logger.Log(0, this.owner.logPrefix, ExceptionFormatter.W(ex), "TCP", "RECEIVE");
+                        this.owner.logger.Log(0, this.owner.logPrefix, ExceptionFormatter.GetMessage(ex), "TCP", "RECEIVE");
                     }
                 }
                 if ((this.owner.logger != null)) {
@@ -424,7 +424,7 @@ namespace ProviderMetadata {
                 }
                 catch (Exception ex) {
                     if ((this.logger != null)) {
-                        this.logger.Log(4, this.logPrefix, (@"SSHChannelData," + StringUtil.Jx(ex)), "TCP", "RECEIVE");
+                        this.logger.Log(4, this.logPrefix, (@"SSHChannelData," + StringUtil.ExceptionMessage(ex)), "TCP", "RECEIVE");
                     }
                 }
                 return;
@@ -437,7 +437,7 @@ namespace ProviderMetadata {
             }
             catch (Exception ex) {
                 if ((this.logger != null)) {
-                    this.logger.Log(4, this.logPrefix, (@"SSHChannelData," + StringUtil.Jx(ex)), "TCP", "RECEIVE");
+                    this.logger.Log(4, this.logPrefix, (@"SSHChannelData," + StringUtil.ExceptionMessage(ex)), "TCP", "RECEIVE");
                 }
             }
         }
@@ -475,12 +475,12 @@ namespace ProviderMetadata {
         public void VerifyHostKey(byte[] hostKey, string serverFingerprint, string algorithm, string certificateSubject, string certificateIssuer, string status, bool[] accept) {
             if (((this.fingerprint != null) 
                         && (this.fingerprint.Length > 0))) {
-                if ((StringUtil.EX(@"*", this.fingerprint) == true)) {
+                if ((StringUtil.EqualsIgnoreCase(@"*", this.fingerprint) == true)) {
                     accept[0] = true;
                     return;
                 }
                 else {
-                    if ((StringUtil.EX(this.fingerprint, serverFingerprint) == false)) {
+                    if ((StringUtil.EqualsIgnoreCase(this.fingerprint, serverFingerprint) == false)) {
                         this.lastError = new SshException("SSHFingerprintCert", StringUtil.Wc("The sever’s host key does not match the RSA2 key fingerprint configured in the connection. The fingerprint of the key from the server is: <{0}>. Please set the fingerprint connection property appropriately to connect.", serverFingerprint));
                         accept[0] = false;
                         return;

@@ -23,13 +23,13 @@ namespace ProviderMetadata
         }
 
         /// <summary>Equality ignoring case; two nulls are equal.</summary>
-        internal static bool EX(string a, string b)
+        internal static bool EqualsIgnoreCase(string a, string b)
         {
             return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>The property name in the form the property bags keep: lower case.</summary>
-        internal static string Bp(string name)
+        internal static string ToPropertyKey(string name)
         {
             return name == null ? null : name.ToLowerInvariant();
         }
@@ -65,7 +65,7 @@ namespace ProviderMetadata
                 return -1;
             for (int i = 0; i < values.Length; i++)
             {
-                if (EX(values[i], value))
+                if (EqualsIgnoreCase(values[i], value))
                     return i;
             }
             return -1;
@@ -83,7 +83,7 @@ namespace ProviderMetadata
             return "";
         }
 
-        internal static int z(string value, int defaultValue)
+        internal static int ToInt(string value, int defaultValue)
         {
             int result;
             if (value != null && int.TryParse(value.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out result))
@@ -107,23 +107,23 @@ namespace ProviderMetadata
         /// <summary>
         /// true/false, yes/no, on/off or 1/0, ignoring case; anything else gives the default.
         /// </summary>
-        internal static bool EW(object value, bool defaultValue)
+        internal static bool ParseBoolean(object value, bool defaultValue)
         {
             if (value is bool)
                 return (bool)value;
             if (value == null || BH(value.ToString()))
                 return defaultValue;
             string text = value.ToString().Trim();
-            if (EX(text, "true") || EX(text, "yes") || EX(text, "on") || text == "1")
+            if (EqualsIgnoreCase(text, "true") || EqualsIgnoreCase(text, "yes") || EqualsIgnoreCase(text, "on") || text == "1")
                 return true;
-            if (EX(text, "false") || EX(text, "no") || EX(text, "off") || text == "0")
+            if (EqualsIgnoreCase(text, "false") || EqualsIgnoreCase(text, "no") || EqualsIgnoreCase(text, "off") || text == "0")
                 return false;
             return defaultValue;
         }
 
         internal static bool EE(string value, bool defaultValue)
         {
-            return EW(value, defaultValue);
+            return ParseBoolean(value, defaultValue);
         }
 
         /// <summary>The value as invariant text.</summary>
@@ -143,7 +143,7 @@ namespace ProviderMetadata
         }
 
         /// <summary>Fills the {0}, {1}... places of the format.</summary>
-        internal static string WD(string format, params object[] args)
+        internal static string Format(string format, params object[] args)
         {
             if (args == null)
                 return format;
@@ -156,19 +156,19 @@ namespace ProviderMetadata
         }
 
         /// <summary>The message of the error.</summary>
-        internal static string Jx(Exception e)
+        internal static string ExceptionMessage(Exception e)
         {
             return e == null ? "" : e.Message;
         }
 
         internal static string GetMessage(Exception e)
         {
-            return Jx(e);
+            return ExceptionMessage(e);
         }
 
         internal static bool ToBoolean(string value, bool defaultValue)
         {
-            return EW(value, defaultValue);
+            return ParseBoolean(value, defaultValue);
         }
 
         internal static bool IsEmpty(string value)
@@ -182,7 +182,7 @@ namespace ProviderMetadata
             if (set == null)
                 return false;
             foreach (string item in set)
-                if (EX(item, value))
+                if (EqualsIgnoreCase(item, value))
                     return true;
             return false;
         }
@@ -370,7 +370,7 @@ namespace ProviderMetadata
         }
 
         /// <summary>Equality ignoring case (the name-comparison form).</summary>
-        internal static bool Eh(string a, string b)
+        internal static bool NameEquals(string a, string b)
         {
             return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
         }

@@ -26,7 +26,7 @@ namespace ProviderMetadata {
 
         public override SchemaInfo[] GetSchemas(string catalog) {
             this.EnsureConnected();
-            LogMessage(ProviderMetadata.StringUtil.WD("Invoking getSchemas({0})", catalog), RealDbDataAccess.InfoLevel);
+            LogMessage(ProviderMetadata.StringUtil.Format("Invoking getSchemas({0})", catalog), RealDbDataAccess.InfoLevel);
             SchemaInfo[] schemas = this.ReadSchemas(ExecuteReaderQuery("SELECT s.schema_name AS TABLE_SCHEM, d.database_name AS TABLE_CAT FROM v_catalog.schemata AS s LEFT JOIN v_catalog.databases AS d ON s.schema_owner = d.owner_name",
                 (QueryParameterCollection) null), catalog);
             return schemas;
@@ -44,7 +44,7 @@ namespace ProviderMetadata {
         /// </summary>
         public override ColumnInfo[] GetColumns(string catalog, string schema, string table) {
             this.EnsureConnected();
-            LogMessage(ProviderMetadata.StringUtil.WD("Invoking getColumns({0}, {1}, {2})", catalog, schema, table), RealDbDataAccess.InfoLevel);
+            LogMessage(ProviderMetadata.StringUtil.Format("Invoking getColumns({0}, {1}, {2})", catalog, schema, table), RealDbDataAccess.InfoLevel);
             ExpressionList<string> primaryKeys = this.GetColumnNames(catalog, schema, table);
             QueryParameterCollection parameters = new QueryParameterCollection();
             StringBuilder filter = new StringBuilder();
@@ -118,7 +118,7 @@ namespace ProviderMetadata {
 
                         ColumnInfo column = BuildColumnInfo(reader, primaryKeys, rowDatabase, rowSchema, table);
                         if (column != null) {
-                            LogMessage(ProviderMetadata.StringUtil.WD("ColumnInfo Name:{0}, TypeName:{1}, TypeCode:{2}, Size:{3}, Precision:{4}, Scale:{5}", column.GetColumnName(),
+                            LogMessage(ProviderMetadata.StringUtil.Format("ColumnInfo Name:{0}, TypeName:{1}, TypeCode:{2}, Size:{3}, Precision:{4}, Scale:{5}", column.GetColumnName(),
                                 column.GetDataTypeName(), "" + column.GetDataType(), "" + column.GetColumnSize(), "" + column.GetPrecision(), "" + column.GetScale()), RealDbDataAccess.InfoLevel);
                             columns.Add(column);
                         }
@@ -140,7 +140,7 @@ namespace ProviderMetadata {
 
         public override PrimaryKeyInfo[] GetPrimaryKeys(string catalog, string schema, string table) {
             this.EnsureConnected();
-            LogMessage(ProviderMetadata.StringUtil.WD("Invoking getPrimaryKeys({0}, {1}, {2})", catalog, schema, table), RealDbDataAccess.InfoLevel);
+            LogMessage(ProviderMetadata.StringUtil.Format("Invoking getPrimaryKeys({0}, {1}, {2})", catalog, schema, table), RealDbDataAccess.InfoLevel);
             // Schema and table are bound as filter values as given.
             // The same schema is then passed to ReadPrimaryKeys.
             QueryParameterCollection parameters = new QueryParameterCollection();
@@ -190,7 +190,7 @@ namespace ProviderMetadata {
 
         public override ForeignKeyInfo[] GetForeignKeys(string catalog, string schema, string table, int keyType) {
             this.EnsureConnected();
-            LogMessage(ProviderMetadata.StringUtil.WD("Invoking getForeignKeys({0}, {1}, {2}, {3})", catalog, schema, table, "" + keyType), RealDbDataAccess.InfoLevel);
+            LogMessage(ProviderMetadata.StringUtil.Format("Invoking getForeignKeys({0}, {1}, {2}, {3})", catalog, schema, table, "" + keyType), RealDbDataAccess.InfoLevel);
             QueryParameterCollection parameters = new QueryParameterCollection();
             SqlTextBuilder filter = new SqlTextBuilder();
 
@@ -272,7 +272,7 @@ namespace ProviderMetadata {
         /// here.
         /// </summary>
         internal override ExpressionList<string> GetColumnNames(string catalog, string schema, string table) {
-            LogMessage(ProviderMetadata.StringUtil.WD("Invoking GetPrimaryKeysInternal({0}, {1}, {2})", catalog, schema, table), RealDbDataAccess.InfoLevel);
+            LogMessage(ProviderMetadata.StringUtil.Format("Invoking GetPrimaryKeysInternal({0}, {1}, {2})", catalog, schema, table), RealDbDataAccess.InfoLevel);
             ExpressionList<string> keyColumns = new ExpressionList<string>();
 
             if (!ProviderMetadata.StringUtil.BH(table)) {
@@ -319,14 +319,14 @@ namespace ProviderMetadata {
 
         /// <summary>
         /// Merges the rows of a staging (source) table into the target table. Both tables and both
-        /// names must be present. Every failure is rethrown through ErrorFormatter2 with both table
+        /// names must be present. Every failure is rethrown through CacheMessageFormatter with both table
         /// names.
         /// </summary>
         public override void MergeTables(SqlTable source, SqlTable target) {
             if (source == null || ProviderMetadata.StringUtil.BH(source.GetName()) || target == null || ProviderMetadata.StringUtil.BH(target.GetName())) {
                 string providerName = this.GetProviderName();
                 string message = "Both the source table name and the temp table name are required.";
-                throw ErrorFormatter2.S(providerName, "Failed to merge temp table '{0}' to table '{1}'. Error message: [{2}].", "UNKNOWN", "UNKNOWN", message);
+                throw CacheMessageFormatter.S(providerName, "Failed to merge temp table '{0}' to table '{1}'. Error message: [{2}].", "UNKNOWN", "UNKNOWN", message);
             }
 
             ColumnInfo[] columns = null;
@@ -348,9 +348,9 @@ namespace ProviderMetadata {
                     errorText = "Failed to retrieve the source table schema";
                     string providerName = this.GetProviderName();
                     string format = "Failed to merge temp table '{0}' to table '{1}'. Error message: [{2}].";
-                    string detail = error != null ? ProviderMetadata.StringUtil.Jx(error) : errorText;
+                    string detail = error != null ? ProviderMetadata.StringUtil.ExceptionMessage(error) : errorText;
 
-                    throw ErrorFormatter2.S(providerName, format, source.GetFullName(), this.BuildTableName(targetTable), detail);
+                    throw CacheMessageFormatter.S(providerName, format, source.GetFullName(), this.BuildTableName(targetTable), detail);
                 }
             }
 
@@ -360,8 +360,8 @@ namespace ProviderMetadata {
                 Exception caught = ex;
                 string providerName = this.GetProviderName();
                 string format = "Failed to merge temp table '{0}' to table '{1}'. Error message: [{2}].";
-                string detail = ProviderMetadata.StringUtil.Jx(caught);
-                throw ErrorFormatter2.S(providerName, format, source.GetFullName(), this.BuildTableName(targetTable), detail);
+                string detail = ProviderMetadata.StringUtil.ExceptionMessage(caught);
+                throw CacheMessageFormatter.S(providerName, format, source.GetFullName(), this.BuildTableName(targetTable), detail);
             }
         }
 
@@ -862,7 +862,7 @@ namespace ProviderMetadata {
         }
 
         public static bool IsVerticaClient(string providerName) {
-            bool isVertica = !ProviderMetadata.StringUtil.BH(providerName) && ProviderMetadata.StringUtil.Eh(providerName, "Vertica.Data.VerticaClient");
+            bool isVertica = !ProviderMetadata.StringUtil.BH(providerName) && ProviderMetadata.StringUtil.NameEquals(providerName, "Vertica.Data.VerticaClient");
             return isVertica;
         }
 

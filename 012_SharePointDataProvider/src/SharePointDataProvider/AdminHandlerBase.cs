@@ -7,12 +7,12 @@ namespace SharePointDataProvider
     {
         protected internal void M(RequestContext context, AuthProviderBase provider)
         {
-            d(context);
+            PrepareRequest(context);
             ConnectionParameters options = provider.BuildConnectionOptions(context);
             AuthSettingsProvider settings = provider as AuthSettingsProvider;
             if (settings != null)
             {
-                options.HU("authurltype", settings.authUrl);
+                options.SetValue("authurltype", settings.authUrl);
             }
             context.aT(new AuthorizationUrlOperation(), options);
         }

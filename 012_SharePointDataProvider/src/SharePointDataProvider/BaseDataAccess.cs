@@ -37,11 +37,11 @@ namespace SharePointDataProvider
         public TableInfo[] GetTables(string catalog, string schema, string table, string[] types)
         {
             List<TableInfo> tables = new List<TableInfo>();
-            if (types == null || Array.Exists(types, t => StringHelper.qM(t, "TABLE")))
+            if (types == null || Array.Exists(types, t => StringHelper.EqualsIgnoreCase(t, "TABLE")))
             {
                 tables.AddRange(connection.GetTables(catalog, schema, table));
             }
-            if (types == null || Array.Exists(types, t => StringHelper.qM(t, "VIEW")))
+            if (types == null || Array.Exists(types, t => StringHelper.EqualsIgnoreCase(t, "VIEW")))
             {
                 tables.AddRange(connection.GetViews(catalog, schema, table));
             }
@@ -74,7 +74,7 @@ namespace SharePointDataProvider
                 parser.BindParameters(commandParameters);
             }
             StatementType type = parser.GetStatementType();
-            bool rest = StringHelper.qM(connection.GetSchemaName(), "REST");
+            bool rest = StringHelper.EqualsIgnoreCase(connection.GetSchemaName(), "REST");
             ConnectionParameters input = new ConnectionParameters();
             ScriptItem[] rows;
             ColumnInfo[] columns;
@@ -92,7 +92,7 @@ namespace SharePointDataProvider
                 for (int i = 0; arguments != null && i < arguments.Size(); i++)
                 {
                     SqlColumn argument = arguments.Get(i);
-                    input.HU(argument.GetColumnName(), argument.GetValueExpr() == null ? null : argument.GetValueExpr().Evaluate().GetValueAsString(null));
+                    input.SetValue(argument.GetColumnName(), argument.GetValueExpr() == null ? null : argument.GetValueExpr().Evaluate().GetValueAsString(null));
                 }
                 string name = exec.GetProcedureName() + ".RSB";
                 rows = connection.RunScript(name, input, parser, commandParameters);
@@ -107,7 +107,7 @@ namespace SharePointDataProvider
                 for (int i = 0; given != null && i < given.Size(); i++)
                 {
                     SqlColumn value = given.Get(i);
-                    input.HU(value.GetColumnName(), value.GetValueExpr() == null ? null : value.GetValueExpr().Evaluate().GetValueAsString(null));
+                    input.SetValue(value.GetColumnName(), value.GetValueExpr() == null ? null : value.GetValueExpr().Evaluate().GetValueAsString(null));
                 }
                 rows = connection.RunScript(table + ".RSD", input, parser, commandParameters, Method(type));
                 columns = type == StatementType.SELECT ? Selected(parser.GetSelect(), connection.GetColumns(null, null, table)) : ColumnsOf(rows);
@@ -118,10 +118,10 @@ namespace SharePointDataProvider
                 Type operation = SharePointProviderRegistry.OperationTypes.l(key);
                 if (operation == null)
                 {
-                    throw ExceptionFactory.R("500", "The statement is not supported: {0}", parser.GetOriginal());
+                    throw ExceptionFactory.Create("500", "The statement is not supported: {0}", parser.GetOriginal());
                 }
                 string table = parser.GetStatement().GetTableName();
-                input.HU("tablename", table);
+                input.SetValue("tablename", table);
                 rows = type == StatementType.SELECT ? ReadPages(operation, input, parser, commandParameters) : connection.RunOperation(Activator.CreateInstance(operation, true), input, parser, commandParameters);
                 columns = type == StatementType.SELECT ? Selected(parser.GetSelect(), connection.GetColumns(null, null, table)) : ColumnsOf(rows);
             }
@@ -148,19 +148,19 @@ namespace SharePointDataProvider
         private ScriptItem[] ReadPages(Type operation, ConnectionParameters input, SqlParser parser, QueryParameterCollection commandParameters)
         {
             List<ScriptItem> rows = new List<ScriptItem>();
-            Ko stateStore = new Ko();
+            StatementStateStore stateStore = new StatementStateStore();
             string marker = null;
             while (true)
             {
                 ScriptItem[] page = connection.RunOperation(Activator.CreateInstance(operation, true), input, parser, commandParameters, stateStore);
                 rows.AddRange(page);
                 string next = page.Length == 0 ? null : page[page.Length - 1].GetAttr("rows@next");
-                if (StringHelper.qu(next) || next == marker)
+                if (StringHelper.IsNullOrEmpty(next) || next == marker)
                 {
                     return rows.ToArray();
                 }
                 marker = next;
-                input.HU("rows@next", next);
+                input.SetValue("rows@next", next);
             }
         }
 
@@ -193,10 +193,10 @@ namespace SharePointDataProvider
             SqlCollection<SqlColumn> named = select.GetColumns();
             for (int i = 0; i < named.Size(); i++)
             {
-                ColumnInfo column = Array.Find(tableColumns, c => StringHelper.qM(c.GetColumnName(), named.Get(i).GetColumnName()));
+                ColumnInfo column = Array.Find(tableColumns, c => StringHelper.EqualsIgnoreCase(c.GetColumnName(), named.Get(i).GetColumnName()));
                 if (column == null)
                 {
-                    throw ExceptionFactory.R("500", "The column {0} is not found.", named.Get(i).GetColumnName());
+                    throw ExceptionFactory.Create("500", "The column {0} is not found.", named.Get(i).GetColumnName());
                 }
                 columns.Add(column);
             }
@@ -235,7 +235,7 @@ namespace SharePointDataProvider
             {
                 foreach (string name in rows[0].ListAttrs())
                 {
-                    if (name != "rows@next" && (outputs == null || outputs.Count == 0 || outputs.Exists(o => StringHelper.qM(o.Name, name))))
+                    if (name != "rows@next" && (outputs == null || outputs.Count == 0 || outputs.Exists(o => StringHelper.EqualsIgnoreCase(o.Name, name))))
                     {
                         columns.Add(new ColumnInfo(name, (int)System.Data.DbType.String, 2000));
                     }
@@ -246,7 +246,7 @@ namespace SharePointDataProvider
 
         public void TestConnection()
         {
-            bool rest = StringHelper.qM(connection.GetSchemaName(), "REST");
+            bool rest = StringHelper.EqualsIgnoreCase(connection.GetSchemaName(), "REST");
             if (rest)
             {
                 connection.RunOperation(new SiteRetryHandler(), new ConnectionParameters(), null, null);

@@ -129,7 +129,7 @@ internal class CacheProvider : SqlStatementHandler
 		{
 			// With no transaction id, a private bulk connection is opened once and reused; it is
 			// kept until ReleaseBulkTransfer disconnects it.
-			if (StringHelper.qu(transactionId))
+			if (StringHelper.IsNullOrEmpty(transactionId))
 			{
 				if (cacheAccess == null && bulkTransfer == null)
 				{
@@ -226,9 +226,9 @@ internal class CacheProvider : SqlStatementHandler
 		}
 		catch (System.Exception ex)
 		{
-			throw new System.Exception(StringHelper.wv(ex));
+			throw new System.Exception(StringHelper.GetMessage(ex));
 		}
-		if (StringHelper.qu(spec.f))
+		if (StringHelper.IsNullOrEmpty(spec.f))
 		{
 			spec.f = "evdefen_c_temp";
 		}
@@ -307,7 +307,7 @@ internal class CacheProvider : SqlStatementHandler
 		LoadSettings.E = spec.g;
 		// n is true only when no transaction id is given; the transaction-size check in
 		// ValidateCacheStatement applies only in that case.
-		LoadSettings.n = StringHelper.qu(cacheStatement.GetTransactionId());
+		LoadSettings.n = StringHelper.IsNullOrEmpty(cacheStatement.GetTransactionId());
 		LoadSettings.T = ((!spec.U) ? 1 : 0);
 		LoadSettings.K = spec.cap;
 		LoadSettings.c = spec.bzz;
@@ -334,7 +334,7 @@ internal class CacheProvider : SqlStatementHandler
 
 	private EvdeFen.Sql.IResultSet OpenTransaction(string transactionId)
 	{
-		if (StringHelper.qu(transactionId))
+		if (StringHelper.IsNullOrEmpty(transactionId))
 		{
 			throw ErrorMessages.B("ExecutionException", "Transaction Id was missing.");
 		}
@@ -345,9 +345,9 @@ internal class CacheProvider : SqlStatementHandler
 		Monitor.Enter(obj = openTransactions, ref lockTaken);
 		try
 		{
-			// Transaction ids are keyed through StringHelper.qf, so open, commit, rollback and
+			// Transaction ids are keyed through StringHelper.ToUpper, so open, commit, rollback and
 			// lookup must all use the same key form or a transaction could not be found again.
-			string ptrKey = StringHelper.qf(transactionId);
+			string ptrKey = StringHelper.ToUpper(transactionId);
 			if (openTransactions.ContainsKey(ptrKey))
 			{
 				throw ErrorMessages.B("ExecutionException", "Transaction [{0}] is already open.", new object[1] { transactionId });
@@ -375,7 +375,7 @@ internal class CacheProvider : SqlStatementHandler
 
 	private EvdeFen.Sql.IResultSet CommitTransaction(string transactionId)
 	{
-		if (StringHelper.qu(transactionId))
+		if (StringHelper.IsNullOrEmpty(transactionId))
 		{
 			throw ErrorMessages.B("ExecutionException", "Transaction Id was missing.");
 		}
@@ -384,7 +384,7 @@ internal class CacheProvider : SqlStatementHandler
 		Monitor.Enter(obj = openTransactions, ref lockTaken);
 		try
 		{
-			string text = StringHelper.qf(transactionId);
+			string text = StringHelper.ToUpper(transactionId);
 			EvdeFen.Sql.IDataAccess iDataAccess;
 			if (openTransactions.ContainsKey(text))
 			{
@@ -416,7 +416,7 @@ internal class CacheProvider : SqlStatementHandler
 
 	private EvdeFen.Sql.IResultSet RollbackTransaction(string transactionId)
 	{
-		if (StringHelper.qu(transactionId))
+		if (StringHelper.IsNullOrEmpty(transactionId))
 		{
 			throw ErrorMessages.B("ExecutionException", "Transaction Id was missing.");
 		}
@@ -425,7 +425,7 @@ internal class CacheProvider : SqlStatementHandler
 		Monitor.Enter(obj = openTransactions, ref lockTaken);
 		try
 		{
-			string text = StringHelper.qf(transactionId);
+			string text = StringHelper.ToUpper(transactionId);
 			EvdeFen.Sql.IDataAccess iDataAccess;
 			if (openTransactions.ContainsKey(text))
 			{
@@ -457,7 +457,7 @@ internal class CacheProvider : SqlStatementHandler
 
 	private EvdeFen.Sql.IResultSet RenameTable(EvdeFen.Sql.SqlTable table, string newTableName)
 	{
-		if (table == null || StringHelper.qu(table.GetName()) || StringHelper.qu(newTableName))
+		if (table == null || StringHelper.IsNullOrEmpty(table.GetName()) || StringHelper.IsNullOrEmpty(newTableName))
 		{
 			throw new System.Exception("Cannot rename table without original name and new name");
 		}
@@ -488,7 +488,7 @@ internal class CacheProvider : SqlStatementHandler
 		{
 			if (P != null)
 			{
-				P.Log(1, "[" + base.t.tt() + "|Q-Id]\t[SQL |Transc] ", "Error: " + StringHelper.wv(ex), "SQL ", "Transc");
+				P.Log(1, "[" + base.t.tt() + "|Q-Id]\t[SQL |Transc] ", "Error: " + StringHelper.GetMessage(ex), "SQL ", "Transc");
 			}
 			throw;
 		}
@@ -567,7 +567,7 @@ internal class CacheProvider : SqlStatementHandler
 			if (filterColumns && !hasJoins)
 			{
 				EvdeFen.Sql.SqlTable table = cacheStatement.GetTable();
-				string key = StringHelper.qR(table.GetFullName());
+				string key = StringHelper.TrimOrEmpty(table.GetFullName());
 				// Source column lists are cached per table for this provider instance, so a
 				// repeated cache of the same table does not query the metadata again.
 				if (!columnCaches.ContainsKey(key))
@@ -619,7 +619,7 @@ internal class CacheProvider : SqlStatementHandler
 		}
 		// With change data capture, SoftDeleteResultSet is added only when both flags are set;
 		// without it, ChangeCaptureResultSet always wraps the rows.
-		if (StringHelper.qM(LoadSettings.M, "SoftDelete"))
+		if (StringHelper.EqualsIgnoreCase(LoadSettings.M, "SoftDelete"))
 		{
 			if (changeDataCapture)
 			{
@@ -660,7 +660,7 @@ internal class CacheProvider : SqlStatementHandler
 		{
 			if (P != null)
 			{
-				P.Log(0, "[" + base.t.tt() + "|Q-Id]\t[META|Cache ] ", "Cache failed: " + StringHelper.wv(ex), "META", "Cache ");
+				P.Log(0, "[" + base.t.tt() + "|Q-Id]\t[META|Cache ] ", "Cache failed: " + StringHelper.GetMessage(ex), "META", "Cache ");
 			}
 			throw;
 		}
@@ -726,7 +726,7 @@ internal class CacheProvider : SqlStatementHandler
 		{
 			if (P != null)
 			{
-				P.Log(0, "[" + base.t.tt() + "|Q-Id]\t[META|Cache ] ", "Delete from Cache failed: " + StringHelper.wv(ex), "META", "Cache ");
+				P.Log(0, "[" + base.t.tt() + "|Q-Id]\t[META|Cache ] ", "Delete from Cache failed: " + StringHelper.GetMessage(ex), "META", "Cache ");
 			}
 			throw;
 		}
@@ -749,7 +749,7 @@ internal class CacheProvider : SqlStatementHandler
 	{
 		// A file path already present in LoadSettings is left alone, and null is returned so that
 		// DeleteTempFile does nothing and the existing file is not removed.
-		if (!StringHelper.qu(LoadSettings.bzo))
+		if (!StringHelper.IsNullOrEmpty(LoadSettings.bzo))
 		{
 			return null;
 		}
@@ -761,7 +761,7 @@ internal class CacheProvider : SqlStatementHandler
 
 	private void DeleteTempFile(string filePath)
 	{
-		if (!StringHelper.qu(filePath))
+		if (!StringHelper.IsNullOrEmpty(filePath))
 		{
 			TempTableHelper.j(filePath);
 		}
@@ -801,9 +801,9 @@ internal class CacheProvider : SqlStatementHandler
 
 	private EvdeFen.Sql.IDataAccess GetTransaction(string transactionId)
 	{
-		if (!StringHelper.qu(transactionId))
+		if (!StringHelper.IsNullOrEmpty(transactionId))
 		{
-			string ptrKey = StringHelper.qf(transactionId);
+			string ptrKey = StringHelper.ToUpper(transactionId);
 			bool lockTaken = false;
 			StringMap<string, EvdeFen.Sql.IDataAccess> obj;
 			Monitor.Enter(obj = openTransactions, ref lockTaken);
@@ -860,7 +860,7 @@ internal class CacheProvider : SqlStatementHandler
 				{
 					if (P != null)
 					{
-						P.Log(3, "[" + base.t.tt() + "|Q-Id]\t[{1}|{2}]", " Unable to get the identifier pattern to normalize the column name, error: {0}", new string[] { StringHelper.wv(ex), "META", "Cache " }, "META", "Cache ");
+						P.Log(3, "[" + base.t.tt() + "|Q-Id]\t[{1}|{2}]", " Unable to get the identifier pattern to normalize the column name, error: {0}", new string[] { StringHelper.GetMessage(ex), "META", "Cache " }, "META", "Cache ");
 					}
 				}
 				finally
@@ -886,7 +886,7 @@ internal class CacheProvider : SqlStatementHandler
 					{
 					}
 				}
-				if (!StringHelper.qu(identifierPattern))
+				if (!StringHelper.IsNullOrEmpty(identifierPattern))
 				{
 					normalizer.Wq(identifierPattern);
 				}
@@ -918,7 +918,7 @@ internal class CacheProvider : SqlStatementHandler
 		if (rowCounter.I != null)
 		{
 			row.Add("");
-			row.Add(StringHelper.wv(rowCounter.I));
+			row.Add(StringHelper.GetMessage(rowCounter.I));
 		}
 		else
 		{

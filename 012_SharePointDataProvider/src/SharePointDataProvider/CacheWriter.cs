@@ -29,14 +29,14 @@ namespace SharePointDataProvider
         /// throwIfMissing is false.</summary>
         public static TableInfo F(RequestContext context, string table, bool throwIfMissing)
         {
-            return o((IDataConnection)context.mb("connection"), null, null, table, true, throwIfMissing);
+            return o((IDataConnection)context.GetNamedObject("connection"), null, null, table, true, throwIfMissing);
         }
 
         public static TableInfo o(IDataConnection connection, string catalog, string schema, string table, bool includeViews, bool throwIfMissing)
         {
             foreach (TableInfo info in connection.GetTables(catalog, schema, table))
             {
-                if (StringHelper.qM(info.GetTableName(), table))
+                if (StringHelper.EqualsIgnoreCase(info.GetTableName(), table))
                 {
                     return info;
                 }
@@ -45,7 +45,7 @@ namespace SharePointDataProvider
             {
                 foreach (TableInfo info in connection.GetViews(catalog, schema, table))
                 {
-                    if (StringHelper.qM(info.GetTableName(), table))
+                    if (StringHelper.EqualsIgnoreCase(info.GetTableName(), table))
                     {
                         return info;
                     }
@@ -53,7 +53,7 @@ namespace SharePointDataProvider
             }
             if (throwIfMissing)
             {
-                throw ExceptionFactory.R("500", "The table {0} is not found.", table);
+                throw ExceptionFactory.Create("500", "The table {0} is not found.", table);
             }
             return null;
         }
@@ -64,7 +64,7 @@ namespace SharePointDataProvider
             SqlCriteria criterion = criteria as SqlCriteria;
             if (criterion != null)
             {
-                if (criterion.GetOperator() == ComparisonType.EQUAL && criterion.GetLeft() is SqlColumn && StringHelper.qM(((SqlColumn)criterion.GetLeft()).GetColumnName(), column))
+                if (criterion.GetOperator() == ComparisonType.EQUAL && criterion.GetLeft() is SqlColumn && StringHelper.EqualsIgnoreCase(((SqlColumn)criterion.GetLeft()).GetColumnName(), column))
                 {
                     SqlValueExpression value = criterion.GetRight() as SqlValueExpression;
                     return value == null ? null : value.Evaluate().GetValueAsString(null);
@@ -85,7 +85,7 @@ namespace SharePointDataProvider
             for (int i = 0; i < columns.Size(); i++)
             {
                 SqlColumn setColumn = columns.Get(i);
-                if (StringHelper.qM(setColumn.GetColumnName(), column))
+                if (StringHelper.EqualsIgnoreCase(setColumn.GetColumnName(), column))
                 {
                     return setColumn.GetValueExpr() == null ? null : setColumn.GetValueExpr().Evaluate().GetValueAsString(null);
                 }
@@ -99,9 +99,9 @@ namespace SharePointDataProvider
         {
             foreach (string name in connection.ListConnectionPropertyNames())
             {
-                if (settings.mY(name) == null)
+                if (settings.GetValue(name) == null)
                 {
-                    settings.HU(name, connection.GetConnectionProperty(name));
+                    settings.SetValue(name, connection.GetConnectionProperty(name));
                 }
             }
         }
@@ -127,7 +127,7 @@ namespace SharePointDataProvider
             }
             for (int i = 0; i < count; i++)
             {
-                if (StringHelper.qM(context.aJ("TableType", i), type))
+                if (StringHelper.EqualsIgnoreCase(context.aJ("TableType", i), type))
                 {
                     return true;
                 }

@@ -71,7 +71,7 @@ namespace SharePointDataProvider
             {
                 string tableName = name.Substring(0, name.Length - 4);
                 ScriptDocument script = TableScript(tableName);
-                if (script != null && (table == null || StringHelper.qM(table, script.Info.Title)))
+                if (script != null && (table == null || StringHelper.EqualsIgnoreCase(table, script.Info.Title)))
                 {
                     tables.Add(new TableInfo(GetCatalogName(), GetSchemaName(), script.Info.Title, "TABLE", null, script.Info.Description, false, new List<string>()));
                 }
@@ -95,7 +95,7 @@ namespace SharePointDataProvider
                 return null;
             }
             ScriptDocument script = ScriptDocument.Parse(table.ToUpperInvariant() + ".RSD", text);
-            return script.Info == null || StringHelper.qx(script.Info.Settings == null ? null : script.Info.Settings.Get("other:isinternal"), false) ? null : script;
+            return script.Info == null || StringHelper.ToBoolean(script.Info.Settings == null ? null : script.Info.Settings.Get("other:isinternal"), false) ? null : script;
         }
 
         public TableInfo[] GetViews(string catalog, string schema, string view)
@@ -107,7 +107,7 @@ namespace SharePointDataProvider
         private TableInfo[] ReadTables(string tableType, string name)
         {
             ConnectionParameters input = new ConnectionParameters();
-            input.HU("TableType", tableType);
+            input.SetValue("TableType", tableType);
             List<TableInfo> tables = new List<TableInfo>();
             foreach (ScriptItem row in RunScript("SYS_TABLES.RSD", input))
             {
@@ -135,21 +135,21 @@ namespace SharePointDataProvider
                 foreach (ScriptInfoField attr in script.Info.Attrs)
                 {
                     attrs.Add(new ColumnInfo(attrs.Count, GetCatalogName(), GetSchemaName(), script.Info.Title, attr.Name.TrimEnd('#'), DataTypeOf(attr.Get("xs:type")), 0, 2000, 0, 0, false, false, false, true,
-                        StringHelper.qx(attr.Get("readonly"), false), StringHelper.qx(attr.Get("key"), false), false, attr.Get("desc"), null, new List<string>()));
+                        StringHelper.ToBoolean(attr.Get("readonly"), false), StringHelper.ToBoolean(attr.Get("key"), false), false, attr.Get("desc"), null, new List<string>()));
                 }
                 return attrs.ToArray();
             }
             ConnectionParameters input = new ConnectionParameters();
-            input.HU("TableName", table);
+            input.SetValue("TableName", table);
             List<ColumnInfo> columns = new List<ColumnInfo>();
             foreach (ScriptItem row in RunScript("SYS_TABLECOLUMNS.RSD", input))
             {
-                if (row.GetAttr("TableName") != null && table != null && !StringHelper.qM(row.GetAttr("TableName"), table))
+                if (row.GetAttr("TableName") != null && table != null && !StringHelper.EqualsIgnoreCase(row.GetAttr("TableName"), table))
                 {
                     continue;
                 }
                 columns.Add(new ColumnInfo(columns.Count, GetCatalogName(), GetSchemaName(), table, row.GetAttr("ColumnName"), DataTypeOf(row.GetAttr("DataTypeName") ?? row.GetAttr("SystemDataType")), 0, 2000, 0, 0, false, false, false, true,
-                    StringHelper.qx(row.GetAttr("IsReadOnly"), false), StringHelper.qx(row.GetAttr("IsKey") ?? row.GetAttr("iskey"), false), false, row.GetAttr("Description"), null, Extras(row)));
+                    StringHelper.ToBoolean(row.GetAttr("IsReadOnly"), false), StringHelper.ToBoolean(row.GetAttr("IsKey") ?? row.GetAttr("iskey"), false), false, row.GetAttr("Description"), null, Extras(row)));
             }
             return columns.ToArray();
         }
@@ -200,7 +200,7 @@ namespace SharePointDataProvider
             string text = SchemaRegistry.ForProvider(GetSchemaName()).GetSchema(name);
             if (text == null)
             {
-                throw ExceptionFactory.R("500", "The script {0} is not found.", name);
+                throw ExceptionFactory.Create("500", "The script {0} is not found.", name);
             }
             ScriptDocument script = ScriptDocument.Parse(name, text);
             RequestContext context = NewContext(input, query, parameters, script.Info.Inputs);
@@ -214,11 +214,11 @@ namespace SharePointDataProvider
         /// <summary>Runs an operation and returns the rows it pushes.</summary>
         internal ScriptItem[] RunOperation(object operation, ConnectionParameters input, SqlParser query, QueryParameterCollection parameters)
         {
-            return RunOperation(operation, input, query, parameters, new Ko());
+            return RunOperation(operation, input, query, parameters, new StatementStateStore());
         }
 
         /// <summary>Runs an operation with the state store the pages of one statement share.</summary>
-        internal ScriptItem[] RunOperation(object operation, ConnectionParameters input, SqlParser query, QueryParameterCollection parameters, Ko stateStore)
+        internal ScriptItem[] RunOperation(object operation, ConnectionParameters input, SqlParser query, QueryParameterCollection parameters, StatementStateStore stateStore)
         {
             RequestContext context = NewContext(null, query, parameters);
             context.SetObject("statestore", stateStore);
@@ -243,16 +243,16 @@ namespace SharePointDataProvider
             context.SetObject("connection", this);
             context.SetObject("query", query);
             context.SetObject("parameters", parameters);
-            context.SetObject("statestore", new Ko());
+            context.SetObject("statestore", new StatementStateStore());
             ConnectionParameters item = new ConnectionParameters(), settings = new ConnectionParameters();
             foreach (KeyValuePair<string, string> property in properties)
             {
-                settings.HU(property.Key, property.Value);
-                if (!own(property.Key)) item.HU(property.Key, property.Value);
+                settings.SetValue(property.Key, property.Value);
+                if (!own(property.Key)) item.SetValue(property.Key, property.Value);
             }
             context.SetItem("_connection", settings);
-            if (!own("siteurl")) item.HU("siteurl", GetConnectionProperty("URL"));
-            if (!own("url")) item.HU("url", GetConnectionProperty("URL"));
+            if (!own("siteurl")) item.SetValue("siteurl", GetConnectionProperty("URL"));
+            if (!own("url")) item.SetValue("url", GetConnectionProperty("URL"));
             if (input != null)
             {
                 item.CopyFrom(input);
@@ -262,17 +262,17 @@ namespace SharePointDataProvider
         }
 
         /// <summary>The tables named so, with their extra infos.</summary>
-        public ISchemaRecord E(string catalog, string schema, string table, bool includeViews)
+        public TableInfoLookup E(string catalog, string schema, string table, bool includeViews)
         {
             List<TableInfo> tables = new List<TableInfo>(GetTables(catalog, schema, table));
             if (includeViews)
             {
                 tables.AddRange(GetViews(catalog, schema, table));
             }
-            return new ISchemaRecord(tables.ToArray());
+            return new TableInfoLookup(tables.ToArray());
         }
 
-        public ISchemaRecord B(string catalog, string schema, string table)
+        public TableInfoLookup B(string catalog, string schema, string table)
         {
             return E(catalog, schema, table, false);
         }
@@ -289,7 +289,7 @@ namespace SharePointDataProvider
         /// <summary>A boolean setting, or the default.</summary>
         public bool nD(string name, bool defaultValue)
         {
-            return StringHelper.qx(GetConnectionProperty(name), defaultValue);
+            return StringHelper.ToBoolean(GetConnectionProperty(name), defaultValue);
         }
 
         /// <summary>The folder schema files are written to (Location setting).</summary>

@@ -10,13 +10,13 @@ namespace SharePointDataProvider
 
 		public void Execute(RequestContext requestObject)
 		{
-			string url = requestObject.mV("Url");
+			string url = requestObject.GetInputValue("Url");
 			try {
-				this.urlTemplate = StringHelper.nl(this.urlTemplate, url);
+				this.urlTemplate = StringHelper.Format(this.urlTemplate, url);
 				HttpRequest httpReq = new HttpRequest(requestObject.mx());
 				HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
 
-				httpReq.y("Bearer " + requestObject.mV("OAuthAccessToken"));
+				httpReq.y("Bearer " + requestObject.GetInputValue("OAuthAccessToken"));
 				httpReq.qj("application/json;odata=verbose");
 				httpReq.wT(this.urlTemplate);
 
@@ -32,7 +32,7 @@ namespace SharePointDataProvider
 					throw new ConnectorException(httpReqData.e().ToString(), "The current user could not be read: " + response);
 				}
 			} catch (System.Net.WebException e) {
-				throw new ConnectorException("500", StringHelper.wv(e));
+				throw new ConnectorException("500", StringHelper.GetMessage(e));
 			}
 		}
 
@@ -40,16 +40,16 @@ namespace SharePointDataProvider
 		public void ProcessResponse(RequestContext requestObject)
 		{
 			ConnectionParameters user = requestObject.mr();
-			string id = user.mY("Id");
-			string title = user.mY("Title");
-			string email = user.mY("Email");
-			string isSiteAdmin = user.mY("IsSiteAdmin");
+			string id = user.GetValue("Id");
+			string title = user.GetValue("Title");
+			string email = user.GetValue("Email");
+			string isSiteAdmin = user.GetValue("IsSiteAdmin");
 			user.mo("*");
-			requestObject.ab("Id", id);
-			requestObject.ab("Title", title);
-			requestObject.ab("Email", email);
-			requestObject.ab("IsSiteAdmin", isSiteAdmin);
-			requestObject.mV();
+			requestObject.SetOutputValue("Id", id);
+			requestObject.SetOutputValue("Title", title);
+			requestObject.SetOutputValue("Email", email);
+			requestObject.SetOutputValue("IsSiteAdmin", isSiteAdmin);
+			requestObject.PushOutput();
 		}
 	}
 }

@@ -19,22 +19,22 @@ namespace SharePointDataProvider
             // Only a null name is rejected here; an empty name passes this check.
             if (tableName == null)
             {
-                throw ExceptionFactory.R("Delete", "The list must be specified.");
+                throw ExceptionFactory.Create("Delete", "The list must be specified.");
             }
             if (!ExecuteBatchOperation(operationName, this))
             {
                 string listName = null;
                 try
                 {
-                    ISchemaRecord tables = new ISchemaRecord(this.connection.GetTables(null, null, null));
-                    if (tables.s(tableName))
+                    TableInfoLookup tables = new TableInfoLookup(this.connection.GetTables(null, null, null));
+                    if (tables.ContainsTable(tableName))
                     {
-                        listName = tables.GJ(tableName, "internaltablename");
+                        listName = tables.GetExtraInfo(tableName, "internaltablename");
                     }
                 }
                 catch (System.Exception ex)
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(ex));
                 }
                 try
                 {
@@ -47,25 +47,25 @@ namespace SharePointDataProvider
                         // in the request parameters, typically from WHERE key = value.
                         if (column.GetIsKey())
                         {
-                            if (requestParams.mY(columnName) == null)
+                            if (requestParams.GetValue(columnName) == null)
                             {
-                                throw ExceptionFactory.R("SharePoint Exception", "Specify the {0} to delete data from {1}.", new object[] { columnName, tableName });
+                                throw ExceptionFactory.Create("SharePoint Exception", "Specify the {0} to delete data from {1}.", new object[] { columnName, tableName });
                             }
-                            itemId = requestParams.mY(columnName);
+                            itemId = requestParams.GetValue(columnName);
                             break;
                         }
                     }
                 }
                 catch (System.Exception ex)
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(ex));
                 }
-                requestParams.HU("itemid", itemId);
-                if (!ExceptionHelper.qu(context.mV("fileref")))
+                requestParams.SetValue("itemid", itemId);
+                if (!ExceptionHelper.IsNullOrEmpty(context.GetInputValue("fileref")))
                 {
-                    requestParams.HU("fileref", context.mV("fileref"));
+                    requestParams.SetValue("fileref", context.GetInputValue("fileref"));
                 }
-                requestParams.HU("list", listName);
+                requestParams.SetValue("list", listName);
                 ((DefinitionRegistrar)(object)context).aT(new DeleteItemOperation(), requestParams);
             }
             else

@@ -9,15 +9,15 @@ namespace SharePointDataProvider
 
 		public void Execute(RequestContext requestObject)
 		{
-			string url = requestObject.mV("Url");
-			string relativeUrl = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("RelativeUrl"), "'", "''")), "+", "%20"); 
-			string docName = StringHelper.qg(StringHelper.qZ(StringHelper.qg(requestObject.mV("DocumentName"), "'", "''")), "+", "%20");
+			string url = requestObject.GetInputValue("Url");
+			string relativeUrl = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.GetInputValue("RelativeUrl"), "'", "''")), "+", "%20"); 
+			string docName = StringHelper.Replace(StringHelper.UrlEncode(StringHelper.Replace(requestObject.GetInputValue("DocumentName"), "'", "''")), "+", "%20");
 
-			this.urlTemplate = StringHelper.nl(this.urlTemplate, url, relativeUrl, docName);
+			this.urlTemplate = StringHelper.Format(this.urlTemplate, url, relativeUrl, docName);
 			HttpRequest httpReq = new HttpRequest(requestObject.mx());
 			HttpResponseReader httpReqData = new HttpResponseReader(httpReq);
 
-			httpReq.y("Bearer " + requestObject.mV("OAuthAccessToken"));
+			httpReq.y("Bearer " + requestObject.GetInputValue("OAuthAccessToken"));
 			httpReq.qj("application/json;odata=verbose");
 			httpReq.O("application/json;odata=verbose");
 
@@ -26,12 +26,12 @@ namespace SharePointDataProvider
 			httpReqData.j();
 			if (httpReqData.e() == 200)
 			{
-				requestObject.mr().HU("Status", "Success");
+				requestObject.mr().SetValue("Status", "Success");
 			} else {
-				requestObject.mr().HU("Status", "Failure");
+				requestObject.mr().SetValue("Status", "Failure");
 			}
 
-			requestObject.mV();
+			requestObject.PushOutput();
 		}
 
 		public string GetSourceTag()

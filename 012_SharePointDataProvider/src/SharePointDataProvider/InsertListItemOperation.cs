@@ -14,10 +14,10 @@ namespace SharePointDataProvider
         {
             Initialize(requestData);
             string dispatcherQueryOperation = "spsInsert";
-            string itemId = requestData.mV("id");
+            string itemId = requestData.GetInputValue("id");
 
             string dataRequestTableName = queryParser.GetStatement().GetTable().GetName();
-            if (dataRequestTableName == null) { throw ExceptionFactory.R("Insert", "The list in which the item is to be inserted must be specified."); }
+            if (dataRequestTableName == null) { throw ExceptionFactory.Create("Insert", "The list in which the item is to be inserted must be specified."); }
             bool mustRethrow = false;
 
             // When the batch path handles the statement, its rows land in pendingBatch through
@@ -29,18 +29,18 @@ namespace SharePointDataProvider
                 string listname = null;
                 try
                 {
-                    ISchemaRecord tablesInfo = new ISchemaRecord(base.connection.GetTables(null, null, null));
+                    TableInfoLookup tablesInfo = new TableInfoLookup(base.connection.GetTables(null, null, null));
                     // If the table is not in the schema, listname stays null and the request is
                     // sent with a null list.
-                    if (tablesInfo.s(dataRequestTableName)) { listname = tablesInfo.GJ(dataRequestTableName, "internaltablename"); }
+                    if (tablesInfo.ContainsTable(dataRequestTableName)) { listname = tablesInfo.GetExtraInfo(dataRequestTableName, "internaltablename"); }
                 }
                 catch (System.Exception exp)
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(exp));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(exp));
                 }
                 // Build the SPS request.
-                requestParams.HU("id", itemId);
-                requestParams.HU("list", listname);
+                requestParams.SetValue("id", itemId);
+                requestParams.SetValue("list", listname);
                 try
                 {
                     // Add a place-holder for the columns and the column values
@@ -64,10 +64,10 @@ namespace SharePointDataProvider
                         // Loop through the specified column values 
                         foreach (EvdeFen.Sql.SqlColumn currentColumnObject in columnList)
                         {
-                            // Names are matched with StringHelper.qM, and the first matching
+                            // Names are matched with StringHelper.EqualsIgnoreCase, and the first matching
                             // general column that has a value expression wins.
                             if (currentColumnObject is EvdeFen.Sql.SqlGeneralColumn
-                                && StringHelper.qM(currentColumnName, currentColumnObject.GetColumnName())
+                                && StringHelper.EqualsIgnoreCase(currentColumnName, currentColumnObject.GetColumnName())
                                 && currentColumnObject.GetValueExpr() != null)
                             {
                                 if (currentColumnObject.IsValueNull())
@@ -90,17 +90,17 @@ namespace SharePointDataProvider
                         // given.
                         if (!columnInfo.GetIsReadonly() && valueString != null)
                         {
-                            requestParams.HU("name#", columnInfo.GetExtraInfo("internalcolumnname"));
-                            requestParams.HU("value#", valueString);
+                            requestParams.SetValue("name#", columnInfo.GetExtraInfo("internalcolumnname"));
+                            requestParams.SetValue("value#", valueString);
                             // The data type is sent as its string form so the service can
                             // interpret the value text.
-                            requestParams.HU("format#", "" + columnInfo.GetDataType());
+                            requestParams.SetValue("format#", "" + columnInfo.GetDataType());
                         }
                     }
                 }
                 catch (System.Exception exp)
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(exp));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(exp));
                 }
                 ((DefinitionRegistrar)requestData).aT(new InsertItemOperation(), requestParams);
             }

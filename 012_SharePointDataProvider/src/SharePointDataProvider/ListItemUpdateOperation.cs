@@ -27,7 +27,7 @@ namespace SharePointDataProvider
         protected override void WriteParameters(StringBuilder body)
         {
             StringBuilder batch = new StringBuilder("<Batch OnError=\"Continue\">");
-            int rows = StringHelper.qq(In("itemcount"), 0);
+            int rows = StringHelper.ToInt(In("itemcount"), 0);
             int fieldCount = input.GetAttrCount("fieldname");
             if (rows > 0 && fieldCount > 0)
             {
@@ -60,7 +60,7 @@ namespace SharePointDataProvider
                 {
                     Field(batch, input.GetAttr("name", field), input.GetAttr("value", field));
                 }
-                if (Command == "Delete" && !StringHelper.qu(In("fileref")))
+                if (Command == "Delete" && !StringHelper.IsNullOrEmpty(In("fileref")))
                 {
                     Field(batch, "FileRef", In("fileref"));
                 }
@@ -100,7 +100,7 @@ namespace SharePointDataProvider
                     {
                         if (attribute.LocalName.StartsWith("ows_"))
                         {
-                            context.ab(attribute.LocalName.Substring(4), attribute.Value);
+                            context.SetOutputValue(attribute.LocalName.Substring(4), attribute.Value);
                         }
                     }
                 }
@@ -109,10 +109,10 @@ namespace SharePointDataProvider
                 {
                     throw new ConnectorException(errorCode, text == null ? "The list item was not written." : text.InnerText);
                 }
-                context.ab("errorcode", errorCode);
-                context.ab("errortext", text == null ? "" : text.InnerText);
-                context.ab("soapresponse", response.OuterXml);
-                context.mV();
+                context.SetOutputValue("errorcode", errorCode);
+                context.SetOutputValue("errortext", text == null ? "" : text.InnerText);
+                context.SetOutputValue("soapresponse", response.OuterXml);
+                context.PushOutput();
             }
         }
     }

@@ -12,12 +12,12 @@ namespace SharePointDataProvider
 		}
 		public override void ApplyQueryOptions(SqlQueryStatement statement)
 		{
-			if (StringHelper.qq(currentTable.GetExtraInfo("other:itemcount"), 0) >= 4950 && !includeAll)
+			if (StringHelper.ToInt(currentTable.GetExtraInfo("other:itemcount"), 0) >= 4950 && !includeAll)
 			{
 				return;
 			}
 			
-			if (StringHelper.qx(currentTable.GetExtraInfo("other:islist"), false) || StringHelper.qM("Lists", currentTable.GetTableName()))
+			if (StringHelper.ToBoolean(currentTable.GetExtraInfo("other:islist"), false) || StringHelper.EqualsIgnoreCase("Lists", currentTable.GetTableName()))
 			{
 				f = "ExpandAll";
 			}
@@ -34,12 +34,12 @@ namespace SharePointDataProvider
 			includeAll = value;
 		}
 
-		protected internal override QueryRewriterBase.eK RewriteExpression(CamlBuilder theQuery, CamlBuilder rawQuery, SqlExpression currentExpression, 
+		protected internal override QueryRewriterBase.RewriteResult RewriteExpression(CamlBuilder theQuery, CamlBuilder rawQuery, SqlExpression currentExpression, 
 			bool option, StringMap<string, string> values, string builder)
 		{
 			if (currentExpression is SqlConditionNot)
 			{
-				return QueryRewriterBase.eK.Unsupported;
+				return QueryRewriterBase.RewriteResult.Unsupported;
 			}
 			return base.RewriteExpression(theQuery, rawQuery, currentExpression, option, values, builder);
 		}

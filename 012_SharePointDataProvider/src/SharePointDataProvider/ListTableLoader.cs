@@ -25,28 +25,28 @@ namespace SharePointDataProvider
 
 		private void LoadLists(RequestContext requestObject)
 		{
-			((HandlerBase)this).d(requestObject);
+			((HandlerBase)this).PrepareRequest(requestObject);
 			ddp = false;
-			AuthSettingsProvider.ConfigureConnection((IDataConnection)ddt, requestObject, ddm);
-			ddm.HU("url", ddn + "_api");
+			AuthSettingsProvider.ConfigureConnection((IDataConnection)siteConnection, requestObject, requestSettings);
+			requestSettings.SetValue("url", siteUrl + "_api");
 			
 			lists = new ItemList<ConnectionParameters>();
-			ddm.HU("url", ddn + "_api/lists");
-			ddm.HU("repeatElementXPath", "/feed/entry/");
-			ddl.Go(new ListCollectionReader(), ddm, this);
+			requestSettings.SetValue("url", siteUrl + "_api/lists");
+			requestSettings.SetValue("repeatElementXPath", "/feed/entry/");
+			handlerContext.Go(new ListCollectionReader(), requestSettings, this);
 			
 			// Process the lists.
 			foreach (ConnectionParameters list in lists)
 			{
-				string listTitle = list.mY("content_properties_title");
-				string entityType = list.mY("content_properties_ListItemEntityTypeFullName");
+				string listTitle = list.GetValue("content_properties_title");
+				string entityType = list.GetValue("content_properties_ListItemEntityTypeFullName");
 				if (StringHelper.y(entityType, "SP.Data.", true))
 				{
-					entityType = StringHelper.qg(entityType, @"SP.Data.", "");
+					entityType = StringHelper.Replace(entityType, @"SP.Data.", "");
 				}
-				string href = ddn + "_api/" + list.mY("link@href") + "/Items";
+				string href = siteUrl + "_api/" + list.GetValue("link@href") + "/Items";
 				this.WriteTable(requestObject, listTitle, href, @"EntitySet",
-				       entityType, list.mY("content_properties_EntityTypeName"), list.mY("content_properties_ItemCount"));
+				       entityType, list.GetValue("content_properties_EntityTypeName"), list.GetValue("content_properties_ItemCount"));
 			}
 		}
 
@@ -70,19 +70,19 @@ namespace SharePointDataProvider
 		
 		private void WriteTable(RequestContext requestObject, string name, string href, string entityKind, string entity, string entityTypeName, string itemCount)
 		{
-			requestObject.ab("BaseCatalogName", ddt.GetCatalogName());
-			requestObject.ab("BaseSchemaName", ddt.GetSchemaName());
-			requestObject.ab("TableName", name);
-			requestObject.ab("TableType", @"TABLE");
+			requestObject.SetOutputValue("BaseCatalogName", siteConnection.GetCatalogName());
+			requestObject.SetOutputValue("BaseSchemaName", siteConnection.GetSchemaName());
+			requestObject.SetOutputValue("TableName", name);
+			requestObject.SetOutputValue("TableType", @"TABLE");
 
-			requestObject.ab("other:TableRealName", name);
-			requestObject.ab("other:TableHref", href);
-			requestObject.ab("other:TableKind", entityKind);
-			requestObject.ab("entity", entity);
-			requestObject.ab("other:entitytypename", entityTypeName);
-			requestObject.ab("other:itemcount", itemCount);
-			requestObject.ab("other:islist", "true");
-			requestObject.mV();
+			requestObject.SetOutputValue("other:TableRealName", name);
+			requestObject.SetOutputValue("other:TableHref", href);
+			requestObject.SetOutputValue("other:TableKind", entityKind);
+			requestObject.SetOutputValue("entity", entity);
+			requestObject.SetOutputValue("other:entitytypename", entityTypeName);
+			requestObject.SetOutputValue("other:itemcount", itemCount);
+			requestObject.SetOutputValue("other:islist", "true");
+			requestObject.PushOutput();
 		}
 		
 		public string GetSourceTag()

@@ -27,16 +27,16 @@ namespace SharePointDataProvider
                 columnArgs.d = column.H;
                 columnArgs.G = true;
                 ApplyOptions(columnArgs);
-                request.ab("columnname", column.H);
-                request.ab("other:datasourcedatatype", column.Type);
-                request.ab("iskey", StringHelper.qa(column.A));
-                request.ab("other:internalcolumnname", column.H);
-                request.ab("TableName", tableName);
-                request.ab("DataTypeName", HandlerBase.y(TypeMapper.s(column.Type)));
-                request.ab("BaseCatalogName", ddt.GetCatalogName());
-                request.ab("BaseSchemaName", ddt.GetSchemaName());
-                request.ab("Description", description);
-                request.mV();
+                request.SetOutputValue("columnname", column.H);
+                request.SetOutputValue("other:datasourcedatatype", column.Type);
+                request.SetOutputValue("iskey", StringHelper.ToBooleanText(column.A));
+                request.SetOutputValue("other:internalcolumnname", column.H);
+                request.SetOutputValue("TableName", tableName);
+                request.SetOutputValue("DataTypeName", HandlerBase.y(TypeMapper.s(column.Type)));
+                request.SetOutputValue("BaseCatalogName", siteConnection.GetCatalogName());
+                request.SetOutputValue("BaseSchemaName", siteConnection.GetSchemaName());
+                request.SetOutputValue("Description", description);
+                request.PushOutput();
             }
         }
 
@@ -48,7 +48,7 @@ namespace SharePointDataProvider
         /// </summary>
         protected internal void y(RequestContext context)
         {
-            System.Xml.XmlDocument document = GetXml(ddm.mY("url") + "/$metadata", "application/xml");
+            System.Xml.XmlDocument document = GetXml(requestSettings.GetValue("url") + "/$metadata", "application/xml");
             System.Collections.Generic.Dictionary<string, TableDefinition> types = new System.Collections.Generic.Dictionary<string, TableDefinition>();
             foreach (System.Xml.XmlElement entity in document.GetElementsByTagName("EntityType", "*"))
             {

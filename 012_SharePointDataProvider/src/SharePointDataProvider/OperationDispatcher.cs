@@ -8,62 +8,62 @@ namespace SharePointDataProvider {
         /// Sends a stored operation, by name, to its handler. An unknown name does nothing.
         /// </summary>
         public void Execute(RequestContext f) {
-            d(f);
-            AuthSettingsProvider.ConfigureConnection(ddt, f, ddm);
-            string ab = f.mV("operationName");
-            if (StringHelper.qM(ab, "GetOAuthAccessToken")) {
+            PrepareRequest(f);
+            AuthSettingsProvider.ConfigureConnection(siteConnection, f, requestSettings);
+            string ab = f.GetInputValue("operationName");
+            if (StringHelper.EqualsIgnoreCase(ab, "GetOAuthAccessToken")) {
                 // A client-credentials grant is used only when the grant type is CLIENT and the
                 // auth scheme is SharePointOAuth; every other case uses the refresh-token grant.
-                if (StringHelper.qM(ddm.mY("granttype"), "CLIENT") && StringHelper.qM(ddt.GetConnectionProperty("authscheme"), "SharePointOAuth")) {
-                    f.aT(new ClientCredentialsGrant(), ddm);
+                if (StringHelper.EqualsIgnoreCase(requestSettings.GetValue("granttype"), "CLIENT") && StringHelper.EqualsIgnoreCase(siteConnection.GetConnectionProperty("authscheme"), "SharePointOAuth")) {
+                    f.aT(new ClientCredentialsGrant(), requestSettings);
                 }
                 else {
-                    f.aT(new RefreshTokenGrant(), ddm);
+                    f.aT(new RefreshTokenGrant(), requestSettings);
                 }
             }
-            else if (StringHelper.qM(ab, "GetOAuthAuthorizationURL")) {
-                f.aT(new AuthorizationUrlOperation(), ddm);
+            else if (StringHelper.EqualsIgnoreCase(ab, "GetOAuthAuthorizationURL")) {
+                f.aT(new AuthorizationUrlOperation(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "RefreshOAuthAccessToken")) {
+            else if (StringHelper.EqualsIgnoreCase(ab, "RefreshOAuthAccessToken")) {
                 // Refreshing forces the grant type to REFRESH, whatever the caller passed.
-                ddm.HU("granttype", "REFRESH");
-                f.aT(new RefreshTokenGrant(), ddm);
+                requestSettings.SetValue("granttype", "REFRESH");
+                f.aT(new RefreshTokenGrant(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "DownloadDocument")) {
-                f.aT(new DownloadDocumentOperation(), ddm);
+            else if (StringHelper.EqualsIgnoreCase(ab, "DownloadDocument")) {
+                f.aT(new DownloadDocumentOperation(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "DownloadAttachment")) {
-                f.aT(new DownloadAttachmentOperation(), ddm);
+            else if (StringHelper.EqualsIgnoreCase(ab, "DownloadAttachment")) {
+                f.aT(new DownloadAttachmentOperation(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "GetCurrentUser")) {
-                f.aT(new CurrentUserOperation(), ddm);
+            else if (StringHelper.EqualsIgnoreCase(ab, "GetCurrentUser")) {
+                f.aT(new CurrentUserOperation(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "CreateFolder")) {
-                f.aT(new FolderCreator(), ddm);
+            else if (StringHelper.EqualsIgnoreCase(ab, "CreateFolder")) {
+                f.aT(new FolderCreator(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "UploadDocument")) {
-                f.aT(new UploadDocumentOperation(), ddm);
+            else if (StringHelper.EqualsIgnoreCase(ab, "UploadDocument")) {
+                f.aT(new UploadDocumentOperation(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "DeleteDocument")) {
-                f.aT(new DocumentDeleter(), ddm);
+            else if (StringHelper.EqualsIgnoreCase(ab, "DeleteDocument")) {
+                f.aT(new DocumentDeleter(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "CheckInDocument")) {
-                f.aT(new DocumentCheckIn(), ddm);
+            else if (StringHelper.EqualsIgnoreCase(ab, "CheckInDocument")) {
+                f.aT(new DocumentCheckIn(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "CheckOutDocument")) {
-                f.aT(new DocumentCheckOut(), ddm);
+            else if (StringHelper.EqualsIgnoreCase(ab, "CheckOutDocument")) {
+                f.aT(new DocumentCheckOut(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "CopyDocument")) {
-                f.aT(new FileCopier(), ddm);
+            else if (StringHelper.EqualsIgnoreCase(ab, "CopyDocument")) {
+                f.aT(new FileCopier(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "DiscardCheckOutDocument")) {
-                f.aT(new DocumentUndoCheckOut(), ddm);
+            else if (StringHelper.EqualsIgnoreCase(ab, "DiscardCheckOutDocument")) {
+                f.aT(new DocumentUndoCheckOut(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "AddAttachment")) {
-                f.aT(new AttachmentUploader(), ddm);
+            else if (StringHelper.EqualsIgnoreCase(ab, "AddAttachment")) {
+                f.aT(new AttachmentUploader(), requestSettings);
             }
-            else if (StringHelper.qM(ab, "DeleteAttachment")) {
-                f.aT(new AttachmentDeleter(), ddm);
+            else if (StringHelper.EqualsIgnoreCase(ab, "DeleteAttachment")) {
+                f.aT(new AttachmentDeleter(), requestSettings);
             }
         }
     }

@@ -62,9 +62,9 @@ namespace SharePointDataProvider {
 					if (criteria.GetOperator() == ComparisonType.EQUAL) {
 						// On a _Versions table, only an equality join on id is pushed down; every
 						// other criterion is marked for client evaluation.
-						if (criteria.GetRight() is SqlGeneralColumn && StringHelper.qM(criteria.GetResolvedRightName(), "id")) {
+						if (criteria.GetRight() is SqlGeneralColumn && StringHelper.EqualsIgnoreCase(criteria.GetResolvedRightName(), "id")) {
 							return true;
-						} else if (criteria.GetLeft() is SqlGeneralColumn && StringHelper.qM(criteria.GetResolvedLeftName(), "id")) {
+						} else if (criteria.GetLeft() is SqlGeneralColumn && StringHelper.EqualsIgnoreCase(criteria.GetResolvedLeftName(), "id")) {
 							return true;
 						}
 					}
@@ -92,7 +92,7 @@ namespace SharePointDataProvider {
 
 								// A comparison whose value is empty, or whose parameter value is
 								// unknown, is kept client-side.
-								unfilterable = StringHelper.qu(valueText);
+								unfilterable = StringHelper.IsNullOrEmpty(valueText);
 							} else if (criteria.GetRight() is SqlExpressionList) {
 								unfilterable = criteria.GetOperator() != ComparisonType.IN;
 							}
@@ -106,7 +106,7 @@ namespace SharePointDataProvider {
 									valueText = valueExpression.GetParameterValueAsString();
 								}
 
-								unfilterable = StringHelper.qu(valueText);
+								unfilterable = StringHelper.IsNullOrEmpty(valueText);
 							} else if (criteria.GetLeft() is SqlExpressionList) {
 								unfilterable = criteria.GetOperator() != ComparisonType.IN;
 							}
@@ -116,8 +116,8 @@ namespace SharePointDataProvider {
 							if (columnInfo != null) {
 								// Columns flagged as not filterable, and Lookup_Id columns, cannot
 								// be filtered on the server.
-								if(!StringHelper.qx(columnInfo.GetExtraInfo("Filterable"), true) ||
-									StringHelper.qM("Lookup_Id", columnInfo.GetExtraInfo("other:datasourcedatatype")) ||
+								if(!StringHelper.ToBoolean(columnInfo.GetExtraInfo("Filterable"), true) ||
+									StringHelper.EqualsIgnoreCase("Lookup_Id", columnInfo.GetExtraInfo("other:datasourcedatatype")) ||
 									unfilterable) {
 									B(expression);
 									return false;
@@ -184,7 +184,7 @@ namespace SharePointDataProvider {
 				select = U.GetQuery().GetSelect();
 				tableName = select.GetTableName();
 				foreach (string excluded in tables) {
-					if (StringSlicer.t(tableName, excluded)) {
+					if (StringSlicer.EqualsIgnoreCase(tableName, excluded)) {
 						return true;
 					}
 				}
@@ -220,7 +220,7 @@ namespace SharePointDataProvider {
 				enabled = false;
 				if (criteria.GetLeft() is SqlGeneralColumn) {
 					column = (SqlGeneralColumn) criteria.GetLeft();
-					if (StringHelper.qM(column.GetColumnName(), "FullClientFilter")) {
+					if (StringHelper.EqualsIgnoreCase(column.GetColumnName(), "FullClientFilter")) {
 						isFilterOption = true;
 						if (criteria.GetRight() is SqlValueExpression) {
 							valueExpression = (SqlValueExpression) criteria.GetRight();
@@ -233,7 +233,7 @@ namespace SharePointDataProvider {
 					}
 				} else if (criteria.GetRight() is SqlGeneralColumn) {
 					column = (SqlGeneralColumn) criteria.GetRight();
-					if (StringHelper.qM(column.GetColumnName(), "FullClientFilter")) {
+					if (StringHelper.EqualsIgnoreCase(column.GetColumnName(), "FullClientFilter")) {
 						isFilterOption = true;
 						if (criteria.GetLeft() is SqlValueExpression) {
 							valueExpression = (SqlValueExpression) criteria.GetLeft();

@@ -25,18 +25,18 @@ namespace SharePointDataProvider
         /// </summary>
         public override void w(RequestContext context)
         {
-            SqlParser parser = (SqlParser)context.mb("query");
+            SqlParser parser = (SqlParser)context.GetNamedObject("query");
             SqlQueryStatement statement = parser == null ? null : parser.GetStatement() as SqlQueryStatement;
             string href = n;
-            if (StringHelper.qu(href) && statement != null)
+            if (StringHelper.IsNullOrEmpty(href) && statement != null)
             {
-                TableInfo table = CacheWriter.o(ddt, null, null, statement.GetTableName(), true, true);
+                TableInfo table = CacheWriter.o(siteConnection, null, null, statement.GetTableName(), true, true);
                 href = table.GetExtraInfo("other:TableHref");
             }
             string query = "";
             // A table whose path the WHERE clause fills (deq false): its rows carry the values of
             // the columns that reflect the WHERE clause, which is checked on them, not sent.
-            ColumnInfo[] reflected = deq || statement == null ? new ColumnInfo[0] : System.Array.FindAll(ddt.GetColumns(null, null, statement.GetTableName()), c => StringHelper.qx(c.GetExtraInfo("other:reflectvalue"), false));
+            ColumnInfo[] reflected = deq || statement == null ? new ColumnInfo[0] : System.Array.FindAll(siteConnection.GetColumns(null, null, statement.GetTableName()), c => StringHelper.ToBoolean(c.GetExtraInfo("other:reflectvalue"), false));
             if (b != null && statement != null)
             {
                 b.keepCriteria = !deq;
@@ -70,25 +70,25 @@ namespace SharePointDataProvider
                     System.Xml.XmlElement updated = element["updated", element.NamespaceURI];
                     if (updated != null)
                     {
-                        row.HU("Updated", updated.InnerText);
+                        row.SetValue("Updated", updated.InnerText);
                     }
                     foreach (System.Xml.XmlElement properties in element.GetElementsByTagName("properties", "*"))
                     {
                         foreach (System.Xml.XmlNode property in properties.ChildNodes)
                         {
-                            if (property is System.Xml.XmlElement && !StringHelper.qM(((System.Xml.XmlElement)property).GetAttribute("null", "http://schemas.microsoft.com/ado/2007/08/dataservices/metadata"), "true"))
+                            if (property is System.Xml.XmlElement && !StringHelper.EqualsIgnoreCase(((System.Xml.XmlElement)property).GetAttribute("null", "http://schemas.microsoft.com/ado/2007/08/dataservices/metadata"), "true"))
                             {
-                                row.HU(StringHelper.qd(FuX.w(property.LocalName), " ", ""), property.InnerText);
+                                row.SetValue(StringHelper.qd(XmlNameDecoder.Decode(property.LocalName), " ", ""), property.InnerText);
                             }
                         }
                     }
                     foreach (ColumnInfo column in reflected)
                     {
-                        row.HU(column.GetColumnName(), CacheWriter.gs(statement.GetCriteria(), column.GetColumnName()));
+                        row.SetValue(column.GetColumnName(), CacheWriter.gs(statement.GetCriteria(), column.GetColumnName()));
                     }
                     if (b == null || b.ClientMatches(row))
                     {
-                        context.mV();
+                        context.PushOutput();
                         pushed++;
                     }
                 }

@@ -10,15 +10,15 @@ namespace SharePointDataProvider
     {
         public void Execute(RequestContext requestData)
         {
-            SqlParser parser = (SqlParser)requestData.mb("query");
+            SqlParser parser = (SqlParser)requestData.GetNamedObject("query");
             SqlTable table = parser.GetStatement().GetTable();
 
-            ConnectionInfo connection = (ConnectionInfo)requestData.mb("connection");
+            ConnectionInfo connection = (ConnectionInfo)requestData.GetNamedObject("connection");
             string tableName = table.GetName();
-            ISchemaRecord tableList = connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
-            if (tableList.s(tableName))
+            TableInfoLookup tableList = connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
+            if (tableList.ContainsTable(tableName))
             {
-                bool isVersionView = StringHelper.qx(tableList.GJ(tableName, "isversionview"), false);
+                bool isVersionView = StringHelper.ToBoolean(tableList.GetExtraInfo(tableName, "isversionview"), false);
                 if (isVersionView) { requestData.mU(new ListItemsRestOperation()); }
                 else { requestData.mU(new SelectCommand()); }
             }
@@ -54,21 +54,21 @@ namespace SharePointDataProvider
             foreach (SqlColumn column in columnCollection)
             {
                 if (column is SqlWildcardColumn) { wildcardSelect = true; }
-                else if (column is SqlGeneralColumn) { selectedColumnList.Add((StringHelper.qR(column.GetColumnName()))); }
+                else if (column is SqlGeneralColumn) { selectedColumnList.Add((StringHelper.TrimOrEmpty(column.GetColumnName()))); }
             }
 
             string tableName = table.GetName();
-            ISchemaRecord tablesInfo = base.connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
+            TableInfoLookup tablesInfo = base.connection.E(table.GetCatalog(), table.GetSchema(), tableName, true);
 
-            if (tablesInfo.s(tableName) && StringHelper.qx(tablesInfo.GJ(tableName, "isversionview"), false))
+            if (tablesInfo.ContainsTable(tableName) && StringHelper.ToBoolean(tablesInfo.GetExtraInfo(tableName, "isversionview"), false))
             {
-                requestParams.HU("originaltablename", tablesInfo.GJ(tableName, "originaltablename"));
-                requestParams.HU("listid", tablesInfo.GJ(tableName, "originaltableid"));
-                String id = requestParams.mY("id");
+                requestParams.SetValue("originaltablename", tablesInfo.GetExtraInfo(tableName, "originaltablename"));
+                requestParams.SetValue("listid", tablesInfo.GetExtraInfo(tableName, "originaltableid"));
+                String id = requestParams.GetValue("id");
                 // With no id given, the ids to read come from the original list, starting after
                 // the incoming "rows@next" marker. The marker found there is kept for the last
                 // output row.
-                if (StringHelper.qu(id))
+                if (StringHelper.IsNullOrEmpty(id))
                 {
                     ItemCollector getChanges = GetChangedItems();
                     RowList<string> changedRows = getChanges.GetCollectedIds();
@@ -84,7 +84,7 @@ namespace SharePointDataProvider
             }
             else
             {
-                throw ExceptionFactory.R("SharePoint Exception", "The '{0}' table is not supported in REST API.", tableName);
+                throw ExceptionFactory.Create("SharePoint Exception", "The '{0}' table is not supported in REST API.", tableName);
             }
         }
 
@@ -102,7 +102,7 @@ namespace SharePointDataProvider
             // Marks which columns are calculated so that their "prefix;#" value form can be cut
             // down before output.
             bool[] headerIsCal;
-            string edition = requestParams.mY("edition");
+            string edition = requestParams.GetValue("edition");
             // Throws when no edition parameter is present.
             bool isOnline = edition.Equals("sharepointonline") || edition.Equals("online");
             try
@@ -114,7 +114,7 @@ namespace SharePointDataProvider
                 foreach (EvdeFen.Sql.ColumnInfo info in infos)
                 {
                     String dataSource = StringHelper.qd(info.GetExtraInfo("internalcolumnname"), info.GetColumnName());
-                    String internalname = StringHelper.qR(dataSource);
+                    String internalname = StringHelper.TrimOrEmpty(dataSource);
                     //Column_Name may not unique currently.
                     if (headerMapping.ContainsKey(internalname))
                     {
@@ -127,16 +127,16 @@ namespace SharePointDataProvider
                     headerContent.h(info.GetColumnName(), columnCounter);
                     headerIsCal[columnCounter] = StringHelper.Z(info.GetExtraInfo("other:datasourcedatatype"), "Calculate", true);
 
-                    requestParams.HU("internalname#", internalname);
+                    requestParams.SetValue("internalname#", internalname);
                     if (wildcardSelect)
                     {
                         //When user uses wildcard, save all of the values in select.
-                        requestParams.HU("fieldName#", dataSource);
+                        requestParams.SetValue("fieldName#", dataSource);
                     }
                     else if (selectedColumns.Contains((info.GetColumnName().ToLower())))
                     {
                         //Otherwise save only the selected fields.
-                        requestParams.HU("fieldName#", dataSource);
+                        requestParams.SetValue("fieldName#", dataSource);
                     }
                     columnCounter++;
                 }
@@ -146,13 +146,13 @@ namespace SharePointDataProvider
             }
             catch (System.Exception exp)
             {
-                throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(exp));
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(exp));
             }
 
             //One request is sent per item.
             for (int i = 0; i < itemIds.w(); i++)
             {
-                requestParams.HU("itemid", itemIds.I(i));
+                requestParams.SetValue("itemid", itemIds.I(i));
                 //Start to clear cache at each row.
                 pendingBatch.Clear();
 
@@ -220,7 +220,7 @@ namespace SharePointDataProvider
                     //Set rows@next to the latest version here.
                     row.Q((int)headerContent.X("rows@next"), lastItemMarker);
                 }
-                serviceContext.mV();
+                serviceContext.PushOutput();
             }
         }
 
@@ -238,15 +238,15 @@ namespace SharePointDataProvider
         /// <returns>The collector holding the item ids and the latest item marker.</returns>
         private ItemCollector GetChangedItems()
         {
-            requestParams.HU("list", requestParams.mY("originaltablename"));
-            requestParams.HU("fields", "ID");
+            requestParams.SetValue("list", requestParams.GetValue("originaltablename"));
+            requestParams.SetValue("fields", "ID");
             // Asks only for the ID field, mapped as internal name "ID" at position 0.
             requestParams.WW("internalname", "ID", 0);
 
             //Get the lastest change version number for updation filter.
-            if (!StringHelper.qu(requestParams.mY("rows@next")))
+            if (!StringHelper.IsNullOrEmpty(requestParams.GetValue("rows@next")))
             {
-                requestParams.HU("itemmarker", requestParams.mY("rows@next"));
+                requestParams.SetValue("itemmarker", requestParams.GetValue("rows@next"));
             }
 
             ItemCollector rowIdsToReturn = new ItemCollector();
@@ -263,10 +263,10 @@ namespace SharePointDataProvider
             String LastVersion = "";
             public void OnResultReceived(ConnectionParameters rowData)
             {
-                ItemIds.Add((rowData).mY("id"));
+                ItemIds.Add((rowData).GetValue("id"));
 
-                string markerCandidate = rowData.mY("itemmarker");
-                if (StringHelper.qu(markerCandidate) == false && (StringHelper.qu(LastVersion) == true || !StringHelper.qM(LastVersion, markerCandidate)))
+                string markerCandidate = rowData.GetValue("itemmarker");
+                if (StringHelper.IsNullOrEmpty(markerCandidate) == false && (StringHelper.IsNullOrEmpty(LastVersion) == true || !StringHelper.EqualsIgnoreCase(LastVersion, markerCandidate)))
                 {
                     LastVersion = markerCandidate;
                 }

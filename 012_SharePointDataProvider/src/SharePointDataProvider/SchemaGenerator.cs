@@ -20,29 +20,29 @@ namespace SharePointDataProvider
             context = request;
             ConnectionParameters parameters = request.mH();
             parameters.mZ(request.mx());
-            ConnectionInfo connection = (ConnectionInfo)request.mb("connection");
+            ConnectionInfo connection = (ConnectionInfo)request.GetNamedObject("connection");
             SharePointAuthHelper.ApplyConnectionProperties(request, parameters, connection);
-            string table = request.mV("table");
-            parameters.HU("list", table);
+            string table = request.GetInputValue("table");
+            parameters.SetValue("list", table);
             this.columns = new ValueList();
             ((DefinitionRegistrar)(object)request).Go(new ListItemsOperation(), parameters, this);
-            string description = context.mV("TableDescription");
+            string description = context.GetInputValue("TableDescription");
             if (!(description != null && !description.Equals("")))
             {
                 description = "The SharePoint table " + table;
             }
             string schemaFile = "";
-            if (!ExceptionHelper.qu(request.mV("schemadirectory")))
+            if (!ExceptionHelper.IsNullOrEmpty(request.GetInputValue("schemadirectory")))
             {
-                schemaFile = request.mV("schemadirectory");
+                schemaFile = request.GetInputValue("schemadirectory");
             }
             else
             {
                 schemaFile = connection.tW();
             }
-            if (ExceptionHelper.qu(schemaFile))
+            if (ExceptionHelper.IsNullOrEmpty(schemaFile))
             {
-                throw ExceptionFactory.R("SharePoint Exception", "You must specify the Location connection string property or specify the Schema Directory where the schema file will be written.");
+                throw ExceptionFactory.Create("SharePoint Exception", "You must specify the Location connection string property or specify the Schema Directory where the schema file will be written.");
             }
             // A separator is appended only when missing, so both "dir" and "dir/" give
             // "dir/<table>.rsd".
@@ -85,24 +85,24 @@ namespace SharePointDataProvider
             script.JJ("\n</api:script>\n\n\n");
             script.JJ("</api:script>");
             SchemaFileWriter.b(context, script.ToString(), schemaFile, 2, false);
-            context.ab("result", "success");
-            context.ab("schemafile", schemaFile);
-            context.ab("columns", string.Concat(this.columns.d()));
+            context.SetOutputValue("result", "success");
+            context.SetOutputValue("schemafile", schemaFile);
+            context.SetOutputValue("columns", string.Concat(this.columns.d()));
             context.aP("Schema: " + table + ".rsd", "The schema " + schemaFile + " was created.");
         }
         public void OnResultReceived(ConnectionParameters result)
         {
             SchemaGenerator.ColumnDefinition column = new SchemaGenerator.ColumnDefinition();
-            column.SharePointType = result.mY("type");
-            column.InternalName = result.mY("name");
-            column.DisplayName = result.mY("displayname");
-            column.IsRequired = ExceptionHelper.qx(result.mY("isrequired"), false);
+            column.SharePointType = result.GetValue("type");
+            column.InternalName = result.GetValue("name");
+            column.DisplayName = result.GetValue("displayname");
+            column.IsRequired = ExceptionHelper.ToBoolean(result.GetValue("isrequired"), false);
             column.Description = "An automatically generated column representing the " + column.DisplayName + " field in SharePoint.";
             this.columns.Add(column);
         }
         private string Escape(string value, bool escapeBrackets)
         {
-            if (!ExceptionHelper.qu(value))
+            if (!ExceptionHelper.IsNullOrEmpty(value))
             {
                 value = ExceptionHelper.ns(ExceptionHelper.ns(value));
                 if (escapeBrackets)

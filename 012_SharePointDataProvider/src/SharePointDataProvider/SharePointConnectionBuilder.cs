@@ -104,41 +104,41 @@ namespace SharePointDataProvider {
 		
     #region Logging Methods
     
-    public static void WriteSettings(RequestContext context, uEE client) {
+    public static void WriteSettings(RequestContext context, SessionProxy client) {
       
       RequireInput("siteurl", context);
       
-      client.SetDescription(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
+      client.SetDescription(AppendSubsite(context.GetInputValue("siteurl"), context.GetInputValue(SubsiteSuffix)));
       
-      client.SetTimeoutSeconds((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
+      client.SetTimeoutSeconds((int) BooleanConverter.ToLong(GetSettingOrDefault("timeout", context, "60")));
 
-      client.SetHeader(context.mV("user"));
-      client.SetText(context.mV("password"));
+      client.SetHeader(context.GetInputValue("user"));
+      client.SetText(context.GetInputValue("password"));
 
-        string ssoDomain = context.mV("ssodomain");
-        if (!StringHelper.qu(ssoDomain)) {
+        string ssoDomain = context.GetInputValue("ssodomain");
+        if (!StringHelper.IsNullOrEmpty(ssoDomain)) {
           client.Query("SSODomain=" + ssoDomain);
         }
 
-        string internalSecurityApi = context.mV("UseInternalSecurityAPI");
-        if (!StringHelper.qu(internalSecurityApi)) {
+        string internalSecurityApi = context.GetInputValue("UseInternalSecurityAPI");
+        if (!StringHelper.IsNullOrEmpty(internalSecurityApi)) {
           client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
-        int verbosity = StringHelper.qq(context.mV("verbosity"), 0);
+        int verbosity = StringHelper.ToInt(context.GetInputValue("verbosity"), 0);
         try {
           client.Query("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
         }
 
-        string recordToFile = context.mV("recordtofile");
-        if (!StringHelper.qu(recordToFile)) {
+        string recordToFile = context.GetInputValue("recordtofile");
+        if (!StringHelper.IsNullOrEmpty(recordToFile)) {
           client.Query("RecordToFile=\"" + recordToFile + "\"");
         }
         client.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
         client.Query("SSLIncludeCertChain=True");
 
-          string authScheme = (!StringHelper.qu(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
+          string authScheme = (!StringHelper.IsNullOrEmpty(context.GetInputValue("authscheme"))) ? ((context.GetInputValue("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
             client.SetLevel(0);
           } else
@@ -163,56 +163,56 @@ namespace SharePointDataProvider {
                       if (authScheme.Equals("forms")) {
             client.Query("FormBasedAuth=True");
           }
-          bool useSystemSspi = StringHelper.qx(context.mV("usesystemsspi"), false);
+          bool useSystemSspi = StringHelper.ToBoolean(context.GetInputValue("usesystemsspi"), false);
           if (useSystemSspi) {
             client.Query("UseSystemSSPI=" + useSystemSspi);
           }
 
-          bool useNtlmV2 = StringHelper.qx(context.mV("udssousentlmv2"), false);
+          bool useNtlmV2 = StringHelper.ToBoolean(context.GetInputValue("udssousentlmv2"), false);
           if (useNtlmV2) {
             client.Query("UseNTLMV2=" + useNtlmV2);
           }
 
-          if (!StringHelper.qu(context.mV("accesstoken"))) {
-            client.Query("Authorization=" + context.mV("accesstoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("accesstoken"))) {
+            client.Query("Authorization=" + context.GetInputValue("accesstoken"));
           }
 
-          if (!StringHelper.qu(context.mV("kerberostoken"))) {
-            client.Query("KerberosToken=" + context.mV("kerberostoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("kerberostoken"))) {
+            client.Query("KerberosToken=" + context.GetInputValue("kerberostoken"));
           }
 
-          string kerberosSpn = context.mV("kerberosspn");
-          if (!StringHelper.qu(kerberosSpn)) {
+          string kerberosSpn = context.GetInputValue("kerberosspn");
+          if (!StringHelper.IsNullOrEmpty(kerberosSpn)) {
             client.Query("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
-          string edition = context.mV("edition");
-          bool useSso = StringHelper.qx(context.mV("usesso"), false);
-          if (!StringHelper.qu(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
+          string edition = context.GetInputValue("edition");
+          bool useSso = StringHelper.ToBoolean(context.GetInputValue("usesso"), false);
+          if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Query("SPOnlineSSO=true");
               client.Query("FollowRedirects=1");
             }
             client.SetLevel(7);
           }
-          string cookies = context.mV("cookies");
-          if (!StringHelper.qu(cookies)) {
+          string cookies = context.GetInputValue("cookies");
+          if (!StringHelper.IsNullOrEmpty(cookies)) {
             if (cookies.Equals("*")) {
-              cookies = GetCookies(context.mV("siteurl"));
+              cookies = GetCookies(context.GetInputValue("siteurl"));
             }
-            if (StringHelper.qM(edition, "sharepointonpremise") && useSso) {
+            if (StringHelper.EqualsIgnoreCase(edition, "sharepointonpremise") && useSso) {
               client.Query("httpcookies=" + cookies);
             } else {
               client.Query("SPOnlineSecurityCookies=" + cookies);
             }
           }
-        string firewallServer = context.mV("firewall_server");
-        if (!StringHelper.qu(firewallServer)) {
+        string firewallServer = context.GetInputValue("firewall_server");
+        if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Reset();
-          client.SetTextSetting(context.mV("firewall_server"));
-          client.SetCodeSetting((int) BooleanConverter.t(context.mV("firewall_port")));
-          client.SetValueSetting(context.mV("firewall_user"));
-          client.SetNameSetting(context.mV("firewall_password"));
+          client.SetTextSetting(context.GetInputValue("firewall_server"));
+          client.SetCodeSetting((int) BooleanConverter.ToLong(context.GetInputValue("firewall_port")));
+          client.SetValueSetting(context.GetInputValue("firewall_user"));
+          client.SetNameSetting(context.GetInputValue("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
           if (firewallType.Equals("TUNNEL")) {
             client.SetIntSetting(1);
@@ -224,20 +224,20 @@ namespace SharePointDataProvider {
             client.SetIntSetting(3);
           }
         }
-        string proxyServer = context.mV("proxy_server");
-        if (!StringHelper.qu(proxyServer)) {
+        string proxyServer = context.GetInputValue("proxy_server");
+        if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.Submit();
-          client.SetPropertyValue(context.mV("proxy_server"));
-          client.SetPropertyCode((int) BooleanConverter.t(context.mV("proxy_port")));
-          client.SetPropertyTag(context.mV("proxy_user"));
-          client.SetPropertyName(context.mV("proxy_password"));
+          client.SetPropertyValue(context.GetInputValue("proxy_server"));
+          client.SetPropertyCode((int) BooleanConverter.ToLong(context.GetInputValue("proxy_port")));
+          client.SetPropertyTag(context.GetInputValue("proxy_user"));
+          client.SetPropertyName(context.GetInputValue("proxy_password"));
           client.SetPropertyRank(GetProxySslType(context));
-          if (!StringHelper.qu(context.mV("proxy_exceptions"))) {
-            client.Query("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_exceptions"))) {
+            client.Query("ProxyExceptionsList=" + context.GetInputValue("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
-          if (!StringHelper.qu(context.mV("proxy_authscheme"))) {
-            proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_authscheme"))) {
+            proxyAuthScheme = (context.GetInputValue("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
             client.SetPropertyInt(0);
@@ -259,19 +259,19 @@ namespace SharePointDataProvider {
           }
                       
         } else {
-          if (!StringHelper.qu(context.mV("proxy_auto"))) {
-            bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_auto"))) {
+            bool proxyAuto = StringHelper.ToBoolean(context.GetInputValue("proxy_auto"), false);
             client.SetPropertyFlag(proxyAuto);
           }
         }
 
-          if (!StringHelper.qu(context.mV("SSLClientCert"))) {
-            int certType = StringHelper.xd(context.mV("SSLClientCertType"));
-            string certStore = context.mV("SSLClientCert");
-            string certPassword = (!StringHelper.qu(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
-            string certSubject = (!StringHelper.qu(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCert"))) {
+            int certType = StringHelper.xd(context.GetInputValue("SSLClientCertType"));
+            string certStore = context.GetInputValue("SSLClientCert");
+            string certPassword = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertPassword"))) ? (context.GetInputValue("SSLClientCertPassword")) : "";
+            string certSubject = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertSubject"))) ? (context.GetInputValue("SSLClientCertSubject")) : "*";
             if (certType == -1) {
-              throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
+              throw new BatchException("The SSLClientCertType value '" + context.GetInputValue("SSLClientCertType") + "' is invalid.");
             }
             client.AddEntry(certType, certStore, certPassword, certSubject);
           }
@@ -284,41 +284,41 @@ namespace SharePointDataProvider {
       
     }
     
-    public static void WriteSettingsToBuffer(RequestContext context, uEi client) {
+    public static void WriteSettingsToBuffer(RequestContext context, ConnectionProxy client) {
       
       RequireInput("siteurl", context);
       
-      client.SetDescription(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
+      client.SetDescription(AppendSubsite(context.GetInputValue("siteurl"), context.GetInputValue(SubsiteSuffix)));
       
-      client.SetTimeoutSeconds((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
+      client.SetTimeoutSeconds((int) BooleanConverter.ToLong(GetSettingOrDefault("timeout", context, "60")));
       
-      client.SetHeader(context.mV("user"));
-      client.SetLabelText(context.mV("password"));
+      client.SetHeader(context.GetInputValue("user"));
+      client.SetLabelText(context.GetInputValue("password"));
 
-        string ssoDomain = context.mV("ssodomain");
-        if (!StringHelper.qu(ssoDomain)) {
+        string ssoDomain = context.GetInputValue("ssodomain");
+        if (!StringHelper.IsNullOrEmpty(ssoDomain)) {
           client.Query("SSODomain=" + ssoDomain);
         }
 
-        string internalSecurityApi = context.mV("UseInternalSecurityAPI");
-        if (!StringHelper.qu(internalSecurityApi)) {
+        string internalSecurityApi = context.GetInputValue("UseInternalSecurityAPI");
+        if (!StringHelper.IsNullOrEmpty(internalSecurityApi)) {
           client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
-        int verbosity = StringHelper.qq(context.mV("verbosity"), 0);
+        int verbosity = StringHelper.ToInt(context.GetInputValue("verbosity"), 0);
         try {
           client.Query("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
         }
 
-        string recordToFile = context.mV("recordtofile");
-        if (!StringHelper.qu(recordToFile)) {
+        string recordToFile = context.GetInputValue("recordtofile");
+        if (!StringHelper.IsNullOrEmpty(recordToFile)) {
           client.Query("RecordToFile=\"" + recordToFile + "\"");
         }
         client.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
         client.Query("SSLIncludeCertChain=True");
 
-          string authScheme = (!StringHelper.qu(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
+          string authScheme = (!StringHelper.IsNullOrEmpty(context.GetInputValue("authscheme"))) ? ((context.GetInputValue("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
             client.SetLevel(0);
           } else
@@ -343,56 +343,56 @@ namespace SharePointDataProvider {
                       if (authScheme.Equals("forms")) {
             client.Query("FormBasedAuth=True");
           }
-          bool useSystemSspi = StringHelper.qx(context.mV("usesystemsspi"), false);
+          bool useSystemSspi = StringHelper.ToBoolean(context.GetInputValue("usesystemsspi"), false);
           if (useSystemSspi) {
             client.Query("UseSystemSSPI=" + useSystemSspi);
           }
 
-          bool useNtlmV2 = StringHelper.qx(context.mV("udssousentlmv2"), false);
+          bool useNtlmV2 = StringHelper.ToBoolean(context.GetInputValue("udssousentlmv2"), false);
           if (useNtlmV2) {
             client.Query("UseNTLMV2=" + useNtlmV2);
           }
 
-          if (!StringHelper.qu(context.mV("accesstoken"))) {
-            client.Query("Authorization=" + context.mV("accesstoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("accesstoken"))) {
+            client.Query("Authorization=" + context.GetInputValue("accesstoken"));
           }
 
-          if (!StringHelper.qu(context.mV("kerberostoken"))) {
-            client.Query("KerberosToken=" + context.mV("kerberostoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("kerberostoken"))) {
+            client.Query("KerberosToken=" + context.GetInputValue("kerberostoken"));
           }
 
-          string kerberosSpn = context.mV("kerberosspn");
-          if (!StringHelper.qu(kerberosSpn)) {
+          string kerberosSpn = context.GetInputValue("kerberosspn");
+          if (!StringHelper.IsNullOrEmpty(kerberosSpn)) {
             client.Query("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
-          string edition = context.mV("edition");
-          bool useSso = StringHelper.qx(context.mV("usesso"), false);
-          if (!StringHelper.qu(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
+          string edition = context.GetInputValue("edition");
+          bool useSso = StringHelper.ToBoolean(context.GetInputValue("usesso"), false);
+          if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Query("SPOnlineSSO=true");
               client.Query("FollowRedirects=1");
             }
             client.SetLevel(7);
           }
-          string cookies = context.mV("cookies");
-          if (!StringHelper.qu(cookies)) {
+          string cookies = context.GetInputValue("cookies");
+          if (!StringHelper.IsNullOrEmpty(cookies)) {
             if (cookies.Equals("*")) {
-              cookies = GetCookies(context.mV("siteurl"));
+              cookies = GetCookies(context.GetInputValue("siteurl"));
             }
-            if (StringHelper.qM(edition, "sharepointonpremise") && useSso) {
+            if (StringHelper.EqualsIgnoreCase(edition, "sharepointonpremise") && useSso) {
               client.Query("httpcookies=" + cookies);
             } else {
               client.Query("SPOnlineSecurityCookies=" + cookies);
             }
           }
-        string firewallServer = context.mV("firewall_server");
-        if (!StringHelper.qu(firewallServer)) {
+        string firewallServer = context.GetInputValue("firewall_server");
+        if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Reset();
-          client.SetTextSetting(context.mV("firewall_server"));
-          client.SetCodeSetting((int) BooleanConverter.t(context.mV("firewall_port")));
-          client.SetValueSetting(context.mV("firewall_user"));
-          client.SetNameSetting(context.mV("firewall_password"));
+          client.SetTextSetting(context.GetInputValue("firewall_server"));
+          client.SetCodeSetting((int) BooleanConverter.ToLong(context.GetInputValue("firewall_port")));
+          client.SetValueSetting(context.GetInputValue("firewall_user"));
+          client.SetNameSetting(context.GetInputValue("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
           if (firewallType.Equals("TUNNEL")) {
             client.SetIntSetting(1);
@@ -404,20 +404,20 @@ namespace SharePointDataProvider {
             client.SetIntSetting(3);
           }
         }
-        string proxyServer = context.mV("proxy_server");
-        if (!StringHelper.qu(proxyServer)) {
+        string proxyServer = context.GetInputValue("proxy_server");
+        if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.Submit();
-          client.SetPropertyValue(context.mV("proxy_server"));
-          client.SetPropertyCode((int) BooleanConverter.t(context.mV("proxy_port")));
-          client.SetPropertyTag(context.mV("proxy_user"));
-          client.SetPropertyName(context.mV("proxy_password"));
+          client.SetPropertyValue(context.GetInputValue("proxy_server"));
+          client.SetPropertyCode((int) BooleanConverter.ToLong(context.GetInputValue("proxy_port")));
+          client.SetPropertyTag(context.GetInputValue("proxy_user"));
+          client.SetPropertyName(context.GetInputValue("proxy_password"));
           client.SetPropertyRank(GetProxySslType(context));
-          if (!StringHelper.qu(context.mV("proxy_exceptions"))) {
-            client.Query("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_exceptions"))) {
+            client.Query("ProxyExceptionsList=" + context.GetInputValue("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
-          if (!StringHelper.qu(context.mV("proxy_authscheme"))) {
-            proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_authscheme"))) {
+            proxyAuthScheme = (context.GetInputValue("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
             client.SetPropertyInt(0);
@@ -439,19 +439,19 @@ namespace SharePointDataProvider {
           }
                       
         } else {
-          if (!StringHelper.qu(context.mV("proxy_auto"))) {
-            bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_auto"))) {
+            bool proxyAuto = StringHelper.ToBoolean(context.GetInputValue("proxy_auto"), false);
             client.SetPropertyFlag(proxyAuto);
           }
         }
 
-          if (!StringHelper.qu(context.mV("SSLClientCert"))) {
-            int certType = StringHelper.xd(context.mV("SSLClientCertType"));
-            string certStore = context.mV("SSLClientCert");
-            string certPassword = (!StringHelper.qu(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
-            string certSubject = (!StringHelper.qu(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCert"))) {
+            int certType = StringHelper.xd(context.GetInputValue("SSLClientCertType"));
+            string certStore = context.GetInputValue("SSLClientCert");
+            string certPassword = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertPassword"))) ? (context.GetInputValue("SSLClientCertPassword")) : "";
+            string certSubject = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertSubject"))) ? (context.GetInputValue("SSLClientCertSubject")) : "*";
             if (certType == -1) {
-              throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
+              throw new BatchException("The SSLClientCertType value '" + context.GetInputValue("SSLClientCertType") + "' is invalid.");
             }
             client.AddEntry(certType, certStore, certPassword, certSubject);
           }
@@ -464,41 +464,41 @@ namespace SharePointDataProvider {
       
     }
     
-    public static void WriteSettingsWithUtcDate(RequestContext context, uEh client) {
+    public static void WriteSettingsWithUtcDate(RequestContext context, StreamProxy client) {
       
       RequireInput("siteurl", context);
       
-      client.SetDescription(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
+      client.SetDescription(AppendSubsite(context.GetInputValue("siteurl"), context.GetInputValue(SubsiteSuffix)));
       
-      client.SetTimeoutSeconds((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
+      client.SetTimeoutSeconds((int) BooleanConverter.ToLong(GetSettingOrDefault("timeout", context, "60")));
       
-      client.SetHeader(context.mV("user"));
-      client.SetHeaderText(context.mV("password"));
+      client.SetHeader(context.GetInputValue("user"));
+      client.SetHeaderText(context.GetInputValue("password"));
 
-        string ssoDomain = context.mV("ssodomain");
-        if (!StringHelper.qu(ssoDomain)) {
+        string ssoDomain = context.GetInputValue("ssodomain");
+        if (!StringHelper.IsNullOrEmpty(ssoDomain)) {
           client.Query("SSODomain=" + ssoDomain);
         }
 
-        string internalSecurityApi = context.mV("UseInternalSecurityAPI");
-        if (!StringHelper.qu(internalSecurityApi)) {
+        string internalSecurityApi = context.GetInputValue("UseInternalSecurityAPI");
+        if (!StringHelper.IsNullOrEmpty(internalSecurityApi)) {
           client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
-        int verbosity = StringHelper.qq(context.mV("verbosity"), 0);
+        int verbosity = StringHelper.ToInt(context.GetInputValue("verbosity"), 0);
         try {
           client.Query("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
         }
 
-        string recordToFile = context.mV("recordtofile");
-        if (!StringHelper.qu(recordToFile)) {
+        string recordToFile = context.GetInputValue("recordtofile");
+        if (!StringHelper.IsNullOrEmpty(recordToFile)) {
           client.Query("RecordToFile=\"" + recordToFile + "\"");
         }
         client.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
         client.Query("SSLIncludeCertChain=True");
 
-          string authScheme = (!StringHelper.qu(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
+          string authScheme = (!StringHelper.IsNullOrEmpty(context.GetInputValue("authscheme"))) ? ((context.GetInputValue("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
             client.SetLevel(0);
           } else
@@ -523,56 +523,56 @@ namespace SharePointDataProvider {
                       if (authScheme.Equals("forms")) {
             client.Query("FormBasedAuth=True");
           }
-          bool useSystemSspi = StringHelper.qx(context.mV("usesystemsspi"), false);
+          bool useSystemSspi = StringHelper.ToBoolean(context.GetInputValue("usesystemsspi"), false);
           if (useSystemSspi) {
             client.Query("UseSystemSSPI=" + useSystemSspi);
           }
 
-          bool useNtlmV2 = StringHelper.qx(context.mV("udssousentlmv2"), false);
+          bool useNtlmV2 = StringHelper.ToBoolean(context.GetInputValue("udssousentlmv2"), false);
           if (useNtlmV2) {
             client.Query("UseNTLMV2=" + useNtlmV2);
           }
 
-          if (!StringHelper.qu(context.mV("accesstoken"))) {
-            client.Query("Authorization=" + context.mV("accesstoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("accesstoken"))) {
+            client.Query("Authorization=" + context.GetInputValue("accesstoken"));
           }
 
-          if (!StringHelper.qu(context.mV("kerberostoken"))) {
-            client.Query("KerberosToken=" + context.mV("kerberostoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("kerberostoken"))) {
+            client.Query("KerberosToken=" + context.GetInputValue("kerberostoken"));
           }
 
-          string kerberosSpn = context.mV("kerberosspn");
-          if (!StringHelper.qu(kerberosSpn)) {
+          string kerberosSpn = context.GetInputValue("kerberosspn");
+          if (!StringHelper.IsNullOrEmpty(kerberosSpn)) {
             client.Query("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
-          string edition = context.mV("edition");
-          bool useSso = StringHelper.qx(context.mV("usesso"), false);
-          if (!StringHelper.qu(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
+          string edition = context.GetInputValue("edition");
+          bool useSso = StringHelper.ToBoolean(context.GetInputValue("usesso"), false);
+          if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Query("SPOnlineSSO=true");
               client.Query("FollowRedirects=1");
             }
             client.SetLevel(7);
           }
-          string cookies = context.mV("cookies");
-          if (!StringHelper.qu(cookies)) {
+          string cookies = context.GetInputValue("cookies");
+          if (!StringHelper.IsNullOrEmpty(cookies)) {
             if (cookies.Equals("*")) {
-              cookies = GetCookies(context.mV("siteurl"));
+              cookies = GetCookies(context.GetInputValue("siteurl"));
             }
-            if (StringHelper.qM(edition, "sharepointonpremise") && useSso) {
+            if (StringHelper.EqualsIgnoreCase(edition, "sharepointonpremise") && useSso) {
               client.Query("httpcookies=" + cookies);
             } else {
               client.Query("SPOnlineSecurityCookies=" + cookies);
             }
           }
-        string firewallServer = context.mV("firewall_server");
-        if (!StringHelper.qu(firewallServer)) {
+        string firewallServer = context.GetInputValue("firewall_server");
+        if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Reset();
-          client.SetTextSetting(context.mV("firewall_server"));
-          client.SetCodeSetting((int) BooleanConverter.t(context.mV("firewall_port")));
-          client.SetValueSetting(context.mV("firewall_user"));
-          client.SetNameSetting(context.mV("firewall_password"));
+          client.SetTextSetting(context.GetInputValue("firewall_server"));
+          client.SetCodeSetting((int) BooleanConverter.ToLong(context.GetInputValue("firewall_port")));
+          client.SetValueSetting(context.GetInputValue("firewall_user"));
+          client.SetNameSetting(context.GetInputValue("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
           if (firewallType.Equals("TUNNEL")) {
             client.SetIntSetting(1);
@@ -584,20 +584,20 @@ namespace SharePointDataProvider {
             client.SetIntSetting(3);
           }
         }
-        string proxyServer = context.mV("proxy_server");
-        if (!StringHelper.qu(proxyServer)) {
+        string proxyServer = context.GetInputValue("proxy_server");
+        if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.Submit();
-          client.SetPropertyValue(context.mV("proxy_server"));
-          client.SetPropertyCode((int) BooleanConverter.t(context.mV("proxy_port")));
-          client.SetPropertyTag(context.mV("proxy_user"));
-          client.SetPropertyName(context.mV("proxy_password"));
+          client.SetPropertyValue(context.GetInputValue("proxy_server"));
+          client.SetPropertyCode((int) BooleanConverter.ToLong(context.GetInputValue("proxy_port")));
+          client.SetPropertyTag(context.GetInputValue("proxy_user"));
+          client.SetPropertyName(context.GetInputValue("proxy_password"));
           client.SetPropertyRank(GetProxySslType(context));
-          if (!StringHelper.qu(context.mV("proxy_exceptions"))) {
-            client.Query("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_exceptions"))) {
+            client.Query("ProxyExceptionsList=" + context.GetInputValue("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
-          if (!StringHelper.qu(context.mV("proxy_authscheme"))) {
-            proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_authscheme"))) {
+            proxyAuthScheme = (context.GetInputValue("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
             client.SetPropertyInt(0);
@@ -619,19 +619,19 @@ namespace SharePointDataProvider {
           }
                       
         } else {
-          if (!StringHelper.qu(context.mV("proxy_auto"))) {
-            bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_auto"))) {
+            bool proxyAuto = StringHelper.ToBoolean(context.GetInputValue("proxy_auto"), false);
             client.SetPropertyFlag(proxyAuto);
           }
         }
 
-          if (!StringHelper.qu(context.mV("SSLClientCert"))) {
-            int certType = StringHelper.xd(context.mV("SSLClientCertType"));
-            string certStore = context.mV("SSLClientCert");
-            string certPassword = (!StringHelper.qu(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
-            string certSubject = (!StringHelper.qu(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCert"))) {
+            int certType = StringHelper.xd(context.GetInputValue("SSLClientCertType"));
+            string certStore = context.GetInputValue("SSLClientCert");
+            string certPassword = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertPassword"))) ? (context.GetInputValue("SSLClientCertPassword")) : "";
+            string certSubject = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertSubject"))) ? (context.GetInputValue("SSLClientCertSubject")) : "*";
             if (certType == -1) {
-              throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
+              throw new BatchException("The SSLClientCertType value '" + context.GetInputValue("SSLClientCertType") + "' is invalid.");
             }
             client.AddEntry(certType, certStore, certPassword, certSubject);
           }
@@ -645,40 +645,40 @@ namespace SharePointDataProvider {
       
     }
     
-    public static void WriteSettingsWithSync(RequestContext context, uEm client) {
+    public static void WriteSettingsWithSync(RequestContext context, ChannelProxy client) {
       
       RequireInput("siteurl", context);
       
-      client.SetDescription(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
+      client.SetDescription(AppendSubsite(context.GetInputValue("siteurl"), context.GetInputValue(SubsiteSuffix)));
       
-      client.SetTimeoutSeconds((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
+      client.SetTimeoutSeconds((int) BooleanConverter.ToLong(GetSettingOrDefault("timeout", context, "60")));
       
-      client.SetHeader(context.mV("user"));
-      client.SetHeaderText(context.mV("password"));
+      client.SetHeader(context.GetInputValue("user"));
+      client.SetHeaderText(context.GetInputValue("password"));
 
-        string ssoDomain = context.mV("ssodomain");
-        if (!StringHelper.qu(ssoDomain)) {
+        string ssoDomain = context.GetInputValue("ssodomain");
+        if (!StringHelper.IsNullOrEmpty(ssoDomain)) {
           client.Query("SSODomain=" + ssoDomain);
         }
 
-        string internalSecurityApi = context.mV("UseInternalSecurityAPI");
-        if (!StringHelper.qu(internalSecurityApi)) {
+        string internalSecurityApi = context.GetInputValue("UseInternalSecurityAPI");
+        if (!StringHelper.IsNullOrEmpty(internalSecurityApi)) {
           client.Query("UseInternalSecurityAPI=" + internalSecurityApi);
         }
 
-        int verbosity = StringHelper.qq(context.mV("verbosity"), 0);
+        int verbosity = StringHelper.ToInt(context.GetInputValue("verbosity"), 0);
         try {
           client.Query("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
         }
 
-        string recordToFile = context.mV("recordtofile");
-        if (!StringHelper.qu(recordToFile)) {
+        string recordToFile = context.GetInputValue("recordtofile");
+        if (!StringHelper.IsNullOrEmpty(recordToFile)) {
           client.Query("RecordToFile=\"" + recordToFile + "\"");
         }
         client.Query("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
 
-          string authScheme = (!StringHelper.qu(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
+          string authScheme = (!StringHelper.IsNullOrEmpty(context.GetInputValue("authscheme"))) ? ((context.GetInputValue("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
             client.SetLevel(0);
           } else
@@ -703,56 +703,56 @@ namespace SharePointDataProvider {
                       if (authScheme.Equals("forms")) {
             client.Query("FormBasedAuth=True");
           }
-          bool useSystemSspi = StringHelper.qx(context.mV("usesystemsspi"), false);
+          bool useSystemSspi = StringHelper.ToBoolean(context.GetInputValue("usesystemsspi"), false);
           if (useSystemSspi) {
             client.Query("UseSystemSSPI=" + useSystemSspi);
           }
 
-          bool useNtlmV2 = StringHelper.qx(context.mV("udssousentlmv2"), false);
+          bool useNtlmV2 = StringHelper.ToBoolean(context.GetInputValue("udssousentlmv2"), false);
           if (useNtlmV2) {
             client.Query("UseNTLMV2=" + useNtlmV2);
           }
 
-          if (!StringHelper.qu(context.mV("accesstoken"))) {
-            client.Query("Authorization=" + context.mV("accesstoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("accesstoken"))) {
+            client.Query("Authorization=" + context.GetInputValue("accesstoken"));
           }
 
-          if (!StringHelper.qu(context.mV("kerberostoken"))) {
-            client.Query("KerberosToken=" + context.mV("kerberostoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("kerberostoken"))) {
+            client.Query("KerberosToken=" + context.GetInputValue("kerberostoken"));
           }
 
-          string kerberosSpn = context.mV("kerberosspn");
-          if (!StringHelper.qu(kerberosSpn)) {
+          string kerberosSpn = context.GetInputValue("kerberosspn");
+          if (!StringHelper.IsNullOrEmpty(kerberosSpn)) {
             client.Query("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
-          string edition = context.mV("edition");
-          bool useSso = StringHelper.qx(context.mV("usesso"), false);
-          if (!StringHelper.qu(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
+          string edition = context.GetInputValue("edition");
+          bool useSso = StringHelper.ToBoolean(context.GetInputValue("usesso"), false);
+          if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Query("SPOnlineSSO=true");
               client.Query("FollowRedirects=1");
             }
             client.SetLevel(7);
           }
-          string cookies = context.mV("cookies");
-          if (!StringHelper.qu(cookies)) {
+          string cookies = context.GetInputValue("cookies");
+          if (!StringHelper.IsNullOrEmpty(cookies)) {
             if (cookies.Equals("*")) {
-              cookies = GetCookies(context.mV("siteurl"));
+              cookies = GetCookies(context.GetInputValue("siteurl"));
             }
-            if (StringHelper.qM(edition, "sharepointonpremise") && useSso) {
+            if (StringHelper.EqualsIgnoreCase(edition, "sharepointonpremise") && useSso) {
               client.Query("httpcookies=" + cookies);
             } else {
               client.Query("SPOnlineSecurityCookies=" + cookies);
             }
           }
-        string firewallServer = context.mV("firewall_server");
-        if (!StringHelper.qu(firewallServer)) {
+        string firewallServer = context.GetInputValue("firewall_server");
+        if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Reset();
-          client.SetTextSetting(context.mV("firewall_server"));
-          client.SetCodeSetting((int) BooleanConverter.t(context.mV("firewall_port")));
-          client.SetValueSetting(context.mV("firewall_user"));
-          client.SetNameSetting(context.mV("firewall_password"));
+          client.SetTextSetting(context.GetInputValue("firewall_server"));
+          client.SetCodeSetting((int) BooleanConverter.ToLong(context.GetInputValue("firewall_port")));
+          client.SetValueSetting(context.GetInputValue("firewall_user"));
+          client.SetNameSetting(context.GetInputValue("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
           if (firewallType.Equals("TUNNEL")) {
             client.SetIntSetting(1);
@@ -764,20 +764,20 @@ namespace SharePointDataProvider {
             client.SetIntSetting(3);
           }
         }
-        string proxyServer = context.mV("proxy_server");
-        if (!StringHelper.qu(proxyServer)) {
+        string proxyServer = context.GetInputValue("proxy_server");
+        if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.Submit();
-          client.SetPropertyValue(context.mV("proxy_server"));
-          client.SetPropertyCode((int) BooleanConverter.t(context.mV("proxy_port")));
-          client.SetPropertyTag(context.mV("proxy_user"));
-          client.SetPropertyName(context.mV("proxy_password"));
+          client.SetPropertyValue(context.GetInputValue("proxy_server"));
+          client.SetPropertyCode((int) BooleanConverter.ToLong(context.GetInputValue("proxy_port")));
+          client.SetPropertyTag(context.GetInputValue("proxy_user"));
+          client.SetPropertyName(context.GetInputValue("proxy_password"));
           client.SetPropertyRank(GetProxySslType(context));
-          if (!StringHelper.qu(context.mV("proxy_exceptions"))) {
-            client.Query("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_exceptions"))) {
+            client.Query("ProxyExceptionsList=" + context.GetInputValue("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
-          if (!StringHelper.qu(context.mV("proxy_authscheme"))) {
-            proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_authscheme"))) {
+            proxyAuthScheme = (context.GetInputValue("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
             client.SetPropertyInt(0);
@@ -799,27 +799,27 @@ namespace SharePointDataProvider {
           }
                       
         } else {
-          if (!StringHelper.qu(context.mV("proxy_auto"))) {
-            bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_auto"))) {
+            bool proxyAuto = StringHelper.ToBoolean(context.GetInputValue("proxy_auto"), false);
             client.SetPropertyFlag(proxyAuto);
           }
         }
 
-          if (!StringHelper.qu(context.mV("SSLClientCert"))) {
-            int certType = StringHelper.xd(context.mV("SSLClientCertType"));
-            string certStore = context.mV("SSLClientCert");
-            string certPassword = (!StringHelper.qu(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
-            string certSubject = (!StringHelper.qu(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCert"))) {
+            int certType = StringHelper.xd(context.GetInputValue("SSLClientCertType"));
+            string certStore = context.GetInputValue("SSLClientCert");
+            string certPassword = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertPassword"))) ? (context.GetInputValue("SSLClientCertPassword")) : "";
+            string certSubject = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertSubject"))) ? (context.GetInputValue("SSLClientCertSubject")) : "*";
             if (certType == -1) {
-              throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
+              throw new BatchException("The SSLClientCertType value '" + context.GetInputValue("SSLClientCertType") + "' is invalid.");
             }
             client.AddEntry(certType, certStore, certPassword, certSubject);
           }
         client.Query("SynchronizeEvents=false");
         client.Query("SSLIncludeCertChain=True");
-        string managedSecurityApi = context.mV("UseManagedSecurityAPI");
-        if (!StringHelper.qu(managedSecurityApi)) {
-          client.Query("UseManagedSecurityAPI=" + StringHelper.qx(managedSecurityApi, false));
+        string managedSecurityApi = context.GetInputValue("UseManagedSecurityAPI");
+        if (!StringHelper.IsNullOrEmpty(managedSecurityApi)) {
+          client.Query("UseManagedSecurityAPI=" + StringHelper.ToBoolean(managedSecurityApi, false));
         }
         if (context.mH("internalconfig") > 0) {
           int configCount = context.mH("internalconfig");
@@ -830,36 +830,36 @@ namespace SharePointDataProvider {
       
     }
     
-    public static void WriteSettingsLegacy(RequestContext context, uEc client) {
+    public static void WriteSettingsLegacy(RequestContext context, ConnectionWrapper client) {
       
       RequireInput("siteurl", context);
       
-      client.SetCatalog(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
+      client.SetCatalog(AppendSubsite(context.GetInputValue("siteurl"), context.GetInputValue(SubsiteSuffix)));
       
-      client.SetBatchSize((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
+      client.SetBatchSize((int) BooleanConverter.ToLong(GetSettingOrDefault("timeout", context, "60")));
       
-      client.SetSchema(context.mV("user"));
-      client.SetBaseUrl(context.mV("password"));
+      client.SetSchema(context.GetInputValue("user"));
+      client.SetBaseUrl(context.GetInputValue("password"));
 
-        string ssoDomain = context.mV("ssodomain");
-        if (!StringHelper.qu(ssoDomain)) {
+        string ssoDomain = context.GetInputValue("ssodomain");
+        if (!StringHelper.IsNullOrEmpty(ssoDomain)) {
           client.Translate("SSODomain=" + ssoDomain);
         }
 
-        int verbosity = StringHelper.qq(context.mV("verbosity"), 0);
+        int verbosity = StringHelper.ToInt(context.GetInputValue("verbosity"), 0);
         try {
           client.Translate("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
         }
 
-        string recordToFile = context.mV("recordtofile");
-        if (!StringHelper.qu(recordToFile)) {
+        string recordToFile = context.GetInputValue("recordtofile");
+        if (!StringHelper.IsNullOrEmpty(recordToFile)) {
           client.Translate("RecordToFile=\"" + recordToFile + "\"");
         }
         client.Translate("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
         client.Translate("SSLIncludeCertChain=True");
 
-          string authScheme = (!StringHelper.qu(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
+          string authScheme = (!StringHelper.IsNullOrEmpty(context.GetInputValue("authscheme"))) ? ((context.GetInputValue("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
             client.SetTimeout(0);
           } else
@@ -884,56 +884,56 @@ namespace SharePointDataProvider {
                       if (authScheme.Equals("forms")) {
             client.Translate("FormBasedAuth=True");
           }
-          bool useSystemSspi = StringHelper.qx(context.mV("usesystemsspi"), false);
+          bool useSystemSspi = StringHelper.ToBoolean(context.GetInputValue("usesystemsspi"), false);
           if (useSystemSspi) {
             client.Translate("UseSystemSSPI=" + useSystemSspi);
           }
 
-          bool useNtlmV2 = StringHelper.qx(context.mV("udssousentlmv2"), false);
+          bool useNtlmV2 = StringHelper.ToBoolean(context.GetInputValue("udssousentlmv2"), false);
           if (useNtlmV2) {
             client.Translate("UseNTLMV2=" + useNtlmV2);
           }
 
-          if (!StringHelper.qu(context.mV("accesstoken"))) {
-            client.Translate("Authorization=" + context.mV("accesstoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("accesstoken"))) {
+            client.Translate("Authorization=" + context.GetInputValue("accesstoken"));
           }
 
-          if (!StringHelper.qu(context.mV("kerberostoken"))) {
-            client.Translate("KerberosToken=" + context.mV("kerberostoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("kerberostoken"))) {
+            client.Translate("KerberosToken=" + context.GetInputValue("kerberostoken"));
           }
 
-          string kerberosSpn = context.mV("kerberosspn");
-          if (!StringHelper.qu(kerberosSpn)) {
+          string kerberosSpn = context.GetInputValue("kerberosspn");
+          if (!StringHelper.IsNullOrEmpty(kerberosSpn)) {
             client.Translate("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
-          string edition = context.mV("edition");
-          bool useSso = StringHelper.qx(context.mV("usesso"), false);
-          if (!StringHelper.qu(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
+          string edition = context.GetInputValue("edition");
+          bool useSso = StringHelper.ToBoolean(context.GetInputValue("usesso"), false);
+          if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Translate("SPOnlineSSO=true");
               client.Translate("FollowRedirects=1");
             }
             client.SetTimeout(7);
           }
-          string cookies = context.mV("cookies");
-          if (!StringHelper.qu(cookies)) {
+          string cookies = context.GetInputValue("cookies");
+          if (!StringHelper.IsNullOrEmpty(cookies)) {
             if (cookies.Equals("*")) {
-              cookies = GetCookies(context.mV("siteurl"));
+              cookies = GetCookies(context.GetInputValue("siteurl"));
             }
-            if (StringHelper.qM(edition, "sharepointonpremise") && useSso) {
+            if (StringHelper.EqualsIgnoreCase(edition, "sharepointonpremise") && useSso) {
               client.Translate("httpcookies=" + cookies);
             } else {
               client.Translate("SPOnlineSecurityCookies=" + cookies);
             }
           }
-        string firewallServer = context.mV("firewall_server");
-        if (!StringHelper.qu(firewallServer)) {
+        string firewallServer = context.GetInputValue("firewall_server");
+        if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.ResetState();
-          client.SetFilter(context.mV("firewall_server"));
-          client.SetOffset((int) BooleanConverter.t(context.mV("firewall_port")));
-          client.SetHeader(context.mV("firewall_user"));
-          client.SetSort(context.mV("firewall_password"));
+          client.SetFilter(context.GetInputValue("firewall_server"));
+          client.SetOffset((int) BooleanConverter.ToLong(context.GetInputValue("firewall_port")));
+          client.SetHeader(context.GetInputValue("firewall_user"));
+          client.SetSort(context.GetInputValue("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
           if (firewallType.Equals("TUNNEL")) {
             client.SetPageSize(1);
@@ -945,20 +945,20 @@ namespace SharePointDataProvider {
             client.SetPageSize(3);
           }
         }
-        string proxyServer = context.mV("proxy_server");
-        if (!StringHelper.qu(proxyServer)) {
+        string proxyServer = context.GetInputValue("proxy_server");
+        if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.ExecuteQuery();
-          client.SetName(context.mV("proxy_server"));
-          client.SetIndex((int) BooleanConverter.t(context.mV("proxy_port")));
-          client.SetAlias(context.mV("proxy_user"));
-          client.SetLabel(context.mV("proxy_password"));
+          client.SetName(context.GetInputValue("proxy_server"));
+          client.SetIndex((int) BooleanConverter.ToLong(context.GetInputValue("proxy_port")));
+          client.SetAlias(context.GetInputValue("proxy_user"));
+          client.SetLabel(context.GetInputValue("proxy_password"));
           client.SetCount(GetProxySslType(context));
-          if (!StringHelper.qu(context.mV("proxy_exceptions"))) {
-            client.Translate("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_exceptions"))) {
+            client.Translate("ProxyExceptionsList=" + context.GetInputValue("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
-          if (!StringHelper.qu(context.mV("proxy_authscheme"))) {
-            proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_authscheme"))) {
+            proxyAuthScheme = (context.GetInputValue("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
             client.SetMaxResults(0);
@@ -979,19 +979,19 @@ namespace SharePointDataProvider {
             client.SetMaxResults(5);
           }
         } else {
-          if (!StringHelper.qu(context.mV("proxy_auto"))) {
-            bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_auto"))) {
+            bool proxyAuto = StringHelper.ToBoolean(context.GetInputValue("proxy_auto"), false);
             client.SetIncludeNulls(proxyAuto);
           }
         }
 
-          if (!StringHelper.qu(context.mV("SSLClientCert"))) {
-            int certType = StringHelper.xd(context.mV("SSLClientCertType"));
-            string certStore = context.mV("SSLClientCert");
-            string certPassword = (!StringHelper.qu(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
-            string certSubject = (!StringHelper.qu(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCert"))) {
+            int certType = StringHelper.xd(context.GetInputValue("SSLClientCertType"));
+            string certStore = context.GetInputValue("SSLClientCert");
+            string certPassword = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertPassword"))) ? (context.GetInputValue("SSLClientCertPassword")) : "";
+            string certSubject = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertSubject"))) ? (context.GetInputValue("SSLClientCertSubject")) : "*";
             if (certType == -1) {
-              throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
+              throw new BatchException("The SSLClientCertType value '" + context.GetInputValue("SSLClientCertType") + "' is invalid.");
             }
             client.AddParameter(certType, certStore, certPassword, certSubject);
           }
@@ -1004,36 +1004,36 @@ namespace SharePointDataProvider {
       
     }
     
-    public static void WriteSettingsCompact(RequestContext context, uEr client) {
+    public static void WriteSettingsCompact(RequestContext context, DocumentClient client) {
       
       RequireInput("siteurl", context);
       
-      client.ox(AppendSubsite(context.mV("siteurl"), context.mV(SubsiteSuffix)));
+      client.ox(AppendSubsite(context.GetInputValue("siteurl"), context.GetInputValue(SubsiteSuffix)));
       
-      client.om((int) BooleanConverter.t(GetSettingOrDefault("timeout", context, "60")));
+      client.om((int) BooleanConverter.ToLong(GetSettingOrDefault("timeout", context, "60")));
       
-      client.oj(context.mV("user"));
-      client.n(context.mV("password"));
+      client.oj(context.GetInputValue("user"));
+      client.n(context.GetInputValue("password"));
 
-        string ssoDomain = context.mV("ssodomain");
-        if (!StringHelper.qu(ssoDomain)) {
+        string ssoDomain = context.GetInputValue("ssodomain");
+        if (!StringHelper.IsNullOrEmpty(ssoDomain)) {
           client.Yp("SSODomain=" + ssoDomain);
         }
 
-        int verbosity = StringHelper.qq(context.mV("verbosity"), 0);
+        int verbosity = StringHelper.ToInt(context.GetInputValue("verbosity"), 0);
         try {
           client.Yp("LogLevel=" + MapAuthSchemeIndex(verbosity));
         } catch (Exception) {
         }
 
-        string recordToFile = context.mV("recordtofile");
-        if (!StringHelper.qu(recordToFile)) {
+        string recordToFile = context.GetInputValue("recordtofile");
+        if (!StringHelper.IsNullOrEmpty(recordToFile)) {
           client.Yp("RecordToFile=\"" + recordToFile + "\"");
         }
         client.Yp("UserAgent=EvdeFen Data Provider Engine - www.evdefen.com - Accepts: gzip");
         client.Yp("SSLIncludeCertChain=True");
 
-          string authScheme = (!StringHelper.qu(context.mV("authscheme"))) ? ((context.mV("authscheme")).ToLower()) : "none";
+          string authScheme = (!StringHelper.IsNullOrEmpty(context.GetInputValue("authscheme"))) ? ((context.GetInputValue("authscheme")).ToLower()) : "none";
           if (authScheme.Equals("basic")) {
             client.a(0);
           } else
@@ -1058,56 +1058,56 @@ namespace SharePointDataProvider {
                       if (authScheme.Equals("forms")) {
             client.Yp("FormBasedAuth=True");
           }
-          bool useSystemSspi = StringHelper.qx(context.mV("usesystemsspi"), false);
+          bool useSystemSspi = StringHelper.ToBoolean(context.GetInputValue("usesystemsspi"), false);
           if (useSystemSspi) {
             client.Yp("UseSystemSSPI=" + useSystemSspi);
           }
 
-          bool useNtlmV2 = StringHelper.qx(context.mV("udssousentlmv2"), false);
+          bool useNtlmV2 = StringHelper.ToBoolean(context.GetInputValue("udssousentlmv2"), false);
           if (useNtlmV2) {
             client.Yp("UseNTLMV2=" + useNtlmV2);
           }
 
-          if (!StringHelper.qu(context.mV("accesstoken"))) {
-            client.Yp("Authorization=" + context.mV("accesstoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("accesstoken"))) {
+            client.Yp("Authorization=" + context.GetInputValue("accesstoken"));
           }
 
-          if (!StringHelper.qu(context.mV("kerberostoken"))) {
-            client.Yp("KerberosToken=" + context.mV("kerberostoken"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("kerberostoken"))) {
+            client.Yp("KerberosToken=" + context.GetInputValue("kerberostoken"));
           }
 
-          string kerberosSpn = context.mV("kerberosspn");
-          if (!StringHelper.qu(kerberosSpn)) {
+          string kerberosSpn = context.GetInputValue("kerberosspn");
+          if (!StringHelper.IsNullOrEmpty(kerberosSpn)) {
             client.Yp("KerberosSPN=\"" + kerberosSpn + "\"");
           }
 
-          string edition = context.mV("edition");
-          bool useSso = StringHelper.qx(context.mV("usesso"), false);
-          if (!StringHelper.qu(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
+          string edition = context.GetInputValue("edition");
+          bool useSso = StringHelper.ToBoolean(context.GetInputValue("usesso"), false);
+          if (!StringHelper.IsNullOrEmpty(edition) && (edition.Equals("sharepointonline") || edition.Equals("online"))) {
             if (useSso) {
               client.Yp("SPOnlineSSO=true");
               client.Yp("FollowRedirects=1");
             }
             client.a(7);
           }
-          string cookies = context.mV("cookies");
-          if (!StringHelper.qu(cookies)) {
+          string cookies = context.GetInputValue("cookies");
+          if (!StringHelper.IsNullOrEmpty(cookies)) {
             if (cookies.Equals("*")) {
-              cookies = GetCookies(context.mV("siteurl"));
+              cookies = GetCookies(context.GetInputValue("siteurl"));
             }
-            if (StringHelper.qM(edition, "sharepointonpremise") && useSso) {
+            if (StringHelper.EqualsIgnoreCase(edition, "sharepointonpremise") && useSso) {
               client.Yp("httpcookies=" + cookies);
             } else {
               client.Yp("SPOnlineSecurityCookies=" + cookies);
             }
           }
-        string firewallServer = context.mV("firewall_server");
-        if (!StringHelper.qu(firewallServer)) {
+        string firewallServer = context.GetInputValue("firewall_server");
+        if (!StringHelper.IsNullOrEmpty(firewallServer)) {
           client.Yi();
-          client.YW(context.mV("firewall_server"));
-          client.YC((int) BooleanConverter.t(context.mV("firewall_port")));
-          client.YQ(context.mV("firewall_user"));
-          client.Yj(context.mV("firewall_password"));
+          client.YW(context.GetInputValue("firewall_server"));
+          client.YC((int) BooleanConverter.ToLong(context.GetInputValue("firewall_port")));
+          client.YQ(context.GetInputValue("firewall_user"));
+          client.Yj(context.GetInputValue("firewall_password"));
           string firewallType = GetSettingOrDefault("firewall_type", context, "NONE").ToUpper();
           if (firewallType.Equals("TUNNEL")) {
             client.YA(1);
@@ -1119,20 +1119,20 @@ namespace SharePointDataProvider {
             client.YA(3);
           }
         }
-        string proxyServer = context.mV("proxy_server");
-        if (!StringHelper.qu(proxyServer)) {
+        string proxyServer = context.GetInputValue("proxy_server");
+        if (!StringHelper.IsNullOrEmpty(proxyServer)) {
           client.a();
-          client.oo(context.mV("proxy_server"));
-          client.oU((int) BooleanConverter.t(context.mV("proxy_port")));
-          client.Ym(context.mV("proxy_user"));
-          client.YN(context.mV("proxy_password"));
+          client.oo(context.GetInputValue("proxy_server"));
+          client.oU((int) BooleanConverter.ToLong(context.GetInputValue("proxy_port")));
+          client.Ym(context.GetInputValue("proxy_user"));
+          client.YN(context.GetInputValue("proxy_password"));
           client.Yf(GetProxySslType(context));
-          if (!StringHelper.qu(context.mV("proxy_exceptions"))) {
-            client.Yp("ProxyExceptionsList=" + context.mV("proxy_exceptions"));
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_exceptions"))) {
+            client.Yp("ProxyExceptionsList=" + context.GetInputValue("proxy_exceptions"));
           }
           string proxyAuthScheme = "basic";
-          if (!StringHelper.qu(context.mV("proxy_authscheme"))) {
-            proxyAuthScheme = (context.mV("proxy_authscheme")).ToLower();
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_authscheme"))) {
+            proxyAuthScheme = (context.GetInputValue("proxy_authscheme")).ToLower();
           }
           if (proxyAuthScheme.Equals("basic")) {
             client.z(0);
@@ -1153,19 +1153,19 @@ namespace SharePointDataProvider {
             client.z(5);
           }
         } else {
-          if (!StringHelper.qu(context.mV("proxy_auto"))) {
-            bool proxyAuto = StringHelper.qx(context.mV("proxy_auto"), false);
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("proxy_auto"))) {
+            bool proxyAuto = StringHelper.ToBoolean(context.GetInputValue("proxy_auto"), false);
             client.Yi(proxyAuto);
           }
         }
 
-          if (!StringHelper.qu(context.mV("SSLClientCert"))) {
-            int certType = StringHelper.xd(context.mV("SSLClientCertType"));
-            string certStore = context.mV("SSLClientCert");
-            string certPassword = (!StringHelper.qu(context.mV("SSLClientCertPassword"))) ? (context.mV("SSLClientCertPassword")) : "";
-            string certSubject = (!StringHelper.qu(context.mV("SSLClientCertSubject"))) ? (context.mV("SSLClientCertSubject")) : "*";
+          if (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCert"))) {
+            int certType = StringHelper.xd(context.GetInputValue("SSLClientCertType"));
+            string certStore = context.GetInputValue("SSLClientCert");
+            string certPassword = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertPassword"))) ? (context.GetInputValue("SSLClientCertPassword")) : "";
+            string certSubject = (!StringHelper.IsNullOrEmpty(context.GetInputValue("SSLClientCertSubject"))) ? (context.GetInputValue("SSLClientCertSubject")) : "*";
             if (certType == -1) {
-              throw new BatchException("The SSLClientCertType value '" + context.mV("SSLClientCertType") + "' is invalid.");
+              throw new BatchException("The SSLClientCertType value '" + context.GetInputValue("SSLClientCertType") + "' is invalid.");
             }
             client.xE(certType, certStore, certPassword, certSubject);
           }
@@ -1178,21 +1178,21 @@ namespace SharePointDataProvider {
       
     }
 
-    public static void LogConnectionDetails(RequestContext context, uEh client) {
+    public static void LogConnectionDetails(RequestContext context, StreamProxy client) {
       
       try {
-        string logFile = context.mV("logfile");
-        if (!StringHelper.qu(logFile)) {
-          string connectionId = context.mV("ConnectionId");
+        string logFile = context.GetInputValue("logfile");
+        if (!StringHelper.IsNullOrEmpty(logFile)) {
+          string connectionId = context.GetInputValue("ConnectionId");
           if (client.GetLevel() == AuthSchemeNegotiate) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
+            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
-          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.qu(client.Query("CurrentNTLMUser"))) {
-            TraceLogger2.j(logFile).w(3, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
+          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.IsNullOrEmpty(client.Query("CurrentNTLMUser"))) {
+            ConnectionLogFile.j(logFile).w(3, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
           }
           string record = client.Query("RecordToString");
-          if (!StringHelper.qu(record)) {
-            TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
+          if (!StringHelper.IsNullOrEmpty(record)) {
+            ConnectionLogFile.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
         }
       } catch (Exception) {
@@ -1200,21 +1200,21 @@ namespace SharePointDataProvider {
       
     }
     
-    public static void LogConnectionDetailsToBuffer(RequestContext context, uEi client) {
+    public static void LogConnectionDetailsToBuffer(RequestContext context, ConnectionProxy client) {
       
       try {
-        string logFile = context.mV("logfile");
-        if (!StringHelper.qu(logFile)) {
-          string connectionId = context.mV("ConnectionId");
+        string logFile = context.GetInputValue("logfile");
+        if (!StringHelper.IsNullOrEmpty(logFile)) {
+          string connectionId = context.GetInputValue("ConnectionId");
           if (client.GetLevel() == AuthSchemeNegotiate) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
+            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
-          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.qu(client.Query("CurrentNTLMUser"))) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
+          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.IsNullOrEmpty(client.Query("CurrentNTLMUser"))) {
+            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
           }
           string record = client.Query("RecordToString");
-          if (!StringHelper.qu(record)) {
-            TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
+          if (!StringHelper.IsNullOrEmpty(record)) {
+            ConnectionLogFile.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
         }
       } catch (Exception) {
@@ -1222,21 +1222,21 @@ namespace SharePointDataProvider {
       
     }
     
-    public static void LogConnectionDetailsBasic(RequestContext context, uEE client) {
+    public static void LogConnectionDetailsBasic(RequestContext context, SessionProxy client) {
       
       try {
-        string logFile = context.mV("logfile");
-        if (!StringHelper.qu(logFile)) {
-          string connectionId = context.mV("ConnectionId");
+        string logFile = context.GetInputValue("logfile");
+        if (!StringHelper.IsNullOrEmpty(logFile)) {
+          string connectionId = context.GetInputValue("ConnectionId");
           if (client.GetLevel() == AuthSchemeNegotiate) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
+            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
-          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.qu(client.Query("CurrentNTLMUser"))) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
+          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.IsNullOrEmpty(client.Query("CurrentNTLMUser"))) {
+            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
           }
           string record = client.Query("RecordToString");
-          if (!StringHelper.qu(record)) {
-            TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
+          if (!StringHelper.IsNullOrEmpty(record)) {
+            ConnectionLogFile.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
         }
       } catch (Exception) {
@@ -1244,21 +1244,21 @@ namespace SharePointDataProvider {
       
     }
 
-    public static void LogConnectionDetailsManaged(RequestContext context, uEm client) {
+    public static void LogConnectionDetailsManaged(RequestContext context, ChannelProxy client) {
       
       try {
-        string logFile = context.mV("logfile");
-        if (!StringHelper.qu(logFile)) {
-          string connectionId = context.mV("ConnectionId");
+        string logFile = context.GetInputValue("logfile");
+        if (!StringHelper.IsNullOrEmpty(logFile)) {
+          string connectionId = context.GetInputValue("ConnectionId");
           if (client.GetLevel() == AuthSchemeNegotiate) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
+            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Query("KerberosLog"));
           }
-          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.qu(client.Query("CurrentNTLMUser"))) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
+          if ((client.GetLevel() == AuthSchemeNtlm || client.GetLevel() == AuthSchemeNegotiate) && !StringHelper.IsNullOrEmpty(client.Query("CurrentNTLMUser"))) {
+            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Query("CurrentNTLMUser"));
           }
           string record = client.Query("RecordToString");
-          if (!StringHelper.qu(record)) {
-            TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
+          if (!StringHelper.IsNullOrEmpty(record)) {
+            ConnectionLogFile.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
         }
       } catch (Exception) {
@@ -1266,21 +1266,21 @@ namespace SharePointDataProvider {
       
     }
     
-    public static void LogConnectionDetailsCompact(RequestContext context, uEr client) {
+    public static void LogConnectionDetailsCompact(RequestContext context, DocumentClient client) {
       
       try {
-        string logFile = context.mV("logfile");
-        if (!StringHelper.qu(logFile)) {
-          string connectionId = context.mV("ConnectionId");
+        string logFile = context.GetInputValue("logfile");
+        if (!StringHelper.IsNullOrEmpty(logFile)) {
+          string connectionId = context.GetInputValue("ConnectionId");
           if (client.U() == AuthSchemeNegotiate) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Yp("KerberosLog"));
+            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Yp("KerberosLog"));
           }
-          if ((client.U() == AuthSchemeNtlm || client.U() == AuthSchemeNegotiate) && !StringHelper.qu(client.Yp("CurrentNTLMUser"))) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Yp("CurrentNTLMUser"));
+          if ((client.U() == AuthSchemeNtlm || client.U() == AuthSchemeNegotiate) && !StringHelper.IsNullOrEmpty(client.Yp("CurrentNTLMUser"))) {
+            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Yp("CurrentNTLMUser"));
           }
           string record = client.Yp("RecordToString");
-          if (!StringHelper.qu(record)) {
-            TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
+          if (!StringHelper.IsNullOrEmpty(record)) {
+            ConnectionLogFile.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
         }
       } catch (Exception) {
@@ -1290,30 +1290,30 @@ namespace SharePointDataProvider {
     
     public static void LogError(RequestContext context, Exception exception) {
       try {
-        string logFile = context.mV("logfile");
-        if (!StringHelper.qu(logFile)) {
-          string connectionId = context.mV("ConnectionId");
-          TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nError returned:" + exception.Message);
+        string logFile = context.GetInputValue("logfile");
+        if (!StringHelper.IsNullOrEmpty(logFile)) {
+          string connectionId = context.GetInputValue("ConnectionId");
+          ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nError returned:" + exception.Message);
         }
       } catch (Exception) {
       }
     }
 
-    public static void LogConnectionDetailsLegacy(RequestContext context, uEc client) {
+    public static void LogConnectionDetailsLegacy(RequestContext context, ConnectionWrapper client) {
       
       try {
-        string logFile = context.mV("logfile");
-        if (!StringHelper.qu(logFile)) {
-          string connectionId = context.mV("ConnectionId");
+        string logFile = context.GetInputValue("logfile");
+        if (!StringHelper.IsNullOrEmpty(logFile)) {
+          string connectionId = context.GetInputValue("ConnectionId");
           if (client.GetStatus() == AuthSchemeNegotiate) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Translate("KerberosLog"));
+            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "\r\nKerberosLog:" + client.Translate("KerberosLog"));
           }
-          if ((client.GetStatus() == AuthSchemeNtlm || client.GetStatus() == AuthSchemeNegotiate) && !StringHelper.qu(client.Translate("CurrentNTLMUser"))) {
-            TraceLogger2.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Translate("CurrentNTLMUser"));
+          if ((client.GetStatus() == AuthSchemeNtlm || client.GetStatus() == AuthSchemeNegotiate) && !StringHelper.IsNullOrEmpty(client.Translate("CurrentNTLMUser"))) {
+            ConnectionLogFile.j(logFile).N(3, "[Connection: {0}]\t{1}", connectionId, "NTLM Current User:" + client.Translate("CurrentNTLMUser"));
           }
           string record = client.Translate("RecordToString");
-          if (!StringHelper.qu(record)) {
-            TraceLogger2.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
+          if (!StringHelper.IsNullOrEmpty(record)) {
+            ConnectionLogFile.j(logFile).N(2, "[Connection: {0}]\t{1}", connectionId, StringHelper.wC(record + "\r\n"));
           }
         }
       } catch (Exception) {
@@ -1321,32 +1321,32 @@ namespace SharePointDataProvider {
       
     }
 
-    public static void LogFailureWithDetails(RequestContext context, uEh client, Exception exception) {
+    public static void LogFailureWithDetails(RequestContext context, StreamProxy client, Exception exception) {
       LogConnectionDetails(context, client);
       LogError(context, exception);
     }
 
-    public static void LogFailureBuffered(RequestContext context, uEi client, Exception exception) {
+    public static void LogFailureBuffered(RequestContext context, ConnectionProxy client, Exception exception) {
       LogConnectionDetailsToBuffer(context, client);
       LogError(context, exception);
     }
 
-    public static void LogFailureBasic(RequestContext context, uEE client, Exception exception) {
+    public static void LogFailureBasic(RequestContext context, SessionProxy client, Exception exception) {
       LogConnectionDetailsBasic(context, client);
       LogError(context, exception);
     }
 
-    public static void LogFailureManaged(RequestContext context, uEm client, Exception exception) {
+    public static void LogFailureManaged(RequestContext context, ChannelProxy client, Exception exception) {
       LogConnectionDetailsManaged(context, client);
       LogError(context, exception);
     }
 
-    public static void LogFailureLegacy(RequestContext context, uEc client, Exception exception) {
+    public static void LogFailureLegacy(RequestContext context, ConnectionWrapper client, Exception exception) {
       LogConnectionDetailsLegacy(context, client);
       LogError(context, exception);
     }
 
-    public static void LogFailureCompact(RequestContext context, uEr client, Exception exception) {
+    public static void LogFailureCompact(RequestContext context, DocumentClient client, Exception exception) {
       LogConnectionDetailsCompact(context, client);
       LogError(context, exception);
     }
@@ -1358,12 +1358,12 @@ namespace SharePointDataProvider {
     /// Inserts date separators into a compact date value and formats it in the US date-time format.
     /// </summary>
     public static string NormalizeCompactDate(string value) {
-      if (StringHelper.qu(value)) {
+      if (StringHelper.IsNullOrEmpty(value)) {
         return value;
       }
 
       if (value.IndexOf("-") < 0 && value.Length > 8) {
-        value = StringSlicer.p(value, 0, 4) + "-" + StringSlicer.p(value, 4, 6) + "-" + StringSlicer.p(value, 6, 8) + StringSlicer.u(value, 8);
+        value = StringSlicer.SubstringBetween(value, 0, 4) + "-" + StringSlicer.SubstringBetween(value, 4, 6) + "-" + StringSlicer.SubstringBetween(value, 6, 8) + StringSlicer.SubstringFrom(value, 8);
       }
 			
 			try {
@@ -1462,7 +1462,7 @@ namespace SharePointDataProvider {
 		/// <param name="templateId">The list ID to match.</param>
     /// <returns>Built-in list name, or <code>null</code> if the list is not built-in.</returns>
     public static string FindListTemplateName(string templateId) {
-      if (StringHelper.qu(templateId)) {
+      if (StringHelper.IsNullOrEmpty(templateId)) {
         return templateId;
       }
 
@@ -1500,7 +1500,7 @@ namespace SharePointDataProvider {
     public static SiteLocation CreateSiteLocation(string siteUrl, string subUrl, string fileUrl) {
       SiteLocation location = new SiteLocation(siteUrl, subUrl, fileUrl);
 
-      if (StringHelper.qu(fileUrl)) {
+      if (StringHelper.IsNullOrEmpty(fileUrl)) {
         return location;
       }
 
@@ -1511,8 +1511,8 @@ namespace SharePointDataProvider {
           strippedUrl = StringHelper.nq(fileUrl);
           upperUrl = strippedUrl.ToUpper();
           location = new SiteLocation();
-          location.y = StringSlicer.u(strippedUrl, (upperUrl.IndexOf(subUrl.ToUpper()) + subUrl.Length) + 1);
-          location.w = StringSlicer.p(strippedUrl, 0, upperUrl.IndexOf(subUrl.ToUpper()));
+          location.y = StringSlicer.SubstringFrom(strippedUrl, (upperUrl.IndexOf(subUrl.ToUpper()) + subUrl.Length) + 1);
+          location.w = StringSlicer.SubstringBetween(strippedUrl, 0, upperUrl.IndexOf(subUrl.ToUpper()));
           location.u = subUrl;
       } else {
         if (subUrl.Contains("/")) {
@@ -1550,17 +1550,17 @@ namespace SharePointDataProvider {
     
     public static string FormatFieldValue(string value, string fieldType) {
       string result = value;
-      if (!StringHelper.qu(result)) {
+      if (!StringHelper.IsNullOrEmpty(result)) {
         result = StringHelper.ns(result);
       } else {
         result = "";
       }
-      int num = StringHelper.qq(fieldType, 16);
-      if (num == 6 && !StringHelper.qu(result)) {
+      int num = StringHelper.ToInt(fieldType, 16);
+      if (num == 6 && !StringHelper.IsNullOrEmpty(result)) {
         result = DecodeValue(result);
       } else
           if (num == 3) {
-        result = (StringHelper.qx(result, false) ? "1" : "0");
+        result = (StringHelper.ToBoolean(result, false) ? "1" : "0");
       }
       return result;
     }
@@ -1574,13 +1574,13 @@ namespace SharePointDataProvider {
     /// <exception cref="System.Exception">A web exception with platform stack trace</exception>
     public static void ThrowMappedException(RequestContext context, System.Exception exception) {
 
-      string str = StringHelper.qR(StringHelper.wv(exception));
-      if (StringHelper.qu(str) || str.Contains("0x82000006") || str.Contains("0x80070002") || str.Contains("0x80131600")) {
+      string str = StringHelper.TrimOrEmpty(StringHelper.GetMessage(exception));
+      if (StringHelper.IsNullOrEmpty(str) || str.Contains("0x82000006") || str.Contains("0x80070002") || str.Contains("0x80131600")) {
         return;
       }
-      string platformErrors = StringHelper.qR(context.mV("PlatformErrors"));
+      string platformErrors = StringHelper.TrimOrEmpty(context.GetInputValue("PlatformErrors"));
       string[] errorCodes = null;
-      if (!StringHelper.qu(platformErrors)) {
+      if (!StringHelper.IsNullOrEmpty(platformErrors)) {
         errorCodes = StringHelper.nd(platformErrors, true);
       }
       System.Exception t = null;
@@ -1604,7 +1604,7 @@ namespace SharePointDataProvider {
     /// </summary>
     /// <param name="url">The URL string to use for retrieving cookies.</param>
     private static string GetCookies(string url) {
-      if (StringHelper.qu(url)) {
+      if (StringHelper.IsNullOrEmpty(url)) {
         return "";
       } else {
         return PathResolver.Q(url);
@@ -1617,7 +1617,7 @@ namespace SharePointDataProvider {
     /// <param name="url">The original URL value to append to.</param>
     /// <param name="subsite">The sub site URL to append.</param>
     private static string AppendSubsite(string url, string subsite) {
-      if (!StringHelper.qu(subsite)) {
+      if (!StringHelper.IsNullOrEmpty(subsite)) {
       	url += (url.EndsWith("/")) ? subsite : "/" + subsite;
       }
       return url;
@@ -1629,16 +1629,16 @@ namespace SharePointDataProvider {
     /// <param name="context">The information object.</param>
     private static int GetProxySslType(RequestContext context) {
       string text = context.aJ("proxy_ssltype", 0);
-      if (StringHelper.qM(text, "auto")) {
+      if (StringHelper.EqualsIgnoreCase(text, "auto")) {
         return 0;
       } else {
-        if (StringHelper.qM(text, "always")) {
+        if (StringHelper.EqualsIgnoreCase(text, "always")) {
           return 1;
         } else {
-          if (StringHelper.qM(text, "never")) {
+          if (StringHelper.EqualsIgnoreCase(text, "never")) {
             return 2;
           } else {
-            if (StringHelper.qM(text, "tunnel")) {
+            if (StringHelper.EqualsIgnoreCase(text, "tunnel")) {
               return 3;
             }
           }
@@ -1654,19 +1654,19 @@ namespace SharePointDataProvider {
     /// </summary>
     /// <param name="tmpType">The field type.</param>
     public static string MapFieldType(string tmpType) {
-      if (StringHelper.qM("string", tmpType) || StringHelper.qM("varchar", tmpType)) {
+      if (StringHelper.EqualsIgnoreCase("string", tmpType) || StringHelper.EqualsIgnoreCase("varchar", tmpType)) {
         return "Text";
       }
       
-      if (StringHelper.qM("decimal", tmpType) || StringHelper.qM("double", tmpType) || StringHelper.qM("float", tmpType)) {
+      if (StringHelper.EqualsIgnoreCase("decimal", tmpType) || StringHelper.EqualsIgnoreCase("double", tmpType) || StringHelper.EqualsIgnoreCase("float", tmpType)) {
         return "Number";
       }
       
-      if (StringHelper.qM("datetime", tmpType)) {
+      if (StringHelper.EqualsIgnoreCase("datetime", tmpType)) {
         return "DateTime";
       }
       
-      if (StringHelper.qM("url", tmpType)) {
+      if (StringHelper.EqualsIgnoreCase("url", tmpType)) {
         return "URL";
       }
       
@@ -1678,35 +1678,35 @@ namespace SharePointDataProvider {
     /// </summary>
     /// <param name="value">The string to convert</param>
     public static string CapitalizeFirst(string value) {
-      if (StringHelper.qu(value)) {
+      if (StringHelper.IsNullOrEmpty(value)) {
         return value;
       }
       
-      string text = StringHelper.qf(StringSlicer.p(value, 0, 1));
+      string text = StringHelper.ToUpper(StringSlicer.SubstringBetween(value, 0, 1));
       
       string text2 = "";
       if (value.Length > 1) {
-        text2 = StringHelper.qR(StringSlicer.u(value, 1));
+        text2 = StringHelper.TrimOrEmpty(StringSlicer.SubstringFrom(value, 1));
       }
 
       return text + text2;
     }
 
     public static void RequireInput(string name, RequestContext context) {
-      if (StringHelper.qu(context.mV(name))) {
-        throw ExceptionFactory.R("SharePointException", "The input, '{0}' must be specified.", name);
+      if (StringHelper.IsNullOrEmpty(context.GetInputValue(name))) {
+        throw ExceptionFactory.Create("SharePointException", "The input, '{0}' must be specified.", name);
       }
     }
     
     public static void RequireIntInput(string name, RequestContext context) {
       if (context.mH(name) == 0) {
-        throw ExceptionFactory.R("SharePointException", "The input, '{0}' must be specified.", name);
+        throw ExceptionFactory.Create("SharePointException", "The input, '{0}' must be specified.", name);
       }
     }
     
     public static string GetSettingOrDefault(string name, RequestContext context, string defaultValue) {
-      string text = context.mV(name);
-      if (StringHelper.qu(text)) {
+      string text = context.GetInputValue(name);
+      if (StringHelper.IsNullOrEmpty(text)) {
         text = defaultValue;
       }
       return text;

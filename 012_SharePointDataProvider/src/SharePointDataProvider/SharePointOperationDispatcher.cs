@@ -193,10 +193,10 @@ namespace SharePointDataProvider
         {
             // Set results to empty
             base.Initialize(requestData);
-            string dispatcherOp = requestData.mV("operationname");
+            string dispatcherOp = requestData.GetInputValue("operationname");
             // A permissions request that carries an item id reads that item's role assignments and
             // skips all library and list resolution below.
-            if ("spsListPermissions".Equals(dispatcherOp) && !StringHelper.qu(requestParams.mY("itemid")))
+            if ("spsListPermissions".Equals(dispatcherOp) && !StringHelper.IsNullOrEmpty(requestParams.GetValue("itemid")))
             {
                 pendingBatch.Clear();
                 ((DefinitionRegistrar)requestData).Go(new RoleAssignmentReader(), requestParams, this);
@@ -204,36 +204,36 @@ namespace SharePointDataProvider
                 return;
             }
 
-            string tableName = requestData.mV("library") == null ? "" : requestData.mV("library");
+            string tableName = requestData.GetInputValue("library") == null ? "" : requestData.GetInputValue("library");
             string folderName = "";
             // Splits "library/folder" only when the slash is neither first nor last, so "Docs/Sub"
             // gives table "Docs" and folder "Sub", while "/Docs" and "Docs/" stay unsplit.
             if (tableName.IndexOf("/") > 0 && tableName.IndexOf("/") < tableName.Length - 1)
             {
-                folderName = StringSlicer.u(tableName, tableName.IndexOf("/") + 1);
-                tableName = StringSlicer.p(tableName, 0, tableName.IndexOf("/"));
+                folderName = StringSlicer.SubstringFrom(tableName, tableName.IndexOf("/") + 1);
+                tableName = StringSlicer.SubstringBetween(tableName, 0, tableName.IndexOf("/"));
             }
 
-            if (!StringHelper.qu(tableName))
+            if (!StringHelper.IsNullOrEmpty(tableName))
             {
                 try
                 {
                     // Find the internal names of the tables
                     // so that these can be used in the URI.
-                    ISchemaRecord tablesInfo = new ISchemaRecord(base.connection.GetTables(null, null, null));
+                    TableInfoLookup tablesInfo = new TableInfoLookup(base.connection.GetTables(null, null, null));
                     // The lookup key is lower-cased but the attribute reads use tableName as
                     // given.
-                    if (tablesInfo.s(tableName.ToLower()) && "DocumentLibrary".Equals(tablesInfo.GJ(tableName, "basetemplate")) && !StringHelper.qu(tablesInfo.GJ(tableName, "defaultviewurl")))
+                    if (tablesInfo.ContainsTable(tableName.ToLower()) && "DocumentLibrary".Equals(tablesInfo.GetExtraInfo(tableName, "basetemplate")) && !StringHelper.IsNullOrEmpty(tablesInfo.GetExtraInfo(tableName, "defaultviewurl")))
                     {
-                        String defaultViewUrl = tablesInfo.GJ(tableName, "defaultviewurl");
+                        String defaultViewUrl = tablesInfo.GetExtraInfo(tableName, "defaultviewurl");
                         if (defaultViewUrl.IndexOf("/Forms/") > 0)
                         {
                             // The library's own path is taken from its default view url, so
                             // "/sites/a/Shared Documents/Forms/AllItems.aspx" becomes "Shared
                             // Documents" once the last segment is kept.
-                            tableName = StringSlicer.p(defaultViewUrl, 1, defaultViewUrl.IndexOf("/Forms"));
+                            tableName = StringSlicer.SubstringBetween(defaultViewUrl, 1, defaultViewUrl.IndexOf("/Forms"));
                             if (tableName.IndexOf("/") > -1 && !tableName.EndsWith("/"))
-                                tableName = StringSlicer.u(tableName, tableName.LastIndexOf("/") + 1);
+                                tableName = StringSlicer.SubstringFrom(tableName, tableName.LastIndexOf("/") + 1);
                             if (folderName.Length > 0)
                             {
                                 tableName = tableName + "/" + folderName;
@@ -241,46 +241,46 @@ namespace SharePointDataProvider
                             // The library parameter is rewritten only for document libraries with
                             // a "/Forms/" view url, and the folder split off earlier is added back
                             // on.
-                            requestParams.HU("library", tableName);
+                            requestParams.SetValue("library", tableName);
                         }
                     }
                 }
                 catch (System.Exception exp)
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(exp));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(exp));
                 }
             }
 
-            String tableNameToQuery = requestParams.mY("list");
-            if (!StringHelper.qu(tableNameToQuery))
+            String tableNameToQuery = requestParams.GetValue("list");
+            if (!StringHelper.IsNullOrEmpty(tableNameToQuery))
             {
                 // The display name is kept under "table" before "list" is replaced by the internal
                 // name.
-                requestParams.HU("table", tableNameToQuery);
+                requestParams.SetValue("table", tableNameToQuery);
                 try
                 {
                     // Find the internal names of the tables
                     // so that these can be used in the URI.
-                    ISchemaRecord tablesInfo = new ISchemaRecord(base.connection.GetTables(null, null, null));
-                    if (tablesInfo.s(tableNameToQuery.ToLower())) { requestParams.HU("list", tablesInfo.GJ(tableNameToQuery.ToLower(), "internaltablename")); requestParams.HU("ListDisplayName", tableNameToQuery); }
+                    TableInfoLookup tablesInfo = new TableInfoLookup(base.connection.GetTables(null, null, null));
+                    if (tablesInfo.ContainsTable(tableNameToQuery.ToLower())) { requestParams.SetValue("list", tablesInfo.GetExtraInfo(tableNameToQuery.ToLower(), "internaltablename")); requestParams.SetValue("ListDisplayName", tableNameToQuery); }
                 }
                 catch (System.Exception exp)
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(exp));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(exp));
                 }
             }
             if (IsBatchOperation())
             {
                 String tn = queryParser.GetStatement().GetTableName();
                 // Insert, update and delete statements fed by a sub-select are rejected.
-                throw ExceptionFactory.R("SharePoint Exception", ExceptionFactory.h("The batch operation is not supported for the '{0}' table.", tn));
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionFactory.FormatMessage("The batch operation is not supported for the '{0}' table.", tn));
             }
-            if (StringHelper.qu(requestData.mV("operationname"))) { throw ExceptionFactory.R("SharePointException", "The input, '{0}' must be specified.", "operationname"); }
+            if (StringHelper.IsNullOrEmpty(requestData.GetInputValue("operationname"))) { throw ExceptionFactory.Create("SharePointException", "The input, '{0}' must be specified.", "operationname"); }
 
             // The caller's "rows@next" marker is passed on as "nextpage" so the operation can
             // resume from it.
-            requestParams.HU("nextpage", requestParams.mY("rows@next"));
-            AddColumnValues(requestParams.mY("list"), requestParams);
+            requestParams.SetValue("nextpage", requestParams.GetValue("rows@next"));
+            AddColumnValues(requestParams.GetValue("list"), requestParams);
 
             // Rows left from earlier calls are cleared before the operation adds its own rows
             // through OnResultReceived.
@@ -308,7 +308,7 @@ namespace SharePointDataProvider
                 ResultRow item = ((ResultWrapper)serviceContext.mr()).w();
                 item.C(record.A());
 
-                if (!StringHelper.qu(record.s("nextpage")))
+                if (!StringHelper.IsNullOrEmpty(record.s("nextpage")))
                 {
                     string[] nextpage = StringHelper.nw(record.s("nextpage"), "\n");
                     // A two-line marker holds a limit on its second line. When that limit equals
@@ -320,13 +320,13 @@ namespace SharePointDataProvider
                         bool previous = pageLimit == limit;
                         if (previous)
                         {
-                            serviceContext.mV();
+                            serviceContext.PushOutput();
                             break;
                         }
                     }
                 }
-                serviceContext.ab("rows@next", record.s("nextpage"));
-                serviceContext.mV();
+                serviceContext.SetOutputValue("rows@next", record.s("nextpage"));
+                serviceContext.PushOutput();
             }
         }
 
@@ -366,7 +366,7 @@ namespace SharePointDataProvider
         {
             if (queryParser != null && (queryParser.GetInsert() != null || queryParser.GetUpdate() != null))
             {
-                string nullColumnList = fieldValues.d(queryParser.GetStatement()).ToLower();
+                string nullColumnList = fieldValues.GetNullColumnNames(queryParser.GetStatement()).ToLower();
                 RowList<string> nullColumns = StringHelper.wT(StringSlicer.O(nullColumnList, ","));
 
                 ColumnInfo[] columns = CacheWriter.O(base.connection, null, null, listName);
@@ -380,17 +380,17 @@ namespace SharePointDataProvider
                         continue;
                     }
                     String columnValue = CacheWriter.gc(statementColumns, columnName);
-                    string internalName = StringHelper.qu(column.GetExtraInfo("internalcolumnname")) ? columnName : column.GetExtraInfo("internalcolumnname");
+                    string internalName = StringHelper.IsNullOrEmpty(column.GetExtraInfo("internalcolumnname")) ? columnName : column.GetExtraInfo("internalcolumnname");
 
                     // Columns listed as null are sent as empty strings, even when the statement
                     // also gives them a value.
                     if (nullColumns.IndexOf(columnName.ToLower()) != -1)
                     {
-                        parameters.HU(internalName, "");
+                        parameters.SetValue(internalName, "");
                     }
                     else if (columnValue != null)
                     {
-                        parameters.HU(internalName, columnValue);
+                        parameters.SetValue(internalName, columnValue);
                         continue;
                     }
                 }

@@ -41,9 +41,9 @@ namespace SharePointDataProvider
 			FunctionRegistry.g(new SubstringOfDefinition("SUBSTRINGOF", 3, 2, 2, false));
 		}
 		private static bool isRestFlow(IDataConnection conn){
-			bool rest = StringHelper.qM("REST", conn.GetConnectionProperty("schema"));
+			bool rest = StringHelper.EqualsIgnoreCase("REST", conn.GetConnectionProperty("schema"));
 			string edition = conn.GetConnectionProperty("SharepointEdition").Replace(" ","");
-			if(rest && StringHelper.qM(edition, "SharepointOnline") && !SharePointAuthHelper.UsesFederatedAuth(conn)){
+			if(rest && StringHelper.EqualsIgnoreCase(edition, "SharepointOnline") && !SharePointAuthHelper.UsesFederatedAuth(conn)){
 				return true;
 			}else{
 				return false;
@@ -82,9 +82,9 @@ namespace SharePointDataProvider
 			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.LISTTABLES", typeof(ListTableLoader));
 			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.LISTCOLUMNS", typeof(TableMetadataBuilder));
 			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTESEARCH", typeof(SelectQueryHandler));
-			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTEINSERT", typeof(OAuthHandler));
-			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTEUPDATE", typeof(BatchUpdateHandler));
-			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTEDELETE", typeof(ApiUrlHandler));
+			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTEINSERT", typeof(RestInsertHandler));
+			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTEUPDATE", typeof(RestUpdateHandler));
+			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.EXECUTEDELETE", typeof(RestDeleteHandler));
 			OperationTypes.N("MELMETRO.SHAREPOINTRESTADOOPS.GETADMINOAUTHAUTHORIZATIONURL", typeof(AdminAuthHandler));
 
 			SqlParser.RegisterDialectProcessor(new SharePointDialectProcessor());

@@ -9,16 +9,16 @@ namespace SharePointDataProvider
 
 		public void Execute(RequestContext requestObject)
 		{
-			this.d(requestObject);
+			this.PrepareRequest(requestObject);
 			
-			AuthSettingsProvider.ConfigureConnection((IDataConnection)ddt, requestObject, ddm);
-			bool isOnPremise = StringHelper.qM(ddm.mY("edition"), @"sharepointonpremise");
-			ddm.HU("url", ddn + "_api/" + ( isOnPremise ? "web/" : ""));
+			AuthSettingsProvider.ConfigureConnection((IDataConnection)siteConnection, requestObject, requestSettings);
+			bool isOnPremise = StringHelper.EqualsIgnoreCase(requestSettings.GetValue("edition"), @"sharepointonpremise");
+			requestSettings.SetValue("url", siteUrl + "_api/" + ( isOnPremise ? "web/" : ""));
 			
 			try {
 				this.u(requestObject);
 			} catch (ConnectorException e) {
-				if (!isOnPremise || !StringHelper.wv(e).Contains("Unrecognized response from the server")) {
+				if (!isOnPremise || !StringHelper.GetMessage(e).Contains("Unrecognized response from the server")) {
 					
 					// Rethrow, unless connecting to an on-premise edition.
 					throw e;

@@ -40,9 +40,9 @@ namespace SharePointDataProvider
         {
             XmlNode result = FirstElement(response, Method + "Result");
             XmlNode code = FirstElement(response, "ErrorCode");
-            bool failed = (result != null && StringHelper.qM(result.InnerText, "false")) || (code != null && code.InnerText != "0x00000000");
-            context.ab("result", failed ? "false" : "true");
-            context.mV();
+            bool failed = (result != null && StringHelper.EqualsIgnoreCase(result.InnerText, "false")) || (code != null && code.InnerText != "0x00000000");
+            context.SetOutputValue("result", failed ? "false" : "true");
+            context.PushOutput();
         }
 
         public virtual void Execute(RequestContext requestContext)
@@ -55,7 +55,7 @@ namespace SharePointDataProvider
         /// <summary>The value of the input, or null.</summary>
         protected string In(string name)
         {
-            return input.mY(name);
+            return input.GetValue(name);
         }
 
         /// <summary>The value of the first input of the names that is set, or "".</summary>
@@ -63,8 +63,8 @@ namespace SharePointDataProvider
         {
             foreach (string name in names)
             {
-                string value = input.mY(name);
-                if (!StringHelper.qu(value))
+                string value = input.GetValue(name);
+                if (!StringHelper.IsNullOrEmpty(value))
                 {
                     return value;
                 }
@@ -76,9 +76,9 @@ namespace SharePointDataProvider
         protected string SiteUrl()
         {
             string site = In("siteurl", "url");
-            if (StringHelper.qu(site))
+            if (StringHelper.IsNullOrEmpty(site))
             {
-                ConnectionInfo connection = context.mb("connection") as ConnectionInfo;
+                ConnectionInfo connection = context.GetNamedObject("connection") as ConnectionInfo;
                 site = connection == null ? "" : connection.GetSiteUrl();
             }
             return site.EndsWith("/") ? site : site + "/";
@@ -125,7 +125,7 @@ namespace SharePointDataProvider
             request.O("text/xml; charset=utf-8");
             request.GetHeaders()["SOAPAction"] = MethodNamespace + Method;
             string user = In("user");
-            if (!StringHelper.qu(user))
+            if (!StringHelper.IsNullOrEmpty(user))
             {
                 request.y("Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + In("password"))));
             }
@@ -171,9 +171,9 @@ namespace SharePointDataProvider
                 foreach (XmlAttribute attribute in node.Attributes)
                 {
                     string name = attribute.LocalName.StartsWith("ows_") ? attribute.LocalName.Substring(4) : attribute.LocalName;
-                    context.ab(name, attribute.Value);
+                    context.SetOutputValue(name, attribute.Value);
                 }
-                context.mV();
+                context.PushOutput();
             }
         }
     }

@@ -18,14 +18,14 @@ namespace SharePointDataProvider
             // parameters. preauthenticate is set last.
             requestParams = context.mH();
             ExceptionHelper.ql(context.mx(), requestParams, false);
-            this.connection = (ConnectionInfo)context.mb("connection");
-            queryParser = (EvdeFen.Sql.SqlParser)context.mb("query");
+            this.connection = (ConnectionInfo)context.GetNamedObject("connection");
+            queryParser = (EvdeFen.Sql.SqlParser)context.GetNamedObject("query");
             queryParameters =
-(EvdeFen.Sql.QueryParameterCollection)context.mb("parameters");
+(EvdeFen.Sql.QueryParameterCollection)context.GetNamedObject("parameters");
             this.fieldValues = new CamlQueryBuilder();
             SharePointAuthHelper.ApplyConnectionProperties(context, requestParams, this.connection);
             AddCriteriaParameters(queryParser, requestParams);
-            requestParams.HU("preauthenticate", "true");
+            requestParams.SetValue("preauthenticate", "true");
         }
         /// <summary>
         /// Returns false when the statement is not a batch (no SELECT from a temporary table), so
@@ -43,34 +43,34 @@ namespace SharePointDataProvider
                 // continueonerror is copied from the sink's parameters only when non-empty. This
                 // casts the sink to the concrete command class for each mode, so the sink passed
                 // in must match the operation name.
-                if (!ExceptionHelper.qu(((UpdateCommand)sink).requestParams.mY("continueonerror")))
+                if (!ExceptionHelper.IsNullOrEmpty(((UpdateCommand)sink).requestParams.GetValue("continueonerror")))
                 {
-                    requestParams.HU("continueonerror", ((UpdateCommand)sink).requestParams.mY("continueonerror"));
+                    requestParams.SetValue("continueonerror", ((UpdateCommand)sink).requestParams.GetValue("continueonerror"));
                 }
                 select = queryParser.GetUpdate().GetSelect();
             }
             else if (operationName.Equals("spsDelete"))
             {
                 mode = "delete";
-                if (!ExceptionHelper.qu(((DeleteItemsOperation)sink).requestParams.mY("continueonerror")))
+                if (!ExceptionHelper.IsNullOrEmpty(((DeleteItemsOperation)sink).requestParams.GetValue("continueonerror")))
                 {
-                    requestParams.HU("continueonerror", ((DeleteItemsOperation)sink).requestParams.mY("continueonerror"));
+                    requestParams.SetValue("continueonerror", ((DeleteItemsOperation)sink).requestParams.GetValue("continueonerror"));
                 }
                 select = queryParser.GetDelete().GetSelect();
             }
             else if (operationName.Equals("spsInsert"))
             {
                 mode = "insert";
-                if (!ExceptionHelper.qu(((InsertListItemOperation)sink).requestParams.mY("continueonerror")))
+                if (!ExceptionHelper.IsNullOrEmpty(((InsertListItemOperation)sink).requestParams.GetValue("continueonerror")))
                 {
-                    requestParams.HU("continueonerror", ((InsertListItemOperation)sink).requestParams.mY("continueonerror"));
+                    requestParams.SetValue("continueonerror", ((InsertListItemOperation)sink).requestParams.GetValue("continueonerror"));
                 }
                 select = queryParser.GetInsert().GetSelect();
             }
             if (select != null)
             {
                 handled = true;
-                bool useDisplayNames = ExceptionHelper.qx(this.connection.GetConnectionProperty("UseDisplayNames"), false);
+                bool useDisplayNames = ExceptionHelper.ToBoolean(this.connection.GetConnectionProperty("UseDisplayNames"), false);
                 string tempTable = select.GetTableName();
                 if (tempTable.Equals(""))
                 {
@@ -87,24 +87,24 @@ namespace SharePointDataProvider
                 }
                 catch (System.Exception ex)
                 {
-                    throw new DataAccessException("", ExceptionDetails.w(ex));
+                    throw new DataAccessException("", ExceptionDetails.GetMessage(ex));
                 }
                 try
                 {
                     // A display table name is mapped to the list's internal name when the table
                     // catalog knows it; otherwise the given name is used unchanged.
-                    ISchemaRecord tables = new ISchemaRecord(this.connection.GetTables(null, null, null));
-                    if (tables.s(tableName))
+                    TableInfoLookup tables = new TableInfoLookup(this.connection.GetTables(null, null, null));
+                    if (tables.ContainsTable(tableName))
                     {
-                        tableName = tables.GJ(tableName, "internaltablename");
+                        tableName = tables.GetExtraInfo(tableName, "internaltablename");
                     }
                 }
                 catch (System.Exception ex)
                 {
-                    throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
+                    throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(ex));
                 }
-                requestParams.HU("List", tableName);
-                requestParams.HU("ItemCount", string.Concat(rows.Length));
+                requestParams.SetValue("List", tableName);
+                requestParams.SetValue("ItemCount", string.Concat(rows.Length));
                 ValueList fieldNames = new ValueList();
                 // Rows become indexed parameters. Each distinct column is registered once as
                 // fieldname/format at the next index, and each value is stored under the
@@ -131,7 +131,7 @@ namespace SharePointDataProvider
                         string key = entry.Name.ToLower();
                         // With UseDisplayNames the row is keyed by the display column name;
                         // otherwise it is keyed by the internal name.
-                        string value = row.mY(useDisplayNames ? columnName :
+                        string value = row.GetValue(useDisplayNames ? columnName :
 entry.Name);
                         // A null value is detected by reference to the shared sentinel and sent as
                         // an empty string.
@@ -156,12 +156,12 @@ entry.Name);
                 {
                     // A non-empty itemid is required by the operation; the per-row IDs travel in
                     // the indexed parameters instead.
-                    requestParams.HU("itemid", "placeholder");
+                    requestParams.SetValue("itemid", "placeholder");
                     ((DefinitionRegistrar)(object)serviceContext).Go(new UpdateItemOperation(), requestParams, sink);
                 }
                 else if (mode.Equals("delete"))
                 {
-                    requestParams.HU("itemid", "placeholder");
+                    requestParams.SetValue("itemid", "placeholder");
                     ((DefinitionRegistrar)(object)serviceContext).Go(new DeleteItemOperation(), requestParams, sink);
                 }
                 if (pendingBatch.d() == 0)
@@ -194,7 +194,7 @@ entry.Name);
             }
             catch (System.Exception ex)
             {
-                throw new DataAccessException("", ExceptionDetails.w(ex));
+                throw new DataAccessException("", ExceptionDetails.GetMessage(ex));
             }
             string soapResponse = ((ResultRow)results.M(0)).s("soapresponse");
             pendingBatch.Clear();
@@ -215,16 +215,16 @@ entry.Name);
             for (int i = 0; i < items.Hm(); i++)
             {
                 ConnectionParameters item = items.am(i);
-                string methodId = item.mY("methodid");
-                string errorCode = item.mY("errorcode");
+                string methodId = item.GetValue("methodid");
+                string errorCode = item.GetValue("errorcode");
                 // Success means exactly the code "0x00000000"; any other code, including a missing
                 // one, counts as failure.
                 bool success = errorCode.Equals("0x00000000");
-                string errorText = item.mY("errortext");
+                string errorText = item.GetValue("errortext");
                 string errorDescription = errorText;
                 // The Result ID has the form "<id>,<command>", so the text before the first comma
                 // is kept; for example "3,Update" gives "3".
-                string id = StringSlicer.p(methodId, 0, methodId.IndexOf(","));
+                string id = StringSlicer.SubstringBetween(methodId, 0, methodId.IndexOf(","));
                 ConnectionParameters record = RecordFactory.A();
                 record.Jf(true);
                 ValueList values = new ValueList();
@@ -256,7 +256,7 @@ entry.Name);
                 }
                 catch (System.Exception ex)
                 {
-                    throw new DataAccessException("", ExceptionDetails.w(ex));
+                    throw new DataAccessException("", ExceptionDetails.GetMessage(ex));
                 }
             }
         }
@@ -284,7 +284,7 @@ info.GetDataType());
             }
             catch (System.Exception ex)
             {
-                throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(ex));
             }
             return columns;
         }
@@ -294,12 +294,12 @@ info.GetDataType());
         /// </summary>
         protected internal string TrimLookupValue(string value)
         {
-            if (!ExceptionHelper.qu(value))
+            if (!ExceptionHelper.IsNullOrEmpty(value))
             {
                 int index = value.IndexOf(";#");
                 if (index >= 0)
                 {
-                    value = StringSlicer.p(value, 0, index + 2);
+                    value = StringSlicer.SubstringBetween(value, 0, index + 2);
                 }
             }
             return value;
@@ -312,7 +312,7 @@ info.GetDataType());
         {
             if (path.Contains("/"))
             {
-                path = StringSlicer.p(path, path.LastIndexOf('/') + 1, path.Length);
+                path = StringSlicer.SubstringBetween(path, path.LastIndexOf('/') + 1, path.Length);
             }
             return path;
         }
@@ -322,9 +322,9 @@ info.GetDataType());
         protected internal static string GetParentPath(string path)
         {
             string parent;
-            if (!(ExceptionHelper.qu(path) || !path.Contains("/")))
+            if (!(ExceptionHelper.IsNullOrEmpty(path) || !path.Contains("/")))
             {
-                parent = StringSlicer.p(path, 0, path.LastIndexOf("/"));
+                parent = StringSlicer.SubstringBetween(path, 0, path.LastIndexOf("/"));
             }
             else
             {
@@ -342,10 +342,10 @@ info.GetDataType());
             {
                 ConnectionParameters parameters = RecordFactory.A();
                 string table = GetLastSegment(library);
-                parameters.HU("operationname", "spsUpdate");
-                parameters.HU("ID", itemId);
-                parameters.HU("library", library);
-                parameters.HU("table", table);
+                parameters.SetValue("operationname", "spsUpdate");
+                parameters.SetValue("ID", itemId);
+                parameters.SetValue("library", library);
+                parameters.SetValue("table", table);
                 EvdeFen.Sql.SqlBuilder builder =
 EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
                 builder.SetStatement(new EvdeFen.Sql.SqlUpdateStatement((EvdeFen.Sql.Dialect)null));
@@ -355,7 +355,7 @@ EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
                 while (keys.JG())
                 {
                     string name = (string)keys.Jn();
-                    parameters.HU(name, values.l(name));
+                    parameters.SetValue(name, values.l(name));
                     columns.Add(new EvdeFen.Sql.SqlGeneralColumn(name,
 (EvdeFen.Sql.SqlExpression)new EvdeFen.Sql.SqlValueExpression(new EvdeFen.Sql.SqlValue(EvdeFen.Sql.SqlValueType.STRING, values.l(name)))));
                 }
@@ -367,7 +367,7 @@ EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
             }
             catch (System.Exception ex)
             {
-                throw ExceptionFactory.R("SharePoint Exception", ExceptionDetails.w(ex));
+                throw ExceptionFactory.Create("SharePoint Exception", ExceptionDetails.GetMessage(ex));
             }
         }
         /// <summary>
@@ -377,11 +377,11 @@ EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
         protected internal static string[] ParseValues(RequestContext context, string value)
         {
             string[] result;
-            if (ExceptionHelper.qu(value))
+            if (ExceptionHelper.IsNullOrEmpty(value))
             {
                 result = new string[0];
             }
-            else if (!ExceptionHelper.qf(value).StartsWith("<VALUES>"))
+            else if (!ExceptionHelper.ToUpper(value).StartsWith("<VALUES>"))
             {
                 result = new string[] { value };
             }
@@ -394,7 +394,7 @@ EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
                 string[] values = new string[count];
                 for (int i = 0; i < count; i++)
                 {
-                    values[i] = items.am(i).mY("_");
+                    values[i] = items.am(i).GetValue("_");
                 }
                 result = values;
             }
@@ -427,7 +427,7 @@ EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
         /// </summary>
         protected internal static object GetParameterValue(RequestContext context, string name)
         {
-            object parameters = context.mb("parameters");
+            object parameters = context.GetNamedObject("parameters");
             if (parameters is EvdeFen.Sql.QueryParameterCollection)
             {
                 EvdeFen.Sql.QueryParameterCollection collection = (EvdeFen.Sql.QueryParameterCollection)parameters;
@@ -437,7 +437,7 @@ EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
                     while (enumerator.MoveNext())
                     {
                         EvdeFen.Sql.QueryParameter parameter = enumerator.Current;
-                        if (ExceptionHelper.qM(parameter.GetName(), name))
+                        if (ExceptionHelper.EqualsIgnoreCase(parameter.GetName(), name))
                         {
                             return parameter.GetOriginalValue();
                         }
@@ -481,7 +481,7 @@ EvdeFen.Sql.SqlBuilder.CreateBuilder("Sqlite");
                     EvdeFen.Sql.SqlGeneralColumn column = (EvdeFen.Sql.SqlGeneralColumn)((object)criteria.GetLeft());
                     EvdeFen.Sql.SqlValueExpression valueExpression = (EvdeFen.Sql.SqlValueExpression)((object)criteria.GetRight());
                     string value = valueExpression.Evaluate().GetValueAsString("");
-                    parameters.HU(column.GetColumnName(), value);
+                    parameters.SetValue(column.GetColumnName(), value);
                 }
             }
             else if ((object)condition is EvdeFen.Sql.SqlCondition)

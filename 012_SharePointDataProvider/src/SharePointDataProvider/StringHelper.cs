@@ -14,19 +14,19 @@ namespace SharePointDataProvider
     internal static class StringHelper
     {
         /// <summary>Whether s is null or empty.</summary>
-        public static bool qu(string s)
+        public static bool IsNullOrEmpty(string s)
         {
             return string.IsNullOrEmpty(s);
         }
 
         /// <summary>Whether the strings are equal, ignoring case.</summary>
-        public static bool qM(string a, string b)
+        public static bool EqualsIgnoreCase(string a, string b)
         {
             return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>s as a boolean ("true", "false", "1", "0", "yes", "no"), or the default.</summary>
-        public static bool qx(string s, bool defaultValue)
+        public static bool ToBoolean(string s, bool defaultValue)
         {
             if (string.IsNullOrEmpty(s))
             {
@@ -43,11 +43,11 @@ namespace SharePointDataProvider
         /// <summary>s as a boolean, or the default.</summary>
         public static bool qw(string s, bool defaultValue)
         {
-            return qx(s, defaultValue);
+            return ToBoolean(s, defaultValue);
         }
 
         /// <summary>s with every oldValue replaced by newValue; null stays null.</summary>
-        public static string qg(string s, string oldValue, string newValue)
+        public static string Replace(string s, string oldValue, string newValue)
         {
             return s == null || string.IsNullOrEmpty(oldValue) ? s : s.Replace(oldValue, newValue ?? "");
         }
@@ -55,7 +55,7 @@ namespace SharePointDataProvider
         /// <summary>s with every oldValue replaced by newValue.</summary>
         public static string qd(string s, string oldValue, string newValue)
         {
-            return qg(s, oldValue, newValue);
+            return Replace(s, oldValue, newValue);
         }
 
         /// <summary>s, or the fallback when s is null or empty.</summary>
@@ -65,19 +65,19 @@ namespace SharePointDataProvider
         }
 
         /// <summary>The format with {0}, {1}... filled in.</summary>
-        public static string nl(string format, params object[] args)
+        public static string Format(string format, params object[] args)
         {
             return string.Format(CultureInfo.InvariantCulture, format, args);
         }
 
         /// <summary>s URL-encoded (spaces as "+").</summary>
-        public static string qZ(string s)
+        public static string UrlEncode(string s)
         {
             return s == null ? null : System.Web.HttpUtility.UrlEncode(s);
         }
 
         /// <summary>s as an integer, or the default.</summary>
-        public static int qq(string s, int defaultValue)
+        public static int ToInt(string s, int defaultValue)
         {
             int value;
             return int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
@@ -93,17 +93,17 @@ namespace SharePointDataProvider
         /// <summary>s as an integer, 0 when it is not one.</summary>
         public static int xd(string s)
         {
-            return qq(s, 0);
+            return ToInt(s, 0);
         }
 
         /// <summary>s as an integer, 0 when it is not one.</summary>
         public static int qT(string s)
         {
-            return qq(s, 0);
+            return ToInt(s, 0);
         }
 
         /// <summary>"true" or "false".</summary>
-        public static string qa(bool value)
+        public static string ToBooleanText(bool value)
         {
             return value ? "true" : "false";
         }
@@ -125,13 +125,13 @@ namespace SharePointDataProvider
         }
 
         /// <summary>The exception's message.</summary>
-        public static string wv(Exception ex)
+        public static string GetMessage(Exception ex)
         {
             return ex == null ? "" : ex.Message;
         }
 
         /// <summary>s trimmed; "" for null.</summary>
-        public static string qR(string s)
+        public static string TrimOrEmpty(string s)
         {
             return s == null ? "" : s.Trim();
         }
@@ -143,7 +143,7 @@ namespace SharePointDataProvider
         }
 
         /// <summary>s in upper case.</summary>
-        public static string qf(string s)
+        public static string ToUpper(string s)
         {
             return s == null ? null : s.ToUpperInvariant();
         }
@@ -272,7 +272,7 @@ namespace SharePointDataProvider
             }
         }
         /// <summary>Whether the exception, or one of its causes, is of the type.</summary>
-        public static bool wg(Exception ex, Type type)
+        public static bool HasCause(Exception ex, Type type)
         {
             for (Exception e = ex; e != null; e = e.InnerException)
             {

@@ -7,11 +7,11 @@ namespace SharePointDataProvider
 	{
 		public void Execute(RequestContext requestObject)
 		{
-			this.d(requestObject);
+			this.PrepareRequest(requestObject);
 			ddq = false;
 			dfp = false;
-			AuthSettingsProvider.ConfigureConnection((IDataConnection)ddt, requestObject, ddm);
-			ddm.HU("url", ddn + "_api");
+			AuthSettingsProvider.ConfigureConnection((IDataConnection)siteConnection, requestObject, requestSettings);
+			requestSettings.SetValue("url", siteUrl + "_api");
 
 			// Load resource file definitions.
 			AddResourceColumns(@"Attachments", @"AttachmentsInternal.rsd");
@@ -23,16 +23,16 @@ namespace SharePointDataProvider
 
 			try
 			{
-				string tableName = requestObject.mV("tablename");
+				string tableName = requestObject.GetInputValue("tablename");
 
-				if (StringHelper.qu(tableName))
+				if (StringHelper.IsNullOrEmpty(tableName))
 				{
-					foreach (TableInfo tableInfo in ddt.GetTables(null, null, null))
+					foreach (TableInfo tableInfo in siteConnection.GetTables(null, null, null))
 					{
 						tablesByEntity.N(tableInfo.GetExtraInfo("entity"), tableInfo);
 					}
 					
-					foreach (TableInfo viewInfo in ddt.GetViews(null, null, null))
+					foreach (TableInfo viewInfo in siteConnection.GetViews(null, null, null))
 					{
 						if (viewInfo.GetExtraInfo("entity") != null)
 						{
@@ -55,20 +55,20 @@ namespace SharePointDataProvider
 		
 		protected internal override string NormalizeName(string word)
 		{
-			word = StringHelper.qd(FuX.w(word), @" ", "");
+			word = StringHelper.qd(XmlNameDecoder.Decode(word), @" ", "");
 			string dataType = base.NormalizeName(word);
 			return dataType;
 		}
 
 		protected internal override void ApplyOptions(RequestOptions describeTableArgs)
 		{
-			if (StringHelper.qM("Files", describeTableArgs.S) && !describeTableArgs.G)
+			if (StringHelper.EqualsIgnoreCase("Files", describeTableArgs.S) && !describeTableArgs.G)
 			{
-				ddl.ab("other:supportsorderby", "false");
+				handlerContext.SetOutputValue("other:supportsorderby", "false");
 			}
-			else if (StringHelper.qM("Documents", describeTableArgs.S) && StringHelper.qM(describeTableArgs.d, "LinkFilename"))
+			else if (StringHelper.EqualsIgnoreCase("Documents", describeTableArgs.S) && StringHelper.EqualsIgnoreCase(describeTableArgs.d, "LinkFilename"))
 			{
-				ddl.ab("other:supportsfilter", "false");
+				handlerContext.SetOutputValue("other:supportsfilter", "false");
 			}
 			if (!StringHelper.qb(new string[] { "Attachments", "Subsites", "RoleAssignments", "RoleAssignmentMember", "RoleDefinitionBindings"}, describeTableArgs.S, true))
 			{
@@ -80,7 +80,7 @@ namespace SharePointDataProvider
 		{
 			foreach (RowRecord colInfo in builder.dhf)
 			{
-				if(StringHelper.qM(colInfo.H, @"Id")) {
+				if(StringHelper.EqualsIgnoreCase(colInfo.H, @"Id")) {
 					colInfo.A = true;
 				}
 			}
@@ -88,23 +88,23 @@ namespace SharePointDataProvider
 			if (entityTable != null)
 			{
 				base.ApplyUserGroupColumns(writer, request, entityTable.GetTableName(), builder, options, describeColumnArgs, description);
-				if (StringHelper.qM(entityTable.GetTableName(), "Users") && !usersColumnsAdded)
+				if (StringHelper.EqualsIgnoreCase(entityTable.GetTableName(), "Users") && !usersColumnsAdded)
 				{
-					AddColumnDefinition(ddl, @"Users", @"GroupId", "Edm.Int", "false", @"GroupId", @"The group id the user is added to.", "true");
+					AddColumnDefinition(handlerContext, @"Users", @"GroupId", "Edm.Int", "false", @"GroupId", @"The group id the user is added to.", "true");
 					usersColumnsAdded = true;
 				}
 			}
-			else if (StringHelper.qM(tableName, "Users") && !usersColumnsAdded)
+			else if (StringHelper.EqualsIgnoreCase(tableName, "Users") && !usersColumnsAdded)
 			{
-				AddColumnDefinition(ddl, @"Users", @"LoginName", "Edm.String", "false", @"LoginName", @"The login name of the user.", "false");
-				AddColumnDefinition(ddl, @"Users", @"Title", "Edm.String", "false", @"Title", @"The Title of the user.", "false");
-				AddColumnDefinition(ddl, @"Users", @"IsHiddenInUI", "Edm.Boolean", "false", @"IsHiddenInUI", @"A boolean indicating if the user is hidden in UI.", "false");
-				AddColumnDefinition(ddl, @"Users", @"GroupId", "Edm.Int", "false", @"GroupId", @"The group id the user is added to.", "true");
+				AddColumnDefinition(handlerContext, @"Users", @"LoginName", "Edm.String", "false", @"LoginName", @"The login name of the user.", "false");
+				AddColumnDefinition(handlerContext, @"Users", @"Title", "Edm.String", "false", @"Title", @"The Title of the user.", "false");
+				AddColumnDefinition(handlerContext, @"Users", @"IsHiddenInUI", "Edm.Boolean", "false", @"IsHiddenInUI", @"A boolean indicating if the user is hidden in UI.", "false");
+				AddColumnDefinition(handlerContext, @"Users", @"GroupId", "Edm.Int", "false", @"GroupId", @"The group id the user is added to.", "true");
 				usersColumnsAdded = true;
 			}
-			else if (StringHelper.qM(tableName, "Groups") && !groupsColumnsAdded)
+			else if (StringHelper.EqualsIgnoreCase(tableName, "Groups") && !groupsColumnsAdded)
 			{
-				AddColumnDefinition(ddl, @"Groups", @"Id", "Edm.Int", "false", @"Id", @"The Group Id", "false");
+				AddColumnDefinition(handlerContext, @"Groups", @"Id", "Edm.Int", "false", @"Id", @"The Group Id", "false");
 				groupsColumnsAdded = true;
 			}
 		}
@@ -119,21 +119,21 @@ namespace SharePointDataProvider
 		{
 			try
 			{
-				ResourceReader reader = new ResourceReader(ddt, null);
+				ResourceReader reader = new ResourceReader(siteConnection, null);
 				ItemList<ConnectionParameters> resourceDefs = reader.j(reader.g(resourceName));
 
 				foreach (ConnectionParameters resourceDef in resourceDefs)
 				{
-					string resourceType = resourceDef.mY("info:type");
-					if (resourceType != null && (StringSlicer.t(resourceType, "data") || StringSlicer.t(resourceType, "input")))
+					string resourceType = resourceDef.GetValue("info:type");
+					if (resourceType != null && (StringSlicer.EqualsIgnoreCase(resourceType, "data") || StringSlicer.EqualsIgnoreCase(resourceType, "input")))
 					{
-						AddColumnDefinition(ddl, tableName,
-							resourceDef.mY("info:name"),
-							resourceDef.mY("info:datatype"),
-							resourceDef.mY("info:iskey"),
-							resourceDef.mY("other:internalcolumnname"),
-							resourceDef.mY("info:description"),
-							resourceDef.mY("other:reflectvalue")
+						AddColumnDefinition(handlerContext, tableName,
+							resourceDef.GetValue("info:name"),
+							resourceDef.GetValue("info:datatype"),
+							resourceDef.GetValue("info:iskey"),
+							resourceDef.GetValue("other:internalcolumnname"),
+							resourceDef.GetValue("info:description"),
+							resourceDef.GetValue("other:reflectvalue")
 						);
 					}
 				}
@@ -147,17 +147,17 @@ namespace SharePointDataProvider
 		protected internal void AddColumnDefinition(RequestContext request, string tableName, string columnName, string dataType, string isKey, 
 			string internalColumnName, string description, string reflectValue)
 		{
-			request.ab("columnname", columnName);
-			request.ab("other:datasourcedatatype", dataType);
-			request.ab("iskey", isKey);
-			request.ab("other:reflectvalue", reflectValue);
-			request.ab("other:internalcolumnname", internalColumnName);
-			request.ab("TableName", tableName); 
-			request.ab("DataTypeName", HandlerBase.y(TypeMapper.s(dataType)));
-			request.ab("BaseCatalogName", ddt.GetCatalogName());
-			request.ab("BaseSchemaName", ddt.GetSchemaName());
-			request.ab("Description", description);
-			request.mV();
+			request.SetOutputValue("columnname", columnName);
+			request.SetOutputValue("other:datasourcedatatype", dataType);
+			request.SetOutputValue("iskey", isKey);
+			request.SetOutputValue("other:reflectvalue", reflectValue);
+			request.SetOutputValue("other:internalcolumnname", internalColumnName);
+			request.SetOutputValue("TableName", tableName); 
+			request.SetOutputValue("DataTypeName", HandlerBase.y(TypeMapper.s(dataType)));
+			request.SetOutputValue("BaseCatalogName", siteConnection.GetCatalogName());
+			request.SetOutputValue("BaseSchemaName", siteConnection.GetSchemaName());
+			request.SetOutputValue("Description", description);
+			request.PushOutput();
 		}
 		
 		private StringMap<string, TableInfo> tablesByEntity = new StringMap<string, TableInfo>();

@@ -8,8 +8,8 @@ using Xunit;
 namespace BackEnd.Tests.ProviderMetadata
 {
     /// <summary>
-    /// Job 2: a SELECT with parameters, read through MySQLDataReader with the column types the
-    /// readers of AssemblySource decode. The statement runs on the engine connection that
+    /// A SELECT with parameters, read through MySQLDataReader with the column types the
+    /// readers of TextColumnReader.cs decode. The statement runs on the engine connection that
     /// MySQLConnection opens once its licence passes.
     /// </summary>
     public class QueryTests : IClassFixture<MariaDbFixture>

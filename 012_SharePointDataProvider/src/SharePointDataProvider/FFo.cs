@@ -1,9 +1,0 @@
-namespace SharePointDataProvider
-{
-    /// <summary>
-    /// The sign-in of CookieConnector: the forms sign-in of spsGetCookie.
-    /// </summary>
-    internal class FFo : GetCookieOperation
-    {
-    }
-}

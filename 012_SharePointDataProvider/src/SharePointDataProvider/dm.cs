@@ -1,9 +1,0 @@
-namespace SharePointDataProvider
-{
-    /// <summary>
-    /// Counts the rows a statement affected (RowCounter).
-    /// </summary>
-    internal abstract class dm
-    {
-    }
-}
