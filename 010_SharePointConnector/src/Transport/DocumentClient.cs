@@ -9,7 +9,7 @@ using System.Xml;
 namespace SharePointConnector
 {
 	/// <summary>
-	/// The document-library client of the SharePoint SOAP services (012 names it uEr): the site
+	/// The document-library client of the SharePoint SOAP services: the site
 	/// (ox), the sign-in (oj user, n password, a auth scheme: 0 none, 1 basic...), the library (c,
 	/// SetLibrary), and the calls: upload (content from oK stream or l local file, then ot target
 	/// path, or n(name, comment)) through Copy CopyIntoItems; a library item by path (ol, read
