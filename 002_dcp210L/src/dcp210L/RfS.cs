@@ -7,7 +7,7 @@ using EvdeFen.Sql;
 namespace dcp210L {
 	/// <summary>
 	/// The SQL engine, first in the data access chain: runs a SELECT by reading the table from the
-	/// next data access (the Access file access Snn) and applying WHERE, ORDER BY, the column list
+	/// next data access (the Access file access AccessFileDataAccess) and applying WHERE, ORDER BY, the column list
 	/// and the row limits itself; other statements go to the next data access as they are.
 	/// </summary>
 	internal sealed class RfS : IDataAccess {

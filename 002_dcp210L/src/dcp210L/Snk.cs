@@ -16,7 +16,7 @@ namespace dcp210L {
 
 
 		EvdeFen.Sql.IDataConnection m_conn = null;
-		Snn _provider = null;
+		AccessFileDataAccess _provider = null;
 		Rki<string, string> m_connProps = new Rki<string, string>();
 		Sjb _file = null;
 		private string m_msg = null;
@@ -24,7 +24,7 @@ namespace dcp210L {
 		Rki<string, EvdeFen.Sql.ColumnInfo[]> m_columnsPool = new Rki<string, EvdeFen.Sql.ColumnInfo[]>();
 
 
-		public Snk(EvdeFen.Sql.IDataConnection conn, Snn provider) {
+		public Snk(EvdeFen.Sql.IDataConnection conn, AccessFileDataAccess provider) {
 			m_conn = conn;
 			_provider = provider;
 			InitRowCompare(conn);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using EvdeFen.Sql;
 
 namespace dcp210L {
-	internal class Snn : IDataAccess {
+	internal class AccessFileDataAccess : IDataAccess {
 
 		public bool GetAutoCommit() {
 			bool ret = false;
@@ -756,7 +756,7 @@ namespace dcp210L {
         
 		private ViewResultSet viewResultSet = null;
 
-		public Snn(IDataConnection conn) {
+		public AccessFileDataAccess(IDataConnection conn) {
 			this.conn = conn;
 		}
 
