@@ -728,7 +728,7 @@ namespace dcp210L {
 			if (database_ != null) {
 				return;
 			}
-			database_ = new Snk(conn, this);
+			database_ = new AccessDatabase(conn, this);
 		    
 		}
 
@@ -750,7 +750,7 @@ namespace dcp210L {
 
 		private IDataConnection conn;
         
-		private Snk database_;
+		private AccessDatabase database_;
 
 		private bool preparedViewComputation;
         

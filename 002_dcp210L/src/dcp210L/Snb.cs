@@ -2,7 +2,7 @@ using System;
 
 namespace dcp210L {
 	/// <summary>
-	/// Base of Snk, the open database of a data access.
+	/// Base of AccessDatabase, the open database of a data access.
 	/// </summary>
 	internal abstract class Snb {
 	}

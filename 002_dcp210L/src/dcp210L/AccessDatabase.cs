@@ -6,7 +6,7 @@ using EvdeFen.Sql;
 
 
 namespace dcp210L {
-	class Snk : Snb {
+	class AccessDatabase : Snb {
 
 		#region fieldz
 
@@ -24,7 +24,7 @@ namespace dcp210L {
 		Rki<string, EvdeFen.Sql.ColumnInfo[]> m_columnsPool = new Rki<string, EvdeFen.Sql.ColumnInfo[]>();
 
 
-		public Snk(EvdeFen.Sql.IDataConnection conn, AccessFileDataAccess provider) {
+		public AccessDatabase(EvdeFen.Sql.IDataConnection conn, AccessFileDataAccess provider) {
 			m_conn = conn;
 			_provider = provider;
 			InitRowCompare(conn);
