@@ -6,7 +6,7 @@ using EvdeFen.Sql;
 
 
 namespace dcp210L {
-	class AccessDatabase : Snb {
+	class AccessDatabase : AccessDatabaseBase {
 
 		#region fieldz
 

@@ -4,6 +4,6 @@ namespace dcp210L {
 	/// <summary>
 	/// Base of AccessDatabase, the open database of a data access.
 	/// </summary>
-	internal abstract class Snb {
+	internal abstract class AccessDatabaseBase {
 	}
 }
