@@ -627,7 +627,7 @@ namespace dcp210L {
 			// Real tables are read directly; otherwise the name is looked up among saved queries,
 			// whose SQL text is kept in the remark.
 			if (table != null) {
-				return new SfR(table, selFields, database_.G());
+				return new TableResultSet(table, selFields, database_.G());
 			}
 
 			RtR<TableInfo> tables = database_.Q();
@@ -688,7 +688,7 @@ namespace dcp210L {
 				SOP f = table.ku(fname);
 				// Columns that pass this type check are skipped, and the value counter is not
 				// advanced, so values line up only with the remaining fields.
-				if ((SfR.G(f.Yr()) == 13) &&
+				if ((TableResultSet.G(f.Yr()) == 13) &&
 				    (f.Yr().Equals(Sjt.I))
 				) {
 					continue;

@@ -7,9 +7,9 @@ namespace dcp210L
 	/// Forward-only result set over one table. It reads rows through a reader positioned by a saved
 	/// bookmark.
 	/// </summary>
-	internal sealed class SfR : IResultSet
+	internal sealed class TableResultSet : IResultSet
 	{
-		public SfR(SjP table, RtR<string[]> columns, CX converter)
+		public TableResultSet(SjP table, RtR<string[]> columns, CX converter)
 		{
 			this.converter = converter;
 			// Columns are resolved before the reader is taken, so an unknown column name throws
@@ -40,7 +40,7 @@ namespace dcp210L
 								// Columns whose type is Sjt.I are left out of the expansion. G
 								// maps that type to 13, so the first test always holds when the
 								// second does.
-								bool skip = SfR.G(column.Yr()) == 13 && column.Yr().Equals(Sjt.I);
+								bool skip = TableResultSet.G(column.Yr()) == 13 && column.Yr().Equals(Sjt.I);
 								if (!skip)
 								{
 									names.Add(column.Yu());
@@ -83,7 +83,7 @@ namespace dcp210L
 							}
 							// An explicitly named column of type Sjt.I is skipped without an
 							// error, so it leaves no slot in the result.
-							bool skip = SfR.G(column.Yr()) == 13 && column.Yr().Equals(Sjt.I);
+							bool skip = TableResultSet.G(column.Yr()) == 13 && column.Yr().Equals(Sjt.I);
 							if (!skip)
 							{
 								names.Add(column.Yu());
@@ -374,7 +374,7 @@ namespace dcp210L
 						bool autoIncrement;
 						if (column != null)
 						{
-							dataType = SfR.G(column.Yr());
+							dataType = TableResultSet.G(column.Yr());
 							bool isText = dataType == 16 || dataType == 13;
 							if (isText)
 							{
