@@ -664,7 +664,7 @@ namespace dcp210L {
 				SqlParser.Normalize(parser, conn, GetDbOption());
 				IDataAccess da = ((Xv) conn).BD();
 				IResultSet da1 = da.ExecuteQuery(CreateStatement(new SQLQuery(parser, 1)), null, 0);
-				IResultSet irs = new SfS(internalName, da1, distinctRow);
+				IResultSet irs = new SavedQueryResultSet(internalName, da1, distinctRow);
 				return irs;
 			}
 			throw new Exception("Table or view with name '" + internalName + "' does not exist.");

@@ -8,9 +8,9 @@ namespace dcp210L
 	/// Wrapper that renames columns under one table name and, when asked, skips rows already
 	/// returned.
 	/// </summary>
-	internal sealed class SfS : IResultSet
+	internal sealed class SavedQueryResultSet : IResultSet
 	{
-		public SfS(string tableName, IResultSet inner, bool distinct)
+		public SavedQueryResultSet(string tableName, IResultSet inner, bool distinct)
 		{
 			this.tableName = tableName;
 			this.inner = inner;
@@ -54,10 +54,10 @@ namespace dcp210L
 					bool isNew = !this.seenRows.ContainsKey(hash);
 					if (isNew)
 					{
-						this.seenRows.d(hash, SfS.marker);
+						this.seenRows.d(hash, SavedQueryResultSet.marker);
 						this.rowsByHash[hash] = new List<object[]>();
 					}
-					if (isNew || !SfS.ContainsRow(this.rowsByHash[hash], values))
+					if (isNew || !SavedQueryResultSet.ContainsRow(this.rowsByHash[hash], values))
 					{
 						this.rowsByHash[hash].Add(values);
 						return hasRow;
