@@ -226,11 +226,11 @@ namespace dcp210L {
 			try {
 				RtR<string[]> views =
 					new RtR<string[]>();
-				// The single "*", "*" entry asks Snf for every saved query.
+				// The single "*", "*" entry asks DefinedViewsResultSet for every saved query.
 				views.Add(new string[] {"*", "*"});
 				RtR<EvdeFen.Sql.TableInfo> tables =
 					new RtR<EvdeFen.Sql.TableInfo>();
-				rs = new Snf(eo, views);
+				rs = new DefinedViewsResultSet(eo, views);
 				while (rs.Next()) {
 					string name = (string) rs.GetValue(1);
 					string query = (string) rs.GetValue(2);

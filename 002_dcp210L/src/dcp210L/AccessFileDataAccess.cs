@@ -224,7 +224,7 @@ namespace dcp210L {
 			}
 
 			Sjb db = database_.w(false);
-			IResultSet ret = SQf.A(mainTable, TABLE_DEFINED_VIEWS) ? new Snf(db, selFields) : LL(db, mainTable, selFields);
+			IResultSet ret = SQf.A(mainTable, TABLE_DEFINED_VIEWS) ? new DefinedViewsResultSet(db, selFields) : LL(db, mainTable, selFields);
 			// Absolute(-1) puts the cursor on the first row; Next must then be called before
 			// values are read.
 			ret.Absolute(-1);

@@ -8,9 +8,9 @@ namespace dcp210L
 	/// Result set for the fixed table "mdbDefinedViews": three columns (Id, Name, Query) whose rows
 	/// are built in full when the object is created.
 	/// </summary>
-	internal class Snf : IResultSet
+	internal class DefinedViewsResultSet : IResultSet
 	{
-		public Snf(Sjb source, RtR<string[]> columns)
+		public DefinedViewsResultSet(Sjb source, RtR<string[]> columns)
 		{
 			// Columns must be resolved before metadata is built, because GetMetadata sizes its
 			// array from columnIndexes.
@@ -38,7 +38,7 @@ namespace dcp210L
 					bool isStar = name.Equals("*");
 					if (isStar)
 					{
-						for (int i = 0; i < Snf.columnDefinitions.Length; i++)
+						for (int i = 0; i < DefinedViewsResultSet.columnDefinitions.Length; i++)
 						{
 							indexes.Add(i);
 						}
@@ -48,7 +48,7 @@ namespace dcp210L
 						int index = this.FindColumn(name);
 						// The range check also catches the -1 that FindColumn returns when no name
 						// matches.
-						bool notFound = index < 0 || index >= Snf.columnDefinitions.Length;
+						bool notFound = index < 0 || index >= DefinedViewsResultSet.columnDefinitions.Length;
 						if (notFound)
 						{
 							throw new Exception("Column '" + name + "' not found in table 'mdbDefinedViews'");
@@ -74,7 +74,7 @@ namespace dcp210L
 		private int FindColumn(string name)
 		{
 			int index = 0;
-			ColumnInfo[] array = Snf.columnDefinitions;
+			ColumnInfo[] array = DefinedViewsResultSet.columnDefinitions;
 			for (int i = 0; i < array.Length; i++)
 			{
 				ColumnInfo columnInfo = array[i];
@@ -221,12 +221,12 @@ namespace dcp210L
 				for (int i = 0; i < this.columnIndexes.Length; i++)
 				{
 					int columnIndex = this.columnIndexes[i];
-					ColumnInfo columnInfo = Snf.columnDefinitions[columnIndex];
+					ColumnInfo columnInfo = DefinedViewsResultSet.columnDefinitions[columnIndex];
 					string columnName = columnInfo.GetColumnName();
 					int dataType = columnInfo.GetDataType();
 					// Descriptions are looked up by the same index as the definitions, so the two
 					// static arrays must stay in step.
-					string description = Snf.columnDescriptions[columnIndex];
+					string description = DefinedViewsResultSet.columnDescriptions[columnIndex];
 					array[i] = new MetaInfo(i, catalogName, schemaName, tableName, tableName, columnName, columnName, dataType, 0, columnSize, precision, scale, dbGenerated, ownedByDB, hidden, nullable, readOnly, key, autoIncrement, description, reference, null);
 				}
 				this.metadata = array;
@@ -306,9 +306,9 @@ namespace dcp210L
 
 		private static ColumnInfo[] columnDefinitions = new ColumnInfo[]
 		{
-			Snf.CreateColumn(0, "Id", 11),
-			Snf.CreateColumn(1, "Name", 16),
-			Snf.CreateColumn(2, "Query", 16)
+			DefinedViewsResultSet.CreateColumn(0, "Id", 11),
+			DefinedViewsResultSet.CreateColumn(1, "Name", 16),
+			DefinedViewsResultSet.CreateColumn(2, "Query", 16)
 		};
 
 		private static string[] columnDescriptions = new string[]
