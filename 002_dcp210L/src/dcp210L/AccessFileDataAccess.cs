@@ -646,7 +646,7 @@ namespace dcp210L {
 					viewDefinition = SQf.V(viewDefinition, 0, viewDefinition.Length - 1);
 				}
 
-				SqlParser parser = SqlParser.Parse(viewDefinition, new Sfv());
+				SqlParser parser = SqlParser.Parse(viewDefinition, new AccessDialect());
 				if (parser.failedParseException != null) { // throws exception
 					throw parser.failedParseException;
 				}

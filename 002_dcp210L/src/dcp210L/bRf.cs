@@ -25,7 +25,7 @@ namespace dcp210L {
 				case DbOptions.CaseSensitive:
 					return "false";
 				case DbOptions.Dialect:
-					return new Sfv();
+					return new AccessDialect();
 			}
 			return null;
 		}

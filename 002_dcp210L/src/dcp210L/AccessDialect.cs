@@ -8,7 +8,7 @@ namespace dcp210L
 	/// Dialect hooks that read a double-quoted token as a string literal and read or write the
 	/// DISTINCTROW select option.
 	/// </summary>
-	internal sealed class Sfv : Dialect
+	internal sealed class AccessDialect : Dialect
 	{
 		public override SqlExpression ReadTerm(SqlTokenizer tokenizer)
 		{
