@@ -106,7 +106,7 @@ namespace dcp210L {
 		public IResultSet ExecuteQuery(IDataStatement @params, QueryParameterCollection p, int startIndex) {
 			Connect();
 			SQLQuery query = @params.GetQuery();
-			SnZ parser = new SnZ(query);
+			StatementInspector parser = new StatementInspector(query);
             
 			parser.F();
 

@@ -7,9 +7,9 @@ namespace dcp210L
 	/// <summary>
 	/// Checks whether a parsed statement is supported and pulls out its column list and table name.
 	/// </summary>
-	internal class SnZ : jA, IQueryEvaluationResult
+	internal class StatementInspector : jA, IQueryEvaluationResult
 	{
-		public SnZ()
+		public StatementInspector()
 		{
 		}
 
@@ -31,7 +31,7 @@ namespace dcp210L
 			return null;
 		}
 
-		public SnZ(SQLQuery sqlQuery)
+		public StatementInspector(SQLQuery sqlQuery)
 		{
 			this.sqlQuery = sqlQuery;
 		}
