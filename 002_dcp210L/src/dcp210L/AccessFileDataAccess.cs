@@ -140,18 +140,18 @@ namespace dcp210L {
 			return values;
 		}
 
-		private RfS GetDataAccess() {
+		private SqlEngineDataAccess GetDataAccess() {
 		    IDataAccess retval = ((Xv) conn).BD();
 			
-			// Walks the chain from the connection's first data access until it finds an RfS; a
+			// Walks the chain from the connection's first data access until it finds an SqlEngineDataAccess; a
 			// null before that means none is present.
-			while (retval != null && !(retval is RfS)) {
+			while (retval != null && !(retval is SqlEngineDataAccess)) {
 				retval = retval.GetNext();
 			}
-			if (!(retval is RfS)) {
+			if (!(retval is SqlEngineDataAccess)) {
 				throw new Exception("The statement is not supported by provider");
 			}
-			RfS newValue = (RfS) retval;
+			SqlEngineDataAccess newValue = (SqlEngineDataAccess) retval;
 			return newValue;
 		}
 
@@ -174,7 +174,7 @@ namespace dcp210L {
 			string whereCondition = @params.GetCriteria() == null ? null : SqlBuilder.CreateBuilder().BuildCriteria(@params.GetCriteria());
 		    
 		    // With no WHERE clause the query goes back to this provider; a condition needs the
-		    // next RfS in the chain, which throws if there is none.
+		    // next SqlEngineDataAccess in the chain, which throws if there is none.
 		    if (!tZ.JS(whereCondition)){
 		        driver = GetDataAccess();
 				strQuery.YB(" WHERE ").YB(whereCondition);
@@ -248,7 +248,7 @@ namespace dcp210L {
 				try {
                     string strQuery2 = SqlBuilder.CreateBuilder().Build(select);
                     
-					RfS da = GetDataAccess();
+					SqlEngineDataAccess da = GetDataAccess();
 					rs = da.ExecuteQuery(CreateStatement(new SQLQuery(SqlParser.Parse(strQuery2), 1)), p, 0);
 
 					while (rs.Next()) {

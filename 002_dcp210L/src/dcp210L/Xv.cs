@@ -6,7 +6,7 @@ using EvdeFen.Sql;
 namespace dcp210L {
 	/// <summary>
 	/// The data connection: the connection's properties and options, and the chain of data
-	/// accesses that statements run on (the SQL engine RfS first, the Access file access AccessFileDataAccess
+	/// accesses that statements run on (the SQL engine SqlEngineDataAccess first, the Access file access AccessFileDataAccess
 	/// behind it). It is the data accesses' logger too: their lines go to the connection's Log
 	/// event.
 	/// </summary>
@@ -79,7 +79,7 @@ namespace dcp210L {
 		/// <summary>The first data access of the chain.</summary>
 		internal IDataAccess BD() {
 			if (first == null) {
-				first = new RfS(this, new AccessFileDataAccess(this));
+				first = new SqlEngineDataAccess(this, new AccessFileDataAccess(this));
 			}
 			return first;
 		}

@@ -10,11 +10,11 @@ namespace dcp210L {
 	/// next data access (the Access file access AccessFileDataAccess) and applying WHERE, ORDER BY, the column list
 	/// and the row limits itself; other statements go to the next data access as they are.
 	/// </summary>
-	internal sealed class RfS : IDataAccess {
+	internal sealed class SqlEngineDataAccess : IDataAccess {
 		private readonly Xv connection;
 		private readonly IDataAccess next;
 
-		public RfS(Xv connection, IDataAccess next) {
+		public SqlEngineDataAccess(Xv connection, IDataAccess next) {
 			this.connection = connection;
 			this.next = next;
 		}
