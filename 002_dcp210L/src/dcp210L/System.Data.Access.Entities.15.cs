@@ -672,7 +672,7 @@ namespace System.Data.CData.Access {
             if (dcp210L.tZ.sU("sync", platform)) {
                 // The key is the enum member's name produced by ToString, not a fixed string
                 // literal.
-                info.Add(global::EvdeFen.Sql.DbOptions.PreferredCacheOptions.ToString(), dcp210L.bRf.n.GetConfigAsString(global::EvdeFen.Sql.DbOptions.PreferredCacheOptions));
+                info.Add(global::EvdeFen.Sql.DbOptions.PreferredCacheOptions.ToString(), dcp210L.AccessProviderOptions.n.GetConfigAsString(global::EvdeFen.Sql.DbOptions.PreferredCacheOptions));
                 info.Add("DataSyncVersion", dcp210L.LbE.X("DataSyncVersion"));
                 info.Add("DataSyncCategory", dcp210L.LbE.X("DataSyncCategory"));
             }

@@ -207,7 +207,7 @@ namespace dcp210L {
 
 		/// <summary>The options of the Access provider; options it does not set read as null.</summary>
 		public object GetDbOption(DbOptions option) {
-			return bRf.n.GetConfig(option);
+			return AccessProviderOptions.n.GetConfig(option);
 		}
 
 		public void RegisterFunction(IFunction function) {

@@ -18,8 +18,8 @@ namespace System.Data.CData.Access {
         public AccessCommandBuilder() {
             // Quote characters come from the provider configuration and fall back to square
             // brackets when nothing is configured.
-            base.QuotePrefix = ((string) (dcp210L.bRf.n.GetConfigAsString(global::EvdeFen.Sql.DbOptions.IdentifierOpenQuote, "[")));
-            base.QuoteSuffix = ((string) (dcp210L.bRf.n.GetConfigAsString(global::EvdeFen.Sql.DbOptions.IdentifierCloseQuote, "]")));
+            base.QuotePrefix = ((string) (dcp210L.AccessProviderOptions.n.GetConfigAsString(global::EvdeFen.Sql.DbOptions.IdentifierOpenQuote, "[")));
+            base.QuoteSuffix = ((string) (dcp210L.AccessProviderOptions.n.GetConfigAsString(global::EvdeFen.Sql.DbOptions.IdentifierCloseQuote, "]")));
         }
 
         /// <summary>

@@ -7,10 +7,10 @@ namespace dcp210L {
 	/// The Access provider's options (n is the one instance): the identifier quotes, the SQL
 	/// dialect, transactions; an option it does not set reads as null.
 	/// </summary>
-	internal sealed class bRf {
-		public static readonly bRf n = new bRf();
+	internal sealed class AccessProviderOptions {
+		public static readonly AccessProviderOptions n = new AccessProviderOptions();
 
-		private bRf() {
+		private AccessProviderOptions() {
 		}
 
 		public object GetConfig(DbOptions option) {
