@@ -170,7 +170,7 @@ namespace dcp210L {
 
 			if (_file == null) {
 				_file =
-					SjL.K(
+					DatabaseFileOpener.K(
 						this,
 						new SQt(GetDataSource()),
 						fr
@@ -180,7 +180,7 @@ namespace dcp210L {
 					La(2, "File format: " + ff);
 				}
 			}
-			// SjL.K may return null, which is reported as a missing database file naming the data
+			// DatabaseFileOpener.K may return null, which is reported as a missing database file naming the data
 			// source.
 			if (_file == null) {
 				throw new Exception(

@@ -8,7 +8,7 @@ namespace dcp210L {
 	/// the Access file format). A database that cannot be read throws SjY, unless it is opened in
 	/// recovery, when it opens read-only.
 	/// </summary>
-	internal static class SjL {
+	internal static class DatabaseFileOpener {
 		/// <summary>The database at the file's path, or null when there is none.</summary>
 		public static Sjb K(AccessDatabase owner, SQt file, bool recovery) {
 			string path = file.ToString();
