@@ -172,7 +172,7 @@ namespace dcp210L {
 				_file =
 					DatabaseFileOpener.K(
 						this,
-						new SQt(GetDataSource()),
+						new DatabaseFilePath(GetDataSource()),
 						fr
 					);
 				if (m_logger != null) {

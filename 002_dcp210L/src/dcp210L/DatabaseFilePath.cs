@@ -4,10 +4,10 @@ namespace dcp210L {
 	/// <summary>
 	/// The path of a database file.
 	/// </summary>
-	internal sealed class SQt {
+	internal sealed class DatabaseFilePath {
 		private readonly string path;
 
-		public SQt(string path) {
+		public DatabaseFilePath(string path) {
 			this.path = path;
 		}
 
