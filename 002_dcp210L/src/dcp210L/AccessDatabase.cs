@@ -48,7 +48,7 @@ namespace dcp210L {
 					return OpenFile(true);
 				}
 				return OpenFile(false);
-			} catch (SjY fe) {
+			} catch (DatabaseFormatException fe) {
 				m_msg = fe.Message;
 				return OpenFile(true);
 			}

@@ -5,7 +5,7 @@ using Stubs.Access;
 namespace dcp210L {
 	/// <summary>
 	/// Opens a database file (in this build the plain file store of stubs/Access stands in for
-	/// the Access file format). A database that cannot be read throws SjY, unless it is opened in
+	/// the Access file format). A database that cannot be read throws DatabaseFormatException, unless it is opened in
 	/// recovery, when it opens read-only.
 	/// </summary>
 	internal static class DatabaseFileOpener {
@@ -16,7 +16,7 @@ namespace dcp210L {
 			if (store == null) {
 				if (File.Exists(path)) {
 					if (!recovery) {
-						throw new SjY("Unsupported database file format: " + path);
+						throw new DatabaseFormatException("Unsupported database file format: " + path);
 					}
 				}
 				return null;

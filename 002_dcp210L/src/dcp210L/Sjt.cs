@@ -47,7 +47,7 @@ namespace dcp210L {
 					return type;
 				}
 			}
-			throw new SjY("Unknown column type: " + name);
+			throw new DatabaseFormatException("Unknown column type: " + name);
 		}
 
 		/// <summary>Whether the length varies (text, memo, OLE).</summary>

@@ -4,8 +4,8 @@ namespace dcp210L {
 	/// <summary>
 	/// The database file cannot be read in its format.
 	/// </summary>
-	internal class SjY : Exception {
-		public SjY(string message) : base(message) {
+	internal class DatabaseFormatException : Exception {
+		public DatabaseFormatException(string message) : base(message) {
 		}
 	}
 }
