@@ -18,7 +18,7 @@ namespace dcp210L {
 		EvdeFen.Sql.IDataConnection m_conn = null;
 		AccessFileDataAccess _provider = null;
 		Rki<string, string> m_connProps = new Rki<string, string>();
-		Sjb _file = null;
+		AccessFile _file = null;
 		private string m_msg = null;
 		EvdeFen.Sql.ILogger m_logger = null;
 		Rki<string, EvdeFen.Sql.ColumnInfo[]> m_columnsPool = new Rki<string, EvdeFen.Sql.ColumnInfo[]>();
@@ -38,7 +38,7 @@ namespace dcp210L {
 		//
 
 
-		internal Sjb w(bool fr) {
+		internal AccessFile w(bool fr) {
 			try {
 				// When a reopen is requested and the open file reports the condition checked by
 				// mx, it is closed and reopened directly with the flag set, and m_msg keeps the
@@ -161,7 +161,7 @@ namespace dcp210L {
 			}
 		}
 
-		private Sjb OpenFile(bool fr) {
+		private AccessFile OpenFile(bool fr) {
 			// An existing file is dropped only when reopening is requested and mx reports false;
 			// otherwise the cached instance is returned unchanged.
 			if ((_file != null) && fr && !_file.mx()) {
@@ -204,7 +204,7 @@ namespace dcp210L {
 		//	========= metadata ============
 
 		public RtR<EvdeFen.Sql.TableInfo> d() {
-			Sjb eo = w(false);
+			AccessFile eo = w(false);
 			RtR<EvdeFen.Sql.TableInfo> tables =
 				new RtR<EvdeFen.Sql.TableInfo>();
 			using (SQA<string[]> it = eo.mN().s()) {
@@ -221,7 +221,7 @@ namespace dcp210L {
 		}
 
 		public RtR<EvdeFen.Sql.TableInfo> Q() {
-			Sjb eo = w(false);
+			AccessFile eo = w(false);
 			EvdeFen.Sql.IResultSet rs = null;
 			try {
 				RtR<string[]> views =
@@ -251,7 +251,7 @@ namespace dcp210L {
 
 		public EvdeFen.Sql.ForeignKeyInfo[] c(string tableName,
 		                                    bool incoming) {
-			Sjb eo = w(false);
+			AccessFile eo = w(false);
 			bool only_ref_table = false;
 			RtR<Sjw> fgroups;
 			// An empty or null table name lists foreign keys for all tables.
@@ -388,7 +388,7 @@ namespace dcp210L {
 			return rm;
 		}
 
-		private void AddIndexInfos(string tablename, Sjb eo,
+		private void AddIndexInfos(string tablename, AccessFile eo,
 		                           RtR<EvdeFen.Sql.IndexInfo> iList) {
 			SjP ta = eo.YN(tablename);
 			// Unknown table names or tables without index groups add nothing instead of failing.
@@ -425,7 +425,7 @@ namespace dcp210L {
 		}
 
 		public EvdeFen.Sql.IndexInfo[] b(string tableName) {
-			Sjb eo = w(false);
+			AccessFile eo = w(false);
 			RtR<EvdeFen.Sql.IndexInfo> iList =
 				new RtR<EvdeFen.Sql.IndexInfo>();
 

@@ -223,7 +223,7 @@ namespace dcp210L {
 				}
 			}
 
-			Sjb db = database_.w(false);
+			AccessFile db = database_.w(false);
 			IResultSet ret = SQf.A(mainTable, TABLE_DEFINED_VIEWS) ? new DefinedViewsResultSet(db, selFields) : LL(db, mainTable, selFields);
 			// Absolute(-1) puts the cursor on the first row; Next must then be called before
 			// values are read.
@@ -233,7 +233,7 @@ namespace dcp210L {
 
 		private IResultSet INSERT(SqlInsertStatement stmt, string mainTable, RtR<string[]> selFields,
 			QueryParameterCollection p) {
-			Sjb db = database_.w(true);
+			AccessFile db = database_.w(true);
 			SjP table = db.YN(mainTable);
 			RtR<object[]> internalResult = new RtR<object[]>();
 			SqlQueryStatement select = stmt.GetSelect();
@@ -280,7 +280,7 @@ namespace dcp210L {
 
 		private IResultSet UPDATE(SqlUpdateStatement stmt, string mainTable, RtR<string[]> selectOpts,
 			QueryParameterCollection p) {
-			Sjb db = database_.w(true);
+			AccessFile db = database_.w(true);
 			SjP table = db.YN(mainTable);
 
 			IResultSet rs = GetResultSet(stmt, mainTable, p);
@@ -411,7 +411,7 @@ namespace dcp210L {
 		}
 
 		private IResultSet DELETE(SqlDeleteStatement stmt, string mainTable, QueryParameterCollection p) {
-			Sjb db = database_.w(true);
+			AccessFile db = database_.w(true);
 			SjP table = db.YN(mainTable);
 
 			IResultSet rs = GetResultSet(stmt, mainTable, p);
@@ -522,7 +522,7 @@ namespace dcp210L {
 
 		private IResultSet CREATE_TABLE(SqlCreateTableStatement stmt, string mainTable, RtR<string[]> selFields,
 			QueryParameterCollection p) {
-			Sjb db = database_.w(true);
+			AccessFile db = database_.w(true);
 			RtR<object[]> internalResult = new RtR<object[]>();
 			RtR<SOO> columns = new RtR<SOO>();
 
@@ -603,7 +603,7 @@ namespace dcp210L {
 
 		private IResultSet DROP(SqlDropStatement stmt, string mainTable, RtR<string[]> selFields,
 			QueryParameterCollection p) {
-			Sjb db = database_.w(true);
+			AccessFile db = database_.w(true);
 			RtR<object[]> internalResult = new RtR<object[]>();
 
 			// Dropping deletes the table's catalog row in MSysObjects, matched by name with Type
@@ -621,7 +621,7 @@ namespace dcp210L {
 			return new MdbMetadataResultSet(MakeActionList(), internalResult);
 		}
 
-		private IResultSet LL(Sjb db, string internalName, RtR<string[]> selFields) {
+		private IResultSet LL(AccessFile db, string internalName, RtR<string[]> selFields) {
 			SjP table = db.YN(internalName);
 
 			// Real tables are read directly; otherwise the name is looked up among saved queries,

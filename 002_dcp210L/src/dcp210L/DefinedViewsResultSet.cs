@@ -10,7 +10,7 @@ namespace dcp210L
 	/// </summary>
 	internal class DefinedViewsResultSet : IResultSet
 	{
-		public DefinedViewsResultSet(Sjb source, RtR<string[]> columns)
+		public DefinedViewsResultSet(AccessFile source, RtR<string[]> columns)
 		{
 			// Columns must be resolved before metadata is built, because GetMetadata sizes its
 			// array from columnIndexes.
@@ -92,7 +92,7 @@ namespace dcp210L
 		/// Each row stores all three values in definition order, so columnIndexes can index
 		/// straight into it.
 		/// </summary>
-		private void LoadRows(Sjb source)
+		private void LoadRows(AccessFile source)
 		{
 			this.rows = new SQM<SQM<object>>();
 			RtR<bRv> views = source.kv();

@@ -10,11 +10,11 @@ namespace dcp210L {
 	/// the tables (Name, Type 1); deleting one of its rows drops that table.
 	/// </summary>
 	internal class SjP {
-		private readonly Sjb database;
+		private readonly AccessFile database;
 		private readonly StoredTable table;
 		private readonly bool catalog;
 
-		internal SjP(Sjb database, StoredTable table, bool catalog) {
+		internal SjP(AccessFile database, StoredTable table, bool catalog) {
 			this.database = database;
 			this.table = table;
 			this.catalog = catalog;

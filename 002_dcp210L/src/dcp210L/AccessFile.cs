@@ -7,12 +7,12 @@ namespace dcp210L {
 	/// An open database file: its tables (each read once and kept while the file is open), the
 	/// MSysObjects catalogue, the saved queries and the relationships.
 	/// </summary>
-	internal sealed class Sjb {
+	internal sealed class AccessFile {
 		private readonly AccessFileStore store;
 		private readonly bool readOnly;
 		private readonly Dictionary<string, SjP> tables = new Dictionary<string, SjP>(StringComparer.OrdinalIgnoreCase);
 
-		internal Sjb(AccessFileStore store, bool readOnly) {
+		internal AccessFile(AccessFileStore store, bool readOnly) {
 			this.store = store;
 			this.readOnly = readOnly;
 		}
