@@ -1,5 +1,5 @@
 // Stand-in for the Access database file format (.mdb/.accdb, Jet/ACE). No served package reads and
-// writes that format, so 002_dcp210L's own file-library classes (DatabaseFileOpener, AccessFile, SjP, ...) keep a
+// writes that format, so 002_dcp210L's own file-library classes (DatabaseFileOpener, AccessFile, DatabaseTable, ...) keep a
 // database in this plain file store instead: the data source path names a folder, and each table's
 // columns, indexes and rows sit in a text file of their own (<table>.table). Saved queries sit in
 // "queries.list" and relationships in "relationships.list". The catalogue of tables, the

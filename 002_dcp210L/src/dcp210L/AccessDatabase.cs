@@ -259,7 +259,7 @@ namespace dcp210L {
 				fgroups = eo.kO();
 
 			} else {
-				SjP ta = eo.YN(tableName);
+				DatabaseTable ta = eo.YN(tableName);
 				fgroups = eo.Yz(ta);
 				only_ref_table = true;
 			}
@@ -277,8 +277,8 @@ namespace dcp210L {
 						continue;
 					}
 
-					SjP from_ta = f_m.em();
-					SjP to_ta = f_m.ee();
+					DatabaseTable from_ta = f_m.em();
+					DatabaseTable to_ta = f_m.ee();
 					string pk_table_name = to_ta.ez();
 					string fk_table_name = from_ta.ez();
 					// With a table name given, incoming keeps keys whose referenced table matches,
@@ -390,7 +390,7 @@ namespace dcp210L {
 
 		private void AddIndexInfos(string tablename, AccessFile eo,
 		                           RtR<EvdeFen.Sql.IndexInfo> iList) {
-			SjP ta = eo.YN(tablename);
+			DatabaseTable ta = eo.YN(tablename);
 			// Unknown table names or tables without index groups add nothing instead of failing.
 			if (ta != null) {
 				RtR<Skk> igroups = ta.aL();

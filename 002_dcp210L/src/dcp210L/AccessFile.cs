@@ -10,7 +10,7 @@ namespace dcp210L {
 	internal sealed class AccessFile {
 		private readonly AccessFileStore store;
 		private readonly bool readOnly;
-		private readonly Dictionary<string, SjP> tables = new Dictionary<string, SjP>(StringComparer.OrdinalIgnoreCase);
+		private readonly Dictionary<string, DatabaseTable> tables = new Dictionary<string, DatabaseTable>(StringComparer.OrdinalIgnoreCase);
 
 		internal AccessFile(AccessFileStore store, bool readOnly) {
 			this.store = store;
@@ -33,8 +33,8 @@ namespace dcp210L {
 		}
 
 		/// <summary>The table of that name (any case); null for a saved query's name; an error for any other name.</summary>
-		public SjP YN(string name) {
-			SjP table;
+		public DatabaseTable YN(string name) {
+			DatabaseTable table;
 			if (name == null) {
 				return null;
 			}
@@ -46,14 +46,14 @@ namespace dcp210L {
 					}
 					throw new Exception("Table or view with name '" + name + "' does not exist.");
 				}
-				table = new SjP(this, stored, false);
+				table = new DatabaseTable(this, stored, false);
 				tables[name] = table;
 			}
 			return table;
 		}
 
 		/// <summary>A system table: MSysObjects, the catalogue of tables (Name, Type 1).</summary>
-		public SjP mH(string name) {
+		public DatabaseTable mH(string name) {
 			if (!string.Equals(name, "MSysObjects", StringComparison.OrdinalIgnoreCase)) {
 				return null;
 			}
@@ -70,7 +70,7 @@ namespace dcp210L {
 			foreach (string table in store.TableNames()) {
 				catalog.Rows.Add(new object[] { table, (short)1 });
 			}
-			return new SjP(this, catalog, true);
+			return new DatabaseTable(this, catalog, true);
 		}
 
 		/// <summary>The user tables: name and description of each.</summary>
@@ -101,7 +101,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>The relationships a table takes part in.</summary>
-		public RtR<Sjw> Yz(SjP table) {
+		public RtR<Sjw> Yz(DatabaseTable table) {
 			RtR<Sjw> relationships = new RtR<Sjw>();
 			if (table == null) {
 				return relationships;
@@ -119,7 +119,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>Makes a new table; a table of that name must not exist.</summary>
-		internal SjP Create(StoredTable table) {
+		internal DatabaseTable Create(StoredTable table) {
 			if (readOnly) {
 				throw new InvalidOperationException("The database is open read-only.");
 			}

@@ -234,7 +234,7 @@ namespace dcp210L {
 		private IResultSet INSERT(SqlInsertStatement stmt, string mainTable, RtR<string[]> selFields,
 			QueryParameterCollection p) {
 			AccessFile db = database_.w(true);
-			SjP table = db.YN(mainTable);
+			DatabaseTable table = db.YN(mainTable);
 			RtR<object[]> internalResult = new RtR<object[]>();
 			SqlQueryStatement select = stmt.GetSelect();
 			
@@ -281,7 +281,7 @@ namespace dcp210L {
 		private IResultSet UPDATE(SqlUpdateStatement stmt, string mainTable, RtR<string[]> selectOpts,
 			QueryParameterCollection p) {
 			AccessFile db = database_.w(true);
-			SjP table = db.YN(mainTable);
+			DatabaseTable table = db.YN(mainTable);
 
 			IResultSet rs = GetResultSet(stmt, mainTable, p);
 
@@ -412,7 +412,7 @@ namespace dcp210L {
 
 		private IResultSet DELETE(SqlDeleteStatement stmt, string mainTable, QueryParameterCollection p) {
 			AccessFile db = database_.w(true);
-			SjP table = db.YN(mainTable);
+			DatabaseTable table = db.YN(mainTable);
 
 			IResultSet rs = GetResultSet(stmt, mainTable, p);
 
@@ -554,7 +554,7 @@ namespace dcp210L {
 				column.o(tZ.sU(coldef.AutoIncrement, "AUTOINCREMENT"));
 				columns.Add(column);
 			}
-			SjP table = new Sjj(mainTable).b(columns).p(db);
+			DatabaseTable table = new Sjj(mainTable).b(columns).p(db);
 			internalResult.Add(new object[] {"CREATED TABLE", mainTable});
 			return new MdbMetadataResultSet(MakeActionList(), internalResult);
 		}
@@ -608,7 +608,7 @@ namespace dcp210L {
 
 			// Dropping deletes the table's catalog row in MSysObjects, matched by name with Type
 			// 1; no row means the table is reported as not found.
-			SjP t = db.mH("MSysObjects");
+			DatabaseTable t = db.mH("MSysObjects");
 			SOk cursor = t.aY();
 			System.Collections.Generic.Dictionary<string, object> values = new System.Collections.Generic.Dictionary<string, object>();
 			values["Name"] = mainTable;
@@ -622,7 +622,7 @@ namespace dcp210L {
 		}
 
 		private IResultSet LL(AccessFile db, string internalName, RtR<string[]> selFields) {
-			SjP table = db.YN(internalName);
+			DatabaseTable table = db.YN(internalName);
 
 			// Real tables are read directly; otherwise the name is looked up among saved queries,
 			// whose SQL text is kept in the remark.
@@ -676,7 +676,7 @@ namespace dcp210L {
 			return nrmOption;
 		}
 
-		private void update(Sju oRow, RtR<object[]> allrows, SjP table, RtR<string[]> selFields,
+		private void update(Sju oRow, RtR<object[]> allrows, DatabaseTable table, RtR<string[]> selFields,
 			RtR<object> values) {
 			RtR<SOP> internalFormat = table.aI();
 			object[] newRow = new object[internalFormat.Tf()];

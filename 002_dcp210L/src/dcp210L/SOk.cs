@@ -7,11 +7,11 @@ namespace dcp210L {
 	/// column values, and holds the row last read.
 	/// </summary>
 	internal sealed class SOk {
-		private readonly SjP table;
+		private readonly DatabaseTable table;
 		private int position = -1;
 		private Sju current;
 
-		internal SOk(SjP table) {
+		internal SOk(DatabaseTable table) {
 			this.table = table;
 		}
 

@@ -19,7 +19,7 @@ namespace dcp210L {
 			return this;
 		}
 
-		public SjP p(AccessFile database) {
+		public DatabaseTable p(AccessFile database) {
 			return database.Create(table);
 		}
 	}

@@ -7,10 +7,10 @@ namespace dcp210L {
 	/// </summary>
 	internal sealed class Sjw {
 		private readonly StoredRelationship relationship;
-		private readonly SjP from;
-		private readonly SjP to;
+		private readonly DatabaseTable from;
+		private readonly DatabaseTable to;
 
-		internal Sjw(StoredRelationship relationship, SjP from, SjP to) {
+		internal Sjw(StoredRelationship relationship, DatabaseTable from, DatabaseTable to) {
 			this.relationship = relationship;
 			this.from = from;
 			this.to = to;
@@ -25,11 +25,11 @@ namespace dcp210L {
 			return to == null;
 		}
 
-		public SjP em() {
+		public DatabaseTable em() {
 			return from;
 		}
 
-		public SjP ee() {
+		public DatabaseTable ee() {
 			return to;
 		}
 
@@ -41,7 +41,7 @@ namespace dcp210L {
 			return Columns(to, relationship.ToColumns);
 		}
 
-		private static RtR<SOP> Columns(SjP table, System.Collections.Generic.List<string> names) {
+		private static RtR<SOP> Columns(DatabaseTable table, System.Collections.Generic.List<string> names) {
 			RtR<SOP> columns = new RtR<SOP>();
 			foreach (string name in names) {
 				columns.Add(table.ku(name));

@@ -9,7 +9,7 @@ namespace dcp210L
 	/// </summary>
 	internal sealed class TableResultSet : IResultSet
 	{
-		public TableResultSet(SjP table, RtR<string[]> columns, CX converter)
+		public TableResultSet(DatabaseTable table, RtR<string[]> columns, CX converter)
 		{
 			this.converter = converter;
 			// Columns are resolved before the reader is taken, so an unknown column name throws
@@ -18,7 +18,7 @@ namespace dcp210L
 			this.reader = table.am().X();
 		}
 
-		private void ResolveColumns(SjP source, RtR<string[]> columns)
+		private void ResolveColumns(DatabaseTable source, RtR<string[]> columns)
 		{
 			RtR<string> names = new RtR<string>();
 			SQA<string[]> enumerator = columns.s();
@@ -583,7 +583,7 @@ namespace dcp210L
 		{
 		}
 
-		private SjP table;
+		private DatabaseTable table;
 
 		private SOk reader;
 

@@ -9,12 +9,12 @@ namespace dcp210L {
 	/// deleted are written to the database file at once. The catalogue table MSysObjects lists
 	/// the tables (Name, Type 1); deleting one of its rows drops that table.
 	/// </summary>
-	internal class SjP {
+	internal class DatabaseTable {
 		private readonly AccessFile database;
 		private readonly StoredTable table;
 		private readonly bool catalog;
 
-		internal SjP(AccessFile database, StoredTable table, bool catalog) {
+		internal DatabaseTable(AccessFile database, StoredTable table, bool catalog) {
 			this.database = database;
 			this.table = table;
 			this.catalog = catalog;
