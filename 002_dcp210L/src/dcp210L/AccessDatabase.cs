@@ -291,8 +291,8 @@ namespace dcp210L {
 							continue;
 						}
 					}
-					RtR<SOP> from_cols = f_m.ek();
-					RtR<SOP> to_cols = f_m.ea();
+					RtR<DatabaseColumn> from_cols = f_m.ek();
+					RtR<DatabaseColumn> to_cols = f_m.ea();
 
 					// Key names are synthesized from table names, for example tables Orders and
 					// Items give Orders_PK and Orders_Items_FK.
@@ -303,10 +303,10 @@ namespace dcp210L {
 					// entries as from_cols; the key sequence is 1-based, giving 1, 2, 3 for a
 					// three-column key.
 					int i = 0;
-					using (SQA<SOP> colIt = from_cols.s()) {
+					using (SQA<DatabaseColumn> colIt = from_cols.s()) {
 						while (colIt.MoveNext()) {
-							SOP f_c = colIt.Current;
-							SOP t_c = to_cols.IO(i);
+							DatabaseColumn f_c = colIt.Current;
+							DatabaseColumn t_c = to_cols.IO(i);
 							string pk_col_name = t_c.Yu();
 							string fk_col_name = f_c.Yu();
 							fArray.Add(

@@ -678,14 +678,14 @@ namespace dcp210L {
 
 		private void update(Sju oRow, RtR<object[]> allrows, DatabaseTable table, RtR<string[]> selFields,
 			RtR<object> values) {
-			RtR<SOP> internalFormat = table.aI();
+			RtR<DatabaseColumn> internalFormat = table.aI();
 			object[] newRow = new object[internalFormat.Tf()];
 
 			int c = 0;
 
 			foreach (String[] sel in selFields) {
 				String fname = sel[0];
-				SOP f = table.ku(fname);
+				DatabaseColumn f = table.ku(fname);
 				// Columns that pass this type check are skipped, and the value counter is not
 				// advanced, so values line up only with the remaining fields.
 				if ((TableResultSet.G(f.Yr()) == 13) &&

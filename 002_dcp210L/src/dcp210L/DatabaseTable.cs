@@ -40,27 +40,27 @@ namespace dcp210L {
 		}
 
 		/// <summary>The columns, in row order.</summary>
-		public RtR<SOP> aI() {
-			RtR<SOP> columns = new RtR<SOP>();
+		public RtR<DatabaseColumn> aI() {
+			RtR<DatabaseColumn> columns = new RtR<DatabaseColumn>();
 			for (int i = 0; i < table.Columns.Count; i++) {
-				columns.Add(new SOP(table.Columns[i], i));
+				columns.Add(new DatabaseColumn(table.Columns[i], i));
 			}
 			return columns;
 		}
 
 		/// <summary>The column of that name, matched in any case unless exact is set; null when none.</summary>
-		public SOP LO(string name, bool exact) {
+		public DatabaseColumn LO(string name, bool exact) {
 			for (int i = 0; i < table.Columns.Count; i++) {
 				if (string.Equals(table.Columns[i].Name, name, exact ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase)) {
-					return new SOP(table.Columns[i], i);
+					return new DatabaseColumn(table.Columns[i], i);
 				}
 			}
 			return null;
 		}
 
 		/// <summary>The column of that name; an error when none.</summary>
-		public SOP ku(string name) {
-			SOP column = LO(name, false);
+		public DatabaseColumn ku(string name) {
+			DatabaseColumn column = LO(name, false);
 			if (column == null) {
 				throw new ArgumentException("Unknown column: " + name);
 			}

@@ -11,7 +11,7 @@ namespace dcp210L
 	{
 		public abstract int xS();
 
-		public abstract SOP xD();
+		public abstract DatabaseColumn xD();
 
 		public abstract SfM xx();
 

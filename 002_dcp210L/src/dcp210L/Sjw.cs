@@ -33,16 +33,16 @@ namespace dcp210L {
 			return to;
 		}
 
-		public RtR<SOP> ek() {
+		public RtR<DatabaseColumn> ek() {
 			return Columns(from, relationship.FromColumns);
 		}
 
-		public RtR<SOP> ea() {
+		public RtR<DatabaseColumn> ea() {
 			return Columns(to, relationship.ToColumns);
 		}
 
-		private static RtR<SOP> Columns(DatabaseTable table, System.Collections.Generic.List<string> names) {
-			RtR<SOP> columns = new RtR<SOP>();
+		private static RtR<DatabaseColumn> Columns(DatabaseTable table, System.Collections.Generic.List<string> names) {
+			RtR<DatabaseColumn> columns = new RtR<DatabaseColumn>();
 			foreach (string name in names) {
 				columns.Add(table.ku(name));
 			}

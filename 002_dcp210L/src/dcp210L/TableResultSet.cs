@@ -31,12 +31,12 @@ namespace dcp210L
 					bool isStar = name.Equals("*");
 					if (isStar)
 					{
-						SQA<SOP> columnEnumerator = source.aI().s();
+						SQA<DatabaseColumn> columnEnumerator = source.aI().s();
 						try
 						{
 							while (columnEnumerator.MoveNext())
 							{
-								SOP column = columnEnumerator.get_Current();
+								DatabaseColumn column = columnEnumerator.get_Current();
 								// Columns whose type is Sjt.I are left out of the expansion. G
 								// maps that type to 13, so the first test always holds when the
 								// second does.
@@ -68,7 +68,7 @@ namespace dcp210L
 						{
 							// The names stored are those returned by Yu(), not the requested
 							// spelling, because later lookups use these stored names.
-							SOP column = source.LO(name, false);
+							DatabaseColumn column = source.LO(name, false);
 							bool missing = column == null;
 							if (missing)
 							{
@@ -353,7 +353,7 @@ namespace dcp210L
 						string name = names[i];
 						// The row pseudo-column gets a null column, which sends it to the -99
 						// branch below.
-						SOP column = SQf.A(name, "_!row!_") ? null : this.table.ku(name);
+						DatabaseColumn column = SQf.A(name, "_!row!_") ? null : this.table.ku(name);
 						string catalogName = "EvdeFen";
 						string schemaName = "Access";
 						string tableName = this.table.ez();
@@ -460,7 +460,7 @@ namespace dcp210L
 			// Type 1 is read through kO(). A column of type Sjt.I always reads as null here.
 			if (dataType == 1)
 			{
-				SOP column = this.table.ku(columnName);
+				DatabaseColumn column = this.table.ku(columnName);
 				if (column.Yr().Equals(Sjt.I))
 				{
 					return null;

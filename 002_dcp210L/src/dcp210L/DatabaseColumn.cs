@@ -6,11 +6,11 @@ namespace dcp210L {
 	/// A column of a table: its name, type, length, precision and scale, position, and whether it
 	/// is an auto number.
 	/// </summary>
-	internal sealed class SOP {
+	internal sealed class DatabaseColumn {
 		private readonly StoredColumn column;
 		private readonly int index;
 
-		internal SOP(StoredColumn column, int index) {
+		internal DatabaseColumn(StoredColumn column, int index) {
 			this.column = column;
 			this.index = index;
 		}
