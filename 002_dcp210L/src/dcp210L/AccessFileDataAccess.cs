@@ -528,7 +528,7 @@ namespace dcp210L {
 
 			SqlCollection<SqlColumnDefinition> coldefs = stmt.GetColumnDefinitions();
 			foreach (SqlColumnDefinition coldef in coldefs) {
-				Sjt dt = ConvertType(coldef.DataType);
+				AccessDataType dt = ConvertType(coldef.DataType);
 				int size = tZ.sx(coldef.ColumnSize, 0);
 
 				SOO column = new SOO(coldef.ColumnName, dt);
@@ -543,7 +543,7 @@ namespace dcp210L {
 				}
 				// NUMERIC columns get a scale from their decimal digits in place of a size; other
 				// types get the size.
-				if (dt.Equals(Sjt.W)) {
+				if (dt.Equals(AccessDataType.W)) {
 					int decdigits = column.Q();
 					column.i(dt.NB() - decdigits);
 				} else {
@@ -569,33 +569,33 @@ namespace dcp210L {
 			return mi;
 		}
 
-		private Sjt ConvertType(String value) {
+		private AccessDataType ConvertType(String value) {
 			// Order matters because matching is by tZ.sU; an unknown type name fails the whole
 			// CREATE TABLE.
 			if (tZ.sU(value, "TEXT")) {
-				return Sjt.v;
+				return AccessDataType.v;
 			} else if (tZ.sU(value, "MEMO")) {
-				return Sjt.cim;
+				return AccessDataType.cim;
 			} else if (tZ.sU(value, "LONG")) {
-				return Sjt.x;
+				return AccessDataType.x;
 			} else if (tZ.sU(value, "GUID")) {
-				return Sjt.L;
+				return AccessDataType.L;
 			} else if (tZ.sU(value, "BOOL")) {
-				return Sjt.D;
+				return AccessDataType.D;
 			} else if (tZ.sU(value, "DOUBLE")) {
-				return Sjt.g;
+				return AccessDataType.g;
 			} else if (tZ.sU(value, "FLOAT")) {
-				return Sjt.C;
+				return AccessDataType.C;
 			} else if (tZ.sU(value, "NUMERIC")) {
-				return Sjt.W;
+				return AccessDataType.W;
 			} else if (tZ.sU(value, "INT")) {
-				return Sjt.e;
+				return AccessDataType.e;
 			} else if (tZ.sU(value, "MONEY")) {
-				return Sjt.P;
+				return AccessDataType.P;
 			} else if (tZ.sU(value, "BYTE")) {
-				return Sjt.N;
+				return AccessDataType.N;
 			} else if (tZ.sU(value, "BINARY")) {
-				return Sjt.cil;
+				return AccessDataType.cil;
 			} else {
 				throw new Exception("Unknown data type: " + value);
 			}
@@ -689,7 +689,7 @@ namespace dcp210L {
 				// Columns that pass this type check are skipped, and the value counter is not
 				// advanced, so values line up only with the remaining fields.
 				if ((TableResultSet.G(f.Yr()) == 13) &&
-				    (f.Yr().Equals(Sjt.I))
+				    (f.Yr().Equals(AccessDataType.I))
 				) {
 					continue;
 				}

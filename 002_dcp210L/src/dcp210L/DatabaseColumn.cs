@@ -21,13 +21,13 @@ namespace dcp210L {
 		}
 
 		/// <summary>The type.</summary>
-		public Sjt Yr() {
-			return Sjt.Named(column.Type);
+		public AccessDataType Yr() {
+			return AccessDataType.Named(column.Type);
 		}
 
 		/// <summary>Whether the value is a long value (memo or OLE), kept apart from the row.</summary>
 		public bool YI() {
-			return Yr() == Sjt.cim || Yr() == Sjt.a;
+			return Yr() == AccessDataType.cim || Yr() == AccessDataType.a;
 		}
 
 		/// <summary>The length in bytes.</summary>

@@ -9,10 +9,10 @@ namespace dcp210L {
 	internal sealed class SOO {
 		internal readonly StoredColumn column = new StoredColumn();
 
-		public SOO(string name, Sjt type) {
+		public SOO(string name, AccessDataType type) {
 			column.Name = name;
 			column.Type = type.ToString();
-			if (type == Sjt.P) {
+			if (type == AccessDataType.P) {
 				// The Access currency type: 19 digits, 4 of them after the decimal point.
 				column.Precision = 19;
 				column.Scale = 4;

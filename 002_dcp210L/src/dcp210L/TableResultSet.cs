@@ -37,10 +37,10 @@ namespace dcp210L
 							while (columnEnumerator.MoveNext())
 							{
 								DatabaseColumn column = columnEnumerator.get_Current();
-								// Columns whose type is Sjt.I are left out of the expansion. G
+								// Columns whose type is AccessDataType.I are left out of the expansion. G
 								// maps that type to 13, so the first test always holds when the
 								// second does.
-								bool skip = TableResultSet.G(column.Yr()) == 13 && column.Yr().Equals(Sjt.I);
+								bool skip = TableResultSet.G(column.Yr()) == 13 && column.Yr().Equals(AccessDataType.I);
 								if (!skip)
 								{
 									names.Add(column.Yu());
@@ -81,9 +81,9 @@ namespace dcp210L
 									"'"
 								}));
 							}
-							// An explicitly named column of type Sjt.I is skipped without an
+							// An explicitly named column of type AccessDataType.I is skipped without an
 							// error, so it leaves no slot in the result.
-							bool skip = TableResultSet.G(column.Yr()) == 13 && column.Yr().Equals(Sjt.I);
+							bool skip = TableResultSet.G(column.Yr()) == 13 && column.Yr().Equals(AccessDataType.I);
 							if (!skip)
 							{
 								names.Add(column.Yu());
@@ -167,12 +167,12 @@ namespace dcp210L
 		}
 
 		/// <summary>
-		/// Maps a column type to the integer type code used in the metadata. Sjt.W and Sjt.P both
+		/// Maps a column type to the integer type code used in the metadata. AccessDataType.W and AccessDataType.P both
 		/// map to 7, and unmatched types map to -99.
 		/// </summary>
-		internal static int G(Sjt columnType)
+		internal static int G(AccessDataType columnType)
 		{
-			bool matches = columnType.Equals(Sjt.cil);
+			bool matches = columnType.Equals(AccessDataType.cil);
 			int result;
 			if (matches)
 			{
@@ -180,77 +180,77 @@ namespace dcp210L
 			}
 			else
 			{
-				matches = columnType.Equals(Sjt.N);
+				matches = columnType.Equals(AccessDataType.N);
 				if (matches)
 				{
 					result = 2;
 				}
 				else
 				{
-					matches = columnType.Equals(Sjt.D);
+					matches = columnType.Equals(AccessDataType.D);
 					if (matches)
 					{
 						result = 3;
 					}
 					else
 					{
-						matches = columnType.Equals(Sjt.B);
+						matches = columnType.Equals(AccessDataType.B);
 						if (matches)
 						{
 							result = 6;
 						}
 						else
 						{
-							matches = columnType.Equals(Sjt.g);
+							matches = columnType.Equals(AccessDataType.g);
 							if (matches)
 							{
 								result = 8;
 							}
 							else
 							{
-								matches = columnType.Equals(Sjt.C);
+								matches = columnType.Equals(AccessDataType.C);
 								if (matches)
 								{
 									result = 15;
 								}
 								else
 								{
-									matches = columnType.Equals(Sjt.e);
+									matches = columnType.Equals(AccessDataType.e);
 									if (matches)
 									{
 										result = 10;
 									}
 									else
 									{
-										matches = columnType.Equals(Sjt.x);
+										matches = columnType.Equals(AccessDataType.x);
 										if (matches)
 										{
 											result = 11;
 										}
 										else
 										{
-											matches = columnType.Equals(Sjt.W);
+											matches = columnType.Equals(AccessDataType.W);
 											if (matches)
 											{
 												result = 7;
 											}
 											else
 											{
-												matches = columnType.Equals(Sjt.P);
+												matches = columnType.Equals(AccessDataType.P);
 												if (matches)
 												{
 													result = 7;
 												}
 												else
 												{
-													matches = (columnType.Equals(Sjt.v) || columnType.Equals(Sjt.cim));
+													matches = (columnType.Equals(AccessDataType.v) || columnType.Equals(AccessDataType.cim));
 													if (matches)
 													{
 														result = 16;
 													}
 													else
 													{
-														matches = (columnType.Equals(Sjt.a) || columnType.Equals(Sjt.I));
+														matches = (columnType.Equals(AccessDataType.a) || columnType.Equals(AccessDataType.I));
 														if (matches)
 														{
 															result = 13;
@@ -457,11 +457,11 @@ namespace dcp210L
 			{
 				return null;
 			}
-			// Type 1 is read through kO(). A column of type Sjt.I always reads as null here.
+			// Type 1 is read through kO(). A column of type AccessDataType.I always reads as null here.
 			if (dataType == 1)
 			{
 				DatabaseColumn column = this.table.ku(columnName);
-				if (column.Yr().Equals(Sjt.I))
+				if (column.Yr().Equals(AccessDataType.I))
 				{
 					return null;
 				}

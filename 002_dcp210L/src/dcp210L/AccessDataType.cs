@@ -1,0 +1,87 @@
+using System;
+
+namespace dcp210L {
+	/// <summary>
+	/// A column data type of the database file: its name, its fixed or maximum size in bytes, the
+	/// bytes per character of text types, and whether precision and scale apply.
+	/// </summary>
+	internal sealed class AccessDataType {
+		public static readonly AccessDataType cil = new AccessDataType("BINARY", false, 255, 255, 1, 0);
+		public static readonly AccessDataType N = new AccessDataType("BYTE", false, 1, 1, 1, 0);
+		public static readonly AccessDataType D = new AccessDataType("BOOLEAN", false, 1, 1, 1, 0);
+		public static readonly AccessDataType B = new AccessDataType("SHORT_DATE_TIME", false, 8, 8, 1, 0);
+		public static readonly AccessDataType g = new AccessDataType("DOUBLE", false, 8, 8, 1, 0);
+		public static readonly AccessDataType C = new AccessDataType("FLOAT", false, 4, 4, 1, 0);
+		public static readonly AccessDataType e = new AccessDataType("INT", false, 2, 2, 1, 0);
+		public static readonly AccessDataType x = new AccessDataType("LONG", false, 4, 4, 1, 0);
+		public static readonly AccessDataType W = new AccessDataType("NUMERIC", false, 17, 17, 1, 28);
+		public static readonly AccessDataType P = new AccessDataType("MONEY", false, 8, 8, 1, 19);
+		public static readonly AccessDataType v = new AccessDataType("TEXT", true, 100, 510, 2, 0);
+		public static readonly AccessDataType cim = new AccessDataType("MEMO", true, 0, 0x1FFFFFFE, 2, 0);
+		public static readonly AccessDataType a = new AccessDataType("OLE", true, 0, 0x3FFFFFFF, 1, 0);
+		public static readonly AccessDataType I = new AccessDataType("COMPLEX_TYPE", false, 4, 4, 1, 0);
+		public static readonly AccessDataType L = new AccessDataType("GUID", false, 16, 16, 1, 0);
+
+		private static readonly AccessDataType[] all = { cil, N, D, B, g, C, e, x, W, P, v, cim, a, I, L };
+
+		private readonly string name;
+		private readonly bool variableLength;
+		private readonly int size;
+		private readonly int maxSize;
+		private readonly int unitSize;
+		private readonly int maxPrecision;
+
+		private AccessDataType(string name, bool variableLength, int size, int maxSize, int unitSize, int maxPrecision) {
+			this.name = name;
+			this.variableLength = variableLength;
+			this.size = size;
+			this.maxSize = maxSize;
+			this.unitSize = unitSize;
+			this.maxPrecision = maxPrecision;
+		}
+
+		/// <summary>The type of a stored type name.</summary>
+		internal static AccessDataType Named(string name) {
+			foreach (AccessDataType type in all) {
+				if (type.name == name) {
+					return type;
+				}
+			}
+			throw new DatabaseFormatException("Unknown column type: " + name);
+		}
+
+		/// <summary>Whether the length varies (text, memo, OLE).</summary>
+		public bool h() {
+			return variableLength;
+		}
+
+		/// <summary>The default size in bytes.</summary>
+		public int y() {
+			return size;
+		}
+
+		/// <summary>The largest size in bytes.</summary>
+		public int ND() {
+			return maxSize;
+		}
+
+		/// <summary>The largest precision.</summary>
+		public int NB() {
+			return maxPrecision;
+		}
+
+		/// <summary>Bytes per character (2 for text).</summary>
+		public int Ns() {
+			return unitSize;
+		}
+
+		/// <summary>Whether precision and scale apply.</summary>
+		public bool F() {
+			return maxPrecision > 0;
+		}
+
+		public override string ToString() {
+			return name;
+		}
+	}
+}
