@@ -131,7 +131,7 @@ namespace dcp210L {
 			}
 		}
 
-		private RtR<object> GetValues(SqlStatement stmt, QueryParameterCollection p, Sju row = null) {
+		private RtR<object> GetValues(SqlStatement stmt, QueryParameterCollection p, TableRow row = null) {
 			RtR<object> values = new RtR<object>();
 			foreach (SqlColumn col in stmt.GetColumns()) {
 				object value = Value(col.GetValueExpr(), p, row);
@@ -291,7 +291,7 @@ namespace dcp210L {
                               
 				if (select == null) {
 					while (rs.Next()) {
-						Sju oRow = (Sju) rs.GetValue(0);
+						TableRow oRow = (TableRow) rs.GetValue(0);
 						update(oRow, internalResult, table, selectOpts, GetValues(stmt, p, oRow));
 						table.km(oRow);
 					}
@@ -364,7 +364,7 @@ namespace dcp210L {
 							nonCheckedMap.qz(keyVals.h(), data);
 						}
 						while (rs.Next()) {
-							Sju oRow = (Sju) rs.GetValue(0);
+							TableRow oRow = (TableRow) rs.GetValue(0);
 							keyVals.Clear();
 							// Target key values are collected in keysMap's own order so the array
 							// lines up with the one built from the source row.
@@ -422,7 +422,7 @@ namespace dcp210L {
                 
 				if (select == null) {
 					while (rs.Next()) {
-						Sju oRow = (Sju) rs.GetValue(0);
+						TableRow oRow = (TableRow) rs.GetValue(0);
 						table.kk(oRow);
 						object[] vals = new object[oRow.Count];
 						oRow.Values.CopyTo(vals, 0);
@@ -467,7 +467,7 @@ namespace dcp210L {
 						if (numCols == 0 || keysMap.F() < numCols) {
 							throw new Exception("Key was not applied in batch delete");
 						}
-						RkC<object[], Sju> nonCheckedMap = new RkC<object[], Sju>(new ArrayHashComparer());
+						RkC<object[], TableRow> nonCheckedMap = new RkC<object[], TableRow>(new ArrayHashComparer());
 						RtR<object> keyVals = new RtR<object>();
 						while (setRs.Next()) {
 							keyVals.Clear();
@@ -483,7 +483,7 @@ namespace dcp210L {
 							nonCheckedMap.qz(keyVals.h(), null);
 						}
 						while (rs.Next()) {
-							Sju oRow = (Sju) rs.GetValue(0);
+							TableRow oRow = (TableRow) rs.GetValue(0);
 							keyVals.Clear();
 							foreach (ColumnInfo data in keysMap.Values) {
 								String columnName = data.GetColumnName();
@@ -676,7 +676,7 @@ namespace dcp210L {
 			return nrmOption;
 		}
 
-		private void update(Sju oRow, RtR<object[]> allrows, DatabaseTable table, RtR<string[]> selFields,
+		private void update(TableRow oRow, RtR<object[]> allrows, DatabaseTable table, RtR<string[]> selFields,
 			RtR<object> values) {
 			RtR<DatabaseColumn> internalFormat = table.aI();
 			object[] newRow = new object[internalFormat.Tf()];
@@ -760,7 +760,7 @@ namespace dcp210L {
 			this.conn = conn;
 		}
 
-		private object Value(SqlExpression parent, QueryParameterCollection p, Sju row = null) {
+		private object Value(SqlExpression parent, QueryParameterCollection p, TableRow row = null) {
 			object value;
 			if (parent == null) {
 				value = null;

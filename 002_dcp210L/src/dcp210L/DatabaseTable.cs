@@ -72,12 +72,12 @@ namespace dcp210L {
 			return table.Rows.Count;
 		}
 
-		internal Sju Row(int position) {
+		internal TableRow Row(int position) {
 			if (position < 0 || position >= table.Rows.Count) {
 				return null;
 			}
 			object[] stored = table.Rows[position];
-			Sju row = new Sju(stored);
+			TableRow row = new TableRow(stored);
 			for (int i = 0; i < table.Columns.Count; i++) {
 				row[table.Columns[i].Name] = stored[i];
 			}
@@ -106,7 +106,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>Writes a changed row back.</summary>
-		public void km(Sju row) {
+		public void km(TableRow row) {
 			Writable();
 			for (int i = 0; i < table.Columns.Count; i++) {
 				object value;
@@ -118,7 +118,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>Deletes a row (in MSysObjects: drops the table it names).</summary>
-		public void kk(Sju row) {
+		public void kk(TableRow row) {
 			Writable();
 			table.Rows.Remove(row.stored);
 			if (catalog) {

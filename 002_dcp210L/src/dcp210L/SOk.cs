@@ -9,7 +9,7 @@ namespace dcp210L {
 	internal sealed class SOk {
 		private readonly DatabaseTable table;
 		private int position = -1;
-		private Sju current;
+		private TableRow current;
 
 		internal SOk(DatabaseTable table) {
 			this.table = table;
@@ -26,7 +26,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>Reads the next row; null after the last.</summary>
-		public Sju mf() {
+		public TableRow mf() {
 			position++;
 			current = table.Row(position);
 			if (current == null) {
@@ -49,7 +49,7 @@ namespace dcp210L {
 		/// <summary>Finds the first row whose columns hold the values given; false when none does.</summary>
 		public bool Ya(Dictionary<string, object> values) {
 			mv();
-			for (Sju row = mf(); row != null; row = mf()) {
+			for (TableRow row = mf(); row != null; row = mf()) {
 				bool matches = true;
 				foreach (KeyValuePair<string, object> pair in values) {
 					object value = row.kO(pair.Key);
@@ -65,7 +65,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>The row last read or found.</summary>
-		public Sju mk() {
+		public TableRow mk() {
 			return current;
 		}
 	}

@@ -589,7 +589,7 @@ namespace dcp210L
 
 		private MetaInfo[] metadata;
 
-		private Sju currentRow;
+		private TableRow currentRow;
 
 		private string[] columnNames;
 

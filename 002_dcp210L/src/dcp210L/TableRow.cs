@@ -6,10 +6,10 @@ namespace dcp210L {
 	/// A row of a table: its values by column name (any case), tied to the stored row it was read
 	/// from so that it can be written back or deleted.
 	/// </summary>
-	internal sealed class Sju : Dictionary<string, object> {
+	internal sealed class TableRow : Dictionary<string, object> {
 		internal readonly object[] stored;
 
-		internal Sju(object[] stored) : base(StringComparer.OrdinalIgnoreCase) {
+		internal TableRow(object[] stored) : base(StringComparer.OrdinalIgnoreCase) {
 			this.stored = stored;
 		}
 
