@@ -609,7 +609,7 @@ namespace dcp210L {
 			// Dropping deletes the table's catalog row in MSysObjects, matched by name with Type
 			// 1; no row means the table is reported as not found.
 			DatabaseTable t = db.mH("MSysObjects");
-			SOk cursor = t.aY();
+			TableCursor cursor = t.aY();
 			System.Collections.Generic.Dictionary<string, object> values = new System.Collections.Generic.Dictionary<string, object>();
 			values["Name"] = mainTable;
 			values["Type"] = ((short) 1);

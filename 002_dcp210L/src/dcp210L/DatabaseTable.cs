@@ -35,8 +35,8 @@ namespace dcp210L {
 		}
 
 		/// <summary>A cursor over the rows; X() on it gives a new cursor before the first row.</summary>
-		public SOk am() {
-			return new SOk(this);
+		public TableCursor am() {
+			return new TableCursor(this);
 		}
 
 		/// <summary>The columns, in row order.</summary>
@@ -129,8 +129,8 @@ namespace dcp210L {
 		}
 
 		/// <summary>A cursor over the rows.</summary>
-		public SOk aY() {
-			return new SOk(this);
+		public TableCursor aY() {
+			return new TableCursor(this);
 		}
 
 		private void Writable() {

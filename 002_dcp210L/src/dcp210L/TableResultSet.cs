@@ -585,7 +585,7 @@ namespace dcp210L
 
 		private DatabaseTable table;
 
-		private SOk reader;
+		private TableCursor reader;
 
 		private MetaInfo[] metadata;
 

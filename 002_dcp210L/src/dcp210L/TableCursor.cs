@@ -6,18 +6,18 @@ namespace dcp210L {
 	/// A cursor over the rows of a table: reads forward from a saved position, finds a row by
 	/// column values, and holds the row last read.
 	/// </summary>
-	internal sealed class SOk {
+	internal sealed class TableCursor {
 		private readonly DatabaseTable table;
 		private int position = -1;
 		private TableRow current;
 
-		internal SOk(DatabaseTable table) {
+		internal TableCursor(DatabaseTable table) {
 			this.table = table;
 		}
 
 		/// <summary>A new cursor before the first row of the same table.</summary>
-		public SOk X() {
-			return new SOk(table);
+		public TableCursor X() {
+			return new TableCursor(table);
 		}
 
 		/// <summary>Goes back to a saved position.</summary>
