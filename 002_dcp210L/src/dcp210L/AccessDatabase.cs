@@ -393,11 +393,11 @@ namespace dcp210L {
 			DatabaseTable ta = eo.YN(tablename);
 			// Unknown table names or tables without index groups add nothing instead of failing.
 			if (ta != null) {
-				RtR<Skk> igroups = ta.aL();
+				RtR<AccessIndex> igroups = ta.aL();
 				if (igroups != null) {
-					using (SQA<Skk> groupIt = igroups.s()) {
+					using (SQA<AccessIndex> groupIt = igroups.s()) {
 						while (groupIt.MoveNext()) {
-							Skk hgroup = groupIt.Current;
+							AccessIndex hgroup = groupIt.Current;
 							string name = hgroup.kC();
 							RtR<SjE> cols = hgroup.kD();
 							bool unique = hgroup.kP();

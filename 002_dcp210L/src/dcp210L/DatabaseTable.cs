@@ -26,10 +26,10 @@ namespace dcp210L {
 		}
 
 		/// <summary>The indexes.</summary>
-		public RtR<Skk> aL() {
-			RtR<Skk> indexes = new RtR<Skk>();
+		public RtR<AccessIndex> aL() {
+			RtR<AccessIndex> indexes = new RtR<AccessIndex>();
 			foreach (StoredIndex index in table.Indexes) {
-				indexes.Add(new Skk(index));
+				indexes.Add(new AccessIndex(index));
 			}
 			return indexes;
 		}

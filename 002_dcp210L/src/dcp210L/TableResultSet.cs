@@ -292,15 +292,15 @@ namespace dcp210L
 				{
 					// The key comes from the first index whose kP() is true. If no index has it,
 					// the last index seen with kz() true is used instead.
-					RtR<Skk> indexes = this.table.aL();
-					Skk primaryIndex = null;
-					Skk fallbackIndex = null;
-					SQA<Skk> indexEnumerator = indexes.s();
+					RtR<AccessIndex> indexes = this.table.aL();
+					AccessIndex primaryIndex = null;
+					AccessIndex fallbackIndex = null;
+					SQA<AccessIndex> indexEnumerator = indexes.s();
 					try
 					{
 						while (indexEnumerator.MoveNext())
 						{
-							Skk current = indexEnumerator.get_Current();
+							AccessIndex current = indexEnumerator.get_Current();
 							if (current.kP())
 							{
 								primaryIndex = current;

@@ -6,10 +6,10 @@ namespace dcp210L {
 	/// An index of a table: its name, its columns, whether it is the primary key and whether it is
 	/// unique.
 	/// </summary>
-	internal sealed class Skk {
+	internal sealed class AccessIndex {
 		private readonly StoredIndex index;
 
-		internal Skk(StoredIndex index) {
+		internal AccessIndex(StoredIndex index) {
 			this.index = index;
 		}
 
