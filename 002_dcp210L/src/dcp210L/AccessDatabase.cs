@@ -399,15 +399,15 @@ namespace dcp210L {
 						while (groupIt.MoveNext()) {
 							AccessIndex hgroup = groupIt.Current;
 							string name = hgroup.kC();
-							RtR<SjE> cols = hgroup.kD();
+							RtR<IndexColumn> cols = hgroup.kD();
 							bool unique = hgroup.kP();
 							bool primary = hgroup.kz();
 							// Index column positions start at 0, unlike primary key positions,
 							// which start at 1.
 							short ii = 0;
-							using (SQA<SjE> colIt = cols.s()) {
+							using (SQA<IndexColumn> colIt = cols.s()) {
 								while (colIt.MoveNext()) {
-									SjE hc = colIt.Current;
+									IndexColumn hc = colIt.Current;
 									string colname = hc.eq();
 									iList.Add(
 										new EvdeFen.Sql.IndexInfo(

@@ -17,10 +17,10 @@ namespace dcp210L {
 			return index.Name;
 		}
 
-		public RtR<SjE> kD() {
-			RtR<SjE> columns = new RtR<SjE>();
+		public RtR<IndexColumn> kD() {
+			RtR<IndexColumn> columns = new RtR<IndexColumn>();
 			foreach (string name in index.Columns) {
-				columns.Add(new SjE(name));
+				columns.Add(new IndexColumn(name));
 			}
 			return columns;
 		}

@@ -323,15 +323,15 @@ namespace dcp210L
 					{
 						primaryIndex = fallbackIndex;
 					}
-					Rki<string, SjE> keyColumns = new Rki<string, SjE>();
+					Rki<string, IndexColumn> keyColumns = new Rki<string, IndexColumn>();
 					if (primaryIndex != null)
 					{
-						SQA<SjE> keyEnumerator = primaryIndex.kD().s();
+						SQA<IndexColumn> keyEnumerator = primaryIndex.kD().s();
 						try
 						{
 							while (keyEnumerator.MoveNext())
 							{
-								SjE current = keyEnumerator.get_Current();
+								IndexColumn current = keyEnumerator.get_Current();
 								// Key column names are stored lowercased, so the key test further
 								// down ignores letter case.
 								keyColumns.d(current.eq().ToLower(), current);

@@ -4,10 +4,10 @@ namespace dcp210L {
 	/// <summary>
 	/// A column of an index.
 	/// </summary>
-	internal sealed class SjE {
+	internal sealed class IndexColumn {
 		private readonly string name;
 
-		internal SjE(string name) {
+		internal IndexColumn(string name) {
 			this.name = name;
 		}
 
