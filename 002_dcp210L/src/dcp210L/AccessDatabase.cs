@@ -253,7 +253,7 @@ namespace dcp210L {
 		                                    bool incoming) {
 			AccessFile eo = w(false);
 			bool only_ref_table = false;
-			RtR<Sjw> fgroups;
+			RtR<TableRelationship> fgroups;
 			// An empty or null table name lists foreign keys for all tables.
 			if (tZ.JS(tableName)) {
 				fgroups = eo.kO();
@@ -269,9 +269,9 @@ namespace dcp210L {
 
 			RtR<EvdeFen.Sql.ForeignKeyInfo> fArray =
 				new RtR<EvdeFen.Sql.ForeignKeyInfo>();
-			using (SQA<Sjw> groupIt = fgroups.s()) {
+			using (SQA<TableRelationship> groupIt = fgroups.s()) {
 				while (groupIt.MoveNext()) {
-					Sjw f_m = groupIt.Current;
+					TableRelationship f_m = groupIt.Current;
 					// Groups for which eD or ex report true produce no foreign key rows.
 					if (f_m.eD() || f_m.ex()) {
 						continue;

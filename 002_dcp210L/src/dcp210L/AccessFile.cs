@@ -92,21 +92,21 @@ namespace dcp210L {
 		}
 
 		/// <summary>All relationships.</summary>
-		public RtR<Sjw> kO() {
-			RtR<Sjw> relationships = new RtR<Sjw>();
+		public RtR<TableRelationship> kO() {
+			RtR<TableRelationship> relationships = new RtR<TableRelationship>();
 			foreach (StoredRelationship r in store.Relationships()) {
-				relationships.Add(new Sjw(r, YN(r.FromTable), YN(r.ToTable)));
+				relationships.Add(new TableRelationship(r, YN(r.FromTable), YN(r.ToTable)));
 			}
 			return relationships;
 		}
 
 		/// <summary>The relationships a table takes part in.</summary>
-		public RtR<Sjw> Yz(DatabaseTable table) {
-			RtR<Sjw> relationships = new RtR<Sjw>();
+		public RtR<TableRelationship> Yz(DatabaseTable table) {
+			RtR<TableRelationship> relationships = new RtR<TableRelationship>();
 			if (table == null) {
 				return relationships;
 			}
-			foreach (Sjw r in kO()) {
+			foreach (TableRelationship r in kO()) {
 				if (r.em() == table || r.ee() == table) {
 					relationships.Add(r);
 				}

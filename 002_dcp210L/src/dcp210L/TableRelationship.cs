@@ -5,12 +5,12 @@ namespace dcp210L {
 	/// <summary>
 	/// A relationship: columns of one table (em, ek) that refer to columns of another (ee, ea).
 	/// </summary>
-	internal sealed class Sjw {
+	internal sealed class TableRelationship {
 		private readonly StoredRelationship relationship;
 		private readonly DatabaseTable from;
 		private readonly DatabaseTable to;
 
-		internal Sjw(StoredRelationship relationship, DatabaseTable from, DatabaseTable to) {
+		internal TableRelationship(StoredRelationship relationship, DatabaseTable from, DatabaseTable to) {
 			this.relationship = relationship;
 			this.from = from;
 			this.to = to;
