@@ -554,7 +554,7 @@ namespace dcp210L {
 				column.o(tZ.sU(coldef.AutoIncrement, "AUTOINCREMENT"));
 				columns.Add(column);
 			}
-			DatabaseTable table = new Sjj(mainTable).b(columns).p(db);
+			DatabaseTable table = new TableBuilder(mainTable).b(columns).p(db);
 			internalResult.Add(new object[] {"CREATED TABLE", mainTable});
 			return new MdbMetadataResultSet(MakeActionList(), internalResult);
 		}

@@ -5,14 +5,14 @@ namespace dcp210L {
 	/// <summary>
 	/// Builds a new table: its name, then its columns (b), then makes it in a database (p).
 	/// </summary>
-	internal sealed class Sjj {
+	internal sealed class TableBuilder {
 		private readonly StoredTable table = new StoredTable();
 
-		public Sjj(string name) {
+		public TableBuilder(string name) {
 			table.Name = name;
 		}
 
-		public Sjj b(RtR<SOO> columns) {
+		public TableBuilder b(RtR<SOO> columns) {
 			foreach (SOO column in columns) {
 				table.Columns.Add(column.column);
 			}
