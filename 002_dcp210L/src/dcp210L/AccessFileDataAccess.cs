@@ -524,14 +524,14 @@ namespace dcp210L {
 			QueryParameterCollection p) {
 			AccessFile db = database_.w(true);
 			RtR<object[]> internalResult = new RtR<object[]>();
-			RtR<SOO> columns = new RtR<SOO>();
+			RtR<ColumnBuilder> columns = new RtR<ColumnBuilder>();
 
 			SqlCollection<SqlColumnDefinition> coldefs = stmt.GetColumnDefinitions();
 			foreach (SqlColumnDefinition coldef in coldefs) {
 				AccessDataType dt = ConvertType(coldef.DataType);
 				int size = tZ.sx(coldef.ColumnSize, 0);
 
-				SOO column = new SOO(coldef.ColumnName, dt);
+				ColumnBuilder column = new ColumnBuilder(coldef.ColumnName, dt);
 				// A size of 0 means none was given; the type supplies a default, and h decides
 				// which of its two size values is used.
 				if (size == 0) {

@@ -12,8 +12,8 @@ namespace dcp210L {
 			table.Name = name;
 		}
 
-		public TableBuilder b(RtR<SOO> columns) {
-			foreach (SOO column in columns) {
+		public TableBuilder b(RtR<ColumnBuilder> columns) {
+			foreach (ColumnBuilder column in columns) {
 				table.Columns.Add(column.column);
 			}
 			return this;

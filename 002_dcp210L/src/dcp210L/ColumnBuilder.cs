@@ -6,10 +6,10 @@ namespace dcp210L {
 	/// Describes a column of a new table: name, type, length (p), precision (i), scale (Q) and
 	/// whether it is an auto number (o).
 	/// </summary>
-	internal sealed class SOO {
+	internal sealed class ColumnBuilder {
 		internal readonly StoredColumn column = new StoredColumn();
 
-		public SOO(string name, AccessDataType type) {
+		public ColumnBuilder(string name, AccessDataType type) {
 			column.Name = name;
 			column.Type = type.ToString();
 			if (type == AccessDataType.P) {
