@@ -83,10 +83,10 @@ namespace dcp210L {
 		}
 
 		/// <summary>The saved queries.</summary>
-		public RtR<bRv> kv() {
-			RtR<bRv> queries = new RtR<bRv>();
+		public RtR<SavedQueryDefinition> kv() {
+			RtR<SavedQueryDefinition> queries = new RtR<SavedQueryDefinition>();
 			foreach (StoredQuery query in store.Queries()) {
-				queries.Add(new bRv(query));
+				queries.Add(new SavedQueryDefinition(query));
 			}
 			return queries;
 		}

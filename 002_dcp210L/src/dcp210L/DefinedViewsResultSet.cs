@@ -95,13 +95,13 @@ namespace dcp210L
 		private void LoadRows(AccessFile source)
 		{
 			this.rows = new SQM<SQM<object>>();
-			RtR<bRv> views = source.kv();
-			SQA<bRv> enumerator = views.s();
+			RtR<SavedQueryDefinition> views = source.kv();
+			SQA<SavedQueryDefinition> enumerator = views.s();
 			try
 			{
 				while (enumerator.MoveNext())
 				{
-					bRv current = enumerator.get_Current();
+					SavedQueryDefinition current = enumerator.get_Current();
 					// Only entries whose zr() equals bRE.o and whose zj() is false become rows.
 					bool include = current.zr().Equals(bRE.o) && !current.zj();
 					if (include)

@@ -5,10 +5,10 @@ namespace dcp210L {
 	/// <summary>
 	/// A saved query: its type (zr), whether it is hidden (zj), id (zf), name (zL) and SQL (zk).
 	/// </summary>
-	internal sealed class bRv {
+	internal sealed class SavedQueryDefinition {
 		private readonly StoredQuery query;
 
-		internal bRv(StoredQuery query) {
+		internal SavedQueryDefinition(StoredQuery query) {
 			this.query = query;
 		}
 
