@@ -102,8 +102,8 @@ namespace dcp210L
 				while (enumerator.MoveNext())
 				{
 					SavedQueryDefinition current = enumerator.get_Current();
-					// Only entries whose zr() equals bRE.o and whose zj() is false become rows.
-					bool include = current.zr().Equals(bRE.o) && !current.zj();
+					// Only entries whose zr() equals SavedQueryTypes.o and whose zj() is false become rows.
+					bool include = current.zr().Equals(SavedQueryTypes.o) && !current.zj();
 					if (include)
 					{
 						SQM<object> row = new SQM<object>();

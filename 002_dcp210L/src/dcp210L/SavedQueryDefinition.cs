@@ -13,7 +13,7 @@ namespace dcp210L {
 		}
 
 		public string zr() {
-			return bRE.o;
+			return SavedQueryTypes.o;
 		}
 
 		public bool zj() {

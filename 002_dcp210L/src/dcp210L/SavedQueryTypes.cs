@@ -4,7 +4,7 @@ namespace dcp210L {
 	/// <summary>
 	/// Saved query types.
 	/// </summary>
-	internal static class bRE {
+	internal static class SavedQueryTypes {
 		/// <summary>A select query.</summary>
 		public const string o = "SELECT";
 	}
