@@ -486,9 +486,9 @@ namespace dcp210L
 					}
 					break;
 				case 7:
-					if (value is SZE)
+					if (value is StoredDecimal)
 					{
-						return ((SZE)value).l();
+						return ((StoredDecimal)value).l();
 					}
 					break;
 				case 8:

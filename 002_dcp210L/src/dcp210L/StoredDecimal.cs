@@ -4,10 +4,10 @@ namespace dcp210L {
 	/// <summary>
 	/// A decimal number as the database file stores it; l() is its value.
 	/// </summary>
-	internal sealed class SZE {
+	internal sealed class StoredDecimal {
 		private readonly decimal value;
 
-		internal SZE(decimal value) {
+		internal StoredDecimal(decimal value) {
 			this.value = value;
 		}
 
