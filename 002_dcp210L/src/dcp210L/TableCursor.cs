@@ -21,7 +21,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>Goes back to a saved position.</summary>
-		public void Yf(SOZ bookmark) {
+		public void Yf(CursorPosition bookmark) {
 			position = bookmark == null ? -1 : bookmark.position;
 		}
 
@@ -36,8 +36,8 @@ namespace dcp210L {
 		}
 
 		/// <summary>Saves the position.</summary>
-		public SOZ mO() {
-			return new SOZ(position);
+		public CursorPosition mO() {
+			return new CursorPosition(position);
 		}
 
 		/// <summary>Goes back before the first row.</summary>

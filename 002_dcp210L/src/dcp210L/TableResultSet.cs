@@ -593,7 +593,7 @@ namespace dcp210L
 
 		private string[] columnNames;
 
-		private SOZ bookmark;
+		private CursorPosition bookmark;
 
 		private CX converter;
 	}
