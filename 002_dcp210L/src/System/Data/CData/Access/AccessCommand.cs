@@ -344,7 +344,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
         if (ex.InnerException is DbException)
           throw;
         
-        throw LbL.t(500, CH.c("Could not execute the specified command: {0}", new object[] { ex.Message }), ex);
+        throw DbExceptionFactory.t(500, CH.c("Could not execute the specified command: {0}", new object[] { ex.Message }), ex);
       }
     }
     
@@ -389,7 +389,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
         if (ex.InnerException is DbException)
           throw;
         
-        throw LbL.t(500, CH.c("Could not execute the specified command: {0}", new object[] { ex.Message }), ex);
+        throw DbExceptionFactory.t(500, CH.c("Could not execute the specified command: {0}", new object[] { ex.Message }), ex);
       }
       finally
       {
@@ -413,7 +413,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       {
         Monitor.Enter(SyncObject, ref flag1);
         if (this._pendingAsyncRequest)
-          throw LbL.w(500, CH.c("The command execution cannot proceed due to a pending asynchronous operation already in progress.", new object[] { "" }));
+          throw DbExceptionFactory.w(500, CH.c("The command execution cannot proceed due to a pending asynchronous operation already in progress.", new object[] { "" }));
         this._pendingAsyncRequest = true;
       }
       finally
@@ -471,7 +471,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       {
         Monitor.Enter(SyncObject, ref flag1);
         if (this._pendingAsyncRequest)
-          throw LbL.w(500, CH.c("The command execution cannot proceed due to a pending asynchronous operation already in progress.", new object[] { "" }));
+          throw DbExceptionFactory.w(500, CH.c("The command execution cannot proceed due to a pending asynchronous operation already in progress.", new object[] { "" }));
         this._pendingAsyncRequest = true;
       }
       finally
@@ -591,7 +591,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     {
       string commandText = this.CommandText;
       if (string.IsNullOrEmpty(commandText))
-        throw LbL.w(500, CH.c("{0} property has not been initialized", new object[] { nameof(CommandText) }));
+        throw DbExceptionFactory.w(500, CH.c("{0} property has not been initialized", new object[] { nameof(CommandText) }));
 
       try
       {
@@ -648,7 +648,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       }
       catch (Exception ex)
       {
-        throw LbL.t(ex);
+        throw DbExceptionFactory.t(ex);
       }
     }
     
@@ -845,7 +845,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     {
       
       if (Connection == null)
-        throw LbL.Q(240);
+        throw DbExceptionFactory.Q(240);
       
 
       Xv connection = Connection.X();

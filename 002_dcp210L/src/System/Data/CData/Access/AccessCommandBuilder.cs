@@ -37,7 +37,7 @@ namespace System.Data.CData.Access {
         /// </summary>
         public static void DeriveParameters(AccessCommand command) {
             if ((command == null)) {
-                throw dcp210L.LbL.t(new ArgumentNullException("command"));
+                throw dcp210L.DbExceptionFactory.t(new ArgumentNullException("command"));
             }
             try {
                 command.FillDeriveParameters();

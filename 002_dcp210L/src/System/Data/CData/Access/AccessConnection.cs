@@ -397,7 +397,7 @@ namespace System.Data.CData.Access {
                 return this._transaction;
             }
             catch (System.Exception ex) {
-                throw LbL.t(ex);
+                throw DbExceptionFactory.t(ex);
             }
         }
 
@@ -431,7 +431,7 @@ namespace System.Data.CData.Access {
                 }
             }
             catch (System.Exception e) {
-                throw LbL.t(e);
+                throw DbExceptionFactory.t(e);
             }
         }
 
@@ -475,7 +475,7 @@ namespace System.Data.CData.Access {
                 throw;
             }
             catch (System.Exception ex) {
-                throw LbL.t(ex);
+                throw DbExceptionFactory.t(ex);
             }
         }
 
@@ -585,7 +585,7 @@ namespace System.Data.CData.Access {
                 throw;
             }
             catch (System.Exception ex) {
-                throw LbL.t(ex);
+                throw DbExceptionFactory.t(ex);
             }
         }
 

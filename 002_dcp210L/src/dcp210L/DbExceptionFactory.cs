@@ -6,7 +6,7 @@ namespace dcp210L {
 	/// Makes the provider's DbExceptions: from a code and message, from a code alone, or by
 	/// wrapping another error (a DbException is returned as it is).
 	/// </summary>
-	internal static class LbL {
+	internal static class DbExceptionFactory {
 		public static Exception t(int code, string message, Exception inner) {
 			return ExceptionFactory.CreateException(code, message, inner);
 		}
