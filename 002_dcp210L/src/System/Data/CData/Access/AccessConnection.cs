@@ -242,7 +242,7 @@ namespace System.Data.CData.Access {
                 // preferred. Otherwise a builder is rebuilt from the raw string on every call, so
                 // edits made to a returned builder are not kept.
                 if ((this.connString == null)) {
-                    AA pooled = Xt.y().p(H);
+                    AA pooled = ConnectionPool.y().p(H);
                     if (((pooled != null) 
                                 && (pooled.ayd != null))) {
                         connString = ((AccessConnectionStringBuilder)(pooled.ayd));
@@ -458,7 +458,7 @@ namespace System.Data.CData.Access {
             try {
                 // Properties are initialised only when no pooled entry exists for this connection
                 // string.
-                AA pooled = Xt.y().p(H);
+                AA pooled = ConnectionPool.y().p(H);
                 if ((pooled == null)) {
                     this.InitializeProperties();
                 }
@@ -600,7 +600,7 @@ namespace System.Data.CData.Access {
         /// </summary>
         public static void ClearPool(AccessConnection connection) {
             if ((connection != null)) {
-                Xt.y().ClearPool(connection.H);
+                ConnectionPool.y().ClearPool(connection.H);
             }
         }
 
@@ -608,7 +608,7 @@ namespace System.Data.CData.Access {
         /// Disables connection pooling for the entire connection factory and clears all pools. In-use connections are disposed when they are returned to the pool.
         /// </summary>
         public static void ClearAllPools() {
-            Xt.y().ClearAll();
+            ConnectionPool.y().ClearAll();
         }
 
         /// <summary>

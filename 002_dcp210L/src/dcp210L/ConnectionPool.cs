@@ -5,11 +5,11 @@ namespace dcp210L {
 	/// <summary>
 	/// The connection pool of the process: pooled entries by connection string.
 	/// </summary>
-	internal sealed class Xt {
-		private static readonly Xt instance = new Xt();
+	internal sealed class ConnectionPool {
+		private static readonly ConnectionPool instance = new ConnectionPool();
 		private readonly Dictionary<string, AA> entries = new Dictionary<string, AA>();
 
-		public static Xt y() {
+		public static ConnectionPool y() {
 			return instance;
 		}
 
