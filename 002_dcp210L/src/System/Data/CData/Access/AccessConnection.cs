@@ -632,7 +632,7 @@ namespace System.Data.CData.Access {
                 L.l(null);
             }
             else {
-                L.l(new Lbg(schemaDefinition));
+                L.l(new SchemaDefinitionReader(schemaDefinition));
             }
         }
 

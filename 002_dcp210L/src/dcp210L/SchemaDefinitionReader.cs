@@ -24,11 +24,11 @@ namespace dcp210L {
     /// Adapts an ISchemaDefinition. A null definition yields an empty schema list and null for
     /// every schema lookup.
     /// </summary>
-    internal class Lbg : kO {
+    internal class SchemaDefinitionReader : kO {
 
         private System.Data.CData.Access.ISchemaDefinition schemaDefinition;
 
-        public Lbg(System.Data.CData.Access.ISchemaDefinition schemaDefinition) {
+        public SchemaDefinitionReader(System.Data.CData.Access.ISchemaDefinition schemaDefinition) {
             this.schemaDefinition = schemaDefinition;
         }
 
