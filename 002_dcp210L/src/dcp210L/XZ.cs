@@ -7,7 +7,7 @@ namespace dcp210L {
 	internal sealed class XZ {
 		public Yf OL(Xv connection, int commandType, string commandText) {
 			if (commandType == 4) {
-				return new RLj(connection, commandText);
+				return new ProcedureCallStatement(connection, commandText);
 			}
 			return new Yf(connection, commandType, commandText);
 		}

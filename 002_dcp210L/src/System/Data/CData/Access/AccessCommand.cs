@@ -666,9 +666,9 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
         // reordered to follow the statement's own parameter order. A statement parameter with no
         // matching name is dropped rather than sent as null, so the sent count can be smaller than
         // Parameters.Count.
-        if (this._adoStatement is RLj && this.Parameters.Count > 0 && this.Parameters[0].p().StartsWith("?"))
+        if (this._adoStatement is ProcedureCallStatement && this.Parameters.Count > 0 && this.Parameters[0].p().StartsWith("?"))
         {
-            RLO pmap = ((RLj)this._adoStatement).o();
+            RLO pmap = ((ProcedureCallStatement)this._adoStatement).o();
             int sz = pmap.n().Tf();
             int[] matchedIndexes = new int[sz];
             for (int j = 0; j < sz; j++)

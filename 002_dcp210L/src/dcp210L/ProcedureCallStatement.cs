@@ -5,10 +5,10 @@ namespace dcp210L {
 	/// <summary>
 	/// A stored procedure call: runs "EXEC name" and knows the procedure's parameters.
 	/// </summary>
-	internal sealed class RLj : Yf {
+	internal sealed class ProcedureCallStatement : Yf {
 		private readonly string procedure;
 
-		public RLj(Xv connection, string procedure) : base(connection, 4, "EXEC " + procedure) {
+		public ProcedureCallStatement(Xv connection, string procedure) : base(connection, 4, "EXEC " + procedure) {
 			this.procedure = procedure;
 		}
 
