@@ -13,8 +13,8 @@ namespace dcp210L {
 		}
 
 		/// <summary>The procedure's parameters.</summary>
-		public RLO o() {
-			return new RLO(y().GetProcedureParameters(null, null, procedure));
+		public ProcedureParameterList o() {
+			return new ProcedureParameterList(y().GetProcedureParameters(null, null, procedure));
 		}
 	}
 }

@@ -668,7 +668,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
         // Parameters.Count.
         if (this._adoStatement is ProcedureCallStatement && this.Parameters.Count > 0 && this.Parameters[0].p().StartsWith("?"))
         {
-            RLO pmap = ((ProcedureCallStatement)this._adoStatement).o();
+            ProcedureParameterList pmap = ((ProcedureCallStatement)this._adoStatement).o();
             int sz = pmap.n().Tf();
             int[] matchedIndexes = new int[sz];
             for (int j = 0; j < sz; j++)

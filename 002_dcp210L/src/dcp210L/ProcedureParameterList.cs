@@ -5,10 +5,10 @@ namespace dcp210L {
 	/// <summary>
 	/// The parameters of a stored procedure, in the procedure's order.
 	/// </summary>
-	internal sealed class RLO {
+	internal sealed class ProcedureParameterList {
 		private readonly RtR<SpParameterInfo> parameters;
 
-		public RLO(SpParameterInfo[] parameters) {
+		public ProcedureParameterList(SpParameterInfo[] parameters) {
 			this.parameters = new RtR<SpParameterInfo>(parameters ?? new SpParameterInfo[0]);
 		}
 
