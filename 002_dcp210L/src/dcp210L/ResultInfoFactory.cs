@@ -4,7 +4,7 @@ namespace dcp210L {
 	/// <summary>
 	/// Makes result information records.
 	/// </summary>
-	internal static class RLw {
+	internal static class ResultInfoFactory {
 		public static SEL F() {
 			return new SEL();
 		}
