@@ -764,7 +764,7 @@ namespace dcp210L {
 			object value;
 			if (parent == null) {
 				value = null;
-			} else if (RMu.o(parent)) {
+			} else if (ExpressionChecks.o(parent)) {
 				SqlValueExpression valueStmt = (SqlValueExpression) parent;
 				string name = valueStmt.GetParameterName();
 				QueryParameter par = GetParameter(name, p);
