@@ -961,7 +961,7 @@ namespace dcp210L {
 			}
 
 			public void NotifyResult(string strError, object[] affectedKeys) {
-				SEL info = ResultInfoFactory.F();
+				StatementResultInfo info = ResultInfoFactory.F();
 				bool noError = tZ.JS(strError);
 				if (noError) {
 					info.Tj("Success", "True");

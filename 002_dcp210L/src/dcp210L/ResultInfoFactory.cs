@@ -5,8 +5,8 @@ namespace dcp210L {
 	/// Makes result information records.
 	/// </summary>
 	internal static class ResultInfoFactory {
-		public static SEL F() {
-			return new SEL();
+		public static StatementResultInfo F() {
+			return new StatementResultInfo();
 		}
 	}
 }

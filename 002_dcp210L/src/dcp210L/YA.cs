@@ -31,7 +31,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>Keeps result information on the connection under a name.</summary>
-		public void R(string name, SEL info) {
+		public void R(string name, StatementResultInfo info) {
 			connection.h()[name] = info;
 		}
 	}
