@@ -92,7 +92,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>Config: "name=value" sets a connection setting; either form returns its value.</summary>
-		internal string V(SHj request) {
+		internal string V(ConfigRequest request) {
 			if (request.n != null) {
 				DataConnection.SetConnectionProperty(request.l, request.n);
 			}

@@ -590,7 +590,7 @@ namespace System.Data.CData.Access {
         }
 
         public string Config(string config) {
-            SHj request = new SHj(config);
+            ConfigRequest request = new ConfigRequest(config);
             string sinfo = this.V(request);
             return sinfo;
         }

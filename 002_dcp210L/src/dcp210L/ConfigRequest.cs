@@ -5,11 +5,11 @@ namespace dcp210L {
 	/// A configuration request "name" or "name=value": l is the name, n the value (null when only
 	/// asked for).
 	/// </summary>
-	internal sealed class SHj {
+	internal sealed class ConfigRequest {
 		internal readonly string l;
 		internal readonly string n;
 
-		public SHj(string config) {
+		public ConfigRequest(string config) {
 			int equals = config == null ? -1 : config.IndexOf('=');
 			l = equals < 0 ? (config ?? "").Trim() : config.Substring(0, equals).Trim();
 			n = equals < 0 ? null : config.Substring(equals + 1).Trim();
