@@ -743,9 +743,9 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
           else if(parameter.Value is System.TimeSpan)
           {
               System.TimeSpan timeSpan = (System.TimeSpan)parameter.Value;
-              // A TimeSpan becomes a DateTime by adding its ticks to the ZA.bdx tick base. The
+              // A TimeSpan becomes a DateTime by adding its ticks to the DateConstants.bdx tick base. The
               // value is then flagged as time-only with KG(2).
-              System.DateTime dateTime = new System.DateTime(timeSpan.Ticks + ZA.bdx);
+              System.DateTime dateTime = new System.DateTime(timeSpan.Ticks + DateConstants.bdx);
               val = new LL(dateTime);
               ((LL)val).KG(2);
           }

@@ -5,7 +5,7 @@ namespace dcp210L {
 	/// Date constants: bdx is the tick count of the day a time-only value is put on (30 Dec 1899,
 	/// day zero of Access dates).
 	/// </summary>
-	internal static class ZA {
+	internal static class DateConstants {
 		public static readonly long bdx = new DateTime(1899, 12, 30).Ticks;
 	}
 }
