@@ -32,7 +32,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>The statement factory of the data connection.</summary>
-		internal XZ n() {
+		internal CommandStatementFactory n() {
 			return DataConnection.Bz();
 		}
 

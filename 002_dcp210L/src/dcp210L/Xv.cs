@@ -22,7 +22,7 @@ namespace dcp210L {
 		kO schemaDefinition;
 		CX compareMode;
 		YA views;
-		XZ statements;
+		CommandStatementFactory statements;
 
 		/// <summary>Row limit of every result; -1 for none.</summary>
 		internal int aui = -1;
@@ -85,9 +85,9 @@ namespace dcp210L {
 		}
 
 		/// <summary>The statement factory.</summary>
-		internal XZ Bz() {
+		internal CommandStatementFactory Bz() {
 			if (statements == null) {
-				statements = new XZ();
+				statements = new CommandStatementFactory();
 			}
 			return statements;
 		}

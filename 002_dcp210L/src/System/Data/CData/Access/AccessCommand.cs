@@ -849,7 +849,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       
 
       Xv connection = Connection.X();
-      XZ cnc;
+      CommandStatementFactory cnc;
       
       // When the connection is missing or not ready, the statement is first built against the
       // shared DEFAULT_CONNECTION, then rebound below once the real connection is opened or
