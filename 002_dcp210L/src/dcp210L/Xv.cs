@@ -211,7 +211,7 @@ namespace dcp210L {
 		}
 
 		public void RegisterFunction(IFunction function) {
-			jQ.E(function);
+			GlobalFunctionRegistry.E(function);
 		}
 
 		public IFunctionResolver GetFunctionResolver(SqlStatement statement) {

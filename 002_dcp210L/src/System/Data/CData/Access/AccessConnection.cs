@@ -372,7 +372,7 @@ namespace System.Data.CData.Access {
         }
 
         public static void RegisterFunction(IFunction function) {
-            jQ.E(function);
+            GlobalFunctionRegistry.E(function);
         }
 
         /// <summary>
