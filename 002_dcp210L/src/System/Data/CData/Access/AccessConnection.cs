@@ -44,7 +44,7 @@ namespace System.Data.CData.Access {
         /// Runs once per application domain before the first connection is created.
         /// </summary>
         static AccessConnection() {
-            tg.t("en");
+            MessageLanguage.t("en");
         }
 
         /// <summary>
