@@ -565,7 +565,7 @@ namespace System.Data.CData.Access {
         /// Returns database schema information.
         /// </summary>
         public override DataTable GetSchema() {
-            DataTable schemaTable = this.GetSchema(Hg.W);
+            DataTable schemaTable = this.GetSchema(SchemaCollectionNames.W);
             return schemaTable;
         }
 

@@ -4,7 +4,7 @@ namespace dcp210L {
 	/// <summary>
 	/// The names of GetSchema collections the provider asks for by itself.
 	/// </summary>
-	internal static class Hg {
+	internal static class SchemaCollectionNames {
 		public const string W = "MetaDataCollections";
 		public const string i = "ProcedureParameters";
 	}
