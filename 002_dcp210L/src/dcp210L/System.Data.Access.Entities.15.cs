@@ -936,7 +936,7 @@ namespace dcp210L {
             return RETURN;
         }
         public override System.Data.Common.DbConnectionStringBuilder CreateConnectionStringBuilder() {
-            System.Data.Common.DbConnectionStringBuilder RETURN=new LLL();
+            System.Data.Common.DbConnectionStringBuilder RETURN=new InternalConnectionStringBuilder();
             return RETURN;
         }
     }

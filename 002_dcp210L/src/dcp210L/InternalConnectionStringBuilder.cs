@@ -5,6 +5,6 @@ using System.Data.Common;
 
 namespace dcp210L {
 	/// <summary>The internal factory's connection-string builder: an AccessConnectionStringBuilder.</summary>
-	internal sealed class LLL : AccessConnectionStringBuilder {
+	internal sealed class InternalConnectionStringBuilder : AccessConnectionStringBuilder {
 	}
 }
