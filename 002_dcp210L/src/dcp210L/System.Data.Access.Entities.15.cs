@@ -928,7 +928,7 @@ namespace dcp210L {
             return RETURN;
         }
         public override System.Data.Common.DbDataSourceEnumerator CreateDataSourceEnumerator() {
-            System.Data.Common.DbDataSourceEnumerator RETURN=new LLM();
+            System.Data.Common.DbDataSourceEnumerator RETURN=new InternalDataSourceEnumerator();
             return RETURN;
         }
         public override System.Data.Common.DbParameter CreateParameter() {

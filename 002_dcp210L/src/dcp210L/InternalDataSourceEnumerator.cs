@@ -7,7 +7,7 @@ namespace dcp210L {
 	/// The internal factory's data source enumerator: Access files are not found on a network, so
 	/// it lists none.
 	/// </summary>
-	internal sealed class LLM : DbDataSourceEnumerator {
+	internal sealed class InternalDataSourceEnumerator : DbDataSourceEnumerator {
 		public override DataTable GetDataSources() {
 			DataTable table = new DataTable("DataSources");
 			table.Columns.Add("ServerName");
