@@ -911,7 +911,7 @@ namespace dcp210L {
             }
         }
         public override System.Data.Common.DbCommand CreateCommand() {
-            System.Data.Common.DbCommand RETURN=new LLR();
+            System.Data.Common.DbCommand RETURN=new InternalCommand();
             return RETURN;
 
         }

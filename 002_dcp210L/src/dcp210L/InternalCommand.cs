@@ -5,6 +5,6 @@ using System.Data.Common;
 
 namespace dcp210L {
 	/// <summary>The internal factory's command: an AccessCommand.</summary>
-	internal sealed class LLR : AccessCommand {
+	internal sealed class InternalCommand : AccessCommand {
 	}
 }
