@@ -916,7 +916,7 @@ namespace dcp210L {
 
         }
         public override System.Data.Common.DbCommandBuilder CreateCommandBuilder() {
-            System.Data.Common.DbCommandBuilder RETURN=new LLS();
+            System.Data.Common.DbCommandBuilder RETURN=new InternalCommandBuilder();
             return RETURN;
         }
         public override System.Data.Common.DbConnection CreateConnection() {

@@ -5,6 +5,6 @@ using System.Data.Common;
 
 namespace dcp210L {
 	/// <summary>The internal factory's command builder: an AccessCommandBuilder.</summary>
-	internal sealed class LLS : AccessCommandBuilder {
+	internal sealed class InternalCommandBuilder : AccessCommandBuilder {
 	}
 }
