@@ -932,7 +932,7 @@ namespace dcp210L {
             return RETURN;
         }
         public override System.Data.Common.DbParameter CreateParameter() {
-            System.Data.Common.DbParameter RETURN=new LLY();
+            System.Data.Common.DbParameter RETURN=new InternalParameter();
             return RETURN;
         }
         public override System.Data.Common.DbConnectionStringBuilder CreateConnectionStringBuilder() {

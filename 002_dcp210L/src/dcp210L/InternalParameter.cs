@@ -5,6 +5,6 @@ using System.Data.Common;
 
 namespace dcp210L {
 	/// <summary>The internal factory's parameter: an AccessParameter.</summary>
-	internal sealed class LLY : AccessParameter {
+	internal sealed class InternalParameter : AccessParameter {
 	}
 }
