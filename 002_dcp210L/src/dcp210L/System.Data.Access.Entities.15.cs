@@ -920,7 +920,7 @@ namespace dcp210L {
             return RETURN;
         }
         public override System.Data.Common.DbConnection CreateConnection() {
-            System.Data.Common.DbConnection RETURN=new LLb();
+            System.Data.Common.DbConnection RETURN=new InternalConnection();
             return RETURN;
         }
         public override System.Data.Common.DbDataAdapter CreateDataAdapter() {

@@ -5,6 +5,6 @@ using System.Data.Common;
 
 namespace dcp210L {
 	/// <summary>The internal factory's connection: an AccessConnection.</summary>
-	internal sealed class LLb : AccessConnection {
+	internal sealed class InternalConnection : AccessConnection {
 	}
 }
