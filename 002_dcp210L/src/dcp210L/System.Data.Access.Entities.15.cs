@@ -924,7 +924,7 @@ namespace dcp210L {
             return RETURN;
         }
         public override System.Data.Common.DbDataAdapter CreateDataAdapter() {
-            System.Data.Common.DbDataAdapter RETURN=new LLt();
+            System.Data.Common.DbDataAdapter RETURN=new InternalDataAdapter();
             return RETURN;
         }
         public override System.Data.Common.DbDataSourceEnumerator CreateDataSourceEnumerator() {

@@ -5,6 +5,6 @@ using System.Data.Common;
 
 namespace dcp210L {
 	/// <summary>The internal factory's data adapter: an AccessDataAdapter.</summary>
-	internal sealed class LLt : AccessDataAdapter {
+	internal sealed class InternalDataAdapter : AccessDataAdapter {
 	}
 }
