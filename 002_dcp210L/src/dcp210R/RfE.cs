@@ -7,7 +7,7 @@ namespace dcp210R {
 	/// A constant argument of an aggregate, such as the 1 that COUNT(*) counts: its value is the
 	/// literal's, whatever the row.
 	/// </summary>
-	internal sealed class RfE : RjL, Rjt {
+	internal sealed class RfE : ExpressionNode, Rjt {
 		private readonly SqlValueExpression literal;
 		private readonly string alias;
 
