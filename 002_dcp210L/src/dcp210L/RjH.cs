@@ -6,7 +6,7 @@ namespace dcp210L
     /// Binary expression node; the children list is cached and cleared whenever either side is
     /// replaced.
     /// </summary>
-    internal abstract class RjH : RjE
+    internal abstract class RjH : ComputedExpressionNode
     {
         private Rjt left;
         private Rjt right;

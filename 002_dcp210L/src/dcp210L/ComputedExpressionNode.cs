@@ -5,9 +5,9 @@ namespace dcp210L
     /// <summary>
     /// Computed expression node: no source column name, and both levels report int.MaxValue.
     /// </summary>
-    internal abstract class RjE : ExpressionNode, Rjt, Rjb, RjS, ROZ
+    internal abstract class ComputedExpressionNode : ExpressionNode, Rjt, Rjb, RjS, ROZ
     {
-        protected RjE(string alias, Rjb owner) : base(alias, owner)
+        protected ComputedExpressionNode(string alias, Rjb owner) : base(alias, owner)
         {
         }
         protected abstract ROZ Tk(Rji values);
