@@ -6,12 +6,12 @@ namespace dcp210L
     /// Binary expression node; the children list is cached and cleared whenever either side is
     /// replaced.
     /// </summary>
-    internal abstract class RjH : ComputedExpressionNode
+    internal abstract class BinaryExpressionNode : ComputedExpressionNode
     {
         private Rjt left;
         private Rjt right;
         private RtR<Rjt> children;
-        protected RjH(string alias, Rjb owner) : base(alias, owner)
+        protected BinaryExpressionNode(string alias, Rjb owner) : base(alias, owner)
         {
         }
         internal void i(Rjt left)
