@@ -11,7 +11,7 @@ namespace dcp210R {
 		private readonly SqlValueExpression literal;
 		private readonly string alias;
 
-		public RfE(SqlValueExpression literal, RjM owner, string alias) : base(alias, owner) {
+		public RfE(SqlValueExpression literal, AggregateFunctionNode owner, string alias) : base(alias, owner) {
 			this.literal = literal;
 			this.alias = alias;
 		}

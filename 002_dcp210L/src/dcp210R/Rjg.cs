@@ -3,7 +3,7 @@ using dcp210L;
 
 namespace dcp210R {
 	/// <summary>
-	/// Marks the aggregate nodes (RjM) of the expression runtime.
+	/// Marks the aggregate nodes (AggregateFunctionNode) of the expression runtime.
 	/// </summary>
 	internal interface Rjg {
 	}

@@ -8,7 +8,7 @@ namespace dcp210L
     /// Aggregate function node; Tu must run before evaluation, since it chooses the aggregator from
     /// the function name.
     /// </summary>
-    internal sealed class RjM : ExpressionNode, Rjg, Rjt, Rjb, RjS, ROZ
+    internal sealed class AggregateFunctionNode : ExpressionNode, Rjg, Rjt, Rjb, RjS, ROZ
     {
         /// <summary>
         /// Accumulates one aggregate per group; the running state lives in an SSL stored in the row
@@ -458,7 +458,7 @@ namespace dcp210L
         private ColumnInfo metaInfo;
         private Rji lastValues;
         private bool isStar = false;
-        public RjM(SqlFormulaColumn sqlFunc, Rjb owner) : base(sqlFunc.GetColumnName(), owner)
+        public AggregateFunctionNode(SqlFormulaColumn sqlFunc, Rjb owner) : base(sqlFunc.GetColumnName(), owner)
         {
             formulaColumn = sqlFunc;
             TH(sqlFunc);
