@@ -284,7 +284,7 @@ namespace dcp210L
                 object first = delta.TC();
                 object second = delta2.TC();
                 // Both deltas are cast to decimal, so the running mean must hold a decimal value.
-                ROZ product = new RjR((decimal)first * (decimal)second);
+                ROZ product = new TypedValueWrapper((decimal)first * (decimal)second);
                 accumulator.Ix(accumulator.TP() ? product.TC() : Rjv.h(accumulator, product).TC());
                 accumulator.n();
                 ROZ result = accumulator;

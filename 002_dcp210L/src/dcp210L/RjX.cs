@@ -6,7 +6,7 @@ namespace dcp210L
     /// Literal value with display text; Ix is ignored so the shared constants cannot be changed,
     /// and IN writes through.
     /// </summary>
-    internal class RjX : RjR
+    internal class RjX : TypedValueWrapper
     {
         public static RjX n = new RjX(1, "1");
         public static RjX j = new RjX(null, "<null>");

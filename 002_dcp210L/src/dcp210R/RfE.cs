@@ -21,7 +21,7 @@ namespace dcp210R {
 		}
 
 		protected override ROZ Tj(Rji values) {
-			return new RjR(literal.Evaluate().GetOriginalValue());
+			return new TypedValueWrapper(literal.Evaluate().GetOriginalValue());
 		}
 
 		public override void qL(Rjt oldExpression, Rjt newExpression) {

@@ -87,7 +87,7 @@ namespace dcp210R {
 
 		/// <summary>left - right.</summary>
 		public static ROZ c(ROZ left, ROZ right) {
-			return new RjR(Number(left) - Number(right));
+			return new TypedValueWrapper(Number(left) - Number(right));
 		}
 
 		/// <summary>left + right, in the wider of the two types.</summary>
@@ -96,18 +96,18 @@ namespace dcp210R {
 			object b = right.TC();
 			if (a is long || a is int || a is short || a is byte) {
 				if (b is long || b is int || b is short || b is byte) {
-					return new RjR(Convert.ToInt64(a) + Convert.ToInt64(b));
+					return new TypedValueWrapper(Convert.ToInt64(a) + Convert.ToInt64(b));
 				}
 			}
 			if (a is double || b is double || a is float || b is float) {
-				return new RjR(Convert.ToDouble(a, CultureInfo.InvariantCulture) + Convert.ToDouble(b, CultureInfo.InvariantCulture));
+				return new TypedValueWrapper(Convert.ToDouble(a, CultureInfo.InvariantCulture) + Convert.ToDouble(b, CultureInfo.InvariantCulture));
 			}
-			return new RjR(Number(left) + Number(right));
+			return new TypedValueWrapper(Number(left) + Number(right));
 		}
 
 		/// <summary>value / count.</summary>
 		public static ROZ K(ROZ value, long count) {
-			return new RjR(Number(value) / count);
+			return new TypedValueWrapper(Number(value) / count);
 		}
 
 		static decimal Number(ROZ value) {

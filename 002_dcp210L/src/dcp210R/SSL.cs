@@ -5,7 +5,7 @@ using dcp210L;
 
 namespace dcp210R {
 	/// <summary>An aggregate's running value, with the number of values added (n, s).</summary>
-	internal class SSL : RjR {
+	internal class SSL : TypedValueWrapper {
 		long count;
 
 		public SSL(object value) : base(value) {

@@ -6,7 +6,7 @@ using dcp210L;
 namespace dcp210R {
 	/// <summary>The running state of a variance: the sum of squares (the value) and the mean.</summary>
 	internal class SSt : SSL {
-		ROZ mean = new RjR(0m);
+		ROZ mean = new TypedValueWrapper(0m);
 
 		public SSt(object value) : base(value) {
 		}

@@ -6,13 +6,13 @@ namespace dcp210L
     /// Value wrapper that carries an explicit data type code; -99 is the value used when no type is
     /// given.
     /// </summary>
-    internal class RjR : Rjv, ROZ
+    internal class TypedValueWrapper : Rjv, ROZ
     {
         private int dataType;
-        public RjR(object obj) : this(obj, -99)
+        public TypedValueWrapper(object obj) : this(obj, -99)
         {
         }
-        public RjR(object obj, int dataType) : base(obj)
+        public TypedValueWrapper(object obj, int dataType) : base(obj)
         {
             this.dataType = dataType;
         }
