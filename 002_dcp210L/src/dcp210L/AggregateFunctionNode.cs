@@ -538,7 +538,7 @@ namespace dcp210L
         protected override ROZ Tj(Rji values)
         {
             // A '*' argument is replaced by the constant 1, so every row counts.
-            ROZ value = isStar ? RjX.n : argument.TI(values);
+            ROZ value = isStar ? LiteralValue.n : argument.TI(values);
             ROZ result = aggregator.Add(value);
             return result;
         }

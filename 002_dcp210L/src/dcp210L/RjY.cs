@@ -6,7 +6,7 @@ namespace dcp210L
     /// <summary>
     /// Three-valued logic: true, false and unknown, where unknown holds a null value.
     /// </summary>
-    internal class RjY : RjX
+    internal class RjY : LiteralValue
     {
         public static RjY bnq = new RjY(true);
         public static RjY X = new RjY(false);
@@ -66,7 +66,7 @@ namespace dcp210L
         public override string ToString()
         {
             object obj = TC();
-            string result = (obj == null) ? RjX.j.ToString() : base.ToString();
+            string result = (obj == null) ? LiteralValue.j.ToString() : base.ToString();
             return result;
         }
         public override ROZ rB()

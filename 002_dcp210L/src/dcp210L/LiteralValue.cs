@@ -6,21 +6,21 @@ namespace dcp210L
     /// Literal value with display text; Ix is ignored so the shared constants cannot be changed,
     /// and IN writes through.
     /// </summary>
-    internal class RjX : TypedValueWrapper
+    internal class LiteralValue : TypedValueWrapper
     {
-        public static RjX n = new RjX(1, "1");
-        public static RjX j = new RjX(null, "<null>");
+        public static LiteralValue n = new LiteralValue(1, "1");
+        public static LiteralValue j = new LiteralValue(null, "<null>");
         private string text;
-        public RjX(object value, string text) : this(value, text, -99)
+        public LiteralValue(object value, string text) : this(value, text, -99)
         {
         }
-        public RjX(object value, string text, int dataType) : base(value, dataType)
+        public LiteralValue(object value, string text, int dataType) : base(value, dataType)
         {
             this.text = text;
         }
         public virtual ROZ rB()
         {
-            ROZ result = new RjX(TC(), text, TD());
+            ROZ result = new LiteralValue(TC(), text, TD());
             return result;
         }
         public override void Ix(object value)
