@@ -6,30 +6,30 @@ namespace dcp210L
     /// <summary>
     /// Three-valued logic: true, false and unknown, where unknown holds a null value.
     /// </summary>
-    internal class RjY : LiteralValue
+    internal class LogicalValue : LiteralValue
     {
-        public static RjY bnq = new RjY(true);
-        public static RjY X = new RjY(false);
-        public static RjY p = new RjY();
+        public static LogicalValue bnq = new LogicalValue(true);
+        public static LogicalValue X = new LogicalValue(false);
+        public static LogicalValue p = new LogicalValue();
         /// <summary>
         /// OR: any true gives true, both false gives false, anything else is unknown.
         /// </summary>
-        public static RjY M(ROZ left, ROZ right)
+        public static LogicalValue M(ROZ left, ROZ right)
         {
-            RjY result;
-            if (left.Equals(RjY.bnq) || right.Equals(RjY.bnq))
+            LogicalValue result;
+            if (left.Equals(LogicalValue.bnq) || right.Equals(LogicalValue.bnq))
             {
-                result = RjY.bnq;
+                result = LogicalValue.bnq;
             }
             else
             {
-                if (left.Equals(RjY.X) && right.Equals(RjY.X))
+                if (left.Equals(LogicalValue.X) && right.Equals(LogicalValue.X))
                 {
-                    result = RjY.X;
+                    result = LogicalValue.X;
                 }
                 else
                 {
-                    result = RjY.p;
+                    result = LogicalValue.p;
                 }
             }
             return result;
@@ -37,30 +37,30 @@ namespace dcp210L
         /// <summary>
         /// AND: both true gives true, any false gives false, anything else is unknown.
         /// </summary>
-        public static RjY o(ROZ left, ROZ right)
+        public static LogicalValue o(ROZ left, ROZ right)
         {
-            RjY result;
-            if (left.Equals(RjY.bnq) && right.Equals(RjY.bnq))
+            LogicalValue result;
+            if (left.Equals(LogicalValue.bnq) && right.Equals(LogicalValue.bnq))
             {
-                result = RjY.bnq;
+                result = LogicalValue.bnq;
             }
             else
             {
-                if (!left.Equals(RjY.X) && !right.Equals(RjY.X))
+                if (!left.Equals(LogicalValue.X) && !right.Equals(LogicalValue.X))
                 {
-                    result = RjY.p;
+                    result = LogicalValue.p;
                 }
                 else
                 {
-                    result = RjY.X;
+                    result = LogicalValue.X;
                 }
             }
             return result;
         }
-        private RjY() : base(null, null)
+        private LogicalValue() : base(null, null)
         {
         }
-        private RjY(bool value) : base(value, value ? "true" : "false")
+        private LogicalValue(bool value) : base(value, value ? "true" : "false")
         {
         }
         public override string ToString()
@@ -72,7 +72,7 @@ namespace dcp210L
         public override ROZ rB()
         {
             object obj = TC();
-            ROZ result = (obj == null) ? new RjY() : new RjY((bool)obj);
+            ROZ result = (obj == null) ? new LogicalValue() : new LogicalValue((bool)obj);
             return result;
         }
         public override int GetHashCode()
