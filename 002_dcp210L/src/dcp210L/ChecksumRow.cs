@@ -8,7 +8,7 @@ namespace dcp210L
     /// Row of values that also keeps a checksum, a stored checksum, an evaluation count and a
     /// per-instance id.
     /// </summary>
-    internal class RjQ : RtR<ROZ>, Rji, System.Collections.Generic.IList<ROZ>, System.Collections.Generic.ICollection<ROZ>, System.Collections.Generic.IEnumerable<ROZ>, System.Collections.IEnumerable
+    internal class ChecksumRow : RtR<ROZ>, Rji, System.Collections.Generic.IList<ROZ>, System.Collections.Generic.ICollection<ROZ>, System.Collections.Generic.IEnumerable<ROZ>, System.Collections.IEnumerable
     {
         private int checksum;
         private int evalCount = 1;
@@ -18,8 +18,8 @@ namespace dcp210L
         /// Modulus used by Scramble; num*num stays inside ulong for any input whose size is below it.
         /// </summary>
         private static long modulus = 4294967291L;
-        private int id = RjQ.nextId++;
-        public RjQ(int csum)
+        private int id = ChecksumRow.nextId++;
+        public ChecksumRow(int csum)
         {
             checksum = csum;
             storedChecksum = csum;
@@ -29,7 +29,7 @@ namespace dcp210L
         /// Copy constructor: nested rows are flattened, checksums are copied and the evaluation
         /// count is set by the caller.
         /// </summary>
-        protected RjQ(Rji values, int evalcount)
+        protected ChecksumRow(Rji values, int evalcount)
         {
             System.Collections.Generic.IEnumerator<ROZ> enumerator = values.GetEnumerator();
             try
@@ -73,9 +73,9 @@ namespace dcp210L
         /// <summary>
         /// Each copy raises the evaluation count by one.
         /// </summary>
-        protected virtual RjQ rO()
+        protected virtual ChecksumRow rO()
         {
-            RjQ result = new RjQ(this, evalCount + 1);
+            ChecksumRow result = new ChecksumRow(this, evalCount + 1);
             return result;
         }
         public Rji LN()
@@ -121,10 +121,10 @@ namespace dcp210L
         private long Scramble(long num)
         {
             long result;
-            if (num < RjQ.modulus)
+            if (num < ChecksumRow.modulus)
             {
-                long square = (long)((ulong)Math.Abs(num) * (ulong)Math.Abs(num) % (ulong)RjQ.modulus);
-                result = ((num <= RjQ.modulus / 2L) ? square : (RjQ.modulus - square));
+                long square = (long)((ulong)Math.Abs(num) * (ulong)Math.Abs(num) % (ulong)ChecksumRow.modulus);
+                result = ((num <= ChecksumRow.modulus / 2L) ? square : (ChecksumRow.modulus - square));
                 return result;
             }
             result = num;
