@@ -2,7 +2,7 @@ using System;
 namespace dcp210L
 {
     /// <summary>
-    /// Thrown by Rju.t when the cancel flag is set.
+    /// Thrown by CancellationFlag.t when the cancel flag is set.
     /// </summary>
     internal class Rjw : Exception
     {

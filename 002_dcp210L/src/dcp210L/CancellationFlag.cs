@@ -3,7 +3,7 @@ namespace dcp210L
     /// <summary>
     /// Cancel flag polled through t; it stays set until l clears it.
     /// </summary>
-    internal class Rju
+    internal class CancellationFlag
     {
         private bool isCancelled = false;
         public void R()
