@@ -14,7 +14,7 @@ namespace dcp210L
         {
             if (isCancelled)
             {
-                throw new Rjw();
+                throw new QueryCancelledException();
             }
         }
         public void l()

@@ -4,7 +4,7 @@ namespace dcp210L
     /// <summary>
     /// Thrown by CancellationFlag.t when the cancel flag is set.
     /// </summary>
-    internal class Rjw : Exception
+    internal class QueryCancelledException : Exception
     {
     }
 }
