@@ -8,7 +8,7 @@ namespace dcp210L
     /// Aggregate function node; Tu must run before evaluation, since it chooses the aggregator from
     /// the function name.
     /// </summary>
-    internal sealed class AggregateFunctionNode : ExpressionNode, Rjg, Rjt, Rjb, RjS, ROZ
+    internal sealed class AggregateFunctionNode : ExpressionNode, Rjg, Rjt, Rjb, RjS, IExpressionValue
     {
         /// <summary>
         /// Accumulates one aggregate per group; the running state lives in an SSL stored in the row
@@ -23,10 +23,10 @@ namespace dcp210L
             {
                 this.valueType = valueType;
             }
-            public abstract ROZ Accumulate(SSL accumulator, ROZ value);
-            public virtual ROZ Finish(SSL accumulator)
+            public abstract IExpressionValue Accumulate(SSL accumulator, IExpressionValue value);
+            public virtual IExpressionValue Finish(SSL accumulator)
             {
-                ROZ result = accumulator;
+                IExpressionValue result = accumulator;
                 return result;
             }
             /// <summary>
@@ -38,9 +38,9 @@ namespace dcp210L
                 SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new SSL(null);
                 return result;
             }
-            public ROZ Add(ROZ value)
+            public IExpressionValue Add(IExpressionValue value)
             {
-                ROZ result;
+                IExpressionValue result;
                 // Null and unknown inputs are skipped, leaving the accumulator unchanged.
                 if (value == null || value.TP())
                 {
@@ -56,10 +56,10 @@ namespace dcp210L
             /// Reads the stored accumulator from the values passed in, not the one kept from
             /// Initialize.
             /// </summary>
-            public ROZ GetResult(Rji values)
+            public IExpressionValue GetResult(Rji values)
             {
                 SSL stored = (SSL)values.IO(index);
-                ROZ result = Finish(stored);
+                IExpressionValue result = Finish(stored);
                 return result;
             }
             public virtual int GetResultType()
@@ -78,9 +78,9 @@ namespace dcp210L
             public DefaultAggregator(ColumnInfo valueType) : base(valueType)
             {
             }
-            public override ROZ Accumulate(SSL accumulator, ROZ newValue)
+            public override IExpressionValue Accumulate(SSL accumulator, IExpressionValue newValue)
             {
-                ROZ result = accumulator;
+                IExpressionValue result = accumulator;
                 return result;
             }
         }
@@ -93,7 +93,7 @@ namespace dcp210L
             public SumAggregator(ColumnInfo valueType) : base(valueType)
             {
             }
-            public override ROZ Accumulate(SSL accumulator, ROZ newValue)
+            public override IExpressionValue Accumulate(SSL accumulator, IExpressionValue newValue)
             {
                 if (accumulator.TP())
                 {
@@ -125,7 +125,7 @@ namespace dcp210L
                 // n is called once per added value; the divisor of average and variance comes from
                 // the count read back by s.
                 accumulator.n();
-                ROZ result = accumulator;
+                IExpressionValue result = accumulator;
                 return result;
             }
             /// <summary>
@@ -166,21 +166,21 @@ namespace dcp210L
                 long result = accumulator.s();
                 return result;
             }
-            protected virtual object Transform(ROZ quotient)
+            protected virtual object Transform(IExpressionValue quotient)
             {
                 object result = quotient.TC();
                 return result;
             }
-            public override ROZ Finish(SSL accumulator)
+            public override IExpressionValue Finish(SSL accumulator)
             {
-                ROZ result;
+                IExpressionValue result;
                 if (accumulator == null || accumulator.TP())
                 {
                     result = accumulator;
                 }
                 else
                 {
-                    ROZ quotient = Rjv.K(accumulator, GetDivisor(accumulator));
+                    IExpressionValue quotient = Rjv.K(accumulator, GetDivisor(accumulator));
                     accumulator.Ix(Transform(quotient));
                     result = accumulator;
                 }
@@ -222,7 +222,7 @@ namespace dcp210L
                 SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new SSg();
                 return result;
             }
-            public override ROZ Accumulate(SSL accumulator, ROZ value)
+            public override IExpressionValue Accumulate(SSL accumulator, IExpressionValue value)
             {
                 if (isFirst && !value.TP())
                 {
@@ -238,9 +238,9 @@ namespace dcp210L
                 }
                 return accumulator;
             }
-            public override ROZ Finish(SSL accumulator)
+            public override IExpressionValue Finish(SSL accumulator)
             {
-                ROZ result;
+                IExpressionValue result;
                 if (accumulator == null || accumulator.TP())
                 {
                     result = accumulator;
@@ -269,34 +269,34 @@ namespace dcp210L
                 SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new SSt(null);
                 return result;
             }
-            public override ROZ Accumulate(SSL accumulator, ROZ value)
+            public override IExpressionValue Accumulate(SSL accumulator, IExpressionValue value)
             {
                 SSt state = (SSt)accumulator;
                 long count = state.s();
                 count += 1L;
-                ROZ mean = state.c();
+                IExpressionValue mean = state.c();
                 // Example: values 2 then 4. The mean goes 2 then 3; the second step adds
                 // (4-2)*(4-3)=2, and dividing by a count of 2 gives 1.
-                ROZ delta = Rjv.c(value, mean);
+                IExpressionValue delta = Rjv.c(value, mean);
                 mean = Rjv.h(mean, Rjv.K(delta, count));
                 state.d(mean);
-                ROZ delta2 = Rjv.c(value, mean);
+                IExpressionValue delta2 = Rjv.c(value, mean);
                 object first = delta.TC();
                 object second = delta2.TC();
                 // Both deltas are cast to decimal, so the running mean must hold a decimal value.
-                ROZ product = new TypedValueWrapper((decimal)first * (decimal)second);
+                IExpressionValue product = new TypedValueWrapper((decimal)first * (decimal)second);
                 accumulator.Ix(accumulator.TP() ? product.TC() : Rjv.h(accumulator, product).TC());
                 accumulator.n();
-                ROZ result = accumulator;
+                IExpressionValue result = accumulator;
                 return result;
             }
-            public override ROZ Finish(SSL accumulator)
+            public override IExpressionValue Finish(SSL accumulator)
             {
                 // Base Finish divides by GetDivisor and applies Transform before the double
                 // conversion below.
                 base.Finish(accumulator);
                 int resultType = GetResultType();
-                ROZ result;
+                IExpressionValue result;
                 if (resultType == 8 && !accumulator.TP())
                 {
                     accumulator.Ix((double)(decimal)accumulator.TC());
@@ -304,7 +304,7 @@ namespace dcp210L
                 result = accumulator;
                 return result;
             }
-            protected override object Transform(ROZ quotient)
+            protected override object Transform(IExpressionValue quotient)
             {
                 object result = quotient.TC();
                 return result;
@@ -332,7 +332,7 @@ namespace dcp210L
             /// <summary>
             /// The square root runs in double, so the decimal result has only double precision.
             /// </summary>
-            protected override object Transform(ROZ quotient)
+            protected override object Transform(IExpressionValue quotient)
             {
                 object result;
                 if (quotient.TP())
@@ -352,7 +352,7 @@ namespace dcp210L
             public PopulationStdDevAggregator(ColumnInfo valueType) : base(valueType)
             {
             }
-            protected override object Transform(ROZ quotient)
+            protected override object Transform(IExpressionValue quotient)
             {
                 decimal variance = (decimal)quotient.TC();
                 object result = (decimal)(double)Math.Sqrt((double)variance);
@@ -382,9 +382,9 @@ namespace dcp210L
                 SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new SSL(0);
                 return result;
             }
-            public override ROZ Accumulate(SSL accumulator, ROZ value)
+            public override IExpressionValue Accumulate(SSL accumulator, IExpressionValue value)
             {
-                ROZ result;
+                IExpressionValue result;
                 if (isDistinct)
                 {
                     result = accumulator;
@@ -421,13 +421,13 @@ namespace dcp210L
             public MinAggregator(ColumnInfo valueType) : base(valueType)
             {
             }
-            public override ROZ Accumulate(SSL accumulator, ROZ newValue)
+            public override IExpressionValue Accumulate(SSL accumulator, IExpressionValue newValue)
             {
                 // Keeps the smaller value: the new value replaces the stored one when Iz ranks the
                 // stored one above it.
-                ROZ chosen = accumulator.TP() ? newValue : (accumulator.Iz(newValue) > 0 ? newValue : accumulator);
+                IExpressionValue chosen = accumulator.TP() ? newValue : (accumulator.Iz(newValue) > 0 ? newValue : accumulator);
                 accumulator.Ix(chosen.TC());
-                ROZ result = accumulator;
+                IExpressionValue result = accumulator;
                 return result;
             }
         }
@@ -436,12 +436,12 @@ namespace dcp210L
             public MaxAggregator(ColumnInfo valueType) : base(valueType)
             {
             }
-            public override ROZ Accumulate(SSL accumulator, ROZ newValue)
+            public override IExpressionValue Accumulate(SSL accumulator, IExpressionValue newValue)
             {
                 // Keeps the larger value, mirroring the minimum logic.
-                ROZ chosen = accumulator.TP() ? newValue : (accumulator.Iz(newValue) < 0 ? newValue : accumulator);
+                IExpressionValue chosen = accumulator.TP() ? newValue : (accumulator.Iz(newValue) < 0 ? newValue : accumulator);
                 accumulator.Ix(chosen.TC());
-                ROZ result = accumulator;
+                IExpressionValue result = accumulator;
                 return result;
             }
         }
@@ -535,16 +535,16 @@ namespace dcp210L
             }
             aggregator = new DefaultAggregator(argument.qr(-1, 0));
         }
-        protected override ROZ Tj(Rji values)
+        protected override IExpressionValue Tj(Rji values)
         {
             // A '*' argument is replaced by the constant 1, so every row counts.
-            ROZ value = isStar ? LiteralValue.n : argument.TI(values);
-            ROZ result = aggregator.Add(value);
+            IExpressionValue value = isStar ? LiteralValue.n : argument.TI(values);
+            IExpressionValue result = aggregator.Add(value);
             return result;
         }
-        public override ROZ TT(Rji values)
+        public override IExpressionValue TT(Rji values)
         {
-            ROZ result = aggregator.GetResult(values);
+            IExpressionValue result = aggregator.GetResult(values);
             return result;
         }
         public override void qL(Rjt oldExpression, Rjt newExpression)

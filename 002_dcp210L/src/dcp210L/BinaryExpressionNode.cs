@@ -87,20 +87,20 @@ namespace dcp210L
             }
             return result;
         }
-        protected override ROZ Tk(Rji values)
+        protected override IExpressionValue Tk(Rji values)
         {
             // Both operands must be set before evaluation.
             RkZ.A(left != null && right != null);
-            ROZ result = qg(left.TI(values), right.TI(values));
+            IExpressionValue result = qg(left.TI(values), right.TI(values));
             return result;
         }
-        protected abstract ROZ qg(ROZ left, ROZ right);
-        public override ROZ TT(Rji values)
+        protected abstract IExpressionValue qg(IExpressionValue left, IExpressionValue right);
+        public override IExpressionValue TT(Rji values)
         {
             RkZ.A(left != null && right != null);
-            ROZ result = qY(left.TT(values), right.TT(values));
+            IExpressionValue result = qY(left.TT(values), right.TT(values));
             return result;
         }
-        protected abstract ROZ qY(ROZ left, ROZ right);
+        protected abstract IExpressionValue qY(IExpressionValue left, IExpressionValue right);
     }
 }

@@ -8,7 +8,7 @@ namespace dcp210L
     /// Row of values that also keeps a checksum, a stored checksum, an evaluation count and a
     /// per-instance id.
     /// </summary>
-    internal class ChecksumRow : RtR<ROZ>, Rji, System.Collections.Generic.IList<ROZ>, System.Collections.Generic.ICollection<ROZ>, System.Collections.Generic.IEnumerable<ROZ>, System.Collections.IEnumerable
+    internal class ChecksumRow : RtR<IExpressionValue>, Rji, System.Collections.Generic.IList<IExpressionValue>, System.Collections.Generic.ICollection<IExpressionValue>, System.Collections.Generic.IEnumerable<IExpressionValue>, System.Collections.IEnumerable
     {
         private int checksum;
         private int evalCount = 1;
@@ -31,12 +31,12 @@ namespace dcp210L
         /// </summary>
         protected ChecksumRow(Rji values, int evalcount)
         {
-            System.Collections.Generic.IEnumerator<ROZ> enumerator = values.GetEnumerator();
+            System.Collections.Generic.IEnumerator<IExpressionValue> enumerator = values.GetEnumerator();
             try
             {
                 while (enumerator.MoveNext())
                 {
-                    ROZ current = enumerator.Current;
+                    IExpressionValue current = enumerator.Current;
                     Te(current);
                 }
             }
@@ -86,16 +86,16 @@ namespace dcp210L
         /// <summary>
         /// A nested row is flattened into this one rather than added as a single element.
         /// </summary>
-        public virtual void Te(ROZ value)
+        public virtual void Te(IExpressionValue value)
         {
             if (value is Rji)
             {
-                System.Collections.Generic.IEnumerator<ROZ> enumerator = ((Rji)value).GetEnumerator();
+                System.Collections.Generic.IEnumerator<IExpressionValue> enumerator = ((Rji)value).GetEnumerator();
                 try
                 {
                     while (enumerator.MoveNext())
                     {
-                        ROZ current = enumerator.Current;
+                        IExpressionValue current = enumerator.Current;
                         Add(current);
                     }
                     return;
@@ -110,7 +110,7 @@ namespace dcp210L
             }
             Add(value);
         }
-        public void Ta(ROZ val)
+        public void Ta(IExpressionValue val)
         {
             M(0, val);
         }
@@ -133,12 +133,12 @@ namespace dcp210L
         public override int GetHashCode()
         {
             int hash = 1;
-            SQA<ROZ> enumerator = s();
+            SQA<IExpressionValue> enumerator = s();
             try
             {
                 while (enumerator.MoveNext())
                 {
-                    ROZ current = enumerator.Current;
+                    IExpressionValue current = enumerator.Current;
                     hash = 31 * hash + ((current == null) ? 0 : current.GetHashCode());
                 }
             }
@@ -159,12 +159,12 @@ namespace dcp210L
         public int Lz()
         {
             int hash = checksum + 1;
-            SQA<ROZ> enumerator = s();
+            SQA<IExpressionValue> enumerator = s();
             try
             {
                 while (enumerator.MoveNext())
                 {
-                    ROZ current = enumerator.Current;
+                    IExpressionValue current = enumerator.Current;
                     hash = 31 * hash + ((current == null) ? 0 : current.GetHashCode());
                 }
             }
@@ -180,12 +180,12 @@ namespace dcp210L
         }
         public void TW(Rji values)
         {
-            System.Collections.Generic.IEnumerator<ROZ> enumerator = values.GetEnumerator();
+            System.Collections.Generic.IEnumerator<IExpressionValue> enumerator = values.GetEnumerator();
             try
             {
                 while (enumerator.MoveNext())
                 {
-                    ROZ current = enumerator.Current;
+                    IExpressionValue current = enumerator.Current;
                     Te(current);
                 }
             }

@@ -5,15 +5,15 @@ namespace dcp210L
     /// <summary>
     /// Computed expression node: no source column name, and both levels report int.MaxValue.
     /// </summary>
-    internal abstract class ComputedExpressionNode : ExpressionNode, Rjt, Rjb, RjS, ROZ
+    internal abstract class ComputedExpressionNode : ExpressionNode, Rjt, Rjb, RjS, IExpressionValue
     {
         protected ComputedExpressionNode(string alias, Rjb owner) : base(alias, owner)
         {
         }
-        protected abstract ROZ Tk(Rji values);
-        protected override ROZ Tj(Rji values)
+        protected abstract IExpressionValue Tk(Rji values);
+        protected override IExpressionValue Tj(Rji values)
         {
-            ROZ result = Tk(values);
+            IExpressionValue result = Tk(values);
             return result;
         }
         public override string Lr()

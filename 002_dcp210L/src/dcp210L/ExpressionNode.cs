@@ -56,7 +56,7 @@ namespace dcp210L
         }
         private RtR<object> expressions = new RtR<object>();
         protected abstract ColumnInfo qj(int leftLevel, int rightLevel);
-        private ROZ fixedValue = null;
+        private IExpressionValue fixedValue = null;
         private Rjb owner;
         private string alias;
         private ColumnInfo columnInfo;
@@ -65,7 +65,7 @@ namespace dcp210L
             this.owner = owner;
             this.alias = alias;
         }
-        protected abstract ROZ Tj(Rji values);
+        protected abstract IExpressionValue Tj(Rji values);
         protected ColumnInfo w(int level)
         {
             string name = Lr();
@@ -90,13 +90,13 @@ namespace dcp210L
             bool result = false;
             return result;
         }
-        public void Tr(ROZ value)
+        public void Tr(IExpressionValue value)
         {
             fixedValue = value;
         }
-        public ROZ LY()
+        public IExpressionValue LY()
         {
-            ROZ value = fixedValue;
+            IExpressionValue value = fixedValue;
             return value;
         }
         /// <summary>
@@ -204,9 +204,9 @@ namespace dcp210L
         /// <summary>
         /// A fixed value set through Tr overrides evaluation; Tj is only called while it is null.
         /// </summary>
-        public ROZ TI(Rji values)
+        public IExpressionValue TI(Rji values)
         {
-            ROZ result;
+            IExpressionValue result;
             if (fixedValue != null)
             {
                 result = fixedValue;
@@ -332,7 +332,7 @@ namespace dcp210L
         public abstract void Tu(RjZ om);
         public abstract RtR<Rjt> Tz();
         public abstract bool LH();
-        public abstract ROZ TT(Rji values);
+        public abstract IExpressionValue TT(Rji values);
         public abstract Rjb[] Lg();
         public abstract int Lj();
         public abstract int Lf();

@@ -18,9 +18,9 @@ namespace dcp210L
         {
             this.text = text;
         }
-        public virtual ROZ rB()
+        public virtual IExpressionValue rB()
         {
-            ROZ result = new LiteralValue(TC(), text, TD());
+            IExpressionValue result = new LiteralValue(TC(), text, TD());
             return result;
         }
         public override void Ix(object value)

@@ -14,7 +14,7 @@ namespace dcp210L
         /// <summary>
         /// OR: any true gives true, both false gives false, anything else is unknown.
         /// </summary>
-        public static LogicalValue M(ROZ left, ROZ right)
+        public static LogicalValue M(IExpressionValue left, IExpressionValue right)
         {
             LogicalValue result;
             if (left.Equals(LogicalValue.bnq) || right.Equals(LogicalValue.bnq))
@@ -37,7 +37,7 @@ namespace dcp210L
         /// <summary>
         /// AND: both true gives true, any false gives false, anything else is unknown.
         /// </summary>
-        public static LogicalValue o(ROZ left, ROZ right)
+        public static LogicalValue o(IExpressionValue left, IExpressionValue right)
         {
             LogicalValue result;
             if (left.Equals(LogicalValue.bnq) && right.Equals(LogicalValue.bnq))
@@ -69,10 +69,10 @@ namespace dcp210L
             string result = (obj == null) ? LiteralValue.j.ToString() : base.ToString();
             return result;
         }
-        public override ROZ rB()
+        public override IExpressionValue rB()
         {
             object obj = TC();
-            ROZ result = (obj == null) ? new LogicalValue() : new LogicalValue((bool)obj);
+            IExpressionValue result = (obj == null) ? new LogicalValue() : new LogicalValue((bool)obj);
             return result;
         }
         public override int GetHashCode()

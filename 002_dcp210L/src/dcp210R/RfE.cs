@@ -20,7 +20,7 @@ namespace dcp210R {
 			return new MetaInfo(leftLevel, "", "", "", "", alias, alias, 11, 0, 10, 10, 0, false, false, false, false, true, false, false, null, null, null);
 		}
 
-		protected override ROZ Tj(Rji values) {
+		protected override IExpressionValue Tj(Rji values) {
 			return new TypedValueWrapper(literal.Evaluate().GetOriginalValue());
 		}
 
@@ -42,7 +42,7 @@ namespace dcp210R {
 			return true;
 		}
 
-		public override ROZ TT(Rji values) {
+		public override IExpressionValue TT(Rji values) {
 			return Tj(values);
 		}
 

@@ -5,10 +5,10 @@ using dcp210L;
 
 namespace dcp210R {
 	/// <summary>A row of values with its checksums.</summary>
-	internal interface Rji : IEnumerable<ROZ> {
+	internal interface Rji : IEnumerable<IExpressionValue> {
 		int Count { get; }
 
-		ROZ IO(int index);
+		IExpressionValue IO(int index);
 
 		int LS();
 

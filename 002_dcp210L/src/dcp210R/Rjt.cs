@@ -12,13 +12,13 @@ namespace dcp210R {
 
 		ColumnInfo qr(int leftLevel, int rightLevel);
 
-		ROZ TI(Rji values);
+		IExpressionValue TI(Rji values);
 
 		bool LH();
 
 		string Lr();
 
-		ROZ TT(Rji values);
+		IExpressionValue TT(Rji values);
 
 		bool TL(Rjb other);
 	}

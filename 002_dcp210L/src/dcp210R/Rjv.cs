@@ -76,7 +76,7 @@ namespace dcp210R {
 		}
 
 		/// <summary>Compares with another value: below zero, zero or above zero.</summary>
-		public int Iz(ROZ other) {
+		public int Iz(IExpressionValue other) {
 			object a = TC();
 			object b = other.TC();
 			if (a is IConvertible && b is IConvertible && !(a is string) && !(b is string) && !(a is DateTime)) {
@@ -86,12 +86,12 @@ namespace dcp210R {
 		}
 
 		/// <summary>left - right.</summary>
-		public static ROZ c(ROZ left, ROZ right) {
+		public static IExpressionValue c(IExpressionValue left, IExpressionValue right) {
 			return new TypedValueWrapper(Number(left) - Number(right));
 		}
 
 		/// <summary>left + right, in the wider of the two types.</summary>
-		public static ROZ h(ROZ left, ROZ right) {
+		public static IExpressionValue h(IExpressionValue left, IExpressionValue right) {
 			object a = left.TC();
 			object b = right.TC();
 			if (a is long || a is int || a is short || a is byte) {
@@ -106,11 +106,11 @@ namespace dcp210R {
 		}
 
 		/// <summary>value / count.</summary>
-		public static ROZ K(ROZ value, long count) {
+		public static IExpressionValue K(IExpressionValue value, long count) {
 			return new TypedValueWrapper(Number(value) / count);
 		}
 
-		static decimal Number(ROZ value) {
+		static decimal Number(IExpressionValue value) {
 			return value.TP() ? 0m : Convert.ToDecimal(value.TC(), CultureInfo.InvariantCulture);
 		}
 	}

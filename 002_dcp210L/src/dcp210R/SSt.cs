@@ -6,16 +6,16 @@ using dcp210L;
 namespace dcp210R {
 	/// <summary>The running state of a variance: the sum of squares (the value) and the mean.</summary>
 	internal class SSt : SSL {
-		ROZ mean = new TypedValueWrapper(0m);
+		IExpressionValue mean = new TypedValueWrapper(0m);
 
 		public SSt(object value) : base(value) {
 		}
 
-		public ROZ c() {
+		public IExpressionValue c() {
 			return mean;
 		}
 
-		public void d(ROZ value) {
+		public void d(IExpressionValue value) {
 			mean = value;
 		}
 	}

@@ -5,7 +5,7 @@ using dcp210L;
 
 namespace dcp210R {
 	/// <summary>A value as the expression nodes hand it on.</summary>
-	internal interface ROZ {
+	internal interface IExpressionValue {
 		object TC();
 
 		bool TP();
