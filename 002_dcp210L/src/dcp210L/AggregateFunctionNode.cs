@@ -98,19 +98,19 @@ namespace dcp210L
                 if (accumulator.TP())
                 {
                     object value = newValue.TC();
-                    if (newValue.TS() == Rjv.OZ.c.w())
+                    if (newValue.TS() == ExpressionValue.OZ.c.w())
                     {
                         value = (long)((int)value);
                     }
                     else
                     {
-                        if (newValue.TS() == Rjv.OZ.M.w())
+                        if (newValue.TS() == ExpressionValue.OZ.M.w())
                         {
                             value = (long)((short)value);
                         }
                         else
                         {
-                            if (newValue.TS() == Rjv.OZ.H.w())
+                            if (newValue.TS() == ExpressionValue.OZ.H.w())
                             {
                                 value = (int)((byte)value);
                             }
@@ -120,7 +120,7 @@ namespace dcp210L
                 }
                 else
                 {
-                    accumulator.Ix(Rjv.h(accumulator, newValue).TC());
+                    accumulator.Ix(ExpressionValue.h(accumulator, newValue).TC());
                 }
                 // n is called once per added value; the divisor of average and variance comes from
                 // the count read back by s.
@@ -180,7 +180,7 @@ namespace dcp210L
                 }
                 else
                 {
-                    IExpressionValue quotient = Rjv.K(accumulator, GetDivisor(accumulator));
+                    IExpressionValue quotient = ExpressionValue.K(accumulator, GetDivisor(accumulator));
                     accumulator.Ix(Transform(quotient));
                     result = accumulator;
                 }
@@ -229,7 +229,7 @@ namespace dcp210L
                     int typeCode = value.TS();
                     // Type is sampled only once, so a later value of another type is still added
                     // or dropped by the first decision.
-                    isNumeric = (typeCode == Rjv.OZ.G.w() || typeCode == Rjv.OZ.e.w() || typeCode == Rjv.OZ.bnm.w() || typeCode == Rjv.OZ.c.w() || typeCode == Rjv.OZ.bnl.w() || typeCode == Rjv.OZ.H.w() || typeCode == Rjv.OZ.M.w());
+                    isNumeric = (typeCode == ExpressionValue.OZ.G.w() || typeCode == ExpressionValue.OZ.e.w() || typeCode == ExpressionValue.OZ.bnm.w() || typeCode == ExpressionValue.OZ.c.w() || typeCode == ExpressionValue.OZ.bnl.w() || typeCode == ExpressionValue.OZ.H.w() || typeCode == ExpressionValue.OZ.M.w());
                     isFirst = false;
                 }
                 if (isNumeric)
@@ -277,15 +277,15 @@ namespace dcp210L
                 IExpressionValue mean = state.c();
                 // Example: values 2 then 4. The mean goes 2 then 3; the second step adds
                 // (4-2)*(4-3)=2, and dividing by a count of 2 gives 1.
-                IExpressionValue delta = Rjv.c(value, mean);
-                mean = Rjv.h(mean, Rjv.K(delta, count));
+                IExpressionValue delta = ExpressionValue.c(value, mean);
+                mean = ExpressionValue.h(mean, ExpressionValue.K(delta, count));
                 state.d(mean);
-                IExpressionValue delta2 = Rjv.c(value, mean);
+                IExpressionValue delta2 = ExpressionValue.c(value, mean);
                 object first = delta.TC();
                 object second = delta2.TC();
                 // Both deltas are cast to decimal, so the running mean must hold a decimal value.
                 IExpressionValue product = new TypedValueWrapper((decimal)first * (decimal)second);
-                accumulator.Ix(accumulator.TP() ? product.TC() : Rjv.h(accumulator, product).TC());
+                accumulator.Ix(accumulator.TP() ? product.TC() : ExpressionValue.h(accumulator, product).TC());
                 accumulator.n();
                 IExpressionValue result = accumulator;
                 return result;

@@ -6,7 +6,7 @@ namespace dcp210L
     /// Value wrapper that carries an explicit data type code; -99 is the value used when no type is
     /// given.
     /// </summary>
-    internal class TypedValueWrapper : Rjv, IExpressionValue
+    internal class TypedValueWrapper : ExpressionValue, IExpressionValue
     {
         private int dataType;
         public TypedValueWrapper(object obj) : this(obj, -99)

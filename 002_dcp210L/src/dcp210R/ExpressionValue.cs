@@ -8,7 +8,7 @@ namespace dcp210R {
 	/// A value of the expression runtime: the value itself (TC), whether it is null (TP), its type
 	/// code (TS, a System.Data.DbType number) and the arithmetic the aggregates use.
 	/// </summary>
-	internal class Rjv {
+	internal class ExpressionValue {
 		/// <summary>The type codes of the runtime's values.</summary>
 		internal sealed class OZ {
 			internal static readonly OZ H = new OZ(2);
@@ -31,10 +31,10 @@ namespace dcp210R {
 
 		object value;
 
-		public Rjv() {
+		public ExpressionValue() {
 		}
 
-		public Rjv(object value) {
+		public ExpressionValue(object value) {
 			this.value = value;
 		}
 
