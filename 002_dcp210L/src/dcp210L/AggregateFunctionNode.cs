@@ -33,7 +33,7 @@ namespace dcp210L
             /// Reuses the accumulator already stored at the index, so repeated calls for one group
             /// continue the same running total.
             /// </summary>
-            public virtual SSL CreateAccumulator(Rji values, int index, bool distinct)
+            public virtual SSL CreateAccumulator(IValueRow values, int index, bool distinct)
             {
                 SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new SSL(null);
                 return result;
@@ -56,7 +56,7 @@ namespace dcp210L
             /// Reads the stored accumulator from the values passed in, not the one kept from
             /// Initialize.
             /// </summary>
-            public IExpressionValue GetResult(Rji values)
+            public IExpressionValue GetResult(IValueRow values)
             {
                 SSL stored = (SSL)values.IO(index);
                 IExpressionValue result = Finish(stored);
@@ -67,7 +67,7 @@ namespace dcp210L
                 int result = (valueType == null) ? -99 : valueType.GetDataType();
                 return result;
             }
-            public void Initialize(Rji values, int index, bool distinct)
+            public void Initialize(IValueRow values, int index, bool distinct)
             {
                 this.index = index;
                 accumulator = CreateAccumulator(values, index, distinct);
@@ -217,7 +217,7 @@ namespace dcp210L
             public CollectingAggregator(ColumnInfo valueType) : base(valueType)
             {
             }
-            public override SSL CreateAccumulator(Rji values, int index, bool distinct)
+            public override SSL CreateAccumulator(IValueRow values, int index, bool distinct)
             {
                 SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new SSg();
                 return result;
@@ -264,7 +264,7 @@ namespace dcp210L
             public PopulationVarianceAggregator(ColumnInfo valueType) : base(valueType)
             {
             }
-            public override SSL CreateAccumulator(Rji values, int index, bool distinct)
+            public override SSL CreateAccumulator(IValueRow values, int index, bool distinct)
             {
                 SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new SSt(null);
                 return result;
@@ -376,7 +376,7 @@ namespace dcp210L
                 object result = (int)accumulator.s();
                 return result;
             }
-            public override SSL CreateAccumulator(Rji values, int index, bool distinct)
+            public override SSL CreateAccumulator(IValueRow values, int index, bool distinct)
             {
                 isDistinct = distinct;
                 SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new SSL(0);
@@ -456,14 +456,14 @@ namespace dcp210L
         private int leftLevel;
         private int rightLevel;
         private ColumnInfo metaInfo;
-        private Rji lastValues;
+        private IValueRow lastValues;
         private bool isStar = false;
         public AggregateFunctionNode(SqlFormulaColumn sqlFunc, Rjb owner) : base(sqlFunc.GetColumnName(), owner)
         {
             formulaColumn = sqlFunc;
             TH(sqlFunc);
         }
-        public void Ox(Rji values, int index, bool distinct)
+        public void Ox(IValueRow values, int index, bool distinct)
         {
             aggregator.Initialize(values, index, distinct);
             lastValues = values;
@@ -535,14 +535,14 @@ namespace dcp210L
             }
             aggregator = new DefaultAggregator(argument.qr(-1, 0));
         }
-        protected override IExpressionValue Tj(Rji values)
+        protected override IExpressionValue Tj(IValueRow values)
         {
             // A '*' argument is replaced by the constant 1, so every row counts.
             IExpressionValue value = isStar ? LiteralValue.n : argument.TI(values);
             IExpressionValue result = aggregator.Add(value);
             return result;
         }
-        public override IExpressionValue TT(Rji values)
+        public override IExpressionValue TT(IValueRow values)
         {
             IExpressionValue result = aggregator.GetResult(values);
             return result;
@@ -665,9 +665,9 @@ namespace dcp210L
             metaInfo = new MetaInfo(leftLevel, "", "", "", "", Tx(), LL(), dataType, 0, precision, width, scale, false, false, false, true, true, false, false, null, null, null);
             return metaInfo;
         }
-        public Rji LC()
+        public IValueRow LC()
         {
-            Rji result = lastValues;
+            IValueRow result = lastValues;
             return result;
         }
     }

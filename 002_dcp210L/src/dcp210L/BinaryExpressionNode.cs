@@ -87,7 +87,7 @@ namespace dcp210L
             }
             return result;
         }
-        protected override IExpressionValue Tk(Rji values)
+        protected override IExpressionValue Tk(IValueRow values)
         {
             // Both operands must be set before evaluation.
             RkZ.A(left != null && right != null);
@@ -95,7 +95,7 @@ namespace dcp210L
             return result;
         }
         protected abstract IExpressionValue qg(IExpressionValue left, IExpressionValue right);
-        public override IExpressionValue TT(Rji values)
+        public override IExpressionValue TT(IValueRow values)
         {
             RkZ.A(left != null && right != null);
             IExpressionValue result = qY(left.TT(values), right.TT(values));

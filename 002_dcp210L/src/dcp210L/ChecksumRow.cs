@@ -8,7 +8,7 @@ namespace dcp210L
     /// Row of values that also keeps a checksum, a stored checksum, an evaluation count and a
     /// per-instance id.
     /// </summary>
-    internal class ChecksumRow : RtR<IExpressionValue>, Rji, System.Collections.Generic.IList<IExpressionValue>, System.Collections.Generic.ICollection<IExpressionValue>, System.Collections.Generic.IEnumerable<IExpressionValue>, System.Collections.IEnumerable
+    internal class ChecksumRow : RtR<IExpressionValue>, IValueRow, System.Collections.Generic.IList<IExpressionValue>, System.Collections.Generic.ICollection<IExpressionValue>, System.Collections.Generic.IEnumerable<IExpressionValue>, System.Collections.IEnumerable
     {
         private int checksum;
         private int evalCount = 1;
@@ -29,7 +29,7 @@ namespace dcp210L
         /// Copy constructor: nested rows are flattened, checksums are copied and the evaluation
         /// count is set by the caller.
         /// </summary>
-        protected ChecksumRow(Rji values, int evalcount)
+        protected ChecksumRow(IValueRow values, int evalcount)
         {
             System.Collections.Generic.IEnumerator<IExpressionValue> enumerator = values.GetEnumerator();
             try
@@ -78,9 +78,9 @@ namespace dcp210L
             ChecksumRow result = new ChecksumRow(this, evalCount + 1);
             return result;
         }
-        public Rji LN()
+        public IValueRow LN()
         {
-            Rji result = rO();
+            IValueRow result = rO();
             return result;
         }
         /// <summary>
@@ -88,9 +88,9 @@ namespace dcp210L
         /// </summary>
         public virtual void Te(IExpressionValue value)
         {
-            if (value is Rji)
+            if (value is IValueRow)
             {
-                System.Collections.Generic.IEnumerator<IExpressionValue> enumerator = ((Rji)value).GetEnumerator();
+                System.Collections.Generic.IEnumerator<IExpressionValue> enumerator = ((IValueRow)value).GetEnumerator();
                 try
                 {
                     while (enumerator.MoveNext())
@@ -178,7 +178,7 @@ namespace dcp210L
             int result = hash;
             return result;
         }
-        public void TW(Rji values)
+        public void TW(IValueRow values)
         {
             System.Collections.Generic.IEnumerator<IExpressionValue> enumerator = values.GetEnumerator();
             try

@@ -10,8 +10,8 @@ namespace dcp210L
         protected ComputedExpressionNode(string alias, Rjb owner) : base(alias, owner)
         {
         }
-        protected abstract IExpressionValue Tk(Rji values);
-        protected override IExpressionValue Tj(Rji values)
+        protected abstract IExpressionValue Tk(IValueRow values);
+        protected override IExpressionValue Tj(IValueRow values)
         {
             IExpressionValue result = Tk(values);
             return result;

@@ -65,7 +65,7 @@ namespace dcp210L
             this.owner = owner;
             this.alias = alias;
         }
-        protected abstract IExpressionValue Tj(Rji values);
+        protected abstract IExpressionValue Tj(IValueRow values);
         protected ColumnInfo w(int level)
         {
             string name = Lr();
@@ -204,7 +204,7 @@ namespace dcp210L
         /// <summary>
         /// A fixed value set through Tr overrides evaluation; Tj is only called while it is null.
         /// </summary>
-        public IExpressionValue TI(Rji values)
+        public IExpressionValue TI(IValueRow values)
         {
             IExpressionValue result;
             if (fixedValue != null)
@@ -332,7 +332,7 @@ namespace dcp210L
         public abstract void Tu(RjZ om);
         public abstract RtR<Rjt> Tz();
         public abstract bool LH();
-        public abstract IExpressionValue TT(Rji values);
+        public abstract IExpressionValue TT(IValueRow values);
         public abstract Rjb[] Lg();
         public abstract int Lj();
         public abstract int Lf();

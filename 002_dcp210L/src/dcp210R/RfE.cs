@@ -20,7 +20,7 @@ namespace dcp210R {
 			return new MetaInfo(leftLevel, "", "", "", "", alias, alias, 11, 0, 10, 10, 0, false, false, false, false, true, false, false, null, null, null);
 		}
 
-		protected override IExpressionValue Tj(Rji values) {
+		protected override IExpressionValue Tj(IValueRow values) {
 			return new TypedValueWrapper(literal.Evaluate().GetOriginalValue());
 		}
 
@@ -42,7 +42,7 @@ namespace dcp210R {
 			return true;
 		}
 
-		public override IExpressionValue TT(Rji values) {
+		public override IExpressionValue TT(IValueRow values) {
 			return Tj(values);
 		}
 

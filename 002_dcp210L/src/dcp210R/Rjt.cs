@@ -12,13 +12,13 @@ namespace dcp210R {
 
 		ColumnInfo qr(int leftLevel, int rightLevel);
 
-		IExpressionValue TI(Rji values);
+		IExpressionValue TI(IValueRow values);
 
 		bool LH();
 
 		string Lr();
 
-		IExpressionValue TT(Rji values);
+		IExpressionValue TT(IValueRow values);
 
 		bool TL(Rjb other);
 	}

@@ -5,7 +5,7 @@ using dcp210L;
 
 namespace dcp210R {
 	/// <summary>A row of values with its checksums.</summary>
-	internal interface Rji : IEnumerable<IExpressionValue> {
+	internal interface IValueRow : IEnumerable<IExpressionValue> {
 		int Count { get; }
 
 		IExpressionValue IO(int index);
