@@ -8,7 +8,7 @@ namespace dcp210L
     /// Aggregate function node; Tu must run before evaluation, since it chooses the aggregator from
     /// the function name.
     /// </summary>
-    internal sealed class AggregateFunctionNode : ExpressionNode, Rjg, Rjt, Rjb, RjS, IExpressionValue
+    internal sealed class AggregateFunctionNode : ExpressionNode, Rjg, IExpressionNode, Rjb, RjS, IExpressionValue
     {
         /// <summary>
         /// Accumulates one aggregate per group; the running state lives in an SSL stored in the row
@@ -452,7 +452,7 @@ namespace dcp210L
         private static int aliasCounter = 1;
         private Aggregator aggregator;
         private SqlFormulaColumn formulaColumn;
-        private Rjt argument;
+        private IExpressionNode argument;
         private int leftLevel;
         private int rightLevel;
         private ColumnInfo metaInfo;
@@ -547,7 +547,7 @@ namespace dcp210L
             IExpressionValue result = aggregator.GetResult(values);
             return result;
         }
-        public override void qL(Rjt oldExpression, Rjt newExpression)
+        public override void qL(IExpressionNode oldExpression, IExpressionNode newExpression)
         {
             if (isStar)
             {
@@ -567,16 +567,16 @@ namespace dcp210L
             }
             argument = newExpression;
         }
-        public override RtR<Rjt> Tz()
+        public override RtR<IExpressionNode> Tz()
         {
-            RtR<Rjt> result;
+            RtR<IExpressionNode> result;
             if (argument == null)
             {
                 result = null;
             }
             else
             {
-                RtR<Rjt> children = new RtR<Rjt>();
+                RtR<IExpressionNode> children = new RtR<IExpressionNode>();
                 children.Add(argument);
                 result = children;
             }

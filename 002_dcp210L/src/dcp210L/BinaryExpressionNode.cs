@@ -8,33 +8,33 @@ namespace dcp210L
     /// </summary>
     internal abstract class BinaryExpressionNode : ComputedExpressionNode
     {
-        private Rjt left;
-        private Rjt right;
-        private RtR<Rjt> children;
+        private IExpressionNode left;
+        private IExpressionNode right;
+        private RtR<IExpressionNode> children;
         protected BinaryExpressionNode(string alias, Rjb owner) : base(alias, owner)
         {
         }
-        internal void i(Rjt left)
+        internal void i(IExpressionNode left)
         {
             this.left = left;
             children = null;
         }
-        internal void M(Rjt right)
+        internal void M(IExpressionNode right)
         {
             this.right = right;
             children = null;
         }
-        internal Rjt s()
+        internal IExpressionNode s()
         {
-            Rjt value = left;
+            IExpressionNode value = left;
             return value;
         }
-        internal Rjt h()
+        internal IExpressionNode h()
         {
-            Rjt value = right;
+            IExpressionNode value = right;
             return value;
         }
-        public override void qL(Rjt oldExpression, Rjt newExpression)
+        public override void qL(IExpressionNode oldExpression, IExpressionNode newExpression)
         {
             // Both sides are checked, so an expression used on both sides is replaced in both.
             if (left == oldExpression)
@@ -62,9 +62,9 @@ namespace dcp210L
                 right.Tu(om);
             }
         }
-        public override RtR<Rjt> Tz()
+        public override RtR<IExpressionNode> Tz()
         {
-            RtR<Rjt> result;
+            RtR<IExpressionNode> result;
             if (children != null)
             {
                 result = children;
@@ -73,7 +73,7 @@ namespace dcp210L
             {
                 if (left != null || right != null)
                 {
-                    children = new RtR<Rjt>();
+                    children = new RtR<IExpressionNode>();
                     if (left != null)
                     {
                         children.Add(left);

@@ -5,7 +5,7 @@ namespace dcp210L
     /// <summary>
     /// Computed expression node: no source column name, and both levels report int.MaxValue.
     /// </summary>
-    internal abstract class ComputedExpressionNode : ExpressionNode, Rjt, Rjb, RjS, IExpressionValue
+    internal abstract class ComputedExpressionNode : ExpressionNode, IExpressionNode, Rjb, RjS, IExpressionValue
     {
         protected ComputedExpressionNode(string alias, Rjb owner) : base(alias, owner)
         {

@@ -15,8 +15,8 @@ namespace dcp210L
         /// </summary>
         public static bool n(Rjb left, Rjb right)
         {
-            RtR<Rjt> leftChildren = left.Tz();
-            RtR<Rjt> rightChildren = right.Tz();
+            RtR<IExpressionNode> leftChildren = left.Tz();
+            RtR<IExpressionNode> rightChildren = right.Tz();
             bool result;
             // Exactly one side null means the shapes differ, so the later size check never sees a
             // null list.
@@ -40,8 +40,8 @@ namespace dcp210L
                     {
                         for (int index = 0; index < leftChildren.Tf(); index++)
                         {
-                            Rjt leftChild = leftChildren.IO(index);
-                            Rjt rightChild = rightChildren.IO(index);
+                            IExpressionNode leftChild = leftChildren.IO(index);
+                            IExpressionNode rightChild = rightChildren.IO(index);
                             if (!leftChild.TL(rightChild))
                             {
                                 result = false;
@@ -79,7 +79,7 @@ namespace dcp210L
             ColumnInfo result = new MetaInfo(level, "", "", name, name, Tx(), LL(), -99, 0, 0, 0, 0, false, false, false, true, true, false, false, null, null, null);
             return result;
         }
-        public abstract void qL(Rjt oldExpression, Rjt newExpression);
+        public abstract void qL(IExpressionNode oldExpression, IExpressionNode newExpression);
         public bool Lk()
         {
             bool result = false;
@@ -330,7 +330,7 @@ namespace dcp210L
         {
         }
         public abstract void Tu(RjZ om);
-        public abstract RtR<Rjt> Tz();
+        public abstract RtR<IExpressionNode> Tz();
         public abstract bool LH();
         public abstract IExpressionValue TT(IValueRow values);
         public abstract Rjb[] Lg();

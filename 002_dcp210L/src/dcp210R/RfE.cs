@@ -7,7 +7,7 @@ namespace dcp210R {
 	/// A constant argument of an aggregate, such as the 1 that COUNT(*) counts: its value is the
 	/// literal's, whatever the row.
 	/// </summary>
-	internal sealed class RfE : ExpressionNode, Rjt {
+	internal sealed class RfE : ExpressionNode, IExpressionNode {
 		private readonly SqlValueExpression literal;
 		private readonly string alias;
 
@@ -24,7 +24,7 @@ namespace dcp210R {
 			return new TypedValueWrapper(literal.Evaluate().GetOriginalValue());
 		}
 
-		public override void qL(Rjt oldExpression, Rjt newExpression) {
+		public override void qL(IExpressionNode oldExpression, IExpressionNode newExpression) {
 		}
 
 		public override string Lr() {
@@ -34,8 +34,8 @@ namespace dcp210R {
 		public override void Tu(RjZ om) {
 		}
 
-		public override RtR<Rjt> Tz() {
-			return new RtR<Rjt>();
+		public override RtR<IExpressionNode> Tz() {
+			return new RtR<IExpressionNode>();
 		}
 
 		public override bool LH() {

@@ -7,7 +7,7 @@ namespace dcp210R {
 	/// what kind of node it is.
 	/// </summary>
 	internal interface Rjb {
-		RtR<Rjt> Tz();
+		RtR<IExpressionNode> Tz();
 
 		string Tx();
 
