@@ -8,7 +8,7 @@ namespace dcp210L
     /// Aggregate function node; Tu must run before evaluation, since it chooses the aggregator from
     /// the function name.
     /// </summary>
-    internal sealed class AggregateFunctionNode : ExpressionNode, Rjg, IExpressionNode, Rjb, RjS, IExpressionValue
+    internal sealed class AggregateFunctionNode : ExpressionNode, Rjg, IExpressionNode, IExpressionNodeInfo, RjS, IExpressionValue
     {
         /// <summary>
         /// Accumulates one aggregate per group; the running state lives in an SSL stored in the row
@@ -458,7 +458,7 @@ namespace dcp210L
         private ColumnInfo metaInfo;
         private IValueRow lastValues;
         private bool isStar = false;
-        public AggregateFunctionNode(SqlFormulaColumn sqlFunc, Rjb owner) : base(sqlFunc.GetColumnName(), owner)
+        public AggregateFunctionNode(SqlFormulaColumn sqlFunc, IExpressionNodeInfo owner) : base(sqlFunc.GetColumnName(), owner)
         {
             formulaColumn = sqlFunc;
             TH(sqlFunc);
@@ -641,10 +641,10 @@ namespace dcp210L
         {
             rightLevel = level;
         }
-        public override Rjb[] Lg()
+        public override IExpressionNodeInfo[] Lg()
         {
-            Rjb[] result;
-            Rjb[] items = new Rjb[1];
+            IExpressionNodeInfo[] result;
+            IExpressionNodeInfo[] items = new IExpressionNodeInfo[1];
             items[0] = this;
             result = items;
             return result;

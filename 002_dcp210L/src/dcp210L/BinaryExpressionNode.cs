@@ -11,7 +11,7 @@ namespace dcp210L
         private IExpressionNode left;
         private IExpressionNode right;
         private RtR<IExpressionNode> children;
-        protected BinaryExpressionNode(string alias, Rjb owner) : base(alias, owner)
+        protected BinaryExpressionNode(string alias, IExpressionNodeInfo owner) : base(alias, owner)
         {
         }
         internal void i(IExpressionNode left)

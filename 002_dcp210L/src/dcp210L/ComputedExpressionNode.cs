@@ -5,9 +5,9 @@ namespace dcp210L
     /// <summary>
     /// Computed expression node: no source column name, and both levels report int.MaxValue.
     /// </summary>
-    internal abstract class ComputedExpressionNode : ExpressionNode, IExpressionNode, Rjb, RjS, IExpressionValue
+    internal abstract class ComputedExpressionNode : ExpressionNode, IExpressionNode, IExpressionNodeInfo, RjS, IExpressionValue
     {
-        protected ComputedExpressionNode(string alias, Rjb owner) : base(alias, owner)
+        protected ComputedExpressionNode(string alias, IExpressionNodeInfo owner) : base(alias, owner)
         {
         }
         protected abstract IExpressionValue Tk(IValueRow values);
@@ -34,10 +34,10 @@ namespace dcp210L
             int result = 2147483647;
             return result;
         }
-        public override Rjb[] Lg()
+        public override IExpressionNodeInfo[] Lg()
         {
-            Rjb[] result;
-            Rjb[] items = new Rjb[1];
+            IExpressionNodeInfo[] result;
+            IExpressionNodeInfo[] items = new IExpressionNodeInfo[1];
             items[0] = this;
             result = items;
             return result;

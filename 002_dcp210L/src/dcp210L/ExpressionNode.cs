@@ -7,13 +7,13 @@ namespace dcp210L
     /// Base for expression nodes: holds the alias, the owning node, an optional fixed value and the
     /// list of SQL expressions this node stands for.
     /// </summary>
-    internal abstract class ExpressionNode : TypedValueWrapper, Rjb, RjS
+    internal abstract class ExpressionNode : TypedValueWrapper, IExpressionNodeInfo, RjS
     {
         /// <summary>
         /// Structural equality of child lists: both null is equal, exactly one null is not,
         /// otherwise sizes must match and each pair must match by position.
         /// </summary>
-        public static bool n(Rjb left, Rjb right)
+        public static bool n(IExpressionNodeInfo left, IExpressionNodeInfo right)
         {
             RtR<IExpressionNode> leftChildren = left.Tz();
             RtR<IExpressionNode> rightChildren = right.Tz();
@@ -57,10 +57,10 @@ namespace dcp210L
         private RtR<object> expressions = new RtR<object>();
         protected abstract ColumnInfo qj(int leftLevel, int rightLevel);
         private IExpressionValue fixedValue = null;
-        private Rjb owner;
+        private IExpressionNodeInfo owner;
         private string alias;
         private ColumnInfo columnInfo;
-        protected ExpressionNode(string alias, Rjb owner) : base(null)
+        protected ExpressionNode(string alias, IExpressionNodeInfo owner) : base(null)
         {
             this.owner = owner;
             this.alias = alias;
@@ -116,9 +116,9 @@ namespace dcp210L
             string text = alias;
             return text;
         }
-        public Rjb TN()
+        public IExpressionNodeInfo TN()
         {
-            Rjb result = owner;
+            IExpressionNodeInfo result = owner;
             return result;
         }
         public void TH(object exp)
@@ -188,7 +188,7 @@ namespace dcp210L
         /// <summary>
         /// Aliases must match under tZ.sU before the children are compared.
         /// </summary>
-        public bool TL(Rjb other)
+        public bool TL(IExpressionNodeInfo other)
         {
             bool result;
             if (!tZ.sU(Tx(), other.Tx()))
@@ -333,7 +333,7 @@ namespace dcp210L
         public abstract RtR<IExpressionNode> Tz();
         public abstract bool LH();
         public abstract IExpressionValue TT(IValueRow values);
-        public abstract Rjb[] Lg();
+        public abstract IExpressionNodeInfo[] Lg();
         public abstract int Lj();
         public abstract int Lf();
     }

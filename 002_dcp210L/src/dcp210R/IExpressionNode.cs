@@ -7,7 +7,7 @@ namespace dcp210R {
 	/// An expression node: bound to the rows' columns (Tu), its column metadata (qr), its value on
 	/// a row (TI, TT), its name (Lr), and whether it matches another node (TL).
 	/// </summary>
-	internal interface IExpressionNode : Rjb {
+	internal interface IExpressionNode : IExpressionNodeInfo {
 		void Tu(RjZ columns);
 
 		ColumnInfo qr(int leftLevel, int rightLevel);
@@ -20,6 +20,6 @@ namespace dcp210R {
 
 		IExpressionValue TT(IValueRow values);
 
-		bool TL(Rjb other);
+		bool TL(IExpressionNodeInfo other);
 	}
 }

@@ -46,8 +46,8 @@ namespace dcp210R {
 			return Tj(values);
 		}
 
-		public override Rjb[] Lg() {
-			return new Rjb[0];
+		public override IExpressionNodeInfo[] Lg() {
+			return new IExpressionNodeInfo[0];
 		}
 
 		public override int Lj() {

@@ -6,7 +6,7 @@ namespace dcp210R {
 	/// A node of the expression runtime as its parent sees it: its children (Tz), its name (Tx) and
 	/// what kind of node it is.
 	/// </summary>
-	internal interface Rjb {
+	internal interface IExpressionNodeInfo {
 		RtR<IExpressionNode> Tz();
 
 		string Tx();
