@@ -5,7 +5,7 @@ namespace dcp210L
     /// <summary>
     /// Computed expression node: no source column name, and both levels report int.MaxValue.
     /// </summary>
-    internal abstract class ComputedExpressionNode : ExpressionNode, IExpressionNode, IExpressionNodeInfo, RjS, IExpressionValue
+    internal abstract class ComputedExpressionNode : ExpressionNode, IExpressionNode, IExpressionNodeInfo, ISqlExpressionNode, IExpressionValue
     {
         protected ComputedExpressionNode(string alias, IExpressionNodeInfo owner) : base(alias, owner)
         {

@@ -7,7 +7,7 @@ namespace dcp210L
     /// Base for expression nodes: holds the alias, the owning node, an optional fixed value and the
     /// list of SQL expressions this node stands for.
     /// </summary>
-    internal abstract class ExpressionNode : TypedValueWrapper, IExpressionNodeInfo, RjS
+    internal abstract class ExpressionNode : TypedValueWrapper, IExpressionNodeInfo, ISqlExpressionNode
     {
         /// <summary>
         /// Structural equality of child lists: both null is equal, exactly one null is not,

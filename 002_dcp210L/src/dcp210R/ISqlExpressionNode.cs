@@ -5,6 +5,6 @@ namespace dcp210R {
 	/// <summary>
 	/// Marks the nodes of the expression runtime that stand for a SQL expression.
 	/// </summary>
-	internal interface RjS {
+	internal interface ISqlExpressionNode {
 	}
 }
