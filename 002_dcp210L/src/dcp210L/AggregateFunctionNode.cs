@@ -8,7 +8,7 @@ namespace dcp210L
     /// Aggregate function node; Tu must run before evaluation, since it chooses the aggregator from
     /// the function name.
     /// </summary>
-    internal sealed class AggregateFunctionNode : ExpressionNode, Rjg, IExpressionNode, IExpressionNodeInfo, ISqlExpressionNode, IExpressionValue
+    internal sealed class AggregateFunctionNode : ExpressionNode, IAggregateNode, IExpressionNode, IExpressionNodeInfo, ISqlExpressionNode, IExpressionValue
     {
         /// <summary>
         /// Accumulates one aggregate per group; the running state lives in an SSL stored in the row

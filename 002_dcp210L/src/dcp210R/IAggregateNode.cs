@@ -5,6 +5,6 @@ namespace dcp210R {
 	/// <summary>
 	/// Marks the aggregate nodes (AggregateFunctionNode) of the expression runtime.
 	/// </summary>
-	internal interface Rjg {
+	internal interface IAggregateNode {
 	}
 }
