@@ -468,7 +468,7 @@ namespace dcp210L
             aggregator.Initialize(values, index, distinct);
             lastValues = values;
         }
-        public override void Tu(RjZ om)
+        public override void Tu(BoundColumns om)
         {
             RkZ.A(argument != null);
             argument.Tu(om);

@@ -51,7 +51,7 @@ namespace dcp210L
             bool result = (left == null || left.LH()) && (right == null || right.LH());
             return result;
         }
-        public override void Tu(RjZ om)
+        public override void Tu(BoundColumns om)
         {
             if (left != null)
             {

@@ -329,7 +329,7 @@ namespace dcp210L
         public virtual void Lm()
         {
         }
-        public abstract void Tu(RjZ om);
+        public abstract void Tu(BoundColumns om);
         public abstract RtR<IExpressionNode> Tz();
         public abstract bool LH();
         public abstract IExpressionValue TT(IValueRow values);

@@ -8,7 +8,7 @@ namespace dcp210R {
 	/// a row (TI, TT), its name (Lr), and whether it matches another node (TL).
 	/// </summary>
 	internal interface IExpressionNode : IExpressionNodeInfo {
-		void Tu(RjZ columns);
+		void Tu(BoundColumns columns);
 
 		ColumnInfo qr(int leftLevel, int rightLevel);
 

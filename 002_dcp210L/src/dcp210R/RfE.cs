@@ -31,7 +31,7 @@ namespace dcp210R {
 			return alias;
 		}
 
-		public override void Tu(RjZ om) {
+		public override void Tu(BoundColumns om) {
 		}
 
 		public override RtR<IExpressionNode> Tz() {

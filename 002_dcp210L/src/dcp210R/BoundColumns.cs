@@ -5,6 +5,6 @@ namespace dcp210R {
 	/// <summary>
 	/// What an expression node is bound against when it is prepared (Tu): the rows' columns.
 	/// </summary>
-	internal sealed class RjZ {
+	internal sealed class BoundColumns {
 	}
 }
