@@ -323,7 +323,7 @@ namespace dcp210L
             }
             return result;
         }
-        public virtual void TB(RfP tuples)
+        public virtual void TB(LookaheadRows tuples)
         {
         }
         public virtual void Lm()

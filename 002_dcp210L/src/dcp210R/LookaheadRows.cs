@@ -5,6 +5,6 @@ namespace dcp210R {
 	/// <summary>
 	/// The rows an expression node is handed before evaluation (TB), for nodes that look ahead.
 	/// </summary>
-	internal class RfP {
+	internal class LookaheadRows {
 	}
 }
