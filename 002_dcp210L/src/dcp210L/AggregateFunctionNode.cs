@@ -563,7 +563,7 @@ namespace dcp210L
                 {
                     text = Tx() + "_" + aliasCounter;
                 }
-                newExpression = new RfE(new SqlValueExpression(SqlValueType.NUMBER, "1"), this, text);
+                newExpression = new ConstantArgumentNode(new SqlValueExpression(SqlValueType.NUMBER, "1"), this, text);
             }
             argument = newExpression;
         }

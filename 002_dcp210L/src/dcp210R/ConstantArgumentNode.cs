@@ -7,11 +7,11 @@ namespace dcp210R {
 	/// A constant argument of an aggregate, such as the 1 that COUNT(*) counts: its value is the
 	/// literal's, whatever the row.
 	/// </summary>
-	internal sealed class RfE : ExpressionNode, IExpressionNode {
+	internal sealed class ConstantArgumentNode : ExpressionNode, IExpressionNode {
 		private readonly SqlValueExpression literal;
 		private readonly string alias;
 
-		public RfE(SqlValueExpression literal, AggregateFunctionNode owner, string alias) : base(alias, owner) {
+		public ConstantArgumentNode(SqlValueExpression literal, AggregateFunctionNode owner, string alias) : base(alias, owner) {
 			this.literal = literal;
 			this.alias = alias;
 		}
