@@ -555,10 +555,10 @@ namespace dcp210L
             }
             // A '*' argument is swapped for a literal 1 column; an empty alias falls back to the
             // function name plus the counter.
-            if (newExpression != null && newExpression is Rkt && SSb.l(((Rkt)newExpression).rk(), "*"))
+            if (newExpression != null && newExpression is ExpressionColumnReference && SSb.l(((ExpressionColumnReference)newExpression).rk(), "*"))
             {
                 isStar = true;
-                string text = ((Rkt)newExpression).LL();
+                string text = ((ExpressionColumnReference)newExpression).LL();
                 if (SSb.U(text))
                 {
                     text = Tx() + "_" + aliasCounter;

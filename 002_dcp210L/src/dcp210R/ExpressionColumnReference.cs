@@ -5,11 +5,11 @@ namespace dcp210R {
 	/// <summary>
 	/// A column reference of an expression: its name (rk; "*" for all columns) and alias (LL).
 	/// </summary>
-	internal class Rkt {
+	internal class ExpressionColumnReference {
 		private readonly string name;
 		private readonly string alias;
 
-		internal Rkt(string name, string alias) {
+		internal ExpressionColumnReference(string name, string alias) {
 			this.name = name;
 			this.alias = alias;
 		}
