@@ -474,12 +474,12 @@ namespace dcp210L
             argument.Tu(om);
             // COUNT variants are matched before the '*' check because they are the only aggregates
             // that accept '*'.
-            if (SSb.l(Tx(), RnH.G))
+            if (SSb.l(Tx(), AggregateFunctionNames.G))
             {
                 aggregator = new CountAggregator();
                 return;
             }
-            if (SSb.l(Tx(), RnH.Q))
+            if (SSb.l(Tx(), AggregateFunctionNames.Q))
             {
                 aggregator = new LongCountAggregator();
                 return;
@@ -488,47 +488,47 @@ namespace dcp210L
             {
                 throw new Exception("Aggregate function " + Tx().ToUpper() + " cannot contain '*' argument");
             }
-            if (SSb.l(Tx(), RnH.A))
+            if (SSb.l(Tx(), AggregateFunctionNames.A))
             {
                 aggregator = new AverageAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (SSb.l(Tx(), RnH.c))
+            if (SSb.l(Tx(), AggregateFunctionNames.c))
             {
                 aggregator = new SampleVarianceAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (SSb.l(Tx(), RnH.v))
+            if (SSb.l(Tx(), AggregateFunctionNames.v))
             {
                 aggregator = new PopulationVarianceAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (SSb.l(Tx(), RnH.F))
+            if (SSb.l(Tx(), AggregateFunctionNames.F))
             {
                 aggregator = new SampleStdDevAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (SSb.l(Tx(), RnH.m))
+            if (SSb.l(Tx(), AggregateFunctionNames.m))
             {
                 aggregator = new PopulationStdDevAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (SSb.l(Tx(), RnH.u))
+            if (SSb.l(Tx(), AggregateFunctionNames.u))
             {
                 aggregator = new MinAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (SSb.l(Tx(), RnH.r))
+            if (SSb.l(Tx(), AggregateFunctionNames.r))
             {
                 aggregator = new MaxAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (SSb.l(Tx(), RnH.t))
+            if (SSb.l(Tx(), AggregateFunctionNames.t))
             {
                 aggregator = new SumAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (SSb.l(Tx(), RnH.S))
+            if (SSb.l(Tx(), AggregateFunctionNames.S))
             {
                 aggregator = new CollectingAggregator(argument.qr(-1, 0));
                 return;

@@ -5,7 +5,7 @@ using dcp210L;
 
 namespace dcp210R {
 	/// <summary>The names of the aggregate functions.</summary>
-	internal static class RnH {
+	internal static class AggregateFunctionNames {
 		internal const string G = "COUNT";
 		internal const string Q = "COUNT_BIG";
 		internal const string A = "AVG";
