@@ -474,12 +474,12 @@ namespace dcp210L
             argument.Tu(om);
             // COUNT variants are matched before the '*' check because they are the only aggregates
             // that accept '*'.
-            if (SSb.l(Tx(), AggregateFunctionNames.G))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.G))
             {
                 aggregator = new CountAggregator();
                 return;
             }
-            if (SSb.l(Tx(), AggregateFunctionNames.Q))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.Q))
             {
                 aggregator = new LongCountAggregator();
                 return;
@@ -488,47 +488,47 @@ namespace dcp210L
             {
                 throw new Exception("Aggregate function " + Tx().ToUpper() + " cannot contain '*' argument");
             }
-            if (SSb.l(Tx(), AggregateFunctionNames.A))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.A))
             {
                 aggregator = new AverageAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (SSb.l(Tx(), AggregateFunctionNames.c))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.c))
             {
                 aggregator = new SampleVarianceAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (SSb.l(Tx(), AggregateFunctionNames.v))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.v))
             {
                 aggregator = new PopulationVarianceAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (SSb.l(Tx(), AggregateFunctionNames.F))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.F))
             {
                 aggregator = new SampleStdDevAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (SSb.l(Tx(), AggregateFunctionNames.m))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.m))
             {
                 aggregator = new PopulationStdDevAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (SSb.l(Tx(), AggregateFunctionNames.u))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.u))
             {
                 aggregator = new MinAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (SSb.l(Tx(), AggregateFunctionNames.r))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.r))
             {
                 aggregator = new MaxAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (SSb.l(Tx(), AggregateFunctionNames.t))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.t))
             {
                 aggregator = new SumAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (SSb.l(Tx(), AggregateFunctionNames.S))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.S))
             {
                 aggregator = new CollectingAggregator(argument.qr(-1, 0));
                 return;
@@ -555,11 +555,11 @@ namespace dcp210L
             }
             // A '*' argument is swapped for a literal 1 column; an empty alias falls back to the
             // function name plus the counter.
-            if (newExpression != null && newExpression is ExpressionColumnReference && SSb.l(((ExpressionColumnReference)newExpression).rk(), "*"))
+            if (newExpression != null && newExpression is ExpressionColumnReference && RuntimeStringHelpers.l(((ExpressionColumnReference)newExpression).rk(), "*"))
             {
                 isStar = true;
                 string text = ((ExpressionColumnReference)newExpression).LL();
-                if (SSb.U(text))
+                if (RuntimeStringHelpers.U(text))
                 {
                     text = Tx() + "_" + aliasCounter;
                 }
@@ -599,7 +599,7 @@ namespace dcp210L
         }
         public bool LW()
         {
-            bool result = SSb.l(Tx(), "COUNT");
+            bool result = RuntimeStringHelpers.l(Tx(), "COUNT");
             return result;
         }
         public override bool LO()
@@ -620,7 +620,7 @@ namespace dcp210L
         public override string LL()
         {
             string text = formulaColumn.GetAlias();
-            string result = SSb.U(text) ? YR.c(formulaColumn) : text;
+            string result = RuntimeStringHelpers.U(text) ? YR.c(formulaColumn) : text;
             return result;
         }
         public override int Lj()

@@ -5,7 +5,7 @@ using dcp210L;
 
 namespace dcp210R {
 	/// <summary>String helpers of the expression runtime.</summary>
-	internal static class SSb {
+	internal static class RuntimeStringHelpers {
 		/// <summary>Equal, ignoring case.</summary>
 		internal static bool l(string a, string b) {
 			return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
