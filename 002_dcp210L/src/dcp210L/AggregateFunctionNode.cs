@@ -207,7 +207,7 @@ namespace dcp210L
             }
         }
         /// <summary>
-        /// Collects values into an SSg list; the first non-null value decides if the group is
+        /// Collects values into an CollectedValues list; the first non-null value decides if the group is
         /// numeric, and values go into the list only when it is.
         /// </summary>
         private sealed class CollectingAggregator : AverageAggregator
@@ -219,7 +219,7 @@ namespace dcp210L
             }
             public override SSL CreateAccumulator(IValueRow values, int index, bool distinct)
             {
-                SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new SSg();
+                SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new CollectedValues();
                 return result;
             }
             public override IExpressionValue Accumulate(SSL accumulator, IExpressionValue value)
@@ -247,7 +247,7 @@ namespace dcp210L
                 }
                 else
                 {
-                    SSg collected = (SSg)accumulator;
+                    CollectedValues collected = (CollectedValues)accumulator;
                     // The list is tagged with the result type of the average, 7 or 8.
                     collected.U(GetResultType());
                     result = accumulator;

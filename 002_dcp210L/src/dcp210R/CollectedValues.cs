@@ -5,10 +5,10 @@ using dcp210L;
 
 namespace dcp210R {
 	/// <summary>The values an aggregate collects, tagged with their result type.</summary>
-	internal class SSg : SSL {
+	internal class CollectedValues : SSL {
 		int resultType;
 
-		public SSg() : base(null) {
+		public CollectedValues() : base(null) {
 		}
 
 		public void U(int type) {
