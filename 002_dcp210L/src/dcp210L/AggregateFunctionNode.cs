@@ -266,12 +266,12 @@ namespace dcp210L
             }
             public override SSL CreateAccumulator(IValueRow values, int index, bool distinct)
             {
-                SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new SSt(null);
+                SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new VarianceState(null);
                 return result;
             }
             public override IExpressionValue Accumulate(SSL accumulator, IExpressionValue value)
             {
-                SSt state = (SSt)accumulator;
+                VarianceState state = (VarianceState)accumulator;
                 long count = state.s();
                 count += 1L;
                 IExpressionValue mean = state.c();

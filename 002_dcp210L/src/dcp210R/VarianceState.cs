@@ -5,10 +5,10 @@ using dcp210L;
 
 namespace dcp210R {
 	/// <summary>The running state of a variance: the sum of squares (the value) and the mean.</summary>
-	internal class SSt : SSL {
+	internal class VarianceState : SSL {
 		IExpressionValue mean = new TypedValueWrapper(0m);
 
-		public SSt(object value) : base(value) {
+		public VarianceState(object value) : base(value) {
 		}
 
 		public IExpressionValue c() {
