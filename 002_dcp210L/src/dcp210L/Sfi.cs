@@ -21,7 +21,7 @@ namespace dcp210L
 
 		public abstract RtR<Sfu> NH();
 
-		public abstract RtR<SfL> NO();
+		public abstract RtR<AttachmentValue> NO();
 
 		public abstract RtR<SfX> NB();
 
@@ -33,17 +33,17 @@ namespace dcp210L
 
 		public abstract Sfu LC(string name, DateTime time);
 
-		public abstract SfL aP(byte[] data);
+		public abstract AttachmentValue aP(byte[] data);
 
-		public abstract SfL L(string first, string second, string third, byte[] data, DateTime time, int number);
+		public abstract AttachmentValue L(string first, string second, string third, byte[] data, DateTime time, int number);
 
-		public abstract SfL aS(byte[] data);
+		public abstract AttachmentValue aS(byte[] data);
 
-		public abstract SfL r(string first, string second, string third, byte[] data, DateTime time, int number);
+		public abstract AttachmentValue r(string first, string second, string third, byte[] data, DateTime time, int number);
 
-		public abstract SfL aD(SfL item);
+		public abstract AttachmentValue aD(AttachmentValue item);
 
-		public abstract SfL ax(SfL item);
+		public abstract AttachmentValue ax(AttachmentValue item);
 
 		public abstract SfX aN(object value);
 

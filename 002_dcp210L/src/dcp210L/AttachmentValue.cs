@@ -4,6 +4,6 @@ namespace dcp210L {
 	/// <summary>
 	/// An attachment of an attachment column: its name, type, data and date.
 	/// </summary>
-	internal class SfL {
+	internal class AttachmentValue {
 	}
 }
