@@ -23,7 +23,7 @@ namespace dcp210L
 
 		public abstract RtR<AttachmentValue> NO();
 
-		public abstract RtR<SfX> NB();
+		public abstract RtR<MultipleValue> NB();
 
 		public abstract RtR<Sfw> Nv();
 
@@ -45,11 +45,11 @@ namespace dcp210L
 
 		public abstract AttachmentValue ax(AttachmentValue item);
 
-		public abstract SfX aN(object value);
+		public abstract MultipleValue aN(object value);
 
-		public abstract SfX az(SfX item);
+		public abstract MultipleValue az(MultipleValue item);
 
-		public abstract SfX WH(SfX item);
+		public abstract MultipleValue WH(MultipleValue item);
 
 		public abstract Sfw WO(IDictionary<string, object> values);
 

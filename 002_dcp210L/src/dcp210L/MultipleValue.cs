@@ -4,6 +4,6 @@ namespace dcp210L {
 	/// <summary>
 	/// One value of a multiple-value column.
 	/// </summary>
-	internal class SfX {
+	internal class MultipleValue {
 	}
 }
