@@ -19,7 +19,7 @@ namespace dcp210L
 
 		public abstract RtR<Sfb> xz();
 
-		public abstract RtR<Sfu> NH();
+		public abstract RtR<VersionHistoryEntry> NH();
 
 		public abstract RtR<AttachmentValue> NO();
 
@@ -29,9 +29,9 @@ namespace dcp210L
 
 		public abstract void Nq();
 
-		public abstract Sfu aC(string name);
+		public abstract VersionHistoryEntry aC(string name);
 
-		public abstract Sfu LC(string name, DateTime time);
+		public abstract VersionHistoryEntry LC(string name, DateTime time);
 
 		public abstract AttachmentValue aP(byte[] data);
 
