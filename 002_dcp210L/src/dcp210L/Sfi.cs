@@ -25,7 +25,7 @@ namespace dcp210L
 
 		public abstract RtR<MultipleValue> NB();
 
-		public abstract RtR<Sfw> Nv();
+		public abstract RtR<UnknownComplexValue> Nv();
 
 		public abstract void Nq();
 
@@ -51,11 +51,11 @@ namespace dcp210L
 
 		public abstract MultipleValue WH(MultipleValue item);
 
-		public abstract Sfw WO(IDictionary<string, object> values);
+		public abstract UnknownComplexValue WO(IDictionary<string, object> values);
 
-		public abstract Sfw WB(Sfw item);
+		public abstract UnknownComplexValue WB(UnknownComplexValue item);
 
-		public abstract Sfw Wv(Sfw item);
+		public abstract UnknownComplexValue Wv(UnknownComplexValue item);
 
 		public abstract void Nu();
 
