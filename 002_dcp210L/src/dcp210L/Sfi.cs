@@ -17,7 +17,7 @@ namespace dcp210L
 
 		public abstract int xN();
 
-		public abstract RtR<Sfb> xz();
+		public abstract RtR<ComplexValue> xz();
 
 		public abstract RtR<VersionHistoryEntry> NH();
 

@@ -4,6 +4,6 @@ namespace dcp210L {
 	/// <summary>
 	/// A value of a complex column.
 	/// </summary>
-	internal class Sfb {
+	internal class ComplexValue {
 	}
 }
