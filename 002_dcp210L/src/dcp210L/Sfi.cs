@@ -13,7 +13,7 @@ namespace dcp210L
 
 		public abstract DatabaseColumn xD();
 
-		public abstract SfM xx();
+		public abstract ComplexColumn xx();
 
 		public abstract int xN();
 

@@ -4,6 +4,6 @@ namespace dcp210L {
 	/// <summary>
 	/// The complex column a complex value belongs to (attachments, multiple values or version history).
 	/// </summary>
-	internal class SfM {
+	internal class ComplexColumn {
 	}
 }
