@@ -10,7 +10,7 @@ namespace dcp210L
 	{
 		public abstract int NI();
 
-		public abstract SjA NT();
+		public abstract ComplexColumnKind NT();
 
 		public override int xk()
 		{

@@ -4,6 +4,6 @@ namespace dcp210L {
 	/// <summary>
 	/// The kind of a complex column.
 	/// </summary>
-	internal class SjA {
+	internal class ComplexColumnKind {
 	}
 }
