@@ -544,9 +544,9 @@ namespace dcp210L
 			}
 			// A date value with no date reads as null. Otherwise the date is turned into an LL
 			// built from its ticks before text conversion.
-			if (value is SjZ.jc)
+			if (value is DateValues.jc)
 			{
-				DateTime? dateTime = ((SjZ.jc)value).h();
+				DateTime? dateTime = ((DateValues.jc)value).h();
 				if (!dateTime.HasValue)
 				{
 					return null;
