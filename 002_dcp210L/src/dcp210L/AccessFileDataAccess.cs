@@ -341,8 +341,8 @@ namespace dcp210L {
 						}
 						// Source rows are indexed by their key values; a later row with the same
 						// keys replaces or adds to the earlier one, as qz decides.
-						RkC<object[], Rki<string, object>> nonCheckedMap =
-							new RkC<object[], Rki<string, object>>(new ArrayHashComparer());
+						SortedMap<object[], Rki<string, object>> nonCheckedMap =
+							new SortedMap<object[], Rki<string, object>>(new ArrayHashComparer());
 						RtR<object> keyVals = new RtR<object>();
 						while (setRs.Next()) {
 							Rki<string, object> data = new Rki<string, object>();
@@ -467,7 +467,7 @@ namespace dcp210L {
 						if (numCols == 0 || keysMap.F() < numCols) {
 							throw new Exception("Key was not applied in batch delete");
 						}
-						RkC<object[], TableRow> nonCheckedMap = new RkC<object[], TableRow>(new ArrayHashComparer());
+						SortedMap<object[], TableRow> nonCheckedMap = new SortedMap<object[], TableRow>(new ArrayHashComparer());
 						RtR<object> keyVals = new RtR<object>();
 						while (setRs.Next()) {
 							keyVals.Clear();

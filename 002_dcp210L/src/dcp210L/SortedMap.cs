@@ -5,8 +5,8 @@ namespace dcp210L {
 	/// <summary>
 	/// A map ordered by a key comparer (qz puts, Lk gets; a missing key reads as the default).
 	/// </summary>
-	internal class RkC<K, V> : SortedDictionary<K, V> {
-		public RkC(IComparer<K> comparer) : base(comparer) {
+	internal class SortedMap<K, V> : SortedDictionary<K, V> {
+		public SortedMap(IComparer<K> comparer) : base(comparer) {
 		}
 
 		public void qz(K key, V value) {
