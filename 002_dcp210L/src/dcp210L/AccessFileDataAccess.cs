@@ -165,7 +165,7 @@ namespace dcp210L {
 
 		private IResultSet GetResultSet(SqlStatement @params, string internalName, QueryParameterCollection p) {
             
-		    SHS strQuery = new SHS();
+		    ChainedStringBuilder strQuery = new ChainedStringBuilder();
 			// Selects only the row-number column, so each result value is the stored row object
 			// that UPDATE and DELETE then change or remove.
 			strQuery.YB("SELECT [").YB(RECNO_COLUMN).YB("] FROM ").YB("[").YB(internalName).YB("]");
@@ -208,7 +208,7 @@ namespace dcp210L {
 				YA vGen = ((Xv) conn).vY();
 				string viewName = mainTable.ToUpper();
 				if (vGen.Q(viewName)) {
-					SHS strQuery = new SHS();
+					ChainedStringBuilder strQuery = new ChainedStringBuilder();
 					// A "#" suffix is removed from the view name before it is queried, e.g.
 					// "ORDERS#2" becomes "ORDERS".
 					strQuery.YB("SELECT * FROM ").YB("[").YB(DeletePostFix(viewName)).YB("]");

@@ -5,10 +5,10 @@ namespace dcp210L {
 	/// <summary>
 	/// A string builder whose YB appends and returns the builder.
 	/// </summary>
-	internal class SHS {
+	internal class ChainedStringBuilder {
 		private readonly StringBuilder text = new StringBuilder();
 
-		public SHS YB(string value) {
+		public ChainedStringBuilder YB(string value) {
 			text.Append(value);
 			return this;
 		}
