@@ -470,7 +470,7 @@ namespace dcp210L
         }
         public override void Tu(BoundColumns om)
         {
-            RkZ.A(argument != null);
+            Asserts.A(argument != null);
             argument.Tu(om);
             // COUNT variants are matched before the '*' check because they are the only aggregates
             // that accept '*'.

@@ -90,14 +90,14 @@ namespace dcp210L
         protected override IExpressionValue Tk(IValueRow values)
         {
             // Both operands must be set before evaluation.
-            RkZ.A(left != null && right != null);
+            Asserts.A(left != null && right != null);
             IExpressionValue result = qg(left.TI(values), right.TI(values));
             return result;
         }
         protected abstract IExpressionValue qg(IExpressionValue left, IExpressionValue right);
         public override IExpressionValue TT(IValueRow values)
         {
-            RkZ.A(left != null && right != null);
+            Asserts.A(left != null && right != null);
             IExpressionValue result = qY(left.TT(values), right.TT(values));
             return result;
         }

@@ -4,7 +4,7 @@ namespace dcp210L {
 	/// <summary>
 	/// Assertions: a false condition throws.
 	/// </summary>
-	internal static class RkZ {
+	internal static class Asserts {
 		public static void A(bool condition) {
 			X(condition, "Assertion failed");
 		}
