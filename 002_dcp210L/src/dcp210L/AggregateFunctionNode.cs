@@ -620,7 +620,7 @@ namespace dcp210L
         public override string LL()
         {
             string text = formulaColumn.GetAlias();
-            string result = RuntimeStringHelpers.U(text) ? YR.c(formulaColumn) : text;
+            string result = RuntimeStringHelpers.U(text) ? TypeConversions.c(formulaColumn) : text;
             return result;
         }
         public override int Lj()

@@ -32,7 +32,7 @@ namespace dcp210L {
 		}
 
 		public override Type GetFieldType(int ordinal) {
-			return YR.p(Columns[ordinal].GetDataType());
+			return TypeConversions.p(Columns[ordinal].GetDataType());
 		}
 
 		internal BigDecimalValue GetBigDecimalValue(int ordinal) {

@@ -149,7 +149,7 @@ namespace dcp210L {
 					foreach (TableInfo owner in owners ?? new TableInfo[0]) {
 						int ordinal = 0;
 						foreach (ColumnInfo c in L.GetColumns(catalog, schema, owner.GetTableName()) ?? new ColumnInfo[0]) {
-							table.Rows.Add(c.GetCatalogName(), c.GetSchemaName(), c.GetTableName(), c.GetColumnName(), c.GetDataType(), YR.p(c.GetDataType()).Name, c.GetColumnSize(), c.GetIsNullable(), c.GetIsKey(), c.GetIsAutoIncrement(), ++ordinal);
+							table.Rows.Add(c.GetCatalogName(), c.GetSchemaName(), c.GetTableName(), c.GetColumnName(), c.GetDataType(), TypeConversions.p(c.GetDataType()).Name, c.GetColumnSize(), c.GetIsNullable(), c.GetIsKey(), c.GetIsAutoIncrement(), ++ordinal);
 						}
 					}
 					return table;
@@ -200,7 +200,7 @@ namespace dcp210L {
 					// AccessCommand asks with the procedure name alone.
 					string procedure = restrictions != null && restrictions.Length == 1 ? restrictions[0] : name;
 					foreach (SpParameterInfo sp in access.GetProcedureParameters(catalog, schema, procedure) ?? new SpParameterInfo[0]) {
-						table.Rows.Add(sp.GetProcedureName(), sp.GetParameterName(), sp.GetParamType() == 1 ? "OUT" : sp.GetParamType() == 2 ? "INOUT" : "IN", YR.p(sp.GetDataType()));
+						table.Rows.Add(sp.GetProcedureName(), sp.GetParameterName(), sp.GetParamType() == 1 ? "OUT" : sp.GetParamType() == 2 ? "INOUT" : "IN", TypeConversions.p(sp.GetDataType()));
 					}
 					return table;
 			}

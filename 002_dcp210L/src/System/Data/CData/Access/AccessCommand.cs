@@ -328,9 +328,9 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
         // OnDataReaderClosed.
         EventHandler closedCallback = (behavior & CommandBehavior.CloseConnection) != 0 ? new EventHandler(OnDataReaderClosed) : null;
 
-        this._adoStatement.p(YR.d(behavior));
+        this._adoStatement.p(TypeConversions.d(behavior));
         string alias = (this._adoStatement.F() == null) ? dcp210L.Hi.f : this._adoStatement.F().GetAlias();
-        ret = new AccessDataReader(this._adoStatement.vY(DeriveParameters()), alias, YR.d(behavior));
+        ret = new AccessDataReader(this._adoStatement.vY(DeriveParameters()), alias, TypeConversions.d(behavior));
         if (this._adoStatement.l())
           ret.y(1);
         ret.b(new EventHandler(this.OnSPOutputResultFetched));
@@ -361,7 +361,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       try
       {
         
-        this._adoStatement.p(YR.d(behavior));
+        this._adoStatement.p(TypeConversions.d(behavior));
         resultSet = this._adoStatement.vY(DeriveParameters());
 
         if(resultSet == null)
@@ -603,7 +603,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
           foreach (DataRow p in schema.Rows)
           {
             string name = p["PARAMETER_NAME"] as string;
-            DbType dbType = YR.U(p["PROVIDER_TYPE"] as Type);
+            DbType dbType = TypeConversions.U(p["PROVIDER_TYPE"] as Type);
             AccessParameter param = new AccessParameter(name, dbType);
             string mode = p["PARAMETER_MODE"] as string;
             ParameterDirection direction = ParameterDirection.Input;
@@ -639,7 +639,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
             {
               if (!parameters.Contains(p.GetName()))
               {
-                AccessParameter param = new AccessParameter(p.GetName(), p.GetOriginalValue(), YR.G(p.GetDataType()));
+                AccessParameter param = new AccessParameter(p.GetName(), p.GetOriginalValue(), TypeConversions.G(p.GetDataType()));
                 parameters.Add(param);
               }
             }
@@ -774,7 +774,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
           // DbType enum value itself is used as the code.
           int type = 13;
           if(val != null) 
-            type = parameter.DbType == DbType.Object ? (int)YR.U(val.GetType()) : (int)parameter.DbType;
+            type = parameter.DbType == DbType.Object ? (int)TypeConversions.U(val.GetType()) : (int)parameter.DbType;
 
           QueryParameter qp = qParams.Get(count);
           if (qp == null) 
@@ -933,7 +933,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
 
               if(param.Value is IResultSet) 
               {
-                AccessDataReader rs = new AccessDataReader((IResultSet)param.Value, param.o(), YR.d(CommandBehavior.Default));
+                AccessDataReader rs = new AccessDataReader((IResultSet)param.Value, param.o(), TypeConversions.d(CommandBehavior.Default));
                 rs.E();
                 param.Value = rs;
               }

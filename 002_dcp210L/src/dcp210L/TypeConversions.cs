@@ -7,7 +7,7 @@ namespace dcp210L {
 	/// Type and behaviour conversions between ADO.NET and the engine: data types are
 	/// System.Data.DbType numbers.
 	/// </summary>
-	internal static class YR {
+	internal static class TypeConversions {
 		/// <summary>The engine's behaviour flags of a CommandBehavior.</summary>
 		public static int d(CommandBehavior behavior) {
 			return (int)behavior;
