@@ -197,7 +197,7 @@ namespace dcp210L {
 
 		private string DeletePostFix(string tableName) {
 			int postfix = tableName.LastIndexOf("#");
-			string name = postfix > -1 ? SQf.V(tableName, 0, postfix) : tableName;
+			string name = postfix > -1 ? StringUtilities.V(tableName, 0, postfix) : tableName;
 			return name;
 		}
 
@@ -224,7 +224,7 @@ namespace dcp210L {
 			}
 
 			AccessFile db = database_.w(false);
-			IResultSet ret = SQf.A(mainTable, TABLE_DEFINED_VIEWS) ? new DefinedViewsResultSet(db, selFields) : LL(db, mainTable, selFields);
+			IResultSet ret = StringUtilities.A(mainTable, TABLE_DEFINED_VIEWS) ? new DefinedViewsResultSet(db, selFields) : LL(db, mainTable, selFields);
 			// Absolute(-1) puts the cursor on the first row; Next must then be called before
 			// values are read.
 			ret.Absolute(-1);
@@ -325,7 +325,7 @@ namespace dcp210L {
 								numCols++;
 							}
 							foreach (ColumnInfo data in dataColums) {
-								if (SQf.A(columnName, data.GetColumnName())) {
+								if (StringUtilities.A(columnName, data.GetColumnName())) {
 									if (isKey) {
 										keysMap.d(data, key);
 									}
@@ -455,7 +455,7 @@ namespace dcp210L {
 								numCols++;
 							}
 							foreach (ColumnInfo data in dataColums) {
-								if (SQf.A(columnName, data.GetColumnName())) {
+								if (StringUtilities.A(columnName, data.GetColumnName())) {
 									if (isKey) {
 										keysMap.d(data, key);
 									}
@@ -632,7 +632,7 @@ namespace dcp210L {
 
 			RtR<TableInfo> tables = database_.Q();
 			foreach (TableInfo ti in tables) {
-				if (!SQf.A(internalName, ti.GetTableName())) {
+				if (!StringUtilities.A(internalName, ti.GetTableName())) {
 					continue;
 				}
 				string viewDefinition = ti.GetRemark();
@@ -643,7 +643,7 @@ namespace dcp210L {
 				// A trailing semicolon is removed before parsing, e.g. "SELECT a FROM t;" becomes
 				// "SELECT a FROM t".
 				if (viewDefinition.Length > 0 && viewDefinition[viewDefinition.Length - 1] == ';') {
-					viewDefinition = SQf.V(viewDefinition, 0, viewDefinition.Length - 1);
+					viewDefinition = StringUtilities.V(viewDefinition, 0, viewDefinition.Length - 1);
 				}
 
 				SqlParser parser = SqlParser.Parse(viewDefinition, new AccessDialect());
@@ -787,14 +787,14 @@ namespace dcp210L {
 			// A leading '@', or a leading '?' followed by more text, is removed from both names
 			// before comparing, so "@id" and "?id" both match "id"; a lone "?" is kept as it is.
 			if (p[0] == '@' || (p[0] == '?' && p.Length > 1)) {
-				p = SQf.b(p, 1);
+				p = StringUtilities.b(p, 1);
 			}
 			foreach (QueryParameter par in q) {
 				string n = par.GetName();
 				if (n[0] == '@' || (n[0] == '?' && n.Length > 1)) {
-					n = SQf.b(n, 1);
+					n = StringUtilities.b(n, 1);
 				}
-				if (SQf.A(p, n)) {
+				if (StringUtilities.A(p, n)) {
 					return par;
 				}
 			}

@@ -68,7 +68,7 @@ namespace dcp210L
 		}
 
 		/// <summary>
-		/// Returns the position of the first definition whose name matches under SQf.A, or -1 if
+		/// Returns the position of the first definition whose name matches under StringUtilities.A, or -1 if
 		/// none matches.
 		/// </summary>
 		private int FindColumn(string name)
@@ -78,7 +78,7 @@ namespace dcp210L
 			for (int i = 0; i < array.Length; i++)
 			{
 				ColumnInfo columnInfo = array[i];
-				bool matches = SQf.A(name, columnInfo.GetColumnName());
+				bool matches = StringUtilities.A(name, columnInfo.GetColumnName());
 				if (matches)
 				{
 					return index;

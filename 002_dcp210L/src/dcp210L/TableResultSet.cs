@@ -59,7 +59,7 @@ namespace dcp210L
 					{
 						// "_!row!_" is a pseudo-column that returns the whole current row object
 						// and has no table column behind it.
-						bool isRowColumn = SQf.A(name, "_!row!_");
+						bool isRowColumn = StringUtilities.A(name, "_!row!_");
 						if (isRowColumn)
 						{
 							names.Add(name);
@@ -353,7 +353,7 @@ namespace dcp210L
 						string name = names[i];
 						// The row pseudo-column gets a null column, which sends it to the -99
 						// branch below.
-						DatabaseColumn column = SQf.A(name, "_!row!_") ? null : this.table.ku(name);
+						DatabaseColumn column = StringUtilities.A(name, "_!row!_") ? null : this.table.ku(name);
 						string catalogName = "EvdeFen";
 						string schemaName = "Access";
 						string tableName = this.table.ez();
@@ -448,7 +448,7 @@ namespace dcp210L
 		public object GetValue(int index, int dataType)
 		{
 			string columnName = this.columnNames[index];
-			if (SQf.A(columnName, "_!row!_"))
+			if (StringUtilities.A(columnName, "_!row!_"))
 			{
 				return this.currentRow;
 			}

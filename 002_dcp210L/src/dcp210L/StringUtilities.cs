@@ -4,7 +4,7 @@ namespace dcp210L {
 	/// <summary>
 	/// String helpers: case-blind equality and substrings.
 	/// </summary>
-	internal static class SQf {
+	internal static class StringUtilities {
 		public static bool A(string a, string b) {
 			return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
 		}
