@@ -19,8 +19,7 @@ namespace System.Data.CData.Access {
         /// The design-time edit is delegated to the base editor with selector 0.
         /// </summary>
         public override object EditValue(System.ComponentModel.ITypeDescriptorContext context, IServiceProvider provider, object value) {
-            object result = this.K(0, context, provider, value);
-            return result;
+            return this.K(0, context, provider, value);
         }
     }
 }
