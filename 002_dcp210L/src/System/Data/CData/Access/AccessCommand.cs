@@ -98,8 +98,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     override public string CommandText {
       get 
       {         
-        string ret_ = this._commandText;          
-        return ret_;
+        return this._commandText;
       }
       set 
       {
@@ -112,8 +111,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     override protected DbConnection DbConnection {
       get 
       {         
-        DbConnection ret_ = this.provideraccessConnection;          
-        return ret_;
+        return this.provideraccessConnection;
       }
       set 
       {
@@ -124,8 +122,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     new public AccessConnection Connection {
       get 
       {         
-        AccessConnection ret_ = this.provideraccessConnection;          
-        return ret_;     
+        return this.provideraccessConnection;
       }
       set 
       {
@@ -137,8 +134,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     {
       get 
       {         
-        int ret_ = this._commandTimeout;          
-        return ret_;
+        return this._commandTimeout;
       }
       set 
       {
@@ -153,8 +149,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     override public CommandType CommandType {
       get 
       {         
-        CommandType ret_ = (CommandType)this._commandType;          
-        return ret_;
+        return (CommandType)this._commandType;
       }
       set 
       {
@@ -167,16 +162,14 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     override protected DbParameterCollection DbParameterCollection {
       get 
       {         
-        DbParameterCollection ret_ = this.Parameters;          
-        return ret_;
+        return this.Parameters;
       }
     }
     
     new public AccessParameterCollection Parameters {
       get 
       {         
-        AccessParameterCollection ret_ = this.parameters;          
-        return ret_;
+        return this.parameters;
       }
     }
     
@@ -189,8 +182,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     override public bool DesignTimeVisible {
       get 
       {         
-        bool ret_ = this._designTimeVisible;          
-        return ret_;
+        return this._designTimeVisible;
       }
       set 
       {
@@ -203,8 +195,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     override protected DbTransaction DbTransaction {
       get 
       {         
-        DbTransaction ret_ = this.Transaction;          
-        return ret_;
+        return this.Transaction;
       }
       set 
       {
@@ -215,8 +206,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     new public AccessTransaction Transaction {
       get 
       {         
-        AccessTransaction ret_ = this.transaction;          
-        return ret_;
+        return this.transaction;
       }
       set 
       {
@@ -229,8 +219,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     override public UpdateRowSource UpdatedRowSource {
       get 
       {         
-        UpdateRowSource ret_ = this.updatedRowSource;       
-        return ret_;
+        return this.updatedRowSource;
       }
       set 
       {
@@ -246,20 +235,17 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     
     override protected DbParameter CreateDbParameter() 
     {
-      DbParameter ret_ = new AccessParameter();      
-      return ret_;
+      return new AccessParameter();
     }
     
     new public AccessParameter CreateParameter() 
     {
-      AccessParameter ret_ = new AccessParameter();      
-      return ret_;
+      return new AccessParameter();
     }
     
     
     override public int ExecuteNonQuery() {
-      int result = ExecuteNonQuery(CommandBehavior.Default);
-      return result;
+      return ExecuteNonQuery(CommandBehavior.Default);
     }
     
     
@@ -283,13 +269,11 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     
     public IAsyncResult BeginExecuteNonQuery()
     {
-      IAsyncResult result = BeginExecuteNonQuery(CommandBehavior.Default, null, null);
-      return result;
+      return BeginExecuteNonQuery(CommandBehavior.Default, null, null);
     }
     
     public IAsyncResult BeginExecuteNonQuery(AsyncCallback callback, object state) {
-      IAsyncResult result = BeginExecuteNonQuery(CommandBehavior.Default, callback, state);
-      return result;
+      return BeginExecuteNonQuery(CommandBehavior.Default, callback, state);
     }
     
     public int EndExecuteNonQuery(IAsyncResult asyncResult){
@@ -303,15 +287,13 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       {
         if (flag1) Monitor.Exit(SyncObject);
       }
-      var result = this._nonQueryEvent.EndInvoke(asyncResult);
-      return result;
+      return this._nonQueryEvent.EndInvoke(asyncResult);
     }
     
     
     
     protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior) {
-      var result = ExecuteDataReader(behavior);
-      return result;
+      return ExecuteDataReader(behavior);
     }
     
     
@@ -434,8 +416,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       if (n != null && !n.IsClosed)
         n.Close();
       n = base.ExecuteReader();
-      AccessDataReader result = (AccessDataReader)n;
-      return result;
+      return (AccessDataReader)n;
     }
     
     
@@ -443,26 +424,22 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       if (n != null && !n.IsClosed)
         n.Close();
       n = base.ExecuteReader(behavior);
-      AccessDataReader result = (AccessDataReader)n;
-      return result;
+      return (AccessDataReader)n;
     }
     
     
     public IAsyncResult BeginExecuteReader(CommandBehavior behavior)
     {
-      IAsyncResult result = BeginExecuteReader(null, null, behavior);
-      return result;
+      return BeginExecuteReader(null, null, behavior);
     }
     
     public IAsyncResult BeginExecuteReader()
     {
-      IAsyncResult result = BeginExecuteReader(null, null, CommandBehavior.Default);
-      return result;
+      return BeginExecuteReader(null, null, CommandBehavior.Default);
     }
     
     public IAsyncResult BeginExecuteReader(AsyncCallback callback, object state) {
-      IAsyncResult result = BeginExecuteReader(callback, state, CommandBehavior.Default);
-      return result;
+      return BeginExecuteReader(callback, state, CommandBehavior.Default);
     }
     
     public IAsyncResult BeginExecuteReader(AsyncCallback callback, object state, CommandBehavior behavior) {
@@ -480,8 +457,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       }
       this._readerQueryEvent = new ReaderQueryEventHandler(ExecuteReader);
       
-      var a = this._readerQueryEvent.BeginInvoke(behavior, callback, state);
-      return a;
+      return this._readerQueryEvent.BeginInvoke(behavior, callback, state);
     }
     
     public AccessDataReader EndExecuteReader(IAsyncResult asyncResult) {
@@ -495,8 +471,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       {
         if (flag1) Monitor.Exit(SyncObject);
       }
-      var result = this._readerQueryEvent.EndInvoke(asyncResult);
-      return result;
+      return this._readerQueryEvent.EndInvoke(asyncResult);
     }
     
     /// <summary>
