@@ -76,8 +76,7 @@ namespace System.Data.CData.Access {
             // Backslashes are escaped first so the backslashes added before brackets are not
             // doubled again. For example, a]b\c becomes [a\]b\\c].
             unquoted = unquoted.Replace("\\", "\\\\").Replace("[", "\\[").Replace("]", "\\]");
-            string quoted = (QuotePrefix + (unquoted + QuoteSuffix));
-            return quoted;
+            return (QuotePrefix + (unquoted + QuoteSuffix));
         }
 
         /// <summary>
@@ -113,32 +112,28 @@ namespace System.Data.CData.Access {
         /// Gets the automatically generated System.Data.CData.Access.AccessCommand object required to perform deletions.
         /// </summary>
         public new AccessCommand GetDeleteCommand() {
-            AccessCommand command = (AccessCommand)base.GetDeleteCommand();
-            return command;
+            return (AccessCommand)base.GetDeleteCommand();
         }
 
         /// <summary>
         /// Gets the automatically generated System.Data.CData.Access.AccessCommand object required to perform deletions.
         /// </summary>
         public new AccessCommand GetDeleteCommand(bool useColumnsForParameterNames) {
-            AccessCommand command = (AccessCommand)base.GetDeleteCommand(useColumnsForParameterNames);
-            return command;
+            return (AccessCommand)base.GetDeleteCommand(useColumnsForParameterNames);
         }
 
         /// <summary>
         /// Gets the automatically generated System.Data.CData.Access.AccessCommand object required to perform insertions.
         /// </summary>
         public new AccessCommand GetInsertCommand() {
-            AccessCommand command = (AccessCommand)base.GetInsertCommand();
-            return command;
+            return (AccessCommand)base.GetInsertCommand();
         }
 
         /// <summary>
         /// Gets the automatically generated System.Data.CData.Access.AccessCommand object required to perform insertions.
         /// </summary>
         public new AccessCommand GetInsertCommand(bool useColumnsForParameterNames) {
-            AccessCommand command = (AccessCommand)base.GetInsertCommand(useColumnsForParameterNames);
-            return command;
+            return (AccessCommand)base.GetInsertCommand(useColumnsForParameterNames);
         }
 
         /// <summary>
@@ -146,24 +141,21 @@ namespace System.Data.CData.Access {
         /// </summary>
         protected override string GetParameterName(int ordinal) {
             // Ordinal 3 gives "@p3". Placeholders use this same named form.
-            string parameterName = ("@p" + ordinal);
-            return parameterName;
+            return ("@p" + ordinal);
         }
 
         /// <summary>
         /// Returns the full parameter name, given the partial parameter name.
         /// </summary>
         protected override string GetParameterName(string name) {
-            string parameterName = ("@" + name);
-            return parameterName;
+            return ("@" + name);
         }
 
         /// <summary>
         /// Returns the placeholder for the parameter in the associated SQL statement.
         /// </summary>
         protected override string GetParameterPlaceholder(int ordinal) {
-            string placeholder = GetParameterName(ordinal);
-            return placeholder;
+            return GetParameterName(ordinal);
         }
 
         /// <summary>
@@ -184,16 +176,14 @@ namespace System.Data.CData.Access {
         /// Gets the automatically generated System.Data.CData.Access.AccessCommand object required to perform updates.
         /// </summary>
         public new AccessCommand GetUpdateCommand() {
-            AccessCommand command = (AccessCommand)base.GetUpdateCommand();
-            return command;
+            return (AccessCommand)base.GetUpdateCommand();
         }
 
         /// <summary>
         /// Gets the automatically generated System.Data.CData.Access.AccessCommand object required to perform updates.
         /// </summary>
         public new AccessCommand GetUpdateCommand(bool useColumnsForParameterNames) {
-            AccessCommand command = (AccessCommand)base.GetUpdateCommand(useColumnsForParameterNames);
-            return command;
+            return (AccessCommand)base.GetUpdateCommand(useColumnsForParameterNames);
         }
 
         /// <summary>
