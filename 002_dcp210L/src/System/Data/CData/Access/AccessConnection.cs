@@ -264,8 +264,7 @@ namespace System.Data.CData.Access {
         public override string ConnectionString {
             get {
                 AccessConnectionStringBuilder builder = ((AccessConnectionStringBuilder)(this.ConnString));
-                string connstring = builder.ConnectionString;
-                return connstring;
+                return builder.ConnectionString;
             }
             set {
                 // s() runs before the raw string is replaced.
@@ -292,8 +291,7 @@ namespace System.Data.CData.Access {
         [Browsable(false)]
         public override int ConnectionTimeout {
             get {
-                int timeout = this.DataConnection.aG();
-                return timeout;
+                return this.DataConnection.aG();
             }
         }
 
@@ -302,8 +300,7 @@ namespace System.Data.CData.Access {
         /// </summary>
         public override string Database {
             get {
-                string catalogName = this.DataConnection.GetCatalogName();
-                return catalogName;
+                return this.DataConnection.GetCatalogName();
             }
         }
 
@@ -312,8 +309,7 @@ namespace System.Data.CData.Access {
         /// </summary>
         public override string DataSource {
             get {
-                string dataSource = LbE.F;
-                return dataSource;
+                return LbE.F;
             }
         }
 
@@ -322,15 +318,13 @@ namespace System.Data.CData.Access {
         /// </summary>
         protected override System.Data.Common.DbProviderFactory DbProviderFactory {
             get {
-                System.Data.Common.DbProviderFactory f = this.ProviderFactory;
-                return f;
+                return this.ProviderFactory;
             }
         }
 
         public AccessProviderFactory ProviderFactory {
             get {
-                AccessProviderFactory factory = AccessProviderFactory.Instance;
-                return factory;
+                return AccessProviderFactory.Instance;
             }
         }
 
@@ -358,8 +352,7 @@ namespace System.Data.CData.Access {
                 else {
                     stateValue = 1;
                 }
-                ConnectionState state = ((ConnectionState)(stateValue));
-                return state;
+                return ((ConnectionState)(stateValue));
             }
         }
 
@@ -367,8 +360,7 @@ namespace System.Data.CData.Access {
         /// When overridden in a derived class, starts a database transaction.
         /// </summary>
         protected override System.Data.Common.DbTransaction BeginDbTransaction(System.Data.IsolationLevel isolationLevel) {
-            System.Data.Common.DbTransaction transaction = this.BeginTransaction(isolationLevel);
-            return transaction;
+            return this.BeginTransaction(isolationLevel);
         }
 
         public static void RegisterFunction(IFunction function) {
@@ -439,13 +431,11 @@ namespace System.Data.CData.Access {
         /// Creates and returns a System.Data.CData.Access.AccessCommand object associated with the connection.
         /// </summary>
         protected override System.Data.Common.DbCommand CreateDbCommand() {
-            System.Data.Common.DbCommand command = new AccessCommand("", this);
-            return command;
+            return new AccessCommand("", this);
         }
 
         public AccessCommand CreateCommand() {
-            AccessCommand command = new AccessCommand("", this);
-            return command;
+            return new AccessCommand("", this);
         }
 
         /// <summary>
@@ -542,8 +532,7 @@ namespace System.Data.CData.Access {
         /// Returns the SQLInfo from the last executed query.
         /// </summary>
         public Hashtable GetLastResult() {
-            Hashtable result = this.h();
-            return result;
+            return this.h();
         }
 
         /// <summary>
@@ -565,16 +554,14 @@ namespace System.Data.CData.Access {
         /// Returns database schema information.
         /// </summary>
         public override DataTable GetSchema() {
-            DataTable schemaTable = this.GetSchema(SchemaCollectionNames.W);
-            return schemaTable;
+            return this.GetSchema(SchemaCollectionNames.W);
         }
 
         /// <summary>
         /// Returns database schema information.
         /// </summary>
         public override DataTable GetSchema(string collection) {
-            DataTable schemaTable = this.GetSchema(collection, null);
-            return schemaTable;
+            return this.GetSchema(collection, null);
         }
 
         public override DataTable GetSchema(string collection, string[] restrictions) {
@@ -591,8 +578,7 @@ namespace System.Data.CData.Access {
 
         public string Config(string config) {
             ConfigRequest request = new ConfigRequest(config);
-            string sinfo = this.V(request);
-            return sinfo;
+            return this.V(request);
         }
 
         /// <summary>
@@ -617,8 +603,7 @@ namespace System.Data.CData.Access {
         public object Clone() {
             // The copy gets the connection string and runtime key, and its constructor runs the
             // license checks again.
-            object copy = new AccessConnection(this.ConnectionString, this.rtk);
-            return copy;
+            return new AccessConnection(this.ConnectionString, this.rtk);
         }
 
         /// <summary>
@@ -640,8 +625,7 @@ namespace System.Data.CData.Access {
         /// Gets a list of SQLWarnings based on the last executed query.
         /// </summary>
         public List<SQLWarning> GetWarnings() {
-            List<SQLWarning> warnings = null;
-            return warnings;
+            return null;
         }
 
         /// <summary>
