@@ -92,8 +92,7 @@ namespace System.Data.CData.Access {
             builder.Append(propertyName, UndocumentedProperties[propertyName]);
           }
         }
-        string connectionString = builder.ToString();
-        return connectionString;
+        return builder.ToString();
       }
       set {
         // An empty or null string is passed straight to the base class, which clears the stored
