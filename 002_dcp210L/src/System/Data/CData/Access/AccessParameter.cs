@@ -281,8 +281,7 @@ namespace System.Data.CData.Access {
         /// </returns>
         ///-----------------------------------------------------------------------------
         public static bool IsParam(string name) {
-            bool b=dcp210L.Hv.G(name);
-            return b;
+            return dcp210L.Hv.G(name);
         }
         #endregion //End of IsParam(string name)
         #region "public AccessParameter Clone()" 
@@ -336,8 +335,7 @@ namespace System.Data.CData.Access {
             // Each property forwards to a base-class member; the accessors in this class add no
             // checks of their own.
             get {
-                DbType ret=U();
-                return ret;
+                return U();
             }
             set {
                 i(value);
@@ -358,8 +356,7 @@ namespace System.Data.CData.Access {
         ///-----------------------------------------------------------------------------
         public override ParameterDirection Direction {
             get {
-                ParameterDirection ret=n();
-                return ret;
+                return n();
             }
             set {
                 p(value);
@@ -379,8 +376,7 @@ namespace System.Data.CData.Access {
         ///-----------------------------------------------------------------------------
         public override bool IsNullable {
             get {
-                bool ret=d();
-                return ret;
+                return d();
             }
             set {
                 o(value);
@@ -399,8 +395,7 @@ namespace System.Data.CData.Access {
         ///-----------------------------------------------------------------------------
         public override string ParameterName {
             get {
-                string ret=p();
-                return ret;
+                return p();
             }
             set {
                 w(value);
@@ -420,8 +415,7 @@ namespace System.Data.CData.Access {
         ///-----------------------------------------------------------------------------
         public override int Size {
             get {
-                int ret=Q();
-                return ret;
+                return Q();
             }
             set {
                 F(value);
@@ -444,8 +438,7 @@ namespace System.Data.CData.Access {
         ///-----------------------------------------------------------------------------
         public override string SourceColumn {
             get {
-                string ret=F();
-                return ret;
+                return F();
             }
             set {
                 l(value);
@@ -461,8 +454,7 @@ namespace System.Data.CData.Access {
         ///-----------------------------------------------------------------------------
         public override bool SourceColumnNullMapping {
             get {
-                bool ret=t();
-                return ret;
+                return t();
             }
             set {
                 M(value);
@@ -482,8 +474,7 @@ namespace System.Data.CData.Access {
         ///-----------------------------------------------------------------------------
         public override DataRowVersion SourceVersion {
             get {
-                DataRowVersion ret=K();
-                return ret;
+                return K();
             }
             set {
                 y(value);
@@ -502,8 +493,7 @@ namespace System.Data.CData.Access {
         ///-----------------------------------------------------------------------------
         public override object Value {
             get {
-                object ret=s();
-                return ret;
+                return s();
             }
             set {
                 X(value);
@@ -549,8 +539,7 @@ namespace System.Data.CData.Access {
         ///-----------------------------------------------------------------------------
         public override System.Data.Common.DbConnection CreateConnection()
         {
-            System.Data.Common.DbConnection ret=new AccessConnection();
-            return ret;
+            return new AccessConnection();
         }
         #endregion //End of CreateConnection
         #region "public override DbCommand CreateCommand()" 
@@ -562,8 +551,7 @@ namespace System.Data.CData.Access {
         /// </summary>
         ///-----------------------------------------------------------------------------
         public override System.Data.Common.DbCommand CreateCommand() {
-            System.Data.Common.DbCommand ret=new AccessCommand();
-            return ret;
+            return new AccessCommand();
         }
         #endregion //End of CreateCommand
         #region "public override DbConnectionStringBuilder CreateConnectionStringBuilder()" 
@@ -575,8 +563,7 @@ namespace System.Data.CData.Access {
         /// </summary>
         ///-----------------------------------------------------------------------------
         public override System.Data.Common.DbConnectionStringBuilder CreateConnectionStringBuilder() {
-            System.Data.Common.DbConnectionStringBuilder ret=new AccessConnectionStringBuilder();
-            return ret;
+            return new AccessConnectionStringBuilder();
         }
         #endregion //End of CreateConnectionStringBuilder
         #region "public override DbParameter CreateParameter()" 
@@ -589,8 +576,7 @@ namespace System.Data.CData.Access {
         ///-----------------------------------------------------------------------------
         public override System.Data.Common.DbParameter CreateParameter()
         {
-            System.Data.Common.DbParameter ret=new AccessParameter();
-            return ret;
+            return new AccessParameter();
         }
         #endregion //End of CreateParameter
         #region "public override DbDataAdapter CreateDataAdapter()" 
@@ -603,8 +589,7 @@ namespace System.Data.CData.Access {
         ///-----------------------------------------------------------------------------
         public override System.Data.Common.DbDataAdapter CreateDataAdapter()
         {
-            System.Data.Common.DbDataAdapter ret=new AccessDataAdapter();
-            return ret;
+            return new AccessDataAdapter();
         }
         #endregion //End of CreateDataAdapter
         #region "public override DbCommandBuilder CreateCommandBuilder()" 
@@ -617,8 +602,7 @@ namespace System.Data.CData.Access {
         ///-----------------------------------------------------------------------------
         public override System.Data.Common.DbCommandBuilder CreateCommandBuilder()
         {
-            System.Data.Common.DbCommandBuilder ret=new AccessCommandBuilder();
-            return ret;
+            return new AccessCommandBuilder();
         }
         #endregion //End of CreateCommandBuilder
         #region "public override DbDataSourceEnumerator CreateDataSourceEnumerator()" 
@@ -906,38 +890,30 @@ namespace dcp210L {
             get {
                 // This reports false even though CreateDataSourceEnumerator below returns an
                 // object.
-                bool RETURN=false;
-                return RETURN;
+                return false;
             }
         }
         public override System.Data.Common.DbCommand CreateCommand() {
-            System.Data.Common.DbCommand RETURN=new InternalCommand();
-            return RETURN;
+            return new InternalCommand();
 
         }
         public override System.Data.Common.DbCommandBuilder CreateCommandBuilder() {
-            System.Data.Common.DbCommandBuilder RETURN=new InternalCommandBuilder();
-            return RETURN;
+            return new InternalCommandBuilder();
         }
         public override System.Data.Common.DbConnection CreateConnection() {
-            System.Data.Common.DbConnection RETURN=new InternalConnection();
-            return RETURN;
+            return new InternalConnection();
         }
         public override System.Data.Common.DbDataAdapter CreateDataAdapter() {
-            System.Data.Common.DbDataAdapter RETURN=new InternalDataAdapter();
-            return RETURN;
+            return new InternalDataAdapter();
         }
         public override System.Data.Common.DbDataSourceEnumerator CreateDataSourceEnumerator() {
-            System.Data.Common.DbDataSourceEnumerator RETURN=new InternalDataSourceEnumerator();
-            return RETURN;
+            return new InternalDataSourceEnumerator();
         }
         public override System.Data.Common.DbParameter CreateParameter() {
-            System.Data.Common.DbParameter RETURN=new InternalParameter();
-            return RETURN;
+            return new InternalParameter();
         }
         public override System.Data.Common.DbConnectionStringBuilder CreateConnectionStringBuilder() {
-            System.Data.Common.DbConnectionStringBuilder RETURN=new InternalConnectionStringBuilder();
-            return RETURN;
+            return new InternalConnectionStringBuilder();
         }
     }
 }
