@@ -384,8 +384,7 @@ namespace dcp210L {
 		}
 
 		public CX G() {
-			CX rm = m_rowCompareMode;
-			return rm;
+			return m_rowCompareMode;
 		}
 
 		private void AddIndexInfos(string tablename, AccessFile eo,
