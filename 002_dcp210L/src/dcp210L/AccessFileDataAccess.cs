@@ -6,8 +6,7 @@ namespace dcp210L {
 	internal class AccessFileDataAccess : IDataAccess {
 
 		public bool GetAutoCommit() {
-			bool ret = false;
-			return ret;
+			return false;
 		}
 
 		public void SetAutoCommit(bool autoCommit) {
@@ -23,8 +22,7 @@ namespace dcp210L {
 		}
 
 		public int GetIsolationLevel() {
-			int ret = 0;
-			return ret;
+			return 0;
 		}
 
 		public void SetIsolationLevel(int isolationLevel) {
@@ -34,13 +32,11 @@ namespace dcp210L {
 		}
 
 		public CatalogInfo[] GetCatalogs() {
-			CatalogInfo[] ret = null;
-			return ret;
+			return null;
 		}
 
 		public SchemaInfo[] GetSchemas(string catalog) {
-			SchemaInfo[] ret = null;
-			return ret;
+			return null;
 		}
 
 		public TableInfo[] GetTables(string tableCatalog, string tableSchemaPattern, string tableType, string[] types) {
@@ -57,49 +53,40 @@ namespace dcp210L {
 			} else {
 				retval = new RtR<TableInfo>();
 			}
-			TableInfo[] ret = retval.h();
-			return ret;
+			return retval.h();
 		}
 
 		public ColumnInfo[] GetColumns(string catalog, string schema, string tableName) {
 			Connect();
-			ColumnInfo[] ret = database_.X(tableName);
-			return ret;
+			return database_.X(tableName);
 		}
 
 		public PrimaryKeyInfo[] GetPrimaryKeys(string catalog, string schema, string tableName) {
-			PrimaryKeyInfo[] ret = database_.p(tableName);
-			return ret;
+			return database_.p(tableName);
 		}
 
 		public ForeignKeyInfo[] GetForeignKeys(string catalog, string schema, string tableName, int relatedToWithSchema) {
-			ForeignKeyInfo[] ret = database_.c(tableName, relatedToWithSchema == 1);
-			return ret;
+			return database_.c(tableName, relatedToWithSchema == 1);
 		}
 
 		public IndexInfo[] GetIndexes(string catalog, string schema, string tableName) {
-			IndexInfo[] ret = database_.b(tableName);
-			return ret;
+			return database_.b(tableName);
 		}
 
 		public SpInfo[] GetProcedures(string catalog, string schema, string procName) {
-			SpInfo[] ret = null;
-			return ret;
+			return null;
 		}
 
 		public SpParameterInfo[] GetProcedureParameters(string catalog, string schema, string procName) {
-			SpParameterInfo[] ret = null;
-			return ret;
+			return null;
 		}
 
 		public IDataStatement CreateStatement(SQLQuery query) {
-			IDataStatement ret = new CR(conn, query);
-			return ret;
+			return new CR(conn, query);
 		}
 
 		public PreparedResult PrepareQuery(IDataStatement @params) {
-			PreparedResult ret = null;
-			return ret;
+			return null;
 		}
 
 		/// <exception cref="System.Exception"></exception>
@@ -151,8 +138,7 @@ namespace dcp210L {
 			if (!(retval is SqlEngineDataAccess)) {
 				throw new Exception("The statement is not supported by provider");
 			}
-			SqlEngineDataAccess newValue = (SqlEngineDataAccess) retval;
-			return newValue;
+			return (SqlEngineDataAccess) retval;
 		}
 
 		private RtR<object> ReadAllRs(IResultSet rs) {
@@ -197,8 +183,7 @@ namespace dcp210L {
 
 		private string DeletePostFix(string tableName) {
 			int postfix = tableName.LastIndexOf("#");
-			string name = postfix > -1 ? StringUtilities.V(tableName, 0, postfix) : tableName;
-			return name;
+			return postfix > -1 ? StringUtilities.V(tableName, 0, postfix) : tableName;
 		}
 
 		internal IResultSet SELECT(string mainTable, RtR<string[]> selFields) {
@@ -664,16 +649,14 @@ namespace dcp210L {
 				SqlParser.Normalize(parser, conn, GetDbOption());
 				IDataAccess da = ((Xv) conn).BD();
 				IResultSet da1 = da.ExecuteQuery(CreateStatement(new SQLQuery(parser, 1)), null, 0);
-				IResultSet irs = new SavedQueryResultSet(internalName, da1, distinctRow);
-				return irs;
+				return new SavedQueryResultSet(internalName, da1, distinctRow);
 			}
 			throw new Exception("Table or view with name '" + internalName + "' does not exist.");
 		}
 
 		private NormalizationOption GetDbOption() {
 			string[] opt = (string[]) conn.GetDbOption(DbOptions.NormalizationOptions);
-			NormalizationOption nrmOption = NormalizationOption.BuildNormalizationOption(opt);
-			return nrmOption;
+			return NormalizationOption.BuildNormalizationOption(opt);
 		}
 
 		private void update(TableRow oRow, RtR<object[]> allrows, DatabaseTable table, RtR<string[]> selFields,
@@ -741,8 +724,7 @@ namespace dcp210L {
 		}
 
 		public IDataAccess GetNext() {
-			IDataAccess ret = null;
-			return ret;
+			return null;
 		}
 
 		public void CancelQuery(IDataStatement statement) {
@@ -808,15 +790,13 @@ namespace dcp210L {
 			}
 
 			private bool IsValidRow(int localIndex) {
-				bool ret = localIndex < rows.Tf() && localIndex >= 0;
-				return ret;
+				return localIndex < rows.Tf() && localIndex >= 0;
 			}
 
 			private bool IsValidColumn(int localColumnIndex) {
 				// Column bounds are taken from the first row; with no rows every column is
 				// invalid.
-				bool ret = rows.Tf() > 0 && localColumnIndex >= 0 && localColumnIndex < rows.IO(0).Length;
-				return ret;
+				return rows.Tf() > 0 && localColumnIndex >= 0 && localColumnIndex < rows.IO(0).Length;
 			}
 
 			public void AddNextPageWatcher(INextPageWatcher watcher) {
@@ -827,8 +807,7 @@ namespace dcp210L {
 				if (index < 0) {
 					index = -1;
 				}
-				bool ret = IsValidRow(index);
-				return ret;
+				return IsValidRow(index);
 			}
 
 			public bool Next() {
@@ -836,8 +815,7 @@ namespace dcp210L {
 				if (index >= rows.Tf()) {
 					index = rows.Tf();
 				}
-				bool ret = IsValidRow(index);
-				return ret;
+				return IsValidRow(index);
 			}
 
 			public bool Absolute(int pos) {
@@ -846,36 +824,30 @@ namespace dcp210L {
 				if (pos <= 0) {
 					index = 0;
 				}
-				bool ret = IsValidRow(index);
-				return ret;
+				return IsValidRow(index);
 			}
 
 			public void Close() {
 			}
 
 			public ColumnInfo[] GetMetadata() {
-				ColumnInfo[] ret = metaInfo;
-				return ret;
+				return metaInfo;
 			}
 
 			public object GetValue(int columnIndex) {
-				object ret = IsValidRow(index) && IsValidColumn(columnIndex) ? rows.IO(index)[columnIndex] : null;
-				return ret;
+				return IsValidRow(index) && IsValidColumn(columnIndex) ? rows.IO(index)[columnIndex] : null;
 			}
 
 			public object GetValue(int columnIndex, int dataType) {
-				object ret = GetValue(columnIndex);
-				return ret;
+				return GetValue(columnIndex);
 			}
 
 			public int GetColumnCount() {
-				int ret = metaInfo.Length;
-				return ret;
+				return metaInfo.Length;
 			}
 
 			public int GetRowsAffected() {
-				int ret = rows.Tf();
-				return ret;
+				return rows.Tf();
 			}
 
 			private RtR<object[]> rows;
@@ -901,8 +873,7 @@ namespace dcp210L {
 					code += 31 * code + ((v == null) ? 0 : v.GetHashCode());
 					code2 += 31 * code2 + ((v2 == null) ? 0 : v2.GetHashCode());
 				}
-				int ret = code2 - code;
-				return ret;
+				return code2 - code;
 			}
 		}
 
@@ -917,18 +888,15 @@ namespace dcp210L {
 			}
 
 			public bool Previous() {
-				bool ret = realRs.Previous();
-				return ret;
+				return realRs.Previous();
 			}
 
 			public bool Next() {
-				bool ret = realRs.Next();
-				return ret;
+				return realRs.Next();
 			}
 
 			public bool Absolute(int pos) {
-				bool ret = realRs.Absolute(pos);
-				return ret;
+				return realRs.Absolute(pos);
 			}
 
 			public void Close() {
@@ -936,28 +904,23 @@ namespace dcp210L {
 			}
 
 			public EvdeFen.Sql.ColumnInfo[] GetMetadata() {
-				EvdeFen.Sql.ColumnInfo[] ret = realRs.GetMetadata();
-				return ret;
+				return realRs.GetMetadata();
 			}
 
 			public object GetValue(int columnIndex) {
-				object ret = realRs.GetValue(columnIndex);
-				return ret;
+				return realRs.GetValue(columnIndex);
 			}
 
 			public object GetValue(int columnIndex, int dataType) {
-				object ret = realRs.GetValue(columnIndex, dataType);
-				return ret;
+				return realRs.GetValue(columnIndex, dataType);
 			}
 
 			public int GetColumnCount() {
-				int ret = realRs.GetColumnCount();
-				return ret;
+				return realRs.GetColumnCount();
 			}
 
 			public int GetRowsAffected() {
-				int ret = realRs.GetRowsAffected();
-				return ret;
+				return realRs.GetRowsAffected();
 			}
 
 			public void NotifyResult(string strError, object[] affectedKeys) {
