@@ -26,8 +26,7 @@ namespace dcp210L
             public abstract IExpressionValue Accumulate(SSL accumulator, IExpressionValue value);
             public virtual IExpressionValue Finish(SSL accumulator)
             {
-                IExpressionValue result = accumulator;
-                return result;
+                return accumulator;
             }
             /// <summary>
             /// Reuses the accumulator already stored at the index, so repeated calls for one group
@@ -35,8 +34,7 @@ namespace dcp210L
             /// </summary>
             public virtual SSL CreateAccumulator(IValueRow values, int index, bool distinct)
             {
-                SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new SSL(null);
-                return result;
+                return (values.Count > index) ? ((SSL)values.IO(index)) : new SSL(null);
             }
             public IExpressionValue Add(IExpressionValue value)
             {
@@ -59,13 +57,11 @@ namespace dcp210L
             public IExpressionValue GetResult(IValueRow values)
             {
                 SSL stored = (SSL)values.IO(index);
-                IExpressionValue result = Finish(stored);
-                return result;
+                return Finish(stored);
             }
             public virtual int GetResultType()
             {
-                int result = (valueType == null) ? -99 : valueType.GetDataType();
-                return result;
+                return (valueType == null) ? -99 : valueType.GetDataType();
             }
             public void Initialize(IValueRow values, int index, bool distinct)
             {
@@ -80,8 +76,7 @@ namespace dcp210L
             }
             public override IExpressionValue Accumulate(SSL accumulator, IExpressionValue newValue)
             {
-                IExpressionValue result = accumulator;
-                return result;
+                return accumulator;
             }
         }
         /// <summary>
@@ -125,8 +120,7 @@ namespace dcp210L
                 // n is called once per added value; the divisor of average and variance comes from
                 // the count read back by s.
                 accumulator.n();
-                IExpressionValue result = accumulator;
-                return result;
+                return accumulator;
             }
             /// <summary>
             /// Widens the declared result type: 2 becomes 11, and 10 or 11 become 12.
@@ -163,13 +157,11 @@ namespace dcp210L
             }
             protected virtual long GetDivisor(SSL accumulator)
             {
-                long result = accumulator.s();
-                return result;
+                return accumulator.s();
             }
             protected virtual object Transform(IExpressionValue quotient)
             {
-                object result = quotient.TC();
-                return result;
+                return quotient.TC();
             }
             public override IExpressionValue Finish(SSL accumulator)
             {
@@ -219,8 +211,7 @@ namespace dcp210L
             }
             public override SSL CreateAccumulator(IValueRow values, int index, bool distinct)
             {
-                SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new CollectedValues();
-                return result;
+                return (values.Count > index) ? ((SSL)values.IO(index)) : new CollectedValues();
             }
             public override IExpressionValue Accumulate(SSL accumulator, IExpressionValue value)
             {
@@ -266,8 +257,7 @@ namespace dcp210L
             }
             public override SSL CreateAccumulator(IValueRow values, int index, bool distinct)
             {
-                SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new VarianceState(null);
-                return result;
+                return (values.Count > index) ? ((SSL)values.IO(index)) : new VarianceState(null);
             }
             public override IExpressionValue Accumulate(SSL accumulator, IExpressionValue value)
             {
@@ -287,8 +277,7 @@ namespace dcp210L
                 IExpressionValue product = new TypedValueWrapper((decimal)first * (decimal)second);
                 accumulator.Ix(accumulator.TP() ? product.TC() : ExpressionValue.h(accumulator, product).TC());
                 accumulator.n();
-                IExpressionValue result = accumulator;
-                return result;
+                return accumulator;
             }
             public override IExpressionValue Finish(SSL accumulator)
             {
@@ -306,8 +295,7 @@ namespace dcp210L
             }
             protected override object Transform(IExpressionValue quotient)
             {
-                object result = quotient.TC();
-                return result;
+                return quotient.TC();
             }
         }
         /// <summary>
@@ -320,8 +308,7 @@ namespace dcp210L
             }
             protected override long GetDivisor(SSL accumulator)
             {
-                long result = accumulator.s() - 1L;
-                return result;
+                return accumulator.s() - 1L;
             }
         }
         private sealed class SampleStdDevAggregator : SampleVarianceAggregator
@@ -355,8 +342,7 @@ namespace dcp210L
             protected override object Transform(IExpressionValue quotient)
             {
                 decimal variance = (decimal)quotient.TC();
-                object result = (decimal)(double)Math.Sqrt((double)variance);
-                return result;
+                return (decimal)(double)Math.Sqrt((double)variance);
             }
         }
         /// <summary>
@@ -373,14 +359,12 @@ namespace dcp210L
             {
                 // The count is narrowed to int, so a count above int.MaxValue would overflow; the
                 // long variant avoids that.
-                object result = (int)accumulator.s();
-                return result;
+                return (int)accumulator.s();
             }
             public override SSL CreateAccumulator(IValueRow values, int index, bool distinct)
             {
                 isDistinct = distinct;
-                SSL result = (values.Count > index) ? ((SSL)values.IO(index)) : new SSL(0);
-                return result;
+                return (values.Count > index) ? ((SSL)values.IO(index)) : new SSL(0);
             }
             public override IExpressionValue Accumulate(SSL accumulator, IExpressionValue value)
             {
@@ -399,21 +383,18 @@ namespace dcp210L
             }
             public override int GetResultType()
             {
-                int result = 11;
-                return result;
+                return 11;
             }
         }
         private sealed class LongCountAggregator : CountAggregator
         {
             protected override object GetCount(SSL accumulator)
             {
-                object result = accumulator.s();
-                return result;
+                return accumulator.s();
             }
             public override int GetResultType()
             {
-                int result = 12;
-                return result;
+                return 12;
             }
         }
         private sealed class MinAggregator : Aggregator
@@ -427,8 +408,7 @@ namespace dcp210L
                 // stored one above it.
                 IExpressionValue chosen = accumulator.TP() ? newValue : (accumulator.Iz(newValue) > 0 ? newValue : accumulator);
                 accumulator.Ix(chosen.TC());
-                IExpressionValue result = accumulator;
-                return result;
+                return accumulator;
             }
         }
         private sealed class MaxAggregator : Aggregator
@@ -441,8 +421,7 @@ namespace dcp210L
                 // Keeps the larger value, mirroring the minimum logic.
                 IExpressionValue chosen = accumulator.TP() ? newValue : (accumulator.Iz(newValue) < 0 ? newValue : accumulator);
                 accumulator.Ix(chosen.TC());
-                IExpressionValue result = accumulator;
-                return result;
+                return accumulator;
             }
         }
         /// <summary>
@@ -539,13 +518,11 @@ namespace dcp210L
         {
             // A '*' argument is replaced by the constant 1, so every row counts.
             IExpressionValue value = isStar ? LiteralValue.n : argument.TI(values);
-            IExpressionValue result = aggregator.Add(value);
-            return result;
+            return aggregator.Add(value);
         }
         public override IExpressionValue TT(IValueRow values)
         {
-            IExpressionValue result = aggregator.GetResult(values);
-            return result;
+            return aggregator.GetResult(values);
         }
         public override void qL(IExpressionNode oldExpression, IExpressionNode newExpression)
         {
@@ -584,49 +561,40 @@ namespace dcp210L
         }
         public override int GetHashCode()
         {
-            int result = base.GetHashCode();
-            return result;
+            return base.GetHashCode();
         }
         public override bool LH()
         {
-            bool result = argument != null && argument.LH();
-            return result;
+            return argument != null && argument.LH();
         }
         public bool La()
         {
-            bool result = aggregator != null && aggregator is AverageAggregator;
-            return result;
+            return aggregator != null && aggregator is AverageAggregator;
         }
         public bool LW()
         {
-            bool result = RuntimeStringHelpers.l(Tx(), "COUNT");
-            return result;
+            return RuntimeStringHelpers.l(Tx(), "COUNT");
         }
         public override bool LO()
         {
-            bool result = false;
-            return result;
+            return false;
         }
         public override bool Lq()
         {
-            bool result = true;
-            return result;
+            return true;
         }
         public override string Lr()
         {
-            string result = argument.Lr();
-            return result;
+            return argument.Lr();
         }
         public override string LL()
         {
             string text = formulaColumn.GetAlias();
-            string result = RuntimeStringHelpers.U(text) ? TypeConversions.c(formulaColumn) : text;
-            return result;
+            return RuntimeStringHelpers.U(text) ? TypeConversions.c(formulaColumn) : text;
         }
         public override int Lj()
         {
-            int result = leftLevel;
-            return result;
+            return leftLevel;
         }
         public override void Tv(int level)
         {
@@ -634,8 +602,7 @@ namespace dcp210L
         }
         public override int Lf()
         {
-            int result = rightLevel;
-            return result;
+            return rightLevel;
         }
         public override void Tq(int level)
         {
@@ -667,8 +634,7 @@ namespace dcp210L
         }
         public IValueRow LC()
         {
-            IValueRow result = lastValues;
-            return result;
+            return lastValues;
         }
     }
 }
