@@ -26,13 +26,11 @@ namespace dcp210L
         }
         internal IExpressionNode s()
         {
-            IExpressionNode value = left;
-            return value;
+            return left;
         }
         internal IExpressionNode h()
         {
-            IExpressionNode value = right;
-            return value;
+            return right;
         }
         public override void qL(IExpressionNode oldExpression, IExpressionNode newExpression)
         {
@@ -48,8 +46,7 @@ namespace dcp210L
         }
         public override bool LH()
         {
-            bool result = (left == null || left.LH()) && (right == null || right.LH());
-            return result;
+            return (left == null || left.LH()) && (right == null || right.LH());
         }
         public override void Tu(BoundColumns om)
         {
@@ -91,15 +88,13 @@ namespace dcp210L
         {
             // Both operands must be set before evaluation.
             Asserts.A(left != null && right != null);
-            IExpressionValue result = qg(left.TI(values), right.TI(values));
-            return result;
+            return qg(left.TI(values), right.TI(values));
         }
         protected abstract IExpressionValue qg(IExpressionValue left, IExpressionValue right);
         public override IExpressionValue TT(IValueRow values)
         {
             Asserts.A(left != null && right != null);
-            IExpressionValue result = qY(left.TT(values), right.TT(values));
-            return result;
+            return qY(left.TT(values), right.TT(values));
         }
         protected abstract IExpressionValue qY(IExpressionValue left, IExpressionValue right);
     }
