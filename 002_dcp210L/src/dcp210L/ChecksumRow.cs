@@ -53,18 +53,15 @@ namespace dcp210L
         }
         public int LS()
         {
-            int result = checksum;
-            return result;
+            return checksum;
         }
         public int LD()
         {
-            int result = evalCount;
-            return result;
+            return evalCount;
         }
         public int rH()
         {
-            int result = storedChecksum;
-            return result;
+            return storedChecksum;
         }
         public void TC(int val)
         {
@@ -75,13 +72,11 @@ namespace dcp210L
         /// </summary>
         protected virtual ChecksumRow rO()
         {
-            ChecksumRow result = new ChecksumRow(this, evalCount + 1);
-            return result;
+            return new ChecksumRow(this, evalCount + 1);
         }
         public IValueRow LN()
         {
-            IValueRow result = rO();
-            return result;
+            return rO();
         }
         /// <summary>
         /// A nested row is flattened into this one rather than added as a single element.
@@ -149,8 +144,7 @@ namespace dcp210L
                     ((IDisposable)enumerator).Dispose();
                 }
             }
-            int result = hash;
-            return result;
+            return hash;
         }
         /// <summary>
         /// Like GetHashCode but seeded with the checksum plus one, so equal values with different
@@ -175,8 +169,7 @@ namespace dcp210L
                     ((IDisposable)enumerator).Dispose();
                 }
             }
-            int result = hash;
-            return result;
+            return hash;
         }
         public void TW(IValueRow values)
         {
@@ -202,13 +195,11 @@ namespace dcp210L
         }
         public object TC()
         {
-            object result = GetHashCode();
-            return result;
+            return GetHashCode();
         }
         public int Lx()
         {
-            int result = id;
-            return result;
+            return id;
         }
     }
 }
