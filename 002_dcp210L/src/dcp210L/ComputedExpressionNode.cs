@@ -13,26 +13,22 @@ namespace dcp210L
         protected abstract IExpressionValue Tk(IValueRow values);
         protected override IExpressionValue Tj(IValueRow values)
         {
-            IExpressionValue result = Tk(values);
-            return result;
+            return Tk(values);
         }
         public override string Lr()
         {
-            string result = null;
-            return result;
+            return null;
         }
         /// <summary>
         /// int.MaxValue stands as the level of a node that has no table of its own.
         /// </summary>
         public override int Lj()
         {
-            int result = 2147483647;
-            return result;
+            return 2147483647;
         }
         public override int Lf()
         {
-            int result = 2147483647;
-            return result;
+            return 2147483647;
         }
         public override IExpressionNodeInfo[] Lg()
         {
