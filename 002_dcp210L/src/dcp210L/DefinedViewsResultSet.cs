@@ -129,8 +129,7 @@ namespace dcp210L
 		/// </summary>
 		private bool IsOnRow()
 		{
-			bool result = this.position >= 0 && this.position < this.rows.M();
-			return result;
+			return this.position >= 0 && this.position < this.rows.M();
 		}
 
 		public bool Previous()
@@ -292,8 +291,7 @@ namespace dcp210L
 
 		private static ColumnInfo CreateColumn(int ordinal, string name, int dataType)
 		{
-			ColumnInfo columnInfo = new ColumnInfo(ordinal, "EvdeFen", "Access", "mdbDefinedViews", name, dataType, 0, -1, 0, 0, true, true, false, true, true, false, false, "", "", (IList<string>)null);
-			return columnInfo;
+			return new ColumnInfo(ordinal, "EvdeFen", "Access", "mdbDefinedViews", name, dataType, 0, -1, 0, 0, true, true, false, true, true, false, false, "", "", (IList<string>)null);
 		}
 
 		private SQM<SQM<object>> rows;
