@@ -76,19 +76,16 @@ namespace dcp210L
             }
             // Column name falls back to an empty string when Lr returns null; the data type is
             // left at -99.
-            ColumnInfo result = new MetaInfo(level, "", "", name, name, Tx(), LL(), -99, 0, 0, 0, 0, false, false, false, true, true, false, false, null, null, null);
-            return result;
+            return new MetaInfo(level, "", "", name, name, Tx(), LL(), -99, 0, 0, 0, 0, false, false, false, true, true, false, false, null, null, null);
         }
         public abstract void qL(IExpressionNode oldExpression, IExpressionNode newExpression);
         public bool Lk()
         {
-            bool result = false;
-            return result;
+            return false;
         }
         public bool Le()
         {
-            bool result = false;
-            return result;
+            return false;
         }
         public void Tr(IExpressionValue value)
         {
@@ -96,8 +93,7 @@ namespace dcp210L
         }
         public IExpressionValue LY()
         {
-            IExpressionValue value = fixedValue;
-            return value;
+            return fixedValue;
         }
         /// <summary>
         /// The computed column info is cached on the first call, so levels passed in later calls
@@ -113,13 +109,11 @@ namespace dcp210L
         }
         public string Tx()
         {
-            string text = alias;
-            return text;
+            return alias;
         }
         public IExpressionNodeInfo TN()
         {
-            IExpressionNodeInfo result = owner;
-            return result;
+            return owner;
         }
         public void TH(object exp)
         {
@@ -225,8 +219,7 @@ namespace dcp210L
         }
         public virtual string LL()
         {
-            string text = Tx();
-            return text;
+            return Tx();
         }
         public abstract string Lr();
         /// <summary>
