@@ -20,8 +20,7 @@ namespace dcp210L
         }
         public virtual IExpressionValue rB()
         {
-            IExpressionValue result = new LiteralValue(TC(), text, TD());
-            return result;
+            return new LiteralValue(TC(), text, TD());
         }
         public override void Ix(object value)
         {
@@ -33,8 +32,7 @@ namespace dcp210L
         public override string ToString()
         {
             // Null text prints the same as the shared null literal.
-            string result = (text == null) ? j.ToString() : text;
-            return result;
+            return (text == null) ? j.ToString() : text;
         }
     }
 }
