@@ -66,21 +66,18 @@ namespace dcp210L
         public override string ToString()
         {
             object obj = TC();
-            string result = (obj == null) ? LiteralValue.j.ToString() : base.ToString();
-            return result;
+            return (obj == null) ? LiteralValue.j.ToString() : base.ToString();
         }
         public override IExpressionValue rB()
         {
             object obj = TC();
-            IExpressionValue result = (obj == null) ? new LogicalValue() : new LogicalValue((bool)obj);
-            return result;
+            return (obj == null) ? new LogicalValue() : new LogicalValue((bool)obj);
         }
         public override int GetHashCode()
         {
             object obj = TC();
             // Each of the three states has its own fixed hash.
-            int result = (obj == null) ? -2147483647 : ((bool)obj ? 2147483647 : 0);
-            return result;
+            return (obj == null) ? -2147483647 : ((bool)obj ? 2147483647 : 0);
         }
     }
 }
