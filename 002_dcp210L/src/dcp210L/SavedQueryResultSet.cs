@@ -25,8 +25,7 @@ namespace dcp210L
 
 		public bool Previous()
 		{
-			bool result = this.inner.Previous();
-			return result;
+			return this.inner.Previous();
 		}
 
 		public bool Next()
@@ -70,8 +69,7 @@ namespace dcp210L
 
 		public bool Absolute(int row)
 		{
-			bool result = this.inner.Absolute(row);
-			return result;
+			return this.inner.Absolute(row);
 		}
 
 		public void Close()
@@ -128,26 +126,22 @@ namespace dcp210L
 
 		public object GetValue(int index)
 		{
-			object value = this.inner.GetValue(index);
-			return value;
+			return this.inner.GetValue(index);
 		}
 
 		public object GetValue(int index, int dataType)
 		{
-			object value = this.inner.GetValue(index, dataType);
-			return value;
+			return this.inner.GetValue(index, dataType);
 		}
 
 		public int GetColumnCount()
 		{
-			int columnCount = this.inner.GetColumnCount();
-			return columnCount;
+			return this.inner.GetColumnCount();
 		}
 
 		public int GetRowsAffected()
 		{
-			int rowsAffected = this.inner.GetRowsAffected();
-			return rowsAffected;
+			return this.inner.GetRowsAffected();
 		}
 
 		public void AddNextPageWatcher(INextPageWatcher watcher)
