@@ -15,14 +15,12 @@ namespace dcp210L
 
 		public virtual byte xC()
 		{
-			byte result = (byte)this.xk();
-			return result;
+			return (byte)this.xk();
 		}
 
 		public virtual short xP()
 		{
-			short result = (short)this.xk();
-			return result;
+			return (short)this.xk();
 		}
 	}
 }
