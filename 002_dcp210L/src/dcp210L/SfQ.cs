@@ -14,32 +14,27 @@ namespace dcp210L
 
 		public override int xk()
 		{
-			int result = this.NI();
-			return result;
+			return this.NI();
 		}
 
 		public override long xe()
 		{
-			long result = (long)this.NI();
-			return result;
+			return (long)this.NI();
 		}
 
 		public override float xa()
 		{
-			float result = (float)this.NI();
-			return result;
+			return (float)this.NI();
 		}
 
 		public override double xW()
 		{
-			double result = (double)this.NI();
-			return result;
+			return (double)this.NI();
 		}
 
 		public override int GetHashCode()
 		{
-			int result = this.NI();
-			return result;
+			return this.NI();
 		}
 
 		public override bool Equals(object obj)
@@ -78,8 +73,7 @@ namespace dcp210L
 
 		public override string ToString()
 		{
-			string result = Convert.ToString(this.NI());
-			return result;
+			return Convert.ToString(this.NI());
 		}
 
 		protected SfQ()
