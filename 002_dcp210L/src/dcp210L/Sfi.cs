@@ -61,44 +61,37 @@ namespace dcp210L
 
 		public override byte xC()
 		{
-			byte result = (byte)this.xS();
-			return result;
+			return (byte)this.xS();
 		}
 
 		public override short xP()
 		{
-			short result = (short)this.xS();
-			return result;
+			return (short)this.xS();
 		}
 
 		public override int xk()
 		{
-			int result = this.xS();
-			return result;
+			return this.xS();
 		}
 
 		public override long xe()
 		{
-			long result = (long)this.xS();
-			return result;
+			return (long)this.xS();
 		}
 
 		public override float xa()
 		{
-			float result = (float)this.xS();
-			return result;
+			return (float)this.xS();
 		}
 
 		public override double xW()
 		{
-			double result = (double)this.xS();
-			return result;
+			return (double)this.xS();
 		}
 
 		public override int GetHashCode()
 		{
-			int result = this.xS();
-			return result;
+			return this.xS();
 		}
 
 		public override bool Equals(object obj)
@@ -138,8 +131,7 @@ namespace dcp210L
 
 		public override string ToString()
 		{
-			string result = Convert.ToString(this.xS());
-			return result;
+			return Convert.ToString(this.xS());
 		}
 
 		protected Sfi()
