@@ -18,8 +18,7 @@ namespace dcp210L
         }
         public override int TD()
         {
-            int result = dataType;
-            return result;
+            return dataType;
         }
     }
 }
