@@ -404,8 +404,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       }
       this._nonQueryEvent = new NonQueryEventHandler(ExecuteNonQuery);
       
-      var a = this._nonQueryEvent.BeginInvoke(behavior, callback, state);
-      return a;
+      return this._nonQueryEvent.BeginInvoke(behavior, callback, state);
     }
     
     
@@ -776,8 +775,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
 
         object ICloneable.Clone()
         {
-          object a =  new AccessCommand(this);
-          return a;
+          return new AccessCommand(this);
         }
     
     /// <summary>
