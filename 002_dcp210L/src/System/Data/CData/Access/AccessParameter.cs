@@ -313,8 +313,7 @@ namespace System.Data.CData.Access {
         /// subclass is used through ICloneable as well.
         /// </summary>
         object ICloneable.Clone() {
-            object o=Clone();
-            return o;
+            return Clone();
         }
         #endregion //End of Clone
 
