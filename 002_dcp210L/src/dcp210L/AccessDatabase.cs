@@ -65,8 +65,7 @@ namespace dcp210L {
 			ReadBoolProperty(EvdeFen.Sql.IDataConnection p, string n) {
 			try {
 				string s = p.GetConnectionProperty(n);
-				bool b = tZ.sh(s, false);
-				return b;
+				return tZ.sh(s, false);
 			} catch (Exception) {
 				// Any failure reading or parsing the property yields false rather than aborting
 				// construction.
