@@ -38,13 +38,13 @@ namespace dcp210L {
 		//
 
 
-		internal AccessFile w(bool fr) {
+		internal AccessFile GetFile(bool fr) {
 			try {
 				// When a reopen is requested and the open file reports the condition checked by
 				// mx, it is closed and reopened directly with the flag set, and m_msg keeps the
 				// original message.
 				if (fr && (_file != null) && _file.mx()) {
-					K();
+					CloseFile();
 					return OpenFile(true);
 				}
 				return OpenFile(false);
@@ -54,7 +54,7 @@ namespace dcp210L {
 			}
 		}
 
-		internal void K() {
+		internal void CloseFile() {
 			if (_file != null) {
 				_file.mC();
 			}
@@ -164,7 +164,7 @@ namespace dcp210L {
 			// An existing file is dropped only when reopening is requested and mx reports false;
 			// otherwise the cached instance is returned unchanged.
 			if ((_file != null) && fr && !_file.mx()) {
-				K();
+				CloseFile();
 			}
 
 			if (_file == null) {
@@ -202,8 +202,8 @@ namespace dcp210L {
         //
 		//	========= metadata ============
 
-		public RtR<EvdeFen.Sql.TableInfo> d() {
-			AccessFile eo = w(false);
+		public RtR<EvdeFen.Sql.TableInfo> GetTables() {
+			AccessFile eo = GetFile(false);
 			RtR<EvdeFen.Sql.TableInfo> tables =
 				new RtR<EvdeFen.Sql.TableInfo>();
 			using (SQA<string[]> it = eo.mN().s()) {
@@ -219,8 +219,8 @@ namespace dcp210L {
 			return tables;
 		}
 
-		public RtR<EvdeFen.Sql.TableInfo> Q() {
-			AccessFile eo = w(false);
+		public RtR<EvdeFen.Sql.TableInfo> GetViews() {
+			AccessFile eo = GetFile(false);
 			EvdeFen.Sql.IResultSet rs = null;
 			try {
 				RtR<string[]> views =
@@ -248,9 +248,9 @@ namespace dcp210L {
 			}
 		}
 
-		public EvdeFen.Sql.ForeignKeyInfo[] c(string tableName,
+		public EvdeFen.Sql.ForeignKeyInfo[] GetForeignKeys(string tableName,
 		                                    bool incoming) {
-			AccessFile eo = w(false);
+			AccessFile eo = GetFile(false);
 			bool only_ref_table = false;
 			RtR<TableRelationship> fgroups;
 			// An empty or null table name lists foreign keys for all tables.
@@ -325,11 +325,11 @@ namespace dcp210L {
 			return fArray.G(typeof(EvdeFen.Sql.ForeignKeyInfo));
 		}
 
-		public EvdeFen.Sql.PrimaryKeyInfo[] p(string tableName) {
+		public EvdeFen.Sql.PrimaryKeyInfo[] GetPrimaryKeys(string tableName) {
 			RtR<string> tablenames = new RtR<string>();
-			// An empty table name lists primary keys of every table returned by d().
+			// An empty table name lists primary keys of every table returned by GetTables().
 			if (tZ.JS(tableName)) {
-				using (SQA<EvdeFen.Sql.TableInfo> it = d().s()) {
+				using (SQA<EvdeFen.Sql.TableInfo> it = GetTables().s()) {
 					while (it.MoveNext()) {
 						EvdeFen.Sql.TableInfo ti = it.Current;
 						tablenames.Add(ti.GetTableName());
@@ -343,7 +343,7 @@ namespace dcp210L {
 			using (SQA<string> nameIt = tablenames.s()) {
 				while (nameIt.MoveNext()) {
 					string tname = nameIt.Current;
-					EvdeFen.Sql.ColumnInfo[] columns = X(tname);
+					EvdeFen.Sql.ColumnInfo[] columns = GetColumns(tname);
 					// Key column positions start at 1 and count only columns flagged as keys, in
 					// column order.
 					short ii = 1;
@@ -366,7 +366,7 @@ namespace dcp210L {
 		}
 
 
-		public EvdeFen.Sql.ColumnInfo[] X(string tableName) {
+		public EvdeFen.Sql.ColumnInfo[] GetColumns(string tableName) {
 			// The cache key is upper-cased, so names differing only in case share one entry; the
 			// result set opened here is not closed.
 			string hn = tableName.ToUpper();
@@ -382,7 +382,7 @@ namespace dcp210L {
 			return metadata;
 		}
 
-		public CX G() {
+		public CX GetRowCompareMode() {
 			return m_rowCompareMode;
 		}
 
@@ -422,13 +422,13 @@ namespace dcp210L {
 			}
 		}
 
-		public EvdeFen.Sql.IndexInfo[] b(string tableName) {
-			AccessFile eo = w(false);
+		public EvdeFen.Sql.IndexInfo[] GetIndexes(string tableName) {
+			AccessFile eo = GetFile(false);
 			RtR<EvdeFen.Sql.IndexInfo> iList =
 				new RtR<EvdeFen.Sql.IndexInfo>();
 
 			if (tZ.JS(tableName)) {
-				using (SQA<EvdeFen.Sql.TableInfo> it = d().s()) {
+				using (SQA<EvdeFen.Sql.TableInfo> it = GetTables().s()) {
 					while (it.MoveNext()) {
 						EvdeFen.Sql.TableInfo ti = it.Current;
 						AddIndexInfos(ti.GetTableName(), eo, iList);

@@ -44,12 +44,12 @@ namespace dcp210L {
 			Connect();
 			RtR<TableInfo> retval;
 			if (types == null) {
-				retval = database_.d();
-				retval.A((ICollection<TableInfo>) database_.Q());
+				retval = database_.GetTables();
+				retval.A((ICollection<TableInfo>) database_.GetViews());
 			} else if (tZ.D(types, "TABLE", true)) {
-				retval = database_.d();
+				retval = database_.GetTables();
 			} else if (tZ.D(types, "VIEW", true)) {
-				retval = database_.Q();
+				retval = database_.GetViews();
 			} else {
 				retval = new RtR<TableInfo>();
 			}
@@ -58,19 +58,19 @@ namespace dcp210L {
 
 		public ColumnInfo[] GetColumns(string catalog, string schema, string tableName) {
 			Connect();
-			return database_.X(tableName);
+			return database_.GetColumns(tableName);
 		}
 
 		public PrimaryKeyInfo[] GetPrimaryKeys(string catalog, string schema, string tableName) {
-			return database_.p(tableName);
+			return database_.GetPrimaryKeys(tableName);
 		}
 
 		public ForeignKeyInfo[] GetForeignKeys(string catalog, string schema, string tableName, int relatedToWithSchema) {
-			return database_.c(tableName, relatedToWithSchema == 1);
+			return database_.GetForeignKeys(tableName, relatedToWithSchema == 1);
 		}
 
 		public IndexInfo[] GetIndexes(string catalog, string schema, string tableName) {
-			return database_.b(tableName);
+			return database_.GetIndexes(tableName);
 		}
 
 		public SpInfo[] GetProcedures(string catalog, string schema, string procName) {
@@ -208,7 +208,7 @@ namespace dcp210L {
 				}
 			}
 
-			AccessFile db = database_.w(false);
+			AccessFile db = database_.GetFile(false);
 			IResultSet ret = StringUtilities.A(mainTable, TABLE_DEFINED_VIEWS) ? new DefinedViewsResultSet(db, selFields) : LL(db, mainTable, selFields);
 			// Absolute(-1) puts the cursor on the first row; Next must then be called before
 			// values are read.
@@ -218,7 +218,7 @@ namespace dcp210L {
 
 		private IResultSet INSERT(SqlInsertStatement stmt, string mainTable, RtR<string[]> selFields,
 			QueryParameterCollection p) {
-			AccessFile db = database_.w(true);
+			AccessFile db = database_.GetFile(true);
 			DatabaseTable table = db.YN(mainTable);
 			RtR<object[]> internalResult = new RtR<object[]>();
 			SqlQueryStatement select = stmt.GetSelect();
@@ -226,7 +226,7 @@ namespace dcp210L {
 			if (select == null) {
 				update(null, internalResult, table, selFields, GetValues(stmt, p));
 				table.kg(internalResult);
-				return new MdbMetadataResultSet(InfoUtilities.ConvertToMetaInfos(database_.X(mainTable)), internalResult);
+				return new MdbMetadataResultSet(InfoUtilities.ConvertToMetaInfos(database_.GetColumns(mainTable)), internalResult);
 			} else {
 
 				IResultSet rs = null;
@@ -259,13 +259,13 @@ namespace dcp210L {
 					}
 				}
 
-				return new MdbMetadataResultSet(InfoUtilities.ConvertToMetaInfos(database_.X(mainTable)), internalResult);
+				return new MdbMetadataResultSet(InfoUtilities.ConvertToMetaInfos(database_.GetColumns(mainTable)), internalResult);
 			}
 		}
 
 		private IResultSet UPDATE(SqlUpdateStatement stmt, string mainTable, RtR<string[]> selectOpts,
 			QueryParameterCollection p) {
-			AccessFile db = database_.w(true);
+			AccessFile db = database_.GetFile(true);
 			DatabaseTable table = db.YN(mainTable);
 
 			IResultSet rs = GetResultSet(stmt, mainTable, p);
@@ -281,7 +281,7 @@ namespace dcp210L {
 						table.km(oRow);
 					}
 
-					return new MdbMetadataResultSet(InfoUtilities.ConvertToMetaInfos(database_.X(mainTable)),
+					return new MdbMetadataResultSet(InfoUtilities.ConvertToMetaInfos(database_.GetColumns(mainTable)),
 						internalResult);
 				} else {
 
@@ -387,7 +387,7 @@ namespace dcp210L {
 						}
 					}
 
-					return new MdbMetadataResultSet(InfoUtilities.ConvertToMetaInfos(database_.X(mainTable)),
+					return new MdbMetadataResultSet(InfoUtilities.ConvertToMetaInfos(database_.GetColumns(mainTable)),
 						internalResult);
 				}
 			} finally {
@@ -396,7 +396,7 @@ namespace dcp210L {
 		}
 
 		private IResultSet DELETE(SqlDeleteStatement stmt, string mainTable, QueryParameterCollection p) {
-			AccessFile db = database_.w(true);
+			AccessFile db = database_.GetFile(true);
 			DatabaseTable table = db.YN(mainTable);
 
 			IResultSet rs = GetResultSet(stmt, mainTable, p);
@@ -413,7 +413,7 @@ namespace dcp210L {
 						oRow.Values.CopyTo(vals, 0);
 						internalResult.Add(vals);
 					}
-					return new MdbMetadataResultSet(InfoUtilities.ConvertToMetaInfos(database_.X(mainTable)),
+					return new MdbMetadataResultSet(InfoUtilities.ConvertToMetaInfos(database_.GetColumns(mainTable)),
 						internalResult);
 				} else {
 
@@ -495,7 +495,7 @@ namespace dcp210L {
 						}
 					}
 
-					return new MdbMetadataResultSet(InfoUtilities.ConvertToMetaInfos(database_.X(mainTable)),
+					return new MdbMetadataResultSet(InfoUtilities.ConvertToMetaInfos(database_.GetColumns(mainTable)),
 						internalResult);
 				}
 			} finally {
@@ -507,7 +507,7 @@ namespace dcp210L {
 
 		private IResultSet CREATE_TABLE(SqlCreateTableStatement stmt, string mainTable, RtR<string[]> selFields,
 			QueryParameterCollection p) {
-			AccessFile db = database_.w(true);
+			AccessFile db = database_.GetFile(true);
 			RtR<object[]> internalResult = new RtR<object[]>();
 			RtR<ColumnBuilder> columns = new RtR<ColumnBuilder>();
 
@@ -588,7 +588,7 @@ namespace dcp210L {
 
 		private IResultSet DROP(SqlDropStatement stmt, string mainTable, RtR<string[]> selFields,
 			QueryParameterCollection p) {
-			AccessFile db = database_.w(true);
+			AccessFile db = database_.GetFile(true);
 			RtR<object[]> internalResult = new RtR<object[]>();
 
 			// Dropping deletes the table's catalog row in MSysObjects, matched by name with Type
@@ -612,10 +612,10 @@ namespace dcp210L {
 			// Real tables are read directly; otherwise the name is looked up among saved queries,
 			// whose SQL text is kept in the remark.
 			if (table != null) {
-				return new TableResultSet(table, selFields, database_.G());
+				return new TableResultSet(table, selFields, database_.GetRowCompareMode());
 			}
 
-			RtR<TableInfo> tables = database_.Q();
+			RtR<TableInfo> tables = database_.GetViews();
 			foreach (TableInfo ti in tables) {
 				if (!StringUtilities.A(internalName, ti.GetTableName())) {
 					continue;
@@ -718,7 +718,7 @@ namespace dcp210L {
 		/// <exception cref="System.Exception"></exception>
 		public void Disconnect() {
 			if (database_ != null) {
-				database_.K();
+				database_.CloseFile();
 			}
 			database_ = null;
 		}
