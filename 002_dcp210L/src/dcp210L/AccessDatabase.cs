@@ -56,7 +56,7 @@ namespace dcp210L {
 
 		internal void CloseFile() {
 			if (_file != null) {
-				_file.mC();
+				_file.Close();
 			}
 			_file = null;
 		}
@@ -175,7 +175,7 @@ namespace dcp210L {
 						fr
 					);
 				if (m_logger != null) {
-					String ff = _file.ka().ToString();
+					String ff = _file.GetFormat().ToString();
 					La(2, "File format: " + ff);
 				}
 			}
@@ -206,7 +206,7 @@ namespace dcp210L {
 			AccessFile eo = GetFile(false);
 			RtR<EvdeFen.Sql.TableInfo> tables =
 				new RtR<EvdeFen.Sql.TableInfo>();
-			using (SQA<string[]> it = eo.mN().s()) {
+			using (SQA<string[]> it = eo.GetTableNames().s()) {
 				while (it.MoveNext()) {
 					string[] e = it.Current;
 					tables.Add(
@@ -258,8 +258,8 @@ namespace dcp210L {
 				fgroups = eo.kO();
 
 			} else {
-				DatabaseTable ta = eo.YN(tableName);
-				fgroups = eo.Yz(ta);
+				DatabaseTable ta = eo.GetTable(tableName);
+				fgroups = eo.GetTableRelationships(ta);
 				only_ref_table = true;
 			}
 			if (fgroups == null) {
@@ -388,7 +388,7 @@ namespace dcp210L {
 
 		private void AddIndexInfos(string tablename, AccessFile eo,
 		                           RtR<EvdeFen.Sql.IndexInfo> iList) {
-			DatabaseTable ta = eo.YN(tablename);
+			DatabaseTable ta = eo.GetTable(tablename);
 			// Unknown table names or tables without index groups add nothing instead of failing.
 			if (ta != null) {
 				RtR<AccessIndex> igroups = ta.aL();

@@ -23,17 +23,17 @@ namespace dcp210L {
 		}
 
 		/// <summary>Closes the file.</summary>
-		public void mC() {
+		public void Close() {
 			tables.Clear();
 		}
 
 		/// <summary>The file format.</summary>
-		public string ka() {
+		public string GetFormat() {
 			return "plain file store";
 		}
 
 		/// <summary>The table of that name (any case); null for a saved query's name; an error for any other name.</summary>
-		public DatabaseTable YN(string name) {
+		public DatabaseTable GetTable(string name) {
 			DatabaseTable table;
 			if (name == null) {
 				return null;
@@ -53,7 +53,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>A system table: MSysObjects, the catalogue of tables (Name, Type 1).</summary>
-		public DatabaseTable mH(string name) {
+		public DatabaseTable GetSystemTable(string name) {
 			if (!string.Equals(name, "MSysObjects", StringComparison.OrdinalIgnoreCase)) {
 				return null;
 			}
@@ -74,7 +74,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>The user tables: name and description of each.</summary>
-		public RtR<string[]> mN() {
+		public RtR<string[]> GetTableNames() {
 			RtR<string[]> names = new RtR<string[]>();
 			foreach (string table in store.TableNames()) {
 				names.Add(new string[] { table, null });
@@ -83,7 +83,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>The saved queries.</summary>
-		public RtR<SavedQueryDefinition> kv() {
+		public RtR<SavedQueryDefinition> GetSavedQueries() {
 			RtR<SavedQueryDefinition> queries = new RtR<SavedQueryDefinition>();
 			foreach (StoredQuery query in store.Queries()) {
 				queries.Add(new SavedQueryDefinition(query));
@@ -95,13 +95,13 @@ namespace dcp210L {
 		public RtR<TableRelationship> kO() {
 			RtR<TableRelationship> relationships = new RtR<TableRelationship>();
 			foreach (StoredRelationship r in store.Relationships()) {
-				relationships.Add(new TableRelationship(r, YN(r.FromTable), YN(r.ToTable)));
+				relationships.Add(new TableRelationship(r, GetTable(r.FromTable), GetTable(r.ToTable)));
 			}
 			return relationships;
 		}
 
 		/// <summary>The relationships a table takes part in.</summary>
-		public RtR<TableRelationship> Yz(DatabaseTable table) {
+		public RtR<TableRelationship> GetTableRelationships(DatabaseTable table) {
 			RtR<TableRelationship> relationships = new RtR<TableRelationship>();
 			if (table == null) {
 				return relationships;
@@ -128,7 +128,7 @@ namespace dcp210L {
 			}
 			store.Write(table);
 			tables.Remove(table.Name);
-			return YN(table.Name);
+			return GetTable(table.Name);
 		}
 
 		internal void Drop(string name) {

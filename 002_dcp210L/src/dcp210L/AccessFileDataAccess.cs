@@ -219,7 +219,7 @@ namespace dcp210L {
 		private IResultSet INSERT(SqlInsertStatement stmt, string mainTable, RtR<string[]> selFields,
 			QueryParameterCollection p) {
 			AccessFile db = database_.GetFile(true);
-			DatabaseTable table = db.YN(mainTable);
+			DatabaseTable table = db.GetTable(mainTable);
 			RtR<object[]> internalResult = new RtR<object[]>();
 			SqlQueryStatement select = stmt.GetSelect();
 			
@@ -266,7 +266,7 @@ namespace dcp210L {
 		private IResultSet UPDATE(SqlUpdateStatement stmt, string mainTable, RtR<string[]> selectOpts,
 			QueryParameterCollection p) {
 			AccessFile db = database_.GetFile(true);
-			DatabaseTable table = db.YN(mainTable);
+			DatabaseTable table = db.GetTable(mainTable);
 
 			IResultSet rs = GetResultSet(stmt, mainTable, p);
 
@@ -397,7 +397,7 @@ namespace dcp210L {
 
 		private IResultSet DELETE(SqlDeleteStatement stmt, string mainTable, QueryParameterCollection p) {
 			AccessFile db = database_.GetFile(true);
-			DatabaseTable table = db.YN(mainTable);
+			DatabaseTable table = db.GetTable(mainTable);
 
 			IResultSet rs = GetResultSet(stmt, mainTable, p);
 
@@ -593,7 +593,7 @@ namespace dcp210L {
 
 			// Dropping deletes the table's catalog row in MSysObjects, matched by name with Type
 			// 1; no row means the table is reported as not found.
-			DatabaseTable t = db.mH("MSysObjects");
+			DatabaseTable t = db.GetSystemTable("MSysObjects");
 			TableCursor cursor = t.aY();
 			System.Collections.Generic.Dictionary<string, object> values = new System.Collections.Generic.Dictionary<string, object>();
 			values["Name"] = mainTable;
@@ -607,7 +607,7 @@ namespace dcp210L {
 		}
 
 		private IResultSet LL(AccessFile db, string internalName, RtR<string[]> selFields) {
-			DatabaseTable table = db.YN(internalName);
+			DatabaseTable table = db.GetTable(internalName);
 
 			// Real tables are read directly; otherwise the name is looked up among saved queries,
 			// whose SQL text is kept in the remark.

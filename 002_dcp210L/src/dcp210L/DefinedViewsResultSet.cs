@@ -95,7 +95,7 @@ namespace dcp210L
 		private void LoadRows(AccessFile source)
 		{
 			this.rows = new SQM<SQM<object>>();
-			RtR<SavedQueryDefinition> views = source.kv();
+			RtR<SavedQueryDefinition> views = source.GetSavedQueries();
 			SQA<SavedQueryDefinition> enumerator = views.s();
 			try
 			{
