@@ -278,8 +278,8 @@ namespace dcp210L {
 
 					DatabaseTable from_ta = f_m.em();
 					DatabaseTable to_ta = f_m.ee();
-					string pk_table_name = to_ta.ez();
-					string fk_table_name = from_ta.ez();
+					string pk_table_name = to_ta.GetName();
+					string fk_table_name = from_ta.GetName();
 					// With a table name given, incoming keeps keys whose referenced table matches,
 					// and outgoing keeps keys whose referencing table matches.
 					if (only_ref_table) {
@@ -391,7 +391,7 @@ namespace dcp210L {
 			DatabaseTable ta = eo.GetTable(tablename);
 			// Unknown table names or tables without index groups add nothing instead of failing.
 			if (ta != null) {
-				RtR<AccessIndex> igroups = ta.aL();
+				RtR<AccessIndex> igroups = ta.GetIndexes();
 				if (igroups != null) {
 					using (SQA<AccessIndex> groupIt = igroups.s()) {
 						while (groupIt.MoveNext()) {

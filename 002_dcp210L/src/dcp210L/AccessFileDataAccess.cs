@@ -225,7 +225,7 @@ namespace dcp210L {
 			
 			if (select == null) {
 				update(null, internalResult, table, selFields, GetValues(stmt, p));
-				table.kg(internalResult);
+				table.AddRows(internalResult);
 				return new MdbMetadataResultSet(InfoUtilities.ConvertToMetaInfos(database_.GetColumns(mainTable)), internalResult);
 			} else {
 
@@ -242,7 +242,7 @@ namespace dcp210L {
 					
 					// The rows returned by kg replace the collected ones, so the result holds what
 					// the table gives back after the insert.
-					internalResult = table.kg(internalResult);
+					internalResult = table.AddRows(internalResult);
 					foreach (object[] values in internalResult) {
 						// Each row returned by kg is reported; a caught error is reported once
 						// with its message and the rows gathered so far are still returned.
@@ -278,7 +278,7 @@ namespace dcp210L {
 					while (rs.Next()) {
 						TableRow oRow = (TableRow) rs.GetValue(0);
 						update(oRow, internalResult, table, selectOpts, GetValues(stmt, p, oRow));
-						table.km(oRow);
+						table.UpdateRow(oRow);
 					}
 
 					return new MdbMetadataResultSet(InfoUtilities.ConvertToMetaInfos(database_.GetColumns(mainTable)),
@@ -367,7 +367,7 @@ namespace dcp210L {
 								String dataColumnName = dataMap.U(data).GetColumnName();
 								((IDictionary<string, object>) oRow)[dataColumnName] = values.U(dataColumnName);
 							}
-							table.km(oRow);
+							table.UpdateRow(oRow);
 							object[] intValues = new object[values.F()];
 							values.Values.CopyTo(intValues, 0);
 							internalResult.Add(intValues);
@@ -408,7 +408,7 @@ namespace dcp210L {
 				if (select == null) {
 					while (rs.Next()) {
 						TableRow oRow = (TableRow) rs.GetValue(0);
-						table.kk(oRow);
+						table.DeleteRow(oRow);
 						object[] vals = new object[oRow.Count];
 						oRow.Values.CopyTo(vals, 0);
 						internalResult.Add(vals);
@@ -478,7 +478,7 @@ namespace dcp210L {
 							if (!nonCheckedMap.ContainsKey(keyVals.h())) {
 								continue;
 							}
-							table.kk(oRow);
+							table.DeleteRow(oRow);
 							object[] vals = new object[oRow.Count];
 							oRow.Values.CopyTo(vals, 0);
 							internalResult.Add(vals);
@@ -594,14 +594,14 @@ namespace dcp210L {
 			// Dropping deletes the table's catalog row in MSysObjects, matched by name with Type
 			// 1; no row means the table is reported as not found.
 			DatabaseTable t = db.GetSystemTable("MSysObjects");
-			TableCursor cursor = t.aY();
+			TableCursor cursor = t.NewCursor();
 			System.Collections.Generic.Dictionary<string, object> values = new System.Collections.Generic.Dictionary<string, object>();
 			values["Name"] = mainTable;
 			values["Type"] = ((short) 1);
 			if (!cursor.Ya(values)) {
 				throw new Exception("Table not found: " + mainTable);
 			}
-			t.kk(cursor.mk());
+			t.DeleteRow(cursor.mk());
 			internalResult.Add(new object[] {"DROPPED TABLE", mainTable});
 			return new MdbMetadataResultSet(MakeActionList(), internalResult);
 		}
@@ -661,14 +661,14 @@ namespace dcp210L {
 
 		private void update(TableRow oRow, RtR<object[]> allrows, DatabaseTable table, RtR<string[]> selFields,
 			RtR<object> values) {
-			RtR<DatabaseColumn> internalFormat = table.aI();
+			RtR<DatabaseColumn> internalFormat = table.GetColumns();
 			object[] newRow = new object[internalFormat.Tf()];
 
 			int c = 0;
 
 			foreach (String[] sel in selFields) {
 				String fname = sel[0];
-				DatabaseColumn f = table.ku(fname);
+				DatabaseColumn f = table.GetColumn(fname);
 				// Columns that pass this type check are skipped, and the value counter is not
 				// advanced, so values line up only with the remaining fields.
 				if ((TableResultSet.G(f.Yr()) == 13) &&

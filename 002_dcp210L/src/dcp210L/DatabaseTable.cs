@@ -21,12 +21,12 @@ namespace dcp210L {
 		}
 
 		/// <summary>The name.</summary>
-		public string ez() {
+		public string GetName() {
 			return table.Name;
 		}
 
 		/// <summary>The indexes.</summary>
-		public RtR<AccessIndex> aL() {
+		public RtR<AccessIndex> GetIndexes() {
 			RtR<AccessIndex> indexes = new RtR<AccessIndex>();
 			foreach (StoredIndex index in table.Indexes) {
 				indexes.Add(new AccessIndex(index));
@@ -40,7 +40,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>The columns, in row order.</summary>
-		public RtR<DatabaseColumn> aI() {
+		public RtR<DatabaseColumn> GetColumns() {
 			RtR<DatabaseColumn> columns = new RtR<DatabaseColumn>();
 			for (int i = 0; i < table.Columns.Count; i++) {
 				columns.Add(new DatabaseColumn(table.Columns[i], i));
@@ -59,7 +59,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>The column of that name; an error when none.</summary>
-		public DatabaseColumn ku(string name) {
+		public DatabaseColumn GetColumn(string name) {
 			DatabaseColumn column = LO(name, false);
 			if (column == null) {
 				throw new ArgumentException("Unknown column: " + name);
@@ -68,7 +68,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>The number of rows.</summary>
-		public int aj() {
+		public int GetRowCount() {
 			return table.Rows.Count;
 		}
 
@@ -88,7 +88,7 @@ namespace dcp210L {
 		/// Adds rows (one value per column, in column order). Auto numbers left null get the next
 		/// number; values are stored in their column's type. Returns the rows as stored.
 		/// </summary>
-		public RtR<object[]> kg(RtR<object[]> rows) {
+		public RtR<object[]> AddRows(RtR<object[]> rows) {
 			Writable();
 			RtR<object[]> added = new RtR<object[]>();
 			foreach (object[] values in rows) {
@@ -106,7 +106,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>Writes a changed row back.</summary>
-		public void km(TableRow row) {
+		public void UpdateRow(TableRow row) {
 			Writable();
 			for (int i = 0; i < table.Columns.Count; i++) {
 				object value;
@@ -118,7 +118,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>Deletes a row (in MSysObjects: drops the table it names).</summary>
-		public void kk(TableRow row) {
+		public void DeleteRow(TableRow row) {
 			Writable();
 			table.Rows.Remove(row.stored);
 			if (catalog) {
@@ -129,7 +129,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>A cursor over the rows.</summary>
-		public TableCursor aY() {
+		public TableCursor NewCursor() {
 			return new TableCursor(this);
 		}
 

@@ -30,7 +30,7 @@ namespace dcp210L {
 			position++;
 			current = table.Row(position);
 			if (current == null) {
-				position = table.aj();
+				position = table.GetRowCount();
 			}
 			return current;
 		}

@@ -44,7 +44,7 @@ namespace dcp210L {
 		private static RtR<DatabaseColumn> Columns(DatabaseTable table, System.Collections.Generic.List<string> names) {
 			RtR<DatabaseColumn> columns = new RtR<DatabaseColumn>();
 			foreach (string name in names) {
-				columns.Add(table.ku(name));
+				columns.Add(table.GetColumn(name));
 			}
 			return columns;
 		}

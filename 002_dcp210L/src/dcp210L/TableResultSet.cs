@@ -31,7 +31,7 @@ namespace dcp210L
 					bool isStar = name.Equals("*");
 					if (isStar)
 					{
-						SQA<DatabaseColumn> columnEnumerator = source.aI().s();
+						SQA<DatabaseColumn> columnEnumerator = source.GetColumns().s();
 						try
 						{
 							while (columnEnumerator.MoveNext())
@@ -77,7 +77,7 @@ namespace dcp210L
 									"Column '",
 									name,
 									"' does not exist in the table '",
-									source.ez(),
+									source.GetName(),
 									"'"
 								}));
 							}
@@ -292,7 +292,7 @@ namespace dcp210L
 				{
 					// The key comes from the first index whose kP() is true. If no index has it,
 					// the last index seen with kz() true is used instead.
-					RtR<AccessIndex> indexes = this.table.aL();
+					RtR<AccessIndex> indexes = this.table.GetIndexes();
 					AccessIndex primaryIndex = null;
 					AccessIndex fallbackIndex = null;
 					SQA<AccessIndex> indexEnumerator = indexes.s();
@@ -353,10 +353,10 @@ namespace dcp210L
 						string name = names[i];
 						// The row pseudo-column gets a null column, which sends it to the -99
 						// branch below.
-						DatabaseColumn column = StringUtilities.A(name, "_!row!_") ? null : this.table.ku(name);
+						DatabaseColumn column = StringUtilities.A(name, "_!row!_") ? null : this.table.GetColumn(name);
 						string catalogName = "EvdeFen";
 						string schemaName = "Access";
-						string tableName = this.table.ez();
+						string tableName = this.table.GetName();
 						string tableAlias = tableName;
 						string columnAlias = name;
 						bool ownedByDB = true;
@@ -460,7 +460,7 @@ namespace dcp210L
 			// Type 1 is read through kO(). A column of type AccessDataType.I always reads as null here.
 			if (dataType == 1)
 			{
-				DatabaseColumn column = this.table.ku(columnName);
+				DatabaseColumn column = this.table.GetColumn(columnName);
 				if (column.Yr().Equals(AccessDataType.I))
 				{
 					return null;
@@ -574,7 +574,7 @@ namespace dcp210L
 			}
 			else
 			{
-				result = this.table.aj();
+				result = this.table.GetRowCount();
 			}
 			return result;
 		}
