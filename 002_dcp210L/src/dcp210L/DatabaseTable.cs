@@ -35,7 +35,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>A cursor over the rows; X() on it gives a new cursor before the first row.</summary>
-		public TableCursor am() {
+		public TableCursor GetCursor() {
 			return new TableCursor(this);
 		}
 
@@ -49,7 +49,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>The column of that name, matched in any case unless exact is set; null when none.</summary>
-		public DatabaseColumn LO(string name, bool exact) {
+		public DatabaseColumn FindColumn(string name, bool exact) {
 			for (int i = 0; i < table.Columns.Count; i++) {
 				if (string.Equals(table.Columns[i].Name, name, exact ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase)) {
 					return new DatabaseColumn(table.Columns[i], i);
@@ -60,7 +60,7 @@ namespace dcp210L {
 
 		/// <summary>The column of that name; an error when none.</summary>
 		public DatabaseColumn GetColumn(string name) {
-			DatabaseColumn column = LO(name, false);
+			DatabaseColumn column = FindColumn(name, false);
 			if (column == null) {
 				throw new ArgumentException("Unknown column: " + name);
 			}

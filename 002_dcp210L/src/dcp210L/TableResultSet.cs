@@ -15,7 +15,7 @@ namespace dcp210L
 			// Columns are resolved before the reader is taken, so an unknown column name throws
 			// before any reading starts.
 			this.ResolveColumns(table, columns);
-			this.reader = table.am().X();
+			this.reader = table.GetCursor().X();
 		}
 
 		private void ResolveColumns(DatabaseTable source, RtR<string[]> columns)
@@ -68,7 +68,7 @@ namespace dcp210L
 						{
 							// The names stored are those returned by Yu(), not the requested
 							// spelling, because later lookups use these stored names.
-							DatabaseColumn column = source.LO(name, false);
+							DatabaseColumn column = source.FindColumn(name, false);
 							bool missing = column == null;
 							if (missing)
 							{
