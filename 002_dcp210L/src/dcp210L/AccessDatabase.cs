@@ -306,8 +306,8 @@ namespace dcp210L {
 						while (colIt.MoveNext()) {
 							DatabaseColumn f_c = colIt.Current;
 							DatabaseColumn t_c = to_cols.IO(i);
-							string pk_col_name = t_c.Yu();
-							string fk_col_name = f_c.Yu();
+							string pk_col_name = t_c.GetName();
+							string fk_col_name = f_c.GetName();
 							fArray.Add(
 								new EvdeFen.Sql.ForeignKeyInfo(
 									(short) (i + 1), "EvdeFen", "Access",

@@ -671,13 +671,13 @@ namespace dcp210L {
 				DatabaseColumn f = table.GetColumn(fname);
 				// Columns that pass this type check are skipped, and the value counter is not
 				// advanced, so values line up only with the remaining fields.
-				if ((TableResultSet.G(f.Yr()) == 13) &&
-				    (f.Yr().Equals(AccessDataType.I))
+				if ((TableResultSet.G(f.GetDataType()) == 13) &&
+				    (f.GetDataType().Equals(AccessDataType.I))
 				) {
 					continue;
 				}
-				fname = f.Yu();
-				int idx = f.YL();
+				fname = f.GetName();
+				int idx = f.GetColumnIndex();
 				// Values are taken by position c, so the order of selFields must match the order
 				// of the statement columns or source columns.
 				object val = values.IO(c);

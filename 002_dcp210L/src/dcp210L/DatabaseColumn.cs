@@ -16,45 +16,45 @@ namespace dcp210L {
 		}
 
 		/// <summary>The name.</summary>
-		public string Yu() {
+		public string GetName() {
 			return column.Name;
 		}
 
 		/// <summary>The type.</summary>
-		public AccessDataType Yr() {
+		public AccessDataType GetDataType() {
 			return AccessDataType.Named(column.Type);
 		}
 
 		/// <summary>Whether the value is a long value (memo or OLE), kept apart from the row.</summary>
-		public bool YI() {
-			return Yr() == AccessDataType.cim || Yr() == AccessDataType.a;
+		public bool IsLongValue() {
+			return GetDataType() == AccessDataType.cim || GetDataType() == AccessDataType.a;
 		}
 
 		/// <summary>The length in bytes.</summary>
-		public int Yk() {
+		public int GetLength() {
 			return column.Size;
 		}
 
-		public int Yg() {
+		public int GetPrecision() {
 			return column.Precision;
 		}
 
-		public int YY() {
+		public int GetScale() {
 			return column.Scale;
 		}
 
 		/// <summary>Whether the database generates the value (auto number).</summary>
-		public bool YT() {
+		public bool IsAutoNumber() {
 			return column.AutoIncrement;
 		}
 
 		/// <summary>Whether the value is computed, so cannot be written.</summary>
-		public bool YW() {
+		public bool IsCalculated() {
 			return false;
 		}
 
 		/// <summary>The position in the row.</summary>
-		public int YL() {
+		public int GetColumnIndex() {
 			return index;
 		}
 	}

@@ -40,10 +40,10 @@ namespace dcp210L
 								// Columns whose type is AccessDataType.I are left out of the expansion. G
 								// maps that type to 13, so the first test always holds when the
 								// second does.
-								bool skip = TableResultSet.G(column.Yr()) == 13 && column.Yr().Equals(AccessDataType.I);
+								bool skip = TableResultSet.G(column.GetDataType()) == 13 && column.GetDataType().Equals(AccessDataType.I);
 								if (!skip)
 								{
-									names.Add(column.Yu());
+									names.Add(column.GetName());
 								}
 							}
 						}
@@ -83,10 +83,10 @@ namespace dcp210L
 							}
 							// An explicitly named column of type AccessDataType.I is skipped without an
 							// error, so it leaves no slot in the result.
-							bool skip = TableResultSet.G(column.Yr()) == 13 && column.Yr().Equals(AccessDataType.I);
+							bool skip = TableResultSet.G(column.GetDataType()) == 13 && column.GetDataType().Equals(AccessDataType.I);
 							if (!skip)
 							{
-								names.Add(column.Yu());
+								names.Add(column.GetName());
 							}
 						}
 					}
@@ -374,18 +374,18 @@ namespace dcp210L
 						bool autoIncrement;
 						if (column != null)
 						{
-							dataType = TableResultSet.G(column.Yr());
+							dataType = TableResultSet.G(column.GetDataType());
 							bool isText = dataType == 16 || dataType == 13;
 							if (isText)
 							{
 								// When YI() is true the size is ND() divided by Ns(), with Ns() of
 								// 0 treated as 1; for example 510 / 2 = 255. Otherwise Yk() is
 								// used.
-								columnSize = (column.YI() ? (column.Yr().ND() / ((column.Yr().Ns() == 0) ? 1 : column.Yr().Ns())) : column.Yk());
+								columnSize = (column.IsLongValue() ? (column.GetDataType().ND() / ((column.GetDataType().Ns() == 0) ? 1 : column.GetDataType().Ns())) : column.GetLength());
 							}
 							else if (dataType == 1)
 							{
-								columnSize = column.Yk();
+								columnSize = column.GetLength();
 							}
 							else
 							{
@@ -397,13 +397,13 @@ namespace dcp210L
 							{
 								dataType = 1;
 							}
-							precision = (column.Yr().F() ? column.Yg() : Hi.Br(dataType, columnSize));
-							scale = (column.Yr().F() ? column.YY() : Hi.c(dataType));
+							precision = (column.GetDataType().F() ? column.GetPrecision() : Hi.Br(dataType, columnSize));
+							scale = (column.GetDataType().F() ? column.GetScale() : Hi.c(dataType));
 							// A generated column of type 1 is not flagged as generated or
 							// auto-increment.
-							bool generated = column.YT() && dataType != 1;
+							bool generated = column.IsAutoNumber() && dataType != 1;
 							dbGenerated = generated;
-							readOnly = column.YW();
+							readOnly = column.IsCalculated();
 							autoIncrement = generated;
 							key = keyColumns.ContainsKey(name.ToLower());
 						}
@@ -461,7 +461,7 @@ namespace dcp210L
 			if (dataType == 1)
 			{
 				DatabaseColumn column = this.table.GetColumn(columnName);
-				if (column.Yr().Equals(AccessDataType.I))
+				if (column.GetDataType().Equals(AccessDataType.I))
 				{
 					return null;
 				}
