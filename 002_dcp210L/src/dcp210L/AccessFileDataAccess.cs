@@ -598,10 +598,10 @@ namespace dcp210L {
 			System.Collections.Generic.Dictionary<string, object> values = new System.Collections.Generic.Dictionary<string, object>();
 			values["Name"] = mainTable;
 			values["Type"] = ((short) 1);
-			if (!cursor.Ya(values)) {
+			if (!cursor.FindRow(values)) {
 				throw new Exception("Table not found: " + mainTable);
 			}
-			t.DeleteRow(cursor.mk());
+			t.DeleteRow(cursor.GetCurrentRow());
 			internalResult.Add(new object[] {"DROPPED TABLE", mainTable});
 			return new MdbMetadataResultSet(MakeActionList(), internalResult);
 		}

@@ -26,7 +26,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>Reads the next row; null after the last.</summary>
-		public TableRow mf() {
+		public TableRow NextRow() {
 			position++;
 			current = table.Row(position);
 			if (current == null) {
@@ -36,20 +36,20 @@ namespace dcp210L {
 		}
 
 		/// <summary>Saves the position.</summary>
-		public CursorPosition mO() {
+		public CursorPosition SavePosition() {
 			return new CursorPosition(position);
 		}
 
 		/// <summary>Goes back before the first row.</summary>
-		public void mv() {
+		public void BeforeFirst() {
 			position = -1;
 			current = null;
 		}
 
 		/// <summary>Finds the first row whose columns hold the values given; false when none does.</summary>
-		public bool Ya(Dictionary<string, object> values) {
-			mv();
-			for (TableRow row = mf(); row != null; row = mf()) {
+		public bool FindRow(Dictionary<string, object> values) {
+			BeforeFirst();
+			for (TableRow row = NextRow(); row != null; row = NextRow()) {
 				bool matches = true;
 				foreach (KeyValuePair<string, object> pair in values) {
 					object value = row.kO(pair.Key);
@@ -65,7 +65,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>The row last read or found.</summary>
-		public TableRow mk() {
+		public TableRow GetCurrentRow() {
 			return current;
 		}
 	}

@@ -135,8 +135,8 @@ namespace dcp210L
 				this.reader.Yf(this.bookmark);
 				// A null row means the end of the data. Next returns false from then on, but the
 				// bookmark is still updated.
-				this.currentRow = this.reader.mf();
-				this.bookmark = this.reader.mO();
+				this.currentRow = this.reader.NextRow();
+				this.bookmark = this.reader.SavePosition();
 				result = (this.currentRow != null);
 			}
 			return result;
@@ -150,8 +150,8 @@ namespace dcp210L
 			// method returns false for every value.
 			if (reset)
 			{
-				this.reader.mv();
-				this.bookmark = this.reader.mO();
+				this.reader.BeforeFirst();
+				this.bookmark = this.reader.SavePosition();
 			}
 			result = false;
 			return result;
