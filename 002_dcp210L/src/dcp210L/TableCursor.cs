@@ -21,7 +21,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>Goes back to a saved position.</summary>
-		public void Yf(CursorPosition bookmark) {
+		public void RestorePosition(CursorPosition bookmark) {
 			position = bookmark == null ? -1 : bookmark.position;
 		}
 

@@ -132,7 +132,7 @@ namespace dcp210L
 			{
 				// The reader is moved back to the saved bookmark before each read, so positioning
 				// made elsewhere on it does not affect this cursor.
-				this.reader.Yf(this.bookmark);
+				this.reader.RestorePosition(this.bookmark);
 				// A null row means the end of the data. Next returns false from then on, but the
 				// bookmark is still updated.
 				this.currentRow = this.reader.NextRow();
