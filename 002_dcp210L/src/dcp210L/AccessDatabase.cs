@@ -169,7 +169,7 @@ namespace dcp210L {
 
 			if (_file == null) {
 				_file =
-					DatabaseFileOpener.K(
+					DatabaseFileOpener.Open(
 						this,
 						new DatabaseFilePath(GetDataSource()),
 						fr

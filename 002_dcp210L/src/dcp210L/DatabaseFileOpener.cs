@@ -10,7 +10,7 @@ namespace dcp210L {
 	/// </summary>
 	internal static class DatabaseFileOpener {
 		/// <summary>The database at the file's path, or null when there is none.</summary>
-		public static AccessFile K(AccessDatabase owner, DatabaseFilePath file, bool recovery) {
+		public static AccessFile Open(AccessDatabase owner, DatabaseFilePath file, bool recovery) {
 			string path = file.ToString();
 			AccessFileStore store = AccessFileStore.Open(path);
 			if (store == null) {
