@@ -396,10 +396,10 @@ namespace dcp210L {
 					using (SQA<AccessIndex> groupIt = igroups.s()) {
 						while (groupIt.MoveNext()) {
 							AccessIndex hgroup = groupIt.Current;
-							string name = hgroup.kC();
-							RtR<IndexColumn> cols = hgroup.kD();
-							bool unique = hgroup.kP();
-							bool primary = hgroup.kz();
+							string name = hgroup.GetName();
+							RtR<IndexColumn> cols = hgroup.GetColumns();
+							bool unique = hgroup.IsPrimaryKey();
+							bool primary = hgroup.IsUnique();
 							// Index column positions start at 0, unlike primary key positions,
 							// which start at 1.
 							short ii = 0;

@@ -13,11 +13,11 @@ namespace dcp210L {
 			this.index = index;
 		}
 
-		public string kC() {
+		public string GetName() {
 			return index.Name;
 		}
 
-		public RtR<IndexColumn> kD() {
+		public RtR<IndexColumn> GetColumns() {
 			RtR<IndexColumn> columns = new RtR<IndexColumn>();
 			foreach (string name in index.Columns) {
 				columns.Add(new IndexColumn(name));
@@ -26,12 +26,12 @@ namespace dcp210L {
 		}
 
 		/// <summary>Whether this is the primary key.</summary>
-		public bool kP() {
+		public bool IsPrimaryKey() {
 			return index.Primary;
 		}
 
 		/// <summary>Whether the index is unique.</summary>
-		public bool kz() {
+		public bool IsUnique() {
 			return index.Unique || index.Primary;
 		}
 	}

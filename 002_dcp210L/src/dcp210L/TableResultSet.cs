@@ -301,12 +301,12 @@ namespace dcp210L
 						while (indexEnumerator.MoveNext())
 						{
 							AccessIndex current = indexEnumerator.get_Current();
-							if (current.kP())
+							if (current.IsPrimaryKey())
 							{
 								primaryIndex = current;
 								break;
 							}
-							if (current.kz())
+							if (current.IsUnique())
 							{
 								fallbackIndex = current;
 							}
@@ -326,7 +326,7 @@ namespace dcp210L
 					Rki<string, IndexColumn> keyColumns = new Rki<string, IndexColumn>();
 					if (primaryIndex != null)
 					{
-						SQA<IndexColumn> keyEnumerator = primaryIndex.kD().s();
+						SQA<IndexColumn> keyEnumerator = primaryIndex.GetColumns().s();
 						try
 						{
 							while (keyEnumerator.MoveNext())
