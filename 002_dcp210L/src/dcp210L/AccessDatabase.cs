@@ -406,7 +406,7 @@ namespace dcp210L {
 							using (SQA<IndexColumn> colIt = cols.s()) {
 								while (colIt.MoveNext()) {
 									IndexColumn hc = colIt.Current;
-									string colname = hc.eq();
+									string colname = hc.GetName();
 									iList.Add(
 										new EvdeFen.Sql.IndexInfo(
 											"EvdeFen", "Access", tablename, name,

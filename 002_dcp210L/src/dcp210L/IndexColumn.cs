@@ -12,7 +12,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>The column name.</summary>
-		public string eq() {
+		public string GetName() {
 			return name;
 		}
 	}

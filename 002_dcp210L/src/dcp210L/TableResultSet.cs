@@ -334,7 +334,7 @@ namespace dcp210L
 								IndexColumn current = keyEnumerator.get_Current();
 								// Key column names are stored lowercased, so the key test further
 								// down ignores letter case.
-								keyColumns.d(current.eq().ToLower(), current);
+								keyColumns.d(current.GetName().ToLower(), current);
 							}
 						}
 						finally
