@@ -272,12 +272,12 @@ namespace dcp210L {
 				while (groupIt.MoveNext()) {
 					TableRelationship f_m = groupIt.Current;
 					// Groups for which eD or ex report true produce no foreign key rows.
-					if (f_m.eD() || f_m.ex()) {
+					if (f_m.IsFromTableMissing() || f_m.IsToTableMissing()) {
 						continue;
 					}
 
-					DatabaseTable from_ta = f_m.em();
-					DatabaseTable to_ta = f_m.ee();
+					DatabaseTable from_ta = f_m.GetFromTable();
+					DatabaseTable to_ta = f_m.GetToTable();
 					string pk_table_name = to_ta.GetName();
 					string fk_table_name = from_ta.GetName();
 					// With a table name given, incoming keeps keys whose referenced table matches,
@@ -290,8 +290,8 @@ namespace dcp210L {
 							continue;
 						}
 					}
-					RtR<DatabaseColumn> from_cols = f_m.ek();
-					RtR<DatabaseColumn> to_cols = f_m.ea();
+					RtR<DatabaseColumn> from_cols = f_m.GetFromColumns();
+					RtR<DatabaseColumn> to_cols = f_m.GetToColumns();
 
 					// Key names are synthesized from table names, for example tables Orders and
 					// Items give Orders_PK and Orders_Items_FK.

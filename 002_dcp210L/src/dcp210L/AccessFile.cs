@@ -107,7 +107,7 @@ namespace dcp210L {
 				return relationships;
 			}
 			foreach (TableRelationship r in kO()) {
-				if (r.em() == table || r.ee() == table) {
+				if (r.GetFromTable() == table || r.GetToTable() == table) {
 					relationships.Add(r);
 				}
 			}

@@ -17,27 +17,27 @@ namespace dcp210L {
 		}
 
 		/// <summary>Whether one side of the relationship is missing (a deleted table).</summary>
-		public bool eD() {
+		public bool IsFromTableMissing() {
 			return from == null;
 		}
 
-		public bool ex() {
+		public bool IsToTableMissing() {
 			return to == null;
 		}
 
-		public DatabaseTable em() {
+		public DatabaseTable GetFromTable() {
 			return from;
 		}
 
-		public DatabaseTable ee() {
+		public DatabaseTable GetToTable() {
 			return to;
 		}
 
-		public RtR<DatabaseColumn> ek() {
+		public RtR<DatabaseColumn> GetFromColumns() {
 			return Columns(from, relationship.FromColumns);
 		}
 
-		public RtR<DatabaseColumn> ea() {
+		public RtR<DatabaseColumn> GetToColumns() {
 			return Columns(to, relationship.ToColumns);
 		}
 
