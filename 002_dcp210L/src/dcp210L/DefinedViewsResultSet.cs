@@ -103,13 +103,13 @@ namespace dcp210L
 				{
 					SavedQueryDefinition current = enumerator.get_Current();
 					// Only entries whose zr() equals SavedQueryTypes.o and whose zj() is false become rows.
-					bool include = current.zr().Equals(SavedQueryTypes.o) && !current.zj();
+					bool include = current.GetQueryType().Equals(SavedQueryTypes.o) && !current.IsHidden();
 					if (include)
 					{
 						SQM<object> row = new SQM<object>();
-						row.Add(current.zf());
-						row.Add(current.zL());
-						row.Add(current.zk());
+						row.Add(current.GetId());
+						row.Add(current.GetName());
+						row.Add(current.GetSql());
 						this.rows.Add(row);
 					}
 				}

@@ -12,23 +12,23 @@ namespace dcp210L {
 			this.query = query;
 		}
 
-		public string zr() {
+		public string GetQueryType() {
 			return SavedQueryTypes.o;
 		}
 
-		public bool zj() {
+		public bool IsHidden() {
 			return false;
 		}
 
-		public int zf() {
+		public int GetId() {
 			return query.Id;
 		}
 
-		public string zL() {
+		public string GetName() {
 			return query.Name;
 		}
 
-		public string zk() {
+		public string GetSql() {
 			return query.Sql;
 		}
 	}
