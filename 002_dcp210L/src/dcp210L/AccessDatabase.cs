@@ -255,7 +255,7 @@ namespace dcp210L {
 			RtR<TableRelationship> fgroups;
 			// An empty or null table name lists foreign keys for all tables.
 			if (tZ.JS(tableName)) {
-				fgroups = eo.kO();
+				fgroups = eo.GetRelationships();
 
 			} else {
 				DatabaseTable ta = eo.GetTable(tableName);

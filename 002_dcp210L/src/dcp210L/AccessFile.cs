@@ -92,7 +92,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>All relationships.</summary>
-		public RtR<TableRelationship> kO() {
+		public RtR<TableRelationship> GetRelationships() {
 			RtR<TableRelationship> relationships = new RtR<TableRelationship>();
 			foreach (StoredRelationship r in store.Relationships()) {
 				relationships.Add(new TableRelationship(r, GetTable(r.FromTable), GetTable(r.ToTable)));
@@ -106,7 +106,7 @@ namespace dcp210L {
 			if (table == null) {
 				return relationships;
 			}
-			foreach (TableRelationship r in kO()) {
+			foreach (TableRelationship r in GetRelationships()) {
 				if (r.GetFromTable() == table || r.GetToTable() == table) {
 					relationships.Add(r);
 				}
