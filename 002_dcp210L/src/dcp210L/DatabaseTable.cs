@@ -122,7 +122,7 @@ namespace dcp210L {
 			Writable();
 			table.Rows.Remove(row.stored);
 			if (catalog) {
-				database.Drop((string)row.kO("Name"));
+				database.Drop((string)row.GetValue("Name"));
 			} else {
 				database.Save(table);
 			}

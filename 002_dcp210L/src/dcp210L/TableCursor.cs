@@ -52,7 +52,7 @@ namespace dcp210L {
 			for (TableRow row = NextRow(); row != null; row = NextRow()) {
 				bool matches = true;
 				foreach (KeyValuePair<string, object> pair in values) {
-					object value = row.kO(pair.Key);
+					object value = row.GetValue(pair.Key);
 					matches &= value is string && pair.Value is string
 						? string.Equals((string)value, (string)pair.Value, StringComparison.OrdinalIgnoreCase)
 						: Equals(value, pair.Value);

@@ -457,7 +457,7 @@ namespace dcp210L
 			{
 				return null;
 			}
-			// Type 1 is read through kO(). A column of type AccessDataType.I always reads as null here.
+			// Type 1 is read through GetValue(). A column of type AccessDataType.I always reads as null here.
 			if (dataType == 1)
 			{
 				DatabaseColumn column = this.table.GetColumn(columnName);
@@ -465,7 +465,7 @@ namespace dcp210L
 				{
 					return null;
 				}
-				return this.currentRow.kO(columnName);
+				return this.currentRow.GetValue(columnName);
 			}
 			object value = this.currentRow[columnName];
 			if (value == null)

@@ -14,7 +14,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>The raw value of a column (binary and OLE data as bytes).</summary>
-		public object kO(string name) {
+		public object GetValue(string name) {
 			object value;
 			return TryGetValue(name, out value) ? value : null;
 		}
