@@ -209,7 +209,7 @@ namespace dcp210L {
 			}
 
 			AccessFile db = database_.GetFile(false);
-			IResultSet ret = StringUtilities.A(mainTable, TABLE_DEFINED_VIEWS) ? new DefinedViewsResultSet(db, selFields) : LL(db, mainTable, selFields);
+			IResultSet ret = StringUtilities.A(mainTable, TABLE_DEFINED_VIEWS) ? new DefinedViewsResultSet(db, selFields) : OpenTableOrView(db, mainTable, selFields);
 			// Absolute(-1) puts the cursor on the first row; Next must then be called before
 			// values are read.
 			ret.Absolute(-1);
@@ -606,7 +606,7 @@ namespace dcp210L {
 			return new MdbMetadataResultSet(MakeActionList(), internalResult);
 		}
 
-		private IResultSet LL(AccessFile db, string internalName, RtR<string[]> selFields) {
+		private IResultSet OpenTableOrView(AccessFile db, string internalName, RtR<string[]> selFields) {
 			DatabaseTable table = db.GetTable(internalName);
 
 			// Real tables are read directly; otherwise the name is looked up among saved queries,
