@@ -152,7 +152,7 @@ namespace dcp210L {
 			m_logger = m_conn.GetLogger();
 		}
 
-		public void La(int verbosity, string message) {
+		public void Log(int verbosity, string message) {
 			if (m_logger != null) {
 				string messageString = "Connection [{0}]: {1}";
 				messageString = String.Format(messageString, GetProperty("_userconnection"), message);
@@ -176,7 +176,7 @@ namespace dcp210L {
 					);
 				if (m_logger != null) {
 					String ff = _file.GetFormat().ToString();
-					La(2, "File format: " + ff);
+					Log(2, "File format: " + ff);
 				}
 			}
 			// DatabaseFileOpener.K may return null, which is reported as a missing database file naming the data
