@@ -671,7 +671,7 @@ namespace dcp210L {
 				DatabaseColumn f = table.GetColumn(fname);
 				// Columns that pass this type check are skipped, and the value counter is not
 				// advanced, so values line up only with the remaining fields.
-				if ((TableResultSet.G(f.GetDataType()) == 13) &&
+				if ((TableResultSet.GetTypeCode(f.GetDataType()) == 13) &&
 				    (f.GetDataType().Equals(AccessDataType.I))
 				) {
 					continue;

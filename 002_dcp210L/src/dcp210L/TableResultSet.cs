@@ -40,7 +40,7 @@ namespace dcp210L
 								// Columns whose type is AccessDataType.I are left out of the expansion. G
 								// maps that type to 13, so the first test always holds when the
 								// second does.
-								bool skip = TableResultSet.G(column.GetDataType()) == 13 && column.GetDataType().Equals(AccessDataType.I);
+								bool skip = TableResultSet.GetTypeCode(column.GetDataType()) == 13 && column.GetDataType().Equals(AccessDataType.I);
 								if (!skip)
 								{
 									names.Add(column.GetName());
@@ -83,7 +83,7 @@ namespace dcp210L
 							}
 							// An explicitly named column of type AccessDataType.I is skipped without an
 							// error, so it leaves no slot in the result.
-							bool skip = TableResultSet.G(column.GetDataType()) == 13 && column.GetDataType().Equals(AccessDataType.I);
+							bool skip = TableResultSet.GetTypeCode(column.GetDataType()) == 13 && column.GetDataType().Equals(AccessDataType.I);
 							if (!skip)
 							{
 								names.Add(column.GetName());
@@ -170,7 +170,7 @@ namespace dcp210L
 		/// Maps a column type to the integer type code used in the metadata. AccessDataType.W and AccessDataType.P both
 		/// map to 7, and unmatched types map to -99.
 		/// </summary>
-		internal static int G(AccessDataType columnType)
+		internal static int GetTypeCode(AccessDataType columnType)
 		{
 			bool matches = columnType.Equals(AccessDataType.cil);
 			int result;
@@ -374,7 +374,7 @@ namespace dcp210L
 						bool autoIncrement;
 						if (column != null)
 						{
-							dataType = TableResultSet.G(column.GetDataType());
+							dataType = TableResultSet.GetTypeCode(column.GetDataType());
 							bool isText = dataType == 16 || dataType == 13;
 							if (isText)
 							{
