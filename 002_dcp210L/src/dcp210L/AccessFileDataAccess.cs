@@ -95,11 +95,11 @@ namespace dcp210L {
 			SQLQuery query = @params.GetQuery();
 			StatementInspector parser = new StatementInspector(query);
             
-			parser.F();
+			parser.CheckSupported();
 
 			RtR<string[]> selFields = new RtR<string[]>();
 			RtR<SqlExpression> selOpts = new RtR<SqlExpression>();
-			string mainTable = parser.y(selFields, selOpts);
+			string mainTable = parser.GetColumnsAndTable(selFields, selOpts);
 
 			SqlStatement existentStmt = query.GetQuery().GetStatement();
 			if (existentStmt is SqlSelectStatement) {

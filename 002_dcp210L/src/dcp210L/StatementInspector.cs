@@ -40,7 +40,7 @@ namespace dcp210L
 		/// Throws if the statement is null, is not one of the six handled kinds, joins tables, or
 		/// is a SELECT with a non-empty ORDER BY.
 		/// </summary>
-		public void F()
+		public void CheckSupported()
 		{
 			SqlStatement query = this.sqlQuery.GetQuery().GetStatement();
 			bool unsupported = query == null || (!(query is SqlSelectStatement) && !(query is SqlInsertStatement) && !(query is SqlUpdateStatement) && !(query is SqlDeleteStatement) && !(query is SqlCreateTableStatement) && !(query is SqlDropStatement));
@@ -64,7 +64,7 @@ namespace dcp210L
 		/// Fills columnNames with (name, alias) pairs in statement order and returns the
 		/// statement's single table name.
 		/// </summary>
-		public string y(RtR<string[]> columnNames, RtR<SqlExpression> expressions)
+		public string GetColumnsAndTable(RtR<string[]> columnNames, RtR<SqlExpression> expressions)
 		{
 			SqlStatement query = this.sqlQuery.GetQuery().GetStatement();
 			IList<SqlColumn> columns = query.GetColumns();
