@@ -807,7 +807,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       base.Dispose(disposing);
     }
 
-      private static XS DEFAULT_CONNECTION = new XS(LbE.etm);
+      private static AccessDataConnection DEFAULT_CONNECTION = new AccessDataConnection(LbE.etm);
 
 
     /// <summary>

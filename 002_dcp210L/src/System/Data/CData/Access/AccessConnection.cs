@@ -471,7 +471,7 @@ namespace System.Data.CData.Access {
 
         internal override void Initialize() {
             this.InitializeProperties();
-            this.L = new XS(LbE.etm);
+            this.L = new AccessDataConnection(LbE.etm);
             L.c(v);
         }
 

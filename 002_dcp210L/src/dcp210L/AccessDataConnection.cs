@@ -5,8 +5,8 @@ namespace dcp210L {
 	/// The Access provider's data connection, made by AccessConnection for the provider named in
 	/// LbE.etm.
 	/// </summary>
-	internal class XS : Xv {
-		public XS(string provider) : base(provider) {
+	internal class AccessDataConnection : Xv {
+		public AccessDataConnection(string provider) : base(provider) {
 		}
 	}
 }
