@@ -2,7 +2,7 @@ using System;
 
 namespace dcp210L {
 	/// <summary>
-	/// Base of the connection property catalogues (LbQ and its older copies), each a flat list of
+	/// Base of the connection property catalogues (AccessPropertyCatalogue and its older copies), each a flat list of
 	/// strings, 16 to a property.
 	/// </summary>
 	internal abstract class AO {

@@ -4,14 +4,14 @@ using System.Collections.Generic;
 namespace dcp210L {
 	/// <summary>
 	/// The connection properties of the provider, in their native order, from the property
-	/// catalogue LbQ (16 fields a property; the first is the name).
+	/// catalogue AccessPropertyCatalogue (16 fields a property; the first is the name).
 	/// </summary>
 	internal static class ConnectionProperties {
 		private const int FieldsPerProperty = 16;
 
 		/// <summary>All properties (name null), or the one of that name.</summary>
 		public static ConnectionProperty[] GetProperties(string name) {
-			string[] catalogue = new LbQ().qS();
+			string[] catalogue = new AccessPropertyCatalogue().qS();
 			List<ConnectionProperty> properties = new List<ConnectionProperty>();
 			for (int i = 0; i + FieldsPerProperty <= catalogue.Length; i += FieldsPerProperty) {
 				if (name == null || string.Equals(name, catalogue[i], StringComparison.OrdinalIgnoreCase)) {

@@ -8,7 +8,7 @@ namespace dcp210L {
     /// base contributes. The class is sealed and keeps no state, and the catalogue lives entirely
     /// in qS.
     /// </summary>
-    internal sealed class LbQ:AO {
+    internal sealed class AccessPropertyCatalogue:AO {
 
         public string[] qS() {
             return new string[] {
@@ -2115,7 +2115,7 @@ namespace dcp210L {
         /// The constructor does nothing, so an instance is cheap and carries no state between qS
         /// calls.
         /// </summary>
-        public LbQ() {
+        public AccessPropertyCatalogue() {
         }
     }
 }
