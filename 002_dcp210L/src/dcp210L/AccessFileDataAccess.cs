@@ -529,17 +529,17 @@ namespace dcp210L {
 				// NUMERIC columns get a scale from their decimal digits in place of a size; other
 				// types get the size.
 				if (dt.Equals(AccessDataType.W)) {
-					int decdigits = column.Q();
-					column.i(dt.NB() - decdigits);
+					int decdigits = column.GetScale();
+					column.SetPrecision(dt.NB() - decdigits);
 				} else {
-					column.p(size);
+					column.SetLength(size);
 				}
 				// AUTOINCREMENT is matched case-insensitively against the column's auto-increment
 				// text.
-				column.o(tZ.sU(coldef.AutoIncrement, "AUTOINCREMENT"));
+				column.SetAutoNumber(tZ.sU(coldef.AutoIncrement, "AUTOINCREMENT"));
 				columns.Add(column);
 			}
-			DatabaseTable table = new TableBuilder(mainTable).b(columns).p(db);
+			DatabaseTable table = new TableBuilder(mainTable).AddColumns(columns).Create(db);
 			internalResult.Add(new object[] {"CREATED TABLE", mainTable});
 			return new MdbMetadataResultSet(MakeActionList(), internalResult);
 		}

@@ -3,8 +3,8 @@ using Stubs.Access;
 
 namespace dcp210L {
 	/// <summary>
-	/// Describes a column of a new table: name, type, length (p), precision (i), scale (Q) and
-	/// whether it is an auto number (o).
+	/// Describes a column of a new table: name, type, length (SetLength), precision (SetPrecision), scale (GetScale) and
+	/// whether it is an auto number (SetAutoNumber).
 	/// </summary>
 	internal sealed class ColumnBuilder {
 		internal readonly StoredColumn column = new StoredColumn();
@@ -20,19 +20,19 @@ namespace dcp210L {
 		}
 
 		/// <summary>The scale (digits after the decimal point).</summary>
-		public int Q() {
+		public int GetScale() {
 			return column.Scale;
 		}
 
-		public void i(int precision) {
+		public void SetPrecision(int precision) {
 			column.Precision = precision;
 		}
 
-		public void p(int length) {
+		public void SetLength(int length) {
 			column.Size = length;
 		}
 
-		public void o(bool autoNumber) {
+		public void SetAutoNumber(bool autoNumber) {
 			column.AutoIncrement = autoNumber;
 		}
 	}

@@ -3,7 +3,7 @@ using Stubs.Access;
 
 namespace dcp210L {
 	/// <summary>
-	/// Builds a new table: its name, then its columns (b), then makes it in a database (p).
+	/// Builds a new table: its name, then its columns (AddColumns), then makes it in a database (Create).
 	/// </summary>
 	internal sealed class TableBuilder {
 		private readonly StoredTable table = new StoredTable();
@@ -12,14 +12,14 @@ namespace dcp210L {
 			table.Name = name;
 		}
 
-		public TableBuilder b(RtR<ColumnBuilder> columns) {
+		public TableBuilder AddColumns(RtR<ColumnBuilder> columns) {
 			foreach (ColumnBuilder column in columns) {
 				table.Columns.Add(column.column);
 			}
 			return this;
 		}
 
-		public DatabaseTable p(AccessFile database) {
+		public DatabaseTable Create(AccessFile database) {
 			return database.Create(table);
 		}
 	}
