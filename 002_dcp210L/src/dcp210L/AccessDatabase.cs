@@ -271,7 +271,7 @@ namespace dcp210L {
 			using (SQA<TableRelationship> groupIt = fgroups.s()) {
 				while (groupIt.MoveNext()) {
 					TableRelationship f_m = groupIt.Current;
-					// Groups for which eD or ex report true produce no foreign key rows.
+					// Groups for which IsFromTableMissing or IsToTableMissing report true produce no foreign key rows.
 					if (f_m.IsFromTableMissing() || f_m.IsToTableMissing()) {
 						continue;
 					}

@@ -240,11 +240,11 @@ namespace dcp210L {
 						update(null, internalResult, table, selFields, ReadAllRs(rs));
 					}
 					
-					// The rows returned by kg replace the collected ones, so the result holds what
+					// The rows returned by AddRows replace the collected ones, so the result holds what
 					// the table gives back after the insert.
 					internalResult = table.AddRows(internalResult);
 					foreach (object[] values in internalResult) {
-						// Each row returned by kg is reported; a caught error is reported once
+						// Each row returned by AddRows is reported; a caught error is reported once
 						// with its message and the rows gathered so far are still returned.
 						viewResultSet.NotifyResult(null, values);
 					}

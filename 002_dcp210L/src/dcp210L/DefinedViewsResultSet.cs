@@ -102,7 +102,7 @@ namespace dcp210L
 				while (enumerator.MoveNext())
 				{
 					SavedQueryDefinition current = enumerator.get_Current();
-					// Only entries whose zr() equals SavedQueryTypes.o and whose zj() is false become rows.
+					// Only entries whose GetQueryType() equals SavedQueryTypes.o and whose IsHidden() is false become rows.
 					bool include = current.GetQueryType().Equals(SavedQueryTypes.o) && !current.IsHidden();
 					if (include)
 					{

@@ -3,7 +3,7 @@ using Stubs.Access;
 
 namespace dcp210L {
 	/// <summary>
-	/// A saved query: its type (zr), whether it is hidden (zj), id (zf), name (zL) and SQL (zk).
+	/// A saved query: its type (GetQueryType), whether it is hidden (IsHidden), id (GetId), name (GetName) and SQL (GetSql).
 	/// </summary>
 	internal sealed class SavedQueryDefinition {
 		private readonly StoredQuery query;

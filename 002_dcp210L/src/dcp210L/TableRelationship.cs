@@ -3,7 +3,7 @@ using Stubs.Access;
 
 namespace dcp210L {
 	/// <summary>
-	/// A relationship: columns of one table (em, ek) that refer to columns of another (ee, ea).
+	/// A relationship: columns of one table (GetFromTable, GetFromColumns) that refer to columns of another (GetToTable, GetToColumns).
 	/// </summary>
 	internal sealed class TableRelationship {
 		private readonly StoredRelationship relationship;

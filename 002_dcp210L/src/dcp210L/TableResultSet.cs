@@ -66,7 +66,7 @@ namespace dcp210L
 						}
 						else
 						{
-							// The names stored are those returned by Yu(), not the requested
+							// The names stored are those returned by GetName(), not the requested
 							// spelling, because later lookups use these stored names.
 							DatabaseColumn column = source.FindColumn(name, false);
 							bool missing = column == null;
@@ -290,8 +290,8 @@ namespace dcp210L
 				}
 				else
 				{
-					// The key comes from the first index whose kP() is true. If no index has it,
-					// the last index seen with kz() true is used instead.
+					// The key comes from the first index whose IsPrimaryKey() is true. If no index has it,
+					// the last index seen with IsUnique() true is used instead.
 					RtR<AccessIndex> indexes = this.table.GetIndexes();
 					AccessIndex primaryIndex = null;
 					AccessIndex fallbackIndex = null;
@@ -378,8 +378,8 @@ namespace dcp210L
 							bool isText = dataType == 16 || dataType == 13;
 							if (isText)
 							{
-								// When YI() is true the size is ND() divided by Ns(), with Ns() of
-								// 0 treated as 1; for example 510 / 2 = 255. Otherwise Yk() is
+								// When IsLongValue() is true the size is ND() divided by Ns(), with Ns() of
+								// 0 treated as 1; for example 510 / 2 = 255. Otherwise GetLength() is
 								// used.
 								columnSize = (column.IsLongValue() ? (column.GetDataType().ND() / ((column.GetDataType().Ns() == 0) ? 1 : column.GetDataType().Ns())) : column.GetLength());
 							}
