@@ -6,23 +6,23 @@ namespace dcp210L {
 	/// bytes per character of text types, and whether precision and scale apply.
 	/// </summary>
 	internal sealed class AccessDataType {
-		public static readonly AccessDataType cil = new AccessDataType("BINARY", false, 255, 255, 1, 0);
-		public static readonly AccessDataType N = new AccessDataType("BYTE", false, 1, 1, 1, 0);
-		public static readonly AccessDataType D = new AccessDataType("BOOLEAN", false, 1, 1, 1, 0);
-		public static readonly AccessDataType B = new AccessDataType("SHORT_DATE_TIME", false, 8, 8, 1, 0);
-		public static readonly AccessDataType g = new AccessDataType("DOUBLE", false, 8, 8, 1, 0);
-		public static readonly AccessDataType C = new AccessDataType("FLOAT", false, 4, 4, 1, 0);
-		public static readonly AccessDataType e = new AccessDataType("INT", false, 2, 2, 1, 0);
-		public static readonly AccessDataType x = new AccessDataType("LONG", false, 4, 4, 1, 0);
-		public static readonly AccessDataType W = new AccessDataType("NUMERIC", false, 17, 17, 1, 28);
-		public static readonly AccessDataType P = new AccessDataType("MONEY", false, 8, 8, 1, 19);
-		public static readonly AccessDataType v = new AccessDataType("TEXT", true, 100, 510, 2, 0);
-		public static readonly AccessDataType cim = new AccessDataType("MEMO", true, 0, 0x1FFFFFFE, 2, 0);
-		public static readonly AccessDataType a = new AccessDataType("OLE", true, 0, 0x3FFFFFFF, 1, 0);
-		public static readonly AccessDataType I = new AccessDataType("COMPLEX_TYPE", false, 4, 4, 1, 0);
-		public static readonly AccessDataType L = new AccessDataType("GUID", false, 16, 16, 1, 0);
+		public static readonly AccessDataType Binary = new AccessDataType("BINARY", false, 255, 255, 1, 0);
+		public static readonly AccessDataType Byte = new AccessDataType("BYTE", false, 1, 1, 1, 0);
+		public static readonly AccessDataType Boolean = new AccessDataType("BOOLEAN", false, 1, 1, 1, 0);
+		public static readonly AccessDataType ShortDateTime = new AccessDataType("SHORT_DATE_TIME", false, 8, 8, 1, 0);
+		public static readonly AccessDataType Double = new AccessDataType("DOUBLE", false, 8, 8, 1, 0);
+		public static readonly AccessDataType Float = new AccessDataType("FLOAT", false, 4, 4, 1, 0);
+		public static readonly AccessDataType Int = new AccessDataType("INT", false, 2, 2, 1, 0);
+		public static readonly AccessDataType Long = new AccessDataType("LONG", false, 4, 4, 1, 0);
+		public static readonly AccessDataType Numeric = new AccessDataType("NUMERIC", false, 17, 17, 1, 28);
+		public static readonly AccessDataType Money = new AccessDataType("MONEY", false, 8, 8, 1, 19);
+		public static readonly AccessDataType Text = new AccessDataType("TEXT", true, 100, 510, 2, 0);
+		public static readonly AccessDataType Memo = new AccessDataType("MEMO", true, 0, 0x1FFFFFFE, 2, 0);
+		public static readonly AccessDataType Ole = new AccessDataType("OLE", true, 0, 0x3FFFFFFF, 1, 0);
+		public static readonly AccessDataType ComplexType = new AccessDataType("COMPLEX_TYPE", false, 4, 4, 1, 0);
+		public static readonly AccessDataType Guid = new AccessDataType("GUID", false, 16, 16, 1, 0);
 
-		private static readonly AccessDataType[] all = { cil, N, D, B, g, C, e, x, W, P, v, cim, a, I, L };
+		private static readonly AccessDataType[] all = { Binary, Byte, Boolean, ShortDateTime, Double, Float, Int, Long, Numeric, Money, Text, Memo, Ole, ComplexType, Guid };
 
 		private readonly string name;
 		private readonly bool variableLength;

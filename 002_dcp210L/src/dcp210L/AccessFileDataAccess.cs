@@ -528,7 +528,7 @@ namespace dcp210L {
 				}
 				// NUMERIC columns get a scale from their decimal digits in place of a size; other
 				// types get the size.
-				if (dt.Equals(AccessDataType.W)) {
+				if (dt.Equals(AccessDataType.Numeric)) {
 					int decdigits = column.GetScale();
 					column.SetPrecision(dt.NB() - decdigits);
 				} else {
@@ -558,29 +558,29 @@ namespace dcp210L {
 			// Order matters because matching is by tZ.sU; an unknown type name fails the whole
 			// CREATE TABLE.
 			if (tZ.sU(value, "TEXT")) {
-				return AccessDataType.v;
+				return AccessDataType.Text;
 			} else if (tZ.sU(value, "MEMO")) {
-				return AccessDataType.cim;
+				return AccessDataType.Memo;
 			} else if (tZ.sU(value, "LONG")) {
-				return AccessDataType.x;
+				return AccessDataType.Long;
 			} else if (tZ.sU(value, "GUID")) {
-				return AccessDataType.L;
+				return AccessDataType.Guid;
 			} else if (tZ.sU(value, "BOOL")) {
-				return AccessDataType.D;
+				return AccessDataType.Boolean;
 			} else if (tZ.sU(value, "DOUBLE")) {
-				return AccessDataType.g;
+				return AccessDataType.Double;
 			} else if (tZ.sU(value, "FLOAT")) {
-				return AccessDataType.C;
+				return AccessDataType.Float;
 			} else if (tZ.sU(value, "NUMERIC")) {
-				return AccessDataType.W;
+				return AccessDataType.Numeric;
 			} else if (tZ.sU(value, "INT")) {
-				return AccessDataType.e;
+				return AccessDataType.Int;
 			} else if (tZ.sU(value, "MONEY")) {
-				return AccessDataType.P;
+				return AccessDataType.Money;
 			} else if (tZ.sU(value, "BYTE")) {
-				return AccessDataType.N;
+				return AccessDataType.Byte;
 			} else if (tZ.sU(value, "BINARY")) {
-				return AccessDataType.cil;
+				return AccessDataType.Binary;
 			} else {
 				throw new Exception("Unknown data type: " + value);
 			}
@@ -672,7 +672,7 @@ namespace dcp210L {
 				// Columns that pass this type check are skipped, and the value counter is not
 				// advanced, so values line up only with the remaining fields.
 				if ((TableResultSet.GetTypeCode(f.GetDataType()) == 13) &&
-				    (f.GetDataType().Equals(AccessDataType.I))
+				    (f.GetDataType().Equals(AccessDataType.ComplexType))
 				) {
 					continue;
 				}

@@ -12,7 +12,7 @@ namespace dcp210L {
 		public ColumnBuilder(string name, AccessDataType type) {
 			column.Name = name;
 			column.Type = type.ToString();
-			if (type == AccessDataType.P) {
+			if (type == AccessDataType.Money) {
 				// The Access currency type: 19 digits, 4 of them after the decimal point.
 				column.Precision = 19;
 				column.Scale = 4;

@@ -27,7 +27,7 @@ namespace dcp210L {
 
 		/// <summary>Whether the value is a long value (memo or OLE), kept apart from the row.</summary>
 		public bool IsLongValue() {
-			return GetDataType() == AccessDataType.cim || GetDataType() == AccessDataType.a;
+			return GetDataType() == AccessDataType.Memo || GetDataType() == AccessDataType.Ole;
 		}
 
 		/// <summary>The length in bytes.</summary>

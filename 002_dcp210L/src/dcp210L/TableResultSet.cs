@@ -37,10 +37,10 @@ namespace dcp210L
 							while (columnEnumerator.MoveNext())
 							{
 								DatabaseColumn column = columnEnumerator.get_Current();
-								// Columns whose type is AccessDataType.I are left out of the expansion. G
+								// Columns whose type is AccessDataType.ComplexType are left out of the expansion. G
 								// maps that type to 13, so the first test always holds when the
 								// second does.
-								bool skip = TableResultSet.GetTypeCode(column.GetDataType()) == 13 && column.GetDataType().Equals(AccessDataType.I);
+								bool skip = TableResultSet.GetTypeCode(column.GetDataType()) == 13 && column.GetDataType().Equals(AccessDataType.ComplexType);
 								if (!skip)
 								{
 									names.Add(column.GetName());
@@ -81,9 +81,9 @@ namespace dcp210L
 									"'"
 								}));
 							}
-							// An explicitly named column of type AccessDataType.I is skipped without an
+							// An explicitly named column of type AccessDataType.ComplexType is skipped without an
 							// error, so it leaves no slot in the result.
-							bool skip = TableResultSet.GetTypeCode(column.GetDataType()) == 13 && column.GetDataType().Equals(AccessDataType.I);
+							bool skip = TableResultSet.GetTypeCode(column.GetDataType()) == 13 && column.GetDataType().Equals(AccessDataType.ComplexType);
 							if (!skip)
 							{
 								names.Add(column.GetName());
@@ -167,12 +167,12 @@ namespace dcp210L
 		}
 
 		/// <summary>
-		/// Maps a column type to the integer type code used in the metadata. AccessDataType.W and AccessDataType.P both
+		/// Maps a column type to the integer type code used in the metadata. AccessDataType.Numeric and AccessDataType.Money both
 		/// map to 7, and unmatched types map to -99.
 		/// </summary>
 		internal static int GetTypeCode(AccessDataType columnType)
 		{
-			bool matches = columnType.Equals(AccessDataType.cil);
+			bool matches = columnType.Equals(AccessDataType.Binary);
 			int result;
 			if (matches)
 			{
@@ -180,77 +180,77 @@ namespace dcp210L
 			}
 			else
 			{
-				matches = columnType.Equals(AccessDataType.N);
+				matches = columnType.Equals(AccessDataType.Byte);
 				if (matches)
 				{
 					result = 2;
 				}
 				else
 				{
-					matches = columnType.Equals(AccessDataType.D);
+					matches = columnType.Equals(AccessDataType.Boolean);
 					if (matches)
 					{
 						result = 3;
 					}
 					else
 					{
-						matches = columnType.Equals(AccessDataType.B);
+						matches = columnType.Equals(AccessDataType.ShortDateTime);
 						if (matches)
 						{
 							result = 6;
 						}
 						else
 						{
-							matches = columnType.Equals(AccessDataType.g);
+							matches = columnType.Equals(AccessDataType.Double);
 							if (matches)
 							{
 								result = 8;
 							}
 							else
 							{
-								matches = columnType.Equals(AccessDataType.C);
+								matches = columnType.Equals(AccessDataType.Float);
 								if (matches)
 								{
 									result = 15;
 								}
 								else
 								{
-									matches = columnType.Equals(AccessDataType.e);
+									matches = columnType.Equals(AccessDataType.Int);
 									if (matches)
 									{
 										result = 10;
 									}
 									else
 									{
-										matches = columnType.Equals(AccessDataType.x);
+										matches = columnType.Equals(AccessDataType.Long);
 										if (matches)
 										{
 											result = 11;
 										}
 										else
 										{
-											matches = columnType.Equals(AccessDataType.W);
+											matches = columnType.Equals(AccessDataType.Numeric);
 											if (matches)
 											{
 												result = 7;
 											}
 											else
 											{
-												matches = columnType.Equals(AccessDataType.P);
+												matches = columnType.Equals(AccessDataType.Money);
 												if (matches)
 												{
 													result = 7;
 												}
 												else
 												{
-													matches = (columnType.Equals(AccessDataType.v) || columnType.Equals(AccessDataType.cim));
+													matches = (columnType.Equals(AccessDataType.Text) || columnType.Equals(AccessDataType.Memo));
 													if (matches)
 													{
 														result = 16;
 													}
 													else
 													{
-														matches = (columnType.Equals(AccessDataType.a) || columnType.Equals(AccessDataType.I));
+														matches = (columnType.Equals(AccessDataType.Ole) || columnType.Equals(AccessDataType.ComplexType));
 														if (matches)
 														{
 															result = 13;
@@ -457,11 +457,11 @@ namespace dcp210L
 			{
 				return null;
 			}
-			// Type 1 is read through GetValue(). A column of type AccessDataType.I always reads as null here.
+			// Type 1 is read through GetValue(). A column of type AccessDataType.ComplexType always reads as null here.
 			if (dataType == 1)
 			{
 				DatabaseColumn column = this.table.GetColumn(columnName);
-				if (column.GetDataType().Equals(AccessDataType.I))
+				if (column.GetDataType().Equals(AccessDataType.ComplexType))
 				{
 					return null;
 				}
