@@ -51,32 +51,32 @@ namespace dcp210L {
 		}
 
 		/// <summary>Whether the length varies (text, memo, OLE).</summary>
-		public bool h() {
+		public bool IsVariableLength() {
 			return variableLength;
 		}
 
 		/// <summary>The default size in bytes.</summary>
-		public int y() {
+		public int GetDefaultSize() {
 			return size;
 		}
 
 		/// <summary>The largest size in bytes.</summary>
-		public int ND() {
+		public int GetMaxSize() {
 			return maxSize;
 		}
 
 		/// <summary>The largest precision.</summary>
-		public int NB() {
+		public int GetMaxPrecision() {
 			return maxPrecision;
 		}
 
 		/// <summary>Bytes per character (2 for text).</summary>
-		public int Ns() {
+		public int GetUnitSize() {
 			return unitSize;
 		}
 
 		/// <summary>Whether precision and scale apply.</summary>
-		public bool F() {
+		public bool HasPrecision() {
 			return maxPrecision > 0;
 		}
 

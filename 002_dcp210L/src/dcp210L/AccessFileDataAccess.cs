@@ -517,20 +517,20 @@ namespace dcp210L {
 				int size = tZ.sx(coldef.ColumnSize, 0);
 
 				ColumnBuilder column = new ColumnBuilder(coldef.ColumnName, dt);
-				// A size of 0 means none was given; the type supplies a default, and h decides
+				// A size of 0 means none was given; the type supplies a default, and IsVariableLength decides
 				// which of its two size values is used.
 				if (size == 0) {
-					if (!dt.h()) {
-						size = dt.y();
+					if (!dt.IsVariableLength()) {
+						size = dt.GetDefaultSize();
 					} else {
-						size = dt.ND();
+						size = dt.GetMaxSize();
 					}
 				}
 				// NUMERIC columns get a scale from their decimal digits in place of a size; other
 				// types get the size.
 				if (dt.Equals(AccessDataType.Numeric)) {
 					int decdigits = column.GetScale();
-					column.SetPrecision(dt.NB() - decdigits);
+					column.SetPrecision(dt.GetMaxPrecision() - decdigits);
 				} else {
 					column.SetLength(size);
 				}

@@ -378,10 +378,10 @@ namespace dcp210L
 							bool isText = dataType == 16 || dataType == 13;
 							if (isText)
 							{
-								// When IsLongValue() is true the size is ND() divided by Ns(), with Ns() of
+								// When IsLongValue() is true the size is GetMaxSize() divided by GetUnitSize(), with GetUnitSize() of
 								// 0 treated as 1; for example 510 / 2 = 255. Otherwise GetLength() is
 								// used.
-								columnSize = (column.IsLongValue() ? (column.GetDataType().ND() / ((column.GetDataType().Ns() == 0) ? 1 : column.GetDataType().Ns())) : column.GetLength());
+								columnSize = (column.IsLongValue() ? (column.GetDataType().GetMaxSize() / ((column.GetDataType().GetUnitSize() == 0) ? 1 : column.GetDataType().GetUnitSize())) : column.GetLength());
 							}
 							else if (dataType == 1)
 							{
@@ -397,8 +397,8 @@ namespace dcp210L
 							{
 								dataType = 1;
 							}
-							precision = (column.GetDataType().F() ? column.GetPrecision() : Hi.Br(dataType, columnSize));
-							scale = (column.GetDataType().F() ? column.GetScale() : Hi.c(dataType));
+							precision = (column.GetDataType().HasPrecision() ? column.GetPrecision() : Hi.Br(dataType, columnSize));
+							scale = (column.GetDataType().HasPrecision() ? column.GetScale() : Hi.c(dataType));
 							// A generated column of type 1 is not flagged as generated or
 							// auto-increment.
 							bool generated = column.IsAutoNumber() && dataType != 1;
