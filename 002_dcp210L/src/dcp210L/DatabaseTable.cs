@@ -34,7 +34,7 @@ namespace dcp210L {
 			return indexes;
 		}
 
-		/// <summary>A cursor over the rows; X() on it gives a new cursor before the first row.</summary>
+		/// <summary>A cursor over the rows; NewCursor() on it gives a new cursor before the first row.</summary>
 		public TableCursor GetCursor() {
 			return new TableCursor(this);
 		}

@@ -16,7 +16,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>A new cursor before the first row of the same table.</summary>
-		public TableCursor X() {
+		public TableCursor NewCursor() {
 			return new TableCursor(table);
 		}
 

@@ -15,7 +15,7 @@ namespace dcp210L
 			// Columns are resolved before the reader is taken, so an unknown column name throws
 			// before any reading starts.
 			this.ResolveColumns(table, columns);
-			this.reader = table.GetCursor().X();
+			this.reader = table.GetCursor().NewCursor();
 		}
 
 		private void ResolveColumns(DatabaseTable source, RtR<string[]> columns)
