@@ -102,8 +102,8 @@ namespace dcp210L
 				while (enumerator.MoveNext())
 				{
 					SavedQueryDefinition current = enumerator.get_Current();
-					// Only entries whose GetQueryType() equals SavedQueryTypes.o and whose IsHidden() is false become rows.
-					bool include = current.GetQueryType().Equals(SavedQueryTypes.o) && !current.IsHidden();
+					// Only entries whose GetQueryType() equals SavedQueryTypes.Select and whose IsHidden() is false become rows.
+					bool include = current.GetQueryType().Equals(SavedQueryTypes.Select) && !current.IsHidden();
 					if (include)
 					{
 						SQM<object> row = new SQM<object>();

@@ -13,7 +13,7 @@ namespace dcp210L {
 		}
 
 		public string GetQueryType() {
-			return SavedQueryTypes.o;
+			return SavedQueryTypes.Select;
 		}
 
 		public bool IsHidden() {

@@ -6,6 +6,6 @@ namespace dcp210L {
 	/// </summary>
 	internal static class SavedQueryTypes {
 		/// <summary>A select query.</summary>
-		public const string o = "SELECT";
+		public const string Select = "SELECT";
 	}
 }
