@@ -109,12 +109,12 @@ namespace dcp210L {
 			string name = Restriction(restrictions, 2);
 			IDataAccess access = L.BD();
 			DataTable table = new DataTable(collection);
-			switch ((collection ?? SchemaCollectionNames.W).ToLowerInvariant()) {
+			switch ((collection ?? SchemaCollectionNames.MetaDataCollections).ToLowerInvariant()) {
 				case "metadatacollections":
 					table.Columns.Add("CollectionName");
 					table.Columns.Add("NumberOfRestrictions", typeof(int));
-					foreach (string c in new[] { SchemaCollectionNames.W, "Tables", "Views", "Columns", "PrimaryKeys", "ForeignKeys", "Indexes", "Procedures", SchemaCollectionNames.i }) {
-						table.Rows.Add(c, c == SchemaCollectionNames.W ? 0 : 3);
+					foreach (string c in new[] { SchemaCollectionNames.MetaDataCollections, "Tables", "Views", "Columns", "PrimaryKeys", "ForeignKeys", "Indexes", "Procedures", SchemaCollectionNames.ProcedureParameters }) {
+						table.Rows.Add(c, c == SchemaCollectionNames.MetaDataCollections ? 0 : 3);
 					}
 					return table;
 				case "tables":

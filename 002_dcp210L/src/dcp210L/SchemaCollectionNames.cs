@@ -5,7 +5,7 @@ namespace dcp210L {
 	/// The names of GetSchema collections the provider asks for by itself.
 	/// </summary>
 	internal static class SchemaCollectionNames {
-		public const string W = "MetaDataCollections";
-		public const string i = "ProcedureParameters";
+		public const string MetaDataCollections = "MetaDataCollections";
+		public const string ProcedureParameters = "ProcedureParameters";
 	}
 }

@@ -573,7 +573,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
         if (this._commandType == 4)
         {
           parameters.Clear();
-          DataTable schema = this.Connection.GetSchema(dcp210L.SchemaCollectionNames.i, new string[] { commandText });
+          DataTable schema = this.Connection.GetSchema(dcp210L.SchemaCollectionNames.ProcedureParameters, new string[] { commandText });
           foreach (DataRow p in schema.Rows)
           {
             string name = p["PARAMETER_NAME"] as string;

@@ -554,7 +554,7 @@ namespace System.Data.CData.Access {
         /// Returns database schema information.
         /// </summary>
         public override DataTable GetSchema() {
-            return this.GetSchema(SchemaCollectionNames.W);
+            return this.GetSchema(SchemaCollectionNames.MetaDataCollections);
         }
 
         /// <summary>
