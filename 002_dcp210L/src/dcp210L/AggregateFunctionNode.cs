@@ -453,12 +453,12 @@ namespace dcp210L
             argument.Tu(om);
             // COUNT variants are matched before the '*' check because they are the only aggregates
             // that accept '*'.
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.G))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.Count))
             {
                 aggregator = new CountAggregator();
                 return;
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.Q))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.CountBig))
             {
                 aggregator = new LongCountAggregator();
                 return;
@@ -467,47 +467,47 @@ namespace dcp210L
             {
                 throw new Exception("Aggregate function " + Tx().ToUpper() + " cannot contain '*' argument");
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.A))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.Avg))
             {
                 aggregator = new AverageAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.c))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.Var))
             {
                 aggregator = new SampleVarianceAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.v))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.VarP))
             {
                 aggregator = new PopulationVarianceAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.F))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.StDev))
             {
                 aggregator = new SampleStdDevAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.m))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.StDevP))
             {
                 aggregator = new PopulationStdDevAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.u))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.Min))
             {
                 aggregator = new MinAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.r))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.Max))
             {
                 aggregator = new MaxAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.t))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.Sum))
             {
                 aggregator = new SumAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.S))
+            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.GroupConcat))
             {
                 aggregator = new CollectingAggregator(argument.qr(-1, 0));
                 return;

@@ -6,16 +6,16 @@ using dcp210L;
 namespace dcp210R {
 	/// <summary>The names of the aggregate functions.</summary>
 	internal static class AggregateFunctionNames {
-		internal const string G = "COUNT";
-		internal const string Q = "COUNT_BIG";
-		internal const string A = "AVG";
-		internal const string c = "VAR";
-		internal const string v = "VARP";
-		internal const string F = "STDEV";
-		internal const string m = "STDEVP";
-		internal const string u = "MIN";
-		internal const string r = "MAX";
-		internal const string t = "SUM";
-		internal const string S = "GROUP_CONCAT";
+		internal const string Count = "COUNT";
+		internal const string CountBig = "COUNT_BIG";
+		internal const string Avg = "AVG";
+		internal const string Var = "VAR";
+		internal const string VarP = "VARP";
+		internal const string StDev = "STDEV";
+		internal const string StDevP = "STDEVP";
+		internal const string Min = "MIN";
+		internal const string Max = "MAX";
+		internal const string Sum = "SUM";
+		internal const string GroupConcat = "GROUP_CONCAT";
 	}
 }
