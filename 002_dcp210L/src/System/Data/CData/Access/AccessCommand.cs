@@ -717,9 +717,9 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
           else if(parameter.Value is System.TimeSpan)
           {
               System.TimeSpan timeSpan = (System.TimeSpan)parameter.Value;
-              // A TimeSpan becomes a DateTime by adding its ticks to the DateConstants.bdx tick base. The
+              // A TimeSpan becomes a DateTime by adding its ticks to the DateConstants.AccessDayZeroTicks tick base. The
               // value is then flagged as time-only with KG(2).
-              System.DateTime dateTime = new System.DateTime(timeSpan.Ticks + DateConstants.bdx);
+              System.DateTime dateTime = new System.DateTime(timeSpan.Ticks + DateConstants.AccessDayZeroTicks);
               val = new LL(dateTime);
               ((LL)val).KG(2);
           }
