@@ -338,8 +338,8 @@ namespace dcp210L {
 								// target column, so key values compare equal to the values stored
 								// in the row.
 								Object value = setRs.GetValue(data2.GetOrdinal(), key.GetDataType());
-								if (value is LL) {
-									value = ((LL) value).wv();
+								if (value is StatementDateTime) {
+									value = ((StatementDateTime) value).wv();
 								}
 								if (keysMap.ContainsKey(data2)) {
 									keyVals.Add(value);
@@ -681,8 +681,8 @@ namespace dcp210L {
 				// Values are taken by position c, so the order of selFields must match the order
 				// of the statement columns or source columns.
 				object val = values.IO(c);
-				if (val != null && val is LL) {
-					val = ((LL) val).wv();
+				if (val != null && val is StatementDateTime) {
+					val = ((StatementDateTime) val).wv();
 				}
 				if (oRow != null) {
 					((IDictionary<string, object>) oRow)[fname] = val;

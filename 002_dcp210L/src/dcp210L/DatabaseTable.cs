@@ -154,8 +154,8 @@ namespace dcp210L {
 			if (value == null || value is DBNull) {
 				return null;
 			}
-			if (value is LL) {
-				value = ((LL)value).wv();
+			if (value is StatementDateTime) {
+				value = ((StatementDateTime)value).wv();
 			}
 			CultureInfo c = CultureInfo.InvariantCulture;
 			switch (column.Type) {

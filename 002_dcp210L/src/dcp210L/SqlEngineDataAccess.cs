@@ -534,7 +534,7 @@ namespace dcp210L {
 			if (plain is string && (value.GetValueType() == SqlValueType.NUMBER || value.GetValueType() == SqlValueType.INT)) {
 				return decimal.Parse((string)plain, NumberStyles.Float, CultureInfo.InvariantCulture);
 			}
-			return plain is LL ? ((LL)plain).wv() : plain;
+			return plain is StatementDateTime ? ((StatementDateTime)plain).wv() : plain;
 		}
 
 		/// <summary>
@@ -573,7 +573,7 @@ namespace dcp210L {
 					throw new ArgumentException("No value was given for the parameter " + expression.GetParameterName());
 				}
 				object value = parameter.GetValue();
-				return value is LL ? ((LL)value).wv() : value;
+				return value is StatementDateTime ? ((StatementDateTime)value).wv() : value;
 			}
 		}
 

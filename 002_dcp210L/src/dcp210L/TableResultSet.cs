@@ -542,7 +542,7 @@ namespace dcp210L
 			{
 				return value;
 			}
-			// A date value with no date reads as null. Otherwise the date is turned into an LL
+			// A date value with no date reads as null. Otherwise the date is turned into a StatementDateTime
 			// built from its ticks before text conversion.
 			if (value is DateValues.jc)
 			{
@@ -551,7 +551,7 @@ namespace dcp210L
 				{
 					return null;
 				}
-				value = new LL(dateTime.Value.Ticks);
+				value = new StatementDateTime(dateTime.Value.Ticks);
 			}
 			// Every remaining value goes through its text form and is then converted to the
 			// requested type, using the column scale.

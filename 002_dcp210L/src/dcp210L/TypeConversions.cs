@@ -18,7 +18,7 @@ namespace dcp210L {
 			if (type == null) {
 				return DbType.Object;
 			}
-			if (type == typeof(LL)) {
+			if (type == typeof(StatementDateTime)) {
 				return DbType.DateTime;
 			}
 			switch (Type.GetTypeCode(type)) {

@@ -712,7 +712,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
                       dateTime = dateTime.ToLocalTime();
                   }
               }
-              val = new LL(dateTime);
+              val = new StatementDateTime(dateTime);
           }
           else if(parameter.Value is System.TimeSpan)
           {
@@ -720,8 +720,8 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
               // A TimeSpan becomes a DateTime by adding its ticks to the DateConstants.AccessDayZeroTicks tick base. The
               // value is then flagged as time-only with KG(2).
               System.DateTime dateTime = new System.DateTime(timeSpan.Ticks + DateConstants.AccessDayZeroTicks);
-              val = new LL(dateTime);
-              ((LL)val).KG(2);
+              val = new StatementDateTime(dateTime);
+              ((StatementDateTime)val).KG(2);
           }
           else if(parameter.Value is DBNull)
           {
@@ -731,16 +731,16 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
 
           // An explicit DbType of DateTime, Date or Time overrides the flag set above, so a
           // TimeSpan with DbType.Date ends up flagged as a date.
-          if(val is LL)
+          if(val is StatementDateTime)
           {
               if(DbType.DateTime == parameter.DbType) {
-                ((LL)val).KG(0);
+                ((StatementDateTime)val).KG(0);
               }
               else if(DbType.Date == parameter.DbType) {
-                ((LL)val).KG(1);
+                ((StatementDateTime)val).KG(1);
               }
               else if(DbType.Time == parameter.DbType) {
-                ((LL)val).KG(2);
+                ((StatementDateTime)val).KG(2);
               }
           }
 

@@ -868,7 +868,7 @@ namespace dcp210L {
 
 namespace dcp210L {
     /// <summary>
-    /// A second DbProviderFactory over the LL types, kept apart from the public
+    /// A second DbProviderFactory over the Internal* types, kept apart from the public
     /// AccessProviderFactory.
     /// </summary>
     class InternalProviderFactory : System.Data.Common.DbProviderFactory {

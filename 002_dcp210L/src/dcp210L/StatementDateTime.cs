@@ -5,15 +5,15 @@ namespace dcp210L {
 	/// A date and time value as statements carry it, with its kind: 0 date and time, 1 date only,
 	/// 2 time only.
 	/// </summary>
-	internal class LL {
+	internal class StatementDateTime {
 		private readonly DateTime value;
 		private int kind;
 
-		public LL(DateTime value) {
+		public StatementDateTime(DateTime value) {
 			this.value = value;
 		}
 
-		public LL(long ticks) : this(new DateTime(ticks)) {
+		public StatementDateTime(long ticks) : this(new DateTime(ticks)) {
 		}
 
 		public void KG(int kind) {
