@@ -97,7 +97,7 @@ namespace dcp210L {
 		bool SameName(string s1, string s2) {
 			// Two nulls count as the same name; a single null never matches.
 			bool retVal = (((s1 == null) && (s2 == null)) ||
-			               ((s1 != null) && (s2 != null) && StringUtilities.A(s1, s2)));
+			               ((s1 != null) && (s2 != null) && StringUtilities.EqualsIgnoreCase(s1, s2)));
 			return retVal;
 		}
 

@@ -15,7 +15,7 @@ namespace dcp210L
 			SqlToken sqlToken = tokenizer.LookaheadToken2();
 			// Only double-quoted tokens are handled here. Returning null leaves every other token
 			// to the default term reader.
-			bool isDoubleQuoted = sqlToken.WasQuoted && StringUtilities.A("\"", sqlToken.OpenQuote);
+			bool isDoubleQuoted = sqlToken.WasQuoted && StringUtilities.EqualsIgnoreCase("\"", sqlToken.OpenQuote);
 			SqlExpression result;
 			if (isDoubleQuoted)
 			{
@@ -52,7 +52,7 @@ namespace dcp210L
 		{
 			// Writes the option only when it is a value expression whose text matches DISTINCTROW;
 			// otherwise returns null.
-			bool isDistinctRow = expr is SqlValueExpression && StringUtilities.A("DISTINCTROW", expr.Evaluate().GetValueAsString(""));
+			bool isDistinctRow = expr is SqlValueExpression && StringUtilities.EqualsIgnoreCase("DISTINCTROW", expr.Evaluate().GetValueAsString(""));
 			string result;
 			if (isDistinctRow)
 			{

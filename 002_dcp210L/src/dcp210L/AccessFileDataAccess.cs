@@ -183,7 +183,7 @@ namespace dcp210L {
 
 		private string DeletePostFix(string tableName) {
 			int postfix = tableName.LastIndexOf("#");
-			return postfix > -1 ? StringUtilities.V(tableName, 0, postfix) : tableName;
+			return postfix > -1 ? StringUtilities.Substring(tableName, 0, postfix) : tableName;
 		}
 
 		internal IResultSet SELECT(string mainTable, RtR<string[]> selFields) {
@@ -209,7 +209,7 @@ namespace dcp210L {
 			}
 
 			AccessFile db = database_.GetFile(false);
-			IResultSet ret = StringUtilities.A(mainTable, TABLE_DEFINED_VIEWS) ? new DefinedViewsResultSet(db, selFields) : OpenTableOrView(db, mainTable, selFields);
+			IResultSet ret = StringUtilities.EqualsIgnoreCase(mainTable, TABLE_DEFINED_VIEWS) ? new DefinedViewsResultSet(db, selFields) : OpenTableOrView(db, mainTable, selFields);
 			// Absolute(-1) puts the cursor on the first row; Next must then be called before
 			// values are read.
 			ret.Absolute(-1);
@@ -310,7 +310,7 @@ namespace dcp210L {
 								numCols++;
 							}
 							foreach (ColumnInfo data in dataColums) {
-								if (StringUtilities.A(columnName, data.GetColumnName())) {
+								if (StringUtilities.EqualsIgnoreCase(columnName, data.GetColumnName())) {
 									if (isKey) {
 										keysMap.d(data, key);
 									}
@@ -440,7 +440,7 @@ namespace dcp210L {
 								numCols++;
 							}
 							foreach (ColumnInfo data in dataColums) {
-								if (StringUtilities.A(columnName, data.GetColumnName())) {
+								if (StringUtilities.EqualsIgnoreCase(columnName, data.GetColumnName())) {
 									if (isKey) {
 										keysMap.d(data, key);
 									}
@@ -617,7 +617,7 @@ namespace dcp210L {
 
 			RtR<TableInfo> tables = database_.GetViews();
 			foreach (TableInfo ti in tables) {
-				if (!StringUtilities.A(internalName, ti.GetTableName())) {
+				if (!StringUtilities.EqualsIgnoreCase(internalName, ti.GetTableName())) {
 					continue;
 				}
 				string viewDefinition = ti.GetRemark();
@@ -628,7 +628,7 @@ namespace dcp210L {
 				// A trailing semicolon is removed before parsing, e.g. "SELECT a FROM t;" becomes
 				// "SELECT a FROM t".
 				if (viewDefinition.Length > 0 && viewDefinition[viewDefinition.Length - 1] == ';') {
-					viewDefinition = StringUtilities.V(viewDefinition, 0, viewDefinition.Length - 1);
+					viewDefinition = StringUtilities.Substring(viewDefinition, 0, viewDefinition.Length - 1);
 				}
 
 				SqlParser parser = SqlParser.Parse(viewDefinition, new AccessDialect());
@@ -769,14 +769,14 @@ namespace dcp210L {
 			// A leading '@', or a leading '?' followed by more text, is removed from both names
 			// before comparing, so "@id" and "?id" both match "id"; a lone "?" is kept as it is.
 			if (p[0] == '@' || (p[0] == '?' && p.Length > 1)) {
-				p = StringUtilities.b(p, 1);
+				p = StringUtilities.SubstringFrom(p, 1);
 			}
 			foreach (QueryParameter par in q) {
 				string n = par.GetName();
 				if (n[0] == '@' || (n[0] == '?' && n.Length > 1)) {
-					n = StringUtilities.b(n, 1);
+					n = StringUtilities.SubstringFrom(n, 1);
 				}
-				if (StringUtilities.A(p, n)) {
+				if (StringUtilities.EqualsIgnoreCase(p, n)) {
 					return par;
 				}
 			}

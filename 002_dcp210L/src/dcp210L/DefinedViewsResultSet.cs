@@ -78,7 +78,7 @@ namespace dcp210L
 			for (int i = 0; i < array.Length; i++)
 			{
 				ColumnInfo columnInfo = array[i];
-				bool matches = StringUtilities.A(name, columnInfo.GetColumnName());
+				bool matches = StringUtilities.EqualsIgnoreCase(name, columnInfo.GetColumnName());
 				if (matches)
 				{
 					return index;

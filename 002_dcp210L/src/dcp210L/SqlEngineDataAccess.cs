@@ -138,7 +138,7 @@ namespace dcp210L {
 			}
 			bool wantsRow = false;
 			foreach (SqlColumn column in select.GetColumns()) {
-				wantsRow |= StringUtilities.A(column.GetColumnName(), RowColumn);
+				wantsRow |= StringUtilities.EqualsIgnoreCase(column.GetColumnName(), RowColumn);
 			}
 			string inner = "SELECT *" + (wantsRow ? ", [" + RowColumn + "]" : "") + " FROM [" + table.GetName() + "]";
 			IResultSet source = next.ExecuteQuery(CreateStatement(new SQLQuery(SqlParser.Parse(inner), 1)), parameters, 0);
@@ -166,7 +166,7 @@ namespace dcp210L {
 			foreach (SqlColumn column in select.GetColumns()) {
 				if (column is SqlWildcardColumn) {
 					for (int i = 0; i < columns.Length; i++) {
-						if (!StringUtilities.A(columns[i].GetColumnName(), RowColumn)) {
+						if (!StringUtilities.EqualsIgnoreCase(columns[i].GetColumnName(), RowColumn)) {
 							outColumns.Add(columns[i]);
 							outValues.Add(new SqlGeneralColumn(columns[i].GetColumnName()));
 						}
@@ -179,7 +179,7 @@ namespace dcp210L {
 					outValues.Add(column);
 				} else {
 					string alias = column.HasAlias() ? column.GetAlias() : column.GetColumnName();
-					int dataType = IsAggregate(column) ? (StringUtilities.A(column.GetColumnName(), "COUNT") ? 11 : 7) : 16;
+					int dataType = IsAggregate(column) ? (StringUtilities.EqualsIgnoreCase(column.GetColumnName(), "COUNT") ? 11 : 7) : 16;
 					outColumns.Add(new MetaInfo(outColumns.Count, "", "", "", "", alias, alias, dataType, 0, Hi.M(dataType), 0, 0, false, false, false, true, true, false, false, null, null, null));
 					outValues.Add(IsAggregate(column) ? column : column.GetExpr() ?? column);
 				}
@@ -337,7 +337,7 @@ namespace dcp210L {
 			SqlGeneralColumn named = spec.GetExpr() as SqlGeneralColumn;
 			if (named != null && !HasColumn(columns, named.GetColumnName())) {
 				for (int i = 0; i < outColumns.Count; i++) {
-					if (StringUtilities.A(outColumns[i].GetColumnAlias(), named.GetColumnName())) {
+					if (StringUtilities.EqualsIgnoreCase(outColumns[i].GetColumnAlias(), named.GetColumnName())) {
 						return row[1][i];
 					}
 				}
@@ -347,7 +347,7 @@ namespace dcp210L {
 
 		private static bool HasColumn(ColumnInfo[] columns, string name) {
 			foreach (ColumnInfo column in columns) {
-				if (StringUtilities.A(column.GetColumnName(), name)) {
+				if (StringUtilities.EqualsIgnoreCase(column.GetColumnName(), name)) {
 					return true;
 				}
 			}
@@ -356,7 +356,7 @@ namespace dcp210L {
 
 		private static int IndexOf(ColumnInfo[] columns, string name) {
 			for (int i = 0; i < columns.Length; i++) {
-				if (StringUtilities.A(columns[i].GetColumnName(), name)) {
+				if (StringUtilities.EqualsIgnoreCase(columns[i].GetColumnName(), name)) {
 					return i;
 				}
 			}

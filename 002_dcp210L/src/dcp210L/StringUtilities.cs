@@ -5,16 +5,16 @@ namespace dcp210L {
 	/// String helpers: case-blind equality and substrings.
 	/// </summary>
 	internal static class StringUtilities {
-		public static bool A(string a, string b) {
+		public static bool EqualsIgnoreCase(string a, string b) {
 			return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
 		}
 
 		/// <summary>The characters from start up to (not including) end.</summary>
-		public static string V(string value, int start, int end) {
+		public static string Substring(string value, int start, int end) {
 			return value.Substring(start, end - start);
 		}
 
-		public static string b(string value, int start) {
+		public static string SubstringFrom(string value, int start) {
 			return value.Substring(start);
 		}
 	}

@@ -59,7 +59,7 @@ namespace dcp210L
 					{
 						// "_!row!_" is a pseudo-column that returns the whole current row object
 						// and has no table column behind it.
-						bool isRowColumn = StringUtilities.A(name, "_!row!_");
+						bool isRowColumn = StringUtilities.EqualsIgnoreCase(name, "_!row!_");
 						if (isRowColumn)
 						{
 							names.Add(name);
@@ -353,7 +353,7 @@ namespace dcp210L
 						string name = names[i];
 						// The row pseudo-column gets a null column, which sends it to the -99
 						// branch below.
-						DatabaseColumn column = StringUtilities.A(name, "_!row!_") ? null : this.table.GetColumn(name);
+						DatabaseColumn column = StringUtilities.EqualsIgnoreCase(name, "_!row!_") ? null : this.table.GetColumn(name);
 						string catalogName = "EvdeFen";
 						string schemaName = "Access";
 						string tableName = this.table.GetName();
@@ -448,7 +448,7 @@ namespace dcp210L
 		public object GetValue(int index, int dataType)
 		{
 			string columnName = this.columnNames[index];
-			if (StringUtilities.A(columnName, "_!row!_"))
+			if (StringUtilities.EqualsIgnoreCase(columnName, "_!row!_"))
 			{
 				return this.currentRow;
 			}
