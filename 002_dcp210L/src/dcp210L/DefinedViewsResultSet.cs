@@ -68,7 +68,7 @@ namespace dcp210L
 		}
 
 		/// <summary>
-		/// Returns the position of the first definition whose name matches under StringUtilities.A, or -1 if
+		/// Returns the position of the first definition whose name matches under StringUtilities.EqualsIgnoreCase, or -1 if
 		/// none matches.
 		/// </summary>
 		private int FindColumn(string name)
