@@ -346,7 +346,7 @@ namespace dcp210L {
 								}
 								data.d(key.GetColumnName(), value);
 							}
-							nonCheckedMap.qz(keyVals.h(), data);
+							nonCheckedMap.Put(keyVals.h(), data);
 						}
 						while (rs.Next()) {
 							TableRow oRow = (TableRow) rs.GetValue(0);
@@ -358,7 +358,7 @@ namespace dcp210L {
 								keyVals.Add(oRow[columnName]);
 							}
 							Rki<string, object> values =
-								nonCheckedMap.ContainsKey(keyVals.h()) ? nonCheckedMap.Lk(keyVals.h()) : null;
+								nonCheckedMap.ContainsKey(keyVals.h()) ? nonCheckedMap.Get(keyVals.h()) : null;
 							// Target rows whose keys match no source row are left unchanged.
 							if (values == null) {
 								continue;
@@ -465,7 +465,7 @@ namespace dcp210L {
 								keyVals.Add(value);
 							}
 							// Only key presence matters for delete, so the map value is left null.
-							nonCheckedMap.qz(keyVals.h(), null);
+							nonCheckedMap.Put(keyVals.h(), null);
 						}
 						while (rs.Next()) {
 							TableRow oRow = (TableRow) rs.GetValue(0);
