@@ -154,7 +154,7 @@ namespace dcp210L {
 		    ChainedStringBuilder strQuery = new ChainedStringBuilder();
 			// Selects only the row-number column, so each result value is the stored row object
 			// that UPDATE and DELETE then change or remove.
-			strQuery.YB("SELECT [").YB(RECNO_COLUMN).YB("] FROM ").YB("[").YB(internalName).YB("]");
+			strQuery.Append("SELECT [").Append(RECNO_COLUMN).Append("] FROM ").Append("[").Append(internalName).Append("]");
 
 			IDataAccess driver = this as IDataAccess;
 			string whereCondition = @params.GetCriteria() == null ? null : SqlBuilder.CreateBuilder().BuildCriteria(@params.GetCriteria());
@@ -163,7 +163,7 @@ namespace dcp210L {
 		    // next SqlEngineDataAccess in the chain, which throws if there is none.
 		    if (!tZ.JS(whereCondition)){
 		        driver = GetDataAccess();
-				strQuery.YB(" WHERE ").YB(whereCondition);
+				strQuery.Append(" WHERE ").Append(whereCondition);
 			}
 			
 			SqlParser parser = SqlParser.Parse(strQuery.ToString());
@@ -196,7 +196,7 @@ namespace dcp210L {
 					ChainedStringBuilder strQuery = new ChainedStringBuilder();
 					// A "#" suffix is removed from the view name before it is queried, e.g.
 					// "ORDERS#2" becomes "ORDERS".
-					strQuery.YB("SELECT * FROM ").YB("[").YB(DeletePostFix(viewName)).YB("]");
+					strQuery.Append("SELECT * FROM ").Append("[").Append(DeletePostFix(viewName)).Append("]");
 					
 					SQLQuery query = new SQLQuery(SqlParser.Parse(strQuery.ToString()), 1);
 

@@ -3,12 +3,12 @@ using System.Text;
 
 namespace dcp210L {
 	/// <summary>
-	/// A string builder whose YB appends and returns the builder.
+	/// A string builder whose Append appends and returns the builder.
 	/// </summary>
 	internal class ChainedStringBuilder {
 		private readonly StringBuilder text = new StringBuilder();
 
-		public ChainedStringBuilder YB(string value) {
+		public ChainedStringBuilder Append(string value) {
 			text.Append(value);
 			return this;
 		}
