@@ -113,7 +113,7 @@ namespace dcp210L {
 			} else if (existentStmt is SqlDropStatement) {
 				return DROP((SqlDropStatement) existentStmt, mainTable, selFields, p);
 			} else {
-				Asserts.X(existentStmt is SqlDeleteStatement, "Wrong statement type to treat");
+				Asserts.IsTrue(existentStmt is SqlDeleteStatement, "Wrong statement type to treat");
 				return DELETE((SqlDeleteStatement) existentStmt, mainTable, p);
 			}
 		}

@@ -449,16 +449,16 @@ namespace dcp210L
         }
         public override void Tu(BoundColumns om)
         {
-            Asserts.A(argument != null);
+            Asserts.IsTrue(argument != null);
             argument.Tu(om);
             // COUNT variants are matched before the '*' check because they are the only aggregates
             // that accept '*'.
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.Count))
+            if (RuntimeStringHelpers.EqualsIgnoreCase(Tx(), AggregateFunctionNames.Count))
             {
                 aggregator = new CountAggregator();
                 return;
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.CountBig))
+            if (RuntimeStringHelpers.EqualsIgnoreCase(Tx(), AggregateFunctionNames.CountBig))
             {
                 aggregator = new LongCountAggregator();
                 return;
@@ -467,47 +467,47 @@ namespace dcp210L
             {
                 throw new Exception("Aggregate function " + Tx().ToUpper() + " cannot contain '*' argument");
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.Avg))
+            if (RuntimeStringHelpers.EqualsIgnoreCase(Tx(), AggregateFunctionNames.Avg))
             {
                 aggregator = new AverageAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.Var))
+            if (RuntimeStringHelpers.EqualsIgnoreCase(Tx(), AggregateFunctionNames.Var))
             {
                 aggregator = new SampleVarianceAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.VarP))
+            if (RuntimeStringHelpers.EqualsIgnoreCase(Tx(), AggregateFunctionNames.VarP))
             {
                 aggregator = new PopulationVarianceAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.StDev))
+            if (RuntimeStringHelpers.EqualsIgnoreCase(Tx(), AggregateFunctionNames.StDev))
             {
                 aggregator = new SampleStdDevAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.StDevP))
+            if (RuntimeStringHelpers.EqualsIgnoreCase(Tx(), AggregateFunctionNames.StDevP))
             {
                 aggregator = new PopulationStdDevAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.Min))
+            if (RuntimeStringHelpers.EqualsIgnoreCase(Tx(), AggregateFunctionNames.Min))
             {
                 aggregator = new MinAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.Max))
+            if (RuntimeStringHelpers.EqualsIgnoreCase(Tx(), AggregateFunctionNames.Max))
             {
                 aggregator = new MaxAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.Sum))
+            if (RuntimeStringHelpers.EqualsIgnoreCase(Tx(), AggregateFunctionNames.Sum))
             {
                 aggregator = new SumAggregator(argument.qr(-1, 0));
                 return;
             }
-            if (RuntimeStringHelpers.l(Tx(), AggregateFunctionNames.GroupConcat))
+            if (RuntimeStringHelpers.EqualsIgnoreCase(Tx(), AggregateFunctionNames.GroupConcat))
             {
                 aggregator = new CollectingAggregator(argument.qr(-1, 0));
                 return;
@@ -532,11 +532,11 @@ namespace dcp210L
             }
             // A '*' argument is swapped for a literal 1 column; an empty alias falls back to the
             // function name plus the counter.
-            if (newExpression != null && newExpression is ExpressionColumnReference && RuntimeStringHelpers.l(((ExpressionColumnReference)newExpression).rk(), "*"))
+            if (newExpression != null && newExpression is ExpressionColumnReference && RuntimeStringHelpers.EqualsIgnoreCase(((ExpressionColumnReference)newExpression).rk(), "*"))
             {
                 isStar = true;
                 string text = ((ExpressionColumnReference)newExpression).LL();
-                if (RuntimeStringHelpers.U(text))
+                if (RuntimeStringHelpers.IsNullOrEmpty(text))
                 {
                     text = Tx() + "_" + aliasCounter;
                 }
@@ -573,7 +573,7 @@ namespace dcp210L
         }
         public bool LW()
         {
-            return RuntimeStringHelpers.l(Tx(), "COUNT");
+            return RuntimeStringHelpers.EqualsIgnoreCase(Tx(), "COUNT");
         }
         public override bool LO()
         {
@@ -590,7 +590,7 @@ namespace dcp210L
         public override string LL()
         {
             string text = formulaColumn.GetAlias();
-            return RuntimeStringHelpers.U(text) ? TypeConversions.c(formulaColumn) : text;
+            return RuntimeStringHelpers.IsNullOrEmpty(text) ? TypeConversions.c(formulaColumn) : text;
         }
         public override int Lj()
         {

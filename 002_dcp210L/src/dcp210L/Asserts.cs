@@ -5,11 +5,11 @@ namespace dcp210L {
 	/// Assertions: a false condition throws.
 	/// </summary>
 	internal static class Asserts {
-		public static void A(bool condition) {
-			X(condition, "Assertion failed");
+		public static void IsTrue(bool condition) {
+			IsTrue(condition, "Assertion failed");
 		}
 
-		public static void X(bool condition, string message) {
+		public static void IsTrue(bool condition, string message) {
 			if (!condition) {
 				throw new InvalidOperationException(message);
 			}

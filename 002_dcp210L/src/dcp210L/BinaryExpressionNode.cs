@@ -87,13 +87,13 @@ namespace dcp210L
         protected override IExpressionValue Tk(IValueRow values)
         {
             // Both operands must be set before evaluation.
-            Asserts.A(left != null && right != null);
+            Asserts.IsTrue(left != null && right != null);
             return qg(left.TI(values), right.TI(values));
         }
         protected abstract IExpressionValue qg(IExpressionValue left, IExpressionValue right);
         public override IExpressionValue TT(IValueRow values)
         {
-            Asserts.A(left != null && right != null);
+            Asserts.IsTrue(left != null && right != null);
             return qY(left.TT(values), right.TT(values));
         }
         protected abstract IExpressionValue qY(IExpressionValue left, IExpressionValue right);

@@ -7,12 +7,12 @@ namespace dcp210R {
 	/// <summary>String helpers of the expression runtime.</summary>
 	internal static class RuntimeStringHelpers {
 		/// <summary>Equal, ignoring case.</summary>
-		internal static bool l(string a, string b) {
+		internal static bool EqualsIgnoreCase(string a, string b) {
 			return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
 		}
 
 		/// <summary>Null or empty.</summary>
-		internal static bool U(string value) {
+		internal static bool IsNullOrEmpty(string value) {
 			return string.IsNullOrEmpty(value);
 		}
 	}
