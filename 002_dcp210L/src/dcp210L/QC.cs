@@ -32,7 +32,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>The statement factory of the data connection.</summary>
-		internal XZ n() {
+		internal CommandStatementFactory n() {
 			return DataConnection.Bz();
 		}
 
@@ -92,7 +92,7 @@ namespace dcp210L {
 		}
 
 		/// <summary>Config: "name=value" sets a connection setting; either form returns its value.</summary>
-		internal string V(SHj request) {
+		internal string V(ConfigRequest request) {
 			if (request.n != null) {
 				DataConnection.SetConnectionProperty(request.l, request.n);
 			}
@@ -109,12 +109,12 @@ namespace dcp210L {
 			string name = Restriction(restrictions, 2);
 			IDataAccess access = L.BD();
 			DataTable table = new DataTable(collection);
-			switch ((collection ?? Hg.W).ToLowerInvariant()) {
+			switch ((collection ?? SchemaCollectionNames.MetaDataCollections).ToLowerInvariant()) {
 				case "metadatacollections":
 					table.Columns.Add("CollectionName");
 					table.Columns.Add("NumberOfRestrictions", typeof(int));
-					foreach (string c in new[] { Hg.W, "Tables", "Views", "Columns", "PrimaryKeys", "ForeignKeys", "Indexes", "Procedures", Hg.i }) {
-						table.Rows.Add(c, c == Hg.W ? 0 : 3);
+					foreach (string c in new[] { SchemaCollectionNames.MetaDataCollections, "Tables", "Views", "Columns", "PrimaryKeys", "ForeignKeys", "Indexes", "Procedures", SchemaCollectionNames.ProcedureParameters }) {
+						table.Rows.Add(c, c == SchemaCollectionNames.MetaDataCollections ? 0 : 3);
 					}
 					return table;
 				case "tables":
@@ -149,7 +149,7 @@ namespace dcp210L {
 					foreach (TableInfo owner in owners ?? new TableInfo[0]) {
 						int ordinal = 0;
 						foreach (ColumnInfo c in L.GetColumns(catalog, schema, owner.GetTableName()) ?? new ColumnInfo[0]) {
-							table.Rows.Add(c.GetCatalogName(), c.GetSchemaName(), c.GetTableName(), c.GetColumnName(), c.GetDataType(), YR.p(c.GetDataType()).Name, c.GetColumnSize(), c.GetIsNullable(), c.GetIsKey(), c.GetIsAutoIncrement(), ++ordinal);
+							table.Rows.Add(c.GetCatalogName(), c.GetSchemaName(), c.GetTableName(), c.GetColumnName(), c.GetDataType(), TypeConversions.p(c.GetDataType()).Name, c.GetColumnSize(), c.GetIsNullable(), c.GetIsKey(), c.GetIsAutoIncrement(), ++ordinal);
 						}
 					}
 					return table;
@@ -200,7 +200,7 @@ namespace dcp210L {
 					// AccessCommand asks with the procedure name alone.
 					string procedure = restrictions != null && restrictions.Length == 1 ? restrictions[0] : name;
 					foreach (SpParameterInfo sp in access.GetProcedureParameters(catalog, schema, procedure) ?? new SpParameterInfo[0]) {
-						table.Rows.Add(sp.GetProcedureName(), sp.GetParameterName(), sp.GetParamType() == 1 ? "OUT" : sp.GetParamType() == 2 ? "INOUT" : "IN", YR.p(sp.GetDataType()));
+						table.Rows.Add(sp.GetProcedureName(), sp.GetParameterName(), sp.GetParamType() == 1 ? "OUT" : sp.GetParamType() == 2 ? "INOUT" : "IN", TypeConversions.p(sp.GetDataType()));
 					}
 					return table;
 			}

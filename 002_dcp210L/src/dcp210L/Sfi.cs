@@ -11,94 +11,87 @@ namespace dcp210L
 	{
 		public abstract int xS();
 
-		public abstract SOP xD();
+		public abstract DatabaseColumn xD();
 
-		public abstract SfM xx();
+		public abstract ComplexColumn xx();
 
 		public abstract int xN();
 
-		public abstract RtR<Sfb> xz();
+		public abstract RtR<ComplexValue> xz();
 
-		public abstract RtR<Sfu> NH();
+		public abstract RtR<VersionHistoryEntry> NH();
 
-		public abstract RtR<SfL> NO();
+		public abstract RtR<AttachmentValue> NO();
 
-		public abstract RtR<SfX> NB();
+		public abstract RtR<MultipleValue> NB();
 
-		public abstract RtR<Sfw> Nv();
+		public abstract RtR<UnknownComplexValue> Nv();
 
 		public abstract void Nq();
 
-		public abstract Sfu aC(string name);
+		public abstract VersionHistoryEntry aC(string name);
 
-		public abstract Sfu LC(string name, DateTime time);
+		public abstract VersionHistoryEntry LC(string name, DateTime time);
 
-		public abstract SfL aP(byte[] data);
+		public abstract AttachmentValue aP(byte[] data);
 
-		public abstract SfL L(string first, string second, string third, byte[] data, DateTime time, int number);
+		public abstract AttachmentValue L(string first, string second, string third, byte[] data, DateTime time, int number);
 
-		public abstract SfL aS(byte[] data);
+		public abstract AttachmentValue aS(byte[] data);
 
-		public abstract SfL r(string first, string second, string third, byte[] data, DateTime time, int number);
+		public abstract AttachmentValue r(string first, string second, string third, byte[] data, DateTime time, int number);
 
-		public abstract SfL aD(SfL item);
+		public abstract AttachmentValue aD(AttachmentValue item);
 
-		public abstract SfL ax(SfL item);
+		public abstract AttachmentValue ax(AttachmentValue item);
 
-		public abstract SfX aN(object value);
+		public abstract MultipleValue aN(object value);
 
-		public abstract SfX az(SfX item);
+		public abstract MultipleValue az(MultipleValue item);
 
-		public abstract SfX WH(SfX item);
+		public abstract MultipleValue WH(MultipleValue item);
 
-		public abstract Sfw WO(IDictionary<string, object> values);
+		public abstract UnknownComplexValue WO(IDictionary<string, object> values);
 
-		public abstract Sfw WB(Sfw item);
+		public abstract UnknownComplexValue WB(UnknownComplexValue item);
 
-		public abstract Sfw Wv(Sfw item);
+		public abstract UnknownComplexValue Wv(UnknownComplexValue item);
 
 		public abstract void Nu();
 
 		public override byte xC()
 		{
-			byte result = (byte)this.xS();
-			return result;
+			return (byte)this.xS();
 		}
 
 		public override short xP()
 		{
-			short result = (short)this.xS();
-			return result;
+			return (short)this.xS();
 		}
 
 		public override int xk()
 		{
-			int result = this.xS();
-			return result;
+			return this.xS();
 		}
 
 		public override long xe()
 		{
-			long result = (long)this.xS();
-			return result;
+			return (long)this.xS();
 		}
 
 		public override float xa()
 		{
-			float result = (float)this.xS();
-			return result;
+			return (float)this.xS();
 		}
 
 		public override double xW()
 		{
-			double result = (double)this.xS();
-			return result;
+			return (double)this.xS();
 		}
 
 		public override int GetHashCode()
 		{
-			int result = this.xS();
-			return result;
+			return this.xS();
 		}
 
 		public override bool Equals(object obj)
@@ -138,8 +131,7 @@ namespace dcp210L
 
 		public override string ToString()
 		{
-			string result = Convert.ToString(this.xS());
-			return result;
+			return Convert.ToString(this.xS());
 		}
 
 		protected Sfi()

@@ -6,7 +6,7 @@ using EvdeFen.Sql;
 namespace dcp210L {
 	/// <summary>
 	/// The data connection: the connection's properties and options, and the chain of data
-	/// accesses that statements run on (the SQL engine RfS first, the Access file access Snn
+	/// accesses that statements run on (the SQL engine SqlEngineDataAccess first, the Access file access AccessFileDataAccess
 	/// behind it). It is the data accesses' logger too: their lines go to the connection's Log
 	/// event.
 	/// </summary>
@@ -22,7 +22,7 @@ namespace dcp210L {
 		kO schemaDefinition;
 		CX compareMode;
 		YA views;
-		XZ statements;
+		CommandStatementFactory statements;
 
 		/// <summary>Row limit of every result; -1 for none.</summary>
 		internal int aui = -1;
@@ -79,15 +79,15 @@ namespace dcp210L {
 		/// <summary>The first data access of the chain.</summary>
 		internal IDataAccess BD() {
 			if (first == null) {
-				first = new RfS(this, new Snn(this));
+				first = new SqlEngineDataAccess(this, new AccessFileDataAccess(this));
 			}
 			return first;
 		}
 
 		/// <summary>The statement factory.</summary>
-		internal XZ Bz() {
+		internal CommandStatementFactory Bz() {
 			if (statements == null) {
-				statements = new XZ();
+				statements = new CommandStatementFactory();
 			}
 			return statements;
 		}
@@ -207,11 +207,11 @@ namespace dcp210L {
 
 		/// <summary>The options of the Access provider; options it does not set read as null.</summary>
 		public object GetDbOption(DbOptions option) {
-			return bRf.n.GetConfig(option);
+			return AccessProviderOptions.n.GetConfig(option);
 		}
 
 		public void RegisterFunction(IFunction function) {
-			jQ.E(function);
+			GlobalFunctionRegistry.E(function);
 		}
 
 		public IFunctionResolver GetFunctionResolver(SqlStatement statement) {

@@ -98,8 +98,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     override public string CommandText {
       get 
       {         
-        string ret_ = this._commandText;          
-        return ret_;
+        return this._commandText;
       }
       set 
       {
@@ -112,8 +111,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     override protected DbConnection DbConnection {
       get 
       {         
-        DbConnection ret_ = this.provideraccessConnection;          
-        return ret_;
+        return this.provideraccessConnection;
       }
       set 
       {
@@ -124,8 +122,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     new public AccessConnection Connection {
       get 
       {         
-        AccessConnection ret_ = this.provideraccessConnection;          
-        return ret_;     
+        return this.provideraccessConnection;
       }
       set 
       {
@@ -137,8 +134,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     {
       get 
       {         
-        int ret_ = this._commandTimeout;          
-        return ret_;
+        return this._commandTimeout;
       }
       set 
       {
@@ -153,8 +149,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     override public CommandType CommandType {
       get 
       {         
-        CommandType ret_ = (CommandType)this._commandType;          
-        return ret_;
+        return (CommandType)this._commandType;
       }
       set 
       {
@@ -167,16 +162,14 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     override protected DbParameterCollection DbParameterCollection {
       get 
       {         
-        DbParameterCollection ret_ = this.Parameters;          
-        return ret_;
+        return this.Parameters;
       }
     }
     
     new public AccessParameterCollection Parameters {
       get 
       {         
-        AccessParameterCollection ret_ = this.parameters;          
-        return ret_;
+        return this.parameters;
       }
     }
     
@@ -189,8 +182,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     override public bool DesignTimeVisible {
       get 
       {         
-        bool ret_ = this._designTimeVisible;          
-        return ret_;
+        return this._designTimeVisible;
       }
       set 
       {
@@ -203,8 +195,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     override protected DbTransaction DbTransaction {
       get 
       {         
-        DbTransaction ret_ = this.Transaction;          
-        return ret_;
+        return this.Transaction;
       }
       set 
       {
@@ -215,8 +206,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     new public AccessTransaction Transaction {
       get 
       {         
-        AccessTransaction ret_ = this.transaction;          
-        return ret_;
+        return this.transaction;
       }
       set 
       {
@@ -229,8 +219,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     override public UpdateRowSource UpdatedRowSource {
       get 
       {         
-        UpdateRowSource ret_ = this.updatedRowSource;       
-        return ret_;
+        return this.updatedRowSource;
       }
       set 
       {
@@ -246,20 +235,17 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     
     override protected DbParameter CreateDbParameter() 
     {
-      DbParameter ret_ = new AccessParameter();      
-      return ret_;
+      return new AccessParameter();
     }
     
     new public AccessParameter CreateParameter() 
     {
-      AccessParameter ret_ = new AccessParameter();      
-      return ret_;
+      return new AccessParameter();
     }
     
     
     override public int ExecuteNonQuery() {
-      int result = ExecuteNonQuery(CommandBehavior.Default);
-      return result;
+      return ExecuteNonQuery(CommandBehavior.Default);
     }
     
     
@@ -283,13 +269,11 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     
     public IAsyncResult BeginExecuteNonQuery()
     {
-      IAsyncResult result = BeginExecuteNonQuery(CommandBehavior.Default, null, null);
-      return result;
+      return BeginExecuteNonQuery(CommandBehavior.Default, null, null);
     }
     
     public IAsyncResult BeginExecuteNonQuery(AsyncCallback callback, object state) {
-      IAsyncResult result = BeginExecuteNonQuery(CommandBehavior.Default, callback, state);
-      return result;
+      return BeginExecuteNonQuery(CommandBehavior.Default, callback, state);
     }
     
     public int EndExecuteNonQuery(IAsyncResult asyncResult){
@@ -303,15 +287,13 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       {
         if (flag1) Monitor.Exit(SyncObject);
       }
-      var result = this._nonQueryEvent.EndInvoke(asyncResult);
-      return result;
+      return this._nonQueryEvent.EndInvoke(asyncResult);
     }
     
     
     
     protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior) {
-      var result = ExecuteDataReader(behavior);
-      return result;
+      return ExecuteDataReader(behavior);
     }
     
     
@@ -328,9 +310,9 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
         // OnDataReaderClosed.
         EventHandler closedCallback = (behavior & CommandBehavior.CloseConnection) != 0 ? new EventHandler(OnDataReaderClosed) : null;
 
-        this._adoStatement.p(YR.d(behavior));
+        this._adoStatement.p(TypeConversions.d(behavior));
         string alias = (this._adoStatement.F() == null) ? dcp210L.Hi.f : this._adoStatement.F().GetAlias();
-        ret = new AccessDataReader(this._adoStatement.vY(DeriveParameters()), alias, YR.d(behavior));
+        ret = new AccessDataReader(this._adoStatement.vY(DeriveParameters()), alias, TypeConversions.d(behavior));
         if (this._adoStatement.l())
           ret.y(1);
         ret.b(new EventHandler(this.OnSPOutputResultFetched));
@@ -344,7 +326,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
         if (ex.InnerException is DbException)
           throw;
         
-        throw LbL.t(500, CH.c("Could not execute the specified command: {0}", new object[] { ex.Message }), ex);
+        throw DbExceptionFactory.t(500, CH.c("Could not execute the specified command: {0}", new object[] { ex.Message }), ex);
       }
     }
     
@@ -361,7 +343,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       try
       {
         
-        this._adoStatement.p(YR.d(behavior));
+        this._adoStatement.p(TypeConversions.d(behavior));
         resultSet = this._adoStatement.vY(DeriveParameters());
 
         if(resultSet == null)
@@ -389,7 +371,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
         if (ex.InnerException is DbException)
           throw;
         
-        throw LbL.t(500, CH.c("Could not execute the specified command: {0}", new object[] { ex.Message }), ex);
+        throw DbExceptionFactory.t(500, CH.c("Could not execute the specified command: {0}", new object[] { ex.Message }), ex);
       }
       finally
       {
@@ -413,7 +395,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       {
         Monitor.Enter(SyncObject, ref flag1);
         if (this._pendingAsyncRequest)
-          throw LbL.w(500, CH.c("The command execution cannot proceed due to a pending asynchronous operation already in progress.", new object[] { "" }));
+          throw DbExceptionFactory.w(500, CH.c("The command execution cannot proceed due to a pending asynchronous operation already in progress.", new object[] { "" }));
         this._pendingAsyncRequest = true;
       }
       finally
@@ -422,8 +404,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       }
       this._nonQueryEvent = new NonQueryEventHandler(ExecuteNonQuery);
       
-      var a = this._nonQueryEvent.BeginInvoke(behavior, callback, state);
-      return a;
+      return this._nonQueryEvent.BeginInvoke(behavior, callback, state);
     }
     
     
@@ -434,8 +415,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       if (n != null && !n.IsClosed)
         n.Close();
       n = base.ExecuteReader();
-      AccessDataReader result = (AccessDataReader)n;
-      return result;
+      return (AccessDataReader)n;
     }
     
     
@@ -443,26 +423,22 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       if (n != null && !n.IsClosed)
         n.Close();
       n = base.ExecuteReader(behavior);
-      AccessDataReader result = (AccessDataReader)n;
-      return result;
+      return (AccessDataReader)n;
     }
     
     
     public IAsyncResult BeginExecuteReader(CommandBehavior behavior)
     {
-      IAsyncResult result = BeginExecuteReader(null, null, behavior);
-      return result;
+      return BeginExecuteReader(null, null, behavior);
     }
     
     public IAsyncResult BeginExecuteReader()
     {
-      IAsyncResult result = BeginExecuteReader(null, null, CommandBehavior.Default);
-      return result;
+      return BeginExecuteReader(null, null, CommandBehavior.Default);
     }
     
     public IAsyncResult BeginExecuteReader(AsyncCallback callback, object state) {
-      IAsyncResult result = BeginExecuteReader(callback, state, CommandBehavior.Default);
-      return result;
+      return BeginExecuteReader(callback, state, CommandBehavior.Default);
     }
     
     public IAsyncResult BeginExecuteReader(AsyncCallback callback, object state, CommandBehavior behavior) {
@@ -471,7 +447,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       {
         Monitor.Enter(SyncObject, ref flag1);
         if (this._pendingAsyncRequest)
-          throw LbL.w(500, CH.c("The command execution cannot proceed due to a pending asynchronous operation already in progress.", new object[] { "" }));
+          throw DbExceptionFactory.w(500, CH.c("The command execution cannot proceed due to a pending asynchronous operation already in progress.", new object[] { "" }));
         this._pendingAsyncRequest = true;
       }
       finally
@@ -480,8 +456,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       }
       this._readerQueryEvent = new ReaderQueryEventHandler(ExecuteReader);
       
-      var a = this._readerQueryEvent.BeginInvoke(behavior, callback, state);
-      return a;
+      return this._readerQueryEvent.BeginInvoke(behavior, callback, state);
     }
     
     public AccessDataReader EndExecuteReader(IAsyncResult asyncResult) {
@@ -495,8 +470,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       {
         if (flag1) Monitor.Exit(SyncObject);
       }
-      var result = this._readerQueryEvent.EndInvoke(asyncResult);
-      return result;
+      return this._readerQueryEvent.EndInvoke(asyncResult);
     }
     
     /// <summary>
@@ -591,7 +565,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     {
       string commandText = this.CommandText;
       if (string.IsNullOrEmpty(commandText))
-        throw LbL.w(500, CH.c("{0} property has not been initialized", new object[] { nameof(CommandText) }));
+        throw DbExceptionFactory.w(500, CH.c("{0} property has not been initialized", new object[] { nameof(CommandText) }));
 
       try
       {
@@ -599,11 +573,11 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
         if (this._commandType == 4)
         {
           parameters.Clear();
-          DataTable schema = this.Connection.GetSchema(dcp210L.Hg.i, new string[] { commandText });
+          DataTable schema = this.Connection.GetSchema(dcp210L.SchemaCollectionNames.ProcedureParameters, new string[] { commandText });
           foreach (DataRow p in schema.Rows)
           {
             string name = p["PARAMETER_NAME"] as string;
-            DbType dbType = YR.U(p["PROVIDER_TYPE"] as Type);
+            DbType dbType = TypeConversions.U(p["PROVIDER_TYPE"] as Type);
             AccessParameter param = new AccessParameter(name, dbType);
             string mode = p["PARAMETER_MODE"] as string;
             ParameterDirection direction = ParameterDirection.Input;
@@ -639,7 +613,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
             {
               if (!parameters.Contains(p.GetName()))
               {
-                AccessParameter param = new AccessParameter(p.GetName(), p.GetOriginalValue(), YR.G(p.GetDataType()));
+                AccessParameter param = new AccessParameter(p.GetName(), p.GetOriginalValue(), TypeConversions.G(p.GetDataType()));
                 parameters.Add(param);
               }
             }
@@ -648,7 +622,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       }
       catch (Exception ex)
       {
-        throw LbL.t(ex);
+        throw DbExceptionFactory.t(ex);
       }
     }
     
@@ -666,9 +640,9 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
         // reordered to follow the statement's own parameter order. A statement parameter with no
         // matching name is dropped rather than sent as null, so the sent count can be smaller than
         // Parameters.Count.
-        if (this._adoStatement is RLj && this.Parameters.Count > 0 && this.Parameters[0].p().StartsWith("?"))
+        if (this._adoStatement is ProcedureCallStatement && this.Parameters.Count > 0 && this.Parameters[0].p().StartsWith("?"))
         {
-            RLO pmap = ((RLj)this._adoStatement).o();
+            ProcedureParameterList pmap = ((ProcedureCallStatement)this._adoStatement).o();
             int sz = pmap.n().Tf();
             int[] matchedIndexes = new int[sz];
             for (int j = 0; j < sz; j++)
@@ -738,16 +712,16 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
                       dateTime = dateTime.ToLocalTime();
                   }
               }
-              val = new LL(dateTime);
+              val = new StatementDateTime(dateTime);
           }
           else if(parameter.Value is System.TimeSpan)
           {
               System.TimeSpan timeSpan = (System.TimeSpan)parameter.Value;
-              // A TimeSpan becomes a DateTime by adding its ticks to the ZA.bdx tick base. The
+              // A TimeSpan becomes a DateTime by adding its ticks to the DateConstants.AccessDayZeroTicks tick base. The
               // value is then flagged as time-only with KG(2).
-              System.DateTime dateTime = new System.DateTime(timeSpan.Ticks + ZA.bdx);
-              val = new LL(dateTime);
-              ((LL)val).KG(2);
+              System.DateTime dateTime = new System.DateTime(timeSpan.Ticks + DateConstants.AccessDayZeroTicks);
+              val = new StatementDateTime(dateTime);
+              ((StatementDateTime)val).KG(2);
           }
           else if(parameter.Value is DBNull)
           {
@@ -757,16 +731,16 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
 
           // An explicit DbType of DateTime, Date or Time overrides the flag set above, so a
           // TimeSpan with DbType.Date ends up flagged as a date.
-          if(val is LL)
+          if(val is StatementDateTime)
           {
               if(DbType.DateTime == parameter.DbType) {
-                ((LL)val).KG(0);
+                ((StatementDateTime)val).KG(0);
               }
               else if(DbType.Date == parameter.DbType) {
-                ((LL)val).KG(1);
+                ((StatementDateTime)val).KG(1);
               }
               else if(DbType.Time == parameter.DbType) {
-                ((LL)val).KG(2);
+                ((StatementDateTime)val).KG(2);
               }
           }
 
@@ -774,7 +748,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
           // DbType enum value itself is used as the code.
           int type = 13;
           if(val != null) 
-            type = parameter.DbType == DbType.Object ? (int)YR.U(val.GetType()) : (int)parameter.DbType;
+            type = parameter.DbType == DbType.Object ? (int)TypeConversions.U(val.GetType()) : (int)parameter.DbType;
 
           QueryParameter qp = qParams.Get(count);
           if (qp == null) 
@@ -801,8 +775,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
 
         object ICloneable.Clone()
         {
-          object a =  new AccessCommand(this);
-          return a;
+          return new AccessCommand(this);
         }
     
     /// <summary>
@@ -834,7 +807,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
       base.Dispose(disposing);
     }
 
-      private static XS DEFAULT_CONNECTION = new XS(LbE.etm);
+      private static AccessDataConnection DEFAULT_CONNECTION = new AccessDataConnection(LbE.etm);
 
 
     /// <summary>
@@ -845,11 +818,11 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
     {
       
       if (Connection == null)
-        throw LbL.Q(240);
+        throw DbExceptionFactory.Q(240);
       
 
       Xv connection = Connection.X();
-      XZ cnc;
+      CommandStatementFactory cnc;
       
       // When the connection is missing or not ready, the statement is first built against the
       // shared DEFAULT_CONNECTION, then rebound below once the real connection is opened or
@@ -933,7 +906,7 @@ public class AccessCommand : Qu, IDbCommand, ICloneable
 
               if(param.Value is IResultSet) 
               {
-                AccessDataReader rs = new AccessDataReader((IResultSet)param.Value, param.o(), YR.d(CommandBehavior.Default));
+                AccessDataReader rs = new AccessDataReader((IResultSet)param.Value, param.o(), TypeConversions.d(CommandBehavior.Default));
                 rs.E();
                 param.Value = rs;
               }

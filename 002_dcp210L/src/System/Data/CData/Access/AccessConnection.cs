@@ -44,7 +44,7 @@ namespace System.Data.CData.Access {
         /// Runs once per application domain before the first connection is created.
         /// </summary>
         static AccessConnection() {
-            tg.t("en");
+            MessageLanguage.t("en");
         }
 
         /// <summary>
@@ -242,7 +242,7 @@ namespace System.Data.CData.Access {
                 // preferred. Otherwise a builder is rebuilt from the raw string on every call, so
                 // edits made to a returned builder are not kept.
                 if ((this.connString == null)) {
-                    AA pooled = Xt.y().p(H);
+                    AA pooled = ConnectionPool.y().p(H);
                     if (((pooled != null) 
                                 && (pooled.ayd != null))) {
                         connString = ((AccessConnectionStringBuilder)(pooled.ayd));
@@ -264,8 +264,7 @@ namespace System.Data.CData.Access {
         public override string ConnectionString {
             get {
                 AccessConnectionStringBuilder builder = ((AccessConnectionStringBuilder)(this.ConnString));
-                string connstring = builder.ConnectionString;
-                return connstring;
+                return builder.ConnectionString;
             }
             set {
                 // s() runs before the raw string is replaced.
@@ -292,8 +291,7 @@ namespace System.Data.CData.Access {
         [Browsable(false)]
         public override int ConnectionTimeout {
             get {
-                int timeout = this.DataConnection.aG();
-                return timeout;
+                return this.DataConnection.aG();
             }
         }
 
@@ -302,8 +300,7 @@ namespace System.Data.CData.Access {
         /// </summary>
         public override string Database {
             get {
-                string catalogName = this.DataConnection.GetCatalogName();
-                return catalogName;
+                return this.DataConnection.GetCatalogName();
             }
         }
 
@@ -312,8 +309,7 @@ namespace System.Data.CData.Access {
         /// </summary>
         public override string DataSource {
             get {
-                string dataSource = LbE.F;
-                return dataSource;
+                return LbE.F;
             }
         }
 
@@ -322,15 +318,13 @@ namespace System.Data.CData.Access {
         /// </summary>
         protected override System.Data.Common.DbProviderFactory DbProviderFactory {
             get {
-                System.Data.Common.DbProviderFactory f = this.ProviderFactory;
-                return f;
+                return this.ProviderFactory;
             }
         }
 
         public AccessProviderFactory ProviderFactory {
             get {
-                AccessProviderFactory factory = AccessProviderFactory.Instance;
-                return factory;
+                return AccessProviderFactory.Instance;
             }
         }
 
@@ -358,8 +352,7 @@ namespace System.Data.CData.Access {
                 else {
                     stateValue = 1;
                 }
-                ConnectionState state = ((ConnectionState)(stateValue));
-                return state;
+                return ((ConnectionState)(stateValue));
             }
         }
 
@@ -367,12 +360,11 @@ namespace System.Data.CData.Access {
         /// When overridden in a derived class, starts a database transaction.
         /// </summary>
         protected override System.Data.Common.DbTransaction BeginDbTransaction(System.Data.IsolationLevel isolationLevel) {
-            System.Data.Common.DbTransaction transaction = this.BeginTransaction(isolationLevel);
-            return transaction;
+            return this.BeginTransaction(isolationLevel);
         }
 
         public static void RegisterFunction(IFunction function) {
-            jQ.E(function);
+            GlobalFunctionRegistry.E(function);
         }
 
         /// <summary>
@@ -397,7 +389,7 @@ namespace System.Data.CData.Access {
                 return this._transaction;
             }
             catch (System.Exception ex) {
-                throw LbL.t(ex);
+                throw DbExceptionFactory.t(ex);
             }
         }
 
@@ -431,7 +423,7 @@ namespace System.Data.CData.Access {
                 }
             }
             catch (System.Exception e) {
-                throw LbL.t(e);
+                throw DbExceptionFactory.t(e);
             }
         }
 
@@ -439,13 +431,11 @@ namespace System.Data.CData.Access {
         /// Creates and returns a System.Data.CData.Access.AccessCommand object associated with the connection.
         /// </summary>
         protected override System.Data.Common.DbCommand CreateDbCommand() {
-            System.Data.Common.DbCommand command = new AccessCommand("", this);
-            return command;
+            return new AccessCommand("", this);
         }
 
         public AccessCommand CreateCommand() {
-            AccessCommand command = new AccessCommand("", this);
-            return command;
+            return new AccessCommand("", this);
         }
 
         /// <summary>
@@ -458,7 +448,7 @@ namespace System.Data.CData.Access {
             try {
                 // Properties are initialised only when no pooled entry exists for this connection
                 // string.
-                AA pooled = Xt.y().p(H);
+                AA pooled = ConnectionPool.y().p(H);
                 if ((pooled == null)) {
                     this.InitializeProperties();
                 }
@@ -475,13 +465,13 @@ namespace System.Data.CData.Access {
                 throw;
             }
             catch (System.Exception ex) {
-                throw LbL.t(ex);
+                throw DbExceptionFactory.t(ex);
             }
         }
 
         internal override void Initialize() {
             this.InitializeProperties();
-            this.L = new XS(LbE.etm);
+            this.L = new AccessDataConnection(LbE.etm);
             L.c(v);
         }
 
@@ -542,8 +532,7 @@ namespace System.Data.CData.Access {
         /// Returns the SQLInfo from the last executed query.
         /// </summary>
         public Hashtable GetLastResult() {
-            Hashtable result = this.h();
-            return result;
+            return this.h();
         }
 
         /// <summary>
@@ -565,16 +554,14 @@ namespace System.Data.CData.Access {
         /// Returns database schema information.
         /// </summary>
         public override DataTable GetSchema() {
-            DataTable schemaTable = this.GetSchema(Hg.W);
-            return schemaTable;
+            return this.GetSchema(SchemaCollectionNames.MetaDataCollections);
         }
 
         /// <summary>
         /// Returns database schema information.
         /// </summary>
         public override DataTable GetSchema(string collection) {
-            DataTable schemaTable = this.GetSchema(collection, null);
-            return schemaTable;
+            return this.GetSchema(collection, null);
         }
 
         public override DataTable GetSchema(string collection, string[] restrictions) {
@@ -585,14 +572,13 @@ namespace System.Data.CData.Access {
                 throw;
             }
             catch (System.Exception ex) {
-                throw LbL.t(ex);
+                throw DbExceptionFactory.t(ex);
             }
         }
 
         public string Config(string config) {
-            SHj request = new SHj(config);
-            string sinfo = this.V(request);
-            return sinfo;
+            ConfigRequest request = new ConfigRequest(config);
+            return this.V(request);
         }
 
         /// <summary>
@@ -600,7 +586,7 @@ namespace System.Data.CData.Access {
         /// </summary>
         public static void ClearPool(AccessConnection connection) {
             if ((connection != null)) {
-                Xt.y().ClearPool(connection.H);
+                ConnectionPool.y().ClearPool(connection.H);
             }
         }
 
@@ -608,7 +594,7 @@ namespace System.Data.CData.Access {
         /// Disables connection pooling for the entire connection factory and clears all pools. In-use connections are disposed when they are returned to the pool.
         /// </summary>
         public static void ClearAllPools() {
-            Xt.y().ClearAll();
+            ConnectionPool.y().ClearAll();
         }
 
         /// <summary>
@@ -617,8 +603,7 @@ namespace System.Data.CData.Access {
         public object Clone() {
             // The copy gets the connection string and runtime key, and its constructor runs the
             // license checks again.
-            object copy = new AccessConnection(this.ConnectionString, this.rtk);
-            return copy;
+            return new AccessConnection(this.ConnectionString, this.rtk);
         }
 
         /// <summary>
@@ -632,7 +617,7 @@ namespace System.Data.CData.Access {
                 L.l(null);
             }
             else {
-                L.l(new Lbg(schemaDefinition));
+                L.l(new SchemaDefinitionReader(schemaDefinition));
             }
         }
 
@@ -640,8 +625,7 @@ namespace System.Data.CData.Access {
         /// Gets a list of SQLWarnings based on the last executed query.
         /// </summary>
         public List<SQLWarning> GetWarnings() {
-            List<SQLWarning> warnings = null;
-            return warnings;
+            return null;
         }
 
         /// <summary>

@@ -1,9 +1,0 @@
-using System;
-
-namespace dcp210L {
-	/// <summary>
-	/// The kind of a complex column.
-	/// </summary>
-	internal class SjA {
-	}
-}

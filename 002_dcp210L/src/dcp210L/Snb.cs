@@ -1,9 +1,0 @@
-using System;
-
-namespace dcp210L {
-	/// <summary>
-	/// Base of Snk, the open database of a data access.
-	/// </summary>
-	internal abstract class Snb {
-	}
-}
