@@ -1,6 +1,5 @@
 using EvdeFen.Sql;
 using dho210N;
-using wWT.U;
 
 namespace dho210N {
 	/// <summary>

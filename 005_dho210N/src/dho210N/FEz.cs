@@ -2,7 +2,6 @@ using EvdeFen.Sql;
 using dho210N;
 using dho210N.Properties;
 using System.Dynamic;
-using wWT.U;
 
 namespace dho210N {
 	internal class FEz {

@@ -3,7 +3,6 @@ using System.Text;
 using dho210N;
 using EvdeFen.Sql;
 using dho210N.Properties;
-using wWT.U;
 
 namespace dho210N {
 	/// <summary>

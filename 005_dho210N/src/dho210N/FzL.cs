@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using dho210N;
 using EvdeFen.Sql;
-using wWT.U;
 
 namespace dho210N {
 	internal class FzL {
