@@ -2,7 +2,6 @@ using dho210N;
 using System;
 using System.Windows.Forms;
 using EvdeFen.Sql;
-using EvdeFen.Sql.JsonUtilities;
 using System.Data.SqlTypes;
 using System.Runtime.CompilerServices;
 
