@@ -31,7 +31,7 @@ namespace dho210N
             }
             else if (operationName.fc("SetEcommerceTriggerURI"))
             {
-                statement.Qd(new Ltw(), T);
+                statement.Qd(new HubSpotSetEcommerceTriggerURIHandler(), T);
             }
             else if (operationName.fc("InsertEngagement"))
             {

@@ -3,9 +3,9 @@ namespace dho210N
     /// <summary>
     /// Sets the import trigger URI for the given app and returns the stored value as a single row.
     /// </summary>
-    internal class Ltw : FzL, IO, Om
+    internal class HubSpotSetEcommerceTriggerURIHandler : FzL, IO, Om
     {
-        public Ltw()
+        public HubSpotSetEcommerceTriggerURIHandler()
         {
         }
 
