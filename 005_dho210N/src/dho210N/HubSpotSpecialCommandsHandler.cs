@@ -35,7 +35,7 @@ namespace dho210N
             }
             else if (operationName.fc("InsertEngagement"))
             {
-                statement.Qd(new FzO(), T);
+                statement.Qd(new HubSpotInsertEngagementHandler(), T);
             }
             else if (operationName.fc("ImportEcommercePages"))
             {
