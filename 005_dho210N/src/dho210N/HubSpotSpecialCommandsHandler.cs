@@ -39,7 +39,7 @@ namespace dho210N
             }
             else if (operationName.fc("ImportEcommercePages"))
             {
-                statement.Qd(new Fzm(), T);
+                statement.Qd(new HubSpotImportEcommercePagesHandler(), T);
             }
             else if (operationName.fc("SendSyncMessages"))
             {

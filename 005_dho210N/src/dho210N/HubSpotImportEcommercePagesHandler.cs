@@ -6,11 +6,11 @@ using System.Data.SqlTypes;
 using System.Runtime.CompilerServices;
 
 namespace dho210N {
-	internal class Fzm : FzL, IO, Om {
+	internal class HubSpotImportEcommercePagesHandler : FzL, IO, Om {
         	private bF pageData = null;
 		private Fdz aggregatesJson = new Fdz("[");
 		private int itemCount = 0;
-		public Fzm(){
+		public HubSpotImportEcommercePagesHandler(){
 		}
 
 		public void ez(FaC e) {
