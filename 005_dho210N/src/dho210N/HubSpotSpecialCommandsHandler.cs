@@ -43,7 +43,7 @@ namespace dho210N
             }
             else if (operationName.fc("SendSyncMessages"))
             {
-                statement.Qd(new Ltt(), T);
+                statement.Qd(new HubSpotSendSyncMessagesHandler(), T);
             }
             else if (operationName.fc("CheckObjectSyncStatus"))
             {

@@ -6,14 +6,14 @@ namespace dho210N
     /// Sends every change row of the command as one PUT of e-commerce sync messages for a single
     /// object type.
     /// </summary>
-    internal class Ltt : FzL, IO
+    internal class HubSpotSendSyncMessagesHandler : FzL, IO
     {
 
         private bF oldSchema;
         private string objectType;
         private Fdz actions = new Fdz("[");
 
-        public Ltt() { }
+        public HubSpotSendSyncMessagesHandler() { }
 
         public void ez(FaC cmd)
         {
