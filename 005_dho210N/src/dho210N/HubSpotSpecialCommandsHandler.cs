@@ -58,7 +58,7 @@ namespace dho210N
                     this.a.q(mQ.B, operationName);
                 }
 
-                statement.Qd(new LtU(), T);
+                statement.Qd(new HubSpotUploadFileHandler(), T);
             }
             else if (operationName.fc("GetTotalCountFromRecent"))
             {
