@@ -62,7 +62,7 @@ namespace dho210N
             }
             else if (operationName.fc("GetTotalCountFromRecent"))
             {
-                statement.Qd(new Fzd(), T);
+                statement.Qd(new HubSpotGetTotalCountFromRecentHandler(), T);
             }
             else if (operationName.fc("UpdateWorkflowContacts"))
             {
