@@ -66,7 +66,7 @@ namespace dho210N
             }
             else if (operationName.fc("UpdateWorkflowContacts"))
             {
-                statement.Qd(new LtV(), T);
+                statement.Qd(new HubSpotUpdateWorkflowContactsHandler(), T);
             }
             else if (operationName.fc("DeleteFile"))
             {

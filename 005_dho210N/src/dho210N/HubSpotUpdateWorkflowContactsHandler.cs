@@ -6,7 +6,7 @@ namespace dho210N
     /// Enrolls a contact in a workflow, or removes the contact from it, and reports success instead
     /// of throwing.
     /// </summary>
-    internal class LtV : FzL, IO, Om
+    internal class HubSpotUpdateWorkflowContactsHandler : FzL, IO, Om
     {
         public void ez(FaC cmd)
         {
