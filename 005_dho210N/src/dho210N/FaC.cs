@@ -82,7 +82,7 @@ namespace dho210N {
       // path) is itself the row.
       if (!found && json is JObject && ((JObject)json).Count > 0)
         rows.Add(json);
-      // Rows below the rows' path (Fzs: EcommerceSettings' property mappings) are split by the JSON writer.
+      // Rows below the rows' path (HubSpotInsertHandler: EcommerceSettings' property mappings) are split by the JSON writer.
       List<FPF> items = new List<FPF>();
       if (settings.BG("subrepeatpath") > 0 && found) {
         JsonResultWriter writer = new JsonResultWriter(new CommandProperties(this, settings, null, items.Add));
@@ -104,7 +104,7 @@ namespace dho210N {
         FPF output = GetOutputItem();
         output.CopyFrom(item);
         // The listener gets a row of its own holding what the output item holds (the reply's
-        // values and what an executor set there): handlers that keep the rows (Fzs) clear the
+        // values and what an executor set there): handlers that keep the rows (HubSpotInsertHandler) clear the
         // output item between them.
         FPF kept = new FPF();
         kept.CopyFrom(output);

@@ -222,7 +222,7 @@ namespace dho210N {
 
     /// <summary>
     /// The kinds whose operation the name alone does not give: a table's singular kind is the address of its property
-    /// definitions (FzH reads the columns there), its plural kind the address its records are created at (Fzs, LtL),
+    /// definitions (FzH reads the columns there), its plural kind the address its records are created at (HubSpotInsertHandler, LtL),
     /// also the kind Fzg gives the table when no condition picks another, which is read at the table's listing (Read); pq, pv and qR are the record addresses that LtL updates contacts, companies and
     /// deals at, nW the one it changes a contact's additional emails at, Delete the one HubSpotDeleteOperationResultHandler deletes companies at, ContactsByVid the batch read
     /// of contacts by vid (Fzg: WHERE VID = x), FormByGuid the form read by its guid (Fzg: WHERE GUID = x),
@@ -236,15 +236,15 @@ namespace dho210N {
     /// company and deal properties and property groups there too: HubSpotApi gives their updates the same address); EmailSubscriptions
     /// the address LtL and the delete handler PUT a subscription status at; EmailCampaignEvents the email events
     /// listing; EmailSubscriptionTypes and EmailSubscriptionsByEmail the subscription definitions and a contact's
-    /// subscription statuses; SettingsCreate and pD the settings that Fzs creates and LtL changes; the social media
+    /// subscription statuses; SettingsCreate and pD the settings that HubSpotInsertHandler creates and LtL changes; the social media
     /// kinds the channels' and broadcasts' addresses; Tasks the calendar's tasks, DomainActivity the analytics views
     /// (the kind Fzg gives AnalyticsViews), EcommerceSyncErrorsByApp an application's sync errors, EcommerceSettingsByApp its
     /// e-commerce settings (Fzg: + "?appId="); ContactsInList,
-    /// ContactListContacts and ListDeleteFromList a list's contacts, the address Fzs adds a contact to a list at and
+    /// ContactListContacts and ListDeleteFromList a list's contacts, the address HubSpotInsertHandler adds a contact to a list at and
     /// the one the delete handler removes it at; ContactListMembershipsByVid and ContactListMembershipsByList the lists a
     /// contact is in (its profile) and the contacts of a list; EngagementScheduledTasks the scheduled tasks listing,
     /// ContactFormSubmissionsByVid and ContactIdentityProfilesByVid the contact read by its vid (its profile);
-    /// DealAssociations and DealsDeleteAssociation, CRMAssociation and CRMDeleteAssociation the addresses Fzs and the
+    /// DealAssociations and DealsDeleteAssociation, CRMAssociation and CRMDeleteAssociation the addresses HubSpotInsertHandler and the
     /// delete handler add and remove a deal's and a CRM object's associations at; CRMAssociations the ids associated with
     /// an object by a definition (Fzg formats the object and the definition into it); InsightsCurrentUsage, the kind Fzg
     /// gives every analytics table, the analytics reports (HubSpotSelect formats the report's dimension and granularity in).

@@ -1,5 +1,5 @@
 namespace dho210N {
-  /// <summary>The INSERT operation (registered in HubSpotMappings as MELMETRO.HUBSPOTADOOPS.INSERT): the handler Fzs under the name the operation table gives it.</summary>
-  internal class HubSpotInsertOperation : Fzs {
+  /// <summary>The INSERT operation (registered in HubSpotMappings as MELMETRO.HUBSPOTADOOPS.INSERT): the handler HubSpotInsertHandler under the name the operation table gives it.</summary>
+  internal class HubSpotInsertOperation : HubSpotInsertHandler {
   }
 }

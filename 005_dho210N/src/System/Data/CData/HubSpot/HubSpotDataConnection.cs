@@ -15,7 +15,7 @@ namespace System.Data.CData.HubSpot {
   /// The HubSpot data connection. Every statement runs through the part's own operations, found
   /// by the names of its operation table (HubSpotMappings.Operations): for the HubSpot schema
   /// SELECT through HubSpotSelectOperation (Contacts, Companies, Deals, Tickets by the two-phase
-  /// reader Fzx; the other tables by the criteria builder Fzg and HubSpotApiCall), INSERT Fzs,
+  /// reader Fzx; the other tables by the criteria builder Fzg and HubSpotApiCall), INSERT HubSpotInsertHandler,
   /// UPDATE LtL, DELETE the delete handler; a table with a table script (Engagements.rsd,
   /// Forms.rsd, Owners.rsd, ContactLists.rsd) runs the script's block for the method, which calls the same
   /// operation. For the HubSpotV3 schema SELECT runs Ltz, INSERT LtH, UPDATE Lww, DELETE
@@ -392,7 +392,7 @@ namespace System.Data.CData.HubSpot {
     }
 
     /// <summary>
-    /// A record goes through the part's insert handler (Fzs; for the CRM v3 schema LtH), which
+    /// A record goes through the part's insert handler (HubSpotInsertHandler; for the CRM v3 schema LtH), which
     /// builds the request and its body from the table's columns; a custom object's record goes to
     /// its CRM v3 object address.
     /// </summary>
