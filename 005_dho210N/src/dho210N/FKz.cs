@@ -4,7 +4,7 @@ using System.Data;
 using System.Globalization;
 
 namespace dho210N {
-  /// <summary>Runs a statement of its own on the connection (LtL: the contact's current additional emails; LtO: the total count).</summary>
+  /// <summary>Runs a statement of its own on the connection (HubSpotUpdateHandler: the contact's current additional emails; LtO: the total count).</summary>
   internal class FKz {
     /// <summary>The statement's rows, one item each, its columns as the item's values (null values left out).</summary>
     public static FPF[] N(string sql, CC connection) {

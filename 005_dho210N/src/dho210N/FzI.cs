@@ -222,8 +222,8 @@ namespace dho210N {
 
     /// <summary>
     /// The kinds whose operation the name alone does not give: a table's singular kind is the address of its property
-    /// definitions (FzH reads the columns there), its plural kind the address its records are created at (HubSpotInsertHandler, LtL),
-    /// also the kind Fzg gives the table when no condition picks another, which is read at the table's listing (Read); pq, pv and qR are the record addresses that LtL updates contacts, companies and
+    /// definitions (FzH reads the columns there), its plural kind the address its records are created at (HubSpotInsertHandler, HubSpotUpdateHandler),
+    /// also the kind Fzg gives the table when no condition picks another, which is read at the table's listing (Read); pq, pv and qR are the record addresses that HubSpotUpdateHandler updates contacts, companies and
     /// deals at, nW the one it changes a contact's additional emails at, Delete the one HubSpotDeleteOperationResultHandler deletes companies at, ContactsByVid the batch read
     /// of contacts by vid (Fzg: WHERE VID = x), FormByGuid the form read by its guid (Fzg: WHERE GUID = x),
     /// FormsDeleteForm the form deleted by its guid; the delete handler deletes one product or line item at
@@ -232,11 +232,11 @@ namespace dho210N {
     /// ContactListsById the lists read by id (Fzg: WHERE ListId = x / IN), ListDelete the list the delete handler
     /// deletes; EmailCampaignsRecentlyUpdated the recent campaigns (Fzg: WHERE LastUpdatedTime > x); the delete
     /// handler's kinds of the property, property-group, settings and social message tables (CompanyPropertiesUnique,
-    /// ContactPropertyGet...) and of marketing emails (CampaignDelete) their table's delete address (LtL updates the
+    /// ContactPropertyGet...) and of marketing emails (CampaignDelete) their table's delete address (HubSpotUpdateHandler updates the
     /// company and deal properties and property groups there too: HubSpotApi gives their updates the same address); EmailSubscriptions
-    /// the address LtL and the delete handler PUT a subscription status at; EmailCampaignEvents the email events
+    /// the address HubSpotUpdateHandler and the delete handler PUT a subscription status at; EmailCampaignEvents the email events
     /// listing; EmailSubscriptionTypes and EmailSubscriptionsByEmail the subscription definitions and a contact's
-    /// subscription statuses; SettingsCreate and pD the settings that HubSpotInsertHandler creates and LtL changes; the social media
+    /// subscription statuses; SettingsCreate and pD the settings that HubSpotInsertHandler creates and HubSpotUpdateHandler changes; the social media
     /// kinds the channels' and broadcasts' addresses; Tasks the calendar's tasks, DomainActivity the analytics views
     /// (the kind Fzg gives AnalyticsViews), EcommerceSyncErrorsByApp an application's sync errors, EcommerceSettingsByApp its
     /// e-commerce settings (Fzg: + "?appId="); ContactsInList,
@@ -309,7 +309,7 @@ namespace dho210N {
     }
 
     /// <summary>
-    /// The tables whose kind LtL updates a record at (Engagements: "/" + id; Products, LineItems: the id
+    /// The tables whose kind HubSpotUpdateHandler updates a record at (Engagements: "/" + id; Products, LineItems: the id
     /// straight after the address's "/"): their kind's address is the record address, as the
     /// plural kinds of Contacts, Companies, Deals and Tickets are; their rows, paging and address (Read) stay those of the listing.
     /// </summary>

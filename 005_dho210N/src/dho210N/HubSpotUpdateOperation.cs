@@ -1,5 +1,5 @@
 namespace dho210N {
-  /// <summary>The UPDATE operation (registered in HubSpotMappings as MELMETRO.HUBSPOTADOOPS.UPDATE): the handler LtL under the name the operation table gives it.</summary>
-  internal class HubSpotUpdateOperation : LtL {
+  /// <summary>The UPDATE operation (registered in HubSpotMappings as MELMETRO.HUBSPOTADOOPS.UPDATE): the handler HubSpotUpdateHandler under the name the operation table gives it.</summary>
+  internal class HubSpotUpdateOperation : HubSpotUpdateHandler {
   }
 }

@@ -16,7 +16,7 @@ namespace System.Data.CData.HubSpot {
   /// by the names of its operation table (HubSpotMappings.Operations): for the HubSpot schema
   /// SELECT through HubSpotSelectOperation (Contacts, Companies, Deals, Tickets by the two-phase
   /// reader Fzx; the other tables by the criteria builder Fzg and HubSpotApiCall), INSERT HubSpotInsertHandler,
-  /// UPDATE LtL, DELETE the delete handler; a table with a table script (Engagements.rsd,
+  /// UPDATE HubSpotUpdateHandler, DELETE the delete handler; a table with a table script (Engagements.rsd,
   /// Forms.rsd, Owners.rsd, ContactLists.rsd) runs the script's block for the method, which calls the same
   /// operation. For the HubSpotV3 schema SELECT runs Ltz, INSERT LtH, UPDATE Lww, DELETE
   /// HubSpotTableIterator, all through the objects request builder Ltm. The tables and columns
@@ -434,7 +434,7 @@ namespace System.Data.CData.HubSpot {
     }
 
     /// <summary>
-    /// A record is updated through the part's update handler (LtL; for the CRM v3 schema
+    /// A record is updated through the part's update handler (HubSpotUpdateHandler; for the CRM v3 schema
     /// HubSpotV3UpdateOperation), which reads the record's key from the WHERE; a custom object's
     /// at its CRM v3 object address.
     /// </summary>
@@ -523,8 +523,8 @@ namespace System.Data.CData.HubSpot {
     private DataTable Handle(object handler, SqlParser parser, string table, dho210N.FPF input) {
       dho210N.FaC context;
       List<EvdeFen.Script.ScriptItem> rows = Run(handler, parser, input, out context);
-      // A row that reports "@affectedrows" (LtL, the delete handler) gives a count, not a record: the count of the
-      // call's one record, which LtL reports again after a contact's additional emails are changed, so the last one counts.
+      // A row that reports "@affectedrows" (HubSpotUpdateHandler, the delete handler) gives a count, not a record: the count of the
+      // call's one record, which HubSpotUpdateHandler reports again after a contact's additional emails are changed, so the last one counts.
       int reported = 0;
       bool counted = false;
       foreach (EvdeFen.Script.ScriptItem row in rows.ToArray()) {
