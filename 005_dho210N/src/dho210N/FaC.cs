@@ -21,7 +21,7 @@ namespace dho210N {
     public FPF Bc(){ return GetOutputItem(); }
     public void BK(){ PushItem(); }
     public void Qd(object operation, FPF input){ Call(operation, input); }
-    /// <summary>Runs an operation with the given input item (LtF runs the plain request operation LwL so).</summary>
+    /// <summary>Runs an operation with the given input item (HubSpotTestConnectionHandler runs the plain request operation LwL so).</summary>
     public void Ql(object operation, FPF input){ Call(operation, input); }
 
     /// <summary>

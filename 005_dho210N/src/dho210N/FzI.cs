@@ -228,7 +228,7 @@ namespace dho210N {
     /// of contacts by vid (Fzg: WHERE VID = x), FormByGuid the form read by its guid (Fzg: WHERE GUID = x),
     /// FormsDeleteForm the form deleted by its guid; the delete handler deletes one product or line item at
     /// CRMObjectGetSingle / CRMLineItemGetSingle and several at once at CRMBatchArchive / CRMLineItemBatchArchive; mw,
-    /// mt and qw are the listings the connection test (LtF) reads one row of (contacts, events, settings);
+    /// mt and qw are the listings the connection test (HubSpotTestConnectionHandler) reads one row of (contacts, events, settings);
     /// ContactListsById the lists read by id (Fzg: WHERE ListId = x / IN), ListDelete the list the delete handler
     /// deletes; EmailCampaignsRecentlyUpdated the recent campaigns (Fzg: WHERE LastUpdatedTime > x); the delete
     /// handler's kinds of the property, property-group, settings and social message tables (CompanyPropertiesUnique,

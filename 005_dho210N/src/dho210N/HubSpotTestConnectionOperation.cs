@@ -1,5 +1,5 @@
 namespace dho210N {
-  /// <summary>The connection test (registered in HubSpotMappings as MELMETRO.HUBSPOTADOOPS.TESTCONNECTION): the handler LtF under the name the operation table gives it.</summary>
-  internal class HubSpotTestConnectionOperation : LtF {
+  /// <summary>The connection test (registered in HubSpotMappings as MELMETRO.HUBSPOTADOOPS.TESTCONNECTION): the handler HubSpotTestConnectionHandler under the name the operation table gives it.</summary>
+  internal class HubSpotTestConnectionOperation : HubSpotTestConnectionHandler {
   }
 }

@@ -66,7 +66,7 @@ namespace System.Data.CData.HubSpot {
     }
 
     /// <summary>
-    /// Runs the part's connection test: for the HubSpot schema LtF, one row of the service the
+    /// Runs the part's connection test: for the HubSpot schema HubSpotTestConnectionHandler, one row of the service the
     /// TestConnectionService setting names (contacts by default), for the CRM v3 schema Lwt.
     /// </summary>
     public override void TestConnection() {
