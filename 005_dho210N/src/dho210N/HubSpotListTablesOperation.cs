@@ -1,5 +1,5 @@
 namespace dho210N {
-  /// <summary>The table lister (registered in HubSpotMappings as MELMETRO.HUBSPOTADOOPS.LISTTABLES): the handler FzE under the name the operation table gives it.</summary>
-  internal class HubSpotListTablesOperation : FzE {
+  /// <summary>The table lister (registered in HubSpotMappings as MELMETRO.HUBSPOTADOOPS.LISTTABLES): the handler HubSpotListTablesHandler under the name the operation table gives it.</summary>
+  internal class HubSpotListTablesOperation : HubSpotListTablesHandler {
   }
 }

@@ -20,7 +20,7 @@ namespace System.Data.CData.HubSpot {
   /// Forms.rsd, Owners.rsd, ContactLists.rsd) runs the script's block for the method, which calls the same
   /// operation. For the HubSpotV3 schema SELECT runs Ltz, INSERT LtH, UPDATE Lww, DELETE
   /// HubSpotTableIterator, all through the objects request builder Ltm. The tables and columns
-  /// come from FzE/FzH and the table scripts (HubSpot) or LtQ/LtK (HubSpotV3), the stored
+  /// come from HubSpotListTablesHandler/FzH and the table scripts (HubSpot) or LtQ/LtK (HubSpotV3), the stored
   /// procedures from HubSpotOperationDispatcher and HubSpotSpecialCommandsHandler. What stays
   /// here is the engine's part: the parsing, the conditions a request did not carry checked on
   /// the rows read, the projection, and the HTTP sending the handlers hand their requests to.
@@ -31,7 +31,7 @@ namespace System.Data.CData.HubSpot {
     internal const string ApiBase = "https://api.hubapi.com";
 
     /// <summary>
-    /// The tables of the HubSpot schema besides the five FzE lists (those HubSpotApi maps), and the
+    /// The tables of the HubSpot schema besides the five HubSpotListTablesHandler lists (those HubSpotApi maps), and the
     /// CRM v3 object whose properties describe the ones without a column handler or table script.
     /// </summary>
     private static readonly string[][] Tables = new string[][] {
@@ -626,7 +626,7 @@ namespace System.Data.CData.HubSpot {
     /// <summary>
     /// The tables of the connection's schema. HubSpotV3: those the part's v3 table lister (LtQ)
     /// gives, the standard CRM objects and the custom objects of /crm-object-schemas/v3/schemas.
-    /// HubSpot: those of the part's table lister (FzE), then the other mapped tables.
+    /// HubSpot: those of the part's table lister (HubSpotListTablesHandler), then the other mapped tables.
     /// </summary>
     private DataTable TablesSchema() {
       DataTable result = new DataTable(DSMetaDataCollections.TABLES);

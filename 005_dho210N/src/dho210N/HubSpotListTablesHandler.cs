@@ -3,11 +3,11 @@ namespace dho210N
 	/// <summary>
 	/// Lists the five tables this driver exposes. The names must match the names FzH checks for.
 	/// </summary>
-	internal class FzE : FzL, IO
+	internal class HubSpotListTablesHandler : FzL, IO
 	{
 		private static string[] TableNames;
 
-		static FzE()
+		static HubSpotListTablesHandler()
 		{
 			TableNames = new string[] {"Contacts", "ContactsInList", "Companies", "Deals", "Tickets"};
 		}
