@@ -223,14 +223,14 @@ namespace dho210N {
     /// <summary>
     /// The kinds whose operation the name alone does not give: a table's singular kind is the address of its property
     /// definitions (FzH reads the columns there), its plural kind the address its records are created at (HubSpotInsertHandler, HubSpotUpdateHandler),
-    /// also the kind Fzg gives the table when no condition picks another, which is read at the table's listing (Read); pq, pv and qR are the record addresses that HubSpotUpdateHandler updates contacts, companies and
+    /// also the kind HubSpotCriteriaBuilder gives the table when no condition picks another, which is read at the table's listing (Read); pq, pv and qR are the record addresses that HubSpotUpdateHandler updates contacts, companies and
     /// deals at, nW the one it changes a contact's additional emails at, Delete the one HubSpotDeleteOperationResultHandler deletes companies at, ContactsByVid the batch read
-    /// of contacts by vid (Fzg: WHERE VID = x), FormByGuid the form read by its guid (Fzg: WHERE GUID = x),
+    /// of contacts by vid (HubSpotCriteriaBuilder: WHERE VID = x), FormByGuid the form read by its guid (HubSpotCriteriaBuilder: WHERE GUID = x),
     /// FormsDeleteForm the form deleted by its guid; the delete handler deletes one product or line item at
     /// CRMObjectGetSingle / CRMLineItemGetSingle and several at once at CRMBatchArchive / CRMLineItemBatchArchive; mw,
     /// mt and qw are the listings the connection test (HubSpotTestConnectionHandler) reads one row of (contacts, events, settings);
-    /// ContactListsById the lists read by id (Fzg: WHERE ListId = x / IN), ListDelete the list the delete handler
-    /// deletes; EmailCampaignsRecentlyUpdated the recent campaigns (Fzg: WHERE LastUpdatedTime > x); the delete
+    /// ContactListsById the lists read by id (HubSpotCriteriaBuilder: WHERE ListId = x / IN), ListDelete the list the delete handler
+    /// deletes; EmailCampaignsRecentlyUpdated the recent campaigns (HubSpotCriteriaBuilder: WHERE LastUpdatedTime > x); the delete
     /// handler's kinds of the property, property-group, settings and social message tables (CompanyPropertiesUnique,
     /// ContactPropertyGet...) and of marketing emails (CampaignDelete) their table's delete address (HubSpotUpdateHandler updates the
     /// company and deal properties and property groups there too: HubSpotApi gives their updates the same address); EmailSubscriptions
@@ -238,15 +238,15 @@ namespace dho210N {
     /// listing; EmailSubscriptionTypes and EmailSubscriptionsByEmail the subscription definitions and a contact's
     /// subscription statuses; SettingsCreate and pD the settings that HubSpotInsertHandler creates and HubSpotUpdateHandler changes; the social media
     /// kinds the channels' and broadcasts' addresses; Tasks the calendar's tasks, DomainActivity the analytics views
-    /// (the kind Fzg gives AnalyticsViews), EcommerceSyncErrorsByApp an application's sync errors, EcommerceSettingsByApp its
-    /// e-commerce settings (Fzg: + "?appId="); ContactsInList,
+    /// (the kind HubSpotCriteriaBuilder gives AnalyticsViews), EcommerceSyncErrorsByApp an application's sync errors, EcommerceSettingsByApp its
+    /// e-commerce settings (HubSpotCriteriaBuilder: + "?appId="); ContactsInList,
     /// ContactListContacts and ListDeleteFromList a list's contacts, the address HubSpotInsertHandler adds a contact to a list at and
     /// the one the delete handler removes it at; ContactListMembershipsByVid and ContactListMembershipsByList the lists a
     /// contact is in (its profile) and the contacts of a list; EngagementScheduledTasks the scheduled tasks listing,
     /// ContactFormSubmissionsByVid and ContactIdentityProfilesByVid the contact read by its vid (its profile);
     /// DealAssociations and DealsDeleteAssociation, CRMAssociation and CRMDeleteAssociation the addresses HubSpotInsertHandler and the
     /// delete handler add and remove a deal's and a CRM object's associations at; CRMAssociations the ids associated with
-    /// an object by a definition (Fzg formats the object and the definition into it); InsightsCurrentUsage, the kind Fzg
+    /// an object by a definition (HubSpotCriteriaBuilder formats the object and the definition into it); InsightsCurrentUsage, the kind HubSpotCriteriaBuilder
     /// gives every analytics table, the analytics reports (HubSpotSelect formats the report's dimension and granularity in).
     /// </summary>
     private static readonly System.Collections.Generic.Dictionary<iu, Operation> Named = new System.Collections.Generic.Dictionary<iu, Operation> {
@@ -282,7 +282,7 @@ namespace dho210N {
       { iu.CRMAssociation, Operation.InsertAssociations }, { iu.CRMDeleteAssociation, Operation.DeleteAssociations },
       { iu.CRMAssociations, Operation.SelectAssociations }, { iu.InsightsCurrentUsage, Operation.SelectAnalyticsReports },
       { iu.ContactFormSubmissionsByVid, Operation.SelectContactFormSubmissionsById }, { iu.ContactIdentityProfilesByVid, Operation.SelectContactIdentityProfilesById },
-      // The property histories are read from their objects' listings (Fzg: a contact by its vid, contacts by vids);
+      // The property histories are read from their objects' listings (HubSpotCriteriaBuilder: a contact by its vid, contacts by vids);
       // bc the contacts read by vids that Fzx packs into one address (vid=...&vid=...).
       { iu.ContactPropertiesHistory, Operation.SelectContacts }, { iu.ContactPropertiesHistoryByVid, Operation.SelectContactByVid },
       { iu.ContactPropertiesHistoryBatch, Operation.SelectContactsByIds }, { iu.bc, Operation.SelectContactsByIds },
@@ -318,14 +318,14 @@ namespace dho210N {
       { iu.LineItems, Operation.UpdateLineItems },
     };
 
-    /// <summary>The listings of the tables whose own kind (Fzg's when no condition picks another) H gives a create or update address.</summary>
+    /// <summary>The listings of the tables whose own kind (HubSpotCriteriaBuilder's when no condition picks another) H gives a create or update address.</summary>
     private static readonly System.Collections.Generic.Dictionary<iu, Operation> TableListings = new System.Collections.Generic.Dictionary<iu, Operation> {
       { iu.Contacts, Operation.SelectContacts }, { iu.Companies, Operation.SelectCompanies }, { iu.Deals, Operation.SelectDeals },
       { iu.Tickets, Operation.SelectTickets }, { iu.Engagements, Operation.SelectEngagements }, { iu.Products, Operation.SelectProducts },
       { iu.LineItems, Operation.SelectLineItems },
     };
 
-    /// <summary>The address a table is read at, from the one Fzg gives (H + "?..."): for a table's own kind its listing.</summary>
+    /// <summary>The address a table is read at, from the one HubSpotCriteriaBuilder gives (H + "?..."): for a table's own kind its listing.</summary>
     public static string Read(string url, iu kind) {
       Operation listing;
       return TableListings.TryGetValue(kind, out listing) && url.StartsWith(H(kind) + "?") ? HubSpotApi.GetUrl(listing) + url.Substring(H(kind).Length) : url;
@@ -338,7 +338,7 @@ namespace dho210N {
         return HubSpotApi.GetUrl(Records[kind]).TrimEnd('/');
       if (RecordAddresses.ContainsKey(kind))
         return HubSpotApi.GetUrl(RecordAddresses[kind]);
-      // HubSpotApi's "suffix" is not part of the address (Fzg: vid + "/profile?" for the ...ById kinds that have one):
+      // HubSpotApi's "suffix" is not part of the address (HubSpotCriteriaBuilder: vid + "/profile?" for the ...ById kinds that have one):
       // it is the path of the rows below the reply's row path (l).
       return HubSpotApi.GetUrl(Listing(kind));
     }
@@ -377,7 +377,7 @@ namespace dho210N {
       { iu.EngagementScheduledTasksById, Operation.SelectEngagementById },
     };
     /// <summary>
-    /// The record reads whose rows lie below the record as below each record of a listing (Fzg: WHERE EngagementId = x
+    /// The record reads whose rows lie below the record as below each record of a listing (HubSpotCriteriaBuilder: WHERE EngagementId = x
     /// reads the engagement by its id, as EngagementById does; its scheduled tasks are the rows, as in the tasks listing):
     /// the listing kind whose list path they take.
     /// </summary>

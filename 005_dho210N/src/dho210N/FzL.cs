@@ -33,7 +33,7 @@ namespace dho210N {
 
 		protected internal CC a = null;
 
-		protected internal Fzg cmp = null;
+		protected internal HubSpotCriteriaBuilder cmp = null;
 
 		/// <summary>
 		/// Order matters: the connection and settings must be loaded before the table name is
@@ -62,7 +62,7 @@ namespace dho210N {
 		}
 
 		protected internal void V() {
-			cmp = new Fzg();
+			cmp = new HubSpotCriteriaBuilder();
 			cmm = gg.X(a, cml);
 			cmp.S(cmm);
 			cmn = L.GetStatement();

@@ -20,7 +20,7 @@ internal class Fzb : Kg {
 		try {
 			query = statement;
 
-			context = new Fzg();
+			context = new HubSpotCriteriaBuilder();
 
 			tableSchema = gg.X(bfv, query.GetTableName());
 			context.S(tableSchema);
@@ -176,7 +176,7 @@ internal class Fzb : Kg {
 
 
 	private bool supported = true, recentCountAvailable = true;
-	private Fzg context;
+	private HubSpotCriteriaBuilder context;
 	private SqlQueryStatement query;
 	private my tableSchema;
 }

@@ -91,7 +91,7 @@ namespace dho210N {
 			idColumn = GetIdColumn(type);
 			this.nextState = context.Bi("rows@next");
 			string nextOffset = "";
-			Fzg builder = new Fzg();
+			HubSpotCriteriaBuilder builder = new HubSpotCriteriaBuilder();
 			SqlParser parser = (SqlParser) ctx.BW("query");
 			builder.S(gg.p(ctx, parser.GetStatement().GetTableName()));
 			bool showMemberships = ((CC) conn).xR("ShowListMemberships", true);

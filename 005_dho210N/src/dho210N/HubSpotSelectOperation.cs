@@ -6,8 +6,8 @@ namespace dho210N {
   /// The SELECT operation (registered as MELMETRO.HUBSPOTADOOPS.SELECT). Contacts, Companies,
   /// Deals and Tickets are read by the two-phase reader Fzx (ids page by page, then the records
   /// by id), resuming from the input's "rows@next" when an earlier call stopped after a page; so are the email
-  /// campaigns updated since a time (WHERE LastUpdatedTime > x, Fzg's EmailCampaignsRecentlyUpdated).
-  /// The other tables: the criteria builder Fzg gives the address with the WHERE conditions it
+  /// campaigns updated since a time (WHERE LastUpdatedTime > x, HubSpotCriteriaBuilder's EmailCampaignsRecentlyUpdated).
+  /// The other tables: the criteria builder HubSpotCriteriaBuilder gives the address with the WHERE conditions it
   /// can carry, and HubSpotApiCall reads the rows at the address's row path, page by page while
   /// the replies say there are more (or, giving no more-flag, give a total and come back full).
   /// The property histories are read as History says.
@@ -25,11 +25,11 @@ namespace dho210N {
       CC connection = (CC)context.BW("connection");
       SqlQueryStatement select = ((SqlParser)context.BW("query")).GetSelect();
       my columns = gg.p(context, table);
-      Fzg builder = new Fzg();
+      HubSpotCriteriaBuilder builder = new HubSpotCriteriaBuilder();
       builder.S(columns);
       builder.X(connection.xR("ShowListMemberships", true));
       builder.k(select);
-      // The WHERE values (Fzg.X) go to the input item, where a table script gives the rows those the replies do not
+      // The WHERE values (HubSpotCriteriaBuilder.X) go to the input item, where a table script gives the rows those the replies do not
       // carry (EmailSubscriptions: the Email the statuses were read for).
       Fdy criteria = builder.X().b();
       while (criteria.vy()) {
@@ -44,7 +44,7 @@ namespace dho210N {
         return;
       }
       string url = FzI.Read(builder.H(), endpoint);
-      // DealAssociations and DealStages (HubSpotSelect: the deal listing, AllDeals, with its parameters): Fzg gives the
+      // DealAssociations and DealStages (HubSpotSelect: the deal listing, AllDeals, with its parameters): HubSpotCriteriaBuilder gives the
       // tables the Deals kind, whose address is the one deals are created at; the deals are listed where Fzx lists them.
       bool dealAssociations = ax.fc(table, "DealAssociations");
       bool dealStages = ax.fc(table, "DealStages");
@@ -66,7 +66,7 @@ namespace dho210N {
           settings.jB("staticnames#", column.GetColumnName());
         }
       }
-      // The analytics reports (HubSpotSelect.BuildAnalyticsUrl; FzF their rules): Fzg gives every analytics table one
+      // The analytics reports (HubSpotSelect.BuildAnalyticsUrl; FzF their rules): HubSpotCriteriaBuilder gives every analytics table one
       // kind, whose address takes the report's dimension and the granularity.
       int report = Array.FindIndex(FzF.Q, name => ax.fc(name, table));
       string breakdownName = null;
@@ -219,7 +219,7 @@ namespace dho210N {
     /// the start. Other than total, every member of the reply is a repeat element (its name pushed as the breakdown, or
     /// as its date). Gives the report's breakdown column.
     /// </summary>
-    private static string AnalyticsUrl(int report, string url, Fzg builder, SqlQueryStatement select, my columns, FPF settings, out bool byDate) {
+    private static string AnalyticsUrl(int report, string url, HubSpotCriteriaBuilder builder, SqlQueryStatement select, my columns, FPF settings, out bool byDate) {
       string[] dimensions = { "standard-pages", "totals", "sessions", "event-completions", "forms", "social-assists" };
       string[] names = { "StandardPages", "Totals", "Sessions", "EventCompletions", "Forms", "SocialAssists" };
       string dimension = dimensions[report];
@@ -292,8 +292,8 @@ namespace dho210N {
     /// DealPropertiesHistory or CompanyPropertiesHistory is a version of a property of a contact, deal or company, read
     /// in sink mode (value_and_history; PropertyJsonWriter gives each version its property and its record's id) below
     /// each property of the object's table (its other:relativexpath "/properties/x/value" as ".../x/versions"), its
-    /// property named as the table's column (Fzz.A). Fzg's PropertyName = / IN narrow the properties to those, != / NOT
-    /// IN leave those out, and without either all are read (Fzg: the filters "narrow" them; HubSpotSelect's test would
+    /// property named as the table's column (Fzz.A). HubSpotCriteriaBuilder's PropertyName = / IN narrow the properties to those, != / NOT
+    /// IN leave those out, and without either all are read (HubSpotCriteriaBuilder: the filters "narrow" them; HubSpotSelect's test would
     /// take none, its selected and unique column lists being the engine's). The contacts are read by Fzx (their ids from the listing, then 25 a request by vid); the deals
     /// and companies from their listings, the properties asked as propertiesWithHistory (in several requests when they
     /// are too many for one address, SplitProperties), each request paged by its offset. False for the other tables.
@@ -304,7 +304,7 @@ namespace dho210N {
       if (parent == null)
         return false;
       CC connection = (CC)context.BW("connection");
-      Fzg builder = new Fzg();
+      HubSpotCriteriaBuilder builder = new HubSpotCriteriaBuilder();
       my own = gg.p(context, table);
       builder.S(own);
       builder.X(connection.xR("ShowListMemberships", true));
@@ -418,7 +418,7 @@ namespace dho210N {
       return parts;
     }
 
-    /// <summary>A day the WHERE gives, as Fzg sends it (yyyyMMdd) or as a date.</summary>
+    /// <summary>A day the WHERE gives, as HubSpotCriteriaBuilder sends it (yyyyMMdd) or as a date.</summary>
     private static DateTime Day(string value) {
       DateTime day;
       return DateTime.TryParseExact(value, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out day)

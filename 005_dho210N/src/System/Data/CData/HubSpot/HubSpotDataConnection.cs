@@ -15,7 +15,7 @@ namespace System.Data.CData.HubSpot {
   /// The HubSpot data connection. Every statement runs through the part's own operations, found
   /// by the names of its operation table (HubSpotMappings.Operations): for the HubSpot schema
   /// SELECT through HubSpotSelectOperation (Contacts, Companies, Deals, Tickets by the two-phase
-  /// reader Fzx; the other tables by the criteria builder Fzg and HubSpotApiCall), INSERT HubSpotInsertHandler,
+  /// reader Fzx; the other tables by the criteria builder HubSpotCriteriaBuilder and HubSpotApiCall), INSERT HubSpotInsertHandler,
   /// UPDATE HubSpotUpdateHandler, DELETE the delete handler; a table with a table script (Engagements.rsd,
   /// Forms.rsd, Owners.rsd, ContactLists.rsd) runs the script's block for the method, which calls the same
   /// operation. For the HubSpotV3 schema SELECT runs Ltz, INSERT LtH, UPDATE Lww, DELETE

@@ -12,7 +12,7 @@ using Microsoft.Win32;
 
 namespace dho210N
 {
-	internal class Fzg
+	internal class HubSpotCriteriaBuilder
 	{
 		public virtual void I()
 		{
