@@ -61,9 +61,9 @@ namespace dho210N {
     /// their path ("a.b", "list.0.name"), copied into the output item and handed to the listener.
     /// </summary>
     public void yG(object executor, FPF settings, Om listener) {
-      // Sink mode (Fzx's history reads: setusesink, propertyrepeatelement, idlist): the part's request reader
+      // Sink mode (HubSpotTwoPhaseReader's history reads: setusesink, propertyrepeatelement, idlist): the part's request reader
       // HubSpotApiCall reads the property versions as rows; the listener's row is the output row itself, which the
-      // reader renames in place before it pushes it (Fzx.ProcessHistory, Fzz.A).
+      // reader renames in place before it pushes it (HubSpotTwoPhaseReader.ProcessHistory, Fzz.A).
       if (ax.fM(settings.BR("setusesink"), false)) {
         List<FPF> read = new List<FPF>();
         new HubSpotApiCall().ExecuteRequest(new CommandProperties(this, settings, null, read.Add));

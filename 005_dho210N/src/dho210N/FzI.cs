@@ -283,7 +283,7 @@ namespace dho210N {
       { iu.CRMAssociations, Operation.SelectAssociations }, { iu.InsightsCurrentUsage, Operation.SelectAnalyticsReports },
       { iu.ContactFormSubmissionsByVid, Operation.SelectContactFormSubmissionsById }, { iu.ContactIdentityProfilesByVid, Operation.SelectContactIdentityProfilesById },
       // The property histories are read from their objects' listings (HubSpotCriteriaBuilder: a contact by its vid, contacts by vids);
-      // bc the contacts read by vids that Fzx packs into one address (vid=...&vid=...).
+      // bc the contacts read by vids that HubSpotTwoPhaseReader packs into one address (vid=...&vid=...).
       { iu.ContactPropertiesHistory, Operation.SelectContacts }, { iu.ContactPropertiesHistoryByVid, Operation.SelectContactByVid },
       { iu.ContactPropertiesHistoryBatch, Operation.SelectContactsByIds }, { iu.bc, Operation.SelectContactsByIds },
       { iu.DealPropertiesHistory, Operation.SelectDeals }, { iu.CompanyPropertiesHistory, Operation.SelectCompanies },
@@ -333,7 +333,7 @@ namespace dho210N {
 
     /// <summary>The base address of a request kind; "" when HubSpotApi maps none.</summary>
     public static string H(iu kind) {
-      // A record read's id follows the address after one "/" (Fzx.BuildUrl).
+      // A record read's id follows the address after one "/" (HubSpotTwoPhaseReader.BuildUrl).
       if (Records.ContainsKey(kind))
         return HubSpotApi.GetUrl(Records[kind]).TrimEnd('/');
       if (RecordAddresses.ContainsKey(kind))
@@ -358,7 +358,7 @@ namespace dho210N {
     }
 
     /// <summary>
-    /// The table kinds that Fzx reads in two phases (Contacts bs, Companies z, Deals K, Tickets Z, ContactPropertiesHistory cmd, whose
+    /// The table kinds that HubSpotTwoPhaseReader reads in two phases (Contacts bs, Companies z, Deals K, Tickets Z, ContactPropertiesHistory cmd, whose
     /// contacts are read 25 by vid (bc) with their properties' versions; the recently
     /// updated email campaigns, whose listing gives their ids and times): the HubSpotApi listing their ids are read
     /// from, and the kind that reads one record by id.
@@ -370,7 +370,7 @@ namespace dho210N {
     private static readonly System.Collections.Generic.Dictionary<iu, iu> ById = new System.Collections.Generic.Dictionary<iu, iu> {
       { iu.bs, iu.bf }, { iu.z, iu.bz }, { iu.K, iu.bd }, { iu.Z, iu.I }, { iu.EmailCampaignsRecentlyUpdated, iu.EmailCampaignById }, { iu.cmd, iu.bc },
     };
-    /// <summary>The single-record reads: the record's id follows the address (Fzx.BuildUrl).</summary>
+    /// <summary>The single-record reads: the record's id follows the address (HubSpotTwoPhaseReader.BuildUrl).</summary>
     private static readonly System.Collections.Generic.Dictionary<iu, Operation> Records = new System.Collections.Generic.Dictionary<iu, Operation> {
       { iu.bf, Operation.SelectContactByVid }, { iu.bz, Operation.SelectCompanyById },
       { iu.bd, Operation.SelectDealById }, { iu.I, Operation.SelectTicketById }, { iu.EmailCampaignById, Operation.SelectEmailCampaignById },
@@ -385,7 +385,7 @@ namespace dho210N {
       { iu.EngagementScheduledTasksById, iu.EngagementScheduledTasks },
     };
 
-    /// <summary>The table kind of a table Fzx reads (None for the others).</summary>
+    /// <summary>The table kind of a table HubSpotTwoPhaseReader reads (None for the others).</summary>
     public static iu T(string table) {
       switch ((table ?? "").ToLowerInvariant()) {
         case "contacts": return iu.bs;

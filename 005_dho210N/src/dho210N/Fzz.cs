@@ -2,7 +2,7 @@ using System;
 
 namespace dho210N {
   /// <summary>
-  /// Request helpers of the two-phase reader (Fzx). E is the form-submission mode that
+  /// Request helpers of the two-phase reader (HubSpotTwoPhaseReader). E is the form-submission mode that
   /// HubSpotSelect.SetFormSubmissionMode gives its requests, for the handlers' settings item and
   /// data connection; A maps the history rows. w (the query evaluator's checks, Fzb) is compile-only
   /// (plain, no behaviour yet).

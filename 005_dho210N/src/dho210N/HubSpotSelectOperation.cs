@@ -4,7 +4,7 @@ using EvdeFen.Sql;
 namespace dho210N {
   /// <summary>
   /// The SELECT operation (registered as MELMETRO.HUBSPOTADOOPS.SELECT). Contacts, Companies,
-  /// Deals and Tickets are read by the two-phase reader Fzx (ids page by page, then the records
+  /// Deals and Tickets are read by the two-phase reader HubSpotTwoPhaseReader (ids page by page, then the records
   /// by id), resuming from the input's "rows@next" when an earlier call stopped after a page; so are the email
   /// campaigns updated since a time (WHERE LastUpdatedTime > x, HubSpotCriteriaBuilder's EmailCampaignsRecentlyUpdated).
   /// The other tables: the criteria builder HubSpotCriteriaBuilder gives the address with the WHERE conditions it
@@ -19,7 +19,7 @@ namespace dho210N {
         return;
       FzI.iu kind = FzI.T(table);
       if (kind != FzI.iu.None) {
-        new Fzx().E(kind, context, new FPF(), table, -1);
+        new HubSpotTwoPhaseReader().E(kind, context, new FPF(), table, -1);
         return;
       }
       CC connection = (CC)context.BW("connection");
@@ -38,14 +38,14 @@ namespace dho210N {
       }
       FzI.iu endpoint = builder.E();
       // LastUpdatedTime > x on the campaigns: the recently updated listing (newest first) gives the ids and times
-      // down to that time, and Fzx reads each campaign by its id.
+      // down to that time, and HubSpotTwoPhaseReader reads each campaign by its id.
       if (endpoint == FzI.iu.EmailCampaignsRecentlyUpdated) {
-        new Fzx().E(endpoint, context, new FPF(), table, builder.S());
+        new HubSpotTwoPhaseReader().E(endpoint, context, new FPF(), table, builder.S());
         return;
       }
       string url = FzI.Read(builder.H(), endpoint);
       // DealAssociations and DealStages (HubSpotSelect: the deal listing, AllDeals, with its parameters): HubSpotCriteriaBuilder gives the
-      // tables the Deals kind, whose address is the one deals are created at; the deals are listed where Fzx lists them.
+      // tables the Deals kind, whose address is the one deals are created at; the deals are listed where HubSpotTwoPhaseReader lists them.
       bool dealAssociations = ax.fc(table, "DealAssociations");
       bool dealStages = ax.fc(table, "DealStages");
       if ((dealAssociations || dealStages) && endpoint == FzI.iu.Deals) {
@@ -294,7 +294,7 @@ namespace dho210N {
     /// each property of the object's table (its other:relativexpath "/properties/x/value" as ".../x/versions"), its
     /// property named as the table's column (Fzz.A). HubSpotCriteriaBuilder's PropertyName = / IN narrow the properties to those, != / NOT
     /// IN leave those out, and without either all are read (HubSpotCriteriaBuilder: the filters "narrow" them; HubSpotSelect's test would
-    /// take none, its selected and unique column lists being the engine's). The contacts are read by Fzx (their ids from the listing, then 25 a request by vid); the deals
+    /// take none, its selected and unique column lists being the engine's). The contacts are read by HubSpotTwoPhaseReader (their ids from the listing, then 25 a request by vid); the deals
     /// and companies from their listings, the properties asked as propertiesWithHistory (in several requests when they
     /// are too many for one address, SplitProperties), each request paged by its offset. False for the other tables.
     /// </summary>
@@ -333,7 +333,7 @@ namespace dho210N {
       foreach (string id in builder.A())
         settings.jB("idlist#", id);
       if (contacts) {
-        new Fzx().U(FzI.iu.cmd, context, settings, table, -1, names);
+        new HubSpotTwoPhaseReader().U(FzI.iu.cmd, context, settings, table, -1, names);
         return true;
       }
       string url = builder.H();

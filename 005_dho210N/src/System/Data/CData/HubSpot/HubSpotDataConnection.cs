@@ -15,7 +15,7 @@ namespace System.Data.CData.HubSpot {
   /// The HubSpot data connection. Every statement runs through the part's own operations, found
   /// by the names of its operation table (HubSpotMappings.Operations): for the HubSpot schema
   /// SELECT through HubSpotSelectOperation (Contacts, Companies, Deals, Tickets by the two-phase
-  /// reader Fzx; the other tables by the criteria builder HubSpotCriteriaBuilder and HubSpotApiCall), INSERT HubSpotInsertHandler,
+  /// reader HubSpotTwoPhaseReader; the other tables by the criteria builder HubSpotCriteriaBuilder and HubSpotApiCall), INSERT HubSpotInsertHandler,
   /// UPDATE HubSpotUpdateHandler, DELETE the delete handler; a table with a table script (Engagements.rsd,
   /// Forms.rsd, Owners.rsd, ContactLists.rsd) runs the script's block for the method, which calls the same
   /// operation. For the HubSpotV3 schema SELECT runs Ltz, INSERT LtH, UPDATE Lww, DELETE
@@ -324,7 +324,7 @@ namespace System.Data.CData.HubSpot {
     /// The rows of a table, read by the part's SELECT operation (HubSpotSelectOperation), in the
     /// table's columns (those its column handler or table script gives; for a table with neither,
     /// the values the rows hold): one call per page of rows where the operation stops after a page
-    /// (Fzx), the next call resuming from the "rows@next" state the last row of a page carries.
+    /// (HubSpotTwoPhaseReader), the next call resuming from the "rows@next" state the last row of a page carries.
     /// </summary>
     internal DataTable Selected(SqlParser parser, string table) {
       ColumnInfo[] columns = dho210N.gg.X(this, TableName(table)).I();

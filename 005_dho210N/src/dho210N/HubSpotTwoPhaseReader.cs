@@ -7,7 +7,7 @@ namespace dho210N {
 	/// Reads one table in two phases: first collects record ids (and last-updated times) page by
 	/// page, then fetches the records by id, storing resumable state under "rows@next".
 	/// </summary>
-	internal class Fzx : Om, Ks {
+	internal class HubSpotTwoPhaseReader : Om, Ks {
 		private FzI.iu tableType = 0;
 		/// <summary>
 		/// Stores the column mappings before E runs, so they are already set when ProcessHistory
