@@ -37,7 +37,7 @@ namespace dho210N {
 
     /// <summary>
     /// The handlers of this part are operations (IO) that take the context. A request handler
-    /// (FzL) is first given the call's connection, settings and table (FzL.X), as the ones that
+    /// (HubSpotRequestHandler) is first given the call's connection, settings and table (HubSpotRequestHandler.X), as the ones that
     /// start without doing so themselves expect.
     /// </summary>
     protected override void Execute(object operation) {
@@ -46,7 +46,7 @@ namespace dho210N {
         base.Execute(operation);
         return;
       }
-      FzL request = handler as FzL;
+      HubSpotRequestHandler request = handler as HubSpotRequestHandler;
       if (request != null)
         request.X(this);
       handler.ez(this);

@@ -7,7 +7,7 @@ namespace dho210N
 	/// then custom properties gathered by fv, then ExtraUrlParameters. Rows go to the schema passed
 	/// in, except ExtraUrlParameters, which goes to v.
 	/// </summary>
-	internal class FzH : FzL, IO, Om
+	internal class FzH : HubSpotRequestHandler, IO, Om
 	{
 		/// <summary>
 		/// The Contact arrays are parallel and indexed together, so every one must keep the same

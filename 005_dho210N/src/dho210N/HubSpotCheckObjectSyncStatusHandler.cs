@@ -4,7 +4,7 @@ namespace dho210N
 	/// Resulthandler for HubSpot.CheckObjectSyncStatus
 	///
 	/// </summary>
-	internal class HubSpotCheckObjectSyncStatusHandler :  FzL, IO, Om
+	internal class HubSpotCheckObjectSyncStatusHandler :  HubSpotRequestHandler, IO, Om
 	{
 		/// <summary>
 		/// Builds a GET to the sync-status endpoint from the objecttype and integratorobjectid

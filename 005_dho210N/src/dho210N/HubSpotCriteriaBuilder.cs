@@ -574,13 +574,13 @@ namespace dho210N
 		{
 			if (!path.ToString().Contains("startDate") && !startDateOption.Contains("false"))
 			{
-				startDate = FzL.p("01/01/2010", false);
+				startDate = HubSpotRequestHandler.p("01/01/2010", false);
 				path.va("startDate=" + startDate);
 			}
 
 			if (!path.ToString().Contains("endDate"))
 			{
-				endDate = FzL.p(Vb.D().ToString(), false);
+				endDate = HubSpotRequestHandler.p(Vb.D().ToString(), false);
 				// The leading "&" assumes a parameter came before it. It holds when startDate was
 				// written, and also when the path ends with "?&", which a query string tolerates.
 				path.va("&endDate=" + endDate);
@@ -835,7 +835,7 @@ namespace dho210N
 									String id = values.V("Id");
 									String createdAt = values.V("CreatedAt");
 
-									path.va(FzI.H(endpoint) + "/" + FzL.p(createdAt, false) + "/" + ax.dQ(id) + "?");
+									path.va(FzI.H(endpoint) + "/" + HubSpotRequestHandler.p(createdAt, false) + "/" + ax.dQ(id) + "?");
 								}
 							}
 						}
@@ -852,7 +852,7 @@ namespace dho210N
 									if (op == ComparisonType.SMALLER || op == ComparisonType.SMALLER_EQUAL)
 									{
 										parameter = "endTimestamp";
-										value = "" + FzL.p(value, false);
+										value = "" + HubSpotRequestHandler.p(value, false);
 										// A strict bound is sent as an inclusive timestamp, so the
 										// result is rechecked client-side through exactMatch =
 										// false.
@@ -864,7 +864,7 @@ namespace dho210N
 									else if (op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL)
 									{
 										parameter = "startTimestamp";
-										value = "" + FzL.p(value, false);
+										value = "" + HubSpotRequestHandler.p(value, false);
 										if (op == ComparisonType.BIGGER)
 										{
 											exactMatch = false;
@@ -1363,7 +1363,7 @@ namespace dho210N
 							}
 							else if (FdH.F(name, "TriggerAt"))
 							{
-								path.va("since=" + FzL.p(value, false) + "&");
+								path.va("since=" + HubSpotRequestHandler.p(value, false) + "&");
 							}
 						}
 					}
@@ -1758,12 +1758,12 @@ namespace dho210N
 									}
 								}
 
-								// Type 6 values are converted through FzL.p before sending. For
+								// Type 6 values are converted through HubSpotRequestHandler.p before sending. For
 								// Tasks the StartDate and EndDate bounds are also kept and checked
 								// against each other.
 								if (columnType == 6)
 								{
-									value = "" + FzL.p(value, false);
+									value = "" + HubSpotRequestHandler.p(value, false);
 									if (FdH.F(tableName, "Tasks"))
 									{
 										if (FdH.F(name, "StartDate"))
@@ -1816,7 +1816,7 @@ namespace dho210N
 
 											if (columnType == 6)
 											{
-												item = "" + FzL.p(item, false);
+												item = "" + HubSpotRequestHandler.p(item, false);
 											}
 
 											path.va(ax.dQ(item));
@@ -1914,7 +1914,7 @@ namespace dho210N
 					// With useSince the cutoff goes into "since", either converted from the date
 					// text or as the numeric timestamp. Without it the endpoint is chosen but the
 					// cutoff is not sent, so filtering must stay client-side.
-					url = FzI.H(endpoint) + "?" + (useSince ? "since=" + (fromDate ? FzL.p(since, false) : timestamp) + "&" : "");
+					url = FzI.H(endpoint) + "?" + (useSince ? "since=" + (fromDate ? HubSpotRequestHandler.p(since, false) : timestamp) + "&" : "");
 
 					// A strict ">" cannot be expressed by "since", which presumably includes the
 					// boundary, so results are filtered again locally. ">=" can stay server-side

@@ -3,7 +3,7 @@ namespace dho210N
     /// <summary>
     /// Resulthandler for HubSpot.DeleteFile operation.
     /// </summary>
-    internal class HubSpotDeleteFileResultHandler : FzL, IO
+    internal class HubSpotDeleteFileResultHandler : HubSpotRequestHandler, IO
     {
         /// <summary>
         /// Removes a file through a POST to the full-delete endpoint and reports success instead of

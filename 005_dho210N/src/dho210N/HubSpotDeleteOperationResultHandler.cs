@@ -5,7 +5,7 @@ namespace dho210N
     /// <summary>
     /// Resulthandler for HubSpot.Delete operation.
     /// </summary>
-    internal class HubSpotDeleteOperationResultHandler : FzL, IO, Om
+    internal class HubSpotDeleteOperationResultHandler : HubSpotRequestHandler, IO, Om
     {
         internal string deletedId;
 

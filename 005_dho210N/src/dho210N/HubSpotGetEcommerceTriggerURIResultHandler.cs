@@ -3,7 +3,7 @@ namespace dho210N
     /// <summary>
     /// Resulthandler for HubSpot.SpecialCommands GetEcommerceTriggerURI operation.
     /// </summary>
-    internal class HubSpotGetEcommerceTriggerURIResultHandler : FzL, IO, Om
+    internal class HubSpotGetEcommerceTriggerURIResultHandler : HubSpotRequestHandler, IO, Om
     {
         /// <summary>
         /// Reads the import settings for the app given by the appid input through a GET.

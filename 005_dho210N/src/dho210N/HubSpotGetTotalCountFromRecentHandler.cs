@@ -1,7 +1,7 @@
 using EvdeFen.Sql;
 
 namespace dho210N {
-	internal class HubSpotGetTotalCountFromRecentHandler : FzL, IO, Om {
+	internal class HubSpotGetTotalCountFromRecentHandler : HubSpotRequestHandler, IO, Om {
 		public string fl() {
 			string result = null;
 			return result;

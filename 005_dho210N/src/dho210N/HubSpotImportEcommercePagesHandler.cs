@@ -6,7 +6,7 @@ using System.Data.SqlTypes;
 using System.Runtime.CompilerServices;
 
 namespace dho210N {
-	internal class HubSpotImportEcommercePagesHandler : FzL, IO, Om {
+	internal class HubSpotImportEcommercePagesHandler : HubSpotRequestHandler, IO, Om {
         	private bF pageData = null;
 		private Fdz aggregatesJson = new Fdz("[");
 		private int itemCount = 0;

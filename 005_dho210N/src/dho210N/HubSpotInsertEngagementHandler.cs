@@ -6,7 +6,7 @@ using EvdeFen.Sql;
 
 
 namespace dho210N {
-	internal class HubSpotInsertEngagementHandler : FzL, IO, Om {
+	internal class HubSpotInsertEngagementHandler : HubSpotRequestHandler, IO, Om {
 		public void ez(FaC io) {
 			Lw sbRequestJsonString = new Lw();
 

@@ -3,7 +3,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace dho210N {
-	internal class HubSpotInsertHandler : FzL, IO, Om {
+	internal class HubSpotInsertHandler : HubSpotRequestHandler, IO, Om {
 		//key: sql column name, value: column info for that name
 		private wQJ<string, EvdeFen.Sql.ColumnInfo> columns = new wQJ<string, EvdeFen.Sql.ColumnInfo>();
 

@@ -3,7 +3,7 @@ namespace dho210N
 	/// <summary>
 	/// Lists the five tables this driver exposes. The names must match the names FzH checks for.
 	/// </summary>
-	internal class HubSpotListTablesHandler : FzL, IO
+	internal class HubSpotListTablesHandler : HubSpotRequestHandler, IO
 	{
 		private static string[] TableNames;
 

@@ -126,13 +126,13 @@ namespace dho210N {
         };
       }
       // EcommerceSettings (HubSpotSelect): the rows are the property mappings of the four sync settings, which
-      // FzL.V turns into the table's columns (SettingType from the settings they are in, AppId from the WHERE).
+      // HubSpotRequestHandler.V turns into the table's columns (SettingType from the settings they are in, AppId from the WHERE).
       if (ax.fc(table, "EcommerceSettings")) {
         settings.ee("subrepeatpath", repeat + "/productSyncSettings/properties", 0);
         settings.ee("subrepeatpath", repeat + "/lineItemSyncSettings/properties", 1);
         settings.ee("subrepeatpath", repeat + "/dealSyncSettings/properties", 2);
         settings.ee("subrepeatpath", repeat + "/contactSyncSettings/properties", 3);
-        FzL mappings = new FzL { cmp = builder, cmo = StatementType.SELECT };
+        HubSpotRequestHandler mappings = new HubSpotRequestHandler { cmp = builder, cmo = StatementType.SELECT };
         sink = row => { context.Bc().vm("*"); mappings.V(row, context); };
       }
       string offsetName = FzI.w(endpoint);

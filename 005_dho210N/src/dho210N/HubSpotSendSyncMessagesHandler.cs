@@ -6,7 +6,7 @@ namespace dho210N
     /// Sends every change row of the command as one PUT of e-commerce sync messages for a single
     /// object type.
     /// </summary>
-    internal class HubSpotSendSyncMessagesHandler : FzL, IO
+    internal class HubSpotSendSyncMessagesHandler : HubSpotRequestHandler, IO
     {
 
         private bF oldSchema;

@@ -3,7 +3,7 @@ namespace dho210N
     /// <summary>
     /// Sets the import trigger URI for the given app and returns the stored value as a single row.
     /// </summary>
-    internal class HubSpotSetEcommerceTriggerURIHandler : FzL, IO, Om
+    internal class HubSpotSetEcommerceTriggerURIHandler : HubSpotRequestHandler, IO, Om
     {
         public HubSpotSetEcommerceTriggerURIHandler()
         {

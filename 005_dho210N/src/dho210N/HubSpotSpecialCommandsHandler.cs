@@ -3,7 +3,7 @@ namespace dho210N
 	/// <summary>
 	/// A resultset handler for HubSpot.SpecialCommands procedure.
 	/// </summary>
-	internal class HubSpotSpecialCommandsHandler : FzL, IO
+	internal class HubSpotSpecialCommandsHandler : HubSpotRequestHandler, IO
 	{
         public string fl()
 		{

@@ -6,7 +6,7 @@ namespace dho210N
     /// Makes a one-row GET to the endpoint named by the TestConnectionService property, with
     /// Contacts used when the property is empty.
     /// </summary>
-    internal class HubSpotTestConnectionHandler : FzL, IO
+    internal class HubSpotTestConnectionHandler : HubSpotRequestHandler, IO
     {
         public void ez(FaC cmd)
         {

@@ -167,7 +167,7 @@ namespace dho210N {
 			request.vm("paramvalues");
 			string apiKey = conn.GetConnectionProperty("APIKey");
 			if (!ax.LZ(apiKey)) {
-				apiKey = FzL.b(apiKey);
+				apiKey = HubSpotRequestHandler.b(apiKey);
 				request.jB("paramnames#", "hapikey");
 				request.jB("paramvalues#", apiKey);
 				request.jB("requireaccesstoken", "false");

@@ -7,7 +7,7 @@ namespace dho210N
     /// Updates one row of a supported table by building a URL, HTTP method and JSON body for each
     /// table, then reports one affected row.
     /// </summary>
-    internal class HubSpotUpdateHandler : FzL, IO, Om
+    internal class HubSpotUpdateHandler : HubSpotRequestHandler, IO, Om
     {
         private wQJ<string, ColumnInfo> columnNameToColumnInfo = new wQJ<string, ColumnInfo>();
         private string builtRequestBody = "";

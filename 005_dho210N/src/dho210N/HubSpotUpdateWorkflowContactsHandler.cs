@@ -6,7 +6,7 @@ namespace dho210N
     /// Enrolls a contact in a workflow, or removes the contact from it, and reports success instead
     /// of throwing.
     /// </summary>
-    internal class HubSpotUpdateWorkflowContactsHandler : FzL, IO, Om
+    internal class HubSpotUpdateWorkflowContactsHandler : HubSpotRequestHandler, IO, Om
     {
         public void ez(FaC cmd)
         {

@@ -6,7 +6,7 @@ namespace dho210N
     /// Uploads one file to the file manager as multipart form data and returns the new file id, or
     /// a failure reason.
     /// </summary>
-    internal class HubSpotUploadFileHandler : FzL, IO
+    internal class HubSpotUploadFileHandler : HubSpotRequestHandler, IO
     {
         public void ez(FaC cmd)
         {

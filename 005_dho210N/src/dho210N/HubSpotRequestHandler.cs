@@ -4,7 +4,7 @@ using dho210N;
 using EvdeFen.Sql;
 
 namespace dho210N {
-	internal class FzL {
+	internal class HubSpotRequestHandler {
 		protected internal EvdeFen.Sql.SqlParser L = null;
 
 		protected internal string cml = null;
