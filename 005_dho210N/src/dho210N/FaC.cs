@@ -190,7 +190,7 @@ namespace dho210N {
       found = true;
       json = string.IsNullOrWhiteSpace(reply) ? new JObject() : JToken.Parse(reply);
       List<JToken> rows = new List<JToken>();
-      // The metadata handlers (LtQ) name the rows' path repeatElementXpath.
+      // The metadata handlers (HubSpotV3ListTablesHandler) name the rows' path repeatElementXpath.
       string repeat = settings.BR("repeatelement") ?? settings.BR("repeatElementXpath");
       if (string.IsNullOrWhiteSpace(reply)) {
         // A reply without content is one empty row, whatever path the rows were to be read at.

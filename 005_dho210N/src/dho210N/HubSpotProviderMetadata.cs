@@ -4,7 +4,7 @@ using EvdeFen.Sql;
 
 
 namespace dho210N{
-internal class LtQ : FHI, IO, Om {
+internal class HubSpotV3ListTablesHandler : FHI, IO, Om {
 private string schemaName;
 private string catalogName;
 private bool useDisplayNames;

@@ -20,7 +20,7 @@ namespace System.Data.CData.HubSpot {
   /// Forms.rsd, Owners.rsd, ContactLists.rsd) runs the script's block for the method, which calls the same
   /// operation. For the HubSpotV3 schema SELECT runs Ltz, INSERT LtH, UPDATE Lww, DELETE
   /// HubSpotTableIterator, all through the objects request builder Ltm. The tables and columns
-  /// come from HubSpotListTablesHandler/FzH and the table scripts (HubSpot) or LtQ/LtK (HubSpotV3), the stored
+  /// come from HubSpotListTablesHandler/FzH and the table scripts (HubSpot) or HubSpotV3ListTablesHandler/LtK (HubSpotV3), the stored
   /// procedures from HubSpotOperationDispatcher and HubSpotSpecialCommandsHandler. What stays
   /// here is the engine's part: the parsing, the conditions a request did not carry checked on
   /// the rows read, the projection, and the HTTP sending the handlers hand their requests to.
@@ -624,7 +624,7 @@ namespace System.Data.CData.HubSpot {
     }
 
     /// <summary>
-    /// The tables of the connection's schema. HubSpotV3: those the part's v3 table lister (LtQ)
+    /// The tables of the connection's schema. HubSpotV3: those the part's v3 table lister (HubSpotV3ListTablesHandler)
     /// gives, the standard CRM objects and the custom objects of /crm-object-schemas/v3/schemas.
     /// HubSpot: those of the part's table lister (HubSpotListTablesHandler), then the other mapped tables.
     /// </summary>
@@ -652,7 +652,7 @@ namespace System.Data.CData.HubSpot {
     private dho210N.waV v3Tables;
 
     /// <summary>
-    /// The tables of the CRM v3 schema, as the part's v3 table lister (LtQ) gives them, each with
+    /// The tables of the CRM v3 schema, as the part's v3 table lister (HubSpotV3ListTablesHandler) gives them, each with
     /// the values it records (table type, internal name, endpoints...) as extra information.
     /// </summary>
     internal override dho210N.waV D(string catalog, string schema, string table, bool refresh) {
