@@ -4,7 +4,7 @@ using EvdeFen.Sql;
 
 namespace dho210N {
   /// <summary>
-  /// Base of the paged CRM v3 SELECT handlers (Ltz). Page by page: the objects request builder
+  /// Base of the paged CRM v3 SELECT handlers (HubSpotV3SelectHandler). Page by page: the objects request builder
   /// (ciz) is given the statement, the table's columns (v), the page size (f) and the page's
   /// after cursor; the handler adjusts it (vW) and describes the request (va: address r, method
   /// Q, body, the paths of the rows) and each column's path (hj). The reply's rows (at the last

@@ -126,7 +126,7 @@ public void J(wUz<string> usedNames,bool useSimpleNames){if(!normalized){if(this
 Q=FHI.g(Q,true,this.g);
 normalized=true;}}
 }
-internal class Ltz : FKa {
+internal class HubSpotV3SelectHandler : FKa {
 private long lastRequestTime=0;
 private bool usesSearch,isAssociationsTable;
 protected internal override void vW(){
