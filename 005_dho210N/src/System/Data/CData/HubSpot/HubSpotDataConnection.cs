@@ -67,7 +67,7 @@ namespace System.Data.CData.HubSpot {
 
     /// <summary>
     /// Runs the part's connection test: for the HubSpot schema HubSpotTestConnectionHandler, one row of the service the
-    /// TestConnectionService setting names (contacts by default), for the CRM v3 schema Lwt.
+    /// TestConnectionService setting names (contacts by default), for the CRM v3 schema HubSpotV3TestConnectionHandler.
     /// </summary>
     public override void TestConnection() {
       Run(Registered(IsV3 ? "MELMETRO.HUBSPOTV3ADOOPS.TESTCONNECTION" : "MELMETRO.HUBSPOTADOOPS.TESTCONNECTION"), null, new dho210N.FPF());
