@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 
 namespace dho210N {
   /// <summary>
-  /// Base of the CRM v3 UPDATE handlers (Lww): the call is taken as FHI takes it (the objects
+  /// Base of the CRM v3 UPDATE handlers (HubSpotV3UpdateHandler): the call is taken as FHI takes it (the objects
   /// request builder ciz, the HTTP client D, the table record ciy) and the handler sets the
   /// request up (vT; vR for the rows of an UPDATE from a sub-select, sent as batches). The
   /// request W describes (address r, method Q, rows at c) then goes out by PATCH; each row of the

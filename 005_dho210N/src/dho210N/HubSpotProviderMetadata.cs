@@ -199,7 +199,7 @@ public override void vl(){Q="GET";
 string apikey=B.GetConnectionProperty("apikey");
 if(!ax.LZ(apikey))((FHn)this).r+="&hapikey="+apikey;}
 }
-internal class Lww : FKn {
+internal class HubSpotV3UpdateHandler : FKn {
 public override void vT(){vQ();
 ciz.w();
 ((FHn)this).r=ciz.p();

@@ -1,5 +1,5 @@
 namespace dho210N {
-  /// <summary>The CRM v3 UPDATE operation (registered in HubSpotMappings as MELMETRO.HUBSPOTV3ADOOPS.UPDATE): the handler Lww under the name the operation table gives it.</summary>
-  internal class HubSpotV3UpdateOperation : Lww {
+  /// <summary>The CRM v3 UPDATE operation (registered in HubSpotMappings as MELMETRO.HUBSPOTV3ADOOPS.UPDATE): the handler HubSpotV3UpdateHandler under the name the operation table gives it.</summary>
+  internal class HubSpotV3UpdateOperation : HubSpotV3UpdateHandler {
   }
 }

@@ -18,7 +18,7 @@ namespace System.Data.CData.HubSpot {
   /// reader HubSpotTwoPhaseReader; the other tables by the criteria builder HubSpotCriteriaBuilder and HubSpotApiCall), INSERT HubSpotInsertHandler,
   /// UPDATE HubSpotUpdateHandler, DELETE the delete handler; a table with a table script (Engagements.rsd,
   /// Forms.rsd, Owners.rsd, ContactLists.rsd) runs the script's block for the method, which calls the same
-  /// operation. For the HubSpotV3 schema SELECT runs HubSpotV3SelectHandler, INSERT LtH, UPDATE Lww, DELETE
+  /// operation. For the HubSpotV3 schema SELECT runs HubSpotV3SelectHandler, INSERT LtH, UPDATE HubSpotV3UpdateHandler, DELETE
   /// HubSpotTableIterator, all through the objects request builder Ltm. The tables and columns
   /// come from HubSpotListTablesHandler/FzH and the table scripts (HubSpot) or HubSpotV3ListTablesHandler/LtK (HubSpotV3), the stored
   /// procedures from HubSpotOperationDispatcher and HubSpotSpecialCommandsHandler. What stays
