@@ -2,7 +2,7 @@ using System;
 
 namespace dho210N {
   /// <summary>
-  /// A column that a metadata handler (LtK) describes: its table, schema and catalog, name, type,
+  /// A column that a metadata handler (HubSpotV3ListColumnsHandler) describes: its table, schema and catalog, name, type,
   /// flags, internal and filter names, description, and other extra values (Wh).
   /// </summary>
   internal class FHH {

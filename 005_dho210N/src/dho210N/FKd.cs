@@ -6,7 +6,7 @@ using System;
 
 namespace dho210N {
   /// <summary>
-  /// Base of the column handlers (LtK): takes the call (hQ), lets the handler name its table
+  /// Base of the column handlers (HubSpotV3ListColumnsHandler): takes the call (hQ), lets the handler name its table
   /// and request (va), reads the shared columns of the table scripts it names (vd), sends the
   /// request and hands each row to fv (vh), then pushes the columns gathered in m (vP).
   /// </summary>

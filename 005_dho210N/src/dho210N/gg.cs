@@ -81,12 +81,12 @@ namespace dho210N {
     }
 
     /// <summary>
-    /// The columns of a CRM v3 table, as the v3 column handler (LtK) gives them: the shared columns, then the object's
+    /// The columns of a CRM v3 table, as the v3 column handler (HubSpotV3ListColumnsHandler) gives them: the shared columns, then the object's
     /// properties; a table the v3 tables do not hold is refused (L).
     /// </summary>
     public static my k(IDataConnection connection, string catalog, string schema, string table) {
       L(connection, catalog, schema, table, true, false);
-      return new my(Columns((CC)connection, table, new LtK()));
+      return new my(Columns((CC)connection, table, new HubSpotV3ListColumnsHandler()));
     }
 
     /// <summary>

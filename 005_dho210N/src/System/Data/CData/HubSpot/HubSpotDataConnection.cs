@@ -20,7 +20,7 @@ namespace System.Data.CData.HubSpot {
   /// Forms.rsd, Owners.rsd, ContactLists.rsd) runs the script's block for the method, which calls the same
   /// operation. For the HubSpotV3 schema SELECT runs HubSpotV3SelectHandler, INSERT LtH, UPDATE HubSpotV3UpdateHandler, DELETE
   /// HubSpotTableIterator, all through the objects request builder Ltm. The tables and columns
-  /// come from HubSpotListTablesHandler/FzH and the table scripts (HubSpot) or HubSpotV3ListTablesHandler/LtK (HubSpotV3), the stored
+  /// come from HubSpotListTablesHandler/FzH and the table scripts (HubSpot) or HubSpotV3ListTablesHandler/HubSpotV3ListColumnsHandler (HubSpotV3), the stored
   /// procedures from HubSpotOperationDispatcher and HubSpotSpecialCommandsHandler. What stays
   /// here is the engine's part: the parsing, the conditions a request did not carry checked on
   /// the rows read, the projection, and the HTTP sending the handlers hand their requests to.
@@ -710,7 +710,7 @@ namespace System.Data.CData.HubSpot {
       result.Columns.Add("DESCRIPTION", typeof(string));
       result.Columns.Add("IS_KEY", typeof(bool));
       if (table != null && string.Equals(GetSchemaName(), "HubSpotV3", StringComparison.OrdinalIgnoreCase)) {
-        // The CRM v3 tables' columns come from the part's v3 column handler (LtK): the shared
+        // The CRM v3 tables' columns come from the part's v3 column handler (HubSpotV3ListColumnsHandler): the shared
         // columns of SharedColumnsInternal.rsd, then the object's properties; a table the v3 tables do not hold is refused.
         dho210N.gg.L(this, null, null, table, true, false);
         dho210N.FPF input = new dho210N.FPF();
