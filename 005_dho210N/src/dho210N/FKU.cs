@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace dho210N {
   /// <summary>
-  /// Base of the CRM v3 INSERT handlers (LtH): the call is taken as FHI takes it (the objects
+  /// Base of the CRM v3 INSERT handlers (HubSpotV3InsertHandler): the call is taken as FHI takes it (the objects
   /// request builder ciz, the HTTP client D, the table record ciy), the builder is given the
   /// statement and the table's columns (v), and the handler sets the request up (vT; vR for the
   /// rows of an INSERT ... SELECT). The request W describes (address r, method Q, rows at c) then

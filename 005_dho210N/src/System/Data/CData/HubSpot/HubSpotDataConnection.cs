@@ -18,7 +18,7 @@ namespace System.Data.CData.HubSpot {
   /// reader HubSpotTwoPhaseReader; the other tables by the criteria builder HubSpotCriteriaBuilder and HubSpotApiCall), INSERT HubSpotInsertHandler,
   /// UPDATE HubSpotUpdateHandler, DELETE the delete handler; a table with a table script (Engagements.rsd,
   /// Forms.rsd, Owners.rsd, ContactLists.rsd) runs the script's block for the method, which calls the same
-  /// operation. For the HubSpotV3 schema SELECT runs HubSpotV3SelectHandler, INSERT LtH, UPDATE HubSpotV3UpdateHandler, DELETE
+  /// operation. For the HubSpotV3 schema SELECT runs HubSpotV3SelectHandler, INSERT HubSpotV3InsertHandler, UPDATE HubSpotV3UpdateHandler, DELETE
   /// HubSpotTableIterator, all through the objects request builder Ltm. The tables and columns
   /// come from HubSpotListTablesHandler/FzH and the table scripts (HubSpot) or HubSpotV3ListTablesHandler/HubSpotV3ListColumnsHandler (HubSpotV3), the stored
   /// procedures from HubSpotOperationDispatcher and HubSpotSpecialCommandsHandler. What stays
@@ -392,7 +392,7 @@ namespace System.Data.CData.HubSpot {
     }
 
     /// <summary>
-    /// A record goes through the part's insert handler (HubSpotInsertHandler; for the CRM v3 schema LtH), which
+    /// A record goes through the part's insert handler (HubSpotInsertHandler; for the CRM v3 schema HubSpotV3InsertHandler), which
     /// builds the request and its body from the table's columns; a custom object's record goes to
     /// its CRM v3 object address.
     /// </summary>

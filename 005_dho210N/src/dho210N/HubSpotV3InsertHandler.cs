@@ -1,7 +1,7 @@
 using EvdeFen.Sql;
 using System.Data.Common;
 namespace dho210N {
-internal class LtH:FKU {
+internal class HubSpotV3InsertHandler:FKU {
 bool isAssociations=false;
 public override void vT(){
 vQ();
