@@ -26,7 +26,7 @@ namespace dho210N {
 
 			cja = new LtJ();
 			D = new Ltg();
-			ciz = new Ltm();
+			ciz = new HubSpotObjectsRequestBuilder();
 		}
 		
 		public override void vQ() {
@@ -34,8 +34,8 @@ namespace dho210N {
 		// The table info must be fetched before the helper is given it and before the extra-info
 		// maps below are read from it.
 		ciy = gg.D(ciw, base.p, true);
-		((Ltm)ciz).X(ciy);
-					((Ltm)ciz).A(B.GetConnectionProperty("apikey"));		O.jB("customAssociationNameMaps", ciy.GetExtraInfo("customAssociationNameMaps"));
+		((HubSpotObjectsRequestBuilder)ciz).X(ciy);
+					((HubSpotObjectsRequestBuilder)ciz).A(B.GetConnectionProperty("apikey"));		O.jB("customAssociationNameMaps", ciy.GetExtraInfo("customAssociationNameMaps"));
 		O.jB("objectTypeSingularMap", ciy.GetExtraInfo("objectTypeSingularMap"));
 		
 		}

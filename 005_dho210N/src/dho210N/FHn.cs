@@ -56,7 +56,7 @@ namespace dho210N {
     /// its kind, its table and the table's columns (Columns).
     /// </summary>
     public virtual void vQ(){
-      Ltm request = ciz as Ltm;
+      HubSpotObjectsRequestBuilder request = ciz as HubSpotObjectsRequestBuilder;
       if (request == null || V == null || V.GetStatement() == null)
         return;
       request.V(V.GetStatementType());
@@ -76,7 +76,7 @@ namespace dho210N {
     public string[] ciu;
     protected internal FHg cja;
     /// <summary>The request builder of the call's table (the v3 objects).</summary>
-    public Ltm ciz;
+    public HubSpotObjectsRequestBuilder ciz;
     protected internal FaC ciw;
     /// <summary>The record of the call's table.</summary>
     public EvdeFen.Sql.TableInfo ciy;

@@ -37,8 +37,8 @@ namespace dho210N {
 
     /// <summary>Gives the builder the page to read: its size and cursor.</summary>
     protected internal virtual void vW(){
-      ((Ltm)ciz).UU(f);
-      ((Ltm)ciz).UJ(M);
+      ((HubSpotObjectsRequestBuilder)ciz).UU(f);
+      ((HubSpotObjectsRequestBuilder)ciz).UJ(M);
     }
 
     protected internal override my Columns() {
@@ -52,7 +52,7 @@ namespace dho210N {
       f = V = ax.ff(B.GetConnectionProperty("PageSize"), 100);
       string after = "0";
       while (true) {
-        ciz = new Ltm();
+        ciz = new HubSpotObjectsRequestBuilder();
         W = new RequestData();
         M = after;
         vQ();

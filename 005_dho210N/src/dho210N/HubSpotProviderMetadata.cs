@@ -135,21 +135,21 @@ if(ciz!=null){
 bool archived=B.xR("Archived",false);
 bool isObjectsApiTable=ax.fM(ciy.GetExtraInfo("other:isObjectsApiTable"),false);
 isAssociationsTable=ax.fc(ciy.GetExtraInfo("other:hubspottabletype"),"associations");
-((Ltm)(object)ciz).g(archived);
-((Ltm)(object)ciz).w(isObjectsApiTable&&!archived&&((FHn)this).V.GetStatement().GetCriteria()!=null);}
+((HubSpotObjectsRequestBuilder)(object)ciz).g(archived);
+((HubSpotObjectsRequestBuilder)(object)ciz).w(isObjectsApiTable&&!archived&&((FHn)this).V.GetStatement().GetCriteria()!=null);}
 base.vW();}
 public override void va(){
 ((FHn)this).r=ciz.p();
 ((FHn)this).c=null;
-string[] xpaths=((Ltm)(object)ciz).L();
+string[] xpaths=((HubSpotObjectsRequestBuilder)(object)ciz).L();
 foreach(string xpath in xpaths)W.Y(xpath);
-if(((Ltm)(object)ciz).E()){
+if(((HubSpotObjectsRequestBuilder)(object)ciz).E()){
 W.Y("/json");
 W.Y("/json/properties");}
-usesSearch=((Ltm)(object)ciz).D();
+usesSearch=((HubSpotObjectsRequestBuilder)(object)ciz).D();
 if(usesSearch){
 Q="post";
-string body=((Ltm)(object)ciz).V(((FHn)this).V,false);
+string body=((HubSpotObjectsRequestBuilder)(object)ciz).V(((FHn)this).V,false);
 W.C(body);}
 else if(ax.fM(ciy.GetExtraInfo("other:supportsUrlParameters"),false))AppendUrlParameters();
 else Q="get";
@@ -203,9 +203,9 @@ internal class HubSpotV3UpdateHandler : FKn {
 public override void vT(){vQ();
 ciz.w();
 ((FHn)this).r=ciz.p();
-W.C(((Ltm)(object)ciz).V());}
+W.C(((HubSpotObjectsRequestBuilder)(object)ciz).V());}
 public override void vR(gz batch){Lw handler=new Lw();
-((Ltm)(object)ciz).t(true);
+((HubSpotObjectsRequestBuilder)(object)ciz).t(true);
 ciz.w();
 ((FHn)this).r=ciz.p();
 Q="POST";

@@ -10,14 +10,14 @@ namespace dho210N {
 			// name maps before the URL is built.
 			bool isAssociationTable = ax.fc(ciy.GetExtraInfo("other:hubspottabletype"), "associations");
 			if (isAssociationTable) {
-				((Ltm)ciz).F(B.xR("ExpandAssociations", false));
-				((Ltm)ciz).H(FHI.M(this.O.BR("customAssociationNameMaps")));
+				((HubSpotObjectsRequestBuilder)ciz).F(B.xR("ExpandAssociations", false));
+				((HubSpotObjectsRequestBuilder)ciz).H(FHI.M(this.O.BR("customAssociationNameMaps")));
 				Q = "post";
 			}
 			ciz.w();
 			((FHn)this).r = ciz.p();
 			if (isAssociationTable) {
-				W.C(((Ltm)ciz).V());
+				W.C(((HubSpotObjectsRequestBuilder)ciz).V());
 			}
 		}
 
@@ -31,7 +31,7 @@ namespace dho210N {
 			}
 			vQ();
 			bulkProperties = new Lw();
-			((Ltm)ciz).t(true);
+			((HubSpotObjectsRequestBuilder)ciz).t(true);
 			ciz.w();
 			((FHn)this).r = ciz.p();
 			Q = "POST";

@@ -15,12 +15,12 @@ CheckRequiredColumns(columns,v);
 // "/json/".
 isAssociations=ax.fc(ciy.GetExtraInfo("other:hubspottabletype"),"associations");
 if(isAssociations){
-((Ltm)ciz).F(B.xR("ExpandAssociations",false));
-((Ltm)ciz).H(FHI.M(O.BR("customAssociationNameMaps")));
+((HubSpotObjectsRequestBuilder)ciz).F(B.xR("ExpandAssociations",false));
+((HubSpotObjectsRequestBuilder)ciz).H(FHI.M(O.BR("customAssociationNameMaps")));
 }
 ciz.w();
 r=ciz.p();
-W.C(((Ltm)ciz).V());
+W.C(((HubSpotObjectsRequestBuilder)ciz).V());
 c=isAssociations ? "/json/results" : "/json/";
 }
 public override void vR(gz batch){
@@ -33,7 +33,7 @@ if(batch.fc()>0){
 w(request.bap,v);
 }
 Lw results=new Lw();
-((Ltm)ciz).t(true);
+((HubSpotObjectsRequestBuilder)ciz).t(true);
 ciz.w();
 r=ciz.p();
 Q="POST";

@@ -12,7 +12,7 @@ using EvdeFen.Sql;
     int maxUrlLength;
     public override void vB() {
         try {
-          this.f = new Ltm();
+          this.f = new HubSpotObjectsRequestBuilder();
           J(this.f, true);
         } catch (VC e) {
           this.B = e;
@@ -27,14 +27,14 @@ using EvdeFen.Sql;
      }
     request.q(this.i);
     request.X(gg.L(this.bgl, this.bgl.GetCatalogName(), this.bgl.GetSchemaName(), stmt.GetTableName(), true, false));
-    ((Ltm) request).X(this.hasJoins);
+    ((HubSpotObjectsRequestBuilder) request).X(this.hasJoins);
     this.isArchived = ax.fM(this.bgl.GetConnectionProperty("Archived"), false);
-    ((Ltm) request).g(this.isArchived);
+    ((HubSpotObjectsRequestBuilder) request).g(this.isArchived);
     // Filters are pushed down only for objects API tables that are not archived and only when the
     // query has a WHERE clause.
     this.whereClauseSupported = this.hasObjectsApiTable && !this.isArchived && this.bgm.GetQuery().GetStatement().GetCriteria() != null;
-    ((Ltm) request).w(this.whereClauseSupported);
-    ((Ltm) request).A(this.bgl.GetConnectionProperty("apiKey"));
+    ((HubSpotObjectsRequestBuilder) request).w(this.whereClauseSupported);
+    ((HubSpotObjectsRequestBuilder) request).A(this.bgl.GetConnectionProperty("apiKey"));
 
 
   }
@@ -68,14 +68,14 @@ using EvdeFen.Sql;
             // With more than 10000 matches, search paging cannot reach all rows, so filtering and
             // search are turned off and rows are read and filtered locally.
             if (!this.hasJoins && this.hasObjectsApiTable && !this.isArchived && queriesStillRequired()) {
-              ((Ltm) this.f).p(false);
-              ((Ltm) this.f).w(false);
+              ((HubSpotObjectsRequestBuilder) this.f).p(false);
+              ((HubSpotObjectsRequestBuilder) this.f).w(false);
             }
             result = base.cf(expr);
 
 
             // The request's own verdict, after criteria analysis, becomes the final pushdown flag.
-            this.whereClauseSupported = ((Ltm) this.f).D();
+            this.whereClauseSupported = ((HubSpotObjectsRequestBuilder) this.f).D();
           } catch (System.Exception) {
             result = false;
             this.whereClauseSupported = false;
@@ -85,7 +85,7 @@ using EvdeFen.Sql;
           return result;
         }
         private bool queriesStillRequired() {
-          Ltm countRequest = new Ltm();
+          HubSpotObjectsRequestBuilder countRequest = new HubSpotObjectsRequestBuilder();
       SqlStatement sqlStatement = this.bgm.GetQuery().GetStatement();
             countRequest.V(EvdeFen.Sql.StatementType.SELECT);
         countRequest.S(sqlStatement.GetTableName());
@@ -155,7 +155,7 @@ using EvdeFen.Sql;
          SqlTable tableInJoin = this.tables.Qh(joinTableIdx);
          if (tableInJoin.HasJoin()) {
            try {
-       ((Ltm) this.f).p(tableInJoin.GetJoin().GetCondition(), 0, false, false, true);
+       ((HubSpotObjectsRequestBuilder) this.f).p(tableInJoin.GetJoin().GetCondition(), 0, false, false, true);
            }
            catch (VC)  {
            }
@@ -164,7 +164,7 @@ using EvdeFen.Sql;
        }
        int filterIdx = 0;
        while (filterIdx < this.columns.jB()) {
-         ((Ltm) this.f).I(this.columns.Qh(filterIdx));
+         ((HubSpotObjectsRequestBuilder) this.f).I(this.columns.Qh(filterIdx));
          filterIdx++;
        }
        removeIdColumnsUrlExeeded();
@@ -196,7 +196,7 @@ using EvdeFen.Sql;
   }
      private int getSizeUrlExeeded(string tableName) {
        int upb=0;
-       wUz<string> idnames=((Ltm) this.f).M(tableName);
+       wUz<string> idnames=((HubSpotObjectsRequestBuilder) this.f).M(tableName);
        wUz<string> keyColIdx=getKeyColumns(tableName);
        try {
          int defaultURLlength=ax.VI(",", ax.kS(keyColIdx)).Length;
@@ -281,7 +281,7 @@ using EvdeFen.Sql;
      private int getDefaultEndpointLength(string tableName) {
        TableInfo table_t = this.tableInfos.b(tableName);
        bool useCustomBaseUrl = ax.fp(table_t.GetExtraInfo("other:useCustomBaseURL"), false);
-       string vidFilter = ((Ltm) this.f).q();
+       string vidFilter = ((HubSpotObjectsRequestBuilder) this.f).q();
        try {
          int pageSize = ax.ff(this.bgl.GetConnectionProperty("PageSize"), 100);
          // A ten-character placeholder stands in for the paging token so the measured length

@@ -19,7 +19,7 @@ namespace System.Data.CData.HubSpot {
   /// UPDATE HubSpotUpdateHandler, DELETE the delete handler; a table with a table script (Engagements.rsd,
   /// Forms.rsd, Owners.rsd, ContactLists.rsd) runs the script's block for the method, which calls the same
   /// operation. For the HubSpotV3 schema SELECT runs HubSpotV3SelectHandler, INSERT HubSpotV3InsertHandler, UPDATE HubSpotV3UpdateHandler, DELETE
-  /// HubSpotTableIterator, all through the objects request builder Ltm. The tables and columns
+  /// HubSpotTableIterator, all through the objects request builder HubSpotObjectsRequestBuilder. The tables and columns
   /// come from HubSpotListTablesHandler/FzH and the table scripts (HubSpot) or HubSpotV3ListTablesHandler/HubSpotV3ListColumnsHandler (HubSpotV3), the stored
   /// procedures from HubSpotOperationDispatcher and HubSpotSpecialCommandsHandler. What stays
   /// here is the engine's part: the parsing, the conditions a request did not carry checked on
