@@ -330,7 +330,7 @@ namespace dho210N
     /// </summary>
     internal abstract class gQ : gK
     {
-        public abstract FUm xl(CC context, ColumnInfo column, FPF row);
+        public abstract FUm xl(CC context, ColumnInfo column, HubSpotScriptItem row);
     }// End Class
 }// End Namespace
 namespace dho210N
@@ -691,10 +691,10 @@ namespace dho210N
             columnIndex = null;
             rows = null;
         }
-        private wUz<FPF> rows;
+        private wUz<HubSpotScriptItem> rows;
         private FdC columnIndex;
         private int position;
-        private FPF current;
+        private HubSpotScriptItem current;
         private int rowCount;
         private string[] columnNames;
     }// End Class

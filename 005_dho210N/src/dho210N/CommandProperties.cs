@@ -10,19 +10,19 @@ namespace dho210N {
   /// </summary>
   internal class CommandProperties {
     private readonly FaC context;
-    private readonly FPF settings;
+    private readonly HubSpotScriptItem settings;
     private readonly Action nextChildCall;
 
-    private readonly Action<FPF> rows;
+    private readonly Action<HubSpotScriptItem> rows;
 
-    public CommandProperties(FaC context, FPF settings, Action nextChildCall) {
+    public CommandProperties(FaC context, HubSpotScriptItem settings, Action nextChildCall) {
       this.context = context;
       this.settings = settings;
       this.nextChildCall = nextChildCall;
     }
 
     /// <summary>Settings whose reply rows go to the given sink instead of the context.</summary>
-    internal CommandProperties(FaC context, FPF settings, Action nextChildCall, Action<FPF> rows) : this(context, settings, nextChildCall) {
+    internal CommandProperties(FaC context, HubSpotScriptItem settings, Action nextChildCall, Action<HubSpotScriptItem> rows) : this(context, settings, nextChildCall) {
       this.rows = rows;
     }
 
@@ -64,7 +64,7 @@ namespace dho210N {
     internal int Pushed;
 
     /// <summary>Hands a row of the reply to the operation's context.</summary>
-    internal void Push(FPF row) {
+    internal void Push(HubSpotScriptItem row) {
       Pushed++;
       if (rows != null)
         rows(row);

@@ -10,14 +10,14 @@ namespace dho210N {
   /// object.
   /// </summary>
   internal class Es {
-    public static FPF[] a(object schema, string aggregate, string rootPath, string rowPath, bool strict, bool lowerNames) {
-      List<FPF> rows = new List<FPF>();
+    public static HubSpotScriptItem[] a(object schema, string aggregate, string rootPath, string rowPath, bool strict, bool lowerNames) {
+      List<HubSpotScriptItem> rows = new List<HubSpotScriptItem>();
       string text = (aggregate ?? "").Trim();
       if (text.Length == 0)
         return rows.ToArray();
       if (text.StartsWith("[")) {
         foreach (JToken element in JArray.Parse(text)) {
-          FPF row = new FPF();
+          HubSpotScriptItem row = new HubSpotScriptItem();
           foreach (JProperty p in ((JObject)element).Properties())
             row.SetAttr(lowerNames ? p.Name.ToLowerInvariant() : p.Name, p.Value is JValue ? (string)p.Value : p.Value.ToString(Newtonsoft.Json.Formatting.None));
           rows.Add(row);
@@ -29,7 +29,7 @@ namespace dho210N {
       foreach (XmlNode element in document.DocumentElement.ChildNodes) {
         if (element.NodeType != XmlNodeType.Element)
           continue;
-        FPF row = new FPF();
+        HubSpotScriptItem row = new HubSpotScriptItem();
         foreach (XmlNode child in element.ChildNodes) {
           if (child.NodeType != XmlNodeType.Element)
             continue;

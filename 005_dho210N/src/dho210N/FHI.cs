@@ -151,9 +151,9 @@ namespace dho210N {
 				}
 
 			}
-			else if (columns is FPF) {
+			else if (columns is HubSpotScriptItem) {
 
-				FPF vals = (FPF)columns;
+				HubSpotScriptItem vals = (HubSpotScriptItem)columns;
 
 				string[] arra = (string[])vals.Bv();
 				foreach(string c1 in arra) { 
@@ -272,7 +272,7 @@ namespace dho210N {
 		/// Checks only PropertyType and PropertyFieldType against their allowed lists; any other
 		/// attribute passes without a check.
 		/// </summary>
-		public static void r(string attributeName, FPF values, int rowNum) {
+		public static void r(string attributeName, HubSpotScriptItem values, int rowNum) {
 			if (ax.fc(attributeName, "PropertyType")) {
 				if (!ax.fx(LtR.P, values.jo(attributeName, rowNum))) {
 					throw FKQ.Y("500", "Please specify one of the supported types: [{0}] for the attribute {1}", new string[] { ax.VI(", ", LtR.P), attributeName });

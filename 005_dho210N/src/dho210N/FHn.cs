@@ -14,22 +14,22 @@ namespace dho210N {
   internal class FHn {
     protected internal Ltg D;
     protected internal RequestData W = new RequestData();
-    protected internal FPF O;
+    protected internal HubSpotScriptItem O;
     /// <summary>
     /// Sends the request that W describes (its address, else the settings' "url"; its method,
     /// else the settings' "requestType"; its body) through the call's context and hands each
     /// row of the reply, read at W's last row path, to the form.
     /// </summary>
-    protected internal void N(object client, FPF settings, Om form, object request) {
+    protected internal void N(object client, HubSpotScriptItem settings, Om form, object request) {
       RequestData described = request as RequestData ?? new RequestData();
-      FPF send = new FPF();
+      HubSpotScriptItem send = new HubSpotScriptItem();
       send.jB("url", described.Url ?? settings.BR("url"));
       send.jB("requesttype", described.Method ?? settings.BR("requestType") ?? settings.BR("requesttype"));
       if (described.Body != null)
         send.jB("postdata", described.Body);
       if (described.RowPaths.Count > 0)
         send.jB("repeatelement", described.RowPaths[described.RowPaths.Count - 1]);
-      foreach (FPF row in ciw.em(null, send, null))
+      foreach (HubSpotScriptItem row in ciw.em(null, send, null))
         if (form != null)
           form.fv(row);
     }
@@ -88,7 +88,7 @@ namespace dho210N {
     /// <summary>The request's address.</summary>
     public string r;
     /// <summary>The rows the handler kept from the replies.</summary>
-    public wUz<FPF> F = new wUz<FPF>();
+    public wUz<HubSpotScriptItem> F = new wUz<HubSpotScriptItem>();
     protected internal CC B;
   }
 }

@@ -10,7 +10,7 @@ namespace dho210N {
 	/// </summary>
 	internal abstract class FHs : FHI, FHm, Om, IO {
 
-		protected internal FdU<FPF> H = new FdU<FPF>();
+		protected internal FdU<HubSpotScriptItem> H = new FdU<HubSpotScriptItem>();
 		protected internal ColumnInfo[] l = null;		
 		protected internal bool isUpdateAll = false;
 
@@ -76,11 +76,11 @@ namespace dho210N {
 		}
 		
 		
-		public virtual void vG(FPF vals) {
+		public virtual void vG(HubSpotScriptItem vals) {
 			throw new VC("Generic Delete", "You must override this method.");
 		}
  
-		public virtual void fv(FPF values) {
+		public virtual void fv(HubSpotScriptItem values) {
 			if (N != null) {
 				vG(values);
 			} else {
@@ -88,7 +88,7 @@ namespace dho210N {
 			}
 		}
 		
-		public virtual void vz(FPF values) {
+		public virtual void vz(HubSpotScriptItem values) {
 			ciw.BK();
 		}
 

@@ -20,10 +20,10 @@ namespace dho210N {
     /// <summary>The result rows of a batch.</summary>
     public wUz<object> t = new wUz<object>();
 
-    public virtual void vG(FPF r){}
+    public virtual void vG(HubSpotScriptItem r){}
     public virtual void vR(gz b){}
     public virtual void vT(){}
-    public virtual void vz(FPF r){}
+    public virtual void vz(HubSpotScriptItem r){}
 
     public virtual void ez(FaC context) {
       FHn call = this;
@@ -50,7 +50,7 @@ namespace dho210N {
       return v;
     }
 
-    public void fv(FPF row) {
+    public void fv(HubSpotScriptItem row) {
       vz(row);
     }
   }

@@ -31,7 +31,7 @@ namespace dho210N {
       public void xd(string after) { Next = after; }
     }
 
-    public virtual void hK(FPF s){}
+    public virtual void hK(HubSpotScriptItem s){}
     public virtual void hj(ColumnInfo c){}
     public virtual void va(){}
 
@@ -63,7 +63,7 @@ namespace dho210N {
           hj(column);
         g.Next = null;
         t = 0;
-        foreach (FPF row in Read())
+        foreach (HubSpotScriptItem row in Read())
           fv(row);
         if (ax.LZ(g.Next) || g.Next == after)
           return;
@@ -75,7 +75,7 @@ namespace dho210N {
     /// Sends the request W describes through HubSpotApiCall and gives its rows, each with the
     /// values of the reply's named paths (W.X, such as the next page's cursor).
     /// </summary>
-    private IEnumerable<FPF> Read() {
+    private IEnumerable<HubSpotScriptItem> Read() {
       List<string> paths = new List<string>();
       foreach (string path in W.RowPaths)
         if (!ax.LZ(path) && !paths.Contains(path.Trim()))
@@ -90,7 +90,7 @@ namespace dho210N {
         if (!below)
           rows = paths[i];
       }
-      FPF settings = new FPF();
+      HubSpotScriptItem settings = new HubSpotScriptItem();
       settings.jB("url", W.Url ?? ((FHn)this).r);
       settings.jB("requesttype", ax.fJ(W.Method ?? Q, "GET").ToUpperInvariant());
       if (W.Body != null)
@@ -102,10 +102,10 @@ namespace dho210N {
           settings.jB("staticnames#", named.Key);
         }
       }
-      List<FPF> read = new List<FPF>();
+      List<HubSpotScriptItem> read = new List<HubSpotScriptItem>();
       CommandProperties properties = new CommandProperties(ciw, settings, null, read.Add);
       new HubSpotApiCall().ExecuteRequest(properties);
-      foreach (FPF row in read) {
+      foreach (HubSpotScriptItem row in read) {
         // The members of an object at a further path below the rows ("/json/results/properties")
         // are values of the row under their own names.
         foreach (string path in paths) {
@@ -124,9 +124,9 @@ namespace dho210N {
     }
 
     /// <summary>A row of the reply: the call's row in the table's columns (each read under its internal name), then hK.</summary>
-    public void fv(FPF row) {
+    public void fv(HubSpotScriptItem row) {
       t++;
-      FPF output = new FPF();
+      HubSpotScriptItem output = new HubSpotScriptItem();
       foreach (ColumnInfo column in v.I()) {
         string name;
         string value = W.ColumnPaths.TryGetValue(column.GetColumnName(), out name) && !ax.LZ(name) ? row.BR(name) : null;

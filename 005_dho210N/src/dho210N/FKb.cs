@@ -8,8 +8,8 @@ namespace dho210N {
     public virtual void vl(){}
     public virtual void vT(){}
     public virtual void vR(gz b){}
-    public virtual void vz(FPF r){}
-    public virtual void vG(FPF r){}
+    public virtual void vz(HubSpotScriptItem r){}
+    public virtual void vG(HubSpotScriptItem r){}
 
     public virtual void ez(FaC context) {
       vs(context);
@@ -21,7 +21,7 @@ namespace dho210N {
       }
     }
 
-    public void fv(FPF row) {
+    public void fv(HubSpotScriptItem row) {
       vz(row);
     }
   }

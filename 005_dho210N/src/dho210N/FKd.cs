@@ -39,15 +39,15 @@ namespace dho210N {
     public virtual void vh() {
       if (!cjx || string.IsNullOrEmpty(r))
         return;
-      FPF settings = new FPF();
+      HubSpotScriptItem settings = new HubSpotScriptItem();
       settings.jB("url", r);
       if (W.RowPaths.Count > 0)
         settings.jB("repeatelement", W.RowPaths[0]);
-      foreach (FPF row in ciw.em(null, settings, O))
+      foreach (HubSpotScriptItem row in ciw.em(null, settings, O))
         fv(row);
     }
 
-    public virtual void fv(FPF row) {}
+    public virtual void fv(HubSpotScriptItem row) {}
 
     public virtual void vP() {}
 

@@ -11,12 +11,12 @@ namespace dho210N {
   /// </summary>
   internal class FKn : FHI, IO, Om {
     /// <summary>The result rows of a batch.</summary>
-    public wUz<FPF> j = new wUz<FPF>();
+    public wUz<HubSpotScriptItem> j = new wUz<HubSpotScriptItem>();
 
-    public virtual void vG(FPF r){}
+    public virtual void vG(HubSpotScriptItem r){}
     public virtual void vR(gz b){}
     public virtual void vT(){}
-    public virtual void vz(FPF r){}
+    public virtual void vz(HubSpotScriptItem r){}
 
     public virtual void ez(FaC context) {
       FHn call = this;
@@ -38,7 +38,7 @@ namespace dho210N {
       FQx.t(ciw, call.F);
     }
 
-    public void fv(FPF row) {
+    public void fv(HubSpotScriptItem row) {
       vz(row);
     }
   }

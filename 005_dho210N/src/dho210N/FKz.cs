@@ -7,11 +7,11 @@ namespace dho210N {
   /// <summary>Runs a statement of its own on the connection (HubSpotUpdateHandler: the contact's current additional emails; LtO: the total count).</summary>
   internal class FKz {
     /// <summary>The statement's rows, one item each, its columns as the item's values (null values left out).</summary>
-    public static FPF[] N(string sql, CC connection) {
+    public static HubSpotScriptItem[] N(string sql, CC connection) {
       DataTable table = ((System.Data.CData.HubSpot.DataConnection)connection).Execute(sql, new Dictionary<string, object>());
-      List<FPF> rows = new List<FPF>();
+      List<HubSpotScriptItem> rows = new List<HubSpotScriptItem>();
       foreach (DataRow row in table.Rows) {
-        FPF item = new FPF();
+        HubSpotScriptItem item = new HubSpotScriptItem();
         foreach (DataColumn column in table.Columns)
           if (row[column] != DBNull.Value)
             item.jB(column.ColumnName, Convert.ToString(row[column], CultureInfo.InvariantCulture));

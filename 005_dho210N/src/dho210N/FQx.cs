@@ -8,8 +8,8 @@ namespace dho210N {
       context.Qs("affectedrows", count);
     }
     /// <summary>Outputs the rows a handler kept, each as a row of the call's result.</summary>
-    public static void t(FaC context, System.Collections.Generic.IEnumerable<FPF> rows) {
-      foreach (FPF row in rows)
+    public static void t(FaC context, System.Collections.Generic.IEnumerable<HubSpotScriptItem> rows) {
+      foreach (HubSpotScriptItem row in rows)
         context.PushItem(row);
     }
   }

@@ -11,18 +11,18 @@ namespace dho210N {
   /// "connection" the handlers read their settings through), calls of other operations (Qd) and
   /// the requests that the handlers describe in a settings item (yG).
   /// </summary>
-  internal class FaC : ScriptContext<FPF> {
-    public FPF Bj(){ return GetInputItem(); }
-    public FPF Bf(){ return GetInputItem(); }
+  internal class FaC : ScriptContext<HubSpotScriptItem> {
+    public HubSpotScriptItem Bj(){ return GetInputItem(); }
+    public HubSpotScriptItem Bf(){ return GetInputItem(); }
     public string Bi(string name){ return GetInput(name); }
     public object BW(string name){ return GetObject(name); }
     public void Qs(string name, object value){ SetObject(name, value); }
     public void Qa(string name, string value){ SetOutput(name, value); }
-    public FPF Bc(){ return GetOutputItem(); }
+    public HubSpotScriptItem Bc(){ return GetOutputItem(); }
     public void BK(){ PushItem(); }
-    public void Qd(object operation, FPF input){ Call(operation, input); }
+    public void Qd(object operation, HubSpotScriptItem input){ Call(operation, input); }
     /// <summary>Runs an operation with the given input item (HubSpotTestConnectionHandler runs the plain request operation LwL so).</summary>
-    public void Ql(object operation, FPF input){ Call(operation, input); }
+    public void Ql(object operation, HubSpotScriptItem input){ Call(operation, input); }
 
     /// <summary>
     /// The operation a script names ("MELMETRO.HUBSPOTADOOPS.SELECT"): a new handler of the type
@@ -60,15 +60,15 @@ namespace dho210N {
     /// "repeatelement" when set, else the whole reply) is flattened into attributes named by
     /// their path ("a.b", "list.0.name"), copied into the output item and handed to the listener.
     /// </summary>
-    public void yG(object executor, FPF settings, Om listener) {
+    public void yG(object executor, HubSpotScriptItem settings, Om listener) {
       // Sink mode (HubSpotTwoPhaseReader's history reads: setusesink, propertyrepeatelement, idlist): the part's request reader
       // HubSpotApiCall reads the property versions as rows; the listener's row is the output row itself, which the
       // reader renames in place before it pushes it (HubSpotTwoPhaseReader.ProcessHistory, Fzz.A).
       if (ax.fM(settings.BR("setusesink"), false)) {
-        List<FPF> read = new List<FPF>();
+        List<HubSpotScriptItem> read = new List<HubSpotScriptItem>();
         new HubSpotApiCall().ExecuteRequest(new CommandProperties(this, settings, null, read.Add));
-        foreach (FPF item in read) {
-          FPF output = GetOutputItem();
+        foreach (HubSpotScriptItem item in read) {
+          HubSpotScriptItem output = GetOutputItem();
           output.CopyFrom(item);
           if (listener != null)
             listener.fv(output);
@@ -83,7 +83,7 @@ namespace dho210N {
       if (!found && json is JObject && ((JObject)json).Count > 0)
         rows.Add(json);
       // Rows below the rows' path (HubSpotInsertHandler: EcommerceSettings' property mappings) are split by the JSON writer.
-      List<FPF> items = new List<FPF>();
+      List<HubSpotScriptItem> items = new List<HubSpotScriptItem>();
       if (settings.BG("subrepeatpath") > 0 && found) {
         JsonResultWriter writer = new JsonResultWriter(new CommandProperties(this, settings, null, items.Add));
         EvdeFen.Sql.ArrayList<string> paths = new EvdeFen.Sql.ArrayList<string>(), repeat = new EvdeFen.Sql.ArrayList<string>();
@@ -96,17 +96,17 @@ namespace dho210N {
         rows.Clear();
       }
       foreach (JToken row in rows) {
-        FPF item = new FPF();
+        HubSpotScriptItem item = new HubSpotScriptItem();
         Flatten(item, "", row);
         items.Add(item);
       }
-      foreach (FPF item in items) {
-        FPF output = GetOutputItem();
+      foreach (HubSpotScriptItem item in items) {
+        HubSpotScriptItem output = GetOutputItem();
         output.CopyFrom(item);
         // The listener gets a row of its own holding what the output item holds (the reply's
         // values and what an executor set there): handlers that keep the rows (HubSpotInsertHandler) clear the
         // output item between them.
-        FPF kept = new FPF();
+        HubSpotScriptItem kept = new HubSpotScriptItem();
         kept.CopyFrom(output);
         if (listener != null)
           listener.fv(kept);
@@ -120,7 +120,7 @@ namespace dho210N {
     /// turned into a record's or a batch read's address) is itself the one row, or, keyed by
     /// id, gives one row per member.
     /// </summary>
-    public FPF[] em(object executor, FPF settings, FPF input) {
+    public HubSpotScriptItem[] em(object executor, HubSpotScriptItem settings, HubSpotScriptItem input) {
       JToken json;
       bool found;
       List<JToken> rows = Send(executor, settings, out json, out found);
@@ -132,9 +132,9 @@ namespace dho210N {
         else
           rows.Add(json);
       }
-      List<FPF> items = new List<FPF>();
+      List<HubSpotScriptItem> items = new List<HubSpotScriptItem>();
       foreach (JToken row in rows) {
-        FPF item = new FPF();
+        HubSpotScriptItem item = new HubSpotScriptItem();
         Flatten(item, "", row);
         if (json is JObject && !ReferenceEquals(row, json))
           foreach (JProperty p in ((JObject)json).Properties())
@@ -156,7 +156,7 @@ namespace dho210N {
       { "total_count", "total" }, { "hasMore", "has-more" }
     };
 
-    private List<JToken> Send(object executor, FPF settings, out JToken json, out bool found) {
+    private List<JToken> Send(object executor, HubSpotScriptItem settings, out JToken json, out bool found) {
       CC connection = (CC)GetObject("connection");
       StringBuilder url = new StringBuilder(settings.BR("url"));
       int count = settings.BG("paramnames");
@@ -217,7 +217,7 @@ namespace dho210N {
       return rows;
     }
 
-    private static void Flatten(FPF item, string prefix, JToken token) {
+    private static void Flatten(HubSpotScriptItem item, string prefix, JToken token) {
       if (token is JObject) {
         foreach (JProperty p in ((JObject)token).Properties())
           Flatten(item, prefix.Length == 0 ? p.Name : prefix + "." + p.Name, p.Value);

@@ -363,7 +363,7 @@ namespace dho210N
 		/// Called once per property row returned by the service. A display label falls back to the
 		/// internal name when it is empty.
 		/// </summary>
-		public void fv(FPF row)
+		public void fv(HubSpotScriptItem row)
 		{
 			string columnName = "";
 			string label;

@@ -4,7 +4,7 @@ namespace dho210N {
   /// <summary>The connection settings a request handler reads from its call's settings.</summary>
   internal class FzU {
     /// <summary>Puts the connection's UseDropdownLabels (when set) into the call's settings, where HubSpotRequestHandler.F reads it.</summary>
-    public static void u(CC connection, FPF settings) {
+    public static void u(CC connection, HubSpotScriptItem settings) {
       string useLabels = connection.GetConnectionProperty("UseDropdownLabels");
       if (useLabels != null && settings.BG("UseDropdownLabels") == 0)
         settings.jB("UseDropdownLabels", useLabels);

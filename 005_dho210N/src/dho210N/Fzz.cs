@@ -14,7 +14,7 @@ namespace dho210N {
     /// FormSubmissionMode ("newest" when unset); for ContactFormSubmissions the connection's
     /// mode ("all" when unset).
     /// </summary>
-    public static void E(string table, CC connection, FPF request, bool includeFormSubmissions) {
+    public static void E(string table, CC connection, HubSpotScriptItem request, bool includeFormSubmissions) {
       string mode;
       if (ax.fc(table, "Contacts") || ax.fc(table, "ContactsInList")) {
         mode = includeFormSubmissions ? ax.fJ(connection.GetConnectionProperty("FormSubmissionMode"), "newest") : "none";
@@ -33,7 +33,7 @@ namespace dho210N {
     /// A history row names its property as the reply does ("firstname"); the table's column of that property
     /// ("First Name", by its select name) takes its place (HubSpotSelect.SetColumnData).
     /// </summary>
-    public static void A(FPF row, wQJ<string, string> columns) {
+    public static void A(HubSpotScriptItem row, wQJ<string, string> columns) {
       string property = row.BR("propertyname");
       if (!ax.LZ(property) && columns.ContainsKey(property))
         row.jB("propertyname", columns.V(property));

@@ -9,7 +9,7 @@ namespace dho210N
         /// Fills the OAuth settings for a connection: token and authorize endpoints, optional
         /// connection properties, and the set of status codes to retry.
         /// </summary>
-        public static void SetOAuthOptions(CC connection, FPF options)
+        public static void SetOAuthOptions(CC connection, HubSpotScriptItem options)
         {
 
             gg.Y(options, connection);

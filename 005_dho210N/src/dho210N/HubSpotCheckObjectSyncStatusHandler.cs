@@ -25,7 +25,7 @@ namespace dho210N
 		/// Copies five fields of the current response row into output columns named in PascalCase,
 		/// then emits one output row per call.
 		/// </summary>
-		public void fv(FPF row)
+		public void fv(HubSpotScriptItem row)
 		{
 			string val1 = row.BR("lastProcessedAt");
 			string val2 = row.BR("numErrors");

@@ -135,8 +135,8 @@ namespace dho210N {
 		/// An error status gives Success false. Create and update report success only when the
 		/// response has a name. Delete passes on the response's own success field.
 		/// </summary>
-		public void fv(FPF result) {
-			FPF finalResult = ciw.Bj();
+		public void fv(HubSpotScriptItem result) {
+			HubSpotScriptItem finalResult = ciw.Bj();
 			finalResult.vy(true);
 			ciw.Bc().vy(true);
 			bool success = !ax.fc(result.BR("status"), "error");

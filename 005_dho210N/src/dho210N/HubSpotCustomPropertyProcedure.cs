@@ -108,8 +108,8 @@ namespace dho210N {
 			CreateJsonObjectProperties(jsonEntry, requestHeader, request, false, false);
 		}
 
-		public void fv(FPF result) {
-			FPF finalResult = ciw.Bj();
+		public void fv(HubSpotScriptItem result) {
+			HubSpotScriptItem finalResult = ciw.Bj();
 			finalResult.vy(true);
 			ciw.Bc().vy(true);
 			bool success = !ax.fc(result.BR("status"), "error");

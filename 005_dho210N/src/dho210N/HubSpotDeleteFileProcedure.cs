@@ -22,7 +22,7 @@ namespace dho210N {
 			return iteratorName;
 		}
 
-		public void fv(FPF result) {
+		public void fv(HubSpotScriptItem result) {
 			ciw.Qa("Success", result.BR("Success"));
 			ciw.BK();
 		}

@@ -266,7 +266,7 @@ namespace dho210N
             v.BK();
 
             // Rows gathered by fv are emitted after the affected-row summary, one output row each.
-            foreach (FPF row in m)
+            foreach (HubSpotScriptItem row in m)
             {
                 string[] keys = row.Bv();
                 for (int j = 0; j < keys.Length; j++)
@@ -286,7 +286,7 @@ namespace dho210N
         /// <summary>
         /// Buffers each response row so it can be emitted after the request finishes.
         /// </summary>
-        public void fv(FPF row)
+        public void fv(HubSpotScriptItem row)
         {
             m.Add(row);
         }

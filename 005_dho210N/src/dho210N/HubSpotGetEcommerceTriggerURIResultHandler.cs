@@ -21,7 +21,7 @@ namespace dho210N
         /// <summary>
         /// Each response row yields one output row holding only importTriggerUri.
         /// </summary>
-        public void fv(FPF row)
+        public void fv(HubSpotScriptItem row)
         {
 
             string val1 = row.BR("importTriggerUri");

@@ -18,7 +18,7 @@ namespace dho210N {
 			T.jB("paramvalues#", "1");
 			ctx.yG(new LwL(), T, this);
 		}
-		public void fv(FPF row) {
+		public void fv(HubSpotScriptItem row) {
 			v.Qa("totalCount", row.BR("total"));
 			v.BK();
 		}

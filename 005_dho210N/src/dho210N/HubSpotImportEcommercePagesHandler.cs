@@ -39,13 +39,13 @@ namespace dho210N {
         private string BuildAggregates() {
             string aggregates;
             try {
-                FPF[] rows = Es.a(pageData, v.Bi("PropertyAggregate"), "", "", false, true);
+                HubSpotScriptItem[] rows = Es.a(pageData, v.Bi("PropertyAggregate"), "", "", false, true);
                 this.itemCount = rows.Length;
-                foreach (FPF row in rows) {
+                foreach (HubSpotScriptItem row in rows) {
                     string objectId = row.BR("integratorobjectid");
-                    FPF[] props = Es.a(pageData, row.BR("propertyaggregate"), "", "", false, true);
+                    HubSpotScriptItem[] props = Es.a(pageData, row.BR("propertyaggregate"), "", "", false, true);
                     wQJ<string,string> properties = new wQJ<string, string>();
-                    foreach (FPF prop in props) {
+                    foreach (HubSpotScriptItem prop in props) {
                     properties.V(prop.BR("key"), prop.BR("value"));
                     }
                     Lw json = new Lw();
@@ -70,7 +70,7 @@ namespace dho210N {
             }
             return aggregates;
         }
-		public void fv(FPF e) { //Don't really need to write anything since no messages can be returned
+		public void fv(HubSpotScriptItem e) { //Don't really need to write anything since no messages can be returned
 		}
 		public string fl() {
 			string rs = null;

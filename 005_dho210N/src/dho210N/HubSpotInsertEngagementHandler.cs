@@ -89,7 +89,7 @@ namespace dho210N {
 			}
 		}
 
-		public void fv(FPF w) {
+		public void fv(HubSpotScriptItem w) {
 			this.v.Bc().vy(true);
 			this.v.Bc().vf(w.BW());
 			this.v.Bc().ve(w.Ba());

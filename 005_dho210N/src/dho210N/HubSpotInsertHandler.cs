@@ -323,7 +323,7 @@ namespace dho210N {
 				}
 				FQx.M(v, base.m.J());
 				
-				foreach(FPF p in base.m) {				
+				foreach(HubSpotScriptItem p in base.m) {				
 					v.Bc().vm("*");
 					Fdy keys = columns.b();
 					while (keys.vy()) {
@@ -519,7 +519,7 @@ namespace dho210N {
 				}
 			}
 		}
-		public void fv(FPF m) {
+		public void fv(HubSpotScriptItem m) {
 			if (this.selectRows != null){
 				m.jB("Success", "true");
 				m.jB("AffectedRows", "1");

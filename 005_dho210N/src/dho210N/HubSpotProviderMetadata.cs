@@ -94,11 +94,11 @@ O.jB("repeatElementXpath","/json/results");
 O.jB("url","https://api.hubapi.com/crm-object-schemas/v3/schemas"+(ax.LZ(apikey)?"":"?hapikey="+apikey));
 O.jB("requesttype","GET");
 dB.yG(new Ltg(),O,this);}
-public void fv(FPF stS){string displayName=(useDisplayNames?stS.BR("labels.plural"):stS.BR("name")).ToLower();
+public void fv(HubSpotScriptItem stS){string displayName=(useDisplayNames?stS.BR("labels.plural"):stS.BR("name")).ToLower();
 string qualifiedName=stS.BR("fullyQualifiedName");
 tables.E(qualifiedName,new LtE(displayName, qualifiedName, qualifiedName, stS.BR("objectTypeId"), null, "custom"));
 CollectAssociations(stS);}
-private void CollectAssociations(FPF stS){for(int index=0;!ax.LZ(stS.BR("associations."+index+".name"));index++){string associationName = stS.BR("associations."+index+".name");
+private void CollectAssociations(HubSpotScriptItem stS){for(int index=0;!ax.LZ(stS.BR("associations."+index+".name"));index++){string associationName = stS.BR("associations."+index+".name");
 if(!customAssociations.ContainsKey(associationName))customAssociations.E(associationName,new string[]{stS.BR("associations."+index+".fromobjecttypeid"),stS.BR("associations."+index+".toobjecttypeid")});}}
 private void LinkCustomAssociations(){foreach(string associationName in ax.k(customAssociations,true)){string[] typeIds=(string[])customAssociations.C(associationName);LtE[] pair=this.FindTables(typeIds[0],typeIds[1]);if(pair==null)continue;LtE from=pair[0],to=pair[1];if(ax.fc(from.Q,to.Q)){from.w(from.L);associationNameMap.E(from.d.ToLower()+"_to_"+from.d.ToLower(),associationName);}else{to.w(from.L);from.w(to.L);associationNameMap.E(from.d.ToLower()+"_to_"+to.d.ToLower(),associationName);associationNameMap.E(to.d.ToLower()+"_to_"+from.d.ToLower(),associationName);}}}
 private LtE[] FindTables(string fromTypeId,string toTypeId){Fdy list=tables.q();LtE from=null,to=null;while(list.vy()){
@@ -172,7 +172,7 @@ if(parts.Length!=2)throw FKQ.jn("500","Please specify the value of ObjectPropert
 else ((FHn)this).r+=(((FHn)this).r.Contains("?")?"&":"?")+ax.dd(internalName)
 +"="+ax.dd(val);
 }}
-public override void hK(FPF stS){if(t!=f||isAssociationsTable)return;
+public override void hK(HubSpotScriptItem stS){if(t!=f||isAssociationsTable)return;
 if(!usesSearch){M=stS.BR("NextOffset");
 this.g.xd(M);}
 else {
@@ -217,9 +217,9 @@ W.Y(c);
 gE batchRequest=new gE(batch,((FHn)this).V,B);
 F(batch,batchRequest,handler,this);
 D=null;}
-public override void vz(FPF stS){stS.jB("Success","true");
+public override void vz(HubSpotScriptItem stS){stS.jB("Success","true");
 ((FHn)this).F.Add(stS);}
-public override void vG(FPF stS){stS.jB("ErrorMessage",stS.BR("message"));
+public override void vG(HubSpotScriptItem stS){stS.jB("ErrorMessage",stS.BR("message"));
 stS.jB("Success",ax.fc(stS.BR("status"),"complete")?"true":"false");
 stS.jB("AffectedRows","1");
 j.Add(stS);}
@@ -278,14 +278,14 @@ if(!ax.LZ(dB.Bi("duplicatevalidationstrategy")))options.L("/json/duplicateValida
 if(!ax.LZ(dB.Bi("duplicatevalidationscope")))options.L("/json/duplicateValidationScope",dB.Bi("duplicatevalidationscope"));
 string json = options.ToString();
 return json;}
-public void R(FaC dB){FPF result=dB.Bj();
+public void R(FaC dB){HubSpotScriptItem result=dB.Bj();
 result.vy(true);
-FPF last=dB.Bc();
+HubSpotScriptItem last=dB.Bc();
 result.jB("FileId",last.BR("id"));
 result.jB("Success",""+!ax.LZ(last.BR("id")));
 last.ve(result.Ba());
 last.vf(result.BW());
 dB.BK();}
-public void G(wUz<FPF> rows){}
+public void G(wUz<HubSpotScriptItem> rows){}
 }
 }

@@ -25,11 +25,11 @@ namespace dho210N {
 
 		protected internal bool u = false;
 		
-		protected internal FdU<FPF> m = new FdU<FPF>();
+		protected internal FdU<HubSpotScriptItem> m = new FdU<HubSpotScriptItem>();
 
 		protected internal FaC v = null;
 
-		protected internal FPF T = null;
+		protected internal HubSpotScriptItem T = null;
 
 		protected internal CC a = null;
 
@@ -444,7 +444,7 @@ namespace dho210N {
 			return result;
 		}
 
-		public void V(FPF row, FaC context) {
+		public void V(HubSpotScriptItem row, FaC context) {
 			FdV data = (FdV)row.BW();
 			FdC columns = (FdC)row.Ba();
 			string enabled = data.X((int)columns.C("enabled")).ToString();

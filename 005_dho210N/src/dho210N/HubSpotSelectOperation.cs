@@ -19,7 +19,7 @@ namespace dho210N {
         return;
       FzI.iu kind = FzI.T(table);
       if (kind != FzI.iu.None) {
-        new HubSpotTwoPhaseReader().E(kind, context, new FPF(), table, -1);
+        new HubSpotTwoPhaseReader().E(kind, context, new HubSpotScriptItem(), table, -1);
         return;
       }
       CC connection = (CC)context.BW("connection");
@@ -40,7 +40,7 @@ namespace dho210N {
       // LastUpdatedTime > x on the campaigns: the recently updated listing (newest first) gives the ids and times
       // down to that time, and HubSpotTwoPhaseReader reads each campaign by its id.
       if (endpoint == FzI.iu.EmailCampaignsRecentlyUpdated) {
-        new HubSpotTwoPhaseReader().E(endpoint, context, new FPF(), table, builder.S());
+        new HubSpotTwoPhaseReader().E(endpoint, context, new HubSpotScriptItem(), table, builder.S());
         return;
       }
       string url = FzI.Read(builder.H(), endpoint);
@@ -56,7 +56,7 @@ namespace dho210N {
         throw LwV.D("Select", "The table {0} is not read by this operation.", table);
 
       string repeat = FzI.q(endpoint);
-      FPF settings = new FPF();
+      HubSpotScriptItem settings = new HubSpotScriptItem();
       settings.jB("url", url);
       settings.jB("repeatelement", repeat);
       foreach (ColumnInfo column in columns.I()) {
@@ -88,7 +88,7 @@ namespace dho210N {
       string list = FzI.l(endpoint);
       if (!ax.LZ(list))
         settings.ee("subrepeatpath", repeat + list, 0);
-      Action<FPF> sink = null;
+      Action<HubSpotScriptItem> sink = null;
       int sunk = 0;
       // DealStages (HubSpotSelect): the deals with their stage and its history, without their associations.
       if (dealStages && endpoint == FzI.T("Deals")) {
@@ -170,7 +170,7 @@ namespace dho210N {
     /// HubSpotSelect.WriteResultRows: the ids of a reply's results (a list), each a row: results and ToObjectId the id,
     /// FromObjectId and DefinitionId those the address was built from; pushed while the rows pushed are within the limit.
     /// </summary>
-    private static void WriteResultRows(FPF outer, string from, string definition, FaC context, int limit, ref int pushed) {
+    private static void WriteResultRows(HubSpotScriptItem outer, string from, string definition, FaC context, int limit, ref int pushed) {
       string results = outer.BR("results");
       if (results == null)
         return;
@@ -179,7 +179,7 @@ namespace dho210N {
         if (result.Length == 0 || (limit >= 0 && pushed >= limit))
           continue;
         pushed++;
-        FPF row = new FPF();
+        HubSpotScriptItem row = new HubSpotScriptItem();
         row.jB("results", result);
         row.jB("ToObjectId", result);
         row.jB("FromObjectId", from);
@@ -192,7 +192,7 @@ namespace dho210N {
     /// HubSpotSelect.GetAssociations: the companies and the contacts associated with a deal, each a row with the deal's id,
     /// the id associated and COMPANY or CONTACT; pushed while the rows pushed are within the limit.
     /// </summary>
-    private static void GetAssociations(FPF outer, FaC context, int limit, ref int pushed) {
+    private static void GetAssociations(HubSpotScriptItem outer, FaC context, int limit, ref int pushed) {
       string dealId = outer.BR("dealId");
       string[][] kinds = { new[] { outer.BR("associations_AssociatedCompanyIds"), "COMPANY" }, new[] { outer.BR("associations_AssociatedVids"), "CONTACT" } };
       foreach (string[] kind in kinds) {
@@ -203,7 +203,7 @@ namespace dho210N {
           if (associated.Length == 0 || (limit >= 0 && pushed >= limit))
             continue;
           pushed++;
-          FPF row = new FPF();
+          HubSpotScriptItem row = new HubSpotScriptItem();
           row.jB("DealId", dealId);
           row.jB("AssociatedId", associated);
           row.jB("AssociationType", kind[1]);
@@ -219,7 +219,7 @@ namespace dho210N {
     /// the start. Other than total, every member of the reply is a repeat element (its name pushed as the breakdown, or
     /// as its date). Gives the report's breakdown column.
     /// </summary>
-    private static string AnalyticsUrl(int report, string url, HubSpotCriteriaBuilder builder, SqlQueryStatement select, my columns, FPF settings, out bool byDate) {
+    private static string AnalyticsUrl(int report, string url, HubSpotCriteriaBuilder builder, SqlQueryStatement select, my columns, HubSpotScriptItem settings, out bool byDate) {
       string[] dimensions = { "standard-pages", "totals", "sessions", "event-completions", "forms", "social-assists" };
       string[] names = { "StandardPages", "Totals", "Sessions", "EventCompletions", "Forms", "SocialAssists" };
       string dimension = dimensions[report];
@@ -313,7 +313,7 @@ namespace dho210N {
       bool contacts = parent == "Contacts";
       FzI.iu endpoint = builder.E();
       string repeat = contacts ? FzI.q(FzI.iu.cmd) : FzI.q(endpoint);
-      FPF settings = new FPF();
+      HubSpotScriptItem settings = new HubSpotScriptItem();
       wQJ<string, string> names = new wQJ<string, string>();
       System.Collections.Generic.List<ColumnInfo> chosen = new System.Collections.Generic.List<ColumnInfo>();
       foreach (ColumnInfo info in gg.w(context, parent)) {
@@ -366,7 +366,7 @@ namespace dho210N {
           pages.Enqueue(new[] { url + part, pages.Count == 0 ? null : "0" });
       }
       string idName = parent == "Deals" ? "dealId" : "companyId", last = null;
-      Action<FPF> sink = row => {
+      Action<HubSpotScriptItem> sink = row => {
         // HubSpotSelect.ProcessRow: the writer gives a record's id to the first version read of it; its other versions carry it on.
         if (!ax.LZ(row.BR(idName)))
           last = row.BR(idName);
@@ -426,7 +426,7 @@ namespace dho210N {
     }
 
     /// <summary>Sets a request parameter, replacing the value it has.</summary>
-    private static void SetParameter(FPF settings, string name, string value) {
+    private static void SetParameter(HubSpotScriptItem settings, string name, string value) {
       for (int index = 0; index < settings.BG("paramnames"); index++) {
         if (settings.jo("paramnames", index) == name) {
           settings.ee("paramvalues", value, index);

@@ -26,7 +26,7 @@ namespace dho210N
             cmd.yG(new LwL(), T, this);
         }
 
-        public void fv(FPF res)
+        public void fv(HubSpotScriptItem res)
         {
             // The result row takes the URI echoed back in the response body, not the value that
             // was sent.

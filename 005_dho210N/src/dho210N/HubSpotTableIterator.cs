@@ -62,7 +62,7 @@ namespace dho210N {
 			}
 		}
 
-		public override void vz(FPF rowResult) {
+		public override void vz(HubSpotScriptItem rowResult) {
 			rowResult.jB("Success", "true");
 			(((FHn)this).F).Add(rowResult);
 		}
@@ -71,7 +71,7 @@ namespace dho210N {
 		/// A batch returns one response, which is added once per record in that batch, so every
 		/// input row gets a result.
 		/// </summary>
-		public override void vG(FPF rowResult) {
+		public override void vG(HubSpotScriptItem rowResult) {
 			for (int resultIndex = 0; (resultIndex < this.EventsProcessedBeforeExtraction); resultIndex = (resultIndex + 1)) {
 				(this.H).Add(rowResult);
 			}

@@ -25,7 +25,7 @@ namespace dho210N {
 					operation.yG(new HubSpotHttpErrorIterator(), this.O, this);
 				}
 
-				public void fv(FPF result) {
+				public void fv(HubSpotScriptItem result) {
 					ciw.Qa("totalCount", result.BR("total"));
 					ciw.BK();
 				}

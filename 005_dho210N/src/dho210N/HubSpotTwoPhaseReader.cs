@@ -13,7 +13,7 @@ namespace dho210N {
 		/// Stores the column mappings before E runs, so they are already set when ProcessHistory
 		/// reads cmz for history rows.
 		/// </summary>
-		public void U(FzI.iu type, FaC ctx, FPF req, string table, long since, wQJ<string, string> mappings) {
+		public void U(FzI.iu type, FaC ctx, HubSpotScriptItem req, string table, long since, wQJ<string, string> mappings) {
 			cmz = mappings;
 			E(type, ctx, req, table, since);
 		}
@@ -41,7 +41,7 @@ namespace dho210N {
 		/// A "rows@next" value from an earlier page skips id collection and resumes from the id
 		/// list, and from any offset, held in that state.
 		/// </summary>
-		public void E(FzI.iu type, FaC ctx, FPF req, string table, long since) {
+		public void E(FzI.iu type, FaC ctx, HubSpotScriptItem req, string table, long since) {
 			this.tableType = type;
 			this.baseType = FzI.A(type);
 			this.context = ctx;
@@ -278,7 +278,7 @@ namespace dho210N {
 		/// Maps each returned row onto the table's column order and decides the paging state to
 		/// store.
 		/// </summary>
-		public void fv(FPF row) {
+		public void fv(HubSpotScriptItem row) {
 			context.Bc().vy(true);
 			if (timestamps.jB() > 0) {
 				row.jB("LastUpdatedTime", timestamps.Qh(0));
@@ -346,7 +346,7 @@ namespace dho210N {
 			context.BK();
 		}
 		protected internal wQJ<string, string> cmz = new wQJ<string, string>();
-		private void ProcessHistory(FPF row) {
+		private void ProcessHistory(HubSpotScriptItem row) {
 			if (cmy == null) {
 				cmy = new wQJ<string, string>();
 				for (int index = 0; index < request.BG("staticxpaths"); index++) {
@@ -372,11 +372,11 @@ namespace dho210N {
 		public void ch() {
 			counted = false;
 			if (mode.Equals("getids")) {
-				FPF[] results = context.em(new LwL(), request, context.Bj());
-				FPF[] items = results;
+				HubSpotScriptItem[] results = context.em(new LwL(), request, context.Bj());
+				HubSpotScriptItem[] items = results;
 				int position = 0;
 				while (position < items.Length) {
-					FPF item = items[position];
+					HubSpotScriptItem item = items[position];
 					long updated = ax.fV(item.BR("lastUpdatedTime"), -1);
 					// Ids come newest first here: the first record not newer than the given time
 					// ends id collection.
@@ -445,12 +445,12 @@ namespace dho210N {
 				context.yG(new LwL(), request, this);
 			}
 		}
-		public wUz<FPF> ca() {
-			wUz<FPF> result = null;
+		public wUz<HubSpotScriptItem> ca() {
+			wUz<HubSpotScriptItem> result = null;
 			return result;
 		}
 		private FaC context = null;
-		private FPF request = null;
+		private HubSpotScriptItem request = null;
 		protected internal wQJ<string, string> cmy = null;
 		private int countValue = -1;
 		private int countParamIndex = -1;

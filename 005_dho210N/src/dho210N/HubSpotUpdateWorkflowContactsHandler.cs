@@ -50,7 +50,7 @@ namespace dho210N
             cmd.BK();
         }
 
-        public void fv(FPF objResponse)
+        public void fv(HubSpotScriptItem objResponse)
         {
         }
 

@@ -43,13 +43,13 @@ W.Y("/json/results");
 F(batch,request,results,(Om)this);
 base.D=null;
 }
-public override void vz(FPF row){
+public override void vz(HubSpotScriptItem row){
 // For association tables only the first returned row is kept, so each insert reports one row.
 if(!(isAssociations&&((FHn)this).F.jB()!=0)){
 ((FHn)this).F.Add(row);
 }
 }
-public override void vG(FPF row){
+public override void vG(HubSpotScriptItem row){
 row.jB("ErrorMessage",row.BR("message"));
 // A row counts as successful when it has no "message" value, and it is always reported as one
 // affected row.

@@ -106,7 +106,7 @@ ciw.BK();
 }
 }
 }
-public override void fv(FPF row){
+public override void fv(HubSpotScriptItem row){
 string columnName="";
 string name=row.BR("name");
 // With display names on, the label is used and falls back to the internal name when empty; the

@@ -30,7 +30,7 @@ namespace dho210N {
     private ArrayList<string> repeatElements = new ArrayList<string>();
     private ArrayList<string> subRepeatPaths = new ArrayList<string>();
     private SchemaValues schemaValues = new SchemaValues();
-    private List<FPF> pending = new List<FPF>();
+    private List<HubSpotScriptItem> pending = new List<HubSpotScriptItem>();
     private bool closed;
     private string contentType;
 
@@ -122,7 +122,7 @@ namespace dho210N {
             pending[i].SetAttr(pushRepeatElement, ((JProperty)found).Name);
         }
       }
-      foreach (FPF row in pending)
+      foreach (HubSpotScriptItem row in pending)
         properties.Push(row);
       pending.Clear();
     }
@@ -133,7 +133,7 @@ namespace dho210N {
     /// "a.b.name").
     /// </summary>
     private void AddRows(JToken element, string repeat) {
-      List<FPF> rows = new List<FPF>();
+      List<HubSpotScriptItem> rows = new List<HubSpotScriptItem>();
       List<string> prefixes = new List<string>();
       HashSet<string> fields = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
       foreach (string sub in subRepeatPaths) {
@@ -144,7 +144,7 @@ namespace dho210N {
         prefixes.Add(prefix);
         foreach (KeyValuePair<JToken, List<KeyValuePair<string, JToken>>> reached in Walk(element, relative.Trim('/').Split('/'), 0, "", new List<KeyValuePair<string, JToken>>()))
           foreach (JToken item in reached.Key is JArray ? (IEnumerable<JToken>)reached.Key : new[] { reached.Key }) {
-            FPF row = Row(element, repeat, sub);
+            HubSpotScriptItem row = Row(element, repeat, sub);
             // The members of the arrays on the way ("results" of "/results/values") give the row their values, as the
             // repeat element does: under their path, and the schema's paths below them.
             foreach (KeyValuePair<string, JToken> member in reached.Value) {
@@ -161,7 +161,7 @@ namespace dho210N {
                   row.SetAttr(entry.Value, Text(value));
               }
             }
-            FPF own = new FPF();
+            HubSpotScriptItem own = new HubSpotScriptItem();
             Flatten(own, "", item);
             foreach (string name in own.ListAttrs()) {
               fields.Add(name);
@@ -181,7 +181,7 @@ namespace dho210N {
         return;
       }
       // The sub rows have one shape: a field any of them has, under every sub-repeat path, empty where the row has none.
-      foreach (FPF row in rows) {
+      foreach (HubSpotScriptItem row in rows) {
         foreach (string prefix in prefixes)
           foreach (string field in fields)
             if (row.GetAttrCount(prefix + "." + field) == 0)
@@ -190,8 +190,8 @@ namespace dho210N {
       }
     }
 
-    private FPF Row(JToken element, string repeat, string sub) {
-      FPF row = new FPF();
+    private HubSpotScriptItem Row(JToken element, string repeat, string sub) {
+      HubSpotScriptItem row = new HubSpotScriptItem();
       Flatten(row, "", element);
       if (sub != null)
         foreach (string path in subRepeatPaths) {
@@ -281,7 +281,7 @@ namespace dho210N {
       return token.ToString(Formatting.None);
     }
 
-    private static void Flatten(FPF row, string prefix, JToken token) {
+    private static void Flatten(HubSpotScriptItem row, string prefix, JToken token) {
       if (token is JObject) {
         foreach (JProperty p in ((JObject)token).Properties())
           Flatten(row, prefix.Length == 0 ? p.Name : prefix + "." + p.Name, p.Value);
@@ -332,7 +332,7 @@ namespace dho210N {
     private void Sink(JToken root) {
       columnIndexes = new EvdeFen.Sql.HubSpot.NameIndexMap();
       Element(root, "/json", "json");
-      foreach (FPF row in pending)
+      foreach (HubSpotScriptItem row in pending)
         properties.Push(row);
       pending.Clear();
     }
@@ -367,7 +367,7 @@ namespace dho210N {
         ((IJsonListener)this).EndElement(name);
       }
       if (starts) {
-        FPF row = new FPF();
+        HubSpotScriptItem row = new HubSpotScriptItem();
         foreach (KeyValuePair<string, object> column in columnIndexes.OrderBy(c => (int)c.Value)) {
           object value = currentRow.Get((int)column.Value);
           if ((int)column.Value < currentRow.Size())

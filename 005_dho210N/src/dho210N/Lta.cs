@@ -55,9 +55,9 @@ namespace dho210N
         }
 
 
-        public override void hd(FPF s)
+        public override void hd(HubSpotScriptItem s)
         {
-            FPF mySubset = this.pluginCmd.Bj();
+            HubSpotScriptItem mySubset = this.pluginCmd.Bj();
             mySubset.vy(true);
             ax.Ur(s, mySubset, false);
             if (pageProvider == null)
@@ -115,7 +115,7 @@ namespace dho210N
         }
 
 
-        private void AddSchemaTableRow(FPF s, string type, string singularType)
+        private void AddSchemaTableRow(HubSpotScriptItem s, string type, string singularType)
         {
             int i = 0;
             // Reads results.0, results.1 and so on until an id is missing, and emits one row for
@@ -141,7 +141,7 @@ namespace dho210N
             }
         }
 
-        private void ProcessNextURLSchemaRow(FPF s, string id, string idNamePair,
+        private void ProcessNextURLSchemaRow(HubSpotScriptItem s, string id, string idNamePair,
             string assoColName, string type)
         {
             int i = 0;
@@ -161,7 +161,7 @@ namespace dho210N
         }
 
 
-        private void AddNextURLToTable(FPF s, string prefix, string idValue, string idField,
+        private void AddNextURLToTable(HubSpotScriptItem s, string prefix, string idValue, string idField,
             string assoColumn, string type)
         {
             // Paging for an embedded association lives under the type prefix; a follow-up page has

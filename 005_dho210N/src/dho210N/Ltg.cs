@@ -53,7 +53,7 @@ namespace dho210N {
           rows.Add(found);
       }
       foreach (JToken row in rows) {
-        FPF item = new FPF();
+        HubSpotScriptItem item = new HubSpotScriptItem();
         foreach (JProperty property in ((JObject)row).Properties())
           if (property.Value is JValue)
             item.SetAttr(property.Name, (string)property.Value);

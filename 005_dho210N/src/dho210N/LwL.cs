@@ -18,7 +18,7 @@ namespace dho210N {
       context.yG(this, context.Bj(), this);
     }
 
-    public void fv(FPF row) {
+    public void fv(HubSpotScriptItem row) {
       context.BK();
     }
   }

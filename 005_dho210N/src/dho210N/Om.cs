@@ -3,6 +3,6 @@ namespace dho210N {
   /// Receives the rows of a request that FaC.yG sent for it, one call per row of the reply.
   /// </summary>
   internal interface Om {
-    void fv(FPF row);
+    void fv(HubSpotScriptItem row);
   }
 }

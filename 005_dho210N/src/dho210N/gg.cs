@@ -47,7 +47,7 @@ namespace dho210N {
       context.Qs("connection", connection);
       List<ScriptItem> rows = new List<ScriptItem>();
       context.SetSink(rows.Add);
-      FPF input = new FPF();
+      HubSpotScriptItem input = new HubSpotScriptItem();
       input.jB("tablename", table);
       context.Qd(handler, input);
       List<ColumnInfo> columns = new List<ColumnInfo>();

@@ -70,7 +70,7 @@ namespace System.Data.CData.HubSpot {
     /// TestConnectionService setting names (contacts by default), for the CRM v3 schema HubSpotV3TestConnectionHandler.
     /// </summary>
     public override void TestConnection() {
-      Run(Registered(IsV3 ? "MELMETRO.HUBSPOTV3ADOOPS.TESTCONNECTION" : "MELMETRO.HUBSPOTADOOPS.TESTCONNECTION"), null, new dho210N.FPF());
+      Run(Registered(IsV3 ? "MELMETRO.HUBSPOTV3ADOOPS.TESTCONNECTION" : "MELMETRO.HUBSPOTADOOPS.TESTCONNECTION"), null, new dho210N.HubSpotScriptItem());
     }
 
     // ---- HTTP ----
@@ -335,7 +335,7 @@ namespace System.Data.CData.HubSpot {
       bool measures = Array.Exists(dho210N.FzF.Q, t => string.Equals(t, table, StringComparison.OrdinalIgnoreCase));
       string next = null;
       while (true) {
-        dho210N.FPF input = TableInput(TableName(table));
+        dho210N.HubSpotScriptItem input = TableInput(TableName(table));
         if (next != null)
           input.jB("rows@next", next);
         string state = null;
@@ -496,7 +496,7 @@ namespace System.Data.CData.HubSpot {
     private DataTable Procedure(SqlParser parser) {
       SqlExecStatement exec = parser.GetExec();
       string name = exec.GetProcedureName();
-      dho210N.FPF input = new dho210N.FPF();
+      dho210N.HubSpotScriptItem input = new dho210N.HubSpotScriptItem();
       foreach (SqlColumn argument in exec.GetColumns()) {
         object value = Value(argument.GetValueExpr());
         input.SetAttr(argument.GetColumnName(), value == null ? null : Convert.ToString(value, Globalization.CultureInfo.InvariantCulture));
@@ -509,8 +509,8 @@ namespace System.Data.CData.HubSpot {
       return Handle(handler, parser, name, input);
     }
 
-    private static dho210N.FPF TableInput(string table) {
-      dho210N.FPF input = new dho210N.FPF();
+    private static dho210N.HubSpotScriptItem TableInput(string table) {
+      dho210N.HubSpotScriptItem input = new dho210N.HubSpotScriptItem();
       input.jB("tablename", table);
       return input;
     }
@@ -520,7 +520,7 @@ namespace System.Data.CData.HubSpot {
     /// the parsed statement as its "query", the table in the input item; the rows it pushes are
     /// the result, and the count it records ("affectedrows") the rows affected.
     /// </summary>
-    private DataTable Handle(object handler, SqlParser parser, string table, dho210N.FPF input) {
+    private DataTable Handle(object handler, SqlParser parser, string table, dho210N.HubSpotScriptItem input) {
       dho210N.FaC context;
       List<EvdeFen.Script.ScriptItem> rows = Run(handler, parser, input, out context);
       // A row that reports "@affectedrows" (HubSpotUpdateHandler, the delete handler) gives a count, not a record: the count of the
@@ -554,7 +554,7 @@ namespace System.Data.CData.HubSpot {
       return result;
     }
 
-    private List<EvdeFen.Script.ScriptItem> Run(object handler, SqlParser parser, dho210N.FPF input) {
+    private List<EvdeFen.Script.ScriptItem> Run(object handler, SqlParser parser, dho210N.HubSpotScriptItem input) {
       dho210N.FaC context;
       return Run(handler, parser, input, out context);
     }
@@ -590,7 +590,7 @@ namespace System.Data.CData.HubSpot {
     }
 
     /// <summary>Runs a handler (or a table script, for its method) in a context of its own and gives the rows it pushes.</summary>
-    private List<EvdeFen.Script.ScriptItem> Run(object handler, SqlParser parser, dho210N.FPF input, out dho210N.FaC context) {
+    private List<EvdeFen.Script.ScriptItem> Run(object handler, SqlParser parser, dho210N.HubSpotScriptItem input, out dho210N.FaC context) {
       context = new dho210N.FaC();
       TableScript script = handler as TableScript;
       if (script != null) {
@@ -635,7 +635,7 @@ namespace System.Data.CData.HubSpot {
       result.Columns.Add("TABLE_NAME", typeof(string));
       result.Columns.Add("TABLE_TYPE", typeof(string));
       bool v3 = string.Equals(GetSchemaName(), "HubSpotV3", StringComparison.OrdinalIgnoreCase);
-      DataTable listed = Handle(Registered(v3 ? "MELMETRO.HUBSPOTV3ADOOPS.LISTTABLES" : "MELMETRO.HUBSPOTADOOPS.LISTTABLES"), null, DSMetaDataCollections.TABLES, new dho210N.FPF());
+      DataTable listed = Handle(Registered(v3 ? "MELMETRO.HUBSPOTV3ADOOPS.LISTTABLES" : "MELMETRO.HUBSPOTADOOPS.LISTTABLES"), null, DSMetaDataCollections.TABLES, new dho210N.HubSpotScriptItem());
       string nameColumn = v3 ? "TableName" : "tablename";
       HashSet<string> names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
       foreach (DataRow row in listed.Rows)
@@ -659,7 +659,7 @@ namespace System.Data.CData.HubSpot {
       if (v3Tables != null && !refresh)
         return v3Tables;
       dho210N.waV tables = new dho210N.waV();
-      foreach (EvdeFen.Script.ScriptItem row in Run(Registered("MELMETRO.HUBSPOTV3ADOOPS.LISTTABLES"), null, new dho210N.FPF())) {
+      foreach (EvdeFen.Script.ScriptItem row in Run(Registered("MELMETRO.HUBSPOTV3ADOOPS.LISTTABLES"), null, new dho210N.HubSpotScriptItem())) {
         List<string> extras = new List<string>();
         foreach (string attr in row.ListAttrs()) {
           if (attr == "TableName" || attr == "BaseSchemaName" || attr == "BaseCatalogName" || attr == "TableType" || attr == "Description")
@@ -713,7 +713,7 @@ namespace System.Data.CData.HubSpot {
         // The CRM v3 tables' columns come from the part's v3 column handler (HubSpotV3ListColumnsHandler): the shared
         // columns of SharedColumnsInternal.rsd, then the object's properties; a table the v3 tables do not hold is refused.
         dho210N.gg.L(this, null, null, table, true, false);
-        dho210N.FPF input = new dho210N.FPF();
+        dho210N.HubSpotScriptItem input = new dho210N.HubSpotScriptItem();
         input.jB("tablename", table);
         foreach (EvdeFen.Script.ScriptItem row in Run(Registered("MELMETRO.HUBSPOTV3ADOOPS.LISTCOLUMNS"), null, input))
           result.Rows.Add(row.GetAttr("TableName"), row.GetAttr("ColumnName"), row.GetAttr("DataTypeName"), row.GetAttr("Description"), row.GetAttr("IsKey") == "True" || row.GetAttr("IsKey") == "true");

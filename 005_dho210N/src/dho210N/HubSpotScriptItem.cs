@@ -7,7 +7,7 @@ using System;
 
 namespace dho210N {
   /// <summary>Script item of the runtime: attributes with one or more values.</summary>
-  internal class FPF : ScriptItem {
+  internal class HubSpotScriptItem : ScriptItem {
     public void jB(string name, string value){ if (name.EndsWith("#")) AppendAttr(name.Substring(0, name.Length - 1), value); else SetAttr(name, value); }
     /// <summary>
     /// The value of an attribute. A row read from a reply names its values by their path with
