@@ -9,20 +9,20 @@ namespace dho210N {
   /// asks for the next page (OnPerformNextChildCall, after "childpagingrow" is set).
   /// </summary>
   internal class CommandProperties {
-    private readonly FaC context;
+    private readonly HubSpotOperationContext context;
     private readonly HubSpotScriptItem settings;
     private readonly Action nextChildCall;
 
     private readonly Action<HubSpotScriptItem> rows;
 
-    public CommandProperties(FaC context, HubSpotScriptItem settings, Action nextChildCall) {
+    public CommandProperties(HubSpotOperationContext context, HubSpotScriptItem settings, Action nextChildCall) {
       this.context = context;
       this.settings = settings;
       this.nextChildCall = nextChildCall;
     }
 
     /// <summary>Settings whose reply rows go to the given sink instead of the context.</summary>
-    internal CommandProperties(FaC context, HubSpotScriptItem settings, Action nextChildCall, Action<HubSpotScriptItem> rows) : this(context, settings, nextChildCall) {
+    internal CommandProperties(HubSpotOperationContext context, HubSpotScriptItem settings, Action nextChildCall, Action<HubSpotScriptItem> rows) : this(context, settings, nextChildCall) {
       this.rows = rows;
     }
 

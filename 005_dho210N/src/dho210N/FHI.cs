@@ -221,7 +221,7 @@ namespace dho210N {
 		/// Resolves the fully qualified name of a custom object. An explicit name is used first;
 		/// otherwise the internal name of TableName is used, falling back to the table name itself.
 		/// </summary>
-		public static string t(FaC context) {
+		public static string t(HubSpotOperationContext context) {
 			string name = "";
 									
 			if (!ax.LZ(context.Bi("FullyQualifiedName")) || !ax.LZ(context.Bi("ObjectFullyQualifiedName"))) {
@@ -239,7 +239,7 @@ namespace dho210N {
 		/// Resolves a property's internal name, either given directly or looked up through
 		/// ColumnName on the table whose internal name matches the parent.
 		/// </summary>
-		public static string F(FaC context, string internalParentTableName) {
+		public static string F(HubSpotOperationContext context, string internalParentTableName) {
 			String internalPropName = "";
 			
 			if (!ax.LZ(context.Bi("PropertyName"))) {

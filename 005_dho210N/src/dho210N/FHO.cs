@@ -9,7 +9,7 @@ namespace dho210N {
 	/// </summary>
 	internal abstract class FHO : FHI, IO {
 
-		public virtual void ez(FaC context) {
+		public virtual void ez(HubSpotOperationContext context) {
 			vs(context);
 			X();
 			gg.g(context, new wQJ<String,FPV>(), new Object());

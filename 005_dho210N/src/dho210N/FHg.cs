@@ -15,7 +15,7 @@ namespace dho210N {
     public string j;
     public string cit;
 
-    public virtual void eQ(FaC c, IDataConnection conn, HubSpotScriptItem p){}
+    public virtual void eQ(HubSpotOperationContext c, IDataConnection conn, HubSpotScriptItem p){}
     public virtual void vf(){}
     public dynamic w(params object[] a) { return null; }
     public dynamic q(params object[] a) { return null; }

@@ -39,7 +39,7 @@ namespace dho210N {
     /// and table (p), then lets the handler set itself up (vc); an OAuth setup it makes (cja) is
     /// left in the context for the OAuth procedures it calls.
     /// </summary>
-    protected internal void vs(FaC context) {
+    protected internal void vs(HubSpotOperationContext context) {
       ciw = context;
       O = context.Bj();
       B = (CC)context.BW("connection");
@@ -77,7 +77,7 @@ namespace dho210N {
     protected internal FHg cja;
     /// <summary>The request builder of the call's table (the v3 objects).</summary>
     public HubSpotObjectsRequestBuilder ciz;
-    protected internal FaC ciw;
+    protected internal HubSpotOperationContext ciw;
     /// <summary>The record of the call's table.</summary>
     public EvdeFen.Sql.TableInfo ciy;
     protected internal SqlParser V;

@@ -20,12 +20,12 @@ namespace dho210N {
 		
 		public abstract void vT();
 
-		public virtual void ez(FaC context) {
+		public virtual void ez(HubSpotOperationContext context) {
 			vn(context);
 			vK();
 		}
 
-		public virtual void vn(FaC context) {
+		public virtual void vn(HubSpotOperationContext context) {
 			vs(context);
 			Q = "delete";
 			c = "/";

@@ -1,6 +1,6 @@
 namespace dho210N {
   /// <summary>Receives the reply of an Ltg request: R is called per row, with the row in the context's output item.</summary>
   internal interface FJ {
-    void R(FaC context);
+    void R(HubSpotOperationContext context);
   }
 }

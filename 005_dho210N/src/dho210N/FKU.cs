@@ -25,7 +25,7 @@ namespace dho210N {
     public virtual void vT(){}
     public virtual void vz(HubSpotScriptItem r){}
 
-    public virtual void ez(FaC context) {
+    public virtual void ez(HubSpotOperationContext context) {
       FHn call = this;
       vs(context);
       Q = "POST";

@@ -45,7 +45,7 @@ namespace dho210N {
       return v;
     }
 
-    public virtual void ez(FaC context) {
+    public virtual void ez(HubSpotOperationContext context) {
       FHn call = this;
       vs(context);
       v = gg.k(B, B.GetCatalogName(), B.GetSchemaName(), call.p);

@@ -11,7 +11,7 @@ namespace dho210N {
     public virtual void vz(HubSpotScriptItem r){}
     public virtual void vG(HubSpotScriptItem r){}
 
-    public virtual void ez(FaC context) {
+    public virtual void ez(HubSpotOperationContext context) {
       vs(context);
       vl();
       if (D != null) {

@@ -16,7 +16,7 @@ namespace dho210N {
     /// <summary>Whether the request named in va is sent.</summary>
     protected internal bool cjx = true;
 
-    public void ez(FaC context) {
+    public void ez(HubSpotOperationContext context) {
       hQ(context);
       va();
       FdC scripts = vd();
@@ -27,7 +27,7 @@ namespace dho210N {
       vP();
     }
 
-    public virtual void hQ(FaC context) {
+    public virtual void hQ(HubSpotOperationContext context) {
       vs(context);
     }
 

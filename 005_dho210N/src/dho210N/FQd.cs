@@ -4,7 +4,7 @@ namespace dho210N {
   /// source's token address; outputs OAuthAccessToken, OAuthRefreshToken and ExpiresIn.
   /// </summary>
   internal class FQd : IO {
-    public void ez(FaC context) {
+    public void ez(HubSpotOperationContext context) {
       FHg setup = OAuthFlow.Setup(context);
       FEI request = new FEI(setup.cir);
       request.am().E("grant_type", "refresh_token");

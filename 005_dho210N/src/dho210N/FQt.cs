@@ -5,7 +5,7 @@ namespace dho210N {
   /// OAuthRefreshToken and ExpiresIn.
   /// </summary>
   internal class FQt : IO {
-    public void ez(FaC context) {
+    public void ez(HubSpotOperationContext context) {
       FHg setup = OAuthFlow.Setup(context);
       FEI request = new FEI(setup.cir);
       request.am().E("grant_type", "authorization_code");
@@ -17,6 +17,6 @@ namespace dho210N {
       OAuthFlow.RequestTokens(context, request);
     }
 
-    public virtual void jn(FaC op, FEI p){}
+    public virtual void jn(HubSpotOperationContext op, FEI p){}
   }
 }

@@ -4,7 +4,7 @@ namespace dho210N {
   /// the parameters the source adds in jR, output as URL.
   /// </summary>
   internal class FQw : IO {
-    public void ez(FaC context) {
+    public void ez(HubSpotOperationContext context) {
       FHg setup = OAuthFlow.Setup(context);
       FEI request = new FEI(setup.t);
       request.am().E("client_id", OAuthFlow.Setting(context, "OAuthClientId", setup.j));
@@ -14,6 +14,6 @@ namespace dho210N {
       context.BK();
     }
 
-    public virtual void jR(FaC op, FEI p){}
+    public virtual void jR(HubSpotOperationContext op, FEI p){}
   }
 }

@@ -4,11 +4,11 @@ namespace dho210N {
   /// <summary>The call's result counts, which the data connection reports as the rows affected.</summary>
   internal class FQx {
     /// <summary>Records how many rows the call affected ("affectedrows" in the context).</summary>
-    public static void M(FaC context, int count) {
+    public static void M(HubSpotOperationContext context, int count) {
       context.Qs("affectedrows", count);
     }
     /// <summary>Outputs the rows a handler kept, each as a row of the call's result.</summary>
-    public static void t(FaC context, System.Collections.Generic.IEnumerable<HubSpotScriptItem> rows) {
+    public static void t(HubSpotOperationContext context, System.Collections.Generic.IEnumerable<HubSpotScriptItem> rows) {
       foreach (HubSpotScriptItem row in rows)
         context.PushItem(row);
     }

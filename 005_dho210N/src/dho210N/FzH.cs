@@ -37,7 +37,7 @@ namespace dho210N
 		/// X and A run before any schema row is written. Per-table state is cleared at the end, so
 		/// the next call starts with no used names and no custom properties.
 		/// </summary>
-		public void ez(FaC schema)
+		public void ez(HubSpotOperationContext schema)
 		{
 			X(schema);
 			A();
@@ -232,17 +232,17 @@ namespace dho210N
 			customProperties.Clear();
 		}
 
-		private void AddExtraUrlParametersColumn(FaC schema)
+		private void AddExtraUrlParametersColumn(HubSpotOperationContext schema)
 		{
 			AddColumn(schema, "ExtraUrlParameters", "string", "true", "false", "", "false", "", "An input only property for specifying additional parameters when selecting data from HubSpot. Specify the parameters as name=value pairs in a comma separated list. For instance, 'param1=value1,param2=value2,param3=value3'.", new wQJ<string, string>());
 		}
 
-		private void AddColumn(FaC schema, string columnName, string dataType, string isReadOnly, string isKey, string selectName, string isAggregate, string relativeXPath, string description, wQJ<string, string> columnSizes)
+		private void AddColumn(HubSpotOperationContext schema, string columnName, string dataType, string isReadOnly, string isKey, string selectName, string isAggregate, string relativeXPath, string description, wQJ<string, string> columnSizes)
 		{
 			AddColumn(schema, columnName, dataType, isReadOnly, isKey, selectName, isAggregate, relativeXPath, description, columnSizes, "");
 		}
 
-		private void AddColumn(FaC schema, string columnName, string dataType, string isReadOnly, string isKey, string selectName, string isAggregate, string relativeXPath, string description, wQJ<string, string> columnSizes, string alternativeXPath)
+		private void AddColumn(HubSpotOperationContext schema, string columnName, string dataType, string isReadOnly, string isKey, string selectName, string isAggregate, string relativeXPath, string description, wQJ<string, string> columnSizes, string alternativeXPath)
 		{
 			// Asterisks are not kept in column names and become underscores, while the size lookup
 			// still uses the raw name.
@@ -261,7 +261,7 @@ namespace dho210N
 			schema.BK();
 		}
 
-		private void ApplyColumnSize(FaC schema, string columnName, string dataType, wQJ<string, string> columnSizes)
+		private void ApplyColumnSize(HubSpotOperationContext schema, string columnName, string dataType, wQJ<string, string> columnSizes)
 		{
 			// The table-qualified key is checked before the bare column name.
 			string qualifiedName = ax.Le((cml + ("." + columnName)));
@@ -275,7 +275,7 @@ namespace dho210N
 			}
 		}
 
-		private void SetColumnSize(FaC schema, string sizeKey, string dataType, wQJ<string, string> columnSizes)
+		private void SetColumnSize(HubSpotOperationContext schema, string sizeKey, string dataType, wQJ<string, string> columnSizes)
 		{
 			// For numeric types the configured value is reported as precision rather than length.
 			if (IsNumericType(dataType))
@@ -288,7 +288,7 @@ namespace dho210N
 			}
 		}
 
-		private void AddPropertyColumn(FaC schema, string columnName, string dataType, string isReadOnly, string selectName, string relativeXPath, string description, wQJ<string, string> columnSizes, wQJ<string, string> options)
+		private void AddPropertyColumn(HubSpotOperationContext schema, string columnName, string dataType, string isReadOnly, string selectName, string relativeXPath, string description, wQJ<string, string> columnSizes, wQJ<string, string> options)
 		{
 			schema.Qa("ColumnName", ax.Ux(columnName, "*", "_"));
 			schema.Qa("BaseSchemaName", base.a.GetSchemaName());

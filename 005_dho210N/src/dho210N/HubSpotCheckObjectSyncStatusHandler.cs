@@ -10,7 +10,7 @@ namespace dho210N
 		/// Builds a GET to the sync-status endpoint from the objecttype and integratorobjectid
 		/// inputs, which are appended to the path as given.
 		/// </summary>
-		public void ez(FaC statement)
+		public void ez(HubSpotOperationContext statement)
 		{
 			A();
 			o = "https://api.hubapi.com/extensions/ecomm/v1/sync-status/" +

@@ -15,7 +15,7 @@ namespace dho210N {
 
 		private bool CreateCustomObject = false;
 
-		public void ez(FaC operation) {
+		public void ez(HubSpotOperationContext operation) {
 			DeleteCustomObject = ax.fc(operation.Bi("operationName"), "DeleteCustomObject");
 			UpdateCustomObject = ax.fc(operation.Bi("operationName"), "UpdateCustomObject");
 			CreateCustomObject = ax.fc(operation.Bi("operationName"), "CreateCustomObject");

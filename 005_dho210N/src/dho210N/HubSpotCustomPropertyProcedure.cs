@@ -15,7 +15,7 @@ namespace dho210N {
 
 		private bool CreateCustomProperty = false;
 
-		public void ez(FaC operation) {
+		public void ez(HubSpotOperationContext operation) {
 			DeleteCustomProperty = ax.fc(operation.Bi("operationName"), "DeleteCustomProperty");
 			UpdateCustomProperty = ax.fc(operation.Bi("operationName"), "UpdateCustomProperty");
 			CreateCustomProperty = ax.fc(operation.Bi("operationName"), "CreateCustomProperty");

@@ -2,7 +2,7 @@ namespace dho210N {
 	using EvdeFen.Sql;
 
 	internal class HubSpotDeleteFileProcedure : FHI, IO, Om {
-		public void ez(FaC operation) {
+		public void ez(HubSpotOperationContext operation) {
 			vs(operation);
 			this.O.jB("IsDeleteProcedure", "true");
 			string fileId = operation.Bi("fileId");

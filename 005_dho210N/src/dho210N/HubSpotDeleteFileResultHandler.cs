@@ -9,7 +9,7 @@ namespace dho210N
         /// Removes a file through a POST to the full-delete endpoint and reports success instead of
         /// throwing on HTTP errors.
         /// </summary>
-        public void ez(FaC statement)
+        public void ez(HubSpotOperationContext statement)
         {
             X(statement);
             A();

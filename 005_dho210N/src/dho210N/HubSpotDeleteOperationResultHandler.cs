@@ -13,7 +13,7 @@ namespace dho210N
         /// Maps the table name to a delete request. Most tables send DELETE to a base URL plus the
         /// escaped key. Some send POST or PUT with a body instead.
         /// </summary>
-        public void ez(FaC statement)
+        public void ez(HubSpotOperationContext statement)
         {
             X(statement);
             A();

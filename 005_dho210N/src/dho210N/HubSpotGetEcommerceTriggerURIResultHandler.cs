@@ -8,7 +8,7 @@ namespace dho210N
         /// <summary>
         /// Reads the import settings for the app given by the appid input through a GET.
         /// </summary>
-        public void ez(FaC statement)
+        public void ez(HubSpotOperationContext statement)
         {
 
             A();

@@ -6,7 +6,7 @@ namespace dho210N {
 			string result = null;
 			return result;
 		}
-		public void ez(FaC ctx) {
+		public void ez(HubSpotOperationContext ctx) {
 			X(ctx);
 			// The URL is the value of the first selected column expression.
 			string url = L.GetStatement().GetColumns().Get(0).GetValueExpr().Evaluate().GetOriginalValue().ToString();

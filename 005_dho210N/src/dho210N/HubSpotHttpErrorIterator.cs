@@ -9,7 +9,7 @@ namespace dho210N {
 		public HubSpotHttpErrorIterator() {
 		}
 
-		public HubSpotHttpErrorIterator(FaC op) : base(op) {
+		public HubSpotHttpErrorIterator(HubSpotOperationContext op) : base(op) {
 		}
 
 		public override FKs vz() {

@@ -13,7 +13,7 @@ namespace dho210N {
 		public HubSpotImportEcommercePagesHandler(){
 		}
 
-		public void ez(FaC e) {
+		public void ez(HubSpotOperationContext e) {
 			base.A();
 			pageData = this.a.ev();
             SendPage();

@@ -7,7 +7,7 @@ using EvdeFen.Sql;
 
 namespace dho210N {
 	internal class HubSpotInsertEngagementHandler : HubSpotRequestHandler, IO, Om {
-		public void ez(FaC io) {
+		public void ez(HubSpotOperationContext io) {
 			Lw sbRequestJsonString = new Lw();
 
 			string engagementType = io.Bi("engagementtype");

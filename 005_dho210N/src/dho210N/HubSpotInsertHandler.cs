@@ -9,7 +9,7 @@ namespace dho210N {
 
 		private bF selectRows;
 
-		public void ez(FaC io) {
+		public void ez(HubSpotOperationContext io) {
 			base.X(io);
 
 			A();

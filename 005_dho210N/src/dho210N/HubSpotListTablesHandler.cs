@@ -12,7 +12,7 @@ namespace dho210N
 			TableNames = new string[] {"Contacts", "ContactsInList", "Companies", "Deals", "Tickets"};
 		}
 
-		public void ez(FaC schema)
+		public void ez(HubSpotOperationContext schema)
 		{
 			// Rows are written only when gg.Xv accepts the schema. Otherwise no tables are listed.
 			if (gg.Xv(schema))

@@ -2,7 +2,7 @@ namespace dho210N {
 	using EvdeFen.Sql;
 
 	internal class HubSpotOAuthAccessToken : FQt {
-		public override void jn(FaC op, FEI resProvider) {
+		public override void jn(HubSpotOperationContext op, FEI resProvider) {
 			FdC authInfo = resProvider.am();
 			LtR.I(op, resProvider);
 			// A supplied State is set first. With IsEvdeFenOAuth it is overwritten by

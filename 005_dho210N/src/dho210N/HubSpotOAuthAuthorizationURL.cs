@@ -2,7 +2,7 @@ namespace dho210N {
 	using EvdeFen.Sql;
 
 	internal class HubSpotOAuthAuthorizationURL : FQw {
-		public override void jR(FaC op, FEI resProvider) {
+		public override void jR(HubSpotOperationContext op, FEI resProvider) {
 			FdC authInfo = resProvider.am();
 			LtR.I(op, resProvider);
             // Same as the access-token request: State is used unless IsEvdeFenOAuth replaces it

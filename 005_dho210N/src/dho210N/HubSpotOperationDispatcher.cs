@@ -6,7 +6,7 @@ namespace dho210N {
 			/// name that matches nothing runs no procedure.
 			/// </summary>
 			internal class HubSpotOperationDispatcher : FHI, IO {
-				public void ez(FaC operation) {
+				public void ez(HubSpotOperationContext operation) {
 					vs(operation);
 					string operationName = operation.Bi("operationName");
 					B.q(operation.Bi("constraintTypes"), operationName);

@@ -32,7 +32,7 @@ tableMap.E("calls",new LtE("calls","calls","Call","0-48",null,"static","Engageme
 tableMap.E("notes",new LtE("notes","notes","Note","0-46",null,"static","EngagementsNotes"));
 usedTableNames.b(ax.kh(LtR.cov));
 return tableMap;}
-public void ez(FaC dB){if(!gg.Xv(dB))return;
+public void ez(HubSpotOperationContext dB){if(!gg.Xv(dB))return;
 vs(dB);
 schemaName=B.GetSchemaName();
 catalogName=B.GetCatalogName();
@@ -46,7 +46,7 @@ BuildSingularMap();
 AddTables(tables,dB);}
 private void BuildSingularMap(){foreach(string key in ax.k(tables,true)){LtE table=(LtE)tables.C(key);
 objectTypeSingulars.Add(new string[]{ax.fc("line_items",table.L)?"line items":table.L,table.d});}}
-private void AddTables(FdC tableMap,FaC dB){foreach(string key in ax.k(tableMap,true)){LtE table=(LtE)tableMap.C(key);table.J(usedTableNames,useSimpleNames);
+private void AddTables(FdC tableMap,HubSpotOperationContext dB){foreach(string key in ax.k(tableMap,true)){LtE table=(LtE)tableMap.C(key);table.J(usedTableNames,useSimpleNames);
 AddTable(dB,ax.fJ(table.i,table.Q),schemaName,catalogName,"/objects/"+table.L,"/objects/"+table.L+"/search","/objects/"+table.L,"/json/properties/","/objects/"+table.L+"/{Id}","/objects/"+table.L+"/{Id}","/objects/"+table.L+"/batch/","/json/results, /json/results/properties",true,true,"=, !=, >, <, >=, <=","Retrieve the available "+table.Q+" in HubSpot.",true,table.k,"",table.d,table.L,"",true);
 if(table.W.jB()>0){if(expandAssociations){Fdb<string> related=table.W.V();
 try{while(related.MoveNext()){string relatedType=related.Current;
@@ -63,9 +63,9 @@ else{string relatedTypes=table.b();
 string tableName=(table.g?ax.Ux(table.Q,"__c",""):ax.Ux(table.d, "_", "")) + "Associations";
 this.SetAssociationInfo(dB);
 AddTable(dB,tableName,schemaName,catalogName,"/objects/"+table.L+"?associations="+relatedTypes,"","/associations/{fromObjectType}/{toObjectType}/batch/create","/json/","","/associations/{fromObjectType}/{toObjectType}/batch/archive","","/json, /json/results, /json/results/associations",false,false,"","Retrieve the IDs of all the objects associated to specific "+table.Q+" objects in HubSpot.",false,"associations",table.L,table.d,tableName,table.Q,false);}}}}
-private void SetAssociationInfo(FaC dB){dB.Qa("other:customAssociationNameMaps",FHI.V(associationNameMap));
+private void SetAssociationInfo(HubSpotOperationContext dB){dB.Qa("other:customAssociationNameMaps",FHI.V(associationNameMap));
 dB.Qa("other:objectTypeSingularMap",FHI.p(objectTypeSingulars));}
-private void AddTable(FaC dB,string tableName,string baseSchemaName,string baseCatalogName,string selectEndpointGet,string selectEndpointPost,string insertEndpoint,string insertXPath,string updateEndpoint,string deleteEndpoint,string commonBatchEndpoint,string selectXPaths,bool supportsFilters,bool supportsSorting,string supportedOperators,string description,bool isObjectsApiTable,string tableType,string objectType,string objectTypeSingular,string internalTableName,string associatedTable,bool supportsProjection){dB.Qa("TableName",tableName);
+private void AddTable(HubSpotOperationContext dB,string tableName,string baseSchemaName,string baseCatalogName,string selectEndpointGet,string selectEndpointPost,string insertEndpoint,string insertXPath,string updateEndpoint,string deleteEndpoint,string commonBatchEndpoint,string selectXPaths,bool supportsFilters,bool supportsSorting,string supportedOperators,string description,bool isObjectsApiTable,string tableType,string objectType,string objectTypeSingular,string internalTableName,string associatedTable,bool supportsProjection){dB.Qa("TableName",tableName);
 dB.Qa("BaseSchemaName",baseSchemaName);
 dB.Qa("BaseCatalogName",baseCatalogName);
 dB.Qa("other:selectEndpointGet",selectEndpointGet);
@@ -89,7 +89,7 @@ dB.Qa("other:associatedTable",associatedTable);
 dB.Qa("other:supportedoperators",supportedOperators);
 dB.Qa("other:supportsProjection",""+ supportsProjection);
 dB.BK();}
-private void RequestCustomSchemas(FaC dB){string apikey=B.GetConnectionProperty("apikey");
+private void RequestCustomSchemas(HubSpotOperationContext dB){string apikey=B.GetConnectionProperty("apikey");
 O.jB("repeatElementXpath","/json/results");
 O.jB("url","https://api.hubapi.com/crm-object-schemas/v3/schemas"+(ax.LZ(apikey)?"":"?hapikey="+apikey));
 O.jB("requesttype","GET");
@@ -225,7 +225,7 @@ stS.jB("AffectedRows","1");
 j.Add(stS);}
 }
 internal class LwF : FHI, IO, FJ, FP {
-public void ez(FaC dB){vs(dB);
+public void ez(HubSpotOperationContext dB){vs(dB);
 string apiKey=dB.Bi("APIKey");
 string fileLocation=dB.Bi("fileLocation");
 string encodedFileData=dB.Bi("encodedFileData");
@@ -253,7 +253,7 @@ dB.Qa("Reason",ex.O());
 dB.BK();}}
 public string fl(){string e = null;
 return e;}
-private byte[] BuildMultipartBody(byte[] content,string fileName,FaC dB){
+private byte[] BuildMultipartBody(byte[] content,string fileName,HubSpotOperationContext dB){
 Fdz sb=new Fdz();
 AppendFormField(sb,"folderPath",dB.Bi("uploadfolderpath"));
 AppendFormField(sb,"folderId",dB.Bi("uploadfolderid"));
@@ -270,7 +270,7 @@ return body;}
 private void AppendFormField(Fdz sb,string key,string value){if(ax.LZ(value))return;
 sb.va("\r\n------WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a537926680ea\r\n"+"Content-Disposition: form-data; name=\""+key+"\"\r\n"+"Content-Type: text/strings\r\n\r\n");
 sb.va(value);}
-private string BuildOptions(FaC dB){Lt options=new Lt();options.g(true);
+private string BuildOptions(HubSpotOperationContext dB){Lt options=new Lt();options.g(true);
 options.L("/json/access",dB.Bi("access"));
 options.L("/json/overwrite",dB.Bi("overwrite").ToLower());
 if(!ax.LZ(dB.Bi("timetolive")))options.L("/json/ttl",dB.Bi("timetolive"));
@@ -278,7 +278,7 @@ if(!ax.LZ(dB.Bi("duplicatevalidationstrategy")))options.L("/json/duplicateValida
 if(!ax.LZ(dB.Bi("duplicatevalidationscope")))options.L("/json/duplicateValidationScope",dB.Bi("duplicatevalidationscope"));
 string json = options.ToString();
 return json;}
-public void R(FaC dB){HubSpotScriptItem result=dB.Bj();
+public void R(HubSpotOperationContext dB){HubSpotScriptItem result=dB.Bj();
 result.vy(true);
 HubSpotScriptItem last=dB.Bc();
 result.jB("FileId",last.BR("id"));

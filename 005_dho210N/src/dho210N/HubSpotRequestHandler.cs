@@ -27,7 +27,7 @@ namespace dho210N {
 		
 		protected internal FdU<HubSpotScriptItem> m = new FdU<HubSpotScriptItem>();
 
-		protected internal FaC v = null;
+		protected internal HubSpotOperationContext v = null;
 
 		protected internal HubSpotScriptItem T = null;
 
@@ -39,7 +39,7 @@ namespace dho210N {
 		/// Order matters: the connection and settings must be loaded before the table name is
 		/// resolved, and stored procedures get no table metadata.
 		/// </summary>
-		protected internal void X(FaC context) {
+		protected internal void X(HubSpotOperationContext context) {
 			this.v = context;
 			T = context.Bj();
 			a = (CC)context.BW("connection");
@@ -444,7 +444,7 @@ namespace dho210N {
 			return result;
 		}
 
-		public void V(HubSpotScriptItem row, FaC context) {
+		public void V(HubSpotScriptItem row, HubSpotOperationContext context) {
 			FdV data = (FdV)row.BW();
 			FdC columns = (FdC)row.Ba();
 			string enabled = data.X((int)columns.C("enabled")).ToString();

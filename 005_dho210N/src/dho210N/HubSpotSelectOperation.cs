@@ -13,7 +13,7 @@ namespace dho210N {
   /// The property histories are read as History says.
   /// </summary>
   internal class HubSpotSelectOperation : IO {
-    public void ez(FaC context) {
+    public void ez(HubSpotOperationContext context) {
       string table = context.Bi("tablename");
       if (History(table, context))
         return;
@@ -170,7 +170,7 @@ namespace dho210N {
     /// HubSpotSelect.WriteResultRows: the ids of a reply's results (a list), each a row: results and ToObjectId the id,
     /// FromObjectId and DefinitionId those the address was built from; pushed while the rows pushed are within the limit.
     /// </summary>
-    private static void WriteResultRows(HubSpotScriptItem outer, string from, string definition, FaC context, int limit, ref int pushed) {
+    private static void WriteResultRows(HubSpotScriptItem outer, string from, string definition, HubSpotOperationContext context, int limit, ref int pushed) {
       string results = outer.BR("results");
       if (results == null)
         return;
@@ -192,7 +192,7 @@ namespace dho210N {
     /// HubSpotSelect.GetAssociations: the companies and the contacts associated with a deal, each a row with the deal's id,
     /// the id associated and COMPANY or CONTACT; pushed while the rows pushed are within the limit.
     /// </summary>
-    private static void GetAssociations(HubSpotScriptItem outer, FaC context, int limit, ref int pushed) {
+    private static void GetAssociations(HubSpotScriptItem outer, HubSpotOperationContext context, int limit, ref int pushed) {
       string dealId = outer.BR("dealId");
       string[][] kinds = { new[] { outer.BR("associations_AssociatedCompanyIds"), "COMPANY" }, new[] { outer.BR("associations_AssociatedVids"), "CONTACT" } };
       foreach (string[] kind in kinds) {
@@ -298,7 +298,7 @@ namespace dho210N {
     /// and companies from their listings, the properties asked as propertiesWithHistory (in several requests when they
     /// are too many for one address, SplitProperties), each request paged by its offset. False for the other tables.
     /// </summary>
-    private static bool History(string table, FaC context) {
+    private static bool History(string table, HubSpotOperationContext context) {
       string parent = ax.fc(table, "ContactPropertiesHistory") ? "Contacts" : ax.fc(table, "DealPropertiesHistory") ? "Deals"
         : ax.fc(table, "CompanyPropertiesHistory") ? "Companies" : null;
       if (parent == null)

@@ -15,7 +15,7 @@ namespace dho210N
 
         public HubSpotSendSyncMessagesHandler() { }
 
-        public void ez(FaC cmd)
+        public void ez(HubSpotOperationContext cmd)
         {
             A();
 

@@ -9,7 +9,7 @@ namespace dho210N
         {
         }
 
-        public void ez(FaC cmd)
+        public void ez(HubSpotOperationContext cmd)
         {
             X(cmd);
 

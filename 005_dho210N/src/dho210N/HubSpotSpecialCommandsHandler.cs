@@ -15,7 +15,7 @@ namespace dho210N
         /// Passes the call to the handler that matches operationName. Names with no match produce
         /// no output.
         /// </summary>
-        public void ez(FaC statement)
+        public void ez(HubSpotOperationContext statement)
         {
             X(statement);
 

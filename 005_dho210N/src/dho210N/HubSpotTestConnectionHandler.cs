@@ -8,7 +8,7 @@ namespace dho210N
     /// </summary>
     internal class HubSpotTestConnectionHandler : HubSpotRequestHandler, IO
     {
-        public void ez(FaC cmd)
+        public void ez(HubSpotOperationContext cmd)
         {
             X(cmd);
 

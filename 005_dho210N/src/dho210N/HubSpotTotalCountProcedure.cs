@@ -2,7 +2,7 @@ namespace dho210N {
 			using EvdeFen.Sql;
 
 			internal class HubSpotTotalCountProcedure : FHI, IO, Om {
-				public void ez(FaC operation) {
+				public void ez(HubSpotOperationContext operation) {
 					vs(operation);
 					int value;
 					int query;

@@ -13,7 +13,7 @@ namespace dho210N {
 		/// Stores the column mappings before E runs, so they are already set when ProcessHistory
 		/// reads cmz for history rows.
 		/// </summary>
-		public void U(FzI.iu type, FaC ctx, HubSpotScriptItem req, string table, long since, wQJ<string, string> mappings) {
+		public void U(FzI.iu type, HubSpotOperationContext ctx, HubSpotScriptItem req, string table, long since, wQJ<string, string> mappings) {
 			cmz = mappings;
 			E(type, ctx, req, table, since);
 		}
@@ -41,7 +41,7 @@ namespace dho210N {
 		/// A "rows@next" value from an earlier page skips id collection and resumes from the id
 		/// list, and from any offset, held in that state.
 		/// </summary>
-		public void E(FzI.iu type, FaC ctx, HubSpotScriptItem req, string table, long since) {
+		public void E(FzI.iu type, HubSpotOperationContext ctx, HubSpotScriptItem req, string table, long since) {
 			this.tableType = type;
 			this.baseType = FzI.A(type);
 			this.context = ctx;
@@ -449,7 +449,7 @@ namespace dho210N {
 			wUz<HubSpotScriptItem> result = null;
 			return result;
 		}
-		private FaC context = null;
+		private HubSpotOperationContext context = null;
 		private HubSpotScriptItem request = null;
 		protected internal wQJ<string, string> cmy = null;
 		private int countValue = -1;

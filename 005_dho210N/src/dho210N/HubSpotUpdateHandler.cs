@@ -21,7 +21,7 @@ namespace dho210N
 
         private string updateId;
 
-        public void ez(FaC cmd)
+        public void ez(HubSpotOperationContext cmd)
         {
             X(cmd);
 

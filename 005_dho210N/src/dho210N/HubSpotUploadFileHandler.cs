@@ -8,7 +8,7 @@ namespace dho210N
     /// </summary>
     internal class HubSpotUploadFileHandler : HubSpotRequestHandler, IO
     {
-        public void ez(FaC cmd)
+        public void ez(HubSpotOperationContext cmd)
         {
             X(cmd);
             A();

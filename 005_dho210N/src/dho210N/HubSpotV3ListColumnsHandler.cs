@@ -9,7 +9,7 @@ private waV tables;
 private FdC usedNames=new FdC();
 private string tableType="";
 private string numberType="";
-public override void hQ(FaC context){
+public override void hQ(HubSpotOperationContext context){
 base.hQ(context);
 tables=B.D(B.GetCatalogName(),B.GetSchemaName(),null,false);
 }

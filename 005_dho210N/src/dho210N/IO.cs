@@ -1,8 +1,8 @@
 namespace dho210N {
   /// <summary>
-  /// An operation of the runtime: the handler that FaC.Qd runs with the call's context.
+  /// An operation of the runtime: the handler that HubSpotOperationContext.Qd runs with the call's context.
   /// </summary>
   internal interface IO {
-    void ez(FaC context);
+    void ez(HubSpotOperationContext context);
   }
 }

@@ -13,7 +13,7 @@ namespace dho210N
             m = default(FHg.iH);
         }
 
-        public override void eQ(FaC cmd, IDataConnection conn, HubSpotScriptItem props)
+        public override void eQ(HubSpotOperationContext cmd, IDataConnection conn, HubSpotScriptItem props)
         {
             t = "https://app.hubspot.com/oauth/authorize";
             cir = "https://api.hubapi.com/oauth/v1/token";

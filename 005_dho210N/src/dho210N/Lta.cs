@@ -14,12 +14,12 @@ namespace dho210N
         private string colNameOfObjectId;
         private string colNameOfAssociationId;
         private string associationType;
-        private FaC pluginCmd;
+        private HubSpotOperationContext pluginCmd;
         private QP pageProvider;
         private bool isAssociationTable;
         private bool expandAssociations;
 
-        public override void ha(FaC cmd)
+        public override void ha(HubSpotOperationContext cmd)
         {
             this.pluginCmd = cmd;
             tableName = cmd.Bi("transform:tableName");

@@ -17,7 +17,7 @@ namespace dho210N {
       public void ho(FJ listener) { Listener = listener; }
     }
 
-    private readonly FaC context;
+    private readonly HubSpotOperationContext context;
     private string url;
     private byte[] body;
     public FQJ ckd = new FQJ();
@@ -26,7 +26,7 @@ namespace dho210N {
     public Ltg() {
     }
 
-    public Ltg(FaC context) {
+    public Ltg(HubSpotOperationContext context) {
       this.context = context;
     }
 

@@ -1,10 +1,10 @@
 namespace dho210N {
   /// <summary>
-  /// The plain request operation: sends the request its input item describes (FaC.yG: url,
+  /// The plain request operation: sends the request its input item describes (HubSpotOperationContext.yG: url,
   /// requesttype, postdata, paramnames/paramvalues) and outputs each row of the reply.
   /// </summary>
   internal class LwL : IO, Om {
-    private FaC context;
+    private HubSpotOperationContext context;
 
     /// <summary>The status of the reply to the last request sent with this operation.</summary>
     internal int Status;
@@ -13,7 +13,7 @@ namespace dho210N {
       return Status;
     }
 
-    public void ez(FaC context) {
+    public void ez(HubSpotOperationContext context) {
       this.context = context;
       context.yG(this, context.Bj(), this);
     }

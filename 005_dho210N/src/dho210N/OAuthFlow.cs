@@ -7,20 +7,20 @@ namespace dho210N {
   /// request and its outputs.
   /// </summary>
   internal static class OAuthFlow {
-    public static FHg Setup(FaC context) {
+    public static FHg Setup(HubSpotOperationContext context) {
       FHg setup = context.BW("oauth") as FHg ?? new LtJ();
       setup.eQ(context, (CC)context.BW("connection"), context.Bj());
       return setup;
     }
 
-    public static string Setting(FaC context, string name, string fallback) {
+    public static string Setting(HubSpotOperationContext context, string name, string fallback) {
       string value = context.Bi(name);
       if (string.IsNullOrEmpty(value))
         value = ((CC)context.BW("connection")).GetConnectionProperty(name);
       return string.IsNullOrEmpty(value) ? fallback : value;
     }
 
-    public static void RequestTokens(FaC context, FEI request) {
+    public static void RequestTokens(HubSpotOperationContext context, FEI request) {
       CC connection = (CC)context.BW("connection");
       JObject reply = JObject.Parse(connection.Send("POST", request.Url, request.Form(), "application/x-www-form-urlencoded"));
       context.Qa("OAuthAccessToken", (string)reply["access_token"]);

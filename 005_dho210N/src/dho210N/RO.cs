@@ -9,7 +9,7 @@ namespace dho210N {
   internal class RO {
     /// <summary>The text of a local file; the path is mapped through the context when there is one.</summary>
     public static string C(object context, string path, int mode) {
-      FaC operation = context as FaC;
+      HubSpotOperationContext operation = context as HubSpotOperationContext;
       string file = operation != null ? operation.MapPath(path) : Environment.ExpandEnvironmentVariables(path);
       try {
         return File.ReadAllText(file);
@@ -19,11 +19,11 @@ namespace dho210N {
     }
 
     /// <summary>The text of a local file, the path mapped through the context.</summary>
-    public static string b(FaC context, string path, int mode) {
+    public static string b(HubSpotOperationContext context, string path, int mode) {
       return C(context, path, mode);
     }
 
     /// <summary>The bytes of a local file (the path mapped through the context).</summary>
-    public static byte[] J(FaC context, string path, int mode) { return System.IO.File.ReadAllBytes(context.MapPath(path)); }
+    public static byte[] J(HubSpotOperationContext context, string path, int mode) { return System.IO.File.ReadAllBytes(context.MapPath(path)); }
   }
 }

@@ -43,7 +43,7 @@ namespace dho210N {
     /// IsReadOnly, IsKey, Description, "other:*").
     /// </summary>
     private static List<ColumnInfo> Columns(CC connection, string table, object handler) {
-      FaC context = new FaC();
+      HubSpotOperationContext context = new HubSpotOperationContext();
       context.Qs("connection", connection);
       List<ScriptItem> rows = new List<ScriptItem>();
       context.SetSink(rows.Add);
@@ -129,11 +129,11 @@ namespace dho210N {
     }
 
     /// <summary>The columns of a table on the context's connection.</summary>
-    public static my p(FaC context, string table) {
+    public static my p(HubSpotOperationContext context, string table) {
       return X((CC)context.BW("connection"), table);
     }
 
-    public static ColumnInfo[] w(FaC context, string table) {
+    public static ColumnInfo[] w(HubSpotOperationContext context, string table) {
       return p(context, table).I();
     }
 
@@ -156,7 +156,7 @@ namespace dho210N {
     }
 
     /// <summary>The table record of a table on the context's connection (for the CRM v3 schema, the v3 table lister's).</summary>
-    public static TableInfo D(FaC context, string table, bool unused) {
+    public static TableInfo D(HubSpotOperationContext context, string table, bool unused) {
       CC connection = (CC)context.BW("connection");
       // The CRM v3 tables have their record of the v3 table lister (endpoints, kind, object type).
       if (string.Equals(connection.GetSchemaName(), "HubSpotV3", StringComparison.OrdinalIgnoreCase)) {
@@ -180,7 +180,7 @@ namespace dho210N {
     /// Whether a listing call is for the connection's schema: true when the call names no schema
     /// ("schema" in its input) or names the connection's.
     /// </summary>
-    public static bool Xv(FaC context) {
+    public static bool Xv(HubSpotOperationContext context) {
       string wanted = context.Bi("schema");
       CC connection = (CC)context.BW("connection");
       return string.IsNullOrEmpty(wanted) || string.Equals(wanted, connection.GetSchemaName(), StringComparison.OrdinalIgnoreCase);

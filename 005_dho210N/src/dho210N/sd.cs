@@ -11,7 +11,7 @@ namespace dho210N {
   /// GET/POST/MERGE/DELETE calls of the provider's operations. Outputs Result and FileName.
   /// </summary>
   internal class sd : IO {
-    public void ez(FaC context) {
+    public void ez(HubSpotOperationContext context) {
       CC connection = (CC)context.BW("connection");
       string table = context.Bi("TableName");
       if (ax.LZ(table))

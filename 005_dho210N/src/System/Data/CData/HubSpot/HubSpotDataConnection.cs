@@ -521,7 +521,7 @@ namespace System.Data.CData.HubSpot {
     /// the result, and the count it records ("affectedrows") the rows affected.
     /// </summary>
     private DataTable Handle(object handler, SqlParser parser, string table, dho210N.HubSpotScriptItem input) {
-      dho210N.FaC context;
+      dho210N.HubSpotOperationContext context;
       List<EvdeFen.Script.ScriptItem> rows = Run(handler, parser, input, out context);
       // A row that reports "@affectedrows" (HubSpotUpdateHandler, the delete handler) gives a count, not a record: the count of the
       // call's one record, which HubSpotUpdateHandler reports again after a contact's additional emails are changed, so the last one counts.
@@ -555,13 +555,13 @@ namespace System.Data.CData.HubSpot {
     }
 
     private List<EvdeFen.Script.ScriptItem> Run(object handler, SqlParser parser, dho210N.HubSpotScriptItem input) {
-      dho210N.FaC context;
+      dho210N.HubSpotOperationContext context;
       return Run(handler, parser, input, out context);
     }
 
     /// <summary>A new handler of the operation the part's operation table (HubSpotMappings) names so.</summary>
     private static object Registered(string name) {
-      object operation = new dho210N.FaC().ResolveOperation(name);
+      object operation = new dho210N.HubSpotOperationContext().ResolveOperation(name);
       if (operation == null)
         throw new CDataException(500, "The operation " + name + " is not registered.", null);
       return operation;
@@ -590,8 +590,8 @@ namespace System.Data.CData.HubSpot {
     }
 
     /// <summary>Runs a handler (or a table script, for its method) in a context of its own and gives the rows it pushes.</summary>
-    private List<EvdeFen.Script.ScriptItem> Run(object handler, SqlParser parser, dho210N.HubSpotScriptItem input, out dho210N.FaC context) {
-      context = new dho210N.FaC();
+    private List<EvdeFen.Script.ScriptItem> Run(object handler, SqlParser parser, dho210N.HubSpotScriptItem input, out dho210N.HubSpotOperationContext context) {
+      context = new dho210N.HubSpotOperationContext();
       TableScript script = handler as TableScript;
       if (script != null) {
         context.Method = script.Method;

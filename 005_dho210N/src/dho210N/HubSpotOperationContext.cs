@@ -11,7 +11,7 @@ namespace dho210N {
   /// "connection" the handlers read their settings through), calls of other operations (Qd) and
   /// the requests that the handlers describe in a settings item (yG).
   /// </summary>
-  internal class FaC : ScriptContext<HubSpotScriptItem> {
+  internal class HubSpotOperationContext : ScriptContext<HubSpotScriptItem> {
     public HubSpotScriptItem Bj(){ return GetInputItem(); }
     public HubSpotScriptItem Bf(){ return GetInputItem(); }
     public string Bi(string name){ return GetInput(name); }
