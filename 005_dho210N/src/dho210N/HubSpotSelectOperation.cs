@@ -66,9 +66,9 @@ namespace dho210N {
           settings.jB("staticnames#", column.GetColumnName());
         }
       }
-      // The analytics reports (HubSpotSelect.BuildAnalyticsUrl; FzF their rules): HubSpotCriteriaBuilder gives every analytics table one
+      // The analytics reports (HubSpotSelect.BuildAnalyticsUrl; HubSpotAnalyticsReportRules their rules): HubSpotCriteriaBuilder gives every analytics table one
       // kind, whose address takes the report's dimension and the granularity.
-      int report = Array.FindIndex(FzF.Q, name => ax.fc(name, table));
+      int report = Array.FindIndex(HubSpotAnalyticsReportRules.Q, name => ax.fc(name, table));
       string breakdownName = null;
       bool byDate = false;
       if (endpoint == FzI.iu.InsightsCurrentUsage && report >= 0)
@@ -214,7 +214,7 @@ namespace dho210N {
 
     /// <summary>
     /// HubSpotSelect.BuildAnalyticsUrl: the report's address for its dimension (a column marked other:isdimension, else the
-    /// report's own) and the WHERE's granularity (total when none), checked against the report's rules (FzF); the
+    /// report's own) and the WHERE's granularity (total when none), checked against the report's rules (HubSpotAnalyticsReportRules); the
     /// start and end days (yyyyMMdd) the WHERE does not give: the day before the end, or yesterday, to the day after
     /// the start. Other than total, every member of the reply is a repeat element (its name pushed as the breakdown, or
     /// as its date). Gives the report's breakdown column.
@@ -247,14 +247,14 @@ namespace dho210N {
       string granularity = builder.X().V("granularity");
       if (ax.LZ(granularity))
         granularity = "total";
-      FzF.H();
-      int period = FzF.p(granularity);
-      FzF.A(report, dimension);
+      HubSpotAnalyticsReportRules.H();
+      int period = HubSpotAnalyticsReportRules.p(granularity);
+      HubSpotAnalyticsReportRules.A(report, dimension);
       wUz<string> filters = new wUz<string>();
       Fdy keys = builder.ll().q();
       while (keys.vy())
         filters.Add((string)keys.vx());
-      FzF.t(report, period, filters);
+      HubSpotAnalyticsReportRules.t(report, period, filters);
       byDate = granularity.ToLowerInvariant().StartsWith("summarize/");
       if (!ax.fc(granularity, "total")) {
         settings.jB("repeatelement", "/json/*");

@@ -10,7 +10,7 @@ namespace dho210N {
 	/// rule kind 0..5: 0 all required, 1 exactly one, 2 at least one, 4 at most one, 5 forbidden;
 	/// rule 3 has no check.
 	/// </summary>
-	internal class FzF {
+	internal class HubSpotAnalyticsReportRules {
 		public static string[] Q = { "AnalyticsContents", "AnalyticsBreakdowns", "AnalyticsSessions", "AnalyticsEventCompletions", "AnalyticsForms", "AnalyticsSocialAssists" };
 
 		public static string[] m = { "total", "daily", "weekly", "monthly", "summarize/daily", "summarize/weekly", "summarize/monthly" };
