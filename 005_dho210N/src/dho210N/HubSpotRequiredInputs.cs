@@ -6,7 +6,7 @@ namespace dho210N {
 /// <summary>
 /// Lists the input values each named table requires.
 /// </summary>
-internal class Fzn : FKt {
+internal class HubSpotRequiredInputs : FKt {
 	public override void vv() {
 		X.V("emailsubscriptions", new string[] { "Email" });
 		X.V("contactsinlist", new string[] { "ListId" });
