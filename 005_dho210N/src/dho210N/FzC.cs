@@ -2,7 +2,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace dho210N {
-	internal class FzC : FHQ {
+	internal class FzC : PerKeyDataAccess {
 		private System.Exception error;
 		private IDataConnection connection = null;
 		public FzC(IDataConnection connection, IDataAccess access) : base(connection, access) {
@@ -19,25 +19,25 @@ namespace dho210N {
 			}
 			return result;
 		}
-		public override wUz<FHQ.iJ> hc(string table) {
+		public override wUz<PerKeyDataAccess.iJ> hc(string table) {
 			// Declares related-table keys; the EmailSubscriptions case needs Email from Contacts.
-			wUz<FHQ.iJ> keys = new wUz<FHQ.iJ>();
+			wUz<PerKeyDataAccess.iJ> keys = new wUz<PerKeyDataAccess.iJ>();
 			if (FdH.F(table, "EmailSubscriptions")) {
 				if (this.D()) {
-					keys.Add(new FHQ.iJ("Email", "Contacts", "Email"));
+					keys.Add(new PerKeyDataAccess.iJ("Email", "Contacts", "Email"));
 				} else {
 					// The error is held and thrown by ExecuteQuery after the query runs.
 					error = new VC("Error", "Email property in Contacts table is required to get EmailSubscriptions! Make sure it is listed in Contacts properties file.");
 				}
 			}
 			if (FdH.F(table, "ContactsInList")) {
-				keys.Add(new FHQ.iJ("ListId", "ContactLists", "ListId"));
+				keys.Add(new PerKeyDataAccess.iJ("ListId", "ContactLists", "ListId"));
 			}
 			if (FdH.F(table, "FormFields")) {
-				keys.Add(new FHQ.iJ("FormGuid", "Forms", "GUID"));
+				keys.Add(new PerKeyDataAccess.iJ("FormGuid", "Forms", "GUID"));
 			}
 			if (FdH.F(table, "FormSubmissions")) {
-				keys.Add(new FHQ.iJ("FormGuid", "Forms", "GUID"));
+				keys.Add(new PerKeyDataAccess.iJ("FormGuid", "Forms", "GUID"));
 			}
 			return keys;
 		}

@@ -10,7 +10,7 @@ namespace dho210N {
   /// does not give by an equality, the other table's values of the column are read; ExecuteQuery
   /// then runs the query once per value, with the key equal to it, and gives all the rows.
   /// </summary>
-  internal class FHQ : ProxyIDataAccess {
+  internal class PerKeyDataAccess : ProxyIDataAccess {
     /// <summary>A key: A the column of the table, B the table it is read from, C that table's column.</summary>
     public class iJ { public string A;
     public string B;
@@ -21,8 +21,8 @@ namespace dho210N {
     private iJ missing;
     private List<string> values;
 
-    public FHQ(IDataConnection c, IDataAccess n) : base(c, n) {}
-    public virtual wUz<FHQ.iJ> hc(string table){return new wUz<FHQ.iJ>();}
+    public PerKeyDataAccess(IDataConnection c, IDataAccess n) : base(c, n) {}
+    public virtual wUz<PerKeyDataAccess.iJ> hc(string table){return new wUz<PerKeyDataAccess.iJ>();}
 
     public void V(SQLQuery query) {
       missing = null;
