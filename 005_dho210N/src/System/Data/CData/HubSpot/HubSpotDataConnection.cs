@@ -277,8 +277,8 @@ namespace System.Data.CData.HubSpot {
       if (IsV3)
         result = V3Selected(parser, table);
       else
-        // The tables read per key of another table (FzC: FormSubmissions per form...) when the WHERE gives none.
-        result = dho210N.RestDataAccess.Table(new dho210N.FzC(this, new dho210N.RestDataAccess(this, null)).ExecuteQuery(new EvdeFen.Cache.DataStatement2(this, new SQLQuery(parser)), null, 0), TableName(table));
+        // The tables read per key of another table (HubSpotPerKeyDataAccess: FormSubmissions per form...) when the WHERE gives none.
+        result = dho210N.RestDataAccess.Table(new dho210N.HubSpotPerKeyDataAccess(this, new dho210N.RestDataAccess(this, null)).ExecuteQuery(new EvdeFen.Cache.DataStatement2(this, new SQLQuery(parser)), null, 0), TableName(table));
       // The conditions the request did not carry are checked on the rows read.
       SqlConditionNode where = select.GetCriteria();
       foreach (DataRow row in result.Rows.Cast<DataRow>().ToList())

@@ -2,10 +2,10 @@ using System;
 using EvdeFen.Sql;
 
 namespace dho210N {
-	internal class FzC : PerKeyDataAccess {
+	internal class HubSpotPerKeyDataAccess : PerKeyDataAccess {
 		private System.Exception error;
 		private IDataConnection connection = null;
-		public FzC(IDataConnection connection, IDataAccess access) : base(connection, access) {
+		public HubSpotPerKeyDataAccess(IDataConnection connection, IDataAccess access) : base(connection, access) {
 			this.connection = connection;
 		}
 		public override IResultSet ExecuteQuery(IDataStatement statement, QueryParameterCollection parameters, int flags) {
