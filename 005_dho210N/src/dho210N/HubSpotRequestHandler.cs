@@ -56,7 +56,7 @@ namespace dho210N {
 				}
 			}
 
-			FzU.u(a, T);
+			HubSpotRequestSettings.u(a, T);
 			// Defaults to true when the connection does not set _getRecent.
 			u = a.xR("_getRecent", true);
 		}

@@ -2,7 +2,7 @@ using System;
 
 namespace dho210N {
   /// <summary>The connection settings a request handler reads from its call's settings.</summary>
-  internal class FzU {
+  internal class HubSpotRequestSettings {
     /// <summary>Puts the connection's UseDropdownLabels (when set) into the call's settings, where HubSpotRequestHandler.F reads it.</summary>
     public static void u(CC connection, HubSpotScriptItem settings) {
       string useLabels = connection.GetConnectionProperty("UseDropdownLabels");
