@@ -50,7 +50,7 @@ internal class Fzb : Kg {
 				// Single quotes are doubled so the URL stays inside the quoted literal; null
 				// becomes an empty literal.
 				string countQuery = "EXEC GetTotalCountFromRecent EndpointUrl = '" + (endpointUrl ?? string.Empty).Replace("'", "''") + "'";
-				recentCountAvailable = Fzz.w(countQuery, bfv);
+				recentCountAvailable = HubSpotReadHelpers.w(countQuery, bfv);
 				bfv.SetConnectionProperty("_getRecent", ax.LX(recentCountAvailable));
 
 				supported = supported ? recentCountAvailable : supported;
@@ -88,7 +88,7 @@ internal class Fzb : Kg {
 			return false;
 		}
 
-		if (Fzz.w(endpoint, context.H(), query)) {
+		if (HubSpotReadHelpers.w(endpoint, context.H(), query)) {
 			clientSide = true;
 		}
 			else

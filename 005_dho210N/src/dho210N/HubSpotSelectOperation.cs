@@ -82,7 +82,7 @@ namespace dho210N {
         settings.jB("paramvalues#", (limit > 0 && limit < pageSize && !dealAssociations ? limit : pageSize).ToString());
       }
       // HubSpotSelect gives every listing its form-submission mode (SetFormSubmissionMode).
-      Fzz.E(table, connection, settings, builder.C());
+      HubSpotReadHelpers.E(table, connection, settings, builder.C());
       // HubSpotSelect: the rows below the row path (ActionLookup.GetListPath): a contact's form submissions or identity
       // profiles, an engagement's scheduled tasks, the values of a form's submissions.
       string list = FzI.l(endpoint);
@@ -292,7 +292,7 @@ namespace dho210N {
     /// DealPropertiesHistory or CompanyPropertiesHistory is a version of a property of a contact, deal or company, read
     /// in sink mode (value_and_history; PropertyJsonWriter gives each version its property and its record's id) below
     /// each property of the object's table (its other:relativexpath "/properties/x/value" as ".../x/versions"), its
-    /// property named as the table's column (Fzz.A). HubSpotCriteriaBuilder's PropertyName = / IN narrow the properties to those, != / NOT
+    /// property named as the table's column (HubSpotReadHelpers.A). HubSpotCriteriaBuilder's PropertyName = / IN narrow the properties to those, != / NOT
     /// IN leave those out, and without either all are read (HubSpotCriteriaBuilder: the filters "narrow" them; HubSpotSelect's test would
     /// take none, its selected and unique column lists being the engine's). The contacts are read by HubSpotTwoPhaseReader (their ids from the listing, then 25 a request by vid); the deals
     /// and companies from their listings, the properties asked as propertiesWithHistory (in several requests when they
@@ -371,7 +371,7 @@ namespace dho210N {
         if (!ax.LZ(row.BR(idName)))
           last = row.BR(idName);
         row.jB(idName, last);
-        Fzz.A(row, names);
+        HubSpotReadHelpers.A(row, names);
         if (parent == "Deals" && ax.fc(row.BR("propertyname"), "DealID") && ax.LZ(row.BR("timestamp")))
           return;
         context.PushItem(row);

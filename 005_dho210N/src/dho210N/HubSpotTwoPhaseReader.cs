@@ -175,7 +175,7 @@ namespace dho210N {
 				// The request can only go ahead with either an API key or an OAuth access token.
 				throw LwV.D("Delete", "All queries against HubSpot must be authenticated. Please consult the help for information on how to authenticate to HubSpot.");
 			}
-			Fzz.E(table, (CC) conn, request, builder.C());
+			HubSpotReadHelpers.E(table, (CC) conn, request, builder.C());
 			if (builder.V()) {
 				request.jB("paramnames#", "showListMemberships");
 				request.jB("paramvalues#", "true");
@@ -357,7 +357,7 @@ namespace dho210N {
 				}
 				gg.YJ(columnIndexes, cmy);
 			}
-			Fzz.A(row, cmz);
+			HubSpotReadHelpers.A(row, cmz);
 		}
 		private void RemoveProcessedIds() {
 			if (this.baseType != FzI.iu.bc) {

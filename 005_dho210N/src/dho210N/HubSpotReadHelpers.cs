@@ -7,7 +7,7 @@ namespace dho210N {
   /// data connection; A maps the history rows. w (the query evaluator's checks, Fzb) is compile-only
   /// (plain, no behaviour yet).
   /// </summary>
-  internal class Fzz {
+  internal class HubSpotReadHelpers {
     /// <summary>
     /// The formSubmissionMode parameter of a record read: for contacts "none" unless the query
     /// needs the whole records (a wildcard, FormSubmissionsAggregate), else the connection's
