@@ -4,7 +4,7 @@ namespace dho210N {
   /// <summary>
   /// Request helpers of the two-phase reader (HubSpotTwoPhaseReader). E is the form-submission mode that
   /// HubSpotSelect.SetFormSubmissionMode gives its requests, for the handlers' settings item and
-  /// data connection; A maps the history rows. w (the query evaluator's checks, Fzb) is compile-only
+  /// data connection; A maps the history rows. w (the query evaluator's checks, HubSpotPushdownEvaluator) is compile-only
   /// (plain, no behaviour yet).
   /// </summary>
   internal class HubSpotReadHelpers {

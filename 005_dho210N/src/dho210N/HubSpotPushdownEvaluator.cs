@@ -9,9 +9,9 @@ namespace dho210N {
 /// Decides which filters, sorts and limits the remote service evaluates itself, based on the
 /// endpoint the query resolves to.
 /// </summary>
-internal class Fzb : Kg {
+internal class HubSpotPushdownEvaluator : Kg {
 	// Constructor
-	public Fzb() {
+	public HubSpotPushdownEvaluator() {
 	}
 
 	// fG
