@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 using dho210N;
 
 namespace dho210N {
-	internal class FEK : FEH, gb {
+	internal class FEK : DataStreamBase, gb {
 		protected internal System.IO.Stream G = null;
 
 		protected internal int t = 0;

@@ -5,7 +5,7 @@ namespace dho210N {
 	/// <summary>
 	/// Write-only file stream: every read and seek query reports false, and reads return -1.
 	/// </summary>
-	internal class FEQ : FEH, gb {
+	internal class FEQ : DataStreamBase, gb {
 		private System.IO.Stream output = null;
 
 		/// <summary>

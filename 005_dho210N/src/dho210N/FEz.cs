@@ -9,16 +9,16 @@ namespace dho210N {
 		/// Reading opens the file with FEK, which fails when the file is missing; writing uses FEQ
 		/// in append mode, which creates the file when absent.
 		/// </summary>
-		public static FEH X(string path, bool write) {
-			FEH stream;
+		public static DataStreamBase X(string path, bool write) {
+			DataStreamBase stream;
 			if (!write) {
-				FEH reader = new FEK(path);
+				DataStreamBase reader = new FEK(path);
 				stream = reader;
 			} else {
 				stream = new FEQ(path);
 			}
 
-			FEH result = stream;
+			DataStreamBase result = stream;
 			return result;
 		}
 	}

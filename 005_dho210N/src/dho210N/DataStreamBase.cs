@@ -1,5 +1,5 @@
 namespace dho210N {
   /// <summary>Written from its callers in this part, which use only the type itself.</summary>
-  internal class FEH {
+  internal class DataStreamBase {
   }
 }
