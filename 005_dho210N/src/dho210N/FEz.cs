@@ -6,13 +6,13 @@ using System.Dynamic;
 namespace dho210N {
 	internal class FEz {
 		/// <summary>
-		/// Reading opens the file with FEK, which fails when the file is missing; writing uses FEQ
+		/// Reading opens the file with FileReadStream, which fails when the file is missing; writing uses FEQ
 		/// in append mode, which creates the file when absent.
 		/// </summary>
 		public static DataStreamBase X(string path, bool write) {
 			DataStreamBase stream;
 			if (!write) {
-				DataStreamBase reader = new FEK(path);
+				DataStreamBase reader = new FileReadStream(path);
 				stream = reader;
 			} else {
 				stream = new FEQ(path);

@@ -2,14 +2,14 @@ using EvdeFen.Sql;
 using dho210N;
 
 namespace dho210N {
-	internal class FEK : DataStreamBase, gb {
+	internal class FileReadStream : DataStreamBase, gb {
 		protected internal System.IO.Stream G = null;
 
 		protected internal int t = 0;
 
 		protected internal long q = 0L;
 
-		public FEK(string path) {
+		public FileReadStream(string path) {
 			System.IO.FileAccess access = System.IO.FileAccess.Read;
 			System.IO.FileShare share = System.IO.FileShare.Read;
 			System.IO.FileMode mode = System.IO.FileMode.Open;
