@@ -6,7 +6,7 @@ using System.Dynamic;
 namespace dho210N {
 	internal class FEz {
 		/// <summary>
-		/// Reading opens the file with FileReadStream, which fails when the file is missing; writing uses FEQ
+		/// Reading opens the file with FileReadStream, which fails when the file is missing; writing uses FileWriteStream
 		/// in append mode, which creates the file when absent.
 		/// </summary>
 		public static DataStreamBase X(string path, bool write) {
@@ -15,7 +15,7 @@ namespace dho210N {
 				DataStreamBase reader = new FileReadStream(path);
 				stream = reader;
 			} else {
-				stream = new FEQ(path);
+				stream = new FileWriteStream(path);
 			}
 
 			DataStreamBase result = stream;

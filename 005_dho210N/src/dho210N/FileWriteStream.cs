@@ -5,17 +5,17 @@ namespace dho210N {
 	/// <summary>
 	/// Write-only file stream: every read and seek query reports false, and reads return -1.
 	/// </summary>
-	internal class FEQ : DataStreamBase, gb {
+	internal class FileWriteStream : DataStreamBase, gb {
 		private System.IO.Stream output = null;
 
 		/// <summary>
 		/// Appends by default, so an existing file is extended rather than replaced.
 		/// </summary>
-		public FEQ(string path) : this(path, true) {
+		public FileWriteStream(string path) : this(path, true) {
 			// nothing to do...
 		}
 		
-		public FEQ(string path, bool append) {
+		public FileWriteStream(string path, bool append) {
 			if (append) {
 				this.output = new System.IO.FileStream(path, System.IO.FileMode.Append);
 			} else {
