@@ -5,7 +5,7 @@ namespace dho210N {
 	/// <summary>
 	/// Write-only in-memory sink; ToString returns everything written since the last hT.
 	/// </summary>
-	internal class Fzw : DataStreamBase, gb {
+	internal class MemoryWriteStream : DataStreamBase, gb {
 		private Ug output = new Ug();
 
 		public bool hf() {
