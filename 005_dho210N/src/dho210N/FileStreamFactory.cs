@@ -4,7 +4,7 @@ using dho210N.Properties;
 using System.Dynamic;
 
 namespace dho210N {
-	internal class FEz {
+	internal class FileStreamFactory {
 		/// <summary>
 		/// Reading opens the file with FileReadStream, which fails when the file is missing; writing uses FileWriteStream
 		/// in append mode, which creates the file when absent.
