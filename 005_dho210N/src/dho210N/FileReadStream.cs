@@ -60,18 +60,18 @@ namespace dho210N {
 		/// Throws only when the underlying stream cannot seek; an origin outside the three cases is
 		/// ignored.
 		/// </summary>
-		public void jG(long offset, FEE origin) {
+		public void jG(long offset, StreamSeekOrigin origin) {
 			if (hf()) {
 				switch (origin) {
-					case FEE.CURRENT: {
+					case StreamSeekOrigin.CURRENT: {
 						this.G.Seek(offset, System.IO.SeekOrigin.Current);
 						break;
 					}
-					case FEE.START: {
+					case StreamSeekOrigin.START: {
 						this.G.Seek(offset, System.IO.SeekOrigin.Begin);
 						break;
 					}
-					case FEE.END: {
+					case StreamSeekOrigin.END: {
 						this.G.Seek(offset, System.IO.SeekOrigin.End);
 						break;
 					}

@@ -54,7 +54,7 @@ namespace dho210N {
 			return result;
 		}
 
-		public void jG(long offset, FEE origin) {
+		public void jG(long offset, StreamSeekOrigin origin) {
 			// nothing to do...
 		}
 

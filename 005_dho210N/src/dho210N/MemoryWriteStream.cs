@@ -37,7 +37,7 @@ namespace dho210N {
 			return result;
 		}
 
-		public void jG(long offset, FEE origin) {
+		public void jG(long offset, StreamSeekOrigin origin) {
 			// nothing to do...
 		}
 

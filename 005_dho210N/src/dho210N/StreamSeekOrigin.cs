@@ -7,7 +7,7 @@ using System;
 
 namespace dho210N {
   /// <summary>Written from its callers in this part.</summary>
-  internal enum FEE {
+  internal enum StreamSeekOrigin {
     START, CURRENT, END
   }
 }
