@@ -60,7 +60,7 @@ namespace dho210N {
 		/// the reader are skipped. Empty values are skipped unless the statement is an UPDATE,
 		/// where they are sent as "" so the property gets cleared.
 		/// </summary>
-		protected internal virtual void L(Lw file, gz uploadFileReader, gE destination, int rowNum) {
+		protected internal virtual void L(JsonBodyBuilder file, gz uploadFileReader, gE destination, int rowNum) {
 			for (int i = 0; i < destination.bap.Length; i++) {
 				ColumnInfo col = destination.bap[i];
 				int loc = uploadFileReader.eh((String)destination.m[i]);
@@ -93,7 +93,7 @@ namespace dho210N {
 		/// Sends rows in batches of ten: slots 0-9 are filled, then sent on every tenth row or on
 		/// the last row. With 23 rows, batches of 10, 10 and 3 go out.
 		/// </summary>
-		protected internal void F(gz uploadFileReader, gE destination, Lw file, Om form) {
+		protected internal void F(gz uploadFileReader, gE destination, JsonBodyBuilder file, Om form) {
 			for (int rowCnt = 0; uploadFileReader.fe();) {
 				L(file, uploadFileReader, destination, rowCnt % 10);
 				// If fc() does not match the number of rows actually read, a final partial batch
@@ -108,7 +108,7 @@ namespace dho210N {
 		/// Sends the body that has been built up and always clears the builder in finally, so a
 		/// failed batch leaves nothing behind for the next one.
 		/// </summary>
-		protected internal void t(Lw file, Om form) {
+		protected internal void t(JsonBodyBuilder file, Om form) {
 			W.C(file.ToString());
 			try {
 				N(D, this.O, form, W);

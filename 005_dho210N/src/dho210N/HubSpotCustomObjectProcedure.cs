@@ -25,7 +25,7 @@ namespace dho210N {
 			// segment. A create leaves it empty.
 			if (UpdateCustomObject || DeleteCustomObject)
 				objectName = FHI.t(operation);
-			Lw dataToSend = new Lw();
+			JsonBodyBuilder dataToSend = new JsonBodyBuilder();
 			// When creating, the flagged fields must be present. A missing one throws before any
 			// request is sent.
 			CreateJsonObjectProperties("/name", "ObjectName", dataToSend, CreateCustomObject, false);
@@ -100,7 +100,7 @@ namespace dho210N {
 		/// Writes every row of requestHeader into the request at jsonEntry. If checkNotEmptyValues
 		/// is set, at least one row must exist.
 		/// </summary>
-		private void CreateJsonObjectProperties(string jsonEntry, string requestHeader, Lw request, bool checkNotEmptyValues, bool valueToLower) {
+		private void CreateJsonObjectProperties(string jsonEntry, string requestHeader, JsonBodyBuilder request, bool checkNotEmptyValues, bool valueToLower) {
 			if (checkNotEmptyValues && (this.O.BG(requestHeader) < 1))
 				throw new VC("500", "At least ObjectName, ObjectLabelSingular, ObjectLabelPlural, PropertyName, PropertyLabel and PrimaryDisplayProperty are required when creating a Custom Object.");
 			for (int i = 0; (i < this.O.BG(requestHeader)); i = (i + 1)) {
@@ -127,7 +127,7 @@ namespace dho210N {
 			}
 		}
 
-		private void CreateJsonObjectPropertiesNoCheck(string jsonEntry, string requestHeader, Lw request) {
+		private void CreateJsonObjectPropertiesNoCheck(string jsonEntry, string requestHeader, JsonBodyBuilder request) {
 			CreateJsonObjectProperties(jsonEntry, requestHeader, request, false, false);
 		}
 

@@ -20,7 +20,7 @@ namespace dho210N {
 			UpdateCustomProperty = ax.fc(operation.Bi("operationName"), "UpdateCustomProperty");
 			CreateCustomProperty = ax.fc(operation.Bi("operationName"), "CreateCustomProperty");
 			vs(operation);
-			Lw dataToSend = new Lw();
+			JsonBodyBuilder dataToSend = new JsonBodyBuilder();
 			string objectName = FHI.t(operation);
 			string propertyName = "";
 			// Update and delete address the property by name in the path. Create sends the name in
@@ -93,7 +93,7 @@ namespace dho210N {
 		/// Unlike the custom object version, this does no comma splitting. Each row value maps to a
 		/// single element.
 		/// </summary>
-		private void CreateJsonObjectProperties(string jsonEntry, string requestHeader, Lw request, bool checkNotEmptyValues, bool valueToLower) {
+		private void CreateJsonObjectProperties(string jsonEntry, string requestHeader, JsonBodyBuilder request, bool checkNotEmptyValues, bool valueToLower) {
 			if (checkNotEmptyValues && (this.O.BG(requestHeader) < 1))
 				throw new VC("500", "At least ObjectFullyQualifiedName or TableName, PropertyName, PropertyLabel, PropertyGroupName, PropertyType and PropertyFieldType are required when creating a Custom Property.");
 			for (int i = 0; (i < this.O.BG(requestHeader)); i = (i + 1)) {
@@ -104,7 +104,7 @@ namespace dho210N {
 			}
 		}
 
-		private void CreateJsonObjectPropertiesNoCheck(string jsonEntry, string requestHeader, Lw request) {
+		private void CreateJsonObjectPropertiesNoCheck(string jsonEntry, string requestHeader, JsonBodyBuilder request) {
 			CreateJsonObjectProperties(jsonEntry, requestHeader, request, false, false);
 		}
 

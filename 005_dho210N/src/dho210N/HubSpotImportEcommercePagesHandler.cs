@@ -48,7 +48,7 @@ namespace dho210N {
                     foreach (HubSpotScriptItem prop in props) {
                     properties.V(prop.BR("key"), prop.BR("value"));
                     }
-                    Lw json = new Lw();
+                    JsonBodyBuilder json = new JsonBodyBuilder();
                     json.q("/json/integratorObjectId", objectId, Fm<FO>.T);
                     Fdy names = properties.b();
                     while (names.vy())

@@ -8,7 +8,7 @@ using EvdeFen.Sql;
 namespace dho210N {
 	internal class HubSpotInsertEngagementHandler : HubSpotRequestHandler, IO, Om {
 		public void ez(HubSpotOperationContext io) {
-			Lw sbRequestJsonString = new Lw();
+			JsonBodyBuilder sbRequestJsonString = new JsonBodyBuilder();
 
 			string engagementType = io.Bi("engagementtype");
 			if (ax.LZ(engagementType)) {
@@ -67,7 +67,7 @@ namespace dho210N {
 		}
 
 
-		private void AddField(Lw sbrequestjsonstring, String fieldpath, String fieldvalue, String fieldtype) {
+		private void AddField(JsonBodyBuilder sbrequestjsonstring, String fieldpath, String fieldvalue, String fieldtype) {
 			if(!ax.LZ(fieldvalue)) {
 				if(fieldtype.Equals("boolean")){
 					sbrequestjsonstring.q(fieldpath, ax.fM(fieldvalue, true)?"true":"false", Fm<FO>.F);

@@ -368,7 +368,7 @@ namespace dho210N {
 
 		private string BuildSettingsBody(){
 			Fdz settingsBody = new Fdz();
-			Lw settingsBodyJson = new Lw();
+			JsonBodyBuilder settingsBodyJson = new JsonBodyBuilder();
 
 			bool emIOI = false;
 

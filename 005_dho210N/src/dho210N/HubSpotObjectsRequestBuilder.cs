@@ -325,7 +325,7 @@ namespace dho210N {
    }
 
    protected internal string V() {
-     Lw sb = new Lw();
+     JsonBodyBuilder sb = new JsonBodyBuilder();
      int addquotes;
      string valuestr;
      FHK controls;
@@ -389,7 +389,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
    }
 
    protected internal string V(SqlParser parser, bool useIds) {
-     Lw sb = new Lw();
+     JsonBodyBuilder sb = new JsonBodyBuilder();
      // Paging is always written; a null after becomes an empty value.
      setPager(sb, c, R);
      setSorting(sb, originalSort);
@@ -399,11 +399,11 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
 
      return result;
    }
-   void setPager(Lw sb, int limit, string after) {
+   void setPager(JsonBodyBuilder sb, int limit, string after) {
        sb.q("/json/limit", limit+"", Fm<FO>.m);
        sb.q("/json/after", after??"", Fm<FO>.m);
    }
-   void setFilter(Lw sb, wUz<wUz<SqlCriteria>> filterlist) {
+   void setFilter(JsonBodyBuilder sb, wUz<wUz<SqlCriteria>> filterlist) {
      int subFilterGroupIdx = 0;
 
      // Loop through filter groups
@@ -422,7 +422,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
      }
    }
 
-   void setFilter(Lw sb, SqlCriteria filter, int subFilterGroupIdx, int subFilterIdx) {
+   void setFilter(JsonBodyBuilder sb, SqlCriteria filter, int subFilterGroupIdx, int subFilterIdx) {
      string valuestr;
      string targetKey = filter.GetResolvedLeftName();
 
@@ -450,7 +450,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
 
    }
 
-   void setSorting(Lw sb, SqlOrderSpec orderSpec) {
+   void setSorting(JsonBodyBuilder sb, SqlOrderSpec orderSpec) {
      if (orderSpec != null) {
        string sortDirection = (int)orderSpec.GetOrder() == 0 ? "ASCENDING": "DESCENDING";
 
@@ -462,7 +462,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
      }
    }
 
-   void setSelectedColumns(Lw sb, SqlCollection<SqlColumn> columns, bool useIds) {
+   void setSelectedColumns(JsonBodyBuilder sb, SqlCollection<SqlColumn> columns, bool useIds) {
      wUz<string> dups;
      int i;
      string colName;

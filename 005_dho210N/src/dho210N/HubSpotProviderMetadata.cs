@@ -204,7 +204,7 @@ public override void vT(){vQ();
 ciz.w();
 ((FHn)this).r=ciz.p();
 W.C(((HubSpotObjectsRequestBuilder)(object)ciz).V());}
-public override void vR(gz batch){Lw handler=new Lw();
+public override void vR(gz batch){JsonBodyBuilder handler=new JsonBodyBuilder();
 ((HubSpotObjectsRequestBuilder)(object)ciz).t(true);
 ciz.w();
 ((FHn)this).r=ciz.p();

@@ -309,7 +309,7 @@ namespace dho210N {
 		}
 
 		protected internal string H() {
-			Lw writer = new Lw();
+			JsonBodyBuilder writer = new JsonBodyBuilder();
 			FdC values;
 
 			// DELETE takes its keys from the parsed criteria; other statements take their set
@@ -338,7 +338,7 @@ namespace dho210N {
 			return result;
 		}
 
-		protected internal void I(Lw writer, EvdeFen.Sql.ColumnInfo column, string value) {
+		protected internal void I(JsonBodyBuilder writer, EvdeFen.Sql.ColumnInfo column, string value) {
 			int dataType = column.GetDataType();
 
 			// Same skip rule as the JSON body: read-only columns are dropped, and empty values are

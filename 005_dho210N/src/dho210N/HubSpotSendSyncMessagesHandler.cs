@@ -78,7 +78,7 @@ namespace dho210N
         private void AddActionToActions(string integratorObjectId, string action, long changeOccurredTimestamp,
             wQJ<string, string> propertyNameToValues)
         {
-            var builder = new Lw();
+            var builder = new JsonBodyBuilder();
             builder.q("/json/integratorObjectId", integratorObjectId, Fm<FO>.T);
             builder.q("/json/action", action, Fm<FO>.T);
             // The timestamp is written as a number, not a quoted string like the other fields.

@@ -22,7 +22,7 @@ namespace dho210N {
 		}
 
 		public override void vR(gz srcList) {
-			Lw bulkProperties;
+			JsonBodyBuilder bulkProperties;
 			gE bulkIterator;
 			bool isAssociationTable = ax.fc(ciy.GetExtraInfo("other:hubspottabletype"), "associations");
 			// Batch inserts are refused for association tables before any request is prepared.
@@ -30,7 +30,7 @@ namespace dho210N {
 				throw FKQ.Y("500", "Table [{0}] does not support batch operations.", new string[] { ((FHn)this).p });
 			}
 			vQ();
-			bulkProperties = new Lw();
+			bulkProperties = new JsonBodyBuilder();
 			((HubSpotObjectsRequestBuilder)ciz).t(true);
 			ciz.w();
 			((FHn)this).r = ciz.p();
@@ -46,7 +46,7 @@ namespace dho210N {
 		/// Sends records in batches of ten. With 23 records it flushes at 10 and 20, then at 23
 		/// with 3 records.
 		/// </summary>
-		private void DoBulkInsert(gz srcList, gE iterator, Lw requestProperties) {
+		private void DoBulkInsert(gz srcList, gE iterator, JsonBodyBuilder requestProperties) {
 			int recordsCount = 0;
 			while (srcList.fe()) {
 				// recordsCount % 10 is the record's slot within the current batch, 0 to 9.

@@ -32,7 +32,7 @@ gE request=new gE(batch,V,(IDataConnection)B);
 if(batch.fc()>0){
 w(request.bap,v);
 }
-Lw results=new Lw();
+JsonBodyBuilder results=new JsonBodyBuilder();
 ((HubSpotObjectsRequestBuilder)ciz).t(true);
 ciz.w();
 r=ciz.p();

@@ -1,7 +1,7 @@
 namespace dho210N {
   /// <summary>A small JSON object built from values at paths (L), written out by ToString.</summary>
   internal class Lt {
-    private readonly Lw builder = new Lw();
+    private readonly JsonBodyBuilder builder = new JsonBodyBuilder();
 
     /// <summary>Whether ToString writes one line: its one caller asks for one line, which ToString always writes.</summary>
     public void g(bool compact) { }

@@ -8,7 +8,7 @@ namespace dho210N {
   /// "/json/associations/contactIds[0]", "/json/inputs[2]/properties/name"). The kind says how the
   /// value is written: Fm&lt;FO&gt;.T text, m a number, F a boolean, l raw JSON, d an empty object.
   /// </summary>
-  internal class Lw {
+  internal class JsonBodyBuilder {
     private JObject root = new JObject();
 
     public void q(string path, string value, int kind) {
