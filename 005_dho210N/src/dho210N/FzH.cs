@@ -119,7 +119,7 @@ namespace dho210N
 				base.T.jB("pushsingleattrvalue", "false");
 				// yG pulls property definitions from the service URL and calls fv once per row,
 				// filling customProperties, so the sort and loop below must follow it.
-				schema.yG(new LwL(), base.T, this);
+				schema.yG(new HubSpotPlainRequestOperation(), base.T, this);
 				customProperties.Sort(new PropertyComparer());
 				for (int index = 0; index < customProperties.J(); index++)
 				{
@@ -155,7 +155,7 @@ namespace dho210N
 				string repeatElement = FzI.q(FzI.iu.Company);
 				base.T.jB("url", url);
 				base.T.jB("repeatelement", repeatElement);
-				schema.yG(new LwL(), base.T, this);
+				schema.yG(new HubSpotPlainRequestOperation(), base.T, this);
 				customProperties.Sort(new PropertyComparer());
 				for (int index = 0; index < customProperties.J(); index++)
 				{
@@ -185,7 +185,7 @@ namespace dho210N
 				string repeatElement = FzI.q(FzI.iu.Ticket);
 				base.T.jB("url", url);
 				base.T.jB("repeatelement", repeatElement);
-				schema.yG(new LwL(), base.T, this);
+				schema.yG(new HubSpotPlainRequestOperation(), base.T, this);
 				customProperties.Sort(new PropertyComparer());
 				for (int index = 0; index < customProperties.J(); index++)
 				{
@@ -213,7 +213,7 @@ namespace dho210N
 				string repeatElement = FzI.q(FzI.iu.Deal);
 				base.T.jB("url", url);
 				base.T.jB("repeatelement", repeatElement);
-				schema.yG(new LwL(), base.T, this);
+				schema.yG(new HubSpotPlainRequestOperation(), base.T, this);
 				customProperties.Sort(new PropertyComparer());
 				for (int index = 0; index < customProperties.J(); index++)
 				{

@@ -18,7 +18,7 @@ namespace dho210N
 				statement.Bi("integratorobjectid");
 			T.jB("requestType", "GET");
 			T.jB("url", o);
-			statement.yG(new LwL(), T, this);
+			statement.yG(new HubSpotPlainRequestOperation(), T, this);
 		}
 
 		/// <summary>

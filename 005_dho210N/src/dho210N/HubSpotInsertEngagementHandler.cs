@@ -55,8 +55,8 @@ namespace dho210N {
             T.jB("requesttype", "POST");
 
 			T.jB("repeatelement", "/json/engagement");
-			LwL sbStrs;
-			sbStrs = new LwL();
+			HubSpotPlainRequestOperation sbStrs;
+			sbStrs = new HubSpotPlainRequestOperation();
 			io.yG(sbStrs,T,this);
 		}
 

@@ -313,8 +313,8 @@ namespace dho210N {
             T.jB("requesttype", t);
 
 			T.jB("repeatelement", fr);
-			LwL sbStrs;
-			sbStrs = new LwL();
+			HubSpotPlainRequestOperation sbStrs;
+			sbStrs = new HubSpotPlainRequestOperation();
 			io.yG(sbStrs, T, this);
 
 			if (base.m.J() > 0) {

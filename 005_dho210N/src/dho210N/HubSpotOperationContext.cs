@@ -21,7 +21,7 @@ namespace dho210N {
     public HubSpotScriptItem Bc(){ return GetOutputItem(); }
     public void BK(){ PushItem(); }
     public void Qd(object operation, HubSpotScriptItem input){ Call(operation, input); }
-    /// <summary>Runs an operation with the given input item (HubSpotTestConnectionHandler runs the plain request operation LwL so).</summary>
+    /// <summary>Runs an operation with the given input item (HubSpotTestConnectionHandler runs the plain request operation HubSpotPlainRequestOperation so).</summary>
     public void Ql(object operation, HubSpotScriptItem input){ Call(operation, input); }
 
     /// <summary>
@@ -175,7 +175,7 @@ namespace dho210N {
       string reply = null;
       try {
         reply = connection.Send(method, url.ToString(), body);
-        LwL plain = executor as LwL;
+        HubSpotPlainRequestOperation plain = executor as HubSpotPlainRequestOperation;
         if (plain != null)
           plain.Status = connection.Status;
         // A reply without content goes to the iterator, which may count it as success.

@@ -190,7 +190,7 @@ namespace dho210N {
 				request.jB("paramnames", offsetParam);
 				request.jB("paramvalues", nextOffset);
 				request.jB("url", FzI.H(baseType));
-				context.yG(new LwL(), request, this);
+				context.yG(new HubSpotPlainRequestOperation(), request, this);
 			} else {
 				while (ax.LZ(this.nextPage)) {
 					if (ids.jB() == 0) {
@@ -372,7 +372,7 @@ namespace dho210N {
 		public void ch() {
 			counted = false;
 			if (mode.Equals("getids")) {
-				HubSpotScriptItem[] results = context.em(new LwL(), request, context.Bj());
+				HubSpotScriptItem[] results = context.em(new HubSpotPlainRequestOperation(), request, context.Bj());
 				HubSpotScriptItem[] items = results;
 				int position = 0;
 				while (position < items.Length) {
@@ -442,7 +442,7 @@ namespace dho210N {
 					request.jB("paramnames#", "propertyMode");
 					request.jB("paramvalues#", "value_and_history");
 				}
-				context.yG(new LwL(), request, this);
+				context.yG(new HubSpotPlainRequestOperation(), request, this);
 			}
 		}
 		public wUz<HubSpotScriptItem> ca() {

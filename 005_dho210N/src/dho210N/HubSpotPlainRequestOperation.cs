@@ -3,7 +3,7 @@ namespace dho210N {
   /// The plain request operation: sends the request its input item describes (HubSpotOperationContext.yG: url,
   /// requesttype, postdata, paramnames/paramvalues) and outputs each row of the reply.
   /// </summary>
-  internal class LwL : IO, Om {
+  internal class HubSpotPlainRequestOperation : IO, Om {
     private HubSpotOperationContext context;
 
     /// <summary>The status of the reply to the last request sent with this operation.</summary>
