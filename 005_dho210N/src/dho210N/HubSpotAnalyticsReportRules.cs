@@ -89,31 +89,31 @@ namespace dho210N {
 					switch (rule) {
 						case 0: {
 							if (count != u[report][rule].Length) {
-								throw LwV.D("500", "These {0} are required by the service: {1}", new object[] { kind, C(u[report][rule]) });
+								throw HubSpotErrors.D("500", "These {0} are required by the service: {1}", new object[] { kind, C(u[report][rule]) });
 							}
 							break;
 						}
 						case 1: {
 							if (count != 1) {
-								throw LwV.D("500", "You have to specify exactly one of these {0}: {1}", new object[] { kind, C(u[report][rule]) });
+								throw HubSpotErrors.D("500", "You have to specify exactly one of these {0}: {1}", new object[] { kind, C(u[report][rule]) });
 							}
 							break;
 						}
 						case 2: {
 							if (count < 1) {
-								throw LwV.D("500", "You have to specify at least one of these {0}: {1}", new object[] { kind, C(u[report][rule]) });
+								throw HubSpotErrors.D("500", "You have to specify at least one of these {0}: {1}", new object[] { kind, C(u[report][rule]) });
 							}
 							break;
 						}
 						case 4: {
 							if (!(((count == 0) || (count == 1)))) {
-								throw LwV.D("500", "You have to specify at most one of these {0}: {1}", new object[] { kind, C(u[report][rule]) });
+								throw HubSpotErrors.D("500", "You have to specify at most one of these {0}: {1}", new object[] { kind, C(u[report][rule]) });
 							}
 							break;
 						}
 						case 5: {
 							if (count > 0) {
-								throw LwV.D("500", "You can not specify one of these {0}: {1}", new object[] { kind, C(u[report][rule]) });
+								throw HubSpotErrors.D("500", "You can not specify one of these {0}: {1}", new object[] { kind, C(u[report][rule]) });
 							}
 							break;
 						}
@@ -151,7 +151,7 @@ namespace dho210N {
 
 			// A second drilldown is rejected without a first; a first on its own is allowed.
 			if ((hasSecond && !(hasFirst))) {
-				throw LwV.D("500", "These {0} are required by the service: {1}", new object[] { kind, "FirstDrilldown" });
+				throw HubSpotErrors.D("500", "These {0} are required by the service: {1}", new object[] { kind, "FirstDrilldown" });
 			}
 
 			for (int rule = 0; rule < 6; rule++) {
@@ -177,31 +177,31 @@ namespace dho210N {
 					switch (rule) {
 						case 0: {
 							if (count != g[report][period][rule].Length) {
-								throw LwV.D("500", "These {0} are required by the service: {1}", new object[] { kind, C(g[report][period][rule]) });
+								throw HubSpotErrors.D("500", "These {0} are required by the service: {1}", new object[] { kind, C(g[report][period][rule]) });
 							}
 							break;
 						}
 						case 1: {
 							if (count != 1) {
-								throw LwV.D("500", "You have to specify exactly one of these {0}: {1}", new object[] { kind, C(g[report][period][rule]) });
+								throw HubSpotErrors.D("500", "You have to specify exactly one of these {0}: {1}", new object[] { kind, C(g[report][period][rule]) });
 							}
 							break;
 						}
 						case 2: {
 							if (count < 1) {
-								throw LwV.D("500", "You have to specify at least one of these {0}: {1}", new object[] { kind, C(g[report][period][rule]) });
+								throw HubSpotErrors.D("500", "You have to specify at least one of these {0}: {1}", new object[] { kind, C(g[report][period][rule]) });
 							}
 							break;
 						}
 						case 4: {
 							if (!(((count == 0) || (count == 1)))) {
-								throw LwV.D("500", "You have to specify at most one of these {0}: {1}", new object[] { kind, C(g[report][period][rule]) });
+								throw HubSpotErrors.D("500", "You have to specify at most one of these {0}: {1}", new object[] { kind, C(g[report][period][rule]) });
 							}
 							break;
 						}
 						case 5: {
 							if (count > 0) {
-								throw LwV.D("500", "You can not specify one of these {0}: {1}", new object[] { kind, C(g[report][period][rule]) });
+								throw HubSpotErrors.D("500", "You can not specify one of these {0}: {1}", new object[] { kind, C(g[report][period][rule]) });
 							}
 							break;
 						}
@@ -221,7 +221,7 @@ namespace dho210N {
 				}
 			}
 
-			throw LwV.D("500", "You have to specify a valid time period.", new object[0]);
+			throw HubSpotErrors.D("500", "You have to specify a valid time period.", new object[0]);
 		}
 
 		private static string C(string[] values) {

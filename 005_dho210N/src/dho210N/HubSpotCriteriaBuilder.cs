@@ -85,12 +85,12 @@ namespace dho210N
 				}
 				else
 				{
-					throw LwV.D("500", "To query CrmAssocications table, FromObjectId AND DefinitionId are required in Where clause.");
+					throw HubSpotErrors.D("500", "To query CrmAssocications table, FromObjectId AND DefinitionId are required in Where clause.");
 				}
 			}
 			else if (FdH.F(tableName, "CrmAssociations"))
 			{
-				throw LwV.D("500", "To query CrmAssocications table, " +
+				throw HubSpotErrors.D("500", "To query CrmAssocications table, " +
 						"FromObjectId AND DefinitionId are required in Where clause.");
 			}
 
@@ -110,7 +110,7 @@ namespace dho210N
 					}
 					names += filterName;
 				}
-				throw LwV.D("500", "There are required filters for this table. Please specify '{0}'.", names);
+				throw HubSpotErrors.D("500", "There are required filters for this table. Please specify '{0}'.", names);
 			}
 
 			// Tasks always get a date range, filled with defaults for any bound the WHERE clause
@@ -588,7 +588,7 @@ namespace dho210N
 
 			if (startDate > endDate)
 			{
-				throw LwV.D("500", "StartDate can not be greater than EndDate.");
+				throw HubSpotErrors.D("500", "StartDate can not be greater than EndDate.");
 			}
 		}
 
@@ -1786,7 +1786,7 @@ namespace dho210N
 
 										if (startDate != 0 && endDate != 0 && endDate < startDate)
 										{
-											throw LwV.D("500", "StartDate can not be greater than EndDate.");
+											throw HubSpotErrors.D("500", "StartDate can not be greater than EndDate.");
 										}
 									}
 								}

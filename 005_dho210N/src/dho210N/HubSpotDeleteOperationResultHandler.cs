@@ -251,7 +251,7 @@ namespace dho210N
             else
             {
                 // Any table not listed above cannot be deleted and raises an error.
-                throw LwV.D("Error", "{0} operation is not supported for table {1}", "Delete", cml);
+                throw HubSpotErrors.D("Error", "{0} operation is not supported for table {1}", "Delete", cml);
             }
 
             // The cache key for the chosen endpoint is used as the repeat element of the response.

@@ -58,7 +58,7 @@ namespace dho210N {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
-					throw LwV.D("500", "Please specify a value for {0}.", new object[] {"Name" });
+					throw HubSpotErrors.D("500", "Please specify a value for {0}.", new object[] {"Name" });
 				}
 
 				this.ValidatePropertyName(p0);
@@ -73,7 +73,7 @@ namespace dho210N {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
-					throw LwV.D("500", "Please specify a value for {0}.", new object[] {"Name" });
+					throw HubSpotErrors.D("500", "Please specify a value for {0}.", new object[] {"Name" });
 				}
 
 				hubspotQueryContext = FzI.iu.CompanyPropertyGroups;
@@ -86,7 +86,7 @@ namespace dho210N {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
-					throw LwV.D("500", "Please specify a value for {0}.", new object[] {"Name" });
+					throw HubSpotErrors.D("500", "Please specify a value for {0}.", new object[] {"Name" });
 				}
 
 				this.ValidatePropertyName(p0);
@@ -102,7 +102,7 @@ namespace dho210N {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
-					throw LwV.D("500", "Please specify a value for {0}.", new object[] {"Name" });
+					throw HubSpotErrors.D("500", "Please specify a value for {0}.", new object[] {"Name" });
 				}
 
 				this.ValidatePropertyName(p0);
@@ -131,7 +131,7 @@ namespace dho210N {
 			else if (FdH.F(cml, "DealProperties")) {
 				p0 = k("Name");
 				if (ax.LZ(p0)){
-					throw LwV.D("500", "Please specify a value for {0}.", new object[] {"Name" });
+					throw HubSpotErrors.D("500", "Please specify a value for {0}.", new object[] {"Name" });
 				}
 
 				this.ValidatePropertyName(p0);
@@ -146,7 +146,7 @@ namespace dho210N {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
-					throw LwV.D("500", "Please specify a value for {0}.", new object[] {"Name" });
+					throw HubSpotErrors.D("500", "Please specify a value for {0}.", new object[] {"Name" });
 				}
 
 				this.ValidatePropertyName(p0);
@@ -177,7 +177,7 @@ namespace dho210N {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)) {
-					throw LwV.D("500", "A Name must be specified in order to insert a new setting.", new object[0]);
+					throw HubSpotErrors.D("500", "A Name must be specified in order to insert a new setting.", new object[0]);
 				}
 
 				o = FzI.H(hubspotQueryContext) + "?name=" + p0 + "&";
@@ -260,7 +260,7 @@ namespace dho210N {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
-					throw LwV.D("500", "Please specify a value for {0}.", new object[] {"Name" });
+					throw HubSpotErrors.D("500", "Please specify a value for {0}.", new object[] {"Name" });
 				}
 
 				this.ValidatePropertyName(p0);
@@ -275,7 +275,7 @@ namespace dho210N {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
-					throw LwV.D("500", "Please specify a value for {0}.", new object[] {"Name" });
+					throw HubSpotErrors.D("500", "Please specify a value for {0}.", new object[] {"Name" });
 				}
 
 				this.ValidatePropertyName(p0);
@@ -287,7 +287,7 @@ namespace dho210N {
 			}
 
 			else {
-				throw LwV.D("Error", "{0} operation is not supported for table {1}", new string[] {"Insert", cml});
+				throw HubSpotErrors.D("Error", "{0} operation is not supported for table {1}", new string[] {"Insert", cml});
 			}
 
 			string fr = FzI.q(hubspotQueryContext);

@@ -84,7 +84,7 @@ namespace dho210N {
 				T.jB("requireaccesstoken", "false");
 			} else {
 				if (ax.LZ(a.GetConnectionProperty("oauthaccesstoken"))) {
-					throw LwV.D("Error", "All queries against HubSpot must be authenticated. Please consult the help for information on how to authenticate to HubSpot.", new object[0]);
+					throw HubSpotErrors.D("Error", "All queries against HubSpot must be authenticated. Please consult the help for information on how to authenticate to HubSpot.", new object[0]);
 				}
 			}
 		}

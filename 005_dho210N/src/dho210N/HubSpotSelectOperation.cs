@@ -53,7 +53,7 @@ namespace dho210N {
         url = FzI.H(endpoint) + "?";
       }
       if (string.IsNullOrEmpty(url) || url == "?")
-        throw LwV.D("Select", "The table {0} is not read by this operation.", table);
+        throw HubSpotErrors.D("Select", "The table {0} is not read by this operation.", table);
 
       string repeat = FzI.q(endpoint);
       HubSpotScriptItem settings = new HubSpotScriptItem();
@@ -234,7 +234,7 @@ namespace dho210N {
         ColumnInfo info = columns.I(selected.GetColumnName());
         if (info != null && ax.fM(info.GetExtraInfo("other:isdimension"), false)) {
           if (count++ > 0)
-            throw LwV.D("500", "You have to specify only one dimension.");
+            throw HubSpotErrors.D("500", "You have to specify only one dimension.");
           column = info.GetColumnName();
           dimension = info.GetExtraInfo("other:dimensionname");
         }
@@ -338,7 +338,7 @@ namespace dho210N {
       }
       string url = builder.H();
       if (ax.LZ(url) || url == "?")
-        throw LwV.D("Select", "The table {0} is not read by this operation.", table);
+        throw HubSpotErrors.D("Select", "The table {0} is not read by this operation.", table);
       settings.jB("setusesink", "true");
       settings.jB("paramnames#", "propertyMode");
       settings.jB("paramvalues#", "value_and_history");

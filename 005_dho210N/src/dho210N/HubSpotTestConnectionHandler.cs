@@ -46,7 +46,7 @@ namespace dho210N
             // ran.
             if (ax.LZ(o))
             {
-                throw LwV.D("TestConnection",
+                throw HubSpotErrors.D("TestConnection",
                     "The service specified in the Test Connection Service property is not supported. You can select Contacts, Events, Prospects, or Settings.",
                     new object[0]);
             }

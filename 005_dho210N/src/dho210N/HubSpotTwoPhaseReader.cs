@@ -173,7 +173,7 @@ namespace dho210N {
 				request.jB("requireaccesstoken", "false");
 			} else if (ax.LZ(conn.GetConnectionProperty("oauthaccesstoken"))) {
 				// The request can only go ahead with either an API key or an OAuth access token.
-				throw LwV.D("Delete", "All queries against HubSpot must be authenticated. Please consult the help for information on how to authenticate to HubSpot.");
+				throw HubSpotErrors.D("Delete", "All queries against HubSpot must be authenticated. Please consult the help for information on how to authenticate to HubSpot.");
 			}
 			HubSpotReadHelpers.E(table, (CC) conn, request, builder.C());
 			if (builder.V()) {

@@ -239,7 +239,7 @@ namespace dho210N
             }
             else
             {
-                throw LwV.D("Error", "{0} operation is not supported for table {1}", new string[] { "Update", cml });
+                throw HubSpotErrors.D("Error", "{0} operation is not supported for table {1}", new string[] { "Update", cml });
             }
 
 

@@ -26,7 +26,7 @@ c=isAssociations ? "/json/results" : "/json/";
 public override void vR(gz batch){
 // Association tables are rejected for batches before any request is built.
 if(ax.fc(ciy.GetExtraInfo("other:hubspottabletype"),"associations")){
-throw LwV.D("500","Table [{0}] does not support batch operations.",new string[] { p });
+throw HubSpotErrors.D("500","Table [{0}] does not support batch operations.",new string[] { p });
 }
 gE request=new gE(batch,V,(IDataConnection)B);
 if(batch.fc()>0){

@@ -76,7 +76,7 @@ namespace dho210N {
       CC source = (CC)connection;
       TableInfo found = source.D(source.GetCatalogName(), source.GetSchemaName(), null, false).b(table);
       if (found == null)
-        throw LwV.D("500", "The table {0} was not found.", table);
+        throw HubSpotErrors.D("500", "The table {0} was not found.", table);
       return found;
     }
 

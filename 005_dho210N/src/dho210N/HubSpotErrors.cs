@@ -7,7 +7,7 @@ using System;
 
 namespace dho210N {
   /// <summary>Makes the handlers' errors: D formats the message with its arguments.</summary>
-  internal static class LwV {
+  internal static class HubSpotErrors {
     public static VC D(string code, string message, params object[] args){ return new VC(code, string.Format(message, args)); }
   }
 }
