@@ -140,10 +140,10 @@ namespace dho210N {
 			}
 			else if (columns is FdC) {
 
-				wQJ<string, FHK> dataSet = (wQJ<string, FHK>)columns;
+				wQJ<string, RequestValue> dataSet = (wQJ<string, RequestValue>)columns;
 				Fdy keys = dataSet.b();
 				while (keys.vy()) {
-					FHK rowVal = dataSet.V((string)keys.vx());
+					RequestValue rowVal = dataSet.V((string)keys.vx());
 					ColumnInfo info = rowVal.M();
 					if (info != null && info.GetIsReadonly()) {
 						readonlyColumns.va(info.GetColumnName()).va(", ");

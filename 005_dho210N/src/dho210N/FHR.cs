@@ -18,7 +18,7 @@ namespace dho210N {
 		protected internal string R;
 		protected internal int c;
 		
-		protected internal wQJ<String,FHK> cjf = new wQJ<String,FHK>();
+		protected internal wQJ<String,RequestValue> cjf = new wQJ<String,RequestValue>();
 		protected internal bool cjg = false;
 
 		private bool s = false;
@@ -46,7 +46,7 @@ namespace dho210N {
 
 			if (cje.GetCriteria() != null) {
 
-				wUz<FHK> rows = new wUz<FHK>();
+				wUz<RequestValue> rows = new wUz<RequestValue>();
 				ej(cje.GetCriteria(), rows, false);
 			}
 			Q = vo();
@@ -56,7 +56,7 @@ namespace dho210N {
 		public virtual void vi() {  // UPDATE
 
 			if (cje.GetCriteria() != null) {
-				wUz<FHK> rows = new wUz<FHK>();
+				wUz<RequestValue> rows = new wUz<RequestValue>();
 				ej(cje.GetCriteria(), rows, false);
 			}
 			D();
@@ -81,7 +81,7 @@ namespace dho210N {
 		/// Stops at the first column without a value expression, so any columns after it are
 		/// skipped. Null values are skipped unless s (set through r(bool)) is true.
 		/// </summary>
-		public virtual void J(wQJ<String, FHK> loadVals) {
+		public virtual void J(wQJ<String, RequestValue> loadVals) {
 
 			foreach (EvdeFen.Sql.SqlColumn column in cje.GetColumns()) {
 				
@@ -95,7 +95,7 @@ namespace dho210N {
 					continue;
 				};
 				
-				FHK row = new FHK();
+				RequestValue row = new RequestValue();
 				ColumnInfo col = T.I(column.GetColumnName());
 				row.w(col.GetColumnName());
 				row.L(col);
@@ -108,7 +108,7 @@ namespace dho210N {
 		}
 
 				
-		public virtual void C(FHK row) {
+		public virtual void C(RequestValue row) {
 			
 			string val = row.b();
 			int type = row.M().GetDataType();
@@ -125,7 +125,7 @@ namespace dho210N {
 			hm(statement.GetColumns());
 
 			if (statement.GetCriteria() != null) {
-				wUz<FHK> l = new wUz<FHK>();
+				wUz<RequestValue> l = new wUz<RequestValue>();
 				ej(statement.GetCriteria(), l, false);
 			}
 
@@ -165,13 +165,13 @@ namespace dho210N {
 		/// Only AND can be pushed down; any other logical operator is handed to M. The result is
 		/// true only when both sides of the AND succeeded.
 		/// </summary>
-		public virtual bool ej(EvdeFen.Sql.SqlExpression expression, wUz<FHK> loadVals, bool tryToFind) {
+		public virtual bool ej(EvdeFen.Sql.SqlExpression expression, wUz<RequestValue> loadVals, bool tryToFind) {
 		
 			if (expression is EvdeFen.Sql.SqlCondition) {
 			
 				SqlCondition condition = (SqlCondition) expression;
 				EvdeFen.Sql.SqlLogicalOperator op = condition.GetLogicOp();
-				wUz<FHK> left = new wUz<FHK>();
+				wUz<RequestValue> left = new wUz<RequestValue>();
 				bool s0 = false;
 				bool s1 = false;
 				
@@ -239,7 +239,7 @@ namespace dho210N {
 					success = false;
 				}
 				else {
-					cjf.V(left.I.GetColumnName().ToLower(), new FHK(left.l, right.l, op, left.I));
+					cjf.V(left.I.GetColumnName().ToLower(), new RequestValue(left.l, right.l, op, left.I));
 				}
 				return success;
 		}
@@ -327,8 +327,8 @@ namespace dho210N {
 		}
 		
 		
-		public wQJ<string, FHK> X() {
-			wQJ<string, FHK> l = cjf;
+		public wQJ<string, RequestValue> X() {
+			wQJ<string, RequestValue> l = cjf;
 			return l;
 		}
 		
@@ -338,17 +338,17 @@ namespace dho210N {
 			return ri;
 		}
 		
-		public static string b(wQJ<string, FHK> data, string[] ColsInOrder, bool isShortName, bool isExtra) {
+		public static string b(wQJ<string, RequestValue> data, string[] ColsInOrder, bool isShortName, bool isExtra) {
 				string cols = p(data, ColsInOrder, isShortName, false, isExtra);
 				return cols;
 		}
 		
-		public static string p(wQJ<string, FHK> data, string[] ColsInOrder, bool isShortName, bool sessionVals, bool isExtra) {
+		public static string p(wQJ<string, RequestValue> data, string[] ColsInOrder, bool isShortName, bool sessionVals, bool isExtra) {
 				string cols = r(data, ColsInOrder, isShortName, sessionVals, isExtra, false);
 				return cols;
 		}
 		
-		public static string r(wQJ<string, FHK> data, string[] ColsInOrder, bool isShortName, bool sessionVals, bool isExtra, bool removeMatchedCols) {
+		public static string r(wQJ<string, RequestValue> data, string[] ColsInOrder, bool isShortName, bool sessionVals, bool isExtra, bool removeMatchedCols) {
 
 				string cols = p(data, ColsInOrder, isShortName, sessionVals, isExtra, removeMatchedCols, false);
 				return cols;
@@ -359,7 +359,7 @@ namespace dho210N {
 		/// order is kept. removeMatchedCols removes from data every key that does not match a
 		/// listed column name, and with isExtra set no list is kept, so every key is removed.
 		/// </summary>
-		public static string p(wQJ<string, FHK> data, string[] ColsInOrder, bool isShortName, bool sessionVals, bool isExtra, bool removeMatchedCols, bool useExtra) {
+		public static string p(wQJ<string, RequestValue> data, string[] ColsInOrder, bool isShortName, bool sessionVals, bool isExtra, bool removeMatchedCols, bool useExtra) {
 
 				wUz<ay> cols = new wUz<ay>();
 				
@@ -415,7 +415,7 @@ namespace dho210N {
 		/// Columns without ColumnInfo use their own name for both fields. With sessionVals set, the
 		/// internal name is used whenever one exists.
 		/// </summary>
-		private static void V(wUz<ay> allCols, bool sessionVals, FHK col) {
+		private static void V(wUz<ay> allCols, bool sessionVals, RequestValue col) {
 					String name;					
 					if (col.M() == null) {
 						allCols.Add(new ay(col.L(), col.b(), col.L(), ""));
@@ -436,7 +436,7 @@ namespace dho210N {
 		/// <summary>
 		/// Builds "?a=1&amp;b=2" with the values escaped by ax.dQ; an empty list gives "".
 		/// </summary>
-		public virtual String UB(wUz<FHK> whereClauses) {
+		public virtual String UB(wUz<RequestValue> whereClauses) {
 
 			Fdz clause = new Fdz();
 			int i = whereClauses.jB();

@@ -109,7 +109,7 @@ namespace dho210N {
      return canPushdownAggregates;
     }
 
-   public override bool ej(SqlExpression topLevelExpr, wUz<FHK> searchInputFields, bool isBatch) {
+   public override bool ej(SqlExpression topLevelExpr, wUz<RequestValue> searchInputFields, bool isBatch) {
      // Filters are checked against the schema only when no custom operator or join is in play and
      // fields are filterable; otherwise every criterion stays in the WHERE clause.
      bool criteriaSupported = p(topLevelExpr, 0, !customOpertorUsed && filterableFields, true, true);
@@ -276,7 +276,7 @@ namespace dho210N {
      if (((h == EvdeFen.Sql.StatementType.UPDATE || h == EvdeFen.Sql.StatementType.DELETE || h == EvdeFen.Sql.StatementType.INSERT) && ax.fM(f1.I.GetExtraInfo("other:isPathParameter"), false))
          || (ax.fM(base.L.GetExtraInfo("other:supportsUrlParameters"), false) && ax.fM(f1.cm().GetExtraInfo("other:isURLParameter"), false))) {
        if (op == ComparisonType.EQUAL) {
-         cjf.V(f1.I.GetColumnName().ToLower(), new FHK(f1.l, f2.l, op, f1.I));
+         cjf.V(f1.I.GetColumnName().ToLower(), new RequestValue(f1.l, f2.l, op, f1.I));
          status = true;
        }  else {
          status = false;
@@ -296,7 +296,7 @@ namespace dho210N {
 
        // Add the filter only if the operator is supported by the field or by the table
        if (conditionMatchType== true) {
-         cjf.V(f1.I.GetColumnName().ToLower(), new FHK(f1.l, f2.l, op, f1.I));
+         cjf.V(f1.I.GetColumnName().ToLower(), new RequestValue(f1.l, f2.l, op, f1.I));
        }
        // A key equality is remembered even when the operator is not supported, so the request can
        // address the record by id.
@@ -328,7 +328,7 @@ namespace dho210N {
      JsonBodyBuilder sb = new JsonBodyBuilder();
      int addquotes;
      string valuestr;
-     FHK controls;
+     RequestValue controls;
      ColumnInfo targetColumn;
 
 
@@ -535,7 +535,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
       return "";
        }
    }
-   private string[] GetColumnProperties(wQJ<string,FHK> values) {
+   private string[] GetColumnProperties(wQJ<string,RequestValue> values) {
      // Keys are copied out of the map and passed to ax.ko before they are used to build the body.
      string[] columnPickList = new string[values.H()];
      Fdy columnpick= values.b();

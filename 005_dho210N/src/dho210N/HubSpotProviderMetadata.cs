@@ -159,10 +159,10 @@ lastRequestTime = Fdw.L();}
 public static string V(string value,int dataType){
 return dataType==6?Vb.H(value).b("",true):value;}
 private void AppendUrlParameters(){
-wQJ<string, FHK> parameters=ciz.X();
+wQJ<string, RequestValue> parameters=ciz.X();
 Fdy list=parameters.b();
 while(list.vy()){
-FHK parameter=parameters.V((string)list.vx());
+RequestValue parameter=parameters.V((string)list.vx());
 string internalName=parameter.M().GetExtraInfo("other:internalname"),val=V(parameter.b(), v.I(parameter.L()).GetDataType());
 if(ax.fc(internalName,"ObjectProperty")){
 string[] parts=ax.Vf(val,"=");

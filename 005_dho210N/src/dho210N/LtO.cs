@@ -286,7 +286,7 @@ using EvdeFen.Sql;
          int pageSize = ax.ff(this.bgl.GetConnectionProperty("PageSize"), 100);
          // A ten-character placeholder stands in for the paging token so the measured length
          // leaves room for it.
-         string commonEndpoint = LtR.J(table_t, new wQJ<string,FHK>(), false, useCustomBaseUrl, pageSize, ax.LZ(vidFilter)?"XXXXXXXXXX":"", this.isArchived, null, this.i, vidFilter)+"&properties=";
+         string commonEndpoint = LtR.J(table_t, new wQJ<string,RequestValue>(), false, useCustomBaseUrl, pageSize, ax.LZ(vidFilter)?"XXXXXXXXXX":"", this.isArchived, null, this.i, vidFilter)+"&properties=";
 
          return commonEndpoint.Length;
        } catch (System.Exception) {

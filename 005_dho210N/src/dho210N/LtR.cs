@@ -6,7 +6,7 @@ internal class LtR {
 public static string[] P = { "string", "number", "date", "enumeration", "datetime" };
 public static string[] d = { "textarea", "text", "date", "file", "number", "select", "radio", "checkbox", "booleancheckbox" };
 public static string[] cov = { "contacts", "companies", "tickets", "deals", "quotes", "products", "lineitems" };
-public static string J(TableInfo table, wQJ<string,FHK> values, bool usePost, bool legacyApi, int pageSize, string after, bool archived, SqlStatement statement, my columns, string pathSuffix){
+public static string J(TableInfo table, wQJ<string,RequestValue> values, bool usePost, bool legacyApi, int pageSize, string after, bool archived, SqlStatement statement, my columns, string pathSuffix){
 string baseUrl=N(legacyApi);
 string endpoint;
 string url;
@@ -28,13 +28,13 @@ url=baseUrl+FHR.b(values,new string[] { endpoint },true,false);
 }
 return url;
 }
-public static string t(TableInfo table, wQJ<string,FHK> values, bool legacyApi){
+public static string t(TableInfo table, wQJ<string,RequestValue> values, bool legacyApi){
 string endpoint=table.GetExtraInfo("other:updateEndpoint");
 string url;
 url=N(legacyApi)+FHR.r(values,new string[] { endpoint },true,false,false,true);
 return url;
 }
-public static string E(TableInfo table, wQJ<string,FHK> values, string operation, bool legacyApi, bool keepObjectTypes){
+public static string E(TableInfo table, wQJ<string,RequestValue> values, string operation, bool legacyApi, bool keepObjectTypes){
 string endpoint=table.GetExtraInfo("other:"+operation.ToLower()+"Endpoint");
 string url;
 // Association tables take their endpoint from placeholders instead of value substitution, so the

@@ -2,15 +2,15 @@ using EvdeFen.Sql;
 
 namespace dho210N {
   /// <summary>A value of a request: the column's name, its value, the comparison it came from and the column.</summary>
-  internal class FHK {
+  internal class RequestValue {
     private string name;
     private string value;
     private ComparisonType op;
     private ColumnInfo column;
 
-    public FHK() {}
+    public RequestValue() {}
 
-    public FHK(string name, string value, ComparisonType op, ColumnInfo column) {
+    public RequestValue(string name, string value, ComparisonType op, ColumnInfo column) {
       this.name = name;
       this.value = value;
       this.op = op;
