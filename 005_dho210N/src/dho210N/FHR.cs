@@ -85,7 +85,7 @@ namespace dho210N {
 
 			foreach (EvdeFen.Sql.SqlColumn column in cje.GetColumns()) {
 				
-				sI valueInfo = new sI();
+				ComparisonOperand valueInfo = new ComparisonOperand();
 				if (column.GetValueExpr() == null)
 					return;
 				
@@ -204,8 +204,8 @@ namespace dho210N {
 				
 							ComparisonType op = criteria.GetOperator();
 
-							sI leftInfo = new sI();
-							sI rightInfo = new sI();
+							ComparisonOperand leftInfo = new ComparisonOperand();
+							ComparisonOperand rightInfo = new ComparisonOperand();
 							
 							if (op == EvdeFen.Sql.ComparisonType.CUSTOM) {
 								return q(criteria, leftInfo, rightInfo, T, op, "other:internalname", criteria.GetCustomOp());
@@ -221,13 +221,13 @@ namespace dho210N {
 		
 		public virtual void M(EvdeFen.Sql.SqlCondition condition) {}
 		
-		public virtual bool q(EvdeFen.Sql.SqlCriteria criteria, sI leftValuesInfo, sI rightVal, my tableColumnDetails, EvdeFen.Sql.ComparisonType op, string filterMainName, string customOpVal) {
+		public virtual bool q(EvdeFen.Sql.SqlCriteria criteria, ComparisonOperand leftValuesInfo, ComparisonOperand rightVal, my tableColumnDetails, EvdeFen.Sql.ComparisonType op, string filterMainName, string customOpVal) {
 
 			bool success = false;
 			return success;
 		}
 		
-		public virtual bool xd(EvdeFen.Sql.ComparisonType op, sI left, sI right, bool tryToFind) {
+		public virtual bool xd(EvdeFen.Sql.ComparisonType op, ComparisonOperand left, ComparisonOperand right, bool tryToFind) {
 
 
 				bool success = true;
@@ -244,7 +244,7 @@ namespace dho210N {
 				return success;
 		}
 		
-		public virtual bool t(EvdeFen.Sql.ComparisonType op, sI left, sI right, bool tryToFind, EvdeFen.Sql.SqlExpression expression) {
+		public virtual bool t(EvdeFen.Sql.ComparisonType op, ComparisonOperand left, ComparisonOperand right, bool tryToFind, EvdeFen.Sql.SqlExpression expression) {
 
 			bool result = xd(op, left, right, tryToFind);
 			if (!result) {
@@ -262,8 +262,8 @@ namespace dho210N {
 		public virtual bool H(EvdeFen.Sql.SqlCriteria criteria) {
 
 			EvdeFen.Sql.ComparisonType op = EvdeFen.Sql.ComparisonType.CONTAINS;
-			sI leftVals = new sI();
-			sI rightVal = new sI();
+			ComparisonOperand leftVals = new ComparisonOperand();
+			ComparisonOperand rightVal = new ComparisonOperand();
 			
 			EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlExpression> parameters = ((EvdeFen.Sql.SqlFormulaColumn) criteria.GetLeft()).GetParameters();
 			gg.X((EvdeFen.Sql.SqlGeneralColumn) ((EvdeFen.Sql.SqlGeneralColumn) parameters.Get(0)), leftVals, T, "other:filtername");

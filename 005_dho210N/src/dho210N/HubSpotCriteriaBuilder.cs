@@ -45,8 +45,8 @@ namespace dho210N
 
 			if (expression is SqlCriteria && ((SqlCriteria)expression).GetOperator() == ComparisonType.EQUAL)
 			{
-				sI column = new sI();
-				sI value = new sI();
+				ComparisonOperand column = new ComparisonOperand();
+				ComparisonOperand value = new ComparisonOperand();
 
 				if (gg.o((SqlCriteria)expression, column, value, tableInfo, ((SqlCriteria)expression).GetOperator(), "other:internalname"))
 				{
@@ -2053,7 +2053,7 @@ namespace dho210N
 
 		private StatementType statementType;
 
-		internal sealed class FilterOperand : sI
+		internal sealed class FilterOperand : ComparisonOperand
 		{
 			public FilterOperand()
 			{

@@ -134,8 +134,8 @@ namespace dho210N {
      bool rightOperationStatus;
      SqlCriteria filter;
      ComparisonType op;
-     sI leftInputField=null;
-     sI rightInputField=null;
+     ComparisonOperand leftInputField=null;
+     ComparisonOperand rightInputField=null;
 
      // This function can be called recursively for sub-statements
      // Check if the first argument is of type SqlCondition
@@ -193,8 +193,8 @@ namespace dho210N {
        if (!(filter.GetLeft() is SqlFormulaColumn )) {
        op = filter.GetOperator();
 
-       leftInputField = new sI();
-       rightInputField = new sI();
+       leftInputField = new ComparisonOperand();
+       rightInputField = new ComparisonOperand();
 
        // If the ComparisonType is set to custom don't include the expression into the search criteria
        // Otherwise, collect the input fields that has been provided and translate it into a meaningful input criteria
@@ -268,7 +268,7 @@ namespace dho210N {
      }
    }
 
-   public override bool xd(ComparisonType op, sI f1, sI f2, bool melissadatafilter) {
+   public override bool xd(ComparisonType op, ComparisonOperand f1, ComparisonOperand f2, bool melissadatafilter) {
      bool status;
 
      // If the field is embedded in the URL, we cannot rely on WHERE filters, unless the filter is a " = " operator

@@ -96,7 +96,7 @@ namespace dho210N {
 		public string k(string columnName) {
 			foreach (EvdeFen.Sql.SqlColumn column in cmn.GetColumns()) {
 				if (ax.fc(column.GetColumnName(), columnName)) {
-					sI value = new sI();
+					ComparisonOperand value = new ComparisonOperand();
 					gg.t((EvdeFen.Sql.SqlValueExpression)column.GetValueExpr(), value);
 					string result = value.l;
 
@@ -247,7 +247,7 @@ namespace dho210N {
 
 		protected internal FdC C(EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns) {
 			FdC values = new FdC();
-			sI value = new sI();
+			ComparisonOperand value = new ComparisonOperand();
 			foreach (EvdeFen.Sql.SqlColumn column in columns) {
 				gg.t((EvdeFen.Sql.SqlValueExpression)column.GetValueExpr(), value);
 				// Keys are lower-cased, so later lookups must use lower-case names; a repeated

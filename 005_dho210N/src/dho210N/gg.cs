@@ -168,7 +168,7 @@ namespace dho210N {
     }
 
     /// <summary>The values of a list ("IN (a, b)") as text into the holder's list.</summary>
-    public static sI D(SqlExpressionList list, sI value) {
+    public static ComparisonOperand D(SqlExpressionList list, ComparisonOperand value) {
       foreach (SqlExpression item in list.GetExprList()) {
         SqlValue evaluated = item.Evaluate();
         value.P.Add(evaluated == null || evaluated.IsNull() ? null : Convert.ToString(evaluated.GetOriginalValue(), CultureInfo.InvariantCulture));
@@ -192,7 +192,7 @@ namespace dho210N {
     }
 
     /// <summary>The value of an expression as text (null for NULL) into the given holder.</summary>
-    public static sI t(SqlValueExpression expression, sI value) {
+    public static ComparisonOperand t(SqlValueExpression expression, ComparisonOperand value) {
       SqlValue evaluated = expression == null ? null : expression.Evaluate();
       value.l = evaluated == null || evaluated.IsNull() ? null : Convert.ToString(evaluated.GetOriginalValue(), CultureInfo.InvariantCulture);
       return value;
@@ -203,7 +203,7 @@ namespace dho210N {
     /// it has one) into column, the value into value. False when the sides are not a column and
     /// a value.
     /// </summary>
-    public static bool o(SqlCriteria criteria, sI column, sI value, my table, ComparisonType op, string infoName) {
+    public static bool o(SqlCriteria criteria, ComparisonOperand column, ComparisonOperand value, my table, ComparisonType op, string infoName) {
       SqlColumn left = criteria.GetLeft() as SqlColumn;
       SqlValueExpression right = criteria.GetRight() as SqlValueExpression;
       if (left == null || right == null)

@@ -6,7 +6,7 @@ namespace dho210N {
   /// One side of a comparison or an assigned value as gg reads it from the statement: the value
   /// as text (l), the list of an IN (P), and the column it names (I).
   /// </summary>
-  internal class sI {
+  internal class ComparisonOperand {
     /// <summary>The value (or the column name) as text; null for NULL.</summary>
     public string l;
 
