@@ -180,7 +180,7 @@ namespace dho210N
                             digits = FdH.N(digits, 0, digits.Length - trailing);
                             exp += trailing;
                         }
-                        Fdz builder = new Fdz();
+                        TextBuilder builder = new TextBuilder();
                         if (exp == 0) {
                             if (!positive) {
                                 builder.va("-");
@@ -227,7 +227,7 @@ namespace dho210N
                                 digits = FdH.N(digits, 0, digits.Length - trailing);
                                 exp += trailing;
                             }
-                            Fdz builder = new Fdz();
+                            TextBuilder builder = new TextBuilder();
                             builder.va(digits);
                             // A point is put after the first digit. A single digit gets a trailing
                             // "0", so "5" renders as "5.0".
@@ -260,7 +260,7 @@ namespace dho210N
                             }
                             result = builder.ToString();
                         }else{
-                            Fdz builder = new Fdz();
+                            TextBuilder builder = new TextBuilder();
                             if (!positive) {
                                 builder.va("-");
                             }
@@ -295,7 +295,7 @@ namespace dho210N
         {
             string result;
             {
-                Fdz builder = new Fdz();
+                TextBuilder builder = new TextBuilder();
                 while (count-- > 0){
                     builder.va('0');
                 }

@@ -125,7 +125,7 @@ namespace dho210N {
 		/// </summary>
 		protected internal void w(object columns, my table) { 
 
-			Fdz readonlyColumns = new  Fdz();		
+			TextBuilder readonlyColumns = new  TextBuilder();		
 
 			if (columns is Fdg) {
 
@@ -289,7 +289,7 @@ namespace dho210N {
 		/// not contain ':' or ','.
 		/// </summary>
 		public static String V(FdC rowValue) {
-			Fdz vals = new Fdz();
+			TextBuilder vals = new TextBuilder();
 			String[] keys = ax.Ld(rowValue);
 
 			for (int i = 0; i < keys.Length; i++) {
@@ -304,13 +304,13 @@ namespace dho210N {
 		}
 		
 		public static String p(wUz<String[]> rowValue) {
-			Fdz vals = new Fdz();
+			TextBuilder vals = new TextBuilder();
 
 			for (int i = 0; i < rowValue.jB(); i++) {
 				String[] fieldName = rowValue.Qh(i);
 				
 				vals.va(vals.t() == 0 ? "" : ":");
-				Fdz vals2 = new Fdz();
+				TextBuilder vals2 = new TextBuilder();
 				foreach (string string1 in fieldName) {
 					vals2.va(vals2.t() == 0 ? "" : ",");
 					vals2.va(string1);

@@ -438,7 +438,7 @@ namespace dho210N {
 		/// </summary>
 		public virtual String UB(wUz<RequestValue> whereClauses) {
 
-			Fdz clause = new Fdz();
+			TextBuilder clause = new TextBuilder();
 			int i = whereClauses.jB();
 			if (i > 0) {
 				clause.va("?");

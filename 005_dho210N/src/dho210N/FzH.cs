@@ -300,7 +300,7 @@ namespace dho210N
 			schema.Qa("other:selectname", selectName);
 			schema.Qa("other:isaggregate", "false");
 			schema.Qa("other:relativexpath", relativeXPath);
-			Fdz optionValues = new Fdz();
+			TextBuilder optionValues = new TextBuilder();
 			Fdy labels;
 			// Options whose label equals their value are left out. The rest are joined as
 			// "label:value" pairs separated by commas, for example "Open:1,Closed:2".

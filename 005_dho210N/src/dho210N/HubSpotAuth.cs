@@ -34,7 +34,7 @@ namespace dho210N
             // Example: "429,503" becomes "500,429,503".
             if (!ax.LZ(options.BR("retrystatuscodes")))
             {
-                var sb = new Fdz("500");
+                var sb = new TextBuilder("500");
                 string[] arr = ax.Vp(options.BR("retrystatuscodes"), true);
                 for (int i = 0; i < arr.Length; i++)
                 {

@@ -62,7 +62,7 @@ namespace dho210N
 		/// </summary>
 		public void k(SqlQueryStatement query)
 		{
-			Fdz path = new Fdz();
+			TextBuilder path = new TextBuilder();
 			String tableName = query.GetTableName();
 
 			ResolveColumns(query);
@@ -322,7 +322,7 @@ namespace dho210N
 		/// Assigns the plain list endpoint for a table only when no criterion chose one. A "?" is
 		/// appended whenever the endpoint path text is non-empty, so later parameters can be added.
 		/// </summary>
-		private void SetDefaultEndpoint(String tableName, Fdz path)
+		private void SetDefaultEndpoint(String tableName, TextBuilder path)
 		{
 			if (endpoint == FzI.iu.None)
 			{
@@ -570,7 +570,7 @@ namespace dho210N
 		}
 
 		// Creates a filter expression for the dates
-		public void Y(Fdz path)
+		public void Y(TextBuilder path)
 		{
 			if (!path.ToString().Contains("startDate") && !startDateOption.Contains("false"))
 			{
@@ -597,7 +597,7 @@ namespace dho210N
 		/// other shape disables server-side filtering for the whole query, because only a
 		/// conjunction can be sent as parameters.
 		/// </summary>
-		public void E(SqlQueryStatement query, Fdz path, SqlExpression expression, wQJ<string, string> values)
+		public void E(SqlQueryStatement query, TextBuilder path, SqlExpression expression, wQJ<string, string> values)
 		{
 			bool exactMatch = true;
 

@@ -155,7 +155,7 @@ namespace dho210N {
 		}
 
 		private string GetDataURL(string operationUrl, string apiKey) {
-			Fdz providerStr = new Fdz();
+			TextBuilder providerStr = new TextBuilder();
 			providerStr.va(LtR.N(true));
 			if (CreateCustomObject) {
 				providerStr.va("/crm-object-schemas/v3/schemas");

@@ -8,7 +8,7 @@ using System.Runtime.CompilerServices;
 namespace dho210N {
 	internal class HubSpotImportEcommercePagesHandler : HubSpotRequestHandler, IO, Om {
         	private bF pageData = null;
-		private Fdz aggregatesJson = new Fdz("[");
+		private TextBuilder aggregatesJson = new TextBuilder("[");
 		private int itemCount = 0;
 		public HubSpotImportEcommercePagesHandler(){
 		}

@@ -367,17 +367,17 @@ namespace dho210N {
 		}
 
 		private string BuildSettingsBody(){
-			Fdz settingsBody = new Fdz();
+			TextBuilder settingsBody = new TextBuilder();
 			JsonBodyBuilder settingsBodyJson = new JsonBodyBuilder();
 
 			bool emIOI = false;
 
 			bool oiIOI = false;
 
-			Fdz productSettings = new Fdz("\"productSyncSettings\": {\"properties\": [");
-			Fdz dealSettings = new Fdz("\"dealSyncSettings\": {\"properties\": [");
-			Fdz lineItemSettings = new Fdz("\"lineItemSyncSettings\": {\"properties\": [");
-			Fdz contactSettings = new Fdz("\"contactSyncSettings\": {\"properties\": [");
+			TextBuilder productSettings = new TextBuilder("\"productSyncSettings\": {\"properties\": [");
+			TextBuilder dealSettings = new TextBuilder("\"dealSyncSettings\": {\"properties\": [");
+			TextBuilder lineItemSettings = new TextBuilder("\"lineItemSyncSettings\": {\"properties\": [");
+			TextBuilder contactSettings = new TextBuilder("\"contactSyncSettings\": {\"properties\": [");
 
 			string objectType = null;
 			gz neededColumns;

@@ -254,7 +254,7 @@ dB.BK();}}
 public string fl(){string e = null;
 return e;}
 private byte[] BuildMultipartBody(byte[] content,string fileName,HubSpotOperationContext dB){
-Fdz sb=new Fdz();
+TextBuilder sb=new TextBuilder();
 AppendFormField(sb,"folderPath",dB.Bi("uploadfolderpath"));
 AppendFormField(sb,"folderId",dB.Bi("uploadfolderid"));
 AppendFormField(sb,"charsetHunch",dB.Bi("charsethunch"));
@@ -267,7 +267,7 @@ stream.Bf(ax.kY(""));}
 catch(System.IO.IOException ex){throw new VC("500",ax.kc(ex));}
 byte[] body = stream.J();
 return body;}
-private void AppendFormField(Fdz sb,string key,string value){if(ax.LZ(value))return;
+private void AppendFormField(TextBuilder sb,string key,string value){if(ax.LZ(value))return;
 sb.va("\r\n------WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a537926680ea\r\n"+"Content-Disposition: form-data; name=\""+key+"\"\r\n"+"Content-Type: text/strings\r\n\r\n");
 sb.va(value);}
 private string BuildOptions(HubSpotOperationContext dB){Lt options=new Lt();options.g(true);

@@ -133,7 +133,7 @@ namespace dho210N {
 		/// an associations block before the properties.
 		/// </summary>
 		protected internal string p(string table, string nameKey, string valueKey) {
-			Fdz builder = new Fdz();
+			TextBuilder builder = new TextBuilder();
 			FdC values = C(cmn.GetColumns());
 
 			if (!ax.fc(table, "tickets")) {
@@ -185,7 +185,7 @@ namespace dho210N {
 		}
 
 		protected internal string p(string table, string nameKey, string valueKey, bool wrapped) {
-			Fdz builder = new Fdz();
+			TextBuilder builder = new TextBuilder();
 			if (wrapped && !ax.fc(table, "tickets")) {
 				builder.va("  \"properties\":");
 			}
@@ -299,7 +299,7 @@ namespace dho210N {
 		}
 
 		protected internal string H(string ids) {
-			Fdz builder = new Fdz();
+			TextBuilder builder = new TextBuilder();
 			builder.va("{\r\n" + "  \"" + "vids\": [\r\n");
 			builder.va("    " + ids);
 			builder.va("\r\n  ]\r\n}");

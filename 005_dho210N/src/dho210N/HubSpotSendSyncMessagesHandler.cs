@@ -11,7 +11,7 @@ namespace dho210N
 
         private bF oldSchema;
         private string objectType;
-        private Fdz actions = new Fdz("[");
+        private TextBuilder actions = new TextBuilder("[");
 
         public HubSpotSendSyncMessagesHandler() { }
 

@@ -20,7 +20,7 @@ namespace dho210N {
 		private FzI.iu baseType = 0;
 		private wUz<string> ids = new wUz<string>();
 		private wUz<string> timestamps = new wUz<string>();
-		private Fdz urlBuilder = new Fdz();
+		private TextBuilder urlBuilder = new TextBuilder();
 		private string nextState = "";
 		private string nextPage = "";
 		private string offsetParam = "";
@@ -266,7 +266,7 @@ namespace dho210N {
 			return result;
 		}
 		private string JoinFrom(int start, wUz<string> values) {
-			Fdz joined = new Fdz();
+			TextBuilder joined = new TextBuilder();
 			while (start < values.jB()) {
 				joined.va((joined.t() > 0 ? "," : "") + values.Qh(start));
 				start++;

@@ -58,7 +58,7 @@ row.jB("AffectedRows","1");
 base.t.Add((object)row);
 }
 private void CheckRequiredColumns(SqlCollection<SqlColumn> columns, my tableColumns){
-Fdz missing=new Fdz();
+TextBuilder missing=new TextBuilder();
 for(int index=0;index<tableColumns.r();index++){
 ColumnInfo column=tableColumns.D(index);
 if(ax.fM(column.GetExtraInfo("other:insertRequired"),false)){

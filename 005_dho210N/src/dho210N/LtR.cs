@@ -53,7 +53,7 @@ return url;
 }
 private static string BuildListUrl(string endpoint, TableInfo table, int pageSize, string after, bool archived, SqlStatement statement, my columns){
 wUz<string> added=new wUz<string>();
-Fdz builder=new Fdz(endpoint);
+TextBuilder builder=new TextBuilder(endpoint);
 // If the endpoint already carries a query string, parameters are joined with "&" so the address
 // stays valid.
 string separator=ax.US(endpoint,"?",false) ? "&" : "?";
@@ -87,7 +87,7 @@ string url=endpoint;
 return url;
 }
 public static string w(string url, int pageSize, bool archived){
-Fdz builder=new Fdz(url);
+TextBuilder builder=new TextBuilder(url);
 string separator=ax.US(url,"?",false) ? "&" : "?";
 // Limit and archived are added only when missing, so a cursor URL that already has them does not
 // get duplicates.

@@ -7,18 +7,18 @@ using System;
 
 namespace dho210N {
   /// <summary>Text being built: va appends, t gives the length or deletes a range, L sets the length or replaces a range, M finds the last match, jP inserts.</summary>
-  internal class Fdz {
+  internal class TextBuilder {
     private readonly StringBuilder sb = new StringBuilder();
-    public Fdz(){}
-    public Fdz(string s){ sb.Append(s); }
-    public Fdz L(int start, int end, string s){ sb.Remove(start, end - start); sb.Insert(start, s); return this; }
-    public Fdz va(object value){ sb.Append(value); return this; }
+    public TextBuilder(){}
+    public TextBuilder(string s){ sb.Append(s); }
+    public TextBuilder L(int start, int end, string s){ sb.Remove(start, end - start); sb.Insert(start, s); return this; }
+    public TextBuilder va(object value){ sb.Append(value); return this; }
     public int t(){ return sb.Length; }
-    public Fdz t(int start, int end){ sb.Remove(start, end - start); return this; }
+    public TextBuilder t(int start, int end){ sb.Remove(start, end - start); return this; }
     public void L(int length){ sb.Length = length; }
     public void S(int length){ sb.Length = length; }
     public int M(string s){ return sb.ToString().LastIndexOf(s, StringComparison.Ordinal); }
-    public Fdz jP(int index, string s){ sb.Insert(index, s); return this; }
+    public TextBuilder jP(int index, string s){ sb.Insert(index, s); return this; }
     public override string ToString(){ return sb.ToString(); }
   }
 }
