@@ -692,7 +692,7 @@ namespace dho210N
             rows = null;
         }
         private wUz<HubSpotScriptItem> rows;
-        private FdC columnIndex;
+        private KeyValueTable columnIndex;
         private int position;
         private HubSpotScriptItem current;
         private int rowCount;

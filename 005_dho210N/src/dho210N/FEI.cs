@@ -6,7 +6,7 @@ namespace dho210N {
   /// replaces.
   /// </summary>
   internal class FEI {
-    private readonly FdC parameters = new FdC();
+    private readonly KeyValueTable parameters = new KeyValueTable();
 
     public FEI(string url) {
       Url = url;
@@ -14,7 +14,7 @@ namespace dho210N {
 
     public string Url { get; private set; }
 
-    public FdC am() {
+    public KeyValueTable am() {
       return parameters;
     }
 

@@ -10,7 +10,7 @@ namespace dho210N {
     private string table;
     private string schema;
     private string catalog;
-    private readonly FdC extras = new FdC();
+    private readonly KeyValueTable extras = new KeyValueTable();
     private bool filterable;
 
     public FHH(string name) {
@@ -38,7 +38,7 @@ namespace dho210N {
     /// <summary>The columns it references.</summary>
     public string cjl;
 
-    public FdC Wh() { return extras; }
+    public KeyValueTable Wh() { return extras; }
     public void k(string type) { W = type; }
     public bool k() { return false; }
     public void g(string internalName) { v = internalName; }

@@ -138,7 +138,7 @@ namespace dho210N {
 					}
 				}
 			}
-			else if (columns is FdC) {
+			else if (columns is KeyValueTable) {
 
 				wQJ<string, RequestValue> dataSet = (wQJ<string, RequestValue>)columns;
 				Fdy keys = dataSet.b();
@@ -288,7 +288,7 @@ namespace dho210N {
 		/// Serialises a row as "name:value,name:value". M reverses this, so names and values must
 		/// not contain ':' or ','.
 		/// </summary>
-		public static String V(FdC rowValue) {
+		public static String V(KeyValueTable rowValue) {
 			TextBuilder vals = new TextBuilder();
 			String[] keys = ax.Ld(rowValue);
 
@@ -326,9 +326,9 @@ namespace dho210N {
 		/// An empty input gives an empty result. Each entry must contain ':' or the index [1]
 		/// lookup fails.
 		/// </summary>
-		public static FdC M(String v) {
+		public static KeyValueTable M(String v) {
 			
-				FdC result = new FdC();
+				KeyValueTable result = new KeyValueTable();
 				if (ax.LZ(v)) {
 					return result;
 				}

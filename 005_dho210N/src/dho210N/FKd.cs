@@ -19,7 +19,7 @@ namespace dho210N {
     public void ez(HubSpotOperationContext context) {
       hQ(context);
       va();
-      FdC scripts = vd();
+      KeyValueTable scripts = vd();
       object script = scripts == null || p == null ? null : scripts.C(p.ToLowerInvariant());
       if (script != null)
         ReadScript((string)script);
@@ -33,7 +33,7 @@ namespace dho210N {
 
     public virtual void va() {}
 
-    public virtual FdC vd() { return null; }
+    public virtual KeyValueTable vd() { return null; }
 
     /// <summary>Sends the request r (when set), the rows at W's row path going to fv.</summary>
     public virtual void vh() {

@@ -417,7 +417,7 @@ namespace dho210N
 			// rows.
 			if (cnw == null)
 			{
-				cnw = ((FdC)row.Ba());
+				cnw = ((KeyValueTable)row.Ba());
 			}
 			if (cnw.ContainsKey("options_value"))
 			{
@@ -466,7 +466,7 @@ namespace dho210N
 			return result;
 		}
 
-		protected internal FdC cnw = null;
+		protected internal KeyValueTable cnw = null;
 		private FdU<CustomProperty> customProperties = new FdU<CustomProperty>();
 		private wQJ<string, int> usedColumnNames = new wQJ<string, int>();
 		private bool useDisplayNames = false;

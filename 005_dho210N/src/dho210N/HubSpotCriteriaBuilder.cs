@@ -2018,9 +2018,9 @@ namespace dho210N
 		{
 			statementType = value;
 		}
-		public FdC ll()
+		public KeyValueTable ll()
 		{
-			FdC value = filterValues;
+			KeyValueTable value = filterValues;
 			return value;
 		}
 
@@ -2046,7 +2046,7 @@ namespace dho210N
 		private wUz<String> associationIds = new wUz<String>();
 		private wQJ<string, string> criteriaValues = new wQJ<string, string>();
 		private string associationPathFormat = "";
-		private FdC filterValues = new FdC();
+		private KeyValueTable filterValues = new KeyValueTable();
 		private bool listMembershipsEnabled = true;
 
 		private SqlStatement statement;

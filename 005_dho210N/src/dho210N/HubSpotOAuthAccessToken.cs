@@ -3,7 +3,7 @@ namespace dho210N {
 
 	internal class HubSpotOAuthAccessToken : FQt {
 		public override void jn(HubSpotOperationContext op, FEI resProvider) {
-			FdC authInfo = resProvider.am();
+			KeyValueTable authInfo = resProvider.am();
 			LtR.I(op, resProvider);
 			// A supplied State is set first. With IsEvdeFenOAuth it is overwritten by
 			// callback_url and the request goes through the EvdeFen OAuth endpoint.

@@ -3,7 +3,7 @@ namespace dho210N {
 
 	internal class HubSpotOAuthAuthorizationURL : FQw {
 		public override void jR(HubSpotOperationContext op, FEI resProvider) {
-			FdC authInfo = resProvider.am();
+			KeyValueTable authInfo = resProvider.am();
 			LtR.I(op, resProvider);
             // Same as the access-token request: State is used unless IsEvdeFenOAuth replaces it
             // with callback_url. Otherwise CallbackUrl becomes redirect_uri.

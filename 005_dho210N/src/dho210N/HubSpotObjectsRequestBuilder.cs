@@ -22,7 +22,7 @@ namespace dho210N {
     private SqlOrderSpec  originalSort;
 
     private string apikey;
-    private FdC tableNameMappingbyName=new FdC();
+    private KeyValueTable tableNameMappingbyName=new KeyValueTable();
     private bool hasAggregates=false;
     private bool expandPathParams=false;
     private bool filterableFields=true;
@@ -625,7 +625,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
          apikey=key;
        }
 
-   public void H(FdC resourceMap) {
+   public void H(KeyValueTable resourceMap) {
            this.tableNameMappingbyName=resourceMap;
          }
    public void F(bool x) {this.setColumnProperty=x; }

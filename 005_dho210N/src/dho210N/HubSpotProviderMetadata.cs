@@ -9,14 +9,14 @@ private string schemaName;
 private string catalogName;
 private bool useDisplayNames;
 private bool useSimpleNames;
-private FdC tables;
+private KeyValueTable tables;
 private bool expandAssociations;
 private wUz<string> usedTableNames = new wUz<string>();
 private wUz<string> addedAssociations = new wUz<string>();
-private FdC customAssociations=new FdC();
-private FdC associationNameMap=new FdC();
+private KeyValueTable customAssociations=new KeyValueTable();
+private KeyValueTable associationNameMap=new KeyValueTable();
 private wUz<string[]> objectTypeSingulars=new wUz<string[]>();
-public FdC p(){FdC tableMap=new FdC();
+public KeyValueTable p(){KeyValueTable tableMap=new KeyValueTable();
 tableMap.E("contacts",new LtE("contacts","contacts","Contact","0-1",new string[]{"companies","tickets","deals","quotes","tasks","notes","meetings","emails","calls"},"static"));
 tableMap.E("companies",new LtE("companies","companies","Company","0-2",new string[]{"contacts","tickets","deals","quotes","tasks","notes","meetings","emails","calls"},"static"));
 tableMap.E("tickets",new LtE("tickets","tickets","Ticket","0-5",new string[]{"contacts","companies","deals"},"static"));
@@ -46,7 +46,7 @@ BuildSingularMap();
 AddTables(tables,dB);}
 private void BuildSingularMap(){foreach(string key in ax.k(tables,true)){LtE table=(LtE)tables.C(key);
 objectTypeSingulars.Add(new string[]{ax.fc("line_items",table.L)?"line items":table.L,table.d});}}
-private void AddTables(FdC tableMap,HubSpotOperationContext dB){foreach(string key in ax.k(tableMap,true)){LtE table=(LtE)tableMap.C(key);table.J(usedTableNames,useSimpleNames);
+private void AddTables(KeyValueTable tableMap,HubSpotOperationContext dB){foreach(string key in ax.k(tableMap,true)){LtE table=(LtE)tableMap.C(key);table.J(usedTableNames,useSimpleNames);
 AddTable(dB,ax.fJ(table.i,table.Q),schemaName,catalogName,"/objects/"+table.L,"/objects/"+table.L+"/search","/objects/"+table.L,"/json/properties/","/objects/"+table.L+"/{Id}","/objects/"+table.L+"/{Id}","/objects/"+table.L+"/batch/","/json/results, /json/results/properties",true,true,"=, !=, >, <, >=, <=","Retrieve the available "+table.Q+" in HubSpot.",true,table.k,"",table.d,table.L,"",true);
 if(table.W.jB()>0){if(expandAssociations){Fdb<string> related=table.W.V();
 try{while(related.MoveNext()){string relatedType=related.Current;

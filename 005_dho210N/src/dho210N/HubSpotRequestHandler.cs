@@ -134,7 +134,7 @@ namespace dho210N {
 		/// </summary>
 		protected internal string p(string table, string nameKey, string valueKey) {
 			TextBuilder builder = new TextBuilder();
-			FdC values = C(cmn.GetColumns());
+			KeyValueTable values = C(cmn.GetColumns());
 
 			if (!ax.fc(table, "tickets")) {
 				builder.va("{\r\n  ");
@@ -191,7 +191,7 @@ namespace dho210N {
 			}
 
 			builder.va(" [\r\n");
-			FdC values = C(cmn.GetColumns());
+			KeyValueTable values = C(cmn.GetColumns());
 			// This column is never sent among the properties.
 			values.Remove("additional email addresses");
 			string[] names = ax.Ld(values);
@@ -245,8 +245,8 @@ namespace dho210N {
 			return result;
 		}
 
-		protected internal FdC C(EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns) {
-			FdC values = new FdC();
+		protected internal KeyValueTable C(EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns) {
+			KeyValueTable values = new KeyValueTable();
 			ComparisonOperand value = new ComparisonOperand();
 			foreach (EvdeFen.Sql.SqlColumn column in columns) {
 				gg.t((EvdeFen.Sql.SqlValueExpression)column.GetValueExpr(), value);
@@ -255,7 +255,7 @@ namespace dho210N {
 				values.E(column.GetColumnName().ToLower(), ax.fJ(value.l, ""));
 			}
 
-			FdC result = values;
+			KeyValueTable result = values;
 
 			return result;
 		}
@@ -310,7 +310,7 @@ namespace dho210N {
 
 		protected internal string H() {
 			JsonBodyBuilder writer = new JsonBodyBuilder();
-			FdC values;
+			KeyValueTable values;
 
 			// DELETE takes its keys from the parsed criteria; other statements take their set
 			// columns.
@@ -446,7 +446,7 @@ namespace dho210N {
 
 		public void V(HubSpotScriptItem row, HubSpotOperationContext context) {
 			FdV data = (FdV)row.BW();
-			FdC columns = (FdC)row.Ba();
+			KeyValueTable columns = (KeyValueTable)row.Ba();
 			string enabled = data.X((int)columns.C("enabled")).ToString();
 			string importOnInstall = data.X((int)columns.C("importoninstall")).ToString();
 			string propertyName = null;

@@ -38,8 +38,8 @@ namespace dho210N {
     public void vy(bool success){ Success = success; }
 
     /// <summary>The row's column names (lower-cased, dots as underscores) with their positions in BW.</summary>
-    public FdC Ba(){
-      FdC columns = new FdC();
+    public KeyValueTable Ba(){
+      KeyValueTable columns = new KeyValueTable();
       string[] names = ListAttrs();
       for (int i = 0; i < names.Length; i++)
         columns.E(names[i].ToLowerInvariant().Replace('.', '_'), i);
@@ -55,11 +55,11 @@ namespace dho210N {
       return values;
     }
 
-    private FdC pendingColumns;
+    private KeyValueTable pendingColumns;
     private FdV pendingValues;
 
     /// <summary>Takes the columns of a row; with the values (vf) they become this item's attributes.</summary>
-    public void ve(object columns){ pendingColumns = columns as FdC; Apply(); }
+    public void ve(object columns){ pendingColumns = columns as KeyValueTable; Apply(); }
 
     /// <summary>Takes the values of a row; with the columns (ve) they become this item's attributes.</summary>
     public void vf(object values){ pendingValues = values as FdV; Apply(); }

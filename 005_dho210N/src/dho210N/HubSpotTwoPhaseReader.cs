@@ -36,7 +36,7 @@ namespace dho210N {
 		private bool continuePaging = false;
 		private bool moreIds = true;
 		private bool counted = false;
-		private FdC columnIndexes = new FdC();
+		private KeyValueTable columnIndexes = new KeyValueTable();
 		/// <summary>
 		/// A "rows@next" value from an earlier page skips id collection and resumes from the id
 		/// list, and from any offset, held in that state.
@@ -283,7 +283,7 @@ namespace dho210N {
 			if (timestamps.jB() > 0) {
 				row.jB("LastUpdatedTime", timestamps.Qh(0));
 			}
-			FdC rowColumns = (FdC) row.Ba();
+			KeyValueTable rowColumns = (KeyValueTable) row.Ba();
 			Fdy keys = rowColumns.q();
 			FdV values = (FdV) row.BW();
 			FdV mapped = null;

@@ -176,7 +176,7 @@ namespace dho210N
             else if (FdH.F(cml, "EmailSubscriptions"))
             {
                 string value = "";
-                FdC columnValues = C(cmn.GetColumns());
+                KeyValueTable columnValues = C(cmn.GetColumns());
                 type = FzI.iu.EmailSubscriptions;
                 updateId = ax.pI((string)cmp.ll().C("email"), "Email should be specified for this operation!");
                 o = FzI.H(type) + "/" + ax.dQ(updateId);

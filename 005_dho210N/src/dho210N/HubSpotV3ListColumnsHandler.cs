@@ -6,7 +6,7 @@ internal class HubSpotV3ListColumnsHandler:FKd {
 private bool useDisplayNames=false;
 private bool useSimpleNames=false;
 private waV tables;
-private FdC usedNames=new FdC();
+private KeyValueTable usedNames=new KeyValueTable();
 private string tableType="";
 private string numberType="";
 public override void hQ(HubSpotOperationContext context){
@@ -49,8 +49,8 @@ useDisplayNames=B.xR("UseDisplayNames",false);
 useSimpleNames=B.xR("UseSimpleNames",false);
 }
 }
-public override FdC vd(){
-FdC result=new FdC();
+public override KeyValueTable vd(){
+KeyValueTable result=new KeyValueTable();
 // Custom and static tables all share one column definition file, keyed by lower-cased table name.
 if(ax.UO(new string[] { "custom","static" },tableType,true)){
 foreach(TableInfo table in tables.L()){
@@ -150,7 +150,7 @@ MakeUniqueName(column,usedNames);
 usedNames.E(column.E(),true);
 m.Add(column);
 }
-private void MakeUniqueName(FHH column, FdC names){
+private void MakeUniqueName(FHH column, KeyValueTable names){
 if(names.ContainsKey(column.E())){
 int suffix=2;
 // Suffixes start at 2, e.g. a second "Name" becomes "Name2" and a third becomes "Name3".

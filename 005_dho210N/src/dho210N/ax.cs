@@ -40,8 +40,8 @@ namespace dho210N {
     public static string[] Uv(this string s, bool trim, char sep){ return UH(s, trim, sep.ToString()); }
     public static string Le(this string s){ return s == null ? null : s.ToLowerInvariant(); }
     public static string dh(this string s){ return s == null ? null : new string(s.Where(char.IsLetterOrDigit).ToArray()); }
-    public static string[] k(FdC map, bool sorted){ var keys = new List<string>(); var e = map.q(); while (e.vy()) keys.Add((string)e.vx()); if (sorted) keys.Sort(StringComparer.OrdinalIgnoreCase); return keys.ToArray(); }
-    public static string[] Ld(FdC map){ return k(map, false); }
+    public static string[] k(KeyValueTable map, bool sorted){ var keys = new List<string>(); var e = map.q(); while (e.vy()) keys.Add((string)e.vx()); if (sorted) keys.Sort(StringComparer.OrdinalIgnoreCase); return keys.ToArray(); }
+    public static string[] Ld(KeyValueTable map){ return k(map, false); }
     public static string[] ko(string[] values){ return values.ToArray(); }
     public static string[] kr(string[] values){ var copy = values.ToArray(); Array.Sort(copy, StringComparer.OrdinalIgnoreCase); return copy; }
     public static string VH(this string format, string arg){ return string.Format(format, arg); }

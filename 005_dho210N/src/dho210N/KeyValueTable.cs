@@ -7,7 +7,7 @@ using System;
 
 namespace dho210N {
   /// <summary>Hashtable (C: get, E: put, q: keys, H: count).</summary>
-  internal class FdC {
+  internal class KeyValueTable {
     protected readonly Dictionary<object, object> map = new Dictionary<object, object>();
     public object C(object key){ object v; return key != null && map.TryGetValue(Norm(key), out v) ? v : null; }
     public object E(object key, object value){ object old = C(key); map[Norm(key)] = value; return old; }
