@@ -37,8 +37,8 @@ namespace dho210N {
 
 			// When the DELETE has a subselect, its rows are read through N, and the rows affected
 			// are later reported with gg.O instead of FQx.
-			if (((FHn)this).V.GetDelete().GetSelect() != null) {
-				cjc = ((FHn)this).V.GetDelete().GetSelect().GetTableName();
+			if (((CallHandlerBase)this).V.GetDelete().GetSelect() != null) {
+				cjc = ((CallHandlerBase)this).V.GetDelete().GetSelect().GetTableName();
 				N = B.ev();
 				try {
 					fileReader = ax.LZ(cjc) ? null : N.J((EvdeFen.Sql.SqlTable) new SqlTable(cjc));
@@ -51,7 +51,7 @@ namespace dho210N {
 			}
 
 			if (D != null) {
-				W.Yj(((FHn)this).r);
+				W.Yj(((CallHandlerBase)this).r);
 				W.Y(c);
 				W.q(Q);
 				base.N(D, this.O, this, W);
@@ -61,9 +61,9 @@ namespace dho210N {
 			// entries, or 1 when isUpdateAll is set.
 			if (N != null) {
 				gg.O(l, N, H);
-			} else if (((FHn)this).F.jB() > 0) {
-				FQx.M(ciw, ((FHn)this).F.jB());
-				FQx.t(ciw, ((FHn)this).F);
+			} else if (((CallHandlerBase)this).F.jB() > 0) {
+				FQx.M(ciw, ((CallHandlerBase)this).F.jB());
+				FQx.t(ciw, ((CallHandlerBase)this).F);
 			} else if (isUpdateAll) {
 				FQx.M(ciw, 1);
 			}

@@ -13,10 +13,10 @@ namespace dho210N {
   internal class FKU : FHI, IO, Om {
     /// <summary>The columns of the call's table.</summary>
     public my v;
-    /// <summary>The call's statement, table and request address (FHn's), under the names the v3 handlers use.</summary>
-    protected internal new SqlParser V { get { return ((FHn)this).V; } }
-    protected internal new string p { get { return ((FHn)this).p; } }
-    protected internal new string r { get { return ((FHn)this).r; } set { ((FHn)this).r = value; } }
+    /// <summary>The call's statement, table and request address (CallHandlerBase's), under the names the v3 handlers use.</summary>
+    protected internal new SqlParser V { get { return ((CallHandlerBase)this).V; } }
+    protected internal new string p { get { return ((CallHandlerBase)this).p; } }
+    protected internal new string r { get { return ((CallHandlerBase)this).r; } set { ((CallHandlerBase)this).r = value; } }
     /// <summary>The result rows of a batch.</summary>
     public wUz<object> t = new wUz<object>();
 
@@ -26,7 +26,7 @@ namespace dho210N {
     public virtual void vz(HubSpotScriptItem r){}
 
     public virtual void ez(HubSpotOperationContext context) {
-      FHn call = this;
+      CallHandlerBase call = this;
       vs(context);
       Q = "POST";
       v = gg.k(B, B.GetCatalogName(), B.GetSchemaName(), call.p);

@@ -46,7 +46,7 @@ namespace dho210N {
     }
 
     public virtual void ez(HubSpotOperationContext context) {
-      FHn call = this;
+      CallHandlerBase call = this;
       vs(context);
       v = gg.k(B, B.GetCatalogName(), B.GetSchemaName(), call.p);
       f = V = ax.ff(B.GetConnectionProperty("PageSize"), 100);
@@ -91,7 +91,7 @@ namespace dho210N {
           rows = paths[i];
       }
       HubSpotScriptItem settings = new HubSpotScriptItem();
-      settings.jB("url", W.Url ?? ((FHn)this).r);
+      settings.jB("url", W.Url ?? ((CallHandlerBase)this).r);
       settings.jB("requesttype", ax.fJ(W.Method ?? Q, "GET").ToUpperInvariant());
       if (W.Body != null)
         settings.jB("postdata", W.Body);

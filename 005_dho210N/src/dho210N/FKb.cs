@@ -15,7 +15,7 @@ namespace dho210N {
       vs(context);
       vl();
       if (D != null) {
-        W.Yj(((FHn)this).r);
+        W.Yj(((CallHandlerBase)this).r);
         W.q(Q);
         N(D, O, this, W);
       }

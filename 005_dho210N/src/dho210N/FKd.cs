@@ -10,7 +10,7 @@ namespace dho210N {
   /// and request (va), reads the shared columns of the table scripts it names (vd), sends the
   /// request and hands each row to fv (vh), then pushes the columns gathered in m (vP).
   /// </summary>
-  internal class FKd : FHn, IO, Om {
+  internal class FKd : CallHandlerBase, IO, Om {
     /// <summary>The columns gathered for the table.</summary>
     protected internal wUz<FHH> m = new wUz<FHH>();
     /// <summary>Whether the request named in va is sent.</summary>

@@ -19,7 +19,7 @@ namespace dho210N {
     public virtual void vz(HubSpotScriptItem r){}
 
     public virtual void ez(HubSpotOperationContext context) {
-      FHn call = this;
+      CallHandlerBase call = this;
       vs(context);
       Q = "PATCH";
       c = "/json/";

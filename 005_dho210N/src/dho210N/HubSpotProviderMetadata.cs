@@ -136,11 +136,11 @@ bool archived=B.xR("Archived",false);
 bool isObjectsApiTable=ax.fM(ciy.GetExtraInfo("other:isObjectsApiTable"),false);
 isAssociationsTable=ax.fc(ciy.GetExtraInfo("other:hubspottabletype"),"associations");
 ((HubSpotObjectsRequestBuilder)(object)ciz).g(archived);
-((HubSpotObjectsRequestBuilder)(object)ciz).w(isObjectsApiTable&&!archived&&((FHn)this).V.GetStatement().GetCriteria()!=null);}
+((HubSpotObjectsRequestBuilder)(object)ciz).w(isObjectsApiTable&&!archived&&((CallHandlerBase)this).V.GetStatement().GetCriteria()!=null);}
 base.vW();}
 public override void va(){
-((FHn)this).r=ciz.p();
-((FHn)this).c=null;
+((CallHandlerBase)this).r=ciz.p();
+((CallHandlerBase)this).c=null;
 string[] xpaths=((HubSpotObjectsRequestBuilder)(object)ciz).L();
 foreach(string xpath in xpaths)W.Y(xpath);
 if(((HubSpotObjectsRequestBuilder)(object)ciz).E()){
@@ -149,7 +149,7 @@ W.Y("/json/properties");}
 usesSearch=((HubSpotObjectsRequestBuilder)(object)ciz).D();
 if(usesSearch){
 Q="post";
-string body=((HubSpotObjectsRequestBuilder)(object)ciz).V(((FHn)this).V,false);
+string body=((HubSpotObjectsRequestBuilder)(object)ciz).V(((CallHandlerBase)this).V,false);
 W.C(body);}
 else if(ax.fM(ciy.GetExtraInfo("other:supportsUrlParameters"),false))AppendUrlParameters();
 else Q="get";
@@ -167,9 +167,9 @@ string internalName=parameter.M().GetExtraInfo("other:internalname"),val=V(param
 if(ax.fc(internalName,"ObjectProperty")){
 string[] parts=ax.Vf(val,"=");
 if(parts.Length!=2)throw FKQ.jn("500","Please specify the value of ObjectProperty column in the correct format : 'propertyName=propertyValue'");
-((FHn)this).r+=(((FHn)this).r.Contains("?")?"&":"?")+ax.dd(internalName+"."+parts[0])+"="
+((CallHandlerBase)this).r+=(((CallHandlerBase)this).r.Contains("?")?"&":"?")+ax.dd(internalName+"."+parts[0])+"="
 +ax.dd(parts[1]);}
-else ((FHn)this).r+=(((FHn)this).r.Contains("?")?"&":"?")+ax.dd(internalName)
+else ((CallHandlerBase)this).r+=(((CallHandlerBase)this).r.Contains("?")?"&":"?")+ax.dd(internalName)
 +"="+ax.dd(val);
 }}
 public override void hK(HubSpotScriptItem stS){if(t!=f||isAssociationsTable)return;
@@ -195,30 +195,30 @@ public override void hj(EvdeFen.Sql.ColumnInfo stV){W.X(stV.GetColumnName(),ax.f
 }
 internal class HubSpotV3TestConnectionHandler : FKb {
 public override void vl(){Q="GET";
-((FHn)this).r="https://api.hubapi.com/crm/v3/objects/contacts?limit=1&properties=id";
+((CallHandlerBase)this).r="https://api.hubapi.com/crm/v3/objects/contacts?limit=1&properties=id";
 string apikey=B.GetConnectionProperty("apikey");
-if(!ax.LZ(apikey))((FHn)this).r+="&hapikey="+apikey;}
+if(!ax.LZ(apikey))((CallHandlerBase)this).r+="&hapikey="+apikey;}
 }
 internal class HubSpotV3UpdateHandler : FKn {
 public override void vT(){vQ();
 ciz.w();
-((FHn)this).r=ciz.p();
+((CallHandlerBase)this).r=ciz.p();
 W.C(((HubSpotObjectsRequestBuilder)(object)ciz).V());}
 public override void vR(gz batch){JsonBodyBuilder handler=new JsonBodyBuilder();
 ((HubSpotObjectsRequestBuilder)(object)ciz).t(true);
 ciz.w();
-((FHn)this).r=ciz.p();
+((CallHandlerBase)this).r=ciz.p();
 Q="POST";
 c="/json/results";
-W.Yj(((FHn)this).r);
+W.Yj(((CallHandlerBase)this).r);
 W.q(Q);
 W.Y("/json");
 W.Y(c);
-gE batchRequest=new gE(batch,((FHn)this).V,B);
+gE batchRequest=new gE(batch,((CallHandlerBase)this).V,B);
 F(batch,batchRequest,handler,this);
 D=null;}
 public override void vz(HubSpotScriptItem stS){stS.jB("Success","true");
-((FHn)this).F.Add(stS);}
+((CallHandlerBase)this).F.Add(stS);}
 public override void vG(HubSpotScriptItem stS){stS.jB("ErrorMessage",stS.BR("message"));
 stS.jB("Success",ax.fc(stS.BR("status"),"complete")?"true":"false");
 stS.jB("AffectedRows","1");
@@ -238,11 +238,11 @@ content=ax.dg(encodedFileData);}
 else{
 if(ax.LZ(fileName))fileName=new FdL(fileLocation).V();
 content=RO.J(dB,fileLocation,2);}
-((FHn)this).r="https://api.hubapi.com/filemanager/api/v3/files/upload"+(ax.LZ(apiKey)?"":"?hapikey="+apiKey);
+((CallHandlerBase)this).r="https://api.hubapi.com/filemanager/api/v3/files/upload"+(ax.LZ(apiKey)?"":"?hapikey="+apiKey);
 W.Y("/json/objects");
 dB.Qs("opsettings",W);
 D=new Ltg(dB);
-D.p((string)null,((FHn)this).r);
+D.p((string)null,((CallHandlerBase)this).r);
 D.hv(BuildMultipartBody(content,fileName,dB));
 D.ckd.bY("multipart/form-data; boundary=----WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a537926680ea");
 ((FQJ)(object)D.ckd).w(D.f.V());

@@ -15,7 +15,7 @@ namespace dho210N {
 				Q = "post";
 			}
 			ciz.w();
-			((FHn)this).r = ciz.p();
+			((CallHandlerBase)this).r = ciz.p();
 			if (isAssociationTable) {
 				W.C(((HubSpotObjectsRequestBuilder)ciz).V());
 			}
@@ -27,17 +27,17 @@ namespace dho210N {
 			bool isAssociationTable = ax.fc(ciy.GetExtraInfo("other:hubspottabletype"), "associations");
 			// Batch inserts are refused for association tables before any request is prepared.
 			if (isAssociationTable) {
-				throw FKQ.Y("500", "Table [{0}] does not support batch operations.", new string[] { ((FHn)this).p });
+				throw FKQ.Y("500", "Table [{0}] does not support batch operations.", new string[] { ((CallHandlerBase)this).p });
 			}
 			vQ();
 			bulkProperties = new JsonBodyBuilder();
 			((HubSpotObjectsRequestBuilder)ciz).t(true);
 			ciz.w();
-			((FHn)this).r = ciz.p();
+			((CallHandlerBase)this).r = ciz.p();
 			Q = "POST";
-			this.O.jB("url", ((FHn)this).r);
+			this.O.jB("url", ((CallHandlerBase)this).r);
 			this.O.jB("requestType", Q);
-			bulkIterator = new gE(srcList, ((FHn)this).V, B);
+			bulkIterator = new gE(srcList, ((CallHandlerBase)this).V, B);
 			DoBulkInsert(srcList, bulkIterator, bulkProperties);
 			D = null;
 		}
@@ -64,7 +64,7 @@ namespace dho210N {
 
 		public override void vz(HubSpotScriptItem rowResult) {
 			rowResult.jB("Success", "true");
-			(((FHn)this).F).Add(rowResult);
+			(((CallHandlerBase)this).F).Add(rowResult);
 		}
 
 		/// <summary>

@@ -8,7 +8,7 @@ namespace dho210N {
 					int query;
 					// The two statement columns may come in either order. Whichever is named
 					// EndpointUrl supplies the URL, and the other supplies the POST body.
-					if (ax.fc("EndpointUrl", ((FHn)this).V.GetStatement().GetColumns().Get(0).GetColumnName())) {
+					if (ax.fc("EndpointUrl", ((CallHandlerBase)this).V.GetStatement().GetColumns().Get(0).GetColumnName())) {
 						value = 0;
 						query = 1;
 					} else {
@@ -18,8 +18,8 @@ namespace dho210N {
 					//setting globals that will be used by the helper function:
 					this.O.jB("requesttype", "POST");
 					this.O.jB("repeatelement", "/json/total");
-					this.O.jB("url", ((FHn)this).V.GetStatement().GetColumns().Get(value).GetValueExpr().Evaluate().GetOriginalValue().ToString());
-					this.O.jB("postdata", ((FHn)this).V.GetStatement().GetColumns().Get(query).GetValueExpr().Evaluate().GetOriginalValue().ToString());
+					this.O.jB("url", ((CallHandlerBase)this).V.GetStatement().GetColumns().Get(value).GetValueExpr().Evaluate().GetOriginalValue().ToString());
+					this.O.jB("postdata", ((CallHandlerBase)this).V.GetStatement().GetColumns().Get(query).GetValueExpr().Evaluate().GetOriginalValue().ToString());
 					// The search query is POSTed, and the response's "total" is reported as
 					// totalCount.
 					operation.yG(new HubSpotHttpErrorIterator(), this.O, this);

@@ -45,8 +45,8 @@ base.D=null;
 }
 public override void vz(HubSpotScriptItem row){
 // For association tables only the first returned row is kept, so each insert reports one row.
-if(!(isAssociations&&((FHn)this).F.jB()!=0)){
-((FHn)this).F.Add(row);
+if(!(isAssociations&&((CallHandlerBase)this).F.jB()!=0)){
+((CallHandlerBase)this).F.Add(row);
 }
 }
 public override void vG(HubSpotScriptItem row){

@@ -11,7 +11,7 @@ namespace dho210N {
   /// the call's context, settings, connection, statement and table; W describes the request and
   /// D is the HTTP client. N sends a described request.
   /// </summary>
-  internal class FHn {
+  internal class CallHandlerBase {
     protected internal Ltg D;
     protected internal RequestData W = new RequestData();
     protected internal HubSpotScriptItem O;
