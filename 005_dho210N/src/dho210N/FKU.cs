@@ -3,14 +3,14 @@ using System.Collections.Generic;
 
 namespace dho210N {
   /// <summary>
-  /// Base of the CRM v3 INSERT handlers (HubSpotV3InsertHandler): the call is taken as FHI takes it (the objects
+  /// Base of the CRM v3 INSERT handlers (HubSpotV3InsertHandler): the call is taken as HubSpotCallHandler takes it (the objects
   /// request builder ciz, the HTTP client D, the table record ciy), the builder is given the
   /// statement and the table's columns (v), and the handler sets the request up (vT; vR for the
   /// rows of an INSERT ... SELECT). The request W describes (address r, method Q, rows at c) then
   /// goes out; each row of the reply goes to vz (vG for batch rows), and the rows kept (F) are the
   /// call's result, one affected row each.
   /// </summary>
-  internal class FKU : FHI, IO, Om {
+  internal class FKU : HubSpotCallHandler, IO, Om {
     /// <summary>The columns of the call's table.</summary>
     public my v;
     /// <summary>The call's statement, table and request address (CallHandlerBase's), under the names the v3 handlers use.</summary>

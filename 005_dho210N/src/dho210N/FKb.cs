@@ -1,10 +1,10 @@
 namespace dho210N {
   /// <summary>
-  /// Base of the CRM v3 connection test (HubSpotV3TestConnectionHandler): the call is taken as FHI takes it, the handler
+  /// Base of the CRM v3 connection test (HubSpotV3TestConnectionHandler): the call is taken as HubSpotCallHandler takes it, the handler
   /// names the request (vl: address r, method Q) and it goes out; a refused request throws with
   /// the service's status. Each row of the reply goes to vz.
   /// </summary>
-  internal class FKb : FHI, IO, Om {
+  internal class FKb : HubSpotCallHandler, IO, Om {
     public virtual void vl(){}
     public virtual void vT(){}
     public virtual void vR(gz b){}

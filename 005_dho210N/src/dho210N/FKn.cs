@@ -2,14 +2,14 @@ using EvdeFen.Sql;
 
 namespace dho210N {
   /// <summary>
-  /// Base of the CRM v3 UPDATE handlers (HubSpotV3UpdateHandler): the call is taken as FHI takes it (the objects
+  /// Base of the CRM v3 UPDATE handlers (HubSpotV3UpdateHandler): the call is taken as HubSpotCallHandler takes it (the objects
   /// request builder ciz, the HTTP client D, the table record ciy) and the handler sets the
   /// request up (vT; vR for the rows of an UPDATE from a sub-select, sent as batches). The
   /// request W describes (address r, method Q, rows at c) then goes out by PATCH; each row of the
   /// reply goes to vz (vG for batch rows, kept in j), and the rows kept (F) are the call's result,
   /// one affected row each.
   /// </summary>
-  internal class FKn : FHI, IO, Om {
+  internal class FKn : HubSpotCallHandler, IO, Om {
     /// <summary>The result rows of a batch.</summary>
     public wUz<HubSpotScriptItem> j = new wUz<HubSpotScriptItem>();
 

@@ -8,7 +8,7 @@ namespace dho210N {
 	/// Creates, updates or deletes a custom object schema. The three flags come from operationName
 	/// and decide the body, the HTTP verb, the URL and how the result is read.
 	/// </summary>
-	internal class HubSpotCustomObjectProcedure : FHI, IO, Om {
+	internal class HubSpotCustomObjectProcedure : HubSpotCallHandler, IO, Om {
 		private bool UpdateCustomObject = false;
 
 		private bool DeleteCustomObject = false;
@@ -24,7 +24,7 @@ namespace dho210N {
 			// Only update and delete need the object name, because it becomes the last URL
 			// segment. A create leaves it empty.
 			if (UpdateCustomObject || DeleteCustomObject)
-				objectName = FHI.t(operation);
+				objectName = HubSpotCallHandler.t(operation);
 			JsonBodyBuilder dataToSend = new JsonBodyBuilder();
 			// When creating, the flagged fields must be present. A missing one throws before any
 			// request is sent.
@@ -104,7 +104,7 @@ namespace dho210N {
 			if (checkNotEmptyValues && (this.O.BG(requestHeader) < 1))
 				throw new VC("500", "At least ObjectName, ObjectLabelSingular, ObjectLabelPlural, PropertyName, PropertyLabel and PrimaryDisplayProperty are required when creating a Custom Object.");
 			for (int i = 0; (i < this.O.BG(requestHeader)); i = (i + 1)) {
-				FHI.r(requestHeader, this.O, i);
+				HubSpotCallHandler.r(requestHeader, this.O, i);
 				// Empty row values are skipped, so they leave no element in the JSON.
 				if (!ax.LZ(this.O.jo(requestHeader, i))) {
 					if (ax.US(jsonEntry, "[{1}]", true)) {

@@ -8,7 +8,7 @@ namespace dho210N {
 	/// Creates, updates or deletes a custom property on an object. The object name is always part
 	/// of the URL.
 	/// </summary>
-	internal class HubSpotCustomPropertyProcedure : FHI, IO, Om {
+	internal class HubSpotCustomPropertyProcedure : HubSpotCallHandler, IO, Om {
 		private bool DeleteCustomProperty = false;
 
 		private bool UpdateCustomProperty = false;
@@ -21,12 +21,12 @@ namespace dho210N {
 			CreateCustomProperty = ax.fc(operation.Bi("operationName"), "CreateCustomProperty");
 			vs(operation);
 			JsonBodyBuilder dataToSend = new JsonBodyBuilder();
-			string objectName = FHI.t(operation);
+			string objectName = HubSpotCallHandler.t(operation);
 			string propertyName = "";
 			// Update and delete address the property by name in the path. Create sends the name in
 			// the body, lowercased.
 			if (UpdateCustomProperty || DeleteCustomProperty) {
-				propertyName = FHI.F(operation, objectName);
+				propertyName = HubSpotCallHandler.F(operation, objectName);
 			} else {
 				CreateJsonObjectProperties("/name", "PropertyName", dataToSend, CreateCustomProperty, true);
 			}
@@ -97,7 +97,7 @@ namespace dho210N {
 			if (checkNotEmptyValues && (this.O.BG(requestHeader) < 1))
 				throw new VC("500", "At least ObjectFullyQualifiedName or TableName, PropertyName, PropertyLabel, PropertyGroupName, PropertyType and PropertyFieldType are required when creating a Custom Property.");
 			for (int i = 0; (i < this.O.BG(requestHeader)); i = (i + 1)) {
-				FHI.r(requestHeader, this.O, i);
+				HubSpotCallHandler.r(requestHeader, this.O, i);
 				if (!ax.LZ(this.O.jo(requestHeader, i))) {
 					request.q("/json" + ax.VH(jsonEntry, i.ToString()), (valueToLower ? this.O.jo(requestHeader, i).ToLower() : this.O.jo(requestHeader, i)), Fm<FO>.T);
 				}

@@ -1,7 +1,7 @@
 namespace dho210N {
 	using EvdeFen.Sql;
 
-	internal class HubSpotDeleteFileProcedure : FHI, IO, Om {
+	internal class HubSpotDeleteFileProcedure : HubSpotCallHandler, IO, Om {
 		public void ez(HubSpotOperationContext operation) {
 			vs(operation);
 			this.O.jB("IsDeleteProcedure", "true");

@@ -5,7 +5,7 @@ namespace dho210N {
 			/// Routes operationName to its procedure. Names are compared with ax.fc or ax.UO. A
 			/// name that matches nothing runs no procedure.
 			/// </summary>
-			internal class HubSpotOperationDispatcher : FHI, IO {
+			internal class HubSpotOperationDispatcher : HubSpotCallHandler, IO {
 				public void ez(HubSpotOperationContext operation) {
 					vs(operation);
 					string operationName = operation.Bi("operationName");

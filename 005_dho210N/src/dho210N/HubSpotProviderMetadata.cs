@@ -4,7 +4,7 @@ using EvdeFen.Sql;
 
 
 namespace dho210N{
-internal class HubSpotV3ListTablesHandler : FHI, IO, Om {
+internal class HubSpotV3ListTablesHandler : HubSpotCallHandler, IO, Om {
 private string schemaName;
 private string catalogName;
 private bool useDisplayNames;
@@ -63,8 +63,8 @@ else{string relatedTypes=table.b();
 string tableName=(table.g?ax.Ux(table.Q,"__c",""):ax.Ux(table.d, "_", "")) + "Associations";
 this.SetAssociationInfo(dB);
 AddTable(dB,tableName,schemaName,catalogName,"/objects/"+table.L+"?associations="+relatedTypes,"","/associations/{fromObjectType}/{toObjectType}/batch/create","/json/","","/associations/{fromObjectType}/{toObjectType}/batch/archive","","/json, /json/results, /json/results/associations",false,false,"","Retrieve the IDs of all the objects associated to specific "+table.Q+" objects in HubSpot.",false,"associations",table.L,table.d,tableName,table.Q,false);}}}}
-private void SetAssociationInfo(HubSpotOperationContext dB){dB.Qa("other:customAssociationNameMaps",FHI.V(associationNameMap));
-dB.Qa("other:objectTypeSingularMap",FHI.p(objectTypeSingulars));}
+private void SetAssociationInfo(HubSpotOperationContext dB){dB.Qa("other:customAssociationNameMaps",HubSpotCallHandler.V(associationNameMap));
+dB.Qa("other:objectTypeSingularMap",HubSpotCallHandler.p(objectTypeSingulars));}
 private void AddTable(HubSpotOperationContext dB,string tableName,string baseSchemaName,string baseCatalogName,string selectEndpointGet,string selectEndpointPost,string insertEndpoint,string insertXPath,string updateEndpoint,string deleteEndpoint,string commonBatchEndpoint,string selectXPaths,bool supportsFilters,bool supportsSorting,string supportedOperators,string description,bool isObjectsApiTable,string tableType,string objectType,string objectTypeSingular,string internalTableName,string associatedTable,bool supportsProjection){dB.Qa("TableName",tableName);
 dB.Qa("BaseSchemaName",baseSchemaName);
 dB.Qa("BaseCatalogName",baseCatalogName);
@@ -123,7 +123,7 @@ public void w(string objectType){W.Add(objectType);}
 public string b(){
 string joined=ax.VI(",", ax.kS(W));return joined;}
 public void J(wUz<string> usedNames,bool useSimpleNames){if(!normalized){if(this.g)Q=ax.D(usedNames,useSimpleNames?ax.dh(Q):Q,true);
-Q=FHI.g(Q,true,this.g);
+Q=HubSpotCallHandler.g(Q,true,this.g);
 normalized=true;}}
 }
 internal class HubSpotV3SelectHandler : FKa {
@@ -224,7 +224,7 @@ stS.jB("Success",ax.fc(stS.BR("status"),"complete")?"true":"false");
 stS.jB("AffectedRows","1");
 j.Add(stS);}
 }
-internal class LwF : FHI, IO, FJ, FP {
+internal class LwF : HubSpotCallHandler, IO, FJ, FP {
 public void ez(HubSpotOperationContext dB){vs(dB);
 string apiKey=dB.Bi("APIKey");
 string fileLocation=dB.Bi("fileLocation");

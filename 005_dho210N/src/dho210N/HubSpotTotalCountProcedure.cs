@@ -1,7 +1,7 @@
 namespace dho210N {
 			using EvdeFen.Sql;
 
-			internal class HubSpotTotalCountProcedure : FHI, IO, Om {
+			internal class HubSpotTotalCountProcedure : HubSpotCallHandler, IO, Om {
 				public void ez(HubSpotOperationContext operation) {
 					vs(operation);
 					int value;

@@ -16,7 +16,7 @@ CheckRequiredColumns(columns,v);
 isAssociations=ax.fc(ciy.GetExtraInfo("other:hubspottabletype"),"associations");
 if(isAssociations){
 ((HubSpotObjectsRequestBuilder)ciz).F(B.xR("ExpandAssociations",false));
-((HubSpotObjectsRequestBuilder)ciz).H(FHI.M(O.BR("customAssociationNameMaps")));
+((HubSpotObjectsRequestBuilder)ciz).H(HubSpotCallHandler.M(O.BR("customAssociationNameMaps")));
 }
 ciz.w();
 r=ciz.p();

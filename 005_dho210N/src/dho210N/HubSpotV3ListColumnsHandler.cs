@@ -118,7 +118,7 @@ string label=row.BR("label");
 if(ax.LZ(label)){
 label=name;
 }
-columnName=FHI.g(label,false,false);
+columnName=HubSpotCallHandler.g(label,false,false);
 }
 if(useSimpleNames){
 columnName=ax.dh(columnName);

@@ -40,7 +40,7 @@ namespace dho210N
                 {
                     // Without expansion, every association type in the map gives rows under the
                     // fixed Id, AssociationId and Type columns.
-                    objectIdToAssociationMap = FHI.I(cmd.Bi("objectTypeSingularMap"));
+                    objectIdToAssociationMap = HubSpotCallHandler.I(cmd.Bi("objectTypeSingularMap"));
                     colNameOfObjectId = "Id";
                     colNameOfAssociationId = "AssociationId";
                 }

@@ -10,7 +10,7 @@ namespace dho210N {
 	/// Request handler base for this driver; sets up the error paths, the helper objects, the
 	/// supported statement types and the batch insert path shared by the delete and DDL subclasses.
 	/// </summary>
-	internal class FHI : CallHandlerBase {
+	internal class HubSpotCallHandler : CallHandlerBase {
 	
 		public override void vc() {
 		 
