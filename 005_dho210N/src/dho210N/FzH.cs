@@ -421,7 +421,7 @@ namespace dho210N
 			}
 			if (cnw.ContainsKey("options_value"))
 			{
-				FdV values = ((FdV)row.BW());
+				RowValues values = ((RowValues)row.BW());
 				int valueIndex = ((int)cnw.C("options_value"));
 				int labelIndex = ((int)cnw.C("options_label"));
 				// Options are read only when the row actually carries the options column, and only
@@ -430,10 +430,10 @@ namespace dho210N
 				{
 					object optionValues = values.X(valueIndex);
 					object optionLabels = values.X(labelIndex);
-					if (optionValues is FdV)
+					if (optionValues is RowValues)
 					{
-						FdV valueList = ((FdV)optionValues);
-						FdV labelList = ((FdV)optionLabels);
+						RowValues valueList = ((RowValues)optionValues);
+						RowValues labelList = ((RowValues)optionLabels);
 						for (int index = 0; index < labelList.I(); index++)
 						{
 							options.V((string)labelList.X(index), (string)valueList.X(index));

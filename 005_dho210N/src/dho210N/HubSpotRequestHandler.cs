@@ -445,7 +445,7 @@ namespace dho210N {
 		}
 
 		public void V(HubSpotScriptItem row, HubSpotOperationContext context) {
-			FdV data = (FdV)row.BW();
+			RowValues data = (RowValues)row.BW();
 			KeyValueTable columns = (KeyValueTable)row.Ba();
 			string enabled = data.X((int)columns.C("enabled")).ToString();
 			string importOnInstall = data.X((int)columns.C("importoninstall")).ToString();

@@ -48,21 +48,21 @@ namespace dho210N {
     }
 
     /// <summary>The row's values, in the order of Ba.</summary>
-    public FdV BW(){
-      FdV values = new FdV();
+    public RowValues BW(){
+      RowValues values = new RowValues();
       foreach (string name in ListAttrs())
         values.Add(GetAttr(name));
       return values;
     }
 
     private KeyValueTable pendingColumns;
-    private FdV pendingValues;
+    private RowValues pendingValues;
 
     /// <summary>Takes the columns of a row; with the values (vf) they become this item's attributes.</summary>
     public void ve(object columns){ pendingColumns = columns as KeyValueTable; Apply(); }
 
     /// <summary>Takes the values of a row; with the columns (ve) they become this item's attributes.</summary>
-    public void vf(object values){ pendingValues = values as FdV; Apply(); }
+    public void vf(object values){ pendingValues = values as RowValues; Apply(); }
 
     private void Apply(){
       if (pendingColumns == null || pendingValues == null)

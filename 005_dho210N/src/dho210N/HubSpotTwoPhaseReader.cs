@@ -285,14 +285,14 @@ namespace dho210N {
 			}
 			KeyValueTable rowColumns = (KeyValueTable) row.Ba();
 			Fdy keys = rowColumns.q();
-			FdV values = (FdV) row.BW();
-			FdV mapped = null;
+			RowValues values = (RowValues) row.BW();
+			RowValues mapped = null;
 			if (this.baseType == FzI.iu.bc) {
 				// For bc the row's own columns are taken as they come, with no remapping.
 				columnIndexes = rowColumns;
 				mapped = values;
 			} else {
-				mapped = new FdV(columnIndexes.H());
+				mapped = new RowValues(columnIndexes.H());
 				for (int index = 0; index < columnIndexes.H(); index++) {
 					mapped.Add(null);
 				}
