@@ -366,7 +366,7 @@ namespace dho210N {
 				if (useExtra) {
 					String[] orderedColList = new String[data.H()];
 					int index = 0;
-					Fdy keys = data.b();
+					ItemEnumeration keys = data.b();
 					while (keys.vy()) {
 						orderedColList[index++] = (string)keys.vx();
 					}
@@ -377,7 +377,7 @@ namespace dho210N {
 					}
 				}
 				else {
-					Fdy keys = data.b();
+					ItemEnumeration keys = data.b();
 					while (keys.vy()) {
 						V(cols, sessionVals, data.V((string)keys.vx()));
 					}
@@ -390,7 +390,7 @@ namespace dho210N {
 				}
 				if (removeMatchedCols) {
 					wUz<String> rmCols = new wUz<String>();
-					Fdy dataKeys = data.b();
+					ItemEnumeration dataKeys = data.b();
 					while (dataKeys.vy()) {
 						bool found = true;
 						String colInfoKey = (string)dataKeys.vx();

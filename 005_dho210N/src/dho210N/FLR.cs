@@ -8,6 +8,6 @@ using System;
 namespace dho210N {
   /// <summary>Written from its callers in this part.</summary>
   internal static class FLR {
-    public static Fdy kP<TKey, TValue>(wQJ<TKey, TValue> map){ return map.b(); }
+    public static ItemEnumeration kP<TKey, TValue>(wQJ<TKey, TValue> map){ return map.b(); }
   }
 }

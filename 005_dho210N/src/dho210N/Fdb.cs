@@ -8,7 +8,7 @@ using System;
 
 namespace dho210N {
   /// <summary>A typed enumeration over a list, read with vy/vx or MoveNext/Current.</summary>
-  internal class Fdb<T> : Fdy {
+  internal class Fdb<T> : ItemEnumeration {
     public Fdb(IEnumerable<T> items) : base(items.Cast<object>()) {}
     private T current;
     public bool MoveNext(){ if (!vy()) return false; current = (T)vx(); return true; }

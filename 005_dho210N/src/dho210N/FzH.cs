@@ -301,7 +301,7 @@ namespace dho210N
 			schema.Qa("other:isaggregate", "false");
 			schema.Qa("other:relativexpath", relativeXPath);
 			TextBuilder optionValues = new TextBuilder();
-			Fdy labels;
+			ItemEnumeration labels;
 			// Options whose label equals their value are left out. The rest are joined as
 			// "label:value" pairs separated by commas, for example "Open:1,Closed:2".
 			for (labels = FLR.kP<string, string>(options); labels.vy(); )

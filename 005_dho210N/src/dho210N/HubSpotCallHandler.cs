@@ -141,7 +141,7 @@ namespace dho210N {
 			else if (columns is KeyValueTable) {
 
 				wQJ<string, RequestValue> dataSet = (wQJ<string, RequestValue>)columns;
-				Fdy keys = dataSet.b();
+				ItemEnumeration keys = dataSet.b();
 				while (keys.vy()) {
 					RequestValue rowVal = dataSet.V((string)keys.vx());
 					ColumnInfo info = rowVal.M();

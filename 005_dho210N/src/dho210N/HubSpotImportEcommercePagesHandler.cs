@@ -50,7 +50,7 @@ namespace dho210N {
                     }
                     JsonBodyBuilder json = new JsonBodyBuilder();
                     json.q("/json/integratorObjectId", objectId, Fm<FO>.T);
-                    Fdy names = properties.b();
+                    ItemEnumeration names = properties.b();
                     while (names.vy())
                     {
                         string name = (string)names.vx();

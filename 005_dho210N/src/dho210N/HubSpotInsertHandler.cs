@@ -325,7 +325,7 @@ namespace dho210N {
 				
 				foreach(HubSpotScriptItem p in base.m) {				
 					v.Bc().vm("*");
-					Fdy keys = columns.b();
+					ItemEnumeration keys = columns.b();
 					while (keys.vy()) {
 						string key = (string)keys.vx();
 						ColumnInfo colInfo = columns.V(key);
@@ -350,7 +350,7 @@ namespace dho210N {
 				if (sbStrs.L()==204){//if empty response
 					v.Bc().jB("@affectedrows","1");
 					v.BK();
-					Fdy keys = columns.b();
+					ItemEnumeration keys = columns.b();
 					while (keys.vy()) {
 						
 						String colName = (string)keys.vx();

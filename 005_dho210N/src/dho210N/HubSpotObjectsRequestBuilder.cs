@@ -538,7 +538,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
    private string[] GetColumnProperties(wQJ<string,RequestValue> values) {
      // Keys are copied out of the map and passed to ax.ko before they are used to build the body.
      string[] columnPickList = new string[values.H()];
-     Fdy columnpick= values.b();
+     ItemEnumeration columnpick= values.b();
      int i=0;
      while (columnpick.vy()) {
        string key = (string) columnpick.vx();

@@ -101,7 +101,7 @@ CollectAssociations(stS);}
 private void CollectAssociations(HubSpotScriptItem stS){for(int index=0;!ax.LZ(stS.BR("associations."+index+".name"));index++){string associationName = stS.BR("associations."+index+".name");
 if(!customAssociations.ContainsKey(associationName))customAssociations.E(associationName,new string[]{stS.BR("associations."+index+".fromobjecttypeid"),stS.BR("associations."+index+".toobjecttypeid")});}}
 private void LinkCustomAssociations(){foreach(string associationName in ax.k(customAssociations,true)){string[] typeIds=(string[])customAssociations.C(associationName);LtE[] pair=this.FindTables(typeIds[0],typeIds[1]);if(pair==null)continue;LtE from=pair[0],to=pair[1];if(ax.fc(from.Q,to.Q)){from.w(from.L);associationNameMap.E(from.d.ToLower()+"_to_"+from.d.ToLower(),associationName);}else{to.w(from.L);from.w(to.L);associationNameMap.E(from.d.ToLower()+"_to_"+to.d.ToLower(),associationName);associationNameMap.E(to.d.ToLower()+"_to_"+from.d.ToLower(),associationName);}}}
-private LtE[] FindTables(string fromTypeId,string toTypeId){Fdy list=tables.q();LtE from=null,to=null;while(list.vy()){
+private LtE[] FindTables(string fromTypeId,string toTypeId){ItemEnumeration list=tables.q();LtE from=null,to=null;while(list.vy()){
 LtE table=(LtE)tables.C((string)list.vx());
 if(ax.fc(table.h,fromTypeId))from=table;
 if(ax.fc(table.h,toTypeId))to=table;
@@ -160,7 +160,7 @@ public static string V(string value,int dataType){
 return dataType==6?Vb.H(value).b("",true):value;}
 private void AppendUrlParameters(){
 wQJ<string, RequestValue> parameters=ciz.X();
-Fdy list=parameters.b();
+ItemEnumeration list=parameters.b();
 while(list.vy()){
 RequestValue parameter=parameters.V((string)list.vx());
 string internalName=parameter.M().GetExtraInfo("other:internalname"),val=V(parameter.b(), v.I(parameter.L()).GetDataType());

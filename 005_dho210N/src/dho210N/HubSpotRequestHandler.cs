@@ -316,7 +316,7 @@ namespace dho210N {
 			// columns.
 			if (cmo == EvdeFen.Sql.StatementType.DELETE) {
 				values = cmp.ll();
-				Fdy keys = values.q();
+				ItemEnumeration keys = values.q();
 
 				while (keys.vy()) {
 					string name = (string)keys.vx();

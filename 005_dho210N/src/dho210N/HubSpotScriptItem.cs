@@ -67,7 +67,7 @@ namespace dho210N {
     private void Apply(){
       if (pendingColumns == null || pendingValues == null)
         return;
-      Fdy keys = pendingColumns.q();
+      ItemEnumeration keys = pendingColumns.q();
       while (keys.vy()){
         object key = keys.vx();
         object value = pendingValues.X((int)pendingColumns.C(key));

@@ -31,7 +31,7 @@ namespace dho210N {
       builder.k(select);
       // The WHERE values (HubSpotCriteriaBuilder.X) go to the input item, where a table script gives the rows those the replies do not
       // carry (EmailSubscriptions: the Email the statuses were read for).
-      Fdy criteria = builder.X().b();
+      ItemEnumeration criteria = builder.X().b();
       while (criteria.vy()) {
         string name = (string)criteria.vx();
         context.Bj().jB(name, builder.X().V(name));
@@ -251,7 +251,7 @@ namespace dho210N {
       int period = HubSpotAnalyticsReportRules.p(granularity);
       HubSpotAnalyticsReportRules.A(report, dimension);
       wUz<string> filters = new wUz<string>();
-      Fdy keys = builder.ll().q();
+      ItemEnumeration keys = builder.ll().q();
       while (keys.vy())
         filters.Add((string)keys.vx());
       HubSpotAnalyticsReportRules.t(report, period, filters);

@@ -84,7 +84,7 @@ namespace dho210N
             // The timestamp is written as a number, not a quoted string like the other fields.
             builder.q("/json/changeOccurredTimestamp", ax.LT(changeOccurredTimestamp), Fm<FO>.m);
 
-            Fdy keys = propertyNameToValues.b();
+            ItemEnumeration keys = propertyNameToValues.b();
             while (keys.vy())
             {
                 string key = (string)keys.vx();

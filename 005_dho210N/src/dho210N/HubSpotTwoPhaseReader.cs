@@ -284,7 +284,7 @@ namespace dho210N {
 				row.jB("LastUpdatedTime", timestamps.Qh(0));
 			}
 			KeyValueTable rowColumns = (KeyValueTable) row.Ba();
-			Fdy keys = rowColumns.q();
+			ItemEnumeration keys = rowColumns.q();
 			RowValues values = (RowValues) row.BW();
 			RowValues mapped = null;
 			if (this.baseType == FzI.iu.bc) {

@@ -97,7 +97,7 @@ ciw.Qa("References",column.J());
 if(column.Ws()>-1){
 ciw.Qa("ColumnSize",column.Ws()+"");
 }
-Fdy keys=column.Wh().q();
+ItemEnumeration keys=column.Wh().q();
 while(keys.vy()){
 string key=(string)keys.vx();
 ciw.Qa(key,(string)column.Wh().C(key));

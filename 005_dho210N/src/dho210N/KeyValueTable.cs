@@ -13,7 +13,7 @@ namespace dho210N {
     public object E(object key, object value){ object old = C(key); map[Norm(key)] = value; return old; }
     public bool ContainsKey(object key){ return key != null && map.ContainsKey(Norm(key)); }
     public object Remove(object key){ object old = C(key); if (key != null) map.Remove(Norm(key)); return old; }
-    public Fdy q(){ return new Fdy(map.Keys); }
+    public ItemEnumeration q(){ return new ItemEnumeration(map.Keys); }
     public int H(){ return map.Count; }
     /// <summary>Set by the item whose columns this map gives (HubSpotScriptItem.Ba): clearing the map clears the item.</summary>
     internal Action Cleared;

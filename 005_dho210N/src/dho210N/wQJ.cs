@@ -10,7 +10,7 @@ namespace dho210N {
   internal class wQJ<TKey, TValue> : KeyValueTable {
     public TValue V(TKey key){ object v = C(key); return v == null ? default(TValue) : (TValue)v; }
     public TValue V(TKey key, TValue value){ object old = E(key, value); return old == null ? default(TValue) : (TValue)old; }
-    public Fdy b(){ return q(); }
+    public ItemEnumeration b(){ return q(); }
     public TValue N(TKey key){ object old = Remove(key); return old == null ? default(TValue) : (TValue)old; }
     public void Clear(){ map.Clear(); }
   }
