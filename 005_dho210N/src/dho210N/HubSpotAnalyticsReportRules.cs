@@ -130,7 +130,7 @@ namespace dho210N {
 			string kind = "filters";
 			bool hasFirst = false;
 			bool hasSecond = false;
-			Fdb<string> names = filters.V();
+			TypedItemEnumeration<string> names = filters.V();
 			try {
 				while (names.MoveNext()) {
 					string name = names.Current;

@@ -108,7 +108,7 @@ internal class HubSpotPushdownEvaluator : Kg {
 
 					wUz<ColumnInfo> columns = context.r();
 
-					Fdb<ColumnInfo> columnEnum = columns.V();
+					TypedItemEnumeration<ColumnInfo> columnEnum = columns.V();
 					try {
 						while (columnEnum.MoveNext()) {
 							ColumnInfo column = columnEnum.Current;

@@ -60,7 +60,7 @@ result.E(table.GetTableName().ToLower(),"SharedColumnsInternal.rsd");
 return result;
 }
 public override void vP(){
-using(Fdb<FHH> columns=m.V()){
+using(TypedItemEnumeration<FHH> columns=m.V()){
 while(columns.MoveNext()){
 FHH column=columns.Current;
 if(ciw.Bc().Bh()){

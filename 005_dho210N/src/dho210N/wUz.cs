@@ -10,7 +10,7 @@ namespace dho210N {
   internal class wUz<T> : List<T> {
     public int jB(){ return Count; }
     public T Qh(int i){ return this[i]; }
-    public Fdb<T> V(){ return new Fdb<T>(this); }
+    public TypedItemEnumeration<T> V(){ return new TypedItemEnumeration<T>(this); }
     public void b(IEnumerable<T> items){ AddRange(items); }
   }
 }

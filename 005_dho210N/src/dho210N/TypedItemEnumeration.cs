@@ -8,8 +8,8 @@ using System;
 
 namespace dho210N {
   /// <summary>A typed enumeration over a list, read with vy/vx or MoveNext/Current.</summary>
-  internal class Fdb<T> : ItemEnumeration {
-    public Fdb(IEnumerable<T> items) : base(items.Cast<object>()) {}
+  internal class TypedItemEnumeration<T> : ItemEnumeration {
+    public TypedItemEnumeration(IEnumerable<T> items) : base(items.Cast<object>()) {}
     private T current;
     public bool MoveNext(){ if (!vy()) return false; current = (T)vx(); return true; }
     public T Current { get { return current; } }
