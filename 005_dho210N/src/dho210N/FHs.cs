@@ -10,7 +10,7 @@ namespace dho210N {
 	/// </summary>
 	internal abstract class FHs : HubSpotCallHandler, FHm, Om, IO {
 
-		protected internal FdU<HubSpotScriptItem> H = new FdU<HubSpotScriptItem>();
+		protected internal ObjectList<HubSpotScriptItem> H = new ObjectList<HubSpotScriptItem>();
 		protected internal ColumnInfo[] l = null;		
 		protected internal bool isUpdateAll = false;
 

@@ -47,10 +47,10 @@ namespace dho210N
 			string dealPropertiesFile = base.a.GetConnectionProperty("DealPropertiesFile");
 			string companyPropertiesFile = base.a.GetConnectionProperty("CompanyPropertiesFile");
 
-			FdU<string> contactFilter = ReadPropertyFilter(contactPropertiesFile);
-			FdU<string> dealFilter = ReadPropertyFilter(dealPropertiesFile);
-			FdU<string> companyFilter = ReadPropertyFilter(companyPropertiesFile);
-			FdU<string> ticketFilter = ReadPropertyFilter(ticketPropertiesFile);
+			ObjectList<string> contactFilter = ReadPropertyFilter(contactPropertiesFile);
+			ObjectList<string> dealFilter = ReadPropertyFilter(dealPropertiesFile);
+			ObjectList<string> companyFilter = ReadPropertyFilter(companyPropertiesFile);
+			ObjectList<string> ticketFilter = ReadPropertyFilter(ticketPropertiesFile);
 
 			useSimpleNames = base.a.xR("UseSimpleNames", false);
 			useDisplayNames = base.a.xR("UseDisplayNames", false);
@@ -447,9 +447,9 @@ namespace dho210N
 			customProperties.Add(property);
 		}
 
-		private FdU<string> ReadPropertyFilter(string fileName)
+		private ObjectList<string> ReadPropertyFilter(string fileName)
 		{
-			FdU<string> names = new FdU<string>();
+			ObjectList<string> names = new ObjectList<string>();
 			if (!ax.LZ(fileName))
 			{
 				// The file's contents are split on commas and lowercased, so matching against
@@ -462,12 +462,12 @@ namespace dho210N
 					names.Add((Object)entry.ToLower());
 				}
 			}
-			FdU<string> result = names;
+			ObjectList<string> result = names;
 			return result;
 		}
 
 		protected internal KeyValueTable cnw = null;
-		private FdU<CustomProperty> customProperties = new FdU<CustomProperty>();
+		private ObjectList<CustomProperty> customProperties = new ObjectList<CustomProperty>();
 		private wQJ<string, int> usedColumnNames = new wQJ<string, int>();
 		private bool useDisplayNames = false;
 		private bool useSimpleNames = false;

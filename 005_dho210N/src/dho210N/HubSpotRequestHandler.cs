@@ -25,7 +25,7 @@ namespace dho210N {
 
 		protected internal bool u = false;
 		
-		protected internal FdU<HubSpotScriptItem> m = new FdU<HubSpotScriptItem>();
+		protected internal ObjectList<HubSpotScriptItem> m = new ObjectList<HubSpotScriptItem>();
 
 		protected internal HubSpotOperationContext v = null;
 

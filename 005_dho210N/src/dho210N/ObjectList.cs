@@ -7,7 +7,7 @@ using System;
 
 namespace dho210N {
   /// <summary>A list that takes its items as objects (Add, Contains), J the count, t an item.</summary>
-  internal class FdU<T> : List<T> {
+  internal class ObjectList<T> : List<T> {
     public void Add(object o){ base.Add((T)o); }
     public bool Contains(object o){ return o is T && base.Contains((T)o); }
     public int J(){ return Count; }
