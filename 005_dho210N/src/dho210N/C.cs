@@ -691,7 +691,7 @@ namespace dho210N
             columnIndex = null;
             rows = null;
         }
-        private wUz<HubSpotScriptItem> rows;
+        private JavaStyleList<HubSpotScriptItem> rows;
         private KeyValueTable columnIndex;
         private int position;
         private HubSpotScriptItem current;

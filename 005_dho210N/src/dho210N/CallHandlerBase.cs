@@ -88,7 +88,7 @@ namespace dho210N {
     /// <summary>The request's address.</summary>
     public string r;
     /// <summary>The rows the handler kept from the replies.</summary>
-    public wUz<HubSpotScriptItem> F = new wUz<HubSpotScriptItem>();
+    public JavaStyleList<HubSpotScriptItem> F = new JavaStyleList<HubSpotScriptItem>();
     protected internal CC B;
   }
 }

@@ -14,7 +14,7 @@ namespace dho210N {
     public ColumnInfo I;
 
     /// <summary>The values of a list ("IN (a, b)").</summary>
-    public wUz<string> P = new wUz<string>();
+    public JavaStyleList<string> P = new JavaStyleList<string>();
 
     public string fG() {
       return l;
@@ -24,7 +24,7 @@ namespace dho210N {
       return I;
     }
 
-    public wUz<string> cx() {
+    public JavaStyleList<string> cx() {
       return P;
     }
   }

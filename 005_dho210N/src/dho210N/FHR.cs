@@ -23,7 +23,7 @@ namespace dho210N {
 
 		private bool s = false;
 		
-		protected internal wUz<FKx> I = new wUz<FKx>();
+		protected internal JavaStyleList<FKx> I = new JavaStyleList<FKx>();
 
 		public virtual void w() {
 			
@@ -46,7 +46,7 @@ namespace dho210N {
 
 			if (cje.GetCriteria() != null) {
 
-				wUz<RequestValue> rows = new wUz<RequestValue>();
+				JavaStyleList<RequestValue> rows = new JavaStyleList<RequestValue>();
 				ej(cje.GetCriteria(), rows, false);
 			}
 			Q = vo();
@@ -56,7 +56,7 @@ namespace dho210N {
 		public virtual void vi() {  // UPDATE
 
 			if (cje.GetCriteria() != null) {
-				wUz<RequestValue> rows = new wUz<RequestValue>();
+				JavaStyleList<RequestValue> rows = new JavaStyleList<RequestValue>();
 				ej(cje.GetCriteria(), rows, false);
 			}
 			D();
@@ -125,7 +125,7 @@ namespace dho210N {
 			hm(statement.GetColumns());
 
 			if (statement.GetCriteria() != null) {
-				wUz<RequestValue> l = new wUz<RequestValue>();
+				JavaStyleList<RequestValue> l = new JavaStyleList<RequestValue>();
 				ej(statement.GetCriteria(), l, false);
 			}
 
@@ -165,13 +165,13 @@ namespace dho210N {
 		/// Only AND can be pushed down; any other logical operator is handed to M. The result is
 		/// true only when both sides of the AND succeeded.
 		/// </summary>
-		public virtual bool ej(EvdeFen.Sql.SqlExpression expression, wUz<RequestValue> loadVals, bool tryToFind) {
+		public virtual bool ej(EvdeFen.Sql.SqlExpression expression, JavaStyleList<RequestValue> loadVals, bool tryToFind) {
 		
 			if (expression is EvdeFen.Sql.SqlCondition) {
 			
 				SqlCondition condition = (SqlCondition) expression;
 				EvdeFen.Sql.SqlLogicalOperator op = condition.GetLogicOp();
-				wUz<RequestValue> left = new wUz<RequestValue>();
+				JavaStyleList<RequestValue> left = new JavaStyleList<RequestValue>();
 				bool s0 = false;
 				bool s1 = false;
 				
@@ -333,8 +333,8 @@ namespace dho210N {
 		}
 		
 		
-		public wUz<FKx> u() {
-			wUz<FKx> ri = I;
+		public JavaStyleList<FKx> u() {
+			JavaStyleList<FKx> ri = I;
 			return ri;
 		}
 		
@@ -361,7 +361,7 @@ namespace dho210N {
 		/// </summary>
 		public static string p(wQJ<string, RequestValue> data, string[] ColsInOrder, bool isShortName, bool sessionVals, bool isExtra, bool removeMatchedCols, bool useExtra) {
 
-				wUz<ay> cols = new wUz<ay>();
+				JavaStyleList<ay> cols = new JavaStyleList<ay>();
 				
 				if (useExtra) {
 					String[] orderedColList = new String[data.H()];
@@ -386,10 +386,10 @@ namespace dho210N {
 				String csvCols = gg.q(cols, ColsInOrder, sessionVals, isShortName);
 				if (isExtra) {
 					csvCols += gg.M(cols, true);
-					cols = new wUz<ay>();
+					cols = new JavaStyleList<ay>();
 				}
 				if (removeMatchedCols) {
-					wUz<String> rmCols = new wUz<String>();
+					JavaStyleList<String> rmCols = new JavaStyleList<String>();
 					ItemEnumeration dataKeys = data.b();
 					while (dataKeys.vy()) {
 						bool found = true;
@@ -415,7 +415,7 @@ namespace dho210N {
 		/// Columns without ColumnInfo use their own name for both fields. With sessionVals set, the
 		/// internal name is used whenever one exists.
 		/// </summary>
-		private static void V(wUz<ay> allCols, bool sessionVals, RequestValue col) {
+		private static void V(JavaStyleList<ay> allCols, bool sessionVals, RequestValue col) {
 					String name;					
 					if (col.M() == null) {
 						allCols.Add(new ay(col.L(), col.b(), col.L(), ""));
@@ -436,7 +436,7 @@ namespace dho210N {
 		/// <summary>
 		/// Builds "?a=1&amp;b=2" with the values escaped by ax.dQ; an empty list gives "".
 		/// </summary>
-		public virtual String UB(wUz<RequestValue> whereClauses) {
+		public virtual String UB(JavaStyleList<RequestValue> whereClauses) {
 
 			TextBuilder clause = new TextBuilder();
 			int i = whereClauses.jB();

@@ -18,7 +18,7 @@ namespace dho210N {
     protected internal new string p { get { return ((CallHandlerBase)this).p; } }
     protected internal new string r { get { return ((CallHandlerBase)this).r; } set { ((CallHandlerBase)this).r = value; } }
     /// <summary>The result rows of a batch.</summary>
-    public wUz<object> t = new wUz<object>();
+    public JavaStyleList<object> t = new JavaStyleList<object>();
 
     public virtual void vG(HubSpotScriptItem r){}
     public virtual void vR(gz b){}

@@ -12,7 +12,7 @@ namespace dho210N {
   /// </summary>
   internal class FKd : CallHandlerBase, IO, Om {
     /// <summary>The columns gathered for the table.</summary>
-    protected internal wUz<FHH> m = new wUz<FHH>();
+    protected internal JavaStyleList<FHH> m = new JavaStyleList<FHH>();
     /// <summary>Whether the request named in va is sent.</summary>
     protected internal bool cjx = true;
 

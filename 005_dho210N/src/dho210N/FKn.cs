@@ -11,7 +11,7 @@ namespace dho210N {
   /// </summary>
   internal class FKn : HubSpotCallHandler, IO, Om {
     /// <summary>The result rows of a batch.</summary>
-    public wUz<HubSpotScriptItem> j = new wUz<HubSpotScriptItem>();
+    public JavaStyleList<HubSpotScriptItem> j = new JavaStyleList<HubSpotScriptItem>();
 
     public virtual void vG(HubSpotScriptItem r){}
     public virtual void vR(gz b){}

@@ -126,7 +126,7 @@ namespace dho210N {
 		/// filters is read for its names; each pass asks for a new enumerator because one cannot be
 		/// rewound.
 		/// </summary>
-		public static void t(int report, int period, wUz<string> filters) {
+		public static void t(int report, int period, JavaStyleList<string> filters) {
 			string kind = "filters";
 			bool hasFirst = false;
 			bool hasSecond = false;

@@ -303,7 +303,7 @@ namespace dho210N {
 			return vals.ToString();
 		}
 		
-		public static String p(wUz<String[]> rowValue) {
+		public static String p(JavaStyleList<String[]> rowValue) {
 			TextBuilder vals = new TextBuilder();
 
 			for (int i = 0; i < rowValue.jB(); i++) {
@@ -341,9 +341,9 @@ namespace dho210N {
 				return result;
 		}
 			
-		public static wUz<String[]> I(String v) {
+		public static JavaStyleList<String[]> I(String v) {
 			
-			wUz<String[]> result = new wUz<String[]>();
+			JavaStyleList<String[]> result = new JavaStyleList<String[]>();
 			if (ax.LZ(v)) {
 				return result;
 			}

@@ -131,19 +131,19 @@ namespace dho210N
 			requestPath = path.ToString();
 		}
 
-		public wUz<String> A()
+		public JavaStyleList<String> A()
 		{
-			wUz<String> value = historyIds;
+			JavaStyleList<String> value = historyIds;
 			return value;
 		}
-		public wUz<String> k()
+		public JavaStyleList<String> k()
 		{
-			wUz<String> value = includedProperties;
+			JavaStyleList<String> value = includedProperties;
 			return value;
 		}
-		public wUz<String> O()
+		public JavaStyleList<String> O()
 		{
-			wUz<String> value = excludedProperties;
+			JavaStyleList<String> value = excludedProperties;
 			return value;
 		}
 
@@ -182,9 +182,9 @@ namespace dho210N
 			FzI.iu value = endpoint;
 			return value;
 		}
-		public wUz<ColumnInfo> r()
+		public JavaStyleList<ColumnInfo> r()
 		{
-			wUz<ColumnInfo> value = selectedColumns;
+			JavaStyleList<ColumnInfo> value = selectedColumns;
 			return value;
 		}
 		/// <summary>
@@ -207,7 +207,7 @@ namespace dho210N
 		{
 			// seenNames stops duplicate columns across the plain and formula selections. Matching
 			// ignores case.
-			wUz<String> seenNames = new wUz<String>();
+			JavaStyleList<String> seenNames = new JavaStyleList<String>();
 			bool allColumns = false;
 
 			if (query.IsAsteriskQuery())
@@ -273,7 +273,7 @@ namespace dho210N
 		/// Adds a column at most once, but only if it exists in tableInfo. Unknown names are still
 		/// checked for the aggregate flags.
 		/// </summary>
-		private void AddColumn(SqlQueryStatement query, SqlGeneralColumn column, wUz<String> seenNames, wUz<ColumnInfo> columns)
+		private void AddColumn(SqlQueryStatement query, SqlGeneralColumn column, JavaStyleList<String> seenNames, JavaStyleList<ColumnInfo> columns)
 		{
 			if (!seenNames.Contains(column.GetColumnName().ToLower()))
 			{
@@ -299,7 +299,7 @@ namespace dho210N
 		/// Walks formula arguments recursively so nested column references are selected too. A
 		/// wildcard argument is skipped and does not select all columns.
 		/// </summary>
-		private void AddFormulaColumns(SqlQueryStatement query, SqlFormulaColumn column, wUz<String> seenNames, wUz<ColumnInfo> columns)
+		private void AddFormulaColumns(SqlQueryStatement query, SqlFormulaColumn column, JavaStyleList<String> seenNames, JavaStyleList<ColumnInfo> columns)
 		{
 			foreach (SqlExpression parameter in column.GetParameters())
 			{
@@ -1803,7 +1803,7 @@ namespace dho210N
 								// adds nothing, so the criterion falls back to the client.
 								if (op == ComparisonType.IN)
 								{
-									wUz<String> items = operand.cx();
+									JavaStyleList<String> items = operand.cx();
 									int count = items.jB();
 
 									if (count > 0)
@@ -2038,12 +2038,12 @@ namespace dho210N
 		private bool needsFullRecords = false;
 		private FzI.iu endpoint = FzI.iu.None;
 		private my tableInfo = null;
-		private wUz<ColumnInfo> selectedColumns = new wUz<ColumnInfo>();
-		private wUz<String> requiredFilters = new wUz<String>();
-		private wUz<String> historyIds = new wUz<String>();
-		private wUz<String> includedProperties = new wUz<String>();
-		private wUz<String> excludedProperties = new wUz<String>();
-		private wUz<String> associationIds = new wUz<String>();
+		private JavaStyleList<ColumnInfo> selectedColumns = new JavaStyleList<ColumnInfo>();
+		private JavaStyleList<String> requiredFilters = new JavaStyleList<String>();
+		private JavaStyleList<String> historyIds = new JavaStyleList<String>();
+		private JavaStyleList<String> includedProperties = new JavaStyleList<String>();
+		private JavaStyleList<String> excludedProperties = new JavaStyleList<String>();
+		private JavaStyleList<String> associationIds = new JavaStyleList<String>();
 		private wQJ<string, string> criteriaValues = new wQJ<string, string>();
 		private string associationPathFormat = "";
 		private KeyValueTable filterValues = new KeyValueTable();

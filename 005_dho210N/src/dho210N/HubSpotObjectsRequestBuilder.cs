@@ -109,7 +109,7 @@ namespace dho210N {
      return canPushdownAggregates;
     }
 
-   public override bool ej(SqlExpression topLevelExpr, wUz<RequestValue> searchInputFields, bool isBatch) {
+   public override bool ej(SqlExpression topLevelExpr, JavaStyleList<RequestValue> searchInputFields, bool isBatch) {
      // Filters are checked against the schema only when no custom operator or join is in play and
      // fields are filterable; otherwise every criterion stays in the WHERE clause.
      bool criteriaSupported = p(topLevelExpr, 0, !customOpertorUsed && filterableFields, true, true);
@@ -237,7 +237,7 @@ namespace dho210N {
    }
 
    bool CheckMaxUsedOrCount(int subTree) {
-     wUz<SqlCriteria> mostUsedORCountSubTree;
+     JavaStyleList<SqlCriteria> mostUsedORCountSubTree;
      bool status;
 
      if (subTree < filterGroups.jB()) {
@@ -253,17 +253,17 @@ namespace dho210N {
    }
 
    void AddFilter(SqlCriteria expression, int subTree) {
-     wUz<SqlCriteria> subTreeItem;
+     JavaStyleList<SqlCriteria> subTreeItem;
 
      // A subTree at or past the group count starts a new group, so indexes beyond the count are
      // appended as the next group rather than at that index.
      if (subTree >= filterGroups.jB()) {
-       subTreeItem = new wUz<SqlCriteria>();
+       subTreeItem = new JavaStyleList<SqlCriteria>();
        subTreeItem.Add(expression);
        filterGroups.Add(subTreeItem);
      }
      else {
-         wUz<SqlCriteria> existingSubTree = filterGroups.Qh(subTree);
+         JavaStyleList<SqlCriteria> existingSubTree = filterGroups.Qh(subTree);
                   existingSubTree.Add(expression);
      }
    }
@@ -403,13 +403,13 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
        sb.q("/json/limit", limit+"", Fm<FO>.m);
        sb.q("/json/after", after??"", Fm<FO>.m);
    }
-   void setFilter(JsonBodyBuilder sb, wUz<wUz<SqlCriteria>> filterlist) {
+   void setFilter(JsonBodyBuilder sb, JavaStyleList<JavaStyleList<SqlCriteria>> filterlist) {
      int subFilterGroupIdx = 0;
 
      // Loop through filter groups
      while (subFilterGroupIdx < filterlist.jB() && filterlist.Qh(subFilterGroupIdx) != null) {
        // Get filter group
-       wUz<SqlCriteria> subFilters = filterlist.Qh(subFilterGroupIdx);
+       JavaStyleList<SqlCriteria> subFilters = filterlist.Qh(subFilterGroupIdx);
        int subFilterIdx = 0;
 
        // Loop through filters
@@ -463,7 +463,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
    }
 
    void setSelectedColumns(JsonBodyBuilder sb, SqlCollection<SqlColumn> columns, bool useIds) {
-     wUz<string> dups;
+     JavaStyleList<string> dups;
      int i;
      string colName;
 
@@ -471,7 +471,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
      if (useIds) {
        sb.q("/json/properties[0]", "id",  Fm<FO>.T);
      } else {
-       dups = new wUz<string>();
+       dups = new JavaStyleList<string>();
        for (i=0; i<columns.Size(); i++) {
        colName = columns.Get(i).GetColumnName();
 
@@ -567,7 +567,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
 
    public void I(SqlColumn field) {
      string name;
-     wUz<string> useMaxColumnBucket ;
+     JavaStyleList<string> useMaxColumnBucket ;
 
      if (field is EvdeFen.Sql.SqlFormulaColumn) {
        TrackFormulaColumns((SqlFormulaColumn)field);
@@ -578,13 +578,13 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
        // Columns are bucketed by lowercase table name, falling back to the statement's table, with
        // no duplicates.
        if (maxColumnBucket.ContainsKey(tableName)) {
-         useMaxColumnBucket = (wUz<string>) maxColumnBucket.V(tableName);
+         useMaxColumnBucket = (JavaStyleList<string>) maxColumnBucket.V(tableName);
          if (!useMaxColumnBucket.Contains(name)) {
            useMaxColumnBucket.Add(name);
          }
        }
        else {
-         useMaxColumnBucket = new wUz<string>();
+         useMaxColumnBucket = new JavaStyleList<string>();
          useMaxColumnBucket.Add(name);
          maxColumnBucket.V(tableName, useMaxColumnBucket);
        }
@@ -637,11 +637,11 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
    /// <summary>
    /// Returns null when the table has used no columns.
    /// </summary>
-   public wUz<string> M(string table) {
+   public JavaStyleList<string> M(string table) {
      table = table.ToLower();
-     wUz<string> cols;
+     JavaStyleList<string> cols;
      if (maxColumnBucket.ContainsKey(table)) {
-       cols = (wUz<string>)maxColumnBucket.V(table);
+       cols = (JavaStyleList<string>)maxColumnBucket.V(table);
      }
      else {
        cols = null;
@@ -653,10 +653,10 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
    // Instance members
 
    // Columns used per table
-   wQJ<string, wUz<string>> maxColumnBucket = new wQJ<string, wUz<string>>();
+   wQJ<string, JavaStyleList<string>> maxColumnBucket = new wQJ<string, JavaStyleList<string>>();
 
    // Filter groups that are sent to the service
-   wUz<wUz<SqlCriteria>> filterGroups = new wUz<wUz<SqlCriteria>>();
+   JavaStyleList<JavaStyleList<SqlCriteria>> filterGroups = new JavaStyleList<JavaStyleList<SqlCriteria>>();
 
    // This field keeps track of how many sort (order by) clauses we have added
    int sortCount = 0;

@@ -19,9 +19,9 @@ namespace dho210N {
 			}
 			return result;
 		}
-		public override wUz<PerKeyDataAccess.iJ> hc(string table) {
+		public override JavaStyleList<PerKeyDataAccess.iJ> hc(string table) {
 			// Declares related-table keys; the EmailSubscriptions case needs Email from Contacts.
-			wUz<PerKeyDataAccess.iJ> keys = new wUz<PerKeyDataAccess.iJ>();
+			JavaStyleList<PerKeyDataAccess.iJ> keys = new JavaStyleList<PerKeyDataAccess.iJ>();
 			if (FdH.F(table, "EmailSubscriptions")) {
 				if (this.D()) {
 					keys.Add(new PerKeyDataAccess.iJ("Email", "Contacts", "Email"));

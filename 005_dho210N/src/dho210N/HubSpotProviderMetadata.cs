@@ -11,11 +11,11 @@ private bool useDisplayNames;
 private bool useSimpleNames;
 private KeyValueTable tables;
 private bool expandAssociations;
-private wUz<string> usedTableNames = new wUz<string>();
-private wUz<string> addedAssociations = new wUz<string>();
+private JavaStyleList<string> usedTableNames = new JavaStyleList<string>();
+private JavaStyleList<string> addedAssociations = new JavaStyleList<string>();
 private KeyValueTable customAssociations=new KeyValueTable();
 private KeyValueTable associationNameMap=new KeyValueTable();
-private wUz<string[]> objectTypeSingulars=new wUz<string[]>();
+private JavaStyleList<string[]> objectTypeSingulars=new JavaStyleList<string[]>();
 public KeyValueTable p(){KeyValueTable tableMap=new KeyValueTable();
 tableMap.E("contacts",new LtE("contacts","contacts","Contact","0-1",new string[]{"companies","tickets","deals","quotes","tasks","notes","meetings","emails","calls"},"static"));
 tableMap.E("companies",new LtE("companies","companies","Company","0-2",new string[]{"contacts","tickets","deals","quotes","tasks","notes","meetings","emails","calls"},"static"));
@@ -114,7 +114,7 @@ internal sealed class LtE{
 public string Q,L,d,k,h,i;
 public bool g;
 private bool normalized = false;
-public wUz<string> W = new wUz<string>();
+public JavaStyleList<string> W = new JavaStyleList<string>();
 internal LtE(string name,string objectType,string singularName,string objectTypeId,string[] associations,string tableType,string internalName):this(name,objectType,singularName,objectTypeId,associations,tableType){i = internalName;
 }
 internal LtE(string name, string objectType, string singularName, string objectTypeId, string[] associations, string tableType){Q=name;L=objectType;d=singularName;h=objectTypeId;k=tableType;this.g=ax.fc(k,"custom");
@@ -122,7 +122,7 @@ if(associations!=null)W=ax.kh(associations);}
 public void w(string objectType){W.Add(objectType);}
 public string b(){
 string joined=ax.VI(",", ax.kS(W));return joined;}
-public void J(wUz<string> usedNames,bool useSimpleNames){if(!normalized){if(this.g)Q=ax.D(usedNames,useSimpleNames?ax.dh(Q):Q,true);
+public void J(JavaStyleList<string> usedNames,bool useSimpleNames){if(!normalized){if(this.g)Q=ax.D(usedNames,useSimpleNames?ax.dh(Q):Q,true);
 Q=HubSpotCallHandler.g(Q,true,this.g);
 normalized=true;}}
 }
@@ -286,6 +286,6 @@ result.jB("Success",""+!ax.LZ(last.BR("id")));
 last.ve(result.Ba());
 last.vf(result.BW());
 dB.BK();}
-public void G(wUz<HubSpotScriptItem> rows){}
+public void G(JavaStyleList<HubSpotScriptItem> rows){}
 }
 }

@@ -106,7 +106,7 @@ internal class HubSpotPushdownEvaluator : Kg {
 
 					StringBuilder properties = new StringBuilder();
 
-					wUz<ColumnInfo> columns = context.r();
+					JavaStyleList<ColumnInfo> columns = context.r();
 
 					TypedItemEnumeration<ColumnInfo> columnEnum = columns.V();
 					try {

@@ -250,7 +250,7 @@ namespace dho210N {
       HubSpotAnalyticsReportRules.H();
       int period = HubSpotAnalyticsReportRules.p(granularity);
       HubSpotAnalyticsReportRules.A(report, dimension);
-      wUz<string> filters = new wUz<string>();
+      JavaStyleList<string> filters = new JavaStyleList<string>();
       ItemEnumeration keys = builder.ll().q();
       while (keys.vy())
         filters.Add((string)keys.vx());

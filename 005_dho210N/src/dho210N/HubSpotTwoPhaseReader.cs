@@ -18,8 +18,8 @@ namespace dho210N {
 			E(type, ctx, req, table, since);
 		}
 		private FzI.iu baseType = 0;
-		private wUz<string> ids = new wUz<string>();
-		private wUz<string> timestamps = new wUz<string>();
+		private JavaStyleList<string> ids = new JavaStyleList<string>();
+		private JavaStyleList<string> timestamps = new JavaStyleList<string>();
 		private TextBuilder urlBuilder = new TextBuilder();
 		private string nextState = "";
 		private string nextPage = "";
@@ -241,7 +241,7 @@ namespace dho210N {
 				}
 			}
 		}
-		private string BuildUrl(FzI.iu type, wUz<string> values) {
+		private string BuildUrl(FzI.iu type, JavaStyleList<string> values) {
 			string url = "";
 			// These types fetch a single record, the first id, as a path segment.
 			if (type == FzI.iu.bf || type == FzI.iu.bd || type == FzI.iu.bz || type == FzI.iu.I || type == FzI.iu.EmailCampaignById) {
@@ -265,7 +265,7 @@ namespace dho210N {
 			string result = url;
 			return result;
 		}
-		private string JoinFrom(int start, wUz<string> values) {
+		private string JoinFrom(int start, JavaStyleList<string> values) {
 			TextBuilder joined = new TextBuilder();
 			while (start < values.jB()) {
 				joined.va((joined.t() > 0 ? "," : "") + values.Qh(start));
@@ -445,8 +445,8 @@ namespace dho210N {
 				context.yG(new HubSpotPlainRequestOperation(), request, this);
 			}
 		}
-		public wUz<HubSpotScriptItem> ca() {
-			wUz<HubSpotScriptItem> result = null;
+		public JavaStyleList<HubSpotScriptItem> ca() {
+			JavaStyleList<HubSpotScriptItem> result = null;
 			return result;
 		}
 		private HubSpotOperationContext context = null;

@@ -92,7 +92,7 @@ namespace dho210N
                 Fb responseMap = new Fb(cmd);
                 responseMap.E(null, "/json/objects/", true);
                 responseMap.L(webclient.n(webRequestWrapper, "POST"));
-                wUz<HubSpotScriptItem> fileLines = responseMap.X();
+                JavaStyleList<HubSpotScriptItem> fileLines = responseMap.X();
 
                 // The id is taken from the first object in the response.
                 cmd.Qa("FileId", fileLines.Qh(0).BR("id"));

@@ -196,8 +196,8 @@ using EvdeFen.Sql;
   }
      private int getSizeUrlExeeded(string tableName) {
        int upb=0;
-       wUz<string> idnames=((HubSpotObjectsRequestBuilder) this.f).M(tableName);
-       wUz<string> keyColIdx=getKeyColumns(tableName);
+       JavaStyleList<string> idnames=((HubSpotObjectsRequestBuilder) this.f).M(tableName);
+       JavaStyleList<string> keyColIdx=getKeyColumns(tableName);
        try {
          int defaultURLlength=ax.VI(",", ax.kS(keyColIdx)).Length;
          int actualLength =getDefaultEndpointLength(tableName)+defaultURLlength;
@@ -262,8 +262,8 @@ using EvdeFen.Sql;
        }
        return upb;
      }
-     private wUz<string> getKeyColumns(string tableName) {
-       wUz<string> keys=new wUz<string>();
+     private JavaStyleList<string> getKeyColumns(string tableName) {
+       JavaStyleList<string> keys=new JavaStyleList<string>();
        try {
 
 
@@ -295,7 +295,7 @@ using EvdeFen.Sql;
      }
 
      waV tableInfos = new waV();
-  wUz<SqlTable> tables = new wUz<SqlTable>();
-  wUz<SqlColumn> columns = new wUz<SqlColumn>();
+  JavaStyleList<SqlTable> tables = new JavaStyleList<SqlTable>();
+  JavaStyleList<SqlColumn> columns = new JavaStyleList<SqlColumn>();
     }
 }

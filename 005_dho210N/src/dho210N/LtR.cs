@@ -52,7 +52,7 @@ url=N(legacyApi)+FHR.b(values, new string[] { endpoint},true,false);
 return url;
 }
 private static string BuildListUrl(string endpoint, TableInfo table, int pageSize, string after, bool archived, SqlStatement statement, my columns){
-wUz<string> added=new wUz<string>();
+JavaStyleList<string> added=new JavaStyleList<string>();
 TextBuilder builder=new TextBuilder(endpoint);
 // If the endpoint already carries a query string, parameters are joined with "&" so the address
 // stays valid.

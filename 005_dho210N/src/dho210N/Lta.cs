@@ -8,8 +8,8 @@ namespace dho210N
     /// </summary>
     internal class Lta : FQK
     {
-        private wUz<string[]> objectIdToAssociationMap = new wUz<string[]>();
-        private wUz<string> generatedAssociationURLs = new wUz<string>();
+        private JavaStyleList<string[]> objectIdToAssociationMap = new JavaStyleList<string[]>();
+        private JavaStyleList<string> generatedAssociationURLs = new JavaStyleList<string>();
         private string tableName;
         private string colNameOfObjectId;
         private string colNameOfAssociationId;

@@ -22,7 +22,7 @@ namespace dho210N {
     private List<string> values;
 
     public PerKeyDataAccess(IDataConnection c, IDataAccess n) : base(c, n) {}
-    public virtual wUz<PerKeyDataAccess.iJ> hc(string table){return new wUz<PerKeyDataAccess.iJ>();}
+    public virtual JavaStyleList<PerKeyDataAccess.iJ> hc(string table){return new JavaStyleList<PerKeyDataAccess.iJ>();}
 
     public void V(SQLQuery query) {
       missing = null;

@@ -4,11 +4,11 @@ namespace dho210N {
     public VFH(System.Data.CData.HubSpot.ISchemaDefinition idef) {
       schemaDefinition = idef;
     }
-    public wUz<string> Qo() {
+    public JavaStyleList<string> Qo() {
       // No schema source gives an empty list rather than null.
       if (schemaDefinition == null)
-        return new wUz<string>();
-      return (wUz<string>)schemaDefinition.ListSchemas();
+        return new JavaStyleList<string>();
+      return (JavaStyleList<string>)schemaDefinition.ListSchemas();
     }
     public string cW(string schema) {
       // Without a schema source, every name yields null.

@@ -33,7 +33,7 @@ namespace dho210N {
     public static bool fx(string[] values, string s){ return values != null && values.Contains(s); }
     public static string VI(this string sep, string[] values){ return string.Join(sep, values); }
     public static string[] kS(IEnumerable<string> values){ return values.ToArray(); }
-    public static wUz<string> kh(IEnumerable<string> values){ var l = new wUz<string>(); if (values != null) l.AddRange(values); return l; }
+    public static JavaStyleList<string> kh(IEnumerable<string> values){ var l = new JavaStyleList<string>(); if (values != null) l.AddRange(values); return l; }
     public static string[] Vp(this string s, bool trim){ return string.IsNullOrEmpty(s) ? new string[0] : s.Split(',').Select(x => trim ? x.Trim() : x).ToArray(); }
     public static string[] UH(this string s, bool trim, string sep){ return string.IsNullOrEmpty(s) ? new string[0] : s.Split(new[] { sep }, StringSplitOptions.None).Select(x => trim ? x.Trim() : x).ToArray(); }
     public static string[] VV(this string s, char sep){ return string.IsNullOrEmpty(s) ? new string[0] : s.Split(sep); }

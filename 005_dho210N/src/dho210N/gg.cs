@@ -238,7 +238,7 @@ namespace dho210N {
     /// The address templates ("/objects/contacts/{Id}") with each "{name}" replaced by the value
     /// of that name (or of that column), escaped for an address; the templates are joined with ",".
     /// </summary>
-    public static string q(wUz<ay> values, string[] templates, bool unused1, bool unused2) {
+    public static string q(JavaStyleList<ay> values, string[] templates, bool unused1, bool unused2) {
       List<string> filled = new List<string>();
       foreach (string template in templates) {
         string text = template ?? "";
