@@ -342,23 +342,23 @@ namespace dho210N
     /// </summary>
     internal class gE
     {
-        public gE(gz source, SqlParser parser, IDataConnection connection) : this(source, parser, connection, (my)(null), false)
+        public gE(gz source, SqlParser parser, IDataConnection connection) : this(source, parser, connection, (TableColumns)(null), false)
         {
         }
-        public gE(gz source, SqlParser parser, IDataConnection connection, my metadata, bool ignoreMissing) : this(source, ea(parser), eW(parser), ed(parser), metadata, connection, ignoreMissing)
+        public gE(gz source, SqlParser parser, IDataConnection connection, TableColumns metadata, bool ignoreMissing) : this(source, ea(parser), eW(parser), ed(parser), metadata, connection, ignoreMissing)
         {
         }
         public gE(gz source, SqlCollection<SqlColumn> valueColumns, SqlCollection<SqlColumn> targetColumns, SqlTable table, IDataConnection connection) : this(source, valueColumns, targetColumns, table, connection, false)
         {
         }
-        public gE(gz source, SqlCollection<SqlColumn> valueColumns, SqlCollection<SqlColumn> targetColumns, SqlTable table, IDataConnection connection, bool ignoreMissing) : this(source, valueColumns, targetColumns, table, (my)(null), connection, ignoreMissing)
+        public gE(gz source, SqlCollection<SqlColumn> valueColumns, SqlCollection<SqlColumn> targetColumns, SqlTable table, IDataConnection connection, bool ignoreMissing) : this(source, valueColumns, targetColumns, table, (TableColumns)(null), connection, ignoreMissing)
         {
         }
         /// <summary>
         /// When a table is given but no metadata, the metadata is looked up over the connection. An
         /// empty target list is then filled with every column of that metadata, in metadata order.
         /// </summary>
-        public gE(gz source, SqlCollection<SqlColumn> valueColumns, SqlCollection<SqlColumn> targetColumns, SqlTable table, my metadata, IDataConnection connection, bool ignoreMissing)
+        public gE(gz source, SqlCollection<SqlColumn> valueColumns, SqlCollection<SqlColumn> targetColumns, SqlTable table, TableColumns metadata, IDataConnection connection, bool ignoreMissing)
         {
             if ((table != null) && (metadata == null)) {
                 metadata = gg.I(connection, table.GetCatalog(), table.GetSchema(), table.GetName());
@@ -400,7 +400,7 @@ namespace dho210N
                 eh(index);
             }
         }
-        private static SqlCollection<SqlColumn> w(SqlTable table, my metadata)
+        private static SqlCollection<SqlColumn> w(SqlTable table, TableColumns metadata)
         {
             SqlCollection<SqlColumn> result;
             {

@@ -66,7 +66,7 @@ namespace dho210N {
     }
 
     /// <summary>The columns of the call's table: those the CRM v3 column handler gives.</summary>
-    protected internal virtual my Columns(){
+    protected internal virtual TableColumns Columns(){
       return gg.k(B, B.GetCatalogName(), B.GetSchemaName(), p);
     }
     protected internal virtual void vj(){}

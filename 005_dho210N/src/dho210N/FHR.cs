@@ -8,7 +8,7 @@ using EvdeFen.Sql;
 namespace dho210N {
 	internal class FHR {
 	
-		protected internal my T;
+		protected internal TableColumns T;
 		protected internal EvdeFen.Sql.SqlStatement cje;
 		protected internal EvdeFen.Sql.StatementType h;
 
@@ -221,7 +221,7 @@ namespace dho210N {
 		
 		public virtual void M(EvdeFen.Sql.SqlCondition condition) {}
 		
-		public virtual bool q(EvdeFen.Sql.SqlCriteria criteria, ComparisonOperand leftValuesInfo, ComparisonOperand rightVal, my tableColumnDetails, EvdeFen.Sql.ComparisonType op, string filterMainName, string customOpVal) {
+		public virtual bool q(EvdeFen.Sql.SqlCriteria criteria, ComparisonOperand leftValuesInfo, ComparisonOperand rightVal, TableColumns tableColumnDetails, EvdeFen.Sql.ComparisonType op, string filterMainName, string customOpVal) {
 
 			bool success = false;
 			return success;
@@ -292,7 +292,7 @@ namespace dho210N {
 			cje = Q;
 		}
 
-		public void q(my mappingTable) {
+		public void q(TableColumns mappingTable) {
 			T = mappingTable;
 		}
 		

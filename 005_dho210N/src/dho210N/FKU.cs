@@ -12,7 +12,7 @@ namespace dho210N {
   /// </summary>
   internal class FKU : HubSpotCallHandler, IO, Om {
     /// <summary>The columns of the call's table.</summary>
-    public my v;
+    public TableColumns v;
     /// <summary>The call's statement, table and request address (CallHandlerBase's), under the names the v3 handlers use.</summary>
     protected internal new SqlParser V { get { return ((CallHandlerBase)this).V; } }
     protected internal new string p { get { return ((CallHandlerBase)this).p; } }
@@ -46,7 +46,7 @@ namespace dho210N {
     }
 
     /// <summary>The table's columns, read once for the call.</summary>
-    protected internal override my Columns() {
+    protected internal override TableColumns Columns() {
       return v;
     }
 

@@ -22,7 +22,7 @@ namespace dho210N {
     /// <summary>The cursor of the current page.</summary>
     public string M;
     /// <summary>The columns of the call's table.</summary>
-    public my v;
+    public TableColumns v;
     /// <summary>Takes the next page's cursor.</summary>
     public Pages g = new Pages();
 
@@ -41,7 +41,7 @@ namespace dho210N {
       ((HubSpotObjectsRequestBuilder)ciz).UJ(M);
     }
 
-    protected internal override my Columns() {
+    protected internal override TableColumns Columns() {
       return v;
     }
 

@@ -123,7 +123,7 @@ namespace dho210N {
 		/// Collects every read-only column named by the statement, whatever shape the columns
 		/// arrive in, and throws once with the whole list instead of failing on the first one.
 		/// </summary>
-		protected internal void w(object columns, my table) { 
+		protected internal void w(object columns, TableColumns table) { 
 
 			TextBuilder readonlyColumns = new  TextBuilder();		
 

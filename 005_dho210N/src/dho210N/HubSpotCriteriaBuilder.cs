@@ -190,7 +190,7 @@ namespace dho210N
 		/// <summary>
 		/// A null table info is ignored, so an earlier table stays in effect.
 		/// </summary>
-		public void S(my info)
+		public void S(TableColumns info)
 		{
 			if (info != null)
 			{
@@ -2037,7 +2037,7 @@ namespace dho210N
 		private bool needsListMemberships = false;
 		private bool needsFullRecords = false;
 		private FzI.iu endpoint = FzI.iu.None;
-		private my tableInfo = null;
+		private TableColumns tableInfo = null;
 		private JavaStyleList<ColumnInfo> selectedColumns = new JavaStyleList<ColumnInfo>();
 		private JavaStyleList<String> requiredFilters = new JavaStyleList<String>();
 		private JavaStyleList<String> historyIds = new JavaStyleList<String>();

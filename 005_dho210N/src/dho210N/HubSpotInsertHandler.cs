@@ -495,7 +495,7 @@ namespace dho210N {
 		}
 
 		private string GetXPath(string colName){
-			my cols = gg.p(v,cml);
+			TableColumns cols = gg.p(v,cml);
 			ColumnInfo column = cols.I(colName);
 			return ax.fJ(column.GetExtraInfo("other:xpath"),"");
 		}

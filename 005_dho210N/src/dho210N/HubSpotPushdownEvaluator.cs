@@ -178,6 +178,6 @@ internal class HubSpotPushdownEvaluator : Kg {
 	private bool supported = true, recentCountAvailable = true;
 	private HubSpotCriteriaBuilder context;
 	private SqlQueryStatement query;
-	private my tableSchema;
+	private TableColumns tableSchema;
 }
 }

@@ -11,7 +11,7 @@ namespace dho210N {
 
 		protected internal EvdeFen.Sql.TableInfo R = null;
 
-		protected internal my cmm = null;
+		protected internal TableColumns cmm = null;
 
 		protected internal EvdeFen.Sql.SqlStatement cmn = null;
 

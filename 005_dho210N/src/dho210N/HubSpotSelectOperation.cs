@@ -24,7 +24,7 @@ namespace dho210N {
       }
       CC connection = (CC)context.BW("connection");
       SqlQueryStatement select = ((SqlParser)context.BW("query")).GetSelect();
-      my columns = gg.p(context, table);
+      TableColumns columns = gg.p(context, table);
       HubSpotCriteriaBuilder builder = new HubSpotCriteriaBuilder();
       builder.S(columns);
       builder.X(connection.xR("ShowListMemberships", true));
@@ -219,7 +219,7 @@ namespace dho210N {
     /// the start. Other than total, every member of the reply is a repeat element (its name pushed as the breakdown, or
     /// as its date). Gives the report's breakdown column.
     /// </summary>
-    private static string AnalyticsUrl(int report, string url, HubSpotCriteriaBuilder builder, SqlQueryStatement select, my columns, HubSpotScriptItem settings, out bool byDate) {
+    private static string AnalyticsUrl(int report, string url, HubSpotCriteriaBuilder builder, SqlQueryStatement select, TableColumns columns, HubSpotScriptItem settings, out bool byDate) {
       string[] dimensions = { "standard-pages", "totals", "sessions", "event-completions", "forms", "social-assists" };
       string[] names = { "StandardPages", "Totals", "Sessions", "EventCompletions", "Forms", "SocialAssists" };
       string dimension = dimensions[report];
@@ -305,7 +305,7 @@ namespace dho210N {
         return false;
       CC connection = (CC)context.BW("connection");
       HubSpotCriteriaBuilder builder = new HubSpotCriteriaBuilder();
-      my own = gg.p(context, table);
+      TableColumns own = gg.p(context, table);
       builder.S(own);
       builder.X(connection.xR("ShowListMemberships", true));
       SqlQueryStatement query = ((SqlParser)context.BW("query")).GetSelect();

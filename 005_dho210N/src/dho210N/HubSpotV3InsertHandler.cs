@@ -57,7 +57,7 @@ row.jB("Success",(row.BG("message")==0) ? "true" : "false");
 row.jB("AffectedRows","1");
 base.t.Add((object)row);
 }
-private void CheckRequiredColumns(SqlCollection<SqlColumn> columns, my tableColumns){
+private void CheckRequiredColumns(SqlCollection<SqlColumn> columns, TableColumns tableColumns){
 TextBuilder missing=new TextBuilder();
 for(int index=0;index<tableColumns.r();index++){
 ColumnInfo column=tableColumns.D(index);

@@ -6,7 +6,7 @@ internal class LtR {
 public static string[] P = { "string", "number", "date", "enumeration", "datetime" };
 public static string[] d = { "textarea", "text", "date", "file", "number", "select", "radio", "checkbox", "booleancheckbox" };
 public static string[] cov = { "contacts", "companies", "tickets", "deals", "quotes", "products", "lineitems" };
-public static string J(TableInfo table, wQJ<string,RequestValue> values, bool usePost, bool legacyApi, int pageSize, string after, bool archived, SqlStatement statement, my columns, string pathSuffix){
+public static string J(TableInfo table, wQJ<string,RequestValue> values, bool usePost, bool legacyApi, int pageSize, string after, bool archived, SqlStatement statement, TableColumns columns, string pathSuffix){
 string baseUrl=N(legacyApi);
 string endpoint;
 string url;
@@ -51,7 +51,7 @@ url=N(legacyApi)+FHR.b(values, new string[] { endpoint},true,false);
 }
 return url;
 }
-private static string BuildListUrl(string endpoint, TableInfo table, int pageSize, string after, bool archived, SqlStatement statement, my columns){
+private static string BuildListUrl(string endpoint, TableInfo table, int pageSize, string after, bool archived, SqlStatement statement, TableColumns columns){
 JavaStyleList<string> added=new JavaStyleList<string>();
 TextBuilder builder=new TextBuilder(endpoint);
 // If the endpoint already carries a query string, parameters are joined with "&" so the address
@@ -105,7 +105,7 @@ public static string N(bool legacyApi){
 string baseUrl=legacyApi ? "https://api.hubapi.com" : "https://api.hubapi.com/crm/v3";
 return baseUrl;
 }
-public static ColumnInfo F(my columns, string tableName, string columnName){
+public static ColumnInfo F(TableColumns columns, string tableName, string columnName){
 for(int index=0;index<columns.r();index++){
 ColumnInfo column=columns.g(index);
 // With a table name, a column matches only if its alias is empty or equal and its table name is

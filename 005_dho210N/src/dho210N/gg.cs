@@ -15,24 +15,24 @@ namespace dho210N {
   /// </summary>
   internal class gg {
     /// <summary>The tables' columns already described on a connection, by table name.</summary>
-    private static readonly ConditionalWeakTable<CC, Dictionary<string, my>> described = new ConditionalWeakTable<CC, Dictionary<string, my>>();
+    private static readonly ConditionalWeakTable<CC, Dictionary<string, TableColumns>> described = new ConditionalWeakTable<CC, Dictionary<string, TableColumns>>();
 
     /// <summary>
     /// The columns of a table: the column handler (FzH) runs for it on the connection and each
     /// row it pushes becomes a column (ColumnName, DataTypeName, IsReadOnly, IsKey, Description,
     /// the "other:*" values as extra information). A table is described once per connection.
     /// </summary>
-    public static my X(CC connection, string table) {
-      Dictionary<string, my> tables = described.GetOrCreateValue(connection);
+    public static TableColumns X(CC connection, string table) {
+      Dictionary<string, TableColumns> tables = described.GetOrCreateValue(connection);
       lock (tables) {
-        my found;
+        TableColumns found;
         if (tables.TryGetValue(table, out found))
           return found;
       }
       List<ColumnInfo> columns = Columns(connection, table, new FzH());
       if (columns.Count == 0)
         columns.AddRange(ScriptColumns(connection, table));
-      my result = new my(columns);
+      TableColumns result = new TableColumns(columns);
       lock (tables)
         tables[table] = result;
       return result;
@@ -84,9 +84,9 @@ namespace dho210N {
     /// The columns of a CRM v3 table, as the v3 column handler (HubSpotV3ListColumnsHandler) gives them: the shared columns, then the object's
     /// properties; a table the v3 tables do not hold is refused (L).
     /// </summary>
-    public static my k(IDataConnection connection, string catalog, string schema, string table) {
+    public static TableColumns k(IDataConnection connection, string catalog, string schema, string table) {
       L(connection, catalog, schema, table, true, false);
-      return new my(Columns((CC)connection, table, new HubSpotV3ListColumnsHandler()));
+      return new TableColumns(Columns((CC)connection, table, new HubSpotV3ListColumnsHandler()));
     }
 
     /// <summary>
@@ -129,7 +129,7 @@ namespace dho210N {
     }
 
     /// <summary>The columns of a table on the context's connection.</summary>
-    public static my p(HubSpotOperationContext context, string table) {
+    public static TableColumns p(HubSpotOperationContext context, string table) {
       return X((CC)context.BW("connection"), table);
     }
 
@@ -187,7 +187,7 @@ namespace dho210N {
     }
 
     /// <summary>The column of that name in the table; null when it has none.</summary>
-    public static ColumnInfo u(string name, my table) {
+    public static ColumnInfo u(string name, TableColumns table) {
       return table == null ? null : table.I(name);
     }
 
@@ -203,7 +203,7 @@ namespace dho210N {
     /// it has one) into column, the value into value. False when the sides are not a column and
     /// a value.
     /// </summary>
-    public static bool o(SqlCriteria criteria, ComparisonOperand column, ComparisonOperand value, my table, ComparisonType op, string infoName) {
+    public static bool o(SqlCriteria criteria, ComparisonOperand column, ComparisonOperand value, TableColumns table, ComparisonType op, string infoName) {
       SqlColumn left = criteria.GetLeft() as SqlColumn;
       SqlValueExpression right = criteria.GetRight() as SqlValueExpression;
       if (left == null || right == null)

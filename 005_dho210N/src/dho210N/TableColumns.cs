@@ -7,10 +7,10 @@ namespace dho210N {
   /// The columns of one table as the column handler (FzH) describes them: looked up by name
   /// (without case) or by position.
   /// </summary>
-  internal class my {
+  internal class TableColumns {
     private readonly List<ColumnInfo> columns = new List<ColumnInfo>();
 
-    public my(IEnumerable<ColumnInfo> list) {
+    public TableColumns(IEnumerable<ColumnInfo> list) {
       columns.AddRange(list);
     }
 
