@@ -124,7 +124,7 @@ namespace dho210N
 			// None so the default endpoint is written instead.
 			if (ax.LZ(path.ToString()))
 			{
-				endpoint = FzI.iu.None;
+				endpoint = HubSpotAddresses.iu.None;
 				SetDefaultEndpoint(query.GetTableName(), path);
 			}
 
@@ -177,9 +177,9 @@ namespace dho210N
 			long value = lastUpdatedTime;
 			return value;
 		}
-		public FzI.iu E()
+		public HubSpotAddresses.iu E()
 		{
-			FzI.iu value = endpoint;
+			HubSpotAddresses.iu value = endpoint;
 			return value;
 		}
 		public JavaStyleList<ColumnInfo> r()
@@ -324,244 +324,244 @@ namespace dho210N
 		/// </summary>
 		private void SetDefaultEndpoint(String tableName, TextBuilder path)
 		{
-			if (endpoint == FzI.iu.None)
+			if (endpoint == HubSpotAddresses.iu.None)
 			{
 				if (FdH.F(tableName, "AnalyticsViews"))
 				{
-					endpoint = FzI.iu.DomainActivity;
+					endpoint = HubSpotAddresses.iu.DomainActivity;
 				}
 				else if (FdH.F(tableName, "Blogs"))
 				{
-					endpoint = FzI.iu.Blogs;
+					endpoint = HubSpotAddresses.iu.Blogs;
 				}
 				else if (FdH.F(tableName, "BlogAuthors"))
 				{
-					endpoint = FzI.iu.BlogAuthors;
+					endpoint = HubSpotAddresses.iu.BlogAuthors;
 				}
 				else if (FdH.F(tableName, "BlogPosts"))
 				{
-					endpoint = FzI.iu.BlogPosts;
+					endpoint = HubSpotAddresses.iu.BlogPosts;
 				}
 				else if (FdH.F(tableName, "BlogTopics"))
 				{
-					endpoint = FzI.iu.BlogTopics;
+					endpoint = HubSpotAddresses.iu.BlogTopics;
 				}
 				else if (FdH.F(tableName, "Comments"))
 				{
-					endpoint = FzI.iu.Comments;
+					endpoint = HubSpotAddresses.iu.Comments;
 				}
 				else if (FdH.F(tableName, "Contacts"))
 				{
-					endpoint = FzI.iu.Contacts;
+					endpoint = HubSpotAddresses.iu.Contacts;
 				}
 				else if (FdH.F(tableName, "ContactFormSubmissions"))
 				{
-					endpoint = FzI.iu.ContactFormSubmissions;
+					endpoint = HubSpotAddresses.iu.ContactFormSubmissions;
 				}
 				else if (FdH.F(tableName, "ContactIdentityProfiles"))
 				{
-					endpoint = FzI.iu.ContactIdentityProfiles;
+					endpoint = HubSpotAddresses.iu.ContactIdentityProfiles;
 				}
 				else if (FdH.F(tableName, "Companies"))
 				{
-					endpoint = FzI.iu.Companies;
+					endpoint = HubSpotAddresses.iu.Companies;
 				}
 				else if (FdH.F(tableName, "ContactListMemberships"))
 				{
-					endpoint = FzI.iu.ContactListMemberships;
+					endpoint = HubSpotAddresses.iu.ContactListMemberships;
 				}
 				else if (FdH.F(tableName, "ContactLists"))
 				{
-					endpoint = FzI.iu.ContactLists;
+					endpoint = HubSpotAddresses.iu.ContactLists;
 				}
 				else if (FdH.F(tableName, "CompanyProperties"))
 				{
-					endpoint = FzI.iu.CompanyProperties;
+					endpoint = HubSpotAddresses.iu.CompanyProperties;
 				}
 				else if (FdH.F(tableName, "CompanyPropertyGroups"))
 				{
-					endpoint = FzI.iu.CompanyPropertyGroups;
+					endpoint = HubSpotAddresses.iu.CompanyPropertyGroups;
 				}
 				else if (FdH.F(tableName, "ContactProperties"))
 				{
-					endpoint = FzI.iu.ContactProperties;
+					endpoint = HubSpotAddresses.iu.ContactProperties;
 				}
 				else if (FdH.F(tableName, "ContactPropertyGroups"))
 				{
-					endpoint = FzI.iu.ContactPropertyGroups;
+					endpoint = HubSpotAddresses.iu.ContactPropertyGroups;
 				}
 				else if (FdH.F(tableName, "DealAssociations"))
 				{
-					endpoint = FzI.iu.Deals;
+					endpoint = HubSpotAddresses.iu.Deals;
 				}
 				else if (FdH.F(tableName, "Deals"))
 				{
-					endpoint = FzI.iu.Deals;
+					endpoint = HubSpotAddresses.iu.Deals;
 				}
 				else if (FdH.F(tableName, "DealStages"))
 				{
-					endpoint = FzI.iu.Deals;
+					endpoint = HubSpotAddresses.iu.Deals;
 				}
 				else if (FdH.F(tableName, "DealPipelines"))
 				{
-					endpoint = FzI.iu.DealPipelines;
+					endpoint = HubSpotAddresses.iu.DealPipelines;
 				}
 				else if (FdH.F(tableName, "DealPipelineStages"))
 				{
-					endpoint = FzI.iu.DealPipelines;
+					endpoint = HubSpotAddresses.iu.DealPipelines;
 				}
 				else if (FdH.F(tableName, "DealProperties"))
 				{
-					endpoint = FzI.iu.DealProperties;
+					endpoint = HubSpotAddresses.iu.DealProperties;
 				}
 				else if (FdH.F(tableName, "DealPropertyGroups"))
 				{
-					endpoint = FzI.iu.DealPropertyGroups;
+					endpoint = HubSpotAddresses.iu.DealPropertyGroups;
 				}
 				else if (FdH.F(tableName, "ContactsInList"))
 				{
 				}
 				else if (FdH.F(tableName, "Domains"))
 				{
-					endpoint = FzI.iu.Domains;
+					endpoint = HubSpotAddresses.iu.Domains;
 				}
 				else if (FdH.F(tableName, "EcommerceSyncErrors"))
 				{
-					endpoint = FzI.iu.EcommerceSyncErrors;
+					endpoint = HubSpotAddresses.iu.EcommerceSyncErrors;
 				}
 				else if (FdH.F(tableName, "EcommerceSettings"))
 				{
-					endpoint = FzI.iu.EcommerceSettings;
+					endpoint = HubSpotAddresses.iu.EcommerceSettings;
 				}
 				else if (FdH.F(tableName, "EmailCampaigns"))
 				{
-					endpoint = FzI.iu.EmailCampaigns;
+					endpoint = HubSpotAddresses.iu.EmailCampaigns;
 				}
 				else if (FdH.F(tableName, "EmailCampaignEvents"))
 				{
-					endpoint = FzI.iu.EmailCampaignEvents;
+					endpoint = HubSpotAddresses.iu.EmailCampaignEvents;
 				}
 				else if (FdH.F(tableName, "EmailSubscriptions"))
 				{
 				}
 				else if (FdH.F(tableName, "EmailSubscriptionTypes"))
 				{
-					endpoint = FzI.iu.EmailSubscriptionTypes;
+					endpoint = HubSpotAddresses.iu.EmailSubscriptionTypes;
 				}
 				else if (FdH.F(tableName, "Engagements"))
 				{
-					endpoint = FzI.iu.Engagements;
+					endpoint = HubSpotAddresses.iu.Engagements;
 				}
 				else if (FdH.F(tableName, "EngagementScheduledTasks"))
 				{
-					endpoint = FzI.iu.EngagementScheduledTasks;
+					endpoint = HubSpotAddresses.iu.EngagementScheduledTasks;
 				}
 				else if (ax.fc(tableName, "Events"))
 				{
-					endpoint = FzI.iu.Events;
+					endpoint = HubSpotAddresses.iu.Events;
 				}
 				else if (FdH.F(tableName, "Files"))
 				{
-					endpoint = FzI.iu.Files;
+					endpoint = HubSpotAddresses.iu.Files;
 				}
 				else if (FdH.F(tableName, "Folders"))
 				{
-					endpoint = FzI.iu.Folders;
+					endpoint = HubSpotAddresses.iu.Folders;
 				}
 				else if (FdH.F(tableName, "Forms"))
 				{
-					endpoint = FzI.iu.Forms;
+					endpoint = HubSpotAddresses.iu.Forms;
 				}
 				else if (FdH.F(tableName, "FormFields"))
 				{
-					endpoint = FzI.iu.FormFields;
+					endpoint = HubSpotAddresses.iu.FormFields;
 				}
 				else if (FdH.F(tableName, "FormSubmissions"))
 				{
-					endpoint = FzI.iu.FormSubmissions;
+					endpoint = HubSpotAddresses.iu.FormSubmissions;
 				}
 				else if (FdH.F(tableName, "Owners"))
 				{
-					endpoint = FzI.iu.Owners;
+					endpoint = HubSpotAddresses.iu.Owners;
 				}
 				else if (FdH.F(tableName, "Pages"))
 				{
-					endpoint = FzI.iu.Pages;
+					endpoint = HubSpotAddresses.iu.Pages;
 				}
 				else if (FdH.F(tableName, "Settings"))
 				{
-					endpoint = FzI.iu.Settings;
+					endpoint = HubSpotAddresses.iu.Settings;
 				}
 				else if (FdH.F(tableName, "SocialMediaChannels"))
 				{
-					endpoint = FzI.iu.SocialMediaChannels;
+					endpoint = HubSpotAddresses.iu.SocialMediaChannels;
 				}
 				else if (FdH.F(tableName, "SocialMediaMessages"))
 				{
-					endpoint = FzI.iu.SocialMediaMessages;
+					endpoint = HubSpotAddresses.iu.SocialMediaMessages;
 				}
 				else if (FdH.F(tableName, "Templates"))
 				{
-					endpoint = FzI.iu.Templates;
+					endpoint = HubSpotAddresses.iu.Templates;
 				}
 				else if (FdH.F(tableName, "UrlMappings"))
 				{
-					endpoint = FzI.iu.UrlMappings;
+					endpoint = HubSpotAddresses.iu.UrlMappings;
 				}
 				else if (FdH.F(tableName, "Workflows"))
 				{
-					endpoint = FzI.iu.Workflows;
+					endpoint = HubSpotAddresses.iu.Workflows;
 				}
 				else if (FdH.F(tableName, "Tasks"))
 				{
-					endpoint = FzI.iu.Tasks;
+					endpoint = HubSpotAddresses.iu.Tasks;
 				}
 				else if (FdH.F(tableName, "Products"))
 				{
-					endpoint = FzI.iu.Products;
+					endpoint = HubSpotAddresses.iu.Products;
 				}
 				else if (FdH.F(tableName, "ContactPropertiesHistory"))
 				{
-					endpoint = FzI.iu.ContactPropertiesHistory;
+					endpoint = HubSpotAddresses.iu.ContactPropertiesHistory;
 				}
 				else if (FdH.F(tableName, "DealPropertiesHistory"))
 				{
-					endpoint = FzI.iu.DealPropertiesHistory;
+					endpoint = HubSpotAddresses.iu.DealPropertiesHistory;
 				}
 				else if (FdH.F(tableName, "CompanyPropertiesHistory"))
 				{
-					endpoint = FzI.iu.CompanyPropertiesHistory;
+					endpoint = HubSpotAddresses.iu.CompanyPropertiesHistory;
 				}
 				else if (FdH.F(tableName, "LineItems"))
 				{
-					endpoint = FzI.iu.LineItems;
+					endpoint = HubSpotAddresses.iu.LineItems;
 				}
 				else if (FdH.F(tableName, "CRMAssociations"))
 				{
-					endpoint = FzI.iu.CRMAssociations;
+					endpoint = HubSpotAddresses.iu.CRMAssociations;
 				}
 				else if (FdH.F(tableName, "MarketingEmails"))
 				{
-					endpoint = FzI.iu.MarketingEmails;
+					endpoint = HubSpotAddresses.iu.MarketingEmails;
 				}
 				else if (FdH.F(tableName, "Tickets"))
 				{
-					endpoint = FzI.iu.Tickets;
+					endpoint = HubSpotAddresses.iu.Tickets;
 				}
 				else if (FdH.F(tableName, "TicketProperties"))
 				{
-					endpoint = FzI.iu.TicketProperties;
+					endpoint = HubSpotAddresses.iu.TicketProperties;
 				}
 				else if (FdH.F(tableName, "TicketPropertyGroups"))
 				{
-					endpoint = FzI.iu.TicketPropertyGroups;
+					endpoint = HubSpotAddresses.iu.TicketPropertyGroups;
 				}
 				else if (ax.Uq(tableName, "analytics", true))
 				{
-					endpoint = FzI.iu.InsightsCurrentUsage;
+					endpoint = HubSpotAddresses.iu.InsightsCurrentUsage;
 				}
 
-				path.va(FzI.H(endpoint));
+				path.va(HubSpotAddresses.H(endpoint));
 				if (path.t() > 0)
 				{
 					path.va("?");
@@ -661,17 +661,17 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = FzI.iu.BlogById;
+							endpoint = HubSpotAddresses.iu.BlogById;
 							// An Id lookup replaces anything appended so far, because the by-id
 							// endpoint ignores the list filters. path.L(0) presumably truncates
 							// the builder.
 							path.L(0);
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == FzI.iu.None)
+						else if (endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.Blogs;
-							path.va(FzI.H(endpoint) + "?");
+							endpoint = HubSpotAddresses.iu.Blogs;
+							path.va(HubSpotAddresses.H(endpoint) + "?");
 							// Resets the baseline after writing the base endpoint, so the base
 							// path alone does not count as a pushed-down filter.
 							startLength = path.t();
@@ -681,14 +681,14 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = FzI.iu.BlogAuthorById;
+							endpoint = HubSpotAddresses.iu.BlogAuthorById;
 							path.L(0);
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == FzI.iu.None)
+						else if (endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.BlogAuthors;
-							path.va(FzI.H(endpoint) + "?");
+							endpoint = HubSpotAddresses.iu.BlogAuthors;
+							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -696,14 +696,14 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = FzI.iu.BlogPostById;
+							endpoint = HubSpotAddresses.iu.BlogPostById;
 							path.L(0);
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == FzI.iu.None)
+						else if (endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.BlogPosts;
-							path.va(FzI.H(endpoint) + "?");
+							endpoint = HubSpotAddresses.iu.BlogPosts;
+							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -711,14 +711,14 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = FzI.iu.BlogTopicById;
+							endpoint = HubSpotAddresses.iu.BlogTopicById;
 							path.L(0);
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == FzI.iu.None)
+						else if (endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.BlogTopics;
-							path.va(FzI.H(endpoint) + "?");
+							endpoint = HubSpotAddresses.iu.BlogTopics;
+							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -726,14 +726,14 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = FzI.iu.CommentById;
+							endpoint = HubSpotAddresses.iu.CommentById;
 							path.L(0);
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == FzI.iu.None)
+						else if (endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.Comments;
-							path.va(FzI.H(endpoint) + "?");
+							endpoint = HubSpotAddresses.iu.Comments;
+							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -741,55 +741,55 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = FzI.iu.DomainById;
+							endpoint = HubSpotAddresses.iu.DomainById;
 							path.L(0);
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == FzI.iu.None)
+						else if (endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.Domains;
-							path.va(FzI.H(endpoint) + "?");
+							endpoint = HubSpotAddresses.iu.Domains;
+							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
 					else if (FdH.F(tableName, "EcommerceSyncErrors"))
 					{
-						if (endpoint == FzI.iu.None)
+						if (endpoint == HubSpotAddresses.iu.None)
 						{
 							if (FdH.F(name, "AppId") && op == ComparisonType.EQUAL)
 							{
-								endpoint = FzI.iu.EcommerceSyncErrorsByApp;
-								path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+								endpoint = HubSpotAddresses.iu.EcommerceSyncErrorsByApp;
+								path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 							}
 						}
 					}
 					else if (FdH.F(tableName, "EcommerceSettings"))
 					{
-						if (endpoint == FzI.iu.None)
+						if (endpoint == HubSpotAddresses.iu.None)
 						{
 							if (FdH.F(name, "AppId") && op == ComparisonType.EQUAL)
 							{
-								endpoint = FzI.iu.EcommerceSettingsByApp;
-								path.va(FzI.H(endpoint) + "?appId=" + ax.dQ(value) + "&");
+								endpoint = HubSpotAddresses.iu.EcommerceSettingsByApp;
+								path.va(HubSpotAddresses.H(endpoint) + "?appId=" + ax.dQ(value) + "&");
 							}
 						}
 					}
 					else if (FdH.F(tableName, "FormSubmissions"))
 					{
-						if (FdH.F(name, "FormGuid") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "FormGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.FormSubmissions;
-							path.va(string.Format(FzI.H(endpoint), ax.dQ(value)) + "?");
+							endpoint = HubSpotAddresses.iu.FormSubmissions;
+							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "EmailCampaigns"))
 					{
-						if (endpoint == FzI.iu.None)
+						if (endpoint == HubSpotAddresses.iu.None)
 						{
 							if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 							{
-								endpoint = FzI.iu.EmailCampaignById;
-								path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+								endpoint = HubSpotAddresses.iu.EmailCampaignById;
+								path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 							}
 							else if (FdH.F(name, "LastUpdatedTime") && (op == ComparisonType.BIGGER ||
 									op == ComparisonType.BIGGER_EQUAL))
@@ -801,8 +801,8 @@ namespace dho210N
 										// An unparsable date is ignored. The endpoint stays None
 										// and the criterion is filtered client-side.
 										lastUpdatedTime = Vb.H(value).jE();
-										endpoint = FzI.iu.EmailCampaignsRecentlyUpdated;
-										path.va(FzI.H(endpoint) + "?");
+										endpoint = HubSpotAddresses.iu.EmailCampaignsRecentlyUpdated;
+										path.va(HubSpotAddresses.H(endpoint) + "?");
 									}
 									catch (Exception)
 									{
@@ -818,9 +818,9 @@ namespace dho210N
 							// Id and CreatedAt together select a single event. The path is written
 							// only once both have been seen and nothing else has been appended. A
 							// second criterion on the same column is rejected as ambiguous.
-							if (endpoint == FzI.iu.None || (endpoint == FzI.iu.EmailCampaignEventById && !values.ContainsKey(name)))
+							if (endpoint == HubSpotAddresses.iu.None || (endpoint == HubSpotAddresses.iu.EmailCampaignEventById && !values.ContainsKey(name)))
 							{
-								endpoint = FzI.iu.EmailCampaignEventById;
+								endpoint = HubSpotAddresses.iu.EmailCampaignEventById;
 
 								if (values.ContainsKey(name))
 								{
@@ -835,7 +835,7 @@ namespace dho210N
 									String id = values.V("Id");
 									String createdAt = values.V("CreatedAt");
 
-									path.va(FzI.H(endpoint) + "/" + HubSpotRequestHandler.p(createdAt, false) + "/" + ax.dQ(id) + "?");
+									path.va(HubSpotAddresses.H(endpoint) + "/" + HubSpotRequestHandler.p(createdAt, false) + "/" + ax.dQ(id) + "?");
 								}
 							}
 						}
@@ -843,9 +843,9 @@ namespace dho210N
 								FdH.F(name, "CampaignId") || FdH.F(name, "Type")) && op == ComparisonType.EQUAL ||
 								FdH.F(name, "CreatedAt"))
 						{
-							if (endpoint == FzI.iu.None || endpoint == FzI.iu.EmailCampaignEvents)
+							if (endpoint == HubSpotAddresses.iu.None || endpoint == HubSpotAddresses.iu.EmailCampaignEvents)
 							{
-								endpoint = FzI.iu.EmailCampaignEvents;
+								endpoint = HubSpotAddresses.iu.EmailCampaignEvents;
 								String parameter = name;
 								if (FdH.F(name, "CreatedAt"))
 								{
@@ -900,7 +900,7 @@ namespace dho210N
 
 									if (path.t() == 0)
 									{
-										path.va(FzI.H(endpoint) + "?");
+										path.va(HubSpotAddresses.H(endpoint) + "?");
 									}
 
 									path.va(parameter + "=" + ax.dQ(value) + "&");
@@ -910,20 +910,20 @@ namespace dho210N
 					}
 					else if (FdH.F(tableName, "Companies"))
 					{
-						if (FdH.F(name, "CompanyId") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "CompanyId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.CompanyById;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.CompanyById;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if ((FdH.F(name, "Last Modified Date") || FdH.F(name, "hs_lastmodifieddate")) &&
-								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == FzI.iu.None && useRecentEndpoints)
+								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == HubSpotAddresses.iu.None && useRecentEndpoints)
 						{
-							path.va(BuildSinceUrl(value, FzI.iu.CompaniesRecentlyModified, true, dataType, op));
+							path.va(BuildSinceUrl(value, HubSpotAddresses.iu.CompaniesRecentlyModified, true, dataType, op));
 						}
 						else if ((FdH.F(name, "Create Date") || FdH.F(name, "createdate")) &&
-								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == FzI.iu.None && useRecentEndpoints)
+								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == HubSpotAddresses.iu.None && useRecentEndpoints)
 						{
-							path.va(BuildSinceUrl(value, FzI.iu.CompaniesRecentlyCreated, true, dataType, op));
+							path.va(BuildSinceUrl(value, HubSpotAddresses.iu.CompaniesRecentlyCreated, true, dataType, op));
 						}
 					}
 					else if (FdH.F(tableName, "Contacts"))
@@ -932,21 +932,21 @@ namespace dho210N
 						// caller to read through b().
 						if (FdH.F(name, "VID") && op == ComparisonType.BIGGER)
 						{
-							if (endpoint == FzI.iu.None || endpoint == FzI.iu.Contacts || endpoint == FzI.iu.ContactsRecentlyModified ||
-									endpoint == FzI.iu.ContactsSearch || endpoint == FzI.iu.ContactsInList || endpoint == FzI.iu.ContactsRecentlyCreated)
+							if (endpoint == HubSpotAddresses.iu.None || endpoint == HubSpotAddresses.iu.Contacts || endpoint == HubSpotAddresses.iu.ContactsRecentlyModified ||
+									endpoint == HubSpotAddresses.iu.ContactsSearch || endpoint == HubSpotAddresses.iu.ContactsInList || endpoint == HubSpotAddresses.iu.ContactsRecentlyCreated)
 							{
 								vidOffset = value;
 							}
 						}
 						else if (FdH.F(name, "VID") && (op == ComparisonType.EQUAL || op == ComparisonType.IN))
 						{
-							if (endpoint == FzI.iu.None)
+							if (endpoint == HubSpotAddresses.iu.None)
 							{
-								endpoint = FzI.iu.ContactsByVid;
-								path.va(FzI.H(endpoint) + "/?");
+								endpoint = HubSpotAddresses.iu.ContactsByVid;
+								path.va(HubSpotAddresses.H(endpoint) + "/?");
 							}
 
-							if (endpoint == FzI.iu.ContactsByVid)
+							if (endpoint == HubSpotAddresses.iu.ContactsByVid)
 							{
 								if (op == ComparisonType.EQUAL)
 								{
@@ -963,13 +963,13 @@ namespace dho210N
 						}
 						else if (FdH.F(name, "Email") && (op == ComparisonType.EQUAL || op == ComparisonType.IN))
 						{
-							if (endpoint == FzI.iu.None)
+							if (endpoint == HubSpotAddresses.iu.None)
 							{
-								endpoint = FzI.iu.ContactsByEmail;
-								path.va(FzI.H(endpoint) + "?");
+								endpoint = HubSpotAddresses.iu.ContactsByEmail;
+								path.va(HubSpotAddresses.H(endpoint) + "?");
 							}
 
-							if (endpoint == FzI.iu.ContactsByEmail)
+							if (endpoint == HubSpotAddresses.iu.ContactsByEmail)
 							{
 								if (op == ComparisonType.EQUAL)
 								{
@@ -987,26 +987,26 @@ namespace dho210N
 						else if (FdH.F(name, "UserToken") && op == ComparisonType.EQUAL)
 						{
 
-							if (endpoint == FzI.iu.None)
+							if (endpoint == HubSpotAddresses.iu.None)
 							{
-								endpoint = FzI.iu.ContactByUserToken;
-								path.va(FzI.H(endpoint) + "?");
+								endpoint = HubSpotAddresses.iu.ContactByUserToken;
+								path.va(HubSpotAddresses.H(endpoint) + "?");
 							}
 
-							if (endpoint == FzI.iu.ContactByUserToken)
+							if (endpoint == HubSpotAddresses.iu.ContactByUserToken)
 							{
 								path.va("utk=" + ax.dQ(value) + "&");
 							}
 						}
 						else if (name.ToLower().Equals("searchterms") && (op == ComparisonType.LIKE || op == ComparisonType.EQUAL))
 						{
-							if (endpoint == FzI.iu.None)
+							if (endpoint == HubSpotAddresses.iu.None)
 							{
-								endpoint = FzI.iu.ContactsSearch;
-								path.va(FzI.H(endpoint) + "?");
+								endpoint = HubSpotAddresses.iu.ContactsSearch;
+								path.va(HubSpotAddresses.H(endpoint) + "?");
 							}
 
-							if (endpoint == FzI.iu.ContactsSearch)
+							if (endpoint == HubSpotAddresses.iu.ContactsSearch)
 							{
 								if (op == ComparisonType.LIKE)
 								{
@@ -1016,102 +1016,102 @@ namespace dho210N
 								path.va("q=" + ax.dQ(value) + "&");
 							}
 						}
-						else if (FdH.F(name, "ListId") && (endpoint == FzI.iu.None))
+						else if (FdH.F(name, "ListId") && (endpoint == HubSpotAddresses.iu.None))
 						{
-							endpoint = FzI.iu.ContactsInList;
-							path.va(string.Format(FzI.H(endpoint), ax.dQ(value)) + "?");
+							endpoint = HubSpotAddresses.iu.ContactsInList;
+							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
-						else if (FdH.F(name, "AssociatedCompanyId") && (endpoint == FzI.iu.None))
+						else if (FdH.F(name, "AssociatedCompanyId") && (endpoint == HubSpotAddresses.iu.None))
 						{
-							endpoint = FzI.iu.ContactsByCompany;
-							path.va(string.Format(FzI.H(endpoint), ax.dQ(value)) + "?");
+							endpoint = HubSpotAddresses.iu.ContactsByCompany;
+							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
 						else if ((FdH.F(name, "LastModifiedDate") || FdH.F(name, "Last Modified Date")) &&
-								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && (endpoint == FzI.iu.None ||
-								endpoint == FzI.iu.Contacts || endpoint == FzI.iu.ContactsRecentlyModified))
+								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && (endpoint == HubSpotAddresses.iu.None ||
+								endpoint == HubSpotAddresses.iu.Contacts || endpoint == HubSpotAddresses.iu.ContactsRecentlyModified))
 						{
-							path.va(BuildSinceUrl(value, FzI.iu.ContactsRecentlyModified, false, dataType, op));
+							path.va(BuildSinceUrl(value, HubSpotAddresses.iu.ContactsRecentlyModified, false, dataType, op));
 						}
 					}
 					else if (FdH.F(tableName, "ContactListMemberships"))
 					{
 						if (FdH.F(name, "VID") && (op == ComparisonType.BIGGER))
 						{
-							if (endpoint == FzI.iu.None || endpoint == FzI.iu.ContactListMemberships)
+							if (endpoint == HubSpotAddresses.iu.None || endpoint == HubSpotAddresses.iu.ContactListMemberships)
 							{
 								vidOffset = value;
 							}
 						}
-						else if (FdH.F(name, "VID") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						else if (FdH.F(name, "VID") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.ContactListMembershipsByVid;
-							path.va(string.Format(FzI.H(endpoint), ax.dQ(value)) + "?");
+							endpoint = HubSpotAddresses.iu.ContactListMembershipsByVid;
+							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
-						else if (FdH.F(name, "ListId") && endpoint == FzI.iu.None)
+						else if (FdH.F(name, "ListId") && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.ContactListMembershipsByList;
-							path.va(string.Format(FzI.H(endpoint), ax.dQ(value)) + "?");
+							endpoint = HubSpotAddresses.iu.ContactListMembershipsByList;
+							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "CompanyProperties"))
 					{
-						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.CompanyPropertyByName;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.CompanyPropertyByName;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "CompanyPropertyGroups"))
 					{
-						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.CompanyPropertyGroupByName;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.CompanyPropertyGroupByName;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "ContactProperties"))
 					{
-						if (FdH.F(name, "GroupName") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "GroupName") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.ContactPropertiesByGroup;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.ContactPropertiesByGroup;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						else if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.ContactPropertyByName;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.ContactPropertyByName;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "TicketProperties"))
 					{
-						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.TicketPropertyByName;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.TicketPropertyByName;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "ContactPropertyGroups"))
 					{
-						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.ContactPropertyGroupByName;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.ContactPropertyGroupByName;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "TicketPropertyGroups"))
 					{
-						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.TicketPropertyGroupByName;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.TicketPropertyGroupByName;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "ContactsInList"))
 					{
-						if (FdH.F(name, "ListId") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "ListId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.ContactsInList;
-							path.va(string.Format(FzI.H(endpoint), ax.dQ(value)) + "?");
+							endpoint = HubSpotAddresses.iu.ContactsInList;
+							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "ContactLists"))
@@ -1119,12 +1119,12 @@ namespace dho210N
 						// ListId equality and IN criteria use the ListId path.
 						if (FdH.F(name, "ListId") && (op == ComparisonType.EQUAL || op == ComparisonType.IN))
 						{
-							if (endpoint == FzI.iu.None)
+							if (endpoint == HubSpotAddresses.iu.None)
 							{
-								endpoint = FzI.iu.ContactListsById;
-								path.va(FzI.H(endpoint) + "?");
+								endpoint = HubSpotAddresses.iu.ContactListsById;
+								path.va(HubSpotAddresses.H(endpoint) + "?");
 							}
-							if (endpoint == FzI.iu.ContactListsById)
+							if (endpoint == HubSpotAddresses.iu.ContactListsById)
 							{
 								if (op == ComparisonType.EQUAL)
 								{
@@ -1141,119 +1141,119 @@ namespace dho210N
 						}
 						else if (FdH.F(name, "IsDynamic") && op == ComparisonType.EQUAL)
 						{
-							if (endpoint == FzI.iu.None)
+							if (endpoint == HubSpotAddresses.iu.None)
 							{
 								if (ax.fM(value, false))
 								{
-									endpoint = FzI.iu.DynamicContactLists;
-									path.va(FzI.H(endpoint) + "?");
+									endpoint = HubSpotAddresses.iu.DynamicContactLists;
+									path.va(HubSpotAddresses.H(endpoint) + "?");
 								}
 								else
 								{
-									endpoint = FzI.iu.StaticContactLists;
-									path.va(FzI.H(endpoint) + "?");
+									endpoint = HubSpotAddresses.iu.StaticContactLists;
+									path.va(HubSpotAddresses.H(endpoint) + "?");
 								}
 							}
 						}
 					}
 					else if (FdH.F(tableName, "DealAssociations"))
 					{
-						if (FdH.F(name, "DealId") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "DealId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.DealById;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.DealById;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "DealPipelines") || FdH.F(tableName, "DealPipelineStages"))
 					{
-						if (FdH.F(name, "DealId") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "DealId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.DealPipelineById;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.DealPipelineById;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "Deals") || FdH.F(tableName, "DealStages"))
 					{
-						if (FdH.F(name, "DealId") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "DealId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.DealById;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.DealById;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if ((FdH.F(name, "Last Modified Date") || FdH.F(name, "hs_lastmodifieddate")) &&
 								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) &&
-									endpoint == FzI.iu.None && useRecentEndpoints)
+									endpoint == HubSpotAddresses.iu.None && useRecentEndpoints)
 						{
-							path.va(BuildSinceUrl(value, FzI.iu.DealsRecentlyModified, true, dataType, op));
+							path.va(BuildSinceUrl(value, HubSpotAddresses.iu.DealsRecentlyModified, true, dataType, op));
 						}
 						else if ((FdH.F(name, "Create Date") || FdH.F(name, "createdate")) &&
 								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) &&
-									endpoint == FzI.iu.None && useRecentEndpoints)
+									endpoint == HubSpotAddresses.iu.None && useRecentEndpoints)
 						{
-							path.va(BuildSinceUrl(value, FzI.iu.DealsRecentlyCreated, true, dataType, op));
+							path.va(BuildSinceUrl(value, HubSpotAddresses.iu.DealsRecentlyCreated, true, dataType, op));
 						}
 					}
 					else if (FdH.F(tableName, "DealProperties"))
 					{
-						if (FdH.F(name, "GroupName") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "GroupName") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.DealPropertiesByGroup;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.DealPropertiesByGroup;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						else if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.DealPropertyByName;
-							path.va(FzI.H(endpoint) + "/named/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.DealPropertyByName;
+							path.va(HubSpotAddresses.H(endpoint) + "/named/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "DealPropertyGroups"))
 					{
-						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.DealPropertyGroupByName;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.DealPropertyGroupByName;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "EmailSubscriptions"))
 					{
-						if (FdH.F(name, "Email") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "Email") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.EmailSubscriptionsByEmail;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.EmailSubscriptionsByEmail;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "Engagements"))
 					{
-						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.EngagementById;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.EngagementById;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if ((FdH.F(name, "Updated At") || FdH.F(name, "UpdatedAt")) &&
-								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == FzI.iu.None && useRecentEndpoints)
+								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == HubSpotAddresses.iu.None && useRecentEndpoints)
 						{
-							path.va(BuildSinceUrl(value, FzI.iu.EngagementsRecentlyModified, true, dataType, op));
+							path.va(BuildSinceUrl(value, HubSpotAddresses.iu.EngagementsRecentlyModified, true, dataType, op));
 						}
 					}
 					else if (FdH.F(tableName, "EngagementScheduledTasks"))
 					{
-						if (FdH.F(name, "EngagementId") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "EngagementId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.EngagementScheduledTasksById;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.EngagementScheduledTasksById;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "Files"))
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = FzI.iu.FileById;
+							endpoint = HubSpotAddresses.iu.FileById;
 							path.L(0);
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == FzI.iu.None)
+						else if (endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.Files;
-							path.va(FzI.H(endpoint) + "?");
+							endpoint = HubSpotAddresses.iu.Files;
+							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -1261,14 +1261,14 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = FzI.iu.FolderById;
+							endpoint = HubSpotAddresses.iu.FolderById;
 							path.L(0);
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == FzI.iu.None)
+						else if (endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.Folders;
-							path.va(FzI.H(endpoint) + "?");
+							endpoint = HubSpotAddresses.iu.Folders;
+							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -1276,27 +1276,27 @@ namespace dho210N
 					{
 						if (FdH.F(name, "GUID") && op == ComparisonType.EQUAL)
 						{
-							if (endpoint == FzI.iu.None)
+							if (endpoint == HubSpotAddresses.iu.None)
 							{
-								endpoint = FzI.iu.FormByGuid;
-								path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+								endpoint = HubSpotAddresses.iu.FormByGuid;
+								path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 							}
 						}
 					}
 					else if (FdH.F(tableName, "FormFields"))
 					{
-						if (FdH.F(name, "FormGuid") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "FormGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.FormFields;
-							path.va(string.Format(FzI.H(endpoint), ax.dQ(value)) + "?");
+							endpoint = HubSpotAddresses.iu.FormFields;
+							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "Owners"))
 					{
-						if (endpoint == FzI.iu.None)
+						if (endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.Owners;
-							path.va(FzI.H(endpoint)).va("?");
+							endpoint = HubSpotAddresses.iu.Owners;
+							path.va(HubSpotAddresses.H(endpoint)).va("?");
 							startLength = path.t();
 						}
 
@@ -1316,41 +1316,41 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = FzI.iu.PageById;
+							endpoint = HubSpotAddresses.iu.PageById;
 							path.L(0);
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == FzI.iu.None)
+						else if (endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.Pages;
-							path.va(FzI.H(endpoint) + "?");
+							endpoint = HubSpotAddresses.iu.Pages;
+							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
 					else if (FdH.F(tableName, "SocialMediaChannels"))
 					{
-						if (FdH.F(name, "ChannelGuid") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "ChannelGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.SocialMediaChannelByGuid;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.SocialMediaChannelByGuid;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "SocialMediaMessages"))
 					{
-						if (FdH.F(name, "MessageGuid") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "MessageGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.SocialMediaMessageByGuid;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.SocialMediaMessageByGuid;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if (((FdH.F(name, "Status") || FdH.F(name, "ChannelGuid")) && op == ComparisonType.EQUAL ||
 								(FdH.F(name, "TriggerAt") && (op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL))) &&
-								(endpoint == FzI.iu.None || endpoint == FzI.iu.SocialMediaMessages))
+								(endpoint == HubSpotAddresses.iu.None || endpoint == HubSpotAddresses.iu.SocialMediaMessages))
 						{
-							endpoint = FzI.iu.SocialMediaMessages;
+							endpoint = HubSpotAddresses.iu.SocialMediaMessages;
 
 							if (path.t() == 0)
 							{
-								path.va(FzI.H(endpoint) + "?");
+								path.va(HubSpotAddresses.H(endpoint) + "?");
 							}
 
 							if (FdH.F(name, "Status"))
@@ -1371,14 +1371,14 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = FzI.iu.TemplateById;
+							endpoint = HubSpotAddresses.iu.TemplateById;
 							path.L(0);
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == FzI.iu.None)
+						else if (endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.Templates;
-							path.va(FzI.H(endpoint) + "?");
+							endpoint = HubSpotAddresses.iu.Templates;
+							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -1386,14 +1386,14 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = FzI.iu.UrlMappingById;
+							endpoint = HubSpotAddresses.iu.UrlMappingById;
 							path.L(0);
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == FzI.iu.None)
+						else if (endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.UrlMappings;
-							path.va(FzI.H(endpoint) + "?");
+							endpoint = HubSpotAddresses.iu.UrlMappings;
+							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -1401,10 +1401,10 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							if (endpoint == FzI.iu.None)
+							if (endpoint == HubSpotAddresses.iu.None)
 							{
-								endpoint = FzI.iu.WorkflowById;
-								path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+								endpoint = HubSpotAddresses.iu.WorkflowById;
+								path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 							}
 						}
 					}
@@ -1412,19 +1412,19 @@ namespace dho210N
 					{
 						if (FdH.F(name, "ContactVID") && op == ComparisonType.EQUAL)
 						{
-							if (endpoint == FzI.iu.None)
+							if (endpoint == HubSpotAddresses.iu.None)
 							{
-								endpoint = FzI.iu.ContactFormSubmissionsByVid;
+								endpoint = HubSpotAddresses.iu.ContactFormSubmissionsByVid;
 								// The VID is added to the path as written, without the escaping
 								// ax.dQ gives elsewhere.
-								path.va(FzI.H(endpoint) + value + "/profile?");
+								path.va(HubSpotAddresses.H(endpoint) + value + "/profile?");
 							}
 						}
 
-						if (endpoint == FzI.iu.None)
+						if (endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.ContactFormSubmissions;
-							path.va(FzI.H(endpoint) + "/?");
+							endpoint = HubSpotAddresses.iu.ContactFormSubmissions;
+							path.va(HubSpotAddresses.H(endpoint) + "/?");
 							startLength = path.t();
 						}
 					}
@@ -1432,43 +1432,43 @@ namespace dho210N
 					{
 						if (FdH.F(name, "ContactVID") && op == ComparisonType.EQUAL)
 						{
-							if (endpoint == FzI.iu.None)
+							if (endpoint == HubSpotAddresses.iu.None)
 							{
-								endpoint = FzI.iu.ContactIdentityProfilesByVid;
-								path.va(FzI.H(endpoint) + value + "/profile?");
+								endpoint = HubSpotAddresses.iu.ContactIdentityProfilesByVid;
+								path.va(HubSpotAddresses.H(endpoint) + value + "/profile?");
 							}
 						}
 
-						if (endpoint == FzI.iu.None)
+						if (endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.ContactIdentityProfiles;
-							path.va(FzI.H(endpoint) + "/?");
+							endpoint = HubSpotAddresses.iu.ContactIdentityProfiles;
+							path.va(HubSpotAddresses.H(endpoint) + "/?");
 							startLength = path.t();
 						}
 					}
 					else if (FdH.F(tableName, "Tasks"))
 					{
-						if (endpoint == FzI.iu.None)
+						if (endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.Tasks;
-							path.va(FzI.H(endpoint) + "?");
+							endpoint = HubSpotAddresses.iu.Tasks;
+							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
 					else if (FdH.F(tableName, "Products"))
 					{
-						if (endpoint == FzI.iu.None)
+						if (endpoint == HubSpotAddresses.iu.None)
 						{
 							String request = "";
 							if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 							{
-								endpoint = FzI.iu.ProductById;
-								request = FzI.H(endpoint) + value + "?";
+								endpoint = HubSpotAddresses.iu.ProductById;
+								request = HubSpotAddresses.H(endpoint) + value + "?";
 							}
 							else
 							{
-								endpoint = FzI.iu.Products;
-								request = FzI.H(endpoint) + "?";
+								endpoint = HubSpotAddresses.iu.Products;
+								request = HubSpotAddresses.H(endpoint) + "?";
 								startLength = path.t() + request.Length;
 							}
 							path.va(request);
@@ -1476,24 +1476,24 @@ namespace dho210N
 					}
 					else if (FdH.F(tableName, "ContactPropertiesHistory"))
 					{
-						if (endpoint == FzI.iu.None || endpoint == FzI.iu.ContactPropertiesHistory)
+						if (endpoint == HubSpotAddresses.iu.None || endpoint == HubSpotAddresses.iu.ContactPropertiesHistory)
 						{
 							String request = "";
 
 							if (FdH.F(name, "VID") && op == ComparisonType.EQUAL)
 							{
-								endpoint = FzI.iu.ContactPropertiesHistoryByVid;
-								request = FzI.H(endpoint) + value + "/profile?";
+								endpoint = HubSpotAddresses.iu.ContactPropertiesHistoryByVid;
+								request = HubSpotAddresses.H(endpoint) + value + "/profile?";
 							}
 							else if (FdH.F(name, "VID") && op == ComparisonType.IN)
 							{
-								endpoint = FzI.iu.ContactPropertiesHistoryBatch;
-								request = FzI.H(endpoint) + "?";
+								endpoint = HubSpotAddresses.iu.ContactPropertiesHistoryBatch;
+								request = HubSpotAddresses.H(endpoint) + "?";
 							}
-							else if (endpoint == FzI.iu.None)
+							else if (endpoint == HubSpotAddresses.iu.None)
 							{
-								endpoint = FzI.iu.ContactPropertiesHistory;
-								request = FzI.H(endpoint) + "?";
+								endpoint = HubSpotAddresses.iu.ContactPropertiesHistory;
+								request = HubSpotAddresses.H(endpoint) + "?";
 								startLength = request.Length;
 							}
 
@@ -1507,7 +1507,7 @@ namespace dho210N
 
 							path.va(request);
 
-							if (endpoint == FzI.iu.ContactPropertiesHistoryBatch)
+							if (endpoint == HubSpotAddresses.iu.ContactPropertiesHistoryBatch)
 							{
 								foreach (String item in operand.P)
 								{
@@ -1548,24 +1548,24 @@ namespace dho210N
 					}
 					else if (FdH.F(tableName, "DealPropertiesHistory"))
 					{
-						if (endpoint == FzI.iu.None || endpoint == FzI.iu.DealPropertiesHistory)
+						if (endpoint == HubSpotAddresses.iu.None || endpoint == HubSpotAddresses.iu.DealPropertiesHistory)
 						{
 							String request = "";
 
 							if (FdH.F(name, "VID") && op == ComparisonType.EQUAL)
 							{
-								endpoint = FzI.iu.DealPropertiesHistoryById;
-								request = FzI.H(endpoint) + value + "/profile?";
+								endpoint = HubSpotAddresses.iu.DealPropertiesHistoryById;
+								request = HubSpotAddresses.H(endpoint) + value + "/profile?";
 							}
 							else if (FdH.F(name, "VID") && op == ComparisonType.IN)
 							{
-								endpoint = FzI.iu.DealPropertiesHistoryBatch;
-								request = FzI.H(endpoint) + "?";
+								endpoint = HubSpotAddresses.iu.DealPropertiesHistoryBatch;
+								request = HubSpotAddresses.H(endpoint) + "?";
 							}
-							else if (endpoint == FzI.iu.None)
+							else if (endpoint == HubSpotAddresses.iu.None)
 							{
-								endpoint = FzI.iu.DealPropertiesHistory;
-								request = FzI.H(endpoint) + "?";
+								endpoint = HubSpotAddresses.iu.DealPropertiesHistory;
+								request = HubSpotAddresses.H(endpoint) + "?";
 								// This baseline is the length of the request text, not of the
 								// path, because the path is cleared before the request is written.
 								startLength = request.Length;
@@ -1578,7 +1578,7 @@ namespace dho210N
 
 							path.va(request);
 
-							if (endpoint == FzI.iu.DealPropertiesHistoryBatch)
+							if (endpoint == HubSpotAddresses.iu.DealPropertiesHistoryBatch)
 							{
 								foreach (String item in operand.P)
 								{
@@ -1590,18 +1590,18 @@ namespace dho210N
 					}
 					else if (FdH.F(tableName, "LineItems"))
 					{
-						if (endpoint == FzI.iu.None)
+						if (endpoint == HubSpotAddresses.iu.None)
 						{
 							String request = "";
 							if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 							{
-								endpoint = FzI.iu.LineItemById;
-								request = FzI.H(endpoint) + value + "?";
+								endpoint = HubSpotAddresses.iu.LineItemById;
+								request = HubSpotAddresses.H(endpoint) + value + "?";
 							}
 							else
 							{
-								endpoint = FzI.iu.LineItems;
-								request = FzI.H(endpoint) + "?";
+								endpoint = HubSpotAddresses.iu.LineItems;
+								request = HubSpotAddresses.H(endpoint) + "?";
 								startLength = request.Length;
 							}
 							path.va(request);
@@ -1611,7 +1611,7 @@ namespace dho210N
 					{
 						if ((FdH.F(name, "FromObjectId") || FdH.F(name, "DefinitionId")) && op == ComparisonType.EQUAL)
 						{
-							endpoint = FzI.iu.CRMAssociations;
+							endpoint = HubSpotAddresses.iu.CRMAssociations;
 
 							String previousId = "";
 							// Keeps FromObjectId first in associationIds whichever order the two
@@ -1630,44 +1630,44 @@ namespace dho210N
 								associationIds.Add(value);
 							}
 
-							associationPathFormat = FzI.H(endpoint);
+							associationPathFormat = HubSpotAddresses.H(endpoint);
 						}
 					}
 					else if (FdH.F(tableName, "MarketingEmails"))
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = FzI.iu.MarketingEmailById;
+							endpoint = HubSpotAddresses.iu.MarketingEmailById;
 							path.L(0);
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value));
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value));
 						}
-						else if (endpoint == FzI.iu.None)
+						else if (endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.MarketingEmails;
-							path.va(FzI.H(endpoint) + "?");
+							endpoint = HubSpotAddresses.iu.MarketingEmails;
+							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
 					else if (ax.Uq(tableName, "analytics", true))
 					{
-						if (endpoint == FzI.iu.None)
+						if (endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.InsightsCurrentUsage;
-							path.va(FzI.H(endpoint) + "?");
+							endpoint = HubSpotAddresses.iu.InsightsCurrentUsage;
+							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
 					else if (FdH.F(tableName, "Tickets"))
 					{
-						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL && endpoint == FzI.iu.None)
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.TicketById;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.TicketById;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (FdH.F(name, "Id") && op == ComparisonType.IN && endpoint == FzI.iu.None)
+						else if (FdH.F(name, "Id") && op == ComparisonType.IN && endpoint == HubSpotAddresses.iu.None)
 						{
-							endpoint = FzI.iu.TicketsBatch;
-							path.va(FzI.H(endpoint) + "/" + ax.dQ(value) + "?");
+							endpoint = HubSpotAddresses.iu.TicketsBatch;
+							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 							// The IDs go in the request body, built from the IN list's string
 							// form.
 							requestBody = "{ \"ids\": " + operand.P.ToString() + " }";
@@ -1677,12 +1677,12 @@ namespace dho210N
 					// These list endpoints accept generic column filters built from the column's
 					// "other:filters" operator list and its relativexpath name. Other endpoints
 					// take only the specific parameters handled above.
-					if (endpoint == FzI.iu.BlogAuthors || endpoint == FzI.iu.BlogPosts || endpoint == FzI.iu.BlogTopics ||
-						endpoint == FzI.iu.Blogs || endpoint == FzI.iu.Comments || endpoint == FzI.iu.Domains ||
-						endpoint == FzI.iu.Files || endpoint == FzI.iu.Folders || endpoint == FzI.iu.Pages ||
-						endpoint == FzI.iu.Templates || endpoint == FzI.iu.Tasks || endpoint == FzI.iu.UrlMappings ||
-						endpoint == FzI.iu.Products || endpoint == FzI.iu.ProductById || endpoint == FzI.iu.LineItems ||
-						endpoint == FzI.iu.LineItemById || endpoint == FzI.iu.MarketingEmails || endpoint == FzI.iu.InsightsCurrentUsage)
+					if (endpoint == HubSpotAddresses.iu.BlogAuthors || endpoint == HubSpotAddresses.iu.BlogPosts || endpoint == HubSpotAddresses.iu.BlogTopics ||
+						endpoint == HubSpotAddresses.iu.Blogs || endpoint == HubSpotAddresses.iu.Comments || endpoint == HubSpotAddresses.iu.Domains ||
+						endpoint == HubSpotAddresses.iu.Files || endpoint == HubSpotAddresses.iu.Folders || endpoint == HubSpotAddresses.iu.Pages ||
+						endpoint == HubSpotAddresses.iu.Templates || endpoint == HubSpotAddresses.iu.Tasks || endpoint == HubSpotAddresses.iu.UrlMappings ||
+						endpoint == HubSpotAddresses.iu.Products || endpoint == HubSpotAddresses.iu.ProductById || endpoint == HubSpotAddresses.iu.LineItems ||
+						endpoint == HubSpotAddresses.iu.LineItemById || endpoint == HubSpotAddresses.iu.MarketingEmails || endpoint == HubSpotAddresses.iu.InsightsCurrentUsage)
 					{
 						String filters = "";
 						String filterName = "";
@@ -1748,7 +1748,7 @@ namespace dho210N
 								{
 									value = value.Replace("%", "");
 
-									if (endpoint == FzI.iu.Comments && filterName.Equals("comment"))
+									if (endpoint == HubSpotAddresses.iu.Comments && filterName.Equals("comment"))
 									{
 										filterName = "query";
 									}
@@ -1882,7 +1882,7 @@ namespace dho210N
 		/// Picks a recently-created or recently-modified endpoint for a lower-bound date filter.
 		/// Returns the path to append, or an empty string when the bound is empty or too old.
 		/// </summary>
-		private String BuildSinceUrl(String since, FzI.iu target, bool useSince, int dataType, ComparisonType op)
+		private String BuildSinceUrl(String since, HubSpotAddresses.iu target, bool useSince, int dataType, ComparisonType op)
 		{
 			String url = "";
 
@@ -1914,7 +1914,7 @@ namespace dho210N
 					// With useSince the cutoff goes into "since", either converted from the date
 					// text or as the numeric timestamp. Without it the endpoint is chosen but the
 					// cutoff is not sent, so filtering must stay client-side.
-					url = FzI.H(endpoint) + "?" + (useSince ? "since=" + (fromDate ? HubSpotRequestHandler.p(since, false) : timestamp) + "&" : "");
+					url = HubSpotAddresses.H(endpoint) + "?" + (useSince ? "since=" + (fromDate ? HubSpotRequestHandler.p(since, false) : timestamp) + "&" : "");
 
 					// A strict ">" cannot be expressed by "since", which presumably includes the
 					// boundary, so results are filtered again locally. ">=" can stay server-side
@@ -2036,7 +2036,7 @@ namespace dho210N
 		private bool serverSideFiltering = true;
 		private bool needsListMemberships = false;
 		private bool needsFullRecords = false;
-		private FzI.iu endpoint = FzI.iu.None;
+		private HubSpotAddresses.iu endpoint = HubSpotAddresses.iu.None;
 		private TableColumns tableInfo = null;
 		private JavaStyleList<ColumnInfo> selectedColumns = new JavaStyleList<ColumnInfo>();
 		private JavaStyleList<String> requiredFilters = new JavaStyleList<String>();

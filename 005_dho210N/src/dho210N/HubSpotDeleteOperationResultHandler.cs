@@ -21,54 +21,54 @@ namespace dho210N
             cmp.I();
             //set request type to DELETE
             t = "DELETE";
-            FzI.iu fxH;
+            HubSpotAddresses.iu fxH;
 
             // The checks run in order and the first match wins, so "DealAssociations" is tested
             // before "Deals".
             if (FdH.F(cml, "Companies"))
             {
-                fxH = FzI.iu.Delete;
+                fxH = HubSpotAddresses.iu.Delete;
                 // The pI call supplies the message used when a required key column is missing from
                 // the criteria.
                 deletedId = ((string)cmp.ll().C("companyid")).pI("CompanyId should be specified for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "Contacts"))
             {
-                fxH = FzI.iu.ContactsDelete;
+                fxH = HubSpotAddresses.iu.ContactsDelete;
                 deletedId = ((string)cmp.ll().C("vid")).pI("VID should be specified for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "Tickets"))
             {
-                fxH = FzI.iu.TicketsDelete;
+                fxH = HubSpotAddresses.iu.TicketsDelete;
                 deletedId = ((string)cmp.ll().C("id")).pI("Id should be specified for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "DealAssociations"))
             {
                 var dealId = ((string)cmp.ll().C("dealid")).pI("DealId should be specified for this operation!");
                 var associatedId = ((string)cmp.ll().C("associatedid")).pI("AssociatedId should be specified for this operation!");
                 var associationType = ((string)cmp.ll().C("associationtype")).pI("AssociationType should be specified for this operation!");
-                fxH = FzI.iu.DealsDeleteAssociation;
+                fxH = HubSpotAddresses.iu.DealsDeleteAssociation;
                 // The association delete takes the deal id and the upper-cased association type in
                 // the URL, with the associated id passed as a query parameter.
-                o = string.Format(FzI.H(fxH), dealId, associationType.ToUpper());
+                o = string.Format(HubSpotAddresses.H(fxH), dealId, associationType.ToUpper());
                 T.jB("paramnames#", "id");
                 T.jB("paramvalues#", associatedId);
             }
             else if (FdH.F(cml, "Deals"))
             {
-                fxH = FzI.iu.DealsDelete;
+                fxH = HubSpotAddresses.iu.DealsDelete;
                 deletedId = ((string)cmp.ll().C("dealid")).pI("DealId should be specified for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "ContactsInList"))
             {
                 var vid = ((string)cmp.ll().C("vid")).pI("VID is required for this operation!");
                 var listid = ((string)cmp.ll().C("listid")).pI("ListId is required for this operation!");
-                fxH = FzI.iu.ListDeleteFromList;
-                o = string.Format(FzI.H(fxH), listid);
+                fxH = HubSpotAddresses.iu.ListDeleteFromList;
+                o = string.Format(HubSpotAddresses.H(fxH), listid);
                 var postdata = this.H(vid);
                 T.jB("postdata", postdata);
                 // Removing a contact from a list is sent as a POST whose body names the contact.
@@ -76,97 +76,97 @@ namespace dho210N
             }
             else if (FdH.F(cml, "ContactLists"))
             {
-                fxH = FzI.iu.ListDelete;
+                fxH = HubSpotAddresses.iu.ListDelete;
                 deletedId = ((string)cmp.ll().C("listid")).pI("ListId is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "CompanyProperties"))
             {
-                fxH = FzI.iu.CompanyPropertiesUnique;
+                fxH = HubSpotAddresses.iu.CompanyPropertiesUnique;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "CompanyPropertyGroups"))
             {
-                fxH = FzI.iu.CompanyPropertyGroupsDelete;
+                fxH = HubSpotAddresses.iu.CompanyPropertyGroupsDelete;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "ContactProperties"))
             {
-                fxH = FzI.iu.ContactPropertyGet;
+                fxH = HubSpotAddresses.iu.ContactPropertyGet;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = FzI.H(fxH) + "/named/" + deletedId.dQ();
+                o = HubSpotAddresses.H(fxH) + "/named/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "ContactPropertyGroups"))
             {
-                fxH = FzI.iu.ContactPropertyGroupsDeleteOne;
+                fxH = HubSpotAddresses.iu.ContactPropertyGroupsDeleteOne;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "TicketProperties"))
             {
-                fxH = FzI.iu.TicketPropertyDeleteGet;
+                fxH = HubSpotAddresses.iu.TicketPropertyDeleteGet;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = FzI.H(fxH) + "/named/" + deletedId.dQ();
+                o = HubSpotAddresses.H(fxH) + "/named/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "TicketPropertyGroups"))
             {
-                fxH = FzI.iu.TicketPropertyGroupsDeleteGet;
+                fxH = HubSpotAddresses.iu.TicketPropertyGroupsDeleteGet;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = FzI.H(fxH) + "/named/" + deletedId.dQ();
+                o = HubSpotAddresses.H(fxH) + "/named/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "DealProperties"))
             {
-                fxH = FzI.iu.DealPropertiesUnique;
+                fxH = HubSpotAddresses.iu.DealPropertiesUnique;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "DealPropertyGroups"))
             {
-                fxH = FzI.iu.DealPropertyGroupsDelete;
+                fxH = HubSpotAddresses.iu.DealPropertyGroupsDelete;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "Engagements"))
             {
-                fxH = FzI.iu.EngagementsDelete;
+                fxH = HubSpotAddresses.iu.EngagementsDelete;
                 deletedId = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "Forms"))
             {
-                fxH = FzI.iu.FormsDeleteForm;
+                fxH = HubSpotAddresses.iu.FormsDeleteForm;
                 deletedId = ((string)cmp.ll().C("guid")).pI("Guid is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "Settings"))
             {
-                fxH = FzI.iu.SettingsSingleEntity;
+                fxH = HubSpotAddresses.iu.SettingsSingleEntity;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 // Settings puts the name in the query string, and the URL ends with "&" so that
                 // more parameters can follow.
-                o = FzI.H(fxH) + "?name=" + deletedId.dQ() + "&";
+                o = HubSpotAddresses.H(fxH) + "?name=" + deletedId.dQ() + "&";
             }
             else if (FdH.F(cml, "SocialMediaMessages"))
             {
-                fxH = FzI.iu.SocialMediaDeleteSocialGetStatusBasedOnGuid;
+                fxH = HubSpotAddresses.iu.SocialMediaDeleteSocialGetStatusBasedOnGuid;
                 deletedId = ((string)cmp.ll().C("messageguid")).pI("MessageGuid is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "Workflows"))
             {
-                fxH = FzI.iu.WorkflowsDelete;
+                fxH = HubSpotAddresses.iu.WorkflowsDelete;
                 deletedId = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "EmailSubscriptions"))
             {
                 //update contact by email
-                fxH = FzI.iu.EmailSubscriptions;
+                fxH = HubSpotAddresses.iu.EmailSubscriptions;
                 var email = ((string)cmp.ll().C("email")).pI("Email is required for this operation!");
                 var subscriptionid = ((string)cmp.ll().C("subscriptionid")).pI("SubscriptionId is required for this operation!");
-                o = FzI.H(fxH) + "/" + email.dQ();
+                o = HubSpotAddresses.H(fxH) + "/" + email.dQ();
                 // An email subscription is unsubscribed with a PUT that sets subscribed to false
                 // and opts out, rather than with a DELETE.
                 var raw = @"{
@@ -188,13 +188,13 @@ namespace dho210N
                 // archive POST.
                 if (id.IndexOf(",") < 0)
                 {
-                    fxH = FzI.iu.CRMObjectGetSingle;
-                    o = FzI.H(fxH) + id.dQ();
+                    fxH = HubSpotAddresses.iu.CRMObjectGetSingle;
+                    o = HubSpotAddresses.H(fxH) + id.dQ();
                 }
                 else
                 {
-                    fxH = FzI.iu.CRMBatchArchive;
-                    o = FzI.H(fxH);
+                    fxH = HubSpotAddresses.iu.CRMBatchArchive;
+                    o = HubSpotAddresses.H(fxH);
                     // Parentheses and quotes from an IN-style list are stripped, so "('1','2')"
                     // becomes "1,2" inside the ids array.
                     id = id.Ux("(", "");
@@ -212,13 +212,13 @@ namespace dho210N
                 var id = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
                 if (id.IndexOf(",") < 0)
                 {
-                    fxH = FzI.iu.CRMLineItemGetSingle;
-                    o = FzI.H(fxH) + id.dQ();
+                    fxH = HubSpotAddresses.iu.CRMLineItemGetSingle;
+                    o = HubSpotAddresses.H(fxH) + id.dQ();
                 }
                 else
                 {
-                    fxH = FzI.iu.CRMLineItemBatchArchive;
-                    o = FzI.H(fxH);
+                    fxH = HubSpotAddresses.iu.CRMLineItemBatchArchive;
+                    o = HubSpotAddresses.H(fxH);
                     id = id.Ux("(", "");
                     id = id.Ux(")", "");
                     id = id.Ux("'", "");
@@ -234,19 +234,19 @@ namespace dho210N
                 var toObjectId = ((string)cmp.ll().C("toobjectid")).pI("ToObjectId is required for this operation!");
                 var category = ((string)cmp.ll().C("category")).pI("Category is required for this operation!");
                 var definitionId = ((string)cmp.ll().C("definitionid")).pI("DefinitionId is required for this operation!");
-                fxH = FzI.iu.CRMDeleteAssociation;
+                fxH = HubSpotAddresses.iu.CRMDeleteAssociation;
                 // An association delete is a PUT to a fixed URL, with the ids held in the body
                 // built by H.
                 t = "PUT";
                 var raw = this.H();
                 T.jB("postdata", raw);
-                o = FzI.H(fxH);
+                o = HubSpotAddresses.H(fxH);
             }
             else if (FdH.F(cml, "MarketingEmails"))
             {
-                fxH = FzI.iu.CampaignDelete;
+                fxH = HubSpotAddresses.iu.CampaignDelete;
                 deletedId = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else
             {
@@ -255,7 +255,7 @@ namespace dho210N
             }
 
             // The cache key for the chosen endpoint is used as the repeat element of the response.
-            var cachekey = FzI.q(fxH);
+            var cachekey = HubSpotAddresses.q(fxH);
             T.jB("url", o);
             T.jB("requesttype", t);
             T.jB("repeatelement", cachekey);

@@ -16,7 +16,7 @@ namespace dho210N {
 
 			V();
 
-			FzI.iu hubspotQueryContext;
+			HubSpotAddresses.iu hubspotQueryContext;
 			String header = "";
 			t = "POST";
 
@@ -25,33 +25,33 @@ namespace dho210N {
 			String p2;
 			String p3;
 			if (FdH.F(cml, "Contacts")) {
-				hubspotQueryContext = FzI.iu.Contacts;
+				hubspotQueryContext = HubSpotAddresses.iu.Contacts;
 				header = this.p(cml, "property", "value");
-				o = FzI.H(hubspotQueryContext);
+				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "Companies") || FdH.F(cml, "Deals")) {
 				if(FdH.F(cml, "Companies")) {
-					hubspotQueryContext = FzI.iu.Companies;
+					hubspotQueryContext = HubSpotAddresses.iu.Companies;
 				}
 				else{
-					hubspotQueryContext = FzI.iu.Deals;
+					hubspotQueryContext = HubSpotAddresses.iu.Deals;
 				}
 				header = this.p(cml, "name", "value");
-				o = FzI.H(hubspotQueryContext);
+				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "ContactsInList")){
-				hubspotQueryContext = FzI.iu.ContactListContacts;
+				hubspotQueryContext = HubSpotAddresses.iu.ContactListContacts;
 				header = this.H(ax.pI(k("VID"), "VID is required for this operation!"));
-				o = String.Format(FzI.H(hubspotQueryContext), ax.pI(k("ListId"), "ListId is required for this operation!"));
+				o = String.Format(HubSpotAddresses.H(hubspotQueryContext), ax.pI(k("ListId"), "ListId is required for this operation!"));
 			}
 
 			else if (FdH.F(cml, "ContactLists")) {
-				hubspotQueryContext = FzI.iu.ContactLists;
+				hubspotQueryContext = HubSpotAddresses.iu.ContactLists;
 				header = this.H();
 
-				o = FzI.H(hubspotQueryContext);
+				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "CompanyProperties")) {
@@ -63,10 +63,10 @@ namespace dho210N {
 
 				this.ValidatePropertyName(p0);
 
-				hubspotQueryContext = FzI.iu.CompanyProperties;
+				hubspotQueryContext = HubSpotAddresses.iu.CompanyProperties;
 				header = this.H();
 
-				o = FzI.H(hubspotQueryContext);
+				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "CompanyPropertyGroups")) {
@@ -76,10 +76,10 @@ namespace dho210N {
 					throw HubSpotErrors.D("500", "Please specify a value for {0}.", new object[] {"Name" });
 				}
 
-				hubspotQueryContext = FzI.iu.CompanyPropertyGroups;
+				hubspotQueryContext = HubSpotAddresses.iu.CompanyPropertyGroups;
 				header = this.H();
 
-				o = FzI.H(hubspotQueryContext);
+				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "ContactProperties")) {
@@ -91,11 +91,11 @@ namespace dho210N {
 
 				this.ValidatePropertyName(p0);
 
-				hubspotQueryContext = FzI.iu.ContactProperties;
+				hubspotQueryContext = HubSpotAddresses.iu.ContactProperties;
 				header = this.H();
 				t = "POST";
 
-				o = FzI.H(hubspotQueryContext);
+				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "ContactPropertyGroups")) {
@@ -107,11 +107,11 @@ namespace dho210N {
 
 				this.ValidatePropertyName(p0);
 
-				hubspotQueryContext = FzI.iu.ContactPropertyGroups;
+				hubspotQueryContext = HubSpotAddresses.iu.ContactPropertyGroups;
 				header = this.H();
 				t = "PUT";
 
-				o = FzI.H(hubspotQueryContext) + "/" + ax.dQ(p0);
+				o = HubSpotAddresses.H(hubspotQueryContext) + "/" + ax.dQ(p0);
 			}
 
 			else if (FdH.F(cml, "DealAssociations")) {
@@ -119,10 +119,10 @@ namespace dho210N {
 				p1 = ax.pI(k("AssociatedId"), "AssociatedId should be specified for this operation!");
 				p2 = ax.pI(k("AssociationType"), "AssociationType should be specified for this operation!");
 
-				hubspotQueryContext = FzI.iu.DealAssociations;
+				hubspotQueryContext = HubSpotAddresses.iu.DealAssociations;
 				t = "PUT";
 
-				o = String.Format(FzI.H(hubspotQueryContext), p0, p2.ToUpper());
+				o = String.Format(HubSpotAddresses.H(hubspotQueryContext), p0, p2.ToUpper());
 
 				T.jB("paramnames#", "id");
 				T.jB("paramvalues#", p1);
@@ -136,10 +136,10 @@ namespace dho210N {
 
 				this.ValidatePropertyName(p0);
 
-				hubspotQueryContext = FzI.iu.DealProperties;
+				hubspotQueryContext = HubSpotAddresses.iu.DealProperties;
 				header = this.H();
 
-				o = FzI.H(hubspotQueryContext);
+				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "DealPropertyGroups")) {
@@ -151,36 +151,36 @@ namespace dho210N {
 
 				this.ValidatePropertyName(p0);
 
-				hubspotQueryContext = FzI.iu.DealPropertyGroups;
+				hubspotQueryContext = HubSpotAddresses.iu.DealPropertyGroups;
 				header = this.H();
 
-				o = FzI.H(hubspotQueryContext);
+				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "Engagements")) {
 				ax.pI("Type", "Type should be specified for this operation!");
 
-				hubspotQueryContext = FzI.iu.Engagement;
-				o = FzI.H(hubspotQueryContext);
+				hubspotQueryContext = HubSpotAddresses.iu.Engagement;
+				o = HubSpotAddresses.H(hubspotQueryContext);
 				header = this.H();
 			}
 
 			else if (FdH.F(cml, "Forms")) {
-				hubspotQueryContext = FzI.iu.Forms;
+				hubspotQueryContext = HubSpotAddresses.iu.Forms;
 				header = this.H();
 
-				o = FzI.H(hubspotQueryContext);
+				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "Settings")) {
-				hubspotQueryContext = FzI.iu.SettingsCreate;
+				hubspotQueryContext = HubSpotAddresses.iu.SettingsCreate;
 				p0 = k("Name");
 
 				if (ax.LZ(p0)) {
 					throw HubSpotErrors.D("500", "A Name must be specified in order to insert a new setting.", new object[0]);
 				}
 
-				o = FzI.H(hubspotQueryContext) + "?name=" + p0 + "&";
+				o = HubSpotAddresses.H(hubspotQueryContext) + "?name=" + p0 + "&";
 
 				p1 = k("value");
 
@@ -192,31 +192,31 @@ namespace dho210N {
 			else if (FdH.F(cml, "SocialMediaMessages")) {
 				ax.pI("ContentBody", "ContentBody should be specified for this operation!");
 				ax.pI("ChannelGuid", "ChannelGuid should be specified for this operation!");
-				hubspotQueryContext = FzI.iu.SocialMediaMessage;
+				hubspotQueryContext = HubSpotAddresses.iu.SocialMediaMessage;
 				header = this.H();
 
-				o = FzI.H(hubspotQueryContext);
+				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "Workflows")) {
-				hubspotQueryContext = FzI.iu.Workflow;
+				hubspotQueryContext = HubSpotAddresses.iu.Workflow;
 				header = this.H();
 
-				o = FzI.H(hubspotQueryContext);
+				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "Products")) {
-				hubspotQueryContext = FzI.iu.Product;
+				hubspotQueryContext = HubSpotAddresses.iu.Product;
 				header = this.p(cml, "name", "value", false);
 
-				o = FzI.H(hubspotQueryContext);
+				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "LineItems")) {
-				hubspotQueryContext = FzI.iu.LineItem;
+				hubspotQueryContext = HubSpotAddresses.iu.LineItem;
 				header = this.p(cml, "name", "value", false);
 
-				o = FzI.H(hubspotQueryContext);
+				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "CRMAssociations")) {
@@ -225,18 +225,18 @@ namespace dho210N {
 				p2 = ax.pI(k("Category"), "Category is required for this operation!");
 				p3 = ax.pI(k("DefinitionId"), "DefinitionId is required for this operation!");
 
-				hubspotQueryContext = FzI.iu.CRMAssociation;
+				hubspotQueryContext = HubSpotAddresses.iu.CRMAssociation;
 				t = "PUT";
 				header = this.H();
 
-				o = FzI.H(hubspotQueryContext);
+				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "EcommerceSettings")) {
-				hubspotQueryContext = FzI.iu.EcommerceSettings;
+				hubspotQueryContext = HubSpotAddresses.iu.EcommerceSettings;
 				t = "PUT";
-				String settingsPath = FzI.q(hubspotQueryContext);
-				o = FzI.H(hubspotQueryContext);
+				String settingsPath = HubSpotAddresses.q(hubspotQueryContext);
+				o = HubSpotAddresses.H(hubspotQueryContext);
 				T.ee("subrepeatpath", settingsPath + "/productSyncSettings/properties", 0);
 				T.ee("subrepeatpath", settingsPath + "/lineItemSyncSettings/properties", 1);
 				T.ee("subrepeatpath", settingsPath + "/dealSyncSettings/properties", 2);
@@ -245,15 +245,15 @@ namespace dho210N {
 			}
 
 			else if (FdH.F(cml, "MarketingEmails")) {
-				hubspotQueryContext = FzI.iu.MarketingEmail;
-				o = FzI.H(hubspotQueryContext);
+				hubspotQueryContext = HubSpotAddresses.iu.MarketingEmail;
+				o = HubSpotAddresses.H(hubspotQueryContext);
 				header = this.H();
 			}
 
 			else if (FdH.F(cml, "Tickets")) {
-				hubspotQueryContext = FzI.iu.Tickets;
+				hubspotQueryContext = HubSpotAddresses.iu.Tickets;
 				header = this.p(cml, "name", "value");
-				o = FzI.H(hubspotQueryContext);
+				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "TicketProperties")) {
@@ -265,10 +265,10 @@ namespace dho210N {
 
 				this.ValidatePropertyName(p0);
 
-				hubspotQueryContext = FzI.iu.TicketProperties;
+				hubspotQueryContext = HubSpotAddresses.iu.TicketProperties;
 				header = this.H();
 				t = "POST";
-				o = FzI.H(hubspotQueryContext);
+				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "TicketPropertyGroups")) {
@@ -280,17 +280,17 @@ namespace dho210N {
 
 				this.ValidatePropertyName(p0);
 
-				hubspotQueryContext = FzI.iu.TicketPropertyGroups;
+				hubspotQueryContext = HubSpotAddresses.iu.TicketPropertyGroups;
 				header = this.H();
 				t = "POST";
-				o = FzI.H(hubspotQueryContext);
+				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else {
 				throw HubSpotErrors.D("Error", "{0} operation is not supported for table {1}", new string[] {"Insert", cml});
 			}
 
-			string fr = FzI.q(hubspotQueryContext);
+			string fr = HubSpotAddresses.q(hubspotQueryContext);
 			ColumnInfo[] rows = gg.w(io,cml);
 			for (int ndx=0; ndx < rows.Length; ndx++) {
 

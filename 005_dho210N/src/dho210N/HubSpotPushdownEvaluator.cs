@@ -39,12 +39,12 @@ internal class HubSpotPushdownEvaluator : Kg {
 	// fz
 	protected internal override bool fz(SqlExpression expression) {
 		try {
-			FzI.iu endpoint = context.E();
+			HubSpotAddresses.iu endpoint = context.E();
 			supported = context.J();
 
 			// For these endpoints, pushdown also requires that a total count is available from the
 			// recent-items source; the result is stored on the connection as "_getRecent".
-			if (endpoint == FzI.iu.kb || endpoint == FzI.iu.ke || endpoint == FzI.iu.kf || endpoint == FzI.iu.kc || endpoint == FzI.iu.bh) {              
+			if (endpoint == HubSpotAddresses.iu.kb || endpoint == HubSpotAddresses.iu.ke || endpoint == HubSpotAddresses.iu.kf || endpoint == HubSpotAddresses.iu.kc || endpoint == HubSpotAddresses.iu.bh) {              
 
 				string endpointUrl = context.H();
 				// Single quotes are doubled so the URL stays inside the quoted literal; null
@@ -73,7 +73,7 @@ internal class HubSpotPushdownEvaluator : Kg {
 			}
 		}
 
-		FzI.iu endpoint = context.E();
+		HubSpotAddresses.iu endpoint = context.E();
 
 		bool clientSide = false;
 
@@ -101,8 +101,8 @@ internal class HubSpotPushdownEvaluator : Kg {
 			// or companies.
 			if (ax.LZ(contactPropertiesFile) && ax.LZ(dealPropertiesFile) && ax.LZ(companyPropertiesFile)) {
 
-				if (endpoint == FzI.iu.kg || endpoint == FzI.iu.e || endpoint == FzI.iu.go || endpoint == FzI.iu.gC || endpoint == FzI.iu.t || endpoint == FzI.iu.u || endpoint == FzI.iu.f || endpoint == FzI.iu.Va || endpoint == FzI.iu.gp
-					|| endpoint == FzI.iu.gq || endpoint == FzI.iu.gD || endpoint == FzI.iu.Z) {
+				if (endpoint == HubSpotAddresses.iu.kg || endpoint == HubSpotAddresses.iu.e || endpoint == HubSpotAddresses.iu.go || endpoint == HubSpotAddresses.iu.gC || endpoint == HubSpotAddresses.iu.t || endpoint == HubSpotAddresses.iu.u || endpoint == HubSpotAddresses.iu.f || endpoint == HubSpotAddresses.iu.Va || endpoint == HubSpotAddresses.iu.gp
+					|| endpoint == HubSpotAddresses.iu.gq || endpoint == HubSpotAddresses.iu.gD || endpoint == HubSpotAddresses.iu.Z) {
 
 					StringBuilder properties = new StringBuilder();
 

@@ -44,7 +44,7 @@ namespace dho210N {
 			T = context.Bj();
 			a = (CC)context.BW("connection");
 			ax.Ur(context.Bf(), T, false);
-			ax.a(T, FzI.V, FzI.R, FzI.cnr, FzI.G, "EQUALS");
+			ax.a(T, HubSpotAddresses.V, HubSpotAddresses.R, HubSpotAddresses.cnr, HubSpotAddresses.G, "EQUALS");
 			L = (EvdeFen.Sql.SqlParser)context.BW("query");
 			// The parsed statement's table name wins; the "tablename" setting is used only when
 			// there is no statement.

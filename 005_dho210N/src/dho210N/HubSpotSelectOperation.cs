@@ -17,8 +17,8 @@ namespace dho210N {
       string table = context.Bi("tablename");
       if (History(table, context))
         return;
-      FzI.iu kind = FzI.T(table);
-      if (kind != FzI.iu.None) {
+      HubSpotAddresses.iu kind = HubSpotAddresses.T(table);
+      if (kind != HubSpotAddresses.iu.None) {
         new HubSpotTwoPhaseReader().E(kind, context, new HubSpotScriptItem(), table, -1);
         return;
       }
@@ -36,26 +36,26 @@ namespace dho210N {
         string name = (string)criteria.vx();
         context.Bj().jB(name, builder.X().V(name));
       }
-      FzI.iu endpoint = builder.E();
+      HubSpotAddresses.iu endpoint = builder.E();
       // LastUpdatedTime > x on the campaigns: the recently updated listing (newest first) gives the ids and times
       // down to that time, and HubSpotTwoPhaseReader reads each campaign by its id.
-      if (endpoint == FzI.iu.EmailCampaignsRecentlyUpdated) {
+      if (endpoint == HubSpotAddresses.iu.EmailCampaignsRecentlyUpdated) {
         new HubSpotTwoPhaseReader().E(endpoint, context, new HubSpotScriptItem(), table, builder.S());
         return;
       }
-      string url = FzI.Read(builder.H(), endpoint);
+      string url = HubSpotAddresses.Read(builder.H(), endpoint);
       // DealAssociations and DealStages (HubSpotSelect: the deal listing, AllDeals, with its parameters): HubSpotCriteriaBuilder gives the
       // tables the Deals kind, whose address is the one deals are created at; the deals are listed where HubSpotTwoPhaseReader lists them.
       bool dealAssociations = ax.fc(table, "DealAssociations");
       bool dealStages = ax.fc(table, "DealStages");
-      if ((dealAssociations || dealStages) && endpoint == FzI.iu.Deals) {
-        endpoint = FzI.T("Deals");
-        url = FzI.H(endpoint) + "?";
+      if ((dealAssociations || dealStages) && endpoint == HubSpotAddresses.iu.Deals) {
+        endpoint = HubSpotAddresses.T("Deals");
+        url = HubSpotAddresses.H(endpoint) + "?";
       }
       if (string.IsNullOrEmpty(url) || url == "?")
         throw HubSpotErrors.D("Select", "The table {0} is not read by this operation.", table);
 
-      string repeat = FzI.q(endpoint);
+      string repeat = HubSpotAddresses.q(endpoint);
       HubSpotScriptItem settings = new HubSpotScriptItem();
       settings.jB("url", url);
       settings.jB("repeatelement", repeat);
@@ -71,11 +71,11 @@ namespace dho210N {
       int report = Array.FindIndex(HubSpotAnalyticsReportRules.Q, name => ax.fc(name, table));
       string breakdownName = null;
       bool byDate = false;
-      if (endpoint == FzI.iu.InsightsCurrentUsage && report >= 0)
+      if (endpoint == HubSpotAddresses.iu.InsightsCurrentUsage && report >= 0)
         breakdownName = AnalyticsUrl(report, url, builder, select, columns, settings, out byDate);
       int limit = builder.J() ? select.GetLimit() : -1;
-      string countName = FzI.g(endpoint);
-      int pageSize = FzI.k(endpoint);
+      string countName = HubSpotAddresses.g(endpoint);
+      int pageSize = HubSpotAddresses.k(endpoint);
       if (!ax.LZ(countName) && pageSize > 0) {
         settings.jB("paramnames#", countName);
         // DealAssociations asks full pages: its limit counts association rows, not deals (HubSpotSelect).
@@ -85,13 +85,13 @@ namespace dho210N {
       HubSpotReadHelpers.E(table, connection, settings, builder.C());
       // HubSpotSelect: the rows below the row path (ActionLookup.GetListPath): a contact's form submissions or identity
       // profiles, an engagement's scheduled tasks, the values of a form's submissions.
-      string list = FzI.l(endpoint);
+      string list = HubSpotAddresses.l(endpoint);
       if (!ax.LZ(list))
         settings.ee("subrepeatpath", repeat + list, 0);
       Action<HubSpotScriptItem> sink = null;
       int sunk = 0;
       // DealStages (HubSpotSelect): the deals with their stage and its history, without their associations.
-      if (dealStages && endpoint == FzI.T("Deals")) {
+      if (dealStages && endpoint == HubSpotAddresses.T("Deals")) {
         settings.jB("paramnames#", "includeAssociations");
         settings.jB("paramvalues#", "false");
         settings.jB("paramnames#", "propertiesWithHistory");
@@ -100,7 +100,7 @@ namespace dho210N {
         settings.jB("paramvalues#", "dealstage");
       }
       if (dealAssociations) {
-        if (endpoint == FzI.T("Deals")) {
+        if (endpoint == HubSpotAddresses.T("Deals")) {
           settings.jB("paramnames#", "includeAssociations");
           settings.jB("paramvalues#", "true");
         }
@@ -135,7 +135,7 @@ namespace dho210N {
         HubSpotRequestHandler mappings = new HubSpotRequestHandler { cmp = builder, cmo = StatementType.SELECT };
         sink = row => { context.Bc().vm("*"); mappings.V(row, context); };
       }
-      string offsetName = FzI.w(endpoint);
+      string offsetName = HubSpotAddresses.w(endpoint);
       string offset = null;
       CommandProperties properties = new CommandProperties(context, settings, () => offset = settings.BR("childpagingrow"), sink);
       string asked = null;
@@ -311,8 +311,8 @@ namespace dho210N {
       SqlQueryStatement query = ((SqlParser)context.BW("query")).GetSelect();
       builder.k(query);
       bool contacts = parent == "Contacts";
-      FzI.iu endpoint = builder.E();
-      string repeat = contacts ? FzI.q(FzI.iu.cmd) : FzI.q(endpoint);
+      HubSpotAddresses.iu endpoint = builder.E();
+      string repeat = contacts ? HubSpotAddresses.q(HubSpotAddresses.iu.cmd) : HubSpotAddresses.q(endpoint);
       HubSpotScriptItem settings = new HubSpotScriptItem();
       wQJ<string, string> names = new wQJ<string, string>();
       System.Collections.Generic.List<ColumnInfo> chosen = new System.Collections.Generic.List<ColumnInfo>();
@@ -333,7 +333,7 @@ namespace dho210N {
       foreach (string id in builder.A())
         settings.jB("idlist#", id);
       if (contacts) {
-        new HubSpotTwoPhaseReader().U(FzI.iu.cmd, context, settings, table, -1, names);
+        new HubSpotTwoPhaseReader().U(HubSpotAddresses.iu.cmd, context, settings, table, -1, names);
         return true;
       }
       string url = builder.H();
@@ -342,10 +342,10 @@ namespace dho210N {
       settings.jB("setusesink", "true");
       settings.jB("paramnames#", "propertyMode");
       settings.jB("paramvalues#", "value_and_history");
-      string countName = FzI.g(endpoint);
-      if (!ax.LZ(countName) && FzI.k(endpoint) > 0) {
+      string countName = HubSpotAddresses.g(endpoint);
+      if (!ax.LZ(countName) && HubSpotAddresses.k(endpoint) > 0) {
         settings.jB("paramnames#", countName);
-        settings.jB("paramvalues#", FzI.k(endpoint).ToString());
+        settings.jB("paramvalues#", HubSpotAddresses.k(endpoint).ToString());
       }
       System.Collections.Generic.Queue<string[]> pages = new System.Collections.Generic.Queue<string[]>();
       System.Text.StringBuilder all = new System.Text.StringBuilder();
@@ -376,7 +376,7 @@ namespace dho210N {
           return;
         context.PushItem(row);
       };
-      string offsetName = FzI.w(endpoint), offset = null;
+      string offsetName = HubSpotAddresses.w(endpoint), offset = null;
       CommandProperties properties = new CommandProperties(context, settings, () => offset = settings.BR("childpagingrow"), sink);
       while (pages.Count > 0) {
         string[] page = pages.Dequeue();

@@ -24,22 +24,22 @@ namespace dho210N
             // listed leaves the URL empty.
             if (testConnectionEndpoint.Equals("contacts"))
             {
-                o = FzI.H(FzI.iu.mw) + "?";
-                T.jB("repeateelement", FzI.q(FzI.iu.mw));
+                o = HubSpotAddresses.H(HubSpotAddresses.iu.mw) + "?";
+                T.jB("repeateelement", HubSpotAddresses.q(HubSpotAddresses.iu.mw));
                 T.jB("paramnames#", "count");
                 T.jB("paramvalues#", "1");
             }
             else if (testConnectionEndpoint.Equals("events"))
             {
-                o = FzI.H(FzI.iu.mt) + "?";
-                T.jB("repeateelement", FzI.q(FzI.iu.mt));
+                o = HubSpotAddresses.H(HubSpotAddresses.iu.mt) + "?";
+                T.jB("repeateelement", HubSpotAddresses.q(HubSpotAddresses.iu.mt));
                 T.jB("paramnames#", "limit");
                 T.jB("paramvalues#", "1");
             }
             else if (testConnectionEndpoint.Equals("settings"))
             {
-                o = FzI.H(FzI.iu.qw) + "?";
-                T.jB("repeateelement", FzI.q(FzI.iu.qw));
+                o = HubSpotAddresses.H(HubSpotAddresses.iu.qw) + "?";
+                T.jB("repeateelement", HubSpotAddresses.q(HubSpotAddresses.iu.qw));
             }
 
             // This check only catches an unknown service if the URL was empty before this method

@@ -8,16 +8,16 @@ namespace dho210N {
 	/// page, then fetches the records by id, storing resumable state under "rows@next".
 	/// </summary>
 	internal class HubSpotTwoPhaseReader : Om, Ks {
-		private FzI.iu tableType = 0;
+		private HubSpotAddresses.iu tableType = 0;
 		/// <summary>
 		/// Stores the column mappings before E runs, so they are already set when ProcessHistory
 		/// reads cmz for history rows.
 		/// </summary>
-		public void U(FzI.iu type, HubSpotOperationContext ctx, HubSpotScriptItem req, string table, long since, wQJ<string, string> mappings) {
+		public void U(HubSpotAddresses.iu type, HubSpotOperationContext ctx, HubSpotScriptItem req, string table, long since, wQJ<string, string> mappings) {
 			cmz = mappings;
 			E(type, ctx, req, table, since);
 		}
-		private FzI.iu baseType = 0;
+		private HubSpotAddresses.iu baseType = 0;
 		private JavaStyleList<string> ids = new JavaStyleList<string>();
 		private JavaStyleList<string> timestamps = new JavaStyleList<string>();
 		private TextBuilder urlBuilder = new TextBuilder();
@@ -41,26 +41,26 @@ namespace dho210N {
 		/// A "rows@next" value from an earlier page skips id collection and resumes from the id
 		/// list, and from any offset, held in that state.
 		/// </summary>
-		public void E(FzI.iu type, HubSpotOperationContext ctx, HubSpotScriptItem req, string table, long since) {
+		public void E(HubSpotAddresses.iu type, HubSpotOperationContext ctx, HubSpotScriptItem req, string table, long since) {
 			this.tableType = type;
-			this.baseType = FzI.A(type);
+			this.baseType = HubSpotAddresses.A(type);
 			this.context = ctx;
 			this.request = req;
 			this.minUpdatedTime = since;
-			string repeatXPath = FzI.q(baseType);
+			string repeatXPath = HubSpotAddresses.q(baseType);
 			IDataConnection conn = (IDataConnection) ctx.BW("connection");
 			wVQ runner = new wVQ(conn, this);
 			SqlQueryStatement select = ((SqlParser) ctx.BW("query")).GetSelect();
 			limit = select.GetLimit();
 			// A SQL LIMIT only caps id collection when the query has no criteria, no ORDER BY and
 			// is not the history table; otherwise every id is read and limit is zero.
-			if (!(select.GetCriteria() == null && select.GetOrderBy().Size() <= 0 && this.tableType != FzI.iu.cmd)) {
+			if (!(select.GetCriteria() == null && select.GetOrderBy().Size() <= 0 && this.tableType != HubSpotAddresses.iu.cmd)) {
 				limit = 0;
 			}
 			if (select.GetCriteria() != null && select.GetCriteria() is SqlCriteria) {
 				comparison = ((SqlCriteria) select.GetCriteria()).GetOperator();
 			}
-			if (this.baseType == FzI.iu.bc) {
+			if (this.baseType == HubSpotAddresses.iu.bc) {
 				request.vm("aggregatexpaths");
 				request.vm("aggregatenames");
 			}
@@ -70,7 +70,7 @@ namespace dho210N {
 				string name = columns[index].GetColumnName().ToLower();
 				columnIndexes.E(name, index);
 				if (ax.fM(columns[index].GetExtraInfo("other:isaggregate"), false)) {
-					if (this.baseType == FzI.iu.bc) {
+					if (this.baseType == HubSpotAddresses.iu.bc) {
 						// Only the bc base type asks for aggregate columns, each with its path
 						// prefixed by the repeat element's path.
 						request.jv("aggregatexpaths", repeatXPath + columns[index].GetExtraInfo("other:relativexpath"));
@@ -97,28 +97,28 @@ namespace dho210N {
 			bool showMemberships = ((CC) conn).xR("ShowListMemberships", true);
 			builder.X(showMemberships);
 			builder.k(parser.GetSelect());
-			string url = FzI.Read(builder.H(), builder.E());
-			if (this.tableType == FzI.iu.cmd) {
+			string url = HubSpotAddresses.Read(builder.H(), builder.E());
+			if (this.tableType == HubSpotAddresses.iu.cmd) {
 				request.jB("setusesink", "false");
 				// History rows are fetched 25 ids per batch instead of 100.
 				batchSize = HistoryBatchSize;
 			}
-			if (this.tableType == FzI.iu.bc) {
+			if (this.tableType == HubSpotAddresses.iu.bc) {
 				table = parser.GetStatement().GetTableName();
 				// For bc the ids come from the "vid=" pairs in the built URL's query string, not
 				// from a listing call.
 				string query = FdH.w(url, url.IndexOf('?') + 1).Replace("&", "");
 				ids = ax.kh(ax.UH(query, true, "vid="));
 			} else if (ax.LZ(this.nextState)) {
-				FzI.iu listType = FzI.J(type);
-				string listXPath = FzI.q(listType);
-				offsetParam = FzI.w(listType);
+				HubSpotAddresses.iu listType = HubSpotAddresses.J(type);
+				string listXPath = HubSpotAddresses.q(listType);
+				offsetParam = HubSpotAddresses.w(listType);
 				request.jB("url", url);
 				request.jB("repeatelement", listXPath);
 				paramIndex = request.BG("paramnames");
-				countParam = FzI.g(listType);
+				countParam = HubSpotAddresses.g(listType);
 				if (!ax.LZ(countParam)) {
-					countValue = FzI.k(listType);
+					countValue = HubSpotAddresses.k(listType);
 					// Example: a page size of 100 with LIMIT 30 asks for 30 ids per page.
 					if (limit > 0 && limit < countValue) {
 						countValue = limit;
@@ -181,7 +181,7 @@ namespace dho210N {
 				request.jB("paramvalues#", "true");
 			}
 			AddStaticXPaths(repeatXPath, gg.S(conn, table));
-			offsetParam = FzI.w(baseType);
+			offsetParam = HubSpotAddresses.w(baseType);
 			request.jB("repeatelement", repeatXPath);
 			// A stored offset resumes one paged request directly; otherwise ids are fetched one by
 			// one (or one batch for bc) until fv sets nextPage or the ids run out.
@@ -189,7 +189,7 @@ namespace dho210N {
 				continuePaging = true;
 				request.jB("paramnames", offsetParam);
 				request.jB("paramvalues", nextOffset);
-				request.jB("url", FzI.H(baseType));
+				request.jB("url", HubSpotAddresses.H(baseType));
 				context.yG(new HubSpotPlainRequestOperation(), request, this);
 			} else {
 				while (ax.LZ(this.nextPage)) {
@@ -203,7 +203,7 @@ namespace dho210N {
 						// its timestamp are dropped before the next loop.
 						if (this.nextPage.Equals("")) {
 							this.RemoveProcessedIds();
-							for (int removed = 0; removed < (this.baseType == FzI.iu.bc ? batchSize : 1) && timestamps.jB() > 0; removed++) {
+							for (int removed = 0; removed < (this.baseType == HubSpotAddresses.iu.bc ? batchSize : 1) && timestamps.jB() > 0; removed++) {
 								timestamps.RemoveAt(0);
 							}
 						}
@@ -217,15 +217,15 @@ namespace dho210N {
 				}
 			}
 		}
-		private string GetIdColumn(FzI.iu type) {
+		private string GetIdColumn(HubSpotAddresses.iu type) {
 			string column = "id";
-			if (type == FzI.iu.bs || type == FzI.iu.L || type == FzI.iu.bc || type == FzI.iu.be || type == FzI.iu.bo || type == FzI.iu.bp || type == FzI.iu.bq || type == FzI.iu.cmd) {
+			if (type == HubSpotAddresses.iu.bs || type == HubSpotAddresses.iu.L || type == HubSpotAddresses.iu.bc || type == HubSpotAddresses.iu.be || type == HubSpotAddresses.iu.bo || type == HubSpotAddresses.iu.bp || type == HubSpotAddresses.iu.bq || type == HubSpotAddresses.iu.cmd) {
 				column = "vid";
-			} else if (type == FzI.iu.K) {
+			} else if (type == HubSpotAddresses.iu.K) {
 				column = "dealid";
-			} else if (type == FzI.iu.z) {
+			} else if (type == HubSpotAddresses.iu.z) {
 				column = "companyid";
-			} else if (type == FzI.iu.Z) {
+			} else if (type == HubSpotAddresses.iu.Z) {
 				column = "objectid";
 			}
 			string result = column;
@@ -241,22 +241,22 @@ namespace dho210N {
 				}
 			}
 		}
-		private string BuildUrl(FzI.iu type, JavaStyleList<string> values) {
+		private string BuildUrl(HubSpotAddresses.iu type, JavaStyleList<string> values) {
 			string url = "";
 			// These types fetch a single record, the first id, as a path segment.
-			if (type == FzI.iu.bf || type == FzI.iu.bd || type == FzI.iu.bz || type == FzI.iu.I || type == FzI.iu.EmailCampaignById) {
-				url = FzI.H(type) + "/" + values.Qh(0) + "?";
-			} else if (type == FzI.iu.bc) {
+			if (type == HubSpotAddresses.iu.bf || type == HubSpotAddresses.iu.bd || type == HubSpotAddresses.iu.bz || type == HubSpotAddresses.iu.I || type == HubSpotAddresses.iu.EmailCampaignById) {
+				url = HubSpotAddresses.H(type) + "/" + values.Qh(0) + "?";
+			} else if (type == HubSpotAddresses.iu.bc) {
 				urlBuilder.S(0);
 				// bc packs up to batchSize ids into one URL as repeated "vid=" parameters.
 				for (int index = 0; index < values.jB() && index < batchSize; index++) {
 					if (urlBuilder.t() == 0) {
-						urlBuilder.va(FzI.H(type)).va("?");
+						urlBuilder.va(HubSpotAddresses.H(type)).va("?");
 					} else {
 						urlBuilder.va("&");
 					}
 					urlBuilder.va("vid=" + values.Qh(index));
-					if (this.tableType == FzI.iu.cmd) {
+					if (this.tableType == HubSpotAddresses.iu.cmd) {
 						request.jB("idlist#", values.Qh(index));
 					}
 				}
@@ -287,7 +287,7 @@ namespace dho210N {
 			ItemEnumeration keys = rowColumns.q();
 			RowValues values = (RowValues) row.BW();
 			RowValues mapped = null;
-			if (this.baseType == FzI.iu.bc) {
+			if (this.baseType == HubSpotAddresses.iu.bc) {
 				// For bc the row's own columns are taken as they come, with no remapping.
 				columnIndexes = rowColumns;
 				mapped = values;
@@ -309,7 +309,7 @@ namespace dho210N {
 			context.Bc().ve(columnIndexes);
 			// Outside bc, a row is counted once per request; ch resets the flag, so several rows
 			// from one record count as one.
-			if (!counted || this.baseType == FzI.iu.bc) {
+			if (!counted || this.baseType == HubSpotAddresses.iu.bc) {
 				rowCount++;
 				counted = true;
 			}
@@ -329,9 +329,9 @@ namespace dho210N {
 					} else {
 						nextPage = nextState;
 					}
-				} else if (rowCount == PageSize && this.baseType != FzI.iu.bc || rowCount == batchSize && this.baseType == FzI.iu.bc && ids.jB() > 0) {
+				} else if (rowCount == PageSize && this.baseType != HubSpotAddresses.iu.bc || rowCount == batchSize && this.baseType == HubSpotAddresses.iu.bc && ids.jB() > 0) {
 					this.RemoveProcessedIds();
-					for (int removed = 0; removed < (this.baseType == FzI.iu.bc ? batchSize : 1) && timestamps.jB() > 0; removed++) {
+					for (int removed = 0; removed < (this.baseType == HubSpotAddresses.iu.bc ? batchSize : 1) && timestamps.jB() > 0; removed++) {
 						timestamps.RemoveAt(0);
 					}
 					this.nextPage = "IdList=" + JoinFrom(0, ids) + (timestamps.jB() > 0 ? ";TimestampList=" + JoinFrom(0, timestamps) : "");
@@ -340,7 +340,7 @@ namespace dho210N {
 			if (!ax.LZ(this.nextPage)) {
 				context.Qa("rows@next", this.nextPage);
 			}
-			if (this.tableType == FzI.iu.cmd) {
+			if (this.tableType == HubSpotAddresses.iu.cmd) {
 				ProcessHistory(row);
 			}
 			context.BK();
@@ -360,7 +360,7 @@ namespace dho210N {
 			HubSpotReadHelpers.A(row, cmz);
 		}
 		private void RemoveProcessedIds() {
-			if (this.baseType != FzI.iu.bc) {
+			if (this.baseType != HubSpotAddresses.iu.bc) {
 				ids.RemoveAt(0);
 			} else {
 				// bc removes a whole batch, matching the ids BuildUrl put in one URL.
@@ -430,14 +430,14 @@ namespace dho210N {
 				}
 			} else if (mode.Equals("getbyid")) {
 				request.jB("url", BuildUrl(baseType, ids));
-				string countName = FzI.g(baseType);
+				string countName = HubSpotAddresses.g(baseType);
 				if (!ax.LZ(countName)) {
-					int count = FzI.k(baseType);
+					int count = HubSpotAddresses.k(baseType);
 					// The count parameter goes in slot 0 of the by-id request.
 					request.ee("paramnames", countName, 0);
 					request.ee("paramvalues", count + "", 0);
 				}
-				if (this.tableType == FzI.iu.cmd) {
+				if (this.tableType == HubSpotAddresses.iu.cmd) {
 					request.jB("setusesink", "true");
 					request.jB("paramnames#", "propertyMode");
 					request.jB("paramvalues#", "value_and_history");

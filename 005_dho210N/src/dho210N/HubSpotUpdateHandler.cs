@@ -28,7 +28,7 @@ namespace dho210N
             A();
             V();
             cmp.I();
-            FzI.iu type = default(FzI.iu);
+            HubSpotAddresses.iu type = default(HubSpotAddresses.iu);
 
             // POST is the default; tables that leave t unchanged here, such as ContactLists, Forms
             // and ContactPropertyGroups, send a POST.
@@ -41,145 +41,145 @@ namespace dho210N
                 if (!isDeleteEmail)
                 {
                     t = "POST";
-                    type = FzI.iu.pq;
+                    type = HubSpotAddresses.iu.pq;
                     updateId = ax.pI((string)cmp.ll().C("vid"), "VID should be specified for this operation!");
-                    o = FzI.H(type) + "/" + ax.dQ(updateId) + "/profile";
+                    o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId) + "/profile";
                     builtRequestBody = p(cml, "property", "value");
                 }
             }
             else if (FdH.F(cml, "Companies"))
             {
-                type = FzI.iu.pv;
+                type = HubSpotAddresses.iu.pv;
                 updateId = ax.pI((string)cmp.ll().C("companyid"), "CompanyId should be specified for this operation!");
-                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value");
                 t = "PUT";
             }
             else if (FdH.F(cml, "Deals"))
             {
-                type = FzI.iu.qR;
+                type = HubSpotAddresses.iu.qR;
                 updateId = ax.pI((string)cmp.ll().C("dealid"), "DealId should be specified for this operation!");
-                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value");
                 t = "PUT";
             }
             else if (FdH.F(cml, "Tickets"))
             {
-                type = FzI.iu.Tickets;
+                type = HubSpotAddresses.iu.Tickets;
                 t = "PUT";
                 updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
-                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value");
             }
             else if (FdH.F(cml, "ContactLists"))
             {
-                type = FzI.iu.ContactLists;
+                type = HubSpotAddresses.iu.ContactLists;
                 updateId = ax.pI((string)cmp.ll().C("listid"), "ListId should be specified for this operation!");
-                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
             }
             else if (FdH.F(cml, "CompanyProperties"))
             {
-                type = FzI.iu.CompanyPropertiesUnique;
+                type = HubSpotAddresses.iu.CompanyPropertiesUnique;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
-                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PATCH";
             }
             else if (FdH.F(cml, "CompanyPropertyGroups"))
             {
-                type = FzI.iu.CompanyPropertyGroupsDelete;
+                type = HubSpotAddresses.iu.CompanyPropertyGroupsDelete;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
-                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PUT";
             }
             else if (FdH.F(cml, "ContactProperties"))
             {
-                type = FzI.iu.ContactProperties;
+                type = HubSpotAddresses.iu.ContactProperties;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
-                o = FzI.H(type) + "/named/" + ax.dQ(updateId);
+                o = HubSpotAddresses.H(type) + "/named/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PATCH";
             }
             else if (FdH.F(cml, "ContactPropertyGroups"))
             {
-                type = FzI.iu.ContactPropertyGroups;
+                type = HubSpotAddresses.iu.ContactPropertyGroups;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
-                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
             }
             else if (FdH.F(cml, "TicketProperties"))
             {
-                type = FzI.iu.TicketProperties;
+                type = HubSpotAddresses.iu.TicketProperties;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
-                o = FzI.H(type) + "/named/" + ax.dQ(updateId);
+                o = HubSpotAddresses.H(type) + "/named/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PATCH";
             }
             else if (FdH.F(cml, "TicketPropertyGroups"))
             {
-                type = FzI.iu.TicketPropertyGroups;
+                type = HubSpotAddresses.iu.TicketPropertyGroups;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
-                o = FzI.H(type) + "/named/" + ax.dQ(updateId);
+                o = HubSpotAddresses.H(type) + "/named/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PUT";
             }
             else if (FdH.F(cml, "DealProperties"))
             {
-                type = FzI.iu.DealPropertiesUnique;
+                type = HubSpotAddresses.iu.DealPropertiesUnique;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
-                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PATCH";
             }
             else if (FdH.F(cml, "DealPropertyGroups"))
             {
-                type = FzI.iu.DealPropertyGroupsDelete;
+                type = HubSpotAddresses.iu.DealPropertyGroupsDelete;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
-                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PUT";
             }
             else if (FdH.F(cml, "Engagements"))
             {
-                type = FzI.iu.Engagements;
+                type = HubSpotAddresses.iu.Engagements;
                 updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
-                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PUT";
             }
             else if (FdH.F(cml, "Forms"))
             {
-                type = FzI.iu.Forms;
+                type = HubSpotAddresses.iu.Forms;
                 updateId = ax.pI((string)cmp.ll().C("guid"), "Guid should be specified for this operation!");
-                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
             }
             else if (FdH.F(cml, "Products"))
             {
                 t = "PUT";
-                type = FzI.iu.Products;
+                type = HubSpotAddresses.iu.Products;
                 updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
                 // No "/" is put in front of the id here, unlike the other tables.
-                o = FzI.H(type) + ax.dQ(updateId);
+                o = HubSpotAddresses.H(type) + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value", false);
             }
             else if (FdH.F(cml, "LineItems"))
             {
                 t = "PUT";
-                type = FzI.iu.LineItems;
+                type = HubSpotAddresses.iu.LineItems;
                 updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
-                o = FzI.H(type) + ax.dQ(updateId);
+                o = HubSpotAddresses.H(type) + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value", false);
             }
             else if (FdH.F(cml, "EmailSubscriptions"))
             {
                 string value = "";
                 KeyValueTable columnValues = C(cmn.GetColumns());
-                type = FzI.iu.EmailSubscriptions;
+                type = HubSpotAddresses.iu.EmailSubscriptions;
                 updateId = ax.pI((string)cmp.ll().C("email"), "Email should be specified for this operation!");
-                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 // The subscription id goes into the JSON as it stands, without quotes, so it has
                 // to be numeric.
                 builtRequestBody = "{\r\n  \"subscriptionStatuses\":[\r\n    {\r\n      \"id\": " + cmp.ll().C("subscriptionid");
@@ -217,19 +217,19 @@ namespace dho210N
             }
             else if (FdH.F(cml, "MarketingEmails"))
             {
-                type = FzI.iu.MarketingEmails;
+                type = HubSpotAddresses.iu.MarketingEmails;
                 updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
-                o = FzI.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PUT";
             }
             else if (FdH.F(cml, "Settings"))
             {
-                type = FzI.iu.pD;
+                type = HubSpotAddresses.iu.pD;
                 string name = ax.pI((string)cmp.ll().C("name"), "A Name must be specified in order to update a setting.");
                 // Settings are updated through query parameters only; the name is not URL-encoded,
                 // unlike the value.
-                o = FzI.H(type) + "?name=" + name + "&";
+                o = HubSpotAddresses.H(type) + "?name=" + name + "&";
                 if (!ax.LZ(k("value")))
                 {
                     o = o + "value=" + ax.dQ(k("value")) + "&";
@@ -245,7 +245,7 @@ namespace dho210N
 
             // This is the default enum value for any table whose branch sets no type, such as
             // Settings.
-            _repeatElement = FzI.q(type);
+            _repeatElement = HubSpotAddresses.q(type);
 
             ColumnInfo[] infos = gg.w(cmd, cml);
 
@@ -320,7 +320,7 @@ namespace dho210N
 
             if (flag)
             {
-                FzI.iu type = FzI.iu.nW;
+                HubSpotAddresses.iu type = HubSpotAddresses.iu.nW;
                 updateId = ax.pI((string)cmp.ll().C("vid"), "VID should be specified for this operation!");
                 // The current addresses are read before any DELETE is sent, so the list comes from
                 // the state before the update.
@@ -328,14 +328,14 @@ namespace dho210N
                 string[] emailArrayToAdd = ax.Vf(emailValues, ";");
                 foreach (string email in emailArrayToRemove)
                 {
-                    o = FzI.H(type) + "/" + ax.dQ(updateId) + "/email/" + email;
+                    o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId) + "/email/" + email;
                     t = "DELETE";
                     SendUpdateRequest();
                 }
 
                 foreach (string email in emailArrayToAdd)
                 {
-                    o = FzI.H(type) + "/" + ax.dQ(updateId) + "/email/" + email;
+                    o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId) + "/email/" + email;
                     // An empty or missing value gives nothing to add, so the update only removes
                     // the existing addresses.
                     t = "PUT";

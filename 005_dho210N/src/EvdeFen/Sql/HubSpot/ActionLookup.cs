@@ -4,8 +4,8 @@ using System;
 namespace EvdeFen.Sql.HubSpot {
   /// <summary>
   /// Written from its callers in this part; its members are compile-only (plain, no behaviour yet; HubSpotSelect is not
-  /// reached). They are HubSpotApi's tables for an action's operation, which FzI reads for the handlers' kinds: GetUrl
-  /// (GetUrl), GetRepeatCollection (GetDataPath), GetListPath (GetUrlSuffix: the rows below the repeat collection, FzI.l),
+  /// reached). They are HubSpotApi's tables for an action's operation, which HubSpotAddresses reads for the handlers' kinds: GetUrl
+  /// (GetUrl), GetRepeatCollection (GetDataPath), GetListPath (GetUrlSuffix: the rows below the repeat collection, HubSpotAddresses.l),
   /// GetOffsetParameter (GetPagingParameter), GetLimit (GetPageSize), GetLimitParam (GetLimitParameter).
   /// </summary>
   internal class ActionLookup {

@@ -9,7 +9,7 @@ namespace dho210N {
   /// name (Contacts: SelectContacts; Contact: InsertContacts; ContactsDelete: DeleteContacts;
   /// DealById: SelectDealById).
   /// </summary>
-  internal class FzI {
+  internal class HubSpotAddresses {
     /// <summary>The request kinds (tables and single-record addresses) the handlers name.</summary>
     public enum iu {
       None,
