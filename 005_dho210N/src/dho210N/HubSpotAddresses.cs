@@ -11,7 +11,7 @@ namespace dho210N {
   /// </summary>
   internal class HubSpotAddresses {
     /// <summary>The request kinds (tables and single-record addresses) the handlers name.</summary>
-    public enum iu {
+    public enum Kind {
       None,
       Contact,
       Company,
@@ -249,47 +249,47 @@ namespace dho210N {
     /// an object by a definition (HubSpotCriteriaBuilder formats the object and the definition into it); InsightsCurrentUsage, the kind HubSpotCriteriaBuilder
     /// gives every analytics table, the analytics reports (HubSpotSelect formats the report's dimension and granularity in).
     /// </summary>
-    private static readonly System.Collections.Generic.Dictionary<iu, Operation> Named = new System.Collections.Generic.Dictionary<iu, Operation> {
-      { iu.Contact, Operation.SelectContactProperties }, { iu.Company, Operation.SelectCompanyProperties },
-      { iu.Deal, Operation.SelectDealProperties }, { iu.Ticket, Operation.SelectTicketProperties },
-      { iu.Contacts, Operation.InsertContacts }, { iu.Companies, Operation.InsertCompanies },
-      { iu.Deals, Operation.InsertDeals }, { iu.Tickets, Operation.InsertTickets },
-      { iu.pq, Operation.UpdateContacts }, { iu.pv, Operation.UpdateCompanies }, { iu.qR, Operation.UpdateDeals }, { iu.nW, Operation.UpdateContactSecondaryEmails },
-      { iu.Delete, Operation.DeleteCompanies }, { iu.ContactsByVid, Operation.SelectContactsByVids },
-      { iu.FormByGuid, Operation.SelectFormById }, { iu.FormsDeleteForm, Operation.DeleteForms },
-      { iu.CRMObjectGetSingle, Operation.DeleteProducts }, { iu.CRMBatchArchive, Operation.DeleteProductsBatch },
-      { iu.CRMLineItemGetSingle, Operation.DeleteLineItems }, { iu.CRMLineItemBatchArchive, Operation.DeleteLineItemsBatch },
-      { iu.mw, Operation.SelectContacts }, { iu.mt, Operation.SelectEvents }, { iu.qw, Operation.SelectSettings },
-      { iu.ContactListsById, Operation.SelectContactListsByIds }, { iu.ListDelete, Operation.DeleteContactLists },
-      { iu.EmailCampaignsRecentlyUpdated, Operation.SelectRecentEmailCampaigns },
-      { iu.CompanyPropertiesUnique, Operation.DeleteCompanyProperties }, { iu.ContactPropertyGet, Operation.DeleteContactProperties },
-      { iu.ContactPropertyGroupsDeleteOne, Operation.DeleteContactPropertyGroups }, { iu.TicketPropertyDeleteGet, Operation.DeleteTicketProperties },
-      { iu.TicketPropertyGroupsDeleteGet, Operation.DeleteTicketPropertyGroups }, { iu.DealPropertiesUnique, Operation.DeleteDealProperties },
-      { iu.SettingsSingleEntity, Operation.DeleteSettings }, { iu.SocialMediaDeleteSocialGetStatusBasedOnGuid, Operation.DeleteSocialBroadcasts },
-      { iu.EmailSubscriptions, Operation.UpdateEmailSubscriptions }, { iu.EmailCampaignEvents, Operation.SelectEmailEvents },
-      { iu.CampaignDelete, Operation.DeleteMarketingEmails },
-      { iu.EmailSubscriptionTypes, Operation.SelectSubscriptionDefinitions }, { iu.EmailSubscriptionsByEmail, Operation.SelectSubscriptionStatuses },
-      { iu.SettingsCreate, Operation.InsertSettings }, { iu.pD, Operation.UpdateSettings },
-      { iu.SocialMediaChannels, Operation.SelectSocialChannels }, { iu.SocialMediaMessages, Operation.SelectSocialBroadcasts },
-      { iu.SocialMediaMessageByGuid, Operation.SelectSocialBroadcastById }, { iu.SocialMediaMessage, Operation.InsertSocialBroadcasts },
-      { iu.Tasks, Operation.SelectCalendarTasks }, { iu.DomainActivity, Operation.SelectAnalyticsViews },
-      { iu.EcommerceSyncErrorsByApp, Operation.SelectEcommerceAppSyncErrors }, { iu.EcommerceSettingsByApp, Operation.SelectEcommerceSettingsDetails },
-      { iu.ContactsInList, Operation.SelectListContacts }, { iu.ContactListContacts, Operation.InsertListContacts },
-      { iu.ListDeleteFromList, Operation.RemoveListContacts },
-      { iu.ContactListMembershipsByVid, Operation.SelectContactListMemberships }, { iu.ContactListMembershipsByList, Operation.SelectListContactIds },
-      { iu.EngagementScheduledTasks, Operation.SelectScheduledTasks },
-      { iu.DealAssociations, Operation.InsertDealAssociations }, { iu.DealsDeleteAssociation, Operation.DeleteDealAssociations },
-      { iu.CRMAssociation, Operation.InsertAssociations }, { iu.CRMDeleteAssociation, Operation.DeleteAssociations },
-      { iu.CRMAssociations, Operation.SelectAssociations }, { iu.InsightsCurrentUsage, Operation.SelectAnalyticsReports },
-      { iu.ContactFormSubmissionsByVid, Operation.SelectContactFormSubmissionsById }, { iu.ContactIdentityProfilesByVid, Operation.SelectContactIdentityProfilesById },
+    private static readonly System.Collections.Generic.Dictionary<Kind, Operation> Named = new System.Collections.Generic.Dictionary<Kind, Operation> {
+      { Kind.Contact, Operation.SelectContactProperties }, { Kind.Company, Operation.SelectCompanyProperties },
+      { Kind.Deal, Operation.SelectDealProperties }, { Kind.Ticket, Operation.SelectTicketProperties },
+      { Kind.Contacts, Operation.InsertContacts }, { Kind.Companies, Operation.InsertCompanies },
+      { Kind.Deals, Operation.InsertDeals }, { Kind.Tickets, Operation.InsertTickets },
+      { Kind.pq, Operation.UpdateContacts }, { Kind.pv, Operation.UpdateCompanies }, { Kind.qR, Operation.UpdateDeals }, { Kind.nW, Operation.UpdateContactSecondaryEmails },
+      { Kind.Delete, Operation.DeleteCompanies }, { Kind.ContactsByVid, Operation.SelectContactsByVids },
+      { Kind.FormByGuid, Operation.SelectFormById }, { Kind.FormsDeleteForm, Operation.DeleteForms },
+      { Kind.CRMObjectGetSingle, Operation.DeleteProducts }, { Kind.CRMBatchArchive, Operation.DeleteProductsBatch },
+      { Kind.CRMLineItemGetSingle, Operation.DeleteLineItems }, { Kind.CRMLineItemBatchArchive, Operation.DeleteLineItemsBatch },
+      { Kind.mw, Operation.SelectContacts }, { Kind.mt, Operation.SelectEvents }, { Kind.qw, Operation.SelectSettings },
+      { Kind.ContactListsById, Operation.SelectContactListsByIds }, { Kind.ListDelete, Operation.DeleteContactLists },
+      { Kind.EmailCampaignsRecentlyUpdated, Operation.SelectRecentEmailCampaigns },
+      { Kind.CompanyPropertiesUnique, Operation.DeleteCompanyProperties }, { Kind.ContactPropertyGet, Operation.DeleteContactProperties },
+      { Kind.ContactPropertyGroupsDeleteOne, Operation.DeleteContactPropertyGroups }, { Kind.TicketPropertyDeleteGet, Operation.DeleteTicketProperties },
+      { Kind.TicketPropertyGroupsDeleteGet, Operation.DeleteTicketPropertyGroups }, { Kind.DealPropertiesUnique, Operation.DeleteDealProperties },
+      { Kind.SettingsSingleEntity, Operation.DeleteSettings }, { Kind.SocialMediaDeleteSocialGetStatusBasedOnGuid, Operation.DeleteSocialBroadcasts },
+      { Kind.EmailSubscriptions, Operation.UpdateEmailSubscriptions }, { Kind.EmailCampaignEvents, Operation.SelectEmailEvents },
+      { Kind.CampaignDelete, Operation.DeleteMarketingEmails },
+      { Kind.EmailSubscriptionTypes, Operation.SelectSubscriptionDefinitions }, { Kind.EmailSubscriptionsByEmail, Operation.SelectSubscriptionStatuses },
+      { Kind.SettingsCreate, Operation.InsertSettings }, { Kind.pD, Operation.UpdateSettings },
+      { Kind.SocialMediaChannels, Operation.SelectSocialChannels }, { Kind.SocialMediaMessages, Operation.SelectSocialBroadcasts },
+      { Kind.SocialMediaMessageByGuid, Operation.SelectSocialBroadcastById }, { Kind.SocialMediaMessage, Operation.InsertSocialBroadcasts },
+      { Kind.Tasks, Operation.SelectCalendarTasks }, { Kind.DomainActivity, Operation.SelectAnalyticsViews },
+      { Kind.EcommerceSyncErrorsByApp, Operation.SelectEcommerceAppSyncErrors }, { Kind.EcommerceSettingsByApp, Operation.SelectEcommerceSettingsDetails },
+      { Kind.ContactsInList, Operation.SelectListContacts }, { Kind.ContactListContacts, Operation.InsertListContacts },
+      { Kind.ListDeleteFromList, Operation.RemoveListContacts },
+      { Kind.ContactListMembershipsByVid, Operation.SelectContactListMemberships }, { Kind.ContactListMembershipsByList, Operation.SelectListContactIds },
+      { Kind.EngagementScheduledTasks, Operation.SelectScheduledTasks },
+      { Kind.DealAssociations, Operation.InsertDealAssociations }, { Kind.DealsDeleteAssociation, Operation.DeleteDealAssociations },
+      { Kind.CRMAssociation, Operation.InsertAssociations }, { Kind.CRMDeleteAssociation, Operation.DeleteAssociations },
+      { Kind.CRMAssociations, Operation.SelectAssociations }, { Kind.InsightsCurrentUsage, Operation.SelectAnalyticsReports },
+      { Kind.ContactFormSubmissionsByVid, Operation.SelectContactFormSubmissionsById }, { Kind.ContactIdentityProfilesByVid, Operation.SelectContactIdentityProfilesById },
       // The property histories are read from their objects' listings (HubSpotCriteriaBuilder: a contact by its vid, contacts by vids);
       // bc the contacts read by vids that HubSpotTwoPhaseReader packs into one address (vid=...&vid=...).
-      { iu.ContactPropertiesHistory, Operation.SelectContacts }, { iu.ContactPropertiesHistoryByVid, Operation.SelectContactByVid },
-      { iu.ContactPropertiesHistoryBatch, Operation.SelectContactsByIds }, { iu.bc, Operation.SelectContactsByIds },
-      { iu.DealPropertiesHistory, Operation.SelectDeals }, { iu.CompanyPropertiesHistory, Operation.SelectCompanies },
+      { Kind.ContactPropertiesHistory, Operation.SelectContacts }, { Kind.ContactPropertiesHistoryByVid, Operation.SelectContactByVid },
+      { Kind.ContactPropertiesHistoryBatch, Operation.SelectContactsByIds }, { Kind.bc, Operation.SelectContactsByIds },
+      { Kind.DealPropertiesHistory, Operation.SelectDeals }, { Kind.CompanyPropertiesHistory, Operation.SelectCompanies },
     };
 
-    private static Operation OperationOf(iu kind) {
+    private static Operation OperationOf(Kind kind) {
       Operation named;
       if (Named.TryGetValue(kind, out named))
         return named;
@@ -313,26 +313,26 @@ namespace dho210N {
     /// straight after the address's "/"): their kind's address is the record address, as the
     /// plural kinds of Contacts, Companies, Deals and Tickets are; their rows, paging and address (Read) stay those of the listing.
     /// </summary>
-    private static readonly System.Collections.Generic.Dictionary<iu, Operation> RecordAddresses = new System.Collections.Generic.Dictionary<iu, Operation> {
-      { iu.Engagements, Operation.UpdateEngagements }, { iu.Products, Operation.UpdateProducts },
-      { iu.LineItems, Operation.UpdateLineItems },
+    private static readonly System.Collections.Generic.Dictionary<Kind, Operation> RecordAddresses = new System.Collections.Generic.Dictionary<Kind, Operation> {
+      { Kind.Engagements, Operation.UpdateEngagements }, { Kind.Products, Operation.UpdateProducts },
+      { Kind.LineItems, Operation.UpdateLineItems },
     };
 
     /// <summary>The listings of the tables whose own kind (HubSpotCriteriaBuilder's when no condition picks another) H gives a create or update address.</summary>
-    private static readonly System.Collections.Generic.Dictionary<iu, Operation> TableListings = new System.Collections.Generic.Dictionary<iu, Operation> {
-      { iu.Contacts, Operation.SelectContacts }, { iu.Companies, Operation.SelectCompanies }, { iu.Deals, Operation.SelectDeals },
-      { iu.Tickets, Operation.SelectTickets }, { iu.Engagements, Operation.SelectEngagements }, { iu.Products, Operation.SelectProducts },
-      { iu.LineItems, Operation.SelectLineItems },
+    private static readonly System.Collections.Generic.Dictionary<Kind, Operation> TableListings = new System.Collections.Generic.Dictionary<Kind, Operation> {
+      { Kind.Contacts, Operation.SelectContacts }, { Kind.Companies, Operation.SelectCompanies }, { Kind.Deals, Operation.SelectDeals },
+      { Kind.Tickets, Operation.SelectTickets }, { Kind.Engagements, Operation.SelectEngagements }, { Kind.Products, Operation.SelectProducts },
+      { Kind.LineItems, Operation.SelectLineItems },
     };
 
     /// <summary>The address a table is read at, from the one HubSpotCriteriaBuilder gives (H + "?..."): for a table's own kind its listing.</summary>
-    public static string Read(string url, iu kind) {
+    public static string Read(string url, Kind kind) {
       Operation listing;
       return TableListings.TryGetValue(kind, out listing) && url.StartsWith(H(kind) + "?") ? HubSpotApi.GetUrl(listing) + url.Substring(H(kind).Length) : url;
     }
 
     /// <summary>The base address of a request kind; "" when HubSpotApi maps none.</summary>
-    public static string H(iu kind) {
+    public static string H(Kind kind) {
       // A record read's id follows the address after one "/" (HubSpotTwoPhaseReader.BuildUrl).
       if (Records.ContainsKey(kind))
         return HubSpotApi.GetUrl(Records[kind]).TrimEnd('/');
@@ -347,13 +347,13 @@ namespace dho210N {
     /// The path of the rows below a kind's row path ("/form-submissions" below "/json/contacts"); "" when the elements
     /// at the row path are the rows. HubSpotSelect's ActionLookup.GetListPath: HubSpotApi's GetUrlSuffix.
     /// </summary>
-    public static string l(iu kind) {
-      iu listed;
+    public static string l(Kind kind) {
+      Kind listed;
       return HubSpotApi.GetUrlSuffix(Listing(ListedAs.TryGetValue(kind, out listed) ? listed : kind));
     }
 
     /// <summary>The path of the rows in the reply of a request kind ("/json" when the reply is the row).</summary>
-    public static string q(iu kind) {
+    public static string q(Kind kind) {
       return HubSpotApi.GetDataPath(Listing(kind));
     }
 
@@ -363,40 +363,40 @@ namespace dho210N {
     /// updated email campaigns, whose listing gives their ids and times): the HubSpotApi listing their ids are read
     /// from, and the kind that reads one record by id.
     /// </summary>
-    private static readonly System.Collections.Generic.Dictionary<iu, Operation> IdListings = new System.Collections.Generic.Dictionary<iu, Operation> {
-      { iu.bs, Operation.SelectContacts }, { iu.z, Operation.SelectCompanies },
-      { iu.K, Operation.SelectDeals }, { iu.Z, Operation.SelectTickets }, { iu.cmd, Operation.SelectContacts },
+    private static readonly System.Collections.Generic.Dictionary<Kind, Operation> IdListings = new System.Collections.Generic.Dictionary<Kind, Operation> {
+      { Kind.bs, Operation.SelectContacts }, { Kind.z, Operation.SelectCompanies },
+      { Kind.K, Operation.SelectDeals }, { Kind.Z, Operation.SelectTickets }, { Kind.cmd, Operation.SelectContacts },
     };
-    private static readonly System.Collections.Generic.Dictionary<iu, iu> ById = new System.Collections.Generic.Dictionary<iu, iu> {
-      { iu.bs, iu.bf }, { iu.z, iu.bz }, { iu.K, iu.bd }, { iu.Z, iu.I }, { iu.EmailCampaignsRecentlyUpdated, iu.EmailCampaignById }, { iu.cmd, iu.bc },
+    private static readonly System.Collections.Generic.Dictionary<Kind, Kind> ById = new System.Collections.Generic.Dictionary<Kind, Kind> {
+      { Kind.bs, Kind.bf }, { Kind.z, Kind.bz }, { Kind.K, Kind.bd }, { Kind.Z, Kind.I }, { Kind.EmailCampaignsRecentlyUpdated, Kind.EmailCampaignById }, { Kind.cmd, Kind.bc },
     };
     /// <summary>The single-record reads: the record's id follows the address (HubSpotTwoPhaseReader.BuildUrl).</summary>
-    private static readonly System.Collections.Generic.Dictionary<iu, Operation> Records = new System.Collections.Generic.Dictionary<iu, Operation> {
-      { iu.bf, Operation.SelectContactByVid }, { iu.bz, Operation.SelectCompanyById },
-      { iu.bd, Operation.SelectDealById }, { iu.I, Operation.SelectTicketById }, { iu.EmailCampaignById, Operation.SelectEmailCampaignById },
-      { iu.EngagementScheduledTasksById, Operation.SelectEngagementById },
+    private static readonly System.Collections.Generic.Dictionary<Kind, Operation> Records = new System.Collections.Generic.Dictionary<Kind, Operation> {
+      { Kind.bf, Operation.SelectContactByVid }, { Kind.bz, Operation.SelectCompanyById },
+      { Kind.bd, Operation.SelectDealById }, { Kind.I, Operation.SelectTicketById }, { Kind.EmailCampaignById, Operation.SelectEmailCampaignById },
+      { Kind.EngagementScheduledTasksById, Operation.SelectEngagementById },
     };
     /// <summary>
     /// The record reads whose rows lie below the record as below each record of a listing (HubSpotCriteriaBuilder: WHERE EngagementId = x
     /// reads the engagement by its id, as EngagementById does; its scheduled tasks are the rows, as in the tasks listing):
     /// the listing kind whose list path they take.
     /// </summary>
-    private static readonly System.Collections.Generic.Dictionary<iu, iu> ListedAs = new System.Collections.Generic.Dictionary<iu, iu> {
-      { iu.EngagementScheduledTasksById, iu.EngagementScheduledTasks },
+    private static readonly System.Collections.Generic.Dictionary<Kind, Kind> ListedAs = new System.Collections.Generic.Dictionary<Kind, Kind> {
+      { Kind.EngagementScheduledTasksById, Kind.EngagementScheduledTasks },
     };
 
     /// <summary>The table kind of a table HubSpotTwoPhaseReader reads (None for the others).</summary>
-    public static iu T(string table) {
+    public static Kind T(string table) {
       switch ((table ?? "").ToLowerInvariant()) {
-        case "contacts": return iu.bs;
-        case "companies": return iu.z;
-        case "deals": return iu.K;
-        case "tickets": return iu.Z;
-        default: return iu.None;
+        case "contacts": return Kind.bs;
+        case "companies": return Kind.z;
+        case "deals": return Kind.K;
+        case "tickets": return Kind.Z;
+        default: return Kind.None;
       }
     }
 
-    private static Operation Listing(iu kind) {
+    private static Operation Listing(Kind kind) {
       Operation op;
       if (IdListings.TryGetValue(kind, out op) || Records.TryGetValue(kind, out op))
         return op;
@@ -404,28 +404,28 @@ namespace dho210N {
     }
 
     /// <summary>The kind that lists a table's ids (the table kind itself).</summary>
-    public static iu J(iu kind) {
+    public static Kind J(Kind kind) {
       return kind;
     }
 
     /// <summary>The kind that reads one record of a table by its id.</summary>
-    public static iu A(iu kind) {
-      iu record;
+    public static Kind A(Kind kind) {
+      Kind record;
       return ById.TryGetValue(kind, out record) ? record : kind;
     }
 
     /// <summary>The paging parameter of a kind's listing (vidOffset, offset); "" when it has none.</summary>
-    public static string w(iu kind) {
+    public static string w(Kind kind) {
       return Records.ContainsKey(kind) ? "" : HubSpotApi.GetPagingParameter(Listing(kind));
     }
 
     /// <summary>The page-size parameter of a kind's listing (count, limit); "" when it has none.</summary>
-    public static string g(iu kind) {
+    public static string g(Kind kind) {
       return Records.ContainsKey(kind) ? "" : HubSpotApi.GetLimitParameter(Listing(kind));
     }
 
     /// <summary>The page size of a kind's listing.</summary>
-    public static int k(iu kind) {
+    public static int k(Kind kind) {
       return HubSpotApi.GetPageSize(Listing(kind));
     }
   }

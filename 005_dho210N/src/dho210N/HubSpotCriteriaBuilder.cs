@@ -124,7 +124,7 @@ namespace dho210N
 			// None so the default endpoint is written instead.
 			if (ax.LZ(path.ToString()))
 			{
-				endpoint = HubSpotAddresses.iu.None;
+				endpoint = HubSpotAddresses.Kind.None;
 				SetDefaultEndpoint(query.GetTableName(), path);
 			}
 
@@ -177,9 +177,9 @@ namespace dho210N
 			long value = lastUpdatedTime;
 			return value;
 		}
-		public HubSpotAddresses.iu E()
+		public HubSpotAddresses.Kind E()
 		{
-			HubSpotAddresses.iu value = endpoint;
+			HubSpotAddresses.Kind value = endpoint;
 			return value;
 		}
 		public JavaStyleList<ColumnInfo> r()
@@ -324,241 +324,241 @@ namespace dho210N
 		/// </summary>
 		private void SetDefaultEndpoint(String tableName, TextBuilder path)
 		{
-			if (endpoint == HubSpotAddresses.iu.None)
+			if (endpoint == HubSpotAddresses.Kind.None)
 			{
 				if (FdH.F(tableName, "AnalyticsViews"))
 				{
-					endpoint = HubSpotAddresses.iu.DomainActivity;
+					endpoint = HubSpotAddresses.Kind.DomainActivity;
 				}
 				else if (FdH.F(tableName, "Blogs"))
 				{
-					endpoint = HubSpotAddresses.iu.Blogs;
+					endpoint = HubSpotAddresses.Kind.Blogs;
 				}
 				else if (FdH.F(tableName, "BlogAuthors"))
 				{
-					endpoint = HubSpotAddresses.iu.BlogAuthors;
+					endpoint = HubSpotAddresses.Kind.BlogAuthors;
 				}
 				else if (FdH.F(tableName, "BlogPosts"))
 				{
-					endpoint = HubSpotAddresses.iu.BlogPosts;
+					endpoint = HubSpotAddresses.Kind.BlogPosts;
 				}
 				else if (FdH.F(tableName, "BlogTopics"))
 				{
-					endpoint = HubSpotAddresses.iu.BlogTopics;
+					endpoint = HubSpotAddresses.Kind.BlogTopics;
 				}
 				else if (FdH.F(tableName, "Comments"))
 				{
-					endpoint = HubSpotAddresses.iu.Comments;
+					endpoint = HubSpotAddresses.Kind.Comments;
 				}
 				else if (FdH.F(tableName, "Contacts"))
 				{
-					endpoint = HubSpotAddresses.iu.Contacts;
+					endpoint = HubSpotAddresses.Kind.Contacts;
 				}
 				else if (FdH.F(tableName, "ContactFormSubmissions"))
 				{
-					endpoint = HubSpotAddresses.iu.ContactFormSubmissions;
+					endpoint = HubSpotAddresses.Kind.ContactFormSubmissions;
 				}
 				else if (FdH.F(tableName, "ContactIdentityProfiles"))
 				{
-					endpoint = HubSpotAddresses.iu.ContactIdentityProfiles;
+					endpoint = HubSpotAddresses.Kind.ContactIdentityProfiles;
 				}
 				else if (FdH.F(tableName, "Companies"))
 				{
-					endpoint = HubSpotAddresses.iu.Companies;
+					endpoint = HubSpotAddresses.Kind.Companies;
 				}
 				else if (FdH.F(tableName, "ContactListMemberships"))
 				{
-					endpoint = HubSpotAddresses.iu.ContactListMemberships;
+					endpoint = HubSpotAddresses.Kind.ContactListMemberships;
 				}
 				else if (FdH.F(tableName, "ContactLists"))
 				{
-					endpoint = HubSpotAddresses.iu.ContactLists;
+					endpoint = HubSpotAddresses.Kind.ContactLists;
 				}
 				else if (FdH.F(tableName, "CompanyProperties"))
 				{
-					endpoint = HubSpotAddresses.iu.CompanyProperties;
+					endpoint = HubSpotAddresses.Kind.CompanyProperties;
 				}
 				else if (FdH.F(tableName, "CompanyPropertyGroups"))
 				{
-					endpoint = HubSpotAddresses.iu.CompanyPropertyGroups;
+					endpoint = HubSpotAddresses.Kind.CompanyPropertyGroups;
 				}
 				else if (FdH.F(tableName, "ContactProperties"))
 				{
-					endpoint = HubSpotAddresses.iu.ContactProperties;
+					endpoint = HubSpotAddresses.Kind.ContactProperties;
 				}
 				else if (FdH.F(tableName, "ContactPropertyGroups"))
 				{
-					endpoint = HubSpotAddresses.iu.ContactPropertyGroups;
+					endpoint = HubSpotAddresses.Kind.ContactPropertyGroups;
 				}
 				else if (FdH.F(tableName, "DealAssociations"))
 				{
-					endpoint = HubSpotAddresses.iu.Deals;
+					endpoint = HubSpotAddresses.Kind.Deals;
 				}
 				else if (FdH.F(tableName, "Deals"))
 				{
-					endpoint = HubSpotAddresses.iu.Deals;
+					endpoint = HubSpotAddresses.Kind.Deals;
 				}
 				else if (FdH.F(tableName, "DealStages"))
 				{
-					endpoint = HubSpotAddresses.iu.Deals;
+					endpoint = HubSpotAddresses.Kind.Deals;
 				}
 				else if (FdH.F(tableName, "DealPipelines"))
 				{
-					endpoint = HubSpotAddresses.iu.DealPipelines;
+					endpoint = HubSpotAddresses.Kind.DealPipelines;
 				}
 				else if (FdH.F(tableName, "DealPipelineStages"))
 				{
-					endpoint = HubSpotAddresses.iu.DealPipelines;
+					endpoint = HubSpotAddresses.Kind.DealPipelines;
 				}
 				else if (FdH.F(tableName, "DealProperties"))
 				{
-					endpoint = HubSpotAddresses.iu.DealProperties;
+					endpoint = HubSpotAddresses.Kind.DealProperties;
 				}
 				else if (FdH.F(tableName, "DealPropertyGroups"))
 				{
-					endpoint = HubSpotAddresses.iu.DealPropertyGroups;
+					endpoint = HubSpotAddresses.Kind.DealPropertyGroups;
 				}
 				else if (FdH.F(tableName, "ContactsInList"))
 				{
 				}
 				else if (FdH.F(tableName, "Domains"))
 				{
-					endpoint = HubSpotAddresses.iu.Domains;
+					endpoint = HubSpotAddresses.Kind.Domains;
 				}
 				else if (FdH.F(tableName, "EcommerceSyncErrors"))
 				{
-					endpoint = HubSpotAddresses.iu.EcommerceSyncErrors;
+					endpoint = HubSpotAddresses.Kind.EcommerceSyncErrors;
 				}
 				else if (FdH.F(tableName, "EcommerceSettings"))
 				{
-					endpoint = HubSpotAddresses.iu.EcommerceSettings;
+					endpoint = HubSpotAddresses.Kind.EcommerceSettings;
 				}
 				else if (FdH.F(tableName, "EmailCampaigns"))
 				{
-					endpoint = HubSpotAddresses.iu.EmailCampaigns;
+					endpoint = HubSpotAddresses.Kind.EmailCampaigns;
 				}
 				else if (FdH.F(tableName, "EmailCampaignEvents"))
 				{
-					endpoint = HubSpotAddresses.iu.EmailCampaignEvents;
+					endpoint = HubSpotAddresses.Kind.EmailCampaignEvents;
 				}
 				else if (FdH.F(tableName, "EmailSubscriptions"))
 				{
 				}
 				else if (FdH.F(tableName, "EmailSubscriptionTypes"))
 				{
-					endpoint = HubSpotAddresses.iu.EmailSubscriptionTypes;
+					endpoint = HubSpotAddresses.Kind.EmailSubscriptionTypes;
 				}
 				else if (FdH.F(tableName, "Engagements"))
 				{
-					endpoint = HubSpotAddresses.iu.Engagements;
+					endpoint = HubSpotAddresses.Kind.Engagements;
 				}
 				else if (FdH.F(tableName, "EngagementScheduledTasks"))
 				{
-					endpoint = HubSpotAddresses.iu.EngagementScheduledTasks;
+					endpoint = HubSpotAddresses.Kind.EngagementScheduledTasks;
 				}
 				else if (ax.fc(tableName, "Events"))
 				{
-					endpoint = HubSpotAddresses.iu.Events;
+					endpoint = HubSpotAddresses.Kind.Events;
 				}
 				else if (FdH.F(tableName, "Files"))
 				{
-					endpoint = HubSpotAddresses.iu.Files;
+					endpoint = HubSpotAddresses.Kind.Files;
 				}
 				else if (FdH.F(tableName, "Folders"))
 				{
-					endpoint = HubSpotAddresses.iu.Folders;
+					endpoint = HubSpotAddresses.Kind.Folders;
 				}
 				else if (FdH.F(tableName, "Forms"))
 				{
-					endpoint = HubSpotAddresses.iu.Forms;
+					endpoint = HubSpotAddresses.Kind.Forms;
 				}
 				else if (FdH.F(tableName, "FormFields"))
 				{
-					endpoint = HubSpotAddresses.iu.FormFields;
+					endpoint = HubSpotAddresses.Kind.FormFields;
 				}
 				else if (FdH.F(tableName, "FormSubmissions"))
 				{
-					endpoint = HubSpotAddresses.iu.FormSubmissions;
+					endpoint = HubSpotAddresses.Kind.FormSubmissions;
 				}
 				else if (FdH.F(tableName, "Owners"))
 				{
-					endpoint = HubSpotAddresses.iu.Owners;
+					endpoint = HubSpotAddresses.Kind.Owners;
 				}
 				else if (FdH.F(tableName, "Pages"))
 				{
-					endpoint = HubSpotAddresses.iu.Pages;
+					endpoint = HubSpotAddresses.Kind.Pages;
 				}
 				else if (FdH.F(tableName, "Settings"))
 				{
-					endpoint = HubSpotAddresses.iu.Settings;
+					endpoint = HubSpotAddresses.Kind.Settings;
 				}
 				else if (FdH.F(tableName, "SocialMediaChannels"))
 				{
-					endpoint = HubSpotAddresses.iu.SocialMediaChannels;
+					endpoint = HubSpotAddresses.Kind.SocialMediaChannels;
 				}
 				else if (FdH.F(tableName, "SocialMediaMessages"))
 				{
-					endpoint = HubSpotAddresses.iu.SocialMediaMessages;
+					endpoint = HubSpotAddresses.Kind.SocialMediaMessages;
 				}
 				else if (FdH.F(tableName, "Templates"))
 				{
-					endpoint = HubSpotAddresses.iu.Templates;
+					endpoint = HubSpotAddresses.Kind.Templates;
 				}
 				else if (FdH.F(tableName, "UrlMappings"))
 				{
-					endpoint = HubSpotAddresses.iu.UrlMappings;
+					endpoint = HubSpotAddresses.Kind.UrlMappings;
 				}
 				else if (FdH.F(tableName, "Workflows"))
 				{
-					endpoint = HubSpotAddresses.iu.Workflows;
+					endpoint = HubSpotAddresses.Kind.Workflows;
 				}
 				else if (FdH.F(tableName, "Tasks"))
 				{
-					endpoint = HubSpotAddresses.iu.Tasks;
+					endpoint = HubSpotAddresses.Kind.Tasks;
 				}
 				else if (FdH.F(tableName, "Products"))
 				{
-					endpoint = HubSpotAddresses.iu.Products;
+					endpoint = HubSpotAddresses.Kind.Products;
 				}
 				else if (FdH.F(tableName, "ContactPropertiesHistory"))
 				{
-					endpoint = HubSpotAddresses.iu.ContactPropertiesHistory;
+					endpoint = HubSpotAddresses.Kind.ContactPropertiesHistory;
 				}
 				else if (FdH.F(tableName, "DealPropertiesHistory"))
 				{
-					endpoint = HubSpotAddresses.iu.DealPropertiesHistory;
+					endpoint = HubSpotAddresses.Kind.DealPropertiesHistory;
 				}
 				else if (FdH.F(tableName, "CompanyPropertiesHistory"))
 				{
-					endpoint = HubSpotAddresses.iu.CompanyPropertiesHistory;
+					endpoint = HubSpotAddresses.Kind.CompanyPropertiesHistory;
 				}
 				else if (FdH.F(tableName, "LineItems"))
 				{
-					endpoint = HubSpotAddresses.iu.LineItems;
+					endpoint = HubSpotAddresses.Kind.LineItems;
 				}
 				else if (FdH.F(tableName, "CRMAssociations"))
 				{
-					endpoint = HubSpotAddresses.iu.CRMAssociations;
+					endpoint = HubSpotAddresses.Kind.CRMAssociations;
 				}
 				else if (FdH.F(tableName, "MarketingEmails"))
 				{
-					endpoint = HubSpotAddresses.iu.MarketingEmails;
+					endpoint = HubSpotAddresses.Kind.MarketingEmails;
 				}
 				else if (FdH.F(tableName, "Tickets"))
 				{
-					endpoint = HubSpotAddresses.iu.Tickets;
+					endpoint = HubSpotAddresses.Kind.Tickets;
 				}
 				else if (FdH.F(tableName, "TicketProperties"))
 				{
-					endpoint = HubSpotAddresses.iu.TicketProperties;
+					endpoint = HubSpotAddresses.Kind.TicketProperties;
 				}
 				else if (FdH.F(tableName, "TicketPropertyGroups"))
 				{
-					endpoint = HubSpotAddresses.iu.TicketPropertyGroups;
+					endpoint = HubSpotAddresses.Kind.TicketPropertyGroups;
 				}
 				else if (ax.Uq(tableName, "analytics", true))
 				{
-					endpoint = HubSpotAddresses.iu.InsightsCurrentUsage;
+					endpoint = HubSpotAddresses.Kind.InsightsCurrentUsage;
 				}
 
 				path.va(HubSpotAddresses.H(endpoint));
@@ -661,16 +661,16 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = HubSpotAddresses.iu.BlogById;
+							endpoint = HubSpotAddresses.Kind.BlogById;
 							// An Id lookup replaces anything appended so far, because the by-id
 							// endpoint ignores the list filters. path.L(0) presumably truncates
 							// the builder.
 							path.L(0);
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == HubSpotAddresses.iu.None)
+						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.Blogs;
+							endpoint = HubSpotAddresses.Kind.Blogs;
 							path.va(HubSpotAddresses.H(endpoint) + "?");
 							// Resets the baseline after writing the base endpoint, so the base
 							// path alone does not count as a pushed-down filter.
@@ -681,13 +681,13 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = HubSpotAddresses.iu.BlogAuthorById;
+							endpoint = HubSpotAddresses.Kind.BlogAuthorById;
 							path.L(0);
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == HubSpotAddresses.iu.None)
+						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.BlogAuthors;
+							endpoint = HubSpotAddresses.Kind.BlogAuthors;
 							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
@@ -696,13 +696,13 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = HubSpotAddresses.iu.BlogPostById;
+							endpoint = HubSpotAddresses.Kind.BlogPostById;
 							path.L(0);
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == HubSpotAddresses.iu.None)
+						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.BlogPosts;
+							endpoint = HubSpotAddresses.Kind.BlogPosts;
 							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
@@ -711,13 +711,13 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = HubSpotAddresses.iu.BlogTopicById;
+							endpoint = HubSpotAddresses.Kind.BlogTopicById;
 							path.L(0);
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == HubSpotAddresses.iu.None)
+						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.BlogTopics;
+							endpoint = HubSpotAddresses.Kind.BlogTopics;
 							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
@@ -726,13 +726,13 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = HubSpotAddresses.iu.CommentById;
+							endpoint = HubSpotAddresses.Kind.CommentById;
 							path.L(0);
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == HubSpotAddresses.iu.None)
+						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.Comments;
+							endpoint = HubSpotAddresses.Kind.Comments;
 							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
@@ -741,54 +741,54 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = HubSpotAddresses.iu.DomainById;
+							endpoint = HubSpotAddresses.Kind.DomainById;
 							path.L(0);
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == HubSpotAddresses.iu.None)
+						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.Domains;
+							endpoint = HubSpotAddresses.Kind.Domains;
 							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
 					else if (FdH.F(tableName, "EcommerceSyncErrors"))
 					{
-						if (endpoint == HubSpotAddresses.iu.None)
+						if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							if (FdH.F(name, "AppId") && op == ComparisonType.EQUAL)
 							{
-								endpoint = HubSpotAddresses.iu.EcommerceSyncErrorsByApp;
+								endpoint = HubSpotAddresses.Kind.EcommerceSyncErrorsByApp;
 								path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 							}
 						}
 					}
 					else if (FdH.F(tableName, "EcommerceSettings"))
 					{
-						if (endpoint == HubSpotAddresses.iu.None)
+						if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							if (FdH.F(name, "AppId") && op == ComparisonType.EQUAL)
 							{
-								endpoint = HubSpotAddresses.iu.EcommerceSettingsByApp;
+								endpoint = HubSpotAddresses.Kind.EcommerceSettingsByApp;
 								path.va(HubSpotAddresses.H(endpoint) + "?appId=" + ax.dQ(value) + "&");
 							}
 						}
 					}
 					else if (FdH.F(tableName, "FormSubmissions"))
 					{
-						if (FdH.F(name, "FormGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "FormGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.FormSubmissions;
+							endpoint = HubSpotAddresses.Kind.FormSubmissions;
 							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "EmailCampaigns"))
 					{
-						if (endpoint == HubSpotAddresses.iu.None)
+						if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 							{
-								endpoint = HubSpotAddresses.iu.EmailCampaignById;
+								endpoint = HubSpotAddresses.Kind.EmailCampaignById;
 								path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 							}
 							else if (FdH.F(name, "LastUpdatedTime") && (op == ComparisonType.BIGGER ||
@@ -801,7 +801,7 @@ namespace dho210N
 										// An unparsable date is ignored. The endpoint stays None
 										// and the criterion is filtered client-side.
 										lastUpdatedTime = Vb.H(value).jE();
-										endpoint = HubSpotAddresses.iu.EmailCampaignsRecentlyUpdated;
+										endpoint = HubSpotAddresses.Kind.EmailCampaignsRecentlyUpdated;
 										path.va(HubSpotAddresses.H(endpoint) + "?");
 									}
 									catch (Exception)
@@ -818,9 +818,9 @@ namespace dho210N
 							// Id and CreatedAt together select a single event. The path is written
 							// only once both have been seen and nothing else has been appended. A
 							// second criterion on the same column is rejected as ambiguous.
-							if (endpoint == HubSpotAddresses.iu.None || (endpoint == HubSpotAddresses.iu.EmailCampaignEventById && !values.ContainsKey(name)))
+							if (endpoint == HubSpotAddresses.Kind.None || (endpoint == HubSpotAddresses.Kind.EmailCampaignEventById && !values.ContainsKey(name)))
 							{
-								endpoint = HubSpotAddresses.iu.EmailCampaignEventById;
+								endpoint = HubSpotAddresses.Kind.EmailCampaignEventById;
 
 								if (values.ContainsKey(name))
 								{
@@ -843,9 +843,9 @@ namespace dho210N
 								FdH.F(name, "CampaignId") || FdH.F(name, "Type")) && op == ComparisonType.EQUAL ||
 								FdH.F(name, "CreatedAt"))
 						{
-							if (endpoint == HubSpotAddresses.iu.None || endpoint == HubSpotAddresses.iu.EmailCampaignEvents)
+							if (endpoint == HubSpotAddresses.Kind.None || endpoint == HubSpotAddresses.Kind.EmailCampaignEvents)
 							{
-								endpoint = HubSpotAddresses.iu.EmailCampaignEvents;
+								endpoint = HubSpotAddresses.Kind.EmailCampaignEvents;
 								String parameter = name;
 								if (FdH.F(name, "CreatedAt"))
 								{
@@ -910,20 +910,20 @@ namespace dho210N
 					}
 					else if (FdH.F(tableName, "Companies"))
 					{
-						if (FdH.F(name, "CompanyId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "CompanyId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.CompanyById;
+							endpoint = HubSpotAddresses.Kind.CompanyById;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if ((FdH.F(name, "Last Modified Date") || FdH.F(name, "hs_lastmodifieddate")) &&
-								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == HubSpotAddresses.iu.None && useRecentEndpoints)
+								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == HubSpotAddresses.Kind.None && useRecentEndpoints)
 						{
-							path.va(BuildSinceUrl(value, HubSpotAddresses.iu.CompaniesRecentlyModified, true, dataType, op));
+							path.va(BuildSinceUrl(value, HubSpotAddresses.Kind.CompaniesRecentlyModified, true, dataType, op));
 						}
 						else if ((FdH.F(name, "Create Date") || FdH.F(name, "createdate")) &&
-								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == HubSpotAddresses.iu.None && useRecentEndpoints)
+								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == HubSpotAddresses.Kind.None && useRecentEndpoints)
 						{
-							path.va(BuildSinceUrl(value, HubSpotAddresses.iu.CompaniesRecentlyCreated, true, dataType, op));
+							path.va(BuildSinceUrl(value, HubSpotAddresses.Kind.CompaniesRecentlyCreated, true, dataType, op));
 						}
 					}
 					else if (FdH.F(tableName, "Contacts"))
@@ -932,21 +932,21 @@ namespace dho210N
 						// caller to read through b().
 						if (FdH.F(name, "VID") && op == ComparisonType.BIGGER)
 						{
-							if (endpoint == HubSpotAddresses.iu.None || endpoint == HubSpotAddresses.iu.Contacts || endpoint == HubSpotAddresses.iu.ContactsRecentlyModified ||
-									endpoint == HubSpotAddresses.iu.ContactsSearch || endpoint == HubSpotAddresses.iu.ContactsInList || endpoint == HubSpotAddresses.iu.ContactsRecentlyCreated)
+							if (endpoint == HubSpotAddresses.Kind.None || endpoint == HubSpotAddresses.Kind.Contacts || endpoint == HubSpotAddresses.Kind.ContactsRecentlyModified ||
+									endpoint == HubSpotAddresses.Kind.ContactsSearch || endpoint == HubSpotAddresses.Kind.ContactsInList || endpoint == HubSpotAddresses.Kind.ContactsRecentlyCreated)
 							{
 								vidOffset = value;
 							}
 						}
 						else if (FdH.F(name, "VID") && (op == ComparisonType.EQUAL || op == ComparisonType.IN))
 						{
-							if (endpoint == HubSpotAddresses.iu.None)
+							if (endpoint == HubSpotAddresses.Kind.None)
 							{
-								endpoint = HubSpotAddresses.iu.ContactsByVid;
+								endpoint = HubSpotAddresses.Kind.ContactsByVid;
 								path.va(HubSpotAddresses.H(endpoint) + "/?");
 							}
 
-							if (endpoint == HubSpotAddresses.iu.ContactsByVid)
+							if (endpoint == HubSpotAddresses.Kind.ContactsByVid)
 							{
 								if (op == ComparisonType.EQUAL)
 								{
@@ -963,13 +963,13 @@ namespace dho210N
 						}
 						else if (FdH.F(name, "Email") && (op == ComparisonType.EQUAL || op == ComparisonType.IN))
 						{
-							if (endpoint == HubSpotAddresses.iu.None)
+							if (endpoint == HubSpotAddresses.Kind.None)
 							{
-								endpoint = HubSpotAddresses.iu.ContactsByEmail;
+								endpoint = HubSpotAddresses.Kind.ContactsByEmail;
 								path.va(HubSpotAddresses.H(endpoint) + "?");
 							}
 
-							if (endpoint == HubSpotAddresses.iu.ContactsByEmail)
+							if (endpoint == HubSpotAddresses.Kind.ContactsByEmail)
 							{
 								if (op == ComparisonType.EQUAL)
 								{
@@ -987,26 +987,26 @@ namespace dho210N
 						else if (FdH.F(name, "UserToken") && op == ComparisonType.EQUAL)
 						{
 
-							if (endpoint == HubSpotAddresses.iu.None)
+							if (endpoint == HubSpotAddresses.Kind.None)
 							{
-								endpoint = HubSpotAddresses.iu.ContactByUserToken;
+								endpoint = HubSpotAddresses.Kind.ContactByUserToken;
 								path.va(HubSpotAddresses.H(endpoint) + "?");
 							}
 
-							if (endpoint == HubSpotAddresses.iu.ContactByUserToken)
+							if (endpoint == HubSpotAddresses.Kind.ContactByUserToken)
 							{
 								path.va("utk=" + ax.dQ(value) + "&");
 							}
 						}
 						else if (name.ToLower().Equals("searchterms") && (op == ComparisonType.LIKE || op == ComparisonType.EQUAL))
 						{
-							if (endpoint == HubSpotAddresses.iu.None)
+							if (endpoint == HubSpotAddresses.Kind.None)
 							{
-								endpoint = HubSpotAddresses.iu.ContactsSearch;
+								endpoint = HubSpotAddresses.Kind.ContactsSearch;
 								path.va(HubSpotAddresses.H(endpoint) + "?");
 							}
 
-							if (endpoint == HubSpotAddresses.iu.ContactsSearch)
+							if (endpoint == HubSpotAddresses.Kind.ContactsSearch)
 							{
 								if (op == ComparisonType.LIKE)
 								{
@@ -1016,101 +1016,101 @@ namespace dho210N
 								path.va("q=" + ax.dQ(value) + "&");
 							}
 						}
-						else if (FdH.F(name, "ListId") && (endpoint == HubSpotAddresses.iu.None))
+						else if (FdH.F(name, "ListId") && (endpoint == HubSpotAddresses.Kind.None))
 						{
-							endpoint = HubSpotAddresses.iu.ContactsInList;
+							endpoint = HubSpotAddresses.Kind.ContactsInList;
 							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
-						else if (FdH.F(name, "AssociatedCompanyId") && (endpoint == HubSpotAddresses.iu.None))
+						else if (FdH.F(name, "AssociatedCompanyId") && (endpoint == HubSpotAddresses.Kind.None))
 						{
-							endpoint = HubSpotAddresses.iu.ContactsByCompany;
+							endpoint = HubSpotAddresses.Kind.ContactsByCompany;
 							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
 						else if ((FdH.F(name, "LastModifiedDate") || FdH.F(name, "Last Modified Date")) &&
-								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && (endpoint == HubSpotAddresses.iu.None ||
-								endpoint == HubSpotAddresses.iu.Contacts || endpoint == HubSpotAddresses.iu.ContactsRecentlyModified))
+								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && (endpoint == HubSpotAddresses.Kind.None ||
+								endpoint == HubSpotAddresses.Kind.Contacts || endpoint == HubSpotAddresses.Kind.ContactsRecentlyModified))
 						{
-							path.va(BuildSinceUrl(value, HubSpotAddresses.iu.ContactsRecentlyModified, false, dataType, op));
+							path.va(BuildSinceUrl(value, HubSpotAddresses.Kind.ContactsRecentlyModified, false, dataType, op));
 						}
 					}
 					else if (FdH.F(tableName, "ContactListMemberships"))
 					{
 						if (FdH.F(name, "VID") && (op == ComparisonType.BIGGER))
 						{
-							if (endpoint == HubSpotAddresses.iu.None || endpoint == HubSpotAddresses.iu.ContactListMemberships)
+							if (endpoint == HubSpotAddresses.Kind.None || endpoint == HubSpotAddresses.Kind.ContactListMemberships)
 							{
 								vidOffset = value;
 							}
 						}
-						else if (FdH.F(name, "VID") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						else if (FdH.F(name, "VID") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.ContactListMembershipsByVid;
+							endpoint = HubSpotAddresses.Kind.ContactListMembershipsByVid;
 							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
-						else if (FdH.F(name, "ListId") && endpoint == HubSpotAddresses.iu.None)
+						else if (FdH.F(name, "ListId") && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.ContactListMembershipsByList;
+							endpoint = HubSpotAddresses.Kind.ContactListMembershipsByList;
 							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "CompanyProperties"))
 					{
-						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.CompanyPropertyByName;
+							endpoint = HubSpotAddresses.Kind.CompanyPropertyByName;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "CompanyPropertyGroups"))
 					{
-						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.CompanyPropertyGroupByName;
+							endpoint = HubSpotAddresses.Kind.CompanyPropertyGroupByName;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "ContactProperties"))
 					{
-						if (FdH.F(name, "GroupName") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "GroupName") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.ContactPropertiesByGroup;
+							endpoint = HubSpotAddresses.Kind.ContactPropertiesByGroup;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						else if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.ContactPropertyByName;
+							endpoint = HubSpotAddresses.Kind.ContactPropertyByName;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "TicketProperties"))
 					{
-						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.TicketPropertyByName;
+							endpoint = HubSpotAddresses.Kind.TicketPropertyByName;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "ContactPropertyGroups"))
 					{
-						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.ContactPropertyGroupByName;
+							endpoint = HubSpotAddresses.Kind.ContactPropertyGroupByName;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "TicketPropertyGroups"))
 					{
-						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.TicketPropertyGroupByName;
+							endpoint = HubSpotAddresses.Kind.TicketPropertyGroupByName;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "ContactsInList"))
 					{
-						if (FdH.F(name, "ListId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "ListId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.ContactsInList;
+							endpoint = HubSpotAddresses.Kind.ContactsInList;
 							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
 					}
@@ -1119,12 +1119,12 @@ namespace dho210N
 						// ListId equality and IN criteria use the ListId path.
 						if (FdH.F(name, "ListId") && (op == ComparisonType.EQUAL || op == ComparisonType.IN))
 						{
-							if (endpoint == HubSpotAddresses.iu.None)
+							if (endpoint == HubSpotAddresses.Kind.None)
 							{
-								endpoint = HubSpotAddresses.iu.ContactListsById;
+								endpoint = HubSpotAddresses.Kind.ContactListsById;
 								path.va(HubSpotAddresses.H(endpoint) + "?");
 							}
-							if (endpoint == HubSpotAddresses.iu.ContactListsById)
+							if (endpoint == HubSpotAddresses.Kind.ContactListsById)
 							{
 								if (op == ComparisonType.EQUAL)
 								{
@@ -1141,16 +1141,16 @@ namespace dho210N
 						}
 						else if (FdH.F(name, "IsDynamic") && op == ComparisonType.EQUAL)
 						{
-							if (endpoint == HubSpotAddresses.iu.None)
+							if (endpoint == HubSpotAddresses.Kind.None)
 							{
 								if (ax.fM(value, false))
 								{
-									endpoint = HubSpotAddresses.iu.DynamicContactLists;
+									endpoint = HubSpotAddresses.Kind.DynamicContactLists;
 									path.va(HubSpotAddresses.H(endpoint) + "?");
 								}
 								else
 								{
-									endpoint = HubSpotAddresses.iu.StaticContactLists;
+									endpoint = HubSpotAddresses.Kind.StaticContactLists;
 									path.va(HubSpotAddresses.H(endpoint) + "?");
 								}
 							}
@@ -1158,87 +1158,87 @@ namespace dho210N
 					}
 					else if (FdH.F(tableName, "DealAssociations"))
 					{
-						if (FdH.F(name, "DealId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "DealId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.DealById;
+							endpoint = HubSpotAddresses.Kind.DealById;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "DealPipelines") || FdH.F(tableName, "DealPipelineStages"))
 					{
-						if (FdH.F(name, "DealId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "DealId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.DealPipelineById;
+							endpoint = HubSpotAddresses.Kind.DealPipelineById;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "Deals") || FdH.F(tableName, "DealStages"))
 					{
-						if (FdH.F(name, "DealId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "DealId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.DealById;
+							endpoint = HubSpotAddresses.Kind.DealById;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if ((FdH.F(name, "Last Modified Date") || FdH.F(name, "hs_lastmodifieddate")) &&
 								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) &&
-									endpoint == HubSpotAddresses.iu.None && useRecentEndpoints)
+									endpoint == HubSpotAddresses.Kind.None && useRecentEndpoints)
 						{
-							path.va(BuildSinceUrl(value, HubSpotAddresses.iu.DealsRecentlyModified, true, dataType, op));
+							path.va(BuildSinceUrl(value, HubSpotAddresses.Kind.DealsRecentlyModified, true, dataType, op));
 						}
 						else if ((FdH.F(name, "Create Date") || FdH.F(name, "createdate")) &&
 								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) &&
-									endpoint == HubSpotAddresses.iu.None && useRecentEndpoints)
+									endpoint == HubSpotAddresses.Kind.None && useRecentEndpoints)
 						{
-							path.va(BuildSinceUrl(value, HubSpotAddresses.iu.DealsRecentlyCreated, true, dataType, op));
+							path.va(BuildSinceUrl(value, HubSpotAddresses.Kind.DealsRecentlyCreated, true, dataType, op));
 						}
 					}
 					else if (FdH.F(tableName, "DealProperties"))
 					{
-						if (FdH.F(name, "GroupName") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "GroupName") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.DealPropertiesByGroup;
+							endpoint = HubSpotAddresses.Kind.DealPropertiesByGroup;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						else if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.DealPropertyByName;
+							endpoint = HubSpotAddresses.Kind.DealPropertyByName;
 							path.va(HubSpotAddresses.H(endpoint) + "/named/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "DealPropertyGroups"))
 					{
-						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.DealPropertyGroupByName;
+							endpoint = HubSpotAddresses.Kind.DealPropertyGroupByName;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "EmailSubscriptions"))
 					{
-						if (FdH.F(name, "Email") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "Email") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.EmailSubscriptionsByEmail;
+							endpoint = HubSpotAddresses.Kind.EmailSubscriptionsByEmail;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "Engagements"))
 					{
-						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.EngagementById;
+							endpoint = HubSpotAddresses.Kind.EngagementById;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if ((FdH.F(name, "Updated At") || FdH.F(name, "UpdatedAt")) &&
-								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == HubSpotAddresses.iu.None && useRecentEndpoints)
+								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == HubSpotAddresses.Kind.None && useRecentEndpoints)
 						{
-							path.va(BuildSinceUrl(value, HubSpotAddresses.iu.EngagementsRecentlyModified, true, dataType, op));
+							path.va(BuildSinceUrl(value, HubSpotAddresses.Kind.EngagementsRecentlyModified, true, dataType, op));
 						}
 					}
 					else if (FdH.F(tableName, "EngagementScheduledTasks"))
 					{
-						if (FdH.F(name, "EngagementId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "EngagementId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.EngagementScheduledTasksById;
+							endpoint = HubSpotAddresses.Kind.EngagementScheduledTasksById;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
@@ -1246,13 +1246,13 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = HubSpotAddresses.iu.FileById;
+							endpoint = HubSpotAddresses.Kind.FileById;
 							path.L(0);
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == HubSpotAddresses.iu.None)
+						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.Files;
+							endpoint = HubSpotAddresses.Kind.Files;
 							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
@@ -1261,13 +1261,13 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = HubSpotAddresses.iu.FolderById;
+							endpoint = HubSpotAddresses.Kind.FolderById;
 							path.L(0);
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == HubSpotAddresses.iu.None)
+						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.Folders;
+							endpoint = HubSpotAddresses.Kind.Folders;
 							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
@@ -1276,26 +1276,26 @@ namespace dho210N
 					{
 						if (FdH.F(name, "GUID") && op == ComparisonType.EQUAL)
 						{
-							if (endpoint == HubSpotAddresses.iu.None)
+							if (endpoint == HubSpotAddresses.Kind.None)
 							{
-								endpoint = HubSpotAddresses.iu.FormByGuid;
+								endpoint = HubSpotAddresses.Kind.FormByGuid;
 								path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 							}
 						}
 					}
 					else if (FdH.F(tableName, "FormFields"))
 					{
-						if (FdH.F(name, "FormGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "FormGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.FormFields;
+							endpoint = HubSpotAddresses.Kind.FormFields;
 							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "Owners"))
 					{
-						if (endpoint == HubSpotAddresses.iu.None)
+						if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.Owners;
+							endpoint = HubSpotAddresses.Kind.Owners;
 							path.va(HubSpotAddresses.H(endpoint)).va("?");
 							startLength = path.t();
 						}
@@ -1316,37 +1316,37 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = HubSpotAddresses.iu.PageById;
+							endpoint = HubSpotAddresses.Kind.PageById;
 							path.L(0);
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == HubSpotAddresses.iu.None)
+						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.Pages;
+							endpoint = HubSpotAddresses.Kind.Pages;
 							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
 					else if (FdH.F(tableName, "SocialMediaChannels"))
 					{
-						if (FdH.F(name, "ChannelGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "ChannelGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.SocialMediaChannelByGuid;
+							endpoint = HubSpotAddresses.Kind.SocialMediaChannelByGuid;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (FdH.F(tableName, "SocialMediaMessages"))
 					{
-						if (FdH.F(name, "MessageGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "MessageGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.SocialMediaMessageByGuid;
+							endpoint = HubSpotAddresses.Kind.SocialMediaMessageByGuid;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if (((FdH.F(name, "Status") || FdH.F(name, "ChannelGuid")) && op == ComparisonType.EQUAL ||
 								(FdH.F(name, "TriggerAt") && (op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL))) &&
-								(endpoint == HubSpotAddresses.iu.None || endpoint == HubSpotAddresses.iu.SocialMediaMessages))
+								(endpoint == HubSpotAddresses.Kind.None || endpoint == HubSpotAddresses.Kind.SocialMediaMessages))
 						{
-							endpoint = HubSpotAddresses.iu.SocialMediaMessages;
+							endpoint = HubSpotAddresses.Kind.SocialMediaMessages;
 
 							if (path.t() == 0)
 							{
@@ -1371,13 +1371,13 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = HubSpotAddresses.iu.TemplateById;
+							endpoint = HubSpotAddresses.Kind.TemplateById;
 							path.L(0);
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == HubSpotAddresses.iu.None)
+						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.Templates;
+							endpoint = HubSpotAddresses.Kind.Templates;
 							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
@@ -1386,13 +1386,13 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = HubSpotAddresses.iu.UrlMappingById;
+							endpoint = HubSpotAddresses.Kind.UrlMappingById;
 							path.L(0);
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (endpoint == HubSpotAddresses.iu.None)
+						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.UrlMappings;
+							endpoint = HubSpotAddresses.Kind.UrlMappings;
 							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
@@ -1401,9 +1401,9 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							if (endpoint == HubSpotAddresses.iu.None)
+							if (endpoint == HubSpotAddresses.Kind.None)
 							{
-								endpoint = HubSpotAddresses.iu.WorkflowById;
+								endpoint = HubSpotAddresses.Kind.WorkflowById;
 								path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 							}
 						}
@@ -1412,18 +1412,18 @@ namespace dho210N
 					{
 						if (FdH.F(name, "ContactVID") && op == ComparisonType.EQUAL)
 						{
-							if (endpoint == HubSpotAddresses.iu.None)
+							if (endpoint == HubSpotAddresses.Kind.None)
 							{
-								endpoint = HubSpotAddresses.iu.ContactFormSubmissionsByVid;
+								endpoint = HubSpotAddresses.Kind.ContactFormSubmissionsByVid;
 								// The VID is added to the path as written, without the escaping
 								// ax.dQ gives elsewhere.
 								path.va(HubSpotAddresses.H(endpoint) + value + "/profile?");
 							}
 						}
 
-						if (endpoint == HubSpotAddresses.iu.None)
+						if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.ContactFormSubmissions;
+							endpoint = HubSpotAddresses.Kind.ContactFormSubmissions;
 							path.va(HubSpotAddresses.H(endpoint) + "/?");
 							startLength = path.t();
 						}
@@ -1432,42 +1432,42 @@ namespace dho210N
 					{
 						if (FdH.F(name, "ContactVID") && op == ComparisonType.EQUAL)
 						{
-							if (endpoint == HubSpotAddresses.iu.None)
+							if (endpoint == HubSpotAddresses.Kind.None)
 							{
-								endpoint = HubSpotAddresses.iu.ContactIdentityProfilesByVid;
+								endpoint = HubSpotAddresses.Kind.ContactIdentityProfilesByVid;
 								path.va(HubSpotAddresses.H(endpoint) + value + "/profile?");
 							}
 						}
 
-						if (endpoint == HubSpotAddresses.iu.None)
+						if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.ContactIdentityProfiles;
+							endpoint = HubSpotAddresses.Kind.ContactIdentityProfiles;
 							path.va(HubSpotAddresses.H(endpoint) + "/?");
 							startLength = path.t();
 						}
 					}
 					else if (FdH.F(tableName, "Tasks"))
 					{
-						if (endpoint == HubSpotAddresses.iu.None)
+						if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.Tasks;
+							endpoint = HubSpotAddresses.Kind.Tasks;
 							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
 					else if (FdH.F(tableName, "Products"))
 					{
-						if (endpoint == HubSpotAddresses.iu.None)
+						if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							String request = "";
 							if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 							{
-								endpoint = HubSpotAddresses.iu.ProductById;
+								endpoint = HubSpotAddresses.Kind.ProductById;
 								request = HubSpotAddresses.H(endpoint) + value + "?";
 							}
 							else
 							{
-								endpoint = HubSpotAddresses.iu.Products;
+								endpoint = HubSpotAddresses.Kind.Products;
 								request = HubSpotAddresses.H(endpoint) + "?";
 								startLength = path.t() + request.Length;
 							}
@@ -1476,23 +1476,23 @@ namespace dho210N
 					}
 					else if (FdH.F(tableName, "ContactPropertiesHistory"))
 					{
-						if (endpoint == HubSpotAddresses.iu.None || endpoint == HubSpotAddresses.iu.ContactPropertiesHistory)
+						if (endpoint == HubSpotAddresses.Kind.None || endpoint == HubSpotAddresses.Kind.ContactPropertiesHistory)
 						{
 							String request = "";
 
 							if (FdH.F(name, "VID") && op == ComparisonType.EQUAL)
 							{
-								endpoint = HubSpotAddresses.iu.ContactPropertiesHistoryByVid;
+								endpoint = HubSpotAddresses.Kind.ContactPropertiesHistoryByVid;
 								request = HubSpotAddresses.H(endpoint) + value + "/profile?";
 							}
 							else if (FdH.F(name, "VID") && op == ComparisonType.IN)
 							{
-								endpoint = HubSpotAddresses.iu.ContactPropertiesHistoryBatch;
+								endpoint = HubSpotAddresses.Kind.ContactPropertiesHistoryBatch;
 								request = HubSpotAddresses.H(endpoint) + "?";
 							}
-							else if (endpoint == HubSpotAddresses.iu.None)
+							else if (endpoint == HubSpotAddresses.Kind.None)
 							{
-								endpoint = HubSpotAddresses.iu.ContactPropertiesHistory;
+								endpoint = HubSpotAddresses.Kind.ContactPropertiesHistory;
 								request = HubSpotAddresses.H(endpoint) + "?";
 								startLength = request.Length;
 							}
@@ -1507,7 +1507,7 @@ namespace dho210N
 
 							path.va(request);
 
-							if (endpoint == HubSpotAddresses.iu.ContactPropertiesHistoryBatch)
+							if (endpoint == HubSpotAddresses.Kind.ContactPropertiesHistoryBatch)
 							{
 								foreach (String item in operand.P)
 								{
@@ -1548,23 +1548,23 @@ namespace dho210N
 					}
 					else if (FdH.F(tableName, "DealPropertiesHistory"))
 					{
-						if (endpoint == HubSpotAddresses.iu.None || endpoint == HubSpotAddresses.iu.DealPropertiesHistory)
+						if (endpoint == HubSpotAddresses.Kind.None || endpoint == HubSpotAddresses.Kind.DealPropertiesHistory)
 						{
 							String request = "";
 
 							if (FdH.F(name, "VID") && op == ComparisonType.EQUAL)
 							{
-								endpoint = HubSpotAddresses.iu.DealPropertiesHistoryById;
+								endpoint = HubSpotAddresses.Kind.DealPropertiesHistoryById;
 								request = HubSpotAddresses.H(endpoint) + value + "/profile?";
 							}
 							else if (FdH.F(name, "VID") && op == ComparisonType.IN)
 							{
-								endpoint = HubSpotAddresses.iu.DealPropertiesHistoryBatch;
+								endpoint = HubSpotAddresses.Kind.DealPropertiesHistoryBatch;
 								request = HubSpotAddresses.H(endpoint) + "?";
 							}
-							else if (endpoint == HubSpotAddresses.iu.None)
+							else if (endpoint == HubSpotAddresses.Kind.None)
 							{
-								endpoint = HubSpotAddresses.iu.DealPropertiesHistory;
+								endpoint = HubSpotAddresses.Kind.DealPropertiesHistory;
 								request = HubSpotAddresses.H(endpoint) + "?";
 								// This baseline is the length of the request text, not of the
 								// path, because the path is cleared before the request is written.
@@ -1578,7 +1578,7 @@ namespace dho210N
 
 							path.va(request);
 
-							if (endpoint == HubSpotAddresses.iu.DealPropertiesHistoryBatch)
+							if (endpoint == HubSpotAddresses.Kind.DealPropertiesHistoryBatch)
 							{
 								foreach (String item in operand.P)
 								{
@@ -1590,17 +1590,17 @@ namespace dho210N
 					}
 					else if (FdH.F(tableName, "LineItems"))
 					{
-						if (endpoint == HubSpotAddresses.iu.None)
+						if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							String request = "";
 							if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 							{
-								endpoint = HubSpotAddresses.iu.LineItemById;
+								endpoint = HubSpotAddresses.Kind.LineItemById;
 								request = HubSpotAddresses.H(endpoint) + value + "?";
 							}
 							else
 							{
-								endpoint = HubSpotAddresses.iu.LineItems;
+								endpoint = HubSpotAddresses.Kind.LineItems;
 								request = HubSpotAddresses.H(endpoint) + "?";
 								startLength = request.Length;
 							}
@@ -1611,7 +1611,7 @@ namespace dho210N
 					{
 						if ((FdH.F(name, "FromObjectId") || FdH.F(name, "DefinitionId")) && op == ComparisonType.EQUAL)
 						{
-							endpoint = HubSpotAddresses.iu.CRMAssociations;
+							endpoint = HubSpotAddresses.Kind.CRMAssociations;
 
 							String previousId = "";
 							// Keeps FromObjectId first in associationIds whichever order the two
@@ -1637,36 +1637,36 @@ namespace dho210N
 					{
 						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL)
 						{
-							endpoint = HubSpotAddresses.iu.MarketingEmailById;
+							endpoint = HubSpotAddresses.Kind.MarketingEmailById;
 							path.L(0);
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value));
 						}
-						else if (endpoint == HubSpotAddresses.iu.None)
+						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.MarketingEmails;
+							endpoint = HubSpotAddresses.Kind.MarketingEmails;
 							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
 					else if (ax.Uq(tableName, "analytics", true))
 					{
-						if (endpoint == HubSpotAddresses.iu.None)
+						if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.InsightsCurrentUsage;
+							endpoint = HubSpotAddresses.Kind.InsightsCurrentUsage;
 							path.va(HubSpotAddresses.H(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
 					else if (FdH.F(tableName, "Tickets"))
 					{
-						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.iu.None)
+						if (FdH.F(name, "Id") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.TicketById;
+							endpoint = HubSpotAddresses.Kind.TicketById;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (FdH.F(name, "Id") && op == ComparisonType.IN && endpoint == HubSpotAddresses.iu.None)
+						else if (FdH.F(name, "Id") && op == ComparisonType.IN && endpoint == HubSpotAddresses.Kind.None)
 						{
-							endpoint = HubSpotAddresses.iu.TicketsBatch;
+							endpoint = HubSpotAddresses.Kind.TicketsBatch;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 							// The IDs go in the request body, built from the IN list's string
 							// form.
@@ -1677,12 +1677,12 @@ namespace dho210N
 					// These list endpoints accept generic column filters built from the column's
 					// "other:filters" operator list and its relativexpath name. Other endpoints
 					// take only the specific parameters handled above.
-					if (endpoint == HubSpotAddresses.iu.BlogAuthors || endpoint == HubSpotAddresses.iu.BlogPosts || endpoint == HubSpotAddresses.iu.BlogTopics ||
-						endpoint == HubSpotAddresses.iu.Blogs || endpoint == HubSpotAddresses.iu.Comments || endpoint == HubSpotAddresses.iu.Domains ||
-						endpoint == HubSpotAddresses.iu.Files || endpoint == HubSpotAddresses.iu.Folders || endpoint == HubSpotAddresses.iu.Pages ||
-						endpoint == HubSpotAddresses.iu.Templates || endpoint == HubSpotAddresses.iu.Tasks || endpoint == HubSpotAddresses.iu.UrlMappings ||
-						endpoint == HubSpotAddresses.iu.Products || endpoint == HubSpotAddresses.iu.ProductById || endpoint == HubSpotAddresses.iu.LineItems ||
-						endpoint == HubSpotAddresses.iu.LineItemById || endpoint == HubSpotAddresses.iu.MarketingEmails || endpoint == HubSpotAddresses.iu.InsightsCurrentUsage)
+					if (endpoint == HubSpotAddresses.Kind.BlogAuthors || endpoint == HubSpotAddresses.Kind.BlogPosts || endpoint == HubSpotAddresses.Kind.BlogTopics ||
+						endpoint == HubSpotAddresses.Kind.Blogs || endpoint == HubSpotAddresses.Kind.Comments || endpoint == HubSpotAddresses.Kind.Domains ||
+						endpoint == HubSpotAddresses.Kind.Files || endpoint == HubSpotAddresses.Kind.Folders || endpoint == HubSpotAddresses.Kind.Pages ||
+						endpoint == HubSpotAddresses.Kind.Templates || endpoint == HubSpotAddresses.Kind.Tasks || endpoint == HubSpotAddresses.Kind.UrlMappings ||
+						endpoint == HubSpotAddresses.Kind.Products || endpoint == HubSpotAddresses.Kind.ProductById || endpoint == HubSpotAddresses.Kind.LineItems ||
+						endpoint == HubSpotAddresses.Kind.LineItemById || endpoint == HubSpotAddresses.Kind.MarketingEmails || endpoint == HubSpotAddresses.Kind.InsightsCurrentUsage)
 					{
 						String filters = "";
 						String filterName = "";
@@ -1748,7 +1748,7 @@ namespace dho210N
 								{
 									value = value.Replace("%", "");
 
-									if (endpoint == HubSpotAddresses.iu.Comments && filterName.Equals("comment"))
+									if (endpoint == HubSpotAddresses.Kind.Comments && filterName.Equals("comment"))
 									{
 										filterName = "query";
 									}
@@ -1882,7 +1882,7 @@ namespace dho210N
 		/// Picks a recently-created or recently-modified endpoint for a lower-bound date filter.
 		/// Returns the path to append, or an empty string when the bound is empty or too old.
 		/// </summary>
-		private String BuildSinceUrl(String since, HubSpotAddresses.iu target, bool useSince, int dataType, ComparisonType op)
+		private String BuildSinceUrl(String since, HubSpotAddresses.Kind target, bool useSince, int dataType, ComparisonType op)
 		{
 			String url = "";
 
@@ -2036,7 +2036,7 @@ namespace dho210N
 		private bool serverSideFiltering = true;
 		private bool needsListMemberships = false;
 		private bool needsFullRecords = false;
-		private HubSpotAddresses.iu endpoint = HubSpotAddresses.iu.None;
+		private HubSpotAddresses.Kind endpoint = HubSpotAddresses.Kind.None;
 		private TableColumns tableInfo = null;
 		private JavaStyleList<ColumnInfo> selectedColumns = new JavaStyleList<ColumnInfo>();
 		private JavaStyleList<String> requiredFilters = new JavaStyleList<String>();

@@ -21,13 +21,13 @@ namespace dho210N
             cmp.I();
             //set request type to DELETE
             t = "DELETE";
-            HubSpotAddresses.iu fxH;
+            HubSpotAddresses.Kind fxH;
 
             // The checks run in order and the first match wins, so "DealAssociations" is tested
             // before "Deals".
             if (FdH.F(cml, "Companies"))
             {
-                fxH = HubSpotAddresses.iu.Delete;
+                fxH = HubSpotAddresses.Kind.Delete;
                 // The pI call supplies the message used when a required key column is missing from
                 // the criteria.
                 deletedId = ((string)cmp.ll().C("companyid")).pI("CompanyId should be specified for this operation!");
@@ -35,13 +35,13 @@ namespace dho210N
             }
             else if (FdH.F(cml, "Contacts"))
             {
-                fxH = HubSpotAddresses.iu.ContactsDelete;
+                fxH = HubSpotAddresses.Kind.ContactsDelete;
                 deletedId = ((string)cmp.ll().C("vid")).pI("VID should be specified for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "Tickets"))
             {
-                fxH = HubSpotAddresses.iu.TicketsDelete;
+                fxH = HubSpotAddresses.Kind.TicketsDelete;
                 deletedId = ((string)cmp.ll().C("id")).pI("Id should be specified for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
@@ -50,7 +50,7 @@ namespace dho210N
                 var dealId = ((string)cmp.ll().C("dealid")).pI("DealId should be specified for this operation!");
                 var associatedId = ((string)cmp.ll().C("associatedid")).pI("AssociatedId should be specified for this operation!");
                 var associationType = ((string)cmp.ll().C("associationtype")).pI("AssociationType should be specified for this operation!");
-                fxH = HubSpotAddresses.iu.DealsDeleteAssociation;
+                fxH = HubSpotAddresses.Kind.DealsDeleteAssociation;
                 // The association delete takes the deal id and the upper-cased association type in
                 // the URL, with the associated id passed as a query parameter.
                 o = string.Format(HubSpotAddresses.H(fxH), dealId, associationType.ToUpper());
@@ -59,7 +59,7 @@ namespace dho210N
             }
             else if (FdH.F(cml, "Deals"))
             {
-                fxH = HubSpotAddresses.iu.DealsDelete;
+                fxH = HubSpotAddresses.Kind.DealsDelete;
                 deletedId = ((string)cmp.ll().C("dealid")).pI("DealId should be specified for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
@@ -67,7 +67,7 @@ namespace dho210N
             {
                 var vid = ((string)cmp.ll().C("vid")).pI("VID is required for this operation!");
                 var listid = ((string)cmp.ll().C("listid")).pI("ListId is required for this operation!");
-                fxH = HubSpotAddresses.iu.ListDeleteFromList;
+                fxH = HubSpotAddresses.Kind.ListDeleteFromList;
                 o = string.Format(HubSpotAddresses.H(fxH), listid);
                 var postdata = this.H(vid);
                 T.jB("postdata", postdata);
@@ -76,73 +76,73 @@ namespace dho210N
             }
             else if (FdH.F(cml, "ContactLists"))
             {
-                fxH = HubSpotAddresses.iu.ListDelete;
+                fxH = HubSpotAddresses.Kind.ListDelete;
                 deletedId = ((string)cmp.ll().C("listid")).pI("ListId is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "CompanyProperties"))
             {
-                fxH = HubSpotAddresses.iu.CompanyPropertiesUnique;
+                fxH = HubSpotAddresses.Kind.CompanyPropertiesUnique;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "CompanyPropertyGroups"))
             {
-                fxH = HubSpotAddresses.iu.CompanyPropertyGroupsDelete;
+                fxH = HubSpotAddresses.Kind.CompanyPropertyGroupsDelete;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "ContactProperties"))
             {
-                fxH = HubSpotAddresses.iu.ContactPropertyGet;
+                fxH = HubSpotAddresses.Kind.ContactPropertyGet;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/named/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "ContactPropertyGroups"))
             {
-                fxH = HubSpotAddresses.iu.ContactPropertyGroupsDeleteOne;
+                fxH = HubSpotAddresses.Kind.ContactPropertyGroupsDeleteOne;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "TicketProperties"))
             {
-                fxH = HubSpotAddresses.iu.TicketPropertyDeleteGet;
+                fxH = HubSpotAddresses.Kind.TicketPropertyDeleteGet;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/named/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "TicketPropertyGroups"))
             {
-                fxH = HubSpotAddresses.iu.TicketPropertyGroupsDeleteGet;
+                fxH = HubSpotAddresses.Kind.TicketPropertyGroupsDeleteGet;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/named/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "DealProperties"))
             {
-                fxH = HubSpotAddresses.iu.DealPropertiesUnique;
+                fxH = HubSpotAddresses.Kind.DealPropertiesUnique;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "DealPropertyGroups"))
             {
-                fxH = HubSpotAddresses.iu.DealPropertyGroupsDelete;
+                fxH = HubSpotAddresses.Kind.DealPropertyGroupsDelete;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "Engagements"))
             {
-                fxH = HubSpotAddresses.iu.EngagementsDelete;
+                fxH = HubSpotAddresses.Kind.EngagementsDelete;
                 deletedId = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "Forms"))
             {
-                fxH = HubSpotAddresses.iu.FormsDeleteForm;
+                fxH = HubSpotAddresses.Kind.FormsDeleteForm;
                 deletedId = ((string)cmp.ll().C("guid")).pI("Guid is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "Settings"))
             {
-                fxH = HubSpotAddresses.iu.SettingsSingleEntity;
+                fxH = HubSpotAddresses.Kind.SettingsSingleEntity;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 // Settings puts the name in the query string, and the URL ends with "&" so that
                 // more parameters can follow.
@@ -150,20 +150,20 @@ namespace dho210N
             }
             else if (FdH.F(cml, "SocialMediaMessages"))
             {
-                fxH = HubSpotAddresses.iu.SocialMediaDeleteSocialGetStatusBasedOnGuid;
+                fxH = HubSpotAddresses.Kind.SocialMediaDeleteSocialGetStatusBasedOnGuid;
                 deletedId = ((string)cmp.ll().C("messageguid")).pI("MessageGuid is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "Workflows"))
             {
-                fxH = HubSpotAddresses.iu.WorkflowsDelete;
+                fxH = HubSpotAddresses.Kind.WorkflowsDelete;
                 deletedId = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
             else if (FdH.F(cml, "EmailSubscriptions"))
             {
                 //update contact by email
-                fxH = HubSpotAddresses.iu.EmailSubscriptions;
+                fxH = HubSpotAddresses.Kind.EmailSubscriptions;
                 var email = ((string)cmp.ll().C("email")).pI("Email is required for this operation!");
                 var subscriptionid = ((string)cmp.ll().C("subscriptionid")).pI("SubscriptionId is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + email.dQ();
@@ -188,12 +188,12 @@ namespace dho210N
                 // archive POST.
                 if (id.IndexOf(",") < 0)
                 {
-                    fxH = HubSpotAddresses.iu.CRMObjectGetSingle;
+                    fxH = HubSpotAddresses.Kind.CRMObjectGetSingle;
                     o = HubSpotAddresses.H(fxH) + id.dQ();
                 }
                 else
                 {
-                    fxH = HubSpotAddresses.iu.CRMBatchArchive;
+                    fxH = HubSpotAddresses.Kind.CRMBatchArchive;
                     o = HubSpotAddresses.H(fxH);
                     // Parentheses and quotes from an IN-style list are stripped, so "('1','2')"
                     // becomes "1,2" inside the ids array.
@@ -212,12 +212,12 @@ namespace dho210N
                 var id = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
                 if (id.IndexOf(",") < 0)
                 {
-                    fxH = HubSpotAddresses.iu.CRMLineItemGetSingle;
+                    fxH = HubSpotAddresses.Kind.CRMLineItemGetSingle;
                     o = HubSpotAddresses.H(fxH) + id.dQ();
                 }
                 else
                 {
-                    fxH = HubSpotAddresses.iu.CRMLineItemBatchArchive;
+                    fxH = HubSpotAddresses.Kind.CRMLineItemBatchArchive;
                     o = HubSpotAddresses.H(fxH);
                     id = id.Ux("(", "");
                     id = id.Ux(")", "");
@@ -234,7 +234,7 @@ namespace dho210N
                 var toObjectId = ((string)cmp.ll().C("toobjectid")).pI("ToObjectId is required for this operation!");
                 var category = ((string)cmp.ll().C("category")).pI("Category is required for this operation!");
                 var definitionId = ((string)cmp.ll().C("definitionid")).pI("DefinitionId is required for this operation!");
-                fxH = HubSpotAddresses.iu.CRMDeleteAssociation;
+                fxH = HubSpotAddresses.Kind.CRMDeleteAssociation;
                 // An association delete is a PUT to a fixed URL, with the ids held in the body
                 // built by H.
                 t = "PUT";
@@ -244,7 +244,7 @@ namespace dho210N
             }
             else if (FdH.F(cml, "MarketingEmails"))
             {
-                fxH = HubSpotAddresses.iu.CampaignDelete;
+                fxH = HubSpotAddresses.Kind.CampaignDelete;
                 deletedId = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }

@@ -16,7 +16,7 @@ namespace dho210N {
 
 			V();
 
-			HubSpotAddresses.iu hubspotQueryContext;
+			HubSpotAddresses.Kind hubspotQueryContext;
 			String header = "";
 			t = "POST";
 
@@ -25,30 +25,30 @@ namespace dho210N {
 			String p2;
 			String p3;
 			if (FdH.F(cml, "Contacts")) {
-				hubspotQueryContext = HubSpotAddresses.iu.Contacts;
+				hubspotQueryContext = HubSpotAddresses.Kind.Contacts;
 				header = this.p(cml, "property", "value");
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "Companies") || FdH.F(cml, "Deals")) {
 				if(FdH.F(cml, "Companies")) {
-					hubspotQueryContext = HubSpotAddresses.iu.Companies;
+					hubspotQueryContext = HubSpotAddresses.Kind.Companies;
 				}
 				else{
-					hubspotQueryContext = HubSpotAddresses.iu.Deals;
+					hubspotQueryContext = HubSpotAddresses.Kind.Deals;
 				}
 				header = this.p(cml, "name", "value");
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "ContactsInList")){
-				hubspotQueryContext = HubSpotAddresses.iu.ContactListContacts;
+				hubspotQueryContext = HubSpotAddresses.Kind.ContactListContacts;
 				header = this.H(ax.pI(k("VID"), "VID is required for this operation!"));
 				o = String.Format(HubSpotAddresses.H(hubspotQueryContext), ax.pI(k("ListId"), "ListId is required for this operation!"));
 			}
 
 			else if (FdH.F(cml, "ContactLists")) {
-				hubspotQueryContext = HubSpotAddresses.iu.ContactLists;
+				hubspotQueryContext = HubSpotAddresses.Kind.ContactLists;
 				header = this.H();
 
 				o = HubSpotAddresses.H(hubspotQueryContext);
@@ -63,7 +63,7 @@ namespace dho210N {
 
 				this.ValidatePropertyName(p0);
 
-				hubspotQueryContext = HubSpotAddresses.iu.CompanyProperties;
+				hubspotQueryContext = HubSpotAddresses.Kind.CompanyProperties;
 				header = this.H();
 
 				o = HubSpotAddresses.H(hubspotQueryContext);
@@ -76,7 +76,7 @@ namespace dho210N {
 					throw HubSpotErrors.D("500", "Please specify a value for {0}.", new object[] {"Name" });
 				}
 
-				hubspotQueryContext = HubSpotAddresses.iu.CompanyPropertyGroups;
+				hubspotQueryContext = HubSpotAddresses.Kind.CompanyPropertyGroups;
 				header = this.H();
 
 				o = HubSpotAddresses.H(hubspotQueryContext);
@@ -91,7 +91,7 @@ namespace dho210N {
 
 				this.ValidatePropertyName(p0);
 
-				hubspotQueryContext = HubSpotAddresses.iu.ContactProperties;
+				hubspotQueryContext = HubSpotAddresses.Kind.ContactProperties;
 				header = this.H();
 				t = "POST";
 
@@ -107,7 +107,7 @@ namespace dho210N {
 
 				this.ValidatePropertyName(p0);
 
-				hubspotQueryContext = HubSpotAddresses.iu.ContactPropertyGroups;
+				hubspotQueryContext = HubSpotAddresses.Kind.ContactPropertyGroups;
 				header = this.H();
 				t = "PUT";
 
@@ -119,7 +119,7 @@ namespace dho210N {
 				p1 = ax.pI(k("AssociatedId"), "AssociatedId should be specified for this operation!");
 				p2 = ax.pI(k("AssociationType"), "AssociationType should be specified for this operation!");
 
-				hubspotQueryContext = HubSpotAddresses.iu.DealAssociations;
+				hubspotQueryContext = HubSpotAddresses.Kind.DealAssociations;
 				t = "PUT";
 
 				o = String.Format(HubSpotAddresses.H(hubspotQueryContext), p0, p2.ToUpper());
@@ -136,7 +136,7 @@ namespace dho210N {
 
 				this.ValidatePropertyName(p0);
 
-				hubspotQueryContext = HubSpotAddresses.iu.DealProperties;
+				hubspotQueryContext = HubSpotAddresses.Kind.DealProperties;
 				header = this.H();
 
 				o = HubSpotAddresses.H(hubspotQueryContext);
@@ -151,7 +151,7 @@ namespace dho210N {
 
 				this.ValidatePropertyName(p0);
 
-				hubspotQueryContext = HubSpotAddresses.iu.DealPropertyGroups;
+				hubspotQueryContext = HubSpotAddresses.Kind.DealPropertyGroups;
 				header = this.H();
 
 				o = HubSpotAddresses.H(hubspotQueryContext);
@@ -160,20 +160,20 @@ namespace dho210N {
 			else if (FdH.F(cml, "Engagements")) {
 				ax.pI("Type", "Type should be specified for this operation!");
 
-				hubspotQueryContext = HubSpotAddresses.iu.Engagement;
+				hubspotQueryContext = HubSpotAddresses.Kind.Engagement;
 				o = HubSpotAddresses.H(hubspotQueryContext);
 				header = this.H();
 			}
 
 			else if (FdH.F(cml, "Forms")) {
-				hubspotQueryContext = HubSpotAddresses.iu.Forms;
+				hubspotQueryContext = HubSpotAddresses.Kind.Forms;
 				header = this.H();
 
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "Settings")) {
-				hubspotQueryContext = HubSpotAddresses.iu.SettingsCreate;
+				hubspotQueryContext = HubSpotAddresses.Kind.SettingsCreate;
 				p0 = k("Name");
 
 				if (ax.LZ(p0)) {
@@ -192,28 +192,28 @@ namespace dho210N {
 			else if (FdH.F(cml, "SocialMediaMessages")) {
 				ax.pI("ContentBody", "ContentBody should be specified for this operation!");
 				ax.pI("ChannelGuid", "ChannelGuid should be specified for this operation!");
-				hubspotQueryContext = HubSpotAddresses.iu.SocialMediaMessage;
+				hubspotQueryContext = HubSpotAddresses.Kind.SocialMediaMessage;
 				header = this.H();
 
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "Workflows")) {
-				hubspotQueryContext = HubSpotAddresses.iu.Workflow;
+				hubspotQueryContext = HubSpotAddresses.Kind.Workflow;
 				header = this.H();
 
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "Products")) {
-				hubspotQueryContext = HubSpotAddresses.iu.Product;
+				hubspotQueryContext = HubSpotAddresses.Kind.Product;
 				header = this.p(cml, "name", "value", false);
 
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
 			else if (FdH.F(cml, "LineItems")) {
-				hubspotQueryContext = HubSpotAddresses.iu.LineItem;
+				hubspotQueryContext = HubSpotAddresses.Kind.LineItem;
 				header = this.p(cml, "name", "value", false);
 
 				o = HubSpotAddresses.H(hubspotQueryContext);
@@ -225,7 +225,7 @@ namespace dho210N {
 				p2 = ax.pI(k("Category"), "Category is required for this operation!");
 				p3 = ax.pI(k("DefinitionId"), "DefinitionId is required for this operation!");
 
-				hubspotQueryContext = HubSpotAddresses.iu.CRMAssociation;
+				hubspotQueryContext = HubSpotAddresses.Kind.CRMAssociation;
 				t = "PUT";
 				header = this.H();
 
@@ -233,7 +233,7 @@ namespace dho210N {
 			}
 
 			else if (FdH.F(cml, "EcommerceSettings")) {
-				hubspotQueryContext = HubSpotAddresses.iu.EcommerceSettings;
+				hubspotQueryContext = HubSpotAddresses.Kind.EcommerceSettings;
 				t = "PUT";
 				String settingsPath = HubSpotAddresses.q(hubspotQueryContext);
 				o = HubSpotAddresses.H(hubspotQueryContext);
@@ -245,13 +245,13 @@ namespace dho210N {
 			}
 
 			else if (FdH.F(cml, "MarketingEmails")) {
-				hubspotQueryContext = HubSpotAddresses.iu.MarketingEmail;
+				hubspotQueryContext = HubSpotAddresses.Kind.MarketingEmail;
 				o = HubSpotAddresses.H(hubspotQueryContext);
 				header = this.H();
 			}
 
 			else if (FdH.F(cml, "Tickets")) {
-				hubspotQueryContext = HubSpotAddresses.iu.Tickets;
+				hubspotQueryContext = HubSpotAddresses.Kind.Tickets;
 				header = this.p(cml, "name", "value");
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
@@ -265,7 +265,7 @@ namespace dho210N {
 
 				this.ValidatePropertyName(p0);
 
-				hubspotQueryContext = HubSpotAddresses.iu.TicketProperties;
+				hubspotQueryContext = HubSpotAddresses.Kind.TicketProperties;
 				header = this.H();
 				t = "POST";
 				o = HubSpotAddresses.H(hubspotQueryContext);
@@ -280,7 +280,7 @@ namespace dho210N {
 
 				this.ValidatePropertyName(p0);
 
-				hubspotQueryContext = HubSpotAddresses.iu.TicketPropertyGroups;
+				hubspotQueryContext = HubSpotAddresses.Kind.TicketPropertyGroups;
 				header = this.H();
 				t = "POST";
 				o = HubSpotAddresses.H(hubspotQueryContext);

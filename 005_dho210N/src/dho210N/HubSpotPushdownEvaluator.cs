@@ -39,12 +39,12 @@ internal class HubSpotPushdownEvaluator : Kg {
 	// fz
 	protected internal override bool fz(SqlExpression expression) {
 		try {
-			HubSpotAddresses.iu endpoint = context.E();
+			HubSpotAddresses.Kind endpoint = context.E();
 			supported = context.J();
 
 			// For these endpoints, pushdown also requires that a total count is available from the
 			// recent-items source; the result is stored on the connection as "_getRecent".
-			if (endpoint == HubSpotAddresses.iu.kb || endpoint == HubSpotAddresses.iu.ke || endpoint == HubSpotAddresses.iu.kf || endpoint == HubSpotAddresses.iu.kc || endpoint == HubSpotAddresses.iu.bh) {              
+			if (endpoint == HubSpotAddresses.Kind.kb || endpoint == HubSpotAddresses.Kind.ke || endpoint == HubSpotAddresses.Kind.kf || endpoint == HubSpotAddresses.Kind.kc || endpoint == HubSpotAddresses.Kind.bh) {              
 
 				string endpointUrl = context.H();
 				// Single quotes are doubled so the URL stays inside the quoted literal; null
@@ -73,7 +73,7 @@ internal class HubSpotPushdownEvaluator : Kg {
 			}
 		}
 
-		HubSpotAddresses.iu endpoint = context.E();
+		HubSpotAddresses.Kind endpoint = context.E();
 
 		bool clientSide = false;
 
@@ -101,8 +101,8 @@ internal class HubSpotPushdownEvaluator : Kg {
 			// or companies.
 			if (ax.LZ(contactPropertiesFile) && ax.LZ(dealPropertiesFile) && ax.LZ(companyPropertiesFile)) {
 
-				if (endpoint == HubSpotAddresses.iu.kg || endpoint == HubSpotAddresses.iu.e || endpoint == HubSpotAddresses.iu.go || endpoint == HubSpotAddresses.iu.gC || endpoint == HubSpotAddresses.iu.t || endpoint == HubSpotAddresses.iu.u || endpoint == HubSpotAddresses.iu.f || endpoint == HubSpotAddresses.iu.Va || endpoint == HubSpotAddresses.iu.gp
-					|| endpoint == HubSpotAddresses.iu.gq || endpoint == HubSpotAddresses.iu.gD || endpoint == HubSpotAddresses.iu.Z) {
+				if (endpoint == HubSpotAddresses.Kind.kg || endpoint == HubSpotAddresses.Kind.e || endpoint == HubSpotAddresses.Kind.go || endpoint == HubSpotAddresses.Kind.gC || endpoint == HubSpotAddresses.Kind.t || endpoint == HubSpotAddresses.Kind.u || endpoint == HubSpotAddresses.Kind.f || endpoint == HubSpotAddresses.Kind.Va || endpoint == HubSpotAddresses.Kind.gp
+					|| endpoint == HubSpotAddresses.Kind.gq || endpoint == HubSpotAddresses.Kind.gD || endpoint == HubSpotAddresses.Kind.Z) {
 
 					StringBuilder properties = new StringBuilder();
 

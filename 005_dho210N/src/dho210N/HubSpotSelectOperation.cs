@@ -17,8 +17,8 @@ namespace dho210N {
       string table = context.Bi("tablename");
       if (History(table, context))
         return;
-      HubSpotAddresses.iu kind = HubSpotAddresses.T(table);
-      if (kind != HubSpotAddresses.iu.None) {
+      HubSpotAddresses.Kind kind = HubSpotAddresses.T(table);
+      if (kind != HubSpotAddresses.Kind.None) {
         new HubSpotTwoPhaseReader().E(kind, context, new HubSpotScriptItem(), table, -1);
         return;
       }
@@ -36,10 +36,10 @@ namespace dho210N {
         string name = (string)criteria.vx();
         context.Bj().jB(name, builder.X().V(name));
       }
-      HubSpotAddresses.iu endpoint = builder.E();
+      HubSpotAddresses.Kind endpoint = builder.E();
       // LastUpdatedTime > x on the campaigns: the recently updated listing (newest first) gives the ids and times
       // down to that time, and HubSpotTwoPhaseReader reads each campaign by its id.
-      if (endpoint == HubSpotAddresses.iu.EmailCampaignsRecentlyUpdated) {
+      if (endpoint == HubSpotAddresses.Kind.EmailCampaignsRecentlyUpdated) {
         new HubSpotTwoPhaseReader().E(endpoint, context, new HubSpotScriptItem(), table, builder.S());
         return;
       }
@@ -48,7 +48,7 @@ namespace dho210N {
       // tables the Deals kind, whose address is the one deals are created at; the deals are listed where HubSpotTwoPhaseReader lists them.
       bool dealAssociations = ax.fc(table, "DealAssociations");
       bool dealStages = ax.fc(table, "DealStages");
-      if ((dealAssociations || dealStages) && endpoint == HubSpotAddresses.iu.Deals) {
+      if ((dealAssociations || dealStages) && endpoint == HubSpotAddresses.Kind.Deals) {
         endpoint = HubSpotAddresses.T("Deals");
         url = HubSpotAddresses.H(endpoint) + "?";
       }
@@ -71,7 +71,7 @@ namespace dho210N {
       int report = Array.FindIndex(HubSpotAnalyticsReportRules.Q, name => ax.fc(name, table));
       string breakdownName = null;
       bool byDate = false;
-      if (endpoint == HubSpotAddresses.iu.InsightsCurrentUsage && report >= 0)
+      if (endpoint == HubSpotAddresses.Kind.InsightsCurrentUsage && report >= 0)
         breakdownName = AnalyticsUrl(report, url, builder, select, columns, settings, out byDate);
       int limit = builder.J() ? select.GetLimit() : -1;
       string countName = HubSpotAddresses.g(endpoint);
@@ -311,8 +311,8 @@ namespace dho210N {
       SqlQueryStatement query = ((SqlParser)context.BW("query")).GetSelect();
       builder.k(query);
       bool contacts = parent == "Contacts";
-      HubSpotAddresses.iu endpoint = builder.E();
-      string repeat = contacts ? HubSpotAddresses.q(HubSpotAddresses.iu.cmd) : HubSpotAddresses.q(endpoint);
+      HubSpotAddresses.Kind endpoint = builder.E();
+      string repeat = contacts ? HubSpotAddresses.q(HubSpotAddresses.Kind.cmd) : HubSpotAddresses.q(endpoint);
       HubSpotScriptItem settings = new HubSpotScriptItem();
       wQJ<string, string> names = new wQJ<string, string>();
       System.Collections.Generic.List<ColumnInfo> chosen = new System.Collections.Generic.List<ColumnInfo>();
@@ -333,7 +333,7 @@ namespace dho210N {
       foreach (string id in builder.A())
         settings.jB("idlist#", id);
       if (contacts) {
-        new HubSpotTwoPhaseReader().U(HubSpotAddresses.iu.cmd, context, settings, table, -1, names);
+        new HubSpotTwoPhaseReader().U(HubSpotAddresses.Kind.cmd, context, settings, table, -1, names);
         return true;
       }
       string url = builder.H();

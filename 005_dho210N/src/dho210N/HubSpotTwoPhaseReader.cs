@@ -8,16 +8,16 @@ namespace dho210N {
 	/// page, then fetches the records by id, storing resumable state under "rows@next".
 	/// </summary>
 	internal class HubSpotTwoPhaseReader : Om, Ks {
-		private HubSpotAddresses.iu tableType = 0;
+		private HubSpotAddresses.Kind tableType = 0;
 		/// <summary>
 		/// Stores the column mappings before E runs, so they are already set when ProcessHistory
 		/// reads cmz for history rows.
 		/// </summary>
-		public void U(HubSpotAddresses.iu type, HubSpotOperationContext ctx, HubSpotScriptItem req, string table, long since, wQJ<string, string> mappings) {
+		public void U(HubSpotAddresses.Kind type, HubSpotOperationContext ctx, HubSpotScriptItem req, string table, long since, wQJ<string, string> mappings) {
 			cmz = mappings;
 			E(type, ctx, req, table, since);
 		}
-		private HubSpotAddresses.iu baseType = 0;
+		private HubSpotAddresses.Kind baseType = 0;
 		private JavaStyleList<string> ids = new JavaStyleList<string>();
 		private JavaStyleList<string> timestamps = new JavaStyleList<string>();
 		private TextBuilder urlBuilder = new TextBuilder();
@@ -41,7 +41,7 @@ namespace dho210N {
 		/// A "rows@next" value from an earlier page skips id collection and resumes from the id
 		/// list, and from any offset, held in that state.
 		/// </summary>
-		public void E(HubSpotAddresses.iu type, HubSpotOperationContext ctx, HubSpotScriptItem req, string table, long since) {
+		public void E(HubSpotAddresses.Kind type, HubSpotOperationContext ctx, HubSpotScriptItem req, string table, long since) {
 			this.tableType = type;
 			this.baseType = HubSpotAddresses.A(type);
 			this.context = ctx;
@@ -54,13 +54,13 @@ namespace dho210N {
 			limit = select.GetLimit();
 			// A SQL LIMIT only caps id collection when the query has no criteria, no ORDER BY and
 			// is not the history table; otherwise every id is read and limit is zero.
-			if (!(select.GetCriteria() == null && select.GetOrderBy().Size() <= 0 && this.tableType != HubSpotAddresses.iu.cmd)) {
+			if (!(select.GetCriteria() == null && select.GetOrderBy().Size() <= 0 && this.tableType != HubSpotAddresses.Kind.cmd)) {
 				limit = 0;
 			}
 			if (select.GetCriteria() != null && select.GetCriteria() is SqlCriteria) {
 				comparison = ((SqlCriteria) select.GetCriteria()).GetOperator();
 			}
-			if (this.baseType == HubSpotAddresses.iu.bc) {
+			if (this.baseType == HubSpotAddresses.Kind.bc) {
 				request.vm("aggregatexpaths");
 				request.vm("aggregatenames");
 			}
@@ -70,7 +70,7 @@ namespace dho210N {
 				string name = columns[index].GetColumnName().ToLower();
 				columnIndexes.E(name, index);
 				if (ax.fM(columns[index].GetExtraInfo("other:isaggregate"), false)) {
-					if (this.baseType == HubSpotAddresses.iu.bc) {
+					if (this.baseType == HubSpotAddresses.Kind.bc) {
 						// Only the bc base type asks for aggregate columns, each with its path
 						// prefixed by the repeat element's path.
 						request.jv("aggregatexpaths", repeatXPath + columns[index].GetExtraInfo("other:relativexpath"));
@@ -98,19 +98,19 @@ namespace dho210N {
 			builder.X(showMemberships);
 			builder.k(parser.GetSelect());
 			string url = HubSpotAddresses.Read(builder.H(), builder.E());
-			if (this.tableType == HubSpotAddresses.iu.cmd) {
+			if (this.tableType == HubSpotAddresses.Kind.cmd) {
 				request.jB("setusesink", "false");
 				// History rows are fetched 25 ids per batch instead of 100.
 				batchSize = HistoryBatchSize;
 			}
-			if (this.tableType == HubSpotAddresses.iu.bc) {
+			if (this.tableType == HubSpotAddresses.Kind.bc) {
 				table = parser.GetStatement().GetTableName();
 				// For bc the ids come from the "vid=" pairs in the built URL's query string, not
 				// from a listing call.
 				string query = FdH.w(url, url.IndexOf('?') + 1).Replace("&", "");
 				ids = ax.kh(ax.UH(query, true, "vid="));
 			} else if (ax.LZ(this.nextState)) {
-				HubSpotAddresses.iu listType = HubSpotAddresses.J(type);
+				HubSpotAddresses.Kind listType = HubSpotAddresses.J(type);
 				string listXPath = HubSpotAddresses.q(listType);
 				offsetParam = HubSpotAddresses.w(listType);
 				request.jB("url", url);
@@ -203,7 +203,7 @@ namespace dho210N {
 						// its timestamp are dropped before the next loop.
 						if (this.nextPage.Equals("")) {
 							this.RemoveProcessedIds();
-							for (int removed = 0; removed < (this.baseType == HubSpotAddresses.iu.bc ? batchSize : 1) && timestamps.jB() > 0; removed++) {
+							for (int removed = 0; removed < (this.baseType == HubSpotAddresses.Kind.bc ? batchSize : 1) && timestamps.jB() > 0; removed++) {
 								timestamps.RemoveAt(0);
 							}
 						}
@@ -217,15 +217,15 @@ namespace dho210N {
 				}
 			}
 		}
-		private string GetIdColumn(HubSpotAddresses.iu type) {
+		private string GetIdColumn(HubSpotAddresses.Kind type) {
 			string column = "id";
-			if (type == HubSpotAddresses.iu.bs || type == HubSpotAddresses.iu.L || type == HubSpotAddresses.iu.bc || type == HubSpotAddresses.iu.be || type == HubSpotAddresses.iu.bo || type == HubSpotAddresses.iu.bp || type == HubSpotAddresses.iu.bq || type == HubSpotAddresses.iu.cmd) {
+			if (type == HubSpotAddresses.Kind.bs || type == HubSpotAddresses.Kind.L || type == HubSpotAddresses.Kind.bc || type == HubSpotAddresses.Kind.be || type == HubSpotAddresses.Kind.bo || type == HubSpotAddresses.Kind.bp || type == HubSpotAddresses.Kind.bq || type == HubSpotAddresses.Kind.cmd) {
 				column = "vid";
-			} else if (type == HubSpotAddresses.iu.K) {
+			} else if (type == HubSpotAddresses.Kind.K) {
 				column = "dealid";
-			} else if (type == HubSpotAddresses.iu.z) {
+			} else if (type == HubSpotAddresses.Kind.z) {
 				column = "companyid";
-			} else if (type == HubSpotAddresses.iu.Z) {
+			} else if (type == HubSpotAddresses.Kind.Z) {
 				column = "objectid";
 			}
 			string result = column;
@@ -241,12 +241,12 @@ namespace dho210N {
 				}
 			}
 		}
-		private string BuildUrl(HubSpotAddresses.iu type, JavaStyleList<string> values) {
+		private string BuildUrl(HubSpotAddresses.Kind type, JavaStyleList<string> values) {
 			string url = "";
 			// These types fetch a single record, the first id, as a path segment.
-			if (type == HubSpotAddresses.iu.bf || type == HubSpotAddresses.iu.bd || type == HubSpotAddresses.iu.bz || type == HubSpotAddresses.iu.I || type == HubSpotAddresses.iu.EmailCampaignById) {
+			if (type == HubSpotAddresses.Kind.bf || type == HubSpotAddresses.Kind.bd || type == HubSpotAddresses.Kind.bz || type == HubSpotAddresses.Kind.I || type == HubSpotAddresses.Kind.EmailCampaignById) {
 				url = HubSpotAddresses.H(type) + "/" + values.Qh(0) + "?";
-			} else if (type == HubSpotAddresses.iu.bc) {
+			} else if (type == HubSpotAddresses.Kind.bc) {
 				urlBuilder.S(0);
 				// bc packs up to batchSize ids into one URL as repeated "vid=" parameters.
 				for (int index = 0; index < values.jB() && index < batchSize; index++) {
@@ -256,7 +256,7 @@ namespace dho210N {
 						urlBuilder.va("&");
 					}
 					urlBuilder.va("vid=" + values.Qh(index));
-					if (this.tableType == HubSpotAddresses.iu.cmd) {
+					if (this.tableType == HubSpotAddresses.Kind.cmd) {
 						request.jB("idlist#", values.Qh(index));
 					}
 				}
@@ -287,7 +287,7 @@ namespace dho210N {
 			ItemEnumeration keys = rowColumns.q();
 			RowValues values = (RowValues) row.BW();
 			RowValues mapped = null;
-			if (this.baseType == HubSpotAddresses.iu.bc) {
+			if (this.baseType == HubSpotAddresses.Kind.bc) {
 				// For bc the row's own columns are taken as they come, with no remapping.
 				columnIndexes = rowColumns;
 				mapped = values;
@@ -309,7 +309,7 @@ namespace dho210N {
 			context.Bc().ve(columnIndexes);
 			// Outside bc, a row is counted once per request; ch resets the flag, so several rows
 			// from one record count as one.
-			if (!counted || this.baseType == HubSpotAddresses.iu.bc) {
+			if (!counted || this.baseType == HubSpotAddresses.Kind.bc) {
 				rowCount++;
 				counted = true;
 			}
@@ -329,9 +329,9 @@ namespace dho210N {
 					} else {
 						nextPage = nextState;
 					}
-				} else if (rowCount == PageSize && this.baseType != HubSpotAddresses.iu.bc || rowCount == batchSize && this.baseType == HubSpotAddresses.iu.bc && ids.jB() > 0) {
+				} else if (rowCount == PageSize && this.baseType != HubSpotAddresses.Kind.bc || rowCount == batchSize && this.baseType == HubSpotAddresses.Kind.bc && ids.jB() > 0) {
 					this.RemoveProcessedIds();
-					for (int removed = 0; removed < (this.baseType == HubSpotAddresses.iu.bc ? batchSize : 1) && timestamps.jB() > 0; removed++) {
+					for (int removed = 0; removed < (this.baseType == HubSpotAddresses.Kind.bc ? batchSize : 1) && timestamps.jB() > 0; removed++) {
 						timestamps.RemoveAt(0);
 					}
 					this.nextPage = "IdList=" + JoinFrom(0, ids) + (timestamps.jB() > 0 ? ";TimestampList=" + JoinFrom(0, timestamps) : "");
@@ -340,7 +340,7 @@ namespace dho210N {
 			if (!ax.LZ(this.nextPage)) {
 				context.Qa("rows@next", this.nextPage);
 			}
-			if (this.tableType == HubSpotAddresses.iu.cmd) {
+			if (this.tableType == HubSpotAddresses.Kind.cmd) {
 				ProcessHistory(row);
 			}
 			context.BK();
@@ -360,7 +360,7 @@ namespace dho210N {
 			HubSpotReadHelpers.A(row, cmz);
 		}
 		private void RemoveProcessedIds() {
-			if (this.baseType != HubSpotAddresses.iu.bc) {
+			if (this.baseType != HubSpotAddresses.Kind.bc) {
 				ids.RemoveAt(0);
 			} else {
 				// bc removes a whole batch, matching the ids BuildUrl put in one URL.
@@ -437,7 +437,7 @@ namespace dho210N {
 					request.ee("paramnames", countName, 0);
 					request.ee("paramvalues", count + "", 0);
 				}
-				if (this.tableType == HubSpotAddresses.iu.cmd) {
+				if (this.tableType == HubSpotAddresses.Kind.cmd) {
 					request.jB("setusesink", "true");
 					request.jB("paramnames#", "propertyMode");
 					request.jB("paramvalues#", "value_and_history");

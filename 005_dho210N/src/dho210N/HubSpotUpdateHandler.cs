@@ -28,7 +28,7 @@ namespace dho210N
             A();
             V();
             cmp.I();
-            HubSpotAddresses.iu type = default(HubSpotAddresses.iu);
+            HubSpotAddresses.Kind type = default(HubSpotAddresses.Kind);
 
             // POST is the default; tables that leave t unchanged here, such as ContactLists, Forms
             // and ContactPropertyGroups, send a POST.
@@ -41,7 +41,7 @@ namespace dho210N
                 if (!isDeleteEmail)
                 {
                     t = "POST";
-                    type = HubSpotAddresses.iu.pq;
+                    type = HubSpotAddresses.Kind.pq;
                     updateId = ax.pI((string)cmp.ll().C("vid"), "VID should be specified for this operation!");
                     o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId) + "/profile";
                     builtRequestBody = p(cml, "property", "value");
@@ -49,7 +49,7 @@ namespace dho210N
             }
             else if (FdH.F(cml, "Companies"))
             {
-                type = HubSpotAddresses.iu.pv;
+                type = HubSpotAddresses.Kind.pv;
                 updateId = ax.pI((string)cmp.ll().C("companyid"), "CompanyId should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value");
@@ -57,7 +57,7 @@ namespace dho210N
             }
             else if (FdH.F(cml, "Deals"))
             {
-                type = HubSpotAddresses.iu.qR;
+                type = HubSpotAddresses.Kind.qR;
                 updateId = ax.pI((string)cmp.ll().C("dealid"), "DealId should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value");
@@ -65,7 +65,7 @@ namespace dho210N
             }
             else if (FdH.F(cml, "Tickets"))
             {
-                type = HubSpotAddresses.iu.Tickets;
+                type = HubSpotAddresses.Kind.Tickets;
                 t = "PUT";
                 updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
@@ -73,14 +73,14 @@ namespace dho210N
             }
             else if (FdH.F(cml, "ContactLists"))
             {
-                type = HubSpotAddresses.iu.ContactLists;
+                type = HubSpotAddresses.Kind.ContactLists;
                 updateId = ax.pI((string)cmp.ll().C("listid"), "ListId should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
             }
             else if (FdH.F(cml, "CompanyProperties"))
             {
-                type = HubSpotAddresses.iu.CompanyPropertiesUnique;
+                type = HubSpotAddresses.Kind.CompanyPropertiesUnique;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
@@ -88,7 +88,7 @@ namespace dho210N
             }
             else if (FdH.F(cml, "CompanyPropertyGroups"))
             {
-                type = HubSpotAddresses.iu.CompanyPropertyGroupsDelete;
+                type = HubSpotAddresses.Kind.CompanyPropertyGroupsDelete;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
@@ -96,7 +96,7 @@ namespace dho210N
             }
             else if (FdH.F(cml, "ContactProperties"))
             {
-                type = HubSpotAddresses.iu.ContactProperties;
+                type = HubSpotAddresses.Kind.ContactProperties;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/named/" + ax.dQ(updateId);
                 builtRequestBody = H();
@@ -104,14 +104,14 @@ namespace dho210N
             }
             else if (FdH.F(cml, "ContactPropertyGroups"))
             {
-                type = HubSpotAddresses.iu.ContactPropertyGroups;
+                type = HubSpotAddresses.Kind.ContactPropertyGroups;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
             }
             else if (FdH.F(cml, "TicketProperties"))
             {
-                type = HubSpotAddresses.iu.TicketProperties;
+                type = HubSpotAddresses.Kind.TicketProperties;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/named/" + ax.dQ(updateId);
                 builtRequestBody = H();
@@ -119,7 +119,7 @@ namespace dho210N
             }
             else if (FdH.F(cml, "TicketPropertyGroups"))
             {
-                type = HubSpotAddresses.iu.TicketPropertyGroups;
+                type = HubSpotAddresses.Kind.TicketPropertyGroups;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/named/" + ax.dQ(updateId);
                 builtRequestBody = H();
@@ -127,7 +127,7 @@ namespace dho210N
             }
             else if (FdH.F(cml, "DealProperties"))
             {
-                type = HubSpotAddresses.iu.DealPropertiesUnique;
+                type = HubSpotAddresses.Kind.DealPropertiesUnique;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
@@ -135,7 +135,7 @@ namespace dho210N
             }
             else if (FdH.F(cml, "DealPropertyGroups"))
             {
-                type = HubSpotAddresses.iu.DealPropertyGroupsDelete;
+                type = HubSpotAddresses.Kind.DealPropertyGroupsDelete;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
@@ -143,7 +143,7 @@ namespace dho210N
             }
             else if (FdH.F(cml, "Engagements"))
             {
-                type = HubSpotAddresses.iu.Engagements;
+                type = HubSpotAddresses.Kind.Engagements;
                 updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
@@ -151,7 +151,7 @@ namespace dho210N
             }
             else if (FdH.F(cml, "Forms"))
             {
-                type = HubSpotAddresses.iu.Forms;
+                type = HubSpotAddresses.Kind.Forms;
                 updateId = ax.pI((string)cmp.ll().C("guid"), "Guid should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
@@ -159,7 +159,7 @@ namespace dho210N
             else if (FdH.F(cml, "Products"))
             {
                 t = "PUT";
-                type = HubSpotAddresses.iu.Products;
+                type = HubSpotAddresses.Kind.Products;
                 updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
                 // No "/" is put in front of the id here, unlike the other tables.
                 o = HubSpotAddresses.H(type) + ax.dQ(updateId);
@@ -168,7 +168,7 @@ namespace dho210N
             else if (FdH.F(cml, "LineItems"))
             {
                 t = "PUT";
-                type = HubSpotAddresses.iu.LineItems;
+                type = HubSpotAddresses.Kind.LineItems;
                 updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value", false);
@@ -177,7 +177,7 @@ namespace dho210N
             {
                 string value = "";
                 KeyValueTable columnValues = C(cmn.GetColumns());
-                type = HubSpotAddresses.iu.EmailSubscriptions;
+                type = HubSpotAddresses.Kind.EmailSubscriptions;
                 updateId = ax.pI((string)cmp.ll().C("email"), "Email should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 // The subscription id goes into the JSON as it stands, without quotes, so it has
@@ -217,7 +217,7 @@ namespace dho210N
             }
             else if (FdH.F(cml, "MarketingEmails"))
             {
-                type = HubSpotAddresses.iu.MarketingEmails;
+                type = HubSpotAddresses.Kind.MarketingEmails;
                 updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
@@ -225,7 +225,7 @@ namespace dho210N
             }
             else if (FdH.F(cml, "Settings"))
             {
-                type = HubSpotAddresses.iu.pD;
+                type = HubSpotAddresses.Kind.pD;
                 string name = ax.pI((string)cmp.ll().C("name"), "A Name must be specified in order to update a setting.");
                 // Settings are updated through query parameters only; the name is not URL-encoded,
                 // unlike the value.
@@ -320,7 +320,7 @@ namespace dho210N
 
             if (flag)
             {
-                HubSpotAddresses.iu type = HubSpotAddresses.iu.nW;
+                HubSpotAddresses.Kind type = HubSpotAddresses.Kind.nW;
                 updateId = ax.pI((string)cmp.ll().C("vid"), "VID should be specified for this operation!");
                 // The current addresses are read before any DELETE is sent, so the list comes from
                 // the state before the update.
