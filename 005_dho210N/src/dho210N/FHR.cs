@@ -115,7 +115,7 @@ namespace dho210N {
 			// Data types 5 and 6 are reformatted to the ISO form yyyy-MM-dd'T'HH:mm:ssZ that the
 			// API expects.
 			if (val != null && (type == 5 || type == 6)) {
-				val = Vb.p(val, false, true).xa("yyyy-MM-dd'T'HH:mm:ssZ");
+				val = ParsedDateTime.p(val, false, true).xa("yyyy-MM-dd'T'HH:mm:ssZ");
 			}
 			row.Y(val);
 		}

@@ -81,7 +81,7 @@ namespace dho210N {
 					int dt = col.GetDataType();
 					if (isNullOrEmpty) { val = "";}
 					else if (dt == 6 || dt == 5 || dt == 17) { 
-						val = (Vb.H(val).jE()) + ""; 
+						val = (ParsedDateTime.H(val).jE()) + ""; 
 					}
 					file.q("/json/inputs[" + rowNum + "]/" + "properties/" + col.GetExtraInfo("other:internalname"), val, Fm<FO>.T);
 				}

@@ -580,7 +580,7 @@ namespace dho210N
 
 			if (!path.ToString().Contains("endDate"))
 			{
-				endDate = HubSpotRequestHandler.p(Vb.D().ToString(), false);
+				endDate = HubSpotRequestHandler.p(ParsedDateTime.D().ToString(), false);
 				// The leading "&" assumes a parameter came before it. It holds when startDate was
 				// written, and also when the path ends with "?&", which a query string tolerates.
 				path.va("&endDate=" + endDate);
@@ -800,7 +800,7 @@ namespace dho210N
 									{
 										// An unparsable date is ignored. The endpoint stays None
 										// and the criterion is filtered client-side.
-										lastUpdatedTime = Vb.H(value).jE();
+										lastUpdatedTime = ParsedDateTime.H(value).jE();
 										endpoint = HubSpotAddresses.Kind.EmailCampaignsRecentlyUpdated;
 										path.va(HubSpotAddresses.H(endpoint) + "?");
 									}
@@ -1795,7 +1795,7 @@ namespace dho210N
 									// Date values for analytics tables are sent as yyyyMMdd.
 									if (ax.Uq(tableName, "analytics", true))
 									{
-										value = Vb.p(value, false, true).xa("yyyyMMdd");
+										value = ParsedDateTime.p(value, false, true).xa("yyyyMMdd");
 									}
 								}
 
@@ -1900,10 +1900,10 @@ namespace dho210N
 				}
 				else
 				{
-					timestamp = Vb.p(since, false, true).jE();
+					timestamp = ParsedDateTime.p(since, false, true).jE();
 				}
 
-				long now = Vb.D().jE();
+				long now = ParsedDateTime.D().jE();
 
 				// The recent-changes endpoints are used only when the cutoff lies within
 				// RecentWindowMillis of now. 2592000000 ms is 30 days. Older cutoffs return an

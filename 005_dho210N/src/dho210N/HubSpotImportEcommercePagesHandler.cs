@@ -21,7 +21,7 @@ namespace dho210N {
 		}
         private void EndImport() { //marks the import as ended with its page and item counts
             T.jB("requestType", "PUT");
-            this.o = "https://api.hubapi.com/import-pages/" + Vb.p(v.Bi("importstartedat"), true, true).jE() + "/" + v.Bi("objecttype") + "/end";
+            this.o = "https://api.hubapi.com/import-pages/" + ParsedDateTime.p(v.Bi("importstartedat"), true, true).jE() + "/" + v.Bi("objecttype") + "/end";
             T.jB("url", this.o);
             string s = "{\"pageCount\":" + v.Bi("pagenumber") + ",\"itemCount\":" + this.itemCount + "}";
             T.jB("postdata", s);
@@ -30,7 +30,7 @@ namespace dho210N {
         }
 		private void SendPage() { //sends the aggregate properties of the current page
             T.jB("requestType", "PUT");
-            this.o = "https://api.hubapi.com/import-pages/" + Vb.p(v.Bi("importstartedat"), true, true).jE() + "/" + v.Bi("objecttype") + "/" + v.Bi("pagenumber");
+            this.o = "https://api.hubapi.com/import-pages/" + ParsedDateTime.p(v.Bi("importstartedat"), true, true).jE() + "/" + v.Bi("objecttype") + "/" + v.Bi("pagenumber");
             T.jB("url", this.o);
             T.jB("postdata", this.BuildAggregates());
             Om t = this;

@@ -72,7 +72,7 @@ namespace dho210N {
 				if(fieldtype.Equals("boolean")){
 					sbrequestjsonstring.q(fieldpath, ax.fM(fieldvalue, true)?"true":"false", Fm<FO>.F);
 				} else if(fieldtype.Equals("datetime")){ //milliseconds
-					sbrequestjsonstring.q(fieldpath, Vb.p(fieldvalue, false, true).jU()*1000L + "", Fm<FO>.m);
+					sbrequestjsonstring.q(fieldpath, ParsedDateTime.p(fieldvalue, false, true).jU()*1000L + "", Fm<FO>.m);
 				} else if(fieldtype.Equals("string")){
 					sbrequestjsonstring.q(fieldpath, fieldvalue, Fm<FO>.T);
 				} else if (fieldtype.Equals("array")){

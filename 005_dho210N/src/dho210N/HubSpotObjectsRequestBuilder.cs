@@ -369,7 +369,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
                 } else if (!ax.LZ(targetColumn.GetExtraInfo("other:aggregate"))) {
                     addquotes = Fm<FO>.l;
                 } else if (dataType == 6 || dataType == 5  || dataType== 17) {
-                    valuestr = "" + Vb.H(valuestr).jE();
+                    valuestr = "" + ParsedDateTime.H(valuestr).jE();
                     addquotes=Fm<FO>.T;
                 } else {
                     addquotes=Fm<FO>.T;
@@ -440,7 +440,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
 
      ColumnInfo targetColumn = T.I(targetKey);
      if (targetColumn.GetDataType() == 6 || targetColumn.GetDataType() == 5 || targetColumn.GetDataType() == 17) {
-       valuestr = "" + Vb.H(valuestr).jE();
+       valuestr = "" + ParsedDateTime.H(valuestr).jE();
      }
 
 

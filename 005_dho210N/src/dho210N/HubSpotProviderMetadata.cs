@@ -157,7 +157,7 @@ W.X("NextOffset","/json/paging/next/after");
 WaitForRateLimit();
 lastRequestTime = Fdw.L();}
 public static string V(string value,int dataType){
-return dataType==6?Vb.H(value).b("",true):value;}
+return dataType==6?ParsedDateTime.H(value).b("",true):value;}
 private void AppendUrlParameters(){
 wQJ<string, RequestValue> parameters=ciz.X();
 ItemEnumeration list=parameters.b();

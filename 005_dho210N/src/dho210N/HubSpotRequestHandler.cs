@@ -428,7 +428,7 @@ namespace dho210N {
 		/// </summary>
 		public static long p(string value, bool withZone) {
 			if (n == null) {
-				n = new Vb();
+				n = new ParsedDateTime();
 			}
 
 			// When a zone is wanted, anything from an offset sign at index 23 onward is cut off
@@ -438,7 +438,7 @@ namespace dho210N {
 				value = FdH.N(value, 0, 23);
 			}
 
-			Vb date = n.H(value, withZone, true);
+			ParsedDateTime date = n.H(value, withZone, true);
 			long result = date.jE();
 
 			return result;
@@ -508,6 +508,6 @@ namespace dho210N {
 			context.BK();
 		}
 
-		protected internal static Vb n = null;
+		protected internal static ParsedDateTime n = null;
 	}
 }

@@ -44,7 +44,7 @@ namespace dho210N
                 {
                     var integratorObjectId = objectChange.BR("integratorobjectid");
                     var action = objectChange.BR("action");
-                    var changeOccurredTimestamp = Vb.p(objectChange.BR("changeoccurreddatetime"), true, true)
+                    var changeOccurredTimestamp = ParsedDateTime.p(objectChange.BR("changeoccurreddatetime"), true, true)
                         .jE();
                     objectType = objectChange.BR("objecttype");
                     var properties = Es.a(oldSchema,

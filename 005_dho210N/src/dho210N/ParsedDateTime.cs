@@ -6,33 +6,33 @@ namespace dho210N {
   /// A date and time read from the text the handlers are given: epoch milliseconds or an ISO
   /// 8601 date (UTC unless it carries an offset).
   /// </summary>
-  internal class Vb {
+  internal class ParsedDateTime {
     private readonly DateTimeOffset value;
 
     /// <summary>A parser: its H reads a date.</summary>
-    public Vb() : this(DateTimeOffset.UtcNow) {
+    public ParsedDateTime() : this(DateTimeOffset.UtcNow) {
     }
 
-    public Vb(DateTimeOffset value) {
+    public ParsedDateTime(DateTimeOffset value) {
       this.value = value;
     }
 
-    public static Vb H(string text) {
+    public static ParsedDateTime H(string text) {
       return p(text, true, true);
     }
 
-    public static Vb p(string text, bool withZone, bool lenient) {
+    public static ParsedDateTime p(string text, bool withZone, bool lenient) {
       long millis;
       if (long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out millis))
-        return new Vb(DateTimeOffset.FromUnixTimeMilliseconds(millis));
-      return new Vb(DateTimeOffset.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal));
+        return new ParsedDateTime(DateTimeOffset.FromUnixTimeMilliseconds(millis));
+      return new ParsedDateTime(DateTimeOffset.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal));
     }
 
-    public static Vb D() {
-      return new Vb(DateTimeOffset.UtcNow);
+    public static ParsedDateTime D() {
+      return new ParsedDateTime(DateTimeOffset.UtcNow);
     }
 
-    public Vb H(string text, bool withZone, bool lenient) {
+    public ParsedDateTime H(string text, bool withZone, bool lenient) {
       return p(text, withZone, lenient);
     }
 
