@@ -43,7 +43,7 @@ namespace dho210N {
 		protected internal override void vj() {
 		base.vj();
 		if (D != null)
-			D.A(typeof(Lta), FKR.iV.Create);
+			D.A(typeof(AssociationRowReader), FKR.iV.Create);
 		}
 		
 		public override bool vU(EvdeFen.Sql.StatementType statementType) {

@@ -6,7 +6,7 @@ namespace dho210N
     /// Turns association API responses into rows that each hold an object id and an associated id,
     /// and queues paging links for later pages.
     /// </summary>
-    internal class Lta : FQK
+    internal class AssociationRowReader : FQK
     {
         private JavaStyleList<string[]> objectIdToAssociationMap = new JavaStyleList<string[]>();
         private JavaStyleList<string> generatedAssociationURLs = new JavaStyleList<string>();
