@@ -12,7 +12,7 @@ namespace dho210N {
   /// D is the HTTP client. N sends a described request.
   /// </summary>
   internal class CallHandlerBase {
-    protected internal Ltg D;
+    protected internal HandlerHttpClient D;
     protected internal RequestData W = new RequestData();
     protected internal HubSpotScriptItem O;
     /// <summary>

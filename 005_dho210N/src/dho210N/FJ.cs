@@ -1,5 +1,5 @@
 namespace dho210N {
-  /// <summary>Receives the reply of an Ltg request: R is called per row, with the row in the context's output item.</summary>
+  /// <summary>Receives the reply of an HandlerHttpClient request: R is called per row, with the row in the context's output item.</summary>
   internal interface FJ {
     void R(HubSpotOperationContext context);
   }

@@ -1,10 +1,10 @@
 namespace dho210N {
-  /// <summary>The request part of an HTTP client (Ltg.ckd): its content type (bY) and the reply it fills (w).</summary>
+  /// <summary>The request part of an HTTP client (HandlerHttpClient.ckd): its content type (bY) and the reply it fills (w).</summary>
   internal class FQJ {
     public string ContentType;
-    public Ltg.Reply Target;
+    public HandlerHttpClient.Reply Target;
 
     public void bY(string contentType) { ContentType = contentType; }
-    public void w(Ltg.Reply reply) { Target = reply; }
+    public void w(HandlerHttpClient.Reply reply) { Target = reply; }
   }
 }

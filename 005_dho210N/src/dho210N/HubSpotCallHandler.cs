@@ -25,7 +25,7 @@ namespace dho210N {
 			});
 
 			cja = new LtJ();
-			D = new Ltg();
+			D = new HandlerHttpClient();
 			ciz = new HubSpotObjectsRequestBuilder();
 		}
 		

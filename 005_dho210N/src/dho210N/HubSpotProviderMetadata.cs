@@ -93,7 +93,7 @@ private void RequestCustomSchemas(HubSpotOperationContext dB){string apikey=B.Ge
 O.jB("repeatElementXpath","/json/results");
 O.jB("url","https://api.hubapi.com/crm-object-schemas/v3/schemas"+(ax.LZ(apikey)?"":"?hapikey="+apikey));
 O.jB("requesttype","GET");
-dB.yG(new Ltg(),O,this);}
+dB.yG(new HandlerHttpClient(),O,this);}
 public void fv(HubSpotScriptItem stS){string displayName=(useDisplayNames?stS.BR("labels.plural"):stS.BR("name")).ToLower();
 string qualifiedName=stS.BR("fullyQualifiedName");
 tables.E(qualifiedName,new LtE(displayName, qualifiedName, qualifiedName, stS.BR("objectTypeId"), null, "custom"));
@@ -241,7 +241,7 @@ content=RO.J(dB,fileLocation,2);}
 ((CallHandlerBase)this).r="https://api.hubapi.com/filemanager/api/v3/files/upload"+(ax.LZ(apiKey)?"":"?hapikey="+apiKey);
 W.Y("/json/objects");
 dB.Qs("opsettings",W);
-D=new Ltg(dB);
+D=new HandlerHttpClient(dB);
 D.p((string)null,((CallHandlerBase)this).r);
 D.hv(BuildMultipartBody(content,fileName,dB));
 D.ckd.bY("multipart/form-data; boundary=----WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a537926680ea");

@@ -8,7 +8,7 @@ namespace dho210N {
   /// of the context's "opsettings" request (RequestData) into the output item and hands the
   /// context to the listener that f.ho named (FJ.R).
   /// </summary>
-  internal class Ltg {
+  internal class HandlerHttpClient {
     /// <summary>The reply side: the listener its rows go to.</summary>
     internal class Reply {
       public FJ Listener;
@@ -23,10 +23,10 @@ namespace dho210N {
     public FQJ ckd = new FQJ();
     public Reply f = new Reply();
 
-    public Ltg() {
+    public HandlerHttpClient() {
     }
 
-    public Ltg(HubSpotOperationContext context) {
+    public HandlerHttpClient(HubSpotOperationContext context) {
       this.context = context;
     }
 
