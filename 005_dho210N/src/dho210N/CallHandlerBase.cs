@@ -74,7 +74,7 @@ namespace dho210N {
     protected internal string p;
     /// <summary>The paths of an error reply that hold its message.</summary>
     public string[] ciu;
-    protected internal FHg cja;
+    protected internal OAuthSourceSetup cja;
     /// <summary>The request builder of the call's table (the v3 objects).</summary>
     public HubSpotObjectsRequestBuilder ciz;
     protected internal HubSpotOperationContext ciw;

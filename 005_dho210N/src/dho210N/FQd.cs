@@ -5,7 +5,7 @@ namespace dho210N {
   /// </summary>
   internal class FQd : IO {
     public void ez(HubSpotOperationContext context) {
-      FHg setup = OAuthFlow.Setup(context);
+      OAuthSourceSetup setup = OAuthFlow.Setup(context);
       FEI request = new FEI(setup.cir);
       request.am().E("grant_type", "refresh_token");
       request.am().E("client_id", OAuthFlow.Setting(context, "OAuthClientId", setup.j));

@@ -6,7 +6,7 @@ namespace dho210N {
   /// </summary>
   internal class FQt : IO {
     public void ez(HubSpotOperationContext context) {
-      FHg setup = OAuthFlow.Setup(context);
+      OAuthSourceSetup setup = OAuthFlow.Setup(context);
       FEI request = new FEI(setup.cir);
       request.am().E("grant_type", "authorization_code");
       request.am().E("client_id", OAuthFlow.Setting(context, "OAuthClientId", setup.j));

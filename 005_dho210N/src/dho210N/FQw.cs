@@ -5,7 +5,7 @@ namespace dho210N {
   /// </summary>
   internal class FQw : IO {
     public void ez(HubSpotOperationContext context) {
-      FHg setup = OAuthFlow.Setup(context);
+      OAuthSourceSetup setup = OAuthFlow.Setup(context);
       FEI request = new FEI(setup.t);
       request.am().E("client_id", OAuthFlow.Setting(context, "OAuthClientId", setup.j));
       request.am().E("redirect_uri", OAuthFlow.Setting(context, "CallbackURL", null));

@@ -6,11 +6,11 @@ namespace dho210N
     /// OAuth setup: the sign-in endpoints plus the connection properties this driver leaves out or
     /// restricts.
     /// </summary>
-    internal class LtJ : FHg
+    internal class LtJ : OAuthSourceSetup
     {
         public LtJ()
         {
-            m = default(FHg.iH);
+            m = default(OAuthSourceSetup.iH);
         }
 
         public override void eQ(HubSpotOperationContext cmd, IDataConnection conn, HubSpotScriptItem props)

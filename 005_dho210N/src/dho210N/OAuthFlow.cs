@@ -2,13 +2,13 @@ using Newtonsoft.Json.Linq;
 
 namespace dho210N {
   /// <summary>
-  /// What the OAuth procedures share: the source's setup (the FHg that the dispatcher made, set up
+  /// What the OAuth procedures share: the source's setup (the OAuthSourceSetup that the dispatcher made, set up
   /// for this call), a setting read from the call's input or else the connection, and the token
   /// request and its outputs.
   /// </summary>
   internal static class OAuthFlow {
-    public static FHg Setup(HubSpotOperationContext context) {
-      FHg setup = context.BW("oauth") as FHg ?? new LtJ();
+    public static OAuthSourceSetup Setup(HubSpotOperationContext context) {
+      OAuthSourceSetup setup = context.BW("oauth") as OAuthSourceSetup ?? new LtJ();
       setup.eQ(context, (CC)context.BW("connection"), context.Bj());
       return setup;
     }

@@ -6,7 +6,7 @@ namespace dho210N {
   /// OAuth setup of a source: its sign-in (t) and token (cir) addresses and the client id (j) and
   /// secret (cit) it falls back to when the connection names none; eQ fills them.
   /// </summary>
-  internal class FHg {
+  internal class OAuthSourceSetup {
     public enum iH { None }
 
     public iH m;
