@@ -24,7 +24,7 @@ namespace dho210N {
 			,"/json/errors/*/context/requiredScopes/*" 
 			});
 
-			cja = new LtJ();
+			cja = new HubSpotOAuthSetup();
 			D = new HandlerHttpClient();
 			ciz = new HubSpotObjectsRequestBuilder();
 		}

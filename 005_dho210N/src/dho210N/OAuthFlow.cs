@@ -8,7 +8,7 @@ namespace dho210N {
   /// </summary>
   internal static class OAuthFlow {
     public static OAuthSourceSetup Setup(HubSpotOperationContext context) {
-      OAuthSourceSetup setup = context.BW("oauth") as OAuthSourceSetup ?? new LtJ();
+      OAuthSourceSetup setup = context.BW("oauth") as OAuthSourceSetup ?? new HubSpotOAuthSetup();
       setup.eQ(context, (CC)context.BW("connection"), context.Bj());
       return setup;
     }

@@ -6,9 +6,9 @@ namespace dho210N
     /// OAuth setup: the sign-in endpoints plus the connection properties this driver leaves out or
     /// restricts.
     /// </summary>
-    internal class LtJ : OAuthSourceSetup
+    internal class HubSpotOAuthSetup : OAuthSourceSetup
     {
-        public LtJ()
+        public HubSpotOAuthSetup()
         {
             m = default(OAuthSourceSetup.iH);
         }
