@@ -126,7 +126,7 @@ public void J(JavaStyleList<string> usedNames,bool useSimpleNames){if(!normalize
 Q=HubSpotCallHandler.g(Q,true,this.g);
 normalized=true;}}
 }
-internal class HubSpotV3SelectHandler : FKa {
+internal class HubSpotV3SelectHandler : V3SelectHandlerBase {
 private long lastRequestTime=0;
 private bool usesSearch,isAssociationsTable;
 protected internal override void vW(){

@@ -12,7 +12,7 @@ namespace dho210N {
   /// below it are the row's values too) become the call's rows in the table's columns; each goes to hK, which gives the next
   /// page's cursor (g.xd) when the page was full. The pages end when no cursor is given.
   /// </summary>
-  internal class FKa : HubSpotCallHandler, IO, Om {
+  internal class V3SelectHandlerBase : HubSpotCallHandler, IO, Om {
     /// <summary>The rows asked for a page.</summary>
     public int f;
     /// <summary>The step the search's offset moves by from page to page (the page size).</summary>
