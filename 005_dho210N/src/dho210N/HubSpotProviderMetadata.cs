@@ -193,7 +193,7 @@ System.Threading.Thread.Sleep((int)((1000-(now-lastSentTime))+50));}
 catch(Exception){}}}
 public override void hj(EvdeFen.Sql.ColumnInfo stV){W.X(stV.GetColumnName(),ax.fJ(stV.GetExtraInfo("other:internalname"),""));}
 }
-internal class HubSpotV3TestConnectionHandler : FKb {
+internal class HubSpotV3TestConnectionHandler : V3TestConnectionHandlerBase {
 public override void vl(){Q="GET";
 ((CallHandlerBase)this).r="https://api.hubapi.com/crm/v3/objects/contacts?limit=1&properties=id";
 string apikey=B.GetConnectionProperty("apikey");

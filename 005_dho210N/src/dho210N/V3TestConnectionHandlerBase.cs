@@ -4,7 +4,7 @@ namespace dho210N {
   /// names the request (vl: address r, method Q) and it goes out; a refused request throws with
   /// the service's status. Each row of the reply goes to vz.
   /// </summary>
-  internal class FKb : HubSpotCallHandler, IO, Om {
+  internal class V3TestConnectionHandlerBase : HubSpotCallHandler, IO, Om {
     public virtual void vl(){}
     public virtual void vT(){}
     public virtual void vR(gz b){}
