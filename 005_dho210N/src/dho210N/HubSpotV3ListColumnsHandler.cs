@@ -2,7 +2,7 @@ using System;
 using EvdeFen.Sql;
 using System.Data.Common;
 namespace dho210N {
-internal class HubSpotV3ListColumnsHandler:FKd {
+internal class HubSpotV3ListColumnsHandler:ColumnHandlerBase {
 private bool useDisplayNames=false;
 private bool useSimpleNames=false;
 private waV tables;

@@ -10,7 +10,7 @@ namespace dho210N {
   /// and request (va), reads the shared columns of the table scripts it names (vd), sends the
   /// request and hands each row to fv (vh), then pushes the columns gathered in m (vP).
   /// </summary>
-  internal class FKd : CallHandlerBase, IO, Om {
+  internal class ColumnHandlerBase : CallHandlerBase, IO, Om {
     /// <summary>The columns gathered for the table.</summary>
     protected internal JavaStyleList<FHH> m = new JavaStyleList<FHH>();
     /// <summary>Whether the request named in va is sent.</summary>
@@ -59,7 +59,7 @@ namespace dho210N {
       string folder = B.GetConnectionProperty("Location");
       string file = string.IsNullOrEmpty(folder) ? null : Path.Combine(Environment.ExpandEnvironmentVariables(folder), fileName);
       if (file == null || !File.Exists(file))
-        file = Path.Combine(Path.GetDirectoryName(new Uri(typeof(FKd).Assembly.CodeBase).LocalPath), fileName);
+        file = Path.Combine(Path.GetDirectoryName(new Uri(typeof(ColumnHandlerBase).Assembly.CodeBase).LocalPath), fileName);
       foreach (ScriptInfoField field in ScriptDocument.Parse(Path.GetFileNameWithoutExtension(fileName), File.ReadAllText(file)).Info.Attrs) {
         FHH column = new FHH(field.Name, p, B.GetSchemaName(), B.GetCatalogName());
         column.k(field.Get("xs:type") ?? "string");
