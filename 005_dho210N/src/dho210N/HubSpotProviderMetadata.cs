@@ -199,7 +199,7 @@ public override void vl(){Q="GET";
 string apikey=B.GetConnectionProperty("apikey");
 if(!ax.LZ(apikey))((CallHandlerBase)this).r+="&hapikey="+apikey;}
 }
-internal class HubSpotV3UpdateHandler : FKn {
+internal class HubSpotV3UpdateHandler : V3UpdateHandlerBase {
 public override void vT(){vQ();
 ciz.w();
 ((CallHandlerBase)this).r=ciz.p();

@@ -9,7 +9,7 @@ namespace dho210N {
   /// reply goes to vz (vG for batch rows, kept in j), and the rows kept (F) are the call's result,
   /// one affected row each.
   /// </summary>
-  internal class FKn : HubSpotCallHandler, IO, Om {
+  internal class V3UpdateHandlerBase : HubSpotCallHandler, IO, Om {
     /// <summary>The result rows of a batch.</summary>
     public JavaStyleList<HubSpotScriptItem> j = new JavaStyleList<HubSpotScriptItem>();
 
