@@ -1,7 +1,7 @@
 using EvdeFen.Sql;
 using System.Data.Common;
 namespace dho210N {
-internal class HubSpotV3InsertHandler:FKU {
+internal class HubSpotV3InsertHandler:V3InsertHandlerBase {
 bool isAssociations=false;
 public override void vT(){
 vQ();

@@ -10,7 +10,7 @@ namespace dho210N {
   /// goes out; each row of the reply goes to vz (vG for batch rows), and the rows kept (F) are the
   /// call's result, one affected row each.
   /// </summary>
-  internal class FKU : HubSpotCallHandler, IO, Om {
+  internal class V3InsertHandlerBase : HubSpotCallHandler, IO, Om {
     /// <summary>The columns of the call's table.</summary>
     public TableColumns v;
     /// <summary>The call's statement, table and request address (CallHandlerBase's), under the names the v3 handlers use.</summary>
