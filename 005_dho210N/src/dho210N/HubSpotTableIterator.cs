@@ -1,7 +1,7 @@
 namespace dho210N {
 	using EvdeFen.Sql;
 
-	internal class HubSpotTableIterator : FHs {
+	internal class HubSpotTableIterator : DeleteHandlerBase {
 		private int EventsProcessedBeforeExtraction = 0;
 
 		public override void vT() {

@@ -8,7 +8,7 @@ namespace dho210N {
 	/// Base for DELETE handlers. A DELETE may take its keys from a subselect table (vR/vG) or from
 	/// its own criteria (vT/vz).
 	/// </summary>
-	internal abstract class FHs : HubSpotCallHandler, FHm, Om, IO {
+	internal abstract class DeleteHandlerBase : HubSpotCallHandler, FHm, Om, IO {
 
 		protected internal ObjectList<HubSpotScriptItem> H = new ObjectList<HubSpotScriptItem>();
 		protected internal ColumnInfo[] l = null;		
