@@ -7,7 +7,7 @@ namespace dho210N {
 	/// <summary>
 	/// Base for handlers that take no statement body; ez ends by handing gg.g an empty value map.
 	/// </summary>
-	internal abstract class FHO : HubSpotCallHandler, IO {
+	internal abstract class NoBodyHandlerBase : HubSpotCallHandler, IO {
 
 		public virtual void ez(HubSpotOperationContext context) {
 			vs(context);
