@@ -1,7 +1,7 @@
 namespace dho210N {
 	using EvdeFen.Sql;
 
-	internal class HubSpotOAuthAccessToken : FQt {
+	internal class HubSpotOAuthAccessToken : OAuthAccessTokenOperation {
 		public override void jn(HubSpotOperationContext op, FEI resProvider) {
 			KeyValueTable authInfo = resProvider.am();
 			LtR.I(op, resProvider);

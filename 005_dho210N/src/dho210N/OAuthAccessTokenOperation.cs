@@ -4,7 +4,7 @@ namespace dho210N {
   /// token address, with the parameters the source adds in jn; outputs OAuthAccessToken,
   /// OAuthRefreshToken and ExpiresIn.
   /// </summary>
-  internal class FQt : IO {
+  internal class OAuthAccessTokenOperation : IO {
     public void ez(HubSpotOperationContext context) {
       OAuthSourceSetup setup = OAuthFlow.Setup(context);
       FEI request = new FEI(setup.cir);
