@@ -1,7 +1,7 @@
 namespace dho210N {
 	using EvdeFen.Sql;
 
-	internal class HubSpotOAuthAuthorizationURL : FQw {
+	internal class HubSpotOAuthAuthorizationURL : OAuthAuthorizationUrlOperation {
 		public override void jR(HubSpotOperationContext op, FEI resProvider) {
 			KeyValueTable authInfo = resProvider.am();
 			LtR.I(op, resProvider);

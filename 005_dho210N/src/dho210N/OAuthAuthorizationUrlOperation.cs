@@ -3,7 +3,7 @@ namespace dho210N {
   /// GetOAuthAuthorizationURL: the sign-in address with client_id, redirect_uri (CallbackUrl) and
   /// the parameters the source adds in jR, output as URL.
   /// </summary>
-  internal class FQw : IO {
+  internal class OAuthAuthorizationUrlOperation : IO {
     public void ez(HubSpotOperationContext context) {
       OAuthSourceSetup setup = OAuthFlow.Setup(context);
       FEI request = new FEI(setup.t);
