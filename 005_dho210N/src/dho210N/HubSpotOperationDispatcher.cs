@@ -15,7 +15,7 @@ namespace dho210N {
 					} else if (ax.fc(operationName, "GetOAuthAuthorizationURL")) {
 						operation.Qd(new HubSpotOAuthAuthorizationURL(), this.O);
 					} else if (ax.fc(operationName, "RefreshOAuthAccessToken")) {
-						operation.Qd(new FQd(), this.O);
+						operation.Qd(new OAuthRefreshTokenOperation(), this.O);
 					} else if (ax.fc(operationName, "GetTotalCountForQuery")) {
 						operation.Qd(new HubSpotTotalCountProcedure(), this.O);
 					} else if (ax.fc(operationName, "CreateSchema")) {

@@ -3,7 +3,7 @@ namespace dho210N {
   /// RefreshOAuthAccessToken: trades the refresh token (OAuthRefreshToken) for new tokens at the
   /// source's token address; outputs OAuthAccessToken, OAuthRefreshToken and ExpiresIn.
   /// </summary>
-  internal class FQd : IO {
+  internal class OAuthRefreshTokenOperation : IO {
     public void ez(HubSpotOperationContext context) {
       OAuthSourceSetup setup = OAuthFlow.Setup(context);
       FEI request = new FEI(setup.cir);
