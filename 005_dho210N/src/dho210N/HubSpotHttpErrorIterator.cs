@@ -3,7 +3,7 @@ using System;
 namespace dho210N {
 	using EvdeFen.Sql;
 
-	internal class HubSpotHttpErrorIterator : FKH {
+	internal class HubSpotHttpErrorIterator : RequestObserver {
 		private string sentRequestType;
 
 		public HubSpotHttpErrorIterator() {

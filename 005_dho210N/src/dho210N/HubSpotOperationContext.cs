@@ -56,7 +56,7 @@ namespace dho210N {
     /// Sends the request that the settings describe through the context's connection: "url",
     /// "requesttype" (GET by default), "postdata" as the body, and the paramnames/paramvalues
     /// pairs added to the address. An error reply, or one without content, first goes to the
-    /// executor when it is an FKH. Each row of the JSON reply (each element under
+    /// executor when it is an RequestObserver. Each row of the JSON reply (each element under
     /// "repeatelement" when set, else the whole reply) is flattened into attributes named by
     /// their path ("a.b", "list.0.name"), copied into the output item and handed to the listener.
     /// </summary>
@@ -167,7 +167,7 @@ namespace dho210N {
       string method = settings.BR("requesttype");
       method = string.IsNullOrEmpty(method) ? "GET" : method.ToUpperInvariant();
       string body = settings.BR("postdata");
-      FKH iterator = executor as FKH;
+      RequestObserver iterator = executor as RequestObserver;
       if (iterator != null) {
         iterator.H = this;
         iterator.hB(method);
@@ -180,11 +180,11 @@ namespace dho210N {
           plain.Status = connection.Status;
         // A reply without content goes to the iterator, which may count it as success.
         if (iterator != null && connection.Status == 204) {
-          iterator.ckc = new FKH.Status(204);
+          iterator.ckc = new RequestObserver.Status(204);
           iterator.hh(null);
         }
       } catch (System.Data.Common.DbException ex) when (iterator != null) {
-        iterator.ckc = new FKH.Status(ex.ErrorCode);
+        iterator.ckc = new RequestObserver.Status(ex.ErrorCode);
         iterator.hh(ex);
       }
       found = true;

@@ -6,7 +6,7 @@ namespace dho210N {
   /// or has no content (ckc holds the reply's status), hm for the authentication check. By
   /// default an error is thrown on.
   /// </summary>
-  internal class FKH {
+  internal class RequestObserver {
     /// <summary>The status of the reply being looked after.</summary>
     internal class Status {
       private readonly int code;
@@ -23,10 +23,10 @@ namespace dho210N {
     public HubSpotOperationContext H;
     public Status ckc;
 
-    public FKH() {
+    public RequestObserver() {
     }
 
-    public FKH(HubSpotOperationContext context) {
+    public RequestObserver(HubSpotOperationContext context) {
       H = context;
     }
 
