@@ -12,7 +12,7 @@ namespace dho210N {
   /// </summary>
   internal class ColumnHandlerBase : CallHandlerBase, IO, Om {
     /// <summary>The columns gathered for the table.</summary>
-    protected internal JavaStyleList<FHH> m = new JavaStyleList<FHH>();
+    protected internal JavaStyleList<MetadataColumn> m = new JavaStyleList<MetadataColumn>();
     /// <summary>Whether the request named in va is sent.</summary>
     protected internal bool cjx = true;
 
@@ -61,7 +61,7 @@ namespace dho210N {
       if (file == null || !File.Exists(file))
         file = Path.Combine(Path.GetDirectoryName(new Uri(typeof(ColumnHandlerBase).Assembly.CodeBase).LocalPath), fileName);
       foreach (ScriptInfoField field in ScriptDocument.Parse(Path.GetFileNameWithoutExtension(fileName), File.ReadAllText(file)).Info.Attrs) {
-        FHH column = new FHH(field.Name, p, B.GetSchemaName(), B.GetCatalogName());
+        MetadataColumn column = new MetadataColumn(field.Name, p, B.GetSchemaName(), B.GetCatalogName());
         column.k(field.Get("xs:type") ?? "string");
         column.m = field.Get("key") == "true";
         column.D = field.Get("readonly") == "true";

@@ -60,9 +60,9 @@ result.E(table.GetTableName().ToLower(),"SharedColumnsInternal.rsd");
 return result;
 }
 public override void vP(){
-using(TypedItemEnumeration<FHH> columns=m.V()){
+using(TypedItemEnumeration<MetadataColumn> columns=m.V()){
 while(columns.MoveNext()){
-FHH column=columns.Current;
+MetadataColumn column=columns.Current;
 if(ciw.Bc().Bh()){
 ciw.Bc().Ba().Clear();
 }
@@ -123,7 +123,7 @@ columnName=HubSpotCallHandler.g(label,false,false);
 if(useSimpleNames){
 columnName=ax.dh(columnName);
 }
-FHH column=new FHH(columnName);
+MetadataColumn column=new MetadataColumn(columnName);
 string type=row.BR("type");
 // Number maps to the NumberColumnMode type, default "decimal"; bool maps to boolean; any type
 // other than string, datetime or date becomes string.
@@ -150,7 +150,7 @@ MakeUniqueName(column,usedNames);
 usedNames.E(column.E(),true);
 m.Add(column);
 }
-private void MakeUniqueName(FHH column, KeyValueTable names){
+private void MakeUniqueName(MetadataColumn column, KeyValueTable names){
 if(names.ContainsKey(column.E())){
 int suffix=2;
 // Suffixes start at 2, e.g. a second "Name" becomes "Name2" and a third becomes "Name3".
@@ -185,7 +185,7 @@ AddColumn("Type","string",true,false,false,true,true,"","","Type of the associat
 }
 }
 private void AddColumn(string name, string dataType, bool isKey, bool isReadOnly, bool isHidden, bool insertRequired, bool isPathParameter, string internalName, string references, string description, string insertXPath, string toAssociatedTable){
-FHH column=new FHH(name,p,B.GetSchemaName(),B.GetCatalogName());
+MetadataColumn column=new MetadataColumn(name,p,B.GetSchemaName(),B.GetCatalogName());
 column.m=isKey;
 column.W=dataType;
 column.D=isReadOnly;

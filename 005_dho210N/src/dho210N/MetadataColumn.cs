@@ -5,7 +5,7 @@ namespace dho210N {
   /// A column that a metadata handler (HubSpotV3ListColumnsHandler) describes: its table, schema and catalog, name, type,
   /// flags, internal and filter names, description, and other extra values (Wh).
   /// </summary>
-  internal class FHH {
+  internal class MetadataColumn {
     private string name;
     private string table;
     private string schema;
@@ -13,11 +13,11 @@ namespace dho210N {
     private readonly KeyValueTable extras = new KeyValueTable();
     private bool filterable;
 
-    public FHH(string name) {
+    public MetadataColumn(string name) {
       this.name = name;
     }
 
-    public FHH(string name, string table, string schema, string catalog) : this(name) {
+    public MetadataColumn(string name, string table, string schema, string catalog) : this(name) {
       this.table = table;
       this.schema = schema;
       this.catalog = catalog;
