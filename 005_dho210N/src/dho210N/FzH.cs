@@ -454,7 +454,7 @@ namespace dho210N
 			{
 				// The file's contents are split on commas and lowercased, so matching against
 				// SelectName depends on SelectName's case.
-				string content = RO.b(v, fileName, (2));
+				string content = LocalFiles.b(v, fileName, (2));
 				string[] entries = ax.VV(content, ',');
 				for (int index = 0; index < entries.Length; index++)
 				{

@@ -50,7 +50,7 @@ namespace dho210N {
 				hasEmail = false;
 				string content = null;
 				try {
-					content = RO.C(gg.XP((CC) connection), file, 2);
+					content = LocalFiles.C(gg.XP((CC) connection), file, 2);
 				} catch (VC ex) {
 					// A read failure is kept and thrown later by ExecuteQuery; the name scan still
 					// runs on the unread content.

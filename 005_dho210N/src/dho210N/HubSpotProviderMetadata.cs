@@ -237,7 +237,7 @@ if(ax.LZ(fileName))throw new VC("500","The FileName attribute is required when s
 content=ax.dg(encodedFileData);}
 else{
 if(ax.LZ(fileName))fileName=new FdL(fileLocation).V();
-content=RO.J(dB,fileLocation,2);}
+content=LocalFiles.J(dB,fileLocation,2);}
 ((CallHandlerBase)this).r="https://api.hubapi.com/filemanager/api/v3/files/upload"+(ax.LZ(apiKey)?"":"?hapikey="+apiKey);
 W.Y("/json/objects");
 dB.Qs("opsettings",W);

@@ -46,7 +46,7 @@ namespace dho210N
             {
                 // use file
                 fileName = new FdL(fileLocation).V();
-                bytes = RO.J(cmd, fileLocation, 2);
+                bytes = LocalFiles.J(cmd, fileLocation, 2);
             }
 
 

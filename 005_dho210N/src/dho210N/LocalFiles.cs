@@ -6,7 +6,7 @@ namespace dho210N {
   /// Local files of the handlers: J reads a file's bytes, b and C its text (the property lists
   /// named by ContactPropertiesFile and the like). A file that cannot be read throws VC.
   /// </summary>
-  internal class RO {
+  internal class LocalFiles {
     /// <summary>The text of a local file; the path is mapped through the context when there is one.</summary>
     public static string C(object context, string path, int mode) {
       HubSpotOperationContext operation = context as HubSpotOperationContext;
