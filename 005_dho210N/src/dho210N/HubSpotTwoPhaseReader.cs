@@ -49,7 +49,7 @@ namespace dho210N {
 			this.minUpdatedTime = since;
 			string repeatXPath = HubSpotAddresses.q(baseType);
 			IDataConnection conn = (IDataConnection) ctx.BW("connection");
-			wVQ runner = new wVQ(conn, this);
+			ReaderDriver runner = new ReaderDriver(conn, this);
 			SqlQueryStatement select = ((SqlParser) ctx.BW("query")).GetSelect();
 			limit = select.GetLimit();
 			// A SQL LIMIT only caps id collection when the query has no criteria, no ORDER BY and

@@ -1,7 +1,7 @@
 using System;
 
 namespace dho210N {
-  /// <summary>The failure of a request that wVQ ran for a reader; its message is the request's.</summary>
+  /// <summary>The failure of a request that ReaderDriver ran for a reader; its message is the request's.</summary>
   internal class UK : Exception {
     public UK(Exception inner) : base(inner.Message, inner) {
     }

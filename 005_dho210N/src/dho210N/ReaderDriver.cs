@@ -6,11 +6,11 @@ namespace dho210N {
   /// Drives a reader (Ks) on a connection: each ch() runs the reader's next request. A failure
   /// of the request reaches the reader as UK, with the request's message.
   /// </summary>
-  internal class wVQ {
+  internal class ReaderDriver {
     private readonly IDataConnection connection;
     private readonly Ks reader;
 
-    public wVQ(IDataConnection connection, Ks reader) {
+    public ReaderDriver(IDataConnection connection, Ks reader) {
       this.connection = connection;
       this.reader = reader;
     }
