@@ -76,7 +76,7 @@ namespace dho210N
 			}
 
 			cml = schema.Bi("tablename");
-			if (FdH.F(cml, "Contacts") || FdH.F(cml, "ContactsInList"))
+			if (JavaStrings.F(cml, "Contacts") || JavaStrings.F(cml, "ContactsInList"))
 			{
 				for (int index = 0; index < ContactColumnNames.Length; index++)
 				{
@@ -87,12 +87,12 @@ namespace dho210N
 					if (ContactColumnNames[index].Equals("VID"))
 					{
 						isKey = true;
-						if (FdH.F(cml, "ContactsInList"))
+						if (JavaStrings.F(cml, "ContactsInList"))
 						{
 							isReadOnly = false;
 						}
 					}
-					else if (FdH.F(cml, "ContactsInList") && ContactColumnNames[index].Equals("ListId"))
+					else if (JavaStrings.F(cml, "ContactsInList") && ContactColumnNames[index].Equals("ListId"))
 					{
 						isKey = true;
 						isReadOnly = false;
@@ -108,7 +108,7 @@ namespace dho210N
 					usedColumnNames.V(ContactColumnNames[index].ToLower(), 1);
 					AddColumn(schema, ContactColumnNames[index], ContactColumnTypes[index], System.Convert.ToString(isReadOnly), System.Convert.ToString(isKey), "", ContactColumnAggregates[index], ContactColumnXPaths[index], "", columnSizes, ContactColumnAlternativeXPaths[index]);
 				}
-				if (FdH.F(cml, "ContactsInList"))
+				if (JavaStrings.F(cml, "ContactsInList"))
 				{
 					AddColumn(schema, "AddedAt", "datetime", "true", "false", "", "false", "/addedat", "", columnSizes);
 				}
@@ -126,7 +126,7 @@ namespace dho210N
 					CustomProperty property = customProperties.t(index);
 					// Custom properties are writable through Contacts but read-only through
 					// ContactsInList.
-					string readOnly = FdH.F(cml, "Contacts") ? "false" : "true";
+					string readOnly = JavaStrings.F(cml, "Contacts") ? "false" : "true";
 					// An empty filter means no file or an empty file, and then all properties are
 					// kept. Otherwise only properties whose SelectName appears in the file are
 					// kept.
@@ -137,7 +137,7 @@ namespace dho210N
 				}
 				AddExtraUrlParametersColumn(v);
 			}
-			else if (FdH.F(cml, "Companies"))
+			else if (JavaStrings.F(cml, "Companies"))
 			{
 				for (int index = 0; index < CompanyColumnNames.Length; index++)
 				{
@@ -167,7 +167,7 @@ namespace dho210N
 				}
 				AddExtraUrlParametersColumn(v);
 			}
-			else if (FdH.F(cml, "Tickets"))
+			else if (JavaStrings.F(cml, "Tickets"))
 			{
 				for (int index = 0; index < TicketColumnNames.Length; index++)
 				{
@@ -197,7 +197,7 @@ namespace dho210N
 				}
 				AddExtraUrlParametersColumn(v);
 			}
-			else if (FdH.F(cml, "Deals"))
+			else if (JavaStrings.F(cml, "Deals"))
 			{
 				for (int index = 0; index < DealColumnNames.Length; index++)
 				{
@@ -394,15 +394,15 @@ namespace dho210N
 			fieldType = row.BR("fieldtype");
 			// Service types are mapped to driver types. Any type other than number, bool, string,
 			// datetime or date is reported as string.
-			if (FdH.F(dataType, "number"))
+			if (JavaStrings.F(dataType, "number"))
 			{
 				dataType = "double";
 			}
-			else if (FdH.F(dataType, "bool"))
+			else if (JavaStrings.F(dataType, "bool"))
 			{
 				dataType = "boolean";
 			}
-			else if (!(FdH.F(dataType, "string") || FdH.F(dataType, "datetime") || FdH.F(dataType, "date")))
+			else if (!(JavaStrings.F(dataType, "string") || JavaStrings.F(dataType, "datetime") || JavaStrings.F(dataType, "date")))
 			{
 				dataType = "string";
 			}

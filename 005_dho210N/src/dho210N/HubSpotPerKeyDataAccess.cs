@@ -22,7 +22,7 @@ namespace dho210N {
 		public override JavaStyleList<PerKeyDataAccess.iJ> hc(string table) {
 			// Declares related-table keys; the EmailSubscriptions case needs Email from Contacts.
 			JavaStyleList<PerKeyDataAccess.iJ> keys = new JavaStyleList<PerKeyDataAccess.iJ>();
-			if (FdH.F(table, "EmailSubscriptions")) {
+			if (JavaStrings.F(table, "EmailSubscriptions")) {
 				if (this.D()) {
 					keys.Add(new PerKeyDataAccess.iJ("Email", "Contacts", "Email"));
 				} else {
@@ -30,13 +30,13 @@ namespace dho210N {
 					error = new VC("Error", "Email property in Contacts table is required to get EmailSubscriptions! Make sure it is listed in Contacts properties file.");
 				}
 			}
-			if (FdH.F(table, "ContactsInList")) {
+			if (JavaStrings.F(table, "ContactsInList")) {
 				keys.Add(new PerKeyDataAccess.iJ("ListId", "ContactLists", "ListId"));
 			}
-			if (FdH.F(table, "FormFields")) {
+			if (JavaStrings.F(table, "FormFields")) {
 				keys.Add(new PerKeyDataAccess.iJ("FormGuid", "Forms", "GUID"));
 			}
-			if (FdH.F(table, "FormSubmissions")) {
+			if (JavaStrings.F(table, "FormSubmissions")) {
 				keys.Add(new PerKeyDataAccess.iJ("FormGuid", "Forms", "GUID"));
 			}
 			return keys;
@@ -44,7 +44,7 @@ namespace dho210N {
 		public bool D() {
 			bool hasEmail = true;
 			// With no properties file, Email is taken as present; with one, it must list "email"
-			// (compared by FdH.F).
+			// (compared by JavaStrings.F).
 			string file = connection.GetConnectionProperty("ContactPropertiesFile");
 			if (!ax.LZ(file)) {
 				hasEmail = false;
@@ -58,7 +58,7 @@ namespace dho210N {
 				}
 				string[] names = ax.VV(content, ',');
 				foreach (string name in names) {
-					if (FdH.F(name, "email")) {
+					if (JavaStrings.F(name, "email")) {
 						hasEmail = true;
 						break;
 					}

@@ -127,11 +127,11 @@ MetadataColumn column=new MetadataColumn(columnName);
 string type=row.BR("type");
 // Number maps to the NumberColumnMode type, default "decimal"; bool maps to boolean; any type
 // other than string, datetime or date becomes string.
-if(FdH.F(type,"number")){
+if(JavaStrings.F(type,"number")){
 type=numberType;
-}else if(FdH.F(type,"bool")){
+}else if(JavaStrings.F(type,"bool")){
 type="boolean";
-}else if((!FdH.F(type,"string"))&&(!FdH.F(type,"datetime"))&&(!FdH.F(type,"date"))){
+}else if((!JavaStrings.F(type,"string"))&&(!JavaStrings.F(type,"datetime"))&&(!JavaStrings.F(type,"date"))){
 type="string";
 }
 column.k(type);

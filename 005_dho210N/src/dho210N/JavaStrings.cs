@@ -7,7 +7,7 @@ using System;
 
 namespace dho210N {
   /// <summary>Java string helpers.</summary>
-  internal static class FdH {
+  internal static class JavaStrings {
     /// <summary>Names compared as the handlers write them against the columns' internal or display names ("Email" finds the property email).</summary>
     public static bool F(string a, string b){ return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
     public static string N(string s, int start, int end){ return s.Substring(start, end - start); }
