@@ -99,7 +99,7 @@ namespace dho210N
                                 fracPart = "0";
                             }else{
                                 if (precision < (digits.Length + (-pointPos))) {
-                                    fracPart = Zeros(-pointPos) + JavaStrings.N(digits, 0, precision - (-pointPos));
+                                    fracPart = Zeros(-pointPos) + JavaStrings.Substring(digits, 0, precision - (-pointPos));
                                 }else{
                                     fracPart = Zeros(-pointPos) + digits;
                                 }
@@ -113,7 +113,7 @@ namespace dho210N
                                     if (digits.Length == precision) {
                                         intPart = digits;
                                     }else{
-                                        intPart = JavaStrings.N(digits, 0, precision);
+                                        intPart = JavaStrings.Substring(digits, 0, precision);
                                     }
                                 }else{
                                     if (precision < pointPos) {
@@ -136,14 +136,14 @@ namespace dho210N
                                     }else{
                                         count = precision;
                                     }
-                                    intPart = JavaStrings.N(digits, 0, count);
+                                    intPart = JavaStrings.Substring(digits, 0, count);
                                     fracPart = "0";
                                 }else{
-                                    intPart = JavaStrings.N(digits, 0, pointPos);
+                                    intPart = JavaStrings.Substring(digits, 0, pointPos);
                                     if (precision < digits.Length) {
-                                        fracPart = JavaStrings.N(digits, pointPos, precision);
+                                        fracPart = JavaStrings.Substring(digits, pointPos, precision);
                                     }else{
-                                        fracPart = JavaStrings.N(digits, pointPos, digits.Length);
+                                        fracPart = JavaStrings.Substring(digits, pointPos, digits.Length);
                                     }
                                 }
                             }
@@ -177,7 +177,7 @@ namespace dho210N
                         // which prints as "1.2".
                         int trailing = CountTrailingZeros(digits);
                         if (trailing > 0) {
-                            digits = JavaStrings.N(digits, 0, digits.Length - trailing);
+                            digits = JavaStrings.Substring(digits, 0, digits.Length - trailing);
                             exp += trailing;
                         }
                         TextBuilder builder = new TextBuilder();
@@ -224,7 +224,7 @@ namespace dho210N
                             int exp = this.exponent;
                             int trailing = CountTrailingZeros(digits);
                             if (trailing > 0) {
-                                digits = JavaStrings.N(digits, 0, digits.Length - trailing);
+                                digits = JavaStrings.Substring(digits, 0, digits.Length - trailing);
                                 exp += trailing;
                             }
                             TextBuilder builder = new TextBuilder();
@@ -727,7 +727,7 @@ namespace dho210N
             }
         }
         /// <summary>
-        /// Matching uses JavaStrings.F against freshly read metadata, and the first match wins. Any error
+        /// Matching uses JavaStrings.EqualsIgnoreCase against freshly read metadata, and the first match wins. Any error
         /// while reading the metadata gives -1.
         /// </summary>
         public override int eh(string name)
@@ -746,7 +746,7 @@ namespace dho210N
                         count = columns == null ? 0 : columns.Length;
                         for (index = 0; index < count; index += 1){
                             column = columns[index];
-                            if (JavaStrings.F(name, column.GetColumnName())) {
+                            if (JavaStrings.EqualsIgnoreCase(name, column.GetColumnName())) {
                                 return index;
                             }
                         }

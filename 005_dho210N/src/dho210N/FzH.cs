@@ -76,7 +76,7 @@ namespace dho210N
 			}
 
 			cml = schema.Bi("tablename");
-			if (JavaStrings.F(cml, "Contacts") || JavaStrings.F(cml, "ContactsInList"))
+			if (JavaStrings.EqualsIgnoreCase(cml, "Contacts") || JavaStrings.EqualsIgnoreCase(cml, "ContactsInList"))
 			{
 				for (int index = 0; index < ContactColumnNames.Length; index++)
 				{
@@ -87,12 +87,12 @@ namespace dho210N
 					if (ContactColumnNames[index].Equals("VID"))
 					{
 						isKey = true;
-						if (JavaStrings.F(cml, "ContactsInList"))
+						if (JavaStrings.EqualsIgnoreCase(cml, "ContactsInList"))
 						{
 							isReadOnly = false;
 						}
 					}
-					else if (JavaStrings.F(cml, "ContactsInList") && ContactColumnNames[index].Equals("ListId"))
+					else if (JavaStrings.EqualsIgnoreCase(cml, "ContactsInList") && ContactColumnNames[index].Equals("ListId"))
 					{
 						isKey = true;
 						isReadOnly = false;
@@ -108,7 +108,7 @@ namespace dho210N
 					usedColumnNames.V(ContactColumnNames[index].ToLower(), 1);
 					AddColumn(schema, ContactColumnNames[index], ContactColumnTypes[index], System.Convert.ToString(isReadOnly), System.Convert.ToString(isKey), "", ContactColumnAggregates[index], ContactColumnXPaths[index], "", columnSizes, ContactColumnAlternativeXPaths[index]);
 				}
-				if (JavaStrings.F(cml, "ContactsInList"))
+				if (JavaStrings.EqualsIgnoreCase(cml, "ContactsInList"))
 				{
 					AddColumn(schema, "AddedAt", "datetime", "true", "false", "", "false", "/addedat", "", columnSizes);
 				}
@@ -126,7 +126,7 @@ namespace dho210N
 					CustomProperty property = customProperties.t(index);
 					// Custom properties are writable through Contacts but read-only through
 					// ContactsInList.
-					string readOnly = JavaStrings.F(cml, "Contacts") ? "false" : "true";
+					string readOnly = JavaStrings.EqualsIgnoreCase(cml, "Contacts") ? "false" : "true";
 					// An empty filter means no file or an empty file, and then all properties are
 					// kept. Otherwise only properties whose SelectName appears in the file are
 					// kept.
@@ -137,7 +137,7 @@ namespace dho210N
 				}
 				AddExtraUrlParametersColumn(v);
 			}
-			else if (JavaStrings.F(cml, "Companies"))
+			else if (JavaStrings.EqualsIgnoreCase(cml, "Companies"))
 			{
 				for (int index = 0; index < CompanyColumnNames.Length; index++)
 				{
@@ -167,7 +167,7 @@ namespace dho210N
 				}
 				AddExtraUrlParametersColumn(v);
 			}
-			else if (JavaStrings.F(cml, "Tickets"))
+			else if (JavaStrings.EqualsIgnoreCase(cml, "Tickets"))
 			{
 				for (int index = 0; index < TicketColumnNames.Length; index++)
 				{
@@ -197,7 +197,7 @@ namespace dho210N
 				}
 				AddExtraUrlParametersColumn(v);
 			}
-			else if (JavaStrings.F(cml, "Deals"))
+			else if (JavaStrings.EqualsIgnoreCase(cml, "Deals"))
 			{
 				for (int index = 0; index < DealColumnNames.Length; index++)
 				{
@@ -394,15 +394,15 @@ namespace dho210N
 			fieldType = row.BR("fieldtype");
 			// Service types are mapped to driver types. Any type other than number, bool, string,
 			// datetime or date is reported as string.
-			if (JavaStrings.F(dataType, "number"))
+			if (JavaStrings.EqualsIgnoreCase(dataType, "number"))
 			{
 				dataType = "double";
 			}
-			else if (JavaStrings.F(dataType, "bool"))
+			else if (JavaStrings.EqualsIgnoreCase(dataType, "bool"))
 			{
 				dataType = "boolean";
 			}
-			else if (!(JavaStrings.F(dataType, "string") || JavaStrings.F(dataType, "datetime") || JavaStrings.F(dataType, "date")))
+			else if (!(JavaStrings.EqualsIgnoreCase(dataType, "string") || JavaStrings.EqualsIgnoreCase(dataType, "datetime") || JavaStrings.EqualsIgnoreCase(dataType, "date")))
 			{
 				dataType = "string";
 			}

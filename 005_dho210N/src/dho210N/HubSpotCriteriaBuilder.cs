@@ -74,7 +74,7 @@ namespace dho210N
 
 			// If the table is CrmAssociations, AND filters for FromObjectId and DefinitionId are specifed in the WHERE clause,
 			// form the path 'objects.fromObjectId.associations.definitionId.
-			if (JavaStrings.F(tableName, "CRMAssociations"))
+			if (JavaStrings.EqualsIgnoreCase(tableName, "CRMAssociations"))
 			{
 				// Exactly two IDs are needed. A repeated FromObjectId or DefinitionId makes the
 				// count differ from 2 and raises the same error as a missing one.
@@ -88,7 +88,7 @@ namespace dho210N
 					throw HubSpotErrors.D("500", "To query CrmAssocications table, FromObjectId AND DefinitionId are required in Where clause.");
 				}
 			}
-			else if (JavaStrings.F(tableName, "CrmAssociations"))
+			else if (JavaStrings.EqualsIgnoreCase(tableName, "CrmAssociations"))
 			{
 				throw HubSpotErrors.D("500", "To query CrmAssocications table, " +
 						"FromObjectId AND DefinitionId are required in Where clause.");
@@ -326,133 +326,133 @@ namespace dho210N
 		{
 			if (endpoint == HubSpotAddresses.Kind.None)
 			{
-				if (JavaStrings.F(tableName, "AnalyticsViews"))
+				if (JavaStrings.EqualsIgnoreCase(tableName, "AnalyticsViews"))
 				{
 					endpoint = HubSpotAddresses.Kind.DomainActivity;
 				}
-				else if (JavaStrings.F(tableName, "Blogs"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "Blogs"))
 				{
 					endpoint = HubSpotAddresses.Kind.Blogs;
 				}
-				else if (JavaStrings.F(tableName, "BlogAuthors"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "BlogAuthors"))
 				{
 					endpoint = HubSpotAddresses.Kind.BlogAuthors;
 				}
-				else if (JavaStrings.F(tableName, "BlogPosts"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "BlogPosts"))
 				{
 					endpoint = HubSpotAddresses.Kind.BlogPosts;
 				}
-				else if (JavaStrings.F(tableName, "BlogTopics"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "BlogTopics"))
 				{
 					endpoint = HubSpotAddresses.Kind.BlogTopics;
 				}
-				else if (JavaStrings.F(tableName, "Comments"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "Comments"))
 				{
 					endpoint = HubSpotAddresses.Kind.Comments;
 				}
-				else if (JavaStrings.F(tableName, "Contacts"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "Contacts"))
 				{
 					endpoint = HubSpotAddresses.Kind.Contacts;
 				}
-				else if (JavaStrings.F(tableName, "ContactFormSubmissions"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactFormSubmissions"))
 				{
 					endpoint = HubSpotAddresses.Kind.ContactFormSubmissions;
 				}
-				else if (JavaStrings.F(tableName, "ContactIdentityProfiles"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactIdentityProfiles"))
 				{
 					endpoint = HubSpotAddresses.Kind.ContactIdentityProfiles;
 				}
-				else if (JavaStrings.F(tableName, "Companies"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "Companies"))
 				{
 					endpoint = HubSpotAddresses.Kind.Companies;
 				}
-				else if (JavaStrings.F(tableName, "ContactListMemberships"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactListMemberships"))
 				{
 					endpoint = HubSpotAddresses.Kind.ContactListMemberships;
 				}
-				else if (JavaStrings.F(tableName, "ContactLists"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactLists"))
 				{
 					endpoint = HubSpotAddresses.Kind.ContactLists;
 				}
-				else if (JavaStrings.F(tableName, "CompanyProperties"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "CompanyProperties"))
 				{
 					endpoint = HubSpotAddresses.Kind.CompanyProperties;
 				}
-				else if (JavaStrings.F(tableName, "CompanyPropertyGroups"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "CompanyPropertyGroups"))
 				{
 					endpoint = HubSpotAddresses.Kind.CompanyPropertyGroups;
 				}
-				else if (JavaStrings.F(tableName, "ContactProperties"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactProperties"))
 				{
 					endpoint = HubSpotAddresses.Kind.ContactProperties;
 				}
-				else if (JavaStrings.F(tableName, "ContactPropertyGroups"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactPropertyGroups"))
 				{
 					endpoint = HubSpotAddresses.Kind.ContactPropertyGroups;
 				}
-				else if (JavaStrings.F(tableName, "DealAssociations"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "DealAssociations"))
 				{
 					endpoint = HubSpotAddresses.Kind.Deals;
 				}
-				else if (JavaStrings.F(tableName, "Deals"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "Deals"))
 				{
 					endpoint = HubSpotAddresses.Kind.Deals;
 				}
-				else if (JavaStrings.F(tableName, "DealStages"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "DealStages"))
 				{
 					endpoint = HubSpotAddresses.Kind.Deals;
 				}
-				else if (JavaStrings.F(tableName, "DealPipelines"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "DealPipelines"))
 				{
 					endpoint = HubSpotAddresses.Kind.DealPipelines;
 				}
-				else if (JavaStrings.F(tableName, "DealPipelineStages"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "DealPipelineStages"))
 				{
 					endpoint = HubSpotAddresses.Kind.DealPipelines;
 				}
-				else if (JavaStrings.F(tableName, "DealProperties"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "DealProperties"))
 				{
 					endpoint = HubSpotAddresses.Kind.DealProperties;
 				}
-				else if (JavaStrings.F(tableName, "DealPropertyGroups"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "DealPropertyGroups"))
 				{
 					endpoint = HubSpotAddresses.Kind.DealPropertyGroups;
 				}
-				else if (JavaStrings.F(tableName, "ContactsInList"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactsInList"))
 				{
 				}
-				else if (JavaStrings.F(tableName, "Domains"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "Domains"))
 				{
 					endpoint = HubSpotAddresses.Kind.Domains;
 				}
-				else if (JavaStrings.F(tableName, "EcommerceSyncErrors"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "EcommerceSyncErrors"))
 				{
 					endpoint = HubSpotAddresses.Kind.EcommerceSyncErrors;
 				}
-				else if (JavaStrings.F(tableName, "EcommerceSettings"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "EcommerceSettings"))
 				{
 					endpoint = HubSpotAddresses.Kind.EcommerceSettings;
 				}
-				else if (JavaStrings.F(tableName, "EmailCampaigns"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "EmailCampaigns"))
 				{
 					endpoint = HubSpotAddresses.Kind.EmailCampaigns;
 				}
-				else if (JavaStrings.F(tableName, "EmailCampaignEvents"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "EmailCampaignEvents"))
 				{
 					endpoint = HubSpotAddresses.Kind.EmailCampaignEvents;
 				}
-				else if (JavaStrings.F(tableName, "EmailSubscriptions"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "EmailSubscriptions"))
 				{
 				}
-				else if (JavaStrings.F(tableName, "EmailSubscriptionTypes"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "EmailSubscriptionTypes"))
 				{
 					endpoint = HubSpotAddresses.Kind.EmailSubscriptionTypes;
 				}
-				else if (JavaStrings.F(tableName, "Engagements"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "Engagements"))
 				{
 					endpoint = HubSpotAddresses.Kind.Engagements;
 				}
-				else if (JavaStrings.F(tableName, "EngagementScheduledTasks"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "EngagementScheduledTasks"))
 				{
 					endpoint = HubSpotAddresses.Kind.EngagementScheduledTasks;
 				}
@@ -460,99 +460,99 @@ namespace dho210N
 				{
 					endpoint = HubSpotAddresses.Kind.Events;
 				}
-				else if (JavaStrings.F(tableName, "Files"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "Files"))
 				{
 					endpoint = HubSpotAddresses.Kind.Files;
 				}
-				else if (JavaStrings.F(tableName, "Folders"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "Folders"))
 				{
 					endpoint = HubSpotAddresses.Kind.Folders;
 				}
-				else if (JavaStrings.F(tableName, "Forms"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "Forms"))
 				{
 					endpoint = HubSpotAddresses.Kind.Forms;
 				}
-				else if (JavaStrings.F(tableName, "FormFields"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "FormFields"))
 				{
 					endpoint = HubSpotAddresses.Kind.FormFields;
 				}
-				else if (JavaStrings.F(tableName, "FormSubmissions"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "FormSubmissions"))
 				{
 					endpoint = HubSpotAddresses.Kind.FormSubmissions;
 				}
-				else if (JavaStrings.F(tableName, "Owners"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "Owners"))
 				{
 					endpoint = HubSpotAddresses.Kind.Owners;
 				}
-				else if (JavaStrings.F(tableName, "Pages"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "Pages"))
 				{
 					endpoint = HubSpotAddresses.Kind.Pages;
 				}
-				else if (JavaStrings.F(tableName, "Settings"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "Settings"))
 				{
 					endpoint = HubSpotAddresses.Kind.Settings;
 				}
-				else if (JavaStrings.F(tableName, "SocialMediaChannels"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "SocialMediaChannels"))
 				{
 					endpoint = HubSpotAddresses.Kind.SocialMediaChannels;
 				}
-				else if (JavaStrings.F(tableName, "SocialMediaMessages"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "SocialMediaMessages"))
 				{
 					endpoint = HubSpotAddresses.Kind.SocialMediaMessages;
 				}
-				else if (JavaStrings.F(tableName, "Templates"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "Templates"))
 				{
 					endpoint = HubSpotAddresses.Kind.Templates;
 				}
-				else if (JavaStrings.F(tableName, "UrlMappings"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "UrlMappings"))
 				{
 					endpoint = HubSpotAddresses.Kind.UrlMappings;
 				}
-				else if (JavaStrings.F(tableName, "Workflows"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "Workflows"))
 				{
 					endpoint = HubSpotAddresses.Kind.Workflows;
 				}
-				else if (JavaStrings.F(tableName, "Tasks"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "Tasks"))
 				{
 					endpoint = HubSpotAddresses.Kind.Tasks;
 				}
-				else if (JavaStrings.F(tableName, "Products"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "Products"))
 				{
 					endpoint = HubSpotAddresses.Kind.Products;
 				}
-				else if (JavaStrings.F(tableName, "ContactPropertiesHistory"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactPropertiesHistory"))
 				{
 					endpoint = HubSpotAddresses.Kind.ContactPropertiesHistory;
 				}
-				else if (JavaStrings.F(tableName, "DealPropertiesHistory"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "DealPropertiesHistory"))
 				{
 					endpoint = HubSpotAddresses.Kind.DealPropertiesHistory;
 				}
-				else if (JavaStrings.F(tableName, "CompanyPropertiesHistory"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "CompanyPropertiesHistory"))
 				{
 					endpoint = HubSpotAddresses.Kind.CompanyPropertiesHistory;
 				}
-				else if (JavaStrings.F(tableName, "LineItems"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "LineItems"))
 				{
 					endpoint = HubSpotAddresses.Kind.LineItems;
 				}
-				else if (JavaStrings.F(tableName, "CRMAssociations"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "CRMAssociations"))
 				{
 					endpoint = HubSpotAddresses.Kind.CRMAssociations;
 				}
-				else if (JavaStrings.F(tableName, "MarketingEmails"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "MarketingEmails"))
 				{
 					endpoint = HubSpotAddresses.Kind.MarketingEmails;
 				}
-				else if (JavaStrings.F(tableName, "Tickets"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "Tickets"))
 				{
 					endpoint = HubSpotAddresses.Kind.Tickets;
 				}
-				else if (JavaStrings.F(tableName, "TicketProperties"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "TicketProperties"))
 				{
 					endpoint = HubSpotAddresses.Kind.TicketProperties;
 				}
-				else if (JavaStrings.F(tableName, "TicketPropertyGroups"))
+				else if (JavaStrings.EqualsIgnoreCase(tableName, "TicketPropertyGroups"))
 				{
 					endpoint = HubSpotAddresses.Kind.TicketPropertyGroups;
 				}
@@ -657,9 +657,9 @@ namespace dho210N
 							((SqlValueExpression)criteria.GetRight()).GetParameterDataType() : 16;
 					ComparisonType op = criteria.GetOperator();
 
-					if (JavaStrings.F(tableName, "Blogs"))
+					if (JavaStrings.EqualsIgnoreCase(tableName, "Blogs"))
 					{
-						if (JavaStrings.F(name, "Id") && op == ComparisonType.EQUAL)
+						if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 						{
 							endpoint = HubSpotAddresses.Kind.BlogById;
 							// An Id lookup replaces anything appended so far, because the by-id
@@ -677,9 +677,9 @@ namespace dho210N
 							startLength = path.t();
 						}
 					}
-					else if (JavaStrings.F(tableName, "BlogAuthors"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "BlogAuthors"))
 					{
-						if (JavaStrings.F(name, "Id") && op == ComparisonType.EQUAL)
+						if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 						{
 							endpoint = HubSpotAddresses.Kind.BlogAuthorById;
 							path.L(0);
@@ -692,9 +692,9 @@ namespace dho210N
 							startLength = path.t();
 						}
 					}
-					else if (JavaStrings.F(tableName, "BlogPosts"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "BlogPosts"))
 					{
-						if (JavaStrings.F(name, "Id") && op == ComparisonType.EQUAL)
+						if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 						{
 							endpoint = HubSpotAddresses.Kind.BlogPostById;
 							path.L(0);
@@ -707,9 +707,9 @@ namespace dho210N
 							startLength = path.t();
 						}
 					}
-					else if (JavaStrings.F(tableName, "BlogTopics"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "BlogTopics"))
 					{
-						if (JavaStrings.F(name, "Id") && op == ComparisonType.EQUAL)
+						if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 						{
 							endpoint = HubSpotAddresses.Kind.BlogTopicById;
 							path.L(0);
@@ -722,9 +722,9 @@ namespace dho210N
 							startLength = path.t();
 						}
 					}
-					else if (JavaStrings.F(tableName, "Comments"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "Comments"))
 					{
-						if (JavaStrings.F(name, "Id") && op == ComparisonType.EQUAL)
+						if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 						{
 							endpoint = HubSpotAddresses.Kind.CommentById;
 							path.L(0);
@@ -737,9 +737,9 @@ namespace dho210N
 							startLength = path.t();
 						}
 					}
-					else if (JavaStrings.F(tableName, "Domains"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "Domains"))
 					{
-						if (JavaStrings.F(name, "Id") && op == ComparisonType.EQUAL)
+						if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 						{
 							endpoint = HubSpotAddresses.Kind.DomainById;
 							path.L(0);
@@ -752,46 +752,46 @@ namespace dho210N
 							startLength = path.t();
 						}
 					}
-					else if (JavaStrings.F(tableName, "EcommerceSyncErrors"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "EcommerceSyncErrors"))
 					{
 						if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							if (JavaStrings.F(name, "AppId") && op == ComparisonType.EQUAL)
+							if (JavaStrings.EqualsIgnoreCase(name, "AppId") && op == ComparisonType.EQUAL)
 							{
 								endpoint = HubSpotAddresses.Kind.EcommerceSyncErrorsByApp;
 								path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 							}
 						}
 					}
-					else if (JavaStrings.F(tableName, "EcommerceSettings"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "EcommerceSettings"))
 					{
 						if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							if (JavaStrings.F(name, "AppId") && op == ComparisonType.EQUAL)
+							if (JavaStrings.EqualsIgnoreCase(name, "AppId") && op == ComparisonType.EQUAL)
 							{
 								endpoint = HubSpotAddresses.Kind.EcommerceSettingsByApp;
 								path.va(HubSpotAddresses.H(endpoint) + "?appId=" + ax.dQ(value) + "&");
 							}
 						}
 					}
-					else if (JavaStrings.F(tableName, "FormSubmissions"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "FormSubmissions"))
 					{
-						if (JavaStrings.F(name, "FormGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "FormGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.FormSubmissions;
 							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
 					}
-					else if (JavaStrings.F(tableName, "EmailCampaigns"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "EmailCampaigns"))
 					{
 						if (endpoint == HubSpotAddresses.Kind.None)
 						{
-							if (JavaStrings.F(name, "Id") && op == ComparisonType.EQUAL)
+							if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 							{
 								endpoint = HubSpotAddresses.Kind.EmailCampaignById;
 								path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 							}
-							else if (JavaStrings.F(name, "LastUpdatedTime") && (op == ComparisonType.BIGGER ||
+							else if (JavaStrings.EqualsIgnoreCase(name, "LastUpdatedTime") && (op == ComparisonType.BIGGER ||
 									op == ComparisonType.BIGGER_EQUAL))
 							{
 								if (!ax.LZ(value))
@@ -811,9 +811,9 @@ namespace dho210N
 							}
 						}
 					}
-					else if (JavaStrings.F(tableName, "EmailCampaignEvents"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "EmailCampaignEvents"))
 					{
-						if ((JavaStrings.F(name, "Id") || JavaStrings.F(name, "CreatedAt")) && op == ComparisonType.EQUAL)
+						if ((JavaStrings.EqualsIgnoreCase(name, "Id") || JavaStrings.EqualsIgnoreCase(name, "CreatedAt")) && op == ComparisonType.EQUAL)
 						{
 							// Id and CreatedAt together select a single event. The path is written
 							// only once both have been seen and nothing else has been appended. A
@@ -839,15 +839,15 @@ namespace dho210N
 								}
 							}
 						}
-						else if ((JavaStrings.F(name, "RecipientEmail") || JavaStrings.F(name, "AppId") ||
-								JavaStrings.F(name, "CampaignId") || JavaStrings.F(name, "Type")) && op == ComparisonType.EQUAL ||
-								JavaStrings.F(name, "CreatedAt"))
+						else if ((JavaStrings.EqualsIgnoreCase(name, "RecipientEmail") || JavaStrings.EqualsIgnoreCase(name, "AppId") ||
+								JavaStrings.EqualsIgnoreCase(name, "CampaignId") || JavaStrings.EqualsIgnoreCase(name, "Type")) && op == ComparisonType.EQUAL ||
+								JavaStrings.EqualsIgnoreCase(name, "CreatedAt"))
 						{
 							if (endpoint == HubSpotAddresses.Kind.None || endpoint == HubSpotAddresses.Kind.EmailCampaignEvents)
 							{
 								endpoint = HubSpotAddresses.Kind.EmailCampaignEvents;
 								String parameter = name;
-								if (JavaStrings.F(name, "CreatedAt"))
+								if (JavaStrings.EqualsIgnoreCase(name, "CreatedAt"))
 								{
 									if (op == ComparisonType.SMALLER || op == ComparisonType.SMALLER_EQUAL)
 									{
@@ -873,19 +873,19 @@ namespace dho210N
 								}
 								else
 								{
-									if (JavaStrings.F(name, "RecipientEmail"))
+									if (JavaStrings.EqualsIgnoreCase(name, "RecipientEmail"))
 									{
 										parameter = "recipient";
 									}
-									else if (JavaStrings.F(name, "AppId"))
+									else if (JavaStrings.EqualsIgnoreCase(name, "AppId"))
 									{
 										parameter = "appId";
 									}
-									else if (JavaStrings.F(name, "CampaignId"))
+									else if (JavaStrings.EqualsIgnoreCase(name, "CampaignId"))
 									{
 										parameter = "campaignId";
 									}
-									else if (JavaStrings.F(name, "Type"))
+									else if (JavaStrings.EqualsIgnoreCase(name, "Type"))
 									{
 										parameter = "eventType";
 									}
@@ -908,29 +908,29 @@ namespace dho210N
 							}
 						}
 					}
-					else if (JavaStrings.F(tableName, "Companies"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "Companies"))
 					{
-						if (JavaStrings.F(name, "CompanyId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "CompanyId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.CompanyById;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if ((JavaStrings.F(name, "Last Modified Date") || JavaStrings.F(name, "hs_lastmodifieddate")) &&
+						else if ((JavaStrings.EqualsIgnoreCase(name, "Last Modified Date") || JavaStrings.EqualsIgnoreCase(name, "hs_lastmodifieddate")) &&
 								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == HubSpotAddresses.Kind.None && useRecentEndpoints)
 						{
 							path.va(BuildSinceUrl(value, HubSpotAddresses.Kind.CompaniesRecentlyModified, true, dataType, op));
 						}
-						else if ((JavaStrings.F(name, "Create Date") || JavaStrings.F(name, "createdate")) &&
+						else if ((JavaStrings.EqualsIgnoreCase(name, "Create Date") || JavaStrings.EqualsIgnoreCase(name, "createdate")) &&
 								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == HubSpotAddresses.Kind.None && useRecentEndpoints)
 						{
 							path.va(BuildSinceUrl(value, HubSpotAddresses.Kind.CompaniesRecentlyCreated, true, dataType, op));
 						}
 					}
-					else if (JavaStrings.F(tableName, "Contacts"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "Contacts"))
 					{
 						// VID > n is not put into the path. It is kept as a paging offset for the
 						// caller to read through b().
-						if (JavaStrings.F(name, "VID") && op == ComparisonType.BIGGER)
+						if (JavaStrings.EqualsIgnoreCase(name, "VID") && op == ComparisonType.BIGGER)
 						{
 							if (endpoint == HubSpotAddresses.Kind.None || endpoint == HubSpotAddresses.Kind.Contacts || endpoint == HubSpotAddresses.Kind.ContactsRecentlyModified ||
 									endpoint == HubSpotAddresses.Kind.ContactsSearch || endpoint == HubSpotAddresses.Kind.ContactsInList || endpoint == HubSpotAddresses.Kind.ContactsRecentlyCreated)
@@ -938,7 +938,7 @@ namespace dho210N
 								vidOffset = value;
 							}
 						}
-						else if (JavaStrings.F(name, "VID") && (op == ComparisonType.EQUAL || op == ComparisonType.IN))
+						else if (JavaStrings.EqualsIgnoreCase(name, "VID") && (op == ComparisonType.EQUAL || op == ComparisonType.IN))
 						{
 							if (endpoint == HubSpotAddresses.Kind.None)
 							{
@@ -961,7 +961,7 @@ namespace dho210N
 								}
 							}
 						}
-						else if (JavaStrings.F(name, "Email") && (op == ComparisonType.EQUAL || op == ComparisonType.IN))
+						else if (JavaStrings.EqualsIgnoreCase(name, "Email") && (op == ComparisonType.EQUAL || op == ComparisonType.IN))
 						{
 							if (endpoint == HubSpotAddresses.Kind.None)
 							{
@@ -984,7 +984,7 @@ namespace dho210N
 								}
 							}
 						}
-						else if (JavaStrings.F(name, "UserToken") && op == ComparisonType.EQUAL)
+						else if (JavaStrings.EqualsIgnoreCase(name, "UserToken") && op == ComparisonType.EQUAL)
 						{
 
 							if (endpoint == HubSpotAddresses.Kind.None)
@@ -1016,108 +1016,108 @@ namespace dho210N
 								path.va("q=" + ax.dQ(value) + "&");
 							}
 						}
-						else if (JavaStrings.F(name, "ListId") && (endpoint == HubSpotAddresses.Kind.None))
+						else if (JavaStrings.EqualsIgnoreCase(name, "ListId") && (endpoint == HubSpotAddresses.Kind.None))
 						{
 							endpoint = HubSpotAddresses.Kind.ContactsInList;
 							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
-						else if (JavaStrings.F(name, "AssociatedCompanyId") && (endpoint == HubSpotAddresses.Kind.None))
+						else if (JavaStrings.EqualsIgnoreCase(name, "AssociatedCompanyId") && (endpoint == HubSpotAddresses.Kind.None))
 						{
 							endpoint = HubSpotAddresses.Kind.ContactsByCompany;
 							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
-						else if ((JavaStrings.F(name, "LastModifiedDate") || JavaStrings.F(name, "Last Modified Date")) &&
+						else if ((JavaStrings.EqualsIgnoreCase(name, "LastModifiedDate") || JavaStrings.EqualsIgnoreCase(name, "Last Modified Date")) &&
 								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && (endpoint == HubSpotAddresses.Kind.None ||
 								endpoint == HubSpotAddresses.Kind.Contacts || endpoint == HubSpotAddresses.Kind.ContactsRecentlyModified))
 						{
 							path.va(BuildSinceUrl(value, HubSpotAddresses.Kind.ContactsRecentlyModified, false, dataType, op));
 						}
 					}
-					else if (JavaStrings.F(tableName, "ContactListMemberships"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactListMemberships"))
 					{
-						if (JavaStrings.F(name, "VID") && (op == ComparisonType.BIGGER))
+						if (JavaStrings.EqualsIgnoreCase(name, "VID") && (op == ComparisonType.BIGGER))
 						{
 							if (endpoint == HubSpotAddresses.Kind.None || endpoint == HubSpotAddresses.Kind.ContactListMemberships)
 							{
 								vidOffset = value;
 							}
 						}
-						else if (JavaStrings.F(name, "VID") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						else if (JavaStrings.EqualsIgnoreCase(name, "VID") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.ContactListMembershipsByVid;
 							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
-						else if (JavaStrings.F(name, "ListId") && endpoint == HubSpotAddresses.Kind.None)
+						else if (JavaStrings.EqualsIgnoreCase(name, "ListId") && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.ContactListMembershipsByList;
 							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
 					}
-					else if (JavaStrings.F(tableName, "CompanyProperties"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "CompanyProperties"))
 					{
-						if (JavaStrings.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.CompanyPropertyByName;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
-					else if (JavaStrings.F(tableName, "CompanyPropertyGroups"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "CompanyPropertyGroups"))
 					{
-						if (JavaStrings.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.CompanyPropertyGroupByName;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
-					else if (JavaStrings.F(tableName, "ContactProperties"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactProperties"))
 					{
-						if (JavaStrings.F(name, "GroupName") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "GroupName") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.ContactPropertiesByGroup;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (JavaStrings.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						else if (JavaStrings.EqualsIgnoreCase(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.ContactPropertyByName;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
-					else if (JavaStrings.F(tableName, "TicketProperties"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "TicketProperties"))
 					{
-						if (JavaStrings.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.TicketPropertyByName;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
-					else if (JavaStrings.F(tableName, "ContactPropertyGroups"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactPropertyGroups"))
 					{
-						if (JavaStrings.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.ContactPropertyGroupByName;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
-					else if (JavaStrings.F(tableName, "TicketPropertyGroups"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "TicketPropertyGroups"))
 					{
-						if (JavaStrings.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.TicketPropertyGroupByName;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
-					else if (JavaStrings.F(tableName, "ContactsInList"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactsInList"))
 					{
-						if (JavaStrings.F(name, "ListId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "ListId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.ContactsInList;
 							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
 					}
-					else if (JavaStrings.F(tableName, "ContactLists"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactLists"))
 					{
 						// ListId equality and IN criteria use the ListId path.
-						if (JavaStrings.F(name, "ListId") && (op == ComparisonType.EQUAL || op == ComparisonType.IN))
+						if (JavaStrings.EqualsIgnoreCase(name, "ListId") && (op == ComparisonType.EQUAL || op == ComparisonType.IN))
 						{
 							if (endpoint == HubSpotAddresses.Kind.None)
 							{
@@ -1139,7 +1139,7 @@ namespace dho210N
 								}
 							}
 						}
-						else if (JavaStrings.F(name, "IsDynamic") && op == ComparisonType.EQUAL)
+						else if (JavaStrings.EqualsIgnoreCase(name, "IsDynamic") && op == ComparisonType.EQUAL)
 						{
 							if (endpoint == HubSpotAddresses.Kind.None)
 							{
@@ -1156,95 +1156,95 @@ namespace dho210N
 							}
 						}
 					}
-					else if (JavaStrings.F(tableName, "DealAssociations"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "DealAssociations"))
 					{
-						if (JavaStrings.F(name, "DealId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "DealId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.DealById;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
-					else if (JavaStrings.F(tableName, "DealPipelines") || JavaStrings.F(tableName, "DealPipelineStages"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "DealPipelines") || JavaStrings.EqualsIgnoreCase(tableName, "DealPipelineStages"))
 					{
-						if (JavaStrings.F(name, "DealId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "DealId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.DealPipelineById;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
-					else if (JavaStrings.F(tableName, "Deals") || JavaStrings.F(tableName, "DealStages"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "Deals") || JavaStrings.EqualsIgnoreCase(tableName, "DealStages"))
 					{
-						if (JavaStrings.F(name, "DealId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "DealId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.DealById;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if ((JavaStrings.F(name, "Last Modified Date") || JavaStrings.F(name, "hs_lastmodifieddate")) &&
+						else if ((JavaStrings.EqualsIgnoreCase(name, "Last Modified Date") || JavaStrings.EqualsIgnoreCase(name, "hs_lastmodifieddate")) &&
 								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) &&
 									endpoint == HubSpotAddresses.Kind.None && useRecentEndpoints)
 						{
 							path.va(BuildSinceUrl(value, HubSpotAddresses.Kind.DealsRecentlyModified, true, dataType, op));
 						}
-						else if ((JavaStrings.F(name, "Create Date") || JavaStrings.F(name, "createdate")) &&
+						else if ((JavaStrings.EqualsIgnoreCase(name, "Create Date") || JavaStrings.EqualsIgnoreCase(name, "createdate")) &&
 								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) &&
 									endpoint == HubSpotAddresses.Kind.None && useRecentEndpoints)
 						{
 							path.va(BuildSinceUrl(value, HubSpotAddresses.Kind.DealsRecentlyCreated, true, dataType, op));
 						}
 					}
-					else if (JavaStrings.F(tableName, "DealProperties"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "DealProperties"))
 					{
-						if (JavaStrings.F(name, "GroupName") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "GroupName") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.DealPropertiesByGroup;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (JavaStrings.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						else if (JavaStrings.EqualsIgnoreCase(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.DealPropertyByName;
 							path.va(HubSpotAddresses.H(endpoint) + "/named/" + ax.dQ(value) + "?");
 						}
 					}
-					else if (JavaStrings.F(tableName, "DealPropertyGroups"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "DealPropertyGroups"))
 					{
-						if (JavaStrings.F(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.DealPropertyGroupByName;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
-					else if (JavaStrings.F(tableName, "EmailSubscriptions"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "EmailSubscriptions"))
 					{
-						if (JavaStrings.F(name, "Email") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "Email") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.EmailSubscriptionsByEmail;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
-					else if (JavaStrings.F(tableName, "Engagements"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "Engagements"))
 					{
-						if (JavaStrings.F(name, "Id") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.EngagementById;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if ((JavaStrings.F(name, "Updated At") || JavaStrings.F(name, "UpdatedAt")) &&
+						else if ((JavaStrings.EqualsIgnoreCase(name, "Updated At") || JavaStrings.EqualsIgnoreCase(name, "UpdatedAt")) &&
 								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == HubSpotAddresses.Kind.None && useRecentEndpoints)
 						{
 							path.va(BuildSinceUrl(value, HubSpotAddresses.Kind.EngagementsRecentlyModified, true, dataType, op));
 						}
 					}
-					else if (JavaStrings.F(tableName, "EngagementScheduledTasks"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "EngagementScheduledTasks"))
 					{
-						if (JavaStrings.F(name, "EngagementId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "EngagementId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.EngagementScheduledTasksById;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
-					else if (JavaStrings.F(tableName, "Files"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "Files"))
 					{
-						if (JavaStrings.F(name, "Id") && op == ComparisonType.EQUAL)
+						if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 						{
 							endpoint = HubSpotAddresses.Kind.FileById;
 							path.L(0);
@@ -1257,9 +1257,9 @@ namespace dho210N
 							startLength = path.t();
 						}
 					}
-					else if (JavaStrings.F(tableName, "Folders"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "Folders"))
 					{
-						if (JavaStrings.F(name, "Id") && op == ComparisonType.EQUAL)
+						if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 						{
 							endpoint = HubSpotAddresses.Kind.FolderById;
 							path.L(0);
@@ -1272,9 +1272,9 @@ namespace dho210N
 							startLength = path.t();
 						}
 					}
-					else if (JavaStrings.F(tableName, "Forms"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "Forms"))
 					{
-						if (JavaStrings.F(name, "GUID") && op == ComparisonType.EQUAL)
+						if (JavaStrings.EqualsIgnoreCase(name, "GUID") && op == ComparisonType.EQUAL)
 						{
 							if (endpoint == HubSpotAddresses.Kind.None)
 							{
@@ -1283,15 +1283,15 @@ namespace dho210N
 							}
 						}
 					}
-					else if (JavaStrings.F(tableName, "FormFields"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "FormFields"))
 					{
-						if (JavaStrings.F(name, "FormGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "FormGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.FormFields;
 							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
 						}
 					}
-					else if (JavaStrings.F(tableName, "Owners"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "Owners"))
 					{
 						if (endpoint == HubSpotAddresses.Kind.None)
 						{
@@ -1302,19 +1302,19 @@ namespace dho210N
 
 						if (op == ComparisonType.EQUAL)
 						{
-							if (JavaStrings.F(name, "Email"))
+							if (JavaStrings.EqualsIgnoreCase(name, "Email"))
 							{
 								path.va("email=").va(ax.dQ(value)).va("&");
 							}
-							else if (JavaStrings.F(name, "IncludeInactive"))
+							else if (JavaStrings.EqualsIgnoreCase(name, "IncludeInactive"))
 							{
 								path.va("includeInactive=").va(ax.dQ(value)).va("&");
 							}
 						}
 					}
-					else if (JavaStrings.F(tableName, "Pages"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "Pages"))
 					{
-						if (JavaStrings.F(name, "Id") && op == ComparisonType.EQUAL)
+						if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 						{
 							endpoint = HubSpotAddresses.Kind.PageById;
 							path.L(0);
@@ -1327,23 +1327,23 @@ namespace dho210N
 							startLength = path.t();
 						}
 					}
-					else if (JavaStrings.F(tableName, "SocialMediaChannels"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "SocialMediaChannels"))
 					{
-						if (JavaStrings.F(name, "ChannelGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "ChannelGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.SocialMediaChannelByGuid;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
-					else if (JavaStrings.F(tableName, "SocialMediaMessages"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "SocialMediaMessages"))
 					{
-						if (JavaStrings.F(name, "MessageGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "MessageGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.SocialMediaMessageByGuid;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (((JavaStrings.F(name, "Status") || JavaStrings.F(name, "ChannelGuid")) && op == ComparisonType.EQUAL ||
-								(JavaStrings.F(name, "TriggerAt") && (op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL))) &&
+						else if (((JavaStrings.EqualsIgnoreCase(name, "Status") || JavaStrings.EqualsIgnoreCase(name, "ChannelGuid")) && op == ComparisonType.EQUAL ||
+								(JavaStrings.EqualsIgnoreCase(name, "TriggerAt") && (op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL))) &&
 								(endpoint == HubSpotAddresses.Kind.None || endpoint == HubSpotAddresses.Kind.SocialMediaMessages))
 						{
 							endpoint = HubSpotAddresses.Kind.SocialMediaMessages;
@@ -1353,23 +1353,23 @@ namespace dho210N
 								path.va(HubSpotAddresses.H(endpoint) + "?");
 							}
 
-							if (JavaStrings.F(name, "Status"))
+							if (JavaStrings.EqualsIgnoreCase(name, "Status"))
 							{
 								path.va("status=" + ax.dQ(value) + "&");
 							}
-							else if (JavaStrings.F(name, "ChannelGuid"))
+							else if (JavaStrings.EqualsIgnoreCase(name, "ChannelGuid"))
 							{
 								path.va("channelGuid=" + ax.dQ(value) + "&");
 							}
-							else if (JavaStrings.F(name, "TriggerAt"))
+							else if (JavaStrings.EqualsIgnoreCase(name, "TriggerAt"))
 							{
 								path.va("since=" + HubSpotRequestHandler.p(value, false) + "&");
 							}
 						}
 					}
-					else if (JavaStrings.F(tableName, "Templates"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "Templates"))
 					{
-						if (JavaStrings.F(name, "Id") && op == ComparisonType.EQUAL)
+						if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 						{
 							endpoint = HubSpotAddresses.Kind.TemplateById;
 							path.L(0);
@@ -1382,9 +1382,9 @@ namespace dho210N
 							startLength = path.t();
 						}
 					}
-					else if (JavaStrings.F(tableName, "UrlMappings"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "UrlMappings"))
 					{
-						if (JavaStrings.F(name, "Id") && op == ComparisonType.EQUAL)
+						if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 						{
 							endpoint = HubSpotAddresses.Kind.UrlMappingById;
 							path.L(0);
@@ -1397,9 +1397,9 @@ namespace dho210N
 							startLength = path.t();
 						}
 					}
-					else if (JavaStrings.F(tableName, "Workflows"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "Workflows"))
 					{
-						if (JavaStrings.F(name, "Id") && op == ComparisonType.EQUAL)
+						if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 						{
 							if (endpoint == HubSpotAddresses.Kind.None)
 							{
@@ -1408,9 +1408,9 @@ namespace dho210N
 							}
 						}
 					}
-					else if (JavaStrings.F(tableName, "ContactFormSubmissions"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactFormSubmissions"))
 					{
-						if (JavaStrings.F(name, "ContactVID") && op == ComparisonType.EQUAL)
+						if (JavaStrings.EqualsIgnoreCase(name, "ContactVID") && op == ComparisonType.EQUAL)
 						{
 							if (endpoint == HubSpotAddresses.Kind.None)
 							{
@@ -1428,9 +1428,9 @@ namespace dho210N
 							startLength = path.t();
 						}
 					}
-					else if (JavaStrings.F(tableName, "ContactIdentityProfiles"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactIdentityProfiles"))
 					{
-						if (JavaStrings.F(name, "ContactVID") && op == ComparisonType.EQUAL)
+						if (JavaStrings.EqualsIgnoreCase(name, "ContactVID") && op == ComparisonType.EQUAL)
 						{
 							if (endpoint == HubSpotAddresses.Kind.None)
 							{
@@ -1446,7 +1446,7 @@ namespace dho210N
 							startLength = path.t();
 						}
 					}
-					else if (JavaStrings.F(tableName, "Tasks"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "Tasks"))
 					{
 						if (endpoint == HubSpotAddresses.Kind.None)
 						{
@@ -1455,12 +1455,12 @@ namespace dho210N
 							startLength = path.t();
 						}
 					}
-					else if (JavaStrings.F(tableName, "Products"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "Products"))
 					{
 						if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							String request = "";
-							if (JavaStrings.F(name, "Id") && op == ComparisonType.EQUAL)
+							if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 							{
 								endpoint = HubSpotAddresses.Kind.ProductById;
 								request = HubSpotAddresses.H(endpoint) + value + "?";
@@ -1474,18 +1474,18 @@ namespace dho210N
 							path.va(request);
 						}
 					}
-					else if (JavaStrings.F(tableName, "ContactPropertiesHistory"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactPropertiesHistory"))
 					{
 						if (endpoint == HubSpotAddresses.Kind.None || endpoint == HubSpotAddresses.Kind.ContactPropertiesHistory)
 						{
 							String request = "";
 
-							if (JavaStrings.F(name, "VID") && op == ComparisonType.EQUAL)
+							if (JavaStrings.EqualsIgnoreCase(name, "VID") && op == ComparisonType.EQUAL)
 							{
 								endpoint = HubSpotAddresses.Kind.ContactPropertiesHistoryByVid;
 								request = HubSpotAddresses.H(endpoint) + value + "/profile?";
 							}
-							else if (JavaStrings.F(name, "VID") && op == ComparisonType.IN)
+							else if (JavaStrings.EqualsIgnoreCase(name, "VID") && op == ComparisonType.IN)
 							{
 								endpoint = HubSpotAddresses.Kind.ContactPropertiesHistoryBatch;
 								request = HubSpotAddresses.H(endpoint) + "?";
@@ -1520,7 +1520,7 @@ namespace dho210N
 						// PropertyName filters are collected to narrow which history properties
 						// are returned. This works apart from the endpoint choice and happens even
 						// when an endpoint was already set.
-						if (JavaStrings.F(name, "PropertyName"))
+						if (JavaStrings.EqualsIgnoreCase(name, "PropertyName"))
 						{
 							if (op.Equals(ComparisonType.EQUAL))
 							{
@@ -1546,18 +1546,18 @@ namespace dho210N
 							}
 						}
 					}
-					else if (JavaStrings.F(tableName, "DealPropertiesHistory"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "DealPropertiesHistory"))
 					{
 						if (endpoint == HubSpotAddresses.Kind.None || endpoint == HubSpotAddresses.Kind.DealPropertiesHistory)
 						{
 							String request = "";
 
-							if (JavaStrings.F(name, "VID") && op == ComparisonType.EQUAL)
+							if (JavaStrings.EqualsIgnoreCase(name, "VID") && op == ComparisonType.EQUAL)
 							{
 								endpoint = HubSpotAddresses.Kind.DealPropertiesHistoryById;
 								request = HubSpotAddresses.H(endpoint) + value + "/profile?";
 							}
-							else if (JavaStrings.F(name, "VID") && op == ComparisonType.IN)
+							else if (JavaStrings.EqualsIgnoreCase(name, "VID") && op == ComparisonType.IN)
 							{
 								endpoint = HubSpotAddresses.Kind.DealPropertiesHistoryBatch;
 								request = HubSpotAddresses.H(endpoint) + "?";
@@ -1588,12 +1588,12 @@ namespace dho210N
 							}
 						}
 					}
-					else if (JavaStrings.F(tableName, "LineItems"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "LineItems"))
 					{
 						if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							String request = "";
-							if (JavaStrings.F(name, "Id") && op == ComparisonType.EQUAL)
+							if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 							{
 								endpoint = HubSpotAddresses.Kind.LineItemById;
 								request = HubSpotAddresses.H(endpoint) + value + "?";
@@ -1607,9 +1607,9 @@ namespace dho210N
 							path.va(request);
 						}
 					}
-					else if (JavaStrings.F(tableName, "CRMAssociations"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "CRMAssociations"))
 					{
-						if ((JavaStrings.F(name, "FromObjectId") || JavaStrings.F(name, "DefinitionId")) && op == ComparisonType.EQUAL)
+						if ((JavaStrings.EqualsIgnoreCase(name, "FromObjectId") || JavaStrings.EqualsIgnoreCase(name, "DefinitionId")) && op == ComparisonType.EQUAL)
 						{
 							endpoint = HubSpotAddresses.Kind.CRMAssociations;
 
@@ -1618,7 +1618,7 @@ namespace dho210N
 							// filters appear in, because the path format takes FromObjectId as
 							// argument 0 and DefinitionId as argument 1. For example, DefinitionId
 							// = 5 AND FromObjectId = 9 gives [9, 5].
-							if (JavaStrings.F(name, "FromObjectId") && associationIds.jB() == 1)
+							if (JavaStrings.EqualsIgnoreCase(name, "FromObjectId") && associationIds.jB() == 1)
 							{
 								previousId = associationIds.Qh(0);
 								associationIds.Clear();
@@ -1633,9 +1633,9 @@ namespace dho210N
 							associationPathFormat = HubSpotAddresses.H(endpoint);
 						}
 					}
-					else if (JavaStrings.F(tableName, "MarketingEmails"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "MarketingEmails"))
 					{
-						if (JavaStrings.F(name, "Id") && op == ComparisonType.EQUAL)
+						if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 						{
 							endpoint = HubSpotAddresses.Kind.MarketingEmailById;
 							path.L(0);
@@ -1657,14 +1657,14 @@ namespace dho210N
 							startLength = path.t();
 						}
 					}
-					else if (JavaStrings.F(tableName, "Tickets"))
+					else if (JavaStrings.EqualsIgnoreCase(tableName, "Tickets"))
 					{
-						if (JavaStrings.F(name, "Id") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
+						if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.TicketById;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
 						}
-						else if (JavaStrings.F(name, "Id") && op == ComparisonType.IN && endpoint == HubSpotAddresses.Kind.None)
+						else if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.IN && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.TicketsBatch;
 							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
@@ -1700,7 +1700,7 @@ namespace dho210N
 
 							if (filterName.StartsWith("_"))
 							{
-								filterName = JavaStrings.w(filterName, 1);
+								filterName = JavaStrings.Substring(filterName, 1);
 							}
 						}
 
@@ -1764,9 +1764,9 @@ namespace dho210N
 								if (columnType == 6)
 								{
 									value = "" + HubSpotRequestHandler.p(value, false);
-									if (JavaStrings.F(tableName, "Tasks"))
+									if (JavaStrings.EqualsIgnoreCase(tableName, "Tasks"))
 									{
-										if (JavaStrings.F(name, "StartDate"))
+										if (JavaStrings.EqualsIgnoreCase(name, "StartDate"))
 										{
 											startDate = ax.fV(value, 0L);
 
@@ -1779,7 +1779,7 @@ namespace dho210N
 												return;
 											}
 										}
-										else if (JavaStrings.F(name, "EndDate"))
+										else if (JavaStrings.EqualsIgnoreCase(name, "EndDate"))
 										{
 											endDate = ax.fV(value, 0L);
 										}
@@ -1935,7 +1935,7 @@ namespace dho210N
 
 		/// <summary>
 		/// Matches a SQL operator against one entry of a column's "other:filters" list. Symbolic
-		/// operators must match exactly, and word operators go through JavaStrings.F.
+		/// operators must match exactly, and word operators go through JavaStrings.EqualsIgnoreCase.
 		/// </summary>
 		private bool IsSupportedOperator(ComparisonType op, String text)
 		{
@@ -1943,14 +1943,14 @@ namespace dho210N
 
 			if ((op == ComparisonType.BIGGER && text.Equals(">")) ||
 				(op == ComparisonType.BIGGER_EQUAL && text.Equals(">=")) ||
-				(op == ComparisonType.CONTAINS && JavaStrings.F(text, "CONTAINS")) ||
+				(op == ComparisonType.CONTAINS && JavaStrings.EqualsIgnoreCase(text, "CONTAINS")) ||
 				(op == ComparisonType.EQUAL && text.Equals("=")) ||
-				(op == ComparisonType.IN && JavaStrings.F(text, "IN")) ||
-				(op == ComparisonType.IS && JavaStrings.F(text, "IS")) ||
-				(op == ComparisonType.IS_NOT && JavaStrings.F(text, "IS NOT")) ||
-				(op == ComparisonType.LIKE && JavaStrings.F(text, "LIKE")) ||
-				(op == ComparisonType.NOT_EQUAL && (JavaStrings.F(text, "<>") || JavaStrings.F(text, "!="))) ||
-				(op == ComparisonType.NOT_IN && JavaStrings.F(text, "NOT IN")) ||
+				(op == ComparisonType.IN && JavaStrings.EqualsIgnoreCase(text, "IN")) ||
+				(op == ComparisonType.IS && JavaStrings.EqualsIgnoreCase(text, "IS")) ||
+				(op == ComparisonType.IS_NOT && JavaStrings.EqualsIgnoreCase(text, "IS NOT")) ||
+				(op == ComparisonType.LIKE && JavaStrings.EqualsIgnoreCase(text, "LIKE")) ||
+				(op == ComparisonType.NOT_EQUAL && (JavaStrings.EqualsIgnoreCase(text, "<>") || JavaStrings.EqualsIgnoreCase(text, "!="))) ||
+				(op == ComparisonType.NOT_IN && JavaStrings.EqualsIgnoreCase(text, "NOT IN")) ||
 				(op == ComparisonType.SMALLER && text.Equals("<")) ||
 				(op == ComparisonType.SMALLER_EQUAL && text.Equals("<=")))
 			{

@@ -25,7 +25,7 @@ namespace dho210N
 
             // The checks run in order and the first match wins, so "DealAssociations" is tested
             // before "Deals".
-            if (JavaStrings.F(cml, "Companies"))
+            if (JavaStrings.EqualsIgnoreCase(cml, "Companies"))
             {
                 fxH = HubSpotAddresses.Kind.Delete;
                 // The pI call supplies the message used when a required key column is missing from
@@ -33,19 +33,19 @@ namespace dho210N
                 deletedId = ((string)cmp.ll().C("companyid")).pI("CompanyId should be specified for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.F(cml, "Contacts"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "Contacts"))
             {
                 fxH = HubSpotAddresses.Kind.ContactsDelete;
                 deletedId = ((string)cmp.ll().C("vid")).pI("VID should be specified for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.F(cml, "Tickets"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "Tickets"))
             {
                 fxH = HubSpotAddresses.Kind.TicketsDelete;
                 deletedId = ((string)cmp.ll().C("id")).pI("Id should be specified for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.F(cml, "DealAssociations"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "DealAssociations"))
             {
                 var dealId = ((string)cmp.ll().C("dealid")).pI("DealId should be specified for this operation!");
                 var associatedId = ((string)cmp.ll().C("associatedid")).pI("AssociatedId should be specified for this operation!");
@@ -57,13 +57,13 @@ namespace dho210N
                 T.jB("paramnames#", "id");
                 T.jB("paramvalues#", associatedId);
             }
-            else if (JavaStrings.F(cml, "Deals"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "Deals"))
             {
                 fxH = HubSpotAddresses.Kind.DealsDelete;
                 deletedId = ((string)cmp.ll().C("dealid")).pI("DealId should be specified for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.F(cml, "ContactsInList"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "ContactsInList"))
             {
                 var vid = ((string)cmp.ll().C("vid")).pI("VID is required for this operation!");
                 var listid = ((string)cmp.ll().C("listid")).pI("ListId is required for this operation!");
@@ -74,73 +74,73 @@ namespace dho210N
                 // Removing a contact from a list is sent as a POST whose body names the contact.
                 t = "POST";
             }
-            else if (JavaStrings.F(cml, "ContactLists"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "ContactLists"))
             {
                 fxH = HubSpotAddresses.Kind.ListDelete;
                 deletedId = ((string)cmp.ll().C("listid")).pI("ListId is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.F(cml, "CompanyProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyProperties"))
             {
                 fxH = HubSpotAddresses.Kind.CompanyPropertiesUnique;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.F(cml, "CompanyPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyPropertyGroups"))
             {
                 fxH = HubSpotAddresses.Kind.CompanyPropertyGroupsDelete;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.F(cml, "ContactProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "ContactProperties"))
             {
                 fxH = HubSpotAddresses.Kind.ContactPropertyGet;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/named/" + deletedId.dQ();
             }
-            else if (JavaStrings.F(cml, "ContactPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "ContactPropertyGroups"))
             {
                 fxH = HubSpotAddresses.Kind.ContactPropertyGroupsDeleteOne;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.F(cml, "TicketProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "TicketProperties"))
             {
                 fxH = HubSpotAddresses.Kind.TicketPropertyDeleteGet;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/named/" + deletedId.dQ();
             }
-            else if (JavaStrings.F(cml, "TicketPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "TicketPropertyGroups"))
             {
                 fxH = HubSpotAddresses.Kind.TicketPropertyGroupsDeleteGet;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/named/" + deletedId.dQ();
             }
-            else if (JavaStrings.F(cml, "DealProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "DealProperties"))
             {
                 fxH = HubSpotAddresses.Kind.DealPropertiesUnique;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.F(cml, "DealPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "DealPropertyGroups"))
             {
                 fxH = HubSpotAddresses.Kind.DealPropertyGroupsDelete;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.F(cml, "Engagements"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "Engagements"))
             {
                 fxH = HubSpotAddresses.Kind.EngagementsDelete;
                 deletedId = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.F(cml, "Forms"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "Forms"))
             {
                 fxH = HubSpotAddresses.Kind.FormsDeleteForm;
                 deletedId = ((string)cmp.ll().C("guid")).pI("Guid is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.F(cml, "Settings"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "Settings"))
             {
                 fxH = HubSpotAddresses.Kind.SettingsSingleEntity;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
@@ -148,19 +148,19 @@ namespace dho210N
                 // more parameters can follow.
                 o = HubSpotAddresses.H(fxH) + "?name=" + deletedId.dQ() + "&";
             }
-            else if (JavaStrings.F(cml, "SocialMediaMessages"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "SocialMediaMessages"))
             {
                 fxH = HubSpotAddresses.Kind.SocialMediaDeleteSocialGetStatusBasedOnGuid;
                 deletedId = ((string)cmp.ll().C("messageguid")).pI("MessageGuid is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.F(cml, "Workflows"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "Workflows"))
             {
                 fxH = HubSpotAddresses.Kind.WorkflowsDelete;
                 deletedId = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
                 o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.F(cml, "EmailSubscriptions"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "EmailSubscriptions"))
             {
                 //update contact by email
                 fxH = HubSpotAddresses.Kind.EmailSubscriptions;
@@ -181,7 +181,7 @@ namespace dho210N
                 T.jB("postdata", raw);
                 t = "PUT";
             }
-            else if (JavaStrings.F(cml, "Products"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "Products"))
             {
                 var id = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
                 // A single id removes one product. A comma-separated list is sent as one batch
@@ -206,7 +206,7 @@ namespace dho210N
                     t = "POST";
                 }
             }
-            else if (JavaStrings.F(cml, "LineItems"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "LineItems"))
             {
                 // Line items follow the same single or batch rule as products.
                 var id = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
@@ -228,7 +228,7 @@ namespace dho210N
                     t = "POST";
                 }
             }
-            else if (JavaStrings.F(cml, "CRMAssociations"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "CRMAssociations"))
             {
                 var fromObjectId = ((string)cmp.ll().C("fromobjectid")).pI("FromObjectId is required for this operation!");
                 var toObjectId = ((string)cmp.ll().C("toobjectid")).pI("ToObjectId is required for this operation!");
@@ -242,7 +242,7 @@ namespace dho210N
                 T.jB("postdata", raw);
                 o = HubSpotAddresses.H(fxH);
             }
-            else if (JavaStrings.F(cml, "MarketingEmails"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "MarketingEmails"))
             {
                 fxH = HubSpotAddresses.Kind.CampaignDelete;
                 deletedId = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");

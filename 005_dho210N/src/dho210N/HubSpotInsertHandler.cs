@@ -24,14 +24,14 @@ namespace dho210N {
 			String p1;
 			String p2;
 			String p3;
-			if (JavaStrings.F(cml, "Contacts")) {
+			if (JavaStrings.EqualsIgnoreCase(cml, "Contacts")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.Contacts;
 				header = this.p(cml, "property", "value");
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.F(cml, "Companies") || JavaStrings.F(cml, "Deals")) {
-				if(JavaStrings.F(cml, "Companies")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "Companies") || JavaStrings.EqualsIgnoreCase(cml, "Deals")) {
+				if(JavaStrings.EqualsIgnoreCase(cml, "Companies")) {
 					hubspotQueryContext = HubSpotAddresses.Kind.Companies;
 				}
 				else{
@@ -41,20 +41,20 @@ namespace dho210N {
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.F(cml, "ContactsInList")){
+			else if (JavaStrings.EqualsIgnoreCase(cml, "ContactsInList")){
 				hubspotQueryContext = HubSpotAddresses.Kind.ContactListContacts;
 				header = this.H(ax.pI(k("VID"), "VID is required for this operation!"));
 				o = String.Format(HubSpotAddresses.H(hubspotQueryContext), ax.pI(k("ListId"), "ListId is required for this operation!"));
 			}
 
-			else if (JavaStrings.F(cml, "ContactLists")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "ContactLists")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.ContactLists;
 				header = this.H();
 
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.F(cml, "CompanyProperties")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyProperties")) {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
@@ -69,7 +69,7 @@ namespace dho210N {
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.F(cml, "CompanyPropertyGroups")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyPropertyGroups")) {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
@@ -82,7 +82,7 @@ namespace dho210N {
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.F(cml, "ContactProperties")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "ContactProperties")) {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
@@ -98,7 +98,7 @@ namespace dho210N {
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.F(cml, "ContactPropertyGroups")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "ContactPropertyGroups")) {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
@@ -114,7 +114,7 @@ namespace dho210N {
 				o = HubSpotAddresses.H(hubspotQueryContext) + "/" + ax.dQ(p0);
 			}
 
-			else if (JavaStrings.F(cml, "DealAssociations")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "DealAssociations")) {
 				p0 = ax.pI(k("DealId"), "DealId should be specified for this operation!");
 				p1 = ax.pI(k("AssociatedId"), "AssociatedId should be specified for this operation!");
 				p2 = ax.pI(k("AssociationType"), "AssociationType should be specified for this operation!");
@@ -128,7 +128,7 @@ namespace dho210N {
 				T.jB("paramvalues#", p1);
 			}
 
-			else if (JavaStrings.F(cml, "DealProperties")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "DealProperties")) {
 				p0 = k("Name");
 				if (ax.LZ(p0)){
 					throw HubSpotErrors.D("500", "Please specify a value for {0}.", new object[] {"Name" });
@@ -142,7 +142,7 @@ namespace dho210N {
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.F(cml, "DealPropertyGroups")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "DealPropertyGroups")) {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
@@ -157,7 +157,7 @@ namespace dho210N {
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.F(cml, "Engagements")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "Engagements")) {
 				ax.pI("Type", "Type should be specified for this operation!");
 
 				hubspotQueryContext = HubSpotAddresses.Kind.Engagement;
@@ -165,14 +165,14 @@ namespace dho210N {
 				header = this.H();
 			}
 
-			else if (JavaStrings.F(cml, "Forms")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "Forms")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.Forms;
 				header = this.H();
 
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.F(cml, "Settings")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "Settings")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.SettingsCreate;
 				p0 = k("Name");
 
@@ -189,7 +189,7 @@ namespace dho210N {
 				}
 			}
 
-			else if (JavaStrings.F(cml, "SocialMediaMessages")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "SocialMediaMessages")) {
 				ax.pI("ContentBody", "ContentBody should be specified for this operation!");
 				ax.pI("ChannelGuid", "ChannelGuid should be specified for this operation!");
 				hubspotQueryContext = HubSpotAddresses.Kind.SocialMediaMessage;
@@ -198,28 +198,28 @@ namespace dho210N {
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.F(cml, "Workflows")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "Workflows")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.Workflow;
 				header = this.H();
 
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.F(cml, "Products")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "Products")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.Product;
 				header = this.p(cml, "name", "value", false);
 
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.F(cml, "LineItems")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "LineItems")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.LineItem;
 				header = this.p(cml, "name", "value", false);
 
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.F(cml, "CRMAssociations")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "CRMAssociations")) {
 				p0 = ax.pI(k("FromObjectId"), "FromObjectId is required for this operation!");
 				p1 = ax.pI(k("ToObjectId"), "ToObjectId is required for this operation!");
 				p2 = ax.pI(k("Category"), "Category is required for this operation!");
@@ -232,7 +232,7 @@ namespace dho210N {
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.F(cml, "EcommerceSettings")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "EcommerceSettings")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.EcommerceSettings;
 				t = "PUT";
 				String settingsPath = HubSpotAddresses.q(hubspotQueryContext);
@@ -244,19 +244,19 @@ namespace dho210N {
 				header = this.BuildSettingsBody();
 			}
 
-			else if (JavaStrings.F(cml, "MarketingEmails")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "MarketingEmails")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.MarketingEmail;
 				o = HubSpotAddresses.H(hubspotQueryContext);
 				header = this.H();
 			}
 
-			else if (JavaStrings.F(cml, "Tickets")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "Tickets")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.Tickets;
 				header = this.p(cml, "name", "value");
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.F(cml, "TicketProperties")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "TicketProperties")) {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
@@ -271,7 +271,7 @@ namespace dho210N {
 				o = HubSpotAddresses.H(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.F(cml, "TicketPropertyGroups")) {
+			else if (JavaStrings.EqualsIgnoreCase(cml, "TicketPropertyGroups")) {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
@@ -340,7 +340,7 @@ namespace dho210N {
 						v.Qa(ax.dk(colName),val);
 					}
 
-					if(JavaStrings.F(cml, "EcommerceSettings")){
+					if(JavaStrings.EqualsIgnoreCase(cml, "EcommerceSettings")){
 						V(p, v);
 					} else {
 						v.BK();

@@ -378,7 +378,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
 
                 // Custom associations keep only the text after the last dot of the internal name;
                 // other tables map dotted names to nested JSON paths.
-                tag=isCustomAssociation ? JavaStrings.w(pname,pname.LastIndexOf(".")+1) : ax.Ux(pname,".","/");
+                tag=isCustomAssociation ? JavaStrings.Substring(pname,pname.LastIndexOf(".")+1) : ax.Ux(pname,".","/");
 
             sb.q(insertXPath+tag, valuestr, addquotes);
         }

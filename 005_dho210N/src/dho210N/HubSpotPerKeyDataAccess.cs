@@ -22,7 +22,7 @@ namespace dho210N {
 		public override JavaStyleList<PerKeyDataAccess.iJ> hc(string table) {
 			// Declares related-table keys; the EmailSubscriptions case needs Email from Contacts.
 			JavaStyleList<PerKeyDataAccess.iJ> keys = new JavaStyleList<PerKeyDataAccess.iJ>();
-			if (JavaStrings.F(table, "EmailSubscriptions")) {
+			if (JavaStrings.EqualsIgnoreCase(table, "EmailSubscriptions")) {
 				if (this.D()) {
 					keys.Add(new PerKeyDataAccess.iJ("Email", "Contacts", "Email"));
 				} else {
@@ -30,13 +30,13 @@ namespace dho210N {
 					error = new VC("Error", "Email property in Contacts table is required to get EmailSubscriptions! Make sure it is listed in Contacts properties file.");
 				}
 			}
-			if (JavaStrings.F(table, "ContactsInList")) {
+			if (JavaStrings.EqualsIgnoreCase(table, "ContactsInList")) {
 				keys.Add(new PerKeyDataAccess.iJ("ListId", "ContactLists", "ListId"));
 			}
-			if (JavaStrings.F(table, "FormFields")) {
+			if (JavaStrings.EqualsIgnoreCase(table, "FormFields")) {
 				keys.Add(new PerKeyDataAccess.iJ("FormGuid", "Forms", "GUID"));
 			}
-			if (JavaStrings.F(table, "FormSubmissions")) {
+			if (JavaStrings.EqualsIgnoreCase(table, "FormSubmissions")) {
 				keys.Add(new PerKeyDataAccess.iJ("FormGuid", "Forms", "GUID"));
 			}
 			return keys;
@@ -44,7 +44,7 @@ namespace dho210N {
 		public bool D() {
 			bool hasEmail = true;
 			// With no properties file, Email is taken as present; with one, it must list "email"
-			// (compared by JavaStrings.F).
+			// (compared by JavaStrings.EqualsIgnoreCase).
 			string file = connection.GetConnectionProperty("ContactPropertiesFile");
 			if (!ax.LZ(file)) {
 				hasEmail = false;
@@ -58,7 +58,7 @@ namespace dho210N {
 				}
 				string[] names = ax.VV(content, ',');
 				foreach (string name in names) {
-					if (JavaStrings.F(name, "email")) {
+					if (JavaStrings.EqualsIgnoreCase(name, "email")) {
 						hasEmail = true;
 						break;
 					}

@@ -140,7 +140,7 @@ namespace dho210N {
 				builder.va("{\r\n  ");
 			}
 
-			if (JavaStrings.F(table, "Deals") && (values.ContainsKey("associatedvids") || values.ContainsKey("associatedcompanyids") || values.ContainsKey("associateddealids"))) {
+			if (JavaStrings.EqualsIgnoreCase(table, "Deals") && (values.ContainsKey("associatedvids") || values.ContainsKey("associatedcompanyids") || values.ContainsKey("associateddealids"))) {
 				bool written = false;
 				builder.va("\"associations\": {");
 
@@ -435,7 +435,7 @@ namespace dho210N {
 			// before parsing; for example "2020-01-01T00:00:00.000+02:00" keeps its first 23
 			// characters.
 			if (withZone && value.Length > 23 && (value[23] == '-' || value[23] == '+')) {
-				value = JavaStrings.N(value, 0, 23);
+				value = JavaStrings.Substring(value, 0, 23);
 			}
 
 			ParsedDateTime date = n.H(value, withZone, true);

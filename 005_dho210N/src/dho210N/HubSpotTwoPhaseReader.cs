@@ -81,7 +81,7 @@ namespace dho210N {
 					// dropped and slashes turned into underscores, unless it equals the column
 					// name or is already taken.
 					string alias = columns[index].GetExtraInfo("other:relativexpath").ToLower();
-					alias = JavaStrings.w(alias, 1);
+					alias = JavaStrings.Substring(alias, 1);
 					alias = alias.Replace("/", "_");
 					if (!ax.fc(name, alias) && !columnIndexes.ContainsKey(alias)) {
 						columnIndexes.E(alias, index);
@@ -107,7 +107,7 @@ namespace dho210N {
 				table = parser.GetStatement().GetTableName();
 				// For bc the ids come from the "vid=" pairs in the built URL's query string, not
 				// from a listing call.
-				string query = JavaStrings.w(url, url.IndexOf('?') + 1).Replace("&", "");
+				string query = JavaStrings.Substring(url, url.IndexOf('?') + 1).Replace("&", "");
 				ids = ax.kh(ax.UH(query, true, "vid="));
 			} else if (ax.LZ(this.nextState)) {
 				HubSpotAddresses.Kind listType = HubSpotAddresses.J(type);
@@ -147,17 +147,17 @@ namespace dho210N {
 				if (this.nextState.StartsWith("NextPage=")) {
 					// Skips the 9 characters of "NextPage=" and takes the offset up to the first
 					// ';'; the rest of the state is the id list.
-					nextOffset = JavaStrings.N(this.nextState, 9, this.nextState.IndexOf(';'));
-					this.nextState = JavaStrings.w(this.nextState, this.nextState.IndexOf(';') + 1);
+					nextOffset = JavaStrings.Substring(this.nextState, 9, this.nextState.IndexOf(';'));
+					this.nextState = JavaStrings.Substring(this.nextState, this.nextState.IndexOf(';') + 1);
 				}
 				// Skips the 7 characters of "IdList=".
-				string idList = JavaStrings.w(this.nextState, 7);
+				string idList = JavaStrings.Substring(this.nextState, 7);
 				if (idList.IndexOf(";TimestampList=") > 0) {
 					// Skips the 15 characters of ";TimestampList=" to reach the comma-separated
 					// times, which stay parallel to the ids.
-					string[] stamps = ax.Uv(JavaStrings.w(idList, idList.IndexOf(";TimestampList") + 15), true, ',');
+					string[] stamps = ax.Uv(JavaStrings.Substring(idList, idList.IndexOf(";TimestampList") + 15), true, ',');
 					timestamps = ax.kh(stamps);
-					idList = JavaStrings.N(idList, 0, idList.IndexOf(";TimestampList"));
+					idList = JavaStrings.Substring(idList, 0, idList.IndexOf(";TimestampList"));
 				}
 				string[] idValues = ax.Uv(idList, true, ',');
 				ids = ax.kh(idValues);
@@ -407,7 +407,7 @@ namespace dho210N {
 				}
 				// Id collection stops on an empty page, a missing or "false" has-more flag, a
 				// reached limit or a missing offset.
-				if (results.Length == 0 || ax.LZ(hasMore) || JavaStrings.F(hasMore, "false") || (limit > 0 && rowCount >= limit)) {
+				if (results.Length == 0 || ax.LZ(hasMore) || JavaStrings.EqualsIgnoreCase(hasMore, "false") || (limit > 0 && rowCount >= limit)) {
 					moreIds = false;
 				} else {
 					string offset = results[results.Length - 1].BR("offset");

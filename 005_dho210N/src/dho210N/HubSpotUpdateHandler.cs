@@ -33,7 +33,7 @@ namespace dho210N
             // POST is the default; tables that leave t unchanged here, such as ContactLists, Forms
             // and ContactPropertyGroups, send a POST.
             t = "POST";
-            if (JavaStrings.F(cml, "Contacts"))
+            if (JavaStrings.EqualsIgnoreCase(cml, "Contacts"))
             {
                 // Runs first because an update that sets only Additional Email Addresses is sent
                 // as separate per-address requests and skips the profile update.
@@ -47,7 +47,7 @@ namespace dho210N
                     builtRequestBody = p(cml, "property", "value");
                 }
             }
-            else if (JavaStrings.F(cml, "Companies"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "Companies"))
             {
                 type = HubSpotAddresses.Kind.pv;
                 updateId = ax.pI((string)cmp.ll().C("companyid"), "CompanyId should be specified for this operation!");
@@ -55,7 +55,7 @@ namespace dho210N
                 builtRequestBody = p(cml, "name", "value");
                 t = "PUT";
             }
-            else if (JavaStrings.F(cml, "Deals"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "Deals"))
             {
                 type = HubSpotAddresses.Kind.qR;
                 updateId = ax.pI((string)cmp.ll().C("dealid"), "DealId should be specified for this operation!");
@@ -63,7 +63,7 @@ namespace dho210N
                 builtRequestBody = p(cml, "name", "value");
                 t = "PUT";
             }
-            else if (JavaStrings.F(cml, "Tickets"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "Tickets"))
             {
                 type = HubSpotAddresses.Kind.Tickets;
                 t = "PUT";
@@ -71,14 +71,14 @@ namespace dho210N
                 o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value");
             }
-            else if (JavaStrings.F(cml, "ContactLists"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "ContactLists"))
             {
                 type = HubSpotAddresses.Kind.ContactLists;
                 updateId = ax.pI((string)cmp.ll().C("listid"), "ListId should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
             }
-            else if (JavaStrings.F(cml, "CompanyProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyProperties"))
             {
                 type = HubSpotAddresses.Kind.CompanyPropertiesUnique;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
@@ -86,7 +86,7 @@ namespace dho210N
                 builtRequestBody = H();
                 t = "PATCH";
             }
-            else if (JavaStrings.F(cml, "CompanyPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyPropertyGroups"))
             {
                 type = HubSpotAddresses.Kind.CompanyPropertyGroupsDelete;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
@@ -94,7 +94,7 @@ namespace dho210N
                 builtRequestBody = H();
                 t = "PUT";
             }
-            else if (JavaStrings.F(cml, "ContactProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "ContactProperties"))
             {
                 type = HubSpotAddresses.Kind.ContactProperties;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
@@ -102,14 +102,14 @@ namespace dho210N
                 builtRequestBody = H();
                 t = "PATCH";
             }
-            else if (JavaStrings.F(cml, "ContactPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "ContactPropertyGroups"))
             {
                 type = HubSpotAddresses.Kind.ContactPropertyGroups;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
             }
-            else if (JavaStrings.F(cml, "TicketProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "TicketProperties"))
             {
                 type = HubSpotAddresses.Kind.TicketProperties;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
@@ -117,7 +117,7 @@ namespace dho210N
                 builtRequestBody = H();
                 t = "PATCH";
             }
-            else if (JavaStrings.F(cml, "TicketPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "TicketPropertyGroups"))
             {
                 type = HubSpotAddresses.Kind.TicketPropertyGroups;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
@@ -125,7 +125,7 @@ namespace dho210N
                 builtRequestBody = H();
                 t = "PUT";
             }
-            else if (JavaStrings.F(cml, "DealProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "DealProperties"))
             {
                 type = HubSpotAddresses.Kind.DealPropertiesUnique;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
@@ -133,7 +133,7 @@ namespace dho210N
                 builtRequestBody = H();
                 t = "PATCH";
             }
-            else if (JavaStrings.F(cml, "DealPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "DealPropertyGroups"))
             {
                 type = HubSpotAddresses.Kind.DealPropertyGroupsDelete;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
@@ -141,7 +141,7 @@ namespace dho210N
                 builtRequestBody = H();
                 t = "PUT";
             }
-            else if (JavaStrings.F(cml, "Engagements"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "Engagements"))
             {
                 type = HubSpotAddresses.Kind.Engagements;
                 updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
@@ -149,14 +149,14 @@ namespace dho210N
                 builtRequestBody = H();
                 t = "PUT";
             }
-            else if (JavaStrings.F(cml, "Forms"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "Forms"))
             {
                 type = HubSpotAddresses.Kind.Forms;
                 updateId = ax.pI((string)cmp.ll().C("guid"), "Guid should be specified for this operation!");
                 o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
             }
-            else if (JavaStrings.F(cml, "Products"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "Products"))
             {
                 t = "PUT";
                 type = HubSpotAddresses.Kind.Products;
@@ -165,7 +165,7 @@ namespace dho210N
                 o = HubSpotAddresses.H(type) + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value", false);
             }
-            else if (JavaStrings.F(cml, "LineItems"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "LineItems"))
             {
                 t = "PUT";
                 type = HubSpotAddresses.Kind.LineItems;
@@ -173,7 +173,7 @@ namespace dho210N
                 o = HubSpotAddresses.H(type) + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value", false);
             }
-            else if (JavaStrings.F(cml, "EmailSubscriptions"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "EmailSubscriptions"))
             {
                 string value = "";
                 KeyValueTable columnValues = C(cmn.GetColumns());
@@ -215,7 +215,7 @@ namespace dho210N
                 T.jB("postdata", builtRequestBody);
                 t = "PUT";
             }
-            else if (JavaStrings.F(cml, "MarketingEmails"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "MarketingEmails"))
             {
                 type = HubSpotAddresses.Kind.MarketingEmails;
                 updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
@@ -223,7 +223,7 @@ namespace dho210N
                 builtRequestBody = H();
                 t = "PUT";
             }
-            else if (JavaStrings.F(cml, "Settings"))
+            else if (JavaStrings.EqualsIgnoreCase(cml, "Settings"))
             {
                 type = HubSpotAddresses.Kind.pD;
                 string name = ax.pI((string)cmp.ll().C("name"), "A Name must be specified in order to update a setting.");

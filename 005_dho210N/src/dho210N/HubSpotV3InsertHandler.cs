@@ -79,7 +79,7 @@ missing.va(column.GetColumnName()).va(", ");
 // error message.
 if(missing.t()>0){
 string names=missing.ToString();
-names=JavaStrings.N(names,0,names.Length-2);
+names=JavaStrings.Substring(names,0,names.Length-2);
 string code="500";
 string message="The following columns are required when inserting into {0} table, but were not found: {1}.";
 string[] arguments=new string[2];

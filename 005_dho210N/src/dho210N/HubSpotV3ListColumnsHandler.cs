@@ -127,11 +127,11 @@ MetadataColumn column=new MetadataColumn(columnName);
 string type=row.BR("type");
 // Number maps to the NumberColumnMode type, default "decimal"; bool maps to boolean; any type
 // other than string, datetime or date becomes string.
-if(JavaStrings.F(type,"number")){
+if(JavaStrings.EqualsIgnoreCase(type,"number")){
 type=numberType;
-}else if(JavaStrings.F(type,"bool")){
+}else if(JavaStrings.EqualsIgnoreCase(type,"bool")){
 type="boolean";
-}else if((!JavaStrings.F(type,"string"))&&(!JavaStrings.F(type,"datetime"))&&(!JavaStrings.F(type,"date"))){
+}else if((!JavaStrings.EqualsIgnoreCase(type,"string"))&&(!JavaStrings.EqualsIgnoreCase(type,"datetime"))&&(!JavaStrings.EqualsIgnoreCase(type,"date"))){
 type="string";
 }
 column.k(type);

@@ -9,8 +9,8 @@ namespace dho210N {
   /// <summary>Java string helpers.</summary>
   internal static class JavaStrings {
     /// <summary>Names compared as the handlers write them against the columns' internal or display names ("Email" finds the property email).</summary>
-    public static bool F(string a, string b){ return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
-    public static string N(string s, int start, int end){ return s.Substring(start, end - start); }
-    public static string w(string s, int start){ return s.Substring(start); }
+    public static bool EqualsIgnoreCase(string a, string b){ return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
+    public static string Substring(string s, int start, int end){ return s.Substring(start, end - start); }
+    public static string Substring(string s, int start){ return s.Substring(start); }
   }
 }

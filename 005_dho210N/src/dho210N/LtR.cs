@@ -111,14 +111,14 @@ ColumnInfo column=columns.g(index);
 // With a table name, a column matches only if its alias is empty or equal and its table name is
 // equal.
 if(!(ax.LZ(tableName))){
-if(!((ax.LZ(column.GetTableAlias()))||(JavaStrings.F(tableName,column.GetTableAlias())))){
+if(!((ax.LZ(column.GetTableAlias()))||(JavaStrings.EqualsIgnoreCase(tableName,column.GetTableAlias())))){
 continue;
 }
-if(!(JavaStrings.F(tableName,column.GetTableName()))){
+if(!(JavaStrings.EqualsIgnoreCase(tableName,column.GetTableName()))){
 continue;
 }
 }
-if((columnName==null)||!(JavaStrings.F(columnName,column.GetColumnName()))){
+if((columnName==null)||!(JavaStrings.EqualsIgnoreCase(columnName,column.GetColumnName()))){
 continue;
 }
 return column;

@@ -51,7 +51,7 @@ namespace dho210N {
         return condition.GetLogicOp() == SqlLogicalOperator.And && (Given(condition.GetLeft(), column) || Given(condition.GetRight(), column));
       SqlCriteria criteria = node as SqlCriteria;
       return criteria != null && criteria.GetOperator() == ComparisonType.EQUAL && criteria.GetLeft() is SqlColumn
-        && JavaStrings.F(((SqlColumn)criteria.GetLeft()).GetColumnName(), column);
+        && JavaStrings.EqualsIgnoreCase(((SqlColumn)criteria.GetLeft()).GetColumnName(), column);
     }
 
     public override IResultSet ExecuteQuery(IDataStatement statement, QueryParameterCollection parameters, int flags) {
