@@ -67,7 +67,7 @@ namespace dho210N
 
             // A row from a queued next-page link carries its context packed in rows@next as
             // link|id|idField|assoColumn|type.
-            if (ax.US(s.BR("rows@next"), LtR.N(false), true))
+            if (ax.US(s.BR("rows@next"), HubSpotV3Urls.N(false), true))
             {
                 string[] cont = ax.Vf(s.BR("rows@next"), "|");
                 // Index 0 is the link itself; the other fields restore the parent id and the

@@ -274,12 +274,12 @@ namespace dho210N {
 		/// </summary>
 		public static void r(string attributeName, HubSpotScriptItem values, int rowNum) {
 			if (ax.fc(attributeName, "PropertyType")) {
-				if (!ax.fx(LtR.P, values.jo(attributeName, rowNum))) {
-					throw FKQ.Y("500", "Please specify one of the supported types: [{0}] for the attribute {1}", new string[] { ax.VI(", ", LtR.P), attributeName });
+				if (!ax.fx(HubSpotV3Urls.P, values.jo(attributeName, rowNum))) {
+					throw FKQ.Y("500", "Please specify one of the supported types: [{0}] for the attribute {1}", new string[] { ax.VI(", ", HubSpotV3Urls.P), attributeName });
 				}
 			} else if (ax.fc(attributeName, "PropertyFieldType")) {
-				if (!ax.fx(LtR.d, values.jo(attributeName, rowNum))) {
-					throw FKQ.Y("500", "Please specify one of the supported types: [{0}] for the attribute {1}", new string[] { ax.VI(", ", LtR.d), attributeName });
+				if (!ax.fx(HubSpotV3Urls.d, values.jo(attributeName, rowNum))) {
+					throw FKQ.Y("500", "Please specify one of the supported types: [{0}] for the attribute {1}", new string[] { ax.VI(", ", HubSpotV3Urls.d), attributeName });
 				}
 			}
 		}

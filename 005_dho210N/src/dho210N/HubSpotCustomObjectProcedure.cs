@@ -156,7 +156,7 @@ namespace dho210N {
 
 		private string GetDataURL(string operationUrl, string apiKey) {
 			TextBuilder providerStr = new TextBuilder();
-			providerStr.va(LtR.N(true));
+			providerStr.va(HubSpotV3Urls.N(true));
 			if (CreateCustomObject) {
 				providerStr.va("/crm-object-schemas/v3/schemas");
 			} else if (UpdateCustomObject) {

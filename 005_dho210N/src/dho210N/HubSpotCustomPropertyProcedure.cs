@@ -66,7 +66,7 @@ namespace dho210N {
 			this.O.jB("repeatelement", "/json/total");
 			// For object "contacts" and property "x" this yields ".../properties/contacts/x", with
 			// "?hapikey=" appended only when an API key is set.
-			this.O.jB("url", LtR.N(false) + "/properties/" + objectName + ((ax.LZ(propertyName)) ? "" : "/" + propertyName) + ((ax.LZ(apiKey)) ? "" : "?hapikey=" + apiKey));
+			this.O.jB("url", HubSpotV3Urls.N(false) + "/properties/" + objectName + ((ax.LZ(propertyName)) ? "" : "/" + propertyName) + ((ax.LZ(apiKey)) ? "" : "?hapikey=" + apiKey));
 			if (UpdateCustomProperty || CreateCustomProperty) {
 				this.O.jB("postdata", requestData);
 				this.O.jB("repeatelement", "/json");

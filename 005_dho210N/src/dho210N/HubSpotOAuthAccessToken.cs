@@ -4,7 +4,7 @@ namespace dho210N {
 	internal class HubSpotOAuthAccessToken : OAuthAccessTokenOperation {
 		public override void jn(HubSpotOperationContext op, FEI resProvider) {
 			KeyValueTable authInfo = resProvider.am();
-			LtR.I(op, resProvider);
+			HubSpotV3Urls.I(op, resProvider);
 			// A supplied State is set first. With IsEvdeFenOAuth it is overwritten by
 			// callback_url and the request goes through the EvdeFen OAuth endpoint.
 			if (!ax.LZ(op.Bi("State"))) {

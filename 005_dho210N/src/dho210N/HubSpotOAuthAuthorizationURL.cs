@@ -4,7 +4,7 @@ namespace dho210N {
 	internal class HubSpotOAuthAuthorizationURL : OAuthAuthorizationUrlOperation {
 		public override void jR(HubSpotOperationContext op, FEI resProvider) {
 			KeyValueTable authInfo = resProvider.am();
-			LtR.I(op, resProvider);
+			HubSpotV3Urls.I(op, resProvider);
             // Same as the access-token request: State is used unless IsEvdeFenOAuth replaces it
             // with callback_url. Otherwise CallbackUrl becomes redirect_uri.
             if (!ax.LZ(op.Bi("State"))) {

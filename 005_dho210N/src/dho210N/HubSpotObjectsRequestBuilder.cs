@@ -39,22 +39,22 @@ namespace dho210N {
       string url = "";
       bool useCustomBaseUrl = ax.fM(base.L.GetExtraInfo("other:useCustomBaseURL"), false);
       if (hasAggregates) {
-        url = LtR.N(useCustomBaseUrl) + base.L.GetExtraInfo("other:commonBatchEndpoint") + GetEndpointCode();
+        url = HubSpotV3Urls.N(useCustomBaseUrl) + base.L.GetExtraInfo("other:commonBatchEndpoint") + GetEndpointCode();
       } else {
       switch (h) {
           case EvdeFen.Sql.StatementType.UPDATE:
-            url = LtR.t(base.L, cjf, useCustomBaseUrl);
+            url = HubSpotV3Urls.t(base.L, cjf, useCustomBaseUrl);
             break;
 
           case EvdeFen.Sql.StatementType.SELECT:
                       ResolveField();
-                        url = LtR.J(base.L, cjf, whereClauseCompletelySupported, useCustomBaseUrl, c, R, hasUnqueryableField, cje, T, vidXPath);
+                        url = HubSpotV3Urls.J(base.L, cjf, whereClauseCompletelySupported, useCustomBaseUrl, c, R, hasUnqueryableField, cje, T, vidXPath);
             break;
           case EvdeFen.Sql.StatementType.INSERT:
-                        url = LtR.E(base.L, cjf, "insert", useCustomBaseUrl, setColumnProperty);
+                        url = HubSpotV3Urls.E(base.L, cjf, "insert", useCustomBaseUrl, setColumnProperty);
             break;
           case EvdeFen.Sql.StatementType.DELETE:
-                        url = LtR.E(base.L, cjf, "delete", useCustomBaseUrl, setColumnProperty);
+                        url = HubSpotV3Urls.E(base.L, cjf, "delete", useCustomBaseUrl, setColumnProperty);
             break;
           default: // Any other operation throws an exception
               throw FKQ.jn("500", "Operation is not supported.");
@@ -552,7 +552,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
     string [] fields = null;
     // For association tables, an R holding the base URL carries extra segments after a '|'; only
     // the first part is kept, and the whole JSON is then selected.
-    if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations") && ax.US(R, LtR.N(false), true)) {
+    if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations") && ax.US(R, HubSpotV3Urls.N(false), true)) {
       fields=ax.Vf(R,"|");
       R=fields[0];
       expandPathParams=true;

@@ -30,7 +30,7 @@ tableMap.E("emails",new LtE("emails","emails","Email","0-49",null,"static","Enga
 tableMap.E("meetings",new LtE("meetings","meetings","Meeting","0-47",null,"static","EngagementsMeetings"));
 tableMap.E("calls",new LtE("calls","calls","Call","0-48",null,"static","EngagementsCalls"));
 tableMap.E("notes",new LtE("notes","notes","Note","0-46",null,"static","EngagementsNotes"));
-usedTableNames.b(ax.kh(LtR.cov));
+usedTableNames.b(ax.kh(HubSpotV3Urls.cov));
 return tableMap;}
 public void ez(HubSpotOperationContext dB){if(!gg.Xv(dB))return;
 vs(dB);

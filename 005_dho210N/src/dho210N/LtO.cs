@@ -206,7 +206,7 @@ using EvdeFen.Sql;
          try {
            for (int idx=0; idx <idnames.jB(); idx++) {
              string idValue=idnames.Qh(idx);
-             ColumnInfo colinfo = LtR.F(this.i, tableName, idValue);
+             ColumnInfo colinfo = HubSpotV3Urls.F(this.i, tableName, idValue);
 
              // Key columns add no length since they are already in the base URL; others add a
              // comma and their internal name, e.g. ",firstname" adds 10.
@@ -286,7 +286,7 @@ using EvdeFen.Sql;
          int pageSize = ax.ff(this.bgl.GetConnectionProperty("PageSize"), 100);
          // A ten-character placeholder stands in for the paging token so the measured length
          // leaves room for it.
-         string commonEndpoint = LtR.J(table_t, new wQJ<string,RequestValue>(), false, useCustomBaseUrl, pageSize, ax.LZ(vidFilter)?"XXXXXXXXXX":"", this.isArchived, null, this.i, vidFilter)+"&properties=";
+         string commonEndpoint = HubSpotV3Urls.J(table_t, new wQJ<string,RequestValue>(), false, useCustomBaseUrl, pageSize, ax.LZ(vidFilter)?"XXXXXXXXXX":"", this.isArchived, null, this.i, vidFilter)+"&properties=";
 
          return commonEndpoint.Length;
        } catch (System.Exception) {

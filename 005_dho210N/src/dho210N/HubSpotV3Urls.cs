@@ -2,7 +2,7 @@ using System;
 using EvdeFen.Sql;
 using System.Data.Common;
 namespace dho210N {
-internal class LtR {
+internal class HubSpotV3Urls {
 public static string[] P = { "string", "number", "date", "enumeration", "datetime" };
 public static string[] d = { "textarea", "text", "date", "file", "number", "select", "radio", "checkbox", "booleancheckbox" };
 public static string[] cov = { "contacts", "companies", "tickets", "deals", "quotes", "products", "lineitems" };
