@@ -180,7 +180,7 @@ namespace dho210N {
 			if (readonlyColumns.t() > 0) {
 				// Strips the trailing ", ", so "a, b, " becomes "a, b".
 				readonlyColumns.t(readonlyColumns.t() - 2, readonlyColumns.t());
-				throw FKQ.Y("500", "The following columns are read-only in {0} table: {1}.", new string[] { base.p, readonlyColumns.ToString() });
+				throw ErrorFactory.Y("500", "The following columns are read-only in {0} table: {1}.", new string[] { base.p, readonlyColumns.ToString() });
 			}
 
 		}
@@ -275,11 +275,11 @@ namespace dho210N {
 		public static void r(string attributeName, HubSpotScriptItem values, int rowNum) {
 			if (ax.fc(attributeName, "PropertyType")) {
 				if (!ax.fx(HubSpotV3Urls.P, values.jo(attributeName, rowNum))) {
-					throw FKQ.Y("500", "Please specify one of the supported types: [{0}] for the attribute {1}", new string[] { ax.VI(", ", HubSpotV3Urls.P), attributeName });
+					throw ErrorFactory.Y("500", "Please specify one of the supported types: [{0}] for the attribute {1}", new string[] { ax.VI(", ", HubSpotV3Urls.P), attributeName });
 				}
 			} else if (ax.fc(attributeName, "PropertyFieldType")) {
 				if (!ax.fx(HubSpotV3Urls.d, values.jo(attributeName, rowNum))) {
-					throw FKQ.Y("500", "Please specify one of the supported types: [{0}] for the attribute {1}", new string[] { ax.VI(", ", HubSpotV3Urls.d), attributeName });
+					throw ErrorFactory.Y("500", "Please specify one of the supported types: [{0}] for the attribute {1}", new string[] { ax.VI(", ", HubSpotV3Urls.d), attributeName });
 				}
 			}
 		}

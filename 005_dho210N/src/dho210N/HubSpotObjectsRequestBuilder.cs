@@ -57,7 +57,7 @@ namespace dho210N {
                         url = HubSpotV3Urls.E(base.L, cjf, "delete", useCustomBaseUrl, setColumnProperty);
             break;
           default: // Any other operation throws an exception
-              throw FKQ.jn("500", "Operation is not supported.");
+              throw ErrorFactory.jn("500", "Operation is not supported.");
         }
        }
      string commonUrl= GetCommonUrl(url);

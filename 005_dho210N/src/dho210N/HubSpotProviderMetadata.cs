@@ -166,7 +166,7 @@ RequestValue parameter=parameters.V((string)list.vx());
 string internalName=parameter.M().GetExtraInfo("other:internalname"),val=V(parameter.b(), v.I(parameter.L()).GetDataType());
 if(ax.fc(internalName,"ObjectProperty")){
 string[] parts=ax.Vf(val,"=");
-if(parts.Length!=2)throw FKQ.jn("500","Please specify the value of ObjectProperty column in the correct format : 'propertyName=propertyValue'");
+if(parts.Length!=2)throw ErrorFactory.jn("500","Please specify the value of ObjectProperty column in the correct format : 'propertyName=propertyValue'");
 ((CallHandlerBase)this).r+=(((CallHandlerBase)this).r.Contains("?")?"&":"?")+ax.dd(internalName+"."+parts[0])+"="
 +ax.dd(parts[1]);}
 else ((CallHandlerBase)this).r+=(((CallHandlerBase)this).r.Contains("?")?"&":"?")+ax.dd(internalName)

@@ -27,7 +27,7 @@ namespace dho210N {
 			bool isAssociationTable = ax.fc(ciy.GetExtraInfo("other:hubspottabletype"), "associations");
 			// Batch inserts are refused for association tables before any request is prepared.
 			if (isAssociationTable) {
-				throw FKQ.Y("500", "Table [{0}] does not support batch operations.", new string[] { ((CallHandlerBase)this).p });
+				throw ErrorFactory.Y("500", "Table [{0}] does not support batch operations.", new string[] { ((CallHandlerBase)this).p });
 			}
 			vQ();
 			bulkProperties = new JsonBodyBuilder();

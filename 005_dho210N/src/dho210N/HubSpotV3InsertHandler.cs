@@ -85,7 +85,7 @@ string message="The following columns are required when inserting into {0} table
 string[] arguments=new string[2];
 arguments[0]=p;
 arguments[1]=names;
-throw FKQ.Y(code,message,arguments);
+throw ErrorFactory.Y(code,message,arguments);
 }
 }
 }

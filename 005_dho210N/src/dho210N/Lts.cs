@@ -4,7 +4,7 @@ using EvdeFen.Sql;
 namespace dho210N
 {
 	// Exception or error wrapper
-	class Lts : FKQ {
+	class Lts : ErrorFactory {
 	  public Lts() {
 	  }
 	}
