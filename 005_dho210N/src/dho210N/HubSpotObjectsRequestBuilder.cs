@@ -5,7 +5,7 @@ using EvdeFen.Sql;
 
 namespace dho210N {
   // Class representing a request to the objects API that will be converted into a service-specific request
-  class HubSpotObjectsRequestBuilder: FHR {
+  class HubSpotObjectsRequestBuilder: RequestBuilderBase {
 
     // Internal properties
 

@@ -24,14 +24,14 @@ endpoint=endpoint+"/"+pathSuffix;
 url=baseUrl+BuildListUrl(endpoint,table,pageSize,after,archived,statement,columns);
 }else{
 endpoint=table.GetExtraInfo("other:selectEndpointPost");
-url=baseUrl+FHR.b(values,new string[] { endpoint },true,false);
+url=baseUrl+RequestBuilderBase.b(values,new string[] { endpoint },true,false);
 }
 return url;
 }
 public static string t(TableInfo table, wQJ<string,RequestValue> values, bool legacyApi){
 string endpoint=table.GetExtraInfo("other:updateEndpoint");
 string url;
-url=N(legacyApi)+FHR.r(values,new string[] { endpoint },true,false,false,true);
+url=N(legacyApi)+RequestBuilderBase.r(values,new string[] { endpoint },true,false,false,true);
 return url;
 }
 public static string E(TableInfo table, wQJ<string,RequestValue> values, string operation, bool legacyApi, bool keepObjectTypes){
@@ -47,7 +47,7 @@ endpoint=ax.Ux(endpoint,"{toObjectType}",values.V("type").b().ToLower());
 }
 url=N(legacyApi)+endpoint;
 }else{
-url=N(legacyApi)+FHR.b(values, new string[] { endpoint},true,false);
+url=N(legacyApi)+RequestBuilderBase.b(values, new string[] { endpoint},true,false);
 }
 return url;
 }

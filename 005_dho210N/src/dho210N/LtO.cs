@@ -18,7 +18,7 @@ using EvdeFen.Sql;
           this.B = e;
         }
     }
-  public void J(FHR request, bool isFirstPass) {
+  public void J(RequestBuilderBase request, bool isFirstPass) {
      SqlStatement stmt = this.bgm.GetQuery().GetStatement();
      if (isFirstPass) {
        // Tables are verified only on the first pass, so the join flags and table lists are not

@@ -6,7 +6,7 @@ using System.Data;
 using EvdeFen.Sql;
 
 namespace dho210N {
-	internal class FHR {
+	internal class RequestBuilderBase {
 	
 		protected internal TableColumns T;
 		protected internal EvdeFen.Sql.SqlStatement cje;
