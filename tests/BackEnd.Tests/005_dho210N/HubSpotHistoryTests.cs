@@ -6,7 +6,7 @@ using Xunit;
 
 namespace BackEnd.Tests.dho210N
 {
-    /// <summary>SELECT from the property histories: a row a version of a property of a contact, deal or company (job 2 of 005).</summary>
+    /// <summary>SELECT from the property histories: a row a version of a property of a contact, deal or company.</summary>
     public class HubSpotHistoryTests : IClassFixture<HubSpotFixture>
     {
         private readonly HubSpotFixture _f;

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace BackEnd.Tests.dho210N
 {
-    /// <summary>SELECT from the tables whose rows lie below the reply's row path or are bare ids (job 2 of 005).</summary>
+    /// <summary>SELECT from the tables whose rows lie below the reply's row path or are bare ids.</summary>
     public class HubSpotReadTests : IClassFixture<HubSpotFixture>
     {
         private readonly HubSpotFixture _f;

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace BackEnd.Tests.dho210N
 {
-    /// <summary>Job 3 of 005 (HubSpot): the writes of the tables HubSpotJobTests does not reach, against the stand-in server.</summary>
+    /// <summary>The writes of the tables HubSpotJobTests does not reach, against the stand-in server.</summary>
     public class HubSpotWriteTests : IClassFixture<HubSpotFixture>
     {
         private readonly HubSpotFixture _f;
