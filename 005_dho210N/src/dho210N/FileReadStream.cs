@@ -27,33 +27,23 @@ namespace dho210N {
 		}
 
 		public bool hf() {
-			bool result = this.G.CanSeek;
-
-			return result;
+			return this.G.CanSeek;
 		}
 
 		public bool hc() {
-			bool result = true;
-
-			return result;
+			return true;
 		}
 
 		public bool hQ() {
-			bool result = false;
-
-			return result;
+			return false;
 		}
 
 		public bool hj() {
-			bool result = true;
-
-			return result;
+			return true;
 		}
 
 		public bool hK() {
-			bool result = true;
-
-			return result;
+			return true;
 		}
 
 		/// <summary>
@@ -88,18 +78,14 @@ namespace dho210N {
 			// count out of the running position.
 			this.q += ((read == -1) ? 0 : read);
 
-			int result = read;
-
-			return result;
+			return read;
 		}
 
 		public int eT(byte[] buffer, int offset, int count) {
 			int read = this.G.Read(buffer, offset, count);
 			this.q += ((read == -1) ? 0 : read);
 
-			int result = read;
-
-			return result;
+			return read;
 		}
 
 		public void hs(byte[] buffer) {
@@ -150,9 +136,7 @@ namespace dho210N {
 
 		public long ho() {
 			// Bytes left to read; for example length 100 with q = 40 gives 60.
-			long result = this.G.Length - this.q;
-
-			return result;
+			return this.G.Length - this.q;
 		}
 	}
 }

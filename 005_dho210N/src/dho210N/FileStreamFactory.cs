@@ -18,8 +18,7 @@ namespace dho210N {
 				stream = new FileWriteStream(path);
 			}
 
-			DataStreamBase result = stream;
-			return result;
+			return stream;
 		}
 	}
 }

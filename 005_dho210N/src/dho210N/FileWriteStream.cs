@@ -25,33 +25,23 @@ namespace dho210N {
 		}
 
 		public bool hf() {
-			bool result = false;
-
-			return result;
+			return false;
 		}
 
 		public bool hc() {
-			bool result = false;
-
-			return result;
+			return false;
 		}
 
 		public bool hQ() {
-			bool result = true;
-
-			return result;
+			return true;
 		}
 
 		public bool hj() {
-			bool result = false;
-
-			return result;
+			return false;
 		}
 
 		public bool hK() {
-			bool result = false;
-
-			return result;
+			return false;
 		}
 
 		public void jG(long offset, StreamSeekOrigin origin) {
@@ -59,16 +49,12 @@ namespace dho210N {
 		}
 
 		public int hl(byte[] buffer) {
-			int result = -1;
-
-			return result;
+			return -1;
 		}
 
 		public int eT(byte[] buffer, int offset, int count) {
 			// -1 signals that reading is not supported, not end of data.
-			int result = -1;
-
-			return result;
+			return -1;
 		}
 
 		public void hs(byte[] buffer) {
@@ -107,9 +93,7 @@ namespace dho210N {
 		}
 
 		public long ho() {
-			long result = -1L;
-
-			return result;
+			return -1L;
 		}
 	}
 }

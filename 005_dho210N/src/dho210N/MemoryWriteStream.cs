@@ -9,32 +9,23 @@ namespace dho210N {
 		private Ug output = new Ug();
 
 		public bool hf() {
-			bool result = false;
-			return result;
+			return false;
 		}
 
 		public bool hc() {
-			bool result = false;
-
-			return result;
+			return false;
 		}
 
 		public bool hQ() {
-			bool result = true;
-
-			return result;
+			return true;
 		}
 
 		public bool hj() {
-			bool result = false;
-
-			return result;
+			return false;
 		}
 
 		public bool hK() {
-			bool result = false;
-
-			return result;
+			return false;
 		}
 
 		public void jG(long offset, StreamSeekOrigin origin) {
@@ -42,15 +33,11 @@ namespace dho210N {
 		}
 
 		public int hl(byte[] buffer) {
-			int result = -1;
-
-			return result;
+			return -1;
 		}
 
 		public int eT(byte[] buffer, int offset, int count) {
-			int result = -1;
-
-			return result;
+			return -1;
 		}
 
 		public void hs(byte[] buffer) {
@@ -104,15 +91,11 @@ namespace dho210N {
 		/// -1 means the remaining length is unknown.
 		/// </summary>
 		public long ho() {
-			long result = -1L;
-
-			return result;
+			return -1L;
 		}
 
 		override public string ToString() {
-			string s = output.M();
-
-			return s;
+			return output.M();
 		}
 	}
 }
