@@ -189,8 +189,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string APIKey {
     get {
-      string value = _APIKey;
-      return value;
+      return _APIKey;
     }
     set {
       // The field serves the typed getter, and SetValue records the same value as text in the base
@@ -213,8 +212,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public bool Archived {
     get {
-      bool value = _Archived;
-      return value;
+      return _Archived;
     }
     set {
       _Archived = value;
@@ -236,8 +234,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string AuthScheme {
     get {
-      string value = _AuthScheme;
-      return value;
+      return _AuthScheme;
     }
     set {
       _AuthScheme = value;
@@ -255,8 +252,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public bool AutoCache {
     get {
-      bool value = _AutoCache;
-      return value;
+      return _AutoCache;
     }
     set {
       _AutoCache = value;
@@ -274,8 +270,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string BrowsableSchemas {
     get {
-      string value = _BrowsableSchemas;
-      return value;
+      return _BrowsableSchemas;
     }
     set {
       _BrowsableSchemas = value;
@@ -293,8 +288,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string CacheConnection {
     get {
-      string value = _CacheConnection;
-      return value;
+      return _CacheConnection;
     }
     set {
       _CacheConnection = value;
@@ -314,8 +308,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string CacheLocation {
     get {
-      string value = _CacheLocation;
-      return value;
+      return _CacheLocation;
     }
     set {
       _CacheLocation = value;
@@ -333,8 +326,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public bool CacheMetadata {
     get {
-      bool value = _CacheMetadata;
-      return value;
+      return _CacheMetadata;
     }
     set {
       _CacheMetadata = value;
@@ -352,8 +344,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string CacheProvider {
     get {
-      string value = _CacheProvider;
-      return value;
+      return _CacheProvider;
     }
     set {
       _CacheProvider = value;
@@ -371,8 +362,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public int CacheTolerance {
     get {
-      int value = _CacheTolerance;
-      return value;
+      return _CacheTolerance;
     }
     set {
       _CacheTolerance = value;
@@ -393,8 +383,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string CallbackURL {
     get {
-      string value = _CallbackURL;
-      return value;
+      return _CallbackURL;
     }
     set {
       _CallbackURL = value;
@@ -412,8 +401,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string ColumnSizes {
     get {
-      string value = _ColumnSizes;
-      return value;
+      return _ColumnSizes;
     }
     set {
       _ColumnSizes = value;
@@ -432,8 +420,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string CompanyPropertiesFile {
     get {
-      string value = _CompanyPropertiesFile;
-      return value;
+      return _CompanyPropertiesFile;
     }
     set {
       _CompanyPropertiesFile = value;
@@ -451,8 +438,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public int ConnectionLifeTime {
     get {
-      int value = _ConnectionLifeTime;
-      return value;
+      return _ConnectionLifeTime;
     }
     set {
       _ConnectionLifeTime = value;
@@ -471,8 +457,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string ContactPropertiesFile {
     get {
-      string value = _ContactPropertiesFile;
-      return value;
+      return _ContactPropertiesFile;
     }
     set {
       _ContactPropertiesFile = value;
@@ -491,8 +476,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string DealPropertiesFile {
     get {
-      string value = _DealPropertiesFile;
-      return value;
+      return _DealPropertiesFile;
     }
     set {
       _DealPropertiesFile = value;
@@ -510,8 +494,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public bool ExpandAssociations {
     get {
-      bool value = _ExpandAssociations;
-      return value;
+      return _ExpandAssociations;
     }
     set {
       _ExpandAssociations = value;
@@ -530,8 +513,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string FirewallPassword {
     get {
-      string value = _FirewallPassword;
-      return value;
+      return _FirewallPassword;
     }
     set {
       _FirewallPassword = value;
@@ -549,8 +531,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public int FirewallPort {
     get {
-      int value = _FirewallPort;
-      return value;
+      return _FirewallPort;
     }
     set {
       _FirewallPort = value;
@@ -568,8 +549,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string FirewallServer {
     get {
-      string value = _FirewallServer;
-      return value;
+      return _FirewallServer;
     }
     set {
       _FirewallServer = value;
@@ -589,8 +569,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string FirewallType {
     get {
-      string value = _FirewallType;
-      return value;
+      return _FirewallType;
     }
     set {
       _FirewallType = value;
@@ -608,8 +587,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string FirewallUser {
     get {
-      string value = _FirewallUser;
-      return value;
+      return _FirewallUser;
     }
     set {
       _FirewallUser = value;
@@ -629,8 +607,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string GenerateSchemaFiles {
     get {
-      string value = _GenerateSchemaFiles;
-      return value;
+      return _GenerateSchemaFiles;
     }
     set {
       _GenerateSchemaFiles = value;
@@ -650,8 +627,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string InitiateOAuth {
     get {
-      string value = _InitiateOAuth;
-      return value;
+      return _InitiateOAuth;
     }
     set {
       _InitiateOAuth = value;
@@ -670,8 +646,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string Location {
     get {
-      string value = _Location;
-      return value;
+      return _Location;
     }
     set {
       _Location = value;
@@ -690,8 +665,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string Logfile {
     get {
-      string value = _Logfile;
-      return value;
+      return _Logfile;
     }
     set {
       _Logfile = value;
@@ -709,8 +683,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string LogModules {
     get {
-      string value = _LogModules;
-      return value;
+      return _LogModules;
     }
     set {
       _LogModules = value;
@@ -728,8 +701,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public int MaxLogFileCount {
     get {
-      int value = _MaxLogFileCount;
-      return value;
+      return _MaxLogFileCount;
     }
     set {
       _MaxLogFileCount = value;
@@ -747,8 +719,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string MaxLogFileSize {
     get {
-      string value = _MaxLogFileSize;
-      return value;
+      return _MaxLogFileSize;
     }
     set {
       _MaxLogFileSize = value;
@@ -766,8 +737,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public int MaxRows {
     get {
-      int value = _MaxRows;
-      return value;
+      return _MaxRows;
     }
     set {
       _MaxRows = value;
@@ -787,8 +757,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string NumberColumnMode {
     get {
-      string value = _NumberColumnMode;
-      return value;
+      return _NumberColumnMode;
     }
     set {
       _NumberColumnMode = value;
@@ -1353,8 +1322,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string OAuthAccessToken {
     get {
-      string value = _OAuthAccessToken;
-      return value;
+      return _OAuthAccessToken;
     }
     set {
       _OAuthAccessToken = value;
@@ -1374,8 +1342,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string OAuthClientId {
     get {
-      string value = _OAuthClientId;
-      return value;
+      return _OAuthClientId;
     }
     set {
       _OAuthClientId = value;
@@ -1393,8 +1360,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string OAuthClientSecret {
     get {
-      string value = _OAuthClientSecret;
-      return value;
+      return _OAuthClientSecret;
     }
     set {
       _OAuthClientSecret = value;
@@ -1412,8 +1378,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string OAuthExpiresIn {
     get {
-      string value = _OAuthExpiresIn;
-      return value;
+      return _OAuthExpiresIn;
     }
     set {
       _OAuthExpiresIn = value;
@@ -1431,8 +1396,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [Category("Authentication")]
   public string OAuthOptionalScopes {
     get {
-      string value = _OAuthOptionalScopes;
-      return value;
+      return _OAuthOptionalScopes;
     }
     set {
       _OAuthOptionalScopes = value;
@@ -1452,8 +1416,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string OAuthRefreshToken {
     get {
-      string value = _OAuthRefreshToken;
-      return value;
+      return _OAuthRefreshToken;
     }
     set {
       _OAuthRefreshToken = value;
@@ -1471,8 +1434,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string OAuthRequiredScopes {
     get {
-      string value = _OAuthRequiredScopes;
-      return value;
+      return _OAuthRequiredScopes;
     }
     set {
       _OAuthRequiredScopes = value;
@@ -1493,8 +1455,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string OAuthSettingsLocation {
     get {
-      string value = _OAuthSettingsLocation;
-      return value;
+      return _OAuthSettingsLocation;
     }
     set {
       _OAuthSettingsLocation = value;
@@ -1514,8 +1475,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string OAuthTokenTimestamp {
     get {
-      string value = _OAuthTokenTimestamp;
-      return value;
+      return _OAuthTokenTimestamp;
     }
     set {
       _OAuthTokenTimestamp = value;
@@ -1533,8 +1493,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string OAuthVerifier {
     get {
-      string value = _OAuthVerifier;
-      return value;
+      return _OAuthVerifier;
     }
     set {
       _OAuthVerifier = value;
@@ -1552,8 +1511,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public bool Offline {
     get {
-      bool value = _Offline;
-      return value;
+      return _Offline;
     }
     set {
       _Offline = value;
@@ -1571,8 +1529,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string Other {
     get {
-      string value = _Other;
-      return value;
+      return _Other;
     }
     set {
       _Other = value;
@@ -1592,8 +1549,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public int Pagesize {
     get {
-      int value = _Pagesize;
-      return value;
+      return _Pagesize;
     }
     set {
       _Pagesize = value;
@@ -1612,8 +1568,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public int PoolIdleTimeout {
     get {
-      int value = _PoolIdleTimeout;
-      return value;
+      return _PoolIdleTimeout;
     }
     set {
       _PoolIdleTimeout = value;
@@ -1631,8 +1586,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public int PoolMaxSize {
     get {
-      int value = _PoolMaxSize;
-      return value;
+      return _PoolMaxSize;
     }
     set {
       _PoolMaxSize = value;
@@ -1650,8 +1604,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public int PoolMinSize {
     get {
-      int value = _PoolMinSize;
-      return value;
+      return _PoolMinSize;
     }
     set {
       _PoolMinSize = value;
@@ -1669,8 +1622,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public int PoolWaitTime {
     get {
-      int value = _PoolWaitTime;
-      return value;
+      return _PoolWaitTime;
     }
     set {
       _PoolWaitTime = value;
@@ -1691,8 +1643,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string ProxyAuthScheme {
     get {
-      string value = _ProxyAuthScheme;
-      return value;
+      return _ProxyAuthScheme;
     }
     set {
       _ProxyAuthScheme = value;
@@ -1710,8 +1661,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public bool ProxyAutoDetect {
     get {
-      bool value = _ProxyAutoDetect;
-      return value;
+      return _ProxyAutoDetect;
     }
     set {
       _ProxyAutoDetect = value;
@@ -1729,8 +1679,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string ProxyExceptions {
     get {
-      string value = _ProxyExceptions;
-      return value;
+      return _ProxyExceptions;
     }
     set {
       _ProxyExceptions = value;
@@ -1749,8 +1698,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string ProxyPassword {
     get {
-      string value = _ProxyPassword;
-      return value;
+      return _ProxyPassword;
     }
     set {
       _ProxyPassword = value;
@@ -1768,8 +1716,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public int ProxyPort {
     get {
-      int value = _ProxyPort;
-      return value;
+      return _ProxyPort;
     }
     set {
       _ProxyPort = value;
@@ -1787,8 +1734,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string ProxyServer {
     get {
-      string value = _ProxyServer;
-      return value;
+      return _ProxyServer;
     }
     set {
       _ProxyServer = value;
@@ -1808,8 +1754,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string ProxySSLType {
     get {
-      string value = _ProxySSLType;
-      return value;
+      return _ProxySSLType;
     }
     set {
       _ProxySSLType = value;
@@ -1827,8 +1772,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string ProxyUser {
     get {
-      string value = _ProxyUser;
-      return value;
+      return _ProxyUser;
     }
     set {
       _ProxyUser = value;
@@ -1846,8 +1790,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string PseudoColumns {
     get {
-      string value = _PseudoColumns;
-      return value;
+      return _PseudoColumns;
     }
     set {
       _PseudoColumns = value;
@@ -1865,8 +1808,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public bool Readonly {
     get {
-      bool value = _Readonly;
-      return value;
+      return _Readonly;
     }
     set {
       _Readonly = value;
@@ -1906,8 +1848,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string Schema {
     get {
-      string value = _Schema;
-      return value;
+      return _Schema;
     }
     set {
       _Schema = value;
@@ -1928,8 +1869,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string SSLServerCert {
     get {
-      string value = _SSLServerCert;
-      return value;
+      return _SSLServerCert;
     }
     set {
       _SSLServerCert = value;
@@ -1947,8 +1887,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public bool SupportEnhancedSQL {
     get {
-      bool value = _SupportEnhancedSQL;
-      return value;
+      return _SupportEnhancedSQL;
     }
     set {
       _SupportEnhancedSQL = value;
@@ -1966,8 +1905,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string Tables {
     get {
-      string value = _Tables;
-      return value;
+      return _Tables;
     }
     set {
       _Tables = value;
@@ -1986,8 +1924,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string TicketPropertiesFile {
     get {
-      string value = _TicketPropertiesFile;
-      return value;
+      return _TicketPropertiesFile;
     }
     set {
       _TicketPropertiesFile = value;
@@ -2005,8 +1942,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public int Timeout {
     get {
-      int value = _Timeout;
-      return value;
+      return _Timeout;
     }
     set {
       _Timeout = value;
@@ -2024,8 +1960,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public bool UseConnectionPooling {
     get {
-      bool value = _UseConnectionPooling;
-      return value;
+      return _UseConnectionPooling;
     }
     set {
       _UseConnectionPooling = value;
@@ -2043,8 +1978,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public bool UseDisplayNames {
     get {
-      bool value = _UseDisplayNames;
-      return value;
+      return _UseDisplayNames;
     }
     set {
       _UseDisplayNames = value;
@@ -2062,8 +1996,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public bool UseDropdownLabels {
     get {
-      bool value = _UseDropdownLabels;
-      return value;
+      return _UseDropdownLabels;
     }
     set {
       _UseDropdownLabels = value;
@@ -2081,8 +2014,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public bool UseSimpleNames {
     get {
-      bool value = _UseSimpleNames;
-      return value;
+      return _UseSimpleNames;
     }
     set {
       _UseSimpleNames = value;
@@ -2100,8 +2032,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string Verbosity {
     get {
-      string value = _Verbosity;
-      return value;
+      return _Verbosity;
     }
     set {
       _Verbosity = value;
@@ -2121,8 +2052,7 @@ public class HubSpotConnectionStringBuilder : System.Data.Common.DbConnectionStr
   [RefreshProperties(RefreshProperties.All)]
   public string Views {
     get {
-      string value = _Views;
-      return value;
+      return _Views;
     }
     set {
       _Views = value;
