@@ -50,8 +50,7 @@ namespace dho210N
 
         public override bool hx()
         {
-            bool res = isAssociationTable;
-            return res;
+            return isAssociationTable;
         }
 
 
@@ -110,8 +109,7 @@ namespace dho210N
 
         public override bool he()
         {
-            bool res = true;
-            return res;
+            return true;
         }
 
 

@@ -93,8 +93,7 @@ namespace dho210N {
 		}
 
 		public String fl() {
-			String cond = null;
-			return cond;
+			return null;
 		}
 	}
 }

@@ -324,14 +324,12 @@ namespace dho210N
 
 		private bool IsNumericType(string dataType)
 		{
-			bool isNumeric = ax.fc(dataType, "int") || ax.fc(dataType, "integer") || ax.fc(dataType, "double") || ax.fc(dataType, "decimal") || ax.fc(dataType, "long");
-			return isNumeric;
+			return ax.fc(dataType, "int") || ax.fc(dataType, "integer") || ax.fc(dataType, "double") || ax.fc(dataType, "decimal") || ax.fc(dataType, "long");
 		}
 
 		public string fl()
 		{
-			string result = "";
-			return result;
+			return "";
 		}
 
 		/// <summary>
@@ -462,8 +460,7 @@ namespace dho210N
 					names.Add((Object)entry.ToLower());
 				}
 			}
-			ObjectList<string> result = names;
-			return result;
+			return names;
 		}
 
 		protected internal KeyValueTable cnw = null;

@@ -216,8 +216,7 @@ namespace dho210N {
 		public static int p(string period) {
 			for (int i = 0; i < 7; i++) {
 				if (m[i].Equals(period)) {
-					int index = i;
-					return index;
+					return i;
 				}
 			}
 
@@ -234,9 +233,7 @@ namespace dho210N {
 				}
 			}
 
-			string result = s.ToString();
-
-			return result;
+			return s.ToString();
 		}
 	}
 }

@@ -229,16 +229,12 @@ namespace dho210N
 
         public int GetStatusCode()
         {
-            var result = statusCode;
-
-            return result;
+            return statusCode;
         }
 
 		public string GetResponseUri()
 		{
-            var result = "";
-
-            return result;
+            return "";
         }
 
         /// <summary>

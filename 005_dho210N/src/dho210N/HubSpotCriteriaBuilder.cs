@@ -133,59 +133,48 @@ namespace dho210N
 
 		public JavaStyleList<String> A()
 		{
-			JavaStyleList<String> value = historyIds;
-			return value;
+			return historyIds;
 		}
 		public JavaStyleList<String> k()
 		{
-			JavaStyleList<String> value = includedProperties;
-			return value;
+			return includedProperties;
 		}
 		public JavaStyleList<String> O()
 		{
-			JavaStyleList<String> value = excludedProperties;
-			return value;
+			return excludedProperties;
 		}
 
 		public String H()
 		{
-			String value = requestPath;
-			return value;
+			return requestPath;
 		}
 		public String b()
 		{
-			String value = vidOffset;
-			return value;
+			return vidOffset;
 		}
 		public bool J()
 		{
-			bool value = serverSideFiltering;
-			return value;
+			return serverSideFiltering;
 		}
 		public bool V()
 		{
-			bool value = needsListMemberships;
-			return value;
+			return needsListMemberships;
 		}
 		public bool C()
 		{
-			bool value = needsFullRecords;
-			return value;
+			return needsFullRecords;
 		}
 		public long S()
 		{
-			long value = lastUpdatedTime;
-			return value;
+			return lastUpdatedTime;
 		}
 		public HubSpotAddresses.Kind E()
 		{
-			HubSpotAddresses.Kind value = endpoint;
-			return value;
+			return endpoint;
 		}
 		public JavaStyleList<ColumnInfo> r()
 		{
-			JavaStyleList<ColumnInfo> value = selectedColumns;
-			return value;
+			return selectedColumns;
 		}
 		/// <summary>
 		/// A null table info is ignored, so an earlier table stays in effect.
@@ -1869,13 +1858,11 @@ namespace dho210N
 
 		public wQJ<string, string> X()
 		{
-			wQJ<string, string> value = criteriaValues;
-			return value;
+			return criteriaValues;
 		}
 		public String p()
 		{
-			String value = requestBody;
-			return value;
+			return requestBody;
 		}
 
 		/// <summary>
@@ -1999,8 +1986,7 @@ namespace dho210N
 		}
 		public String lW()
 		{
-			String value = startDateOption;
-			return value;
+			return startDateOption;
 		}
 		public void p(bool enabled)
 		{
@@ -2020,8 +2006,7 @@ namespace dho210N
 		}
 		public KeyValueTable ll()
 		{
-			KeyValueTable value = filterValues;
-			return value;
+			return filterValues;
 		}
 
 		private String requestBody = "";

@@ -169,16 +169,14 @@ namespace dho210N {
 			if (!ax.LZ(apiKey)) {
 				providerStr.va((providerStr.M("?") > -1 ? "&" : "?")).va("hapikey").va("=").va(apiKey);
 			}
-			string url = providerStr.ToString();
-			return url;
+			return providerStr.ToString();
 		}
 
 		/// <summary>
 		/// A null iterator name is returned here.
 		/// </summary>
 		public string fl() {
-			string iteratorName = null;
-			return iteratorName;
+			return null;
 		}
 	}
 }

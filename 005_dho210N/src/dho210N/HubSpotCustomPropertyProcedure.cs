@@ -129,8 +129,7 @@ namespace dho210N {
 		}
 
 		public string fl() {
-			string iteratorName = null;
-			return iteratorName;
+			return null;
 		}
 	}
 }

@@ -18,8 +18,7 @@ namespace dho210N {
 		}
 
 		public string fl() {
-			string iteratorName = null;
-			return iteratorName;
+			return null;
 		}
 
 		public void fv(HubSpotScriptItem result) {

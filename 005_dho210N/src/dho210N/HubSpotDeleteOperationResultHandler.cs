@@ -279,8 +279,7 @@ namespace dho210N
 
         public string fl()
         {
-            string resourceName = "";
-            return resourceName;
+            return "";
         }
 
         /// <summary>

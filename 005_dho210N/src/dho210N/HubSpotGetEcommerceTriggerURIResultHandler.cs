@@ -31,8 +31,7 @@ namespace dho210N
 
         public string fl()
         {
-            string resourceName = null;
-            return resourceName;
+            return null;
         }
     }
 }

@@ -3,8 +3,7 @@ using EvdeFen.Sql;
 namespace dho210N {
 	internal class HubSpotGetTotalCountFromRecentHandler : HubSpotRequestHandler, IO, Om {
 		public string fl() {
-			string result = null;
-			return result;
+			return null;
 		}
 		public void ez(HubSpotOperationContext ctx) {
 			X(ctx);

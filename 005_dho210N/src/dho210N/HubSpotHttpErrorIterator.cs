@@ -16,8 +16,7 @@ namespace dho210N {
 			FQL errorHandler = new FQL(this.H, false);
 			errorHandler.T.O(FH.B);
 			errorHandler.vU();
-			FKs ret = errorHandler;
-			return ret;
+			return errorHandler;
 		}
 
 		public override void hB(string requestType) {

@@ -73,8 +73,7 @@ namespace dho210N {
 		public void fv(HubSpotScriptItem e) { //Don't really need to write anything since no messages can be returned
 		}
 		public string fl() {
-			string rs = null;
-			return rs;
+			return null;
 		}
 	}
 }

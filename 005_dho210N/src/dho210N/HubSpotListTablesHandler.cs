@@ -34,8 +34,7 @@ namespace dho210N
 
 		public string fl()
 		{
-			string result = "";
-			return result;
+			return "";
 		}
 	}
 }

@@ -114,14 +114,12 @@ namespace dho210N
                     EvdeFen.Sql.IDataAccess aggregateAccess = new AggregateDataAccess(conn, joinAccess);
                     EvdeFen.Sql.IDataAccess filteredAccess = new FilterDataAccess(conn, aggregateAccess);
                     EvdeFen.Sql.IDataAccess overrideAccess = new OverrideDataAccess(conn, filteredAccess);
-                    EvdeFen.Sql.IDataAccess customAccess = new HubSpotDataAccess(conn, overrideAccess);
-                    return customAccess;
+                    return new HubSpotDataAccess(conn, overrideAccess);
                 }
                 EvdeFen.Sql.IDataAccess baseAccess2 = new RestDataAccess(conn, null);
                 EvdeFen.Sql.IDataAccess joinAccess2 = new JoinDataAccess(conn, baseAccess2);
                 EvdeFen.Sql.IDataAccess aggregateAccess2 = new AggregateDataAccess(conn, joinAccess2);
-                EvdeFen.Sql.IDataAccess filteredAccess2 = new FilterDataAccess(conn, aggregateAccess2);
-                return filteredAccess2;
+                return new FilterDataAccess(conn, aggregateAccess2);
             }
         }
 

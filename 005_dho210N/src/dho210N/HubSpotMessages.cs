@@ -66,9 +66,7 @@ namespace dho210N
                 }
             }
 
-			string result = message2;
-
-			return result;
+			return message2;
 		}
 
 		public static LocalizedException Create(string method, string messageId, params object[] args)

@@ -60,8 +60,7 @@ namespace dho210N {
               throw ErrorFactory.jn("500", "Operation is not supported.");
         }
        }
-     string commonUrl= GetCommonUrl(url);
-      return commonUrl;
+      return GetCommonUrl(url);
     }
 
  public override void vi()
@@ -100,13 +99,11 @@ namespace dho210N {
    }
    public override bool he(SqlExpression exp) {
      // TOP is never pushed down; the limit sent comes from paging instead.
-     bool canPushdownTop = false;
-     return canPushdownTop;
+     return false;
    }
    public override bool hf(SqlExpression exp) {
      // Aggregates are never pushed down, so they are always computed locally.
-     bool canPushdownAggregates = false;
-     return canPushdownAggregates;
+     return false;
     }
 
    public override bool ej(SqlExpression topLevelExpr, JavaStyleList<RequestValue> searchInputFields, bool isBatch) {
@@ -384,8 +381,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
         }
       }
      }
-     string result= sb.ToString();
-     return result;
+     return sb.ToString();
    }
 
    protected internal string V(SqlParser parser, bool useIds) {
@@ -395,9 +391,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
      setSorting(sb, originalSort);
      setFilter(sb, filterGroups);
      this.setSelectedColumns(sb, parser.GetSelect().GetColumns(), useIds);
-     string result = sb.ToString();
-
-     return result;
+     return sb.ToString();
    }
    void setPager(JsonBodyBuilder sb, int limit, string after) {
        sb.q("/json/limit", limit+"", Fm<FO>.m);
@@ -544,8 +538,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
        string key = (string) columnpick.vx();
        columnPickList[i++]=key;
      }
-     string[] columnPickListArray = ax.ko(columnPickList);
-     return columnPickListArray;
+     return ax.ko(columnPickList);
    }
 
    private void ResolveField() {

@@ -37,8 +37,7 @@ namespace dho210N {
 				}
 
 				public string fl() {
-					string iteratorName = "";
-					return iteratorName;
+					return "";
 				}
 			}
 		}

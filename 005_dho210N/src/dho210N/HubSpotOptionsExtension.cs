@@ -101,9 +101,7 @@ namespace dho210N
 
         protected internal override string GetMetaDataTablesSchemaName()
         {
-            string schema = Utils.Normalize(GetDataConnection().GetConnectionProperty("schema"));
-
-            return schema;
+            return Utils.Normalize(GetDataConnection().GetConnectionProperty("schema"));
         }
     }
 }

@@ -64,8 +64,7 @@ namespace dho210N {
 					}
 				}
 			}
-			bool result = hasEmail;
-			return result;
+			return hasEmail;
 		}
 	}
 }

@@ -265,8 +265,7 @@ stream.Bf(content);
 stream.Bf(ax.kY(sb.ToString()));
 stream.Bf(ax.kY(""));}
 catch(System.IO.IOException ex){throw new VC("500",ax.kc(ex));}
-byte[] body = stream.J();
-return body;}
+return stream.J();}
 private void AppendFormField(TextBuilder sb,string key,string value){if(ax.LZ(value))return;
 sb.va("\r\n------WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a537926680ea\r\n"+"Content-Disposition: form-data; name=\""+key+"\"\r\n"+"Content-Type: text/strings\r\n\r\n");
 sb.va(value);}
@@ -276,8 +275,7 @@ options.L("/json/overwrite",dB.Bi("overwrite").ToLower());
 if(!ax.LZ(dB.Bi("timetolive")))options.L("/json/ttl",dB.Bi("timetolive"));
 if(!ax.LZ(dB.Bi("duplicatevalidationstrategy")))options.L("/json/duplicateValidationStrategy",dB.Bi("duplicatevalidationstrategy"));
 if(!ax.LZ(dB.Bi("duplicatevalidationscope")))options.L("/json/duplicateValidationScope",dB.Bi("duplicatevalidationscope"));
-string json = options.ToString();
-return json;}
+return options.ToString();}
 public void R(HubSpotOperationContext dB){HubSpotScriptItem result=dB.Bj();
 result.vy(true);
 HubSpotScriptItem last=dB.Bc();

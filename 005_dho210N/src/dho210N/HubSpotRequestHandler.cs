@@ -98,9 +98,7 @@ namespace dho210N {
 				if (ax.fc(column.GetColumnName(), columnName)) {
 					ComparisonOperand value = new ComparisonOperand();
 					gg.t((EvdeFen.Sql.SqlValueExpression)column.GetValueExpr(), value);
-					string result = value.l;
-
-					return result;
+					return value.l;
 				}
 			}
 
@@ -179,9 +177,7 @@ namespace dho210N {
 				builder.va("\r\n}");
 			}
 
-			string result = builder.ToString();
-
-			return result;
+			return builder.ToString();
 		}
 
 		protected internal string p(string table, string nameKey, string valueKey, bool wrapped) {
@@ -240,9 +236,7 @@ namespace dho210N {
 			}
 
 			builder.va("\r\n  ]");
-			string result = builder.ToString();
-
-			return result;
+			return builder.ToString();
 		}
 
 		protected internal KeyValueTable C(EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns) {
@@ -255,9 +249,7 @@ namespace dho210N {
 				values.E(column.GetColumnName().ToLower(), ax.fJ(value.l, ""));
 			}
 
-			KeyValueTable result = values;
-
-			return result;
+			return values;
 		}
 
 		/// <summary>
@@ -293,9 +285,7 @@ namespace dho210N {
 				}
 			}
 
-			string result = value;
-
-			return result;
+			return value;
 		}
 
 		protected internal string H(string ids) {
@@ -303,9 +293,7 @@ namespace dho210N {
 			builder.va("{\r\n" + "  \"" + "vids\": [\r\n");
 			builder.va("    " + ids);
 			builder.va("\r\n  ]\r\n}");
-			string result = builder.ToString();
-
-			return result;
+			return builder.ToString();
 		}
 
 		protected internal string H() {
@@ -333,9 +321,7 @@ namespace dho210N {
 				}
 			}
 
-			string result = writer.ToString();
-
-			return result;
+			return writer.ToString();
 		}
 
 		protected internal void I(JsonBodyBuilder writer, EvdeFen.Sql.ColumnInfo column, string value) {
@@ -439,9 +425,7 @@ namespace dho210N {
 			}
 
 			ParsedDateTime date = n.H(value, withZone, true);
-			long result = date.jE();
-
-			return result;
+			return date.jE();
 		}
 
 		public void V(HubSpotScriptItem row, HubSpotOperationContext context) {

@@ -37,8 +37,7 @@ namespace dho210N
 
         public string fl()
         {
-            string res = null;
-            return res;
+            return null;
         }
     }
 }

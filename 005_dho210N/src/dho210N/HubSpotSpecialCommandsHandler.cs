@@ -7,8 +7,7 @@ namespace dho210N
 	{
         public string fl()
 		{
-            string resourceName = null;
-			return resourceName;
+			return null;
 		}
 
         /// <summary>

@@ -60,8 +60,7 @@ namespace dho210N
 
         public string fl()
         {
-            string res = "";
-            return res;
+            return "";
         }
     }
 }

@@ -31,8 +31,7 @@ namespace dho210N {
 				}
 
 				public string fl() {
-					string ret = null;
-					return ret;
+					return null;
 				}
 			}
 		}

@@ -228,8 +228,7 @@ namespace dho210N {
 			} else if (type == HubSpotAddresses.Kind.Z) {
 				column = "objectid";
 			}
-			string result = column;
-			return result;
+			return column;
 		}
 		private void AddStaticXPaths(string prefix, ColumnInfo[] columns) {
 			int slot = request.BG("staticnames");
@@ -262,8 +261,7 @@ namespace dho210N {
 				}
 				url = urlBuilder.ToString();
 			}
-			string result = url;
-			return result;
+			return url;
 		}
 		private string JoinFrom(int start, JavaStyleList<string> values) {
 			TextBuilder joined = new TextBuilder();
@@ -271,8 +269,7 @@ namespace dho210N {
 				joined.va((joined.t() > 0 ? "," : "") + values.Qh(start));
 				start++;
 			}
-			string result = joined.ToString();
-			return result;
+			return joined.ToString();
 		}
 		/// <summary>
 		/// Maps each returned row onto the table's column order and decides the paging state to
@@ -446,8 +443,7 @@ namespace dho210N {
 			}
 		}
 		public JavaStyleList<HubSpotScriptItem> ca() {
-			JavaStyleList<HubSpotScriptItem> result = null;
-			return result;
+			return null;
 		}
 		private HubSpotOperationContext context = null;
 		private HubSpotScriptItem request = null;

@@ -360,8 +360,7 @@ namespace dho210N
 
         public string fl()
         {
-            string res = "";
-            return res;
+            return "";
         }
 
         public void fv(HubSpotScriptItem objResponse)

@@ -115,8 +115,7 @@ namespace dho210N
 
         public string fl()
         {
-            string res = null;
-            return res;
+            return null;
         }
 
         /// <summary>
@@ -144,8 +143,7 @@ namespace dho210N
                 throw new VC("500", ax.kc(exe));
             }
 
-            byte[] ary = dataByteOutput.J();
-            return ary;
+            return dataByteOutput.J();
         }
     }
 }

@@ -83,8 +83,7 @@ builder.t(builder.t()-1,builder.t());
 }
 }
 endpoint=builder.ToString();
-string url=endpoint;
-return url;
+return endpoint;
 }
 public static string w(string url, int pageSize, bool archived){
 TextBuilder builder=new TextBuilder(url);
@@ -97,13 +96,11 @@ builder.va(separator).va("limit=").va((object)pageSize);
 if(!(ax.US(url,"archived=",true))){
 builder.va("&archived=").va(archived ? "true" : "false");
 }
-string result=builder.ToString();
-return result;
+return builder.ToString();
 }
 public static string N(bool legacyApi){
 // The legacy API uses the bare host, and the v3 API adds the "/crm/v3" path.
-string baseUrl=legacyApi ? "https://api.hubapi.com" : "https://api.hubapi.com/crm/v3";
-return baseUrl;
+return legacyApi ? "https://api.hubapi.com" : "https://api.hubapi.com/crm/v3";
 }
 public static ColumnInfo F(TableColumns columns, string tableName, string columnName){
 for(int index=0;index<columns.r();index++){

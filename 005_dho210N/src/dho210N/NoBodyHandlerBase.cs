@@ -22,8 +22,7 @@ namespace dho210N {
 		}
 
 		public String fl() {
-			String cond = "";
-			return cond;
+			return "";
 		}
 	} 
 }

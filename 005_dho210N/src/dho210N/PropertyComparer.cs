@@ -11,8 +11,7 @@ namespace dho210N
 		/// </summary>
 		public int Compare(Object first, Object second)
 		{
-			int result = string.Compare(((dho210N.CustomProperty)first).Name, ((dho210N.CustomProperty)second).Name, StringComparison.OrdinalIgnoreCase);
-			return result;
+			return string.Compare(((dho210N.CustomProperty)first).Name, ((dho210N.CustomProperty)second).Name, StringComparison.OrdinalIgnoreCase);
 		}
 	}
 }

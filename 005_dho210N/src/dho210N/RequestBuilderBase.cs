@@ -223,8 +223,7 @@ namespace dho210N {
 		
 		public virtual bool q(EvdeFen.Sql.SqlCriteria criteria, ComparisonOperand leftValuesInfo, ComparisonOperand rightVal, TableColumns tableColumnDetails, EvdeFen.Sql.ComparisonType op, string filterMainName, string customOpVal) {
 
-			bool success = false;
-			return success;
+			return false;
 		}
 		
 		public virtual bool xd(EvdeFen.Sql.ComparisonType op, ComparisonOperand left, ComparisonOperand right, bool tryToFind) {
@@ -271,8 +270,7 @@ namespace dho210N {
 			
 			bool caseInsensitive = ax.fM((string)((EvdeFen.Sql.SqlValueExpression) criteria.GetRight()).GetParameterValue().GetOriginalValue(), true);
 
-			bool result = t(op, leftVals, rightVal, !caseInsensitive, criteria);
-			return result;
+			return t(op, leftVals, rightVal, !caseInsensitive, criteria);
 		}
 		
 		public virtual bool hy(EvdeFen.Sql.SqlOrderSpec order) {
@@ -322,36 +320,30 @@ namespace dho210N {
 		
 		
 		public string p() {
-			string query = Q;
-			return query;
+			return Q;
 		}
 		
 		
 		public wQJ<string, RequestValue> X() {
-			wQJ<string, RequestValue> l = cjf;
-			return l;
+			return cjf;
 		}
 		
 		
 		public JavaStyleList<FKx> u() {
-			JavaStyleList<FKx> ri = I;
-			return ri;
+			return I;
 		}
 		
 		public static string b(wQJ<string, RequestValue> data, string[] ColsInOrder, bool isShortName, bool isExtra) {
-				string cols = p(data, ColsInOrder, isShortName, false, isExtra);
-				return cols;
+				return p(data, ColsInOrder, isShortName, false, isExtra);
 		}
 		
 		public static string p(wQJ<string, RequestValue> data, string[] ColsInOrder, bool isShortName, bool sessionVals, bool isExtra) {
-				string cols = r(data, ColsInOrder, isShortName, sessionVals, isExtra, false);
-				return cols;
+				return r(data, ColsInOrder, isShortName, sessionVals, isExtra, false);
 		}
 		
 		public static string r(wQJ<string, RequestValue> data, string[] ColsInOrder, bool isShortName, bool sessionVals, bool isExtra, bool removeMatchedCols) {
 
-				string cols = p(data, ColsInOrder, isShortName, sessionVals, isExtra, removeMatchedCols, false);
-				return cols;
+				return p(data, ColsInOrder, isShortName, sessionVals, isExtra, removeMatchedCols, false);
 		}
 
 		/// <summary>

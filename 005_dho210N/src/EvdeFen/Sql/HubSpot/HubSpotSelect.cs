@@ -462,8 +462,7 @@ private void  ProcessPropertiesHistoryTables(string repeat){
 }
 
 public string ToBase64(){
-	string conString="";
-	return conString;
+	return "";
 }
 
 public static bool ValidateID(HubSpotActionKeys action,string core,SqlStatement statement){

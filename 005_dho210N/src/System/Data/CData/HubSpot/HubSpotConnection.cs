@@ -660,9 +660,7 @@ public class HubSpotConnection : CDataConnection, IDbConnection, IDisposable, IC
   }
 
   public List<SQLWarning> GetWarnings() {
-      List<SQLWarning> warnings = null;
-      
-      return warnings;
+      return null;
   }
 
   public void ClearWarnings() {
