@@ -36,7 +36,7 @@ namespace dho210N {
 			gz fileReader;
 
 			// When the DELETE has a subselect, its rows are read through N, and the rows affected
-			// are later reported with gg.O instead of FQx.
+			// are later reported with gg.O instead of CallResults.
 			if (((CallHandlerBase)this).V.GetDelete().GetSelect() != null) {
 				cjc = ((CallHandlerBase)this).V.GetDelete().GetSelect().GetTableName();
 				N = B.ev();
@@ -62,10 +62,10 @@ namespace dho210N {
 			if (N != null) {
 				gg.O(l, N, H);
 			} else if (((CallHandlerBase)this).F.jB() > 0) {
-				FQx.M(ciw, ((CallHandlerBase)this).F.jB());
-				FQx.t(ciw, ((CallHandlerBase)this).F);
+				CallResults.M(ciw, ((CallHandlerBase)this).F.jB());
+				CallResults.t(ciw, ((CallHandlerBase)this).F);
 			} else if (isUpdateAll) {
-				FQx.M(ciw, 1);
+				CallResults.M(ciw, 1);
 			}
 
 		}

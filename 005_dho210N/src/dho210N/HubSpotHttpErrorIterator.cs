@@ -38,7 +38,7 @@ namespace dho210N {
 				throw new Et(exceptionMessage);
 			} else if (noContentSuccess) {
                 this.H.Bc().jB("Success", "true");
-				FQx.M(this.H, 1);
+				CallResults.M(this.H, 1);
 			} else if (authenticationProblem) {
 				throw new VI("401", "Invalid credentials");
 			} else {

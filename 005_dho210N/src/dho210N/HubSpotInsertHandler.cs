@@ -321,7 +321,7 @@ namespace dho210N {
 				if (selectRows != null){
 					gg.O(null, selectRows, base.m);
 				}
-				FQx.M(v, base.m.J());
+				CallResults.M(v, base.m.J());
 				
 				foreach(HubSpotScriptItem p in base.m) {				
 					v.Bc().vm("*");

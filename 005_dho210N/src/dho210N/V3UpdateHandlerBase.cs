@@ -34,8 +34,8 @@ namespace dho210N {
         W.q(Q);
         N(D, O, this, W);
       }
-      FQx.M(ciw, call.F.jB());
-      FQx.t(ciw, call.F);
+      CallResults.M(ciw, call.F.jB());
+      CallResults.t(ciw, call.F);
     }
 
     public void fv(HubSpotScriptItem row) {

@@ -2,7 +2,7 @@ using System;
 
 namespace dho210N {
   /// <summary>The call's result counts, which the data connection reports as the rows affected.</summary>
-  internal class FQx {
+  internal class CallResults {
     /// <summary>Records how many rows the call affected ("affectedrows" in the context).</summary>
     public static void M(HubSpotOperationContext context, int count) {
       context.Qs("affectedrows", count);
