@@ -83,9 +83,9 @@ namespace dho210N {
 			try {
 				operation.yG(new HubSpotHttpErrorIterator(), this.O, this);
 			} catch (VC ex) {
-				// A 404 reaches here as Et and is reported as Success false. An "Unable to infer
+				// A 404 reaches here as NotFoundError and is reported as Success false. An "Unable to infer
 				// object type" error is swallowed with no result row. Anything else is rethrown.
-				if (ex is Et) {
+				if (ex is NotFoundError) {
 					operation.Qa("Success", "false");
 					operation.BK();
 				} else {

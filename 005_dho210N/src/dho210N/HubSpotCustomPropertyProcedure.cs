@@ -75,11 +75,11 @@ namespace dho210N {
 				operation.yG(new HubSpotHttpErrorIterator(), this.O, this);
 			} catch (VC ex) {
 				// A missing object or property counts as nothing to do and produces no result row.
-				// A 404 (Et) gives Success false.
+				// A 404 (NotFoundError) gives Success false.
 				if (ax.US(ex.O(), "Unable to infer object type from:", true) || ax.US(ex.O(), "Couldn't find a Property with the given name", true)) {
 					//do nothing, object doesn't exist
 				} else {
-					if (ex is Et) {
+					if (ex is NotFoundError) {
 						operation.Qa("Success", "false");
 						operation.BK();
 					} else {

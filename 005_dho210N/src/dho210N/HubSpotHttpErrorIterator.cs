@@ -33,9 +33,9 @@ namespace dho210N {
 			// 204 No Content on a POST or DELETE counts as success, because these calls return no
 			// body.
 			bool noContentSuccess = ckc.d() == 204 && (ax.fc(sentRequestType, "post") || ax.fc(sentRequestType, "delete"));
-			// A 404 becomes Et, which callers turn into Success false instead of failing.
+			// A 404 becomes NotFoundError, which callers turn into Success false instead of failing.
 			if (ckc.d() == 404) {
-				throw new Et(exceptionMessage);
+				throw new NotFoundError(exceptionMessage);
 			} else if (noContentSuccess) {
                 this.H.Bc().jB("Success", "true");
 				CallResults.M(this.H, 1);
