@@ -107,7 +107,7 @@ using EvdeFen.Sql;
               // Quotes are doubled so the URL and body stay inside the SQL string literals.
               string getTotalCountCall = "EXEC [hubspotv3].[GetTotalCountForQuery] EndpointUrl='" + EscapeLiteral(endpointUrl) + "', RequestBody = '" + EscapeLiteral(requestBody) + "'";
 
-          HubSpotScriptItem[] rows = FKz.N(getTotalCountCall, (CC) this.bgl);
+          HubSpotScriptItem[] rows = StatementRunner.N(getTotalCountCall, (CC) this.bgl);
           this.bgl.SetConnectionProperty("_timeSentLastRequest", (Fdw.L()+"")
                     );
 

@@ -35,7 +35,7 @@ namespace dho210N {
           continue;
         missing = key;
         values = new List<string>();
-        foreach (HubSpotScriptItem row in FKz.N("SELECT [" + key.C + "] FROM [" + key.B + "]", (CC)_connection)) {
+        foreach (HubSpotScriptItem row in StatementRunner.N("SELECT [" + key.C + "] FROM [" + key.B + "]", (CC)_connection)) {
           string value = row.BR(key.C);
           if (!ax.LZ(value) && !values.Contains(value))
             values.Add(value);
