@@ -236,7 +236,7 @@ if(ax.LZ(fileLocation)){
 if(ax.LZ(fileName))throw new VC("500","The FileName attribute is required when setting the EncodedFileData.");
 content=ax.dg(encodedFileData);}
 else{
-if(ax.LZ(fileName))fileName=new FdL(fileLocation).V();
+if(ax.LZ(fileName))fileName=new LocalFilePath(fileLocation).V();
 content=LocalFiles.J(dB,fileLocation,2);}
 ((CallHandlerBase)this).r="https://api.hubapi.com/filemanager/api/v3/files/upload"+(ax.LZ(apiKey)?"":"?hapikey="+apiKey);
 W.Y("/json/objects");

@@ -45,7 +45,7 @@ namespace dho210N
             else
             {
                 // use file
-                fileName = new FdL(fileLocation).V();
+                fileName = new LocalFilePath(fileLocation).V();
                 bytes = LocalFiles.J(cmd, fileLocation, 2);
             }
 

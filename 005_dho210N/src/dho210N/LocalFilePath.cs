@@ -2,10 +2,10 @@ using System.IO;
 
 namespace dho210N {
   /// <summary>A local file path; V gives its file name.</summary>
-  internal class FdL {
+  internal class LocalFilePath {
     private readonly string path;
 
-    public FdL(string path) { this.path = path; }
+    public LocalFilePath(string path) { this.path = path; }
     public string V() { return Path.GetFileName(path); }
   }
 }
