@@ -2,7 +2,7 @@ namespace dho210N {
 	using EvdeFen.Sql;
 
 	internal class HubSpotOAuthAccessToken : OAuthAccessTokenOperation {
-		public override void jn(HubSpotOperationContext op, FEI resProvider) {
+		public override void jn(HubSpotOperationContext op, OAuthRequest resProvider) {
 			KeyValueTable authInfo = resProvider.am();
 			HubSpotV3Urls.I(op, resProvider);
 			// A supplied State is set first. With IsEvdeFenOAuth it is overwritten by

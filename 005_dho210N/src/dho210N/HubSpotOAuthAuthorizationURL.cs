@@ -2,7 +2,7 @@ namespace dho210N {
 	using EvdeFen.Sql;
 
 	internal class HubSpotOAuthAuthorizationURL : OAuthAuthorizationUrlOperation {
-		public override void jR(HubSpotOperationContext op, FEI resProvider) {
+		public override void jR(HubSpotOperationContext op, OAuthRequest resProvider) {
 			KeyValueTable authInfo = resProvider.am();
 			HubSpotV3Urls.I(op, resProvider);
             // Same as the access-token request: State is used unless IsEvdeFenOAuth replaces it

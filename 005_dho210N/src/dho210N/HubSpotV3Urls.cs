@@ -123,7 +123,7 @@ return column;
 // When nothing matches by table, lookup falls back to the column name alone.
 return columns.I(columnName);
 }
-public static void I(HubSpotOperationContext context, FEI request){
+public static void I(HubSpotOperationContext context, OAuthRequest request){
 CC connection=(CC)context.BW("connection");
 string requiredScopes=context.Bi("RequiredScopes");
 // Scope precedence is the context value, then the connection property with commas turned into

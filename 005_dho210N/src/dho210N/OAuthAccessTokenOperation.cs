@@ -7,7 +7,7 @@ namespace dho210N {
   internal class OAuthAccessTokenOperation : IO {
     public void ez(HubSpotOperationContext context) {
       OAuthSourceSetup setup = OAuthFlow.Setup(context);
-      FEI request = new FEI(setup.cir);
+      OAuthRequest request = new OAuthRequest(setup.cir);
       request.am().E("grant_type", "authorization_code");
       request.am().E("client_id", OAuthFlow.Setting(context, "OAuthClientId", setup.j));
       request.am().E("client_secret", OAuthFlow.Setting(context, "OAuthClientSecret", setup.cit));
@@ -17,6 +17,6 @@ namespace dho210N {
       OAuthFlow.RequestTokens(context, request);
     }
 
-    public virtual void jn(HubSpotOperationContext op, FEI p){}
+    public virtual void jn(HubSpotOperationContext op, OAuthRequest p){}
   }
 }

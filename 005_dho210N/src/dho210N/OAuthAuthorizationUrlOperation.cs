@@ -6,7 +6,7 @@ namespace dho210N {
   internal class OAuthAuthorizationUrlOperation : IO {
     public void ez(HubSpotOperationContext context) {
       OAuthSourceSetup setup = OAuthFlow.Setup(context);
-      FEI request = new FEI(setup.t);
+      OAuthRequest request = new OAuthRequest(setup.t);
       request.am().E("client_id", OAuthFlow.Setting(context, "OAuthClientId", setup.j));
       request.am().E("redirect_uri", OAuthFlow.Setting(context, "CallbackURL", null));
       jR(context, request);
@@ -14,6 +14,6 @@ namespace dho210N {
       context.BK();
     }
 
-    public virtual void jR(HubSpotOperationContext op, FEI p){}
+    public virtual void jR(HubSpotOperationContext op, OAuthRequest p){}
   }
 }

@@ -20,7 +20,7 @@ namespace dho210N {
       return string.IsNullOrEmpty(value) ? fallback : value;
     }
 
-    public static void RequestTokens(HubSpotOperationContext context, FEI request) {
+    public static void RequestTokens(HubSpotOperationContext context, OAuthRequest request) {
       CC connection = (CC)context.BW("connection");
       JObject reply = JObject.Parse(connection.Send("POST", request.Url, request.Form(), "application/x-www-form-urlencoded"));
       context.Qa("OAuthAccessToken", (string)reply["access_token"]);

@@ -6,7 +6,7 @@ namespace dho210N {
   internal class OAuthRefreshTokenOperation : IO {
     public void ez(HubSpotOperationContext context) {
       OAuthSourceSetup setup = OAuthFlow.Setup(context);
-      FEI request = new FEI(setup.cir);
+      OAuthRequest request = new OAuthRequest(setup.cir);
       request.am().E("grant_type", "refresh_token");
       request.am().E("client_id", OAuthFlow.Setting(context, "OAuthClientId", setup.j));
       request.am().E("client_secret", OAuthFlow.Setting(context, "OAuthClientSecret", setup.cit));

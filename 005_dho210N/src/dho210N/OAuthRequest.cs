@@ -5,10 +5,10 @@ namespace dho210N {
   /// An OAuth request being built: its parameters (am) and the address it goes to, which N
   /// replaces.
   /// </summary>
-  internal class FEI {
+  internal class OAuthRequest {
     private readonly KeyValueTable parameters = new KeyValueTable();
 
-    public FEI(string url) {
+    public OAuthRequest(string url) {
       Url = url;
     }
 
