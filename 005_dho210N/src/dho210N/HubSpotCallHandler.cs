@@ -76,14 +76,14 @@ namespace dho210N {
 				// Key columns go straight under the input; all other columns are nested under
 				// properties, both keyed by the internal name.
 				if (col.GetIsKey()) {
-					file.q("/json/inputs[" + rowNum + "]/" + col.GetExtraInfo("other:internalname") , val, Fm<FO>.T);
+					file.q("/json/inputs[" + rowNum + "]/" + col.GetExtraInfo("other:internalname") , val, JsonValueKinds<FO>.T);
 				} else {
 					int dt = col.GetDataType();
 					if (isNullOrEmpty) { val = "";}
 					else if (dt == 6 || dt == 5 || dt == 17) { 
 						val = (ParsedDateTime.H(val).jE()) + ""; 
 					}
-					file.q("/json/inputs[" + rowNum + "]/" + "properties/" + col.GetExtraInfo("other:internalname"), val, Fm<FO>.T);
+					file.q("/json/inputs[" + rowNum + "]/" + "properties/" + col.GetExtraInfo("other:internalname"), val, JsonValueKinds<FO>.T);
 				}
 
 			}

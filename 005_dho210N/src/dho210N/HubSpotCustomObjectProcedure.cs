@@ -116,12 +116,12 @@ namespace dho210N {
 							// Blank comma elements are skipped but still advance columnIndex.
 							// "A,,B" puts B at options[2].
 							if (!ax.LZ(elementHolder)) {
-								request.q("/json" + ax.VD(jsonEntry, new string[] { i.ToString(), columnIndex.ToString() }), (valueToLower ? elementHolder.ToLower() : elementHolder), Fm<FO>.T);
+								request.q("/json" + ax.VD(jsonEntry, new string[] { i.ToString(), columnIndex.ToString() }), (valueToLower ? elementHolder.ToLower() : elementHolder), JsonValueKinds<FO>.T);
 							}
 							columnIndex = (columnIndex + 1);
 						}
 					} else {
-						request.q(("/json" + ax.VH(jsonEntry, i.ToString())), (valueToLower ? this.O.jo(requestHeader, i).ToLower() : this.O.jo(requestHeader, i)), Fm<FO>.T);
+						request.q(("/json" + ax.VH(jsonEntry, i.ToString())), (valueToLower ? this.O.jo(requestHeader, i).ToLower() : this.O.jo(requestHeader, i)), JsonValueKinds<FO>.T);
 					}
 				}
 			}

@@ -99,7 +99,7 @@ namespace dho210N {
 			for (int i = 0; (i < this.O.BG(requestHeader)); i = (i + 1)) {
 				HubSpotCallHandler.r(requestHeader, this.O, i);
 				if (!ax.LZ(this.O.jo(requestHeader, i))) {
-					request.q("/json" + ax.VH(jsonEntry, i.ToString()), (valueToLower ? this.O.jo(requestHeader, i).ToLower() : this.O.jo(requestHeader, i)), Fm<FO>.T);
+					request.q("/json" + ax.VH(jsonEntry, i.ToString()), (valueToLower ? this.O.jo(requestHeader, i).ToLower() : this.O.jo(requestHeader, i)), JsonValueKinds<FO>.T);
 				}
 			}
 		}

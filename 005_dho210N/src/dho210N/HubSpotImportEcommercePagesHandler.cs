@@ -49,12 +49,12 @@ namespace dho210N {
                     properties.V(prop.BR("key"), prop.BR("value"));
                     }
                     JsonBodyBuilder json = new JsonBodyBuilder();
-                    json.q("/json/integratorObjectId", objectId, Fm<FO>.T);
+                    json.q("/json/integratorObjectId", objectId, JsonValueKinds<FO>.T);
                     ItemEnumeration names = properties.b();
                     while (names.vy())
                     {
                         string name = (string)names.vx();
-                        json.q("/json/propertyNameToValues/" + name, properties.V(name), Fm<FO>.T);
+                        json.q("/json/propertyNameToValues/" + name, properties.V(name), JsonValueKinds<FO>.T);
                     }
                     this.aggregatesJson.va(json.ToString()).va(",");
                 }

@@ -14,7 +14,7 @@ namespace dho210N {
 			if (ax.LZ(engagementType)) {
 				engagementType = "NOTE";
 			}
-			sbRequestJsonString.q("/json/engagement/type", engagementType, Fm<FO>.T);
+			sbRequestJsonString.q("/json/engagement/type", engagementType, JsonValueKinds<FO>.T);
 
 
 			this.AddField(sbRequestJsonString, "/json/engagement/active", io.Bi("engagementisactive"), "boolean");
@@ -70,20 +70,20 @@ namespace dho210N {
 		private void AddField(JsonBodyBuilder sbrequestjsonstring, String fieldpath, String fieldvalue, String fieldtype) {
 			if(!ax.LZ(fieldvalue)) {
 				if(fieldtype.Equals("boolean")){
-					sbrequestjsonstring.q(fieldpath, ax.fM(fieldvalue, true)?"true":"false", Fm<FO>.F);
+					sbrequestjsonstring.q(fieldpath, ax.fM(fieldvalue, true)?"true":"false", JsonValueKinds<FO>.F);
 				} else if(fieldtype.Equals("datetime")){ //milliseconds
-					sbrequestjsonstring.q(fieldpath, ParsedDateTime.p(fieldvalue, false, true).jU()*1000L + "", Fm<FO>.m);
+					sbrequestjsonstring.q(fieldpath, ParsedDateTime.p(fieldvalue, false, true).jU()*1000L + "", JsonValueKinds<FO>.m);
 				} else if(fieldtype.Equals("string")){
-					sbrequestjsonstring.q(fieldpath, fieldvalue, Fm<FO>.T);
+					sbrequestjsonstring.q(fieldpath, fieldvalue, JsonValueKinds<FO>.T);
 				} else if (fieldtype.Equals("array")){
 					string[] vs = ax.Vp(fieldvalue, true);
 					for (int i = 0; i < vs.Length; i++) {
-						sbrequestjsonstring.q(fieldpath+"["+i+"]", vs[i], Fm<FO>.m);
+						sbrequestjsonstring.q(fieldpath+"["+i+"]", vs[i], JsonValueKinds<FO>.m);
 					}
 				} else if (fieldtype.Equals("emailarray")){
 					string[] vs = ax.Vp(fieldvalue, true);
 					for (int i = 0; i < vs.Length; i++) {
-						sbrequestjsonstring.q(fieldpath+"["+i+"]/email", vs[i], Fm<FO>.T);
+						sbrequestjsonstring.q(fieldpath+"["+i+"]/email", vs[i], JsonValueKinds<FO>.T);
 					}
 				}
 			}

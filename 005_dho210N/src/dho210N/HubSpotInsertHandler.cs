@@ -406,7 +406,7 @@ namespace dho210N {
 							oiIOI = ax.fM(columnValue, false);
 						}
 						else {
-							settingsBodyJson.q("json/" + this.GetXPath(actualName), columnValue, Fm<FO>.T);
+							settingsBodyJson.q("json/" + this.GetXPath(actualName), columnValue, JsonValueKinds<FO>.T);
 						}
 					}
 
@@ -438,7 +438,7 @@ namespace dho210N {
 							oiIOI = ax.fM(colValue, false);
 					}
 					else {
-						settingsBodyJson.q("json/" + this.GetXPath(colName), colValue, Fm<FO>.T);
+						settingsBodyJson.q("json/" + this.GetXPath(colName), colValue, JsonValueKinds<FO>.T);
 					}
 				}
 

@@ -334,14 +334,14 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
               if (setColumnProperty){
                             string[] columnPickList = GetColumnProperties(cjf);
               foreach (string key in columnPickList){
-                sb.q("/json/inputs[0]"+cjf.V(key).M().GetExtraInfo("other:insertXPath"), cjf.V(key).b(), Fm<FO>.T);
+                sb.q("/json/inputs[0]"+cjf.V(key).M().GetExtraInfo("other:insertXPath"), cjf.V(key).b(), JsonValueKinds<FO>.T);
               }
-                                                  sb.q("/json/inputs[0]/type", base.L.GetExtraInfo("InternalTableName"), Fm<FO>.T);
+                                                  sb.q("/json/inputs[0]/type", base.L.GetExtraInfo("InternalTableName"), JsonValueKinds<FO>.T);
               }
               else {
-            sb.q("/json/inputs[0]/from/id", cjf.V("id").b(), Fm<FO>.T);
-            sb.q("/json/inputs[0]/to/id", cjf.V("associationid").b(), Fm<FO>.T);
-            sb.q("/json/inputs[0]/type", getAssociationEndpointSingular(base.L, cjf.V("type").b()), Fm<FO>.T);
+            sb.q("/json/inputs[0]/from/id", cjf.V("id").b(), JsonValueKinds<FO>.T);
+            sb.q("/json/inputs[0]/to/id", cjf.V("associationid").b(), JsonValueKinds<FO>.T);
+            sb.q("/json/inputs[0]/type", getAssociationEndpointSingular(base.L, cjf.V("type").b()), JsonValueKinds<FO>.T);
           }
      } else {
        bool isCustomAssociation = ax.fc(base.e, "CustomObjectAssociations");
@@ -362,14 +362,14 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
                 // Null or empty values are written as an empty quoted string.
                 if (ax.LZ(valuestr)) {
                     valuestr="";
-                    addquotes=Fm<FO>.T;
+                    addquotes=JsonValueKinds<FO>.T;
                 } else if (!ax.LZ(targetColumn.GetExtraInfo("other:aggregate"))) {
-                    addquotes = Fm<FO>.l;
+                    addquotes = JsonValueKinds<FO>.l;
                 } else if (dataType == 6 || dataType == 5  || dataType== 17) {
                     valuestr = "" + ParsedDateTime.H(valuestr).jE();
-                    addquotes=Fm<FO>.T;
+                    addquotes=JsonValueKinds<FO>.T;
                 } else {
-                    addquotes=Fm<FO>.T;
+                    addquotes=JsonValueKinds<FO>.T;
                 }
                 string pname =targetColumn.GetExtraInfo("other:internalname");
 
@@ -394,8 +394,8 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
      return sb.ToString();
    }
    void setPager(JsonBodyBuilder sb, int limit, string after) {
-       sb.q("/json/limit", limit+"", Fm<FO>.m);
-       sb.q("/json/after", after??"", Fm<FO>.m);
+       sb.q("/json/limit", limit+"", JsonValueKinds<FO>.m);
+       sb.q("/json/after", after??"", JsonValueKinds<FO>.m);
    }
    void setFilter(JsonBodyBuilder sb, JavaStyleList<JavaStyleList<SqlCriteria>> filterlist) {
      int subFilterGroupIdx = 0;
@@ -438,9 +438,9 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
      }
 
 
-     sb.q("/json/filterGroups[" + subFilterGroupIdx + "]/filters["+subFilterIdx+"]/propertyName", targetColumn.GetExtraInfo("other:internalname"), Fm<FO>.T);
-     sb.q("/json/filterGroups[" + subFilterGroupIdx + "]/filters["+subFilterIdx+"]/operator", op,  Fm<FO>.T);
-     sb.q("/json/filterGroups[" + subFilterGroupIdx + "]/filters["+subFilterIdx+"]/value", valuestr,  Fm<FO>.T);
+     sb.q("/json/filterGroups[" + subFilterGroupIdx + "]/filters["+subFilterIdx+"]/propertyName", targetColumn.GetExtraInfo("other:internalname"), JsonValueKinds<FO>.T);
+     sb.q("/json/filterGroups[" + subFilterGroupIdx + "]/filters["+subFilterIdx+"]/operator", op,  JsonValueKinds<FO>.T);
+     sb.q("/json/filterGroups[" + subFilterGroupIdx + "]/filters["+subFilterIdx+"]/value", valuestr,  JsonValueKinds<FO>.T);
 
    }
 
@@ -450,9 +450,9 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
 
      ColumnInfo sortColumn = T.I(orderSpec.GetResolvedColumnName());
          // The sorts[0] node is created first so its two fields are written inside it.
-         sb.q("/json/sorts[0]", null, Fm<FO>.d);
-     sb.q("/json/sorts[0]/propertyName",sortColumn.GetExtraInfo("other:internalname") , Fm<FO>.T);
-     sb.q("/json/sorts[0]/direction", sortDirection,  Fm<FO>.T);
+         sb.q("/json/sorts[0]", null, JsonValueKinds<FO>.d);
+     sb.q("/json/sorts[0]/propertyName",sortColumn.GetExtraInfo("other:internalname") , JsonValueKinds<FO>.T);
+     sb.q("/json/sorts[0]/direction", sortDirection,  JsonValueKinds<FO>.T);
      }
    }
 
@@ -463,7 +463,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
 
      // Only the id is requested when ids are used
      if (useIds) {
-       sb.q("/json/properties[0]", "id",  Fm<FO>.T);
+       sb.q("/json/properties[0]", "id",  JsonValueKinds<FO>.T);
      } else {
        dups = new JavaStyleList<string>();
        for (i=0; i<columns.Size(); i++) {
@@ -474,7 +474,7 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
        if (!dups.Contains(colName.ToLower()))
        {
          ColumnInfo sortColumn = T.I(columns.Get(i).GetColumnName());
-          sb.q("/json/properties["+i+"]", sortColumn.GetExtraInfo("other:internalname"),  Fm<FO>.T);
+          sb.q("/json/properties["+i+"]", sortColumn.GetExtraInfo("other:internalname"),  JsonValueKinds<FO>.T);
          dups.Add(colName.ToLower());
        }
        }

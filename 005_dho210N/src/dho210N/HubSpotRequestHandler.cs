@@ -209,14 +209,14 @@ namespace dho210N {
 					bool aggregate = ax.fM(column.GetExtraInfo("other:isaggregate"), false);
 					bool csv = ax.fM(column.GetExtraInfo("other:iscsv"), false);
 					string typeName = ((aggregate) || (csv)) ? "aggregate" : wtb.A(dataType);
-					int type = gg.YA(typeName, Fm<FO>.m);
+					int type = gg.YA(typeName, JsonValueKinds<FO>.m);
 					value = V(value, dataType, aggregate, csv);
 
 					if (!ax.LZ(column.GetExtraInfo("other:optionvalues"))) {
 						value = F(value, column, false);
 					}
 
-					if ((type == Fm<FO>.T) && !aggregate) {
+					if ((type == JsonValueKinds<FO>.T) && !aggregate) {
 						value = ax.dr(value);
 					}
 
@@ -334,7 +334,7 @@ namespace dho210N {
 				bool aggregate = ax.fM(column.GetExtraInfo("other:isaggregate"), false);
 				bool csv = ax.fM(column.GetExtraInfo("other:iscsv"), false);
 				string typeName = ((aggregate) || (csv)) ? "aggregate" : wtb.A(dataType);
-				int type = gg.YA(typeName, Fm<FO>.m);
+				int type = gg.YA(typeName, JsonValueKinds<FO>.m);
 				value = V(value, dataType, aggregate, csv);
 
 				if (ax.LZ(value)) {

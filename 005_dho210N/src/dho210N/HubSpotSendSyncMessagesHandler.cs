@@ -79,10 +79,10 @@ namespace dho210N
             wQJ<string, string> propertyNameToValues)
         {
             var builder = new JsonBodyBuilder();
-            builder.q("/json/integratorObjectId", integratorObjectId, Fm<FO>.T);
-            builder.q("/json/action", action, Fm<FO>.T);
+            builder.q("/json/integratorObjectId", integratorObjectId, JsonValueKinds<FO>.T);
+            builder.q("/json/action", action, JsonValueKinds<FO>.T);
             // The timestamp is written as a number, not a quoted string like the other fields.
-            builder.q("/json/changeOccurredTimestamp", ax.LT(changeOccurredTimestamp), Fm<FO>.m);
+            builder.q("/json/changeOccurredTimestamp", ax.LT(changeOccurredTimestamp), JsonValueKinds<FO>.m);
 
             ItemEnumeration keys = propertyNameToValues.b();
             while (keys.vy())
@@ -91,7 +91,7 @@ namespace dho210N
                 // Each property key turns into one member of propertyNameToValues, so a duplicate
                 // key in the aggregate keeps only one value in the map.
                 builder.q("/json/propertyNameToValues/" + key, propertyNameToValues.V(key),
-                    Fm<FO>.T);
+                    JsonValueKinds<FO>.T);
             }
 
             actions.va(builder.ToString()).va(",");

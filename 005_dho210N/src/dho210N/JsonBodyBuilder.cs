@@ -6,7 +6,7 @@ namespace dho210N {
   /// <summary>
   /// Builds a JSON request body from values set at paths ("/json/engagement/type",
   /// "/json/associations/contactIds[0]", "/json/inputs[2]/properties/name"). The kind says how the
-  /// value is written: Fm&lt;FO&gt;.T text, m a number, F a boolean, l raw JSON, d an empty object.
+  /// value is written: JsonValueKinds&lt;FO&gt;.T text, m a number, F a boolean, l raw JSON, d an empty object.
   /// </summary>
   internal class JsonBodyBuilder {
     private JObject root = new JObject();
@@ -51,11 +51,11 @@ namespace dho210N {
     }
 
     private static JToken Value(string value, int kind) {
-      if (kind == Fm<FO>.d)
+      if (kind == JsonValueKinds<FO>.d)
         return new JObject();
       if (value == null)
         return JValue.CreateNull();
-      if (kind == Fm<FO>.m) {
+      if (kind == JsonValueKinds<FO>.m) {
         long whole;
         double number;
         if (long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out whole))
@@ -64,9 +64,9 @@ namespace dho210N {
           return new JValue(number);
         return new JValue(value);
       }
-      if (kind == Fm<FO>.F)
+      if (kind == JsonValueKinds<FO>.F)
         return new JValue(value == "true");
-      if (kind == Fm<FO>.l)
+      if (kind == JsonValueKinds<FO>.l)
         return JToken.Parse(value);
       return new JValue(value);
     }

@@ -5,7 +5,7 @@ namespace dho210N {
 
     /// <summary>Whether ToString writes one line: its one caller asks for one line, which ToString always writes.</summary>
     public void g(bool compact) { }
-    public void L(string path, string value) { builder.q(path, value, Fm<FO>.T); }
+    public void L(string path, string value) { builder.q(path, value, JsonValueKinds<FO>.T); }
     public override string ToString() { return builder.ToString(); }
   }
 }

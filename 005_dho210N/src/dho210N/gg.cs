@@ -260,11 +260,11 @@ namespace dho210N {
     public static int YA(string typeName, int defaultKind) {
       switch ((typeName ?? "").ToLowerInvariant()) {
         case "string": case "datetime": case "date": case "time":
-          return Fm<FO>.T;
+          return JsonValueKinds<FO>.T;
         case "aggregate":
           return defaultKind;
         default:
-          return Fm<FO>.m;
+          return JsonValueKinds<FO>.m;
       }
     }
 
