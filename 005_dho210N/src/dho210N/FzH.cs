@@ -112,8 +112,8 @@ namespace dho210N
 				{
 					AddColumn(schema, "AddedAt", "datetime", "true", "false", "", "false", "/addedat", "", columnSizes);
 				}
-				o = HubSpotAddresses.H(HubSpotAddresses.Kind.Contact);
-				string repeatElement = HubSpotAddresses.q(HubSpotAddresses.Kind.Contact);
+				o = HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.Contact);
+				string repeatElement = HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.Contact);
 				base.T.jB("url", o);
 				base.T.jB("repeatelement", repeatElement);
 				base.T.jB("pushsingleattrvalue", "false");
@@ -151,8 +151,8 @@ namespace dho210N
 					usedColumnNames.V(CompanyColumnNames[index].ToLower(), 1);
 					AddColumn(schema, CompanyColumnNames[index], CompanyColumnTypes[index], "true", System.Convert.ToString(isKey), "", "false", CompanyColumnXPaths[index], "", columnSizes);
 				}
-				string url = HubSpotAddresses.H(HubSpotAddresses.Kind.Company);
-				string repeatElement = HubSpotAddresses.q(HubSpotAddresses.Kind.Company);
+				string url = HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.Company);
+				string repeatElement = HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.Company);
 				base.T.jB("url", url);
 				base.T.jB("repeatelement", repeatElement);
 				schema.yG(new HubSpotPlainRequestOperation(), base.T, this);
@@ -181,8 +181,8 @@ namespace dho210N
 					// reported as writable.
 					AddColumn(schema, TicketColumnNames[index], TicketColumnTypes[index], isKey ? "true" : "false", System.Convert.ToString(isKey), "", TicketColumnAggregates[index], TicketColumnXPaths[index], "", columnSizes);
 				}
-				string url = HubSpotAddresses.H(HubSpotAddresses.Kind.Ticket);
-				string repeatElement = HubSpotAddresses.q(HubSpotAddresses.Kind.Ticket);
+				string url = HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.Ticket);
+				string repeatElement = HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.Ticket);
 				base.T.jB("url", url);
 				base.T.jB("repeatelement", repeatElement);
 				schema.yG(new HubSpotPlainRequestOperation(), base.T, this);
@@ -209,8 +209,8 @@ namespace dho210N
 					usedColumnNames.V(DealColumnNames[index].ToLower(), 1);
 					AddColumn(schema, DealColumnNames[index], DealColumnTypes[index], isKey ? "true" : "false", System.Convert.ToString(isKey), "", DealColumnAggregates[index], DealColumnXPaths[index], "", columnSizes);
 				}
-				string url = HubSpotAddresses.H(HubSpotAddresses.Kind.Deal);
-				string repeatElement = HubSpotAddresses.q(HubSpotAddresses.Kind.Deal);
+				string url = HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.Deal);
+				string repeatElement = HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.Deal);
 				base.T.jB("url", url);
 				base.T.jB("repeatelement", repeatElement);
 				schema.yG(new HubSpotPlainRequestOperation(), base.T, this);

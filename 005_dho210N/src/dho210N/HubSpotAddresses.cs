@@ -4,8 +4,8 @@ using Operation = HubSpotProvider.HubSpotApi.Operation;
 
 namespace dho210N {
   /// <summary>
-  /// The handlers' names for the HubSpot addresses: H gives the base address of a request kind and
-  /// q the path of its rows, both read from HubSpotApi's tables through the operation of the same
+  /// The handlers' names for the HubSpot addresses: BaseAddress gives the base address of a request kind and
+  /// RowsPath the path of its rows, both read from HubSpotApi's tables through the operation of the same
   /// name (Contacts: SelectContacts; Contact: InsertContacts; ContactsDelete: DeleteContacts;
   /// DealById: SelectDealById).
   /// </summary>
@@ -318,28 +318,28 @@ namespace dho210N {
       { Kind.LineItems, Operation.UpdateLineItems },
     };
 
-    /// <summary>The listings of the tables whose own kind (HubSpotCriteriaBuilder's when no condition picks another) H gives a create or update address.</summary>
+    /// <summary>The listings of the tables whose own kind (HubSpotCriteriaBuilder's when no condition picks another) BaseAddress gives a create or update address.</summary>
     private static readonly System.Collections.Generic.Dictionary<Kind, Operation> TableListings = new System.Collections.Generic.Dictionary<Kind, Operation> {
       { Kind.Contacts, Operation.SelectContacts }, { Kind.Companies, Operation.SelectCompanies }, { Kind.Deals, Operation.SelectDeals },
       { Kind.Tickets, Operation.SelectTickets }, { Kind.Engagements, Operation.SelectEngagements }, { Kind.Products, Operation.SelectProducts },
       { Kind.LineItems, Operation.SelectLineItems },
     };
 
-    /// <summary>The address a table is read at, from the one HubSpotCriteriaBuilder gives (H + "?..."): for a table's own kind its listing.</summary>
+    /// <summary>The address a table is read at, from the one HubSpotCriteriaBuilder gives (BaseAddress + "?..."): for a table's own kind its listing.</summary>
     public static string Read(string url, Kind kind) {
       Operation listing;
-      return TableListings.TryGetValue(kind, out listing) && url.StartsWith(H(kind) + "?") ? HubSpotApi.GetUrl(listing) + url.Substring(H(kind).Length) : url;
+      return TableListings.TryGetValue(kind, out listing) && url.StartsWith(BaseAddress(kind) + "?") ? HubSpotApi.GetUrl(listing) + url.Substring(BaseAddress(kind).Length) : url;
     }
 
     /// <summary>The base address of a request kind; "" when HubSpotApi maps none.</summary>
-    public static string H(Kind kind) {
+    public static string BaseAddress(Kind kind) {
       // A record read's id follows the address after one "/" (HubSpotTwoPhaseReader.BuildUrl).
       if (Records.ContainsKey(kind))
         return HubSpotApi.GetUrl(Records[kind]).TrimEnd('/');
       if (RecordAddresses.ContainsKey(kind))
         return HubSpotApi.GetUrl(RecordAddresses[kind]);
       // HubSpotApi's "suffix" is not part of the address (HubSpotCriteriaBuilder: vid + "/profile?" for the ...ById kinds that have one):
-      // it is the path of the rows below the reply's row path (l).
+      // it is the path of the rows below the reply's row path (ListPath).
       return HubSpotApi.GetUrl(Listing(kind));
     }
 
@@ -347,13 +347,13 @@ namespace dho210N {
     /// The path of the rows below a kind's row path ("/form-submissions" below "/json/contacts"); "" when the elements
     /// at the row path are the rows. HubSpotSelect's ActionLookup.GetListPath: HubSpotApi's GetUrlSuffix.
     /// </summary>
-    public static string l(Kind kind) {
+    public static string ListPath(Kind kind) {
       Kind listed;
       return HubSpotApi.GetUrlSuffix(Listing(ListedAs.TryGetValue(kind, out listed) ? listed : kind));
     }
 
     /// <summary>The path of the rows in the reply of a request kind ("/json" when the reply is the row).</summary>
-    public static string q(Kind kind) {
+    public static string RowsPath(Kind kind) {
       return HubSpotApi.GetDataPath(Listing(kind));
     }
 
@@ -386,7 +386,7 @@ namespace dho210N {
     };
 
     /// <summary>The table kind of a table HubSpotTwoPhaseReader reads (None for the others).</summary>
-    public static Kind T(string table) {
+    public static Kind TableKind(string table) {
       switch ((table ?? "").ToLowerInvariant()) {
         case "contacts": return Kind.bs;
         case "companies": return Kind.z;
@@ -404,28 +404,28 @@ namespace dho210N {
     }
 
     /// <summary>The kind that lists a table's ids (the table kind itself).</summary>
-    public static Kind J(Kind kind) {
+    public static Kind IdListingKind(Kind kind) {
       return kind;
     }
 
     /// <summary>The kind that reads one record of a table by its id.</summary>
-    public static Kind A(Kind kind) {
+    public static Kind RecordKind(Kind kind) {
       Kind record;
       return ById.TryGetValue(kind, out record) ? record : kind;
     }
 
     /// <summary>The paging parameter of a kind's listing (vidOffset, offset); "" when it has none.</summary>
-    public static string w(Kind kind) {
+    public static string PagingParameter(Kind kind) {
       return Records.ContainsKey(kind) ? "" : HubSpotApi.GetPagingParameter(Listing(kind));
     }
 
     /// <summary>The page-size parameter of a kind's listing (count, limit); "" when it has none.</summary>
-    public static string g(Kind kind) {
+    public static string PageSizeParameter(Kind kind) {
       return Records.ContainsKey(kind) ? "" : HubSpotApi.GetLimitParameter(Listing(kind));
     }
 
     /// <summary>The page size of a kind's listing.</summary>
-    public static int k(Kind kind) {
+    public static int PageSize(Kind kind) {
       return HubSpotApi.GetPageSize(Listing(kind));
     }
   }

@@ -550,7 +550,7 @@ namespace dho210N
 					endpoint = HubSpotAddresses.Kind.InsightsCurrentUsage;
 				}
 
-				path.va(HubSpotAddresses.H(endpoint));
+				path.va(HubSpotAddresses.BaseAddress(endpoint));
 				if (path.t() > 0)
 				{
 					path.va("?");
@@ -655,12 +655,12 @@ namespace dho210N
 							// endpoint ignores the list filters. path.L(0) presumably truncates
 							// the builder.
 							path.L(0);
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.Blogs;
-							path.va(HubSpotAddresses.H(endpoint) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							// Resets the baseline after writing the base endpoint, so the base
 							// path alone does not count as a pushed-down filter.
 							startLength = path.t();
@@ -672,12 +672,12 @@ namespace dho210N
 						{
 							endpoint = HubSpotAddresses.Kind.BlogAuthorById;
 							path.L(0);
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.BlogAuthors;
-							path.va(HubSpotAddresses.H(endpoint) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -687,12 +687,12 @@ namespace dho210N
 						{
 							endpoint = HubSpotAddresses.Kind.BlogPostById;
 							path.L(0);
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.BlogPosts;
-							path.va(HubSpotAddresses.H(endpoint) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -702,12 +702,12 @@ namespace dho210N
 						{
 							endpoint = HubSpotAddresses.Kind.BlogTopicById;
 							path.L(0);
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.BlogTopics;
-							path.va(HubSpotAddresses.H(endpoint) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -717,12 +717,12 @@ namespace dho210N
 						{
 							endpoint = HubSpotAddresses.Kind.CommentById;
 							path.L(0);
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.Comments;
-							path.va(HubSpotAddresses.H(endpoint) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -732,12 +732,12 @@ namespace dho210N
 						{
 							endpoint = HubSpotAddresses.Kind.DomainById;
 							path.L(0);
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.Domains;
-							path.va(HubSpotAddresses.H(endpoint) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -748,7 +748,7 @@ namespace dho210N
 							if (JavaStrings.EqualsIgnoreCase(name, "AppId") && op == ComparisonType.EQUAL)
 							{
 								endpoint = HubSpotAddresses.Kind.EcommerceSyncErrorsByApp;
-								path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+								path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 							}
 						}
 					}
@@ -759,7 +759,7 @@ namespace dho210N
 							if (JavaStrings.EqualsIgnoreCase(name, "AppId") && op == ComparisonType.EQUAL)
 							{
 								endpoint = HubSpotAddresses.Kind.EcommerceSettingsByApp;
-								path.va(HubSpotAddresses.H(endpoint) + "?appId=" + ax.dQ(value) + "&");
+								path.va(HubSpotAddresses.BaseAddress(endpoint) + "?appId=" + ax.dQ(value) + "&");
 							}
 						}
 					}
@@ -768,7 +768,7 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "FormGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.FormSubmissions;
-							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
+							path.va(string.Format(HubSpotAddresses.BaseAddress(endpoint), ax.dQ(value)) + "?");
 						}
 					}
 					else if (JavaStrings.EqualsIgnoreCase(tableName, "EmailCampaigns"))
@@ -778,7 +778,7 @@ namespace dho210N
 							if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 							{
 								endpoint = HubSpotAddresses.Kind.EmailCampaignById;
-								path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+								path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 							}
 							else if (JavaStrings.EqualsIgnoreCase(name, "LastUpdatedTime") && (op == ComparisonType.BIGGER ||
 									op == ComparisonType.BIGGER_EQUAL))
@@ -791,7 +791,7 @@ namespace dho210N
 										// and the criterion is filtered client-side.
 										lastUpdatedTime = ParsedDateTime.H(value).jE();
 										endpoint = HubSpotAddresses.Kind.EmailCampaignsRecentlyUpdated;
-										path.va(HubSpotAddresses.H(endpoint) + "?");
+										path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 									}
 									catch (Exception)
 									{
@@ -824,7 +824,7 @@ namespace dho210N
 									String id = values.V("Id");
 									String createdAt = values.V("CreatedAt");
 
-									path.va(HubSpotAddresses.H(endpoint) + "/" + HubSpotRequestHandler.p(createdAt, false) + "/" + ax.dQ(id) + "?");
+									path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + HubSpotRequestHandler.p(createdAt, false) + "/" + ax.dQ(id) + "?");
 								}
 							}
 						}
@@ -889,7 +889,7 @@ namespace dho210N
 
 									if (path.t() == 0)
 									{
-										path.va(HubSpotAddresses.H(endpoint) + "?");
+										path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 									}
 
 									path.va(parameter + "=" + ax.dQ(value) + "&");
@@ -902,7 +902,7 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "CompanyId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.CompanyById;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if ((JavaStrings.EqualsIgnoreCase(name, "Last Modified Date") || JavaStrings.EqualsIgnoreCase(name, "hs_lastmodifieddate")) &&
 								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == HubSpotAddresses.Kind.None && useRecentEndpoints)
@@ -932,7 +932,7 @@ namespace dho210N
 							if (endpoint == HubSpotAddresses.Kind.None)
 							{
 								endpoint = HubSpotAddresses.Kind.ContactsByVid;
-								path.va(HubSpotAddresses.H(endpoint) + "/?");
+								path.va(HubSpotAddresses.BaseAddress(endpoint) + "/?");
 							}
 
 							if (endpoint == HubSpotAddresses.Kind.ContactsByVid)
@@ -955,7 +955,7 @@ namespace dho210N
 							if (endpoint == HubSpotAddresses.Kind.None)
 							{
 								endpoint = HubSpotAddresses.Kind.ContactsByEmail;
-								path.va(HubSpotAddresses.H(endpoint) + "?");
+								path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							}
 
 							if (endpoint == HubSpotAddresses.Kind.ContactsByEmail)
@@ -979,7 +979,7 @@ namespace dho210N
 							if (endpoint == HubSpotAddresses.Kind.None)
 							{
 								endpoint = HubSpotAddresses.Kind.ContactByUserToken;
-								path.va(HubSpotAddresses.H(endpoint) + "?");
+								path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							}
 
 							if (endpoint == HubSpotAddresses.Kind.ContactByUserToken)
@@ -992,7 +992,7 @@ namespace dho210N
 							if (endpoint == HubSpotAddresses.Kind.None)
 							{
 								endpoint = HubSpotAddresses.Kind.ContactsSearch;
-								path.va(HubSpotAddresses.H(endpoint) + "?");
+								path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							}
 
 							if (endpoint == HubSpotAddresses.Kind.ContactsSearch)
@@ -1008,12 +1008,12 @@ namespace dho210N
 						else if (JavaStrings.EqualsIgnoreCase(name, "ListId") && (endpoint == HubSpotAddresses.Kind.None))
 						{
 							endpoint = HubSpotAddresses.Kind.ContactsInList;
-							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
+							path.va(string.Format(HubSpotAddresses.BaseAddress(endpoint), ax.dQ(value)) + "?");
 						}
 						else if (JavaStrings.EqualsIgnoreCase(name, "AssociatedCompanyId") && (endpoint == HubSpotAddresses.Kind.None))
 						{
 							endpoint = HubSpotAddresses.Kind.ContactsByCompany;
-							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
+							path.va(string.Format(HubSpotAddresses.BaseAddress(endpoint), ax.dQ(value)) + "?");
 						}
 						else if ((JavaStrings.EqualsIgnoreCase(name, "LastModifiedDate") || JavaStrings.EqualsIgnoreCase(name, "Last Modified Date")) &&
 								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && (endpoint == HubSpotAddresses.Kind.None ||
@@ -1034,12 +1034,12 @@ namespace dho210N
 						else if (JavaStrings.EqualsIgnoreCase(name, "VID") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.ContactListMembershipsByVid;
-							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
+							path.va(string.Format(HubSpotAddresses.BaseAddress(endpoint), ax.dQ(value)) + "?");
 						}
 						else if (JavaStrings.EqualsIgnoreCase(name, "ListId") && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.ContactListMembershipsByList;
-							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
+							path.va(string.Format(HubSpotAddresses.BaseAddress(endpoint), ax.dQ(value)) + "?");
 						}
 					}
 					else if (JavaStrings.EqualsIgnoreCase(tableName, "CompanyProperties"))
@@ -1047,7 +1047,7 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.CompanyPropertyByName;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (JavaStrings.EqualsIgnoreCase(tableName, "CompanyPropertyGroups"))
@@ -1055,7 +1055,7 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.CompanyPropertyGroupByName;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactProperties"))
@@ -1063,12 +1063,12 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "GroupName") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.ContactPropertiesByGroup;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if (JavaStrings.EqualsIgnoreCase(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.ContactPropertyByName;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (JavaStrings.EqualsIgnoreCase(tableName, "TicketProperties"))
@@ -1076,7 +1076,7 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.TicketPropertyByName;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactPropertyGroups"))
@@ -1084,7 +1084,7 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.ContactPropertyGroupByName;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (JavaStrings.EqualsIgnoreCase(tableName, "TicketPropertyGroups"))
@@ -1092,7 +1092,7 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.TicketPropertyGroupByName;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactsInList"))
@@ -1100,7 +1100,7 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "ListId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.ContactsInList;
-							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
+							path.va(string.Format(HubSpotAddresses.BaseAddress(endpoint), ax.dQ(value)) + "?");
 						}
 					}
 					else if (JavaStrings.EqualsIgnoreCase(tableName, "ContactLists"))
@@ -1111,7 +1111,7 @@ namespace dho210N
 							if (endpoint == HubSpotAddresses.Kind.None)
 							{
 								endpoint = HubSpotAddresses.Kind.ContactListsById;
-								path.va(HubSpotAddresses.H(endpoint) + "?");
+								path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							}
 							if (endpoint == HubSpotAddresses.Kind.ContactListsById)
 							{
@@ -1135,12 +1135,12 @@ namespace dho210N
 								if (ax.fM(value, false))
 								{
 									endpoint = HubSpotAddresses.Kind.DynamicContactLists;
-									path.va(HubSpotAddresses.H(endpoint) + "?");
+									path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 								}
 								else
 								{
 									endpoint = HubSpotAddresses.Kind.StaticContactLists;
-									path.va(HubSpotAddresses.H(endpoint) + "?");
+									path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 								}
 							}
 						}
@@ -1150,7 +1150,7 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "DealId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.DealById;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (JavaStrings.EqualsIgnoreCase(tableName, "DealPipelines") || JavaStrings.EqualsIgnoreCase(tableName, "DealPipelineStages"))
@@ -1158,7 +1158,7 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "DealId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.DealPipelineById;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (JavaStrings.EqualsIgnoreCase(tableName, "Deals") || JavaStrings.EqualsIgnoreCase(tableName, "DealStages"))
@@ -1166,7 +1166,7 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "DealId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.DealById;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if ((JavaStrings.EqualsIgnoreCase(name, "Last Modified Date") || JavaStrings.EqualsIgnoreCase(name, "hs_lastmodifieddate")) &&
 								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) &&
@@ -1186,12 +1186,12 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "GroupName") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.DealPropertiesByGroup;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if (JavaStrings.EqualsIgnoreCase(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.DealPropertyByName;
-							path.va(HubSpotAddresses.H(endpoint) + "/named/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/named/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (JavaStrings.EqualsIgnoreCase(tableName, "DealPropertyGroups"))
@@ -1199,7 +1199,7 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "Name") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.DealPropertyGroupByName;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (JavaStrings.EqualsIgnoreCase(tableName, "EmailSubscriptions"))
@@ -1207,7 +1207,7 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "Email") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.EmailSubscriptionsByEmail;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (JavaStrings.EqualsIgnoreCase(tableName, "Engagements"))
@@ -1215,7 +1215,7 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.EngagementById;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if ((JavaStrings.EqualsIgnoreCase(name, "Updated At") || JavaStrings.EqualsIgnoreCase(name, "UpdatedAt")) &&
 								(op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL) && endpoint == HubSpotAddresses.Kind.None && useRecentEndpoints)
@@ -1228,7 +1228,7 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "EngagementId") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.EngagementScheduledTasksById;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (JavaStrings.EqualsIgnoreCase(tableName, "Files"))
@@ -1237,12 +1237,12 @@ namespace dho210N
 						{
 							endpoint = HubSpotAddresses.Kind.FileById;
 							path.L(0);
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.Files;
-							path.va(HubSpotAddresses.H(endpoint) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -1252,12 +1252,12 @@ namespace dho210N
 						{
 							endpoint = HubSpotAddresses.Kind.FolderById;
 							path.L(0);
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.Folders;
-							path.va(HubSpotAddresses.H(endpoint) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -1268,7 +1268,7 @@ namespace dho210N
 							if (endpoint == HubSpotAddresses.Kind.None)
 							{
 								endpoint = HubSpotAddresses.Kind.FormByGuid;
-								path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+								path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 							}
 						}
 					}
@@ -1277,7 +1277,7 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "FormGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.FormFields;
-							path.va(string.Format(HubSpotAddresses.H(endpoint), ax.dQ(value)) + "?");
+							path.va(string.Format(HubSpotAddresses.BaseAddress(endpoint), ax.dQ(value)) + "?");
 						}
 					}
 					else if (JavaStrings.EqualsIgnoreCase(tableName, "Owners"))
@@ -1285,7 +1285,7 @@ namespace dho210N
 						if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.Owners;
-							path.va(HubSpotAddresses.H(endpoint)).va("?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint)).va("?");
 							startLength = path.t();
 						}
 
@@ -1307,12 +1307,12 @@ namespace dho210N
 						{
 							endpoint = HubSpotAddresses.Kind.PageById;
 							path.L(0);
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.Pages;
-							path.va(HubSpotAddresses.H(endpoint) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -1321,7 +1321,7 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "ChannelGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.SocialMediaChannelByGuid;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 					}
 					else if (JavaStrings.EqualsIgnoreCase(tableName, "SocialMediaMessages"))
@@ -1329,7 +1329,7 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "MessageGuid") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.SocialMediaMessageByGuid;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if (((JavaStrings.EqualsIgnoreCase(name, "Status") || JavaStrings.EqualsIgnoreCase(name, "ChannelGuid")) && op == ComparisonType.EQUAL ||
 								(JavaStrings.EqualsIgnoreCase(name, "TriggerAt") && (op == ComparisonType.BIGGER || op == ComparisonType.BIGGER_EQUAL))) &&
@@ -1339,7 +1339,7 @@ namespace dho210N
 
 							if (path.t() == 0)
 							{
-								path.va(HubSpotAddresses.H(endpoint) + "?");
+								path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							}
 
 							if (JavaStrings.EqualsIgnoreCase(name, "Status"))
@@ -1362,12 +1362,12 @@ namespace dho210N
 						{
 							endpoint = HubSpotAddresses.Kind.TemplateById;
 							path.L(0);
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.Templates;
-							path.va(HubSpotAddresses.H(endpoint) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -1377,12 +1377,12 @@ namespace dho210N
 						{
 							endpoint = HubSpotAddresses.Kind.UrlMappingById;
 							path.L(0);
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.UrlMappings;
-							path.va(HubSpotAddresses.H(endpoint) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -1393,7 +1393,7 @@ namespace dho210N
 							if (endpoint == HubSpotAddresses.Kind.None)
 							{
 								endpoint = HubSpotAddresses.Kind.WorkflowById;
-								path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+								path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 							}
 						}
 					}
@@ -1406,14 +1406,14 @@ namespace dho210N
 								endpoint = HubSpotAddresses.Kind.ContactFormSubmissionsByVid;
 								// The VID is added to the path as written, without the escaping
 								// ax.dQ gives elsewhere.
-								path.va(HubSpotAddresses.H(endpoint) + value + "/profile?");
+								path.va(HubSpotAddresses.BaseAddress(endpoint) + value + "/profile?");
 							}
 						}
 
 						if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.ContactFormSubmissions;
-							path.va(HubSpotAddresses.H(endpoint) + "/?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/?");
 							startLength = path.t();
 						}
 					}
@@ -1424,14 +1424,14 @@ namespace dho210N
 							if (endpoint == HubSpotAddresses.Kind.None)
 							{
 								endpoint = HubSpotAddresses.Kind.ContactIdentityProfilesByVid;
-								path.va(HubSpotAddresses.H(endpoint) + value + "/profile?");
+								path.va(HubSpotAddresses.BaseAddress(endpoint) + value + "/profile?");
 							}
 						}
 
 						if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.ContactIdentityProfiles;
-							path.va(HubSpotAddresses.H(endpoint) + "/?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/?");
 							startLength = path.t();
 						}
 					}
@@ -1440,7 +1440,7 @@ namespace dho210N
 						if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.Tasks;
-							path.va(HubSpotAddresses.H(endpoint) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -1452,12 +1452,12 @@ namespace dho210N
 							if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 							{
 								endpoint = HubSpotAddresses.Kind.ProductById;
-								request = HubSpotAddresses.H(endpoint) + value + "?";
+								request = HubSpotAddresses.BaseAddress(endpoint) + value + "?";
 							}
 							else
 							{
 								endpoint = HubSpotAddresses.Kind.Products;
-								request = HubSpotAddresses.H(endpoint) + "?";
+								request = HubSpotAddresses.BaseAddress(endpoint) + "?";
 								startLength = path.t() + request.Length;
 							}
 							path.va(request);
@@ -1472,17 +1472,17 @@ namespace dho210N
 							if (JavaStrings.EqualsIgnoreCase(name, "VID") && op == ComparisonType.EQUAL)
 							{
 								endpoint = HubSpotAddresses.Kind.ContactPropertiesHistoryByVid;
-								request = HubSpotAddresses.H(endpoint) + value + "/profile?";
+								request = HubSpotAddresses.BaseAddress(endpoint) + value + "/profile?";
 							}
 							else if (JavaStrings.EqualsIgnoreCase(name, "VID") && op == ComparisonType.IN)
 							{
 								endpoint = HubSpotAddresses.Kind.ContactPropertiesHistoryBatch;
-								request = HubSpotAddresses.H(endpoint) + "?";
+								request = HubSpotAddresses.BaseAddress(endpoint) + "?";
 							}
 							else if (endpoint == HubSpotAddresses.Kind.None)
 							{
 								endpoint = HubSpotAddresses.Kind.ContactPropertiesHistory;
-								request = HubSpotAddresses.H(endpoint) + "?";
+								request = HubSpotAddresses.BaseAddress(endpoint) + "?";
 								startLength = request.Length;
 							}
 
@@ -1544,17 +1544,17 @@ namespace dho210N
 							if (JavaStrings.EqualsIgnoreCase(name, "VID") && op == ComparisonType.EQUAL)
 							{
 								endpoint = HubSpotAddresses.Kind.DealPropertiesHistoryById;
-								request = HubSpotAddresses.H(endpoint) + value + "/profile?";
+								request = HubSpotAddresses.BaseAddress(endpoint) + value + "/profile?";
 							}
 							else if (JavaStrings.EqualsIgnoreCase(name, "VID") && op == ComparisonType.IN)
 							{
 								endpoint = HubSpotAddresses.Kind.DealPropertiesHistoryBatch;
-								request = HubSpotAddresses.H(endpoint) + "?";
+								request = HubSpotAddresses.BaseAddress(endpoint) + "?";
 							}
 							else if (endpoint == HubSpotAddresses.Kind.None)
 							{
 								endpoint = HubSpotAddresses.Kind.DealPropertiesHistory;
-								request = HubSpotAddresses.H(endpoint) + "?";
+								request = HubSpotAddresses.BaseAddress(endpoint) + "?";
 								// This baseline is the length of the request text, not of the
 								// path, because the path is cleared before the request is written.
 								startLength = request.Length;
@@ -1585,12 +1585,12 @@ namespace dho210N
 							if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL)
 							{
 								endpoint = HubSpotAddresses.Kind.LineItemById;
-								request = HubSpotAddresses.H(endpoint) + value + "?";
+								request = HubSpotAddresses.BaseAddress(endpoint) + value + "?";
 							}
 							else
 							{
 								endpoint = HubSpotAddresses.Kind.LineItems;
-								request = HubSpotAddresses.H(endpoint) + "?";
+								request = HubSpotAddresses.BaseAddress(endpoint) + "?";
 								startLength = request.Length;
 							}
 							path.va(request);
@@ -1619,7 +1619,7 @@ namespace dho210N
 								associationIds.Add(value);
 							}
 
-							associationPathFormat = HubSpotAddresses.H(endpoint);
+							associationPathFormat = HubSpotAddresses.BaseAddress(endpoint);
 						}
 					}
 					else if (JavaStrings.EqualsIgnoreCase(tableName, "MarketingEmails"))
@@ -1628,12 +1628,12 @@ namespace dho210N
 						{
 							endpoint = HubSpotAddresses.Kind.MarketingEmailById;
 							path.L(0);
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value));
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value));
 						}
 						else if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.MarketingEmails;
-							path.va(HubSpotAddresses.H(endpoint) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -1642,7 +1642,7 @@ namespace dho210N
 						if (endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.InsightsCurrentUsage;
-							path.va(HubSpotAddresses.H(endpoint) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "?");
 							startLength = path.t();
 						}
 					}
@@ -1651,12 +1651,12 @@ namespace dho210N
 						if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.EQUAL && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.TicketById;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 						}
 						else if (JavaStrings.EqualsIgnoreCase(name, "Id") && op == ComparisonType.IN && endpoint == HubSpotAddresses.Kind.None)
 						{
 							endpoint = HubSpotAddresses.Kind.TicketsBatch;
-							path.va(HubSpotAddresses.H(endpoint) + "/" + ax.dQ(value) + "?");
+							path.va(HubSpotAddresses.BaseAddress(endpoint) + "/" + ax.dQ(value) + "?");
 							// The IDs go in the request body, built from the IN list's string
 							// form.
 							requestBody = "{ \"ids\": " + operand.P.ToString() + " }";
@@ -1901,7 +1901,7 @@ namespace dho210N
 					// With useSince the cutoff goes into "since", either converted from the date
 					// text or as the numeric timestamp. Without it the endpoint is chosen but the
 					// cutoff is not sent, so filtering must stay client-side.
-					url = HubSpotAddresses.H(endpoint) + "?" + (useSince ? "since=" + (fromDate ? HubSpotRequestHandler.p(since, false) : timestamp) + "&" : "");
+					url = HubSpotAddresses.BaseAddress(endpoint) + "?" + (useSince ? "since=" + (fromDate ? HubSpotRequestHandler.p(since, false) : timestamp) + "&" : "");
 
 					// A strict ">" cannot be expressed by "since", which presumably includes the
 					// boundary, so results are filtered again locally. ">=" can stay server-side

@@ -31,19 +31,19 @@ namespace dho210N
                 // The pI call supplies the message used when a required key column is missing from
                 // the criteria.
                 deletedId = ((string)cmp.ll().C("companyid")).pI("CompanyId should be specified for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "Contacts"))
             {
                 fxH = HubSpotAddresses.Kind.ContactsDelete;
                 deletedId = ((string)cmp.ll().C("vid")).pI("VID should be specified for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "Tickets"))
             {
                 fxH = HubSpotAddresses.Kind.TicketsDelete;
                 deletedId = ((string)cmp.ll().C("id")).pI("Id should be specified for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "DealAssociations"))
             {
@@ -53,7 +53,7 @@ namespace dho210N
                 fxH = HubSpotAddresses.Kind.DealsDeleteAssociation;
                 // The association delete takes the deal id and the upper-cased association type in
                 // the URL, with the associated id passed as a query parameter.
-                o = string.Format(HubSpotAddresses.H(fxH), dealId, associationType.ToUpper());
+                o = string.Format(HubSpotAddresses.BaseAddress(fxH), dealId, associationType.ToUpper());
                 T.jB("paramnames#", "id");
                 T.jB("paramvalues#", associatedId);
             }
@@ -61,14 +61,14 @@ namespace dho210N
             {
                 fxH = HubSpotAddresses.Kind.DealsDelete;
                 deletedId = ((string)cmp.ll().C("dealid")).pI("DealId should be specified for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "ContactsInList"))
             {
                 var vid = ((string)cmp.ll().C("vid")).pI("VID is required for this operation!");
                 var listid = ((string)cmp.ll().C("listid")).pI("ListId is required for this operation!");
                 fxH = HubSpotAddresses.Kind.ListDeleteFromList;
-                o = string.Format(HubSpotAddresses.H(fxH), listid);
+                o = string.Format(HubSpotAddresses.BaseAddress(fxH), listid);
                 var postdata = this.H(vid);
                 T.jB("postdata", postdata);
                 // Removing a contact from a list is sent as a POST whose body names the contact.
@@ -78,67 +78,67 @@ namespace dho210N
             {
                 fxH = HubSpotAddresses.Kind.ListDelete;
                 deletedId = ((string)cmp.ll().C("listid")).pI("ListId is required for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyProperties"))
             {
                 fxH = HubSpotAddresses.Kind.CompanyPropertiesUnique;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyPropertyGroups"))
             {
                 fxH = HubSpotAddresses.Kind.CompanyPropertyGroupsDelete;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "ContactProperties"))
             {
                 fxH = HubSpotAddresses.Kind.ContactPropertyGet;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/named/" + deletedId.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/named/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "ContactPropertyGroups"))
             {
                 fxH = HubSpotAddresses.Kind.ContactPropertyGroupsDeleteOne;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "TicketProperties"))
             {
                 fxH = HubSpotAddresses.Kind.TicketPropertyDeleteGet;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/named/" + deletedId.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/named/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "TicketPropertyGroups"))
             {
                 fxH = HubSpotAddresses.Kind.TicketPropertyGroupsDeleteGet;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/named/" + deletedId.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/named/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "DealProperties"))
             {
                 fxH = HubSpotAddresses.Kind.DealPropertiesUnique;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "DealPropertyGroups"))
             {
                 fxH = HubSpotAddresses.Kind.DealPropertyGroupsDelete;
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "Engagements"))
             {
                 fxH = HubSpotAddresses.Kind.EngagementsDelete;
                 deletedId = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "Forms"))
             {
                 fxH = HubSpotAddresses.Kind.FormsDeleteForm;
                 deletedId = ((string)cmp.ll().C("guid")).pI("Guid is required for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "Settings"))
             {
@@ -146,19 +146,19 @@ namespace dho210N
                 deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
                 // Settings puts the name in the query string, and the URL ends with "&" so that
                 // more parameters can follow.
-                o = HubSpotAddresses.H(fxH) + "?name=" + deletedId.dQ() + "&";
+                o = HubSpotAddresses.BaseAddress(fxH) + "?name=" + deletedId.dQ() + "&";
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "SocialMediaMessages"))
             {
                 fxH = HubSpotAddresses.Kind.SocialMediaDeleteSocialGetStatusBasedOnGuid;
                 deletedId = ((string)cmp.ll().C("messageguid")).pI("MessageGuid is required for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "Workflows"))
             {
                 fxH = HubSpotAddresses.Kind.WorkflowsDelete;
                 deletedId = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "EmailSubscriptions"))
             {
@@ -166,7 +166,7 @@ namespace dho210N
                 fxH = HubSpotAddresses.Kind.EmailSubscriptions;
                 var email = ((string)cmp.ll().C("email")).pI("Email is required for this operation!");
                 var subscriptionid = ((string)cmp.ll().C("subscriptionid")).pI("SubscriptionId is required for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/" + email.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + email.dQ();
                 // An email subscription is unsubscribed with a PUT that sets subscribed to false
                 // and opts out, rather than with a DELETE.
                 var raw = @"{
@@ -189,12 +189,12 @@ namespace dho210N
                 if (id.IndexOf(",") < 0)
                 {
                     fxH = HubSpotAddresses.Kind.CRMObjectGetSingle;
-                    o = HubSpotAddresses.H(fxH) + id.dQ();
+                    o = HubSpotAddresses.BaseAddress(fxH) + id.dQ();
                 }
                 else
                 {
                     fxH = HubSpotAddresses.Kind.CRMBatchArchive;
-                    o = HubSpotAddresses.H(fxH);
+                    o = HubSpotAddresses.BaseAddress(fxH);
                     // Parentheses and quotes from an IN-style list are stripped, so "('1','2')"
                     // becomes "1,2" inside the ids array.
                     id = id.Ux("(", "");
@@ -213,12 +213,12 @@ namespace dho210N
                 if (id.IndexOf(",") < 0)
                 {
                     fxH = HubSpotAddresses.Kind.CRMLineItemGetSingle;
-                    o = HubSpotAddresses.H(fxH) + id.dQ();
+                    o = HubSpotAddresses.BaseAddress(fxH) + id.dQ();
                 }
                 else
                 {
                     fxH = HubSpotAddresses.Kind.CRMLineItemBatchArchive;
-                    o = HubSpotAddresses.H(fxH);
+                    o = HubSpotAddresses.BaseAddress(fxH);
                     id = id.Ux("(", "");
                     id = id.Ux(")", "");
                     id = id.Ux("'", "");
@@ -240,13 +240,13 @@ namespace dho210N
                 t = "PUT";
                 var raw = this.H();
                 T.jB("postdata", raw);
-                o = HubSpotAddresses.H(fxH);
+                o = HubSpotAddresses.BaseAddress(fxH);
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "MarketingEmails"))
             {
                 fxH = HubSpotAddresses.Kind.CampaignDelete;
                 deletedId = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
-                o = HubSpotAddresses.H(fxH) + "/" + deletedId.dQ();
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else
             {
@@ -255,7 +255,7 @@ namespace dho210N
             }
 
             // The cache key for the chosen endpoint is used as the repeat element of the response.
-            var cachekey = HubSpotAddresses.q(fxH);
+            var cachekey = HubSpotAddresses.RowsPath(fxH);
             T.jB("url", o);
             T.jB("requesttype", t);
             T.jB("repeatelement", cachekey);

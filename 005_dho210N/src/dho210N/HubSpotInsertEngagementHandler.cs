@@ -51,7 +51,7 @@ namespace dho210N {
 
 			string temp = sbRequestJsonString.ToString();
 			T.jB("postdata", temp);
-			T.jB("url", HubSpotAddresses.H(HubSpotAddresses.Kind.Engagement));
+			T.jB("url", HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.Engagement));
             T.jB("requesttype", "POST");
 
 			T.jB("repeatelement", "/json/engagement");

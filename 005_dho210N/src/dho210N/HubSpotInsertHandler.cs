@@ -27,7 +27,7 @@ namespace dho210N {
 			if (JavaStrings.EqualsIgnoreCase(cml, "Contacts")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.Contacts;
 				header = this.p(cml, "property", "value");
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "Companies") || JavaStrings.EqualsIgnoreCase(cml, "Deals")) {
@@ -38,20 +38,20 @@ namespace dho210N {
 					hubspotQueryContext = HubSpotAddresses.Kind.Deals;
 				}
 				header = this.p(cml, "name", "value");
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "ContactsInList")){
 				hubspotQueryContext = HubSpotAddresses.Kind.ContactListContacts;
 				header = this.H(ax.pI(k("VID"), "VID is required for this operation!"));
-				o = String.Format(HubSpotAddresses.H(hubspotQueryContext), ax.pI(k("ListId"), "ListId is required for this operation!"));
+				o = String.Format(HubSpotAddresses.BaseAddress(hubspotQueryContext), ax.pI(k("ListId"), "ListId is required for this operation!"));
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "ContactLists")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.ContactLists;
 				header = this.H();
 
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyProperties")) {
@@ -66,7 +66,7 @@ namespace dho210N {
 				hubspotQueryContext = HubSpotAddresses.Kind.CompanyProperties;
 				header = this.H();
 
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyPropertyGroups")) {
@@ -79,7 +79,7 @@ namespace dho210N {
 				hubspotQueryContext = HubSpotAddresses.Kind.CompanyPropertyGroups;
 				header = this.H();
 
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "ContactProperties")) {
@@ -95,7 +95,7 @@ namespace dho210N {
 				header = this.H();
 				t = "POST";
 
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "ContactPropertyGroups")) {
@@ -111,7 +111,7 @@ namespace dho210N {
 				header = this.H();
 				t = "PUT";
 
-				o = HubSpotAddresses.H(hubspotQueryContext) + "/" + ax.dQ(p0);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext) + "/" + ax.dQ(p0);
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "DealAssociations")) {
@@ -122,7 +122,7 @@ namespace dho210N {
 				hubspotQueryContext = HubSpotAddresses.Kind.DealAssociations;
 				t = "PUT";
 
-				o = String.Format(HubSpotAddresses.H(hubspotQueryContext), p0, p2.ToUpper());
+				o = String.Format(HubSpotAddresses.BaseAddress(hubspotQueryContext), p0, p2.ToUpper());
 
 				T.jB("paramnames#", "id");
 				T.jB("paramvalues#", p1);
@@ -139,7 +139,7 @@ namespace dho210N {
 				hubspotQueryContext = HubSpotAddresses.Kind.DealProperties;
 				header = this.H();
 
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "DealPropertyGroups")) {
@@ -154,14 +154,14 @@ namespace dho210N {
 				hubspotQueryContext = HubSpotAddresses.Kind.DealPropertyGroups;
 				header = this.H();
 
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "Engagements")) {
 				ax.pI("Type", "Type should be specified for this operation!");
 
 				hubspotQueryContext = HubSpotAddresses.Kind.Engagement;
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 				header = this.H();
 			}
 
@@ -169,7 +169,7 @@ namespace dho210N {
 				hubspotQueryContext = HubSpotAddresses.Kind.Forms;
 				header = this.H();
 
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "Settings")) {
@@ -180,7 +180,7 @@ namespace dho210N {
 					throw HubSpotErrors.D("500", "A Name must be specified in order to insert a new setting.", new object[0]);
 				}
 
-				o = HubSpotAddresses.H(hubspotQueryContext) + "?name=" + p0 + "&";
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext) + "?name=" + p0 + "&";
 
 				p1 = k("value");
 
@@ -195,28 +195,28 @@ namespace dho210N {
 				hubspotQueryContext = HubSpotAddresses.Kind.SocialMediaMessage;
 				header = this.H();
 
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "Workflows")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.Workflow;
 				header = this.H();
 
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "Products")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.Product;
 				header = this.p(cml, "name", "value", false);
 
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "LineItems")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.LineItem;
 				header = this.p(cml, "name", "value", false);
 
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "CRMAssociations")) {
@@ -229,14 +229,14 @@ namespace dho210N {
 				t = "PUT";
 				header = this.H();
 
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "EcommerceSettings")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.EcommerceSettings;
 				t = "PUT";
-				String settingsPath = HubSpotAddresses.q(hubspotQueryContext);
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				String settingsPath = HubSpotAddresses.RowsPath(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 				T.ee("subrepeatpath", settingsPath + "/productSyncSettings/properties", 0);
 				T.ee("subrepeatpath", settingsPath + "/lineItemSyncSettings/properties", 1);
 				T.ee("subrepeatpath", settingsPath + "/dealSyncSettings/properties", 2);
@@ -246,14 +246,14 @@ namespace dho210N {
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "MarketingEmails")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.MarketingEmail;
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 				header = this.H();
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "Tickets")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.Tickets;
 				header = this.p(cml, "name", "value");
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "TicketProperties")) {
@@ -268,7 +268,7 @@ namespace dho210N {
 				hubspotQueryContext = HubSpotAddresses.Kind.TicketProperties;
 				header = this.H();
 				t = "POST";
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "TicketPropertyGroups")) {
@@ -283,14 +283,14 @@ namespace dho210N {
 				hubspotQueryContext = HubSpotAddresses.Kind.TicketPropertyGroups;
 				header = this.H();
 				t = "POST";
-				o = HubSpotAddresses.H(hubspotQueryContext);
+				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
 			else {
 				throw HubSpotErrors.D("Error", "{0} operation is not supported for table {1}", new string[] {"Insert", cml});
 			}
 
-			string fr = HubSpotAddresses.q(hubspotQueryContext);
+			string fr = HubSpotAddresses.RowsPath(hubspotQueryContext);
 			ColumnInfo[] rows = gg.w(io,cml);
 			for (int ndx=0; ndx < rows.Length; ndx++) {
 

@@ -17,7 +17,7 @@ namespace dho210N {
       string table = context.Bi("tablename");
       if (History(table, context))
         return;
-      HubSpotAddresses.Kind kind = HubSpotAddresses.T(table);
+      HubSpotAddresses.Kind kind = HubSpotAddresses.TableKind(table);
       if (kind != HubSpotAddresses.Kind.None) {
         new HubSpotTwoPhaseReader().E(kind, context, new HubSpotScriptItem(), table, -1);
         return;
@@ -49,13 +49,13 @@ namespace dho210N {
       bool dealAssociations = ax.fc(table, "DealAssociations");
       bool dealStages = ax.fc(table, "DealStages");
       if ((dealAssociations || dealStages) && endpoint == HubSpotAddresses.Kind.Deals) {
-        endpoint = HubSpotAddresses.T("Deals");
-        url = HubSpotAddresses.H(endpoint) + "?";
+        endpoint = HubSpotAddresses.TableKind("Deals");
+        url = HubSpotAddresses.BaseAddress(endpoint) + "?";
       }
       if (string.IsNullOrEmpty(url) || url == "?")
         throw HubSpotErrors.D("Select", "The table {0} is not read by this operation.", table);
 
-      string repeat = HubSpotAddresses.q(endpoint);
+      string repeat = HubSpotAddresses.RowsPath(endpoint);
       HubSpotScriptItem settings = new HubSpotScriptItem();
       settings.jB("url", url);
       settings.jB("repeatelement", repeat);
@@ -74,8 +74,8 @@ namespace dho210N {
       if (endpoint == HubSpotAddresses.Kind.InsightsCurrentUsage && report >= 0)
         breakdownName = AnalyticsUrl(report, url, builder, select, columns, settings, out byDate);
       int limit = builder.J() ? select.GetLimit() : -1;
-      string countName = HubSpotAddresses.g(endpoint);
-      int pageSize = HubSpotAddresses.k(endpoint);
+      string countName = HubSpotAddresses.PageSizeParameter(endpoint);
+      int pageSize = HubSpotAddresses.PageSize(endpoint);
       if (!ax.LZ(countName) && pageSize > 0) {
         settings.jB("paramnames#", countName);
         // DealAssociations asks full pages: its limit counts association rows, not deals (HubSpotSelect).
@@ -85,13 +85,13 @@ namespace dho210N {
       HubSpotReadHelpers.E(table, connection, settings, builder.C());
       // HubSpotSelect: the rows below the row path (ActionLookup.GetListPath): a contact's form submissions or identity
       // profiles, an engagement's scheduled tasks, the values of a form's submissions.
-      string list = HubSpotAddresses.l(endpoint);
+      string list = HubSpotAddresses.ListPath(endpoint);
       if (!ax.LZ(list))
         settings.ee("subrepeatpath", repeat + list, 0);
       Action<HubSpotScriptItem> sink = null;
       int sunk = 0;
       // DealStages (HubSpotSelect): the deals with their stage and its history, without their associations.
-      if (dealStages && endpoint == HubSpotAddresses.T("Deals")) {
+      if (dealStages && endpoint == HubSpotAddresses.TableKind("Deals")) {
         settings.jB("paramnames#", "includeAssociations");
         settings.jB("paramvalues#", "false");
         settings.jB("paramnames#", "propertiesWithHistory");
@@ -100,7 +100,7 @@ namespace dho210N {
         settings.jB("paramvalues#", "dealstage");
       }
       if (dealAssociations) {
-        if (endpoint == HubSpotAddresses.T("Deals")) {
+        if (endpoint == HubSpotAddresses.TableKind("Deals")) {
           settings.jB("paramnames#", "includeAssociations");
           settings.jB("paramvalues#", "true");
         }
@@ -135,7 +135,7 @@ namespace dho210N {
         HubSpotRequestHandler mappings = new HubSpotRequestHandler { cmp = builder, cmo = StatementType.SELECT };
         sink = row => { context.Bc().vm("*"); mappings.V(row, context); };
       }
-      string offsetName = HubSpotAddresses.w(endpoint);
+      string offsetName = HubSpotAddresses.PagingParameter(endpoint);
       string offset = null;
       CommandProperties properties = new CommandProperties(context, settings, () => offset = settings.BR("childpagingrow"), sink);
       string asked = null;
@@ -312,7 +312,7 @@ namespace dho210N {
       builder.k(query);
       bool contacts = parent == "Contacts";
       HubSpotAddresses.Kind endpoint = builder.E();
-      string repeat = contacts ? HubSpotAddresses.q(HubSpotAddresses.Kind.cmd) : HubSpotAddresses.q(endpoint);
+      string repeat = contacts ? HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.cmd) : HubSpotAddresses.RowsPath(endpoint);
       HubSpotScriptItem settings = new HubSpotScriptItem();
       wQJ<string, string> names = new wQJ<string, string>();
       System.Collections.Generic.List<ColumnInfo> chosen = new System.Collections.Generic.List<ColumnInfo>();
@@ -342,10 +342,10 @@ namespace dho210N {
       settings.jB("setusesink", "true");
       settings.jB("paramnames#", "propertyMode");
       settings.jB("paramvalues#", "value_and_history");
-      string countName = HubSpotAddresses.g(endpoint);
-      if (!ax.LZ(countName) && HubSpotAddresses.k(endpoint) > 0) {
+      string countName = HubSpotAddresses.PageSizeParameter(endpoint);
+      if (!ax.LZ(countName) && HubSpotAddresses.PageSize(endpoint) > 0) {
         settings.jB("paramnames#", countName);
-        settings.jB("paramvalues#", HubSpotAddresses.k(endpoint).ToString());
+        settings.jB("paramvalues#", HubSpotAddresses.PageSize(endpoint).ToString());
       }
       System.Collections.Generic.Queue<string[]> pages = new System.Collections.Generic.Queue<string[]>();
       System.Text.StringBuilder all = new System.Text.StringBuilder();
@@ -376,7 +376,7 @@ namespace dho210N {
           return;
         context.PushItem(row);
       };
-      string offsetName = HubSpotAddresses.w(endpoint), offset = null;
+      string offsetName = HubSpotAddresses.PagingParameter(endpoint), offset = null;
       CommandProperties properties = new CommandProperties(context, settings, () => offset = settings.BR("childpagingrow"), sink);
       while (pages.Count > 0) {
         string[] page = pages.Dequeue();

@@ -24,22 +24,22 @@ namespace dho210N
             // listed leaves the URL empty.
             if (testConnectionEndpoint.Equals("contacts"))
             {
-                o = HubSpotAddresses.H(HubSpotAddresses.Kind.mw) + "?";
-                T.jB("repeateelement", HubSpotAddresses.q(HubSpotAddresses.Kind.mw));
+                o = HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.mw) + "?";
+                T.jB("repeateelement", HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.mw));
                 T.jB("paramnames#", "count");
                 T.jB("paramvalues#", "1");
             }
             else if (testConnectionEndpoint.Equals("events"))
             {
-                o = HubSpotAddresses.H(HubSpotAddresses.Kind.mt) + "?";
-                T.jB("repeateelement", HubSpotAddresses.q(HubSpotAddresses.Kind.mt));
+                o = HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.mt) + "?";
+                T.jB("repeateelement", HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.mt));
                 T.jB("paramnames#", "limit");
                 T.jB("paramvalues#", "1");
             }
             else if (testConnectionEndpoint.Equals("settings"))
             {
-                o = HubSpotAddresses.H(HubSpotAddresses.Kind.qw) + "?";
-                T.jB("repeateelement", HubSpotAddresses.q(HubSpotAddresses.Kind.qw));
+                o = HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.qw) + "?";
+                T.jB("repeateelement", HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.qw));
             }
 
             // This check only catches an unknown service if the URL was empty before this method

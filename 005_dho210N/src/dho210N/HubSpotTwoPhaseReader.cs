@@ -43,11 +43,11 @@ namespace dho210N {
 		/// </summary>
 		public void E(HubSpotAddresses.Kind type, HubSpotOperationContext ctx, HubSpotScriptItem req, string table, long since) {
 			this.tableType = type;
-			this.baseType = HubSpotAddresses.A(type);
+			this.baseType = HubSpotAddresses.RecordKind(type);
 			this.context = ctx;
 			this.request = req;
 			this.minUpdatedTime = since;
-			string repeatXPath = HubSpotAddresses.q(baseType);
+			string repeatXPath = HubSpotAddresses.RowsPath(baseType);
 			IDataConnection conn = (IDataConnection) ctx.BW("connection");
 			ReaderDriver runner = new ReaderDriver(conn, this);
 			SqlQueryStatement select = ((SqlParser) ctx.BW("query")).GetSelect();
@@ -110,15 +110,15 @@ namespace dho210N {
 				string query = JavaStrings.Substring(url, url.IndexOf('?') + 1).Replace("&", "");
 				ids = ax.kh(ax.UH(query, true, "vid="));
 			} else if (ax.LZ(this.nextState)) {
-				HubSpotAddresses.Kind listType = HubSpotAddresses.J(type);
-				string listXPath = HubSpotAddresses.q(listType);
-				offsetParam = HubSpotAddresses.w(listType);
+				HubSpotAddresses.Kind listType = HubSpotAddresses.IdListingKind(type);
+				string listXPath = HubSpotAddresses.RowsPath(listType);
+				offsetParam = HubSpotAddresses.PagingParameter(listType);
 				request.jB("url", url);
 				request.jB("repeatelement", listXPath);
 				paramIndex = request.BG("paramnames");
-				countParam = HubSpotAddresses.g(listType);
+				countParam = HubSpotAddresses.PageSizeParameter(listType);
 				if (!ax.LZ(countParam)) {
-					countValue = HubSpotAddresses.k(listType);
+					countValue = HubSpotAddresses.PageSize(listType);
 					// Example: a page size of 100 with LIMIT 30 asks for 30 ids per page.
 					if (limit > 0 && limit < countValue) {
 						countValue = limit;
@@ -181,7 +181,7 @@ namespace dho210N {
 				request.jB("paramvalues#", "true");
 			}
 			AddStaticXPaths(repeatXPath, gg.S(conn, table));
-			offsetParam = HubSpotAddresses.w(baseType);
+			offsetParam = HubSpotAddresses.PagingParameter(baseType);
 			request.jB("repeatelement", repeatXPath);
 			// A stored offset resumes one paged request directly; otherwise ids are fetched one by
 			// one (or one batch for bc) until fv sets nextPage or the ids run out.
@@ -189,7 +189,7 @@ namespace dho210N {
 				continuePaging = true;
 				request.jB("paramnames", offsetParam);
 				request.jB("paramvalues", nextOffset);
-				request.jB("url", HubSpotAddresses.H(baseType));
+				request.jB("url", HubSpotAddresses.BaseAddress(baseType));
 				context.yG(new HubSpotPlainRequestOperation(), request, this);
 			} else {
 				while (ax.LZ(this.nextPage)) {
@@ -244,13 +244,13 @@ namespace dho210N {
 			string url = "";
 			// These types fetch a single record, the first id, as a path segment.
 			if (type == HubSpotAddresses.Kind.bf || type == HubSpotAddresses.Kind.bd || type == HubSpotAddresses.Kind.bz || type == HubSpotAddresses.Kind.I || type == HubSpotAddresses.Kind.EmailCampaignById) {
-				url = HubSpotAddresses.H(type) + "/" + values.Qh(0) + "?";
+				url = HubSpotAddresses.BaseAddress(type) + "/" + values.Qh(0) + "?";
 			} else if (type == HubSpotAddresses.Kind.bc) {
 				urlBuilder.S(0);
 				// bc packs up to batchSize ids into one URL as repeated "vid=" parameters.
 				for (int index = 0; index < values.jB() && index < batchSize; index++) {
 					if (urlBuilder.t() == 0) {
-						urlBuilder.va(HubSpotAddresses.H(type)).va("?");
+						urlBuilder.va(HubSpotAddresses.BaseAddress(type)).va("?");
 					} else {
 						urlBuilder.va("&");
 					}
@@ -427,9 +427,9 @@ namespace dho210N {
 				}
 			} else if (mode.Equals("getbyid")) {
 				request.jB("url", BuildUrl(baseType, ids));
-				string countName = HubSpotAddresses.g(baseType);
+				string countName = HubSpotAddresses.PageSizeParameter(baseType);
 				if (!ax.LZ(countName)) {
-					int count = HubSpotAddresses.k(baseType);
+					int count = HubSpotAddresses.PageSize(baseType);
 					// The count parameter goes in slot 0 of the by-id request.
 					request.ee("paramnames", countName, 0);
 					request.ee("paramvalues", count + "", 0);

@@ -43,7 +43,7 @@ namespace dho210N
                     t = "POST";
                     type = HubSpotAddresses.Kind.pq;
                     updateId = ax.pI((string)cmp.ll().C("vid"), "VID should be specified for this operation!");
-                    o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId) + "/profile";
+                    o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId) + "/profile";
                     builtRequestBody = p(cml, "property", "value");
                 }
             }
@@ -51,7 +51,7 @@ namespace dho210N
             {
                 type = HubSpotAddresses.Kind.pv;
                 updateId = ax.pI((string)cmp.ll().C("companyid"), "CompanyId should be specified for this operation!");
-                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value");
                 t = "PUT";
             }
@@ -59,7 +59,7 @@ namespace dho210N
             {
                 type = HubSpotAddresses.Kind.qR;
                 updateId = ax.pI((string)cmp.ll().C("dealid"), "DealId should be specified for this operation!");
-                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value");
                 t = "PUT";
             }
@@ -68,21 +68,21 @@ namespace dho210N
                 type = HubSpotAddresses.Kind.Tickets;
                 t = "PUT";
                 updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
-                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value");
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "ContactLists"))
             {
                 type = HubSpotAddresses.Kind.ContactLists;
                 updateId = ax.pI((string)cmp.ll().C("listid"), "ListId should be specified for this operation!");
-                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyProperties"))
             {
                 type = HubSpotAddresses.Kind.CompanyPropertiesUnique;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
-                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PATCH";
             }
@@ -90,7 +90,7 @@ namespace dho210N
             {
                 type = HubSpotAddresses.Kind.CompanyPropertyGroupsDelete;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
-                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PUT";
             }
@@ -98,7 +98,7 @@ namespace dho210N
             {
                 type = HubSpotAddresses.Kind.ContactProperties;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
-                o = HubSpotAddresses.H(type) + "/named/" + ax.dQ(updateId);
+                o = HubSpotAddresses.BaseAddress(type) + "/named/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PATCH";
             }
@@ -106,14 +106,14 @@ namespace dho210N
             {
                 type = HubSpotAddresses.Kind.ContactPropertyGroups;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
-                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "TicketProperties"))
             {
                 type = HubSpotAddresses.Kind.TicketProperties;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
-                o = HubSpotAddresses.H(type) + "/named/" + ax.dQ(updateId);
+                o = HubSpotAddresses.BaseAddress(type) + "/named/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PATCH";
             }
@@ -121,7 +121,7 @@ namespace dho210N
             {
                 type = HubSpotAddresses.Kind.TicketPropertyGroups;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
-                o = HubSpotAddresses.H(type) + "/named/" + ax.dQ(updateId);
+                o = HubSpotAddresses.BaseAddress(type) + "/named/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PUT";
             }
@@ -129,7 +129,7 @@ namespace dho210N
             {
                 type = HubSpotAddresses.Kind.DealPropertiesUnique;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
-                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PATCH";
             }
@@ -137,7 +137,7 @@ namespace dho210N
             {
                 type = HubSpotAddresses.Kind.DealPropertyGroupsDelete;
                 updateId = ax.pI((string)cmp.ll().C("name"), "Name should be specified for this operation!");
-                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PUT";
             }
@@ -145,7 +145,7 @@ namespace dho210N
             {
                 type = HubSpotAddresses.Kind.Engagements;
                 updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
-                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PUT";
             }
@@ -153,7 +153,7 @@ namespace dho210N
             {
                 type = HubSpotAddresses.Kind.Forms;
                 updateId = ax.pI((string)cmp.ll().C("guid"), "Guid should be specified for this operation!");
-                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "Products"))
@@ -162,7 +162,7 @@ namespace dho210N
                 type = HubSpotAddresses.Kind.Products;
                 updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
                 // No "/" is put in front of the id here, unlike the other tables.
-                o = HubSpotAddresses.H(type) + ax.dQ(updateId);
+                o = HubSpotAddresses.BaseAddress(type) + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value", false);
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "LineItems"))
@@ -170,7 +170,7 @@ namespace dho210N
                 t = "PUT";
                 type = HubSpotAddresses.Kind.LineItems;
                 updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
-                o = HubSpotAddresses.H(type) + ax.dQ(updateId);
+                o = HubSpotAddresses.BaseAddress(type) + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value", false);
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "EmailSubscriptions"))
@@ -179,7 +179,7 @@ namespace dho210N
                 KeyValueTable columnValues = C(cmn.GetColumns());
                 type = HubSpotAddresses.Kind.EmailSubscriptions;
                 updateId = ax.pI((string)cmp.ll().C("email"), "Email should be specified for this operation!");
-                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 // The subscription id goes into the JSON as it stands, without quotes, so it has
                 // to be numeric.
                 builtRequestBody = "{\r\n  \"subscriptionStatuses\":[\r\n    {\r\n      \"id\": " + cmp.ll().C("subscriptionid");
@@ -219,7 +219,7 @@ namespace dho210N
             {
                 type = HubSpotAddresses.Kind.MarketingEmails;
                 updateId = ax.pI((string)cmp.ll().C("id"), "Id should be specified for this operation!");
-                o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId);
+                o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PUT";
             }
@@ -229,7 +229,7 @@ namespace dho210N
                 string name = ax.pI((string)cmp.ll().C("name"), "A Name must be specified in order to update a setting.");
                 // Settings are updated through query parameters only; the name is not URL-encoded,
                 // unlike the value.
-                o = HubSpotAddresses.H(type) + "?name=" + name + "&";
+                o = HubSpotAddresses.BaseAddress(type) + "?name=" + name + "&";
                 if (!ax.LZ(k("value")))
                 {
                     o = o + "value=" + ax.dQ(k("value")) + "&";
@@ -245,7 +245,7 @@ namespace dho210N
 
             // This is the default enum value for any table whose branch sets no type, such as
             // Settings.
-            _repeatElement = HubSpotAddresses.q(type);
+            _repeatElement = HubSpotAddresses.RowsPath(type);
 
             ColumnInfo[] infos = gg.w(cmd, cml);
 
@@ -328,14 +328,14 @@ namespace dho210N
                 string[] emailArrayToAdd = ax.Vf(emailValues, ";");
                 foreach (string email in emailArrayToRemove)
                 {
-                    o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId) + "/email/" + email;
+                    o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId) + "/email/" + email;
                     t = "DELETE";
                     SendUpdateRequest();
                 }
 
                 foreach (string email in emailArrayToAdd)
                 {
-                    o = HubSpotAddresses.H(type) + "/" + ax.dQ(updateId) + "/email/" + email;
+                    o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId) + "/email/" + email;
                     // An empty or missing value gives nothing to add, so the update only removes
                     // the existing addresses.
                     t = "PUT";

@@ -5,7 +5,7 @@ namespace EvdeFen.Sql.HubSpot {
   /// <summary>
   /// Written from its callers in this part; its members are compile-only (plain, no behaviour yet; HubSpotSelect is not
   /// reached). They are HubSpotApi's tables for an action's operation, which HubSpotAddresses reads for the handlers' kinds: GetUrl
-  /// (GetUrl), GetRepeatCollection (GetDataPath), GetListPath (GetUrlSuffix: the rows below the repeat collection, HubSpotAddresses.l),
+  /// (GetUrl), GetRepeatCollection (GetDataPath), GetListPath (GetUrlSuffix: the rows below the repeat collection, HubSpotAddresses.ListPath),
   /// GetOffsetParameter (GetPagingParameter), GetLimit (GetPageSize), GetLimitParam (GetLimitParameter).
   /// </summary>
   internal class ActionLookup {
