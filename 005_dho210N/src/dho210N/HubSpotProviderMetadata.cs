@@ -259,7 +259,7 @@ AppendFormField(sb,"folderPath",dB.Bi("uploadfolderpath"));
 AppendFormField(sb,"folderId",dB.Bi("uploadfolderid"));
 AppendFormField(sb,"charsetHunch",dB.Bi("charsethunch"));
 AppendFormField(sb,"options",BuildOptions(dB));
-FCt stream=new FCt();
+ByteCollector stream=new ByteCollector();
 try{stream.Bf(ax.kY("------WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a537926680ea\r\n"+"Content-Disposition: form-data; name=\"file\"; filename=\""+fileName+"\"\r\n"+"Content-Type: application/octet-stream\r\n\r\n"));
 stream.Bf(content);
 stream.Bf(ax.kY(sb.ToString()));

@@ -130,7 +130,7 @@ namespace dho210N
             start = start + "Content-Disposition: form-data; name=\"file\"; filename=\"" + fileName + "\"\r\n";
             start += "Content-Type: application/octet-stream\r\n\r\n";
             string end = "\r\n--" + boundary + "--";
-            FCt dataByteOutput = new FCt();
+            ByteCollector dataByteOutput = new ByteCollector();
 
             try
             {
