@@ -208,7 +208,7 @@ namespace dho210N {
 				if (!ax.LZ(selectName)) {
 					bool aggregate = ax.fM(column.GetExtraInfo("other:isaggregate"), false);
 					bool csv = ax.fM(column.GetExtraInfo("other:iscsv"), false);
-					string typeName = ((aggregate) || (csv)) ? "aggregate" : wtb.A(dataType);
+					string typeName = ((aggregate) || (csv)) ? "aggregate" : DataTypeNames.A(dataType);
 					int type = gg.YA(typeName, JsonValueKinds<FO>.m);
 					value = V(value, dataType, aggregate, csv);
 
@@ -333,7 +333,7 @@ namespace dho210N {
 				string path = column.GetExtraInfo("other:relativexpath");
 				bool aggregate = ax.fM(column.GetExtraInfo("other:isaggregate"), false);
 				bool csv = ax.fM(column.GetExtraInfo("other:iscsv"), false);
-				string typeName = ((aggregate) || (csv)) ? "aggregate" : wtb.A(dataType);
+				string typeName = ((aggregate) || (csv)) ? "aggregate" : DataTypeNames.A(dataType);
 				int type = gg.YA(typeName, JsonValueKinds<FO>.m);
 				value = V(value, dataType, aggregate, csv);
 

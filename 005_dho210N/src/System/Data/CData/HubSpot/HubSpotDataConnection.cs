@@ -726,7 +726,7 @@ namespace System.Data.CData.HubSpot {
           // The part's column handler (FzH) describes these tables from their v1/v2 property
           // definitions; the table scripts (Engagements.rsd, Forms.rsd...) list the others' columns.
           foreach (ColumnInfo c in dho210N.gg.X(this, t[0]).I())
-            result.Rows.Add(t[0], c.GetColumnName(), dho210N.wtb.A(c.GetDataType()), c.GetDescription(), c.GetIsKey());
+            result.Rows.Add(t[0], c.GetColumnName(), dho210N.DataTypeNames.A(c.GetDataType()), c.GetDescription(), c.GetIsKey());
           continue;
         }
         if (t[1] == null)

@@ -3,7 +3,7 @@ using System.Data;
 
 namespace dho210N {
   /// <summary>The type names of the column data types (the DbType values that ColumnInfo carries).</summary>
-  internal class wtb {
+  internal class DataTypeNames {
     public static string A(int dataType) {
       switch ((DbType)dataType) {
         case DbType.Int16: case DbType.Int32: return "int";
