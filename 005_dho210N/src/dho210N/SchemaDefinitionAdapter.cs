@@ -1,7 +1,7 @@
 namespace dho210N {
-  internal class VFH : Qm {
+  internal class SchemaDefinitionAdapter : Qm {
     private System.Data.CData.HubSpot.ISchemaDefinition schemaDefinition;
-    public VFH(System.Data.CData.HubSpot.ISchemaDefinition idef) {
+    public SchemaDefinitionAdapter(System.Data.CData.HubSpot.ISchemaDefinition idef) {
       schemaDefinition = idef;
     }
     public JavaStyleList<string> Qo() {
