@@ -20,7 +20,7 @@ namespace dho210N {
     private readonly HubSpotOperationContext context;
     private string url;
     private byte[] body;
-    public FQJ ckd = new FQJ();
+    public HttpRequestPart ckd = new HttpRequestPart();
     public Reply f = new Reply();
 
     public HandlerHttpClient() {

@@ -245,7 +245,7 @@ D=new HandlerHttpClient(dB);
 D.p((string)null,((CallHandlerBase)this).r);
 D.hv(BuildMultipartBody(content,fileName,dB));
 D.ckd.bY("multipart/form-data; boundary=----WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a537926680ea");
-((FQJ)(object)D.ckd).w(D.f.V());
+((HttpRequestPart)(object)D.ckd).w(D.f.V());
 D.f.ho(this);
 try{D.hB("post");}
 catch(VC ex){dB.Qa("Success","False");

@@ -1,6 +1,6 @@
 namespace dho210N {
   /// <summary>The request part of an HTTP client (HandlerHttpClient.ckd): its content type (bY) and the reply it fills (w).</summary>
-  internal class FQJ {
+  internal class HttpRequestPart {
     public string ContentType;
     public HandlerHttpClient.Reply Target;
 
