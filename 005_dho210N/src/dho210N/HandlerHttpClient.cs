@@ -6,15 +6,15 @@ namespace dho210N {
   /// A handler's HTTP client: p sets the address, hv the body bytes, ckd the request's content
   /// type; hB sends it through the context's connection, reads the rows of the reply at the paths
   /// of the context's "opsettings" request (RequestData) into the output item and hands the
-  /// context to the listener that f.ho named (FJ.R).
+  /// context to the listener that f.ho named (ReplyListener.R).
   /// </summary>
   internal class HandlerHttpClient {
     /// <summary>The reply side: the listener its rows go to.</summary>
     internal class Reply {
-      public FJ Listener;
+      public ReplyListener Listener;
 
       public Reply V() { return this; }
-      public void ho(FJ listener) { Listener = listener; }
+      public void ho(ReplyListener listener) { Listener = listener; }
     }
 
     private readonly HubSpotOperationContext context;

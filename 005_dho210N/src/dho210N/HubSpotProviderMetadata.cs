@@ -224,7 +224,7 @@ stS.jB("Success",ax.fc(stS.BR("status"),"complete")?"true":"false");
 stS.jB("AffectedRows","1");
 j.Add(stS);}
 }
-internal class LwF : HubSpotCallHandler, IO, FJ, FP {
+internal class LwF : HubSpotCallHandler, IO, ReplyListener, FP {
 public void ez(HubSpotOperationContext dB){vs(dB);
 string apiKey=dB.Bi("APIKey");
 string fileLocation=dB.Bi("fileLocation");
