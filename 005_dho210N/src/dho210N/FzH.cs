@@ -39,8 +39,8 @@ namespace dho210N
 		/// </summary>
 		public void ez(HubSpotOperationContext schema)
 		{
-			X(schema);
-			A();
+			LoadCall(schema);
+			SetCredentials();
 
 			string contactPropertiesFile = base.a.GetConnectionProperty("ContactPropertiesFile");
 			string ticketPropertiesFile = base.a.GetConnectionProperty("TicketPropertiesFile");

@@ -214,7 +214,7 @@ namespace dho210N {
       qR,
     }
 
-    /// <summary>HubSpotApi's error tables, as the handlers hand them on (HubSpotRequestHandler.X): message paths, type paths, rate-limit paths and values.</summary>
+    /// <summary>HubSpotApi's error tables, as the handlers hand them on (HubSpotRequestHandler.LoadCall): message paths, type paths, rate-limit paths and values.</summary>
     public static readonly string[] V = HubSpotApi.ErrorMessagePaths;
     public static readonly string[] R = HubSpotApi.ErrorTypePaths;
     public static readonly string[] cnr = HubSpotApi.RateLimitErrorPaths;

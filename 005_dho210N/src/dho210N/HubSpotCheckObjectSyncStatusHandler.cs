@@ -12,7 +12,7 @@ namespace dho210N
 		/// </summary>
 		public void ez(HubSpotOperationContext statement)
 		{
-			A();
+			SetCredentials();
 			o = "https://api.hubapi.com/extensions/ecomm/v1/sync-status/" +
 				statement.Bi("objecttype") + "/" +
 				statement.Bi("integratorobjectid");

@@ -11,8 +11,8 @@ namespace dho210N
         /// </summary>
         public void ez(HubSpotOperationContext statement)
         {
-            X(statement);
-            A();
+            LoadCall(statement);
+            SetCredentials();
 
             string fileId = statement.Bi("fileId");
             // A missing fileId stops the call before any request is made.

@@ -15,9 +15,9 @@ namespace dho210N
         /// </summary>
         public void ez(HubSpotOperationContext statement)
         {
-            X(statement);
-            A();
-            V();
+            LoadCall(statement);
+            SetCredentials();
+            PrepareCriteria();
             cmp.I();
             //set request type to DELETE
             t = "DELETE";

@@ -11,7 +11,7 @@ namespace dho210N
         public void ez(HubSpotOperationContext statement)
         {
 
-            A();
+            SetCredentials();
             o = "https://api.hubapi.com/extensions/ecomm/v1/import-settings?appId=" + statement.Bi("appid");
             T.jB("requestType", "GET");
             T.jB("url", o);

@@ -6,7 +6,7 @@ namespace dho210N {
 			return null;
 		}
 		public void ez(HubSpotOperationContext ctx) {
-			X(ctx);
+			LoadCall(ctx);
 			// The URL is the value of the first selected column expression.
 			string url = L.GetStatement().GetColumns().Get(0).GetValueExpr().Evaluate().GetOriginalValue().ToString();
 			T.jB("url", url);

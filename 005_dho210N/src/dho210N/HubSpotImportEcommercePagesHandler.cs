@@ -14,7 +14,7 @@ namespace dho210N {
 		}
 
 		public void ez(HubSpotOperationContext e) {
-			base.A();
+			base.SetCredentials();
 			pageData = this.a.ev();
             SendPage();
             EndImport();

@@ -10,11 +10,11 @@ namespace dho210N {
 		private bF selectRows;
 
 		public void ez(HubSpotOperationContext io) {
-			base.X(io);
+			base.LoadCall(io);
 
-			A();
+			SetCredentials();
 
-			V();
+			PrepareCriteria();
 
 			HubSpotAddresses.Kind hubspotQueryContext;
 			String header = "";

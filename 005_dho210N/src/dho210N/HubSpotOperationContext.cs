@@ -37,7 +37,7 @@ namespace dho210N {
 
     /// <summary>
     /// The handlers of this part are operations (IO) that take the context. A request handler
-    /// (HubSpotRequestHandler) is first given the call's connection, settings and table (HubSpotRequestHandler.X), as the ones that
+    /// (HubSpotRequestHandler) is first given the call's connection, settings and table (HubSpotRequestHandler.LoadCall), as the ones that
     /// start without doing so themselves expect.
     /// </summary>
     protected override void Execute(object operation) {
@@ -48,7 +48,7 @@ namespace dho210N {
       }
       HubSpotRequestHandler request = handler as HubSpotRequestHandler;
       if (request != null)
-        request.X(this);
+        request.LoadCall(this);
       handler.ez(this);
     }
 

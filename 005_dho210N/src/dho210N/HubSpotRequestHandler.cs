@@ -39,7 +39,7 @@ namespace dho210N {
 		/// Order matters: the connection and settings must be loaded before the table name is
 		/// resolved, and stored procedures get no table metadata.
 		/// </summary>
-		protected internal void X(HubSpotOperationContext context) {
+		protected internal void LoadCall(HubSpotOperationContext context) {
 			this.v = context;
 			T = context.Bj();
 			a = (CC)context.BW("connection");
@@ -61,7 +61,7 @@ namespace dho210N {
 			u = a.xR("_getRecent", true);
 		}
 
-		protected internal void V() {
+		protected internal void PrepareCriteria() {
 			cmp = new HubSpotCriteriaBuilder();
 			cmm = gg.X(a, cml);
 			cmp.S(cmm);
@@ -75,7 +75,7 @@ namespace dho210N {
 		/// An API key, when set, is sent as a request parameter and turns off the access-token
 		/// requirement; without one an OAuth access token must be present or the call throws.
 		/// </summary>
-		public void A() {
+		public void SetCredentials() {
 			c = a.GetConnectionProperty("APIKey");
 			if (!ax.LZ(c)) {
 				c = b(c);

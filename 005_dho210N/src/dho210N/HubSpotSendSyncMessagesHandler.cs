@@ -17,7 +17,7 @@ namespace dho210N
 
         public void ez(HubSpotOperationContext cmd)
         {
-            A();
+            SetCredentials();
 
             // The schema is read before the body is built because each change row and its property
             // aggregate are parsed against it.

@@ -11,9 +11,9 @@ namespace dho210N
 
         public void ez(HubSpotOperationContext cmd)
         {
-            X(cmd);
+            LoadCall(cmd);
 
-            A();
+            SetCredentials();
             var importTriggerUrl = cmd.Bi("importtriggeruri");
             o = "https://api.hubapi.com/extensions/ecomm/v1/import-settings?appId=" + cmd.Bi("appid");
 

@@ -16,7 +16,7 @@ namespace dho210N
         /// </summary>
         public void ez(HubSpotOperationContext statement)
         {
-            X(statement);
+            LoadCall(statement);
 
             // HubSpot specific stuff follows here.
             var operationName = statement.Bi("operationName");

@@ -10,9 +10,9 @@ namespace dho210N
     {
         public void ez(HubSpotOperationContext cmd)
         {
-            X(cmd);
+            LoadCall(cmd);
 
-            A();
+            SetCredentials();
             var testConnectionEndpoint = "contacts";
             if (!ax.LZ(a.GetConnectionProperty("TestConnectionService")))
             {

@@ -23,10 +23,10 @@ namespace dho210N
 
         public void ez(HubSpotOperationContext cmd)
         {
-            X(cmd);
+            LoadCall(cmd);
 
-            A();
-            V();
+            SetCredentials();
+            PrepareCriteria();
             cmp.I();
             HubSpotAddresses.Kind type = default(HubSpotAddresses.Kind);
 

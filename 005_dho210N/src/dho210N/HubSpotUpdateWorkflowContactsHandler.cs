@@ -10,9 +10,9 @@ namespace dho210N
     {
         public void ez(HubSpotOperationContext cmd)
         {
-            X(cmd);
+            LoadCall(cmd);
 
-            A();
+            SetCredentials();
             o = "https://api.hubapi.com/automation/v2/workflows/" + cmd.Bi("workflowid") + "/enrollments/contacts/" +
                 cmd.Bi("email");
 

@@ -10,8 +10,8 @@ namespace dho210N
     {
         public void ez(HubSpotOperationContext cmd)
         {
-            X(cmd);
-            A();
+            LoadCall(cmd);
+            SetCredentials();
             string boundary = "----WebKitFormBoundaryrMEjIeGw54BEZCXn";
             string fileLocation = cmd.Bi("fileLocation");
             string encodedFileData = cmd.Bi("encodedFileData");

@@ -53,7 +53,7 @@ namespace dho210N {
     public static string dk(this string s){ return s; }
     public static string D(IList<string> used, string name, bool add){ string n = name; int i = 1; while (used.Contains(n)) n = name + (i++); if (add) used.Add(n); return n; }
     public static void Ur(ScriptItem source, ScriptItem target, bool overwrite){ if (source == null) return; foreach (string a in source.ListAttrs()) if (overwrite || target.GetAttrCount(a) == 0) for (int i = 0; i < source.GetAttrCount(a); i++) target.SetAttr(a + "#" + (i + 1), source.GetAttr(a, i)); }
-    /// <summary>Hands the error tables of the service to a handler's settings (HubSpotRequestHandler.X); the connection reads error replies through HubSpotApi.ErrorMessagePaths.</summary>
+    /// <summary>Hands the error tables of the service to a handler's settings (HubSpotRequestHandler.LoadCall); the connection reads error replies through HubSpotApi.ErrorMessagePaths.</summary>
     public static void a(HubSpotScriptItem item, string[] messagePaths, string[] typePaths, string[] rateLimitPaths, string[] rateLimitValues, string comparison){ }
   }
 }
