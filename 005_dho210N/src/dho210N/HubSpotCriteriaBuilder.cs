@@ -131,48 +131,48 @@ namespace dho210N
 			requestPath = path.ToString();
 		}
 
-		public JavaStyleList<String> A()
+		public JavaStyleList<String> GetHistoryIds()
 		{
 			return historyIds;
 		}
-		public JavaStyleList<String> k()
+		public JavaStyleList<String> GetIncludedProperties()
 		{
 			return includedProperties;
 		}
-		public JavaStyleList<String> O()
+		public JavaStyleList<String> GetExcludedProperties()
 		{
 			return excludedProperties;
 		}
 
-		public String H()
+		public String GetRequestPath()
 		{
 			return requestPath;
 		}
-		public String b()
+		public String GetVidOffset()
 		{
 			return vidOffset;
 		}
-		public bool J()
+		public bool IsServerSideFiltering()
 		{
 			return serverSideFiltering;
 		}
-		public bool V()
+		public bool NeedsListMemberships()
 		{
 			return needsListMemberships;
 		}
-		public bool C()
+		public bool NeedsFullRecords()
 		{
 			return needsFullRecords;
 		}
-		public long S()
+		public long GetLastUpdatedTime()
 		{
 			return lastUpdatedTime;
 		}
-		public HubSpotAddresses.Kind E()
+		public HubSpotAddresses.Kind GetEndpoint()
 		{
 			return endpoint;
 		}
-		public JavaStyleList<ColumnInfo> r()
+		public JavaStyleList<ColumnInfo> GetSelectedColumns()
 		{
 			return selectedColumns;
 		}
@@ -1856,11 +1856,11 @@ namespace dho210N
 			}
 		}
 
-		public wQJ<string, string> X()
+		public wQJ<string, string> GetCriteriaValues()
 		{
 			return criteriaValues;
 		}
-		public String p()
+		public String GetRequestBody()
 		{
 			return requestBody;
 		}
@@ -1984,7 +1984,7 @@ namespace dho210N
 		{
 			startDateOption = option;
 		}
-		public String lW()
+		public String GetStartDateOption()
 		{
 			return startDateOption;
 		}
@@ -2004,7 +2004,7 @@ namespace dho210N
 		{
 			statementType = value;
 		}
-		public KeyValueTable ll()
+		public KeyValueTable GetFilterValues()
 		{
 			return filterValues;
 		}

@@ -39,14 +39,14 @@ internal class HubSpotPushdownEvaluator : Kg {
 	// fz
 	protected internal override bool fz(SqlExpression expression) {
 		try {
-			HubSpotAddresses.Kind endpoint = context.E();
-			supported = context.J();
+			HubSpotAddresses.Kind endpoint = context.GetEndpoint();
+			supported = context.IsServerSideFiltering();
 
 			// For these endpoints, pushdown also requires that a total count is available from the
 			// recent-items source; the result is stored on the connection as "_getRecent".
 			if (endpoint == HubSpotAddresses.Kind.kb || endpoint == HubSpotAddresses.Kind.ke || endpoint == HubSpotAddresses.Kind.kf || endpoint == HubSpotAddresses.Kind.kc || endpoint == HubSpotAddresses.Kind.bh) {              
 
-				string endpointUrl = context.H();
+				string endpointUrl = context.GetRequestPath();
 				// Single quotes are doubled so the URL stays inside the quoted literal; null
 				// becomes an empty literal.
 				string countQuery = "EXEC GetTotalCountFromRecent EndpointUrl = '" + (endpointUrl ?? string.Empty).Replace("'", "''") + "'";
@@ -73,7 +73,7 @@ internal class HubSpotPushdownEvaluator : Kg {
 			}
 		}
 
-		HubSpotAddresses.Kind endpoint = context.E();
+		HubSpotAddresses.Kind endpoint = context.GetEndpoint();
 
 		bool clientSide = false;
 
@@ -88,7 +88,7 @@ internal class HubSpotPushdownEvaluator : Kg {
 			return false;
 		}
 
-		if (HubSpotReadHelpers.w(endpoint, context.H(), query)) {
+		if (HubSpotReadHelpers.w(endpoint, context.GetRequestPath(), query)) {
 			clientSide = true;
 		}
 			else
@@ -106,7 +106,7 @@ internal class HubSpotPushdownEvaluator : Kg {
 
 					StringBuilder properties = new StringBuilder();
 
-					JavaStyleList<ColumnInfo> columns = context.r();
+					JavaStyleList<ColumnInfo> columns = context.GetSelectedColumns();
 
 					TypedItemEnumeration<ColumnInfo> columnEnum = columns.V();
 					try {
@@ -158,7 +158,7 @@ internal class HubSpotPushdownEvaluator : Kg {
 					}
 				}
 
-				string granularity = context.X().V("granularity");
+				string granularity = context.GetCriteriaValues().V("granularity");
 
 				bool sortable = false;
 				if (selected && (ax.LZ(granularity) || !ax.Uq(granularity, "summarize/", true))) {

@@ -303,7 +303,7 @@ namespace dho210N {
 			// DELETE takes its keys from the parsed criteria; other statements take their set
 			// columns.
 			if (cmo == EvdeFen.Sql.StatementType.DELETE) {
-				values = cmp.ll();
+				values = cmp.GetFilterValues();
 				ItemEnumeration keys = values.q();
 
 				while (keys.vy()) {
@@ -480,7 +480,7 @@ namespace dho210N {
 
 			// For SELECT the app id comes from the criteria; otherwise it comes from the
 			// statement's column values.
-			string appId = ((cmo == EvdeFen.Sql.StatementType.SELECT)) ? (string)cmp.ll().C("appid") : k("appid");
+			string appId = ((cmo == EvdeFen.Sql.StatementType.SELECT)) ? (string)cmp.GetFilterValues().C("appid") : k("appid");
 
 			if (!ax.LZ(appId)) {
 				context.Qa("AppId", appId);

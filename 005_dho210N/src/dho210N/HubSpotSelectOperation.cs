@@ -31,19 +31,19 @@ namespace dho210N {
       builder.k(select);
       // The WHERE values (HubSpotCriteriaBuilder.X) go to the input item, where a table script gives the rows those the replies do not
       // carry (EmailSubscriptions: the Email the statuses were read for).
-      ItemEnumeration criteria = builder.X().b();
+      ItemEnumeration criteria = builder.GetCriteriaValues().b();
       while (criteria.vy()) {
         string name = (string)criteria.vx();
-        context.Bj().jB(name, builder.X().V(name));
+        context.Bj().jB(name, builder.GetCriteriaValues().V(name));
       }
-      HubSpotAddresses.Kind endpoint = builder.E();
+      HubSpotAddresses.Kind endpoint = builder.GetEndpoint();
       // LastUpdatedTime > x on the campaigns: the recently updated listing (newest first) gives the ids and times
       // down to that time, and HubSpotTwoPhaseReader reads each campaign by its id.
       if (endpoint == HubSpotAddresses.Kind.EmailCampaignsRecentlyUpdated) {
-        new HubSpotTwoPhaseReader().E(endpoint, context, new HubSpotScriptItem(), table, builder.S());
+        new HubSpotTwoPhaseReader().E(endpoint, context, new HubSpotScriptItem(), table, builder.GetLastUpdatedTime());
         return;
       }
-      string url = HubSpotAddresses.Read(builder.H(), endpoint);
+      string url = HubSpotAddresses.Read(builder.GetRequestPath(), endpoint);
       // DealAssociations and DealStages (HubSpotSelect: the deal listing, AllDeals, with its parameters): HubSpotCriteriaBuilder gives the
       // tables the Deals kind, whose address is the one deals are created at; the deals are listed where HubSpotTwoPhaseReader lists them.
       bool dealAssociations = ax.fc(table, "DealAssociations");
@@ -73,7 +73,7 @@ namespace dho210N {
       bool byDate = false;
       if (endpoint == HubSpotAddresses.Kind.InsightsCurrentUsage && report >= 0)
         breakdownName = AnalyticsUrl(report, url, builder, select, columns, settings, out byDate);
-      int limit = builder.J() ? select.GetLimit() : -1;
+      int limit = builder.IsServerSideFiltering() ? select.GetLimit() : -1;
       string countName = HubSpotAddresses.PageSizeParameter(endpoint);
       int pageSize = HubSpotAddresses.PageSize(endpoint);
       if (!ax.LZ(countName) && pageSize > 0) {
@@ -82,7 +82,7 @@ namespace dho210N {
         settings.jB("paramvalues#", (limit > 0 && limit < pageSize && !dealAssociations ? limit : pageSize).ToString());
       }
       // HubSpotSelect gives every listing its form-submission mode (SetFormSubmissionMode).
-      HubSpotReadHelpers.E(table, connection, settings, builder.C());
+      HubSpotReadHelpers.E(table, connection, settings, builder.NeedsFullRecords());
       // HubSpotSelect: the rows below the row path (ActionLookup.GetListPath): a contact's form submissions or identity
       // profiles, an engagement's scheduled tasks, the values of a form's submissions.
       string list = HubSpotAddresses.ListPath(endpoint);
@@ -110,7 +110,7 @@ namespace dho210N {
       // the object and the definition of the WHERE.
       bool crm = ax.fc(table, "CRMAssociations");
       if (crm) {
-        string from = builder.X().V("fromobjectid"), definition = builder.X().V("definitionid");
+        string from = builder.GetCriteriaValues().V("fromobjectid"), definition = builder.GetCriteriaValues().V("definitionid");
         sink = row => WriteResultRows(row, from, definition, context, limit, ref sunk);
       }
       // An analytics row (HubSpotSelect.ProcessRow): its breakdown under the report's column (and as its date when
@@ -120,8 +120,8 @@ namespace dho210N {
           row.jB(breakdownName, row.BR("breakdown"));
           if (byDate)
             row.jB("breakdowndate", row.BR("breakdown"));
-          row.jB("FirstDrilldown", (string)builder.ll().C("firstdrilldown"));
-          row.jB("SecondDrilldown", (string)builder.ll().C("seconddrilldown"));
+          row.jB("FirstDrilldown", (string)builder.GetFilterValues().C("firstdrilldown"));
+          row.jB("SecondDrilldown", (string)builder.GetFilterValues().C("seconddrilldown"));
           context.PushItem(row);
         };
       }
@@ -244,14 +244,14 @@ namespace dho210N {
         dimension = dimensions[report];
         column = names[report];
       }
-      string granularity = builder.X().V("granularity");
+      string granularity = builder.GetCriteriaValues().V("granularity");
       if (ax.LZ(granularity))
         granularity = "total";
       HubSpotAnalyticsReportRules.H();
       int period = HubSpotAnalyticsReportRules.p(granularity);
       HubSpotAnalyticsReportRules.A(report, dimension);
       JavaStyleList<string> filters = new JavaStyleList<string>();
-      ItemEnumeration keys = builder.ll().q();
+      ItemEnumeration keys = builder.GetFilterValues().q();
       while (keys.vy())
         filters.Add((string)keys.vx());
       HubSpotAnalyticsReportRules.t(report, period, filters);
@@ -270,7 +270,7 @@ namespace dho210N {
         settings.jB("paramnames#", "sortDir");
         settings.jB("paramvalues#", orderBy.Get(0).GetOrder() == SortOrder.Asc ? "ASC" : "DESC");
       }
-      string start = (string)builder.ll().C("startdate"), end = (string)builder.ll().C("enddate");
+      string start = (string)builder.GetFilterValues().C("startdate"), end = (string)builder.GetFilterValues().C("enddate");
       DateTime reference;
       if (ax.LZ(start)) {
         reference = (ax.LZ(end) ? DateTime.Now : Day(end)).AddDays(-1);
@@ -311,7 +311,7 @@ namespace dho210N {
       SqlQueryStatement query = ((SqlParser)context.BW("query")).GetSelect();
       builder.k(query);
       bool contacts = parent == "Contacts";
-      HubSpotAddresses.Kind endpoint = builder.E();
+      HubSpotAddresses.Kind endpoint = builder.GetEndpoint();
       string repeat = contacts ? HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.cmd) : HubSpotAddresses.RowsPath(endpoint);
       HubSpotScriptItem settings = new HubSpotScriptItem();
       wQJ<string, string> names = new wQJ<string, string>();
@@ -320,7 +320,7 @@ namespace dho210N {
         string path = info.GetExtraInfo("other:relativexpath"), selectName = info.GetExtraInfo("other:selectname"), column = info.GetColumnName();
         if (ax.LZ(path) || !path.StartsWith("/properties/"))
           continue;
-        if (builder.k().jB() > 0 ? !builder.k().Exists(n => ax.fc(n, column)) : builder.O().Exists(n => ax.fc(n, column)))
+        if (builder.GetIncludedProperties().jB() > 0 ? !builder.GetIncludedProperties().Exists(n => ax.fc(n, column)) : builder.GetExcludedProperties().Exists(n => ax.fc(n, column)))
           continue;
         if (!ax.LZ(selectName))
           names.V(selectName, column);
@@ -330,13 +330,13 @@ namespace dho210N {
       // No property, no rows (HubSpotSelect returns before any request).
       if (settings.BG("propertyrepeatelement") == 0)
         return true;
-      foreach (string id in builder.A())
+      foreach (string id in builder.GetHistoryIds())
         settings.jB("idlist#", id);
       if (contacts) {
         new HubSpotTwoPhaseReader().U(HubSpotAddresses.Kind.cmd, context, settings, table, -1, names);
         return true;
       }
-      string url = builder.H();
+      string url = builder.GetRequestPath();
       if (ax.LZ(url) || url == "?")
         throw HubSpotErrors.D("Select", "The table {0} is not read by this operation.", table);
       settings.jB("setusesink", "true");

@@ -97,7 +97,7 @@ namespace dho210N {
 			bool showMemberships = ((CC) conn).xR("ShowListMemberships", true);
 			builder.X(showMemberships);
 			builder.k(parser.GetSelect());
-			string url = HubSpotAddresses.Read(builder.H(), builder.E());
+			string url = HubSpotAddresses.Read(builder.GetRequestPath(), builder.GetEndpoint());
 			if (this.tableType == HubSpotAddresses.Kind.cmd) {
 				request.jB("setusesink", "false");
 				// History rows are fetched 25 ids per batch instead of 100.
@@ -175,8 +175,8 @@ namespace dho210N {
 				// The request can only go ahead with either an API key or an OAuth access token.
 				throw HubSpotErrors.D("Delete", "All queries against HubSpot must be authenticated. Please consult the help for information on how to authenticate to HubSpot.");
 			}
-			HubSpotReadHelpers.E(table, (CC) conn, request, builder.C());
-			if (builder.V()) {
+			HubSpotReadHelpers.E(table, (CC) conn, request, builder.NeedsFullRecords());
+			if (builder.NeedsListMemberships()) {
 				request.jB("paramnames#", "showListMemberships");
 				request.jB("paramvalues#", "true");
 			}
