@@ -179,7 +179,7 @@ namespace dho210N
 		/// <summary>
 		/// A null table info is ignored, so an earlier table stays in effect.
 		/// </summary>
-		public void S(TableColumns info)
+		public void SetTableColumns(TableColumns info)
 		{
 			if (info != null)
 			{
@@ -1980,7 +1980,7 @@ namespace dho210N
 			return operand;
 		}
 
-		public void J(String option)
+		public void SetStartDateOption(String option)
 		{
 			startDateOption = option;
 		}
@@ -1988,19 +1988,19 @@ namespace dho210N
 		{
 			return startDateOption;
 		}
-		public void p(bool enabled)
+		public void SetUseRecentEndpoints(bool enabled)
 		{
 			useRecentEndpoints = enabled;
 		}
-		public void X(bool enabled)
+		public void SetListMembershipsEnabled(bool enabled)
 		{
 			listMembershipsEnabled = enabled;
 		}
-		public void b(SqlStatement value)
+		public void SetStatement(SqlStatement value)
 		{
 			statement = value;
 		}
-		public void g(StatementType value)
+		public void SetStatementType(StatementType value)
 		{
 			statementType = value;
 		}

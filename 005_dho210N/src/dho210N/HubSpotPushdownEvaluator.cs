@@ -23,11 +23,11 @@ internal class HubSpotPushdownEvaluator : Kg {
 			context = new HubSpotCriteriaBuilder();
 
 			tableSchema = gg.X(bfv, query.GetTableName());
-			context.S(tableSchema);
+			context.SetTableColumns(tableSchema);
 
 			// Defaults to true when the connection property is absent.
 			bool showListMemberships = bfv.xR("ShowListMemberships", true);
-			context.X(showListMemberships);
+			context.SetListMembershipsEnabled(showListMemberships);
 
 			context.k(query);
 		} catch (Exception) {

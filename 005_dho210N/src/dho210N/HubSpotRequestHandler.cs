@@ -64,11 +64,11 @@ namespace dho210N {
 		protected internal void PrepareCriteria() {
 			cmp = new HubSpotCriteriaBuilder();
 			cmm = gg.X(a, cml);
-			cmp.S(cmm);
+			cmp.SetTableColumns(cmm);
 			cmn = L.GetStatement();
-			cmp.b(cmn);
+			cmp.SetStatement(cmn);
 			cmo = L.GetStatementType();
-			cmp.g(cmo);
+			cmp.SetStatementType(cmo);
 		}
 
 		/// <summary>

@@ -26,8 +26,8 @@ namespace dho210N {
       SqlQueryStatement select = ((SqlParser)context.BW("query")).GetSelect();
       TableColumns columns = gg.p(context, table);
       HubSpotCriteriaBuilder builder = new HubSpotCriteriaBuilder();
-      builder.S(columns);
-      builder.X(connection.xR("ShowListMemberships", true));
+      builder.SetTableColumns(columns);
+      builder.SetListMembershipsEnabled(connection.xR("ShowListMemberships", true));
       builder.k(select);
       // The WHERE values (HubSpotCriteriaBuilder.X) go to the input item, where a table script gives the rows those the replies do not
       // carry (EmailSubscriptions: the Email the statuses were read for).
@@ -306,8 +306,8 @@ namespace dho210N {
       CC connection = (CC)context.BW("connection");
       HubSpotCriteriaBuilder builder = new HubSpotCriteriaBuilder();
       TableColumns own = gg.p(context, table);
-      builder.S(own);
-      builder.X(connection.xR("ShowListMemberships", true));
+      builder.SetTableColumns(own);
+      builder.SetListMembershipsEnabled(connection.xR("ShowListMemberships", true));
       SqlQueryStatement query = ((SqlParser)context.BW("query")).GetSelect();
       builder.k(query);
       bool contacts = parent == "Contacts";

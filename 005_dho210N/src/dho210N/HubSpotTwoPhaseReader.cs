@@ -93,9 +93,9 @@ namespace dho210N {
 			string nextOffset = "";
 			HubSpotCriteriaBuilder builder = new HubSpotCriteriaBuilder();
 			SqlParser parser = (SqlParser) ctx.BW("query");
-			builder.S(gg.p(ctx, parser.GetStatement().GetTableName()));
+			builder.SetTableColumns(gg.p(ctx, parser.GetStatement().GetTableName()));
 			bool showMemberships = ((CC) conn).xR("ShowListMemberships", true);
-			builder.X(showMemberships);
+			builder.SetListMembershipsEnabled(showMemberships);
 			builder.k(parser.GetSelect());
 			string url = HubSpotAddresses.Read(builder.GetRequestPath(), builder.GetEndpoint());
 			if (this.tableType == HubSpotAddresses.Kind.cmd) {
