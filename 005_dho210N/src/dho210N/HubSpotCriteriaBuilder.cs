@@ -14,11 +14,11 @@ namespace dho210N
 {
 	internal class HubSpotCriteriaBuilder
 	{
-		public virtual void I()
+		public virtual void Build()
 		{
 			if (statementType == StatementType.SELECT)
 			{
-				k((SqlQueryStatement)statement);
+				BuildSelectPath((SqlQueryStatement)statement);
 			}
 			else if (statementType == StatementType.UPDATE)
 			{
@@ -60,7 +60,7 @@ namespace dho210N
 		/// into the path, applies table defaults and enforces required filters, in that order,
 		/// because the default endpoint applies only when no criterion picked one.
 		/// </summary>
-		public void k(SqlQueryStatement query)
+		public void BuildSelectPath(SqlQueryStatement query)
 		{
 			TextBuilder path = new TextBuilder();
 			String tableName = query.GetTableName();
@@ -69,7 +69,7 @@ namespace dho210N
 
 			if (query.GetCriteria() != null)
 			{
-				E(query, path, (SqlExpression)query.GetCriteria(), new wQJ<string, string>());
+				AddCriteria(query, path, (SqlExpression)query.GetCriteria(), new wQJ<string, string>());
 			}
 
 			// If the table is CrmAssociations, AND filters for FromObjectId and DefinitionId are specifed in the WHERE clause,
@@ -117,7 +117,7 @@ namespace dho210N
 			// did not supply.
 			if (ax.fc(query.GetTableName(), "Tasks"))
 			{
-				Y(path);
+				AddDateRange(path);
 			}
 
 			// If every criterion was rejected and left an empty path, the endpoint is reset to
@@ -559,7 +559,7 @@ namespace dho210N
 		}
 
 		// Creates a filter expression for the dates
-		public void Y(TextBuilder path)
+		public void AddDateRange(TextBuilder path)
 		{
 			if (!path.ToString().Contains("startDate") && !startDateOption.Contains("false"))
 			{
@@ -586,7 +586,7 @@ namespace dho210N
 		/// other shape disables server-side filtering for the whole query, because only a
 		/// conjunction can be sent as parameters.
 		/// </summary>
-		public void E(SqlQueryStatement query, TextBuilder path, SqlExpression expression, wQJ<string, string> values)
+		public void AddCriteria(SqlQueryStatement query, TextBuilder path, SqlExpression expression, wQJ<string, string> values)
 		{
 			bool exactMatch = true;
 
@@ -595,8 +595,8 @@ namespace dho210N
 				SqlCondition condition = (SqlCondition)expression;
 				if (condition.GetLogicOp() == SqlLogicalOperator.And)
 				{
-					E(query, path, condition.GetLeft(), values);
-					E(query, path, condition.GetRight(), values);
+					AddCriteria(query, path, condition.GetLeft(), values);
+					AddCriteria(query, path, condition.GetRight(), values);
 				}
 				else
 				{

@@ -18,7 +18,7 @@ namespace dho210N
             LoadCall(statement);
             SetCredentials();
             PrepareCriteria();
-            cmp.I();
+            cmp.Build();
             //set request type to DELETE
             t = "DELETE";
             HubSpotAddresses.Kind fxH;

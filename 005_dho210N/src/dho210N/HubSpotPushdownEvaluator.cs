@@ -29,7 +29,7 @@ internal class HubSpotPushdownEvaluator : Kg {
 			bool showListMemberships = bfv.xR("ShowListMemberships", true);
 			context.SetListMembershipsEnabled(showListMemberships);
 
-			context.k(query);
+			context.BuildSelectPath(query);
 		} catch (Exception) {
 		}
 
@@ -68,7 +68,7 @@ internal class HubSpotPushdownEvaluator : Kg {
 		// Context criteria are rebuilt when the query has none, ignoring failures.
 		if (query.GetCriteria() == null) {
 			try {
-				context.k(query);
+				context.BuildSelectPath(query);
 			} catch (Exception) {
 			}
 		}

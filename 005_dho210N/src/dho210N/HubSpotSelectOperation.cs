@@ -28,8 +28,8 @@ namespace dho210N {
       HubSpotCriteriaBuilder builder = new HubSpotCriteriaBuilder();
       builder.SetTableColumns(columns);
       builder.SetListMembershipsEnabled(connection.xR("ShowListMemberships", true));
-      builder.k(select);
-      // The WHERE values (HubSpotCriteriaBuilder.X) go to the input item, where a table script gives the rows those the replies do not
+      builder.BuildSelectPath(select);
+      // The WHERE values (HubSpotCriteriaBuilder.GetCriteriaValues) go to the input item, where a table script gives the rows those the replies do not
       // carry (EmailSubscriptions: the Email the statuses were read for).
       ItemEnumeration criteria = builder.GetCriteriaValues().b();
       while (criteria.vy()) {
@@ -309,7 +309,7 @@ namespace dho210N {
       builder.SetTableColumns(own);
       builder.SetListMembershipsEnabled(connection.xR("ShowListMemberships", true));
       SqlQueryStatement query = ((SqlParser)context.BW("query")).GetSelect();
-      builder.k(query);
+      builder.BuildSelectPath(query);
       bool contacts = parent == "Contacts";
       HubSpotAddresses.Kind endpoint = builder.GetEndpoint();
       string repeat = contacts ? HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.cmd) : HubSpotAddresses.RowsPath(endpoint);

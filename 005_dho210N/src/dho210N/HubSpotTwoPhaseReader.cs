@@ -96,7 +96,7 @@ namespace dho210N {
 			builder.SetTableColumns(gg.p(ctx, parser.GetStatement().GetTableName()));
 			bool showMemberships = ((CC) conn).xR("ShowListMemberships", true);
 			builder.SetListMembershipsEnabled(showMemberships);
-			builder.k(parser.GetSelect());
+			builder.BuildSelectPath(parser.GetSelect());
 			string url = HubSpotAddresses.Read(builder.GetRequestPath(), builder.GetEndpoint());
 			if (this.tableType == HubSpotAddresses.Kind.cmd) {
 				request.jB("setusesink", "false");

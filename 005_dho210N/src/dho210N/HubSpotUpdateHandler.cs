@@ -27,7 +27,7 @@ namespace dho210N
 
             SetCredentials();
             PrepareCriteria();
-            cmp.I();
+            cmp.Build();
             HubSpotAddresses.Kind type = default(HubSpotAddresses.Kind);
 
             // POST is the default; tables that leave t unchanged here, such as ContactLists, Forms
