@@ -63,7 +63,7 @@ namespace dho210N {
     public void yG(object executor, HubSpotScriptItem settings, Om listener) {
       // Sink mode (HubSpotTwoPhaseReader's history reads: setusesink, propertyrepeatelement, idlist): the part's request reader
       // HubSpotApiCall reads the property versions as rows; the listener's row is the output row itself, which the
-      // reader renames in place before it pushes it (HubSpotTwoPhaseReader.ProcessHistory, HubSpotReadHelpers.A).
+      // reader renames in place before it pushes it (HubSpotTwoPhaseReader.ProcessHistory, HubSpotReadHelpers.MapHistoryPropertyName).
       if (ax.fM(settings.BR("setusesink"), false)) {
         List<HubSpotScriptItem> read = new List<HubSpotScriptItem>();
         new HubSpotApiCall().ExecuteRequest(new CommandProperties(this, settings, null, read.Add));

@@ -2,9 +2,9 @@ using System;
 
 namespace dho210N {
   /// <summary>
-  /// Request helpers of the two-phase reader (HubSpotTwoPhaseReader). E is the form-submission mode that
+  /// Request helpers of the two-phase reader (HubSpotTwoPhaseReader). SetFormSubmissionMode is the form-submission mode that
   /// HubSpotSelect.SetFormSubmissionMode gives its requests, for the handlers' settings item and
-  /// data connection; A maps the history rows. w (the query evaluator's checks, HubSpotPushdownEvaluator) is compile-only
+  /// data connection; MapHistoryPropertyName maps the history rows. w (the query evaluator's checks, HubSpotPushdownEvaluator) is compile-only
   /// (plain, no behaviour yet).
   /// </summary>
   internal class HubSpotReadHelpers {
@@ -14,7 +14,7 @@ namespace dho210N {
     /// FormSubmissionMode ("newest" when unset); for ContactFormSubmissions the connection's
     /// mode ("all" when unset).
     /// </summary>
-    public static void E(string table, CC connection, HubSpotScriptItem request, bool includeFormSubmissions) {
+    public static void SetFormSubmissionMode(string table, CC connection, HubSpotScriptItem request, bool includeFormSubmissions) {
       string mode;
       if (ax.fc(table, "Contacts") || ax.fc(table, "ContactsInList")) {
         mode = includeFormSubmissions ? ax.fJ(connection.GetConnectionProperty("FormSubmissionMode"), "newest") : "none";
@@ -33,7 +33,7 @@ namespace dho210N {
     /// A history row names its property as the reply does ("firstname"); the table's column of that property
     /// ("First Name", by its select name) takes its place (HubSpotSelect.SetColumnData).
     /// </summary>
-    public static void A(HubSpotScriptItem row, wQJ<string, string> columns) {
+    public static void MapHistoryPropertyName(HubSpotScriptItem row, wQJ<string, string> columns) {
       string property = row.BR("propertyname");
       if (!ax.LZ(property) && columns.ContainsKey(property))
         row.jB("propertyname", columns.V(property));

@@ -19,7 +19,7 @@ namespace dho210N {
         return;
       HubSpotAddresses.Kind kind = HubSpotAddresses.TableKind(table);
       if (kind != HubSpotAddresses.Kind.None) {
-        new HubSpotTwoPhaseReader().E(kind, context, new HubSpotScriptItem(), table, -1);
+        new HubSpotTwoPhaseReader().Read(kind, context, new HubSpotScriptItem(), table, -1);
         return;
       }
       CC connection = (CC)context.BW("connection");
@@ -40,7 +40,7 @@ namespace dho210N {
       // LastUpdatedTime > x on the campaigns: the recently updated listing (newest first) gives the ids and times
       // down to that time, and HubSpotTwoPhaseReader reads each campaign by its id.
       if (endpoint == HubSpotAddresses.Kind.EmailCampaignsRecentlyUpdated) {
-        new HubSpotTwoPhaseReader().E(endpoint, context, new HubSpotScriptItem(), table, builder.GetLastUpdatedTime());
+        new HubSpotTwoPhaseReader().Read(endpoint, context, new HubSpotScriptItem(), table, builder.GetLastUpdatedTime());
         return;
       }
       string url = HubSpotAddresses.Read(builder.GetRequestPath(), endpoint);
@@ -82,7 +82,7 @@ namespace dho210N {
         settings.jB("paramvalues#", (limit > 0 && limit < pageSize && !dealAssociations ? limit : pageSize).ToString());
       }
       // HubSpotSelect gives every listing its form-submission mode (SetFormSubmissionMode).
-      HubSpotReadHelpers.E(table, connection, settings, builder.NeedsFullRecords());
+      HubSpotReadHelpers.SetFormSubmissionMode(table, connection, settings, builder.NeedsFullRecords());
       // HubSpotSelect: the rows below the row path (ActionLookup.GetListPath): a contact's form submissions or identity
       // profiles, an engagement's scheduled tasks, the values of a form's submissions.
       string list = HubSpotAddresses.ListPath(endpoint);
@@ -292,7 +292,7 @@ namespace dho210N {
     /// DealPropertiesHistory or CompanyPropertiesHistory is a version of a property of a contact, deal or company, read
     /// in sink mode (value_and_history; PropertyJsonWriter gives each version its property and its record's id) below
     /// each property of the object's table (its other:relativexpath "/properties/x/value" as ".../x/versions"), its
-    /// property named as the table's column (HubSpotReadHelpers.A). HubSpotCriteriaBuilder's PropertyName = / IN narrow the properties to those, != / NOT
+    /// property named as the table's column (HubSpotReadHelpers.MapHistoryPropertyName). HubSpotCriteriaBuilder's PropertyName = / IN narrow the properties to those, != / NOT
     /// IN leave those out, and without either all are read (HubSpotCriteriaBuilder: the filters "narrow" them; HubSpotSelect's test would
     /// take none, its selected and unique column lists being the engine's). The contacts are read by HubSpotTwoPhaseReader (their ids from the listing, then 25 a request by vid); the deals
     /// and companies from their listings, the properties asked as propertiesWithHistory (in several requests when they
@@ -333,7 +333,7 @@ namespace dho210N {
       foreach (string id in builder.GetHistoryIds())
         settings.jB("idlist#", id);
       if (contacts) {
-        new HubSpotTwoPhaseReader().U(HubSpotAddresses.Kind.cmd, context, settings, table, -1, names);
+        new HubSpotTwoPhaseReader().ReadWithColumnMappings(HubSpotAddresses.Kind.cmd, context, settings, table, -1, names);
         return true;
       }
       string url = builder.GetRequestPath();
@@ -371,7 +371,7 @@ namespace dho210N {
         if (!ax.LZ(row.BR(idName)))
           last = row.BR(idName);
         row.jB(idName, last);
-        HubSpotReadHelpers.A(row, names);
+        HubSpotReadHelpers.MapHistoryPropertyName(row, names);
         if (parent == "Deals" && ax.fc(row.BR("propertyname"), "DealID") && ax.LZ(row.BR("timestamp")))
           return;
         context.PushItem(row);

@@ -10,12 +10,12 @@ namespace dho210N {
 	internal class HubSpotTwoPhaseReader : Om, Ks {
 		private HubSpotAddresses.Kind tableType = 0;
 		/// <summary>
-		/// Stores the column mappings before E runs, so they are already set when ProcessHistory
+		/// Stores the column mappings before Read runs, so they are already set when ProcessHistory
 		/// reads cmz for history rows.
 		/// </summary>
-		public void U(HubSpotAddresses.Kind type, HubSpotOperationContext ctx, HubSpotScriptItem req, string table, long since, wQJ<string, string> mappings) {
+		public void ReadWithColumnMappings(HubSpotAddresses.Kind type, HubSpotOperationContext ctx, HubSpotScriptItem req, string table, long since, wQJ<string, string> mappings) {
 			cmz = mappings;
-			E(type, ctx, req, table, since);
+			Read(type, ctx, req, table, since);
 		}
 		private HubSpotAddresses.Kind baseType = 0;
 		private JavaStyleList<string> ids = new JavaStyleList<string>();
@@ -41,7 +41,7 @@ namespace dho210N {
 		/// A "rows@next" value from an earlier page skips id collection and resumes from the id
 		/// list, and from any offset, held in that state.
 		/// </summary>
-		public void E(HubSpotAddresses.Kind type, HubSpotOperationContext ctx, HubSpotScriptItem req, string table, long since) {
+		public void Read(HubSpotAddresses.Kind type, HubSpotOperationContext ctx, HubSpotScriptItem req, string table, long since) {
 			this.tableType = type;
 			this.baseType = HubSpotAddresses.RecordKind(type);
 			this.context = ctx;
@@ -175,7 +175,7 @@ namespace dho210N {
 				// The request can only go ahead with either an API key or an OAuth access token.
 				throw HubSpotErrors.D("Delete", "All queries against HubSpot must be authenticated. Please consult the help for information on how to authenticate to HubSpot.");
 			}
-			HubSpotReadHelpers.E(table, (CC) conn, request, builder.NeedsFullRecords());
+			HubSpotReadHelpers.SetFormSubmissionMode(table, (CC) conn, request, builder.NeedsFullRecords());
 			if (builder.NeedsListMemberships()) {
 				request.jB("paramnames#", "showListMemberships");
 				request.jB("paramvalues#", "true");
@@ -354,7 +354,7 @@ namespace dho210N {
 				}
 				gg.YJ(columnIndexes, cmy);
 			}
-			HubSpotReadHelpers.A(row, cmz);
+			HubSpotReadHelpers.MapHistoryPropertyName(row, cmz);
 		}
 		private void RemoveProcessedIds() {
 			if (this.baseType != HubSpotAddresses.Kind.bc) {
