@@ -6,17 +6,17 @@ using dho210N.Properties;
 
 namespace dho210N {
 	/// <summary>
-	/// Tables are indexed by report (position in Q, 0..5), by period (position in m, 0..6), and by
+	/// Tables are indexed by report (position in Reports, 0..5), by period (position in Periods, 0..6), and by
 	/// rule kind 0..5: 0 all required, 1 exactly one, 2 at least one, 4 at most one, 5 forbidden;
 	/// rule 3 has no check.
 	/// </summary>
 	internal class HubSpotAnalyticsReportRules {
-		public static string[] Q = { "AnalyticsContents", "AnalyticsBreakdowns", "AnalyticsSessions", "AnalyticsEventCompletions", "AnalyticsForms", "AnalyticsSocialAssists" };
+		public static string[] Reports = { "AnalyticsContents", "AnalyticsBreakdowns", "AnalyticsSessions", "AnalyticsEventCompletions", "AnalyticsForms", "AnalyticsSocialAssists" };
 
-		public static string[] m = { "total", "daily", "weekly", "monthly", "summarize/daily", "summarize/weekly", "summarize/monthly" };
+		public static string[] Periods = { "total", "daily", "weekly", "monthly", "summarize/daily", "summarize/weekly", "summarize/monthly" };
 
 		/// <summary>
-		/// Both tables stay null until H runs, so H must be called before A or t.
+		/// Both tables stay null until Initialize runs, so Initialize must be called before CheckDimensions or CheckFilters.
 		/// </summary>
 		public static string[][][] u = new string[6][][];
 
@@ -26,7 +26,7 @@ namespace dho210N {
 		/// Every slot starts as an empty array, and an empty rule is skipped, so only the slots set
 		/// below take effect.
 		/// </summary>
-		public static void H() {
+		public static void Initialize() {
 			for (int i = 0; i < 6; i++) {
 				u[i] = new string[6][];
 				g[i] = new string[7][][];
@@ -71,7 +71,7 @@ namespace dho210N {
 		/// Names are matched one by one, so a name listed twice counts twice; for example
 		/// "sources,sources" gives 2 and fails the exactly-one rule.
 		/// </summary>
-		public static void A(int report, string dimensions) {
+		public static void CheckDimensions(int report, string dimensions) {
 			string kind = "dimensions";
 			string[] given = ax.Vf(dimensions, ",");
 			// Validation stops at the first broken rule, in rule order.
@@ -89,31 +89,31 @@ namespace dho210N {
 					switch (rule) {
 						case 0: {
 							if (count != u[report][rule].Length) {
-								throw HubSpotErrors.D("500", "These {0} are required by the service: {1}", new object[] { kind, C(u[report][rule]) });
+								throw HubSpotErrors.D("500", "These {0} are required by the service: {1}", new object[] { kind, Join(u[report][rule]) });
 							}
 							break;
 						}
 						case 1: {
 							if (count != 1) {
-								throw HubSpotErrors.D("500", "You have to specify exactly one of these {0}: {1}", new object[] { kind, C(u[report][rule]) });
+								throw HubSpotErrors.D("500", "You have to specify exactly one of these {0}: {1}", new object[] { kind, Join(u[report][rule]) });
 							}
 							break;
 						}
 						case 2: {
 							if (count < 1) {
-								throw HubSpotErrors.D("500", "You have to specify at least one of these {0}: {1}", new object[] { kind, C(u[report][rule]) });
+								throw HubSpotErrors.D("500", "You have to specify at least one of these {0}: {1}", new object[] { kind, Join(u[report][rule]) });
 							}
 							break;
 						}
 						case 4: {
 							if (!(((count == 0) || (count == 1)))) {
-								throw HubSpotErrors.D("500", "You have to specify at most one of these {0}: {1}", new object[] { kind, C(u[report][rule]) });
+								throw HubSpotErrors.D("500", "You have to specify at most one of these {0}: {1}", new object[] { kind, Join(u[report][rule]) });
 							}
 							break;
 						}
 						case 5: {
 							if (count > 0) {
-								throw HubSpotErrors.D("500", "You can not specify one of these {0}: {1}", new object[] { kind, C(u[report][rule]) });
+								throw HubSpotErrors.D("500", "You can not specify one of these {0}: {1}", new object[] { kind, Join(u[report][rule]) });
 							}
 							break;
 						}
@@ -126,7 +126,7 @@ namespace dho210N {
 		/// filters is read for its names; each pass asks for a new enumerator because one cannot be
 		/// rewound.
 		/// </summary>
-		public static void t(int report, int period, JavaStyleList<string> filters) {
+		public static void CheckFilters(int report, int period, JavaStyleList<string> filters) {
 			string kind = "filters";
 			bool hasFirst = false;
 			bool hasSecond = false;
@@ -177,31 +177,31 @@ namespace dho210N {
 					switch (rule) {
 						case 0: {
 							if (count != g[report][period][rule].Length) {
-								throw HubSpotErrors.D("500", "These {0} are required by the service: {1}", new object[] { kind, C(g[report][period][rule]) });
+								throw HubSpotErrors.D("500", "These {0} are required by the service: {1}", new object[] { kind, Join(g[report][period][rule]) });
 							}
 							break;
 						}
 						case 1: {
 							if (count != 1) {
-								throw HubSpotErrors.D("500", "You have to specify exactly one of these {0}: {1}", new object[] { kind, C(g[report][period][rule]) });
+								throw HubSpotErrors.D("500", "You have to specify exactly one of these {0}: {1}", new object[] { kind, Join(g[report][period][rule]) });
 							}
 							break;
 						}
 						case 2: {
 							if (count < 1) {
-								throw HubSpotErrors.D("500", "You have to specify at least one of these {0}: {1}", new object[] { kind, C(g[report][period][rule]) });
+								throw HubSpotErrors.D("500", "You have to specify at least one of these {0}: {1}", new object[] { kind, Join(g[report][period][rule]) });
 							}
 							break;
 						}
 						case 4: {
 							if (!(((count == 0) || (count == 1)))) {
-								throw HubSpotErrors.D("500", "You have to specify at most one of these {0}: {1}", new object[] { kind, C(g[report][period][rule]) });
+								throw HubSpotErrors.D("500", "You have to specify at most one of these {0}: {1}", new object[] { kind, Join(g[report][period][rule]) });
 							}
 							break;
 						}
 						case 5: {
 							if (count > 0) {
-								throw HubSpotErrors.D("500", "You can not specify one of these {0}: {1}", new object[] { kind, C(g[report][period][rule]) });
+								throw HubSpotErrors.D("500", "You can not specify one of these {0}: {1}", new object[] { kind, Join(g[report][period][rule]) });
 							}
 							break;
 						}
@@ -213,9 +213,9 @@ namespace dho210N {
 		/// <summary>
 		/// The match is exact and case-sensitive; for example "Daily" is rejected.
 		/// </summary>
-		public static int p(string period) {
+		public static int PeriodIndex(string period) {
 			for (int i = 0; i < 7; i++) {
-				if (m[i].Equals(period)) {
+				if (Periods[i].Equals(period)) {
 					return i;
 				}
 			}
@@ -223,7 +223,7 @@ namespace dho210N {
 			throw HubSpotErrors.D("500", "You have to specify a valid time period.", new object[0]);
 		}
 
-		private static string C(string[] values) {
+		private static string Join(string[] values) {
 			StringBuilder s = new StringBuilder();
 			int length = values.Length;
 			for (int i = 0; i < length; i++) {

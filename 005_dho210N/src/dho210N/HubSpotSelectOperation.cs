@@ -68,7 +68,7 @@ namespace dho210N {
       }
       // The analytics reports (HubSpotSelect.BuildAnalyticsUrl; HubSpotAnalyticsReportRules their rules): HubSpotCriteriaBuilder gives every analytics table one
       // kind, whose address takes the report's dimension and the granularity.
-      int report = Array.FindIndex(HubSpotAnalyticsReportRules.Q, name => ax.fc(name, table));
+      int report = Array.FindIndex(HubSpotAnalyticsReportRules.Reports, name => ax.fc(name, table));
       string breakdownName = null;
       bool byDate = false;
       if (endpoint == HubSpotAddresses.Kind.InsightsCurrentUsage && report >= 0)
@@ -247,14 +247,14 @@ namespace dho210N {
       string granularity = builder.GetCriteriaValues().V("granularity");
       if (ax.LZ(granularity))
         granularity = "total";
-      HubSpotAnalyticsReportRules.H();
-      int period = HubSpotAnalyticsReportRules.p(granularity);
-      HubSpotAnalyticsReportRules.A(report, dimension);
+      HubSpotAnalyticsReportRules.Initialize();
+      int period = HubSpotAnalyticsReportRules.PeriodIndex(granularity);
+      HubSpotAnalyticsReportRules.CheckDimensions(report, dimension);
       JavaStyleList<string> filters = new JavaStyleList<string>();
       ItemEnumeration keys = builder.GetFilterValues().q();
       while (keys.vy())
         filters.Add((string)keys.vx());
-      HubSpotAnalyticsReportRules.t(report, period, filters);
+      HubSpotAnalyticsReportRules.CheckFilters(report, period, filters);
       byDate = granularity.ToLowerInvariant().StartsWith("summarize/");
       if (!ax.fc(granularity, "total")) {
         settings.jB("repeatelement", "/json/*");

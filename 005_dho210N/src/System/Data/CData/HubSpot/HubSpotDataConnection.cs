@@ -332,7 +332,7 @@ namespace System.Data.CData.HubSpot {
       foreach (ColumnInfo c in columns)
         result.Columns.Add(c.GetColumnName(), typeof(string));
       // The analytics reports' measures are the values the reply gives (no file names them).
-      bool measures = Array.Exists(dho210N.HubSpotAnalyticsReportRules.Q, t => string.Equals(t, table, StringComparison.OrdinalIgnoreCase));
+      bool measures = Array.Exists(dho210N.HubSpotAnalyticsReportRules.Reports, t => string.Equals(t, table, StringComparison.OrdinalIgnoreCase));
       string next = null;
       while (true) {
         dho210N.HubSpotScriptItem input = TableInput(TableName(table));
