@@ -22,14 +22,14 @@ namespace dho210N
         public override void ha(HubSpotOperationContext cmd)
         {
             this.pluginCmd = cmd;
-            tableName = cmd.Bi("transform:tableName");
+            tableName = cmd.GetInput("transform:tableName");
             // Only tables whose name contains "Associations" and does not start with
             // "CustomObject" are handled here.
             isAssociationTable = ax.UU(tableName, "Associations", true) && !ax.Uq(tableName,
                 "CustomObject", true);
             if (isAssociationTable)
             {
-                expandAssociations = ax.fM(cmd.Bi("ExpandAssociations"), false);
+                expandAssociations = ax.fM(cmd.GetInput("ExpandAssociations"), false);
 
 
                 if (expandAssociations)
@@ -40,7 +40,7 @@ namespace dho210N
                 {
                     // Without expansion, every association type in the map gives rows under the
                     // fixed Id, AssociationId and Type columns.
-                    objectIdToAssociationMap = HubSpotCallHandler.I(cmd.Bi("objectTypeSingularMap"));
+                    objectIdToAssociationMap = HubSpotCallHandler.I(cmd.GetInput("objectTypeSingularMap"));
                     colNameOfObjectId = "Id";
                     colNameOfAssociationId = "AssociationId";
                 }

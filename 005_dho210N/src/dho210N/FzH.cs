@@ -75,7 +75,7 @@ namespace dho210N
 				}
 			}
 
-			cml = schema.Bi("tablename");
+			cml = schema.GetInput("tablename");
 			if (JavaStrings.EqualsIgnoreCase(cml, "Contacts") || JavaStrings.EqualsIgnoreCase(cml, "ContactsInList"))
 			{
 				for (int index = 0; index < ContactColumnNames.Length; index++)

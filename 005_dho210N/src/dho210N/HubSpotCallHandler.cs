@@ -224,10 +224,10 @@ namespace dho210N {
 		public static string t(HubSpotOperationContext context) {
 			string name = "";
 									
-			if (!ax.LZ(context.Bi("FullyQualifiedName")) || !ax.LZ(context.Bi("ObjectFullyQualifiedName"))) {
-				name = ax.fJ(context.Bi("FullyQualifiedName"), context.Bi("ObjectFullyQualifiedName"));
-			} else if(!ax.LZ(context.Bi("TableName"))) {
-				String table = context.Bi("TableName");
+			if (!ax.LZ(context.GetInput("FullyQualifiedName")) || !ax.LZ(context.GetInput("ObjectFullyQualifiedName"))) {
+				name = ax.fJ(context.GetInput("FullyQualifiedName"), context.GetInput("ObjectFullyQualifiedName"));
+			} else if(!ax.LZ(context.GetInput("TableName"))) {
+				String table = context.GetInput("TableName");
 				name = ax.fJ(gg.D(context, table, false).GetExtraInfo("InternalTableName"), table);
 			} else {
 				throw new VC("500", "At least the FullyQualifiedName or TableName attributes are required when updating/deleting a Custom Object.");				
@@ -242,10 +242,10 @@ namespace dho210N {
 		public static string F(HubSpotOperationContext context, string internalParentTableName) {
 			String internalPropName = "";
 			
-			if (!ax.LZ(context.Bi("PropertyName"))) {
-				internalPropName = context.Bi("PropertyName");
+			if (!ax.LZ(context.GetInput("PropertyName"))) {
+				internalPropName = context.GetInput("PropertyName");
 			}
-			else if (!ax.LZ(context.Bi("ColumnName"))) {
+			else if (!ax.LZ(context.GetInput("ColumnName"))) {
 			
 				String tableName = "";
 			
@@ -260,7 +260,7 @@ namespace dho210N {
 					}
 				}
 				
-				internalPropName = gg.p(context, tableName).I(context.Bi("ColumnName")).GetExtraInfo("other:internalname");
+				internalPropName = gg.p(context, tableName).I(context.GetInput("ColumnName")).GetExtraInfo("other:internalname");
 			} else {
 				throw new VC("500", "At least the (ObjectFullyQualifiedName or TableName) and (PropertyName or ColumnName) attributes are required when updating/deleting a custom property from an Object.");
 			}

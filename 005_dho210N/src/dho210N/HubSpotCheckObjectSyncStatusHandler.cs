@@ -14,8 +14,8 @@ namespace dho210N
 		{
 			SetCredentials();
 			o = "https://api.hubapi.com/extensions/ecomm/v1/sync-status/" +
-				statement.Bi("objecttype") + "/" +
-				statement.Bi("integratorobjectid");
+				statement.GetInput("objecttype") + "/" +
+				statement.GetInput("integratorobjectid");
 			T.jB("requestType", "GET");
 			T.jB("url", o);
 			statement.yG(new HubSpotPlainRequestOperation(), T, this);

@@ -16,9 +16,9 @@ namespace dho210N {
 		private bool CreateCustomObject = false;
 
 		public void ez(HubSpotOperationContext operation) {
-			DeleteCustomObject = ax.fc(operation.Bi("operationName"), "DeleteCustomObject");
-			UpdateCustomObject = ax.fc(operation.Bi("operationName"), "UpdateCustomObject");
-			CreateCustomObject = ax.fc(operation.Bi("operationName"), "CreateCustomObject");
+			DeleteCustomObject = ax.fc(operation.GetInput("operationName"), "DeleteCustomObject");
+			UpdateCustomObject = ax.fc(operation.GetInput("operationName"), "UpdateCustomObject");
+			CreateCustomObject = ax.fc(operation.GetInput("operationName"), "CreateCustomObject");
 			vs(operation);
 			string objectName = "";
 			// Only update and delete need the object name, because it becomes the last URL

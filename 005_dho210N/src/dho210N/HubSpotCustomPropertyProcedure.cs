@@ -16,9 +16,9 @@ namespace dho210N {
 		private bool CreateCustomProperty = false;
 
 		public void ez(HubSpotOperationContext operation) {
-			DeleteCustomProperty = ax.fc(operation.Bi("operationName"), "DeleteCustomProperty");
-			UpdateCustomProperty = ax.fc(operation.Bi("operationName"), "UpdateCustomProperty");
-			CreateCustomProperty = ax.fc(operation.Bi("operationName"), "CreateCustomProperty");
+			DeleteCustomProperty = ax.fc(operation.GetInput("operationName"), "DeleteCustomProperty");
+			UpdateCustomProperty = ax.fc(operation.GetInput("operationName"), "UpdateCustomProperty");
+			CreateCustomProperty = ax.fc(operation.GetInput("operationName"), "CreateCustomProperty");
 			vs(operation);
 			JsonBodyBuilder dataToSend = new JsonBodyBuilder();
 			string objectName = HubSpotCallHandler.t(operation);

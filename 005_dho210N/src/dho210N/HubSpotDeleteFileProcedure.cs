@@ -5,7 +5,7 @@ namespace dho210N {
 		public void ez(HubSpotOperationContext operation) {
 			vs(operation);
 			this.O.jB("IsDeleteProcedure", "true");
-			string fileId = operation.Bi("fileId");
+			string fileId = operation.GetInput("fileId");
 			// fileId is required. An empty one throws before any request is sent.
 			if (ax.LZ(fileId)) {
 				throw new VC("500", "At least FileLocation or EncodedFileData and FileName, along with the Access level attribute are required when uploading a file.");

@@ -14,14 +14,14 @@ namespace dho210N
             LoadCall(statement);
             SetCredentials();
 
-            string fileId = statement.Bi("fileId");
+            string fileId = statement.GetInput("fileId");
             // A missing fileId stops the call before any request is made.
             if (ax.LZ(fileId))
             {
                 throw new VC("500", "You should specify a fileId of a file to delete.");
             }
 
-            string authToken = statement.Bi("token");
+            string authToken = statement.GetInput("token");
 
             o = "https://api.hubapi.com/filemanager/api/v2/files/";
 

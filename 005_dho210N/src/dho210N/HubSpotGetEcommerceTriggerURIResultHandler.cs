@@ -12,7 +12,7 @@ namespace dho210N
         {
 
             SetCredentials();
-            o = "https://api.hubapi.com/extensions/ecomm/v1/import-settings?appId=" + statement.Bi("appid");
+            o = "https://api.hubapi.com/extensions/ecomm/v1/import-settings?appId=" + statement.GetInput("appid");
             T.jB("requestType", "GET");
             T.jB("url", o);
             statement.yG(new HubSpotPlainRequestOperation(), T, this);

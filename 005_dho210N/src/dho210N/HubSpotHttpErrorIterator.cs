@@ -50,7 +50,7 @@ namespace dho210N {
         /// When an API key is supplied, base.hm() is skipped.
         /// </summary>
         public override void hm() {
-			string key = this.H.Bi("APIKey");
+			string key = this.H.GetInput("APIKey");
 			if (ax.LZ(key)) {
 				base.hm();
 			}

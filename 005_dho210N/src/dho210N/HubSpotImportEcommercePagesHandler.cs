@@ -21,16 +21,16 @@ namespace dho210N {
 		}
         private void EndImport() { //marks the import as ended with its page and item counts
             T.jB("requestType", "PUT");
-            this.o = "https://api.hubapi.com/import-pages/" + ParsedDateTime.p(v.Bi("importstartedat"), true, true).jE() + "/" + v.Bi("objecttype") + "/end";
+            this.o = "https://api.hubapi.com/import-pages/" + ParsedDateTime.p(v.GetInput("importstartedat"), true, true).jE() + "/" + v.GetInput("objecttype") + "/end";
             T.jB("url", this.o);
-            string s = "{\"pageCount\":" + v.Bi("pagenumber") + ",\"itemCount\":" + this.itemCount + "}";
+            string s = "{\"pageCount\":" + v.GetInput("pagenumber") + ",\"itemCount\":" + this.itemCount + "}";
             T.jB("postdata", s);
             Om t = this;
             v.yG(new HubSpotPlainRequestOperation(), T, t);
         }
 		private void SendPage() { //sends the aggregate properties of the current page
             T.jB("requestType", "PUT");
-            this.o = "https://api.hubapi.com/import-pages/" + ParsedDateTime.p(v.Bi("importstartedat"), true, true).jE() + "/" + v.Bi("objecttype") + "/" + v.Bi("pagenumber");
+            this.o = "https://api.hubapi.com/import-pages/" + ParsedDateTime.p(v.GetInput("importstartedat"), true, true).jE() + "/" + v.GetInput("objecttype") + "/" + v.GetInput("pagenumber");
             T.jB("url", this.o);
             T.jB("postdata", this.BuildAggregates());
             Om t = this;
@@ -39,7 +39,7 @@ namespace dho210N {
         private string BuildAggregates() {
             string aggregates;
             try {
-                HubSpotScriptItem[] rows = Es.a(pageData, v.Bi("PropertyAggregate"), "", "", false, true);
+                HubSpotScriptItem[] rows = Es.a(pageData, v.GetInput("PropertyAggregate"), "", "", false, true);
                 this.itemCount = rows.Length;
                 foreach (HubSpotScriptItem row in rows) {
                     string objectId = row.BR("integratorobjectid");

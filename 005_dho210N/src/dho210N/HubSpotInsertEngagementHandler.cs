@@ -10,43 +10,43 @@ namespace dho210N {
 		public void ez(HubSpotOperationContext io) {
 			JsonBodyBuilder sbRequestJsonString = new JsonBodyBuilder();
 
-			string engagementType = io.Bi("engagementtype");
+			string engagementType = io.GetInput("engagementtype");
 			if (ax.LZ(engagementType)) {
 				engagementType = "NOTE";
 			}
 			sbRequestJsonString.q("/json/engagement/type", engagementType, JsonValueKinds<FO>.T);
 
 
-			this.AddField(sbRequestJsonString, "/json/engagement/active", io.Bi("engagementisactive"), "boolean");
-			this.AddField(sbRequestJsonString, "/json/engagement/timestamp", io.Bi("engagementtime"), "datetime");
+			this.AddField(sbRequestJsonString, "/json/engagement/active", io.GetInput("engagementisactive"), "boolean");
+			this.AddField(sbRequestJsonString, "/json/engagement/timestamp", io.GetInput("engagementtime"), "datetime");
 			
 			
-			this.AddField(sbRequestJsonString, "/json/associations/contactIds", io.Bi("associatedcontacts"), "array");
-			this.AddField(sbRequestJsonString, "/json/associations/companyIds", io.Bi("associatedcompanies"), "array");
-			this.AddField(sbRequestJsonString, "/json/associations/dealIds", io.Bi("associateddeals"), "array");
-			this.AddField(sbRequestJsonString, "/json/associations/ownerIds", io.Bi("associatedowners"), "array");
+			this.AddField(sbRequestJsonString, "/json/associations/contactIds", io.GetInput("associatedcontacts"), "array");
+			this.AddField(sbRequestJsonString, "/json/associations/companyIds", io.GetInput("associatedcompanies"), "array");
+			this.AddField(sbRequestJsonString, "/json/associations/dealIds", io.GetInput("associateddeals"), "array");
+			this.AddField(sbRequestJsonString, "/json/associations/ownerIds", io.GetInput("associatedowners"), "array");
 
 			if(engagementType.Equals("NOTE")){
-				this.AddField(sbRequestJsonString, "/json/metadata/body", io.Bi("notebody"), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/body", io.GetInput("notebody"), "string");
 			} else if(engagementType.Equals("EMAIL")){
-				this.AddField(sbRequestJsonString, "/json/metadata/from/email", io.Bi("fromemail"), "string");
-				this.AddField(sbRequestJsonString, "/json/metadata/from/firstName", io.Bi("fromfirstname"), "string");
-				this.AddField(sbRequestJsonString, "/json/metadata/from/lastName", io.Bi("fromlastname"), "string");
-				this.AddField(sbRequestJsonString, "/json/metadata/to", io.Bi("toemail"), "emailarray");
-				this.AddField(sbRequestJsonString, "/json/metadata/cc", io.Bi("emailcc"), "emailarray");
-				this.AddField(sbRequestJsonString, "/json/metadata/bcc", io.Bi("emailbcc"), "emailarray");
-				this.AddField(sbRequestJsonString, "/json/metadata/subject", io.Bi("emailsubject"), "string");
-				this.AddField(sbRequestJsonString, "/json/metadata/html", io.Bi(""), "string");
-				this.AddField(sbRequestJsonString, "/json/metadata/text", io.Bi("emailtext"), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/from/email", io.GetInput("fromemail"), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/from/firstName", io.GetInput("fromfirstname"), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/from/lastName", io.GetInput("fromlastname"), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/to", io.GetInput("toemail"), "emailarray");
+				this.AddField(sbRequestJsonString, "/json/metadata/cc", io.GetInput("emailcc"), "emailarray");
+				this.AddField(sbRequestJsonString, "/json/metadata/bcc", io.GetInput("emailbcc"), "emailarray");
+				this.AddField(sbRequestJsonString, "/json/metadata/subject", io.GetInput("emailsubject"), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/html", io.GetInput(""), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/text", io.GetInput("emailtext"), "string");
 			} else if(engagementType.Equals("TASK")){
-				this.AddField(sbRequestJsonString, "/json/metadata/body", io.Bi("taskbody"), "string");
-				this.AddField(sbRequestJsonString, "/json/metadata/status", io.Bi("taskstatus"), "string");
-				this.AddField(sbRequestJsonString, "/json/metadata/forObjectType", io.Bi("taskforobjecttype"), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/body", io.GetInput("taskbody"), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/status", io.GetInput("taskstatus"), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/forObjectType", io.GetInput("taskforobjecttype"), "string");
 			} else if(engagementType.Equals("MEETING")){
-				this.AddField(sbRequestJsonString, "/json/metadata/body", io.Bi("meetingbody"), "string");
-				this.AddField(sbRequestJsonString, "/json/metadata/startTime", io.Bi("meetingstarttime"), "datetime");
-				this.AddField(sbRequestJsonString, "/json/metadata/endTime", io.Bi("meetingendtime"), "datetime");
-				this.AddField(sbRequestJsonString, "/json/metadata/title", io.Bi("meetingtitle"), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/body", io.GetInput("meetingbody"), "string");
+				this.AddField(sbRequestJsonString, "/json/metadata/startTime", io.GetInput("meetingstarttime"), "datetime");
+				this.AddField(sbRequestJsonString, "/json/metadata/endTime", io.GetInput("meetingendtime"), "datetime");
+				this.AddField(sbRequestJsonString, "/json/metadata/title", io.GetInput("meetingtitle"), "string");
 			}
 
 			string temp = sbRequestJsonString.ToString();

@@ -8,8 +8,8 @@ namespace dho210N {
 			internal class HubSpotOperationDispatcher : HubSpotCallHandler, IO {
 				public void ez(HubSpotOperationContext operation) {
 					vs(operation);
-					string operationName = operation.Bi("operationName");
-					B.q(operation.Bi("constraintTypes"), operationName);
+					string operationName = operation.GetInput("operationName");
+					B.q(operation.GetInput("constraintTypes"), operationName);
 					if (ax.fc(operationName, "GetOAuthAccessToken")) {
 						operation.Qd(new HubSpotOAuthAccessToken(), this.O);
 					} else if (ax.fc(operationName, "GetOAuthAuthorizationURL")) {

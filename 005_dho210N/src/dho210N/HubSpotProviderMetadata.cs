@@ -226,12 +226,12 @@ j.Add(stS);}
 }
 internal class LwF : HubSpotCallHandler, IO, ReplyListener, FP {
 public void ez(HubSpotOperationContext dB){vs(dB);
-string apiKey=dB.Bi("APIKey");
-string fileLocation=dB.Bi("fileLocation");
-string encodedFileData=dB.Bi("encodedFileData");
-string fileName=dB.Bi("fileName");
+string apiKey=dB.GetInput("APIKey");
+string fileLocation=dB.GetInput("fileLocation");
+string encodedFileData=dB.GetInput("encodedFileData");
+string fileName=dB.GetInput("fileName");
 byte[] content;
-if(ax.LZ(dB.Bi("access"))||(ax.LZ(fileLocation)&&ax.LZ(encodedFileData)))throw new VC("500","At least FileLocation or EncodedFileData and FileName, along with the Access level attribute are required when uploading a file.");
+if(ax.LZ(dB.GetInput("access"))||(ax.LZ(fileLocation)&&ax.LZ(encodedFileData)))throw new VC("500","At least FileLocation or EncodedFileData and FileName, along with the Access level attribute are required when uploading a file.");
 if(ax.LZ(fileLocation)){
 if(ax.LZ(fileName))throw new VC("500","The FileName attribute is required when setting the EncodedFileData.");
 content=ax.dg(encodedFileData);}
@@ -255,9 +255,9 @@ public string fl(){string e = null;
 return e;}
 private byte[] BuildMultipartBody(byte[] content,string fileName,HubSpotOperationContext dB){
 TextBuilder sb=new TextBuilder();
-AppendFormField(sb,"folderPath",dB.Bi("uploadfolderpath"));
-AppendFormField(sb,"folderId",dB.Bi("uploadfolderid"));
-AppendFormField(sb,"charsetHunch",dB.Bi("charsethunch"));
+AppendFormField(sb,"folderPath",dB.GetInput("uploadfolderpath"));
+AppendFormField(sb,"folderId",dB.GetInput("uploadfolderid"));
+AppendFormField(sb,"charsetHunch",dB.GetInput("charsethunch"));
 AppendFormField(sb,"options",BuildOptions(dB));
 ByteCollector stream=new ByteCollector();
 try{stream.Bf(ax.kY("------WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a537926680ea\r\n"+"Content-Disposition: form-data; name=\"file\"; filename=\""+fileName+"\"\r\n"+"Content-Type: application/octet-stream\r\n\r\n"));
@@ -270,11 +270,11 @@ private void AppendFormField(TextBuilder sb,string key,string value){if(ax.LZ(va
 sb.va("\r\n------WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a537926680ea\r\n"+"Content-Disposition: form-data; name=\""+key+"\"\r\n"+"Content-Type: text/strings\r\n\r\n");
 sb.va(value);}
 private string BuildOptions(HubSpotOperationContext dB){Lt options=new Lt();options.g(true);
-options.L("/json/access",dB.Bi("access"));
-options.L("/json/overwrite",dB.Bi("overwrite").ToLower());
-if(!ax.LZ(dB.Bi("timetolive")))options.L("/json/ttl",dB.Bi("timetolive"));
-if(!ax.LZ(dB.Bi("duplicatevalidationstrategy")))options.L("/json/duplicateValidationStrategy",dB.Bi("duplicatevalidationstrategy"));
-if(!ax.LZ(dB.Bi("duplicatevalidationscope")))options.L("/json/duplicateValidationScope",dB.Bi("duplicatevalidationscope"));
+options.L("/json/access",dB.GetInput("access"));
+options.L("/json/overwrite",dB.GetInput("overwrite").ToLower());
+if(!ax.LZ(dB.GetInput("timetolive")))options.L("/json/ttl",dB.GetInput("timetolive"));
+if(!ax.LZ(dB.GetInput("duplicatevalidationstrategy")))options.L("/json/duplicateValidationStrategy",dB.GetInput("duplicatevalidationstrategy"));
+if(!ax.LZ(dB.GetInput("duplicatevalidationscope")))options.L("/json/duplicateValidationScope",dB.GetInput("duplicatevalidationscope"));
 return options.ToString();}
 public void R(HubSpotOperationContext dB){HubSpotScriptItem result=dB.Bj();
 result.vy(true);

@@ -14,7 +14,7 @@ namespace dho210N {
   /// </summary>
   internal class HubSpotSelectOperation : IO {
     public void ez(HubSpotOperationContext context) {
-      string table = context.Bi("tablename");
+      string table = context.GetInput("tablename");
       if (History(table, context))
         return;
       HubSpotAddresses.Kind kind = HubSpotAddresses.TableKind(table);

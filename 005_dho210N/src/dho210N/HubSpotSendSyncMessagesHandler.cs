@@ -37,7 +37,7 @@ namespace dho210N
         {
             try
             {
-                HubSpotScriptItem[] objectChanges = Es.a(oldSchema, v.Bi("PropertyAggregate"), "", "", false, true);
+                HubSpotScriptItem[] objectChanges = Es.a(oldSchema, v.GetInput("PropertyAggregate"), "", "", false, true);
 
                 foreach (var objectChange in objectChanges)
 

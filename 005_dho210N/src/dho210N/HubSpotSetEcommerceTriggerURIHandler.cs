@@ -14,8 +14,8 @@ namespace dho210N
             LoadCall(cmd);
 
             SetCredentials();
-            var importTriggerUrl = cmd.Bi("importtriggeruri");
-            o = "https://api.hubapi.com/extensions/ecomm/v1/import-settings?appId=" + cmd.Bi("appid");
+            var importTriggerUrl = cmd.GetInput("importtriggeruri");
+            o = "https://api.hubapi.com/extensions/ecomm/v1/import-settings?appId=" + cmd.GetInput("appid");
 
             T.jB("requestType", "PUT");
             // The URI is put into the JSON as it stands, so a quote or backslash in it breaks the

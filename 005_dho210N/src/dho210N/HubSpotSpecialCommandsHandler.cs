@@ -19,9 +19,9 @@ namespace dho210N
             LoadCall(statement);
 
             // HubSpot specific stuff follows here.
-            var operationName = statement.Bi("operationName");
+            var operationName = statement.GetInput("operationName");
             // The constraint types are registered for the operation before it is dispatched.
-            this.a.q(statement.Bi("constrainttypes"), operationName);
+            this.a.q(statement.GetInput("constrainttypes"), operationName);
 
             //GetEcommerceTriggerURI
             if (operationName.fc("GetEcommerceTriggerURI"))

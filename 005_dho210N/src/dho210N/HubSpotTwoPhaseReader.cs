@@ -89,7 +89,7 @@ namespace dho210N {
 				}
 			}
 			idColumn = GetIdColumn(type);
-			this.nextState = context.Bi("rows@next");
+			this.nextState = context.GetInput("rows@next");
 			string nextOffset = "";
 			HubSpotCriteriaBuilder builder = new HubSpotCriteriaBuilder();
 			SqlParser parser = (SqlParser) ctx.BW("query");

@@ -13,13 +13,13 @@ namespace dho210N
             LoadCall(cmd);
 
             SetCredentials();
-            o = "https://api.hubapi.com/automation/v2/workflows/" + cmd.Bi("workflowid") + "/enrollments/contacts/" +
-                cmd.Bi("email");
+            o = "https://api.hubapi.com/automation/v2/workflows/" + cmd.GetInput("workflowid") + "/enrollments/contacts/" +
+                cmd.GetInput("email");
 
 
             string requestType;
             // Any process value other than "enroll" counts as an unenroll and sends a DELETE.
-            if (ax.fc(cmd.Bi("process"), "enroll"))
+            if (ax.fc(cmd.GetInput("process"), "enroll"))
             {
                 requestType = "POST";
             }

@@ -13,14 +13,14 @@ namespace dho210N
             LoadCall(cmd);
             SetCredentials();
             string boundary = "----WebKitFormBoundaryrMEjIeGw54BEZCXn";
-            string fileLocation = cmd.Bi("fileLocation");
-            string encodedFileData = cmd.Bi("encodedFileData");
-            string fileName = cmd.Bi("fileName");
+            string fileLocation = cmd.GetInput("fileLocation");
+            string encodedFileData = cmd.GetInput("encodedFileData");
+            string fileName = cmd.GetInput("fileName");
             // The value in the "token" input is sent as the bearer credential.
-            string portalId = cmd.Bi("token");
+            string portalId = cmd.GetInput("token");
 
-            bool overwrite = ax.fM(cmd.Bi("overwrite"), false);
-            bool hidden = ax.fM(cmd.Bi("hidden"), false);
+            bool overwrite = ax.fM(cmd.GetInput("overwrite"), false);
+            bool hidden = ax.fM(cmd.GetInput("hidden"), false);
 
 
             byte[] bytes;

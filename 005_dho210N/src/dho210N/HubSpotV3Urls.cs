@@ -125,7 +125,7 @@ return columns.I(columnName);
 }
 public static void I(HubSpotOperationContext context, OAuthRequest request){
 CC connection=(CC)context.BW("connection");
-string requiredScopes=context.Bi("RequiredScopes");
+string requiredScopes=context.GetInput("RequiredScopes");
 // Scope precedence is the context value, then the connection property with commas turned into
 // spaces, then the built-in list.
 if(ax.LZ(requiredScopes)){
@@ -134,7 +134,7 @@ requiredScopes=ax.Ux(connection.GetConnectionProperty("OAuthRequiredScopes"),","
 if(ax.LZ(requiredScopes)){
 requiredScopes="crm.lists.read crm.lists.write crm.objects.companies.read crm.objects.companies.write crm.objects.contacts.read crm.objects.contacts.write crm.objects.deals.read crm.objects.deals.write crm.objects.owners.read crm.schemas.deals.read crm.schemas.deals.write crm.schemas.companies.read crm.schemas.companies.write crm.schemas.contacts.read crm.schemas.contacts.write";
 }
-string optionalScopes=context.Bi("OptionalScopes");
+string optionalScopes=context.GetInput("OptionalScopes");
 if(ax.LZ(optionalScopes)){
 optionalScopes=ax.Ux(connection.GetConnectionProperty("OAuthOptionalScopes"),","," ");
 }

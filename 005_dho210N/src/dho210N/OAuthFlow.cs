@@ -14,7 +14,7 @@ namespace dho210N {
     }
 
     public static string Setting(HubSpotOperationContext context, string name, string fallback) {
-      string value = context.Bi(name);
+      string value = context.GetInput(name);
       if (string.IsNullOrEmpty(value))
         value = ((CC)context.BW("connection")).GetConnectionProperty(name);
       return string.IsNullOrEmpty(value) ? fallback : value;

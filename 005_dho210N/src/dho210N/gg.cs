@@ -181,7 +181,7 @@ namespace dho210N {
     /// ("schema" in its input) or names the connection's.
     /// </summary>
     public static bool Xv(HubSpotOperationContext context) {
-      string wanted = context.Bi("schema");
+      string wanted = context.GetInput("schema");
       CC connection = (CC)context.BW("connection");
       return string.IsNullOrEmpty(wanted) || string.Equals(wanted, connection.GetSchemaName(), StringComparison.OrdinalIgnoreCase);
     }

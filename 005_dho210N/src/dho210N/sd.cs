@@ -13,10 +13,10 @@ namespace dho210N {
   internal class sd : IO {
     public void ez(HubSpotOperationContext context) {
       CC connection = (CC)context.BW("connection");
-      string table = context.Bi("TableName");
+      string table = context.GetInput("TableName");
       if (ax.LZ(table))
         throw new VC("500", "The TableName attribute is required when creating a schema.");
-      string file = context.Bi("FileName");
+      string file = context.GetInput("FileName");
       if (ax.LZ(file))
         file = Path.Combine(Environment.ExpandEnvironmentVariables(connection.GetConnectionProperty("Location") ?? ""), table + ".rsd");
       ColumnInfo[] columns = connection.GetColumns(connection.GetCatalogName(), connection.GetSchemaName(), table);
