@@ -120,11 +120,11 @@ namespace dho210N
             // each result.
             while (s.BR(type + ".results." + i + ".id") != null)
             {
-                this.pluginCmd.Qa(colNameOfObjectId, s.BR("id"));
-                this.pluginCmd.Qa(colNameOfAssociationId, s.BR(type + ".results." + i + ".id"));
+                this.pluginCmd.SetOutput(colNameOfObjectId, s.BR("id"));
+                this.pluginCmd.SetOutput(colNameOfAssociationId, s.BR(type + ".results." + i + ".id"));
                 if (!expandAssociations)
                 {
-                    this.pluginCmd.Qa("Type", singularType);
+                    this.pluginCmd.SetOutput("Type", singularType);
                 }
 
                 this.pluginCmd.BK();
@@ -145,9 +145,9 @@ namespace dho210N
             int i = 0;
             while (s.BR("results." + i + ".id") != null)
             {
-                this.pluginCmd.Qa(idNamePair, id);
-                this.pluginCmd.Qa(assoColName, s.BR("results." + i + ".id"));
-                this.pluginCmd.Qa("Type", type);
+                this.pluginCmd.SetOutput(idNamePair, id);
+                this.pluginCmd.SetOutput(assoColName, s.BR("results." + i + ".id"));
+                this.pluginCmd.SetOutput("Type", type);
                 this.pluginCmd.BK();
                 i++;
             }

@@ -101,7 +101,7 @@ namespace dho210N
 					{
 						// This value is emitted before AddColumn writes its own isaggregate for
 						// the same row, so AddColumn's value comes last.
-						schema.Qa("other:isaggregate", "false");
+						schema.SetOutput("other:isaggregate", "false");
 					}
 					// Fixed names are registered first so that custom properties with the same
 					// name get a numeric suffix from MakeUniqueName instead of colliding.
@@ -246,18 +246,18 @@ namespace dho210N
 		{
 			// Asterisks are not kept in column names and become underscores, while the size lookup
 			// still uses the raw name.
-			schema.Qa("ColumnName", ax.Ux(columnName, "*", "_"));
-			schema.Qa("BaseSchemaName", base.a.GetSchemaName());
-			schema.Qa("BaseCatalogName", base.a.GetCatalogName());
-			schema.Qa("DataTypeName", dataType);
-			schema.Qa("IsReadOnly", isReadOnly);
-			schema.Qa("IsKey", isKey);
+			schema.SetOutput("ColumnName", ax.Ux(columnName, "*", "_"));
+			schema.SetOutput("BaseSchemaName", base.a.GetSchemaName());
+			schema.SetOutput("BaseCatalogName", base.a.GetCatalogName());
+			schema.SetOutput("DataTypeName", dataType);
+			schema.SetOutput("IsReadOnly", isReadOnly);
+			schema.SetOutput("IsKey", isKey);
 			ApplyColumnSize(schema, columnName, dataType, columnSizes);
-			schema.Qa("other:selectname", selectName);
-			schema.Qa("other:isaggregate", isAggregate);
-			schema.Qa("other:relativexpath", relativeXPath);
-			schema.Qa("other:alternativerelativexpath", alternativeXPath);
-			schema.Qa("Description", description);
+			schema.SetOutput("other:selectname", selectName);
+			schema.SetOutput("other:isaggregate", isAggregate);
+			schema.SetOutput("other:relativexpath", relativeXPath);
+			schema.SetOutput("other:alternativerelativexpath", alternativeXPath);
+			schema.SetOutput("Description", description);
 			schema.BK();
 		}
 
@@ -280,26 +280,26 @@ namespace dho210N
 			// For numeric types the configured value is reported as precision rather than length.
 			if (IsNumericType(dataType))
 			{
-				schema.Qa("NumericPrecision", columnSizes.V((sizeKey.ToLower())));
+				schema.SetOutput("NumericPrecision", columnSizes.V((sizeKey.ToLower())));
 			}
 			else
 			{
-				schema.Qa("ColumnSize", columnSizes.V((sizeKey.ToLower())));
+				schema.SetOutput("ColumnSize", columnSizes.V((sizeKey.ToLower())));
 			}
 		}
 
 		private void AddPropertyColumn(HubSpotOperationContext schema, string columnName, string dataType, string isReadOnly, string selectName, string relativeXPath, string description, wQJ<string, string> columnSizes, wQJ<string, string> options)
 		{
-			schema.Qa("ColumnName", ax.Ux(columnName, "*", "_"));
-			schema.Qa("BaseSchemaName", base.a.GetSchemaName());
-			schema.Qa("BaseCatalogName", base.a.GetCatalogName());
-			schema.Qa("DataTypeName", dataType);
-			schema.Qa("IsReadOnly", isReadOnly);
-			schema.Qa("IsKey", "false");
+			schema.SetOutput("ColumnName", ax.Ux(columnName, "*", "_"));
+			schema.SetOutput("BaseSchemaName", base.a.GetSchemaName());
+			schema.SetOutput("BaseCatalogName", base.a.GetCatalogName());
+			schema.SetOutput("DataTypeName", dataType);
+			schema.SetOutput("IsReadOnly", isReadOnly);
+			schema.SetOutput("IsKey", "false");
 			ApplyColumnSize(schema, columnName, dataType, columnSizes);
-			schema.Qa("other:selectname", selectName);
-			schema.Qa("other:isaggregate", "false");
-			schema.Qa("other:relativexpath", relativeXPath);
+			schema.SetOutput("other:selectname", selectName);
+			schema.SetOutput("other:isaggregate", "false");
+			schema.SetOutput("other:relativexpath", relativeXPath);
 			TextBuilder optionValues = new TextBuilder();
 			ItemEnumeration labels;
 			// Options whose label equals their value are left out. The rest are joined as
@@ -317,8 +317,8 @@ namespace dho210N
 					optionValues.va(label + ":" + value);
 				}
 			}
-			schema.Qa("other:optionvalues", optionValues.ToString());
-			schema.Qa("Description", description);
+			schema.SetOutput("other:optionvalues", optionValues.ToString());
+			schema.SetOutput("Description", description);
 			schema.BK();
 		}
 

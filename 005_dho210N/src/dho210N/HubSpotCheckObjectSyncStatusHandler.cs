@@ -33,11 +33,11 @@ namespace dho210N
             string val4 = row.BR("objectType");
             string val5 = row.BR("externalObjectId");
 
-			v.Qa("LastProcessedAt", val1);
-			v.Qa("NumErrors", val2);
-			v.Qa("HubspotId", val3);
-			v.Qa("ObjectType", val4);
-			v.Qa("ExternalObjectId", val5);
+			v.SetOutput("LastProcessedAt", val1);
+			v.SetOutput("NumErrors", val2);
+			v.SetOutput("HubspotId", val3);
+			v.SetOutput("ObjectType", val4);
+			v.SetOutput("ExternalObjectId", val5);
 			v.BK();
 		}
 

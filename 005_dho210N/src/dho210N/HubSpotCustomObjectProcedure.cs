@@ -67,7 +67,7 @@ namespace dho210N {
 			string requestData = dataToSend.ToString();
 			// An update with no fields to change returns Success false and sends no request.
 			if (UpdateCustomObject && ax.LZ(requestData)) {
-				operation.Qa("Success", "false");
+				operation.SetOutput("Success", "false");
 				operation.BK();
 				return;
 			}
@@ -86,7 +86,7 @@ namespace dho210N {
 				// A 404 reaches here as NotFoundError and is reported as Success false. An "Unable to infer
 				// object type" error is swallowed with no result row. Anything else is rethrown.
 				if (ex is NotFoundError) {
-					operation.Qa("Success", "false");
+					operation.SetOutput("Success", "false");
 					operation.BK();
 				} else {
 					if (!ax.US(ex.O(), "Unable to infer object type from:", true)) {

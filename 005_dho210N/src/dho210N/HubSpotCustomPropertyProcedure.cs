@@ -58,7 +58,7 @@ namespace dho210N {
 			string requestData = dataToSend.ToString();
 			// An empty update body returns Success false without calling the service.
 			if (UpdateCustomProperty && ax.LZ(requestData)) {
-				operation.Qa("Success", "false");
+				operation.SetOutput("Success", "false");
 				operation.BK();
 				return;
 			}
@@ -80,7 +80,7 @@ namespace dho210N {
 					//do nothing, object doesn't exist
 				} else {
 					if (ex is NotFoundError) {
-						operation.Qa("Success", "false");
+						operation.SetOutput("Success", "false");
 						operation.BK();
 					} else {
 						throw ex;

@@ -42,7 +42,7 @@ namespace dho210N
             catch (System.Exception exc)
             {
                 success = "false";
-                statement.Qa("Reason", exc.kc());
+                statement.SetOutput("Reason", exc.kc());
 
             }
             finally
@@ -51,7 +51,7 @@ namespace dho210N
                 sreader.Q();
             }
 
-            statement.Qa("Success", success);
+            statement.SetOutput("Success", success);
             statement.BK();
         }
 

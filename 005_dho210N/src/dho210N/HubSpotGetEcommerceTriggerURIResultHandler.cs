@@ -25,7 +25,7 @@ namespace dho210N
         {
 
             string val1 = row.BR("importTriggerUri");
-            v.Qa("ImportTriggerURI", val1);
+            v.SetOutput("ImportTriggerURI", val1);
             v.BK();
         }
 

@@ -18,7 +18,7 @@ namespace dho210N {
 			ctx.yG(new HubSpotPlainRequestOperation(), T, this);
 		}
 		public void fv(HubSpotScriptItem row) {
-			v.Qa("totalCount", row.BR("total"));
+			v.SetOutput("totalCount", row.BR("total"));
 			v.BK();
 		}
 	}

@@ -337,7 +337,7 @@ namespace dho210N {
 							}
 						}
 
-						v.Qa(ax.dk(colName),val);
+						v.SetOutput(ax.dk(colName),val);
 					}
 
 					if(JavaStrings.EqualsIgnoreCase(cml, "EcommerceSettings")){
@@ -357,7 +357,7 @@ namespace dho210N {
 						string val = T.BR(colName);
 						if (!ax.LZ(val)) {
 							
-							v.Qa(colName, val);
+							v.SetOutput(colName, val);
 						}
 					}
 					v.BK();

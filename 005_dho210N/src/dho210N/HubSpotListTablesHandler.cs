@@ -22,10 +22,10 @@ namespace dho210N
 				this.a = (CC)schema.BW("connection");
 				for (int index = 0; index < TableNames.Length; )
 				{
-					schema.Qa("tablename", TableNames[index]);
-					schema.Qa("BaseCatalogName", this.a.GetCatalogName());
-					schema.Qa("BaseSchemaName", this.a.GetSchemaName());
-					schema.Qa("TableType", "TABLE");
+					schema.SetOutput("tablename", TableNames[index]);
+					schema.SetOutput("BaseCatalogName", this.a.GetCatalogName());
+					schema.SetOutput("BaseSchemaName", this.a.GetSchemaName());
+					schema.SetOutput("TableType", "TABLE");
 					schema.BK();
 					index++;
 				}

@@ -16,7 +16,6 @@ namespace dho210N {
     public HubSpotScriptItem Bf(){ return GetInputItem(); }
     public object BW(string name){ return GetObject(name); }
     public void Qs(string name, object value){ SetObject(name, value); }
-    public void Qa(string name, string value){ SetOutput(name, value); }
     public HubSpotScriptItem Bc(){ return GetOutputItem(); }
     public void BK(){ PushItem(); }
     public void Qd(object operation, HubSpotScriptItem input){ Call(operation, input); }

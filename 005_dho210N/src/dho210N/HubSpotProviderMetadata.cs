@@ -63,31 +63,31 @@ else{string relatedTypes=table.b();
 string tableName=(table.g?ax.Ux(table.Q,"__c",""):ax.Ux(table.d, "_", "")) + "Associations";
 this.SetAssociationInfo(dB);
 AddTable(dB,tableName,schemaName,catalogName,"/objects/"+table.L+"?associations="+relatedTypes,"","/associations/{fromObjectType}/{toObjectType}/batch/create","/json/","","/associations/{fromObjectType}/{toObjectType}/batch/archive","","/json, /json/results, /json/results/associations",false,false,"","Retrieve the IDs of all the objects associated to specific "+table.Q+" objects in HubSpot.",false,"associations",table.L,table.d,tableName,table.Q,false);}}}}
-private void SetAssociationInfo(HubSpotOperationContext dB){dB.Qa("other:customAssociationNameMaps",HubSpotCallHandler.V(associationNameMap));
-dB.Qa("other:objectTypeSingularMap",HubSpotCallHandler.p(objectTypeSingulars));}
-private void AddTable(HubSpotOperationContext dB,string tableName,string baseSchemaName,string baseCatalogName,string selectEndpointGet,string selectEndpointPost,string insertEndpoint,string insertXPath,string updateEndpoint,string deleteEndpoint,string commonBatchEndpoint,string selectXPaths,bool supportsFilters,bool supportsSorting,string supportedOperators,string description,bool isObjectsApiTable,string tableType,string objectType,string objectTypeSingular,string internalTableName,string associatedTable,bool supportsProjection){dB.Qa("TableName",tableName);
-dB.Qa("BaseSchemaName",baseSchemaName);
-dB.Qa("BaseCatalogName",baseCatalogName);
-dB.Qa("other:selectEndpointGet",selectEndpointGet);
-dB.Qa("other:selectEndpointPost",selectEndpointPost);
-dB.Qa("other:insertEndpoint",insertEndpoint);
-dB.Qa("other:insertXPath",insertXPath);
-dB.Qa("other:updateEndpoint",updateEndpoint);
-dB.Qa("other:deleteEndpoint",deleteEndpoint);
-dB.Qa("other:commonBatchEndpoint",commonBatchEndpoint);
-dB.Qa("other:selectXPaths",selectXPaths);
-dB.Qa("other:supportsFilters",""+ supportsFilters);
-dB.Qa("other:supportsSorting",""+ supportsSorting);
-dB.Qa("other:isObjectsApiTable",""+ isObjectsApiTable);
-dB.Qa("Description",description);
-dB.Qa("other:objectTypeSingular",objectTypeSingular);
-dB.Qa("other:objectType",objectType);
-dB.Qa("other:hubspottabletype",tableType);
-dB.Qa("InternalTableName",internalTableName);
-dB.Qa("TableType","TABLE");
-dB.Qa("other:associatedTable",associatedTable);
-dB.Qa("other:supportedoperators",supportedOperators);
-dB.Qa("other:supportsProjection",""+ supportsProjection);
+private void SetAssociationInfo(HubSpotOperationContext dB){dB.SetOutput("other:customAssociationNameMaps",HubSpotCallHandler.V(associationNameMap));
+dB.SetOutput("other:objectTypeSingularMap",HubSpotCallHandler.p(objectTypeSingulars));}
+private void AddTable(HubSpotOperationContext dB,string tableName,string baseSchemaName,string baseCatalogName,string selectEndpointGet,string selectEndpointPost,string insertEndpoint,string insertXPath,string updateEndpoint,string deleteEndpoint,string commonBatchEndpoint,string selectXPaths,bool supportsFilters,bool supportsSorting,string supportedOperators,string description,bool isObjectsApiTable,string tableType,string objectType,string objectTypeSingular,string internalTableName,string associatedTable,bool supportsProjection){dB.SetOutput("TableName",tableName);
+dB.SetOutput("BaseSchemaName",baseSchemaName);
+dB.SetOutput("BaseCatalogName",baseCatalogName);
+dB.SetOutput("other:selectEndpointGet",selectEndpointGet);
+dB.SetOutput("other:selectEndpointPost",selectEndpointPost);
+dB.SetOutput("other:insertEndpoint",insertEndpoint);
+dB.SetOutput("other:insertXPath",insertXPath);
+dB.SetOutput("other:updateEndpoint",updateEndpoint);
+dB.SetOutput("other:deleteEndpoint",deleteEndpoint);
+dB.SetOutput("other:commonBatchEndpoint",commonBatchEndpoint);
+dB.SetOutput("other:selectXPaths",selectXPaths);
+dB.SetOutput("other:supportsFilters",""+ supportsFilters);
+dB.SetOutput("other:supportsSorting",""+ supportsSorting);
+dB.SetOutput("other:isObjectsApiTable",""+ isObjectsApiTable);
+dB.SetOutput("Description",description);
+dB.SetOutput("other:objectTypeSingular",objectTypeSingular);
+dB.SetOutput("other:objectType",objectType);
+dB.SetOutput("other:hubspottabletype",tableType);
+dB.SetOutput("InternalTableName",internalTableName);
+dB.SetOutput("TableType","TABLE");
+dB.SetOutput("other:associatedTable",associatedTable);
+dB.SetOutput("other:supportedoperators",supportedOperators);
+dB.SetOutput("other:supportsProjection",""+ supportsProjection);
 dB.BK();}
 private void RequestCustomSchemas(HubSpotOperationContext dB){string apikey=B.GetConnectionProperty("apikey");
 O.jB("repeatElementXpath","/json/results");
@@ -248,8 +248,8 @@ D.ckd.bY("multipart/form-data; boundary=----WebKitFormBoundaryrMEjIeGw54BEZCXnce
 ((HttpRequestPart)(object)D.ckd).w(D.f.V());
 D.f.ho(this);
 try{D.hB("post");}
-catch(VC ex){dB.Qa("Success","False");
-dB.Qa("Reason",ex.O());
+catch(VC ex){dB.SetOutput("Success","False");
+dB.SetOutput("Reason",ex.O());
 dB.BK();}}
 public string fl(){string e = null;
 return e;}

@@ -463,19 +463,19 @@ namespace dho210N {
 			}
 
 			if (!ax.LZ(propertyName)) {
-				context.Qa("PropertyName", propertyName);
+				context.SetOutput("PropertyName", propertyName);
 			}
 
 			if (!ax.LZ(dataType)) {
-				context.Qa("DataType", dataType);
+				context.SetOutput("DataType", dataType);
 			}
 
 			if (!ax.LZ(targetProperty)) {
-				context.Qa("TargetHubspotProperty", targetProperty);
+				context.SetOutput("TargetHubspotProperty", targetProperty);
 			}
 
 			if (!ax.LZ(settingType)) {
-				context.Qa("SettingType", settingType);
+				context.SetOutput("SettingType", settingType);
 			}
 
 			// For SELECT the app id comes from the criteria; otherwise it comes from the
@@ -483,11 +483,11 @@ namespace dho210N {
 			string appId = ((cmo == EvdeFen.Sql.StatementType.SELECT)) ? (string)cmp.GetFilterValues().C("appid") : k("appid");
 
 			if (!ax.LZ(appId)) {
-				context.Qa("AppId", appId);
+				context.SetOutput("AppId", appId);
 			}
 
-			context.Qa("Enabled", enabled);
-			context.Qa("ImportOnInstall", importOnInstall);
+			context.SetOutput("Enabled", enabled);
+			context.SetOutput("ImportOnInstall", importOnInstall);
 			// Every parameter is set before BK is called.
 			context.BK();
 		}

@@ -26,7 +26,7 @@ namespace dho210N {
 				}
 
 				public void fv(HubSpotScriptItem result) {
-					ciw.Qa("totalCount", result.BR("total"));
+					ciw.SetOutput("totalCount", result.BR("total"));
 					ciw.BK();
 				}
 

@@ -335,7 +335,7 @@ namespace dho210N {
 				}
 			}
 			if (!ax.LZ(this.nextPage)) {
-				context.Qa("rows@next", this.nextPage);
+				context.SetOutput("rows@next", this.nextPage);
 			}
 			if (this.tableType == HubSpotAddresses.Kind.cmd) {
 				ProcessHistory(row);

@@ -276,7 +276,7 @@ namespace dho210N
                 SendUpdateRequest();
                 // One affected row is always reported after the request finishes, whatever the
                 // response holds.
-                v.Qa("@affectedrows", "1");
+                v.SetOutput("@affectedrows", "1");
                 v.BK();
             }
         }
@@ -342,7 +342,7 @@ namespace dho210N
                     SendUpdateRequest();
                 }
 
-                v.Qa("@affectedrows", "1");
+                v.SetOutput("@affectedrows", "1");
                 v.BK();
             }
         }

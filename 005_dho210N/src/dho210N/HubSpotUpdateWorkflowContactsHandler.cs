@@ -42,10 +42,10 @@ namespace dho210N
                 // The error text goes into the Reason column, and the row is still emitted with
                 // Success set to false.
                 success = "false";
-                cmd.Qa("Reason", ax.kc(ex));
+                cmd.SetOutput("Reason", ax.kc(ex));
             }
 
-            cmd.Qa("Success", success);
+            cmd.SetOutput("Success", success);
 
             cmd.BK();
         }

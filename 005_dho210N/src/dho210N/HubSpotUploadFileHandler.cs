@@ -95,12 +95,12 @@ namespace dho210N
                 JavaStyleList<HubSpotScriptItem> fileLines = responseMap.X();
 
                 // The id is taken from the first object in the response.
-                cmd.Qa("FileId", fileLines.Qh(0).BR("id"));
+                cmd.SetOutput("FileId", fileLines.Qh(0).BR("id"));
             }
             catch (Exception ex)
             {
                 success = "false";
-                cmd.Qa("Reason", ax.kc(ex));
+                cmd.SetOutput("Reason", ax.kc(ex));
             }
             finally
             {
@@ -108,7 +108,7 @@ namespace dho210N
                 webRequestWrapper.Q();
             }
 
-            cmd.Qa("Success", success);
+            cmd.SetOutput("Success", success);
             cmd.BK();
         }
 

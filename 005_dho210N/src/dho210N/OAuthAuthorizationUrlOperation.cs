@@ -10,7 +10,7 @@ namespace dho210N {
       request.am().E("client_id", OAuthFlow.Setting(context, "OAuthClientId", setup.j));
       request.am().E("redirect_uri", OAuthFlow.Setting(context, "CallbackURL", null));
       jR(context, request);
-      context.Qa("URL", request.Url + (request.Url.Contains("?") ? "&" : "?") + request.Form());
+      context.SetOutput("URL", request.Url + (request.Url.Contains("?") ? "&" : "?") + request.Form());
       context.BK();
     }
 

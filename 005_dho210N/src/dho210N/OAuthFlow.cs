@@ -23,9 +23,9 @@ namespace dho210N {
     public static void RequestTokens(HubSpotOperationContext context, OAuthRequest request) {
       CC connection = (CC)context.BW("connection");
       JObject reply = JObject.Parse(connection.Send("POST", request.Url, request.Form(), "application/x-www-form-urlencoded"));
-      context.Qa("OAuthAccessToken", (string)reply["access_token"]);
-      context.Qa("OAuthRefreshToken", (string)reply["refresh_token"]);
-      context.Qa("ExpiresIn", (string)reply["expires_in"]);
+      context.SetOutput("OAuthAccessToken", (string)reply["access_token"]);
+      context.SetOutput("OAuthRefreshToken", (string)reply["refresh_token"]);
+      context.SetOutput("ExpiresIn", (string)reply["expires_in"]);
       context.BK();
     }
   }

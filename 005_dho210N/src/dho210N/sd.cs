@@ -42,8 +42,8 @@ namespace dho210N {
       string folder = Path.GetDirectoryName(Path.GetFullPath(file));
       Directory.CreateDirectory(folder);
       File.WriteAllText(file, sb.ToString());
-      context.Qa("Result", "Success");
-      context.Qa("FileName", file);
+      context.SetOutput("Result", "Success");
+      context.SetOutput("FileName", file);
       context.BK();
     }
 
