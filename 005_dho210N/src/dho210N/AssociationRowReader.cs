@@ -127,7 +127,7 @@ namespace dho210N
                     this.pluginCmd.SetOutput("Type", singularType);
                 }
 
-                this.pluginCmd.BK();
+                this.pluginCmd.PushItem();
                 i++;
             }
 
@@ -148,7 +148,7 @@ namespace dho210N
                 this.pluginCmd.SetOutput(idNamePair, id);
                 this.pluginCmd.SetOutput(assoColName, s.BR("results." + i + ".id"));
                 this.pluginCmd.SetOutput("Type", type);
-                this.pluginCmd.BK();
+                this.pluginCmd.PushItem();
                 i++;
             }
 

@@ -89,7 +89,7 @@ namespace dho210N {
 		}
 		
 		public virtual void vz(HubSpotScriptItem values) {
-			ciw.BK();
+			ciw.PushItem();
 		}
 
 		public String fl() {

@@ -258,7 +258,7 @@ namespace dho210N
 			schema.SetOutput("other:relativexpath", relativeXPath);
 			schema.SetOutput("other:alternativerelativexpath", alternativeXPath);
 			schema.SetOutput("Description", description);
-			schema.BK();
+			schema.PushItem();
 		}
 
 		private void ApplyColumnSize(HubSpotOperationContext schema, string columnName, string dataType, wQJ<string, string> columnSizes)
@@ -319,7 +319,7 @@ namespace dho210N
 			}
 			schema.SetOutput("other:optionvalues", optionValues.ToString());
 			schema.SetOutput("Description", description);
-			schema.BK();
+			schema.PushItem();
 		}
 
 		private bool IsNumericType(string dataType)

@@ -38,7 +38,7 @@ namespace dho210N
 			v.SetOutput("HubspotId", val3);
 			v.SetOutput("ObjectType", val4);
 			v.SetOutput("ExternalObjectId", val5);
-			v.BK();
+			v.PushItem();
 		}
 
 		public string fl()

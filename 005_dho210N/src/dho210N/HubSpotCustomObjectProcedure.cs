@@ -68,7 +68,7 @@ namespace dho210N {
 			// An update with no fields to change returns Success false and sends no request.
 			if (UpdateCustomObject && ax.LZ(requestData)) {
 				operation.SetOutput("Success", "false");
-				operation.BK();
+				operation.PushItem();
 				return;
 			}
 			this.O.jB("requesttype", type);
@@ -87,7 +87,7 @@ namespace dho210N {
 				// object type" error is swallowed with no result row. Anything else is rethrown.
 				if (ex is NotFoundError) {
 					operation.SetOutput("Success", "false");
-					operation.BK();
+					operation.PushItem();
 				} else {
 					if (!ax.US(ex.O(), "Unable to infer object type from:", true)) {
 						throw ex;
@@ -151,7 +151,7 @@ namespace dho210N {
 			}
 			ciw.Bc().ve(finalResult.Ba());
 			ciw.Bc().vf(finalResult.BW());
-			ciw.BK();
+			ciw.PushItem();
 		}
 
 		private string GetDataURL(string operationUrl, string apiKey) {

@@ -59,7 +59,7 @@ namespace dho210N {
 			// An empty update body returns Success false without calling the service.
 			if (UpdateCustomProperty && ax.LZ(requestData)) {
 				operation.SetOutput("Success", "false");
-				operation.BK();
+				operation.PushItem();
 				return;
 			}
 			this.O.jB("requesttype", type);
@@ -81,7 +81,7 @@ namespace dho210N {
 				} else {
 					if (ex is NotFoundError) {
 						operation.SetOutput("Success", "false");
-						operation.BK();
+						operation.PushItem();
 					} else {
 						throw ex;
 					}
@@ -125,7 +125,7 @@ namespace dho210N {
 			}
 			ciw.Bc().ve(finalResult.Ba());
 			ciw.Bc().vf(finalResult.BW());
-			ciw.BK();
+			ciw.PushItem();
 		}
 
 		public string fl() {

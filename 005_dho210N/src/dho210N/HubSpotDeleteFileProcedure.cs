@@ -23,7 +23,7 @@ namespace dho210N {
 
 		public void fv(HubSpotScriptItem result) {
 			ciw.SetOutput("Success", result.BR("Success"));
-			ciw.BK();
+			ciw.PushItem();
 		}
 	}
 }

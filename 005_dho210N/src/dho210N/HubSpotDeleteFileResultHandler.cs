@@ -52,7 +52,7 @@ namespace dho210N
             }
 
             statement.SetOutput("Success", success);
-            statement.BK();
+            statement.PushItem();
         }
 
         public string fl()

@@ -263,7 +263,7 @@ namespace dho210N
 
             //no information provided for delete
             v.Bc().jB("@affectedrows", "1");
-            v.BK();
+            v.PushItem();
 
             // Rows gathered by fv are emitted after the affected-row summary, one output row each.
             foreach (HubSpotScriptItem row in m)
@@ -273,7 +273,7 @@ namespace dho210N
                 {
                     v.SetOutput(keys[j], row.jo(keys[j], 0));
                 }
-                v.BK();
+                v.PushItem();
             }
         }
 

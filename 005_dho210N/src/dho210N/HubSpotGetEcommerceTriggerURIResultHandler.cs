@@ -26,7 +26,7 @@ namespace dho210N
 
             string val1 = row.BR("importTriggerUri");
             v.SetOutput("ImportTriggerURI", val1);
-            v.BK();
+            v.PushItem();
         }
 
         public string fl()

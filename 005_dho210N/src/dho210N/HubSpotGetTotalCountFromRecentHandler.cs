@@ -19,7 +19,7 @@ namespace dho210N {
 		}
 		public void fv(HubSpotScriptItem row) {
 			v.SetOutput("totalCount", row.BR("total"));
-			v.BK();
+			v.PushItem();
 		}
 	}
 }

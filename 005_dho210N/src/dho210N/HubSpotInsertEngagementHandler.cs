@@ -93,7 +93,7 @@ namespace dho210N {
 			this.v.Bc().vy(true);
 			this.v.Bc().vf(w.BW());
 			this.v.Bc().ve(w.Ba());
-			this.v.BK();
+			this.v.PushItem();
 		}
 	}
 }

@@ -343,13 +343,13 @@ namespace dho210N {
 					if(JavaStrings.EqualsIgnoreCase(cml, "EcommerceSettings")){
 						V(p, v);
 					} else {
-						v.BK();
+						v.PushItem();
 					}
 				}
 			} else {
 				if (sbStrs.L()==204){//if empty response
 					v.Bc().jB("@affectedrows","1");
-					v.BK();
+					v.PushItem();
 					ItemEnumeration keys = columns.b();
 					while (keys.vy()) {
 						
@@ -360,7 +360,7 @@ namespace dho210N {
 							v.SetOutput(colName, val);
 						}
 					}
-					v.BK();
+					v.PushItem();
 					
 				}
 			}

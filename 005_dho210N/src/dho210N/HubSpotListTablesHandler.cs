@@ -26,7 +26,7 @@ namespace dho210N
 					schema.SetOutput("BaseCatalogName", this.a.GetCatalogName());
 					schema.SetOutput("BaseSchemaName", this.a.GetSchemaName());
 					schema.SetOutput("TableType", "TABLE");
-					schema.BK();
+					schema.PushItem();
 					index++;
 				}
 			}

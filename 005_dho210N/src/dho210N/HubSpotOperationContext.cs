@@ -17,7 +17,6 @@ namespace dho210N {
     public object BW(string name){ return GetObject(name); }
     public void Qs(string name, object value){ SetObject(name, value); }
     public HubSpotScriptItem Bc(){ return GetOutputItem(); }
-    public void BK(){ PushItem(); }
     public void Qd(object operation, HubSpotScriptItem input){ Call(operation, input); }
     /// <summary>Runs an operation with the given input item (HubSpotTestConnectionHandler runs the plain request operation HubSpotPlainRequestOperation so).</summary>
     public void Ql(object operation, HubSpotScriptItem input){ Call(operation, input); }

@@ -19,7 +19,7 @@ namespace dho210N {
     }
 
     public void fv(HubSpotScriptItem row) {
-      context.BK();
+      context.PushItem();
     }
   }
 }

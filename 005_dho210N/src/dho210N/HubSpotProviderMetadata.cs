@@ -88,7 +88,7 @@ dB.SetOutput("TableType","TABLE");
 dB.SetOutput("other:associatedTable",associatedTable);
 dB.SetOutput("other:supportedoperators",supportedOperators);
 dB.SetOutput("other:supportsProjection",""+ supportsProjection);
-dB.BK();}
+dB.PushItem();}
 private void RequestCustomSchemas(HubSpotOperationContext dB){string apikey=B.GetConnectionProperty("apikey");
 O.jB("repeatElementXpath","/json/results");
 O.jB("url","https://api.hubapi.com/crm-object-schemas/v3/schemas"+(ax.LZ(apikey)?"":"?hapikey="+apikey));
@@ -250,7 +250,7 @@ D.f.ho(this);
 try{D.hB("post");}
 catch(VC ex){dB.SetOutput("Success","False");
 dB.SetOutput("Reason",ex.O());
-dB.BK();}}
+dB.PushItem();}}
 public string fl(){string e = null;
 return e;}
 private byte[] BuildMultipartBody(byte[] content,string fileName,HubSpotOperationContext dB){
@@ -283,7 +283,7 @@ result.jB("FileId",last.BR("id"));
 result.jB("Success",""+!ax.LZ(last.BR("id")));
 last.ve(result.Ba());
 last.vf(result.BW());
-dB.BK();}
+dB.PushItem();}
 public void G(JavaStyleList<HubSpotScriptItem> rows){}
 }
 }

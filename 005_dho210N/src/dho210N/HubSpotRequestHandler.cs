@@ -488,8 +488,8 @@ namespace dho210N {
 
 			context.SetOutput("Enabled", enabled);
 			context.SetOutput("ImportOnInstall", importOnInstall);
-			// Every parameter is set before BK is called.
-			context.BK();
+			// Every parameter is set before PushItem is called.
+			context.PushItem();
 		}
 
 		protected internal static ParsedDateTime n = null;

@@ -32,7 +32,7 @@ namespace dho210N
             // was sent.
             var body = v.Bc();
             v.SetOutput("ImportTriggerURI", body.BR("importTriggerUri"));
-            v.BK();
+            v.PushItem();
         }
 
         public string fl()

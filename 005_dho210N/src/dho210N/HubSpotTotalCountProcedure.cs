@@ -27,7 +27,7 @@ namespace dho210N {
 
 				public void fv(HubSpotScriptItem result) {
 					ciw.SetOutput("totalCount", result.BR("total"));
-					ciw.BK();
+					ciw.PushItem();
 				}
 
 				public string fl() {

@@ -340,7 +340,7 @@ namespace dho210N {
 			if (this.tableType == HubSpotAddresses.Kind.cmd) {
 				ProcessHistory(row);
 			}
-			context.BK();
+			context.PushItem();
 		}
 		protected internal wQJ<string, string> cmz = new wQJ<string, string>();
 		private void ProcessHistory(HubSpotScriptItem row) {

@@ -277,7 +277,7 @@ namespace dho210N
                 // One affected row is always reported after the request finishes, whatever the
                 // response holds.
                 v.SetOutput("@affectedrows", "1");
-                v.BK();
+                v.PushItem();
             }
         }
 
@@ -343,7 +343,7 @@ namespace dho210N
                 }
 
                 v.SetOutput("@affectedrows", "1");
-                v.BK();
+                v.PushItem();
             }
         }
 

@@ -47,7 +47,7 @@ namespace dho210N
 
             cmd.SetOutput("Success", success);
 
-            cmd.BK();
+            cmd.PushItem();
         }
 
         public void fv(HubSpotScriptItem objResponse)

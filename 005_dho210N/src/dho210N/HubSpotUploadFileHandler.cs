@@ -109,7 +109,7 @@ namespace dho210N
             }
 
             cmd.SetOutput("Success", success);
-            cmd.BK();
+            cmd.PushItem();
         }
 
 

@@ -102,7 +102,7 @@ while(keys.vy()){
 string key=(string)keys.vx();
 ciw.SetOutput(key,(string)column.Wh().C(key));
 }
-ciw.BK();
+ciw.PushItem();
 }
 }
 }

@@ -11,7 +11,7 @@ namespace dho210N {
       request.am().E("redirect_uri", OAuthFlow.Setting(context, "CallbackURL", null));
       jR(context, request);
       context.SetOutput("URL", request.Url + (request.Url.Contains("?") ? "&" : "?") + request.Form());
-      context.BK();
+      context.PushItem();
     }
 
     public virtual void jR(HubSpotOperationContext op, OAuthRequest p){}

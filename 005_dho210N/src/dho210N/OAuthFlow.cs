@@ -26,7 +26,7 @@ namespace dho210N {
       context.SetOutput("OAuthAccessToken", (string)reply["access_token"]);
       context.SetOutput("OAuthRefreshToken", (string)reply["refresh_token"]);
       context.SetOutput("ExpiresIn", (string)reply["expires_in"]);
-      context.BK();
+      context.PushItem();
     }
   }
 }

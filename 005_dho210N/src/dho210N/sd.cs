@@ -44,7 +44,7 @@ namespace dho210N {
       File.WriteAllText(file, sb.ToString());
       context.SetOutput("Result", "Success");
       context.SetOutput("FileName", file);
-      context.BK();
+      context.PushItem();
     }
 
     /// <summary>The script type of a column's DbType.</summary>
