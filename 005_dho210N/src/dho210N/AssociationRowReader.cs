@@ -61,7 +61,7 @@ namespace dho210N
             ax.Ur(s, mySubset, false);
             if (pageProvider == null)
             {
-                pageProvider = (QP)pluginCmd.BW("PageProvider");
+                pageProvider = (QP)pluginCmd.GetObject("PageProvider");
             }
 
             // A row from a queued next-page link carries its context packed in rows@next as
@@ -102,7 +102,7 @@ namespace dho210N
 
             if (pageProvider == null)
             {
-                pageProvider = (QP)pluginCmd.BW("PageProvider");
+                pageProvider = (QP)pluginCmd.GetObject("PageProvider");
             }
         }
 

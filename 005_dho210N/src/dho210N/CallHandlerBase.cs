@@ -42,8 +42,8 @@ namespace dho210N {
     protected internal void vs(HubSpotOperationContext context) {
       ciw = context;
       O = context.Bj();
-      B = (CC)context.BW("connection");
-      V = context.BW("query") as SqlParser;
+      B = (CC)context.GetObject("connection");
+      V = context.GetObject("query") as SqlParser;
       p = V != null && V.GetStatement() != null ? V.GetStatement().GetTableName() : O.BR("tablename");
       vc();
       if (cja != null)

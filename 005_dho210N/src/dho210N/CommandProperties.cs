@@ -27,7 +27,7 @@ namespace dho210N {
     }
 
     public IDataConnection GetConnection() {
-      return (IDataConnection)context.BW("connection");
+      return (IDataConnection)context.GetObject("connection");
     }
 
     public string GetItem(string name) {

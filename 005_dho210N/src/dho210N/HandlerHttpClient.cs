@@ -35,14 +35,14 @@ namespace dho210N {
     public dynamic A(params object[] a) { return null; }
 
     public void hB(string method) {
-      CC connection = (CC)context.BW("connection");
+      CC connection = (CC)context.GetObject("connection");
       string reply;
       try {
         reply = connection.Send(method.ToUpperInvariant(), url, body, ckd.ContentType);
       } catch (System.Data.Common.DbException ex) {
         throw new VC(ex.ErrorCode.ToString(), ex.Message, ex);
       }
-      RequestData request = context.BW("opsettings") as RequestData;
+      RequestData request = context.GetObject("opsettings") as RequestData;
       JToken json = string.IsNullOrWhiteSpace(reply) ? new JObject() : JToken.Parse(reply);
       List<JToken> rows = new List<JToken>();
       string path = request != null && request.RowPaths.Count > 0 ? request.RowPaths[request.RowPaths.Count - 1] : "/json";

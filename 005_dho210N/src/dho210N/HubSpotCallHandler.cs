@@ -249,7 +249,7 @@ namespace dho210N {
 			
 				String tableName = "";
 			
-				EvdeFen.Sql.TableInfo[] tables = ((CC)context.BW("connection")).D((string)null, (string)null, (string)null, false).L();			
+				EvdeFen.Sql.TableInfo[] tables = ((CC)context.GetObject("connection")).D((string)null, (string)null, (string)null, false).L();			
 				for(int i = 0; i < tables.Length; i++) {
 					EvdeFen.Sql.TableInfo table = tables[i];
 					// If no table matches, tableName stays "" and the lookup below runs against an

@@ -19,7 +19,7 @@ namespace dho210N
 			{
 				// The connection taken here supplies the catalog and schema names written on each
 				// row.
-				this.a = (CC)schema.BW("connection");
+				this.a = (CC)schema.GetObject("connection");
 				for (int index = 0; index < TableNames.Length; )
 				{
 					schema.SetOutput("tablename", TableNames[index]);

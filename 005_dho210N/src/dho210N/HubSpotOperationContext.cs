@@ -14,7 +14,6 @@ namespace dho210N {
   internal class HubSpotOperationContext : ScriptContext<HubSpotScriptItem> {
     public HubSpotScriptItem Bj(){ return GetInputItem(); }
     public HubSpotScriptItem Bf(){ return GetInputItem(); }
-    public object BW(string name){ return GetObject(name); }
     public void Qs(string name, object value){ SetObject(name, value); }
     public HubSpotScriptItem Bc(){ return GetOutputItem(); }
     public void Qd(object operation, HubSpotScriptItem input){ Call(operation, input); }

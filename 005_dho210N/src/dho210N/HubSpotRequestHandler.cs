@@ -42,10 +42,10 @@ namespace dho210N {
 		protected internal void LoadCall(HubSpotOperationContext context) {
 			this.v = context;
 			T = context.Bj();
-			a = (CC)context.BW("connection");
+			a = (CC)context.GetObject("connection");
 			ax.Ur(context.Bf(), T, false);
 			ax.a(T, HubSpotAddresses.V, HubSpotAddresses.R, HubSpotAddresses.cnr, HubSpotAddresses.G, "EQUALS");
-			L = (EvdeFen.Sql.SqlParser)context.BW("query");
+			L = (EvdeFen.Sql.SqlParser)context.GetObject("query");
 			// The parsed statement's table name wins; the "tablename" setting is used only when
 			// there is no statement.
 			cml = ((L != null) && ((L.GetStatement() != null))) ? L.GetStatement().GetTableName() : T.BR("tablename");

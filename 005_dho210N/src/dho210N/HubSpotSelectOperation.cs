@@ -22,8 +22,8 @@ namespace dho210N {
         new HubSpotTwoPhaseReader().Read(kind, context, new HubSpotScriptItem(), table, -1);
         return;
       }
-      CC connection = (CC)context.BW("connection");
-      SqlQueryStatement select = ((SqlParser)context.BW("query")).GetSelect();
+      CC connection = (CC)context.GetObject("connection");
+      SqlQueryStatement select = ((SqlParser)context.GetObject("query")).GetSelect();
       TableColumns columns = gg.p(context, table);
       HubSpotCriteriaBuilder builder = new HubSpotCriteriaBuilder();
       builder.SetTableColumns(columns);
@@ -303,12 +303,12 @@ namespace dho210N {
         : ax.fc(table, "CompanyPropertiesHistory") ? "Companies" : null;
       if (parent == null)
         return false;
-      CC connection = (CC)context.BW("connection");
+      CC connection = (CC)context.GetObject("connection");
       HubSpotCriteriaBuilder builder = new HubSpotCriteriaBuilder();
       TableColumns own = gg.p(context, table);
       builder.SetTableColumns(own);
       builder.SetListMembershipsEnabled(connection.xR("ShowListMemberships", true));
-      SqlQueryStatement query = ((SqlParser)context.BW("query")).GetSelect();
+      SqlQueryStatement query = ((SqlParser)context.GetObject("query")).GetSelect();
       builder.BuildSelectPath(query);
       bool contacts = parent == "Contacts";
       HubSpotAddresses.Kind endpoint = builder.GetEndpoint();

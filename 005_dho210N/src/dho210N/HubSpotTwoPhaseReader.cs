@@ -48,9 +48,9 @@ namespace dho210N {
 			this.request = req;
 			this.minUpdatedTime = since;
 			string repeatXPath = HubSpotAddresses.RowsPath(baseType);
-			IDataConnection conn = (IDataConnection) ctx.BW("connection");
+			IDataConnection conn = (IDataConnection) ctx.GetObject("connection");
 			ReaderDriver runner = new ReaderDriver(conn, this);
-			SqlQueryStatement select = ((SqlParser) ctx.BW("query")).GetSelect();
+			SqlQueryStatement select = ((SqlParser) ctx.GetObject("query")).GetSelect();
 			limit = select.GetLimit();
 			// A SQL LIMIT only caps id collection when the query has no criteria, no ORDER BY and
 			// is not the history table; otherwise every id is read and limit is zero.
@@ -92,7 +92,7 @@ namespace dho210N {
 			this.nextState = context.GetInput("rows@next");
 			string nextOffset = "";
 			HubSpotCriteriaBuilder builder = new HubSpotCriteriaBuilder();
-			SqlParser parser = (SqlParser) ctx.BW("query");
+			SqlParser parser = (SqlParser) ctx.GetObject("query");
 			builder.SetTableColumns(gg.p(ctx, parser.GetStatement().GetTableName()));
 			bool showMemberships = ((CC) conn).xR("ShowListMemberships", true);
 			builder.SetListMembershipsEnabled(showMemberships);

@@ -124,7 +124,7 @@ return column;
 return columns.I(columnName);
 }
 public static void I(HubSpotOperationContext context, OAuthRequest request){
-CC connection=(CC)context.BW("connection");
+CC connection=(CC)context.GetObject("connection");
 string requiredScopes=context.GetInput("RequiredScopes");
 // Scope precedence is the context value, then the connection property with commas turned into
 // spaces, then the built-in list.

@@ -8,20 +8,20 @@ namespace dho210N {
   /// </summary>
   internal static class OAuthFlow {
     public static OAuthSourceSetup Setup(HubSpotOperationContext context) {
-      OAuthSourceSetup setup = context.BW("oauth") as OAuthSourceSetup ?? new HubSpotOAuthSetup();
-      setup.eQ(context, (CC)context.BW("connection"), context.Bj());
+      OAuthSourceSetup setup = context.GetObject("oauth") as OAuthSourceSetup ?? new HubSpotOAuthSetup();
+      setup.eQ(context, (CC)context.GetObject("connection"), context.Bj());
       return setup;
     }
 
     public static string Setting(HubSpotOperationContext context, string name, string fallback) {
       string value = context.GetInput(name);
       if (string.IsNullOrEmpty(value))
-        value = ((CC)context.BW("connection")).GetConnectionProperty(name);
+        value = ((CC)context.GetObject("connection")).GetConnectionProperty(name);
       return string.IsNullOrEmpty(value) ? fallback : value;
     }
 
     public static void RequestTokens(HubSpotOperationContext context, OAuthRequest request) {
-      CC connection = (CC)context.BW("connection");
+      CC connection = (CC)context.GetObject("connection");
       JObject reply = JObject.Parse(connection.Send("POST", request.Url, request.Form(), "application/x-www-form-urlencoded"));
       context.SetOutput("OAuthAccessToken", (string)reply["access_token"]);
       context.SetOutput("OAuthRefreshToken", (string)reply["refresh_token"]);

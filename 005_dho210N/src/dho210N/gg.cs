@@ -130,7 +130,7 @@ namespace dho210N {
 
     /// <summary>The columns of a table on the context's connection.</summary>
     public static TableColumns p(HubSpotOperationContext context, string table) {
-      return X((CC)context.BW("connection"), table);
+      return X((CC)context.GetObject("connection"), table);
     }
 
     public static ColumnInfo[] w(HubSpotOperationContext context, string table) {
@@ -157,7 +157,7 @@ namespace dho210N {
 
     /// <summary>The table record of a table on the context's connection (for the CRM v3 schema, the v3 table lister's).</summary>
     public static TableInfo D(HubSpotOperationContext context, string table, bool unused) {
-      CC connection = (CC)context.BW("connection");
+      CC connection = (CC)context.GetObject("connection");
       // The CRM v3 tables have their record of the v3 table lister (endpoints, kind, object type).
       if (string.Equals(connection.GetSchemaName(), "HubSpotV3", StringComparison.OrdinalIgnoreCase)) {
         TableInfo v3 = connection.D(connection.GetCatalogName(), connection.GetSchemaName(), null, false).b(table);
@@ -182,7 +182,7 @@ namespace dho210N {
     /// </summary>
     public static bool Xv(HubSpotOperationContext context) {
       string wanted = context.GetInput("schema");
-      CC connection = (CC)context.BW("connection");
+      CC connection = (CC)context.GetObject("connection");
       return string.IsNullOrEmpty(wanted) || string.Equals(wanted, connection.GetSchemaName(), StringComparison.OrdinalIgnoreCase);
     }
 

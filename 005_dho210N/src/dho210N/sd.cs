@@ -12,7 +12,7 @@ namespace dho210N {
   /// </summary>
   internal class sd : IO {
     public void ez(HubSpotOperationContext context) {
-      CC connection = (CC)context.BW("connection");
+      CC connection = (CC)context.GetObject("connection");
       string table = context.GetInput("TableName");
       if (ax.LZ(table))
         throw new VC("500", "The TableName attribute is required when creating a schema.");

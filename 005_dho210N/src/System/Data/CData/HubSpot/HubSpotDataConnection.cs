@@ -546,7 +546,7 @@ namespace System.Data.CData.HubSpot {
           r[attr] = (object)row.GetAttr(attr) ?? DBNull.Value;
         result.Rows.Add(r);
       }
-      object affected = context.BW("affectedrows");
+      object affected = context.GetObject("affectedrows");
       if (counted)
         result.ExtendedProperties["RecordsAffected"] = reported;
       else if (affected is int)
