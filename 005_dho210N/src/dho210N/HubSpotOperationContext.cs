@@ -8,7 +8,7 @@ using Newtonsoft.Json.Linq;
 namespace dho210N {
   /// <summary>
   /// Operation context of the runtime: the input item, the output rows, named objects (the
-  /// "connection" the handlers read their settings through), calls of other operations (Qd) and
+  /// "connection" the handlers read their settings through), calls of other operations (Call) and
   /// the requests that the handlers describe in a settings item (yG).
   /// </summary>
   internal class HubSpotOperationContext : ScriptContext<HubSpotScriptItem> {
@@ -16,7 +16,6 @@ namespace dho210N {
     public HubSpotScriptItem Bf(){ return GetInputItem(); }
     public void Qs(string name, object value){ SetObject(name, value); }
     public HubSpotScriptItem Bc(){ return GetOutputItem(); }
-    public void Qd(object operation, HubSpotScriptItem input){ Call(operation, input); }
     /// <summary>Runs an operation with the given input item (HubSpotTestConnectionHandler runs the plain request operation HubSpotPlainRequestOperation so).</summary>
     public void Ql(object operation, HubSpotScriptItem input){ Call(operation, input); }
 

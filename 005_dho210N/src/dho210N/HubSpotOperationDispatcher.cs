@@ -11,28 +11,28 @@ namespace dho210N {
 					string operationName = operation.GetInput("operationName");
 					B.q(operation.GetInput("constraintTypes"), operationName);
 					if (ax.fc(operationName, "GetOAuthAccessToken")) {
-						operation.Qd(new HubSpotOAuthAccessToken(), this.O);
+						operation.Call(new HubSpotOAuthAccessToken(), this.O);
 					} else if (ax.fc(operationName, "GetOAuthAuthorizationURL")) {
-						operation.Qd(new HubSpotOAuthAuthorizationURL(), this.O);
+						operation.Call(new HubSpotOAuthAuthorizationURL(), this.O);
 					} else if (ax.fc(operationName, "RefreshOAuthAccessToken")) {
-						operation.Qd(new OAuthRefreshTokenOperation(), this.O);
+						operation.Call(new OAuthRefreshTokenOperation(), this.O);
 					} else if (ax.fc(operationName, "GetTotalCountForQuery")) {
-						operation.Qd(new HubSpotTotalCountProcedure(), this.O);
+						operation.Call(new HubSpotTotalCountProcedure(), this.O);
 					} else if (ax.fc(operationName, "CreateSchema")) {
-						operation.Qd(new sd(), this.O);
+						operation.Call(new sd(), this.O);
 					} else if (ax.fc(operationName, "UploadFile")) {
 						// Only an upload from a FileLocation registers the extra constraint before
 						// LwF runs.
 						if (!ax.LZ(this.O.BR("FileLocation"))) {
 							B.q(mQ.B, operationName);
 						}
-						operation.Qd(new LwF(), this.O);
+						operation.Call(new LwF(), this.O);
 					} else if (ax.UO(new string[] { "CreateCustomObject", "UpdateCustomObject", "DeleteCustomObject" }, operationName, true)) {
-						operation.Qd(new HubSpotCustomObjectProcedure(), this.O);
+						operation.Call(new HubSpotCustomObjectProcedure(), this.O);
 					} else if (ax.UO(new string[] { "CreateCustomProperty", "UpdateCustomProperty", "DeleteCustomProperty" }, operationName, true)) {
-						operation.Qd(new HubSpotCustomPropertyProcedure(), this.O);
+						operation.Call(new HubSpotCustomPropertyProcedure(), this.O);
 					} else if (ax.fc(operationName, "DeleteFile")) {
-						operation.Qd(new HubSpotDeleteFileProcedure(), this.O);
+						operation.Call(new HubSpotDeleteFileProcedure(), this.O);
 					}
 				}
 

@@ -30,7 +30,7 @@ namespace dho210N
             o = "https://api.hubapi.com/extensions/ecomm/v1/sync-messages/" + objectType;
             T.jB("url", o);
 
-            cmd.Qd(new HubSpotPlainRequestOperation(), T);
+            cmd.Call(new HubSpotPlainRequestOperation(), T);
         }
 
         private string GetRequestBodyForAllRows()

@@ -26,27 +26,27 @@ namespace dho210N
             //GetEcommerceTriggerURI
             if (operationName.fc("GetEcommerceTriggerURI"))
             {
-                statement.Qd(new HubSpotGetEcommerceTriggerURIResultHandler(), T);
+                statement.Call(new HubSpotGetEcommerceTriggerURIResultHandler(), T);
             }
             else if (operationName.fc("SetEcommerceTriggerURI"))
             {
-                statement.Qd(new HubSpotSetEcommerceTriggerURIHandler(), T);
+                statement.Call(new HubSpotSetEcommerceTriggerURIHandler(), T);
             }
             else if (operationName.fc("InsertEngagement"))
             {
-                statement.Qd(new HubSpotInsertEngagementHandler(), T);
+                statement.Call(new HubSpotInsertEngagementHandler(), T);
             }
             else if (operationName.fc("ImportEcommercePages"))
             {
-                statement.Qd(new HubSpotImportEcommercePagesHandler(), T);
+                statement.Call(new HubSpotImportEcommercePagesHandler(), T);
             }
             else if (operationName.fc("SendSyncMessages"))
             {
-                statement.Qd(new HubSpotSendSyncMessagesHandler(), T);
+                statement.Call(new HubSpotSendSyncMessagesHandler(), T);
             }
             else if (operationName.fc("CheckObjectSyncStatus"))
             {
-                statement.Qd(new HubSpotCheckObjectSyncStatusHandler(), T);
+                statement.Call(new HubSpotCheckObjectSyncStatusHandler(), T);
             }
             else if (operationName.fc("UploadFile"))
             {
@@ -57,19 +57,19 @@ namespace dho210N
                     this.a.q(mQ.B, operationName);
                 }
 
-                statement.Qd(new HubSpotUploadFileHandler(), T);
+                statement.Call(new HubSpotUploadFileHandler(), T);
             }
             else if (operationName.fc("GetTotalCountFromRecent"))
             {
-                statement.Qd(new HubSpotGetTotalCountFromRecentHandler(), T);
+                statement.Call(new HubSpotGetTotalCountFromRecentHandler(), T);
             }
             else if (operationName.fc("UpdateWorkflowContacts"))
             {
-                statement.Qd(new HubSpotUpdateWorkflowContactsHandler(), T);
+                statement.Call(new HubSpotUpdateWorkflowContactsHandler(), T);
             }
             else if (operationName.fc("DeleteFile"))
             {
-                statement.Qd(new HubSpotDeleteFileResultHandler(), T);
+                statement.Call(new HubSpotDeleteFileResultHandler(), T);
             }
         }
     }

@@ -49,7 +49,7 @@ namespace dho210N {
       context.SetSink(rows.Add);
       HubSpotScriptItem input = new HubSpotScriptItem();
       input.jB("tablename", table);
-      context.Qd(handler, input);
+      context.Call(handler, input);
       List<ColumnInfo> columns = new List<ColumnInfo>();
       foreach (ScriptItem row in rows) {
         List<string> extras = new List<string>();

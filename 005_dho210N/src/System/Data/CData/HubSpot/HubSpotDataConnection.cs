@@ -602,7 +602,7 @@ namespace System.Data.CData.HubSpot {
       context.SetObject("query", parser);
       List<EvdeFen.Script.ScriptItem> rows = new List<EvdeFen.Script.ScriptItem>();
       context.SetSink(rows.Add);
-      context.Qd(handler, input);
+      context.Call(handler, input);
       return rows;
     }
 
