@@ -16,8 +16,6 @@ namespace dho210N {
     public HubSpotScriptItem Bf(){ return GetInputItem(); }
     public void Qs(string name, object value){ SetObject(name, value); }
     public HubSpotScriptItem Bc(){ return GetOutputItem(); }
-    /// <summary>Runs an operation with the given input item (HubSpotTestConnectionHandler runs the plain request operation HubSpotPlainRequestOperation so).</summary>
-    public void Ql(object operation, HubSpotScriptItem input){ Call(operation, input); }
 
     /// <summary>
     /// The operation a script names ("MELMETRO.HUBSPOTADOOPS.SELECT"): a new handler of the type

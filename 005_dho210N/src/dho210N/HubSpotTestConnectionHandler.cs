@@ -54,7 +54,7 @@ namespace dho210N
             T.jB("requesttype", "GET");
             T.jB("url", o);
             T.jB("repeatelement", "GET");
-            cmd.Ql(new HubSpotPlainRequestOperation(), T);
+            cmd.Call(new HubSpotPlainRequestOperation(), T);
         }
 
 
