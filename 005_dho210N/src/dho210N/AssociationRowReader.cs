@@ -56,7 +56,7 @@ namespace dho210N
 
         public override void hd(HubSpotScriptItem s)
         {
-            HubSpotScriptItem mySubset = this.pluginCmd.Bj();
+            HubSpotScriptItem mySubset = this.pluginCmd.GetInputItem();
             mySubset.vy(true);
             ax.Ur(s, mySubset, false);
             if (pageProvider == null)

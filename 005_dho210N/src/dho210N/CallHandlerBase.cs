@@ -41,7 +41,7 @@ namespace dho210N {
     /// </summary>
     protected internal void vs(HubSpotOperationContext context) {
       ciw = context;
-      O = context.Bj();
+      O = context.GetInputItem();
       B = (CC)context.GetObject("connection");
       V = context.GetObject("query") as SqlParser;
       p = V != null && V.GetStatement() != null ? V.GetStatement().GetTableName() : O.BR("tablename");

@@ -136,7 +136,7 @@ namespace dho210N {
 		/// response has a name. Delete passes on the response's own success field.
 		/// </summary>
 		public void fv(HubSpotScriptItem result) {
-			HubSpotScriptItem finalResult = ciw.Bj();
+			HubSpotScriptItem finalResult = ciw.GetInputItem();
 			finalResult.vy(true);
 			ciw.Bc().vy(true);
 			bool success = !ax.fc(result.BR("status"), "error");

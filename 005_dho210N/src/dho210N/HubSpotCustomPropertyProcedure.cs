@@ -109,7 +109,7 @@ namespace dho210N {
 		}
 
 		public void fv(HubSpotScriptItem result) {
-			HubSpotScriptItem finalResult = ciw.Bj();
+			HubSpotScriptItem finalResult = ciw.GetInputItem();
 			finalResult.vy(true);
 			ciw.Bc().vy(true);
 			bool success = !ax.fc(result.BR("status"), "error");

@@ -15,7 +15,7 @@ namespace dho210N {
 
     public void ez(HubSpotOperationContext context) {
       this.context = context;
-      context.yG(this, context.Bj(), this);
+      context.yG(this, context.GetInputItem(), this);
     }
 
     public void fv(HubSpotScriptItem row) {

@@ -276,7 +276,7 @@ if(!ax.LZ(dB.GetInput("timetolive")))options.L("/json/ttl",dB.GetInput("timetoli
 if(!ax.LZ(dB.GetInput("duplicatevalidationstrategy")))options.L("/json/duplicateValidationStrategy",dB.GetInput("duplicatevalidationstrategy"));
 if(!ax.LZ(dB.GetInput("duplicatevalidationscope")))options.L("/json/duplicateValidationScope",dB.GetInput("duplicatevalidationscope"));
 return options.ToString();}
-public void R(HubSpotOperationContext dB){HubSpotScriptItem result=dB.Bj();
+public void R(HubSpotOperationContext dB){HubSpotScriptItem result=dB.GetInputItem();
 result.vy(true);
 HubSpotScriptItem last=dB.Bc();
 result.jB("FileId",last.BR("id"));

@@ -41,7 +41,7 @@ namespace dho210N {
 		/// </summary>
 		protected internal void LoadCall(HubSpotOperationContext context) {
 			this.v = context;
-			T = context.Bj();
+			T = context.GetInputItem();
 			a = (CC)context.GetObject("connection");
 			ax.Ur(context.Bf(), T, false);
 			ax.a(T, HubSpotAddresses.V, HubSpotAddresses.R, HubSpotAddresses.cnr, HubSpotAddresses.G, "EQUALS");

@@ -34,7 +34,7 @@ namespace dho210N {
       ItemEnumeration criteria = builder.GetCriteriaValues().b();
       while (criteria.vy()) {
         string name = (string)criteria.vx();
-        context.Bj().jB(name, builder.GetCriteriaValues().V(name));
+        context.GetInputItem().jB(name, builder.GetCriteriaValues().V(name));
       }
       HubSpotAddresses.Kind endpoint = builder.GetEndpoint();
       // LastUpdatedTime > x on the campaigns: the recently updated listing (newest first) gives the ids and times

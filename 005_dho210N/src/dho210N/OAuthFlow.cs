@@ -9,7 +9,7 @@ namespace dho210N {
   internal static class OAuthFlow {
     public static OAuthSourceSetup Setup(HubSpotOperationContext context) {
       OAuthSourceSetup setup = context.GetObject("oauth") as OAuthSourceSetup ?? new HubSpotOAuthSetup();
-      setup.eQ(context, (CC)context.GetObject("connection"), context.Bj());
+      setup.eQ(context, (CC)context.GetObject("connection"), context.GetInputItem());
       return setup;
     }
 
