@@ -43,7 +43,7 @@ namespace dho210N {
 			this.v = context;
 			T = context.GetInputItem();
 			a = (CC)context.GetObject("connection");
-			ax.Ur(context.Bf(), T, false);
+			ax.Ur(context.GetInputItem(), T, false);
 			ax.a(T, HubSpotAddresses.V, HubSpotAddresses.R, HubSpotAddresses.cnr, HubSpotAddresses.G, "EQUALS");
 			L = (EvdeFen.Sql.SqlParser)context.GetObject("query");
 			// The parsed statement's table name wins; the "tablename" setting is used only when
