@@ -47,7 +47,7 @@ namespace dho210N {
       p = V != null && V.GetStatement() != null ? V.GetStatement().GetTableName() : O.BR("tablename");
       vc();
       if (cja != null)
-        context.Qs("oauth", cja);
+        context.SetObject("oauth", cja);
     }
     public virtual void vc(){}
 

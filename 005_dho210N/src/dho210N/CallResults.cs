@@ -5,7 +5,7 @@ namespace dho210N {
   internal class CallResults {
     /// <summary>Records how many rows the call affected ("affectedrows" in the context).</summary>
     public static void M(HubSpotOperationContext context, int count) {
-      context.Qs("affectedrows", count);
+      context.SetObject("affectedrows", count);
     }
     /// <summary>Outputs the rows a handler kept, each as a row of the call's result.</summary>
     public static void t(HubSpotOperationContext context, System.Collections.Generic.IEnumerable<HubSpotScriptItem> rows) {

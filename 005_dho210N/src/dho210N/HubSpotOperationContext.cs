@@ -12,7 +12,6 @@ namespace dho210N {
   /// the requests that the handlers describe in a settings item (yG).
   /// </summary>
   internal class HubSpotOperationContext : ScriptContext<HubSpotScriptItem> {
-    public void Qs(string name, object value){ SetObject(name, value); }
     public HubSpotScriptItem Bc(){ return GetOutputItem(); }
 
     /// <summary>

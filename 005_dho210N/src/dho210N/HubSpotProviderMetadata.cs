@@ -240,7 +240,7 @@ if(ax.LZ(fileName))fileName=new LocalFilePath(fileLocation).V();
 content=LocalFiles.J(dB,fileLocation,2);}
 ((CallHandlerBase)this).r="https://api.hubapi.com/filemanager/api/v3/files/upload"+(ax.LZ(apiKey)?"":"?hapikey="+apiKey);
 W.Y("/json/objects");
-dB.Qs("opsettings",W);
+dB.SetObject("opsettings",W);
 D=new HandlerHttpClient(dB);
 D.p((string)null,((CallHandlerBase)this).r);
 D.hv(BuildMultipartBody(content,fileName,dB));

@@ -44,7 +44,7 @@ namespace dho210N {
     /// </summary>
     private static List<ColumnInfo> Columns(CC connection, string table, object handler) {
       HubSpotOperationContext context = new HubSpotOperationContext();
-      context.Qs("connection", connection);
+      context.SetObject("connection", connection);
       List<ScriptItem> rows = new List<ScriptItem>();
       context.SetSink(rows.Add);
       HubSpotScriptItem input = new HubSpotScriptItem();
