@@ -57,7 +57,7 @@ namespace dho210N {
         foreach (JProperty property in ((JObject)row).Properties())
           if (property.Value is JValue)
             item.SetAttr(property.Name, (string)property.Value);
-        context.Bc().CopyFrom(item);
+        context.GetOutputItem().CopyFrom(item);
         if (f.Listener != null)
           f.Listener.R(context);
       }

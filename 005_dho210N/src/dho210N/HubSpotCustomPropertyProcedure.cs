@@ -111,7 +111,7 @@ namespace dho210N {
 		public void fv(HubSpotScriptItem result) {
 			HubSpotScriptItem finalResult = ciw.GetInputItem();
 			finalResult.vy(true);
-			ciw.Bc().vy(true);
+			ciw.GetOutputItem().vy(true);
 			bool success = !ax.fc(result.BR("status"), "error");
 			if (!success) {
 				finalResult.jB("Success", "false");
@@ -123,8 +123,8 @@ namespace dho210N {
 			} else {
 				finalResult.jB("Success", result.BR("success"));
 			}
-			ciw.Bc().ve(finalResult.Ba());
-			ciw.Bc().vf(finalResult.BW());
+			ciw.GetOutputItem().ve(finalResult.Ba());
+			ciw.GetOutputItem().vf(finalResult.BW());
 			ciw.PushItem();
 		}
 

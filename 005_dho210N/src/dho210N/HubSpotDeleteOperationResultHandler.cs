@@ -262,7 +262,7 @@ namespace dho210N
             statement.yG(new HubSpotPlainRequestOperation(), T, this);
 
             //no information provided for delete
-            v.Bc().jB("@affectedrows", "1");
+            v.GetOutputItem().jB("@affectedrows", "1");
             v.PushItem();
 
             // Rows gathered by fv are emitted after the affected-row summary, one output row each.

@@ -90,9 +90,9 @@ namespace dho210N {
 		}
 
 		public void fv(HubSpotScriptItem w) {
-			this.v.Bc().vy(true);
-			this.v.Bc().vf(w.BW());
-			this.v.Bc().ve(w.Ba());
+			this.v.GetOutputItem().vy(true);
+			this.v.GetOutputItem().vf(w.BW());
+			this.v.GetOutputItem().ve(w.Ba());
 			this.v.PushItem();
 		}
 	}

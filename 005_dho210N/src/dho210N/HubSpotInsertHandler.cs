@@ -324,7 +324,7 @@ namespace dho210N {
 				CallResults.M(v, base.m.J());
 				
 				foreach(HubSpotScriptItem p in base.m) {				
-					v.Bc().vm("*");
+					v.GetOutputItem().vm("*");
 					ItemEnumeration keys = columns.b();
 					while (keys.vy()) {
 						string key = (string)keys.vx();
@@ -348,7 +348,7 @@ namespace dho210N {
 				}
 			} else {
 				if (sbStrs.L()==204){//if empty response
-					v.Bc().jB("@affectedrows","1");
+					v.GetOutputItem().jB("@affectedrows","1");
 					v.PushItem();
 					ItemEnumeration keys = columns.b();
 					while (keys.vy()) {

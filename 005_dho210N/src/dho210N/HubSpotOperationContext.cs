@@ -12,7 +12,6 @@ namespace dho210N {
   /// the requests that the handlers describe in a settings item (yG).
   /// </summary>
   internal class HubSpotOperationContext : ScriptContext<HubSpotScriptItem> {
-    public HubSpotScriptItem Bc(){ return GetOutputItem(); }
 
     /// <summary>
     /// The operation a script names ("MELMETRO.HUBSPOTADOOPS.SELECT"): a new handler of the type

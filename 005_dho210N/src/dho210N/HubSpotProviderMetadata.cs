@@ -278,7 +278,7 @@ if(!ax.LZ(dB.GetInput("duplicatevalidationscope")))options.L("/json/duplicateVal
 return options.ToString();}
 public void R(HubSpotOperationContext dB){HubSpotScriptItem result=dB.GetInputItem();
 result.vy(true);
-HubSpotScriptItem last=dB.Bc();
+HubSpotScriptItem last=dB.GetOutputItem();
 result.jB("FileId",last.BR("id"));
 result.jB("Success",""+!ax.LZ(last.BR("id")));
 last.ve(result.Ba());

@@ -133,7 +133,7 @@ namespace dho210N {
         settings.ee("subrepeatpath", repeat + "/dealSyncSettings/properties", 2);
         settings.ee("subrepeatpath", repeat + "/contactSyncSettings/properties", 3);
         HubSpotRequestHandler mappings = new HubSpotRequestHandler { cmp = builder, cmo = StatementType.SELECT };
-        sink = row => { context.Bc().vm("*"); mappings.V(row, context); };
+        sink = row => { context.GetOutputItem().vm("*"); mappings.V(row, context); };
       }
       string offsetName = HubSpotAddresses.PagingParameter(endpoint);
       string offset = null;

@@ -276,7 +276,7 @@ namespace dho210N {
 		/// store.
 		/// </summary>
 		public void fv(HubSpotScriptItem row) {
-			context.Bc().vy(true);
+			context.GetOutputItem().vy(true);
 			if (timestamps.jB() > 0) {
 				row.jB("LastUpdatedTime", timestamps.Qh(0));
 			}
@@ -302,8 +302,8 @@ namespace dho210N {
 					}
 				}
 			}
-			context.Bc().vf(mapped);
-			context.Bc().ve(columnIndexes);
+			context.GetOutputItem().vf(mapped);
+			context.GetOutputItem().ve(columnIndexes);
 			// Outside bc, a row is counted once per request; ch resets the flag, so several rows
 			// from one record count as one.
 			if (!counted || this.baseType == HubSpotAddresses.Kind.bc) {
