@@ -117,9 +117,9 @@ namespace dho210N
 				base.T.jB("url", o);
 				base.T.jB("repeatelement", repeatElement);
 				base.T.jB("pushsingleattrvalue", "false");
-				// yG pulls property definitions from the service URL and calls fv once per row,
+				// SendRequest pulls property definitions from the service URL and calls fv once per row,
 				// filling customProperties, so the sort and loop below must follow it.
-				schema.yG(new HubSpotPlainRequestOperation(), base.T, this);
+				schema.SendRequest(new HubSpotPlainRequestOperation(), base.T, this);
 				customProperties.Sort(new PropertyComparer());
 				for (int index = 0; index < customProperties.J(); index++)
 				{
@@ -155,7 +155,7 @@ namespace dho210N
 				string repeatElement = HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.Company);
 				base.T.jB("url", url);
 				base.T.jB("repeatelement", repeatElement);
-				schema.yG(new HubSpotPlainRequestOperation(), base.T, this);
+				schema.SendRequest(new HubSpotPlainRequestOperation(), base.T, this);
 				customProperties.Sort(new PropertyComparer());
 				for (int index = 0; index < customProperties.J(); index++)
 				{
@@ -185,7 +185,7 @@ namespace dho210N
 				string repeatElement = HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.Ticket);
 				base.T.jB("url", url);
 				base.T.jB("repeatelement", repeatElement);
-				schema.yG(new HubSpotPlainRequestOperation(), base.T, this);
+				schema.SendRequest(new HubSpotPlainRequestOperation(), base.T, this);
 				customProperties.Sort(new PropertyComparer());
 				for (int index = 0; index < customProperties.J(); index++)
 				{
@@ -213,7 +213,7 @@ namespace dho210N
 				string repeatElement = HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.Deal);
 				base.T.jB("url", url);
 				base.T.jB("repeatelement", repeatElement);
-				schema.yG(new HubSpotPlainRequestOperation(), base.T, this);
+				schema.SendRequest(new HubSpotPlainRequestOperation(), base.T, this);
 				customProperties.Sort(new PropertyComparer());
 				for (int index = 0; index < customProperties.J(); index++)
 				{

@@ -18,7 +18,7 @@ namespace dho210N
 				statement.GetInput("integratorobjectid");
 			T.jB("requestType", "GET");
 			T.jB("url", o);
-			statement.yG(new HubSpotPlainRequestOperation(), T, this);
+			statement.SendRequest(new HubSpotPlainRequestOperation(), T, this);
 		}
 
 		/// <summary>

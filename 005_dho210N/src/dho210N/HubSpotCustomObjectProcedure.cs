@@ -81,7 +81,7 @@ namespace dho210N {
                 this.O.jB("repeatelement", "/json");
 			}
 			try {
-				operation.yG(new HubSpotHttpErrorIterator(), this.O, this);
+				operation.SendRequest(new HubSpotHttpErrorIterator(), this.O, this);
 			} catch (VC ex) {
 				// A 404 reaches here as NotFoundError and is reported as Success false. An "Unable to infer
 				// object type" error is swallowed with no result row. Anything else is rethrown.

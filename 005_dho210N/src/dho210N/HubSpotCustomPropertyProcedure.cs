@@ -72,7 +72,7 @@ namespace dho210N {
 				this.O.jB("repeatelement", "/json");
 			}
 			try {
-				operation.yG(new HubSpotHttpErrorIterator(), this.O, this);
+				operation.SendRequest(new HubSpotHttpErrorIterator(), this.O, this);
 			} catch (VC ex) {
 				// A missing object or property counts as nothing to do and produces no result row.
 				// A 404 (NotFoundError) gives Success false.

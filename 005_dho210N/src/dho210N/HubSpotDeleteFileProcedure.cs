@@ -14,7 +14,7 @@ namespace dho210N {
 			// true by the error iterator.
 			this.O.jB("url", "https://api.hubapi.com/files/v3/files/" + fileId + "/gdpr-delete");
 			this.O.jB("requesttype", "DELETE");
-			operation.yG(new HubSpotHttpErrorIterator(), this.O, this);
+			operation.SendRequest(new HubSpotHttpErrorIterator(), this.O, this);
 		}
 
 		public string fl() {

@@ -259,7 +259,7 @@ namespace dho210N
             T.jB("url", o);
             T.jB("requesttype", t);
             T.jB("repeatelement", cachekey);
-            statement.yG(new HubSpotPlainRequestOperation(), T, this);
+            statement.SendRequest(new HubSpotPlainRequestOperation(), T, this);
 
             //no information provided for delete
             v.GetOutputItem().jB("@affectedrows", "1");

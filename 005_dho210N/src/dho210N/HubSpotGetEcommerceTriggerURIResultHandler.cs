@@ -15,7 +15,7 @@ namespace dho210N
             o = "https://api.hubapi.com/extensions/ecomm/v1/import-settings?appId=" + statement.GetInput("appid");
             T.jB("requestType", "GET");
             T.jB("url", o);
-            statement.yG(new HubSpotPlainRequestOperation(), T, this);
+            statement.SendRequest(new HubSpotPlainRequestOperation(), T, this);
         }
 
         /// <summary>

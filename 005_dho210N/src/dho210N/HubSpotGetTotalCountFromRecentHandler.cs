@@ -15,7 +15,7 @@ namespace dho210N {
 			// Asks for a single item; only the "total" field is used.
 			T.jB("paramnames#", "count");
 			T.jB("paramvalues#", "1");
-			ctx.yG(new HubSpotPlainRequestOperation(), T, this);
+			ctx.SendRequest(new HubSpotPlainRequestOperation(), T, this);
 		}
 		public void fv(HubSpotScriptItem row) {
 			v.SetOutput("totalCount", row.BR("total"));

@@ -26,7 +26,7 @@ namespace dho210N {
             string s = "{\"pageCount\":" + v.GetInput("pagenumber") + ",\"itemCount\":" + this.itemCount + "}";
             T.jB("postdata", s);
             Om t = this;
-            v.yG(new HubSpotPlainRequestOperation(), T, t);
+            v.SendRequest(new HubSpotPlainRequestOperation(), T, t);
         }
 		private void SendPage() { //sends the aggregate properties of the current page
             T.jB("requestType", "PUT");
@@ -34,7 +34,7 @@ namespace dho210N {
             T.jB("url", this.o);
             T.jB("postdata", this.BuildAggregates());
             Om t = this;
-            v.yG(new HubSpotPlainRequestOperation(), T, t);
+            v.SendRequest(new HubSpotPlainRequestOperation(), T, t);
         }
         private string BuildAggregates() {
             string aggregates;

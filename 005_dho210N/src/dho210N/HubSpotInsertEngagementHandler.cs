@@ -57,7 +57,7 @@ namespace dho210N {
 			T.jB("repeatelement", "/json/engagement");
 			HubSpotPlainRequestOperation sbStrs;
 			sbStrs = new HubSpotPlainRequestOperation();
-			io.yG(sbStrs,T,this);
+			io.SendRequest(sbStrs,T,this);
 		}
 
 		public string fl()	{

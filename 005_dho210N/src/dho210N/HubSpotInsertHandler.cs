@@ -315,7 +315,7 @@ namespace dho210N {
 			T.jB("repeatelement", fr);
 			HubSpotPlainRequestOperation sbStrs;
 			sbStrs = new HubSpotPlainRequestOperation();
-			io.yG(sbStrs, T, this);
+			io.SendRequest(sbStrs, T, this);
 
 			if (base.m.J() > 0) {
 				if (selectRows != null){

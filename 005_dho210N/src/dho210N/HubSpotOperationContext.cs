@@ -9,7 +9,7 @@ namespace dho210N {
   /// <summary>
   /// Operation context of the runtime: the input item, the output rows, named objects (the
   /// "connection" the handlers read their settings through), calls of other operations (Call) and
-  /// the requests that the handlers describe in a settings item (yG).
+  /// the requests that the handlers describe in a settings item (SendRequest).
   /// </summary>
   internal class HubSpotOperationContext : ScriptContext<HubSpotScriptItem> {
 
@@ -49,7 +49,7 @@ namespace dho210N {
     /// "repeatelement" when set, else the whole reply) is flattened into attributes named by
     /// their path ("a.b", "list.0.name"), copied into the output item and handed to the listener.
     /// </summary>
-    public void yG(object executor, HubSpotScriptItem settings, Om listener) {
+    public void SendRequest(object executor, HubSpotScriptItem settings, Om listener) {
       // Sink mode (HubSpotTwoPhaseReader's history reads: setusesink, propertyrepeatelement, idlist): the part's request reader
       // HubSpotApiCall reads the property versions as rows; the listener's row is the output row itself, which the
       // reader renames in place before it pushes it (HubSpotTwoPhaseReader.ProcessHistory, HubSpotReadHelpers.MapHistoryPropertyName).
@@ -103,7 +103,7 @@ namespace dho210N {
     }
 
     /// <summary>
-    /// Sends the request the settings describe (as yG) and gives its rows, each with the reply's
+    /// Sends the request the settings describe (as SendRequest) and gives its rows, each with the reply's
     /// plain values beside the rows (has-more, offset...) that it does not hold itself; nothing
     /// goes to the output. A reply without the rows' path (a listing address that a WHERE
     /// turned into a record's or a batch read's address) is itself the one row, or, keyed by

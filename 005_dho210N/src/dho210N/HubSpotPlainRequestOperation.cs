@@ -1,6 +1,6 @@
 namespace dho210N {
   /// <summary>
-  /// The plain request operation: sends the request its input item describes (HubSpotOperationContext.yG: url,
+  /// The plain request operation: sends the request its input item describes (HubSpotOperationContext.SendRequest: url,
   /// requesttype, postdata, paramnames/paramvalues) and outputs each row of the reply.
   /// </summary>
   internal class HubSpotPlainRequestOperation : IO, Om {
@@ -15,7 +15,7 @@ namespace dho210N {
 
     public void ez(HubSpotOperationContext context) {
       this.context = context;
-      context.yG(this, context.GetInputItem(), this);
+      context.SendRequest(this, context.GetInputItem(), this);
     }
 
     public void fv(HubSpotScriptItem row) {

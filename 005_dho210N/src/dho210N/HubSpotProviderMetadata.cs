@@ -93,7 +93,7 @@ private void RequestCustomSchemas(HubSpotOperationContext dB){string apikey=B.Ge
 O.jB("repeatElementXpath","/json/results");
 O.jB("url","https://api.hubapi.com/crm-object-schemas/v3/schemas"+(ax.LZ(apikey)?"":"?hapikey="+apikey));
 O.jB("requesttype","GET");
-dB.yG(new HandlerHttpClient(),O,this);}
+dB.SendRequest(new HandlerHttpClient(),O,this);}
 public void fv(HubSpotScriptItem stS){string displayName=(useDisplayNames?stS.BR("labels.plural"):stS.BR("name")).ToLower();
 string qualifiedName=stS.BR("fullyQualifiedName");
 tables.E(qualifiedName,new LtE(displayName, qualifiedName, qualifiedName, stS.BR("objectTypeId"), null, "custom"));

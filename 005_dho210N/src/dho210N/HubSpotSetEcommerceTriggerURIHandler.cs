@@ -23,7 +23,7 @@ namespace dho210N
             var data = "{\"importTriggerUri\":\"" + importTriggerUrl + "\"}";
             T.jB("postdata", data);
             T.jB("url", o);
-            cmd.yG(new HubSpotPlainRequestOperation(), T, this);
+            cmd.SendRequest(new HubSpotPlainRequestOperation(), T, this);
         }
 
         public void fv(HubSpotScriptItem res)

@@ -22,7 +22,7 @@ namespace dho210N {
 					this.O.jB("postdata", ((CallHandlerBase)this).V.GetStatement().GetColumns().Get(query).GetValueExpr().Evaluate().GetOriginalValue().ToString());
 					// The search query is POSTed, and the response's "total" is reported as
 					// totalCount.
-					operation.yG(new HubSpotHttpErrorIterator(), this.O, this);
+					operation.SendRequest(new HubSpotHttpErrorIterator(), this.O, this);
 				}
 
 				public void fv(HubSpotScriptItem result) {

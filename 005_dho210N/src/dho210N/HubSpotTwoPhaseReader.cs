@@ -190,7 +190,7 @@ namespace dho210N {
 				request.jB("paramnames", offsetParam);
 				request.jB("paramvalues", nextOffset);
 				request.jB("url", HubSpotAddresses.BaseAddress(baseType));
-				context.yG(new HubSpotPlainRequestOperation(), request, this);
+				context.SendRequest(new HubSpotPlainRequestOperation(), request, this);
 			} else {
 				while (ax.LZ(this.nextPage)) {
 					if (ids.jB() == 0) {
@@ -439,7 +439,7 @@ namespace dho210N {
 					request.jB("paramnames#", "propertyMode");
 					request.jB("paramvalues#", "value_and_history");
 				}
-				context.yG(new HubSpotPlainRequestOperation(), request, this);
+				context.SendRequest(new HubSpotPlainRequestOperation(), request, this);
 			}
 		}
 		public JavaStyleList<HubSpotScriptItem> ca() {

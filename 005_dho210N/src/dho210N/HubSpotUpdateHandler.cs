@@ -287,7 +287,7 @@ namespace dho210N
             T.jB("url", o);
             T.jB("requesttype", t);
             T.jB("repeatelement", _repeatElement);
-            v.yG(new HubSpotPlainRequestOperation(), T, this);
+            v.SendRequest(new HubSpotPlainRequestOperation(), T, this);
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace dho210N
             string success = "true";
             try
             {
-                cmd.yG(new HubSpotPlainRequestOperation(), T, this);
+                cmd.SendRequest(new HubSpotPlainRequestOperation(), T, this);
             }
 
             catch (Exception ex)

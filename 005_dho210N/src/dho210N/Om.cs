@@ -1,6 +1,6 @@
 namespace dho210N {
   /// <summary>
-  /// Receives the rows of a request that HubSpotOperationContext.yG sent for it, one call per row of the reply.
+  /// Receives the rows of a request that HubSpotOperationContext.SendRequest sent for it, one call per row of the reply.
   /// </summary>
   internal interface Om {
     void fv(HubSpotScriptItem row);

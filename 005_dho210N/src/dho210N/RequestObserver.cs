@@ -2,7 +2,7 @@ using System;
 
 namespace dho210N {
   /// <summary>
-  /// Looks after one request that HubSpotOperationContext.yG sends: hB before it goes, hh when the reply is an error
+  /// Looks after one request that HubSpotOperationContext.SendRequest sends: hB before it goes, hh when the reply is an error
   /// or has no content (ckc holds the reply's status), hm for the authentication check. By
   /// default an error is thrown on.
   /// </summary>
