@@ -66,9 +66,9 @@ namespace dho210N
 
             // A row from a queued next-page link carries its context packed in rows@next as
             // link|id|idField|assoColumn|type.
-            if (ax.US(s.BR("rows@next"), HubSpotV3Urls.N(false), true))
+            if (ax.US(s.GetValue("rows@next"), HubSpotV3Urls.N(false), true))
             {
-                string[] cont = ax.Vf(s.BR("rows@next"), "|");
+                string[] cont = ax.Vf(s.GetValue("rows@next"), "|");
                 // Index 0 is the link itself; the other fields restore the parent id and the
                 // column names for the rows of that page.
                 string id = cont[1];
@@ -81,9 +81,9 @@ namespace dho210N
             {
                 // The response-level offset is queued so the parent object list keeps being read
                 // page by page.
-                if (!ax.LZ(s.BR("NextOffset")))
+                if (!ax.LZ(s.GetValue("NextOffset")))
                 {
-                    AddNextURLToMap(s.BR("NextOffset"));
+                    AddNextURLToMap(s.GetValue("NextOffset"));
                 }
 
                 if (expandAssociations)
@@ -118,10 +118,10 @@ namespace dho210N
             int i = 0;
             // Reads results.0, results.1 and so on until an id is missing, and emits one row for
             // each result.
-            while (s.BR(type + ".results." + i + ".id") != null)
+            while (s.GetValue(type + ".results." + i + ".id") != null)
             {
-                this.pluginCmd.SetOutput(colNameOfObjectId, s.BR("id"));
-                this.pluginCmd.SetOutput(colNameOfAssociationId, s.BR(type + ".results." + i + ".id"));
+                this.pluginCmd.SetOutput(colNameOfObjectId, s.GetValue("id"));
+                this.pluginCmd.SetOutput(colNameOfAssociationId, s.GetValue(type + ".results." + i + ".id"));
                 if (!expandAssociations)
                 {
                     this.pluginCmd.SetOutput("Type", singularType);
@@ -134,7 +134,7 @@ namespace dho210N
             // A paging link is only followed when this page produced at least one row.
             if (i > 0)
             {
-                AddNextURLToTable(s, type, s.BR("id"), colNameOfObjectId, colNameOfAssociationId,
+                AddNextURLToTable(s, type, s.GetValue("id"), colNameOfObjectId, colNameOfAssociationId,
                     singularType);
             }
         }
@@ -143,10 +143,10 @@ namespace dho210N
             string assoColName, string type)
         {
             int i = 0;
-            while (s.BR("results." + i + ".id") != null)
+            while (s.GetValue("results." + i + ".id") != null)
             {
                 this.pluginCmd.SetOutput(idNamePair, id);
-                this.pluginCmd.SetOutput(assoColName, s.BR("results." + i + ".id"));
+                this.pluginCmd.SetOutput(assoColName, s.GetValue("results." + i + ".id"));
                 this.pluginCmd.SetOutput("Type", type);
                 this.pluginCmd.PushItem();
                 i++;
@@ -164,7 +164,7 @@ namespace dho210N
         {
             // Paging for an embedded association lives under the type prefix; a follow-up page has
             // it at the top level.
-            string pre = s.BR((ax.LZ(prefix) ? "" : prefix + ".") + "paging.next.link");
+            string pre = s.GetValue((ax.LZ(prefix) ? "" : prefix + ".") + "paging.next.link");
             if (!ax.LZ(pre))
             {
                 // The same pipe-joined layout is split apart in hd, so both have to keep the same

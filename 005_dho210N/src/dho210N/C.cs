@@ -615,7 +615,7 @@ namespace dho210N
                 if (current == null) {
                     result = true;
                 }else{
-                    string value = current.BR(column);
+                    string value = current.GetValue(column);
                     if (object.ReferenceEquals(FRQ.cik, value)) {
                         result = true;
                     }else{
@@ -636,7 +636,7 @@ namespace dho210N
                 if (current == null) {
                     result = null;
                 }else{
-                    string value = current.BR(column);
+                    string value = current.GetValue(column);
                     // The FRQ.cik sentinel is compared by reference and reported as null.
                     if (object.ReferenceEquals(FRQ.cik, value)) {
                         result = null;
@@ -663,7 +663,7 @@ namespace dho210N
                     if (columnIndex != null) {
                         value = ((FPL)(object)current).Y().N().X(column);
                     }else{
-                        value = current.BR(column);
+                        value = current.GetValue(column);
                     }
                     if (object.ReferenceEquals(FRQ.cik, value)) {
                         result = -1;

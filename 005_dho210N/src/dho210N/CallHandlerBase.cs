@@ -23,8 +23,8 @@ namespace dho210N {
     protected internal void N(object client, HubSpotScriptItem settings, Om form, object request) {
       RequestData described = request as RequestData ?? new RequestData();
       HubSpotScriptItem send = new HubSpotScriptItem();
-      send.jB("url", described.Url ?? settings.BR("url"));
-      send.jB("requesttype", described.Method ?? settings.BR("requestType") ?? settings.BR("requesttype"));
+      send.jB("url", described.Url ?? settings.GetValue("url"));
+      send.jB("requesttype", described.Method ?? settings.GetValue("requestType") ?? settings.GetValue("requesttype"));
       if (described.Body != null)
         send.jB("postdata", described.Body);
       if (described.RowPaths.Count > 0)
@@ -44,7 +44,7 @@ namespace dho210N {
       O = context.GetInputItem();
       B = (CC)context.GetObject("connection");
       V = context.GetObject("query") as SqlParser;
-      p = V != null && V.GetStatement() != null ? V.GetStatement().GetTableName() : O.BR("tablename");
+      p = V != null && V.GetStatement() != null ? V.GetStatement().GetTableName() : O.GetValue("tablename");
       vc();
       if (cja != null)
         context.SetObject("oauth", cja);

@@ -31,7 +31,7 @@ namespace dho210N {
     }
 
     public string GetItem(string name) {
-      return settings.BR(name);
+      return settings.GetValue(name);
     }
 
     public string GetItem(string name, int index) {

@@ -367,14 +367,14 @@ namespace dho210N
 			string label;
 			if (!(useDisplayNames))
 			{
-				columnName = row.BR("name");
+				columnName = row.GetValue("name");
 			}
 			else
 			{
-				label = row.BR("label");
+				label = row.GetValue("label");
 				if (ax.LZ(label))
 				{
-					label = row.BR("name");
+					label = row.GetValue("name");
 				}
 				columnName = J(label);
 			}
@@ -388,8 +388,8 @@ namespace dho210N
 			property.Name = columnName;
 			string dataType;
 			string fieldType;
-			dataType = row.BR("type");
-			fieldType = row.BR("fieldtype");
+			dataType = row.GetValue("type");
+			fieldType = row.GetValue("fieldtype");
 			// Service types are mapped to driver types. Any type other than number, bool, string,
 			// datetime or date is reported as string.
 			if (JavaStrings.EqualsIgnoreCase(dataType, "number"))
@@ -405,11 +405,11 @@ namespace dho210N
 				dataType = "string";
 			}
 			property.DataType = dataType;
-			property.SelectName = row.BR("name");
+			property.SelectName = row.GetValue("name");
 			// The internal name, not the display or simplified name, is used for selection and the
 			// XPath, so renaming a column never changes what is fetched.
-			property.RelativeXPath = "/properties/" + row.BR("name") + "/value";
-			property.Description = row.BR("description");
+			property.RelativeXPath = "/properties/" + row.GetValue("name") + "/value";
+			property.Description = row.GetValue("description");
 			wQJ<string, string> options = new wQJ<string, string>();
 			// The column map is taken from the first row and cached on the instance for later
 			// rows.

@@ -32,10 +32,10 @@ namespace dho210N
 
             // A status code of 500 is always retried, and any user codes are appended after it.
             // Example: "429,503" becomes "500,429,503".
-            if (!ax.LZ(options.BR("retrystatuscodes")))
+            if (!ax.LZ(options.GetValue("retrystatuscodes")))
             {
                 var sb = new TextBuilder("500");
-                string[] arr = ax.Vp(options.BR("retrystatuscodes"), true);
+                string[] arr = ax.Vp(options.GetValue("retrystatuscodes"), true);
                 for (int i = 0; i < arr.Length; i++)
                 {
                     sb.va("," + arr[i]);

@@ -27,11 +27,11 @@ namespace dho210N
 		/// </summary>
 		public void fv(HubSpotScriptItem row)
 		{
-			string val1 = row.BR("lastProcessedAt");
-			string val2 = row.BR("numErrors");
-            string val3 = row.BR("hubspotId");
-            string val4 = row.BR("objectType");
-            string val5 = row.BR("externalObjectId");
+			string val1 = row.GetValue("lastProcessedAt");
+			string val2 = row.GetValue("numErrors");
+            string val3 = row.GetValue("hubspotId");
+            string val4 = row.GetValue("objectType");
+            string val5 = row.GetValue("externalObjectId");
 
 			v.SetOutput("LastProcessedAt", val1);
 			v.SetOutput("NumErrors", val2);

@@ -55,7 +55,7 @@ namespace dho210N {
 			CreateJsonObjectProperties("/secondaryDisplayProperties[{0}]", "SecondaryDisplayProperty", dataToSend, false, true);
 			CreateJsonObjectPropertiesNoCheck("/associatedObjects[{0}]", "AssociatedObject", dataToSend);
 			CreateJsonObjectProperties("/restorable", "Restorable", dataToSend, false, true);
-			string apiKey = this.O.BR("APIKey");
+			string apiKey = this.O.GetValue("APIKey");
 			string type = "";
 			if (CreateCustomObject) {
 				type = "POST";
@@ -139,15 +139,15 @@ namespace dho210N {
 			HubSpotScriptItem finalResult = ciw.GetInputItem();
 			finalResult.vy(true);
 			ciw.GetOutputItem().vy(true);
-			bool success = !ax.fc(result.BR("status"), "error");
+			bool success = !ax.fc(result.GetValue("status"), "error");
 			if (!success) {
 				finalResult.jB("Success", "false");
 			} else if ((CreateCustomObject || UpdateCustomObject)) {
-				finalResult.jB("ObjectName", result.BR("name"));
-				finalResult.jB("ObjectLabel", result.BR("labels.plural"));
-				finalResult.jB("Success", (!ax.LZ(result.BR("name"))).ToString());
+				finalResult.jB("ObjectName", result.GetValue("name"));
+				finalResult.jB("ObjectLabel", result.GetValue("labels.plural"));
+				finalResult.jB("Success", (!ax.LZ(result.GetValue("name"))).ToString());
 			} else {
-				finalResult.jB("Success", result.BR("success"));
+				finalResult.jB("Success", result.GetValue("success"));
 			}
 			ciw.GetOutputItem().ve(finalResult.Ba());
 			ciw.GetOutputItem().vf(finalResult.BW());

@@ -46,7 +46,7 @@ namespace dho210N {
 			CreateJsonObjectProperties("/type", "PropertyType", dataToSend, CreateCustomProperty, false);
 			CreateJsonObjectProperties("/fieldType", "PropertyFieldType", dataToSend, CreateCustomProperty, false);
 			CreateJsonObjectProperties("/formField", "FormField", dataToSend, false, true);
-			string apiKey = this.O.BR("APIKey");
+			string apiKey = this.O.GetValue("APIKey");
 			string type = "";
 			if (CreateCustomProperty) {
 				type = "POST";
@@ -112,16 +112,16 @@ namespace dho210N {
 			HubSpotScriptItem finalResult = ciw.GetInputItem();
 			finalResult.vy(true);
 			ciw.GetOutputItem().vy(true);
-			bool success = !ax.fc(result.BR("status"), "error");
+			bool success = !ax.fc(result.GetValue("status"), "error");
 			if (!success) {
 				finalResult.jB("Success", "false");
 			} else if ((CreateCustomProperty || UpdateCustomProperty)) {
-				finalResult.jB("PropertyName", result.BR("name"));
-				finalResult.jB("PropertyLabel", result.BR("label"));
+				finalResult.jB("PropertyName", result.GetValue("name"));
+				finalResult.jB("PropertyLabel", result.GetValue("label"));
 				// Success is true only when the response echoes a property name.
-				finalResult.jB("Success", (!ax.LZ(result.BR("name"))).ToString());
+				finalResult.jB("Success", (!ax.LZ(result.GetValue("name"))).ToString());
 			} else {
-				finalResult.jB("Success", result.BR("success"));
+				finalResult.jB("Success", result.GetValue("success"));
 			}
 			ciw.GetOutputItem().ve(finalResult.Ba());
 			ciw.GetOutputItem().vf(finalResult.BW());

@@ -22,7 +22,7 @@ namespace dho210N {
 		}
 
 		public void fv(HubSpotScriptItem result) {
-			ciw.SetOutput("Success", result.BR("Success"));
+			ciw.SetOutput("Success", result.GetValue("Success"));
 			ciw.PushItem();
 		}
 	}

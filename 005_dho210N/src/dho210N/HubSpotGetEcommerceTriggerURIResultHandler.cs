@@ -24,7 +24,7 @@ namespace dho210N
         public void fv(HubSpotScriptItem row)
         {
 
-            string val1 = row.BR("importTriggerUri");
+            string val1 = row.GetValue("importTriggerUri");
             v.SetOutput("ImportTriggerURI", val1);
             v.PushItem();
         }

@@ -18,7 +18,7 @@ namespace dho210N {
 			ctx.SendRequest(new HubSpotPlainRequestOperation(), T, this);
 		}
 		public void fv(HubSpotScriptItem row) {
-			v.SetOutput("totalCount", row.BR("total"));
+			v.SetOutput("totalCount", row.GetValue("total"));
 			v.PushItem();
 		}
 	}

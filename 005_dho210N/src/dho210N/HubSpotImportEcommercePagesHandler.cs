@@ -42,11 +42,11 @@ namespace dho210N {
                 HubSpotScriptItem[] rows = Es.a(pageData, v.GetInput("PropertyAggregate"), "", "", false, true);
                 this.itemCount = rows.Length;
                 foreach (HubSpotScriptItem row in rows) {
-                    string objectId = row.BR("integratorobjectid");
-                    HubSpotScriptItem[] props = Es.a(pageData, row.BR("propertyaggregate"), "", "", false, true);
+                    string objectId = row.GetValue("integratorobjectid");
+                    HubSpotScriptItem[] props = Es.a(pageData, row.GetValue("propertyaggregate"), "", "", false, true);
                     wQJ<string,string> properties = new wQJ<string, string>();
                     foreach (HubSpotScriptItem prop in props) {
-                    properties.V(prop.BR("key"), prop.BR("value"));
+                    properties.V(prop.GetValue("key"), prop.GetValue("value"));
                     }
                     JsonBodyBuilder json = new JsonBodyBuilder();
                     json.q("/json/integratorObjectId", objectId, JsonValueKinds<FO>.T);

@@ -330,10 +330,10 @@ namespace dho210N {
 						string key = (string)keys.vx();
 						ColumnInfo colInfo = columns.V(key);
 						string colName = colInfo.GetColumnName().ToLower();
-						String val = p.BR(key);
-						if (!ax.LZ(p.BR(key))) {
+						String val = p.GetValue(key);
+						if (!ax.LZ(p.GetValue(key))) {
 							if (colInfo.GetDataType() == (int)DataType.Timestamp || colInfo.GetDataType() == (int)DataType.DatetimeOffset) {
-								val = w(p.BR(key));
+								val = w(p.GetValue(key));
 							}
 						}
 
@@ -354,7 +354,7 @@ namespace dho210N {
 					while (keys.vy()) {
 						
 						String colName = (string)keys.vx();
-						string val = T.BR(colName);
+						string val = T.GetValue(colName);
 						if (!ax.LZ(val)) {
 							
 							v.SetOutput(colName, val);

@@ -53,7 +53,7 @@ namespace dho210N {
       // Sink mode (HubSpotTwoPhaseReader's history reads: setusesink, propertyrepeatelement, idlist): the part's request reader
       // HubSpotApiCall reads the property versions as rows; the listener's row is the output row itself, which the
       // reader renames in place before it pushes it (HubSpotTwoPhaseReader.ProcessHistory, HubSpotReadHelpers.MapHistoryPropertyName).
-      if (ax.fM(settings.BR("setusesink"), false)) {
+      if (ax.fM(settings.GetValue("setusesink"), false)) {
         List<HubSpotScriptItem> read = new List<HubSpotScriptItem>();
         new HubSpotApiCall().ExecuteRequest(new CommandProperties(this, settings, null, read.Add));
         foreach (HubSpotScriptItem item in read) {
@@ -79,7 +79,7 @@ namespace dho210N {
         for (int i = 0; i < settings.BG("subrepeatpath"); i++)
           paths.Add(settings.jo("subrepeatpath", i));
         writer.SetSubRepeatPath(paths);
-        repeat.Add(settings.BR("repeatelement"));
+        repeat.Add(settings.GetValue("repeatelement"));
         writer.SetSchema(new XPathSchema(), repeat, true);
         writer.SetJsonContent(json.ToString());
         rows.Clear();
@@ -147,15 +147,15 @@ namespace dho210N {
 
     private List<JToken> Send(object executor, HubSpotScriptItem settings, out JToken json, out bool found) {
       CC connection = (CC)GetObject("connection");
-      StringBuilder url = new StringBuilder(settings.BR("url"));
+      StringBuilder url = new StringBuilder(settings.GetValue("url"));
       int count = settings.BG("paramnames");
       for (int i = 0; i < count; i++) {
         url.Append(url.ToString().Contains("?") ? "&" : "?");
         url.Append(Uri.EscapeDataString(settings.jo("paramnames", i))).Append('=').Append(Uri.EscapeDataString(settings.jo("paramvalues", i) ?? ""));
       }
-      string method = settings.BR("requesttype");
+      string method = settings.GetValue("requesttype");
       method = string.IsNullOrEmpty(method) ? "GET" : method.ToUpperInvariant();
-      string body = settings.BR("postdata");
+      string body = settings.GetValue("postdata");
       RequestObserver iterator = executor as RequestObserver;
       if (iterator != null) {
         iterator.H = this;
@@ -180,7 +180,7 @@ namespace dho210N {
       json = string.IsNullOrWhiteSpace(reply) ? new JObject() : JToken.Parse(reply);
       List<JToken> rows = new List<JToken>();
       // The metadata handlers (HubSpotV3ListTablesHandler) name the rows' path repeatElementXpath.
-      string repeat = settings.BR("repeatelement") ?? settings.BR("repeatElementXpath");
+      string repeat = settings.GetValue("repeatelement") ?? settings.GetValue("repeatElementXpath");
       if (string.IsNullOrWhiteSpace(reply)) {
         // A reply without content is one empty row, whatever path the rows were to be read at.
         rows.Add(json);

@@ -23,7 +23,7 @@ namespace dho210N {
 					} else if (ax.fc(operationName, "UploadFile")) {
 						// Only an upload from a FileLocation registers the extra constraint before
 						// LwF runs.
-						if (!ax.LZ(this.O.BR("FileLocation"))) {
+						if (!ax.LZ(this.O.GetValue("FileLocation"))) {
 							B.q(mQ.B, operationName);
 						}
 						operation.Call(new LwF(), this.O);

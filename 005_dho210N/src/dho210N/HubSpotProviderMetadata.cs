@@ -94,12 +94,12 @@ O.jB("repeatElementXpath","/json/results");
 O.jB("url","https://api.hubapi.com/crm-object-schemas/v3/schemas"+(ax.LZ(apikey)?"":"?hapikey="+apikey));
 O.jB("requesttype","GET");
 dB.SendRequest(new HandlerHttpClient(),O,this);}
-public void fv(HubSpotScriptItem stS){string displayName=(useDisplayNames?stS.BR("labels.plural"):stS.BR("name")).ToLower();
-string qualifiedName=stS.BR("fullyQualifiedName");
-tables.E(qualifiedName,new LtE(displayName, qualifiedName, qualifiedName, stS.BR("objectTypeId"), null, "custom"));
+public void fv(HubSpotScriptItem stS){string displayName=(useDisplayNames?stS.GetValue("labels.plural"):stS.GetValue("name")).ToLower();
+string qualifiedName=stS.GetValue("fullyQualifiedName");
+tables.E(qualifiedName,new LtE(displayName, qualifiedName, qualifiedName, stS.GetValue("objectTypeId"), null, "custom"));
 CollectAssociations(stS);}
-private void CollectAssociations(HubSpotScriptItem stS){for(int index=0;!ax.LZ(stS.BR("associations."+index+".name"));index++){string associationName = stS.BR("associations."+index+".name");
-if(!customAssociations.ContainsKey(associationName))customAssociations.E(associationName,new string[]{stS.BR("associations."+index+".fromobjecttypeid"),stS.BR("associations."+index+".toobjecttypeid")});}}
+private void CollectAssociations(HubSpotScriptItem stS){for(int index=0;!ax.LZ(stS.GetValue("associations."+index+".name"));index++){string associationName = stS.GetValue("associations."+index+".name");
+if(!customAssociations.ContainsKey(associationName))customAssociations.E(associationName,new string[]{stS.GetValue("associations."+index+".fromobjecttypeid"),stS.GetValue("associations."+index+".toobjecttypeid")});}}
 private void LinkCustomAssociations(){foreach(string associationName in ax.k(customAssociations,true)){string[] typeIds=(string[])customAssociations.C(associationName);LtE[] pair=this.FindTables(typeIds[0],typeIds[1]);if(pair==null)continue;LtE from=pair[0],to=pair[1];if(ax.fc(from.Q,to.Q)){from.w(from.L);associationNameMap.E(from.d.ToLower()+"_to_"+from.d.ToLower(),associationName);}else{to.w(from.L);from.w(to.L);associationNameMap.E(from.d.ToLower()+"_to_"+to.d.ToLower(),associationName);associationNameMap.E(to.d.ToLower()+"_to_"+from.d.ToLower(),associationName);}}}
 private LtE[] FindTables(string fromTypeId,string toTypeId){ItemEnumeration list=tables.q();LtE from=null,to=null;while(list.vy()){
 LtE table=(LtE)tables.C((string)list.vx());
@@ -173,7 +173,7 @@ else ((CallHandlerBase)this).r+=(((CallHandlerBase)this).r.Contains("?")?"&":"?"
 +"="+ax.dd(val);
 }}
 public override void hK(HubSpotScriptItem stS){if(t!=f||isAssociationsTable)return;
-if(!usesSearch){M=stS.BR("NextOffset");
+if(!usesSearch){M=stS.GetValue("NextOffset");
 this.g.xd(M);}
 else {
 long now=Fdw.L();
@@ -219,8 +219,8 @@ F(batch,batchRequest,handler,this);
 D=null;}
 public override void vz(HubSpotScriptItem stS){stS.jB("Success","true");
 ((CallHandlerBase)this).F.Add(stS);}
-public override void vG(HubSpotScriptItem stS){stS.jB("ErrorMessage",stS.BR("message"));
-stS.jB("Success",ax.fc(stS.BR("status"),"complete")?"true":"false");
+public override void vG(HubSpotScriptItem stS){stS.jB("ErrorMessage",stS.GetValue("message"));
+stS.jB("Success",ax.fc(stS.GetValue("status"),"complete")?"true":"false");
 stS.jB("AffectedRows","1");
 j.Add(stS);}
 }
@@ -279,8 +279,8 @@ return options.ToString();}
 public void R(HubSpotOperationContext dB){HubSpotScriptItem result=dB.GetInputItem();
 result.vy(true);
 HubSpotScriptItem last=dB.GetOutputItem();
-result.jB("FileId",last.BR("id"));
-result.jB("Success",""+!ax.LZ(last.BR("id")));
+result.jB("FileId",last.GetValue("id"));
+result.jB("Success",""+!ax.LZ(last.GetValue("id")));
 last.ve(result.Ba());
 last.vf(result.BW());
 dB.PushItem();}

@@ -34,7 +34,7 @@ namespace dho210N {
     /// ("First Name", by its select name) takes its place (HubSpotSelect.SetColumnData).
     /// </summary>
     public static void MapHistoryPropertyName(HubSpotScriptItem row, wQJ<string, string> columns) {
-      string property = row.BR("propertyname");
+      string property = row.GetValue("propertyname");
       if (!ax.LZ(property) && columns.ContainsKey(property))
         row.jB("propertyname", columns.V(property));
     }

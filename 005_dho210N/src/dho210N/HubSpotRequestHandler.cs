@@ -48,7 +48,7 @@ namespace dho210N {
 			L = (EvdeFen.Sql.SqlParser)context.GetObject("query");
 			// The parsed statement's table name wins; the "tablename" setting is used only when
 			// there is no statement.
-			cml = ((L != null) && ((L.GetStatement() != null))) ? L.GetStatement().GetTableName() : T.BR("tablename");
+			cml = ((L != null) && ((L.GetStatement() != null))) ? L.GetStatement().GetTableName() : T.GetValue("tablename");
 			if (cml != null) {
 				bool storedProcedure = (L != null) && L.IsStoredProcedure();
 				if (!storedProcedure) {
@@ -258,7 +258,7 @@ namespace dho210N {
 		/// unless UseDropdownLabels is set false.
 		/// </summary>
 		public string F(string value, EvdeFen.Sql.ColumnInfo column, bool reverse) {
-			bool useLabels = ax.fM(T.BR("UseDropdownLabels"), true);
+			bool useLabels = ax.fM(T.GetValue("UseDropdownLabels"), true);
 
 			if (useLabels) {
 				string options = column.GetExtraInfo("other:optionvalues");

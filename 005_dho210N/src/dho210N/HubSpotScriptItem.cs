@@ -14,7 +14,7 @@ namespace dho210N {
     /// dots ("properties.email.value"); handlers may name the same path with underscores
     /// ("properties_email_value", as Ba gives the columns), which finds it too.
     /// </summary>
-    public string BR(string name){
+    public string GetValue(string name){
       name = name.TrimEnd('#');
       if (GetAttrCount(name) > 0 || name.IndexOf('_') < 0)
         return GetAttr(name);
@@ -24,7 +24,7 @@ namespace dho210N {
           return GetAttr(attr);
       return GetAttr(name);
     }
-    public string BR(int index){ string[] names = ListAttrs(); return index >= 0 && index < names.Length ? GetAttr(names[index]) : null; }
+    public string GetValue(int index){ string[] names = ListAttrs(); return index >= 0 && index < names.Length ? GetAttr(names[index]) : null; }
     public void ee(string name, string value, int index){ SetAttr(name.TrimEnd('#') + "#" + (index + 1), value); }
     public string jo(string name, int index){ return GetAttr(name.TrimEnd('#'), index); }
     public int BG(string name){ return GetAttrCount(name.TrimEnd('#')); }

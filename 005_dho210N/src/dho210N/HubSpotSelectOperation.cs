@@ -117,9 +117,9 @@ namespace dho210N {
       // summarized by date), the drilldowns of the WHERE.
       if (breakdownName != null) {
         sink = row => {
-          row.jB(breakdownName, row.BR("breakdown"));
+          row.jB(breakdownName, row.GetValue("breakdown"));
           if (byDate)
-            row.jB("breakdowndate", row.BR("breakdown"));
+            row.jB("breakdowndate", row.GetValue("breakdown"));
           row.jB("FirstDrilldown", (string)builder.GetFilterValues().C("firstdrilldown"));
           row.jB("SecondDrilldown", (string)builder.GetFilterValues().C("seconddrilldown"));
           context.PushItem(row);
@@ -137,7 +137,7 @@ namespace dho210N {
       }
       string offsetName = HubSpotAddresses.PagingParameter(endpoint);
       string offset = null;
-      CommandProperties properties = new CommandProperties(context, settings, () => offset = settings.BR("childpagingrow"), sink);
+      CommandProperties properties = new CommandProperties(context, settings, () => offset = settings.GetValue("childpagingrow"), sink);
       string asked = null;
       while (true) {
         offset = null;
@@ -171,7 +171,7 @@ namespace dho210N {
     /// FromObjectId and DefinitionId those the address was built from; pushed while the rows pushed are within the limit.
     /// </summary>
     private static void WriteResultRows(HubSpotScriptItem outer, string from, string definition, HubSpotOperationContext context, int limit, ref int pushed) {
-      string results = outer.BR("results");
+      string results = outer.GetValue("results");
       if (results == null)
         return;
       foreach (string id in results.Trim('[', ']').Split(',')) {
@@ -193,8 +193,8 @@ namespace dho210N {
     /// the id associated and COMPANY or CONTACT; pushed while the rows pushed are within the limit.
     /// </summary>
     private static void GetAssociations(HubSpotScriptItem outer, HubSpotOperationContext context, int limit, ref int pushed) {
-      string dealId = outer.BR("dealId");
-      string[][] kinds = { new[] { outer.BR("associations_AssociatedCompanyIds"), "COMPANY" }, new[] { outer.BR("associations_AssociatedVids"), "CONTACT" } };
+      string dealId = outer.GetValue("dealId");
+      string[][] kinds = { new[] { outer.GetValue("associations_AssociatedCompanyIds"), "COMPANY" }, new[] { outer.GetValue("associations_AssociatedVids"), "CONTACT" } };
       foreach (string[] kind in kinds) {
         if (ax.LZ(kind[0]))
           continue;
@@ -368,16 +368,16 @@ namespace dho210N {
       string idName = parent == "Deals" ? "dealId" : "companyId", last = null;
       Action<HubSpotScriptItem> sink = row => {
         // HubSpotSelect.ProcessRow: the writer gives a record's id to the first version read of it; its other versions carry it on.
-        if (!ax.LZ(row.BR(idName)))
-          last = row.BR(idName);
+        if (!ax.LZ(row.GetValue(idName)))
+          last = row.GetValue(idName);
         row.jB(idName, last);
         HubSpotReadHelpers.MapHistoryPropertyName(row, names);
-        if (parent == "Deals" && ax.fc(row.BR("propertyname"), "DealID") && ax.LZ(row.BR("timestamp")))
+        if (parent == "Deals" && ax.fc(row.GetValue("propertyname"), "DealID") && ax.LZ(row.GetValue("timestamp")))
           return;
         context.PushItem(row);
       };
       string offsetName = HubSpotAddresses.PagingParameter(endpoint), offset = null;
-      CommandProperties properties = new CommandProperties(context, settings, () => offset = settings.BR("childpagingrow"), sink);
+      CommandProperties properties = new CommandProperties(context, settings, () => offset = settings.GetValue("childpagingrow"), sink);
       while (pages.Count > 0) {
         string[] page = pages.Dequeue();
         settings.jB("url", page[0]);

@@ -42,19 +42,19 @@ namespace dho210N
                 foreach (var objectChange in objectChanges)
 
                 {
-                    var integratorObjectId = objectChange.BR("integratorobjectid");
-                    var action = objectChange.BR("action");
-                    var changeOccurredTimestamp = ParsedDateTime.p(objectChange.BR("changeoccurreddatetime"), true, true)
+                    var integratorObjectId = objectChange.GetValue("integratorobjectid");
+                    var action = objectChange.GetValue("action");
+                    var changeOccurredTimestamp = ParsedDateTime.p(objectChange.GetValue("changeoccurreddatetime"), true, true)
                         .jE();
-                    objectType = objectChange.BR("objecttype");
+                    objectType = objectChange.GetValue("objecttype");
                     var properties = Es.a(oldSchema,
-                        objectChange.BR("propertyaggregate"), "", "", false, true);
+                        objectChange.GetValue("propertyaggregate"), "", "", false, true);
 
                     var newPropMap = new wQJ<string, string>();
 
                     foreach (var property in properties)
                     {
-                        newPropMap.V(property.BR("key"), property.BR("value"));
+                        newPropMap.V(property.GetValue("key"), property.GetValue("value"));
                     }
 
                     AddActionToActions(integratorObjectId, action, changeOccurredTimestamp, newPropMap);

@@ -31,7 +31,7 @@ namespace dho210N
             // The result row takes the URI echoed back in the response body, not the value that
             // was sent.
             var body = v.GetOutputItem();
-            v.SetOutput("ImportTriggerURI", body.BR("importTriggerUri"));
+            v.SetOutput("ImportTriggerURI", body.GetValue("importTriggerUri"));
             v.PushItem();
         }
 

@@ -52,7 +52,7 @@ namespace dho210N
             {
                 // UploadFile with a FileLocation gets an extra constraint registered before
                 // dispatch.
-                if (!ax.LZ(T.BR("FileLocation")))
+                if (!ax.LZ(T.GetValue("FileLocation")))
                 {
                     this.a.q(mQ.B, operationName);
                 }

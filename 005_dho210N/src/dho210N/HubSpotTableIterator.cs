@@ -11,7 +11,7 @@ namespace dho210N {
 			bool isAssociationTable = ax.fc(ciy.GetExtraInfo("other:hubspottabletype"), "associations");
 			if (isAssociationTable) {
 				((HubSpotObjectsRequestBuilder)ciz).F(B.xR("ExpandAssociations", false));
-				((HubSpotObjectsRequestBuilder)ciz).H(HubSpotCallHandler.M(this.O.BR("customAssociationNameMaps")));
+				((HubSpotObjectsRequestBuilder)ciz).H(HubSpotCallHandler.M(this.O.GetValue("customAssociationNameMaps")));
 				Q = "post";
 			}
 			ciz.w();

@@ -26,7 +26,7 @@ namespace dho210N {
 				}
 
 				public void fv(HubSpotScriptItem result) {
-					ciw.SetOutput("totalCount", result.BR("total"));
+					ciw.SetOutput("totalCount", result.GetValue("total"));
 					ciw.PushItem();
 				}
 

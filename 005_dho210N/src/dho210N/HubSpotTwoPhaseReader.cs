@@ -310,9 +310,9 @@ namespace dho210N {
 				rowCount++;
 				counted = true;
 			}
-			bool hasMore = ax.fM(row.BR("has-more"), false);
+			bool hasMore = ax.fM(row.GetValue("has-more"), false);
 			if (!hasMore) {
-				hasMore = ax.fM(row.BR("hasmore"), false);
+				hasMore = ax.fM(row.GetValue("hasmore"), false);
 			}
 			if (this.nextPage.Equals("")) {
 				if (hasMore || continuePaging) {
@@ -321,8 +321,8 @@ namespace dho210N {
 						// record being read.
 						nextState = "IdList=" + JoinFrom(1, ids);
 					}
-					if (hasMore && !ax.LZ(row.BR(offsetParam))) {
-						nextPage = "NextPage=" + row.BR(offsetParam) + ";" + nextState;
+					if (hasMore && !ax.LZ(row.GetValue(offsetParam))) {
+						nextPage = "NextPage=" + row.GetValue(offsetParam) + ";" + nextState;
 					} else {
 						nextPage = nextState;
 					}
@@ -374,12 +374,12 @@ namespace dho210N {
 				int position = 0;
 				while (position < items.Length) {
 					HubSpotScriptItem item = items[position];
-					long updated = ax.fV(item.BR("lastUpdatedTime"), -1);
+					long updated = ax.fV(item.GetValue("lastUpdatedTime"), -1);
 					// Ids come newest first here: the first record not newer than the given time
 					// ends id collection.
 					if (minUpdatedTime > 0) {
 						if ((comparison == ComparisonType.BIGGER && updated > minUpdatedTime) || (comparison == ComparisonType.BIGGER_EQUAL && updated >= minUpdatedTime)) {
-							ids.Add(item.BR(idColumn));
+							ids.Add(item.GetValue(idColumn));
 							timestamps.Add(updated + "");
 							rowCount++;
 						} else {
@@ -387,7 +387,7 @@ namespace dho210N {
 							break;
 						}
 					} else {
-						ids.Add(item.BR(idColumn));
+						ids.Add(item.GetValue(idColumn));
 						if (updated != -1) {
 							timestamps.Add(updated + "");
 						}
@@ -397,9 +397,9 @@ namespace dho210N {
 				}
 				string hasMore = "";
 				if (results.Length > 0) {
-					hasMore = results[results.Length - 1].BR("has-more");
+					hasMore = results[results.Length - 1].GetValue("has-more");
 					if (ax.LZ(hasMore)) {
-						hasMore = results[results.Length - 1].BR("hasmore");
+						hasMore = results[results.Length - 1].GetValue("hasmore");
 					}
 				}
 				// Id collection stops on an empty page, a missing or "false" has-more flag, a
@@ -407,7 +407,7 @@ namespace dho210N {
 				if (results.Length == 0 || ax.LZ(hasMore) || JavaStrings.EqualsIgnoreCase(hasMore, "false") || (limit > 0 && rowCount >= limit)) {
 					moreIds = false;
 				} else {
-					string offset = results[results.Length - 1].BR("offset");
+					string offset = results[results.Length - 1].GetValue("offset");
 					if (!ax.LZ(offset)) {
 						request.ee("paramnames", offsetParam, paramIndex);
 						request.ee("paramvalues", offset, paramIndex);

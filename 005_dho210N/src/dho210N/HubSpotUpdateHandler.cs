@@ -352,7 +352,7 @@ namespace dho210N
             // Single quotes are doubled so the VID stays inside the SQL string literal; res[0]
             // expects the contact to exist.
             HubSpotScriptItem[] res = StatementRunner.N("SELECT [Additional email addresses] FROM [Contacts] WHERE VID='" + updateId.Replace("'", "''") + "'", a);
-            string parentEmails = res[0].BR("Additional email addresses");
+            string parentEmails = res[0].GetValue("Additional email addresses");
             string[] emailArray = ax.Vf(parentEmails, ";");
             return emailArray;
         }

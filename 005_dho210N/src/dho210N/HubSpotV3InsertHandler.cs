@@ -16,7 +16,7 @@ CheckRequiredColumns(columns,v);
 isAssociations=ax.fc(ciy.GetExtraInfo("other:hubspottabletype"),"associations");
 if(isAssociations){
 ((HubSpotObjectsRequestBuilder)ciz).F(B.xR("ExpandAssociations",false));
-((HubSpotObjectsRequestBuilder)ciz).H(HubSpotCallHandler.M(O.BR("customAssociationNameMaps")));
+((HubSpotObjectsRequestBuilder)ciz).H(HubSpotCallHandler.M(O.GetValue("customAssociationNameMaps")));
 }
 ciz.w();
 r=ciz.p();
@@ -50,7 +50,7 @@ if(!(isAssociations&&((CallHandlerBase)this).F.jB()!=0)){
 }
 }
 public override void vG(HubSpotScriptItem row){
-row.jB("ErrorMessage",row.BR("message"));
+row.jB("ErrorMessage",row.GetValue("message"));
 // A row counts as successful when it has no "message" value, and it is always reported as one
 // affected row.
 row.jB("Success",(row.BG("message")==0) ? "true" : "false");

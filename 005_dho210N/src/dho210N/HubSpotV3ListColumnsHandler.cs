@@ -30,7 +30,7 @@ B.GetLogger().Log(1,"META",ex.O());
 public override void va(){
 this.ciy=tables.b(p);
 tableType=ciy.GetExtraInfo("other:hubspottabletype");
-numberType=ax.fJ(O.BR("NumberColumnMode"),"decimal");
+numberType=ax.fJ(O.GetValue("NumberColumnMode"),"decimal");
 // Only custom and static tables fetch their columns from the properties endpoint; association
 // tables build fixed columns, and other types add nothing here.
 if(!(ax.UO(new string[] { "custom","static" },tableType,true))){
@@ -108,13 +108,13 @@ ciw.PushItem();
 }
 public override void fv(HubSpotScriptItem row){
 string columnName="";
-string name=row.BR("name");
+string name=row.GetValue("name");
 // With display names on, the label is used and falls back to the internal name when empty; the
 // internal name is still kept below for API calls.
 if(!(useDisplayNames)){
 columnName=name;
 }else{
-string label=row.BR("label");
+string label=row.GetValue("label");
 if(ax.LZ(label)){
 label=name;
 }
@@ -124,7 +124,7 @@ if(useSimpleNames){
 columnName=ax.dh(columnName);
 }
 MetadataColumn column=new MetadataColumn(columnName);
-string type=row.BR("type");
+string type=row.GetValue("type");
 // Number maps to the NumberColumnMode type, default "decimal"; bool maps to boolean; any type
 // other than string, datetime or date becomes string.
 if(JavaStrings.EqualsIgnoreCase(type,"number")){
@@ -136,14 +136,14 @@ type="string";
 }
 column.k(type);
 column.g(name);
-string description=row.BR("description");
+string description=row.GetValue("description");
 // A property with a creating or updating user is marked as a custom field in its description.
-if((!ax.LZ(row.BR("createdUserId")))||(!ax.LZ(row.BR("updatedUserId")))){
+if((!ax.LZ(row.GetValue("createdUserId")))||(!ax.LZ(row.GetValue("updatedUserId")))){
 description="This column is a custom field. "+description;
 }
 column.A(description);
 column.J(true);
-column.D=ax.fM(row.BR("modificationmetadata.readonlyvalue"),false);
+column.D=ax.fM(row.GetValue("modificationmetadata.readonlyvalue"),false);
 // Names are made unique before being recorded, so two labels that clean up to the same name do not
 // clash.
 MakeUniqueName(column,usedNames);

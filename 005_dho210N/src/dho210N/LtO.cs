@@ -112,7 +112,7 @@ using EvdeFen.Sql;
                     );
 
           // An empty result counts as not over the limit.
-          return rows.Length > 0 && ax.ff(rows[0].BR("totalcount"), 0) > 10000;
+          return rows.Length > 0 && ax.ff(rows[0].GetValue("totalcount"), 0) > 10000;
         }
         private static string EscapeLiteral(string value) {
           return value == null ? null : value.Replace("'", "''");

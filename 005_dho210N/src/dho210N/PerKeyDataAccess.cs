@@ -36,7 +36,7 @@ namespace dho210N {
         missing = key;
         values = new List<string>();
         foreach (HubSpotScriptItem row in StatementRunner.N("SELECT [" + key.C + "] FROM [" + key.B + "]", (CC)_connection)) {
-          string value = row.BR(key.C);
+          string value = row.GetValue(key.C);
           if (!ax.LZ(value) && !values.Contains(value))
             values.Add(value);
         }

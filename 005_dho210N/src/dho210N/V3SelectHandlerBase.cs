@@ -114,7 +114,7 @@ namespace dho210N {
           string prefix = path.Substring(rows.Length + 1).Replace('/', '.') + ".";
           foreach (string name in row.Bv())
             if (name.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) && name.IndexOf('.', prefix.Length) < 0 && row.BG(name.Substring(prefix.Length)) == 0)
-              row.jB(name.Substring(prefix.Length), row.BR(name));
+              row.jB(name.Substring(prefix.Length), row.GetValue(name));
         }
         foreach (KeyValuePair<string, string> named in W.ColumnPaths)
           if (named.Value.StartsWith("/json/", StringComparison.OrdinalIgnoreCase))
@@ -129,9 +129,9 @@ namespace dho210N {
       HubSpotScriptItem output = new HubSpotScriptItem();
       foreach (ColumnInfo column in v.I()) {
         string name;
-        string value = W.ColumnPaths.TryGetValue(column.GetColumnName(), out name) && !ax.LZ(name) ? row.BR(name) : null;
+        string value = W.ColumnPaths.TryGetValue(column.GetColumnName(), out name) && !ax.LZ(name) ? row.GetValue(name) : null;
         if (value == null)
-          value = row.BR(ax.fJ(column.GetExtraInfo("other:relativexpath"), column.GetColumnName()).TrimStart('/').Replace('/', '.'));
+          value = row.GetValue(ax.fJ(column.GetExtraInfo("other:relativexpath"), column.GetColumnName()).TrimStart('/').Replace('/', '.'));
         output.jB(column.GetColumnName(), value);
       }
       ciw.PushItem(output);
