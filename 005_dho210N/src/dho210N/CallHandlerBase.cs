@@ -23,12 +23,12 @@ namespace dho210N {
     protected internal void N(object client, HubSpotScriptItem settings, Om form, object request) {
       RequestData described = request as RequestData ?? new RequestData();
       HubSpotScriptItem send = new HubSpotScriptItem();
-      send.jB("url", described.Url ?? settings.GetValue("url"));
-      send.jB("requesttype", described.Method ?? settings.GetValue("requestType") ?? settings.GetValue("requesttype"));
+      send.SetValue("url", described.Url ?? settings.GetValue("url"));
+      send.SetValue("requesttype", described.Method ?? settings.GetValue("requestType") ?? settings.GetValue("requesttype"));
       if (described.Body != null)
-        send.jB("postdata", described.Body);
+        send.SetValue("postdata", described.Body);
       if (described.RowPaths.Count > 0)
-        send.jB("repeatelement", described.RowPaths[described.RowPaths.Count - 1]);
+        send.SetValue("repeatelement", described.RowPaths[described.RowPaths.Count - 1]);
       foreach (HubSpotScriptItem row in ciw.em(null, send, null))
         if (form != null)
           form.fv(row);

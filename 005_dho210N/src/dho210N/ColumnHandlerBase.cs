@@ -40,9 +40,9 @@ namespace dho210N {
       if (!cjx || string.IsNullOrEmpty(r))
         return;
       HubSpotScriptItem settings = new HubSpotScriptItem();
-      settings.jB("url", r);
+      settings.SetValue("url", r);
       if (W.RowPaths.Count > 0)
-        settings.jB("repeatelement", W.RowPaths[0]);
+        settings.SetValue("repeatelement", W.RowPaths[0]);
       foreach (HubSpotScriptItem row in ciw.em(null, settings, O))
         fv(row);
     }

@@ -43,7 +43,7 @@ namespace dho210N {
     }
 
     public void Set(string name, string value) {
-      settings.jB(name, value);
+      settings.SetValue(name, value);
     }
 
     public void OnPerformNextChildCall() {

@@ -114,9 +114,9 @@ namespace dho210N
 				}
 				o = HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.Contact);
 				string repeatElement = HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.Contact);
-				base.T.jB("url", o);
-				base.T.jB("repeatelement", repeatElement);
-				base.T.jB("pushsingleattrvalue", "false");
+				base.T.SetValue("url", o);
+				base.T.SetValue("repeatelement", repeatElement);
+				base.T.SetValue("pushsingleattrvalue", "false");
 				// SendRequest pulls property definitions from the service URL and calls fv once per row,
 				// filling customProperties, so the sort and loop below must follow it.
 				schema.SendRequest(new HubSpotPlainRequestOperation(), base.T, this);
@@ -153,8 +153,8 @@ namespace dho210N
 				}
 				string url = HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.Company);
 				string repeatElement = HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.Company);
-				base.T.jB("url", url);
-				base.T.jB("repeatelement", repeatElement);
+				base.T.SetValue("url", url);
+				base.T.SetValue("repeatelement", repeatElement);
 				schema.SendRequest(new HubSpotPlainRequestOperation(), base.T, this);
 				customProperties.Sort(new PropertyComparer());
 				for (int index = 0; index < customProperties.J(); index++)
@@ -183,8 +183,8 @@ namespace dho210N
 				}
 				string url = HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.Ticket);
 				string repeatElement = HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.Ticket);
-				base.T.jB("url", url);
-				base.T.jB("repeatelement", repeatElement);
+				base.T.SetValue("url", url);
+				base.T.SetValue("repeatelement", repeatElement);
 				schema.SendRequest(new HubSpotPlainRequestOperation(), base.T, this);
 				customProperties.Sort(new PropertyComparer());
 				for (int index = 0; index < customProperties.J(); index++)
@@ -211,8 +211,8 @@ namespace dho210N
 				}
 				string url = HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.Deal);
 				string repeatElement = HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.Deal);
-				base.T.jB("url", url);
-				base.T.jB("repeatelement", repeatElement);
+				base.T.SetValue("url", url);
+				base.T.SetValue("repeatelement", repeatElement);
 				schema.SendRequest(new HubSpotPlainRequestOperation(), base.T, this);
 				customProperties.Sort(new PropertyComparer());
 				for (int index = 0; index < customProperties.J(); index++)

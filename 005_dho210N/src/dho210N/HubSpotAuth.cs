@@ -16,18 +16,18 @@ namespace dho210N
 
             FKI.A(connection, options, "WGc8po/YpuwIMm5OjyCDmQmEhfj08iK3TiJgrRTUCWB0fag589zTDYCAZP5zgkio", "ONo9DrayDhymTiAK0Wmgk7lbxpPvWXIYRXBn9r73I0wbZ8EXEHaOOvUrWK885kS4", FKI.a);
 
-            options.jB("access_token_url", "https://api.hubapi.com/oauth/v1/token");
-            options.jB("authorize_url", "https://app.hubspot.com/oauth/authorize");
+            options.SetValue("access_token_url", "https://api.hubapi.com/oauth/v1/token");
+            options.SetValue("authorize_url", "https://app.hubspot.com/oauth/authorize");
             // AggregateFormat and UseDropdownLabels are only copied into the options when the
             // connection property is set, so empty values never override defaults.
             if (!ax.LZ(connection.GetConnectionProperty("AggregateFormat")))
             {
-                options.jB("aggregateformat", connection.GetConnectionProperty("AggregateFormat"));
+                options.SetValue("aggregateformat", connection.GetConnectionProperty("AggregateFormat"));
             }
 
             if (!ax.LZ(connection.GetConnectionProperty("UseDropdownLabels")))
             {
-                options.jB("UseDropdownLabels", connection.GetConnectionProperty("UseDropdownLabels"));
+                options.SetValue("UseDropdownLabels", connection.GetConnectionProperty("UseDropdownLabels"));
             }
 
             // A status code of 500 is always retried, and any user codes are appended after it.
@@ -40,12 +40,12 @@ namespace dho210N
                 {
                     sb.va("," + arr[i]);
                 }
-                options.jB("retrystatuscodes", sb.ToString());
+                options.SetValue("retrystatuscodes", sb.ToString());
             }
             else
             {
                 // With no user list, only 500 is retried.
-                options.jB("retrystatuscodes", "500");
+                options.SetValue("retrystatuscodes", "500");
             }
         }
     }

@@ -35,8 +35,8 @@ namespace dho210N {
 		// maps below are read from it.
 		ciy = gg.D(ciw, base.p, true);
 		((HubSpotObjectsRequestBuilder)ciz).X(ciy);
-					((HubSpotObjectsRequestBuilder)ciz).A(B.GetConnectionProperty("apikey"));		O.jB("customAssociationNameMaps", ciy.GetExtraInfo("customAssociationNameMaps"));
-		O.jB("objectTypeSingularMap", ciy.GetExtraInfo("objectTypeSingularMap"));
+					((HubSpotObjectsRequestBuilder)ciz).A(B.GetConnectionProperty("apikey"));		O.SetValue("customAssociationNameMaps", ciy.GetExtraInfo("customAssociationNameMaps"));
+		O.SetValue("objectTypeSingularMap", ciy.GetExtraInfo("objectTypeSingularMap"));
 		
 		}
 		

@@ -16,8 +16,8 @@ namespace dho210N
 			o = "https://api.hubapi.com/extensions/ecomm/v1/sync-status/" +
 				statement.GetInput("objecttype") + "/" +
 				statement.GetInput("integratorobjectid");
-			T.jB("requestType", "GET");
-			T.jB("url", o);
+			T.SetValue("requestType", "GET");
+			T.SetValue("url", o);
 			statement.SendRequest(new HubSpotPlainRequestOperation(), T, this);
 		}
 

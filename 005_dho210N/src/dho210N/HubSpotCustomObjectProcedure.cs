@@ -71,14 +71,14 @@ namespace dho210N {
 				operation.PushItem();
 				return;
 			}
-			this.O.jB("requesttype", type);
+			this.O.SetValue("requesttype", type);
 			// A delete keeps "/json/total" as the repeat element. A create or update sends a body
 			// and reads the whole "/json" instead.
-			this.O.jB("repeatelement", "/json/total");
-			this.O.jB("url", GetDataURL(objectName, apiKey));
+			this.O.SetValue("repeatelement", "/json/total");
+			this.O.SetValue("url", GetDataURL(objectName, apiKey));
 			if (UpdateCustomObject || CreateCustomObject) {
-                this.O.jB("postdata", requestData);
-                this.O.jB("repeatelement", "/json");
+                this.O.SetValue("postdata", requestData);
+                this.O.SetValue("repeatelement", "/json");
 			}
 			try {
 				operation.SendRequest(new HubSpotHttpErrorIterator(), this.O, this);
@@ -141,13 +141,13 @@ namespace dho210N {
 			ciw.GetOutputItem().vy(true);
 			bool success = !ax.fc(result.GetValue("status"), "error");
 			if (!success) {
-				finalResult.jB("Success", "false");
+				finalResult.SetValue("Success", "false");
 			} else if ((CreateCustomObject || UpdateCustomObject)) {
-				finalResult.jB("ObjectName", result.GetValue("name"));
-				finalResult.jB("ObjectLabel", result.GetValue("labels.plural"));
-				finalResult.jB("Success", (!ax.LZ(result.GetValue("name"))).ToString());
+				finalResult.SetValue("ObjectName", result.GetValue("name"));
+				finalResult.SetValue("ObjectLabel", result.GetValue("labels.plural"));
+				finalResult.SetValue("Success", (!ax.LZ(result.GetValue("name"))).ToString());
 			} else {
-				finalResult.jB("Success", result.GetValue("success"));
+				finalResult.SetValue("Success", result.GetValue("success"));
 			}
 			ciw.GetOutputItem().ve(finalResult.Ba());
 			ciw.GetOutputItem().vf(finalResult.BW());

@@ -62,14 +62,14 @@ namespace dho210N {
 				operation.PushItem();
 				return;
 			}
-			this.O.jB("requesttype", type);
-			this.O.jB("repeatelement", "/json/total");
+			this.O.SetValue("requesttype", type);
+			this.O.SetValue("repeatelement", "/json/total");
 			// For object "contacts" and property "x" this yields ".../properties/contacts/x", with
 			// "?hapikey=" appended only when an API key is set.
-			this.O.jB("url", HubSpotV3Urls.N(false) + "/properties/" + objectName + ((ax.LZ(propertyName)) ? "" : "/" + propertyName) + ((ax.LZ(apiKey)) ? "" : "?hapikey=" + apiKey));
+			this.O.SetValue("url", HubSpotV3Urls.N(false) + "/properties/" + objectName + ((ax.LZ(propertyName)) ? "" : "/" + propertyName) + ((ax.LZ(apiKey)) ? "" : "?hapikey=" + apiKey));
 			if (UpdateCustomProperty || CreateCustomProperty) {
-				this.O.jB("postdata", requestData);
-				this.O.jB("repeatelement", "/json");
+				this.O.SetValue("postdata", requestData);
+				this.O.SetValue("repeatelement", "/json");
 			}
 			try {
 				operation.SendRequest(new HubSpotHttpErrorIterator(), this.O, this);
@@ -114,14 +114,14 @@ namespace dho210N {
 			ciw.GetOutputItem().vy(true);
 			bool success = !ax.fc(result.GetValue("status"), "error");
 			if (!success) {
-				finalResult.jB("Success", "false");
+				finalResult.SetValue("Success", "false");
 			} else if ((CreateCustomProperty || UpdateCustomProperty)) {
-				finalResult.jB("PropertyName", result.GetValue("name"));
-				finalResult.jB("PropertyLabel", result.GetValue("label"));
+				finalResult.SetValue("PropertyName", result.GetValue("name"));
+				finalResult.SetValue("PropertyLabel", result.GetValue("label"));
 				// Success is true only when the response echoes a property name.
-				finalResult.jB("Success", (!ax.LZ(result.GetValue("name"))).ToString());
+				finalResult.SetValue("Success", (!ax.LZ(result.GetValue("name"))).ToString());
 			} else {
-				finalResult.jB("Success", result.GetValue("success"));
+				finalResult.SetValue("Success", result.GetValue("success"));
 			}
 			ciw.GetOutputItem().ve(finalResult.Ba());
 			ciw.GetOutputItem().vf(finalResult.BW());

@@ -4,7 +4,7 @@ namespace dho210N {
 	internal class HubSpotDeleteFileProcedure : HubSpotCallHandler, IO, Om {
 		public void ez(HubSpotOperationContext operation) {
 			vs(operation);
-			this.O.jB("IsDeleteProcedure", "true");
+			this.O.SetValue("IsDeleteProcedure", "true");
 			string fileId = operation.GetInput("fileId");
 			// fileId is required. An empty one throws before any request is sent.
 			if (ax.LZ(fileId)) {
@@ -12,8 +12,8 @@ namespace dho210N {
 			}
 			// The gdpr-delete endpoint is called with DELETE. A 204 reply is turned into Success
 			// true by the error iterator.
-			this.O.jB("url", "https://api.hubapi.com/files/v3/files/" + fileId + "/gdpr-delete");
-			this.O.jB("requesttype", "DELETE");
+			this.O.SetValue("url", "https://api.hubapi.com/files/v3/files/" + fileId + "/gdpr-delete");
+			this.O.SetValue("requesttype", "DELETE");
 			operation.SendRequest(new HubSpotHttpErrorIterator(), this.O, this);
 		}
 

@@ -54,8 +54,8 @@ namespace dho210N
                 // The association delete takes the deal id and the upper-cased association type in
                 // the URL, with the associated id passed as a query parameter.
                 o = string.Format(HubSpotAddresses.BaseAddress(fxH), dealId, associationType.ToUpper());
-                T.jB("paramnames#", "id");
-                T.jB("paramvalues#", associatedId);
+                T.SetValue("paramnames#", "id");
+                T.SetValue("paramvalues#", associatedId);
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "Deals"))
             {
@@ -70,7 +70,7 @@ namespace dho210N
                 fxH = HubSpotAddresses.Kind.ListDeleteFromList;
                 o = string.Format(HubSpotAddresses.BaseAddress(fxH), listid);
                 var postdata = this.H(vid);
-                T.jB("postdata", postdata);
+                T.SetValue("postdata", postdata);
                 // Removing a contact from a list is sent as a POST whose body names the contact.
                 t = "POST";
             }
@@ -178,7 +178,7 @@ namespace dho210N
     }
   ]
 }";
-                T.jB("postdata", raw);
+                T.SetValue("postdata", raw);
                 t = "PUT";
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "Products"))
@@ -202,7 +202,7 @@ namespace dho210N
                     id = id.Ux("'", "");
                     //add the ids to the request
                     var batch = "{\r\n  \"ids\":[\r\n " + id + "\r\n]\r\n}";
-                    T.jB("postdata", batch);
+                    T.SetValue("postdata", batch);
                     t = "POST";
                 }
             }
@@ -224,7 +224,7 @@ namespace dho210N
                     id = id.Ux("'", "");
                     //add the ids to the request
                     var batch = "{\r\n  \"ids\":[\r\n " + id + "\r\n]\r\n}";
-                    T.jB("postdata", batch);
+                    T.SetValue("postdata", batch);
                     t = "POST";
                 }
             }
@@ -239,7 +239,7 @@ namespace dho210N
                 // built by H.
                 t = "PUT";
                 var raw = this.H();
-                T.jB("postdata", raw);
+                T.SetValue("postdata", raw);
                 o = HubSpotAddresses.BaseAddress(fxH);
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "MarketingEmails"))
@@ -256,13 +256,13 @@ namespace dho210N
 
             // The cache key for the chosen endpoint is used as the repeat element of the response.
             var cachekey = HubSpotAddresses.RowsPath(fxH);
-            T.jB("url", o);
-            T.jB("requesttype", t);
-            T.jB("repeatelement", cachekey);
+            T.SetValue("url", o);
+            T.SetValue("requesttype", t);
+            T.SetValue("repeatelement", cachekey);
             statement.SendRequest(new HubSpotPlainRequestOperation(), T, this);
 
             //no information provided for delete
-            v.GetOutputItem().jB("@affectedrows", "1");
+            v.GetOutputItem().SetValue("@affectedrows", "1");
             v.PushItem();
 
             // Rows gathered by fv are emitted after the affected-row summary, one output row each.

@@ -13,8 +13,8 @@ namespace dho210N
 
             SetCredentials();
             o = "https://api.hubapi.com/extensions/ecomm/v1/import-settings?appId=" + statement.GetInput("appid");
-            T.jB("requestType", "GET");
-            T.jB("url", o);
+            T.SetValue("requestType", "GET");
+            T.SetValue("url", o);
             statement.SendRequest(new HubSpotPlainRequestOperation(), T, this);
         }
 

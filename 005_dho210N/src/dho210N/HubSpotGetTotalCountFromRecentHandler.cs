@@ -9,12 +9,12 @@ namespace dho210N {
 			LoadCall(ctx);
 			// The URL is the value of the first selected column expression.
 			string url = L.GetStatement().GetColumns().Get(0).GetValueExpr().Evaluate().GetOriginalValue().ToString();
-			T.jB("url", url);
-			T.jB("requesttype", "GET");
-			T.jB("repeatelement", "/json/total");
+			T.SetValue("url", url);
+			T.SetValue("requesttype", "GET");
+			T.SetValue("repeatelement", "/json/total");
 			// Asks for a single item; only the "total" field is used.
-			T.jB("paramnames#", "count");
-			T.jB("paramvalues#", "1");
+			T.SetValue("paramnames#", "count");
+			T.SetValue("paramvalues#", "1");
 			ctx.SendRequest(new HubSpotPlainRequestOperation(), T, this);
 		}
 		public void fv(HubSpotScriptItem row) {

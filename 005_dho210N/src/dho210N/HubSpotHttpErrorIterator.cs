@@ -37,7 +37,7 @@ namespace dho210N {
 			if (ckc.d() == 404) {
 				throw new NotFoundError(exceptionMessage);
 			} else if (noContentSuccess) {
-                this.H.GetOutputItem().jB("Success", "true");
+                this.H.GetOutputItem().SetValue("Success", "true");
 				CallResults.M(this.H, 1);
 			} else if (authenticationProblem) {
 				throw new VI("401", "Invalid credentials");

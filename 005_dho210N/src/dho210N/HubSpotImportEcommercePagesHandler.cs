@@ -20,19 +20,19 @@ namespace dho210N {
             EndImport();
 		}
         private void EndImport() { //marks the import as ended with its page and item counts
-            T.jB("requestType", "PUT");
+            T.SetValue("requestType", "PUT");
             this.o = "https://api.hubapi.com/import-pages/" + ParsedDateTime.p(v.GetInput("importstartedat"), true, true).jE() + "/" + v.GetInput("objecttype") + "/end";
-            T.jB("url", this.o);
+            T.SetValue("url", this.o);
             string s = "{\"pageCount\":" + v.GetInput("pagenumber") + ",\"itemCount\":" + this.itemCount + "}";
-            T.jB("postdata", s);
+            T.SetValue("postdata", s);
             Om t = this;
             v.SendRequest(new HubSpotPlainRequestOperation(), T, t);
         }
 		private void SendPage() { //sends the aggregate properties of the current page
-            T.jB("requestType", "PUT");
+            T.SetValue("requestType", "PUT");
             this.o = "https://api.hubapi.com/import-pages/" + ParsedDateTime.p(v.GetInput("importstartedat"), true, true).jE() + "/" + v.GetInput("objecttype") + "/" + v.GetInput("pagenumber");
-            T.jB("url", this.o);
-            T.jB("postdata", this.BuildAggregates());
+            T.SetValue("url", this.o);
+            T.SetValue("postdata", this.BuildAggregates());
             Om t = this;
             v.SendRequest(new HubSpotPlainRequestOperation(), T, t);
         }

@@ -50,11 +50,11 @@ namespace dho210N {
 			}
 
 			string temp = sbRequestJsonString.ToString();
-			T.jB("postdata", temp);
-			T.jB("url", HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.Engagement));
-            T.jB("requesttype", "POST");
+			T.SetValue("postdata", temp);
+			T.SetValue("url", HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.Engagement));
+            T.SetValue("requesttype", "POST");
 
-			T.jB("repeatelement", "/json/engagement");
+			T.SetValue("repeatelement", "/json/engagement");
 			HubSpotPlainRequestOperation sbStrs;
 			sbStrs = new HubSpotPlainRequestOperation();
 			io.SendRequest(sbStrs,T,this);

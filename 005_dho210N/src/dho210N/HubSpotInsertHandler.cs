@@ -124,8 +124,8 @@ namespace dho210N {
 
 				o = String.Format(HubSpotAddresses.BaseAddress(hubspotQueryContext), p0, p2.ToUpper());
 
-				T.jB("paramnames#", "id");
-				T.jB("paramvalues#", p1);
+				T.SetValue("paramnames#", "id");
+				T.SetValue("paramvalues#", p1);
 			}
 
 			else if (JavaStrings.EqualsIgnoreCase(cml, "DealProperties")) {
@@ -298,8 +298,8 @@ namespace dho210N {
 				if (!ax.LZ(xp)) {
 					
 					if (ax.fM(rows[ndx].GetExtraInfo("other:isaggregate"), false)) {
-						T.jB("aggregatexpaths#", fr + rows[ndx].GetExtraInfo("other:relativexpath"));
-						T.jB("aggregatenames#", rows[ndx].GetColumnName());
+						T.SetValue("aggregatexpaths#", fr + rows[ndx].GetExtraInfo("other:relativexpath"));
+						T.SetValue("aggregatenames#", rows[ndx].GetColumnName());
 						columns.V(rows[ndx].GetColumnName(), rows[ndx]);
 					} else {
 						columns.V(rows[ndx].GetExtraInfo("other:relativexpath").Replace('/','_').Substring(1), rows[ndx]);
@@ -308,11 +308,11 @@ namespace dho210N {
 				}
 			}
             
-			T.jB("postdata", header);
-			T.jB("url", o);
-            T.jB("requesttype", t);
+			T.SetValue("postdata", header);
+			T.SetValue("url", o);
+            T.SetValue("requesttype", t);
 
-			T.jB("repeatelement", fr);
+			T.SetValue("repeatelement", fr);
 			HubSpotPlainRequestOperation sbStrs;
 			sbStrs = new HubSpotPlainRequestOperation();
 			io.SendRequest(sbStrs, T, this);
@@ -348,7 +348,7 @@ namespace dho210N {
 				}
 			} else {
 				if (sbStrs.L()==204){//if empty response
-					v.GetOutputItem().jB("@affectedrows","1");
+					v.GetOutputItem().SetValue("@affectedrows","1");
 					v.PushItem();
 					ItemEnumeration keys = columns.b();
 					while (keys.vy()) {
@@ -521,8 +521,8 @@ namespace dho210N {
 		}
 		public void fv(HubSpotScriptItem m) {
 			if (this.selectRows != null){
-				m.jB("Success", "true");
-				m.jB("AffectedRows", "1");
+				m.SetValue("Success", "true");
+				m.SetValue("AffectedRows", "1");
 			}
 			base.m.Add(m);
 		}

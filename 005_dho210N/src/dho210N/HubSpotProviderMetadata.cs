@@ -90,9 +90,9 @@ dB.SetOutput("other:supportedoperators",supportedOperators);
 dB.SetOutput("other:supportsProjection",""+ supportsProjection);
 dB.PushItem();}
 private void RequestCustomSchemas(HubSpotOperationContext dB){string apikey=B.GetConnectionProperty("apikey");
-O.jB("repeatElementXpath","/json/results");
-O.jB("url","https://api.hubapi.com/crm-object-schemas/v3/schemas"+(ax.LZ(apikey)?"":"?hapikey="+apikey));
-O.jB("requesttype","GET");
+O.SetValue("repeatElementXpath","/json/results");
+O.SetValue("url","https://api.hubapi.com/crm-object-schemas/v3/schemas"+(ax.LZ(apikey)?"":"?hapikey="+apikey));
+O.SetValue("requesttype","GET");
 dB.SendRequest(new HandlerHttpClient(),O,this);}
 public void fv(HubSpotScriptItem stS){string displayName=(useDisplayNames?stS.GetValue("labels.plural"):stS.GetValue("name")).ToLower();
 string qualifiedName=stS.GetValue("fullyQualifiedName");
@@ -217,11 +217,11 @@ W.Y(c);
 gE batchRequest=new gE(batch,((CallHandlerBase)this).V,B);
 F(batch,batchRequest,handler,this);
 D=null;}
-public override void vz(HubSpotScriptItem stS){stS.jB("Success","true");
+public override void vz(HubSpotScriptItem stS){stS.SetValue("Success","true");
 ((CallHandlerBase)this).F.Add(stS);}
-public override void vG(HubSpotScriptItem stS){stS.jB("ErrorMessage",stS.GetValue("message"));
-stS.jB("Success",ax.fc(stS.GetValue("status"),"complete")?"true":"false");
-stS.jB("AffectedRows","1");
+public override void vG(HubSpotScriptItem stS){stS.SetValue("ErrorMessage",stS.GetValue("message"));
+stS.SetValue("Success",ax.fc(stS.GetValue("status"),"complete")?"true":"false");
+stS.SetValue("AffectedRows","1");
 j.Add(stS);}
 }
 internal class LwF : HubSpotCallHandler, IO, ReplyListener, FP {
@@ -279,8 +279,8 @@ return options.ToString();}
 public void R(HubSpotOperationContext dB){HubSpotScriptItem result=dB.GetInputItem();
 result.vy(true);
 HubSpotScriptItem last=dB.GetOutputItem();
-result.jB("FileId",last.GetValue("id"));
-result.jB("Success",""+!ax.LZ(last.GetValue("id")));
+result.SetValue("FileId",last.GetValue("id"));
+result.SetValue("Success",""+!ax.LZ(last.GetValue("id")));
 last.ve(result.Ba());
 last.vf(result.BW());
 dB.PushItem();}

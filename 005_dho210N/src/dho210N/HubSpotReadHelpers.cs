@@ -23,8 +23,8 @@ namespace dho210N {
       } else {
         return;
       }
-      request.jB("paramnames#", "formSubmissionMode");
-      request.jB("paramvalues#", mode);
+      request.SetValue("paramnames#", "formSubmissionMode");
+      request.SetValue("paramvalues#", mode);
     }
 
     public static dynamic w(params object[] a) { return null; }
@@ -36,7 +36,7 @@ namespace dho210N {
     public static void MapHistoryPropertyName(HubSpotScriptItem row, wQJ<string, string> columns) {
       string property = row.GetValue("propertyname");
       if (!ax.LZ(property) && columns.ContainsKey(property))
-        row.jB("propertyname", columns.V(property));
+        row.SetValue("propertyname", columns.V(property));
     }
   }
 }

@@ -79,9 +79,9 @@ namespace dho210N {
 			c = a.GetConnectionProperty("APIKey");
 			if (!ax.LZ(c)) {
 				c = b(c);
-				T.jB("paramnames#", "h" + "api" + "key");
-				T.jB("paramvalues#", c);
-				T.jB("requireaccesstoken", "false");
+				T.SetValue("paramnames#", "h" + "api" + "key");
+				T.SetValue("paramvalues#", c);
+				T.SetValue("requireaccesstoken", "false");
 			} else {
 				if (ax.LZ(a.GetConnectionProperty("oauthaccesstoken"))) {
 					throw HubSpotErrors.D("Error", "All queries against HubSpot must be authenticated. Please consult the help for information on how to authenticate to HubSpot.", new object[0]);

@@ -7,7 +7,7 @@ namespace dho210N {
     public static void u(CC connection, HubSpotScriptItem settings) {
       string useLabels = connection.GetConnectionProperty("UseDropdownLabels");
       if (useLabels != null && settings.BG("UseDropdownLabels") == 0)
-        settings.jB("UseDropdownLabels", useLabels);
+        settings.SetValue("UseDropdownLabels", useLabels);
     }
   }
 }

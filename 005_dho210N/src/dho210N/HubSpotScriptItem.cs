@@ -8,7 +8,7 @@ using System;
 namespace dho210N {
   /// <summary>Script item of the runtime: attributes with one or more values.</summary>
   internal class HubSpotScriptItem : ScriptItem {
-    public void jB(string name, string value){ if (name.EndsWith("#")) AppendAttr(name.Substring(0, name.Length - 1), value); else SetAttr(name, value); }
+    public void SetValue(string name, string value){ if (name.EndsWith("#")) AppendAttr(name.Substring(0, name.Length - 1), value); else SetAttr(name, value); }
     /// <summary>
     /// The value of an attribute. A row read from a reply names its values by their path with
     /// dots ("properties.email.value"); handlers may name the same path with underscores

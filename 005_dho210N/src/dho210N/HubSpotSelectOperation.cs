@@ -34,7 +34,7 @@ namespace dho210N {
       ItemEnumeration criteria = builder.GetCriteriaValues().b();
       while (criteria.vy()) {
         string name = (string)criteria.vx();
-        context.GetInputItem().jB(name, builder.GetCriteriaValues().V(name));
+        context.GetInputItem().SetValue(name, builder.GetCriteriaValues().V(name));
       }
       HubSpotAddresses.Kind endpoint = builder.GetEndpoint();
       // LastUpdatedTime > x on the campaigns: the recently updated listing (newest first) gives the ids and times
@@ -57,13 +57,13 @@ namespace dho210N {
 
       string repeat = HubSpotAddresses.RowsPath(endpoint);
       HubSpotScriptItem settings = new HubSpotScriptItem();
-      settings.jB("url", url);
-      settings.jB("repeatelement", repeat);
+      settings.SetValue("url", url);
+      settings.SetValue("repeatelement", repeat);
       foreach (ColumnInfo column in columns.I()) {
         string path = column.GetExtraInfo("other:relativexpath");
         if (!ax.LZ(path)) {
-          settings.jB("staticxpaths#", repeat.TrimEnd('/') + "/" + path.TrimStart('/'));
-          settings.jB("staticnames#", column.GetColumnName());
+          settings.SetValue("staticxpaths#", repeat.TrimEnd('/') + "/" + path.TrimStart('/'));
+          settings.SetValue("staticnames#", column.GetColumnName());
         }
       }
       // The analytics reports (HubSpotSelect.BuildAnalyticsUrl; HubSpotAnalyticsReportRules their rules): HubSpotCriteriaBuilder gives every analytics table one
@@ -77,9 +77,9 @@ namespace dho210N {
       string countName = HubSpotAddresses.PageSizeParameter(endpoint);
       int pageSize = HubSpotAddresses.PageSize(endpoint);
       if (!ax.LZ(countName) && pageSize > 0) {
-        settings.jB("paramnames#", countName);
+        settings.SetValue("paramnames#", countName);
         // DealAssociations asks full pages: its limit counts association rows, not deals (HubSpotSelect).
-        settings.jB("paramvalues#", (limit > 0 && limit < pageSize && !dealAssociations ? limit : pageSize).ToString());
+        settings.SetValue("paramvalues#", (limit > 0 && limit < pageSize && !dealAssociations ? limit : pageSize).ToString());
       }
       // HubSpotSelect gives every listing its form-submission mode (SetFormSubmissionMode).
       HubSpotReadHelpers.SetFormSubmissionMode(table, connection, settings, builder.NeedsFullRecords());
@@ -92,17 +92,17 @@ namespace dho210N {
       int sunk = 0;
       // DealStages (HubSpotSelect): the deals with their stage and its history, without their associations.
       if (dealStages && endpoint == HubSpotAddresses.TableKind("Deals")) {
-        settings.jB("paramnames#", "includeAssociations");
-        settings.jB("paramvalues#", "false");
-        settings.jB("paramnames#", "propertiesWithHistory");
-        settings.jB("paramvalues#", "dealstage");
-        settings.jB("paramnames#", "property");
-        settings.jB("paramvalues#", "dealstage");
+        settings.SetValue("paramnames#", "includeAssociations");
+        settings.SetValue("paramvalues#", "false");
+        settings.SetValue("paramnames#", "propertiesWithHistory");
+        settings.SetValue("paramvalues#", "dealstage");
+        settings.SetValue("paramnames#", "property");
+        settings.SetValue("paramvalues#", "dealstage");
       }
       if (dealAssociations) {
         if (endpoint == HubSpotAddresses.TableKind("Deals")) {
-          settings.jB("paramnames#", "includeAssociations");
-          settings.jB("paramvalues#", "true");
+          settings.SetValue("paramnames#", "includeAssociations");
+          settings.SetValue("paramvalues#", "true");
         }
         sink = row => GetAssociations(row, context, limit, ref sunk);
       }
@@ -117,11 +117,11 @@ namespace dho210N {
       // summarized by date), the drilldowns of the WHERE.
       if (breakdownName != null) {
         sink = row => {
-          row.jB(breakdownName, row.GetValue("breakdown"));
+          row.SetValue(breakdownName, row.GetValue("breakdown"));
           if (byDate)
-            row.jB("breakdowndate", row.GetValue("breakdown"));
-          row.jB("FirstDrilldown", (string)builder.GetFilterValues().C("firstdrilldown"));
-          row.jB("SecondDrilldown", (string)builder.GetFilterValues().C("seconddrilldown"));
+            row.SetValue("breakdowndate", row.GetValue("breakdown"));
+          row.SetValue("FirstDrilldown", (string)builder.GetFilterValues().C("firstdrilldown"));
+          row.SetValue("SecondDrilldown", (string)builder.GetFilterValues().C("seconddrilldown"));
           context.PushItem(row);
         };
       }
@@ -180,10 +180,10 @@ namespace dho210N {
           continue;
         pushed++;
         HubSpotScriptItem row = new HubSpotScriptItem();
-        row.jB("results", result);
-        row.jB("ToObjectId", result);
-        row.jB("FromObjectId", from);
-        row.jB("DefinitionId", definition);
+        row.SetValue("results", result);
+        row.SetValue("ToObjectId", result);
+        row.SetValue("FromObjectId", from);
+        row.SetValue("DefinitionId", definition);
         context.PushItem(row);
       }
     }
@@ -204,9 +204,9 @@ namespace dho210N {
             continue;
           pushed++;
           HubSpotScriptItem row = new HubSpotScriptItem();
-          row.jB("DealId", dealId);
-          row.jB("AssociatedId", associated);
-          row.jB("AssociationType", kind[1]);
+          row.SetValue("DealId", dealId);
+          row.SetValue("AssociatedId", associated);
+          row.SetValue("AssociationType", kind[1]);
           context.PushItem(row);
         }
       }
@@ -257,33 +257,33 @@ namespace dho210N {
       HubSpotAnalyticsReportRules.CheckFilters(report, period, filters);
       byDate = granularity.ToLowerInvariant().StartsWith("summarize/");
       if (!ax.fc(granularity, "total")) {
-        settings.jB("repeatelement", "/json/*");
-        settings.jB("pushrepeatelementname", byDate ? "breakdown" : "breakdowndate");
+        settings.SetValue("repeatelement", "/json/*");
+        settings.SetValue("pushrepeatelementname", byDate ? "breakdown" : "breakdowndate");
       }
       // ORDER BY one column: the service sorts by the column's path in the reply (a measure not declared: its name).
       SqlCollection<SqlOrderSpec> orderBy = select.GetOrderBy();
       if (orderBy.Size() == 1) {
         ColumnInfo sorted = columns.I(orderBy.Get(0).GetResolvedColumnName());
         string path = sorted == null ? null : sorted.GetExtraInfo("other:relativexpath");
-        settings.jB("paramnames#", "sort");
-        settings.jB("paramvalues#", (ax.LZ(path) ? orderBy.Get(0).GetResolvedColumnName() : path).Replace("/", ""));
-        settings.jB("paramnames#", "sortDir");
-        settings.jB("paramvalues#", orderBy.Get(0).GetOrder() == SortOrder.Asc ? "ASC" : "DESC");
+        settings.SetValue("paramnames#", "sort");
+        settings.SetValue("paramvalues#", (ax.LZ(path) ? orderBy.Get(0).GetResolvedColumnName() : path).Replace("/", ""));
+        settings.SetValue("paramnames#", "sortDir");
+        settings.SetValue("paramvalues#", orderBy.Get(0).GetOrder() == SortOrder.Asc ? "ASC" : "DESC");
       }
       string start = (string)builder.GetFilterValues().C("startdate"), end = (string)builder.GetFilterValues().C("enddate");
       DateTime reference;
       if (ax.LZ(start)) {
         reference = (ax.LZ(end) ? DateTime.Now : Day(end)).AddDays(-1);
-        settings.jB("paramnames#", "start");
-        settings.jB("paramvalues#", reference.ToString("yyyyMMdd"));
+        settings.SetValue("paramnames#", "start");
+        settings.SetValue("paramvalues#", reference.ToString("yyyyMMdd"));
       } else {
         reference = Day(start);
       }
       if (ax.LZ(end)) {
-        settings.jB("paramnames#", "end");
-        settings.jB("paramvalues#", reference.AddDays(1).ToString("yyyyMMdd"));
+        settings.SetValue("paramnames#", "end");
+        settings.SetValue("paramvalues#", reference.AddDays(1).ToString("yyyyMMdd"));
       }
-      settings.jB("url", string.Format(url, dimension, granularity));
+      settings.SetValue("url", string.Format(url, dimension, granularity));
       return column;
     }
 
@@ -324,14 +324,14 @@ namespace dho210N {
           continue;
         if (!ax.LZ(selectName))
           names.V(selectName, column);
-        settings.jB("propertyrepeatelement#", repeat + path.Replace("/value", "/versions"));
+        settings.SetValue("propertyrepeatelement#", repeat + path.Replace("/value", "/versions"));
         chosen.Add(info);
       }
       // No property, no rows (HubSpotSelect returns before any request).
       if (settings.BG("propertyrepeatelement") == 0)
         return true;
       foreach (string id in builder.GetHistoryIds())
-        settings.jB("idlist#", id);
+        settings.SetValue("idlist#", id);
       if (contacts) {
         new HubSpotTwoPhaseReader().ReadWithColumnMappings(HubSpotAddresses.Kind.cmd, context, settings, table, -1, names);
         return true;
@@ -339,13 +339,13 @@ namespace dho210N {
       string url = builder.GetRequestPath();
       if (ax.LZ(url) || url == "?")
         throw HubSpotErrors.D("Select", "The table {0} is not read by this operation.", table);
-      settings.jB("setusesink", "true");
-      settings.jB("paramnames#", "propertyMode");
-      settings.jB("paramvalues#", "value_and_history");
+      settings.SetValue("setusesink", "true");
+      settings.SetValue("paramnames#", "propertyMode");
+      settings.SetValue("paramvalues#", "value_and_history");
       string countName = HubSpotAddresses.PageSizeParameter(endpoint);
       if (!ax.LZ(countName) && HubSpotAddresses.PageSize(endpoint) > 0) {
-        settings.jB("paramnames#", countName);
-        settings.jB("paramvalues#", HubSpotAddresses.PageSize(endpoint).ToString());
+        settings.SetValue("paramnames#", countName);
+        settings.SetValue("paramvalues#", HubSpotAddresses.PageSize(endpoint).ToString());
       }
       System.Collections.Generic.Queue<string[]> pages = new System.Collections.Generic.Queue<string[]>();
       System.Text.StringBuilder all = new System.Text.StringBuilder();
@@ -357,8 +357,8 @@ namespace dho210N {
       if (all.Length < MaxUrlLength && counted <= MaxProperties) {
         foreach (ColumnInfo info in chosen)
           if (!ax.LZ(info.GetExtraInfo("other:selectname"))) {
-            settings.jB("paramnames#", "propertiesWithHistory");
-            settings.jB("paramvalues#", info.GetExtraInfo("other:selectname"));
+            settings.SetValue("paramnames#", "propertiesWithHistory");
+            settings.SetValue("paramvalues#", info.GetExtraInfo("other:selectname"));
           }
         pages.Enqueue(new[] { url, null });
       } else {
@@ -370,7 +370,7 @@ namespace dho210N {
         // HubSpotSelect.ProcessRow: the writer gives a record's id to the first version read of it; its other versions carry it on.
         if (!ax.LZ(row.GetValue(idName)))
           last = row.GetValue(idName);
-        row.jB(idName, last);
+        row.SetValue(idName, last);
         HubSpotReadHelpers.MapHistoryPropertyName(row, names);
         if (parent == "Deals" && ax.fc(row.GetValue("propertyname"), "DealID") && ax.LZ(row.GetValue("timestamp")))
           return;
@@ -380,7 +380,7 @@ namespace dho210N {
       CommandProperties properties = new CommandProperties(context, settings, () => offset = settings.GetValue("childpagingrow"), sink);
       while (pages.Count > 0) {
         string[] page = pages.Dequeue();
-        settings.jB("url", page[0]);
+        settings.SetValue("url", page[0]);
         if (page[1] != null && !ax.LZ(offsetName))
           SetParameter(settings, offsetName, page[1]);
         offset = null;
@@ -433,8 +433,8 @@ namespace dho210N {
           return;
         }
       }
-      settings.jB("paramnames#", name);
-      settings.jB("paramvalues#", value);
+      settings.SetValue("paramnames#", name);
+      settings.SetValue("paramvalues#", value);
     }
   }
 }

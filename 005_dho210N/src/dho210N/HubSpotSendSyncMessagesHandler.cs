@@ -23,12 +23,12 @@ namespace dho210N
             // aggregate are parsed against it.
             oldSchema = a.ev();
 
-            T.jB("requestType", "PUT");
-            T.jB("postdata", GetRequestBodyForAllRows());
+            T.SetValue("requestType", "PUT");
+            T.SetValue("postdata", GetRequestBodyForAllRows());
             // objectType is set while the body is built, so the URL uses the object type of the
             // last change row; rows of mixed types all go to that one endpoint.
             o = "https://api.hubapi.com/extensions/ecomm/v1/sync-messages/" + objectType;
-            T.jB("url", o);
+            T.SetValue("url", o);
 
             cmd.Call(new HubSpotPlainRequestOperation(), T);
         }

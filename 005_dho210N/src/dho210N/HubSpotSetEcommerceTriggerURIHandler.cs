@@ -17,12 +17,12 @@ namespace dho210N
             var importTriggerUrl = cmd.GetInput("importtriggeruri");
             o = "https://api.hubapi.com/extensions/ecomm/v1/import-settings?appId=" + cmd.GetInput("appid");
 
-            T.jB("requestType", "PUT");
+            T.SetValue("requestType", "PUT");
             // The URI is put into the JSON as it stands, so a quote or backslash in it breaks the
             // body.
             var data = "{\"importTriggerUri\":\"" + importTriggerUrl + "\"}";
-            T.jB("postdata", data);
-            T.jB("url", o);
+            T.SetValue("postdata", data);
+            T.SetValue("url", o);
             cmd.SendRequest(new HubSpotPlainRequestOperation(), T, this);
         }
 

@@ -35,8 +35,8 @@ namespace dho210N {
 			ciz.w();
 			((CallHandlerBase)this).r = ciz.p();
 			Q = "POST";
-			this.O.jB("url", ((CallHandlerBase)this).r);
-			this.O.jB("requestType", Q);
+			this.O.SetValue("url", ((CallHandlerBase)this).r);
+			this.O.SetValue("requestType", Q);
 			bulkIterator = new gE(srcList, ((CallHandlerBase)this).V, B);
 			DoBulkInsert(srcList, bulkIterator, bulkProperties);
 			D = null;
@@ -63,7 +63,7 @@ namespace dho210N {
 		}
 
 		public override void vz(HubSpotScriptItem rowResult) {
-			rowResult.jB("Success", "true");
+			rowResult.SetValue("Success", "true");
 			(((CallHandlerBase)this).F).Add(rowResult);
 		}
 

@@ -25,21 +25,21 @@ namespace dho210N
             if (testConnectionEndpoint.Equals("contacts"))
             {
                 o = HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.mw) + "?";
-                T.jB("repeateelement", HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.mw));
-                T.jB("paramnames#", "count");
-                T.jB("paramvalues#", "1");
+                T.SetValue("repeateelement", HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.mw));
+                T.SetValue("paramnames#", "count");
+                T.SetValue("paramvalues#", "1");
             }
             else if (testConnectionEndpoint.Equals("events"))
             {
                 o = HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.mt) + "?";
-                T.jB("repeateelement", HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.mt));
-                T.jB("paramnames#", "limit");
-                T.jB("paramvalues#", "1");
+                T.SetValue("repeateelement", HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.mt));
+                T.SetValue("paramnames#", "limit");
+                T.SetValue("paramvalues#", "1");
             }
             else if (testConnectionEndpoint.Equals("settings"))
             {
                 o = HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.qw) + "?";
-                T.jB("repeateelement", HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.qw));
+                T.SetValue("repeateelement", HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.qw));
             }
 
             // This check only catches an unknown service if the URL was empty before this method
@@ -51,9 +51,9 @@ namespace dho210N
                     new object[0]);
             }
 
-            T.jB("requesttype", "GET");
-            T.jB("url", o);
-            T.jB("repeatelement", "GET");
+            T.SetValue("requesttype", "GET");
+            T.SetValue("url", o);
+            T.SetValue("repeatelement", "GET");
             cmd.Call(new HubSpotPlainRequestOperation(), T);
         }
 

@@ -16,10 +16,10 @@ namespace dho210N {
 						query = 0;
 					}
 					//setting globals that will be used by the helper function:
-					this.O.jB("requesttype", "POST");
-					this.O.jB("repeatelement", "/json/total");
-					this.O.jB("url", ((CallHandlerBase)this).V.GetStatement().GetColumns().Get(value).GetValueExpr().Evaluate().GetOriginalValue().ToString());
-					this.O.jB("postdata", ((CallHandlerBase)this).V.GetStatement().GetColumns().Get(query).GetValueExpr().Evaluate().GetOriginalValue().ToString());
+					this.O.SetValue("requesttype", "POST");
+					this.O.SetValue("repeatelement", "/json/total");
+					this.O.SetValue("url", ((CallHandlerBase)this).V.GetStatement().GetColumns().Get(value).GetValueExpr().Evaluate().GetOriginalValue().ToString());
+					this.O.SetValue("postdata", ((CallHandlerBase)this).V.GetStatement().GetColumns().Get(query).GetValueExpr().Evaluate().GetOriginalValue().ToString());
 					// The search query is POSTed, and the response's "total" is reported as
 					// totalCount.
 					operation.SendRequest(new HubSpotHttpErrorIterator(), this.O, this);

@@ -99,7 +99,7 @@ namespace dho210N {
 			builder.BuildSelectPath(parser.GetSelect());
 			string url = HubSpotAddresses.Read(builder.GetRequestPath(), builder.GetEndpoint());
 			if (this.tableType == HubSpotAddresses.Kind.cmd) {
-				request.jB("setusesink", "false");
+				request.SetValue("setusesink", "false");
 				// History rows are fetched 25 ids per batch instead of 100.
 				batchSize = HistoryBatchSize;
 			}
@@ -113,8 +113,8 @@ namespace dho210N {
 				HubSpotAddresses.Kind listType = HubSpotAddresses.IdListingKind(type);
 				string listXPath = HubSpotAddresses.RowsPath(listType);
 				offsetParam = HubSpotAddresses.PagingParameter(listType);
-				request.jB("url", url);
-				request.jB("repeatelement", listXPath);
+				request.SetValue("url", url);
+				request.SetValue("repeatelement", listXPath);
 				paramIndex = request.BG("paramnames");
 				countParam = HubSpotAddresses.PageSizeParameter(listType);
 				if (!ax.LZ(countParam)) {
@@ -168,28 +168,28 @@ namespace dho210N {
 			string apiKey = conn.GetConnectionProperty("APIKey");
 			if (!ax.LZ(apiKey)) {
 				apiKey = HubSpotRequestHandler.b(apiKey);
-				request.jB("paramnames#", "hapikey");
-				request.jB("paramvalues#", apiKey);
-				request.jB("requireaccesstoken", "false");
+				request.SetValue("paramnames#", "hapikey");
+				request.SetValue("paramvalues#", apiKey);
+				request.SetValue("requireaccesstoken", "false");
 			} else if (ax.LZ(conn.GetConnectionProperty("oauthaccesstoken"))) {
 				// The request can only go ahead with either an API key or an OAuth access token.
 				throw HubSpotErrors.D("Delete", "All queries against HubSpot must be authenticated. Please consult the help for information on how to authenticate to HubSpot.");
 			}
 			HubSpotReadHelpers.SetFormSubmissionMode(table, (CC) conn, request, builder.NeedsFullRecords());
 			if (builder.NeedsListMemberships()) {
-				request.jB("paramnames#", "showListMemberships");
-				request.jB("paramvalues#", "true");
+				request.SetValue("paramnames#", "showListMemberships");
+				request.SetValue("paramvalues#", "true");
 			}
 			AddStaticXPaths(repeatXPath, gg.S(conn, table));
 			offsetParam = HubSpotAddresses.PagingParameter(baseType);
-			request.jB("repeatelement", repeatXPath);
+			request.SetValue("repeatelement", repeatXPath);
 			// A stored offset resumes one paged request directly; otherwise ids are fetched one by
 			// one (or one batch for bc) until fv sets nextPage or the ids run out.
 			if (!ax.LZ(nextOffset)) {
 				continuePaging = true;
-				request.jB("paramnames", offsetParam);
-				request.jB("paramvalues", nextOffset);
-				request.jB("url", HubSpotAddresses.BaseAddress(baseType));
+				request.SetValue("paramnames", offsetParam);
+				request.SetValue("paramvalues", nextOffset);
+				request.SetValue("url", HubSpotAddresses.BaseAddress(baseType));
 				context.SendRequest(new HubSpotPlainRequestOperation(), request, this);
 			} else {
 				while (ax.LZ(this.nextPage)) {
@@ -256,7 +256,7 @@ namespace dho210N {
 					}
 					urlBuilder.va("vid=" + values.Qh(index));
 					if (this.tableType == HubSpotAddresses.Kind.cmd) {
-						request.jB("idlist#", values.Qh(index));
+						request.SetValue("idlist#", values.Qh(index));
 					}
 				}
 				url = urlBuilder.ToString();
@@ -278,7 +278,7 @@ namespace dho210N {
 		public void fv(HubSpotScriptItem row) {
 			context.GetOutputItem().vy(true);
 			if (timestamps.jB() > 0) {
-				row.jB("LastUpdatedTime", timestamps.Qh(0));
+				row.SetValue("LastUpdatedTime", timestamps.Qh(0));
 			}
 			KeyValueTable rowColumns = (KeyValueTable) row.Ba();
 			ItemEnumeration keys = rowColumns.q();
@@ -426,7 +426,7 @@ namespace dho210N {
 					}
 				}
 			} else if (mode.Equals("getbyid")) {
-				request.jB("url", BuildUrl(baseType, ids));
+				request.SetValue("url", BuildUrl(baseType, ids));
 				string countName = HubSpotAddresses.PageSizeParameter(baseType);
 				if (!ax.LZ(countName)) {
 					int count = HubSpotAddresses.PageSize(baseType);
@@ -435,9 +435,9 @@ namespace dho210N {
 					request.ee("paramvalues", count + "", 0);
 				}
 				if (this.tableType == HubSpotAddresses.Kind.cmd) {
-					request.jB("setusesink", "true");
-					request.jB("paramnames#", "propertyMode");
-					request.jB("paramvalues#", "value_and_history");
+					request.SetValue("setusesink", "true");
+					request.SetValue("paramnames#", "propertyMode");
+					request.SetValue("paramvalues#", "value_and_history");
 				}
 				context.SendRequest(new HubSpotPlainRequestOperation(), request, this);
 			}

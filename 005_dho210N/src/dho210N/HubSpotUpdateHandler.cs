@@ -212,7 +212,7 @@ namespace dho210N
                 builtRequestBody += "\r\n    }\r\n  ]\r\n}";
                 // Setting postdata here has no effect, because SendUpdateRequest overwrites
                 // postdata with builtRequestBody.
-                T.jB("postdata", builtRequestBody);
+                T.SetValue("postdata", builtRequestBody);
                 t = "PUT";
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "MarketingEmails"))
@@ -258,8 +258,8 @@ namespace dho210N
                     {
                         // Aggregate columns register their full XPath so that nested content is
                         // returned as one value.
-                        T.jB("aggregatexpaths#", _repeatElement + infos[i].GetExtraInfo("other:relativexpath"));
-                        T.jB("aggregatenames#", infos[i].GetColumnName());
+                        T.SetValue("aggregatexpaths#", _repeatElement + infos[i].GetExtraInfo("other:relativexpath"));
+                        T.SetValue("aggregatenames#", infos[i].GetColumnName());
                         columnNameToColumnInfo.V(infos[i].GetColumnName(), infos[i]);
                     }
                     else
@@ -283,10 +283,10 @@ namespace dho210N
 
         private void SendUpdateRequest()
         {
-            T.jB("postdata", builtRequestBody);
-            T.jB("url", o);
-            T.jB("requesttype", t);
-            T.jB("repeatelement", _repeatElement);
+            T.SetValue("postdata", builtRequestBody);
+            T.SetValue("url", o);
+            T.SetValue("requesttype", t);
+            T.SetValue("repeatelement", _repeatElement);
             v.SendRequest(new HubSpotPlainRequestOperation(), T, this);
         }
 

@@ -28,8 +28,8 @@ namespace dho210N
                 requestType = "DELETE";
             }
 
-            T.jB("requestType", requestType);
-            T.jB("url",
+            T.SetValue("requestType", requestType);
+            T.SetValue("url",
                 o);
             string success = "true";
             try

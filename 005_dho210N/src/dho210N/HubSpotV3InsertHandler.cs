@@ -37,8 +37,8 @@ JsonBodyBuilder results=new JsonBodyBuilder();
 ciz.w();
 r=ciz.p();
 Q="POST";
-O.jB("url",r);
-O.jB("requestType",Q);
+O.SetValue("url",r);
+O.SetValue("requestType",Q);
 W.Y("/json/results");
 F(batch,request,results,(Om)this);
 base.D=null;
@@ -50,11 +50,11 @@ if(!(isAssociations&&((CallHandlerBase)this).F.jB()!=0)){
 }
 }
 public override void vG(HubSpotScriptItem row){
-row.jB("ErrorMessage",row.GetValue("message"));
+row.SetValue("ErrorMessage",row.GetValue("message"));
 // A row counts as successful when it has no "message" value, and it is always reported as one
 // affected row.
-row.jB("Success",(row.BG("message")==0) ? "true" : "false");
-row.jB("AffectedRows","1");
+row.SetValue("Success",(row.BG("message")==0) ? "true" : "false");
+row.SetValue("AffectedRows","1");
 base.t.Add((object)row);
 }
 private void CheckRequiredColumns(SqlCollection<SqlColumn> columns, TableColumns tableColumns){

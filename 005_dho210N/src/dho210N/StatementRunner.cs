@@ -14,7 +14,7 @@ namespace dho210N {
         HubSpotScriptItem item = new HubSpotScriptItem();
         foreach (DataColumn column in table.Columns)
           if (row[column] != DBNull.Value)
-            item.jB(column.ColumnName, Convert.ToString(row[column], CultureInfo.InvariantCulture));
+            item.SetValue(column.ColumnName, Convert.ToString(row[column], CultureInfo.InvariantCulture));
         rows.Add(item);
       }
       return rows.ToArray();

@@ -91,15 +91,15 @@ namespace dho210N {
           rows = paths[i];
       }
       HubSpotScriptItem settings = new HubSpotScriptItem();
-      settings.jB("url", W.Url ?? ((CallHandlerBase)this).r);
-      settings.jB("requesttype", ax.fJ(W.Method ?? Q, "GET").ToUpperInvariant());
+      settings.SetValue("url", W.Url ?? ((CallHandlerBase)this).r);
+      settings.SetValue("requesttype", ax.fJ(W.Method ?? Q, "GET").ToUpperInvariant());
       if (W.Body != null)
-        settings.jB("postdata", W.Body);
-      settings.jB("repeatelement", rows);
+        settings.SetValue("postdata", W.Body);
+      settings.SetValue("repeatelement", rows);
       foreach (KeyValuePair<string, string> named in W.ColumnPaths) {
         if (named.Value.StartsWith("/json/", StringComparison.OrdinalIgnoreCase)) {
-          settings.jB("staticxpaths#", named.Value);
-          settings.jB("staticnames#", named.Key);
+          settings.SetValue("staticxpaths#", named.Value);
+          settings.SetValue("staticnames#", named.Key);
         }
       }
       List<HubSpotScriptItem> read = new List<HubSpotScriptItem>();
@@ -114,11 +114,11 @@ namespace dho210N {
           string prefix = path.Substring(rows.Length + 1).Replace('/', '.') + ".";
           foreach (string name in row.Bv())
             if (name.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) && name.IndexOf('.', prefix.Length) < 0 && row.BG(name.Substring(prefix.Length)) == 0)
-              row.jB(name.Substring(prefix.Length), row.GetValue(name));
+              row.SetValue(name.Substring(prefix.Length), row.GetValue(name));
         }
         foreach (KeyValuePair<string, string> named in W.ColumnPaths)
           if (named.Value.StartsWith("/json/", StringComparison.OrdinalIgnoreCase))
-            row.jB(named.Key, properties.Value(named.Key));
+            row.SetValue(named.Key, properties.Value(named.Key));
       }
       return read;
     }
@@ -132,7 +132,7 @@ namespace dho210N {
         string value = W.ColumnPaths.TryGetValue(column.GetColumnName(), out name) && !ax.LZ(name) ? row.GetValue(name) : null;
         if (value == null)
           value = row.GetValue(ax.fJ(column.GetExtraInfo("other:relativexpath"), column.GetColumnName()).TrimStart('/').Replace('/', '.'));
-        output.jB(column.GetColumnName(), value);
+        output.SetValue(column.GetColumnName(), value);
       }
       ciw.PushItem(output);
       hK(row);

@@ -48,7 +48,7 @@ namespace dho210N {
       List<ScriptItem> rows = new List<ScriptItem>();
       context.SetSink(rows.Add);
       HubSpotScriptItem input = new HubSpotScriptItem();
-      input.jB("tablename", table);
+      input.SetValue("tablename", table);
       context.Call(handler, input);
       List<ColumnInfo> columns = new List<ColumnInfo>();
       foreach (ScriptItem row in rows) {

@@ -337,7 +337,7 @@ namespace System.Data.CData.HubSpot {
       while (true) {
         dho210N.HubSpotScriptItem input = TableInput(TableName(table));
         if (next != null)
-          input.jB("rows@next", next);
+          input.SetValue("rows@next", next);
         string state = null;
         foreach (EvdeFen.Script.ScriptItem item in Run(TableOperation(TableName(table), "GET", "MELMETRO.HUBSPOTADOOPS.SELECT"), parser, input)) {
           if (item.GetAttrCount("rows@next") > 0)
@@ -511,7 +511,7 @@ namespace System.Data.CData.HubSpot {
 
     private static dho210N.HubSpotScriptItem TableInput(string table) {
       dho210N.HubSpotScriptItem input = new dho210N.HubSpotScriptItem();
-      input.jB("tablename", table);
+      input.SetValue("tablename", table);
       return input;
     }
 
@@ -714,7 +714,7 @@ namespace System.Data.CData.HubSpot {
         // columns of SharedColumnsInternal.rsd, then the object's properties; a table the v3 tables do not hold is refused.
         dho210N.gg.L(this, null, null, table, true, false);
         dho210N.HubSpotScriptItem input = new dho210N.HubSpotScriptItem();
-        input.jB("tablename", table);
+        input.SetValue("tablename", table);
         foreach (EvdeFen.Script.ScriptItem row in Run(Registered("MELMETRO.HUBSPOTV3ADOOPS.LISTCOLUMNS"), null, input))
           result.Rows.Add(row.GetAttr("TableName"), row.GetAttr("ColumnName"), row.GetAttr("DataTypeName"), row.GetAttr("Description"), row.GetAttr("IsKey") == "True" || row.GetAttr("IsKey") == "true");
         return result;
