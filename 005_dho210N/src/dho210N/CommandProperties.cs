@@ -35,11 +35,11 @@ namespace dho210N {
     }
 
     public string GetItem(string name, int index) {
-      return settings.jo(name, index);
+      return settings.GetValueAt(name, index);
     }
 
     public int GetCounterpartCount(string name) {
-      return settings.BG(name);
+      return settings.GetValueCount(name);
     }
 
     public void Set(string name, string value) {

@@ -274,11 +274,11 @@ namespace dho210N {
 		/// </summary>
 		public static void r(string attributeName, HubSpotScriptItem values, int rowNum) {
 			if (ax.fc(attributeName, "PropertyType")) {
-				if (!ax.fx(HubSpotV3Urls.P, values.jo(attributeName, rowNum))) {
+				if (!ax.fx(HubSpotV3Urls.P, values.GetValueAt(attributeName, rowNum))) {
 					throw ErrorFactory.Y("500", "Please specify one of the supported types: [{0}] for the attribute {1}", new string[] { ax.VI(", ", HubSpotV3Urls.P), attributeName });
 				}
 			} else if (ax.fc(attributeName, "PropertyFieldType")) {
-				if (!ax.fx(HubSpotV3Urls.d, values.jo(attributeName, rowNum))) {
+				if (!ax.fx(HubSpotV3Urls.d, values.GetValueAt(attributeName, rowNum))) {
 					throw ErrorFactory.Y("500", "Please specify one of the supported types: [{0}] for the attribute {1}", new string[] { ax.VI(", ", HubSpotV3Urls.d), attributeName });
 				}
 			}

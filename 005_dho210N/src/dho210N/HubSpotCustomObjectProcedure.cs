@@ -101,15 +101,15 @@ namespace dho210N {
 		/// is set, at least one row must exist.
 		/// </summary>
 		private void CreateJsonObjectProperties(string jsonEntry, string requestHeader, JsonBodyBuilder request, bool checkNotEmptyValues, bool valueToLower) {
-			if (checkNotEmptyValues && (this.O.BG(requestHeader) < 1))
+			if (checkNotEmptyValues && (this.O.GetValueCount(requestHeader) < 1))
 				throw new VC("500", "At least ObjectName, ObjectLabelSingular, ObjectLabelPlural, PropertyName, PropertyLabel and PrimaryDisplayProperty are required when creating a Custom Object.");
-			for (int i = 0; (i < this.O.BG(requestHeader)); i = (i + 1)) {
+			for (int i = 0; (i < this.O.GetValueCount(requestHeader)); i = (i + 1)) {
 				HubSpotCallHandler.r(requestHeader, this.O, i);
 				// Empty row values are skipped, so they leave no element in the JSON.
-				if (!ax.LZ(this.O.jo(requestHeader, i))) {
+				if (!ax.LZ(this.O.GetValueAt(requestHeader, i))) {
 					if (ax.US(jsonEntry, "[{1}]", true)) {
 						int columnIndex = 0;
-						string[] multiElementColumn = ax.Vf(this.O.jo(requestHeader, i), ",");
+						string[] multiElementColumn = ax.Vf(this.O.GetValueAt(requestHeader, i), ",");
 						for (int j = 0; (j < multiElementColumn.Length); j = (j + 1)) {
 							string element = multiElementColumn[j];
 							string elementHolder = ax.di(element);
@@ -121,7 +121,7 @@ namespace dho210N {
 							columnIndex = (columnIndex + 1);
 						}
 					} else {
-						request.q(("/json" + ax.VH(jsonEntry, i.ToString())), (valueToLower ? this.O.jo(requestHeader, i).ToLower() : this.O.jo(requestHeader, i)), JsonValueKinds<FO>.T);
+						request.q(("/json" + ax.VH(jsonEntry, i.ToString())), (valueToLower ? this.O.GetValueAt(requestHeader, i).ToLower() : this.O.GetValueAt(requestHeader, i)), JsonValueKinds<FO>.T);
 					}
 				}
 			}

@@ -94,12 +94,12 @@ namespace dho210N {
 		/// single element.
 		/// </summary>
 		private void CreateJsonObjectProperties(string jsonEntry, string requestHeader, JsonBodyBuilder request, bool checkNotEmptyValues, bool valueToLower) {
-			if (checkNotEmptyValues && (this.O.BG(requestHeader) < 1))
+			if (checkNotEmptyValues && (this.O.GetValueCount(requestHeader) < 1))
 				throw new VC("500", "At least ObjectFullyQualifiedName or TableName, PropertyName, PropertyLabel, PropertyGroupName, PropertyType and PropertyFieldType are required when creating a Custom Property.");
-			for (int i = 0; (i < this.O.BG(requestHeader)); i = (i + 1)) {
+			for (int i = 0; (i < this.O.GetValueCount(requestHeader)); i = (i + 1)) {
 				HubSpotCallHandler.r(requestHeader, this.O, i);
-				if (!ax.LZ(this.O.jo(requestHeader, i))) {
-					request.q("/json" + ax.VH(jsonEntry, i.ToString()), (valueToLower ? this.O.jo(requestHeader, i).ToLower() : this.O.jo(requestHeader, i)), JsonValueKinds<FO>.T);
+				if (!ax.LZ(this.O.GetValueAt(requestHeader, i))) {
+					request.q("/json" + ax.VH(jsonEntry, i.ToString()), (valueToLower ? this.O.GetValueAt(requestHeader, i).ToLower() : this.O.GetValueAt(requestHeader, i)), JsonValueKinds<FO>.T);
 				}
 			}
 		}

@@ -271,7 +271,7 @@ namespace dho210N
                 string[] keys = row.Bv();
                 for (int j = 0; j < keys.Length; j++)
                 {
-                    v.SetOutput(keys[j], row.jo(keys[j], 0));
+                    v.SetOutput(keys[j], row.GetValueAt(keys[j], 0));
                 }
                 v.PushItem();
             }

@@ -237,10 +237,10 @@ namespace dho210N {
 				t = "PUT";
 				String settingsPath = HubSpotAddresses.RowsPath(hubspotQueryContext);
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
-				T.ee("subrepeatpath", settingsPath + "/productSyncSettings/properties", 0);
-				T.ee("subrepeatpath", settingsPath + "/lineItemSyncSettings/properties", 1);
-				T.ee("subrepeatpath", settingsPath + "/dealSyncSettings/properties", 2);
-				T.ee("subrepeatpath", settingsPath + "/contactSyncSettings/properties", 3);
+				T.SetValueAt("subrepeatpath", settingsPath + "/productSyncSettings/properties", 0);
+				T.SetValueAt("subrepeatpath", settingsPath + "/lineItemSyncSettings/properties", 1);
+				T.SetValueAt("subrepeatpath", settingsPath + "/dealSyncSettings/properties", 2);
+				T.SetValueAt("subrepeatpath", settingsPath + "/contactSyncSettings/properties", 3);
 				header = this.BuildSettingsBody();
 			}
 
@@ -324,7 +324,7 @@ namespace dho210N {
 				CallResults.M(v, base.m.J());
 				
 				foreach(HubSpotScriptItem p in base.m) {				
-					v.GetOutputItem().vm("*");
+					v.GetOutputItem().ClearValues("*");
 					ItemEnumeration keys = columns.b();
 					while (keys.vy()) {
 						string key = (string)keys.vx();

@@ -73,11 +73,11 @@ namespace dho210N {
         rows.Add(json);
       // Rows below the rows' path (HubSpotInsertHandler: EcommerceSettings' property mappings) are split by the JSON writer.
       List<HubSpotScriptItem> items = new List<HubSpotScriptItem>();
-      if (settings.BG("subrepeatpath") > 0 && found) {
+      if (settings.GetValueCount("subrepeatpath") > 0 && found) {
         JsonResultWriter writer = new JsonResultWriter(new CommandProperties(this, settings, null, items.Add));
         EvdeFen.Sql.ArrayList<string> paths = new EvdeFen.Sql.ArrayList<string>(), repeat = new EvdeFen.Sql.ArrayList<string>();
-        for (int i = 0; i < settings.BG("subrepeatpath"); i++)
-          paths.Add(settings.jo("subrepeatpath", i));
+        for (int i = 0; i < settings.GetValueCount("subrepeatpath"); i++)
+          paths.Add(settings.GetValueAt("subrepeatpath", i));
         writer.SetSubRepeatPath(paths);
         repeat.Add(settings.GetValue("repeatelement"));
         writer.SetSchema(new XPathSchema(), repeat, true);
@@ -148,10 +148,10 @@ namespace dho210N {
     private List<JToken> Send(object executor, HubSpotScriptItem settings, out JToken json, out bool found) {
       CC connection = (CC)GetObject("connection");
       StringBuilder url = new StringBuilder(settings.GetValue("url"));
-      int count = settings.BG("paramnames");
+      int count = settings.GetValueCount("paramnames");
       for (int i = 0; i < count; i++) {
         url.Append(url.ToString().Contains("?") ? "&" : "?");
-        url.Append(Uri.EscapeDataString(settings.jo("paramnames", i))).Append('=').Append(Uri.EscapeDataString(settings.jo("paramvalues", i) ?? ""));
+        url.Append(Uri.EscapeDataString(settings.GetValueAt("paramnames", i))).Append('=').Append(Uri.EscapeDataString(settings.GetValueAt("paramvalues", i) ?? ""));
       }
       string method = settings.GetValue("requesttype");
       method = string.IsNullOrEmpty(method) ? "GET" : method.ToUpperInvariant();

@@ -6,7 +6,7 @@ namespace dho210N {
     /// <summary>Puts the connection's UseDropdownLabels (when set) into the call's settings, where HubSpotRequestHandler.F reads it.</summary>
     public static void u(CC connection, HubSpotScriptItem settings) {
       string useLabels = connection.GetConnectionProperty("UseDropdownLabels");
-      if (useLabels != null && settings.BG("UseDropdownLabels") == 0)
+      if (useLabels != null && settings.GetValueCount("UseDropdownLabels") == 0)
         settings.SetValue("UseDropdownLabels", useLabels);
     }
   }

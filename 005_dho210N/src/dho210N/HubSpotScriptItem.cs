@@ -25,11 +25,11 @@ namespace dho210N {
       return GetAttr(name);
     }
     public string GetValue(int index){ string[] names = ListAttrs(); return index >= 0 && index < names.Length ? GetAttr(names[index]) : null; }
-    public void ee(string name, string value, int index){ SetAttr(name.TrimEnd('#') + "#" + (index + 1), value); }
-    public string jo(string name, int index){ return GetAttr(name.TrimEnd('#'), index); }
-    public int BG(string name){ return GetAttrCount(name.TrimEnd('#')); }
-    public void vm(string name){ ClearAttrs(name.TrimEnd('#')); }
-    public void jv(string name, string value){ AppendAttr(name.TrimEnd('#'), value); }
+    public void SetValueAt(string name, string value, int index){ SetAttr(name.TrimEnd('#') + "#" + (index + 1), value); }
+    public string GetValueAt(string name, int index){ return GetAttr(name.TrimEnd('#'), index); }
+    public int GetValueCount(string name){ return GetAttrCount(name.TrimEnd('#')); }
+    public void ClearValues(string name){ ClearAttrs(name.TrimEnd('#')); }
+    public void AddValue(string name, string value){ AppendAttr(name.TrimEnd('#'), value); }
     public string[] Bv(){ return ListAttrs(); }
     /// <summary>Whether the item holds any attribute.</summary>
     public bool Bh(){ return ListAttrs().Length > 0; }

@@ -87,7 +87,7 @@ namespace dho210N {
       // profiles, an engagement's scheduled tasks, the values of a form's submissions.
       string list = HubSpotAddresses.ListPath(endpoint);
       if (!ax.LZ(list))
-        settings.ee("subrepeatpath", repeat + list, 0);
+        settings.SetValueAt("subrepeatpath", repeat + list, 0);
       Action<HubSpotScriptItem> sink = null;
       int sunk = 0;
       // DealStages (HubSpotSelect): the deals with their stage and its history, without their associations.
@@ -128,12 +128,12 @@ namespace dho210N {
       // EcommerceSettings (HubSpotSelect): the rows are the property mappings of the four sync settings, which
       // HubSpotRequestHandler.V turns into the table's columns (SettingType from the settings they are in, AppId from the WHERE).
       if (ax.fc(table, "EcommerceSettings")) {
-        settings.ee("subrepeatpath", repeat + "/productSyncSettings/properties", 0);
-        settings.ee("subrepeatpath", repeat + "/lineItemSyncSettings/properties", 1);
-        settings.ee("subrepeatpath", repeat + "/dealSyncSettings/properties", 2);
-        settings.ee("subrepeatpath", repeat + "/contactSyncSettings/properties", 3);
+        settings.SetValueAt("subrepeatpath", repeat + "/productSyncSettings/properties", 0);
+        settings.SetValueAt("subrepeatpath", repeat + "/lineItemSyncSettings/properties", 1);
+        settings.SetValueAt("subrepeatpath", repeat + "/dealSyncSettings/properties", 2);
+        settings.SetValueAt("subrepeatpath", repeat + "/contactSyncSettings/properties", 3);
         HubSpotRequestHandler mappings = new HubSpotRequestHandler { cmp = builder, cmo = StatementType.SELECT };
-        sink = row => { context.GetOutputItem().vm("*"); mappings.V(row, context); };
+        sink = row => { context.GetOutputItem().ClearValues("*"); mappings.V(row, context); };
       }
       string offsetName = HubSpotAddresses.PagingParameter(endpoint);
       string offset = null;
@@ -328,7 +328,7 @@ namespace dho210N {
         chosen.Add(info);
       }
       // No property, no rows (HubSpotSelect returns before any request).
-      if (settings.BG("propertyrepeatelement") == 0)
+      if (settings.GetValueCount("propertyrepeatelement") == 0)
         return true;
       foreach (string id in builder.GetHistoryIds())
         settings.SetValue("idlist#", id);
@@ -427,9 +427,9 @@ namespace dho210N {
 
     /// <summary>Sets a request parameter, replacing the value it has.</summary>
     private static void SetParameter(HubSpotScriptItem settings, string name, string value) {
-      for (int index = 0; index < settings.BG("paramnames"); index++) {
-        if (settings.jo("paramnames", index) == name) {
-          settings.ee("paramvalues", value, index);
+      for (int index = 0; index < settings.GetValueCount("paramnames"); index++) {
+        if (settings.GetValueAt("paramnames", index) == name) {
+          settings.SetValueAt("paramvalues", value, index);
           return;
         }
       }

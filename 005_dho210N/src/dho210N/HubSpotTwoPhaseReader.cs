@@ -61,8 +61,8 @@ namespace dho210N {
 				comparison = ((SqlCriteria) select.GetCriteria()).GetOperator();
 			}
 			if (this.baseType == HubSpotAddresses.Kind.bc) {
-				request.vm("aggregatexpaths");
-				request.vm("aggregatenames");
+				request.ClearValues("aggregatexpaths");
+				request.ClearValues("aggregatenames");
 			}
 			ColumnInfo[] columns = gg.S(conn, select.GetTableName());
 			int index;
@@ -73,8 +73,8 @@ namespace dho210N {
 					if (this.baseType == HubSpotAddresses.Kind.bc) {
 						// Only the bc base type asks for aggregate columns, each with its path
 						// prefixed by the repeat element's path.
-						request.jv("aggregatexpaths", repeatXPath + columns[index].GetExtraInfo("other:relativexpath"));
-						request.jv("aggregatenames", columns[index].GetColumnName());
+						request.AddValue("aggregatexpaths", repeatXPath + columns[index].GetExtraInfo("other:relativexpath"));
+						request.AddValue("aggregatenames", columns[index].GetColumnName());
 					}
 				} else if (!ax.LZ(columns[index].GetExtraInfo("other:relativexpath"))) {
 					// Adds a second lookup key built from the relative path: first character
@@ -115,7 +115,7 @@ namespace dho210N {
 				offsetParam = HubSpotAddresses.PagingParameter(listType);
 				request.SetValue("url", url);
 				request.SetValue("repeatelement", listXPath);
-				paramIndex = request.BG("paramnames");
+				paramIndex = request.GetValueCount("paramnames");
 				countParam = HubSpotAddresses.PageSizeParameter(listType);
 				if (!ax.LZ(countParam)) {
 					countValue = HubSpotAddresses.PageSize(listType);
@@ -124,10 +124,10 @@ namespace dho210N {
 						countValue = limit;
 					}
 					countParamIndex = paramIndex;
-					request.ee("paramnames", countParam, paramIndex);
+					request.SetValueAt("paramnames", countParam, paramIndex);
 					// The count parameter takes the slot at paramIndex and paramIndex moves past
 					// it, so the offset parameter written later does not overwrite it.
-					request.ee("paramvalues", countValue + "", paramIndex++);
+					request.SetValueAt("paramvalues", countValue + "", paramIndex++);
 				}
 				mode = "getids";
 				while (moreIds) {
@@ -163,8 +163,8 @@ namespace dho210N {
 				ids = ax.kh(idValues);
 			}
 			// Clears the listing parameters so they are not sent with the by-id requests.
-			request.vm("paramnames");
-			request.vm("paramvalues");
+			request.ClearValues("paramnames");
+			request.ClearValues("paramvalues");
 			string apiKey = conn.GetConnectionProperty("APIKey");
 			if (!ax.LZ(apiKey)) {
 				apiKey = HubSpotRequestHandler.b(apiKey);
@@ -231,12 +231,12 @@ namespace dho210N {
 			return column;
 		}
 		private void AddStaticXPaths(string prefix, ColumnInfo[] columns) {
-			int slot = request.BG("staticnames");
+			int slot = request.GetValueCount("staticnames");
 			foreach (ColumnInfo column in columns) {
 				string xpath = column.GetExtraInfo("other:relativexpath");
 				if (!ax.LZ(xpath)) {
-					request.ee("staticnames", column.GetColumnName(), slot);
-					request.ee("staticxpaths", prefix + xpath, slot++);
+					request.SetValueAt("staticnames", column.GetColumnName(), slot);
+					request.SetValueAt("staticxpaths", prefix + xpath, slot++);
 				}
 			}
 		}
@@ -346,9 +346,9 @@ namespace dho210N {
 		private void ProcessHistory(HubSpotScriptItem row) {
 			if (cmy == null) {
 				cmy = new wQJ<string, string>();
-				for (int index = 0; index < request.BG("staticxpaths"); index++) {
-					string name = request.jo("staticnames", index);
-					string xpath = request.jo("staticxpaths", index);
+				for (int index = 0; index < request.GetValueCount("staticxpaths"); index++) {
+					string name = request.GetValueAt("staticnames", index);
+					string xpath = request.GetValueAt("staticxpaths", index);
 					xpath = ax.Ux(xpath, "/json/*/", "");
 					cmy.V(name.ToLower(), xpath.ToLower());
 				}
@@ -409,8 +409,8 @@ namespace dho210N {
 				} else {
 					string offset = results[results.Length - 1].GetValue("offset");
 					if (!ax.LZ(offset)) {
-						request.ee("paramnames", offsetParam, paramIndex);
-						request.ee("paramvalues", offset, paramIndex);
+						request.SetValueAt("paramnames", offsetParam, paramIndex);
+						request.SetValueAt("paramvalues", offset, paramIndex);
 						if (countValue != -1 && countParamIndex != -1) {
 							// Example: limit 30 with 20 ids read asks for only 10 on the next
 							// page.
@@ -418,8 +418,8 @@ namespace dho210N {
 							if (remaining > 0 && remaining < countValue) {
 								countValue = remaining;
 							}
-							request.ee("paramnames", countParam, countParamIndex);
-							request.ee("paramvalues", countValue + "", countParamIndex);
+							request.SetValueAt("paramnames", countParam, countParamIndex);
+							request.SetValueAt("paramvalues", countValue + "", countParamIndex);
 						}
 					} else {
 						moreIds = false;
@@ -431,8 +431,8 @@ namespace dho210N {
 				if (!ax.LZ(countName)) {
 					int count = HubSpotAddresses.PageSize(baseType);
 					// The count parameter goes in slot 0 of the by-id request.
-					request.ee("paramnames", countName, 0);
-					request.ee("paramvalues", count + "", 0);
+					request.SetValueAt("paramnames", countName, 0);
+					request.SetValueAt("paramvalues", count + "", 0);
 				}
 				if (this.tableType == HubSpotAddresses.Kind.cmd) {
 					request.SetValue("setusesink", "true");

@@ -53,7 +53,7 @@ public override void vG(HubSpotScriptItem row){
 row.SetValue("ErrorMessage",row.GetValue("message"));
 // A row counts as successful when it has no "message" value, and it is always reported as one
 // affected row.
-row.SetValue("Success",(row.BG("message")==0) ? "true" : "false");
+row.SetValue("Success",(row.GetValueCount("message")==0) ? "true" : "false");
 row.SetValue("AffectedRows","1");
 base.t.Add((object)row);
 }

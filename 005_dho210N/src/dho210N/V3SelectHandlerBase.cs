@@ -113,7 +113,7 @@ namespace dho210N {
             continue;
           string prefix = path.Substring(rows.Length + 1).Replace('/', '.') + ".";
           foreach (string name in row.Bv())
-            if (name.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) && name.IndexOf('.', prefix.Length) < 0 && row.BG(name.Substring(prefix.Length)) == 0)
+            if (name.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) && name.IndexOf('.', prefix.Length) < 0 && row.GetValueCount(name.Substring(prefix.Length)) == 0)
               row.SetValue(name.Substring(prefix.Length), row.GetValue(name));
         }
         foreach (KeyValuePair<string, string> named in W.ColumnPaths)
