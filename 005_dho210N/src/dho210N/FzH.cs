@@ -415,11 +415,11 @@ namespace dho210N
 			// rows.
 			if (cnw == null)
 			{
-				cnw = ((KeyValueTable)row.Ba());
+				cnw = ((KeyValueTable)row.GetColumns());
 			}
 			if (cnw.ContainsKey("options_value"))
 			{
-				RowValues values = ((RowValues)row.BW());
+				RowValues values = ((RowValues)row.GetRowValues());
 				int valueIndex = ((int)cnw.C("options_value"));
 				int labelIndex = ((int)cnw.C("options_label"));
 				// Options are read only when the row actually carries the options column, and only

@@ -155,7 +155,7 @@ namespace dho210N {
 
 				HubSpotScriptItem vals = (HubSpotScriptItem)columns;
 
-				string[] arra = (string[])vals.Bv();
+				string[] arra = (string[])vals.ListNames();
 				foreach(string c1 in arra) { 
 	
 					ColumnInfo info = table.I(c1);		

@@ -149,8 +149,8 @@ namespace dho210N {
 			} else {
 				finalResult.SetValue("Success", result.GetValue("success"));
 			}
-			ciw.GetOutputItem().ve(finalResult.Ba());
-			ciw.GetOutputItem().vf(finalResult.BW());
+			ciw.GetOutputItem().SetColumns(finalResult.GetColumns());
+			ciw.GetOutputItem().SetRowValues(finalResult.GetRowValues());
 			ciw.PushItem();
 		}
 

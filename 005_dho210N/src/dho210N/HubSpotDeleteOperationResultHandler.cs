@@ -268,7 +268,7 @@ namespace dho210N
             // Rows gathered by fv are emitted after the affected-row summary, one output row each.
             foreach (HubSpotScriptItem row in m)
             {
-                string[] keys = row.Bv();
+                string[] keys = row.ListNames();
                 for (int j = 0; j < keys.Length; j++)
                 {
                     v.SetOutput(keys[j], row.GetValueAt(keys[j], 0));

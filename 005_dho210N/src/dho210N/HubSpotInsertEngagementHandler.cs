@@ -91,8 +91,8 @@ namespace dho210N {
 
 		public void fv(HubSpotScriptItem w) {
 			this.v.GetOutputItem().vy(true);
-			this.v.GetOutputItem().vf(w.BW());
-			this.v.GetOutputItem().ve(w.Ba());
+			this.v.GetOutputItem().SetRowValues(w.GetRowValues());
+			this.v.GetOutputItem().SetColumns(w.GetColumns());
 			this.v.PushItem();
 		}
 	}

@@ -281,8 +281,8 @@ result.vy(true);
 HubSpotScriptItem last=dB.GetOutputItem();
 result.SetValue("FileId",last.GetValue("id"));
 result.SetValue("Success",""+!ax.LZ(last.GetValue("id")));
-last.ve(result.Ba());
-last.vf(result.BW());
+last.SetColumns(result.GetColumns());
+last.SetRowValues(result.GetRowValues());
 dB.PushItem();}
 public void G(JavaStyleList<HubSpotScriptItem> rows){}
 }

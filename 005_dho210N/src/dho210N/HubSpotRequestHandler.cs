@@ -429,8 +429,8 @@ namespace dho210N {
 		}
 
 		public void V(HubSpotScriptItem row, HubSpotOperationContext context) {
-			RowValues data = (RowValues)row.BW();
-			KeyValueTable columns = (KeyValueTable)row.Ba();
+			RowValues data = (RowValues)row.GetRowValues();
+			KeyValueTable columns = (KeyValueTable)row.GetColumns();
 			string enabled = data.X((int)columns.C("enabled")).ToString();
 			string importOnInstall = data.X((int)columns.C("importoninstall")).ToString();
 			string propertyName = null;

@@ -12,7 +12,7 @@ namespace dho210N {
     /// <summary>
     /// The value of an attribute. A row read from a reply names its values by their path with
     /// dots ("properties.email.value"); handlers may name the same path with underscores
-    /// ("properties_email_value", as Ba gives the columns), which finds it too.
+    /// ("properties_email_value", as GetColumns gives the columns), which finds it too.
     /// </summary>
     public string GetValue(string name){
       name = name.TrimEnd('#');
@@ -30,15 +30,15 @@ namespace dho210N {
     public int GetValueCount(string name){ return GetAttrCount(name.TrimEnd('#')); }
     public void ClearValues(string name){ ClearAttrs(name.TrimEnd('#')); }
     public void AddValue(string name, string value){ AppendAttr(name.TrimEnd('#'), value); }
-    public string[] Bv(){ return ListAttrs(); }
+    public string[] ListNames(){ return ListAttrs(); }
     /// <summary>Whether the item holds any attribute.</summary>
-    public bool Bh(){ return ListAttrs().Length > 0; }
+    public bool HasValues(){ return ListAttrs().Length > 0; }
     /// <summary>Whether the row is a result the call produced (set by the handlers).</summary>
     public bool Success;
     public void vy(bool success){ Success = success; }
 
-    /// <summary>The row's column names (lower-cased, dots as underscores) with their positions in BW.</summary>
-    public KeyValueTable Ba(){
+    /// <summary>The row's column names (lower-cased, dots as underscores) with their positions in GetRowValues.</summary>
+    public KeyValueTable GetColumns(){
       KeyValueTable columns = new KeyValueTable();
       string[] names = ListAttrs();
       for (int i = 0; i < names.Length; i++)
@@ -47,8 +47,8 @@ namespace dho210N {
       return columns;
     }
 
-    /// <summary>The row's values, in the order of Ba.</summary>
-    public RowValues BW(){
+    /// <summary>The row's values, in the order of GetColumns.</summary>
+    public RowValues GetRowValues(){
       RowValues values = new RowValues();
       foreach (string name in ListAttrs())
         values.Add(GetAttr(name));
@@ -58,11 +58,11 @@ namespace dho210N {
     private KeyValueTable pendingColumns;
     private RowValues pendingValues;
 
-    /// <summary>Takes the columns of a row; with the values (vf) they become this item's attributes.</summary>
-    public void ve(object columns){ pendingColumns = columns as KeyValueTable; Apply(); }
+    /// <summary>Takes the columns of a row; with the values (SetRowValues) they become this item's attributes.</summary>
+    public void SetColumns(object columns){ pendingColumns = columns as KeyValueTable; Apply(); }
 
-    /// <summary>Takes the values of a row; with the columns (ve) they become this item's attributes.</summary>
-    public void vf(object values){ pendingValues = values as RowValues; Apply(); }
+    /// <summary>Takes the values of a row; with the columns (SetColumns) they become this item's attributes.</summary>
+    public void SetRowValues(object values){ pendingValues = values as RowValues; Apply(); }
 
     private void Apply(){
       if (pendingColumns == null || pendingValues == null)

@@ -280,9 +280,9 @@ namespace dho210N {
 			if (timestamps.jB() > 0) {
 				row.SetValue("LastUpdatedTime", timestamps.Qh(0));
 			}
-			KeyValueTable rowColumns = (KeyValueTable) row.Ba();
+			KeyValueTable rowColumns = (KeyValueTable) row.GetColumns();
 			ItemEnumeration keys = rowColumns.q();
-			RowValues values = (RowValues) row.BW();
+			RowValues values = (RowValues) row.GetRowValues();
 			RowValues mapped = null;
 			if (this.baseType == HubSpotAddresses.Kind.bc) {
 				// For bc the row's own columns are taken as they come, with no remapping.
@@ -302,8 +302,8 @@ namespace dho210N {
 					}
 				}
 			}
-			context.GetOutputItem().vf(mapped);
-			context.GetOutputItem().ve(columnIndexes);
+			context.GetOutputItem().SetRowValues(mapped);
+			context.GetOutputItem().SetColumns(columnIndexes);
 			// Outside bc, a row is counted once per request; ch resets the flag, so several rows
 			// from one record count as one.
 			if (!counted || this.baseType == HubSpotAddresses.Kind.bc) {

@@ -63,8 +63,8 @@ public override void vP(){
 using(TypedItemEnumeration<MetadataColumn> columns=m.V()){
 while(columns.MoveNext()){
 MetadataColumn column=columns.Current;
-if(ciw.GetOutputItem().Bh()){
-ciw.GetOutputItem().Ba().Clear();
+if(ciw.GetOutputItem().HasValues()){
+ciw.GetOutputItem().GetColumns().Clear();
 }
 // Columns without a table, schema or catalog take the current table and connection values, so
 // every schema row is complete.

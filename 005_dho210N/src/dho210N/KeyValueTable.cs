@@ -15,7 +15,7 @@ namespace dho210N {
     public object Remove(object key){ object old = C(key); if (key != null) map.Remove(Norm(key)); return old; }
     public ItemEnumeration q(){ return new ItemEnumeration(map.Keys); }
     public int H(){ return map.Count; }
-    /// <summary>Set by the item whose columns this map gives (HubSpotScriptItem.Ba): clearing the map clears the item.</summary>
+    /// <summary>Set by the item whose columns this map gives (HubSpotScriptItem.GetColumns): clearing the map clears the item.</summary>
     internal Action Cleared;
     public void Clear(){ map.Clear(); if (Cleared != null) Cleared(); }
     protected virtual object Norm(object key){ return key; }

@@ -112,7 +112,7 @@ namespace dho210N {
           if (path.Length <= rows.Length || !path.StartsWith(rows + "/", StringComparison.OrdinalIgnoreCase))
             continue;
           string prefix = path.Substring(rows.Length + 1).Replace('/', '.') + ".";
-          foreach (string name in row.Bv())
+          foreach (string name in row.ListNames())
             if (name.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) && name.IndexOf('.', prefix.Length) < 0 && row.GetValueCount(name.Substring(prefix.Length)) == 0)
               row.SetValue(name.Substring(prefix.Length), row.GetValue(name));
         }
