@@ -92,9 +92,9 @@ namespace dho210N
                 }
                 else
                 {
-                    for (int i = 0; i < objectIdToAssociationMap.jB(); i++)
+                    for (int i = 0; i < objectIdToAssociationMap.Size(); i++)
                     {
-                        string[] myTypes = objectIdToAssociationMap.Qh(i);
+                        string[] myTypes = objectIdToAssociationMap.Get(i);
                         AddSchemaTableRow(mySubset, myTypes[0], myTypes[1]);
                     }
                 }

@@ -540,7 +540,7 @@ namespace dho210N
                 if (source != null) {
                     columnIndex = source.L();
                     rows = source.C();
-                    rowCount = rows.jB();
+                    rowCount = rows.Size();
                     columns = source.r();
                     count = columns.Length;
                     columnNames = new string[count];
@@ -584,7 +584,7 @@ namespace dho210N
                 if (position >= rowCount) {
                     result = false;
                 }else{
-                    current = rows.Qh(position);
+                    current = rows.Get(position);
                     result = true;
                 }
             }

@@ -61,8 +61,8 @@ namespace dho210N {
 			// entries, or 1 when isUpdateAll is set.
 			if (N != null) {
 				gg.O(l, N, H);
-			} else if (((CallHandlerBase)this).F.jB() > 0) {
-				CallResults.M(ciw, ((CallHandlerBase)this).F.jB());
+			} else if (((CallHandlerBase)this).F.Size() > 0) {
+				CallResults.M(ciw, ((CallHandlerBase)this).F.Size());
 				CallResults.t(ciw, ((CallHandlerBase)this).F);
 			} else if (isUpdateAll) {
 				CallResults.M(ciw, 1);

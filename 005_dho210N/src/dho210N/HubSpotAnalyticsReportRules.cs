@@ -130,7 +130,7 @@ namespace dho210N {
 			string kind = "filters";
 			bool hasFirst = false;
 			bool hasSecond = false;
-			TypedItemEnumeration<string> names = filters.V();
+			TypedItemEnumeration<string> names = filters.Elements();
 			try {
 				while (names.MoveNext()) {
 					string name = names.Current;
@@ -156,7 +156,7 @@ namespace dho210N {
 
 			for (int rule = 0; rule < 6; rule++) {
 				int count = 0;
-				names = filters.V();
+				names = filters.Elements();
 				try {
 					while (names.MoveNext()) {
 						string name = names.Current;

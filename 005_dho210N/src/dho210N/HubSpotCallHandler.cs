@@ -306,8 +306,8 @@ namespace dho210N {
 		public static String p(JavaStyleList<String[]> rowValue) {
 			TextBuilder vals = new TextBuilder();
 
-			for (int i = 0; i < rowValue.jB(); i++) {
-				String[] fieldName = rowValue.Qh(i);
+			for (int i = 0; i < rowValue.Size(); i++) {
+				String[] fieldName = rowValue.Get(i);
 				
 				vals.va(vals.t() == 0 ? "" : ":");
 				TextBuilder vals2 = new TextBuilder();

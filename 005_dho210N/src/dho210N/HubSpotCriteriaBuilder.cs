@@ -78,9 +78,9 @@ namespace dho210N
 			{
 				// Exactly two IDs are needed. A repeated FromObjectId or DefinitionId makes the
 				// count differ from 2 and raises the same error as a missing one.
-				if (associationIds.jB() == 2)
+				if (associationIds.Size() == 2)
 				{
-					path.va(string.Format(associationPathFormat, ax.dQ(associationIds.Qh(0)), ax.dQ(associationIds.Qh(1))));
+					path.va(string.Format(associationPathFormat, ax.dQ(associationIds.Get(0)), ax.dQ(associationIds.Get(1))));
 					serverSideFiltering = true;
 				}
 				else
@@ -99,7 +99,7 @@ namespace dho210N
 			SetDefaultEndpoint(query.GetTableName(), path);
 
 			// Required filters
-			if (requiredFilters.jB() > 0)
+			if (requiredFilters.Size() > 0)
 			{
 				String names = "";
 				foreach (String filterName in requiredFilters)
@@ -1607,9 +1607,9 @@ namespace dho210N
 							// filters appear in, because the path format takes FromObjectId as
 							// argument 0 and DefinitionId as argument 1. For example, DefinitionId
 							// = 5 AND FromObjectId = 9 gives [9, 5].
-							if (JavaStrings.EqualsIgnoreCase(name, "FromObjectId") && associationIds.jB() == 1)
+							if (JavaStrings.EqualsIgnoreCase(name, "FromObjectId") && associationIds.Size() == 1)
 							{
-								previousId = associationIds.Qh(0);
+								previousId = associationIds.Get(0);
 								associationIds.Clear();
 								associationIds.Add(value);
 								associationIds.Add(previousId);
@@ -1793,7 +1793,7 @@ namespace dho210N
 								if (op == ComparisonType.IN)
 								{
 									JavaStyleList<String> items = operand.cx();
-									int count = items.jB();
+									int count = items.Size();
 
 									if (count > 0)
 									{
@@ -1801,7 +1801,7 @@ namespace dho210N
 
 										for (int itemIndex = 0; itemIndex < count; itemIndex++)
 										{
-											String item = items.Qh(itemIndex);
+											String item = items.Get(itemIndex);
 
 											if (columnType == 6)
 											{

@@ -112,13 +112,13 @@ namespace dho210N {
      bool criteriaSupported = p(topLevelExpr, 0, !customOpertorUsed && filterableFields, true, true);
      // A lone equality on the key sets vidXPath and yields one group holding one filter; such a
      // query is addressed by id and is not sent as a search.
-     singleKeyFilter = !ax.LZ(vidXPath) && filterGroups.jB() == 1 && filterGroups.Qh(0).jB() == 1;
+     singleKeyFilter = !ax.LZ(vidXPath) && filterGroups.Size() == 1 && filterGroups.Get(0).Size() == 1;
      // Pushdown stays complete only if it was already allowed, every criterion was accepted and
      // the query is not a single-key lookup.
      whereClauseCompletelySupported = whereClauseCompletelySupported && criteriaSupported && !singleKeyFilter;
 
      // The query needs no local filtering only when nothing was kept back in the WHERE list.
-     return base.I.jB() == 0;
+     return base.I.Size() == 0;
    }
 
    // Criteria methods
@@ -149,8 +149,8 @@ namespace dho210N {
        // Each side of an OR is collected in a new filter group
        if ((logicOperator == SqlLogicalOperator.Or)) {
          // Process the sub-statements (left and right hand side) of the condition
-         leftOperationStatus = p(condition.GetLeft(), filterGroups.jB(), checkExpAgainstSchema, changeArrangement, false);
-         rightOperationStatus = p(condition.GetRight(), filterGroups.jB(), checkExpAgainstSchema, changeArrangement, false);
+         leftOperationStatus = p(condition.GetLeft(), filterGroups.Size(), checkExpAgainstSchema, changeArrangement, false);
+         rightOperationStatus = p(condition.GetRight(), filterGroups.Size(), checkExpAgainstSchema, changeArrangement, false);
 
          // If both of the condition return true then the condition is returning true as well
          status = (rightOperationStatus && leftOperationStatus);
@@ -160,8 +160,8 @@ namespace dho210N {
            // On commit both sides are run again with changeArrangement false, so no filters are
            // added; when either side fails, the schema check is turned off and both sides stay in
            // the WHERE clause.
-           p(condition.GetLeft(), filterGroups.jB(), (status && checkExpAgainstSchema), false, true);
-           p(condition.GetRight(), filterGroups.jB(), (status && checkExpAgainstSchema), false, true);
+           p(condition.GetLeft(), filterGroups.Size(), (status && checkExpAgainstSchema), false, true);
+           p(condition.GetRight(), filterGroups.Size(), (status && checkExpAgainstSchema), false, true);
          }
        } else if ((logicOperator == SqlLogicalOperator.And)) {
          SqlExpression rightExpr=condition.GetRight(),leftExpr=condition.GetLeft();
@@ -237,10 +237,10 @@ namespace dho210N {
      JavaStyleList<SqlCriteria> mostUsedORCountSubTree;
      bool status;
 
-     if (subTree < filterGroups.jB()) {
-       mostUsedORCountSubTree = filterGroups.Qh(subTree);
+     if (subTree < filterGroups.Size()) {
+       mostUsedORCountSubTree = filterGroups.Get(subTree);
        // Example: a group already holding 3 filters is full, so a fourth criterion is refused.
-       status = mostUsedORCountSubTree.jB() < 3;
+       status = mostUsedORCountSubTree.Size() < 3;
      }
      else {
        // A group not yet created may be opened only while its index is 2 or less.
@@ -254,13 +254,13 @@ namespace dho210N {
 
      // A subTree at or past the group count starts a new group, so indexes beyond the count are
      // appended as the next group rather than at that index.
-     if (subTree >= filterGroups.jB()) {
+     if (subTree >= filterGroups.Size()) {
        subTreeItem = new JavaStyleList<SqlCriteria>();
        subTreeItem.Add(expression);
        filterGroups.Add(subTreeItem);
      }
      else {
-         JavaStyleList<SqlCriteria> existingSubTree = filterGroups.Qh(subTree);
+         JavaStyleList<SqlCriteria> existingSubTree = filterGroups.Get(subTree);
                   existingSubTree.Add(expression);
      }
    }
@@ -401,15 +401,15 @@ if (ax.fc(base.L.GetExtraInfo("other:hubspottabletype"), "associations")){
      int subFilterGroupIdx = 0;
 
      // Loop through filter groups
-     while (subFilterGroupIdx < filterlist.jB() && filterlist.Qh(subFilterGroupIdx) != null) {
+     while (subFilterGroupIdx < filterlist.Size() && filterlist.Get(subFilterGroupIdx) != null) {
        // Get filter group
-       JavaStyleList<SqlCriteria> subFilters = filterlist.Qh(subFilterGroupIdx);
+       JavaStyleList<SqlCriteria> subFilters = filterlist.Get(subFilterGroupIdx);
        int subFilterIdx = 0;
 
        // Loop through filters
-       while (subFilterIdx < subFilters.jB() && subFilters.Qh(subFilterIdx) != null) {
+       while (subFilterIdx < subFilters.Size() && subFilters.Get(subFilterIdx) != null) {
          // Set filter
-         setFilter(sb, subFilters.Qh(subFilterIdx), subFilterGroupIdx, subFilterIdx);
+         setFilter(sb, subFilters.Get(subFilterIdx), subFilterGroupIdx, subFilterIdx);
          subFilterIdx++;
        }
        subFilterGroupIdx++;

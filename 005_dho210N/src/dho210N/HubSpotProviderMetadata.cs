@@ -30,7 +30,7 @@ tableMap.E("emails",new LtE("emails","emails","Email","0-49",null,"static","Enga
 tableMap.E("meetings",new LtE("meetings","meetings","Meeting","0-47",null,"static","EngagementsMeetings"));
 tableMap.E("calls",new LtE("calls","calls","Call","0-48",null,"static","EngagementsCalls"));
 tableMap.E("notes",new LtE("notes","notes","Note","0-46",null,"static","EngagementsNotes"));
-usedTableNames.b(ax.kh(HubSpotV3Urls.cov));
+usedTableNames.AddAll(ax.kh(HubSpotV3Urls.cov));
 return tableMap;}
 public void ez(HubSpotOperationContext dB){if(!gg.Xv(dB))return;
 vs(dB);
@@ -48,7 +48,7 @@ private void BuildSingularMap(){foreach(string key in ax.k(tables,true)){LtE tab
 objectTypeSingulars.Add(new string[]{ax.fc("line_items",table.L)?"line items":table.L,table.d});}}
 private void AddTables(KeyValueTable tableMap,HubSpotOperationContext dB){foreach(string key in ax.k(tableMap,true)){LtE table=(LtE)tableMap.C(key);table.J(usedTableNames,useSimpleNames);
 AddTable(dB,ax.fJ(table.i,table.Q),schemaName,catalogName,"/objects/"+table.L,"/objects/"+table.L+"/search","/objects/"+table.L,"/json/properties/","/objects/"+table.L+"/{Id}","/objects/"+table.L+"/{Id}","/objects/"+table.L+"/batch/","/json/results, /json/results/properties",true,true,"=, !=, >, <, >=, <=","Retrieve the available "+table.Q+" in HubSpot.",true,table.k,"",table.d,table.L,"",true);
-if(table.W.jB()>0){if(expandAssociations){TypedItemEnumeration<string> related=table.W.V();
+if(table.W.Size()>0){if(expandAssociations){TypedItemEnumeration<string> related=table.W.Elements();
 try{while(related.MoveNext()){string relatedType=related.Current;
 LtE other=(LtE)tables.C(relatedType);other.J(usedTableNames,useSimpleNames);
 string[] names=new string[2]{table.d.ToLower()+"_to_"+other.d.ToLower(), other.d.ToLower()+"_to_"+table.d.ToLower()};

@@ -108,7 +108,7 @@ internal class HubSpotPushdownEvaluator : Kg {
 
 					JavaStyleList<ColumnInfo> columns = context.GetSelectedColumns();
 
-					TypedItemEnumeration<ColumnInfo> columnEnum = columns.V();
+					TypedItemEnumeration<ColumnInfo> columnEnum = columns.Elements();
 					try {
 						while (columnEnum.MoveNext()) {
 							ColumnInfo column = columnEnum.Current;
@@ -124,7 +124,7 @@ internal class HubSpotPushdownEvaluator : Kg {
 
 					// More than 7500 characters of "&property=" parameters or more than 250
 					// columns forces filtering and sorting onto the client.
-					if (!(properties.ToString().Length <= 7500 && columns.jB() <= 250)) {
+					if (!(properties.ToString().Length <= 7500 && columns.Size() <= 250)) {
 						if (query.GetCriteria() != null || query.GetOrderBy().Size() > 0) {
 							clientSide = true;
 						}

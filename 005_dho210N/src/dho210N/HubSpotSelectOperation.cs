@@ -320,7 +320,7 @@ namespace dho210N {
         string path = info.GetExtraInfo("other:relativexpath"), selectName = info.GetExtraInfo("other:selectname"), column = info.GetColumnName();
         if (ax.LZ(path) || !path.StartsWith("/properties/"))
           continue;
-        if (builder.GetIncludedProperties().jB() > 0 ? !builder.GetIncludedProperties().Exists(n => ax.fc(n, column)) : builder.GetExcludedProperties().Exists(n => ax.fc(n, column)))
+        if (builder.GetIncludedProperties().Size() > 0 ? !builder.GetIncludedProperties().Exists(n => ax.fc(n, column)) : builder.GetExcludedProperties().Exists(n => ax.fc(n, column)))
           continue;
         if (!ax.LZ(selectName))
           names.V(selectName, column);

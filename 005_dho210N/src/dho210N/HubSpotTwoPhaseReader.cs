@@ -193,7 +193,7 @@ namespace dho210N {
 				context.SendRequest(new HubSpotPlainRequestOperation(), request, this);
 			} else {
 				while (ax.LZ(this.nextPage)) {
-					if (ids.jB() == 0) {
+					if (ids.Size() == 0) {
 						break;
 					}
 					mode = "getbyid";
@@ -203,7 +203,7 @@ namespace dho210N {
 						// its timestamp are dropped before the next loop.
 						if (this.nextPage.Equals("")) {
 							this.RemoveProcessedIds();
-							for (int removed = 0; removed < (this.baseType == HubSpotAddresses.Kind.bc ? batchSize : 1) && timestamps.jB() > 0; removed++) {
+							for (int removed = 0; removed < (this.baseType == HubSpotAddresses.Kind.bc ? batchSize : 1) && timestamps.Size() > 0; removed++) {
 								timestamps.RemoveAt(0);
 							}
 						}
@@ -244,19 +244,19 @@ namespace dho210N {
 			string url = "";
 			// These types fetch a single record, the first id, as a path segment.
 			if (type == HubSpotAddresses.Kind.bf || type == HubSpotAddresses.Kind.bd || type == HubSpotAddresses.Kind.bz || type == HubSpotAddresses.Kind.I || type == HubSpotAddresses.Kind.EmailCampaignById) {
-				url = HubSpotAddresses.BaseAddress(type) + "/" + values.Qh(0) + "?";
+				url = HubSpotAddresses.BaseAddress(type) + "/" + values.Get(0) + "?";
 			} else if (type == HubSpotAddresses.Kind.bc) {
 				urlBuilder.S(0);
 				// bc packs up to batchSize ids into one URL as repeated "vid=" parameters.
-				for (int index = 0; index < values.jB() && index < batchSize; index++) {
+				for (int index = 0; index < values.Size() && index < batchSize; index++) {
 					if (urlBuilder.t() == 0) {
 						urlBuilder.va(HubSpotAddresses.BaseAddress(type)).va("?");
 					} else {
 						urlBuilder.va("&");
 					}
-					urlBuilder.va("vid=" + values.Qh(index));
+					urlBuilder.va("vid=" + values.Get(index));
 					if (this.tableType == HubSpotAddresses.Kind.cmd) {
-						request.SetValue("idlist#", values.Qh(index));
+						request.SetValue("idlist#", values.Get(index));
 					}
 				}
 				url = urlBuilder.ToString();
@@ -265,8 +265,8 @@ namespace dho210N {
 		}
 		private string JoinFrom(int start, JavaStyleList<string> values) {
 			TextBuilder joined = new TextBuilder();
-			while (start < values.jB()) {
-				joined.va((joined.t() > 0 ? "," : "") + values.Qh(start));
+			while (start < values.Size()) {
+				joined.va((joined.t() > 0 ? "," : "") + values.Get(start));
 				start++;
 			}
 			return joined.ToString();
@@ -277,8 +277,8 @@ namespace dho210N {
 		/// </summary>
 		public void fv(HubSpotScriptItem row) {
 			context.GetOutputItem().vy(true);
-			if (timestamps.jB() > 0) {
-				row.SetValue("LastUpdatedTime", timestamps.Qh(0));
+			if (timestamps.Size() > 0) {
+				row.SetValue("LastUpdatedTime", timestamps.Get(0));
 			}
 			KeyValueTable rowColumns = (KeyValueTable) row.GetColumns();
 			ItemEnumeration keys = rowColumns.q();
@@ -326,12 +326,12 @@ namespace dho210N {
 					} else {
 						nextPage = nextState;
 					}
-				} else if (rowCount == PageSize && this.baseType != HubSpotAddresses.Kind.bc || rowCount == batchSize && this.baseType == HubSpotAddresses.Kind.bc && ids.jB() > 0) {
+				} else if (rowCount == PageSize && this.baseType != HubSpotAddresses.Kind.bc || rowCount == batchSize && this.baseType == HubSpotAddresses.Kind.bc && ids.Size() > 0) {
 					this.RemoveProcessedIds();
-					for (int removed = 0; removed < (this.baseType == HubSpotAddresses.Kind.bc ? batchSize : 1) && timestamps.jB() > 0; removed++) {
+					for (int removed = 0; removed < (this.baseType == HubSpotAddresses.Kind.bc ? batchSize : 1) && timestamps.Size() > 0; removed++) {
 						timestamps.RemoveAt(0);
 					}
-					this.nextPage = "IdList=" + JoinFrom(0, ids) + (timestamps.jB() > 0 ? ";TimestampList=" + JoinFrom(0, timestamps) : "");
+					this.nextPage = "IdList=" + JoinFrom(0, ids) + (timestamps.Size() > 0 ? ";TimestampList=" + JoinFrom(0, timestamps) : "");
 				}
 			}
 			if (!ax.LZ(this.nextPage)) {
@@ -361,7 +361,7 @@ namespace dho210N {
 				ids.RemoveAt(0);
 			} else {
 				// bc removes a whole batch, matching the ids BuildUrl put in one URL.
-				for (int removed = 0; removed < batchSize && ids.jB() > 0; removed++) {
+				for (int removed = 0; removed < batchSize && ids.Size() > 0; removed++) {
 					ids.RemoveAt(0);
 				}
 			}

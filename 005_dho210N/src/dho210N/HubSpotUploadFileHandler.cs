@@ -95,7 +95,7 @@ namespace dho210N
                 JavaStyleList<HubSpotScriptItem> fileLines = responseMap.X();
 
                 // The id is taken from the first object in the response.
-                cmd.SetOutput("FileId", fileLines.Qh(0).GetValue("id"));
+                cmd.SetOutput("FileId", fileLines.Get(0).GetValue("id"));
             }
             catch (Exception ex)
             {

@@ -45,7 +45,7 @@ base.D=null;
 }
 public override void vz(HubSpotScriptItem row){
 // For association tables only the first returned row is kept, so each insert reports one row.
-if(!(isAssociations&&((CallHandlerBase)this).F.jB()!=0)){
+if(!(isAssociations&&((CallHandlerBase)this).F.Size()!=0)){
 ((CallHandlerBase)this).F.Add(row);
 }
 }

@@ -60,7 +60,7 @@ result.E(table.GetTableName().ToLower(),"SharedColumnsInternal.rsd");
 return result;
 }
 public override void vP(){
-using(TypedItemEnumeration<MetadataColumn> columns=m.V()){
+using(TypedItemEnumeration<MetadataColumn> columns=m.Elements()){
 while(columns.MoveNext()){
 MetadataColumn column=columns.Current;
 if(ciw.GetOutputItem().HasValues()){

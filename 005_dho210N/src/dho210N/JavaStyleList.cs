@@ -6,11 +6,11 @@ using System.Text;
 using System;
 
 namespace dho210N {
-  /// <summary>A list in the handlers' Java style: jB the count, Qh an item, V an enumeration.</summary>
+  /// <summary>A list in the handlers' Java style: Size the count, Get an item, Elements an enumeration.</summary>
   internal class JavaStyleList<T> : List<T> {
-    public int jB(){ return Count; }
-    public T Qh(int i){ return this[i]; }
-    public TypedItemEnumeration<T> V(){ return new TypedItemEnumeration<T>(this); }
-    public void b(IEnumerable<T> items){ AddRange(items); }
+    public int Size(){ return Count; }
+    public T Get(int i){ return this[i]; }
+    public TypedItemEnumeration<T> Elements(){ return new TypedItemEnumeration<T>(this); }
+    public void AddAll(IEnumerable<T> items){ AddRange(items); }
   }
 }

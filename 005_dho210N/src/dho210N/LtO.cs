@@ -151,8 +151,8 @@ using EvdeFen.Sql;
      if (this.whereClauseSupported == false) {
        int joinTableIdx = 0;
        // Collect the columns used by join conditions
-       while (joinTableIdx < this.tables.jB()) {
-         SqlTable tableInJoin = this.tables.Qh(joinTableIdx);
+       while (joinTableIdx < this.tables.Size()) {
+         SqlTable tableInJoin = this.tables.Get(joinTableIdx);
          if (tableInJoin.HasJoin()) {
            try {
        ((HubSpotObjectsRequestBuilder) this.f).p(tableInJoin.GetJoin().GetCondition(), 0, false, false, true);
@@ -163,8 +163,8 @@ using EvdeFen.Sql;
          joinTableIdx++;
        }
        int filterIdx = 0;
-       while (filterIdx < this.columns.jB()) {
-         ((HubSpotObjectsRequestBuilder) this.f).I(this.columns.Qh(filterIdx));
+       while (filterIdx < this.columns.Size()) {
+         ((HubSpotObjectsRequestBuilder) this.f).I(this.columns.Get(filterIdx));
          filterIdx++;
        }
        removeIdColumnsUrlExeeded();
@@ -172,8 +172,8 @@ using EvdeFen.Sql;
    }
    private void removeIdColumnsUrlExeeded() {
        int i=0;
-       while (i < this.tables.jB()) {
-         SqlTable table = this.tables.Qh(i);
+       while (i < this.tables.Size()) {
+         SqlTable table = this.tables.Get(i);
          if (this.isObjectsApiTable(table.GetName()) && this.whereClauseSupported != true) {
            int size=this.getSizeUrlExeeded(table.GetName());
            if (size > 0) {
@@ -204,8 +204,8 @@ using EvdeFen.Sql;
          int initalLength=actualLength;
          int numIds=0;
          try {
-           for (int idx=0; idx <idnames.jB(); idx++) {
-             string idValue=idnames.Qh(idx);
+           for (int idx=0; idx <idnames.Size(); idx++) {
+             string idValue=idnames.Get(idx);
              ColumnInfo colinfo = HubSpotV3Urls.F(this.i, tableName, idValue);
 
              // Key columns add no length since they are already in the base URL; others add a

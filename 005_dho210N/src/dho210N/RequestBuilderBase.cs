@@ -386,8 +386,8 @@ namespace dho210N {
 					while (dataKeys.vy()) {
 						bool found = true;
 						String colInfoKey = (string)dataKeys.vx();
-						for (int colIndex = 0; colIndex < cols.jB(); colIndex++) {
-							if (ax.fc(colInfoKey, cols.Qh(colIndex).v)) {
+						for (int colIndex = 0; colIndex < cols.Size(); colIndex++) {
+							if (ax.fc(colInfoKey, cols.Get(colIndex).v)) {
 								found = false;
 								break;
 							}
@@ -396,8 +396,8 @@ namespace dho210N {
 							rmCols.Add(colInfoKey);
 						}
 					}
-					for (int rmIndex = 0; rmIndex < rmCols.jB(); rmIndex++) {
-						data.N(rmCols.Qh(rmIndex));
+					for (int rmIndex = 0; rmIndex < rmCols.Size(); rmIndex++) {
+						data.N(rmCols.Get(rmIndex));
 					}
 				}
 				return csvCols;
@@ -431,13 +431,13 @@ namespace dho210N {
 		public virtual String UB(JavaStyleList<RequestValue> whereClauses) {
 
 			TextBuilder clause = new TextBuilder();
-			int i = whereClauses.jB();
+			int i = whereClauses.Size();
 			if (i > 0) {
 				clause.va("?");
 			}
 			for (int index = 0; index < i; index++) {
 
-				String wholeClause = whereClauses.Qh(index).L() + "=" + ax.dQ(whereClauses.Qh(index).b());
+				String wholeClause = whereClauses.Get(index).L() + "=" + ax.dQ(whereClauses.Get(index).b());
 				clause.va((index == i - 1) ? wholeClause : wholeClause + "&");
 			}
 			

@@ -34,7 +34,7 @@ namespace dho210N {
         W.q(Q);
         N(D, O, this, W);
       }
-      CallResults.M(ciw, call.F.jB());
+      CallResults.M(ciw, call.F.Size());
       CallResults.t(ciw, call.F);
     }
 
