@@ -260,12 +260,12 @@ AppendFormField(sb,"folderId",dB.GetInput("uploadfolderid"));
 AppendFormField(sb,"charsetHunch",dB.GetInput("charsethunch"));
 AppendFormField(sb,"options",BuildOptions(dB));
 ByteCollector stream=new ByteCollector();
-try{stream.Bf(ax.kY("------WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a537926680ea\r\n"+"Content-Disposition: form-data; name=\"file\"; filename=\""+fileName+"\"\r\n"+"Content-Type: application/octet-stream\r\n\r\n"));
-stream.Bf(content);
-stream.Bf(ax.kY(sb.ToString()));
-stream.Bf(ax.kY(""));}
+try{stream.Write(ax.kY("------WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a537926680ea\r\n"+"Content-Disposition: form-data; name=\"file\"; filename=\""+fileName+"\"\r\n"+"Content-Type: application/octet-stream\r\n\r\n"));
+stream.Write(content);
+stream.Write(ax.kY(sb.ToString()));
+stream.Write(ax.kY(""));}
 catch(System.IO.IOException ex){throw new VC("500",ax.kc(ex));}
-return stream.J();}
+return stream.ToArray();}
 private void AppendFormField(TextBuilder sb,string key,string value){if(ax.LZ(value))return;
 sb.va("\r\n------WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a537926680ea\r\n"+"Content-Disposition: form-data; name=\""+key+"\"\r\n"+"Content-Type: text/strings\r\n\r\n");
 sb.va(value);}

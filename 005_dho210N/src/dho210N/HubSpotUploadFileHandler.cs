@@ -134,16 +134,16 @@ namespace dho210N
 
             try
             {
-                dataByteOutput.Bf(ax.kY(start));
-                dataByteOutput.Bf(fileBytes);
-                dataByteOutput.Bf(ax.kY(end));
+                dataByteOutput.Write(ax.kY(start));
+                dataByteOutput.Write(fileBytes);
+                dataByteOutput.Write(ax.kY(end));
             }
             catch (System.IO.IOException exe)
             {
                 throw new VC("500", ax.kc(exe));
             }
 
-            return dataByteOutput.J();
+            return dataByteOutput.ToArray();
         }
     }
 }
