@@ -7,7 +7,7 @@ using System;
 
 namespace dho210N {
   /// <summary>
-  /// Base of the handlers that take a whole call (procedures, metadata, batch requests): vs takes
+  /// Base of the handlers that take a whole call (procedures, metadata, batch requests): TakeCall takes
   /// the call's context, settings, connection, statement and table; W describes the request and
   /// D is the HTTP client. N sends a described request.
   /// </summary>
@@ -29,7 +29,7 @@ namespace dho210N {
         send.SetValue("postdata", described.Body);
       if (described.RowPaths.Count > 0)
         send.SetValue("repeatelement", described.RowPaths[described.RowPaths.Count - 1]);
-      foreach (HubSpotScriptItem row in ciw.em(null, send, null))
+      foreach (HubSpotScriptItem row in ciw.SendRequestForRows(null, send, null))
         if (form != null)
           form.fv(row);
     }
@@ -39,7 +39,7 @@ namespace dho210N {
     /// and table (p), then lets the handler set itself up (vc); an OAuth setup it makes (cja) is
     /// left in the context for the OAuth procedures it calls.
     /// </summary>
-    protected internal void vs(HubSpotOperationContext context) {
+    protected internal void TakeCall(HubSpotOperationContext context) {
       ciw = context;
       O = context.GetInputItem();
       B = (CC)context.GetObject("connection");

@@ -28,7 +28,7 @@ namespace dho210N {
     }
 
     public virtual void hQ(HubSpotOperationContext context) {
-      vs(context);
+      TakeCall(context);
     }
 
     public virtual void va() {}
@@ -43,7 +43,7 @@ namespace dho210N {
       settings.SetValue("url", r);
       if (W.RowPaths.Count > 0)
         settings.SetValue("repeatelement", W.RowPaths[0]);
-      foreach (HubSpotScriptItem row in ciw.em(null, settings, O))
+      foreach (HubSpotScriptItem row in ciw.SendRequestForRows(null, settings, O))
         fv(row);
     }
 

@@ -26,7 +26,7 @@ namespace dho210N {
 		}
 
 		public virtual void vn(HubSpotOperationContext context) {
-			vs(context);
+			TakeCall(context);
 			Q = "delete";
 			c = "/";
 		}

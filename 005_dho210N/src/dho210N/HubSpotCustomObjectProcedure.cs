@@ -19,7 +19,7 @@ namespace dho210N {
 			DeleteCustomObject = ax.fc(operation.GetInput("operationName"), "DeleteCustomObject");
 			UpdateCustomObject = ax.fc(operation.GetInput("operationName"), "UpdateCustomObject");
 			CreateCustomObject = ax.fc(operation.GetInput("operationName"), "CreateCustomObject");
-			vs(operation);
+			TakeCall(operation);
 			string objectName = "";
 			// Only update and delete need the object name, because it becomes the last URL
 			// segment. A create leaves it empty.

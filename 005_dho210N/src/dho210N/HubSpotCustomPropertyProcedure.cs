@@ -19,7 +19,7 @@ namespace dho210N {
 			DeleteCustomProperty = ax.fc(operation.GetInput("operationName"), "DeleteCustomProperty");
 			UpdateCustomProperty = ax.fc(operation.GetInput("operationName"), "UpdateCustomProperty");
 			CreateCustomProperty = ax.fc(operation.GetInput("operationName"), "CreateCustomProperty");
-			vs(operation);
+			TakeCall(operation);
 			JsonBodyBuilder dataToSend = new JsonBodyBuilder();
 			string objectName = HubSpotCallHandler.t(operation);
 			string propertyName = "";

@@ -3,7 +3,7 @@ namespace dho210N {
 
 	internal class HubSpotDeleteFileProcedure : HubSpotCallHandler, IO, Om {
 		public void ez(HubSpotOperationContext operation) {
-			vs(operation);
+			TakeCall(operation);
 			this.O.SetValue("IsDeleteProcedure", "true");
 			string fileId = operation.GetInput("fileId");
 			// fileId is required. An empty one throws before any request is sent.

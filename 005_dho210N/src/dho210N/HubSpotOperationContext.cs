@@ -109,7 +109,7 @@ namespace dho210N {
     /// turned into a record's or a batch read's address) is itself the one row, or, keyed by
     /// id, gives one row per member.
     /// </summary>
-    public HubSpotScriptItem[] em(object executor, HubSpotScriptItem settings, HubSpotScriptItem input) {
+    public HubSpotScriptItem[] SendRequestForRows(object executor, HubSpotScriptItem settings, HubSpotScriptItem input) {
       JToken json;
       bool found;
       List<JToken> rows = Send(executor, settings, out json, out found);

@@ -7,7 +7,7 @@ namespace dho210N {
 			/// </summary>
 			internal class HubSpotOperationDispatcher : HubSpotCallHandler, IO {
 				public void ez(HubSpotOperationContext operation) {
-					vs(operation);
+					TakeCall(operation);
 					string operationName = operation.GetInput("operationName");
 					B.q(operation.GetInput("constraintTypes"), operationName);
 					if (ax.fc(operationName, "GetOAuthAccessToken")) {

@@ -33,7 +33,7 @@ tableMap.E("notes",new LtE("notes","notes","Note","0-46",null,"static","Engageme
 usedTableNames.AddAll(ax.kh(HubSpotV3Urls.cov));
 return tableMap;}
 public void ez(HubSpotOperationContext dB){if(!gg.Xv(dB))return;
-vs(dB);
+TakeCall(dB);
 schemaName=B.GetSchemaName();
 catalogName=B.GetCatalogName();
 useDisplayNames=B.xR("UseDisplayNames",false);
@@ -225,7 +225,7 @@ stS.SetValue("AffectedRows","1");
 j.Add(stS);}
 }
 internal class LwF : HubSpotCallHandler, IO, ReplyListener, FP {
-public void ez(HubSpotOperationContext dB){vs(dB);
+public void ez(HubSpotOperationContext dB){TakeCall(dB);
 string apiKey=dB.GetInput("APIKey");
 string fileLocation=dB.GetInput("fileLocation");
 string encodedFileData=dB.GetInput("encodedFileData");

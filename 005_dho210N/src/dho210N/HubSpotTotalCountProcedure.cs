@@ -3,7 +3,7 @@ namespace dho210N {
 
 			internal class HubSpotTotalCountProcedure : HubSpotCallHandler, IO, Om {
 				public void ez(HubSpotOperationContext operation) {
-					vs(operation);
+					TakeCall(operation);
 					int value;
 					int query;
 					// The two statement columns may come in either order. Whichever is named

@@ -369,7 +369,7 @@ namespace dho210N {
 		public void ch() {
 			counted = false;
 			if (mode.Equals("getids")) {
-				HubSpotScriptItem[] results = context.em(new HubSpotPlainRequestOperation(), request, context.GetInputItem());
+				HubSpotScriptItem[] results = context.SendRequestForRows(new HubSpotPlainRequestOperation(), request, context.GetInputItem());
 				HubSpotScriptItem[] items = results;
 				int position = 0;
 				while (position < items.Length) {

@@ -10,7 +10,7 @@ namespace dho210N {
 	internal abstract class NoBodyHandlerBase : HubSpotCallHandler, IO {
 
 		public virtual void ez(HubSpotOperationContext context) {
-			vs(context);
+			TakeCall(context);
 			X();
 			gg.g(context, new wQJ<String,FPV>(), new Object());
 		}

@@ -27,7 +27,7 @@ namespace dho210N {
 
     public virtual void ez(HubSpotOperationContext context) {
       CallHandlerBase call = this;
-      vs(context);
+      TakeCall(context);
       Q = "POST";
       v = gg.k(B, B.GetCatalogName(), B.GetSchemaName(), call.p);
       if (call.V.GetInsert() != null && call.V.GetInsert().GetSelect() != null) {

@@ -47,7 +47,7 @@ namespace dho210N {
 
     public virtual void ez(HubSpotOperationContext context) {
       CallHandlerBase call = this;
-      vs(context);
+      TakeCall(context);
       v = gg.k(B, B.GetCatalogName(), B.GetSchemaName(), call.p);
       f = V = ax.ff(B.GetConnectionProperty("PageSize"), 100);
       string after = "0";

@@ -12,7 +12,7 @@ namespace dho210N {
     public virtual void vG(HubSpotScriptItem r){}
 
     public virtual void ez(HubSpotOperationContext context) {
-      vs(context);
+      TakeCall(context);
       vl();
       if (D != null) {
         W.Yj(((CallHandlerBase)this).r);

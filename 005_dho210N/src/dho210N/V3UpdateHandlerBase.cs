@@ -20,7 +20,7 @@ namespace dho210N {
 
     public virtual void ez(HubSpotOperationContext context) {
       CallHandlerBase call = this;
-      vs(context);
+      TakeCall(context);
       Q = "PATCH";
       c = "/json/";
       if (call.V.GetUpdate() != null && call.V.GetUpdate().GetSelect() != null) {
