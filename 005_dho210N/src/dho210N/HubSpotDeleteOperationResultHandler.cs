@@ -18,7 +18,7 @@ namespace dho210N
             LoadCall(statement);
             SetCredentials();
             PrepareCriteria();
-            cmp.Build();
+            criteriaBuilder.Build();
             //set request type to DELETE
             t = "DELETE";
             HubSpotAddresses.Kind fxH;
@@ -30,26 +30,26 @@ namespace dho210N
                 fxH = HubSpotAddresses.Kind.Delete;
                 // The pI call supplies the message used when a required key column is missing from
                 // the criteria.
-                deletedId = ((string)cmp.GetFilterValues().C("companyid")).pI("CompanyId should be specified for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("companyid")).pI("CompanyId should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "Contacts"))
             {
                 fxH = HubSpotAddresses.Kind.ContactsDelete;
-                deletedId = ((string)cmp.GetFilterValues().C("vid")).pI("VID should be specified for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("vid")).pI("VID should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "Tickets"))
             {
                 fxH = HubSpotAddresses.Kind.TicketsDelete;
-                deletedId = ((string)cmp.GetFilterValues().C("id")).pI("Id should be specified for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("id")).pI("Id should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "DealAssociations"))
             {
-                var dealId = ((string)cmp.GetFilterValues().C("dealid")).pI("DealId should be specified for this operation!");
-                var associatedId = ((string)cmp.GetFilterValues().C("associatedid")).pI("AssociatedId should be specified for this operation!");
-                var associationType = ((string)cmp.GetFilterValues().C("associationtype")).pI("AssociationType should be specified for this operation!");
+                var dealId = ((string)criteriaBuilder.GetFilterValues().C("dealid")).pI("DealId should be specified for this operation!");
+                var associatedId = ((string)criteriaBuilder.GetFilterValues().C("associatedid")).pI("AssociatedId should be specified for this operation!");
+                var associationType = ((string)criteriaBuilder.GetFilterValues().C("associationtype")).pI("AssociationType should be specified for this operation!");
                 fxH = HubSpotAddresses.Kind.DealsDeleteAssociation;
                 // The association delete takes the deal id and the upper-cased association type in
                 // the URL, with the associated id passed as a query parameter.
@@ -60,13 +60,13 @@ namespace dho210N
             else if (JavaStrings.EqualsIgnoreCase(cml, "Deals"))
             {
                 fxH = HubSpotAddresses.Kind.DealsDelete;
-                deletedId = ((string)cmp.GetFilterValues().C("dealid")).pI("DealId should be specified for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("dealid")).pI("DealId should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "ContactsInList"))
             {
-                var vid = ((string)cmp.GetFilterValues().C("vid")).pI("VID is required for this operation!");
-                var listid = ((string)cmp.GetFilterValues().C("listid")).pI("ListId is required for this operation!");
+                var vid = ((string)criteriaBuilder.GetFilterValues().C("vid")).pI("VID is required for this operation!");
+                var listid = ((string)criteriaBuilder.GetFilterValues().C("listid")).pI("ListId is required for this operation!");
                 fxH = HubSpotAddresses.Kind.ListDeleteFromList;
                 o = string.Format(HubSpotAddresses.BaseAddress(fxH), listid);
                 var postdata = this.H(vid);
@@ -77,73 +77,73 @@ namespace dho210N
             else if (JavaStrings.EqualsIgnoreCase(cml, "ContactLists"))
             {
                 fxH = HubSpotAddresses.Kind.ListDelete;
-                deletedId = ((string)cmp.GetFilterValues().C("listid")).pI("ListId is required for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("listid")).pI("ListId is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyProperties"))
             {
                 fxH = HubSpotAddresses.Kind.CompanyPropertiesUnique;
-                deletedId = ((string)cmp.GetFilterValues().C("name")).pI("Name is required for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyPropertyGroups"))
             {
                 fxH = HubSpotAddresses.Kind.CompanyPropertyGroupsDelete;
-                deletedId = ((string)cmp.GetFilterValues().C("name")).pI("Name is required for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "ContactProperties"))
             {
                 fxH = HubSpotAddresses.Kind.ContactPropertyGet;
-                deletedId = ((string)cmp.GetFilterValues().C("name")).pI("Name is required for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/named/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "ContactPropertyGroups"))
             {
                 fxH = HubSpotAddresses.Kind.ContactPropertyGroupsDeleteOne;
-                deletedId = ((string)cmp.GetFilterValues().C("name")).pI("Name is required for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "TicketProperties"))
             {
                 fxH = HubSpotAddresses.Kind.TicketPropertyDeleteGet;
-                deletedId = ((string)cmp.GetFilterValues().C("name")).pI("Name is required for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/named/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "TicketPropertyGroups"))
             {
                 fxH = HubSpotAddresses.Kind.TicketPropertyGroupsDeleteGet;
-                deletedId = ((string)cmp.GetFilterValues().C("name")).pI("Name is required for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/named/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "DealProperties"))
             {
                 fxH = HubSpotAddresses.Kind.DealPropertiesUnique;
-                deletedId = ((string)cmp.GetFilterValues().C("name")).pI("Name is required for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "DealPropertyGroups"))
             {
                 fxH = HubSpotAddresses.Kind.DealPropertyGroupsDelete;
-                deletedId = ((string)cmp.GetFilterValues().C("name")).pI("Name is required for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "Engagements"))
             {
                 fxH = HubSpotAddresses.Kind.EngagementsDelete;
-                deletedId = ((string)cmp.GetFilterValues().C("id")).pI("Id is required for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("id")).pI("Id is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "Forms"))
             {
                 fxH = HubSpotAddresses.Kind.FormsDeleteForm;
-                deletedId = ((string)cmp.GetFilterValues().C("guid")).pI("Guid is required for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("guid")).pI("Guid is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "Settings"))
             {
                 fxH = HubSpotAddresses.Kind.SettingsSingleEntity;
-                deletedId = ((string)cmp.GetFilterValues().C("name")).pI("Name is required for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
                 // Settings puts the name in the query string, and the URL ends with "&" so that
                 // more parameters can follow.
                 o = HubSpotAddresses.BaseAddress(fxH) + "?name=" + deletedId.dQ() + "&";
@@ -151,21 +151,21 @@ namespace dho210N
             else if (JavaStrings.EqualsIgnoreCase(cml, "SocialMediaMessages"))
             {
                 fxH = HubSpotAddresses.Kind.SocialMediaDeleteSocialGetStatusBasedOnGuid;
-                deletedId = ((string)cmp.GetFilterValues().C("messageguid")).pI("MessageGuid is required for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("messageguid")).pI("MessageGuid is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "Workflows"))
             {
                 fxH = HubSpotAddresses.Kind.WorkflowsDelete;
-                deletedId = ((string)cmp.GetFilterValues().C("id")).pI("Id is required for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("id")).pI("Id is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "EmailSubscriptions"))
             {
                 //update contact by email
                 fxH = HubSpotAddresses.Kind.EmailSubscriptions;
-                var email = ((string)cmp.GetFilterValues().C("email")).pI("Email is required for this operation!");
-                var subscriptionid = ((string)cmp.GetFilterValues().C("subscriptionid")).pI("SubscriptionId is required for this operation!");
+                var email = ((string)criteriaBuilder.GetFilterValues().C("email")).pI("Email is required for this operation!");
+                var subscriptionid = ((string)criteriaBuilder.GetFilterValues().C("subscriptionid")).pI("SubscriptionId is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + email.dQ();
                 // An email subscription is unsubscribed with a PUT that sets subscribed to false
                 // and opts out, rather than with a DELETE.
@@ -183,7 +183,7 @@ namespace dho210N
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "Products"))
             {
-                var id = ((string)cmp.GetFilterValues().C("id")).pI("Id is required for this operation!");
+                var id = ((string)criteriaBuilder.GetFilterValues().C("id")).pI("Id is required for this operation!");
                 // A single id removes one product. A comma-separated list is sent as one batch
                 // archive POST.
                 if (id.IndexOf(",") < 0)
@@ -209,7 +209,7 @@ namespace dho210N
             else if (JavaStrings.EqualsIgnoreCase(cml, "LineItems"))
             {
                 // Line items follow the same single or batch rule as products.
-                var id = ((string)cmp.GetFilterValues().C("id")).pI("Id is required for this operation!");
+                var id = ((string)criteriaBuilder.GetFilterValues().C("id")).pI("Id is required for this operation!");
                 if (id.IndexOf(",") < 0)
                 {
                     fxH = HubSpotAddresses.Kind.CRMLineItemGetSingle;
@@ -230,10 +230,10 @@ namespace dho210N
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "CRMAssociations"))
             {
-                var fromObjectId = ((string)cmp.GetFilterValues().C("fromobjectid")).pI("FromObjectId is required for this operation!");
-                var toObjectId = ((string)cmp.GetFilterValues().C("toobjectid")).pI("ToObjectId is required for this operation!");
-                var category = ((string)cmp.GetFilterValues().C("category")).pI("Category is required for this operation!");
-                var definitionId = ((string)cmp.GetFilterValues().C("definitionid")).pI("DefinitionId is required for this operation!");
+                var fromObjectId = ((string)criteriaBuilder.GetFilterValues().C("fromobjectid")).pI("FromObjectId is required for this operation!");
+                var toObjectId = ((string)criteriaBuilder.GetFilterValues().C("toobjectid")).pI("ToObjectId is required for this operation!");
+                var category = ((string)criteriaBuilder.GetFilterValues().C("category")).pI("Category is required for this operation!");
+                var definitionId = ((string)criteriaBuilder.GetFilterValues().C("definitionid")).pI("DefinitionId is required for this operation!");
                 fxH = HubSpotAddresses.Kind.CRMDeleteAssociation;
                 // An association delete is a PUT to a fixed URL, with the ids held in the body
                 // built by H.
@@ -245,7 +245,7 @@ namespace dho210N
             else if (JavaStrings.EqualsIgnoreCase(cml, "MarketingEmails"))
             {
                 fxH = HubSpotAddresses.Kind.CampaignDelete;
-                deletedId = ((string)cmp.GetFilterValues().C("id")).pI("Id is required for this operation!");
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("id")).pI("Id is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else

@@ -33,7 +33,7 @@ namespace dho210N {
 
 		protected internal CC a = null;
 
-		protected internal HubSpotCriteriaBuilder cmp = null;
+		protected internal HubSpotCriteriaBuilder criteriaBuilder = null;
 
 		/// <summary>
 		/// Order matters: the connection and settings must be loaded before the table name is
@@ -62,13 +62,13 @@ namespace dho210N {
 		}
 
 		protected internal void PrepareCriteria() {
-			cmp = new HubSpotCriteriaBuilder();
+			criteriaBuilder = new HubSpotCriteriaBuilder();
 			cmm = gg.X(a, cml);
-			cmp.SetTableColumns(cmm);
+			criteriaBuilder.SetTableColumns(cmm);
 			cmn = L.GetStatement();
-			cmp.SetStatement(cmn);
+			criteriaBuilder.SetStatement(cmn);
 			cmo = L.GetStatementType();
-			cmp.SetStatementType(cmo);
+			criteriaBuilder.SetStatementType(cmo);
 		}
 
 		/// <summary>
@@ -303,7 +303,7 @@ namespace dho210N {
 			// DELETE takes its keys from the parsed criteria; other statements take their set
 			// columns.
 			if (cmo == EvdeFen.Sql.StatementType.DELETE) {
-				values = cmp.GetFilterValues();
+				values = criteriaBuilder.GetFilterValues();
 				ItemEnumeration keys = values.q();
 
 				while (keys.vy()) {
@@ -480,7 +480,7 @@ namespace dho210N {
 
 			// For SELECT the app id comes from the criteria; otherwise it comes from the
 			// statement's column values.
-			string appId = ((cmo == EvdeFen.Sql.StatementType.SELECT)) ? (string)cmp.GetFilterValues().C("appid") : k("appid");
+			string appId = ((cmo == EvdeFen.Sql.StatementType.SELECT)) ? (string)criteriaBuilder.GetFilterValues().C("appid") : k("appid");
 
 			if (!ax.LZ(appId)) {
 				context.SetOutput("AppId", appId);

@@ -27,7 +27,7 @@ namespace dho210N
 
             SetCredentials();
             PrepareCriteria();
-            cmp.Build();
+            criteriaBuilder.Build();
             HubSpotAddresses.Kind type = default(HubSpotAddresses.Kind);
 
             // POST is the default; tables that leave t unchanged here, such as ContactLists, Forms
@@ -42,7 +42,7 @@ namespace dho210N
                 {
                     t = "POST";
                     type = HubSpotAddresses.Kind.pq;
-                    updateId = ax.pI((string)cmp.GetFilterValues().C("vid"), "VID should be specified for this operation!");
+                    updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("vid"), "VID should be specified for this operation!");
                     o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId) + "/profile";
                     builtRequestBody = p(cml, "property", "value");
                 }
@@ -50,7 +50,7 @@ namespace dho210N
             else if (JavaStrings.EqualsIgnoreCase(cml, "Companies"))
             {
                 type = HubSpotAddresses.Kind.pv;
-                updateId = ax.pI((string)cmp.GetFilterValues().C("companyid"), "CompanyId should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("companyid"), "CompanyId should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value");
                 t = "PUT";
@@ -58,7 +58,7 @@ namespace dho210N
             else if (JavaStrings.EqualsIgnoreCase(cml, "Deals"))
             {
                 type = HubSpotAddresses.Kind.qR;
-                updateId = ax.pI((string)cmp.GetFilterValues().C("dealid"), "DealId should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("dealid"), "DealId should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value");
                 t = "PUT";
@@ -67,21 +67,21 @@ namespace dho210N
             {
                 type = HubSpotAddresses.Kind.Tickets;
                 t = "PUT";
-                updateId = ax.pI((string)cmp.GetFilterValues().C("id"), "Id should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("id"), "Id should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value");
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "ContactLists"))
             {
                 type = HubSpotAddresses.Kind.ContactLists;
-                updateId = ax.pI((string)cmp.GetFilterValues().C("listid"), "ListId should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("listid"), "ListId should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyProperties"))
             {
                 type = HubSpotAddresses.Kind.CompanyPropertiesUnique;
-                updateId = ax.pI((string)cmp.GetFilterValues().C("name"), "Name should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("name"), "Name should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PATCH";
@@ -89,7 +89,7 @@ namespace dho210N
             else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyPropertyGroups"))
             {
                 type = HubSpotAddresses.Kind.CompanyPropertyGroupsDelete;
-                updateId = ax.pI((string)cmp.GetFilterValues().C("name"), "Name should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("name"), "Name should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PUT";
@@ -97,7 +97,7 @@ namespace dho210N
             else if (JavaStrings.EqualsIgnoreCase(cml, "ContactProperties"))
             {
                 type = HubSpotAddresses.Kind.ContactProperties;
-                updateId = ax.pI((string)cmp.GetFilterValues().C("name"), "Name should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("name"), "Name should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/named/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PATCH";
@@ -105,14 +105,14 @@ namespace dho210N
             else if (JavaStrings.EqualsIgnoreCase(cml, "ContactPropertyGroups"))
             {
                 type = HubSpotAddresses.Kind.ContactPropertyGroups;
-                updateId = ax.pI((string)cmp.GetFilterValues().C("name"), "Name should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("name"), "Name should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
             }
             else if (JavaStrings.EqualsIgnoreCase(cml, "TicketProperties"))
             {
                 type = HubSpotAddresses.Kind.TicketProperties;
-                updateId = ax.pI((string)cmp.GetFilterValues().C("name"), "Name should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("name"), "Name should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/named/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PATCH";
@@ -120,7 +120,7 @@ namespace dho210N
             else if (JavaStrings.EqualsIgnoreCase(cml, "TicketPropertyGroups"))
             {
                 type = HubSpotAddresses.Kind.TicketPropertyGroups;
-                updateId = ax.pI((string)cmp.GetFilterValues().C("name"), "Name should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("name"), "Name should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/named/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PUT";
@@ -128,7 +128,7 @@ namespace dho210N
             else if (JavaStrings.EqualsIgnoreCase(cml, "DealProperties"))
             {
                 type = HubSpotAddresses.Kind.DealPropertiesUnique;
-                updateId = ax.pI((string)cmp.GetFilterValues().C("name"), "Name should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("name"), "Name should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PATCH";
@@ -136,7 +136,7 @@ namespace dho210N
             else if (JavaStrings.EqualsIgnoreCase(cml, "DealPropertyGroups"))
             {
                 type = HubSpotAddresses.Kind.DealPropertyGroupsDelete;
-                updateId = ax.pI((string)cmp.GetFilterValues().C("name"), "Name should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("name"), "Name should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PUT";
@@ -144,7 +144,7 @@ namespace dho210N
             else if (JavaStrings.EqualsIgnoreCase(cml, "Engagements"))
             {
                 type = HubSpotAddresses.Kind.Engagements;
-                updateId = ax.pI((string)cmp.GetFilterValues().C("id"), "Id should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("id"), "Id should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PUT";
@@ -152,7 +152,7 @@ namespace dho210N
             else if (JavaStrings.EqualsIgnoreCase(cml, "Forms"))
             {
                 type = HubSpotAddresses.Kind.Forms;
-                updateId = ax.pI((string)cmp.GetFilterValues().C("guid"), "Guid should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("guid"), "Guid should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
             }
@@ -160,7 +160,7 @@ namespace dho210N
             {
                 t = "PUT";
                 type = HubSpotAddresses.Kind.Products;
-                updateId = ax.pI((string)cmp.GetFilterValues().C("id"), "Id should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("id"), "Id should be specified for this operation!");
                 // No "/" is put in front of the id here, unlike the other tables.
                 o = HubSpotAddresses.BaseAddress(type) + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value", false);
@@ -169,7 +169,7 @@ namespace dho210N
             {
                 t = "PUT";
                 type = HubSpotAddresses.Kind.LineItems;
-                updateId = ax.pI((string)cmp.GetFilterValues().C("id"), "Id should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("id"), "Id should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + ax.dQ(updateId);
                 builtRequestBody = p(cml, "name", "value", false);
             }
@@ -178,11 +178,11 @@ namespace dho210N
                 string value = "";
                 KeyValueTable columnValues = C(cmn.GetColumns());
                 type = HubSpotAddresses.Kind.EmailSubscriptions;
-                updateId = ax.pI((string)cmp.GetFilterValues().C("email"), "Email should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("email"), "Email should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 // The subscription id goes into the JSON as it stands, without quotes, so it has
                 // to be numeric.
-                builtRequestBody = "{\r\n  \"subscriptionStatuses\":[\r\n    {\r\n      \"id\": " + cmp.GetFilterValues().C("subscriptionid");
+                builtRequestBody = "{\r\n  \"subscriptionStatuses\":[\r\n    {\r\n      \"id\": " + criteriaBuilder.GetFilterValues().C("subscriptionid");
                 if (columnValues.ContainsKey("issubscribed"))
                 {
                     value = (string)columnValues.C("issubscribed");
@@ -218,7 +218,7 @@ namespace dho210N
             else if (JavaStrings.EqualsIgnoreCase(cml, "MarketingEmails"))
             {
                 type = HubSpotAddresses.Kind.MarketingEmails;
-                updateId = ax.pI((string)cmp.GetFilterValues().C("id"), "Id should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("id"), "Id should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
                 t = "PUT";
@@ -226,7 +226,7 @@ namespace dho210N
             else if (JavaStrings.EqualsIgnoreCase(cml, "Settings"))
             {
                 type = HubSpotAddresses.Kind.pD;
-                string name = ax.pI((string)cmp.GetFilterValues().C("name"), "A Name must be specified in order to update a setting.");
+                string name = ax.pI((string)criteriaBuilder.GetFilterValues().C("name"), "A Name must be specified in order to update a setting.");
                 // Settings are updated through query parameters only; the name is not URL-encoded,
                 // unlike the value.
                 o = HubSpotAddresses.BaseAddress(type) + "?name=" + name + "&";
@@ -321,7 +321,7 @@ namespace dho210N
             if (flag)
             {
                 HubSpotAddresses.Kind type = HubSpotAddresses.Kind.nW;
-                updateId = ax.pI((string)cmp.GetFilterValues().C("vid"), "VID should be specified for this operation!");
+                updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("vid"), "VID should be specified for this operation!");
                 // The current addresses are read before any DELETE is sent, so the list comes from
                 // the state before the update.
                 string[] emailArrayToRemove = RemoveChildEmailList();
