@@ -75,8 +75,8 @@ namespace dho210N
 				}
 			}
 
-			cml = schema.GetInput("tablename");
-			if (JavaStrings.EqualsIgnoreCase(cml, "Contacts") || JavaStrings.EqualsIgnoreCase(cml, "ContactsInList"))
+			callTable = schema.GetInput("tablename");
+			if (JavaStrings.EqualsIgnoreCase(callTable, "Contacts") || JavaStrings.EqualsIgnoreCase(callTable, "ContactsInList"))
 			{
 				for (int index = 0; index < ContactColumnNames.Length; index++)
 				{
@@ -87,12 +87,12 @@ namespace dho210N
 					if (ContactColumnNames[index].Equals("VID"))
 					{
 						isKey = true;
-						if (JavaStrings.EqualsIgnoreCase(cml, "ContactsInList"))
+						if (JavaStrings.EqualsIgnoreCase(callTable, "ContactsInList"))
 						{
 							isReadOnly = false;
 						}
 					}
-					else if (JavaStrings.EqualsIgnoreCase(cml, "ContactsInList") && ContactColumnNames[index].Equals("ListId"))
+					else if (JavaStrings.EqualsIgnoreCase(callTable, "ContactsInList") && ContactColumnNames[index].Equals("ListId"))
 					{
 						isKey = true;
 						isReadOnly = false;
@@ -108,7 +108,7 @@ namespace dho210N
 					usedColumnNames.V(ContactColumnNames[index].ToLower(), 1);
 					AddColumn(schema, ContactColumnNames[index], ContactColumnTypes[index], System.Convert.ToString(isReadOnly), System.Convert.ToString(isKey), "", ContactColumnAggregates[index], ContactColumnXPaths[index], "", columnSizes, ContactColumnAlternativeXPaths[index]);
 				}
-				if (JavaStrings.EqualsIgnoreCase(cml, "ContactsInList"))
+				if (JavaStrings.EqualsIgnoreCase(callTable, "ContactsInList"))
 				{
 					AddColumn(schema, "AddedAt", "datetime", "true", "false", "", "false", "/addedat", "", columnSizes);
 				}
@@ -126,7 +126,7 @@ namespace dho210N
 					CustomProperty property = customProperties.t(index);
 					// Custom properties are writable through Contacts but read-only through
 					// ContactsInList.
-					string readOnly = JavaStrings.EqualsIgnoreCase(cml, "Contacts") ? "false" : "true";
+					string readOnly = JavaStrings.EqualsIgnoreCase(callTable, "Contacts") ? "false" : "true";
 					// An empty filter means no file or an empty file, and then all properties are
 					// kept. Otherwise only properties whose SelectName appears in the file are
 					// kept.
@@ -137,7 +137,7 @@ namespace dho210N
 				}
 				AddExtraUrlParametersColumn(v);
 			}
-			else if (JavaStrings.EqualsIgnoreCase(cml, "Companies"))
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "Companies"))
 			{
 				for (int index = 0; index < CompanyColumnNames.Length; index++)
 				{
@@ -167,7 +167,7 @@ namespace dho210N
 				}
 				AddExtraUrlParametersColumn(v);
 			}
-			else if (JavaStrings.EqualsIgnoreCase(cml, "Tickets"))
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "Tickets"))
 			{
 				for (int index = 0; index < TicketColumnNames.Length; index++)
 				{
@@ -197,7 +197,7 @@ namespace dho210N
 				}
 				AddExtraUrlParametersColumn(v);
 			}
-			else if (JavaStrings.EqualsIgnoreCase(cml, "Deals"))
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "Deals"))
 			{
 				for (int index = 0; index < DealColumnNames.Length; index++)
 				{
@@ -264,7 +264,7 @@ namespace dho210N
 		private void ApplyColumnSize(HubSpotOperationContext schema, string columnName, string dataType, wQJ<string, string> columnSizes)
 		{
 			// The table-qualified key is checked before the bare column name.
-			string qualifiedName = ax.Le((cml + ("." + columnName)));
+			string qualifiedName = ax.Le((callTable + ("." + columnName)));
 			if (columnSizes.ContainsKey(qualifiedName))
 			{
 				SetColumnSize(schema, qualifiedName, dataType, columnSizes);

@@ -25,7 +25,7 @@ namespace dho210N
 
             // The checks run in order and the first match wins, so "DealAssociations" is tested
             // before "Deals".
-            if (JavaStrings.EqualsIgnoreCase(cml, "Companies"))
+            if (JavaStrings.EqualsIgnoreCase(callTable, "Companies"))
             {
                 fxH = HubSpotAddresses.Kind.Delete;
                 // The pI call supplies the message used when a required key column is missing from
@@ -33,19 +33,19 @@ namespace dho210N
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("companyid")).pI("CompanyId should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "Contacts"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Contacts"))
             {
                 fxH = HubSpotAddresses.Kind.ContactsDelete;
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("vid")).pI("VID should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "Tickets"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Tickets"))
             {
                 fxH = HubSpotAddresses.Kind.TicketsDelete;
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("id")).pI("Id should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "DealAssociations"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "DealAssociations"))
             {
                 var dealId = ((string)criteriaBuilder.GetFilterValues().C("dealid")).pI("DealId should be specified for this operation!");
                 var associatedId = ((string)criteriaBuilder.GetFilterValues().C("associatedid")).pI("AssociatedId should be specified for this operation!");
@@ -57,13 +57,13 @@ namespace dho210N
                 T.SetValue("paramnames#", "id");
                 T.SetValue("paramvalues#", associatedId);
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "Deals"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Deals"))
             {
                 fxH = HubSpotAddresses.Kind.DealsDelete;
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("dealid")).pI("DealId should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "ContactsInList"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "ContactsInList"))
             {
                 var vid = ((string)criteriaBuilder.GetFilterValues().C("vid")).pI("VID is required for this operation!");
                 var listid = ((string)criteriaBuilder.GetFilterValues().C("listid")).pI("ListId is required for this operation!");
@@ -74,73 +74,73 @@ namespace dho210N
                 // Removing a contact from a list is sent as a POST whose body names the contact.
                 t = "POST";
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "ContactLists"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "ContactLists"))
             {
                 fxH = HubSpotAddresses.Kind.ListDelete;
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("listid")).pI("ListId is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "CompanyProperties"))
             {
                 fxH = HubSpotAddresses.Kind.CompanyPropertiesUnique;
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "CompanyPropertyGroups"))
             {
                 fxH = HubSpotAddresses.Kind.CompanyPropertyGroupsDelete;
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "ContactProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "ContactProperties"))
             {
                 fxH = HubSpotAddresses.Kind.ContactPropertyGet;
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/named/" + deletedId.dQ();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "ContactPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "ContactPropertyGroups"))
             {
                 fxH = HubSpotAddresses.Kind.ContactPropertyGroupsDeleteOne;
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "TicketProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "TicketProperties"))
             {
                 fxH = HubSpotAddresses.Kind.TicketPropertyDeleteGet;
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/named/" + deletedId.dQ();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "TicketPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "TicketPropertyGroups"))
             {
                 fxH = HubSpotAddresses.Kind.TicketPropertyGroupsDeleteGet;
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/named/" + deletedId.dQ();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "DealProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "DealProperties"))
             {
                 fxH = HubSpotAddresses.Kind.DealPropertiesUnique;
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "DealPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "DealPropertyGroups"))
             {
                 fxH = HubSpotAddresses.Kind.DealPropertyGroupsDelete;
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "Engagements"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Engagements"))
             {
                 fxH = HubSpotAddresses.Kind.EngagementsDelete;
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("id")).pI("Id is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "Forms"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Forms"))
             {
                 fxH = HubSpotAddresses.Kind.FormsDeleteForm;
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("guid")).pI("Guid is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "Settings"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Settings"))
             {
                 fxH = HubSpotAddresses.Kind.SettingsSingleEntity;
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
@@ -148,19 +148,19 @@ namespace dho210N
                 // more parameters can follow.
                 o = HubSpotAddresses.BaseAddress(fxH) + "?name=" + deletedId.dQ() + "&";
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "SocialMediaMessages"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "SocialMediaMessages"))
             {
                 fxH = HubSpotAddresses.Kind.SocialMediaDeleteSocialGetStatusBasedOnGuid;
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("messageguid")).pI("MessageGuid is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "Workflows"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Workflows"))
             {
                 fxH = HubSpotAddresses.Kind.WorkflowsDelete;
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("id")).pI("Id is required for this operation!");
                 o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "EmailSubscriptions"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "EmailSubscriptions"))
             {
                 //update contact by email
                 fxH = HubSpotAddresses.Kind.EmailSubscriptions;
@@ -181,7 +181,7 @@ namespace dho210N
                 T.SetValue("postdata", raw);
                 t = "PUT";
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "Products"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Products"))
             {
                 var id = ((string)criteriaBuilder.GetFilterValues().C("id")).pI("Id is required for this operation!");
                 // A single id removes one product. A comma-separated list is sent as one batch
@@ -206,7 +206,7 @@ namespace dho210N
                     t = "POST";
                 }
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "LineItems"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "LineItems"))
             {
                 // Line items follow the same single or batch rule as products.
                 var id = ((string)criteriaBuilder.GetFilterValues().C("id")).pI("Id is required for this operation!");
@@ -228,7 +228,7 @@ namespace dho210N
                     t = "POST";
                 }
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "CRMAssociations"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "CRMAssociations"))
             {
                 var fromObjectId = ((string)criteriaBuilder.GetFilterValues().C("fromobjectid")).pI("FromObjectId is required for this operation!");
                 var toObjectId = ((string)criteriaBuilder.GetFilterValues().C("toobjectid")).pI("ToObjectId is required for this operation!");
@@ -242,7 +242,7 @@ namespace dho210N
                 T.SetValue("postdata", raw);
                 o = HubSpotAddresses.BaseAddress(fxH);
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "MarketingEmails"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "MarketingEmails"))
             {
                 fxH = HubSpotAddresses.Kind.CampaignDelete;
                 deletedId = ((string)criteriaBuilder.GetFilterValues().C("id")).pI("Id is required for this operation!");
@@ -251,7 +251,7 @@ namespace dho210N
             else
             {
                 // Any table not listed above cannot be deleted and raises an error.
-                throw HubSpotErrors.D("Error", "{0} operation is not supported for table {1}", "Delete", cml);
+                throw HubSpotErrors.D("Error", "{0} operation is not supported for table {1}", "Delete", callTable);
             }
 
             // The cache key for the chosen endpoint is used as the repeat element of the response.

@@ -24,37 +24,37 @@ namespace dho210N {
 			String p1;
 			String p2;
 			String p3;
-			if (JavaStrings.EqualsIgnoreCase(cml, "Contacts")) {
+			if (JavaStrings.EqualsIgnoreCase(callTable, "Contacts")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.Contacts;
-				header = this.p(cml, "property", "value");
+				header = this.p(callTable, "property", "value");
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "Companies") || JavaStrings.EqualsIgnoreCase(cml, "Deals")) {
-				if(JavaStrings.EqualsIgnoreCase(cml, "Companies")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "Companies") || JavaStrings.EqualsIgnoreCase(callTable, "Deals")) {
+				if(JavaStrings.EqualsIgnoreCase(callTable, "Companies")) {
 					hubspotQueryContext = HubSpotAddresses.Kind.Companies;
 				}
 				else{
 					hubspotQueryContext = HubSpotAddresses.Kind.Deals;
 				}
-				header = this.p(cml, "name", "value");
+				header = this.p(callTable, "name", "value");
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "ContactsInList")){
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "ContactsInList")){
 				hubspotQueryContext = HubSpotAddresses.Kind.ContactListContacts;
 				header = this.H(ax.pI(k("VID"), "VID is required for this operation!"));
 				o = String.Format(HubSpotAddresses.BaseAddress(hubspotQueryContext), ax.pI(k("ListId"), "ListId is required for this operation!"));
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "ContactLists")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "ContactLists")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.ContactLists;
 				header = this.H();
 
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyProperties")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "CompanyProperties")) {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
@@ -69,7 +69,7 @@ namespace dho210N {
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyPropertyGroups")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "CompanyPropertyGroups")) {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
@@ -82,7 +82,7 @@ namespace dho210N {
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "ContactProperties")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "ContactProperties")) {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
@@ -98,7 +98,7 @@ namespace dho210N {
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "ContactPropertyGroups")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "ContactPropertyGroups")) {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
@@ -114,7 +114,7 @@ namespace dho210N {
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext) + "/" + ax.dQ(p0);
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "DealAssociations")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "DealAssociations")) {
 				p0 = ax.pI(k("DealId"), "DealId should be specified for this operation!");
 				p1 = ax.pI(k("AssociatedId"), "AssociatedId should be specified for this operation!");
 				p2 = ax.pI(k("AssociationType"), "AssociationType should be specified for this operation!");
@@ -128,7 +128,7 @@ namespace dho210N {
 				T.SetValue("paramvalues#", p1);
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "DealProperties")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "DealProperties")) {
 				p0 = k("Name");
 				if (ax.LZ(p0)){
 					throw HubSpotErrors.D("500", "Please specify a value for {0}.", new object[] {"Name" });
@@ -142,7 +142,7 @@ namespace dho210N {
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "DealPropertyGroups")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "DealPropertyGroups")) {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
@@ -157,7 +157,7 @@ namespace dho210N {
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "Engagements")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "Engagements")) {
 				ax.pI("Type", "Type should be specified for this operation!");
 
 				hubspotQueryContext = HubSpotAddresses.Kind.Engagement;
@@ -165,14 +165,14 @@ namespace dho210N {
 				header = this.H();
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "Forms")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "Forms")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.Forms;
 				header = this.H();
 
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "Settings")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "Settings")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.SettingsCreate;
 				p0 = k("Name");
 
@@ -189,7 +189,7 @@ namespace dho210N {
 				}
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "SocialMediaMessages")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "SocialMediaMessages")) {
 				ax.pI("ContentBody", "ContentBody should be specified for this operation!");
 				ax.pI("ChannelGuid", "ChannelGuid should be specified for this operation!");
 				hubspotQueryContext = HubSpotAddresses.Kind.SocialMediaMessage;
@@ -198,28 +198,28 @@ namespace dho210N {
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "Workflows")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "Workflows")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.Workflow;
 				header = this.H();
 
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "Products")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "Products")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.Product;
-				header = this.p(cml, "name", "value", false);
+				header = this.p(callTable, "name", "value", false);
 
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "LineItems")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "LineItems")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.LineItem;
-				header = this.p(cml, "name", "value", false);
+				header = this.p(callTable, "name", "value", false);
 
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "CRMAssociations")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "CRMAssociations")) {
 				p0 = ax.pI(k("FromObjectId"), "FromObjectId is required for this operation!");
 				p1 = ax.pI(k("ToObjectId"), "ToObjectId is required for this operation!");
 				p2 = ax.pI(k("Category"), "Category is required for this operation!");
@@ -232,7 +232,7 @@ namespace dho210N {
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "EcommerceSettings")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "EcommerceSettings")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.EcommerceSettings;
 				t = "PUT";
 				String settingsPath = HubSpotAddresses.RowsPath(hubspotQueryContext);
@@ -244,19 +244,19 @@ namespace dho210N {
 				header = this.BuildSettingsBody();
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "MarketingEmails")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "MarketingEmails")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.MarketingEmail;
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 				header = this.H();
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "Tickets")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "Tickets")) {
 				hubspotQueryContext = HubSpotAddresses.Kind.Tickets;
-				header = this.p(cml, "name", "value");
+				header = this.p(callTable, "name", "value");
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "TicketProperties")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "TicketProperties")) {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
@@ -271,7 +271,7 @@ namespace dho210N {
 				o = HubSpotAddresses.BaseAddress(hubspotQueryContext);
 			}
 
-			else if (JavaStrings.EqualsIgnoreCase(cml, "TicketPropertyGroups")) {
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "TicketPropertyGroups")) {
 				p0 = k("Name");
 
 				if (ax.LZ(p0)){
@@ -287,11 +287,11 @@ namespace dho210N {
 			}
 
 			else {
-				throw HubSpotErrors.D("Error", "{0} operation is not supported for table {1}", new string[] {"Insert", cml});
+				throw HubSpotErrors.D("Error", "{0} operation is not supported for table {1}", new string[] {"Insert", callTable});
 			}
 
 			string fr = HubSpotAddresses.RowsPath(hubspotQueryContext);
-			ColumnInfo[] rows = gg.w(io,cml);
+			ColumnInfo[] rows = gg.w(io,callTable);
 			for (int ndx=0; ndx < rows.Length; ndx++) {
 
 				string xp = rows[ndx].GetExtraInfo("other:relativexpath");
@@ -340,7 +340,7 @@ namespace dho210N {
 						v.SetOutput(ax.dk(colName),val);
 					}
 
-					if(JavaStrings.EqualsIgnoreCase(cml, "EcommerceSettings")){
+					if(JavaStrings.EqualsIgnoreCase(callTable, "EcommerceSettings")){
 						V(p, v);
 					} else {
 						v.PushItem();
@@ -384,7 +384,7 @@ namespace dho210N {
 			if(!(this.L.GetInsert().GetSelect()==null)) {
 				selectRows = this.a.ev();
 				try {
-					neededColumns = selectRows.J(new SqlTable(cml));
+					neededColumns = selectRows.J(new SqlTable(callTable));
 				} catch (System.Exception e) {
 					throw new VC("",ax.kc(e));
 				}
@@ -424,7 +424,7 @@ namespace dho210N {
 			}
 			else {
 				objectType = "";
-				foreach (SqlColumn col in cmn.GetColumns()) {
+				foreach (SqlColumn col in callStatement.GetColumns()) {
 					string colValue = (string)col.GetValueExpr().Evaluate().GetOriginalValue();
 					string colName = col.GetColumnName();
 					if (ax.fc(colName, "SettingType")) {
@@ -495,7 +495,7 @@ namespace dho210N {
 		}
 
 		private string GetXPath(string colName){
-			TableColumns cols = gg.p(v,cml);
+			TableColumns cols = gg.p(v,callTable);
 			ColumnInfo column = cols.I(colName);
 			return ax.fJ(column.GetExtraInfo("other:xpath"),"");
 		}

@@ -7,15 +7,15 @@ namespace dho210N {
 	internal class HubSpotRequestHandler {
 		protected internal EvdeFen.Sql.SqlParser L = null;
 
-		protected internal string cml = null;
+		protected internal string callTable = null;
 
 		protected internal EvdeFen.Sql.TableInfo R = null;
 
-		protected internal TableColumns cmm = null;
+		protected internal TableColumns callTableColumns = null;
 
-		protected internal EvdeFen.Sql.SqlStatement cmn = null;
+		protected internal EvdeFen.Sql.SqlStatement callStatement = null;
 
-		protected internal EvdeFen.Sql.StatementType cmo;
+		protected internal EvdeFen.Sql.StatementType callStatementType;
 
 		protected internal string t = null;
 
@@ -48,11 +48,11 @@ namespace dho210N {
 			L = (EvdeFen.Sql.SqlParser)context.GetObject("query");
 			// The parsed statement's table name wins; the "tablename" setting is used only when
 			// there is no statement.
-			cml = ((L != null) && ((L.GetStatement() != null))) ? L.GetStatement().GetTableName() : T.GetValue("tablename");
-			if (cml != null) {
+			callTable = ((L != null) && ((L.GetStatement() != null))) ? L.GetStatement().GetTableName() : T.GetValue("tablename");
+			if (callTable != null) {
 				bool storedProcedure = (L != null) && L.IsStoredProcedure();
 				if (!storedProcedure) {
-					R = gg.D(context, cml, true);
+					R = gg.D(context, callTable, true);
 				}
 			}
 
@@ -63,12 +63,12 @@ namespace dho210N {
 
 		protected internal void PrepareCriteria() {
 			criteriaBuilder = new HubSpotCriteriaBuilder();
-			cmm = gg.X(a, cml);
-			criteriaBuilder.SetTableColumns(cmm);
-			cmn = L.GetStatement();
-			criteriaBuilder.SetStatement(cmn);
-			cmo = L.GetStatementType();
-			criteriaBuilder.SetStatementType(cmo);
+			callTableColumns = gg.X(a, callTable);
+			criteriaBuilder.SetTableColumns(callTableColumns);
+			callStatement = L.GetStatement();
+			criteriaBuilder.SetStatement(callStatement);
+			callStatementType = L.GetStatementType();
+			criteriaBuilder.SetStatementType(callStatementType);
 		}
 
 		/// <summary>
@@ -94,7 +94,7 @@ namespace dho210N {
 		/// through ax.fc).
 		/// </summary>
 		public string k(string columnName) {
-			foreach (EvdeFen.Sql.SqlColumn column in cmn.GetColumns()) {
+			foreach (EvdeFen.Sql.SqlColumn column in callStatement.GetColumns()) {
 				if (ax.fc(column.GetColumnName(), columnName)) {
 					ComparisonOperand value = new ComparisonOperand();
 					gg.t((EvdeFen.Sql.SqlValueExpression)column.GetValueExpr(), value);
@@ -132,7 +132,7 @@ namespace dho210N {
 		/// </summary>
 		protected internal string p(string table, string nameKey, string valueKey) {
 			TextBuilder builder = new TextBuilder();
-			KeyValueTable values = C(cmn.GetColumns());
+			KeyValueTable values = C(callStatement.GetColumns());
 
 			if (!ax.fc(table, "tickets")) {
 				builder.va("{\r\n  ");
@@ -187,19 +187,19 @@ namespace dho210N {
 			}
 
 			builder.va(" [\r\n");
-			KeyValueTable values = C(cmn.GetColumns());
+			KeyValueTable values = C(callStatement.GetColumns());
 			// This column is never sent among the properties.
 			values.Remove("additional email addresses");
 			string[] names = ax.Ld(values);
 			foreach (string name in names) {
-				EvdeFen.Sql.ColumnInfo column = cmm.I(name);
+				EvdeFen.Sql.ColumnInfo column = callTableColumns.I(name);
 				string selectName = column.GetExtraInfo("other:selectname");
 				int dataType = column.GetDataType();
 				string value = (string)values.C(name);
 
 				// Empty values are dropped except on UPDATE, where they clear the field; read-only
 				// columns are always skipped.
-				if (((ax.LZ(value) && (cmo != EvdeFen.Sql.StatementType.UPDATE))) || column.GetIsReadonly()) {
+				if (((ax.LZ(value) && (callStatementType != EvdeFen.Sql.StatementType.UPDATE))) || column.GetIsReadonly()) {
 					continue;
 				}
 
@@ -302,21 +302,21 @@ namespace dho210N {
 
 			// DELETE takes its keys from the parsed criteria; other statements take their set
 			// columns.
-			if (cmo == EvdeFen.Sql.StatementType.DELETE) {
+			if (callStatementType == EvdeFen.Sql.StatementType.DELETE) {
 				values = criteriaBuilder.GetFilterValues();
 				ItemEnumeration keys = values.q();
 
 				while (keys.vy()) {
 					string name = (string)keys.vx();
-					EvdeFen.Sql.ColumnInfo column = cmm.I(name);
+					EvdeFen.Sql.ColumnInfo column = callTableColumns.I(name);
 					I(writer, column, (string)values.C(name));
 				}
 			} else {
-				values = C(cmn.GetColumns());
+				values = C(callStatement.GetColumns());
 				string[] names = ax.Ld(values);
 
 				foreach (string name in names) {
-					EvdeFen.Sql.ColumnInfo column = cmm.I(name);
+					EvdeFen.Sql.ColumnInfo column = callTableColumns.I(name);
 					I(writer, column, (string)values.C(name));
 				}
 			}
@@ -329,7 +329,7 @@ namespace dho210N {
 
 			// Same skip rule as the JSON body: read-only columns are dropped, and empty values are
 			// dropped except on UPDATE.
-			if (!(column.GetIsReadonly() || ax.LZ(value) && !(cmo == EvdeFen.Sql.StatementType.UPDATE))) {
+			if (!(column.GetIsReadonly() || ax.LZ(value) && !(callStatementType == EvdeFen.Sql.StatementType.UPDATE))) {
 				string path = column.GetExtraInfo("other:relativexpath");
 				bool aggregate = ax.fM(column.GetExtraInfo("other:isaggregate"), false);
 				bool csv = ax.fM(column.GetExtraInfo("other:iscsv"), false);
@@ -480,7 +480,7 @@ namespace dho210N {
 
 			// For SELECT the app id comes from the criteria; otherwise it comes from the
 			// statement's column values.
-			string appId = ((cmo == EvdeFen.Sql.StatementType.SELECT)) ? (string)criteriaBuilder.GetFilterValues().C("appid") : k("appid");
+			string appId = ((callStatementType == EvdeFen.Sql.StatementType.SELECT)) ? (string)criteriaBuilder.GetFilterValues().C("appid") : k("appid");
 
 			if (!ax.LZ(appId)) {
 				context.SetOutput("AppId", appId);

@@ -132,7 +132,7 @@ namespace dho210N {
         settings.SetValueAt("subrepeatpath", repeat + "/lineItemSyncSettings/properties", 1);
         settings.SetValueAt("subrepeatpath", repeat + "/dealSyncSettings/properties", 2);
         settings.SetValueAt("subrepeatpath", repeat + "/contactSyncSettings/properties", 3);
-        HubSpotRequestHandler mappings = new HubSpotRequestHandler { criteriaBuilder = builder, cmo = StatementType.SELECT };
+        HubSpotRequestHandler mappings = new HubSpotRequestHandler { criteriaBuilder = builder, callStatementType = StatementType.SELECT };
         sink = row => { context.GetOutputItem().ClearValues("*"); mappings.V(row, context); };
       }
       string offsetName = HubSpotAddresses.PagingParameter(endpoint);

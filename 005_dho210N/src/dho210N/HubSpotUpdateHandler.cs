@@ -33,7 +33,7 @@ namespace dho210N
             // POST is the default; tables that leave t unchanged here, such as ContactLists, Forms
             // and ContactPropertyGroups, send a POST.
             t = "POST";
-            if (JavaStrings.EqualsIgnoreCase(cml, "Contacts"))
+            if (JavaStrings.EqualsIgnoreCase(callTable, "Contacts"))
             {
                 // Runs first because an update that sets only Additional Email Addresses is sent
                 // as separate per-address requests and skips the profile update.
@@ -44,41 +44,41 @@ namespace dho210N
                     type = HubSpotAddresses.Kind.pq;
                     updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("vid"), "VID should be specified for this operation!");
                     o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId) + "/profile";
-                    builtRequestBody = p(cml, "property", "value");
+                    builtRequestBody = p(callTable, "property", "value");
                 }
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "Companies"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Companies"))
             {
                 type = HubSpotAddresses.Kind.pv;
                 updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("companyid"), "CompanyId should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
-                builtRequestBody = p(cml, "name", "value");
+                builtRequestBody = p(callTable, "name", "value");
                 t = "PUT";
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "Deals"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Deals"))
             {
                 type = HubSpotAddresses.Kind.qR;
                 updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("dealid"), "DealId should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
-                builtRequestBody = p(cml, "name", "value");
+                builtRequestBody = p(callTable, "name", "value");
                 t = "PUT";
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "Tickets"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Tickets"))
             {
                 type = HubSpotAddresses.Kind.Tickets;
                 t = "PUT";
                 updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("id"), "Id should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
-                builtRequestBody = p(cml, "name", "value");
+                builtRequestBody = p(callTable, "name", "value");
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "ContactLists"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "ContactLists"))
             {
                 type = HubSpotAddresses.Kind.ContactLists;
                 updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("listid"), "ListId should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "CompanyProperties"))
             {
                 type = HubSpotAddresses.Kind.CompanyPropertiesUnique;
                 updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("name"), "Name should be specified for this operation!");
@@ -86,7 +86,7 @@ namespace dho210N
                 builtRequestBody = H();
                 t = "PATCH";
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "CompanyPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "CompanyPropertyGroups"))
             {
                 type = HubSpotAddresses.Kind.CompanyPropertyGroupsDelete;
                 updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("name"), "Name should be specified for this operation!");
@@ -94,7 +94,7 @@ namespace dho210N
                 builtRequestBody = H();
                 t = "PUT";
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "ContactProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "ContactProperties"))
             {
                 type = HubSpotAddresses.Kind.ContactProperties;
                 updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("name"), "Name should be specified for this operation!");
@@ -102,14 +102,14 @@ namespace dho210N
                 builtRequestBody = H();
                 t = "PATCH";
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "ContactPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "ContactPropertyGroups"))
             {
                 type = HubSpotAddresses.Kind.ContactPropertyGroups;
                 updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("name"), "Name should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "TicketProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "TicketProperties"))
             {
                 type = HubSpotAddresses.Kind.TicketProperties;
                 updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("name"), "Name should be specified for this operation!");
@@ -117,7 +117,7 @@ namespace dho210N
                 builtRequestBody = H();
                 t = "PATCH";
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "TicketPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "TicketPropertyGroups"))
             {
                 type = HubSpotAddresses.Kind.TicketPropertyGroups;
                 updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("name"), "Name should be specified for this operation!");
@@ -125,7 +125,7 @@ namespace dho210N
                 builtRequestBody = H();
                 t = "PUT";
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "DealProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "DealProperties"))
             {
                 type = HubSpotAddresses.Kind.DealPropertiesUnique;
                 updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("name"), "Name should be specified for this operation!");
@@ -133,7 +133,7 @@ namespace dho210N
                 builtRequestBody = H();
                 t = "PATCH";
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "DealPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "DealPropertyGroups"))
             {
                 type = HubSpotAddresses.Kind.DealPropertyGroupsDelete;
                 updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("name"), "Name should be specified for this operation!");
@@ -141,7 +141,7 @@ namespace dho210N
                 builtRequestBody = H();
                 t = "PUT";
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "Engagements"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Engagements"))
             {
                 type = HubSpotAddresses.Kind.Engagements;
                 updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("id"), "Id should be specified for this operation!");
@@ -149,34 +149,34 @@ namespace dho210N
                 builtRequestBody = H();
                 t = "PUT";
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "Forms"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Forms"))
             {
                 type = HubSpotAddresses.Kind.Forms;
                 updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("guid"), "Guid should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
                 builtRequestBody = H();
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "Products"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Products"))
             {
                 t = "PUT";
                 type = HubSpotAddresses.Kind.Products;
                 updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("id"), "Id should be specified for this operation!");
                 // No "/" is put in front of the id here, unlike the other tables.
                 o = HubSpotAddresses.BaseAddress(type) + ax.dQ(updateId);
-                builtRequestBody = p(cml, "name", "value", false);
+                builtRequestBody = p(callTable, "name", "value", false);
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "LineItems"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "LineItems"))
             {
                 t = "PUT";
                 type = HubSpotAddresses.Kind.LineItems;
                 updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("id"), "Id should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + ax.dQ(updateId);
-                builtRequestBody = p(cml, "name", "value", false);
+                builtRequestBody = p(callTable, "name", "value", false);
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "EmailSubscriptions"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "EmailSubscriptions"))
             {
                 string value = "";
-                KeyValueTable columnValues = C(cmn.GetColumns());
+                KeyValueTable columnValues = C(callStatement.GetColumns());
                 type = HubSpotAddresses.Kind.EmailSubscriptions;
                 updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("email"), "Email should be specified for this operation!");
                 o = HubSpotAddresses.BaseAddress(type) + "/" + ax.dQ(updateId);
@@ -215,7 +215,7 @@ namespace dho210N
                 T.SetValue("postdata", builtRequestBody);
                 t = "PUT";
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "MarketingEmails"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "MarketingEmails"))
             {
                 type = HubSpotAddresses.Kind.MarketingEmails;
                 updateId = ax.pI((string)criteriaBuilder.GetFilterValues().C("id"), "Id should be specified for this operation!");
@@ -223,7 +223,7 @@ namespace dho210N
                 builtRequestBody = H();
                 t = "PUT";
             }
-            else if (JavaStrings.EqualsIgnoreCase(cml, "Settings"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Settings"))
             {
                 type = HubSpotAddresses.Kind.pD;
                 string name = ax.pI((string)criteriaBuilder.GetFilterValues().C("name"), "A Name must be specified in order to update a setting.");
@@ -239,7 +239,7 @@ namespace dho210N
             }
             else
             {
-                throw HubSpotErrors.D("Error", "{0} operation is not supported for table {1}", new string[] { "Update", cml });
+                throw HubSpotErrors.D("Error", "{0} operation is not supported for table {1}", new string[] { "Update", callTable });
             }
 
 
@@ -247,7 +247,7 @@ namespace dho210N
             // Settings.
             _repeatElement = HubSpotAddresses.RowsPath(type);
 
-            ColumnInfo[] infos = gg.w(cmd, cml);
+            ColumnInfo[] infos = gg.w(cmd, callTable);
 
             for (int i = 0; i < infos.Length; i++)
             {
