@@ -99,7 +99,7 @@ namespace dho210N
                                 fracPart = "0";
                             }else{
                                 if (precision < (digits.Length + (-pointPos))) {
-                                    fracPart = Zeros(-pointPos) + FdH.N(digits, 0, precision - (-pointPos));
+                                    fracPart = Zeros(-pointPos) + JavaStrings.Substring(digits, 0, precision - (-pointPos));
                                 }else{
                                     fracPart = Zeros(-pointPos) + digits;
                                 }
@@ -113,7 +113,7 @@ namespace dho210N
                                     if (digits.Length == precision) {
                                         intPart = digits;
                                     }else{
-                                        intPart = FdH.N(digits, 0, precision);
+                                        intPart = JavaStrings.Substring(digits, 0, precision);
                                     }
                                 }else{
                                     if (precision < pointPos) {
@@ -136,14 +136,14 @@ namespace dho210N
                                     }else{
                                         count = precision;
                                     }
-                                    intPart = FdH.N(digits, 0, count);
+                                    intPart = JavaStrings.Substring(digits, 0, count);
                                     fracPart = "0";
                                 }else{
-                                    intPart = FdH.N(digits, 0, pointPos);
+                                    intPart = JavaStrings.Substring(digits, 0, pointPos);
                                     if (precision < digits.Length) {
-                                        fracPart = FdH.N(digits, pointPos, precision);
+                                        fracPart = JavaStrings.Substring(digits, pointPos, precision);
                                     }else{
-                                        fracPart = FdH.N(digits, pointPos, digits.Length);
+                                        fracPart = JavaStrings.Substring(digits, pointPos, digits.Length);
                                     }
                                 }
                             }
@@ -177,10 +177,10 @@ namespace dho210N
                         // which prints as "1.2".
                         int trailing = CountTrailingZeros(digits);
                         if (trailing > 0) {
-                            digits = FdH.N(digits, 0, digits.Length - trailing);
+                            digits = JavaStrings.Substring(digits, 0, digits.Length - trailing);
                             exp += trailing;
                         }
-                        Fdz builder = new Fdz();
+                        TextBuilder builder = new TextBuilder();
                         if (exp == 0) {
                             if (!positive) {
                                 builder.va("-");
@@ -224,10 +224,10 @@ namespace dho210N
                             int exp = this.exponent;
                             int trailing = CountTrailingZeros(digits);
                             if (trailing > 0) {
-                                digits = FdH.N(digits, 0, digits.Length - trailing);
+                                digits = JavaStrings.Substring(digits, 0, digits.Length - trailing);
                                 exp += trailing;
                             }
-                            Fdz builder = new Fdz();
+                            TextBuilder builder = new TextBuilder();
                             builder.va(digits);
                             // A point is put after the first digit. A single digit gets a trailing
                             // "0", so "5" renders as "5.0".
@@ -260,7 +260,7 @@ namespace dho210N
                             }
                             result = builder.ToString();
                         }else{
-                            Fdz builder = new Fdz();
+                            TextBuilder builder = new TextBuilder();
                             if (!positive) {
                                 builder.va("-");
                             }
@@ -295,7 +295,7 @@ namespace dho210N
         {
             string result;
             {
-                Fdz builder = new Fdz();
+                TextBuilder builder = new TextBuilder();
                 while (count-- > 0){
                     builder.va('0');
                 }
@@ -330,7 +330,7 @@ namespace dho210N
     /// </summary>
     internal abstract class gQ : gK
     {
-        public abstract FUm xl(CC context, ColumnInfo column, FPF row);
+        public abstract FUm xl(CC context, ColumnInfo column, HubSpotScriptItem row);
     }// End Class
 }// End Namespace
 namespace dho210N
@@ -342,23 +342,23 @@ namespace dho210N
     /// </summary>
     internal class gE
     {
-        public gE(gz source, SqlParser parser, IDataConnection connection) : this(source, parser, connection, (my)(null), false)
+        public gE(gz source, SqlParser parser, IDataConnection connection) : this(source, parser, connection, (TableColumns)(null), false)
         {
         }
-        public gE(gz source, SqlParser parser, IDataConnection connection, my metadata, bool ignoreMissing) : this(source, ea(parser), eW(parser), ed(parser), metadata, connection, ignoreMissing)
+        public gE(gz source, SqlParser parser, IDataConnection connection, TableColumns metadata, bool ignoreMissing) : this(source, ea(parser), eW(parser), ed(parser), metadata, connection, ignoreMissing)
         {
         }
         public gE(gz source, SqlCollection<SqlColumn> valueColumns, SqlCollection<SqlColumn> targetColumns, SqlTable table, IDataConnection connection) : this(source, valueColumns, targetColumns, table, connection, false)
         {
         }
-        public gE(gz source, SqlCollection<SqlColumn> valueColumns, SqlCollection<SqlColumn> targetColumns, SqlTable table, IDataConnection connection, bool ignoreMissing) : this(source, valueColumns, targetColumns, table, (my)(null), connection, ignoreMissing)
+        public gE(gz source, SqlCollection<SqlColumn> valueColumns, SqlCollection<SqlColumn> targetColumns, SqlTable table, IDataConnection connection, bool ignoreMissing) : this(source, valueColumns, targetColumns, table, (TableColumns)(null), connection, ignoreMissing)
         {
         }
         /// <summary>
         /// When a table is given but no metadata, the metadata is looked up over the connection. An
         /// empty target list is then filled with every column of that metadata, in metadata order.
         /// </summary>
-        public gE(gz source, SqlCollection<SqlColumn> valueColumns, SqlCollection<SqlColumn> targetColumns, SqlTable table, my metadata, IDataConnection connection, bool ignoreMissing)
+        public gE(gz source, SqlCollection<SqlColumn> valueColumns, SqlCollection<SqlColumn> targetColumns, SqlTable table, TableColumns metadata, IDataConnection connection, bool ignoreMissing)
         {
             if ((table != null) && (metadata == null)) {
                 metadata = gg.I(connection, table.GetCatalog(), table.GetSchema(), table.GetName());
@@ -400,7 +400,7 @@ namespace dho210N
                 eh(index);
             }
         }
-        private static SqlCollection<SqlColumn> w(SqlTable table, my metadata)
+        private static SqlCollection<SqlColumn> w(SqlTable table, TableColumns metadata)
         {
             SqlCollection<SqlColumn> result;
             {
@@ -540,7 +540,7 @@ namespace dho210N
                 if (source != null) {
                     columnIndex = source.L();
                     rows = source.C();
-                    rowCount = rows.jB();
+                    rowCount = rows.Size();
                     columns = source.r();
                     count = columns.Length;
                     columnNames = new string[count];
@@ -584,7 +584,7 @@ namespace dho210N
                 if (position >= rowCount) {
                     result = false;
                 }else{
-                    current = rows.Qh(position);
+                    current = rows.Get(position);
                     result = true;
                 }
             }
@@ -615,7 +615,7 @@ namespace dho210N
                 if (current == null) {
                     result = true;
                 }else{
-                    string value = current.BR(column);
+                    string value = current.GetValue(column);
                     if (object.ReferenceEquals(FRQ.cik, value)) {
                         result = true;
                     }else{
@@ -636,7 +636,7 @@ namespace dho210N
                 if (current == null) {
                     result = null;
                 }else{
-                    string value = current.BR(column);
+                    string value = current.GetValue(column);
                     // The FRQ.cik sentinel is compared by reference and reported as null.
                     if (object.ReferenceEquals(FRQ.cik, value)) {
                         result = null;
@@ -663,7 +663,7 @@ namespace dho210N
                     if (columnIndex != null) {
                         value = ((FPL)(object)current).Y().N().X(column);
                     }else{
-                        value = current.BR(column);
+                        value = current.GetValue(column);
                     }
                     if (object.ReferenceEquals(FRQ.cik, value)) {
                         result = -1;
@@ -691,10 +691,10 @@ namespace dho210N
             columnIndex = null;
             rows = null;
         }
-        private wUz<FPF> rows;
-        private FdC columnIndex;
+        private JavaStyleList<HubSpotScriptItem> rows;
+        private KeyValueTable columnIndex;
         private int position;
-        private FPF current;
+        private HubSpotScriptItem current;
         private int rowCount;
         private string[] columnNames;
     }// End Class
@@ -727,7 +727,7 @@ namespace dho210N
             }
         }
         /// <summary>
-        /// Matching uses FdH.F against freshly read metadata, and the first match wins. Any error
+        /// Matching uses JavaStrings.EqualsIgnoreCase against freshly read metadata, and the first match wins. Any error
         /// while reading the metadata gives -1.
         /// </summary>
         public override int eh(string name)
@@ -746,7 +746,7 @@ namespace dho210N
                         count = columns == null ? 0 : columns.Length;
                         for (index = 0; index < count; index += 1){
                             column = columns[index];
-                            if (FdH.F(name, column.GetColumnName())) {
+                            if (JavaStrings.EqualsIgnoreCase(name, column.GetColumnName())) {
                                 return index;
                             }
                         }

@@ -9,41 +9,41 @@ namespace dho210N {
   /// asks for the next page (OnPerformNextChildCall, after "childpagingrow" is set).
   /// </summary>
   internal class CommandProperties {
-    private readonly FaC context;
-    private readonly FPF settings;
+    private readonly HubSpotOperationContext context;
+    private readonly HubSpotScriptItem settings;
     private readonly Action nextChildCall;
 
-    private readonly Action<FPF> rows;
+    private readonly Action<HubSpotScriptItem> rows;
 
-    public CommandProperties(FaC context, FPF settings, Action nextChildCall) {
+    public CommandProperties(HubSpotOperationContext context, HubSpotScriptItem settings, Action nextChildCall) {
       this.context = context;
       this.settings = settings;
       this.nextChildCall = nextChildCall;
     }
 
     /// <summary>Settings whose reply rows go to the given sink instead of the context.</summary>
-    internal CommandProperties(FaC context, FPF settings, Action nextChildCall, Action<FPF> rows) : this(context, settings, nextChildCall) {
+    internal CommandProperties(HubSpotOperationContext context, HubSpotScriptItem settings, Action nextChildCall, Action<HubSpotScriptItem> rows) : this(context, settings, nextChildCall) {
       this.rows = rows;
     }
 
     public IDataConnection GetConnection() {
-      return (IDataConnection)context.BW("connection");
+      return (IDataConnection)context.GetObject("connection");
     }
 
     public string GetItem(string name) {
-      return settings.BR(name);
+      return settings.GetValue(name);
     }
 
     public string GetItem(string name, int index) {
-      return settings.jo(name, index);
+      return settings.GetValueAt(name, index);
     }
 
     public int GetCounterpartCount(string name) {
-      return settings.BG(name);
+      return settings.GetValueCount(name);
     }
 
     public void Set(string name, string value) {
-      settings.jB(name, value);
+      settings.SetValue(name, value);
     }
 
     public void OnPerformNextChildCall() {
@@ -64,7 +64,7 @@ namespace dho210N {
     internal int Pushed;
 
     /// <summary>Hands a row of the reply to the operation's context.</summary>
-    internal void Push(FPF row) {
+    internal void Push(HubSpotScriptItem row) {
       Pushed++;
       if (rows != null)
         rows(row);

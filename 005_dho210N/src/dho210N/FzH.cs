@@ -7,7 +7,7 @@ namespace dho210N
 	/// then custom properties gathered by fv, then ExtraUrlParameters. Rows go to the schema passed
 	/// in, except ExtraUrlParameters, which goes to v.
 	/// </summary>
-	internal class FzH : FzL, IO, Om
+	internal class FzH : HubSpotRequestHandler, IO, Om
 	{
 		/// <summary>
 		/// The Contact arrays are parallel and indexed together, so every one must keep the same
@@ -37,20 +37,20 @@ namespace dho210N
 		/// X and A run before any schema row is written. Per-table state is cleared at the end, so
 		/// the next call starts with no used names and no custom properties.
 		/// </summary>
-		public void ez(FaC schema)
+		public void ez(HubSpotOperationContext schema)
 		{
-			X(schema);
-			A();
+			LoadCall(schema);
+			SetCredentials();
 
 			string contactPropertiesFile = base.a.GetConnectionProperty("ContactPropertiesFile");
 			string ticketPropertiesFile = base.a.GetConnectionProperty("TicketPropertiesFile");
 			string dealPropertiesFile = base.a.GetConnectionProperty("DealPropertiesFile");
 			string companyPropertiesFile = base.a.GetConnectionProperty("CompanyPropertiesFile");
 
-			FdU<string> contactFilter = ReadPropertyFilter(contactPropertiesFile);
-			FdU<string> dealFilter = ReadPropertyFilter(dealPropertiesFile);
-			FdU<string> companyFilter = ReadPropertyFilter(companyPropertiesFile);
-			FdU<string> ticketFilter = ReadPropertyFilter(ticketPropertiesFile);
+			ObjectList<string> contactFilter = ReadPropertyFilter(contactPropertiesFile);
+			ObjectList<string> dealFilter = ReadPropertyFilter(dealPropertiesFile);
+			ObjectList<string> companyFilter = ReadPropertyFilter(companyPropertiesFile);
+			ObjectList<string> ticketFilter = ReadPropertyFilter(ticketPropertiesFile);
 
 			useSimpleNames = base.a.xR("UseSimpleNames", false);
 			useDisplayNames = base.a.xR("UseDisplayNames", false);
@@ -75,8 +75,8 @@ namespace dho210N
 				}
 			}
 
-			cml = schema.Bi("tablename");
-			if (FdH.F(cml, "Contacts") || FdH.F(cml, "ContactsInList"))
+			callTable = schema.GetInput("tablename");
+			if (JavaStrings.EqualsIgnoreCase(callTable, "Contacts") || JavaStrings.EqualsIgnoreCase(callTable, "ContactsInList"))
 			{
 				for (int index = 0; index < ContactColumnNames.Length; index++)
 				{
@@ -87,12 +87,12 @@ namespace dho210N
 					if (ContactColumnNames[index].Equals("VID"))
 					{
 						isKey = true;
-						if (FdH.F(cml, "ContactsInList"))
+						if (JavaStrings.EqualsIgnoreCase(callTable, "ContactsInList"))
 						{
 							isReadOnly = false;
 						}
 					}
-					else if (FdH.F(cml, "ContactsInList") && ContactColumnNames[index].Equals("ListId"))
+					else if (JavaStrings.EqualsIgnoreCase(callTable, "ContactsInList") && ContactColumnNames[index].Equals("ListId"))
 					{
 						isKey = true;
 						isReadOnly = false;
@@ -101,32 +101,32 @@ namespace dho210N
 					{
 						// This value is emitted before AddColumn writes its own isaggregate for
 						// the same row, so AddColumn's value comes last.
-						schema.Qa("other:isaggregate", "false");
+						schema.SetOutput("other:isaggregate", "false");
 					}
 					// Fixed names are registered first so that custom properties with the same
 					// name get a numeric suffix from MakeUniqueName instead of colliding.
 					usedColumnNames.V(ContactColumnNames[index].ToLower(), 1);
 					AddColumn(schema, ContactColumnNames[index], ContactColumnTypes[index], System.Convert.ToString(isReadOnly), System.Convert.ToString(isKey), "", ContactColumnAggregates[index], ContactColumnXPaths[index], "", columnSizes, ContactColumnAlternativeXPaths[index]);
 				}
-				if (FdH.F(cml, "ContactsInList"))
+				if (JavaStrings.EqualsIgnoreCase(callTable, "ContactsInList"))
 				{
 					AddColumn(schema, "AddedAt", "datetime", "true", "false", "", "false", "/addedat", "", columnSizes);
 				}
-				o = FzI.H(FzI.iu.Contact);
-				string repeatElement = FzI.q(FzI.iu.Contact);
-				base.T.jB("url", o);
-				base.T.jB("repeatelement", repeatElement);
-				base.T.jB("pushsingleattrvalue", "false");
-				// yG pulls property definitions from the service URL and calls fv once per row,
+				o = HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.Contact);
+				string repeatElement = HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.Contact);
+				base.T.SetValue("url", o);
+				base.T.SetValue("repeatelement", repeatElement);
+				base.T.SetValue("pushsingleattrvalue", "false");
+				// SendRequest pulls property definitions from the service URL and calls fv once per row,
 				// filling customProperties, so the sort and loop below must follow it.
-				schema.yG(new LwL(), base.T, this);
+				schema.SendRequest(new HubSpotPlainRequestOperation(), base.T, this);
 				customProperties.Sort(new PropertyComparer());
 				for (int index = 0; index < customProperties.J(); index++)
 				{
 					CustomProperty property = customProperties.t(index);
 					// Custom properties are writable through Contacts but read-only through
 					// ContactsInList.
-					string readOnly = FdH.F(cml, "Contacts") ? "false" : "true";
+					string readOnly = JavaStrings.EqualsIgnoreCase(callTable, "Contacts") ? "false" : "true";
 					// An empty filter means no file or an empty file, and then all properties are
 					// kept. Otherwise only properties whose SelectName appears in the file are
 					// kept.
@@ -137,7 +137,7 @@ namespace dho210N
 				}
 				AddExtraUrlParametersColumn(v);
 			}
-			else if (FdH.F(cml, "Companies"))
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "Companies"))
 			{
 				for (int index = 0; index < CompanyColumnNames.Length; index++)
 				{
@@ -151,11 +151,11 @@ namespace dho210N
 					usedColumnNames.V(CompanyColumnNames[index].ToLower(), 1);
 					AddColumn(schema, CompanyColumnNames[index], CompanyColumnTypes[index], "true", System.Convert.ToString(isKey), "", "false", CompanyColumnXPaths[index], "", columnSizes);
 				}
-				string url = FzI.H(FzI.iu.Company);
-				string repeatElement = FzI.q(FzI.iu.Company);
-				base.T.jB("url", url);
-				base.T.jB("repeatelement", repeatElement);
-				schema.yG(new LwL(), base.T, this);
+				string url = HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.Company);
+				string repeatElement = HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.Company);
+				base.T.SetValue("url", url);
+				base.T.SetValue("repeatelement", repeatElement);
+				schema.SendRequest(new HubSpotPlainRequestOperation(), base.T, this);
 				customProperties.Sort(new PropertyComparer());
 				for (int index = 0; index < customProperties.J(); index++)
 				{
@@ -167,7 +167,7 @@ namespace dho210N
 				}
 				AddExtraUrlParametersColumn(v);
 			}
-			else if (FdH.F(cml, "Tickets"))
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "Tickets"))
 			{
 				for (int index = 0; index < TicketColumnNames.Length; index++)
 				{
@@ -181,11 +181,11 @@ namespace dho210N
 					// reported as writable.
 					AddColumn(schema, TicketColumnNames[index], TicketColumnTypes[index], isKey ? "true" : "false", System.Convert.ToString(isKey), "", TicketColumnAggregates[index], TicketColumnXPaths[index], "", columnSizes);
 				}
-				string url = FzI.H(FzI.iu.Ticket);
-				string repeatElement = FzI.q(FzI.iu.Ticket);
-				base.T.jB("url", url);
-				base.T.jB("repeatelement", repeatElement);
-				schema.yG(new LwL(), base.T, this);
+				string url = HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.Ticket);
+				string repeatElement = HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.Ticket);
+				base.T.SetValue("url", url);
+				base.T.SetValue("repeatelement", repeatElement);
+				schema.SendRequest(new HubSpotPlainRequestOperation(), base.T, this);
 				customProperties.Sort(new PropertyComparer());
 				for (int index = 0; index < customProperties.J(); index++)
 				{
@@ -197,7 +197,7 @@ namespace dho210N
 				}
 				AddExtraUrlParametersColumn(v);
 			}
-			else if (FdH.F(cml, "Deals"))
+			else if (JavaStrings.EqualsIgnoreCase(callTable, "Deals"))
 			{
 				for (int index = 0; index < DealColumnNames.Length; index++)
 				{
@@ -209,11 +209,11 @@ namespace dho210N
 					usedColumnNames.V(DealColumnNames[index].ToLower(), 1);
 					AddColumn(schema, DealColumnNames[index], DealColumnTypes[index], isKey ? "true" : "false", System.Convert.ToString(isKey), "", DealColumnAggregates[index], DealColumnXPaths[index], "", columnSizes);
 				}
-				string url = FzI.H(FzI.iu.Deal);
-				string repeatElement = FzI.q(FzI.iu.Deal);
-				base.T.jB("url", url);
-				base.T.jB("repeatelement", repeatElement);
-				schema.yG(new LwL(), base.T, this);
+				string url = HubSpotAddresses.BaseAddress(HubSpotAddresses.Kind.Deal);
+				string repeatElement = HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.Deal);
+				base.T.SetValue("url", url);
+				base.T.SetValue("repeatelement", repeatElement);
+				schema.SendRequest(new HubSpotPlainRequestOperation(), base.T, this);
 				customProperties.Sort(new PropertyComparer());
 				for (int index = 0; index < customProperties.J(); index++)
 				{
@@ -232,39 +232,39 @@ namespace dho210N
 			customProperties.Clear();
 		}
 
-		private void AddExtraUrlParametersColumn(FaC schema)
+		private void AddExtraUrlParametersColumn(HubSpotOperationContext schema)
 		{
 			AddColumn(schema, "ExtraUrlParameters", "string", "true", "false", "", "false", "", "An input only property for specifying additional parameters when selecting data from HubSpot. Specify the parameters as name=value pairs in a comma separated list. For instance, 'param1=value1,param2=value2,param3=value3'.", new wQJ<string, string>());
 		}
 
-		private void AddColumn(FaC schema, string columnName, string dataType, string isReadOnly, string isKey, string selectName, string isAggregate, string relativeXPath, string description, wQJ<string, string> columnSizes)
+		private void AddColumn(HubSpotOperationContext schema, string columnName, string dataType, string isReadOnly, string isKey, string selectName, string isAggregate, string relativeXPath, string description, wQJ<string, string> columnSizes)
 		{
 			AddColumn(schema, columnName, dataType, isReadOnly, isKey, selectName, isAggregate, relativeXPath, description, columnSizes, "");
 		}
 
-		private void AddColumn(FaC schema, string columnName, string dataType, string isReadOnly, string isKey, string selectName, string isAggregate, string relativeXPath, string description, wQJ<string, string> columnSizes, string alternativeXPath)
+		private void AddColumn(HubSpotOperationContext schema, string columnName, string dataType, string isReadOnly, string isKey, string selectName, string isAggregate, string relativeXPath, string description, wQJ<string, string> columnSizes, string alternativeXPath)
 		{
 			// Asterisks are not kept in column names and become underscores, while the size lookup
 			// still uses the raw name.
-			schema.Qa("ColumnName", ax.Ux(columnName, "*", "_"));
-			schema.Qa("BaseSchemaName", base.a.GetSchemaName());
-			schema.Qa("BaseCatalogName", base.a.GetCatalogName());
-			schema.Qa("DataTypeName", dataType);
-			schema.Qa("IsReadOnly", isReadOnly);
-			schema.Qa("IsKey", isKey);
+			schema.SetOutput("ColumnName", ax.Ux(columnName, "*", "_"));
+			schema.SetOutput("BaseSchemaName", base.a.GetSchemaName());
+			schema.SetOutput("BaseCatalogName", base.a.GetCatalogName());
+			schema.SetOutput("DataTypeName", dataType);
+			schema.SetOutput("IsReadOnly", isReadOnly);
+			schema.SetOutput("IsKey", isKey);
 			ApplyColumnSize(schema, columnName, dataType, columnSizes);
-			schema.Qa("other:selectname", selectName);
-			schema.Qa("other:isaggregate", isAggregate);
-			schema.Qa("other:relativexpath", relativeXPath);
-			schema.Qa("other:alternativerelativexpath", alternativeXPath);
-			schema.Qa("Description", description);
-			schema.BK();
+			schema.SetOutput("other:selectname", selectName);
+			schema.SetOutput("other:isaggregate", isAggregate);
+			schema.SetOutput("other:relativexpath", relativeXPath);
+			schema.SetOutput("other:alternativerelativexpath", alternativeXPath);
+			schema.SetOutput("Description", description);
+			schema.PushItem();
 		}
 
-		private void ApplyColumnSize(FaC schema, string columnName, string dataType, wQJ<string, string> columnSizes)
+		private void ApplyColumnSize(HubSpotOperationContext schema, string columnName, string dataType, wQJ<string, string> columnSizes)
 		{
 			// The table-qualified key is checked before the bare column name.
-			string qualifiedName = ax.Le((cml + ("." + columnName)));
+			string qualifiedName = ax.Le((callTable + ("." + columnName)));
 			if (columnSizes.ContainsKey(qualifiedName))
 			{
 				SetColumnSize(schema, qualifiedName, dataType, columnSizes);
@@ -275,33 +275,33 @@ namespace dho210N
 			}
 		}
 
-		private void SetColumnSize(FaC schema, string sizeKey, string dataType, wQJ<string, string> columnSizes)
+		private void SetColumnSize(HubSpotOperationContext schema, string sizeKey, string dataType, wQJ<string, string> columnSizes)
 		{
 			// For numeric types the configured value is reported as precision rather than length.
 			if (IsNumericType(dataType))
 			{
-				schema.Qa("NumericPrecision", columnSizes.V((sizeKey.ToLower())));
+				schema.SetOutput("NumericPrecision", columnSizes.V((sizeKey.ToLower())));
 			}
 			else
 			{
-				schema.Qa("ColumnSize", columnSizes.V((sizeKey.ToLower())));
+				schema.SetOutput("ColumnSize", columnSizes.V((sizeKey.ToLower())));
 			}
 		}
 
-		private void AddPropertyColumn(FaC schema, string columnName, string dataType, string isReadOnly, string selectName, string relativeXPath, string description, wQJ<string, string> columnSizes, wQJ<string, string> options)
+		private void AddPropertyColumn(HubSpotOperationContext schema, string columnName, string dataType, string isReadOnly, string selectName, string relativeXPath, string description, wQJ<string, string> columnSizes, wQJ<string, string> options)
 		{
-			schema.Qa("ColumnName", ax.Ux(columnName, "*", "_"));
-			schema.Qa("BaseSchemaName", base.a.GetSchemaName());
-			schema.Qa("BaseCatalogName", base.a.GetCatalogName());
-			schema.Qa("DataTypeName", dataType);
-			schema.Qa("IsReadOnly", isReadOnly);
-			schema.Qa("IsKey", "false");
+			schema.SetOutput("ColumnName", ax.Ux(columnName, "*", "_"));
+			schema.SetOutput("BaseSchemaName", base.a.GetSchemaName());
+			schema.SetOutput("BaseCatalogName", base.a.GetCatalogName());
+			schema.SetOutput("DataTypeName", dataType);
+			schema.SetOutput("IsReadOnly", isReadOnly);
+			schema.SetOutput("IsKey", "false");
 			ApplyColumnSize(schema, columnName, dataType, columnSizes);
-			schema.Qa("other:selectname", selectName);
-			schema.Qa("other:isaggregate", "false");
-			schema.Qa("other:relativexpath", relativeXPath);
-			Fdz optionValues = new Fdz();
-			Fdy labels;
+			schema.SetOutput("other:selectname", selectName);
+			schema.SetOutput("other:isaggregate", "false");
+			schema.SetOutput("other:relativexpath", relativeXPath);
+			TextBuilder optionValues = new TextBuilder();
+			ItemEnumeration labels;
 			// Options whose label equals their value are left out. The rest are joined as
 			// "label:value" pairs separated by commas, for example "Open:1,Closed:2".
 			for (labels = FLR.kP<string, string>(options); labels.vy(); )
@@ -317,21 +317,19 @@ namespace dho210N
 					optionValues.va(label + ":" + value);
 				}
 			}
-			schema.Qa("other:optionvalues", optionValues.ToString());
-			schema.Qa("Description", description);
-			schema.BK();
+			schema.SetOutput("other:optionvalues", optionValues.ToString());
+			schema.SetOutput("Description", description);
+			schema.PushItem();
 		}
 
 		private bool IsNumericType(string dataType)
 		{
-			bool isNumeric = ax.fc(dataType, "int") || ax.fc(dataType, "integer") || ax.fc(dataType, "double") || ax.fc(dataType, "decimal") || ax.fc(dataType, "long");
-			return isNumeric;
+			return ax.fc(dataType, "int") || ax.fc(dataType, "integer") || ax.fc(dataType, "double") || ax.fc(dataType, "decimal") || ax.fc(dataType, "long");
 		}
 
 		public string fl()
 		{
-			string result = "";
-			return result;
+			return "";
 		}
 
 		/// <summary>
@@ -363,20 +361,20 @@ namespace dho210N
 		/// Called once per property row returned by the service. A display label falls back to the
 		/// internal name when it is empty.
 		/// </summary>
-		public void fv(FPF row)
+		public void fv(HubSpotScriptItem row)
 		{
 			string columnName = "";
 			string label;
 			if (!(useDisplayNames))
 			{
-				columnName = row.BR("name");
+				columnName = row.GetValue("name");
 			}
 			else
 			{
-				label = row.BR("label");
+				label = row.GetValue("label");
 				if (ax.LZ(label))
 				{
-					label = row.BR("name");
+					label = row.GetValue("name");
 				}
 				columnName = J(label);
 			}
@@ -390,38 +388,38 @@ namespace dho210N
 			property.Name = columnName;
 			string dataType;
 			string fieldType;
-			dataType = row.BR("type");
-			fieldType = row.BR("fieldtype");
+			dataType = row.GetValue("type");
+			fieldType = row.GetValue("fieldtype");
 			// Service types are mapped to driver types. Any type other than number, bool, string,
 			// datetime or date is reported as string.
-			if (FdH.F(dataType, "number"))
+			if (JavaStrings.EqualsIgnoreCase(dataType, "number"))
 			{
 				dataType = "double";
 			}
-			else if (FdH.F(dataType, "bool"))
+			else if (JavaStrings.EqualsIgnoreCase(dataType, "bool"))
 			{
 				dataType = "boolean";
 			}
-			else if (!(FdH.F(dataType, "string") || FdH.F(dataType, "datetime") || FdH.F(dataType, "date")))
+			else if (!(JavaStrings.EqualsIgnoreCase(dataType, "string") || JavaStrings.EqualsIgnoreCase(dataType, "datetime") || JavaStrings.EqualsIgnoreCase(dataType, "date")))
 			{
 				dataType = "string";
 			}
 			property.DataType = dataType;
-			property.SelectName = row.BR("name");
+			property.SelectName = row.GetValue("name");
 			// The internal name, not the display or simplified name, is used for selection and the
 			// XPath, so renaming a column never changes what is fetched.
-			property.RelativeXPath = "/properties/" + row.BR("name") + "/value";
-			property.Description = row.BR("description");
+			property.RelativeXPath = "/properties/" + row.GetValue("name") + "/value";
+			property.Description = row.GetValue("description");
 			wQJ<string, string> options = new wQJ<string, string>();
 			// The column map is taken from the first row and cached on the instance for later
 			// rows.
 			if (cnw == null)
 			{
-				cnw = ((FdC)row.Ba());
+				cnw = ((KeyValueTable)row.GetColumns());
 			}
 			if (cnw.ContainsKey("options_value"))
 			{
-				FdV values = ((FdV)row.BW());
+				RowValues values = ((RowValues)row.GetRowValues());
 				int valueIndex = ((int)cnw.C("options_value"));
 				int labelIndex = ((int)cnw.C("options_label"));
 				// Options are read only when the row actually carries the options column, and only
@@ -430,10 +428,10 @@ namespace dho210N
 				{
 					object optionValues = values.X(valueIndex);
 					object optionLabels = values.X(labelIndex);
-					if (optionValues is FdV)
+					if (optionValues is RowValues)
 					{
-						FdV valueList = ((FdV)optionValues);
-						FdV labelList = ((FdV)optionLabels);
+						RowValues valueList = ((RowValues)optionValues);
+						RowValues labelList = ((RowValues)optionLabels);
 						for (int index = 0; index < labelList.I(); index++)
 						{
 							options.V((string)labelList.X(index), (string)valueList.X(index));
@@ -447,14 +445,14 @@ namespace dho210N
 			customProperties.Add(property);
 		}
 
-		private FdU<string> ReadPropertyFilter(string fileName)
+		private ObjectList<string> ReadPropertyFilter(string fileName)
 		{
-			FdU<string> names = new FdU<string>();
+			ObjectList<string> names = new ObjectList<string>();
 			if (!ax.LZ(fileName))
 			{
 				// The file's contents are split on commas and lowercased, so matching against
 				// SelectName depends on SelectName's case.
-				string content = RO.b(v, fileName, (2));
+				string content = LocalFiles.b(v, fileName, (2));
 				string[] entries = ax.VV(content, ',');
 				for (int index = 0; index < entries.Length; index++)
 				{
@@ -462,12 +460,11 @@ namespace dho210N
 					names.Add((Object)entry.ToLower());
 				}
 			}
-			FdU<string> result = names;
-			return result;
+			return names;
 		}
 
-		protected internal FdC cnw = null;
-		private FdU<CustomProperty> customProperties = new FdU<CustomProperty>();
+		protected internal KeyValueTable cnw = null;
+		private ObjectList<CustomProperty> customProperties = new ObjectList<CustomProperty>();
 		private wQJ<string, int> usedColumnNames = new wQJ<string, int>();
 		private bool useDisplayNames = false;
 		private bool useSimpleNames = false;

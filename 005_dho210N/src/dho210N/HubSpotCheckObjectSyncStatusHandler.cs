@@ -4,47 +4,46 @@ namespace dho210N
 	/// Resulthandler for HubSpot.CheckObjectSyncStatus
 	///
 	/// </summary>
-	internal class HubSpotCheckObjectSyncStatusHandler :  FzL, IO, Om
+	internal class HubSpotCheckObjectSyncStatusHandler :  HubSpotRequestHandler, IO, Om
 	{
 		/// <summary>
 		/// Builds a GET to the sync-status endpoint from the objecttype and integratorobjectid
 		/// inputs, which are appended to the path as given.
 		/// </summary>
-		public void ez(FaC statement)
+		public void ez(HubSpotOperationContext statement)
 		{
-			A();
+			SetCredentials();
 			o = "https://api.hubapi.com/extensions/ecomm/v1/sync-status/" +
-				statement.Bi("objecttype") + "/" +
-				statement.Bi("integratorobjectid");
-			T.jB("requestType", "GET");
-			T.jB("url", o);
-			statement.yG(new LwL(), T, this);
+				statement.GetInput("objecttype") + "/" +
+				statement.GetInput("integratorobjectid");
+			T.SetValue("requestType", "GET");
+			T.SetValue("url", o);
+			statement.SendRequest(new HubSpotPlainRequestOperation(), T, this);
 		}
 
 		/// <summary>
 		/// Copies five fields of the current response row into output columns named in PascalCase,
 		/// then emits one output row per call.
 		/// </summary>
-		public void fv(FPF row)
+		public void fv(HubSpotScriptItem row)
 		{
-			string val1 = row.BR("lastProcessedAt");
-			string val2 = row.BR("numErrors");
-            string val3 = row.BR("hubspotId");
-            string val4 = row.BR("objectType");
-            string val5 = row.BR("externalObjectId");
+			string val1 = row.GetValue("lastProcessedAt");
+			string val2 = row.GetValue("numErrors");
+            string val3 = row.GetValue("hubspotId");
+            string val4 = row.GetValue("objectType");
+            string val5 = row.GetValue("externalObjectId");
 
-			v.Qa("LastProcessedAt", val1);
-			v.Qa("NumErrors", val2);
-			v.Qa("HubspotId", val3);
-			v.Qa("ObjectType", val4);
-			v.Qa("ExternalObjectId", val5);
-			v.BK();
+			v.SetOutput("LastProcessedAt", val1);
+			v.SetOutput("NumErrors", val2);
+			v.SetOutput("HubspotId", val3);
+			v.SetOutput("ObjectType", val4);
+			v.SetOutput("ExternalObjectId", val5);
+			v.PushItem();
 		}
 
 		public string fl()
 		{
-            string resourceName = null;
-			return resourceName;
+			return null;
 		}
 	}
 }

@@ -8,24 +8,24 @@ namespace dho210N {
 	/// Creates, updates or deletes a custom object schema. The three flags come from operationName
 	/// and decide the body, the HTTP verb, the URL and how the result is read.
 	/// </summary>
-	internal class HubSpotCustomObjectProcedure : FHI, IO, Om {
+	internal class HubSpotCustomObjectProcedure : HubSpotCallHandler, IO, Om {
 		private bool UpdateCustomObject = false;
 
 		private bool DeleteCustomObject = false;
 
 		private bool CreateCustomObject = false;
 
-		public void ez(FaC operation) {
-			DeleteCustomObject = ax.fc(operation.Bi("operationName"), "DeleteCustomObject");
-			UpdateCustomObject = ax.fc(operation.Bi("operationName"), "UpdateCustomObject");
-			CreateCustomObject = ax.fc(operation.Bi("operationName"), "CreateCustomObject");
-			vs(operation);
+		public void ez(HubSpotOperationContext operation) {
+			DeleteCustomObject = ax.fc(operation.GetInput("operationName"), "DeleteCustomObject");
+			UpdateCustomObject = ax.fc(operation.GetInput("operationName"), "UpdateCustomObject");
+			CreateCustomObject = ax.fc(operation.GetInput("operationName"), "CreateCustomObject");
+			TakeCall(operation);
 			string objectName = "";
 			// Only update and delete need the object name, because it becomes the last URL
 			// segment. A create leaves it empty.
 			if (UpdateCustomObject || DeleteCustomObject)
-				objectName = FHI.t(operation);
-			Lw dataToSend = new Lw();
+				objectName = HubSpotCallHandler.t(operation);
+			JsonBodyBuilder dataToSend = new JsonBodyBuilder();
 			// When creating, the flagged fields must be present. A missing one throws before any
 			// request is sent.
 			CreateJsonObjectProperties("/name", "ObjectName", dataToSend, CreateCustomObject, false);
@@ -55,7 +55,7 @@ namespace dho210N {
 			CreateJsonObjectProperties("/secondaryDisplayProperties[{0}]", "SecondaryDisplayProperty", dataToSend, false, true);
 			CreateJsonObjectPropertiesNoCheck("/associatedObjects[{0}]", "AssociatedObject", dataToSend);
 			CreateJsonObjectProperties("/restorable", "Restorable", dataToSend, false, true);
-			string apiKey = this.O.BR("APIKey");
+			string apiKey = this.O.GetValue("APIKey");
 			string type = "";
 			if (CreateCustomObject) {
 				type = "POST";
@@ -67,27 +67,27 @@ namespace dho210N {
 			string requestData = dataToSend.ToString();
 			// An update with no fields to change returns Success false and sends no request.
 			if (UpdateCustomObject && ax.LZ(requestData)) {
-				operation.Qa("Success", "false");
-				operation.BK();
+				operation.SetOutput("Success", "false");
+				operation.PushItem();
 				return;
 			}
-			this.O.jB("requesttype", type);
+			this.O.SetValue("requesttype", type);
 			// A delete keeps "/json/total" as the repeat element. A create or update sends a body
 			// and reads the whole "/json" instead.
-			this.O.jB("repeatelement", "/json/total");
-			this.O.jB("url", GetDataURL(objectName, apiKey));
+			this.O.SetValue("repeatelement", "/json/total");
+			this.O.SetValue("url", GetDataURL(objectName, apiKey));
 			if (UpdateCustomObject || CreateCustomObject) {
-                this.O.jB("postdata", requestData);
-                this.O.jB("repeatelement", "/json");
+                this.O.SetValue("postdata", requestData);
+                this.O.SetValue("repeatelement", "/json");
 			}
 			try {
-				operation.yG(new HubSpotHttpErrorIterator(), this.O, this);
+				operation.SendRequest(new HubSpotHttpErrorIterator(), this.O, this);
 			} catch (VC ex) {
-				// A 404 reaches here as Et and is reported as Success false. An "Unable to infer
+				// A 404 reaches here as NotFoundError and is reported as Success false. An "Unable to infer
 				// object type" error is swallowed with no result row. Anything else is rethrown.
-				if (ex is Et) {
-					operation.Qa("Success", "false");
-					operation.BK();
+				if (ex is NotFoundError) {
+					operation.SetOutput("Success", "false");
+					operation.PushItem();
 				} else {
 					if (!ax.US(ex.O(), "Unable to infer object type from:", true)) {
 						throw ex;
@@ -100,34 +100,34 @@ namespace dho210N {
 		/// Writes every row of requestHeader into the request at jsonEntry. If checkNotEmptyValues
 		/// is set, at least one row must exist.
 		/// </summary>
-		private void CreateJsonObjectProperties(string jsonEntry, string requestHeader, Lw request, bool checkNotEmptyValues, bool valueToLower) {
-			if (checkNotEmptyValues && (this.O.BG(requestHeader) < 1))
+		private void CreateJsonObjectProperties(string jsonEntry, string requestHeader, JsonBodyBuilder request, bool checkNotEmptyValues, bool valueToLower) {
+			if (checkNotEmptyValues && (this.O.GetValueCount(requestHeader) < 1))
 				throw new VC("500", "At least ObjectName, ObjectLabelSingular, ObjectLabelPlural, PropertyName, PropertyLabel and PrimaryDisplayProperty are required when creating a Custom Object.");
-			for (int i = 0; (i < this.O.BG(requestHeader)); i = (i + 1)) {
-				FHI.r(requestHeader, this.O, i);
+			for (int i = 0; (i < this.O.GetValueCount(requestHeader)); i = (i + 1)) {
+				HubSpotCallHandler.r(requestHeader, this.O, i);
 				// Empty row values are skipped, so they leave no element in the JSON.
-				if (!ax.LZ(this.O.jo(requestHeader, i))) {
+				if (!ax.LZ(this.O.GetValueAt(requestHeader, i))) {
 					if (ax.US(jsonEntry, "[{1}]", true)) {
 						int columnIndex = 0;
-						string[] multiElementColumn = ax.Vf(this.O.jo(requestHeader, i), ",");
+						string[] multiElementColumn = ax.Vf(this.O.GetValueAt(requestHeader, i), ",");
 						for (int j = 0; (j < multiElementColumn.Length); j = (j + 1)) {
 							string element = multiElementColumn[j];
 							string elementHolder = ax.di(element);
 							// Blank comma elements are skipped but still advance columnIndex.
 							// "A,,B" puts B at options[2].
 							if (!ax.LZ(elementHolder)) {
-								request.q("/json" + ax.VD(jsonEntry, new string[] { i.ToString(), columnIndex.ToString() }), (valueToLower ? elementHolder.ToLower() : elementHolder), Fm<FO>.T);
+								request.q("/json" + ax.VD(jsonEntry, new string[] { i.ToString(), columnIndex.ToString() }), (valueToLower ? elementHolder.ToLower() : elementHolder), JsonValueKinds<FO>.T);
 							}
 							columnIndex = (columnIndex + 1);
 						}
 					} else {
-						request.q(("/json" + ax.VH(jsonEntry, i.ToString())), (valueToLower ? this.O.jo(requestHeader, i).ToLower() : this.O.jo(requestHeader, i)), Fm<FO>.T);
+						request.q(("/json" + ax.VH(jsonEntry, i.ToString())), (valueToLower ? this.O.GetValueAt(requestHeader, i).ToLower() : this.O.GetValueAt(requestHeader, i)), JsonValueKinds<FO>.T);
 					}
 				}
 			}
 		}
 
-		private void CreateJsonObjectPropertiesNoCheck(string jsonEntry, string requestHeader, Lw request) {
+		private void CreateJsonObjectPropertiesNoCheck(string jsonEntry, string requestHeader, JsonBodyBuilder request) {
 			CreateJsonObjectProperties(jsonEntry, requestHeader, request, false, false);
 		}
 
@@ -135,28 +135,28 @@ namespace dho210N {
 		/// An error status gives Success false. Create and update report success only when the
 		/// response has a name. Delete passes on the response's own success field.
 		/// </summary>
-		public void fv(FPF result) {
-			FPF finalResult = ciw.Bj();
+		public void fv(HubSpotScriptItem result) {
+			HubSpotScriptItem finalResult = ciw.GetInputItem();
 			finalResult.vy(true);
-			ciw.Bc().vy(true);
-			bool success = !ax.fc(result.BR("status"), "error");
+			ciw.GetOutputItem().vy(true);
+			bool success = !ax.fc(result.GetValue("status"), "error");
 			if (!success) {
-				finalResult.jB("Success", "false");
+				finalResult.SetValue("Success", "false");
 			} else if ((CreateCustomObject || UpdateCustomObject)) {
-				finalResult.jB("ObjectName", result.BR("name"));
-				finalResult.jB("ObjectLabel", result.BR("labels.plural"));
-				finalResult.jB("Success", (!ax.LZ(result.BR("name"))).ToString());
+				finalResult.SetValue("ObjectName", result.GetValue("name"));
+				finalResult.SetValue("ObjectLabel", result.GetValue("labels.plural"));
+				finalResult.SetValue("Success", (!ax.LZ(result.GetValue("name"))).ToString());
 			} else {
-				finalResult.jB("Success", result.BR("success"));
+				finalResult.SetValue("Success", result.GetValue("success"));
 			}
-			ciw.Bc().ve(finalResult.Ba());
-			ciw.Bc().vf(finalResult.BW());
-			ciw.BK();
+			ciw.GetOutputItem().SetColumns(finalResult.GetColumns());
+			ciw.GetOutputItem().SetRowValues(finalResult.GetRowValues());
+			ciw.PushItem();
 		}
 
 		private string GetDataURL(string operationUrl, string apiKey) {
-			Fdz providerStr = new Fdz();
-			providerStr.va(LtR.N(true));
+			TextBuilder providerStr = new TextBuilder();
+			providerStr.va(HubSpotV3Urls.N(true));
 			if (CreateCustomObject) {
 				providerStr.va("/crm-object-schemas/v3/schemas");
 			} else if (UpdateCustomObject) {
@@ -169,16 +169,14 @@ namespace dho210N {
 			if (!ax.LZ(apiKey)) {
 				providerStr.va((providerStr.M("?") > -1 ? "&" : "?")).va("hapikey").va("=").va(apiKey);
 			}
-			string url = providerStr.ToString();
-			return url;
+			return providerStr.ToString();
 		}
 
 		/// <summary>
 		/// A null iterator name is returned here.
 		/// </summary>
 		public string fl() {
-			string iteratorName = null;
-			return iteratorName;
+			return null;
 		}
 	}
 }

@@ -8,25 +8,25 @@ namespace dho210N {
 	/// Creates, updates or deletes a custom property on an object. The object name is always part
 	/// of the URL.
 	/// </summary>
-	internal class HubSpotCustomPropertyProcedure : FHI, IO, Om {
+	internal class HubSpotCustomPropertyProcedure : HubSpotCallHandler, IO, Om {
 		private bool DeleteCustomProperty = false;
 
 		private bool UpdateCustomProperty = false;
 
 		private bool CreateCustomProperty = false;
 
-		public void ez(FaC operation) {
-			DeleteCustomProperty = ax.fc(operation.Bi("operationName"), "DeleteCustomProperty");
-			UpdateCustomProperty = ax.fc(operation.Bi("operationName"), "UpdateCustomProperty");
-			CreateCustomProperty = ax.fc(operation.Bi("operationName"), "CreateCustomProperty");
-			vs(operation);
-			Lw dataToSend = new Lw();
-			string objectName = FHI.t(operation);
+		public void ez(HubSpotOperationContext operation) {
+			DeleteCustomProperty = ax.fc(operation.GetInput("operationName"), "DeleteCustomProperty");
+			UpdateCustomProperty = ax.fc(operation.GetInput("operationName"), "UpdateCustomProperty");
+			CreateCustomProperty = ax.fc(operation.GetInput("operationName"), "CreateCustomProperty");
+			TakeCall(operation);
+			JsonBodyBuilder dataToSend = new JsonBodyBuilder();
+			string objectName = HubSpotCallHandler.t(operation);
 			string propertyName = "";
 			// Update and delete address the property by name in the path. Create sends the name in
 			// the body, lowercased.
 			if (UpdateCustomProperty || DeleteCustomProperty) {
-				propertyName = FHI.F(operation, objectName);
+				propertyName = HubSpotCallHandler.F(operation, objectName);
 			} else {
 				CreateJsonObjectProperties("/name", "PropertyName", dataToSend, CreateCustomProperty, true);
 			}
@@ -46,7 +46,7 @@ namespace dho210N {
 			CreateJsonObjectProperties("/type", "PropertyType", dataToSend, CreateCustomProperty, false);
 			CreateJsonObjectProperties("/fieldType", "PropertyFieldType", dataToSend, CreateCustomProperty, false);
 			CreateJsonObjectProperties("/formField", "FormField", dataToSend, false, true);
-			string apiKey = this.O.BR("APIKey");
+			string apiKey = this.O.GetValue("APIKey");
 			string type = "";
 			if (CreateCustomProperty) {
 				type = "POST";
@@ -58,30 +58,30 @@ namespace dho210N {
 			string requestData = dataToSend.ToString();
 			// An empty update body returns Success false without calling the service.
 			if (UpdateCustomProperty && ax.LZ(requestData)) {
-				operation.Qa("Success", "false");
-				operation.BK();
+				operation.SetOutput("Success", "false");
+				operation.PushItem();
 				return;
 			}
-			this.O.jB("requesttype", type);
-			this.O.jB("repeatelement", "/json/total");
+			this.O.SetValue("requesttype", type);
+			this.O.SetValue("repeatelement", "/json/total");
 			// For object "contacts" and property "x" this yields ".../properties/contacts/x", with
 			// "?hapikey=" appended only when an API key is set.
-			this.O.jB("url", LtR.N(false) + "/properties/" + objectName + ((ax.LZ(propertyName)) ? "" : "/" + propertyName) + ((ax.LZ(apiKey)) ? "" : "?hapikey=" + apiKey));
+			this.O.SetValue("url", HubSpotV3Urls.N(false) + "/properties/" + objectName + ((ax.LZ(propertyName)) ? "" : "/" + propertyName) + ((ax.LZ(apiKey)) ? "" : "?hapikey=" + apiKey));
 			if (UpdateCustomProperty || CreateCustomProperty) {
-				this.O.jB("postdata", requestData);
-				this.O.jB("repeatelement", "/json");
+				this.O.SetValue("postdata", requestData);
+				this.O.SetValue("repeatelement", "/json");
 			}
 			try {
-				operation.yG(new HubSpotHttpErrorIterator(), this.O, this);
+				operation.SendRequest(new HubSpotHttpErrorIterator(), this.O, this);
 			} catch (VC ex) {
 				// A missing object or property counts as nothing to do and produces no result row.
-				// A 404 (Et) gives Success false.
+				// A 404 (NotFoundError) gives Success false.
 				if (ax.US(ex.O(), "Unable to infer object type from:", true) || ax.US(ex.O(), "Couldn't find a Property with the given name", true)) {
 					//do nothing, object doesn't exist
 				} else {
-					if (ex is Et) {
-						operation.Qa("Success", "false");
-						operation.BK();
+					if (ex is NotFoundError) {
+						operation.SetOutput("Success", "false");
+						operation.PushItem();
 					} else {
 						throw ex;
 					}
@@ -93,44 +93,43 @@ namespace dho210N {
 		/// Unlike the custom object version, this does no comma splitting. Each row value maps to a
 		/// single element.
 		/// </summary>
-		private void CreateJsonObjectProperties(string jsonEntry, string requestHeader, Lw request, bool checkNotEmptyValues, bool valueToLower) {
-			if (checkNotEmptyValues && (this.O.BG(requestHeader) < 1))
+		private void CreateJsonObjectProperties(string jsonEntry, string requestHeader, JsonBodyBuilder request, bool checkNotEmptyValues, bool valueToLower) {
+			if (checkNotEmptyValues && (this.O.GetValueCount(requestHeader) < 1))
 				throw new VC("500", "At least ObjectFullyQualifiedName or TableName, PropertyName, PropertyLabel, PropertyGroupName, PropertyType and PropertyFieldType are required when creating a Custom Property.");
-			for (int i = 0; (i < this.O.BG(requestHeader)); i = (i + 1)) {
-				FHI.r(requestHeader, this.O, i);
-				if (!ax.LZ(this.O.jo(requestHeader, i))) {
-					request.q("/json" + ax.VH(jsonEntry, i.ToString()), (valueToLower ? this.O.jo(requestHeader, i).ToLower() : this.O.jo(requestHeader, i)), Fm<FO>.T);
+			for (int i = 0; (i < this.O.GetValueCount(requestHeader)); i = (i + 1)) {
+				HubSpotCallHandler.r(requestHeader, this.O, i);
+				if (!ax.LZ(this.O.GetValueAt(requestHeader, i))) {
+					request.q("/json" + ax.VH(jsonEntry, i.ToString()), (valueToLower ? this.O.GetValueAt(requestHeader, i).ToLower() : this.O.GetValueAt(requestHeader, i)), JsonValueKinds<FO>.T);
 				}
 			}
 		}
 
-		private void CreateJsonObjectPropertiesNoCheck(string jsonEntry, string requestHeader, Lw request) {
+		private void CreateJsonObjectPropertiesNoCheck(string jsonEntry, string requestHeader, JsonBodyBuilder request) {
 			CreateJsonObjectProperties(jsonEntry, requestHeader, request, false, false);
 		}
 
-		public void fv(FPF result) {
-			FPF finalResult = ciw.Bj();
+		public void fv(HubSpotScriptItem result) {
+			HubSpotScriptItem finalResult = ciw.GetInputItem();
 			finalResult.vy(true);
-			ciw.Bc().vy(true);
-			bool success = !ax.fc(result.BR("status"), "error");
+			ciw.GetOutputItem().vy(true);
+			bool success = !ax.fc(result.GetValue("status"), "error");
 			if (!success) {
-				finalResult.jB("Success", "false");
+				finalResult.SetValue("Success", "false");
 			} else if ((CreateCustomProperty || UpdateCustomProperty)) {
-				finalResult.jB("PropertyName", result.BR("name"));
-				finalResult.jB("PropertyLabel", result.BR("label"));
+				finalResult.SetValue("PropertyName", result.GetValue("name"));
+				finalResult.SetValue("PropertyLabel", result.GetValue("label"));
 				// Success is true only when the response echoes a property name.
-				finalResult.jB("Success", (!ax.LZ(result.BR("name"))).ToString());
+				finalResult.SetValue("Success", (!ax.LZ(result.GetValue("name"))).ToString());
 			} else {
-				finalResult.jB("Success", result.BR("success"));
+				finalResult.SetValue("Success", result.GetValue("success"));
 			}
-			ciw.Bc().ve(finalResult.Ba());
-			ciw.Bc().vf(finalResult.BW());
-			ciw.BK();
+			ciw.GetOutputItem().SetColumns(finalResult.GetColumns());
+			ciw.GetOutputItem().SetRowValues(finalResult.GetRowValues());
+			ciw.PushItem();
 		}
 
 		public string fl() {
-			string iteratorName = null;
-			return iteratorName;
+			return null;
 		}
 	}
 }

@@ -3,25 +3,25 @@ namespace dho210N
     /// <summary>
     /// Resulthandler for HubSpot.DeleteFile operation.
     /// </summary>
-    internal class HubSpotDeleteFileResultHandler : FzL, IO
+    internal class HubSpotDeleteFileResultHandler : HubSpotRequestHandler, IO
     {
         /// <summary>
         /// Removes a file through a POST to the full-delete endpoint and reports success instead of
         /// throwing on HTTP errors.
         /// </summary>
-        public void ez(FaC statement)
+        public void ez(HubSpotOperationContext statement)
         {
-            X(statement);
-            A();
+            LoadCall(statement);
+            SetCredentials();
 
-            string fileId = statement.Bi("fileId");
+            string fileId = statement.GetInput("fileId");
             // A missing fileId stops the call before any request is made.
             if (ax.LZ(fileId))
             {
                 throw new VC("500", "You should specify a fileId of a file to delete.");
             }
 
-            string authToken = statement.Bi("token");
+            string authToken = statement.GetInput("token");
 
             o = "https://api.hubapi.com/filemanager/api/v2/files/";
 
@@ -42,7 +42,7 @@ namespace dho210N
             catch (System.Exception exc)
             {
                 success = "false";
-                statement.Qa("Reason", exc.kc());
+                statement.SetOutput("Reason", exc.kc());
 
             }
             finally
@@ -51,14 +51,13 @@ namespace dho210N
                 sreader.Q();
             }
 
-            statement.Qa("Success", success);
-            statement.BK();
+            statement.SetOutput("Success", success);
+            statement.PushItem();
         }
 
         public string fl()
         {
-            string resourceName = null;
-            return resourceName;
+            return null;
         }
     }
 }

@@ -5,7 +5,7 @@ namespace dho210N
     /// <summary>
     /// Resulthandler for HubSpot.Delete operation.
     /// </summary>
-    internal class HubSpotDeleteOperationResultHandler : FzL, IO, Om
+    internal class HubSpotDeleteOperationResultHandler : HubSpotRequestHandler, IO, Om
     {
         internal string deletedId;
 
@@ -13,160 +13,160 @@ namespace dho210N
         /// Maps the table name to a delete request. Most tables send DELETE to a base URL plus the
         /// escaped key. Some send POST or PUT with a body instead.
         /// </summary>
-        public void ez(FaC statement)
+        public void ez(HubSpotOperationContext statement)
         {
-            X(statement);
-            A();
-            V();
-            cmp.I();
+            LoadCall(statement);
+            SetCredentials();
+            PrepareCriteria();
+            criteriaBuilder.Build();
             //set request type to DELETE
             t = "DELETE";
-            FzI.iu fxH;
+            HubSpotAddresses.Kind fxH;
 
             // The checks run in order and the first match wins, so "DealAssociations" is tested
             // before "Deals".
-            if (FdH.F(cml, "Companies"))
+            if (JavaStrings.EqualsIgnoreCase(callTable, "Companies"))
             {
-                fxH = FzI.iu.Delete;
+                fxH = HubSpotAddresses.Kind.Delete;
                 // The pI call supplies the message used when a required key column is missing from
                 // the criteria.
-                deletedId = ((string)cmp.ll().C("companyid")).pI("CompanyId should be specified for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("companyid")).pI("CompanyId should be specified for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (FdH.F(cml, "Contacts"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Contacts"))
             {
-                fxH = FzI.iu.ContactsDelete;
-                deletedId = ((string)cmp.ll().C("vid")).pI("VID should be specified for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                fxH = HubSpotAddresses.Kind.ContactsDelete;
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("vid")).pI("VID should be specified for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (FdH.F(cml, "Tickets"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Tickets"))
             {
-                fxH = FzI.iu.TicketsDelete;
-                deletedId = ((string)cmp.ll().C("id")).pI("Id should be specified for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                fxH = HubSpotAddresses.Kind.TicketsDelete;
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("id")).pI("Id should be specified for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (FdH.F(cml, "DealAssociations"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "DealAssociations"))
             {
-                var dealId = ((string)cmp.ll().C("dealid")).pI("DealId should be specified for this operation!");
-                var associatedId = ((string)cmp.ll().C("associatedid")).pI("AssociatedId should be specified for this operation!");
-                var associationType = ((string)cmp.ll().C("associationtype")).pI("AssociationType should be specified for this operation!");
-                fxH = FzI.iu.DealsDeleteAssociation;
+                var dealId = ((string)criteriaBuilder.GetFilterValues().C("dealid")).pI("DealId should be specified for this operation!");
+                var associatedId = ((string)criteriaBuilder.GetFilterValues().C("associatedid")).pI("AssociatedId should be specified for this operation!");
+                var associationType = ((string)criteriaBuilder.GetFilterValues().C("associationtype")).pI("AssociationType should be specified for this operation!");
+                fxH = HubSpotAddresses.Kind.DealsDeleteAssociation;
                 // The association delete takes the deal id and the upper-cased association type in
                 // the URL, with the associated id passed as a query parameter.
-                o = string.Format(FzI.H(fxH), dealId, associationType.ToUpper());
-                T.jB("paramnames#", "id");
-                T.jB("paramvalues#", associatedId);
+                o = string.Format(HubSpotAddresses.BaseAddress(fxH), dealId, associationType.ToUpper());
+                T.SetValue("paramnames#", "id");
+                T.SetValue("paramvalues#", associatedId);
             }
-            else if (FdH.F(cml, "Deals"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Deals"))
             {
-                fxH = FzI.iu.DealsDelete;
-                deletedId = ((string)cmp.ll().C("dealid")).pI("DealId should be specified for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                fxH = HubSpotAddresses.Kind.DealsDelete;
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("dealid")).pI("DealId should be specified for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (FdH.F(cml, "ContactsInList"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "ContactsInList"))
             {
-                var vid = ((string)cmp.ll().C("vid")).pI("VID is required for this operation!");
-                var listid = ((string)cmp.ll().C("listid")).pI("ListId is required for this operation!");
-                fxH = FzI.iu.ListDeleteFromList;
-                o = string.Format(FzI.H(fxH), listid);
+                var vid = ((string)criteriaBuilder.GetFilterValues().C("vid")).pI("VID is required for this operation!");
+                var listid = ((string)criteriaBuilder.GetFilterValues().C("listid")).pI("ListId is required for this operation!");
+                fxH = HubSpotAddresses.Kind.ListDeleteFromList;
+                o = string.Format(HubSpotAddresses.BaseAddress(fxH), listid);
                 var postdata = this.H(vid);
-                T.jB("postdata", postdata);
+                T.SetValue("postdata", postdata);
                 // Removing a contact from a list is sent as a POST whose body names the contact.
                 t = "POST";
             }
-            else if (FdH.F(cml, "ContactLists"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "ContactLists"))
             {
-                fxH = FzI.iu.ListDelete;
-                deletedId = ((string)cmp.ll().C("listid")).pI("ListId is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                fxH = HubSpotAddresses.Kind.ListDelete;
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("listid")).pI("ListId is required for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (FdH.F(cml, "CompanyProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "CompanyProperties"))
             {
-                fxH = FzI.iu.CompanyPropertiesUnique;
-                deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                fxH = HubSpotAddresses.Kind.CompanyPropertiesUnique;
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (FdH.F(cml, "CompanyPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "CompanyPropertyGroups"))
             {
-                fxH = FzI.iu.CompanyPropertyGroupsDelete;
-                deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                fxH = HubSpotAddresses.Kind.CompanyPropertyGroupsDelete;
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (FdH.F(cml, "ContactProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "ContactProperties"))
             {
-                fxH = FzI.iu.ContactPropertyGet;
-                deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = FzI.H(fxH) + "/named/" + deletedId.dQ();
+                fxH = HubSpotAddresses.Kind.ContactPropertyGet;
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/named/" + deletedId.dQ();
             }
-            else if (FdH.F(cml, "ContactPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "ContactPropertyGroups"))
             {
-                fxH = FzI.iu.ContactPropertyGroupsDeleteOne;
-                deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                fxH = HubSpotAddresses.Kind.ContactPropertyGroupsDeleteOne;
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (FdH.F(cml, "TicketProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "TicketProperties"))
             {
-                fxH = FzI.iu.TicketPropertyDeleteGet;
-                deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = FzI.H(fxH) + "/named/" + deletedId.dQ();
+                fxH = HubSpotAddresses.Kind.TicketPropertyDeleteGet;
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/named/" + deletedId.dQ();
             }
-            else if (FdH.F(cml, "TicketPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "TicketPropertyGroups"))
             {
-                fxH = FzI.iu.TicketPropertyGroupsDeleteGet;
-                deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = FzI.H(fxH) + "/named/" + deletedId.dQ();
+                fxH = HubSpotAddresses.Kind.TicketPropertyGroupsDeleteGet;
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/named/" + deletedId.dQ();
             }
-            else if (FdH.F(cml, "DealProperties"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "DealProperties"))
             {
-                fxH = FzI.iu.DealPropertiesUnique;
-                deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                fxH = HubSpotAddresses.Kind.DealPropertiesUnique;
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (FdH.F(cml, "DealPropertyGroups"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "DealPropertyGroups"))
             {
-                fxH = FzI.iu.DealPropertyGroupsDelete;
-                deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                fxH = HubSpotAddresses.Kind.DealPropertyGroupsDelete;
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (FdH.F(cml, "Engagements"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Engagements"))
             {
-                fxH = FzI.iu.EngagementsDelete;
-                deletedId = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                fxH = HubSpotAddresses.Kind.EngagementsDelete;
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("id")).pI("Id is required for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (FdH.F(cml, "Forms"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Forms"))
             {
-                fxH = FzI.iu.FormsDeleteForm;
-                deletedId = ((string)cmp.ll().C("guid")).pI("Guid is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                fxH = HubSpotAddresses.Kind.FormsDeleteForm;
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("guid")).pI("Guid is required for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (FdH.F(cml, "Settings"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Settings"))
             {
-                fxH = FzI.iu.SettingsSingleEntity;
-                deletedId = ((string)cmp.ll().C("name")).pI("Name is required for this operation!");
+                fxH = HubSpotAddresses.Kind.SettingsSingleEntity;
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("name")).pI("Name is required for this operation!");
                 // Settings puts the name in the query string, and the URL ends with "&" so that
                 // more parameters can follow.
-                o = FzI.H(fxH) + "?name=" + deletedId.dQ() + "&";
+                o = HubSpotAddresses.BaseAddress(fxH) + "?name=" + deletedId.dQ() + "&";
             }
-            else if (FdH.F(cml, "SocialMediaMessages"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "SocialMediaMessages"))
             {
-                fxH = FzI.iu.SocialMediaDeleteSocialGetStatusBasedOnGuid;
-                deletedId = ((string)cmp.ll().C("messageguid")).pI("MessageGuid is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                fxH = HubSpotAddresses.Kind.SocialMediaDeleteSocialGetStatusBasedOnGuid;
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("messageguid")).pI("MessageGuid is required for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (FdH.F(cml, "Workflows"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Workflows"))
             {
-                fxH = FzI.iu.WorkflowsDelete;
-                deletedId = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                fxH = HubSpotAddresses.Kind.WorkflowsDelete;
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("id")).pI("Id is required for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
-            else if (FdH.F(cml, "EmailSubscriptions"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "EmailSubscriptions"))
             {
                 //update contact by email
-                fxH = FzI.iu.EmailSubscriptions;
-                var email = ((string)cmp.ll().C("email")).pI("Email is required for this operation!");
-                var subscriptionid = ((string)cmp.ll().C("subscriptionid")).pI("SubscriptionId is required for this operation!");
-                o = FzI.H(fxH) + "/" + email.dQ();
+                fxH = HubSpotAddresses.Kind.EmailSubscriptions;
+                var email = ((string)criteriaBuilder.GetFilterValues().C("email")).pI("Email is required for this operation!");
+                var subscriptionid = ((string)criteriaBuilder.GetFilterValues().C("subscriptionid")).pI("SubscriptionId is required for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + email.dQ();
                 // An email subscription is unsubscribed with a PUT that sets subscribed to false
                 // and opts out, rather than with a DELETE.
                 var raw = @"{
@@ -178,23 +178,23 @@ namespace dho210N
     }
   ]
 }";
-                T.jB("postdata", raw);
+                T.SetValue("postdata", raw);
                 t = "PUT";
             }
-            else if (FdH.F(cml, "Products"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "Products"))
             {
-                var id = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
+                var id = ((string)criteriaBuilder.GetFilterValues().C("id")).pI("Id is required for this operation!");
                 // A single id removes one product. A comma-separated list is sent as one batch
                 // archive POST.
                 if (id.IndexOf(",") < 0)
                 {
-                    fxH = FzI.iu.CRMObjectGetSingle;
-                    o = FzI.H(fxH) + id.dQ();
+                    fxH = HubSpotAddresses.Kind.CRMObjectGetSingle;
+                    o = HubSpotAddresses.BaseAddress(fxH) + id.dQ();
                 }
                 else
                 {
-                    fxH = FzI.iu.CRMBatchArchive;
-                    o = FzI.H(fxH);
+                    fxH = HubSpotAddresses.Kind.CRMBatchArchive;
+                    o = HubSpotAddresses.BaseAddress(fxH);
                     // Parentheses and quotes from an IN-style list are stripped, so "('1','2')"
                     // becomes "1,2" inside the ids array.
                     id = id.Ux("(", "");
@@ -202,91 +202,90 @@ namespace dho210N
                     id = id.Ux("'", "");
                     //add the ids to the request
                     var batch = "{\r\n  \"ids\":[\r\n " + id + "\r\n]\r\n}";
-                    T.jB("postdata", batch);
+                    T.SetValue("postdata", batch);
                     t = "POST";
                 }
             }
-            else if (FdH.F(cml, "LineItems"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "LineItems"))
             {
                 // Line items follow the same single or batch rule as products.
-                var id = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
+                var id = ((string)criteriaBuilder.GetFilterValues().C("id")).pI("Id is required for this operation!");
                 if (id.IndexOf(",") < 0)
                 {
-                    fxH = FzI.iu.CRMLineItemGetSingle;
-                    o = FzI.H(fxH) + id.dQ();
+                    fxH = HubSpotAddresses.Kind.CRMLineItemGetSingle;
+                    o = HubSpotAddresses.BaseAddress(fxH) + id.dQ();
                 }
                 else
                 {
-                    fxH = FzI.iu.CRMLineItemBatchArchive;
-                    o = FzI.H(fxH);
+                    fxH = HubSpotAddresses.Kind.CRMLineItemBatchArchive;
+                    o = HubSpotAddresses.BaseAddress(fxH);
                     id = id.Ux("(", "");
                     id = id.Ux(")", "");
                     id = id.Ux("'", "");
                     //add the ids to the request
                     var batch = "{\r\n  \"ids\":[\r\n " + id + "\r\n]\r\n}";
-                    T.jB("postdata", batch);
+                    T.SetValue("postdata", batch);
                     t = "POST";
                 }
             }
-            else if (FdH.F(cml, "CRMAssociations"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "CRMAssociations"))
             {
-                var fromObjectId = ((string)cmp.ll().C("fromobjectid")).pI("FromObjectId is required for this operation!");
-                var toObjectId = ((string)cmp.ll().C("toobjectid")).pI("ToObjectId is required for this operation!");
-                var category = ((string)cmp.ll().C("category")).pI("Category is required for this operation!");
-                var definitionId = ((string)cmp.ll().C("definitionid")).pI("DefinitionId is required for this operation!");
-                fxH = FzI.iu.CRMDeleteAssociation;
+                var fromObjectId = ((string)criteriaBuilder.GetFilterValues().C("fromobjectid")).pI("FromObjectId is required for this operation!");
+                var toObjectId = ((string)criteriaBuilder.GetFilterValues().C("toobjectid")).pI("ToObjectId is required for this operation!");
+                var category = ((string)criteriaBuilder.GetFilterValues().C("category")).pI("Category is required for this operation!");
+                var definitionId = ((string)criteriaBuilder.GetFilterValues().C("definitionid")).pI("DefinitionId is required for this operation!");
+                fxH = HubSpotAddresses.Kind.CRMDeleteAssociation;
                 // An association delete is a PUT to a fixed URL, with the ids held in the body
                 // built by H.
                 t = "PUT";
                 var raw = this.H();
-                T.jB("postdata", raw);
-                o = FzI.H(fxH);
+                T.SetValue("postdata", raw);
+                o = HubSpotAddresses.BaseAddress(fxH);
             }
-            else if (FdH.F(cml, "MarketingEmails"))
+            else if (JavaStrings.EqualsIgnoreCase(callTable, "MarketingEmails"))
             {
-                fxH = FzI.iu.CampaignDelete;
-                deletedId = ((string)cmp.ll().C("id")).pI("Id is required for this operation!");
-                o = FzI.H(fxH) + "/" + deletedId.dQ();
+                fxH = HubSpotAddresses.Kind.CampaignDelete;
+                deletedId = ((string)criteriaBuilder.GetFilterValues().C("id")).pI("Id is required for this operation!");
+                o = HubSpotAddresses.BaseAddress(fxH) + "/" + deletedId.dQ();
             }
             else
             {
                 // Any table not listed above cannot be deleted and raises an error.
-                throw LwV.D("Error", "{0} operation is not supported for table {1}", "Delete", cml);
+                throw HubSpotErrors.D("Error", "{0} operation is not supported for table {1}", "Delete", callTable);
             }
 
             // The cache key for the chosen endpoint is used as the repeat element of the response.
-            var cachekey = FzI.q(fxH);
-            T.jB("url", o);
-            T.jB("requesttype", t);
-            T.jB("repeatelement", cachekey);
-            statement.yG(new LwL(), T, this);
+            var cachekey = HubSpotAddresses.RowsPath(fxH);
+            T.SetValue("url", o);
+            T.SetValue("requesttype", t);
+            T.SetValue("repeatelement", cachekey);
+            statement.SendRequest(new HubSpotPlainRequestOperation(), T, this);
 
             //no information provided for delete
-            v.Bc().jB("@affectedrows", "1");
-            v.BK();
+            v.GetOutputItem().SetValue("@affectedrows", "1");
+            v.PushItem();
 
             // Rows gathered by fv are emitted after the affected-row summary, one output row each.
-            foreach (FPF row in m)
+            foreach (HubSpotScriptItem row in m)
             {
-                string[] keys = row.Bv();
+                string[] keys = row.ListNames();
                 for (int j = 0; j < keys.Length; j++)
                 {
-                    v.Qa(keys[j], row.jo(keys[j], 0));
+                    v.SetOutput(keys[j], row.GetValueAt(keys[j], 0));
                 }
-                v.BK();
+                v.PushItem();
             }
         }
 
         public string fl()
         {
-            string resourceName = "";
-            return resourceName;
+            return "";
         }
 
         /// <summary>
         /// Buffers each response row so it can be emitted after the request finishes.
         /// </summary>
-        public void fv(FPF row)
+        public void fv(HubSpotScriptItem row)
         {
             m.Add(row);
         }

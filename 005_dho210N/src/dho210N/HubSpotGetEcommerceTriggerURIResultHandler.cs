@@ -3,36 +3,35 @@ namespace dho210N
     /// <summary>
     /// Resulthandler for HubSpot.SpecialCommands GetEcommerceTriggerURI operation.
     /// </summary>
-    internal class HubSpotGetEcommerceTriggerURIResultHandler : FzL, IO, Om
+    internal class HubSpotGetEcommerceTriggerURIResultHandler : HubSpotRequestHandler, IO, Om
     {
         /// <summary>
         /// Reads the import settings for the app given by the appid input through a GET.
         /// </summary>
-        public void ez(FaC statement)
+        public void ez(HubSpotOperationContext statement)
         {
 
-            A();
-            o = "https://api.hubapi.com/extensions/ecomm/v1/import-settings?appId=" + statement.Bi("appid");
-            T.jB("requestType", "GET");
-            T.jB("url", o);
-            statement.yG(new LwL(), T, this);
+            SetCredentials();
+            o = "https://api.hubapi.com/extensions/ecomm/v1/import-settings?appId=" + statement.GetInput("appid");
+            T.SetValue("requestType", "GET");
+            T.SetValue("url", o);
+            statement.SendRequest(new HubSpotPlainRequestOperation(), T, this);
         }
 
         /// <summary>
         /// Each response row yields one output row holding only importTriggerUri.
         /// </summary>
-        public void fv(FPF row)
+        public void fv(HubSpotScriptItem row)
         {
 
-            string val1 = row.BR("importTriggerUri");
-            v.Qa("ImportTriggerURI", val1);
-            v.BK();
+            string val1 = row.GetValue("importTriggerUri");
+            v.SetOutput("ImportTriggerURI", val1);
+            v.PushItem();
         }
 
         public string fl()
         {
-            string resourceName = null;
-            return resourceName;
+            return null;
         }
     }
 }

@@ -3,21 +3,20 @@ using System;
 namespace dho210N {
 	using EvdeFen.Sql;
 
-	internal class HubSpotHttpErrorIterator : FKH {
+	internal class HubSpotHttpErrorIterator : RequestObserver {
 		private string sentRequestType;
 
 		public HubSpotHttpErrorIterator() {
 		}
 
-		public HubSpotHttpErrorIterator(FaC op) : base(op) {
+		public HubSpotHttpErrorIterator(HubSpotOperationContext op) : base(op) {
 		}
 
 		public override FKs vz() {
 			FQL errorHandler = new FQL(this.H, false);
 			errorHandler.T.O(FH.B);
 			errorHandler.vU();
-			FKs ret = errorHandler;
-			return ret;
+			return errorHandler;
 		}
 
 		public override void hB(string requestType) {
@@ -34,12 +33,12 @@ namespace dho210N {
 			// 204 No Content on a POST or DELETE counts as success, because these calls return no
 			// body.
 			bool noContentSuccess = ckc.d() == 204 && (ax.fc(sentRequestType, "post") || ax.fc(sentRequestType, "delete"));
-			// A 404 becomes Et, which callers turn into Success false instead of failing.
+			// A 404 becomes NotFoundError, which callers turn into Success false instead of failing.
 			if (ckc.d() == 404) {
-				throw new Et(exceptionMessage);
+				throw new NotFoundError(exceptionMessage);
 			} else if (noContentSuccess) {
-                this.H.Bc().jB("Success", "true");
-				FQx.M(this.H, 1);
+                this.H.GetOutputItem().SetValue("Success", "true");
+				CallResults.M(this.H, 1);
 			} else if (authenticationProblem) {
 				throw new VI("401", "Invalid credentials");
 			} else {
@@ -51,7 +50,7 @@ namespace dho210N {
         /// When an API key is supplied, base.hm() is skipped.
         /// </summary>
         public override void hm() {
-			string key = this.H.Bi("APIKey");
+			string key = this.H.GetInput("APIKey");
 			if (ax.LZ(key)) {
 				base.hm();
 			}

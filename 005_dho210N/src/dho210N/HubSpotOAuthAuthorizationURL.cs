@@ -1,20 +1,20 @@
 namespace dho210N {
 	using EvdeFen.Sql;
 
-	internal class HubSpotOAuthAuthorizationURL : FQw {
-		public override void jR(FaC op, FEI resProvider) {
-			FdC authInfo = resProvider.am();
-			LtR.I(op, resProvider);
+	internal class HubSpotOAuthAuthorizationURL : OAuthAuthorizationUrlOperation {
+		public override void jR(HubSpotOperationContext op, OAuthRequest resProvider) {
+			KeyValueTable authInfo = resProvider.am();
+			HubSpotV3Urls.I(op, resProvider);
             // Same as the access-token request: State is used unless IsEvdeFenOAuth replaces it
             // with callback_url. Otherwise CallbackUrl becomes redirect_uri.
-            if (!ax.LZ(op.Bi("State"))) {
-				authInfo.E("state", op.Bi("State"));
+            if (!ax.LZ(op.GetInput("State"))) {
+				authInfo.E("state", op.GetInput("State"));
 			}
-			if (ax.fM(op.Bi("IsEvdeFenOAuth"), false)) {
-				authInfo.E("state", op.Bi("callback_url"));
+			if (ax.fM(op.GetInput("IsEvdeFenOAuth"), false)) {
+				authInfo.E("state", op.GetInput("callback_url"));
 				resProvider.N("https://oauth.evdefen.example/oauth/");
-			} else if (!ax.LZ(op.Bi("CallbackUrl"))) {
-				authInfo.E("redirect_uri", op.Bi("CallbackUrl"));
+			} else if (!ax.LZ(op.GetInput("CallbackUrl"))) {
+				authInfo.E("redirect_uri", op.GetInput("CallbackUrl"));
 			}
 		}
 	}

@@ -4,19 +4,19 @@ using EvdeFen.Sql;
 
 
 namespace dho210N{
-internal class LtQ : FHI, IO, Om {
+internal class HubSpotV3ListTablesHandler : HubSpotCallHandler, IO, Om {
 private string schemaName;
 private string catalogName;
 private bool useDisplayNames;
 private bool useSimpleNames;
-private FdC tables;
+private KeyValueTable tables;
 private bool expandAssociations;
-private wUz<string> usedTableNames = new wUz<string>();
-private wUz<string> addedAssociations = new wUz<string>();
-private FdC customAssociations=new FdC();
-private FdC associationNameMap=new FdC();
-private wUz<string[]> objectTypeSingulars=new wUz<string[]>();
-public FdC p(){FdC tableMap=new FdC();
+private JavaStyleList<string> usedTableNames = new JavaStyleList<string>();
+private JavaStyleList<string> addedAssociations = new JavaStyleList<string>();
+private KeyValueTable customAssociations=new KeyValueTable();
+private KeyValueTable associationNameMap=new KeyValueTable();
+private JavaStyleList<string[]> objectTypeSingulars=new JavaStyleList<string[]>();
+public KeyValueTable p(){KeyValueTable tableMap=new KeyValueTable();
 tableMap.E("contacts",new LtE("contacts","contacts","Contact","0-1",new string[]{"companies","tickets","deals","quotes","tasks","notes","meetings","emails","calls"},"static"));
 tableMap.E("companies",new LtE("companies","companies","Company","0-2",new string[]{"contacts","tickets","deals","quotes","tasks","notes","meetings","emails","calls"},"static"));
 tableMap.E("tickets",new LtE("tickets","tickets","Ticket","0-5",new string[]{"contacts","companies","deals"},"static"));
@@ -30,10 +30,10 @@ tableMap.E("emails",new LtE("emails","emails","Email","0-49",null,"static","Enga
 tableMap.E("meetings",new LtE("meetings","meetings","Meeting","0-47",null,"static","EngagementsMeetings"));
 tableMap.E("calls",new LtE("calls","calls","Call","0-48",null,"static","EngagementsCalls"));
 tableMap.E("notes",new LtE("notes","notes","Note","0-46",null,"static","EngagementsNotes"));
-usedTableNames.b(ax.kh(LtR.cov));
+usedTableNames.AddAll(ax.kh(HubSpotV3Urls.cov));
 return tableMap;}
-public void ez(FaC dB){if(!gg.Xv(dB))return;
-vs(dB);
+public void ez(HubSpotOperationContext dB){if(!gg.Xv(dB))return;
+TakeCall(dB);
 schemaName=B.GetSchemaName();
 catalogName=B.GetCatalogName();
 useDisplayNames=B.xR("UseDisplayNames",false);
@@ -46,9 +46,9 @@ BuildSingularMap();
 AddTables(tables,dB);}
 private void BuildSingularMap(){foreach(string key in ax.k(tables,true)){LtE table=(LtE)tables.C(key);
 objectTypeSingulars.Add(new string[]{ax.fc("line_items",table.L)?"line items":table.L,table.d});}}
-private void AddTables(FdC tableMap,FaC dB){foreach(string key in ax.k(tableMap,true)){LtE table=(LtE)tableMap.C(key);table.J(usedTableNames,useSimpleNames);
+private void AddTables(KeyValueTable tableMap,HubSpotOperationContext dB){foreach(string key in ax.k(tableMap,true)){LtE table=(LtE)tableMap.C(key);table.J(usedTableNames,useSimpleNames);
 AddTable(dB,ax.fJ(table.i,table.Q),schemaName,catalogName,"/objects/"+table.L,"/objects/"+table.L+"/search","/objects/"+table.L,"/json/properties/","/objects/"+table.L+"/{Id}","/objects/"+table.L+"/{Id}","/objects/"+table.L+"/batch/","/json/results, /json/results/properties",true,true,"=, !=, >, <, >=, <=","Retrieve the available "+table.Q+" in HubSpot.",true,table.k,"",table.d,table.L,"",true);
-if(table.W.jB()>0){if(expandAssociations){Fdb<string> related=table.W.V();
+if(table.W.Size()>0){if(expandAssociations){TypedItemEnumeration<string> related=table.W.Elements();
 try{while(related.MoveNext()){string relatedType=related.Current;
 LtE other=(LtE)tables.C(relatedType);other.J(usedTableNames,useSimpleNames);
 string[] names=new string[2]{table.d.ToLower()+"_to_"+other.d.ToLower(), other.d.ToLower()+"_to_"+table.d.ToLower()};
@@ -63,45 +63,45 @@ else{string relatedTypes=table.b();
 string tableName=(table.g?ax.Ux(table.Q,"__c",""):ax.Ux(table.d, "_", "")) + "Associations";
 this.SetAssociationInfo(dB);
 AddTable(dB,tableName,schemaName,catalogName,"/objects/"+table.L+"?associations="+relatedTypes,"","/associations/{fromObjectType}/{toObjectType}/batch/create","/json/","","/associations/{fromObjectType}/{toObjectType}/batch/archive","","/json, /json/results, /json/results/associations",false,false,"","Retrieve the IDs of all the objects associated to specific "+table.Q+" objects in HubSpot.",false,"associations",table.L,table.d,tableName,table.Q,false);}}}}
-private void SetAssociationInfo(FaC dB){dB.Qa("other:customAssociationNameMaps",FHI.V(associationNameMap));
-dB.Qa("other:objectTypeSingularMap",FHI.p(objectTypeSingulars));}
-private void AddTable(FaC dB,string tableName,string baseSchemaName,string baseCatalogName,string selectEndpointGet,string selectEndpointPost,string insertEndpoint,string insertXPath,string updateEndpoint,string deleteEndpoint,string commonBatchEndpoint,string selectXPaths,bool supportsFilters,bool supportsSorting,string supportedOperators,string description,bool isObjectsApiTable,string tableType,string objectType,string objectTypeSingular,string internalTableName,string associatedTable,bool supportsProjection){dB.Qa("TableName",tableName);
-dB.Qa("BaseSchemaName",baseSchemaName);
-dB.Qa("BaseCatalogName",baseCatalogName);
-dB.Qa("other:selectEndpointGet",selectEndpointGet);
-dB.Qa("other:selectEndpointPost",selectEndpointPost);
-dB.Qa("other:insertEndpoint",insertEndpoint);
-dB.Qa("other:insertXPath",insertXPath);
-dB.Qa("other:updateEndpoint",updateEndpoint);
-dB.Qa("other:deleteEndpoint",deleteEndpoint);
-dB.Qa("other:commonBatchEndpoint",commonBatchEndpoint);
-dB.Qa("other:selectXPaths",selectXPaths);
-dB.Qa("other:supportsFilters",""+ supportsFilters);
-dB.Qa("other:supportsSorting",""+ supportsSorting);
-dB.Qa("other:isObjectsApiTable",""+ isObjectsApiTable);
-dB.Qa("Description",description);
-dB.Qa("other:objectTypeSingular",objectTypeSingular);
-dB.Qa("other:objectType",objectType);
-dB.Qa("other:hubspottabletype",tableType);
-dB.Qa("InternalTableName",internalTableName);
-dB.Qa("TableType","TABLE");
-dB.Qa("other:associatedTable",associatedTable);
-dB.Qa("other:supportedoperators",supportedOperators);
-dB.Qa("other:supportsProjection",""+ supportsProjection);
-dB.BK();}
-private void RequestCustomSchemas(FaC dB){string apikey=B.GetConnectionProperty("apikey");
-O.jB("repeatElementXpath","/json/results");
-O.jB("url","https://api.hubapi.com/crm-object-schemas/v3/schemas"+(ax.LZ(apikey)?"":"?hapikey="+apikey));
-O.jB("requesttype","GET");
-dB.yG(new Ltg(),O,this);}
-public void fv(FPF stS){string displayName=(useDisplayNames?stS.BR("labels.plural"):stS.BR("name")).ToLower();
-string qualifiedName=stS.BR("fullyQualifiedName");
-tables.E(qualifiedName,new LtE(displayName, qualifiedName, qualifiedName, stS.BR("objectTypeId"), null, "custom"));
+private void SetAssociationInfo(HubSpotOperationContext dB){dB.SetOutput("other:customAssociationNameMaps",HubSpotCallHandler.V(associationNameMap));
+dB.SetOutput("other:objectTypeSingularMap",HubSpotCallHandler.p(objectTypeSingulars));}
+private void AddTable(HubSpotOperationContext dB,string tableName,string baseSchemaName,string baseCatalogName,string selectEndpointGet,string selectEndpointPost,string insertEndpoint,string insertXPath,string updateEndpoint,string deleteEndpoint,string commonBatchEndpoint,string selectXPaths,bool supportsFilters,bool supportsSorting,string supportedOperators,string description,bool isObjectsApiTable,string tableType,string objectType,string objectTypeSingular,string internalTableName,string associatedTable,bool supportsProjection){dB.SetOutput("TableName",tableName);
+dB.SetOutput("BaseSchemaName",baseSchemaName);
+dB.SetOutput("BaseCatalogName",baseCatalogName);
+dB.SetOutput("other:selectEndpointGet",selectEndpointGet);
+dB.SetOutput("other:selectEndpointPost",selectEndpointPost);
+dB.SetOutput("other:insertEndpoint",insertEndpoint);
+dB.SetOutput("other:insertXPath",insertXPath);
+dB.SetOutput("other:updateEndpoint",updateEndpoint);
+dB.SetOutput("other:deleteEndpoint",deleteEndpoint);
+dB.SetOutput("other:commonBatchEndpoint",commonBatchEndpoint);
+dB.SetOutput("other:selectXPaths",selectXPaths);
+dB.SetOutput("other:supportsFilters",""+ supportsFilters);
+dB.SetOutput("other:supportsSorting",""+ supportsSorting);
+dB.SetOutput("other:isObjectsApiTable",""+ isObjectsApiTable);
+dB.SetOutput("Description",description);
+dB.SetOutput("other:objectTypeSingular",objectTypeSingular);
+dB.SetOutput("other:objectType",objectType);
+dB.SetOutput("other:hubspottabletype",tableType);
+dB.SetOutput("InternalTableName",internalTableName);
+dB.SetOutput("TableType","TABLE");
+dB.SetOutput("other:associatedTable",associatedTable);
+dB.SetOutput("other:supportedoperators",supportedOperators);
+dB.SetOutput("other:supportsProjection",""+ supportsProjection);
+dB.PushItem();}
+private void RequestCustomSchemas(HubSpotOperationContext dB){string apikey=B.GetConnectionProperty("apikey");
+O.SetValue("repeatElementXpath","/json/results");
+O.SetValue("url","https://api.hubapi.com/crm-object-schemas/v3/schemas"+(ax.LZ(apikey)?"":"?hapikey="+apikey));
+O.SetValue("requesttype","GET");
+dB.SendRequest(new HandlerHttpClient(),O,this);}
+public void fv(HubSpotScriptItem stS){string displayName=(useDisplayNames?stS.GetValue("labels.plural"):stS.GetValue("name")).ToLower();
+string qualifiedName=stS.GetValue("fullyQualifiedName");
+tables.E(qualifiedName,new LtE(displayName, qualifiedName, qualifiedName, stS.GetValue("objectTypeId"), null, "custom"));
 CollectAssociations(stS);}
-private void CollectAssociations(FPF stS){for(int index=0;!ax.LZ(stS.BR("associations."+index+".name"));index++){string associationName = stS.BR("associations."+index+".name");
-if(!customAssociations.ContainsKey(associationName))customAssociations.E(associationName,new string[]{stS.BR("associations."+index+".fromobjecttypeid"),stS.BR("associations."+index+".toobjecttypeid")});}}
+private void CollectAssociations(HubSpotScriptItem stS){for(int index=0;!ax.LZ(stS.GetValue("associations."+index+".name"));index++){string associationName = stS.GetValue("associations."+index+".name");
+if(!customAssociations.ContainsKey(associationName))customAssociations.E(associationName,new string[]{stS.GetValue("associations."+index+".fromobjecttypeid"),stS.GetValue("associations."+index+".toobjecttypeid")});}}
 private void LinkCustomAssociations(){foreach(string associationName in ax.k(customAssociations,true)){string[] typeIds=(string[])customAssociations.C(associationName);LtE[] pair=this.FindTables(typeIds[0],typeIds[1]);if(pair==null)continue;LtE from=pair[0],to=pair[1];if(ax.fc(from.Q,to.Q)){from.w(from.L);associationNameMap.E(from.d.ToLower()+"_to_"+from.d.ToLower(),associationName);}else{to.w(from.L);from.w(to.L);associationNameMap.E(from.d.ToLower()+"_to_"+to.d.ToLower(),associationName);associationNameMap.E(to.d.ToLower()+"_to_"+from.d.ToLower(),associationName);}}}
-private LtE[] FindTables(string fromTypeId,string toTypeId){Fdy list=tables.q();LtE from=null,to=null;while(list.vy()){
+private LtE[] FindTables(string fromTypeId,string toTypeId){ItemEnumeration list=tables.q();LtE from=null,to=null;while(list.vy()){
 LtE table=(LtE)tables.C((string)list.vx());
 if(ax.fc(table.h,fromTypeId))from=table;
 if(ax.fc(table.h,toTypeId))to=table;
@@ -114,7 +114,7 @@ internal sealed class LtE{
 public string Q,L,d,k,h,i;
 public bool g;
 private bool normalized = false;
-public wUz<string> W = new wUz<string>();
+public JavaStyleList<string> W = new JavaStyleList<string>();
 internal LtE(string name,string objectType,string singularName,string objectTypeId,string[] associations,string tableType,string internalName):this(name,objectType,singularName,objectTypeId,associations,tableType){i = internalName;
 }
 internal LtE(string name, string objectType, string singularName, string objectTypeId, string[] associations, string tableType){Q=name;L=objectType;d=singularName;h=objectTypeId;k=tableType;this.g=ax.fc(k,"custom");
@@ -122,11 +122,11 @@ if(associations!=null)W=ax.kh(associations);}
 public void w(string objectType){W.Add(objectType);}
 public string b(){
 string joined=ax.VI(",", ax.kS(W));return joined;}
-public void J(wUz<string> usedNames,bool useSimpleNames){if(!normalized){if(this.g)Q=ax.D(usedNames,useSimpleNames?ax.dh(Q):Q,true);
-Q=FHI.g(Q,true,this.g);
+public void J(JavaStyleList<string> usedNames,bool useSimpleNames){if(!normalized){if(this.g)Q=ax.D(usedNames,useSimpleNames?ax.dh(Q):Q,true);
+Q=HubSpotCallHandler.g(Q,true,this.g);
 normalized=true;}}
 }
-internal class Ltz : FKa {
+internal class HubSpotV3SelectHandler : V3SelectHandlerBase {
 private long lastRequestTime=0;
 private bool usesSearch,isAssociationsTable;
 protected internal override void vW(){
@@ -135,21 +135,21 @@ if(ciz!=null){
 bool archived=B.xR("Archived",false);
 bool isObjectsApiTable=ax.fM(ciy.GetExtraInfo("other:isObjectsApiTable"),false);
 isAssociationsTable=ax.fc(ciy.GetExtraInfo("other:hubspottabletype"),"associations");
-((Ltm)(object)ciz).g(archived);
-((Ltm)(object)ciz).w(isObjectsApiTable&&!archived&&((FHn)this).V.GetStatement().GetCriteria()!=null);}
+((HubSpotObjectsRequestBuilder)(object)ciz).g(archived);
+((HubSpotObjectsRequestBuilder)(object)ciz).w(isObjectsApiTable&&!archived&&((CallHandlerBase)this).V.GetStatement().GetCriteria()!=null);}
 base.vW();}
 public override void va(){
-((FHn)this).r=ciz.p();
-((FHn)this).c=null;
-string[] xpaths=((Ltm)(object)ciz).L();
+((CallHandlerBase)this).r=ciz.p();
+((CallHandlerBase)this).c=null;
+string[] xpaths=((HubSpotObjectsRequestBuilder)(object)ciz).L();
 foreach(string xpath in xpaths)W.Y(xpath);
-if(((Ltm)(object)ciz).E()){
+if(((HubSpotObjectsRequestBuilder)(object)ciz).E()){
 W.Y("/json");
 W.Y("/json/properties");}
-usesSearch=((Ltm)(object)ciz).D();
+usesSearch=((HubSpotObjectsRequestBuilder)(object)ciz).D();
 if(usesSearch){
 Q="post";
-string body=((Ltm)(object)ciz).V(((FHn)this).V,false);
+string body=((HubSpotObjectsRequestBuilder)(object)ciz).V(((CallHandlerBase)this).V,false);
 W.C(body);}
 else if(ax.fM(ciy.GetExtraInfo("other:supportsUrlParameters"),false))AppendUrlParameters();
 else Q="get";
@@ -157,23 +157,23 @@ W.X("NextOffset","/json/paging/next/after");
 WaitForRateLimit();
 lastRequestTime = Fdw.L();}
 public static string V(string value,int dataType){
-return dataType==6?Vb.H(value).b("",true):value;}
+return dataType==6?ParsedDateTime.H(value).b("",true):value;}
 private void AppendUrlParameters(){
-wQJ<string, FHK> parameters=ciz.X();
-Fdy list=parameters.b();
+wQJ<string, RequestValue> parameters=ciz.X();
+ItemEnumeration list=parameters.b();
 while(list.vy()){
-FHK parameter=parameters.V((string)list.vx());
+RequestValue parameter=parameters.V((string)list.vx());
 string internalName=parameter.M().GetExtraInfo("other:internalname"),val=V(parameter.b(), v.I(parameter.L()).GetDataType());
 if(ax.fc(internalName,"ObjectProperty")){
 string[] parts=ax.Vf(val,"=");
-if(parts.Length!=2)throw FKQ.jn("500","Please specify the value of ObjectProperty column in the correct format : 'propertyName=propertyValue'");
-((FHn)this).r+=(((FHn)this).r.Contains("?")?"&":"?")+ax.dd(internalName+"."+parts[0])+"="
+if(parts.Length!=2)throw ErrorFactory.jn("500","Please specify the value of ObjectProperty column in the correct format : 'propertyName=propertyValue'");
+((CallHandlerBase)this).r+=(((CallHandlerBase)this).r.Contains("?")?"&":"?")+ax.dd(internalName+"."+parts[0])+"="
 +ax.dd(parts[1]);}
-else ((FHn)this).r+=(((FHn)this).r.Contains("?")?"&":"?")+ax.dd(internalName)
+else ((CallHandlerBase)this).r+=(((CallHandlerBase)this).r.Contains("?")?"&":"?")+ax.dd(internalName)
 +"="+ax.dd(val);
 }}
-public override void hK(FPF stS){if(t!=f||isAssociationsTable)return;
-if(!usesSearch){M=stS.BR("NextOffset");
+public override void hK(HubSpotScriptItem stS){if(t!=f||isAssociationsTable)return;
+if(!usesSearch){M=stS.GetValue("NextOffset");
 this.g.xd(M);}
 else {
 long now=Fdw.L();
@@ -193,99 +193,97 @@ System.Threading.Thread.Sleep((int)((1000-(now-lastSentTime))+50));}
 catch(Exception){}}}
 public override void hj(EvdeFen.Sql.ColumnInfo stV){W.X(stV.GetColumnName(),ax.fJ(stV.GetExtraInfo("other:internalname"),""));}
 }
-internal class Lwt : FKb {
+internal class HubSpotV3TestConnectionHandler : V3TestConnectionHandlerBase {
 public override void vl(){Q="GET";
-((FHn)this).r="https://api.hubapi.com/crm/v3/objects/contacts?limit=1&properties=id";
+((CallHandlerBase)this).r="https://api.hubapi.com/crm/v3/objects/contacts?limit=1&properties=id";
 string apikey=B.GetConnectionProperty("apikey");
-if(!ax.LZ(apikey))((FHn)this).r+="&hapikey="+apikey;}
+if(!ax.LZ(apikey))((CallHandlerBase)this).r+="&hapikey="+apikey;}
 }
-internal class Lww : FKn {
+internal class HubSpotV3UpdateHandler : V3UpdateHandlerBase {
 public override void vT(){vQ();
 ciz.w();
-((FHn)this).r=ciz.p();
-W.C(((Ltm)(object)ciz).V());}
-public override void vR(gz batch){Lw handler=new Lw();
-((Ltm)(object)ciz).t(true);
+((CallHandlerBase)this).r=ciz.p();
+W.C(((HubSpotObjectsRequestBuilder)(object)ciz).V());}
+public override void vR(gz batch){JsonBodyBuilder handler=new JsonBodyBuilder();
+((HubSpotObjectsRequestBuilder)(object)ciz).t(true);
 ciz.w();
-((FHn)this).r=ciz.p();
+((CallHandlerBase)this).r=ciz.p();
 Q="POST";
 c="/json/results";
-W.Yj(((FHn)this).r);
+W.Yj(((CallHandlerBase)this).r);
 W.q(Q);
 W.Y("/json");
 W.Y(c);
-gE batchRequest=new gE(batch,((FHn)this).V,B);
+gE batchRequest=new gE(batch,((CallHandlerBase)this).V,B);
 F(batch,batchRequest,handler,this);
 D=null;}
-public override void vz(FPF stS){stS.jB("Success","true");
-((FHn)this).F.Add(stS);}
-public override void vG(FPF stS){stS.jB("ErrorMessage",stS.BR("message"));
-stS.jB("Success",ax.fc(stS.BR("status"),"complete")?"true":"false");
-stS.jB("AffectedRows","1");
+public override void vz(HubSpotScriptItem stS){stS.SetValue("Success","true");
+((CallHandlerBase)this).F.Add(stS);}
+public override void vG(HubSpotScriptItem stS){stS.SetValue("ErrorMessage",stS.GetValue("message"));
+stS.SetValue("Success",ax.fc(stS.GetValue("status"),"complete")?"true":"false");
+stS.SetValue("AffectedRows","1");
 j.Add(stS);}
 }
-internal class LwF : FHI, IO, FJ, FP {
-public void ez(FaC dB){vs(dB);
-string apiKey=dB.Bi("APIKey");
-string fileLocation=dB.Bi("fileLocation");
-string encodedFileData=dB.Bi("encodedFileData");
-string fileName=dB.Bi("fileName");
+internal class LwF : HubSpotCallHandler, IO, ReplyListener, FP {
+public void ez(HubSpotOperationContext dB){TakeCall(dB);
+string apiKey=dB.GetInput("APIKey");
+string fileLocation=dB.GetInput("fileLocation");
+string encodedFileData=dB.GetInput("encodedFileData");
+string fileName=dB.GetInput("fileName");
 byte[] content;
-if(ax.LZ(dB.Bi("access"))||(ax.LZ(fileLocation)&&ax.LZ(encodedFileData)))throw new VC("500","At least FileLocation or EncodedFileData and FileName, along with the Access level attribute are required when uploading a file.");
+if(ax.LZ(dB.GetInput("access"))||(ax.LZ(fileLocation)&&ax.LZ(encodedFileData)))throw new VC("500","At least FileLocation or EncodedFileData and FileName, along with the Access level attribute are required when uploading a file.");
 if(ax.LZ(fileLocation)){
 if(ax.LZ(fileName))throw new VC("500","The FileName attribute is required when setting the EncodedFileData.");
 content=ax.dg(encodedFileData);}
 else{
-if(ax.LZ(fileName))fileName=new FdL(fileLocation).V();
-content=RO.J(dB,fileLocation,2);}
-((FHn)this).r="https://api.hubapi.com/filemanager/api/v3/files/upload"+(ax.LZ(apiKey)?"":"?hapikey="+apiKey);
+if(ax.LZ(fileName))fileName=new LocalFilePath(fileLocation).V();
+content=LocalFiles.J(dB,fileLocation,2);}
+((CallHandlerBase)this).r="https://api.hubapi.com/filemanager/api/v3/files/upload"+(ax.LZ(apiKey)?"":"?hapikey="+apiKey);
 W.Y("/json/objects");
-dB.Qs("opsettings",W);
-D=new Ltg(dB);
-D.p((string)null,((FHn)this).r);
+dB.SetObject("opsettings",W);
+D=new HandlerHttpClient(dB);
+D.p((string)null,((CallHandlerBase)this).r);
 D.hv(BuildMultipartBody(content,fileName,dB));
 D.ckd.bY("multipart/form-data; boundary=----WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a537926680ea");
-((FQJ)(object)D.ckd).w(D.f.V());
+((HttpRequestPart)(object)D.ckd).w(D.f.V());
 D.f.ho(this);
 try{D.hB("post");}
-catch(VC ex){dB.Qa("Success","False");
-dB.Qa("Reason",ex.O());
-dB.BK();}}
+catch(VC ex){dB.SetOutput("Success","False");
+dB.SetOutput("Reason",ex.O());
+dB.PushItem();}}
 public string fl(){string e = null;
 return e;}
-private byte[] BuildMultipartBody(byte[] content,string fileName,FaC dB){
-Fdz sb=new Fdz();
-AppendFormField(sb,"folderPath",dB.Bi("uploadfolderpath"));
-AppendFormField(sb,"folderId",dB.Bi("uploadfolderid"));
-AppendFormField(sb,"charsetHunch",dB.Bi("charsethunch"));
+private byte[] BuildMultipartBody(byte[] content,string fileName,HubSpotOperationContext dB){
+TextBuilder sb=new TextBuilder();
+AppendFormField(sb,"folderPath",dB.GetInput("uploadfolderpath"));
+AppendFormField(sb,"folderId",dB.GetInput("uploadfolderid"));
+AppendFormField(sb,"charsetHunch",dB.GetInput("charsethunch"));
 AppendFormField(sb,"options",BuildOptions(dB));
-FCt stream=new FCt();
-try{stream.Bf(ax.kY("------WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a537926680ea\r\n"+"Content-Disposition: form-data; name=\"file\"; filename=\""+fileName+"\"\r\n"+"Content-Type: application/octet-stream\r\n\r\n"));
-stream.Bf(content);
-stream.Bf(ax.kY(sb.ToString()));
-stream.Bf(ax.kY(""));}
+ByteCollector stream=new ByteCollector();
+try{stream.Write(ax.kY("------WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a537926680ea\r\n"+"Content-Disposition: form-data; name=\"file\"; filename=\""+fileName+"\"\r\n"+"Content-Type: application/octet-stream\r\n\r\n"));
+stream.Write(content);
+stream.Write(ax.kY(sb.ToString()));
+stream.Write(ax.kY(""));}
 catch(System.IO.IOException ex){throw new VC("500",ax.kc(ex));}
-byte[] body = stream.J();
-return body;}
-private void AppendFormField(Fdz sb,string key,string value){if(ax.LZ(value))return;
+return stream.ToArray();}
+private void AppendFormField(TextBuilder sb,string key,string value){if(ax.LZ(value))return;
 sb.va("\r\n------WebKitFormBoundaryrMEjIeGw54BEZCXncec1644ffcdf47ffbb51a537926680ea\r\n"+"Content-Disposition: form-data; name=\""+key+"\"\r\n"+"Content-Type: text/strings\r\n\r\n");
 sb.va(value);}
-private string BuildOptions(FaC dB){Lt options=new Lt();options.g(true);
-options.L("/json/access",dB.Bi("access"));
-options.L("/json/overwrite",dB.Bi("overwrite").ToLower());
-if(!ax.LZ(dB.Bi("timetolive")))options.L("/json/ttl",dB.Bi("timetolive"));
-if(!ax.LZ(dB.Bi("duplicatevalidationstrategy")))options.L("/json/duplicateValidationStrategy",dB.Bi("duplicatevalidationstrategy"));
-if(!ax.LZ(dB.Bi("duplicatevalidationscope")))options.L("/json/duplicateValidationScope",dB.Bi("duplicatevalidationscope"));
-string json = options.ToString();
-return json;}
-public void R(FaC dB){FPF result=dB.Bj();
+private string BuildOptions(HubSpotOperationContext dB){Lt options=new Lt();options.g(true);
+options.L("/json/access",dB.GetInput("access"));
+options.L("/json/overwrite",dB.GetInput("overwrite").ToLower());
+if(!ax.LZ(dB.GetInput("timetolive")))options.L("/json/ttl",dB.GetInput("timetolive"));
+if(!ax.LZ(dB.GetInput("duplicatevalidationstrategy")))options.L("/json/duplicateValidationStrategy",dB.GetInput("duplicatevalidationstrategy"));
+if(!ax.LZ(dB.GetInput("duplicatevalidationscope")))options.L("/json/duplicateValidationScope",dB.GetInput("duplicatevalidationscope"));
+return options.ToString();}
+public void R(HubSpotOperationContext dB){HubSpotScriptItem result=dB.GetInputItem();
 result.vy(true);
-FPF last=dB.Bc();
-result.jB("FileId",last.BR("id"));
-result.jB("Success",""+!ax.LZ(last.BR("id")));
-last.ve(result.Ba());
-last.vf(result.BW());
-dB.BK();}
-public void G(wUz<FPF> rows){}
+HubSpotScriptItem last=dB.GetOutputItem();
+result.SetValue("FileId",last.GetValue("id"));
+result.SetValue("Success",""+!ax.LZ(last.GetValue("id")));
+last.SetColumns(result.GetColumns());
+last.SetRowValues(result.GetRowValues());
+dB.PushItem();}
+public void G(JavaStyleList<HubSpotScriptItem> rows){}
 }
 }

@@ -4,105 +4,105 @@ using EvdeFen.Sql;
 namespace dho210N {
   /// <summary>
   /// The SELECT operation (registered as MELMETRO.HUBSPOTADOOPS.SELECT). Contacts, Companies,
-  /// Deals and Tickets are read by the two-phase reader Fzx (ids page by page, then the records
+  /// Deals and Tickets are read by the two-phase reader HubSpotTwoPhaseReader (ids page by page, then the records
   /// by id), resuming from the input's "rows@next" when an earlier call stopped after a page; so are the email
-  /// campaigns updated since a time (WHERE LastUpdatedTime > x, Fzg's EmailCampaignsRecentlyUpdated).
-  /// The other tables: the criteria builder Fzg gives the address with the WHERE conditions it
+  /// campaigns updated since a time (WHERE LastUpdatedTime > x, HubSpotCriteriaBuilder's EmailCampaignsRecentlyUpdated).
+  /// The other tables: the criteria builder HubSpotCriteriaBuilder gives the address with the WHERE conditions it
   /// can carry, and HubSpotApiCall reads the rows at the address's row path, page by page while
   /// the replies say there are more (or, giving no more-flag, give a total and come back full).
   /// The property histories are read as History says.
   /// </summary>
   internal class HubSpotSelectOperation : IO {
-    public void ez(FaC context) {
-      string table = context.Bi("tablename");
+    public void ez(HubSpotOperationContext context) {
+      string table = context.GetInput("tablename");
       if (History(table, context))
         return;
-      FzI.iu kind = FzI.T(table);
-      if (kind != FzI.iu.None) {
-        new Fzx().E(kind, context, new FPF(), table, -1);
+      HubSpotAddresses.Kind kind = HubSpotAddresses.TableKind(table);
+      if (kind != HubSpotAddresses.Kind.None) {
+        new HubSpotTwoPhaseReader().Read(kind, context, new HubSpotScriptItem(), table, -1);
         return;
       }
-      CC connection = (CC)context.BW("connection");
-      SqlQueryStatement select = ((SqlParser)context.BW("query")).GetSelect();
-      my columns = gg.p(context, table);
-      Fzg builder = new Fzg();
-      builder.S(columns);
-      builder.X(connection.xR("ShowListMemberships", true));
-      builder.k(select);
-      // The WHERE values (Fzg.X) go to the input item, where a table script gives the rows those the replies do not
+      CC connection = (CC)context.GetObject("connection");
+      SqlQueryStatement select = ((SqlParser)context.GetObject("query")).GetSelect();
+      TableColumns columns = gg.p(context, table);
+      HubSpotCriteriaBuilder builder = new HubSpotCriteriaBuilder();
+      builder.SetTableColumns(columns);
+      builder.SetListMembershipsEnabled(connection.xR("ShowListMemberships", true));
+      builder.BuildSelectPath(select);
+      // The WHERE values (HubSpotCriteriaBuilder.GetCriteriaValues) go to the input item, where a table script gives the rows those the replies do not
       // carry (EmailSubscriptions: the Email the statuses were read for).
-      Fdy criteria = builder.X().b();
+      ItemEnumeration criteria = builder.GetCriteriaValues().b();
       while (criteria.vy()) {
         string name = (string)criteria.vx();
-        context.Bj().jB(name, builder.X().V(name));
+        context.GetInputItem().SetValue(name, builder.GetCriteriaValues().V(name));
       }
-      FzI.iu endpoint = builder.E();
+      HubSpotAddresses.Kind endpoint = builder.GetEndpoint();
       // LastUpdatedTime > x on the campaigns: the recently updated listing (newest first) gives the ids and times
-      // down to that time, and Fzx reads each campaign by its id.
-      if (endpoint == FzI.iu.EmailCampaignsRecentlyUpdated) {
-        new Fzx().E(endpoint, context, new FPF(), table, builder.S());
+      // down to that time, and HubSpotTwoPhaseReader reads each campaign by its id.
+      if (endpoint == HubSpotAddresses.Kind.EmailCampaignsRecentlyUpdated) {
+        new HubSpotTwoPhaseReader().Read(endpoint, context, new HubSpotScriptItem(), table, builder.GetLastUpdatedTime());
         return;
       }
-      string url = FzI.Read(builder.H(), endpoint);
-      // DealAssociations and DealStages (HubSpotSelect: the deal listing, AllDeals, with its parameters): Fzg gives the
-      // tables the Deals kind, whose address is the one deals are created at; the deals are listed where Fzx lists them.
+      string url = HubSpotAddresses.Read(builder.GetRequestPath(), endpoint);
+      // DealAssociations and DealStages (HubSpotSelect: the deal listing, AllDeals, with its parameters): HubSpotCriteriaBuilder gives the
+      // tables the Deals kind, whose address is the one deals are created at; the deals are listed where HubSpotTwoPhaseReader lists them.
       bool dealAssociations = ax.fc(table, "DealAssociations");
       bool dealStages = ax.fc(table, "DealStages");
-      if ((dealAssociations || dealStages) && endpoint == FzI.iu.Deals) {
-        endpoint = FzI.T("Deals");
-        url = FzI.H(endpoint) + "?";
+      if ((dealAssociations || dealStages) && endpoint == HubSpotAddresses.Kind.Deals) {
+        endpoint = HubSpotAddresses.TableKind("Deals");
+        url = HubSpotAddresses.BaseAddress(endpoint) + "?";
       }
       if (string.IsNullOrEmpty(url) || url == "?")
-        throw LwV.D("Select", "The table {0} is not read by this operation.", table);
+        throw HubSpotErrors.D("Select", "The table {0} is not read by this operation.", table);
 
-      string repeat = FzI.q(endpoint);
-      FPF settings = new FPF();
-      settings.jB("url", url);
-      settings.jB("repeatelement", repeat);
+      string repeat = HubSpotAddresses.RowsPath(endpoint);
+      HubSpotScriptItem settings = new HubSpotScriptItem();
+      settings.SetValue("url", url);
+      settings.SetValue("repeatelement", repeat);
       foreach (ColumnInfo column in columns.I()) {
         string path = column.GetExtraInfo("other:relativexpath");
         if (!ax.LZ(path)) {
-          settings.jB("staticxpaths#", repeat.TrimEnd('/') + "/" + path.TrimStart('/'));
-          settings.jB("staticnames#", column.GetColumnName());
+          settings.SetValue("staticxpaths#", repeat.TrimEnd('/') + "/" + path.TrimStart('/'));
+          settings.SetValue("staticnames#", column.GetColumnName());
         }
       }
-      // The analytics reports (HubSpotSelect.BuildAnalyticsUrl; FzF their rules): Fzg gives every analytics table one
+      // The analytics reports (HubSpotSelect.BuildAnalyticsUrl; HubSpotAnalyticsReportRules their rules): HubSpotCriteriaBuilder gives every analytics table one
       // kind, whose address takes the report's dimension and the granularity.
-      int report = Array.FindIndex(FzF.Q, name => ax.fc(name, table));
+      int report = Array.FindIndex(HubSpotAnalyticsReportRules.Reports, name => ax.fc(name, table));
       string breakdownName = null;
       bool byDate = false;
-      if (endpoint == FzI.iu.InsightsCurrentUsage && report >= 0)
+      if (endpoint == HubSpotAddresses.Kind.InsightsCurrentUsage && report >= 0)
         breakdownName = AnalyticsUrl(report, url, builder, select, columns, settings, out byDate);
-      int limit = builder.J() ? select.GetLimit() : -1;
-      string countName = FzI.g(endpoint);
-      int pageSize = FzI.k(endpoint);
+      int limit = builder.IsServerSideFiltering() ? select.GetLimit() : -1;
+      string countName = HubSpotAddresses.PageSizeParameter(endpoint);
+      int pageSize = HubSpotAddresses.PageSize(endpoint);
       if (!ax.LZ(countName) && pageSize > 0) {
-        settings.jB("paramnames#", countName);
+        settings.SetValue("paramnames#", countName);
         // DealAssociations asks full pages: its limit counts association rows, not deals (HubSpotSelect).
-        settings.jB("paramvalues#", (limit > 0 && limit < pageSize && !dealAssociations ? limit : pageSize).ToString());
+        settings.SetValue("paramvalues#", (limit > 0 && limit < pageSize && !dealAssociations ? limit : pageSize).ToString());
       }
       // HubSpotSelect gives every listing its form-submission mode (SetFormSubmissionMode).
-      Fzz.E(table, connection, settings, builder.C());
+      HubSpotReadHelpers.SetFormSubmissionMode(table, connection, settings, builder.NeedsFullRecords());
       // HubSpotSelect: the rows below the row path (ActionLookup.GetListPath): a contact's form submissions or identity
       // profiles, an engagement's scheduled tasks, the values of a form's submissions.
-      string list = FzI.l(endpoint);
+      string list = HubSpotAddresses.ListPath(endpoint);
       if (!ax.LZ(list))
-        settings.ee("subrepeatpath", repeat + list, 0);
-      Action<FPF> sink = null;
+        settings.SetValueAt("subrepeatpath", repeat + list, 0);
+      Action<HubSpotScriptItem> sink = null;
       int sunk = 0;
       // DealStages (HubSpotSelect): the deals with their stage and its history, without their associations.
-      if (dealStages && endpoint == FzI.T("Deals")) {
-        settings.jB("paramnames#", "includeAssociations");
-        settings.jB("paramvalues#", "false");
-        settings.jB("paramnames#", "propertiesWithHistory");
-        settings.jB("paramvalues#", "dealstage");
-        settings.jB("paramnames#", "property");
-        settings.jB("paramvalues#", "dealstage");
+      if (dealStages && endpoint == HubSpotAddresses.TableKind("Deals")) {
+        settings.SetValue("paramnames#", "includeAssociations");
+        settings.SetValue("paramvalues#", "false");
+        settings.SetValue("paramnames#", "propertiesWithHistory");
+        settings.SetValue("paramvalues#", "dealstage");
+        settings.SetValue("paramnames#", "property");
+        settings.SetValue("paramvalues#", "dealstage");
       }
       if (dealAssociations) {
-        if (endpoint == FzI.T("Deals")) {
-          settings.jB("paramnames#", "includeAssociations");
-          settings.jB("paramvalues#", "true");
+        if (endpoint == HubSpotAddresses.TableKind("Deals")) {
+          settings.SetValue("paramnames#", "includeAssociations");
+          settings.SetValue("paramvalues#", "true");
         }
         sink = row => GetAssociations(row, context, limit, ref sunk);
       }
@@ -110,34 +110,34 @@ namespace dho210N {
       // the object and the definition of the WHERE.
       bool crm = ax.fc(table, "CRMAssociations");
       if (crm) {
-        string from = builder.X().V("fromobjectid"), definition = builder.X().V("definitionid");
+        string from = builder.GetCriteriaValues().V("fromobjectid"), definition = builder.GetCriteriaValues().V("definitionid");
         sink = row => WriteResultRows(row, from, definition, context, limit, ref sunk);
       }
       // An analytics row (HubSpotSelect.ProcessRow): its breakdown under the report's column (and as its date when
       // summarized by date), the drilldowns of the WHERE.
       if (breakdownName != null) {
         sink = row => {
-          row.jB(breakdownName, row.BR("breakdown"));
+          row.SetValue(breakdownName, row.GetValue("breakdown"));
           if (byDate)
-            row.jB("breakdowndate", row.BR("breakdown"));
-          row.jB("FirstDrilldown", (string)builder.ll().C("firstdrilldown"));
-          row.jB("SecondDrilldown", (string)builder.ll().C("seconddrilldown"));
+            row.SetValue("breakdowndate", row.GetValue("breakdown"));
+          row.SetValue("FirstDrilldown", (string)builder.GetFilterValues().C("firstdrilldown"));
+          row.SetValue("SecondDrilldown", (string)builder.GetFilterValues().C("seconddrilldown"));
           context.PushItem(row);
         };
       }
       // EcommerceSettings (HubSpotSelect): the rows are the property mappings of the four sync settings, which
-      // FzL.V turns into the table's columns (SettingType from the settings they are in, AppId from the WHERE).
+      // HubSpotRequestHandler.V turns into the table's columns (SettingType from the settings they are in, AppId from the WHERE).
       if (ax.fc(table, "EcommerceSettings")) {
-        settings.ee("subrepeatpath", repeat + "/productSyncSettings/properties", 0);
-        settings.ee("subrepeatpath", repeat + "/lineItemSyncSettings/properties", 1);
-        settings.ee("subrepeatpath", repeat + "/dealSyncSettings/properties", 2);
-        settings.ee("subrepeatpath", repeat + "/contactSyncSettings/properties", 3);
-        FzL mappings = new FzL { cmp = builder, cmo = StatementType.SELECT };
-        sink = row => { context.Bc().vm("*"); mappings.V(row, context); };
+        settings.SetValueAt("subrepeatpath", repeat + "/productSyncSettings/properties", 0);
+        settings.SetValueAt("subrepeatpath", repeat + "/lineItemSyncSettings/properties", 1);
+        settings.SetValueAt("subrepeatpath", repeat + "/dealSyncSettings/properties", 2);
+        settings.SetValueAt("subrepeatpath", repeat + "/contactSyncSettings/properties", 3);
+        HubSpotRequestHandler mappings = new HubSpotRequestHandler { criteriaBuilder = builder, callStatementType = StatementType.SELECT };
+        sink = row => { context.GetOutputItem().ClearValues("*"); mappings.V(row, context); };
       }
-      string offsetName = FzI.w(endpoint);
+      string offsetName = HubSpotAddresses.PagingParameter(endpoint);
       string offset = null;
-      CommandProperties properties = new CommandProperties(context, settings, () => offset = settings.BR("childpagingrow"), sink);
+      CommandProperties properties = new CommandProperties(context, settings, () => offset = settings.GetValue("childpagingrow"), sink);
       string asked = null;
       while (true) {
         offset = null;
@@ -170,8 +170,8 @@ namespace dho210N {
     /// HubSpotSelect.WriteResultRows: the ids of a reply's results (a list), each a row: results and ToObjectId the id,
     /// FromObjectId and DefinitionId those the address was built from; pushed while the rows pushed are within the limit.
     /// </summary>
-    private static void WriteResultRows(FPF outer, string from, string definition, FaC context, int limit, ref int pushed) {
-      string results = outer.BR("results");
+    private static void WriteResultRows(HubSpotScriptItem outer, string from, string definition, HubSpotOperationContext context, int limit, ref int pushed) {
+      string results = outer.GetValue("results");
       if (results == null)
         return;
       foreach (string id in results.Trim('[', ']').Split(',')) {
@@ -179,11 +179,11 @@ namespace dho210N {
         if (result.Length == 0 || (limit >= 0 && pushed >= limit))
           continue;
         pushed++;
-        FPF row = new FPF();
-        row.jB("results", result);
-        row.jB("ToObjectId", result);
-        row.jB("FromObjectId", from);
-        row.jB("DefinitionId", definition);
+        HubSpotScriptItem row = new HubSpotScriptItem();
+        row.SetValue("results", result);
+        row.SetValue("ToObjectId", result);
+        row.SetValue("FromObjectId", from);
+        row.SetValue("DefinitionId", definition);
         context.PushItem(row);
       }
     }
@@ -192,9 +192,9 @@ namespace dho210N {
     /// HubSpotSelect.GetAssociations: the companies and the contacts associated with a deal, each a row with the deal's id,
     /// the id associated and COMPANY or CONTACT; pushed while the rows pushed are within the limit.
     /// </summary>
-    private static void GetAssociations(FPF outer, FaC context, int limit, ref int pushed) {
-      string dealId = outer.BR("dealId");
-      string[][] kinds = { new[] { outer.BR("associations_AssociatedCompanyIds"), "COMPANY" }, new[] { outer.BR("associations_AssociatedVids"), "CONTACT" } };
+    private static void GetAssociations(HubSpotScriptItem outer, HubSpotOperationContext context, int limit, ref int pushed) {
+      string dealId = outer.GetValue("dealId");
+      string[][] kinds = { new[] { outer.GetValue("associations_AssociatedCompanyIds"), "COMPANY" }, new[] { outer.GetValue("associations_AssociatedVids"), "CONTACT" } };
       foreach (string[] kind in kinds) {
         if (ax.LZ(kind[0]))
           continue;
@@ -203,10 +203,10 @@ namespace dho210N {
           if (associated.Length == 0 || (limit >= 0 && pushed >= limit))
             continue;
           pushed++;
-          FPF row = new FPF();
-          row.jB("DealId", dealId);
-          row.jB("AssociatedId", associated);
-          row.jB("AssociationType", kind[1]);
+          HubSpotScriptItem row = new HubSpotScriptItem();
+          row.SetValue("DealId", dealId);
+          row.SetValue("AssociatedId", associated);
+          row.SetValue("AssociationType", kind[1]);
           context.PushItem(row);
         }
       }
@@ -214,12 +214,12 @@ namespace dho210N {
 
     /// <summary>
     /// HubSpotSelect.BuildAnalyticsUrl: the report's address for its dimension (a column marked other:isdimension, else the
-    /// report's own) and the WHERE's granularity (total when none), checked against the report's rules (FzF); the
+    /// report's own) and the WHERE's granularity (total when none), checked against the report's rules (HubSpotAnalyticsReportRules); the
     /// start and end days (yyyyMMdd) the WHERE does not give: the day before the end, or yesterday, to the day after
     /// the start. Other than total, every member of the reply is a repeat element (its name pushed as the breakdown, or
     /// as its date). Gives the report's breakdown column.
     /// </summary>
-    private static string AnalyticsUrl(int report, string url, Fzg builder, SqlQueryStatement select, my columns, FPF settings, out bool byDate) {
+    private static string AnalyticsUrl(int report, string url, HubSpotCriteriaBuilder builder, SqlQueryStatement select, TableColumns columns, HubSpotScriptItem settings, out bool byDate) {
       string[] dimensions = { "standard-pages", "totals", "sessions", "event-completions", "forms", "social-assists" };
       string[] names = { "StandardPages", "Totals", "Sessions", "EventCompletions", "Forms", "SocialAssists" };
       string dimension = dimensions[report];
@@ -234,7 +234,7 @@ namespace dho210N {
         ColumnInfo info = columns.I(selected.GetColumnName());
         if (info != null && ax.fM(info.GetExtraInfo("other:isdimension"), false)) {
           if (count++ > 0)
-            throw LwV.D("500", "You have to specify only one dimension.");
+            throw HubSpotErrors.D("500", "You have to specify only one dimension.");
           column = info.GetColumnName();
           dimension = info.GetExtraInfo("other:dimensionname");
         }
@@ -244,46 +244,46 @@ namespace dho210N {
         dimension = dimensions[report];
         column = names[report];
       }
-      string granularity = builder.X().V("granularity");
+      string granularity = builder.GetCriteriaValues().V("granularity");
       if (ax.LZ(granularity))
         granularity = "total";
-      FzF.H();
-      int period = FzF.p(granularity);
-      FzF.A(report, dimension);
-      wUz<string> filters = new wUz<string>();
-      Fdy keys = builder.ll().q();
+      HubSpotAnalyticsReportRules.Initialize();
+      int period = HubSpotAnalyticsReportRules.PeriodIndex(granularity);
+      HubSpotAnalyticsReportRules.CheckDimensions(report, dimension);
+      JavaStyleList<string> filters = new JavaStyleList<string>();
+      ItemEnumeration keys = builder.GetFilterValues().q();
       while (keys.vy())
         filters.Add((string)keys.vx());
-      FzF.t(report, period, filters);
+      HubSpotAnalyticsReportRules.CheckFilters(report, period, filters);
       byDate = granularity.ToLowerInvariant().StartsWith("summarize/");
       if (!ax.fc(granularity, "total")) {
-        settings.jB("repeatelement", "/json/*");
-        settings.jB("pushrepeatelementname", byDate ? "breakdown" : "breakdowndate");
+        settings.SetValue("repeatelement", "/json/*");
+        settings.SetValue("pushrepeatelementname", byDate ? "breakdown" : "breakdowndate");
       }
       // ORDER BY one column: the service sorts by the column's path in the reply (a measure not declared: its name).
       SqlCollection<SqlOrderSpec> orderBy = select.GetOrderBy();
       if (orderBy.Size() == 1) {
         ColumnInfo sorted = columns.I(orderBy.Get(0).GetResolvedColumnName());
         string path = sorted == null ? null : sorted.GetExtraInfo("other:relativexpath");
-        settings.jB("paramnames#", "sort");
-        settings.jB("paramvalues#", (ax.LZ(path) ? orderBy.Get(0).GetResolvedColumnName() : path).Replace("/", ""));
-        settings.jB("paramnames#", "sortDir");
-        settings.jB("paramvalues#", orderBy.Get(0).GetOrder() == SortOrder.Asc ? "ASC" : "DESC");
+        settings.SetValue("paramnames#", "sort");
+        settings.SetValue("paramvalues#", (ax.LZ(path) ? orderBy.Get(0).GetResolvedColumnName() : path).Replace("/", ""));
+        settings.SetValue("paramnames#", "sortDir");
+        settings.SetValue("paramvalues#", orderBy.Get(0).GetOrder() == SortOrder.Asc ? "ASC" : "DESC");
       }
-      string start = (string)builder.ll().C("startdate"), end = (string)builder.ll().C("enddate");
+      string start = (string)builder.GetFilterValues().C("startdate"), end = (string)builder.GetFilterValues().C("enddate");
       DateTime reference;
       if (ax.LZ(start)) {
         reference = (ax.LZ(end) ? DateTime.Now : Day(end)).AddDays(-1);
-        settings.jB("paramnames#", "start");
-        settings.jB("paramvalues#", reference.ToString("yyyyMMdd"));
+        settings.SetValue("paramnames#", "start");
+        settings.SetValue("paramvalues#", reference.ToString("yyyyMMdd"));
       } else {
         reference = Day(start);
       }
       if (ax.LZ(end)) {
-        settings.jB("paramnames#", "end");
-        settings.jB("paramvalues#", reference.AddDays(1).ToString("yyyyMMdd"));
+        settings.SetValue("paramnames#", "end");
+        settings.SetValue("paramvalues#", reference.AddDays(1).ToString("yyyyMMdd"));
       }
-      settings.jB("url", string.Format(url, dimension, granularity));
+      settings.SetValue("url", string.Format(url, dimension, granularity));
       return column;
     }
 
@@ -292,60 +292,60 @@ namespace dho210N {
     /// DealPropertiesHistory or CompanyPropertiesHistory is a version of a property of a contact, deal or company, read
     /// in sink mode (value_and_history; PropertyJsonWriter gives each version its property and its record's id) below
     /// each property of the object's table (its other:relativexpath "/properties/x/value" as ".../x/versions"), its
-    /// property named as the table's column (Fzz.A). Fzg's PropertyName = / IN narrow the properties to those, != / NOT
-    /// IN leave those out, and without either all are read (Fzg: the filters "narrow" them; HubSpotSelect's test would
-    /// take none, its selected and unique column lists being the engine's). The contacts are read by Fzx (their ids from the listing, then 25 a request by vid); the deals
+    /// property named as the table's column (HubSpotReadHelpers.MapHistoryPropertyName). HubSpotCriteriaBuilder's PropertyName = / IN narrow the properties to those, != / NOT
+    /// IN leave those out, and without either all are read (HubSpotCriteriaBuilder: the filters "narrow" them; HubSpotSelect's test would
+    /// take none, its selected and unique column lists being the engine's). The contacts are read by HubSpotTwoPhaseReader (their ids from the listing, then 25 a request by vid); the deals
     /// and companies from their listings, the properties asked as propertiesWithHistory (in several requests when they
     /// are too many for one address, SplitProperties), each request paged by its offset. False for the other tables.
     /// </summary>
-    private static bool History(string table, FaC context) {
+    private static bool History(string table, HubSpotOperationContext context) {
       string parent = ax.fc(table, "ContactPropertiesHistory") ? "Contacts" : ax.fc(table, "DealPropertiesHistory") ? "Deals"
         : ax.fc(table, "CompanyPropertiesHistory") ? "Companies" : null;
       if (parent == null)
         return false;
-      CC connection = (CC)context.BW("connection");
-      Fzg builder = new Fzg();
-      my own = gg.p(context, table);
-      builder.S(own);
-      builder.X(connection.xR("ShowListMemberships", true));
-      SqlQueryStatement query = ((SqlParser)context.BW("query")).GetSelect();
-      builder.k(query);
+      CC connection = (CC)context.GetObject("connection");
+      HubSpotCriteriaBuilder builder = new HubSpotCriteriaBuilder();
+      TableColumns own = gg.p(context, table);
+      builder.SetTableColumns(own);
+      builder.SetListMembershipsEnabled(connection.xR("ShowListMemberships", true));
+      SqlQueryStatement query = ((SqlParser)context.GetObject("query")).GetSelect();
+      builder.BuildSelectPath(query);
       bool contacts = parent == "Contacts";
-      FzI.iu endpoint = builder.E();
-      string repeat = contacts ? FzI.q(FzI.iu.cmd) : FzI.q(endpoint);
-      FPF settings = new FPF();
+      HubSpotAddresses.Kind endpoint = builder.GetEndpoint();
+      string repeat = contacts ? HubSpotAddresses.RowsPath(HubSpotAddresses.Kind.cmd) : HubSpotAddresses.RowsPath(endpoint);
+      HubSpotScriptItem settings = new HubSpotScriptItem();
       wQJ<string, string> names = new wQJ<string, string>();
       System.Collections.Generic.List<ColumnInfo> chosen = new System.Collections.Generic.List<ColumnInfo>();
       foreach (ColumnInfo info in gg.w(context, parent)) {
         string path = info.GetExtraInfo("other:relativexpath"), selectName = info.GetExtraInfo("other:selectname"), column = info.GetColumnName();
         if (ax.LZ(path) || !path.StartsWith("/properties/"))
           continue;
-        if (builder.k().jB() > 0 ? !builder.k().Exists(n => ax.fc(n, column)) : builder.O().Exists(n => ax.fc(n, column)))
+        if (builder.GetIncludedProperties().Size() > 0 ? !builder.GetIncludedProperties().Exists(n => ax.fc(n, column)) : builder.GetExcludedProperties().Exists(n => ax.fc(n, column)))
           continue;
         if (!ax.LZ(selectName))
           names.V(selectName, column);
-        settings.jB("propertyrepeatelement#", repeat + path.Replace("/value", "/versions"));
+        settings.SetValue("propertyrepeatelement#", repeat + path.Replace("/value", "/versions"));
         chosen.Add(info);
       }
       // No property, no rows (HubSpotSelect returns before any request).
-      if (settings.BG("propertyrepeatelement") == 0)
+      if (settings.GetValueCount("propertyrepeatelement") == 0)
         return true;
-      foreach (string id in builder.A())
-        settings.jB("idlist#", id);
+      foreach (string id in builder.GetHistoryIds())
+        settings.SetValue("idlist#", id);
       if (contacts) {
-        new Fzx().U(FzI.iu.cmd, context, settings, table, -1, names);
+        new HubSpotTwoPhaseReader().ReadWithColumnMappings(HubSpotAddresses.Kind.cmd, context, settings, table, -1, names);
         return true;
       }
-      string url = builder.H();
+      string url = builder.GetRequestPath();
       if (ax.LZ(url) || url == "?")
-        throw LwV.D("Select", "The table {0} is not read by this operation.", table);
-      settings.jB("setusesink", "true");
-      settings.jB("paramnames#", "propertyMode");
-      settings.jB("paramvalues#", "value_and_history");
-      string countName = FzI.g(endpoint);
-      if (!ax.LZ(countName) && FzI.k(endpoint) > 0) {
-        settings.jB("paramnames#", countName);
-        settings.jB("paramvalues#", FzI.k(endpoint).ToString());
+        throw HubSpotErrors.D("Select", "The table {0} is not read by this operation.", table);
+      settings.SetValue("setusesink", "true");
+      settings.SetValue("paramnames#", "propertyMode");
+      settings.SetValue("paramvalues#", "value_and_history");
+      string countName = HubSpotAddresses.PageSizeParameter(endpoint);
+      if (!ax.LZ(countName) && HubSpotAddresses.PageSize(endpoint) > 0) {
+        settings.SetValue("paramnames#", countName);
+        settings.SetValue("paramvalues#", HubSpotAddresses.PageSize(endpoint).ToString());
       }
       System.Collections.Generic.Queue<string[]> pages = new System.Collections.Generic.Queue<string[]>();
       System.Text.StringBuilder all = new System.Text.StringBuilder();
@@ -357,8 +357,8 @@ namespace dho210N {
       if (all.Length < MaxUrlLength && counted <= MaxProperties) {
         foreach (ColumnInfo info in chosen)
           if (!ax.LZ(info.GetExtraInfo("other:selectname"))) {
-            settings.jB("paramnames#", "propertiesWithHistory");
-            settings.jB("paramvalues#", info.GetExtraInfo("other:selectname"));
+            settings.SetValue("paramnames#", "propertiesWithHistory");
+            settings.SetValue("paramvalues#", info.GetExtraInfo("other:selectname"));
           }
         pages.Enqueue(new[] { url, null });
       } else {
@@ -366,21 +366,21 @@ namespace dho210N {
           pages.Enqueue(new[] { url + part, pages.Count == 0 ? null : "0" });
       }
       string idName = parent == "Deals" ? "dealId" : "companyId", last = null;
-      Action<FPF> sink = row => {
+      Action<HubSpotScriptItem> sink = row => {
         // HubSpotSelect.ProcessRow: the writer gives a record's id to the first version read of it; its other versions carry it on.
-        if (!ax.LZ(row.BR(idName)))
-          last = row.BR(idName);
-        row.jB(idName, last);
-        Fzz.A(row, names);
-        if (parent == "Deals" && ax.fc(row.BR("propertyname"), "DealID") && ax.LZ(row.BR("timestamp")))
+        if (!ax.LZ(row.GetValue(idName)))
+          last = row.GetValue(idName);
+        row.SetValue(idName, last);
+        HubSpotReadHelpers.MapHistoryPropertyName(row, names);
+        if (parent == "Deals" && ax.fc(row.GetValue("propertyname"), "DealID") && ax.LZ(row.GetValue("timestamp")))
           return;
         context.PushItem(row);
       };
-      string offsetName = FzI.w(endpoint), offset = null;
-      CommandProperties properties = new CommandProperties(context, settings, () => offset = settings.BR("childpagingrow"), sink);
+      string offsetName = HubSpotAddresses.PagingParameter(endpoint), offset = null;
+      CommandProperties properties = new CommandProperties(context, settings, () => offset = settings.GetValue("childpagingrow"), sink);
       while (pages.Count > 0) {
         string[] page = pages.Dequeue();
-        settings.jB("url", page[0]);
+        settings.SetValue("url", page[0]);
         if (page[1] != null && !ax.LZ(offsetName))
           SetParameter(settings, offsetName, page[1]);
         offset = null;
@@ -418,7 +418,7 @@ namespace dho210N {
       return parts;
     }
 
-    /// <summary>A day the WHERE gives, as Fzg sends it (yyyyMMdd) or as a date.</summary>
+    /// <summary>A day the WHERE gives, as HubSpotCriteriaBuilder sends it (yyyyMMdd) or as a date.</summary>
     private static DateTime Day(string value) {
       DateTime day;
       return DateTime.TryParseExact(value, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out day)
@@ -426,15 +426,15 @@ namespace dho210N {
     }
 
     /// <summary>Sets a request parameter, replacing the value it has.</summary>
-    private static void SetParameter(FPF settings, string name, string value) {
-      for (int index = 0; index < settings.BG("paramnames"); index++) {
-        if (settings.jo("paramnames", index) == name) {
-          settings.ee("paramvalues", value, index);
+    private static void SetParameter(HubSpotScriptItem settings, string name, string value) {
+      for (int index = 0; index < settings.GetValueCount("paramnames"); index++) {
+        if (settings.GetValueAt("paramnames", index) == name) {
+          settings.SetValueAt("paramvalues", value, index);
           return;
         }
       }
-      settings.jB("paramnames#", name);
-      settings.jB("paramvalues#", value);
+      settings.SetValue("paramnames#", name);
+      settings.SetValue("paramvalues#", value);
     }
   }
 }

@@ -3,74 +3,73 @@ namespace dho210N
 	/// <summary>
 	/// A resultset handler for HubSpot.SpecialCommands procedure.
 	/// </summary>
-	internal class HubSpotSpecialCommandsHandler : FzL, IO
+	internal class HubSpotSpecialCommandsHandler : HubSpotRequestHandler, IO
 	{
         public string fl()
 		{
-            string resourceName = null;
-			return resourceName;
+			return null;
 		}
 
         /// <summary>
         /// Passes the call to the handler that matches operationName. Names with no match produce
         /// no output.
         /// </summary>
-        public void ez(FaC statement)
+        public void ez(HubSpotOperationContext statement)
         {
-            X(statement);
+            LoadCall(statement);
 
             // HubSpot specific stuff follows here.
-            var operationName = statement.Bi("operationName");
+            var operationName = statement.GetInput("operationName");
             // The constraint types are registered for the operation before it is dispatched.
-            this.a.q(statement.Bi("constrainttypes"), operationName);
+            this.a.q(statement.GetInput("constrainttypes"), operationName);
 
             //GetEcommerceTriggerURI
             if (operationName.fc("GetEcommerceTriggerURI"))
             {
-                statement.Qd(new HubSpotGetEcommerceTriggerURIResultHandler(), T);
+                statement.Call(new HubSpotGetEcommerceTriggerURIResultHandler(), T);
             }
             else if (operationName.fc("SetEcommerceTriggerURI"))
             {
-                statement.Qd(new Ltw(), T);
+                statement.Call(new HubSpotSetEcommerceTriggerURIHandler(), T);
             }
             else if (operationName.fc("InsertEngagement"))
             {
-                statement.Qd(new FzO(), T);
+                statement.Call(new HubSpotInsertEngagementHandler(), T);
             }
             else if (operationName.fc("ImportEcommercePages"))
             {
-                statement.Qd(new Fzm(), T);
+                statement.Call(new HubSpotImportEcommercePagesHandler(), T);
             }
             else if (operationName.fc("SendSyncMessages"))
             {
-                statement.Qd(new Ltt(), T);
+                statement.Call(new HubSpotSendSyncMessagesHandler(), T);
             }
             else if (operationName.fc("CheckObjectSyncStatus"))
             {
-                statement.Qd(new HubSpotCheckObjectSyncStatusHandler(), T);
+                statement.Call(new HubSpotCheckObjectSyncStatusHandler(), T);
             }
             else if (operationName.fc("UploadFile"))
             {
                 // UploadFile with a FileLocation gets an extra constraint registered before
                 // dispatch.
-                if (!ax.LZ(T.BR("FileLocation")))
+                if (!ax.LZ(T.GetValue("FileLocation")))
                 {
                     this.a.q(mQ.B, operationName);
                 }
 
-                statement.Qd(new LtU(), T);
+                statement.Call(new HubSpotUploadFileHandler(), T);
             }
             else if (operationName.fc("GetTotalCountFromRecent"))
             {
-                statement.Qd(new Fzd(), T);
+                statement.Call(new HubSpotGetTotalCountFromRecentHandler(), T);
             }
             else if (operationName.fc("UpdateWorkflowContacts"))
             {
-                statement.Qd(new LtV(), T);
+                statement.Call(new HubSpotUpdateWorkflowContactsHandler(), T);
             }
             else if (operationName.fc("DeleteFile"))
             {
-                statement.Qd(new HubSpotDeleteFileResultHandler(), T);
+                statement.Call(new HubSpotDeleteFileResultHandler(), T);
             }
         }
     }

@@ -1,7 +1,7 @@
 namespace dho210N {
 	using EvdeFen.Sql;
 
-	internal class HubSpotTableIterator : FHs {
+	internal class HubSpotTableIterator : DeleteHandlerBase {
 		private int EventsProcessedBeforeExtraction = 0;
 
 		public override void vT() {
@@ -10,34 +10,34 @@ namespace dho210N {
 			// name maps before the URL is built.
 			bool isAssociationTable = ax.fc(ciy.GetExtraInfo("other:hubspottabletype"), "associations");
 			if (isAssociationTable) {
-				((Ltm)ciz).F(B.xR("ExpandAssociations", false));
-				((Ltm)ciz).H(FHI.M(this.O.BR("customAssociationNameMaps")));
+				((HubSpotObjectsRequestBuilder)ciz).F(B.xR("ExpandAssociations", false));
+				((HubSpotObjectsRequestBuilder)ciz).H(HubSpotCallHandler.M(this.O.GetValue("customAssociationNameMaps")));
 				Q = "post";
 			}
 			ciz.w();
-			((FHn)this).r = ciz.p();
+			((CallHandlerBase)this).r = ciz.p();
 			if (isAssociationTable) {
-				W.C(((Ltm)ciz).V());
+				W.C(((HubSpotObjectsRequestBuilder)ciz).V());
 			}
 		}
 
 		public override void vR(gz srcList) {
-			Lw bulkProperties;
+			JsonBodyBuilder bulkProperties;
 			gE bulkIterator;
 			bool isAssociationTable = ax.fc(ciy.GetExtraInfo("other:hubspottabletype"), "associations");
 			// Batch inserts are refused for association tables before any request is prepared.
 			if (isAssociationTable) {
-				throw FKQ.Y("500", "Table [{0}] does not support batch operations.", new string[] { ((FHn)this).p });
+				throw ErrorFactory.Y("500", "Table [{0}] does not support batch operations.", new string[] { ((CallHandlerBase)this).p });
 			}
 			vQ();
-			bulkProperties = new Lw();
-			((Ltm)ciz).t(true);
+			bulkProperties = new JsonBodyBuilder();
+			((HubSpotObjectsRequestBuilder)ciz).t(true);
 			ciz.w();
-			((FHn)this).r = ciz.p();
+			((CallHandlerBase)this).r = ciz.p();
 			Q = "POST";
-			this.O.jB("url", ((FHn)this).r);
-			this.O.jB("requestType", Q);
-			bulkIterator = new gE(srcList, ((FHn)this).V, B);
+			this.O.SetValue("url", ((CallHandlerBase)this).r);
+			this.O.SetValue("requestType", Q);
+			bulkIterator = new gE(srcList, ((CallHandlerBase)this).V, B);
 			DoBulkInsert(srcList, bulkIterator, bulkProperties);
 			D = null;
 		}
@@ -46,7 +46,7 @@ namespace dho210N {
 		/// Sends records in batches of ten. With 23 records it flushes at 10 and 20, then at 23
 		/// with 3 records.
 		/// </summary>
-		private void DoBulkInsert(gz srcList, gE iterator, Lw requestProperties) {
+		private void DoBulkInsert(gz srcList, gE iterator, JsonBodyBuilder requestProperties) {
 			int recordsCount = 0;
 			while (srcList.fe()) {
 				// recordsCount % 10 is the record's slot within the current batch, 0 to 9.
@@ -62,16 +62,16 @@ namespace dho210N {
 			}
 		}
 
-		public override void vz(FPF rowResult) {
-			rowResult.jB("Success", "true");
-			(((FHn)this).F).Add(rowResult);
+		public override void vz(HubSpotScriptItem rowResult) {
+			rowResult.SetValue("Success", "true");
+			(((CallHandlerBase)this).F).Add(rowResult);
 		}
 
 		/// <summary>
 		/// A batch returns one response, which is added once per record in that batch, so every
 		/// input row gets a result.
 		/// </summary>
-		public override void vG(FPF rowResult) {
+		public override void vG(HubSpotScriptItem rowResult) {
 			for (int resultIndex = 0; (resultIndex < this.EventsProcessedBeforeExtraction); resultIndex = (resultIndex + 1)) {
 				(this.H).Add(rowResult);
 			}

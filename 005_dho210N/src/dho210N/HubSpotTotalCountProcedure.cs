@@ -1,14 +1,14 @@
 namespace dho210N {
 			using EvdeFen.Sql;
 
-			internal class HubSpotTotalCountProcedure : FHI, IO, Om {
-				public void ez(FaC operation) {
-					vs(operation);
+			internal class HubSpotTotalCountProcedure : HubSpotCallHandler, IO, Om {
+				public void ez(HubSpotOperationContext operation) {
+					TakeCall(operation);
 					int value;
 					int query;
 					// The two statement columns may come in either order. Whichever is named
 					// EndpointUrl supplies the URL, and the other supplies the POST body.
-					if (ax.fc("EndpointUrl", ((FHn)this).V.GetStatement().GetColumns().Get(0).GetColumnName())) {
+					if (ax.fc("EndpointUrl", ((CallHandlerBase)this).V.GetStatement().GetColumns().Get(0).GetColumnName())) {
 						value = 0;
 						query = 1;
 					} else {
@@ -16,23 +16,22 @@ namespace dho210N {
 						query = 0;
 					}
 					//setting globals that will be used by the helper function:
-					this.O.jB("requesttype", "POST");
-					this.O.jB("repeatelement", "/json/total");
-					this.O.jB("url", ((FHn)this).V.GetStatement().GetColumns().Get(value).GetValueExpr().Evaluate().GetOriginalValue().ToString());
-					this.O.jB("postdata", ((FHn)this).V.GetStatement().GetColumns().Get(query).GetValueExpr().Evaluate().GetOriginalValue().ToString());
+					this.O.SetValue("requesttype", "POST");
+					this.O.SetValue("repeatelement", "/json/total");
+					this.O.SetValue("url", ((CallHandlerBase)this).V.GetStatement().GetColumns().Get(value).GetValueExpr().Evaluate().GetOriginalValue().ToString());
+					this.O.SetValue("postdata", ((CallHandlerBase)this).V.GetStatement().GetColumns().Get(query).GetValueExpr().Evaluate().GetOriginalValue().ToString());
 					// The search query is POSTed, and the response's "total" is reported as
 					// totalCount.
-					operation.yG(new HubSpotHttpErrorIterator(), this.O, this);
+					operation.SendRequest(new HubSpotHttpErrorIterator(), this.O, this);
 				}
 
-				public void fv(FPF result) {
-					ciw.Qa("totalCount", result.BR("total"));
-					ciw.BK();
+				public void fv(HubSpotScriptItem result) {
+					ciw.SetOutput("totalCount", result.GetValue("total"));
+					ciw.PushItem();
 				}
 
 				public string fl() {
-					string ret = null;
-					return ret;
+					return null;
 				}
 			}
 		}

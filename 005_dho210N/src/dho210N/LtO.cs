@@ -12,13 +12,13 @@ using EvdeFen.Sql;
     int maxUrlLength;
     public override void vB() {
         try {
-          this.f = new Ltm();
+          this.f = new HubSpotObjectsRequestBuilder();
           J(this.f, true);
         } catch (VC e) {
           this.B = e;
         }
     }
-  public void J(FHR request, bool isFirstPass) {
+  public void J(RequestBuilderBase request, bool isFirstPass) {
      SqlStatement stmt = this.bgm.GetQuery().GetStatement();
      if (isFirstPass) {
        // Tables are verified only on the first pass, so the join flags and table lists are not
@@ -27,14 +27,14 @@ using EvdeFen.Sql;
      }
     request.q(this.i);
     request.X(gg.L(this.bgl, this.bgl.GetCatalogName(), this.bgl.GetSchemaName(), stmt.GetTableName(), true, false));
-    ((Ltm) request).X(this.hasJoins);
+    ((HubSpotObjectsRequestBuilder) request).X(this.hasJoins);
     this.isArchived = ax.fM(this.bgl.GetConnectionProperty("Archived"), false);
-    ((Ltm) request).g(this.isArchived);
+    ((HubSpotObjectsRequestBuilder) request).g(this.isArchived);
     // Filters are pushed down only for objects API tables that are not archived and only when the
     // query has a WHERE clause.
     this.whereClauseSupported = this.hasObjectsApiTable && !this.isArchived && this.bgm.GetQuery().GetStatement().GetCriteria() != null;
-    ((Ltm) request).w(this.whereClauseSupported);
-    ((Ltm) request).A(this.bgl.GetConnectionProperty("apiKey"));
+    ((HubSpotObjectsRequestBuilder) request).w(this.whereClauseSupported);
+    ((HubSpotObjectsRequestBuilder) request).A(this.bgl.GetConnectionProperty("apiKey"));
 
 
   }
@@ -68,14 +68,14 @@ using EvdeFen.Sql;
             // With more than 10000 matches, search paging cannot reach all rows, so filtering and
             // search are turned off and rows are read and filtered locally.
             if (!this.hasJoins && this.hasObjectsApiTable && !this.isArchived && queriesStillRequired()) {
-              ((Ltm) this.f).p(false);
-              ((Ltm) this.f).w(false);
+              ((HubSpotObjectsRequestBuilder) this.f).p(false);
+              ((HubSpotObjectsRequestBuilder) this.f).w(false);
             }
             result = base.cf(expr);
 
 
             // The request's own verdict, after criteria analysis, becomes the final pushdown flag.
-            this.whereClauseSupported = ((Ltm) this.f).D();
+            this.whereClauseSupported = ((HubSpotObjectsRequestBuilder) this.f).D();
           } catch (System.Exception) {
             result = false;
             this.whereClauseSupported = false;
@@ -85,7 +85,7 @@ using EvdeFen.Sql;
           return result;
         }
         private bool queriesStillRequired() {
-          Ltm countRequest = new Ltm();
+          HubSpotObjectsRequestBuilder countRequest = new HubSpotObjectsRequestBuilder();
       SqlStatement sqlStatement = this.bgm.GetQuery().GetStatement();
             countRequest.V(EvdeFen.Sql.StatementType.SELECT);
         countRequest.S(sqlStatement.GetTableName());
@@ -107,12 +107,12 @@ using EvdeFen.Sql;
               // Quotes are doubled so the URL and body stay inside the SQL string literals.
               string getTotalCountCall = "EXEC [hubspotv3].[GetTotalCountForQuery] EndpointUrl='" + EscapeLiteral(endpointUrl) + "', RequestBody = '" + EscapeLiteral(requestBody) + "'";
 
-          FPF[] rows = FKz.N(getTotalCountCall, (CC) this.bgl);
+          HubSpotScriptItem[] rows = StatementRunner.N(getTotalCountCall, (CC) this.bgl);
           this.bgl.SetConnectionProperty("_timeSentLastRequest", (Fdw.L()+"")
                     );
 
           // An empty result counts as not over the limit.
-          return rows.Length > 0 && ax.ff(rows[0].BR("totalcount"), 0) > 10000;
+          return rows.Length > 0 && ax.ff(rows[0].GetValue("totalcount"), 0) > 10000;
         }
         private static string EscapeLiteral(string value) {
           return value == null ? null : value.Replace("'", "''");
@@ -151,11 +151,11 @@ using EvdeFen.Sql;
      if (this.whereClauseSupported == false) {
        int joinTableIdx = 0;
        // Collect the columns used by join conditions
-       while (joinTableIdx < this.tables.jB()) {
-         SqlTable tableInJoin = this.tables.Qh(joinTableIdx);
+       while (joinTableIdx < this.tables.Size()) {
+         SqlTable tableInJoin = this.tables.Get(joinTableIdx);
          if (tableInJoin.HasJoin()) {
            try {
-       ((Ltm) this.f).p(tableInJoin.GetJoin().GetCondition(), 0, false, false, true);
+       ((HubSpotObjectsRequestBuilder) this.f).p(tableInJoin.GetJoin().GetCondition(), 0, false, false, true);
            }
            catch (VC)  {
            }
@@ -163,8 +163,8 @@ using EvdeFen.Sql;
          joinTableIdx++;
        }
        int filterIdx = 0;
-       while (filterIdx < this.columns.jB()) {
-         ((Ltm) this.f).I(this.columns.Qh(filterIdx));
+       while (filterIdx < this.columns.Size()) {
+         ((HubSpotObjectsRequestBuilder) this.f).I(this.columns.Get(filterIdx));
          filterIdx++;
        }
        removeIdColumnsUrlExeeded();
@@ -172,8 +172,8 @@ using EvdeFen.Sql;
    }
    private void removeIdColumnsUrlExeeded() {
        int i=0;
-       while (i < this.tables.jB()) {
-         SqlTable table = this.tables.Qh(i);
+       while (i < this.tables.Size()) {
+         SqlTable table = this.tables.Get(i);
          if (this.isObjectsApiTable(table.GetName()) && this.whereClauseSupported != true) {
            int size=this.getSizeUrlExeeded(table.GetName());
            if (size > 0) {
@@ -196,17 +196,17 @@ using EvdeFen.Sql;
   }
      private int getSizeUrlExeeded(string tableName) {
        int upb=0;
-       wUz<string> idnames=((Ltm) this.f).M(tableName);
-       wUz<string> keyColIdx=getKeyColumns(tableName);
+       JavaStyleList<string> idnames=((HubSpotObjectsRequestBuilder) this.f).M(tableName);
+       JavaStyleList<string> keyColIdx=getKeyColumns(tableName);
        try {
          int defaultURLlength=ax.VI(",", ax.kS(keyColIdx)).Length;
          int actualLength =getDefaultEndpointLength(tableName)+defaultURLlength;
          int initalLength=actualLength;
          int numIds=0;
          try {
-           for (int idx=0; idx <idnames.jB(); idx++) {
-             string idValue=idnames.Qh(idx);
-             ColumnInfo colinfo = LtR.F(this.i, tableName, idValue);
+           for (int idx=0; idx <idnames.Size(); idx++) {
+             string idValue=idnames.Get(idx);
+             ColumnInfo colinfo = HubSpotV3Urls.F(this.i, tableName, idValue);
 
              // Key columns add no length since they are already in the base URL; others add a
              // comma and their internal name, e.g. ",firstname" adds 10.
@@ -262,8 +262,8 @@ using EvdeFen.Sql;
        }
        return upb;
      }
-     private wUz<string> getKeyColumns(string tableName) {
-       wUz<string> keys=new wUz<string>();
+     private JavaStyleList<string> getKeyColumns(string tableName) {
+       JavaStyleList<string> keys=new JavaStyleList<string>();
        try {
 
 
@@ -281,12 +281,12 @@ using EvdeFen.Sql;
      private int getDefaultEndpointLength(string tableName) {
        TableInfo table_t = this.tableInfos.b(tableName);
        bool useCustomBaseUrl = ax.fp(table_t.GetExtraInfo("other:useCustomBaseURL"), false);
-       string vidFilter = ((Ltm) this.f).q();
+       string vidFilter = ((HubSpotObjectsRequestBuilder) this.f).q();
        try {
          int pageSize = ax.ff(this.bgl.GetConnectionProperty("PageSize"), 100);
          // A ten-character placeholder stands in for the paging token so the measured length
          // leaves room for it.
-         string commonEndpoint = LtR.J(table_t, new wQJ<string,FHK>(), false, useCustomBaseUrl, pageSize, ax.LZ(vidFilter)?"XXXXXXXXXX":"", this.isArchived, null, this.i, vidFilter)+"&properties=";
+         string commonEndpoint = HubSpotV3Urls.J(table_t, new wQJ<string,RequestValue>(), false, useCustomBaseUrl, pageSize, ax.LZ(vidFilter)?"XXXXXXXXXX":"", this.isArchived, null, this.i, vidFilter)+"&properties=";
 
          return commonEndpoint.Length;
        } catch (System.Exception) {
@@ -295,7 +295,7 @@ using EvdeFen.Sql;
      }
 
      waV tableInfos = new waV();
-  wUz<SqlTable> tables = new wUz<SqlTable>();
-  wUz<SqlColumn> columns = new wUz<SqlColumn>();
+  JavaStyleList<SqlTable> tables = new JavaStyleList<SqlTable>();
+  JavaStyleList<SqlColumn> columns = new JavaStyleList<SqlColumn>();
     }
 }

@@ -33,15 +33,15 @@ namespace dho210N {
     public static bool fx(string[] values, string s){ return values != null && values.Contains(s); }
     public static string VI(this string sep, string[] values){ return string.Join(sep, values); }
     public static string[] kS(IEnumerable<string> values){ return values.ToArray(); }
-    public static wUz<string> kh(IEnumerable<string> values){ var l = new wUz<string>(); if (values != null) l.AddRange(values); return l; }
+    public static JavaStyleList<string> kh(IEnumerable<string> values){ var l = new JavaStyleList<string>(); if (values != null) l.AddRange(values); return l; }
     public static string[] Vp(this string s, bool trim){ return string.IsNullOrEmpty(s) ? new string[0] : s.Split(',').Select(x => trim ? x.Trim() : x).ToArray(); }
     public static string[] UH(this string s, bool trim, string sep){ return string.IsNullOrEmpty(s) ? new string[0] : s.Split(new[] { sep }, StringSplitOptions.None).Select(x => trim ? x.Trim() : x).ToArray(); }
     public static string[] VV(this string s, char sep){ return string.IsNullOrEmpty(s) ? new string[0] : s.Split(sep); }
     public static string[] Uv(this string s, bool trim, char sep){ return UH(s, trim, sep.ToString()); }
     public static string Le(this string s){ return s == null ? null : s.ToLowerInvariant(); }
     public static string dh(this string s){ return s == null ? null : new string(s.Where(char.IsLetterOrDigit).ToArray()); }
-    public static string[] k(FdC map, bool sorted){ var keys = new List<string>(); var e = map.q(); while (e.vy()) keys.Add((string)e.vx()); if (sorted) keys.Sort(StringComparer.OrdinalIgnoreCase); return keys.ToArray(); }
-    public static string[] Ld(FdC map){ return k(map, false); }
+    public static string[] k(KeyValueTable map, bool sorted){ var keys = new List<string>(); var e = map.q(); while (e.vy()) keys.Add((string)e.vx()); if (sorted) keys.Sort(StringComparer.OrdinalIgnoreCase); return keys.ToArray(); }
+    public static string[] Ld(KeyValueTable map){ return k(map, false); }
     public static string[] ko(string[] values){ return values.ToArray(); }
     public static string[] kr(string[] values){ var copy = values.ToArray(); Array.Sort(copy, StringComparer.OrdinalIgnoreCase); return copy; }
     public static string VH(this string format, string arg){ return string.Format(format, arg); }
@@ -53,7 +53,7 @@ namespace dho210N {
     public static string dk(this string s){ return s; }
     public static string D(IList<string> used, string name, bool add){ string n = name; int i = 1; while (used.Contains(n)) n = name + (i++); if (add) used.Add(n); return n; }
     public static void Ur(ScriptItem source, ScriptItem target, bool overwrite){ if (source == null) return; foreach (string a in source.ListAttrs()) if (overwrite || target.GetAttrCount(a) == 0) for (int i = 0; i < source.GetAttrCount(a); i++) target.SetAttr(a + "#" + (i + 1), source.GetAttr(a, i)); }
-    /// <summary>Hands the error tables of the service to a handler's settings (FzL.X); the connection reads error replies through HubSpotApi.ErrorMessagePaths.</summary>
-    public static void a(FPF item, string[] messagePaths, string[] typePaths, string[] rateLimitPaths, string[] rateLimitValues, string comparison){ }
+    /// <summary>Hands the error tables of the service to a handler's settings (HubSpotRequestHandler.LoadCall); the connection reads error replies through HubSpotApi.ErrorMessagePaths.</summary>
+    public static void a(HubSpotScriptItem item, string[] messagePaths, string[] typePaths, string[] rateLimitPaths, string[] rateLimitValues, string comparison){ }
   }
 }

@@ -15,24 +15,24 @@ namespace dho210N {
   /// </summary>
   internal class gg {
     /// <summary>The tables' columns already described on a connection, by table name.</summary>
-    private static readonly ConditionalWeakTable<CC, Dictionary<string, my>> described = new ConditionalWeakTable<CC, Dictionary<string, my>>();
+    private static readonly ConditionalWeakTable<CC, Dictionary<string, TableColumns>> described = new ConditionalWeakTable<CC, Dictionary<string, TableColumns>>();
 
     /// <summary>
     /// The columns of a table: the column handler (FzH) runs for it on the connection and each
     /// row it pushes becomes a column (ColumnName, DataTypeName, IsReadOnly, IsKey, Description,
     /// the "other:*" values as extra information). A table is described once per connection.
     /// </summary>
-    public static my X(CC connection, string table) {
-      Dictionary<string, my> tables = described.GetOrCreateValue(connection);
+    public static TableColumns X(CC connection, string table) {
+      Dictionary<string, TableColumns> tables = described.GetOrCreateValue(connection);
       lock (tables) {
-        my found;
+        TableColumns found;
         if (tables.TryGetValue(table, out found))
           return found;
       }
       List<ColumnInfo> columns = Columns(connection, table, new FzH());
       if (columns.Count == 0)
         columns.AddRange(ScriptColumns(connection, table));
-      my result = new my(columns);
+      TableColumns result = new TableColumns(columns);
       lock (tables)
         tables[table] = result;
       return result;
@@ -43,13 +43,13 @@ namespace dho210N {
     /// IsReadOnly, IsKey, Description, "other:*").
     /// </summary>
     private static List<ColumnInfo> Columns(CC connection, string table, object handler) {
-      FaC context = new FaC();
-      context.Qs("connection", connection);
+      HubSpotOperationContext context = new HubSpotOperationContext();
+      context.SetObject("connection", connection);
       List<ScriptItem> rows = new List<ScriptItem>();
       context.SetSink(rows.Add);
-      FPF input = new FPF();
-      input.jB("tablename", table);
-      context.Qd(handler, input);
+      HubSpotScriptItem input = new HubSpotScriptItem();
+      input.SetValue("tablename", table);
+      context.Call(handler, input);
       List<ColumnInfo> columns = new List<ColumnInfo>();
       foreach (ScriptItem row in rows) {
         List<string> extras = new List<string>();
@@ -76,17 +76,17 @@ namespace dho210N {
       CC source = (CC)connection;
       TableInfo found = source.D(source.GetCatalogName(), source.GetSchemaName(), null, false).b(table);
       if (found == null)
-        throw LwV.D("500", "The table {0} was not found.", table);
+        throw HubSpotErrors.D("500", "The table {0} was not found.", table);
       return found;
     }
 
     /// <summary>
-    /// The columns of a CRM v3 table, as the v3 column handler (LtK) gives them: the shared columns, then the object's
+    /// The columns of a CRM v3 table, as the v3 column handler (HubSpotV3ListColumnsHandler) gives them: the shared columns, then the object's
     /// properties; a table the v3 tables do not hold is refused (L).
     /// </summary>
-    public static my k(IDataConnection connection, string catalog, string schema, string table) {
+    public static TableColumns k(IDataConnection connection, string catalog, string schema, string table) {
       L(connection, catalog, schema, table, true, false);
-      return new my(Columns((CC)connection, table, new LtK()));
+      return new TableColumns(Columns((CC)connection, table, new HubSpotV3ListColumnsHandler()));
     }
 
     /// <summary>
@@ -129,11 +129,11 @@ namespace dho210N {
     }
 
     /// <summary>The columns of a table on the context's connection.</summary>
-    public static my p(FaC context, string table) {
-      return X((CC)context.BW("connection"), table);
+    public static TableColumns p(HubSpotOperationContext context, string table) {
+      return X((CC)context.GetObject("connection"), table);
     }
 
-    public static ColumnInfo[] w(FaC context, string table) {
+    public static ColumnInfo[] w(HubSpotOperationContext context, string table) {
       return p(context, table).I();
     }
 
@@ -156,8 +156,8 @@ namespace dho210N {
     }
 
     /// <summary>The table record of a table on the context's connection (for the CRM v3 schema, the v3 table lister's).</summary>
-    public static TableInfo D(FaC context, string table, bool unused) {
-      CC connection = (CC)context.BW("connection");
+    public static TableInfo D(HubSpotOperationContext context, string table, bool unused) {
+      CC connection = (CC)context.GetObject("connection");
       // The CRM v3 tables have their record of the v3 table lister (endpoints, kind, object type).
       if (string.Equals(connection.GetSchemaName(), "HubSpotV3", StringComparison.OrdinalIgnoreCase)) {
         TableInfo v3 = connection.D(connection.GetCatalogName(), connection.GetSchemaName(), null, false).b(table);
@@ -168,7 +168,7 @@ namespace dho210N {
     }
 
     /// <summary>The values of a list ("IN (a, b)") as text into the holder's list.</summary>
-    public static sI D(SqlExpressionList list, sI value) {
+    public static ComparisonOperand D(SqlExpressionList list, ComparisonOperand value) {
       foreach (SqlExpression item in list.GetExprList()) {
         SqlValue evaluated = item.Evaluate();
         value.P.Add(evaluated == null || evaluated.IsNull() ? null : Convert.ToString(evaluated.GetOriginalValue(), CultureInfo.InvariantCulture));
@@ -180,19 +180,19 @@ namespace dho210N {
     /// Whether a listing call is for the connection's schema: true when the call names no schema
     /// ("schema" in its input) or names the connection's.
     /// </summary>
-    public static bool Xv(FaC context) {
-      string wanted = context.Bi("schema");
-      CC connection = (CC)context.BW("connection");
+    public static bool Xv(HubSpotOperationContext context) {
+      string wanted = context.GetInput("schema");
+      CC connection = (CC)context.GetObject("connection");
       return string.IsNullOrEmpty(wanted) || string.Equals(wanted, connection.GetSchemaName(), StringComparison.OrdinalIgnoreCase);
     }
 
     /// <summary>The column of that name in the table; null when it has none.</summary>
-    public static ColumnInfo u(string name, my table) {
+    public static ColumnInfo u(string name, TableColumns table) {
       return table == null ? null : table.I(name);
     }
 
     /// <summary>The value of an expression as text (null for NULL) into the given holder.</summary>
-    public static sI t(SqlValueExpression expression, sI value) {
+    public static ComparisonOperand t(SqlValueExpression expression, ComparisonOperand value) {
       SqlValue evaluated = expression == null ? null : expression.Evaluate();
       value.l = evaluated == null || evaluated.IsNull() ? null : Convert.ToString(evaluated.GetOriginalValue(), CultureInfo.InvariantCulture);
       return value;
@@ -203,7 +203,7 @@ namespace dho210N {
     /// it has one) into column, the value into value. False when the sides are not a column and
     /// a value.
     /// </summary>
-    public static bool o(SqlCriteria criteria, sI column, sI value, my table, ComparisonType op, string infoName) {
+    public static bool o(SqlCriteria criteria, ComparisonOperand column, ComparisonOperand value, TableColumns table, ComparisonType op, string infoName) {
       SqlColumn left = criteria.GetLeft() as SqlColumn;
       SqlValueExpression right = criteria.GetRight() as SqlValueExpression;
       if (left == null || right == null)
@@ -238,7 +238,7 @@ namespace dho210N {
     /// The address templates ("/objects/contacts/{Id}") with each "{name}" replaced by the value
     /// of that name (or of that column), escaped for an address; the templates are joined with ",".
     /// </summary>
-    public static string q(wUz<ay> values, string[] templates, bool unused1, bool unused2) {
+    public static string q(JavaStyleList<ay> values, string[] templates, bool unused1, bool unused2) {
       List<string> filled = new List<string>();
       foreach (string template in templates) {
         string text = template ?? "";
@@ -260,11 +260,11 @@ namespace dho210N {
     public static int YA(string typeName, int defaultKind) {
       switch ((typeName ?? "").ToLowerInvariant()) {
         case "string": case "datetime": case "date": case "time":
-          return Fm<FO>.T;
+          return JsonValueKinds<FO>.T;
         case "aggregate":
           return defaultKind;
         default:
-          return Fm<FO>.m;
+          return JsonValueKinds<FO>.m;
       }
     }
 

@@ -11,12 +11,12 @@ namespace dho210N {
   /// GET/POST/MERGE/DELETE calls of the provider's operations. Outputs Result and FileName.
   /// </summary>
   internal class sd : IO {
-    public void ez(FaC context) {
-      CC connection = (CC)context.BW("connection");
-      string table = context.Bi("TableName");
+    public void ez(HubSpotOperationContext context) {
+      CC connection = (CC)context.GetObject("connection");
+      string table = context.GetInput("TableName");
       if (ax.LZ(table))
         throw new VC("500", "The TableName attribute is required when creating a schema.");
-      string file = context.Bi("FileName");
+      string file = context.GetInput("FileName");
       if (ax.LZ(file))
         file = Path.Combine(Environment.ExpandEnvironmentVariables(connection.GetConnectionProperty("Location") ?? ""), table + ".rsd");
       ColumnInfo[] columns = connection.GetColumns(connection.GetCatalogName(), connection.GetSchemaName(), table);
@@ -42,9 +42,9 @@ namespace dho210N {
       string folder = Path.GetDirectoryName(Path.GetFullPath(file));
       Directory.CreateDirectory(folder);
       File.WriteAllText(file, sb.ToString());
-      context.Qa("Result", "Success");
-      context.Qa("FileName", file);
-      context.BK();
+      context.SetOutput("Result", "Success");
+      context.SetOutput("FileName", file);
+      context.PushItem();
     }
 
     /// <summary>The script type of a column's DbType.</summary>

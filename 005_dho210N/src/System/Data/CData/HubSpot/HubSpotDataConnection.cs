@@ -15,12 +15,12 @@ namespace System.Data.CData.HubSpot {
   /// The HubSpot data connection. Every statement runs through the part's own operations, found
   /// by the names of its operation table (HubSpotMappings.Operations): for the HubSpot schema
   /// SELECT through HubSpotSelectOperation (Contacts, Companies, Deals, Tickets by the two-phase
-  /// reader Fzx; the other tables by the criteria builder Fzg and HubSpotApiCall), INSERT Fzs,
-  /// UPDATE LtL, DELETE the delete handler; a table with a table script (Engagements.rsd,
+  /// reader HubSpotTwoPhaseReader; the other tables by the criteria builder HubSpotCriteriaBuilder and HubSpotApiCall), INSERT HubSpotInsertHandler,
+  /// UPDATE HubSpotUpdateHandler, DELETE the delete handler; a table with a table script (Engagements.rsd,
   /// Forms.rsd, Owners.rsd, ContactLists.rsd) runs the script's block for the method, which calls the same
-  /// operation. For the HubSpotV3 schema SELECT runs Ltz, INSERT LtH, UPDATE Lww, DELETE
-  /// HubSpotTableIterator, all through the objects request builder Ltm. The tables and columns
-  /// come from FzE/FzH and the table scripts (HubSpot) or LtQ/LtK (HubSpotV3), the stored
+  /// operation. For the HubSpotV3 schema SELECT runs HubSpotV3SelectHandler, INSERT HubSpotV3InsertHandler, UPDATE HubSpotV3UpdateHandler, DELETE
+  /// HubSpotTableIterator, all through the objects request builder HubSpotObjectsRequestBuilder. The tables and columns
+  /// come from HubSpotListTablesHandler/FzH and the table scripts (HubSpot) or HubSpotV3ListTablesHandler/HubSpotV3ListColumnsHandler (HubSpotV3), the stored
   /// procedures from HubSpotOperationDispatcher and HubSpotSpecialCommandsHandler. What stays
   /// here is the engine's part: the parsing, the conditions a request did not carry checked on
   /// the rows read, the projection, and the HTTP sending the handlers hand their requests to.
@@ -31,7 +31,7 @@ namespace System.Data.CData.HubSpot {
     internal const string ApiBase = "https://api.hubapi.com";
 
     /// <summary>
-    /// The tables of the HubSpot schema besides the five FzE lists (those HubSpotApi maps), and the
+    /// The tables of the HubSpot schema besides the five HubSpotListTablesHandler lists (those HubSpotApi maps), and the
     /// CRM v3 object whose properties describe the ones without a column handler or table script.
     /// </summary>
     private static readonly string[][] Tables = new string[][] {
@@ -66,11 +66,11 @@ namespace System.Data.CData.HubSpot {
     }
 
     /// <summary>
-    /// Runs the part's connection test: for the HubSpot schema LtF, one row of the service the
-    /// TestConnectionService setting names (contacts by default), for the CRM v3 schema Lwt.
+    /// Runs the part's connection test: for the HubSpot schema HubSpotTestConnectionHandler, one row of the service the
+    /// TestConnectionService setting names (contacts by default), for the CRM v3 schema HubSpotV3TestConnectionHandler.
     /// </summary>
     public override void TestConnection() {
-      Run(Registered(IsV3 ? "MELMETRO.HUBSPOTV3ADOOPS.TESTCONNECTION" : "MELMETRO.HUBSPOTADOOPS.TESTCONNECTION"), null, new dho210N.FPF());
+      Run(Registered(IsV3 ? "MELMETRO.HUBSPOTV3ADOOPS.TESTCONNECTION" : "MELMETRO.HUBSPOTADOOPS.TESTCONNECTION"), null, new dho210N.HubSpotScriptItem());
     }
 
     // ---- HTTP ----
@@ -277,8 +277,8 @@ namespace System.Data.CData.HubSpot {
       if (IsV3)
         result = V3Selected(parser, table);
       else
-        // The tables read per key of another table (FzC: FormSubmissions per form...) when the WHERE gives none.
-        result = dho210N.RestDataAccess.Table(new dho210N.FzC(this, new dho210N.RestDataAccess(this, null)).ExecuteQuery(new EvdeFen.Cache.DataStatement2(this, new SQLQuery(parser)), null, 0), TableName(table));
+        // The tables read per key of another table (HubSpotPerKeyDataAccess: FormSubmissions per form...) when the WHERE gives none.
+        result = dho210N.RestDataAccess.Table(new dho210N.HubSpotPerKeyDataAccess(this, new dho210N.RestDataAccess(this, null)).ExecuteQuery(new EvdeFen.Cache.DataStatement2(this, new SQLQuery(parser)), null, 0), TableName(table));
       // The conditions the request did not carry are checked on the rows read.
       SqlConditionNode where = select.GetCriteria();
       foreach (DataRow row in result.Rows.Cast<DataRow>().ToList())
@@ -324,7 +324,7 @@ namespace System.Data.CData.HubSpot {
     /// The rows of a table, read by the part's SELECT operation (HubSpotSelectOperation), in the
     /// table's columns (those its column handler or table script gives; for a table with neither,
     /// the values the rows hold): one call per page of rows where the operation stops after a page
-    /// (Fzx), the next call resuming from the "rows@next" state the last row of a page carries.
+    /// (HubSpotTwoPhaseReader), the next call resuming from the "rows@next" state the last row of a page carries.
     /// </summary>
     internal DataTable Selected(SqlParser parser, string table) {
       ColumnInfo[] columns = dho210N.gg.X(this, TableName(table)).I();
@@ -332,12 +332,12 @@ namespace System.Data.CData.HubSpot {
       foreach (ColumnInfo c in columns)
         result.Columns.Add(c.GetColumnName(), typeof(string));
       // The analytics reports' measures are the values the reply gives (no file names them).
-      bool measures = Array.Exists(dho210N.FzF.Q, t => string.Equals(t, table, StringComparison.OrdinalIgnoreCase));
+      bool measures = Array.Exists(dho210N.HubSpotAnalyticsReportRules.Reports, t => string.Equals(t, table, StringComparison.OrdinalIgnoreCase));
       string next = null;
       while (true) {
-        dho210N.FPF input = TableInput(TableName(table));
+        dho210N.HubSpotScriptItem input = TableInput(TableName(table));
         if (next != null)
-          input.jB("rows@next", next);
+          input.SetValue("rows@next", next);
         string state = null;
         foreach (EvdeFen.Script.ScriptItem item in Run(TableOperation(TableName(table), "GET", "MELMETRO.HUBSPOTADOOPS.SELECT"), parser, input)) {
           if (item.GetAttrCount("rows@next") > 0)
@@ -392,7 +392,7 @@ namespace System.Data.CData.HubSpot {
     }
 
     /// <summary>
-    /// A record goes through the part's insert handler (Fzs; for the CRM v3 schema LtH), which
+    /// A record goes through the part's insert handler (HubSpotInsertHandler; for the CRM v3 schema HubSpotV3InsertHandler), which
     /// builds the request and its body from the table's columns; a custom object's record goes to
     /// its CRM v3 object address.
     /// </summary>
@@ -434,7 +434,7 @@ namespace System.Data.CData.HubSpot {
     }
 
     /// <summary>
-    /// A record is updated through the part's update handler (LtL; for the CRM v3 schema
+    /// A record is updated through the part's update handler (HubSpotUpdateHandler; for the CRM v3 schema
     /// HubSpotV3UpdateOperation), which reads the record's key from the WHERE; a custom object's
     /// at its CRM v3 object address.
     /// </summary>
@@ -496,7 +496,7 @@ namespace System.Data.CData.HubSpot {
     private DataTable Procedure(SqlParser parser) {
       SqlExecStatement exec = parser.GetExec();
       string name = exec.GetProcedureName();
-      dho210N.FPF input = new dho210N.FPF();
+      dho210N.HubSpotScriptItem input = new dho210N.HubSpotScriptItem();
       foreach (SqlColumn argument in exec.GetColumns()) {
         object value = Value(argument.GetValueExpr());
         input.SetAttr(argument.GetColumnName(), value == null ? null : Convert.ToString(value, Globalization.CultureInfo.InvariantCulture));
@@ -509,9 +509,9 @@ namespace System.Data.CData.HubSpot {
       return Handle(handler, parser, name, input);
     }
 
-    private static dho210N.FPF TableInput(string table) {
-      dho210N.FPF input = new dho210N.FPF();
-      input.jB("tablename", table);
+    private static dho210N.HubSpotScriptItem TableInput(string table) {
+      dho210N.HubSpotScriptItem input = new dho210N.HubSpotScriptItem();
+      input.SetValue("tablename", table);
       return input;
     }
 
@@ -520,11 +520,11 @@ namespace System.Data.CData.HubSpot {
     /// the parsed statement as its "query", the table in the input item; the rows it pushes are
     /// the result, and the count it records ("affectedrows") the rows affected.
     /// </summary>
-    private DataTable Handle(object handler, SqlParser parser, string table, dho210N.FPF input) {
-      dho210N.FaC context;
+    private DataTable Handle(object handler, SqlParser parser, string table, dho210N.HubSpotScriptItem input) {
+      dho210N.HubSpotOperationContext context;
       List<EvdeFen.Script.ScriptItem> rows = Run(handler, parser, input, out context);
-      // A row that reports "@affectedrows" (LtL, the delete handler) gives a count, not a record: the count of the
-      // call's one record, which LtL reports again after a contact's additional emails are changed, so the last one counts.
+      // A row that reports "@affectedrows" (HubSpotUpdateHandler, the delete handler) gives a count, not a record: the count of the
+      // call's one record, which HubSpotUpdateHandler reports again after a contact's additional emails are changed, so the last one counts.
       int reported = 0;
       bool counted = false;
       foreach (EvdeFen.Script.ScriptItem row in rows.ToArray()) {
@@ -546,7 +546,7 @@ namespace System.Data.CData.HubSpot {
           r[attr] = (object)row.GetAttr(attr) ?? DBNull.Value;
         result.Rows.Add(r);
       }
-      object affected = context.BW("affectedrows");
+      object affected = context.GetObject("affectedrows");
       if (counted)
         result.ExtendedProperties["RecordsAffected"] = reported;
       else if (affected is int)
@@ -554,14 +554,14 @@ namespace System.Data.CData.HubSpot {
       return result;
     }
 
-    private List<EvdeFen.Script.ScriptItem> Run(object handler, SqlParser parser, dho210N.FPF input) {
-      dho210N.FaC context;
+    private List<EvdeFen.Script.ScriptItem> Run(object handler, SqlParser parser, dho210N.HubSpotScriptItem input) {
+      dho210N.HubSpotOperationContext context;
       return Run(handler, parser, input, out context);
     }
 
     /// <summary>A new handler of the operation the part's operation table (HubSpotMappings) names so.</summary>
     private static object Registered(string name) {
-      object operation = new dho210N.FaC().ResolveOperation(name);
+      object operation = new dho210N.HubSpotOperationContext().ResolveOperation(name);
       if (operation == null)
         throw new CDataException(500, "The operation " + name + " is not registered.", null);
       return operation;
@@ -590,8 +590,8 @@ namespace System.Data.CData.HubSpot {
     }
 
     /// <summary>Runs a handler (or a table script, for its method) in a context of its own and gives the rows it pushes.</summary>
-    private List<EvdeFen.Script.ScriptItem> Run(object handler, SqlParser parser, dho210N.FPF input, out dho210N.FaC context) {
-      context = new dho210N.FaC();
+    private List<EvdeFen.Script.ScriptItem> Run(object handler, SqlParser parser, dho210N.HubSpotScriptItem input, out dho210N.HubSpotOperationContext context) {
+      context = new dho210N.HubSpotOperationContext();
       TableScript script = handler as TableScript;
       if (script != null) {
         context.Method = script.Method;
@@ -602,7 +602,7 @@ namespace System.Data.CData.HubSpot {
       context.SetObject("query", parser);
       List<EvdeFen.Script.ScriptItem> rows = new List<EvdeFen.Script.ScriptItem>();
       context.SetSink(rows.Add);
-      context.Qd(handler, input);
+      context.Call(handler, input);
       return rows;
     }
 
@@ -624,9 +624,9 @@ namespace System.Data.CData.HubSpot {
     }
 
     /// <summary>
-    /// The tables of the connection's schema. HubSpotV3: those the part's v3 table lister (LtQ)
+    /// The tables of the connection's schema. HubSpotV3: those the part's v3 table lister (HubSpotV3ListTablesHandler)
     /// gives, the standard CRM objects and the custom objects of /crm-object-schemas/v3/schemas.
-    /// HubSpot: those of the part's table lister (FzE), then the other mapped tables.
+    /// HubSpot: those of the part's table lister (HubSpotListTablesHandler), then the other mapped tables.
     /// </summary>
     private DataTable TablesSchema() {
       DataTable result = new DataTable(DSMetaDataCollections.TABLES);
@@ -635,7 +635,7 @@ namespace System.Data.CData.HubSpot {
       result.Columns.Add("TABLE_NAME", typeof(string));
       result.Columns.Add("TABLE_TYPE", typeof(string));
       bool v3 = string.Equals(GetSchemaName(), "HubSpotV3", StringComparison.OrdinalIgnoreCase);
-      DataTable listed = Handle(Registered(v3 ? "MELMETRO.HUBSPOTV3ADOOPS.LISTTABLES" : "MELMETRO.HUBSPOTADOOPS.LISTTABLES"), null, DSMetaDataCollections.TABLES, new dho210N.FPF());
+      DataTable listed = Handle(Registered(v3 ? "MELMETRO.HUBSPOTV3ADOOPS.LISTTABLES" : "MELMETRO.HUBSPOTADOOPS.LISTTABLES"), null, DSMetaDataCollections.TABLES, new dho210N.HubSpotScriptItem());
       string nameColumn = v3 ? "TableName" : "tablename";
       HashSet<string> names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
       foreach (DataRow row in listed.Rows)
@@ -652,14 +652,14 @@ namespace System.Data.CData.HubSpot {
     private dho210N.waV v3Tables;
 
     /// <summary>
-    /// The tables of the CRM v3 schema, as the part's v3 table lister (LtQ) gives them, each with
+    /// The tables of the CRM v3 schema, as the part's v3 table lister (HubSpotV3ListTablesHandler) gives them, each with
     /// the values it records (table type, internal name, endpoints...) as extra information.
     /// </summary>
     internal override dho210N.waV D(string catalog, string schema, string table, bool refresh) {
       if (v3Tables != null && !refresh)
         return v3Tables;
       dho210N.waV tables = new dho210N.waV();
-      foreach (EvdeFen.Script.ScriptItem row in Run(Registered("MELMETRO.HUBSPOTV3ADOOPS.LISTTABLES"), null, new dho210N.FPF())) {
+      foreach (EvdeFen.Script.ScriptItem row in Run(Registered("MELMETRO.HUBSPOTV3ADOOPS.LISTTABLES"), null, new dho210N.HubSpotScriptItem())) {
         List<string> extras = new List<string>();
         foreach (string attr in row.ListAttrs()) {
           if (attr == "TableName" || attr == "BaseSchemaName" || attr == "BaseCatalogName" || attr == "TableType" || attr == "Description")
@@ -710,11 +710,11 @@ namespace System.Data.CData.HubSpot {
       result.Columns.Add("DESCRIPTION", typeof(string));
       result.Columns.Add("IS_KEY", typeof(bool));
       if (table != null && string.Equals(GetSchemaName(), "HubSpotV3", StringComparison.OrdinalIgnoreCase)) {
-        // The CRM v3 tables' columns come from the part's v3 column handler (LtK): the shared
+        // The CRM v3 tables' columns come from the part's v3 column handler (HubSpotV3ListColumnsHandler): the shared
         // columns of SharedColumnsInternal.rsd, then the object's properties; a table the v3 tables do not hold is refused.
         dho210N.gg.L(this, null, null, table, true, false);
-        dho210N.FPF input = new dho210N.FPF();
-        input.jB("tablename", table);
+        dho210N.HubSpotScriptItem input = new dho210N.HubSpotScriptItem();
+        input.SetValue("tablename", table);
         foreach (EvdeFen.Script.ScriptItem row in Run(Registered("MELMETRO.HUBSPOTV3ADOOPS.LISTCOLUMNS"), null, input))
           result.Rows.Add(row.GetAttr("TableName"), row.GetAttr("ColumnName"), row.GetAttr("DataTypeName"), row.GetAttr("Description"), row.GetAttr("IsKey") == "True" || row.GetAttr("IsKey") == "true");
         return result;
@@ -726,7 +726,7 @@ namespace System.Data.CData.HubSpot {
           // The part's column handler (FzH) describes these tables from their v1/v2 property
           // definitions; the table scripts (Engagements.rsd, Forms.rsd...) list the others' columns.
           foreach (ColumnInfo c in dho210N.gg.X(this, t[0]).I())
-            result.Rows.Add(t[0], c.GetColumnName(), dho210N.wtb.A(c.GetDataType()), c.GetDescription(), c.GetIsKey());
+            result.Rows.Add(t[0], c.GetColumnName(), dho210N.DataTypeNames.A(c.GetDataType()), c.GetDescription(), c.GetIsKey());
           continue;
         }
         if (t[1] == null)
