@@ -7,7 +7,7 @@ using Xunit;
 
 namespace BackEnd.Tests.ConnectorMetadata
 {
-    /// <summary>Job 6: the connection-string builder and its designer grid; and the licence check.</summary>
+    /// <summary>The connection-string builder and its designer grid; and the licence check.</summary>
     public class BuilderAndLicenceTests
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace BackEnd.Tests.ConnectorMetadata
 {
-    /// <summary>Job 1: a workbook opens from a file path, from a stream and from a URI.</summary>
+    /// <summary>A workbook opens from a file path, from a stream and from a URI.</summary>
     public class OpenWorkbookTests : ExcelTestBase
     {
         [Fact]

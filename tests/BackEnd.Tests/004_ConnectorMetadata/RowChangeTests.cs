@@ -5,7 +5,7 @@ using Xunit;
 namespace BackEnd.Tests.ConnectorMetadata
 {
     /// <summary>
-    /// The rules behind job 3: buffered changes wait for the close, and the fast insert checks
+    /// The rules behind row changes: buffered changes wait for the close, and the fast insert checks
     /// its cells against its values.
     /// </summary>
     public class RowChangeTests : ExcelTestBase

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace BackEnd.Tests.ConnectorMetadata
 {
-    /// <summary>Job 5: tables and columns listed, the connection tested; and a refused setting.</summary>
+    /// <summary>Tables and columns listed, the connection tested; and a refused setting.</summary>
     public class SheetTests : ExcelTestBase
     {
         [Fact]

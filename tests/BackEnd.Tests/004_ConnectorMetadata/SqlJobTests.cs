@@ -7,7 +7,7 @@ using Xunit;
 namespace BackEnd.Tests.ConnectorMetadata
 {
     /// <summary>
-    /// Jobs 2 to 4 as SQL, run by the data connection that Open makes once the licence check has
+    /// Selects, row changes and sheet creation as SQL, run by the data connection that Open makes once the licence check has
     /// passed: the statement goes through the operations ProviderRegistry registers.
     /// </summary>
     public class SqlJobTests : ExcelTestBase
