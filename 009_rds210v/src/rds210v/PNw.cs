@@ -1,11 +1,3 @@
-using rds210v.atn;
-using rds210v.fpC;
-using rds210v.KGA;
-using rds210v.xzm;
-using rds210v.aRD;
-using rds210v.mHs;
-using rds210v.chv;
-using rds210v.jSs;
 namespace rds210v
 {
     /// <summary>

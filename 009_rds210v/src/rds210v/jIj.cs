@@ -1,8 +1,3 @@
-using rds210v.qJN;
-using rds210v.Xkp;
-using rds210v.gKT;
-using rds210v.OfI;
-using rds210v.KGA;
 using System.Data.Common;
 using System.Data.SqlTypes;
 using System.Drawing.Imaging;

@@ -1,5 +1,4 @@
 using EvdeFen.Sql;
-using CData.Core;
 using System;
 using System.Collections;
 using System.Collections.Generic;
