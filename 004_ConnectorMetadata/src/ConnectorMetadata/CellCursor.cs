@@ -31,7 +31,7 @@ namespace ConnectorMetadata
         {
             object value = Cell();
             if (value == null) return null;
-            if (value is double && (ConnectionUtils.jI(dataType, "int") || ConnectionUtils.jI(dataType, "long")))
+            if (value is double && (ConnectionUtils.EqualsIgnoreCase(dataType, "int") || ConnectionUtils.EqualsIgnoreCase(dataType, "long")))
             {
                 return ((long)Math.Round((double)value)).ToString(System.Globalization.CultureInfo.InvariantCulture);
             }

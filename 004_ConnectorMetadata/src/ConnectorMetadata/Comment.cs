@@ -152,7 +152,7 @@ namespace ConnectorMetadata
             DelimitedBuilder string_builder = new DelimitedBuilder();
 
             string_builder.On(CellReferenceHelper.D("<comment authorId=\"{0}\"", new string[] { CellReferenceHelper.D(this.author_key) }));
-            if(!ConnectionUtils.uH(this.compatible_numeric_Id))
+            if(!ConnectionUtils.IsNullOrEmpty(this.compatible_numeric_Id))
                 string_builder.On(CellReferenceHelper.D(" shapeId=\"{0}\"", new string[] { this.compatible_numeric_Id }));
 
             string_builder.On(CellReferenceHelper.D(" ref=\"{0}\">", new string[] { CellReferenceHelper.s(this.cell_row, this.cell_col) }));
@@ -172,7 +172,7 @@ namespace ConnectorMetadata
             }
             string_builder.On("</text>");
 
-            if(!ConnectionUtils.uH(this.unknownElements))
+            if(!ConnectionUtils.IsNullOrEmpty(this.unknownElements))
                 string_builder.On(this.unknownElements);
 
             string_builder.On("</comment>");

@@ -123,7 +123,7 @@ namespace ConnectorMetadata
                 string_builder.On("</commentList>");
                 // Any extLst content captured while reading is written back unchanged after the
                 // comment list.
-                if(!ConnectionUtils.uH(unknownElements))
+                if(!ConnectionUtils.IsNullOrEmpty(unknownElements))
                 {
                     string_builder.On(unknownElements);
                 }
@@ -288,7 +288,7 @@ namespace ConnectorMetadata
                             {
                                 // A missing or unreadable authorId becomes a ParseException so the
                                 // caller sees one error type.
-                                this.cur_comment.SetAuthorId(ConnectionUtils.jk(W("authorId"), 0));
+                                this.cur_comment.SetAuthorId(ConnectionUtils.ToInt32(W("authorId"), 0));
                             }
                             catch(Exception e)
                             {

@@ -65,14 +65,14 @@ namespace ConnectorMetadata
 
         public bool jy(string name, bool defaultValue)
         {
-            return ConnectionUtils.jD(GetConnectionProperty(name), defaultValue);
+            return ConnectionUtils.ToBoolean(GetConnectionProperty(name), defaultValue);
         }
 
         /// <summary>Writes a line to the LogFile setting's file when Verbosity reaches the level.</summary>
         public void h(int level, string message)
         {
             string logFile = GetConnectionProperty("LogFile");
-            if (string.IsNullOrEmpty(logFile) || ConnectionUtils.jk(GetConnectionProperty("Verbosity"), 1) < level) return;
+            if (string.IsNullOrEmpty(logFile) || ConnectionUtils.ToInt32(GetConnectionProperty("Verbosity"), 1) < level) return;
             try
             {
                 File.AppendAllText(logFile, DateTime.Now.ToString("s") + " " + message + Environment.NewLine);
@@ -182,7 +182,7 @@ namespace ConnectorMetadata
             result.RecordsAffected = providerConnection.GetResults("LastResultInfo").Count;
             foreach (ConnectionProperties row in rows)
             {
-                if (row.gS("@affectedrows") != null) result.RecordsAffected = ConnectionUtils.jk(row.gS("@affectedrows"), 0);
+                if (row.gS("@affectedrows") != null) result.RecordsAffected = ConnectionUtils.ToInt32(row.gS("@affectedrows"), 0);
             }
             return result;
         }
@@ -230,7 +230,7 @@ namespace ConnectorMetadata
                 foreach (ColumnInfo column in columns)
                 {
                     string internalName = column.GetExtraInfo("internalcolumnname");
-                    if (ConnectionUtils.jI(internalName, ExcelOperationBase.RowIdColumn)) continue;
+                    if (ConnectionUtils.EqualsIgnoreCase(internalName, ExcelOperationBase.RowIdColumn)) continue;
                     record[column.GetColumnName()] = row.gS(internalName);
                 }
                 records.Add(record);
@@ -270,7 +270,7 @@ namespace ConnectorMetadata
                     values.Add(new SqlGeneralColumn(ExcelOperationBase.RowIdColumn));
                     foreach (ColumnInfo info in columns)
                     {
-                        if (ConnectionUtils.jI(info.GetColumnName(), ExcelOperationBase.RowIdColumn)) continue;
+                        if (ConnectionUtils.EqualsIgnoreCase(info.GetColumnName(), ExcelOperationBase.RowIdColumn)) continue;
                         result.Columns.Add(info.GetColumnName());
                         result.Types.Add(DataTypeNames.TypeOf(info.GetDataType()));
                         values.Add(new SqlGeneralColumn(info.GetColumnName()));
@@ -293,7 +293,7 @@ namespace ConnectorMetadata
         /// <summary>The type the column listing gives a column; text where it lists none.</summary>
         private static Type TypeOf(ColumnInfo[] columns, string name)
         {
-            ColumnInfo info = Array.Find(columns, c => ConnectionUtils.jI(c.GetColumnName(), name));
+            ColumnInfo info = Array.Find(columns, c => ConnectionUtils.EqualsIgnoreCase(c.GetColumnName(), name));
             return info == null ? typeof(string) : DataTypeNames.TypeOf(info.GetDataType());
         }
 
@@ -349,7 +349,7 @@ namespace ConnectorMetadata
             {
                 string name = row.gS("tablename");
                 if (string.IsNullOrEmpty(name)) continue;
-                if (!string.IsNullOrEmpty(table) && !ConnectionUtils.jI(name, table)) continue;
+                if (!string.IsNullOrEmpty(table) && !ConnectionUtils.EqualsIgnoreCase(name, table)) continue;
                 tables.Add(new TableInfo(catalog, schema, name, row.gS("TableType"), null, row.gS("description"), false, null));
             }
             return tables.ToArray();
@@ -369,7 +369,7 @@ namespace ConnectorMetadata
                 if (string.IsNullOrEmpty(name)) continue;
                 List<string> extras = new List<string> { "internalcolumnname", row.gS("InternalColumnName") };
                 columns.Add(new ColumnInfo(columns.Count, catalog, schema, table, name, DataTypeNames.ToCode(row.gS("DataTypeName")), 0, 0, 0, 0,
-                    false, false, false, true, ConnectionUtils.jD(row.gS("IsReadOnly"), false), ConnectionUtils.jD(row.gS("IsKey"), false), false,
+                    false, false, false, true, ConnectionUtils.ToBoolean(row.gS("IsReadOnly"), false), ConnectionUtils.ToBoolean(row.gS("IsKey"), false), false,
                     row.gS("Description"), null, extras));
             }
             return columns.ToArray();
@@ -383,7 +383,7 @@ namespace ConnectorMetadata
         {
             string table = restrictions != null && restrictions.Length > 2 ? restrictions[2] : null;
             System.Data.DataTable result;
-            if (ConnectionUtils.jI(collection, SchemaCollections.Tables))
+            if (ConnectionUtils.EqualsIgnoreCase(collection, SchemaCollections.Tables))
             {
                 result = new System.Data.DataTable(SchemaCollections.Tables);
                 foreach (string name in new[] { "TABLE_CATALOG", "TABLE_SCHEMA", "TABLE_NAME", "TABLE_TYPE", "DESCRIPTION" }) result.Columns.Add(name, typeof(string));
@@ -393,7 +393,7 @@ namespace ConnectorMetadata
                 }
                 return result;
             }
-            if (ConnectionUtils.jI(collection, SchemaCollections.Columns))
+            if (ConnectionUtils.EqualsIgnoreCase(collection, SchemaCollections.Columns))
             {
                 string column = restrictions != null && restrictions.Length > 3 ? restrictions[3] : null;
                 result = new System.Data.DataTable(SchemaCollections.Columns);
@@ -405,14 +405,14 @@ namespace ConnectorMetadata
                 {
                     foreach (ColumnInfo info2 in GetColumns(null, null, info.GetTableName()))
                     {
-                        if (!string.IsNullOrEmpty(column) && !ConnectionUtils.jI(info2.GetColumnName(), column)) continue;
+                        if (!string.IsNullOrEmpty(column) && !ConnectionUtils.EqualsIgnoreCase(info2.GetColumnName(), column)) continue;
                         result.Rows.Add(GetCatalogName(), GetSchemaName(), info.GetTableName(), info2.GetColumnName(), info2.GetOrdinal(),
                             DataTypeNames.FromCode(info2.GetDataType()), info2.GetIsKey(), info2.GetIsReadonly(), info2.GetDescription());
                     }
                 }
                 return result;
             }
-            if (!string.IsNullOrEmpty(collection) && !ConnectionUtils.jI(collection, SchemaCollections.MetaDataCollections))
+            if (!string.IsNullOrEmpty(collection) && !ConnectionUtils.EqualsIgnoreCase(collection, SchemaCollections.MetaDataCollections))
             {
                 throw new ArgumentException("The schema collection [" + collection + "] is not defined (MetaDataCollections, Tables, Columns).");
             }

@@ -13,16 +13,12 @@ namespace ConnectorMetadata
     /// </summary>
     internal static class ConnectionUtils
     {
-        public static bool uH(string value) { return string.IsNullOrEmpty(value); }
-
         public static bool IsNullOrEmpty(string value) { return string.IsNullOrEmpty(value); }
 
-        public static bool jI(string a, string b) { return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
-
-        public static bool EqualsIgnoreCase(string a, string b) { return jI(a, b); }
+        public static bool EqualsIgnoreCase(string a, string b) { return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
 
         /// <summary>"true"/"yes"/"1" and "false"/"no"/"0" (any case); anything else gives the default.</summary>
-        public static bool jD(string value, bool defaultValue)
+        public static bool ToBoolean(string value, bool defaultValue)
         {
             if (string.IsNullOrEmpty(value)) return defaultValue;
             string v = value.Trim().ToLowerInvariant();
@@ -31,15 +27,11 @@ namespace ConnectorMetadata
             return defaultValue;
         }
 
-        public static bool ToBoolean(string value, bool defaultValue) { return jD(value, defaultValue); }
-
-        public static int jk(string value, int defaultValue)
+        public static int ToInt32(string value, int defaultValue)
         {
             int result;
             return int.TryParse(value == null ? null : value.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
         }
-
-        public static int ToInt32(string value, int defaultValue) { return jk(value, defaultValue); }
 
         public static string IntToString(int value) { return value.ToString(CultureInfo.InvariantCulture); }
 

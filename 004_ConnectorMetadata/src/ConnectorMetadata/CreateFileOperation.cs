@@ -26,7 +26,7 @@ namespace ConnectorMetadata
             {
                 if (session.FindSheet(sheetName) != null)
                 {
-                    if (!ConnectionUtils.jD(context.GetValue("overwrite"), false))
+                    if (!ConnectionUtils.ToBoolean(context.GetValue("overwrite"), false))
                     {
                         throw new ExcelFastException("CreateWorksheetException", "The \"" + sheetName + "\" sheet already exists.");
                     }

@@ -19,7 +19,7 @@ namespace ConnectorMetadata
             List<int> rows = new List<int>();
             for (int i = 0; i < context.GetValueCount(ExcelOperationBase.RowIdColumn); i++)
             {
-                int row = ConnectionUtils.jk(context.GetValueAt(ExcelOperationBase.RowIdColumn, i), -1);
+                int row = ConnectionUtils.ToInt32(context.GetValueAt(ExcelOperationBase.RowIdColumn, i), -1);
                 if (row < 1)
                 {
                     throw new ExcelFastException("DeleteRowException", "The RowId [" + context.GetValueAt(ExcelOperationBase.RowIdColumn, i) + "] is not valid.");

@@ -47,7 +47,7 @@ ExecuteByQuery(ExecutionContext,operationName,request);
 
 // CloseFile defaults to false, so the workbook stays open unless the caller asks for it to be
 // closed after the operation.
-bool closeFile=StringUtil.jD(request.gS("CloseFile"),false);
+bool closeFile=StringUtil.ToBoolean(request.gS("CloseFile"),false);
 
 if(closeFile)
 {
@@ -103,19 +103,19 @@ names.Length;
 k++)
 {
 if( 
-StringHelper.V(names[k],"table")||StringHelper.V(names[k],"@x-http-method")||
-StringHelper.V(names[k],"operation")
+StringHelper.EqualsIgnoreCase(names[k],"table")||StringHelper.EqualsIgnoreCase(names[k],"@x-http-method")||
+StringHelper.EqualsIgnoreCase(names[k],"operation")
 
 ){
 continue;
 }
 
-if(StringHelper.V(names[k],ExcelOperationBase.RowIdColumn) )
+if(StringHelper.EqualsIgnoreCase(names[k],ExcelOperationBase.RowIdColumn) )
 {
 target.Cb(ExcelOperationBase.RowIdColumn,source.gS(names[k]));
 }
 else if( 
-StringHelper.V(names[k],"rows@next")
+StringHelper.EqualsIgnoreCase(names[k],"rows@next")
 
 )
 {
@@ -185,7 +185,7 @@ for(int x=0;x<columnCount;
 x++)
 {
 ColumnInfo info=schema.W(x);
-if(StringUtil.jI(name,info.GetColumnName() ) )
+if(StringUtil.EqualsIgnoreCase(name,info.GetColumnName() ) )
 {
 found=
 true;
@@ -220,8 +220,8 @@ value=column.EvaluateValue().GetValueAsString(null);
 // have been swapped for the internal name above.
 if( 
 
-StringUtil.jI(name,lastColumn.GetColumnName()) ||
-StringUtil.jI(name,lastColumn.GetExtraInfo("internalcolumnname") )
+StringUtil.EqualsIgnoreCase(name,lastColumn.GetColumnName()) ||
+StringUtil.EqualsIgnoreCase(name,lastColumn.GetExtraInfo("internalcolumnname") )
 )
 {
 lastColumnSet=
@@ -230,7 +230,7 @@ true;
 
 // On append, a RowId column supplies the row id and is never written as a cell.
 if(appending&&
-StringUtil.jI("RowId",name )
+StringUtil.EqualsIgnoreCase("RowId",name )
 &&
 value!=null
 )
@@ -329,7 +329,7 @@ for(int x=0;x<tableColumns.Length;x++)
 ColumnInfo info=tableColumns[x];
 
 
-if( StringUtil.jI(column.GetColumnName(),info.GetColumnName() )&&
+if( StringUtil.EqualsIgnoreCase(column.GetColumnName(),info.GetColumnName() )&&
 !info.GetIsReadonly()
 )
 {
@@ -340,7 +340,7 @@ if(useInternalName)
 cell=info.GetExtraInfo("internalcolumnname");
 }
 
-if(StringUtil.uH(cell))
+if(StringUtil.IsNullOrEmpty(cell))
 {
 cell=info.GetColumnName();
 }
@@ -412,7 +412,7 @@ void ExecuteByAttributes(CommandContext context,string operation,ResultRecord re
 CopyRowAttributes(record);
 
 if(
-StringHelper.V(operation,"UpdateRow")
+StringHelper.EqualsIgnoreCase(operation,"UpdateRow")
 )
 {
 this.AddColumnValues(record,false);
@@ -420,7 +420,7 @@ this.AddColumnValues(record,false);
 context.Py(new UpdateRowOperation(),record,this);
 }
 else if(
-StringHelper.V(operation,"AppendRow")
+StringHelper.EqualsIgnoreCase(operation,"AppendRow")
 )
 {
 this.AddColumnValues(record,true);
@@ -437,7 +437,7 @@ context.Py(new AppendRowOperation(),record,this);
 }
 }
 else if(
-StringHelper.V(operation,"DeleteRow"
+StringHelper.EqualsIgnoreCase(operation,"DeleteRow"
 )
 )
 {
@@ -498,7 +498,7 @@ if(rows!=null&&rows.Length!=0
 
 if( 
 
-StringHelper.V(operation,"UpdateRow")
+StringHelper.EqualsIgnoreCase(operation,"UpdateRow")
 )
 {
 
@@ -511,7 +511,7 @@ context.Py(new UpdateRowOperation(),record,this);
 }
 else if( 
 
-StringHelper.V(operation,"AppendRow")
+StringHelper.EqualsIgnoreCase(operation,"AppendRow")
 )
 {
 
@@ -534,7 +534,7 @@ context.Py(new AppendRowOperation(),record,this);
 }
 else if( 
 
-StringHelper.V(operation,"DeleteRow")
+StringHelper.EqualsIgnoreCase(operation,"DeleteRow")
 )
 {
 
@@ -611,7 +611,7 @@ ObjectList values=new ObjectList();
 string rowId=row.gS(ExcelOperationBase.RowIdColumn);
 // Appended rows always count as successful; other rows succeed only if their id is in the first
 // result record.
-if(StringHelper.V(operation,"AppendRow"))
+if(StringHelper.EqualsIgnoreCase(operation,"AppendRow"))
 {
 
 values.Add("true");

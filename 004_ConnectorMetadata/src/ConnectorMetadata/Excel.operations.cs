@@ -51,11 +51,11 @@ string[] names=source.gQ();
 for(int i=0;i<names.Length;i++)
 
 {
-if(StringUtil.jI(names[i],ExcelOperationBase.RowIdColumn) )
+if(StringUtil.EqualsIgnoreCase(names[i],ExcelOperationBase.RowIdColumn) )
 {
 target.Cb(ExcelOperationBase.RowIdColumn,source.gS(names[i] ));
 }
-else if( StringUtil.jI(names[i],"rows@next"))
+else if( StringUtil.EqualsIgnoreCase(names[i],"rows@next"))
 {
 target.Cb("rows@next",source.gS(names[i]) );
 }
@@ -73,14 +73,14 @@ void AddColumnAttributes(ResultRecord target)
 
 string tableName=ExecutionContext.SM("Table");
 
-if(StringUtil.uH(tableName) )
+if(StringUtil.IsNullOrEmpty(tableName) )
 {
 
 tableName=ExecutionContext.SM("TableName");
 }
 
 
-if(!StringUtil.uH(tableName))
+if(!StringUtil.IsNullOrEmpty(tableName))
 {
 
 DelimitedBuilder rtfColumns=new DelimitedBuilder();
@@ -100,7 +100,7 @@ for(int i=0;i<
 count;i++)
 {
 // The row-id column is left out of the internal column and type lists.
-if(StringUtil.jI(ExcelOperationBase.RowIdColumn,tableColumns[i].GetExtraInfo("internalcolumnname")) )
+if(StringUtil.EqualsIgnoreCase(ExcelOperationBase.RowIdColumn,tableColumns[i].GetExtraInfo("internalcolumnname")) )
 {
 continue;
 }
@@ -139,7 +139,7 @@ target.Cb( "columntypes",columnTypes.ToString());
 
 
 
-  if(StringUtil.jI(column.GetColumnName(),"RTF"))
+  if(StringUtil.EqualsIgnoreCase(column.GetColumnName(),"RTF"))
   {
    EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlExpression>parameters=formula.GetParameters();
 
@@ -162,7 +162,7 @@ sourceName))
 
 
 
-    if(!StringUtil.uH(sourceName) && !StringUtil.uH(internalName))
+    if(!StringUtil.IsNullOrEmpty(sourceName) && !StringUtil.IsNullOrEmpty(internalName))
     {
 
     rtfColumns.On(internalName).On(";");

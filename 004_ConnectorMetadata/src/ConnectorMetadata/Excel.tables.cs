@@ -101,7 +101,7 @@ this.Initialize(request);
 
 string tableName=ExecutionContext.SM("TableName");
 
-if(!StringUtil.uH(tableName))
+if(!StringUtil.IsNullOrEmpty(tableName))
 {
 request.Cb("TableName",tableName);
 }
@@ -142,13 +142,13 @@ record.Cb("TableType","TABLE");
 
 record.Cb("ishidden",
 
-""+(StringUtil.jD(record.gS("ishidden"),false) )
+""+(StringUtil.ToBoolean(record.gS("ishidden"),false) )
 );
 
 string range=record.gS("value");
 
 // An empty value marks a plain sheet; any value is the range address of a named range.
-if(StringUtil.uH(range))
+if(StringUtil.IsNullOrEmpty(range))
 {
 ExecutionContext.kO("description",
 "Retrieve data from the \""+sheetName+"\" sheet. "

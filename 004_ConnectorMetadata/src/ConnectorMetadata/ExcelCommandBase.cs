@@ -128,7 +128,7 @@ namespace ConnectorMetadata
             {
                 for (int k = 0; k < names.Length && k < aliases.Length; k++)
                 {
-                    if (names[k].Length > 0 && ConnectionUtils.jI(names[k], columns[i])) result[i] = aliases[k];
+                    if (names[k].Length > 0 && ConnectionUtils.EqualsIgnoreCase(names[k], columns[i])) result[i] = aliases[k];
                 }
             }
             return result;
@@ -172,7 +172,7 @@ namespace ConnectorMetadata
                 for (int column = used.FirstColumn; column <= used.LastColumn; column++)
                 {
                     object header = sheet.Get(used.FirstRow, column);
-                    if (header is string && ConnectionUtils.jI((string)header, cell)) return column;
+                    if (header is string && ConnectionUtils.EqualsIgnoreCase((string)header, cell)) return column;
                 }
             }
             int index = CellReferenceHelper.ColumnIndex(cell);

@@ -25,14 +25,14 @@ namespace ConnectorMetadata
         public bool HasHeader(string sheet)
         {
             string location = Location(sheet);
-            return location == null || ConnectionUtils.jI(location, "Top") || ConnectionUtils.jI(location, "Left");
+            return location == null || ConnectionUtils.EqualsIgnoreCase(location, "Top") || ConnectionUtils.EqualsIgnoreCase(location, "Left");
         }
 
         /// <summary>True when the sheet's records run across its columns (location Left or NoneVertical).</summary>
         public bool IsHorizontal(string sheet)
         {
             string location = Location(sheet);
-            return ConnectionUtils.jI(location, "Left") || ConnectionUtils.jI(location, "NoneVertical");
+            return ConnectionUtils.EqualsIgnoreCase(location, "Left") || ConnectionUtils.EqualsIgnoreCase(location, "NoneVertical");
         }
 
         /// <summary>The sheet's header location; a sheet not listed takes the default entry.</summary>
@@ -45,7 +45,7 @@ namespace ConnectorMetadata
                 string[] pair = entry.Split('=');
                 if (pair.Length != 2) continue;
                 string key = Uri.UnescapeDataString(pair[0]);
-                if (ConnectionUtils.jI(key, sheet)) location = pair[1];
+                if (ConnectionUtils.EqualsIgnoreCase(key, sheet)) location = pair[1];
                 else if (key == DefaultKey) fallback = pair[1];
             }
             return location ?? fallback;

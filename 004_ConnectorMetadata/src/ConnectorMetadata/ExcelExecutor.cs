@@ -19,7 +19,7 @@ namespace ConnectorMetadata
 		protected internal ExcelOperationSelector OperationSelector;
 
         /// <summary>
-        /// Compares each sheet name with tableName through ConnectionUtils.jI. Any failure while
+        /// Compares each sheet name with tableName through ConnectionUtils.EqualsIgnoreCase. Any failure while
         /// listing the tables is rethrown as an AuthException, so callers never see the raw
         /// exception type.
         /// </summary>
@@ -32,7 +32,7 @@ namespace ConnectorMetadata
                 {
                     for (int i = 0; i < tables.Length; i++)
                     {
-                        if (ConnectionUtils.jI(tables[i].GetTableName(), tableName))
+                        if (ConnectionUtils.EqualsIgnoreCase(tables[i].GetTableName(), tableName))
                         {
                             return true;
                         }
@@ -57,14 +57,14 @@ namespace ConnectorMetadata
             QueryParser = (SqlParser)ExecutionContext.gd("query");
             OperationSelector = new ExcelOperationSelector(this.Connection, QueryParser);
             string file = this.Connection.GetConnectionProperty("ExcelFile");
-            if (!ConnectionUtils.uH(file))
+            if (!ConnectionUtils.IsNullOrEmpty(file))
             {
                 this.Connection.h(DH.bck, "ReadingLocalFile");
                 properties.Cb("file", file);
             }
             else
             {
-                if (!ConnectionUtils.uH(this.Connection.GetConnectionProperty("URI")))
+                if (!ConnectionUtils.IsNullOrEmpty(this.Connection.GetConnectionProperty("URI")))
                 {
                     file = this.Connection.GetConnectionProperty("URI");
                     // The region decides the path. Unknown is rejected, File is read from disk,
@@ -96,33 +96,33 @@ namespace ConnectorMetadata
                     }
                 }
             }
-            if (ConnectionUtils.uH(file))
+            if (ConnectionUtils.IsNullOrEmpty(file))
             {
                 throw ErrorFactory.u("ExecuteOperationException", "You must specify an Excel file: Set the URI property to an .xlsx file.", new object[0]);
             }
             string allowFormula = this.Connection.GetConnectionProperty("AllowFormula");
-            if (!ConnectionUtils.uH(allowFormula))
+            if (!ConnectionUtils.IsNullOrEmpty(allowFormula))
             {
                 properties.Cb("AllowFormula", allowFormula);
             }
             string crossSheetReferences = this.Connection.GetConnectionProperty("HasCrossSheetReferences");
-            if (!ConnectionUtils.uH(crossSheetReferences))
+            if (!ConnectionUtils.IsNullOrEmpty(crossSheetReferences))
             {
                 properties.Cb("HasCrossSheetReferences", crossSheetReferences);
             }
             string logFile = this.Connection.GetConnectionProperty("LogFile");
-            if (!ConnectionUtils.uH(logFile))
+            if (!ConnectionUtils.IsNullOrEmpty(logFile))
             {
                 properties.Cb("LogFile", logFile);
             }
-            bool readOnly = ConnectionUtils.jD(this.Connection.GetConnectionProperty("ReadOnly"), false);
+            bool readOnly = ConnectionUtils.ToBoolean(this.Connection.GetConnectionProperty("ReadOnly"), false);
             if (readOnly)
             {
                 properties.Cb("ReadOnly", "true");
             }
             // BufferChanges defaults to true. When it is on, the file stays open between calls
             // (CloseFile=false) and a shared handle is opened at the end of this method.
-            bool bufferChanges = ConnectionUtils.jD(this.Connection.GetConnectionProperty("BufferChanges"), true);
+            bool bufferChanges = ConnectionUtils.ToBoolean(this.Connection.GetConnectionProperty("BufferChanges"), true);
             if (bufferChanges)
             {
                 properties.Cb("CloseFile", "false");
@@ -132,37 +132,37 @@ namespace ConnectorMetadata
                 properties.Cb("CloseFile", "true");
             }
             string userConnection = this.Connection.GetConnectionProperty("_userconnection");
-            if (!ConnectionUtils.uH(userConnection))
+            if (!ConnectionUtils.IsNullOrEmpty(userConnection))
             {
                 properties.Cb("ConnectionId", userConnection);
             }
             string pageSize = this.Connection.GetConnectionProperty("PageSize");
-            if (!ConnectionUtils.uH(pageSize))
+            if (!ConnectionUtils.IsNullOrEmpty(pageSize))
             {
                 properties.Cb("Count", pageSize);
             }
             string tempDb = this.Connection.GetConnectionProperty("TempDb");
-            if (!ConnectionUtils.uH(tempDb))
+            if (!ConnectionUtils.IsNullOrEmpty(tempDb))
             {
                 properties.Cb("TempDb", tempDb);
             }
             string emptyValueReadMode = this.Connection.GetConnectionProperty("EmptyValueReadMode");
-            if (!ConnectionUtils.uH(emptyValueReadMode))
+            if (!ConnectionUtils.IsNullOrEmpty(emptyValueReadMode))
             {
                 properties.Cb("EmptyValueReadMode", emptyValueReadMode);
             }
             string nullValueReadMode = this.Connection.GetConnectionProperty("NullValueReadMode");
-            if (!ConnectionUtils.uH(nullValueReadMode))
+            if (!ConnectionUtils.IsNullOrEmpty(nullValueReadMode))
             {
                 properties.Cb("NullValueReadMode", nullValueReadMode);
             }
-            bool showEmptyRows = ConnectionUtils.jD(this.Connection.GetConnectionProperty("ShowEmptyRows"), false);
+            bool showEmptyRows = ConnectionUtils.ToBoolean(this.Connection.GetConnectionProperty("ShowEmptyRows"), false);
             if (showEmptyRows)
             {
                 properties.Cb("showemptyrows", "true");
             }
             string nullValues = this.Connection.GetConnectionProperty("NullValues");
-            if (!ConnectionUtils.uH(nullValues))
+            if (!ConnectionUtils.IsNullOrEmpty(nullValues))
             {
                 properties.Cb("nullvalues", nullValues);
             }
@@ -171,7 +171,7 @@ namespace ConnectorMetadata
             // through de as well. The index passed to nP is the entry's position in the list, so
             // it can skip numbers when an entry is malformed.
             MessageDictionary<string, string> definedTables = new MessageDictionary<string, string>();
-            if (!ConnectionUtils.uH(defineTables))
+            if (!ConnectionUtils.IsNullOrEmpty(defineTables))
             {
                 string[] definitions = ConnectionUtils.i(defineTables, true, ",", true);
                 for (int index = 0; index < definitions.Length; index++)
@@ -179,7 +179,7 @@ namespace ConnectorMetadata
                     // Only entries of the form name=range with both sides non-empty are kept. For
                     // example "Sales=Sheet1!A1:C9" is stored as "sales" -> "Sheet1#A1:C9".
                     string[] parts = ConnectionUtils.i(definitions[index], false, "=", true);
-                    if (parts.Length == 2 && !ConnectionUtils.uH(parts[0]) && !ConnectionUtils.uH(parts[1]))
+                    if (parts.Length == 2 && !ConnectionUtils.IsNullOrEmpty(parts[0]) && !ConnectionUtils.IsNullOrEmpty(parts[1]))
                     {
                         parts[1] = ConnectionUtils.rg(parts[1], "!", "#");
                         string name = parts[0].ToLower();
@@ -192,11 +192,11 @@ namespace ConnectorMetadata
             // The table name may be an alias from DefineTables. Matching is case-insensitive, and
             // a match is replaced by its range before it is sent as "sheet".
             string sheet = ExecutionContext.SM("Table");
-            if (ConnectionUtils.uH(sheet))
+            if (ConnectionUtils.IsNullOrEmpty(sheet))
             {
                 sheet = ExecutionContext.SM("TableName");
             }
-            if (!ConnectionUtils.uH(sheet))
+            if (!ConnectionUtils.IsNullOrEmpty(sheet))
             {
                 string name = sheet.ToLower();
                 if (definedTables.ContainsKey(name))
@@ -206,15 +206,15 @@ namespace ConnectorMetadata
                 properties.Cb("sheet", sheet);
             }
             string supportEnhancedSql = this.Connection.GetConnectionProperty("SupportEnhancedSQL");
-            if (!ConnectionUtils.uH(supportEnhancedSql))
+            if (!ConnectionUtils.IsNullOrEmpty(supportEnhancedSql))
             {
                 properties.Cb("SupportEnhancedSQL", supportEnhancedSql);
             }
             string detectionScheme = this.Connection.GetConnectionProperty("TypeDetectionScheme");
-            int rowScanDepth = ConnectionUtils.jk(this.Connection.GetConnectionProperty("RowScanDepth"), 0);
+            int rowScanDepth = ConnectionUtils.ToInt32(this.Connection.GetConnectionProperty("RowScanDepth"), 0);
             // An empty scheme or "none" sends RowScanDepth 0. "rowscan" sends the configured
             // depth, which defaults to 0. "columnformat" sends -1. Any other value throws.
-            if (!ConnectionUtils.uH(detectionScheme) && !detectionScheme.ToLower().Equals("none"))
+            if (!ConnectionUtils.IsNullOrEmpty(detectionScheme) && !detectionScheme.ToLower().Equals("none"))
             {
                 if (detectionScheme.ToLower().Equals("rowscan"))
                 {
@@ -237,12 +237,12 @@ namespace ConnectorMetadata
                 properties.Cb("RowScanDepth", "0");
             }
             string emptyTextMode = this.Connection.GetConnectionProperty("EmptyTextMode");
-            if (!ConnectionUtils.uH(emptyTextMode))
+            if (!ConnectionUtils.IsNullOrEmpty(emptyTextMode))
             {
                 properties.Cb("EmptyTextMode", emptyTextMode);
             }
             string recalculate = this.Connection.GetConnectionProperty("Recalculate");
-            if (!ConnectionUtils.uH(recalculate))
+            if (!ConnectionUtils.IsNullOrEmpty(recalculate))
             {
                 properties.Cb("Recalculate", recalculate);
             }
@@ -251,7 +251,7 @@ namespace ConnectorMetadata
                 properties.Cb("Recalculate", "true");
             }
             string ignoreCalcError = this.Connection.GetConnectionProperty("IgnoreCalcError");
-            if (!ConnectionUtils.uH(ignoreCalcError))
+            if (!ConnectionUtils.IsNullOrEmpty(ignoreCalcError))
             {
                 properties.Cb("IgnoreCalcError", ignoreCalcError);
             }
@@ -260,31 +260,31 @@ namespace ConnectorMetadata
                 properties.Cb("IgnoreCalcError", "false");
             }
             string formulaExtension = this.Connection.GetConnectionProperty("FormulaExtension");
-            if (!ConnectionUtils.uH(formulaExtension))
+            if (!ConnectionUtils.IsNullOrEmpty(formulaExtension))
             {
                 properties.Cb("FormulaExtension", formulaExtension);
             }
             string typeDetectionScheme = this.Connection.GetConnectionProperty("TypeDetectionScheme");
-            if (!ConnectionUtils.uH(typeDetectionScheme))
+            if (!ConnectionUtils.IsNullOrEmpty(typeDetectionScheme))
             {
                 properties.Cb("TypeDetectionScheme", typeDetectionScheme);
             }
             // This block only runs for "rowscan" with RowScanDepth empty, so the reader uses its
             // own default depth; the -1 or 0 set by the TypeDetectionScheme block above is kept.
             string rowScanDepthValue = this.Connection.GetConnectionProperty("RowScanDepth");
-            if (ConnectionUtils.uH(rowScanDepthValue) && ConnectionUtils.jI(detectionScheme, "rowscan"))
+            if (ConnectionUtils.IsNullOrEmpty(rowScanDepthValue) && ConnectionUtils.EqualsIgnoreCase(detectionScheme, "rowscan"))
             {
                 properties.Cb("RowScanDepth", rowScanDepthValue);
             }
             // Header and Orientation may be a single value or a per-sheet list such as
             // "default=true,Sheet2=false". A bare value applies to every sheet not listed by name.
             string header = this.Connection.GetConnectionProperty("Header");
-            if (ConnectionUtils.uH(header))
+            if (ConnectionUtils.IsNullOrEmpty(header))
             {
                 header = "false";
             }
             string orientation = this.Connection.GetConnectionProperty("Orientation");
-            if (ConnectionUtils.uH(orientation))
+            if (ConnectionUtils.IsNullOrEmpty(orientation))
             {
                 orientation = "vertical";
             }
@@ -333,7 +333,7 @@ namespace ConnectorMetadata
                 {
                     TableSchema tableSchema = new TableSchema(ColumnHelper.A((IDataConnection)this.Connection, catalog, schema, tableName));
                     string criteria = SqlWriter.h(QueryParser.GetStatement(), tableSchema, true);
-                    if (!ConnectionUtils.uH(criteria))
+                    if (!ConnectionUtils.IsNullOrEmpty(criteria))
                     {
                         properties.Cb("criteria", criteria);
                     }
@@ -343,12 +343,12 @@ namespace ConnectorMetadata
                 }
 
                 string orderBy = SqlWriter.K(QueryParser.GetStatement(), true);
-                if (!ConnectionUtils.uH(orderBy))
+                if (!ConnectionUtils.IsNullOrEmpty(orderBy))
                 {
                     properties.Cb("OrderBy", orderBy);
                 }
                 string limit = SqlWriter.K(QueryParser.GetStatement());
-                if (!ConnectionUtils.uH(limit))
+                if (!ConnectionUtils.IsNullOrEmpty(limit))
                 {
                     properties.Cb("limit", limit);
                 }
@@ -360,13 +360,13 @@ namespace ConnectorMetadata
             {
                 // Set the handle for this table 'connection'
                 string handle = this.Connection.GetConnectionProperty("_excelFileHandle");
-                if (ConnectionUtils.uH(handle))
+                if (ConnectionUtils.IsNullOrEmpty(handle))
                 {
                     ExcelFileHandleResult handleResult = new ExcelFileHandleResult();
                     ((IRequestExecutor)this.ExecutionContext).Py(new OpenFileOperation(), properties, handleResult);
                     // An open that returns an empty handle is treated as a failure. This stops an
                     // empty handle from being stored and reused.
-                    if (ConnectionUtils.uH(handleResult.FileHandle))
+                    if (ConnectionUtils.IsNullOrEmpty(handleResult.FileHandle))
                     {
                         throw ErrorFactory.u("ExcelException", "The open operation failed.", new object[0]);
                     }
@@ -465,11 +465,11 @@ namespace ConnectorMetadata
                 orientation = (orientationSettings.ContainsKey(ExcelOperationBase.DefaultKey) ? orientationSettings.G(ExcelOperationBase.DefaultKey) : "");
             }
             string location;
-            // jD is given a default of true, so an empty header value here means a header row
+            // ToBoolean is given a default of true, so an empty header value here means a header row
             // exists. Initialize still defaults an unset Header property to "false".
-            if (ConnectionUtils.jD(header, true))
+            if (ConnectionUtils.ToBoolean(header, true))
             {
-                if (ConnectionUtils.uH(orientation) || ConnectionUtils.jI(orientation, "vertical"))
+                if (ConnectionUtils.IsNullOrEmpty(orientation) || ConnectionUtils.EqualsIgnoreCase(orientation, "vertical"))
                 {
                     location = "Top";
                 }
@@ -480,7 +480,7 @@ namespace ConnectorMetadata
             }
             else
             {
-                if (ConnectionUtils.uH(orientation) || ConnectionUtils.jI(orientation, "vertical"))
+                if (ConnectionUtils.IsNullOrEmpty(orientation) || ConnectionUtils.EqualsIgnoreCase(orientation, "vertical"))
                 {
                     location = "None";
                 }
@@ -500,7 +500,7 @@ namespace ConnectorMetadata
         private MessageDictionary<string, string> ParseKeyValueList(string value)
         {
             MessageDictionary<string, string> result = new MessageDictionary<string, string>();
-            if (ConnectionUtils.uH(value))
+            if (ConnectionUtils.IsNullOrEmpty(value))
             {
                 return result;
             }
@@ -541,7 +541,7 @@ namespace ConnectorMetadata
             try
             {
                 text = (string)cZj.W(this.ExecutionContext, "TemporaryExcelFile");
-                if (ConnectionUtils.uH(text))
+                if (ConnectionUtils.IsNullOrEmpty(text))
                 {
                     ConnectionProperties downloadProperties = this.ExecutionContext.ga();
                     ConnectionUtils.uF(properties, downloadProperties, false);
@@ -637,7 +637,7 @@ namespace ConnectorMetadata
         public void ApplyResponse(ConnectionProperties response)
         {
             string success = response.gS("success");
-            this.succeeded = ConnectionUtils.jI("TRUE", success);
+            this.succeeded = ConnectionUtils.EqualsIgnoreCase("TRUE", success);
         }
         private bool succeeded = false;
     }
@@ -722,12 +722,12 @@ namespace ConnectorMetadata
         {
             string text = this.connection.GetConnectionProperty("ExcelFile");
             string text2 = this.connection.GetConnectionProperty("URI");
-            if (ConnectionUtils.uH(text) && ConnectionUtils.uH(text2))
+            if (ConnectionUtils.IsNullOrEmpty(text) && ConnectionUtils.IsNullOrEmpty(text2))
             {
                 return new ExcelLinkedOperationFactory();
             }
             string connectionProperty = this.connection.GetConnectionProperty("Orientation");
-            if (ConnectionUtils.jI("Horizontal", connectionProperty) || (connectionProperty != null && connectionProperty.IndexOf(",") != -1))
+            if (ConnectionUtils.EqualsIgnoreCase("Horizontal", connectionProperty) || (connectionProperty != null && connectionProperty.IndexOf(",") != -1))
             {
                 return new ExcelHorizontalOperationFactory();
             }
@@ -785,7 +785,7 @@ namespace ConnectorMetadata
         {
             ConnectionProperties request = RecordFactory.R();
             string tableName = statement.GetTableName();
-            if (ConnectionUtils.uH(tableName))
+            if (ConnectionUtils.IsNullOrEmpty(tableName))
             {
                 throw ErrorFactory.u("CreateWorksheetException", "Sheet is invalid: {0}", new object[]
 				{
@@ -836,13 +836,13 @@ namespace ConnectorMetadata
         private string GetColumnFormat(string dataType)
         {
             string result;
-            if (ConnectionUtils.jI(dataType, "INTEGER") || ConnectionUtils.jI(dataType, "SMALLINT") || ConnectionUtils.jI(dataType, "BIGINT") || ConnectionUtils.jI(dataType, "BIT") || ConnectionUtils.jI(dataType, "DECIMAL") || ConnectionUtils.jI(dataType, "DOUBLE") || ConnectionUtils.jI(dataType, "FLOAT"))
+            if (ConnectionUtils.EqualsIgnoreCase(dataType, "INTEGER") || ConnectionUtils.EqualsIgnoreCase(dataType, "SMALLINT") || ConnectionUtils.EqualsIgnoreCase(dataType, "BIGINT") || ConnectionUtils.EqualsIgnoreCase(dataType, "BIT") || ConnectionUtils.EqualsIgnoreCase(dataType, "DECIMAL") || ConnectionUtils.EqualsIgnoreCase(dataType, "DOUBLE") || ConnectionUtils.EqualsIgnoreCase(dataType, "FLOAT"))
             {
                 result = "#.######";
             }
             else
             {
-                if (ConnectionUtils.jI(dataType, "TIMESTAMP") || ConnectionUtils.jI(dataType, "DATE") || ConnectionUtils.jI(dataType, "TIME"))
+                if (ConnectionUtils.EqualsIgnoreCase(dataType, "TIMESTAMP") || ConnectionUtils.EqualsIgnoreCase(dataType, "DATE") || ConnectionUtils.EqualsIgnoreCase(dataType, "TIME"))
                 {
                     result = "m/d/yyyy h:mm";
                 }
@@ -874,7 +874,7 @@ namespace ConnectorMetadata
             ConnectionProperties properties = RecordFactory.R();
             this.Initialize(properties);
             string tableName = drop.GetTableName();
-            if (ConnectionUtils.uH(tableName))
+            if (ConnectionUtils.IsNullOrEmpty(tableName))
             {
                 throw ErrorFactory.u("DropWorksheetException", "Sheet is invalid: {0}", new object[]
 				{
@@ -907,7 +907,7 @@ namespace ConnectorMetadata
     {
         /// <summary>
         /// Reads an identifier such as "Notes!RTF" as a rich-text formula over column "Notes". The
-        /// "RTF" suffix is matched through ConnectionUtils.jI. Any other "!" suffix gives null,
+        /// "RTF" suffix is matched through ConnectionUtils.EqualsIgnoreCase. Any other "!" suffix gives null,
         /// leaving the token to normal parsing.
         /// </summary>
         public override SqlExpression ReadTerm(SqlTokenizer s)
@@ -921,7 +921,7 @@ namespace ConnectorMetadata
                 int num = text.IndexOf('!');
                 string text2 = StringUtils.I(text, 0, num);
                 string text3 = StringUtils.F(text, num + 1);
-                if (ConnectionUtils.jI(text3, "RTF"))
+                if (ConnectionUtils.EqualsIgnoreCase(text3, "RTF"))
                 {
                     s.NextToken();
                     SqlCollection<SqlExpression> sqlCollection = new SqlCollection<SqlExpression>();

@@ -23,7 +23,7 @@ namespace ConnectorMetadata
                 // Runs even when the close fails, so any downloaded temporary workbook is always
                 // deleted.
                 string text = (string)cZj.W(this.ExecutionContext, "TemporaryExcelFile");
-                if (!ConnectionUtils.uH(text))
+                if (!ConnectionUtils.IsNullOrEmpty(text))
                 {
                     ConnectionUtils.rB(text);
                 }

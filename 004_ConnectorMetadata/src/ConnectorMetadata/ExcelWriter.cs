@@ -53,7 +53,7 @@ namespace ConnectorMetadata
             written++;
             for (int i = 0; i < columns.Length && i < values.Count(); i++)
             {
-                int type = ConnectionUtils.jk(dataTypes.Get(i), 16);
+                int type = ConnectionUtils.ToInt32(dataTypes.Get(i), 16);
                 sheet.Set(lastRow + written, columns[i], ExcelCommandBase.ToCellValue(values.Get(i), type));
             }
             session.Dirty = true;

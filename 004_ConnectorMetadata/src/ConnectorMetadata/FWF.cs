@@ -195,13 +195,13 @@ namespace ConnectorMetadata
         }
 
         /// <summary>
-        /// Looks up a fixed setting by name, compared through ConnectionUtils.jI. Checks run in
+        /// Looks up a fixed setting by name, compared through ConnectionUtils.EqualsIgnoreCase. Checks run in
         /// this order and the first match wins. An unrecognised name returns null rather than
         /// throwing, so callers must handle null.
         /// </summary>
         public static String GetSettingValue(String name)
         {
-            bool obj = ConnectionUtils.jI("Product", name);
+            bool obj = ConnectionUtils.EqualsIgnoreCase("Product", name);
             String result;
             if (obj)
             {
@@ -209,14 +209,14 @@ namespace ConnectorMetadata
             }
             else
             {
-                bool flag = ConnectionUtils.jI("Edition", name);
+                bool flag = ConnectionUtils.EqualsIgnoreCase("Edition", name);
                 if (flag)
                 {
                     result = EditionName;
                 }
                 else
                 {
-                    bool flag2 = ConnectionUtils.jI("Version", name);
+                    bool flag2 = ConnectionUtils.EqualsIgnoreCase("Version", name);
                     if (flag2)
                     {
                         // Returns a literal rather than ProviderVersion, so the two values must be
@@ -225,49 +225,49 @@ namespace ConnectorMetadata
                     }
                     else
                     {
-                        bool flag3 = ConnectionUtils.jI("Datasource", name);
+                        bool flag3 = ConnectionUtils.EqualsIgnoreCase("Datasource", name);
                         if (flag3)
                         {
                             result = DataSource;
                         }
                         else
                         {
-                            bool flag4 = ConnectionUtils.jI("NodeId", name);
+                            bool flag4 = ConnectionUtils.EqualsIgnoreCase("NodeId", name);
                             if (flag4)
                             {
                                 result = NodeIdProvider.A();
                             }
                             else
                             {
-                                bool flag5 = ConnectionUtils.jI("HelpURL", name);
+                                bool flag5 = ConnectionUtils.EqualsIgnoreCase("HelpURL", name);
                                 if (flag5)
                                 {
                                     result = "https://docs.provider.example/help/RXG/ado/default.htm";
                                 }
                                 else
                                 {
-                                    bool flag6 = ConnectionUtils.jI("SKU", name);
+                                    bool flag6 = ConnectionUtils.EqualsIgnoreCase("SKU", name);
                                     if (flag6)
                                     {
                                         result = "RXG";
                                     }
                                     else
                                     {
-                                        bool flag7 = ConnectionUtils.jI("Lang", name);
+                                        bool flag7 = ConnectionUtils.EqualsIgnoreCase("Lang", name);
                                         if (flag7)
                                         {
                                             result = "en";
                                         }
                                         else
                                         {
-                                            bool flag8 = ConnectionUtils.jI("License", name);
+                                            bool flag8 = ConnectionUtils.EqualsIgnoreCase("License", name);
                                             if (flag8)
                                             {
                                                 result = LicenseKeyGenerator.t();
                                             }
                                             else
                                             {
-                                                bool flag9 = ConnectionUtils.jI("Location", name);
+                                                bool flag9 = ConnectionUtils.EqualsIgnoreCase("Location", name);
                                                 if (flag9)
                                                 {
                                                     // This is the path of the assembly holding this
@@ -276,7 +276,7 @@ namespace ConnectorMetadata
                                                 }
                                                 else
                                                 {
-                                                    bool flag10 = ConnectionUtils.jI("Environment", name);
+                                                    bool flag10 = ConnectionUtils.EqualsIgnoreCase("Environment", name);
                                                     if (flag10)
                                                     {
                                                         // This is the CLR version of the running process,
@@ -286,21 +286,21 @@ namespace ConnectorMetadata
                                                     }
                                                     else
                                                     {
-                                                        bool flag11 = ConnectionUtils.jI("DataSyncVersion", name);
+                                                        bool flag11 = ConnectionUtils.EqualsIgnoreCase("DataSyncVersion", name);
                                                         if (flag11)
                                                         {
                                                             result = "Starter";
                                                         }
                                                         else
                                                         {
-                                                            bool flag12 = ConnectionUtils.jI("DataSyncCategory", name);
+                                                            bool flag12 = ConnectionUtils.EqualsIgnoreCase("DataSyncCategory", name);
                                                             if (flag12)
                                                             {
                                                                 result = "Source";
                                                             }
                                                             else
                                                             {
-                                                                bool flag13 = ConnectionUtils.jI("AppCfg", name);
+                                                                bool flag13 = ConnectionUtils.EqualsIgnoreCase("AppCfg", name);
                                                                 if (flag13)
                                                                 {
                                                                     // AppCfg resolves to an empty string, not null, so
@@ -310,7 +310,7 @@ namespace ConnectorMetadata
                                                                 }
                                                                 else
                                                                 {
-                                                                    bool flag14 = ConnectionUtils.jI("DefaultLocation", name);
+                                                                    bool flag14 = ConnectionUtils.EqualsIgnoreCase("DefaultLocation", name);
                                                                     if (flag14)
                                                                     {
                                                                         // Returned unexpanded. The %APPDATA% token is left
@@ -319,21 +319,21 @@ namespace ConnectorMetadata
                                                                     }
                                                                     else
                                                                     {
-                                                                        bool flag15 = ConnectionUtils.jI("RealDB", name);
+                                                                        bool flag15 = ConnectionUtils.EqualsIgnoreCase("RealDB", name);
                                                                         if (flag15)
                                                                         {
                                                                             result = "false";
                                                                         }
                                                                         else
                                                                         {
-                                                                            bool flag16 = ConnectionUtils.jI("MarketingCategory", name);
+                                                                            bool flag16 = ConnectionUtils.EqualsIgnoreCase("MarketingCategory", name);
                                                                             if (flag16)
                                                                             {
                                                                                 result = "file";
                                                                             }
                                                                             else
                                                                             {
-                                                                                bool flag17 = ConnectionUtils.jI("SNO", name);
+                                                                                bool flag17 = ConnectionUtils.EqualsIgnoreCase("SNO", name);
                                                                                 if (flag17)
                                                                                 {
                                                                                     // Any exception from the serial lookup is swallowed

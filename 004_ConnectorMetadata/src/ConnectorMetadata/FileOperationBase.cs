@@ -48,11 +48,11 @@ namespace ConnectorMetadata
         protected static void SetCells(IRequestContext context, SheetInfo sheet, int row, string valueName)
         {
             int count = context.GetValueCount("cell");
-            bool allowFormula = ConnectionUtils.jD(context.GetValue("AllowFormula"), true);
+            bool allowFormula = ConnectionUtils.ToBoolean(context.GetValue("AllowFormula"), true);
             for (int i = 0; i < count; i++)
             {
                 int column = ExcelCommandBase.FindColumn(sheet, context.GetValueAt("cell", i));
-                int type = ConnectionUtils.jk(context.GetValueAt("dataType", i), 16);
+                int type = ConnectionUtils.ToInt32(context.GetValueAt("dataType", i), 16);
                 string value = context.GetValueAt(valueName, i);
                 if (allowFormula && value != null && value.Length > 1 && value[0] == '=')
                 {
@@ -76,7 +76,7 @@ namespace ConnectorMetadata
         /// <summary>Refuses a change when the request marks the workbook read-only.</summary>
         protected static void RequireWritable(IRequestContext context)
         {
-            if (ConnectionUtils.jD(context.GetValue("ReadOnly"), false))
+            if (ConnectionUtils.ToBoolean(context.GetValue("ReadOnly"), false))
             {
                 throw new ExcelFastException("ExcelException", "The workbook is opened read-only.");
             }

@@ -36,7 +36,7 @@ namespace ConnectorMetadata
             if (single != null)
             {
                 if (single.GetOperator() == ComparisonType.EQUAL && single.GetLeft() is SqlColumn &&
-                    ConnectionUtils.jI(((SqlColumn)single.GetLeft()).GetColumnName(), column) && single.GetRight() is SqlValueExpression)
+                    ConnectionUtils.EqualsIgnoreCase(((SqlColumn)single.GetLeft()).GetColumnName(), column) && single.GetRight() is SqlValueExpression)
                 {
                     return single.GetRight();
                 }

@@ -11,7 +11,7 @@ namespace ConnectorMetadata
     /// </summary>
     internal static class StringHelper
     {
-        public static bool V(string a, string b) { return ConnectionUtils.jI(a, b); }
+        public static bool EqualsIgnoreCase(string a, string b) { return ConnectionUtils.EqualsIgnoreCase(a, b); }
 
         /// <summary>The text from start up to, not including, end.</summary>
         public static string I(string value, int start, int end) { return value.Substring(start, end - start); }

@@ -11,11 +11,11 @@ namespace ConnectorMetadata
     /// </summary>
     internal static class StringUtil
     {
-        public static bool uH(string value) { return string.IsNullOrEmpty(value); }
+        public static bool IsNullOrEmpty(string value) { return string.IsNullOrEmpty(value); }
 
-        public static bool jI(string a, string b) { return ConnectionUtils.jI(a, b); }
+        public static bool EqualsIgnoreCase(string a, string b) { return ConnectionUtils.EqualsIgnoreCase(a, b); }
 
-        public static bool jD(string value, bool defaultValue) { return ConnectionUtils.jD(value, defaultValue); }
+        public static bool ToBoolean(string value, bool defaultValue) { return ConnectionUtils.ToBoolean(value, defaultValue); }
 
         /// <summary>True when the text names an existing file.</summary>
         public static bool re(string path) { return !string.IsNullOrEmpty(path) && File.Exists(path); }

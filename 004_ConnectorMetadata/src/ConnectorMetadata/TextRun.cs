@@ -15,7 +15,7 @@ namespace ConnectorMetadata
         {
             DelimitedBuilder string_builder = new DelimitedBuilder();
             string_builder.On("<r>");
-            bool condition = !ConnectionUtils.uH(RunProperties);
+            bool condition = !ConnectionUtils.IsNullOrEmpty(RunProperties);
             if(condition)
             {
                 string_builder.On(RunProperties);

@@ -24,7 +24,7 @@ namespace ConnectorMetadata
             }
             for (int i = 0; i < count; i++)
             {
-                int row = ConnectionUtils.jk(context.GetValueAt(ExcelOperationBase.RowIdColumn, i), -1);
+                int row = ConnectionUtils.ToInt32(context.GetValueAt(ExcelOperationBase.RowIdColumn, i), -1);
                 if (row < 1)
                 {
                     throw new ExcelFastException("UpdateRowException", "The RowId [" + context.GetValueAt(ExcelOperationBase.RowIdColumn, i) + "] is not valid.");

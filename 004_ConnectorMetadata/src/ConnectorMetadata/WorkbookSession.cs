@@ -180,7 +180,7 @@ namespace ConnectorMetadata
         {
             foreach (SheetInfo sheet in Sheets)
             {
-                if (ConnectionUtils.jI(sheet.Name, name)) return sheet;
+                if (ConnectionUtils.EqualsIgnoreCase(sheet.Name, name)) return sheet;
             }
             return null;
         }
@@ -207,7 +207,7 @@ namespace ConnectorMetadata
         {
             foreach (KeyValuePair<string, string> entry in DefinedNames)
             {
-                if (ConnectionUtils.jI(entry.Key, name)) return entry.Value;
+                if (ConnectionUtils.EqualsIgnoreCase(entry.Key, name)) return entry.Value;
             }
             return null;
         }
@@ -275,7 +275,7 @@ namespace ConnectorMetadata
             uint nextId = list.Elements<S.Sheet>().Select(s => s.SheetId.Value).DefaultIfEmpty(0u).Max() + 1;
             foreach (SheetInfo info in sheets)
             {
-                S.Sheet sheet = list.Elements<S.Sheet>().FirstOrDefault(s => ConnectionUtils.jI(s.Name, info.Name));
+                S.Sheet sheet = list.Elements<S.Sheet>().FirstOrDefault(s => ConnectionUtils.EqualsIgnoreCase(s.Name, info.Name));
                 WorksheetPart sheetPart;
                 if (sheet == null)
                 {

@@ -32,7 +32,7 @@ namespace ConnectorMetadata
         /// <summary>The timeout in seconds (Timeout setting, 60 by default).</summary>
         public int V()
         {
-            return ConnectionUtils.jk(Properties.gS("Timeout"), 60);
+            return ConnectionUtils.ToInt32(Properties.gS("Timeout"), 60);
         }
 
         /// <summary>The proxy from ProxyServer and ProxyPort, or none.</summary>
@@ -40,7 +40,7 @@ namespace ConnectorMetadata
         {
             string server = Properties.gS("ProxyServer");
             if (string.IsNullOrEmpty(server)) return null;
-            return new System.Net.WebProxy(server, ConnectionUtils.jk(Properties.gS("ProxyPort"), 80));
+            return new System.Net.WebProxy(server, ConnectionUtils.ToInt32(Properties.gS("ProxyPort"), 80));
         }
     }
 }
