@@ -38,7 +38,7 @@ namespace ConnectorMetadata
             foreach (string name in new string[] { "User", "Password", "OAuthAccessToken", "ProxyServer", "ProxyPort", "ProxyUser", "ProxyPassword", "SSLServerCert" })
             {
                 string value = connection.GetConnectionProperty(name);
-                if (!string.IsNullOrEmpty(value)) request.Cb(name, value);
+                if (!string.IsNullOrEmpty(value)) request.SetValue(name, value);
             }
         }
     }

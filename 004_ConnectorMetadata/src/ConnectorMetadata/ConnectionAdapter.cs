@@ -101,7 +101,7 @@ namespace ConnectorMetadata
             context["query"] = query;
             context["queryid"] = Guid.NewGuid().ToString("N");
             context["language.service"] = service;
-            service.Sk("_connection").Cb("connectionobject", GetConnectionProperty("_userconnection"));
+            service.Sk("_connection").SetValue("connectionobject", GetConnectionProperty("_userconnection"));
             object file = I("ExcelFile");
             if (file is Stream) context["file"] = file;
             try
@@ -147,7 +147,7 @@ namespace ConnectorMetadata
             parameters = values;
             if (parser.GetStatement().GetParameterList() != null && parser.GetStatement().GetParameterList().Size() > 0) parser.BindParameters(values);
             ConnectionProperties input = new ConnectionProperties();
-            input.Cb("Table", parser.GetStatement().GetTableName());
+            input.SetValue("Table", parser.GetStatement().GetTableName());
             StatementResult result;
             switch (parser.GetStatementType())
             {
@@ -175,14 +175,14 @@ namespace ConnectorMetadata
 
         private StatementResult Change(SqlParser parser, ConnectionProperties input, string operation)
         {
-            input.Cb("operation", operation);
+            input.SetValue("operation", operation);
             providerConnection.N(null);
             List<ConnectionProperties> rows = Run(Operation("MELMETRO.EXCELADOOPS.EXECUTEOPERATION"), input, parser);
             StatementResult result = new StatementResult();
             result.RecordsAffected = providerConnection.GetResults("LastResultInfo").Count;
             foreach (ConnectionProperties row in rows)
             {
-                if (row.gS("@affectedrows") != null) result.RecordsAffected = ConnectionUtils.ToInt32(row.gS("@affectedrows"), 0);
+                if (row.GetValue("@affectedrows") != null) result.RecordsAffected = ConnectionUtils.ToInt32(row.GetValue("@affectedrows"), 0);
             }
             return result;
         }
@@ -198,7 +198,7 @@ namespace ConnectorMetadata
             foreach (object[] row in selected.Rows)
             {
                 ConnectionProperties record = new ConnectionProperties();
-                for (int i = 0; i < selected.Columns.Count; i++) record.Cb(selected.Columns[i], (string)row[i]);
+                for (int i = 0; i < selected.Columns.Count; i++) record.SetValue(selected.Columns[i], (string)row[i]);
                 records.Add(record);
             }
             return records.ToArray();
@@ -222,16 +222,16 @@ namespace ConnectorMetadata
             }
             List<Dictionary<string, string>> records = new List<Dictionary<string, string>>();
             ConnectionProperties input = new ConnectionProperties();
-            input.Cb("Table", table);
+            input.SetValue("Table", table);
             foreach (ConnectionProperties row in Run(Operation("MELMETRO.EXCELADOOPS.SELECT"), input, query))
             {
                 Dictionary<string, string> record = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                record[ExcelOperationBase.RowIdColumn] = row.gS("rowid");
+                record[ExcelOperationBase.RowIdColumn] = row.GetValue("rowid");
                 foreach (ColumnInfo column in columns)
                 {
                     string internalName = column.GetExtraInfo("internalcolumnname");
                     if (ConnectionUtils.EqualsIgnoreCase(internalName, ExcelOperationBase.RowIdColumn)) continue;
-                    record[column.GetColumnName()] = row.gS(internalName);
+                    record[column.GetColumnName()] = row.GetValue(internalName);
                 }
                 records.Add(record);
             }
@@ -343,14 +343,14 @@ namespace ConnectorMetadata
         public TableInfo[] GetTables(string catalog, string schema, string table)
         {
             ConnectionProperties input = new ConnectionProperties();
-            if (!string.IsNullOrEmpty(table)) input.Cb("TableName", table);
+            if (!string.IsNullOrEmpty(table)) input.SetValue("TableName", table);
             List<TableInfo> tables = new List<TableInfo>();
             foreach (ConnectionProperties row in Run(new ListTablesCommand(), input, null))
             {
-                string name = row.gS("tablename");
+                string name = row.GetValue("tablename");
                 if (string.IsNullOrEmpty(name)) continue;
                 if (!string.IsNullOrEmpty(table) && !ConnectionUtils.EqualsIgnoreCase(name, table)) continue;
-                tables.Add(new TableInfo(catalog, schema, name, row.gS("TableType"), null, row.gS("description"), false, null));
+                tables.Add(new TableInfo(catalog, schema, name, row.GetValue("TableType"), null, row.GetValue("description"), false, null));
             }
             return tables.ToArray();
         }
@@ -361,16 +361,16 @@ namespace ConnectorMetadata
         public ColumnInfo[] GetColumns(string catalog, string schema, string table)
         {
             ConnectionProperties input = new ConnectionProperties();
-            input.Cb("Table", table);
+            input.SetValue("Table", table);
             List<ColumnInfo> columns = new List<ColumnInfo>();
             foreach (ConnectionProperties row in Run(new ListColumnsCommand(), input, null))
             {
-                string name = row.gS("ColumnName");
+                string name = row.GetValue("ColumnName");
                 if (string.IsNullOrEmpty(name)) continue;
-                List<string> extras = new List<string> { "internalcolumnname", row.gS("InternalColumnName") };
-                columns.Add(new ColumnInfo(columns.Count, catalog, schema, table, name, DataTypeNames.ToCode(row.gS("DataTypeName")), 0, 0, 0, 0,
-                    false, false, false, true, ConnectionUtils.ToBoolean(row.gS("IsReadOnly"), false), ConnectionUtils.ToBoolean(row.gS("IsKey"), false), false,
-                    row.gS("Description"), null, extras));
+                List<string> extras = new List<string> { "internalcolumnname", row.GetValue("InternalColumnName") };
+                columns.Add(new ColumnInfo(columns.Count, catalog, schema, table, name, DataTypeNames.ToCode(row.GetValue("DataTypeName")), 0, 0, 0, 0,
+                    false, false, false, true, ConnectionUtils.ToBoolean(row.GetValue("IsReadOnly"), false), ConnectionUtils.ToBoolean(row.GetValue("IsKey"), false), false,
+                    row.GetValue("Description"), null, extras));
             }
             return columns.ToArray();
         }

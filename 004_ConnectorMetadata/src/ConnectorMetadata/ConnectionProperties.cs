@@ -10,7 +10,7 @@ namespace ConnectorMetadata
     /// <summary>
     /// A record of the request runtime: the runtime's item (ordered named values, a name holding
     /// several values read by position, names matching without case) under the names this part
-    /// calls it by. Cb sets a name to one value, and a name ending in "#" adds one more value under
+    /// calls it by. SetValue sets a name to one value, and a name ending in "#" adds one more value under
     /// the name without the "#" (so "cell#" three times gives cell[0..2]).
     /// </summary>
     internal class ConnectionProperties : ScriptItem
@@ -19,7 +19,7 @@ namespace ConnectorMetadata
         private Hashtable columnIndexes;
 
         /// <summary>Sets the value; a name ending in "#" appends instead.</summary>
-        public void Cb(string name, string value)
+        public void SetValue(string name, string value)
         {
             if (name.EndsWith("#"))
             {
@@ -30,30 +30,30 @@ namespace ConnectorMetadata
         }
 
         /// <summary>The first value of the name, or null.</summary>
-        public string gS(string name)
+        public string GetValue(string name)
         {
             return GetAttr(name, 0);
         }
 
         /// <summary>Sets the value at a position (from 0), filling the positions before it.</summary>
-        public void nP(string name, string value, int index)
+        public void SetValueAt(string name, string value, int index)
         {
             SetAttr(name + "#" + (index + 1), value);
         }
 
         /// <summary>The number of values held under the name.</summary>
-        public int gg(string name)
+        public int GetValueCount(string name)
         {
             return GetAttrCount(name);
         }
 
         /// <summary>The value at a position (from 0), or null.</summary>
-        public string Cr(string name, int index)
+        public string GetValueAt(string name, int index)
         {
             return GetAttr(name, index);
         }
 
-        public string[] gQ()
+        public string[] GetNames()
         {
             return ListAttrs();
         }
@@ -103,15 +103,9 @@ namespace ConnectorMetadata
             {
                 int index = (int)entry.Value;
                 object value = index < row.Count() ? row.Get(index) : null;
-                if (value != null) Cb((string)entry.Key, value.ToString());
+                if (value != null) SetValue((string)entry.Key, value.ToString());
             }
         }
-
-        public void gw(bool value) { SetUseIndexes(value); }
-
-        public void gx(Hashtable indexes) { SetColumnIndexes(indexes); }
-
-        public void gT(ObjectList row) { AddRow(row); }
 
         public override string ToString()
         {

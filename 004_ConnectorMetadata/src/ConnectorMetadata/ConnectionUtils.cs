@@ -107,10 +107,10 @@ namespace ConnectorMetadata
         /// <summary>Copies the values of one record into another, keeping the target's own unless overwrite.</summary>
         public static void uF(ConnectionProperties source, ConnectionProperties target, bool overwrite)
         {
-            foreach (string name in source.gQ())
+            foreach (string name in source.GetNames())
             {
                 if (!overwrite && target.ContainsKey(name)) continue;
-                for (int k = 0; k < source.gg(name); k++) target.nP(name, source.Cr(name, k), k);
+                for (int k = 0; k < source.GetValueCount(name); k++) target.SetValueAt(name, source.GetValueAt(name, k), k);
             }
         }
 

@@ -47,7 +47,7 @@ ExecuteByQuery(ExecutionContext,operationName,request);
 
 // CloseFile defaults to false, so the workbook stays open unless the caller asks for it to be
 // closed after the operation.
-bool closeFile=StringUtil.ToBoolean(request.gS("CloseFile"),false);
+bool closeFile=StringUtil.ToBoolean(request.GetValue("CloseFile"),false);
 
 if(closeFile)
 {
@@ -96,7 +96,7 @@ void CopyRowAttributes(ResultRecord target)
 {
 ResultRecord source=ExecutionContext.gL();
 
-string[]names=source.gQ();
+string[]names=source.GetNames();
 
 for(int k=0;k<
 names.Length;
@@ -112,14 +112,14 @@ continue;
 
 if(StringHelper.EqualsIgnoreCase(names[k],ExcelOperationBase.RowIdColumn) )
 {
-target.Cb(ExcelOperationBase.RowIdColumn,source.gS(names[k]));
+target.SetValue(ExcelOperationBase.RowIdColumn,source.GetValue(names[k]));
 }
 else if( 
 StringHelper.EqualsIgnoreCase(names[k],"rows@next")
 
 )
 {
-target.Cb("rows@next",source.gS(names[k]));
+target.SetValue("rows@next",source.GetValue(names[k]));
 }
 }
 }
@@ -235,7 +235,7 @@ StringUtil.EqualsIgnoreCase("RowId",name )
 value!=null
 )
 {
-record.Cb( ExcelOperationBase.RowIdColumn,value);
+record.SetValue( ExcelOperationBase.RowIdColumn,value);
 continue;
 }
 
@@ -245,9 +245,9 @@ if(found||
 (appending&&!hasHeader)
 )
 {
-record.Cb("cell#",name);
-record.Cb("dataType#",""+dataType);
-record.Cb("value#",value
+record.SetValue("cell#",name);
+record.SetValue("dataType#",""+dataType);
+record.SetValue("value#",value
 );
 }
 
@@ -269,9 +269,9 @@ lastName=lastColumn.GetExtraInfo("internalcolumnname");
 
 int lastType=lastColumn.GetDataType();
 
-record.Cb("cell#",lastName);
-record.Cb("dataType#",""+lastType);
-record.Cb("value#",CellValues.cpj.ToString());
+record.SetValue("cell#",lastName);
+record.SetValue("dataType#",""+lastType);
+record.SetValue("value#",CellValues.cpj.ToString());
 }
 
 
@@ -284,7 +284,7 @@ SqlExpression rowIdCriteria=StatementHelper.p(statement.GetCriteria(),ExcelOpera
 
 if(rowIdCriteria!=null)
 {
-record.Cb(ExcelOperationBase.RowIdColumn,rowIdCriteria.Evaluate().GetValueAsString(null)
+record.SetValue(ExcelOperationBase.RowIdColumn,rowIdCriteria.Evaluate().GetValueAsString(null)
 );
 }
 
@@ -345,13 +345,13 @@ if(StringUtil.IsNullOrEmpty(cell))
 cell=info.GetColumnName();
 }
 
-record.Cb("cell#",cell);
-record.Cb("columnname#",info.GetColumnName()
+record.SetValue("cell#",cell);
+record.SetValue("columnname#",info.GetColumnName()
 );
 
 int dataType=info.GetDataType();
 
-record.Cb("dataType#",""+dataType
+record.SetValue("dataType#",""+dataType
 );
 break;
 }
@@ -379,7 +379,7 @@ private void AddRowValues(ResultRecord record,ResultRecord[]rows)
 if(rows!=null)
 {
 
-  int columnCount=record.gg("columnname");
+  int columnCount=record.GetValueCount("columnname");
 
   for(int row=0;row<
 rows.Length;row++)
@@ -392,14 +392,14 @@ rows.Length;row++)
 columnCount;
 col++)
     {
-      string columnName=record.Cr("columnname",col);
+      string columnName=record.GetValueAt("columnname",col);
 
-      string value=rows[row].gS(columnName);
+      string value=rows[row].GetValue(columnName);
 
-      record.nP(valueAttr,value==null?"":value,col);
+      record.SetValueAt(valueAttr,value==null?"":value,col);
     }
-    record.Cb("RowId#",rows[row].gS(ExcelOperationBase.RowIdColumn));
-    record.Cb("RowValueAttr#",valueAttr);
+    record.SetValue("RowId#",rows[row].GetValue(ExcelOperationBase.RowIdColumn));
+    record.SetValue("RowValueAttr#",valueAttr);
   }
 }
 }
@@ -443,7 +443,7 @@ StringHelper.EqualsIgnoreCase(operation,"DeleteRow"
 {
 this.AddColumnValues(record,false);
 
-record.Cb("count","1");
+record.SetValue("count","1");
 
 context.Py(new DeleteRowOperation(),record,this);
 }
@@ -459,7 +459,7 @@ context.gr();
 
 if(results.K()>0)
 {
-context.kO(ExcelOperationBase.RowIdColumn,((ResultRecord)results.m(0)).gS(ExcelOperationBase.RowIdColumn));
+context.kO(ExcelOperationBase.RowIdColumn,((ResultRecord)results.m(0)).GetValue(ExcelOperationBase.RowIdColumn));
 context.gr();
 }
 }
@@ -523,7 +523,7 @@ bool useFastInsert=Connection.jy("useFastInsert",false);
 
 if(useFastInsert)
 {
-record.Cb("batchInsert","true");
+record.SetValue("batchInsert","true");
 context.Py(new FastInsertCommand(),record,this);
 }
 else
@@ -538,10 +538,10 @@ StringHelper.EqualsIgnoreCase(operation,"DeleteRow")
 )
 {
 
-record.Cb("count","1");
+record.SetValue("count","1");
 
 for(int s=0;s<rows.Length;s++)
-  record.Cb("RowId#",rows[s].gS(ExcelOperationBase.RowIdColumn));
+  record.SetValue("RowId#",rows[s].GetValue(ExcelOperationBase.RowIdColumn));
 
 context.Py(new DeleteRowOperation(),record,this);
 
@@ -581,13 +581,13 @@ if(results.K()>0)
 {
 ResultRecord result=(ResultRecord)results.m(0);
 
-int idCount=result.gg(ExcelOperationBase.RowIdColumn);
+int idCount=result.GetValueCount(ExcelOperationBase.RowIdColumn);
 
 for(int k
 =0;k<idCount;
 k++)
 {
-affectedIds.Add(result.Cr(ExcelOperationBase.RowIdColumn,k));
+affectedIds.Add(result.GetValueAt(ExcelOperationBase.RowIdColumn,k));
 }
 
 }
@@ -602,13 +602,13 @@ ResultRecord row=rows[r];
 
 ResultRecord info=RecordFactory.R();
 
-info.gw(true);
+info.SetUseIndexes(true);
 
 
 ObjectList values=new ObjectList();
 
 
-string rowId=row.gS(ExcelOperationBase.RowIdColumn);
+string rowId=row.GetValue(ExcelOperationBase.RowIdColumn);
 // Appended rows always count as successful; other rows succeed only if their id is in the first
 // result record.
 if(StringHelper.EqualsIgnoreCase(operation,"AppendRow"))
@@ -645,9 +645,9 @@ values.Add("1");
 
 
 
-info.gx(resultColumns);
+info.SetColumnIndexes(resultColumns);
 
-info.gT(values);
+info.AddRow(values);
 
 
 try

@@ -19,7 +19,7 @@ this.Initialize(request);
 
 CopyPagingAttributes(request);
 
-request.Cb(
+request.SetValue(
 "query","");
 
 ResultInfo info=OperationSelector.CreateOperationFactory();
@@ -46,18 +46,18 @@ void CopyPagingAttributes(ResultRecord target)
 {
 ResultRecord	source=ExecutionContext.gL();
 
-string[] names=source.gQ();
+string[] names=source.GetNames();
 
 for(int i=0;i<names.Length;i++)
 
 {
 if(StringUtil.EqualsIgnoreCase(names[i],ExcelOperationBase.RowIdColumn) )
 {
-target.Cb(ExcelOperationBase.RowIdColumn,source.gS(names[i] ));
+target.SetValue(ExcelOperationBase.RowIdColumn,source.GetValue(names[i] ));
 }
 else if( StringUtil.EqualsIgnoreCase(names[i],"rows@next"))
 {
-target.Cb("rows@next",source.gS(names[i]) );
+target.SetValue("rows@next",source.GetValue(names[i]) );
 }
 }
 
@@ -117,8 +117,8 @@ internalColumns.On(tableColumns[i].GetExtraInfo("internalcolumnname")
 columnTypes.On(DataTypeNames.R(tableColumns[i].GetDataType()) );
 }
 
-target.Cb( "internalcolumns",internalColumns.ToString());
-target.Cb( "columntypes",columnTypes.ToString());
+target.SetValue( "internalcolumns",internalColumns.ToString());
+target.SetValue( "columntypes",columnTypes.ToString());
 
 
 
@@ -181,10 +181,10 @@ sourceName))
 
  if(rtfColumns.N()>0)
  {
- target.Cb(
+ target.SetValue(
  "RTFColumns",rtfColumns.ToString()
 );
- target.Cb(
+ target.SetValue(
  "RTFMappingColumns",rtfMappings.ToString()
 );
 

@@ -34,9 +34,9 @@ ResultRecord request=RecordFactory.R();
 
 this.Initialize(request);
 
-request.Cb("HeaderOnly","true");
+request.SetValue("HeaderOnly","true");
 
-request.Cb("limit","1");
+request.SetValue("limit","1");
 
 ResultInfo info=OperationSelector.CreateOperationFactory();
 
@@ -103,18 +103,18 @@ string tableName=ExecutionContext.SM("TableName");
 
 if(!StringUtil.IsNullOrEmpty(tableName))
 {
-request.Cb("TableName",tableName);
+request.SetValue("TableName",tableName);
 }
 
-request.Cb( "includecustomnames","true");
+request.SetValue( "includecustomnames","true");
 
 ((IRequestExecutor)ExecutionContext).Py(new FastListSheetsCommand(),request,this);
 
-  int definedCount=request.gg("DefineTableName");
+  int definedCount=request.GetValueCount("DefineTableName");
 
   for(int k=0;k<definedCount;k++)
   {
-    string definedName=request.Cr("DefineTableName",k);
+    string definedName=request.GetValueAt("DefineTableName",k);
 
     ExecutionContext.kO("tablename",definedName);
     ExecutionContext.kO("TableType","TABLE");
@@ -135,17 +135,17 @@ void HandleRecord
 (
 ResultRecord record)
 {
-string sheetName=record.gS("sheet");
+string sheetName=record.GetValue("sheet");
 
-record.Cb("tablename",sheetName);
-record.Cb("TableType","TABLE");
+record.SetValue("tablename",sheetName);
+record.SetValue("TableType","TABLE");
 
-record.Cb("ishidden",
+record.SetValue("ishidden",
 
-""+(StringUtil.ToBoolean(record.gS("ishidden"),false) )
+""+(StringUtil.ToBoolean(record.GetValue("ishidden"),false) )
 );
 
-string range=record.gS("value");
+string range=record.GetValue("value");
 
 // An empty value marks a plain sheet; any value is the range address of a named range.
 if(StringUtil.IsNullOrEmpty(range))

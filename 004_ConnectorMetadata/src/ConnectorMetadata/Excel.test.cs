@@ -22,13 +22,13 @@ ResultRecord request=RecordFactory.E(context.gL( ));
 
 
 
-request.Cb("operation","GetTables");
+request.SetValue("operation","GetTables");
 
 ConnectionService service=(ConnectionService)context.gn("language.service");
 
 ResultRecord connection=service.Sk("_connection");
 
-request.Cb("connectionobject",connection.gS("connectionobject"));
+request.SetValue("connectionobject",connection.GetValue("connectionobject"));
 
 try
 {
@@ -51,7 +51,7 @@ else
 throw ErrorFactory.u("ExecuteOperationException","Error loading file: System error: Cannot access a closed file.");
 }
 }
-else if(StringUtil.re(ExecutionContext.SM("file"))||StringUtil.re(request.gS("file")) )
+else if(StringUtil.re(ExecutionContext.SM("file"))||StringUtil.re(request.GetValue("file")) )
 {
 context.kO("success","true");
 context.gr( );

@@ -60,7 +60,7 @@ namespace ConnectorMetadata
             if (!ConnectionUtils.IsNullOrEmpty(file))
             {
                 this.Connection.h(DH.bck, "ReadingLocalFile");
-                properties.Cb("file", file);
+                properties.SetValue("file", file);
             }
             else
             {
@@ -72,7 +72,7 @@ namespace ConnectorMetadata
                     CloudRegion region = Yrr.u(file, this.Connection);
                     if (region != CloudRegion.Unknown)
                     {
-                        properties.Cb("URI", file);
+                        properties.SetValue("URI", file);
                         if (region != CloudRegion.File)
                         {
                             file = DownloadRemoteFile(properties);
@@ -85,7 +85,7 @@ namespace ConnectorMetadata
                             }
                             this.Connection.h(DH.bck, "ReadingLocalFile");
                         }
-                        properties.Cb("file", file);
+                        properties.SetValue("file", file);
                     }
                     else
                     {
@@ -103,72 +103,72 @@ namespace ConnectorMetadata
             string allowFormula = this.Connection.GetConnectionProperty("AllowFormula");
             if (!ConnectionUtils.IsNullOrEmpty(allowFormula))
             {
-                properties.Cb("AllowFormula", allowFormula);
+                properties.SetValue("AllowFormula", allowFormula);
             }
             string crossSheetReferences = this.Connection.GetConnectionProperty("HasCrossSheetReferences");
             if (!ConnectionUtils.IsNullOrEmpty(crossSheetReferences))
             {
-                properties.Cb("HasCrossSheetReferences", crossSheetReferences);
+                properties.SetValue("HasCrossSheetReferences", crossSheetReferences);
             }
             string logFile = this.Connection.GetConnectionProperty("LogFile");
             if (!ConnectionUtils.IsNullOrEmpty(logFile))
             {
-                properties.Cb("LogFile", logFile);
+                properties.SetValue("LogFile", logFile);
             }
             bool readOnly = ConnectionUtils.ToBoolean(this.Connection.GetConnectionProperty("ReadOnly"), false);
             if (readOnly)
             {
-                properties.Cb("ReadOnly", "true");
+                properties.SetValue("ReadOnly", "true");
             }
             // BufferChanges defaults to true. When it is on, the file stays open between calls
             // (CloseFile=false) and a shared handle is opened at the end of this method.
             bool bufferChanges = ConnectionUtils.ToBoolean(this.Connection.GetConnectionProperty("BufferChanges"), true);
             if (bufferChanges)
             {
-                properties.Cb("CloseFile", "false");
+                properties.SetValue("CloseFile", "false");
             }
             else
             {
-                properties.Cb("CloseFile", "true");
+                properties.SetValue("CloseFile", "true");
             }
             string userConnection = this.Connection.GetConnectionProperty("_userconnection");
             if (!ConnectionUtils.IsNullOrEmpty(userConnection))
             {
-                properties.Cb("ConnectionId", userConnection);
+                properties.SetValue("ConnectionId", userConnection);
             }
             string pageSize = this.Connection.GetConnectionProperty("PageSize");
             if (!ConnectionUtils.IsNullOrEmpty(pageSize))
             {
-                properties.Cb("Count", pageSize);
+                properties.SetValue("Count", pageSize);
             }
             string tempDb = this.Connection.GetConnectionProperty("TempDb");
             if (!ConnectionUtils.IsNullOrEmpty(tempDb))
             {
-                properties.Cb("TempDb", tempDb);
+                properties.SetValue("TempDb", tempDb);
             }
             string emptyValueReadMode = this.Connection.GetConnectionProperty("EmptyValueReadMode");
             if (!ConnectionUtils.IsNullOrEmpty(emptyValueReadMode))
             {
-                properties.Cb("EmptyValueReadMode", emptyValueReadMode);
+                properties.SetValue("EmptyValueReadMode", emptyValueReadMode);
             }
             string nullValueReadMode = this.Connection.GetConnectionProperty("NullValueReadMode");
             if (!ConnectionUtils.IsNullOrEmpty(nullValueReadMode))
             {
-                properties.Cb("NullValueReadMode", nullValueReadMode);
+                properties.SetValue("NullValueReadMode", nullValueReadMode);
             }
             bool showEmptyRows = ConnectionUtils.ToBoolean(this.Connection.GetConnectionProperty("ShowEmptyRows"), false);
             if (showEmptyRows)
             {
-                properties.Cb("showemptyrows", "true");
+                properties.SetValue("showemptyrows", "true");
             }
             string nullValues = this.Connection.GetConnectionProperty("NullValues");
             if (!ConnectionUtils.IsNullOrEmpty(nullValues))
             {
-                properties.Cb("nullvalues", nullValues);
+                properties.SetValue("nullvalues", nullValues);
             }
             string defineTables = this.Connection.GetConnectionProperty("DefineTables");
             // Maps each lower-cased alias to its range. A later entry with the same alias goes
-            // through de as well. The index passed to nP is the entry's position in the list, so
+            // through de as well. The index passed to SetValueAt is the entry's position in the list, so
             // it can skip numbers when an entry is malformed.
             MessageDictionary<string, string> definedTables = new MessageDictionary<string, string>();
             if (!ConnectionUtils.IsNullOrEmpty(defineTables))
@@ -184,8 +184,8 @@ namespace ConnectorMetadata
                         parts[1] = ConnectionUtils.rg(parts[1], "!", "#");
                         string name = parts[0].ToLower();
                         definedTables.de(name, parts[1]);
-                        properties.nP("DefineTableName", name, index);
-                        properties.nP("DefineTableValue", parts[1], index);
+                        properties.SetValueAt("DefineTableName", name, index);
+                        properties.SetValueAt("DefineTableValue", parts[1], index);
                     }
                 }
             }
@@ -203,12 +203,12 @@ namespace ConnectorMetadata
                 {
                     sheet = definedTables.G(name);
                 }
-                properties.Cb("sheet", sheet);
+                properties.SetValue("sheet", sheet);
             }
             string supportEnhancedSql = this.Connection.GetConnectionProperty("SupportEnhancedSQL");
             if (!ConnectionUtils.IsNullOrEmpty(supportEnhancedSql))
             {
-                properties.Cb("SupportEnhancedSQL", supportEnhancedSql);
+                properties.SetValue("SupportEnhancedSQL", supportEnhancedSql);
             }
             string detectionScheme = this.Connection.GetConnectionProperty("TypeDetectionScheme");
             int rowScanDepth = ConnectionUtils.ToInt32(this.Connection.GetConnectionProperty("RowScanDepth"), 0);
@@ -218,13 +218,13 @@ namespace ConnectorMetadata
             {
                 if (detectionScheme.ToLower().Equals("rowscan"))
                 {
-                    properties.Cb("RowScanDepth", string.Concat(rowScanDepth));
+                    properties.SetValue("RowScanDepth", string.Concat(rowScanDepth));
                 }
                 else
                 {
                     if (detectionScheme.ToLower().Equals("columnformat"))
                     {
-                        properties.Cb("RowScanDepth", "-1");
+                        properties.SetValue("RowScanDepth", "-1");
                     }
                     else
                     {
@@ -234,47 +234,47 @@ namespace ConnectorMetadata
             }
             else
             {
-                properties.Cb("RowScanDepth", "0");
+                properties.SetValue("RowScanDepth", "0");
             }
             string emptyTextMode = this.Connection.GetConnectionProperty("EmptyTextMode");
             if (!ConnectionUtils.IsNullOrEmpty(emptyTextMode))
             {
-                properties.Cb("EmptyTextMode", emptyTextMode);
+                properties.SetValue("EmptyTextMode", emptyTextMode);
             }
             string recalculate = this.Connection.GetConnectionProperty("Recalculate");
             if (!ConnectionUtils.IsNullOrEmpty(recalculate))
             {
-                properties.Cb("Recalculate", recalculate);
+                properties.SetValue("Recalculate", recalculate);
             }
             else
             {
-                properties.Cb("Recalculate", "true");
+                properties.SetValue("Recalculate", "true");
             }
             string ignoreCalcError = this.Connection.GetConnectionProperty("IgnoreCalcError");
             if (!ConnectionUtils.IsNullOrEmpty(ignoreCalcError))
             {
-                properties.Cb("IgnoreCalcError", ignoreCalcError);
+                properties.SetValue("IgnoreCalcError", ignoreCalcError);
             }
             else
             {
-                properties.Cb("IgnoreCalcError", "false");
+                properties.SetValue("IgnoreCalcError", "false");
             }
             string formulaExtension = this.Connection.GetConnectionProperty("FormulaExtension");
             if (!ConnectionUtils.IsNullOrEmpty(formulaExtension))
             {
-                properties.Cb("FormulaExtension", formulaExtension);
+                properties.SetValue("FormulaExtension", formulaExtension);
             }
             string typeDetectionScheme = this.Connection.GetConnectionProperty("TypeDetectionScheme");
             if (!ConnectionUtils.IsNullOrEmpty(typeDetectionScheme))
             {
-                properties.Cb("TypeDetectionScheme", typeDetectionScheme);
+                properties.SetValue("TypeDetectionScheme", typeDetectionScheme);
             }
             // This block only runs for "rowscan" with RowScanDepth empty, so the reader uses its
             // own default depth; the -1 or 0 set by the TypeDetectionScheme block above is kept.
             string rowScanDepthValue = this.Connection.GetConnectionProperty("RowScanDepth");
             if (ConnectionUtils.IsNullOrEmpty(rowScanDepthValue) && ConnectionUtils.EqualsIgnoreCase(detectionScheme, "rowscan"))
             {
-                properties.Cb("RowScanDepth", rowScanDepthValue);
+                properties.SetValue("RowScanDepth", rowScanDepthValue);
             }
             // Header and Orientation may be a single value or a per-sheet list such as
             // "default=true,Sheet2=false". A bare value applies to every sheet not listed by name.
@@ -319,7 +319,7 @@ namespace ConnectorMetadata
                 headerLocation.On(location);
                 headerLocation.On("&");
             }
-            properties.Cb("headerlocation", headerLocation.ToString());
+            properties.SetValue("headerlocation", headerLocation.ToString());
             // If there is a Condition, turn it into a filter 
             if (QueryParser != null && QueryParser.GetStatement() != null)
             {
@@ -335,7 +335,7 @@ namespace ConnectorMetadata
                     string criteria = SqlWriter.h(QueryParser.GetStatement(), tableSchema, true);
                     if (!ConnectionUtils.IsNullOrEmpty(criteria))
                     {
-                        properties.Cb("criteria", criteria);
+                        properties.SetValue("criteria", criteria);
                     }
                 }
                 catch (Exception exc)
@@ -345,12 +345,12 @@ namespace ConnectorMetadata
                 string orderBy = SqlWriter.K(QueryParser.GetStatement(), true);
                 if (!ConnectionUtils.IsNullOrEmpty(orderBy))
                 {
-                    properties.Cb("OrderBy", orderBy);
+                    properties.SetValue("OrderBy", orderBy);
                 }
                 string limit = SqlWriter.K(QueryParser.GetStatement());
                 if (!ConnectionUtils.IsNullOrEmpty(limit))
                 {
-                    properties.Cb("limit", limit);
+                    properties.SetValue("limit", limit);
                 }
             }
             // Only one file handle is kept per connection, in the _excelFileHandle property. The
@@ -370,7 +370,7 @@ namespace ConnectorMetadata
                     {
                         throw ErrorFactory.u("ExcelException", "The open operation failed.", new object[0]);
                     }
-                    properties.Cb("handle", handleResult.FileHandle);
+                    properties.SetValue("handle", handleResult.FileHandle);
                     try
                     {
                         this.Connection.SetConnectionProperty("_excelFileHandle", handleResult.FileHandle);
@@ -385,7 +385,7 @@ namespace ConnectorMetadata
                 }
                 else
                 {
-                    properties.Cb("handle", handle);
+                    properties.SetValue("handle", handle);
                 }
             }
         }
@@ -584,7 +584,7 @@ namespace ConnectorMetadata
         public string FileHandle = "";
         public void ApplyResponse(ConnectionProperties response)
         {
-            this.FileHandle = response.gS("handle");
+            this.FileHandle = response.GetValue("handle");
         }
     }
 
@@ -636,7 +636,7 @@ namespace ConnectorMetadata
     {
         public void ApplyResponse(ConnectionProperties response)
         {
-            string success = response.gS("success");
+            string success = response.GetValue("success");
             this.succeeded = ConnectionUtils.EqualsIgnoreCase("TRUE", success);
         }
         private bool succeeded = false;
@@ -808,8 +808,8 @@ namespace ConnectorMetadata
 					});
                 }
             }
-            request.Cb("file", properties.gS("file"));
-            request.Cb("sheet", tableName);
+            request.SetValue("file", properties.GetValue("file"));
+            request.SetValue("sheet", tableName);
             DelimitedBuilder columnNames = new DelimitedBuilder();
             DelimitedBuilder columnFormats = new DelimitedBuilder();
             // Column names and formats are written in the same order with the same "," separators.
@@ -824,9 +824,9 @@ namespace ConnectorMetadata
                 columnNames.On(current.ColumnName);
                 columnFormats.On(this.GetColumnFormat(current.DataType));
             }
-            request.Cb("columnnames", columnNames.ToString());
-            request.Cb("columnformats", columnFormats.ToString());
-            request.Cb("overwrite", "true");
+            request.SetValue("columnnames", columnNames.ToString());
+            request.SetValue("columnformats", columnFormats.ToString());
+            request.SetValue("overwrite", "true");
             ((IRequestExecutor)this.ExecutionContext).ki(new CreateFileOperation(), request);
         }
         /// <summary>
@@ -884,9 +884,9 @@ namespace ConnectorMetadata
             if (ExcelOperationBase.TableExists(ec, tableName))
             {
                 ConnectionProperties request = RecordFactory.R();
-                request.Cb("file", properties.gS("file"));
-                request.Cb("sheet", tableName);
-                request.Cb("overwrite", "true");
+                request.SetValue("file", properties.GetValue("file"));
+                request.SetValue("sheet", tableName);
+                request.SetValue("overwrite", "true");
                 ((IRequestExecutor)context).ki(new Yml(), request);
                 if (ec.jy("AutoReopenFile", true))
                 {

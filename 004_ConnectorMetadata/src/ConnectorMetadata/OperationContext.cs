@@ -51,19 +51,19 @@ namespace ConnectorMetadata
 
         public object gn(string name) { return GetObject(name); }
 
-        public string GetValue(string name) { return GetInputItem().gS(name); }
+        public string GetValue(string name) { return GetInputItem().GetValue(name); }
 
-        public string SM(string name) { return GetInputItem().gS(name); }
+        public string SM(string name) { return GetInputItem().GetValue(name); }
 
-        public int GetValueCount(string name) { return GetInputItem().gg(name); }
+        public int GetValueCount(string name) { return GetInputItem().GetValueCount(name); }
 
-        public string GetValueAt(string name, int index) { return GetInputItem().Cr(name, index); }
+        public string GetValueAt(string name, int index) { return GetInputItem().GetValueAt(name, index); }
 
-        public void SetValue(string name, string value) { GetOutputItem().Cb(name, value); }
+        public void SetValue(string name, string value) { GetOutputItem().SetValue(name, value); }
 
-        public void kO(string name, string value) { GetOutputItem().Cb(name, value); }
+        public void kO(string name, string value) { GetOutputItem().SetValue(name, value); }
 
-        public void SetValueAt(string name, string value, int index) { GetOutputItem().nP(name, value, index); }
+        public void SetValueAt(string name, string value, int index) { GetOutputItem().SetValueAt(name, value, index); }
 
         public ConnectionProperties GetInput() { return GetInputItem(); }
 

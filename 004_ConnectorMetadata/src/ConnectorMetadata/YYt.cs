@@ -32,7 +32,7 @@ namespace ConnectorMetadata
                 web.Timeout = settings.Timeout * 1000;
                 if (settings.Proxy != null) web.Proxy = settings.Proxy;
             }
-            string authorization = request.Properties.gS("Authorization");
+            string authorization = request.Properties.GetValue("Authorization");
             if (!string.IsNullOrEmpty(authorization)) web.Headers["Authorization"] = authorization;
             using (System.Net.WebResponse response = web.GetResponse())
             using (Stream body = response.GetResponseStream())

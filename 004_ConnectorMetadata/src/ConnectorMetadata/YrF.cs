@@ -21,7 +21,7 @@ namespace ConnectorMetadata
 
         public string Uri
         {
-            get { return Properties.gS("URI"); }
+            get { return Properties.GetValue("URI"); }
         }
 
         public void o(Ycs target)
@@ -32,15 +32,15 @@ namespace ConnectorMetadata
         /// <summary>The timeout in seconds (Timeout setting, 60 by default).</summary>
         public int V()
         {
-            return ConnectionUtils.ToInt32(Properties.gS("Timeout"), 60);
+            return ConnectionUtils.ToInt32(Properties.GetValue("Timeout"), 60);
         }
 
         /// <summary>The proxy from ProxyServer and ProxyPort, or none.</summary>
         public System.Net.IWebProxy q()
         {
-            string server = Properties.gS("ProxyServer");
+            string server = Properties.GetValue("ProxyServer");
             if (string.IsNullOrEmpty(server)) return null;
-            return new System.Net.WebProxy(server, ConnectionUtils.ToInt32(Properties.gS("ProxyPort"), 80));
+            return new System.Net.WebProxy(server, ConnectionUtils.ToInt32(Properties.GetValue("ProxyPort"), 80));
         }
     }
 }

@@ -14,11 +14,11 @@ namespace ConnectorMetadata
         /// <summary>A user and password of the connection become basic sign-in for the download.</summary>
         public static void q(IRequestContext context, ConnectionProperties request, ConnectionAdapter connection)
         {
-            string user = request.gS("User");
+            string user = request.GetValue("User");
             if (!string.IsNullOrEmpty(user))
             {
-                string pair = user + ":" + (request.gS("Password") ?? "");
-                request.Cb("Authorization", "Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(pair)));
+                string pair = user + ":" + (request.GetValue("Password") ?? "");
+                request.SetValue("Authorization", "Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(pair)));
             }
         }
     }

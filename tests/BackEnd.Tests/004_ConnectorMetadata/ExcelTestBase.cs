@@ -28,13 +28,13 @@ namespace BackEnd.Tests.ConnectorMetadata
         internal static ConnectionProperties Request(params string[] pairs)
         {
             ConnectionProperties request = new ConnectionProperties();
-            for (int i = 0; i < pairs.Length; i += 2) request.Cb(pairs[i], pairs[i + 1]);
+            for (int i = 0; i < pairs.Length; i += 2) request.SetValue(pairs[i], pairs[i + 1]);
             return request;
         }
 
         internal static List<string> Column(IEnumerable<ConnectionProperties> rows, string name)
         {
-            return rows.Select(r => r.gS(name)).ToList();
+            return rows.Select(r => r.GetValue(name)).ToList();
         }
 
         public void Dispose()

@@ -20,7 +20,7 @@ namespace BackEnd.Tests.ConnectorMetadata
             Assert.False(string.IsNullOrEmpty(handle));
 
             ConnectionProperties insert = Request("file", path, "handle", handle, "sheet", "Sheet2");
-            insert.Cb("cell#", "A"); insert.Cb("dataType#", "16"); insert.Cb("value#", "X2");
+            insert.SetValue("cell#", "A"); insert.SetValue("dataType#", "16"); insert.SetValue("value#", "X2");
             connection.Run(new AppendRowOperation(), insert, null);
             Assert.False(Workbooks.Read(path, "Sheet2").ContainsKey("A3"));
 
@@ -35,13 +35,13 @@ namespace BackEnd.Tests.ConnectorMetadata
             string path = Workbooks.People(Folder);
             ConnectionAdapter connection = Connect("Excel File=" + path);
             ConnectionProperties insert = Request("file", path, "sheet", "Sheet1#A1:C4");
-            insert.Cb("cell#", "A"); insert.Cb("dataType#", "16"); insert.Cb("value#", "Eve");
-            insert.Cb("cell#", "B"); insert.Cb("dataType#", "8");
+            insert.SetValue("cell#", "A"); insert.SetValue("dataType#", "16"); insert.SetValue("value#", "Eve");
+            insert.SetValue("cell#", "B"); insert.SetValue("dataType#", "8");
             Assert.Throws<AuthException>(() => connection.Run(new FastInsertCommand(), insert, null));
 
-            insert.Cb("value#", "19");
+            insert.SetValue("value#", "19");
             List<ConnectionProperties> rows = connection.Run(new FastInsertCommand(), insert, null);
-            Assert.Equal("5", rows[0].gS("RowId"));
+            Assert.Equal("5", rows[0].GetValue("RowId"));
             Assert.Equal("Eve", Workbooks.Read(path, "Sheet1")["A5"]);
         }
     }

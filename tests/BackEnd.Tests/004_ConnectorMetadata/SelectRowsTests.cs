@@ -63,7 +63,7 @@ namespace BackEnd.Tests.ConnectorMetadata
             List<ConnectionProperties> first = connection.Run(new FastQueryCommand(),
                 Request("file", path, "sheet", "Sheet1", "headerlocation", "Sheet1=Top&", "count", "2"), null);
             Assert.Equal(new List<string> { "Ann", "Bob" }, Column(first, "A"));
-            string next = first[1].gS("rows@next");
+            string next = first[1].GetValue("rows@next");
             Assert.Equal("4", next);
 
             List<ConnectionProperties> second = connection.Run(new FastQueryCommand(),

@@ -14,7 +14,7 @@ namespace BackEnd.Tests.ConnectorMetadata
             ConnectionAdapter connection = Connect("Excel File=" + path + ";Header=true;Define Tables=Young=Sheet1!A1:C3");
             List<ConnectionProperties> tables = connection.Run(new ListTablesCommand(), null, null);
             Assert.Equal(new List<string> { "Sheet1", "Sheet2", "Ages", "young" }, Column(tables, "tablename"));
-            Assert.Contains("named range", tables[2].gS("description"));
+            Assert.Contains("named range", tables[2].GetValue("description"));
 
             List<ConnectionProperties> columns = connection.Run(new ListColumnsCommand(), Request("Table", "Sheet1"), null);
             Assert.Equal(new List<string> { "RowId", "Name", "Age", "City" }, Column(columns, "ColumnName"));
@@ -29,7 +29,7 @@ namespace BackEnd.Tests.ConnectorMetadata
         {
             string path = Workbooks.People(Folder);
             List<ConnectionProperties> rows = Connect("Excel File=" + path).Run(new TestConnectionCommand(), null, null);
-            Assert.Equal("true", rows[0].gS("success"));
+            Assert.Equal("true", rows[0].GetValue("success"));
 
             ExcelFastException error = Assert.Throws<ExcelFastException>(() =>
                 Connect("Excel File=" + System.IO.Path.Combine(Folder, "none.xlsx") + ";BufferChanges=false").Run(new TestConnectionCommand(), null, null));
