@@ -17,7 +17,7 @@ public
 void Execute(CommandContext context)
 {
 
-operationName=context.SM("operation");
+operationName=context.GetValue("operation");
 
 // An absent or empty operation name is rejected before any context or request state is set up.
 if(operationName==null||
@@ -51,7 +51,7 @@ bool closeFile=StringUtil.ToBoolean(request.GetValue("CloseFile"),false);
 
 if(closeFile)
 {
-ExecutionContext.Py
+ExecutionContext.RunOperation
 ( new CloseFileOperation(),request,new ExcelSuccessResult());
 }
 
@@ -94,7 +94,7 @@ results.Add(record);
 private
 void CopyRowAttributes(ResultRecord target)
 {
-ResultRecord source=ExecutionContext.gL();
+ResultRecord source=ExecutionContext.GetInput();
 
 string[]names=source.GetNames();
 
@@ -417,7 +417,7 @@ StringHelper.EqualsIgnoreCase(operation,"UpdateRow")
 {
 this.AddColumnValues(record,false);
 
-context.Py(new UpdateRowOperation(),record,this);
+context.RunOperation(new UpdateRowOperation(),record,this);
 }
 else if(
 StringHelper.EqualsIgnoreCase(operation,"AppendRow")
@@ -429,11 +429,11 @@ bool useFastInsert=Connection.jy("useFastInsert",false);
 
 if(useFastInsert)
 {
-context.Py(new FastInsertCommand(),record,this);
+context.RunOperation(new FastInsertCommand(),record,this);
 }
 else
 {
-context.Py(new AppendRowOperation(),record,this);
+context.RunOperation(new AppendRowOperation(),record,this);
 }
 }
 else if(
@@ -445,7 +445,7 @@ this.AddColumnValues(record,false);
 
 record.SetValue("count","1");
 
-context.Py(new DeleteRowOperation(),record,this);
+context.RunOperation(new DeleteRowOperation(),record,this);
 }
 else
 {
@@ -454,13 +454,13 @@ throw ErrorFactory.u("ExcecuteOperationException","The operation [{0}] is not su
 
 
 // Reports only 0 or 1 affected rows, whatever the number of records that came back.
-context.kO("@affectedrows",results.K()<1?"0":"1");
-context.gr();
+context.SetValue("@affectedrows",results.K()<1?"0":"1");
+context.WriteRow();
 
 if(results.K()>0)
 {
-context.kO(ExcelOperationBase.RowIdColumn,((ResultRecord)results.m(0)).GetValue(ExcelOperationBase.RowIdColumn));
-context.gr();
+context.SetValue(ExcelOperationBase.RowIdColumn,((ResultRecord)results.m(0)).GetValue(ExcelOperationBase.RowIdColumn));
+context.WriteRow();
 }
 }
 
@@ -506,7 +506,7 @@ AddColumnMappings(record,QueryParser);
 
 AddRowValues(record,rows);
 
-context.Py(new UpdateRowOperation(),record,this);
+context.RunOperation(new UpdateRowOperation(),record,this);
 
 }
 else if( 
@@ -524,11 +524,11 @@ bool useFastInsert=Connection.jy("useFastInsert",false);
 if(useFastInsert)
 {
 record.SetValue("batchInsert","true");
-context.Py(new FastInsertCommand(),record,this);
+context.RunOperation(new FastInsertCommand(),record,this);
 }
 else
 {
-context.Py(new AppendRowOperation(),record,this);
+context.RunOperation(new AppendRowOperation(),record,this);
 }
 
 }
@@ -543,7 +543,7 @@ record.SetValue("count","1");
 for(int s=0;s<rows.Length;s++)
   record.SetValue("RowId#",rows[s].GetValue(ExcelOperationBase.RowIdColumn));
 
-context.Py(new DeleteRowOperation(),record,this);
+context.RunOperation(new DeleteRowOperation(),record,this);
 
 }
 else

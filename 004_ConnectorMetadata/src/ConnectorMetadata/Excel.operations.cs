@@ -26,7 +26,7 @@ ResultInfo info=OperationSelector.CreateOperationFactory();
 
 AddColumnAttributes(request);
 
-context.ki(info.CreateSelectOperation(),request);
+context.RunOperationAsOwnRows(info.CreateSelectOperation(),request);
 }
 
 
@@ -44,7 +44,7 @@ return summary;
 private 
 void CopyPagingAttributes(ResultRecord target)
 {
-ResultRecord	source=ExecutionContext.gL();
+ResultRecord	source=ExecutionContext.GetInput();
 
 string[] names=source.GetNames();
 
@@ -71,12 +71,12 @@ void AddColumnAttributes(ResultRecord target)
 {
 
 
-string tableName=ExecutionContext.SM("Table");
+string tableName=ExecutionContext.GetValue("Table");
 
 if(StringUtil.IsNullOrEmpty(tableName) )
 {
 
-tableName=ExecutionContext.SM("TableName");
+tableName=ExecutionContext.GetValue("TableName");
 }
 
 

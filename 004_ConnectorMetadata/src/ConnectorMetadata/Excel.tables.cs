@@ -42,11 +42,11 @@ ResultInfo info=OperationSelector.CreateOperationFactory();
 
 ICommand command=info.CreateInsertOperation();
 
-((IRequestExecutor)ExecutionContext).Py(command,request,
+((IRequestExecutor)ExecutionContext).RunOperation(command,request,
 this);
 
-ExecutionContext.kO( "BaseCatalogName",Connection.GetCatalogName());
-ExecutionContext.kO( "BaseSchemaName",Connection.GetSchemaName());
+ExecutionContext.SetValue( "BaseCatalogName",Connection.GetCatalogName());
+ExecutionContext.SetValue( "BaseSchemaName",Connection.GetSchemaName());
 }
 
 public 
@@ -58,7 +58,7 @@ void HandleRecord
 ResultRecord record)
 {
 // Each record emits a row as it stands; the record itself is not read.
-ExecutionContext.gr();
+ExecutionContext.WriteRow();
 }
 }
 
@@ -99,7 +99,7 @@ ResultRecord request=RecordFactory.R();
 
 this.Initialize(request);
 
-string tableName=ExecutionContext.SM("TableName");
+string tableName=ExecutionContext.GetValue("TableName");
 
 if(!StringUtil.IsNullOrEmpty(tableName))
 {
@@ -108,7 +108,7 @@ request.SetValue("TableName",tableName);
 
 request.SetValue( "includecustomnames","true");
 
-((IRequestExecutor)ExecutionContext).Py(new FastListSheetsCommand(),request,this);
+((IRequestExecutor)ExecutionContext).RunOperation(new FastListSheetsCommand(),request,this);
 
   int definedCount=request.GetValueCount("DefineTableName");
 
@@ -116,15 +116,15 @@ request.SetValue( "includecustomnames","true");
   {
     string definedName=request.GetValueAt("DefineTableName",k);
 
-    ExecutionContext.kO("tablename",definedName);
-    ExecutionContext.kO("TableType","TABLE");
-    ExecutionContext.kO("description","Retrieve data from the \""+definedName+"\" defined table.");
+    ExecutionContext.SetValue("tablename",definedName);
+    ExecutionContext.SetValue("TableType","TABLE");
+    ExecutionContext.SetValue("description","Retrieve data from the \""+definedName+"\" defined table.");
 
-    ExecutionContext.gr();
+    ExecutionContext.WriteRow();
   }
 
-ExecutionContext.kO( "BaseCatalogName",Connection.GetCatalogName());
-ExecutionContext.kO( "BaseSchemaName",Connection.GetSchemaName());
+ExecutionContext.SetValue( "BaseCatalogName",Connection.GetCatalogName());
+ExecutionContext.SetValue( "BaseSchemaName",Connection.GetSchemaName());
 }
 
 
@@ -150,18 +150,18 @@ string range=record.GetValue("value");
 // An empty value marks a plain sheet; any value is the range address of a named range.
 if(StringUtil.IsNullOrEmpty(range))
 {
-ExecutionContext.kO("description",
+ExecutionContext.SetValue("description",
 "Retrieve data from the \""+sheetName+"\" sheet. "
 );
 }
 else
 {
-ExecutionContext.kO("description",
+ExecutionContext.SetValue("description",
 "Retrieve data from the \""+sheetName+"\" named range. The range is \""+range+"\""
 );
 }
 
-ExecutionContext.gr();
+ExecutionContext.WriteRow();
 }
 
 

@@ -18,13 +18,13 @@ CommandContext context
 
 ExecutionContext=context;
 
-ResultRecord request=RecordFactory.E(context.gL( ));
+ResultRecord request=RecordFactory.E(context.GetInput( ));
 
 
 
 request.SetValue("operation","GetTables");
 
-ConnectionService service=(ConnectionService)context.gn("language.service");
+ConnectionService service=(ConnectionService)context.GetObject("language.service");
 
 ResultRecord connection=service.Sk("_connection");
 
@@ -36,14 +36,14 @@ try
 this.Initialize(request);
 
 
-if(ExecutionContext.gd("file") is Stream )
+if(ExecutionContext.GetObject("file") is Stream )
 {
-Stream stream=(Stream)ExecutionContext.gd("file");
+Stream stream=(Stream)ExecutionContext.GetObject("file");
 
 if(stream.CanRead)
 {
-context.kO("success","true");
-context.gr( );
+context.SetValue("success","true");
+context.WriteRow( );
 
 }
 else
@@ -51,10 +51,10 @@ else
 throw ErrorFactory.u("ExecuteOperationException","Error loading file: System error: Cannot access a closed file.");
 }
 }
-else if(StringUtil.re(ExecutionContext.SM("file"))||StringUtil.re(request.GetValue("file")) )
+else if(StringUtil.re(ExecutionContext.GetValue("file"))||StringUtil.re(request.GetValue("file")) )
 {
-context.kO("success","true");
-context.gr( );
+context.SetValue("success","true");
+context.WriteRow( );
 
 }
 else

@@ -53,8 +53,8 @@ namespace ConnectorMetadata
         protected internal void Initialize(ConnectionProperties properties)
         {
             SqlWriter = new ProviderBaseSettings();
-            this.Connection = (ConnectionAdapter)ExecutionContext.gd("connection");
-            QueryParser = (SqlParser)ExecutionContext.gd("query");
+            this.Connection = (ConnectionAdapter)ExecutionContext.GetObject("connection");
+            QueryParser = (SqlParser)ExecutionContext.GetObject("query");
             OperationSelector = new ExcelOperationSelector(this.Connection, QueryParser);
             string file = this.Connection.GetConnectionProperty("ExcelFile");
             if (!ConnectionUtils.IsNullOrEmpty(file))
@@ -191,10 +191,10 @@ namespace ConnectorMetadata
             }
             // The table name may be an alias from DefineTables. Matching is case-insensitive, and
             // a match is replaced by its range before it is sent as "sheet".
-            string sheet = ExecutionContext.SM("Table");
+            string sheet = ExecutionContext.GetValue("Table");
             if (ConnectionUtils.IsNullOrEmpty(sheet))
             {
-                sheet = ExecutionContext.SM("TableName");
+                sheet = ExecutionContext.GetValue("TableName");
             }
             if (!ConnectionUtils.IsNullOrEmpty(sheet))
             {
@@ -363,7 +363,7 @@ namespace ConnectorMetadata
                 if (ConnectionUtils.IsNullOrEmpty(handle))
                 {
                     ExcelFileHandleResult handleResult = new ExcelFileHandleResult();
-                    ((IRequestExecutor)this.ExecutionContext).Py(new OpenFileOperation(), properties, handleResult);
+                    ((IRequestExecutor)this.ExecutionContext).RunOperation(new OpenFileOperation(), properties, handleResult);
                     // An open that returns an empty handle is treated as a failure. This stops an
                     // empty handle from being stored and reused.
                     if (ConnectionUtils.IsNullOrEmpty(handleResult.FileHandle))
@@ -543,7 +543,7 @@ namespace ConnectorMetadata
                 text = (string)cZj.W(this.ExecutionContext, "TemporaryExcelFile");
                 if (ConnectionUtils.IsNullOrEmpty(text))
                 {
-                    ConnectionProperties downloadProperties = this.ExecutionContext.ga();
+                    ConnectionProperties downloadProperties = this.ExecutionContext.CopyInput();
                     ConnectionUtils.uF(properties, downloadProperties, false);
                     ColumnHelper.V(downloadProperties, (IDataConnection)this.Connection);
                     YrQ.q(this.ExecutionContext, downloadProperties, this.Connection);
@@ -774,12 +774,12 @@ namespace ConnectorMetadata
             }
             if (this.Connection.jy("AutoReopenFile", true))
             {
-                ((IRequestExecutor)context).Py(new CloseFileOperation(), properties, new ExcelSuccessResult());
+                ((IRequestExecutor)context).RunOperation(new CloseFileOperation(), properties, new ExcelSuccessResult());
             }
         }
         private void CreateFromContext(IRequestContext context)
         {
-            ((IRequestExecutor)context).ki(new CreateFileOperation(), context.gL());
+            ((IRequestExecutor)context).RunOperationAsOwnRows(new CreateFileOperation(), context.GetInput());
         }
         private void CreateWorksheet(ConnectionProperties properties, SqlCreateTableStatement statement)
         {
@@ -827,7 +827,7 @@ namespace ConnectorMetadata
             request.SetValue("columnnames", columnNames.ToString());
             request.SetValue("columnformats", columnFormats.ToString());
             request.SetValue("overwrite", "true");
-            ((IRequestExecutor)this.ExecutionContext).ki(new CreateFileOperation(), request);
+            ((IRequestExecutor)this.ExecutionContext).RunOperationAsOwnRows(new CreateFileOperation(), request);
         }
         /// <summary>
         /// Numeric types get "#.######", date and time types get "m/d/yyyy h:mm", and everything
@@ -867,8 +867,8 @@ namespace ConnectorMetadata
         /// </summary>
         public void Execute(IRequestContext context)
         {
-            SqlParser sqlParser = (SqlParser)context.gd("query");
-            ConnectionAdapter ec = (ConnectionAdapter)context.gd("connection");
+            SqlParser sqlParser = (SqlParser)context.GetObject("query");
+            ConnectionAdapter ec = (ConnectionAdapter)context.GetObject("connection");
             SqlDropStatement drop = sqlParser.GetDrop();
             this.ExecutionContext = context;
             ConnectionProperties properties = RecordFactory.R();
@@ -887,10 +887,10 @@ namespace ConnectorMetadata
                 request.SetValue("file", properties.GetValue("file"));
                 request.SetValue("sheet", tableName);
                 request.SetValue("overwrite", "true");
-                ((IRequestExecutor)context).ki(new Yml(), request);
+                ((IRequestExecutor)context).RunOperationAsOwnRows(new Yml(), request);
                 if (ec.jy("AutoReopenFile", true))
                 {
-                    ((IRequestExecutor)context).Py(new CloseFileOperation(), properties, new ExcelSuccessResult());
+                    ((IRequestExecutor)context).RunOperation(new CloseFileOperation(), properties, new ExcelSuccessResult());
                 }
                 return;
             }

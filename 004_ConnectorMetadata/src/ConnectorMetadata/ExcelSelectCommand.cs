@@ -16,7 +16,7 @@ namespace ConnectorMetadata
                 ConnectionProperties properties = RecordFactory.R();
                 this.Initialize(properties);
                 this.ReleaseFileStream();
-                ((IRequestExecutor)context).ki(new CloseFileOperation(), properties);
+                ((IRequestExecutor)context).RunOperationAsOwnRows(new CloseFileOperation(), properties);
             }
             finally
             {

@@ -14,15 +14,9 @@ namespace ConnectorMetadata
     {
         object GetObject(string name);
 
-        object gd(string name);
-
-        object gn(string name);
-
         void SetObject(string name, object value);
 
         string GetValue(string name);
-
-        string SM(string name);
 
         int GetValueCount(string name);
 
@@ -30,20 +24,14 @@ namespace ConnectorMetadata
 
         void SetValue(string name, string value);
 
-        void kO(string name, string value);
-
         void SetValueAt(string name, string value, int index);
 
         void WriteRow();
 
-        void gr();
-
         ConnectionProperties GetInput();
-
-        ConnectionProperties gL();
 
         ConnectionProperties GetOutput();
 
-        ConnectionProperties ga();
+        ConnectionProperties CopyInput();
     }
 }

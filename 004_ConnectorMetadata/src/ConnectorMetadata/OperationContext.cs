@@ -47,13 +47,7 @@ namespace ConnectorMetadata
             base.Execute(operation);
         }
 
-        public object gd(string name) { return GetObject(name); }
-
-        public object gn(string name) { return GetObject(name); }
-
         public string GetValue(string name) { return GetInputItem().GetValue(name); }
-
-        public string SM(string name) { return GetInputItem().GetValue(name); }
 
         public int GetValueCount(string name) { return GetInputItem().GetValueCount(name); }
 
@@ -61,18 +55,14 @@ namespace ConnectorMetadata
 
         public void SetValue(string name, string value) { GetOutputItem().SetValue(name, value); }
 
-        public void kO(string name, string value) { GetOutputItem().SetValue(name, value); }
-
         public void SetValueAt(string name, string value, int index) { GetOutputItem().SetValueAt(name, value, index); }
 
         public ConnectionProperties GetInput() { return GetInputItem(); }
 
-        public ConnectionProperties gL() { return GetInputItem(); }
-
         public ConnectionProperties GetOutput() { return GetOutputItem(); }
 
         /// <summary>A new record holding a copy of the input.</summary>
-        public ConnectionProperties ga() { return RecordFactory.E(GetInputItem()); }
+        public ConnectionProperties CopyInput() { return RecordFactory.E(GetInputItem()); }
 
         /// <summary>
         /// Emits the output values as one row, on top of the inner row handed to a sink last,
@@ -92,9 +82,7 @@ namespace ConnectorMetadata
             PushItem(row);
         }
 
-        public void gr() { WriteRow(); }
-
-        public void Py(ActionBase operation, ConnectionProperties request, IRecordSink sink)
+        public void RunOperation(ActionBase operation, ConnectionProperties request, IRecordSink sink)
         {
             Call(operation, request, row =>
             {
@@ -103,7 +91,7 @@ namespace ConnectorMetadata
             });
         }
 
-        public void Py(ActionBase operation, ConnectionProperties request, IConnectionAware sink)
+        public void RunOperation(ActionBase operation, ConnectionProperties request, IConnectionAware sink)
         {
             Call(operation, request, row =>
             {
@@ -111,7 +99,7 @@ namespace ConnectorMetadata
             });
         }
 
-        public void ki(ActionBase operation, ConnectionProperties request)
+        public void RunOperationAsOwnRows(ActionBase operation, ConnectionProperties request)
         {
             Call(operation, request);
         }
