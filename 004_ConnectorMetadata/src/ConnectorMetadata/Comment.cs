@@ -34,7 +34,7 @@ namespace ConnectorMetadata
             while(index < dv.K())
             {
                 TextRun text_format = (TextRun) dv.m(index);
-                string_builder.On(text_format.Text);
+                string_builder.Append(text_format.Text);
 
                 index++;
             }
@@ -151,31 +151,31 @@ namespace ConnectorMetadata
         {
             DelimitedBuilder string_builder = new DelimitedBuilder();
 
-            string_builder.On(CellReferenceHelper.D("<comment authorId=\"{0}\"", new string[] { CellReferenceHelper.D(this.author_key) }));
+            string_builder.Append(CellReferenceHelper.D("<comment authorId=\"{0}\"", new string[] { CellReferenceHelper.D(this.author_key) }));
             if(!ConnectionUtils.IsNullOrEmpty(this.compatible_numeric_Id))
-                string_builder.On(CellReferenceHelper.D(" shapeId=\"{0}\"", new string[] { this.compatible_numeric_Id }));
+                string_builder.Append(CellReferenceHelper.D(" shapeId=\"{0}\"", new string[] { this.compatible_numeric_Id }));
 
-            string_builder.On(CellReferenceHelper.D(" ref=\"{0}\">", new string[] { CellReferenceHelper.s(this.cell_row, this.cell_col) }));
-            string_builder.On("<text>");
+            string_builder.Append(CellReferenceHelper.D(" ref=\"{0}\">", new string[] { CellReferenceHelper.s(this.cell_row, this.cell_col) }));
+            string_builder.Append("<text>");
 
             // The lead run goes first, ahead of the body runs, matching the order it was read in.
             if(this.default_format != null)
-                string_builder.On(this.default_format.ToXml());
+                string_builder.Append(this.default_format.ToXml());
 
             int index = 0;
             while(index < dv.K())
             {
                 TextRun text_format = (TextRun) dv.m(index);
-                string_builder.On(text_format.ToXml());
+                string_builder.Append(text_format.ToXml());
 
                 index++;
             }
-            string_builder.On("</text>");
+            string_builder.Append("</text>");
 
             if(!ConnectionUtils.IsNullOrEmpty(this.unknownElements))
-                string_builder.On(this.unknownElements);
+                string_builder.Append(this.unknownElements);
 
-            string_builder.On("</comment>");
+            string_builder.Append("</comment>");
 
             string content = string_builder.ToString();
             return content;
@@ -192,18 +192,18 @@ namespace ConnectorMetadata
             {
                 DelimitedBuilder string_builder = new DelimitedBuilder();
 
-                string_builder.On(" </v:shape><v:shape id=\"_x0000_s1032\" type=\"#_x0000_t202\" style='position:absolute;\n"
+                string_builder.Append(" </v:shape><v:shape id=\"_x0000_s1032\" type=\"#_x0000_t202\" style='position:absolute;\n"
                     + "  margin-left:107.25pt;margin-top:97.5pt;width:108pt;height:59.25pt;z-index:3;\n"
                     + "  visibility:hidden' fillcolor=\"#ffffe1\" o:insetmode=\"auto\">");
 
-                string_builder.On("<x:ClientData ObjectType=\"Note\">");
+                string_builder.Append("<x:ClientData ObjectType=\"Note\">");
 
-                string_builder.On("<x:Row>").On(this.cell_row).On("</x:Row>");
-                string_builder.On("<x:Column>").On(this.cell_col).On("</x:Column>");
+                string_builder.Append("<x:Row>").Append(this.cell_row).Append("</x:Row>");
+                string_builder.Append("<x:Column>").Append(this.cell_col).Append("</x:Column>");
 
 
-                string_builder.On("</x:ClientData>");
-                string_builder.On("</v:shape>");
+                string_builder.Append("</x:ClientData>");
+                string_builder.Append("</v:shape>");
                 content = string_builder.ToString();
             } else
             {

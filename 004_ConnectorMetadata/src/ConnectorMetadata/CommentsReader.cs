@@ -106,28 +106,28 @@ namespace ConnectorMetadata
             node_is_super_node = this.comments.o() > 0;
             if(node_is_super_node)
             {
-                string_builder.On("<comments xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\">");
-                string_builder.On("<authors>");
+                string_builder.Append("<comments xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\">");
+                string_builder.Append("<authors>");
                 // Authors are written in list order because each comment refers to its author by
                 // index into this list.
                 for (int i = 0; i < this.authors.K(); ++i)
                 {
-                    string_builder.On(CellReferenceHelper.D("<author>{0}</author>", new string[] { this.authors.m(i).ToString() }));
+                    string_builder.Append(CellReferenceHelper.D("<author>{0}</author>", new string[] { this.authors.m(i).ToString() }));
                 }
-                string_builder.On("</authors>");
-                string_builder.On("<commentList>");
+                string_builder.Append("</authors>");
+                string_builder.Append("<commentList>");
                 foreach(Comment comment in this.comments.p())
                 {
-                    string_builder.On(comment.ToXml());
+                    string_builder.Append(comment.ToXml());
                 }
-                string_builder.On("</commentList>");
+                string_builder.Append("</commentList>");
                 // Any extLst content captured while reading is written back unchanged after the
                 // comment list.
                 if(!ConnectionUtils.IsNullOrEmpty(unknownElements))
                 {
-                    string_builder.On(unknownElements);
+                    string_builder.Append(unknownElements);
                 }
-                string_builder.On("</comments>");
+                string_builder.Append("</comments>");
             }
                 
             string content = string_builder.ToString();
@@ -142,7 +142,7 @@ namespace ConnectorMetadata
             DelimitedBuilder string_builder = new DelimitedBuilder();
             foreach(Comment comment in this.comments.p())
             {
-                string_builder.On(comment.ToVml());
+                string_builder.Append(comment.ToVml());
             }
 
             string content = string_builder.ToString();

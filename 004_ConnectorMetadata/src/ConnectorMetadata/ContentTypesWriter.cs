@@ -24,50 +24,50 @@ namespace ConnectorMetadata
         {
             DelimitedBuilder sb = new DelimitedBuilder(2048);
 
-            sb.On("<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\">")
-                .On("\r\n");
-            sb.On(
+            sb.Append("<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\">")
+                .Append("\r\n");
+            sb.Append(
                 "  <Default Extension=\"bin\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.printerSettings\" />")
-                .On("\r\n");
-            sb.On(
+                .Append("\r\n");
+            sb.Append(
                 "  <Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\" />")
-                .On("\r\n");
+                .Append("\r\n");
 
-            sb.On("  <Default Extension=\"xml\" ContentType=\"application/xml\" />")
-                .On("\r\n");
-            sb.On(
+            sb.Append("  <Default Extension=\"xml\" ContentType=\"application/xml\" />")
+                .Append("\r\n");
+            sb.Append(
                 "  <Override PartName=\"/xl/theme/theme1.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.theme+xml\" />")
-                .On("\r\n");
-            sb.On(
+                .Append("\r\n");
+            sb.Append(
                 "  <Override PartName=\"/xl/styles.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.styles+xml\" />")
-                .On("\r\n");
-            sb.On(
+                .Append("\r\n");
+            sb.Append(
                 "  <Override PartName=\"/xl/workbook.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml\" />")
-                .On("\r\n");
-            sb.On(
+                .Append("\r\n");
+            sb.Append(
                 "  <Override PartName=\"/docProps/app.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.extended-properties+xml\" />")
-                .On("\r\n");
+                .Append("\r\n");
 
             // Sheet part names use the 1-based list position, so comments, drawings and sheets
             // must be saved under the same numbers.
             addWorksheetsContentType(argWorksheets, sb);
             addPivotCachesContentType(argpivotCaches, sb);
 
-            sb.On(
+            sb.Append(
                     "  <Override PartName=\"/xl/sharedStrings.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.sharedStrings+xml\" />")
-                .On("\r\n");
-            sb.On(
+                .Append("\r\n");
+            sb.Append(
                 "  <Override PartName=\"/docProps/core.xml\" ContentType=\"application/vnd.openxmlformats-package.core-properties+xml\" />")
-                .On("\r\n");
+                .Append("\r\n");
 
             // Extra Defaults are added only for extensions not already written by this method.
             addADditionalTypes(sb);
 
-            sb.On(
+            sb.Append(
                 "  <Default Extension=\"vml\" ContentType=\"application/vnd.openxmlformats-officedocument.vmlDrawing\" />")
-                .On("\r\n");
+                .Append("\r\n");
 
-            sb.On("</Types>");
+            sb.Append("</Types>");
             string content = sb.ToString();
             return content;
         }
@@ -77,27 +77,27 @@ namespace ConnectorMetadata
             for(int i = 0; i < workheets.K(); ++i) 
             {
                 // content types for a workheet itself
-                sb.On(CellReferenceHelper.D("<Override PartName=\"/xl/worksheets/sheet{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml\"/>", new string[] { CellReferenceHelper.D(i+1) }));
-                sb.On("\r\n");
+                sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/worksheets/sheet{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml\"/>", new string[] { CellReferenceHelper.D(i+1) }));
+                sb.Append("\r\n");
                 Worksheet ws = (Worksheet) workheets.m(i);
                 // A comments override is written only for sheets whose jE value is above zero.
                 if(ws.jE() > 0)
                 {
-                    sb.On(CellReferenceHelper.D("<Override PartName=\"/xl/comments{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml\"/>", new string[] { CellReferenceHelper.D(i+1) }));
-                    sb.On("\r\n");
+                    sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/comments{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml\"/>", new string[] { CellReferenceHelper.D(i+1) }));
+                    sb.Append("\r\n");
                 }
                 if(ws.jl()) 
                 {
-                    sb.On(CellReferenceHelper.D("<Override PartName=\"/xl/drawings/drawing{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.drawing+xml\"/>", new string[] { CellReferenceHelper.D(i+1) }));
-                    sb.On("\r\n");
+                    sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/drawings/drawing{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.drawing+xml\"/>", new string[] { CellReferenceHelper.D(i+1) }));
+                    sb.Append("\r\n");
 
                     int totalCharts = ws.jK();
                     for(int j = 0; j < totalCharts; ++j)
                     {
                         Chart charts = ws.Fx(j);
 
-                        sb.On(CellReferenceHelper.D("<Override PartName=\"/xl/charts/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.drawingml.chart+xml\"/>", new string[] { charts.l() }));
-                        sb.On("\r\n");
+                        sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/charts/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.drawingml.chart+xml\"/>", new string[] { charts.l() }));
+                        sb.Append("\r\n");
                     }
                 }
 
@@ -110,8 +110,8 @@ namespace ConnectorMetadata
                         // Only table indexes above zero get an override.
                         if(tableAssocIndex > 0)
                         {
-                            sb.On(CellReferenceHelper.D("<Override PartName=\"/xl/tables/table{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.table+xml\"/>", new string[] { CellReferenceHelper.D(tableAssocIndex) }));
-                            sb.On("\r\n");
+                            sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/tables/table{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.table+xml\"/>", new string[] { CellReferenceHelper.D(tableAssocIndex) }));
+                            sb.Append("\r\n");
                         }
                     }
                 }
@@ -120,8 +120,8 @@ namespace ConnectorMetadata
                 for(int j = 0; j < pts.K(); ++j)
                 {
                     PivotTable pt = (PivotTable) pts.m(j);
-                    sb.On(CellReferenceHelper.D("<Override PartName=\"/xl/pivotTables/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotTable+xml\"/>", new string[] { pt.Y() }));
-                    sb.On("\r\n");
+                    sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/pivotTables/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotTable+xml\"/>", new string[] { pt.Y() }));
+                    sb.Append("\r\n");
                 }
             }
         }
@@ -138,10 +138,10 @@ namespace ConnectorMetadata
                     continue;
                 } else
                 {
-                    sb.On("  <Default Extension=\"").On(ext).On("\" ContentType=\"");
+                    sb.Append("  <Default Extension=\"").Append(ext).Append("\" ContentType=\"");
                     // The two lists are filled in pairs, so index i matches the same Default
                     // element in both.
-                    sb.On((string) defaultContentTypes.m(i)).On("\" />").On("\r\n");
+                    sb.Append((string) defaultContentTypes.m(i)).Append("\" />").Append("\r\n");
                 }
             }
         }
@@ -153,11 +153,11 @@ namespace ConnectorMetadata
                 PivotCache _cache = (PivotCache) argSource.m(i);
                 // Each pivot cache adds two parts, its definition and its records, under their own
                 // names.
-                _sb.On(CellReferenceHelper.D("<Override PartName=\"/xl/pivotCache/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheDefinition+xml\"/>", new string[] { _cache.W() }));
-                _sb.On("\r\n");
-                _sb.On(CellReferenceHelper.D("<Override PartName=\"/xl/pivotCache/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheRecords+xml\"/>", new string[] { _cache.J() }));
+                _sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/pivotCache/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheDefinition+xml\"/>", new string[] { _cache.W() }));
+                _sb.Append("\r\n");
+                _sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/pivotCache/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheRecords+xml\"/>", new string[] { _cache.J() }));
                 
-                _sb.On("\r\n");
+                _sb.Append("\r\n");
             }
         }
 

@@ -17,12 +17,12 @@ namespace ConnectorMetadata
 
         public DelimitedBuilder(int capacity) { text = new System.Text.StringBuilder(capacity); }
 
-        public DelimitedBuilder On(string value) { text.Append(value); return this; }
+        public DelimitedBuilder Append(string value) { text.Append(value); return this; }
 
-        public DelimitedBuilder On(object value) { text.Append(value); return this; }
+        public DelimitedBuilder Append(object value) { text.Append(value); return this; }
 
         /// <summary>The length of the text so far.</summary>
-        public int N() { return text.Length; }
+        public int GetLength() { return text.Length; }
 
         public override string ToString() { return text.ToString(); }
     }

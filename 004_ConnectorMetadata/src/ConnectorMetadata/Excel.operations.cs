@@ -106,15 +106,15 @@ continue;
 }
 
 // Both lists get separators together, so their entries stay aligned by position.
-if(internalColumns.N()!=0)
+if(internalColumns.GetLength()!=0)
 {
-internalColumns.On(";");
-columnTypes.On(";");
+internalColumns.Append(";");
+columnTypes.Append(";");
 }
 
-internalColumns.On(tableColumns[i].GetExtraInfo("internalcolumnname")
+internalColumns.Append(tableColumns[i].GetExtraInfo("internalcolumnname")
 );
-columnTypes.On(DataTypeNames.R(tableColumns[i].GetDataType()) );
+columnTypes.Append(DataTypeNames.R(tableColumns[i].GetDataType()) );
 }
 
 target.SetValue( "internalcolumns",internalColumns.ToString());
@@ -165,8 +165,8 @@ sourceName))
     if(!StringUtil.IsNullOrEmpty(sourceName) && !StringUtil.IsNullOrEmpty(internalName))
     {
 
-    rtfColumns.On(internalName).On(";");
-    rtfMappings.On(formula.GetAlias() ).On(";");
+    rtfColumns.Append(internalName).Append(";");
+    rtfMappings.Append(formula.GetAlias() ).Append(";");
 
 
     continue;
@@ -179,7 +179,7 @@ sourceName))
  }
 
 
- if(rtfColumns.N()>0)
+ if(rtfColumns.GetLength()>0)
  {
  target.SetValue(
  "RTFColumns",rtfColumns.ToString()

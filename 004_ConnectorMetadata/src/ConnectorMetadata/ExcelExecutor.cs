@@ -315,9 +315,9 @@ namespace ConnectorMetadata
             {
                 string key = keys.kL(index);
                 string location = this.ResolveHeaderLocation(key, headerSettings, orientationSettings);
-                headerLocation.On(ConnectionUtils.uI(key)).On("=");
-                headerLocation.On(location);
-                headerLocation.On("&");
+                headerLocation.Append(ConnectionUtils.uI(key)).Append("=");
+                headerLocation.Append(location);
+                headerLocation.Append("&");
             }
             properties.SetValue("headerlocation", headerLocation.ToString());
             // If there is a Condition, turn it into a filter 
@@ -816,13 +816,13 @@ namespace ConnectorMetadata
             // A name and its format therefore line up by position.
             foreach (SqlColumnDefinition current in statement.GetColumnDefinitions())
             {
-                if (columnNames.N() != 0)
+                if (columnNames.GetLength() != 0)
                 {
-                    columnNames.On(",");
-                    columnFormats.On(",");
+                    columnNames.Append(",");
+                    columnFormats.Append(",");
                 }
-                columnNames.On(current.ColumnName);
-                columnFormats.On(this.GetColumnFormat(current.DataType));
+                columnNames.Append(current.ColumnName);
+                columnFormats.Append(this.GetColumnFormat(current.DataType));
             }
             request.SetValue("columnnames", columnNames.ToString());
             request.SetValue("columnformats", columnFormats.ToString());

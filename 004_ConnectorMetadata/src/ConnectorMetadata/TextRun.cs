@@ -14,16 +14,16 @@ namespace ConnectorMetadata
         public string ToXml()
         {
             DelimitedBuilder string_builder = new DelimitedBuilder();
-            string_builder.On("<r>");
+            string_builder.Append("<r>");
             bool condition = !ConnectionUtils.IsNullOrEmpty(RunProperties);
             if(condition)
             {
-                string_builder.On(RunProperties);
+                string_builder.Append(RunProperties);
             }
-            string_builder.On("<t>");
-            string_builder.On(Text);
-            string_builder.On("</t>");
-            string_builder.On("</r>");
+            string_builder.Append("<t>");
+            string_builder.Append(Text);
+            string_builder.Append("</t>");
+            string_builder.Append("</r>");
             string content = string_builder.ToString();
             return content;
         }
