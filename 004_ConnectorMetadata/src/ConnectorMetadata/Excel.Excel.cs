@@ -28,7 +28,7 @@ throw ErrorFactory.u("ExecuteOperationException","The operation to execute was n
 }
 
 ExecutionContext=context;
-ResultRecord request=RecordFactory.R();
+ResultRecord request=RecordFactory.Create();
 this.Initialize(request);
 
 
@@ -600,7 +600,7 @@ ResultRecord row=rows[r];
 
 
 
-ResultRecord info=RecordFactory.R();
+ResultRecord info=RecordFactory.Create();
 
 info.SetUseIndexes(true);
 

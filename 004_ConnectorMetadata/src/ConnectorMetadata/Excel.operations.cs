@@ -13,7 +13,7 @@ void Execute(CommandContext context)
 {
 ExecutionContext=context;
 
-ResultRecord request=RecordFactory.R();
+ResultRecord request=RecordFactory.Create();
 
 this.Initialize(request);
 

@@ -29,7 +29,7 @@ void Execute(CommandContext context)
 
 ExecutionContext=context;
 
-ResultRecord request=RecordFactory.R();
+ResultRecord request=RecordFactory.Create();
 
 
 this.Initialize(request);
@@ -95,7 +95,7 @@ return;
 
 ExecutionContext=context;
 
-ResultRecord request=RecordFactory.R();
+ResultRecord request=RecordFactory.Create();
 
 this.Initialize(request);
 

@@ -18,7 +18,7 @@ CommandContext context
 
 ExecutionContext=context;
 
-ResultRecord request=RecordFactory.E(context.GetInput( ));
+ResultRecord request=RecordFactory.Copy(context.GetInput( ));
 
 
 

@@ -762,7 +762,7 @@ namespace ConnectorMetadata
         public void Execute(IRequestContext context)
         {
             this.ExecutionContext = context;
-            ConnectionProperties properties = RecordFactory.R();
+            ConnectionProperties properties = RecordFactory.Create();
             this.Initialize(properties);
             if (this.QueryParser.GetCreateTable() == null)
             {
@@ -783,7 +783,7 @@ namespace ConnectorMetadata
         }
         private void CreateWorksheet(ConnectionProperties properties, SqlCreateTableStatement statement)
         {
-            ConnectionProperties request = RecordFactory.R();
+            ConnectionProperties request = RecordFactory.Create();
             string tableName = statement.GetTableName();
             if (ConnectionUtils.IsNullOrEmpty(tableName))
             {
@@ -871,7 +871,7 @@ namespace ConnectorMetadata
             ConnectionAdapter ec = (ConnectionAdapter)context.GetObject("connection");
             SqlDropStatement drop = sqlParser.GetDrop();
             this.ExecutionContext = context;
-            ConnectionProperties properties = RecordFactory.R();
+            ConnectionProperties properties = RecordFactory.Create();
             this.Initialize(properties);
             string tableName = drop.GetTableName();
             if (ConnectionUtils.IsNullOrEmpty(tableName))
@@ -883,7 +883,7 @@ namespace ConnectorMetadata
             }
             if (ExcelOperationBase.TableExists(ec, tableName))
             {
-                ConnectionProperties request = RecordFactory.R();
+                ConnectionProperties request = RecordFactory.Create();
                 request.SetValue("file", properties.GetValue("file"));
                 request.SetValue("sheet", tableName);
                 request.SetValue("overwrite", "true");

@@ -13,7 +13,7 @@ namespace ConnectorMetadata
             try
             {
                 this.ExecutionContext = context;
-                ConnectionProperties properties = RecordFactory.R();
+                ConnectionProperties properties = RecordFactory.Create();
                 this.Initialize(properties);
                 this.ReleaseFileStream();
                 ((IRequestExecutor)context).RunOperationAsOwnRows(new CloseFileOperation(), properties);

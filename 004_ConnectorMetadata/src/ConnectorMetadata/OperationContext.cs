@@ -62,7 +62,7 @@ namespace ConnectorMetadata
         public ConnectionProperties GetOutput() { return GetOutputItem(); }
 
         /// <summary>A new record holding a copy of the input.</summary>
-        public ConnectionProperties CopyInput() { return RecordFactory.E(GetInputItem()); }
+        public ConnectionProperties CopyInput() { return RecordFactory.Copy(GetInputItem()); }
 
         /// <summary>
         /// Emits the output values as one row, on top of the inner row handed to a sink last,
@@ -75,7 +75,7 @@ namespace ConnectorMetadata
                 PushItem();
                 return;
             }
-            ConnectionProperties row = RecordFactory.E(pendingRow);
+            ConnectionProperties row = RecordFactory.Copy(pendingRow);
             row.CopyFrom(GetOutputItem());
             pendingRow = null;
             GetOutputItem().Clear();

@@ -7,16 +7,16 @@ using EvdeFen.Sql;
 namespace ConnectorMetadata
 {
     /// <summary>
-    /// Makes request records: R an empty one, E a copy of another.
+    /// Makes request records: Create an empty one, Copy a copy of another.
     /// </summary>
     internal static class RecordFactory
     {
-        public static ConnectionProperties R()
+        public static ConnectionProperties Create()
         {
             return new ConnectionProperties();
         }
 
-        public static ConnectionProperties E(ConnectionProperties source)
+        public static ConnectionProperties Copy(ConnectionProperties source)
         {
             ConnectionProperties copy = new ConnectionProperties();
             if (source != null)
