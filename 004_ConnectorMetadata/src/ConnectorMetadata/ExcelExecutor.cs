@@ -69,7 +69,7 @@ namespace ConnectorMetadata
                     file = this.Connection.GetConnectionProperty("URI");
                     // The region decides the path. Unknown is rejected, File is read from disk,
                     // and every other region is downloaded to a temporary .xlsx first.
-                    CloudRegion region = Yrr.u(file, this.Connection);
+                    CloudRegion region = UriClassifier.Classify(file, this.Connection);
                     if (region != CloudRegion.Unknown)
                     {
                         properties.SetValue("URI", file);
@@ -540,23 +540,23 @@ namespace ConnectorMetadata
             string text = null;
             try
             {
-                text = (string)cZj.W(this.ExecutionContext, "TemporaryExcelFile");
+                text = (string)ContextObjects.Get(this.ExecutionContext, "TemporaryExcelFile");
                 if (ConnectionUtils.IsNullOrEmpty(text))
                 {
                     ConnectionProperties downloadProperties = this.ExecutionContext.CopyInput();
                     ConnectionUtils.uF(properties, downloadProperties, false);
                     ColumnHelper.V(downloadProperties, (IDataConnection)this.Connection);
-                    YrQ.q(this.ExecutionContext, downloadProperties, this.Connection);
-                    YrF request = new YrF(this.ExecutionContext, downloadProperties);
+                    DownloadSignIn.AddBasicAuthorization(this.ExecutionContext, downloadProperties, this.Connection);
+                    DownloadRequest request = new DownloadRequest(this.ExecutionContext, downloadProperties);
                     // Each download goes to a new .xlsx file, named with a value from
                     // ConnectionUtils.E inside the folder from ConnectionUtils.K. The select
                     // command deletes it when it finishes.
                     text = ConnectionUtils.o(ConnectionUtils.K(), ConnectionUtils.E() + ".xlsx");
-                    request.o(new Ycs(text, false));
-                    YYt transfer = YrW.J().R(request);
-                    transfer.QM(new YFA(request.V(), request.q()));
-                    transfer.dP();
-                    cZj.s(this.ExecutionContext, "TemporaryExcelFile", text);
+                    request.SetTarget(new DownloadTarget(text, false));
+                    FileDownload transfer = DownloadFactory.GetInstance().CreateTransfer(request);
+                    transfer.ApplySettings(new TransferSettings(request.GetTimeout(), request.GetProxy()));
+                    transfer.Download();
+                    ContextObjects.Set(this.ExecutionContext, "TemporaryExcelFile", text);
                 }
             }
             catch (Exception ex)
@@ -652,7 +652,7 @@ namespace ConnectorMetadata
 
         public ActionBase CreateInsertOperation()
         {
-            ActionBase result = new YtO();
+            ActionBase result = new NoFileOperation();
             return result;
         }
 
@@ -887,7 +887,7 @@ namespace ConnectorMetadata
                 request.SetValue("file", properties.GetValue("file"));
                 request.SetValue("sheet", tableName);
                 request.SetValue("overwrite", "true");
-                ((IRequestExecutor)context).RunOperationAsOwnRows(new Yml(), request);
+                ((IRequestExecutor)context).RunOperationAsOwnRows(new DropSheetOperation(), request);
                 if (ec.jy("AutoReopenFile", true))
                 {
                     ((IRequestExecutor)context).RunOperation(new CloseFileOperation(), properties, new ExcelSuccessResult());

@@ -22,7 +22,7 @@ namespace ConnectorMetadata
             {
                 // Runs even when the close fails, so any downloaded temporary workbook is always
                 // deleted.
-                string text = (string)cZj.W(this.ExecutionContext, "TemporaryExcelFile");
+                string text = (string)ContextObjects.Get(this.ExecutionContext, "TemporaryExcelFile");
                 if (!ConnectionUtils.IsNullOrEmpty(text))
                 {
                     ConnectionUtils.rB(text);

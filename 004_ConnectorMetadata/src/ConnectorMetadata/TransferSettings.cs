@@ -7,12 +7,12 @@ using EvdeFen.Sql;
 namespace ConnectorMetadata
 {
     /// <summary>The transfer settings of a download: its timeout in seconds and its proxy.</summary>
-    internal sealed class YFA
+    internal sealed class TransferSettings
     {
         public readonly int Timeout;
         public readonly System.Net.IWebProxy Proxy;
 
-        public YFA(int timeout, System.Net.IWebProxy proxy)
+        public TransferSettings(int timeout, System.Net.IWebProxy proxy)
         {
             Timeout = timeout;
             Proxy = proxy;

@@ -9,7 +9,7 @@ namespace ConnectorMetadata
     /// <summary>
     /// Drops a sheet and saves the workbook at once.
     /// </summary>
-    internal sealed class Yml : FileOperationBase, ActionBase
+    internal sealed class DropSheetOperation : FileOperationBase, ActionBase
     {
         public void Execute(IRequestContext context)
         {

@@ -9,10 +9,10 @@ namespace ConnectorMetadata
     /// <summary>
     /// Objects kept in the request context across the steps of one request.
     /// </summary>
-    internal static class cZj
+    internal static class ContextObjects
     {
-        public static object W(IRequestContext context, string name) { return context.GetObject(name); }
+        public static object Get(IRequestContext context, string name) { return context.GetObject(name); }
 
-        public static void s(IRequestContext context, string name, object value) { context.SetObject(name, value); }
+        public static void Set(IRequestContext context, string name, object value) { context.SetObject(name, value); }
     }
 }

@@ -9,10 +9,10 @@ namespace ConnectorMetadata
     /// <summary>
     /// Classifies the URI setting.
     /// </summary>
-    internal static class Yrr
+    internal static class UriClassifier
     {
         /// <summary>file:// and plain paths are File, http:// and https:// are Http, other schemes Unknown.</summary>
-        public static CloudRegion u(string uri, ConnectionAdapter connection)
+        public static CloudRegion Classify(string uri, ConnectionAdapter connection)
         {
             if (string.IsNullOrEmpty(uri)) return CloudRegion.Unknown;
             int index = uri.IndexOf("://", StringComparison.Ordinal);

@@ -7,12 +7,12 @@ using EvdeFen.Sql;
 namespace ConnectorMetadata
 {
     /// <summary>The file a download is written to.</summary>
-    internal sealed class Ycs
+    internal sealed class DownloadTarget
     {
         public readonly string Path;
         public readonly bool Append;
 
-        public Ycs(string path, bool append)
+        public DownloadTarget(string path, bool append)
         {
             Path = path;
             Append = append;

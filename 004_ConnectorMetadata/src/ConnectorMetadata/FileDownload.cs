@@ -9,22 +9,22 @@ namespace ConnectorMetadata
     /// <summary>
     /// Downloads the request's URI into its target file over HTTP(S).
     /// </summary>
-    internal sealed class YYt
+    internal sealed class FileDownload
     {
-        private readonly YrF request;
-        private YFA settings;
+        private readonly DownloadRequest request;
+        private TransferSettings settings;
 
-        public YYt(YrF request)
+        public FileDownload(DownloadRequest request)
         {
             this.request = request;
         }
 
-        public void QM(YFA settings)
+        public void ApplySettings(TransferSettings settings)
         {
             this.settings = settings;
         }
 
-        public void dP()
+        public void Download()
         {
             System.Net.HttpWebRequest web = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(request.Uri);
             if (settings != null)

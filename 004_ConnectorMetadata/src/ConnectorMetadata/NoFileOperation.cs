@@ -10,7 +10,7 @@ namespace ConnectorMetadata
     /// The column read of a connection with neither ExcelFile nor URI: there is no workbook to
     /// read, so it fails.
     /// </summary>
-    internal sealed class YtO : ActionBase
+    internal sealed class NoFileOperation : ActionBase
     {
         public void Execute(IRequestContext context)
         {

@@ -7,18 +7,18 @@ using EvdeFen.Sql;
 namespace ConnectorMetadata
 {
     /// <summary>Makes the transfers of download requests.</summary>
-    internal sealed class YrW
+    internal sealed class DownloadFactory
     {
-        private static readonly YrW instance = new YrW();
+        private static readonly DownloadFactory instance = new DownloadFactory();
 
-        public static YrW J()
+        public static DownloadFactory GetInstance()
         {
             return instance;
         }
 
-        public YYt R(YrF request)
+        public FileDownload CreateTransfer(DownloadRequest request)
         {
-            return new YYt(request);
+            return new FileDownload(request);
         }
     }
 }

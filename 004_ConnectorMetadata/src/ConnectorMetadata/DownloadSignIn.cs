@@ -9,10 +9,10 @@ namespace ConnectorMetadata
     /// <summary>
     /// Prepares the sign-in of a download request.
     /// </summary>
-    internal static class YrQ
+    internal static class DownloadSignIn
     {
         /// <summary>A user and password of the connection become basic sign-in for the download.</summary>
-        public static void q(IRequestContext context, ConnectionProperties request, ConnectionAdapter connection)
+        public static void AddBasicAuthorization(IRequestContext context, ConnectionProperties request, ConnectionAdapter connection)
         {
             string user = request.GetValue("User");
             if (!string.IsNullOrEmpty(user))

@@ -9,12 +9,12 @@ namespace ConnectorMetadata
     /// <summary>
     /// A download request: the URI and settings from the request record, and the target file.
     /// </summary>
-    internal sealed class YrF
+    internal sealed class DownloadRequest
     {
         public readonly ConnectionProperties Properties;
-        public Ycs Target;
+        public DownloadTarget Target;
 
-        public YrF(IRequestContext context, ConnectionProperties properties)
+        public DownloadRequest(IRequestContext context, ConnectionProperties properties)
         {
             Properties = properties;
         }
@@ -24,19 +24,19 @@ namespace ConnectorMetadata
             get { return Properties.GetValue("URI"); }
         }
 
-        public void o(Ycs target)
+        public void SetTarget(DownloadTarget target)
         {
             Target = target;
         }
 
         /// <summary>The timeout in seconds (Timeout setting, 60 by default).</summary>
-        public int V()
+        public int GetTimeout()
         {
             return ConnectionUtils.ToInt32(Properties.GetValue("Timeout"), 60);
         }
 
         /// <summary>The proxy from ProxyServer and ProxyPort, or none.</summary>
-        public System.Net.IWebProxy q()
+        public System.Net.IWebProxy GetProxy()
         {
             string server = Properties.GetValue("ProxyServer");
             if (string.IsNullOrEmpty(server)) return null;
