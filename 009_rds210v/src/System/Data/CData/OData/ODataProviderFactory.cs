@@ -43,46 +43,46 @@ public class ODataProviderFactory : DbProviderFactory
 
   public override DbCommand CreateCommand() 
   {
-    DbCommand ret = new PTU();
+    DbCommand ret = new ODataFactoryCommand();
 
     return ret;
   }
 
   public override DbCommandBuilder CreateCommandBuilder() 
   {
-    DbCommandBuilder ret = new PTP();
+    DbCommandBuilder ret = new ODataFactoryCommandBuilder();
 
     return ret;
   }
 
   public override DbConnection CreateConnection() 
   {
-    DbConnection ret = new PTe();
+    DbConnection ret = new ODataFactoryConnection();
     
     return ret;
   }
 
   public override DbDataAdapter CreateDataAdapter() 
   {
-    DbDataAdapter ret = new PTs();
+    DbDataAdapter ret = new ODataFactoryDataAdapter();
 
     return ret;
   }
 
   public override DbDataSourceEnumerator CreateDataSourceEnumerator() {
-    DbDataSourceEnumerator ret = new PTL();
+    DbDataSourceEnumerator ret = new ODataDataSourceEnumerator();
     
     return ret;
   }
 
   public override DbParameter CreateParameter() {
-    DbParameter ret = new PTq();
+    DbParameter ret = new ODataFactoryParameter();
     
     return ret;
   }
 
   public override DbConnectionStringBuilder CreateConnectionStringBuilder() {
-    DbConnectionStringBuilder ret = new PTR();
+    DbConnectionStringBuilder ret = new ODataFactoryConnectionStringBuilder();
     
     return ret;
   }

@@ -1,5 +1,5 @@
 namespace rds210v {
   /// <summary>The data adapter ODataProviderFactory creates.</summary>
-  internal sealed class PTs : System.Data.CData.OData.ODataDataAdapter {
+  internal sealed class ODataFactoryDataAdapter : System.Data.CData.OData.ODataDataAdapter {
   }
 }

@@ -1,5 +1,5 @@
 namespace rds210v {
   /// <summary>The command builder ODataProviderFactory creates.</summary>
-  internal sealed class PTP : System.Data.CData.OData.ODataCommandBuilder {
+  internal sealed class ODataFactoryCommandBuilder : System.Data.CData.OData.ODataCommandBuilder {
   }
 }

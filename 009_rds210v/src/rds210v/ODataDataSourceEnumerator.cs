@@ -5,7 +5,7 @@ namespace rds210v {
   /// Data-source enumerator of ODataProviderFactory (which reports CanCreateDataSourceEnumerator
   /// false): it finds no sources.
   /// </summary>
-  internal sealed class PTL : System.Data.Common.DbDataSourceEnumerator {
+  internal sealed class ODataDataSourceEnumerator : System.Data.Common.DbDataSourceEnumerator {
     public override DataTable GetDataSources() {
       DataTable t = new DataTable("DataSources");
       t.Columns.Add("ServerName", typeof(string));

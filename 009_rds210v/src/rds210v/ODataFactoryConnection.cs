@@ -1,5 +1,5 @@
 namespace rds210v {
   /// <summary>The connection ODataProviderFactory creates.</summary>
-  internal sealed class PTe : System.Data.CData.OData.ODataConnection {
+  internal sealed class ODataFactoryConnection : System.Data.CData.OData.ODataConnection {
   }
 }

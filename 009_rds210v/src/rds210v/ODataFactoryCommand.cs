@@ -1,5 +1,5 @@
 namespace rds210v {
   /// <summary>The command ODataProviderFactory creates.</summary>
-  internal sealed class PTU : System.Data.CData.OData.ODataCommand {
+  internal sealed class ODataFactoryCommand : System.Data.CData.OData.ODataCommand {
   }
 }

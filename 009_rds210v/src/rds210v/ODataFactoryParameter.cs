@@ -1,5 +1,5 @@
 namespace rds210v {
   /// <summary>The parameter ODataProviderFactory creates.</summary>
-  internal sealed class PTq : System.Data.CData.OData.ODataParameter {
+  internal sealed class ODataFactoryParameter : System.Data.CData.OData.ODataParameter {
   }
 }
