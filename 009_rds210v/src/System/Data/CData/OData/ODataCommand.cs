@@ -140,29 +140,29 @@ namespace System.Data.CData.OData {
     /// <summary>Sends the commands (INSERT, UPDATE or DELETE by key) as one $batch request.</summary>
     internal int executeBatch(IList<ODataCommand> commands) {
       ODataConnectionImplementation engine = Engine();
-      List<KeyValuePair<string, NBB<string, object>>> changes = new List<KeyValuePair<string, NBB<string, object>>>();
+      List<KeyValuePair<string, ValueMap<string, object>>> changes = new List<KeyValuePair<string, ValueMap<string, object>>>();
       foreach (ODataCommand c in commands) {
         Statement st = c.Parse();
         ODataModel.EntitySet set = engine.Model.FindSet(st.Table);
         if (set == null)
           throw new Pq("rsb:NoTable", "No table named " + st.Table + ".");
-        NBB<string, object> input = new NBB<string, object>(StringComparer.OrdinalIgnoreCase);
-        input.o("Table", set.Name);
+        ValueMap<string, object> input = new ValueMap<string, object>(StringComparer.OrdinalIgnoreCase);
+        input.Put("Table", set.Name);
         if (st.Kind == "INSERT") {
-          input.o("Values", st.Values);
-          changes.Add(new KeyValuePair<string, NBB<string, object>>("POST", input));
+          input.Put("Values", st.Values);
+          changes.Add(new KeyValuePair<string, ValueMap<string, object>>("POST", input));
           continue;
         }
         Dictionary<string, object> keys = KeysOf(set, st.Where);
         if (keys == null)
           throw new Pq("rsb:Batch", "Batched " + st.Kind + " statements must select one row by its key.");
-        input.o("Keys", keys);
+        input.Put("Keys", keys);
         if (st.Kind == "UPDATE") {
-          input.o("Values", st.Values);
-          changes.Add(new KeyValuePair<string, NBB<string, object>>("MERGE", input));
+          input.Put("Values", st.Values);
+          changes.Add(new KeyValuePair<string, ValueMap<string, object>>("MERGE", input));
         }
         else
-          changes.Add(new KeyValuePair<string, NBB<string, object>>("DELETE", input));
+          changes.Add(new KeyValuePair<string, ValueMap<string, object>>("DELETE", input));
       }
       return engine.executeBatch(changes).Length;
     }
@@ -171,42 +171,42 @@ namespace System.Data.CData.OData {
 
     private ODataResultSet Run(ODataConnectionImplementation engine, Statement st) {
       if (st.Kind == "EXEC") {
-        NBB<string, object> call = new NBB<string, object>(StringComparer.OrdinalIgnoreCase);
-        call.o("Procedure", st.Table);
-        call.o("Parameters", st.Values);
+        ValueMap<string, object> call = new ValueMap<string, object>(StringComparer.OrdinalIgnoreCase);
+        call.Put("Procedure", st.Table);
+        call.Put("Parameters", st.Values);
         return engine.executeScript("SYS_CALL.RSD", null, call);
       }
       ODataModel.EntitySet set = engine.Model.FindSet(st.Table);
       if (set == null)
         throw new Pq("rsb:NoTable", "No table named " + st.Table + ".");
-      NBB<string, object> input = new NBB<string, object>(StringComparer.OrdinalIgnoreCase);
-      input.o("Table", set.Name);
+      ValueMap<string, object> input = new ValueMap<string, object>(StringComparer.OrdinalIgnoreCase);
+      input.Put("Table", set.Name);
       switch (st.Kind) {
         case "SELECT":
           if (st.Count)
-            input.o("Count", true);
+            input.Put("Count", true);
           if (st.Columns != null)
-            input.o("Select", st.Columns.ToArray());
+            input.Put("Select", st.Columns.ToArray());
           if (st.Where != null)
-            input.o("Filter", Filter(set, st.Where));
+            input.Put("Filter", Filter(set, st.Where));
           if (st.OrderBy.Count > 0)
-            input.o("OrderBy", string.Join(",", st.OrderBy.Select(o => Column(set, o.Key) + (o.Value ? " desc" : ""))));
+            input.Put("OrderBy", string.Join(",", st.OrderBy.Select(o => Column(set, o.Key) + (o.Value ? " desc" : ""))));
           if (st.Top >= 0)
-            input.o("Top", st.Top);
+            input.Put("Top", st.Top);
           if (st.Skip > 0)
-            input.o("Skip", st.Skip);
+            input.Put("Skip", st.Skip);
           return engine.executeScript("SYS_DATA.RSD", "GET", input);
         case "INSERT":
-          input.o("Values", st.Values);
+          input.Put("Values", st.Values);
           return engine.executeScript("SYS_DATA.RSD", "POST", input);
         default:
           List<Dictionary<string, object>> targets = Targets(engine, set, st.Where);
           foreach (Dictionary<string, object> keys in targets) {
-            NBB<string, object> change = new NBB<string, object>(StringComparer.OrdinalIgnoreCase);
-            change.o("Table", set.Name);
-            change.o("Keys", keys);
+            ValueMap<string, object> change = new ValueMap<string, object>(StringComparer.OrdinalIgnoreCase);
+            change.Put("Table", set.Name);
+            change.Put("Keys", keys);
             if (st.Kind == "UPDATE")
-              change.o("Values", st.Values);
+              change.Put("Values", st.Values);
             engine.executeScript("SYS_DATA.RSD", st.Kind == "UPDATE" ? "MERGE" : "DELETE", change);
           }
           return ODataResultSet.Affected(targets.Count);
@@ -222,11 +222,11 @@ namespace System.Data.CData.OData {
       if (direct != null)
         return new List<Dictionary<string, object>> { direct };
       List<string> keyNames = set.Keys.Select(k => k.Name).ToList();
-      NBB<string, object> input = new NBB<string, object>(StringComparer.OrdinalIgnoreCase);
-      input.o("Table", set.Name);
-      input.o("Select", keyNames.ToArray());
+      ValueMap<string, object> input = new ValueMap<string, object>(StringComparer.OrdinalIgnoreCase);
+      input.Put("Table", set.Name);
+      input.Put("Select", keyNames.ToArray());
       if (where != null)
-        input.o("Filter", Filter(set, where));
+        input.Put("Filter", Filter(set, where));
       ODataResultSet rs = engine.executeScript("SYS_DATA.RSD", "GET", input);
       List<Dictionary<string, object>> targets = new List<Dictionary<string, object>>();
       while (rs.Next()) {

@@ -109,7 +109,7 @@ namespace System.Data.CData.OData {
     /// read (the runtime's ScriptRowStream), so a search asks for a further page only when the rows before it
     /// have been read, and closing the reader ends it.
     /// </summary>
-    public ODataResultSet executeScript(string scriptName, string method, NBB<string, object> input) {
+    public ODataResultSet executeScript(string scriptName, string method, ValueMap<string, object> input) {
       log(2, "Executing " + scriptName + (method == null ? "" : " " + method));
       statistics["LastScript"] = scriptName;
       List<ScriptItem> rows = new List<ScriptItem>();
@@ -152,16 +152,16 @@ namespace System.Data.CData.OData {
     }
 
     public override object testConnection() {
-      return executeScript("SYS_CONNECT.RSD", null, new NBB<string, object>()).GetRowsAffected();
+      return executeScript("SYS_CONNECT.RSD", null, new ValueMap<string, object>()).GetRowsAffected();
     }
 
     /// <summary>
     /// The statement's input as an item: a list gives one value per entry, a map M gives an
     /// attribute "M:key" per key, and every value is written as text (see Text).
     /// </summary>
-    private static ScriptItem Item(NBB<string, object> input) {
+    private static ScriptItem Item(ValueMap<string, object> input) {
       ScriptItem item = new ScriptItem();
-      foreach (KeyValuePair<string, object> kv in input ?? new NBB<string, object>()) {
+      foreach (KeyValuePair<string, object> kv in input ?? new ValueMap<string, object>()) {
         IDictionary<string, object> map = kv.Value as IDictionary<string, object>;
         if (map != null)
           foreach (KeyValuePair<string, object> entry in map)
@@ -587,11 +587,11 @@ namespace System.Data.CData.OData {
     /// Sends the given changes as one JSON $batch request (atomic: one change set); returns the
     /// status of each.
     /// </summary>
-    public int[] executeBatch(IList<KeyValuePair<string, NBB<string, object>>> changes) {
+    public int[] executeBatch(IList<KeyValuePair<string, ValueMap<string, object>>> changes) {
       ArrayList requests = new ArrayList();
       int id = 0;
-      foreach (KeyValuePair<string, NBB<string, object>> change in changes) {
-        ODataModel.EntitySet set = Set(change.Value.M("Table") as string);
+      foreach (KeyValuePair<string, ValueMap<string, object>> change in changes) {
+        ODataModel.EntitySet set = Set(change.Value.Get("Table") as string);
         Dictionary<string, object> r = new Dictionary<string, object>();
         r["id"] = (++id).ToString(CultureInfo.InvariantCulture);
         r["atomicityGroup"] = "g1";
@@ -599,16 +599,16 @@ namespace System.Data.CData.OData {
           case "POST":
             r["method"] = "POST";
             r["url"] = set.Name;
-            r["body"] = Body(set, (IDictionary<string, object>)change.Value.M("Values"));
+            r["body"] = Body(set, (IDictionary<string, object>)change.Value.Get("Values"));
             break;
           case "MERGE":
             r["method"] = "PATCH";
-            r["url"] = KeyPath(set, (IDictionary<string, object>)change.Value.M("Keys"));
-            r["body"] = Body(set, (IDictionary<string, object>)change.Value.M("Values"));
+            r["url"] = KeyPath(set, (IDictionary<string, object>)change.Value.Get("Keys"));
+            r["body"] = Body(set, (IDictionary<string, object>)change.Value.Get("Values"));
             break;
           default:
             r["method"] = "DELETE";
-            r["url"] = KeyPath(set, (IDictionary<string, object>)change.Value.M("Keys"));
+            r["url"] = KeyPath(set, (IDictionary<string, object>)change.Value.Get("Keys"));
             break;
         }
         r["headers"] = new Dictionary<string, object> { { "content-type", "application/json" } };
@@ -701,15 +701,15 @@ namespace System.Data.CData.OData {
     public override DataTable getSchema(string collection, string[] restrictions) {
       string script;
       string tableType = null;
-      NBB<string, object> input = new NBB<string, object>(StringComparer.OrdinalIgnoreCase);
+      ValueMap<string, object> input = new ValueMap<string, object>(StringComparer.OrdinalIgnoreCase);
       string r2 = restrictions != null && restrictions.Length > 2 ? restrictions[2] : null;
       switch ((collection ?? "").ToUpperInvariant()) {
-        case "TABLES": script = "SYS_TABLES.RSD"; input.o("TableName", r2); tableType = "TABLE"; break;
-        case "VIEWS": script = "SYS_TABLES.RSD"; input.o("TableName", r2); tableType = "VIEW"; break;
-        case "COLUMNS": script = "SYS_TABLECOLUMNS.RSD"; input.o("TableName", r2); break;
-        case "PROCEDURES": script = "SYS_SPS.RSD"; input.o("ProcedureName", r2); break;
-        case "PROCEDUREPARAMETERS": script = "SYS_SPPARAMS.RSD"; input.o("ProcedureName", r2); break;
-        case "INDEXES": script = "SYS_INDEXES.RSD"; input.o("TableName", r2); break;
+        case "TABLES": script = "SYS_TABLES.RSD"; input.Put("TableName", r2); tableType = "TABLE"; break;
+        case "VIEWS": script = "SYS_TABLES.RSD"; input.Put("TableName", r2); tableType = "VIEW"; break;
+        case "COLUMNS": script = "SYS_TABLECOLUMNS.RSD"; input.Put("TableName", r2); break;
+        case "PROCEDURES": script = "SYS_SPS.RSD"; input.Put("ProcedureName", r2); break;
+        case "PROCEDUREPARAMETERS": script = "SYS_SPPARAMS.RSD"; input.Put("ProcedureName", r2); break;
+        case "INDEXES": script = "SYS_INDEXES.RSD"; input.Put("TableName", r2); break;
         case "METADATACOLLECTIONS": {
           DataTable t = new DataTable(SchemaCollections.MetaDataCollections);
           t.Columns.Add("CollectionName", typeof(string));
