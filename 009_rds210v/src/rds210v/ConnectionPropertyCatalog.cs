@@ -12,7 +12,7 @@ namespace rds210v
 	/// step through the array in strides of sixteen will pair names with the wrong labels, types
 	/// and defaults. The compiler cannot catch this.
 	/// </summary>
-	internal sealed class ConnectionPropertyCatalog: @is
+	internal sealed class ConnectionPropertyCatalog: IHostCatalogue
 	{
 		/// <summary>
 		/// Returns the whole catalog as a flat string array, sixteen strings per setting, in the
@@ -25,7 +25,7 @@ namespace rds210v
 		/// the result, and display order comes only from the two numeric order fields, not from
 		/// array position.
 		/// </summary>
-		public string[] vD()
+		public string[] GetSettings()
 		{
 			return new string[] {
 				"AuthScheme", "Auth Scheme", "string", "None", "None,AzureAD,Basic,Digest,Negotiate,NTLM,OAuth,SharePointOnline", "The scheme used for authentication. Accepted entries are NTLM, BASIC, DIGEST, NONE, NEGOTIATE, or SHAREPOINTONLINE.", "true", "Authentication", "true", "", "4", "1", "", "", "", "AuthScheme", 

@@ -10,7 +10,7 @@ internal class HostRegistry {
   public static readonly string[] HostNames;
 
   private static readonly string[] hostKeys;
-  public static iR Resolve(string name)
+  public static ResolvedHost Resolve(string name)
   {
     int index = -1;
     for (int i = 0; i < HostNames.Length; i++) {
@@ -21,8 +21,8 @@ internal class HostRegistry {
         break;
       }
     }
-    @is host;
-    iR result;
+    IHostCatalogue host;
+    ResolvedHost result;
     bool found = !(index == -1);
     if(!found){
       result = (null);
@@ -34,7 +34,7 @@ internal class HostRegistry {
       if(found){
         result = (null);
       }else{
-        result = new iR(host);
+        result = new ResolvedHost(host);
       }
     }
     return result;
@@ -43,40 +43,40 @@ internal class HostRegistry {
   /// Maps an internal key to a new adapter instance. Every call creates a fresh object, and unknown
   /// keys return null.
   /// </summary>
-  private static @is CreateHost(string key)
+  private static IHostCatalogue CreateHost(string key)
   {
-    @is host;
+    IHostCatalogue host;
     bool other = !((("ado").Equals(key, StringComparison.CurrentCultureIgnoreCase)));
     if(!other){
-      host = new PNf();
+      host = new AdoCatalogue();
     }else{
       other = !(("datahubh").Equals(key, StringComparison.CurrentCultureIgnoreCase));
       if(!other){
-        host = new PNw();
+        host = new DataHubCatalogue();
       }else{
         other = !(("odatah").Equals(key, StringComparison.CurrentCultureIgnoreCase));
         if(!other){
-          host = new PNv();
+          host = new ODataHostCatalogue();
         }else{
           other = !(("synch").Equals(key, StringComparison.CurrentCultureIgnoreCase));
           if(!other){
-            host = new PNq();
+            host = new SyncCatalogue();
           }else{
             other = !(("connector").Equals(key, StringComparison.CurrentCultureIgnoreCase));
             if(!other){
-              host = new PNA();
+              host = new ConnectorCatalogue();
             }else{
               other = !(("xls").Equals(key, StringComparison.CurrentCultureIgnoreCase));
               if(!other){
-                host = new PNi();
+                host = new XlsCatalogue();
               }else{
                 other = !(("rssis").Equals(key, StringComparison.CurrentCultureIgnoreCase));
                 if(!other){
-                  host = new PNg();
+                  host = new RssisCatalogue();
                 }else{
                   other = !(("bt").Equals(key, StringComparison.CurrentCultureIgnoreCase));
                   if(!other){
-                    host = new PNY();
+                    host = new BtCatalogue();
                   }else{
                     host = (null);
                   }

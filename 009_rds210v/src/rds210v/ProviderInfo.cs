@@ -78,9 +78,9 @@ internal sealed class ProviderInfo {
   /// <summary>
   /// Returns null when the name is not registered or no adapter exists for it.
   /// </summary>
-  public static iR GetHost(string name)
+  public static ResolvedHost GetHost(string name)
   {
-    iR result = HostRegistry.Resolve(name);
+    ResolvedHost result = HostRegistry.Resolve(name);
     return result;
   }
   /// <summary>

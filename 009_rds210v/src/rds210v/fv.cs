@@ -8,7 +8,7 @@ namespace rds210v {
   /// </summary>
   internal static class fv {
     public static qY[] l(string category) {
-      string[] table = new PNf().vD();
+      string[] table = new AdoCatalogue().GetSettings();
       List<qY> settings = new List<qY>();
       for (int i = 0; i + 15 < table.Length; i += 16) {
         if (table[i + 8] != "true")

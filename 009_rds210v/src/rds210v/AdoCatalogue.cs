@@ -11,13 +11,13 @@ namespace rds210v
     /// Holds the table of connection settings that this provider accepts. The table is one flat
     /// string array that callers read in fixed-width records.
     /// </summary>
-    internal sealed class PNf : @is
+    internal sealed class AdoCatalogue : IHostCatalogue
     {
         /// <summary>
         /// Builds a new array on every call. A caller that edits the returned array changes only
         /// its own copy, and the next call starts from the literal again.
         /// </summary>
-        public string[] vD()
+        public string[] GetSettings()
         {
             // Each setting takes exactly 16 consecutive strings. Record k starts at index k * 16,
             // so the first record uses 0..15 and the second starts at 16.

@@ -2,10 +2,10 @@ namespace rds210v {
   /// <summary>
   /// Wraps the catalogue that HostRegistry resolved for one host name.
   /// </summary>
-  internal class iR {
-    private readonly @is catalogue;
+  internal class ResolvedHost {
+    private readonly IHostCatalogue catalogue;
 
-    public iR(@is catalogue) {
+    public ResolvedHost(IHostCatalogue catalogue) {
       this.catalogue = catalogue;
     }
   }

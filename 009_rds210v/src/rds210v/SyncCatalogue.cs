@@ -3,13 +3,13 @@ namespace rds210v{
 	/// Holds the built-in table of connection settings. It is a single flat string array in which
 	/// every setting takes exactly 16 consecutive slots. No per-setting objects are built here.
 	/// </summary>
-	internal sealed class PNq : @is{
+	internal sealed class SyncCatalogue : IHostCatalogue{
 	 /// <summary>
 	 /// Returns the whole table, 228 settings × 16 fields = 3648 strings. A setting's fields start
 	 /// at 16 × its index (the first setting at 0, the 48th at 752). Callers must step through the
 	 /// array in strides of 16. Any change to the slot count per setting breaks every reader.
 	 /// </summary>
-	 public string[] vD() {
+	 public string[] GetSettings() {
 	 	string[]result;
 	 	// The size must stay a multiple of 16: 3648 / 16 = 228 settings. Adding a setting means
 	 	// growing this by exactly 16 and appending its fields after the last slot. Otherwise the

@@ -3,9 +3,9 @@ using System;
 namespace rds210v {
     /// <summary>
     /// Supplies the flat table of connection-setting definitions. Nothing else is declared in this
-    /// class, so vD is the whole of its contract with the interface it implements.
+    /// class, so GetSettings is the whole of its contract with the interface it implements.
     /// </summary>
-    internal sealed class PNA : @is {
+    internal sealed class ConnectorCatalogue : IHostCatalogue {
         /// <summary>
         /// Returns a new array on every call, so a caller may change the result without affecting
         /// later calls. Each group of 16 consecutive strings describes one setting, so setting k
@@ -15,7 +15,7 @@ namespace rds210v {
         /// order, 12 applicability condition, 13 an extra flag, 14 editor hint, and 15 the name
         /// again.
         /// </summary>
-        public string[] vD() {
+        public string[] GetSettings() {
             string[] result;
             // The size must stay an exact multiple of 16; 3568 is 223 settings times 16. Adding a
             // setting means raising the size by 16 and appending a full group at the end. If the

@@ -6,7 +6,7 @@ namespace rds210v
     /// 16. A record added, removed or cut short by even one string shifts every later field into
     /// the wrong slot, and nothing here checks for that.
     /// </summary>
-    internal sealed class PNw : @is
+    internal sealed class DataHubCatalogue : IHostCatalogue
     {
         /// <summary>
         /// Returns the whole catalogue as a new array on every call. A caller that edits the result
@@ -15,7 +15,7 @@ namespace rds210v
         /// default "None" is at index 3. The second record starts at 16, so its label "Azure AD
         /// Tenant" is at index 17.
         /// </summary>
-        public string[] vD()
+        public string[] GetSettings()
         {
             return new string[]
             {

@@ -2,8 +2,8 @@ namespace rds210v {
   /// <summary>
   /// Catalogue of the "xls" host: the settings held by ConnectionPropertyDefinitions.
   /// </summary>
-  internal sealed class PNi : @is {
-    public string[] vD() {
+  internal sealed class XlsCatalogue : IHostCatalogue {
+    public string[] GetSettings() {
       return new ConnectionPropertyDefinitions().GetDefinitions();
     }
   }

@@ -5,10 +5,10 @@ using rds210v;
 namespace rds210v
 {
     /// <summary>
-    /// Supplies the fixed catalogue of connection settings through the single member vD. The
+    /// Supplies the fixed catalogue of connection settings through the single member GetSettings. The
     /// catalogue is data only; this class does not parse, validate or apply any of it.
     /// </summary>
-    internal sealed class PNg : @is
+    internal sealed class RssisCatalogue : IHostCatalogue
     {
         /// <summary>
         /// Returns the catalogue as one flat string array in which every setting takes exactly 16
@@ -20,7 +20,7 @@ namespace rds210v
         /// every call, a caller that edits the result changes only its own copy and later calls
         /// still get the original values.
         /// </summary>
-        public string[] vD()
+        public string[] GetSettings()
         {
             string[] properties = new string[]
             {

@@ -1,6 +1,6 @@
 namespace rds210v
 {
-	internal sealed class PNY : @is
+	internal sealed class BtCatalogue : IHostCatalogue
 	{
 		/// <summary>
 		/// Returns one flat string array with exactly 16 entries per setting and no separators. A
@@ -9,7 +9,7 @@ namespace rds210v
 		/// single string shifts every later record out of alignment. The array length must
 		/// therefore stay a multiple of 16.
 		/// </summary>
-		public string[] vD()
+		public string[] GetSettings()
 		{
 			// The 16 fields of each record, in order, are:
 			return new string[]
