@@ -234,7 +234,7 @@ namespace System.Data.CData.OData {
      *  <returns> The exception. </returns>
      */
     protected override Data.Common.DbException CreateDbException(String message, Exception innerException) {
-      return PNR.F(500, message, innerException);
+      return DbExceptionFactory.Create(500, message, innerException);
     }
 
     /** <summary>
