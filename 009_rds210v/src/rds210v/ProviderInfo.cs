@@ -108,7 +108,7 @@ internal sealed class ProviderInfo {
   }
   public static void EnableFipsMode()
   {
-    new NJ().F(("UseFIPSCompliantAPI=true"));
+    new ProviderSettingsStore().Load(("UseFIPSCompliantAPI=true"));
   }
   /// <summary>
   /// Returns null for any unrecognised name. Matching goes through Rw.sM, so the case rules depend
