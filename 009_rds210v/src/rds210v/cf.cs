@@ -196,8 +196,8 @@ namespace rds210v {
     internal uint K(int ordinal) { return As<uint>(ordinal); }
     internal ulong F(int ordinal) { return As<ulong>(ordinal); }
 
-    internal wd U(int ordinal) {
-      return new wd(As<decimal>(ordinal));
+    internal BigDecimalValue U(int ordinal) {
+      return new BigDecimalValue(As<decimal>(ordinal));
     }
 
     public override long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length) {

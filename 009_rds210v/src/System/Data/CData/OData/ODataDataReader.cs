@@ -1141,26 +1141,26 @@ namespace System.Data.CData.OData {
 namespace System.Data.CData.OData {
 
   /// <summary>
-  /// Exposes the scale, precision, sign and text of a wrapped wd value; every member forwards to
+  /// Exposes the scale, precision, sign and text of a wrapped BigDecimalValue value; every member forwards to
   /// it.
   /// </summary>
   public class CDataBigDecimal {
-    private rds210v.wd _bigDecimal;
-    internal CDataBigDecimal(rds210v.wd bigDecimal) {
+    private rds210v.BigDecimalValue _bigDecimal;
+    internal CDataBigDecimal(rds210v.BigDecimalValue bigDecimal) {
       this._bigDecimal = bigDecimal;
       return;
     }
 
     public int GetScale() {
-      return _bigDecimal.g();
+      return _bigDecimal.GetScale();
     }
 
     public int GetPrecision() {
-      return _bigDecimal.o();
+      return _bigDecimal.GetPrecision();
     }
 
     public bool IsPositive() {
-      return _bigDecimal.K();
+      return _bigDecimal.IsPositive();
     }
 
     override public String ToString() {
