@@ -76,12 +76,12 @@ namespace System.Data.CData.OData {
     private static string[] PROPERTIES = null;
     private static string[] GetStoredProperties() {
       if (PROPERTIES == null) {
-        rds210v.qY[] settings = rds210v.fv.l((string)null);
+        rds210v.CatalogueSetting[] settings = rds210v.AdoSettingsReader.GetSettings((string)null);
         string[] propertyNames = new string[settings.Length];
         for (int i = 0; i < propertyNames.Length; i++) {
           // The array keeps the order in which the settings are returned; Sort uses that order for
           // display.
-          propertyNames[i] = settings[i].M;
+          propertyNames[i] = settings[i].Name;
         }
         PROPERTIES = propertyNames;
       }
