@@ -1,10 +1,10 @@
 namespace System.Data.CData.OData {
-  /// <summary>Hands a user schema definition to the implementation through PNm.</summary>
+  /// <summary>Hands a user schema definition to the implementation through SchemaDefinitionSource.</summary>
   internal class SchemaDefinitionResolver {
-    private readonly rds210v.PNm source;
+    private readonly rds210v.SchemaDefinitionSource source;
 
     public SchemaDefinitionResolver(ISchemaDefinition definition) {
-      source = new rds210v.PNm(definition);
+      source = new rds210v.SchemaDefinitionSource(definition);
     }
   }
 }

@@ -4,6 +4,6 @@ namespace rds210v {
   /// <summary>
   /// Plain list, as the schema-definition adapter hands out schema names.
   /// </summary>
-  internal class Nev<T> : List<T> {
+  internal class NameList<T> : List<T> {
   }
 }

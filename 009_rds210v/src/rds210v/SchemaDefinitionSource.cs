@@ -2,25 +2,25 @@ namespace rds210v {
   using System;
 
   #region *** Archtype: Object Model ***
-  #region PNm
-  internal class PNm : dR {
+  #region SchemaDefinitionSource
+  internal class SchemaDefinitionSource : SchemaSource {
     /*  fields  */
     private System.Data.CData.OData.ISchemaDefinition schemaDefinition;
 
     /*  constructors and destructor  */
-    public PNm(System.Data.CData.OData.ISchemaDefinition schemaDefinition) {
+    public SchemaDefinitionSource(System.Data.CData.OData.ISchemaDefinition schemaDefinition) {
       this.schemaDefinition = schemaDefinition;
     }
 
     /*  code  */
-    public Nev<string> px() {
+    public NameList<string> ListSchemas() {
       // With no schema source, listing yields an empty collection rather than null.
       if (schemaDefinition == null)
-        return new Nev<string>();
+        return new NameList<string>();
 
-      return (Nev<string>)schemaDefinition.ListSchemas();
+      return (NameList<string>)schemaDefinition.ListSchemas();
     }
-    public string fq(string schemaName) {
+    public string GetSchema(string schemaName) {
       // With no schema source, lookup returns null.
       if (schemaDefinition == null)
         return null;
