@@ -8,8 +8,8 @@ using EvdeFen.Sql;
 
 namespace rds210v {
   /// <summary>
-  /// Reader base over an engine result set (IResultSet). t, U, M, b and Y are the field count,
-  /// depth, has-rows, is-closed and records-affected values; avw holds the Closed handlers.
+  /// Reader base over an engine result set (IResultSet). The Get...Core methods give the field count,
+  /// depth, has-rows, is-closed and records-affected values; ClosedHandlers holds the Closed handlers.
   /// Typed getters convert the current value with the invariant culture.
   /// </summary>
   public abstract class cf : DbDataReader {
@@ -20,7 +20,7 @@ namespace rds210v {
     private bool closed;
     private bool onRow;
     private bool? hasRows;
-    internal EventHandler avw;
+    internal EventHandler ClosedHandlers;
     private readonly List<SQLWarning> warnings = new List<SQLWarning>();
 
     internal cf(IResultSet results, string schemaTableName, int behavior) {
@@ -30,15 +30,15 @@ namespace rds210v {
       this.metadata = results == null ? new ColumnInfo[0] : results.GetMetadata();
     }
 
-    internal int t() {
+    internal int GetFieldCountCore() {
       return metadata.Length;
     }
 
-    internal int U() {
+    internal int GetDepthCore() {
       return 0;
     }
 
-    internal bool M() {
+    internal bool GetHasRowsCore() {
       if (hasRows == null) {
         if (results == null || metadata.Length == 0)
           hasRows = false;
@@ -50,11 +50,11 @@ namespace rds210v {
       return hasRows.Value;
     }
 
-    internal bool b() {
+    internal bool GetIsClosedCore() {
       return closed;
     }
 
-    internal int Y() {
+    internal int GetRecordsAffectedCore() {
       return results == null ? -1 : results.GetRowsAffected();
     }
 
@@ -75,8 +75,8 @@ namespace rds210v {
       closed = true;
       if (results != null)
         results.Close();
-      if (avw != null)
-        avw(this, EventArgs.Empty);
+      if (ClosedHandlers != null)
+        ClosedHandlers(this, EventArgs.Empty);
       if ((behavior & (int)CommandBehavior.CloseConnection) != 0 && Connection != null)
         Connection.Close();
     }
@@ -187,16 +187,16 @@ namespace rds210v {
       return v is Guid ? (Guid)v : new Guid(As<string>(ordinal));
     }
 
-    internal TimeSpan N(int ordinal) {
+    internal TimeSpan ReadTimeSpan(int ordinal) {
       object v = GetValue(ordinal);
       return v is TimeSpan ? (TimeSpan)v : TimeSpan.Parse(As<string>(ordinal), CultureInfo.InvariantCulture);
     }
 
-    internal ushort o(int ordinal) { return As<ushort>(ordinal); }
-    internal uint K(int ordinal) { return As<uint>(ordinal); }
-    internal ulong F(int ordinal) { return As<ulong>(ordinal); }
+    internal ushort ReadUInt16(int ordinal) { return As<ushort>(ordinal); }
+    internal uint ReadUInt32(int ordinal) { return As<uint>(ordinal); }
+    internal ulong ReadUInt64(int ordinal) { return As<ulong>(ordinal); }
 
-    internal BigDecimalValue U(int ordinal) {
+    internal BigDecimalValue ReadBigDecimal(int ordinal) {
       return new BigDecimalValue(As<decimal>(ordinal));
     }
 
@@ -230,11 +230,11 @@ namespace rds210v {
       get { return GetValue(GetOrdinal(name)); }
     }
 
-    public override int Depth { get { return U(); } }
-    public override int FieldCount { get { return t(); } }
-    public override bool HasRows { get { return M(); } }
-    public override bool IsClosed { get { return b(); } }
-    public override int RecordsAffected { get { return Y(); } }
+    public override int Depth { get { return GetDepthCore(); } }
+    public override int FieldCount { get { return GetFieldCountCore(); } }
+    public override bool HasRows { get { return GetHasRowsCore(); } }
+    public override bool IsClosed { get { return GetIsClosedCore(); } }
+    public override int RecordsAffected { get { return GetRecordsAffectedCore(); } }
 
     public virtual List<SQLWarning> GetWarnings() {
       return warnings;

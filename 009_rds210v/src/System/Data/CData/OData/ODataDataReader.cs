@@ -38,11 +38,11 @@ namespace System.Data.CData.OData {
 
     public event EventHandler Closed {
       add {
-        // Subscriptions are stored in the inherited avw handler field.
-        avw += value;
+        // Subscriptions are stored in the inherited ClosedHandlers handler field.
+        ClosedHandlers += value;
       }
       remove {
-        avw -= value;
+        ClosedHandlers -= value;
       }
     }
 
@@ -79,7 +79,7 @@ namespace System.Data.CData.OData {
      */
     override public int Depth {
       get {
-        return U();
+        return GetDepthCore();
       }
     }
 
@@ -90,7 +90,7 @@ namespace System.Data.CData.OData {
      */
     override public int FieldCount {
       get {
-        return t();
+        return GetFieldCountCore();
       }
     }
 
@@ -105,7 +105,7 @@ namespace System.Data.CData.OData {
      */
     override public Boolean HasRows {
       get {
-        return M();
+        return GetHasRowsCore();
       }
     }
 
@@ -120,7 +120,7 @@ namespace System.Data.CData.OData {
      */
     override public Boolean IsClosed {
       get {
-        return b();
+        return GetIsClosedCore();
       }
     }
 
@@ -132,7 +132,7 @@ namespace System.Data.CData.OData {
      */
     override public Int32 RecordsAffected {
       get {
-        return Y();
+        return GetRecordsAffectedCore();
       }
     }
 
@@ -490,7 +490,7 @@ namespace System.Data.CData.OData {
     public TimeSpan GetTimeSpan(Int32 ordinal) {
       // DbDataReader has no TimeSpan getter, so this is reachable only through a reference typed
       // as this class.
-      return N(ordinal);
+      return ReadTimeSpan(ordinal);
     }
 
     /** <summary>
@@ -508,7 +508,7 @@ namespace System.Data.CData.OData {
      *  <seealso cref="GetValue(int)"/>
      */
     public TimeSpan GetTimeSpan(String name) {
-      return N(GetOrdinal(name));
+      return ReadTimeSpan(GetOrdinal(name));
     }
 
     /** <summary>
@@ -778,7 +778,7 @@ namespace System.Data.CData.OData {
     public UInt16 GetUInt16(Int32 ordinal) {
       // The unsigned getters are not part of DbDataReader and are reachable only through a
       // reference typed as this class.
-      return o(ordinal);
+      return ReadUInt16(ordinal);
     }
 
     /** <summary>
@@ -814,7 +814,7 @@ namespace System.Data.CData.OData {
      *  <seealso cref="GetValue(int)"/>
      */
     public UInt32 GetUInt32(Int32 ordinal) {
-      return K(ordinal);
+      return ReadUInt32(ordinal);
     }
 
     /** <summary>
@@ -851,7 +851,7 @@ namespace System.Data.CData.OData {
      *  <seealso cref="GetValue(int)"/>
      */
     public UInt64 GetUInt64(Int32 ordinal) {
-      return F(ordinal);
+      return ReadUInt64(ordinal);
     }
 
     /** <summary>
@@ -1096,8 +1096,8 @@ namespace System.Data.CData.OData {
      *  <seealso cref="GetValue(int)"/>
      */
     public CDataBigDecimal  GetBigDecimal(Int32 ordinal) {
-      // Each call builds a new wrapper around the value returned by U for this ordinal.
-      return   new CDataBigDecimal(U(ordinal));
+      // Each call builds a new wrapper around the value returned by ReadBigDecimal for this ordinal.
+      return   new CDataBigDecimal(ReadBigDecimal(ordinal));
     }
 
     /** <summary>
