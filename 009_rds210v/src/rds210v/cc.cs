@@ -6,7 +6,7 @@ using System.Data.CData.OData;
 
 namespace rds210v {
   /// <summary>
-  /// Adapter base. S and w read and set UpdateBatchSize. With a batch size other than 1, the
+  /// Adapter base. GetUpdateBatchSizeCore and SetUpdateBatchSizeCore read and set UpdateBatchSize. With a batch size other than 1, the
   /// changed rows of an Update are sent in $batch requests of that many changes (0: all in one).
   /// </summary>
   public abstract class cc : DbDataAdapter {
@@ -16,11 +16,11 @@ namespace rds210v {
     protected cc() : base() {
     }
 
-    internal int S() {
+    internal int GetUpdateBatchSizeCore() {
       return updateBatchSize;
     }
 
-    internal void w(int value) {
+    internal void SetUpdateBatchSizeCore(int value) {
       if (value < 0)
         throw new ArgumentOutOfRangeException("UpdateBatchSize");
       updateBatchSize = value;

@@ -80,10 +80,10 @@ namespace System.Data.CData.OData {
     /** {@inheritDoc} */
     public override int UpdateBatchSize {
       get {
-        return S();
+        return GetUpdateBatchSizeCore();
       }
       set {
-        w(value);
+        SetUpdateBatchSizeCore(value);
         return;
       }
     }
