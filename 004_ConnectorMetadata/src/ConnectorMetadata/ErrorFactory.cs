@@ -11,7 +11,7 @@ namespace ConnectorMetadata
     /// </summary>
     internal static class ErrorFactory
     {
-        public static Exception u(string code, string message, params object[] args)
+        public static Exception Create(string code, string message, params object[] args)
         {
             if (args != null && args.Length > 0)
             {
@@ -21,7 +21,5 @@ namespace ConnectorMetadata
             }
             return new ExcelFastException(code, message);
         }
-
-        public static Exception Create(string code, string message, params object[] args) { return u(code, message, args); }
     }
 }

@@ -24,7 +24,7 @@ if(operationName==null||
 operationName.Length
 ==0)
 {
-throw ErrorFactory.u("ExecuteOperationException","The operation to execute was not specified.");
+throw ErrorFactory.Create("ExecuteOperationException","The operation to execute was not specified.");
 }
 
 ExecutionContext=context;
@@ -449,7 +449,7 @@ context.RunOperation(new DeleteRowOperation(),record,this);
 }
 else
 {
-throw ErrorFactory.u("ExcecuteOperationException","The operation [{0}] is not supported.",operation);
+throw ErrorFactory.Create("ExcecuteOperationException","The operation [{0}] is not supported.",operation);
 }
 
 
@@ -548,7 +548,7 @@ context.RunOperation(new DeleteRowOperation(),record,this);
 }
 else
 {
-throw ErrorFactory.u("ExcecuteOperationException","The operation [{0}] is not supported.",operation);
+throw ErrorFactory.Create("ExcecuteOperationException","The operation [{0}] is not supported.",operation);
 }
 
 try

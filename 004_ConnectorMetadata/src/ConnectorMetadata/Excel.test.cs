@@ -48,7 +48,7 @@ context.WriteRow( );
 }
 else
 {
-throw ErrorFactory.u("ExecuteOperationException","Error loading file: System error: Cannot access a closed file.");
+throw ErrorFactory.Create("ExecuteOperationException","Error loading file: System error: Cannot access a closed file.");
 }
 }
 else if(StringUtil.re(ExecutionContext.GetValue("file"))||StringUtil.re(request.GetValue("file")) )
@@ -59,13 +59,13 @@ context.WriteRow( );
 }
 else
 {
-throw ErrorFactory.u("ExecuteOperationException","The excel file doesn't exist");
+throw ErrorFactory.Create("ExecuteOperationException","The excel file doesn't exist");
 }
 
 }
 catch(Exception ex)
 {
-   throw ErrorFactory.u("ExecuteOperationException","Test connection failed: {0}",ExceptionMessages.R(ex));
+   throw ErrorFactory.Create("ExecuteOperationException","Test connection failed: {0}",ExceptionMessages.R(ex));
 }
 }
 

@@ -89,7 +89,7 @@ namespace ConnectorMetadata
                     }
                     else
                     {
-                        throw ErrorFactory.u("ExecuteOperationException", ConnectionUtils.FC("The value \"{0}\" is not supported in the URI.", new string[]
+                        throw ErrorFactory.Create("ExecuteOperationException", ConnectionUtils.FC("The value \"{0}\" is not supported in the URI.", new string[]
 						{
 							file
 						}), new object[0]);
@@ -98,7 +98,7 @@ namespace ConnectorMetadata
             }
             if (ConnectionUtils.IsNullOrEmpty(file))
             {
-                throw ErrorFactory.u("ExecuteOperationException", "You must specify an Excel file: Set the URI property to an .xlsx file.", new object[0]);
+                throw ErrorFactory.Create("ExecuteOperationException", "You must specify an Excel file: Set the URI property to an .xlsx file.", new object[0]);
             }
             string allowFormula = this.Connection.GetConnectionProperty("AllowFormula");
             if (!ConnectionUtils.IsNullOrEmpty(allowFormula))
@@ -368,7 +368,7 @@ namespace ConnectorMetadata
                     // empty handle from being stored and reused.
                     if (ConnectionUtils.IsNullOrEmpty(handleResult.FileHandle))
                     {
-                        throw ErrorFactory.u("ExcelException", "The open operation failed.", new object[0]);
+                        throw ErrorFactory.Create("ExcelException", "The open operation failed.", new object[0]);
                     }
                     properties.SetValue("handle", handleResult.FileHandle);
                     try
@@ -377,7 +377,7 @@ namespace ConnectorMetadata
                     }
                     catch (Exception ex)
                     {
-                        throw ErrorFactory.u("ExcelException", "The open operation failed.", new object[]
+                        throw ErrorFactory.Create("ExcelException", "The open operation failed.", new object[]
 						{
 							ex
 						});
@@ -561,7 +561,7 @@ namespace ConnectorMetadata
             }
             catch (Exception ex)
             {
-                throw ErrorFactory.u("ExecuteOperationException", "Downloading the excel file failed. Error: {0}", new object[]
+                throw ErrorFactory.Create("ExecuteOperationException", "Downloading the excel file failed. Error: {0}", new object[]
 				{
 					ConnectionUtils.Fg(ex)
 				});
@@ -787,7 +787,7 @@ namespace ConnectorMetadata
             string tableName = statement.GetTableName();
             if (ConnectionUtils.IsNullOrEmpty(tableName))
             {
-                throw ErrorFactory.u("CreateWorksheetException", "Sheet is invalid: {0}", new object[]
+                throw ErrorFactory.Create("CreateWorksheetException", "Sheet is invalid: {0}", new object[]
 				{
 					tableName
 				});
@@ -802,7 +802,7 @@ namespace ConnectorMetadata
                 }
                 if (!statement.GetCreateIfNotExists())
                 {
-                    throw ErrorFactory.u("CreateWorksheetException", "The \"{0}\" sheet already exists.", new object[]
+                    throw ErrorFactory.Create("CreateWorksheetException", "The \"{0}\" sheet already exists.", new object[]
 					{
 						tableName
 					});
@@ -876,7 +876,7 @@ namespace ConnectorMetadata
             string tableName = drop.GetTableName();
             if (ConnectionUtils.IsNullOrEmpty(tableName))
             {
-                throw ErrorFactory.u("DropWorksheetException", "Sheet is invalid: {0}", new object[]
+                throw ErrorFactory.Create("DropWorksheetException", "Sheet is invalid: {0}", new object[]
 				{
 					tableName
 				});
@@ -896,7 +896,7 @@ namespace ConnectorMetadata
             }
             // Dropping a sheet that does not exist always throws. There is no IF EXISTS shortcut
             // here.
-            throw ErrorFactory.u("DropWorksheetException", "The \"{0}\" sheet does not exist", new object[]
+            throw ErrorFactory.Create("DropWorksheetException", "The \"{0}\" sheet does not exist", new object[]
 			{
 				tableName
 			});
