@@ -558,7 +558,7 @@ con.N(null);
 }
 catch(Exception ex)
 {
-throw new ExcelFastException("",ExceptionMessages.R(ex));
+throw new ExcelFastException("",ExceptionMessages.GetInnermostMessage(ex));
 }
 
 
@@ -657,7 +657,7 @@ con.F("LastResultInfo",info);
 catch(Exception ex)
 {
 
-throw new ExcelFastException("",ExceptionMessages.R(ex));
+throw new ExcelFastException("",ExceptionMessages.GetInnermostMessage(ex));
 }
 }
 

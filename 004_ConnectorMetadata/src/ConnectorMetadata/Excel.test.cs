@@ -65,7 +65,7 @@ throw ErrorFactory.Create("ExecuteOperationException","The excel file doesn't ex
 }
 catch(Exception ex)
 {
-   throw ErrorFactory.Create("ExecuteOperationException","Test connection failed: {0}",ExceptionMessages.R(ex));
+   throw ErrorFactory.Create("ExecuteOperationException","Test connection failed: {0}",ExceptionMessages.GetInnermostMessage(ex));
 }
 }
 

@@ -9,6 +9,6 @@ namespace ConnectorMetadata
     internal static class ExceptionMessages
     {
         /// <summary>The message of the innermost error.</summary>
-        public static string R(Exception ex) { return ex == null ? "" : ex.GetBaseException().Message; }
+        public static string GetInnermostMessage(Exception ex) { return ex == null ? "" : ex.GetBaseException().Message; }
     }
 }
