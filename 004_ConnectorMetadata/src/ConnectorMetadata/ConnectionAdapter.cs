@@ -50,7 +50,7 @@ namespace ConnectorMetadata
         }
 
         /// <summary>An object setting, such as a stream given as ExcelFile; else the text setting.</summary>
-        public object I(string name)
+        public object GetSettingObject(string name)
         {
             object value;
             return objects.TryGetValue(Key(name), out value) ? value : GetConnectionProperty(name);
@@ -63,13 +63,13 @@ namespace ConnectorMetadata
             if (value is Stream) SetConnectionProperty(name, ReaderFactory.RegisterStream((Stream)value));
         }
 
-        public bool jy(string name, bool defaultValue)
+        public bool GetBoolProperty(string name, bool defaultValue)
         {
             return ConnectionUtils.ToBoolean(GetConnectionProperty(name), defaultValue);
         }
 
         /// <summary>Writes a line to the LogFile setting's file when Verbosity reaches the level.</summary>
-        public void h(int level, string message)
+        public void Log(int level, string message)
         {
             string logFile = GetConnectionProperty("LogFile");
             if (string.IsNullOrEmpty(logFile) || ConnectionUtils.ToInt32(GetConnectionProperty("Verbosity"), 1) < level) return;
@@ -83,7 +83,7 @@ namespace ConnectorMetadata
         }
 
         /// <summary>The connection's runner of SELECT texts for operations, keeping their result records.</summary>
-        public ProviderConnection nO()
+        public ProviderConnection GetProviderConnection()
         {
             return providerConnection;
         }
@@ -102,7 +102,7 @@ namespace ConnectorMetadata
             context["queryid"] = Guid.NewGuid().ToString("N");
             context["language.service"] = service;
             service.Sk("_connection").SetValue("connectionobject", GetConnectionProperty("_userconnection"));
-            object file = I("ExcelFile");
+            object file = GetSettingObject("ExcelFile");
             if (file is Stream) context["file"] = file;
             try
             {

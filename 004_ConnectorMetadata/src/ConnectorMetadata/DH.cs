@@ -6,7 +6,7 @@ using EvdeFen.Sql;
 
 namespace ConnectorMetadata
 {
-    /// <summary>Log levels of ConnectionAdapter.h.</summary>
+    /// <summary>Log levels of ConnectionAdapter.Log.</summary>
     internal static class DH
     {
         public const int bck = 3;

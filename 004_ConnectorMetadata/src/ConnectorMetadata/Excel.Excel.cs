@@ -142,7 +142,7 @@ SqlCollection<SqlColumn>columns=statement.GetColumns();
 
 bool useInternalName=ProviderRegistry.dbOptionBuilder.GetConfigAsBoolean(DbOptions.UseInternalName);
 
-bool hasHeader=Connection.jy("Header",true);
+bool hasHeader=Connection.GetBoolProperty("Header",true);
 
 
 int columnCount=schema.c();
@@ -425,7 +425,7 @@ StringHelper.EqualsIgnoreCase(operation,"AppendRow")
 {
 this.AddColumnValues(record,true);
 
-bool useFastInsert=Connection.jy("useFastInsert",false);
+bool useFastInsert=Connection.GetBoolProperty("useFastInsert",false);
 
 if(useFastInsert)
 {
@@ -478,7 +478,7 @@ private void ExecuteByQuery(CommandContext context,string operation,ResultRecord
 
 string query=StatementHelper.FA(QueryParser.GetStatement());
 
-ProviderConnection con=Connection.nO();
+ProviderConnection con=Connection.GetProviderConnection();
 
 
 ResultRecord[]rows;
@@ -519,7 +519,7 @@ AddColumnMappings(record,QueryParser);
 
 AddRowValues(record,rows);
 
-bool useFastInsert=Connection.jy("useFastInsert",false);
+bool useFastInsert=Connection.GetBoolProperty("useFastInsert",false);
 
 if(useFastInsert)
 {

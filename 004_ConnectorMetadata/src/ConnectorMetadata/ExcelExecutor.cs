@@ -59,7 +59,7 @@ namespace ConnectorMetadata
             string file = this.Connection.GetConnectionProperty("ExcelFile");
             if (!ConnectionUtils.IsNullOrEmpty(file))
             {
-                this.Connection.h(DH.bck, "ReadingLocalFile");
+                this.Connection.Log(DH.bck, "ReadingLocalFile");
                 properties.SetValue("file", file);
             }
             else
@@ -83,7 +83,7 @@ namespace ConnectorMetadata
                             {
                                 file = StringUtils.F(file, 7);
                             }
-                            this.Connection.h(DH.bck, "ReadingLocalFile");
+                            this.Connection.Log(DH.bck, "ReadingLocalFile");
                         }
                         properties.SetValue("file", file);
                     }
@@ -396,7 +396,7 @@ namespace ConnectorMetadata
         /// </summary>
         protected internal void ReleaseFileStream()
         {
-            object source = this.Connection.I("ExcelFile");
+            object source = this.Connection.GetSettingObject("ExcelFile");
             if (source is Stream)
             {
                 string key = string.Concat(source.GetHashCode());
@@ -772,7 +772,7 @@ namespace ConnectorMetadata
             {
                 this.CreateWorksheet(properties, this.QueryParser.GetCreateTable());
             }
-            if (this.Connection.jy("AutoReopenFile", true))
+            if (this.Connection.GetBoolProperty("AutoReopenFile", true))
             {
                 ((IRequestExecutor)context).RunOperation(new CloseFileOperation(), properties, new ExcelSuccessResult());
             }
@@ -888,7 +888,7 @@ namespace ConnectorMetadata
                 request.SetValue("sheet", tableName);
                 request.SetValue("overwrite", "true");
                 ((IRequestExecutor)context).RunOperationAsOwnRows(new DropSheetOperation(), request);
-                if (ec.jy("AutoReopenFile", true))
+                if (ec.GetBoolProperty("AutoReopenFile", true))
                 {
                     ((IRequestExecutor)context).RunOperation(new CloseFileOperation(), properties, new ExcelSuccessResult());
                 }
