@@ -35,7 +35,7 @@ this.Initialize(request);
 // Without a parsed statement, or when the statement does not qualify, the row is described by
 // request attributes; otherwise the statement's rows are fetched and used.
 if(
-QueryParser==null||!StatementHelper.Fh(QueryParser.GetStatement())
+QueryParser==null||!StatementHelper.NeedsRowFetch(QueryParser.GetStatement())
 )
 {
 ExecuteByAttributes(ExecutionContext,operationName,request);
@@ -137,7 +137,7 @@ try
 SqlStatement statement=QueryParser.GetStatement();
 SqlTable table=statement.GetTable();
 
-TableSchema schema=StatementHelper.y(Connection,table.GetCatalog(),table.GetSchema(),table.GetName()) ;
+TableSchema schema=StatementHelper.GetTableSchema(Connection,table.GetCatalog(),table.GetSchema(),table.GetName()) ;
 SqlCollection<SqlColumn>columns=statement.GetColumns();
 
 bool useInternalName=ProviderRegistry.dbOptionBuilder.GetConfigAsBoolean(DbOptions.UseInternalName);
@@ -280,7 +280,7 @@ record.SetValue("value#",CellValues.cpj.ToString());
 
 
 // Any row-id condition in the WHERE clause picks the target row.
-SqlExpression rowIdCriteria=StatementHelper.p(statement.GetCriteria(),ExcelOperationBase.RowIdColumn ,false);
+SqlExpression rowIdCriteria=StatementHelper.FindEqualsValue(statement.GetCriteria(),ExcelOperationBase.RowIdColumn ,false);
 
 if(rowIdCriteria!=null)
 {
@@ -309,7 +309,7 @@ private void AddColumnMappings(ResultRecord record,SqlParser parser
 try
 {
 SqlCollection<SqlColumn>columns=parser.GetStatement().GetColumns();
-ColumnInfo[]tableColumns=StatementHelper.h(Connection,parser.GetStatement().GetTableName() );
+ColumnInfo[]tableColumns=StatementHelper.GetColumns(Connection,parser.GetStatement().GetTableName() );
 
 bool
 useInternalName= ProviderRegistry.dbOptionBuilder.GetConfigAsBoolean(DbOptions.UseInternalName);
@@ -476,7 +476,7 @@ context.WriteRow();
 private void ExecuteByQuery(CommandContext context,string operation,ResultRecord record)
 {
 
-string query=StatementHelper.FA(QueryParser.GetStatement());
+string query=StatementHelper.BuildRowSelect(QueryParser.GetStatement());
 
 ProviderConnection con=Connection.GetProviderConnection();
 

@@ -92,7 +92,7 @@ EvdeFen.Sql.SqlCollection<
 EvdeFen.Sql.SqlColumn>selectColumns=QueryParser.GetSelect().GetColumns();
 
 
-ColumnInfo[] tableColumns=StatementHelper.h(Connection,tableName);
+ColumnInfo[] tableColumns=StatementHelper.GetColumns(Connection,tableName);
 
 int count=tableColumns.Length;
 

@@ -88,7 +88,7 @@ public
 void Execute(CommandContext  context)
 {
 // Returns quietly when the context check fails, so no rows are produced.
-if(!StatementHelper.Fx(context))
+if(!StatementHelper.HasConnection(context))
 {
 return;
 }

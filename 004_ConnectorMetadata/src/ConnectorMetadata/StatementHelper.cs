@@ -12,7 +12,7 @@ namespace ConnectorMetadata
     internal static class StatementHelper
     {
         /// <summary>The request has a connection to list tables on.</summary>
-        public static bool Fx(IRequestContext context)
+        public static bool HasConnection(IRequestContext context)
         {
             return context.GetObject("connection") is ConnectionAdapter;
         }
@@ -21,16 +21,16 @@ namespace ConnectorMetadata
         /// A statement whose rows must be fetched first: one with a WHERE clause that is not a
         /// plain RowId condition.
         /// </summary>
-        public static bool Fh(SqlStatement statement)
+        public static bool NeedsRowFetch(SqlStatement statement)
         {
-            return statement != null && statement.GetCriteria() != null && p(statement.GetCriteria(), ExcelOperationBase.RowIdColumn, false) == null;
+            return statement != null && statement.GetCriteria() != null && FindEqualsValue(statement.GetCriteria(), ExcelOperationBase.RowIdColumn, false) == null;
         }
 
         /// <summary>
         /// The value side of a "column = value" condition on the given column, or null. It is
         /// found as the whole condition or, when nested is set, inside AND conditions too.
         /// </summary>
-        public static SqlExpression p(SqlExpression criteria, string column, bool nested)
+        public static SqlExpression FindEqualsValue(SqlExpression criteria, string column, bool nested)
         {
             SqlCriteria single = criteria as SqlCriteria;
             if (single != null)
@@ -45,7 +45,7 @@ namespace ConnectorMetadata
             SqlCondition both = criteria as SqlCondition;
             if (nested && both != null && both.GetLogicOp() == SqlLogicalOperator.And)
             {
-                return p(both.GetLeft(), column, true) ?? p(both.GetRight(), column, true);
+                return FindEqualsValue(both.GetLeft(), column, true) ?? FindEqualsValue(both.GetRight(), column, true);
             }
             return null;
         }
@@ -54,7 +54,7 @@ namespace ConnectorMetadata
         /// The SELECT that fetches the rows a statement changes: their RowId and, for each column
         /// the statement sets, the new value under the column's name.
         /// </summary>
-        public static string FA(SqlStatement statement)
+        public static string BuildRowSelect(SqlStatement statement)
         {
             System.Text.StringBuilder sql = new System.Text.StringBuilder("SELECT [" + ExcelOperationBase.RowIdColumn + "]");
             if (statement.GetColumns() != null)
@@ -70,12 +70,12 @@ namespace ConnectorMetadata
             return sql.ToString();
         }
 
-        public static ColumnInfo[] h(ConnectionAdapter connection, string table)
+        public static ColumnInfo[] GetColumns(ConnectionAdapter connection, string table)
         {
             return connection.GetColumns(null, null, table);
         }
 
-        public static TableSchema y(ConnectionAdapter connection, string catalog, string schema, string table)
+        public static TableSchema GetTableSchema(ConnectionAdapter connection, string catalog, string schema, string table)
         {
             return new TableSchema(connection.GetColumns(catalog, schema, table));
         }
