@@ -40,27 +40,21 @@ namespace ConnectorMetadata
         public static string DefaultIfEmpty(string value, string defaultValue) { return string.IsNullOrEmpty(value) ? defaultValue : value; }
 
         /// <summary>The key form used for per-sheet settings: trimmed and lower case.</summary>
-        public static string rp(string key) { return key == null ? null : key.Trim().ToLowerInvariant(); }
+        public static string ToSettingKey(string key) { return key == null ? null : key.Trim().ToLowerInvariant(); }
 
         public static string ToLowerKey(string key) { return key == null ? null : key.ToLowerInvariant(); }
 
         /// <summary>Escapes a name for a name=value&amp; list.</summary>
-        public static string uI(string value) { return Uri.EscapeDataString(value ?? ""); }
+        public static string EscapeDataString(string value) { return Uri.EscapeDataString(value ?? ""); }
 
-        public static string rg(string value, string oldText, string newText) { return value == null ? null : value.Replace(oldText, newText); }
+        public static string Replace(string value, string oldText, string newText) { return value == null ? null : value.Replace(oldText, newText); }
 
-        public static string Replace(string value, string oldText, string newText) { return rg(value, oldText, newText); }
-
-        public static string FC(string format, string[] args) { return string.Format(CultureInfo.InvariantCulture, format, (object[])args); }
-
-        public static string Format(string format, string[] args) { return FC(format, args); }
-
-        public static string Fg(Exception ex) { return GetMessage(ex); }
+        public static string Format(string format, string[] args) { return string.Format(CultureInfo.InvariantCulture, format, (object[])args); }
 
         public static string GetMessage(Exception ex) { return ex == null ? "" : ex.Message; }
 
         /// <summary>Splits on a separator string, optionally trimming parts and dropping empty ones.</summary>
-        public static string[] i(string value, bool trim, string separator, bool dropEmpty)
+        public static string[] SplitTrimmed(string value, bool trim, string separator, bool dropEmpty)
         {
             if (value == null) return new string[0];
             List<string> parts = new List<string>();
@@ -73,9 +67,9 @@ namespace ConnectorMetadata
             return parts.ToArray();
         }
 
-        public static string[] u(string value, bool trim, char separator, bool dropEmpty, bool unused)
+        public static string[] SplitTrimmed(string value, bool trim, char separator, bool dropEmpty, bool unused)
         {
-            return i(value, trim, separator.ToString(), dropEmpty);
+            return SplitTrimmed(value, trim, separator.ToString(), dropEmpty);
         }
 
         /// <summary>Splits on a separator; null or empty text gives no parts.</summary>
@@ -105,7 +99,7 @@ namespace ConnectorMetadata
         }
 
         /// <summary>Copies the values of one record into another, keeping the target's own unless overwrite.</summary>
-        public static void uF(ConnectionProperties source, ConnectionProperties target, bool overwrite)
+        public static void CopyValues(ConnectionProperties source, ConnectionProperties target, bool overwrite)
         {
             foreach (string name in source.GetNames())
             {
@@ -114,13 +108,13 @@ namespace ConnectorMetadata
             }
         }
 
-        public static string o(string folder, string name) { return Path.Combine(folder, name); }
+        public static string CombinePath(string folder, string name) { return Path.Combine(folder, name); }
 
-        public static string K() { return Path.GetTempPath(); }
+        public static string GetTempFolder() { return Path.GetTempPath(); }
 
-        public static string E() { return Guid.NewGuid().ToString("N"); }
+        public static string NewUniqueName() { return Guid.NewGuid().ToString("N"); }
 
-        public static void rB(string path)
+        public static void DeleteFileQuietly(string path)
         {
             try
             {

@@ -488,7 +488,7 @@ rows=con.A(query);
 }
 catch( Exception ex)
 {
-throw new ExcelFastException("ExecuteOperation",StringUtil.Fg(ex));
+throw new ExcelFastException("ExecuteOperation",StringUtil.GetMessage(ex));
 }
 
 // When no rows match, nothing is changed and no result info is stored.

@@ -51,7 +51,7 @@ else
 throw ErrorFactory.Create("ExecuteOperationException","Error loading file: System error: Cannot access a closed file.");
 }
 }
-else if(StringUtil.re(ExecutionContext.GetValue("file"))||StringUtil.re(request.GetValue("file")) )
+else if(StringUtil.FileExists(ExecutionContext.GetValue("file"))||StringUtil.FileExists(request.GetValue("file")) )
 {
 context.SetValue("success","true");
 context.WriteRow( );

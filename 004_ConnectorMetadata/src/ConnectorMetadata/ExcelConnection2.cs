@@ -40,7 +40,7 @@ namespace ConnectorMetadata
         {
             string location = null;
             string fallback = null;
-            foreach (string entry in ConnectionUtils.i(HeaderLocation, false, "&", true))
+            foreach (string entry in ConnectionUtils.SplitTrimmed(HeaderLocation, false, "&", true))
             {
                 string[] pair = entry.Split('=');
                 if (pair.Length != 2) continue;

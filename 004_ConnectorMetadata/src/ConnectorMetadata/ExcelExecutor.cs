@@ -81,7 +81,7 @@ namespace ConnectorMetadata
                         {
                             if (file.Contains("://"))
                             {
-                                file = StringUtils.F(file, 7);
+                                file = StringUtils.Substring(file, 7);
                             }
                             this.Connection.Log(DH.bck, "ReadingLocalFile");
                         }
@@ -89,7 +89,7 @@ namespace ConnectorMetadata
                     }
                     else
                     {
-                        throw ErrorFactory.Create("ExecuteOperationException", ConnectionUtils.FC("The value \"{0}\" is not supported in the URI.", new string[]
+                        throw ErrorFactory.Create("ExecuteOperationException", ConnectionUtils.Format("The value \"{0}\" is not supported in the URI.", new string[]
 						{
 							file
 						}), new object[0]);
@@ -173,15 +173,15 @@ namespace ConnectorMetadata
             MessageDictionary<string, string> definedTables = new MessageDictionary<string, string>();
             if (!ConnectionUtils.IsNullOrEmpty(defineTables))
             {
-                string[] definitions = ConnectionUtils.i(defineTables, true, ",", true);
+                string[] definitions = ConnectionUtils.SplitTrimmed(defineTables, true, ",", true);
                 for (int index = 0; index < definitions.Length; index++)
                 {
                     // Only entries of the form name=range with both sides non-empty are kept. For
                     // example "Sales=Sheet1!A1:C9" is stored as "sales" -> "Sheet1#A1:C9".
-                    string[] parts = ConnectionUtils.i(definitions[index], false, "=", true);
+                    string[] parts = ConnectionUtils.SplitTrimmed(definitions[index], false, "=", true);
                     if (parts.Length == 2 && !ConnectionUtils.IsNullOrEmpty(parts[0]) && !ConnectionUtils.IsNullOrEmpty(parts[1]))
                     {
-                        parts[1] = ConnectionUtils.rg(parts[1], "!", "#");
+                        parts[1] = ConnectionUtils.Replace(parts[1], "!", "#");
                         string name = parts[0].ToLower();
                         definedTables.de(name, parts[1]);
                         properties.SetValueAt("DefineTableName", name, index);
@@ -297,15 +297,15 @@ namespace ConnectorMetadata
             while (enumerator.On())
             {
                 string key = (string)enumerator.OP();
-                keys.Add(ConnectionUtils.rp(key));
+                keys.Add(ConnectionUtils.ToSettingKey(key));
             }
             enumerator = orientationSettings.A();
             while (enumerator.On())
             {
                 string key = (string)enumerator.OP();
-                if (!keys.Contains(ConnectionUtils.rp(key)))
+                if (!keys.Contains(ConnectionUtils.ToSettingKey(key)))
                 {
-                    keys.Add(ConnectionUtils.rp(key));
+                    keys.Add(ConnectionUtils.ToSettingKey(key));
                 }
             }
             // Produces entries like "sheet1=Top&default_property_key_name=Left&". The trailing "&"
@@ -315,7 +315,7 @@ namespace ConnectorMetadata
             {
                 string key = keys.kL(index);
                 string location = this.ResolveHeaderLocation(key, headerSettings, orientationSettings);
-                headerLocation.Append(ConnectionUtils.uI(key)).Append("=");
+                headerLocation.Append(ConnectionUtils.EscapeDataString(key)).Append("=");
                 headerLocation.Append(location);
                 headerLocation.Append("&");
             }
@@ -504,14 +504,14 @@ namespace ConnectorMetadata
             {
                 return result;
             }
-            string[] entries = ConnectionUtils.u(value, true, ',', true, true);
+            string[] entries = ConnectionUtils.SplitTrimmed(value, true, ',', true, true);
             if (entries == null)
             {
                 return result;
             }
             for (int i = 0; i < entries.Length; i++)
             {
-                string[] pair = ConnectionUtils.u(entries[i], true, '=', true, true);
+                string[] pair = ConnectionUtils.SplitTrimmed(entries[i], true, '=', true, true);
                 if (pair == null)
                 {
                     continue;
@@ -524,7 +524,7 @@ namespace ConnectorMetadata
                 {
                     if (pair.Length == 2)
                     {
-                        result.de(ConnectionUtils.rp(pair[0]), pair[1]);
+                        result.de(ConnectionUtils.ToSettingKey(pair[0]), pair[1]);
                     }
                 }
             }
@@ -544,14 +544,14 @@ namespace ConnectorMetadata
                 if (ConnectionUtils.IsNullOrEmpty(text))
                 {
                     ConnectionProperties downloadProperties = this.ExecutionContext.CopyInput();
-                    ConnectionUtils.uF(properties, downloadProperties, false);
+                    ConnectionUtils.CopyValues(properties, downloadProperties, false);
                     ColumnHelper.V(downloadProperties, (IDataConnection)this.Connection);
                     DownloadSignIn.AddBasicAuthorization(this.ExecutionContext, downloadProperties, this.Connection);
                     DownloadRequest request = new DownloadRequest(this.ExecutionContext, downloadProperties);
                     // Each download goes to a new .xlsx file, named with a value from
-                    // ConnectionUtils.E inside the folder from ConnectionUtils.K. The select
+                    // ConnectionUtils.NewUniqueName inside the folder from ConnectionUtils.GetTempFolder. The select
                     // command deletes it when it finishes.
-                    text = ConnectionUtils.o(ConnectionUtils.K(), ConnectionUtils.E() + ".xlsx");
+                    text = ConnectionUtils.CombinePath(ConnectionUtils.GetTempFolder(), ConnectionUtils.NewUniqueName() + ".xlsx");
                     request.SetTarget(new DownloadTarget(text, false));
                     FileDownload transfer = DownloadFactory.GetInstance().CreateTransfer(request);
                     transfer.ApplySettings(new TransferSettings(request.GetTimeout(), request.GetProxy()));
@@ -563,7 +563,7 @@ namespace ConnectorMetadata
             {
                 throw ErrorFactory.Create("ExecuteOperationException", "Downloading the excel file failed. Error: {0}", new object[]
 				{
-					ConnectionUtils.Fg(ex)
+					ConnectionUtils.GetMessage(ex)
 				});
             }
             return text;
@@ -919,8 +919,8 @@ namespace ConnectorMetadata
                 // left in place for the normal parser.
                 string text = token.Value;
                 int num = text.IndexOf('!');
-                string text2 = StringUtils.I(text, 0, num);
-                string text3 = StringUtils.F(text, num + 1);
+                string text2 = StringUtils.Substring(text, 0, num);
+                string text3 = StringUtils.Substring(text, num + 1);
                 if (ConnectionUtils.EqualsIgnoreCase(text3, "RTF"))
                 {
                     s.NextToken();

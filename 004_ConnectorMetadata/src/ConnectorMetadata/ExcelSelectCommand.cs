@@ -25,7 +25,7 @@ namespace ConnectorMetadata
                 string text = (string)ContextObjects.Get(this.ExecutionContext, "TemporaryExcelFile");
                 if (!ConnectionUtils.IsNullOrEmpty(text))
                 {
-                    ConnectionUtils.rB(text);
+                    ConnectionUtils.DeleteFileQuietly(text);
                 }
             }
         }

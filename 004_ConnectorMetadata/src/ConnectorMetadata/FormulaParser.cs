@@ -453,8 +453,8 @@ namespace ConnectorMetadata
             string sheetName = null;
             if ((position = text.IndexOf('!')) > -1)
             {
-                sheetName = StringHelper.I(text, 0, position);
-                text = (position + 1 < text.Length ? StringHelper.F(text, position + 1) : "");
+                sheetName = StringHelper.Substring(text, 0, position);
+                text = (position + 1 < text.Length ? StringHelper.Substring(text, position + 1) : "");
             }
             if (text.Length <= 0)
             {
@@ -482,7 +482,7 @@ namespace ConnectorMetadata
                 {
                     position++;
                 }
-                columnText = StringHelper.I(text, start, position);
+                columnText = StringHelper.Substring(text, start, position);
                 absolute = false;
             }
             // Column names longer than three letters are not cell references. Such text is left
@@ -510,7 +510,7 @@ namespace ConnectorMetadata
                 {
                     position++;
                 }
-                rowText = StringHelper.I(text, start, position);
+                rowText = StringHelper.Substring(text, start, position);
             }
             if ((position != text.Length))
             {
@@ -603,8 +603,8 @@ namespace ConnectorMetadata
             string sheetName = null;
             if ((position = text.IndexOf('!')) > -1)
             {
-                sheetName = StringHelper.I(text, 0, position);
-                text = (position + 1 < text.Length ? StringHelper.F(text, position + 1) : "");
+                sheetName = StringHelper.Substring(text, 0, position);
+                text = (position + 1 < text.Length ? StringHelper.Substring(text, position + 1) : "");
             }
             if (text.Length <= 0)
             {
@@ -638,7 +638,7 @@ namespace ConnectorMetadata
                         position++;
                     }
                 }
-                rowText = StringHelper.I(text, start, position);
+                rowText = StringHelper.Substring(text, start, position);
                 if (position < text.Length && text[position] == ']' && inBracket)
                 {
                     position++;
@@ -671,7 +671,7 @@ namespace ConnectorMetadata
                         position++;
                     }
                 }
-                columnText = StringHelper.I(text, start, position);
+                columnText = StringHelper.Substring(text, start, position);
                 if (position < text.Length && text[position] == ']' && inBracket)
                 {
                     position++;
@@ -788,8 +788,8 @@ namespace ConnectorMetadata
             {
                 return (context.dfa ? ParseR1C1Reference(text, false) : this.ParseA1Reference(text, row, column, false));
             }
-            string startText = StringHelper.I(text, 0, separator).Trim();
-            string endText = StringHelper.F(text, separator + 1).Trim();
+            string startText = StringHelper.Substring(text, 0, separator).Trim();
+            string endText = StringHelper.Substring(text, separator + 1).Trim();
             if (startText.Length <= 0 || endText.Length <= 0)
             {
                 return null;
@@ -1025,7 +1025,7 @@ namespace ConnectorMetadata
                             // Only the low 24 bits are kept, so any higher byte is dropped. For
                             // example, 0x336699 is split into 0x33, 0x66 and 0x99 for the colour
                             // table.
-                            int rgb = (int)(StringUtil.ug(color) & 0xffffff);
+                            int rgb = (int)(StringUtil.ParseHexColor(color) & 0xffffff);
                             colorIndex = writer.l(rgb >> 16 & 0xff, rgb >> 8 & 0xff, rgb & 0xff);
                         }
                         writer.s(this.GetValue(this.properties, "t_" + index, null), fontIndex, colorIndex, charset, ParseInt(this.GetValue(this.properties, "sz_" + index, null), 0), ParseBoolean(this.GetValue(this.properties, "b_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "i_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "strike_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "outline_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "shadow_" + index, null), false), this.GetValue(this.properties, "u_" + index, null), this.GetValue(this.properties, "vertAlign_" + index, null));

@@ -14,8 +14,8 @@ namespace ConnectorMetadata
         public static bool EqualsIgnoreCase(string a, string b) { return ConnectionUtils.EqualsIgnoreCase(a, b); }
 
         /// <summary>The text from start up to, not including, end.</summary>
-        public static string I(string value, int start, int end) { return value.Substring(start, end - start); }
+        public static string Substring(string value, int start, int end) { return value.Substring(start, end - start); }
 
-        public static string F(string value, int start) { return value.Substring(start); }
+        public static string Substring(string value, int start) { return value.Substring(start); }
     }
 }

@@ -18,12 +18,12 @@ namespace ConnectorMetadata
         public static bool ToBoolean(string value, bool defaultValue) { return ConnectionUtils.ToBoolean(value, defaultValue); }
 
         /// <summary>True when the text names an existing file.</summary>
-        public static bool re(string path) { return !string.IsNullOrEmpty(path) && File.Exists(path); }
+        public static bool FileExists(string path) { return !string.IsNullOrEmpty(path) && File.Exists(path); }
 
-        public static string Fg(Exception ex) { return ConnectionUtils.GetMessage(ex); }
+        public static string GetMessage(Exception ex) { return ConnectionUtils.GetMessage(ex); }
 
         /// <summary>Reads a hex colour such as "FF00AA" or "#FF00AA".</summary>
-        public static long ug(string value)
+        public static long ParseHexColor(string value)
         {
             if (string.IsNullOrEmpty(value)) return 0;
             return Convert.ToInt64(value.TrimStart('#'), 16);

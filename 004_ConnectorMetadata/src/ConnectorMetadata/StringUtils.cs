@@ -11,10 +11,6 @@ namespace ConnectorMetadata
     /// </summary>
     internal static class StringUtils
     {
-        public static string F(string value, int start) { return value.Substring(start); }
-
-        public static string I(string value, int start, int end) { return value.Substring(start, end - start); }
-
         public static string Substring(string value, int start) { return value.Substring(start); }
 
         public static string Substring(string value, int start, int end) { return value.Substring(start, end - start); }
