@@ -294,15 +294,15 @@ namespace ConnectorMetadata
             // sheet named in either setting gets exactly one location entry.
             ItemList<string> keys = new ItemList<string>();
             ItemEnumerator enumerator = headerSettings.A();
-            while (enumerator.On())
+            while (enumerator.MoveNext())
             {
-                string key = (string)enumerator.OP();
+                string key = (string)enumerator.Current();
                 keys.Add(ConnectionUtils.ToSettingKey(key));
             }
             enumerator = orientationSettings.A();
-            while (enumerator.On())
+            while (enumerator.MoveNext())
             {
-                string key = (string)enumerator.OP();
+                string key = (string)enumerator.Current();
                 if (!keys.Contains(ConnectionUtils.ToSettingKey(key)))
                 {
                     keys.Add(ConnectionUtils.ToSettingKey(key));

@@ -956,9 +956,9 @@ namespace ConnectorMetadata
             }
             ItemList<ParseContext.ReferenceKey> keys = new ItemList<ParseContext.ReferenceKey>();
             ItemEnumerator enumerator = listeners.m();
-            while (enumerator.On())
+            while (enumerator.MoveNext())
             {
-                ParseContext.ReferenceKey key = (ParseContext.ReferenceKey)enumerator.OP();
+                ParseContext.ReferenceKey key = (ParseContext.ReferenceKey)enumerator.Current();
                 ItemList<IReferenceListener> list = (ItemList<IReferenceListener>)listeners.On(key);
                 foreach (IReferenceListener listener in list)
                 {

@@ -7,7 +7,7 @@ using EvdeFen.Sql;
 namespace ConnectorMetadata
 {
     /// <summary>
-    /// Walks the keys of a dictionary; On and MoveNext advance, OP and Current read.
+    /// Walks the keys of a dictionary; MoveNext advances, Current reads.
     /// </summary>
     internal class ItemEnumerator
     {
@@ -15,11 +15,7 @@ namespace ConnectorMetadata
 
         public ItemEnumerator(IEnumerable source) { inner = source.GetEnumerator(); }
 
-        public bool On() { return inner.MoveNext(); }
-
         public bool MoveNext() { return inner.MoveNext(); }
-
-        public object OP() { return inner.Current; }
 
         public object Current() { return inner.Current; }
     }
