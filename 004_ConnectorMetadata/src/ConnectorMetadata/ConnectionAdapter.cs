@@ -122,7 +122,7 @@ namespace ConnectorMetadata
         /// <summary>A new instance of the operation registered under the name in ProviderRegistry.</summary>
         public static ActionBase Operation(string name)
         {
-            Type type = ProviderRegistry.typeRegistry.G(name);
+            Type type = ProviderRegistry.typeRegistry.Get(name);
             if (type == null)
             {
                 throw new ExcelFastException("ExecuteOperationException", "The operation [" + name + "] is not registered.");

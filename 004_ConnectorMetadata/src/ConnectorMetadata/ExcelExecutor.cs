@@ -168,7 +168,7 @@ namespace ConnectorMetadata
             }
             string defineTables = this.Connection.GetConnectionProperty("DefineTables");
             // Maps each lower-cased alias to its range. A later entry with the same alias goes
-            // through de as well. The index passed to SetValueAt is the entry's position in the list, so
+            // through Put as well. The index passed to SetValueAt is the entry's position in the list, so
             // it can skip numbers when an entry is malformed.
             MessageDictionary<string, string> definedTables = new MessageDictionary<string, string>();
             if (!ConnectionUtils.IsNullOrEmpty(defineTables))
@@ -183,7 +183,7 @@ namespace ConnectorMetadata
                     {
                         parts[1] = ConnectionUtils.Replace(parts[1], "!", "#");
                         string name = parts[0].ToLower();
-                        definedTables.de(name, parts[1]);
+                        definedTables.Put(name, parts[1]);
                         properties.SetValueAt("DefineTableName", name, index);
                         properties.SetValueAt("DefineTableValue", parts[1], index);
                     }
@@ -201,7 +201,7 @@ namespace ConnectorMetadata
                 string name = sheet.ToLower();
                 if (definedTables.ContainsKey(name))
                 {
-                    sheet = definedTables.G(name);
+                    sheet = definedTables.Get(name);
                 }
                 properties.SetValue("sheet", sheet);
             }
@@ -293,13 +293,13 @@ namespace ConnectorMetadata
             // Keys from both lists are merged without duplicates, Header keys first. That way each
             // sheet named in either setting gets exactly one location entry.
             ItemList<string> keys = new ItemList<string>();
-            ItemEnumerator enumerator = headerSettings.A();
+            ItemEnumerator enumerator = headerSettings.GetKeys();
             while (enumerator.MoveNext())
             {
                 string key = (string)enumerator.Current();
                 keys.Add(ConnectionUtils.ToSettingKey(key));
             }
-            enumerator = orientationSettings.A();
+            enumerator = orientationSettings.GetKeys();
             while (enumerator.MoveNext())
             {
                 string key = (string)enumerator.Current();
@@ -410,7 +410,7 @@ namespace ConnectorMetadata
                     Monitor.Enter(lockObject = ExcelOperationBase.StreamLock, ref lockTaken);
                     if (ExcelOperationBase.OpenStreams.ContainsKey(key))
                     {
-                        Stream stream = (Stream)ExcelOperationBase.OpenStreams.On(key);
+                        Stream stream = (Stream)ExcelOperationBase.OpenStreams.Get(key);
                         try
                         {
                             stream.Close();
@@ -449,20 +449,20 @@ namespace ConnectorMetadata
             string header;
             if (headerSettings.ContainsKey(key))
             {
-                header = headerSettings.G(key);
+                header = headerSettings.Get(key);
             }
             else
             {
-                header = (headerSettings.ContainsKey(ExcelOperationBase.DefaultKey) ? headerSettings.G(ExcelOperationBase.DefaultKey) : "");
+                header = (headerSettings.ContainsKey(ExcelOperationBase.DefaultKey) ? headerSettings.Get(ExcelOperationBase.DefaultKey) : "");
             }
             string orientation;
             if (orientationSettings.ContainsKey(key))
             {
-                orientation = orientationSettings.G(key);
+                orientation = orientationSettings.Get(key);
             }
             else
             {
-                orientation = (orientationSettings.ContainsKey(ExcelOperationBase.DefaultKey) ? orientationSettings.G(ExcelOperationBase.DefaultKey) : "");
+                orientation = (orientationSettings.ContainsKey(ExcelOperationBase.DefaultKey) ? orientationSettings.Get(ExcelOperationBase.DefaultKey) : "");
             }
             string location;
             // ToBoolean is given a default of true, so an empty header value here means a header row
@@ -518,13 +518,13 @@ namespace ConnectorMetadata
                 }
                 if (pair.Length == 1)
                 {
-                    result.de(ExcelOperationBase.DefaultKey, pair[0]);
+                    result.Put(ExcelOperationBase.DefaultKey, pair[0]);
                 }
                 else
                 {
                     if (pair.Length == 2)
                     {
-                        result.de(ConnectionUtils.ToSettingKey(pair[0]), pair[1]);
+                        result.Put(ConnectionUtils.ToSettingKey(pair[0]), pair[1]);
                     }
                 }
             }

@@ -11,8 +11,8 @@ namespace ConnectorMetadata
     /// </summary>
     internal class KeyValueMap<K, V> : Dictionary<K, V>
     {
-        public void de(K key, V value) { this[key] = value; }
+        public void Put(K key, V value) { this[key] = value; }
 
-        public V G(K key) { V value; return TryGetValue(key, out value) ? value : default(V); }
+        public V Get(K key) { V value; return TryGetValue(key, out value) ? value : default(V); }
     }
 }

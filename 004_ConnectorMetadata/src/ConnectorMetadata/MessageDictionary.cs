@@ -11,16 +11,10 @@ namespace ConnectorMetadata
     /// </summary>
     internal class MessageDictionary<K, V> : Dictionary<K, V>
     {
-        public void de(K key, V value) { this[key] = value; }
-
         public void Put(K key, V value) { this[key] = value; }
 
-        public V G(K key) { V value; return TryGetValue(key, out value) ? value : default(V); }
+        public V Get(K key) { V value; return TryGetValue(key, out value) ? value : default(V); }
 
-        public V Get(K key) { return G(key); }
-
-        public ItemEnumerator A() { return new ItemEnumerator(new List<K>(Keys)); }
-
-        public ItemEnumerator GetKeys() { return A(); }
+        public ItemEnumerator GetKeys() { return new ItemEnumerator(new List<K>(Keys)); }
     }
 }

@@ -13,7 +13,7 @@ namespace ConnectorMetadata
     {
         public void Put(object key, object value) { this[key] = value; }
 
-        public object On(object key) { return this[key]; }
+        public object Get(object key) { return this[key]; }
 
         public new int Count() { return base.Count; }
     }

@@ -44,31 +44,31 @@ dbOptionBuilder.Config(EvdeFen.Sql.DbOptions.HasEmbeddedOAuthToken,true
 
 dbOptionBuilder.Config(EvdeFen.Sql.DbOptions.ResetSchemaCacheOnDDL,true);
 
-typeRegistry.de("MELMETRO.EXCELOPS.OPEN",typeof(OpenFileOperation));
+typeRegistry.Put("MELMETRO.EXCELOPS.OPEN",typeof(OpenFileOperation));
 
-typeRegistry.de("MELMETRO.EXCELOPS.CLOSE",typeof(CloseFileOperation));
+typeRegistry.Put("MELMETRO.EXCELOPS.CLOSE",typeof(CloseFileOperation));
 
-typeRegistry.de("MELMETRO.EXCELOPS.GET",typeof(FastQueryCommand));
+typeRegistry.Put("MELMETRO.EXCELOPS.GET",typeof(FastQueryCommand));
 
-typeRegistry.de("MELMETRO.EXCELOPS.CREATE",typeof(CreateFileOperation));
+typeRegistry.Put("MELMETRO.EXCELOPS.CREATE",typeof(CreateFileOperation));
 
-typeRegistry.de("MELMETRO.EXCELADOOPS.CREATE",typeof(ExcelCreateTableCommand));
+typeRegistry.Put("MELMETRO.EXCELADOOPS.CREATE",typeof(ExcelCreateTableCommand));
 
-typeRegistry.de("MELMETRO.EXCELADOOPS.DROP",typeof(ExcelDropTableCommand));
+typeRegistry.Put("MELMETRO.EXCELADOOPS.DROP",typeof(ExcelDropTableCommand));
 
-typeRegistry.de("MELMETRO.EXCELADOOPS.EXECUTEOPERATION",typeof(ExecuteOperationCommand));
+typeRegistry.Put("MELMETRO.EXCELADOOPS.EXECUTEOPERATION",typeof(ExecuteOperationCommand));
 
-typeRegistry.de("MELMETRO.EXCELADOOPS.TESTCONNECTION",typeof(TestConnectionCommand));
+typeRegistry.Put("MELMETRO.EXCELADOOPS.TESTCONNECTION",typeof(TestConnectionCommand));
 
-typeRegistry.de("MELMETRO.EXCELADOOPS.CLOSECONNECTION",typeof(ExcelSelectCommand));
+typeRegistry.Put("MELMETRO.EXCELADOOPS.CLOSECONNECTION",typeof(ExcelSelectCommand));
 
-typeRegistry.de("MELMETRO.EXCELADOOPS.LISTTABLES",typeof(ListTablesCommand));
+typeRegistry.Put("MELMETRO.EXCELADOOPS.LISTTABLES",typeof(ListTablesCommand));
 
-typeRegistry.de("MELMETRO.EXCELADOOPS.LISTCOLUMNS",typeof(ListColumnsCommand));
+typeRegistry.Put("MELMETRO.EXCELADOOPS.LISTCOLUMNS",typeof(ListColumnsCommand));
 
-typeRegistry.de("MELMETRO.EXCELADOOPS.SELECT",typeof(SelectCommand));
+typeRegistry.Put("MELMETRO.EXCELADOOPS.SELECT",typeof(SelectCommand));
 
-typeRegistry.de("MELMETRO.UTILADOOPS.CLOUDOAUTH",typeof(CloudOAuthOperation));
+typeRegistry.Put("MELMETRO.UTILADOOPS.CLOUDOAUTH",typeof(CloudOAuthOperation));
 
 EvdeFen.Sql.SqlParser.RegisterDialectProcessor(new ExcelDialect());
 

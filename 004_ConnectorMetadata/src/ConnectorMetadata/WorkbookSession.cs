@@ -96,7 +96,7 @@ namespace ConnectorMetadata
                     foreach (S.DefinedName name in part.Workbook.DefinedNames.Elements<S.DefinedName>())
                     {
                         if (name.Name == null || name.Name.Value.StartsWith("_xlnm.")) continue;
-                        definedNames.de(name.Name.Value, name.Text);
+                        definedNames.Put(name.Name.Value, name.Text);
                     }
                 }
             }
@@ -214,12 +214,12 @@ namespace ConnectorMetadata
 
         public string GetDimension(string sheet)
         {
-            return dimensions.G(sheet.ToLowerInvariant());
+            return dimensions.Get(sheet.ToLowerInvariant());
         }
 
         public void SetDimension(string sheet, string dimension)
         {
-            dimensions.de(sheet.ToLowerInvariant(), dimension);
+            dimensions.Put(sheet.ToLowerInvariant(), dimension);
         }
 
         /// <summary>Writes the sheets back to the file or stream the workbook came from.</summary>
