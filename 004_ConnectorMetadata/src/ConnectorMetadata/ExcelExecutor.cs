@@ -311,9 +311,9 @@ namespace ConnectorMetadata
             // Produces entries like "sheet1=Top&default_property_key_name=Left&". The trailing "&"
             // is always present whenever there is at least one key.
             DelimitedBuilder headerLocation = new DelimitedBuilder();
-            for (int index = 0; index < keys.CO(); index++)
+            for (int index = 0; index < keys.GetCount(); index++)
             {
-                string key = keys.kL(index);
+                string key = keys.ItemAt(index);
                 string location = this.ResolveHeaderLocation(key, headerSettings, orientationSettings);
                 headerLocation.Append(ConnectionUtils.EscapeDataString(key)).Append("=");
                 headerLocation.Append(location);
