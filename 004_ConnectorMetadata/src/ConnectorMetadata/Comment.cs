@@ -31,9 +31,9 @@ namespace ConnectorMetadata
         {
             DelimitedBuilder string_builder = new DelimitedBuilder();
             int index = 0;
-            while(index < dv.K())
+            while(index < dv.Count())
             {
-                TextRun text_format = (TextRun) dv.m(index);
+                TextRun text_format = (TextRun) dv.Get(index);
                 string_builder.Append(text_format.Text);
 
                 index++;
@@ -140,7 +140,7 @@ namespace ConnectorMetadata
         }
         public int RunCount()
         {
-            int a = this.dv.K();
+            int a = this.dv.Count();
             return a;
         }
         /// <summary>
@@ -163,9 +163,9 @@ namespace ConnectorMetadata
                 string_builder.Append(this.default_format.ToXml());
 
             int index = 0;
-            while(index < dv.K())
+            while(index < dv.Count())
             {
-                TextRun text_format = (TextRun) dv.m(index);
+                TextRun text_format = (TextRun) dv.Get(index);
                 string_builder.Append(text_format.ToXml());
 
                 index++;

@@ -110,9 +110,9 @@ namespace ConnectorMetadata
                 string_builder.Append("<authors>");
                 // Authors are written in list order because each comment refers to its author by
                 // index into this list.
-                for (int i = 0; i < this.authors.K(); ++i)
+                for (int i = 0; i < this.authors.Count(); ++i)
                 {
-                    string_builder.Append(CellReferenceHelper.D("<author>{0}</author>", new string[] { this.authors.m(i).ToString() }));
+                    string_builder.Append(CellReferenceHelper.D("<author>{0}</author>", new string[] { this.authors.Get(i).ToString() }));
                 }
                 string_builder.Append("</authors>");
                 string_builder.Append("<commentList>");
@@ -299,7 +299,7 @@ namespace ConnectorMetadata
                             this.cur_comment.SetShapeId(W("shapeId"));
                             // The author index must already exist, so the authors element has to
                             // come before commentList, as it does in the standard layout.
-                            this.cur_comment.SetAuthorPrefix(this.authors.m(this.cur_comment.GetAuthorId()) + ":");
+                            this.cur_comment.SetAuthorPrefix(this.authors.Get(this.cur_comment.GetAuthorId()) + ":");
                         }
                         else
                         {

@@ -74,12 +74,12 @@ namespace ConnectorMetadata
 
         private void addWorksheetsContentType(ObjectList workheets, DelimitedBuilder sb)
         {
-            for(int i = 0; i < workheets.K(); ++i) 
+            for(int i = 0; i < workheets.Count(); ++i) 
             {
                 // content types for a workheet itself
                 sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/worksheets/sheet{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml\"/>", new string[] { CellReferenceHelper.D(i+1) }));
                 sb.Append("\r\n");
-                Worksheet ws = (Worksheet) workheets.m(i);
+                Worksheet ws = (Worksheet) workheets.Get(i);
                 // A comments override is written only for sheets whose jE value is above zero.
                 if(ws.jE() > 0)
                 {
@@ -117,9 +117,9 @@ namespace ConnectorMetadata
                 }
 
                 ObjectList pts = ws.jA();
-                for(int j = 0; j < pts.K(); ++j)
+                for(int j = 0; j < pts.Count(); ++j)
                 {
-                    PivotTable pt = (PivotTable) pts.m(j);
+                    PivotTable pt = (PivotTable) pts.Get(j);
                     sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/pivotTables/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotTable+xml\"/>", new string[] { pt.Y() }));
                     sb.Append("\r\n");
                 }
@@ -128,9 +128,9 @@ namespace ConnectorMetadata
 
         private void addADditionalTypes(DelimitedBuilder sb)
         {
-            for(int i = 0; i < defaultExts.K(); ++i) 
+            for(int i = 0; i < defaultExts.Count(); ++i) 
             {
-                string ext = (string) defaultExts.m(i);
+                string ext = (string) defaultExts.Get(i);
                 // These extensions are written by BuildXml itself and would otherwise appear
                 // twice.
                 if(ext.Equals("bin") || ext.Equals("vml") || ext.Equals("rels") || ext.Equals("xml")) 
@@ -141,16 +141,16 @@ namespace ConnectorMetadata
                     sb.Append("  <Default Extension=\"").Append(ext).Append("\" ContentType=\"");
                     // The two lists are filled in pairs, so index i matches the same Default
                     // element in both.
-                    sb.Append((string) defaultContentTypes.m(i)).Append("\" />").Append("\r\n");
+                    sb.Append((string) defaultContentTypes.Get(i)).Append("\" />").Append("\r\n");
                 }
             }
         }
 
         private void addPivotCachesContentType(ObjectList argSource, DelimitedBuilder _sb)
         {
-            for(int i = 0; i < argSource.K(); ++i)
+            for(int i = 0; i < argSource.Count(); ++i)
             {
-                PivotCache _cache = (PivotCache) argSource.m(i);
+                PivotCache _cache = (PivotCache) argSource.Get(i);
                 // Each pivot cache adds two parts, its definition and its records, under their own
                 // names.
                 _sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/pivotCache/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheDefinition+xml\"/>", new string[] { _cache.W() }));

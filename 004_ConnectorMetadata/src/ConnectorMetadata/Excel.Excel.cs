@@ -454,12 +454,12 @@ throw ErrorFactory.Create("ExcecuteOperationException","The operation [{0}] is n
 
 
 // Reports only 0 or 1 affected rows, whatever the number of records that came back.
-context.SetValue("@affectedrows",results.K()<1?"0":"1");
+context.SetValue("@affectedrows",results.Count()<1?"0":"1");
 context.WriteRow();
 
-if(results.K()>0)
+if(results.Count()>0)
 {
-context.SetValue(ExcelOperationBase.RowIdColumn,((ResultRecord)results.m(0)).GetValue(ExcelOperationBase.RowIdColumn));
+context.SetValue(ExcelOperationBase.RowIdColumn,((ResultRecord)results.Get(0)).GetValue(ExcelOperationBase.RowIdColumn));
 context.WriteRow();
 }
 }
@@ -577,9 +577,9 @@ resultColumns.c("AffectedRows",index++);
 
 ObjectList affectedIds=new ObjectList();
 
-if(results.K()>0)
+if(results.Count()>0)
 {
-ResultRecord result=(ResultRecord)results.m(0);
+ResultRecord result=(ResultRecord)results.Get(0);
 
 int idCount=result.GetValueCount(ExcelOperationBase.RowIdColumn);
 

@@ -85,7 +85,7 @@ namespace ConnectorMetadata
                         operands.Add(Expression.H);
                         state = 4;
                     }
-                    if (HasState(2) && operators.K() > 0 && !((operators.E() is FunctionToken)))
+                    if (HasState(2) && operators.Count() > 0 && !((operators.Peek() is FunctionToken)))
                     {
                         return ParserHelpers.q(strict, ParseErrorCode.m, "Unexpected closing parenthesis encountered. Offset: " + tokenizer.E(), formula, this.sink);
                     }
@@ -106,9 +106,9 @@ namespace ConnectorMetadata
                     {
                         argumentCount = 1;
                     }
-                    while (operators.K() > 0 && operators.E() is GroupToken)
+                    while (operators.Count() > 0 && operators.Peek() is GroupToken)
                     {
-                        operators.K(operators.K() - 1);
+                        operators.SetCount(operators.Count() - 1);
                         argumentCount++;
                     }
                     Expression[] arguments = new Expression[0];
@@ -116,7 +116,7 @@ namespace ConnectorMetadata
                     {
                         arguments = new Expression[argumentCount];
                         int index = 0;
-                        while (operands.K() > 0 && index < argumentCount)
+                        while (operands.Count() > 0 && index < argumentCount)
                         {
                             // Operands come off the stack last-first, so the array is filled from
                             // the end to keep the arguments in source order.
@@ -126,11 +126,11 @@ namespace ConnectorMetadata
                     }
                     // Two or more arguments are only valid as a function call. A bare "(1,2)" with
                     // no function token on the stack is rejected here.
-                    if (argumentCount > 1 && operators.K() > 0 && !((operators.E() is FunctionToken)))
+                    if (argumentCount > 1 && operators.Count() > 0 && !((operators.Peek() is FunctionToken)))
                     {
                         return ParserHelpers.q(strict, ParseErrorCode.d, "Missing function name. Offset: " + tokenizer.E(), formula, this.sink);
                     }
-                    if (operators.K() > 0 && (operators.E() is FunctionToken))
+                    if (operators.Count() > 0 && (operators.Peek() is FunctionToken))
                     {
                         FunctionToken function = (FunctionToken)Pop(operators);
                         // The arity limits come from the function token. The count includes
@@ -144,19 +144,19 @@ namespace ConnectorMetadata
                             return ParserHelpers.q(strict, ParseErrorCode.H, "Missing arguments. Offset: " + tokenizer.E(), formula, this.sink);
                         }
                         FunctionExpression call = new FunctionExpression(function, arguments, context);
-                        operands.F(call);
+                        operands.Push(call);
                     }
                     else
                     {
                         // A plain parenthesis needs the grouping marker pushed by "(" on top, and
                         // exactly one operand. The marker is then dropped and the operand is
                         // wrapped, so the parentheses are kept in the tree.
-                        if (operators.K() == 0 || (operators.K() > 0 && !(operators.E() is ArgumentListToken)) || arguments.Length == 0)
+                        if (operators.Count() == 0 || (operators.Count() > 0 && !(operators.Peek() is ArgumentListToken)) || arguments.Length == 0)
                         {
                             return ParserHelpers.q(strict, ParseErrorCode.m, "Unexpected closing parentheses. Offset: " + tokenizer.E(), formula, this.sink);
                         }
-                        operators.K(operators.K() - 1);
-                        operands.F(new ParenthesizedExpression(arguments[0], context));
+                        operators.SetCount(operators.Count() - 1);
+                        operands.Push(new ParenthesizedExpression(arguments[0], context));
                     }
                     state = 4;
                 }
@@ -166,7 +166,7 @@ namespace ConnectorMetadata
                     // an empty argument, which gets a placeholder operand.
                     if (HasState(8) && (HasState(2) || HasState(1)))
                     {
-                        operands.F(Expression.H);
+                        operands.Push(Expression.H);
                         state = 4;
                     }
                     if (HasState(2))
@@ -213,23 +213,23 @@ namespace ConnectorMetadata
                             double[] buffer = new double[1];
                             value = buffer;
                             CellReferenceHelper.p(token, value);
-                            operators.F(value[0]);
+                            operators.Push(value[0]);
                         }
                         else if (ParserHelpers.l(token))
                         {
-                            operators.F((object)token.Substring(1, (token.Length - 1) - 1).Replace("\"\"", "\""));
+                            operators.Push((object)token.Substring(1, (token.Length - 1) - 1).Replace("\"\"", "\""));
                         }
                         else if ((itemError = ErrorValue.K(token)) != null)
                         {
-                            operators.F((object)itemError);
+                            operators.Push((object)itemError);
                         }
                         else if (token.ToUpper().Equals("TRUE"))
                         {
-                            operators.F((true));
+                            operators.Push((true));
                         }
                         else if (token.ToUpper().Equals("FALSE"))
                         {
-                            operators.F((false));
+                            operators.Push((false));
                         }
                         else
                         {
@@ -245,7 +245,7 @@ namespace ConnectorMetadata
                                 return ParserHelpers.q(strict, ParseErrorCode.c, "Invalid token encountered in array constant. Offset: " + tokenizer.E(), formula, this.sink);
                             }
                             double number = (double)item;
-                            operators.F((number * (-1)));
+                            operators.Push((number * (-1)));
                         }
                         if ((token = tokenizer.o()) == null)
                         {
@@ -299,7 +299,7 @@ namespace ConnectorMetadata
                             items[rowIndex][columnIndex] = Pop(operators);
                         }
                     }
-                    operands.F((object)new ArrayExpression(items, context));
+                    operands.Push((object)new ArrayExpression(items, context));
                     state = 4;
                 }
                 else if (ParserHelpers.c(token))
@@ -312,7 +312,7 @@ namespace ConnectorMetadata
                     double[] buffer = new double[1];
                     numberValue = buffer;
                     CellReferenceHelper.p(token, numberValue);
-                    operands.F((object)new NumberExpression(numberValue[0], context));
+                    operands.Push((object)new NumberExpression(numberValue[0], context));
                     state = 4;
                 }
                 else if ((error = ErrorValue.K(token)) != null)
@@ -321,7 +321,7 @@ namespace ConnectorMetadata
                     {
                         return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
                     }
-                    operands.F(new ErrorExpression(error, context));
+                    operands.Push(new ErrorExpression(error, context));
                     state = 4;
                 }
                 else if (ParserHelpers.E(token) && ((expression = context.N(token, sheet)) != null))
@@ -330,7 +330,7 @@ namespace ConnectorMetadata
                     {
                         return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
                     }
-                    operands.F(expression);
+                    operands.Push(expression);
                     state = 4;
                 }
                 else if (ParserHelpers.l(token))
@@ -340,7 +340,7 @@ namespace ConnectorMetadata
                         return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
                     }
                     string text = token.Replace("\"\"", "\"");
-                    operands.F(new StringExpression(text, context));
+                    operands.Push(new StringExpression(text, context));
                     state = 4;
                 }
                 else if (!HasState(4) && ((op = ParserHelpers.E(token, 1)) != null))
@@ -376,7 +376,7 @@ namespace ConnectorMetadata
                     {
                         return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
                     }
-                    operands.F((object)expression);
+                    operands.Push((object)expression);
                     state = 4;
                 }
                 else
@@ -396,7 +396,7 @@ namespace ConnectorMetadata
                         string next = tokenizer.o();
                         if ("(".Equals(next))
                         {
-                            operators.F((object)op);
+                            operators.Push((object)op);
                             state = 9;
                             continue;
                         }
@@ -418,15 +418,15 @@ namespace ConnectorMetadata
             // Precedence 0 reduces every operator left on the stack. Anything still there
             // afterwards is not an operator, for example an unclosed "(" or function.
             ReduceOperators(0);
-            if (operators.K() > 0)
+            if (operators.Count() > 0)
             {
                 return ParserHelpers.q(strict, ParseErrorCode.U, "Unexpected operator encountered. Offset: " + tokenizer.E(), formula, this.sink);
             }
-            else if (operands.K() > 1)
+            else if (operands.Count() > 1)
             {
                 return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
             }
-            else if (operands.K() > 0)
+            else if (operands.Count() > 0)
             {
                 expression = (Expression)Pop(operands);
                 return expression;
@@ -855,7 +855,7 @@ namespace ConnectorMetadata
             }
             if ((op) != (Operator.P))
             {
-                operators.F(op);
+                operators.Push(op);
             }
         }
         /// <summary>
@@ -866,22 +866,22 @@ namespace ConnectorMetadata
         /// </summary>
         private void ReduceOperators(int precedence)
         {
-            while (operators.K() > 0 && operators.E() is Operator && !(((Operator)operators.E()).ii() < precedence))
+            while (operators.Count() > 0 && operators.Peek() is Operator && !(((Operator)operators.Peek()).ii() < precedence))
             {
-                if (operators.E() is UnaryOperatorToken)
+                if (operators.Peek() is UnaryOperatorToken)
                 {
                     UnaryOperatorToken unary = (UnaryOperatorToken)Pop(operators);
                     UnaryExpression unaryExpression = new UnaryExpression(unary, (Expression)Pop(operands), context);
-                    operands.F(unaryExpression);
+                    operands.Push(unaryExpression);
                     continue;
                 }
-                if (operators.E() is BinaryOperatorToken)
+                if (operators.Peek() is BinaryOperatorToken)
                 {
                     BinaryOperatorToken binary = (BinaryOperatorToken)Pop(operators);
                     Expression right = (Expression)Pop(operands);
                     Expression left = (Expression)Pop(operands);
                     BinaryExpression binaryExpression = new BinaryExpression(binary, left, right, context);
-                    operands.F(binaryExpression);
+                    operands.Push(binaryExpression);
                     continue;
                 }
                 else
@@ -897,10 +897,10 @@ namespace ConnectorMetadata
         private object Pop(ObjectList list)
         {
             object item = null;
-            if (list.K() > 0)
+            if (list.Count() > 0)
             {
-                item = list.E();
-                list.K(list.K() - 1);
+                item = list.Peek();
+                list.SetCount(list.Count() - 1);
             }
             return item;
         }

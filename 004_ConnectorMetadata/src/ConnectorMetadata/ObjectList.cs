@@ -21,22 +21,15 @@ namespace ConnectorMetadata
 
         public int Count() { return items.Count; }
 
-        public int K() { return items.Count; }
-
-        /// <summary>Cuts the list to the given length; used as a stack with E and F.</summary>
-        public void K(int count) { SetCount(count); }
-
         /// <summary>The last item (the top of the stack).</summary>
-        public object E() { return items[items.Count - 1]; }
+        public object Peek() { return items[items.Count - 1]; }
 
         /// <summary>Adds an item at the end (pushes it).</summary>
-        public void F(object value) { items.Add(value); }
+        public void Push(object value) { items.Add(value); }
 
         public void Clear() { items.Clear(); }
 
         public object Get(int index) { return items[index]; }
-
-        public object m(int index) { return items[index]; }
 
         /// <summary>Sets the slot, growing the list with nulls when the index is past its end.</summary>
         public void Set(int index, object value)
