@@ -566,12 +566,12 @@ throw new ExcelFastException("",ExceptionMessages.GetInnermostMessage(ex));
 ObjectMap resultColumns=new ObjectMap();
 
 int index=0;
-resultColumns.c("Success",index++);
-resultColumns.c("ErrorStatusCode",index++);
-resultColumns.c("ErrorMessage",index++);
-resultColumns.c("ErrorDescription",index++);
-resultColumns.c(ExcelOperationBase.RowIdColumn,index++);
-resultColumns.c("AffectedRows",index++);
+resultColumns.Put("Success",index++);
+resultColumns.Put("ErrorStatusCode",index++);
+resultColumns.Put("ErrorMessage",index++);
+resultColumns.Put("ErrorDescription",index++);
+resultColumns.Put(ExcelOperationBase.RowIdColumn,index++);
+resultColumns.Put("AffectedRows",index++);
 
 
 

@@ -927,12 +927,12 @@ namespace ConnectorMetadata
             ItemList<IReferenceListener> list;
             if (listeners.ContainsKey(key))
             {
-                list = (ItemList<IReferenceListener>)listeners.On(key);
+                list = (ItemList<IReferenceListener>)listeners.Get(key);
             }
             else
             {
                 list = new ItemList<IReferenceListener>();
-                listeners.c(key, list);
+                listeners.Put(key, list);
             }
             for (int index = 0; index < list.Count; index++)
             {
@@ -950,16 +950,16 @@ namespace ConnectorMetadata
         /// </summary>
         public ItemList<ParseContext.ReferenceKey> FindMismatchedKeys(int sheet, int row, int column)
         {
-            if (listeners.E() == 0)
+            if (listeners.Size() == 0)
             {
                 return null;
             }
             ItemList<ParseContext.ReferenceKey> keys = new ItemList<ParseContext.ReferenceKey>();
-            ItemEnumerator enumerator = listeners.m();
+            ItemEnumerator enumerator = listeners.GetKeys();
             while (enumerator.MoveNext())
             {
                 ParseContext.ReferenceKey key = (ParseContext.ReferenceKey)enumerator.Current();
-                ItemList<IReferenceListener> list = (ItemList<IReferenceListener>)listeners.On(key);
+                ItemList<IReferenceListener> list = (ItemList<IReferenceListener>)listeners.Get(key);
                 foreach (IReferenceListener listener in list)
                 {
                     if (listener.R(sheet, row, column))
@@ -1002,7 +1002,7 @@ namespace ConnectorMetadata
                 {
                     // "count" is the index of the last run, not the number of runs. The loop
                     // includes it, so "2" builds runs 0, 1 and 2.
-                    lastRun = ParseInt((string)this.properties.On("count"), -1);
+                    lastRun = ParseInt((string)this.properties.Get("count"), -1);
                 }
                 if (lastRun >= 0)
                 {
@@ -1040,7 +1040,7 @@ namespace ConnectorMetadata
             string value;
             if (map.ContainsKey(key))
             {
-                value = (string)map.On(key);
+                value = (string)map.Get(key);
             }
             else
             {

@@ -11,15 +11,13 @@ namespace ConnectorMetadata
     /// </summary>
     internal class ObjectMap : Hashtable
     {
-        public object On(object key) { return this[key]; }
+        public object Get(object key) { return this[key]; }
 
-        public void c(object key, object value) { this[key] = value; }
+        public void Put(object key, object value) { this[key] = value; }
 
-        public object m(object key) { return this[key]; }
-
-        public int E() { return Count; }
+        public int Size() { return Count; }
 
         /// <summary>Walks the keys.</summary>
-        public ItemEnumerator m() { return new ItemEnumerator(new ArrayList(Keys)); }
+        public ItemEnumerator GetKeys() { return new ItemEnumerator(new ArrayList(Keys)); }
     }
 }
