@@ -7,25 +7,24 @@ using EvdeFen.Sql;
 namespace ConnectorMetadata
 {
     /// <summary>
-    /// The comments of a sheet by cell key: V puts, s gets, l removes, o counts or tests a key,
-    /// p lists the values, Y clears.
+    /// The comments of a sheet by cell key, kept in key order.
     /// </summary>
     internal sealed class CommentMap<K, TValue>
     {
         private readonly SortedDictionary<K, TValue> items = new SortedDictionary<K, TValue>();
 
-        public void V(K key, TValue value) { items[key] = value; }
+        public void Put(K key, TValue value) { items[key] = value; }
 
-        public TValue s(K key) { TValue value; return items.TryGetValue(key, out value) ? value : default(TValue); }
+        public TValue Get(K key) { TValue value; return items.TryGetValue(key, out value) ? value : default(TValue); }
 
-        public void l(K key) { items.Remove(key); }
+        public void Remove(K key) { items.Remove(key); }
 
-        public int o() { return items.Count; }
+        public int Count() { return items.Count; }
 
-        public bool o(K key) { return items.ContainsKey(key); }
+        public bool ContainsKey(K key) { return items.ContainsKey(key); }
 
-        public IEnumerable<TValue> p() { return new List<TValue>(items.Values); }
+        public IEnumerable<TValue> GetValues() { return new List<TValue>(items.Values); }
 
-        public void Y() { items.Clear(); }
+        public void Clear() { items.Clear(); }
     }
 }

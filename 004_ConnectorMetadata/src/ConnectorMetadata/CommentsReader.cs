@@ -34,20 +34,20 @@ namespace ConnectorMetadata
         {
             state = 0;
             this.authors.Clear();
-            this.comments.Y();
+            this.comments.Clear();
             cur_comment = null;
             unknownElements = null;           
         }
 
         public int GetCommentCount()
         {
-            int a = this.comments.o();
+            int a = this.comments.Count();
             return a;
         }
 
         public bool HasComment(long expression)
         {
-            bool a = this.comments.o(expression);
+            bool a = this.comments.ContainsKey(expression);
             return a;
         }
 
@@ -56,10 +56,10 @@ namespace ConnectorMetadata
         /// </summary>
         public void RemoveComment(long expression)
         {
-            bool a = !this.comments.o(expression);
+            bool a = !this.comments.ContainsKey(expression);
             if (!a)
             {
-                this.comments.l(expression);
+                this.comments.Remove(expression);
             }
         }
 
@@ -69,10 +69,10 @@ namespace ConnectorMetadata
         public string GetCommentText(long expression)
         {
             string c;
-            bool a = !this.comments.o(expression);
+            bool a = !this.comments.ContainsKey(expression);
             if (!a)
             {
-                Comment b = this.comments.s(expression);
+                Comment b = this.comments.Get(expression);
                 c = b.GetText();
             }
             else
@@ -88,10 +88,10 @@ namespace ConnectorMetadata
         /// </summary>
         public void SetShapeListener(long expression, YlD.VmlShape shape)
         {
-            bool a = !this.comments.o(expression);
+            bool a = !this.comments.ContainsKey(expression);
             if (!a)
             {
-                this.comments.s(expression).SetShapeListener(shape);
+                this.comments.Get(expression).SetShapeListener(shape);
             }
         }
 
@@ -103,7 +103,7 @@ namespace ConnectorMetadata
         {
             DelimitedBuilder string_builder = new DelimitedBuilder();
             bool node_is_super_node;
-            node_is_super_node = this.comments.o() > 0;
+            node_is_super_node = this.comments.Count() > 0;
             if(node_is_super_node)
             {
                 string_builder.Append("<comments xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\">");
@@ -116,7 +116,7 @@ namespace ConnectorMetadata
                 }
                 string_builder.Append("</authors>");
                 string_builder.Append("<commentList>");
-                foreach(Comment comment in this.comments.p())
+                foreach(Comment comment in this.comments.GetValues())
                 {
                     string_builder.Append(comment.ToXml());
                 }
@@ -140,7 +140,7 @@ namespace ConnectorMetadata
         public string BuildVmlDrawing()
         {
             DelimitedBuilder string_builder = new DelimitedBuilder();
-            foreach(Comment comment in this.comments.p())
+            foreach(Comment comment in this.comments.GetValues())
             {
                 string_builder.Append(comment.ToVml());
             }
@@ -157,17 +157,17 @@ namespace ConnectorMetadata
         public  void InsertColumns(int argI, int argJ)
         {
             // A count of zero or less, or an empty map, leaves the comments untouched.
-            bool condition = argJ > 0 && this.comments.o() > 0;
+            bool condition = argJ > 0 && this.comments.Count() > 0;
             if (condition == false)
             {
             }
             else
             {
                 CommentMap<long, Comment> new_comments = new CommentMap<long, Comment>();
-                foreach (Comment comment in this.comments.p())
+                foreach (Comment comment in this.comments.GetValues())
                 {
                     comment.ShiftColumn(argI, argJ);
-                    new_comments.V(CellReferenceHelper.Z(comment.GetRow(), comment.GetColumn()), comment);
+                    new_comments.Put(CellReferenceHelper.Z(comment.GetRow(), comment.GetColumn()), comment);
                 }
                 this.comments = new_comments;
             }
@@ -178,14 +178,14 @@ namespace ConnectorMetadata
         /// </summary>
         public void DeleteColumns(int argI, int argJ)
         {
-            bool condition = argJ > 0 && this.comments.o() > 0;
+            bool condition = argJ > 0 && this.comments.Count() > 0;
             if (condition == false)
             {
             }
             else
             {
                 CommentMap<long, Comment> new_comments = new CommentMap<long, Comment>();
-                foreach (Comment comment in this.comments.p())
+                foreach (Comment comment in this.comments.GetValues())
                 {
 
                     // For example argI 3, argJ 2 drops columns 3 and 4 and moves column 7 to 5.
@@ -196,7 +196,7 @@ namespace ConnectorMetadata
                     else
                     {
                         comment.ShiftColumn(argI, -argJ);
-                        new_comments.V(CellReferenceHelper.Z(comment.GetRow(), comment.GetColumn()), comment);
+                        new_comments.Put(CellReferenceHelper.Z(comment.GetRow(), comment.GetColumn()), comment);
                     }
                 }
 
@@ -209,17 +209,17 @@ namespace ConnectorMetadata
         /// </summary>
         public  void InsertRows(int argI, int argJ)
         {
-            bool condition = argJ > 0 && this.comments.o() > 0;
+            bool condition = argJ > 0 && this.comments.Count() > 0;
             if (condition == false)
             {
             }
             else
             {
                 CommentMap<long, Comment> new_comments = new CommentMap<long, Comment>();
-                foreach (Comment comment in this.comments.p())
+                foreach (Comment comment in this.comments.GetValues())
                 {
                     comment.ShiftRow(argI, argJ);
-                    new_comments.V(CellReferenceHelper.Z(comment.GetRow(), comment.GetColumn()), comment);
+                    new_comments.Put(CellReferenceHelper.Z(comment.GetRow(), comment.GetColumn()), comment);
                 }
                 this.comments = new_comments;
             }
@@ -229,21 +229,21 @@ namespace ConnectorMetadata
         /// </summary>
         public void DeleteRows(int argI, int argJ)
         {
-            bool condition = argJ > 0 && this.comments.o() > 0;
+            bool condition = argJ > 0 && this.comments.Count() > 0;
             if (condition == false)
             {
             }
             else
             {
                 CommentMap<long, Comment> new_comments = new CommentMap<long, Comment>();
-                foreach (Comment comment in this.comments.p())
+                foreach (Comment comment in this.comments.GetValues())
                 {
                     int rowIndex = comment.GetRow();
                     condition = rowIndex >= argI && rowIndex < argI + argJ;
                     if (!condition)
                     {
                         comment.ShiftRow(argI, -argJ);
-                        new_comments.V(CellReferenceHelper.Z(comment.GetRow(), comment.GetColumn()), comment);
+                        new_comments.Put(CellReferenceHelper.Z(comment.GetRow(), comment.GetColumn()), comment);
 
                     }
                 }
@@ -374,7 +374,7 @@ namespace ConnectorMetadata
                                 // ref attribute; a second comment for the same cell goes under the
                                 // same key.
                                 long cell_compound_key = CellReferenceHelper.Z(this.cur_comment.GetRow(), this.cur_comment.GetColumn());
-                                this.comments.V(cell_compound_key, this.cur_comment);
+                                this.comments.Put(cell_compound_key, this.cur_comment);
                                 // Tells the owning sheet that this cell has a comment.
                                 this.parent.sV(this.cur_comment.GetRow(), this.cur_comment.GetColumn());
                             }
