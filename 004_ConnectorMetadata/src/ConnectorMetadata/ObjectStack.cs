@@ -3,7 +3,7 @@ namespace ConnectorMetadata
 {
     internal sealed class ObjectStack
     {
-        private WtW items = new WtW();
+        private ObjectArrayList items = new ObjectArrayList();
 
         public void Push(object a)
         {
@@ -20,8 +20,8 @@ namespace ConnectorMetadata
             {
                 throw new ChecksumException(3501, "Stack is empty.");
             }
-            object result = this.items.X(this.GetCount() - 1);
-            this.items.V(this.GetCount() - 1);
+            object result = this.items.Get(this.GetCount() - 1);
+            this.items.RemoveAt(this.GetCount() - 1);
             return result;
         }
 
@@ -33,13 +33,13 @@ namespace ConnectorMetadata
                 throw new ChecksumException(3501, "Stack is empty.");
             }
             int index = this.GetCount() - 1;
-            object result = this.items.X(index);
+            object result = this.items.Get(index);
             return result;
         }
 
         public int GetCount()
         {
-            int result = this.items.s();
+            int result = this.items.Count();
             return result;
         }
 
@@ -60,7 +60,7 @@ namespace ConnectorMetadata
         /// </summary>
         public object PeekAt(int a)
         {
-            object result = this.items.X(this.GetCount() - a - 1);
+            object result = this.items.Get(this.GetCount() - a - 1);
             return result;
         }
     }

@@ -84,7 +84,7 @@ namespace ConnectorMetadata
         {
             SessionToken oldest = null;
             IEnumerator enumerator = FjA.R(this.entries);
-            WtW expired = new WtW();
+            ObjectArrayList expired = new ObjectArrayList();
             while (enumerator.MoveNext())
             {
                 string current = (string)enumerator.Current;
@@ -109,9 +109,9 @@ namespace ConnectorMetadata
             {
                 FjA.J(this.entries, oldest.ComputeIdString(), null);
             }
-            for (int i = 0; i < expired.s(); i++)
+            for (int i = 0; i < expired.Count(); i++)
             {
-                FjA.J(this.entries, (string)expired.X(i), null);
+                FjA.J(this.entries, (string)expired.Get(i), null);
             }
         }
     }

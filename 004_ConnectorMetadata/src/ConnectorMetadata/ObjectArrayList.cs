@@ -7,19 +7,19 @@ using EvdeFen.Sql;
 namespace ConnectorMetadata
 {
     /// <summary>
-    /// A list of objects: Add, s (count), X (get by position).
+    /// A list of objects: Add, Count, Get (by position), RemoveAt.
     /// </summary>
-    internal sealed class WtW
+    internal sealed class ObjectArrayList
     {
         private readonly List<object> items = new List<object>();
 
         public void Add(object value) { items.Add(value); }
 
-        public int s() { return items.Count; }
+        public int Count() { return items.Count; }
 
-        public object X(int index) { return items[index]; }
+        public object Get(int index) { return items[index]; }
 
-        public void V(int index) { items.RemoveAt(index); }
+        public void RemoveAt(int index) { items.RemoveAt(index); }
 
         public void Clear() { items.Clear(); }
     }
