@@ -323,7 +323,7 @@ namespace ConnectorMetadata
             // If there is a Condition, turn it into a filter 
             if (QueryParser != null && QueryParser.GetStatement() != null)
             {
-                string tableName = SqlWriter.E(QueryParser.GetStatement());
+                string tableName = SqlWriter.GetTableName(QueryParser.GetStatement());
                 SqlTable table = QueryParser.GetStatement().GetTable();
                 string catalog = table.GetCatalog();
                 string schema = table.GetSchema();
@@ -332,7 +332,7 @@ namespace ConnectorMetadata
                 try
                 {
                     TableSchema tableSchema = new TableSchema(ColumnHelper.A((IDataConnection)this.Connection, catalog, schema, tableName));
-                    string criteria = SqlWriter.h(QueryParser.GetStatement(), tableSchema, true);
+                    string criteria = SqlWriter.GetCriteria(QueryParser.GetStatement(), tableSchema, true);
                     if (!ConnectionUtils.IsNullOrEmpty(criteria))
                     {
                         properties.SetValue("criteria", criteria);
@@ -342,12 +342,12 @@ namespace ConnectorMetadata
                 {
                 }
 
-                string orderBy = SqlWriter.K(QueryParser.GetStatement(), true);
+                string orderBy = SqlWriter.GetOrderBy(QueryParser.GetStatement(), true);
                 if (!ConnectionUtils.IsNullOrEmpty(orderBy))
                 {
                     properties.SetValue("OrderBy", orderBy);
                 }
-                string limit = SqlWriter.K(QueryParser.GetStatement());
+                string limit = SqlWriter.GetLimit(QueryParser.GetStatement());
                 if (!ConnectionUtils.IsNullOrEmpty(limit))
                 {
                     properties.SetValue("limit", limit);

@@ -12,25 +12,25 @@ namespace ConnectorMetadata
     /// </summary>
     internal sealed class ProviderBaseSettings
     {
-        public string E(SqlStatement statement)
+        public string GetTableName(SqlStatement statement)
         {
             return statement.GetTableName();
         }
 
         /// <summary>The WHERE text; the evaluation of it is the engine's.</summary>
-        public string h(SqlStatement statement, TableSchema schema, bool internalNames)
+        public string GetCriteria(SqlStatement statement, TableSchema schema, bool internalNames)
         {
             return statement.GetCriteria() == null ? null : statement.GetCriteria().ToString();
         }
 
         /// <summary>The ORDER BY text; the engine sorts the rows.</summary>
-        public string K(SqlStatement statement, bool internalNames)
+        public string GetOrderBy(SqlStatement statement, bool internalNames)
         {
             return null;
         }
 
         /// <summary>The row limit, when the statement has one.</summary>
-        public string K(SqlStatement statement)
+        public string GetLimit(SqlStatement statement)
         {
             int limit = statement is SqlQueryStatement ? ((SqlQueryStatement)statement).GetLimit() : -1;
             return limit >= 0 ? limit.ToString(System.Globalization.CultureInfo.InvariantCulture) : null;
