@@ -36,8 +36,6 @@ namespace ConnectorMetadata
             }
         }
 
-        public static string R(int code) { return FromCode(code); }
-
         /// <summary>The code of a type name; unknown names are text.</summary>
         public static int ToCode(string name)
         {

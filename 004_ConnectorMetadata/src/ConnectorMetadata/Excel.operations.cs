@@ -114,7 +114,7 @@ columnTypes.Append(";");
 
 internalColumns.Append(tableColumns[i].GetExtraInfo("internalcolumnname")
 );
-columnTypes.Append(DataTypeNames.R(tableColumns[i].GetDataType()) );
+columnTypes.Append(DataTypeNames.FromCode(tableColumns[i].GetDataType()) );
 }
 
 target.SetValue( "internalcolumns",internalColumns.ToString());
