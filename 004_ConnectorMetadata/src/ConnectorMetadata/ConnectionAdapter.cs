@@ -176,7 +176,7 @@ namespace ConnectorMetadata
         private StatementResult Change(SqlParser parser, ConnectionProperties input, string operation)
         {
             input.SetValue("operation", operation);
-            providerConnection.N(null);
+            providerConnection.StartResults(null);
             List<ConnectionProperties> rows = Run(Operation("MELMETRO.EXCELADOOPS.EXECUTEOPERATION"), input, parser);
             StatementResult result = new StatementResult();
             result.RecordsAffected = providerConnection.GetResults("LastResultInfo").Count;

@@ -484,7 +484,7 @@ ProviderConnection con=Connection.GetProviderConnection();
 ResultRecord[]rows;
 try
 {
-rows=con.A(query);
+rows=con.RunQuery(query);
 }
 catch( Exception ex)
 {
@@ -554,7 +554,7 @@ throw ErrorFactory.Create("ExcecuteOperationException","The operation [{0}] is n
 try
 {
 // Runs after the operation and before the result info is stored.
-con.N(null);
+con.StartResults(null);
 }
 catch(Exception ex)
 {
@@ -652,7 +652,7 @@ info.AddRow(values);
 
 try
 {
-con.F("LastResultInfo",info);
+con.AddResult("LastResultInfo",info);
 }
 catch(Exception ex)
 {

@@ -20,7 +20,7 @@ namespace ConnectorMetadata
             this.runner = runner;
         }
 
-        public ConnectionProperties[] A(string query)
+        public ConnectionProperties[] RunQuery(string query)
         {
             if (runner == null)
             {
@@ -30,12 +30,12 @@ namespace ConnectorMetadata
         }
 
         /// <summary>Starts a new set of result records.</summary>
-        public void N(string name)
+        public void StartResults(string name)
         {
             results.Clear();
         }
 
-        public void F(string name, ConnectionProperties record)
+        public void AddResult(string name, ConnectionProperties record)
         {
             List<ConnectionProperties> list;
             if (!results.TryGetValue(name, out list)) results[name] = list = new List<ConnectionProperties>();
