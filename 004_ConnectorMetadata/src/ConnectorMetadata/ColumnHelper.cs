@@ -27,13 +27,13 @@ namespace ConnectorMetadata
         }
 
         /// <summary>The columns of a table as the connection lists them.</summary>
-        public static ColumnInfo[] A(IDataConnection connection, string catalog, string schema, string table)
+        public static ColumnInfo[] GetColumns(IDataConnection connection, string catalog, string schema, string table)
         {
             return connection.GetColumns(catalog, schema, table);
         }
 
         /// <summary>Adds the connection's sign-in and proxy settings to a download request.</summary>
-        public static void V(ConnectionProperties request, IDataConnection connection)
+        public static void AddConnectionSettings(ConnectionProperties request, IDataConnection connection)
         {
             foreach (string name in new string[] { "User", "Password", "OAuthAccessToken", "ProxyServer", "ProxyPort", "ProxyUser", "ProxyPassword", "SSLServerCert" })
             {

@@ -331,7 +331,7 @@ namespace ConnectorMetadata
                 // goes ahead without a filter rather than failing.
                 try
                 {
-                    TableSchema tableSchema = new TableSchema(ColumnHelper.A((IDataConnection)this.Connection, catalog, schema, tableName));
+                    TableSchema tableSchema = new TableSchema(ColumnHelper.GetColumns((IDataConnection)this.Connection, catalog, schema, tableName));
                     string criteria = SqlWriter.GetCriteria(QueryParser.GetStatement(), tableSchema, true);
                     if (!ConnectionUtils.IsNullOrEmpty(criteria))
                     {
@@ -545,7 +545,7 @@ namespace ConnectorMetadata
                 {
                     ConnectionProperties downloadProperties = this.ExecutionContext.CopyInput();
                     ConnectionUtils.CopyValues(properties, downloadProperties, false);
-                    ColumnHelper.V(downloadProperties, (IDataConnection)this.Connection);
+                    ColumnHelper.AddConnectionSettings(downloadProperties, (IDataConnection)this.Connection);
                     DownloadSignIn.AddBasicAuthorization(this.ExecutionContext, downloadProperties, this.Connection);
                     DownloadRequest request = new DownloadRequest(this.ExecutionContext, downloadProperties);
                     // Each download goes to a new .xlsx file, named with a value from
