@@ -145,7 +145,7 @@ bool useInternalName=ProviderRegistry.dbOptionBuilder.GetConfigAsBoolean(DbOptio
 bool hasHeader=Connection.GetBoolProperty("Header",true);
 
 
-int columnCount=schema.c();
+int columnCount=schema.GetColumnCount();
 
 bool found=
 false;
@@ -154,7 +154,7 @@ false;
 
 // Throws when the schema has no columns, since columnCount-1 is then -1; the exception is wrapped
 // below.
-ColumnInfo lastColumn=schema.W(columnCount-1);
+ColumnInfo lastColumn=schema.GetColumn(columnCount-1);
 
 
 for(int 
@@ -184,7 +184,7 @@ for(int x=0;x<columnCount;
 
 x++)
 {
-ColumnInfo info=schema.W(x);
+ColumnInfo info=schema.GetColumn(x);
 if(StringUtil.EqualsIgnoreCase(name,info.GetColumnName() ) )
 {
 found=

@@ -18,12 +18,12 @@ namespace ConnectorMetadata
             this.columns = columns ?? new ColumnInfo[0];
         }
 
-        public int c()
+        public int GetColumnCount()
         {
             return columns.Length;
         }
 
-        public ColumnInfo W(int index)
+        public ColumnInfo GetColumn(int index)
         {
             return columns[index];
         }
