@@ -101,7 +101,7 @@ namespace ConnectorMetadata
             context["query"] = query;
             context["queryid"] = Guid.NewGuid().ToString("N");
             context["language.service"] = service;
-            service.Sk("_connection").SetValue("connectionobject", GetConnectionProperty("_userconnection"));
+            service.GetRecord("_connection").SetValue("connectionobject", GetConnectionProperty("_userconnection"));
             object file = GetSettingObject("ExcelFile");
             if (file is Stream) context["file"] = file;
             try

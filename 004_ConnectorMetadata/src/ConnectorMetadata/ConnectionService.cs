@@ -13,7 +13,7 @@ namespace ConnectorMetadata
     {
         private readonly Dictionary<string, ConnectionProperties> records = new Dictionary<string, ConnectionProperties>(StringComparer.OrdinalIgnoreCase);
 
-        public ConnectionProperties Sk(string name)
+        public ConnectionProperties GetRecord(string name)
         {
             ConnectionProperties record;
             if (!records.TryGetValue(name, out record))

@@ -26,7 +26,7 @@ request.SetValue("operation","GetTables");
 
 ConnectionService service=(ConnectionService)context.GetObject("language.service");
 
-ResultRecord connection=service.Sk("_connection");
+ResultRecord connection=service.GetRecord("_connection");
 
 request.SetValue("connectionobject",connection.GetValue("connectionobject"));
 
