@@ -575,7 +575,7 @@ namespace ConnectorMetadata
                 // The A1 and R1C1 paths both pass the sheet name through ParserHelpers.q before
                 // the lookup.
                 sheetName = ParserHelpers.q(sheetName);
-                sheetIndex = context.dew.wH(sheetName);
+                sheetIndex = context.dew.IndexOf(sheetName);
                 if ((sheetIndex == -1))
                 {
                     return new ErrorExpression(ErrorValue.G, context);
@@ -767,7 +767,7 @@ namespace ConnectorMetadata
                     return null;
                 }
                 sheetName = ParserHelpers.q(sheetName);
-                sheetIndex = context.dew.wH(sheetName);
+                sheetIndex = context.dew.IndexOf(sheetName);
                 if ((sheetIndex == -1))
                 {
                     return new ErrorExpression(ErrorValue.G, context);

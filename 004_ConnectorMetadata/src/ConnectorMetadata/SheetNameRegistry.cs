@@ -17,7 +17,7 @@ namespace ConnectorMetadata
         }
 
         /// <summary>The position of the sheet, or -1.</summary>
-        public int wH(string name)
+        public int IndexOf(string name)
         {
             return names.FindIndex(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase));
         }
