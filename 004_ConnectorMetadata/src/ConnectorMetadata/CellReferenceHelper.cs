@@ -53,39 +53,39 @@ namespace ConnectorMetadata
         }
 
         /// <summary>Formats text with string arguments.</summary>
-        public static string D(string format, string[] args)
+        public static string Format(string format, string[] args)
         {
             return string.Format(System.Globalization.CultureInfo.InvariantCulture, format, (object[])args);
         }
 
         /// <summary>The text of a number.</summary>
-        public static string D(int value)
+        public static string FormatNumber(int value)
         {
             return value.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>Packs a row and column (from 0) into one key: the row high, the column low.</summary>
-        public static long Z(int row, int column)
+        public static long PackKey(int row, int column)
         {
             return ((long)row << 32) | (uint)column;
         }
 
         /// <summary>The packed key (row high, column low, both from 0) of a reference such as "B3".</summary>
-        public static long h(string reference)
+        public static long ReferenceKey(string reference)
         {
             int row, column;
             Parse(reference, out row, out column);
-            return Z(row - 1, column - 1);
+            return PackKey(row - 1, column - 1);
         }
 
         /// <summary>The reference text of a row and column from 0.</summary>
-        public static string s(int row, int column)
+        public static string ZeroBasedReference(int row, int column)
         {
             return ToReference(row + 1, column + 1);
         }
 
         /// <summary>Reads a number token into value[0].</summary>
-        public static void p(string token, double[] value)
+        public static void ParseNumber(string token, double[] value)
         {
             value[0] = double.Parse(token, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
         }

@@ -73,7 +73,7 @@ namespace ConnectorMetadata
         public void SetCellRef(String argReference)
         {
             this.cell_reference = argReference;
-            long long_val = CellReferenceHelper.h(argReference);
+            long long_val = CellReferenceHelper.ReferenceKey(argReference);
             this.cell_col = (int) long_val;
             this.cell_row = (int) ((long_val >> 32) & 0xFFFFFFFFL);
 
@@ -151,11 +151,11 @@ namespace ConnectorMetadata
         {
             DelimitedBuilder string_builder = new DelimitedBuilder();
 
-            string_builder.Append(CellReferenceHelper.D("<comment authorId=\"{0}\"", new string[] { CellReferenceHelper.D(this.author_key) }));
+            string_builder.Append(CellReferenceHelper.Format("<comment authorId=\"{0}\"", new string[] { CellReferenceHelper.FormatNumber(this.author_key) }));
             if(!ConnectionUtils.IsNullOrEmpty(this.compatible_numeric_Id))
-                string_builder.Append(CellReferenceHelper.D(" shapeId=\"{0}\"", new string[] { this.compatible_numeric_Id }));
+                string_builder.Append(CellReferenceHelper.Format(" shapeId=\"{0}\"", new string[] { this.compatible_numeric_Id }));
 
-            string_builder.Append(CellReferenceHelper.D(" ref=\"{0}\">", new string[] { CellReferenceHelper.s(this.cell_row, this.cell_col) }));
+            string_builder.Append(CellReferenceHelper.Format(" ref=\"{0}\">", new string[] { CellReferenceHelper.ZeroBasedReference(this.cell_row, this.cell_col) }));
             string_builder.Append("<text>");
 
             // The lead run goes first, ahead of the body runs, matching the order it was read in.

@@ -112,7 +112,7 @@ namespace ConnectorMetadata
                 // index into this list.
                 for (int i = 0; i < this.authors.Count(); ++i)
                 {
-                    string_builder.Append(CellReferenceHelper.D("<author>{0}</author>", new string[] { this.authors.Get(i).ToString() }));
+                    string_builder.Append(CellReferenceHelper.Format("<author>{0}</author>", new string[] { this.authors.Get(i).ToString() }));
                 }
                 string_builder.Append("</authors>");
                 string_builder.Append("<commentList>");
@@ -167,7 +167,7 @@ namespace ConnectorMetadata
                 foreach (Comment comment in this.comments.GetValues())
                 {
                     comment.ShiftColumn(argI, argJ);
-                    new_comments.Put(CellReferenceHelper.Z(comment.GetRow(), comment.GetColumn()), comment);
+                    new_comments.Put(CellReferenceHelper.PackKey(comment.GetRow(), comment.GetColumn()), comment);
                 }
                 this.comments = new_comments;
             }
@@ -196,7 +196,7 @@ namespace ConnectorMetadata
                     else
                     {
                         comment.ShiftColumn(argI, -argJ);
-                        new_comments.Put(CellReferenceHelper.Z(comment.GetRow(), comment.GetColumn()), comment);
+                        new_comments.Put(CellReferenceHelper.PackKey(comment.GetRow(), comment.GetColumn()), comment);
                     }
                 }
 
@@ -219,7 +219,7 @@ namespace ConnectorMetadata
                 foreach (Comment comment in this.comments.GetValues())
                 {
                     comment.ShiftRow(argI, argJ);
-                    new_comments.Put(CellReferenceHelper.Z(comment.GetRow(), comment.GetColumn()), comment);
+                    new_comments.Put(CellReferenceHelper.PackKey(comment.GetRow(), comment.GetColumn()), comment);
                 }
                 this.comments = new_comments;
             }
@@ -243,7 +243,7 @@ namespace ConnectorMetadata
                     if (!condition)
                     {
                         comment.ShiftRow(argI, -argJ);
-                        new_comments.Put(CellReferenceHelper.Z(comment.GetRow(), comment.GetColumn()), comment);
+                        new_comments.Put(CellReferenceHelper.PackKey(comment.GetRow(), comment.GetColumn()), comment);
 
                     }
                 }
@@ -373,7 +373,7 @@ namespace ConnectorMetadata
                                 // The comment is stored under the row and column taken from its
                                 // ref attribute; a second comment for the same cell goes under the
                                 // same key.
-                                long cell_compound_key = CellReferenceHelper.Z(this.cur_comment.GetRow(), this.cur_comment.GetColumn());
+                                long cell_compound_key = CellReferenceHelper.PackKey(this.cur_comment.GetRow(), this.cur_comment.GetColumn());
                                 this.comments.Put(cell_compound_key, this.cur_comment);
                                 // Tells the owning sheet that this cell has a comment.
                                 this.parent.sV(this.cur_comment.GetRow(), this.cur_comment.GetColumn());

@@ -77,18 +77,18 @@ namespace ConnectorMetadata
             for(int i = 0; i < workheets.Count(); ++i) 
             {
                 // content types for a workheet itself
-                sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/worksheets/sheet{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml\"/>", new string[] { CellReferenceHelper.D(i+1) }));
+                sb.Append(CellReferenceHelper.Format("<Override PartName=\"/xl/worksheets/sheet{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml\"/>", new string[] { CellReferenceHelper.FormatNumber(i+1) }));
                 sb.Append("\r\n");
                 Worksheet ws = (Worksheet) workheets.Get(i);
                 // A comments override is written only for sheets whose jE value is above zero.
                 if(ws.jE() > 0)
                 {
-                    sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/comments{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml\"/>", new string[] { CellReferenceHelper.D(i+1) }));
+                    sb.Append(CellReferenceHelper.Format("<Override PartName=\"/xl/comments{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml\"/>", new string[] { CellReferenceHelper.FormatNumber(i+1) }));
                     sb.Append("\r\n");
                 }
                 if(ws.jl()) 
                 {
-                    sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/drawings/drawing{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.drawing+xml\"/>", new string[] { CellReferenceHelper.D(i+1) }));
+                    sb.Append(CellReferenceHelper.Format("<Override PartName=\"/xl/drawings/drawing{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.drawing+xml\"/>", new string[] { CellReferenceHelper.FormatNumber(i+1) }));
                     sb.Append("\r\n");
 
                     int totalCharts = ws.jK();
@@ -96,7 +96,7 @@ namespace ConnectorMetadata
                     {
                         Chart charts = ws.Fx(j);
 
-                        sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/charts/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.drawingml.chart+xml\"/>", new string[] { charts.l() }));
+                        sb.Append(CellReferenceHelper.Format("<Override PartName=\"/xl/charts/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.drawingml.chart+xml\"/>", new string[] { charts.l() }));
                         sb.Append("\r\n");
                     }
                 }
@@ -110,7 +110,7 @@ namespace ConnectorMetadata
                         // Only table indexes above zero get an override.
                         if(tableAssocIndex > 0)
                         {
-                            sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/tables/table{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.table+xml\"/>", new string[] { CellReferenceHelper.D(tableAssocIndex) }));
+                            sb.Append(CellReferenceHelper.Format("<Override PartName=\"/xl/tables/table{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.table+xml\"/>", new string[] { CellReferenceHelper.FormatNumber(tableAssocIndex) }));
                             sb.Append("\r\n");
                         }
                     }
@@ -120,7 +120,7 @@ namespace ConnectorMetadata
                 for(int j = 0; j < pts.Count(); ++j)
                 {
                     PivotTable pt = (PivotTable) pts.Get(j);
-                    sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/pivotTables/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotTable+xml\"/>", new string[] { pt.Y() }));
+                    sb.Append(CellReferenceHelper.Format("<Override PartName=\"/xl/pivotTables/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotTable+xml\"/>", new string[] { pt.Y() }));
                     sb.Append("\r\n");
                 }
             }
@@ -153,9 +153,9 @@ namespace ConnectorMetadata
                 PivotCache _cache = (PivotCache) argSource.Get(i);
                 // Each pivot cache adds two parts, its definition and its records, under their own
                 // names.
-                _sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/pivotCache/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheDefinition+xml\"/>", new string[] { _cache.W() }));
+                _sb.Append(CellReferenceHelper.Format("<Override PartName=\"/xl/pivotCache/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheDefinition+xml\"/>", new string[] { _cache.W() }));
                 _sb.Append("\r\n");
-                _sb.Append(CellReferenceHelper.D("<Override PartName=\"/xl/pivotCache/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheRecords+xml\"/>", new string[] { _cache.J() }));
+                _sb.Append(CellReferenceHelper.Format("<Override PartName=\"/xl/pivotCache/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheRecords+xml\"/>", new string[] { _cache.J() }));
                 
                 _sb.Append("\r\n");
             }

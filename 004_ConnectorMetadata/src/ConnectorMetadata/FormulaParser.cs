@@ -212,7 +212,7 @@ namespace ConnectorMetadata
                             double[] value;
                             double[] buffer = new double[1];
                             value = buffer;
-                            CellReferenceHelper.p(token, value);
+                            CellReferenceHelper.ParseNumber(token, value);
                             operators.Push(value[0]);
                         }
                         else if (ParserHelpers.l(token))
@@ -311,7 +311,7 @@ namespace ConnectorMetadata
                     double[] numberValue;
                     double[] buffer = new double[1];
                     numberValue = buffer;
-                    CellReferenceHelper.p(token, numberValue);
+                    CellReferenceHelper.ParseNumber(token, numberValue);
                     operands.Push((object)new NumberExpression(numberValue[0], context));
                     state = 4;
                 }

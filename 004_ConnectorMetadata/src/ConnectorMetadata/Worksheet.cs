@@ -21,7 +21,7 @@ namespace ConnectorMetadata
         /// <summary>Marks a cell (row and column from 0) as holding a comment.</summary>
         public void sV(int row, int column)
         {
-            commentCells.Add(CellReferenceHelper.Z(row, column));
+            commentCells.Add(CellReferenceHelper.PackKey(row, column));
         }
 
         /// <summary>The number of cells with comments.</summary>
