@@ -360,8 +360,7 @@ internal class ScriptDefinitions
   public bool HasScript (string name) {
     // Exists exactly when GetScript returns non-null, so the same case-insensitive and null rules
     // apply.
-    bool ret = (GetScript(name) != null);
-    return ret;
+    return (GetScript(name) != null);
   }
 
     
@@ -385,8 +384,7 @@ internal class ScriptDefinitions
   Returns the definitions
 */
   public static ScriptDefinitions GetDefault() {
-    ScriptDefinitions ret = ForProvider("OData");
-    return ret;
+    return ForProvider("OData");
   }
 
   /// <summary>

@@ -43,48 +43,34 @@ public class ODataProviderFactory : DbProviderFactory
 
   public override DbCommand CreateCommand() 
   {
-    DbCommand ret = new ODataFactoryCommand();
-
-    return ret;
+    return new ODataFactoryCommand();
   }
 
   public override DbCommandBuilder CreateCommandBuilder() 
   {
-    DbCommandBuilder ret = new ODataFactoryCommandBuilder();
-
-    return ret;
+    return new ODataFactoryCommandBuilder();
   }
 
   public override DbConnection CreateConnection() 
   {
-    DbConnection ret = new ODataFactoryConnection();
-    
-    return ret;
+    return new ODataFactoryConnection();
   }
 
   public override DbDataAdapter CreateDataAdapter() 
   {
-    DbDataAdapter ret = new ODataFactoryDataAdapter();
-
-    return ret;
+    return new ODataFactoryDataAdapter();
   }
 
   public override DbDataSourceEnumerator CreateDataSourceEnumerator() {
-    DbDataSourceEnumerator ret = new ODataDataSourceEnumerator();
-    
-    return ret;
+    return new ODataDataSourceEnumerator();
   }
 
   public override DbParameter CreateParameter() {
-    DbParameter ret = new ODataFactoryParameter();
-    
-    return ret;
+    return new ODataFactoryParameter();
   }
 
   public override DbConnectionStringBuilder CreateConnectionStringBuilder() {
-    DbConnectionStringBuilder ret = new ODataFactoryConnectionStringBuilder();
-    
-    return ret;
+    return new ODataFactoryConnectionStringBuilder();
   }
 
 } // ODataProviderFactory
