@@ -20,8 +20,7 @@ namespace System.Data.CData.OData {
       // without passing through this setter is not reflected here unless SetValue or other code
       // keeps the two in step.
       get {
-        int MaxRows = this._MaxRows;
-        return MaxRows;
+        return this._MaxRows;
       }
       set {
         this._MaxRows = value;
@@ -42,8 +41,7 @@ namespace System.Data.CData.OData {
     [Description("A boolean indicating navigation properties should be promoted to full views.")]
     public bool NavigationPropertiesAsViews {
       get {
-        bool NavigationPropertiesAsViews = this._NavigationPropertiesAsViews;
-        return NavigationPropertiesAsViews;
+        return this._NavigationPropertiesAsViews;
       }
       set {
         // Storing the field before SetValue means the getter already returns the new value if
@@ -65,8 +63,7 @@ namespace System.Data.CData.OData {
     [Description("The access token for connecting using OAuth.")]
     public string OAuthAccessToken {
       get {
-        string OAuthAccessToken = this._OAuthAccessToken;
-        return OAuthAccessToken;
+        return this._OAuthAccessToken;
       }
       set {
         // A null value is stored as given. What the connection string does with a null entry
@@ -83,8 +80,7 @@ namespace System.Data.CData.OData {
     [DefaultValue("")]
     public string OAuthAccessTokenSecret {
       get {
-        string OAuthAccessTokenSecret = this._OAuthAccessTokenSecret;
-        return OAuthAccessTokenSecret;
+        return this._OAuthAccessTokenSecret;
       }
       set {
         this._OAuthAccessTokenSecret = value;
@@ -99,8 +95,7 @@ namespace System.Data.CData.OData {
     [DefaultValue("")]
     public string OAuthAccessTokenURL {
       get {
-        string OAuthAccessTokenURL = this._OAuthAccessTokenURL;
-        return OAuthAccessTokenURL;
+        return this._OAuthAccessTokenURL;
       }
       set {
         this._OAuthAccessTokenURL = value;
@@ -115,8 +110,7 @@ namespace System.Data.CData.OData {
     [Category("OAuth")]
     public string OAuthAuthorizationURL {
       get {
-        string OAuthAuthorizationURL = this._OAuthAuthorizationURL;
-        return OAuthAuthorizationURL;
+        return this._OAuthAuthorizationURL;
       }
       set {
         this._OAuthAuthorizationURL = value;
@@ -131,8 +125,7 @@ namespace System.Data.CData.OData {
     [Category("OAuth")]
     public string OAuthClientId {
       get {
-        string OAuthClientId = this._OAuthClientId;
-        return OAuthClientId;
+        return this._OAuthClientId;
       }
       set {
         this._OAuthClientId = value;
@@ -147,8 +140,7 @@ namespace System.Data.CData.OData {
     [Description("The client secret assigned when you register your application with an OAuth authorization server.")]
     public string OAuthClientSecret {
       get {
-        string OAuthClientSecret = this._OAuthClientSecret;
-        return OAuthClientSecret;
+        return this._OAuthClientSecret;
       }
       set {
         this._OAuthClientSecret = value;
@@ -169,8 +161,7 @@ namespace System.Data.CData.OData {
     [Category("OAuth")]
     public string OAuthGrantType {
       get {
-        string OAuthGrantType = this._OAuthGrantType;
-        return OAuthGrantType;
+        return this._OAuthGrantType;
       }
       set {
         // The converter only offers choices, and this setter accepts any string. Code that reads
@@ -187,8 +178,7 @@ namespace System.Data.CData.OData {
     [Category("OAuth")]
     public bool OAuthIncludeCallbackURL {
       get {
-        bool OAuthIncludeCallbackURL = this._OAuthIncludeCallbackURL;
-        return OAuthIncludeCallbackURL;
+        return this._OAuthIncludeCallbackURL;
       }
       set {
         this._OAuthIncludeCallbackURL = value;
@@ -207,8 +197,7 @@ namespace System.Data.CData.OData {
     [Description("A comma-separated list of other parameters to submit in the request for the OAuth access token in the format paramname=value.")]
     public string OAuthParams {
       get {
-        string OAuthParams = this._OAuthParams;
-        return OAuthParams;
+        return this._OAuthParams;
       }
       set {
         this._OAuthParams = value;
@@ -229,8 +218,7 @@ namespace System.Data.CData.OData {
     [TypeConverter(typeof(ODataConnectionStringBuilderConverter))]
     public string OAuthPasswordGrantMode {
       get {
-        string OAuthPasswordGrantMode = this._OAuthPasswordGrantMode;
-        return OAuthPasswordGrantMode;
+        return this._OAuthPasswordGrantMode;
       }
       set {
         this._OAuthPasswordGrantMode = value;
@@ -245,8 +233,7 @@ namespace System.Data.CData.OData {
     [Description("The OAuth refresh token for the corresponding OAuth access token.")]
     public string OAuthRefreshToken {
       get {
-        string OAuthRefreshToken = this._OAuthRefreshToken;
-        return OAuthRefreshToken;
+        return this._OAuthRefreshToken;
       }
       set {
         this._OAuthRefreshToken = value;
@@ -261,8 +248,7 @@ namespace System.Data.CData.OData {
     [DefaultValue("")]
     public string OAuthRefreshTokenURL {
       get {
-        string OAuthRefreshTokenURL = this._OAuthRefreshTokenURL;
-        return OAuthRefreshTokenURL;
+        return this._OAuthRefreshTokenURL;
       }
       set {
         this._OAuthRefreshTokenURL = value;
@@ -277,8 +263,7 @@ namespace System.Data.CData.OData {
     [Description("The URL the service provides to retrieve request tokens from. This is required in OAuth 1.0.")]
     public string OAuthRequestTokenURL {
       get {
-        string OAuthRequestTokenURL = this._OAuthRequestTokenURL;
-        return OAuthRequestTokenURL;
+        return this._OAuthRequestTokenURL;
       }
       set {
         this._OAuthRequestTokenURL = value;
@@ -298,8 +283,7 @@ namespace System.Data.CData.OData {
     [Category("OAuth")]
     public string OAuthSettingsLocation {
       get {
-        string OAuthSettingsLocation = this._OAuthSettingsLocation;
-        return OAuthSettingsLocation;
+        return this._OAuthSettingsLocation;
       }
       set {
         this._OAuthSettingsLocation = value;
@@ -314,8 +298,7 @@ namespace System.Data.CData.OData {
     [Description("The verifier code returned from the OAuth authorization URL.")]
     public string OAuthVerifier {
       get {
-        string OAuthVerifier = this._OAuthVerifier;
-        return OAuthVerifier;
+        return this._OAuthVerifier;
       }
       set {
         this._OAuthVerifier = value;
@@ -336,8 +319,7 @@ namespace System.Data.CData.OData {
     [Description("The version of OAuth being used.")]
     public string OAuthVersion {
       get {
-        string OAuthVersion = this._OAuthVersion;
-        return OAuthVersion;
+        return this._OAuthVersion;
       }
       set {
         this._OAuthVersion = value;
@@ -358,8 +340,7 @@ namespace System.Data.CData.OData {
     [Category("")]
     public string ODataVersion {
       get {
-        string ODataVersion = this._ODataVersion;
-        return ODataVersion;
+        return this._ODataVersion;
       }
       set {
         this._ODataVersion = value;
@@ -374,8 +355,7 @@ namespace System.Data.CData.OData {
     [DefaultValue(false)]
     public bool Offline {
       get {
-        bool Offline = this._Offline;
-        return Offline;
+        return this._Offline;
       }
       set {
         this._Offline = value;
@@ -394,8 +374,7 @@ namespace System.Data.CData.OData {
     [DefaultValue("")]
     public string Other {
       get {
-        string Other = this._Other;
-        return Other;
+        return this._Other;
       }
       set {
         this._Other = value;
@@ -414,8 +393,7 @@ namespace System.Data.CData.OData {
     [DisplayName("Pagesize")]
     public int Pagesize {
       get {
-        int Pagesize = this._Pagesize;
-        return Pagesize;
+        return this._Pagesize;
       }
       set {
         this._Pagesize = value;
@@ -436,8 +414,7 @@ namespace System.Data.CData.OData {
     [Category("Authentication")]
     public string Password {
       get {
-        string Password = this._Password;
-        return Password;
+        return this._Password;
       }
       set {
         this._Password = value;
@@ -456,8 +433,7 @@ namespace System.Data.CData.OData {
     [DefaultValue(60)]
     public int PoolIdleTimeout {
       get {
-        int PoolIdleTimeout = this._PoolIdleTimeout;
-        return PoolIdleTimeout;
+        return this._PoolIdleTimeout;
       }
       set {
         this._PoolIdleTimeout = value;
@@ -476,8 +452,7 @@ namespace System.Data.CData.OData {
     [Description("The maximum connections in the pool.")]
     public int PoolMaxSize {
       get {
-        int PoolMaxSize = this._PoolMaxSize;
-        return PoolMaxSize;
+        return this._PoolMaxSize;
       }
       set {
         this._PoolMaxSize = value;
@@ -492,8 +467,7 @@ namespace System.Data.CData.OData {
     [Category("")]
     public int PoolMinSize {
       get {
-        int PoolMinSize = this._PoolMinSize;
-        return PoolMinSize;
+        return this._PoolMinSize;
       }
       set {
         this._PoolMinSize = value;
@@ -508,8 +482,7 @@ namespace System.Data.CData.OData {
     [DefaultValue(60)]
     public int PoolWaitTime {
       get {
-        int PoolWaitTime = this._PoolWaitTime;
-        return PoolWaitTime;
+        return this._PoolWaitTime;
       }
       set {
         this._PoolWaitTime = value;
@@ -530,8 +503,7 @@ namespace System.Data.CData.OData {
     [RefreshProperties(RefreshProperties.All)]
     public string ProxyAuthScheme {
       get {
-        string ProxyAuthScheme = this._ProxyAuthScheme;
-        return ProxyAuthScheme;
+        return this._ProxyAuthScheme;
       }
       set {
         this._ProxyAuthScheme = value;
@@ -550,8 +522,7 @@ namespace System.Data.CData.OData {
     [Category("Proxy")]
     public bool ProxyAutoDetect {
       get {
-        bool ProxyAutoDetect = this._ProxyAutoDetect;
-        return ProxyAutoDetect;
+        return this._ProxyAutoDetect;
       }
       set {
         this._ProxyAutoDetect = value;
@@ -570,8 +541,7 @@ namespace System.Data.CData.OData {
     [DisplayName("Proxy Exceptions")]
     public string ProxyExceptions {
       get {
-        string ProxyExceptions = this._ProxyExceptions;
-        return ProxyExceptions;
+        return this._ProxyExceptions;
       }
       set {
         this._ProxyExceptions = value;
@@ -587,8 +557,7 @@ namespace System.Data.CData.OData {
     [RefreshProperties(RefreshProperties.All)]
     public string ProxyPassword {
       get {
-        string ProxyPassword = this._ProxyPassword;
-        return ProxyPassword;
+        return this._ProxyPassword;
       }
       set {
         this._ProxyPassword = value;
@@ -607,8 +576,7 @@ namespace System.Data.CData.OData {
     [DisplayName("Proxy Port")]
     public int ProxyPort {
       get {
-        int ProxyPort = this._ProxyPort;
-        return ProxyPort;
+        return this._ProxyPort;
       }
       set {
         this._ProxyPort = value;
@@ -623,8 +591,7 @@ namespace System.Data.CData.OData {
     [Category("Proxy")]
     public string ProxyServer {
       get {
-        string ProxyServer = this._ProxyServer;
-        return ProxyServer;
+        return this._ProxyServer;
       }
       set {
         this._ProxyServer = value;
@@ -641,8 +608,7 @@ namespace System.Data.CData.OData {
     [RefreshProperties(RefreshProperties.All)]
     public string ProxySSLType {
       get {
-        string ProxySSLType = this._ProxySSLType;
-        return ProxySSLType;
+        return this._ProxySSLType;
       }
       set {
         this._ProxySSLType = value;
@@ -657,8 +623,7 @@ namespace System.Data.CData.OData {
     [Category("Proxy")]
     public string ProxyUser {
       get {
-        string ProxyUser = this._ProxyUser;
-        return ProxyUser;
+        return this._ProxyUser;
       }
       set {
         this._ProxyUser = value;
@@ -677,8 +642,7 @@ namespace System.Data.CData.OData {
     [DefaultValue("")]
     public string PseudoColumns {
       get {
-        string PseudoColumns = this._PseudoColumns;
-        return PseudoColumns;
+        return this._PseudoColumns;
       }
       set {
         this._PseudoColumns = value;
@@ -693,8 +657,7 @@ namespace System.Data.CData.OData {
     [Category("")]
     public bool Readonly {
       get {
-        bool Readonly = this._Readonly;
-        return Readonly;
+        return this._Readonly;
       }
       set {
         this._Readonly = value;
@@ -733,8 +696,7 @@ namespace System.Data.CData.OData {
     [Category("")]
     public string ServerTimeZone {
       get {
-        string ServerTimeZone = this._ServerTimeZone;
-        return ServerTimeZone;
+        return this._ServerTimeZone;
       }
       set {
         this._ServerTimeZone = value;
@@ -753,8 +715,7 @@ namespace System.Data.CData.OData {
     [DefaultValue("")]
     public string SharePointSSODomain {
       get {
-        string SharePointSSODomain = this._SharePointSSODomain;
-        return SharePointSSODomain;
+        return this._SharePointSSODomain;
       }
       set {
         this._SharePointSSODomain = value;
@@ -769,8 +730,7 @@ namespace System.Data.CData.OData {
     [Category("Authentication")]
     public bool SharePointUseSSO {
       get {
-        bool SharePointUseSSO = this._SharePointUseSSO;
-        return SharePointUseSSO;
+        return this._SharePointUseSSO;
       }
       set {
         this._SharePointUseSSO = value;
@@ -790,8 +750,7 @@ namespace System.Data.CData.OData {
     [RefreshProperties(RefreshProperties.All)]
     public string SSLClientCert {
       get {
-        string SSLClientCert = this._SSLClientCert;
-        return SSLClientCert;
+        return this._SSLClientCert;
       }
       set {
         this._SSLClientCert = value;
@@ -807,8 +766,7 @@ namespace System.Data.CData.OData {
     [Category("SSL")]
     public string SSLClientCertPassword {
       get {
-        string SSLClientCertPassword = this._SSLClientCertPassword;
-        return SSLClientCertPassword;
+        return this._SSLClientCertPassword;
       }
       set {
         this._SSLClientCertPassword = value;
@@ -827,8 +785,7 @@ namespace System.Data.CData.OData {
     [Category("SSL")]
     public string SSLClientCertSubject {
       get {
-        string SSLClientCertSubject = this._SSLClientCertSubject;
-        return SSLClientCertSubject;
+        return this._SSLClientCertSubject;
       }
       set {
         this._SSLClientCertSubject = value;
@@ -849,8 +806,7 @@ namespace System.Data.CData.OData {
     [Category("SSL")]
     public string SSLClientCertType {
       get {
-        string SSLClientCertType = this._SSLClientCertType;
-        return SSLClientCertType;
+        return this._SSLClientCertType;
       }
       set {
         this._SSLClientCertType = value;
@@ -870,8 +826,7 @@ namespace System.Data.CData.OData {
     [Description("The certificate to be accepted from the server when connecting using TLS/SSL.")]
     public string SSLServerCert {
       get {
-        string SSLServerCert = this._SSLServerCert;
-        return SSLServerCert;
+        return this._SSLServerCert;
       }
       set {
         this._SSLServerCert = value;
@@ -886,8 +841,7 @@ namespace System.Data.CData.OData {
     [Category("")]
     public bool StoredProceduresAsViews {
       get {
-        bool StoredProceduresAsViews = this._StoredProceduresAsViews;
-        return StoredProceduresAsViews;
+        return this._StoredProceduresAsViews;
       }
       set {
         this._StoredProceduresAsViews = value;
@@ -902,8 +856,7 @@ namespace System.Data.CData.OData {
     [DefaultValue(true)]
     public bool SupportEnhancedSQL {
       get {
-        bool SupportEnhancedSQL = this._SupportEnhancedSQL;
-        return SupportEnhancedSQL;
+        return this._SupportEnhancedSQL;
       }
       set {
         this._SupportEnhancedSQL = value;
@@ -918,8 +871,7 @@ namespace System.Data.CData.OData {
     [Category("")]
     public bool SupportsExpand {
       get {
-        bool SupportsExpand = this._SupportsExpand;
-        return SupportsExpand;
+        return this._SupportsExpand;
       }
       set {
         this._SupportsExpand = value;
@@ -938,8 +890,7 @@ namespace System.Data.CData.OData {
     [Description("A boolean indicating if the odata service supports server side formulas.")]
     public bool SupportsFormulas {
       get {
-        bool SupportsFormulas = this._SupportsFormulas;
-        return SupportsFormulas;
+        return this._SupportsFormulas;
       }
       set {
         this._SupportsFormulas = value;

@@ -17,8 +17,7 @@ namespace System.Data.CData.OData {
     [DefaultValue("")]
     public string Tables {
       get {
-        string retval = _Tables;
-        return retval;
+        return _Tables;
       }
       set {
         // Each setter first updates the typed backing field, which the getter reads, then passes
@@ -37,8 +36,7 @@ namespace System.Data.CData.OData {
     [DefaultValue(60)]
     public int Timeout {
       get {
-        int retval = _Timeout;
-        return retval;
+        return _Timeout;
       }
       set {
         // The value is in seconds and is stored as given; the shown code applies no range check,
@@ -57,8 +55,7 @@ namespace System.Data.CData.OData {
     [DefaultValue("")]
     public string URL {
       get {
-        string retval = _URL;
-        return retval;
+        return _URL;
       }
       set {
         _URL = value;
@@ -74,8 +71,7 @@ namespace System.Data.CData.OData {
     [DefaultValue(false)]
     public bool UseClientSidePaging {
       get {
-        bool retval = _UseClientSidePaging;
-        return retval;
+        return _UseClientSidePaging;
       }
       set {
         _UseClientSidePaging = value;
@@ -94,8 +90,7 @@ namespace System.Data.CData.OData {
     [DefaultValue(false)]
     public bool UseConnectionPooling {
       get {
-        bool retval = _UseConnectionPooling;
-        return retval;
+        return _UseConnectionPooling;
       }
       set {
         _UseConnectionPooling = value;
@@ -111,8 +106,7 @@ namespace System.Data.CData.OData {
     [DefaultValue(true)]
     public bool UseEtags {
       get {
-        bool retval = _UseEtags;
-        return retval;
+        return _UseEtags;
       }
       set {
         _UseEtags = value;
@@ -129,8 +123,7 @@ namespace System.Data.CData.OData {
     [DefaultValue("")]
     public string User {
       get {
-        string retval = _User;
-        return retval;
+        return _User;
       }
       set {
         _User = value;
@@ -146,8 +139,7 @@ namespace System.Data.CData.OData {
     [DefaultValue(false)]
     public bool UseSimpleNames {
       get {
-        bool retval = _UseSimpleNames;
-        return retval;
+        return _UseSimpleNames;
       }
       set {
         _UseSimpleNames = value;
@@ -163,8 +155,7 @@ namespace System.Data.CData.OData {
     [DefaultValue("1")]
     public string Verbosity {
       get {
-        string retval = _Verbosity;
-        return retval;
+        return _Verbosity;
       }
       set {
         // Verbosity is held as a string with default "1", not as an int, so any text is accepted
@@ -182,8 +173,7 @@ namespace System.Data.CData.OData {
     [DefaultValue("")]
     public string Views {
       get {
-        string retval = _Views;
-        return retval;
+        return _Views;
       }
       set {
         _Views = value;
