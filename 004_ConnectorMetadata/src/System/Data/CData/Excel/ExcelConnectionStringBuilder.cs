@@ -224,8 +224,7 @@ namespace System.Data.CData.Excel {
 				}
 				// The writer produces the final normalized text. Callers see this form, not the
 				// text they originally assigned.
-				string serializedRestrictions = restrictions.Build();
-				return serializedRestrictions;
+				return restrictions.Build();
 			}
 			set {
 				// A null or empty string goes straight to the base class without parsing, which
@@ -263,8 +262,7 @@ namespace System.Data.CData.Excel {
 		[Category("Data")]
 		public bool AllowFormula {
 			get {
-				bool value = _AllowFormula;
-				return value;
+				return _AllowFormula;
 			}
 			set {
 				// This bool defaults to true by attribute. The backing field itself starts false
@@ -289,8 +287,7 @@ namespace System.Data.CData.Excel {
 		[Category("OAuth")]
 		public string AuthKey {
 			get {
-				string value = _AuthKey;
-				return value;
+				return _AuthKey;
 			}
 			set {
 				this._AuthKey = value;
@@ -311,8 +308,7 @@ namespace System.Data.CData.Excel {
 		[CandidateValue("None,Basic,Auto,Digest,NTLM,Negotiate,OAuth,OAuthJWT,SFTP,FTP,SSLCertificate,AwsRootKeys,AwsIAMRoles,AwsEC2Roles,AwsMFA,AwsTempCredentials,AwsCredentialsFile,AzureAD,AzureServicePrincipal,AzureMSI,OKTA,ADFS,OneLogin,PingFederate,HMAC")]
 		public string AuthScheme {
 			get {
-				string value = _AuthScheme;
-				return value;
+				return _AuthScheme;
 			}
 			set {
 				this._AuthScheme = value;
@@ -332,8 +328,7 @@ namespace System.Data.CData.Excel {
 		[Category("OAuth")]
 		public string AuthToken {
 			get {
-				string value = _AuthToken;
-				return value;
+				return _AuthToken;
 			}
 			set {
 				this._AuthToken = value;
@@ -351,8 +346,7 @@ namespace System.Data.CData.Excel {
 		[Description("Automatically caches the results of SELECT queries into a cache database specified by either CacheLocation or both of CacheConnection and CacheProvider .")]
 		public bool AutoCache {
 			get {
-				bool value = _AutoCache;
-				return value;
+				return _AutoCache;
 			}
 			set {
 				// AutoCache is a bool, so it is written through the invariant conversion as "True"
@@ -373,8 +367,7 @@ namespace System.Data.CData.Excel {
 		[MyBrowsable]
 		public string AWSAccessKey {
 			get {
-				string value = _AWSAccessKey;
-				return value;
+				return _AWSAccessKey;
 			}
 			set {
 				this._AWSAccessKey = value;
@@ -392,8 +385,7 @@ namespace System.Data.CData.Excel {
 		[DefaultValue("")]
 		public string AWSPrincipalArn {
 			get {
-				string value = _AWSPrincipalArn;
-				return value;
+				return _AWSPrincipalArn;
 			}
 			set {
 				this._AWSPrincipalArn = value;
@@ -414,8 +406,7 @@ namespace System.Data.CData.Excel {
 		[CandidateValue("OHIO,NORTHERNVIRGINIA,NORTHERNCALIFORNIA,OREGON,CAPETOWN,HONGKONG,MUMBAI,OSAKA,SEOUL,SINGAPORE,SYDNEY,TOKYO,CENTRAL,BEIJING,NINGXIA,FRANKFURT,IRELAND,LONDON,MILAN,PARIS,STOCKHOLM,BAHRAIN,SAOPAULO,GOVCLOUDEAST,GOVCLOUDWEST")]
 		public string AWSRegion {
 			get {
-				string value = _AWSRegion;
-				return value;
+				return _AWSRegion;
 			}
 			set {
 				this._AWSRegion = value;
@@ -434,8 +425,7 @@ namespace System.Data.CData.Excel {
 		[Description("The Amazon Resource Name of the role to use when authenticating.")]
 		public string AWSRoleARN {
 			get {
-				string value = _AWSRoleARN;
-				return value;
+				return _AWSRoleARN;
 			}
 			set {
 				this._AWSRoleARN = value;
@@ -454,8 +444,7 @@ namespace System.Data.CData.Excel {
 		[MyBrowsable]
 		public string AWSSecretKey {
 			get {
-				string value = _AWSSecretKey;
-				return value;
+				return _AWSSecretKey;
 			}
 			set {
 				this._AWSSecretKey = value;
@@ -473,8 +462,7 @@ namespace System.Data.CData.Excel {
 		[Description("Your AWS session token.")]
 		public string AWSSessionToken {
 			get {
-				string value = _AWSSessionToken;
-				return value;
+				return _AWSSessionToken;
 			}
 			set {
 				this._AWSSessionToken = value;
@@ -493,8 +481,7 @@ namespace System.Data.CData.Excel {
 		[DisplayName("Azure Access Key")]
 		public string AzureAccessKey {
 			get {
-				string value = _AzureAccessKey;
-				return value;
+				return _AzureAccessKey;
 			}
 			set {
 				this._AzureAccessKey = value;
@@ -514,8 +501,7 @@ namespace System.Data.CData.Excel {
 		[RefreshProperties(RefreshProperties.All)]
 		public string AzureEnvironment {
 			get {
-				string value = _AzureEnvironment;
-				return value;
+				return _AzureEnvironment;
 			}
 			set {
 				this._AzureEnvironment = value;
@@ -534,8 +520,7 @@ namespace System.Data.CData.Excel {
 		[RefreshProperties(RefreshProperties.All)]
 		public string AzureSharedAccessSignature {
 			get {
-				string value = _AzureSharedAccessSignature;
-				return value;
+				return _AzureSharedAccessSignature;
 			}
 			set {
 				this._AzureSharedAccessSignature = value;
@@ -554,8 +539,7 @@ namespace System.Data.CData.Excel {
 		[DisplayName("Azure Storage Account")]
 		public string AzureStorageAccount {
 			get {
-				string value = _AzureStorageAccount;
-				return value;
+				return _AzureStorageAccount;
 			}
 			set {
 				this._AzureStorageAccount = value;
@@ -574,8 +558,7 @@ namespace System.Data.CData.Excel {
 		[RefreshProperties(RefreshProperties.All)]
 		public string AzureTenant {
 			get {
-				string value = _AzureTenant;
-				return value;
+				return _AzureTenant;
 			}
 			set {
 				this._AzureTenant = value;
@@ -593,8 +576,7 @@ namespace System.Data.CData.Excel {
 		[DisplayName("Browsable Schemas")]
 		public string BrowsableSchemas {
 			get {
-				string value = _BrowsableSchemas;
-				return value;
+				return _BrowsableSchemas;
 			}
 			set {
 				this._BrowsableSchemas = value;
@@ -612,8 +594,7 @@ namespace System.Data.CData.Excel {
 		[DisplayName("Buffer Changes")]
 		public bool BufferChanges {
 			get {
-				bool value = _BufferChanges;
-				return value;
+				return _BufferChanges;
 			}
 			set {
 				this._BufferChanges = value;
@@ -631,8 +612,7 @@ namespace System.Data.CData.Excel {
 		[DefaultValue("")]
 		public string CacheConnection {
 			get {
-				string value = _CacheConnection;
-				return value;
+				return _CacheConnection;
 			}
 			set {
 				this._CacheConnection = value;
@@ -651,8 +631,7 @@ namespace System.Data.CData.Excel {
 		[DisplayName("Cache Location")]
 		public string CacheLocation {
 			get {
-				string value = _CacheLocation;
-				return value;
+				return _CacheLocation;
 			}
 			set {
 				this._CacheLocation = value;
@@ -670,8 +649,7 @@ namespace System.Data.CData.Excel {
 		[DisplayName("Cache Metadata")]
 		public bool CacheMetadata {
 			get {
-				bool value = _CacheMetadata;
-				return value;
+				return _CacheMetadata;
 			}
 			set {
 				this._CacheMetadata = value;
@@ -689,8 +667,7 @@ namespace System.Data.CData.Excel {
 		[DisplayName("Cache Provider")]
 		public string CacheProvider {
 			get {
-				string value = _CacheProvider;
-				return value;
+				return _CacheProvider;
 			}
 			set {
 				this._CacheProvider = value;
@@ -708,8 +685,7 @@ namespace System.Data.CData.Excel {
 		[DefaultValue(600)]
 		public int CacheTolerance {
 			get {
-				int value = _CacheTolerance;
-				return value;
+				return _CacheTolerance;
 			}
 			set {
 				this._CacheTolerance = value;
@@ -729,8 +705,7 @@ namespace System.Data.CData.Excel {
 		[Category("OAuth")]
 		public string CallbackURL {
 			get {
-				string value = _CallbackURL;
-				return value;
+				return _CallbackURL;
 			}
 			set {
 				this._CallbackURL = value;
@@ -748,8 +723,7 @@ namespace System.Data.CData.Excel {
 		[Description("Specifies the session character set for encoding and decoding character data transferred to and from the Excel file. The default value is UTF-8.")]
 		public string Charset {
 			get {
-				string value = _Charset;
-				return value;
+				return _Charset;
 			}
 			set {
 				this._Charset = value;
@@ -767,8 +741,7 @@ namespace System.Data.CData.Excel {
 		[Category("")]
 		public string ClientCulture {
 			get {
-				string value = _ClientCulture;
-				return value;
+				return _ClientCulture;
 			}
 			set {
 				this._ClientCulture = value;
@@ -786,8 +759,7 @@ namespace System.Data.CData.Excel {
 		[DisplayName("Connection Life Time")]
 		public int ConnectionLifeTime {
 			get {
-				int value = _ConnectionLifeTime;
-				return value;
+				return _ConnectionLifeTime;
 			}
 			set {
 				this._ConnectionLifeTime = value;
@@ -807,8 +779,7 @@ namespace System.Data.CData.Excel {
 		[Description("This setting can be used to specify culture settings that determine how the provider interprets certain data types that are passed into the provider. For example, setting Culture='de-DE' will output German formats even on an American machine.")]
 		public string Culture {
 			get {
-				string value = _Culture;
-				return value;
+				return _Culture;
 			}
 			set {
 				this._Culture = value;
@@ -827,8 +798,7 @@ namespace System.Data.CData.Excel {
 		[DisplayName("Custom Headers")]
 		public string CustomHeaders {
 			get {
-				string value = _CustomHeaders;
-				return value;
+				return _CustomHeaders;
 			}
 			set {
 				this._CustomHeaders = value;
@@ -846,8 +816,7 @@ namespace System.Data.CData.Excel {
 		[Description("The custom query string to be included in the request.")]
 		public string CustomUrlParams {
 			get {
-				string value = _CustomUrlParams;
-				return value;
+				return _CustomUrlParams;
 			}
 			set {
 				this._CustomUrlParams = value;
@@ -865,8 +834,7 @@ namespace System.Data.CData.Excel {
 		[Description("Map Excel ranges to table names.")]
 		public string DefineTables {
 			get {
-				string value = _DefineTables;
-				return value;
+				return _DefineTables;
 			}
 			set {
 				this._DefineTables = value;
@@ -886,8 +854,7 @@ namespace System.Data.CData.Excel {
 		[CandidateValue("ReadAsEmpty,ReadAsNull")]
 		public string EmptyValueMode {
 			get {
-				string value = _EmptyValueMode;
-				return value;
+				return _EmptyValueMode;
 			}
 			set {
 				this._EmptyValueMode = value;
@@ -906,8 +873,7 @@ namespace System.Data.CData.Excel {
 		[Description("The location of an Excel file.")]
 		public string ExcelFile {
 			get {
-				string value = _ExcelFile;
-				return value;
+				return _ExcelFile;
 			}
 			set {
 				this._ExcelFile = value;
@@ -926,8 +892,7 @@ namespace System.Data.CData.Excel {
 		[RefreshProperties(RefreshProperties.All)]
 		public string FirewallPassword {
 			get {
-				string value = _FirewallPassword;
-				return value;
+				return _FirewallPassword;
 			}
 			set {
 				this._FirewallPassword = value;
@@ -947,8 +912,7 @@ namespace System.Data.CData.Excel {
 		[Description("The TCP port for a proxy-based firewall.")]
 		public int FirewallPort {
 			get {
-				int value = _FirewallPort;
-				return value;
+				return _FirewallPort;
 			}
 			set {
 				this._FirewallPort = value;
@@ -966,8 +930,7 @@ namespace System.Data.CData.Excel {
 		[Category("Firewall")]
 		public string FirewallServer {
 			get {
-				string value = _FirewallServer;
-				return value;
+				return _FirewallServer;
 			}
 			set {
 				this._FirewallServer = value;
@@ -987,8 +950,7 @@ namespace System.Data.CData.Excel {
 		[Category("Firewall")]
 		public string FirewallType {
 			get {
-				string value = _FirewallType;
-				return value;
+				return _FirewallType;
 			}
 			set {
 				this._FirewallType = value;
@@ -1006,8 +968,7 @@ namespace System.Data.CData.Excel {
 		[Description("The user name to use to authenticate with a proxy-based firewall.")]
 		public string FirewallUser {
 			get {
-				string value = _FirewallUser;
-				return value;
+				return _FirewallUser;
 			}
 			set {
 				this._FirewallUser = value;
@@ -1025,8 +986,7 @@ namespace System.Data.CData.Excel {
 		[DefaultValue(false)]
 		public bool HasCrossSheetReferences {
 			get {
-				bool value = _HasCrossSheetReferences;
-				return value;
+				return _HasCrossSheetReferences;
 			}
 			set {
 				this._HasCrossSheetReferences = value;
@@ -1044,8 +1004,7 @@ namespace System.Data.CData.Excel {
 		[Description("Indicates whether the first row should be used as a column header.")]
 		public string Header {
 			get {
-				string value = _Header;
-				return value;
+				return _Header;
 			}
 			set {
 				this._Header = value;

@@ -28,8 +28,7 @@ namespace System.Data.CData.Excel
             // whatever the setter last assigned.
             get
             {
-                bool value =(this._IgnoreCalcError);
-                return value;
+                return this._IgnoreCalcError;
             }
             set
             {
@@ -52,8 +51,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                bool value = (this._IncludeDropboxTeamResources);
-                return value;
+                return this._IncludeDropboxTeamResources;
             }
             set
             {
@@ -78,8 +76,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._InitiateOAuth);
-                return value;
+                return this._InitiateOAuth;
             }
             set
             {
@@ -99,8 +96,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._KerberosKeytabFile);
-                return value;
+                return this._KerberosKeytabFile;
             }
             set
             {
@@ -123,8 +119,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._Location);
-                return value;
+                return this._Location;
             }
             set
             {
@@ -148,8 +143,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._Logfile);
-                return value;
+                return this._Logfile;
             }
             set
             {
@@ -166,8 +160,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._LogModules);
-                return value;
+                return this._LogModules;
             }
             set
             {
@@ -189,8 +182,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                int value = (this._MaxLogFileCount);
-                return value;
+                return this._MaxLogFileCount;
             }
             set
             {
@@ -211,8 +203,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._MaxLogFileSize);
-                return value;
+                return this._MaxLogFileSize;
             }
             set
             {
@@ -233,8 +224,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                int value = (this._MaxRows);
-                return value;
+                return this._MaxRows;
             }
             set
             {
@@ -257,8 +247,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._MFASerialNumber);
-                return value;
+                return this._MFASerialNumber;
             }
             set
             {
@@ -276,8 +265,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._MFAToken);
-                return value;
+                return this._MFAToken;
             }
             set
             {
@@ -300,8 +288,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._NullValueMode);
-                return value;
+                return this._NullValueMode;
             }
             set
             {
@@ -322,8 +309,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._NullValues);
-                return value;
+                return this._NullValues;
             }
             set
             {
@@ -340,8 +326,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthAccessToken);
-                return value;
+                return this._OAuthAccessToken;
             }
             set
             {
@@ -359,8 +344,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthAccessTokenSecret);
-                return value;
+                return this._OAuthAccessTokenSecret;
             }
             set
             {
@@ -377,8 +361,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthAccessTokenURL);
-                return value;
+                return this._OAuthAccessTokenURL;
             }
             set
             {
@@ -395,8 +378,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthAuthorizationURL);
-                return value;
+                return this._OAuthAuthorizationURL;
             }
             set
             {
@@ -413,8 +395,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthClientId);
-                return value;
+                return this._OAuthClientId;
             }
             set
             {
@@ -431,8 +412,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthClientSecret);
-                return value;
+                return this._OAuthClientSecret;
             }
             set
             {
@@ -453,8 +433,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthExpiresIn);
-                return value;
+                return this._OAuthExpiresIn;
             }
             set
             {
@@ -477,8 +456,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthGrantType);
-                return value;
+                return this._OAuthGrantType;
             }
             set
             {
@@ -499,8 +477,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                bool value = (this._OAuthIncludeCallbackURL);
-                return value;
+                return this._OAuthIncludeCallbackURL;
             }
             set
             {
@@ -522,8 +499,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthJWTCert);
-                return value;
+                return this._OAuthJWTCert;
             }
             set
             {
@@ -545,8 +521,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthJWTCertPassword);
-                return value;
+                return this._OAuthJWTCertPassword;
             }
             set
             {
@@ -566,8 +541,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthJWTCertSubject);
-                return value;
+                return this._OAuthJWTCertSubject;
             }
             set
             {
@@ -591,8 +565,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthJWTCertType);
-                return value;
+                return this._OAuthJWTCertType;
             }
             set
             {
@@ -609,8 +582,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthJWTIssuer);
-                return value;
+                return this._OAuthJWTIssuer;
             }
             set
             {
@@ -627,8 +599,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthJWTSubject);
-                return value;
+                return this._OAuthJWTSubject;
             }
             set
             {
@@ -649,8 +620,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthParams);
-                return value;
+                return this._OAuthParams;
             }
             set
             {
@@ -673,8 +643,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthPasswordGrantMode);
-                return value;
+                return this._OAuthPasswordGrantMode;
             }
             set
             {
@@ -691,8 +660,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthRefreshToken);
-                return value;
+                return this._OAuthRefreshToken;
             }
             set
             {
@@ -709,8 +677,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthRefreshTokenURL);
-                return value;
+                return this._OAuthRefreshTokenURL;
             }
             set
             {
@@ -727,8 +694,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthRequestTokenURL);
-                return value;
+                return this._OAuthRequestTokenURL;
             }
             set
             {
@@ -746,8 +712,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthSettingsLocation);
-                return value;
+                return this._OAuthSettingsLocation;
             }
             set
             {
@@ -768,8 +733,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthTokenTimestamp);
-                return value;
+                return this._OAuthTokenTimestamp;
             }
             set
             {
@@ -786,8 +750,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthVerifier);
-                return value;
+                return this._OAuthVerifier;
             }
             set
             {
@@ -810,8 +773,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OAuthVersion);
-                return value;
+                return this._OAuthVersion;
             }
             set
             {
@@ -828,8 +790,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                bool value = (this._Offline);
-                return value;
+                return this._Offline;
             }
             set
             {
@@ -846,8 +807,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._OracleNamespace);
-                return value;
+                return this._OracleNamespace;
             }
             set
             {
@@ -866,8 +826,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._Orientation);
-                return value;
+                return this._Orientation;
             }
             set
             {
@@ -888,8 +847,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._Other);
-                return value;
+                return this._Other;
             }
             set
             {
@@ -911,8 +869,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._Password);
-                return value;
+                return this._Password;
             }
             set
             {
@@ -934,8 +891,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                int value = (this._PoolIdleTimeout);
-                return value;
+                return this._PoolIdleTimeout;
             }
             set
             {
@@ -952,8 +908,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                int value = (this._PoolMaxSize);
-                return value;
+                return this._PoolMaxSize;
             }
             set
             {
@@ -970,8 +925,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                int value = (this._PoolMinSize);
-                return value;
+                return this._PoolMinSize;
             }
             set
             {
@@ -991,8 +945,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                int value = (this._PoolWaitTime);
-                return value;
+                return this._PoolWaitTime;
             }
             set
             {
@@ -1009,8 +962,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._ProjectId);
-                return value;
+                return this._ProjectId;
             }
             set
             {
@@ -1033,8 +985,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                string value = (this._ProxyAuthScheme);
-                return value;
+                return this._ProxyAuthScheme;
             }
             set
             {
@@ -1056,8 +1007,7 @@ namespace System.Data.CData.Excel
         {
             get
             {
-                bool value = (this._ProxyAutoDetect);
-                return value;
+                return this._ProxyAutoDetect;
             }
             set
             {
