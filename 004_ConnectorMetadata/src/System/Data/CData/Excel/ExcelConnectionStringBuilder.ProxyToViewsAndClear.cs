@@ -17,7 +17,7 @@ namespace System.Data.CData.Excel {
 		[Description("A semicolon separated list of destination hostnames or IPs that are exempt from connecting through the ProxyServer .")]
 		[Category("Proxy")]
 		public string ProxyExceptions {
-			get { var _msRetVal = _ProxyExceptions; { return _msRetVal; } }
+			get { return _ProxyExceptions; }
 			// The keyword passed to SetValue is the spaced DisplayName, not the property name.
 			// Keep the two in step, or the value is written under a different keyword from the one
 			// the designer shows.
@@ -31,7 +31,7 @@ namespace System.Data.CData.Excel {
 		[PasswordPropertyText(true)]
 		[Category("Proxy")]
 		public string ProxyPassword {
-			get { var _msRetVal = _ProxyPassword; { return _msRetVal; } }
+			get { return _ProxyPassword; }
 			// PasswordPropertyText only masks the value in the designer. SetValue still writes it
 			// into the connection string as plain text.
 			set { _ProxyPassword = value; SetValue("Proxy Password", value); }
@@ -43,7 +43,7 @@ namespace System.Data.CData.Excel {
 		[DefaultValue(80)]
 		[Category("Proxy")]
 		public int ProxyPort {
-			get { var _msRetVal = _ProxyPort; { return _msRetVal; } }
+			get { return _ProxyPort; }
 			// There is no range check on the port here; any int, including 0 or a negative value,
 			// is stored as it stands.
 			set { _ProxyPort = value; SetValue("Proxy Port", value); }
@@ -55,7 +55,7 @@ namespace System.Data.CData.Excel {
 		[Description("The hostname or IP address of a proxy to route HTTP traffic through.")]
 		[Category("Proxy")]
 		public string ProxyServer {
-			get { var _msRetVal = _ProxyServer; { return _msRetVal; } }
+			get { return _ProxyServer; }
 			set { _ProxyServer = value; SetValue("Proxy Server", value); }
 		}
 
@@ -71,7 +71,7 @@ namespace System.Data.CData.Excel {
 		[Category("Proxy")]
 		[DisplayName("Proxy SSL Type")]
 		public string ProxySSLType {
-			get { var _msRetVal = _ProxySSLType; { return _msRetVal; } }
+			get { return _ProxySSLType; }
 			set { _ProxySSLType = value; SetValue("Proxy SSL Type", value); }
 		}
 
@@ -81,7 +81,7 @@ namespace System.Data.CData.Excel {
 		[DefaultValue("")]
 		[Category("Proxy")]
 		public string ProxyUser {
-			get { var _msRetVal = _ProxyUser; { return _msRetVal; } }
+			get { return _ProxyUser; }
 			set { _ProxyUser = value; SetValue("Proxy User", value); }
 		}
 
@@ -95,7 +95,7 @@ namespace System.Data.CData.Excel {
 		[RefreshProperties(RefreshProperties.All)]
 		[DefaultValue("")]
 		public string PseudoColumns {
-			get { var _msRetVal = _PseudoColumns; { return _msRetVal; } }
+			get { return _PseudoColumns; }
 			set { _PseudoColumns = value; SetValue("Pseudo Columns", value); }
 		}
 
@@ -105,7 +105,7 @@ namespace System.Data.CData.Excel {
 		[DefaultValue(false)]
 		[Description("You can use this property to enforce read-only access to Excel from the provider.")]
 		public bool Readonly {
-			get { var _msRetVal = _Readonly; { return _msRetVal; } }
+			get { return _Readonly; }
 			set { _Readonly = value; SetValue("Readonly", value); }
 		}
 
@@ -115,7 +115,7 @@ namespace System.Data.CData.Excel {
 		[DefaultValue(true)]
 		[Description("Indicates whether to recalculate all formulas when data is read.")]
 		public bool Recalculate {
-			get { var _msRetVal = _Recalculate; { return _msRetVal; } }
+			get { return _Recalculate; }
 			set { _Recalculate = value; SetValue("Recalculate", value); }
 		}
 
@@ -125,7 +125,7 @@ namespace System.Data.CData.Excel {
 		[DefaultValue("")]
 		[Description("The hosting region for your S3-like Web Services.")]
 		public string Region {
-			get { var _msRetVal = _Region; { return _msRetVal; } }
+			get { return _Region; }
 			set { _Region = value; SetValue("Region", value); }
 		}
 
@@ -137,7 +137,7 @@ namespace System.Data.CData.Excel {
 		public int RowScanDepth {
 			// The value is stored without validation, so zero or a negative depth is passed on as
 			// it stands.
-			get { var _msRetVal = _RowScanDepth; { return _msRetVal; } }
+			get { return _RowScanDepth; }
 			set { _RowScanDepth = value; SetValue("Row Scan Depth", value); }
 		}
 
@@ -160,7 +160,7 @@ namespace System.Data.CData.Excel {
 		[DisplayName("Share Point Edition")]
 		[Category("Authentication")]
 		public string SharePointEdition {
-			get { var _msRetVal = _SharePointEdition; { return _msRetVal; } }
+			get { return _SharePointEdition; }
 			set { _SharePointEdition = value; SetValue("Share Point Edition", value); }
 		}
 
@@ -170,7 +170,7 @@ namespace System.Data.CData.Excel {
 		[DefaultValue(false)]
 		[Category("Data")]
 		public bool ShowEmptyRows {
-			get { var _msRetVal = _ShowEmptyRows; { return _msRetVal; } }
+			get { return _ShowEmptyRows; }
 			set { _ShowEmptyRows = value; SetValue("Show Empty Rows", value); }
 		}
 
@@ -182,7 +182,7 @@ namespace System.Data.CData.Excel {
 		[DefaultValue("Password")]
 		[DisplayName("SSH Auth Mode")]
 		public string SSHAuthMode {
-			get { var _msRetVal = _SSHAuthMode; { return _msRetVal; } }
+			get { return _SSHAuthMode; }
 			set { _SSHAuthMode = value; SetValue("SSH Auth Mode", value); }
 		}
 
@@ -192,7 +192,7 @@ namespace System.Data.CData.Excel {
 		[DisplayName("SSH Client Cert")]
 		[Description("A certificate to be used for authenticating the user.")]
 		public string SSHClientCert {
-			get { var _msRetVal = _SSHClientCert; { return _msRetVal; } }
+			get { return _SSHClientCert; }
 			set { _SSHClientCert = value; SetValue("SSH Client Cert", value); }
 		}
 
@@ -203,7 +203,7 @@ namespace System.Data.CData.Excel {
 		[RefreshProperties(RefreshProperties.All)]
 		[Description("The password of the SSHClientCert certificate if it has one.")]
 		public string SSHClientCertPassword {
-			get { var _msRetVal = _SSHClientCertPassword; { return _msRetVal; } }
+			get { return _SSHClientCertPassword; }
 			set { _SSHClientCertPassword = value; SetValue("SSH Client Cert Password", value); }
 		}
 
@@ -220,7 +220,7 @@ namespace System.Data.CData.Excel {
 		[CandidateValue("USER,MACHINE,PFXFILE,PFXBLOB,JKSFILE,JKSBLOB,PEMKEY_FILE,PEMKEY_BLOB,PUBLIC_KEY_FILE,PUBLIC_KEY_BLOB,SSHPUBLIC_KEY_BLOB,P7BFILE,P7BBLOB,SSHPUBLIC_KEY_FILE,PPKFILE,PPKBLOB,XMLFILE,XMLBLOB")]
 		[DisplayName("SSH Client Cert Type")]
 		public string SSHClientCertType {
-			get { var _msRetVal = _SSHClientCertType; { return _msRetVal; } }
+			get { return _SSHClientCertType; }
 			set { _SSHClientCertType = value; SetValue("SSH Client Cert Type", value); }
 		}
 
@@ -231,7 +231,7 @@ namespace System.Data.CData.Excel {
 		[Description("The TLS/SSL client certificate store for SSL Client Authentication (2-way SSL).")]
 		[Editor(typeof(System.ComponentModel.Design.MultilineStringEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		public string SSLClientCert {
-			get { var _msRetVal = _SSLClientCert; { return _msRetVal; } }
+			get { return _SSLClientCert; }
 			set { _SSLClientCert = value; SetValue("SSL Client Cert", value); }
 		}
 
@@ -242,7 +242,7 @@ namespace System.Data.CData.Excel {
 		[DisplayName("SSL Client Cert Password")]
 		[Description("The password for the TLS/SSL client certificate.")]
 		public string SSLClientCertPassword {
-			get { var _msRetVal = _SSLClientCertPassword; { return _msRetVal; } }
+			get { return _SSLClientCertPassword; }
 			set { _SSLClientCertPassword = value; SetValue("SSL Client Cert Password", value); }
 		}
 
@@ -252,7 +252,7 @@ namespace System.Data.CData.Excel {
 		[DefaultValue("*")]
 		[Description("The subject of the TLS/SSL client certificate.")]
 		public string SSLClientCertSubject {
-			get { var _msRetVal = _SSLClientCertSubject; { return _msRetVal; } }
+			get { return _SSLClientCertSubject; }
 			set { _SSLClientCertSubject = value; SetValue("SSL Client Cert Subject", value); }
 		}
 
@@ -264,7 +264,7 @@ namespace System.Data.CData.Excel {
 		[RefreshProperties(RefreshProperties.All)]
 		[Category("SSL")]
 		public string SSLClientCertType {
-			get { var _msRetVal = _SSLClientCertType; { return _msRetVal; } }
+			get { return _SSLClientCertType; }
 			set { _SSLClientCertType = value; SetValue("SSL Client Cert Type", value); }
 		}
 
@@ -277,7 +277,7 @@ namespace System.Data.CData.Excel {
 		[RefreshProperties(RefreshProperties.All)]
 		[Description("The authentication mechanism to be used when connecting to the FTP or FTPS server.")]
 		public string SSLMode {
-			get { var _msRetVal = _SSLMode; { return _msRetVal; } }
+			get { return _SSLMode; }
 			set { _SSLMode = value; SetValue("SSL Mode", value); }
 		}
 
@@ -288,7 +288,7 @@ namespace System.Data.CData.Excel {
 		[Description("The certificate to be accepted from the server when connecting using TLS/SSL.")]
 		[Category("SSL")]
 		public string SSLServerCert {
-			get { var _msRetVal = _SSLServerCert; { return _msRetVal; } }
+			get { return _SSLServerCert; }
 			set { _SSLServerCert = value; SetValue("SSL Server Cert", value); }
 		}
 
@@ -298,7 +298,7 @@ namespace System.Data.CData.Excel {
 		[RefreshProperties(RefreshProperties.All)]
 		[Category("SSO")]
 		public string SSOLoginURL {
-			get { var _msRetVal = _SSOLoginURL; { return _msRetVal; } }
+			get { return _SSOLoginURL; }
 			set { _SSOLoginURL = value; SetValue("SSO Login URL", value); }
 		}
 
@@ -308,7 +308,7 @@ namespace System.Data.CData.Excel {
 		[Description("Additional properties required to connect to the identity provider in a semicolon-separated list.")]
 		[DefaultValue("")]
 		public string SSOProperties {
-			get { var _msRetVal = _SSOProperties; { return _msRetVal; } }
+			get { return _SSOProperties; }
 			set { _SSOProperties = value; SetValue("SSO Properties", value); }
 		}
 
@@ -318,7 +318,7 @@ namespace System.Data.CData.Excel {
 		[DisplayName("Storage Base URL")]
 		[DefaultValue("")]
 		public string StorageBaseURL {
-			get { var _msRetVal = _StorageBaseURL; { return _msRetVal; } }
+			get { return _StorageBaseURL; }
 			set { _StorageBaseURL = value; SetValue("Storage Base URL", value); }
 		}
 
@@ -328,7 +328,7 @@ namespace System.Data.CData.Excel {
 		[DefaultValue(true)]
 		[DisplayName("Support Enhanced SQL")]
 		public bool SupportEnhancedSQL {
-			get { var _msRetVal = _SupportEnhancedSQL; { return _msRetVal; } }
+			get { return _SupportEnhancedSQL; }
 			set { _SupportEnhancedSQL = value; SetValue("Support Enhanced SQL", value); }
 		}
 
@@ -338,7 +338,7 @@ namespace System.Data.CData.Excel {
 		[Description("This property restricts the tables reported to a subset of the available tables. For example, Tables=TableA,TableB,TableC.")]
 		[Category("Schema")]
 		public string Tables {
-			get { var _msRetVal = _Tables; { return _msRetVal; } }
+			get { return _Tables; }
 			set { _Tables = value; SetValue("Tables", value); }
 		}
 
@@ -352,7 +352,7 @@ namespace System.Data.CData.Excel {
 		[Description("The value in seconds until the timeout error is thrown, canceling the operation.")]
 		[Category("")]
 		public int Timeout {
-			get { var _msRetVal = _Timeout; { return _msRetVal; } }
+			get { return _Timeout; }
 			set { _Timeout = value; SetValue("Timeout", value); }
 		}
 
@@ -364,7 +364,7 @@ namespace System.Data.CData.Excel {
 		[DisplayName("Type Detection Scheme")]
 		[Category("Data")]
 		public string TypeDetectionScheme {
-			get { var _msRetVal = _TypeDetectionScheme; { return _msRetVal; } }
+			get { return _TypeDetectionScheme; }
 			set { _TypeDetectionScheme = value; SetValue("Type Detection Scheme", value); }
 		}
 
@@ -375,7 +375,7 @@ namespace System.Data.CData.Excel {
 		[Category("Connection")]
 		[DefaultValue("")]
 		public string URI {
-			get { var _msRetVal = _URI; { return _msRetVal; } }
+			get { return _URI; }
 			set { _URI = value; SetValue("URI", value); }
 		}
 
@@ -385,7 +385,7 @@ namespace System.Data.CData.Excel {
 		[Category("")]
 		[Description("This property enables connection pooling.")]
 		public bool UseConnectionPooling {
-			get { var _msRetVal = _UseConnectionPooling; { return _msRetVal; } }
+			get { return _UseConnectionPooling; }
 			set { _UseConnectionPooling = value; SetValue("Use Connection Pooling", value); }
 		}
 
@@ -395,7 +395,7 @@ namespace System.Data.CData.Excel {
 		[Description("Indicates whether to use the fastInsert when executing Insert Statement.")]
 		[DisplayName("Use Fast Insert")]
 		public bool UseFastInsert {
-			get { var _msRetVal = _UseFastInsert; { return _msRetVal; } }
+			get { return _UseFastInsert; }
 			set { _UseFastInsert = value; SetValue("Use Fast Insert", value); }
 		}
 
@@ -406,7 +406,7 @@ namespace System.Data.CData.Excel {
 		[Description("The Excel user account used to authenticate.")]
 		[DefaultValue("")]
 		public string User {
-			get { var _msRetVal = _User; { return _msRetVal; } }
+			get { return _User; }
 			set { _User = value; SetValue("User", value); }
 		}
 
@@ -416,7 +416,7 @@ namespace System.Data.CData.Excel {
 		[DisplayName("Use Virtual Hosting")]
 		[DefaultValue(true)]
 		public bool UseVirtualHosting {
-			get { var _msRetVal = _UseVirtualHosting; { return _msRetVal; } }
+			get { return _UseVirtualHosting; }
 			set { _UseVirtualHosting = value; SetValue("Use Virtual Hosting", value); }
 		}
 
@@ -426,7 +426,7 @@ namespace System.Data.CData.Excel {
 		[DefaultValue("1")]
 		[Description("The verbosity level that determines the amount of detail included in the log file.")]
 		public string Verbosity {
-			get { var _msRetVal = _Verbosity; { return _msRetVal; } }
+			get { return _Verbosity; }
 			set { _Verbosity = value; SetValue("Verbosity", value); }
 		}
 
@@ -436,7 +436,7 @@ namespace System.Data.CData.Excel {
 		[Description("Restricts the views reported to a subset of the available tables. For example, Views=ViewA,ViewB,ViewC.")]
 		[Category("Schema")]
 		public string Views {
-			get { var _msRetVal = _Views; { return _msRetVal; } }
+			get { return _Views; }
 			set { _Views = value; SetValue("Views", value); }
 		}
 
