@@ -592,20 +592,17 @@ namespace ConnectorMetadata
     {
         public ActionBase CreateSelectOperation()
         {
-            ActionBase result = new FastGetCommand();
-            return result;
+            return new FastGetCommand();
         }
 
         public ActionBase CreateInsertOperation()
         {
-            ActionBase result = new FastGetHeaderCommand();
-            return result;
+            return new FastGetHeaderCommand();
         }
 
         public ActionBase CreateUpdateOperation()
         {
-            ActionBase result = new AppendRowOperation();
-            return result;
+            return new AppendRowOperation();
         }
     }
 
@@ -613,20 +610,17 @@ namespace ConnectorMetadata
     {
         public ActionBase CreateSelectOperation()
         {
-            ActionBase result = new FastQueryCommand();
-            return result;
+            return new FastQueryCommand();
         }
 
         public ActionBase CreateInsertOperation()
         {
-            ActionBase result = new FastColumnsCommand();
-            return result;
+            return new FastColumnsCommand();
         }
 
         public ActionBase CreateUpdateOperation()
         {
-            ActionBase result = new AppendRowOperation();
-            return result;
+            return new AppendRowOperation();
         }
     }
     /// <summary>
@@ -646,20 +640,17 @@ namespace ConnectorMetadata
     {
         public ActionBase CreateSelectOperation()
         {
-            ActionBase result = new FastGetCommand();
-            return result;
+            return new FastGetCommand();
         }
 
         public ActionBase CreateInsertOperation()
         {
-            ActionBase result = new NoFileOperation();
-            return result;
+            return new NoFileOperation();
         }
 
         public ActionBase CreateUpdateOperation()
         {
-            ActionBase result = new AppendRowOperation();
-            return result;
+            return new AppendRowOperation();
         }
     }
 
@@ -751,8 +742,7 @@ namespace ConnectorMetadata
     {
         public string GetLabel()
         {
-            string result = "";
-            return result;
+            return "";
         }
         /// <summary>
         /// When the statement is not a CREATE TABLE, the whole request is passed to a file-creation
@@ -858,8 +848,7 @@ namespace ConnectorMetadata
     {
         public string GetLabel()
         {
-            string result = "";
-            return result;
+            return "";
         }
         /// <summary>
         /// Runs Initialize before the existence check, so a missing or undownloadable file fails

@@ -33,8 +33,7 @@ namespace ConnectorMetadata
 
         public string GetLabel()
         {
-            string result = "";
-            return result;
+            return "";
         }
     }
 }

@@ -5,8 +5,7 @@ namespace ConnectorMetadata {
     internal class FastGetCommand : ExcelCommandBase, ActionBase {
 
         public string GetCommandText() {
-            string text = "";
-            return text;
+            return "";
         }
 
         /// <summary>
@@ -234,16 +233,14 @@ namespace ConnectorMetadata {
             string[] args = new string[2];
             args[0] = this.SheetName;
             args[1] = string.Concat(RowNumber);
-            string token = ConnectionUtils.Format(format, args);
-            return token;
+            return ConnectionUtils.Format(format, args);
         }
     }
     internal class FastGetHeaderCommand : ExcelCommandBase,
     ActionBase {
 
         public string GetCommandText() {
-            string text = "";
-            return text;
+            return "";
         }
 
         /// <summary>
@@ -656,8 +653,7 @@ namespace ConnectorMetadata {
 
             // A last row of 0 leaves the end of the range open.
             bounds[3] = 0;
-            RangeDimension range = new RangeDimension(bounds[0], bounds[1], bounds[2], bounds[3]);
-            return range;
+            return new RangeDimension(bounds[0], bounds[1], bounds[2], bounds[3]);
         }
     }
     internal class FastInsertCommand : ExcelCommandBase,
@@ -667,8 +663,7 @@ namespace ConnectorMetadata {
         private int rowId;
 
         public string GetCommandText() {
-            string text = "";
-            return text;
+            return "";
         }
 
         /// <summary>
@@ -799,8 +794,7 @@ namespace ConnectorMetadata {
         private object syncRoot = new object();
 
         public string GetCommandText() {
-            string text = "";
-            return text;
+            return "";
         }
 
         /// <summary>
@@ -849,8 +843,7 @@ namespace ConnectorMetadata {
     ActionBase {
 
         public string GetCommandText() {
-            string text = "";
-            return text;
+            return "";
         }
 
         /// <summary>
@@ -1137,8 +1130,7 @@ namespace ConnectorMetadata {
     ActionBase {
 
         public string GetCommandText() {
-            string text = "";
-            return text;
+            return "";
         }
 
         /// <summary>
@@ -1238,8 +1230,7 @@ namespace ConnectorMetadata {
                 column++;
             }
 
-            bool inRange = Bounds.Contains(row, column);
-            return inRange;
+            return Bounds.Contains(row, column);
         }
         public virtual int GetRow() {
             return row;
