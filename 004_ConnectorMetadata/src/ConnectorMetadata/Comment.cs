@@ -38,32 +38,27 @@ namespace ConnectorMetadata
 
                 index++;
             }
-            string content = string_builder.ToString();
-            return content;
+            return string_builder.ToString();
         }
 
         public int GetAuthorId()
         {
-            int a = this.author_key;
-            return a;
+            return this.author_key;
         }
 
         public int GetColumn()
         {
-            int a = this.cell_col;
-            return a;
+            return this.cell_col;
         }
 
         public int GetRow()
         {
-            int a = this.cell_row;
-            return a;
+            return this.cell_row;
         }
 
         public String GetAuthorPrefix()
         {
-            String a = display_name;
-            return a;
+            return display_name;
         }
 
         /// <summary>
@@ -140,8 +135,7 @@ namespace ConnectorMetadata
         }
         public int RunCount()
         {
-            int a = this.dv.Count();
-            return a;
+            return this.dv.Count();
         }
         /// <summary>
         /// Column and row are written from the current values, so shifts made after reading show in
@@ -177,8 +171,7 @@ namespace ConnectorMetadata
 
             string_builder.Append("</comment>");
 
-            string content = string_builder.ToString();
-            return content;
+            return string_builder.ToString();
         }
 
         /// <summary>

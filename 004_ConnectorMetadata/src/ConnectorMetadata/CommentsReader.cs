@@ -41,14 +41,12 @@ namespace ConnectorMetadata
 
         public int GetCommentCount()
         {
-            int a = this.comments.Count();
-            return a;
+            return this.comments.Count();
         }
 
         public bool HasComment(long expression)
         {
-            bool a = this.comments.ContainsKey(expression);
-            return a;
+            return this.comments.ContainsKey(expression);
         }
 
         /// <summary>
@@ -130,8 +128,7 @@ namespace ConnectorMetadata
                 string_builder.Append("</comments>");
             }
                 
-            string content = string_builder.ToString();
-            return content;
+            return string_builder.ToString();
         }
 
         /// <summary>
@@ -145,8 +142,7 @@ namespace ConnectorMetadata
                 string_builder.Append(comment.ToVml());
             }
 
-            string content = string_builder.ToString();
-            return content;
+            return string_builder.ToString();
         }
 
 

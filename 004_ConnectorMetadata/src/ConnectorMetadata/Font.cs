@@ -66,8 +66,7 @@ namespace ConnectorMetadata
             newFormat.charset             = charset       ;
             newFormat.scheme              = scheme        ;
 
-            Font copyOfThis = newFormat;
-            return copyOfThis;
+            return newFormat;
         }
 
         /// <summary>
@@ -98,8 +97,7 @@ namespace ConnectorMetadata
 
         public int GetFontId()
         {
-            int holder = fontId;
-            return holder;
+            return fontId;
         }
         public void SetFontId(int rightInput)
         {
@@ -109,8 +107,7 @@ namespace ConnectorMetadata
 
         public int GetFillId()
         {
-            int holder = fillId;
-            return holder;
+            return fillId;
         }
         public void SetFillId(int argFillId)
         {
@@ -120,8 +117,7 @@ namespace ConnectorMetadata
 
         public string GetBackColor()
         {
-            string holder = this.backColor;
-            return holder;
+            return this.backColor;
         }
         public void SetBackColor(string backColor)
         {
@@ -131,8 +127,7 @@ namespace ConnectorMetadata
 
         public int GetUnderline()
         {
-            int holder = underline;
-            return holder;
+            return underline;
         }
         public void SetUnderline(int argUnderline)
         {
@@ -142,8 +137,7 @@ namespace ConnectorMetadata
 
         public string GetFontName()
         {
-            string f = fontName;
-            return f;
+            return fontName;
         }
         public void SetFontName(string argFontName)
         {
@@ -153,8 +147,7 @@ namespace ConnectorMetadata
 
         public double GetFontSize()
         {
-            double holder = fontSize;
-            return holder;
+            return fontSize;
         }
         public void SetFontSize(double fontSize)
         {
@@ -164,8 +157,7 @@ namespace ConnectorMetadata
 
         public string GetForeColor()
         {
-            string holder = this.foreColor;
-            return holder;
+            return this.foreColor;
         }
         public void SetForeColor(string foreColor)
         {
@@ -178,8 +170,7 @@ namespace ConnectorMetadata
          */
         public int GetFontFamily()
         {
-            int f = fontFamily;
-            return f;
+            return fontFamily;
         }
         public void SetFontFamily(int argFontFamily)
         {
@@ -189,8 +180,7 @@ namespace ConnectorMetadata
 
         public bool IsBold()
         {
-            bool holder = this.bold;
-            return holder;
+            return this.bold;
         }
         public void SetBold(bool argBold)
         {
@@ -200,8 +190,7 @@ namespace ConnectorMetadata
 
         public int GetCharset()
         {
-            int holder = this.charset;
-            return holder;
+            return this.charset;
         }
         public void SetCharset(int argCharset)
         {
@@ -211,8 +200,7 @@ namespace ConnectorMetadata
 
         public string GetBorder()
         {
-            string holder = this.border;
-            return holder;
+            return this.border;
         }
         public void SetBorder(string argBorder)
         {
@@ -222,8 +210,7 @@ namespace ConnectorMetadata
 
         public string GetPatternType()
         {
-            string holder = this.patternType;
-            return holder;
+            return this.patternType;
         }
         public void SetPatternType(string argPatternType)
         {
@@ -233,8 +220,7 @@ namespace ConnectorMetadata
 
         public string GetNumberFormat()
         {
-            string holder = numberFormat;
-            return holder;
+            return numberFormat;
         }
         public void SetNumberFormat(string argFormatOrNumFormatString)
         {
@@ -244,8 +230,7 @@ namespace ConnectorMetadata
 
         public int GetAlignment()
         {
-            int holder = this.alignment;
-            return holder;
+            return this.alignment;
         }
         public void SetAlignment(int argAlignment)
         {
@@ -255,8 +240,7 @@ namespace ConnectorMetadata
 
         public string GetScheme()
         {
-            string holder = scheme;
-            return holder;
+            return scheme;
         }
         public void SetScheme(string argScheme)
         {

@@ -844,8 +844,7 @@ namespace ConnectorMetadata
         }
         private bool HasState(int flag)
         {
-            bool result = ((state & flag) == 0 ? false : true);
-            return result;
+            return ((state & flag) == 0 ? false : true);
         }
         private void PushOperator(Operator op, bool reduce)
         {
@@ -975,8 +974,7 @@ namespace ConnectorMetadata
         /// </summary>
         public ObjectMap GetListeners()
         {
-            ObjectMap map = listeners;
-            return map;
+            return listeners;
         }
     }
     internal class RichTextBuilder

@@ -33,20 +33,17 @@ namespace ConnectorMetadata
                 throw new ChecksumException(3501, "Stack is empty.");
             }
             int index = this.GetCount() - 1;
-            object result = this.items.Get(index);
-            return result;
+            return this.items.Get(index);
         }
 
         public int GetCount()
         {
-            int result = this.items.Count();
-            return result;
+            return this.items.Count();
         }
 
         public bool IsEmpty()
         {
-            bool result = this.GetCount() == 0;
-            return result;
+            return this.GetCount() == 0;
         }
 
         public void Clear()
@@ -60,8 +57,7 @@ namespace ConnectorMetadata
         /// </summary>
         public object PeekAt(int a)
         {
-            object result = this.items.Get(this.GetCount() - a - 1);
-            return result;
+            return this.items.Get(this.GetCount() - a - 1);
         }
     }
 }
