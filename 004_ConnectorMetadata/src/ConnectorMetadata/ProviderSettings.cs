@@ -122,8 +122,7 @@ namespace ConnectorMetadata
                 {
                     supportedFeatures = "oauth,assignedid,limit,select,insert,update,delete,bulkinsert,bulkupdate,bulkdelete,create,drop,";
                 }
-                String result = supportedFeatures;
-                return result;
+                return supportedFeatures;
             }
         }
 
@@ -143,8 +142,7 @@ namespace ConnectorMetadata
                 list.Add("<=");
                 comparisonOperators = list.ToArray();
             }
-            String[] result = comparisonOperators;
-            return result;
+            return comparisonOperators;
         }
 
         /// <summary>
@@ -153,8 +151,7 @@ namespace ConnectorMetadata
         /// </summary>
         public static Connection GetConnection(String name)
         {
-            Connection connection = ConnectorLookup.FindConnection(name);
-            return connection;
+            return ConnectorLookup.FindConnection(name);
         }
 
         /// <summary>
@@ -163,26 +160,22 @@ namespace ConnectorMetadata
         /// </summary>
         public static String[] GetSecretKeys()
         {
-            String[] array = secretKeys;
-            return array;
+            return secretKeys;
         }
 
         public static String[] GetPasswordSettingNames()
         {
-            String[] array = passwordSettingNames;
-            return array;
+            return passwordSettingNames;
         }
 
         public static String[] GetOAuthSavedKeys()
         {
-            String[] array = oauthSavedKeys;
-            return array;
+            return oauthSavedKeys;
         }
 
         public static String[] GetOAuthTokenKeys()
         {
-            String[] array = oauthTokenKeys;
-            return array;
+            return oauthTokenKeys;
         }
 
         /// <summary>
@@ -380,8 +373,7 @@ namespace ConnectorMetadata
 
         private static String GetDefaultSchemaLocation()
         {
-            String str = "%APPDATA%\\CData\\Excel Data Provider\\Schema";
-            return str;
+            return "%APPDATA%\\CData\\Excel Data Provider\\Schema";
         }
 
         public static bool IsEnabled;
