@@ -49,8 +49,7 @@ namespace System.Data.CData.OData {
     [System.ComponentModel.ParenthesizePropertyName(true)]
     public string About {
       get {
-        string return_ = "CData ADO.NET Provider for OData 2021 [Build 8091]";
-        return return_;
+        return "CData ADO.NET Provider for OData 2021 [Build 8091]";
       }
       set {
       }
@@ -298,8 +297,7 @@ namespace System.Data.CData.OData {
         // Returns the builder's normalised form of the string, which may differ in order or casing
         // from what was assigned.
         ODataConnectionStringBuilder builder = ((ODataConnectionStringBuilder)(this.ConnString));
-        string connectionString = builder.ConnectionString;
-        return connectionString;
+        return builder.ConnectionString;
       }
       set {
         // Assigning a connection string closes the connection first, and with it any open
@@ -322,43 +320,37 @@ namespace System.Data.CData.OData {
     
     public override int ConnectionTimeout {
       get {
-        int return_ = this.DataConnection.GetTimeout();
-        return return_;
+        return this.DataConnection.GetTimeout();
       }
     }
     
     public override string Database {
       get {
-        string return_ = this.DataConnection.GetCatalogName();
-        return return_;
+        return this.DataConnection.GetCatalogName();
       }
     }
     
     public override string DataSource {
       get {
-        string return_ = CDataOData.DataSourceName;
-        return return_;
+        return CDataOData.DataSourceName;
       }
     }
     
     protected override System.Data.Common.DbProviderFactory DbProviderFactory {
       get {
-        System.Data.Common.DbProviderFactory return_ = this.ProviderFactory;
-        return return_;
+        return this.ProviderFactory;
       }
     }
     
     public ODataProviderFactory ProviderFactory {
       get {
-        ODataProviderFactory return_ = ODataProviderFactory.Instance;
-        return return_;
+        return ODataProviderFactory.Instance;
       }
     }
     
     public override string ServerVersion {
       get {
-        string return_ = "21.0.8091.0";
-        return return_;
+        return "21.0.8091.0";
       }
     }
     
@@ -373,8 +365,7 @@ namespace System.Data.CData.OData {
     }
     
     protected override System.Data.Common.DbTransaction BeginDbTransaction(System.Data.IsolationLevel isolationLevel) {
-      System.Data.Common.DbTransaction return_ = this.BeginTransaction(isolationLevel);
-      return return_;
+      return this.BeginTransaction(isolationLevel);
     }
     
     public static void RegisterFunction(IFunction function) {
@@ -439,13 +430,11 @@ namespace System.Data.CData.OData {
     }
     
     protected override System.Data.Common.DbCommand CreateDbCommand() {
-      System.Data.Common.DbCommand return_ = new ODataCommand("", this);
-      return return_;
+      return new ODataCommand("", this);
     }
     
     public new ODataCommand CreateCommand() {
-      ODataCommand return_ = new ODataCommand("", this);
-      return return_;
+      return new ODataCommand("", this);
     }
     
     public override void Open() {
@@ -557,8 +546,7 @@ namespace System.Data.CData.OData {
     }
     
     public Hashtable GetLastResult() {
-      Hashtable return_ = this.getStatistics();
-      return return_;
+      return this.getStatistics();
     }
     
     public new void TestConnection() {
@@ -583,13 +571,11 @@ namespace System.Data.CData.OData {
     /// With no argument, the Columns collection is returned instead of the list of collections.
     /// </summary>
     public override DataTable GetSchema() {
-      DataTable return_ = this.GetSchema(SchemaCollections.Columns);
-      return return_;
+      return this.GetSchema(SchemaCollections.Columns);
     }
     
     public override DataTable GetSchema(string collection) {
-      DataTable return_ = this.GetSchema(collection, null);
-      return return_;
+      return this.GetSchema(collection, null);
     }
     
     public override DataTable GetSchema(string collection, string[] restrictions) {
@@ -608,8 +594,7 @@ namespace System.Data.CData.OData {
     
     public string Config(string config) {
       ConfigParser parser = new ConfigParser(config);
-      string returnString = this.executeConfig(parser);
-      return returnString;
+      return this.executeConfig(parser);
     }
     
     /// <summary>
@@ -651,8 +636,7 @@ namespace System.Data.CData.OData {
     }
     
     public List<SQLWarning> GetWarnings() {
-      List<SQLWarning> return_ = null;
-      return return_;
+      return null;
     }
     
     public void ClearWarnings() {
