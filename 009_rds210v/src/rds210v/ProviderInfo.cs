@@ -80,31 +80,26 @@ internal sealed class ProviderInfo {
   /// </summary>
   public static ResolvedHost GetHost(string name)
   {
-    ResolvedHost result = HostRegistry.Resolve(name);
-    return result;
+    return HostRegistry.Resolve(name);
   }
   /// <summary>
   /// These getters return the static arrays themselves, not copies.
   /// </summary>
   public static string[] GetSecretProperties()
   {
-    string[] result = secretProperties;
-    return result;
+    return secretProperties;
   }
   public static string[] GetPasswordProperties()
   {
-    string[] result = passwordProperties;
-    return result;
+    return passwordProperties;
   }
   public static string[] GetOAuthTokenProperties()
   {
-    string[] result = oauthTokenProperties;
-    return result;
+    return oauthTokenProperties;
   }
   public static string[] GetOAuthAccessTokenProperties()
   {
-    string[] result = oauthAccessTokenProperties;
-    return result;
+    return oauthAccessTokenProperties;
   }
   public static void EnableFipsMode()
   {
@@ -231,8 +226,7 @@ internal sealed class ProviderInfo {
   }
   private static string GetDefaultSchemaLocation()
   {
-    string location = ("%APPDATA%\\CData\\OData Data Provider\\Schema");
-    return location;
+    return "%APPDATA%\\CData\\OData Data Provider\\Schema";
   }
 
   /// <summary>
