@@ -76,7 +76,7 @@ namespace System.Data.CData.OData {
     private static string[] PROPERTIES = null;
     private static string[] GetStoredProperties() {
       if (PROPERTIES == null) {
-        rds210v.CatalogueSetting[] settings = rds210v.AdoSettingsReader.GetSettings((string)null);
+        rds210v.CatalogueSetting[] settings = rds210v.AdoSettingsReader.GetSettings(null);
         string[] propertyNames = new string[settings.Length];
         for (int i = 0; i < propertyNames.Length; i++) {
           // The array keeps the order in which the settings are returned; Sort uses that order for
