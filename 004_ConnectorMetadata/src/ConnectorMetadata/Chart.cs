@@ -11,6 +11,6 @@ namespace ConnectorMetadata
     {
         public string PartName;
 
-        public string l() { return PartName; }
+        public string GetPartName() { return PartName; }
     }
 }

@@ -372,7 +372,7 @@ namespace ConnectorMetadata
                                 long cell_compound_key = CellReferenceHelper.PackKey(this.cur_comment.GetRow(), this.cur_comment.GetColumn());
                                 this.comments.Put(cell_compound_key, this.cur_comment);
                                 // Tells the owning sheet that this cell has a comment.
-                                this.parent.sV(this.cur_comment.GetRow(), this.cur_comment.GetColumn());
+                                this.parent.MarkCommentCell(this.cur_comment.GetRow(), this.cur_comment.GetColumn());
                             }
                             else
                             {

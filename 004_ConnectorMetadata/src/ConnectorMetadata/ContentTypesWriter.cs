@@ -81,32 +81,32 @@ namespace ConnectorMetadata
                 sb.Append("\r\n");
                 Worksheet ws = (Worksheet) workheets.Get(i);
                 // A comments override is written only for sheets whose jE value is above zero.
-                if(ws.jE() > 0)
+                if(ws.GetCommentCellCount() > 0)
                 {
                     sb.Append(CellReferenceHelper.Format("<Override PartName=\"/xl/comments{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml\"/>", new string[] { CellReferenceHelper.FormatNumber(i+1) }));
                     sb.Append("\r\n");
                 }
-                if(ws.jl()) 
+                if(ws.HasDrawing()) 
                 {
                     sb.Append(CellReferenceHelper.Format("<Override PartName=\"/xl/drawings/drawing{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.drawing+xml\"/>", new string[] { CellReferenceHelper.FormatNumber(i+1) }));
                     sb.Append("\r\n");
 
-                    int totalCharts = ws.jK();
+                    int totalCharts = ws.GetChartCount();
                     for(int j = 0; j < totalCharts; ++j)
                     {
-                        Chart charts = ws.Fx(j);
+                        Chart charts = ws.GetChart(j);
 
-                        sb.Append(CellReferenceHelper.Format("<Override PartName=\"/xl/charts/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.drawingml.chart+xml\"/>", new string[] { charts.l() }));
+                        sb.Append(CellReferenceHelper.Format("<Override PartName=\"/xl/charts/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.drawingml.chart+xml\"/>", new string[] { charts.GetPartName() }));
                         sb.Append("\r\n");
                     }
                 }
 
-                int numOfTablesInWorksheetX = ws.jX();
+                int numOfTablesInWorksheetX = ws.GetTableCount();
                 if(numOfTablesInWorksheetX > 0)
                 {
                     for(int j = 0; j < numOfTablesInWorksheetX; ++j)
                     {
-                        int tableAssocIndex = ws.FN(j);
+                        int tableAssocIndex = ws.GetTable(j);
                         // Only table indexes above zero get an override.
                         if(tableAssocIndex > 0)
                         {
@@ -116,11 +116,11 @@ namespace ConnectorMetadata
                     }
                 }
 
-                ObjectList pts = ws.jA();
+                ObjectList pts = ws.GetPivotTables();
                 for(int j = 0; j < pts.Count(); ++j)
                 {
                     PivotTable pt = (PivotTable) pts.Get(j);
-                    sb.Append(CellReferenceHelper.Format("<Override PartName=\"/xl/pivotTables/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotTable+xml\"/>", new string[] { pt.Y() }));
+                    sb.Append(CellReferenceHelper.Format("<Override PartName=\"/xl/pivotTables/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotTable+xml\"/>", new string[] { pt.GetPartName() }));
                     sb.Append("\r\n");
                 }
             }
@@ -153,9 +153,9 @@ namespace ConnectorMetadata
                 PivotCache _cache = (PivotCache) argSource.Get(i);
                 // Each pivot cache adds two parts, its definition and its records, under their own
                 // names.
-                _sb.Append(CellReferenceHelper.Format("<Override PartName=\"/xl/pivotCache/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheDefinition+xml\"/>", new string[] { _cache.W() }));
+                _sb.Append(CellReferenceHelper.Format("<Override PartName=\"/xl/pivotCache/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheDefinition+xml\"/>", new string[] { _cache.GetDefinitionPartName() }));
                 _sb.Append("\r\n");
-                _sb.Append(CellReferenceHelper.Format("<Override PartName=\"/xl/pivotCache/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheRecords+xml\"/>", new string[] { _cache.J() }));
+                _sb.Append(CellReferenceHelper.Format("<Override PartName=\"/xl/pivotCache/{0}\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheRecords+xml\"/>", new string[] { _cache.GetRecordsPartName() }));
                 
                 _sb.Append("\r\n");
             }

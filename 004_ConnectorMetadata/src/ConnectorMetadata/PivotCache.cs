@@ -12,8 +12,8 @@ namespace ConnectorMetadata
         public string DefinitionPartName;
         public string RecordsPartName;
 
-        public string W() { return DefinitionPartName; }
+        public string GetDefinitionPartName() { return DefinitionPartName; }
 
-        public string J() { return RecordsPartName; }
+        public string GetRecordsPartName() { return RecordsPartName; }
     }
 }

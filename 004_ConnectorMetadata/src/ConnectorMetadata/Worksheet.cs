@@ -19,25 +19,25 @@ namespace ConnectorMetadata
         private readonly HashSet<long> commentCells = new HashSet<long>();
 
         /// <summary>Marks a cell (row and column from 0) as holding a comment.</summary>
-        public void sV(int row, int column)
+        public void MarkCommentCell(int row, int column)
         {
             commentCells.Add(CellReferenceHelper.PackKey(row, column));
         }
 
         /// <summary>The number of cells with comments.</summary>
-        public int jE() { return commentCells.Count; }
+        public int GetCommentCellCount() { return commentCells.Count; }
 
         /// <summary>Whether the sheet has a drawing part (it has charts).</summary>
-        public bool jl() { return Charts.Count > 0; }
+        public bool HasDrawing() { return Charts.Count > 0; }
 
-        public int jK() { return Charts.Count; }
+        public int GetChartCount() { return Charts.Count; }
 
-        public Chart Fx(int index) { return Charts[index]; }
+        public Chart GetChart(int index) { return Charts[index]; }
 
-        public int jX() { return Tables.Count; }
+        public int GetTableCount() { return Tables.Count; }
 
-        public int FN(int index) { return Tables[index]; }
+        public int GetTable(int index) { return Tables[index]; }
 
-        public ObjectList jA() { return PivotTables; }
+        public ObjectList GetPivotTables() { return PivotTables; }
     }
 }
