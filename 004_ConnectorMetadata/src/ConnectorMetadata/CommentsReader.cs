@@ -273,7 +273,7 @@ namespace ConnectorMetadata
                         this.state = 3;
                         // extLst and its children are captured as raw text and written back
                         // unchanged in ToXml.
-                        base.R();
+                        base.StartCapture();
                     } else
                     {
                         condition = localname.Equals("comment") && (this.state == 2);
@@ -284,15 +284,15 @@ namespace ConnectorMetadata
                             {
                                 // A missing or unreadable authorId becomes a ParseException so the
                                 // caller sees one error type.
-                                this.cur_comment.SetAuthorId(ConnectionUtils.ToInt32(W("authorId"), 0));
+                                this.cur_comment.SetAuthorId(ConnectionUtils.ToInt32(GetAttribute("authorId"), 0));
                             }
                             catch(Exception e)
                             {
                                 throw new ParseException(e);
                             }
-                            this.cur_comment.SetCellRef(W("ref"));
+                            this.cur_comment.SetCellRef(GetAttribute("ref"));
 
-                            this.cur_comment.SetShapeId(W("shapeId"));
+                            this.cur_comment.SetShapeId(GetAttribute("shapeId"));
                             // The author index must already exist, so the authors element has to
                             // come before commentList, as it does in the standard layout.
                             this.cur_comment.SetAuthorPrefix(this.authors.Get(this.cur_comment.GetAuthorId()) + ":");
@@ -312,7 +312,7 @@ namespace ConnectorMetadata
                                 {
                                     // Run properties are captured as raw XML and stored on the run
                                     // when rPr ends.
-                                    base.R();
+                                    base.StartCapture();
                                 }
                                 else
                                 {
@@ -321,7 +321,7 @@ namespace ConnectorMetadata
                                     {
                                         // commentPr is captured raw and kept as trailing XML on
                                         // the comment.
-                                        base.R();
+                                        base.StartCapture();
                                     }
                                 }
                             }
@@ -352,14 +352,14 @@ namespace ConnectorMetadata
                     {
                         // Ending extLst stores the captured raw XML and returns the parser to
                         // state 0.
-                        this.unknownElements = base.K();
+                        this.unknownElements = base.EndCapture();
                         this.state = 0;
                     } else
                     {
                         condition = localname.Equals("author") && (this.state == 1);
                         if (condition)
                         {
-                            this.authors.Add(u());
+                            this.authors.Add(GetText());
                         }
                         else
                         {
@@ -379,7 +379,7 @@ namespace ConnectorMetadata
                                 condition = localname.Equals("commentPr") && (this.state == 2);
                                 if(condition)
                                 {
-                                    this.cur_comment.SetTrailingXml(base.K());
+                                    this.cur_comment.SetTrailingXml(base.EndCapture());
                                 } else
                                 {
                                     condition = localname.Equals("r") && (this.state == 4);
@@ -413,14 +413,14 @@ namespace ConnectorMetadata
                                                 this.cur_run = new TextRun();
                                                 this.cur_comment.AddRun(this.cur_run);
                                             }
-                                            this.cur_run.Text = u();
+                                            this.cur_run.Text = GetText();
                                         }
                                         else
                                         {
                                             condition = localname.Equals("rPr") && (this.state == 4);
                                             if (condition)
                                             {
-                                                this.cur_run.RunProperties = base.K();
+                                                this.cur_run.RunProperties = base.EndCapture();
                                             }
                                         }
                                     }

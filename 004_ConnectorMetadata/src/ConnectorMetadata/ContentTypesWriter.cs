@@ -167,8 +167,8 @@ namespace ConnectorMetadata
             if(condition)
             {
                 // Extension and ContentType are stored together so the two lists stay in step.
-                defaultExts.Add(N("Extension"));
-                defaultContentTypes.Add(N("ContentType"));
+                defaultExts.Add(GetAttribute("Extension"));
+                defaultContentTypes.Add(GetAttribute("ContentType"));
             }
         }
 

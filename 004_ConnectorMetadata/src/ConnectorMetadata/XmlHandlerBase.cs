@@ -69,31 +69,26 @@ namespace ConnectorMetadata
         }
 
         /// <summary>An attribute of the open element, or null.</summary>
-        protected string W(string name)
+        protected string GetAttribute(string name)
         {
             return reader == null ? null : reader.GetAttribute(name);
         }
 
-        protected string N(string name)
-        {
-            return W(name);
-        }
-
         /// <summary>The text read since the last element opened.</summary>
-        protected string u()
+        protected string GetText()
         {
             return text.ToString();
         }
 
         /// <summary>Starts copying the raw XML inside the open element.</summary>
-        protected void R()
+        protected void StartCapture()
         {
             capture = new StringBuilder();
             captureDepth = reader == null ? 0 : reader.Depth + 1;
         }
 
         /// <summary>Stops copying and returns what was copied.</summary>
-        protected string K()
+        protected string EndCapture()
         {
             string result = capture == null ? null : capture.ToString();
             capture = null;
