@@ -57,7 +57,7 @@ namespace ConnectorMetadata
                 {
                     if (HasState(4))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
                     }
                     operators.Add(Operator.u);
                     state = 1;
@@ -68,7 +68,7 @@ namespace ConnectorMetadata
                     operands.Add(booleanValue);
                     state = 4;
                 }
-                else if (ParserHelpers.l(token))
+                else if (ParserHelpers.IsStringLiteral(token))
                 {
                     string text = token.Substring(1, (token.Length - 1) - 1).Replace("\"\"", "\"");
                     StringExpression stringValue = new StringExpression(text, context);
@@ -87,7 +87,7 @@ namespace ConnectorMetadata
                     }
                     if (HasState(2) && operators.Count() > 0 && !((operators.Peek() is FunctionToken)))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.m, "Unexpected closing parenthesis encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.m, "Unexpected closing parenthesis encountered. Offset: " + tokenizer.E(), formula, this.sink);
                     }
                     // Operator.P is never pushed. It only reduces every pending operator whose
                     // precedence is at least its own, so the parenthesised content collapses to
@@ -128,7 +128,7 @@ namespace ConnectorMetadata
                     // no function token on the stack is rejected here.
                     if (argumentCount > 1 && operators.Count() > 0 && !((operators.Peek() is FunctionToken)))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.d, "Missing function name. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.d, "Missing function name. Offset: " + tokenizer.E(), formula, this.sink);
                     }
                     if (operators.Count() > 0 && (operators.Peek() is FunctionToken))
                     {
@@ -137,11 +137,11 @@ namespace ConnectorMetadata
                         // placeholder operands for empty arguments.
                         if (arguments.Length > function.ix())
                         {
-                            return ParserHelpers.q(strict, ParseErrorCode.x, "Too much arguments. Offset: " + tokenizer.E(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.x, "Too much arguments. Offset: " + tokenizer.E(), formula, this.sink);
                         }
                         if (arguments.Length < function.iT())
                         {
-                            return ParserHelpers.q(strict, ParseErrorCode.H, "Missing arguments. Offset: " + tokenizer.E(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.H, "Missing arguments. Offset: " + tokenizer.E(), formula, this.sink);
                         }
                         FunctionExpression call = new FunctionExpression(function, arguments, context);
                         operands.Push(call);
@@ -153,7 +153,7 @@ namespace ConnectorMetadata
                         // wrapped, so the parentheses are kept in the tree.
                         if (operators.Count() == 0 || (operators.Count() > 0 && !(operators.Peek() is ArgumentListToken)) || arguments.Length == 0)
                         {
-                            return ParserHelpers.q(strict, ParseErrorCode.m, "Unexpected closing parentheses. Offset: " + tokenizer.E(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.m, "Unexpected closing parentheses. Offset: " + tokenizer.E(), formula, this.sink);
                         }
                         operators.SetCount(operators.Count() - 1);
                         operands.Push(new ParenthesizedExpression(arguments[0], context));
@@ -171,7 +171,7 @@ namespace ConnectorMetadata
                     }
                     if (HasState(2))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.l, "Unexpected comma encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.l, "Unexpected comma encountered. Offset: " + tokenizer.E(), formula, this.sink);
                     }
                     PushOperator(Operator.K, true);
                     // Setting 10 (8 | 2) means the parser is inside an argument list and expects
@@ -182,7 +182,7 @@ namespace ConnectorMetadata
                 {
                     if (this.HasState(4))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
                     }
                     int rowCount = 0;
                     int columnCount = 0;
@@ -194,20 +194,20 @@ namespace ConnectorMetadata
                     {
                         if ((token = tokenizer.o()) == null)
                         {
-                            return ParserHelpers.q(strict, ParseErrorCode.c, "Missing closing bracket for array constant. Offset: " + tokenizer.E(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.c, "Missing closing bracket for array constant. Offset: " + tokenizer.E(), formula, this.sink);
                         }
                         // Only a level-1 (prefix) operator is accepted before an item. A minus
                         // sign negates a numeric item. Any other sign is read and has no effect.
-                        Operator sign = ParserHelpers.E(token, 1);
+                        Operator sign = ParserHelpers.ToOperator(token, 1);
                         if (sign != null)
                         {
                             if ((token = tokenizer.o()) == null)
                             {
-                                return ParserHelpers.q(strict, ParseErrorCode.c, "Missing closing bracket for array constant. Offset: " + tokenizer.E(), formula, this.sink);
+                                return ParserHelpers.ReportError(strict, ParseErrorCode.c, "Missing closing bracket for array constant. Offset: " + tokenizer.E(), formula, this.sink);
                             }
                         }
                         ErrorValue itemError;
-                        if (ParserHelpers.c(token))
+                        if (ParserHelpers.IsNumber(token))
                         {
                             double[] value;
                             double[] buffer = new double[1];
@@ -215,7 +215,7 @@ namespace ConnectorMetadata
                             CellReferenceHelper.ParseNumber(token, value);
                             operators.Push(value[0]);
                         }
-                        else if (ParserHelpers.l(token))
+                        else if (ParserHelpers.IsStringLiteral(token))
                         {
                             operators.Push((object)token.Substring(1, (token.Length - 1) - 1).Replace("\"\"", "\""));
                         }
@@ -233,7 +233,7 @@ namespace ConnectorMetadata
                         }
                         else
                         {
-                            return ParserHelpers.q(strict, ParseErrorCode.c, "Invalid token encountered in array constant. Offset: " + tokenizer.E(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.c, "Invalid token encountered in array constant. Offset: " + tokenizer.E(), formula, this.sink);
                         }
                         // A sign is only valid before a number. For example, -"a" in an array
                         // constant is rejected.
@@ -242,14 +242,14 @@ namespace ConnectorMetadata
                             object item = Pop(operators);
                             if (!(item is double))
                             {
-                                return ParserHelpers.q(strict, ParseErrorCode.c, "Invalid token encountered in array constant. Offset: " + tokenizer.E(), formula, this.sink);
+                                return ParserHelpers.ReportError(strict, ParseErrorCode.c, "Invalid token encountered in array constant. Offset: " + tokenizer.E(), formula, this.sink);
                             }
                             double number = (double)item;
                             operators.Push((number * (-1)));
                         }
                         if ((token = tokenizer.o()) == null)
                         {
-                            return ParserHelpers.q(strict, ParseErrorCode.c, "Invalid token encountered in array constant. Offset: " + tokenizer.E(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.c, "Invalid token encountered in array constant. Offset: " + tokenizer.E(), formula, this.sink);
                         }
                         // itemCount counts separators seen in the current row, and the row-ending
                         // token adds the last item. For example, {1,2;3,4} gives columnCount 2
@@ -268,7 +268,7 @@ namespace ConnectorMetadata
                             }
                             else if (itemCount != columnCount)
                             {
-                                return ParserHelpers.q(strict, ParseErrorCode.r, "The number of items in the rows of the array constant are not consistent. Offset: " + tokenizer.E(), formula, this.sink);
+                                return ParserHelpers.ReportError(strict, ParseErrorCode.r, "The number of items in the rows of the array constant are not consistent. Offset: " + tokenizer.E(), formula, this.sink);
                             }
                             itemCount = 0;
                         }
@@ -282,7 +282,7 @@ namespace ConnectorMetadata
                             }
                             else if (itemCount != columnCount)
                             {
-                                return ParserHelpers.q(strict, ParseErrorCode.r, "The number of items in the rows of the array constant are not consistent. Offset: " + tokenizer.E(), formula, this.sink);
+                                return ParserHelpers.ReportError(strict, ParseErrorCode.r, "The number of items in the rows of the array constant are not consistent. Offset: " + tokenizer.E(), formula, this.sink);
                             }
                             break;
                         }
@@ -302,11 +302,11 @@ namespace ConnectorMetadata
                     operands.Push((object)new ArrayExpression(items, context));
                     state = 4;
                 }
-                else if (ParserHelpers.c(token))
+                else if (ParserHelpers.IsNumber(token))
                 {
                     if (this.HasState(4))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
                     }
                     double[] numberValue;
                     double[] buffer = new double[1];
@@ -319,51 +319,51 @@ namespace ConnectorMetadata
                 {
                     if (HasState(4))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
                     }
                     operands.Push(new ErrorExpression(error, context));
                     state = 4;
                 }
-                else if (ParserHelpers.E(token) && ((expression = context.N(token, sheet)) != null))
+                else if (ParserHelpers.IsName(token) && ((expression = context.N(token, sheet)) != null))
                 {
                     if (HasState(4))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
                     }
                     operands.Push(expression);
                     state = 4;
                 }
-                else if (ParserHelpers.l(token))
+                else if (ParserHelpers.IsStringLiteral(token))
                 {
                     if (HasState(4))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
                     }
                     string text = token.Replace("\"\"", "\"");
                     operands.Push(new StringExpression(text, context));
                     state = 4;
                 }
-                else if (!HasState(4) && ((op = ParserHelpers.E(token, 1)) != null))
+                else if (!HasState(4) && ((op = ParserHelpers.ToOperator(token, 1)) != null))
                 {
                     PushOperator(op, false);
                     state = 2;
                 }
-                else if ((op = ParserHelpers.E(token, 2)) != null)
+                else if ((op = ParserHelpers.ToOperator(token, 2)) != null)
                 {
                     if (!HasState(4))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.U, "Unexpected operator encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.U, "Unexpected operator encountered. Offset: " + tokenizer.E(), formula, this.sink);
                     }
                     // A level-2 operator leaves the state as "after operand". It applies to the
                     // operand before it, so another operator or the end of the formula may follow.
                     PushOperator(op, true);
                     state = 4;
                 }
-                else if ((op = ParserHelpers.E(token, 3)) != null)
+                else if ((op = ParserHelpers.ToOperator(token, 3)) != null)
                 {
                     if (!HasState(4))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.U, "Unexpected operator encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.U, "Unexpected operator encountered. Offset: " + tokenizer.E(), formula, this.sink);
                     }
                     // A level-3 operator is infix. State 2 makes a following ")" or the end of the
                     // formula an error until an operand arrives.
@@ -374,7 +374,7 @@ namespace ConnectorMetadata
                 {
                     if (HasState(4))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
                     }
                     operands.Push((object)expression);
                     state = 4;
@@ -391,7 +391,7 @@ namespace ConnectorMetadata
                     {
                         if (HasState(4))
                         {
-                            return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
                         }
                         string next = tokenizer.o();
                         if ("(".Equals(next))
@@ -406,32 +406,32 @@ namespace ConnectorMetadata
                             state = 4;
                         }
                     }
-                    return ParserHelpers.q(strict, ParseErrorCode.U, "Unexpected token encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                    return ParserHelpers.ReportError(strict, ParseErrorCode.U, "Unexpected token encountered. Offset: " + tokenizer.E(), formula, this.sink);
                 }
             }
             // A trailing operator, as in "1+", is rejected before the final reduction could pop a
             // missing operand.
             if (HasState(2))
             {
-                return ParserHelpers.q(strict, ParseErrorCode.U, "Unexpected operator encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                return ParserHelpers.ReportError(strict, ParseErrorCode.U, "Unexpected operator encountered. Offset: " + tokenizer.E(), formula, this.sink);
             }
             // Precedence 0 reduces every operator left on the stack. Anything still there
             // afterwards is not an operator, for example an unclosed "(" or function.
             ReduceOperators(0);
             if (operators.Count() > 0)
             {
-                return ParserHelpers.q(strict, ParseErrorCode.U, "Unexpected operator encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                return ParserHelpers.ReportError(strict, ParseErrorCode.U, "Unexpected operator encountered. Offset: " + tokenizer.E(), formula, this.sink);
             }
             else if (operands.Count() > 1)
             {
-                return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
             }
             else if (operands.Count() > 0)
             {
                 expression = (Expression)Pop(operands);
                 return expression;
             }
-            return ParserHelpers.q(strict, ParseErrorCode.dbq, "Unrecognized formula.", formula, this.sink);
+            return ParserHelpers.ReportError(strict, ParseErrorCode.dbq, "Unrecognized formula.", formula, this.sink);
         }
         private Expression ParseA1Reference(string text, int row, int column, bool allowWhole)
         {
@@ -470,7 +470,7 @@ namespace ConnectorMetadata
                 position++;
                 absolute = true;
             }
-            if (position < text.Length && ParserHelpers.X(text[position]))
+            if (position < text.Length && ParserHelpers.IsLetter(text[position]))
             {
                 start = position;
                 // The column is relative only when its letters start the text, meaning no '$' came
@@ -478,7 +478,7 @@ namespace ConnectorMetadata
                 relativeColumn = position == 0;
                 hasColumn = true;
                 position++;
-                while (position < text.Length && ParserHelpers.X(text[position]))
+                while (position < text.Length && ParserHelpers.IsLetter(text[position]))
                 {
                     position++;
                 }
@@ -500,13 +500,13 @@ namespace ConnectorMetadata
                 position++;
                 absolute = true;
             }
-            if (position < text.Length && ParserHelpers.I(text[position]))
+            if (position < text.Length && ParserHelpers.IsDigit(text[position]))
             {
                 start = position;
                 position++;
                 hasRow = true;
                 relativeRow = !absolute;
-                while (position < text.Length && ParserHelpers.I(text[position]))
+                while (position < text.Length && ParserHelpers.IsDigit(text[position]))
                 {
                     position++;
                 }
@@ -545,7 +545,7 @@ namespace ConnectorMetadata
             }
             if (hasColumn)
             {
-                columnIndex = ParserHelpers.F(columnText);
+                columnIndex = ParserHelpers.ColumnIndex(columnText);
                 if (relativeColumn)
                 {
                     columnIndex -= column;
@@ -574,7 +574,7 @@ namespace ConnectorMetadata
                 }
                 // The A1 and R1C1 paths both pass the sheet name through ParserHelpers.q before
                 // the lookup.
-                sheetName = ParserHelpers.q(sheetName);
+                sheetName = ParserHelpers.UnquoteSheetName(sheetName);
                 sheetIndex = context.dew.IndexOf(sheetName);
                 if ((sheetIndex == -1))
                 {
@@ -630,10 +630,10 @@ namespace ConnectorMetadata
                         position++;
                     }
                 }
-                if (position < text.Length && ParserHelpers.I(text[position]))
+                if (position < text.Length && ParserHelpers.IsDigit(text[position]))
                 {
                     position++;
-                    while (position < text.Length && ParserHelpers.I(text[position]))
+                    while (position < text.Length && ParserHelpers.IsDigit(text[position]))
                     {
                         position++;
                     }
@@ -663,10 +663,10 @@ namespace ConnectorMetadata
                         position++;
                     }
                 }
-                if (position < text.Length && ParserHelpers.I(text[position]))
+                if (position < text.Length && ParserHelpers.IsDigit(text[position]))
                 {
                     position++;
-                    while (position < text.Length && ParserHelpers.I(text[position]))
+                    while (position < text.Length && ParserHelpers.IsDigit(text[position]))
                     {
                         position++;
                     }
@@ -766,7 +766,7 @@ namespace ConnectorMetadata
                 {
                     return null;
                 }
-                sheetName = ParserHelpers.q(sheetName);
+                sheetName = ParserHelpers.UnquoteSheetName(sheetName);
                 sheetIndex = context.dew.IndexOf(sheetName);
                 if ((sheetIndex == -1))
                 {
@@ -797,12 +797,12 @@ namespace ConnectorMetadata
             // Each end is tried as a cell reference first and then as a name in context.N. So a
             // range can join names and cell references.
             Expression start = (context.dfa ? ParseR1C1Reference(startText, true) : this.ParseA1Reference(startText, row, column, true));
-            if (start == null && ParserHelpers.E(startText))
+            if (start == null && ParserHelpers.IsName(startText))
             {
                 start = context.N(startText, sheet);
             }
             Expression end = (context.dfa ? ParseR1C1Reference(endText, true) : this.ParseA1Reference(endText, row, column, true));
-            if (end == null && ParserHelpers.E(endText))
+            if (end == null && ParserHelpers.IsName(endText))
             {
                 end = context.N(endText, sheet);
             }

@@ -15,7 +15,7 @@ namespace ConnectorMetadata
         /// <summary>
         /// Reports a parse failure to the sink; a strict parse throws it, a lenient one gives null.
         /// </summary>
-        public static Expression q(bool strict, int code, string message, string formula, ILogSink sink)
+        public static Expression ReportError(bool strict, int code, string message, string formula, ILogSink sink)
         {
             if (sink != null) sink.wT("Error " + code + ": " + message + " Formula: " + formula + "\r\n");
             if (strict) throw new FormulaParseException(code, message);
@@ -23,7 +23,7 @@ namespace ConnectorMetadata
         }
 
         /// <summary>A sheet name without its quotes: 'My ''Q'' Sheet' gives My 'Q' Sheet.</summary>
-        public static string q(string sheetName)
+        public static string UnquoteSheetName(string sheetName)
         {
             if (sheetName.Length >= 2 && sheetName[0] == '\'' && sheetName[sheetName.Length - 1] == '\'')
             {
@@ -33,7 +33,7 @@ namespace ConnectorMetadata
         }
 
         /// <summary>The operator a token spells: kind 1 prefix (+, -), 2 postfix (%), 3 infix.</summary>
-        public static Operator E(string token, int kind)
+        public static Operator ToOperator(string token, int kind)
         {
             if (kind == 1)
             {
@@ -50,7 +50,7 @@ namespace ConnectorMetadata
         }
 
         /// <summary>A name: a letter, "_" or "\" first, then letters, digits, "_" and ".".</summary>
-        public static bool E(string token)
+        public static bool IsName(string token)
         {
             if (string.IsNullOrEmpty(token)) return false;
             if (!(char.IsLetter(token[0]) || token[0] == '_' || token[0] == '\\')) return false;
@@ -61,24 +61,24 @@ namespace ConnectorMetadata
             return true;
         }
 
-        public static bool I(char c)
+        public static bool IsDigit(char c)
         {
             return c >= '0' && c <= '9';
         }
 
-        public static bool X(char c)
+        public static bool IsLetter(char c)
         {
             return (c >= 'A' && c <= 'Z') || (c >= 'a' && c <= 'z');
         }
 
         /// <summary>A string literal in double quotes.</summary>
-        public static bool l(string token)
+        public static bool IsStringLiteral(string token)
         {
             return token.Length >= 2 && token[0] == '"' && token[token.Length - 1] == '"';
         }
 
         /// <summary>A number literal.</summary>
-        public static bool c(string token)
+        public static bool IsNumber(string token)
         {
             double value;
             return token.Length > 0 && (char.IsDigit(token[0]) || token[0] == '.') &&
@@ -86,7 +86,7 @@ namespace ConnectorMetadata
         }
 
         /// <summary>The column index, from 0, of column letters: A is 0, AA is 26.</summary>
-        public static int F(string columnText)
+        public static int ColumnIndex(string columnText)
         {
             return CellReferenceHelper.ColumnIndex(columnText) - 1;
         }
