@@ -23,19 +23,19 @@ namespace ConnectorMetadata
         }
 
         /// <summary>The offset reached.</summary>
-        public int E()
+        public int GetOffset()
         {
             return position;
         }
 
         /// <summary>Steps back over the token just read.</summary>
-        public void N()
+        public void StepBack()
         {
             if (lastStart >= 0) position = lastStart;
         }
 
         /// <summary>The next token, or null at the end.</summary>
-        public string o()
+        public string NextToken()
         {
             while (position < text.Length && char.IsWhiteSpace(text[position])) position++;
             if (position >= text.Length) return null;
