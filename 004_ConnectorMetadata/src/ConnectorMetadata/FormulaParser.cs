@@ -59,7 +59,7 @@ namespace ConnectorMetadata
                     {
                         return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
-                    operators.Add(Operator.u);
+                    operators.Add(Operator.OpenParen);
                     state = 1;
                 }
                 else if (token.ToUpper().Equals("TRUE") || token.ToUpper().Equals("FALSE"))
@@ -92,7 +92,7 @@ namespace ConnectorMetadata
                     // Operator.P is never pushed. It only reduces every pending operator whose
                     // precedence is at least its own, so the parenthesised content collapses to
                     // one operand before the arguments are counted.
-                    PushOperator(Operator.P, true);
+                    PushOperator(Operator.CloseParen, true);
                     int argumentCount = 0;
                     // When state still has bit 1 set, nothing came after the "(", so the argument
                     // count starts at zero. Otherwise the last operand counts as one argument, and
@@ -173,7 +173,7 @@ namespace ConnectorMetadata
                     {
                         return ParserHelpers.ReportError(strict, ParseErrorCode.l, "Unexpected comma encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
-                    PushOperator(Operator.K, true);
+                    PushOperator(Operator.ArgumentSeparator, true);
                     // Setting 10 (8 | 2) means the parser is inside an argument list and expects
                     // the next operand.
                     state = 10;
@@ -324,7 +324,7 @@ namespace ConnectorMetadata
                     operands.Push(new ErrorExpression(error, context));
                     state = 4;
                 }
-                else if (ParserHelpers.IsName(token) && ((expression = context.N(token, sheet)) != null))
+                else if (ParserHelpers.IsName(token) && ((expression = context.FindName(token, sheet)) != null))
                 {
                     if (HasState(4))
                     {
@@ -385,7 +385,7 @@ namespace ConnectorMetadata
                     // and no grouping marker is pushed for it. The function token itself works as
                     // the marker that ")" looks for. A function name with no "(" after it is
                     // reported as an unexpected token.
-                    FunctionToken function = context.G().K(token);
+                    FunctionToken function = context.GetFunctions().Find(token);
                     op = function;
                     if ((function != null))
                     {
@@ -799,12 +799,12 @@ namespace ConnectorMetadata
             Expression start = (context.dfa ? ParseR1C1Reference(startText, true) : this.ParseA1Reference(startText, row, column, true));
             if (start == null && ParserHelpers.IsName(startText))
             {
-                start = context.N(startText, sheet);
+                start = context.FindName(startText, sheet);
             }
             Expression end = (context.dfa ? ParseR1C1Reference(endText, true) : this.ParseA1Reference(endText, row, column, true));
             if (end == null && ParserHelpers.IsName(endText))
             {
-                end = context.N(endText, sheet);
+                end = context.FindName(endText, sheet);
             }
             if (start == null || end == null)
             {
@@ -850,9 +850,9 @@ namespace ConnectorMetadata
         {
             if ((reduce))
             {
-                ReduceOperators(op.ii());
+                ReduceOperators(op.GetPrecedence());
             }
-            if ((op) != (Operator.P))
+            if ((op) != (Operator.CloseParen))
             {
                 operators.Push(op);
             }
@@ -865,7 +865,7 @@ namespace ConnectorMetadata
         /// </summary>
         private void ReduceOperators(int precedence)
         {
-            while (operators.Count() > 0 && operators.Peek() is Operator && !(((Operator)operators.Peek()).ii() < precedence))
+            while (operators.Count() > 0 && operators.Peek() is Operator && !(((Operator)operators.Peek()).GetPrecedence() < precedence))
             {
                 if (operators.Peek() is UnaryOperatorToken)
                 {

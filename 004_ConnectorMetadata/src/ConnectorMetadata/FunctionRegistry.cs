@@ -17,7 +17,7 @@ namespace ConnectorMetadata
         }
 
         /// <summary>The function of that name, or null.</summary>
-        public FunctionToken K(string name)
+        public FunctionToken Find(string name)
         {
             FunctionToken function;
             return functions.TryGetValue(name, out function) ? function : null;

@@ -7,14 +7,14 @@ using EvdeFen.Sql;
 namespace ConnectorMetadata
 {
     /// <summary>
-    /// A formula operator or marker on the parser's stack, with its precedence (ii). P closes a
-    /// group, K separates arguments, u opens a group.
+    /// A formula operator or marker on the parser's stack, with its precedence (GetPrecedence). CloseParen
+    /// closes a group, ArgumentSeparator separates arguments, OpenParen opens a group.
     /// </summary>
     internal class Operator
     {
-        public static readonly Operator P = new Operator(")", 0);
-        public static readonly Operator K = new ArgumentListToken(",", 0);
-        public static readonly Operator u = new GroupToken("(", 0);
+        public static readonly Operator CloseParen = new Operator(")", 0);
+        public static readonly Operator ArgumentSeparator = new ArgumentListToken(",", 0);
+        public static readonly Operator OpenParen = new GroupToken("(", 0);
 
         public readonly string Symbol;
         private readonly int precedence;
@@ -25,7 +25,7 @@ namespace ConnectorMetadata
             this.precedence = precedence;
         }
 
-        public int ii()
+        public int GetPrecedence()
         {
             return precedence;
         }

@@ -8,7 +8,7 @@ namespace ConnectorMetadata
 {
     /// <summary>
     /// What a formula is parsed against: R1C1 or A1 references (dfa), lenient errors (dfb), the
-    /// sheet names (dew), the defined names (N) and the functions (G).
+    /// sheet names (dew), the defined names (FindName) and the functions (GetFunctions).
     /// </summary>
     internal sealed class ParseContext
     {
@@ -18,7 +18,7 @@ namespace ConnectorMetadata
         private readonly FunctionRegistry functions = new FunctionRegistry();
         private readonly Dictionary<string, Expression> names = new Dictionary<string, Expression>(StringComparer.OrdinalIgnoreCase);
 
-        public FunctionRegistry G()
+        public FunctionRegistry GetFunctions()
         {
             return functions;
         }
@@ -29,7 +29,7 @@ namespace ConnectorMetadata
         }
 
         /// <summary>The expression a defined name stands for, or null.</summary>
-        public Expression N(string name, int sheet)
+        public Expression FindName(string name, int sheet)
         {
             Expression value;
             return names.TryGetValue(name, out value) ? value : null;
