@@ -9,13 +9,13 @@ namespace ConnectorMetadata
     /// <summary>An Excel error value such as #REF! or #NAME?.</summary>
     internal sealed class ErrorValue
     {
-        public static readonly ErrorValue N = new ErrorValue("#NULL!");
-        public static readonly ErrorValue D = new ErrorValue("#DIV/0!");
-        public static readonly ErrorValue V = new ErrorValue("#VALUE!");
-        public static readonly ErrorValue R = new ErrorValue("#REF!");
-        public static readonly ErrorValue G = new ErrorValue("#NAME?");
-        public static readonly ErrorValue M = new ErrorValue("#NUM!");
-        public static readonly ErrorValue A = new ErrorValue("#N/A");
+        public static readonly ErrorValue Null = new ErrorValue("#NULL!");
+        public static readonly ErrorValue DivideByZero = new ErrorValue("#DIV/0!");
+        public static readonly ErrorValue Value = new ErrorValue("#VALUE!");
+        public static readonly ErrorValue Ref = new ErrorValue("#REF!");
+        public static readonly ErrorValue Name = new ErrorValue("#NAME?");
+        public static readonly ErrorValue Num = new ErrorValue("#NUM!");
+        public static readonly ErrorValue NotAvailable = new ErrorValue("#N/A");
 
         public readonly string Text;
 
@@ -25,9 +25,9 @@ namespace ConnectorMetadata
         }
 
         /// <summary>The error value a token spells, or null.</summary>
-        public static ErrorValue K(string token)
+        public static ErrorValue Parse(string token)
         {
-            foreach (ErrorValue value in new ErrorValue[] { N, D, V, R, G, M, A })
+            foreach (ErrorValue value in new ErrorValue[] { Null, DivideByZero, Value, Ref, Name, Num, NotAvailable })
             {
                 if (string.Equals(value.Text, token, StringComparison.OrdinalIgnoreCase)) return value;
             }

@@ -219,7 +219,7 @@ namespace ConnectorMetadata
                         {
                             operators.Push((object)token.Substring(1, (token.Length - 1) - 1).Replace("\"\"", "\""));
                         }
-                        else if ((itemError = ErrorValue.K(token)) != null)
+                        else if ((itemError = ErrorValue.Parse(token)) != null)
                         {
                             operators.Push((object)itemError);
                         }
@@ -315,7 +315,7 @@ namespace ConnectorMetadata
                     operands.Push((object)new NumberExpression(numberValue[0], context));
                     state = 4;
                 }
-                else if ((error = ErrorValue.K(token)) != null)
+                else if ((error = ErrorValue.Parse(token)) != null)
                 {
                     if (HasState(4))
                     {
@@ -578,7 +578,7 @@ namespace ConnectorMetadata
                 sheetIndex = context.dew.IndexOf(sheetName);
                 if ((sheetIndex == -1))
                 {
-                    return new ErrorExpression(ErrorValue.G, context);
+                    return new ErrorExpression(ErrorValue.Name, context);
                 }
             }
             return new ReferenceExpression(rowRef, columnRef, sheetIndex, context);
@@ -770,7 +770,7 @@ namespace ConnectorMetadata
                 sheetIndex = context.dew.IndexOf(sheetName);
                 if ((sheetIndex == -1))
                 {
-                    return new ErrorExpression(ErrorValue.G, context);
+                    return new ErrorExpression(ErrorValue.Name, context);
                 }
             }
             return new ReferenceExpression(rowRef, columnRef, sheetIndex, context);
@@ -827,7 +827,7 @@ namespace ConnectorMetadata
                 // given.
                 if (startRef.u() != -1 && endRef.u() != -1 && startRef.u() != endRef.u())
                 {
-                    return new ErrorExpression(ErrorValue.R, context);
+                    return new ErrorExpression(ErrorValue.Ref, context);
                 }
                 CellIndex startRow = startRef.c();
                 CellIndex startColumn = startRef.G();
