@@ -7,10 +7,10 @@ using EvdeFen.Sql;
 namespace ConnectorMetadata
 {
     /// <summary>
-    /// Cell values the operations write: cpj is the value of a column a statement leaves out.
+    /// Cell values the operations write: OmittedColumnValue is the value of a column a statement leaves out.
     /// </summary>
     internal static class CellValues
     {
-        public static readonly string cpj = "";
+        public static readonly string OmittedColumnValue = "";
     }
 }

@@ -172,7 +172,7 @@ column.GetColumnName();
 // Each column starts with the default cell value and type 16, which apply when it is not matched
 // or is read-only.
 string value=
-CellValues.cpj.ToString();
+CellValues.OmittedColumnValue.ToString();
 int dataType=16;
 
 
@@ -271,7 +271,7 @@ int lastType=lastColumn.GetDataType();
 
 record.SetValue("cell#",lastName);
 record.SetValue("dataType#",""+lastType);
-record.SetValue("value#",CellValues.cpj.ToString());
+record.SetValue("value#",CellValues.OmittedColumnValue.ToString());
 }
 
 
