@@ -73,7 +73,7 @@ typeRegistry.Put("MELMETRO.UTILADOOPS.CLOUDOAUTH",typeof(CloudOAuthOperation));
 EvdeFen.Sql.SqlParser.RegisterDialectProcessor(new ExcelDialect());
 
 
-TypeDefinitionRegistry.F(new CustomTypeDefinition("RTF",16,1,1));
+TypeDefinitionRegistry.Register(new CustomTypeDefinition("RTF",16,1,1));
 }
 
 public static

@@ -13,7 +13,7 @@ namespace ConnectorMetadata
     {
         private static readonly Dictionary<string, CustomTypeDefinition> types = new Dictionary<string, CustomTypeDefinition>(StringComparer.OrdinalIgnoreCase);
 
-        public static void F(CustomTypeDefinition definition)
+        public static void Register(CustomTypeDefinition definition)
         {
             lock (types) types[definition.Name] = definition;
         }
