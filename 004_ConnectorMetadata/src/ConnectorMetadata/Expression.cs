@@ -7,11 +7,11 @@ using EvdeFen.Sql;
 namespace ConnectorMetadata
 {
     /// <summary>
-    /// A node of a parsed formula. H is the empty argument, as in "F(1,,2)".
+    /// A node of a parsed formula. Empty is the empty argument, as in "F(1,,2)".
     /// </summary>
     internal abstract class Expression
     {
-        public static readonly Expression H = new EmptyExpression();
+        public static readonly Expression Empty = new EmptyExpression();
 
         protected readonly ParseContext Context;
 

@@ -82,7 +82,7 @@ namespace ConnectorMetadata
                     // matches the commas.
                     if (HasState(8) && HasState(2))
                     {
-                        operands.Add(Expression.H);
+                        operands.Add(Expression.Empty);
                         state = 4;
                     }
                     if (HasState(2) && operators.Count() > 0 && !((operators.Peek() is FunctionToken)))
@@ -135,11 +135,11 @@ namespace ConnectorMetadata
                         FunctionToken function = (FunctionToken)Pop(operators);
                         // The arity limits come from the function token. The count includes
                         // placeholder operands for empty arguments.
-                        if (arguments.Length > function.ix())
+                        if (arguments.Length > function.GetMaxArguments())
                         {
                             return ParserHelpers.ReportError(strict, ParseErrorCode.x, "Too much arguments. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                         }
-                        if (arguments.Length < function.iT())
+                        if (arguments.Length < function.GetMinArguments())
                         {
                             return ParserHelpers.ReportError(strict, ParseErrorCode.H, "Missing arguments. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                         }
@@ -166,7 +166,7 @@ namespace ConnectorMetadata
                     // an empty argument, which gets a placeholder operand.
                     if (HasState(8) && (HasState(2) || HasState(1)))
                     {
-                        operands.Push(Expression.H);
+                        operands.Push(Expression.Empty);
                         state = 4;
                     }
                     if (HasState(2))
@@ -237,7 +237,7 @@ namespace ConnectorMetadata
                         }
                         // A sign is only valid before a number. For example, -"a" in an array
                         // constant is rejected.
-                        if (sign == UnaryOperatorToken.U)
+                        if (sign == UnaryOperatorToken.Minus)
                         {
                             object item = Pop(operators);
                             if (!(item is double))
@@ -825,14 +825,14 @@ namespace ConnectorMetadata
                 ReferenceExpression endRef = (ReferenceExpression)end;
                 // Both ends may name a sheet, but not two different ones. -1 means no sheet was
                 // given.
-                if (startRef.u() != -1 && endRef.u() != -1 && startRef.u() != endRef.u())
+                if (startRef.GetSheet() != -1 && endRef.GetSheet() != -1 && startRef.GetSheet() != endRef.GetSheet())
                 {
                     return new ErrorExpression(ErrorValue.Ref, context);
                 }
-                CellIndex startRow = startRef.c();
-                CellIndex startColumn = startRef.G();
-                CellIndex endRow = endRef.c();
-                CellIndex endColumn = endRef.G();
+                CellIndex startRow = startRef.GetRow();
+                CellIndex startColumn = startRef.GetColumn();
+                CellIndex endRow = endRef.GetRow();
+                CellIndex endColumn = endRef.GetColumn();
                 // Both ends must pass CellIndex.c for the row and for the column. Otherwise the
                 // token is not a range and null lets other token kinds try it.
                 if (!CellIndex.c(startRow, endRow) || !CellIndex.c(startColumn, endColumn))
@@ -1014,7 +1014,7 @@ namespace ConnectorMetadata
                         int charset = ParseInt(this.GetValue(this.properties, "charset_" + index, null), -1);
                         if (fontName != null)
                         {
-                            fontIndex = writer.K(fontName, ParseInt(this.GetValue(this.properties, "charset_" + index, null), 0));
+                            fontIndex = writer.AddFont(fontName, ParseInt(this.GetValue(this.properties, "charset_" + index, null), 0));
                         }
                         string color = this.GetValue(this.properties, "color_rgb_" + index, null);
                         int colorIndex = -1;
@@ -1024,11 +1024,11 @@ namespace ConnectorMetadata
                             // example, 0x336699 is split into 0x33, 0x66 and 0x99 for the colour
                             // table.
                             int rgb = (int)(StringUtil.ParseHexColor(color) & 0xffffff);
-                            colorIndex = writer.l(rgb >> 16 & 0xff, rgb >> 8 & 0xff, rgb & 0xff);
+                            colorIndex = writer.AddColor(rgb >> 16 & 0xff, rgb >> 8 & 0xff, rgb & 0xff);
                         }
-                        writer.s(this.GetValue(this.properties, "t_" + index, null), fontIndex, colorIndex, charset, ParseInt(this.GetValue(this.properties, "sz_" + index, null), 0), ParseBoolean(this.GetValue(this.properties, "b_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "i_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "strike_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "outline_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "shadow_" + index, null), false), this.GetValue(this.properties, "u_" + index, null), this.GetValue(this.properties, "vertAlign_" + index, null));
+                        writer.AddRun(this.GetValue(this.properties, "t_" + index, null), fontIndex, colorIndex, charset, ParseInt(this.GetValue(this.properties, "sz_" + index, null), 0), ParseBoolean(this.GetValue(this.properties, "b_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "i_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "strike_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "outline_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "shadow_" + index, null), false), this.GetValue(this.properties, "u_" + index, null), this.GetValue(this.properties, "vertAlign_" + index, null));
                     }
-                    cachedText = writer.N();
+                    cachedText = writer.ToRtf();
                 }
             }
             return cachedText;

@@ -19,9 +19,9 @@ namespace ConnectorMetadata
         }
 
         /// <summary>The most arguments the function takes.</summary>
-        public int ix() { return MaxArguments; }
+        public int GetMaxArguments() { return MaxArguments; }
 
         /// <summary>The fewest arguments the function takes.</summary>
-        public int iT() { return MinArguments; }
+        public int GetMinArguments() { return MinArguments; }
     }
 }

@@ -37,7 +37,7 @@ namespace ConnectorMetadata
         {
             if (kind == 1)
             {
-                if (token == "-") return UnaryOperatorToken.U;
+                if (token == "-") return UnaryOperatorToken.Minus;
                 if (token == "+") return UnaryOperatorToken.Plus;
                 return null;
             }

@@ -20,10 +20,10 @@ namespace ConnectorMetadata
             this.sheet = sheet;
         }
 
-        public int u() { return sheet; }
+        public int GetSheet() { return sheet; }
 
-        public CellIndex c() { return row; }
+        public CellIndex GetRow() { return row; }
 
-        public CellIndex G() { return column; }
+        public CellIndex GetColumn() { return column; }
     }
 }

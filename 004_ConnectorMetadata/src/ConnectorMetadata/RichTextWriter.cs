@@ -24,7 +24,7 @@ namespace ConnectorMetadata
         }
 
         /// <summary>The index of a font in the font table, adding it once.</summary>
-        public int K(string fontName, int charset)
+        public int AddFont(string fontName, int charset)
         {
             int index = fonts.IndexOf(fontName);
             if (index >= 0) return index;
@@ -34,7 +34,7 @@ namespace ConnectorMetadata
         }
 
         /// <summary>The index of a colour in the colour table (from 1), adding it once.</summary>
-        public int l(int red, int green, int blue)
+        public int AddColor(int red, int green, int blue)
         {
             int rgb = (red << 16) | (green << 8) | blue;
             int index = colors.IndexOf(rgb);
@@ -47,7 +47,7 @@ namespace ConnectorMetadata
         }
 
         /// <summary>Adds one run; -1 or 0 leaves a setting at its default.</summary>
-        public void s(string text, int fontIndex, int colorIndex, int charset, int size, bool bold, bool italic, bool strike, bool outline, bool shadow, string underline, string vertAlign)
+        public void AddRun(string text, int fontIndex, int colorIndex, int charset, int size, bool bold, bool italic, bool strike, bool outline, bool shadow, string underline, string vertAlign)
         {
             body.Append('{');
             if (fontIndex >= 0) body.Append("\\f").Append(fontIndex);
@@ -73,7 +73,7 @@ namespace ConnectorMetadata
         }
 
         /// <summary>The RTF document.</summary>
-        public string N()
+        public string ToRtf()
         {
             StringBuilder rtf = new StringBuilder("{\\rtf1\\ansi");
             rtf.Append("{\\fonttbl");

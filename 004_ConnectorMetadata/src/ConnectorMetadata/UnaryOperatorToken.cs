@@ -6,10 +6,10 @@ using EvdeFen.Sql;
 
 namespace ConnectorMetadata
 {
-    /// <summary>A prefix or postfix operator: U is the minus sign.</summary>
+    /// <summary>A prefix or postfix operator: Minus is the minus sign.</summary>
     internal sealed class UnaryOperatorToken : Operator
     {
-        public static readonly UnaryOperatorToken U = new UnaryOperatorToken("-", 70);
+        public static readonly UnaryOperatorToken Minus = new UnaryOperatorToken("-", 70);
         public static readonly UnaryOperatorToken Plus = new UnaryOperatorToken("+", 70);
         public static readonly UnaryOperatorToken Percent = new UnaryOperatorToken("%", 60);
 
