@@ -8,11 +8,11 @@ namespace ConnectorMetadata
 {
     /// <summary>
     /// One coordinate of a cell reference: an index from 0, or with Relative an offset from the
-    /// formula's own cell. dbo stands for a whole row or column.
+    /// formula's own cell. Whole stands for a whole row or column.
     /// </summary>
     internal sealed class CellIndex
     {
-        public static readonly CellIndex dbo = new CellIndex(-1, false);
+        public static readonly CellIndex Whole = new CellIndex(-1, false);
 
         public readonly int Index;
         public readonly bool Relative;
@@ -24,9 +24,9 @@ namespace ConnectorMetadata
         }
 
         /// <summary>Two ends of a range agree: both whole, or neither.</summary>
-        public static bool c(CellIndex start, CellIndex end)
+        public static bool AgreeOnWhole(CellIndex start, CellIndex end)
         {
-            return (start == dbo) == (end == dbo);
+            return (start == Whole) == (end == Whole);
         }
     }
 }

@@ -536,7 +536,7 @@ namespace ConnectorMetadata
                 // It uses the CellIndex.dbo marker.
                 if (allowWhole)
                 {
-                    rowRef = CellIndex.dbo;
+                    rowRef = CellIndex.Whole;
                 }
                 else
                 {
@@ -556,7 +556,7 @@ namespace ConnectorMetadata
             {
                 if (allowWhole)
                 {
-                    columnRef = CellIndex.dbo;
+                    columnRef = CellIndex.Whole;
                 }
                 else
                 {
@@ -718,7 +718,7 @@ namespace ConnectorMetadata
             {
                 if (allowWhole)
                 {
-                    rowRef = CellIndex.dbo;
+                    rowRef = CellIndex.Whole;
                 }
                 else
                 {
@@ -752,7 +752,7 @@ namespace ConnectorMetadata
             {
                 if (allowWhole)
                 {
-                    columnRef = CellIndex.dbo;
+                    columnRef = CellIndex.Whole;
                 }
                 else
                 {
@@ -835,7 +835,7 @@ namespace ConnectorMetadata
                 CellIndex endColumn = endRef.GetColumn();
                 // Both ends must pass CellIndex.c for the row and for the column. Otherwise the
                 // token is not a range and null lets other token kinds try it.
-                if (!CellIndex.c(startRow, endRow) || !CellIndex.c(startColumn, endColumn))
+                if (!CellIndex.AgreeOnWhole(startRow, endRow) || !CellIndex.AgreeOnWhole(startColumn, endColumn))
                 {
                     return null;
                 }
