@@ -18,7 +18,7 @@ namespace ConnectorMetadata
         private ObjectList dv;
         private string  display_name;
         private TextRun default_format;
-        private YlD.VmlShape shape;
+        private VmlDrawing.VmlShape shape;
         public Comment()
         {
             dv = new ObjectList();
@@ -96,7 +96,7 @@ namespace ConnectorMetadata
             this.default_format = text;
         }
 
-        public void SetShapeListener(YlD.VmlShape a)
+        public void SetShapeListener(VmlDrawing.VmlShape a)
         {
             this.shape = a;
         }
@@ -113,7 +113,7 @@ namespace ConnectorMetadata
             }
             if (this.shape != null)
             {
-                this.shape.V(argI, argJ);
+                this.shape.ShiftColumn(argI, argJ);
             }
         }
 
@@ -125,7 +125,7 @@ namespace ConnectorMetadata
             }
             if (this.shape != null)
             {
-                this.shape.c(argI, argJ);
+                this.shape.ShiftRow(argI, argJ);
             }
         }
 
@@ -200,7 +200,7 @@ namespace ConnectorMetadata
                 content = string_builder.ToString();
             } else
             {
-                content = shape.E();
+                content = shape.GetXml();
             }
             return content;
         }

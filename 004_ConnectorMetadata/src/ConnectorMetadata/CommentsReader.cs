@@ -84,7 +84,7 @@ namespace ConnectorMetadata
         /// Ignored when the cell has no comment, so the shape must be attached after the comments
         /// are read.
         /// </summary>
-        public void SetShapeListener(long expression, YlD.VmlShape shape)
+        public void SetShapeListener(long expression, VmlDrawing.VmlShape shape)
         {
             bool a = !this.comments.ContainsKey(expression);
             if (!a)

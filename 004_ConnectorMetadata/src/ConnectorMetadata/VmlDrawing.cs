@@ -9,11 +9,11 @@ namespace ConnectorMetadata
     /// <summary>
     /// The VML drawing of a sheet's comments.
     /// </summary>
-    internal sealed class YlD
+    internal sealed class VmlDrawing
     {
         /// <summary>
-        /// The VML shape of one comment: its anchor cell moves with column (V) and row (c) shifts,
-        /// and E gives its XML.
+        /// The VML shape of one comment: its anchor cell moves with column (ShiftColumn) and row (ShiftRow) shifts,
+        /// and GetXml gives its XML.
         /// </summary>
         internal sealed class VmlShape
         {
@@ -21,17 +21,17 @@ namespace ConnectorMetadata
             public int Column;
             public string Xml = "";
 
-            public void V(int from, int by)
+            public void ShiftColumn(int from, int by)
             {
                 if (from <= Column) Column += by;
             }
 
-            public void c(int from, int by)
+            public void ShiftRow(int from, int by)
             {
                 if (from <= Row) Row += by;
             }
 
-            public string E()
+            public string GetXml()
             {
                 return Xml;
             }
