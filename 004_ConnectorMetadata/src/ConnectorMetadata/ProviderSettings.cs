@@ -184,7 +184,7 @@ namespace ConnectorMetadata
         /// </summary>
         public static void EnableFipsMode()
         {
-            new SettingsParser().c("UseFIPSCompliantAPI=true");
+            new SettingsParser().Load("UseFIPSCompliantAPI=true");
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace ConnectorMetadata
     {
         private static readonly Dictionary<string, string> settings = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
-        public void c(string text)
+        public void Load(string text)
         {
             ConnectionStringReader reader = new ConnectionStringReader(text);
             ConnectionStringEntry entry;
