@@ -44,9 +44,9 @@ namespace ConnectorMetadata
             Operator op = null;
             ErrorValue error = null;
             Expression expression = null;
-            // The strict flag is the inverse of context.dfb and is passed to every error report,
+            // The strict flag is the inverse of context.Lenient and is passed to every error report,
             // so it decides how ParserHelpers.q treats each failure.
-            bool strict = !context.dfb;
+            bool strict = !context.Lenient;
             if (this.sink != null)
             {
                 sink.wT("[" + row + ", " + column + "], Start : " + formula + "\r\n");
@@ -57,7 +57,7 @@ namespace ConnectorMetadata
                 {
                     if (HasState(4))
                     {
-                        return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperand, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
                     operators.Add(Operator.OpenParen);
                     state = 1;
@@ -87,7 +87,7 @@ namespace ConnectorMetadata
                     }
                     if (HasState(2) && operators.Count() > 0 && !((operators.Peek() is FunctionToken)))
                     {
-                        return ParserHelpers.ReportError(strict, ParseErrorCode.m, "Unexpected closing parenthesis encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedClosingParenthesis, "Unexpected closing parenthesis encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
                     // Operator.P is never pushed. It only reduces every pending operator whose
                     // precedence is at least its own, so the parenthesised content collapses to
@@ -128,7 +128,7 @@ namespace ConnectorMetadata
                     // no function token on the stack is rejected here.
                     if (argumentCount > 1 && operators.Count() > 0 && !((operators.Peek() is FunctionToken)))
                     {
-                        return ParserHelpers.ReportError(strict, ParseErrorCode.d, "Missing function name. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.MissingFunctionName, "Missing function name. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
                     if (operators.Count() > 0 && (operators.Peek() is FunctionToken))
                     {
@@ -137,11 +137,11 @@ namespace ConnectorMetadata
                         // placeholder operands for empty arguments.
                         if (arguments.Length > function.GetMaxArguments())
                         {
-                            return ParserHelpers.ReportError(strict, ParseErrorCode.x, "Too much arguments. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.TooManyArguments, "Too much arguments. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                         }
                         if (arguments.Length < function.GetMinArguments())
                         {
-                            return ParserHelpers.ReportError(strict, ParseErrorCode.H, "Missing arguments. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.MissingArguments, "Missing arguments. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                         }
                         FunctionExpression call = new FunctionExpression(function, arguments, context);
                         operands.Push(call);
@@ -153,7 +153,7 @@ namespace ConnectorMetadata
                         // wrapped, so the parentheses are kept in the tree.
                         if (operators.Count() == 0 || (operators.Count() > 0 && !(operators.Peek() is ArgumentListToken)) || arguments.Length == 0)
                         {
-                            return ParserHelpers.ReportError(strict, ParseErrorCode.m, "Unexpected closing parentheses. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedClosingParenthesis, "Unexpected closing parentheses. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                         }
                         operators.SetCount(operators.Count() - 1);
                         operands.Push(new ParenthesizedExpression(arguments[0], context));
@@ -171,7 +171,7 @@ namespace ConnectorMetadata
                     }
                     if (HasState(2))
                     {
-                        return ParserHelpers.ReportError(strict, ParseErrorCode.l, "Unexpected comma encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedComma, "Unexpected comma encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
                     PushOperator(Operator.ArgumentSeparator, true);
                     // Setting 10 (8 | 2) means the parser is inside an argument list and expects
@@ -182,7 +182,7 @@ namespace ConnectorMetadata
                 {
                     if (this.HasState(4))
                     {
-                        return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperand, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
                     int rowCount = 0;
                     int columnCount = 0;
@@ -194,7 +194,7 @@ namespace ConnectorMetadata
                     {
                         if ((token = tokenizer.NextToken()) == null)
                         {
-                            return ParserHelpers.ReportError(strict, ParseErrorCode.c, "Missing closing bracket for array constant. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.InvalidArrayConstant, "Missing closing bracket for array constant. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                         }
                         // Only a level-1 (prefix) operator is accepted before an item. A minus
                         // sign negates a numeric item. Any other sign is read and has no effect.
@@ -203,7 +203,7 @@ namespace ConnectorMetadata
                         {
                             if ((token = tokenizer.NextToken()) == null)
                             {
-                                return ParserHelpers.ReportError(strict, ParseErrorCode.c, "Missing closing bracket for array constant. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                                return ParserHelpers.ReportError(strict, ParseErrorCode.InvalidArrayConstant, "Missing closing bracket for array constant. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                             }
                         }
                         ErrorValue itemError;
@@ -233,7 +233,7 @@ namespace ConnectorMetadata
                         }
                         else
                         {
-                            return ParserHelpers.ReportError(strict, ParseErrorCode.c, "Invalid token encountered in array constant. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.InvalidArrayConstant, "Invalid token encountered in array constant. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                         }
                         // A sign is only valid before a number. For example, -"a" in an array
                         // constant is rejected.
@@ -242,14 +242,14 @@ namespace ConnectorMetadata
                             object item = Pop(operators);
                             if (!(item is double))
                             {
-                                return ParserHelpers.ReportError(strict, ParseErrorCode.c, "Invalid token encountered in array constant. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                                return ParserHelpers.ReportError(strict, ParseErrorCode.InvalidArrayConstant, "Invalid token encountered in array constant. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                             }
                             double number = (double)item;
                             operators.Push((number * (-1)));
                         }
                         if ((token = tokenizer.NextToken()) == null)
                         {
-                            return ParserHelpers.ReportError(strict, ParseErrorCode.c, "Invalid token encountered in array constant. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.InvalidArrayConstant, "Invalid token encountered in array constant. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                         }
                         // itemCount counts separators seen in the current row, and the row-ending
                         // token adds the last item. For example, {1,2;3,4} gives columnCount 2
@@ -268,7 +268,7 @@ namespace ConnectorMetadata
                             }
                             else if (itemCount != columnCount)
                             {
-                                return ParserHelpers.ReportError(strict, ParseErrorCode.r, "The number of items in the rows of the array constant are not consistent. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                                return ParserHelpers.ReportError(strict, ParseErrorCode.InconsistentArrayRows, "The number of items in the rows of the array constant are not consistent. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                             }
                             itemCount = 0;
                         }
@@ -282,7 +282,7 @@ namespace ConnectorMetadata
                             }
                             else if (itemCount != columnCount)
                             {
-                                return ParserHelpers.ReportError(strict, ParseErrorCode.r, "The number of items in the rows of the array constant are not consistent. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                                return ParserHelpers.ReportError(strict, ParseErrorCode.InconsistentArrayRows, "The number of items in the rows of the array constant are not consistent. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                             }
                             break;
                         }
@@ -306,7 +306,7 @@ namespace ConnectorMetadata
                 {
                     if (this.HasState(4))
                     {
-                        return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperand, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
                     double[] numberValue;
                     double[] buffer = new double[1];
@@ -319,7 +319,7 @@ namespace ConnectorMetadata
                 {
                     if (HasState(4))
                     {
-                        return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperand, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
                     operands.Push(new ErrorExpression(error, context));
                     state = 4;
@@ -328,7 +328,7 @@ namespace ConnectorMetadata
                 {
                     if (HasState(4))
                     {
-                        return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperand, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
                     operands.Push(expression);
                     state = 4;
@@ -337,7 +337,7 @@ namespace ConnectorMetadata
                 {
                     if (HasState(4))
                     {
-                        return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperand, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
                     string text = token.Replace("\"\"", "\"");
                     operands.Push(new StringExpression(text, context));
@@ -352,7 +352,7 @@ namespace ConnectorMetadata
                 {
                     if (!HasState(4))
                     {
-                        return ParserHelpers.ReportError(strict, ParseErrorCode.U, "Unexpected operator encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperator, "Unexpected operator encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
                     // A level-2 operator leaves the state as "after operand". It applies to the
                     // operand before it, so another operator or the end of the formula may follow.
@@ -363,7 +363,7 @@ namespace ConnectorMetadata
                 {
                     if (!HasState(4))
                     {
-                        return ParserHelpers.ReportError(strict, ParseErrorCode.U, "Unexpected operator encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperator, "Unexpected operator encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
                     // A level-3 operator is infix. State 2 makes a following ")" or the end of the
                     // formula an error until an operand arrives.
@@ -374,7 +374,7 @@ namespace ConnectorMetadata
                 {
                     if (HasState(4))
                     {
-                        return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperand, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
                     operands.Push((object)expression);
                     state = 4;
@@ -391,7 +391,7 @@ namespace ConnectorMetadata
                     {
                         if (HasState(4))
                         {
-                            return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperand, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                         }
                         string next = tokenizer.NextToken();
                         if ("(".Equals(next))
@@ -406,32 +406,32 @@ namespace ConnectorMetadata
                             state = 4;
                         }
                     }
-                    return ParserHelpers.ReportError(strict, ParseErrorCode.U, "Unexpected token encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                    return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperator, "Unexpected token encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                 }
             }
             // A trailing operator, as in "1+", is rejected before the final reduction could pop a
             // missing operand.
             if (HasState(2))
             {
-                return ParserHelpers.ReportError(strict, ParseErrorCode.U, "Unexpected operator encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperator, "Unexpected operator encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
             }
             // Precedence 0 reduces every operator left on the stack. Anything still there
             // afterwards is not an operator, for example an unclosed "(" or function.
             ReduceOperators(0);
             if (operators.Count() > 0)
             {
-                return ParserHelpers.ReportError(strict, ParseErrorCode.U, "Unexpected operator encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperator, "Unexpected operator encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
             }
             else if (operands.Count() > 1)
             {
-                return ParserHelpers.ReportError(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
+                return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperand, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
             }
             else if (operands.Count() > 0)
             {
                 expression = (Expression)Pop(operands);
                 return expression;
             }
-            return ParserHelpers.ReportError(strict, ParseErrorCode.dbq, "Unrecognized formula.", formula, this.sink);
+            return ParserHelpers.ReportError(strict, ParseErrorCode.UnrecognizedFormula, "Unrecognized formula.", formula, this.sink);
         }
         private Expression ParseA1Reference(string text, int row, int column, bool allowWhole)
         {
@@ -575,7 +575,7 @@ namespace ConnectorMetadata
                 // The A1 and R1C1 paths both pass the sheet name through ParserHelpers.q before
                 // the lookup.
                 sheetName = ParserHelpers.UnquoteSheetName(sheetName);
-                sheetIndex = context.dew.IndexOf(sheetName);
+                sheetIndex = context.Sheets.IndexOf(sheetName);
                 if ((sheetIndex == -1))
                 {
                     return new ErrorExpression(ErrorValue.Name, context);
@@ -767,7 +767,7 @@ namespace ConnectorMetadata
                     return null;
                 }
                 sheetName = ParserHelpers.UnquoteSheetName(sheetName);
-                sheetIndex = context.dew.IndexOf(sheetName);
+                sheetIndex = context.Sheets.IndexOf(sheetName);
                 if ((sheetIndex == -1))
                 {
                     return new ErrorExpression(ErrorValue.Name, context);
@@ -786,7 +786,7 @@ namespace ConnectorMetadata
             // columns are only accepted as the ends of a range.
             if ((separator = text.IndexOf(':')) == -1)
             {
-                return (context.dfa ? ParseR1C1Reference(text, false) : this.ParseA1Reference(text, row, column, false));
+                return (context.UseR1C1 ? ParseR1C1Reference(text, false) : this.ParseA1Reference(text, row, column, false));
             }
             string startText = StringHelper.Substring(text, 0, separator).Trim();
             string endText = StringHelper.Substring(text, separator + 1).Trim();
@@ -796,12 +796,12 @@ namespace ConnectorMetadata
             }
             // Each end is tried as a cell reference first and then as a name in context.N. So a
             // range can join names and cell references.
-            Expression start = (context.dfa ? ParseR1C1Reference(startText, true) : this.ParseA1Reference(startText, row, column, true));
+            Expression start = (context.UseR1C1 ? ParseR1C1Reference(startText, true) : this.ParseA1Reference(startText, row, column, true));
             if (start == null && ParserHelpers.IsName(startText))
             {
                 start = context.FindName(startText, sheet);
             }
-            Expression end = (context.dfa ? ParseR1C1Reference(endText, true) : this.ParseA1Reference(endText, row, column, true));
+            Expression end = (context.UseR1C1 ? ParseR1C1Reference(endText, true) : this.ParseA1Reference(endText, row, column, true));
             if (end == null && ParserHelpers.IsName(endText))
             {
                 end = context.FindName(endText, sheet);

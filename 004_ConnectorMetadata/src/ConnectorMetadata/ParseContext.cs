@@ -7,14 +7,14 @@ using EvdeFen.Sql;
 namespace ConnectorMetadata
 {
     /// <summary>
-    /// What a formula is parsed against: R1C1 or A1 references (dfa), lenient errors (dfb), the
-    /// sheet names (dew), the defined names (FindName) and the functions (GetFunctions).
+    /// What a formula is parsed against: R1C1 or A1 references (UseR1C1), lenient errors (Lenient), the
+    /// sheet names (Sheets), the defined names (FindName) and the functions (GetFunctions).
     /// </summary>
     internal sealed class ParseContext
     {
-        public bool dfa;
-        public bool dfb;
-        public SheetNameRegistry dew = new SheetNameRegistry();
+        public bool UseR1C1;
+        public bool Lenient;
+        public SheetNameRegistry Sheets = new SheetNameRegistry();
         private readonly FunctionRegistry functions = new FunctionRegistry();
         private readonly Dictionary<string, Expression> names = new Dictionary<string, Expression>(StringComparer.OrdinalIgnoreCase);
 

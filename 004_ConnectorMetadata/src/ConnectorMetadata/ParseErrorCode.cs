@@ -9,15 +9,15 @@ namespace ConnectorMetadata
     /// <summary>The codes of formula parse errors.</summary>
     internal static class ParseErrorCode
     {
-        public const int dbq = 1;
-        public const int U = 2;
-        public const int f = 3;
-        public const int m = 4;
-        public const int d = 5;
-        public const int x = 6;
-        public const int H = 7;
-        public const int l = 8;
-        public const int c = 9;
-        public const int r = 10;
+        public const int UnrecognizedFormula = 1;
+        public const int UnexpectedOperator = 2;
+        public const int UnexpectedOperand = 3;
+        public const int UnexpectedClosingParenthesis = 4;
+        public const int MissingFunctionName = 5;
+        public const int TooManyArguments = 6;
+        public const int MissingArguments = 7;
+        public const int UnexpectedComma = 8;
+        public const int InvalidArrayConstant = 9;
+        public const int InconsistentArrayRows = 10;
     }
 }
