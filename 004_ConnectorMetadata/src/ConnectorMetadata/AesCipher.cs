@@ -26,7 +26,7 @@ internal class AesCipher : SymmetricCipherBase
     public override void GenerateKey() 
     {
         // 256-bit default key gives 256/8 = 32 bytes.
-        SetKey(RandomBytes.xY(KeySizeValue / 8));
+        SetKey(RandomBytes.Generate(KeySizeValue / 8));
     }
 
     /// <summary>
@@ -35,7 +35,7 @@ internal class AesCipher : SymmetricCipherBase
     public override void GenerateIV() 
     {
         // 128-bit block gives 128/8 = 16 IV bytes.
-        SetIV(RandomBytes.xY(BlockSizeValue / 8));
+        SetIV(RandomBytes.Generate(BlockSizeValue / 8));
     }
 
     /// <summary>

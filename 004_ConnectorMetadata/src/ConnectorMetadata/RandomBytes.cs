@@ -9,7 +9,7 @@ namespace ConnectorMetadata
     /// <summary>Random bytes from the system's cryptographic generator.</summary>
     internal static class RandomBytes
     {
-        public static byte[] xY(int count)
+        public static byte[] Generate(int count)
         {
             byte[] bytes = new byte[count];
             using (System.Security.Cryptography.RandomNumberGenerator random = System.Security.Cryptography.RandomNumberGenerator.Create()) random.GetBytes(bytes);
