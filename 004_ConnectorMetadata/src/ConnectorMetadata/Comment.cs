@@ -15,13 +15,13 @@ namespace ConnectorMetadata
         private string  unknownElements;
         private int     cell_row;
         private int     cell_col;
-        private ObjectList dv;
+        private ObjectList textRuns;
         private string  display_name;
         private TextRun default_format;
         private VmlDrawing.VmlShape shape;
         public Comment()
         {
-            dv = new ObjectList();
+            textRuns = new ObjectList();
         }
 
         /// <summary>
@@ -31,9 +31,9 @@ namespace ConnectorMetadata
         {
             DelimitedBuilder string_builder = new DelimitedBuilder();
             int index = 0;
-            while(index < dv.Count())
+            while(index < textRuns.Count())
             {
-                TextRun text_format = (TextRun) dv.Get(index);
+                TextRun text_format = (TextRun) textRuns.Get(index);
                 string_builder.Append(text_format.Text);
 
                 index++;
@@ -131,11 +131,11 @@ namespace ConnectorMetadata
 
         public void AddRun(TextRun s)
         {
-            this.dv.Add(s);
+            this.textRuns.Add(s);
         }
         public int RunCount()
         {
-            return this.dv.Count();
+            return this.textRuns.Count();
         }
         /// <summary>
         /// Column and row are written from the current values, so shifts made after reading show in
@@ -157,9 +157,9 @@ namespace ConnectorMetadata
                 string_builder.Append(this.default_format.ToXml());
 
             int index = 0;
-            while(index < dv.Count())
+            while(index < textRuns.Count())
             {
-                TextRun text_format = (TextRun) dv.Get(index);
+                TextRun text_format = (TextRun) textRuns.Get(index);
                 string_builder.Append(text_format.ToXml());
 
                 index++;
