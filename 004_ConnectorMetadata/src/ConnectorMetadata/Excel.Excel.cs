@@ -64,9 +64,7 @@ string
 
 GetSummary()
 {
-string summary="";
-
-return summary;
+return "";
 }
 
 

@@ -35,9 +35,7 @@ string
 
 GetSummary()
 {
-string summary="";
-
-return summary;
+return "";
 }
 
 

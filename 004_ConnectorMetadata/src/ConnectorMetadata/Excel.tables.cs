@@ -16,9 +16,7 @@ string
 
 GetSummary()
 {
-string summary="";
-
-return summary;
+return "";
 }
 
 
@@ -77,9 +75,7 @@ string
 
 GetSummary()
 {
-string summary="";
-
-return summary;
+return "";
 }
 
 

@@ -75,9 +75,7 @@ public
 string 
 GetSummary()
 {
-string summary="";
-
-return summary;
+return "";
 }
 
 }
