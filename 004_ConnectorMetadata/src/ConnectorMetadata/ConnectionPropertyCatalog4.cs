@@ -259,8 +259,7 @@ namespace ConnectorMetadata
       };
       // Returns the same array that was just built; it is not copied, which is why each call still
       // produces its own fresh array.
-      var local2 = loc1;
-      return local2;
+      return loc1;
     }
   }
 

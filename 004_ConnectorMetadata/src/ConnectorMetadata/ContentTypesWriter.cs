@@ -68,8 +68,7 @@ namespace ConnectorMetadata
                 .Append("\r\n");
 
             sb.Append("</Types>");
-            string content = sb.ToString();
-            return content;
+            return sb.ToString();
         }
 
         private void addWorksheetsContentType(ObjectList workheets, DelimitedBuilder sb)

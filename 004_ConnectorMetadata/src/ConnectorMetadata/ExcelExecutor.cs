@@ -489,8 +489,7 @@ namespace ConnectorMetadata
                     location = "NoneVertical";
                 }
             }
-            string result = location;
-            return result;
+            return location;
         }
 
         /// <summary>
