@@ -15,13 +15,13 @@ namespace ConnectorMetadata
         private string  unknownElements;
         private int     cell_row;
         private int     cell_col;
-        private ObjectList dv;
+        private ObjectList textRuns;
         private string  display_name;
         private TextRun default_format;
-        private YlD.VmlShape shape;
+        private VmlDrawing.VmlShape shape;
         public Comment()
         {
-            dv = new ObjectList();
+            textRuns = new ObjectList();
         }
 
         /// <summary>
@@ -31,39 +31,34 @@ namespace ConnectorMetadata
         {
             DelimitedBuilder string_builder = new DelimitedBuilder();
             int index = 0;
-            while(index < dv.K())
+            while(index < textRuns.Count())
             {
-                TextRun text_format = (TextRun) dv.m(index);
-                string_builder.On(text_format.Text);
+                TextRun text_format = (TextRun) textRuns.Get(index);
+                string_builder.Append(text_format.Text);
 
                 index++;
             }
-            string content = string_builder.ToString();
-            return content;
+            return string_builder.ToString();
         }
 
         public int GetAuthorId()
         {
-            int a = this.author_key;
-            return a;
+            return this.author_key;
         }
 
         public int GetColumn()
         {
-            int a = this.cell_col;
-            return a;
+            return this.cell_col;
         }
 
         public int GetRow()
         {
-            int a = this.cell_row;
-            return a;
+            return this.cell_row;
         }
 
         public String GetAuthorPrefix()
         {
-            String a = display_name;
-            return a;
+            return display_name;
         }
 
         /// <summary>
@@ -73,7 +68,7 @@ namespace ConnectorMetadata
         public void SetCellRef(String argReference)
         {
             this.cell_reference = argReference;
-            long long_val = CellReferenceHelper.h(argReference);
+            long long_val = CellReferenceHelper.ReferenceKey(argReference);
             this.cell_col = (int) long_val;
             this.cell_row = (int) ((long_val >> 32) & 0xFFFFFFFFL);
 
@@ -101,7 +96,7 @@ namespace ConnectorMetadata
             this.default_format = text;
         }
 
-        public void SetShapeListener(YlD.VmlShape a)
+        public void SetShapeListener(VmlDrawing.VmlShape a)
         {
             this.shape = a;
         }
@@ -118,7 +113,7 @@ namespace ConnectorMetadata
             }
             if (this.shape != null)
             {
-                this.shape.V(argI, argJ);
+                this.shape.ShiftColumn(argI, argJ);
             }
         }
 
@@ -130,18 +125,17 @@ namespace ConnectorMetadata
             }
             if (this.shape != null)
             {
-                this.shape.c(argI, argJ);
+                this.shape.ShiftRow(argI, argJ);
             }
         }
 
         public void AddRun(TextRun s)
         {
-            this.dv.Add(s);
+            this.textRuns.Add(s);
         }
         public int RunCount()
         {
-            int a = this.dv.K();
-            return a;
+            return this.textRuns.Count();
         }
         /// <summary>
         /// Column and row are written from the current values, so shifts made after reading show in
@@ -151,34 +145,33 @@ namespace ConnectorMetadata
         {
             DelimitedBuilder string_builder = new DelimitedBuilder();
 
-            string_builder.On(CellReferenceHelper.D("<comment authorId=\"{0}\"", new string[] { CellReferenceHelper.D(this.author_key) }));
-            if(!ConnectionUtils.uH(this.compatible_numeric_Id))
-                string_builder.On(CellReferenceHelper.D(" shapeId=\"{0}\"", new string[] { this.compatible_numeric_Id }));
+            string_builder.Append(CellReferenceHelper.Format("<comment authorId=\"{0}\"", new string[] { CellReferenceHelper.FormatNumber(this.author_key) }));
+            if(!ConnectionUtils.IsNullOrEmpty(this.compatible_numeric_Id))
+                string_builder.Append(CellReferenceHelper.Format(" shapeId=\"{0}\"", new string[] { this.compatible_numeric_Id }));
 
-            string_builder.On(CellReferenceHelper.D(" ref=\"{0}\">", new string[] { CellReferenceHelper.s(this.cell_row, this.cell_col) }));
-            string_builder.On("<text>");
+            string_builder.Append(CellReferenceHelper.Format(" ref=\"{0}\">", new string[] { CellReferenceHelper.ZeroBasedReference(this.cell_row, this.cell_col) }));
+            string_builder.Append("<text>");
 
             // The lead run goes first, ahead of the body runs, matching the order it was read in.
             if(this.default_format != null)
-                string_builder.On(this.default_format.ToXml());
+                string_builder.Append(this.default_format.ToXml());
 
             int index = 0;
-            while(index < dv.K())
+            while(index < textRuns.Count())
             {
-                TextRun text_format = (TextRun) dv.m(index);
-                string_builder.On(text_format.ToXml());
+                TextRun text_format = (TextRun) textRuns.Get(index);
+                string_builder.Append(text_format.ToXml());
 
                 index++;
             }
-            string_builder.On("</text>");
+            string_builder.Append("</text>");
 
-            if(!ConnectionUtils.uH(this.unknownElements))
-                string_builder.On(this.unknownElements);
+            if(!ConnectionUtils.IsNullOrEmpty(this.unknownElements))
+                string_builder.Append(this.unknownElements);
 
-            string_builder.On("</comment>");
+            string_builder.Append("</comment>");
 
-            string content = string_builder.ToString();
-            return content;
+            return string_builder.ToString();
         }
 
         /// <summary>
@@ -192,22 +185,22 @@ namespace ConnectorMetadata
             {
                 DelimitedBuilder string_builder = new DelimitedBuilder();
 
-                string_builder.On(" </v:shape><v:shape id=\"_x0000_s1032\" type=\"#_x0000_t202\" style='position:absolute;\n"
+                string_builder.Append(" </v:shape><v:shape id=\"_x0000_s1032\" type=\"#_x0000_t202\" style='position:absolute;\n"
                     + "  margin-left:107.25pt;margin-top:97.5pt;width:108pt;height:59.25pt;z-index:3;\n"
                     + "  visibility:hidden' fillcolor=\"#ffffe1\" o:insetmode=\"auto\">");
 
-                string_builder.On("<x:ClientData ObjectType=\"Note\">");
+                string_builder.Append("<x:ClientData ObjectType=\"Note\">");
 
-                string_builder.On("<x:Row>").On(this.cell_row).On("</x:Row>");
-                string_builder.On("<x:Column>").On(this.cell_col).On("</x:Column>");
+                string_builder.Append("<x:Row>").Append(this.cell_row).Append("</x:Row>");
+                string_builder.Append("<x:Column>").Append(this.cell_col).Append("</x:Column>");
 
 
-                string_builder.On("</x:ClientData>");
-                string_builder.On("</v:shape>");
+                string_builder.Append("</x:ClientData>");
+                string_builder.Append("</v:shape>");
                 content = string_builder.ToString();
             } else
             {
-                content = shape.E();
+                content = shape.GetXml();
             }
             return content;
         }

@@ -34,21 +34,19 @@ namespace ConnectorMetadata
         {
             state = 0;
             this.authors.Clear();
-            this.comments.Y();
+            this.comments.Clear();
             cur_comment = null;
             unknownElements = null;           
         }
 
         public int GetCommentCount()
         {
-            int a = this.comments.o();
-            return a;
+            return this.comments.Count();
         }
 
         public bool HasComment(long expression)
         {
-            bool a = this.comments.o(expression);
-            return a;
+            return this.comments.ContainsKey(expression);
         }
 
         /// <summary>
@@ -56,10 +54,10 @@ namespace ConnectorMetadata
         /// </summary>
         public void RemoveComment(long expression)
         {
-            bool a = !this.comments.o(expression);
+            bool a = !this.comments.ContainsKey(expression);
             if (!a)
             {
-                this.comments.l(expression);
+                this.comments.Remove(expression);
             }
         }
 
@@ -69,10 +67,10 @@ namespace ConnectorMetadata
         public string GetCommentText(long expression)
         {
             string c;
-            bool a = !this.comments.o(expression);
+            bool a = !this.comments.ContainsKey(expression);
             if (!a)
             {
-                Comment b = this.comments.s(expression);
+                Comment b = this.comments.Get(expression);
                 c = b.GetText();
             }
             else
@@ -86,12 +84,12 @@ namespace ConnectorMetadata
         /// Ignored when the cell has no comment, so the shape must be attached after the comments
         /// are read.
         /// </summary>
-        public void SetShapeListener(long expression, YlD.VmlShape shape)
+        public void SetShapeListener(long expression, VmlDrawing.VmlShape shape)
         {
-            bool a = !this.comments.o(expression);
+            bool a = !this.comments.ContainsKey(expression);
             if (!a)
             {
-                this.comments.s(expression).SetShapeListener(shape);
+                this.comments.Get(expression).SetShapeListener(shape);
             }
         }
 
@@ -103,35 +101,34 @@ namespace ConnectorMetadata
         {
             DelimitedBuilder string_builder = new DelimitedBuilder();
             bool node_is_super_node;
-            node_is_super_node = this.comments.o() > 0;
+            node_is_super_node = this.comments.Count() > 0;
             if(node_is_super_node)
             {
-                string_builder.On("<comments xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\">");
-                string_builder.On("<authors>");
+                string_builder.Append("<comments xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\">");
+                string_builder.Append("<authors>");
                 // Authors are written in list order because each comment refers to its author by
                 // index into this list.
-                for (int i = 0; i < this.authors.K(); ++i)
+                for (int i = 0; i < this.authors.Count(); ++i)
                 {
-                    string_builder.On(CellReferenceHelper.D("<author>{0}</author>", new string[] { this.authors.m(i).ToString() }));
+                    string_builder.Append(CellReferenceHelper.Format("<author>{0}</author>", new string[] { this.authors.Get(i).ToString() }));
                 }
-                string_builder.On("</authors>");
-                string_builder.On("<commentList>");
-                foreach(Comment comment in this.comments.p())
+                string_builder.Append("</authors>");
+                string_builder.Append("<commentList>");
+                foreach(Comment comment in this.comments.GetValues())
                 {
-                    string_builder.On(comment.ToXml());
+                    string_builder.Append(comment.ToXml());
                 }
-                string_builder.On("</commentList>");
+                string_builder.Append("</commentList>");
                 // Any extLst content captured while reading is written back unchanged after the
                 // comment list.
-                if(!ConnectionUtils.uH(unknownElements))
+                if(!ConnectionUtils.IsNullOrEmpty(unknownElements))
                 {
-                    string_builder.On(unknownElements);
+                    string_builder.Append(unknownElements);
                 }
-                string_builder.On("</comments>");
+                string_builder.Append("</comments>");
             }
                 
-            string content = string_builder.ToString();
-            return content;
+            return string_builder.ToString();
         }
 
         /// <summary>
@@ -140,13 +137,12 @@ namespace ConnectorMetadata
         public string BuildVmlDrawing()
         {
             DelimitedBuilder string_builder = new DelimitedBuilder();
-            foreach(Comment comment in this.comments.p())
+            foreach(Comment comment in this.comments.GetValues())
             {
-                string_builder.On(comment.ToVml());
+                string_builder.Append(comment.ToVml());
             }
 
-            string content = string_builder.ToString();
-            return content;
+            return string_builder.ToString();
         }
 
 
@@ -157,17 +153,17 @@ namespace ConnectorMetadata
         public  void InsertColumns(int argI, int argJ)
         {
             // A count of zero or less, or an empty map, leaves the comments untouched.
-            bool condition = argJ > 0 && this.comments.o() > 0;
+            bool condition = argJ > 0 && this.comments.Count() > 0;
             if (condition == false)
             {
             }
             else
             {
                 CommentMap<long, Comment> new_comments = new CommentMap<long, Comment>();
-                foreach (Comment comment in this.comments.p())
+                foreach (Comment comment in this.comments.GetValues())
                 {
                     comment.ShiftColumn(argI, argJ);
-                    new_comments.V(CellReferenceHelper.Z(comment.GetRow(), comment.GetColumn()), comment);
+                    new_comments.Put(CellReferenceHelper.PackKey(comment.GetRow(), comment.GetColumn()), comment);
                 }
                 this.comments = new_comments;
             }
@@ -178,14 +174,14 @@ namespace ConnectorMetadata
         /// </summary>
         public void DeleteColumns(int argI, int argJ)
         {
-            bool condition = argJ > 0 && this.comments.o() > 0;
+            bool condition = argJ > 0 && this.comments.Count() > 0;
             if (condition == false)
             {
             }
             else
             {
                 CommentMap<long, Comment> new_comments = new CommentMap<long, Comment>();
-                foreach (Comment comment in this.comments.p())
+                foreach (Comment comment in this.comments.GetValues())
                 {
 
                     // For example argI 3, argJ 2 drops columns 3 and 4 and moves column 7 to 5.
@@ -196,7 +192,7 @@ namespace ConnectorMetadata
                     else
                     {
                         comment.ShiftColumn(argI, -argJ);
-                        new_comments.V(CellReferenceHelper.Z(comment.GetRow(), comment.GetColumn()), comment);
+                        new_comments.Put(CellReferenceHelper.PackKey(comment.GetRow(), comment.GetColumn()), comment);
                     }
                 }
 
@@ -209,17 +205,17 @@ namespace ConnectorMetadata
         /// </summary>
         public  void InsertRows(int argI, int argJ)
         {
-            bool condition = argJ > 0 && this.comments.o() > 0;
+            bool condition = argJ > 0 && this.comments.Count() > 0;
             if (condition == false)
             {
             }
             else
             {
                 CommentMap<long, Comment> new_comments = new CommentMap<long, Comment>();
-                foreach (Comment comment in this.comments.p())
+                foreach (Comment comment in this.comments.GetValues())
                 {
                     comment.ShiftRow(argI, argJ);
-                    new_comments.V(CellReferenceHelper.Z(comment.GetRow(), comment.GetColumn()), comment);
+                    new_comments.Put(CellReferenceHelper.PackKey(comment.GetRow(), comment.GetColumn()), comment);
                 }
                 this.comments = new_comments;
             }
@@ -229,21 +225,21 @@ namespace ConnectorMetadata
         /// </summary>
         public void DeleteRows(int argI, int argJ)
         {
-            bool condition = argJ > 0 && this.comments.o() > 0;
+            bool condition = argJ > 0 && this.comments.Count() > 0;
             if (condition == false)
             {
             }
             else
             {
                 CommentMap<long, Comment> new_comments = new CommentMap<long, Comment>();
-                foreach (Comment comment in this.comments.p())
+                foreach (Comment comment in this.comments.GetValues())
                 {
                     int rowIndex = comment.GetRow();
                     condition = rowIndex >= argI && rowIndex < argI + argJ;
                     if (!condition)
                     {
                         comment.ShiftRow(argI, -argJ);
-                        new_comments.V(CellReferenceHelper.Z(comment.GetRow(), comment.GetColumn()), comment);
+                        new_comments.Put(CellReferenceHelper.PackKey(comment.GetRow(), comment.GetColumn()), comment);
 
                     }
                 }
@@ -277,7 +273,7 @@ namespace ConnectorMetadata
                         this.state = 3;
                         // extLst and its children are captured as raw text and written back
                         // unchanged in ToXml.
-                        base.R();
+                        base.StartCapture();
                     } else
                     {
                         condition = localname.Equals("comment") && (this.state == 2);
@@ -288,18 +284,18 @@ namespace ConnectorMetadata
                             {
                                 // A missing or unreadable authorId becomes a ParseException so the
                                 // caller sees one error type.
-                                this.cur_comment.SetAuthorId(ConnectionUtils.jk(W("authorId"), 0));
+                                this.cur_comment.SetAuthorId(ConnectionUtils.ToInt32(GetAttribute("authorId"), 0));
                             }
                             catch(Exception e)
                             {
                                 throw new ParseException(e);
                             }
-                            this.cur_comment.SetCellRef(W("ref"));
+                            this.cur_comment.SetCellRef(GetAttribute("ref"));
 
-                            this.cur_comment.SetShapeId(W("shapeId"));
+                            this.cur_comment.SetShapeId(GetAttribute("shapeId"));
                             // The author index must already exist, so the authors element has to
                             // come before commentList, as it does in the standard layout.
-                            this.cur_comment.SetAuthorPrefix(this.authors.m(this.cur_comment.GetAuthorId()) + ":");
+                            this.cur_comment.SetAuthorPrefix(this.authors.Get(this.cur_comment.GetAuthorId()) + ":");
                         }
                         else
                         {
@@ -316,7 +312,7 @@ namespace ConnectorMetadata
                                 {
                                     // Run properties are captured as raw XML and stored on the run
                                     // when rPr ends.
-                                    base.R();
+                                    base.StartCapture();
                                 }
                                 else
                                 {
@@ -325,7 +321,7 @@ namespace ConnectorMetadata
                                     {
                                         // commentPr is captured raw and kept as trailing XML on
                                         // the comment.
-                                        base.R();
+                                        base.StartCapture();
                                     }
                                 }
                             }
@@ -356,14 +352,14 @@ namespace ConnectorMetadata
                     {
                         // Ending extLst stores the captured raw XML and returns the parser to
                         // state 0.
-                        this.unknownElements = base.K();
+                        this.unknownElements = base.EndCapture();
                         this.state = 0;
                     } else
                     {
                         condition = localname.Equals("author") && (this.state == 1);
                         if (condition)
                         {
-                            this.authors.Add(u());
+                            this.authors.Add(GetText());
                         }
                         else
                         {
@@ -373,17 +369,17 @@ namespace ConnectorMetadata
                                 // The comment is stored under the row and column taken from its
                                 // ref attribute; a second comment for the same cell goes under the
                                 // same key.
-                                long cell_compound_key = CellReferenceHelper.Z(this.cur_comment.GetRow(), this.cur_comment.GetColumn());
-                                this.comments.V(cell_compound_key, this.cur_comment);
+                                long cell_compound_key = CellReferenceHelper.PackKey(this.cur_comment.GetRow(), this.cur_comment.GetColumn());
+                                this.comments.Put(cell_compound_key, this.cur_comment);
                                 // Tells the owning sheet that this cell has a comment.
-                                this.parent.sV(this.cur_comment.GetRow(), this.cur_comment.GetColumn());
+                                this.parent.MarkCommentCell(this.cur_comment.GetRow(), this.cur_comment.GetColumn());
                             }
                             else
                             {
                                 condition = localname.Equals("commentPr") && (this.state == 2);
                                 if(condition)
                                 {
-                                    this.cur_comment.SetTrailingXml(base.K());
+                                    this.cur_comment.SetTrailingXml(base.EndCapture());
                                 } else
                                 {
                                     condition = localname.Equals("r") && (this.state == 4);
@@ -417,14 +413,14 @@ namespace ConnectorMetadata
                                                 this.cur_run = new TextRun();
                                                 this.cur_comment.AddRun(this.cur_run);
                                             }
-                                            this.cur_run.Text = u();
+                                            this.cur_run.Text = GetText();
                                         }
                                         else
                                         {
                                             condition = localname.Equals("rPr") && (this.state == 4);
                                             if (condition)
                                             {
-                                                this.cur_run.RunProperties = base.K();
+                                                this.cur_run.RunProperties = base.EndCapture();
                                             }
                                         }
                                     }

@@ -50,7 +50,7 @@ namespace ConnectorMetadata
         }
 
         /// <summary>An object setting, such as a stream given as ExcelFile; else the text setting.</summary>
-        public object I(string name)
+        public object GetSettingObject(string name)
         {
             object value;
             return objects.TryGetValue(Key(name), out value) ? value : GetConnectionProperty(name);
@@ -63,16 +63,16 @@ namespace ConnectorMetadata
             if (value is Stream) SetConnectionProperty(name, ReaderFactory.RegisterStream((Stream)value));
         }
 
-        public bool jy(string name, bool defaultValue)
+        public bool GetBoolProperty(string name, bool defaultValue)
         {
-            return ConnectionUtils.jD(GetConnectionProperty(name), defaultValue);
+            return ConnectionUtils.ToBoolean(GetConnectionProperty(name), defaultValue);
         }
 
         /// <summary>Writes a line to the LogFile setting's file when Verbosity reaches the level.</summary>
-        public void h(int level, string message)
+        public void Log(int level, string message)
         {
             string logFile = GetConnectionProperty("LogFile");
-            if (string.IsNullOrEmpty(logFile) || ConnectionUtils.jk(GetConnectionProperty("Verbosity"), 1) < level) return;
+            if (string.IsNullOrEmpty(logFile) || ConnectionUtils.ToInt32(GetConnectionProperty("Verbosity"), 1) < level) return;
             try
             {
                 File.AppendAllText(logFile, DateTime.Now.ToString("s") + " " + message + Environment.NewLine);
@@ -83,7 +83,7 @@ namespace ConnectorMetadata
         }
 
         /// <summary>The connection's runner of SELECT texts for operations, keeping their result records.</summary>
-        public ProviderConnection nO()
+        public ProviderConnection GetProviderConnection()
         {
             return providerConnection;
         }
@@ -101,8 +101,8 @@ namespace ConnectorMetadata
             context["query"] = query;
             context["queryid"] = Guid.NewGuid().ToString("N");
             context["language.service"] = service;
-            service.Sk("_connection").Cb("connectionobject", GetConnectionProperty("_userconnection"));
-            object file = I("ExcelFile");
+            service.GetRecord("_connection").SetValue("connectionobject", GetConnectionProperty("_userconnection"));
+            object file = GetSettingObject("ExcelFile");
             if (file is Stream) context["file"] = file;
             try
             {
@@ -122,7 +122,7 @@ namespace ConnectorMetadata
         /// <summary>A new instance of the operation registered under the name in ProviderRegistry.</summary>
         public static ActionBase Operation(string name)
         {
-            Type type = ProviderRegistry.typeRegistry.G(name);
+            Type type = ProviderRegistry.typeRegistry.Get(name);
             if (type == null)
             {
                 throw new ExcelFastException("ExecuteOperationException", "The operation [" + name + "] is not registered.");
@@ -147,7 +147,7 @@ namespace ConnectorMetadata
             parameters = values;
             if (parser.GetStatement().GetParameterList() != null && parser.GetStatement().GetParameterList().Size() > 0) parser.BindParameters(values);
             ConnectionProperties input = new ConnectionProperties();
-            input.Cb("Table", parser.GetStatement().GetTableName());
+            input.SetValue("Table", parser.GetStatement().GetTableName());
             StatementResult result;
             switch (parser.GetStatementType())
             {
@@ -175,14 +175,14 @@ namespace ConnectorMetadata
 
         private StatementResult Change(SqlParser parser, ConnectionProperties input, string operation)
         {
-            input.Cb("operation", operation);
-            providerConnection.N(null);
+            input.SetValue("operation", operation);
+            providerConnection.StartResults(null);
             List<ConnectionProperties> rows = Run(Operation("MELMETRO.EXCELADOOPS.EXECUTEOPERATION"), input, parser);
             StatementResult result = new StatementResult();
             result.RecordsAffected = providerConnection.GetResults("LastResultInfo").Count;
             foreach (ConnectionProperties row in rows)
             {
-                if (row.gS("@affectedrows") != null) result.RecordsAffected = ConnectionUtils.jk(row.gS("@affectedrows"), 0);
+                if (row.GetValue("@affectedrows") != null) result.RecordsAffected = ConnectionUtils.ToInt32(row.GetValue("@affectedrows"), 0);
             }
             return result;
         }
@@ -198,7 +198,7 @@ namespace ConnectorMetadata
             foreach (object[] row in selected.Rows)
             {
                 ConnectionProperties record = new ConnectionProperties();
-                for (int i = 0; i < selected.Columns.Count; i++) record.Cb(selected.Columns[i], (string)row[i]);
+                for (int i = 0; i < selected.Columns.Count; i++) record.SetValue(selected.Columns[i], (string)row[i]);
                 records.Add(record);
             }
             return records.ToArray();
@@ -222,16 +222,16 @@ namespace ConnectorMetadata
             }
             List<Dictionary<string, string>> records = new List<Dictionary<string, string>>();
             ConnectionProperties input = new ConnectionProperties();
-            input.Cb("Table", table);
+            input.SetValue("Table", table);
             foreach (ConnectionProperties row in Run(Operation("MELMETRO.EXCELADOOPS.SELECT"), input, query))
             {
                 Dictionary<string, string> record = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                record[ExcelOperationBase.RowIdColumn] = row.gS("rowid");
+                record[ExcelOperationBase.RowIdColumn] = row.GetValue("rowid");
                 foreach (ColumnInfo column in columns)
                 {
                     string internalName = column.GetExtraInfo("internalcolumnname");
-                    if (ConnectionUtils.jI(internalName, ExcelOperationBase.RowIdColumn)) continue;
-                    record[column.GetColumnName()] = row.gS(internalName);
+                    if (ConnectionUtils.EqualsIgnoreCase(internalName, ExcelOperationBase.RowIdColumn)) continue;
+                    record[column.GetColumnName()] = row.GetValue(internalName);
                 }
                 records.Add(record);
             }
@@ -270,7 +270,7 @@ namespace ConnectorMetadata
                     values.Add(new SqlGeneralColumn(ExcelOperationBase.RowIdColumn));
                     foreach (ColumnInfo info in columns)
                     {
-                        if (ConnectionUtils.jI(info.GetColumnName(), ExcelOperationBase.RowIdColumn)) continue;
+                        if (ConnectionUtils.EqualsIgnoreCase(info.GetColumnName(), ExcelOperationBase.RowIdColumn)) continue;
                         result.Columns.Add(info.GetColumnName());
                         result.Types.Add(DataTypeNames.TypeOf(info.GetDataType()));
                         values.Add(new SqlGeneralColumn(info.GetColumnName()));
@@ -293,7 +293,7 @@ namespace ConnectorMetadata
         /// <summary>The type the column listing gives a column; text where it lists none.</summary>
         private static Type TypeOf(ColumnInfo[] columns, string name)
         {
-            ColumnInfo info = Array.Find(columns, c => ConnectionUtils.jI(c.GetColumnName(), name));
+            ColumnInfo info = Array.Find(columns, c => ConnectionUtils.EqualsIgnoreCase(c.GetColumnName(), name));
             return info == null ? typeof(string) : DataTypeNames.TypeOf(info.GetDataType());
         }
 
@@ -343,14 +343,14 @@ namespace ConnectorMetadata
         public TableInfo[] GetTables(string catalog, string schema, string table)
         {
             ConnectionProperties input = new ConnectionProperties();
-            if (!string.IsNullOrEmpty(table)) input.Cb("TableName", table);
+            if (!string.IsNullOrEmpty(table)) input.SetValue("TableName", table);
             List<TableInfo> tables = new List<TableInfo>();
             foreach (ConnectionProperties row in Run(new ListTablesCommand(), input, null))
             {
-                string name = row.gS("tablename");
+                string name = row.GetValue("tablename");
                 if (string.IsNullOrEmpty(name)) continue;
-                if (!string.IsNullOrEmpty(table) && !ConnectionUtils.jI(name, table)) continue;
-                tables.Add(new TableInfo(catalog, schema, name, row.gS("TableType"), null, row.gS("description"), false, null));
+                if (!string.IsNullOrEmpty(table) && !ConnectionUtils.EqualsIgnoreCase(name, table)) continue;
+                tables.Add(new TableInfo(catalog, schema, name, row.GetValue("TableType"), null, row.GetValue("description"), false, null));
             }
             return tables.ToArray();
         }
@@ -361,16 +361,16 @@ namespace ConnectorMetadata
         public ColumnInfo[] GetColumns(string catalog, string schema, string table)
         {
             ConnectionProperties input = new ConnectionProperties();
-            input.Cb("Table", table);
+            input.SetValue("Table", table);
             List<ColumnInfo> columns = new List<ColumnInfo>();
             foreach (ConnectionProperties row in Run(new ListColumnsCommand(), input, null))
             {
-                string name = row.gS("ColumnName");
+                string name = row.GetValue("ColumnName");
                 if (string.IsNullOrEmpty(name)) continue;
-                List<string> extras = new List<string> { "internalcolumnname", row.gS("InternalColumnName") };
-                columns.Add(new ColumnInfo(columns.Count, catalog, schema, table, name, DataTypeNames.ToCode(row.gS("DataTypeName")), 0, 0, 0, 0,
-                    false, false, false, true, ConnectionUtils.jD(row.gS("IsReadOnly"), false), ConnectionUtils.jD(row.gS("IsKey"), false), false,
-                    row.gS("Description"), null, extras));
+                List<string> extras = new List<string> { "internalcolumnname", row.GetValue("InternalColumnName") };
+                columns.Add(new ColumnInfo(columns.Count, catalog, schema, table, name, DataTypeNames.ToCode(row.GetValue("DataTypeName")), 0, 0, 0, 0,
+                    false, false, false, true, ConnectionUtils.ToBoolean(row.GetValue("IsReadOnly"), false), ConnectionUtils.ToBoolean(row.GetValue("IsKey"), false), false,
+                    row.GetValue("Description"), null, extras));
             }
             return columns.ToArray();
         }
@@ -383,7 +383,7 @@ namespace ConnectorMetadata
         {
             string table = restrictions != null && restrictions.Length > 2 ? restrictions[2] : null;
             System.Data.DataTable result;
-            if (ConnectionUtils.jI(collection, SchemaCollections.Tables))
+            if (ConnectionUtils.EqualsIgnoreCase(collection, SchemaCollections.Tables))
             {
                 result = new System.Data.DataTable(SchemaCollections.Tables);
                 foreach (string name in new[] { "TABLE_CATALOG", "TABLE_SCHEMA", "TABLE_NAME", "TABLE_TYPE", "DESCRIPTION" }) result.Columns.Add(name, typeof(string));
@@ -393,7 +393,7 @@ namespace ConnectorMetadata
                 }
                 return result;
             }
-            if (ConnectionUtils.jI(collection, SchemaCollections.Columns))
+            if (ConnectionUtils.EqualsIgnoreCase(collection, SchemaCollections.Columns))
             {
                 string column = restrictions != null && restrictions.Length > 3 ? restrictions[3] : null;
                 result = new System.Data.DataTable(SchemaCollections.Columns);
@@ -405,14 +405,14 @@ namespace ConnectorMetadata
                 {
                     foreach (ColumnInfo info2 in GetColumns(null, null, info.GetTableName()))
                     {
-                        if (!string.IsNullOrEmpty(column) && !ConnectionUtils.jI(info2.GetColumnName(), column)) continue;
+                        if (!string.IsNullOrEmpty(column) && !ConnectionUtils.EqualsIgnoreCase(info2.GetColumnName(), column)) continue;
                         result.Rows.Add(GetCatalogName(), GetSchemaName(), info.GetTableName(), info2.GetColumnName(), info2.GetOrdinal(),
                             DataTypeNames.FromCode(info2.GetDataType()), info2.GetIsKey(), info2.GetIsReadonly(), info2.GetDescription());
                     }
                 }
                 return result;
             }
-            if (!string.IsNullOrEmpty(collection) && !ConnectionUtils.jI(collection, SchemaCollections.MetaDataCollections))
+            if (!string.IsNullOrEmpty(collection) && !ConnectionUtils.EqualsIgnoreCase(collection, SchemaCollections.MetaDataCollections))
             {
                 throw new ArgumentException("The schema collection [" + collection + "] is not defined (MetaDataCollections, Tables, Columns).");
             }

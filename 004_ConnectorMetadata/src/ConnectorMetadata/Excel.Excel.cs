@@ -17,25 +17,25 @@ public
 void Execute(CommandContext context)
 {
 
-operationName=context.SM("operation");
+operationName=context.GetValue("operation");
 
 // An absent or empty operation name is rejected before any context or request state is set up.
 if(operationName==null||
 operationName.Length
 ==0)
 {
-throw ErrorFactory.u("ExecuteOperationException","The operation to execute was not specified.");
+throw ErrorFactory.Create("ExecuteOperationException","The operation to execute was not specified.");
 }
 
 ExecutionContext=context;
-ResultRecord request=RecordFactory.R();
+ResultRecord request=RecordFactory.Create();
 this.Initialize(request);
 
 
 // Without a parsed statement, or when the statement does not qualify, the row is described by
 // request attributes; otherwise the statement's rows are fetched and used.
 if(
-QueryParser==null||!StatementHelper.Fh(QueryParser.GetStatement())
+QueryParser==null||!StatementHelper.NeedsRowFetch(QueryParser.GetStatement())
 )
 {
 ExecuteByAttributes(ExecutionContext,operationName,request);
@@ -47,11 +47,11 @@ ExecuteByQuery(ExecutionContext,operationName,request);
 
 // CloseFile defaults to false, so the workbook stays open unless the caller asks for it to be
 // closed after the operation.
-bool closeFile=StringUtil.jD(request.gS("CloseFile"),false);
+bool closeFile=StringUtil.ToBoolean(request.GetValue("CloseFile"),false);
 
 if(closeFile)
 {
-ExecutionContext.Py
+ExecutionContext.RunOperation
 ( new CloseFileOperation(),request,new ExcelSuccessResult());
 }
 
@@ -64,9 +64,7 @@ string
 
 GetSummary()
 {
-string summary="";
-
-return summary;
+return "";
 }
 
 
@@ -94,32 +92,32 @@ results.Add(record);
 private
 void CopyRowAttributes(ResultRecord target)
 {
-ResultRecord source=ExecutionContext.gL();
+ResultRecord source=ExecutionContext.GetInput();
 
-string[]names=source.gQ();
+string[]names=source.GetNames();
 
 for(int k=0;k<
 names.Length;
 k++)
 {
 if( 
-StringHelper.V(names[k],"table")||StringHelper.V(names[k],"@x-http-method")||
-StringHelper.V(names[k],"operation")
+StringHelper.EqualsIgnoreCase(names[k],"table")||StringHelper.EqualsIgnoreCase(names[k],"@x-http-method")||
+StringHelper.EqualsIgnoreCase(names[k],"operation")
 
 ){
 continue;
 }
 
-if(StringHelper.V(names[k],ExcelOperationBase.RowIdColumn) )
+if(StringHelper.EqualsIgnoreCase(names[k],ExcelOperationBase.RowIdColumn) )
 {
-target.Cb(ExcelOperationBase.RowIdColumn,source.gS(names[k]));
+target.SetValue(ExcelOperationBase.RowIdColumn,source.GetValue(names[k]));
 }
 else if( 
-StringHelper.V(names[k],"rows@next")
+StringHelper.EqualsIgnoreCase(names[k],"rows@next")
 
 )
 {
-target.Cb("rows@next",source.gS(names[k]));
+target.SetValue("rows@next",source.GetValue(names[k]));
 }
 }
 }
@@ -137,15 +135,15 @@ try
 SqlStatement statement=QueryParser.GetStatement();
 SqlTable table=statement.GetTable();
 
-TableSchema schema=StatementHelper.y(Connection,table.GetCatalog(),table.GetSchema(),table.GetName()) ;
+TableSchema schema=StatementHelper.GetTableSchema(Connection,table.GetCatalog(),table.GetSchema(),table.GetName()) ;
 SqlCollection<SqlColumn>columns=statement.GetColumns();
 
 bool useInternalName=ProviderRegistry.dbOptionBuilder.GetConfigAsBoolean(DbOptions.UseInternalName);
 
-bool hasHeader=Connection.jy("Header",true);
+bool hasHeader=Connection.GetBoolProperty("Header",true);
 
 
-int columnCount=schema.c();
+int columnCount=schema.GetColumnCount();
 
 bool found=
 false;
@@ -154,7 +152,7 @@ false;
 
 // Throws when the schema has no columns, since columnCount-1 is then -1; the exception is wrapped
 // below.
-ColumnInfo lastColumn=schema.W(columnCount-1);
+ColumnInfo lastColumn=schema.GetColumn(columnCount-1);
 
 
 for(int 
@@ -172,7 +170,7 @@ column.GetColumnName();
 // Each column starts with the default cell value and type 16, which apply when it is not matched
 // or is read-only.
 string value=
-CellValues.cpj.ToString();
+CellValues.OmittedColumnValue.ToString();
 int dataType=16;
 
 
@@ -184,8 +182,8 @@ for(int x=0;x<columnCount;
 
 x++)
 {
-ColumnInfo info=schema.W(x);
-if(StringUtil.jI(name,info.GetColumnName() ) )
+ColumnInfo info=schema.GetColumn(x);
+if(StringUtil.EqualsIgnoreCase(name,info.GetColumnName() ) )
 {
 found=
 true;
@@ -220,8 +218,8 @@ value=column.EvaluateValue().GetValueAsString(null);
 // have been swapped for the internal name above.
 if( 
 
-StringUtil.jI(name,lastColumn.GetColumnName()) ||
-StringUtil.jI(name,lastColumn.GetExtraInfo("internalcolumnname") )
+StringUtil.EqualsIgnoreCase(name,lastColumn.GetColumnName()) ||
+StringUtil.EqualsIgnoreCase(name,lastColumn.GetExtraInfo("internalcolumnname") )
 )
 {
 lastColumnSet=
@@ -230,12 +228,12 @@ true;
 
 // On append, a RowId column supplies the row id and is never written as a cell.
 if(appending&&
-StringUtil.jI("RowId",name )
+StringUtil.EqualsIgnoreCase("RowId",name )
 &&
 value!=null
 )
 {
-record.Cb( ExcelOperationBase.RowIdColumn,value);
+record.SetValue( ExcelOperationBase.RowIdColumn,value);
 continue;
 }
 
@@ -245,9 +243,9 @@ if(found||
 (appending&&!hasHeader)
 )
 {
-record.Cb("cell#",name);
-record.Cb("dataType#",""+dataType);
-record.Cb("value#",value
+record.SetValue("cell#",name);
+record.SetValue("dataType#",""+dataType);
+record.SetValue("value#",value
 );
 }
 
@@ -269,9 +267,9 @@ lastName=lastColumn.GetExtraInfo("internalcolumnname");
 
 int lastType=lastColumn.GetDataType();
 
-record.Cb("cell#",lastName);
-record.Cb("dataType#",""+lastType);
-record.Cb("value#",CellValues.cpj.ToString());
+record.SetValue("cell#",lastName);
+record.SetValue("dataType#",""+lastType);
+record.SetValue("value#",CellValues.OmittedColumnValue.ToString());
 }
 
 
@@ -280,11 +278,11 @@ record.Cb("value#",CellValues.cpj.ToString());
 
 
 // Any row-id condition in the WHERE clause picks the target row.
-SqlExpression rowIdCriteria=StatementHelper.p(statement.GetCriteria(),ExcelOperationBase.RowIdColumn ,false);
+SqlExpression rowIdCriteria=StatementHelper.FindEqualsValue(statement.GetCriteria(),ExcelOperationBase.RowIdColumn ,false);
 
 if(rowIdCriteria!=null)
 {
-record.Cb(ExcelOperationBase.RowIdColumn,rowIdCriteria.Evaluate().GetValueAsString(null)
+record.SetValue(ExcelOperationBase.RowIdColumn,rowIdCriteria.Evaluate().GetValueAsString(null)
 );
 }
 
@@ -309,7 +307,7 @@ private void AddColumnMappings(ResultRecord record,SqlParser parser
 try
 {
 SqlCollection<SqlColumn>columns=parser.GetStatement().GetColumns();
-ColumnInfo[]tableColumns=StatementHelper.h(Connection,parser.GetStatement().GetTableName() );
+ColumnInfo[]tableColumns=StatementHelper.GetColumns(Connection,parser.GetStatement().GetTableName() );
 
 bool
 useInternalName= ProviderRegistry.dbOptionBuilder.GetConfigAsBoolean(DbOptions.UseInternalName);
@@ -329,7 +327,7 @@ for(int x=0;x<tableColumns.Length;x++)
 ColumnInfo info=tableColumns[x];
 
 
-if( StringUtil.jI(column.GetColumnName(),info.GetColumnName() )&&
+if( StringUtil.EqualsIgnoreCase(column.GetColumnName(),info.GetColumnName() )&&
 !info.GetIsReadonly()
 )
 {
@@ -340,18 +338,18 @@ if(useInternalName)
 cell=info.GetExtraInfo("internalcolumnname");
 }
 
-if(StringUtil.uH(cell))
+if(StringUtil.IsNullOrEmpty(cell))
 {
 cell=info.GetColumnName();
 }
 
-record.Cb("cell#",cell);
-record.Cb("columnname#",info.GetColumnName()
+record.SetValue("cell#",cell);
+record.SetValue("columnname#",info.GetColumnName()
 );
 
 int dataType=info.GetDataType();
 
-record.Cb("dataType#",""+dataType
+record.SetValue("dataType#",""+dataType
 );
 break;
 }
@@ -379,7 +377,7 @@ private void AddRowValues(ResultRecord record,ResultRecord[]rows)
 if(rows!=null)
 {
 
-  int columnCount=record.gg("columnname");
+  int columnCount=record.GetValueCount("columnname");
 
   for(int row=0;row<
 rows.Length;row++)
@@ -392,14 +390,14 @@ rows.Length;row++)
 columnCount;
 col++)
     {
-      string columnName=record.Cr("columnname",col);
+      string columnName=record.GetValueAt("columnname",col);
 
-      string value=rows[row].gS(columnName);
+      string value=rows[row].GetValue(columnName);
 
-      record.nP(valueAttr,value==null?"":value,col);
+      record.SetValueAt(valueAttr,value==null?"":value,col);
     }
-    record.Cb("RowId#",rows[row].gS(ExcelOperationBase.RowIdColumn));
-    record.Cb("RowValueAttr#",valueAttr);
+    record.SetValue("RowId#",rows[row].GetValue(ExcelOperationBase.RowIdColumn));
+    record.SetValue("RowValueAttr#",valueAttr);
   }
 }
 }
@@ -412,55 +410,55 @@ void ExecuteByAttributes(CommandContext context,string operation,ResultRecord re
 CopyRowAttributes(record);
 
 if(
-StringHelper.V(operation,"UpdateRow")
+StringHelper.EqualsIgnoreCase(operation,"UpdateRow")
 )
 {
 this.AddColumnValues(record,false);
 
-context.Py(new UpdateRowOperation(),record,this);
+context.RunOperation(new UpdateRowOperation(),record,this);
 }
 else if(
-StringHelper.V(operation,"AppendRow")
+StringHelper.EqualsIgnoreCase(operation,"AppendRow")
 )
 {
 this.AddColumnValues(record,true);
 
-bool useFastInsert=Connection.jy("useFastInsert",false);
+bool useFastInsert=Connection.GetBoolProperty("useFastInsert",false);
 
 if(useFastInsert)
 {
-context.Py(new FastInsertCommand(),record,this);
+context.RunOperation(new FastInsertCommand(),record,this);
 }
 else
 {
-context.Py(new AppendRowOperation(),record,this);
+context.RunOperation(new AppendRowOperation(),record,this);
 }
 }
 else if(
-StringHelper.V(operation,"DeleteRow"
+StringHelper.EqualsIgnoreCase(operation,"DeleteRow"
 )
 )
 {
 this.AddColumnValues(record,false);
 
-record.Cb("count","1");
+record.SetValue("count","1");
 
-context.Py(new DeleteRowOperation(),record,this);
+context.RunOperation(new DeleteRowOperation(),record,this);
 }
 else
 {
-throw ErrorFactory.u("ExcecuteOperationException","The operation [{0}] is not supported.",operation);
+throw ErrorFactory.Create("ExcecuteOperationException","The operation [{0}] is not supported.",operation);
 }
 
 
 // Reports only 0 or 1 affected rows, whatever the number of records that came back.
-context.kO("@affectedrows",results.K()<1?"0":"1");
-context.gr();
+context.SetValue("@affectedrows",results.Count()<1?"0":"1");
+context.WriteRow();
 
-if(results.K()>0)
+if(results.Count()>0)
 {
-context.kO(ExcelOperationBase.RowIdColumn,((ResultRecord)results.m(0)).gS(ExcelOperationBase.RowIdColumn));
-context.gr();
+context.SetValue(ExcelOperationBase.RowIdColumn,((ResultRecord)results.Get(0)).GetValue(ExcelOperationBase.RowIdColumn));
+context.WriteRow();
 }
 }
 
@@ -476,19 +474,19 @@ context.gr();
 private void ExecuteByQuery(CommandContext context,string operation,ResultRecord record)
 {
 
-string query=StatementHelper.FA(QueryParser.GetStatement());
+string query=StatementHelper.BuildRowSelect(QueryParser.GetStatement());
 
-ProviderConnection con=Connection.nO();
+ProviderConnection con=Connection.GetProviderConnection();
 
 
 ResultRecord[]rows;
 try
 {
-rows=con.A(query);
+rows=con.RunQuery(query);
 }
 catch( Exception ex)
 {
-throw new ExcelFastException("ExecuteOperation",StringUtil.Fg(ex));
+throw new ExcelFastException("ExecuteOperation",StringUtil.GetMessage(ex));
 }
 
 // When no rows match, nothing is changed and no result info is stored.
@@ -498,7 +496,7 @@ if(rows!=null&&rows.Length!=0
 
 if( 
 
-StringHelper.V(operation,"UpdateRow")
+StringHelper.EqualsIgnoreCase(operation,"UpdateRow")
 )
 {
 
@@ -506,12 +504,12 @@ AddColumnMappings(record,QueryParser);
 
 AddRowValues(record,rows);
 
-context.Py(new UpdateRowOperation(),record,this);
+context.RunOperation(new UpdateRowOperation(),record,this);
 
 }
 else if( 
 
-StringHelper.V(operation,"AppendRow")
+StringHelper.EqualsIgnoreCase(operation,"AppendRow")
 )
 {
 
@@ -519,46 +517,46 @@ AddColumnMappings(record,QueryParser);
 
 AddRowValues(record,rows);
 
-bool useFastInsert=Connection.jy("useFastInsert",false);
+bool useFastInsert=Connection.GetBoolProperty("useFastInsert",false);
 
 if(useFastInsert)
 {
-record.Cb("batchInsert","true");
-context.Py(new FastInsertCommand(),record,this);
+record.SetValue("batchInsert","true");
+context.RunOperation(new FastInsertCommand(),record,this);
 }
 else
 {
-context.Py(new AppendRowOperation(),record,this);
+context.RunOperation(new AppendRowOperation(),record,this);
 }
 
 }
 else if( 
 
-StringHelper.V(operation,"DeleteRow")
+StringHelper.EqualsIgnoreCase(operation,"DeleteRow")
 )
 {
 
-record.Cb("count","1");
+record.SetValue("count","1");
 
 for(int s=0;s<rows.Length;s++)
-  record.Cb("RowId#",rows[s].gS(ExcelOperationBase.RowIdColumn));
+  record.SetValue("RowId#",rows[s].GetValue(ExcelOperationBase.RowIdColumn));
 
-context.Py(new DeleteRowOperation(),record,this);
+context.RunOperation(new DeleteRowOperation(),record,this);
 
 }
 else
 {
-throw ErrorFactory.u("ExcecuteOperationException","The operation [{0}] is not supported.",operation);
+throw ErrorFactory.Create("ExcecuteOperationException","The operation [{0}] is not supported.",operation);
 }
 
 try
 {
 // Runs after the operation and before the result info is stored.
-con.N(null);
+con.StartResults(null);
 }
 catch(Exception ex)
 {
-throw new ExcelFastException("",ExceptionMessages.R(ex));
+throw new ExcelFastException("",ExceptionMessages.GetInnermostMessage(ex));
 }
 
 
@@ -566,28 +564,28 @@ throw new ExcelFastException("",ExceptionMessages.R(ex));
 ObjectMap resultColumns=new ObjectMap();
 
 int index=0;
-resultColumns.c("Success",index++);
-resultColumns.c("ErrorStatusCode",index++);
-resultColumns.c("ErrorMessage",index++);
-resultColumns.c("ErrorDescription",index++);
-resultColumns.c(ExcelOperationBase.RowIdColumn,index++);
-resultColumns.c("AffectedRows",index++);
+resultColumns.Put("Success",index++);
+resultColumns.Put("ErrorStatusCode",index++);
+resultColumns.Put("ErrorMessage",index++);
+resultColumns.Put("ErrorDescription",index++);
+resultColumns.Put(ExcelOperationBase.RowIdColumn,index++);
+resultColumns.Put("AffectedRows",index++);
 
 
 
 ObjectList affectedIds=new ObjectList();
 
-if(results.K()>0)
+if(results.Count()>0)
 {
-ResultRecord result=(ResultRecord)results.m(0);
+ResultRecord result=(ResultRecord)results.Get(0);
 
-int idCount=result.gg(ExcelOperationBase.RowIdColumn);
+int idCount=result.GetValueCount(ExcelOperationBase.RowIdColumn);
 
 for(int k
 =0;k<idCount;
 k++)
 {
-affectedIds.Add(result.Cr(ExcelOperationBase.RowIdColumn,k));
+affectedIds.Add(result.GetValueAt(ExcelOperationBase.RowIdColumn,k));
 }
 
 }
@@ -600,18 +598,18 @@ ResultRecord row=rows[r];
 
 
 
-ResultRecord info=RecordFactory.R();
+ResultRecord info=RecordFactory.Create();
 
-info.gw(true);
+info.SetUseIndexes(true);
 
 
 ObjectList values=new ObjectList();
 
 
-string rowId=row.gS(ExcelOperationBase.RowIdColumn);
+string rowId=row.GetValue(ExcelOperationBase.RowIdColumn);
 // Appended rows always count as successful; other rows succeed only if their id is in the first
 // result record.
-if(StringHelper.V(operation,"AppendRow"))
+if(StringHelper.EqualsIgnoreCase(operation,"AppendRow"))
 {
 
 values.Add("true");
@@ -645,19 +643,19 @@ values.Add("1");
 
 
 
-info.gx(resultColumns);
+info.SetColumnIndexes(resultColumns);
 
-info.gT(values);
+info.AddRow(values);
 
 
 try
 {
-con.F("LastResultInfo",info);
+con.AddResult("LastResultInfo",info);
 }
 catch(Exception ex)
 {
 
-throw new ExcelFastException("",ExceptionMessages.R(ex));
+throw new ExcelFastException("",ExceptionMessages.GetInnermostMessage(ex));
 }
 }
 

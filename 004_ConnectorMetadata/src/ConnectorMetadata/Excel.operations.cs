@@ -13,20 +13,20 @@ void Execute(CommandContext context)
 {
 ExecutionContext=context;
 
-ResultRecord request=RecordFactory.R();
+ResultRecord request=RecordFactory.Create();
 
 this.Initialize(request);
 
 CopyPagingAttributes(request);
 
-request.Cb(
+request.SetValue(
 "query","");
 
 ResultInfo info=OperationSelector.CreateOperationFactory();
 
 AddColumnAttributes(request);
 
-context.ki(info.CreateSelectOperation(),request);
+context.RunOperationAsOwnRows(info.CreateSelectOperation(),request);
 }
 
 
@@ -35,29 +35,27 @@ string
 
 GetSummary()
 {
-string summary="";
-
-return summary;
+return "";
 }
 
 
 private 
 void CopyPagingAttributes(ResultRecord target)
 {
-ResultRecord	source=ExecutionContext.gL();
+ResultRecord	source=ExecutionContext.GetInput();
 
-string[] names=source.gQ();
+string[] names=source.GetNames();
 
 for(int i=0;i<names.Length;i++)
 
 {
-if(StringUtil.jI(names[i],ExcelOperationBase.RowIdColumn) )
+if(StringUtil.EqualsIgnoreCase(names[i],ExcelOperationBase.RowIdColumn) )
 {
-target.Cb(ExcelOperationBase.RowIdColumn,source.gS(names[i] ));
+target.SetValue(ExcelOperationBase.RowIdColumn,source.GetValue(names[i] ));
 }
-else if( StringUtil.jI(names[i],"rows@next"))
+else if( StringUtil.EqualsIgnoreCase(names[i],"rows@next"))
 {
-target.Cb("rows@next",source.gS(names[i]) );
+target.SetValue("rows@next",source.GetValue(names[i]) );
 }
 }
 
@@ -71,16 +69,16 @@ void AddColumnAttributes(ResultRecord target)
 {
 
 
-string tableName=ExecutionContext.SM("Table");
+string tableName=ExecutionContext.GetValue("Table");
 
-if(StringUtil.uH(tableName) )
+if(StringUtil.IsNullOrEmpty(tableName) )
 {
 
-tableName=ExecutionContext.SM("TableName");
+tableName=ExecutionContext.GetValue("TableName");
 }
 
 
-if(!StringUtil.uH(tableName))
+if(!StringUtil.IsNullOrEmpty(tableName))
 {
 
 DelimitedBuilder rtfColumns=new DelimitedBuilder();
@@ -92,7 +90,7 @@ EvdeFen.Sql.SqlCollection<
 EvdeFen.Sql.SqlColumn>selectColumns=QueryParser.GetSelect().GetColumns();
 
 
-ColumnInfo[] tableColumns=StatementHelper.h(Connection,tableName);
+ColumnInfo[] tableColumns=StatementHelper.GetColumns(Connection,tableName);
 
 int count=tableColumns.Length;
 
@@ -100,25 +98,25 @@ for(int i=0;i<
 count;i++)
 {
 // The row-id column is left out of the internal column and type lists.
-if(StringUtil.jI(ExcelOperationBase.RowIdColumn,tableColumns[i].GetExtraInfo("internalcolumnname")) )
+if(StringUtil.EqualsIgnoreCase(ExcelOperationBase.RowIdColumn,tableColumns[i].GetExtraInfo("internalcolumnname")) )
 {
 continue;
 }
 
 // Both lists get separators together, so their entries stay aligned by position.
-if(internalColumns.N()!=0)
+if(internalColumns.GetLength()!=0)
 {
-internalColumns.On(";");
-columnTypes.On(";");
+internalColumns.Append(";");
+columnTypes.Append(";");
 }
 
-internalColumns.On(tableColumns[i].GetExtraInfo("internalcolumnname")
+internalColumns.Append(tableColumns[i].GetExtraInfo("internalcolumnname")
 );
-columnTypes.On(DataTypeNames.R(tableColumns[i].GetDataType()) );
+columnTypes.Append(DataTypeNames.FromCode(tableColumns[i].GetDataType()) );
 }
 
-target.Cb( "internalcolumns",internalColumns.ToString());
-target.Cb( "columntypes",columnTypes.ToString());
+target.SetValue( "internalcolumns",internalColumns.ToString());
+target.SetValue( "columntypes",columnTypes.ToString());
 
 
 
@@ -139,7 +137,7 @@ target.Cb( "columntypes",columnTypes.ToString());
 
 
 
-  if(StringUtil.jI(column.GetColumnName(),"RTF"))
+  if(StringUtil.EqualsIgnoreCase(column.GetColumnName(),"RTF"))
   {
    EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlExpression>parameters=formula.GetParameters();
 
@@ -162,11 +160,11 @@ sourceName))
 
 
 
-    if(!StringUtil.uH(sourceName) && !StringUtil.uH(internalName))
+    if(!StringUtil.IsNullOrEmpty(sourceName) && !StringUtil.IsNullOrEmpty(internalName))
     {
 
-    rtfColumns.On(internalName).On(";");
-    rtfMappings.On(formula.GetAlias() ).On(";");
+    rtfColumns.Append(internalName).Append(";");
+    rtfMappings.Append(formula.GetAlias() ).Append(";");
 
 
     continue;
@@ -179,12 +177,12 @@ sourceName))
  }
 
 
- if(rtfColumns.N()>0)
+ if(rtfColumns.GetLength()>0)
  {
- target.Cb(
+ target.SetValue(
  "RTFColumns",rtfColumns.ToString()
 );
- target.Cb(
+ target.SetValue(
  "RTFMappingColumns",rtfMappings.ToString()
 );
 

@@ -16,9 +16,7 @@ string
 
 GetSummary()
 {
-string summary="";
-
-return summary;
+return "";
 }
 
 
@@ -29,24 +27,24 @@ void Execute(CommandContext context)
 
 ExecutionContext=context;
 
-ResultRecord request=RecordFactory.R();
+ResultRecord request=RecordFactory.Create();
 
 
 this.Initialize(request);
 
-request.Cb("HeaderOnly","true");
+request.SetValue("HeaderOnly","true");
 
-request.Cb("limit","1");
+request.SetValue("limit","1");
 
 ResultInfo info=OperationSelector.CreateOperationFactory();
 
 ICommand command=info.CreateInsertOperation();
 
-((IRequestExecutor)ExecutionContext).Py(command,request,
+((IRequestExecutor)ExecutionContext).RunOperation(command,request,
 this);
 
-ExecutionContext.kO( "BaseCatalogName",Connection.GetCatalogName());
-ExecutionContext.kO( "BaseSchemaName",Connection.GetSchemaName());
+ExecutionContext.SetValue( "BaseCatalogName",Connection.GetCatalogName());
+ExecutionContext.SetValue( "BaseSchemaName",Connection.GetSchemaName());
 }
 
 public 
@@ -58,7 +56,7 @@ void HandleRecord
 ResultRecord record)
 {
 // Each record emits a row as it stands; the record itself is not read.
-ExecutionContext.gr();
+ExecutionContext.WriteRow();
 }
 }
 
@@ -77,9 +75,7 @@ string
 
 GetSummary()
 {
-string summary="";
-
-return summary;
+return "";
 }
 
 
@@ -88,43 +84,43 @@ public
 void Execute(CommandContext  context)
 {
 // Returns quietly when the context check fails, so no rows are produced.
-if(!StatementHelper.Fx(context))
+if(!StatementHelper.HasConnection(context))
 {
 return;
 }
 
 ExecutionContext=context;
 
-ResultRecord request=RecordFactory.R();
+ResultRecord request=RecordFactory.Create();
 
 this.Initialize(request);
 
-string tableName=ExecutionContext.SM("TableName");
+string tableName=ExecutionContext.GetValue("TableName");
 
-if(!StringUtil.uH(tableName))
+if(!StringUtil.IsNullOrEmpty(tableName))
 {
-request.Cb("TableName",tableName);
+request.SetValue("TableName",tableName);
 }
 
-request.Cb( "includecustomnames","true");
+request.SetValue( "includecustomnames","true");
 
-((IRequestExecutor)ExecutionContext).Py(new FastListSheetsCommand(),request,this);
+((IRequestExecutor)ExecutionContext).RunOperation(new FastListSheetsCommand(),request,this);
 
-  int definedCount=request.gg("DefineTableName");
+  int definedCount=request.GetValueCount("DefineTableName");
 
   for(int k=0;k<definedCount;k++)
   {
-    string definedName=request.Cr("DefineTableName",k);
+    string definedName=request.GetValueAt("DefineTableName",k);
 
-    ExecutionContext.kO("tablename",definedName);
-    ExecutionContext.kO("TableType","TABLE");
-    ExecutionContext.kO("description","Retrieve data from the \""+definedName+"\" defined table.");
+    ExecutionContext.SetValue("tablename",definedName);
+    ExecutionContext.SetValue("TableType","TABLE");
+    ExecutionContext.SetValue("description","Retrieve data from the \""+definedName+"\" defined table.");
 
-    ExecutionContext.gr();
+    ExecutionContext.WriteRow();
   }
 
-ExecutionContext.kO( "BaseCatalogName",Connection.GetCatalogName());
-ExecutionContext.kO( "BaseSchemaName",Connection.GetSchemaName());
+ExecutionContext.SetValue( "BaseCatalogName",Connection.GetCatalogName());
+ExecutionContext.SetValue( "BaseSchemaName",Connection.GetSchemaName());
 }
 
 
@@ -135,33 +131,33 @@ void HandleRecord
 (
 ResultRecord record)
 {
-string sheetName=record.gS("sheet");
+string sheetName=record.GetValue("sheet");
 
-record.Cb("tablename",sheetName);
-record.Cb("TableType","TABLE");
+record.SetValue("tablename",sheetName);
+record.SetValue("TableType","TABLE");
 
-record.Cb("ishidden",
+record.SetValue("ishidden",
 
-""+(StringUtil.jD(record.gS("ishidden"),false) )
+""+(StringUtil.ToBoolean(record.GetValue("ishidden"),false) )
 );
 
-string range=record.gS("value");
+string range=record.GetValue("value");
 
 // An empty value marks a plain sheet; any value is the range address of a named range.
-if(StringUtil.uH(range))
+if(StringUtil.IsNullOrEmpty(range))
 {
-ExecutionContext.kO("description",
+ExecutionContext.SetValue("description",
 "Retrieve data from the \""+sheetName+"\" sheet. "
 );
 }
 else
 {
-ExecutionContext.kO("description",
+ExecutionContext.SetValue("description",
 "Retrieve data from the \""+sheetName+"\" named range. The range is \""+range+"\""
 );
 }
 
-ExecutionContext.gr();
+ExecutionContext.WriteRow();
 }
 
 

@@ -18,17 +18,17 @@ CommandContext context
 
 ExecutionContext=context;
 
-ResultRecord request=RecordFactory.E(context.gL( ));
+ResultRecord request=RecordFactory.Copy(context.GetInput( ));
 
 
 
-request.Cb("operation","GetTables");
+request.SetValue("operation","GetTables");
 
-ConnectionService service=(ConnectionService)context.gn("language.service");
+ConnectionService service=(ConnectionService)context.GetObject("language.service");
 
-ResultRecord connection=service.Sk("_connection");
+ResultRecord connection=service.GetRecord("_connection");
 
-request.Cb("connectionobject",connection.gS("connectionobject"));
+request.SetValue("connectionobject",connection.GetValue("connectionobject"));
 
 try
 {
@@ -36,36 +36,36 @@ try
 this.Initialize(request);
 
 
-if(ExecutionContext.gd("file") is Stream )
+if(ExecutionContext.GetObject("file") is Stream )
 {
-Stream stream=(Stream)ExecutionContext.gd("file");
+Stream stream=(Stream)ExecutionContext.GetObject("file");
 
 if(stream.CanRead)
 {
-context.kO("success","true");
-context.gr( );
+context.SetValue("success","true");
+context.WriteRow( );
 
 }
 else
 {
-throw ErrorFactory.u("ExecuteOperationException","Error loading file: System error: Cannot access a closed file.");
+throw ErrorFactory.Create("ExecuteOperationException","Error loading file: System error: Cannot access a closed file.");
 }
 }
-else if(StringUtil.re(ExecutionContext.SM("file"))||StringUtil.re(request.gS("file")) )
+else if(StringUtil.FileExists(ExecutionContext.GetValue("file"))||StringUtil.FileExists(request.GetValue("file")) )
 {
-context.kO("success","true");
-context.gr( );
+context.SetValue("success","true");
+context.WriteRow( );
 
 }
 else
 {
-throw ErrorFactory.u("ExecuteOperationException","The excel file doesn't exist");
+throw ErrorFactory.Create("ExecuteOperationException","The excel file doesn't exist");
 }
 
 }
 catch(Exception ex)
 {
-   throw ErrorFactory.u("ExecuteOperationException","Test connection failed: {0}",ExceptionMessages.R(ex));
+   throw ErrorFactory.Create("ExecuteOperationException","Test connection failed: {0}",ExceptionMessages.GetInnermostMessage(ex));
 }
 }
 
@@ -75,9 +75,7 @@ public
 string 
 GetSummary()
 {
-string summary="";
-
-return summary;
+return "";
 }
 
 }

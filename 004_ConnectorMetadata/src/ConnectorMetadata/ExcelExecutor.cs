@@ -19,7 +19,7 @@ namespace ConnectorMetadata
 		protected internal ExcelOperationSelector OperationSelector;
 
         /// <summary>
-        /// Compares each sheet name with tableName through ConnectionUtils.jI. Any failure while
+        /// Compares each sheet name with tableName through ConnectionUtils.EqualsIgnoreCase. Any failure while
         /// listing the tables is rethrown as an AuthException, so callers never see the raw
         /// exception type.
         /// </summary>
@@ -32,7 +32,7 @@ namespace ConnectorMetadata
                 {
                     for (int i = 0; i < tables.Length; i++)
                     {
-                        if (ConnectionUtils.jI(tables[i].GetTableName(), tableName))
+                        if (ConnectionUtils.EqualsIgnoreCase(tables[i].GetTableName(), tableName))
                         {
                             return true;
                         }
@@ -53,26 +53,26 @@ namespace ConnectorMetadata
         protected internal void Initialize(ConnectionProperties properties)
         {
             SqlWriter = new ProviderBaseSettings();
-            this.Connection = (ConnectionAdapter)ExecutionContext.gd("connection");
-            QueryParser = (SqlParser)ExecutionContext.gd("query");
+            this.Connection = (ConnectionAdapter)ExecutionContext.GetObject("connection");
+            QueryParser = (SqlParser)ExecutionContext.GetObject("query");
             OperationSelector = new ExcelOperationSelector(this.Connection, QueryParser);
             string file = this.Connection.GetConnectionProperty("ExcelFile");
-            if (!ConnectionUtils.uH(file))
+            if (!ConnectionUtils.IsNullOrEmpty(file))
             {
-                this.Connection.h(DH.bck, "ReadingLocalFile");
-                properties.Cb("file", file);
+                this.Connection.Log(DH.bck, "ReadingLocalFile");
+                properties.SetValue("file", file);
             }
             else
             {
-                if (!ConnectionUtils.uH(this.Connection.GetConnectionProperty("URI")))
+                if (!ConnectionUtils.IsNullOrEmpty(this.Connection.GetConnectionProperty("URI")))
                 {
                     file = this.Connection.GetConnectionProperty("URI");
                     // The region decides the path. Unknown is rejected, File is read from disk,
                     // and every other region is downloaded to a temporary .xlsx first.
-                    CloudRegion region = Yrr.u(file, this.Connection);
+                    CloudRegion region = UriClassifier.Classify(file, this.Connection);
                     if (region != CloudRegion.Unknown)
                     {
-                        properties.Cb("URI", file);
+                        properties.SetValue("URI", file);
                         if (region != CloudRegion.File)
                         {
                             file = DownloadRemoteFile(properties);
@@ -81,150 +81,150 @@ namespace ConnectorMetadata
                         {
                             if (file.Contains("://"))
                             {
-                                file = StringUtils.F(file, 7);
+                                file = StringUtils.Substring(file, 7);
                             }
-                            this.Connection.h(DH.bck, "ReadingLocalFile");
+                            this.Connection.Log(DH.bck, "ReadingLocalFile");
                         }
-                        properties.Cb("file", file);
+                        properties.SetValue("file", file);
                     }
                     else
                     {
-                        throw ErrorFactory.u("ExecuteOperationException", ConnectionUtils.FC("The value \"{0}\" is not supported in the URI.", new string[]
+                        throw ErrorFactory.Create("ExecuteOperationException", ConnectionUtils.Format("The value \"{0}\" is not supported in the URI.", new string[]
 						{
 							file
 						}), new object[0]);
                     }
                 }
             }
-            if (ConnectionUtils.uH(file))
+            if (ConnectionUtils.IsNullOrEmpty(file))
             {
-                throw ErrorFactory.u("ExecuteOperationException", "You must specify an Excel file: Set the URI property to an .xlsx file.", new object[0]);
+                throw ErrorFactory.Create("ExecuteOperationException", "You must specify an Excel file: Set the URI property to an .xlsx file.", new object[0]);
             }
             string allowFormula = this.Connection.GetConnectionProperty("AllowFormula");
-            if (!ConnectionUtils.uH(allowFormula))
+            if (!ConnectionUtils.IsNullOrEmpty(allowFormula))
             {
-                properties.Cb("AllowFormula", allowFormula);
+                properties.SetValue("AllowFormula", allowFormula);
             }
             string crossSheetReferences = this.Connection.GetConnectionProperty("HasCrossSheetReferences");
-            if (!ConnectionUtils.uH(crossSheetReferences))
+            if (!ConnectionUtils.IsNullOrEmpty(crossSheetReferences))
             {
-                properties.Cb("HasCrossSheetReferences", crossSheetReferences);
+                properties.SetValue("HasCrossSheetReferences", crossSheetReferences);
             }
             string logFile = this.Connection.GetConnectionProperty("LogFile");
-            if (!ConnectionUtils.uH(logFile))
+            if (!ConnectionUtils.IsNullOrEmpty(logFile))
             {
-                properties.Cb("LogFile", logFile);
+                properties.SetValue("LogFile", logFile);
             }
-            bool readOnly = ConnectionUtils.jD(this.Connection.GetConnectionProperty("ReadOnly"), false);
+            bool readOnly = ConnectionUtils.ToBoolean(this.Connection.GetConnectionProperty("ReadOnly"), false);
             if (readOnly)
             {
-                properties.Cb("ReadOnly", "true");
+                properties.SetValue("ReadOnly", "true");
             }
             // BufferChanges defaults to true. When it is on, the file stays open between calls
             // (CloseFile=false) and a shared handle is opened at the end of this method.
-            bool bufferChanges = ConnectionUtils.jD(this.Connection.GetConnectionProperty("BufferChanges"), true);
+            bool bufferChanges = ConnectionUtils.ToBoolean(this.Connection.GetConnectionProperty("BufferChanges"), true);
             if (bufferChanges)
             {
-                properties.Cb("CloseFile", "false");
+                properties.SetValue("CloseFile", "false");
             }
             else
             {
-                properties.Cb("CloseFile", "true");
+                properties.SetValue("CloseFile", "true");
             }
             string userConnection = this.Connection.GetConnectionProperty("_userconnection");
-            if (!ConnectionUtils.uH(userConnection))
+            if (!ConnectionUtils.IsNullOrEmpty(userConnection))
             {
-                properties.Cb("ConnectionId", userConnection);
+                properties.SetValue("ConnectionId", userConnection);
             }
             string pageSize = this.Connection.GetConnectionProperty("PageSize");
-            if (!ConnectionUtils.uH(pageSize))
+            if (!ConnectionUtils.IsNullOrEmpty(pageSize))
             {
-                properties.Cb("Count", pageSize);
+                properties.SetValue("Count", pageSize);
             }
             string tempDb = this.Connection.GetConnectionProperty("TempDb");
-            if (!ConnectionUtils.uH(tempDb))
+            if (!ConnectionUtils.IsNullOrEmpty(tempDb))
             {
-                properties.Cb("TempDb", tempDb);
+                properties.SetValue("TempDb", tempDb);
             }
             string emptyValueReadMode = this.Connection.GetConnectionProperty("EmptyValueReadMode");
-            if (!ConnectionUtils.uH(emptyValueReadMode))
+            if (!ConnectionUtils.IsNullOrEmpty(emptyValueReadMode))
             {
-                properties.Cb("EmptyValueReadMode", emptyValueReadMode);
+                properties.SetValue("EmptyValueReadMode", emptyValueReadMode);
             }
             string nullValueReadMode = this.Connection.GetConnectionProperty("NullValueReadMode");
-            if (!ConnectionUtils.uH(nullValueReadMode))
+            if (!ConnectionUtils.IsNullOrEmpty(nullValueReadMode))
             {
-                properties.Cb("NullValueReadMode", nullValueReadMode);
+                properties.SetValue("NullValueReadMode", nullValueReadMode);
             }
-            bool showEmptyRows = ConnectionUtils.jD(this.Connection.GetConnectionProperty("ShowEmptyRows"), false);
+            bool showEmptyRows = ConnectionUtils.ToBoolean(this.Connection.GetConnectionProperty("ShowEmptyRows"), false);
             if (showEmptyRows)
             {
-                properties.Cb("showemptyrows", "true");
+                properties.SetValue("showemptyrows", "true");
             }
             string nullValues = this.Connection.GetConnectionProperty("NullValues");
-            if (!ConnectionUtils.uH(nullValues))
+            if (!ConnectionUtils.IsNullOrEmpty(nullValues))
             {
-                properties.Cb("nullvalues", nullValues);
+                properties.SetValue("nullvalues", nullValues);
             }
             string defineTables = this.Connection.GetConnectionProperty("DefineTables");
             // Maps each lower-cased alias to its range. A later entry with the same alias goes
-            // through de as well. The index passed to nP is the entry's position in the list, so
+            // through Put as well. The index passed to SetValueAt is the entry's position in the list, so
             // it can skip numbers when an entry is malformed.
             MessageDictionary<string, string> definedTables = new MessageDictionary<string, string>();
-            if (!ConnectionUtils.uH(defineTables))
+            if (!ConnectionUtils.IsNullOrEmpty(defineTables))
             {
-                string[] definitions = ConnectionUtils.i(defineTables, true, ",", true);
+                string[] definitions = ConnectionUtils.SplitTrimmed(defineTables, true, ",", true);
                 for (int index = 0; index < definitions.Length; index++)
                 {
                     // Only entries of the form name=range with both sides non-empty are kept. For
                     // example "Sales=Sheet1!A1:C9" is stored as "sales" -> "Sheet1#A1:C9".
-                    string[] parts = ConnectionUtils.i(definitions[index], false, "=", true);
-                    if (parts.Length == 2 && !ConnectionUtils.uH(parts[0]) && !ConnectionUtils.uH(parts[1]))
+                    string[] parts = ConnectionUtils.SplitTrimmed(definitions[index], false, "=", true);
+                    if (parts.Length == 2 && !ConnectionUtils.IsNullOrEmpty(parts[0]) && !ConnectionUtils.IsNullOrEmpty(parts[1]))
                     {
-                        parts[1] = ConnectionUtils.rg(parts[1], "!", "#");
+                        parts[1] = ConnectionUtils.Replace(parts[1], "!", "#");
                         string name = parts[0].ToLower();
-                        definedTables.de(name, parts[1]);
-                        properties.nP("DefineTableName", name, index);
-                        properties.nP("DefineTableValue", parts[1], index);
+                        definedTables.Put(name, parts[1]);
+                        properties.SetValueAt("DefineTableName", name, index);
+                        properties.SetValueAt("DefineTableValue", parts[1], index);
                     }
                 }
             }
             // The table name may be an alias from DefineTables. Matching is case-insensitive, and
             // a match is replaced by its range before it is sent as "sheet".
-            string sheet = ExecutionContext.SM("Table");
-            if (ConnectionUtils.uH(sheet))
+            string sheet = ExecutionContext.GetValue("Table");
+            if (ConnectionUtils.IsNullOrEmpty(sheet))
             {
-                sheet = ExecutionContext.SM("TableName");
+                sheet = ExecutionContext.GetValue("TableName");
             }
-            if (!ConnectionUtils.uH(sheet))
+            if (!ConnectionUtils.IsNullOrEmpty(sheet))
             {
                 string name = sheet.ToLower();
                 if (definedTables.ContainsKey(name))
                 {
-                    sheet = definedTables.G(name);
+                    sheet = definedTables.Get(name);
                 }
-                properties.Cb("sheet", sheet);
+                properties.SetValue("sheet", sheet);
             }
             string supportEnhancedSql = this.Connection.GetConnectionProperty("SupportEnhancedSQL");
-            if (!ConnectionUtils.uH(supportEnhancedSql))
+            if (!ConnectionUtils.IsNullOrEmpty(supportEnhancedSql))
             {
-                properties.Cb("SupportEnhancedSQL", supportEnhancedSql);
+                properties.SetValue("SupportEnhancedSQL", supportEnhancedSql);
             }
             string detectionScheme = this.Connection.GetConnectionProperty("TypeDetectionScheme");
-            int rowScanDepth = ConnectionUtils.jk(this.Connection.GetConnectionProperty("RowScanDepth"), 0);
+            int rowScanDepth = ConnectionUtils.ToInt32(this.Connection.GetConnectionProperty("RowScanDepth"), 0);
             // An empty scheme or "none" sends RowScanDepth 0. "rowscan" sends the configured
             // depth, which defaults to 0. "columnformat" sends -1. Any other value throws.
-            if (!ConnectionUtils.uH(detectionScheme) && !detectionScheme.ToLower().Equals("none"))
+            if (!ConnectionUtils.IsNullOrEmpty(detectionScheme) && !detectionScheme.ToLower().Equals("none"))
             {
                 if (detectionScheme.ToLower().Equals("rowscan"))
                 {
-                    properties.Cb("RowScanDepth", string.Concat(rowScanDepth));
+                    properties.SetValue("RowScanDepth", string.Concat(rowScanDepth));
                 }
                 else
                 {
                     if (detectionScheme.ToLower().Equals("columnformat"))
                     {
-                        properties.Cb("RowScanDepth", "-1");
+                        properties.SetValue("RowScanDepth", "-1");
                     }
                     else
                     {
@@ -234,57 +234,57 @@ namespace ConnectorMetadata
             }
             else
             {
-                properties.Cb("RowScanDepth", "0");
+                properties.SetValue("RowScanDepth", "0");
             }
             string emptyTextMode = this.Connection.GetConnectionProperty("EmptyTextMode");
-            if (!ConnectionUtils.uH(emptyTextMode))
+            if (!ConnectionUtils.IsNullOrEmpty(emptyTextMode))
             {
-                properties.Cb("EmptyTextMode", emptyTextMode);
+                properties.SetValue("EmptyTextMode", emptyTextMode);
             }
             string recalculate = this.Connection.GetConnectionProperty("Recalculate");
-            if (!ConnectionUtils.uH(recalculate))
+            if (!ConnectionUtils.IsNullOrEmpty(recalculate))
             {
-                properties.Cb("Recalculate", recalculate);
+                properties.SetValue("Recalculate", recalculate);
             }
             else
             {
-                properties.Cb("Recalculate", "true");
+                properties.SetValue("Recalculate", "true");
             }
             string ignoreCalcError = this.Connection.GetConnectionProperty("IgnoreCalcError");
-            if (!ConnectionUtils.uH(ignoreCalcError))
+            if (!ConnectionUtils.IsNullOrEmpty(ignoreCalcError))
             {
-                properties.Cb("IgnoreCalcError", ignoreCalcError);
+                properties.SetValue("IgnoreCalcError", ignoreCalcError);
             }
             else
             {
-                properties.Cb("IgnoreCalcError", "false");
+                properties.SetValue("IgnoreCalcError", "false");
             }
             string formulaExtension = this.Connection.GetConnectionProperty("FormulaExtension");
-            if (!ConnectionUtils.uH(formulaExtension))
+            if (!ConnectionUtils.IsNullOrEmpty(formulaExtension))
             {
-                properties.Cb("FormulaExtension", formulaExtension);
+                properties.SetValue("FormulaExtension", formulaExtension);
             }
             string typeDetectionScheme = this.Connection.GetConnectionProperty("TypeDetectionScheme");
-            if (!ConnectionUtils.uH(typeDetectionScheme))
+            if (!ConnectionUtils.IsNullOrEmpty(typeDetectionScheme))
             {
-                properties.Cb("TypeDetectionScheme", typeDetectionScheme);
+                properties.SetValue("TypeDetectionScheme", typeDetectionScheme);
             }
             // This block only runs for "rowscan" with RowScanDepth empty, so the reader uses its
             // own default depth; the -1 or 0 set by the TypeDetectionScheme block above is kept.
             string rowScanDepthValue = this.Connection.GetConnectionProperty("RowScanDepth");
-            if (ConnectionUtils.uH(rowScanDepthValue) && ConnectionUtils.jI(detectionScheme, "rowscan"))
+            if (ConnectionUtils.IsNullOrEmpty(rowScanDepthValue) && ConnectionUtils.EqualsIgnoreCase(detectionScheme, "rowscan"))
             {
-                properties.Cb("RowScanDepth", rowScanDepthValue);
+                properties.SetValue("RowScanDepth", rowScanDepthValue);
             }
             // Header and Orientation may be a single value or a per-sheet list such as
             // "default=true,Sheet2=false". A bare value applies to every sheet not listed by name.
             string header = this.Connection.GetConnectionProperty("Header");
-            if (ConnectionUtils.uH(header))
+            if (ConnectionUtils.IsNullOrEmpty(header))
             {
                 header = "false";
             }
             string orientation = this.Connection.GetConnectionProperty("Orientation");
-            if (ConnectionUtils.uH(orientation))
+            if (ConnectionUtils.IsNullOrEmpty(orientation))
             {
                 orientation = "vertical";
             }
@@ -293,37 +293,37 @@ namespace ConnectorMetadata
             // Keys from both lists are merged without duplicates, Header keys first. That way each
             // sheet named in either setting gets exactly one location entry.
             ItemList<string> keys = new ItemList<string>();
-            ItemEnumerator enumerator = headerSettings.A();
-            while (enumerator.On())
+            ItemEnumerator enumerator = headerSettings.GetKeys();
+            while (enumerator.MoveNext())
             {
-                string key = (string)enumerator.OP();
-                keys.Add(ConnectionUtils.rp(key));
+                string key = (string)enumerator.Current();
+                keys.Add(ConnectionUtils.ToSettingKey(key));
             }
-            enumerator = orientationSettings.A();
-            while (enumerator.On())
+            enumerator = orientationSettings.GetKeys();
+            while (enumerator.MoveNext())
             {
-                string key = (string)enumerator.OP();
-                if (!keys.Contains(ConnectionUtils.rp(key)))
+                string key = (string)enumerator.Current();
+                if (!keys.Contains(ConnectionUtils.ToSettingKey(key)))
                 {
-                    keys.Add(ConnectionUtils.rp(key));
+                    keys.Add(ConnectionUtils.ToSettingKey(key));
                 }
             }
             // Produces entries like "sheet1=Top&default_property_key_name=Left&". The trailing "&"
             // is always present whenever there is at least one key.
             DelimitedBuilder headerLocation = new DelimitedBuilder();
-            for (int index = 0; index < keys.CO(); index++)
+            for (int index = 0; index < keys.GetCount(); index++)
             {
-                string key = keys.kL(index);
+                string key = keys.ItemAt(index);
                 string location = this.ResolveHeaderLocation(key, headerSettings, orientationSettings);
-                headerLocation.On(ConnectionUtils.uI(key)).On("=");
-                headerLocation.On(location);
-                headerLocation.On("&");
+                headerLocation.Append(ConnectionUtils.EscapeDataString(key)).Append("=");
+                headerLocation.Append(location);
+                headerLocation.Append("&");
             }
-            properties.Cb("headerlocation", headerLocation.ToString());
+            properties.SetValue("headerlocation", headerLocation.ToString());
             // If there is a Condition, turn it into a filter 
             if (QueryParser != null && QueryParser.GetStatement() != null)
             {
-                string tableName = SqlWriter.E(QueryParser.GetStatement());
+                string tableName = SqlWriter.GetTableName(QueryParser.GetStatement());
                 SqlTable table = QueryParser.GetStatement().GetTable();
                 string catalog = table.GetCatalog();
                 string schema = table.GetSchema();
@@ -331,26 +331,26 @@ namespace ConnectorMetadata
                 // goes ahead without a filter rather than failing.
                 try
                 {
-                    TableSchema tableSchema = new TableSchema(ColumnHelper.A((IDataConnection)this.Connection, catalog, schema, tableName));
-                    string criteria = SqlWriter.h(QueryParser.GetStatement(), tableSchema, true);
-                    if (!ConnectionUtils.uH(criteria))
+                    TableSchema tableSchema = new TableSchema(ColumnHelper.GetColumns((IDataConnection)this.Connection, catalog, schema, tableName));
+                    string criteria = SqlWriter.GetCriteria(QueryParser.GetStatement(), tableSchema, true);
+                    if (!ConnectionUtils.IsNullOrEmpty(criteria))
                     {
-                        properties.Cb("criteria", criteria);
+                        properties.SetValue("criteria", criteria);
                     }
                 }
                 catch (Exception exc)
                 {
                 }
 
-                string orderBy = SqlWriter.K(QueryParser.GetStatement(), true);
-                if (!ConnectionUtils.uH(orderBy))
+                string orderBy = SqlWriter.GetOrderBy(QueryParser.GetStatement(), true);
+                if (!ConnectionUtils.IsNullOrEmpty(orderBy))
                 {
-                    properties.Cb("OrderBy", orderBy);
+                    properties.SetValue("OrderBy", orderBy);
                 }
-                string limit = SqlWriter.K(QueryParser.GetStatement());
-                if (!ConnectionUtils.uH(limit))
+                string limit = SqlWriter.GetLimit(QueryParser.GetStatement());
+                if (!ConnectionUtils.IsNullOrEmpty(limit))
                 {
-                    properties.Cb("limit", limit);
+                    properties.SetValue("limit", limit);
                 }
             }
             // Only one file handle is kept per connection, in the _excelFileHandle property. The
@@ -360,24 +360,24 @@ namespace ConnectorMetadata
             {
                 // Set the handle for this table 'connection'
                 string handle = this.Connection.GetConnectionProperty("_excelFileHandle");
-                if (ConnectionUtils.uH(handle))
+                if (ConnectionUtils.IsNullOrEmpty(handle))
                 {
                     ExcelFileHandleResult handleResult = new ExcelFileHandleResult();
-                    ((IRequestExecutor)this.ExecutionContext).Py(new OpenFileOperation(), properties, handleResult);
+                    ((IRequestExecutor)this.ExecutionContext).RunOperation(new OpenFileOperation(), properties, handleResult);
                     // An open that returns an empty handle is treated as a failure. This stops an
                     // empty handle from being stored and reused.
-                    if (ConnectionUtils.uH(handleResult.FileHandle))
+                    if (ConnectionUtils.IsNullOrEmpty(handleResult.FileHandle))
                     {
-                        throw ErrorFactory.u("ExcelException", "The open operation failed.", new object[0]);
+                        throw ErrorFactory.Create("ExcelException", "The open operation failed.", new object[0]);
                     }
-                    properties.Cb("handle", handleResult.FileHandle);
+                    properties.SetValue("handle", handleResult.FileHandle);
                     try
                     {
                         this.Connection.SetConnectionProperty("_excelFileHandle", handleResult.FileHandle);
                     }
                     catch (Exception ex)
                     {
-                        throw ErrorFactory.u("ExcelException", "The open operation failed.", new object[]
+                        throw ErrorFactory.Create("ExcelException", "The open operation failed.", new object[]
 						{
 							ex
 						});
@@ -385,7 +385,7 @@ namespace ConnectorMetadata
                 }
                 else
                 {
-                    properties.Cb("handle", handle);
+                    properties.SetValue("handle", handle);
                 }
             }
         }
@@ -396,7 +396,7 @@ namespace ConnectorMetadata
         /// </summary>
         protected internal void ReleaseFileStream()
         {
-            object source = this.Connection.I("ExcelFile");
+            object source = this.Connection.GetSettingObject("ExcelFile");
             if (source is Stream)
             {
                 string key = string.Concat(source.GetHashCode());
@@ -410,7 +410,7 @@ namespace ConnectorMetadata
                     Monitor.Enter(lockObject = ExcelOperationBase.StreamLock, ref lockTaken);
                     if (ExcelOperationBase.OpenStreams.ContainsKey(key))
                     {
-                        Stream stream = (Stream)ExcelOperationBase.OpenStreams.On(key);
+                        Stream stream = (Stream)ExcelOperationBase.OpenStreams.Get(key);
                         try
                         {
                             stream.Close();
@@ -449,27 +449,27 @@ namespace ConnectorMetadata
             string header;
             if (headerSettings.ContainsKey(key))
             {
-                header = headerSettings.G(key);
+                header = headerSettings.Get(key);
             }
             else
             {
-                header = (headerSettings.ContainsKey(ExcelOperationBase.DefaultKey) ? headerSettings.G(ExcelOperationBase.DefaultKey) : "");
+                header = (headerSettings.ContainsKey(ExcelOperationBase.DefaultKey) ? headerSettings.Get(ExcelOperationBase.DefaultKey) : "");
             }
             string orientation;
             if (orientationSettings.ContainsKey(key))
             {
-                orientation = orientationSettings.G(key);
+                orientation = orientationSettings.Get(key);
             }
             else
             {
-                orientation = (orientationSettings.ContainsKey(ExcelOperationBase.DefaultKey) ? orientationSettings.G(ExcelOperationBase.DefaultKey) : "");
+                orientation = (orientationSettings.ContainsKey(ExcelOperationBase.DefaultKey) ? orientationSettings.Get(ExcelOperationBase.DefaultKey) : "");
             }
             string location;
-            // jD is given a default of true, so an empty header value here means a header row
+            // ToBoolean is given a default of true, so an empty header value here means a header row
             // exists. Initialize still defaults an unset Header property to "false".
-            if (ConnectionUtils.jD(header, true))
+            if (ConnectionUtils.ToBoolean(header, true))
             {
-                if (ConnectionUtils.uH(orientation) || ConnectionUtils.jI(orientation, "vertical"))
+                if (ConnectionUtils.IsNullOrEmpty(orientation) || ConnectionUtils.EqualsIgnoreCase(orientation, "vertical"))
                 {
                     location = "Top";
                 }
@@ -480,7 +480,7 @@ namespace ConnectorMetadata
             }
             else
             {
-                if (ConnectionUtils.uH(orientation) || ConnectionUtils.jI(orientation, "vertical"))
+                if (ConnectionUtils.IsNullOrEmpty(orientation) || ConnectionUtils.EqualsIgnoreCase(orientation, "vertical"))
                 {
                     location = "None";
                 }
@@ -489,8 +489,7 @@ namespace ConnectorMetadata
                     location = "NoneVertical";
                 }
             }
-            string result = location;
-            return result;
+            return location;
         }
 
         /// <summary>
@@ -500,31 +499,31 @@ namespace ConnectorMetadata
         private MessageDictionary<string, string> ParseKeyValueList(string value)
         {
             MessageDictionary<string, string> result = new MessageDictionary<string, string>();
-            if (ConnectionUtils.uH(value))
+            if (ConnectionUtils.IsNullOrEmpty(value))
             {
                 return result;
             }
-            string[] entries = ConnectionUtils.u(value, true, ',', true, true);
+            string[] entries = ConnectionUtils.SplitTrimmed(value, true, ',', true, true);
             if (entries == null)
             {
                 return result;
             }
             for (int i = 0; i < entries.Length; i++)
             {
-                string[] pair = ConnectionUtils.u(entries[i], true, '=', true, true);
+                string[] pair = ConnectionUtils.SplitTrimmed(entries[i], true, '=', true, true);
                 if (pair == null)
                 {
                     continue;
                 }
                 if (pair.Length == 1)
                 {
-                    result.de(ExcelOperationBase.DefaultKey, pair[0]);
+                    result.Put(ExcelOperationBase.DefaultKey, pair[0]);
                 }
                 else
                 {
                     if (pair.Length == 2)
                     {
-                        result.de(ConnectionUtils.rp(pair[0]), pair[1]);
+                        result.Put(ConnectionUtils.ToSettingKey(pair[0]), pair[1]);
                     }
                 }
             }
@@ -540,30 +539,30 @@ namespace ConnectorMetadata
             string text = null;
             try
             {
-                text = (string)cZj.W(this.ExecutionContext, "TemporaryExcelFile");
-                if (ConnectionUtils.uH(text))
+                text = (string)ContextObjects.Get(this.ExecutionContext, "TemporaryExcelFile");
+                if (ConnectionUtils.IsNullOrEmpty(text))
                 {
-                    ConnectionProperties downloadProperties = this.ExecutionContext.ga();
-                    ConnectionUtils.uF(properties, downloadProperties, false);
-                    ColumnHelper.V(downloadProperties, (IDataConnection)this.Connection);
-                    YrQ.q(this.ExecutionContext, downloadProperties, this.Connection);
-                    YrF request = new YrF(this.ExecutionContext, downloadProperties);
+                    ConnectionProperties downloadProperties = this.ExecutionContext.CopyInput();
+                    ConnectionUtils.CopyValues(properties, downloadProperties, false);
+                    ColumnHelper.AddConnectionSettings(downloadProperties, (IDataConnection)this.Connection);
+                    DownloadSignIn.AddBasicAuthorization(this.ExecutionContext, downloadProperties, this.Connection);
+                    DownloadRequest request = new DownloadRequest(this.ExecutionContext, downloadProperties);
                     // Each download goes to a new .xlsx file, named with a value from
-                    // ConnectionUtils.E inside the folder from ConnectionUtils.K. The select
+                    // ConnectionUtils.NewUniqueName inside the folder from ConnectionUtils.GetTempFolder. The select
                     // command deletes it when it finishes.
-                    text = ConnectionUtils.o(ConnectionUtils.K(), ConnectionUtils.E() + ".xlsx");
-                    request.o(new Ycs(text, false));
-                    YYt transfer = YrW.J().R(request);
-                    transfer.QM(new YFA(request.V(), request.q()));
-                    transfer.dP();
-                    cZj.s(this.ExecutionContext, "TemporaryExcelFile", text);
+                    text = ConnectionUtils.CombinePath(ConnectionUtils.GetTempFolder(), ConnectionUtils.NewUniqueName() + ".xlsx");
+                    request.SetTarget(new DownloadTarget(text, false));
+                    FileDownload transfer = DownloadFactory.GetInstance().CreateTransfer(request);
+                    transfer.ApplySettings(new TransferSettings(request.GetTimeout(), request.GetProxy()));
+                    transfer.Download();
+                    ContextObjects.Set(this.ExecutionContext, "TemporaryExcelFile", text);
                 }
             }
             catch (Exception ex)
             {
-                throw ErrorFactory.u("ExecuteOperationException", "Downloading the excel file failed. Error: {0}", new object[]
+                throw ErrorFactory.Create("ExecuteOperationException", "Downloading the excel file failed. Error: {0}", new object[]
 				{
-					ConnectionUtils.Fg(ex)
+					ConnectionUtils.GetMessage(ex)
 				});
             }
             return text;
@@ -584,7 +583,7 @@ namespace ConnectorMetadata
         public string FileHandle = "";
         public void ApplyResponse(ConnectionProperties response)
         {
-            this.FileHandle = response.gS("handle");
+            this.FileHandle = response.GetValue("handle");
         }
     }
 
@@ -592,20 +591,17 @@ namespace ConnectorMetadata
     {
         public ActionBase CreateSelectOperation()
         {
-            ActionBase result = new FastGetCommand();
-            return result;
+            return new FastGetCommand();
         }
 
         public ActionBase CreateInsertOperation()
         {
-            ActionBase result = new FastGetHeaderCommand();
-            return result;
+            return new FastGetHeaderCommand();
         }
 
         public ActionBase CreateUpdateOperation()
         {
-            ActionBase result = new AppendRowOperation();
-            return result;
+            return new AppendRowOperation();
         }
     }
 
@@ -613,20 +609,17 @@ namespace ConnectorMetadata
     {
         public ActionBase CreateSelectOperation()
         {
-            ActionBase result = new FastQueryCommand();
-            return result;
+            return new FastQueryCommand();
         }
 
         public ActionBase CreateInsertOperation()
         {
-            ActionBase result = new FastColumnsCommand();
-            return result;
+            return new FastColumnsCommand();
         }
 
         public ActionBase CreateUpdateOperation()
         {
-            ActionBase result = new AppendRowOperation();
-            return result;
+            return new AppendRowOperation();
         }
     }
     /// <summary>
@@ -636,8 +629,8 @@ namespace ConnectorMetadata
     {
         public void ApplyResponse(ConnectionProperties response)
         {
-            string success = response.gS("success");
-            this.succeeded = ConnectionUtils.jI("TRUE", success);
+            string success = response.GetValue("success");
+            this.succeeded = ConnectionUtils.EqualsIgnoreCase("TRUE", success);
         }
         private bool succeeded = false;
     }
@@ -646,20 +639,17 @@ namespace ConnectorMetadata
     {
         public ActionBase CreateSelectOperation()
         {
-            ActionBase result = new FastGetCommand();
-            return result;
+            return new FastGetCommand();
         }
 
         public ActionBase CreateInsertOperation()
         {
-            ActionBase result = new YtO();
-            return result;
+            return new NoFileOperation();
         }
 
         public ActionBase CreateUpdateOperation()
         {
-            ActionBase result = new AppendRowOperation();
-            return result;
+            return new AppendRowOperation();
         }
     }
 
@@ -722,12 +712,12 @@ namespace ConnectorMetadata
         {
             string text = this.connection.GetConnectionProperty("ExcelFile");
             string text2 = this.connection.GetConnectionProperty("URI");
-            if (ConnectionUtils.uH(text) && ConnectionUtils.uH(text2))
+            if (ConnectionUtils.IsNullOrEmpty(text) && ConnectionUtils.IsNullOrEmpty(text2))
             {
                 return new ExcelLinkedOperationFactory();
             }
             string connectionProperty = this.connection.GetConnectionProperty("Orientation");
-            if (ConnectionUtils.jI("Horizontal", connectionProperty) || (connectionProperty != null && connectionProperty.IndexOf(",") != -1))
+            if (ConnectionUtils.EqualsIgnoreCase("Horizontal", connectionProperty) || (connectionProperty != null && connectionProperty.IndexOf(",") != -1))
             {
                 return new ExcelHorizontalOperationFactory();
             }
@@ -751,8 +741,7 @@ namespace ConnectorMetadata
     {
         public string GetLabel()
         {
-            string result = "";
-            return result;
+            return "";
         }
         /// <summary>
         /// When the statement is not a CREATE TABLE, the whole request is passed to a file-creation
@@ -762,7 +751,7 @@ namespace ConnectorMetadata
         public void Execute(IRequestContext context)
         {
             this.ExecutionContext = context;
-            ConnectionProperties properties = RecordFactory.R();
+            ConnectionProperties properties = RecordFactory.Create();
             this.Initialize(properties);
             if (this.QueryParser.GetCreateTable() == null)
             {
@@ -772,22 +761,22 @@ namespace ConnectorMetadata
             {
                 this.CreateWorksheet(properties, this.QueryParser.GetCreateTable());
             }
-            if (this.Connection.jy("AutoReopenFile", true))
+            if (this.Connection.GetBoolProperty("AutoReopenFile", true))
             {
-                ((IRequestExecutor)context).Py(new CloseFileOperation(), properties, new ExcelSuccessResult());
+                ((IRequestExecutor)context).RunOperation(new CloseFileOperation(), properties, new ExcelSuccessResult());
             }
         }
         private void CreateFromContext(IRequestContext context)
         {
-            ((IRequestExecutor)context).ki(new CreateFileOperation(), context.gL());
+            ((IRequestExecutor)context).RunOperationAsOwnRows(new CreateFileOperation(), context.GetInput());
         }
         private void CreateWorksheet(ConnectionProperties properties, SqlCreateTableStatement statement)
         {
-            ConnectionProperties request = RecordFactory.R();
+            ConnectionProperties request = RecordFactory.Create();
             string tableName = statement.GetTableName();
-            if (ConnectionUtils.uH(tableName))
+            if (ConnectionUtils.IsNullOrEmpty(tableName))
             {
-                throw ErrorFactory.u("CreateWorksheetException", "Sheet is invalid: {0}", new object[]
+                throw ErrorFactory.Create("CreateWorksheetException", "Sheet is invalid: {0}", new object[]
 				{
 					tableName
 				});
@@ -802,32 +791,32 @@ namespace ConnectorMetadata
                 }
                 if (!statement.GetCreateIfNotExists())
                 {
-                    throw ErrorFactory.u("CreateWorksheetException", "The \"{0}\" sheet already exists.", new object[]
+                    throw ErrorFactory.Create("CreateWorksheetException", "The \"{0}\" sheet already exists.", new object[]
 					{
 						tableName
 					});
                 }
             }
-            request.Cb("file", properties.gS("file"));
-            request.Cb("sheet", tableName);
+            request.SetValue("file", properties.GetValue("file"));
+            request.SetValue("sheet", tableName);
             DelimitedBuilder columnNames = new DelimitedBuilder();
             DelimitedBuilder columnFormats = new DelimitedBuilder();
             // Column names and formats are written in the same order with the same "," separators.
             // A name and its format therefore line up by position.
             foreach (SqlColumnDefinition current in statement.GetColumnDefinitions())
             {
-                if (columnNames.N() != 0)
+                if (columnNames.GetLength() != 0)
                 {
-                    columnNames.On(",");
-                    columnFormats.On(",");
+                    columnNames.Append(",");
+                    columnFormats.Append(",");
                 }
-                columnNames.On(current.ColumnName);
-                columnFormats.On(this.GetColumnFormat(current.DataType));
+                columnNames.Append(current.ColumnName);
+                columnFormats.Append(this.GetColumnFormat(current.DataType));
             }
-            request.Cb("columnnames", columnNames.ToString());
-            request.Cb("columnformats", columnFormats.ToString());
-            request.Cb("overwrite", "true");
-            ((IRequestExecutor)this.ExecutionContext).ki(new CreateFileOperation(), request);
+            request.SetValue("columnnames", columnNames.ToString());
+            request.SetValue("columnformats", columnFormats.ToString());
+            request.SetValue("overwrite", "true");
+            ((IRequestExecutor)this.ExecutionContext).RunOperationAsOwnRows(new CreateFileOperation(), request);
         }
         /// <summary>
         /// Numeric types get "#.######", date and time types get "m/d/yyyy h:mm", and everything
@@ -836,13 +825,13 @@ namespace ConnectorMetadata
         private string GetColumnFormat(string dataType)
         {
             string result;
-            if (ConnectionUtils.jI(dataType, "INTEGER") || ConnectionUtils.jI(dataType, "SMALLINT") || ConnectionUtils.jI(dataType, "BIGINT") || ConnectionUtils.jI(dataType, "BIT") || ConnectionUtils.jI(dataType, "DECIMAL") || ConnectionUtils.jI(dataType, "DOUBLE") || ConnectionUtils.jI(dataType, "FLOAT"))
+            if (ConnectionUtils.EqualsIgnoreCase(dataType, "INTEGER") || ConnectionUtils.EqualsIgnoreCase(dataType, "SMALLINT") || ConnectionUtils.EqualsIgnoreCase(dataType, "BIGINT") || ConnectionUtils.EqualsIgnoreCase(dataType, "BIT") || ConnectionUtils.EqualsIgnoreCase(dataType, "DECIMAL") || ConnectionUtils.EqualsIgnoreCase(dataType, "DOUBLE") || ConnectionUtils.EqualsIgnoreCase(dataType, "FLOAT"))
             {
                 result = "#.######";
             }
             else
             {
-                if (ConnectionUtils.jI(dataType, "TIMESTAMP") || ConnectionUtils.jI(dataType, "DATE") || ConnectionUtils.jI(dataType, "TIME"))
+                if (ConnectionUtils.EqualsIgnoreCase(dataType, "TIMESTAMP") || ConnectionUtils.EqualsIgnoreCase(dataType, "DATE") || ConnectionUtils.EqualsIgnoreCase(dataType, "TIME"))
                 {
                     result = "m/d/yyyy h:mm";
                 }
@@ -858,8 +847,7 @@ namespace ConnectorMetadata
     {
         public string GetLabel()
         {
-            string result = "";
-            return result;
+            return "";
         }
         /// <summary>
         /// Runs Initialize before the existence check, so a missing or undownloadable file fails
@@ -867,36 +855,36 @@ namespace ConnectorMetadata
         /// </summary>
         public void Execute(IRequestContext context)
         {
-            SqlParser sqlParser = (SqlParser)context.gd("query");
-            ConnectionAdapter ec = (ConnectionAdapter)context.gd("connection");
+            SqlParser sqlParser = (SqlParser)context.GetObject("query");
+            ConnectionAdapter ec = (ConnectionAdapter)context.GetObject("connection");
             SqlDropStatement drop = sqlParser.GetDrop();
             this.ExecutionContext = context;
-            ConnectionProperties properties = RecordFactory.R();
+            ConnectionProperties properties = RecordFactory.Create();
             this.Initialize(properties);
             string tableName = drop.GetTableName();
-            if (ConnectionUtils.uH(tableName))
+            if (ConnectionUtils.IsNullOrEmpty(tableName))
             {
-                throw ErrorFactory.u("DropWorksheetException", "Sheet is invalid: {0}", new object[]
+                throw ErrorFactory.Create("DropWorksheetException", "Sheet is invalid: {0}", new object[]
 				{
 					tableName
 				});
             }
             if (ExcelOperationBase.TableExists(ec, tableName))
             {
-                ConnectionProperties request = RecordFactory.R();
-                request.Cb("file", properties.gS("file"));
-                request.Cb("sheet", tableName);
-                request.Cb("overwrite", "true");
-                ((IRequestExecutor)context).ki(new Yml(), request);
-                if (ec.jy("AutoReopenFile", true))
+                ConnectionProperties request = RecordFactory.Create();
+                request.SetValue("file", properties.GetValue("file"));
+                request.SetValue("sheet", tableName);
+                request.SetValue("overwrite", "true");
+                ((IRequestExecutor)context).RunOperationAsOwnRows(new DropSheetOperation(), request);
+                if (ec.GetBoolProperty("AutoReopenFile", true))
                 {
-                    ((IRequestExecutor)context).Py(new CloseFileOperation(), properties, new ExcelSuccessResult());
+                    ((IRequestExecutor)context).RunOperation(new CloseFileOperation(), properties, new ExcelSuccessResult());
                 }
                 return;
             }
             // Dropping a sheet that does not exist always throws. There is no IF EXISTS shortcut
             // here.
-            throw ErrorFactory.u("DropWorksheetException", "The \"{0}\" sheet does not exist", new object[]
+            throw ErrorFactory.Create("DropWorksheetException", "The \"{0}\" sheet does not exist", new object[]
 			{
 				tableName
 			});
@@ -907,7 +895,7 @@ namespace ConnectorMetadata
     {
         /// <summary>
         /// Reads an identifier such as "Notes!RTF" as a rich-text formula over column "Notes". The
-        /// "RTF" suffix is matched through ConnectionUtils.jI. Any other "!" suffix gives null,
+        /// "RTF" suffix is matched through ConnectionUtils.EqualsIgnoreCase. Any other "!" suffix gives null,
         /// leaving the token to normal parsing.
         /// </summary>
         public override SqlExpression ReadTerm(SqlTokenizer s)
@@ -919,9 +907,9 @@ namespace ConnectorMetadata
                 // left in place for the normal parser.
                 string text = token.Value;
                 int num = text.IndexOf('!');
-                string text2 = StringUtils.I(text, 0, num);
-                string text3 = StringUtils.F(text, num + 1);
-                if (ConnectionUtils.jI(text3, "RTF"))
+                string text2 = StringUtils.Substring(text, 0, num);
+                string text3 = StringUtils.Substring(text, num + 1);
+                if (ConnectionUtils.EqualsIgnoreCase(text3, "RTF"))
                 {
                     s.NextToken();
                     SqlCollection<SqlExpression> sqlCollection = new SqlCollection<SqlExpression>();

@@ -13,19 +13,19 @@ namespace ConnectorMetadata
             try
             {
                 this.ExecutionContext = context;
-                ConnectionProperties properties = RecordFactory.R();
+                ConnectionProperties properties = RecordFactory.Create();
                 this.Initialize(properties);
                 this.ReleaseFileStream();
-                ((IRequestExecutor)context).ki(new CloseFileOperation(), properties);
+                ((IRequestExecutor)context).RunOperationAsOwnRows(new CloseFileOperation(), properties);
             }
             finally
             {
                 // Runs even when the close fails, so any downloaded temporary workbook is always
                 // deleted.
-                string text = (string)cZj.W(this.ExecutionContext, "TemporaryExcelFile");
-                if (!ConnectionUtils.uH(text))
+                string text = (string)ContextObjects.Get(this.ExecutionContext, "TemporaryExcelFile");
+                if (!ConnectionUtils.IsNullOrEmpty(text))
                 {
-                    ConnectionUtils.rB(text);
+                    ConnectionUtils.DeleteFileQuietly(text);
                 }
             }
         }
@@ -33,8 +33,7 @@ namespace ConnectorMetadata
 
         public string GetLabel()
         {
-            string result = "";
-            return result;
+            return "";
         }
     }
 }

@@ -44,22 +44,22 @@ namespace ConnectorMetadata
             Operator op = null;
             ErrorValue error = null;
             Expression expression = null;
-            // The strict flag is the inverse of context.dfb and is passed to every error report,
+            // The strict flag is the inverse of context.Lenient and is passed to every error report,
             // so it decides how ParserHelpers.q treats each failure.
-            bool strict = !context.dfb;
+            bool strict = !context.Lenient;
             if (this.sink != null)
             {
                 sink.wT("[" + row + ", " + column + "], Start : " + formula + "\r\n");
             }
-            while ((token = tokenizer.o()) != null)
+            while ((token = tokenizer.NextToken()) != null)
             {
                 if (token.Equals("("))
                 {
                     if (HasState(4))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperand, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
-                    operators.Add(Operator.u);
+                    operators.Add(Operator.OpenParen);
                     state = 1;
                 }
                 else if (token.ToUpper().Equals("TRUE") || token.ToUpper().Equals("FALSE"))
@@ -68,7 +68,7 @@ namespace ConnectorMetadata
                     operands.Add(booleanValue);
                     state = 4;
                 }
-                else if (ParserHelpers.l(token))
+                else if (ParserHelpers.IsStringLiteral(token))
                 {
                     string text = token.Substring(1, (token.Length - 1) - 1).Replace("\"\"", "\"");
                     StringExpression stringValue = new StringExpression(text, context);
@@ -82,17 +82,17 @@ namespace ConnectorMetadata
                     // matches the commas.
                     if (HasState(8) && HasState(2))
                     {
-                        operands.Add(Expression.H);
+                        operands.Add(Expression.Empty);
                         state = 4;
                     }
-                    if (HasState(2) && operators.K() > 0 && !((operators.E() is FunctionToken)))
+                    if (HasState(2) && operators.Count() > 0 && !((operators.Peek() is FunctionToken)))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.m, "Unexpected closing parenthesis encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedClosingParenthesis, "Unexpected closing parenthesis encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
                     // Operator.P is never pushed. It only reduces every pending operator whose
                     // precedence is at least its own, so the parenthesised content collapses to
                     // one operand before the arguments are counted.
-                    PushOperator(Operator.P, true);
+                    PushOperator(Operator.CloseParen, true);
                     int argumentCount = 0;
                     // When state still has bit 1 set, nothing came after the "(", so the argument
                     // count starts at zero. Otherwise the last operand counts as one argument, and
@@ -106,9 +106,9 @@ namespace ConnectorMetadata
                     {
                         argumentCount = 1;
                     }
-                    while (operators.K() > 0 && operators.E() is GroupToken)
+                    while (operators.Count() > 0 && operators.Peek() is GroupToken)
                     {
-                        operators.K(operators.K() - 1);
+                        operators.SetCount(operators.Count() - 1);
                         argumentCount++;
                     }
                     Expression[] arguments = new Expression[0];
@@ -116,7 +116,7 @@ namespace ConnectorMetadata
                     {
                         arguments = new Expression[argumentCount];
                         int index = 0;
-                        while (operands.K() > 0 && index < argumentCount)
+                        while (operands.Count() > 0 && index < argumentCount)
                         {
                             // Operands come off the stack last-first, so the array is filled from
                             // the end to keep the arguments in source order.
@@ -126,37 +126,37 @@ namespace ConnectorMetadata
                     }
                     // Two or more arguments are only valid as a function call. A bare "(1,2)" with
                     // no function token on the stack is rejected here.
-                    if (argumentCount > 1 && operators.K() > 0 && !((operators.E() is FunctionToken)))
+                    if (argumentCount > 1 && operators.Count() > 0 && !((operators.Peek() is FunctionToken)))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.d, "Missing function name. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.MissingFunctionName, "Missing function name. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
-                    if (operators.K() > 0 && (operators.E() is FunctionToken))
+                    if (operators.Count() > 0 && (operators.Peek() is FunctionToken))
                     {
                         FunctionToken function = (FunctionToken)Pop(operators);
                         // The arity limits come from the function token. The count includes
                         // placeholder operands for empty arguments.
-                        if (arguments.Length > function.ix())
+                        if (arguments.Length > function.GetMaxArguments())
                         {
-                            return ParserHelpers.q(strict, ParseErrorCode.x, "Too much arguments. Offset: " + tokenizer.E(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.TooManyArguments, "Too much arguments. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                         }
-                        if (arguments.Length < function.iT())
+                        if (arguments.Length < function.GetMinArguments())
                         {
-                            return ParserHelpers.q(strict, ParseErrorCode.H, "Missing arguments. Offset: " + tokenizer.E(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.MissingArguments, "Missing arguments. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                         }
                         FunctionExpression call = new FunctionExpression(function, arguments, context);
-                        operands.F(call);
+                        operands.Push(call);
                     }
                     else
                     {
                         // A plain parenthesis needs the grouping marker pushed by "(" on top, and
                         // exactly one operand. The marker is then dropped and the operand is
                         // wrapped, so the parentheses are kept in the tree.
-                        if (operators.K() == 0 || (operators.K() > 0 && !(operators.E() is ArgumentListToken)) || arguments.Length == 0)
+                        if (operators.Count() == 0 || (operators.Count() > 0 && !(operators.Peek() is ArgumentListToken)) || arguments.Length == 0)
                         {
-                            return ParserHelpers.q(strict, ParseErrorCode.m, "Unexpected closing parentheses. Offset: " + tokenizer.E(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedClosingParenthesis, "Unexpected closing parentheses. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                         }
-                        operators.K(operators.K() - 1);
-                        operands.F(new ParenthesizedExpression(arguments[0], context));
+                        operators.SetCount(operators.Count() - 1);
+                        operands.Push(new ParenthesizedExpression(arguments[0], context));
                     }
                     state = 4;
                 }
@@ -166,14 +166,14 @@ namespace ConnectorMetadata
                     // an empty argument, which gets a placeholder operand.
                     if (HasState(8) && (HasState(2) || HasState(1)))
                     {
-                        operands.F(Expression.H);
+                        operands.Push(Expression.Empty);
                         state = 4;
                     }
                     if (HasState(2))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.l, "Unexpected comma encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedComma, "Unexpected comma encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
-                    PushOperator(Operator.K, true);
+                    PushOperator(Operator.ArgumentSeparator, true);
                     // Setting 10 (8 | 2) means the parser is inside an argument list and expects
                     // the next operand.
                     state = 10;
@@ -182,7 +182,7 @@ namespace ConnectorMetadata
                 {
                     if (this.HasState(4))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperand, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
                     int rowCount = 0;
                     int columnCount = 0;
@@ -192,64 +192,64 @@ namespace ConnectorMetadata
                     // Every row must have as many items as the first row.
                     while (true)
                     {
-                        if ((token = tokenizer.o()) == null)
+                        if ((token = tokenizer.NextToken()) == null)
                         {
-                            return ParserHelpers.q(strict, ParseErrorCode.c, "Missing closing bracket for array constant. Offset: " + tokenizer.E(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.InvalidArrayConstant, "Missing closing bracket for array constant. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                         }
                         // Only a level-1 (prefix) operator is accepted before an item. A minus
                         // sign negates a numeric item. Any other sign is read and has no effect.
-                        Operator sign = ParserHelpers.E(token, 1);
+                        Operator sign = ParserHelpers.ToOperator(token, 1);
                         if (sign != null)
                         {
-                            if ((token = tokenizer.o()) == null)
+                            if ((token = tokenizer.NextToken()) == null)
                             {
-                                return ParserHelpers.q(strict, ParseErrorCode.c, "Missing closing bracket for array constant. Offset: " + tokenizer.E(), formula, this.sink);
+                                return ParserHelpers.ReportError(strict, ParseErrorCode.InvalidArrayConstant, "Missing closing bracket for array constant. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                             }
                         }
                         ErrorValue itemError;
-                        if (ParserHelpers.c(token))
+                        if (ParserHelpers.IsNumber(token))
                         {
                             double[] value;
                             double[] buffer = new double[1];
                             value = buffer;
-                            CellReferenceHelper.p(token, value);
-                            operators.F(value[0]);
+                            CellReferenceHelper.ParseNumber(token, value);
+                            operators.Push(value[0]);
                         }
-                        else if (ParserHelpers.l(token))
+                        else if (ParserHelpers.IsStringLiteral(token))
                         {
-                            operators.F((object)token.Substring(1, (token.Length - 1) - 1).Replace("\"\"", "\""));
+                            operators.Push((object)token.Substring(1, (token.Length - 1) - 1).Replace("\"\"", "\""));
                         }
-                        else if ((itemError = ErrorValue.K(token)) != null)
+                        else if ((itemError = ErrorValue.Parse(token)) != null)
                         {
-                            operators.F((object)itemError);
+                            operators.Push((object)itemError);
                         }
                         else if (token.ToUpper().Equals("TRUE"))
                         {
-                            operators.F((true));
+                            operators.Push((true));
                         }
                         else if (token.ToUpper().Equals("FALSE"))
                         {
-                            operators.F((false));
+                            operators.Push((false));
                         }
                         else
                         {
-                            return ParserHelpers.q(strict, ParseErrorCode.c, "Invalid token encountered in array constant. Offset: " + tokenizer.E(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.InvalidArrayConstant, "Invalid token encountered in array constant. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                         }
                         // A sign is only valid before a number. For example, -"a" in an array
                         // constant is rejected.
-                        if (sign == UnaryOperatorToken.U)
+                        if (sign == UnaryOperatorToken.Minus)
                         {
                             object item = Pop(operators);
                             if (!(item is double))
                             {
-                                return ParserHelpers.q(strict, ParseErrorCode.c, "Invalid token encountered in array constant. Offset: " + tokenizer.E(), formula, this.sink);
+                                return ParserHelpers.ReportError(strict, ParseErrorCode.InvalidArrayConstant, "Invalid token encountered in array constant. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                             }
                             double number = (double)item;
-                            operators.F((number * (-1)));
+                            operators.Push((number * (-1)));
                         }
-                        if ((token = tokenizer.o()) == null)
+                        if ((token = tokenizer.NextToken()) == null)
                         {
-                            return ParserHelpers.q(strict, ParseErrorCode.c, "Invalid token encountered in array constant. Offset: " + tokenizer.E(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.InvalidArrayConstant, "Invalid token encountered in array constant. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                         }
                         // itemCount counts separators seen in the current row, and the row-ending
                         // token adds the last item. For example, {1,2;3,4} gives columnCount 2
@@ -268,7 +268,7 @@ namespace ConnectorMetadata
                             }
                             else if (itemCount != columnCount)
                             {
-                                return ParserHelpers.q(strict, ParseErrorCode.r, "The number of items in the rows of the array constant are not consistent. Offset: " + tokenizer.E(), formula, this.sink);
+                                return ParserHelpers.ReportError(strict, ParseErrorCode.InconsistentArrayRows, "The number of items in the rows of the array constant are not consistent. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                             }
                             itemCount = 0;
                         }
@@ -282,7 +282,7 @@ namespace ConnectorMetadata
                             }
                             else if (itemCount != columnCount)
                             {
-                                return ParserHelpers.q(strict, ParseErrorCode.r, "The number of items in the rows of the array constant are not consistent. Offset: " + tokenizer.E(), formula, this.sink);
+                                return ParserHelpers.ReportError(strict, ParseErrorCode.InconsistentArrayRows, "The number of items in the rows of the array constant are not consistent. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                             }
                             break;
                         }
@@ -299,71 +299,71 @@ namespace ConnectorMetadata
                             items[rowIndex][columnIndex] = Pop(operators);
                         }
                     }
-                    operands.F((object)new ArrayExpression(items, context));
+                    operands.Push((object)new ArrayExpression(items, context));
                     state = 4;
                 }
-                else if (ParserHelpers.c(token))
+                else if (ParserHelpers.IsNumber(token))
                 {
                     if (this.HasState(4))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperand, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
                     double[] numberValue;
                     double[] buffer = new double[1];
                     numberValue = buffer;
-                    CellReferenceHelper.p(token, numberValue);
-                    operands.F((object)new NumberExpression(numberValue[0], context));
+                    CellReferenceHelper.ParseNumber(token, numberValue);
+                    operands.Push((object)new NumberExpression(numberValue[0], context));
                     state = 4;
                 }
-                else if ((error = ErrorValue.K(token)) != null)
+                else if ((error = ErrorValue.Parse(token)) != null)
                 {
                     if (HasState(4))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperand, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
-                    operands.F(new ErrorExpression(error, context));
+                    operands.Push(new ErrorExpression(error, context));
                     state = 4;
                 }
-                else if (ParserHelpers.E(token) && ((expression = context.N(token, sheet)) != null))
+                else if (ParserHelpers.IsName(token) && ((expression = context.FindName(token, sheet)) != null))
                 {
                     if (HasState(4))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperand, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
-                    operands.F(expression);
+                    operands.Push(expression);
                     state = 4;
                 }
-                else if (ParserHelpers.l(token))
+                else if (ParserHelpers.IsStringLiteral(token))
                 {
                     if (HasState(4))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperand, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
                     string text = token.Replace("\"\"", "\"");
-                    operands.F(new StringExpression(text, context));
+                    operands.Push(new StringExpression(text, context));
                     state = 4;
                 }
-                else if (!HasState(4) && ((op = ParserHelpers.E(token, 1)) != null))
+                else if (!HasState(4) && ((op = ParserHelpers.ToOperator(token, 1)) != null))
                 {
                     PushOperator(op, false);
                     state = 2;
                 }
-                else if ((op = ParserHelpers.E(token, 2)) != null)
+                else if ((op = ParserHelpers.ToOperator(token, 2)) != null)
                 {
                     if (!HasState(4))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.U, "Unexpected operator encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperator, "Unexpected operator encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
                     // A level-2 operator leaves the state as "after operand". It applies to the
                     // operand before it, so another operator or the end of the formula may follow.
                     PushOperator(op, true);
                     state = 4;
                 }
-                else if ((op = ParserHelpers.E(token, 3)) != null)
+                else if ((op = ParserHelpers.ToOperator(token, 3)) != null)
                 {
                     if (!HasState(4))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.U, "Unexpected operator encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperator, "Unexpected operator encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
                     // A level-3 operator is infix. State 2 makes a following ")" or the end of the
                     // formula an error until an operand arrives.
@@ -374,9 +374,9 @@ namespace ConnectorMetadata
                 {
                     if (HasState(4))
                     {
-                        return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                        return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperand, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                     }
-                    operands.F((object)expression);
+                    operands.Push((object)expression);
                     state = 4;
                 }
                 else
@@ -385,53 +385,53 @@ namespace ConnectorMetadata
                     // and no grouping marker is pushed for it. The function token itself works as
                     // the marker that ")" looks for. A function name with no "(" after it is
                     // reported as an unexpected token.
-                    FunctionToken function = context.G().K(token);
+                    FunctionToken function = context.GetFunctions().Find(token);
                     op = function;
                     if ((function != null))
                     {
                         if (HasState(4))
                         {
-                            return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                            return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperand, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                         }
-                        string next = tokenizer.o();
+                        string next = tokenizer.NextToken();
                         if ("(".Equals(next))
                         {
-                            operators.F((object)op);
+                            operators.Push((object)op);
                             state = 9;
                             continue;
                         }
                         else
                         {
-                            tokenizer.N();
+                            tokenizer.StepBack();
                             state = 4;
                         }
                     }
-                    return ParserHelpers.q(strict, ParseErrorCode.U, "Unexpected token encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                    return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperator, "Unexpected token encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
                 }
             }
             // A trailing operator, as in "1+", is rejected before the final reduction could pop a
             // missing operand.
             if (HasState(2))
             {
-                return ParserHelpers.q(strict, ParseErrorCode.U, "Unexpected operator encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperator, "Unexpected operator encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
             }
             // Precedence 0 reduces every operator left on the stack. Anything still there
             // afterwards is not an operator, for example an unclosed "(" or function.
             ReduceOperators(0);
-            if (operators.K() > 0)
+            if (operators.Count() > 0)
             {
-                return ParserHelpers.q(strict, ParseErrorCode.U, "Unexpected operator encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperator, "Unexpected operator encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
             }
-            else if (operands.K() > 1)
+            else if (operands.Count() > 1)
             {
-                return ParserHelpers.q(strict, ParseErrorCode.f, "Unexpected operand encountered. Offset: " + tokenizer.E(), formula, this.sink);
+                return ParserHelpers.ReportError(strict, ParseErrorCode.UnexpectedOperand, "Unexpected operand encountered. Offset: " + tokenizer.GetOffset(), formula, this.sink);
             }
-            else if (operands.K() > 0)
+            else if (operands.Count() > 0)
             {
                 expression = (Expression)Pop(operands);
                 return expression;
             }
-            return ParserHelpers.q(strict, ParseErrorCode.dbq, "Unrecognized formula.", formula, this.sink);
+            return ParserHelpers.ReportError(strict, ParseErrorCode.UnrecognizedFormula, "Unrecognized formula.", formula, this.sink);
         }
         private Expression ParseA1Reference(string text, int row, int column, bool allowWhole)
         {
@@ -453,8 +453,8 @@ namespace ConnectorMetadata
             string sheetName = null;
             if ((position = text.IndexOf('!')) > -1)
             {
-                sheetName = StringHelper.I(text, 0, position);
-                text = (position + 1 < text.Length ? StringHelper.F(text, position + 1) : "");
+                sheetName = StringHelper.Substring(text, 0, position);
+                text = (position + 1 < text.Length ? StringHelper.Substring(text, position + 1) : "");
             }
             if (text.Length <= 0)
             {
@@ -470,7 +470,7 @@ namespace ConnectorMetadata
                 position++;
                 absolute = true;
             }
-            if (position < text.Length && ParserHelpers.X(text[position]))
+            if (position < text.Length && ParserHelpers.IsLetter(text[position]))
             {
                 start = position;
                 // The column is relative only when its letters start the text, meaning no '$' came
@@ -478,11 +478,11 @@ namespace ConnectorMetadata
                 relativeColumn = position == 0;
                 hasColumn = true;
                 position++;
-                while (position < text.Length && ParserHelpers.X(text[position]))
+                while (position < text.Length && ParserHelpers.IsLetter(text[position]))
                 {
                     position++;
                 }
-                columnText = StringHelper.I(text, start, position);
+                columnText = StringHelper.Substring(text, start, position);
                 absolute = false;
             }
             // Column names longer than three letters are not cell references. Such text is left
@@ -500,17 +500,17 @@ namespace ConnectorMetadata
                 position++;
                 absolute = true;
             }
-            if (position < text.Length && ParserHelpers.I(text[position]))
+            if (position < text.Length && ParserHelpers.IsDigit(text[position]))
             {
                 start = position;
                 position++;
                 hasRow = true;
                 relativeRow = !absolute;
-                while (position < text.Length && ParserHelpers.I(text[position]))
+                while (position < text.Length && ParserHelpers.IsDigit(text[position]))
                 {
                     position++;
                 }
-                rowText = StringHelper.I(text, start, position);
+                rowText = StringHelper.Substring(text, start, position);
             }
             if ((position != text.Length))
             {
@@ -536,7 +536,7 @@ namespace ConnectorMetadata
                 // It uses the CellIndex.dbo marker.
                 if (allowWhole)
                 {
-                    rowRef = CellIndex.dbo;
+                    rowRef = CellIndex.Whole;
                 }
                 else
                 {
@@ -545,7 +545,7 @@ namespace ConnectorMetadata
             }
             if (hasColumn)
             {
-                columnIndex = ParserHelpers.F(columnText);
+                columnIndex = ParserHelpers.ColumnIndex(columnText);
                 if (relativeColumn)
                 {
                     columnIndex -= column;
@@ -556,7 +556,7 @@ namespace ConnectorMetadata
             {
                 if (allowWhole)
                 {
-                    columnRef = CellIndex.dbo;
+                    columnRef = CellIndex.Whole;
                 }
                 else
                 {
@@ -574,11 +574,11 @@ namespace ConnectorMetadata
                 }
                 // The A1 and R1C1 paths both pass the sheet name through ParserHelpers.q before
                 // the lookup.
-                sheetName = ParserHelpers.q(sheetName);
-                sheetIndex = context.dew.wH(sheetName);
+                sheetName = ParserHelpers.UnquoteSheetName(sheetName);
+                sheetIndex = context.Sheets.IndexOf(sheetName);
                 if ((sheetIndex == -1))
                 {
-                    return new ErrorExpression(ErrorValue.G, context);
+                    return new ErrorExpression(ErrorValue.Name, context);
                 }
             }
             return new ReferenceExpression(rowRef, columnRef, sheetIndex, context);
@@ -603,8 +603,8 @@ namespace ConnectorMetadata
             string sheetName = null;
             if ((position = text.IndexOf('!')) > -1)
             {
-                sheetName = StringHelper.I(text, 0, position);
-                text = (position + 1 < text.Length ? StringHelper.F(text, position + 1) : "");
+                sheetName = StringHelper.Substring(text, 0, position);
+                text = (position + 1 < text.Length ? StringHelper.Substring(text, position + 1) : "");
             }
             if (text.Length <= 0)
             {
@@ -630,15 +630,15 @@ namespace ConnectorMetadata
                         position++;
                     }
                 }
-                if (position < text.Length && ParserHelpers.I(text[position]))
+                if (position < text.Length && ParserHelpers.IsDigit(text[position]))
                 {
                     position++;
-                    while (position < text.Length && ParserHelpers.I(text[position]))
+                    while (position < text.Length && ParserHelpers.IsDigit(text[position]))
                     {
                         position++;
                     }
                 }
-                rowText = StringHelper.I(text, start, position);
+                rowText = StringHelper.Substring(text, start, position);
                 if (position < text.Length && text[position] == ']' && inBracket)
                 {
                     position++;
@@ -663,15 +663,15 @@ namespace ConnectorMetadata
                         position++;
                     }
                 }
-                if (position < text.Length && ParserHelpers.I(text[position]))
+                if (position < text.Length && ParserHelpers.IsDigit(text[position]))
                 {
                     position++;
-                    while (position < text.Length && ParserHelpers.I(text[position]))
+                    while (position < text.Length && ParserHelpers.IsDigit(text[position]))
                     {
                         position++;
                     }
                 }
-                columnText = StringHelper.I(text, start, position);
+                columnText = StringHelper.Substring(text, start, position);
                 if (position < text.Length && text[position] == ']' && inBracket)
                 {
                     position++;
@@ -718,7 +718,7 @@ namespace ConnectorMetadata
             {
                 if (allowWhole)
                 {
-                    rowRef = CellIndex.dbo;
+                    rowRef = CellIndex.Whole;
                 }
                 else
                 {
@@ -752,7 +752,7 @@ namespace ConnectorMetadata
             {
                 if (allowWhole)
                 {
-                    columnRef = CellIndex.dbo;
+                    columnRef = CellIndex.Whole;
                 }
                 else
                 {
@@ -766,11 +766,11 @@ namespace ConnectorMetadata
                 {
                     return null;
                 }
-                sheetName = ParserHelpers.q(sheetName);
-                sheetIndex = context.dew.wH(sheetName);
+                sheetName = ParserHelpers.UnquoteSheetName(sheetName);
+                sheetIndex = context.Sheets.IndexOf(sheetName);
                 if ((sheetIndex == -1))
                 {
-                    return new ErrorExpression(ErrorValue.G, context);
+                    return new ErrorExpression(ErrorValue.Name, context);
                 }
             }
             return new ReferenceExpression(rowRef, columnRef, sheetIndex, context);
@@ -786,25 +786,25 @@ namespace ConnectorMetadata
             // columns are only accepted as the ends of a range.
             if ((separator = text.IndexOf(':')) == -1)
             {
-                return (context.dfa ? ParseR1C1Reference(text, false) : this.ParseA1Reference(text, row, column, false));
+                return (context.UseR1C1 ? ParseR1C1Reference(text, false) : this.ParseA1Reference(text, row, column, false));
             }
-            string startText = StringHelper.I(text, 0, separator).Trim();
-            string endText = StringHelper.F(text, separator + 1).Trim();
+            string startText = StringHelper.Substring(text, 0, separator).Trim();
+            string endText = StringHelper.Substring(text, separator + 1).Trim();
             if (startText.Length <= 0 || endText.Length <= 0)
             {
                 return null;
             }
             // Each end is tried as a cell reference first and then as a name in context.N. So a
             // range can join names and cell references.
-            Expression start = (context.dfa ? ParseR1C1Reference(startText, true) : this.ParseA1Reference(startText, row, column, true));
-            if (start == null && ParserHelpers.E(startText))
+            Expression start = (context.UseR1C1 ? ParseR1C1Reference(startText, true) : this.ParseA1Reference(startText, row, column, true));
+            if (start == null && ParserHelpers.IsName(startText))
             {
-                start = context.N(startText, sheet);
+                start = context.FindName(startText, sheet);
             }
-            Expression end = (context.dfa ? ParseR1C1Reference(endText, true) : this.ParseA1Reference(endText, row, column, true));
-            if (end == null && ParserHelpers.E(endText))
+            Expression end = (context.UseR1C1 ? ParseR1C1Reference(endText, true) : this.ParseA1Reference(endText, row, column, true));
+            if (end == null && ParserHelpers.IsName(endText))
             {
-                end = context.N(endText, sheet);
+                end = context.FindName(endText, sheet);
             }
             if (start == null || end == null)
             {
@@ -825,17 +825,17 @@ namespace ConnectorMetadata
                 ReferenceExpression endRef = (ReferenceExpression)end;
                 // Both ends may name a sheet, but not two different ones. -1 means no sheet was
                 // given.
-                if (startRef.u() != -1 && endRef.u() != -1 && startRef.u() != endRef.u())
+                if (startRef.GetSheet() != -1 && endRef.GetSheet() != -1 && startRef.GetSheet() != endRef.GetSheet())
                 {
-                    return new ErrorExpression(ErrorValue.R, context);
+                    return new ErrorExpression(ErrorValue.Ref, context);
                 }
-                CellIndex startRow = startRef.c();
-                CellIndex startColumn = startRef.G();
-                CellIndex endRow = endRef.c();
-                CellIndex endColumn = endRef.G();
+                CellIndex startRow = startRef.GetRow();
+                CellIndex startColumn = startRef.GetColumn();
+                CellIndex endRow = endRef.GetRow();
+                CellIndex endColumn = endRef.GetColumn();
                 // Both ends must pass CellIndex.c for the row and for the column. Otherwise the
                 // token is not a range and null lets other token kinds try it.
-                if (!CellIndex.c(startRow, endRow) || !CellIndex.c(startColumn, endColumn))
+                if (!CellIndex.AgreeOnWhole(startRow, endRow) || !CellIndex.AgreeOnWhole(startColumn, endColumn))
                 {
                     return null;
                 }
@@ -844,18 +844,17 @@ namespace ConnectorMetadata
         }
         private bool HasState(int flag)
         {
-            bool result = ((state & flag) == 0 ? false : true);
-            return result;
+            return ((state & flag) == 0 ? false : true);
         }
         private void PushOperator(Operator op, bool reduce)
         {
             if ((reduce))
             {
-                ReduceOperators(op.ii());
+                ReduceOperators(op.GetPrecedence());
             }
-            if ((op) != (Operator.P))
+            if ((op) != (Operator.CloseParen))
             {
-                operators.F(op);
+                operators.Push(op);
             }
         }
         /// <summary>
@@ -866,22 +865,22 @@ namespace ConnectorMetadata
         /// </summary>
         private void ReduceOperators(int precedence)
         {
-            while (operators.K() > 0 && operators.E() is Operator && !(((Operator)operators.E()).ii() < precedence))
+            while (operators.Count() > 0 && operators.Peek() is Operator && !(((Operator)operators.Peek()).GetPrecedence() < precedence))
             {
-                if (operators.E() is UnaryOperatorToken)
+                if (operators.Peek() is UnaryOperatorToken)
                 {
                     UnaryOperatorToken unary = (UnaryOperatorToken)Pop(operators);
                     UnaryExpression unaryExpression = new UnaryExpression(unary, (Expression)Pop(operands), context);
-                    operands.F(unaryExpression);
+                    operands.Push(unaryExpression);
                     continue;
                 }
-                if (operators.E() is BinaryOperatorToken)
+                if (operators.Peek() is BinaryOperatorToken)
                 {
                     BinaryOperatorToken binary = (BinaryOperatorToken)Pop(operators);
                     Expression right = (Expression)Pop(operands);
                     Expression left = (Expression)Pop(operands);
                     BinaryExpression binaryExpression = new BinaryExpression(binary, left, right, context);
-                    operands.F(binaryExpression);
+                    operands.Push(binaryExpression);
                     continue;
                 }
                 else
@@ -897,10 +896,10 @@ namespace ConnectorMetadata
         private object Pop(ObjectList list)
         {
             object item = null;
-            if (list.K() > 0)
+            if (list.Count() > 0)
             {
-                item = list.E();
-                list.K(list.K() - 1);
+                item = list.Peek();
+                list.SetCount(list.Count() - 1);
             }
             return item;
         }
@@ -927,12 +926,12 @@ namespace ConnectorMetadata
             ItemList<IReferenceListener> list;
             if (listeners.ContainsKey(key))
             {
-                list = (ItemList<IReferenceListener>)listeners.On(key);
+                list = (ItemList<IReferenceListener>)listeners.Get(key);
             }
             else
             {
                 list = new ItemList<IReferenceListener>();
-                listeners.c(key, list);
+                listeners.Put(key, list);
             }
             for (int index = 0; index < list.Count; index++)
             {
@@ -950,16 +949,16 @@ namespace ConnectorMetadata
         /// </summary>
         public ItemList<ParseContext.ReferenceKey> FindMismatchedKeys(int sheet, int row, int column)
         {
-            if (listeners.E() == 0)
+            if (listeners.Size() == 0)
             {
                 return null;
             }
             ItemList<ParseContext.ReferenceKey> keys = new ItemList<ParseContext.ReferenceKey>();
-            ItemEnumerator enumerator = listeners.m();
-            while (enumerator.On())
+            ItemEnumerator enumerator = listeners.GetKeys();
+            while (enumerator.MoveNext())
             {
-                ParseContext.ReferenceKey key = (ParseContext.ReferenceKey)enumerator.OP();
-                ItemList<IReferenceListener> list = (ItemList<IReferenceListener>)listeners.On(key);
+                ParseContext.ReferenceKey key = (ParseContext.ReferenceKey)enumerator.Current();
+                ItemList<IReferenceListener> list = (ItemList<IReferenceListener>)listeners.Get(key);
                 foreach (IReferenceListener listener in list)
                 {
                     if (listener.R(sheet, row, column))
@@ -975,8 +974,7 @@ namespace ConnectorMetadata
         /// </summary>
         public ObjectMap GetListeners()
         {
-            ObjectMap map = listeners;
-            return map;
+            return listeners;
         }
     }
     internal class RichTextBuilder
@@ -1002,7 +1000,7 @@ namespace ConnectorMetadata
                 {
                     // "count" is the index of the last run, not the number of runs. The loop
                     // includes it, so "2" builds runs 0, 1 and 2.
-                    lastRun = ParseInt((string)this.properties.On("count"), -1);
+                    lastRun = ParseInt((string)this.properties.Get("count"), -1);
                 }
                 if (lastRun >= 0)
                 {
@@ -1016,7 +1014,7 @@ namespace ConnectorMetadata
                         int charset = ParseInt(this.GetValue(this.properties, "charset_" + index, null), -1);
                         if (fontName != null)
                         {
-                            fontIndex = writer.K(fontName, ParseInt(this.GetValue(this.properties, "charset_" + index, null), 0));
+                            fontIndex = writer.AddFont(fontName, ParseInt(this.GetValue(this.properties, "charset_" + index, null), 0));
                         }
                         string color = this.GetValue(this.properties, "color_rgb_" + index, null);
                         int colorIndex = -1;
@@ -1025,12 +1023,12 @@ namespace ConnectorMetadata
                             // Only the low 24 bits are kept, so any higher byte is dropped. For
                             // example, 0x336699 is split into 0x33, 0x66 and 0x99 for the colour
                             // table.
-                            int rgb = (int)(StringUtil.ug(color) & 0xffffff);
-                            colorIndex = writer.l(rgb >> 16 & 0xff, rgb >> 8 & 0xff, rgb & 0xff);
+                            int rgb = (int)(StringUtil.ParseHexColor(color) & 0xffffff);
+                            colorIndex = writer.AddColor(rgb >> 16 & 0xff, rgb >> 8 & 0xff, rgb & 0xff);
                         }
-                        writer.s(this.GetValue(this.properties, "t_" + index, null), fontIndex, colorIndex, charset, ParseInt(this.GetValue(this.properties, "sz_" + index, null), 0), ParseBoolean(this.GetValue(this.properties, "b_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "i_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "strike_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "outline_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "shadow_" + index, null), false), this.GetValue(this.properties, "u_" + index, null), this.GetValue(this.properties, "vertAlign_" + index, null));
+                        writer.AddRun(this.GetValue(this.properties, "t_" + index, null), fontIndex, colorIndex, charset, ParseInt(this.GetValue(this.properties, "sz_" + index, null), 0), ParseBoolean(this.GetValue(this.properties, "b_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "i_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "strike_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "outline_" + index, null), false), ParseBoolean(this.GetValue(this.properties, "shadow_" + index, null), false), this.GetValue(this.properties, "u_" + index, null), this.GetValue(this.properties, "vertAlign_" + index, null));
                     }
-                    cachedText = writer.N();
+                    cachedText = writer.ToRtf();
                 }
             }
             return cachedText;
@@ -1040,7 +1038,7 @@ namespace ConnectorMetadata
             string value;
             if (map.ContainsKey(key))
             {
-                value = (string)map.On(key);
+                value = (string)map.Get(key);
             }
             else
             {

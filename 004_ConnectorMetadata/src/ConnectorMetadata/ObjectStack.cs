@@ -3,7 +3,7 @@ namespace ConnectorMetadata
 {
     internal sealed class ObjectStack
     {
-        private WtW items = new WtW();
+        private ObjectArrayList items = new ObjectArrayList();
 
         public void Push(object a)
         {
@@ -20,8 +20,8 @@ namespace ConnectorMetadata
             {
                 throw new ChecksumException(3501, "Stack is empty.");
             }
-            object result = this.items.X(this.GetCount() - 1);
-            this.items.V(this.GetCount() - 1);
+            object result = this.items.Get(this.GetCount() - 1);
+            this.items.RemoveAt(this.GetCount() - 1);
             return result;
         }
 
@@ -33,20 +33,17 @@ namespace ConnectorMetadata
                 throw new ChecksumException(3501, "Stack is empty.");
             }
             int index = this.GetCount() - 1;
-            object result = this.items.X(index);
-            return result;
+            return this.items.Get(index);
         }
 
         public int GetCount()
         {
-            int result = this.items.s();
-            return result;
+            return this.items.Count();
         }
 
         public bool IsEmpty()
         {
-            bool result = this.GetCount() == 0;
-            return result;
+            return this.GetCount() == 0;
         }
 
         public void Clear()
@@ -60,8 +57,7 @@ namespace ConnectorMetadata
         /// </summary>
         public object PeekAt(int a)
         {
-            object result = this.items.X(this.GetCount() - a - 1);
-            return result;
+            return this.items.Get(this.GetCount() - a - 1);
         }
     }
 }

@@ -47,32 +47,22 @@ namespace ConnectorMetadata
             base.Execute(operation);
         }
 
-        public object gd(string name) { return GetObject(name); }
+        public string GetValue(string name) { return GetInputItem().GetValue(name); }
 
-        public object gn(string name) { return GetObject(name); }
+        public int GetValueCount(string name) { return GetInputItem().GetValueCount(name); }
 
-        public string GetValue(string name) { return GetInputItem().gS(name); }
+        public string GetValueAt(string name, int index) { return GetInputItem().GetValueAt(name, index); }
 
-        public string SM(string name) { return GetInputItem().gS(name); }
+        public void SetValue(string name, string value) { GetOutputItem().SetValue(name, value); }
 
-        public int GetValueCount(string name) { return GetInputItem().gg(name); }
-
-        public string GetValueAt(string name, int index) { return GetInputItem().Cr(name, index); }
-
-        public void SetValue(string name, string value) { GetOutputItem().Cb(name, value); }
-
-        public void kO(string name, string value) { GetOutputItem().Cb(name, value); }
-
-        public void SetValueAt(string name, string value, int index) { GetOutputItem().nP(name, value, index); }
+        public void SetValueAt(string name, string value, int index) { GetOutputItem().SetValueAt(name, value, index); }
 
         public ConnectionProperties GetInput() { return GetInputItem(); }
-
-        public ConnectionProperties gL() { return GetInputItem(); }
 
         public ConnectionProperties GetOutput() { return GetOutputItem(); }
 
         /// <summary>A new record holding a copy of the input.</summary>
-        public ConnectionProperties ga() { return RecordFactory.E(GetInputItem()); }
+        public ConnectionProperties CopyInput() { return RecordFactory.Copy(GetInputItem()); }
 
         /// <summary>
         /// Emits the output values as one row, on top of the inner row handed to a sink last,
@@ -85,16 +75,14 @@ namespace ConnectorMetadata
                 PushItem();
                 return;
             }
-            ConnectionProperties row = RecordFactory.E(pendingRow);
+            ConnectionProperties row = RecordFactory.Copy(pendingRow);
             row.CopyFrom(GetOutputItem());
             pendingRow = null;
             GetOutputItem().Clear();
             PushItem(row);
         }
 
-        public void gr() { WriteRow(); }
-
-        public void Py(ActionBase operation, ConnectionProperties request, IRecordSink sink)
+        public void RunOperation(ActionBase operation, ConnectionProperties request, IRecordSink sink)
         {
             Call(operation, request, row =>
             {
@@ -103,7 +91,7 @@ namespace ConnectorMetadata
             });
         }
 
-        public void Py(ActionBase operation, ConnectionProperties request, IConnectionAware sink)
+        public void RunOperation(ActionBase operation, ConnectionProperties request, IConnectionAware sink)
         {
             Call(operation, request, row =>
             {
@@ -111,7 +99,7 @@ namespace ConnectorMetadata
             });
         }
 
-        public void ki(ActionBase operation, ConnectionProperties request)
+        public void RunOperationAsOwnRows(ActionBase operation, ConnectionProperties request)
         {
             Call(operation, request);
         }

@@ -78,37 +78,32 @@ internal sealed class ProviderInfo {
   /// <summary>
   /// Returns null when the name is not registered or no adapter exists for it.
   /// </summary>
-  public static iR GetHost(string name)
+  public static ResolvedHost GetHost(string name)
   {
-    iR result = HostRegistry.Resolve(name);
-    return result;
+    return HostRegistry.Resolve(name);
   }
   /// <summary>
   /// These getters return the static arrays themselves, not copies.
   /// </summary>
   public static string[] GetSecretProperties()
   {
-    string[] result = secretProperties;
-    return result;
+    return secretProperties;
   }
   public static string[] GetPasswordProperties()
   {
-    string[] result = passwordProperties;
-    return result;
+    return passwordProperties;
   }
   public static string[] GetOAuthTokenProperties()
   {
-    string[] result = oauthTokenProperties;
-    return result;
+    return oauthTokenProperties;
   }
   public static string[] GetOAuthAccessTokenProperties()
   {
-    string[] result = oauthAccessTokenProperties;
-    return result;
+    return oauthAccessTokenProperties;
   }
   public static void EnableFipsMode()
   {
-    new NJ().F(("UseFIPSCompliantAPI=true"));
+    new ProviderSettingsStore().Load(("UseFIPSCompliantAPI=true"));
   }
   /// <summary>
   /// Returns null for any unrecognised name. Matching goes through Rw.sM, so the case rules depend
@@ -231,8 +226,7 @@ internal sealed class ProviderInfo {
   }
   private static string GetDefaultSchemaLocation()
   {
-    string location = ("%APPDATA%\\CData\\OData Data Provider\\Schema");
-    return location;
+    return "%APPDATA%\\CData\\OData Data Provider\\Schema";
   }
 
   /// <summary>

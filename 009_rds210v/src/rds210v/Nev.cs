@@ -1,9 +1,0 @@
-using System.Collections.Generic;
-
-namespace rds210v {
-  /// <summary>
-  /// Plain list, as the schema-definition adapter hands out schema names.
-  /// </summary>
-  internal class Nev<T> : List<T> {
-  }
-}

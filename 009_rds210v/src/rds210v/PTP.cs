@@ -1,5 +1,0 @@
-namespace rds210v {
-  /// <summary>The command builder ODataProviderFactory creates.</summary>
-  internal sealed class PTP : System.Data.CData.OData.ODataCommandBuilder {
-  }
-}

@@ -1,5 +1,0 @@
-namespace rds210v {
-  /// <summary>The command ODataProviderFactory creates.</summary>
-  internal sealed class PTU : System.Data.CData.OData.ODataCommand {
-  }
-}
