@@ -6,7 +6,7 @@ namespace SalesforceConnector
     /// <summary>
     /// A query through the Bulk API v1 (QueryBulk): the same job as a bulk SELECT.
     /// </summary>
-    internal class BulkQueryOperation : aVV, ICommand
+    internal class BulkQueryOperation : BulkQueryV1Operation, ICommand
     {
     }
 }

@@ -525,13 +525,13 @@ namespace SalesforceConnector
 
 					StringUtil.Z(downloadDirectory);
 
-					return new aVV();
+					return new BulkQueryV1Operation();
 				}
 				else
 				{
 					RequestParams.Ie("rows@next", this.nextRows);
 
-					return new aVe();
+					return new BulkQueryV2Operation();
 				}
 			}
 

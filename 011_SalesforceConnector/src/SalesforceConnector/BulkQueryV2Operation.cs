@@ -7,7 +7,7 @@ namespace SalesforceConnector
     /// A SELECT through the Bulk API v2: a query job with the SOQL of the "query" input; when it
     /// completes, the rows of its CSV results are pushed.
     /// </summary>
-    internal class aVe : SoapOperationBase, ICommand
+    internal class BulkQueryV2Operation : SoapOperationBase, ICommand
     {
         public void Execute(CommandContext context)
         {

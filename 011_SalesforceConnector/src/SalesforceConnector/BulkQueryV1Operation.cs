@@ -8,7 +8,7 @@ namespace SalesforceConnector
     /// the "query" input as its batch; when the batch completes, the rows of its result sets are
     /// pushed and the job is closed.
     /// </summary>
-    internal class aVV : SoapOperationBase, ICommand
+    internal class BulkQueryV1Operation : SoapOperationBase, ICommand
     {
         public void Execute(CommandContext context)
         {
