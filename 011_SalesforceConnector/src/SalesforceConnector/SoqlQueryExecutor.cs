@@ -601,7 +601,7 @@ namespace SalesforceConnector
 				Logger.Log(2, "[Salesforce] ", "Output: " + scope.ToString());
 			}
 
-			bYb resolver = new bYb(Connection);
+			ConnectionMetadata resolver = new ConnectionMetadata(Connection);
 
 			ItemList<CountColumn> outputColumns = parser.GetOutputColumns(scope, resolver);
 

@@ -6,11 +6,11 @@ namespace SalesforceConnector
     /// The metadata a passthrough SOQL query is checked against: the connection's tables and
     /// columns.
     /// </summary>
-    internal class bYb : IDataMetadata
+    internal class ConnectionMetadata : IDataMetadata
     {
         private readonly IDataConnection connection;
 
-        public bYb(IDataConnection connection)
+        public ConnectionMetadata(IDataConnection connection)
         {
             this.connection = connection;
         }
