@@ -999,11 +999,11 @@ namespace SalesforceConnector
 
 					columns = StringHelper.S(columns, columns.IndexOf("[") + 1, columns.IndexOf("]"));
 
-					throw new bfV("500", StringUtil.dL(columns, ","));
+					throw new RequiredFilterException("500", StringUtil.dL(columns, ","));
 				}
 				else if (StringUtil.Yx(message, "Implementation restriction: When querying the Vote object, you must filter using the following syntax", true))
 				{
-					throw new bfV("500", "ParentId", "ParentType", "Id");
+					throw new RequiredFilterException("500", "ParentId", "ParentType", "Id");
 				}
 			}
 			else
@@ -1020,7 +1020,7 @@ namespace SalesforceConnector
 						// the last two characters of the message are dropped.
 						string columns = StringHelper.S(message, clauseIndex + 29, message.Length - 2);
 
-						throw new bfV("500", StringUtil.dL(columns, ","));
+						throw new RequiredFilterException("500", StringUtil.dL(columns, ","));
 					}
 					else
 					{
@@ -1030,7 +1030,7 @@ namespace SalesforceConnector
 						{
 							string columns = StringHelper.S(message, clauseIndex + 32, message.IndexOf("field expression"));
 
-							throw new bfV("500", StringUtil.dL(columns, ","));
+							throw new RequiredFilterException("500", StringUtil.dL(columns, ","));
 						}
 					}
 				}

@@ -3,9 +3,9 @@ namespace SalesforceConnector
     /// <summary>
     /// The error of a query that leaves out a filter the service requires.
     /// </summary>
-    internal class bfV : ApiException
+    internal class RequiredFilterException : ApiException
     {
-        public bfV(string code, params string[] columns) : base(code, "The query must filter on: " + string.Join(", ", columns) + ".")
+        public RequiredFilterException(string code, params string[] columns) : base(code, "The query must filter on: " + string.Join(", ", columns) + ".")
         {
             Columns = columns;
         }
