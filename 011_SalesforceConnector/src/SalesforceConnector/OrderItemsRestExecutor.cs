@@ -185,7 +185,7 @@ namespace SalesforceConnector
 					// of being passed on unchanged.
 					if (errorMessage.Contains("[INVALID_FILTER_VALUE] No records return for given filter criteria and Order Id"))
 					{
-						throw new gl(errorMessage);
+						throw new NoOrderItemsException(errorMessage);
 					}
 					else
 					{

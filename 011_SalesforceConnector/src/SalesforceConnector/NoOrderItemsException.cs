@@ -3,9 +3,9 @@ namespace SalesforceConnector
     /// <summary>
     /// The error of an OrderItems request whose order has no items.
     /// </summary>
-    internal class gl : ApiException
+    internal class NoOrderItemsException : ApiException
     {
-        public gl(string message) : base("INVALID_FILTER_VALUE", message)
+        public NoOrderItemsException(string message) : base("INVALID_FILTER_VALUE", message)
         {
         }
     }
