@@ -584,7 +584,7 @@ namespace SalesforceConnector
 		private ICommand BuildPassthroughCommand(CommandContext context)
 		{
 			int behavior = (int)context.lC("behavior");
-			bool schemaOnly = qi.V(behavior);
+			bool schemaOnly = CommandBehaviorFlags.IsSchemaOnly(behavior);
 
 			string query = ParsedStatement.GetOriginal();
 
