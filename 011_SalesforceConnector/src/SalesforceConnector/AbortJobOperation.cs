@@ -17,7 +17,7 @@ namespace SalesforceConnector {
       {
         k = context;
         String jobId = k.ll("id");
-        if (StringUtil.dw(jobId)) {
+        if (StringUtil.IsNullOrEmpty(jobId)) {
           throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.",
               "Id", "AbortJob");
         }

@@ -8,11 +8,11 @@ internal class AttachmentDownloadCommand:ICommand,IExecutionContext {
     DataRow2 request=context.lP();
     StringUtil.NC(context.lw(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
-    if (StringUtil.dw(context.ll("ObjectId"))) {
+    if (StringUtil.IsNullOrEmpty(context.ll("ObjectId"))) {
       throw new ConnectorException("The ObjectId field must be specified to retrieve attachments.");
     }
     var localPath="";
-    if (StringUtil.dw(context.ll("localpath"))) {
+    if (StringUtil.IsNullOrEmpty(context.ll("localpath"))) {
       localPath=new DirectoryReader(".").c();
     } else {
       localPath=context.ll("localpath");
@@ -23,13 +23,13 @@ internal class AttachmentDownloadCommand:ICommand,IExecutionContext {
       context.Bt(new ContentVersionSaveCommand(),request);
     } else {
       do {
-        if (!StringUtil.dw(context.ll("Id"))) {
+        if (!StringUtil.IsNullOrEmpty(context.ll("Id"))) {
           request.Ie("query","SELECT Name,Body FROM Attachment WHERE Id = '"+StringUtil.dL(context.ll("Id"))+"'");
           ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
-        } else if (!StringUtil.dw(context.ll("Name"))) {
+        } else if (!StringUtil.IsNullOrEmpty(context.ll("Name"))) {
           request.Ie("query","SELECT Name,Body FROM Attachment WHERE Name = '"+StringUtil.dL(context.ll("Name"))+"' And ParentId='"+StringUtil.dL(context.ll("ObjectId"))+"'");
           ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
-        } else if (StringUtil.dw(nextPage)) {
+        } else if (StringUtil.IsNullOrEmpty(nextPage)) {
           request.Ie("query","SELECT Name,Body FROM Attachment WHERE ParentId = '"+StringUtil.dL(context.ll("ObjectId"))+"'");
           ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
         } else {//query more
@@ -38,7 +38,7 @@ internal class AttachmentDownloadCommand:ICommand,IExecutionContext {
         }
         for (var i=0;i<attachments.n();i++) {
           var row=(IResponseRecord)attachments.V(i);
-          if (!StringUtil.dw(row.o("body"))&&!StringUtil.dw(row.o("name"))) {
+          if (!StringUtil.IsNullOrEmpty(row.o("body"))&&!StringUtil.IsNullOrEmpty(row.o("name"))) {
             var fileName=StringUtil.L(row.o("name"));
             var fullPath=System.IO.Path.Combine(localPath,fileName);
             String attachmentbase64=row.o("body");
@@ -50,7 +50,7 @@ internal class AttachmentDownloadCommand:ICommand,IExecutionContext {
           }
         }
         attachments.Clear();
-      } while (!StringUtil.dw(nextPage));
+      } while (!StringUtil.IsNullOrEmpty(nextPage));
     }
   }
   void IExecutionContext.OnRecord(DataRow2 row) { ReadResponse(row); }

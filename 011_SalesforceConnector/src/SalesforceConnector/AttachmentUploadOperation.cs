@@ -66,7 +66,7 @@ namespace SalesforceConnector
       }
       else
       {
-        if (StringUtil.dw(input.lz("objectid")))
+        if (StringUtil.IsNullOrEmpty(input.lz("objectid")))
         {
           throw new ConnectorException("The attribute ObjectId is required.");
         }
@@ -75,7 +75,7 @@ namespace SalesforceConnector
         string fileName;
         // Base64 data with a file name takes precedence over FullPath; in Lightning mode only
         // FullPath is accepted.
-        if (!StringUtil.dw(input.lz("base64data")) && !StringUtil.dw(input.lz("filename")))
+        if (!StringUtil.IsNullOrEmpty(input.lz("base64data")) && !StringUtil.IsNullOrEmpty(input.lz("filename")))
         {
           if (lightningMode)
           {
@@ -86,7 +86,7 @@ namespace SalesforceConnector
         }
         else
         {
-          if (StringUtil.dw(input.lz("fullpath")))
+          if (StringUtil.IsNullOrEmpty(input.lz("fullpath")))
           {
             throw new ConnectorException("You must specify either the Base64Data and the FileName or the FullPath to the file.");
           }
@@ -96,7 +96,7 @@ namespace SalesforceConnector
           {
             throw new ConnectorException("Could not locate the file specified in the FullPath.");
           }
-          if (StringUtil.dw(input.lz("filename")))
+          if (StringUtil.IsNullOrEmpty(input.lz("filename")))
           {
             // Without a file name, the text after the last backslash or path separator of the
             // path is used, e.g. "C:\docs\a.pdf" or "/docs/a.pdf" gives "a.pdf".
@@ -112,7 +112,7 @@ namespace SalesforceConnector
         string contentType = AttachmentUploadCommand.GetColumnInfos(fileName);
         // When called as part of a batch, the prepared values are returned as a row instead of
         // being sent.
-        if (!StringUtil.dw(input.lz("isBatchUpload")) && StringUtil.Qe(input.lz("isBatchUpload"), "true"))
+        if (!StringUtil.IsNullOrEmpty(input.lz("isBatchUpload")) && StringUtil.Qe(input.lz("isBatchUpload"), "true"))
         {
           context.BC("objectid", input.lz("objectid"));
           context.BC("filename", fileName);
@@ -152,11 +152,11 @@ namespace SalesforceConnector
     /// </summary>
     private void EmitIds(CommandContext context, string ids, string columnName)
     {
-      if (!StringUtil.dw(ids))
+      if (!StringUtil.IsNullOrEmpty(ids))
       {
         foreach (string id in StringUtil.dL(ids, ","))
         {
-          if (!StringUtil.dw(id))
+          if (!StringUtil.IsNullOrEmpty(id))
           {
             context.BC(columnName, id);
             context.ll();
@@ -225,7 +225,7 @@ namespace SalesforceConnector
         throw new ConnectorException("Unexpected error. Could not create the documentLink. Please make sure you specified correct inputs, otherwise contact our support team.");
       }
       string linkId = results[0].lz("id");
-      return !StringUtil.dw(linkId);
+      return !StringUtil.IsNullOrEmpty(linkId);
     }
     private static string GetContentDocumentId(CommandContext context, DataRow2 input, string contentVersionId)
     {
@@ -246,7 +246,7 @@ namespace SalesforceConnector
     }
     private static string CreateContentVersion(CommandContext context, DataRow2 input)
     {
-      if (StringUtil.dw(input.lz("fullpath")))
+      if (StringUtil.IsNullOrEmpty(input.lz("fullpath")))
       {
         throw ErrorFactory2.L("500", "", new object[0]);
       }

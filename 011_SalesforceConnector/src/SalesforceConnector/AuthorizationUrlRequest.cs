@@ -17,8 +17,8 @@ namespace SalesforceConnector
             url.Append("?response_type=code");
             url.Append("&client_id=").Append(Uri.EscapeDataString(context.ll("oauth_client_id") ?? ""));
             url.Append("&redirect_uri=").Append(Uri.EscapeDataString(StringUtil.Qn(context.ll("callbackurl"), context.ll("callback_url") ?? "")));
-            if (!StringUtil.dw(context.ll("scope"))) url.Append("&scope=").Append(Uri.EscapeDataString(context.ll("scope")));
-            if (!StringUtil.dw(context.ll("state"))) url.Append("&state=").Append(Uri.EscapeDataString(context.ll("state")));
+            if (!StringUtil.IsNullOrEmpty(context.ll("scope"))) url.Append("&scope=").Append(Uri.EscapeDataString(context.ll("scope")));
+            if (!StringUtil.IsNullOrEmpty(context.ll("state"))) url.Append("&state=").Append(Uri.EscapeDataString(context.ll("state")));
             context.BC("URL", url.ToString());
             context.ll();
         }

@@ -12,7 +12,7 @@ namespace SalesforceConnector
         public void Execute(CommandContext context)
         {
             string objectName = context.ll("objectname");
-            if (StringUtil.dw(objectName))
+            if (StringUtil.IsNullOrEmpty(objectName))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "ObjectName", "CreateJob");
             }

@@ -12,12 +12,12 @@ namespace SalesforceConnector
         public void Execute(CommandContext context)
         {
             string jobId = context.ll("jobid");
-            if (StringUtil.dw(jobId))
+            if (StringUtil.IsNullOrEmpty(jobId))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "JobId", "UploadJobDataV2");
             }
             string csv = context.ll("csvdata");
-            if (StringUtil.dw(csv) && !StringUtil.dw(context.ll("csvfilepath")))
+            if (StringUtil.IsNullOrEmpty(csv) && !StringUtil.IsNullOrEmpty(context.ll("csvfilepath")))
             {
                 csv = System.Text.Encoding.UTF8.GetString(FileReader.T(context, context.ll("csvfilepath"), 2));
             }

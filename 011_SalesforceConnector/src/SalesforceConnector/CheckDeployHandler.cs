@@ -12,7 +12,7 @@ namespace SalesforceConnector
         public void Execute(CommandContext context)
         {
             string body = context.ll("query");
-            if (StringUtil.dw(body))
+            if (StringUtil.IsNullOrEmpty(body))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "Query", "Metadata");
             }

@@ -29,7 +29,7 @@ namespace SalesforceConnector
       // Overrides take the form TABLE:COLUMN(SIZE);... and are parsed before any field is emitted
       // so ApplyMetadataOverrides can see them.
       string lString = Connection.GetConnectionProperty("metadataoverride");
-      if (!StringUtil.dw(lString))
+      if (!StringUtil.IsNullOrEmpty(lString))
       {
         this.ParseMetadataOverrides(lString);
       }
@@ -159,7 +159,7 @@ namespace SalesforceConnector
     {
       if (useBulkApi)
       {
-        if (!StringUtil.dw(a.lz("compoundFieldName")))
+        if (!StringUtil.IsNullOrEmpty(a.lz("compoundFieldName")))
         {
           this.compoundFields.L(a.lz("compoundFieldName"), "");
         }
@@ -225,7 +225,7 @@ namespace SalesforceConnector
       bool flag = StringUtil.QK(a.lz("polymorphicForeignKey"), false);
       // The relationship name is cleared for multi-target references when exactly one of
       // namepointing and polymorphicForeignKey is set, except on FolderId.
-      if (((lIsNamePointing && !flag) || (!lIsNamePointing && flag)) && (!StringUtil.dw(str1) && msWVar.ToString().IndexOf(',') > -1) && !text.Equals("FolderId"))
+      if (((lIsNamePointing && !flag) || (!lIsNamePointing && flag)) && (!StringUtil.IsNullOrEmpty(str1) && msWVar.ToString().IndexOf(',') > -1) && !text.Equals("FolderId"))
       {
         str1 = "";
       }
@@ -303,7 +303,7 @@ namespace SalesforceConnector
       string text1 = a.lz("masktype");
       // Masked fields are widened to fit their masked form: ssn/sin to at least 11, creditCard to
       // 19, nino to 13. An unparsable length becomes 2000.
-      if (!StringUtil.dw(a.lz("length")) && !StringUtil.dw(text1))
+      if (!StringUtil.IsNullOrEmpty(a.lz("length")) && !StringUtil.IsNullOrEmpty(text1))
       {
         int lInt32 = StringUtil.Qg(a.lz("length"), 2000);
         if (("ssn".Equals(text1) || "sin".Equals(text1)) && lInt32 < 11)
@@ -576,7 +576,7 @@ namespace SalesforceConnector
         string lString1 = StringHelper.S(str1, 0, num1).Trim();
         string lString2 = StringHelper.S(str1, num1 + 1, num2).Trim();
         string lString3 = StringHelper.S(str1, num2 + 1, num3).Trim();
-        if (StringUtil.dw(lString1) || StringUtil.dw(lString2) || StringUtil.dw(lString3))
+        if (StringUtil.IsNullOrEmpty(lString1) || StringUtil.IsNullOrEmpty(lString2) || StringUtil.IsNullOrEmpty(lString3))
           throw new ApiException("Salesforce", "Invalid MetadataOverride spec '" + str1 + "'. Must have non-empty table, column and size.");
         int p;
         try

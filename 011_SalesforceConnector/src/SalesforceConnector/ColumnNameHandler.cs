@@ -19,7 +19,7 @@ namespace SalesforceConnector
         public void Execute(CommandContext context)
         {
             string objectName = StringUtil.Qn(context.ll("objectname"), context.ll("tablename"));
-            if (StringUtil.dw(objectName))
+            if (StringUtil.IsNullOrEmpty(objectName))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "ObjectName", "DescribeObject");
             }
@@ -56,7 +56,7 @@ namespace SalesforceConnector
 
         private void AddRelationship(DataRow2 row)
         {
-            if (StringUtil.dw(row.lz("relationshipName"))) return;
+            if (StringUtil.IsNullOrEmpty(row.lz("relationshipName"))) return;
             if (relationshipNames.x() > 0)
             {
                 relationshipNames.du(",");

@@ -66,7 +66,7 @@ namespace SalesforceConnector
         string base64Data;
         string title;
         string extension;
-        if (!StringUtil.dw(input.lz("base64data")) && !StringUtil.dw(input.lz("title")) && !StringUtil.dw(input.lz("fileextension")))
+        if (!StringUtil.IsNullOrEmpty(input.lz("base64data")) && !StringUtil.IsNullOrEmpty(input.lz("title")) && !StringUtil.IsNullOrEmpty(input.lz("fileextension")))
         {
           base64Data = input.lz("base64data");
           title = input.lz("title");
@@ -75,7 +75,7 @@ namespace SalesforceConnector
         }
         else
         {
-          if (StringUtil.dw(input.lz("fullpath")))
+          if (StringUtil.IsNullOrEmpty(input.lz("fullpath")))
           {
             throw new ConnectorException("You must specify either the Base64Data, Title and the FileExtension or the FullPath to the file.");
           }
@@ -85,7 +85,7 @@ namespace SalesforceConnector
           {
             throw new ConnectorException("Could not locate the file specified in the FullPath.");
           }
-          if (StringUtil.dw(input.lz("title")))
+          if (StringUtil.IsNullOrEmpty(input.lz("title")))
           {
             // Without a title, the file name after the last backslash or path separator is used
             // as the title, extension included.
@@ -100,7 +100,7 @@ namespace SalesforceConnector
           // with no dot the whole title is used.
           extension = StringHelper.S(title, title.LastIndexOf('.') + 1, title.Length).ToLower();
         }
-        if (!StringUtil.dw(input.lz("isBatchUpload")) && StringUtil.QK(input.lz("isBatchUpload"), true))
+        if (!StringUtil.IsNullOrEmpty(input.lz("isBatchUpload")) && StringUtil.QK(input.lz("isBatchUpload"), true))
         {
           context.BC("title", title);
           context.BC("versiondata", base64Data);
@@ -133,11 +133,11 @@ namespace SalesforceConnector
     }
     private void EmitIds(CommandContext context, string ids, string columnName)
     {
-      if (!StringUtil.dw(ids))
+      if (!StringUtil.IsNullOrEmpty(ids))
       {
         foreach (string id in StringUtil.dL(ids, ","))
         {
-          if (!StringUtil.dw(id))
+          if (!StringUtil.IsNullOrEmpty(id))
           {
             context.BC(columnName, id);
             context.ll();
@@ -163,7 +163,7 @@ namespace SalesforceConnector
           ((IRequestExecutor)ExecutionContext).Kv(new AddRecordOperation(), RequestParams, this);
         }
         // Rows without an id are not recorded, so failed items yield no output row.
-        if (!StringUtil.dw(row.lz("id")))
+        if (!StringUtil.IsNullOrEmpty(row.lz("id")))
         {
           uploadedIds = uploadedIds + (row.lz("id")) + ",";
         }

@@ -9,19 +9,19 @@ internal class ContentDownloadCommand:ICommand,IExecutionContext {
     StringUtil.NC(context.lw(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
     var localPath="";
-    if (StringUtil.dw(context.ll("localpath"))) {
+    if (StringUtil.IsNullOrEmpty(context.ll("localpath"))) {
       localPath=new DirectoryReader(".").c();
     } else {
       localPath=context.ll("localpath");
     }
     do {
-      if (!StringUtil.dw(context.ll("Id"))) {
+      if (!StringUtil.IsNullOrEmpty(context.ll("Id"))) {
         request.Ie("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE ContentDocumentId = '"+StringUtil.dL(context.ll("Id"))+"' AND IsLatest = true");
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
-      } else if (!StringUtil.dw(context.ll("Title"))) {
+      } else if (!StringUtil.IsNullOrEmpty(context.ll("Title"))) {
         request.Ie("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE Title = '"+StringUtil.dL(context.ll("Title"))+"' AND IsLatest = true");
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
-      } else if (StringUtil.dw(nextPage)) {
+      } else if (StringUtil.IsNullOrEmpty(nextPage)) {
         request.Ie("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE IsLatest = true");
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
       } else {
@@ -30,8 +30,8 @@ internal class ContentDownloadCommand:ICommand,IExecutionContext {
       }
       for (var i=0;i<versions.n();i++) {
         var row=(IResponseRecord)versions.V(i);
-        if (!StringUtil.dw(row.o("versiondata"))&&!StringUtil.dw(row.o("title"))) {
-          var fileName=StringUtil.L(row.o("title"))+(StringUtil.dw(row.o("fileextension"))?"":"."+row.o("fileextension"));
+        if (!StringUtil.IsNullOrEmpty(row.o("versiondata"))&&!StringUtil.IsNullOrEmpty(row.o("title"))) {
+          var fileName=StringUtil.L(row.o("title"))+(StringUtil.IsNullOrEmpty(row.o("fileextension"))?"":"."+row.o("fileextension"));
           var fullPath=System.IO.Path.Combine(localPath,fileName);
           String attachmentbase64=row.o("versiondata");
           FileReader.W(context,StringUtil.AR(attachmentbase64),fullPath,2);
@@ -42,7 +42,7 @@ internal class ContentDownloadCommand:ICommand,IExecutionContext {
         }
       }
       versions.Clear();
-    } while (!StringUtil.dw(nextPage));
+    } while (!StringUtil.IsNullOrEmpty(nextPage));
   }
   public String GetRequestPath() {
     String path=null;

@@ -10,7 +10,7 @@ internal class ContentVersionSaveCommand:ICommand {
     var id=context.ll("id");
     var localPath=context.ll("localPath");
     var documentIds=GetContentDocumentIds(context,request,objectId);
-    if (StringUtil.dw(id)) {
+    if (StringUtil.IsNullOrEmpty(id)) {
       foreach (var documentId in documentIds) {
         SaveContentVersion(context,request,localPath,documentId);
       }

@@ -13,7 +13,7 @@ namespace SalesforceConnector
 
         public void Execute(CommandContext context)
         {
-            if (StringUtil.dw(context.ll("leadid")))
+            if (StringUtil.IsNullOrEmpty(context.ll("leadid")))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "LeadId", "ConvertLead");
             }
@@ -23,7 +23,7 @@ namespace SalesforceConnector
                 foreach (string field in Fields)
                 {
                     string value = context.ll(field);
-                    if (!StringUtil.dw(value)) lead.du("<").du(field).du(">").du(StringUtil.df(value)).du("</").du(field).du(">");
+                    if (!StringUtil.IsNullOrEmpty(value)) lead.du("<").du(field).du(">").du(StringUtil.df(value)).du("</").du(field).du(">");
                 }
                 lead.du("</leadConverts>");
                 c.E(lead.ToString());

@@ -11,7 +11,7 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            if (StringUtil.dw(context.ll("objectname")))
+            if (StringUtil.IsNullOrEmpty(context.ll("objectname")))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "ObjectName", "CreateJobV2");
             }
@@ -19,9 +19,9 @@ namespace SalesforceConnector
             job["object"] = context.ll("objectname");
             job["operation"] = StringUtil.Qn(context.ll("action"), "insert").ToLowerInvariant();
             job["contentType"] = "CSV";
-            if (!StringUtil.dw(context.ll("externalidcolumn"))) job["externalIdFieldName"] = context.ll("externalidcolumn");
-            if (!StringUtil.dw(context.ll("columndelimiter"))) job["columnDelimiter"] = context.ll("columndelimiter");
-            if (!StringUtil.dw(context.ll("lineending"))) job["lineEnding"] = context.ll("lineending");
+            if (!StringUtil.IsNullOrEmpty(context.ll("externalidcolumn"))) job["externalIdFieldName"] = context.ll("externalidcolumn");
+            if (!StringUtil.IsNullOrEmpty(context.ll("columndelimiter"))) job["columnDelimiter"] = context.ll("columndelimiter");
+            if (!StringUtil.IsNullOrEmpty(context.ll("lineending"))) job["lineEnding"] = context.ll("lineending");
             BulkApi.PushJson(context, BulkApi.SendV2(this, context, "POST", "/jobs/ingest", new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(job), null));
         }
     }

@@ -24,11 +24,11 @@ namespace SalesforceConnector
 			httptestfile = Connection.GetConnectionProperty("httptestfile");
 
 			// Use the supplied or default start and end time parameters.
-			if (!StringUtil.dw(given_startTime))
+			if (!StringUtil.IsNullOrEmpty(given_startTime))
 			{
 				startTime = DateValue.Q(given_startTime);
 			}
-			else if (StringUtil.dw(given_endTime) && !StringUtil.dw(httptestfile))
+			else if (StringUtil.IsNullOrEmpty(given_endTime) && !StringUtil.IsNullOrEmpty(httptestfile))
 			{
 				// This is only done when we are doing this as unit tests
 				// Unit tests are testing for startTime with only 1 parameter.
@@ -36,11 +36,11 @@ namespace SalesforceConnector
 				startTime = DateValue.Q(given_startTime);
 			}
 
-			if (!StringUtil.dw(given_endTime))
+			if (!StringUtil.IsNullOrEmpty(given_endTime))
 			{
 				endTime = DateValue.Q(given_endTime);
 			}
-			else if (!StringUtil.dw(httptestfile))
+			else if (!StringUtil.IsNullOrEmpty(httptestfile))
 			{
 				// When running unit tests, endTime = startTime+7 instead of NOW
 				endTime = DateValue.Q(given_startTime);
@@ -57,7 +57,7 @@ namespace SalesforceConnector
 
 
 			DateValue SystemModstampFilteringDateTime;
-			if (StringUtil.dw(SystemModstampFilteringDate))
+			if (StringUtil.IsNullOrEmpty(SystemModstampFilteringDate))
 			{
 				SystemModstampFilteringDateTime = DateValue.o();
 			}
@@ -71,7 +71,7 @@ namespace SalesforceConnector
 
 			if (endTime.HC(SystemModstampFilteringDateTime) >= 0)
 			{
-				if (StringUtil.dw(Connection.GetConnectionProperty("httptestfile")))
+				if (StringUtil.IsNullOrEmpty(Connection.GetConnectionProperty("httptestfile")))
 				{
 					// The unit tests will explode if we randomly change the test file starting
 					// date time. So, this only applies to non-unit test files.

@@ -9,7 +9,7 @@ internal class DeployCommand:ICommand,IExecutionContext {
     DataRow2 request=context.lP();
     StringUtil.NC(context.lw(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
-    if (StringUtil.dw(request.lz("FullPath"))) {
+    if (StringUtil.IsNullOrEmpty(request.lz("FullPath"))) {
       throw ErrorFactory2.L("",StringUtil.dV("The attribute {0} is required by {1}.","FullPath","Deploy"));
     }
     try {
@@ -19,7 +19,7 @@ internal class DeployCommand:ICommand,IExecutionContext {
     }
     var finished=false;
     do {
-      if (StringUtil.dw(request.lz("id"))) {
+      if (StringUtil.IsNullOrEmpty(request.lz("id"))) {
         var body=new TextBuilder();
         body.du("<deploy xmlns=\"http://soap.sforce.com/2006/04/metadata\"><ZipFile>").du(zipContent).du("</ZipFile>");
         body.du("<DeployOptions>");
@@ -30,12 +30,12 @@ internal class DeployCommand:ICommand,IExecutionContext {
         body.du("<performRetrieve>").du(SalesforceStatementProcessor.ToBoolText(request,"performRetrieve",false)).du("</performRetrieve>");
         body.du("<purgeOnDelete>").du(SalesforceStatementProcessor.ToBoolText(request,"purgeOnDelete",false)).du("</purgeOnDelete>");
         body.du("<runAllTests>").du(SalesforceStatementProcessor.ToBoolText(request,"runAllTests",false)).du("</runAllTests>");
-        if (!StringUtil.dw(request.lz("RunTests"))) {
+        if (!StringUtil.IsNullOrEmpty(request.lz("RunTests"))) {
           body.du("<runTests>").du(request.lz("runTests")).du("</runTests>");
         }
         body.du("<rollbackOnError>").du(SalesforceStatementProcessor.ToBoolText(request,"rollbackOnError",true)).du("</rollbackOnError>");
         body.du("<singlePackage>").du(SalesforceStatementProcessor.ToBoolText(request,"singlePackage",false)).du("</singlePackage>");
-        if (!StringUtil.dw(request.lz("testLevel"))) {
+        if (!StringUtil.IsNullOrEmpty(request.lz("testLevel"))) {
           body.du("<testLevel>").du(request.lz("testLevel")).du("</testLevel>");
         }
         body.du("</DeployOptions></deploy>");
@@ -48,8 +48,8 @@ internal class DeployCommand:ICommand,IExecutionContext {
       context.Kv(new CheckDeployHandler(),request,this);
       for (var i=0;i<results.n();i++) {
         var result=(IResponseRecord)results.V(i);
-        if (!StringUtil.dw(result.o("id"))) {
-          if (!StringUtil.dw(result.o("status"))) {
+        if (!StringUtil.IsNullOrEmpty(result.o("id"))) {
+          if (!StringUtil.IsNullOrEmpty(result.o("status"))) {
             if (!(StringUtil.Qe(result.o("status"),"pending")||StringUtil.Qe(result.o("status"),"inprogress")||StringUtil.Qe(result.o("status"),"canceling"))) {
               context.lG().dm(false);
               context.BC("JobId",result.o("id"));
@@ -68,7 +68,7 @@ internal class DeployCommand:ICommand,IExecutionContext {
             }
           }
           try {
-            if (StringUtil.dw(context.ll(""))) {
+            if (StringUtil.IsNullOrEmpty(context.ll(""))) {
               System.Threading.Thread.Sleep(delay);
               delay*=2;
             }
@@ -81,7 +81,7 @@ internal class DeployCommand:ICommand,IExecutionContext {
         break;
       }
       results.Clear();
-    } while (!StringUtil.dw(request.lz("id")));
+    } while (!StringUtil.IsNullOrEmpty(request.lz("id")));
   }
   private string ReadZipFileAsBase64() {
     var zipFile=new DirectoryReader(context.ll("FullPath"));

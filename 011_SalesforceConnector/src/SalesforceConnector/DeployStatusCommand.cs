@@ -7,7 +7,7 @@ internal class DeployStatusCommand:ICommand,IExecutionContext {
     DataRow2 request=context.lP();
     StringUtil.NC(context.lw(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
-    if (StringUtil.dw(request.lz("JobId"))) {
+    if (StringUtil.IsNullOrEmpty(request.lz("JobId"))) {
       ErrorFactory2.L("",StringUtil.dV("The attribute {0} is required by {1}.","JobId","DeployDetails"));
     }
     request.Ie("repeatelementpath","/Envelope/Body/checkDeployStatusResponse/result/details");

@@ -10,26 +10,26 @@ internal class DocumentDownloadCommand:ICommand,IExecutionContext {
     StringUtil.NC(context.lw(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
     request.Ie("timeout","0");
-    if (StringUtil.dw(context.ll("localpath"))) {
+    if (StringUtil.IsNullOrEmpty(context.ll("localpath"))) {
       localpath=new DirectoryReader(".").c();
     } else {
       localpath=context.ll("localpath");
     }
     do {
-      if (!StringUtil.dw(context.ll("Id"))) {
+      if (!StringUtil.IsNullOrEmpty(context.ll("Id"))) {
         request.Ie("query","SELECT Name,Body FROM Document WHERE Id = '"+StringUtil.dL(context.ll("Id"))+"'");
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
-      } else if (!StringUtil.dw(context.ll("Name"))) {
+      } else if (!StringUtil.IsNullOrEmpty(context.ll("Name"))) {
         var folderClause="";
-        if (!StringUtil.dw(context.ll("Folderid"))) {
+        if (!StringUtil.IsNullOrEmpty(context.ll("Folderid"))) {
           folderClause=" AND Folderid = '"+StringUtil.dL(context.ll("Folderid"))+"'";
         }
         request.Ie("query","SELECT Name,Body FROM Document WHERE Name = '"+StringUtil.dL(context.ll("Name"))+"' "+folderClause);
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
-      } else if (!StringUtil.dw(context.ll("Folderid"))) {
+      } else if (!StringUtil.IsNullOrEmpty(context.ll("Folderid"))) {
         request.Ie("query","SELECT Name,Body FROM Document WHERE Folderid = '"+StringUtil.dL(context.ll("Folderid"))+"'");
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
-      } else if (StringUtil.dw(nextPage)) {
+      } else if (StringUtil.IsNullOrEmpty(nextPage)) {
         request.Ie("query","SELECT Name,Body FROM Document");
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
       } else {//query more
@@ -38,7 +38,7 @@ internal class DocumentDownloadCommand:ICommand,IExecutionContext {
       }
       for (var i=0;i<documents.n();i++) {
         var row=(IResponseRecord)documents.V(i);
-        if (!StringUtil.dw(row.o("body"))&&!StringUtil.dw(row.o("name"))) {
+        if (!StringUtil.IsNullOrEmpty(row.o("body"))&&!StringUtil.IsNullOrEmpty(row.o("name"))) {
           var fileName=StringUtil.L(row.o("name"));
           var fullPath=System.IO.Path.Combine(localpath,fileName);
           String attachmentbase64=row.o("body");
@@ -50,7 +50,7 @@ internal class DocumentDownloadCommand:ICommand,IExecutionContext {
         }
       }
       documents.Clear();
-    } while (!StringUtil.dw(nextPage));
+    } while (!StringUtil.IsNullOrEmpty(nextPage));
   }
   void IExecutionContext.OnRecord(DataRow2 row) { ReadResponse(row); }
   public void ReadResponse(DataRow2 row) {

@@ -60,20 +60,20 @@ namespace SalesforceConnector
       }
       else
       {
-        if (StringUtil.dw(input.lz("folderid")))
+        if (StringUtil.IsNullOrEmpty(input.lz("folderid")))
         {
           throw new ConnectorException("The attribute FolderId is required.");
         }
         string base64Data;
         string name;
-        if (!StringUtil.dw(input.lz("base64data")) && !StringUtil.dw(input.lz("name")))
+        if (!StringUtil.IsNullOrEmpty(input.lz("base64data")) && !StringUtil.IsNullOrEmpty(input.lz("name")))
         {
           base64Data = input.lz("base64data");
           name = input.lz("name");
         }
         else
         {
-          if (StringUtil.dw(input.lz("fullpath")))
+          if (StringUtil.IsNullOrEmpty(input.lz("fullpath")))
           {
             throw new ConnectorException("You must specify either the Base64Data and the FileName or the FullPath to the file.");
           }
@@ -83,7 +83,7 @@ namespace SalesforceConnector
           {
             throw new ConnectorException("Could not locate the file specified in the FullPath.");
           }
-          if (StringUtil.dw(input.lz("name")))
+          if (StringUtil.IsNullOrEmpty(input.lz("name")))
           {
             // Without a name, the text after the last backslash or path separator of the path is used.
             name = StringHelper.S(fullPath, fullPath.LastIndexOfAny(new[] { '\\', System.IO.Path.DirectorySeparatorChar }) + 1, fullPath.Length);
@@ -99,7 +99,7 @@ namespace SalesforceConnector
         string contentType = AttachmentUploadCommand.GetColumnInfos(name);
         // When called as part of a batch, the prepared values are returned as a row instead of
         // being sent.
-        if (!StringUtil.dw(input.lz("isBatchUpload")) && StringUtil.QK(input.lz("isBatchUpload"), true))
+        if (!StringUtil.IsNullOrEmpty(input.lz("isBatchUpload")) && StringUtil.QK(input.lz("isBatchUpload"), true))
         {
           context.BC("folderid", input.lz("folderid"));
           context.BC("name", name);
@@ -129,11 +129,11 @@ namespace SalesforceConnector
     }
     private void EmitIds(CommandContext context, string ids, string columnName)
     {
-      if (!StringUtil.dw(ids))
+      if (!StringUtil.IsNullOrEmpty(ids))
       {
         foreach (string id in StringUtil.dL(ids, ","))
         {
-          if (!StringUtil.dw(id))
+          if (!StringUtil.IsNullOrEmpty(id))
           {
             context.BC(columnName, id);
             context.ll();
@@ -159,7 +159,7 @@ namespace SalesforceConnector
           ((IRequestExecutor)ExecutionContext).Kv(new AddRecordOperation(), RequestParams, this);
         }
         // Rows without an id are not recorded, so failed items yield no output row.
-        if (!StringUtil.dw(row.lz("id")))
+        if (!StringUtil.IsNullOrEmpty(row.lz("id")))
         {
           uploadedIds = uploadedIds + (row.lz("id")) + ",";
         }

@@ -95,7 +95,7 @@ namespace SalesforceConnector
         a.BC("DataTypeName", "string");
         flag = true;
       }
-      if (!StringUtil.dw(lString10) && !StringUtil.dw(lString9))
+      if (!StringUtil.IsNullOrEmpty(lString10) && !StringUtil.IsNullOrEmpty(lString9))
       {
         int lInt32 = StringUtil.Qg(lString10, 2000);
         if (("ssn".Equals(lString9) || "sin".Equals(lString9)) && lInt32 < 11)

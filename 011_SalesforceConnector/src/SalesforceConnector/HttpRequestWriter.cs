@@ -77,12 +77,12 @@ namespace SalesforceConnector
             int timeout = StringUtil.Qg(request.Settings.lz("timeout"), 0);
             if (timeout > 0) web.Timeout = timeout * 1000;
             string proxyServer = request.Settings.lz("proxyserver");
-            if (!StringUtil.dw(proxyServer))
+            if (!StringUtil.IsNullOrEmpty(proxyServer))
             {
                 web.Proxy = new WebProxy(proxyServer, StringUtil.Qg(request.Settings.lz("proxyport"), 80));
             }
             string acceptedCertificate = request.Settings.lz("sslservercert");
-            if (!StringUtil.dw(acceptedCertificate))
+            if (!StringUtil.IsNullOrEmpty(acceptedCertificate))
             {
                 web.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => AcceptCertificate(acceptedCertificate, certificate, errors);
             }

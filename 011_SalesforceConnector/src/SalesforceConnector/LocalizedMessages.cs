@@ -13,7 +13,7 @@ namespace SalesforceConnector {
             string result = label;
             if (language.Equals(ResourceSetup.c)) {
                 string translated = translations.U(label);
-                if (!StringUtil.dw(translated)) {
+                if (!StringUtil.IsNullOrEmpty(translated)) {
                     result = translated;
                 }
             }

@@ -13,9 +13,9 @@ namespace SalesforceConnector
         {
             string objectType = context.ll("objecttype");
             string master = context.ll("masterrecordid");
-            if (StringUtil.dw(objectType) || StringUtil.dw(master))
+            if (StringUtil.IsNullOrEmpty(objectType) || StringUtil.IsNullOrEmpty(master))
             {
-                throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", StringUtil.dw(objectType) ? "ObjectType" : "MasterRecordId", "Merge");
+                throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", StringUtil.IsNullOrEmpty(objectType) ? "ObjectType" : "MasterRecordId", "Merge");
             }
             SoapCall.Run(this, context, SoapCall.Enterprise, false, "merge", c =>
             {

@@ -13,20 +13,20 @@ namespace SalesforceConnector {
             int delay = 1000;
             do
             {
-                if (StringUtil.dw(parameters.lz("id")))
+                if (StringUtil.IsNullOrEmpty(parameters.lz("id")))
                 {
                     TextBuilder request = new TextBuilder();
                     request.du("<retrieve xmlns=\"http://soap.sforce.com/2006/04/metadata\">");
                     request.du("<retrieveRequest>");
                     request.du("<apiVersion>").du(connection.GetConnectionProperty("apiversion")).du("</apiVersion>");
-                    if (!StringUtil.dw(parameters.lz("packageNames")))
+                    if (!StringUtil.IsNullOrEmpty(parameters.lz("packageNames")))
                     {
                         request.du("<packageNames>").du(System.Security.SecurityElement.Escape(parameters.lz("packageNames"))).du("</packageNames>");
                     }
                     request.du("<singlePackage>").du(SalesforceStatementProcessor.ToBoolText(parameters, "SinglePackage", false)).du("</singlePackage>");
-                    if (!StringUtil.dw(parameters.lz("specificFiles")))
+                    if (!StringUtil.IsNullOrEmpty(parameters.lz("specificFiles")))
                     {
-                        if (!(StringUtil.dw(parameters.lz("packageNames")) && StringUtil.QK(parameters.lz("SinglePackage"), false)))
+                        if (!(StringUtil.IsNullOrEmpty(parameters.lz("packageNames")) && StringUtil.QK(parameters.lz("SinglePackage"), false)))
                         {
                             throw ErrorFactory2.L("", "When setting 'SpecificFiles' parameter, 'PackageNames' must be set to null and 'SinglePackage' must be set to true.", new object[0]);
                         }
@@ -46,16 +46,16 @@ namespace SalesforceConnector {
                 for (int index = 0; index < responses.n(); index++)
                 {
                     IResponseRecord response = (IResponseRecord)responses.V(index);
-                    if (StringUtil.dw(response.o("id")))
+                    if (StringUtil.IsNullOrEmpty(response.o("id")))
                     {
                         continue;
                     }
-                    if (!StringUtil.dw(response.o("status")))
+                    if (!StringUtil.IsNullOrEmpty(response.o("status")))
                     {
                         if (StringUtil.Qe(response.o("status"), "succeeded"))
                         {
                             string fileName = "retrieveResults.zip";
-                            if (!StringUtil.dw(context.ll("DownloadLocation")))
+                            if (!StringUtil.IsNullOrEmpty(context.ll("DownloadLocation")))
                             {
                                 fileName = context.ll("DownloadLocation") + "/" + fileName;
                             }
@@ -77,7 +77,7 @@ namespace SalesforceConnector {
                     }
                     try
                     {
-                        if (StringUtil.dw(context.ll("")))
+                        if (StringUtil.IsNullOrEmpty(context.ll("")))
                         {
                             System.Threading.Thread.Sleep(delay);
                             delay *= 2;
@@ -89,7 +89,7 @@ namespace SalesforceConnector {
                     parameters.Ie("id", response.o("id"));
                 }
                 responses.Clear();
-            } while (!StringUtil.dw(parameters.lz("id")));
+            } while (!StringUtil.IsNullOrEmpty(parameters.lz("id")));
         }
         
         private string BuildUnpackagedXml(string[] typeEntries, string apiVersion)
@@ -113,7 +113,7 @@ namespace SalesforceConnector {
         
         private string[] ReadManifestTypes(string manifestLocation)
         {
-            if (StringUtil.dw(manifestLocation))
+            if (StringUtil.IsNullOrEmpty(manifestLocation))
             {
                 return new string[] { "members=*;name=CustomObject" };
             }

@@ -142,7 +142,7 @@ namespace SalesforceConnector
         public override void aY(string message, int level)
         {
             string file = GetConnectionProperty("logfile");
-            if (!StringUtil.dw(file) && level <= StringUtil.Qg(GetConnectionProperty("verbosity"), 1))
+            if (!StringUtil.IsNullOrEmpty(file) && level <= StringUtil.Qg(GetConnectionProperty("verbosity"), 1))
             {
                 Logger.getInstance(file).Log(level, message);
             }
@@ -717,7 +717,7 @@ namespace SalesforceConnector
         /// </summary>
         internal SqlParser OnView(string query, SqlParser statement)
         {
-            if (StringUtil.dw(query) || statement == null || statement.GetStatementType() != StatementType.SELECT) return statement;
+            if (StringUtil.IsNullOrEmpty(query) || statement == null || statement.GetStatementType() != StatementType.SELECT) return statement;
             viewStatement = statement;
             SqlParser view = new SqlParser(query);
             viewLimit = view.GetSelect().GetLimit();

@@ -32,7 +32,7 @@ namespace SalesforceConnector
 
 			// Order items can only be fetched for one order, so a missing OrderId fails before any
 			// request.
-			if (StringUtil.dw(orderId))
+			if (StringUtil.IsNullOrEmpty(orderId))
 			{
 				throw ErrorFactory2.L("", "OrderId is required when executing SELECT statements against the OrderItemsRest table.");
 			}
@@ -90,7 +90,7 @@ namespace SalesforceConnector
 
 				// Item URLs are read at indexes 0, 1, 2 and so on, and reading stops at the first
 				// empty one.
-				while (!StringUtil.dw(context.lG().lz("orderitems.records." + index + ".attributes.url")))
+				while (!StringUtil.IsNullOrEmpty(context.lG().lz("orderitems.records." + index + ".attributes.url")))
 				{
 					linkUrls.Add(context.lG().lz("orderitems.records." + index + ".attributes.url"));
 

@@ -45,7 +45,7 @@ namespace SalesforceConnector
 				else
 				{
 					string text3 = PhantomTableProvider.GetColumnSubsetRange(d);
-					bool flag3 = StringUtil.dw(text3);
+					bool flag3 = StringUtil.IsNullOrEmpty(text3);
 					if (flag3)
 					{
 						result = null;
@@ -116,7 +116,7 @@ namespace SalesforceConnector
 				else
 				{
 					text = PhantomTableProvider.GetColumnSubsetRange(d);
-					bool flag3 = StringUtil.dw(text);
+					bool flag3 = StringUtil.IsNullOrEmpty(text);
 					if (flag3)
 					{
 						result = null;
@@ -227,7 +227,7 @@ namespace SalesforceConnector
 
 		private static bool IsColumnInRange(string a, string c)
 		{
-			bool flag = StringUtil.dw(c);
+			bool flag = StringUtil.IsNullOrEmpty(c);
 			bool result;
 			if (flag)
 			{
@@ -254,7 +254,7 @@ namespace SalesforceConnector
 
 		public static bool IsPhantomTable(string a)
 		{
-			return PhantomTableProvider.IsQueryAllTable(a) || !StringUtil.dw(PhantomTableProvider.GetColumnSubsetRange(a));
+			return PhantomTableProvider.IsQueryAllTable(a) || !StringUtil.IsNullOrEmpty(PhantomTableProvider.GetColumnSubsetRange(a));
 		}
 
 		public PhantomTableProvider()

@@ -34,7 +34,7 @@ namespace SalesforceConnector
 				EvdeFen.Sql.IDataAccess mfa = new MfaDataAccess(c, retry, new MfaTokenHandler());
 				// MFA is only considered when authscheme matches "okta" and SSOProperties is
 				// non-empty. In every other case the standard layer is returned.
-				bool flag2 = !StringUtil.Qe(c.GetConnectionProperty("authscheme"), "okta") || StringUtil.dw(c.GetConnectionProperty("SSOProperties"));
+				bool flag2 = !StringUtil.Qe(c.GetConnectionProperty("authscheme"), "okta") || StringUtil.IsNullOrEmpty(c.GetConnectionProperty("SSOProperties"));
 				if (flag2)
 				{
 					result = standard;
@@ -81,7 +81,7 @@ namespace SalesforceConnector
 				EvdeFen.Sql.IDataAccess retry2 = new RetryDataAccess(c, logging2);
 				EvdeFen.Sql.IDataAccess standard2 = new StandardDataAccess(c, retry2);
 				EvdeFen.Sql.IDataAccess mfa2 = new MfaDataAccess(c, retry2, new MfaTokenHandler());
-				bool flag6 = !StringUtil.Qe(c.GetConnectionProperty("authscheme"), "okta") || StringUtil.dw(c.GetConnectionProperty("SSOProperties"));
+				bool flag6 = !StringUtil.Qe(c.GetConnectionProperty("authscheme"), "okta") || StringUtil.IsNullOrEmpty(c.GetConnectionProperty("SSOProperties"));
 				if (flag6)
 				{
 					result = standard2;

@@ -12,7 +12,7 @@ namespace SalesforceConnector {
             string batchId = ExecutionContext.ll("batchid");
             string resultId = ExecutionContext.ll("resultid");
             string nextPage = ExecutionContext.ll("rows@next");
-            if (!StringUtil.dw(nextPage)) {
+            if (!StringUtil.IsNullOrEmpty(nextPage)) {
                 nextPage = ResumeFromNextPage(resultId, nextPage);
             }
             else {
@@ -31,8 +31,8 @@ namespace SalesforceConnector {
             string batchId = ExecutionContext.ll("batchid");
             string jobId = ExecutionContext.ll("jobid");
             string query = ExecutionContext.ll("query");
-            if (StringUtil.dw(batchId) || StringUtil.dw(jobId)) {
-                if (StringUtil.dw(query)) {
+            if (StringUtil.IsNullOrEmpty(batchId) || StringUtil.IsNullOrEmpty(jobId)) {
+                if (StringUtil.IsNullOrEmpty(query)) {
                     throw new ApiException("Query batch invalid input", "Query or BatchId and JobId should be specified : order to execute this stored procedure.");
                 }
                 ValidateQuery();
@@ -44,7 +44,7 @@ namespace SalesforceConnector {
 
         private void ValidateQuery() {
             string query = ExecutionContext.ll("Query");
-            if (StringUtil.dw(query)) {
+            if (StringUtil.IsNullOrEmpty(query)) {
                 return;
             }
             try {
@@ -53,7 +53,7 @@ namespace SalesforceConnector {
                     throw new ApiException("Query Validation", "Invalid SELECT statement");
                 }
                 objectName = parser.GetStatement().GetTableName();
-                if (StringUtil.dw(objectName)) {
+                if (StringUtil.IsNullOrEmpty(objectName)) {
                     throw new ApiException("Query Validation", "Invalid SELECT statement, table missing.");
                 }
                 EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns = parser.GetStatement().GetColumns();
@@ -105,7 +105,7 @@ namespace SalesforceConnector {
             string jobId = parameters.lz("jobid");
             DataRow2 request = ExecutionContext.lP();
             StringUtil.NC(parameters, request, false);
-            if (StringUtil.dw(jobId)) {
+            if (StringUtil.IsNullOrEmpty(jobId)) {
                 request.Ie("action", operation);
                 request.Ie("contenttype", contentType);
                 request.Ie("objectname", objectName);
@@ -121,7 +121,7 @@ namespace SalesforceConnector {
                 jobId = jobs[0].lz("id");
                 if (failedBatches > 0 || failedRecords > 0) {
                     ReportError("Query Batch", string.Concat(new object[] {
-                        StringUtil.dw(jobId) ? "Failed to create job." : "Specified job failed.",
+                        StringUtil.IsNullOrEmpty(jobId) ? "Failed to create job." : "Specified job failed.",
                         " Number of batches failed:",
                         failedBatches,
                         ". Number of records failed:",
@@ -130,7 +130,7 @@ namespace SalesforceConnector {
                 }
             }
             else {
-                ReportError("Query Batch", StringUtil.dw(jobId) ? "Failed to create job." : "Failed to get specified job");
+                ReportError("Query Batch", StringUtil.IsNullOrEmpty(jobId) ? "Failed to create job." : "Failed to get specified job");
             }
             return jobId;
         }
@@ -145,7 +145,7 @@ namespace SalesforceConnector {
             DataRow2 request = ExecutionContext.lP();
             StringUtil.NC(parameters, request, false);
             request.Ie("jobid", jobId);
-            if (StringUtil.dw(batchId)) {
+            if (StringUtil.IsNullOrEmpty(batchId)) {
                 request.Ie("id", jobId);
                 request.Ie("contenttype", contentType);
                 request.Ie("action", operation);
@@ -170,7 +170,7 @@ namespace SalesforceConnector {
             DataRow2[] batches = ExecutionContext.Bq(new BatchStatusRequest(), request);
             if (batches == null || batches.Length == 0) {
                 CloseJob(jobId);
-                throw new ApiException("Query Batch", StringUtil.dw(batchId) ? "Failed to create batch." : "Failed to get specified batch.");
+                throw new ApiException("Query Batch", StringUtil.IsNullOrEmpty(batchId) ? "Failed to create batch." : "Failed to get specified batch.");
             }
             foreach (DataRow2 batch in batches) {
                 string state = batch.lz("state");
@@ -189,15 +189,15 @@ namespace SalesforceConnector {
             ObjectList<string> resultIds = new ObjectList<string>();
             DataRow2 request = ExecutionContext.lP();
             StringUtil.NC(parameters, request, false);
-            if (StringUtil.dw(resultId)) {
+            if (StringUtil.IsNullOrEmpty(resultId)) {
                 request.Ie("jobid", jobId);
                 request.Ie("batchid", batchId);
                 DataRow2[] results = ExecutionContext.Bq(new BatchResultRequest(), request);
                 if (results != null && results.Length > 0) {
                     foreach (DataRow2 result in results) {
-                        string id = !StringUtil.dw(result.lz("id")) ? result.lz("id") : result.lz("result");
+                        string id = !StringUtil.IsNullOrEmpty(result.lz("id")) ? result.lz("id") : result.lz("result");
                         resultIds.Add(id);
-                        if (StringUtil.dw(id)) {
+                        if (StringUtil.IsNullOrEmpty(id)) {
                             ReportError("Batch Query", "Batch result failed. Error:" + result.lz("Errors_Message"));
                         }
                     }
@@ -213,7 +213,7 @@ namespace SalesforceConnector {
         }
 
         private void CloseJob(string jobId) {
-            if (StringUtil.dw(ExecutionContext.ll("jobid")) && !jobClosed) {
+            if (StringUtil.IsNullOrEmpty(ExecutionContext.ll("jobid")) && !jobClosed) {
                 try {
                     parameters.Ie("id", jobId);
                     ExecutionContext.Bq(new JobCloseRequest(), parameters);

@@ -12,7 +12,7 @@ namespace SalesforceConnector
         public void Execute(CommandContext context)
         {
             string locator = context.ll("querylocator");
-            if (StringUtil.dw(locator))
+            if (StringUtil.IsNullOrEmpty(locator))
             {
                 throw ErrorFactory2.L("QueryException", "The 'querylocator' input attribute must be specified.");
             }

@@ -8,7 +8,7 @@ namespace SalesforceConnector
 		{
 			Initialize(proc);
 			string objectName = proc.ll("objectName");
-			if (StringUtil.dw(objectName))
+			if (StringUtil.IsNullOrEmpty(objectName))
 			{
 				EvdeFen.Sql.TableInfo[] tables;
 				try

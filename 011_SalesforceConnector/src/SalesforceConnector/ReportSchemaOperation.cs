@@ -14,7 +14,7 @@ namespace SalesforceConnector
         public void Execute(CommandContext context)
         {
             string reportId = context.ll("reportid");
-            if (StringUtil.dw(reportId))
+            if (StringUtil.IsNullOrEmpty(reportId))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "ReportId", "CreateReportSchema");
             }
@@ -44,7 +44,7 @@ namespace SalesforceConnector
         private void RunReport(CommandContext context, string reportId)
         {
             string body = context.ll("customReportPostData");
-            string reply = BulkApi.SendV2(this, context, StringUtil.dw(body) ? "GET" : "POST", "/analytics/reports/" + reportId + "?includeDetails=true", StringUtil.dw(body) ? null : body, null);
+            string reply = BulkApi.SendV2(this, context, StringUtil.IsNullOrEmpty(body) ? "GET" : "POST", "/analytics/reports/" + reportId + "?includeDetails=true", StringUtil.IsNullOrEmpty(body) ? null : body, null);
             System.Collections.Generic.Dictionary<string, object> document = (System.Collections.Generic.Dictionary<string, object>)new System.Web.Script.Serialization.JavaScriptSerializer().DeserializeObject(reply);
             object[] columns = (object[])((System.Collections.Generic.Dictionary<string, object>)document["reportMetadata"])["detailColumns"];
             System.Collections.Generic.Dictionary<string, object> info = (System.Collections.Generic.Dictionary<string, object>)((System.Collections.Generic.Dictionary<string, object>)document["reportExtendedMetadata"])["detailColumnInfo"];

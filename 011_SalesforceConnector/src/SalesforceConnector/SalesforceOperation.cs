@@ -14,7 +14,7 @@ namespace SalesforceConnector
 			StringUtil.NC(proc.lw(), RequestParams, false);
 
 			operationName = proc.ll("operationname");
-			bool skip = !StringUtil.dw(operationName);
+			bool skip = !StringUtil.IsNullOrEmpty(operationName);
 			if (!skip)
 			{
 				throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "OperationName", "ExecuteOperation");
@@ -28,7 +28,7 @@ namespace SalesforceConnector
 			skip = !operationName.Equals("salesforceGetCustomReport");
 			if (!skip)
 			{
-				skip = StringUtil.dw(RequestParams.lz("reportFilter"));
+				skip = StringUtil.IsNullOrEmpty(RequestParams.lz("reportFilter"));
 				if (!skip)
 				{
 					RequestParams.Ie("customReportPostData", (BuildReportFilter(RequestParams.lz("reportFilter"))));
@@ -57,7 +57,7 @@ namespace SalesforceConnector
 
 					string expression;
 					expression = ConnectionStringParser2.wn(scr, "ReportFilter");
-					skip = StringUtil.dw(expression);
+					skip = StringUtil.IsNullOrEmpty(expression);
 					if (!skip)
 					{
 						RequestParams.Ie("ReportFilter", expression);

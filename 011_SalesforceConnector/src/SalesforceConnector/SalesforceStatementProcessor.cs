@@ -68,13 +68,13 @@ namespace SalesforceConnector
 				this.BulkStatement.SetRawNames(UseDisplayNames);
 			}
 
-			if (!StringUtil.dw(RequestParams.lz("PushTableNameAs")))
+			if (!StringUtil.IsNullOrEmpty(RequestParams.lz("PushTableNameAs")))
 			{
 				string q = RequestParams.lz("PushTableNameAs");
 				if (ParsedStatement != null && !h)
 				{
 					EvdeFen.Sql.SqlConditionNode r = ParsedStatement.GetStatement() != null ? ParsedStatement.GetStatement().GetCriteria() : null;
-					if (StringUtil.dw(RequestParams.lz("TableName")))
+					if (StringUtil.IsNullOrEmpty(RequestParams.lz("TableName")))
 					{
 						RequestParams.Ie(q, ConnectionStringParser2.wn(r, "TableName"));
 					}
@@ -430,7 +430,7 @@ namespace SalesforceConnector
 			bool e = false;
 			EvdeFen.Sql.StatementType h = GetStatementType();
 			string m = this.GetStatementTableName();
-			if (h != EvdeFen.Sql.StatementType.UNKNOWN && !StringUtil.dw(m))
+			if (h != EvdeFen.Sql.StatementType.UNKNOWN && !StringUtil.IsNullOrEmpty(m))
 			{
 				e = true;
 				if (h == EvdeFen.Sql.StatementType.INSERT)
@@ -494,7 +494,7 @@ namespace SalesforceConnector
 			bool w = StringUtil.QK(Connection.GetConnectionProperty("allornone"), false);
 			int z = 0;
 			int ac = 200;
-			if (!StringUtil.dw(Connection.GetConnectionProperty("batchsize")))
+			if (!StringUtil.IsNullOrEmpty(Connection.GetConnectionProperty("batchsize")))
 			{
 				int ad = StringUtil.cX(Connection.GetConnectionProperty("batchsize"));
 				if (ad > 0 && ad < 200)
@@ -535,7 +535,7 @@ namespace SalesforceConnector
 							throw new ApiException("BulkRowsManger", StringUtil.Au(v), v);
 						}
 
-						if (!StringUtil.dw(bo))
+						if (!StringUtil.IsNullOrEmpty(bo))
 						{
 							au = bo;
 						}
@@ -563,7 +563,7 @@ namespace SalesforceConnector
 							throw new ApiException("BulkRowsManager", StringUtil.Au(v), v);
 						}
 
-						if (StringUtil.dw(bo))
+						if (StringUtil.IsNullOrEmpty(bo))
 						{
 							throw new ApiException("IdNotFound", "The Id column was not specified for all the rows to be updated or deleted.");
 						}
@@ -635,7 +635,7 @@ namespace SalesforceConnector
 						throw new ApiException("BulkRowsManager", StringUtil.Au(v), v);
 					}
 
-					if (StringUtil.dw(u))
+					if (StringUtil.IsNullOrEmpty(u))
 					{
 						d.du("<ns:fieldsToNull>").du(q.FieldNames[r]).du("</ns:fieldsToNull>");
 					}
@@ -792,7 +792,7 @@ namespace SalesforceConnector
 				e.du("<visibleLines>10</visibleLines>");
 			}
 
-			if (!StringUtil.dw(d.DefaultValue))
+			if (!StringUtil.IsNullOrEmpty(d.DefaultValue))
 			{
 				e.du("<defaultValue>" + d.DefaultValue + "</defaultValue>");
 			}
@@ -809,14 +809,14 @@ namespace SalesforceConnector
 
 			if (h.Equals("Number"))
 			{
-				string q = StringUtil.dw(d.ColumnSize) ? "18" : d.ColumnSize;
-				string r = StringUtil.dw(d.ColumnSize) ? "0" : d.Scale;
+				string q = StringUtil.IsNullOrEmpty(d.ColumnSize) ? "18" : d.ColumnSize;
+				string r = StringUtil.IsNullOrEmpty(d.ColumnSize) ? "0" : d.Scale;
 				e.du("<precision>" + q + "</precision>");
 				e.du("<scale>" + r + "</scale>");
 			}
 			else
 			{
-				if (!StringUtil.dw(d.ColumnSize))
+				if (!StringUtil.IsNullOrEmpty(d.ColumnSize))
 				{
 					e.du("<length>" + d.ColumnSize + "</length>");
 				}
@@ -1045,7 +1045,7 @@ namespace SalesforceConnector
 		private string CreateJob(EvdeFen.Sql.IDataConnection a, IExecutionContext d, string e, string h, string m, string q)
 		{
 			string r = "Parallel";
-			if (!StringUtil.dw(a.GetConnectionProperty("BulkAPIConcurrencyMode")) && "serial".Equals(a.GetConnectionProperty("BulkAPIConcurrencyMode").ToLower()))
+			if (!StringUtil.IsNullOrEmpty(a.GetConnectionProperty("BulkAPIConcurrencyMode")) && "serial".Equals(a.GetConnectionProperty("BulkAPIConcurrencyMode").ToLower()))
 			{
 				r = "Serial";
 			}
@@ -1175,7 +1175,7 @@ namespace SalesforceConnector
 			string h = "";
 			EvdeFen.Sql.StatementType m = GetStatementType();
 			string q = this.GetStatementTableName();
-			if (m != EvdeFen.Sql.StatementType.UNKNOWN && !StringUtil.dw(q))
+			if (m != EvdeFen.Sql.StatementType.UNKNOWN && !StringUtil.IsNullOrEmpty(q))
 			{
 				if (m == EvdeFen.Sql.StatementType.INSERT)
 				{
@@ -1220,7 +1220,7 @@ namespace SalesforceConnector
 				}
 
 				int z = 10000;
-				if (!StringUtil.dw(r.GetConnectionProperty("batchsize")))
+				if (!StringUtil.IsNullOrEmpty(r.GetConnectionProperty("batchsize")))
 				{
 					int ac = StringUtil.cX(r.GetConnectionProperty("batchsize"));
 					if (ac > 0 && ac < 10000)
@@ -1251,7 +1251,7 @@ namespace SalesforceConnector
 				TextBuilder aw = new TextBuilder();
 				string ax = "ZIP_XML";
 				string ay = "XML";
-				if (!StringUtil.dw(r.GetConnectionProperty("BulkAPIContentType")))
+				if (!StringUtil.IsNullOrEmpty(r.GetConnectionProperty("BulkAPIContentType")))
 				{
 					if (r.GetConnectionProperty("BulkAPIContentType").ToLower().Equals("xml"))
 					{
@@ -1324,7 +1324,7 @@ namespace SalesforceConnector
 				int cf = 0, cg = 0;
 				int ch = StringUtil.Qg(r.GetConnectionProperty("MaxThreads"), 5);
 				bool ci = true;
-				if (!StringUtil.dw(r.GetConnectionProperty("BulkAPIConcurrencyMode")) && "serial".Equals(r.GetConnectionProperty("BulkAPIConcurrencyMode").ToLower()))
+				if (!StringUtil.IsNullOrEmpty(r.GetConnectionProperty("BulkAPIConcurrencyMode")) && "serial".Equals(r.GetConnectionProperty("BulkAPIConcurrencyMode").ToLower()))
 				{
 					ci = false;
 					ch = 1;
@@ -1382,7 +1382,7 @@ namespace SalesforceConnector
 								throw new ApiException("BulkRowsManager", StringUtil.Au(du), du);
 							}
 
-							if (!StringUtil.dw(co))
+							if (!StringUtil.IsNullOrEmpty(co))
 							{
 								co = ax.Contains("ZIP") ? FormatTimeValue(av.h[cn], co, BatchIds) : FormatTimeValue(av.h[cn], co, (ItemList<string>)null);
 							}
@@ -1411,7 +1411,7 @@ namespace SalesforceConnector
 								}
 								else
 								{
-									if (!StringUtil.dw(co))
+									if (!StringUtil.IsNullOrEmpty(co))
 									{
 										if (av.RelationshipParts[cn] != null)
 										{
@@ -1440,7 +1440,7 @@ namespace SalesforceConnector
 									}
 									else
 									{
-										if (!StringUtil.dw(co))
+										if (!StringUtil.IsNullOrEmpty(co))
 										{
 											aw.du(CsvFormatter.y(co));
 										}

@@ -10,7 +10,7 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
     var tableName=context.ll("TableName");
     var sOQL=context.ll("SOQL");
     var locationDir=((IAuditContext)Connection).Gi();
-    if (StringUtil.dw(tableName)) {
+    if (StringUtil.IsNullOrEmpty(tableName)) {
       throw ErrorFactory2.L("300","The attribute {0} is required by {1}.","TableName","CreateSchema");
     }
     if (!locationDir.EndsWith(DirectoryReader.g())) {
@@ -56,7 +56,7 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
     return tableName;
   }
   private void CreateSchemaFromQuery(CommandContext context,String tableName,String soql,String schemaPath,String originalTableName) {
-    if (StringUtil.dw(schemaPath)) {
+    if (StringUtil.IsNullOrEmpty(schemaPath)) {
       throw new ConnectorException("Please set the Location connection string property. The Location is the folder where schema files are created; it must be specified to define new schemas.");
     }
     var limitIndex=soql.ToLower().LastIndexOf("limit");

@@ -342,16 +342,16 @@ namespace SalesforceConnector
             RequestParams.Ie("creatingschema", "true");
             ((IRequestExecutor)context).Kv(new ReportSchemaOperation(), RequestParams, this);
             string outputFolder;
-            outputFolder = StringUtil.dw(ExecutionContext.ll("outputfolder")) ? ((IAuditContext)Connection).Gi() : ExecutionContext.ll("outputfolder");
+            outputFolder = StringUtil.IsNullOrEmpty(ExecutionContext.ll("outputfolder")) ? ((IAuditContext)Connection).Gi() : ExecutionContext.ll("outputfolder");
             string reportName = ExecutionContext.ll("reportname");
 
             string description = ExecutionContext.ll("description") == null ? "" : ExecutionContext.ll("description");
             string reportId = ExecutionContext.ll("reportid");
-            if (StringUtil.dw(outputFolder))
+            if (StringUtil.IsNullOrEmpty(outputFolder))
             {
                 throw ErrorFactory2.L("CreateReportSchemaException", "An output folder was not specified. If the OutputFolder input is not set, the Location connection property will be used.");
             }
-            if (StringUtil.dw(reportName))
+            if (StringUtil.IsNullOrEmpty(reportName))
             {
                 throw ErrorFactory2.L("CreateReportSchemaException", "The table name is null or empty.");
             }

@@ -46,7 +46,7 @@ namespace SalesforceConnector
         /// <summary>The metadata address of the session; the server address with /Soap/m/ when the login gave none.</summary>
         public static string MetadataUrl(SoapOperationBase operation)
         {
-            if (!StringUtil.dw(operation.metadataServerUrl)) return operation.metadataServerUrl;
+            if (!StringUtil.IsNullOrEmpty(operation.metadataServerUrl)) return operation.metadataServerUrl;
             string server = operation.serverUrl ?? "";
             int index = server.IndexOf("/Soap/c/", StringComparison.OrdinalIgnoreCase);
             return index < 0 ? server : server.Substring(0, index) + "/Soap/m/" + server.Substring(index + 8);

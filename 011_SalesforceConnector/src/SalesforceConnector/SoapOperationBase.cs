@@ -30,17 +30,17 @@ namespace SalesforceConnector {
         }
         String user = context.ll("user");
         String password = context.ll("password");
-        if (!StringUtil.dw(context.ll("accesstoken")))
+        if (!StringUtil.IsNullOrEmpty(context.ll("accesstoken")))
         {
           password += context.ll("accesstoken");
         }
         String authScheme = context.ll("");
-        if (!StringUtil.dw(authScheme) && (!StringUtil.Qe("auto", authScheme) && !StringUtil.Qe("basic", authScheme)))
+        if (!StringUtil.IsNullOrEmpty(authScheme) && (!StringUtil.Qe("auto", authScheme) && !StringUtil.Qe("basic", authScheme)))
         {
           error = StringUtil.dH("Login failed: {0} authentication failed.", authScheme);
         }
         if (error == null){
-          if (!StringUtil.dw(user) && !StringUtil.dw(password))
+          if (!StringUtil.IsNullOrEmpty(user) && !StringUtil.IsNullOrEmpty(password))
           {
             string loginPassword = null;
             loginPassword = password;
@@ -109,7 +109,7 @@ namespace SalesforceConnector {
         string resultPath = null;
         bool hasMultipleRows = false;
         bool hasCustomBody = false;
-        if (!StringUtil.dw(context.ll("soapbody")))
+        if (!StringUtil.IsNullOrEmpty(context.ll("soapbody")))
         {
           soapClient.V(context.ll("soapbody"));
           hasCustomBody = true;
@@ -134,7 +134,7 @@ namespace SalesforceConnector {
             }
             else
             {
-              if (!StringUtil.dw(context.ll("XMLBatchContent")) && !ignoreBatchContent)
+              if (!StringUtil.IsNullOrEmpty(context.ll("XMLBatchContent")) && !ignoreBatchContent)
               {
                 soapClient.E(context.ll("XMLBatchContent"));
               }
@@ -216,7 +216,7 @@ namespace SalesforceConnector {
           if (!hasCustomBody)
           {
             soapClient.y("query");
-            if (!StringUtil.dw(context.ll("batchsize"))) {
+            if (!StringUtil.IsNullOrEmpty(context.ll("batchsize"))) {
               headers = soapClient.i();
               headers = headers + "<QueryOptions><batchSize>" + StringUtil.df(context.ll("batchsize"))
                 + "</batchSize></QueryOptions>";
@@ -246,13 +246,13 @@ namespace SalesforceConnector {
         headers = headers
             + "<SessionHeader xmlns=\"urn:enterprise.soap.sforce.com\"><sessionId>"
             + sessionId + "</sessionId></SessionHeader>";
-        if (!StringUtil.dw(context.ll("AllOrNone")) && StringUtil.QK(context.ll("AllOrNone"), false))
+        if (!StringUtil.IsNullOrEmpty(context.ll("AllOrNone")) && StringUtil.QK(context.ll("AllOrNone"), false))
         {
           headers = headers
               + "<AllOrNoneHeader><allOrNone>"
               + StringUtil.QK(context.ll("AllOrNone"), false) + "</allOrNone></AllOrNoneHeader>";
         }
-        if (!StringUtil.dw(context.ll("calloptionsclient")))
+        if (!StringUtil.IsNullOrEmpty(context.ll("calloptionsclient")))
         {
           headers = headers
               + "<CallOptions xmlns=\"urn:enterprise.soap.sforce.com\"><client>"
@@ -289,7 +289,7 @@ namespace SalesforceConnector {
           hasErrors = true;
           errorBuilder.du(statusCode);
           String message = row.lz("errors_message");
-          if (!StringUtil.dw(message)) {
+          if (!StringUtil.IsNullOrEmpty(message)) {
             errorBuilder.du(":").du(message);
           }
           errorBuilder.du(". ");
@@ -306,7 +306,7 @@ namespace SalesforceConnector {
         for (int i = 0; i < columns.Length; ++i)
         {
           String column = columns[i];
-          if (StringUtil.dw(context.ll(column)))
+          if (StringUtil.IsNullOrEmpty(context.ll(column)))
           {
             soapClient.E(
                 "<ns:fieldsToNull>"
@@ -334,9 +334,9 @@ namespace SalesforceConnector {
           soapClient.E("<ns:" + StringUtil.dm(relationshipName) + " xsi:type='ns:" + StringUtil.df(fieldType) + "'> <ns:" + StringUtil.dm(externalFieldName) + ">"
               + StringUtil.df(fieldValue) + "</ns:" + StringUtil.dm(externalFieldName) + "></ns:" + StringUtil.dm(relationshipName) + ">");
         }
-        if (StringUtil.dw(context.ll("fileData")))
+        if (StringUtil.IsNullOrEmpty(context.ll("fileData")))
         {
-          if (!StringUtil.dw(context.ll("file")))
+          if (!StringUtil.IsNullOrEmpty(context.ll("file")))
           {
             soapClient.E("<ns:Body>" + EncodeAttachment(context, context.ll("file")) + "</ns:Body>");
           }
@@ -385,10 +385,10 @@ namespace SalesforceConnector {
               }
               string column = columns[i];
               string value = context.Bu(column, row);
-              if (StringUtil.dw(value))
+              if (StringUtil.IsNullOrEmpty(value))
               {
                 if (context.lP("null:" + column.Substring(4)) > row
-                    && !StringUtil.dw(context.Bu("null:" + column.Substring(4), row))
+                    && !StringUtil.IsNullOrEmpty(context.Bu("null:" + column.Substring(4), row))
                     && context.Bu("null:" + column.Substring(4), row).Equals(
                         "true"))
                 {
@@ -422,9 +422,9 @@ namespace SalesforceConnector {
             }
             soapClient.E("</sObjects>");
           }
-        if (StringUtil.dw(context.ll("fileData")))
+        if (StringUtil.IsNullOrEmpty(context.ll("fileData")))
         {
-          if (!StringUtil.dw(context.ll("file")))
+          if (!StringUtil.IsNullOrEmpty(context.ll("file")))
           {
             soapClient.E("<ns:Body>" + EncodeAttachment(context, context.ll("file")) + "</ns:Body>");
           }
@@ -436,7 +436,7 @@ namespace SalesforceConnector {
       }
       public void AddCallOptions(SoapClient client, String callOptionsClient)
       {
-        if (!StringUtil.dw(callOptionsClient)) {
+        if (!StringUtil.IsNullOrEmpty(callOptionsClient)) {
           String headers = client.i();
           headers = headers
               + "<CallOptions xmlns=\"urn:enterprise.soap.sforce.com\"><client>"
@@ -504,11 +504,11 @@ namespace SalesforceConnector {
         if (soapClient == null) {
           soapClient = new SoapClient(context);
         }
-        if (!StringUtil.dw(context.ll("serverurl")) &&
-        		      !StringUtil.dw(context.ll("sessionid"))) {
+        if (!StringUtil.IsNullOrEmpty(context.ll("serverurl")) &&
+        		      !StringUtil.IsNullOrEmpty(context.ll("sessionid"))) {
           serverUrl = context.ll("serverurl");
           sessionId = context.ll("sessionid");
-        } else if (StringUtil.dw(sessionId) || StringUtil.dw(serverUrl)) {
+        } else if (StringUtil.IsNullOrEmpty(sessionId) || StringUtil.IsNullOrEmpty(serverUrl)) {
           Login(context);
         }
         soapClient.n();

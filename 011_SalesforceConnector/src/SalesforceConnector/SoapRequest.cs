@@ -102,7 +102,7 @@ namespace SalesforceConnector
         private XmlDocumentWriter Post(string envelope)
         {
             string url = (string)context.lC("soap:url");
-            if (StringUtil.dw(url)) throw new ApiException("SoapException", "No address was given for the SOAP call.");
+            if (StringUtil.IsNullOrEmpty(url)) throw new ApiException("SoapException", "No address was given for the SOAP call.");
             HttpRequest request = new HttpRequest(context.lw());
             request.Nr(url);
             request.lS(contentType);

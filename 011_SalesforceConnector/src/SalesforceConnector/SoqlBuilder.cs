@@ -94,7 +94,7 @@ namespace SalesforceConnector
                 string currentTable = isJoinQuery ? "" : statement.GetTableName();
                 foreach (SqlColumn column in columns) {
                     if (column is SqlGeneralColumn) {
-                        if (!StringUtil.dw(column.GetTableName()) && !currentTable.Equals(column.GetTableName())) {
+                        if (!StringUtil.IsNullOrEmpty(column.GetTableName()) && !currentTable.Equals(column.GetTableName())) {
                             metadata = ConnectionStringParser2.Z(connection, column.GetTableName());
                             currentTable = column.GetTableName();
                         }
@@ -201,11 +201,11 @@ namespace SalesforceConnector
                         if (statement.GetTable() != null && statement.GetTable().IsNestedQueryTable() && !statement.IsJoinQuery()) {
                             definition.Label = ResolveNestedColumnName(column);
                         }
-                        string columnName = !StringUtil.dw(definition.Label) ? definition.Label : definition.Name;
+                        string columnName = !StringUtil.IsNullOrEmpty(definition.Label) ? definition.Label : definition.Name;
                         builder.du(SalesforceStatementProcessor.ResolveReportColumn(useFullNames || useRawNames, tableMetadata == null ? null : tableMetadata.U(tableKey), columnName));
                         if (((SqlSelectStatement)statement).GetGroupBy() != null) {
                             if (((SqlSelectStatement)statement).GetGroupBy().Size() > 0) {
-                                if (!StringUtil.dw(column.GetTableName()) && isJoinQuery)
+                                if (!StringUtil.IsNullOrEmpty(column.GetTableName()) && isJoinQuery)
                                 {
                                     string alias = this.GetGroupFieldAlias(column.GetTableName() + "_" + column.GetColumnName(), groupFieldIndex);
                                     if (StringUtil.Qe(alias, "GroupField" + groupFieldIndex)) {
@@ -466,7 +466,7 @@ namespace SalesforceConnector
                 if (!addedNames.Contains(column.GetFullName())) {
                     if (isJoinQuery) {
                         
-                        if (!StringUtil.dw(column.GetTableName())) {
+                        if (!StringUtil.IsNullOrEmpty(column.GetTableName())) {
                             string relationName = this.ResolveColumn(column).Name.ToLower();
                             if (relationName.Contains("owner.")) {
                                 builder.du(StringHelper.W(relationName, relationName.IndexOf("owner")) + "=" +
@@ -487,7 +487,7 @@ namespace SalesforceConnector
                     if (hasGroupBy && isJoinQuery) {
                         SqlCollection<SqlExpression> groupBy = ((SqlSelectStatement) statement).GetGroupBy();
 
-                        if (groupBy != null && groupBy.Size() > 0 && !StringUtil.dw(column.GetTableName())) {
+                        if (groupBy != null && groupBy.Size() > 0 && !StringUtil.IsNullOrEmpty(column.GetTableName())) {
                              String alias = this.GetGroupFieldAlias(column.GetTableName() + "_" + column.GetColumnName(), groupFieldIndex);
                              builder.du(alias + "=" +
                                         column.GetTable().GetAlias() +
@@ -560,7 +560,7 @@ namespace SalesforceConnector
                         relation.ContentType = this.GetColumnValue(i);
                     }
                 }
-                if (!StringUtil.dw(relation.ObjectName) && !StringUtil.dw(relation.ContentType)) {
+                if (!StringUtil.IsNullOrEmpty(relation.ObjectName) && !StringUtil.IsNullOrEmpty(relation.ContentType)) {
                     resolved.Add(relation);
                 }
             }
@@ -636,13 +636,13 @@ namespace SalesforceConnector
         public static SqlTable FindTableByAlias(SqlTable table, string alias)
         {
             SqlTable result;
-            if (StringUtil.dw(alias) || !StringUtil.Qe(table.GetAlias(), alias))
+            if (StringUtil.IsNullOrEmpty(alias) || !StringUtil.Qe(table.GetAlias(), alias))
             {
                 if (table.IsNestedJoinTable())
                 {
                     result = FindTableByAlias(table.GetNestedJoin(), alias);
                 }
-                else if (table.GetJoin() != null && !StringUtil.dw(alias))
+                else if (table.GetJoin() != null && !StringUtil.IsNullOrEmpty(alias))
                 {           
                     result = FindTableByAlias(table.GetJoin().GetTable(), alias);
                 }
@@ -765,7 +765,7 @@ namespace SalesforceConnector
             {
                 foreach (ColumnInfo info in parentColumns)
                 {
-                    if (!StringUtil.dw(info.GetExtraInfo("relationshipName"))
+                    if (!StringUtil.IsNullOrEmpty(info.GetExtraInfo("relationshipName"))
                         && StringUtil.Qe(joinedTable.GetName(), info.GetExtraInfo("relationshipName")))
                     {
                         node.isFiltered = true;
@@ -840,7 +840,7 @@ namespace SalesforceConnector
                                 }
                                 node.Alias = SalesforceStatementProcessor.GetExtraInfoOrOther(info, "relationshipName");
                                 node.isImplicit = StringUtil.QK(SalesforceStatementProcessor.GetExtraInfoOrOther(info, "namepointing"), false);
-                                node.isFiltered = !StringUtil.dw(node.Alias) && !node.isImplicit;
+                                node.isFiltered = !StringUtil.IsNullOrEmpty(node.Alias) && !node.isImplicit;
                                 node.isOuter = false;
                                 break;
                             }
@@ -857,7 +857,7 @@ namespace SalesforceConnector
                         {
                             if (StringHelper.D(resolvedJoinedColumn, tableChildFields[i])
                                 && StringUtil.Qe(resolvedJoinedTable, tableChildTables[i])
-                                && !StringUtil.dw(tableRelationships[i]))
+                                && !StringUtil.IsNullOrEmpty(tableRelationships[i]))
                             {
                                 node.isFiltered = true;
                                 node.JoinCondition = tableRelationships[i];
@@ -871,7 +871,7 @@ namespace SalesforceConnector
                 {
                     foreach (JoinNode existing in nodes)
                     {
-                        if (!StringUtil.dw(existing.Alias) && StringUtil.Qe(existing.JoinedTable.GetName(), node.Table.GetName()))
+                        if (!StringUtil.IsNullOrEmpty(existing.Alias) && StringUtil.Qe(existing.JoinedTable.GetName(), node.Table.GetName()))
                         {
                             node.Next = existing;
                             break;
@@ -1122,7 +1122,7 @@ namespace SalesforceConnector
                 if (rightAlias == null && leftAlias == null){
                     rightAlias = right.GetTable().GetAlias();
                 }
-                if (!StringUtil.dw(rightAlias) && !StringUtil.dw(leftAlias)) {
+                if (!StringUtil.IsNullOrEmpty(rightAlias) && !StringUtil.IsNullOrEmpty(leftAlias)) {
                     foreach (JoinNode node in joinNodes) {
                         if (node.JoinedTable.GetAlias().Equals(leftAlias) && node.Table.GetAlias().Equals(mainTable.GetAlias())){
                             targetAlias = rightAlias;
@@ -1137,7 +1137,7 @@ namespace SalesforceConnector
                     if (targetAlias == null) {
                         targetAlias = rightAlias;
                     }
-                }else if (!StringUtil.dw(rightAlias)) {
+                }else if (!StringUtil.IsNullOrEmpty(rightAlias)) {
                     targetAlias = rightAlias;
                 } else {
                     targetAlias = leftAlias;
@@ -1802,7 +1802,7 @@ namespace SalesforceConnector
                 if (!(leftBuilder.x() == 0 && rightBuilder.x() == 0)) {
                     combined.du("(").du(leftBuilder).du(logicOp).du(rightBuilder).du(")");
                 }
-                if (!(condition.GetLogicOp() == SqlLogicalOperator.Or && StringUtil.dw(logicOp))) {
+                if (!(condition.GetLogicOp() == SqlLogicalOperator.Or && StringUtil.IsNullOrEmpty(logicOp))) {
                     builder.du(combined);
                 }
             } else if (node is SqlConditionNot) {
@@ -1984,7 +1984,7 @@ namespace SalesforceConnector
                         filterable = condition.GetOperator() == ComparisonType.EQUAL;
                     }
                     if (filterable && restrictCompoundFields) {
-                        filterable = StringUtil.dw(SalesforceStatementProcessor.GetCompoundFieldType(info));
+                        filterable = StringUtil.IsNullOrEmpty(SalesforceStatementProcessor.GetCompoundFieldType(info));
                     }
                     if (StringUtil.Qe(info.GetColumnName(), columnName) && !filterable) {
                         if (!ThrowOnError) {
@@ -2181,14 +2181,14 @@ namespace SalesforceConnector
                         }
                         if ((op.Equals("IN") || op.Equals("NOT IN") || op.Equals("=") || op.Equals("!=")) && columnInfo != null) {
                             string sfType = columnInfo.GetExtraInfo("sf_type");
-                            if (!StringUtil.dw(sfType) && sfType.Equals("multipicklist")) {
+                            if (!StringUtil.IsNullOrEmpty(sfType) && sfType.Equals("multipicklist")) {
                                 op = op.Equals("IN") || op.Equals("=") ? "includes" : "excludes";
                             }
                         }
                         builder.du(" ").du(op).du(" ");
                         if (valueType.EndsWith("string") || valueType.EndsWith("id")) {
                             if (!isList && !isSubQuery) {
-                                if (StringUtil.dw(value)) {
+                                if (StringUtil.IsNullOrEmpty(value)) {
                                     value = "''";
                                 } else {
                                     value = QuoteValue(value, condition.GetOperator());
@@ -2285,7 +2285,7 @@ namespace SalesforceConnector
             if (!formatted.Equals("")) {
                 value = formatted;
             }
-            if (!StringUtil.dw(value)) {
+            if (!StringUtil.IsNullOrEmpty(value)) {
                 if (builder.x() > 0) {
                     builder.du(exclude ? " AND " : " OR ");
                 }

@@ -74,7 +74,7 @@ namespace SalesforceConnector {
 						// Drops the 9-character "_queryall" suffix from the copied text. For
 						// example "Account_QueryAll" is written out as "Account", and the caller
 						// is expected to use UsesQueryAll to choose the query-all call.
-						if (token.Kind == TokenKind.Identifier && !StringUtil.dw(token.Value) && token.Value.ToLower().EndsWith("_queryall")) {
+						if (token.Kind == TokenKind.Identifier && !StringUtil.IsNullOrEmpty(token.Value) && token.Value.ToLower().EndsWith("_queryall")) {
 							end -= 9;
 						}
 
@@ -382,7 +382,7 @@ namespace SalesforceConnector {
 
 					// Both the alias and the last path part are bound, so either can qualify
 					// columns. A repeated name throws in Bind.
-					if(!StringUtil.dw(reference.Alias)) {
+					if(!StringUtil.IsNullOrEmpty(reference.Alias)) {
 						scope.Bind(reference.Alias.ToLower(), new CompositeKey(metadata.ObjectName, path));
 					}
 
@@ -498,7 +498,7 @@ namespace SalesforceConnector {
 					if(item is FunctionColumn) {
 						FunctionColumn function = (FunctionColumn)item;
 						string name;
-						if(StringUtil.dw(function.Alias)) {
+						if(StringUtil.IsNullOrEmpty(function.Alias)) {
 							// Special functions such as convertCurrency take their name from their
 							// first argument.
 							if(!function.IsNotSpecialFunction() && (function.Arguments.Length > 0)) {
@@ -552,7 +552,7 @@ namespace SalesforceConnector {
 				// becomes "Owner_Name".
 				return new CountColumn(prefix + path.ToString(), type, entry.Info);
 			} else {
-				if(!StringUtil.dw(reference.Alias)) {
+				if(!StringUtil.IsNullOrEmpty(reference.Alias)) {
 					return new CountColumn(prefix + reference.Alias, type, entry.Info);
 				} else {
 					return new CountColumn(prefix + reference.LastPart(), type, entry.Info);
@@ -745,7 +745,7 @@ namespace SalesforceConnector {
 				for(int i = 0; i < relationshipNames.Length; i++) {
 					var relationshipName = relationshipNames[i];
 					var childTable = childTables[i];
-					if(StringUtil.dw(relationshipName) || StringUtil.dw(childTable)) {
+					if(StringUtil.IsNullOrEmpty(relationshipName) || StringUtil.IsNullOrEmpty(childTable)) {
                         continue;
                     }
 
@@ -766,7 +766,7 @@ namespace SalesforceConnector {
 				var referenceTo = column.GetExtraInfo("referenceto");
 				var relationshipName = column.GetExtraInfo("relationshipname");
 				var namePointing = StringUtil.QK(column.GetExtraInfo("namepointing"), false);
-				if(!(StringUtil.dw(referenceTo) || StringUtil.dw(relationshipName))) {
+				if(!(StringUtil.IsNullOrEmpty(referenceTo) || StringUtil.IsNullOrEmpty(relationshipName))) {
 					metadata.Fields.Nv(relationshipName.ToLower(), new FieldMapping(relationshipName, referenceTo, namePointing, false));
 				}
 			}

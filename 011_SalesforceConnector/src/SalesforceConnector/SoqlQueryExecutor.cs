@@ -179,7 +179,7 @@ namespace SalesforceConnector
 			string soql = context.ll("SOQL");
 
 			// A SOQL value in the WHERE criteria overrides the one passed in the context.
-			if (ParsedStatement != null && !StringUtil.dw(ConnectionStringParser2.wn(ParsedStatement.GetSelect().GetCriteria(), "SOQL")))
+			if (ParsedStatement != null && !StringUtil.IsNullOrEmpty(ConnectionStringParser2.wn(ParsedStatement.GetSelect().GetCriteria(), "SOQL")))
 			{
 				soql = ConnectionStringParser2.wn(ParsedStatement.GetSelect().GetCriteria(), "SOQL");
 			}
@@ -391,20 +391,20 @@ namespace SalesforceConnector
 
 				// See if it has grouping / aggregation / distinct.
 
-				this.isAggregate = !StringUtil.dw(groupBy + having) || hasFunction;
+				this.isAggregate = !StringUtil.IsNullOrEmpty(groupBy + having) || hasFunction;
 
-				if (!StringUtil.dw(limit))
+				if (!StringUtil.IsNullOrEmpty(limit))
 				{
 					// LIMIT is left out for an aggregate function with no GROUP BY, since such a
 					// query already yields one row.
-					if (!hasFunction || !StringUtil.dw(groupBy))
+					if (!hasFunction || !StringUtil.IsNullOrEmpty(groupBy))
 					{
 						query = query + " LIMIT " + limit;
 					}
 				}
 
 				// Chunking is allowed only when the query has no WHERE, ORDER BY or LIMIT.
-				this.supportsChunking = StringUtil.dw(where + orderBy + limit);
+				this.supportsChunking = StringUtil.IsNullOrEmpty(where + orderBy + limit);
 
 				// See if it's an aggregation.
 
@@ -445,7 +445,7 @@ namespace SalesforceConnector
 
 			RequestParams.Ie("query", query);
 
-			if (!StringUtil.dw(aliasMap))
+			if (!StringUtil.IsNullOrEmpty(aliasMap))
 			{
 				RequestParams.Ie("aliasmapping", aliasMap);
 			}
@@ -512,7 +512,7 @@ namespace SalesforceConnector
 
 					string tempDirectory = Connection.GetConnectionProperty("temporarydirectory");
 
-					if (StringUtil.dw(tempDirectory))
+					if (StringUtil.IsNullOrEmpty(tempDirectory))
 					{
 						tempDirectory = StringUtil.R();
 					}
@@ -547,7 +547,7 @@ namespace SalesforceConnector
 
 				foreach (SqlColumn column in statementColumns)
 				{
-					if (this.isJoin && !StringUtil.dw(column.GetTableName()))
+					if (this.isJoin && !StringUtil.IsNullOrEmpty(column.GetTableName()))
 					{
 						columnNames[position] = column.GetTableName() + "." + column.GetColumnName();
 					}
@@ -561,7 +561,7 @@ namespace SalesforceConnector
 
 				int batchSize = 2000;
 
-				if (!StringUtil.dw(Connection.GetConnectionProperty("batchsize")))
+				if (!StringUtil.IsNullOrEmpty(Connection.GetConnectionProperty("batchsize")))
 				{
 					batchSize = StringUtil.Qg(Connection.GetConnectionProperty("batchsize"), batchSize);
 				}
@@ -588,7 +588,7 @@ namespace SalesforceConnector
 
 			string query = ParsedStatement.GetOriginal();
 
-			bool firstPage = StringUtil.dw(this.nextRows);
+			bool firstPage = StringUtil.IsNullOrEmpty(this.nextRows);
 
 			SoqlParser parser = new SoqlParser();
 
@@ -646,7 +646,7 @@ namespace SalesforceConnector
 
 								context.BC("IsDBGenerated", column.Column.GetIsDbGenerated() ? "true" : "false");
 
-								if (!StringUtil.dw(column.Column.GetDescription()))
+								if (!StringUtil.IsNullOrEmpty(column.Column.GetDescription()))
 								{
 									context.BC("Description", column.Column.GetDescription());
 								}
@@ -714,7 +714,7 @@ namespace SalesforceConnector
 			{
 				columnMap = (ColumnMap)row.lF();
 
-				if (StringUtil.dw(this.originalTableName))
+				if (StringUtil.IsNullOrEmpty(this.originalTableName))
 				{
 					foreach (SqlTable table in this.BulkStatement.MO())
 					{
@@ -761,7 +761,7 @@ namespace SalesforceConnector
 
 			// An empty scope or "NONE" adds no USING SCOPE clause; an explicit scope wins over the
 			// connection default.
-			if (!StringUtil.dw(effectiveScope) && !StringUtil.Qe(effectiveScope, "NONE"))
+			if (!StringUtil.IsNullOrEmpty(effectiveScope) && !StringUtil.Qe(effectiveScope, "NONE"))
 			{
 				query = query + " USING SCOPE " + effectiveScope;
 			}
@@ -773,7 +773,7 @@ namespace SalesforceConnector
 		{
 			string value = row.lz(columnName);
 
-			if (!StringUtil.dw(value))
+			if (!StringUtil.IsNullOrEmpty(value))
 			{
 				// "2020-05-01T00:00:00Z" keeps "2020-05-01".
 				string datePart = StringHelper.S(value, 0, value.IndexOf('T'));
@@ -803,7 +803,7 @@ namespace SalesforceConnector
 				{
 					ColumnInfo column = columns[index];
 
-					if (!StringUtil.dw(column.GetExtraInfo("internal")) && !StringUtil.Qe(column.GetColumnName(), column.GetExtraInfo("internal")))
+					if (!StringUtil.IsNullOrEmpty(column.GetExtraInfo("internal")) && !StringUtil.Qe(column.GetColumnName(), column.GetExtraInfo("internal")))
 					{
 						builder.du(column.GetExtraInfo("internal")).du("=").du(column.GetColumnName()).du(";");
 					}
@@ -827,7 +827,7 @@ namespace SalesforceConnector
 
 			foreach (ColumnInfo column in metadata.g())
 			{
-				if (!StringUtil.dw(column.GetExtraInfo(infoKey)))
+				if (!StringUtil.IsNullOrEmpty(column.GetExtraInfo(infoKey)))
 				{
 					fields.Nv(column.GetExtraInfo(infoKey), marker);
 				}
@@ -895,7 +895,7 @@ namespace SalesforceConnector
 
 				string key = (qualify ? tableAlias + "." : "") + StringUtil.YQ(column.GetExtraInfo(infoKey), "/", "_");
 
-				if (!StringUtil.dw(key))
+				if (!StringUtil.IsNullOrEmpty(key))
 				{
 					key = key.ToLower();
 

@@ -419,7 +419,7 @@ namespace SalesforceConnector {
         }
 
         protected internal override string GetProviderName() {
-            return bew != null && !StringUtil.dw(bew.GetConnectionProperty("providername"))
+            return bew != null && !StringUtil.IsNullOrEmpty(bew.GetConnectionProperty("providername"))
                 ? bew.GetConnectionProperty("providername")
                 : "EvdeFenDriver";
         }
@@ -627,7 +627,7 @@ namespace SalesforceConnector {
             }
 
             try {
-                if ((table == null) || StringUtil.dw(table.GetName()) || (result == null) || StringUtil.dw(result.GetName())) {
+                if ((table == null) || StringUtil.IsNullOrEmpty(table.GetName()) || (result == null) || StringUtil.IsNullOrEmpty(result.GetName())) {
                     throw new System.Exception("Lack of the original table name or temp table name.");
                 }
 
@@ -651,7 +651,7 @@ namespace SalesforceConnector {
 
         public override void MergeTempTable(SqlTable destinationTable, SqlTable tempTable) {
             // Both names must be present before any query runs.
-            if ((destinationTable == null) || StringUtil.dw(destinationTable.GetName()) || (tempTable == null) || StringUtil.dw(tempTable.GetName())) {
+            if ((destinationTable == null) || StringUtil.IsNullOrEmpty(destinationTable.GetName()) || (tempTable == null) || StringUtil.IsNullOrEmpty(tempTable.GetName())) {
                 throw ErrorFormatter.E(GetProviderName(), "Failed to merge temp table '{0}' to table '{1}'. Error message: [{2}].", "UNKNOWN", "UNKNOWN", "Both the source table name and the temp table name are required.");
             }
 
@@ -766,7 +766,7 @@ namespace SalesforceConnector {
             string verbosityString = bew.GetConnectionProperty("Verbosity");
             int verbosity = MetadataProviderBase.bdw;
             // An empty or unparsable Verbosity keeps the default bdw.
-            if (!StringUtil.dw(verbosityString)) {
+            if (!StringUtil.IsNullOrEmpty(verbosityString)) {
                 try {
                     verbosity = StringUtil.Qg(verbosityString, verbosity);
                 } catch (ApiException) {

@@ -14,8 +14,6 @@ namespace SalesforceConnector
     internal static class StringUtil
     {
         /// <summary>True when the text is null or empty.</summary>
-        public static bool dw(string value) { return string.IsNullOrEmpty(value); }
-
         public static bool IsNullOrEmpty(string value) { return string.IsNullOrEmpty(value); }
 
         public static bool IsEmpty(string value) { return string.IsNullOrEmpty(value); }

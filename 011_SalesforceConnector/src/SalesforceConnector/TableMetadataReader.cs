@@ -10,7 +10,7 @@ namespace SalesforceConnector {
                 return;
             }
             IAuditContext connection = (IAuditContext)context.lC("connection");
-            if (!StringUtil.dw(connection.GetConnectionProperty("ExposeNonqueryable")))
+            if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("ExposeNonqueryable")))
             {
                 exposeNonQueryable = StringUtil.QK(connection.GetConnectionProperty("ExposeNonqueryable"), false);
             }

@@ -57,7 +57,7 @@ namespace SalesforceConnector
           EvdeFen.Sql.ColumnInfo definition = ConnectionStringParser2.V(ExecutionContext, ExecutionContext.ll("table")).W(columnName);
           // A non-nullable column of data type 3 with an empty value is skipped rather than sent
           // empty.
-          if (!definition.GetIsNullable() && definition.GetDataType() == 3 && StringUtil.dw(values.U(columnName)))
+          if (!definition.GetIsNullable() && definition.GetDataType() == 3 && StringUtil.IsNullOrEmpty(values.U(columnName)))
           {
             continue;
           }

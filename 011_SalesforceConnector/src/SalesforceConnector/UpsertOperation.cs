@@ -11,7 +11,7 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            if (StringUtil.dw(context.ll("objectname")))
+            if (StringUtil.IsNullOrEmpty(context.ll("objectname")))
             {
                 throw ErrorFactory2.L("QueryException", "The 'objectname' input attribute must be specified.");
             }
