@@ -112,7 +112,7 @@ namespace SalesforceConnector
         string contentType = AttachmentUploadCommand.GetColumnInfos(fileName);
         // When called as part of a batch, the prepared values are returned as a row instead of
         // being sent.
-        if (!StringUtil.IsNullOrEmpty(input.lz("isBatchUpload")) && StringUtil.Qe(input.lz("isBatchUpload"), "true"))
+        if (!StringUtil.IsNullOrEmpty(input.lz("isBatchUpload")) && StringUtil.EqualsIgnoreCase(input.lz("isBatchUpload"), "true"))
         {
           context.BC("objectid", input.lz("objectid"));
           context.BC("filename", fileName);

@@ -28,7 +28,7 @@ namespace SalesforceConnector
 				text = StringUtil.Qn(c.GetConnectionProperty("BulkAPIVersion"), "v1");
 				// The isBulkV1 field is only updated when reading succeeds, so a failed read keeps
 				// the value from an earlier call.
-				this.isBulkV1 = (flag2 && StringUtil.Qe(text, "V1"));
+				this.isBulkV1 = (flag2 && StringUtil.EqualsIgnoreCase(text, "V1"));
 			}
 			catch (ApiException)
 			{

@@ -22,8 +22,8 @@ namespace SalesforceConnector
             while (true)
             {
                 string state = BulkApi.Value(BulkApi.SendV1(this, context, "GET", jobId + "/batch/" + batchId, null, null), "/batchInfo/state");
-                if (StringUtil.Qe(state, "Completed")) break;
-                if (StringUtil.Qe(state, "Failed") || StringUtil.Qe(state, "Not Processed"))
+                if (StringUtil.EqualsIgnoreCase(state, "Completed")) break;
+                if (StringUtil.EqualsIgnoreCase(state, "Failed") || StringUtil.EqualsIgnoreCase(state, "Not Processed"))
                 {
                     throw new ApiException("BulkQueryFailed", "The bulk query batch " + batchId + " ended as " + state + ".");
                 }

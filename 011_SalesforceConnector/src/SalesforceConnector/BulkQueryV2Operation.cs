@@ -17,8 +17,8 @@ namespace SalesforceConnector
             while (true)
             {
                 string state = BulkApi.PushJsonQuiet(BulkApi.SendV2(this, context, "GET", "/jobs/query/" + jobId, null, null)).lz("state");
-                if (StringUtil.Qe(state, "JobComplete")) break;
-                if (StringUtil.Qe(state, "Failed") || StringUtil.Qe(state, "Aborted")) throw new ApiException("BulkQueryFailed", "The bulk query job " + jobId + " ended as " + state + ".");
+                if (StringUtil.EqualsIgnoreCase(state, "JobComplete")) break;
+                if (StringUtil.EqualsIgnoreCase(state, "Failed") || StringUtil.EqualsIgnoreCase(state, "Aborted")) throw new ApiException("BulkQueryFailed", "The bulk query job " + jobId + " ended as " + state + ".");
                 if (Clock.M() > deadline) throw new ApiException("BulkQueryTimeout", "The bulk query did not complete in time.");
                 WaitMilliseconds(StringUtil.Qg(context.ll("bulkpollinginterval"), 500));
             }

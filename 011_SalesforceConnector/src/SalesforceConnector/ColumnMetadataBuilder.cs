@@ -84,7 +84,7 @@ namespace SalesforceConnector
         }
       }
       RequestParams.Ie("objectname", objectName);
-      bool lIsIncludeMetadataDescription = StringUtil.Qe(RequestParams.lz("IncludeMetadataDescription"), "Columns") || StringUtil.Qe(RequestParams.lz("IncludeMetadataDescription"), "TablesAndColumns");
+      bool lIsIncludeMetadataDescription = StringUtil.EqualsIgnoreCase(RequestParams.lz("IncludeMetadataDescription"), "Columns") || StringUtil.EqualsIgnoreCase(RequestParams.lz("IncludeMetadataDescription"), "TablesAndColumns");
       if (lIsIncludeMetadataDescription)
       {
         ItemList<string> lbCW = new ItemList<string>();
@@ -369,7 +369,7 @@ namespace SalesforceConnector
         // alwaysnullable makes every column nullable except the ID key.
         lString2 = lIsIdField ? "false" : "true";
       }
-      else if (StringUtil.Qe(text, "lastmodifieddate") || StringUtil.Qe(text, "lastmodifiedbyid"))
+      else if (StringUtil.EqualsIgnoreCase(text, "lastmodifieddate") || StringUtil.EqualsIgnoreCase(text, "lastmodifiedbyid"))
       {
         lString2 = "true";
       }
@@ -486,17 +486,17 @@ namespace SalesforceConnector
     /// </summary>
     private string GetBinaryColumnSize()
     {
-      if (StringUtil.Qe(tableName, "StaticResource") || StringUtil.Qe(tableName, "Document") || (StringUtil.Qe(tableName, "QuoteDocument") || StringUtil.Qe(tableName, "MailmergeTemplate")) || StringUtil.Qe(tableName, "Scontrol"))
+      if (StringUtil.EqualsIgnoreCase(tableName, "StaticResource") || StringUtil.EqualsIgnoreCase(tableName, "Document") || (StringUtil.EqualsIgnoreCase(tableName, "QuoteDocument") || StringUtil.EqualsIgnoreCase(tableName, "MailmergeTemplate")) || StringUtil.EqualsIgnoreCase(tableName, "Scontrol"))
       {
         return this.reportBinaryType ? "5242880" : "7000000";
       }
-      else if (StringUtil.Qe(tableName, "ContentVersion"))
+      else if (StringUtil.EqualsIgnoreCase(tableName, "ContentVersion"))
       {
         return this.reportBinaryType ? "52428800" : "70000000";
       }
       else
       {
-        return StringUtil.Qe(tableName, "Attachment") ? (this.reportBinaryType ? "26214400" : "35000000") : (this.reportBinaryType ? "5242800" : "7000000");
+        return StringUtil.EqualsIgnoreCase(tableName, "Attachment") ? (this.reportBinaryType ? "26214400" : "35000000") : (this.reportBinaryType ? "5242800" : "7000000");
       }
     }
 
@@ -610,9 +610,9 @@ namespace SalesforceConnector
       if (!this.metadataOverrides.ContainsKey(lString3))
         return;
       string lString4 = this.metadataOverrides.U(lString3);
-      if (StringUtil.Qe(lString2, "decimal"))
+      if (StringUtil.EqualsIgnoreCase(lString2, "decimal"))
         this.context.BC("NumericScale", lString4);
-      else if (StringUtil.Qe(lString2, "string") && !StringUtil.Qe(lMxq.lz("int_dstype"), "tns:ID"))
+      else if (StringUtil.EqualsIgnoreCase(lString2, "string") && !StringUtil.EqualsIgnoreCase(lMxq.lz("int_dstype"), "tns:ID"))
         this.context.BC("ColumnSize", lString4);
     }
 

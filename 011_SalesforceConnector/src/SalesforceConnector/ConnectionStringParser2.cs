@@ -221,8 +221,8 @@ namespace SalesforceConnector
             IDataConnection connection = (IDataConnection)context.lC("connection");
             string catalog = context.ll("catalogname");
             string schema = context.ll("schemaname");
-            return (string.IsNullOrEmpty(catalog) || StringUtil.Qe(catalog, connection.GetCatalogName()))
-                && (string.IsNullOrEmpty(schema) || StringUtil.Qe(schema, connection.GetSchemaName()));
+            return (string.IsNullOrEmpty(catalog) || StringUtil.EqualsIgnoreCase(catalog, connection.GetCatalogName()))
+                && (string.IsNullOrEmpty(schema) || StringUtil.EqualsIgnoreCase(schema, connection.GetSchemaName()));
         }
 
         /// <summary>The sort order as the Analytics API's sortBy takes it.</summary>

@@ -89,7 +89,7 @@ namespace SalesforceConnector
 					endTime.HH((60 - q));
 				}
 
-				if (StringUtil.Qe(tableName, "ContentDocument") || StringUtil.Qe(tableName, "ContentVersion"))
+				if (StringUtil.EqualsIgnoreCase(tableName, "ContentDocument") || StringUtil.EqualsIgnoreCase(tableName, "ContentVersion"))
 				{
 					SqlParser SqlParser;
 					SqlParser = SqlParser.Parse("SELECT Id FROM " + tableName + " WHERE IsDeleted=true");

@@ -50,7 +50,7 @@ internal class DeployCommand:ICommand,IExecutionContext {
         var result=(IResponseRecord)results.V(i);
         if (!StringUtil.IsNullOrEmpty(result.o("id"))) {
           if (!StringUtil.IsNullOrEmpty(result.o("status"))) {
-            if (!(StringUtil.Qe(result.o("status"),"pending")||StringUtil.Qe(result.o("status"),"inprogress")||StringUtil.Qe(result.o("status"),"canceling"))) {
+            if (!(StringUtil.EqualsIgnoreCase(result.o("status"),"pending")||StringUtil.EqualsIgnoreCase(result.o("status"),"inprogress")||StringUtil.EqualsIgnoreCase(result.o("status"),"canceling"))) {
               context.lG().dm(false);
               context.BC("JobId",result.o("id"));
               context.BC("Success",result.o("success"));

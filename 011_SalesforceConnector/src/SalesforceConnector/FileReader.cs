@@ -30,7 +30,7 @@ namespace SalesforceConnector
             string folder = Path.GetDirectoryName(full);
             if (!string.IsNullOrEmpty(folder)) Directory.CreateDirectory(folder);
             Encoding enc = new UTF8Encoding(false);
-            if (!string.IsNullOrEmpty(encoding) && !StringUtil.Qe(encoding, "utf-8")) enc = Encoding.GetEncoding(encoding);
+            if (!string.IsNullOrEmpty(encoding) && !StringUtil.EqualsIgnoreCase(encoding, "utf-8")) enc = Encoding.GetEncoding(encoding);
             if (append) File.AppendAllText(full, text, enc);
             else File.WriteAllText(full, text, enc);
         }

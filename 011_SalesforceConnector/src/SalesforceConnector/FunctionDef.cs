@@ -29,7 +29,7 @@ namespace SalesforceConnector
     /// </summary>
     public bool IsBareCount()
     {
-      return StringUtil.Qe(FunctionName, "count") && this.Arguments.Length == 0;
+      return StringUtil.EqualsIgnoreCase(FunctionName, "count") && this.Arguments.Length == 0;
     }
     
     /// <summary>

@@ -52,7 +52,7 @@ namespace SalesforceConnector {
                     }
                     if (!StringUtil.IsNullOrEmpty(response.o("status")))
                     {
-                        if (StringUtil.Qe(response.o("status"), "succeeded"))
+                        if (StringUtil.EqualsIgnoreCase(response.o("status"), "succeeded"))
                         {
                             string fileName = "retrieveResults.zip";
                             if (!StringUtil.IsNullOrEmpty(context.ll("DownloadLocation")))
@@ -67,7 +67,7 @@ namespace SalesforceConnector {
                             context.ll();
                             return;
                         }
-                        if (StringUtil.Qe(response.o("status"), "failed"))
+                        if (StringUtil.EqualsIgnoreCase(response.o("status"), "failed"))
                         {
                             context.lG().dm(false);
                             context.BC("Success", response.o("status"));
@@ -181,11 +181,11 @@ namespace SalesforceConnector {
         
         public void AppendElementStart(string namespaceUri, string elementName, string qualifiedName, bool isEmpty)
         {
-            if (StringUtil.Qe(elementName, "types"))
+            if (StringUtil.EqualsIgnoreCase(elementName, "types"))
             {
                 currentEntry = new TextBuilder();
             }
-            if (StringUtil.Qe(elementName, "members"))
+            if (StringUtil.EqualsIgnoreCase(elementName, "members"))
             {
                 if (currentEntry.x() > 0)
                 {
@@ -193,7 +193,7 @@ namespace SalesforceConnector {
                 }
                 currentEntry.du("members=");
             }
-            if (StringUtil.Qe(elementName, "name"))
+            if (StringUtil.EqualsIgnoreCase(elementName, "name"))
             {
                 if (currentEntry.x() > 0)
                 {
@@ -210,7 +210,7 @@ namespace SalesforceConnector {
         
         public void CompleteTypeEntry(string namespaceUri, string elementName, string qualifiedName, bool isEmpty)
         {
-            if (StringUtil.Qe(elementName, "types"))
+            if (StringUtil.EqualsIgnoreCase(elementName, "types"))
             {
                 typeEntries.Add(currentEntry.ToString());
             }

@@ -477,7 +477,7 @@ namespace SalesforceConnector
                 bool listed = false;
                 foreach (SqlColumn item in result)
                 {
-                    listed |= item is SqlWildcardColumn || StringUtil.Qe(item.GetColumnName(), column.GetColumnName());
+                    listed |= item is SqlWildcardColumn || StringUtil.EqualsIgnoreCase(item.GetColumnName(), column.GetColumnName());
                 }
                 if (!listed) result.Add(new SqlGeneralColumn(column.GetColumnName()));
             }
@@ -580,7 +580,7 @@ namespace SalesforceConnector
             }
             SqlCriteria single = criteria as SqlCriteria;
             SqlColumn column = single == null ? null : single.GetLeft() as SqlColumn;
-            return column != null && StringUtil.Qe(column.GetColumnName(), "Id") && (single.GetOperator() == ComparisonType.EQUAL || single.GetOperator() == ComparisonType.IN);
+            return column != null && StringUtil.EqualsIgnoreCase(column.GetColumnName(), "Id") && (single.GetOperator() == ComparisonType.EQUAL || single.GetOperator() == ComparisonType.IN);
         }
 
         /// <summary>
@@ -698,7 +698,7 @@ namespace SalesforceConnector
             {
                 foreach (string file in System.IO.Directory.GetFiles(location))
                 {
-                    if (StringUtil.Qe(System.IO.Path.GetFileName(file), table + ".rsd") && ReadTables(table).Length == 0) return System.IO.File.ReadAllText(file);
+                    if (StringUtil.EqualsIgnoreCase(System.IO.Path.GetFileName(file), table + ".rsd") && ReadTables(table).Length == 0) return System.IO.File.ReadAllText(file);
                 }
             }
             return null;
@@ -858,7 +858,7 @@ namespace SalesforceConnector
             foreach (string column in names)
             {
                 string field;
-                ColumnInfo info = fields.TryGetValue(column, out field) ? Array.Find(metadata, c => StringUtil.Qe(c.GetColumnName(), field)) : null;
+                ColumnInfo info = fields.TryGetValue(column, out field) ? Array.Find(metadata, c => StringUtil.EqualsIgnoreCase(c.GetColumnName(), field)) : null;
                 if (!table.Columns.Contains(column)) table.Columns.Add(column, info == null ? typeof(string) : TypeMapper.FieldType(info.GetDataType()));
             }
             foreach (DataRow2 row in rows)

@@ -13,7 +13,7 @@ namespace SalesforceConnector
     {
       this.Initialize(a);
       string lString = a.ll("tableName");
-      if (StringUtil.Qe(lString, "OrderItemsREST"))
+      if (StringUtil.EqualsIgnoreCase(lString, "OrderItemsREST"))
       {
         // Both describe URLs replace everything from "/services/" in the server URL, using
         // ApiVersion or 50.0 when unset.

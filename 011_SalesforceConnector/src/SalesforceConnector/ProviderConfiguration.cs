@@ -34,7 +34,7 @@ namespace SalesforceConnector
 				EvdeFen.Sql.IDataAccess mfa = new MfaDataAccess(c, retry, new MfaTokenHandler());
 				// MFA is only considered when authscheme matches "okta" and SSOProperties is
 				// non-empty. In every other case the standard layer is returned.
-				bool flag2 = !StringUtil.Qe(c.GetConnectionProperty("authscheme"), "okta") || StringUtil.IsNullOrEmpty(c.GetConnectionProperty("SSOProperties"));
+				bool flag2 = !StringUtil.EqualsIgnoreCase(c.GetConnectionProperty("authscheme"), "okta") || StringUtil.IsNullOrEmpty(c.GetConnectionProperty("SSOProperties"));
 				if (flag2)
 				{
 					result = standard;
@@ -58,7 +58,7 @@ namespace SalesforceConnector
 							bool flag4 = pair.w != null;
 							if (flag4)
 							{
-								bool flag5 = StringUtil.Qe(pair.w, "mfatype");
+								bool flag5 = StringUtil.EqualsIgnoreCase(pair.w, "mfatype");
 								if (flag5)
 								{
 									flag3 = true;
@@ -81,7 +81,7 @@ namespace SalesforceConnector
 				EvdeFen.Sql.IDataAccess retry2 = new RetryDataAccess(c, logging2);
 				EvdeFen.Sql.IDataAccess standard2 = new StandardDataAccess(c, retry2);
 				EvdeFen.Sql.IDataAccess mfa2 = new MfaDataAccess(c, retry2, new MfaTokenHandler());
-				bool flag6 = !StringUtil.Qe(c.GetConnectionProperty("authscheme"), "okta") || StringUtil.IsNullOrEmpty(c.GetConnectionProperty("SSOProperties"));
+				bool flag6 = !StringUtil.EqualsIgnoreCase(c.GetConnectionProperty("authscheme"), "okta") || StringUtil.IsNullOrEmpty(c.GetConnectionProperty("SSOProperties"));
 				if (flag6)
 				{
 					result = standard2;
@@ -99,7 +99,7 @@ namespace SalesforceConnector
 							bool flag8 = pair2.w != null;
 							if (flag8)
 							{
-								bool flag9 = StringUtil.Qe(pair2.w, "mfatype");
+								bool flag9 = StringUtil.EqualsIgnoreCase(pair2.w, "mfatype");
 								if (flag9)
 								{
 									flag7 = true;

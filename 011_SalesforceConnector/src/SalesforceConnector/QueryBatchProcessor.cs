@@ -159,7 +159,7 @@ namespace SalesforceConnector {
                 if (StringUtil.Qg(parameters.lz("chunksize"), 0) > 0 && createdBatches != null && createdBatches.Length > 0) {
                     chunkedBatchId = createdBatches[0].lz("id");
                     string chunkedState = createdBatches[0].lz("state");
-                    while (!StringUtil.Qe(chunkedState, "NOTPROCESSED")) {
+                    while (!StringUtil.EqualsIgnoreCase(chunkedState, "NOTPROCESSED")) {
                         chunkedState = QueryBatchStates(jobId, chunkedBatchId, true).U(chunkedBatchId);
                     }
                 }
@@ -175,8 +175,8 @@ namespace SalesforceConnector {
             foreach (DataRow2 batch in batches) {
                 string state = batch.lz("state");
                 string id = batch.lz("id");
-                if (!StringUtil.Qe(chunkedBatchId, id)) {
-                    if (StringUtil.Qe(state, "FAILED") || (StringUtil.Qe(state, "NOTPROCESSED") && !allowNotProcessed) || StringUtil.Qg(batch.lz("numberrecordsfailed"), 0) > 0) {
+                if (!StringUtil.EqualsIgnoreCase(chunkedBatchId, id)) {
+                    if (StringUtil.EqualsIgnoreCase(state, "FAILED") || (StringUtil.EqualsIgnoreCase(state, "NOTPROCESSED") && !allowNotProcessed) || StringUtil.Qg(batch.lz("numberrecordsfailed"), 0) > 0) {
                         ReportError("Query Batch", "Batch failed with state: " + state + ". State message:" + batch.lz("StateMessage"));
                     }
                     states.Nv(id, state);
@@ -262,15 +262,15 @@ namespace SalesforceConnector {
             string state = "";
             string remainingResults = "";
             bool refreshStates = false;
-            while (!StringUtil.Qe(state, "COMPLETED")) {
+            while (!StringUtil.EqualsIgnoreCase(state, "COMPLETED")) {
                 KeyEnumerator keys = batches.D();
                 while (keys.dB()) {
                     batchId = (string)keys.dN();
                     state = batches.U(batchId);
-                    if (!StringUtil.Qe(state, "COMPLETED") && refreshStates) {
+                    if (!StringUtil.EqualsIgnoreCase(state, "COMPLETED") && refreshStates) {
                         state = this.GetBatchStates(jobId, batchId).U(batchId);
                     }
-                    if (StringUtil.Qe(state, "COMPLETED")) {
+                    if (StringUtil.EqualsIgnoreCase(state, "COMPLETED")) {
                         batches.k(batchId);
                         ObjectList<string> resultIds = this.GetResultIds(jobId, batchId, resultId);
                         for (int index = 0; index < resultIds.n(); index++) {

@@ -59,7 +59,7 @@ namespace SalesforceConnector
                             for (; index < columnArray.Length; index++)
                             {
                                 EvdeFen.Sql.ColumnInfo info = columnArray[index];
-                                if (SalesforceConnector.StringUtil.Qe(info.GetColumnName(), "ReportFilter"))
+                                if (SalesforceConnector.StringUtil.EqualsIgnoreCase(info.GetColumnName(), "ReportFilter"))
                                 {
                                     return false;
                                 }
@@ -402,7 +402,7 @@ namespace SalesforceConnector
                     {
                         // Only an OrderId equality outside any NOT is accepted; any other operator
                         // or column falls back.
-                        return SalesforceConnector.StringUtil.Qe(column.mz(), "OrderId") && comparison == EvdeFen.Sql.ComparisonType.EQUAL && !negated;
+                        return SalesforceConnector.StringUtil.EqualsIgnoreCase(column.mz(), "OrderId") && comparison == EvdeFen.Sql.ComparisonType.EQUAL && !negated;
                     }
                     else
                     {
@@ -424,7 +424,7 @@ namespace SalesforceConnector
             builder.SetLogger(bzh.GetLogger());
             // Lower-cased here so the view-mode names below match whatever case the query used.
             tableName = statement.GetTableName().ToLower();
-            this.isOrderItemsRest = SalesforceConnector.StringUtil.Qe(tableName, "OrderItemsRest");
+            this.isOrderItemsRest = SalesforceConnector.StringUtil.EqualsIgnoreCase(tableName, "OrderItemsRest");
             builder.SetViewMode("picklistvalues".Equals(tableName) || "tablerelationships".Equals(tableName) || "formulas".Equals(tableName));
             try
             {

@@ -72,11 +72,11 @@ namespace SalesforceConnector
 			if (!skip)
 			{
 				// if current command instance is SalesforceAuth or SalesforceRefreshSession
-				skip = !StringUtil.Qe(operationName, "SalesforceAuth") && !StringUtil.Qe(operationName, "SalesforceRefreshSession");
+				skip = !StringUtil.EqualsIgnoreCase(operationName, "SalesforceAuth") && !StringUtil.EqualsIgnoreCase(operationName, "SalesforceRefreshSession");
 				if (!skip)
 				{
 					// "SalesforceRefreshSession" set AuthMode as "WEB" and GrantType as "REFRESH"
-					skip = !StringUtil.Qe(operationName, "SalesforceRefreshSession");
+					skip = !StringUtil.EqualsIgnoreCase(operationName, "SalesforceRefreshSession");
 					if (!skip)
 					{
 						RequestParams.Ie("AuthMode", "WEB");
@@ -86,7 +86,7 @@ namespace SalesforceConnector
 				}
 				else
 				{
-					skip = !StringUtil.Qe(operationName, "SalesforceGetUserAuthorizationURL");
+					skip = !StringUtil.EqualsIgnoreCase(operationName, "SalesforceGetUserAuthorizationURL");
 					if (!skip) // if command instance is GetUserAuthorizationURL
 					{
 						value = new AuthorizationUrlCommand();
@@ -101,14 +101,14 @@ namespace SalesforceConnector
 					((IAuditContext)Connection).i(proc.ll("ConstraintType"), operationName);
 				}
 
-				skip = !StringUtil.Qe(operationName, "SalesforceRefreshSession");
+				skip = !StringUtil.EqualsIgnoreCase(operationName, "SalesforceRefreshSession");
 				if (!skip)
 				{
 					RequestParams.Ie("AuthMode", "WEB");
 					RequestParams.Ie("GrantType", "REFRESH");
 				}
 
-				skip = !StringUtil.Qe(operationName, "salesforceAuth");
+				skip = !StringUtil.EqualsIgnoreCase(operationName, "salesforceAuth");
 				if (!skip)
 				{
 					string GrantType;

@@ -668,19 +668,19 @@ namespace SalesforceConnector
 		{
 			AuditSession e = ((IAuditContext)Connection).Kd();
 			string h = null;
-			if (StringUtil.Qe("salesforceAddRow", d))
+			if (StringUtil.EqualsIgnoreCase("salesforceAddRow", d))
 			{
 				h = "CREATED";
 			}
 			else
 			{
-				if (StringUtil.Qe("salesforceUpdateRow", d))
+				if (StringUtil.EqualsIgnoreCase("salesforceUpdateRow", d))
 				{
 					h = "UPDATED";
 				}
 				else
 				{
-					if (StringUtil.Qe("salesforceDeleteRow", d))
+					if (StringUtil.EqualsIgnoreCase("salesforceDeleteRow", d))
 					{
 						h = "DELETED";
 					}
@@ -691,7 +691,7 @@ namespace SalesforceConnector
 			{
 				IRecordList q = new IRecordList();
 				IResponseRecord r = (IResponseRecord)a.M(m);
-				if (StringUtil.Qe("salesforceUpsertRow", d))
+				if (StringUtil.EqualsIgnoreCase("salesforceUpsertRow", d))
 				{
 					h = StringUtil.QK(r.o("created"), true) ? "CREATED" : "UPDATED";
 				}
@@ -787,7 +787,7 @@ namespace SalesforceConnector
 			e.du("<fullName>" + a + "</fullName>");
 			e.du("<label>" + d.ColumnName + "</label>");
 			e.du("<type>" + h + "</type>");
-			if (StringUtil.Qe(h, "LongTextArea"))
+			if (StringUtil.EqualsIgnoreCase(h, "LongTextArea"))
 			{
 				e.du("<visibleLines>10</visibleLines>");
 			}
@@ -826,31 +826,31 @@ namespace SalesforceConnector
 		public string MapSqlTypeToSalesforce(string a)
 		{
 			string d;
-			if (StringUtil.Qe(a, "tinyint") || StringUtil.Qe(a, "smallint") || StringUtil.Qe(a, "int") || StringUtil.Qe(a, "integer") || StringUtil.Qe(a, "long") || StringUtil.Qe(a, "double") || StringUtil.Qe(a, "float") || StringUtil.Qe(a, "bigint") || StringUtil.Qe(a, "decimal") || StringUtil.Qe(a, "numeric"))
+			if (StringUtil.EqualsIgnoreCase(a, "tinyint") || StringUtil.EqualsIgnoreCase(a, "smallint") || StringUtil.EqualsIgnoreCase(a, "int") || StringUtil.EqualsIgnoreCase(a, "integer") || StringUtil.EqualsIgnoreCase(a, "long") || StringUtil.EqualsIgnoreCase(a, "double") || StringUtil.EqualsIgnoreCase(a, "float") || StringUtil.EqualsIgnoreCase(a, "bigint") || StringUtil.EqualsIgnoreCase(a, "decimal") || StringUtil.EqualsIgnoreCase(a, "numeric"))
 			{
 				d = "Number";
 			}
 			else
 			{
-				if (StringUtil.Qe(a, "date"))
+				if (StringUtil.EqualsIgnoreCase(a, "date"))
 				{
 					d = "Date";
 				}
 				else
 				{
-					if (StringUtil.Qe(a, "time"))
+					if (StringUtil.EqualsIgnoreCase(a, "time"))
 					{
 						d = "Time";
 					}
 					else
 					{
-						if (StringUtil.Qe(a, "timestamp") || StringUtil.Qe(a, "datetime"))
+						if (StringUtil.EqualsIgnoreCase(a, "timestamp") || StringUtil.EqualsIgnoreCase(a, "datetime"))
 						{
 							d = "DateTime";
 						}
 						else
 						{
-							if (StringUtil.Qe(a, "longtext"))
+							if (StringUtil.EqualsIgnoreCase(a, "longtext"))
 							{
 								d = "LongTextArea";
 							}
@@ -1142,7 +1142,7 @@ namespace SalesforceConnector
 				foreach (DataRow2 z in w)
 				{
 					IRecordList ac = new IRecordList();
-					bool ad = StringUtil.Qe(z.lz("success"), "true");
+					bool ad = StringUtil.EqualsIgnoreCase(z.lz("success"), "true");
 					if (ad)
 					{
 						r++;
@@ -1690,7 +1690,7 @@ namespace SalesforceConnector
 			{
 				string[] e = StringUtil.YJ(a, true, '.');
 				bool h = a.IndexOf("__r.") > 0 && a.IndexOf("__r.") + 3 == a.IndexOf(".") && a.Length > a.IndexOf(".") + 1;
-				h = h || e.Length == 2 && !StringUtil.Qe(e[0], d);
+				h = h || e.Length == 2 && !StringUtil.EqualsIgnoreCase(e[0], d);
 				m = h;
 			}
 
@@ -2087,7 +2087,7 @@ namespace SalesforceConnector
 					{
 						ColumnNameHolder u = new ColumnNameHolder();
 						ColumnNameHolder v = new ColumnNameHolder();
-						if (ConnectionStringParser2.X(q, (ColumnRef)u, (ColumnRef)v, ConnectionStringParser2.V(ExecutionContext, d), r, "") && StringUtil.Qe(u.Na().GetColumnName(), "id"))
+						if (ConnectionStringParser2.X(q, (ColumnRef)u, (ColumnRef)v, ConnectionStringParser2.V(ExecutionContext, d), r, "") && StringUtil.EqualsIgnoreCase(u.Na().GetColumnName(), "id"))
 						{
 							if (r == EvdeFen.Sql.ComparisonType.IN)
 							{

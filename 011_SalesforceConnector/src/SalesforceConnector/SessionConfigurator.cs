@@ -151,7 +151,7 @@ namespace SalesforceConnector
             }
 
             var oauthserverurl = connectionProperties.GetConnectionProperty("oauthserverurl");
-            if (String.IsNullOrEmpty(oauthserverurl) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("oauthaccesstoken")) && StringUtil.Qe(connectionProperties.GetConnectionProperty("initiateoauth"), "OFF"))
+            if (String.IsNullOrEmpty(oauthserverurl) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("oauthaccesstoken")) && StringUtil.EqualsIgnoreCase(connectionProperties.GetConnectionProperty("initiateoauth"), "OFF"))
             {
                 ConnectionStore cache = connectionProperties.GM();
                 string cacheKey = "ServerURL";
@@ -274,7 +274,7 @@ namespace SalesforceConnector
             {
                 inputs.Ie("OAuthAccessTokenUrl", connectionProperties.GetConnectionProperty("OAuthAccessTokenUrl"));
             }
-            if (StringUtil.Qe(inputs.lz("AuthScheme"), "OAuthJWT"))
+            if (StringUtil.EqualsIgnoreCase(inputs.lz("AuthScheme"), "OAuthJWT"))
             {
                 JwtConfigurator.Q(connectionProperties, inputs);
                 if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("HttpTestFile")))

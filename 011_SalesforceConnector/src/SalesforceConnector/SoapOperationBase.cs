@@ -35,7 +35,7 @@ namespace SalesforceConnector {
           password += context.ll("accesstoken");
         }
         String authScheme = context.ll("");
-        if (!StringUtil.IsNullOrEmpty(authScheme) && (!StringUtil.Qe("auto", authScheme) && !StringUtil.Qe("basic", authScheme)))
+        if (!StringUtil.IsNullOrEmpty(authScheme) && (!StringUtil.EqualsIgnoreCase("auto", authScheme) && !StringUtil.EqualsIgnoreCase("basic", authScheme)))
         {
           error = StringUtil.dH("Login failed: {0} authentication failed.", authScheme);
         }

@@ -99,7 +99,7 @@ namespace SalesforceConnector
                             currentTable = column.GetTableName();
                         }
                         ColumnInfo info = metadata != null ? metadata.W(column.GetColumnName()) : null;
-                        if (info != null && StringUtil.Qe(info.GetExtraInfo("ispseudocolumn"), "true")) {
+                        if (info != null && StringUtil.EqualsIgnoreCase(info.GetExtraInfo("ispseudocolumn"), "true")) {
                             continue;
                         }
                     }
@@ -178,7 +178,7 @@ namespace SalesforceConnector
                             if (!tableMetadata.ContainsKey(tableKey)) {
                                 tableMetadata.Nv(tableKey, ConnectionStringParser2.Z(connection, tableKey));
                             }
-                            bool isBinary = StringUtil.Qe(tableMetadata.U(tableKey).rd(column.GetColumnName(), "int_DSType"), "xsd:base64Binary");
+                            bool isBinary = StringUtil.EqualsIgnoreCase(tableMetadata.U(tableKey).rd(column.GetColumnName(), "int_DSType"), "xsd:base64Binary");
                             if (isBinary) {
                                 deferredIndexes.Add(columnIndex - 1);
                                 continue;
@@ -208,7 +208,7 @@ namespace SalesforceConnector
                                 if (!StringUtil.IsNullOrEmpty(column.GetTableName()) && isJoinQuery)
                                 {
                                     string alias = this.GetGroupFieldAlias(column.GetTableName() + "_" + column.GetColumnName(), groupFieldIndex);
-                                    if (StringUtil.Qe(alias, "GroupField" + groupFieldIndex)) {
+                                    if (StringUtil.EqualsIgnoreCase(alias, "GroupField" + groupFieldIndex)) {
                                         groupFieldIndex++;
                                     }
                                     builder.du(" ").du(alias);
@@ -310,7 +310,7 @@ namespace SalesforceConnector
             foreach (EvdeFen.Sql.SqlColumn nestedColumn in query.GetColumns())
             {
                 string name = column.GetColumnName();
-                if (StringUtil.Qe(name, nestedColumn.GetAlias()) || StringUtil.Qe(name, nestedColumn.GetColumnName()))
+                if (StringUtil.EqualsIgnoreCase(name, nestedColumn.GetAlias()) || StringUtil.EqualsIgnoreCase(name, nestedColumn.GetColumnName()))
                 {
                     string result = nestedColumn.GetColumnName();
                     return result;
@@ -454,7 +454,7 @@ namespace SalesforceConnector
                 if (column is SqlConstantColumn) {
                     continue;
                 } else if (column is SqlFormulaColumn) {
-                    if (StringUtil.Qe(column.GetColumnName(), "Count")
+                    if (StringUtil.EqualsIgnoreCase(column.GetColumnName(), "Count")
                         && (!StringUtil.QK(ConnectionStringParser2.Z(connection,
                                         StringUtil.Qn(column.GetTableName(), statement.GetTableName())).W("Id").GetExtraInfo(
                                 "aggregatable"), false))) {
@@ -492,7 +492,7 @@ namespace SalesforceConnector
                              builder.du(alias + "=" +
                                         column.GetTable().GetAlias() +
                                         "." + column.GetColumnName() + ";");
-                             if (StringUtil.Qe(alias, "GroupField" + groupFieldIndex)) {
+                             if (StringUtil.EqualsIgnoreCase(alias, "GroupField" + groupFieldIndex)) {
                                  groupFieldIndex++;
                              }
                             addedNames.Add(column.GetFullName());
@@ -519,7 +519,7 @@ namespace SalesforceConnector
                     }
                 } else if (columnName.IndexOf(".") > 0) {
                     string[] parts = StringUtil.YJ(columnName, true, '.');
-                    if (parts.Length == 2 && !StringUtil.Qe(parts[0], statement.GetTableName())) {
+                    if (parts.Length == 2 && !StringUtil.EqualsIgnoreCase(parts[0], statement.GetTableName())) {
                         string value = this.GetColumnValue(i);
                         if (!value.Equals("")) {
                             result.Nv(parts[0] + "@evdefen_relation", StringUtil.dV("<{0}>{1}</{0}>", new string[] { parts[1], value }));
@@ -554,9 +554,9 @@ namespace SalesforceConnector
                 String typeColumn = relation.Query + "Type";
                 String externalColumn = relation.Query + "ExternalFieldName";
                 for (int i = 0; i < columns.Size(); i++) {
-                    if (StringUtil.Qe(typeColumn, columns.Get(i).GetColumnName())) {
+                    if (StringUtil.EqualsIgnoreCase(typeColumn, columns.Get(i).GetColumnName())) {
                         relation.ObjectName = this.GetColumnValue(i);
-                    } else if (StringUtil.Qe(externalColumn, columns.Get(i).GetColumnName())) {
+                    } else if (StringUtil.EqualsIgnoreCase(externalColumn, columns.Get(i).GetColumnName())) {
                         relation.ContentType = this.GetColumnValue(i);
                     }
                 }
@@ -636,7 +636,7 @@ namespace SalesforceConnector
         public static SqlTable FindTableByAlias(SqlTable table, string alias)
         {
             SqlTable result;
-            if (StringUtil.IsNullOrEmpty(alias) || !StringUtil.Qe(table.GetAlias(), alias))
+            if (StringUtil.IsNullOrEmpty(alias) || !StringUtil.EqualsIgnoreCase(table.GetAlias(), alias))
             {
                 if (table.IsNestedJoinTable())
                 {
@@ -695,7 +695,7 @@ namespace SalesforceConnector
                     joinedColumn = left;
                 } else {
                     SqlTable parentTable = null;
-                    if (StringUtil.Qe(joinedTable.GetName(), left.GetTableName())) {
+                    if (StringUtil.EqualsIgnoreCase(joinedTable.GetName(), left.GetTableName())) {
                         parentTable = right.GetTable();
                         baseColumn = right;
                         joinedColumn = left;
@@ -761,12 +761,12 @@ namespace SalesforceConnector
             SqlTable joinedTable, bool matchBase)
         {
             bool matched = false;
-            if (StringUtil.Qe(matchBase ? existing.Table.GetName() : existing.JoinedTable.GetName(), parentTable.GetName()))
+            if (StringUtil.EqualsIgnoreCase(matchBase ? existing.Table.GetName() : existing.JoinedTable.GetName(), parentTable.GetName()))
             {
                 foreach (ColumnInfo info in parentColumns)
                 {
                     if (!StringUtil.IsNullOrEmpty(info.GetExtraInfo("relationshipName"))
-                        && StringUtil.Qe(joinedTable.GetName(), info.GetExtraInfo("relationshipName")))
+                        && StringUtil.EqualsIgnoreCase(joinedTable.GetName(), info.GetExtraInfo("relationshipName")))
                     {
                         node.isFiltered = true;
                         node.Table = parentTable;
@@ -829,7 +829,7 @@ namespace SalesforceConnector
                     string resolvedColumn = SalesforceStatementProcessor.ResolveColumnName(useFullNames, connection, baseColumn.GetTableName(), columnName);
                     for (int i = 0; i < joinedChildFields.Length; i++)
                     {
-                        if (StringHelper.D(resolvedColumn, joinedChildFields[i]) && StringUtil.Qe(resolvedTable, joinedChildTables[i]))
+                        if (StringHelper.D(resolvedColumn, joinedChildFields[i]) && StringUtil.EqualsIgnoreCase(resolvedTable, joinedChildTables[i]))
                         {
                             ColumnInfo[] baseInfos = columnInfos.U(baseTable);
                             foreach (ColumnInfo info in baseInfos)
@@ -856,7 +856,7 @@ namespace SalesforceConnector
                         for (int i = 0; i < tableChildFields.Length; i++)
                         {
                             if (StringHelper.D(resolvedJoinedColumn, tableChildFields[i])
-                                && StringUtil.Qe(resolvedJoinedTable, tableChildTables[i])
+                                && StringUtil.EqualsIgnoreCase(resolvedJoinedTable, tableChildTables[i])
                                 && !StringUtil.IsNullOrEmpty(tableRelationships[i]))
                             {
                                 node.isFiltered = true;
@@ -871,7 +871,7 @@ namespace SalesforceConnector
                 {
                     foreach (JoinNode existing in nodes)
                     {
-                        if (!StringUtil.IsNullOrEmpty(existing.Alias) && StringUtil.Qe(existing.JoinedTable.GetName(), node.Table.GetName()))
+                        if (!StringUtil.IsNullOrEmpty(existing.Alias) && StringUtil.EqualsIgnoreCase(existing.JoinedTable.GetName(), node.Table.GetName()))
                         {
                             node.Next = existing;
                             break;
@@ -1113,10 +1113,10 @@ namespace SalesforceConnector
                 }
                 SqlColumn left = (SqlColumn)joinCriteria.GetLeft();
                 SqlColumn right = (SqlColumn)joinCriteria.GetRight();
-                if (!StringUtil.Qe(right.GetTableName(), mainTable.GetName())) {
+                if (!StringUtil.EqualsIgnoreCase(right.GetTableName(), mainTable.GetName())) {
                     rightAlias = right.GetTable().GetAlias();
                 }
-                if (!StringUtil.Qe(left.GetTableName(), mainTable.GetName())) {
+                if (!StringUtil.EqualsIgnoreCase(left.GetTableName(), mainTable.GetName())) {
                     leftAlias = left.GetTable().GetAlias();
                 }
                 if (rightAlias == null && leftAlias == null){
@@ -1235,7 +1235,7 @@ namespace SalesforceConnector
                         if (column is SqlFormulaColumn) {
                             found = FormulaReferencesTable((SqlFormulaColumn)column, table);
                         } else if (column is SqlGeneralColumn) {
-                            found = StringUtil.Qe(column.GetTableName(), table);
+                            found = StringUtil.EqualsIgnoreCase(column.GetTableName(), table);
                         }
                         if (found) {
                             break;
@@ -1297,7 +1297,7 @@ namespace SalesforceConnector
                     if (restrictCompoundFields && objectDescribe != null) {
                         ColumnInfo[] infos = objectDescribe.g();
                         foreach (ColumnInfo info in infos) {
-                            if (StringUtil.Qe(info.GetColumnName(), columnName)) {
+                            if (StringUtil.EqualsIgnoreCase(info.GetColumnName(), columnName)) {
                                 string compoundType = SalesforceStatementProcessor.GetCompoundFieldType(info);
                                 if ("address".Equals(compoundType)) {
                                     if (!ThrowOnError)
@@ -1331,7 +1331,7 @@ namespace SalesforceConnector
                 if (objectDescribe != null) {
                     ColumnInfo[] infos = objectDescribe.g();
                     foreach (ColumnInfo info in infos) {
-                        if (StringUtil.Qe(info.GetColumnName(), columnName)) {
+                        if (StringUtil.EqualsIgnoreCase(info.GetColumnName(), columnName)) {
                             string compoundType = SalesforceStatementProcessor.GetCompoundFieldType(info);
                             if ("false".Equals(info.GetExtraInfo("isgroupable")) || "address".Equals(compoundType)
                                 || "location".Equals(compoundType)) {
@@ -1364,7 +1364,7 @@ namespace SalesforceConnector
 
                             if (function.IsServerSideFunction() && function.IsAggregateFunction() && parameters.Size() > 0 &&
                                 (parameters.Get(0) is SqlGeneralColumn)
-                                && StringUtil.Qe(fullName, ((SqlGeneralColumn)parameters.Get(0)).GetFullName()))
+                                && StringUtil.EqualsIgnoreCase(fullName, ((SqlGeneralColumn)parameters.Get(0)).GetFullName()))
                             {
                                 ReportUnsupported(selected, "300",
                                     StringUtil.dH("Grouped field '{0}' should not be aggregated.",
@@ -1408,7 +1408,7 @@ namespace SalesforceConnector
                 builder.du(",");
             }
             string columnFunction = formula.GetColumnName();
-            if (StringUtil.Qe(columnFunction, "COUNT")) {
+            if (StringUtil.EqualsIgnoreCase(columnFunction, "COUNT")) {
                 bool aggregatable =
                     StringUtil.QK(ConnectionStringParser2.Z(connection, query.GetTableName()).W("Id").GetExtraInfo("aggregatable"), false);
                 if (formula.GetParameters().Size() == 0) {
@@ -1538,13 +1538,13 @@ namespace SalesforceConnector
                 if (condition.GetLeft() is SqlFormulaColumn) {
                     found = FormulaReferencesTable((SqlFormulaColumn)condition.GetLeft(), table);
                 } else if (condition.GetLeft() is SqlGeneralColumn) {
-                    found = StringUtil.Qe(table, ((SqlGeneralColumn)condition.GetLeft()).GetTableName());
+                    found = StringUtil.EqualsIgnoreCase(table, ((SqlGeneralColumn)condition.GetLeft()).GetTableName());
                 }
                 if (!found) {
                     if (condition.GetRight() is SqlFormulaColumn) {
                         found = FormulaReferencesTable((SqlFormulaColumn)condition.GetRight(), table);
                     } else if (condition.GetRight() is SqlGeneralColumn) {
-                        found = StringUtil.Qe(table, ((SqlGeneralColumn)condition.GetRight()).GetTableName());
+                        found = StringUtil.EqualsIgnoreCase(table, ((SqlGeneralColumn)condition.GetRight()).GetTableName());
                     }
                 }
             }
@@ -1679,7 +1679,7 @@ namespace SalesforceConnector
             {
                 SqlGeneralColumn column = (SqlGeneralColumn) condition.GetLeft();
                 FilterDefinition definition = this.ResolveColumn(column);
-                if (StringUtil.Qe(definition.Value, table))
+                if (StringUtil.EqualsIgnoreCase(definition.Value, table))
                 {
                     matches = true;
                 }
@@ -1696,7 +1696,7 @@ namespace SalesforceConnector
                     foreach (SqlExpression parameter in parameters) {
                         if (parameter is SqlGeneralColumn) {
                             FilterDefinition definition = this.ResolveColumn((SqlGeneralColumn)parameter);
-                            if (StringUtil.Qe(definition.Value, table)) {
+                            if (StringUtil.EqualsIgnoreCase(definition.Value, table)) {
                                 matches = true;
                             }
                         }
@@ -1818,13 +1818,13 @@ namespace SalesforceConnector
                             TableMetadata rightMetadata = ConnectionStringParser2.Z(connection, inSelect.GetRightQuery().GetTable().GetName());
                             SqlCollection<SqlColumn> rightColumns = inSelect.GetRightQuery().GetColumns();
                             foreach (SqlColumn rightColumn in rightColumns) {
-                                if (!StringUtil.Qe(rightMetadata.rd(rightColumn.GetColumnName(), "int_dstype"), "tns:ID")) {
+                                if (!StringUtil.EqualsIgnoreCase(rightMetadata.rd(rightColumn.GetColumnName(), "int_dstype"), "tns:ID")) {
                                     skippedCriteria.Add(inSelect.GetRight());
                                 }
                             }
                             string leftColumn = ((SqlGeneralColumn)inSelect.GetLeft()).GetColumnName();
                             TableMetadata leftMetadata = ConnectionStringParser2.Z(connection, tableName);
-                            if (!StringUtil.Qe(leftMetadata.rd(leftColumn, "int_dstype"), "tns:ID")) {
+                            if (!StringUtil.EqualsIgnoreCase(leftMetadata.rd(leftColumn, "int_dstype"), "tns:ID")) {
                                 skippedCriteria.Add(inSelect.GetRight());
                             }
                         }
@@ -1892,7 +1892,7 @@ namespace SalesforceConnector
                 if (parameter is SqlFormulaColumn) {
                     found = FormulaReferencesTable((SqlFormulaColumn)parameter, table);
                 } else if (parameter is SqlGeneralColumn) {
-                    found = StringUtil.Qe(table, ((SqlGeneralColumn)parameter).GetTable().GetName());
+                    found = StringUtil.EqualsIgnoreCase(table, ((SqlGeneralColumn)parameter).GetTable().GetName());
                 }
                 if (found) {
                     break;
@@ -1906,7 +1906,7 @@ namespace SalesforceConnector
             bool supported = false;
             string[] functionNames = ProviderConfiguration.ServerSideFunctionNames;
             for (int i = 0; i < functionNames.Length; i++) {
-                if (StringUtil.Qe(name, functionNames[i])) {
+                if (StringUtil.EqualsIgnoreCase(name, functionNames[i])) {
                     supported = true;
                     break;
                 }
@@ -1980,13 +1980,13 @@ namespace SalesforceConnector
                     if (!filterable) {
                         filterable = StringUtil.QK(info.GetExtraInfo("IsPseudoColumn"), false);
                     }
-                    if (filterable && (StringUtil.Qe(tableName, "PickListValues") || StringUtil.Qe(tableName, "JobRecordResultsV2"))) {
+                    if (filterable && (StringUtil.EqualsIgnoreCase(tableName, "PickListValues") || StringUtil.EqualsIgnoreCase(tableName, "JobRecordResultsV2"))) {
                         filterable = condition.GetOperator() == ComparisonType.EQUAL;
                     }
                     if (filterable && restrictCompoundFields) {
                         filterable = StringUtil.IsNullOrEmpty(SalesforceStatementProcessor.GetCompoundFieldType(info));
                     }
-                    if (StringUtil.Qe(info.GetColumnName(), columnName) && !filterable) {
+                    if (StringUtil.EqualsIgnoreCase(info.GetColumnName(), columnName) && !filterable) {
                         if (!ThrowOnError) {
                             throw new ConnectorException("Column is not filterable.");
                         }
@@ -2016,7 +2016,7 @@ namespace SalesforceConnector
             }
             if (viewMode) {
                 if (op.Equals("=")) {
-                    if (!StringUtil.Qe(columnName, "TableName")) {
+                    if (!StringUtil.EqualsIgnoreCase(columnName, "TableName")) {
                         ReportUnsupported(condition, "300", "You can only filter with TableName.");
                         return;
                     }
@@ -2028,7 +2028,7 @@ namespace SalesforceConnector
             if (!supported) {
                 builder = new TextBuilder();
             }
-            if (op.Equals("=") && StringUtil.Qe(columnName, "FilterScope") && metadata != null && metadata.W(columnName, columnName) == -1) {
+            if (op.Equals("=") && StringUtil.EqualsIgnoreCase(columnName, "FilterScope") && metadata != null && metadata.W(columnName, columnName) == -1) {
                 if (condition.GetRight() is SqlValueExpression) {
                     filterScope = ((SqlValueExpression)condition.GetRight()).GetParameterValueAsString();
                 }
@@ -2055,7 +2055,7 @@ namespace SalesforceConnector
                             builder.du(" != null ");
                         }
                     } else {
-                        string valueType = isFormula && !StringUtil.Qe(formulaName, "tolabel") ? "number" : "string";
+                        string valueType = isFormula && !StringUtil.EqualsIgnoreCase(formulaName, "tolabel") ? "number" : "string";
                         bool isSubQuery = false;
                         bool isList = false;
                         string value = null;
@@ -2263,7 +2263,7 @@ namespace SalesforceConnector
             bool found = false;
             string[] functionNames = ProviderConfiguration.ServerSideFunctionNames;
             for (int i = 0; i < functionNames.Length; i++) {
-                if (StringUtil.Qe(functionNames[i], formula.GetColumnName())) {
+                if (StringUtil.EqualsIgnoreCase(functionNames[i], formula.GetColumnName())) {
                     found = true;
                     break;
                 }
@@ -2315,7 +2315,7 @@ namespace SalesforceConnector
                 bool isDateColumn = false;
                 if (dateColumns != null) {
                     for (int i = 0; i < dateColumns.Length; i++) {
-                        if (StringUtil.Qe(columnName, dateColumns[i])) {
+                        if (StringUtil.EqualsIgnoreCase(columnName, dateColumns[i])) {
                             isDateColumn = true;
                             break;
                         }

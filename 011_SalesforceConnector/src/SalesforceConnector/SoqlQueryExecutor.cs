@@ -160,7 +160,7 @@ namespace SalesforceConnector
 
 			// Bulk v2 is tracked apart from v1; useBulkApi is cleared so later branches pick the
 			// v2 handler, while bulkRequested keeps the original request for row buffering.
-			bool useBulkApiV2 = useBulkApi && StringUtil.Qe(Connection.GetConnectionProperty("BulkAPIVersion"), "v2");
+			bool useBulkApiV2 = useBulkApi && StringUtil.EqualsIgnoreCase(Connection.GetConnectionProperty("BulkAPIVersion"), "v2");
 
 			if (useBulkApiV2)
 			{
@@ -200,7 +200,7 @@ namespace SalesforceConnector
 
 			// OrderItemsRest is served by a REST endpoint instead of a query, so it returns here
 			// with no command.
-			if (StringUtil.Qe(tableName, "OrderItemsRest"))
+			if (StringUtil.EqualsIgnoreCase(tableName, "OrderItemsRest"))
 			{
 				if (bulkRequested)
 				{
@@ -422,7 +422,7 @@ namespace SalesforceConnector
 					{
 						ColumnInfo columnInfo = columnInfos[index];
 
-						if (StringUtil.Qe(columnInfo.GetExtraInfo("sf_type"), "id"))
+						if (StringUtil.EqualsIgnoreCase(columnInfo.GetExtraInfo("sf_type"), "id"))
 						{
 							idColumn = columnInfo.GetColumnName();
 
@@ -468,7 +468,7 @@ namespace SalesforceConnector
 					{
 						int columnIndex = metadataForTable.W(column.GetColumnName(), column.GetAlias());
 
-						if (columnIndex > -1 && StringUtil.Qe(metadataForTable.Q(columnIndex).GetExtraInfo("int_DSType"), "xsd:base64Binary"))
+						if (columnIndex > -1 && StringUtil.EqualsIgnoreCase(metadataForTable.Q(columnIndex).GetExtraInfo("int_DSType"), "xsd:base64Binary"))
 						{
 							useBulkApi = false;
 							useBulkApiV2 = false;
@@ -761,7 +761,7 @@ namespace SalesforceConnector
 
 			// An empty scope or "NONE" adds no USING SCOPE clause; an explicit scope wins over the
 			// connection default.
-			if (!StringUtil.IsNullOrEmpty(effectiveScope) && !StringUtil.Qe(effectiveScope, "NONE"))
+			if (!StringUtil.IsNullOrEmpty(effectiveScope) && !StringUtil.EqualsIgnoreCase(effectiveScope, "NONE"))
 			{
 				query = query + " USING SCOPE " + effectiveScope;
 			}
@@ -803,7 +803,7 @@ namespace SalesforceConnector
 				{
 					ColumnInfo column = columns[index];
 
-					if (!StringUtil.IsNullOrEmpty(column.GetExtraInfo("internal")) && !StringUtil.Qe(column.GetColumnName(), column.GetExtraInfo("internal")))
+					if (!StringUtil.IsNullOrEmpty(column.GetExtraInfo("internal")) && !StringUtil.EqualsIgnoreCase(column.GetColumnName(), column.GetExtraInfo("internal")))
 					{
 						builder.du(column.GetExtraInfo("internal")).du("=").du(column.GetColumnName()).du(";");
 					}
@@ -855,7 +855,7 @@ namespace SalesforceConnector
 		{
 			SqlSelectStatement select = (SqlSelectStatement)this.ParsedStatement.GetStatement();
 
-			if (StringUtil.Qe(select.GetTableName(), "event"))
+			if (StringUtil.EqualsIgnoreCase(select.GetTableName(), "event"))
 			{
 				return select.GetTable();
 			}
@@ -863,7 +863,7 @@ namespace SalesforceConnector
 			{
 				SqlTable resolved = select.GetTable().Resolve();
 
-				if (resolved != null && StringUtil.Qe(resolved.GetName(), "event"))
+				if (resolved != null && StringUtil.EqualsIgnoreCase(resolved.GetName(), "event"))
 				{
 					return resolved;
 				}
@@ -873,7 +873,7 @@ namespace SalesforceConnector
 			// priority.
 			foreach (SqlJoin join in select.GetJoins())
 			{
-				if (StringUtil.Qe(join.GetTable().GetName(), "event"))
+				if (StringUtil.EqualsIgnoreCase(join.GetTable().GetName(), "event"))
 				{
 					return join.GetTable();
 				}

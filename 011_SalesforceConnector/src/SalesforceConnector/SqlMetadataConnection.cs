@@ -38,9 +38,9 @@ namespace SalesforceConnector {
                     string name = result.y("NAME");
                     string type = result.y("TYPE");
 
-                    if (StringUtil.Qe("TABLE", type)) {
+                    if (StringUtil.EqualsIgnoreCase("TABLE", type)) {
                         tables.Add(name);
-                    } else if (StringUtil.Qe("VIEW", type)) {
+                    } else if (StringUtil.EqualsIgnoreCase("VIEW", type)) {
                         views.Add(name);
                     }
                 }
@@ -103,49 +103,49 @@ namespace SalesforceConnector {
                     }
 
                     // parser capabilities from some special SQLInfo.
-                    if (StringUtil.Qe("support_transaction", name)) {
-                        capabilities.Y = StringUtil.Qe(value, "YES");
+                    if (StringUtil.EqualsIgnoreCase("support_transaction", name)) {
+                        capabilities.Y = StringUtil.EqualsIgnoreCase(value, "YES");
                         continue;
-                    } else if (StringUtil.Qe("sql_cap", name)) {
+                    } else if (StringUtil.EqualsIgnoreCase("sql_cap", name)) {
                         capabilities.B = StringUtil.YJ(value, true, ',');
                         continue;
-                    } else if (StringUtil.Qe("merge_always", name)) {
-                        capabilities.N = StringUtil.Qe(value, "true");
+                    } else if (StringUtil.EqualsIgnoreCase("merge_always", name)) {
+                        capabilities.N = StringUtil.EqualsIgnoreCase(value, "true");
                         continue;
-                    } else if (StringUtil.Qe("supports_multiple_catalogs", name)) {
-                        capabilities.u = StringUtil.Qe(value, "YES");
+                    } else if (StringUtil.EqualsIgnoreCase("supports_multiple_catalogs", name)) {
+                        capabilities.u = StringUtil.EqualsIgnoreCase(value, "YES");
                         continue;
-                    } else if (StringUtil.Qe("supports_multiple_schemas", name)) {
-                        capabilities.d = StringUtil.Qe(value, "YES");
+                    } else if (StringUtil.EqualsIgnoreCase("supports_multiple_schemas", name)) {
+                        capabilities.d = StringUtil.EqualsIgnoreCase(value, "YES");
                         continue;
-                    } else if (StringUtil.Qe("replication_skip_tables", name)) {
+                    } else if (StringUtil.EqualsIgnoreCase("replication_skip_tables", name)) {
                         capabilities.H = StringUtil.YJ(value, true, ',');
                         continue;
-                    } else if (StringUtil.Qe("replication_min_date_query", name)) {
+                    } else if (StringUtil.EqualsIgnoreCase("replication_min_date_query", name)) {
                         capabilities.j = value;
                         continue;
-                    } else if (StringUtil.Qe("replication_min_function", name)) {
+                    } else if (StringUtil.EqualsIgnoreCase("replication_min_function", name)) {
                         capabilities.p = value;
                         continue;
-                    } else if (StringUtil.Qe("replication_start_date", name)) {
+                    } else if (StringUtil.EqualsIgnoreCase("replication_start_date", name)) {
                         capabilities.k = value;
                         continue;
-                    } else if (StringUtil.Qe("replication_max_date_query", name)) {
+                    } else if (StringUtil.EqualsIgnoreCase("replication_max_date_query", name)) {
                         capabilities.W = value;
                         continue;
-                    } else if (StringUtil.Qe("replication_max_function", name)) {
+                    } else if (StringUtil.EqualsIgnoreCase("replication_max_function", name)) {
                         capabilities.f = value;
                         continue;
-                    } else if (StringUtil.Qe("ignore_intervals_on_initial_replicate", name)) {
+                    } else if (StringUtil.EqualsIgnoreCase("ignore_intervals_on_initial_replicate", name)) {
                         capabilities.bix = StringUtil.YJ(value, true, ',');
                         continue;
-                    } else if (StringUtil.Qe("checkcache_use_parentid", name)) {
-                        capabilities.S = StringUtil.Qe(value, "true");
+                    } else if (StringUtil.EqualsIgnoreCase("checkcache_use_parentid", name)) {
+                        capabilities.S = StringUtil.EqualsIgnoreCase(value, "true");
                         continue;
-                    } else if (StringUtil.Qe("replication_timecheck_columns", name)) {
+                    } else if (StringUtil.EqualsIgnoreCase("replication_timecheck_columns", name)) {
                         capabilities.biy = StringUtil.YJ(value, true, ',');
                         continue;
-                    } else if (StringUtil.Qe("key_properties", name)) { // cache the key properties.
+                    } else if (StringUtil.EqualsIgnoreCase("key_properties", name)) { // cache the key properties.
                         keyProperties = value;
                     }
                 }
@@ -212,9 +212,9 @@ namespace SalesforceConnector {
                         string columnName = columnNames.Bh(i);
                         // The five standard columns map to TableInfo fields. Every other column is
                         // carried per table as properties.
-                        if (!StringUtil.Qe("CatalogName", columnName) && !StringUtil.Qe("SchemaName", columnName)
-                            && !StringUtil.Qe("TableName", columnName) && !StringUtil.Qe("TableType", columnName)
-                            && !StringUtil.Qe("Description", columnName)) {
+                        if (!StringUtil.EqualsIgnoreCase("CatalogName", columnName) && !StringUtil.EqualsIgnoreCase("SchemaName", columnName)
+                            && !StringUtil.EqualsIgnoreCase("TableName", columnName) && !StringUtil.EqualsIgnoreCase("TableType", columnName)
+                            && !StringUtil.EqualsIgnoreCase("Description", columnName)) {
                             extraColumns.Add(columnName);
                         }
                     }
@@ -232,7 +232,7 @@ namespace SalesforceConnector {
                     if (tableTypes != null) {
                         bool matched = false;
                         for (int i = 0; i < tableTypes.Length; i++) {
-                            if (StringUtil.Qe(type, tableTypes[i])) {
+                            if (StringUtil.EqualsIgnoreCase(type, tableTypes[i])) {
                                 matched = true;
                                 break;
                             }
@@ -321,7 +321,7 @@ namespace SalesforceConnector {
         public override TableInfo[] GetTables(string catalog, string schema, string table, string[] tableTypes) {
             // The type list is formatted only at this verbosity. With no types it prints as an
             // empty string.
-            if (StringUtil.Qe(StringUtil.dc(MetadataProviderBase.bdx), bew.GetConnectionProperty("Verbosity"))) {
+            if (StringUtil.EqualsIgnoreCase(StringUtil.dc(MetadataProviderBase.bdx), bew.GetConnectionProperty("Verbosity"))) {
                 var builder = new TextBuilder();
                 if (tableTypes != null && tableTypes.Length > 0) {
                     builder.du("{").du(tableTypes[0]);

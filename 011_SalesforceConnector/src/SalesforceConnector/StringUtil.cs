@@ -21,13 +21,11 @@ namespace SalesforceConnector
         public static string UCase(string value) { return value == null ? null : value.ToUpperInvariant(); }
 
         /// <summary>Equal, ignoring letter case; two nulls are equal.</summary>
-        public static bool Qe(string a, string b) { return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
+        public static bool EqualsIgnoreCase(string a, string b) { return string.Equals(a, b, StringComparison.OrdinalIgnoreCase); }
 
-        public static bool QM(string a, string b) { return Qe(a, b); }
+        public static bool QM(string a, string b) { return EqualsIgnoreCase(a, b); }
 
-        public static bool EqualsIgnoreCase(string a, string b) { return Qe(a, b); }
-
-        public static bool ifStringsMatchIC(string a, string b) { return Qe(a, b); }
+        public static bool ifStringsMatchIC(string a, string b) { return EqualsIgnoreCase(a, b); }
 
         public static bool StartsWith(string value, string prefix, bool caseSensitive)
         {
@@ -169,14 +167,14 @@ namespace SalesforceConnector
         /// <summary>The index of the value in the array, ignoring letter case; -1 when absent.</summary>
         public static int Qa(string[] values, string value)
         {
-            for (int i = 0; i < values.Length; i++) if (Qe(values[i], value)) return i;
+            for (int i = 0; i < values.Length; i++) if (EqualsIgnoreCase(values[i], value)) return i;
             return -1;
         }
 
         public static bool YP(string[] values, string value, bool ignoreCase)
         {
             foreach (string item in values)
-                if (ignoreCase ? Qe(item, value) : item == value) return true;
+                if (ignoreCase ? EqualsIgnoreCase(item, value) : item == value) return true;
             return false;
         }
 

@@ -19,7 +19,7 @@ namespace SalesforceConnector {
             RequestParams.Ie("connectionobject", ConnectionObject);
             ResultRows.Clear();
             context.Kv(new ConnectionObjectHandler(), RequestParams, this);
-            bool includeDescriptions = StringUtil.Qe(RequestParams.lz("IncludeMetadataDescription"), "Tables") || StringUtil.Qe(RequestParams.lz("IncludeMetadataDescription"), "TablesAndColumns");
+            bool includeDescriptions = StringUtil.EqualsIgnoreCase(RequestParams.lz("IncludeMetadataDescription"), "Tables") || StringUtil.EqualsIgnoreCase(RequestParams.lz("IncludeMetadataDescription"), "TablesAndColumns");
             DescriptionResolver descriptions = null;
             if (includeDescriptions)
             {
