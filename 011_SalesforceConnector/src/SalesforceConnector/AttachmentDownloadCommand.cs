@@ -17,7 +17,7 @@ internal class AttachmentDownloadCommand:ICommand,IExecutionContext {
     } else {
       localPath=context.ll("localpath");
     }
-    var lightningMode=StringUtil.QK(context.ll("lightningmode"),false);
+    var lightningMode=StringUtil.GetBoolean(context.ll("lightningmode"),false);
     if (lightningMode) {
       request.Ie("localPath",localPath);
       context.Bt(new ContentVersionSaveCommand(),request);

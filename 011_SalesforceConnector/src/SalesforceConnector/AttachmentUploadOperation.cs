@@ -70,7 +70,7 @@ namespace SalesforceConnector
         {
           throw new ConnectorException("The attribute ObjectId is required.");
         }
-        bool lightningMode = StringUtil.QK(input.lz("LightningMode"), false);
+        bool lightningMode = StringUtil.GetBoolean(input.lz("LightningMode"), false);
         string base64Data;
         string fileName;
         // Base64 data with a file name takes precedence over FullPath; in Lightning mode only

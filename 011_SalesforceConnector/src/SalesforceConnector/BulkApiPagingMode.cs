@@ -23,8 +23,8 @@ namespace SalesforceConnector
 			{
 				// Settings are read inside try, so if reading throws, the defaults stay: no
 				// passthrough, no bulk, and version v1.
-				flag = StringUtil.QK(c.GetConnectionProperty("querypassthrough"), false);
-				flag2 = StringUtil.QK(c.GetConnectionProperty("usebulkapi"), flag2);
+				flag = StringUtil.GetBoolean(c.GetConnectionProperty("querypassthrough"), false);
+				flag2 = StringUtil.GetBoolean(c.GetConnectionProperty("usebulkapi"), flag2);
 				text = StringUtil.Qn(c.GetConnectionProperty("BulkAPIVersion"), "v1");
 				// The isBulkV1 field is only updated when reading succeeds, so a failed read keeps
 				// the value from an earlier call.

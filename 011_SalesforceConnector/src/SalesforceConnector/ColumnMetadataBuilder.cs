@@ -40,16 +40,16 @@ namespace SalesforceConnector
       string lString2 = a.ll("ColumnName");
       objectName = tableName;
       RequestParams.Ie("fieldname", lString2);
-      useBulkApi = StringUtil.QK(Connection.GetConnectionProperty("usebulkapi"), false);
-      disableIsDbGenerated = StringUtil.QK(Connection.GetConnectionProperty("disableisdbgenerated"), false);
+      useBulkApi = StringUtil.GetBoolean(Connection.GetConnectionProperty("usebulkapi"), false);
+      disableIsDbGenerated = StringUtil.GetBoolean(Connection.GetConnectionProperty("disableisdbgenerated"), false);
       // Formula fields are skipped only when skipformulafields is on and the internal
       // _skipformulafields has not been turned off; the latter defaults to true.
-      skipFormulaFields = StringUtil.QK(Connection.GetConnectionProperty("skipformulafields"), false) && StringUtil.QK(Connection.GetConnectionProperty("_skipformulafields"), true);
+      skipFormulaFields = StringUtil.GetBoolean(Connection.GetConnectionProperty("skipformulafields"), false) && StringUtil.GetBoolean(Connection.GetConnectionProperty("_skipformulafields"), true);
       precisionOverride = StringUtil.Qg(Connection.GetConnectionProperty("precisionoverride"), -1);
       scaleOverride = StringUtil.Qg(Connection.GetConnectionProperty("scaleoverride"), -1);
-      this.reportBinaryType = StringUtil.QK(Connection.GetConnectionProperty("reportbinarytype"), false);
-      alwaysNullable = StringUtil.QK(Connection.GetConnectionProperty("alwaysnullable"), false);
-      maxFormulaPrecision = StringUtil.QK(Connection.GetConnectionProperty("maxformulaprecision"), false);
+      this.reportBinaryType = StringUtil.GetBoolean(Connection.GetConnectionProperty("reportbinarytype"), false);
+      alwaysNullable = StringUtil.GetBoolean(Connection.GetConnectionProperty("alwaysnullable"), false);
+      maxFormulaPrecision = StringUtil.GetBoolean(Connection.GetConnectionProperty("maxformulaprecision"), false);
       // With display names or stripped suffixes the requested name may differ from the object's
       // API name, so the internal name stored on the table is used instead when present.
       if (UseDisplayNames || StripCustomSuffix)
@@ -168,7 +168,7 @@ namespace SalesforceConnector
       }
       // Clears the current row so values from the previous field do not carry over.
       context.lG().dr(null);
-      if (skipFormulaFields && StringUtil.QK(a.lz("calculated"), false))
+      if (skipFormulaFields && StringUtil.GetBoolean(a.lz("calculated"), false))
         return;
       context.BC("relationshipnames", a.lz("relationshipnames"));
       context.BC("childtableRelatedFields", a.lz("childtableRelatedFields"));
@@ -181,7 +181,7 @@ namespace SalesforceConnector
       string text = a.lz("name");
       // Only a field named ID (compared through StringHelper.D) counts as key, and only if
       // idEnabled is not false; a missing idEnabled counts as true.
-      bool lIsIdField = StringHelper.D(text, "ID") && StringUtil.QK(a.lz("idEnabled"), true);
+      bool lIsIdField = StringHelper.D(text, "ID") && StringUtil.GetBoolean(a.lz("idEnabled"), true);
       if (lIsIdField)
       {
         context.BC("iskey", "true");
@@ -221,8 +221,8 @@ namespace SalesforceConnector
         str1 = "";
       }
       context.BC("namepointing", a.lz("namepointing"));
-      bool lIsNamePointing = StringUtil.QK(a.lz("namepointing"), false);
-      bool flag = StringUtil.QK(a.lz("polymorphicForeignKey"), false);
+      bool lIsNamePointing = StringUtil.GetBoolean(a.lz("namepointing"), false);
+      bool flag = StringUtil.GetBoolean(a.lz("polymorphicForeignKey"), false);
       // The relationship name is cleared for multi-target references when exactly one of
       // namepointing and polymorphicForeignKey is set, except on FolderId.
       if (((lIsNamePointing && !flag) || (!lIsNamePointing && flag)) && (!StringUtil.IsNullOrEmpty(str1) && msWVar.ToString().IndexOf(',') > -1) && !text.Equals("FolderId"))
@@ -245,8 +245,8 @@ namespace SalesforceConnector
       }
       context.BC("sf_type", str2);
       context.BC("int_DSType", type);
-      context.BC("externalId", string.Concat(StringUtil.QK(a.lz("externalId"), false)));
-      context.BC("calculated", string.Concat(StringUtil.QK(a.lz("calculated"), false)).ToLower());
+      context.BC("externalId", string.Concat(StringUtil.GetBoolean(a.lz("externalId"), false)));
+      context.BC("calculated", string.Concat(StringUtil.GetBoolean(a.lz("calculated"), false)).ToLower());
       context.BC("calculatedformula", a.lz("calculatedformula"));
       bool flag1 = false;
       // Currency doubles are reported as decimal and other doubles as double; the precision lookup
@@ -356,7 +356,7 @@ namespace SalesforceConnector
       else
         context.BC("isreadonly", "true");
       context.BC("iscreateable", lString3);
-      bool lIsDbGenerated = StringUtil.QK(a.lz("defaultedOnCreate"), false);
+      bool lIsDbGenerated = StringUtil.GetBoolean(a.lz("defaultedOnCreate"), false);
       // With disableisdbgenerated, a defaulted-on-create field stays db-generated only when it is
       // both not updateable and not nillable.
       if (lIsDbGenerated && disableIsDbGenerated)
@@ -412,9 +412,9 @@ namespace SalesforceConnector
         context.BC("NumericPrecision", "10");
         context.BC("NumericScale", "2");
       }
-      if (StringUtil.QK(a.lz("nameField"), false) || StringUtil.QK(a.lz("unique"), false) || StringUtil.QK(a.lz("autoNumber"), false))
+      if (StringUtil.GetBoolean(a.lz("nameField"), false) || StringUtil.GetBoolean(a.lz("unique"), false) || StringUtil.GetBoolean(a.lz("autoNumber"), false))
       {
-        if (StringUtil.QK(a.lz("unique"), false))
+        if (StringUtil.GetBoolean(a.lz("unique"), false))
         {
           context.BC("isunique", "true");
         }
@@ -533,14 +533,14 @@ namespace SalesforceConnector
     {
       // High-scale numbers always report scale 8; otherwise a positive scaleoverride replaces the
       // field's scale, so 0 or -1 keep it.
-      return StringUtil.QK(a.lz("highScaleNumber"), false) ? "8" : (scaleOverride <= 0 ? a.lz("scale") : string.Concat(scaleOverride));
+      return StringUtil.GetBoolean(a.lz("highScaleNumber"), false) ? "8" : (scaleOverride <= 0 ? a.lz("scale") : string.Concat(scaleOverride));
     }
 
     private string GetNumericPrecision(DataRow2 a, string v)
     {
       // For formula fields with maxformulaprecision, the widest precision of the matching type is
       // used when it was obtained.
-      if (maxFormulaPrecision && StringUtil.QK(a.lz("calculated"), false))
+      if (maxFormulaPrecision && StringUtil.GetBoolean(a.lz("calculated"), false))
       {
         if (maxDoublePrecision != -1 && "double".Equals(v))
         {

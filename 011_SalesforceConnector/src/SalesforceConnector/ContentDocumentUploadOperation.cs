@@ -100,7 +100,7 @@ namespace SalesforceConnector
           // with no dot the whole title is used.
           extension = StringHelper.S(title, title.LastIndexOf('.') + 1, title.Length).ToLower();
         }
-        if (!StringUtil.IsNullOrEmpty(input.lz("isBatchUpload")) && StringUtil.QK(input.lz("isBatchUpload"), true))
+        if (!StringUtil.IsNullOrEmpty(input.lz("isBatchUpload")) && StringUtil.GetBoolean(input.lz("isBatchUpload"), true))
         {
           context.BC("title", title);
           context.BC("versiondata", base64Data);

@@ -24,7 +24,7 @@ namespace SalesforceConnector
         void IResponseHandler.CollectErrors(CommandContext context)
         {
             DataRow2 row = context.lG();
-            if (!StringUtil.QK(row.lz("success"), true))
+            if (!StringUtil.GetBoolean(row.lz("success"), true))
             {
                 throw new ApiException(StringUtil.Qn(row.lz("errors_statusCode"), "MetadataException"), StringUtil.Qn(row.lz("errors_message"), "The metadata call failed for " + row.lz("fullName") + "."));
             }

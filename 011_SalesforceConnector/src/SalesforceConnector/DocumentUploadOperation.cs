@@ -99,7 +99,7 @@ namespace SalesforceConnector
         string contentType = AttachmentUploadCommand.GetColumnInfos(name);
         // When called as part of a batch, the prepared values are returned as a row instead of
         // being sent.
-        if (!StringUtil.IsNullOrEmpty(input.lz("isBatchUpload")) && StringUtil.QK(input.lz("isBatchUpload"), true))
+        if (!StringUtil.IsNullOrEmpty(input.lz("isBatchUpload")) && StringUtil.GetBoolean(input.lz("isBatchUpload"), true))
         {
           context.BC("folderid", input.lz("folderid"));
           context.BC("name", name);

@@ -135,10 +135,10 @@ namespace SalesforceConnector
           a.BC("ColumnSize", lString10);
         }
       }
-      if (StringUtil.QK(lString7, false))
+      if (StringUtil.GetBoolean(lString7, false))
         a.BC("IsReadOnly", "false");
       else
-        a.BC("IsReadOnly", StringUtil.dB(!StringUtil.QK(lString8, false)));
+        a.BC("IsReadOnly", StringUtil.dB(!StringUtil.GetBoolean(lString8, false)));
       a.BC("IsCreateable", lString8);
       a.ll();
     }

@@ -50,7 +50,7 @@ namespace SalesforceConnector
 			for (int index = 0; index < columns.Length; index++)
 			{
 				EvdeFen.Sql.ColumnInfo column = columns[index];
-				if (StringUtil.QK(column.GetExtraInfo("calculated"), false)) // if not a formula field, skip.
+				if (StringUtil.GetBoolean(column.GetExtraInfo("calculated"), false)) // if not a formula field, skip.
 				{
 					context.BC("TableName", column.GetTableName());
 					context.BC("ColumnName", column.GetColumnName());

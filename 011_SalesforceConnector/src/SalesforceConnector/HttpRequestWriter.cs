@@ -109,7 +109,7 @@ namespace SalesforceConnector
             {
                 responseText = streamReader.ReadToEnd();
             }
-            if ((int)response.StatusCode >= 400 && !StringUtil.QK(request.Settings.lz("acceptfaults"), false))
+            if ((int)response.StatusCode >= 400 && !StringUtil.GetBoolean(request.Settings.lz("acceptfaults"), false))
             {
                 throw new ApiException(((int)response.StatusCode).ToString(), "HTTP " + (int)response.StatusCode + ": " + responseText);
             }

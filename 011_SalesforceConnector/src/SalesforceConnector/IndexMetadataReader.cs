@@ -14,7 +14,7 @@ namespace SalesforceConnector
       this.Initialize(a);
       foreach (ColumnInfo colinfo in ConnectionStringParser2.M(Connection, (string) null, (string) null, a.ll("tablename")))
       {
-        if (StringUtil.QK(colinfo.GetExtraInfo("isindexed"), false))
+        if (StringUtil.GetBoolean(colinfo.GetExtraInfo("isindexed"), false))
         {
           string lString = ConnectionStringParser2.KC(colinfo);
           ExecutionContext.BC("CatalogName", colinfo.GetCatalogName());
@@ -24,7 +24,7 @@ namespace SalesforceConnector
           ExecutionContext.BC("ColumnName", colinfo.GetColumnName());
           // Key columns are always reported unique; others follow their isunique flag, false when
           // absent.
-          ExecutionContext.BC("IsUnique", colinfo.GetIsKey() ? "true" : string.Concat(StringUtil.QK(colinfo.GetExtraInfo("isunique"), false)));
+          ExecutionContext.BC("IsUnique", colinfo.GetIsKey() ? "true" : string.Concat(StringUtil.GetBoolean(colinfo.GetExtraInfo("isunique"), false)));
           ExecutionContext.BC("IsKey", string.Concat(colinfo.GetIsKey()));
           ExecutionContext.BC("IndexType", string.Concat(3));
           ExecutionContext.BC("IndexSortOrder", "A");

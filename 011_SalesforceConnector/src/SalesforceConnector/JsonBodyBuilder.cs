@@ -15,7 +15,7 @@ namespace SalesforceConnector
         public void x(string path, string value, JsonToken kind)
         {
             object typed = value;
-            if (kind == JsonToken.Boolean) typed = StringUtil.QK(value, false);
+            if (kind == JsonToken.Boolean) typed = StringUtil.GetBoolean(value, false);
             else if (kind == JsonToken.Null) typed = null;
             Set(path, typed);
         }
@@ -25,7 +25,7 @@ namespace SalesforceConnector
             object typed = value;
             double number;
             if (type == RequestDataType.Number && double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number)) typed = number;
-            else if (type == RequestDataType.Boolean) typed = StringUtil.QK(value, false);
+            else if (type == RequestDataType.Boolean) typed = StringUtil.GetBoolean(value, false);
             Set(path, typed);
         }
 

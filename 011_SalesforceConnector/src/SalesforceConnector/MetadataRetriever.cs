@@ -26,7 +26,7 @@ namespace SalesforceConnector {
                     request.du("<singlePackage>").du(SalesforceStatementProcessor.ToBoolText(parameters, "SinglePackage", false)).du("</singlePackage>");
                     if (!StringUtil.IsNullOrEmpty(parameters.lz("specificFiles")))
                     {
-                        if (!(StringUtil.IsNullOrEmpty(parameters.lz("packageNames")) && StringUtil.QK(parameters.lz("SinglePackage"), false)))
+                        if (!(StringUtil.IsNullOrEmpty(parameters.lz("packageNames")) && StringUtil.GetBoolean(parameters.lz("SinglePackage"), false)))
                         {
                             throw ErrorFactory2.L("", "When setting 'SpecificFiles' parameter, 'PackageNames' must be set to null and 'SinglePackage' must be set to true.", new object[0]);
                         }

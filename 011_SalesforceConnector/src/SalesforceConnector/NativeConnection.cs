@@ -115,7 +115,7 @@ namespace SalesforceConnector
             return dataAccess;
         }
 
-        public override bool aX(string name, bool defaultValue) { return StringUtil.QK(GetConnectionProperty(name), defaultValue); }
+        public override bool aX(string name, bool defaultValue) { return StringUtil.GetBoolean(GetConnectionProperty(name), defaultValue); }
 
         public override void SetIsolationLevel(int level) { }
 
@@ -292,8 +292,8 @@ namespace SalesforceConnector
             int dataType = TypeMapper.j(row.lz("DataTypeName"));
             return new ColumnInfo(ordinal, GetCatalogName(), GetSchemaName(), table, row.lz("ColumnName"), dataType, dataType,
                 StringUtil.Qg(row.lz("ColumnSize"), 0), StringUtil.Qg(row.lz("NumericPrecision"), 0), StringUtil.Qg(row.lz("NumericScale"), 0),
-                StringUtil.QK(row.lz("isdbgenerated"), false), false, false, StringUtil.QK(row.lz("IsNullable"), true),
-                StringUtil.QK(row.lz("IsReadOnly"), false), StringUtil.QK(row.lz("IsKey"), false), false,
+                StringUtil.GetBoolean(row.lz("isdbgenerated"), false), false, false, StringUtil.GetBoolean(row.lz("IsNullable"), true),
+                StringUtil.GetBoolean(row.lz("IsReadOnly"), false), StringUtil.GetBoolean(row.lz("IsKey"), false), false,
                 row.lz("Description"), row.lz("referenceto"), extras);
         }
 

@@ -6,7 +6,7 @@ namespace SalesforceConnector {
         void ICommand.Execute(CommandContext context) { ProcessRequest(context); }
         public void ProcessRequest(CommandContext context) {
             ExecutionContext = context;
-            skipErrors = StringUtil.QK(ExecutionContext.ll("skiperrors"), false);
+            skipErrors = StringUtil.GetBoolean(ExecutionContext.ll("skiperrors"), false);
             parameters = ExecutionContext.lP();
             StringUtil.NC(ExecutionContext.lw(), parameters, false);
             string batchId = ExecutionContext.ll("batchid");

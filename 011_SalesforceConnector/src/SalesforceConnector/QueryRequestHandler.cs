@@ -30,7 +30,7 @@ namespace SalesforceConnector
         {
             XmlDocumentWriter reply = (XmlDocumentWriter)context.lC("soap:response");
             if (reply == null || !reply.Rw("/Envelope/Body/" + response + "/result/done")) return null;
-            if (StringUtil.QK(reply.L(), true)) return null;
+            if (StringUtil.GetBoolean(reply.L(), true)) return null;
             return reply.Rw("/Envelope/Body/" + response + "/result/queryLocator") ? reply.L() : null;
         }
     }

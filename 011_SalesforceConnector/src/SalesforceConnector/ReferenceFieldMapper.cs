@@ -40,7 +40,7 @@ namespace SalesforceConnector
 			for (int index = 0; index < length; index++)
 			{
 				EvdeFen.Sql.ColumnInfo Column = columns[index];
-				if (StringUtil.QK(Column.GetExtraInfo("IsPolymorphic"), false))
+				if (StringUtil.GetBoolean(Column.GetExtraInfo("IsPolymorphic"), false))
 				{
 					// get the list of referenced tables
 					string[] referencedTables;

@@ -104,7 +104,7 @@ namespace SalesforceConnector
             try
             {
                 // Full names are set before building the select list, which reads this setting.
-                builder.SetFullNames(SalesforceConnector.StringUtil.QK(bzh.GetConnectionProperty("StripCustomSuffix"), false));
+                builder.SetFullNames(SalesforceConnector.StringUtil.GetBoolean(bzh.GetConnectionProperty("StripCustomSuffix"), false));
                 functions = (SalesforceConnector.FunctionRegistry)(bzh.GetFunctionResolver(null));
                 selectList = builder.p(functions, statement);
                 hasJoin = builder.HasInnerJoin() || builder.HasLeftJoin();
@@ -198,7 +198,7 @@ namespace SalesforceConnector
             {
                 // Needs both the query-shape check from Evaluate and the ServerSideAggregation
                 // property, which defaults to true when unset.
-                if (serverAggregationAllowed && SalesforceConnector.StringUtil.QK(bzh.GetConnectionProperty("ServerSideAggregation"), true))
+                if (serverAggregationAllowed && SalesforceConnector.StringUtil.GetBoolean(bzh.GetConnectionProperty("ServerSideAggregation"), true))
                 {
                     if (!aggregateDescribeSet)
                     {
@@ -430,7 +430,7 @@ namespace SalesforceConnector
             {
                 // The AggregateCompoundFields property, off by default, also lets ordering be
                 // applied freely.
-                aggregateCompoundFields = SalesforceConnector.StringUtil.QK(bzh.GetConnectionProperty("AggregateCompoundFields"), false);
+                aggregateCompoundFields = SalesforceConnector.StringUtil.GetBoolean(bzh.GetConnectionProperty("AggregateCompoundFields"), false);
                 builder.SetAllowAnyOrder(aggregateCompoundFields);
                 serverAggregationAllowed = CanAggregateOnServer(query);
             }

@@ -18,7 +18,7 @@ namespace SalesforceConnector
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "ReportId", "CreateReportSchema");
             }
-            if (!StringUtil.QK(context.ll("creatingschema"), false))
+            if (!StringUtil.GetBoolean(context.ll("creatingschema"), false))
             {
                 RunReport(context, reportId);
                 return;

@@ -8,7 +8,7 @@ internal class RowDeleteCommand:SalesforceStatementProcessor,ICommand,IExecution
     var usedDmlOperation=false;
     var operationName="salesforceDeleteRow";
     RequestParams.Ie("objectname",ResolveTableName(StripCustomSuffix,Connection,ParsedStatement.GetStatement().GetTableName()));
-    var useBulkApi=StringUtil.QK(Connection.GetConnectionProperty("usebulkapi"),false);
+    var useBulkApi=StringUtil.GetBoolean(Connection.GetConnectionProperty("usebulkapi"),false);
     if (useBulkApi) {
       isDeleteFromUpsert=ExecuteBulkStatement(this);
     } else {
@@ -49,7 +49,7 @@ internal class RowDeleteCommand:SalesforceStatementProcessor,ICommand,IExecution
   private void WriteDeleteResult(IRecordList results) {
     if (results.n()>0) {
       var row=(IResponseRecord)results.M(0);
-      if (StringUtil.QK(row.o("success"),false)) {
+      if (StringUtil.GetBoolean(row.o("success"),false)) {
         ExecutionContext.BC("@affectedrows","1");
         ExecutionContext.ll();
         ExecutionContext.BC("id",row.o("id"));

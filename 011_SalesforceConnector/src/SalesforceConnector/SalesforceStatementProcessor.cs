@@ -51,7 +51,7 @@ namespace SalesforceConnector
 			RequestParams = a.lP();
 			StringUtil.NC(a.lw(), RequestParams, false);
 			string m = "xml";
-			if (StringUtil.QK(a.ll("UseReportAPI"), false))
+			if (StringUtil.GetBoolean(a.ll("UseReportAPI"), false))
 			{
 				m = "json";
 			}
@@ -59,9 +59,9 @@ namespace SalesforceConnector
 			StringUtil.y(RequestParams, FaultMessagePaths, FaultCodePaths, FaultCodeFallbackPaths, RetryableErrorCodes, "EQUALS", null, null, m);
 			SessionConfigurator.ApplyConnectionProperties(a, RequestParams);
 			BulkPageSize = StringUtil.Qg(RequestParams.lz("bulkpagesize"), BulkPageSize);
-			StripCustomSuffix = StringUtil.QK(RequestParams.lz("stripcustomsuffix"), false);
-			UseDisplayNames = StringUtil.QK(RequestParams.lz("usedisplaynames"), false);
-			AggregateCompoundFields = StringUtil.QK(RequestParams.lz("aggregatecompoundfields"), false);
+			StripCustomSuffix = StringUtil.GetBoolean(RequestParams.lz("stripcustomsuffix"), false);
+			UseDisplayNames = StringUtil.GetBoolean(RequestParams.lz("usedisplaynames"), false);
+			AggregateCompoundFields = StringUtil.GetBoolean(RequestParams.lz("aggregatecompoundfields"), false);
 			if (this.BulkStatement != null)
 			{
 				this.BulkStatement.SetFullNames(StripCustomSuffix);
@@ -344,7 +344,7 @@ namespace SalesforceConnector
 
 		public static string ToBoolText(DataRow2 a, string d, bool e)
 		{
-			bool h = StringUtil.QK(a.lz(d), e);
+			bool h = StringUtil.GetBoolean(a.lz(d), e);
 			string m = h ? "true" : "false";
 			return m;
 		}
@@ -491,7 +491,7 @@ namespace SalesforceConnector
 				throw new ApiException("", ExceptionMessages.j(v));
 			}
 
-			bool w = StringUtil.QK(Connection.GetConnectionProperty("allornone"), false);
+			bool w = StringUtil.GetBoolean(Connection.GetConnectionProperty("allornone"), false);
 			int z = 0;
 			int ac = 200;
 			if (!StringUtil.IsNullOrEmpty(Connection.GetConnectionProperty("batchsize")))
@@ -623,7 +623,7 @@ namespace SalesforceConnector
 			a.du("<sObjects xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xsi:type='ns:" + e + "' xmlns:ns='urn:sobject.enterprise.soap.sforce.com'>");
 			for (int r = 0; r < q.L.Length; r++)
 			{
-				if ((q.h[r] != null || q.RelationshipParts[r] != null) && (q.h[r] == null || !q.h[r].GetIsReadonly() || q.h[r].GetIsKey()) && (m != EvdeFen.Sql.StatementType.INSERT || q.h[r] == null || StringUtil.QK(q.h[r].GetExtraInfo("iscreateable"), true)) && !q.FieldNames[r].Equals("externalidcolumn"))
+				if ((q.h[r] != null || q.RelationshipParts[r] != null) && (q.h[r] == null || !q.h[r].GetIsReadonly() || q.h[r].GetIsKey()) && (m != EvdeFen.Sql.StatementType.INSERT || q.h[r] == null || StringUtil.GetBoolean(q.h[r].GetExtraInfo("iscreateable"), true)) && !q.FieldNames[r].Equals("externalidcolumn"))
 				{
 					string u;
 					try
@@ -693,10 +693,10 @@ namespace SalesforceConnector
 				IResponseRecord r = (IResponseRecord)a.M(m);
 				if (StringUtil.EqualsIgnoreCase("salesforceUpsertRow", d))
 				{
-					h = StringUtil.QK(r.o("created"), true) ? "CREATED" : "UPDATED";
+					h = StringUtil.GetBoolean(r.o("created"), true) ? "CREATED" : "UPDATED";
 				}
 
-				bool u = StringUtil.QK(r.o("success"), false);
+				bool u = StringUtil.GetBoolean(r.o("success"), false);
 				string v = r.o("id");
 				q.Add(u ? "True" : "False");
 				q.Add(r.o("errors_statuscode"));
@@ -1284,7 +1284,7 @@ namespace SalesforceConnector
 					}
 				}
 
-				bool az = StringUtil.QK(RequestParams.lz("WaitForBulkResults"), false);
+				bool az = StringUtil.GetBoolean(RequestParams.lz("WaitForBulkResults"), false);
 				TextBuilder bc = new TextBuilder();
 				if (ay.Equals("CSV"))
 				{
@@ -1296,7 +1296,7 @@ namespace SalesforceConnector
 							continue;
 						}
 
-						if (bu != null && !((!bu.GetIsReadonly() || bu.GetIsKey()) && (m != EvdeFen.Sql.StatementType.INSERT || StringUtil.QK(bu.GetExtraInfo("iscreateable"), true))))
+						if (bu != null && !((!bu.GetIsReadonly() || bu.GetIsKey()) && (m != EvdeFen.Sql.StatementType.INSERT || StringUtil.GetBoolean(bu.GetExtraInfo("iscreateable"), true))))
 						{
 							continue;
 						}
@@ -1367,7 +1367,7 @@ namespace SalesforceConnector
 								continue;
 							}
 
-							if (av.h[cn] != null && !((!av.h[cn].GetIsReadonly() || av.h[cn].GetIsKey()) && (m != EvdeFen.Sql.StatementType.INSERT || StringUtil.QK(av.h[cn].GetExtraInfo("iscreateable"), true))))
+							if (av.h[cn] != null && !((!av.h[cn].GetIsReadonly() || av.h[cn].GetIsKey()) && (m != EvdeFen.Sql.StatementType.INSERT || StringUtil.GetBoolean(av.h[cn].GetExtraInfo("iscreateable"), true))))
 							{
 								continue;
 							}

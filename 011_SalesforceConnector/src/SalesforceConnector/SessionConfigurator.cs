@@ -15,7 +15,7 @@ namespace SalesforceConnector
         public static void ApplyConnectionProperties(CommandContext container, DataRow2 inputs)
         {
             IAuditContext connectionProperties = (IAuditContext)container.lC("connection");
-            bool isSandbox = StringUtil.QK(connectionProperties.GetConnectionProperty("usesandbox"), StringUtil.QK(connectionProperties.GetConnectionProperty("UseSalesforceSandbox"), false));
+            bool isSandbox = StringUtil.GetBoolean(connectionProperties.GetConnectionProperty("usesandbox"), StringUtil.GetBoolean(connectionProperties.GetConnectionProperty("UseSalesforceSandbox"), false));
             inputs.Ie("SSLEnabledProtocols", "0xFC0");
             inputs.Ie("iterator@key", container.ll("iterator@key"));
 

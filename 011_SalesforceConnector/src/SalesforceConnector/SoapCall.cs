@@ -26,7 +26,7 @@ namespace SalesforceConnector
             string envelope = client.L();
             operation.errorBuilder = new TextBuilder();
             operation.hasErrors = false;
-            operation.throwSoapErrors = StringUtil.QK(context.ll("throwsoaperrors"), true);
+            operation.throwSoapErrors = StringUtil.GetBoolean(context.ll("throwsoaperrors"), true);
             SoapRequest request = new SoapRequest(context);
             request.i(handler ?? operation);
             try

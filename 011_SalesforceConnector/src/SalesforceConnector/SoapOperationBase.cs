@@ -192,7 +192,7 @@ namespace SalesforceConnector {
         }
         else if (action.Equals("delete"))
         {
-          bool isUndelete = StringUtil.QK(context.ll("isUndelete"), false);
+          bool isUndelete = StringUtil.GetBoolean(context.ll("isUndelete"), false);
           if (!hasCustomBody)
           {
             soapClient.y(isUndelete ? "undelete" : "delete");
@@ -246,11 +246,11 @@ namespace SalesforceConnector {
         headers = headers
             + "<SessionHeader xmlns=\"urn:enterprise.soap.sforce.com\"><sessionId>"
             + sessionId + "</sessionId></SessionHeader>";
-        if (!StringUtil.IsNullOrEmpty(context.ll("AllOrNone")) && StringUtil.QK(context.ll("AllOrNone"), false))
+        if (!StringUtil.IsNullOrEmpty(context.ll("AllOrNone")) && StringUtil.GetBoolean(context.ll("AllOrNone"), false))
         {
           headers = headers
               + "<AllOrNoneHeader><allOrNone>"
-              + StringUtil.QK(context.ll("AllOrNone"), false) + "</allOrNone></AllOrNoneHeader>";
+              + StringUtil.GetBoolean(context.ll("AllOrNone"), false) + "</allOrNone></AllOrNoneHeader>";
         }
         if (!StringUtil.IsNullOrEmpty(context.ll("calloptionsclient")))
         {
@@ -265,7 +265,7 @@ namespace SalesforceConnector {
         soapClient.R(false);
         errorBuilder = new TextBuilder();
         hasErrors = false;
-        this.throwSoapErrors = StringUtil.QK(context.ll("throwsoaperrors"), true);
+        this.throwSoapErrors = StringUtil.GetBoolean(context.ll("throwsoaperrors"), true);
         SoapRequest request = new SoapRequest(context);
         request.p("text/xml; charset=utf-8");
         request.i((IResponseHandler) (this));
@@ -516,7 +516,7 @@ namespace SalesforceConnector {
       protected internal PassthroughOptions CreateRequestOptions()
       {
         PassthroughOptions options = new PassthroughOptions(base.k);
-        bool basicCount = StringUtil.QK(base.k.ll("passthroughbasiccount"), false);
+        bool basicCount = StringUtil.GetBoolean(base.k.ll("passthroughbasiccount"), false);
         if (basicCount)
         {
           options.W();
@@ -621,7 +621,7 @@ namespace SalesforceConnector {
           } catch (Exception) { }
         }
         if (!archived) {
-          archived = StringUtil.QK(row.lz("ArchiveMode"), false);
+          archived = StringUtil.GetBoolean(row.lz("ArchiveMode"), false);
         }
         return archived;
       }

@@ -170,7 +170,7 @@ namespace SalesforceConnector
                                 tableMetadata.Nv(tableKey, ConnectionStringParser2.Z(connection, tableKey));
                             }
                             ColumnInfo info = tableMetadata.U(tableKey).W(column.GetColumnName());
-                            if (info != null && StringUtil.QK(info.GetExtraInfo("iscurrency"), false)) {
+                            if (info != null && StringUtil.GetBoolean(info.GetExtraInfo("iscurrency"), false)) {
                                 definition.Name = "convertCurrency(" + definition.Name + ")";
                             }
                         }
@@ -455,7 +455,7 @@ namespace SalesforceConnector
                     continue;
                 } else if (column is SqlFormulaColumn) {
                     if (StringUtil.EqualsIgnoreCase(column.GetColumnName(), "Count")
-                        && (!StringUtil.QK(ConnectionStringParser2.Z(connection,
+                        && (!StringUtil.GetBoolean(ConnectionStringParser2.Z(connection,
                                         StringUtil.Qn(column.GetTableName(), statement.GetTableName())).W("Id").GetExtraInfo(
                                 "aggregatable"), false))) {
                         builder.du("size=").du(column.GetAlias()).du(";");
@@ -539,7 +539,7 @@ namespace SalesforceConnector
                 string alias = columns.Get(i).GetAlias(); 
                 if (objectDescribe.p(columnName, alias)) {
                     ColumnInfo info = objectDescribe.W(columnName);
-                    bool isPolymorphic = StringUtil.QK(info.GetExtraInfo("IsPolymorphic"), false);
+                    bool isPolymorphic = StringUtil.GetBoolean(info.GetExtraInfo("IsPolymorphic"), false);
                     if (isPolymorphic) {
                         QueryParameters relation = new QueryParameters();
                         relation.Query = columnName;
@@ -839,7 +839,7 @@ namespace SalesforceConnector
                                     continue;
                                 }
                                 node.Alias = SalesforceStatementProcessor.GetExtraInfoOrOther(info, "relationshipName");
-                                node.isImplicit = StringUtil.QK(SalesforceStatementProcessor.GetExtraInfoOrOther(info, "namepointing"), false);
+                                node.isImplicit = StringUtil.GetBoolean(SalesforceStatementProcessor.GetExtraInfoOrOther(info, "namepointing"), false);
                                 node.isFiltered = !StringUtil.IsNullOrEmpty(node.Alias) && !node.isImplicit;
                                 node.isOuter = false;
                                 break;
@@ -893,7 +893,7 @@ namespace SalesforceConnector
                                 continue;
                             }
                             node.Alias = SalesforceStatementProcessor.GetExtraInfoOrOther(info, "relationshipName");
-                            node.isImplicit = StringUtil.QK(SalesforceStatementProcessor.GetExtraInfoOrOther(info, "namepointing"), false);
+                            node.isImplicit = StringUtil.GetBoolean(SalesforceStatementProcessor.GetExtraInfoOrOther(info, "namepointing"), false);
                             node.isFiltered = true;
                             node.isOuter = false;
                             break;
@@ -1281,7 +1281,7 @@ namespace SalesforceConnector
                 }
             } else {
                 string columnName = column.GetColumnName();
-                if (objectDescribe != null && !StringUtil.QK(objectDescribe.rd(columnName, "sortable"), true)) {
+                if (objectDescribe != null && !StringUtil.GetBoolean(objectDescribe.rd(columnName, "sortable"), true)) {
                     return;
                 }
                 if (isJoinQuery) {
@@ -1410,7 +1410,7 @@ namespace SalesforceConnector
             string columnFunction = formula.GetColumnName();
             if (StringUtil.EqualsIgnoreCase(columnFunction, "COUNT")) {
                 bool aggregatable =
-                    StringUtil.QK(ConnectionStringParser2.Z(connection, query.GetTableName()).W("Id").GetExtraInfo("aggregatable"), false);
+                    StringUtil.GetBoolean(ConnectionStringParser2.Z(connection, query.GetTableName()).W("Id").GetExtraInfo("aggregatable"), false);
                 if (formula.GetParameters().Size() == 0) {
                     if (!keepParameters)
                     {
@@ -1976,9 +1976,9 @@ namespace SalesforceConnector
                 try {
                     metadata = ConnectionStringParser2.Z(connection, tableName);
                     ColumnInfo info = ConnectionStringParser2.wS(columnName, metadata);
-                    bool filterable = StringUtil.QK(info.GetExtraInfo("filterable"), false);
+                    bool filterable = StringUtil.GetBoolean(info.GetExtraInfo("filterable"), false);
                     if (!filterable) {
-                        filterable = StringUtil.QK(info.GetExtraInfo("IsPseudoColumn"), false);
+                        filterable = StringUtil.GetBoolean(info.GetExtraInfo("IsPseudoColumn"), false);
                     }
                     if (filterable && (StringUtil.EqualsIgnoreCase(tableName, "PickListValues") || StringUtil.EqualsIgnoreCase(tableName, "JobRecordResultsV2"))) {
                         filterable = condition.GetOperator() == ComparisonType.EQUAL;
@@ -2222,7 +2222,7 @@ namespace SalesforceConnector
                             if (isList) {
                                 throw new ApiException("SFSQL", "The IN and NOT IN operators are supported with only string and number columns.");
                             }
-                            builder.du(StringUtil.QK(value, false) ? "true" : "false");
+                            builder.du(StringUtil.GetBoolean(value, false) ? "true" : "false");
                         } else {
                             builder.du(value);
                         }

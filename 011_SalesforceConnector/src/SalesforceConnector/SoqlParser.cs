@@ -755,7 +755,7 @@ namespace SalesforceConnector {
 
 			foreach(ColumnInfo column in columns) {
 				// Pseudo columns are neither selectable fields nor relationship sources.
-				var isPseudoColumn = StringUtil.QK(column.GetExtraInfo("IsPseudoColumn"), false);
+				var isPseudoColumn = StringUtil.GetBoolean(column.GetExtraInfo("IsPseudoColumn"), false);
                 if(isPseudoColumn) {
                     continue;
                 }
@@ -765,7 +765,7 @@ namespace SalesforceConnector {
 
 				var referenceTo = column.GetExtraInfo("referenceto");
 				var relationshipName = column.GetExtraInfo("relationshipname");
-				var namePointing = StringUtil.QK(column.GetExtraInfo("namepointing"), false);
+				var namePointing = StringUtil.GetBoolean(column.GetExtraInfo("namepointing"), false);
 				if(!(StringUtil.IsNullOrEmpty(referenceTo) || StringUtil.IsNullOrEmpty(relationshipName))) {
 					metadata.Fields.Nv(relationshipName.ToLower(), new FieldMapping(relationshipName, referenceTo, namePointing, false));
 				}

@@ -91,7 +91,7 @@ namespace SalesforceConnector
 				// for it, so the statement cannot turn off a connection-wide setting.
 				bool usePassthrough = StringUtil.QY(Connection.GetConnectionProperty("QueryPassthrough"), false) || statementPassthrough;
 
-				bool includeBinaryValues = StringUtil.QK(Connection.GetConnectionProperty("IncludeBinaryFieldValues"), true);
+				bool includeBinaryValues = StringUtil.GetBoolean(Connection.GetConnectionProperty("IncludeBinaryFieldValues"), true);
 
 				if (this.BulkStatement != null)
 				{
@@ -107,7 +107,7 @@ namespace SalesforceConnector
 					return;
 				}
 
-				bool supportEnhancedSql = StringUtil.QK(Connection.GetConnectionProperty("SupportEnhancedSQL"), true);
+				bool supportEnhancedSql = StringUtil.GetBoolean(Connection.GetConnectionProperty("SupportEnhancedSQL"), true);
 
 				try
 				{
@@ -156,7 +156,7 @@ namespace SalesforceConnector
 
 		private ICommand BuildQueryCommand(CommandContext context)
 		{
-			bool useBulkApi = StringUtil.QK(Connection.GetConnectionProperty("usebulkapi"), false);
+			bool useBulkApi = StringUtil.GetBoolean(Connection.GetConnectionProperty("usebulkapi"), false);
 
 			// Bulk v2 is tracked apart from v1; useBulkApi is cleared so later branches pick the
 			// v2 handler, while bulkRequested keeps the original request for row buffering.
@@ -241,7 +241,7 @@ namespace SalesforceConnector
 
 					if (views.Length > 0)
 					{
-						bool useQueryAll = StringUtil.QK(views[0].GetExtraInfo("other:usequeryall"), false);
+						bool useQueryAll = StringUtil.GetBoolean(views[0].GetExtraInfo("other:usequeryall"), false);
 
 						if (useQueryAll)
 						{
@@ -287,7 +287,7 @@ namespace SalesforceConnector
 				isC2pInnerJoin = BulkStatement.aQ();
 			}
 
-			bool alwaysConvertCurrency = StringUtil.QK(Connection.GetConnectionProperty("AlwaysConvertCurrency"), false);
+			bool alwaysConvertCurrency = StringUtil.GetBoolean(Connection.GetConnectionProperty("AlwaysConvertCurrency"), false);
 
 			BulkStatement.gQ(alwaysConvertCurrency);
 
@@ -431,7 +431,7 @@ namespace SalesforceConnector
 					}
 				}
 
-				bool aggregatable = StringUtil.QK(tableMetadata.W(idColumn).GetExtraInfo("aggregatable"), false);
+				bool aggregatable = StringUtil.GetBoolean(tableMetadata.W(idColumn).GetExtraInfo("aggregatable"), false);
 
 				// A COUNT() on a non-aggregatable Id returns the count in the result element, so
 				// that element is treated as the repeating row.

@@ -33,7 +33,7 @@ namespace SalesforceConnector
         }
 
         /// <summary>The text as a boolean ("true", "yes", "1", "on"); the default when empty or not a boolean.</summary>
-        public static bool QK(string value, bool defaultValue)
+        public static bool GetBoolean(string value, bool defaultValue)
         {
             if (string.IsNullOrEmpty(value)) return defaultValue;
             switch (value.Trim().ToLowerInvariant())
@@ -44,9 +44,7 @@ namespace SalesforceConnector
             }
         }
 
-        public static bool QY(string value, bool defaultValue) { return QK(value, defaultValue); }
-
-        public static bool GetBoolean(string value, bool defaultValue) { return QK(value, defaultValue); }
+        public static bool QY(string value, bool defaultValue) { return GetBoolean(value, defaultValue); }
 
         public static string dB(bool value) { return value ? "true" : "false"; }
 

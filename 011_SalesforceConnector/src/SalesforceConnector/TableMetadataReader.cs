@@ -12,7 +12,7 @@ namespace SalesforceConnector {
             IAuditContext connection = (IAuditContext)context.lC("connection");
             if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("ExposeNonqueryable")))
             {
-                exposeNonQueryable = StringUtil.QK(connection.GetConnectionProperty("ExposeNonqueryable"), false);
+                exposeNonQueryable = StringUtil.GetBoolean(connection.GetConnectionProperty("ExposeNonqueryable"), false);
             }
             this.Initialize(context);
             StringUtil.NC(context.lw(), RequestParams, false);

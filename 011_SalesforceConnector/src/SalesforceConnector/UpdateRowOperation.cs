@@ -18,7 +18,7 @@ namespace SalesforceConnector
       bool bulkHandled = false;
       bool dmlHandled = false;
       string operationName = "salesforceUpdateRow";
-      bool useBulkApi = StringUtil.QK(Connection.GetConnectionProperty("usebulkapi"), false);
+      bool useBulkApi = StringUtil.GetBoolean(Connection.GetConnectionProperty("usebulkapi"), false);
       if (useBulkApi)
       {
         bulkHandled = this.ExecuteBulkStatement(this);
@@ -48,7 +48,7 @@ namespace SalesforceConnector
         {
           // Pseudo and read-only columns can never be written, so they are left out of the
           // request.
-          if (StringUtil.QK(column.GetExtraInfo("IsPseudoColumn"), false) || column.GetIsReadonly())
+          if (StringUtil.GetBoolean(column.GetExtraInfo("IsPseudoColumn"), false) || column.GetIsReadonly())
           {
             continue;
           }
@@ -109,7 +109,7 @@ namespace SalesforceConnector
       if (results.n() > 0)
       {
         IResponseRecord record = (IResponseRecord)results.M(0);
-        if (StringUtil.QK(record.o("success"), false))
+        if (StringUtil.GetBoolean(record.o("success"), false))
         {
           ExecutionContext.BC("@affectedrows", "1");
           ExecutionContext.ll();
