@@ -13,10 +13,10 @@ namespace SalesforceConnector
 
         public void Execute(CommandContext context)
         {
-            System.Text.StringBuilder url = new System.Text.StringBuilder(StringUtil.Qn(context.ll("OAuthAuthorizationUrl"), DefaultAuthorizationUrl));
+            System.Text.StringBuilder url = new System.Text.StringBuilder(StringUtil.Coalesce(context.ll("OAuthAuthorizationUrl"), DefaultAuthorizationUrl));
             url.Append("?response_type=code");
             url.Append("&client_id=").Append(Uri.EscapeDataString(context.ll("oauth_client_id") ?? ""));
-            url.Append("&redirect_uri=").Append(Uri.EscapeDataString(StringUtil.Qn(context.ll("callbackurl"), context.ll("callback_url") ?? "")));
+            url.Append("&redirect_uri=").Append(Uri.EscapeDataString(StringUtil.Coalesce(context.ll("callbackurl"), context.ll("callback_url") ?? "")));
             if (!StringUtil.IsNullOrEmpty(context.ll("scope"))) url.Append("&scope=").Append(Uri.EscapeDataString(context.ll("scope")));
             if (!StringUtil.IsNullOrEmpty(context.ll("state"))) url.Append("&state=").Append(Uri.EscapeDataString(context.ll("state")));
             context.BC("URL", url.ToString());

@@ -16,8 +16,8 @@ namespace SalesforceConnector
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "ObjectName", "CreateJob");
             }
-            string body = BulkApi.JobXml("jobInfo", "operation", StringUtil.Qn(context.ll("action"), "insert").ToLowerInvariant(), "object", objectName,
-                "externalIdFieldName", context.ll("externalidcolumn"), "concurrencyMode", StringUtil.Qn(context.ll("concurrencymode"), "Parallel"), "contentType", StringUtil.Qn(context.ll("contenttype"), "XML"));
+            string body = BulkApi.JobXml("jobInfo", "operation", StringUtil.Coalesce(context.ll("action"), "insert").ToLowerInvariant(), "object", objectName,
+                "externalIdFieldName", context.ll("externalidcolumn"), "concurrencyMode", StringUtil.Coalesce(context.ll("concurrencymode"), "Parallel"), "contentType", StringUtil.Coalesce(context.ll("contenttype"), "XML"));
             BulkApi.PushXml(context, BulkApi.SendV1(this, context, "POST", "", body, null), "/jobInfo");
         }
     }

@@ -22,12 +22,12 @@ namespace SalesforceConnector
 
         public void Execute(CommandContext context)
         {
-            string jobId = StringUtil.Qn(context.ll("id"), context.ll("jobid"));
+            string jobId = StringUtil.Coalesce(context.ll("id"), context.ll("jobid"));
             if (StringUtil.IsNullOrEmpty(jobId))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "JobId", "CreateBatch");
             }
-            string contentType = StringUtil.Qn(context.ll("contenttype"), "XML");
+            string contentType = StringUtil.Coalesce(context.ll("contenttype"), "XML");
             string type = contentType.ToUpperInvariant().Contains("CSV") ? "text/csv; charset=UTF-8" : "application/xml; charset=UTF-8";
             string reply = BulkApi.SendV1(this, context, "POST", jobId + "/batch", context.ll("aggregate"), type);
             string batchId = BulkApi.Value(reply, "/batchInfo/id");

@@ -25,7 +25,7 @@ namespace SalesforceConnector
 				// passthrough, no bulk, and version v1.
 				flag = StringUtil.GetBoolean(c.GetConnectionProperty("querypassthrough"), false);
 				flag2 = StringUtil.GetBoolean(c.GetConnectionProperty("usebulkapi"), flag2);
-				text = StringUtil.Qn(c.GetConnectionProperty("BulkAPIVersion"), "v1");
+				text = StringUtil.Coalesce(c.GetConnectionProperty("BulkAPIVersion"), "v1");
 				// The isBulkV1 field is only updated when reading succeeds, so a failed read keeps
 				// the value from an earlier call.
 				this.isBulkV1 = (flag2 && StringUtil.EqualsIgnoreCase(text, "V1"));

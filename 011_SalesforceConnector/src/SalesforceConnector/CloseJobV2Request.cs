@@ -16,7 +16,7 @@ namespace SalesforceConnector
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "JobId", "CloseJobV2");
             }
-            string state = StringUtil.Qn(context.ll("state"), "UploadComplete");
+            string state = StringUtil.Coalesce(context.ll("state"), "UploadComplete");
             BulkApi.PushJson(context, BulkApi.SendV2(this, context, "PATCH", "/jobs/ingest/" + jobId, "{\"state\":\"" + state + "\"}", null));
         }
     }

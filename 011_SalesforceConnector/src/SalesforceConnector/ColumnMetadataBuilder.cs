@@ -139,7 +139,7 @@ namespace SalesforceConnector
             DataRow2 mp = ilEnumerator.Current;
             // An address or location field whose name is listed as a compound parent is dropped
             // here; other fields, and names that are not compound parents, are emitted.
-            if (!this.compoundFields.ContainsKey(mp.lz("name")) || (!StringUtil.Qn(mp.lz("type"), "").Equals("address") && !StringUtil.Qn(mp.lz("type"), "").Equals("location")))
+            if (!this.compoundFields.ContainsKey(mp.lz("name")) || (!StringUtil.Coalesce(mp.lz("type"), "").Equals("address") && !StringUtil.Coalesce(mp.lz("type"), "").Equals("location")))
               this.AddFieldMetadata(mp);
           }
         }

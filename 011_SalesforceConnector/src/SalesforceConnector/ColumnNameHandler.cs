@@ -18,7 +18,7 @@ namespace SalesforceConnector
 
         public void Execute(CommandContext context)
         {
-            string objectName = StringUtil.Qn(context.ll("objectname"), context.ll("tablename"));
+            string objectName = StringUtil.Coalesce(context.ll("objectname"), context.ll("tablename"));
             if (StringUtil.IsNullOrEmpty(objectName))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "ObjectName", "DescribeObject");
@@ -68,8 +68,8 @@ namespace SalesforceConnector
             relationshipNames.du(row.lz("relationshipName"));
             childTables.du(row.lz("childSObject"));
             relatedFields.du(row.lz("field"));
-            cascadeDeletes.du(StringUtil.Qn(row.lz("cascadeDelete"), "false"));
-            deprecated.du(StringUtil.Qn(row.lz("deprecatedAndHidden"), "false"));
+            cascadeDeletes.du(StringUtil.Coalesce(row.lz("cascadeDelete"), "false"));
+            deprecated.du(StringUtil.Coalesce(row.lz("deprecatedAndHidden"), "false"));
         }
 
         private sealed class RelationshipCollector : IResponseHandler

@@ -17,7 +17,7 @@ namespace SalesforceConnector
             }
             System.Collections.Generic.Dictionary<string, object> job = new System.Collections.Generic.Dictionary<string, object>();
             job["object"] = context.ll("objectname");
-            job["operation"] = StringUtil.Qn(context.ll("action"), "insert").ToLowerInvariant();
+            job["operation"] = StringUtil.Coalesce(context.ll("action"), "insert").ToLowerInvariant();
             job["contentType"] = "CSV";
             if (!StringUtil.IsNullOrEmpty(context.ll("externalidcolumn"))) job["externalIdFieldName"] = context.ll("externalidcolumn");
             if (!StringUtil.IsNullOrEmpty(context.ll("columndelimiter"))) job["columnDelimiter"] = context.ll("columndelimiter");

@@ -17,7 +17,7 @@ namespace SalesforceConnector
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "SoapBody", "Metadata");
             }
             string xml = body.Replace("<metadata xsi:type=", "<metadata xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xsi:type=");
-            string method = StringUtil.Qn(context.ll("method"), "create");
+            string method = StringUtil.Coalesce(context.ll("method"), "create");
             SoapCall.Run(this, context, SoapCall.Metadata, true, method + "Metadata", c => c.V(xml), "/Envelope/Body/" + method + "MetadataResponse/result", this);
         }
 
@@ -26,7 +26,7 @@ namespace SalesforceConnector
             DataRow2 row = context.lG();
             if (!StringUtil.GetBoolean(row.lz("success"), true))
             {
-                throw new ApiException(StringUtil.Qn(row.lz("errors_statusCode"), "MetadataException"), StringUtil.Qn(row.lz("errors_message"), "The metadata call failed for " + row.lz("fullName") + "."));
+                throw new ApiException(StringUtil.Coalesce(row.lz("errors_statusCode"), "MetadataException"), StringUtil.Coalesce(row.lz("errors_message"), "The metadata call failed for " + row.lz("fullName") + "."));
             }
             context.ll();
         }

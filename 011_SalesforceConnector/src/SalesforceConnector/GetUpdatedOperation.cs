@@ -11,7 +11,7 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string objectType = StringUtil.Qn(context.ll("objecttype"), context.ll("objectname"));
+            string objectType = StringUtil.Coalesce(context.ll("objecttype"), context.ll("objectname"));
             if (StringUtil.IsNullOrEmpty(objectType))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "ObjectType", "GetUpdated");

@@ -10,7 +10,7 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string jobId = StringUtil.Qn(context.ll("id"), context.ll("jobid"));
+            string jobId = StringUtil.Coalesce(context.ll("id"), context.ll("jobid"));
             BulkApi.PushXml(context, BulkApi.SendV1(this, context, "GET", jobId, null, null), "/jobInfo");
         }
     }

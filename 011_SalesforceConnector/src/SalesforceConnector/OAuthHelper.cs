@@ -16,7 +16,7 @@ namespace SalesforceConnector
         public void Execute(CommandContext context)
         {
             k = context;
-            string grant = StringUtil.Qn(context.ll("GrantType"), "CODE").ToUpperInvariant();
+            string grant = StringUtil.Coalesce(context.ll("GrantType"), "CODE").ToUpperInvariant();
             System.Text.StringBuilder form = new System.Text.StringBuilder();
             if (grant == "REFRESH")
             {
@@ -38,7 +38,7 @@ namespace SalesforceConnector
             Add(form, "client_id", context.ll("oauth_client_id"));
             Add(form, "client_secret", context.ll("oauth_client_secret"));
             HttpRequest request = new HttpRequest(context.lw());
-            request.Nr(StringUtil.Qn(context.ll("OAuthAccessTokenUrl"), DefaultTokenUrl));
+            request.Nr(StringUtil.Coalesce(context.ll("OAuthAccessTokenUrl"), DefaultTokenUrl));
             request.lS("application/x-www-form-urlencoded");
             HttpRequestWriter writer = new HttpRequestWriter(request);
             string reply;
@@ -53,8 +53,8 @@ namespace SalesforceConnector
             }
             DataRow2 token = BulkApi.PushJsonQuiet(reply);
             context.BC("OAuthAccessToken", token.lz("access_token"));
-            context.BC("OAuthRefreshToken", StringUtil.Qn(token.lz("refresh_token"), context.ll("refresh_token")));
-            context.BC("ExpiresIn", StringUtil.Qn(token.lz("expires_in"), "7200"));
+            context.BC("OAuthRefreshToken", StringUtil.Coalesce(token.lz("refresh_token"), context.ll("refresh_token")));
+            context.BC("ExpiresIn", StringUtil.Coalesce(token.lz("expires_in"), "7200"));
             context.BC("OAuthServerUrl", token.lz("instance_url"));
             context.ll();
         }
@@ -76,7 +76,7 @@ namespace SalesforceConnector
             {
                 writer.g((string)null);
                 DataRow2 info = BulkApi.PushJsonQuiet(writer.Text());
-                return StringUtil.Qn(info.lz("urls_partner"), info.lz("profile"));
+                return StringUtil.Coalesce(info.lz("urls_partner"), info.lz("profile"));
             }
             finally
             {

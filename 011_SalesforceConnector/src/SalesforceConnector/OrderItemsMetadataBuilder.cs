@@ -17,7 +17,7 @@ namespace SalesforceConnector
       {
         // Both describe URLs replace everything from "/services/" in the server URL, using
         // ApiVersion or 50.0 when unset.
-        string connectionProperty = StringUtil.Qn(Connection.GetConnectionProperty("ApiVersion"), "50.0");
+        string connectionProperty = StringUtil.Coalesce(Connection.GetConnectionProperty("ApiVersion"), "50.0");
         RequestParams.Ie("DescribeUrl", StringUtil.YG(RequestParams.lz("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/OrderItem/describe"));
         AddDescribedColumns(a, a.Bq(new FieldDescribeReader(), RequestParams), false);
         RequestParams.Ie("DescribeUrl", StringUtil.YG(RequestParams.lz("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/Order/describe"));

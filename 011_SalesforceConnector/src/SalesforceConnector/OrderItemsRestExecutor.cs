@@ -39,7 +39,7 @@ namespace SalesforceConnector
 
 			// Get API Version.
 
-			string apiVersion = StringUtil.Qn(Connection.GetConnectionProperty("ApiVersion"), "50.0");
+			string apiVersion = StringUtil.Coalesce(Connection.GetConnectionProperty("ApiVersion"), "50.0");
 
 			// Download base information and store off links in the URL collection.
 

@@ -112,7 +112,7 @@ namespace SalesforceConnector
 				if (!skip)
 				{
 					string GrantType;
-					GrantType = StringUtil.Qn(proc.ll("GrantType"), StringUtil.Qn(Connection.GetConnectionProperty("OAuthGrantType"), "CODE"));
+					GrantType = StringUtil.Coalesce(proc.ll("GrantType"), StringUtil.Coalesce(Connection.GetConnectionProperty("OAuthGrantType"), "CODE"));
 					RequestParams.Ie("GrantType", GrantType);
 				}
 				value = SalesforceStatementProcessor.CreateOperation(operationName);

@@ -57,7 +57,7 @@ namespace SalesforceConnector
                 }
                 if (loginUrl.EndsWith(".com"))
                 {
-                    loginUrl = loginUrl + "/services/Soap/c/" + StringUtil.Qn(connectionProperties.GetConnectionProperty("apiversion"), "33.0");
+                    loginUrl = loginUrl + "/services/Soap/c/" + StringUtil.Coalesce(connectionProperties.GetConnectionProperty("apiversion"), "33.0");
                 }
             }
             else
@@ -70,7 +70,7 @@ namespace SalesforceConnector
                 {
                     loginUrl = "https://login.salesforce.com/services/";
                 }
-                var apiversion = StringUtil.Qn(connectionProperties.GetConnectionProperty("apiversion"), "33.0");
+                var apiversion = StringUtil.Coalesce(connectionProperties.GetConnectionProperty("apiversion"), "33.0");
                 loginUrl = loginUrl + "Soap/c/" + apiversion;
             }
             inputs.Ie("loginurl", loginUrl);
@@ -121,7 +121,7 @@ namespace SalesforceConnector
             {
                 inputs.Ie("ssologinurl", connectionProperties.GetConnectionProperty("ssologinurl"));
             }
-            var ssoExchangeUrl = StringUtil.Qn(connectionProperties.GetConnectionProperty("SSOExchangeUrl"), connectionProperties.GetConnectionProperty("ssotokenurl"));
+            var ssoExchangeUrl = StringUtil.Coalesce(connectionProperties.GetConnectionProperty("SSOExchangeUrl"), connectionProperties.GetConnectionProperty("ssotokenurl"));
             if (!String.IsNullOrEmpty(ssoExchangeUrl))
             {
                 inputs.Ie("SSOExchangeUrl", ssoExchangeUrl);
@@ -210,7 +210,7 @@ namespace SalesforceConnector
                 inputs.Ie("consumer_secret", connectionProperties.GetConnectionProperty("oauthclientsecret"));
                 inputs.Ie("oauth_client_secret", connectionProperties.GetConnectionProperty("oauthclientsecret"));
             }
-            inputs.Ie("callback_url", StringUtil.Qn(inputs.lz("CallbackURL"), StringUtil.Qn(connectionProperties.GetConnectionProperty("CallbackURL"), JwtConfigurator.v)));
+            inputs.Ie("callback_url", StringUtil.Coalesce(inputs.lz("CallbackURL"), StringUtil.Coalesce(connectionProperties.GetConnectionProperty("CallbackURL"), JwtConfigurator.v)));
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("_userconnection")))
             {
                 inputs.Ie("_userconnection", connectionProperties.GetConnectionProperty("_userconnection"));
@@ -284,7 +284,7 @@ namespace SalesforceConnector
                 }
             }
 
-            inputs.Ie("IncludeMetadataDescription", StringUtil.Qn(connectionProperties.GetConnectionProperty("IncludeMetadataDescription"), "NONE"));
+            inputs.Ie("IncludeMetadataDescription", StringUtil.Coalesce(connectionProperties.GetConnectionProperty("IncludeMetadataDescription"), "NONE"));
         }
 
         public static bool EnsureSession(int authorizationStatus, EvdeFen.Sql.IDataConnection connection, CommandContext container, DataRow2 inputs)

@@ -58,7 +58,7 @@ namespace SalesforceConnector
             string server = operation.serverUrl ?? "";
             int index = server.IndexOf("/services/", StringComparison.OrdinalIgnoreCase);
             string root = index < 0 ? server.TrimEnd('/') : server.Substring(0, index);
-            string version = StringUtil.Qn(context.ll("apiversion"), "50.0");
+            string version = StringUtil.Coalesce(context.ll("apiversion"), "50.0");
             return root + "/services/data/v" + version + path;
         }
     }

@@ -456,7 +456,7 @@ namespace SalesforceConnector
                 } else if (column is SqlFormulaColumn) {
                     if (StringUtil.EqualsIgnoreCase(column.GetColumnName(), "Count")
                         && (!StringUtil.GetBoolean(ConnectionStringParser2.Z(connection,
-                                        StringUtil.Qn(column.GetTableName(), statement.GetTableName())).W("Id").GetExtraInfo(
+                                        StringUtil.Coalesce(column.GetTableName(), statement.GetTableName())).W("Id").GetExtraInfo(
                                 "aggregatable"), false))) {
                         builder.du("size=").du(column.GetAlias()).du(";");
                     } else {
@@ -2111,7 +2111,7 @@ namespace SalesforceConnector
                                         if (valueType.EndsWith("double")) {
                                             double number = (double)settings.p(value, 8, -1);
                                             value = StringUtil.dp(number);
-                                            if (columnInfo != null && StringUtil.Qn(SalesforceStatementProcessor.GetExtraInfoOrOther(columnInfo, "internal"), "").EndsWith("__c") && !value.Contains(".")) {
+                                            if (columnInfo != null && StringUtil.Coalesce(SalesforceStatementProcessor.GetExtraInfoOrOther(columnInfo, "internal"), "").EndsWith("__c") && !value.Contains(".")) {
                                                 value += ".0";
                                             }
                                         }

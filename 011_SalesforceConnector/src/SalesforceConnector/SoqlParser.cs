@@ -491,7 +491,7 @@ namespace SalesforceConnector {
 			}
 
 			var metadata = objectCache.U(scope.GetRootObjectName().ToLower());
-            prefix = StringUtil.Qn(prefix, "");
+            prefix = StringUtil.Coalesce(prefix, "");
 			using(var items = scope.SelectItems.o()) {
 				while(items.MoveNext()) {
 					var item = items.Current;

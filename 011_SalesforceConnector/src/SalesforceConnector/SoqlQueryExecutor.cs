@@ -757,7 +757,7 @@ namespace SalesforceConnector
 
 		private static string AppendScope(string query, string scope, string defaultScope)
 		{
-			string effectiveScope = StringUtil.Qn(scope, defaultScope);
+			string effectiveScope = StringUtil.Coalesce(scope, defaultScope);
 
 			// An empty scope or "NONE" adds no USING SCOPE clause; an explicit scope wins over the
 			// connection default.

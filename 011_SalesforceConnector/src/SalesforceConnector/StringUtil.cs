@@ -68,9 +68,7 @@ namespace SalesforceConnector
         public static string ToText(object value) { return value == null ? null : Convert.ToString(value, CultureInfo.InvariantCulture); }
 
         /// <summary>The value, or the fallback when the value is null or empty.</summary>
-        public static string Qn(string value, string fallback) { return string.IsNullOrEmpty(value) ? fallback : value; }
-
-        public static string Coalesce(string value, string fallback) { return Qn(value, fallback); }
+        public static string Coalesce(string value, string fallback) { return string.IsNullOrEmpty(value) ? fallback : value; }
 
         public static string cu(string value) { return value == null ? "" : value.Trim(); }
 
