@@ -41,7 +41,7 @@ internal class ContentVersionSaveCommand:ICommand {
       context.BC("FullPath",path);
       context.ll();
     } catch (System.IO.IOException ex) {
-      throw new ConnectorException(StringUtil.Au(ex));
+      throw new ConnectorException(StringUtil.GetErrorMessage(ex));
     }
   }
   private static string[] GetContentDocumentIds(CommandContext context,DataRow2 data,string id) {

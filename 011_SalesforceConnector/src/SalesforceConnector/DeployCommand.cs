@@ -15,7 +15,7 @@ internal class DeployCommand:ICommand,IExecutionContext {
     try {
       zipContent=ReadZipFileAsBase64();
     } catch (System.Exception ex) {
-      throw ErrorFactory2.L("",StringUtil.Au(ex));
+      throw ErrorFactory2.L("",StringUtil.GetErrorMessage(ex));
     }
     var finished=false;
     do {

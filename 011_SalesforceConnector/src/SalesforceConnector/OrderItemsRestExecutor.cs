@@ -179,7 +179,7 @@ namespace SalesforceConnector
 
 				if (error != null)
 				{
-					string errorMessage = StringUtil.Au(error);
+					string errorMessage = StringUtil.GetErrorMessage(error);
 
 					// "No records" for the order is turned into a different exception type instead
 					// of being passed on unchanged.

@@ -65,7 +65,7 @@ namespace SalesforceConnector {
                 }
             }
             catch (Exception ex) {
-                throw new ApiException("Query Validation", StringUtil.Au(ex));
+                throw new ApiException("Query Validation", StringUtil.GetErrorMessage(ex));
             }
         }
 

@@ -377,7 +377,7 @@ namespace SalesforceConnector
 			}
 			catch (ApiException h)
 			{
-				string m = StringUtil.Au(h);
+				string m = StringUtil.GetErrorMessage(h);
 				bool q = false;
 				if (m.Contains("INVALID_SESSION_ID") && e < 1)
 				{
@@ -532,7 +532,7 @@ namespace SalesforceConnector
 						}
 						catch (Exception v)
 						{
-							throw new ApiException("BulkRowsManger", StringUtil.Au(v), v);
+							throw new ApiException("BulkRowsManger", StringUtil.GetErrorMessage(v), v);
 						}
 
 						if (!StringUtil.IsNullOrEmpty(bo))
@@ -560,7 +560,7 @@ namespace SalesforceConnector
 						}
 						catch (Exception v)
 						{
-							throw new ApiException("BulkRowsManager", StringUtil.Au(v), v);
+							throw new ApiException("BulkRowsManager", StringUtil.GetErrorMessage(v), v);
 						}
 
 						if (StringUtil.IsNullOrEmpty(bo))
@@ -579,7 +579,7 @@ namespace SalesforceConnector
 						}
 						catch (Exception v)
 						{
-							throw new ApiException("BulkRowsManager", StringUtil.Au(v), v);
+							throw new ApiException("BulkRowsManager", StringUtil.GetErrorMessage(v), v);
 						}
 
 						ax.du("<ids>").du(bv).du("</ids>");
@@ -632,7 +632,7 @@ namespace SalesforceConnector
 					}
 					catch (Exception v)
 					{
-						throw new ApiException("BulkRowsManager", StringUtil.Au(v), v);
+						throw new ApiException("BulkRowsManager", StringUtil.GetErrorMessage(v), v);
 					}
 
 					if (StringUtil.IsNullOrEmpty(u))
@@ -719,7 +719,7 @@ namespace SalesforceConnector
 				}
 				catch (Exception w)
 				{
-					throw new ApiException("BulkRowsManager", StringUtil.Au(w), w);
+					throw new ApiException("BulkRowsManager", StringUtil.GetErrorMessage(w), w);
 				}
 			}
 		}
@@ -781,7 +781,7 @@ namespace SalesforceConnector
 			}
 			catch (Exception m)
 			{
-				throw new ApiException("500", StringUtil.Au(m));
+				throw new ApiException("500", StringUtil.GetErrorMessage(m));
 			}
 
 			e.du("<fullName>" + a + "</fullName>");
@@ -1121,7 +1121,7 @@ namespace SalesforceConnector
 			}
 			catch (Exception v)
 			{
-				throw new ApiException("Salesforce", StringUtil.Au(v), v);
+				throw new ApiException("Salesforce", StringUtil.GetErrorMessage(v), v);
 			}
 		}
 
@@ -1216,7 +1216,7 @@ namespace SalesforceConnector
 				}
 				catch (Exception w)
 				{
-					throw new ApiException("Salesforce", StringUtil.Au(w), w);
+					throw new ApiException("Salesforce", StringUtil.GetErrorMessage(w), w);
 				}
 
 				int z = 10000;
@@ -1379,7 +1379,7 @@ namespace SalesforceConnector
 							}
 							catch (Exception du)
 							{
-								throw new ApiException("BulkRowsManager", StringUtil.Au(du), du);
+								throw new ApiException("BulkRowsManager", StringUtil.GetErrorMessage(du), du);
 							}
 
 							if (!StringUtil.IsNullOrEmpty(co))
@@ -1592,7 +1592,7 @@ namespace SalesforceConnector
 					}
 					catch (Exception ev)
 					{
-						throw new ApiException("Salesforce", StringUtil.Au(ev), ev);
+						throw new ApiException("Salesforce", StringUtil.GetErrorMessage(ev), ev);
 					}
 
 					ResultRows.Clear();
@@ -1642,7 +1642,7 @@ namespace SalesforceConnector
 					}
 					catch (Exception ex)
 					{
-						throw new ApiException("Salesforce", StringUtil.Au(ex), ex);
+						throw new ApiException("Salesforce", StringUtil.GetErrorMessage(ex), ex);
 					}
 
 					ResultRows.Clear();

@@ -21,7 +21,7 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
       try {
         CreateSchemaFromTable(context,locationDir,tableName);
       } catch (System.Exception ex) {
-        throw new ApiException("CreateSchema",StringUtil.Au(ex));
+        throw new ApiException("CreateSchema",StringUtil.GetErrorMessage(ex));
       }
     } else {
       String originalTableName=null;

@@ -386,7 +386,7 @@ namespace SalesforceConnector
             }
             catch (ApiException ex)
             {
-                throw ErrorFactory2.L("CreateReportSchemaException", "An error occurred when writing to the file: {0}", new object[] { StringUtil.Au(ex) });
+                throw ErrorFactory2.L("CreateReportSchemaException", "An error occurred when writing to the file: {0}", new object[] { StringUtil.GetErrorMessage(ex) });
             }
         }
 

@@ -586,7 +586,7 @@ namespace SalesforceConnector
                     SqlCreateTableStatement createStatement = (SqlCreateTableStatement)statement;
                     result = createStatement.GetColumnDefinitions();
                 } catch (System.Exception ex) {
-                    throw new ConnectorException("Create table exception: " + StringUtil.Au(ex));
+                    throw new ConnectorException("Create table exception: " + StringUtil.GetErrorMessage(ex));
                 }
             } else {
                 result = new SqlCollection<SqlColumnDefinition>();
@@ -600,7 +600,7 @@ namespace SalesforceConnector
                     SqlAlterTableStatement alterStatement = (SqlAlterTableStatement)statement;
                     result = alterStatement.GetAlterTableAction().GetColumnDefinitions();
                 } catch (System.Exception ex) {
-                    throw new ConnectorException("Alter table exception: " + StringUtil.Au(ex));
+                    throw new ConnectorException("Alter table exception: " + StringUtil.GetErrorMessage(ex));
                 }
             } else {
                 result = new SqlCollection<SqlColumnDefinition>();

@@ -28,7 +28,7 @@ namespace SalesforceConnector {
 			try {
 				return this.ParseSelect(tokenizer, false);
 			} catch(Exception e) {
-				throw new ApiException("Salesforce", "Unable to determine schema from input SOQL. " + StringUtil.Au(e), e);
+				throw new ApiException("Salesforce", "Unable to determine schema from input SOQL. " + StringUtil.GetErrorMessage(e), e);
 			}
 		}
 
@@ -141,7 +141,7 @@ namespace SalesforceConnector {
 
 					return builder.ToString();
 				} catch(Exception e) {
-					throw new ApiException("Salesforce", "Unable to build SOQL parameters. " + StringUtil.Au(e), e);
+					throw new ApiException("Salesforce", "Unable to build SOQL parameters. " + StringUtil.GetErrorMessage(e), e);
 				}
 			} else {
 				return soql;
@@ -158,7 +158,7 @@ namespace SalesforceConnector {
 			try {
 				ResolveObjects(scope, dataMetadata);
 			} catch(Exception e) {
-				throw new ApiException("Salesforce", "Unable to determine objects used by input SOQL. " + StringUtil.Au(e), e);
+				throw new ApiException("Salesforce", "Unable to determine objects used by input SOQL. " + StringUtil.GetErrorMessage(e), e);
 			}
 
 			expressionCounter = 0;
@@ -166,7 +166,7 @@ namespace SalesforceConnector {
 			try {
 				this.CollectOutputs(scope, null, outputs);
 			} catch(Exception e) {
-				throw new ApiException("Salesforce", "Unable to determine outputs from input SOQL. " + StringUtil.Au(e), e);
+				throw new ApiException("Salesforce", "Unable to determine outputs from input SOQL. " + StringUtil.GetErrorMessage(e), e);
 			}
 
 			return outputs;

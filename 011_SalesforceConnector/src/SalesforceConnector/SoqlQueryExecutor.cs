@@ -122,7 +122,7 @@ namespace SalesforceConnector
 				}
 				catch (ApiException ex)
 				{
-					string message = StringUtil.Au(ex);
+					string message = StringUtil.GetErrorMessage(ex);
 
 					// This throws its own error when the message names filters the service
 					// requires; otherwise control falls through to the checks below.

@@ -622,7 +622,7 @@ namespace SalesforceConnector {
                     /* 1 adds ignore error */
                     L(new SQLQuery(stat, 1), null, 0);
                 } catch (System.Exception ex) {
-                    p(MetadataProviderBase.r, "Unable to drop the temp table[{0}], error: {1}", tname, StringUtil.Au(ex));
+                    p(MetadataProviderBase.r, "Unable to drop the temp table[{0}], error: {1}", tname, StringUtil.GetErrorMessage(ex));
                 }
             }
 
@@ -643,7 +643,7 @@ namespace SalesforceConnector {
             } catch (System.Exception ex) {
                 // Every failure, including the two checks above, is rethrown through
                 // ErrorFormatter with the temp table's full name.
-                throw ErrorFormatter.E(GetProviderName(), "Failed to create the temp table '{0}'. Error message: [{1}].", result == null ? "" : result.GetFullName(), StringUtil.Au(ex));
+                throw ErrorFormatter.E(GetProviderName(), "Failed to create the temp table '{0}'. Error message: [{1}].", result == null ? "" : result.GetFullName(), StringUtil.GetErrorMessage(ex));
             }
 
             return result;
@@ -668,14 +668,14 @@ namespace SalesforceConnector {
                 // the same error. The caught exception's text is used when there is one.
                 if (colInfo == null || colInfo.Length == 0) {
                     string getColInfoERR = "Failed to retrieve the source table schema";
-                    throw ErrorFormatter.E(GetProviderName(), "Failed to merge temp table '{0}' to table '{1}'. Error message: [{2}].", destinationTable.GetFullName(), rw(table), colInfoEx != null ? StringUtil.Au(colInfoEx) : getColInfoERR);
+                    throw ErrorFormatter.E(GetProviderName(), "Failed to merge temp table '{0}' to table '{1}'. Error message: [{2}].", destinationTable.GetFullName(), rw(table), colInfoEx != null ? StringUtil.GetErrorMessage(colInfoEx) : getColInfoERR);
                 }
             }
 
             try {
                 TableHelper.h(this, destinationTable, colInfo, table);
             } catch (System.Exception ex) {
-                throw ErrorFormatter.E(GetProviderName(), "Failed to merge temp table '{0}' to table '{1}'. Error message: [{2}].", destinationTable.GetFullName(), rw(table), StringUtil.Au(ex));
+                throw ErrorFormatter.E(GetProviderName(), "Failed to merge temp table '{0}' to table '{1}'. Error message: [{2}].", destinationTable.GetFullName(), rw(table), StringUtil.GetErrorMessage(ex));
             }
         }
 

@@ -73,9 +73,7 @@ namespace SalesforceConnector
         public static string cu(string value) { return value == null ? "" : value.Trim(); }
 
         /// <summary>The message of the exception.</summary>
-        public static string Au(Exception ex) { return ex == null ? "" : ex.Message; }
-
-        public static string GetErrorMessage(Exception ex) { return Au(ex); }
+        public static string GetErrorMessage(Exception ex) { return ex == null ? "" : ex.Message; }
 
         /// <summary>Splits the text on the separator.</summary>
         public static string[] dL(string value, string separator)
