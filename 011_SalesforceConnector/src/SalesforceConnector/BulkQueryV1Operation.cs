@@ -16,8 +16,8 @@ namespace SalesforceConnector
             string jobId = BulkApi.Value(job, "/jobInfo/id");
             string batch = BulkApi.SendV1(this, context, "POST", jobId + "/batch", context.ll("query"), "text/csv; charset=UTF-8");
             string batchId = BulkApi.Value(batch, "/batchInfo/id");
-            int timeout = StringUtil.Qg(context.ll("bulkquerytimeout"), 25) * 60 * 1000;
-            int interval = StringUtil.Qg(context.ll("bulkpollinginterval"), 500);
+            int timeout = StringUtil.GetInteger(context.ll("bulkquerytimeout"), 25) * 60 * 1000;
+            int interval = StringUtil.GetInteger(context.ll("bulkpollinginterval"), 500);
             long deadline = Clock.M() + timeout;
             while (true)
             {

@@ -45,8 +45,8 @@ namespace SalesforceConnector
       // Formula fields are skipped only when skipformulafields is on and the internal
       // _skipformulafields has not been turned off; the latter defaults to true.
       skipFormulaFields = StringUtil.GetBoolean(Connection.GetConnectionProperty("skipformulafields"), false) && StringUtil.GetBoolean(Connection.GetConnectionProperty("_skipformulafields"), true);
-      precisionOverride = StringUtil.Qg(Connection.GetConnectionProperty("precisionoverride"), -1);
-      scaleOverride = StringUtil.Qg(Connection.GetConnectionProperty("scaleoverride"), -1);
+      precisionOverride = StringUtil.GetInteger(Connection.GetConnectionProperty("precisionoverride"), -1);
+      scaleOverride = StringUtil.GetInteger(Connection.GetConnectionProperty("scaleoverride"), -1);
       this.reportBinaryType = StringUtil.GetBoolean(Connection.GetConnectionProperty("reportbinarytype"), false);
       alwaysNullable = StringUtil.GetBoolean(Connection.GetConnectionProperty("alwaysnullable"), false);
       maxFormulaPrecision = StringUtil.GetBoolean(Connection.GetConnectionProperty("maxformulaprecision"), false);
@@ -305,7 +305,7 @@ namespace SalesforceConnector
       // 19, nino to 13. An unparsable length becomes 2000.
       if (!StringUtil.IsNullOrEmpty(a.lz("length")) && !StringUtil.IsNullOrEmpty(text1))
       {
-        int lInt32 = StringUtil.Qg(a.lz("length"), 2000);
+        int lInt32 = StringUtil.GetInteger(a.lz("length"), 2000);
         if (("ssn".Equals(text1) || "sin".Equals(text1)) && lInt32 < 11)
         {
           lInt32 = 11;
@@ -582,7 +582,7 @@ namespace SalesforceConnector
         try
         {
           // A size that fails to parse becomes -1 and is rejected like a negative size.
-          p = StringUtil.Qg(lString3, 0);
+          p = StringUtil.GetInteger(lString3, 0);
         }
         catch (Exception)
         {

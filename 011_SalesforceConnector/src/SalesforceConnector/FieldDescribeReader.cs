@@ -97,7 +97,7 @@ namespace SalesforceConnector
       }
       if (!StringUtil.IsNullOrEmpty(lString10) && !StringUtil.IsNullOrEmpty(lString9))
       {
-        int lInt32 = StringUtil.Qg(lString10, 2000);
+        int lInt32 = StringUtil.GetInteger(lString10, 2000);
         if (("ssn".Equals(lString9) || "sin".Equals(lString9)) && lInt32 < 11)
         {
           lInt32 = 11;

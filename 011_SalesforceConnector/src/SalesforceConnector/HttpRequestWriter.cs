@@ -74,12 +74,12 @@ namespace SalesforceConnector
             web.Method = request.Method ?? (body == null ? "GET" : "POST");
             if (request.ContentType != null) web.ContentType = request.ContentType;
             if (request.Accept != null) web.Accept = request.Accept;
-            int timeout = StringUtil.Qg(request.Settings.lz("timeout"), 0);
+            int timeout = StringUtil.GetInteger(request.Settings.lz("timeout"), 0);
             if (timeout > 0) web.Timeout = timeout * 1000;
             string proxyServer = request.Settings.lz("proxyserver");
             if (!StringUtil.IsNullOrEmpty(proxyServer))
             {
-                web.Proxy = new WebProxy(proxyServer, StringUtil.Qg(request.Settings.lz("proxyport"), 80));
+                web.Proxy = new WebProxy(proxyServer, StringUtil.GetInteger(request.Settings.lz("proxyport"), 80));
             }
             string acceptedCertificate = request.Settings.lz("sslservercert");
             if (!StringUtil.IsNullOrEmpty(acceptedCertificate))

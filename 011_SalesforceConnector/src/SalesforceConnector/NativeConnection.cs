@@ -69,9 +69,9 @@ namespace SalesforceConnector
 
         public override bool IsConnected() { return connected; }
 
-        public override int GetTimeout() { return StringUtil.Qg(GetConnectionProperty("timeout"), 60); }
+        public override int GetTimeout() { return StringUtil.GetInteger(GetConnectionProperty("timeout"), 60); }
 
-        public override int GetInt(string name, int defaultValue) { return StringUtil.Qg(GetConnectionProperty(name), defaultValue); }
+        public override int GetInt(string name, int defaultValue) { return StringUtil.GetInteger(GetConnectionProperty(name), defaultValue); }
 
         public override bool GetOption(DbOptions option, bool defaultValue)
         {
@@ -142,7 +142,7 @@ namespace SalesforceConnector
         public override void aY(string message, int level)
         {
             string file = GetConnectionProperty("logfile");
-            if (!StringUtil.IsNullOrEmpty(file) && level <= StringUtil.Qg(GetConnectionProperty("verbosity"), 1))
+            if (!StringUtil.IsNullOrEmpty(file) && level <= StringUtil.GetInteger(GetConnectionProperty("verbosity"), 1))
             {
                 Logger.getInstance(file).Log(level, message);
             }
@@ -291,7 +291,7 @@ namespace SalesforceConnector
             }
             int dataType = TypeMapper.j(row.lz("DataTypeName"));
             return new ColumnInfo(ordinal, GetCatalogName(), GetSchemaName(), table, row.lz("ColumnName"), dataType, dataType,
-                StringUtil.Qg(row.lz("ColumnSize"), 0), StringUtil.Qg(row.lz("NumericPrecision"), 0), StringUtil.Qg(row.lz("NumericScale"), 0),
+                StringUtil.GetInteger(row.lz("ColumnSize"), 0), StringUtil.GetInteger(row.lz("NumericPrecision"), 0), StringUtil.GetInteger(row.lz("NumericScale"), 0),
                 StringUtil.GetBoolean(row.lz("isdbgenerated"), false), false, false, StringUtil.GetBoolean(row.lz("IsNullable"), true),
                 StringUtil.GetBoolean(row.lz("IsReadOnly"), false), StringUtil.GetBoolean(row.lz("IsKey"), false), false,
                 row.lz("Description"), row.lz("referenceto"), extras);

@@ -36,7 +36,7 @@ namespace SalesforceConnector {
                     throw new ApiException("Query batch invalid input", "Query or BatchId and JobId should be specified : order to execute this stored procedure.");
                 }
                 ValidateQuery();
-                if (StringUtil.Qg(chunkSize, -1) < 0 || StringUtil.Qg(chunkSize, -1) > 250000) {
+                if (StringUtil.GetInteger(chunkSize, -1) < 0 || StringUtil.GetInteger(chunkSize, -1) > 250000) {
                     throw new ApiException("Query batch invalid input", "ChunkSize should be an integer equal or greater than 0 and equal or lower than 250 000.");
                 }
             }
@@ -116,8 +116,8 @@ namespace SalesforceConnector {
                 jobs = ExecutionContext.Bq(new JobLookupRequest(), request);
             }
             if (jobs != null && jobs.Length > 0) {
-                int failedBatches = StringUtil.Qg(jobs[0].lz("numberbatchesfailed"), 0);
-                int failedRecords = StringUtil.Qg(jobs[0].lz("numberrecordsfailed"), 0);
+                int failedBatches = StringUtil.GetInteger(jobs[0].lz("numberbatchesfailed"), 0);
+                int failedRecords = StringUtil.GetInteger(jobs[0].lz("numberrecordsfailed"), 0);
                 jobId = jobs[0].lz("id");
                 if (failedBatches > 0 || failedRecords > 0) {
                     ReportError("Query Batch", string.Concat(new object[] {
@@ -156,7 +156,7 @@ namespace SalesforceConnector {
                 }
                 catch (Exception) {
                 }
-                if (StringUtil.Qg(parameters.lz("chunksize"), 0) > 0 && createdBatches != null && createdBatches.Length > 0) {
+                if (StringUtil.GetInteger(parameters.lz("chunksize"), 0) > 0 && createdBatches != null && createdBatches.Length > 0) {
                     chunkedBatchId = createdBatches[0].lz("id");
                     string chunkedState = createdBatches[0].lz("state");
                     while (!StringUtil.EqualsIgnoreCase(chunkedState, "NOTPROCESSED")) {
@@ -176,7 +176,7 @@ namespace SalesforceConnector {
                 string state = batch.lz("state");
                 string id = batch.lz("id");
                 if (!StringUtil.EqualsIgnoreCase(chunkedBatchId, id)) {
-                    if (StringUtil.EqualsIgnoreCase(state, "FAILED") || (StringUtil.EqualsIgnoreCase(state, "NOTPROCESSED") && !allowNotProcessed) || StringUtil.Qg(batch.lz("numberrecordsfailed"), 0) > 0) {
+                    if (StringUtil.EqualsIgnoreCase(state, "FAILED") || (StringUtil.EqualsIgnoreCase(state, "NOTPROCESSED") && !allowNotProcessed) || StringUtil.GetInteger(batch.lz("numberrecordsfailed"), 0) > 0) {
                         ReportError("Query Batch", "Batch failed with state: " + state + ". State message:" + batch.lz("StateMessage"));
                     }
                     states.Nv(id, state);

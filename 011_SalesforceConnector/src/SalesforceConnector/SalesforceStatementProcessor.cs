@@ -58,7 +58,7 @@ namespace SalesforceConnector
 
 			StringUtil.y(RequestParams, FaultMessagePaths, FaultCodePaths, FaultCodeFallbackPaths, RetryableErrorCodes, "EQUALS", null, null, m);
 			SessionConfigurator.ApplyConnectionProperties(a, RequestParams);
-			BulkPageSize = StringUtil.Qg(RequestParams.lz("bulkpagesize"), BulkPageSize);
+			BulkPageSize = StringUtil.GetInteger(RequestParams.lz("bulkpagesize"), BulkPageSize);
 			StripCustomSuffix = StringUtil.GetBoolean(RequestParams.lz("stripcustomsuffix"), false);
 			UseDisplayNames = StringUtil.GetBoolean(RequestParams.lz("usedisplaynames"), false);
 			AggregateCompoundFields = StringUtil.GetBoolean(RequestParams.lz("aggregatecompoundfields"), false);
@@ -1029,7 +1029,7 @@ namespace SalesforceConnector
 			u.Ie("contenttype", e);
 			u.Ie("temporarydirectory", h);
 			u.Ie("loggingbatchid", q);
-			int v = StringUtil.Qg(RequestParams.lz("Timeout"), 60);
+			int v = StringUtil.GetInteger(RequestParams.lz("Timeout"), 60);
 			BulkJobRequest w = ExecutionContext.BJ(new BatchListRequest(BatchIds), u);
 			w.dP(m);
 			w.dl(1);
@@ -1322,7 +1322,7 @@ namespace SalesforceConnector
 				int cc = 0, cd = 0;
 				string ce = r.GetConnectionProperty("_userconnection") + ":batch-";
 				int cf = 0, cg = 0;
-				int ch = StringUtil.Qg(r.GetConnectionProperty("MaxThreads"), 5);
+				int ch = StringUtil.GetInteger(r.GetConnectionProperty("MaxThreads"), 5);
 				bool ci = true;
 				if (!StringUtil.IsNullOrEmpty(r.GetConnectionProperty("BulkAPIConcurrencyMode")) && "serial".Equals(r.GetConnectionProperty("BulkAPIConcurrencyMode").ToLower()))
 				{
@@ -1604,7 +1604,7 @@ namespace SalesforceConnector
 				}
 				else
 				{
-					int cu = StringUtil.Qg(r.GetConnectionProperty("BulkPollingInterval"), 500);
+					int cu = StringUtil.GetInteger(r.GetConnectionProperty("BulkPollingInterval"), 500);
 					NameDictionary<string, string> cv = new NameDictionary<string, string>();
 					foreach (string cw in by.o())
 					{
@@ -2124,7 +2124,7 @@ namespace SalesforceConnector
 			string d = RequestParams.lz("batchdownloaddir");
 			this.CurrentOperation = ExecutionContext.BJ(a, RequestParams);
 			this.CurrentOperation.dl(1);
-			int e = StringUtil.Qg(ExecutionContext.ll("BulkQueryTimeout"), 20) * 60;
+			int e = StringUtil.GetInteger(ExecutionContext.ll("BulkQueryTimeout"), 20) * 60;
 			this.CurrentOperation.dd(e);
 			this.CurrentOperation.dP(15);
 			ConnectionStore h = (IteratorStateStore)ExecutionContext.lC("statestore");

@@ -51,7 +51,7 @@ namespace SalesforceConnector
 			{
 				if (this.CurrentOperation.lY())
 				{
-					int page = StringUtil.Qg(this.nextRows, 0);
+					int page = StringUtil.GetInteger(this.nextRows, 0);
 
 					FetchNextPage(page);
 				}
@@ -563,7 +563,7 @@ namespace SalesforceConnector
 
 				if (!StringUtil.IsNullOrEmpty(Connection.GetConnectionProperty("batchsize")))
 				{
-					batchSize = StringUtil.Qg(Connection.GetConnectionProperty("batchsize"), batchSize);
+					batchSize = StringUtil.GetInteger(Connection.GetConnectionProperty("batchsize"), batchSize);
 				}
 
 				this.pageWriter = new PageBufferWriter(base.ExecutionContext, columnNames, batchSize);

@@ -519,7 +519,7 @@ namespace SalesforceConnector {
                         dataType = rv((string)row["DataTypeName"]);
                     }
                 } else {
-                    dataType = StringUtil.Qg((string)row["CompactDataType"], 16);
+                    dataType = StringUtil.GetInteger((string)row["CompactDataType"], 16);
                 }
 
                 string systemDataTypeName = TypeMapper.b(dataType);
@@ -768,7 +768,7 @@ namespace SalesforceConnector {
             // An empty or unparsable Verbosity keeps the default bdw.
             if (!StringUtil.IsNullOrEmpty(verbosityString)) {
                 try {
-                    verbosity = StringUtil.Qg(verbosityString, verbosity);
+                    verbosity = StringUtil.GetInteger(verbosityString, verbosity);
                 } catch (ApiException) {
                 }
             }

@@ -49,7 +49,7 @@ namespace SalesforceConnector
         public static string dB(bool value) { return value ? "true" : "false"; }
 
         /// <summary>The text as an integer; the default when empty or not a number.</summary>
-        public static int Qg(string value, int defaultValue)
+        public static int GetInteger(string value, int defaultValue)
         {
             int result;
             return value != null && int.TryParse(value.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
@@ -61,7 +61,7 @@ namespace SalesforceConnector
             return value != null && int.TryParse(value.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out result);
         }
 
-        public static int cX(string value) { return Qg(value, 0); }
+        public static int cX(string value) { return GetInteger(value, 0); }
 
         public static string dp(double value) { return value.ToString("R", CultureInfo.InvariantCulture); }
 

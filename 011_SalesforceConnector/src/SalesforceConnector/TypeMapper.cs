@@ -100,7 +100,7 @@ namespace SalesforceConnector
                 case DbType.Decimal: case DbType.Double: return new int[] { 16, 18, 2 };
                 case DbType.Date: return new int[] { 10, 0, 0 };
                 case DbType.DateTime: return new int[] { 23, 0, 0 };
-                default: return new int[] { StringUtil.Qg(size, 255), 0, 0 };
+                default: return new int[] { StringUtil.GetInteger(size, 255), 0, 0 };
             }
         }
 
