@@ -59,7 +59,7 @@ namespace SalesforceConnector
             StringBuilder xml = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\"?><" + element + " xmlns=\"" + JobNamespace + "\">");
             for (int i = 0; i + 1 < namesAndValues.Length; i += 2)
             {
-                if (!StringUtil.IsNullOrEmpty(namesAndValues[i + 1])) xml.Append('<').Append(namesAndValues[i]).Append('>').Append(StringUtil.df(namesAndValues[i + 1])).Append("</").Append(namesAndValues[i]).Append('>');
+                if (!StringUtil.IsNullOrEmpty(namesAndValues[i + 1])) xml.Append('<').Append(namesAndValues[i]).Append('>').Append(StringUtil.XmlEscape(namesAndValues[i + 1])).Append("</").Append(namesAndValues[i]).Append('>');
             }
             return xml.Append("</").Append(element).Append('>').ToString();
         }

@@ -253,20 +253,20 @@ namespace SalesforceConnector
         {
             TextBuilder builder = new TextBuilder();
             builder.du("<api:script xmlns:api=\"http://apiscript.com/ns?v1\" xmlns:xs=\"http://apiscript.com/ns?v1\" xmlns:other=\"http://apiscript.com/ns?v1\">\n");
-            builder.du("  <api:info title=\"").du(StringUtil.df(table.GetTableName())).du("\" desc=\"").du(StringUtil.df(table.GetDescription() ?? "")).du("\"");
+            builder.du("  <api:info title=\"").du(StringUtil.XmlEscape(table.GetTableName())).du("\" desc=\"").du(StringUtil.XmlEscape(table.GetDescription() ?? "")).du("\"");
             foreach (string name in table.ListExtraInfoNames())
             {
-                builder.du(" ").du(name.ToLowerInvariant()).du("=\"").du(StringUtil.df(table.GetExtraInfo(name))).du("\"");
+                builder.du(" ").du(name.ToLowerInvariant()).du("=\"").du(StringUtil.XmlEscape(table.GetExtraInfo(name))).du("\"");
             }
             builder.du(">\n");
             foreach (ColumnInfo column in columns)
             {
-                builder.du("    <attr name=\"").du(StringUtil.df(column.GetColumnName())).du("\" xs:type=\"").du(TypeMapper.b(column.GetDataType())).du("\"");
+                builder.du("    <attr name=\"").du(StringUtil.XmlEscape(column.GetColumnName())).du("\" xs:type=\"").du(TypeMapper.b(column.GetDataType())).du("\"");
                 builder.du(X(column.GetDataType(), column.GetColumnSize(), column.GetPrecision(), column.GetScale()));
                 builder.du(" key=\"").du(column.GetIsKey() ? "true" : "false").du("\" readonly=\"").du(readOnly || column.GetIsReadonly() ? "true" : "false").du("\"");
                 foreach (string name in column.ListExtraInfoNames())
                 {
-                    builder.du(" ").du(name.ToLowerInvariant()).du("=\"").du(StringUtil.df(column.GetExtraInfo(name))).du("\"");
+                    builder.du(" ").du(name.ToLowerInvariant()).du("=\"").du(StringUtil.XmlEscape(column.GetExtraInfo(name))).du("\"");
                 }
                 builder.du(" />\n");
             }

@@ -68,7 +68,7 @@ namespace SalesforceConnector
         {
             if (!(string.IsNullOrEmpty(fieldName) || string.IsNullOrEmpty(fieldValue)))
             {
-                xmlBuilder.du("<ns:").du(fieldName).du(">").du(StringUtil.df(fieldValue)).du("</").du(fieldName).du(">");
+                xmlBuilder.du("<ns:").du(fieldName).du(">").du(StringUtil.XmlEscape(fieldValue)).du("</").du(fieldName).du(">");
             }
         }
 

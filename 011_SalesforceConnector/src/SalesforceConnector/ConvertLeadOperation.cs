@@ -23,7 +23,7 @@ namespace SalesforceConnector
                 foreach (string field in Fields)
                 {
                     string value = context.ll(field);
-                    if (!StringUtil.IsNullOrEmpty(value)) lead.du("<").du(field).du(">").du(StringUtil.df(value)).du("</").du(field).du(">");
+                    if (!StringUtil.IsNullOrEmpty(value)) lead.du("<").du(field).du(">").du(StringUtil.XmlEscape(value)).du("</").du(field).du(">");
                 }
                 lead.du("</leadConverts>");
                 c.E(lead.ToString());

@@ -20,12 +20,12 @@ namespace SalesforceConnector
             SoapCall.Run(this, context, SoapCall.Enterprise, false, "merge", c =>
             {
                 TextBuilder request = new TextBuilder("<request><masterRecord xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xsi:type=\"ns:");
-                request.du(StringUtil.df(objectType)).du("\" xmlns:ns=\"urn:sobject.enterprise.soap.sforce.com\"><ns:Id>").du(StringUtil.df(master)).du("</ns:Id></masterRecord>");
+                request.du(StringUtil.XmlEscape(objectType)).du("\" xmlns:ns=\"urn:sobject.enterprise.soap.sforce.com\"><ns:Id>").du(StringUtil.XmlEscape(master)).du("</ns:Id></masterRecord>");
                 for (int i = 0; i < context.lP("recordtomergeids"); i++)
                 {
                     foreach (string id in StringUtil.dL(context.Bu("recordtomergeids", i), ","))
                     {
-                        if (id.Trim().Length > 0) request.du("<recordToMergeIds>").du(StringUtil.df(id.Trim())).du("</recordToMergeIds>");
+                        if (id.Trim().Length > 0) request.du("<recordToMergeIds>").du(StringUtil.XmlEscape(id.Trim())).du("</recordToMergeIds>");
                     }
                 }
                 request.du("</request>");

@@ -643,13 +643,13 @@ namespace SalesforceConnector
 					{
 						if (q.RelationshipParts[r] == null && q.h[r] != null)
 						{
-							a.du("<ns:").du(q.FieldNames[r]).du(">").du(StringUtil.df(FormatTimeValue(q.h[r], u, (ItemList<string>)null))).du("<").du(q.FieldNames[r]).du(">");
+							a.du("<ns:").du(q.FieldNames[r]).du(">").du(StringUtil.XmlEscape(FormatTimeValue(q.h[r], u, (ItemList<string>)null))).du("<").du(q.FieldNames[r]).du(">");
 						}
 						else
 						{
 							if (q.RelationshipParts[r] != null)
 							{
-								a.du(StringUtil.dV("<ns:{0}><{1}>{2}</{1}></ns:{0}>", q.RelationshipParts[r][0], q.RelationshipParts[r][1], StringUtil.df(u)));
+								a.du(StringUtil.dV("<ns:{0}><{1}>{2}</{1}></ns:{0}>", q.RelationshipParts[r][0], q.RelationshipParts[r][1], StringUtil.XmlEscape(u)));
 							}
 						}
 					}
@@ -1415,12 +1415,12 @@ namespace SalesforceConnector
 									{
 										if (av.RelationshipParts[cn] != null)
 										{
-											aw.du("<").du(av.RelationshipParts[cn][0]).du("><sObject><").du(av.RelationshipParts[cn][1]).du(">").du(StringUtil.df(co)).du("</").du(av.RelationshipParts[cn][1]).du("></sObject></").du(av.RelationshipParts[cn][0]).du(">");
+											aw.du("<").du(av.RelationshipParts[cn][0]).du("><sObject><").du(av.RelationshipParts[cn][1]).du(">").du(StringUtil.XmlEscape(co)).du("</").du(av.RelationshipParts[cn][1]).du("></sObject></").du(av.RelationshipParts[cn][0]).du(">");
 										}
 										else
 										{
 											string cr = av.FieldNames[cn];
-											aw.du("<").du(cr).du(">").du(StringUtil.df(co)).du("</").du(cr).du(">");
+											aw.du("<").du(cr).du(">").du(StringUtil.XmlEscape(co)).du("</").du(cr).du(">");
 										}
 									}
 								}

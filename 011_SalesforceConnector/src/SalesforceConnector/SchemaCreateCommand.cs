@@ -77,7 +77,7 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
     .du("' other:version='")
     .du("20")
     .du("' desc='")
-    .du(StringUtil.df(description.Replace("\\","\\\\")))
+    .du(StringUtil.XmlEscape(description.Replace("\\","\\\\")))
     .du("'>\n");
     schema.du("    <!-- You can modify the name, type, and column size here.  The name must match the values in the api:script block below -->\n");
     for (var i=0;i<resultColumns.n();i++) {
@@ -95,7 +95,7 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
     schema.du("  </api:info>\n\n");
     schema.du("  <api:set attr='BatchSize' value='500'/>\n");
     schema.du("  <api:set attr='Query' value='")
-    .du(StringUtil.df(soql))
+    .du(StringUtil.XmlEscape(soql))
     .du("'/>\n");
     if (aliasMapping.x()>0) {
       schema.du("  <api:set attr='AliasMapping' value='")

@@ -381,7 +381,7 @@ namespace SalesforceConnector
     </api:call>
   </api:script>
 
-</api:script>", new string[] { reportName, StringUtil.df(StringUtil.dG(description.Replace("\\", @"\\"))), "20", columnDefinitions.ToString(), reportId, columnNames.ToString() });
+</api:script>", new string[] { reportName, StringUtil.XmlEscape(StringUtil.dG(description.Replace("\\", @"\\"))), "20", columnDefinitions.ToString(), reportId, columnNames.ToString() });
                 FileReader.X(context, script, filePath, 2, false, "utf-8");
             }
             catch (ApiException ex)

@@ -22,7 +22,7 @@ namespace SalesforceConnector
             client.HA(metadataServer ? MetadataUrl(operation) : operation.serverUrl);
             client.y(method);
             if (write != null) write(client);
-            client.M(client.i() + "<SessionHeader xmlns=\"" + ns + "\"><sessionId>" + StringUtil.df(operation.sessionId) + "</sessionId></SessionHeader>");
+            client.M(client.i() + "<SessionHeader xmlns=\"" + ns + "\"><sessionId>" + StringUtil.XmlEscape(operation.sessionId) + "</sessionId></SessionHeader>");
             string envelope = client.L();
             operation.errorBuilder = new TextBuilder();
             operation.hasErrors = false;

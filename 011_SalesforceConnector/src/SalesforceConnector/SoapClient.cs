@@ -28,7 +28,7 @@ namespace SalesforceConnector
         /// <summary>Adds a parameter element.</summary>
         public void Q(string name, string value)
         {
-            parameters.Append('<').Append(name).Append('>').Append(StringUtil.df(value)).Append("</").Append(name).Append('>');
+            parameters.Append('<').Append(name).Append('>').Append(StringUtil.XmlEscape(value)).Append("</").Append(name).Append('>');
         }
 
         public void g(string name, string value) { Q(name, value); }

@@ -153,7 +153,7 @@ namespace SalesforceConnector {
             soapClient.y("update");
             if (context.lP("id") == 1)
             {
-              soapClient.E("<ns:Id>" + StringUtil.df(context.ll("id")) + "</ns:Id>");
+              soapClient.E("<ns:Id>" + StringUtil.XmlEscape(context.ll("id")) + "</ns:Id>");
               WriteSObjects(context, objectName);
             }
             else
@@ -218,7 +218,7 @@ namespace SalesforceConnector {
             soapClient.y("query");
             if (!StringUtil.IsNullOrEmpty(context.ll("batchsize"))) {
               headers = soapClient.i();
-              headers = headers + "<QueryOptions><batchSize>" + StringUtil.df(context.ll("batchsize"))
+              headers = headers + "<QueryOptions><batchSize>" + StringUtil.XmlEscape(context.ll("batchsize"))
                 + "</batchSize></QueryOptions>";
               soapClient.M(headers);
             }
@@ -256,7 +256,7 @@ namespace SalesforceConnector {
         {
           headers = headers
               + "<CallOptions xmlns=\"urn:enterprise.soap.sforce.com\"><client>"
-              + StringUtil.df(context.ll("calloptionsclient")) + "</client></CallOptions>";
+              + StringUtil.XmlEscape(context.ll("calloptionsclient")) + "</client></CallOptions>";
         }
         soapClient.M(headers);
         soapClient.R(true);
@@ -300,7 +300,7 @@ namespace SalesforceConnector {
       public void WriteSObjects(CommandContext context, String objectType)
       {
         soapClient.L("sObjects", "xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xsi:type='ns:"
-            + StringUtil.df(objectType) + "' xmlns:ns='urn:sobject.enterprise.soap.sforce.com'");
+            + StringUtil.XmlEscape(objectType) + "' xmlns:ns='urn:sobject.enterprise.soap.sforce.com'");
         String[] columns = context.lw().da("new:*");
         columns = StringUtil.AX(columns);
         for (int i = 0; i < columns.Length; ++i)
@@ -319,7 +319,7 @@ namespace SalesforceConnector {
                     + StringUtil.dm(column.Substring(4))
                     + ">"
                     + (column.EndsWith("__r") ? context.ll(column) : StringUtil
-                        .df(context.ll(column))) + "</ns:"
+                        .XmlEscape(context.ll(column))) + "</ns:"
                     + StringUtil.dm(column.Substring(4)) + ">");
           }
         }
@@ -331,8 +331,8 @@ namespace SalesforceConnector {
           String fieldType = context.lw().IO("polymorphicFieldType", i);
           String externalFieldName = context.lw()
               .IO("polymorphicExternalFieldName", i);
-          soapClient.E("<ns:" + StringUtil.dm(relationshipName) + " xsi:type='ns:" + StringUtil.df(fieldType) + "'> <ns:" + StringUtil.dm(externalFieldName) + ">"
-              + StringUtil.df(fieldValue) + "</ns:" + StringUtil.dm(externalFieldName) + "></ns:" + StringUtil.dm(relationshipName) + ">");
+          soapClient.E("<ns:" + StringUtil.dm(relationshipName) + " xsi:type='ns:" + StringUtil.XmlEscape(fieldType) + "'> <ns:" + StringUtil.dm(externalFieldName) + ">"
+              + StringUtil.XmlEscape(fieldValue) + "</ns:" + StringUtil.dm(externalFieldName) + "></ns:" + StringUtil.dm(relationshipName) + ">");
         }
         if (StringUtil.IsNullOrEmpty(context.ll("fileData")))
         {
@@ -372,11 +372,11 @@ namespace SalesforceConnector {
           for (int row = 0; row < rowCount; ++row)
           {
             soapClient.E("<sObjects xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xsi:type='ns:"
-                + StringUtil.df(objectType)
+                + StringUtil.XmlEscape(objectType)
                 + "' xmlns:ns='urn:sobject.enterprise.soap.sforce.com'>");
             if (writeIds)
             {
-              soapClient.E("<ns:Id>" + StringUtil.df(context.Bu("id", row)) + "</ns:Id>");
+              soapClient.E("<ns:Id>" + StringUtil.XmlEscape(context.Bu("id", row)) + "</ns:Id>");
             }
             for (int i = 0; i < columns.Length; ++i)
             {
@@ -405,7 +405,7 @@ namespace SalesforceConnector {
                 }
                 soapClient.E("<ns:" + StringUtil.dm(column.Substring(4))
                     + ">"
-                    + (!isRelation[i] ? StringUtil.df(value) : value) + "</ns:"
+                    + (!isRelation[i] ? StringUtil.XmlEscape(value) : value) + "</ns:"
                     + StringUtil.dm(column.Substring(4)) + ">");
               }
             }
@@ -417,8 +417,8 @@ namespace SalesforceConnector {
               String fieldType = context.lw().IO("polymorphicFieldType", i);
               String externalFieldName = context.lw().IO("polymorphicExternalFieldName",
                   i);
-              soapClient.E("<ns:" + StringUtil.dm(relationshipName) + " xsi:type='ns:" + StringUtil.df(fieldType) + "'> <ns:" + StringUtil.dm(externalFieldName)
-                  + ">" + StringUtil.df(fieldValue) + "</ns:" + StringUtil.dm(externalFieldName) + "></ns:" + StringUtil.dm(relationshipName) + ">");
+              soapClient.E("<ns:" + StringUtil.dm(relationshipName) + " xsi:type='ns:" + StringUtil.XmlEscape(fieldType) + "'> <ns:" + StringUtil.dm(externalFieldName)
+                  + ">" + StringUtil.XmlEscape(fieldValue) + "</ns:" + StringUtil.dm(externalFieldName) + "></ns:" + StringUtil.dm(relationshipName) + ">");
             }
             soapClient.E("</sObjects>");
           }
@@ -440,7 +440,7 @@ namespace SalesforceConnector {
           String headers = client.i();
           headers = headers
               + "<CallOptions xmlns=\"urn:enterprise.soap.sforce.com\"><client>"
-              + StringUtil.df(callOptionsClient) + "</client></CallOptions>";
+              + StringUtil.XmlEscape(callOptionsClient) + "</client></CallOptions>";
           client.M(headers);
         }
       }

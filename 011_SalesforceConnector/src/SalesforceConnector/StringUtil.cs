@@ -191,9 +191,9 @@ namespace SalesforceConnector
         public static string dV(string format, params string[] args) { return string.Format(CultureInfo.InvariantCulture, format, args); }
 
         /// <summary>XML-escapes the text.</summary>
-        public static string df(string value) { return value == null ? "" : System.Security.SecurityElement.Escape(value); }
+        public static string XmlEscape(string value) { return value == null ? "" : System.Security.SecurityElement.Escape(value); }
 
-        public static string dm(string value) { return df(value); }
+        public static string dm(string value) { return XmlEscape(value); }
 
         public static string dG(string value) { return value == null ? "" : value.Replace("\r", "").Replace("\n", " "); }
 
@@ -202,7 +202,7 @@ namespace SalesforceConnector
         {
             string name = value == null ? "" : value;
             if (lowerCase) name = name.ToLowerInvariant();
-            return escape ? df(name) : name;
+            return escape ? XmlEscape(name) : name;
         }
 
         public static string dc(int level) { return level.ToString(CultureInfo.InvariantCulture); }
