@@ -310,17 +310,17 @@ namespace SalesforceConnector {
           {
             soapClient.E(
                 "<ns:fieldsToNull>"
-                    + StringUtil.dm(column.Substring(4)) + "</ns:fieldsToNull>");
+                    + StringUtil.XmlEscape(column.Substring(4)) + "</ns:fieldsToNull>");
           }
           else
           {
             soapClient
                 .E("<ns:"
-                    + StringUtil.dm(column.Substring(4))
+                    + StringUtil.XmlEscape(column.Substring(4))
                     + ">"
                     + (column.EndsWith("__r") ? context.ll(column) : StringUtil
                         .XmlEscape(context.ll(column))) + "</ns:"
-                    + StringUtil.dm(column.Substring(4)) + ">");
+                    + StringUtil.XmlEscape(column.Substring(4)) + ">");
           }
         }
         int polymorphicCount = context.lw().dv("polymorphicRelationshipName");
@@ -331,8 +331,8 @@ namespace SalesforceConnector {
           String fieldType = context.lw().IO("polymorphicFieldType", i);
           String externalFieldName = context.lw()
               .IO("polymorphicExternalFieldName", i);
-          soapClient.E("<ns:" + StringUtil.dm(relationshipName) + " xsi:type='ns:" + StringUtil.XmlEscape(fieldType) + "'> <ns:" + StringUtil.dm(externalFieldName) + ">"
-              + StringUtil.XmlEscape(fieldValue) + "</ns:" + StringUtil.dm(externalFieldName) + "></ns:" + StringUtil.dm(relationshipName) + ">");
+          soapClient.E("<ns:" + StringUtil.XmlEscape(relationshipName) + " xsi:type='ns:" + StringUtil.XmlEscape(fieldType) + "'> <ns:" + StringUtil.XmlEscape(externalFieldName) + ">"
+              + StringUtil.XmlEscape(fieldValue) + "</ns:" + StringUtil.XmlEscape(externalFieldName) + "></ns:" + StringUtil.XmlEscape(relationshipName) + ">");
         }
         if (StringUtil.IsNullOrEmpty(context.ll("fileData")))
         {
@@ -393,7 +393,7 @@ namespace SalesforceConnector {
                         "true"))
                 {
                   soapClient.E("<ns:fieldsToNull>"
-                      + StringUtil.dm(column.Substring(4))
+                      + StringUtil.XmlEscape(column.Substring(4))
                       + "</ns:fieldsToNull>");
                 }
               }
@@ -403,10 +403,10 @@ namespace SalesforceConnector {
                 {
                   column = columns[i].Substring(0, columns[i].IndexOf("@evdefen_relation"));
                 }
-                soapClient.E("<ns:" + StringUtil.dm(column.Substring(4))
+                soapClient.E("<ns:" + StringUtil.XmlEscape(column.Substring(4))
                     + ">"
                     + (!isRelation[i] ? StringUtil.XmlEscape(value) : value) + "</ns:"
-                    + StringUtil.dm(column.Substring(4)) + ">");
+                    + StringUtil.XmlEscape(column.Substring(4)) + ">");
               }
             }
             int polymorphicCount = context.lw().dv("polymorphicRelationshipName");
@@ -417,8 +417,8 @@ namespace SalesforceConnector {
               String fieldType = context.lw().IO("polymorphicFieldType", i);
               String externalFieldName = context.lw().IO("polymorphicExternalFieldName",
                   i);
-              soapClient.E("<ns:" + StringUtil.dm(relationshipName) + " xsi:type='ns:" + StringUtil.XmlEscape(fieldType) + "'> <ns:" + StringUtil.dm(externalFieldName)
-                  + ">" + StringUtil.XmlEscape(fieldValue) + "</ns:" + StringUtil.dm(externalFieldName) + "></ns:" + StringUtil.dm(relationshipName) + ">");
+              soapClient.E("<ns:" + StringUtil.XmlEscape(relationshipName) + " xsi:type='ns:" + StringUtil.XmlEscape(fieldType) + "'> <ns:" + StringUtil.XmlEscape(externalFieldName)
+                  + ">" + StringUtil.XmlEscape(fieldValue) + "</ns:" + StringUtil.XmlEscape(externalFieldName) + "></ns:" + StringUtil.XmlEscape(relationshipName) + ">");
             }
             soapClient.E("</sObjects>");
           }

@@ -515,7 +515,7 @@ namespace SalesforceConnector
                     string value = this.GetColumnValue(i);
                     if (!value.Equals("")) {
                         result.Nv(relationship, StringUtil.dV("<{0}>{1}</{0}>", 
-                            new string[] { StringUtil.dm(lowerName), value}));
+                            new string[] { StringUtil.XmlEscape(lowerName), value}));
                     }
                 } else if (columnName.IndexOf(".") > 0) {
                     string[] parts = StringUtil.YJ(columnName, true, '.');

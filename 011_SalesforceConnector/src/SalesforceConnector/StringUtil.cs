@@ -193,8 +193,6 @@ namespace SalesforceConnector
         /// <summary>XML-escapes the text.</summary>
         public static string XmlEscape(string value) { return value == null ? "" : System.Security.SecurityElement.Escape(value); }
 
-        public static string dm(string value) { return XmlEscape(value); }
-
         public static string dG(string value) { return value == null ? "" : value.Replace("\r", "").Replace("\n", " "); }
 
         /// <summary>The column name as a schema attribute name: spaces and dots become underscores.</summary>
