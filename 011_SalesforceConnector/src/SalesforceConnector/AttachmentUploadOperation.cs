@@ -51,7 +51,7 @@ namespace SalesforceConnector
         {
           foreach (string attribute in tempRows[rowIndex].lu())
           {
-            batchInput.KN(attribute, tempRows[rowIndex].lz(attribute), rowIndex);
+            batchInput.KN(attribute, tempRows[rowIndex].GetValue(attribute), rowIndex);
           }
         }
         ((IRequestExecutor)context).Kv(new AttachmentUploadCommand(), batchInput, this);
@@ -66,37 +66,37 @@ namespace SalesforceConnector
       }
       else
       {
-        if (StringUtil.IsNullOrEmpty(input.lz("objectid")))
+        if (StringUtil.IsNullOrEmpty(input.GetValue("objectid")))
         {
           throw new ConnectorException("The attribute ObjectId is required.");
         }
-        bool lightningMode = StringUtil.GetBoolean(input.lz("LightningMode"), false);
+        bool lightningMode = StringUtil.GetBoolean(input.GetValue("LightningMode"), false);
         string base64Data;
         string fileName;
         // Base64 data with a file name takes precedence over FullPath; in Lightning mode only
         // FullPath is accepted.
-        if (!StringUtil.IsNullOrEmpty(input.lz("base64data")) && !StringUtil.IsNullOrEmpty(input.lz("filename")))
+        if (!StringUtil.IsNullOrEmpty(input.GetValue("base64data")) && !StringUtil.IsNullOrEmpty(input.GetValue("filename")))
         {
           if (lightningMode)
           {
             throw new ConnectorException("When 'LightningMode' is set to true, you must specify the 'FullPath' instead of 'Base64Data' and the 'FileName'.'");
           }
-          base64Data = input.lz("base64data");
-          fileName = input.lz("filename");
+          base64Data = input.GetValue("base64data");
+          fileName = input.GetValue("filename");
         }
         else
         {
-          if (StringUtil.IsNullOrEmpty(input.lz("fullpath")))
+          if (StringUtil.IsNullOrEmpty(input.GetValue("fullpath")))
           {
             throw new ConnectorException("You must specify either the Base64Data and the FileName or the FullPath to the file.");
           }
-          string fullPath = input.lz("fullpath");
+          string fullPath = input.GetValue("fullpath");
           DirectoryReader file = new DirectoryReader(fullPath);
           if (!file.o())
           {
             throw new ConnectorException("Could not locate the file specified in the FullPath.");
           }
-          if (StringUtil.IsNullOrEmpty(input.lz("filename")))
+          if (StringUtil.IsNullOrEmpty(input.GetValue("filename")))
           {
             // Without a file name, the text after the last backslash or path separator of the
             // path is used, e.g. "C:\docs\a.pdf" or "/docs/a.pdf" gives "a.pdf".
@@ -104,7 +104,7 @@ namespace SalesforceConnector
           }
           else
           {
-            fileName = input.lz("filename");
+            fileName = input.GetValue("filename");
           }
           byte[] content = FileReader.T(context, fullPath, 2);
           base64Data = StringUtil.AA(content);
@@ -112,9 +112,9 @@ namespace SalesforceConnector
         string contentType = AttachmentUploadCommand.GetColumnInfos(fileName);
         // When called as part of a batch, the prepared values are returned as a row instead of
         // being sent.
-        if (!StringUtil.IsNullOrEmpty(input.lz("isBatchUpload")) && StringUtil.EqualsIgnoreCase(input.lz("isBatchUpload"), "true"))
+        if (!StringUtil.IsNullOrEmpty(input.GetValue("isBatchUpload")) && StringUtil.EqualsIgnoreCase(input.GetValue("isBatchUpload"), "true"))
         {
-          context.BC("objectid", input.lz("objectid"));
+          context.BC("objectid", input.GetValue("objectid"));
           context.BC("filename", fileName);
           context.BC("body", base64Data);
           context.BC("contenttype", contentType);
@@ -128,7 +128,7 @@ namespace SalesforceConnector
         else
         {
           RequestParams.Ie("objectname", "Attachment");
-          RequestParams.Ie("new:parentid", input.lz("objectid"));
+          RequestParams.Ie("new:parentid", input.GetValue("objectid"));
           RequestParams.Ie("datatype:parentid", "String");
           RequestParams.Ie("new:name", fileName);
           RequestParams.Ie("datatype:name", "String");
@@ -180,11 +180,11 @@ namespace SalesforceConnector
           batchStarted = true;
           RequestParams.Ie("timeout", "0");
           RequestParams.Ie("objectname", "Attachment");
-          RequestParams.Ie("XMLBatchContent", row.lz("XMLBatchContent"));
+          RequestParams.Ie("XMLBatchContent", row.GetValue("XMLBatchContent"));
           ((IRequestExecutor)ExecutionContext).Kv(new AddRecordOperation(), RequestParams, this);
         }
         // Ids are appended with a trailing comma, so EmitIds skips the empty entry at the end.
-        uploadedIds = uploadedIds + row.lz("id") + ",";
+        uploadedIds = uploadedIds + row.GetValue("id") + ",";
       }
     }
     public string GetLabel()
@@ -213,7 +213,7 @@ namespace SalesforceConnector
     private static bool CreateDocumentLink(CommandContext context, DataRow2 input, string contentDocumentId)
     {
       DataRow2 parameters = CopyInput(context, input);
-      string linkedEntityId = input.lz("objectid");
+      string linkedEntityId = input.GetValue("objectid");
       parameters.Ie("objectname", "ContentDocumentLink");
       parameters.Ie("new:ContentDocumentId", contentDocumentId);
       parameters.Ie("new:LinkedEntityId", linkedEntityId);
@@ -224,7 +224,7 @@ namespace SalesforceConnector
       {
         throw new ConnectorException("Unexpected error. Could not create the documentLink. Please make sure you specified correct inputs, otherwise contact our support team.");
       }
-      string linkId = results[0].lz("id");
+      string linkId = results[0].GetValue("id");
       return !StringUtil.IsNullOrEmpty(linkId);
     }
     private static string GetContentDocumentId(CommandContext context, DataRow2 input, string contentVersionId)
@@ -236,7 +236,7 @@ namespace SalesforceConnector
       {
         throw new ConnectorException("Unexpected error. Could not get the contentDocumentId. Please make sure you specified correct inputs, otherwise contact our support team.");
       }
-      return results[0].lz("contentdocumentid");
+      return results[0].GetValue("contentdocumentid");
     }
     private static string EscapeLiteral(string value)
     {
@@ -246,20 +246,20 @@ namespace SalesforceConnector
     }
     private static string CreateContentVersion(CommandContext context, DataRow2 input)
     {
-      if (StringUtil.IsNullOrEmpty(input.lz("fullpath")))
+      if (StringUtil.IsNullOrEmpty(input.GetValue("fullpath")))
       {
         throw ErrorFactory2.L("500", "", new object[0]);
       }
       DataRow2 parameters = CopyInput(context, input);
-      parameters.Ie("new:VersionData", input.lz("fileContent"));
-      parameters.Ie("new:PathOnClient", input.lz("fullpath"));
+      parameters.Ie("new:VersionData", input.GetValue("fileContent"));
+      parameters.Ie("new:PathOnClient", input.GetValue("fullpath"));
       parameters.Ie("objectname", "ContentVersion");
       DataRow2[] results = context.Bq(new AddRecordOperation(), parameters);
       if (results.Length == 0)
       {
         throw new ConnectorException("Unexpected error. Could not create the contentVersion. Please make sure you specified correct inputs, otherwise contact our support team.");
       }
-      return results[0].lz("id");
+      return results[0].GetValue("id");
     }
     /// <summary>
     /// Each step works on its own copy so parameters set for one request do not leak into the next.

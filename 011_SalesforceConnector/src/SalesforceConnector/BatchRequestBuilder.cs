@@ -61,7 +61,7 @@ namespace SalesforceConnector
                         if (path.StartsWith(recordPath + "/"))
                         {
                             string name = path.Substring(recordPath.Length + 1).Replace('/', '_');
-                            row.Ie((string)entry.Value, row.lz(name));
+                            row.Ie((string)entry.Value, row.GetValue(name));
                         }
                     }
                 }

@@ -35,7 +35,7 @@ namespace SalesforceConnector
       }
       // originalTableName keeps the caller's casing for the TableName column, while tableName is
       // lowered for the case-sensitive comparisons below.
-      originalTableName = tableName = RequestParams.lz("tableName");
+      originalTableName = tableName = RequestParams.GetValue("tableName");
       tableName = tableName != null ? tableName.ToLower() : tableName;
       string lString2 = a.ll("ColumnName");
       objectName = tableName;
@@ -84,7 +84,7 @@ namespace SalesforceConnector
         }
       }
       RequestParams.Ie("objectname", objectName);
-      bool lIsIncludeMetadataDescription = StringUtil.EqualsIgnoreCase(RequestParams.lz("IncludeMetadataDescription"), "Columns") || StringUtil.EqualsIgnoreCase(RequestParams.lz("IncludeMetadataDescription"), "TablesAndColumns");
+      bool lIsIncludeMetadataDescription = StringUtil.EqualsIgnoreCase(RequestParams.GetValue("IncludeMetadataDescription"), "Columns") || StringUtil.EqualsIgnoreCase(RequestParams.GetValue("IncludeMetadataDescription"), "TablesAndColumns");
       if (lIsIncludeMetadataDescription)
       {
         ItemList<string> lbCW = new ItemList<string>();
@@ -139,7 +139,7 @@ namespace SalesforceConnector
             DataRow2 mp = ilEnumerator.Current;
             // An address or location field whose name is listed as a compound parent is dropped
             // here; other fields, and names that are not compound parents, are emitted.
-            if (!this.compoundFields.ContainsKey(mp.lz("name")) || (!StringUtil.Coalesce(mp.lz("type"), "").Equals("address") && !StringUtil.Coalesce(mp.lz("type"), "").Equals("location")))
+            if (!this.compoundFields.ContainsKey(mp.GetValue("name")) || (!StringUtil.Coalesce(mp.GetValue("type"), "").Equals("address") && !StringUtil.Coalesce(mp.GetValue("type"), "").Equals("location")))
               this.AddFieldMetadata(mp);
           }
         }
@@ -159,29 +159,29 @@ namespace SalesforceConnector
     {
       if (useBulkApi)
       {
-        if (!StringUtil.IsNullOrEmpty(a.lz("compoundFieldName")))
+        if (!StringUtil.IsNullOrEmpty(a.GetValue("compoundFieldName")))
         {
-          this.compoundFields.L(a.lz("compoundFieldName"), "");
+          this.compoundFields.L(a.GetValue("compoundFieldName"), "");
         }
         deferredFields.Add(a);
         return;
       }
       // Clears the current row so values from the previous field do not carry over.
       context.lG().dr(null);
-      if (skipFormulaFields && StringUtil.GetBoolean(a.lz("calculated"), false))
+      if (skipFormulaFields && StringUtil.GetBoolean(a.GetValue("calculated"), false))
         return;
-      context.BC("relationshipnames", a.lz("relationshipnames"));
-      context.BC("childtableRelatedFields", a.lz("childtableRelatedFields"));
-      context.BC("childtables", a.lz("childtables"));
-      context.BC("compoundfieldname", a.lz("compoundFieldName"));
-      context.BC("objectname", a.lz("objectname"));
+      context.BC("relationshipnames", a.GetValue("relationshipnames"));
+      context.BC("childtableRelatedFields", a.GetValue("childtableRelatedFields"));
+      context.BC("childtables", a.GetValue("childtables"));
+      context.BC("compoundfieldname", a.GetValue("compoundFieldName"));
+      context.BC("objectname", a.GetValue("objectname"));
       context.BC("BaseCatalogName", Connection.GetCatalogName());
       context.BC("BaseSchemaName", Connection.GetSchemaName());
       context.BC("TableName", originalTableName);
-      string text = a.lz("name");
+      string text = a.GetValue("name");
       // Only a field named ID (compared through StringHelper.D) counts as key, and only if
       // idEnabled is not false; a missing idEnabled counts as true.
-      bool lIsIdField = StringHelper.D(text, "ID") && StringUtil.GetBoolean(a.lz("idEnabled"), true);
+      bool lIsIdField = StringHelper.D(text, "ID") && StringUtil.GetBoolean(a.GetValue("idEnabled"), true);
       if (lIsIdField)
       {
         context.BC("iskey", "true");
@@ -215,14 +215,14 @@ namespace SalesforceConnector
       {
         context.BC("references", "");
       }
-      string str1 = a.lz("relationshipname");
+      string str1 = a.GetValue("relationshipname");
       if (str1 == null)
       {
         str1 = "";
       }
-      context.BC("namepointing", a.lz("namepointing"));
-      bool lIsNamePointing = StringUtil.GetBoolean(a.lz("namepointing"), false);
-      bool flag = StringUtil.GetBoolean(a.lz("polymorphicForeignKey"), false);
+      context.BC("namepointing", a.GetValue("namepointing"));
+      bool lIsNamePointing = StringUtil.GetBoolean(a.GetValue("namepointing"), false);
+      bool flag = StringUtil.GetBoolean(a.GetValue("polymorphicForeignKey"), false);
       // The relationship name is cleared for multi-target references when exactly one of
       // namepointing and polymorphicForeignKey is set, except on FolderId.
       if (((lIsNamePointing && !flag) || (!lIsNamePointing && flag)) && (!StringUtil.IsNullOrEmpty(str1) && msWVar.ToString().IndexOf(',') > -1) && !text.Equals("FolderId"))
@@ -230,8 +230,8 @@ namespace SalesforceConnector
         str1 = "";
       }
       context.BC("relationshipName", str1);
-      string type = a.lz("soaptype");
-      string str2 = a.lz("type");
+      string type = a.GetValue("soaptype");
+      string str2 = a.GetValue("type");
       if (StringHelper.D(str2, "address") || StringHelper.D(str2, "location"))
       {
         // Without AggregateCompoundFields, address and location parents produce no column at all.
@@ -245,9 +245,9 @@ namespace SalesforceConnector
       }
       context.BC("sf_type", str2);
       context.BC("int_DSType", type);
-      context.BC("externalId", string.Concat(StringUtil.GetBoolean(a.lz("externalId"), false)));
-      context.BC("calculated", string.Concat(StringUtil.GetBoolean(a.lz("calculated"), false)).ToLower());
-      context.BC("calculatedformula", a.lz("calculatedformula"));
+      context.BC("externalId", string.Concat(StringUtil.GetBoolean(a.GetValue("externalId"), false)));
+      context.BC("calculated", string.Concat(StringUtil.GetBoolean(a.GetValue("calculated"), false)).ToLower());
+      context.BC("calculatedformula", a.GetValue("calculatedformula"));
       bool flag1 = false;
       // Currency doubles are reported as decimal and other doubles as double; the precision lookup
       // depends on that choice.
@@ -274,8 +274,8 @@ namespace SalesforceConnector
       else if (StringHelper.D(type, "xsd:int"))
       {
         context.BC("DataTypeName", "int");
-        context.BC("NumericPrecision", a.lz("digits"));
-        context.BC("NumericScale", a.lz("scale"));
+        context.BC("NumericPrecision", a.GetValue("digits"));
+        context.BC("NumericScale", a.GetValue("scale"));
       }
       else if (StringHelper.D(type, "xsd:date"))
       {
@@ -300,12 +300,12 @@ namespace SalesforceConnector
         // flag1 marks the string fallback so a zero length can be replaced by 2000 below.
         flag1 = true;
       }
-      string text1 = a.lz("masktype");
+      string text1 = a.GetValue("masktype");
       // Masked fields are widened to fit their masked form: ssn/sin to at least 11, creditCard to
       // 19, nino to 13. An unparsable length becomes 2000.
-      if (!StringUtil.IsNullOrEmpty(a.lz("length")) && !StringUtil.IsNullOrEmpty(text1))
+      if (!StringUtil.IsNullOrEmpty(a.GetValue("length")) && !StringUtil.IsNullOrEmpty(text1))
       {
-        int lInt32 = StringUtil.GetInteger(a.lz("length"), 2000);
+        int lInt32 = StringUtil.GetInteger(a.GetValue("length"), 2000);
         if (("ssn".Equals(text1) || "sin".Equals(text1)) && lInt32 < 11)
         {
           lInt32 = 11;
@@ -322,7 +322,7 @@ namespace SalesforceConnector
       }
       else
       {
-        string lString = a.lz("length");
+        string lString = a.GetValue("length");
         // A zero length means no fixed size: binary gets a per-table limit, string fallbacks get
         // 2000, and other types get no size set.
         if ("0".Equals(lString))
@@ -345,9 +345,9 @@ namespace SalesforceConnector
           context.BC("columnsize", lString);
         }
       }
-      string lString1 = a.lz("updateable");
-      string lString2 = a.lz("nillable");
-      string lString3 = a.lz("createable");
+      string lString1 = a.GetValue("updateable");
+      string lString2 = a.GetValue("nillable");
+      string lString3 = a.GetValue("createable");
       // A field is writable if either updateable or createable is true.
       if (lString1 != null && StringHelper.D(lString1, "true"))
         context.BC("isreadonly", "false");
@@ -356,7 +356,7 @@ namespace SalesforceConnector
       else
         context.BC("isreadonly", "true");
       context.BC("iscreateable", lString3);
-      bool lIsDbGenerated = StringUtil.GetBoolean(a.lz("defaultedOnCreate"), false);
+      bool lIsDbGenerated = StringUtil.GetBoolean(a.GetValue("defaultedOnCreate"), false);
       // With disableisdbgenerated, a defaulted-on-create field stays db-generated only when it is
       // both not updateable and not nillable.
       if (lIsDbGenerated && disableIsDbGenerated)
@@ -383,27 +383,27 @@ namespace SalesforceConnector
       // description, then a generated label sentence.
       if (lString4 != null && lString4.ToLower().Equals("true"))
       {
-        lString5 = a.lz("label");
+        lString5 = a.GetValue("label");
       }
       else if (descriptionResolver != null)
       {
-        lString5 = descriptionResolver.x(objectName, a.lz("name"));
+        lString5 = descriptionResolver.x(objectName, a.GetValue("name"));
       }
       else
       {
         string format = "Label {0} corresponds to this field.";
         object[] objArray = new object[1];
-        objArray[0] = (object) a.lz("label");
+        objArray[0] = (object) a.GetValue("label");
         lString5 = LocalizedMessages.FormatMessage(format, objArray);
       }
       context.BC("description", lString5);
-      context.BC("label", a.lz("label"));
+      context.BC("label", a.GetValue("label"));
       context.BC("internal", text);
-      context.BC("isgroupable", a.lz("groupable"));
-      context.BC("filterable", a.lz("filterable"));
-      context.BC("sortable", a.lz("sortable"));
-      context.BC("aggregatable", a.lz("aggregatable"));
-      context.BC("isPolymorphic", a.lz("namePointing"));
+      context.BC("isgroupable", a.GetValue("groupable"));
+      context.BC("filterable", a.GetValue("filterable"));
+      context.BC("sortable", a.GetValue("sortable"));
+      context.BC("aggregatable", a.GetValue("aggregatable"));
+      context.BC("isPolymorphic", a.GetValue("namePointing"));
       // These two Site fields are forced to double(10,2) after the type mapping, overriding
       // whatever was set above.
       if (tableName.Equals("site") && (text.ToLower().Equals("dailybandwidthused") || text.ToLower().Equals("dailyrequesttimeused")))
@@ -412,9 +412,9 @@ namespace SalesforceConnector
         context.BC("NumericPrecision", "10");
         context.BC("NumericScale", "2");
       }
-      if (StringUtil.GetBoolean(a.lz("nameField"), false) || StringUtil.GetBoolean(a.lz("unique"), false) || StringUtil.GetBoolean(a.lz("autoNumber"), false))
+      if (StringUtil.GetBoolean(a.GetValue("nameField"), false) || StringUtil.GetBoolean(a.GetValue("unique"), false) || StringUtil.GetBoolean(a.GetValue("autoNumber"), false))
       {
-        if (StringUtil.GetBoolean(a.lz("unique"), false))
+        if (StringUtil.GetBoolean(a.GetValue("unique"), false))
         {
           context.BC("isunique", "true");
         }
@@ -456,7 +456,7 @@ namespace SalesforceConnector
     {
       if (UseDisplayNames)
       {
-        string str = SalesforceStatementProcessor.GetUniqueName(this.columnNames, a.lz("label"));
+        string str = SalesforceStatementProcessor.GetUniqueName(this.columnNames, a.GetValue("label"));
         context.BC("columnname", str);
         this.columnNames.Add(str.ToLower());
       }
@@ -533,14 +533,14 @@ namespace SalesforceConnector
     {
       // High-scale numbers always report scale 8; otherwise a positive scaleoverride replaces the
       // field's scale, so 0 or -1 keep it.
-      return StringUtil.GetBoolean(a.lz("highScaleNumber"), false) ? "8" : (scaleOverride <= 0 ? a.lz("scale") : string.Concat(scaleOverride));
+      return StringUtil.GetBoolean(a.GetValue("highScaleNumber"), false) ? "8" : (scaleOverride <= 0 ? a.GetValue("scale") : string.Concat(scaleOverride));
     }
 
     private string GetNumericPrecision(DataRow2 a, string v)
     {
       // For formula fields with maxformulaprecision, the widest precision of the matching type is
       // used when it was obtained.
-      if (maxFormulaPrecision && StringUtil.GetBoolean(a.lz("calculated"), false))
+      if (maxFormulaPrecision && StringUtil.GetBoolean(a.GetValue("calculated"), false))
       {
         if (maxDoublePrecision != -1 && "double".Equals(v))
         {
@@ -551,7 +551,7 @@ namespace SalesforceConnector
           return string.Concat(maxDecimalPrecision);
         }
       }
-      return precisionOverride > 0 ? string.Concat(precisionOverride) : a.lz("precision");
+      return precisionOverride > 0 ? string.Concat(precisionOverride) : a.GetValue("precision");
     }
 
     private void ParseMetadataOverrides(string lString)
@@ -604,15 +604,15 @@ namespace SalesforceConnector
       if (this.metadataOverrides == null)
         return;
       DataRow2 lMxq = context.lG();
-      string lString1 = lMxq.lz("internal");
-      string lString2 = lMxq.lz("DataTypeName");
+      string lString1 = lMxq.GetValue("internal");
+      string lString2 = lMxq.GetValue("DataTypeName");
       string lString3 = (this.objectName + ":" + lString1).ToLower();
       if (!this.metadataOverrides.ContainsKey(lString3))
         return;
       string lString4 = this.metadataOverrides.U(lString3);
       if (StringUtil.EqualsIgnoreCase(lString2, "decimal"))
         this.context.BC("NumericScale", lString4);
-      else if (StringUtil.EqualsIgnoreCase(lString2, "string") && !StringUtil.EqualsIgnoreCase(lMxq.lz("int_dstype"), "tns:ID"))
+      else if (StringUtil.EqualsIgnoreCase(lString2, "string") && !StringUtil.EqualsIgnoreCase(lMxq.GetValue("int_dstype"), "tns:ID"))
         this.context.BC("ColumnSize", lString4);
     }
 

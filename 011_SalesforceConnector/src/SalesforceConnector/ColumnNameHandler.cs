@@ -56,7 +56,7 @@ namespace SalesforceConnector
 
         private void AddRelationship(DataRow2 row)
         {
-            if (StringUtil.IsNullOrEmpty(row.lz("relationshipName"))) return;
+            if (StringUtil.IsNullOrEmpty(row.GetValue("relationshipName"))) return;
             if (relationshipNames.x() > 0)
             {
                 relationshipNames.du(",");
@@ -65,11 +65,11 @@ namespace SalesforceConnector
                 cascadeDeletes.du(",");
                 deprecated.du(",");
             }
-            relationshipNames.du(row.lz("relationshipName"));
-            childTables.du(row.lz("childSObject"));
-            relatedFields.du(row.lz("field"));
-            cascadeDeletes.du(StringUtil.Coalesce(row.lz("cascadeDelete"), "false"));
-            deprecated.du(StringUtil.Coalesce(row.lz("deprecatedAndHidden"), "false"));
+            relationshipNames.du(row.GetValue("relationshipName"));
+            childTables.du(row.GetValue("childSObject"));
+            relatedFields.du(row.GetValue("field"));
+            cascadeDeletes.du(StringUtil.Coalesce(row.GetValue("cascadeDelete"), "false"));
+            deprecated.du(StringUtil.Coalesce(row.GetValue("deprecatedAndHidden"), "false"));
         }
 
         private sealed class RelationshipCollector : IResponseHandler

@@ -169,7 +169,7 @@ namespace SalesforceConnector
         {
             foreach (string name in new string[] { "user", "password", "securitytoken", "apiversion", "proxyserver", "proxyport", "sslservercert", "timeout", "oauthaccesstoken" })
             {
-                if (inputs.lz(name) == null && connection.GetConnectionProperty(name) != null)
+                if (inputs.GetValue(name) == null && connection.GetConnectionProperty(name) != null)
                 {
                     inputs.Ie(name, connection.GetConnectionProperty(name));
                 }
@@ -233,7 +233,7 @@ namespace SalesforceConnector
         /// <summary>The key a paged query keeps its iterator under.</summary>
         public static string wx(CommandContext context, DataRow2 request)
         {
-            string id = request.lz("iteratorid");
+            string id = request.GetValue("iteratorid");
             return string.IsNullOrEmpty(id) ? Guid.NewGuid().ToString("N") : id;
         }
 

@@ -49,7 +49,7 @@ namespace SalesforceConnector
         {
           foreach (string attribute in tempRows[rowIndex].lu())
           {
-            batchInput.KN(attribute, tempRows[rowIndex].lz(attribute), rowIndex);
+            batchInput.KN(attribute, tempRows[rowIndex].GetValue(attribute), rowIndex);
           }
         }
         ((IRequestExecutor)context).Kv(new ContentVersionBatchWriter(), batchInput, this);
@@ -66,26 +66,26 @@ namespace SalesforceConnector
         string base64Data;
         string title;
         string extension;
-        if (!StringUtil.IsNullOrEmpty(input.lz("base64data")) && !StringUtil.IsNullOrEmpty(input.lz("title")) && !StringUtil.IsNullOrEmpty(input.lz("fileextension")))
+        if (!StringUtil.IsNullOrEmpty(input.GetValue("base64data")) && !StringUtil.IsNullOrEmpty(input.GetValue("title")) && !StringUtil.IsNullOrEmpty(input.GetValue("fileextension")))
         {
-          base64Data = input.lz("base64data");
-          title = input.lz("title");
-          extension = input.lz("fileextension");
+          base64Data = input.GetValue("base64data");
+          title = input.GetValue("title");
+          extension = input.GetValue("fileextension");
           fromFullPath = false;
         }
         else
         {
-          if (StringUtil.IsNullOrEmpty(input.lz("fullpath")))
+          if (StringUtil.IsNullOrEmpty(input.GetValue("fullpath")))
           {
             throw new ConnectorException("You must specify either the Base64Data, Title and the FileExtension or the FullPath to the file.");
           }
-          string fullPath = input.lz("fullpath");
+          string fullPath = input.GetValue("fullpath");
           DirectoryReader file = new DirectoryReader(fullPath);
           if (!file.o())
           {
             throw new ConnectorException("Could not locate the file specified in the FullPath.");
           }
-          if (StringUtil.IsNullOrEmpty(input.lz("title")))
+          if (StringUtil.IsNullOrEmpty(input.GetValue("title")))
           {
             // Without a title, the file name after the last backslash or path separator is used
             // as the title, extension included.
@@ -93,14 +93,14 @@ namespace SalesforceConnector
           }
           else
           {
-            title = input.lz("title");
+            title = input.GetValue("title");
           }
           base64Data = StringUtil.AA(FileReader.T(context, fullPath, 2));
           // The extension is the lowered text after the last dot, e.g. "Report.PDF" gives "pdf";
           // with no dot the whole title is used.
           extension = StringHelper.S(title, title.LastIndexOf('.') + 1, title.Length).ToLower();
         }
-        if (!StringUtil.IsNullOrEmpty(input.lz("isBatchUpload")) && StringUtil.GetBoolean(input.lz("isBatchUpload"), true))
+        if (!StringUtil.IsNullOrEmpty(input.GetValue("isBatchUpload")) && StringUtil.GetBoolean(input.GetValue("isBatchUpload"), true))
         {
           context.BC("title", title);
           context.BC("versiondata", base64Data);
@@ -119,9 +119,9 @@ namespace SalesforceConnector
           RequestParams.Ie("datatype:versiondata", "String");
           // For a single upload from a path the whole path is sent as PathOnClient, not only the
           // title.
-          RequestParams.Ie("new:pathonclient", fromFullPath ? (input.lz("fullpath")) : (title + "." + extension));
+          RequestParams.Ie("new:pathonclient", fromFullPath ? (input.GetValue("fullpath")) : (title + "." + extension));
           RequestParams.Ie("datatype:pathonclient", "String");
-          RequestParams.Ie("new:description", input.lz("description"));
+          RequestParams.Ie("new:description", input.GetValue("description"));
           RequestParams.Ie("datatype:description", "String");
           ((IRequestExecutor)context).Kv(new AddRecordOperation(), RequestParams, this);
           IResponseRecord record = (IResponseRecord)ResultRows.V(0);
@@ -159,13 +159,13 @@ namespace SalesforceConnector
           batchStarted = true;
           RequestParams.Ie("timeout", "0");
           RequestParams.Ie("objectname", "ContentVersion");
-          RequestParams.Ie("XMLBatchContent", row.lz("XMLBatchContent"));
+          RequestParams.Ie("XMLBatchContent", row.GetValue("XMLBatchContent"));
           ((IRequestExecutor)ExecutionContext).Kv(new AddRecordOperation(), RequestParams, this);
         }
         // Rows without an id are not recorded, so failed items yield no output row.
-        if (!StringUtil.IsNullOrEmpty(row.lz("id")))
+        if (!StringUtil.IsNullOrEmpty(row.GetValue("id")))
         {
-          uploadedIds = uploadedIds + (row.lz("id")) + ",";
+          uploadedIds = uploadedIds + (row.GetValue("id")) + ",";
         }
       }
     }

@@ -25,9 +25,9 @@ internal class ContentVersionSaveCommand:ICommand {
     if (rows.Length==0) {
       return;
     }
-    var title=StringUtil.L(rows[0].lz("title"));
-    var fileExtension=rows[0].lz("fileExtension");
-    var versionData=rows[0].lz("versionData");
+    var title=StringUtil.L(rows[0].GetValue("title"));
+    var fileExtension=rows[0].GetValue("fileExtension");
+    var versionData=rows[0].GetValue("versionData");
     var path=StringUtil.M(localPath,title+"."+fileExtension);
     WriteFile(context,path,versionData);
   }
@@ -50,7 +50,7 @@ internal class ContentVersionSaveCommand:ICommand {
     var rows=context.Bq(new QueryRequestHandler(),data);
     var ids=new string[rows.Length];
     for (var i=0;i<rows.Length;i++) {
-      ids[i]=rows[i].lz("contentDocumentId");
+      ids[i]=rows[i].GetValue("contentDocumentId");
     }
     var result=ids;
     return result;

@@ -24,9 +24,9 @@ namespace SalesforceConnector
         void IResponseHandler.CollectErrors(CommandContext context)
         {
             DataRow2 row = context.lG();
-            if (!StringUtil.GetBoolean(row.lz("success"), true))
+            if (!StringUtil.GetBoolean(row.GetValue("success"), true))
             {
-                throw new ApiException(StringUtil.Coalesce(row.lz("errors_statusCode"), "MetadataException"), StringUtil.Coalesce(row.lz("errors_message"), "The metadata call failed for " + row.lz("fullName") + "."));
+                throw new ApiException(StringUtil.Coalesce(row.GetValue("errors_statusCode"), "MetadataException"), StringUtil.Coalesce(row.GetValue("errors_message"), "The metadata call failed for " + row.GetValue("fullName") + "."));
             }
             context.ll();
         }

@@ -10,10 +10,10 @@ namespace SalesforceConnector
     {
         private object tag;
 
-        public string lz(string name) { return GetAttr(name); }
+        public string GetValue(string name) { return GetAttr(name); }
 
         /// <summary>The value of the attribute at the position (in the order the attributes were set).</summary>
-        public string lz(int index)
+        public string GetValue(int index)
         {
             string[] names = ListAttrs();
             return index < 0 || index >= names.Length ? null : GetAttr(names[index]);
@@ -22,8 +22,6 @@ namespace SalesforceConnector
         public string o(string name) { return GetAttr(name); }
 
         public string GetText(string name) { return GetAttr(name); }
-
-        public string GetValue(string name) { return GetAttr(name); }
 
         public DataRow2 Ie(string name, string value)
         {

@@ -118,7 +118,7 @@ namespace SalesforceConnector
 		void IExecutionContext.OnRecord(DataRow2 row) { HandleResponse(row); }
 		public virtual void HandleResponse(DataRow2 row)
 		{
-			string deletedRowId = row.lz("id");
+			string deletedRowId = row.GetValue("id");
 			ExecutionContext.BC("id", deletedRowId);
 			ExecutionContext.ll();
 		}

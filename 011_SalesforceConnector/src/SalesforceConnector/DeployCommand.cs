@@ -9,7 +9,7 @@ internal class DeployCommand:ICommand,IExecutionContext {
     DataRow2 request=context.lP();
     StringUtil.NC(context.lw(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
-    if (StringUtil.IsNullOrEmpty(request.lz("FullPath"))) {
+    if (StringUtil.IsNullOrEmpty(request.GetValue("FullPath"))) {
       throw ErrorFactory2.L("",StringUtil.dV("The attribute {0} is required by {1}.","FullPath","Deploy"));
     }
     try {
@@ -19,7 +19,7 @@ internal class DeployCommand:ICommand,IExecutionContext {
     }
     var finished=false;
     do {
-      if (StringUtil.IsNullOrEmpty(request.lz("id"))) {
+      if (StringUtil.IsNullOrEmpty(request.GetValue("id"))) {
         var body=new TextBuilder();
         body.du("<deploy xmlns=\"http://soap.sforce.com/2006/04/metadata\"><ZipFile>").du(zipContent).du("</ZipFile>");
         body.du("<DeployOptions>");
@@ -30,20 +30,20 @@ internal class DeployCommand:ICommand,IExecutionContext {
         body.du("<performRetrieve>").du(SalesforceStatementProcessor.ToBoolText(request,"performRetrieve",false)).du("</performRetrieve>");
         body.du("<purgeOnDelete>").du(SalesforceStatementProcessor.ToBoolText(request,"purgeOnDelete",false)).du("</purgeOnDelete>");
         body.du("<runAllTests>").du(SalesforceStatementProcessor.ToBoolText(request,"runAllTests",false)).du("</runAllTests>");
-        if (!StringUtil.IsNullOrEmpty(request.lz("RunTests"))) {
-          body.du("<runTests>").du(request.lz("runTests")).du("</runTests>");
+        if (!StringUtil.IsNullOrEmpty(request.GetValue("RunTests"))) {
+          body.du("<runTests>").du(request.GetValue("runTests")).du("</runTests>");
         }
         body.du("<rollbackOnError>").du(SalesforceStatementProcessor.ToBoolText(request,"rollbackOnError",true)).du("</rollbackOnError>");
         body.du("<singlePackage>").du(SalesforceStatementProcessor.ToBoolText(request,"singlePackage",false)).du("</singlePackage>");
-        if (!StringUtil.IsNullOrEmpty(request.lz("testLevel"))) {
-          body.du("<testLevel>").du(request.lz("testLevel")).du("</testLevel>");
+        if (!StringUtil.IsNullOrEmpty(request.GetValue("testLevel"))) {
+          body.du("<testLevel>").du(request.GetValue("testLevel")).du("</testLevel>");
         }
         body.du("</DeployOptions></deploy>");
         request.Ie("query",body.ToString());
         request.Ie("repeatelementpath","/Envelope/Body/deployResponse/result");
       } else {
         request.Ie("repeatelementpath","/Envelope/Body/checkDeployStatusResponse/result");
-        request.Ie("query","<checkDeployStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>"+request.lz("id")+"</asyncProcessId><includeDetails>true</includeDetails></checkDeployStatus>");
+        request.Ie("query","<checkDeployStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>"+request.GetValue("id")+"</asyncProcessId><includeDetails>true</includeDetails></checkDeployStatus>");
       }
       context.Kv(new CheckDeployHandler(),request,this);
       for (var i=0;i<results.n();i++) {
@@ -81,7 +81,7 @@ internal class DeployCommand:ICommand,IExecutionContext {
         break;
       }
       results.Clear();
-    } while (!StringUtil.IsNullOrEmpty(request.lz("id")));
+    } while (!StringUtil.IsNullOrEmpty(request.GetValue("id")));
   }
   private string ReadZipFileAsBase64() {
     var zipFile=new DirectoryReader(context.ll("FullPath"));

@@ -7,11 +7,11 @@ internal class DeployStatusCommand:ICommand,IExecutionContext {
     DataRow2 request=context.lP();
     StringUtil.NC(context.lw(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
-    if (StringUtil.IsNullOrEmpty(request.lz("JobId"))) {
+    if (StringUtil.IsNullOrEmpty(request.GetValue("JobId"))) {
       ErrorFactory2.L("",StringUtil.dV("The attribute {0} is required by {1}.","JobId","DeployDetails"));
     }
     request.Ie("repeatelementpath","/Envelope/Body/checkDeployStatusResponse/result/details");
-    request.Ie("query","<checkDeployStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>"+request.lz("JobId")+"</asyncProcessId><includeDetails>true</includeDetails></checkDeployStatus>");
+    request.Ie("query","<checkDeployStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>"+request.GetValue("JobId")+"</asyncProcessId><includeDetails>true</includeDetails></checkDeployStatus>");
     request.Ie("deployDetails","true");
     context.Kv(new CheckDeployHandler(),request,this);
   }

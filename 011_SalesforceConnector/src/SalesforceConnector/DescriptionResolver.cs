@@ -18,7 +18,7 @@ namespace SalesforceConnector
         {
             foreach (DataRow2 table in context.Bq(new ConnectionObjectHandler(), context.lw()))
             {
-                descriptions.Nv(table.lz("tablename"), table.lz("label"));
+                descriptions.Nv(table.GetValue("tablename"), table.GetValue("label"));
             }
             foreach (string name in objectNames)
             {
@@ -27,7 +27,7 @@ namespace SalesforceConnector
                 input.Ie("objectname", name);
                 foreach (DataRow2 field in context.Bq(new ColumnNameHandler(), input))
                 {
-                    descriptions.Nv(name + "." + field.lz("name"), field.lz("label"));
+                    descriptions.Nv(name + "." + field.GetValue("name"), field.GetValue("label"));
                 }
             }
         }

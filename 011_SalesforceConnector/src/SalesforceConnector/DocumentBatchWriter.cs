@@ -44,9 +44,9 @@ namespace SalesforceConnector
                     for (int attachmentResponseIndex = 0; attachmentResponseIndex < attachmentResponseFields.Length; attachmentResponseIndex++)
                     {
                         string attachmentResponseField = attachmentResponseFields[attachmentResponseIndex];
-                        if (!string.IsNullOrEmpty(attachmentResponse[0].lz(attachmentResponseField)))
+                        if (!string.IsNullOrEmpty(attachmentResponse[0].GetValue(attachmentResponseField)))
                         {
-                            attachmentList.Add(new DocumentEntry(attachmentResponseField, attachmentResponse[0].lz(attachmentResponseField), attachmentRequestIndex));
+                            attachmentList.Add(new DocumentEntry(attachmentResponseField, attachmentResponse[0].GetValue(attachmentResponseField), attachmentRequestIndex));
                         }
                         else
                         {

@@ -46,7 +46,7 @@ namespace SalesforceConnector
         {
           foreach (string attribute in tempRows[rowIndex].lu())
           {
-            batchInput.KN(attribute, tempRows[rowIndex].lz(attribute), rowIndex);
+            batchInput.KN(attribute, tempRows[rowIndex].GetValue(attribute), rowIndex);
           }
         }
         ((IRequestExecutor)context).Kv(new DocumentBatchWriter(), batchInput, this);
@@ -60,37 +60,37 @@ namespace SalesforceConnector
       }
       else
       {
-        if (StringUtil.IsNullOrEmpty(input.lz("folderid")))
+        if (StringUtil.IsNullOrEmpty(input.GetValue("folderid")))
         {
           throw new ConnectorException("The attribute FolderId is required.");
         }
         string base64Data;
         string name;
-        if (!StringUtil.IsNullOrEmpty(input.lz("base64data")) && !StringUtil.IsNullOrEmpty(input.lz("name")))
+        if (!StringUtil.IsNullOrEmpty(input.GetValue("base64data")) && !StringUtil.IsNullOrEmpty(input.GetValue("name")))
         {
-          base64Data = input.lz("base64data");
-          name = input.lz("name");
+          base64Data = input.GetValue("base64data");
+          name = input.GetValue("name");
         }
         else
         {
-          if (StringUtil.IsNullOrEmpty(input.lz("fullpath")))
+          if (StringUtil.IsNullOrEmpty(input.GetValue("fullpath")))
           {
             throw new ConnectorException("You must specify either the Base64Data and the FileName or the FullPath to the file.");
           }
-          string fullPath = input.lz("fullpath");
+          string fullPath = input.GetValue("fullpath");
           DirectoryReader file = new DirectoryReader(fullPath);
           if (!file.o())
           {
             throw new ConnectorException("Could not locate the file specified in the FullPath.");
           }
-          if (StringUtil.IsNullOrEmpty(input.lz("name")))
+          if (StringUtil.IsNullOrEmpty(input.GetValue("name")))
           {
             // Without a name, the text after the last backslash or path separator of the path is used.
             name = StringHelper.S(fullPath, fullPath.LastIndexOfAny(new[] { '\\', System.IO.Path.DirectorySeparatorChar }) + 1, fullPath.Length);
           }
           else
           {
-            name = input.lz("name");
+            name = input.GetValue("name");
           }
           base64Data = StringUtil.AA(FileReader.T(context, fullPath, 2));
         }
@@ -99,9 +99,9 @@ namespace SalesforceConnector
         string contentType = AttachmentUploadCommand.GetColumnInfos(name);
         // When called as part of a batch, the prepared values are returned as a row instead of
         // being sent.
-        if (!StringUtil.IsNullOrEmpty(input.lz("isBatchUpload")) && StringUtil.GetBoolean(input.lz("isBatchUpload"), true))
+        if (!StringUtil.IsNullOrEmpty(input.GetValue("isBatchUpload")) && StringUtil.GetBoolean(input.GetValue("isBatchUpload"), true))
         {
-          context.BC("folderid", input.lz("folderid"));
+          context.BC("folderid", input.GetValue("folderid"));
           context.BC("name", name);
           context.BC("body", base64Data);
           context.BC("contenttype", contentType);
@@ -111,7 +111,7 @@ namespace SalesforceConnector
         {
           RequestParams.Ie("timeout", "0");
           RequestParams.Ie("objectname", "Document");
-          RequestParams.Ie("new:folderid", input.lz("folderid"));
+          RequestParams.Ie("new:folderid", input.GetValue("folderid"));
           RequestParams.Ie("datatype:folderid", "String");
           RequestParams.Ie("new:name", name);
           RequestParams.Ie("datatype:name", "String");
@@ -155,13 +155,13 @@ namespace SalesforceConnector
           batchStarted = true;
           RequestParams.Ie("timeout", "0");
           RequestParams.Ie("objectname", "Document");
-          RequestParams.Ie("XMLBatchContent", row.lz("XMLBatchContent"));
+          RequestParams.Ie("XMLBatchContent", row.GetValue("XMLBatchContent"));
           ((IRequestExecutor)ExecutionContext).Kv(new AddRecordOperation(), RequestParams, this);
         }
         // Rows without an id are not recorded, so failed items yield no output row.
-        if (!StringUtil.IsNullOrEmpty(row.lz("id")))
+        if (!StringUtil.IsNullOrEmpty(row.GetValue("id")))
         {
-          uploadedIds = uploadedIds + (row.lz("id")) + ",";
+          uploadedIds = uploadedIds + (row.GetValue("id")) + ",";
         }
       }
     }

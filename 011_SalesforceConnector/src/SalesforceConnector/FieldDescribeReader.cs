@@ -15,8 +15,8 @@ namespace SalesforceConnector
     {
       this.Initialize(a);
       HttpRequest lbZ = new HttpRequest(RequestParams);
-      lbZ.Nr(RequestParams.lz("DescribeUrl"));
-      lbZ.T("Bearer " + RequestParams.lz("SessionId"));
+      lbZ.Nr(RequestParams.GetValue("DescribeUrl"));
+      lbZ.T("Bearer " + RequestParams.GetValue("SessionId"));
       lbZ.lS("application/json");
       lbZ.k("application/json");
       BatchRequestBuilder lmg = new BatchRequestBuilder(a);
@@ -33,16 +33,16 @@ namespace SalesforceConnector
     {
       DataRow2 lMxq = a.lG();
       bool flag = false;
-      string lString1 = lMxq.lz("name");
-      string lString2 = lMxq.lz("soaptype");
-      string lString3 = lMxq.lz("type");
-      string lString4 = lMxq.lz("precision");
-      string lString5 = lMxq.lz("scale");
-      string lString6 = lMxq.lz("digits");
-      string lString7 = lMxq.lz("updateable");
-      string lString8 = lMxq.lz("createable");
-      string lString9 = lMxq.lz("maskType");
-      string lString10 = lMxq.lz("length");
+      string lString1 = lMxq.GetValue("name");
+      string lString2 = lMxq.GetValue("soaptype");
+      string lString3 = lMxq.GetValue("type");
+      string lString4 = lMxq.GetValue("precision");
+      string lString5 = lMxq.GetValue("scale");
+      string lString6 = lMxq.GetValue("digits");
+      string lString7 = lMxq.GetValue("updateable");
+      string lString8 = lMxq.GetValue("createable");
+      string lString9 = lMxq.GetValue("maskType");
+      string lString10 = lMxq.GetValue("length");
       // Field values are copied out before the row is cleared, because the row is reused for the
       // output column.
       lMxq.dr((string) null);

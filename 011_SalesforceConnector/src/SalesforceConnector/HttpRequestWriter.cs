@@ -74,14 +74,14 @@ namespace SalesforceConnector
             web.Method = request.Method ?? (body == null ? "GET" : "POST");
             if (request.ContentType != null) web.ContentType = request.ContentType;
             if (request.Accept != null) web.Accept = request.Accept;
-            int timeout = StringUtil.GetInteger(request.Settings.lz("timeout"), 0);
+            int timeout = StringUtil.GetInteger(request.Settings.GetValue("timeout"), 0);
             if (timeout > 0) web.Timeout = timeout * 1000;
-            string proxyServer = request.Settings.lz("proxyserver");
+            string proxyServer = request.Settings.GetValue("proxyserver");
             if (!StringUtil.IsNullOrEmpty(proxyServer))
             {
-                web.Proxy = new WebProxy(proxyServer, StringUtil.GetInteger(request.Settings.lz("proxyport"), 80));
+                web.Proxy = new WebProxy(proxyServer, StringUtil.GetInteger(request.Settings.GetValue("proxyport"), 80));
             }
-            string acceptedCertificate = request.Settings.lz("sslservercert");
+            string acceptedCertificate = request.Settings.GetValue("sslservercert");
             if (!StringUtil.IsNullOrEmpty(acceptedCertificate))
             {
                 web.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => AcceptCertificate(acceptedCertificate, certificate, errors);
@@ -109,7 +109,7 @@ namespace SalesforceConnector
             {
                 responseText = streamReader.ReadToEnd();
             }
-            if ((int)response.StatusCode >= 400 && !StringUtil.GetBoolean(request.Settings.lz("acceptfaults"), false))
+            if ((int)response.StatusCode >= 400 && !StringUtil.GetBoolean(request.Settings.GetValue("acceptfaults"), false))
             {
                 throw new ApiException(((int)response.StatusCode).ToString(), "HTTP " + (int)response.StatusCode + ": " + responseText);
             }

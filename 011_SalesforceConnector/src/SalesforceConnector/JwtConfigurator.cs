@@ -13,7 +13,7 @@ namespace SalesforceConnector
         {
             foreach (string name in new string[] { "OAuthJWTCert", "OAuthJWTCertType", "OAuthJWTCertPassword", "OAuthJWTCertSubject", "OAuthJWTIssuer", "OAuthJWTSubject", "OAuthJWTAudience", "OAuthJWTExpiration" })
             {
-                if (StringUtil.IsNullOrEmpty(inputs.lz(name)) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(name)))
+                if (StringUtil.IsNullOrEmpty(inputs.GetValue(name)) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(name)))
                 {
                     inputs.Ie(name, connection.GetConnectionProperty(name));
                 }

@@ -13,25 +13,25 @@ namespace SalesforceConnector {
             int delay = 1000;
             do
             {
-                if (StringUtil.IsNullOrEmpty(parameters.lz("id")))
+                if (StringUtil.IsNullOrEmpty(parameters.GetValue("id")))
                 {
                     TextBuilder request = new TextBuilder();
                     request.du("<retrieve xmlns=\"http://soap.sforce.com/2006/04/metadata\">");
                     request.du("<retrieveRequest>");
                     request.du("<apiVersion>").du(connection.GetConnectionProperty("apiversion")).du("</apiVersion>");
-                    if (!StringUtil.IsNullOrEmpty(parameters.lz("packageNames")))
+                    if (!StringUtil.IsNullOrEmpty(parameters.GetValue("packageNames")))
                     {
-                        request.du("<packageNames>").du(System.Security.SecurityElement.Escape(parameters.lz("packageNames"))).du("</packageNames>");
+                        request.du("<packageNames>").du(System.Security.SecurityElement.Escape(parameters.GetValue("packageNames"))).du("</packageNames>");
                     }
                     request.du("<singlePackage>").du(SalesforceStatementProcessor.ToBoolText(parameters, "SinglePackage", false)).du("</singlePackage>");
-                    if (!StringUtil.IsNullOrEmpty(parameters.lz("specificFiles")))
+                    if (!StringUtil.IsNullOrEmpty(parameters.GetValue("specificFiles")))
                     {
-                        if (!(StringUtil.IsNullOrEmpty(parameters.lz("packageNames")) && StringUtil.GetBoolean(parameters.lz("SinglePackage"), false)))
+                        if (!(StringUtil.IsNullOrEmpty(parameters.GetValue("packageNames")) && StringUtil.GetBoolean(parameters.GetValue("SinglePackage"), false)))
                         {
                             throw ErrorFactory2.L("", "When setting 'SpecificFiles' parameter, 'PackageNames' must be set to null and 'SinglePackage' must be set to true.", new object[0]);
                         }
                     }
-                    request.du(BuildUnpackagedXml(ReadManifestTypes(parameters.lz("ManifestLocation")), connection.GetConnectionProperty("apiversion")));
+                    request.du(BuildUnpackagedXml(ReadManifestTypes(parameters.GetValue("ManifestLocation")), connection.GetConnectionProperty("apiversion")));
                     request.du("</retrieveRequest>");
                     request.du("</retrieve>");
                     parameters.Ie("query", request.ToString());
@@ -40,7 +40,7 @@ namespace SalesforceConnector {
                 else
                 {
                     parameters.Ie("repeatelementpath", "/Envelope/Body/checkRetrieveStatusResponse/result");
-                    parameters.Ie("query", "<checkRetrieveStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>" + System.Security.SecurityElement.Escape(parameters.lz("id")) + "</asyncProcessId><includeZip>true</includeZip></checkRetrieveStatus>");
+                    parameters.Ie("query", "<checkRetrieveStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>" + System.Security.SecurityElement.Escape(parameters.GetValue("id")) + "</asyncProcessId><includeZip>true</includeZip></checkRetrieveStatus>");
                 }
                 context.Kv(new CheckDeployHandler(), parameters, this);
                 for (int index = 0; index < responses.n(); index++)
@@ -89,7 +89,7 @@ namespace SalesforceConnector {
                     parameters.Ie("id", response.o("id"));
                 }
                 responses.Clear();
-            } while (!StringUtil.IsNullOrEmpty(parameters.lz("id")));
+            } while (!StringUtil.IsNullOrEmpty(parameters.GetValue("id")));
         }
         
         private string BuildUnpackagedXml(string[] typeEntries, string apiVersion)

@@ -230,9 +230,9 @@ namespace SalesforceConnector
                     foreach (string name in row.lu())
                     {
                         extras.Add(name);
-                        extras.Add(row.lz(name));
+                        extras.Add(row.GetValue(name));
                     }
-                    tables.Add(new TableInfo(GetCatalogName(), GetSchemaName(), row.lz("tablename"), row.lz("tabletype") ?? "TABLE", null, row.lz("description"), false, extras));
+                    tables.Add(new TableInfo(GetCatalogName(), GetSchemaName(), row.GetValue("tablename"), row.GetValue("tabletype") ?? "TABLE", null, row.GetValue("description"), false, extras));
                 }
                 tableCache = tables.ToArray();
             }
@@ -287,14 +287,14 @@ namespace SalesforceConnector
             foreach (string name in row.lu())
             {
                 extras.Add(name);
-                extras.Add(row.lz(name));
+                extras.Add(row.GetValue(name));
             }
-            int dataType = TypeMapper.j(row.lz("DataTypeName"));
-            return new ColumnInfo(ordinal, GetCatalogName(), GetSchemaName(), table, row.lz("ColumnName"), dataType, dataType,
-                StringUtil.GetInteger(row.lz("ColumnSize"), 0), StringUtil.GetInteger(row.lz("NumericPrecision"), 0), StringUtil.GetInteger(row.lz("NumericScale"), 0),
-                StringUtil.GetBoolean(row.lz("isdbgenerated"), false), false, false, StringUtil.GetBoolean(row.lz("IsNullable"), true),
-                StringUtil.GetBoolean(row.lz("IsReadOnly"), false), StringUtil.GetBoolean(row.lz("IsKey"), false), false,
-                row.lz("Description"), row.lz("referenceto"), extras);
+            int dataType = TypeMapper.j(row.GetValue("DataTypeName"));
+            return new ColumnInfo(ordinal, GetCatalogName(), GetSchemaName(), table, row.GetValue("ColumnName"), dataType, dataType,
+                StringUtil.GetInteger(row.GetValue("ColumnSize"), 0), StringUtil.GetInteger(row.GetValue("NumericPrecision"), 0), StringUtil.GetInteger(row.GetValue("NumericScale"), 0),
+                StringUtil.GetBoolean(row.GetValue("isdbgenerated"), false), false, false, StringUtil.GetBoolean(row.GetValue("IsNullable"), true),
+                StringUtil.GetBoolean(row.GetValue("IsReadOnly"), false), StringUtil.GetBoolean(row.GetValue("IsKey"), false), false,
+                row.GetValue("Description"), row.GetValue("referenceto"), extras);
         }
 
         /// <summary>
@@ -554,7 +554,7 @@ namespace SalesforceConnector
             values = new HashSet<string>();
             foreach (DataRow2 row in RunStatement("SELECT", new SqlParser(query), StatementType.SELECT))
             {
-                string value = row.lz(column.HasAlias() ? column.GetAlias() : column.GetColumnName());
+                string value = row.GetValue(column.HasAlias() ? column.GetAlias() : column.GetColumnName());
                 if (value != null) values.Add(value);
             }
             subqueryValues[inSelect] = values;
@@ -566,7 +566,7 @@ namespace SalesforceConnector
         {
             SqlGeneralColumn column = expression as SqlGeneralColumn;
             if (column == null) return expression;
-            string value = row.lz(column.GetColumnName());
+            string value = row.GetValue(column.GetColumnName());
             return new SqlValueExpression(value == null ? SqlValue.GetNullValueInstance() : new SqlValue(SqlValueType.STRING, value));
         }
 
@@ -867,7 +867,7 @@ namespace SalesforceConnector
                 foreach (DataColumn column in table.Columns)
                 {
                     string field;
-                    string value = row.lz(fields.TryGetValue(column.ColumnName, out field) ? field : column.ColumnName);
+                    string value = row.GetValue(fields.TryGetValue(column.ColumnName, out field) ? field : column.ColumnName);
                     dataRow[column] = value == null ? DBNull.Value : TypeMapper.FieldValue(value, column.DataType);
                 }
                 table.Rows.Add(dataRow);

@@ -52,10 +52,10 @@ namespace SalesforceConnector
                 writer.t();
             }
             DataRow2 token = BulkApi.PushJsonQuiet(reply);
-            context.BC("OAuthAccessToken", token.lz("access_token"));
-            context.BC("OAuthRefreshToken", StringUtil.Coalesce(token.lz("refresh_token"), context.ll("refresh_token")));
-            context.BC("ExpiresIn", StringUtil.Coalesce(token.lz("expires_in"), "7200"));
-            context.BC("OAuthServerUrl", token.lz("instance_url"));
+            context.BC("OAuthAccessToken", token.GetValue("access_token"));
+            context.BC("OAuthRefreshToken", StringUtil.Coalesce(token.GetValue("refresh_token"), context.ll("refresh_token")));
+            context.BC("ExpiresIn", StringUtil.Coalesce(token.GetValue("expires_in"), "7200"));
+            context.BC("OAuthServerUrl", token.GetValue("instance_url"));
             context.ll();
         }
 
@@ -76,7 +76,7 @@ namespace SalesforceConnector
             {
                 writer.g((string)null);
                 DataRow2 info = BulkApi.PushJsonQuiet(writer.Text());
-                return StringUtil.Coalesce(info.lz("urls_partner"), info.lz("profile"));
+                return StringUtil.Coalesce(info.GetValue("urls_partner"), info.GetValue("profile"));
             }
             finally
             {

@@ -18,9 +18,9 @@ namespace SalesforceConnector
         // Both describe URLs replace everything from "/services/" in the server URL, using
         // ApiVersion or 50.0 when unset.
         string connectionProperty = StringUtil.Coalesce(Connection.GetConnectionProperty("ApiVersion"), "50.0");
-        RequestParams.Ie("DescribeUrl", StringUtil.YG(RequestParams.lz("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/OrderItem/describe"));
+        RequestParams.Ie("DescribeUrl", StringUtil.YG(RequestParams.GetValue("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/OrderItem/describe"));
         AddDescribedColumns(a, a.Bq(new FieldDescribeReader(), RequestParams), false);
-        RequestParams.Ie("DescribeUrl", StringUtil.YG(RequestParams.lz("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/Order/describe"));
+        RequestParams.Ie("DescribeUrl", StringUtil.YG(RequestParams.GetValue("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/Order/describe"));
         AddDescribedColumns(a, a.Bq(new FieldDescribeReader(), RequestParams), true);
         a.BC("ColumnName", "OrderExternalId");
         a.BC("CatalogName", Connection.GetCatalogName());
@@ -54,7 +54,7 @@ namespace SalesforceConnector
         a.BC("CatalogName", Connection.GetCatalogName());
         a.BC("SchemaName", Connection.GetSchemaName());
         a.BC("TableName", "OrderItemsREST");
-        string str = a.lG().lz("ColumnName");
+        string str = a.lG().GetValue("ColumnName");
         bool flag = str.StartsWith("Order");
         if (e)
         {

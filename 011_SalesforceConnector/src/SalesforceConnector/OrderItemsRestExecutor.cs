@@ -43,7 +43,7 @@ namespace SalesforceConnector
 
 			// Download base information and store off links in the URL collection.
 
-			string orderUrl = StringUtil.YG(RequestParams.lz("ServerUrl"), "/services/.*", "/services/data/v" + apiVersion + "/commerce/sale/order/") + orderId;
+			string orderUrl = StringUtil.YG(RequestParams.GetValue("ServerUrl"), "/services/.*", "/services/data/v" + apiVersion + "/commerce/sale/order/") + orderId;
 
 			// The first download runs in link-collecting mode and only records the item URLs; rows
 			// are produced by the later downloads.
@@ -62,7 +62,7 @@ namespace SalesforceConnector
 					string link = links.Current;
 
 					// Each link path replaces everything from "/services/" in the server URL.
-					string linkUrl = StringUtil.YG(RequestParams.lz("ServerUrl"), "/services/.*", link);
+					string linkUrl = StringUtil.YG(RequestParams.GetValue("ServerUrl"), "/services/.*", link);
 
 					DownloadJson(context, linkUrl);
 				}
@@ -84,15 +84,15 @@ namespace SalesforceConnector
 		{
 			if (collectingLinks)
 			{
-				linkUrls.Add(context.lG().lz("attributes.url"));
+				linkUrls.Add(context.lG().GetValue("attributes.url"));
 
 				int index = 0;
 
 				// Item URLs are read at indexes 0, 1, 2 and so on, and reading stops at the first
 				// empty one.
-				while (!StringUtil.IsNullOrEmpty(context.lG().lz("orderitems.records." + index + ".attributes.url")))
+				while (!StringUtil.IsNullOrEmpty(context.lG().GetValue("orderitems.records." + index + ".attributes.url")))
 				{
-					linkUrls.Add(context.lG().lz("orderitems.records." + index + ".attributes.url"));
+					linkUrls.Add(context.lG().GetValue("orderitems.records." + index + ".attributes.url"));
 
 					index++;
 				}
@@ -110,7 +110,7 @@ namespace SalesforceConnector
 				{
 					bufferedValues.Add(names[index]);
 
-					bufferedValues.Add(context.lG().lz(names[index]));
+					bufferedValues.Add(context.lG().GetValue(names[index]));
 				}
 
 				isFirstRow = false;
@@ -138,7 +138,7 @@ namespace SalesforceConnector
 			HttpRequest request = new HttpRequest(this.RequestParams);
 
 			request.Nr(url);
-			request.T("Bearer " + this.RequestParams.lz("SessionId"));
+			request.T("Bearer " + this.RequestParams.GetValue("SessionId"));
 			request.lS("application/json");
 			request.k("application/json");
 

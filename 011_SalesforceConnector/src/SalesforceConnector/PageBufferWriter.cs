@@ -26,7 +26,7 @@ namespace SalesforceConnector {
             buffer.BI();
             foreach (string column in buffer.BK())
             {
-                buffer.KN(index, row.lz(column));
+                buffer.KN(index, row.GetValue(column));
                 index++;
             }
         }

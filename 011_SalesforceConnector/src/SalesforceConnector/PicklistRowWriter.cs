@@ -5,8 +5,8 @@ namespace SalesforceConnector {
         public override void AddFieldMetadata(DataRow2 field)
         {
             int count = field.dv("picklistvalues_value");
-            SetColumnName(field, field.lz("name"));
-            string columnName = ExecutionContext.lG().lz("columnname");
+            SetColumnName(field, field.GetValue("name"));
+            string columnName = ExecutionContext.lG().GetValue("columnname");
             for (int index = 0; index < count; index++)
             {
                 ExecutionContext.BC("tablename", originalTableName);
@@ -15,7 +15,7 @@ namespace SalesforceConnector {
                 ExecutionContext.BC("picklist_isdefault", field.IO("picklistvalues_defaultvalue", index));
                 ExecutionContext.BC("picklist_label", field.IO("picklistvalues_label", index));
                 ExecutionContext.BC("picklist_value", field.IO("picklistvalues_value", index));
-                ExecutionContext.BC("id", columnName + "|" + ExecutionContext.lG().lz("picklist_value"));
+                ExecutionContext.BC("id", columnName + "|" + ExecutionContext.lG().GetValue("picklist_value"));
                 ExecutionContext.ll();
             }
         }

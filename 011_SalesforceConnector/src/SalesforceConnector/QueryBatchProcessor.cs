@@ -102,7 +102,7 @@ namespace SalesforceConnector {
 
         private string GetOrCreateJob() {
             DataRow2[] jobs;
-            string jobId = parameters.lz("jobid");
+            string jobId = parameters.GetValue("jobid");
             DataRow2 request = ExecutionContext.lP();
             StringUtil.NC(parameters, request, false);
             if (StringUtil.IsNullOrEmpty(jobId)) {
@@ -116,9 +116,9 @@ namespace SalesforceConnector {
                 jobs = ExecutionContext.Bq(new JobLookupRequest(), request);
             }
             if (jobs != null && jobs.Length > 0) {
-                int failedBatches = StringUtil.GetInteger(jobs[0].lz("numberbatchesfailed"), 0);
-                int failedRecords = StringUtil.GetInteger(jobs[0].lz("numberrecordsfailed"), 0);
-                jobId = jobs[0].lz("id");
+                int failedBatches = StringUtil.GetInteger(jobs[0].GetValue("numberbatchesfailed"), 0);
+                int failedRecords = StringUtil.GetInteger(jobs[0].GetValue("numberrecordsfailed"), 0);
+                jobId = jobs[0].GetValue("id");
                 if (failedBatches > 0 || failedRecords > 0) {
                     ReportError("Query Batch", string.Concat(new object[] {
                         StringUtil.IsNullOrEmpty(jobId) ? "Failed to create job." : "Specified job failed.",
@@ -149,16 +149,16 @@ namespace SalesforceConnector {
                 request.Ie("id", jobId);
                 request.Ie("contenttype", contentType);
                 request.Ie("action", operation);
-                request.Ie("aggregate", request.lz("query"));
+                request.Ie("aggregate", request.GetValue("query"));
                 DataRow2[] createdBatches = ExecutionContext.Bq(new BatchListRequest(), request);
                 try {
                     System.Threading.Thread.Sleep(10000);
                 }
                 catch (Exception) {
                 }
-                if (StringUtil.GetInteger(parameters.lz("chunksize"), 0) > 0 && createdBatches != null && createdBatches.Length > 0) {
-                    chunkedBatchId = createdBatches[0].lz("id");
-                    string chunkedState = createdBatches[0].lz("state");
+                if (StringUtil.GetInteger(parameters.GetValue("chunksize"), 0) > 0 && createdBatches != null && createdBatches.Length > 0) {
+                    chunkedBatchId = createdBatches[0].GetValue("id");
+                    string chunkedState = createdBatches[0].GetValue("state");
                     while (!StringUtil.EqualsIgnoreCase(chunkedState, "NOTPROCESSED")) {
                         chunkedState = QueryBatchStates(jobId, chunkedBatchId, true).U(chunkedBatchId);
                     }
@@ -173,11 +173,11 @@ namespace SalesforceConnector {
                 throw new ApiException("Query Batch", StringUtil.IsNullOrEmpty(batchId) ? "Failed to create batch." : "Failed to get specified batch.");
             }
             foreach (DataRow2 batch in batches) {
-                string state = batch.lz("state");
-                string id = batch.lz("id");
+                string state = batch.GetValue("state");
+                string id = batch.GetValue("id");
                 if (!StringUtil.EqualsIgnoreCase(chunkedBatchId, id)) {
-                    if (StringUtil.EqualsIgnoreCase(state, "FAILED") || (StringUtil.EqualsIgnoreCase(state, "NOTPROCESSED") && !allowNotProcessed) || StringUtil.GetInteger(batch.lz("numberrecordsfailed"), 0) > 0) {
-                        ReportError("Query Batch", "Batch failed with state: " + state + ". State message:" + batch.lz("StateMessage"));
+                    if (StringUtil.EqualsIgnoreCase(state, "FAILED") || (StringUtil.EqualsIgnoreCase(state, "NOTPROCESSED") && !allowNotProcessed) || StringUtil.GetInteger(batch.GetValue("numberrecordsfailed"), 0) > 0) {
+                        ReportError("Query Batch", "Batch failed with state: " + state + ". State message:" + batch.GetValue("StateMessage"));
                     }
                     states.Nv(id, state);
                 }
@@ -195,10 +195,10 @@ namespace SalesforceConnector {
                 DataRow2[] results = ExecutionContext.Bq(new BatchResultRequest(), request);
                 if (results != null && results.Length > 0) {
                     foreach (DataRow2 result in results) {
-                        string id = !StringUtil.IsNullOrEmpty(result.lz("id")) ? result.lz("id") : result.lz("result");
+                        string id = !StringUtil.IsNullOrEmpty(result.GetValue("id")) ? result.GetValue("id") : result.GetValue("result");
                         resultIds.Add(id);
                         if (StringUtil.IsNullOrEmpty(id)) {
-                            ReportError("Batch Query", "Batch result failed. Error:" + result.lz("Errors_Message"));
+                            ReportError("Batch Query", "Batch result failed. Error:" + result.GetValue("Errors_Message"));
                         }
                     }
                 }

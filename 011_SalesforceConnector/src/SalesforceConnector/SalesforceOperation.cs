@@ -28,10 +28,10 @@ namespace SalesforceConnector
 			skip = !operationName.Equals("salesforceGetCustomReport");
 			if (!skip)
 			{
-				skip = StringUtil.IsNullOrEmpty(RequestParams.lz("reportFilter"));
+				skip = StringUtil.IsNullOrEmpty(RequestParams.GetValue("reportFilter"));
 				if (!skip)
 				{
-					RequestParams.Ie("customReportPostData", (BuildReportFilter(RequestParams.lz("reportFilter"))));
+					RequestParams.Ie("customReportPostData", (BuildReportFilter(RequestParams.GetValue("reportFilter"))));
 				}
 				else
 				{
@@ -42,7 +42,7 @@ namespace SalesforceConnector
 					}
 
 					TableMetadata tableMetadata = null;
-					skip = ParsedStatement.GetStatement() == null || RequestParams.lz("allcolumns") == null;
+					skip = ParsedStatement.GetStatement() == null || RequestParams.GetValue("allcolumns") == null;
 					if (!skip)
 					{
 						try

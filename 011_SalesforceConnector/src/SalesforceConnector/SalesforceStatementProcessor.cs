@@ -58,23 +58,23 @@ namespace SalesforceConnector
 
 			StringUtil.y(RequestParams, FaultMessagePaths, FaultCodePaths, FaultCodeFallbackPaths, RetryableErrorCodes, "EQUALS", null, null, m);
 			SessionConfigurator.ApplyConnectionProperties(a, RequestParams);
-			BulkPageSize = StringUtil.GetInteger(RequestParams.lz("bulkpagesize"), BulkPageSize);
-			StripCustomSuffix = StringUtil.GetBoolean(RequestParams.lz("stripcustomsuffix"), false);
-			UseDisplayNames = StringUtil.GetBoolean(RequestParams.lz("usedisplaynames"), false);
-			AggregateCompoundFields = StringUtil.GetBoolean(RequestParams.lz("aggregatecompoundfields"), false);
+			BulkPageSize = StringUtil.GetInteger(RequestParams.GetValue("bulkpagesize"), BulkPageSize);
+			StripCustomSuffix = StringUtil.GetBoolean(RequestParams.GetValue("stripcustomsuffix"), false);
+			UseDisplayNames = StringUtil.GetBoolean(RequestParams.GetValue("usedisplaynames"), false);
+			AggregateCompoundFields = StringUtil.GetBoolean(RequestParams.GetValue("aggregatecompoundfields"), false);
 			if (this.BulkStatement != null)
 			{
 				this.BulkStatement.SetFullNames(StripCustomSuffix);
 				this.BulkStatement.SetRawNames(UseDisplayNames);
 			}
 
-			if (!StringUtil.IsNullOrEmpty(RequestParams.lz("PushTableNameAs")))
+			if (!StringUtil.IsNullOrEmpty(RequestParams.GetValue("PushTableNameAs")))
 			{
-				string q = RequestParams.lz("PushTableNameAs");
+				string q = RequestParams.GetValue("PushTableNameAs");
 				if (ParsedStatement != null && !h)
 				{
 					EvdeFen.Sql.SqlConditionNode r = ParsedStatement.GetStatement() != null ? ParsedStatement.GetStatement().GetCriteria() : null;
-					if (StringUtil.IsNullOrEmpty(RequestParams.lz("TableName")))
+					if (StringUtil.IsNullOrEmpty(RequestParams.GetValue("TableName")))
 					{
 						RequestParams.Ie(q, ConnectionStringParser2.wn(r, "TableName"));
 					}
@@ -344,7 +344,7 @@ namespace SalesforceConnector
 
 		public static string ToBoolText(DataRow2 a, string d, bool e)
 		{
-			bool h = StringUtil.GetBoolean(a.lz(d), e);
+			bool h = StringUtil.GetBoolean(a.GetValue(d), e);
 			string m = h ? "true" : "false";
 			return m;
 		}
@@ -1029,7 +1029,7 @@ namespace SalesforceConnector
 			u.Ie("contenttype", e);
 			u.Ie("temporarydirectory", h);
 			u.Ie("loggingbatchid", q);
-			int v = StringUtil.GetInteger(RequestParams.lz("Timeout"), 60);
+			int v = StringUtil.GetInteger(RequestParams.GetValue("Timeout"), 60);
 			BulkJobRequest w = ExecutionContext.BJ(new BatchListRequest(BatchIds), u);
 			w.dP(m);
 			w.dl(1);
@@ -1082,7 +1082,7 @@ namespace SalesforceConnector
 					if (h.dw(10))
 					{
 						DataRow2 m = h.lq();
-						d.p(e, m.lz("id"));
+						d.p(e, m.GetValue("id"));
 						a.p(e, (BulkJobRequest)null);
 						h.lJ();
 						return;
@@ -1142,7 +1142,7 @@ namespace SalesforceConnector
 				foreach (DataRow2 z in w)
 				{
 					IRecordList ac = new IRecordList();
-					bool ad = StringUtil.EqualsIgnoreCase(z.lz("success"), "true");
+					bool ad = StringUtil.EqualsIgnoreCase(z.GetValue("success"), "true");
 					if (ad)
 					{
 						r++;
@@ -1152,13 +1152,13 @@ namespace SalesforceConnector
 					{
 						ac.Add(ad ? "true" : "false");
 						ac.Add(ad ? "1" : "0");
-						ac.Add(z.lz("errors_statuscode"));
-						ac.Add(z.lz("errors_message"));
+						ac.Add(z.GetValue("errors_statuscode"));
+						ac.Add(z.GetValue("errors_message"));
 						ac.Add(ad ? "1" : "0");
 						ac.Add(u);
 						ac.Add(d);
 						ac.Add(h);
-						ac.Add(z.lz("id"));
+						ac.Add(z.GetValue("id"));
 						m.S(AuditSession.O, ac);
 					}
 				}
@@ -1284,7 +1284,7 @@ namespace SalesforceConnector
 					}
 				}
 
-				bool az = StringUtil.GetBoolean(RequestParams.lz("WaitForBulkResults"), false);
+				bool az = StringUtil.GetBoolean(RequestParams.GetValue("WaitForBulkResults"), false);
 				TextBuilder bc = new TextBuilder();
 				if (ay.Equals("CSV"))
 				{
@@ -1621,13 +1621,13 @@ namespace SalesforceConnector
 						for (int dj = 0; dj < di; dj++)
 						{
 							DataRow2 cy = dh[dj];
-							string da = cy.lz("id");
+							string da = cy.GetValue("id");
 							if (!cv.ContainsKey(da))
 							{
 								continue;
 							}
 
-							string dc = cy.lz("state");
+							string dc = cy.GetValue("state");
 							bool dd = dc.Equals("Completed") || dc.Equals("Failed") || dc.Equals("Not Processed");
 							if (dd)
 							{
@@ -2121,7 +2121,7 @@ namespace SalesforceConnector
 
 		protected internal void StartBulkQuery(ICommand a)
 		{
-			string d = RequestParams.lz("batchdownloaddir");
+			string d = RequestParams.GetValue("batchdownloaddir");
 			this.CurrentOperation = ExecutionContext.BJ(a, RequestParams);
 			this.CurrentOperation.dl(1);
 			int e = StringUtil.GetInteger(ExecutionContext.ll("BulkQueryTimeout"), 20) * 60;
@@ -2129,7 +2129,7 @@ namespace SalesforceConnector
 			this.CurrentOperation.dP(15);
 			ConnectionStore h = (IteratorStateStore)ExecutionContext.lC("statestore");
 			SalesforceStatementProcessor.IteratorHandle m = new SalesforceStatementProcessor.IteratorHandle(this.CurrentOperation, d);
-			h.KP(RequestParams.lz("iteratorid"), m);
+			h.KP(RequestParams.GetValue("iteratorid"), m);
 		}
 
 		protected internal void FetchNextPage(int a)
@@ -2152,7 +2152,7 @@ namespace SalesforceConnector
 
 					try
 					{
-						string h = RequestParams.lz("iteratorid");
+						string h = RequestParams.GetValue("iteratorid");
 						((ConnectionStore)ExecutionContext.lC("statestore")).Nt(h);
 					}
 					catch (ApiException)
@@ -2172,7 +2172,7 @@ namespace SalesforceConnector
 		protected internal void CloseIterator()
 		{
 			ConnectionStore a = (IteratorStateStore)ExecutionContext.lC("statestore");
-			SalesforceStatementProcessor.IteratorHandle d = (SalesforceStatementProcessor.IteratorHandle)a.NF(RequestParams.lz("iteratorid"));
+			SalesforceStatementProcessor.IteratorHandle d = (SalesforceStatementProcessor.IteratorHandle)a.NF(RequestParams.GetValue("iteratorid"));
 			if (d != null)
 			{
 				try

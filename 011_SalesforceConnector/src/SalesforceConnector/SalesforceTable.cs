@@ -68,7 +68,7 @@ namespace SalesforceConnector
         /// <summary>The value of the column in the current row.</summary>
         public string Ku(int index)
         {
-            return index < 0 || index >= columns.Count ? null : rows[cursor].lz(columns[index]);
+            return index < 0 || index >= columns.Count ? null : rows[cursor].GetValue(columns[index]);
         }
 
         public string GetString(int index) { return Ku(index); }

@@ -15,7 +15,7 @@ namespace SalesforceConnector
         {
             IAuditContext connection = (IAuditContext)proc.lC("connection");
 
-            bool skip = !StringUtil.EqualsIgnoreCase(request.lz(""), "okta") || StringUtil.IsNullOrEmpty(request.lz("mfatype")) || StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("_sessionid"));
+            bool skip = !StringUtil.EqualsIgnoreCase(request.GetValue(""), "okta") || StringUtil.IsNullOrEmpty(request.GetValue("mfatype")) || StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("_sessionid"));
             if (!skip)
             {
                 this.SessionId = connection.GetConnectionProperty("_sessionid");

@@ -20,7 +20,7 @@ namespace SalesforceConnector
             inputs.Ie("iterator@key", container.ll("iterator@key"));
 
             string loginUrl = "";
-            if (string.IsNullOrEmpty(inputs.lz("")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("authscheme")))
+            if (string.IsNullOrEmpty(inputs.GetValue("")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("authscheme")))
             {
                 inputs.Ie("authscheme", connectionProperties.GetConnectionProperty("authscheme"));
             }
@@ -77,7 +77,7 @@ namespace SalesforceConnector
 
             ConnectionStringParser2.S(inputs, (EvdeFen.Sql.IDataConnection)connectionProperties);
 
-            if (!string.IsNullOrEmpty(inputs.lz("APIVersion")) || String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("APIVersion")))
+            if (!string.IsNullOrEmpty(inputs.GetValue("APIVersion")) || String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("APIVersion")))
             {
             }
             else
@@ -196,7 +196,7 @@ namespace SalesforceConnector
             {
                 inputs.Ie("_persist_oauthexpiresin", connectionProperties.GetConnectionProperty("_persist_oauthexpiresin"));
             }
-            if (string.IsNullOrEmpty(inputs.lz("GrantType")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("oauthgranttype")))
+            if (string.IsNullOrEmpty(inputs.GetValue("GrantType")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("oauthgranttype")))
             {
                 inputs.Ie("GrantType", connectionProperties.GetConnectionProperty("oauthgranttype"));
             }
@@ -210,7 +210,7 @@ namespace SalesforceConnector
                 inputs.Ie("consumer_secret", connectionProperties.GetConnectionProperty("oauthclientsecret"));
                 inputs.Ie("oauth_client_secret", connectionProperties.GetConnectionProperty("oauthclientsecret"));
             }
-            inputs.Ie("callback_url", StringUtil.Coalesce(inputs.lz("CallbackURL"), StringUtil.Coalesce(connectionProperties.GetConnectionProperty("CallbackURL"), JwtConfigurator.v)));
+            inputs.Ie("callback_url", StringUtil.Coalesce(inputs.GetValue("CallbackURL"), StringUtil.Coalesce(connectionProperties.GetConnectionProperty("CallbackURL"), JwtConfigurator.v)));
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("_userconnection")))
             {
                 inputs.Ie("_userconnection", connectionProperties.GetConnectionProperty("_userconnection"));
@@ -266,15 +266,15 @@ namespace SalesforceConnector
             {
                 inputs.Ie("BulkAPIConcurrencyMode", connectionProperties.GetConnectionProperty("BulkAPIConcurrencyMode"));
             }
-            if (string.IsNullOrEmpty(inputs.lz("OAuthAuthorizationUrl")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("OAuthAuthorizationUrl")))
+            if (string.IsNullOrEmpty(inputs.GetValue("OAuthAuthorizationUrl")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("OAuthAuthorizationUrl")))
             {
                 inputs.Ie("OAuthAuthorizationUrl", connectionProperties.GetConnectionProperty("OAuthAuthorizationUrl"));
             }
-            if (string.IsNullOrEmpty(inputs.lz("OAuthAccessTokenUrl")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("OAuthAccessTokenUrl")))
+            if (string.IsNullOrEmpty(inputs.GetValue("OAuthAccessTokenUrl")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("OAuthAccessTokenUrl")))
             {
                 inputs.Ie("OAuthAccessTokenUrl", connectionProperties.GetConnectionProperty("OAuthAccessTokenUrl"));
             }
-            if (StringUtil.EqualsIgnoreCase(inputs.lz("AuthScheme"), "OAuthJWT"))
+            if (StringUtil.EqualsIgnoreCase(inputs.GetValue("AuthScheme"), "OAuthJWT"))
             {
                 JwtConfigurator.Q(connectionProperties, inputs);
                 if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("HttpTestFile")))
@@ -398,9 +398,9 @@ namespace SalesforceConnector
                 columnNameIndex = row.dI("columnname");
                 dataTypeIndex = row.dI("datatype");
             }
-            string columnName = row.lz(columnNameIndex);
-            string dataType = row.lz(dataTypeIndex);
-            string internalName = row.lz("internalName");
+            string columnName = row.GetValue(columnNameIndex);
+            string dataType = row.GetValue(dataTypeIndex);
+            string internalName = row.GetValue("internalName");
             int dataTypeCode = TypeMapper.j(dataType);
             int[] typeInfo = TypeMapper.Q(Connection,
                                 dataTypeCode, null, null, false);

@@ -71,15 +71,15 @@ namespace SalesforceConnector {
             if (rows.Ih() > 0)
             {
               DataRow2 row = rows.Bh(0);
-              if (row.lz("errorcode") != null)
+              if (row.GetValue("errorcode") != null)
               {
-                error = row.lz("exceptionMessage");
+                error = row.GetValue("exceptionMessage");
               }
               else
               {
-                serverUrl = row.lz("serverurl");
-                sessionId = row.lz("sessionid");
-                metadataServerUrl = row.lz("metadataServerUrl");
+                serverUrl = row.GetValue("serverurl");
+                sessionId = row.GetValue("sessionid");
+                metadataServerUrl = row.GetValue("metadataServerUrl");
               }
             }
             else
@@ -284,11 +284,11 @@ namespace SalesforceConnector {
       public void CollectErrors(CommandContext context)
       {
         DataRow2 row = context.lG();
-        String statusCode = row.lz("errors_statuscode");
+        String statusCode = row.GetValue("errors_statuscode");
         if (statusCode != null && this.throwSoapErrors) {
           hasErrors = true;
           errorBuilder.du(statusCode);
-          String message = row.lz("errors_message");
+          String message = row.GetValue("errors_message");
           if (!StringUtil.IsNullOrEmpty(message)) {
             errorBuilder.du(":").du(message);
           }
@@ -621,7 +621,7 @@ namespace SalesforceConnector {
           } catch (Exception) { }
         }
         if (!archived) {
-          archived = StringUtil.GetBoolean(row.lz("ArchiveMode"), false);
+          archived = StringUtil.GetBoolean(row.GetValue("ArchiveMode"), false);
         }
         return archived;
       }

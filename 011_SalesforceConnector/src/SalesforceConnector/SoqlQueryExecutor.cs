@@ -731,12 +731,12 @@ namespace SalesforceConnector
 			{
 				// All-day events carry midnight timestamps, so both bounds are cut to dates; the
 				// alias-qualified names cover joins.
-				if ("true".Equals(row.lz("IsAllDayEvent")))
+				if ("true".Equals(row.GetValue("IsAllDayEvent")))
 				{
 					TruncateToDate(row, "StartDateTime");
 					TruncateToDate(row, "EndDateTime");
 				}
-				else if ("true".Equals(row.lz(eventTable.GetAlias() + ".IsAllDayEvent")))
+				else if ("true".Equals(row.GetValue(eventTable.GetAlias() + ".IsAllDayEvent")))
 				{
 					TruncateToDate(row, eventTable.GetAlias() + ".StartDateTime");
 					TruncateToDate(row, eventTable.GetAlias() + ".EndDateTime");
@@ -771,7 +771,7 @@ namespace SalesforceConnector
 
 		private static void TruncateToDate(DataRow2 row, string columnName)
 		{
-			string value = row.lz(columnName);
+			string value = row.GetValue(columnName);
 
 			if (!StringUtil.IsNullOrEmpty(value))
 			{

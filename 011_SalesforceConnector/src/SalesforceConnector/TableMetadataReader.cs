@@ -19,7 +19,7 @@ namespace SalesforceConnector {
             RequestParams.Ie("connectionobject", ConnectionObject);
             ResultRows.Clear();
             context.Kv(new ConnectionObjectHandler(), RequestParams, this);
-            bool includeDescriptions = StringUtil.EqualsIgnoreCase(RequestParams.lz("IncludeMetadataDescription"), "Tables") || StringUtil.EqualsIgnoreCase(RequestParams.lz("IncludeMetadataDescription"), "TablesAndColumns");
+            bool includeDescriptions = StringUtil.EqualsIgnoreCase(RequestParams.GetValue("IncludeMetadataDescription"), "Tables") || StringUtil.EqualsIgnoreCase(RequestParams.GetValue("IncludeMetadataDescription"), "TablesAndColumns");
             DescriptionResolver descriptions = null;
             if (includeDescriptions)
             {
@@ -34,11 +34,11 @@ namespace SalesforceConnector {
                     DataRow2 table = enumerator.Current;
                     foreach (string column in table.lu())
                     {
-                        ExecutionContext.BC(column, table.lz(column));
+                        ExecutionContext.BC(column, table.GetValue(column));
                     }
                     if (descriptions != null)
                     {
-                        ExecutionContext.BC("Description", descriptions.Q(table.lz("internal")));
+                        ExecutionContext.BC("Description", descriptions.Q(table.GetValue("internal")));
                     }
                     ExecutionContext.ll();
                 }
@@ -70,19 +70,19 @@ namespace SalesforceConnector {
         void IExecutionContext.OnRecord(DataRow2 row) { AddTableRow(row); }
         public void AddTableRow(DataRow2 table)
         {
-            if (exposeNonQueryable || table.lz("queryable").ToLower().Equals("true"))
+            if (exposeNonQueryable || table.GetValue("queryable").ToLower().Equals("true"))
             {
-                table.Ie("internal", table.lz("tablename"));
-                internalTableNames.Add(table.lz("tablename"));
+                table.Ie("internal", table.GetValue("tablename"));
+                internalTableNames.Add(table.GetValue("tablename"));
                 if (UseDisplayNames)
                 {
-                    string displayName = SalesforceStatementProcessor.GetUniqueName(tableNames, table.lz("label"));
+                    string displayName = SalesforceStatementProcessor.GetUniqueName(tableNames, table.GetValue("label"));
                     table.Ie("tablename", displayName);
                     tableNames.Add(displayName.ToLower());
                 }
                 else if (StripCustomSuffix)
                 {
-                    string tableName = table.lz("tablename");
+                    string tableName = table.GetValue("tablename");
                     if (tableName.EndsWith("__c"))
                     {
                         string shortName = SalesforceStatementProcessor.GetUniqueNameWithSuffix(tableNames, StringHelper.S(tableName, 0, tableName.Length - 3), tableName);
