@@ -19,21 +19,21 @@ internal class AttachmentDownloadCommand:ICommand,IExecutionContext {
     }
     var lightningMode=StringUtil.GetBoolean(context.ll("lightningmode"),false);
     if (lightningMode) {
-      request.Ie("localPath",localPath);
+      request.SetValue("localPath",localPath);
       context.Bt(new ContentVersionSaveCommand(),request);
     } else {
       do {
         if (!StringUtil.IsNullOrEmpty(context.ll("Id"))) {
-          request.Ie("query","SELECT Name,Body FROM Attachment WHERE Id = '"+StringUtil.dL(context.ll("Id"))+"'");
+          request.SetValue("query","SELECT Name,Body FROM Attachment WHERE Id = '"+StringUtil.dL(context.ll("Id"))+"'");
           ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
         } else if (!StringUtil.IsNullOrEmpty(context.ll("Name"))) {
-          request.Ie("query","SELECT Name,Body FROM Attachment WHERE Name = '"+StringUtil.dL(context.ll("Name"))+"' And ParentId='"+StringUtil.dL(context.ll("ObjectId"))+"'");
+          request.SetValue("query","SELECT Name,Body FROM Attachment WHERE Name = '"+StringUtil.dL(context.ll("Name"))+"' And ParentId='"+StringUtil.dL(context.ll("ObjectId"))+"'");
           ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
         } else if (StringUtil.IsNullOrEmpty(nextPage)) {
-          request.Ie("query","SELECT Name,Body FROM Attachment WHERE ParentId = '"+StringUtil.dL(context.ll("ObjectId"))+"'");
+          request.SetValue("query","SELECT Name,Body FROM Attachment WHERE ParentId = '"+StringUtil.dL(context.ll("ObjectId"))+"'");
           ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
         } else {//query more
-          request.Ie("querylocator",nextPage);
+          request.SetValue("querylocator",nextPage);
           ((IRequestExecutor)context).Kv(new QueryLocatorHandler(),request,this);
         }
         for (var i=0;i<attachments.n();i++) {

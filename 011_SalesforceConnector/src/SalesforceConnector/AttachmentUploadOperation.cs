@@ -122,20 +122,20 @@ namespace SalesforceConnector
         }
         else if (lightningMode)
         {
-          RequestParams.Ie("fileContent", base64Data);
+          RequestParams.SetValue("fileContent", base64Data);
           context.Bt(new DocumentLinkCreator(), RequestParams);
         }
         else
         {
-          RequestParams.Ie("objectname", "Attachment");
-          RequestParams.Ie("new:parentid", input.GetValue("objectid"));
-          RequestParams.Ie("datatype:parentid", "String");
-          RequestParams.Ie("new:name", fileName);
-          RequestParams.Ie("datatype:name", "String");
-          RequestParams.Ie("new:body", base64Data);
-          RequestParams.Ie("datatype:body", "String");
-          RequestParams.Ie("new:contenttype", contentType);
-          RequestParams.Ie("datatype:contenttype", "String");
+          RequestParams.SetValue("objectname", "Attachment");
+          RequestParams.SetValue("new:parentid", input.GetValue("objectid"));
+          RequestParams.SetValue("datatype:parentid", "String");
+          RequestParams.SetValue("new:name", fileName);
+          RequestParams.SetValue("datatype:name", "String");
+          RequestParams.SetValue("new:body", base64Data);
+          RequestParams.SetValue("datatype:body", "String");
+          RequestParams.SetValue("new:contenttype", contentType);
+          RequestParams.SetValue("datatype:contenttype", "String");
           ((IRequestExecutor)context).Kv(new AddRecordOperation(), RequestParams, this);
           // In single mode OnRecord fills ResultRows, so the first response carries the new id;
           // the list is then cleared for the next call.
@@ -178,9 +178,9 @@ namespace SalesforceConnector
         if (!batchStarted)
         {
           batchStarted = true;
-          RequestParams.Ie("timeout", "0");
-          RequestParams.Ie("objectname", "Attachment");
-          RequestParams.Ie("XMLBatchContent", row.GetValue("XMLBatchContent"));
+          RequestParams.SetValue("timeout", "0");
+          RequestParams.SetValue("objectname", "Attachment");
+          RequestParams.SetValue("XMLBatchContent", row.GetValue("XMLBatchContent"));
           ((IRequestExecutor)ExecutionContext).Kv(new AddRecordOperation(), RequestParams, this);
         }
         // Ids are appended with a trailing comma, so EmitIds skips the empty entry at the end.
@@ -214,11 +214,11 @@ namespace SalesforceConnector
     {
       DataRow2 parameters = CopyInput(context, input);
       string linkedEntityId = input.GetValue("objectid");
-      parameters.Ie("objectname", "ContentDocumentLink");
-      parameters.Ie("new:ContentDocumentId", contentDocumentId);
-      parameters.Ie("new:LinkedEntityId", linkedEntityId);
+      parameters.SetValue("objectname", "ContentDocumentLink");
+      parameters.SetValue("new:ContentDocumentId", contentDocumentId);
+      parameters.SetValue("new:LinkedEntityId", linkedEntityId);
       // Share type "I" is passed for every link.
-      parameters.Ie("new:ShareType", "I");
+      parameters.SetValue("new:ShareType", "I");
       DataRow2[] results = context.Bq(new AddRecordOperation(), parameters);
       if (results.Length == 0)
       {
@@ -230,7 +230,7 @@ namespace SalesforceConnector
     private static string GetContentDocumentId(CommandContext context, DataRow2 input, string contentVersionId)
     {
       DataRow2 parameters = CopyInput(context, input);
-      parameters.Ie("query", StringUtil.dH("SELECT ContentDocumentId FROM ContentVersion WHERE (Id = '{0}')", EscapeLiteral(contentVersionId)));
+      parameters.SetValue("query", StringUtil.dH("SELECT ContentDocumentId FROM ContentVersion WHERE (Id = '{0}')", EscapeLiteral(contentVersionId)));
       DataRow2[] results = context.Bq(new QueryRequestHandler(), parameters);
       if (results.Length == 0)
       {
@@ -251,9 +251,9 @@ namespace SalesforceConnector
         throw ErrorFactory2.L("500", "", new object[0]);
       }
       DataRow2 parameters = CopyInput(context, input);
-      parameters.Ie("new:VersionData", input.GetValue("fileContent"));
-      parameters.Ie("new:PathOnClient", input.GetValue("fullpath"));
-      parameters.Ie("objectname", "ContentVersion");
+      parameters.SetValue("new:VersionData", input.GetValue("fileContent"));
+      parameters.SetValue("new:PathOnClient", input.GetValue("fullpath"));
+      parameters.SetValue("objectname", "ContentVersion");
       DataRow2[] results = context.Bq(new AddRecordOperation(), parameters);
       if (results.Length == 0)
       {

@@ -61,7 +61,7 @@ namespace SalesforceConnector
                         if (path.StartsWith(recordPath + "/"))
                         {
                             string name = path.Substring(recordPath.Length + 1).Replace('/', '_');
-                            row.Ie((string)entry.Value, row.GetValue(name));
+                            row.SetValue((string)entry.Value, row.GetValue(name));
                         }
                     }
                 }
@@ -155,12 +155,12 @@ namespace SalesforceConnector
                     }
                     else
                     {
-                        row.Ie(prefix + entry.Key, Text(entry.Value));
+                        row.SetValue(prefix + entry.Key, Text(entry.Value));
                     }
                 }
                 return;
             }
-            row.Ie(prefix.Length == 0 ? "value" : prefix.TrimEnd('_'), Text(value));
+            row.SetValue(prefix.Length == 0 ? "value" : prefix.TrimEnd('_'), Text(value));
         }
 
         private static string Text(object value)

@@ -117,7 +117,7 @@ namespace SalesforceConnector
                 row.dm(false);
                 for (int c = 0; c < header.Count && c < lines[i].Count; c++)
                 {
-                    row.Ie(header[c], lines[i][c]);
+                    row.SetValue(header[c], lines[i][c]);
                 }
                 context.ll();
             }

@@ -39,7 +39,7 @@ namespace SalesforceConnector
       tableName = tableName != null ? tableName.ToLower() : tableName;
       string lString2 = a.ll("ColumnName");
       objectName = tableName;
-      RequestParams.Ie("fieldname", lString2);
+      RequestParams.SetValue("fieldname", lString2);
       useBulkApi = StringUtil.GetBoolean(Connection.GetConnectionProperty("usebulkapi"), false);
       disableIsDbGenerated = StringUtil.GetBoolean(Connection.GetConnectionProperty("disableisdbgenerated"), false);
       // Formula fields are skipped only when skipformulafields is on and the internal
@@ -83,7 +83,7 @@ namespace SalesforceConnector
         {
         }
       }
-      RequestParams.Ie("objectname", objectName);
+      RequestParams.SetValue("objectname", objectName);
       bool lIsIncludeMetadataDescription = StringUtil.EqualsIgnoreCase(RequestParams.GetValue("IncludeMetadataDescription"), "Columns") || StringUtil.EqualsIgnoreCase(RequestParams.GetValue("IncludeMetadataDescription"), "TablesAndColumns");
       if (lIsIncludeMetadataDescription)
       {

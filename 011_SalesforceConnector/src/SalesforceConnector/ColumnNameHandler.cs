@@ -39,13 +39,13 @@ namespace SalesforceConnector
                 DataRow2 row = context.lG();
                 row.dm(false);
                 SoapRequest.Flatten(row, "", field);
-                row.Ie("objectname", objectName);
-                row.Ie("tablename", objectName);
-                row.Ie("relationshipnames", relationshipNames.ToString());
-                row.Ie("childtables", childTables.ToString());
-                row.Ie("childtableRelatedFields", relatedFields.ToString());
-                row.Ie("cascadeDeletes", cascadeDeletes.ToString());
-                row.Ie("deprecatedAndHiddens", deprecated.ToString());
+                row.SetValue("objectname", objectName);
+                row.SetValue("tablename", objectName);
+                row.SetValue("relationshipnames", relationshipNames.ToString());
+                row.SetValue("childtables", childTables.ToString());
+                row.SetValue("childtableRelatedFields", relatedFields.ToString());
+                row.SetValue("cascadeDeletes", cascadeDeletes.ToString());
+                row.SetValue("deprecatedAndHiddens", deprecated.ToString());
                 context.ll();
             }
         }

@@ -22,7 +22,7 @@ namespace SalesforceConnector
             else row.ClearAttrs(null);
         }
 
-        public void BC(string name, string value) { lG().Ie(name, value); }
+        public void BC(string name, string value) { lG().SetValue(name, value); }
 
         public DataRow2 lP() { return CreateItem(); }
 

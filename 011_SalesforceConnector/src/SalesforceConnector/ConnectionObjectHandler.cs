@@ -17,7 +17,7 @@ namespace SalesforceConnector
         void IResponseHandler.CollectErrors(CommandContext context)
         {
             DataRow2 row = context.lG();
-            row.Ie("tablename", row.GetValue("name"));
+            row.SetValue("tablename", row.GetValue("name"));
             context.ll();
         }
 

@@ -171,7 +171,7 @@ namespace SalesforceConnector
             {
                 if (inputs.GetValue(name) == null && connection.GetConnectionProperty(name) != null)
                 {
-                    inputs.Ie(name, connection.GetConnectionProperty(name));
+                    inputs.SetValue(name, connection.GetConnectionProperty(name));
                 }
             }
         }

@@ -111,18 +111,18 @@ namespace SalesforceConnector
         }
         else
         {
-          RequestParams.Ie("timeout", "0");
-          RequestParams.Ie("objectname", "ContentVersion");
-          RequestParams.Ie("new:title", title);
-          RequestParams.Ie("datatype:title", "String");
-          RequestParams.Ie("new:versiondata", base64Data);
-          RequestParams.Ie("datatype:versiondata", "String");
+          RequestParams.SetValue("timeout", "0");
+          RequestParams.SetValue("objectname", "ContentVersion");
+          RequestParams.SetValue("new:title", title);
+          RequestParams.SetValue("datatype:title", "String");
+          RequestParams.SetValue("new:versiondata", base64Data);
+          RequestParams.SetValue("datatype:versiondata", "String");
           // For a single upload from a path the whole path is sent as PathOnClient, not only the
           // title.
-          RequestParams.Ie("new:pathonclient", fromFullPath ? (input.GetValue("fullpath")) : (title + "." + extension));
-          RequestParams.Ie("datatype:pathonclient", "String");
-          RequestParams.Ie("new:description", input.GetValue("description"));
-          RequestParams.Ie("datatype:description", "String");
+          RequestParams.SetValue("new:pathonclient", fromFullPath ? (input.GetValue("fullpath")) : (title + "." + extension));
+          RequestParams.SetValue("datatype:pathonclient", "String");
+          RequestParams.SetValue("new:description", input.GetValue("description"));
+          RequestParams.SetValue("datatype:description", "String");
           ((IRequestExecutor)context).Kv(new AddRecordOperation(), RequestParams, this);
           IResponseRecord record = (IResponseRecord)ResultRows.V(0);
           context.BC("id", record.o("id"));
@@ -157,9 +157,9 @@ namespace SalesforceConnector
         if (!batchStarted)
         {
           batchStarted = true;
-          RequestParams.Ie("timeout", "0");
-          RequestParams.Ie("objectname", "ContentVersion");
-          RequestParams.Ie("XMLBatchContent", row.GetValue("XMLBatchContent"));
+          RequestParams.SetValue("timeout", "0");
+          RequestParams.SetValue("objectname", "ContentVersion");
+          RequestParams.SetValue("XMLBatchContent", row.GetValue("XMLBatchContent"));
           ((IRequestExecutor)ExecutionContext).Kv(new AddRecordOperation(), RequestParams, this);
         }
         // Rows without an id are not recorded, so failed items yield no output row.

@@ -16,16 +16,16 @@ internal class ContentDownloadCommand:ICommand,IExecutionContext {
     }
     do {
       if (!StringUtil.IsNullOrEmpty(context.ll("Id"))) {
-        request.Ie("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE ContentDocumentId = '"+StringUtil.dL(context.ll("Id"))+"' AND IsLatest = true");
+        request.SetValue("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE ContentDocumentId = '"+StringUtil.dL(context.ll("Id"))+"' AND IsLatest = true");
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
       } else if (!StringUtil.IsNullOrEmpty(context.ll("Title"))) {
-        request.Ie("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE Title = '"+StringUtil.dL(context.ll("Title"))+"' AND IsLatest = true");
+        request.SetValue("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE Title = '"+StringUtil.dL(context.ll("Title"))+"' AND IsLatest = true");
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
       } else if (StringUtil.IsNullOrEmpty(nextPage)) {
-        request.Ie("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE IsLatest = true");
+        request.SetValue("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE IsLatest = true");
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
       } else {
-        request.Ie("querylocator",nextPage);
+        request.SetValue("querylocator",nextPage);
         ((IRequestExecutor)context).Kv(new QueryLocatorHandler(),request,this);
       }
       for (var i=0;i<versions.n();i++) {

@@ -24,9 +24,9 @@ namespace SalesforceConnector
                     throw new ConnectorException("Please specify either a folderpath or fullpath or the base64Data with the file type.");
                 }
                 DataRow2 attachmentRecord = saveData.lP();
-                attachmentRecord.Ie("Base64Data", saveData.Bu("Base64Data", i));
-                attachmentRecord.Ie("FileExtension", saveData.Bu("FileExtension", i));
-                attachmentRecord.Ie("isBatchUpload", "true");
+                attachmentRecord.SetValue("Base64Data", saveData.Bu("Base64Data", i));
+                attachmentRecord.SetValue("FileExtension", saveData.Bu("FileExtension", i));
+                attachmentRecord.SetValue("isBatchUpload", "true");
                 if (!string.IsNullOrEmpty(folderPath))
                 {
                     fileList = AttachmentUploadCommand.ListFolderFiles(folderPath);
@@ -37,8 +37,8 @@ namespace SalesforceConnector
                 }
                 for (int fileListIndex = 0; fileListIndex < fileList.Ih(); fileListIndex++)
                 {
-                    attachmentRecord.Ie("Title", fileList.Bh(fileListIndex)[0]);
-                    attachmentRecord.Ie("FullPath", fileList.Bh(fileListIndex)[1]);
+                    attachmentRecord.SetValue("Title", fileList.Bh(fileListIndex)[0]);
+                    attachmentRecord.SetValue("FullPath", fileList.Bh(fileListIndex)[1]);
                     DataRow2[] attachmentResponse = saveData.Bq((ICommand)new ContentDocumentUploadOperation(), attachmentRecord);
                     string[] attachmentResponseFields = attachmentResponse[0].lu();
 

@@ -23,7 +23,7 @@ namespace SalesforceConnector
 
         public string GetText(string name) { return GetAttr(name); }
 
-        public DataRow2 Ie(string name, string value)
+        public DataRow2 SetValue(string name, string value)
         {
             if (name.EndsWith("#") && name.Length > 1)
             {
@@ -35,8 +35,6 @@ namespace SalesforceConnector
             }
             return this;
         }
-
-        public void SetValue(string name, string value) { Ie(name, value); }
 
         /// <summary>Adds a value after the ones the attribute holds.</summary>
         public void Ih(string name, string value) { AppendAttr(name, value); }

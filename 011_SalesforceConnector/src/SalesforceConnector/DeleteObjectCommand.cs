@@ -23,8 +23,8 @@ namespace SalesforceConnector
 			sb.du("<type>CustomObject</type>");
 			sb.du("<fullName>" + tableName + "</fullName>");
 			sb.du("</deleteMetadata>");
-			RequestParams.Ie("soapbody", sb.ToString());
-			RequestParams.Ie("method", "delete");
+			RequestParams.SetValue("soapbody", sb.ToString());
+			RequestParams.SetValue("method", "delete");
 			proc.Kv(new CreateObjectHandler(), RequestParams, this);
 		}
 		void IExecutionContext.OnRecord(DataRow2 row) { HandleResponse(row); }

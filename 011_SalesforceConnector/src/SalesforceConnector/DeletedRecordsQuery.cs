@@ -10,7 +10,7 @@ namespace SalesforceConnector
 			// determine the objectname
 			string tableName;
 			tableName = ParsedStatement.GetStatement().GetTableName();
-			RequestParams.Ie("objectname", ResolveTableName(StripCustomSuffix, Connection, ParsedStatement.GetStatement().GetTableName()));
+			RequestParams.SetValue("objectname", ResolveTableName(StripCustomSuffix, Connection, ParsedStatement.GetStatement().GetTableName()));
 
 			DateValue startTime = null;
 			string given_startTime;
@@ -99,8 +99,8 @@ namespace SalesforceConnector
 				}
 				else
 				{
-					RequestParams.Ie("startdate", startTime.ae(""));
-					RequestParams.Ie("enddate", endTime.ae(""));
+					RequestParams.SetValue("startdate", startTime.ae(""));
+					RequestParams.SetValue("enddate", endTime.ae(""));
 					// make sure the current columns are cleared.
 					ResultRows.Clear();
 					((IRequestExecutor)proc).Kv(new GetDeletedCommand(), RequestParams, this);

@@ -39,11 +39,11 @@ internal class DeployCommand:ICommand,IExecutionContext {
           body.du("<testLevel>").du(request.GetValue("testLevel")).du("</testLevel>");
         }
         body.du("</DeployOptions></deploy>");
-        request.Ie("query",body.ToString());
-        request.Ie("repeatelementpath","/Envelope/Body/deployResponse/result");
+        request.SetValue("query",body.ToString());
+        request.SetValue("repeatelementpath","/Envelope/Body/deployResponse/result");
       } else {
-        request.Ie("repeatelementpath","/Envelope/Body/checkDeployStatusResponse/result");
-        request.Ie("query","<checkDeployStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>"+request.GetValue("id")+"</asyncProcessId><includeDetails>true</includeDetails></checkDeployStatus>");
+        request.SetValue("repeatelementpath","/Envelope/Body/checkDeployStatusResponse/result");
+        request.SetValue("query","<checkDeployStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>"+request.GetValue("id")+"</asyncProcessId><includeDetails>true</includeDetails></checkDeployStatus>");
       }
       context.Kv(new CheckDeployHandler(),request,this);
       for (var i=0;i<results.n();i++) {
@@ -74,7 +74,7 @@ internal class DeployCommand:ICommand,IExecutionContext {
             }
           } catch (System.Exception) {
           }
-          request.Ie("id",result.o("id"));
+          request.SetValue("id",result.o("id"));
         }
       }
       if (finished) {

@@ -10,9 +10,9 @@ internal class DeployStatusCommand:ICommand,IExecutionContext {
     if (StringUtil.IsNullOrEmpty(request.GetValue("JobId"))) {
       ErrorFactory2.L("",StringUtil.dV("The attribute {0} is required by {1}.","JobId","DeployDetails"));
     }
-    request.Ie("repeatelementpath","/Envelope/Body/checkDeployStatusResponse/result/details");
-    request.Ie("query","<checkDeployStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>"+request.GetValue("JobId")+"</asyncProcessId><includeDetails>true</includeDetails></checkDeployStatus>");
-    request.Ie("deployDetails","true");
+    request.SetValue("repeatelementpath","/Envelope/Body/checkDeployStatusResponse/result/details");
+    request.SetValue("query","<checkDeployStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>"+request.GetValue("JobId")+"</asyncProcessId><includeDetails>true</includeDetails></checkDeployStatus>");
+    request.SetValue("deployDetails","true");
     context.Kv(new CheckDeployHandler(),request,this);
   }
   void IExecutionContext.OnRecord(DataRow2 row) { ReadResponse(row); }

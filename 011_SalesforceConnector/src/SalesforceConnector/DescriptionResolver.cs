@@ -24,7 +24,7 @@ namespace SalesforceConnector
             {
                 DataRow2 input = new DataRow2();
                 input.CopyFrom(context.lw());
-                input.Ie("objectname", name);
+                input.SetValue("objectname", name);
                 foreach (DataRow2 field in context.Bq(new ColumnNameHandler(), input))
                 {
                     descriptions.Nv(name + "." + field.GetValue("name"), field.GetValue("label"));

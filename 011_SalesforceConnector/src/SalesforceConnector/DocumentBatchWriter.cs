@@ -24,9 +24,9 @@ namespace SalesforceConnector
                     throw new ConnectorException("Please specify either a folderpath or fullpath for object with index [" + i + "].");
                 }
                 DataRow2 attachmentRecord = saveData.lP();
-                attachmentRecord.Ie("FolderId", saveData.Bu("FolderId", i));
-                attachmentRecord.Ie("Base64Data", saveData.Bu("Base64Data", i));
-                attachmentRecord.Ie("isBatchUpload", "true");
+                attachmentRecord.SetValue("FolderId", saveData.Bu("FolderId", i));
+                attachmentRecord.SetValue("Base64Data", saveData.Bu("Base64Data", i));
+                attachmentRecord.SetValue("isBatchUpload", "true");
                 if (!string.IsNullOrEmpty(folderPath))
                 {
                     fileList = AttachmentUploadCommand.ListFolderFiles(folderPath);
@@ -37,8 +37,8 @@ namespace SalesforceConnector
                 }
                 for (int fileListIndex = 0; fileListIndex < fileList.Ih(); fileListIndex++)
                 {
-                    attachmentRecord.Ie("Name", fileList.Bh(fileListIndex)[0]);
-                    attachmentRecord.Ie("FullPath", fileList.Bh(fileListIndex)[1]);
+                    attachmentRecord.SetValue("Name", fileList.Bh(fileListIndex)[0]);
+                    attachmentRecord.SetValue("FullPath", fileList.Bh(fileListIndex)[1]);
                     DataRow2[] attachmentResponse = saveData.Bq((ICommand)new DocumentUploadOperation(), attachmentRecord);
                     string[] attachmentResponseFields = attachmentResponse[0].lu();
                     for (int attachmentResponseIndex = 0; attachmentResponseIndex < attachmentResponseFields.Length; attachmentResponseIndex++)

@@ -9,7 +9,7 @@ internal class DocumentDownloadCommand:ICommand,IExecutionContext {
     DataRow2 request=context.lP();
     StringUtil.NC(context.lw(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
-    request.Ie("timeout","0");
+    request.SetValue("timeout","0");
     if (StringUtil.IsNullOrEmpty(context.ll("localpath"))) {
       localpath=new DirectoryReader(".").c();
     } else {
@@ -17,23 +17,23 @@ internal class DocumentDownloadCommand:ICommand,IExecutionContext {
     }
     do {
       if (!StringUtil.IsNullOrEmpty(context.ll("Id"))) {
-        request.Ie("query","SELECT Name,Body FROM Document WHERE Id = '"+StringUtil.dL(context.ll("Id"))+"'");
+        request.SetValue("query","SELECT Name,Body FROM Document WHERE Id = '"+StringUtil.dL(context.ll("Id"))+"'");
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
       } else if (!StringUtil.IsNullOrEmpty(context.ll("Name"))) {
         var folderClause="";
         if (!StringUtil.IsNullOrEmpty(context.ll("Folderid"))) {
           folderClause=" AND Folderid = '"+StringUtil.dL(context.ll("Folderid"))+"'";
         }
-        request.Ie("query","SELECT Name,Body FROM Document WHERE Name = '"+StringUtil.dL(context.ll("Name"))+"' "+folderClause);
+        request.SetValue("query","SELECT Name,Body FROM Document WHERE Name = '"+StringUtil.dL(context.ll("Name"))+"' "+folderClause);
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
       } else if (!StringUtil.IsNullOrEmpty(context.ll("Folderid"))) {
-        request.Ie("query","SELECT Name,Body FROM Document WHERE Folderid = '"+StringUtil.dL(context.ll("Folderid"))+"'");
+        request.SetValue("query","SELECT Name,Body FROM Document WHERE Folderid = '"+StringUtil.dL(context.ll("Folderid"))+"'");
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
       } else if (StringUtil.IsNullOrEmpty(nextPage)) {
-        request.Ie("query","SELECT Name,Body FROM Document");
+        request.SetValue("query","SELECT Name,Body FROM Document");
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
       } else {//query more
-        request.Ie("querylocator",nextPage);
+        request.SetValue("querylocator",nextPage);
         ((IRequestExecutor)context).Kv(new QueryLocatorHandler(),request,this);
       }
       for (var i=0;i<documents.n();i++) {

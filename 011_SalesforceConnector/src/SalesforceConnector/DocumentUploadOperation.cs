@@ -109,16 +109,16 @@ namespace SalesforceConnector
         }
         else
         {
-          RequestParams.Ie("timeout", "0");
-          RequestParams.Ie("objectname", "Document");
-          RequestParams.Ie("new:folderid", input.GetValue("folderid"));
-          RequestParams.Ie("datatype:folderid", "String");
-          RequestParams.Ie("new:name", name);
-          RequestParams.Ie("datatype:name", "String");
-          RequestParams.Ie("new:body", base64Data);
-          RequestParams.Ie("datatype:body", "String");
-          RequestParams.Ie("new:contenttype", contentType);
-          RequestParams.Ie("datatype:contenttype", "String");
+          RequestParams.SetValue("timeout", "0");
+          RequestParams.SetValue("objectname", "Document");
+          RequestParams.SetValue("new:folderid", input.GetValue("folderid"));
+          RequestParams.SetValue("datatype:folderid", "String");
+          RequestParams.SetValue("new:name", name);
+          RequestParams.SetValue("datatype:name", "String");
+          RequestParams.SetValue("new:body", base64Data);
+          RequestParams.SetValue("datatype:body", "String");
+          RequestParams.SetValue("new:contenttype", contentType);
+          RequestParams.SetValue("datatype:contenttype", "String");
           ((IRequestExecutor)context).Kv(new AddRecordOperation(), RequestParams, this);
           IResponseRecord record = (IResponseRecord)ResultRows.V(0);
           context.BC("id", record.o("id"));
@@ -153,9 +153,9 @@ namespace SalesforceConnector
         if (!batchStarted)
         {
           batchStarted = true;
-          RequestParams.Ie("timeout", "0");
-          RequestParams.Ie("objectname", "Document");
-          RequestParams.Ie("XMLBatchContent", row.GetValue("XMLBatchContent"));
+          RequestParams.SetValue("timeout", "0");
+          RequestParams.SetValue("objectname", "Document");
+          RequestParams.SetValue("XMLBatchContent", row.GetValue("XMLBatchContent"));
           ((IRequestExecutor)ExecutionContext).Kv(new AddRecordOperation(), RequestParams, this);
         }
         // Rows without an id are not recorded, so failed items yield no output row.

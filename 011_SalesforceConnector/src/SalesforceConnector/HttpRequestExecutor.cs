@@ -21,7 +21,7 @@ namespace SalesforceConnector
 
         public void o()
         {
-            request.Settings.Ie("acceptfaults", "true");
+            request.Settings.SetValue("acceptfaults", "true");
             HttpRequestWriter writer = new HttpRequestWriter(request);
             try
             {

@@ -15,10 +15,10 @@ namespace SalesforceConnector
             {
                 if (StringUtil.IsNullOrEmpty(inputs.GetValue(name)) && !StringUtil.IsNullOrEmpty(connection.GetConnectionProperty(name)))
                 {
-                    inputs.Ie(name, connection.GetConnectionProperty(name));
+                    inputs.SetValue(name, connection.GetConnectionProperty(name));
                 }
             }
-            inputs.Ie("GrantType", "JWT");
+            inputs.SetValue("GrantType", "JWT");
         }
     }
 }

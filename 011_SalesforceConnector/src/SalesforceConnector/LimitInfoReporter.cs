@@ -17,9 +17,9 @@ namespace SalesforceConnector
 			DataRow2 row;
 			row = proc.lG();
 			row.dr(null);
-			row.Ie("Current", limitInfo.U("current"));
-			row.Ie("Limit", limitInfo.U("limit"));
-			row.Ie("Type", limitInfo.U("type"));
+			row.SetValue("Current", limitInfo.U("current"));
+			row.SetValue("Limit", limitInfo.U("limit"));
+			row.SetValue("Type", limitInfo.U("type"));
 			proc.ll();
 		}
 		public virtual string GetName()

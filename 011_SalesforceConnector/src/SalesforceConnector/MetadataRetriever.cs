@@ -34,13 +34,13 @@ namespace SalesforceConnector {
                     request.du(BuildUnpackagedXml(ReadManifestTypes(parameters.GetValue("ManifestLocation")), connection.GetConnectionProperty("apiversion")));
                     request.du("</retrieveRequest>");
                     request.du("</retrieve>");
-                    parameters.Ie("query", request.ToString());
-                    parameters.Ie("repeatelementpath", "/Envelope/Body/retrieveResponse/result");
+                    parameters.SetValue("query", request.ToString());
+                    parameters.SetValue("repeatelementpath", "/Envelope/Body/retrieveResponse/result");
                 }
                 else
                 {
-                    parameters.Ie("repeatelementpath", "/Envelope/Body/checkRetrieveStatusResponse/result");
-                    parameters.Ie("query", "<checkRetrieveStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>" + System.Security.SecurityElement.Escape(parameters.GetValue("id")) + "</asyncProcessId><includeZip>true</includeZip></checkRetrieveStatus>");
+                    parameters.SetValue("repeatelementpath", "/Envelope/Body/checkRetrieveStatusResponse/result");
+                    parameters.SetValue("query", "<checkRetrieveStatus xmlns=\"http://soap.sforce.com/2006/04/metadata\"><asyncProcessId>" + System.Security.SecurityElement.Escape(parameters.GetValue("id")) + "</asyncProcessId><includeZip>true</includeZip></checkRetrieveStatus>");
                 }
                 context.Kv(new CheckDeployHandler(), parameters, this);
                 for (int index = 0; index < responses.n(); index++)
@@ -86,7 +86,7 @@ namespace SalesforceConnector {
                     catch (Exception)
                     {
                     }
-                    parameters.Ie("id", response.o("id"));
+                    parameters.SetValue("id", response.o("id"));
                 }
                 responses.Clear();
             } while (!StringUtil.IsNullOrEmpty(parameters.GetValue("id")));

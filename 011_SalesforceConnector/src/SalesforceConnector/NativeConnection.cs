@@ -250,7 +250,7 @@ namespace SalesforceConnector
             ColumnInfo[] cached;
             if (columnCache.TryGetValue(table, out cached)) return cached;
             DataRow2 input = new DataRow2();
-            input.Ie("tablename", table);
+            input.SetValue("tablename", table);
             List<ColumnInfo> columns = new List<ColumnInfo>();
             string script = ViewScript(table);
             foreach (DataRow2 row in script != null ? ScriptColumns(table, script) : RunOperation("LISTCOLUMNS", input, null))
@@ -269,7 +269,7 @@ namespace SalesforceConnector
             foreach (EvdeFen.Script.ScriptInfoField attr in EvdeFen.Script.ScriptDocument.Parse(table, script).Info.Attrs)
             {
                 DataRow2 row = new DataRow2();
-                rows.Add(row.Ie("ColumnName", attr.Name).Ie("DataTypeName", attr.Get("xs:type")).Ie("ColumnSize", attr.Get("columnsize")).Ie("IsKey", attr.Get("key")).Ie("IsReadOnly", attr.Get("readonly")).Ie("Description", attr.Description));
+                rows.Add(row.SetValue("ColumnName", attr.Name).SetValue("DataTypeName", attr.Get("xs:type")).SetValue("ColumnSize", attr.Get("columnsize")).SetValue("IsKey", attr.Get("key")).SetValue("IsReadOnly", attr.Get("readonly")).SetValue("Description", attr.Description));
             }
             return rows;
         }
@@ -381,8 +381,8 @@ namespace SalesforceConnector
         private List<DataRow2> RunStatement(string operation, SqlParser parser, StatementType type)
         {
             DataRow2 input = new DataRow2();
-            input.Ie("tablename", parser.GetStatement().GetTableName());
-            input.Ie("table", parser.GetStatement().GetTableName());
+            input.SetValue("tablename", parser.GetStatement().GetTableName());
+            input.SetValue("table", parser.GetStatement().GetTableName());
             SqlQueryStatement select = type == StatementType.SELECT ? parser.GetStatement() as SqlQueryStatement : null;
             List<SqlConditionNode> local = select == null ? new List<SqlConditionNode>() : TakeLocalCriteria(select);
             SqlCollection<SqlColumn> shown = select == null ? null : select.GetColumns();
@@ -603,8 +603,8 @@ namespace SalesforceConnector
                 bound.Add(new QueryParameter("RecordId", id));
                 single.BindParameters(bound);
                 DataRow2 input = new DataRow2();
-                input.Ie("tablename", table);
-                input.Ie("table", table);
+                input.SetValue("tablename", table);
+                input.SetValue("table", table);
                 rows.AddRange(RunOperation(operation, input, single));
             }
             return rows;
@@ -733,7 +733,7 @@ namespace SalesforceConnector
             for (int i = 0; arguments != null && i < arguments.Count; i++)
             {
                 QueryParameter argument = arguments[i];
-                input.Ie(argument.GetName().TrimStart('@'), argument.GetValue() == null ? null : Convert.ToString(argument.GetValue(), System.Globalization.CultureInfo.InvariantCulture));
+                input.SetValue(argument.GetName().TrimStart('@'), argument.GetValue() == null ? null : Convert.ToString(argument.GetValue(), System.Globalization.CultureInfo.InvariantCulture));
             }
             CommandContext context = NewContext(statement);
             context.ScriptName = scriptName;
@@ -769,7 +769,7 @@ namespace SalesforceConnector
                         foreach (TableInfo info in GetTables(null, null, table))
                         {
                             DataRow2 row = new DataRow2();
-                            row.Ie("TABLE_CATALOG", info.GetCatalogName()).Ie("TABLE_SCHEMA", info.GetSchemaName()).Ie("TABLE_NAME", info.GetTableName()).Ie("TABLE_TYPE", info.GetTableType()).Ie("DESCRIPTION", info.GetRemark());
+                            row.SetValue("TABLE_CATALOG", info.GetCatalogName()).SetValue("TABLE_SCHEMA", info.GetSchemaName()).SetValue("TABLE_NAME", info.GetTableName()).SetValue("TABLE_TYPE", info.GetTableType()).SetValue("DESCRIPTION", info.GetRemark());
                             rows.Add(row);
                         }
                         return ToTable(rows, null, "Tables");
@@ -782,10 +782,10 @@ namespace SalesforceConnector
                             foreach (ColumnInfo column in GetColumns(null, null, info.GetTableName()))
                             {
                                 DataRow2 row = new DataRow2();
-                                row.Ie("TABLE_CATALOG", column.GetCatalogName()).Ie("TABLE_SCHEMA", column.GetSchemaName()).Ie("TABLE_NAME", column.GetTableName())
-                                   .Ie("COLUMN_NAME", column.GetColumnName()).Ie("DATA_TYPE", TypeMapper.b(column.GetDataType()))
-                                   .Ie("CHARACTER_MAXIMUM_LENGTH", column.GetColumnSize().ToString()).Ie("IS_NULLABLE", column.GetIsNullable() ? "YES" : "NO")
-                                   .Ie("IS_KEY", column.GetIsKey() ? "true" : "false").Ie("IS_READONLY", column.GetIsReadonly() ? "true" : "false").Ie("DESCRIPTION", column.GetDescription());
+                                row.SetValue("TABLE_CATALOG", column.GetCatalogName()).SetValue("TABLE_SCHEMA", column.GetSchemaName()).SetValue("TABLE_NAME", column.GetTableName())
+                                   .SetValue("COLUMN_NAME", column.GetColumnName()).SetValue("DATA_TYPE", TypeMapper.b(column.GetDataType()))
+                                   .SetValue("CHARACTER_MAXIMUM_LENGTH", column.GetColumnSize().ToString()).SetValue("IS_NULLABLE", column.GetIsNullable() ? "YES" : "NO")
+                                   .SetValue("IS_KEY", column.GetIsKey() ? "true" : "false").SetValue("IS_READONLY", column.GetIsReadonly() ? "true" : "false").SetValue("DESCRIPTION", column.GetDescription());
                                 rows.Add(row);
                             }
                         }
@@ -797,7 +797,7 @@ namespace SalesforceConnector
                         foreach (TableInfo info in GetTables(null, null, table))
                         {
                             DataRow2 input = new DataRow2();
-                            input.Ie("tablename", info.GetTableName());
+                            input.SetValue("tablename", info.GetTableName());
                             rows.AddRange(RunOperation("LISTINDEXES", input, null));
                         }
                         return ToTable(rows, null, "Indexes");
@@ -809,7 +809,7 @@ namespace SalesforceConnector
                         foreach (string name in new string[] { "MetaDataCollections", "Tables", "Columns", "Indexes" })
                         {
                             DataRow2 row = new DataRow2();
-                            row.Ie("CollectionName", name);
+                            row.SetValue("CollectionName", name);
                             rows.Add(row);
                         }
                         return ToTable(rows, null, "MetaDataCollections");

@@ -18,9 +18,9 @@ namespace SalesforceConnector
         // Both describe URLs replace everything from "/services/" in the server URL, using
         // ApiVersion or 50.0 when unset.
         string connectionProperty = StringUtil.Coalesce(Connection.GetConnectionProperty("ApiVersion"), "50.0");
-        RequestParams.Ie("DescribeUrl", StringUtil.YG(RequestParams.GetValue("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/OrderItem/describe"));
+        RequestParams.SetValue("DescribeUrl", StringUtil.YG(RequestParams.GetValue("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/OrderItem/describe"));
         AddDescribedColumns(a, a.Bq(new FieldDescribeReader(), RequestParams), false);
-        RequestParams.Ie("DescribeUrl", StringUtil.YG(RequestParams.GetValue("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/Order/describe"));
+        RequestParams.SetValue("DescribeUrl", StringUtil.YG(RequestParams.GetValue("ServerUrl"), "/services/.*", "/services/data/v" + connectionProperty + "/sobjects/Order/describe"));
         AddDescribedColumns(a, a.Bq(new FieldDescribeReader(), RequestParams), true);
         a.BC("ColumnName", "OrderExternalId");
         a.BC("CatalogName", Connection.GetCatalogName());

@@ -22,7 +22,7 @@ namespace SalesforceConnector {
                 CloseJob(jobId);
                 nextPage = CollectCompletedResults(resultId, batches, jobId);
             }
-            parameters.Ie("nextpage", nextPage);
+            parameters.SetValue("nextpage", nextPage);
             context.Bt(new NextPageHandler(), parameters);
         }
 
@@ -80,7 +80,7 @@ namespace SalesforceConnector {
                 columnList += columnName;
             }
             query = query.Replace("*", columnList);
-            parameters.Ie("query", query);
+            parameters.SetValue("query", query);
         }
 
         private void ValidateColumns(EvdeFen.Sql.SqlCollection<EvdeFen.Sql.SqlColumn> columns) {
@@ -106,13 +106,13 @@ namespace SalesforceConnector {
             DataRow2 request = ExecutionContext.lP();
             StringUtil.NC(parameters, request, false);
             if (StringUtil.IsNullOrEmpty(jobId)) {
-                request.Ie("action", operation);
-                request.Ie("contenttype", contentType);
-                request.Ie("objectname", objectName);
+                request.SetValue("action", operation);
+                request.SetValue("contenttype", contentType);
+                request.SetValue("objectname", objectName);
                 jobs = ExecutionContext.Bq(new BatchCreateRequest(), request);
             }
             else {
-                request.Ie("id", jobId);
+                request.SetValue("id", jobId);
                 jobs = ExecutionContext.Bq(new JobLookupRequest(), request);
             }
             if (jobs != null && jobs.Length > 0) {
@@ -144,12 +144,12 @@ namespace SalesforceConnector {
             NameDictionary<string, string> states = new NameDictionary<string, string>();
             DataRow2 request = ExecutionContext.lP();
             StringUtil.NC(parameters, request, false);
-            request.Ie("jobid", jobId);
+            request.SetValue("jobid", jobId);
             if (StringUtil.IsNullOrEmpty(batchId)) {
-                request.Ie("id", jobId);
-                request.Ie("contenttype", contentType);
-                request.Ie("action", operation);
-                request.Ie("aggregate", request.GetValue("query"));
+                request.SetValue("id", jobId);
+                request.SetValue("contenttype", contentType);
+                request.SetValue("action", operation);
+                request.SetValue("aggregate", request.GetValue("query"));
                 DataRow2[] createdBatches = ExecutionContext.Bq(new BatchListRequest(), request);
                 try {
                     System.Threading.Thread.Sleep(10000);
@@ -165,7 +165,7 @@ namespace SalesforceConnector {
                 }
             }
             else {
-                request.Ie("batchid", batchId);
+                request.SetValue("batchid", batchId);
             }
             DataRow2[] batches = ExecutionContext.Bq(new BatchStatusRequest(), request);
             if (batches == null || batches.Length == 0) {
@@ -190,8 +190,8 @@ namespace SalesforceConnector {
             DataRow2 request = ExecutionContext.lP();
             StringUtil.NC(parameters, request, false);
             if (StringUtil.IsNullOrEmpty(resultId)) {
-                request.Ie("jobid", jobId);
-                request.Ie("batchid", batchId);
+                request.SetValue("jobid", jobId);
+                request.SetValue("batchid", batchId);
                 DataRow2[] results = ExecutionContext.Bq(new BatchResultRequest(), request);
                 if (results != null && results.Length > 0) {
                     foreach (DataRow2 result in results) {
@@ -215,7 +215,7 @@ namespace SalesforceConnector {
         private void CloseJob(string jobId) {
             if (StringUtil.IsNullOrEmpty(ExecutionContext.ll("jobid")) && !jobClosed) {
                 try {
-                    parameters.Ie("id", jobId);
+                    parameters.SetValue("id", jobId);
                     ExecutionContext.Bq(new JobCloseRequest(), parameters);
                     jobClosed = true;
                 }
@@ -236,9 +236,9 @@ namespace SalesforceConnector {
                 for (int index = 0; index < StringUtil.dL(resultParts[1], ",").Length; index++) {
                     if (index == 0) {
                         resultId = resultParts[0];
-                        parameters.Ie("resultid", resultId);
-                        parameters.Ie("jobid", parts[0]);
-                        parameters.Ie("batchid", StringUtil.YQ(batchPrefix, "Results", ""));
+                        parameters.SetValue("resultid", resultId);
+                        parameters.SetValue("jobid", parts[0]);
+                        parameters.SetValue("batchid", StringUtil.YQ(batchPrefix, "Results", ""));
                     }
                     else {
                         remainingResults += remainingResults.Length == 0 ? "Results" + batchPrefix + "|" + resultParts[index] : "," + resultParts[index];
@@ -275,9 +275,9 @@ namespace SalesforceConnector {
                         ObjectList<string> resultIds = this.GetResultIds(jobId, batchId, resultId);
                         for (int index = 0; index < resultIds.n(); index++) {
                             if (index == 0) {
-                                parameters.Ie("resultid", resultIds.D(0));
-                                parameters.Ie("batchid", batchId);
-                                parameters.Ie("jobid", jobId);
+                                parameters.SetValue("resultid", resultIds.D(0));
+                                parameters.SetValue("batchid", batchId);
+                                parameters.SetValue("jobid", jobId);
                             }
                             else {
                                 remainingResults += remainingResults.Length == 0 ? "Results" + batchId + ";" + resultIds.D(index) : "," + resultIds.D(index);

@@ -7,7 +7,7 @@ internal class RowDeleteCommand:SalesforceStatementProcessor,ICommand,IExecution
     var isDeleteFromUpsert=false;
     var usedDmlOperation=false;
     var operationName="salesforceDeleteRow";
-    RequestParams.Ie("objectname",ResolveTableName(StripCustomSuffix,Connection,ParsedStatement.GetStatement().GetTableName()));
+    RequestParams.SetValue("objectname",ResolveTableName(StripCustomSuffix,Connection,ParsedStatement.GetStatement().GetTableName()));
     var useBulkApi=StringUtil.GetBoolean(Connection.GetConnectionProperty("usebulkapi"),false);
     if (useBulkApi) {
       isDeleteFromUpsert=ExecuteBulkStatement(this);
@@ -24,10 +24,10 @@ internal class RowDeleteCommand:SalesforceStatementProcessor,ICommand,IExecution
       }
       using (var enumerator=ids.o()) {
         while (enumerator.MoveNext()) {
-          RequestParams.Ie(idKey+"#",enumerator.Current);
+          RequestParams.SetValue(idKey+"#",enumerator.Current);
         }
       }
-      RequestParams.Ie("connectionobject",ConnectionObject);
+      RequestParams.SetValue("connectionobject",ConnectionObject);
       ResultRows.Clear();
       ((IRequestExecutor)context).Kv(new DeleteRowHandler(),RequestParams,this);
     }

@@ -20,7 +20,7 @@ namespace SalesforceConnector
 				throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "OperationName", "ExecuteOperation");
 			}
 
-			RequestParams.Ie("connectionobject", this.ConnectionObject);
+			RequestParams.SetValue("connectionobject", this.ConnectionObject);
 
 			// make sure the current columns are cleared.
 			ResultRows.Clear();
@@ -31,7 +31,7 @@ namespace SalesforceConnector
 				skip = StringUtil.IsNullOrEmpty(RequestParams.GetValue("reportFilter"));
 				if (!skip)
 				{
-					RequestParams.Ie("customReportPostData", (BuildReportFilter(RequestParams.GetValue("reportFilter"))));
+					RequestParams.SetValue("customReportPostData", (BuildReportFilter(RequestParams.GetValue("reportFilter"))));
 				}
 				else
 				{
@@ -60,8 +60,8 @@ namespace SalesforceConnector
 					skip = StringUtil.IsNullOrEmpty(expression);
 					if (!skip)
 					{
-						RequestParams.Ie("ReportFilter", expression);
-						RequestParams.Ie("customReportPostData", (BuildReportFilterJson(expression, tableMetadata)));
+						RequestParams.SetValue("ReportFilter", expression);
+						RequestParams.SetValue("customReportPostData", (BuildReportFilterJson(expression, tableMetadata)));
 					}
 				}
 			}
@@ -79,8 +79,8 @@ namespace SalesforceConnector
 					skip = !StringUtil.EqualsIgnoreCase(operationName, "SalesforceRefreshSession");
 					if (!skip)
 					{
-						RequestParams.Ie("AuthMode", "WEB");
-						RequestParams.Ie("GrantType", "REFRESH");
+						RequestParams.SetValue("AuthMode", "WEB");
+						RequestParams.SetValue("GrantType", "REFRESH");
 					}
 					value = new RefreshSessionCommand();
 				}
@@ -104,8 +104,8 @@ namespace SalesforceConnector
 				skip = !StringUtil.EqualsIgnoreCase(operationName, "SalesforceRefreshSession");
 				if (!skip)
 				{
-					RequestParams.Ie("AuthMode", "WEB");
-					RequestParams.Ie("GrantType", "REFRESH");
+					RequestParams.SetValue("AuthMode", "WEB");
+					RequestParams.SetValue("GrantType", "REFRESH");
 				}
 
 				skip = !StringUtil.EqualsIgnoreCase(operationName, "salesforceAuth");
@@ -113,7 +113,7 @@ namespace SalesforceConnector
 				{
 					string GrantType;
 					GrantType = StringUtil.Coalesce(proc.ll("GrantType"), StringUtil.Coalesce(Connection.GetConnectionProperty("OAuthGrantType"), "CODE"));
-					RequestParams.Ie("GrantType", GrantType);
+					RequestParams.SetValue("GrantType", GrantType);
 				}
 				value = SalesforceStatementProcessor.CreateOperation(operationName);
 			}

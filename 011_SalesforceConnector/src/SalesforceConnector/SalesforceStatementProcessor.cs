@@ -76,7 +76,7 @@ namespace SalesforceConnector
 					EvdeFen.Sql.SqlConditionNode r = ParsedStatement.GetStatement() != null ? ParsedStatement.GetStatement().GetCriteria() : null;
 					if (StringUtil.IsNullOrEmpty(RequestParams.GetValue("TableName")))
 					{
-						RequestParams.Ie(q, ConnectionStringParser2.wn(r, "TableName"));
+						RequestParams.SetValue(q, ConnectionStringParser2.wn(r, "TableName"));
 					}
 				}
 			}
@@ -405,7 +405,7 @@ namespace SalesforceConnector
 			{
 				string h = (string)e.dN();
 				string m = d.U(h);
-				RequestParams.Ie("new:" + h, m);
+				RequestParams.SetValue("new:" + h, m);
 			}
 		}
 
@@ -504,7 +504,7 @@ namespace SalesforceConnector
 			}
 
 			int ah = 0;
-			RequestParams.Ie("throwsoaperrors", string.Concat(w).ToLower());
+			RequestParams.SetValue("throwsoaperrors", string.Concat(w).ToLower());
 			ResultRows.Clear();
 			ICommand ao = CreateOperation(e);
 			if (u.mB() > 0)
@@ -600,7 +600,7 @@ namespace SalesforceConnector
 					if (ah == ac)
 					{
 						ax.du("</").du(q).du(">");
-						RequestParams.Ie("soapbody", ax.ToString());
+						RequestParams.SetValue("soapbody", ax.ToString());
 						this.Execute(ao, h);
 						ax.f(0);
 						ah = 0;
@@ -611,7 +611,7 @@ namespace SalesforceConnector
 				if (ah > 0)
 				{
 					ax.du("</").du(q).du(">");
-					RequestParams.Ie("soapbody", ax.ToString());
+					RequestParams.SetValue("soapbody", ax.ToString());
 					this.Execute(ao, h);
 				}
 			}
@@ -1024,11 +1024,11 @@ namespace SalesforceConnector
 		{
 			DataRow2 u = ExecutionContext.lP();
 			StringUtil.NC(RequestParams, u, true);
-			u.Ie("id", a);
-			u.Ie("aggregate", d);
-			u.Ie("contenttype", e);
-			u.Ie("temporarydirectory", h);
-			u.Ie("loggingbatchid", q);
+			u.SetValue("id", a);
+			u.SetValue("aggregate", d);
+			u.SetValue("contenttype", e);
+			u.SetValue("temporarydirectory", h);
+			u.SetValue("loggingbatchid", q);
 			int v = StringUtil.GetInteger(RequestParams.GetValue("Timeout"), 60);
 			BulkJobRequest w = ExecutionContext.BJ(new BatchListRequest(BatchIds), u);
 			w.dP(m);
@@ -1050,12 +1050,12 @@ namespace SalesforceConnector
 				r = "Serial";
 			}
 
-			RequestParams.Ie("ObjectName", ResolveTableName(StripCustomSuffix, Connection, e));
-			RequestParams.Ie("Action", h);
-			RequestParams.Ie("ConcurrencyMode", r);
-			RequestParams.Ie("ContentType", m);
-			RequestParams.Ie("ExternalIdColumn", q);
-			RequestParams.Ie("ReuseJob", "true");
+			RequestParams.SetValue("ObjectName", ResolveTableName(StripCustomSuffix, Connection, e));
+			RequestParams.SetValue("Action", h);
+			RequestParams.SetValue("ConcurrencyMode", r);
+			RequestParams.SetValue("ContentType", m);
+			RequestParams.SetValue("ExternalIdColumn", q);
+			RequestParams.SetValue("ReuseJob", "true");
 			ResultRows.Clear();
 			this.Execute(new BatchCreateRequest(), d);
 			if (ResultRows.n() == 0)
@@ -1096,9 +1096,9 @@ namespace SalesforceConnector
 			try
 			{
 				DataRow2 r = ExecutionContext.lP();
-				r.Ie("batchid", a);
-				r.Ie("jobid", e);
-				r.Ie("TableName", h);
+				r.SetValue("batchid", a);
+				r.SetValue("jobid", e);
+				r.SetValue("TableName", h);
 				m.x("Info#TEMP", r);
 				if (q)
 				{
@@ -1131,13 +1131,13 @@ namespace SalesforceConnector
 			foreach (string u in a.o())
 			{
 				DataRow2 v = ExecutionContext.lP();
-				v.Ie("batchid", u);
-				v.Ie("jobid", d);
-				v.Ie("TableName", h);
+				v.SetValue("batchid", u);
+				v.SetValue("jobid", d);
+				v.SetValue("TableName", h);
 				m.x("Info#TEMP", v);
-				RequestParams.Ie("jobid", d);
-				RequestParams.Ie("batchid", u);
-				RequestParams.Ie("contenttype", e);
+				RequestParams.SetValue("jobid", d);
+				RequestParams.SetValue("batchid", u);
+				RequestParams.SetValue("contenttype", e);
 				DataRow2[] w = ExecutionContext.Bq(new BatchResultRequest(), RequestParams);
 				foreach (DataRow2 z in w)
 				{
@@ -1611,7 +1611,7 @@ namespace SalesforceConnector
 						cv.Nv(cw, cw);
 					}
 
-					RequestParams.Ie("jobid", bw);
+					RequestParams.SetValue("jobid", bw);
 					while (cv.j() > 0)
 					{
 						WaitMilliseconds(cu);
@@ -2111,7 +2111,7 @@ namespace SalesforceConnector
 		{
 			IteratorStateStore a = (IteratorStateStore)ExecutionContext.lC("statestore");
 			string d = ConnectionStringParser2.wx(ExecutionContext, RequestParams);
-			RequestParams.Ie("iteratorid", d);
+			RequestParams.SetValue("iteratorid", d);
 			SalesforceStatementProcessor.IteratorHandle e = (SalesforceStatementProcessor.IteratorHandle)a.NF(d);
 			if (e != null)
 			{

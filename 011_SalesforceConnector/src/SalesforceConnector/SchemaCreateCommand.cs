@@ -60,7 +60,7 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
       throw new ConnectorException("Please set the Location connection string property. The Location is the folder where schema files are created; it must be specified to define new schemas.");
     }
     var limitIndex=soql.ToLower().LastIndexOf("limit");
-    RequestParams.Ie("query",limitIndex>0?StringHelper.S(soql,0,limitIndex)+" LIMIT 1":soql+" LIMIT 1");
+    RequestParams.SetValue("query",limitIndex>0?StringHelper.S(soql,0,limitIndex)+" LIMIT 1":soql+" LIMIT 1");
     ResultRows.Clear();
     ((IRequestExecutor)context).Kv(new QueryRequestHandler(),RequestParams,this);
     if (resultColumns.n()<1) {

@@ -24,9 +24,9 @@ namespace SalesforceConnector
             }
             else
             {
-                request.Ie("hiderequestfromlogfile", "true");
+                request.SetValue("hiderequestfromlogfile", "true");
                 proc.Kv(new SessionLoginCommand(), request, this);
-                request.Ie("hiderequestfromlogfile", null);
+                request.SetValue("hiderequestfromlogfile", null);
 
                 // retrieve the login information from the supplied results
                 skip = this.records.n() <= 0;

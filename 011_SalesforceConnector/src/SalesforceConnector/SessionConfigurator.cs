@@ -16,37 +16,37 @@ namespace SalesforceConnector
         {
             IAuditContext connectionProperties = (IAuditContext)container.lC("connection");
             bool isSandbox = StringUtil.GetBoolean(connectionProperties.GetConnectionProperty("usesandbox"), StringUtil.GetBoolean(connectionProperties.GetConnectionProperty("UseSalesforceSandbox"), false));
-            inputs.Ie("SSLEnabledProtocols", "0xFC0");
-            inputs.Ie("iterator@key", container.ll("iterator@key"));
+            inputs.SetValue("SSLEnabledProtocols", "0xFC0");
+            inputs.SetValue("iterator@key", container.ll("iterator@key"));
 
             string loginUrl = "";
             if (string.IsNullOrEmpty(inputs.GetValue("")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("authscheme")))
             {
-                inputs.Ie("authscheme", connectionProperties.GetConnectionProperty("authscheme"));
+                inputs.SetValue("authscheme", connectionProperties.GetConnectionProperty("authscheme"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("user")))
             {
-                inputs.Ie("user", connectionProperties.GetConnectionProperty("user"));
+                inputs.SetValue("user", connectionProperties.GetConnectionProperty("user"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("password")))
             {
-                inputs.Ie("password", connectionProperties.GetConnectionProperty("password"));
+                inputs.SetValue("password", connectionProperties.GetConnectionProperty("password"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("securitytoken")))
             {
-                inputs.Ie("accesstoken", connectionProperties.GetConnectionProperty("securitytoken"));
+                inputs.SetValue("accesstoken", connectionProperties.GetConnectionProperty("securitytoken"));
             }
             else if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("accesstoken")))
             {
-                inputs.Ie("accesstoken", connectionProperties.GetConnectionProperty("accesstoken"));
+                inputs.SetValue("accesstoken", connectionProperties.GetConnectionProperty("accesstoken"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("allornone")))
             {
-                inputs.Ie("allornone", connectionProperties.GetConnectionProperty("allornone"));
+                inputs.SetValue("allornone", connectionProperties.GetConnectionProperty("allornone"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("calloptionsclient")))
             {
-                inputs.Ie("calloptionsclient", connectionProperties.GetConnectionProperty("calloptionsclient"));
+                inputs.SetValue("calloptionsclient", connectionProperties.GetConnectionProperty("calloptionsclient"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("loginurl")))
             {
@@ -73,7 +73,7 @@ namespace SalesforceConnector
                 var apiversion = StringUtil.Coalesce(connectionProperties.GetConnectionProperty("apiversion"), "33.0");
                 loginUrl = loginUrl + "Soap/c/" + apiversion;
             }
-            inputs.Ie("loginurl", loginUrl);
+            inputs.SetValue("loginurl", loginUrl);
 
             ConnectionStringParser2.S(inputs, (EvdeFen.Sql.IDataConnection)connectionProperties);
 
@@ -82,7 +82,7 @@ namespace SalesforceConnector
             }
             else
             {
-                inputs.Ie("APIVersion", connectionProperties.GetConnectionProperty("APIVersion"));
+                inputs.SetValue("APIVersion", connectionProperties.GetConnectionProperty("APIVersion"));
             }
 
             int authorizationStatus = -1;
@@ -109,7 +109,7 @@ namespace SalesforceConnector
                     {
                         string propertyKey = (string)propertyKeys.dN();
                         string unspacedKey = Regex.Replace(propertyKey, @"\s+", "");
-                        inputs.Ie(unspacedKey, (string)properties.V(propertyKey));
+                        inputs.SetValue(unspacedKey, (string)properties.V(propertyKey));
                     }
                 }
                 catch (Exception)/*Malformed JSON Falls through to normal execution*/
@@ -119,35 +119,35 @@ namespace SalesforceConnector
             // pass sso properties to inputs.
             if (!string.IsNullOrEmpty(connectionProperties.GetConnectionProperty("ssologinurl")))
             {
-                inputs.Ie("ssologinurl", connectionProperties.GetConnectionProperty("ssologinurl"));
+                inputs.SetValue("ssologinurl", connectionProperties.GetConnectionProperty("ssologinurl"));
             }
             var ssoExchangeUrl = StringUtil.Coalesce(connectionProperties.GetConnectionProperty("SSOExchangeUrl"), connectionProperties.GetConnectionProperty("ssotokenurl"));
             if (!String.IsNullOrEmpty(ssoExchangeUrl))
             {
-                inputs.Ie("SSOExchangeUrl", ssoExchangeUrl);
+                inputs.SetValue("SSOExchangeUrl", ssoExchangeUrl);
             }
             // determine behavior for metadataserverurl
             EnsureSession(authorizationStatus, connectionProperties, container, inputs);
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("_sfmetadataserver")))
             {
-                inputs.Ie("metadataserverurl", connectionProperties.GetConnectionProperty("_sfmetadataserver"));
+                inputs.SetValue("metadataserverurl", connectionProperties.GetConnectionProperty("_sfmetadataserver"));
             }
             // determine behavior for oauthserverurl
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("_sfsession")))
             {
-                inputs.Ie("sessionid", connectionProperties.GetConnectionProperty("_sfsession"));
+                inputs.SetValue("sessionid", connectionProperties.GetConnectionProperty("_sfsession"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("_sfserver")))
             {
-                inputs.Ie("serverurl", connectionProperties.GetConnectionProperty("_sfserver"));
+                inputs.SetValue("serverurl", connectionProperties.GetConnectionProperty("_sfserver"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("oauthaccesstoken")))
             {
-                inputs.Ie("sessionid", connectionProperties.GetConnectionProperty("oauthaccesstoken"));
+                inputs.SetValue("sessionid", connectionProperties.GetConnectionProperty("oauthaccesstoken"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("WaitForBulkResults")))
             {
-                inputs.Ie("WaitForBulkResults", connectionProperties.GetConnectionProperty("WaitForBulkResults"));
+                inputs.SetValue("WaitForBulkResults", connectionProperties.GetConnectionProperty("WaitForBulkResults"));
             }
 
             var oauthserverurl = connectionProperties.GetConnectionProperty("oauthserverurl");
@@ -179,41 +179,41 @@ namespace SalesforceConnector
                     var slash = !oauthserverurl.EndsWith("/") ? "/" : "";
                     oauthserverurl = oauthserverurl + slash + "services/Soap/c/" + connectionProperties.GetConnectionProperty("apiversion");
                 }
-                inputs.Ie("serverurl", OAuthHelper.W(container, oauthserverurl));
+                inputs.SetValue("serverurl", OAuthHelper.W(container, oauthserverurl));
             }
             else
             {
                 if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("_persist_oauthserverurl")))
                 {
-                    inputs.Ie("_persist_oauthserverurl", connectionProperties.GetConnectionProperty("_persist_oauthserverurl"));
+                    inputs.SetValue("_persist_oauthserverurl", connectionProperties.GetConnectionProperty("_persist_oauthserverurl"));
                 }
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("oauthrefreshtoken")))
             {
-                inputs.Ie("refresh_token", connectionProperties.GetConnectionProperty("oauthrefreshtoken"));
+                inputs.SetValue("refresh_token", connectionProperties.GetConnectionProperty("oauthrefreshtoken"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("_persist_oauthexpiresin")))
             {
-                inputs.Ie("_persist_oauthexpiresin", connectionProperties.GetConnectionProperty("_persist_oauthexpiresin"));
+                inputs.SetValue("_persist_oauthexpiresin", connectionProperties.GetConnectionProperty("_persist_oauthexpiresin"));
             }
             if (string.IsNullOrEmpty(inputs.GetValue("GrantType")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("oauthgranttype")))
             {
-                inputs.Ie("GrantType", connectionProperties.GetConnectionProperty("oauthgranttype"));
+                inputs.SetValue("GrantType", connectionProperties.GetConnectionProperty("oauthgranttype"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("oauthclientid")))
             {
-                inputs.Ie("consumer_key", connectionProperties.GetConnectionProperty("oauthclientid"));
-                inputs.Ie("oauth_client_id", connectionProperties.GetConnectionProperty("oauthclientid"));
+                inputs.SetValue("consumer_key", connectionProperties.GetConnectionProperty("oauthclientid"));
+                inputs.SetValue("oauth_client_id", connectionProperties.GetConnectionProperty("oauthclientid"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("oauthclientsecret")))
             {
-                inputs.Ie("consumer_secret", connectionProperties.GetConnectionProperty("oauthclientsecret"));
-                inputs.Ie("oauth_client_secret", connectionProperties.GetConnectionProperty("oauthclientsecret"));
+                inputs.SetValue("consumer_secret", connectionProperties.GetConnectionProperty("oauthclientsecret"));
+                inputs.SetValue("oauth_client_secret", connectionProperties.GetConnectionProperty("oauthclientsecret"));
             }
-            inputs.Ie("callback_url", StringUtil.Coalesce(inputs.GetValue("CallbackURL"), StringUtil.Coalesce(connectionProperties.GetConnectionProperty("CallbackURL"), JwtConfigurator.v)));
+            inputs.SetValue("callback_url", StringUtil.Coalesce(inputs.GetValue("CallbackURL"), StringUtil.Coalesce(connectionProperties.GetConnectionProperty("CallbackURL"), JwtConfigurator.v)));
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("_userconnection")))
             {
-                inputs.Ie("_userconnection", connectionProperties.GetConnectionProperty("_userconnection"));
+                inputs.SetValue("_userconnection", connectionProperties.GetConnectionProperty("_userconnection"));
             }
 
 
@@ -223,68 +223,68 @@ namespace SalesforceConnector
 
             if (!string.IsNullOrEmpty(connectionProperties.GetConnectionProperty("ArchiveMode")))
             {
-                inputs.Ie("ArchiveMode", connectionProperties.GetConnectionProperty("ArchiveMode"));
+                inputs.SetValue("ArchiveMode", connectionProperties.GetConnectionProperty("ArchiveMode"));
             }
 
             if (!string.IsNullOrEmpty(connectionProperties.GetConnectionProperty("CacheOptions")) && connectionProperties.GetConnectionProperty("CacheOptions").ToLower().Contains("skipdeleted"))
             {
-                inputs.Ie("ArchiveMode", "true");
+                inputs.SetValue("ArchiveMode", "true");
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("BulkPollingInterval")))
             {
-                inputs.Ie("BulkPollingInterval", connectionProperties.GetConnectionProperty("BulkPollingInterval"));
+                inputs.SetValue("BulkPollingInterval", connectionProperties.GetConnectionProperty("BulkPollingInterval"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("BulkQueryTimeout")))
             {
-                inputs.Ie("BulkQueryTimeout", connectionProperties.GetConnectionProperty("BulkQueryTimeout"));
+                inputs.SetValue("BulkQueryTimeout", connectionProperties.GetConnectionProperty("BulkQueryTimeout"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("BulkPageSize")))
             {
-                inputs.Ie("BulkPageSize", connectionProperties.GetConnectionProperty("BulkPageSize"));
+                inputs.SetValue("BulkPageSize", connectionProperties.GetConnectionProperty("BulkPageSize"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("StripCustomSuffix")))
             {
-                inputs.Ie("StripCustomSuffix", connectionProperties.GetConnectionProperty("StripCustomSuffix"));
+                inputs.SetValue("StripCustomSuffix", connectionProperties.GetConnectionProperty("StripCustomSuffix"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("UseDisplayNames")))
             {
-                inputs.Ie("UseDisplayNames", connectionProperties.GetConnectionProperty("UseDisplayNames"));
+                inputs.SetValue("UseDisplayNames", connectionProperties.GetConnectionProperty("UseDisplayNames"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("AggregateCompoundFields")))
             {
-                inputs.Ie("AggregateCompoundFields", connectionProperties.GetConnectionProperty("AggregateCompoundFields"));
+                inputs.SetValue("AggregateCompoundFields", connectionProperties.GetConnectionProperty("AggregateCompoundFields"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("AggregateCompoundFieldsFormat")))
             {
-                inputs.Ie("AggregateCompoundFieldsFormat", connectionProperties.GetConnectionProperty("AggregateCompoundFieldsFormat"));
+                inputs.SetValue("AggregateCompoundFieldsFormat", connectionProperties.GetConnectionProperty("AggregateCompoundFieldsFormat"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("MaxThreads")))
             {
-                inputs.Ie("MaxThreads", connectionProperties.GetConnectionProperty("MaxThreads"));
+                inputs.SetValue("MaxThreads", connectionProperties.GetConnectionProperty("MaxThreads"));
             }
             if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("BulkAPIConcurrencyMode")))
             {
-                inputs.Ie("BulkAPIConcurrencyMode", connectionProperties.GetConnectionProperty("BulkAPIConcurrencyMode"));
+                inputs.SetValue("BulkAPIConcurrencyMode", connectionProperties.GetConnectionProperty("BulkAPIConcurrencyMode"));
             }
             if (string.IsNullOrEmpty(inputs.GetValue("OAuthAuthorizationUrl")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("OAuthAuthorizationUrl")))
             {
-                inputs.Ie("OAuthAuthorizationUrl", connectionProperties.GetConnectionProperty("OAuthAuthorizationUrl"));
+                inputs.SetValue("OAuthAuthorizationUrl", connectionProperties.GetConnectionProperty("OAuthAuthorizationUrl"));
             }
             if (string.IsNullOrEmpty(inputs.GetValue("OAuthAccessTokenUrl")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("OAuthAccessTokenUrl")))
             {
-                inputs.Ie("OAuthAccessTokenUrl", connectionProperties.GetConnectionProperty("OAuthAccessTokenUrl"));
+                inputs.SetValue("OAuthAccessTokenUrl", connectionProperties.GetConnectionProperty("OAuthAccessTokenUrl"));
             }
             if (StringUtil.EqualsIgnoreCase(inputs.GetValue("AuthScheme"), "OAuthJWT"))
             {
                 JwtConfigurator.Q(connectionProperties, inputs);
                 if (!String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("HttpTestFile")))
                 {
-                    inputs.Ie("OAuthJWTExpiration", "0");
-                    inputs.Ie("OAuthJWTIssuedAt", "0");
+                    inputs.SetValue("OAuthJWTExpiration", "0");
+                    inputs.SetValue("OAuthJWTIssuedAt", "0");
                 }
             }
 
-            inputs.Ie("IncludeMetadataDescription", StringUtil.Coalesce(connectionProperties.GetConnectionProperty("IncludeMetadataDescription"), "NONE"));
+            inputs.SetValue("IncludeMetadataDescription", StringUtil.Coalesce(connectionProperties.GetConnectionProperty("IncludeMetadataDescription"), "NONE"));
         }
 
         public static bool EnsureSession(int authorizationStatus, EvdeFen.Sql.IDataConnection connection, CommandContext container, DataRow2 inputs)
@@ -338,8 +338,8 @@ namespace SalesforceConnector
             {
                 ((IAuditContext)Connection).i(context.ll("ConstraintType"), "UploadDocument");
             }
-            RequestParams.Ie("connectionobject", ConnectionObject);
-            RequestParams.Ie("creatingschema", "true");
+            RequestParams.SetValue("connectionobject", ConnectionObject);
+            RequestParams.SetValue("creatingschema", "true");
             ((IRequestExecutor)context).Kv(new ReportSchemaOperation(), RequestParams, this);
             string outputFolder;
             outputFolder = StringUtil.IsNullOrEmpty(ExecutionContext.ll("outputfolder")) ? ((IAuditContext)Connection).Gi() : ExecutionContext.ll("outputfolder");

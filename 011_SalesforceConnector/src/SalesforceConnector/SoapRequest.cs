@@ -38,7 +38,7 @@ namespace SalesforceConnector
             {
                 if (reply.Rw((string)entry.Key))
                 {
-                    row.Ie((string)entry.Value, reply.L());
+                    row.SetValue((string)entry.Value, reply.L());
                     found = true;
                 }
             }
@@ -94,7 +94,7 @@ namespace SalesforceConnector
                 }
                 else
                 {
-                    row.Ie(prefix + child.LocalName, child.InnerText);
+                    row.SetValue(prefix + child.LocalName, child.InnerText);
                 }
             }
         }
@@ -107,7 +107,7 @@ namespace SalesforceConnector
             request.Nr(url);
             request.lS(contentType);
             request.T("SOAPAction", (string)context.lC("soap:action") ?? "\"\"");
-            request.Settings.Ie("acceptfaults", "true");
+            request.Settings.SetValue("acceptfaults", "true");
             HttpRequestWriter writer = new HttpRequestWriter(request);
             try
             {

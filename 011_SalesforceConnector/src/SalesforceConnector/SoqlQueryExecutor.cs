@@ -245,7 +245,7 @@ namespace SalesforceConnector
 
 						if (useQueryAll)
 						{
-							RequestParams.Ie("ArchiveMode", "true");
+							RequestParams.SetValue("ArchiveMode", "true");
 						}
 					}
 				}
@@ -296,14 +296,14 @@ namespace SalesforceConnector
 
 			if (isJoin)
 			{
-				RequestParams.Ie("IsJoin", "true");
+				RequestParams.SetValue("IsJoin", "true");
 
-				RequestParams.Ie("IsP2cInnerJoin", string.Concat(isP2cInnerJoin));
-				RequestParams.Ie("IsC2pInnerJoin", string.Concat(isC2pInnerJoin));
+				RequestParams.SetValue("IsP2cInnerJoin", string.Concat(isP2cInnerJoin));
+				RequestParams.SetValue("IsC2pInnerJoin", string.Concat(isC2pInnerJoin));
 
 				string joinTables = BulkStatement.ak();
 
-				RequestParams.Ie("JoinTables", joinTables);
+				RequestParams.SetValue("JoinTables", joinTables);
 
 				tableName = BulkStatement.M(tableName);
 
@@ -313,7 +313,7 @@ namespace SalesforceConnector
 			{
 				((IAuditContext)Connection).aY("Parsing State: AliasMap='" + aliasMap + "'", 4);
 
-				RequestParams.Ie("IsJoin", "false");
+				RequestParams.SetValue("IsJoin", "false");
 			}
 
 			string filterScope = Connection.GetConnectionProperty("FilterScope");
@@ -437,17 +437,17 @@ namespace SalesforceConnector
 				// that element is treated as the repeating row.
 				if (hasFunction && StringUtil.Yx(query, "Count()", true) && !aggregatable)
 				{
-					RequestParams.Ie("RepeatElementPath", "/Envelope/Body/queryResponse/result");
+					RequestParams.SetValue("RepeatElementPath", "/Envelope/Body/queryResponse/result");
 				}
 			}
 
-			RequestParams.Ie("batchsize", "2000");
+			RequestParams.SetValue("batchsize", "2000");
 
-			RequestParams.Ie("query", query);
+			RequestParams.SetValue("query", query);
 
 			if (!StringUtil.IsNullOrEmpty(aliasMap))
 			{
-				RequestParams.Ie("aliasmapping", aliasMap);
+				RequestParams.SetValue("aliasmapping", aliasMap);
 			}
 
 			TableMetadata metadataForTable = ConnectionStringParser2.V(context, originalName);
@@ -484,14 +484,14 @@ namespace SalesforceConnector
 			{
 				if (useBulkApi)
 				{
-					RequestParams.Ie("chunksize", Connection.GetConnectionProperty("ChunkSize"));
-					RequestParams.Ie("rows@next", this.nextRows);
-					RequestParams.Ie("objectname", tableName);
-					RequestParams.Ie("bulkQuerySupportsChunking", string.Concat(supportsChunking));
+					RequestParams.SetValue("chunksize", Connection.GetConnectionProperty("ChunkSize"));
+					RequestParams.SetValue("rows@next", this.nextRows);
+					RequestParams.SetValue("objectname", tableName);
+					RequestParams.SetValue("bulkQuerySupportsChunking", string.Concat(supportsChunking));
 
 					if (this.StripCustomSuffix)
 					{
-						RequestParams.Ie("aliasmapping", BuildInternalAliasMapping(aliasMap, BulkStatement.MO(), Connection));
+						RequestParams.SetValue("aliasmapping", BuildInternalAliasMapping(aliasMap, BulkStatement.MO(), Connection));
 					}
 
 					if (BulkStatement.Mg())
@@ -508,7 +508,7 @@ namespace SalesforceConnector
 
 					// Parallel downloads would lose the requested row order, so they are turned
 					// off when ORDER BY is present.
-					RequestParams.Ie("allowparallel", hasOrderBy ? "false" : "true");
+					RequestParams.SetValue("allowparallel", hasOrderBy ? "false" : "true");
 
 					string tempDirectory = Connection.GetConnectionProperty("temporarydirectory");
 
@@ -521,7 +521,7 @@ namespace SalesforceConnector
 					// concurrent queries do not share files.
 					string downloadDirectory = StringUtil.M(tempDirectory, "evdefen-sf-" + StringUtil.D());
 
-					RequestParams.Ie("batchdownloaddir", downloadDirectory);
+					RequestParams.SetValue("batchdownloaddir", downloadDirectory);
 
 					StringUtil.Z(downloadDirectory);
 
@@ -529,7 +529,7 @@ namespace SalesforceConnector
 				}
 				else
 				{
-					RequestParams.Ie("rows@next", this.nextRows);
+					RequestParams.SetValue("rows@next", this.nextRows);
 
 					return new BulkQueryV2Operation();
 				}
@@ -573,7 +573,7 @@ namespace SalesforceConnector
 			// server-side query.
 			if (this.nextRows != null)
 			{
-				RequestParams.Ie("querylocator", this.nextRows);
+				RequestParams.SetValue("querylocator", this.nextRows);
 				return new QueryLocatorHandler();
 			}
 
@@ -614,7 +614,7 @@ namespace SalesforceConnector
 			// A lone COUNT(*) is reported as a single long column named COUNT.
 			if ((outputColumns.Ih() == 1) && outputColumns.Bh(0).IsCountAll())
 			{
-				RequestParams.Ie("passthroughbasiccount", "true");
+				RequestParams.SetValue("passthroughbasiccount", "true");
 				context.BC("@isschema", "true");
 				context.BC("ColumnName", "COUNT");
 				context.BC("DataTypeName", "long");
@@ -684,12 +684,12 @@ namespace SalesforceConnector
 			{
 				if (archiveMode)
 				{
-					RequestParams.Ie("ArchiveMode", "true");
+					RequestParams.SetValue("ArchiveMode", "true");
 				}
 
-				RequestParams.Ie("query", query);
-				RequestParams.Ie("batchsize", "2000");
-				RequestParams.Ie("querypassthrough", "true");
+				RequestParams.SetValue("query", query);
+				RequestParams.SetValue("batchsize", "2000");
+				RequestParams.SetValue("querypassthrough", "true");
 
 				if (firstPage)
 				{
@@ -697,7 +697,7 @@ namespace SalesforceConnector
 				}
 				else
 				{
-					RequestParams.Ie("querylocator", this.nextRows);
+					RequestParams.SetValue("querylocator", this.nextRows);
 					return new QueryLocatorHandler();
 				}
 			}
@@ -778,7 +778,7 @@ namespace SalesforceConnector
 				// "2020-05-01T00:00:00Z" keeps "2020-05-01".
 				string datePart = StringHelper.S(value, 0, value.IndexOf('T'));
 
-				row.Ie(columnName, DateValue.L(datePart, "yyyy-MM-dd", false).ToString());
+				row.SetValue(columnName, DateValue.L(datePart, "yyyy-MM-dd", false).ToString());
 			}
 		}
 
@@ -844,7 +844,7 @@ namespace SalesforceConnector
 					builder.du(field).du(";");
 				}
 
-				target.Ie(targetKey, builder.ToString());
+				target.SetValue(targetKey, builder.ToString());
 			}
 		}
 

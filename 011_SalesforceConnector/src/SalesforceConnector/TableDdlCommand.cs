@@ -32,18 +32,18 @@ internal class TableDdlCommand:SalesforceStatementProcessor,ICommand,IExecutionC
     body.du("</nameField>");
     body.du("</metadata>");
     body.du("</createMetadata>");
-    RequestParams.Ie("soapbody",body.ToString());
-    RequestParams.Ie("method","create");
+    RequestParams.SetValue("soapbody",body.ToString());
+    RequestParams.SetValue("method","create");
     context.Kv(new CreateObjectHandler(),RequestParams,this);
     if (extraColumns.Size()>0) {
       var fieldNames=new ItemList<String>();
       var soapBody=BuildCreateMetadataXml(extraColumns,customTableName,fieldNames);
-      RequestParams.Ie("method","create");
-      RequestParams.Ie("soapbody",soapBody);
+      RequestParams.SetValue("method","create");
+      RequestParams.SetValue("soapbody",soapBody);
       context.Kv(new CreateObjectHandler(),RequestParams,this);
       soapBody=BuildUpdateProfileXml(fieldNames);
-      RequestParams.Ie("method","update");
-      RequestParams.Ie("soapbody",soapBody);
+      RequestParams.SetValue("method","update");
+      RequestParams.SetValue("soapbody",soapBody);
       context.Kv(new CreateObjectHandler(),RequestParams,this);
     }
     if (overageColumns.Size()>0) {

@@ -16,7 +16,7 @@ namespace SalesforceConnector {
             }
             this.Initialize(context);
             StringUtil.NC(context.lw(), RequestParams, false);
-            RequestParams.Ie("connectionobject", ConnectionObject);
+            RequestParams.SetValue("connectionobject", ConnectionObject);
             ResultRows.Clear();
             context.Kv(new ConnectionObjectHandler(), RequestParams, this);
             bool includeDescriptions = StringUtil.EqualsIgnoreCase(RequestParams.GetValue("IncludeMetadataDescription"), "Tables") || StringUtil.EqualsIgnoreCase(RequestParams.GetValue("IncludeMetadataDescription"), "TablesAndColumns");
@@ -72,12 +72,12 @@ namespace SalesforceConnector {
         {
             if (exposeNonQueryable || table.GetValue("queryable").ToLower().Equals("true"))
             {
-                table.Ie("internal", table.GetValue("tablename"));
+                table.SetValue("internal", table.GetValue("tablename"));
                 internalTableNames.Add(table.GetValue("tablename"));
                 if (UseDisplayNames)
                 {
                     string displayName = SalesforceStatementProcessor.GetUniqueName(tableNames, table.GetValue("label"));
-                    table.Ie("tablename", displayName);
+                    table.SetValue("tablename", displayName);
                     tableNames.Add(displayName.ToLower());
                 }
                 else if (StripCustomSuffix)
@@ -86,7 +86,7 @@ namespace SalesforceConnector {
                     if (tableName.EndsWith("__c"))
                     {
                         string shortName = SalesforceStatementProcessor.GetUniqueNameWithSuffix(tableNames, StringHelper.S(tableName, 0, tableName.Length - 3), tableName);
-                        table.Ie("tablename", shortName);
+                        table.SetValue("tablename", shortName);
                         tableNames.Add(shortName.ToLower());
                     }
                     else
@@ -94,9 +94,9 @@ namespace SalesforceConnector {
                         tableNames.Add(tableName.ToLower());
                     }
                 }
-                table.Ie("BaseCatalogName", Connection.GetCatalogName());
-                table.Ie("BaseSchemaName", Connection.GetSchemaName());
-                table.Ie("TableType", "TABLE");
+                table.SetValue("BaseCatalogName", Connection.GetCatalogName());
+                table.SetValue("BaseSchemaName", Connection.GetSchemaName());
+                table.SetValue("TableType", "TABLE");
                 tableRows.Add(table);
             }
         }

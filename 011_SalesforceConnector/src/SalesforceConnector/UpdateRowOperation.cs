@@ -14,7 +14,7 @@ namespace SalesforceConnector
     public void Execute(CommandContext context)
     {
       this.Initialize(context);
-      RequestParams.Ie("objectname", SalesforceStatementProcessor.ResolveTableName(StripCustomSuffix, Connection, ParsedStatement.GetStatement().GetTableName()));
+      RequestParams.SetValue("objectname", SalesforceStatementProcessor.ResolveTableName(StripCustomSuffix, Connection, ParsedStatement.GetStatement().GetTableName()));
       bool bulkHandled = false;
       bool dmlHandled = false;
       string operationName = "salesforceUpdateRow";
@@ -34,8 +34,8 @@ namespace SalesforceConnector
       {
         DataRow2 queryParams = context.lP();
         SessionConfigurator.ApplyConnectionProperties(context, queryParams);
-        queryParams.Ie("query:table", tableName);
-        queryParams.Ie("connectionobject", Connection.GetConnectionProperty("connectionobject"));
+        queryParams.SetValue("query:table", tableName);
+        queryParams.SetValue("connectionobject", Connection.GetConnectionProperty("connectionobject"));
         string nullColumns = this.BulkStatement.M(ParsedStatement.GetStatement()).ToLower();
         string emptyColumns = this.BulkStatement.c(ParsedStatement.GetStatement()).ToLower();
         ObjectList<string> nullColumnList = StringUtil.Af(StringHelper.M(nullColumns, ","));
@@ -65,20 +65,20 @@ namespace SalesforceConnector
           // data type 6.
           if (nullColumnList.IndexOf(columnName) != -1 || (emptyColumnList.IndexOf(columnName) != -1 && column.GetDataType() == 6))
           {
-            RequestParams.Ie("new:" + fieldName, "");
-            RequestParams.Ie("null:" + fieldName, "true");
+            RequestParams.SetValue("new:" + fieldName, "");
+            RequestParams.SetValue("null:" + fieldName, "true");
           }
           else if (values.U(columnName) != null)
           {
             string value = SalesforceStatementProcessor.FormatTimeValue(column, values.U(columnName), null);
-            RequestParams.Ie("new:" + fieldName, value);
+            RequestParams.SetValue("new:" + fieldName, value);
           }
         }
         this.StoreInsertedKeys();
         this.StorePolymorphicFields();
         // Only the first id taken from the WHERE criteria is updated.
-        RequestParams.Ie("id", ids.Bh(0));
-        RequestParams.Ie("connectionobject", ConnectionObject);
+        RequestParams.SetValue("id", ids.Bh(0));
+        RequestParams.SetValue("connectionobject", ConnectionObject);
         ((IRequestExecutor)context).Kv(new UpdateOperation(), RequestParams, this);
       }
       if (dmlHandled)
