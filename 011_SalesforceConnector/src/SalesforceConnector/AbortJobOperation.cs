@@ -16,7 +16,7 @@ namespace SalesforceConnector {
       public void Execute(CommandContext context)
       {
         k = context;
-        String jobId = k.ll("id");
+        String jobId = k.GetInput("id");
         if (StringUtil.IsNullOrEmpty(jobId)) {
           throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.",
               "Id", "AbortJob");

@@ -14,12 +14,12 @@ namespace SalesforceConnector {
       }
       public void Execute(CommandContext context)
       {
-        if (StringUtil.IsNullOrEmpty(context.ll("objectname"))) {
+        if (StringUtil.IsNullOrEmpty(context.GetInput("objectname"))) {
           throw ErrorFactory2.L("QueryException",
               "The 'objectname' input attribute must be specified.");
         }
         k = context;
-        ExecuteOperation(context, "add", context.ll("objectname"));
+        ExecuteOperation(context, "add", context.GetInput("objectname"));
       }
 
 	    public AddRecordOperation()

@@ -8,29 +8,29 @@ internal class AttachmentDownloadCommand:ICommand,IExecutionContext {
     DataRow2 request=context.lP();
     StringUtil.NC(context.lw(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
-    if (StringUtil.IsNullOrEmpty(context.ll("ObjectId"))) {
+    if (StringUtil.IsNullOrEmpty(context.GetInput("ObjectId"))) {
       throw new ConnectorException("The ObjectId field must be specified to retrieve attachments.");
     }
     var localPath="";
-    if (StringUtil.IsNullOrEmpty(context.ll("localpath"))) {
+    if (StringUtil.IsNullOrEmpty(context.GetInput("localpath"))) {
       localPath=new DirectoryReader(".").c();
     } else {
-      localPath=context.ll("localpath");
+      localPath=context.GetInput("localpath");
     }
-    var lightningMode=StringUtil.GetBoolean(context.ll("lightningmode"),false);
+    var lightningMode=StringUtil.GetBoolean(context.GetInput("lightningmode"),false);
     if (lightningMode) {
       request.SetValue("localPath",localPath);
       context.Bt(new ContentVersionSaveCommand(),request);
     } else {
       do {
-        if (!StringUtil.IsNullOrEmpty(context.ll("Id"))) {
-          request.SetValue("query","SELECT Name,Body FROM Attachment WHERE Id = '"+StringUtil.dL(context.ll("Id"))+"'");
+        if (!StringUtil.IsNullOrEmpty(context.GetInput("Id"))) {
+          request.SetValue("query","SELECT Name,Body FROM Attachment WHERE Id = '"+StringUtil.dL(context.GetInput("Id"))+"'");
           ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
-        } else if (!StringUtil.IsNullOrEmpty(context.ll("Name"))) {
-          request.SetValue("query","SELECT Name,Body FROM Attachment WHERE Name = '"+StringUtil.dL(context.ll("Name"))+"' And ParentId='"+StringUtil.dL(context.ll("ObjectId"))+"'");
+        } else if (!StringUtil.IsNullOrEmpty(context.GetInput("Name"))) {
+          request.SetValue("query","SELECT Name,Body FROM Attachment WHERE Name = '"+StringUtil.dL(context.GetInput("Name"))+"' And ParentId='"+StringUtil.dL(context.GetInput("ObjectId"))+"'");
           ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
         } else if (StringUtil.IsNullOrEmpty(nextPage)) {
-          request.SetValue("query","SELECT Name,Body FROM Attachment WHERE ParentId = '"+StringUtil.dL(context.ll("ObjectId"))+"'");
+          request.SetValue("query","SELECT Name,Body FROM Attachment WHERE ParentId = '"+StringUtil.dL(context.GetInput("ObjectId"))+"'");
           ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
         } else {//query more
           request.SetValue("querylocator",nextPage);

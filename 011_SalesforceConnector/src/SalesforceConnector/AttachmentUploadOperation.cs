@@ -23,14 +23,14 @@ namespace SalesforceConnector
       this.Initialize(context);
       if (Connection is IAuditContext)
       {
-        ((IAuditContext)Connection).i(context.ll("ConstraintType"), "UploadAttachment");
+        ((IAuditContext)Connection).i(context.GetInput("ConstraintType"), "UploadAttachment");
       }
       // Reading the temp table may fail; failures are swallowed and the command input is used
       // instead.
       DataRow2[] tempRows = new DataRow2[0];
       try
       {
-        tempRows = ((IAuditContext)Connection).Kd().M(context.ll("AttachmentTempTable"));
+        tempRows = ((IAuditContext)Connection).Kd().M(context.GetInput("AttachmentTempTable"));
       }
       catch (System.Exception)
       {

@@ -13,12 +13,12 @@ namespace SalesforceConnector
 
         public void Execute(CommandContext context)
         {
-            System.Text.StringBuilder url = new System.Text.StringBuilder(StringUtil.Coalesce(context.ll("OAuthAuthorizationUrl"), DefaultAuthorizationUrl));
+            System.Text.StringBuilder url = new System.Text.StringBuilder(StringUtil.Coalesce(context.GetInput("OAuthAuthorizationUrl"), DefaultAuthorizationUrl));
             url.Append("?response_type=code");
-            url.Append("&client_id=").Append(Uri.EscapeDataString(context.ll("oauth_client_id") ?? ""));
-            url.Append("&redirect_uri=").Append(Uri.EscapeDataString(StringUtil.Coalesce(context.ll("callbackurl"), context.ll("callback_url") ?? "")));
-            if (!StringUtil.IsNullOrEmpty(context.ll("scope"))) url.Append("&scope=").Append(Uri.EscapeDataString(context.ll("scope")));
-            if (!StringUtil.IsNullOrEmpty(context.ll("state"))) url.Append("&state=").Append(Uri.EscapeDataString(context.ll("state")));
+            url.Append("&client_id=").Append(Uri.EscapeDataString(context.GetInput("oauth_client_id") ?? ""));
+            url.Append("&redirect_uri=").Append(Uri.EscapeDataString(StringUtil.Coalesce(context.GetInput("callbackurl"), context.GetInput("callback_url") ?? "")));
+            if (!StringUtil.IsNullOrEmpty(context.GetInput("scope"))) url.Append("&scope=").Append(Uri.EscapeDataString(context.GetInput("scope")));
+            if (!StringUtil.IsNullOrEmpty(context.GetInput("state"))) url.Append("&state=").Append(Uri.EscapeDataString(context.GetInput("state")));
             context.BC("URL", url.ToString());
             context.ll();
         }

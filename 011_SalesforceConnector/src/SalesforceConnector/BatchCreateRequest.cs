@@ -11,13 +11,13 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string objectName = context.ll("objectname");
+            string objectName = context.GetInput("objectname");
             if (StringUtil.IsNullOrEmpty(objectName))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "ObjectName", "CreateJob");
             }
-            string body = BulkApi.JobXml("jobInfo", "operation", StringUtil.Coalesce(context.ll("action"), "insert").ToLowerInvariant(), "object", objectName,
-                "externalIdFieldName", context.ll("externalidcolumn"), "concurrencyMode", StringUtil.Coalesce(context.ll("concurrencymode"), "Parallel"), "contentType", StringUtil.Coalesce(context.ll("contenttype"), "XML"));
+            string body = BulkApi.JobXml("jobInfo", "operation", StringUtil.Coalesce(context.GetInput("action"), "insert").ToLowerInvariant(), "object", objectName,
+                "externalIdFieldName", context.GetInput("externalidcolumn"), "concurrencyMode", StringUtil.Coalesce(context.GetInput("concurrencymode"), "Parallel"), "contentType", StringUtil.Coalesce(context.GetInput("contenttype"), "XML"));
             BulkApi.PushXml(context, BulkApi.SendV1(this, context, "POST", "", body, null), "/jobInfo");
         }
     }

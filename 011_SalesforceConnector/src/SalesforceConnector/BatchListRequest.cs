@@ -22,14 +22,14 @@ namespace SalesforceConnector
 
         public void Execute(CommandContext context)
         {
-            string jobId = StringUtil.Coalesce(context.ll("id"), context.ll("jobid"));
+            string jobId = StringUtil.Coalesce(context.GetInput("id"), context.GetInput("jobid"));
             if (StringUtil.IsNullOrEmpty(jobId))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "JobId", "CreateBatch");
             }
-            string contentType = StringUtil.Coalesce(context.ll("contenttype"), "XML");
+            string contentType = StringUtil.Coalesce(context.GetInput("contenttype"), "XML");
             string type = contentType.ToUpperInvariant().Contains("CSV") ? "text/csv; charset=UTF-8" : "application/xml; charset=UTF-8";
-            string reply = BulkApi.SendV1(this, context, "POST", jobId + "/batch", context.ll("aggregate"), type);
+            string reply = BulkApi.SendV1(this, context, "POST", jobId + "/batch", context.GetInput("aggregate"), type);
             string batchId = BulkApi.Value(reply, "/batchInfo/id");
             if (batchId != null) batchIds.Add(batchId);
             BulkApi.PushXml(context, reply, "/batchInfo");

@@ -11,7 +11,7 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string path = context.ll("jobid") + "/batch/" + context.ll("batchid") + "/result";
+            string path = context.GetInput("jobid") + "/batch/" + context.GetInput("batchid") + "/result";
             string reply = BulkApi.SendV1(this, context, "GET", path, null, null);
             if (reply.TrimStart().StartsWith("<"))
             {

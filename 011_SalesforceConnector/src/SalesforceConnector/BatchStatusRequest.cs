@@ -10,7 +10,7 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            BulkApi.PushXml(context, BulkApi.SendV1(this, context, "GET", context.ll("jobid") + "/batch/" + context.ll("batchid"), null, null), "/batchInfo");
+            BulkApi.PushXml(context, BulkApi.SendV1(this, context, "GET", context.GetInput("jobid") + "/batch/" + context.GetInput("batchid"), null, null), "/batchInfo");
         }
     }
 }

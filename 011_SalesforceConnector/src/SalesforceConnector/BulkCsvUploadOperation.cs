@@ -11,15 +11,15 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string jobId = context.ll("jobid");
+            string jobId = context.GetInput("jobid");
             if (StringUtil.IsNullOrEmpty(jobId))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "JobId", "UploadJobDataV2");
             }
-            string csv = context.ll("csvdata");
-            if (StringUtil.IsNullOrEmpty(csv) && !StringUtil.IsNullOrEmpty(context.ll("csvfilepath")))
+            string csv = context.GetInput("csvdata");
+            if (StringUtil.IsNullOrEmpty(csv) && !StringUtil.IsNullOrEmpty(context.GetInput("csvfilepath")))
             {
-                csv = System.Text.Encoding.UTF8.GetString(FileReader.T(context, context.ll("csvfilepath"), 2));
+                csv = System.Text.Encoding.UTF8.GetString(FileReader.T(context, context.GetInput("csvfilepath"), 2));
             }
             BulkApi.SendV2(this, context, "PUT", "/jobs/ingest/" + jobId + "/batches", csv, "text/csv");
             context.BC("Success", "true");

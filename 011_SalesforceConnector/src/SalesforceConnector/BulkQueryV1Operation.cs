@@ -12,12 +12,12 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string job = BulkApi.SendV1(this, context, "POST", "", BulkApi.JobXml("jobInfo", "operation", "query", "object", context.ll("objectname"), "contentType", "CSV"), null);
+            string job = BulkApi.SendV1(this, context, "POST", "", BulkApi.JobXml("jobInfo", "operation", "query", "object", context.GetInput("objectname"), "contentType", "CSV"), null);
             string jobId = BulkApi.Value(job, "/jobInfo/id");
-            string batch = BulkApi.SendV1(this, context, "POST", jobId + "/batch", context.ll("query"), "text/csv; charset=UTF-8");
+            string batch = BulkApi.SendV1(this, context, "POST", jobId + "/batch", context.GetInput("query"), "text/csv; charset=UTF-8");
             string batchId = BulkApi.Value(batch, "/batchInfo/id");
-            int timeout = StringUtil.GetInteger(context.ll("bulkquerytimeout"), 25) * 60 * 1000;
-            int interval = StringUtil.GetInteger(context.ll("bulkpollinginterval"), 500);
+            int timeout = StringUtil.GetInteger(context.GetInput("bulkquerytimeout"), 25) * 60 * 1000;
+            int interval = StringUtil.GetInteger(context.GetInput("bulkpollinginterval"), 500);
             long deadline = Clock.M() + timeout;
             while (true)
             {

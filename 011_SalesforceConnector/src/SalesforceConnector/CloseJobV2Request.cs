@@ -11,12 +11,12 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string jobId = context.ll("jobid");
+            string jobId = context.GetInput("jobid");
             if (StringUtil.IsNullOrEmpty(jobId))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "JobId", "CloseJobV2");
             }
-            string state = StringUtil.Coalesce(context.ll("state"), "UploadComplete");
+            string state = StringUtil.Coalesce(context.GetInput("state"), "UploadComplete");
             BulkApi.PushJson(context, BulkApi.SendV2(this, context, "PATCH", "/jobs/ingest/" + jobId, "{\"state\":\"" + state + "\"}", null));
         }
     }

@@ -37,7 +37,7 @@ namespace SalesforceConnector
       // lowered for the case-sensitive comparisons below.
       originalTableName = tableName = RequestParams.GetValue("tableName");
       tableName = tableName != null ? tableName.ToLower() : tableName;
-      string lString2 = a.ll("ColumnName");
+      string lString2 = a.GetInput("ColumnName");
       objectName = tableName;
       RequestParams.SetValue("fieldname", lString2);
       useBulkApi = StringUtil.GetBoolean(Connection.GetConnectionProperty("usebulkapi"), false);

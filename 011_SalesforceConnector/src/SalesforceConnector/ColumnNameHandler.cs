@@ -18,7 +18,7 @@ namespace SalesforceConnector
 
         public void Execute(CommandContext context)
         {
-            string objectName = StringUtil.Coalesce(context.ll("objectname"), context.ll("tablename"));
+            string objectName = StringUtil.Coalesce(context.GetInput("objectname"), context.GetInput("tablename"));
             if (StringUtil.IsNullOrEmpty(objectName))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "ObjectName", "DescribeObject");

@@ -219,8 +219,8 @@ namespace SalesforceConnector
         public static bool Kh(CommandContext context)
         {
             IDataConnection connection = (IDataConnection)context.lC("connection");
-            string catalog = context.ll("catalogname");
-            string schema = context.ll("schemaname");
+            string catalog = context.GetInput("catalogname");
+            string schema = context.GetInput("schemaname");
             return (string.IsNullOrEmpty(catalog) || StringUtil.EqualsIgnoreCase(catalog, connection.GetCatalogName()))
                 && (string.IsNullOrEmpty(schema) || StringUtil.EqualsIgnoreCase(schema, connection.GetSchemaName()));
         }

@@ -24,12 +24,12 @@ namespace SalesforceConnector
       this.Initialize(context);
       if (Connection is IAuditContext)
       {
-        ((IAuditContext)Connection).i(context.ll("ConstraintType"), "UploadContentDocument");
+        ((IAuditContext)Connection).i(context.GetInput("ConstraintType"), "UploadContentDocument");
       }
       DataRow2[] tempRows = new DataRow2[0];
       try
       {
-        tempRows = ((IAuditContext)Connection).Kd().M(context.ll("ContentDocumentTempTable"));
+        tempRows = ((IAuditContext)Connection).Kd().M(context.GetInput("ContentDocumentTempTable"));
       }
       catch (System.Exception)
       {

@@ -9,17 +9,17 @@ internal class ContentDownloadCommand:ICommand,IExecutionContext {
     StringUtil.NC(context.lw(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
     var localPath="";
-    if (StringUtil.IsNullOrEmpty(context.ll("localpath"))) {
+    if (StringUtil.IsNullOrEmpty(context.GetInput("localpath"))) {
       localPath=new DirectoryReader(".").c();
     } else {
-      localPath=context.ll("localpath");
+      localPath=context.GetInput("localpath");
     }
     do {
-      if (!StringUtil.IsNullOrEmpty(context.ll("Id"))) {
-        request.SetValue("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE ContentDocumentId = '"+StringUtil.dL(context.ll("Id"))+"' AND IsLatest = true");
+      if (!StringUtil.IsNullOrEmpty(context.GetInput("Id"))) {
+        request.SetValue("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE ContentDocumentId = '"+StringUtil.dL(context.GetInput("Id"))+"' AND IsLatest = true");
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
-      } else if (!StringUtil.IsNullOrEmpty(context.ll("Title"))) {
-        request.SetValue("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE Title = '"+StringUtil.dL(context.ll("Title"))+"' AND IsLatest = true");
+      } else if (!StringUtil.IsNullOrEmpty(context.GetInput("Title"))) {
+        request.SetValue("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE Title = '"+StringUtil.dL(context.GetInput("Title"))+"' AND IsLatest = true");
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
       } else if (StringUtil.IsNullOrEmpty(nextPage)) {
         request.SetValue("query","SELECT Title,FileExtension,VersionData FROM ContentVersion WHERE IsLatest = true");

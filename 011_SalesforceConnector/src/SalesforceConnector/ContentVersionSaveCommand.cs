@@ -6,9 +6,9 @@ internal class ContentVersionSaveCommand:ICommand {
   public void Execute(CommandContext context) {
     DataRow2 request=context.lP();
     StringUtil.NC(context.lw(),request,false);
-    var objectId=context.ll("objectId");
-    var id=context.ll("id");
-    var localPath=context.ll("localPath");
+    var objectId=context.GetInput("objectId");
+    var id=context.GetInput("id");
+    var localPath=context.GetInput("localPath");
     var documentIds=GetContentDocumentIds(context,request,objectId);
     if (StringUtil.IsNullOrEmpty(id)) {
       foreach (var documentId in documentIds) {

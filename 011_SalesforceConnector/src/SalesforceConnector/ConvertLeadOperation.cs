@@ -13,7 +13,7 @@ namespace SalesforceConnector
 
         public void Execute(CommandContext context)
         {
-            if (StringUtil.IsNullOrEmpty(context.ll("leadid")))
+            if (StringUtil.IsNullOrEmpty(context.GetInput("leadid")))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "LeadId", "ConvertLead");
             }
@@ -22,7 +22,7 @@ namespace SalesforceConnector
                 TextBuilder lead = new TextBuilder("<leadConverts>");
                 foreach (string field in Fields)
                 {
-                    string value = context.ll(field);
+                    string value = context.GetInput(field);
                     if (!StringUtil.IsNullOrEmpty(value)) lead.du("<").du(field).du(">").du(StringUtil.XmlEscape(value)).du("</").du(field).du(">");
                 }
                 lead.du("</leadConverts>");

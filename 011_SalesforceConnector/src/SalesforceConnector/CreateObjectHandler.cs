@@ -11,13 +11,13 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string body = context.ll("soapbody");
+            string body = context.GetInput("soapbody");
             if (StringUtil.IsNullOrEmpty(body))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "SoapBody", "Metadata");
             }
             string xml = body.Replace("<metadata xsi:type=", "<metadata xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xsi:type=");
-            string method = StringUtil.Coalesce(context.ll("method"), "create");
+            string method = StringUtil.Coalesce(context.GetInput("method"), "create");
             SoapCall.Run(this, context, SoapCall.Metadata, true, method + "Metadata", c => c.V(xml), "/Envelope/Body/" + method + "MetadataResponse/result", this);
         }
 

@@ -10,7 +10,7 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string jobId = context.ll("jobid");
+            string jobId = context.GetInput("jobid");
             if (StringUtil.IsNullOrEmpty(jobId))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "JobId", "DeleteJobV2");

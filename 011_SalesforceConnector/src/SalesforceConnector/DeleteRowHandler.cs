@@ -16,7 +16,7 @@ namespace SalesforceConnector
                 throw ErrorFactory2.L("QueryException", "The 'id' input attribute must be specified.");
             }
             k = context;
-            ExecuteOperation(context, "delete", context.ll("objectname"));
+            ExecuteOperation(context, "delete", context.GetInput("objectname"));
         }
     }
 }

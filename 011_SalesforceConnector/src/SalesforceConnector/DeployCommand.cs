@@ -68,7 +68,7 @@ internal class DeployCommand:ICommand,IExecutionContext {
             }
           }
           try {
-            if (StringUtil.IsNullOrEmpty(context.ll(""))) {
+            if (StringUtil.IsNullOrEmpty(context.GetInput(""))) {
               System.Threading.Thread.Sleep(delay);
               delay*=2;
             }
@@ -84,7 +84,7 @@ internal class DeployCommand:ICommand,IExecutionContext {
     } while (!StringUtil.IsNullOrEmpty(request.GetValue("id")));
   }
   private string ReadZipFileAsBase64() {
-    var zipFile=new DirectoryReader(context.ll("FullPath"));
+    var zipFile=new DirectoryReader(context.GetInput("FullPath"));
     if ((!zipFile.o()||!zipFile.Z())) {
       throw ErrorFactory2.L("","Cannot find the zip file to deploy. Looking for "+zipFile.c());
     }

@@ -10,24 +10,24 @@ internal class DocumentDownloadCommand:ICommand,IExecutionContext {
     StringUtil.NC(context.lw(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
     request.SetValue("timeout","0");
-    if (StringUtil.IsNullOrEmpty(context.ll("localpath"))) {
+    if (StringUtil.IsNullOrEmpty(context.GetInput("localpath"))) {
       localpath=new DirectoryReader(".").c();
     } else {
-      localpath=context.ll("localpath");
+      localpath=context.GetInput("localpath");
     }
     do {
-      if (!StringUtil.IsNullOrEmpty(context.ll("Id"))) {
-        request.SetValue("query","SELECT Name,Body FROM Document WHERE Id = '"+StringUtil.dL(context.ll("Id"))+"'");
+      if (!StringUtil.IsNullOrEmpty(context.GetInput("Id"))) {
+        request.SetValue("query","SELECT Name,Body FROM Document WHERE Id = '"+StringUtil.dL(context.GetInput("Id"))+"'");
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
-      } else if (!StringUtil.IsNullOrEmpty(context.ll("Name"))) {
+      } else if (!StringUtil.IsNullOrEmpty(context.GetInput("Name"))) {
         var folderClause="";
-        if (!StringUtil.IsNullOrEmpty(context.ll("Folderid"))) {
-          folderClause=" AND Folderid = '"+StringUtil.dL(context.ll("Folderid"))+"'";
+        if (!StringUtil.IsNullOrEmpty(context.GetInput("Folderid"))) {
+          folderClause=" AND Folderid = '"+StringUtil.dL(context.GetInput("Folderid"))+"'";
         }
-        request.SetValue("query","SELECT Name,Body FROM Document WHERE Name = '"+StringUtil.dL(context.ll("Name"))+"' "+folderClause);
+        request.SetValue("query","SELECT Name,Body FROM Document WHERE Name = '"+StringUtil.dL(context.GetInput("Name"))+"' "+folderClause);
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
-      } else if (!StringUtil.IsNullOrEmpty(context.ll("Folderid"))) {
-        request.SetValue("query","SELECT Name,Body FROM Document WHERE Folderid = '"+StringUtil.dL(context.ll("Folderid"))+"'");
+      } else if (!StringUtil.IsNullOrEmpty(context.GetInput("Folderid"))) {
+        request.SetValue("query","SELECT Name,Body FROM Document WHERE Folderid = '"+StringUtil.dL(context.GetInput("Folderid"))+"'");
         ((IRequestExecutor)context).Kv(new QueryRequestHandler(),request,this);
       } else if (StringUtil.IsNullOrEmpty(nextPage)) {
         request.SetValue("query","SELECT Name,Body FROM Document");

@@ -23,12 +23,12 @@ namespace SalesforceConnector
       this.Initialize(context);
       if (Connection is IAuditContext)
       {
-        ((IAuditContext)Connection).i(context.ll("ConstraintType"), "UploadDocument");
+        ((IAuditContext)Connection).i(context.GetInput("ConstraintType"), "UploadDocument");
       }
       DataRow2[] tempRows = new DataRow2[0];
       try
       {
-        tempRows = ((IAuditContext)Connection).Kd().M(context.ll("DocumentTempTable"));
+        tempRows = ((IAuditContext)Connection).Kd().M(context.GetInput("DocumentTempTable"));
       }
       catch (System.Exception)
       {

@@ -12,7 +12,7 @@ namespace SalesforceConnector
         public void Execute(CommandContext context)
         {
             k = context;
-            ExecuteOperation(context, "getDeleted", StringUtil.Coalesce(context.ll("objectname"), context.ll("tablename")));
+            ExecuteOperation(context, "getDeleted", StringUtil.Coalesce(context.GetInput("objectname"), context.GetInput("tablename")));
         }
     }
 }

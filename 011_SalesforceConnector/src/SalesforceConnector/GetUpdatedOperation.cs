@@ -11,13 +11,13 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string objectType = StringUtil.Coalesce(context.ll("objecttype"), context.ll("objectname"));
+            string objectType = StringUtil.Coalesce(context.GetInput("objecttype"), context.GetInput("objectname"));
             if (StringUtil.IsNullOrEmpty(objectType))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "ObjectType", "GetUpdated");
             }
-            string start = DateValue.Q(context.ll("startdate")).ae("");
-            string end = DateValue.Q(context.ll("enddate")).ae("");
+            string start = DateValue.Q(context.GetInput("startdate")).ae("");
+            string end = DateValue.Q(context.GetInput("enddate")).ae("");
             SoapCall.Run(this, context, SoapCall.Enterprise, false, "getUpdated", c =>
             {
                 c.Q("sObjectType", objectType);

@@ -12,7 +12,7 @@ namespace SalesforceConnector
     public void Execute(CommandContext a)
     {
       this.Initialize(a);
-      foreach (ColumnInfo colinfo in ConnectionStringParser2.M(Connection, (string) null, (string) null, a.ll("tablename")))
+      foreach (ColumnInfo colinfo in ConnectionStringParser2.M(Connection, (string) null, (string) null, a.GetInput("tablename")))
       {
         if (StringUtil.GetBoolean(colinfo.GetExtraInfo("isindexed"), false))
         {

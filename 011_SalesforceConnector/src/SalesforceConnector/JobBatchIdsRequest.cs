@@ -10,7 +10,7 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string jobId = StringUtil.Coalesce(context.ll("id"), context.ll("jobid"));
+            string jobId = StringUtil.Coalesce(context.GetInput("id"), context.GetInput("jobid"));
             BulkApi.PushXml(context, BulkApi.SendV1(this, context, "GET", jobId + "/batch", null, null), "/batchInfoList/batchInfo");
         }
     }

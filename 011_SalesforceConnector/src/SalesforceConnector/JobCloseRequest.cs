@@ -10,7 +10,7 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string jobId = StringUtil.Coalesce(context.ll("id"), context.ll("jobid"));
+            string jobId = StringUtil.Coalesce(context.GetInput("id"), context.GetInput("jobid"));
             if (StringUtil.IsNullOrEmpty(jobId))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "JobId", "CloseJob");

@@ -12,12 +12,12 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string jobId = context.ll("jobid");
+            string jobId = context.GetInput("jobid");
             if (StringUtil.IsNullOrEmpty(jobId))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "JobId", "JobRecordResultsV2");
             }
-            string state = StringUtil.Coalesce(context.ll("recordstate"), "Successful");
+            string state = StringUtil.Coalesce(context.GetInput("recordstate"), "Successful");
             state = StringUtil.EqualsIgnoreCase(state, "Failed") ? "failedResults" : StringUtil.EqualsIgnoreCase(state, "Unprocessed") ? "unprocessedrecords" : StringUtil.EqualsIgnoreCase(state, "Successful") ? "successfulResults" : state;
             BulkApi.PushCsv(context, BulkApi.SendV2(this, context, "GET", "/jobs/ingest/" + jobId + "/" + state + "/", null, null));
         }

@@ -11,8 +11,8 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string objectType = context.ll("objecttype");
-            string master = context.ll("masterrecordid");
+            string objectType = context.GetInput("objecttype");
+            string master = context.GetInput("masterrecordid");
             if (StringUtil.IsNullOrEmpty(objectType) || StringUtil.IsNullOrEmpty(master))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", StringUtil.IsNullOrEmpty(objectType) ? "ObjectType" : "MasterRecordId", "Merge");

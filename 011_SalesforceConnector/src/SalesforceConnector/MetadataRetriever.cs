@@ -55,9 +55,9 @@ namespace SalesforceConnector {
                         if (StringUtil.EqualsIgnoreCase(response.o("status"), "succeeded"))
                         {
                             string fileName = "retrieveResults.zip";
-                            if (!StringUtil.IsNullOrEmpty(context.ll("DownloadLocation")))
+                            if (!StringUtil.IsNullOrEmpty(context.GetInput("DownloadLocation")))
                             {
-                                fileName = context.ll("DownloadLocation") + "/" + fileName;
+                                fileName = context.GetInput("DownloadLocation") + "/" + fileName;
                             }
                             FileReader.W(context, StringUtil.AR(response.o("zipFile")), fileName, 2);
                             DirectoryReader file = new DirectoryReader(fileName);
@@ -77,7 +77,7 @@ namespace SalesforceConnector {
                     }
                     try
                     {
-                        if (StringUtil.IsNullOrEmpty(context.ll("")))
+                        if (StringUtil.IsNullOrEmpty(context.GetInput("")))
                         {
                             System.Threading.Thread.Sleep(delay);
                             delay *= 2;

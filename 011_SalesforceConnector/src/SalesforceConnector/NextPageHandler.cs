@@ -12,7 +12,7 @@ namespace SalesforceConnector
         public void Execute(CommandContext context)
         {
             PageProvider pages = context.lC("pageprovider") as PageProvider;
-            if (pages != null) pages.au(context.ll("nextpage"));
+            if (pages != null) pages.au(context.GetInput("nextpage"));
         }
     }
 }

@@ -16,29 +16,29 @@ namespace SalesforceConnector
         public void Execute(CommandContext context)
         {
             k = context;
-            string grant = StringUtil.Coalesce(context.ll("GrantType"), "CODE").ToUpperInvariant();
+            string grant = StringUtil.Coalesce(context.GetInput("GrantType"), "CODE").ToUpperInvariant();
             System.Text.StringBuilder form = new System.Text.StringBuilder();
             if (grant == "REFRESH")
             {
                 Add(form, "grant_type", "refresh_token");
-                Add(form, "refresh_token", context.ll("refresh_token"));
+                Add(form, "refresh_token", context.GetInput("refresh_token"));
             }
             else if (grant == "PASSWORD")
             {
                 Add(form, "grant_type", "password");
-                Add(form, "username", context.ll("user"));
-                Add(form, "password", context.ll("password") + context.ll("accesstoken"));
+                Add(form, "username", context.GetInput("user"));
+                Add(form, "password", context.GetInput("password") + context.GetInput("accesstoken"));
             }
             else
             {
                 Add(form, "grant_type", "authorization_code");
-                Add(form, "code", context.ll("verifier"));
-                Add(form, "redirect_uri", context.ll("callback_url"));
+                Add(form, "code", context.GetInput("verifier"));
+                Add(form, "redirect_uri", context.GetInput("callback_url"));
             }
-            Add(form, "client_id", context.ll("oauth_client_id"));
-            Add(form, "client_secret", context.ll("oauth_client_secret"));
+            Add(form, "client_id", context.GetInput("oauth_client_id"));
+            Add(form, "client_secret", context.GetInput("oauth_client_secret"));
             HttpRequest request = new HttpRequest(context.lw());
-            request.Nr(StringUtil.Coalesce(context.ll("OAuthAccessTokenUrl"), DefaultTokenUrl));
+            request.Nr(StringUtil.Coalesce(context.GetInput("OAuthAccessTokenUrl"), DefaultTokenUrl));
             request.lS("application/x-www-form-urlencoded");
             HttpRequestWriter writer = new HttpRequestWriter(request);
             string reply;
@@ -53,7 +53,7 @@ namespace SalesforceConnector
             }
             DataRow2 token = BulkApi.PushJsonQuiet(reply);
             context.BC("OAuthAccessToken", token.GetValue("access_token"));
-            context.BC("OAuthRefreshToken", StringUtil.Coalesce(token.GetValue("refresh_token"), context.ll("refresh_token")));
+            context.BC("OAuthRefreshToken", StringUtil.Coalesce(token.GetValue("refresh_token"), context.GetInput("refresh_token")));
             context.BC("ExpiresIn", StringUtil.Coalesce(token.GetValue("expires_in"), "7200"));
             context.BC("OAuthServerUrl", token.GetValue("instance_url"));
             context.ll();

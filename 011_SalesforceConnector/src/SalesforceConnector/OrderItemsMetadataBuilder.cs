@@ -12,7 +12,7 @@ namespace SalesforceConnector
     public void Execute(CommandContext a)
     {
       this.Initialize(a);
-      string lString = a.ll("tableName");
+      string lString = a.GetInput("tableName");
       if (StringUtil.EqualsIgnoreCase(lString, "OrderItemsREST"))
       {
         // Both describe URLs replace everything from "/services/" in the server URL, using

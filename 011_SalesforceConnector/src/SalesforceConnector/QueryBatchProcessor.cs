@@ -6,12 +6,12 @@ namespace SalesforceConnector {
         void ICommand.Execute(CommandContext context) { ProcessRequest(context); }
         public void ProcessRequest(CommandContext context) {
             ExecutionContext = context;
-            skipErrors = StringUtil.GetBoolean(ExecutionContext.ll("skiperrors"), false);
+            skipErrors = StringUtil.GetBoolean(ExecutionContext.GetInput("skiperrors"), false);
             parameters = ExecutionContext.lP();
             StringUtil.NC(ExecutionContext.lw(), parameters, false);
-            string batchId = ExecutionContext.ll("batchid");
-            string resultId = ExecutionContext.ll("resultid");
-            string nextPage = ExecutionContext.ll("rows@next");
+            string batchId = ExecutionContext.GetInput("batchid");
+            string resultId = ExecutionContext.GetInput("resultid");
+            string nextPage = ExecutionContext.GetInput("rows@next");
             if (!StringUtil.IsNullOrEmpty(nextPage)) {
                 nextPage = ResumeFromNextPage(resultId, nextPage);
             }
@@ -27,10 +27,10 @@ namespace SalesforceConnector {
         }
 
         private void ValidateInput() {
-            string chunkSize = ExecutionContext.ll("chunksize");
-            string batchId = ExecutionContext.ll("batchid");
-            string jobId = ExecutionContext.ll("jobid");
-            string query = ExecutionContext.ll("query");
+            string chunkSize = ExecutionContext.GetInput("chunksize");
+            string batchId = ExecutionContext.GetInput("batchid");
+            string jobId = ExecutionContext.GetInput("jobid");
+            string query = ExecutionContext.GetInput("query");
             if (StringUtil.IsNullOrEmpty(batchId) || StringUtil.IsNullOrEmpty(jobId)) {
                 if (StringUtil.IsNullOrEmpty(query)) {
                     throw new ApiException("Query batch invalid input", "Query or BatchId and JobId should be specified : order to execute this stored procedure.");
@@ -43,7 +43,7 @@ namespace SalesforceConnector {
         }
 
         private void ValidateQuery() {
-            string query = ExecutionContext.ll("Query");
+            string query = ExecutionContext.GetInput("Query");
             if (StringUtil.IsNullOrEmpty(query)) {
                 return;
             }
@@ -213,7 +213,7 @@ namespace SalesforceConnector {
         }
 
         private void CloseJob(string jobId) {
-            if (StringUtil.IsNullOrEmpty(ExecutionContext.ll("jobid")) && !jobClosed) {
+            if (StringUtil.IsNullOrEmpty(ExecutionContext.GetInput("jobid")) && !jobClosed) {
                 try {
                     parameters.SetValue("id", jobId);
                     ExecutionContext.Bq(new JobCloseRequest(), parameters);

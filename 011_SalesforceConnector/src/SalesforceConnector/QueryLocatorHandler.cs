@@ -11,7 +11,7 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string locator = context.ll("querylocator");
+            string locator = context.GetInput("querylocator");
             if (StringUtil.IsNullOrEmpty(locator))
             {
                 throw ErrorFactory2.L("QueryException", "The 'querylocator' input attribute must be specified.");

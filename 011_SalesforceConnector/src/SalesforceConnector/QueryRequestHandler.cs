@@ -11,7 +11,7 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            if (StringUtil.IsNullOrEmpty(context.ll("query")))
+            if (StringUtil.IsNullOrEmpty(context.GetInput("query")))
             {
                 throw ErrorFactory2.L("QueryException", "The 'query' input attribute must be specified.");
             }

@@ -7,7 +7,7 @@ namespace SalesforceConnector
 		public virtual void Execute(CommandContext proc)
 		{
 			Initialize(proc);
-			string objectName = proc.ll("objectName");
+			string objectName = proc.GetInput("objectName");
 			if (StringUtil.IsNullOrEmpty(objectName))
 			{
 				EvdeFen.Sql.TableInfo[] tables;

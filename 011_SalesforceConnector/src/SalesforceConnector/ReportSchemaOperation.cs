@@ -13,12 +13,12 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            string reportId = context.ll("reportid");
+            string reportId = context.GetInput("reportid");
             if (StringUtil.IsNullOrEmpty(reportId))
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "ReportId", "CreateReportSchema");
             }
-            if (!StringUtil.GetBoolean(context.ll("creatingschema"), false))
+            if (!StringUtil.GetBoolean(context.GetInput("creatingschema"), false))
             {
                 RunReport(context, reportId);
                 return;
@@ -43,7 +43,7 @@ namespace SalesforceConnector
 
         private void RunReport(CommandContext context, string reportId)
         {
-            string body = context.ll("customReportPostData");
+            string body = context.GetInput("customReportPostData");
             string reply = BulkApi.SendV2(this, context, StringUtil.IsNullOrEmpty(body) ? "GET" : "POST", "/analytics/reports/" + reportId + "?includeDetails=true", StringUtil.IsNullOrEmpty(body) ? null : body, null);
             System.Collections.Generic.Dictionary<string, object> document = (System.Collections.Generic.Dictionary<string, object>)new System.Web.Script.Serialization.JavaScriptSerializer().DeserializeObject(reply);
             object[] columns = (object[])((System.Collections.Generic.Dictionary<string, object>)document["reportMetadata"])["detailColumns"];

@@ -13,7 +13,7 @@ namespace SalesforceConnector
 			Initialize(proc);
 			StringUtil.NC(proc.lw(), RequestParams, false);
 
-			operationName = proc.ll("operationname");
+			operationName = proc.GetInput("operationname");
 			bool skip = !StringUtil.IsNullOrEmpty(operationName);
 			if (!skip)
 			{
@@ -98,7 +98,7 @@ namespace SalesforceConnector
 				skip = !(Connection is IAuditContext);
 				if (!skip)
 				{
-					((IAuditContext)Connection).i(proc.ll("ConstraintType"), operationName);
+					((IAuditContext)Connection).i(proc.GetInput("ConstraintType"), operationName);
 				}
 
 				skip = !StringUtil.EqualsIgnoreCase(operationName, "SalesforceRefreshSession");
@@ -112,7 +112,7 @@ namespace SalesforceConnector
 				if (!skip)
 				{
 					string GrantType;
-					GrantType = StringUtil.Coalesce(proc.ll("GrantType"), StringUtil.Coalesce(Connection.GetConnectionProperty("OAuthGrantType"), "CODE"));
+					GrantType = StringUtil.Coalesce(proc.GetInput("GrantType"), StringUtil.Coalesce(Connection.GetConnectionProperty("OAuthGrantType"), "CODE"));
 					RequestParams.SetValue("GrantType", GrantType);
 				}
 				value = SalesforceStatementProcessor.CreateOperation(operationName);

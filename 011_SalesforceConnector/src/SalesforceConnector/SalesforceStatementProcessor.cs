@@ -29,7 +29,7 @@ namespace SalesforceConnector
 			Connection = (EvdeFen.Sql.IDataConnection)a.lC("connection");
 			ConnectionObject = Connection.GetConnectionProperty("connectionobject");
 			Logger = Connection.GetLogger();
-			ParsedStatement = ((NativeConnection)Connection).OnView(a.ll("Query"), (EvdeFen.Sql.SqlParser)ExecutionContext.lC("query"));
+			ParsedStatement = ((NativeConnection)Connection).OnView(a.GetInput("Query"), (EvdeFen.Sql.SqlParser)ExecutionContext.lC("query"));
 			EvdeFen.Sql.IDataStatement d = (EvdeFen.Sql.IDataStatement)a.lC("statement");
 			bool e = false;
 			if (d != null)
@@ -51,7 +51,7 @@ namespace SalesforceConnector
 			RequestParams = a.lP();
 			StringUtil.NC(a.lw(), RequestParams, false);
 			string m = "xml";
-			if (StringUtil.GetBoolean(a.ll("UseReportAPI"), false))
+			if (StringUtil.GetBoolean(a.GetInput("UseReportAPI"), false))
 			{
 				m = "json";
 			}
@@ -2124,7 +2124,7 @@ namespace SalesforceConnector
 			string d = RequestParams.GetValue("batchdownloaddir");
 			this.CurrentOperation = ExecutionContext.BJ(a, RequestParams);
 			this.CurrentOperation.dl(1);
-			int e = StringUtil.GetInteger(ExecutionContext.ll("BulkQueryTimeout"), 20) * 60;
+			int e = StringUtil.GetInteger(ExecutionContext.GetInput("BulkQueryTimeout"), 20) * 60;
 			this.CurrentOperation.dd(e);
 			this.CurrentOperation.dP(15);
 			ConnectionStore h = (IteratorStateStore)ExecutionContext.lC("statestore");

@@ -5,10 +5,10 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
   public void Execute(CommandContext context) {
     Initialize(context);
     if ((Connection as IAuditContext)!=null) {
-      ((IAuditContext)Connection).i(context.ll("ConstraintType"),"CreateSchema");
+      ((IAuditContext)Connection).i(context.GetInput("ConstraintType"),"CreateSchema");
     }
-    var tableName=context.ll("TableName");
-    var sOQL=context.ll("SOQL");
+    var tableName=context.GetInput("TableName");
+    var sOQL=context.GetInput("SOQL");
     var locationDir=((IAuditContext)Connection).Gi();
     if (StringUtil.IsNullOrEmpty(tableName)) {
       throw ErrorFactory2.L("300","The attribute {0} is required by {1}.","TableName","CreateSchema");
@@ -66,7 +66,7 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
     if (resultColumns.n()<1) {
       throw new ApiException("500","No results returned. Cannot build schema file.");
     }
-    var description=context.ll("TableDescription");
+    var description=context.GetInput("TableDescription");
     if (description==null||description.Equals("")) {
       description="A view for a predefined SOQL query.";
     }

@@ -17,7 +17,7 @@ namespace SalesforceConnector
             IAuditContext connectionProperties = (IAuditContext)container.lC("connection");
             bool isSandbox = StringUtil.GetBoolean(connectionProperties.GetConnectionProperty("usesandbox"), StringUtil.GetBoolean(connectionProperties.GetConnectionProperty("UseSalesforceSandbox"), false));
             inputs.SetValue("SSLEnabledProtocols", "0xFC0");
-            inputs.SetValue("iterator@key", container.ll("iterator@key"));
+            inputs.SetValue("iterator@key", container.GetInput("iterator@key"));
 
             string loginUrl = "";
             if (string.IsNullOrEmpty(inputs.GetValue("")) && !String.IsNullOrEmpty(connectionProperties.GetConnectionProperty("authscheme")))
@@ -336,17 +336,17 @@ namespace SalesforceConnector
             StringUtil.NC(context.lw(), RequestParams, false);
             if (Connection is IAuditContext)
             {
-                ((IAuditContext)Connection).i(context.ll("ConstraintType"), "UploadDocument");
+                ((IAuditContext)Connection).i(context.GetInput("ConstraintType"), "UploadDocument");
             }
             RequestParams.SetValue("connectionobject", ConnectionObject);
             RequestParams.SetValue("creatingschema", "true");
             ((IRequestExecutor)context).Kv(new ReportSchemaOperation(), RequestParams, this);
             string outputFolder;
-            outputFolder = StringUtil.IsNullOrEmpty(ExecutionContext.ll("outputfolder")) ? ((IAuditContext)Connection).Gi() : ExecutionContext.ll("outputfolder");
-            string reportName = ExecutionContext.ll("reportname");
+            outputFolder = StringUtil.IsNullOrEmpty(ExecutionContext.GetInput("outputfolder")) ? ((IAuditContext)Connection).Gi() : ExecutionContext.GetInput("outputfolder");
+            string reportName = ExecutionContext.GetInput("reportname");
 
-            string description = ExecutionContext.ll("description") == null ? "" : ExecutionContext.ll("description");
-            string reportId = ExecutionContext.ll("reportid");
+            string description = ExecutionContext.GetInput("description") == null ? "" : ExecutionContext.GetInput("description");
+            string reportId = ExecutionContext.GetInput("reportid");
             if (StringUtil.IsNullOrEmpty(outputFolder))
             {
                 throw ErrorFactory2.L("CreateReportSchemaException", "An output folder was not specified. If the OutputFolder input is not set, the Location connection property will be used.");

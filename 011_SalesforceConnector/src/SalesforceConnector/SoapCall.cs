@@ -26,7 +26,7 @@ namespace SalesforceConnector
             string envelope = client.L();
             operation.errorBuilder = new TextBuilder();
             operation.hasErrors = false;
-            operation.throwSoapErrors = StringUtil.GetBoolean(context.ll("throwsoaperrors"), true);
+            operation.throwSoapErrors = StringUtil.GetBoolean(context.GetInput("throwsoaperrors"), true);
             SoapRequest request = new SoapRequest(context);
             request.i(handler ?? operation);
             try
@@ -58,7 +58,7 @@ namespace SalesforceConnector
             string server = operation.serverUrl ?? "";
             int index = server.IndexOf("/services/", StringComparison.OrdinalIgnoreCase);
             string root = index < 0 ? server.TrimEnd('/') : server.Substring(0, index);
-            string version = StringUtil.Coalesce(context.ll("apiversion"), "50.0");
+            string version = StringUtil.Coalesce(context.GetInput("apiversion"), "50.0");
             return root + "/services/data/v" + version + path;
         }
     }

@@ -28,13 +28,13 @@ namespace SalesforceConnector {
         if (soapClient == null) {
           soapClient = new SoapClient(context);
         }
-        String user = context.ll("user");
-        String password = context.ll("password");
-        if (!StringUtil.IsNullOrEmpty(context.ll("accesstoken")))
+        String user = context.GetInput("user");
+        String password = context.GetInput("password");
+        if (!StringUtil.IsNullOrEmpty(context.GetInput("accesstoken")))
         {
-          password += context.ll("accesstoken");
+          password += context.GetInput("accesstoken");
         }
-        String authScheme = context.ll("");
+        String authScheme = context.GetInput("");
         if (!StringUtil.IsNullOrEmpty(authScheme) && (!StringUtil.EqualsIgnoreCase("auto", authScheme) && !StringUtil.EqualsIgnoreCase("basic", authScheme)))
         {
           error = StringUtil.dH("Login failed: {0} authentication failed.", authScheme);
@@ -51,8 +51,8 @@ namespace SalesforceConnector {
 
             soapClient.HQ("urn:enterprise.soap.sforce.com");
 
-            soapClient.HA(context.ll("loginurl"));
-            AddCallOptions(soapClient, context.ll("calloptionsclient"));
+            soapClient.HA(context.GetInput("loginurl"));
+            AddCallOptions(soapClient, context.GetInput("calloptionsclient"));
             soapClient.R(true);
             soapClient.D();
             String envelope = soapClient.L();
@@ -109,9 +109,9 @@ namespace SalesforceConnector {
         string resultPath = null;
         bool hasMultipleRows = false;
         bool hasCustomBody = false;
-        if (!StringUtil.IsNullOrEmpty(context.ll("soapbody")))
+        if (!StringUtil.IsNullOrEmpty(context.GetInput("soapbody")))
         {
-          soapClient.V(context.ll("soapbody"));
+          soapClient.V(context.GetInput("soapbody"));
           hasCustomBody = true;
         }
         if (action.Equals("add"))
@@ -134,9 +134,9 @@ namespace SalesforceConnector {
             }
             else
             {
-              if (!StringUtil.IsNullOrEmpty(context.ll("XMLBatchContent")) && !ignoreBatchContent)
+              if (!StringUtil.IsNullOrEmpty(context.GetInput("XMLBatchContent")) && !ignoreBatchContent)
               {
-                soapClient.E(context.ll("XMLBatchContent"));
+                soapClient.E(context.GetInput("XMLBatchContent"));
               }
               else
               {
@@ -153,7 +153,7 @@ namespace SalesforceConnector {
             soapClient.y("update");
             if (context.lP("id") == 1)
             {
-              soapClient.E("<ns:Id>" + StringUtil.XmlEscape(context.ll("id")) + "</ns:Id>");
+              soapClient.E("<ns:Id>" + StringUtil.XmlEscape(context.GetInput("id")) + "</ns:Id>");
               WriteSObjects(context, objectName);
             }
             else
@@ -178,7 +178,7 @@ namespace SalesforceConnector {
               }
             }
             soapClient.y("upsert");
-            soapClient.g("externalIDFieldName", context.ll("externalidcolumn"));
+            soapClient.g("externalIDFieldName", context.GetInput("externalidcolumn"));
             if (hasMultipleRows)
             {
               this.WriteSObjectsWithIds(context, objectName);
@@ -192,7 +192,7 @@ namespace SalesforceConnector {
         }
         else if (action.Equals("delete"))
         {
-          bool isUndelete = StringUtil.GetBoolean(context.ll("isUndelete"), false);
+          bool isUndelete = StringUtil.GetBoolean(context.GetInput("isUndelete"), false);
           if (!hasCustomBody)
           {
             soapClient.y(isUndelete ? "undelete" : "delete");
@@ -216,13 +216,13 @@ namespace SalesforceConnector {
           if (!hasCustomBody)
           {
             soapClient.y("query");
-            if (!StringUtil.IsNullOrEmpty(context.ll("batchsize"))) {
+            if (!StringUtil.IsNullOrEmpty(context.GetInput("batchsize"))) {
               headers = soapClient.i();
-              headers = headers + "<QueryOptions><batchSize>" + StringUtil.XmlEscape(context.ll("batchsize"))
+              headers = headers + "<QueryOptions><batchSize>" + StringUtil.XmlEscape(context.GetInput("batchsize"))
                 + "</batchSize></QueryOptions>";
               soapClient.M(headers);
             }
-            soapClient.Q("queryString", context.ll("query"));
+            soapClient.Q("queryString", context.GetInput("query"));
           }
           resultPath = "/soapenv:Envelope/soapenv:Body/queryResponse/result/records";
         }
@@ -232,8 +232,8 @@ namespace SalesforceConnector {
           {
             soapClient.y("getDeleted");
             soapClient.Q("sObjectType", objectName);
-            soapClient.Q("startDate", context.ll("startdate"));
-            soapClient.Q("endDate", context.ll("enddate"));
+            soapClient.Q("startDate", context.GetInput("startdate"));
+            soapClient.Q("endDate", context.GetInput("enddate"));
           }
           resultPath = "/soapenv:Envelope/soapenv:Body/getDeletedResponse/result/deletedRecords";
         }
@@ -246,17 +246,17 @@ namespace SalesforceConnector {
         headers = headers
             + "<SessionHeader xmlns=\"urn:enterprise.soap.sforce.com\"><sessionId>"
             + sessionId + "</sessionId></SessionHeader>";
-        if (!StringUtil.IsNullOrEmpty(context.ll("AllOrNone")) && StringUtil.GetBoolean(context.ll("AllOrNone"), false))
+        if (!StringUtil.IsNullOrEmpty(context.GetInput("AllOrNone")) && StringUtil.GetBoolean(context.GetInput("AllOrNone"), false))
         {
           headers = headers
               + "<AllOrNoneHeader><allOrNone>"
-              + StringUtil.GetBoolean(context.ll("AllOrNone"), false) + "</allOrNone></AllOrNoneHeader>";
+              + StringUtil.GetBoolean(context.GetInput("AllOrNone"), false) + "</allOrNone></AllOrNoneHeader>";
         }
-        if (!StringUtil.IsNullOrEmpty(context.ll("calloptionsclient")))
+        if (!StringUtil.IsNullOrEmpty(context.GetInput("calloptionsclient")))
         {
           headers = headers
               + "<CallOptions xmlns=\"urn:enterprise.soap.sforce.com\"><client>"
-              + StringUtil.XmlEscape(context.ll("calloptionsclient")) + "</client></CallOptions>";
+              + StringUtil.XmlEscape(context.GetInput("calloptionsclient")) + "</client></CallOptions>";
         }
         soapClient.M(headers);
         soapClient.R(true);
@@ -265,7 +265,7 @@ namespace SalesforceConnector {
         soapClient.R(false);
         errorBuilder = new TextBuilder();
         hasErrors = false;
-        this.throwSoapErrors = StringUtil.GetBoolean(context.ll("throwsoaperrors"), true);
+        this.throwSoapErrors = StringUtil.GetBoolean(context.GetInput("throwsoaperrors"), true);
         SoapRequest request = new SoapRequest(context);
         request.p("text/xml; charset=utf-8");
         request.i((IResponseHandler) (this));
@@ -306,7 +306,7 @@ namespace SalesforceConnector {
         for (int i = 0; i < columns.Length; ++i)
         {
           String column = columns[i];
-          if (StringUtil.IsNullOrEmpty(context.ll(column)))
+          if (StringUtil.IsNullOrEmpty(context.GetInput(column)))
           {
             soapClient.E(
                 "<ns:fieldsToNull>"
@@ -318,8 +318,8 @@ namespace SalesforceConnector {
                 .E("<ns:"
                     + StringUtil.XmlEscape(column.Substring(4))
                     + ">"
-                    + (column.EndsWith("__r") ? context.ll(column) : StringUtil
-                        .XmlEscape(context.ll(column))) + "</ns:"
+                    + (column.EndsWith("__r") ? context.GetInput(column) : StringUtil
+                        .XmlEscape(context.GetInput(column))) + "</ns:"
                     + StringUtil.XmlEscape(column.Substring(4)) + ">");
           }
         }
@@ -334,16 +334,16 @@ namespace SalesforceConnector {
           soapClient.E("<ns:" + StringUtil.XmlEscape(relationshipName) + " xsi:type='ns:" + StringUtil.XmlEscape(fieldType) + "'> <ns:" + StringUtil.XmlEscape(externalFieldName) + ">"
               + StringUtil.XmlEscape(fieldValue) + "</ns:" + StringUtil.XmlEscape(externalFieldName) + "></ns:" + StringUtil.XmlEscape(relationshipName) + ">");
         }
-        if (StringUtil.IsNullOrEmpty(context.ll("fileData")))
+        if (StringUtil.IsNullOrEmpty(context.GetInput("fileData")))
         {
-          if (!StringUtil.IsNullOrEmpty(context.ll("file")))
+          if (!StringUtil.IsNullOrEmpty(context.GetInput("file")))
           {
-            soapClient.E("<ns:Body>" + EncodeAttachment(context, context.ll("file")) + "</ns:Body>");
+            soapClient.E("<ns:Body>" + EncodeAttachment(context, context.GetInput("file")) + "</ns:Body>");
           }
         }
         else
         {
-          soapClient.E("<ns:Body>" + context.ll("fileData") + "</ns:Body>");
+          soapClient.E("<ns:Body>" + context.GetInput("fileData") + "</ns:Body>");
         }
       }
       public void WriteSObjectsWithIds(CommandContext context, String objectType)
@@ -422,16 +422,16 @@ namespace SalesforceConnector {
             }
             soapClient.E("</sObjects>");
           }
-        if (StringUtil.IsNullOrEmpty(context.ll("fileData")))
+        if (StringUtil.IsNullOrEmpty(context.GetInput("fileData")))
         {
-          if (!StringUtil.IsNullOrEmpty(context.ll("file")))
+          if (!StringUtil.IsNullOrEmpty(context.GetInput("file")))
           {
-            soapClient.E("<ns:Body>" + EncodeAttachment(context, context.ll("file")) + "</ns:Body>");
+            soapClient.E("<ns:Body>" + EncodeAttachment(context, context.GetInput("file")) + "</ns:Body>");
           }
         }
         else
         {
-          soapClient.E("<ns:Body>" + context.ll("fileData") + "</ns:Body>");
+          soapClient.E("<ns:Body>" + context.GetInput("fileData") + "</ns:Body>");
         }
       }
       public void AddCallOptions(SoapClient client, String callOptionsClient)
@@ -504,10 +504,10 @@ namespace SalesforceConnector {
         if (soapClient == null) {
           soapClient = new SoapClient(context);
         }
-        if (!StringUtil.IsNullOrEmpty(context.ll("serverurl")) &&
-        		      !StringUtil.IsNullOrEmpty(context.ll("sessionid"))) {
-          serverUrl = context.ll("serverurl");
-          sessionId = context.ll("sessionid");
+        if (!StringUtil.IsNullOrEmpty(context.GetInput("serverurl")) &&
+        		      !StringUtil.IsNullOrEmpty(context.GetInput("sessionid"))) {
+          serverUrl = context.GetInput("serverurl");
+          sessionId = context.GetInput("sessionid");
         } else if (StringUtil.IsNullOrEmpty(sessionId) || StringUtil.IsNullOrEmpty(serverUrl)) {
           Login(context);
         }
@@ -516,7 +516,7 @@ namespace SalesforceConnector {
       protected internal PassthroughOptions CreateRequestOptions()
       {
         PassthroughOptions options = new PassthroughOptions(base.k);
-        bool basicCount = StringUtil.GetBoolean(base.k.ll("passthroughbasiccount"), false);
+        bool basicCount = StringUtil.GetBoolean(base.k.GetInput("passthroughbasiccount"), false);
         if (basicCount)
         {
           options.W();

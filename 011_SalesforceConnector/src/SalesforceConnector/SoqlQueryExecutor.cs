@@ -41,7 +41,7 @@ namespace SalesforceConnector
 
 			// The saved "rows@next" value is the paging cursor; when set, this call continues a
 			// query already started rather than building a new one.
-			this.nextRows = base.ExecutionContext.ll("rows@next");
+			this.nextRows = base.ExecutionContext.GetInput("rows@next");
 
 			RestoreIterator();
 
@@ -176,7 +176,7 @@ namespace SalesforceConnector
 				throw ErrorFactory2.L("300", "Only Tables can be used as DDL targets.");
 			}
 
-			string soql = context.ll("SOQL");
+			string soql = context.GetInput("SOQL");
 
 			// A SOQL value in the WHERE criteria overrides the one passed in the context.
 			if (ParsedStatement != null && !StringUtil.IsNullOrEmpty(ConnectionStringParser2.wn(ParsedStatement.GetSelect().GetCriteria(), "SOQL")))
@@ -254,9 +254,9 @@ namespace SalesforceConnector
 				}
 			}
 
-			if ((context.ll("OriginalTableName") != null))
+			if ((context.GetInput("OriginalTableName") != null))
 			{
-				tableName = context.ll("OriginalTableName");
+				tableName = context.GetInput("OriginalTableName");
 
 				// With suffix stripping on, "Account__c" becomes "Account" so the name matches the
 				// stripped table list.

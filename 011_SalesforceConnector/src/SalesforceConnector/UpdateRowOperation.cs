@@ -54,7 +54,7 @@ namespace SalesforceConnector
           }
           string columnName = column.GetColumnName().ToLower();
           string fieldName = SalesforceStatementProcessor.ResolveFieldName(StripCustomSuffix, column, columnName);
-          EvdeFen.Sql.ColumnInfo definition = ConnectionStringParser2.V(ExecutionContext, ExecutionContext.ll("table")).W(columnName);
+          EvdeFen.Sql.ColumnInfo definition = ConnectionStringParser2.V(ExecutionContext, ExecutionContext.GetInput("table")).W(columnName);
           // A non-nullable column of data type 3 with an empty value is skipped rather than sent
           // empty.
           if (!definition.GetIsNullable() && definition.GetDataType() == 3 && StringUtil.IsNullOrEmpty(values.U(columnName)))

@@ -11,12 +11,12 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            if (StringUtil.IsNullOrEmpty(context.ll("objectname")))
+            if (StringUtil.IsNullOrEmpty(context.GetInput("objectname")))
             {
                 throw ErrorFactory2.L("QueryException", "The 'objectname' input attribute must be specified.");
             }
             k = context;
-            ExecuteOperation(context, "upsert", context.ll("objectname"));
+            ExecuteOperation(context, "upsert", context.GetInput("objectname"));
         }
     }
 }
