@@ -9,8 +9,6 @@ namespace SalesforceConnector
         /// <summary>The row a called operation last handed to the sink; it is the output row until pushed.</summary>
         private DataRow2 current;
 
-        public string Bu(string name, int index) { return GetInput(name, index); }
-
         /// <summary>Pushes the output row and starts an empty one.</summary>
         public void ll()
         {

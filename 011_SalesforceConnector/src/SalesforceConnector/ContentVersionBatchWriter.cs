@@ -12,20 +12,20 @@ namespace SalesforceConnector
             int attachmentRequestIndex = 0;
             ItemList<string[]> fileList = new ItemList<string[]>();
             ItemList<ContentEntry> attachmentList = new ItemList<ContentEntry>();
-            while (!(string.IsNullOrEmpty(saveData.Bu("FolderPath", i)) && string.IsNullOrEmpty(saveData.Bu("FullPath", i)) && string.IsNullOrEmpty(saveData.Bu("Base64Data", i))))
+            while (!(string.IsNullOrEmpty(saveData.GetInput("FolderPath", i)) && string.IsNullOrEmpty(saveData.GetInput("FullPath", i)) && string.IsNullOrEmpty(saveData.GetInput("Base64Data", i))))
             {
-                string folderPath = saveData.Bu("FolderPath", i);
-                if (!(!string.IsNullOrEmpty(saveData.Bu("Base64Data", i)) || string.IsNullOrEmpty(folderPath) || string.IsNullOrEmpty(saveData.Bu("FullPath", i))))
+                string folderPath = saveData.GetInput("FolderPath", i);
+                if (!(!string.IsNullOrEmpty(saveData.GetInput("Base64Data", i)) || string.IsNullOrEmpty(folderPath) || string.IsNullOrEmpty(saveData.GetInput("FullPath", i))))
                 {
                     throw new ConnectorException("Please specify either a folderpath or fullpath and not both.");
                 }
-                if (!(!string.IsNullOrEmpty(saveData.Bu("Base64Data", i)) || !string.IsNullOrEmpty(folderPath) || !string.IsNullOrEmpty(saveData.Bu("FullPath", i))))
+                if (!(!string.IsNullOrEmpty(saveData.GetInput("Base64Data", i)) || !string.IsNullOrEmpty(folderPath) || !string.IsNullOrEmpty(saveData.GetInput("FullPath", i))))
                 {
                     throw new ConnectorException("Please specify either a folderpath or fullpath or the base64Data with the file type.");
                 }
                 DataRow2 attachmentRecord = saveData.lP();
-                attachmentRecord.SetValue("Base64Data", saveData.Bu("Base64Data", i));
-                attachmentRecord.SetValue("FileExtension", saveData.Bu("FileExtension", i));
+                attachmentRecord.SetValue("Base64Data", saveData.GetInput("Base64Data", i));
+                attachmentRecord.SetValue("FileExtension", saveData.GetInput("FileExtension", i));
                 attachmentRecord.SetValue("isBatchUpload", "true");
                 if (!string.IsNullOrEmpty(folderPath))
                 {
@@ -33,7 +33,7 @@ namespace SalesforceConnector
                 }
                 else
                 {
-                    fileList.Add(new string[] { saveData.Bu("title", i), saveData.Bu("FullPath", i) });
+                    fileList.Add(new string[] { saveData.GetInput("title", i), saveData.GetInput("FullPath", i) });
                 }
                 for (int fileListIndex = 0; fileListIndex < fileList.Ih(); fileListIndex++)
                 {

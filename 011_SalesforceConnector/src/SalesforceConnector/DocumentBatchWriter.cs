@@ -12,20 +12,20 @@ namespace SalesforceConnector
             int attachmentRequestIndex = 0;
             ItemList<string[]> fileList = new ItemList<string[]>();
             ItemList<DocumentEntry> attachmentList = new ItemList<DocumentEntry>();
-            while (!string.IsNullOrEmpty(saveData.Bu("FolderId", i)))
+            while (!string.IsNullOrEmpty(saveData.GetInput("FolderId", i)))
             {
-                string folderPath = saveData.Bu("FolderPath", i);
-                if (!(string.IsNullOrEmpty(folderPath) || string.IsNullOrEmpty(saveData.Bu("FullPath", i))))
+                string folderPath = saveData.GetInput("FolderPath", i);
+                if (!(string.IsNullOrEmpty(folderPath) || string.IsNullOrEmpty(saveData.GetInput("FullPath", i))))
                 {
                     throw new ConnectorException("Please specify either a folderpath or fullpath and not both for object with index [" + i + "].");
                 }
-                if (!(!string.IsNullOrEmpty(saveData.Bu("base64data", i)) || !string.IsNullOrEmpty(folderPath) || !string.IsNullOrEmpty(saveData.Bu("FullPath", i))))
+                if (!(!string.IsNullOrEmpty(saveData.GetInput("base64data", i)) || !string.IsNullOrEmpty(folderPath) || !string.IsNullOrEmpty(saveData.GetInput("FullPath", i))))
                 {
                     throw new ConnectorException("Please specify either a folderpath or fullpath for object with index [" + i + "].");
                 }
                 DataRow2 attachmentRecord = saveData.lP();
-                attachmentRecord.SetValue("FolderId", saveData.Bu("FolderId", i));
-                attachmentRecord.SetValue("Base64Data", saveData.Bu("Base64Data", i));
+                attachmentRecord.SetValue("FolderId", saveData.GetInput("FolderId", i));
+                attachmentRecord.SetValue("Base64Data", saveData.GetInput("Base64Data", i));
                 attachmentRecord.SetValue("isBatchUpload", "true");
                 if (!string.IsNullOrEmpty(folderPath))
                 {
@@ -33,7 +33,7 @@ namespace SalesforceConnector
                 }
                 else
                 {
-                    fileList.Add(new string[] { saveData.Bu("Name", i), saveData.Bu("FullPath", i) });
+                    fileList.Add(new string[] { saveData.GetInput("Name", i), saveData.GetInput("FullPath", i) });
                 }
                 for (int fileListIndex = 0; fileListIndex < fileList.Ih(); fileListIndex++)
                 {

@@ -23,7 +23,7 @@ namespace SalesforceConnector
                 request.du(StringUtil.XmlEscape(objectType)).du("\" xmlns:ns=\"urn:sobject.enterprise.soap.sforce.com\"><ns:Id>").du(StringUtil.XmlEscape(master)).du("</ns:Id></masterRecord>");
                 for (int i = 0; i < context.lP("recordtomergeids"); i++)
                 {
-                    foreach (string id in StringUtil.dL(context.Bu("recordtomergeids", i), ","))
+                    foreach (string id in StringUtil.dL(context.GetInput("recordtomergeids", i), ","))
                     {
                         if (id.Trim().Length > 0) request.du("<recordToMergeIds>").du(StringUtil.XmlEscape(id.Trim())).du("</recordToMergeIds>");
                     }

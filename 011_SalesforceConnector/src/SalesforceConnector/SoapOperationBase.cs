@@ -198,7 +198,7 @@ namespace SalesforceConnector {
             soapClient.y(isUndelete ? "undelete" : "delete");
             for (int i = 0; i < context.lP("id"); ++i)
             {
-              soapClient.Q("ids", context.Bu("id", i));
+              soapClient.Q("ids", context.GetInput("id", i));
             }
             if (context.lP("id") > 1)
             {
@@ -376,7 +376,7 @@ namespace SalesforceConnector {
                 + "' xmlns:ns='urn:sobject.enterprise.soap.sforce.com'>");
             if (writeIds)
             {
-              soapClient.E("<ns:Id>" + StringUtil.XmlEscape(context.Bu("id", row)) + "</ns:Id>");
+              soapClient.E("<ns:Id>" + StringUtil.XmlEscape(context.GetInput("id", row)) + "</ns:Id>");
             }
             for (int i = 0; i < columns.Length; ++i)
             {
@@ -384,12 +384,12 @@ namespace SalesforceConnector {
                 continue;
               }
               string column = columns[i];
-              string value = context.Bu(column, row);
+              string value = context.GetInput(column, row);
               if (StringUtil.IsNullOrEmpty(value))
               {
                 if (context.lP("null:" + column.Substring(4)) > row
-                    && !StringUtil.IsNullOrEmpty(context.Bu("null:" + column.Substring(4), row))
-                    && context.Bu("null:" + column.Substring(4), row).Equals(
+                    && !StringUtil.IsNullOrEmpty(context.GetInput("null:" + column.Substring(4), row))
+                    && context.GetInput("null:" + column.Substring(4), row).Equals(
                         "true"))
                 {
                   soapClient.E("<ns:fieldsToNull>"
@@ -526,7 +526,7 @@ namespace SalesforceConnector {
           String[] outputColumns = new String[base.k.lP("passthroughoutputcols")];
           for (int i = 0; i < outputColumns.Length; ++i)
           {
-            outputColumns[i] = base.k.Bu("passthroughoutputcols", i);
+            outputColumns[i] = base.k.GetInput("passthroughoutputcols", i);
           }
           options.x(outputColumns);
         }
