@@ -118,7 +118,7 @@ namespace SalesforceConnector
           context.BC("filename", fileName);
           context.BC("body", base64Data);
           context.BC("contenttype", contentType);
-          context.ll();
+          context.EndRow();
         }
         else if (lightningMode)
         {
@@ -141,7 +141,7 @@ namespace SalesforceConnector
           // the list is then cleared for the next call.
           IResponseRecord record = (IResponseRecord)ResultRows.V(0);
           context.BC("id", record.o("id"));
-          context.ll();
+          context.EndRow();
           ResultRows.Clear();
         }
       }
@@ -159,7 +159,7 @@ namespace SalesforceConnector
           if (!StringUtil.IsNullOrEmpty(id))
           {
             context.BC(columnName, id);
-            context.ll();
+            context.EndRow();
           }
         }
       }
@@ -207,7 +207,7 @@ namespace SalesforceConnector
       if (linked)
       {
         context.BC("Id", contentDocumentId);
-        context.ll();
+        context.EndRow();
       }
     }
     private static bool CreateDocumentLink(CommandContext context, DataRow2 input, string contentDocumentId)

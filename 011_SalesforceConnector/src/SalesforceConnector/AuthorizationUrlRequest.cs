@@ -20,7 +20,7 @@ namespace SalesforceConnector
             if (!StringUtil.IsNullOrEmpty(context.GetInput("scope"))) url.Append("&scope=").Append(Uri.EscapeDataString(context.GetInput("scope")));
             if (!StringUtil.IsNullOrEmpty(context.GetInput("state"))) url.Append("&state=").Append(Uri.EscapeDataString(context.GetInput("state")));
             context.BC("URL", url.ToString());
-            context.ll();
+            context.EndRow();
         }
     }
 }

@@ -66,7 +66,7 @@ namespace SalesforceConnector
                     }
                 }
                 if (handler != null) handler.OnJsonRecord(context);
-                else context.ll();
+                else context.EndRow();
             }
         }
 

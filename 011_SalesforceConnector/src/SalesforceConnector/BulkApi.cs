@@ -78,7 +78,7 @@ namespace SalesforceConnector
                 DataRow2 row = context.lG();
                 row.dm(false);
                 SoapRequest.Flatten(row, "", (System.Xml.XmlElement)node);
-                context.ll();
+                context.EndRow();
                 count++;
             }
             return count;
@@ -93,7 +93,7 @@ namespace SalesforceConnector
             BatchRequestBuilder.Flatten(row, "", document);
             DataRow2 copy = new DataRow2();
             copy.CopyFrom(row);
-            context.ll();
+            context.EndRow();
             return copy;
         }
 
@@ -119,7 +119,7 @@ namespace SalesforceConnector
                 {
                     row.SetValue(header[c], lines[i][c]);
                 }
-                context.ll();
+                context.EndRow();
             }
             return lines.Count - 1;
         }

@@ -24,7 +24,7 @@ namespace SalesforceConnector
             BulkApi.SendV2(this, context, "PUT", "/jobs/ingest/" + jobId + "/batches", csv, "text/csv");
             context.BC("Success", "true");
             context.BC("JobId", jobId);
-            context.ll();
+            context.EndRow();
         }
     }
 }

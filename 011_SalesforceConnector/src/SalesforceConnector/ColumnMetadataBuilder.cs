@@ -443,7 +443,7 @@ namespace SalesforceConnector
           context.BC("IsPseudoColumn", "true");
           context.BC("IsReadOnly", "false");
           context.BC("Description", str4.EndsWith("ExternalFieldName") ? "Specifies the external field name of the '" + text + "' polymorphic field to use in an INSERT/UPDATE/UPSERT statement" : "Specifies the type of the '" + text + "' polymorphic field to use in an INSERT/UPDATE/UPSERT statement.");
-          context.ll();
+          context.EndRow();
         }
       }
     }
@@ -526,7 +526,7 @@ namespace SalesforceConnector
       a.BC("IsPseudoColumn", "true");
       a.BC("IsReadOnly", "false");
       a.BC("Description", lString2);
-      a.ll();
+      a.EndRow();
     }
 
     private string GetNumericScale(DataRow2 a)

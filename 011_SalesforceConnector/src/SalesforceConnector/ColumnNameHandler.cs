@@ -46,7 +46,7 @@ namespace SalesforceConnector
                 row.SetValue("childtableRelatedFields", relatedFields.ToString());
                 row.SetValue("cascadeDeletes", cascadeDeletes.ToString());
                 row.SetValue("deprecatedAndHiddens", deprecated.ToString());
-                context.ll();
+                context.EndRow();
             }
         }
 

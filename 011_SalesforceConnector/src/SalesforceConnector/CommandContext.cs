@@ -10,7 +10,7 @@ namespace SalesforceConnector
         private DataRow2 current;
 
         /// <summary>Pushes the output row and starts an empty one.</summary>
-        public void ll()
+        public void EndRow()
         {
             DataRow2 row = lG();
             PushItem(row);
@@ -31,11 +31,8 @@ namespace SalesforceConnector
 
         public void AddColumn(string name, string value) { BC(name, value); }
 
-        /// <summary>Pushes the output row.</summary>
-        public void EndRow() { ll(); }
-
         /// <summary>Pushes the output row: the row of the column (or item) named, with its description.</summary>
-        public void BF(string name, string description) { ll(); }
+        public void BF(string name, string description) { EndRow(); }
 
         public void SetParameter(string name, object value) { SetObject(name, value); }
 

@@ -18,7 +18,7 @@ namespace SalesforceConnector
         {
             DataRow2 row = context.lG();
             row.SetValue("tablename", row.GetValue("name"));
-            context.ll();
+            context.EndRow();
         }
 
         void IResponseHandler.HandleResults(ItemList<DataRow2> rows)

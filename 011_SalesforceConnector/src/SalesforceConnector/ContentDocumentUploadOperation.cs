@@ -107,7 +107,7 @@ namespace SalesforceConnector
           // From a path the title already holds the extension; otherwise it is added, e.g.
           // "report" and "pdf" give "report.pdf".
           context.BC("pathonclient", fromFullPath ? title : (title + "." + extension));
-          context.ll();
+          context.EndRow();
         }
         else
         {
@@ -126,7 +126,7 @@ namespace SalesforceConnector
           ((IRequestExecutor)context).Kv(new AddRecordOperation(), RequestParams, this);
           IResponseRecord record = (IResponseRecord)ResultRows.V(0);
           context.BC("id", record.o("id"));
-          context.ll();
+          context.EndRow();
           ResultRows.Clear();
         }
       }
@@ -140,7 +140,7 @@ namespace SalesforceConnector
           if (!StringUtil.IsNullOrEmpty(id))
           {
             context.BC(columnName, id);
-            context.ll();
+            context.EndRow();
           }
         }
       }

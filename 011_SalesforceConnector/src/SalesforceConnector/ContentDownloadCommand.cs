@@ -38,7 +38,7 @@ internal class ContentDownloadCommand:ICommand,IExecutionContext {
           context.BC("filename",fileName);
           context.BC("fullpath",fullPath);
           nextPage=row.o("rows@next");
-          context.ll();
+          context.EndRow();
         }
       }
       versions.Clear();

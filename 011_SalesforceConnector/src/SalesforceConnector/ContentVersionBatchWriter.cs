@@ -61,7 +61,7 @@ namespace SalesforceConnector
             }
             string xmlBatch = getXMLBatch(attachmentList, "ContentVersion");
             saveData.BC("XMLBatchContent", xmlBatch);
-            saveData.ll();
+            saveData.EndRow();
         }
 
         private void writeXMLTag(string fieldName, string fieldValue, TextBuilder xmlBuilder)

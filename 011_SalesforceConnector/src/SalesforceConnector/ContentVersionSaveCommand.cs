@@ -39,7 +39,7 @@ internal class ContentVersionSaveCommand:ICommand {
       FileReader.W(context,StringUtil.AR(versionData),path,2);
       context.BC("FileName",StringUtil.c(path));
       context.BC("FullPath",path);
-      context.ll();
+      context.EndRow();
     } catch (System.IO.IOException ex) {
       throw new ConnectorException(StringUtil.GetErrorMessage(ex));
     }

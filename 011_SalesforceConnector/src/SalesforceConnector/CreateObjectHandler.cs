@@ -28,7 +28,7 @@ namespace SalesforceConnector
             {
                 throw new ApiException(StringUtil.Coalesce(row.GetValue("errors_statusCode"), "MetadataException"), StringUtil.Coalesce(row.GetValue("errors_message"), "The metadata call failed for " + row.GetValue("fullName") + "."));
             }
-            context.ll();
+            context.EndRow();
         }
 
         void IResponseHandler.HandleResults(ItemList<DataRow2> rows) { }

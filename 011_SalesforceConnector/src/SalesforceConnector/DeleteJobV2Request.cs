@@ -17,7 +17,7 @@ namespace SalesforceConnector
             }
             BulkApi.SendV2(this, context, "DELETE", "/jobs/ingest/" + jobId, null, null);
             context.BC("Success", "true");
-            context.ll();
+            context.EndRow();
         }
     }
 }

@@ -120,7 +120,7 @@ namespace SalesforceConnector
 		{
 			string deletedRowId = row.GetValue("id");
 			ExecutionContext.BC("id", deletedRowId);
-			ExecutionContext.ll();
+			ExecutionContext.EndRow();
 		}
 	}
 }

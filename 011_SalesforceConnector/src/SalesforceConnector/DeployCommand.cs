@@ -62,7 +62,7 @@ internal class DeployCommand:ICommand,IExecutionContext {
               context.BC("numberTestErrors",result.o("numberTestErrors"));
               context.BC("numberTestsCompleted",result.o("numberTestsCompleted"));
               context.BC("numberTestsTotal",result.o("numberTestsTotal"));
-              context.ll();
+              context.EndRow();
               finished=true;
               break;
             }

@@ -17,7 +17,7 @@ internal class DeployStatusCommand:ICommand,IExecutionContext {
   }
   void IExecutionContext.OnRecord(DataRow2 row) { ReadResponse(row); }
   public void ReadResponse(DataRow2 row) {
-    this.context.ll();
+    this.context.EndRow();
   }
   public string GetRequestPath() {
     String path=null;

@@ -60,7 +60,7 @@ namespace SalesforceConnector
             }
             string xmlBatch = getXMLBatch(attachmentList, "Document");
             saveData.BC("XMLBatchContent", xmlBatch);
-            saveData.ll();
+            saveData.EndRow();
         }
 
         private void writeXMLTag(string fieldName, string fieldValue, TextBuilder xmlBuilder)

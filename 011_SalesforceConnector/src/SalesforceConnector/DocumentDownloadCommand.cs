@@ -46,7 +46,7 @@ internal class DocumentDownloadCommand:ICommand,IExecutionContext {
           context.BC("filename",fileName);
           context.BC("fullpath",fullPath);
           nextPage=row.o("rows@next");
-          context.ll();
+          context.EndRow();
         }
       }
       documents.Clear();

@@ -105,7 +105,7 @@ namespace SalesforceConnector
           context.BC("name", name);
           context.BC("body", base64Data);
           context.BC("contenttype", contentType);
-          context.ll();
+          context.EndRow();
         }
         else
         {
@@ -122,7 +122,7 @@ namespace SalesforceConnector
           ((IRequestExecutor)context).Kv(new AddRecordOperation(), RequestParams, this);
           IResponseRecord record = (IResponseRecord)ResultRows.V(0);
           context.BC("id", record.o("id"));
-          context.ll();
+          context.EndRow();
           ResultRows.Clear();
         }
       }
@@ -136,7 +136,7 @@ namespace SalesforceConnector
           if (!StringUtil.IsNullOrEmpty(id))
           {
             context.BC(columnName, id);
-            context.ll();
+            context.EndRow();
           }
         }
       }

@@ -140,7 +140,7 @@ namespace SalesforceConnector
       else
         a.BC("IsReadOnly", StringUtil.dB(!StringUtil.GetBoolean(lString8, false)));
       a.BC("IsCreateable", lString8);
-      a.ll();
+      a.EndRow();
     }
 
     public string GetDisplayName()

@@ -55,7 +55,7 @@ namespace SalesforceConnector
 					context.BC("TableName", column.GetTableName());
 					context.BC("ColumnName", column.GetColumnName());
 					context.BC("Formula", column.GetExtraInfo("calculatedformula"));
-					context.ll();
+					context.EndRow();
 				}
 			}
 		}

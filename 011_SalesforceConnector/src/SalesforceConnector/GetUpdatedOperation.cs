@@ -32,7 +32,7 @@ namespace SalesforceConnector
                 if (!(node is System.Xml.XmlElement) || node.LocalName != "ids") continue;
                 context.lG().dm(false);
                 context.BC("Id", node.InnerText);
-                context.ll();
+                context.EndRow();
             }
         }
 

@@ -28,7 +28,7 @@ namespace SalesforceConnector
           ExecutionContext.BC("IsKey", string.Concat(colinfo.GetIsKey()));
           ExecutionContext.BC("IndexType", string.Concat(3));
           ExecutionContext.BC("IndexSortOrder", "A");
-          ExecutionContext.ll();
+          ExecutionContext.EndRow();
         }
       }
     }

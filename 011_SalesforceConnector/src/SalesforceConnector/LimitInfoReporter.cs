@@ -20,7 +20,7 @@ namespace SalesforceConnector
 			row.SetValue("Current", limitInfo.U("current"));
 			row.SetValue("Limit", limitInfo.U("limit"));
 			row.SetValue("Type", limitInfo.U("type"));
-			proc.ll();
+			proc.EndRow();
 		}
 		public virtual string GetName()
 		{

@@ -64,14 +64,14 @@ namespace SalesforceConnector {
                             context.lG().dm(false);
                             context.BC("Success", response.o("status"));
                             context.BC("FullPath", file.c());
-                            context.ll();
+                            context.EndRow();
                             return;
                         }
                         if (StringUtil.EqualsIgnoreCase(response.o("status"), "failed"))
                         {
                             context.lG().dm(false);
                             context.BC("Success", response.o("status"));
-                            context.ll();
+                            context.EndRow();
                             return;
                         }
                     }

@@ -56,7 +56,7 @@ namespace SalesforceConnector
             context.BC("OAuthRefreshToken", StringUtil.Coalesce(token.GetValue("refresh_token"), context.GetInput("refresh_token")));
             context.BC("ExpiresIn", StringUtil.Coalesce(token.GetValue("expires_in"), "7200"));
             context.BC("OAuthServerUrl", token.GetValue("instance_url"));
-            context.ll();
+            context.EndRow();
         }
 
         private static void Add(System.Text.StringBuilder form, string name, string value)

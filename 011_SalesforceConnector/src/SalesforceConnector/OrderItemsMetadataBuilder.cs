@@ -26,7 +26,7 @@ namespace SalesforceConnector
         a.BC("CatalogName", Connection.GetCatalogName());
         a.BC("SchemaName", Connection.GetSchemaName());
         a.BC("TableName", "OrderItemsREST");
-        a.ll();
+        a.EndRow();
       }
       else
         a.Bt(new ColumnMetadataBuilder(), a.lw());
@@ -62,10 +62,10 @@ namespace SalesforceConnector
             a.BC("ColumnName", "Order" + str);
           a.BC("isOrderColumn", "true");
           a.BC("other:internalName", str);
-          a.ll();
+          a.EndRow();
         }
         else if (!flag)
-          a.ll();
+          a.EndRow();
         // The row is cleared after each field, including dropped ones, so values do not leak into
         // the next field.
         a.lG().dr(null);

@@ -122,7 +122,7 @@ namespace SalesforceConnector
 					context.BC("Order" + bufferedValues.Bh(index), bufferedValues.Bh(index + 1));
 				}
 
-				context.ll();
+				context.EndRow();
 			}
 		}
 

@@ -15,7 +15,7 @@ namespace SalesforceConnector {
         public void Release()
         {
             context.lG().dr(null);
-            context.ll();
+            context.EndRow();
             pageBuffer.Ne(buffer);
         }
         

@@ -16,7 +16,7 @@ namespace SalesforceConnector {
                 ExecutionContext.BC("picklist_label", field.IO("picklistvalues_label", index));
                 ExecutionContext.BC("picklist_value", field.IO("picklistvalues_value", index));
                 ExecutionContext.BC("id", columnName + "|" + ExecutionContext.lG().GetValue("picklist_value"));
-                ExecutionContext.ll();
+                ExecutionContext.EndRow();
             }
         }
     }

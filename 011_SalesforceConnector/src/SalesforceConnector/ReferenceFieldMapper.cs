@@ -61,7 +61,7 @@ namespace SalesforceConnector
 							context.BC("ReferencedTableName", referenceTo);
 							context.BC("SalesforceType", Column.GetExtraInfo("sf_type"));
 							context.BC("RelationshipName", Column.GetExtraInfo("relationshipName"));
-							context.ll();
+							context.EndRow();
 						}
 					}
 				}

@@ -37,7 +37,7 @@ namespace SalesforceConnector
                 context.BC("columnname", Convert.ToString(info.ContainsKey("label") ? info["label"] : column.Key));
                 context.BC("internalName", column.Key);
                 context.BC("datatype", Convert.ToString(info.ContainsKey("dataType") ? info["dataType"] : "string"));
-                context.ll();
+                context.EndRow();
             }
         }
 
@@ -61,7 +61,7 @@ namespace SalesforceConnector
                     object value = ((System.Collections.Generic.Dictionary<string, object>)cells[i])["value"];
                     context.BC(Convert.ToString(column.ContainsKey("label") ? column["label"] : columns[i]), value == null ? null : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
                 }
-                context.ll();
+                context.EndRow();
             }
         }
     }

@@ -51,12 +51,12 @@ internal class RowDeleteCommand:SalesforceStatementProcessor,ICommand,IExecution
       var row=(IResponseRecord)results.M(0);
       if (StringUtil.GetBoolean(row.o("success"),false)) {
         ExecutionContext.BC("@affectedrows","1");
-        ExecutionContext.ll();
+        ExecutionContext.EndRow();
         ExecutionContext.BC("id",row.o("id"));
-        ExecutionContext.ll();
+        ExecutionContext.EndRow();
       } else {
         ExecutionContext.BC("@affectedrows","0");
-        ExecutionContext.ll();
+        ExecutionContext.EndRow();
       }
     }
   }

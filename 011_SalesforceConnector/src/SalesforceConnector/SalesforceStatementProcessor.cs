@@ -1599,7 +1599,7 @@ namespace SalesforceConnector
 					if (!v)
 					{
 						ExecutionContext.BC("@affectedrows", string.Concat(cc));
-						ExecutionContext.ll();
+						ExecutionContext.EndRow();
 					}
 				}
 				else
@@ -1649,7 +1649,7 @@ namespace SalesforceConnector
 					if (!v)
 					{
 						ExecutionContext.BC("@affectedrows", string.Concat(cc));
-						ExecutionContext.ll();
+						ExecutionContext.EndRow();
 					}
 				}
 			}
@@ -2162,7 +2162,7 @@ namespace SalesforceConnector
 					throw;
 				}
 
-				ExecutionContext.ll();
+				ExecutionContext.EndRow();
 			}
 
 			PageProvider m = (PageProvider)ExecutionContext.lC("pageprovider");

@@ -16,7 +16,7 @@ namespace SalesforceConnector
             context.BC("sessionid", sessionId);
             context.BC("serverurl", serverUrl);
             context.BC("metadataserverurl", metadataServerUrl);
-            context.ll();
+            context.EndRow();
         }
     }
 }

@@ -294,7 +294,7 @@ namespace SalesforceConnector {
           }
           errorBuilder.du(". ");
         } else {
-          context.ll();
+          context.EndRow();
         }
       }
       public void WriteSObjects(CommandContext context, String objectType)
@@ -573,7 +573,7 @@ namespace SalesforceConnector {
           document.Rw(path);
         }
         if (document.c().LastIndexOf("/") == rootPath.LastIndexOf("/") && emitRows) {
-          context.ll();
+          context.EndRow();
         }
       }
       protected internal void AddAuditEntry(IAuditContext auditContext, String entryName, String entryValue)

@@ -69,7 +69,7 @@ namespace SalesforceConnector
                 copy.CopyFrom(row);
                 rows.Add(copy);
                 if (handler != null) handler.CollectErrors(context);
-                else context.ll();
+                else context.EndRow();
             }
             if (handler != null) handler.HandleResults(rows);
         }

@@ -618,7 +618,7 @@ namespace SalesforceConnector
 				context.BC("@isschema", "true");
 				context.BC("ColumnName", "COUNT");
 				context.BC("DataTypeName", "long");
-				context.ll();
+				context.EndRow();
 			}
 			else
 			{
@@ -658,7 +658,7 @@ namespace SalesforceConnector
 								context.BC("ColumnSize", string.Concat(column.Column.GetColumnSize()));
 							}
 
-							context.ll();
+							context.EndRow();
 						}
 
 						RequestParams.KN("passthroughoutputcols", column.Name, position);
@@ -747,7 +747,7 @@ namespace SalesforceConnector
 			// pages.
 			if (pageWriter == null)
 			{
-				base.ExecutionContext.ll();
+				base.ExecutionContext.EndRow();
 			}
 			else
 			{

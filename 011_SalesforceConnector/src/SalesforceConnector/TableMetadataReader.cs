@@ -40,7 +40,7 @@ namespace SalesforceConnector {
                     {
                         ExecutionContext.BC("Description", descriptions.Q(table.GetValue("internal")));
                     }
-                    ExecutionContext.ll();
+                    ExecutionContext.EndRow();
                 }
             }
             finally
@@ -58,7 +58,7 @@ namespace SalesforceConnector {
                 ExecutionContext.BC("BaseSchemaName", connection.GetSchemaName());
                 ExecutionContext.BC("TableType", "TABLE");
                 ExecutionContext.BC("SupportGetDeleted", "false");
-                ExecutionContext.ll();
+                ExecutionContext.EndRow();
             }
         }
         

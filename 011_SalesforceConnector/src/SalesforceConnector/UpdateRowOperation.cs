@@ -112,14 +112,14 @@ namespace SalesforceConnector
         if (StringUtil.GetBoolean(record.o("success"), false))
         {
           ExecutionContext.BC("@affectedrows", "1");
-          ExecutionContext.ll();
+          ExecutionContext.EndRow();
           ExecutionContext.BC("id", record.o("id"));
-          ExecutionContext.ll();
+          ExecutionContext.EndRow();
         }
         else
         {
           ExecutionContext.BC("@affectedrows", "0");
-          ExecutionContext.ll();
+          ExecutionContext.EndRow();
         }
       }
     }
