@@ -50,7 +50,7 @@ namespace SalesforceConnector
             string recordPath = recordPaths.Count == 0 ? "/json" : recordPaths.ItemAt(recordPaths.Count - 1);
             foreach (object record in Select(document, recordPath))
             {
-                DataRow2 row = context.lG();
+                DataRow2 row = context.GetCurrentRow();
                 row.dm(false);
                 Flatten(row, "", record);
                 if (columnMap != null)

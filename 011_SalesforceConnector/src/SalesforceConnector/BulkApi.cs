@@ -75,7 +75,7 @@ namespace SalesforceConnector
             foreach (System.Xml.XmlNode node in first.ParentNode.ChildNodes)
             {
                 if (!(node is System.Xml.XmlElement) || node.LocalName != first.LocalName) continue;
-                DataRow2 row = context.lG();
+                DataRow2 row = context.GetCurrentRow();
                 row.dm(false);
                 SoapRequest.Flatten(row, "", (System.Xml.XmlElement)node);
                 context.EndRow();
@@ -87,7 +87,7 @@ namespace SalesforceConnector
         /// <summary>Pushes the fields of a JSON reply (one object) as a row.</summary>
         public static DataRow2 PushJson(CommandContext context, string json)
         {
-            DataRow2 row = context.lG();
+            DataRow2 row = context.GetCurrentRow();
             row.dm(false);
             object document = new System.Web.Script.Serialization.JavaScriptSerializer().DeserializeObject(json);
             BatchRequestBuilder.Flatten(row, "", document);
@@ -113,7 +113,7 @@ namespace SalesforceConnector
             List<string> header = lines[0];
             for (int i = 1; i < lines.Count; i++)
             {
-                DataRow2 row = context.lG();
+                DataRow2 row = context.GetCurrentRow();
                 row.dm(false);
                 for (int c = 0; c < header.Count && c < lines[i].Count; c++)
                 {

@@ -96,7 +96,7 @@ namespace SalesforceConnector
                 if (!lY()) return null;
                 row = rows.Dequeue();
             }
-            DataRow2 output = owner.lG();
+            DataRow2 output = owner.GetCurrentRow();
             output.dm(false);
             output.CopyFrom(row);
             return row;

@@ -167,7 +167,7 @@ namespace SalesforceConnector
         return;
       }
       // Clears the current row so values from the previous field do not carry over.
-      context.lG().dr(null);
+      context.GetCurrentRow().dr(null);
       if (skipFormulaFields && StringUtil.GetBoolean(a.GetValue("calculated"), false))
         return;
       context.BC("relationshipnames", a.GetValue("relationshipnames"));
@@ -433,7 +433,7 @@ namespace SalesforceConnector
           text + "ExternalFieldName"
         })
         {
-          context.lG().dr(null);
+          context.GetCurrentRow().dr(null);
           context.BC("ColumnName", str4);
           context.BC("IsKey", "false");
           context.BC("IsNullable", "true");
@@ -603,7 +603,7 @@ namespace SalesforceConnector
     {
       if (this.metadataOverrides == null)
         return;
-      DataRow2 lMxq = context.lG();
+      DataRow2 lMxq = context.GetCurrentRow();
       string lString1 = lMxq.GetValue("internal");
       string lString2 = lMxq.GetValue("DataTypeName");
       string lString3 = (this.objectName + ":" + lString1).ToLower();

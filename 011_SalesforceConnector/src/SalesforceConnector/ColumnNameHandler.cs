@@ -36,7 +36,7 @@ namespace SalesforceConnector
             {
                 System.Xml.XmlElement field = node as System.Xml.XmlElement;
                 if (field == null || field.LocalName != "fields") continue;
-                DataRow2 row = context.lG();
+                DataRow2 row = context.GetCurrentRow();
                 row.dm(false);
                 SoapRequest.Flatten(row, "", field);
                 row.SetValue("objectname", objectName);
@@ -78,7 +78,7 @@ namespace SalesforceConnector
 
             public RelationshipCollector(ColumnNameHandler owner) { this.owner = owner; }
 
-            public void CollectErrors(CommandContext context) { owner.AddRelationship(context.lG()); }
+            public void CollectErrors(CommandContext context) { owner.AddRelationship(context.GetCurrentRow()); }
 
             public void HandleResults(ItemList<DataRow2> rows) { }
         }

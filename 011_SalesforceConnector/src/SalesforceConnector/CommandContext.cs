@@ -12,13 +12,13 @@ namespace SalesforceConnector
         /// <summary>Pushes the output row and starts an empty one.</summary>
         public void EndRow()
         {
-            DataRow2 row = lG();
+            DataRow2 row = GetCurrentRow();
             PushItem(row);
             if (current != null) current = null;
             else row.ClearAttrs(null);
         }
 
-        public void BC(string name, string value) { lG().SetValue(name, value); }
+        public void BC(string name, string value) { GetCurrentRow().SetValue(name, value); }
 
         public DataRow2 lP() { return CreateItem(); }
 
@@ -26,8 +26,6 @@ namespace SalesforceConnector
         public int lP(string name) { return GetInputCount(name); }
 
         public DataRow2 CreateRow() { return CreateItem(); }
-
-        public DataRow2 GetCurrentRow() { return lG(); }
 
         public void AddColumn(string name, string value) { BC(name, value); }
 
@@ -50,7 +48,7 @@ namespace SalesforceConnector
 
         public DataRow2 lw() { return GetInputItem(); }
 
-        public DataRow2 lG() { return current ?? GetOutputItem(); }
+        public DataRow2 GetCurrentRow() { return current ?? GetOutputItem(); }
 
         public object lC(string name) { return GetObject(name); }
 

@@ -16,7 +16,7 @@ namespace SalesforceConnector
 
         void IResponseHandler.CollectErrors(CommandContext context)
         {
-            DataRow2 row = context.lG();
+            DataRow2 row = context.GetCurrentRow();
             row.SetValue("tablename", row.GetValue("name"));
             context.EndRow();
         }

@@ -23,7 +23,7 @@ namespace SalesforceConnector
 
         void IResponseHandler.CollectErrors(CommandContext context)
         {
-            DataRow2 row = context.lG();
+            DataRow2 row = context.GetCurrentRow();
             if (!StringUtil.GetBoolean(row.GetValue("success"), true))
             {
                 throw new ApiException(StringUtil.Coalesce(row.GetValue("errors_statusCode"), "MetadataException"), StringUtil.Coalesce(row.GetValue("errors_message"), "The metadata call failed for " + row.GetValue("fullName") + "."));

@@ -51,7 +51,7 @@ internal class DeployCommand:ICommand,IExecutionContext {
         if (!StringUtil.IsNullOrEmpty(result.o("id"))) {
           if (!StringUtil.IsNullOrEmpty(result.o("status"))) {
             if (!(StringUtil.EqualsIgnoreCase(result.o("status"),"pending")||StringUtil.EqualsIgnoreCase(result.o("status"),"inprogress")||StringUtil.EqualsIgnoreCase(result.o("status"),"canceling"))) {
-              context.lG().dm(false);
+              context.GetCurrentRow().dm(false);
               context.BC("JobId",result.o("id"));
               context.BC("Success",result.o("success"));
               context.BC("Status",result.o("status"));

@@ -31,7 +31,7 @@ namespace SalesforceConnector
     void IJsonResponseHandler.OnJsonRecord(CommandContext context) { WriteColumn(context); }
     public void WriteColumn(CommandContext a)
     {
-      DataRow2 lMxq = a.lG();
+      DataRow2 lMxq = a.GetCurrentRow();
       bool flag = false;
       string lString1 = lMxq.GetValue("name");
       string lString2 = lMxq.GetValue("soaptype");

@@ -30,7 +30,7 @@ namespace SalesforceConnector
             foreach (System.Xml.XmlNode node in result.ChildNodes)
             {
                 if (!(node is System.Xml.XmlElement) || node.LocalName != "ids") continue;
-                context.lG().dm(false);
+                context.GetCurrentRow().dm(false);
                 context.BC("Id", node.InnerText);
                 context.EndRow();
             }

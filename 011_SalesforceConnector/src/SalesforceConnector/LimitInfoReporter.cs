@@ -15,7 +15,7 @@ namespace SalesforceConnector
 
 			NameDictionary<string, string> limitInfo = (NameDictionary<string, string>)LimitService.L(proc, "LimitInfo");
 			DataRow2 row;
-			row = proc.lG();
+			row = proc.GetCurrentRow();
 			row.dr(null);
 			row.SetValue("Current", limitInfo.U("current"));
 			row.SetValue("Limit", limitInfo.U("limit"));

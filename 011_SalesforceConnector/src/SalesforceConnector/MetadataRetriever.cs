@@ -61,7 +61,7 @@ namespace SalesforceConnector {
                             }
                             FileReader.W(context, StringUtil.AR(response.o("zipFile")), fileName, 2);
                             DirectoryReader file = new DirectoryReader(fileName);
-                            context.lG().dm(false);
+                            context.GetCurrentRow().dm(false);
                             context.BC("Success", response.o("status"));
                             context.BC("FullPath", file.c());
                             context.EndRow();
@@ -69,7 +69,7 @@ namespace SalesforceConnector {
                         }
                         if (StringUtil.EqualsIgnoreCase(response.o("status"), "failed"))
                         {
-                            context.lG().dm(false);
+                            context.GetCurrentRow().dm(false);
                             context.BC("Success", response.o("status"));
                             context.EndRow();
                             return;

@@ -49,12 +49,12 @@ namespace SalesforceConnector
         foreach (string lString1 in mp.lu())
         {
           for (int lInt32 = 0; lInt32 < mp.dv(lString1); ++lInt32)
-            a.lG().Ih(lString1, mp.IO(lString1, lInt32));
+            a.GetCurrentRow().Ih(lString1, mp.IO(lString1, lInt32));
         }
         a.BC("CatalogName", Connection.GetCatalogName());
         a.BC("SchemaName", Connection.GetSchemaName());
         a.BC("TableName", "OrderItemsREST");
-        string str = a.lG().GetValue("ColumnName");
+        string str = a.GetCurrentRow().GetValue("ColumnName");
         bool flag = str.StartsWith("Order");
         if (e)
         {
@@ -68,7 +68,7 @@ namespace SalesforceConnector
           a.EndRow();
         // The row is cleared after each field, including dropped ones, so values do not leak into
         // the next field.
-        a.lG().dr(null);
+        a.GetCurrentRow().dr(null);
       }
     }
   }

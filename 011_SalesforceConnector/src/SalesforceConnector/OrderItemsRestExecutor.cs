@@ -84,15 +84,15 @@ namespace SalesforceConnector
 		{
 			if (collectingLinks)
 			{
-				linkUrls.Add(context.lG().GetValue("attributes.url"));
+				linkUrls.Add(context.GetCurrentRow().GetValue("attributes.url"));
 
 				int index = 0;
 
 				// Item URLs are read at indexes 0, 1, 2 and so on, and reading stops at the first
 				// empty one.
-				while (!StringUtil.IsNullOrEmpty(context.lG().GetValue("orderitems.records." + index + ".attributes.url")))
+				while (!StringUtil.IsNullOrEmpty(context.GetCurrentRow().GetValue("orderitems.records." + index + ".attributes.url")))
 				{
-					linkUrls.Add(context.lG().GetValue("orderitems.records." + index + ".attributes.url"));
+					linkUrls.Add(context.GetCurrentRow().GetValue("orderitems.records." + index + ".attributes.url"));
 
 					index++;
 				}
@@ -104,13 +104,13 @@ namespace SalesforceConnector
 
 			if (isFirstRow)
 			{
-				string[] names = context.lG().lu();
+				string[] names = context.GetCurrentRow().lu();
 
 				for (int index = 0; index < names.Length; index++)
 				{
 					bufferedValues.Add(names[index]);
 
-					bufferedValues.Add(context.lG().GetValue(names[index]));
+					bufferedValues.Add(context.GetCurrentRow().GetValue(names[index]));
 				}
 
 				isFirstRow = false;

@@ -14,7 +14,7 @@ namespace SalesforceConnector {
         
         public void Release()
         {
-            context.lG().dr(null);
+            context.GetCurrentRow().dr(null);
             context.EndRow();
             pageBuffer.Ne(buffer);
         }

@@ -6,7 +6,7 @@ namespace SalesforceConnector {
         {
             int count = field.dv("picklistvalues_value");
             SetColumnName(field, field.GetValue("name"));
-            string columnName = ExecutionContext.lG().GetValue("columnname");
+            string columnName = ExecutionContext.GetCurrentRow().GetValue("columnname");
             for (int index = 0; index < count; index++)
             {
                 ExecutionContext.BC("tablename", originalTableName);
@@ -15,7 +15,7 @@ namespace SalesforceConnector {
                 ExecutionContext.BC("picklist_isdefault", field.IO("picklistvalues_defaultvalue", index));
                 ExecutionContext.BC("picklist_label", field.IO("picklistvalues_label", index));
                 ExecutionContext.BC("picklist_value", field.IO("picklistvalues_value", index));
-                ExecutionContext.BC("id", columnName + "|" + ExecutionContext.lG().GetValue("picklist_value"));
+                ExecutionContext.BC("id", columnName + "|" + ExecutionContext.GetCurrentRow().GetValue("picklist_value"));
                 ExecutionContext.EndRow();
             }
         }

@@ -33,7 +33,7 @@ namespace SalesforceConnector
             foreach (System.Collections.Generic.KeyValuePair<string, object> column in columns)
             {
                 System.Collections.Generic.Dictionary<string, object> info = (System.Collections.Generic.Dictionary<string, object>)column.Value;
-                context.lG().dm(false);
+                context.GetCurrentRow().dm(false);
                 context.BC("columnname", Convert.ToString(info.ContainsKey("label") ? info["label"] : column.Key));
                 context.BC("internalName", column.Key);
                 context.BC("datatype", Convert.ToString(info.ContainsKey("dataType") ? info["dataType"] : "string"));
@@ -54,7 +54,7 @@ namespace SalesforceConnector
             foreach (object row in (object[])rows)
             {
                 object[] cells = (object[])((System.Collections.Generic.Dictionary<string, object>)row)["dataCells"];
-                context.lG().dm(false);
+                context.GetCurrentRow().dm(false);
                 for (int i = 0; i < columns.Length && i < cells.Length; i++)
                 {
                     System.Collections.Generic.Dictionary<string, object> column = (System.Collections.Generic.Dictionary<string, object>)info[(string)columns[i]];

@@ -283,7 +283,7 @@ namespace SalesforceConnector {
       }
       public void CollectErrors(CommandContext context)
       {
-        DataRow2 row = context.lG();
+        DataRow2 row = context.GetCurrentRow();
         String statusCode = row.GetValue("errors_statuscode");
         if (statusCode != null && this.throwSoapErrors) {
           hasErrors = true;

@@ -62,7 +62,7 @@ namespace SalesforceConnector
             foreach (XmlNode node in parent.ChildNodes)
             {
                 if (!(node is XmlElement) || node.LocalName != first.LocalName) continue;
-                DataRow2 row = context.lG();
+                DataRow2 row = context.GetCurrentRow();
                 row.dm(false);
                 Flatten(row, "", (XmlElement)node);
                 DataRow2 copy = new DataRow2();

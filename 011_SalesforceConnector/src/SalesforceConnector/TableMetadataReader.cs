@@ -52,7 +52,7 @@ namespace SalesforceConnector {
             }
             if (connection.aX("EnableOrderAPI", false))
             {
-                ExecutionContext.lG().dr(null);
+                ExecutionContext.GetCurrentRow().dr(null);
                 ExecutionContext.BC("TableName", "OrderItemsRest");
                 ExecutionContext.BC("BaseCatalogName", connection.GetCatalogName());
                 ExecutionContext.BC("BaseSchemaName", connection.GetSchemaName());
