@@ -24,7 +24,7 @@ namespace SalesforceConnector {
         this.EnsureConnection(context);
         String body = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><jobInfo xmlns=\"http://www.force.com/2009/06/asyncapi/dataload\"><state>Aborted</state></jobInfo>";
         String url = BuildAsyncJobUrl(serverUrl) + jobId;
-        HttpRequest request = new HttpRequest(k.lw());
+        HttpRequest request = new HttpRequest(k.GetInputItem());
         request.Nr(url);
         request.lS("application/xml; charset=UTF-8");
         request.T("X-SFDC-Session", sessionId);

@@ -6,7 +6,7 @@ internal class AttachmentDownloadCommand:ICommand,IExecutionContext {
   public void Execute(CommandContext context) {
     String nextPage="";
     DataRow2 request=context.lP();
-    StringUtil.NC(context.lw(),request,false);
+    StringUtil.NC(context.GetInputItem(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
     if (StringUtil.IsNullOrEmpty(context.GetInput("ObjectId"))) {
       throw new ConnectorException("The ObjectId field must be specified to retrieve attachments.");

@@ -35,7 +35,7 @@ namespace SalesforceConnector
       catch (System.Exception)
       {
       }
-      DataRow2 input = context.lw();
+      DataRow2 input = context.GetInputItem();
       // A single temp-table row takes the place of the command input.
       if (tempRows.Length == 1)
       {
@@ -201,9 +201,9 @@ namespace SalesforceConnector
   {
     public void Execute(CommandContext context)
     {
-      string contentVersionId = CreateContentVersion(context, context.lw());
-      string contentDocumentId = GetContentDocumentId(context, context.lw(), contentVersionId);
-      bool linked = CreateDocumentLink(context, context.lw(), contentDocumentId);
+      string contentVersionId = CreateContentVersion(context, context.GetInputItem());
+      string contentDocumentId = GetContentDocumentId(context, context.GetInputItem(), contentVersionId);
+      bool linked = CreateDocumentLink(context, context.GetInputItem(), contentDocumentId);
       if (linked)
       {
         context.BC("Id", contentDocumentId);

@@ -18,7 +18,7 @@ namespace SalesforceConnector
         {
             operation.k = context;
             operation.EnsureConnection(context);
-            HttpRequest request = new HttpRequest(context.lw());
+            HttpRequest request = new HttpRequest(context.GetInputItem());
             request.Nr(SoapOperationBase.BuildAsyncJobUrl(operation.serverUrl) + path);
             request.SetMethod(method);
             request.lS(contentType ?? "application/xml; charset=UTF-8");
@@ -31,7 +31,7 @@ namespace SalesforceConnector
         {
             operation.k = context;
             operation.EnsureConnection(context);
-            HttpRequest request = new HttpRequest(context.lw());
+            HttpRequest request = new HttpRequest(context.GetInputItem());
             request.Nr(SoapCall.RestUrl(operation, context, path));
             request.SetMethod(method);
             request.lS(contentType ?? "application/json");

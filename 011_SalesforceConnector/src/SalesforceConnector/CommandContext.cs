@@ -46,8 +46,6 @@ namespace SalesforceConnector
             Call(operation, input, row => sink.OnRecord((DataRow2)row));
         }
 
-        public DataRow2 lw() { return GetInputItem(); }
-
         public DataRow2 GetCurrentRow() { return current ?? GetOutputItem(); }
 
         public object lC(string name) { return GetObject(name); }

@@ -34,7 +34,7 @@ namespace SalesforceConnector
       catch (System.Exception)
       {
       }
-      DataRow2 input = context.lw();
+      DataRow2 input = context.GetInputItem();
       // Stays true unless base64 data, title and extension are all given.
       bool fromFullPath = true;
       if (tempRows.Length == 1)

@@ -6,7 +6,7 @@ internal class ContentDownloadCommand:ICommand,IExecutionContext {
   public void Execute(CommandContext context) {
     String nextPage="";
     DataRow2 request=context.lP();
-    StringUtil.NC(context.lw(),request,false);
+    StringUtil.NC(context.GetInputItem(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
     var localPath="";
     if (StringUtil.IsNullOrEmpty(context.GetInput("localpath"))) {

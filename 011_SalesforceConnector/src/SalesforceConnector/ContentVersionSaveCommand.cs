@@ -5,7 +5,7 @@ namespace SalesforceConnector {
 internal class ContentVersionSaveCommand:ICommand {
   public void Execute(CommandContext context) {
     DataRow2 request=context.lP();
-    StringUtil.NC(context.lw(),request,false);
+    StringUtil.NC(context.GetInputItem(),request,false);
     var objectId=context.GetInput("objectId");
     var id=context.GetInput("id");
     var localPath=context.GetInput("localPath");

@@ -7,7 +7,7 @@ internal class DeployCommand:ICommand,IExecutionContext {
     string zipContent=null;
     var delay=1000;
     DataRow2 request=context.lP();
-    StringUtil.NC(context.lw(),request,false);
+    StringUtil.NC(context.GetInputItem(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
     if (StringUtil.IsNullOrEmpty(request.GetValue("FullPath"))) {
       throw ErrorFactory2.L("",StringUtil.dV("The attribute {0} is required by {1}.","FullPath","Deploy"));

@@ -5,7 +5,7 @@ internal class DeployStatusCommand:ICommand,IExecutionContext {
   public void Execute(CommandContext context) {
     this.context=context;
     DataRow2 request=context.lP();
-    StringUtil.NC(context.lw(),request,false);
+    StringUtil.NC(context.GetInputItem(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
     if (StringUtil.IsNullOrEmpty(request.GetValue("JobId"))) {
       ErrorFactory2.L("",StringUtil.dV("The attribute {0} is required by {1}.","JobId","DeployDetails"));

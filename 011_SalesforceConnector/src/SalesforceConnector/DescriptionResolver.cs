@@ -16,14 +16,14 @@ namespace SalesforceConnector
 
         public void Execute(CommandContext context)
         {
-            foreach (DataRow2 table in context.Bq(new ConnectionObjectHandler(), context.lw()))
+            foreach (DataRow2 table in context.Bq(new ConnectionObjectHandler(), context.GetInputItem()))
             {
                 descriptions.Nv(table.GetValue("tablename"), table.GetValue("label"));
             }
             foreach (string name in objectNames)
             {
                 DataRow2 input = new DataRow2();
-                input.CopyFrom(context.lw());
+                input.CopyFrom(context.GetInputItem());
                 input.SetValue("objectname", name);
                 foreach (DataRow2 field in context.Bq(new ColumnNameHandler(), input))
                 {

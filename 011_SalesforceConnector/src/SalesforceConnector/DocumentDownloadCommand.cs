@@ -7,7 +7,7 @@ internal class DocumentDownloadCommand:ICommand,IExecutionContext {
     String nextPage="";
     String localpath="";
     DataRow2 request=context.lP();
-    StringUtil.NC(context.lw(),request,false);
+    StringUtil.NC(context.GetInputItem(),request,false);
     SessionConfigurator.ApplyConnectionProperties(context,request);
     request.SetValue("timeout","0");
     if (StringUtil.IsNullOrEmpty(context.GetInput("localpath"))) {

@@ -33,7 +33,7 @@ namespace SalesforceConnector
       catch (System.Exception)
       {
       }
-      DataRow2 input = context.lw();
+      DataRow2 input = context.GetInputItem();
       if (tempRows.Length == 1)
       {
         input = tempRows[0];

@@ -8,7 +8,7 @@ namespace SalesforceConnector {
         {
             DataRow2 parameters = context.lP();
             IAuditContext connection = (IAuditContext)context.lC("connection");
-            StringUtil.NC(context.lw(), parameters, false);
+            StringUtil.NC(context.GetInputItem(), parameters, false);
             SessionConfigurator.ApplyConnectionProperties(context, parameters);
             int delay = 1000;
             do

@@ -37,7 +37,7 @@ namespace SalesforceConnector
             }
             Add(form, "client_id", context.GetInput("oauth_client_id"));
             Add(form, "client_secret", context.GetInput("oauth_client_secret"));
-            HttpRequest request = new HttpRequest(context.lw());
+            HttpRequest request = new HttpRequest(context.GetInputItem());
             request.Nr(StringUtil.Coalesce(context.GetInput("OAuthAccessTokenUrl"), DefaultTokenUrl));
             request.lS("application/x-www-form-urlencoded");
             HttpRequestWriter writer = new HttpRequestWriter(request);

@@ -8,7 +8,7 @@ namespace SalesforceConnector {
             ExecutionContext = context;
             skipErrors = StringUtil.GetBoolean(ExecutionContext.GetInput("skiperrors"), false);
             parameters = ExecutionContext.lP();
-            StringUtil.NC(ExecutionContext.lw(), parameters, false);
+            StringUtil.NC(ExecutionContext.GetInputItem(), parameters, false);
             string batchId = ExecutionContext.GetInput("batchid");
             string resultId = ExecutionContext.GetInput("resultid");
             string nextPage = ExecutionContext.GetInput("rows@next");

@@ -11,7 +11,7 @@ namespace SalesforceConnector
 		public virtual void Execute(CommandContext proc)
 		{
 			Initialize(proc);
-			StringUtil.NC(proc.lw(), RequestParams, false);
+			StringUtil.NC(proc.GetInputItem(), RequestParams, false);
 
 			operationName = proc.GetInput("operationname");
 			bool skip = !StringUtil.IsNullOrEmpty(operationName);

@@ -49,7 +49,7 @@ namespace SalesforceConnector
 			}
 
 			RequestParams = a.lP();
-			StringUtil.NC(a.lw(), RequestParams, false);
+			StringUtil.NC(a.GetInputItem(), RequestParams, false);
 			string m = "xml";
 			if (StringUtil.GetBoolean(a.GetInput("UseReportAPI"), false))
 			{

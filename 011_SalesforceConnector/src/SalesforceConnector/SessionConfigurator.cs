@@ -333,7 +333,7 @@ namespace SalesforceConnector
         public void Execute(CommandContext context)
         {
             this.Initialize(context);
-            StringUtil.NC(context.lw(), RequestParams, false);
+            StringUtil.NC(context.GetInputItem(), RequestParams, false);
             if (Connection is IAuditContext)
             {
                 ((IAuditContext)Connection).i(context.GetInput("ConstraintType"), "UploadDocument");

@@ -118,7 +118,7 @@ namespace SalesforceConnector {
         {
           if (!hasCustomBody)
           {
-            String[] columns = context.lw().da("new:*");
+            String[] columns = context.GetInputItem().da("new:*");
             for (int i = 0; i < columns.Length; i++)
             {
               if (context.lP(columns[i]) > 0)
@@ -168,7 +168,7 @@ namespace SalesforceConnector {
         {
           if (!hasCustomBody)
           {
-            String[] columns = context.lw().da("new:*");
+            String[] columns = context.GetInputItem().da("new:*");
             for (int i = 0; i < columns.Length; i++)
             {
               if (context.lP(columns[i]) > 0)
@@ -301,7 +301,7 @@ namespace SalesforceConnector {
       {
         soapClient.L("sObjects", "xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xsi:type='ns:"
             + StringUtil.XmlEscape(objectType) + "' xmlns:ns='urn:sobject.enterprise.soap.sforce.com'");
-        String[] columns = context.lw().da("new:*");
+        String[] columns = context.GetInputItem().da("new:*");
         columns = StringUtil.AX(columns);
         for (int i = 0; i < columns.Length; ++i)
         {
@@ -323,13 +323,13 @@ namespace SalesforceConnector {
                     + StringUtil.XmlEscape(column.Substring(4)) + ">");
           }
         }
-        int polymorphicCount = context.lw().dv("polymorphicRelationshipName");
+        int polymorphicCount = context.GetInputItem().dv("polymorphicRelationshipName");
         for (int i = 0; i < polymorphicCount; ++i)
         {
-          String relationshipName = context.lw().IO("polymorphicRelationshipName", i);
-          String fieldValue = context.lw().IO("polymorphicFieldValue", i);
-          String fieldType = context.lw().IO("polymorphicFieldType", i);
-          String externalFieldName = context.lw()
+          String relationshipName = context.GetInputItem().IO("polymorphicRelationshipName", i);
+          String fieldValue = context.GetInputItem().IO("polymorphicFieldValue", i);
+          String fieldType = context.GetInputItem().IO("polymorphicFieldType", i);
+          String externalFieldName = context.GetInputItem()
               .IO("polymorphicExternalFieldName", i);
           soapClient.E("<ns:" + StringUtil.XmlEscape(relationshipName) + " xsi:type='ns:" + StringUtil.XmlEscape(fieldType) + "'> <ns:" + StringUtil.XmlEscape(externalFieldName) + ">"
               + StringUtil.XmlEscape(fieldValue) + "</ns:" + StringUtil.XmlEscape(externalFieldName) + "></ns:" + StringUtil.XmlEscape(relationshipName) + ">");
@@ -348,7 +348,7 @@ namespace SalesforceConnector {
       }
       public void WriteSObjectsWithIds(CommandContext context, String objectType)
       {
-        String[] columns = context.lw().da("new:*");
+        String[] columns = context.GetInputItem().da("new:*");
         bool[] isRelation = new bool[columns.Length];
         int rowCount = 0;
         for (int i = 0; i < columns.Length; ++i)
@@ -409,13 +409,13 @@ namespace SalesforceConnector {
                     + StringUtil.XmlEscape(column.Substring(4)) + ">");
               }
             }
-            int polymorphicCount = context.lw().dv("polymorphicRelationshipName");
+            int polymorphicCount = context.GetInputItem().dv("polymorphicRelationshipName");
             for (int i = 0; i < polymorphicCount; ++i)
             {
-              String relationshipName = context.lw().IO("polymorphicRelationshipName", i);
-              String fieldValue = context.lw().IO("polymorphicFieldValue", i);
-              String fieldType = context.lw().IO("polymorphicFieldType", i);
-              String externalFieldName = context.lw().IO("polymorphicExternalFieldName",
+              String relationshipName = context.GetInputItem().IO("polymorphicRelationshipName", i);
+              String fieldValue = context.GetInputItem().IO("polymorphicFieldValue", i);
+              String fieldType = context.GetInputItem().IO("polymorphicFieldType", i);
+              String externalFieldName = context.GetInputItem().IO("polymorphicExternalFieldName",
                   i);
               soapClient.E("<ns:" + StringUtil.XmlEscape(relationshipName) + " xsi:type='ns:" + StringUtil.XmlEscape(fieldType) + "'> <ns:" + StringUtil.XmlEscape(externalFieldName)
                   + ">" + StringUtil.XmlEscape(fieldValue) + "</ns:" + StringUtil.XmlEscape(externalFieldName) + "></ns:" + StringUtil.XmlEscape(relationshipName) + ">");
@@ -466,7 +466,7 @@ namespace SalesforceConnector {
         {
          
           this.EnsureConnection(this.k);
-          HttpRequest request = new HttpRequest(this.k.lw());
+          HttpRequest request = new HttpRequest(this.k.GetInputItem());
           String url = BuildAsyncJobUrl(serverUrl) + jobId;
           request.lT("1.0");
           request.lS("application/xml; charset=UTF-8");

@@ -103,7 +103,7 @@ namespace SalesforceConnector
         {
             string url = (string)context.lC("soap:url");
             if (StringUtil.IsNullOrEmpty(url)) throw new ApiException("SoapException", "No address was given for the SOAP call.");
-            HttpRequest request = new HttpRequest(context.lw());
+            HttpRequest request = new HttpRequest(context.GetInputItem());
             request.Nr(url);
             request.lS(contentType);
             request.T("SOAPAction", (string)context.lC("soap:action") ?? "\"\"");

@@ -15,7 +15,7 @@ namespace SalesforceConnector {
                 exposeNonQueryable = StringUtil.GetBoolean(connection.GetConnectionProperty("ExposeNonqueryable"), false);
             }
             this.Initialize(context);
-            StringUtil.NC(context.lw(), RequestParams, false);
+            StringUtil.NC(context.GetInputItem(), RequestParams, false);
             RequestParams.SetValue("connectionobject", ConnectionObject);
             ResultRows.Clear();
             context.Kv(new ConnectionObjectHandler(), RequestParams, this);

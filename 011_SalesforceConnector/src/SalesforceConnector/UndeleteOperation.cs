@@ -14,7 +14,7 @@ namespace SalesforceConnector
             {
                 throw ErrorFactory2.L("300", "The attribute {0} is required by {1}.", "Id", "Undelete");
             }
-            context.lw().SetValue("isUndelete", "true");
+            context.GetInputItem().SetValue("isUndelete", "true");
             k = context;
             ExecuteOperation(context, "delete", null);
         }
