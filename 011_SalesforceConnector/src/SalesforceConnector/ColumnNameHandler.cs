@@ -29,7 +29,7 @@ namespace SalesforceConnector
             cascadeDeletes = new TextBuilder();
             deprecated = new TextBuilder();
             SoapCall.Run(this, context, SoapCall.Enterprise, false, "describeSObject", c => c.Q("sObjectType", objectName), "/Envelope/Body/describeSObjectResponse/result/childRelationships", new RelationshipCollector(this));
-            XmlDocumentWriter reply = (XmlDocumentWriter)context.lC("soap:response");
+            XmlDocumentWriter reply = (XmlDocumentWriter)context.GetObject("soap:response");
             System.Xml.XmlElement result = reply.Find("/Envelope/Body/describeSObjectResponse/result");
             if (result == null) return;
             foreach (System.Xml.XmlNode node in result.ChildNodes)

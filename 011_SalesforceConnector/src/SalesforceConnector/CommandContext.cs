@@ -48,8 +48,6 @@ namespace SalesforceConnector
 
         public DataRow2 GetCurrentRow() { return current ?? GetOutputItem(); }
 
-        public object lC(string name) { return GetObject(name); }
-
         public void BX(string name, object value) { SetObject(name, value); }
 
         public void Bt(object operation, DataRow2 input) { Call(operation, input); }

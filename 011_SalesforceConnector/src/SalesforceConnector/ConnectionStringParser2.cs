@@ -24,7 +24,7 @@ namespace SalesforceConnector
 
         public static TableMetadata V(CommandContext context, string tableName)
         {
-            return Z((IDataConnection)context.lC("connection"), tableName);
+            return Z((IDataConnection)context.GetObject("connection"), tableName);
         }
 
         public static TableMetadata p(IDataConnection connection, string catalog, string schema, string tableName)
@@ -63,7 +63,7 @@ namespace SalesforceConnector
 
         public static TableInfo n(CommandContext context, string tableName, bool includeViews)
         {
-            return O((IDataConnection)context.lC("connection"), null, null, tableName, includeViews, false);
+            return O((IDataConnection)context.GetObject("connection"), null, null, tableName, includeViews, false);
         }
 
         public static ColumnInfo wS(string columnName, TableMetadata metadata)
@@ -218,7 +218,7 @@ namespace SalesforceConnector
         /// <summary>False when the request lists tables of another catalog or schema than the connection's.</summary>
         public static bool Kh(CommandContext context)
         {
-            IDataConnection connection = (IDataConnection)context.lC("connection");
+            IDataConnection connection = (IDataConnection)context.GetObject("connection");
             string catalog = context.GetInput("catalogname");
             string schema = context.GetInput("schemaname");
             return (string.IsNullOrEmpty(catalog) || StringUtil.EqualsIgnoreCase(catalog, connection.GetCatalogName()))

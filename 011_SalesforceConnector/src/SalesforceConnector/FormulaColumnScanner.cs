@@ -6,8 +6,8 @@ namespace SalesforceConnector
 	{
 		public virtual void Execute(CommandContext proc)
 		{
-			SqlParser query = (SqlParser)proc.lC("query");
-			IAuditContext connection = (IAuditContext)proc.lC("connection");
+			SqlParser query = (SqlParser)proc.GetObject("query");
+			IAuditContext connection = (IAuditContext)proc.GetObject("connection");
 
 			string tableName;
 			tableName = ConnectionStringParser2.wn(query.GetSelect().GetCriteria(), "TableName");

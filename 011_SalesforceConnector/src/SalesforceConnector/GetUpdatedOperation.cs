@@ -24,7 +24,7 @@ namespace SalesforceConnector
                 c.Q("startDate", start);
                 c.Q("endDate", end);
             }, "/Envelope/Body/getUpdatedResponse/result/ids", this);
-            XmlDocumentWriter reply = (XmlDocumentWriter)context.lC("soap:response");
+            XmlDocumentWriter reply = (XmlDocumentWriter)context.GetObject("soap:response");
             System.Xml.XmlElement result = reply.Find("/Envelope/Body/getUpdatedResponse/result");
             if (result == null) return;
             foreach (System.Xml.XmlNode node in result.ChildNodes)

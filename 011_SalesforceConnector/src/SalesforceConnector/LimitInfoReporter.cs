@@ -10,7 +10,7 @@ namespace SalesforceConnector
 		{
 			if (LimitService.L(proc, "LimitInfo") == null) // prevent double invocation with multiple runs
 			{
-				LimitService.H("SELECT Id FROM Account LIMIT 1", (IAuditContext)proc.lC("connection"));
+				LimitService.H("SELECT Id FROM Account LIMIT 1", (IAuditContext)proc.GetObject("connection"));
 			}
 
 			NameDictionary<string, string> limitInfo = (NameDictionary<string, string>)LimitService.L(proc, "LimitInfo");

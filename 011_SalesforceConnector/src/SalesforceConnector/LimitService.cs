@@ -8,8 +8,8 @@ namespace SalesforceConnector
     {
         public static object L(CommandContext context, string key)
         {
-            object value = context.lC(key);
-            IAuditContext connection = context.lC("connection") as IAuditContext;
+            object value = context.GetObject(key);
+            IAuditContext connection = context.GetObject("connection") as IAuditContext;
             return value ?? (connection == null ? null : connection.GM().NF(key));
         }
 

@@ -7,7 +7,7 @@ namespace SalesforceConnector {
         public void ProcessRequest(CommandContext context)
         {
             DataRow2 parameters = context.lP();
-            IAuditContext connection = (IAuditContext)context.lC("connection");
+            IAuditContext connection = (IAuditContext)context.GetObject("connection");
             StringUtil.NC(context.GetInputItem(), parameters, false);
             SessionConfigurator.ApplyConnectionProperties(context, parameters);
             int delay = 1000;

@@ -11,7 +11,7 @@ namespace SalesforceConnector
     {
         public void Execute(CommandContext context)
         {
-            PageProvider pages = context.lC("pageprovider") as PageProvider;
+            PageProvider pages = context.GetObject("pageprovider") as PageProvider;
             if (pages != null) pages.au(context.GetInput("nextpage"));
         }
     }

@@ -4,7 +4,7 @@ namespace SalesforceConnector {
         
         public PageBufferWriter(CommandContext context, string[] columns, int pageSize) {
             this.context = context;
-            pageBuffer = (PageBuffer)context.lC("QueryPageBuffer");
+            pageBuffer = (PageBuffer)context.GetObject("QueryPageBuffer");
             if (!pageBuffer.x())
             {
                 pageBuffer.Kw(pageSize * columns.Length, columns);

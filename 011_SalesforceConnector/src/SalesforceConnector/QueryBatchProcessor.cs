@@ -70,7 +70,7 @@ namespace SalesforceConnector {
         }
 
         private void ExpandWildcardColumns(string tableName, string query) {
-            Connection = (EvdeFen.Sql.IDataConnection)ExecutionContext.lC("connection");
+            Connection = (EvdeFen.Sql.IDataConnection)ExecutionContext.GetObject("connection");
             string columnList = "";
             foreach (EvdeFen.Sql.ColumnInfo column in GetColumnInfos(tableName)) {
                 string columnName = column.GetColumnName();

@@ -28,7 +28,7 @@ namespace SalesforceConnector
         /// <summary>The query locator of the last reply when its result is not done; else null.</summary>
         public static string NextLocator(CommandContext context, string response)
         {
-            XmlDocumentWriter reply = (XmlDocumentWriter)context.lC("soap:response");
+            XmlDocumentWriter reply = (XmlDocumentWriter)context.GetObject("soap:response");
             if (reply == null || !reply.Rw("/Envelope/Body/" + response + "/result/done")) return null;
             if (StringUtil.GetBoolean(reply.L(), true)) return null;
             return reply.Rw("/Envelope/Body/" + response + "/result/queryLocator") ? reply.L() : null;

@@ -26,11 +26,11 @@ namespace SalesforceConnector
 		protected internal void Initialize(CommandContext a)
 		{
 			ExecutionContext = a;
-			Connection = (EvdeFen.Sql.IDataConnection)a.lC("connection");
+			Connection = (EvdeFen.Sql.IDataConnection)a.GetObject("connection");
 			ConnectionObject = Connection.GetConnectionProperty("connectionobject");
 			Logger = Connection.GetLogger();
-			ParsedStatement = ((NativeConnection)Connection).OnView(a.GetInput("Query"), (EvdeFen.Sql.SqlParser)ExecutionContext.lC("query"));
-			EvdeFen.Sql.IDataStatement d = (EvdeFen.Sql.IDataStatement)a.lC("statement");
+			ParsedStatement = ((NativeConnection)Connection).OnView(a.GetInput("Query"), (EvdeFen.Sql.SqlParser)ExecutionContext.GetObject("query"));
+			EvdeFen.Sql.IDataStatement d = (EvdeFen.Sql.IDataStatement)a.GetObject("statement");
 			bool e = false;
 			if (d != null)
 			{
@@ -381,7 +381,7 @@ namespace SalesforceConnector
 				bool q = false;
 				if (m.Contains("INVALID_SESSION_ID") && e < 1)
 				{
-					q = SessionConfigurator.EnsureSession(0, (EvdeFen.Sql.IDataConnection)ExecutionContext.lC("connection"), ExecutionContext, RequestParams);
+					q = SessionConfigurator.EnsureSession(0, (EvdeFen.Sql.IDataConnection)ExecutionContext.GetObject("connection"), ExecutionContext, RequestParams);
 					if (q)
 					{
 						SessionConfigurator.ApplyConnectionProperties(ExecutionContext, RequestParams);
@@ -1207,7 +1207,7 @@ namespace SalesforceConnector
 					}
 				}
 
-				EvdeFen.Sql.IDataConnection r = (EvdeFen.Sql.IDataConnection)ExecutionContext.lC("connection");
+				EvdeFen.Sql.IDataConnection r = (EvdeFen.Sql.IDataConnection)ExecutionContext.GetObject("connection");
 				AuditSession u = ((IAuditContext)Connection).Kd();
 				bool v;
 				try
@@ -2109,7 +2109,7 @@ namespace SalesforceConnector
 
 		protected internal void RestoreIterator()
 		{
-			IteratorStateStore a = (IteratorStateStore)ExecutionContext.lC("statestore");
+			IteratorStateStore a = (IteratorStateStore)ExecutionContext.GetObject("statestore");
 			string d = ConnectionStringParser2.wx(ExecutionContext, RequestParams);
 			RequestParams.SetValue("iteratorid", d);
 			SalesforceStatementProcessor.IteratorHandle e = (SalesforceStatementProcessor.IteratorHandle)a.NF(d);
@@ -2127,7 +2127,7 @@ namespace SalesforceConnector
 			int e = StringUtil.GetInteger(ExecutionContext.GetInput("BulkQueryTimeout"), 20) * 60;
 			this.CurrentOperation.dd(e);
 			this.CurrentOperation.dP(15);
-			ConnectionStore h = (IteratorStateStore)ExecutionContext.lC("statestore");
+			ConnectionStore h = (IteratorStateStore)ExecutionContext.GetObject("statestore");
 			SalesforceStatementProcessor.IteratorHandle m = new SalesforceStatementProcessor.IteratorHandle(this.CurrentOperation, d);
 			h.KP(RequestParams.GetValue("iteratorid"), m);
 		}
@@ -2153,7 +2153,7 @@ namespace SalesforceConnector
 					try
 					{
 						string h = RequestParams.GetValue("iteratorid");
-						((ConnectionStore)ExecutionContext.lC("statestore")).Nt(h);
+						((ConnectionStore)ExecutionContext.GetObject("statestore")).Nt(h);
 					}
 					catch (ApiException)
 					{
@@ -2165,13 +2165,13 @@ namespace SalesforceConnector
 				ExecutionContext.EndRow();
 			}
 
-			PageProvider m = (PageProvider)ExecutionContext.lC("pageprovider");
+			PageProvider m = (PageProvider)ExecutionContext.GetObject("pageprovider");
 			m.au(string.Concat(a + 1));
 		}
 
 		protected internal void CloseIterator()
 		{
-			ConnectionStore a = (IteratorStateStore)ExecutionContext.lC("statestore");
+			ConnectionStore a = (IteratorStateStore)ExecutionContext.GetObject("statestore");
 			SalesforceStatementProcessor.IteratorHandle d = (SalesforceStatementProcessor.IteratorHandle)a.NF(RequestParams.GetValue("iteratorid"));
 			if (d != null)
 			{

@@ -120,7 +120,7 @@ internal class SchemaCreateCommand:SalesforceStatementProcessor,ICommand,IExecut
     context.BF("Schema: "+tableName+".rsd","The schema "+schemaPath+" was created.");
   }
   private void CreateSchemaFromTable(CommandContext context,string schemaPath,string tableName) {
-    var connection=(IDataConnection)context.lC("connection");
+    var connection=(IDataConnection)context.GetObject("connection");
     var tableInfo=ConnectionStringParser2.n(context,tableName,false);
     var columns=ConnectionStringParser2.j(connection,tableName);
     var newColumns=new ColumnInfo[columns.Length];

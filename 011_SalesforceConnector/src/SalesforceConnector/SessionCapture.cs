@@ -13,7 +13,7 @@ namespace SalesforceConnector
 
         public void Capture(CommandContext proc, DataRow2 request, int seconds)
         {
-            IAuditContext connection = (IAuditContext)proc.lC("connection");
+            IAuditContext connection = (IAuditContext)proc.GetObject("connection");
 
             bool skip = !StringUtil.EqualsIgnoreCase(request.GetValue(""), "okta") || StringUtil.IsNullOrEmpty(request.GetValue("mfatype")) || StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("_sessionid"));
             if (!skip)

@@ -14,7 +14,7 @@ namespace SalesforceConnector
     {
         public static void ApplyConnectionProperties(CommandContext container, DataRow2 inputs)
         {
-            IAuditContext connectionProperties = (IAuditContext)container.lC("connection");
+            IAuditContext connectionProperties = (IAuditContext)container.GetObject("connection");
             bool isSandbox = StringUtil.GetBoolean(connectionProperties.GetConnectionProperty("usesandbox"), StringUtil.GetBoolean(connectionProperties.GetConnectionProperty("UseSalesforceSandbox"), false));
             inputs.SetValue("SSLEnabledProtocols", "0xFC0");
             inputs.SetValue("iterator@key", container.GetInput("iterator@key"));

@@ -101,7 +101,7 @@ namespace SalesforceConnector
         public string S() { return ""; }
 
         /// <summary>The address of the last call.</summary>
-        public string k() { return (string)context.lC("soap:url"); }
+        public string k() { return (string)context.GetObject("soap:url"); }
 
         /// <summary>Clears the method, parameters, body and headers.</summary>
         public void n()

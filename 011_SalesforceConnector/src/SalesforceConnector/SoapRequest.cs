@@ -101,12 +101,12 @@ namespace SalesforceConnector
 
         private XmlDocumentWriter Post(string envelope)
         {
-            string url = (string)context.lC("soap:url");
+            string url = (string)context.GetObject("soap:url");
             if (StringUtil.IsNullOrEmpty(url)) throw new ApiException("SoapException", "No address was given for the SOAP call.");
             HttpRequest request = new HttpRequest(context.GetInputItem());
             request.Nr(url);
             request.lS(contentType);
-            request.T("SOAPAction", (string)context.lC("soap:action") ?? "\"\"");
+            request.T("SOAPAction", (string)context.GetObject("soap:action") ?? "\"\"");
             request.Settings.SetValue("acceptfaults", "true");
             HttpRequestWriter writer = new HttpRequestWriter(request);
             try
@@ -140,7 +140,7 @@ namespace SalesforceConnector
                 if (node is XmlElement) limits.Nv(node.LocalName, node.InnerText);
             }
             context.BX("LimitInfo", limits);
-            IAuditContext connection = context.lC("connection") as IAuditContext;
+            IAuditContext connection = context.GetObject("connection") as IAuditContext;
             if (connection != null) connection.GM().Nt("LimitInfo", limits);
         }
 

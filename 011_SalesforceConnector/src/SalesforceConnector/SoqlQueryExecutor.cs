@@ -57,7 +57,7 @@ namespace SalesforceConnector
 				}
 				else
 				{
-					PageBuffer buffer = (PageBuffer)base.ExecutionContext.lC("QueryPageBuffer");
+					PageBuffer buffer = (PageBuffer)base.ExecutionContext.GetObject("QueryPageBuffer");
 
 					// When the buffer holds no rows, a header of the statement's column aliases is
 					// written first so the reader still receives a schema.
@@ -83,7 +83,7 @@ namespace SalesforceConnector
 			}
 			else
 			{
-				IDataStatement statement = (IDataStatement)context.lC("statement");
+				IDataStatement statement = (IDataStatement)context.GetObject("statement");
 
 				bool statementPassthrough = statement.GetQueryPassThrough();
 
@@ -583,7 +583,7 @@ namespace SalesforceConnector
 
 		private ICommand BuildPassthroughCommand(CommandContext context)
 		{
-			int behavior = (int)context.lC("behavior");
+			int behavior = (int)context.GetObject("behavior");
 			bool schemaOnly = CommandBehaviorFlags.IsSchemaOnly(behavior);
 
 			string query = ParsedStatement.GetOriginal();
@@ -605,7 +605,7 @@ namespace SalesforceConnector
 
 			ItemList<CountColumn> outputColumns = parser.GetOutputColumns(scope, resolver);
 
-			QueryParameterCollection parameters = (QueryParameterCollection)context.lC("parameters");
+			QueryParameterCollection parameters = (QueryParameterCollection)context.GetObject("parameters");
 
 			query = parser.BindParameters(query, scope, parameters);
 

@@ -9,7 +9,7 @@ namespace SalesforceConnector {
             {
                 return;
             }
-            IAuditContext connection = (IAuditContext)context.lC("connection");
+            IAuditContext connection = (IAuditContext)context.GetObject("connection");
             if (!StringUtil.IsNullOrEmpty(connection.GetConnectionProperty("ExposeNonqueryable")))
             {
                 exposeNonQueryable = StringUtil.GetBoolean(connection.GetConnectionProperty("ExposeNonqueryable"), false);
