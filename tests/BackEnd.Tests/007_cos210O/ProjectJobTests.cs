@@ -7,7 +7,7 @@ using EvdeFen.Sql;
 using Stubs.Project;
 using Xunit;
 using Kz = global::cos210O.Kz;
-using RRs = global::cos210O.RRs;
+using ProjectActionOperation = global::cos210O.ProjectActionOperation;
 
 namespace BackEnd.Tests.cos210O {
   /// <summary>One test per job of part 007 (Project Server REST).</summary>

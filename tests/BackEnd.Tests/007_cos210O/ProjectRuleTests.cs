@@ -7,7 +7,7 @@ using Kz = global::cos210O.Kz;
 using jBV = global::cos210O.jBV;
 using jxh = global::cos210O.jxh;
 using RRR = global::cos210O.RRR;
-using RRs = global::cos210O.RRs;
+using ProjectActionOperation = global::cos210O.ProjectActionOperation;
 using RUY = global::cos210O.RUY;
 using RUx = global::cos210O.RUx;
 using Uz = global::cos210O.Uz;
@@ -62,7 +62,7 @@ namespace BackEnd.Tests.cos210O {
         jxh input = new jxh();
         input.RF("operationname", "CheckOut");
         input.RF("ProjectId", f.ProjectId);
-        Assert.Throws<Bx>(() => Run(conn, new RRs(), input));
+        Assert.Throws<Bx>(() => Run(conn, new ProjectActionOperation(), input));
       }
       Assert.Contains("POST /sites/pwa/_api/ProjectServer/Projects(guid'" + f.ProjectId + "')/Draft/checkIn(true)", f.Server.Requests);
       Assert.Equal(false, f.Server.Find("Projects", f.ProjectId)["IsCheckedOut"]);
@@ -74,7 +74,7 @@ namespace BackEnd.Tests.cos210O {
         jxh input = new jxh();
         input.RF("operationname", "Publish");
         input.RF("ProjectId", Guid.NewGuid().ToString());
-        Uz e = Assert.Throws<Uz>(() => Run(conn, new RRs(), input));
+        Uz e = Assert.Throws<Uz>(() => Run(conn, new ProjectActionOperation(), input));
         Assert.Contains("Cannot find resource for the request", e.Message);
         // A script that names an operation the part does not have fails with the part's error and the script's name.
         Uz unknown = Assert.Throws<Uz>(() => Execute(conn, "EXEC SYS_CLEARMETADATACACHE CacheType = 'All'"));

@@ -7,7 +7,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace EvdeFen.Driver.Integration {
-	/// <summary>Base of the EXECUTE operation (RRs): the part of jzB it needs.</summary>
+	/// <summary>Base of the EXECUTE operation (ProjectActionOperation): the part of jzB it needs.</summary>
 	internal class jzK : jzB {
 }
 }

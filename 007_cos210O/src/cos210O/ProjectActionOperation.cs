@@ -5,7 +5,7 @@ using EvdeFen.Driver.Integration.Authentication.State;
 
 namespace cos210O
 {
-    class RRs : jzK, ql
+    class ProjectActionOperation : jzK, ql
     {
 		/// <summary>
 		/// Execute an operation on the connector.
