@@ -7,7 +7,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace EvdeFen.Tabular {
-	/// <summary>Base of the connection test (RRe): the part of jzB it needs.</summary>
+	/// <summary>Base of the connection test (TestConnectionOperation): the part of jzB it needs.</summary>
 	internal class Rnf : jzB {
 		public virtual void eF(jxh item) {
 		}
