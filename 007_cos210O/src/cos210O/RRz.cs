@@ -36,7 +36,7 @@ internal class RRz {
         // Keys are upper-case operation names. Each one adds another callable operation.
         U.T("MELMETRO.MSPROJECTADOOPS.EXECUTEOPERATION", typeof(ProjectActionOperation));
         U.T("MELMETRO.MSPROJECTADOOPS.PROJECTTESTCONNECTION", typeof(TestConnectionOperation));
-        U.T("MELMETRO.MSPROJECTADOOPS.EXECUTESEARCH", typeof(RRt));
+        U.T("MELMETRO.MSPROJECTADOOPS.EXECUTESEARCH", typeof(SearchOperation));
         U.T("MELMETRO.MSPROJECTADOOPS.EXECUTEUPDATE", typeof(RRx));
         U.T("MELMETRO.MSPROJECTADOOPS.EXECUTEINSERT", typeof(RRB));
         U.T("MELMETRO.MSPROJECTADOOPS.EXECUTEDELETE", typeof(RRh));
