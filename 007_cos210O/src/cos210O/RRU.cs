@@ -60,7 +60,7 @@ namespace cos210O
 		/// <param name="request"></param>
 		static private void EnableETags(jzB operation, jxh request)
 		{
-			if (operation is RRx || operation is RRh)
+			if (operation is UpdateOperation || operation is RRh)
 			{
                 request.RF("useetags", "true");
                 operation.E(true);
@@ -340,9 +340,9 @@ namespace cos210O
         {
             try
             {
-                if (operation is RRx)
+                if (operation is UpdateOperation)
                 {
-                    ((RRx)operation).H(pds);
+                    ((UpdateOperation)operation).H(pds);
                 }
                 else if (operation is RRB)
                 {
@@ -384,7 +384,7 @@ namespace cos210O
             {
                 return conn.GetInsert().GetSelect();
             }
-            else if (operation is RRx)
+            else if (operation is UpdateOperation)
             {
                 return conn.GetUpdate().GetSelect();
             }
