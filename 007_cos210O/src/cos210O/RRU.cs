@@ -302,7 +302,7 @@ namespace cos210O
 
             // Only have checkin policies on these operations (i.e., not specific calls for set project checkout etc)
             bool isProject = Bc.DY(tinfo.GetTableName(), "Projects");
-            bool isApplicable = RRc.f(tinfo) && (!isProject || !(operation is RRh) && !(operation is RRB));
+            bool isApplicable = RRc.f(tinfo) && (!isProject || !(operation is RRh) && !(operation is InsertOperation));
 
             if (isApplicable)
             {
@@ -344,9 +344,9 @@ namespace cos210O
                 {
                     ((UpdateOperation)operation).H(pds);
                 }
-                else if (operation is RRB)
+                else if (operation is InsertOperation)
                 {
-                    ((RRB)operation).b(pds);
+                    ((InsertOperation)operation).b(pds);
                 }
                 else if (operation is RRh)
                 {
@@ -380,7 +380,7 @@ namespace cos210O
         /// <returns></returns>
         private static SqlQueryStatement GetBatchSelect(jzB operation, SqlParser conn)
         {
-            if (operation is RRB)
+            if (operation is InsertOperation)
             {
                 return conn.GetInsert().GetSelect();
             }

@@ -7,7 +7,7 @@ using EvdeFen.Sql.Dom;
 
 namespace cos210O
 {
-    class RRB : jzo, ql
+    class InsertOperation : jzo, ql
     {
 		private bool hasCheckInPolicy;
 		private string tableUrl;
