@@ -60,7 +60,7 @@ namespace cos210O
 		/// <param name="request"></param>
 		static private void EnableETags(jzB operation, jxh request)
 		{
-			if (operation is UpdateOperation || operation is RRh)
+			if (operation is UpdateOperation || operation is DeleteOperation)
 			{
                 request.RF("useetags", "true");
                 operation.E(true);
@@ -302,7 +302,7 @@ namespace cos210O
 
             // Only have checkin policies on these operations (i.e., not specific calls for set project checkout etc)
             bool isProject = Bc.DY(tinfo.GetTableName(), "Projects");
-            bool isApplicable = RRc.f(tinfo) && (!isProject || !(operation is RRh) && !(operation is InsertOperation));
+            bool isApplicable = RRc.f(tinfo) && (!isProject || !(operation is DeleteOperation) && !(operation is InsertOperation));
 
             if (isApplicable)
             {
@@ -348,9 +348,9 @@ namespace cos210O
                 {
                     ((InsertOperation)operation).b(pds);
                 }
-                else if (operation is RRh)
+                else if (operation is DeleteOperation)
                 {
-                    ((RRh)operation).H(pds);
+                    ((DeleteOperation)operation).H(pds);
                 }
             }
             catch (Uz ex)
@@ -388,7 +388,7 @@ namespace cos210O
             {
                 return conn.GetUpdate().GetSelect();
             }
-            else if (operation is RRh)
+            else if (operation is DeleteOperation)
             {
                 return conn.GetDelete().GetSelect();
             }

@@ -5,7 +5,7 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-    class RRh : jzY, ql
+    class DeleteOperation : jzY, ql
     {
 		private string projectId;
 
