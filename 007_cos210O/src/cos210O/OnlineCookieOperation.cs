@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-	internal class RRY : jzB, ql
+	internal class OnlineCookieOperation : jzB, ql
 	{
 		public void lj(jBV context)
 		{
