@@ -3,7 +3,7 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-	internal class RRW : ql
+	internal class ListTablesOperation : ql
 	{
 		public void lj(jBV context)
 		{
@@ -19,18 +19,18 @@ namespace cos210O
 
 			// Writable tables. The {0} in an href is filled with the parent key, and its first
 			// path segment is the parent table.
-			RRW.I(context, kind, "DraftProjects", "Projects", "Projects", "Retrieve and modify projects.", "TABLE");
-			RRW.I(context, kind, "EnterpriseResources", "EnterpriseResources", "EnterpriseResources", "Retrieve and modify resources.", "TABLE");
-			RRW.I(context, kind, "Calendars", "Calendars", "Calendars", "Retrieve and modify calendars.", "TABLE");
-			RRW.I(context, kind, "Phases", "Phases", "Phases", "Retrieve and modify project phases.", "TABLE");
-			RRW.I(context, kind, "Stages", "Stages", "Stages", "Retrieve and modify project stages.", "TABLE");
+			ListTablesOperation.I(context, kind, "DraftProjects", "Projects", "Projects", "Retrieve and modify projects.", "TABLE");
+			ListTablesOperation.I(context, kind, "EnterpriseResources", "EnterpriseResources", "EnterpriseResources", "Retrieve and modify resources.", "TABLE");
+			ListTablesOperation.I(context, kind, "Calendars", "Calendars", "Calendars", "Retrieve and modify calendars.", "TABLE");
+			ListTablesOperation.I(context, kind, "Phases", "Phases", "Phases", "Retrieve and modify project phases.", "TABLE");
+			ListTablesOperation.I(context, kind, "Stages", "Stages", "Stages", "Retrieve and modify project stages.", "TABLE");
 			// Timesheets are updated with PATCH.
-			RRW.O(context, kind, "TimeSheets", "TimeSheets", "TimeSheetPeriods{0}/TimeSheet", new string[] { "other:updateHttpMethod" }, new string[] { "PATCH" }, "Retrieve and modify timesheets.", "TABLE");
-			RRW.O(context, kind, "TimeSheetLines", "TimeSheetLines", "TimeSheetPeriods{0}/TimeSheet/Lines", new string[] { parentKeys }, new string[] { "PeriodId" }, "Retrieve and modify timesheets.", "TABLE");
-			RRW.O(context, kind, "DraftAssignments", "Assignments", "Projects{0}/Draft/Assignments", new string[] { parentKeys }, new string[] { "ProjectId" }, "Retrieve and modify assignments.", "TABLE");
-			RRW.O(context, kind, "DraftProjectResources", "ProjectResources", "Projects{0}/Draft/ProjectResources", new string[] { parentKeys }, new string[] { "ProjectId" }, "Retrieve and modify project resources.", "TABLE");
-			RRW.O(context, kind, "DraftTasks", "Tasks", "Projects{0}/Draft/Tasks", new string[] { parentKeys }, new string[] { "ProjectId" }, "Retrieve and modify tasks.", "TABLE");
-			RRW.O(context, kind, "DraftTaskLinks", "TaskLinks", "Projects{0}/Draft/TaskLinks", new string[] { parentKeys }, new string[] { "ProjectId" }, "Retrieve and modify task links.", "TABLE");
+			ListTablesOperation.O(context, kind, "TimeSheets", "TimeSheets", "TimeSheetPeriods{0}/TimeSheet", new string[] { "other:updateHttpMethod" }, new string[] { "PATCH" }, "Retrieve and modify timesheets.", "TABLE");
+			ListTablesOperation.O(context, kind, "TimeSheetLines", "TimeSheetLines", "TimeSheetPeriods{0}/TimeSheet/Lines", new string[] { parentKeys }, new string[] { "PeriodId" }, "Retrieve and modify timesheets.", "TABLE");
+			ListTablesOperation.O(context, kind, "DraftAssignments", "Assignments", "Projects{0}/Draft/Assignments", new string[] { parentKeys }, new string[] { "ProjectId" }, "Retrieve and modify assignments.", "TABLE");
+			ListTablesOperation.O(context, kind, "DraftProjectResources", "ProjectResources", "Projects{0}/Draft/ProjectResources", new string[] { parentKeys }, new string[] { "ProjectId" }, "Retrieve and modify project resources.", "TABLE");
+			ListTablesOperation.O(context, kind, "DraftTasks", "Tasks", "Projects{0}/Draft/Tasks", new string[] { parentKeys }, new string[] { "ProjectId" }, "Retrieve and modify tasks.", "TABLE");
+			ListTablesOperation.O(context, kind, "DraftTaskLinks", "TaskLinks", "Projects{0}/Draft/TaskLinks", new string[] { parentKeys }, new string[] { "ProjectId" }, "Retrieve and modify task links.", "TABLE");
 		}
 
 		public static void O(jBV context, string kind, string realName, string tableName, string href, string[] extraNames, string[] extraValues, string description, string tableType)
