@@ -6,7 +6,7 @@ namespace cos210O
 	internal class RRI : jeR
 	{
 		/// <summary>
-		/// Parent keys per table, lower-cased. They must match the parentkeys given to ListTablesOperation and RRD.
+		/// Parent keys per table, lower-cased. They must match the parentkeys given to ListTablesOperation and ListViewsOperation.
 		/// </summary>
 		public override void dx()
 		{

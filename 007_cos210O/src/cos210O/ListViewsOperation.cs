@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-	internal class RRD : ql
+	internal class ListViewsOperation : ql
 	{
 		public void lj(jBV context)
 		{
