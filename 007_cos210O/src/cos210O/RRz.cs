@@ -46,7 +46,7 @@ internal class RRz {
         U.T("MELMETRO.MSPROJECTADOOPS.PROJECTLISTVIEWS", typeof(ListViewsOperation));
         U.T("MELMETRO.MSPROJECTADOOPS.ODATAV1EXECUTESEARCH", typeof(ODataV1SearchOperation));
         U.T("MELMETRO.MSPROJECTADOOPS.ODATAV1LISTCOLUMNS", typeof(ODataV1ListColumnsOperation));
-        U.T("MELMETRO.MSPROJECTADOOPS.ODATAV1LISTVIEWS", typeof(RRf));
+        U.T("MELMETRO.MSPROJECTADOOPS.ODATAV1LISTVIEWS", typeof(ODataV1ListViewsOperation));
     }
 }
 }

@@ -3,7 +3,7 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-	internal class RRf : RnU, ql
+	internal class ODataV1ListViewsOperation : RnU, ql
 	{
 		internal bool useSimpleNames;
 
