@@ -41,7 +41,7 @@ internal class RRz {
         U.T("MELMETRO.MSPROJECTADOOPS.EXECUTEINSERT", typeof(InsertOperation));
         U.T("MELMETRO.MSPROJECTADOOPS.EXECUTEDELETE", typeof(DeleteOperation));
         U.T("MELMETRO.MSPROJECTADOOPS.GETONLINECOOKIE", typeof(OnlineCookieOperation));
-        U.T("MELMETRO.MSPROJECTADOOPS.PROJECTLISTCOLUMNS", typeof(RRq));
+        U.T("MELMETRO.MSPROJECTADOOPS.PROJECTLISTCOLUMNS", typeof(ListColumnsOperation));
         U.T("MELMETRO.MSPROJECTADOOPS.PROJECTLISTTABLES", typeof(ListTablesOperation));
         U.T("MELMETRO.MSPROJECTADOOPS.PROJECTLISTVIEWS", typeof(ListViewsOperation));
         U.T("MELMETRO.MSPROJECTADOOPS.ODATAV1EXECUTESEARCH", typeof(ODataV1SearchOperation));
