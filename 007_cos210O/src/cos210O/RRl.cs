@@ -35,7 +35,7 @@ namespace cos210O
 					return false;
 				}
 				// Any error while checking means the expression is evaluated client-side.
-				return dcw.Qv(query) && !RRA.i(expression, x);
+				return dcw.Qv(query) && !ProjectQueryBuilder.i(expression, x);
 			}
 			catch (System.Exception)
 			{

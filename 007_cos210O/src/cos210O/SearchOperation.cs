@@ -23,7 +23,7 @@ namespace cos210O
 			RRU.v((jzB)this, context, cze);
 			czj = "JSON";
 			this.pageSize = czi.gj("PageSize", 1000);
-			P = new RRA();
+			P = new ProjectQueryBuilder();
 			this.parser = RRc.Q(context);
 			tableName = this.parser.GetStatement().GetTableName();
 			EvdeFen.Sql.TableInfo table = RRc.n(context);
@@ -38,7 +38,7 @@ namespace cos210O
 
 			if (this.parser.GetSelect().GetCriteria() != null)
 			{
-				RRA.H((EvdeFen.Sql.SqlExpression)this.parser.GetSelect().GetCriteria(), schema, expandColumns);
+				ProjectQueryBuilder.H((EvdeFen.Sql.SqlExpression)this.parser.GetSelect().GetCriteria(), schema, expandColumns);
 			}
 			// The default response path points inside the "value" array. A single-entity read
 			// overrides it below, because that response has no array.
@@ -147,7 +147,7 @@ namespace cos210O
 			}
 			else if (isStages)
 			{
-				cze.RF("expand", RRA.H(this.parser));
+				cze.RF("expand", ProjectQueryBuilder.H(this.parser));
 			}
 		}
 

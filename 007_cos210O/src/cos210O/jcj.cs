@@ -314,7 +314,7 @@ namespace cos210O {
 			context.Ph("connection", connection);
 			RnY evaluation = (RnY)Activator.CreateInstance(evaluationClass, true);
 			evaluation.x = mn.W(context, select.GetTableName());
-			RRA builder = new RRA();
+			ProjectQueryBuilder builder = new ProjectQueryBuilder();
 			builder.n(evaluation.x);
 			builder.L(select);
 			evaluation.dcw = builder;

@@ -15,7 +15,7 @@ namespace cos210O {
 		/// <summary>The address of the entity set read.</summary>
 		public string O;
 		/// <summary>The query builder.</summary>
-		public RRA P;
+		public ProjectQueryBuilder P;
 		/// <summary>The rows read so far: the $skip of the next page.</summary>
 		public int l;
 		/// <summary>Whether the search reads further pages.</summary>
@@ -40,7 +40,7 @@ namespace cos210O {
 			string tableName = select.GetTableName();
 			columns = RRc.E(context) ?? mn.W(context, tableName);
 			if (P == null) {
-				P = new RRA();
+				P = new ProjectQueryBuilder();
 			}
 			P.n(columns);
 			P.L(select);

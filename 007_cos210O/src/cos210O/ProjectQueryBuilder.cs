@@ -6,7 +6,7 @@ namespace cos210O {
 /// Builds the column list for a query. ExpandAll on a star query and any Stages query both rebuild
 /// the list from scratch.
 /// </summary>
-internal class RRA : Rnx {
+internal class ProjectQueryBuilder : Rnx {
     protected internal override string tu(SqlQueryStatement statement) {
         gBj<string> expanded = new gBj<string>();
         jKj builder = new jKj(base.tu(statement));
