@@ -16,7 +16,7 @@ namespace cos210O
 		public void lj(jBV pds)
         {
             H(pds);
-            RRU.v(this, pds, cze);
+            RequestSetup.v(this, pds, cze);
 			projectId = cze.Fj("projectId");
 			S = true;
             SqlParser conn = RRc.Q(pds);
@@ -26,7 +26,7 @@ namespace cos210O
                 ValidateEntityExists();
             }
 
-            RRU.U(this, pds, cze);
+            RequestSetup.U(this, pds, cze);
         }
 
 		/// <summary>
@@ -44,9 +44,9 @@ namespace cos210O
             if (request != null)
             {
 				request.RF("projectId", projectId);
-                RRU.D(I, request, cze, true);
+                RequestSetup.D(I, request, cze, true);
             }
-            return RRU.y(cze, true);
+            return RequestSetup.y(cze, true);
         }
 
 		/// <summary>
@@ -58,7 +58,7 @@ namespace cos210O
 		/// <returns></returns>
 		protected internal override string lY(SqlConditionNode parser, TableInfo selectCols, double returnColumns)
         {
-            return RRU.y(cze, true);
+            return RequestSetup.y(cze, true);
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace cos210O
                 // prepare request
                 jxh data = I.FR();
 			    Bc.Dm(cze, data, false);
-                data.RF("url", RRU.y(cze, true));
+                data.RF("url", RequestSetup.y(cze, true));
                 data.RF("urltype", "id");
                 data.RF("httpmethod", "GET");
                 jxh[] response = I.PI(new Rgj(), data);

@@ -20,7 +20,7 @@ namespace cos210O
 		public void lj(jBV pds)
 		{
             H(pds);
-            RRU.v(this, pds, cze);
+            RequestSetup.v(this, pds, cze);
 			czh = true;
             tableUrl = cze.Fj("url");
 			projectId = cze.Fj("projectId");
@@ -35,8 +35,8 @@ namespace cos210O
             hasCheckInPolicy = RRc.f(tableInfo);
             string[] groups1 = Bc.Qa(tableInfo.GetExtraInfo("other:TableHref"), "/");
             string table = groups1[groups1.Length - 1];
-            string a1 = RRU.y(cze, false);
-            if (RRU.v(this, conn))
+            string a1 = RequestSetup.y(cze, false);
+            if (RequestSetup.v(this, conn))
             {
                 cze.RF("batch_tablehref", a1);
             }
@@ -45,7 +45,7 @@ namespace cos210O
                 A = a1.Replace("/" + table, "");
             }
             
-            RRU.U(this, pds, cze);
+            RequestSetup.U(this, pds, cze);
         }
 
 		/// <summary>
@@ -87,7 +87,7 @@ namespace cos210O
 		/// <returns></returns>
 		protected internal override jxh[] gu(string verb, string url, gBj<Rjj> responses, double concurrency)
         {
-            jxh[] requests = base.gu(tableUrl + RRU.o(I, projectId, url), url, responses, concurrency);
+            jxh[] requests = base.gu(tableUrl + RequestSetup.o(I, projectId, url), url, responses, concurrency);
             return requests;
         }
         

@@ -13,7 +13,7 @@ namespace cos210O
 		public void lj(jBV context)
 		{
 			H(context);
-			RRU.a(this, context, cze, true);
+			RequestSetup.a(this, context, cze, true);
 			dbh = false;
 			((jzB)this).q = false;
 			tables = czi.E(I.FN("catalogname"), I.FN("schemaname"), (string)null, false).H();

@@ -15,7 +15,7 @@ namespace cos210O
 			R = false;
 			dbh = false;
 			((jzB)this).q = false;
-			RRU.m(czi, cze);
+			RequestSetup.m(czi, cze);
 			this.m(context);
 		}
 

@@ -19,7 +19,7 @@ namespace cos210O
 			this.H(context);
 			useSimpleNames = czi.gS("UseSimpleNames", false);
 			RRR.a(cze, czi);
-			RRU.m(czi, cze);
+			RequestSetup.m(czi, cze);
 			T(context);
 		}
 

@@ -13,7 +13,7 @@ namespace cos210O
 			RRR.a(cze, czi);
 			S = false;
 			R = false;
-			RRU.m(czi, cze);
+			RequestSetup.m(czi, cze);
 			this.T(context);
 		}
 	}

@@ -22,7 +22,7 @@ namespace cos210O
                 return;
             }
 
-            RRU.v(this, d, cze);
+            RequestSetup.v(this, d, cze);
             cze.RF("msp_operation", "true");
             
             // The following operation calls are supported: CheckOut, CheckIn, Publish.

@@ -59,7 +59,7 @@ internal abstract class RUU : ql, lW {
         // operation endpoint.
         Bc.Dm(context.Fe(), a, false);
         string originalUrl = a.Fj("url");
-        a.RF("url", RRU.n(a) + this.tY());
+        a.RF("url", RequestSetup.n(a) + this.tY());
         a.RF("repeatElementXPath", "");
         O = Bc.DQ(a.Fj("msp_operation"), false);
         Y = new RUn();

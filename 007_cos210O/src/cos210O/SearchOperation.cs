@@ -20,7 +20,7 @@ namespace cos210O
 		public void lj(jBV context)
 		{
 			((jzB)this).H(context);
-			RRU.v((jzB)this, context, cze);
+			RequestSetup.v((jzB)this, context, cze);
 			czj = "JSON";
 			this.pageSize = czi.gj("PageSize", 1000);
 			P = new ProjectQueryBuilder();
@@ -55,7 +55,7 @@ namespace cos210O
 				singleEntity = !Bc.EE(cze.Fj(cze.Fj("primarykey")));
 				// Reads go against the published entity, so any "/Draft" segment is stripped from
 				// the URL.
-				url = RRU.n(cze, true, false).Replace("/Draft", "");
+				url = RequestSetup.n(cze, true, false).Replace("/Draft", "");
 				if (singleEntity)
 				{
 					cze.RF("setcustompaths", "/json");
@@ -129,13 +129,13 @@ namespace cos210O
 
 		protected internal override string x(gcY<string, Rjj> values, EvdeFen.Sql.TableInfo table, double version, bool flag, jxh row, string path)
 		{
-			string url = RRU.G(cze);
+			string url = RequestSetup.G(cze);
 			return url;
 		}
 
 		protected internal override string lY(EvdeFen.Sql.SqlConditionNode condition, EvdeFen.Sql.TableInfo table, double version)
 		{
-			string url = RRU.G(cze);
+			string url = RequestSetup.G(cze);
 			return url;
 		}
 
@@ -143,7 +143,7 @@ namespace cos210O
 		{
 			if (expandAll)
 			{
-				cze.RF("url", RRU.G(cze));
+				cze.RF("url", RequestSetup.G(cze));
 			}
 			else if (isStages)
 			{

@@ -9,7 +9,7 @@ internal class TestConnectionOperation : Rnf, ql {
     /// </summary>
     public void lj(jBV context) {
         this.H(context);
-        RRU.v(this, context, this.cze);
+        RequestSetup.v(this, context, this.cze);
         czj = "JSON";
         string schema = this.cze.Fj("schema");
         string service = "ProjectServer";
@@ -21,7 +21,7 @@ internal class TestConnectionOperation : Rnf, ql {
             keyColumn = "ProjectId";
         }
         // $top=1 keeps the test request as small as possible.
-        this.cze.RF("url", RRU.n(this.cze) + service + "/Projects?$select=" + keyColumn + "&$skip=0&$top=1");
+        this.cze.RF("url", RequestSetup.n(this.cze) + service + "/Projects?$select=" + keyColumn + "&$skip=0&$top=1");
         this.cze.RF("repeatElementXPath", "/");
         this.cze.RF("method", "GET");
         context.Bj(new RUn(), this.cze, this);

@@ -12,7 +12,7 @@ namespace cos210O
 		public void lj(jBV context)
 		{
 			((jzB)this).H(context);
-			RRU.v((jzB)this, context, cze);
+			RequestSetup.v((jzB)this, context, cze);
 			cze.RF("validwritestatuscodes", "204");
 			czh = true;
 			baseUrl = cze.Fj("url");
@@ -24,7 +24,7 @@ namespace cos210O
 			{
 				M = updateMethod;
 			}
-			RRU.U((jzB)this, context, cze);
+			RequestSetup.U((jzB)this, context, cze);
 		}
 
 		public override void u(EvdeFen.Sql.SqlParser parser, Wt schema, EvdeFen.Sql.TableInfo table, string prefix, gcY<string, EvdeFen.Sql.ColumnInfo> columns)
@@ -66,7 +66,7 @@ namespace cos210O
 
 		protected internal override jxh[] gu(string url, string content, gBj<Rjj> fields, double version)
 		{
-			jxh[] rows = base.gu(baseUrl + RRU.o(I, projectId, content), content, fields, version);
+			jxh[] rows = base.gu(baseUrl + RequestSetup.o(I, projectId, content), content, fields, version);
 			return rows;
 		}
 
@@ -75,9 +75,9 @@ namespace cos210O
 			if (row != null)
 			{
 				row.RF("projectId", projectId);
-				RRU.D(I, row, cze, true);
+				RequestSetup.D(I, row, cze, true);
 			}
-			string url = RRU.y(cze, true);
+			string url = RequestSetup.y(cze, true);
 			if (isProjects)
 			{
 				// Project changes go to the draft copy.
@@ -88,7 +88,7 @@ namespace cos210O
 
 		protected internal override string lY(EvdeFen.Sql.SqlConditionNode condition, EvdeFen.Sql.TableInfo table, double version)
 		{
-			string url = RRU.y(cze, true);
+			string url = RequestSetup.y(cze, true);
 			if (isProjects)
 			{
 				url += "/Draft";

@@ -42,7 +42,7 @@ namespace cos210O {
 		private void Batch(jBV context, SqlParser parser, Wt schema, TableInfo table) {
 			string source = parser.GetUpdate().GetSelect().GetTableName();
 			if (!czi.ld().Opened(source)) {
-				RRU.X(context, czi.ld(), this, cze);
+				RequestSetup.X(context, czi.ld(), this, cze);
 			}
 			rowsWritten = 0;
 			foreach (jxh row in czi.ld().Take(source)) {

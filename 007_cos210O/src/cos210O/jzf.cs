@@ -57,7 +57,7 @@ namespace cos210O {
 				// A navigation view is read at its address below its parents, as the slicer gives
 				// them: Projects(guid'p')/Tasks(guid't')/Calendar. A single navigation answers with
 				// the entity itself, not a list.
-				O = RRU.n(cze, false, false);
+				O = RequestSetup.n(cze, false, false);
 				if (Bc.DY(table.GetExtraInfo("other:TableKind"), "navigation_single")) {
 					cze.RF("setcustompaths", "/json");
 					D = false;

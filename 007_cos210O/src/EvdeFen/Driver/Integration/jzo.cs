@@ -26,7 +26,7 @@ namespace EvdeFen.Driver.Integration {
 			u(parser, schema, table, "", null);
 			jxh request = I.FR();
 			Bc.Dm(cze, request, false);
-			request.RF("url", RRU.y(cze, false));
+			request.RF("url", RequestSetup.y(cze, false));
 			request.RF("method", "POST");
 			request.RF("postdata", Body());
 			request.RF("repeatElementXPath", "/");
@@ -42,7 +42,7 @@ namespace EvdeFen.Driver.Integration {
 			string source = parser.GetInsert().GetSelect().GetTableName();
 			if (!czi.ld().Opened(source)) {
 				// Tables without parent keys have no batch yet: it is built here, the same way.
-				RRU.X(context, czi.ld(), this, cze);
+				RequestSetup.X(context, czi.ld(), this, cze);
 			}
 			rowsWritten = 0;
 			foreach (jxh row in czi.ld().Take(source)) {

@@ -5,7 +5,7 @@ using EvdeFen.Sql;
 namespace EvdeFen.Sql.Dom {
 	/// <summary>
 	/// Base of the DELETE operation. The operation calls H twice: first to set itself up (as
-	/// jzB.H), then, from RRU's write sequence, to send the DELETE to the entity address of x with
+	/// jzB.H), then, from RequestSetup's write sequence, to send the DELETE to the entity address of x with
 	/// If-Match from the request's etag ("*" without one).
 	/// </summary>
 	internal class jzY : jzB {
@@ -22,7 +22,7 @@ namespace EvdeFen.Sql.Dom {
 				// A DELETE ... SELECT from a temporary table: each row of the batch names an entity to delete.
 				string source = parser.GetDelete().GetSelect().GetTableName();
 				if (!czi.ld().Opened(source)) {
-					RRU.X(context, czi.ld(), this, cze);
+					RequestSetup.X(context, czi.ld(), this, cze);
 				}
 				rowsWritten = 0;
 				foreach (jxh row in czi.ld().Take(source)) {

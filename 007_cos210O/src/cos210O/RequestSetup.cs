@@ -8,7 +8,7 @@ using EvdeFen.Sql.Dom;
 
 namespace cos210O
 {
-    class RRU
+    class RequestSetup
     {
         /// <summary>
         /// Basic setup for the SELECT, UPDATE, INSERT, DELETE operation.
@@ -175,7 +175,7 @@ namespace cos210O
         /// <param name="doAll"></param>
         public static void D(jBV operation, jxh operationArgs, jxh requestData, bool doAll)
         {
-            foreach (ColumnInfo origColumnInfo in RRU.H(RRc.E(operation).y(), true))
+            foreach (ColumnInfo origColumnInfo in RequestSetup.H(RRc.E(operation).y(), true))
             {
                 string columnValue = operationArgs.Fj(origColumnInfo.GetColumnName());
                 if (!doAll && origColumnInfo.GetColumnName().Equals("id"))
