@@ -12,7 +12,7 @@ namespace cos210O
 			}
 			jxh settings = context.FR();
 			Bc.Dm(context.Fe(), settings, false);
-			RRR.a(settings, RRc.L(context));
+			AuthenticationSetup.a(settings, RRc.L(context));
 			string kind = "EntitySet";
 			string parentKeys = "parentkeys";
 

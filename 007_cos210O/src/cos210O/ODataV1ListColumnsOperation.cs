@@ -10,7 +10,7 @@ namespace cos210O
 		public void lj(jBV context)
 		{
 			H(context);
-			RRR.a(cze, czi);
+			AuthenticationSetup.a(cze, czi);
 			((jzB)this).S = false;
 			R = false;
 			dbh = false;

@@ -18,7 +18,7 @@ namespace cos210O
 			}
 			this.H(context);
 			useSimpleNames = czi.gS("UseSimpleNames", false);
-			RRR.a(cze, czi);
+			AuthenticationSetup.a(cze, czi);
 			RequestSetup.m(czi, cze);
 			T(context);
 		}

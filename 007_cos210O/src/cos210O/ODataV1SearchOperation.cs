@@ -10,7 +10,7 @@ namespace cos210O
 		public void lj(jBV context)
 		{
 			((jzB)this).H(context);
-			RRR.a(cze, czi);
+			AuthenticationSetup.a(cze, czi);
 			S = false;
 			R = false;
 			RequestSetup.m(czi, cze);

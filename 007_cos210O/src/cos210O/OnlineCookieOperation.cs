@@ -7,7 +7,7 @@ namespace cos210O
 		public void lj(jBV context)
 		{
 			this.H(context);
-			RRR.a(cze, czi);
+			AuthenticationSetup.a(cze, czi);
 			E(context, cze);
 		}
 

@@ -28,17 +28,17 @@ namespace cos210O
             // The following operation calls are supported: CheckOut, CheckIn, Publish.
             if (Bc.DY(opName, "CheckOut"))
             {
-                RRR.f(d, cze);
+                AuthenticationSetup.f(d, cze);
                 d.Bj(RUU.v(), cze, this);
             }
             else if (Bc.DY(opName, "CheckIn"))
             {
-                RRR.f(d, cze);
+                AuthenticationSetup.f(d, cze);
                 d.Bj(RUU.b(), cze, this);
             }
             else if (Bc.DY(opName, "Publish"))
             {
-                RRR.f(d, cze);
+                AuthenticationSetup.f(d, cze);
                 d.Bj(RUU.L(), cze, this);
             }
             else
@@ -54,7 +54,7 @@ namespace cos210O
 		/// <param name="opName"></param>
 		private void ExecuteOAuthOperation(jBV d, string opName)
         {
-            RRR.a(cze, czi);
+            AuthenticationSetup.a(cze, czi);
             string rootUrl = cze.Fj("url");
             string siteUrl = Bc.Dn(rootUrl, true);
             cze.RF("site_url", siteUrl);

@@ -24,7 +24,7 @@ internal sealed class RUY : RUU {
     }
 
     public override void tN() {
-        RRR.f(base.w, base.a);
+        AuthenticationSetup.f(base.w, base.a);
         Rm body = new Rm();
         // Optional parameters are added only when a value is given, so empty values are never
         // sent.

@@ -21,7 +21,7 @@ internal sealed class RUx : RUU {
     }
     public override void tN()
     {
-        RRR.f(this.w, this.a);
+        AuthenticationSetup.f(this.w, this.a);
     }
     public override void eF(jxh item)
     {

@@ -87,7 +87,7 @@ namespace cos210O
         /// <param name="isMetaData"></param>
         public static void a(jzB operation, jBV pds, jxh request, bool isMetaData)
         {
-            RRR.a(request, RRc.L(pds));
+            AuthenticationSetup.a(request, RRc.L(pds));
             SqlParser conn = RRc.Q(pds);
 
             SetupRequest(operation, request, isMetaData);
@@ -295,7 +295,7 @@ namespace cos210O
 
         internal static void U(jzB operation, jBV pds, jxh request)
         {
-            RRR.f(pds, request);
+            AuthenticationSetup.f(pds, request);
 
             // If we do not have any specific ETag, pull it for the given entity and proceed with checkIn.
             TableInfo tinfo = RRc.n(pds);

@@ -6,7 +6,7 @@ using Xunit;
 using Kz = global::cos210O.Kz;
 using jBV = global::cos210O.jBV;
 using jxh = global::cos210O.jxh;
-using RRR = global::cos210O.RRR;
+using AuthenticationSetup = global::cos210O.AuthenticationSetup;
 using ProjectActionOperation = global::cos210O.ProjectActionOperation;
 using RUY = global::cos210O.RUY;
 using RUx = global::cos210O.RUx;
@@ -172,7 +172,7 @@ namespace BackEnd.Tests.cos210O {
       Assert.Contains("ProjectId, PeriodId", other.Message);
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
         jxh input = new jxh();
-        RRR.a(input, (Kz)conn.DataConnection);
+        AuthenticationSetup.a(input, (Kz)conn.DataConnection);
         Uz noPeriod = Assert.Throws<Uz>(() => Run(conn, new RUx(new SqlParser("INSERT INTO TimeSheets (ProjectId) VALUES ('x')").GetInsert().GetColumns()), input));
         Assert.Contains("'PeriodId' is required", noPeriod.Message);
       }

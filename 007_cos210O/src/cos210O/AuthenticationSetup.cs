@@ -8,7 +8,7 @@ using EvdeFen.Sql.Dom;
 
 namespace cos210O
 {
-    class RRR
+    class AuthenticationSetup
     {
         public static string[] I = {"ADFS", "OKTA", "OneLogin"};
 
