@@ -13,7 +13,7 @@ namespace cos210O
 			}
 			jxh settings = context.FR();
 			Bc.Dm(context.Fe(), settings, false);
-			AuthenticationSetup.a(settings, RRc.L(context));
+			AuthenticationSetup.a(settings, ContextAccessors.L(context));
 			string kind = "EntitySet";
 			string parentKeys = "parentkeys";
 

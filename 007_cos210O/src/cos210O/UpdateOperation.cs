@@ -17,9 +17,9 @@ namespace cos210O
 			czh = true;
 			baseUrl = cze.Fj("url");
 			projectId = cze.Fj("projectId");
-			EvdeFen.Sql.SqlParser parser = RRc.Q(context);
+			EvdeFen.Sql.SqlParser parser = ContextAccessors.Q(context);
 			isProjects = Bc.DY(parser.GetStatement().GetTableName(), "Projects");
-			string updateMethod = RRc.n(context).GetExtraInfo("other:updateHttpMethod");
+			string updateMethod = ContextAccessors.n(context).GetExtraInfo("other:updateHttpMethod");
 			if (!Bc.EE(updateMethod))
 			{
 				M = updateMethod;
@@ -37,9 +37,9 @@ namespace cos210O
 				while (enumerator.MoveNext())
 				{
 					column = enumerator.Current;
-					// Columns missing from the schema, and columns the RRc.H check rejects, are
+					// Columns missing from the schema, and columns the ContextAccessors.H check rejects, are
 					// not sent.
-					if (!schema.f(column.GetColumnName()) || RRc.H(schema, column))
+					if (!schema.f(column.GetColumnName()) || ContextAccessors.H(schema, column))
 					{
 						continue;
 					}

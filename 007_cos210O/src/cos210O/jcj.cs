@@ -34,7 +34,7 @@ namespace cos210O {
 
 		/// <summary>The values the connection of the context keeps between calls.</summary>
 		public static cI E(jBV context) {
-			IDataConnection connection = RRc.L(context);
+			IDataConnection connection = ContextAccessors.L(context);
 			lock (caches) {
 				cI cache;
 				if (!caches.TryGetValue(connection, out cache)) {

@@ -46,7 +46,7 @@ namespace cos210O {
 		/// <summary>Takes the context: its connection, and a request item with the input values.</summary>
 		public void H(jBV context) {
 			I = context;
-			czi = RRc.L(context);
+			czi = ContextAccessors.L(context);
 			cze = context.FR();
 			Bc.Dm(context.Fe(), cze, false);
 		}

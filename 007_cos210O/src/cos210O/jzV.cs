@@ -14,9 +14,9 @@ namespace cos210O {
 	internal class jzV : jzB {
 		/// <summary>Sends the update.</summary>
 		public new void H(jBV context) {
-			SqlParser parser = RRc.Q(context);
-			Wt schema = RRc.E(context);
-			TableInfo table = RRc.n(context);
+			SqlParser parser = ContextAccessors.Q(context);
+			Wt schema = ContextAccessors.E(context);
+			TableInfo table = ContextAccessors.n(context);
 			if (parser.GetUpdate().GetSelect() != null) {
 				Batch(context, parser, schema, table);
 				return;

@@ -35,10 +35,10 @@ namespace cos210O {
 
 		/// <summary>Runs the search of the context's SELECT.</summary>
 		public void T(jBV context) {
-			SqlParser parser = RRc.Q(context);
+			SqlParser parser = ContextAccessors.Q(context);
 			SqlQueryStatement select = parser.GetSelect();
 			string tableName = select.GetTableName();
-			columns = RRc.E(context) ?? mn.W(context, tableName);
+			columns = ContextAccessors.E(context) ?? mn.W(context, tableName);
 			if (P == null) {
 				P = new ProjectQueryBuilder();
 			}
@@ -52,8 +52,8 @@ namespace cos210O {
 			// query gives, set in each row: the rows are read to the end, counted, then handed on.
 			// Grouped counts are not built (the service takes no aggregates here).
 			inlineCount = P.y() == "InlineCount" && select.GetGroupBy().Size() == 0;
-			TableInfo table = RRc.n(context);
-			if (Bc.EE(O) && table != null && RRc.H(table)) {
+			TableInfo table = ContextAccessors.n(context);
+			if (Bc.EE(O) && table != null && ContextAccessors.H(table)) {
 				// A navigation view is read at its address below its parents, as the slicer gives
 				// them: Projects(guid'p')/Tasks(guid't')/Calendar. A single navigation answers with
 				// the entity itself, not a list.
@@ -197,7 +197,7 @@ namespace cos210O {
 			}
 			// The rows below a parent (Projects(guid'x')/Tasks) belong to the parent the request
 			// names: its key value is the one the address was built from, not the row's own id.
-			foreach (string key in RRc.K(cze)) {
+			foreach (string key in ContextAccessors.K(cze)) {
 				if (!Bc.EE(cze.Fj(key))) {
 					row.RF(key, cze.Fj(key));
 				}

@@ -17,7 +17,7 @@ namespace EvdeFen.Sql.Dom {
 				setUp = true;
 				return;
 			}
-			SqlParser parser = RRc.Q(context);
+			SqlParser parser = ContextAccessors.Q(context);
 			if (parser.GetDelete().GetSelect() != null) {
 				// A DELETE ... SELECT from a temporary table: each row of the batch names an entity to delete.
 				string source = parser.GetDelete().GetSelect().GetTableName();
@@ -27,11 +27,11 @@ namespace EvdeFen.Sql.Dom {
 				rowsWritten = 0;
 				foreach (jxh row in czi.ld().Take(source)) {
 					rowsWritten++;
-					Delete(x(null, RRc.n(context), 3.0, false, row, null), "*");
+					Delete(x(null, ContextAccessors.n(context), 3.0, false, row, null), "*");
 				}
 				return;
 			}
-			Delete(x(null, RRc.n(context), 3.0, false, null, null), Bc.Dx(cze.Fj("etag"), "*"));
+			Delete(x(null, ContextAccessors.n(context), 3.0, false, null, null), Bc.Dx(cze.Fj("etag"), "*"));
 		}
 
 		private void Delete(string url, string etag) {

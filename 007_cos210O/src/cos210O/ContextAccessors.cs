@@ -3,7 +3,7 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal class RRc {
+internal class ContextAccessors {
     /// <summary>
     /// These accessors cast shared context entries by name, so each entry must hold the expected
     /// type or the cast throws.
@@ -57,7 +57,7 @@ internal class RRc {
     /// table matches.
     /// </summary>
     public static TableInfo X(jBV context, string tableName) {
-        Kz connection = RRc.L(context);
+        Kz connection = ContextAccessors.L(context);
         gBs tables = connection.m((string)null, (string)null, (string)null, false);
         TableInfo result = null;
         foreach (TableInfo table in tables.H())
