@@ -13,8 +13,8 @@ internal class RRz {
     public static DbOptionBuilder f;
 
     public static IDataAccess E(IDataConnection connection, DataAccessOptions options) {
-        // Every data access wraps the connection in an RRV instance.
-        IDataAccess access = jcj.a(connection, options, new RRV(connection, null));
+        // Every data access wraps the connection in an ForeignKeyDataAccess instance.
+        IDataAccess access = jcj.a(connection, options, new ForeignKeyDataAccess(connection, null));
         return access;
     }
     static RRz()

@@ -28,7 +28,7 @@ namespace cos210O {
 		}
 
 		/// <summary>The data access of the connection, with the foreign-key relations the part names.</summary>
-		public static IDataAccess a(IDataConnection connection, DataAccessOptions options, RRV relations) {
+		public static IDataAccess a(IDataConnection connection, DataAccessOptions options, ForeignKeyDataAccess relations) {
 			return new jcj((Kz)connection, options, relations);
 		}
 

@@ -2,9 +2,9 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-	internal class RRV : jen
+	internal class ForeignKeyDataAccess : jen
 	{
-		public RRV(EvdeFen.Sql.IDataConnection connection, EvdeFen.Sql.IDataAccess dataAccess) : base(connection, dataAccess)
+		public ForeignKeyDataAccess(EvdeFen.Sql.IDataConnection connection, EvdeFen.Sql.IDataAccess dataAccess) : base(connection, dataAccess)
 		{
 		}
 
