@@ -19,7 +19,7 @@ internal class RRP : gRh {
         v2Options.Config(DbOptions.MetadataCacheKeyProperties, "URL", "User");
         v2Options.Config(DbOptions.XAuthProperties, "User,Password");
         v2Options.Config(DbOptions.UseOAuth, "*");
-        v2Options.Config(DbOptions.QuerySlicer, typeof(RRI));
+        v2Options.Config(DbOptions.QuerySlicer, typeof(ParentKeySlicer));
         v2Options.Config(DbOptions.QueryEvaluation, typeof(RRl));
         v2Options.Config(DbOptions.ClientPagingMode, true);
         v2Options.Config(DbOptions.IsBulkModeSupport, true);

@@ -455,7 +455,7 @@ namespace cos210O {
 		}
 
 		/// <summary>
-		/// The query slicer (the QuerySlicer option, RRI): a SELECT from a table that sits below
+		/// The query slicer (the QuerySlicer option, ParentKeySlicer): a SELECT from a table that sits below
 		/// parents (Tasks below Projects, Tasks_Calendar below Projects and Tasks...) whose criteria
 		/// give no value for a parent key runs once for each parent row, with "key = value" added
 		/// to its criteria. The parents of each key are the entity sets the table's address names

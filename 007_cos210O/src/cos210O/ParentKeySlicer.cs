@@ -3,7 +3,7 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-	internal class RRI : jeR
+	internal class ParentKeySlicer : jeR
 	{
 		/// <summary>
 		/// Parent keys per table, lower-cased. They must match the parentkeys given to ListTablesOperation and ListViewsOperation.
