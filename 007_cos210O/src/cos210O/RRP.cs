@@ -20,7 +20,7 @@ internal class RRP : gRh {
         v2Options.Config(DbOptions.XAuthProperties, "User,Password");
         v2Options.Config(DbOptions.UseOAuth, "*");
         v2Options.Config(DbOptions.QuerySlicer, typeof(ParentKeySlicer));
-        v2Options.Config(DbOptions.QueryEvaluation, typeof(RRl));
+        v2Options.Config(DbOptions.QueryEvaluation, typeof(QueryEvaluationRules));
         v2Options.Config(DbOptions.ClientPagingMode, true);
         v2Options.Config(DbOptions.IsBulkModeSupport, true);
         v2Options.Config(DbOptions.CustomizedCapabilities, typeof(RRm));

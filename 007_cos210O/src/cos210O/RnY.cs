@@ -7,7 +7,7 @@ using EvdeFen.Sql;
 
 namespace cos210O {
 	/// <summary>
-	/// Base of the query evaluation (RRl): which parts of a query the service evaluates. dcw is the
+	/// Base of the query evaluation (QueryEvaluationRules): which parts of a query the service evaluates. dcw is the
 	/// query's OData builder and x the table's columns; eZ tells whether the service can take the
 	/// criteria (else the data access reads their columns too and tests each row itself), ej
 	/// whether a selected column can be asked of the service.

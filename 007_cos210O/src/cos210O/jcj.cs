@@ -300,7 +300,7 @@ namespace cos210O {
 		}
 
 		/// <summary>
-		/// Runs the SELECT: criteria the service cannot take (the QueryEvaluation option, RRl:
+		/// Runs the SELECT: criteria the service cannot take (the QueryEvaluation option, QueryEvaluationRules:
 		/// IS NULL, a range on a guid...) are tested here on each row, their columns read as well;
 		/// the service still filters by the parts it can take.
 		/// </summary>

@@ -3,7 +3,7 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-	internal class RRl : RnY
+	internal class QueryEvaluationRules : RnY
 	{
 		private EvdeFen.Sql.SqlQueryStatement query;
 
