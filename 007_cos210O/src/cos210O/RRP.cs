@@ -23,7 +23,7 @@ internal class RRP : gRh {
         v2Options.Config(DbOptions.QueryEvaluation, typeof(QueryEvaluationRules));
         v2Options.Config(DbOptions.ClientPagingMode, true);
         v2Options.Config(DbOptions.IsBulkModeSupport, true);
-        v2Options.Config(DbOptions.CustomizedCapabilities, typeof(RRm));
+        v2Options.Config(DbOptions.CustomizedCapabilities, typeof(BulkOperationRules));
         this.H("odatav2", v2Options);
         DbOptionBuilder v1Options = new DbOptionBuilder();
         v1Options.Config(DbOptions.NormalizationOptions, NormalizationOption.DEFAULT_NORMALIZATIONS);

@@ -3,7 +3,7 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-	internal class RRm : lx
+	internal class BulkOperationRules : lx
 	{
 		/// <summary>
 		/// Bulk operations allowed per table, matched without regard to case. Projects cannot be
