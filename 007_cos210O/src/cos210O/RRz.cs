@@ -21,7 +21,7 @@ internal class RRz {
     {
         U = new gcY<string, System.Type>();
         b = null;
-        // These default options copy the shared part of the per-schema sets and add RRP as the
+        // These default options copy the shared part of the per-schema sets and add ProviderOptionsExtension as the
         // provider extension, so changes to one may need to go into both.
         f = new DbOptionBuilder();
         f.Config(DbOptions.NormalizationOptions, NormalizationOption.DEFAULT_NORMALIZATIONS);
@@ -32,7 +32,7 @@ internal class RRz {
         f.Config(DbOptions.MetadataCacheKeyProperties, "URL", "User");
         f.Config(DbOptions.XAuthProperties, "User,Password");
         f.Config(DbOptions.UseOAuth, "*");
-        f.Config(DbOptions.ProviderOptionsExtensionClass, typeof(RRP));
+        f.Config(DbOptions.ProviderOptionsExtensionClass, typeof(ProviderOptionsExtension));
         // Keys are upper-case operation names. Each one adds another callable operation.
         U.T("MELMETRO.MSPROJECTADOOPS.EXECUTEOPERATION", typeof(ProjectActionOperation));
         U.T("MELMETRO.MSPROJECTADOOPS.PROJECTTESTCONNECTION", typeof(TestConnectionOperation));

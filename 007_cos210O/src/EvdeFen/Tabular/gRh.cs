@@ -8,7 +8,7 @@ using EvdeFen.Sql;
 
 namespace EvdeFen.Tabular {
 	/// <summary>
-	/// Base of the provider option sets (RRP): Initialize registers an option set per schema with
+	/// Base of the provider option sets (ProviderOptionsExtension): Initialize registers an option set per schema with
 	/// H, and PS names the schema of the connection, whose set then adds to the connection's
 	/// options (the query slicer, the query evaluation...).
 	/// </summary>
