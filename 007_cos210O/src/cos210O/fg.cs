@@ -3,19 +3,19 @@ using EvdeFen.Sql;
 
 namespace cos210O {
 	/// <summary>
-	/// The part's data connection: the provider options of RRz and the data-access chain that
-	/// RRz builds over the part's operations.
+	/// The part's data connection: the provider options of ProviderConfiguration and the data-access chain that
+	/// ProviderConfiguration builds over the part's operations.
 	/// </summary>
 	internal class fg : Kz {
 		/// <summary>The integration the connection serves ("ado").</summary>
 		internal readonly string integration;
 
-		internal fg(string integration) : base(RRz.f) {
+		internal fg(string integration) : base(ProviderConfiguration.f) {
 			this.integration = integration;
 		}
 
 		protected override IDataAccess CreateDataAccess() {
-			return RRz.E(this, DataAccessOptions.Default);
+			return ProviderConfiguration.E(this, DataAccessOptions.Default);
 		}
 	}
 }

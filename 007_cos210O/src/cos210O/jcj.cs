@@ -6,7 +6,7 @@ using EvdeFen.Sql;
 
 namespace cos210O {
 	/// <summary>
-	/// The REST data access of the part: it runs the part's operations (RRz.U) in an operation
+	/// The REST data access of the part: it runs the part's operations (ProviderConfiguration.U) in an operation
 	/// context that holds the connection, and turns the rows they push into metadata records.
 	/// The table and view lists are kept per connection once read.
 	/// </summary>
@@ -60,7 +60,7 @@ namespace cos210O {
 
 		/// <summary>Runs the operation of that name with the input values; the rows it pushes.</summary>
 		internal jxh[] Run(string operationName, jxh input) {
-			Type type = RRz.U.n(Prefix + operationName.ToUpperInvariant());
+			Type type = ProviderConfiguration.U.n(Prefix + operationName.ToUpperInvariant());
 			if (type == null) {
 				throw new Uz("500", "Operation not supported: " + operationName);
 			}
@@ -290,7 +290,7 @@ namespace cos210O {
 			string writeOperation = parser.GetStatementType() == StatementType.UPDATE ? "EXECUTEUPDATE" : parser.GetStatementType() == StatementType.DELETE ? "EXECUTEDELETE" : parser.GetInsert() != null ? "EXECUTEINSERT" : null;
 			if (writeOperation != null) {
 				context.Ph("query", parser);
-				Type write = RRz.U.n(Prefix + writeOperation);
+				Type write = ProviderConfiguration.U.n(Prefix + writeOperation);
 				jxh[] rows = context.PI(Activator.CreateInstance(write, true), new jxh());
 				object affected = context.Fu("rowsaffected");
 				// The rows the write gives back (an INSERT's created entity, with the Id the site assigned) are read by the table's columns.
@@ -450,7 +450,7 @@ namespace cos210O {
 			jBV context = new jBV();
 			context.Ph("connection", connection);
 			context.Ph("query", parser);
-			Type search = RRz.U.n(Prefix + (IsODataV1() ? "ODATAV1EXECUTESEARCH" : "EXECUTESEARCH"));
+			Type search = ProviderConfiguration.U.n(Prefix + (IsODataV1() ? "ODATAV1EXECUTESEARCH" : "EXECUTESEARCH"));
 			return context.PI(Activator.CreateInstance(search, true), new jxh());
 		}
 
@@ -663,7 +663,7 @@ namespace cos210O {
 
 		private static EvdeFen.Script.ScriptOperationRegistry RegisterOperations() {
 			EvdeFen.Script.ScriptOperationRegistry registry = new EvdeFen.Script.ScriptOperationRegistry();
-			foreach (KeyValuePair<string, Type> entry in RRz.U) {
+			foreach (KeyValuePair<string, Type> entry in ProviderConfiguration.U) {
 				registry.Register(entry.Key, entry.Value);
 			}
 			return registry;

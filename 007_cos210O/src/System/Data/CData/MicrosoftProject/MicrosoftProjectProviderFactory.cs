@@ -164,7 +164,7 @@ namespace System.Data.CData.MicrosoftProject
 
 			// For the sync platform, cache options and sync details are added to the info.
 			if (Bc.DY ("sync", platform)) {
-				info.Add (global::EvdeFen.Sql.DbOptions.PreferredCacheOptions.ToString (), RRz.f.GetConfigAsString (global::EvdeFen.Sql.DbOptions.PreferredCacheOptions));
+				info.Add (global::EvdeFen.Sql.DbOptions.PreferredCacheOptions.ToString (), ProviderConfiguration.f.GetConfigAsString (global::EvdeFen.Sql.DbOptions.PreferredCacheOptions));
 				info.Add ("DataSyncVersion", UBY.D("DataSyncVersion"));
 				info.Add ("DataSyncCategory", UBY.D("DataSyncCategory"));
 			}

@@ -4,7 +4,7 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal class RRz {
+internal class ProviderConfiguration {
     /// <summary>
     /// U maps operation names to the classes that handle them; b is left null here.
     /// </summary>
@@ -17,7 +17,7 @@ internal class RRz {
         IDataAccess access = jcj.a(connection, options, new ForeignKeyDataAccess(connection, null));
         return access;
     }
-    static RRz()
+    static ProviderConfiguration()
     {
         U = new gcY<string, System.Type>();
         b = null;
