@@ -6,7 +6,7 @@ namespace cos210O {
 /// Builds the column list for a query. ExpandAll on a star query and any Stages query both rebuild
 /// the list from scratch.
 /// </summary>
-internal class ProjectQueryBuilder : Rnx {
+internal class ProjectQueryBuilder : ODataQueryBuilder {
     protected internal override string tu(SqlQueryStatement statement) {
         gBj<string> expanded = new gBj<string>();
         jKj builder = new jKj(base.tu(statement));
@@ -21,7 +21,7 @@ internal class ProjectQueryBuilder : Rnx {
                 {
                     continue;
                 }
-                X(column, Rnx.HM(column.GetColumnName(), dcd), builder, expanded);
+                X(column, ODataQueryBuilder.HM(column.GetColumnName(), dcd), builder, expanded);
             }
         }
         // A Stages query keeps only the columns it names that exist in the metadata, again leaving
@@ -36,7 +36,7 @@ internal class ProjectQueryBuilder : Rnx {
                 {
                     continue;
                 }
-                jzB.T(Rnx.HM(column.GetColumnName(), dcd), builder, expanded);
+                jzB.T(ODataQueryBuilder.HM(column.GetColumnName(), dcd), builder, expanded);
             }
         }
         string result = builder.ToString();

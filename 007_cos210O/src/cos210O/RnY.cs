@@ -13,7 +13,7 @@ namespace cos210O {
 	/// whether a selected column can be asked of the service.
 	/// </summary>
 	internal class RnY {
-		public Rnx dcw;
+		public ODataQueryBuilder dcw;
 		public cos210O.Wt x;
 		protected internal virtual EvdeFen.Sql.IQueryEvaluationResult eS(EvdeFen.Sql.SqlQueryStatement statement) {
 			return default(EvdeFen.Sql.IQueryEvaluationResult);

@@ -1,6 +1,6 @@
 namespace cos210O
 {
-    internal partial class Rnx
+    internal partial class ODataQueryBuilder
     {
         public virtual void L(EvdeFen.Sql.SqlQueryStatement statement)
         {
@@ -58,12 +58,12 @@ namespace cos210O
 
         public virtual string y()
         {
-            if (countMode == Rnx.Fk.InlineCount)
+            if (countMode == ODataQueryBuilder.Fk.InlineCount)
             {
                 return "InlineCount";
             }
 
-            if (countMode == Rnx.Fk.CountOnly)
+            if (countMode == ODataQueryBuilder.Fk.CountOnly)
             {
                 return "CountOnly";
             }
@@ -248,11 +248,11 @@ namespace cos210O
             // columns asks for an inline count.
             if (hasCount && !hasOther)
             {
-                countMode = Rnx.Fk.CountOnly;
+                countMode = ODataQueryBuilder.Fk.CountOnly;
             }
             else if (hasCount)
             {
-                countMode = Rnx.Fk.InlineCount;
+                countMode = ODataQueryBuilder.Fk.InlineCount;
             }
         }
 
@@ -438,7 +438,7 @@ namespace cos210O
             }
         }
 
-        private static void ExpandNavigationColumns(jKj selectList, double version, Wt table, Rnx.FE expansions)
+        private static void ExpandNavigationColumns(jKj selectList, double version, Wt table, ODataQueryBuilder.FE expansions)
         {
             for (int index = 0; index < table.H(); index++)
             {
@@ -721,7 +721,7 @@ namespace cos210O
             W(column, name, selectList, selectedNames, dci, a, odataVersion, dcc);
         }
 
-        protected internal static void W(EvdeFen.Sql.ColumnInfo column, string name, jKj selectList, gBj<string> selectedNames, string navigationProperty, bool expandNavigation, double version, Rnx.FE expansions)
+        protected internal static void W(EvdeFen.Sql.ColumnInfo column, string name, jKj selectList, gBj<string> selectedNames, string navigationProperty, bool expandNavigation, double version, ODataQueryBuilder.FE expansions)
         {
             if (!expandNavigation)
             {
@@ -901,7 +901,7 @@ namespace cos210O
                 keyLookup.a(dcd.y());
             }
 
-            Rnx.FN result = Rnx.FN.Supported;
+            ODataQueryBuilder.FN result = ODataQueryBuilder.FN.Supported;
             if (statement.GetCriteria() != null)
             {
                 if (odataVersion >= 4d)
@@ -917,22 +917,22 @@ namespace cos210O
 
             // The query is filterable on the server only if nothing was unsupported, including
             // oversized text flagged anywhere in the walk.
-            return result != Rnx.FN.Unsupported && filterSupported;
+            return result != ODataQueryBuilder.FN.Unsupported && filterSupported;
         }
 
-        protected internal virtual Rnx.FN X(jKj builder, jKj specialFilter, EvdeFen.Sql.SqlExpression expression, bool inExpand, gcY<string, string> aliases)
+        protected internal virtual ODataQueryBuilder.FN X(jKj builder, jKj specialFilter, EvdeFen.Sql.SqlExpression expression, bool inExpand, gcY<string, string> aliases)
         {
             return this.H(builder, specialFilter, expression, inExpand, aliases, dci);
         }
 
-        protected internal virtual Rnx.FN H(jKj builder, jKj specialFilter, EvdeFen.Sql.SqlExpression expression, bool inExpand, gcY<string, string> aliases, string navigationPath)
+        protected internal virtual ODataQueryBuilder.FN H(jKj builder, jKj specialFilter, EvdeFen.Sql.SqlExpression expression, bool inExpand, gcY<string, string> aliases, string navigationPath)
         {
-            Rnx.FN result = Rnx.FN.Supported;
+            ODataQueryBuilder.FN result = ODataQueryBuilder.FN.Supported;
             if (expression is EvdeFen.Sql.SqlCondition)
             {
                 EvdeFen.Sql.SqlCondition condition = (EvdeFen.Sql.SqlCondition)expression;
                 jKj left = new jKj();
-                Rnx.FN leftResult = this.H(left, specialFilter, condition.GetLeft(), inExpand, aliases, navigationPath);
+                ODataQueryBuilder.FN leftResult = this.H(left, specialFilter, condition.GetLeft(), inExpand, aliases, navigationPath);
                 EvdeFen.Sql.SqlLogicalOperator logicOperator = condition.GetLogicOp();
                 string separator = "";
                 if (logicOperator == EvdeFen.Sql.SqlLogicalOperator.And && left.H() > 1)
@@ -948,9 +948,9 @@ namespace cos210O
                 }
 
                 jKj right = new jKj();
-                Rnx.FN rightResult = this.H(right, specialFilter, condition.GetRight(), inExpand, aliases, navigationPath);
+                ODataQueryBuilder.FN rightResult = this.H(right, specialFilter, condition.GetRight(), inExpand, aliases, navigationPath);
                 jKj combined = new jKj();
-                if (leftResult != Rnx.FN.Unsupported && left.H() > 0)
+                if (leftResult != ODataQueryBuilder.FN.Unsupported && left.H() > 0)
                 {
                     // Filter text is capped below 1000 characters; anything longer is treated as
                     // unsupported and sets filterSupported to false so the caller filters locally.
@@ -960,12 +960,12 @@ namespace cos210O
                     }
                     else
                     {
-                        leftResult = Rnx.FN.Unsupported;
+                        leftResult = ODataQueryBuilder.FN.Unsupported;
                         filterSupported = false;
                     }
                 }
 
-                if (rightResult != Rnx.FN.Unsupported && right.H() > 0)
+                if (rightResult != ODataQueryBuilder.FN.Unsupported && right.H() > 0)
                 {
                     if (combined.H() + right.H() < 1000)
                     {
@@ -978,14 +978,14 @@ namespace cos210O
                     }
                     else
                     {
-                        rightResult = Rnx.FN.Unsupported;
+                        rightResult = ODataQueryBuilder.FN.Unsupported;
                         filterSupported = false;
                     }
                 }
 
                 // Under OR, dropping one unsupported side would widen the server result past what
                 // the query asks for, so the whole combined text is discarded instead.
-                if ((leftResult == Rnx.FN.Unsupported || rightResult == Rnx.FN.Unsupported) && logicOperator == EvdeFen.Sql.SqlLogicalOperator.Or)
+                if ((leftResult == ODataQueryBuilder.FN.Unsupported || rightResult == ODataQueryBuilder.FN.Unsupported) && logicOperator == EvdeFen.Sql.SqlLogicalOperator.Or)
                 {
                     combined.p(0);
                 }
@@ -993,7 +993,7 @@ namespace cos210O
                 // Under AND, an unsupported side can be dropped safely because the rest is
                 // filtered client-side; a dangling "not " written by the caller is trimmed so the
                 // negation does not attach to the wrong operand.
-                if ((leftResult == Rnx.FN.Unsupported || rightResult == Rnx.FN.Unsupported) && logicOperator == EvdeFen.Sql.SqlLogicalOperator.And)
+                if ((leftResult == ODataQueryBuilder.FN.Unsupported || rightResult == ODataQueryBuilder.FN.Unsupported) && logicOperator == EvdeFen.Sql.SqlLogicalOperator.And)
                 {
                     if (builder.c("not ") == builder.H() - 4)
                     {
@@ -1009,7 +1009,7 @@ namespace cos210O
                 }
                 else
                 {
-                    result = Rnx.FN.Unsupported;
+                    result = ODataQueryBuilder.FN.Unsupported;
                     filterSupported = false;
                 }
             }
@@ -1020,7 +1020,7 @@ namespace cos210O
                 keyLookup.dcv = null;
                 builder.dk("not ");
                 result = this.H(builder, specialFilter, ((EvdeFen.Sql.SqlConditionNot)expression).GetCondition(), inExpand, aliases, navigationPath);
-                if (result == Rnx.FN.Unsupported)
+                if (result == ODataQueryBuilder.FN.Unsupported)
                 {
                     // Removes the four characters of "not " written before the recursive call, so
                     // an unsupported inner condition leaves no stray negation.
@@ -1032,7 +1032,7 @@ namespace cos210O
                 if (dcp)
                 {
                     keyLookup.dcv = null;
-                    Rnx.FA operand = FormulaOperand((EvdeFen.Sql.SqlFormulaColumn)expression, aliases);
+                    ODataQueryBuilder.FA operand = FormulaOperand((EvdeFen.Sql.SqlFormulaColumn)expression, aliases);
                     if (!Bc.EE(operand.T))
                     {
                         builder.dk(operand.T);
@@ -1040,14 +1040,14 @@ namespace cos210O
                 }
                 else
                 {
-                    result = Rnx.FN.Unsupported;
+                    result = ODataQueryBuilder.FN.Unsupported;
                 }
             }
             else if (expression is EvdeFen.Sql.SqlCriteria)
             {
                 EvdeFen.Sql.SqlCriteria criteria = (EvdeFen.Sql.SqlCriteria)expression;
-                Rnx.FA left = new Rnx.FA();
-                Rnx.FA right = new Rnx.FA();
+                ODataQueryBuilder.FA left = new ODataQueryBuilder.FA();
+                ODataQueryBuilder.FA right = new ODataQueryBuilder.FA();
                 try
                 {
                     if (criteria.GetLeft() is EvdeFen.Sql.SqlGeneralColumn)
@@ -1056,7 +1056,7 @@ namespace cos210O
                     }
                     else if (criteria.GetLeft() is EvdeFen.Sql.SqlValueExpression)
                     {
-                        left = (Rnx.FA)mn.HH((EvdeFen.Sql.SqlValueExpression)criteria.GetLeft(), new Rnx.FA());
+                        left = (ODataQueryBuilder.FA)mn.HH((EvdeFen.Sql.SqlValueExpression)criteria.GetLeft(), new ODataQueryBuilder.FA());
                     }
                     else if (criteria.GetLeft() is EvdeFen.Sql.SqlFormulaColumn)
                     {
@@ -1066,7 +1066,7 @@ namespace cos210O
                         }
                         else
                         {
-                            result = Rnx.FN.Unsupported;
+                            result = ODataQueryBuilder.FN.Unsupported;
                         }
                     }
 
@@ -1076,7 +1076,7 @@ namespace cos210O
                     }
                     else if (criteria.GetRight() is EvdeFen.Sql.SqlValueExpression)
                     {
-                        right = (Rnx.FA)mn.HH((EvdeFen.Sql.SqlValueExpression)criteria.GetRight(), new Rnx.FA());
+                        right = (ODataQueryBuilder.FA)mn.HH((EvdeFen.Sql.SqlValueExpression)criteria.GetRight(), new ODataQueryBuilder.FA());
                     }
                     else if (criteria.GetRight() is EvdeFen.Sql.SqlFormulaColumn)
                     {
@@ -1086,16 +1086,16 @@ namespace cos210O
                         }
                         else
                         {
-                            result = Rnx.FN.Unsupported;
+                            result = ODataQueryBuilder.FN.Unsupported;
                         }
                     }
                     else if (criteria.GetRight() is EvdeFen.Sql.SqlExpressionList)
                     {
-                        right = (Rnx.FA)mn.HM((EvdeFen.Sql.SqlExpressionList)criteria.GetRight(), new Rnx.FA());
+                        right = (ODataQueryBuilder.FA)mn.HM((EvdeFen.Sql.SqlExpressionList)criteria.GetRight(), new ODataQueryBuilder.FA());
                     }
                     else if (criteria.GetRight() is EvdeFen.Sql.SqlSubQueryExpression)
                     {
-                        result = Rnx.FN.Unsupported;
+                        result = ODataQueryBuilder.FN.Unsupported;
                     }
                 }
                 catch (Uz exception)
@@ -1103,7 +1103,7 @@ namespace cos210O
                     keyLookup.dcv = null;
                     if (exception.X().Equals("SQL Exception"))
                     {
-                        result = Rnx.FN.Unsupported;
+                        result = ODataQueryBuilder.FN.Unsupported;
                     }
                     else
                     {
@@ -1136,18 +1136,18 @@ namespace cos210O
                     && (!right.O && !left.O || !lambdaOperator.Equals("none"));
                 if (!filterable)
                 {
-                    result = Rnx.FN.Unsupported;
+                    result = ODataQueryBuilder.FN.Unsupported;
                 }
                 else if (criteria.GetOperator() == EvdeFen.Sql.ComparisonType.IN || criteria.GetOperator() == EvdeFen.Sql.ComparisonType.NOT_IN)
                 {
                     if (right.q == null || right.q.RF() == 0)
                     {
-                        result = Rnx.FN.Unsupported;
+                        result = ODataQueryBuilder.FN.Unsupported;
                     }
                 }
                 else if (right.q != null && right.q.RF() > 0)
                 {
-                    result = Rnx.FN.Unsupported;
+                    result = ODataQueryBuilder.FN.Unsupported;
                 }
                 else if (!inExpand && criteria.GetOperator() == EvdeFen.Sql.ComparisonType.EQUAL && ((left.U == mn.MH.Pseudo && Bc.DY("EvdeFen.Filter", left.T) && right.U == mn.MH.String) || (right.U == mn.MH.Pseudo && Bc.DY("EvdeFen.Filter", right.T) && left.U == mn.MH.String)))
                 {
@@ -1172,17 +1172,17 @@ namespace cos210O
                 }
                 else if (left.U == mn.MH.Pseudo || right.U == mn.MH.Pseudo)
                 {
-                    result = Rnx.FN.Ignored;
+                    result = ODataQueryBuilder.FN.Ignored;
                 }
 
                 string operatorName = this.L(criteria, right.T);
                 if (operatorName.Equals("skipcriteria"))
                 {
-                    result = Rnx.FN.Unsupported;
+                    result = ODataQueryBuilder.FN.Unsupported;
                 }
                 else if (customFilterColumns != null && ((criteria.GetLeft() is EvdeFen.Sql.SqlGeneralColumn && customFilterColumns.Contains(((EvdeFen.Sql.SqlGeneralColumn)criteria.GetLeft()).GetColumnName().ToLower())) || (criteria.GetRight() is EvdeFen.Sql.SqlGeneralColumn && customFilterColumns.Contains(((EvdeFen.Sql.SqlGeneralColumn)criteria.GetRight()).GetColumnName().ToLower()))))
                 {
-                    result = this.D(criteria.GetLeft(), criteria.GetOperator(), criteria.GetRight()) ? Rnx.FN.Ignored : Rnx.FN.Unsupported;
+                    result = this.D(criteria.GetLeft(), criteria.GetOperator(), criteria.GetRight()) ? ODataQueryBuilder.FN.Ignored : ODataQueryBuilder.FN.Unsupported;
                 }
 
                 bool hasNavigationPath = !Bc.EE(navigationPath);
@@ -1215,12 +1215,12 @@ namespace cos210O
                             }
                             else
                             {
-                                result = Rnx.FN.Unsupported;
+                                result = ODataQueryBuilder.FN.Unsupported;
                             }
                         }
                         else if (isRoot && !hasNavigationPath)
                         {
-                            result = Rnx.FN.Ignored;
+                            result = ODataQueryBuilder.FN.Ignored;
                         }
                     }
 
@@ -1243,7 +1243,7 @@ namespace cos210O
                             }
                             else
                             {
-                                result = Rnx.FN.Unsupported;
+                                result = ODataQueryBuilder.FN.Unsupported;
                             }
                         }
                         else if (isRoot && !hasNavigationPath)
@@ -1257,10 +1257,10 @@ namespace cos210O
                 // left out of the expand filter.
                 if (inExpand && !onNavigation)
                 {
-                    result = Rnx.FN.Ignored;
+                    result = ODataQueryBuilder.FN.Ignored;
                 }
 
-                if (result == Rnx.FN.Supported)
+                if (result == ODataQueryBuilder.FN.Supported)
                 {
                     string dataType = ResolveDataType(left, right);
                     string enumPrefix = "";
@@ -1342,7 +1342,7 @@ namespace cos210O
                             // throws only when l is set.
                             if (dataType.IndexOf("Edm.") == -1 && Bc.EE(enumPrefix))
                             {
-                                result = Rnx.FN.Unsupported;
+                                result = ODataQueryBuilder.FN.Unsupported;
                                 if (l)
                                 {
                                     throw new Uz("500", "Unable to support filtering on collections of complex types.");
@@ -1355,7 +1355,7 @@ namespace cos210O
                                 // 5.
                                 if (left.U != mn.MH.Column)
                                 {
-                                    Rnx.FA swap = right;
+                                    ODataQueryBuilder.FA swap = right;
                                     right = left;
                                     left = swap;
                                     if (operatorName.Equals("gt"))
@@ -1416,7 +1416,7 @@ namespace cos210O
                             }
                             else
                             {
-                                result = Rnx.FN.Unsupported;
+                                result = ODataQueryBuilder.FN.Unsupported;
                                 filterSupported = false;
                             }
                         }
@@ -1473,7 +1473,7 @@ namespace cos210O
                 filterSupported = false;
             }
 
-            if (result == Rnx.FN.Unsupported)
+            if (result == ODataQueryBuilder.FN.Unsupported)
             {
                 filterSupported = false;
             }
@@ -1523,7 +1523,7 @@ namespace cos210O
             return clause;
         }
 
-        private string ResolveDataType(Rnx.FA left, Rnx.FA right)
+        private string ResolveDataType(ODataQueryBuilder.FA left, ODataQueryBuilder.FA right)
         {
             string dataType = left.P;
             if (Bc.EE(dataType))
@@ -1615,9 +1615,9 @@ namespace cos210O
             return "skipcriteria";
         }
 
-        private Rnx.FA ColumnOperand(EvdeFen.Sql.SqlGeneralColumn column)
+        private ODataQueryBuilder.FA ColumnOperand(EvdeFen.Sql.SqlGeneralColumn column)
         {
-            Rnx.FA operand = new Rnx.FA();
+            ODataQueryBuilder.FA operand = new ODataQueryBuilder.FA();
             operand.U = mn.MH.Column;
             EvdeFen.Sql.ColumnInfo info = mn.HO(column.GetColumnName(), dcd);
             operand.I = info;
@@ -1647,9 +1647,9 @@ namespace cos210O
             return operand;
         }
 
-        private Rnx.FA FormulaOperand(EvdeFen.Sql.SqlFormulaColumn formula, gcY<string, string> aliases)
+        private ODataQueryBuilder.FA FormulaOperand(EvdeFen.Sql.SqlFormulaColumn formula, gcY<string, string> aliases)
         {
-            Rnx.FA operand = new Rnx.FA();
+            ODataQueryBuilder.FA operand = new ODataQueryBuilder.FA();
             operand.U = mn.MH.Formula;
             if (!p(formula, aggregateFunctions))
             {
@@ -2229,8 +2229,8 @@ namespace cos210O
         private void AppendArithmetic(jKj builder, EvdeFen.Sql.SqlFormulaColumn formula, EvdeFen.Sql.SqlExpression left, EvdeFen.Sql.SqlExpression operatorExpression, EvdeFen.Sql.SqlExpression right)
         {
             string operatorName = OperatorName(operatorExpression);
-            Rnx.FF leftType = OperandType(left, "edm.double");
-            Rnx.FF rightType = OperandType(right, "edm.double");
+            ODataQueryBuilder.FF leftType = OperandType(left, "edm.double");
+            ODataQueryBuilder.FF rightType = OperandType(right, "edm.double");
             AlignTypes(leftType, rightType);
             AppendArgument(left, leftType.m, builder);
             builder.dk(" ").dk(operatorName).dk(" ");
@@ -2241,7 +2241,7 @@ namespace cos210O
         /// A typed operand fixes the type of an untyped literal on the other side so both arguments
         /// are written alike.
         /// </summary>
-        private void AlignTypes(Rnx.FF left, Rnx.FF right)
+        private void AlignTypes(ODataQueryBuilder.FF left, ODataQueryBuilder.FF right)
         {
             if (!left.q && right.q)
             {
@@ -2262,9 +2262,9 @@ namespace cos210O
 
         private string ExpressionReturnType(EvdeFen.Sql.SqlFormulaColumn formula)
         {
-            Rnx.FF leftType = null;
+            ODataQueryBuilder.FF leftType = null;
             string operatorName = null;
-            Rnx.FF rightType = null;
+            ODataQueryBuilder.FF rightType = null;
             if (formula.GetParameters().Size() >= 1)
             {
                 operatorName = OperatorName(formula.GetParameters().Get(0));
@@ -2283,7 +2283,7 @@ namespace cos210O
             return ArithmeticResultType(leftType, operatorName, rightType);
         }
 
-        private string ArithmeticResultType(Rnx.FF left, string operatorName, Rnx.FF right)
+        private string ArithmeticResultType(ODataQueryBuilder.FF left, string operatorName, ODataQueryBuilder.FF right)
         {
             // The result defaults to Edm.Double when an operand or operator is missing; add/sub
             // keep the shared or the fixed operand type.
@@ -2420,24 +2420,24 @@ namespace cos210O
             return name;
         }
 
-        private Rnx.FF OperandType(EvdeFen.Sql.SqlExpression expression, string defaultType)
+        private ODataQueryBuilder.FF OperandType(EvdeFen.Sql.SqlExpression expression, string defaultType)
         {
-            Rnx.FF type = null;
+            ODataQueryBuilder.FF type = null;
             if (expression is EvdeFen.Sql.SqlFormulaColumn)
             {
-                type = new Rnx.FF();
+                type = new ODataQueryBuilder.FF();
                 type.m = FunctionReturnType((EvdeFen.Sql.SqlFormulaColumn)expression);
                 type.q = HasFixedType((EvdeFen.Sql.SqlFormulaColumn)expression);
             }
             else if (expression is EvdeFen.Sql.SqlGeneralColumn && !(expression is EvdeFen.Sql.SqlWildcardColumn))
             {
-                type = new Rnx.FF();
+                type = new ODataQueryBuilder.FF();
                 type.m = ColumnDataType(((EvdeFen.Sql.SqlGeneralColumn)expression).GetColumnName());
                 type.q = true;
             }
             else if (expression is EvdeFen.Sql.SqlValueExpression)
             {
-                type = new Rnx.FF();
+                type = new ODataQueryBuilder.FF();
                 type.m = RnB.a(((EvdeFen.Sql.SqlValueExpression)expression).GetParameterDataType());
                 type.q = false;
             }
@@ -2465,19 +2465,19 @@ namespace cos210O
 
         private string expandClause = "";
 
-        protected internal Rnx.FE dcc = new Rnx.FE();
+        protected internal ODataQueryBuilder.FE dcc = new ODataQueryBuilder.FE();
 
         private string[] aggregateFunctions = jzh.m;
 
-        private Rnx.Fk countMode = Rnx.Fk.None;
+        private ODataQueryBuilder.Fk countMode = ODataQueryBuilder.Fk.None;
 
         protected internal Wt dcd = null;
 
         private gBj<string> customFilterColumns = null;
 
-        private Rnx.FB aggregation = new Rnx.FB();
+        private ODataQueryBuilder.FB aggregation = new ODataQueryBuilder.FB();
 
-        private Rnx.FL keyLookup = new Rnx.FL();
+        private ODataQueryBuilder.FL keyLookup = new ODataQueryBuilder.FL();
 
         private bool filterSupported = true;
 
@@ -2513,7 +2513,7 @@ namespace cos210O
 
         protected internal bool dct = false;
 
-        public Rnx()
+        public ODataQueryBuilder()
         {
         }
 

@@ -1,10 +1,10 @@
 namespace cos210O
 {
     /// <summary>
-    /// The second half of Rnx: how far a SQL expression can go into the OData query, and how the
+    /// The second half of ODataQueryBuilder: how far a SQL expression can go into the OData query, and how the
     /// row count is asked for.
     /// </summary>
-    internal partial class Rnx
+    internal partial class ODataQueryBuilder
     {
         /// <summary>Whether an expression can be sent in $filter: sent, dropped from the request, or kept for the engine.</summary>
         protected internal enum FN
