@@ -24,7 +24,7 @@ internal abstract class RUU : ql, lW {
 
     public static ql v()
     {
-        ql operation = new RUB();
+        ql operation = new CheckOutOperation();
         return operation;
     }
 

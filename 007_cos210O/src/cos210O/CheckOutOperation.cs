@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal sealed class RUB : RUU {
+internal sealed class CheckOutOperation : RUU {
     protected internal override string tY() {
         string projectId = a.Fj("ProjectId");
         string path = Bc.QL("ProjectServer/Projects({0})/checkOut()", this.wl(projectId));
