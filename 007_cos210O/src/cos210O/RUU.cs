@@ -18,7 +18,7 @@ internal abstract class RUU : ql, lW {
 
     public static ql b()
     {
-        ql operation = new RUh();
+        ql operation = new CheckInOperation();
         return operation;
     }
 
