@@ -30,7 +30,7 @@ internal abstract class RUU : ql, lW {
 
     public static ql L()
     {
-        ql operation = new RUs();
+        ql operation = new PublishOperation();
         return operation;
     }
 

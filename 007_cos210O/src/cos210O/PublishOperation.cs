@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal sealed class RUs : RUU {
+internal sealed class PublishOperation : RUU {
     protected internal override string tY() {
         // The checkin value is sent as a lower-case boolean on the publish call.
         string checkIn = Bc.hw(Bc.DQ(this.a.Fj("checkin"), false)).ToLower();
