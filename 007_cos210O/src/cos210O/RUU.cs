@@ -48,7 +48,7 @@ internal abstract class RUU : ql, lW {
 
     public static ql wB(SqlCollection<SqlColumn> columns)
     {
-        ql operation = new RUY(columns);
+        ql operation = new AddStageOperation(columns);
         return operation;
     }
 

@@ -8,7 +8,7 @@ using jBV = global::cos210O.jBV;
 using jxh = global::cos210O.jxh;
 using AuthenticationSetup = global::cos210O.AuthenticationSetup;
 using ProjectActionOperation = global::cos210O.ProjectActionOperation;
-using RUY = global::cos210O.RUY;
+using AddStageOperation = global::cos210O.AddStageOperation;
 using RUx = global::cos210O.RUx;
 using Uz = global::cos210O.Uz;
 using Bx = global::cos210O.Bx;
@@ -166,7 +166,7 @@ namespace BackEnd.Tests.cos210O {
 
     [Fact]
     public void StagesAddAndCreateTimeSheet_RefuseMissingOrOtherColumns() {
-      Uz missing = Assert.Throws<Uz>(() => new RUY(new SqlParser("INSERT INTO Stages (Name, LinkedPhase) VALUES ('a', 'b')").GetInsert().GetColumns()));
+      Uz missing = Assert.Throws<Uz>(() => new AddStageOperation(new SqlParser("INSERT INTO Stages (Name, LinkedPhase) VALUES ('a', 'b')").GetInsert().GetColumns()));
       Assert.Contains("are required", missing.Message);
       Uz other = Assert.Throws<Uz>(() => new RUx(new SqlParser("INSERT INTO TimeSheets (PeriodId, Name) VALUES ('x', 'y')").GetInsert().GetColumns()));
       Assert.Contains("ProjectId, PeriodId", other.Message);

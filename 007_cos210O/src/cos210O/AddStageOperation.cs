@@ -5,8 +5,8 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal sealed class RUY : RUU {
-    public RUY(SqlCollection<SqlColumn> columns) {
+internal sealed class AddStageOperation : RUU {
+    public AddStageOperation(SqlCollection<SqlColumn> columns) {
         // All four of these columns must be present, compared without regard to case.
         string required = "LinkedWorkflowStatusPage, Name, LinkedPhase, LinkedProjectDetailPages";
         gcY<string, string> specified = new gcY<string, string>();
