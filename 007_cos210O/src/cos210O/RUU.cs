@@ -42,7 +42,7 @@ internal abstract class RUU : ql, lW {
 
     public static ql wg(SqlCollection<SqlColumn> columns)
     {
-        ql operation = new RUx(columns);
+        ql operation = new CreateTimeSheetOperation(columns);
         return operation;
     }
 

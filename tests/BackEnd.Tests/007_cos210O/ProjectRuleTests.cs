@@ -9,7 +9,7 @@ using jxh = global::cos210O.jxh;
 using AuthenticationSetup = global::cos210O.AuthenticationSetup;
 using ProjectActionOperation = global::cos210O.ProjectActionOperation;
 using AddStageOperation = global::cos210O.AddStageOperation;
-using RUx = global::cos210O.RUx;
+using CreateTimeSheetOperation = global::cos210O.CreateTimeSheetOperation;
 using Uz = global::cos210O.Uz;
 using Bx = global::cos210O.Bx;
 
@@ -168,12 +168,12 @@ namespace BackEnd.Tests.cos210O {
     public void StagesAddAndCreateTimeSheet_RefuseMissingOrOtherColumns() {
       Uz missing = Assert.Throws<Uz>(() => new AddStageOperation(new SqlParser("INSERT INTO Stages (Name, LinkedPhase) VALUES ('a', 'b')").GetInsert().GetColumns()));
       Assert.Contains("are required", missing.Message);
-      Uz other = Assert.Throws<Uz>(() => new RUx(new SqlParser("INSERT INTO TimeSheets (PeriodId, Name) VALUES ('x', 'y')").GetInsert().GetColumns()));
+      Uz other = Assert.Throws<Uz>(() => new CreateTimeSheetOperation(new SqlParser("INSERT INTO TimeSheets (PeriodId, Name) VALUES ('x', 'y')").GetInsert().GetColumns()));
       Assert.Contains("ProjectId, PeriodId", other.Message);
       using (MicrosoftProjectConnection conn = f.Open(f.CookieSignIn())) {
         jxh input = new jxh();
         AuthenticationSetup.a(input, (Kz)conn.DataConnection);
-        Uz noPeriod = Assert.Throws<Uz>(() => Run(conn, new RUx(new SqlParser("INSERT INTO TimeSheets (ProjectId) VALUES ('x')").GetInsert().GetColumns()), input));
+        Uz noPeriod = Assert.Throws<Uz>(() => Run(conn, new CreateTimeSheetOperation(new SqlParser("INSERT INTO TimeSheets (ProjectId) VALUES ('x')").GetInsert().GetColumns()), input));
         Assert.Contains("'PeriodId' is required", noPeriod.Message);
       }
       Assert.Empty(f.Server.Sets["TimeSheets"]);

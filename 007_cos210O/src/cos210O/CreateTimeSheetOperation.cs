@@ -3,12 +3,12 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal sealed class RUx : RUU {
+internal sealed class CreateTimeSheetOperation : RUU {
     /// <summary>
     /// Only ProjectId and PeriodId may be given. Any other column fails the insert before any
     /// request is made.
     /// </summary>
-    public RUx(SqlCollection<SqlColumn> columns) {
+    public CreateTimeSheetOperation(SqlCollection<SqlColumn> columns) {
         foreach (SqlColumn column in columns)
         {
             string name = column.GetColumnName();
