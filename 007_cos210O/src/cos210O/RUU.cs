@@ -36,7 +36,7 @@ internal abstract class RUU : ql, lW {
 
     public static ql o()
     {
-        ql operation = new RUt();
+        ql operation = new ContextInfoOperation();
         return operation;
     }
 

@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal sealed class RUt : RUU {
+internal sealed class ContextInfoOperation : RUU {
     /// <summary>
     /// Requests the context information endpoint.
     /// </summary>
