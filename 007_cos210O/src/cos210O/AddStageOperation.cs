@@ -5,7 +5,7 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal sealed class AddStageOperation : RUU {
+internal sealed class AddStageOperation : ServerCallOperation {
     public AddStageOperation(SqlCollection<SqlColumn> columns) {
         // All four of these columns must be present, compared without regard to case.
         string required = "LinkedWorkflowStatusPage, Name, LinkedPhase, LinkedProjectDetailPages";

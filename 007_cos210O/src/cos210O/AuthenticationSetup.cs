@@ -162,7 +162,7 @@ namespace cos210O
             if (Bc.EE(digestValue) || DigestNeedsRefresh(conn))
             {
                 conn.SetConnectionProperty("_persist_digestheader_timestamp", "" + joU.a());
-                jxh[] response = operation.PI(RUU.o(), request);
+                jxh[] response = operation.PI(ServerCallOperation.o(), request);
                 if (response.Length > 0)
                 {
                     digestValue = response[0].Fj("formdigestvalue");

@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal sealed class CheckInOperation : RUU {
+internal sealed class CheckInOperation : ServerCallOperation {
     /// <summary>
     /// The force value is sent as a lower-case boolean, for example checkIn(true).
     /// </summary>

@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal sealed class CheckOutOperation : RUU {
+internal sealed class CheckOutOperation : ServerCallOperation {
     protected internal override string tY() {
         string projectId = a.Fj("ProjectId");
         string path = Bc.QL("ProjectServer/Projects({0})/checkOut()", this.wl(projectId));
@@ -14,7 +14,7 @@ internal sealed class CheckOutOperation : RUU {
         if (Bc.T(this.dfl, "CICOCheckedOutInOtherSession", true))
         {
             this.a.RF("force", "true");
-            this.w.PI(RUU.b(), this.a);
+            this.w.PI(ServerCallOperation.b(), this.a);
             Bx checkedOut = new Bx(this.dfl);
             checkedOut.U(1);
             checkedOut.b(500);

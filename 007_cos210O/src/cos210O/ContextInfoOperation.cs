@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal sealed class ContextInfoOperation : RUU {
+internal sealed class ContextInfoOperation : ServerCallOperation {
     /// <summary>
     /// Requests the context information endpoint.
     /// </summary>

@@ -3,7 +3,7 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal sealed class CreateTimeSheetOperation : RUU {
+internal sealed class CreateTimeSheetOperation : ServerCallOperation {
     /// <summary>
     /// Only ProjectId and PeriodId may be given. Any other column fails the insert before any
     /// request is made.

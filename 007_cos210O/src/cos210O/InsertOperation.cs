@@ -118,12 +118,12 @@ namespace cos210O
             
             if (Bc.DY(statement.GetTableName(), "TimeSheets"))
             {
-                I.Pu(RUU.wg(statement.GetColumns()), cze);
+                I.Pu(ServerCallOperation.wg(statement.GetColumns()), cze);
                 return true;
             }
             else if (Bc.DY(statement.GetTableName(), "Stages"))
             {
-                I.Pu(RUU.wB(statement.GetColumns()), cze);
+                I.Pu(ServerCallOperation.wB(statement.GetColumns()), cze);
                 return true;
             }
             

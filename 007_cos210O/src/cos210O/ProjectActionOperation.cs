@@ -29,17 +29,17 @@ namespace cos210O
             if (Bc.DY(opName, "CheckOut"))
             {
                 AuthenticationSetup.f(d, cze);
-                d.Bj(RUU.v(), cze, this);
+                d.Bj(ServerCallOperation.v(), cze, this);
             }
             else if (Bc.DY(opName, "CheckIn"))
             {
                 AuthenticationSetup.f(d, cze);
-                d.Bj(RUU.b(), cze, this);
+                d.Bj(ServerCallOperation.b(), cze, this);
             }
             else if (Bc.DY(opName, "Publish"))
             {
                 AuthenticationSetup.f(d, cze);
-                d.Bj(RUU.L(), cze, this);
+                d.Bj(ServerCallOperation.L(), cze, this);
             }
             else
             {

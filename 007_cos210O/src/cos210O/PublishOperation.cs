@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal sealed class PublishOperation : RUU {
+internal sealed class PublishOperation : ServerCallOperation {
     protected internal override string tY() {
         // The checkin value is sent as a lower-case boolean on the publish call.
         string checkIn = Bc.hw(Bc.DQ(this.a.Fj("checkin"), false)).ToLower();
@@ -22,7 +22,7 @@ internal sealed class PublishOperation : RUU {
         // is still raised, since the method returns false.
         if (!notCheckedOut)
         {
-            this.w.PI(RUU.b(), this.w.Fe());
+            this.w.PI(ServerCallOperation.b(), this.w.Fe());
         }
         else
         {

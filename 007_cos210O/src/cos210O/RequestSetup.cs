@@ -306,7 +306,7 @@ namespace cos210O
 
             if (isApplicable)
             {
-                jxh[] response = pds.PI(RUU.v(), request);
+                jxh[] response = pds.PI(ServerCallOperation.v(), request);
                 request.RF("etag", response[0].Fj("etag"));
                 request.RF("force", "true");
                 // Sometimes specifying force is not enough (dependent on policies), but
@@ -318,15 +318,15 @@ namespace cos210O
                 catch (Exception el)
                 {
                     // checkin with job name or undodisk to undo changes done by the checkout.
-                    pds.Pu(RUU.b(), request);
+                    pds.Pu(ServerCallOperation.b(), request);
                     if (el is Uz)
                     {
                         throw (Uz)el;
                     }
                     throw new Uz("500", Bc.oV(el));
                 }
-                pds.Pu(RUU.L(), request);
-                pds.Pu(RUU.b(), request);
+                pds.Pu(ServerCallOperation.L(), request);
+                pds.Pu(ServerCallOperation.b(), request);
             }
             else
             {

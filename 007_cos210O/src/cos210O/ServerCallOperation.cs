@@ -7,14 +7,14 @@ namespace cos210O {
 /// Base class for single server operations. It builds the URL from the operation path and runs the
 /// request with RUn.
 /// </summary>
-internal abstract class RUU : ql, lW {
+internal abstract class ServerCallOperation : ql, lW {
     protected internal bool O = false;
     protected internal jxh a = null;
     protected internal jBV w = null;
     protected internal RUn Y = null;
     protected internal string dfl = null;
 
-    internal RUU() { }
+    internal ServerCallOperation() { }
 
     public static ql b()
     {
