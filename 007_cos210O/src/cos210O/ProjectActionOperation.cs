@@ -99,7 +99,7 @@ namespace cos210O
                 }
                 else
                 {
-					RUn rUn = new RUn();
+					JsonRequestOperation rUn = new JsonRequestOperation();
 					jxh data = d.FR();
 					Bc.Dm(g, data, false);
 

@@ -11,7 +11,7 @@ namespace cos210O {
 			request.RF("method", Bc.Dx(request.Fj("httpmethod"), "GET"));
 			request.RF("repeatElementXPath", "/");
 			request.RF("setcustompaths", "");
-			context.Pu(new RUn(), request);
+			context.Pu(new JsonRequestOperation(), request);
 		}
 
 		public string eI() {

@@ -12,7 +12,7 @@ namespace cos210O {
 			request.RF("method", "GET");
 			request.RF("repeatElementXPath", "/json/value");
 			request.RF("setcustompaths", "/json/value");
-			foreach (jxh set in context.PI(new RUn(), request)) {
+			foreach (jxh set in context.PI(new JsonRequestOperation(), request)) {
 				jxh item = context.FR();
 				item.RF("name", set.Fj("name"));
 				item.RF("href", set.Fj("url"));

@@ -5,13 +5,13 @@ using EvdeFen.Tabular;
 namespace cos210O {
 /// <summary>
 /// Base class for single server operations. It builds the URL from the operation path and runs the
-/// request with RUn.
+/// request with JsonRequestOperation.
 /// </summary>
 internal abstract class ServerCallOperation : ql, lW {
     protected internal bool O = false;
     protected internal jxh a = null;
     protected internal jBV w = null;
-    protected internal RUn Y = null;
+    protected internal JsonRequestOperation Y = null;
     protected internal string dfl = null;
 
     internal ServerCallOperation() { }
@@ -62,7 +62,7 @@ internal abstract class ServerCallOperation : ql, lW {
         a.RF("url", RequestSetup.n(a) + this.tY());
         a.RF("repeatElementXPath", "");
         O = Bc.DQ(a.Fj("msp_operation"), false);
-        Y = new RUn();
+        Y = new JsonRequestOperation();
         this.tN();
         try {
             context.Bj(Y, a, this);
@@ -98,7 +98,7 @@ internal abstract class ServerCallOperation : ql, lW {
 
     public virtual void tN() { }
 
-    private string ReadErrorResponse(RUn operation, System.Exception error) {
+    private string ReadErrorResponse(JsonRequestOperation operation, System.Exception error) {
         string message;
         try {
             jR reader = new jR("json", operation.n());

@@ -24,7 +24,7 @@ internal class TestConnectionOperation : Rnf, ql {
         this.cze.RF("url", RequestSetup.n(this.cze) + service + "/Projects?$select=" + keyColumn + "&$skip=0&$top=1");
         this.cze.RF("repeatElementXPath", "/");
         this.cze.RF("method", "GET");
-        context.Bj(new RUn(), this.cze, this);
+        context.Bj(new JsonRequestOperation(), this.cze, this);
         context.Pw("success", "true");
     }
     public override void eF(jxh item)

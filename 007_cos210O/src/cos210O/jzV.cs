@@ -32,7 +32,7 @@ namespace cos210O {
 			request.RF("repeatElementXPath", "");
 			request.Rd("header:name", "If-Match");
 			request.Rd("header:value", Bc.Dx(cze.Fj("etag"), "*"));
-			I.PI(new RUn(), request);
+			I.PI(new JsonRequestOperation(), request);
 		}
 
 		/// <summary>
@@ -62,7 +62,7 @@ namespace cos210O {
 				request.RF("repeatElementXPath", "");
 				request.Rd("header:name", "If-Match");
 				request.Rd("header:value", "*");
-				I.PI(new RUn(), request);
+				I.PI(new JsonRequestOperation(), request);
 			}
 		}
 

@@ -159,7 +159,7 @@ namespace cos210O {
 				request.RF("url", request.Fj("url") + (request.Fj("url").Contains("?") ? "&" : "?") + "$expand=" + expand.Replace(" ", ""));
 			}
 			request.RF("repeatElementXPath", Bc.Dx(request.Fj("setcustompaths"), "/json/value"));
-			I.Bj(new RUn(), request, this);
+			I.Bj(new JsonRequestOperation(), request, this);
 		}
 
 		/// <summary>The service names that stand for columns under another name: service name (lower case, path parts joined by "_") to column name.</summary>

@@ -31,7 +31,7 @@ namespace EvdeFen.Driver.Integration {
 			request.RF("postdata", Body());
 			request.RF("repeatElementXPath", "/");
 			request.RF("setcustompaths", "");
-			I.Bj(new RUn(), request, this);
+			I.Bj(new JsonRequestOperation(), request, this);
 		}
 
 		/// <summary>
@@ -60,7 +60,7 @@ namespace EvdeFen.Driver.Integration {
 				request.RF("postdata", Body());
 				request.RF("repeatElementXPath", "/");
 				request.RF("setcustompaths", "");
-				I.Bj(new RUn(), request, this);
+				I.Bj(new JsonRequestOperation(), request, this);
 			}
 		}
 

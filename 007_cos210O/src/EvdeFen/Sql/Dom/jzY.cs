@@ -42,7 +42,7 @@ namespace EvdeFen.Sql.Dom {
 			request.RF("repeatElementXPath", "");
 			request.Rd("header:name", "If-Match");
 			request.Rd("header:value", etag);
-			I.PI(new RUn(), request);
+			I.PI(new JsonRequestOperation(), request);
 		}
 
 		/// <summary>The entity address of the criteria (the subclass knows it).</summary>

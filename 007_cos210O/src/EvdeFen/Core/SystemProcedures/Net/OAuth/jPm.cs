@@ -43,7 +43,7 @@ namespace EvdeFen.Core.SystemProcedures.Net.OAuth {
 			request.RF("postdata", body.ToString());
 			request.RF("contenttype", "application/x-www-form-urlencoded");
 			request.RF("repeatElementXPath", "/json");
-			jxh[] answer = context.PI(new RUn(), request);
+			jxh[] answer = context.PI(new JsonRequestOperation(), request);
 			if (answer.Length == 0 || string.IsNullOrEmpty(answer[0].Fj("access_token"))) {
 				return false;
 			}
