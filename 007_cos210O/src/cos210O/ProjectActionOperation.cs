@@ -67,7 +67,7 @@ namespace cos210O
             
             if (Bc.DY(opName, "GetOAuthAccessToken"))
             {
-                d.Pu(new RUg(), cze);
+                d.Pu(new OAuthAccessTokenOperation(), cze);
             }
             else if (Bc.DY(opName, "GetOAuthAuthorizationURL"))
             {

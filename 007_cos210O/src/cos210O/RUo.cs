@@ -4,10 +4,10 @@ using EvdeFen.Tabular;
 namespace cos210O {
 internal class RUo : jcm {
     /// <summary>
-    /// Uses the same OAuth settings as RUg.
+    /// Uses the same OAuth settings as OAuthAccessTokenOperation.
     /// </summary>
     public override void Rq(jBV request, jPl settings) {
-        RUg.E(request, settings);
+        OAuthAccessTokenOperation.E(request, settings);
     }
 }
 }

@@ -4,7 +4,7 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal class RUg : ql {
+internal class OAuthAccessTokenOperation : ql {
     private jBV context;
     private jPl oauth;
 
@@ -40,7 +40,7 @@ internal class RUg : ql {
         {
             throw jPI.a("OAuthException", "Failed to retrieve OAuth token information.");
         }
-        RUg.E(context, oauth);
+        OAuthAccessTokenOperation.E(context, oauth);
         jPm.X(oauth, context, true);
     }
 
