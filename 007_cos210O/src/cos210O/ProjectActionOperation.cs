@@ -75,7 +75,7 @@ namespace cos210O
             }
             else if (Bc.DY(opName, "RefreshOAuthAccessToken"))
             {
-                d.Pu(new RUo(), cze);
+                d.Pu(new RefreshOAuthTokenOperation(), cze);
             }
             else
             {

@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 using EvdeFen.Tabular;
 
 namespace cos210O {
-internal class RUo : jcm {
+internal class RefreshOAuthTokenOperation : jcm {
     /// <summary>
     /// Uses the same OAuth settings as OAuthAccessTokenOperation.
     /// </summary>
