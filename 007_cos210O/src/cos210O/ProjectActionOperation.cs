@@ -71,7 +71,7 @@ namespace cos210O
             }
             else if (Bc.DY(opName, "GetOAuthAuthorizationURL"))
             {
-                d.Pu(new jcU(), cze);
+                d.Pu(new OAuthAuthorizationUrlOperation(), cze);
             }
             else if (Bc.DY(opName, "RefreshOAuthAccessToken"))
             {
