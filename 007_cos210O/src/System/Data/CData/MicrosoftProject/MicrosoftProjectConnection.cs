@@ -650,7 +650,7 @@ namespace System.Data.CData.MicrosoftProject {
       if (schemaDefinition == null)
         avq.HO(null);
       else
-        avq.HO(new UBt(schemaDefinition));
+        avq.HO(new SchemaDefinitionAdapter(schemaDefinition));
     }
 
     public List<SQLWarning> GetWarnings() {

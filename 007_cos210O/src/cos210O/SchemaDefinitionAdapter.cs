@@ -1,10 +1,10 @@
 namespace cos210O
 {
-    class UBt : cl
+    class SchemaDefinitionAdapter : cl
     {
         private System.Data.CData.MicrosoftProject.ISchemaDefinition schemaDefinition;
 
-        public UBt(System.Data.CData.MicrosoftProject.ISchemaDefinition definition)
+        public SchemaDefinitionAdapter(System.Data.CData.MicrosoftProject.ISchemaDefinition definition)
         {
             this.schemaDefinition = definition;
         }
