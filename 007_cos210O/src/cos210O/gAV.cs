@@ -3,7 +3,7 @@ using System;
 namespace cos210O {
 	/// <summary>
 	/// An engine error that carries its kind (a, an ExceptionKind number) and SQL state (U), which
-	/// UBB.E copies onto the provider's exception.
+	/// ErrorFactory.E copies onto the provider's exception.
 	/// </summary>
 	internal class gAV : Exception {
 		private readonly int kind;

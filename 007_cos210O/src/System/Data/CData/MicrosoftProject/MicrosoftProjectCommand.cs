@@ -303,7 +303,7 @@ namespace System.Data.CData.MicrosoftProject
         // is wrapped in a 500 error with the message "Could not execute the specified command".
         if (ex.InnerException is System.Data.Common.DbException)
           throw;
-        throw UBB.D(500, Dx.H("Could not execute the specified command: {0}", ex.Message), ex);
+        throw ErrorFactory.D(500, Dx.H("Could not execute the specified command: {0}", ex.Message), ex);
       }
     }
 
@@ -348,7 +348,7 @@ namespace System.Data.CData.MicrosoftProject
       {
         if (ex.InnerException is System.Data.Common.DbException)
           throw;
-        throw UBB.D(500, Dx.H("Could not execute the specified command: {0}", ex.Message), ex);
+        throw ErrorFactory.D(500, Dx.H("Could not execute the specified command: {0}", ex.Message), ex);
       }
       finally
       {
@@ -370,7 +370,7 @@ namespace System.Data.CData.MicrosoftProject
         // non-query. The flag is cleared only by the matching End call, so skipping End blocks
         // every later Begin call.
         if (_pendingAsyncRequest)
-          throw UBB.X(500, Dx.H("The command execution cannot proceed due to a pending asynchronous operation already in progress.", ""));
+          throw ErrorFactory.X(500, Dx.H("The command execution cannot proceed due to a pending asynchronous operation already in progress.", ""));
 
         _pendingAsyncRequest = true;
       }
@@ -420,7 +420,7 @@ namespace System.Data.CData.MicrosoftProject
       lock (SyncObject)
       {
         if (_pendingAsyncRequest)
-          throw UBB.X(500, Dx.H("The command execution cannot proceed due to a pending asynchronous operation already in progress.", ""));
+          throw ErrorFactory.X(500, Dx.H("The command execution cannot proceed due to a pending asynchronous operation already in progress.", ""));
 
         _pendingAsyncRequest = true;
       }
@@ -531,7 +531,7 @@ namespace System.Data.CData.MicrosoftProject
       // Parameter discovery needs CommandText. A null or empty value throws before anything else
       // happens.
       if (string.IsNullOrEmpty(procedure))
-        throw UBB.X(500, Dx.H("{0} property has not been initialized", new object[] { "CommandText" }));
+        throw ErrorFactory.X(500, Dx.H("{0} property has not been initialized", new object[] { "CommandText" }));
 
       try
       {
@@ -592,7 +592,7 @@ namespace System.Data.CData.MicrosoftProject
       }
       catch (Exception ex)
       {
-        throw UBB.E(ex);
+        throw ErrorFactory.E(ex);
       }
     }
 
@@ -807,7 +807,7 @@ namespace System.Data.CData.MicrosoftProject
     {
 
       if (Connection == null)
-        throw UBB.o(240);
+        throw ErrorFactory.o(240);
 
 
       Kz proto = Connection.G();

@@ -386,8 +386,8 @@ namespace System.Data.CData.MicrosoftProject {
           this._transaction = new MicrosoftProjectTransaction(this, isolationLevel);
         } else _transaction = new MicrosoftProjectTransaction(this);
       } catch (Exception ex) {
-        // Every failure is rewrapped by UBB.E, including failures from the implicit Open.
-        throw UBB.E(ex);
+        // Every failure is rewrapped by ErrorFactory.E, including failures from the implicit Open.
+        throw ErrorFactory.E(ex);
       }
       return _transaction;
     }
@@ -423,7 +423,7 @@ namespace System.Data.CData.MicrosoftProject {
         if (oldState != State)
           OnStateChange(new StateChangeEventArgs(oldState, State));
       }catch (Exception ex){
-        throw UBB.E(ex);
+        throw ErrorFactory.E(ex);
       }
     }
     /// <summary>
@@ -488,7 +488,7 @@ namespace System.Data.CData.MicrosoftProject {
       } catch (System.Data.Common.DbException) {
         throw;
       } catch (Exception ex) {
-        throw UBB.E(ex);
+        throw ErrorFactory.E(ex);
       }
     }
 
@@ -608,7 +608,7 @@ namespace System.Data.CData.MicrosoftProject {
       } catch (System.Data.Common.DbException) {
         throw;
       } catch (Exception ex) {
-        throw UBB.E(ex);
+        throw ErrorFactory.E(ex);
       }
     }
 

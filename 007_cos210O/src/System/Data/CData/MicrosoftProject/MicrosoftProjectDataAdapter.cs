@@ -136,7 +136,7 @@ namespace System.Data.CData.MicrosoftProject {
     }
 
     protected override DbException CreateDbException(string message, Exception innerException) {
-      return cos210O.UBB.D(500, message, innerException);
+      return cos210O.ErrorFactory.D(500, message, innerException);
     }
 
 		/// <summary>

@@ -8,18 +8,18 @@ namespace cos210O
 	/// Error helper. It maps codes to messages and builds MicrosoftProjectException values. The
 	/// shared instance is created in the static constructor.
 	/// </summary>
-	internal class UBB : gD
+	internal class ErrorFactory : gD
 	{
-		static UBB()
+		static ErrorFactory()
 		{
-			UBB.I = new UBB();
+			ErrorFactory.I = new ErrorFactory();
 		}
 
-		private static UBB I;
+		private static ErrorFactory I;
 
 		private gcY<string, string> fst = null;
 
-		public UBB() : base()
+		public ErrorFactory() : base()
 		{
 			// Lookup table used by q, keyed by message text. Every key maps to "TBD", including
 			// the empty key.
@@ -168,7 +168,7 @@ namespace cos210O
 
 		public static string H(string b, params object[] d)
 		{
-			string result = BR.a(UBB.I, b, d);
+			string result = BR.a(ErrorFactory.I, b, d);
 			return result;
 		}
 
@@ -179,19 +179,19 @@ namespace cos210O
 		/// </summary>
 		public static DbException a(int b, string d, params object[] e)
 		{
-			DbException result = UBB.D(b, UBB.f(b) + "--" + d, (e != null && e.Length > 0) ? (e[0] as Exception) : null);
+			DbException result = ErrorFactory.D(b, ErrorFactory.f(b) + "--" + d, (e != null && e.Length > 0) ? (e[0] as Exception) : null);
 			return result;
 		}
 
 		public static MicrosoftProjectException o(int b)
 		{
-			MicrosoftProjectException result = UBB.D(b, UBB.f(b), null);
+			MicrosoftProjectException result = ErrorFactory.D(b, ErrorFactory.f(b), null);
 			return result;
 		}
 
 		public static MicrosoftProjectException X(int b, string d)
 		{
-			MicrosoftProjectException result = UBB.D(b, d, null);
+			MicrosoftProjectException result = ErrorFactory.D(b, d, null);
 			return result;
 		}
 
