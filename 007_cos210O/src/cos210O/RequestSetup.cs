@@ -277,7 +277,7 @@ namespace cos210O
             {
                 return false;
             }
-            else if (operation is jzV)
+            else if (operation is UpdateOperationBase)
             {
                 return conn.GetUpdate() != null && conn.GetUpdate().GetSelect() != null;
             }

@@ -7,7 +7,7 @@ namespace cos210O
 	/// Writes rows. The server answers writes with 204. When a table sets updateHttpMethod, that
 	/// method is used for updates.
 	/// </summary>
-	internal class UpdateOperation : jzV, ql
+	internal class UpdateOperation : UpdateOperationBase, ql
 	{
 		public void lj(jBV context)
 		{

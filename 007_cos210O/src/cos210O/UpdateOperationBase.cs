@@ -11,7 +11,7 @@ namespace cos210O {
 	/// method M (PATCH when the table names none) and If-Match from the request's etag ("*"
 	/// without one). The server answers 204.
 	/// </summary>
-	internal class jzV : jzB {
+	internal class UpdateOperationBase : jzB {
 		/// <summary>Sends the update.</summary>
 		public new void H(jBV context) {
 			SqlParser parser = ContextAccessors.Q(context);
