@@ -7,7 +7,7 @@ using EvdeFen.Sql.Dom;
 
 namespace cos210O
 {
-    class InsertOperation : jzo, ql
+    class InsertOperation : InsertOperationBase, ql
     {
 		private bool hasCheckInPolicy;
 		private string tableUrl;

@@ -150,7 +150,7 @@ namespace cos210O
                 string colName = wt.G(i).GetColumnName();
                 string valName = "";
 
-                if (operation is jzo)
+                if (operation is InsertOperationBase)
                 {
                     valName = mn.Hk(conn.GetInsert().GetColumns(), colName);
                 }
@@ -281,7 +281,7 @@ namespace cos210O
             {
                 return conn.GetUpdate() != null && conn.GetUpdate().GetSelect() != null;
             }
-            else if (operation is jzo)
+            else if (operation is InsertOperationBase)
             {
                 return conn.GetInsert() != null && conn.GetInsert().GetSelect() != null;
             }

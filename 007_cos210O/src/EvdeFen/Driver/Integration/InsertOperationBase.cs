@@ -8,7 +8,7 @@ namespace EvdeFen.Driver.Integration {
 	/// the VALUES (u, and jzB.h and s) as a JSON body, POSTed to the entity set; the entity the
 	/// server returns is handed on as the row.
 	/// </summary>
-	internal class jzo : jzB {
+	internal class InsertOperationBase : jzB {
 		/// <summary>The address of the parent of the entity set.</summary>
 		public string A;
 
