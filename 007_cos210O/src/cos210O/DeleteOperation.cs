@@ -5,7 +5,7 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-    class DeleteOperation : jzY, ql
+    class DeleteOperation : DeleteOperationBase, ql
     {
 		private string projectId;
 

@@ -285,7 +285,7 @@ namespace cos210O
             {
                 return conn.GetInsert() != null && conn.GetInsert().GetSelect() != null;
             }
-            else if (operation is jzY)
+            else if (operation is DeleteOperationBase)
             {
                 return conn.GetDelete() != null && conn.GetDelete().GetSelect() != null;
             }

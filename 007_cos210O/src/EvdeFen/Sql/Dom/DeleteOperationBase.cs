@@ -8,7 +8,7 @@ namespace EvdeFen.Sql.Dom {
 	/// jzB.H), then, from RequestSetup's write sequence, to send the DELETE to the entity address of x with
 	/// If-Match from the request's etag ("*" without one).
 	/// </summary>
-	internal class jzY : jzB {
+	internal class DeleteOperationBase : jzB {
 		private bool setUp;
 
 		public new void H(jBV context) {
