@@ -5,7 +5,7 @@ using EvdeFen.Driver.Integration.Authentication.State;
 
 namespace cos210O
 {
-    class ProjectActionOperation : jzK, ql
+    class ProjectActionOperation : ExecuteOperationBase, ql
     {
 		/// <summary>
 		/// Execute an operation on the connector.

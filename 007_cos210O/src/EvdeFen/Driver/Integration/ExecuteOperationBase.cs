@@ -8,6 +8,6 @@ using EvdeFen.Sql;
 
 namespace EvdeFen.Driver.Integration {
 	/// <summary>Base of the EXECUTE operation (ProjectActionOperation): the part of jzB it needs.</summary>
-	internal class jzK : jzB {
+	internal class ExecuteOperationBase : jzB {
 }
 }
