@@ -8,7 +8,7 @@ using EvdeFen.Sql;
 
 namespace EvdeFen.Tabular {
 	/// <summary>Base of the connection test (TestConnectionOperation): the part of jzB it needs.</summary>
-	internal class Rnf : jzB {
+	internal class TestConnectionOperationBase : jzB {
 		public virtual void eF(jxh item) {
 		}
 }
