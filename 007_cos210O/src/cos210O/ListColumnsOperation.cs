@@ -15,7 +15,7 @@ namespace cos210O
 			H(context);
 			RequestSetup.a(this, context, cze, true);
 			dbh = false;
-			((jzB)this).q = false;
+			((TableOperationBase)this).q = false;
 			tables = czi.E(I.FN("catalogname"), I.FN("schemaname"), (string)null, false).H();
 			this.m(context);
 		}
@@ -85,7 +85,7 @@ namespace cos210O
 							tableKind = FR.Stages;
 						}
 						w(metadata, context, tableName, entitySet.P, serviceSchema, entitySet, entitySet.P.u);
-						if (((jzB)this).q)
+						if (((TableOperationBase)this).q)
 						{
 							this.c(tableName, tableName, serviceSchema.E);
 						}

@@ -12,7 +12,7 @@ namespace cos210O {
 	/// Description, the service name and type, other:internalkey for the entity's own keys, and
 	/// the extra values of the column).
 	/// </summary>
-	internal class ListColumnsOperationBase : jzB {
+	internal class ListColumnsOperationBase : TableOperationBase {
 		/// <summary>The columns of the table being listed.</summary>
 		public gBj<Rjj> dbc = new gBj<Rjj>();
 

@@ -7,7 +7,7 @@ namespace cos210O {
 	/// entity set, address, kind, description, type) and the row is pushed as TableName,
 	/// TableType, Description and the other: values.
 	/// </summary>
-	internal class ListViewsOperationBase : jzB {
+	internal class ListViewsOperationBase : TableOperationBase {
 		/// <summary>The service root, ending in "/".</summary>
 		public string J;
 		/// <summary>The description of the listed views.</summary>

@@ -289,7 +289,7 @@ namespace cos210O
             for (int index = 0; index < dcd.H(); index++)
             {
                 EvdeFen.Sql.ColumnInfo column = dcd.G(index);
-                string name = jzB.HH(column);
+                string name = TableOperationBase.HH(column);
                 if (!this.tV(column.GetColumnName()) && !remainingColumns.Contains(name))
                 {
                     remainingColumns.Add(name);
@@ -374,7 +374,7 @@ namespace cos210O
                 for (int index = 0; index < dcd.H(); index++)
                 {
                     EvdeFen.Sql.ColumnInfo column = dcd.G(index);
-                    if (!jzB.HO(column) && Bc.DQ(column.GetExtraInfo("other:supportsselect"), true))
+                    if (!TableOperationBase.HO(column) && Bc.DQ(column.GetExtraInfo("other:supportsselect"), true))
                     {
                         X(column, HM(column.GetColumnName(), dcd), target, selectedNames);
                         break;
@@ -727,7 +727,7 @@ namespace cos210O
             {
                 if (!Bc.DQ(column.GetExtraInfo("other:isnavigation"), false))
                 {
-                    jzB.T(name, selectList, selectedNames);
+                    TableOperationBase.T(name, selectList, selectedNames);
                 }
 
                 return;
@@ -737,18 +737,18 @@ namespace cos210O
             // through a navigation stay in the main select as well.
             if (Bc.EE(navigationProperty))
             {
-                if (!jzB.HO(column))
+                if (!TableOperationBase.HO(column))
                 {
-                    jzB.T(name, selectList, selectedNames);
+                    TableOperationBase.T(name, selectList, selectedNames);
                 }
             }
-            else if (jzB.HO(column))
+            else if (TableOperationBase.HO(column))
             {
-                jzB.T(name, selectList, selectedNames);
+                TableOperationBase.T(name, selectList, selectedNames);
             }
             else if (version < 4d)
             {
-                jzB.T(navigationProperty + "/" + name, selectList, selectedNames);
+                TableOperationBase.T(navigationProperty + "/" + name, selectList, selectedNames);
             }
             else
             {
@@ -756,7 +756,7 @@ namespace cos210O
                 {
                     if (navigationProperty.Equals(expansions.W.G(index)))
                     {
-                        jzB.T(name, expansions.a.G(index), selectedNames);
+                        TableOperationBase.T(name, expansions.a.G(index), selectedNames);
                         break;
                     }
                 }
@@ -777,7 +777,7 @@ namespace cos210O
                 string expression = O(spec, dcd, dci, dcj, aggregation.p(), aggregateFunctions, aliases);
                 if (!Bc.EE(expression))
                 {
-                    jzB.T(expression + (spec.GetOrder() == EvdeFen.Sql.SortOrder.Desc ? " desc" : ""), sort, null);
+                    TableOperationBase.T(expression + (spec.GetOrder() == EvdeFen.Sql.SortOrder.Desc ? " desc" : ""), sort, null);
                 }
             }
 
@@ -1196,7 +1196,7 @@ namespace cos210O
                         bool isNavigation = Bc.DQ(info.GetExtraInfo("other:isnavigation"), false);
                         bool supportsSelect = Bc.DQ(info.GetExtraInfo("other:supportsselect"), true);
                         string property = info.GetExtraInfo("other:navproperty");
-                        isRoot = jzB.HO(info);
+                        isRoot = TableOperationBase.HO(info);
                         if ((a && !isRoot && hasNavigationPath) || (hasNavigationPath && isNavigation && supportsSelect && navigationPath.Equals(property)))
                         {
                             // Filtering through a navigation property needs dcq and either a
@@ -1230,7 +1230,7 @@ namespace cos210O
                         bool isNavigation = Bc.DQ(info.GetExtraInfo("other:isnavigation"), false);
                         bool supportsSelect = Bc.DQ(info.GetExtraInfo("other:supportsselect"), true);
                         string property = info.GetExtraInfo("other:navproperty");
-                        isRoot = jzB.HO(info);
+                        isRoot = TableOperationBase.HO(info);
                         if ((a && !isRoot && hasNavigationPath) || (hasNavigationPath && isNavigation && supportsSelect && navigationPath.Equals(property)))
                         {
                             if (dcq && (odataVersion > 2d || J.Equals("navigation_single")))
@@ -1537,11 +1537,11 @@ namespace cos210O
             {
                 if (right.U == mn.MH.Number || left.U == mn.MH.Number)
                 {
-                    dataType = jzB.v(8);
+                    dataType = TableOperationBase.v(8);
                 }
                 else
                 {
-                    dataType = jzB.v(16);
+                    dataType = TableOperationBase.v(16);
                 }
             }
 
@@ -2185,7 +2185,7 @@ namespace cos210O
             EvdeFen.Sql.ColumnInfo info = mn.HO(name, table);
             if (info != null)
             {
-                internalName = jzB.HH(info);
+                internalName = TableOperationBase.HH(info);
             }
 
             return internalName;
@@ -2199,7 +2199,7 @@ namespace cos210O
             {
                 name = HM(column.GetColumnName(), table);
             }
-            else if (jzB.HO(info))
+            else if (TableOperationBase.HO(info))
             {
                 name = HM(column.GetColumnName(), table);
             }

@@ -11,10 +11,10 @@ namespace cos210O
 		{
 			H(context);
 			AuthenticationSetup.a(cze, czi);
-			((jzB)this).S = false;
+			((TableOperationBase)this).S = false;
 			R = false;
 			dbh = false;
-			((jzB)this).q = false;
+			((TableOperationBase)this).q = false;
 			RequestSetup.m(czi, cze);
 			this.m(context);
 		}

@@ -9,7 +9,7 @@ namespace cos210O
 		/// </summary>
 		public void lj(jBV context)
 		{
-			((jzB)this).H(context);
+			((TableOperationBase)this).H(context);
 			AuthenticationSetup.a(cze, czi);
 			S = false;
 			R = false;

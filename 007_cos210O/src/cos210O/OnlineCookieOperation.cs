@@ -2,7 +2,7 @@ using EvdeFen.Sql;
 
 namespace cos210O
 {
-	internal class OnlineCookieOperation : jzB, ql
+	internal class OnlineCookieOperation : TableOperationBase, ql
 	{
 		public void lj(jBV context)
 		{

@@ -36,7 +36,7 @@ internal class ProjectQueryBuilder : ODataQueryBuilder {
                 {
                     continue;
                 }
-                jzB.T(ODataQueryBuilder.HM(column.GetColumnName(), dcd), builder, expanded);
+                TableOperationBase.T(ODataQueryBuilder.HM(column.GetColumnName(), dcd), builder, expanded);
             }
         }
         string result = builder.ToString();

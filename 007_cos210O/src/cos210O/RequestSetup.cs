@@ -16,7 +16,7 @@ namespace cos210O
         /// <param name="operation"></param>
         /// <param name="request"></param>
         /// <param name="isMetaData"></param>
-        static private void SetupRequest(jzB operation, jxh request, bool isMetaData)
+        static private void SetupRequest(TableOperationBase operation, jxh request, bool isMetaData)
         {
             operation.c(false);
             request.RF("useidurl", "false");
@@ -58,7 +58,7 @@ namespace cos210O
 		/// </summary>
 		/// <param name="operation"></param>
 		/// <param name="request"></param>
-		static private void EnableETags(jzB operation, jxh request)
+		static private void EnableETags(TableOperationBase operation, jxh request)
 		{
 			if (operation is UpdateOperation || operation is DeleteOperation)
 			{
@@ -73,7 +73,7 @@ namespace cos210O
 		/// <param name="operation"></param>
 		/// <param name="pds"></param>
 		/// <param name="request"></param>
-		public static void v(jzB operation, jBV pds, jxh request)
+		public static void v(TableOperationBase operation, jBV pds, jxh request)
         {
             a(operation, pds, request, false);
         }
@@ -85,7 +85,7 @@ namespace cos210O
         /// <param name="pds"></param>
         /// <param name="request"></param>
         /// <param name="isMetaData"></param>
-        public static void a(jzB operation, jBV pds, jxh request, bool isMetaData)
+        public static void a(TableOperationBase operation, jBV pds, jxh request, bool isMetaData)
         {
             AuthenticationSetup.a(request, ContextAccessors.L(pds));
             SqlParser conn = ContextAccessors.Q(pds);
@@ -143,7 +143,7 @@ namespace cos210O
         /// <param name="conn"></param>
         /// <param name="wt"></param>
         /// <param name="request"></param>
-        static private void AddKeyValues(jzB operation, SqlParser conn, Wt wt, jxh request)
+        static private void AddKeyValues(TableOperationBase operation, SqlParser conn, Wt wt, jxh request)
         {
             for (int i = 0; i < wt.H(); i++)
             {
@@ -265,13 +265,13 @@ namespace cos210O
         }
 
         /// <summary>
-        /// Check if statement is a standard SELECT * FROM, or a patch with WHERE etc. Used when operation is a jzB
+        /// Check if statement is a standard SELECT * FROM, or a patch with WHERE etc. Used when operation is a TableOperationBase
         /// if we return false every update, insert, delete operation would be treaded as a select.
         /// </summary>
         /// <param name="operation"></param>
         /// <param name="conn"></param>
         /// <returns></returns>
-        public static bool v(jzB operation, SqlParser conn)
+        public static bool v(TableOperationBase operation, SqlParser conn)
         {
             if (conn == null)
             {
@@ -293,7 +293,7 @@ namespace cos210O
             return false;
         }
 
-        internal static void U(jzB operation, jBV pds, jxh request)
+        internal static void U(TableOperationBase operation, jBV pds, jxh request)
         {
             AuthenticationSetup.f(pds, request);
 
@@ -336,7 +336,7 @@ namespace cos210O
             jcf.U(pds, operation.rowsWritten);
         }
 
-        private static void ExecuteOperation(jzB operation, jBV pds, jxh request)
+        private static void ExecuteOperation(TableOperationBase operation, jBV pds, jxh request)
         {
             try
             {
@@ -378,7 +378,7 @@ namespace cos210O
         /// <param name="operation"></param>
         /// <param name="conn"></param>
         /// <returns></returns>
-        private static SqlQueryStatement GetBatchSelect(jzB operation, SqlParser conn)
+        private static SqlQueryStatement GetBatchSelect(TableOperationBase operation, SqlParser conn)
         {
             if (operation is InsertOperation)
             {
@@ -405,7 +405,7 @@ namespace cos210O
 		/// <param name="op"></param>
 		/// <param name="operation"></param>
 		/// <param name="request"></param>
-		public static void X(jBV pds, mV op, jzB operation, jxh request)
+		public static void X(jBV pds, mV op, TableOperationBase operation, jxh request)
 		{
 			string projectId = null;
 			// Verify and load the provided connection/request

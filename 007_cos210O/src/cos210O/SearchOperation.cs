@@ -19,8 +19,8 @@ namespace cos210O
 
 		public void lj(jBV context)
 		{
-			((jzB)this).H(context);
-			RequestSetup.v((jzB)this, context, cze);
+			((TableOperationBase)this).H(context);
+			RequestSetup.v((TableOperationBase)this, context, cze);
 			czj = "JSON";
 			this.pageSize = czi.gj("PageSize", 1000);
 			P = new ProjectQueryBuilder();
@@ -45,7 +45,7 @@ namespace cos210O
 			cze.RF("setcustompaths", "/json/value");
 			if (ContextAccessors.H(table))
 			{
-				expandAll = jzB.E(schema.y(), (EvdeFen.Sql.IDataConnection)czi, this.parser.GetSelect(), false);
+				expandAll = TableOperationBase.E(schema.y(), (EvdeFen.Sql.IDataConnection)czi, this.parser.GetSelect(), false);
 				P.G("ExpandAll");
 			}
 			else

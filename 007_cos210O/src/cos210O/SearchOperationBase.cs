@@ -11,7 +11,7 @@ namespace cos210O {
 	/// comes back short, the statement's row limit is reached or the subclass stops paging
 	/// (tl, D). eF maps each row's service names to the columns (lN) and hands it on.
 	/// </summary>
-	internal class SearchOperationBase : jzB {
+	internal class SearchOperationBase : TableOperationBase {
 		/// <summary>The address of the entity set read.</summary>
 		public string O;
 		/// <summary>The query builder.</summary>

@@ -11,8 +11,8 @@ namespace cos210O
 	{
 		public void lj(jBV context)
 		{
-			((jzB)this).H(context);
-			RequestSetup.v((jzB)this, context, cze);
+			((TableOperationBase)this).H(context);
+			RequestSetup.v((TableOperationBase)this, context, cze);
 			cze.RF("validwritestatuscodes", "204");
 			czh = true;
 			baseUrl = cze.Fj("url");
@@ -24,7 +24,7 @@ namespace cos210O
 			{
 				M = updateMethod;
 			}
-			RequestSetup.U((jzB)this, context, cze);
+			RequestSetup.U((TableOperationBase)this, context, cze);
 		}
 
 		public override void u(EvdeFen.Sql.SqlParser parser, Wt schema, EvdeFen.Sql.TableInfo table, string prefix, gcY<string, EvdeFen.Sql.ColumnInfo> columns)

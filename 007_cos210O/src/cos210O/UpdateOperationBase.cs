@@ -6,12 +6,12 @@ using EvdeFen.Sql;
 
 namespace cos210O {
 	/// <summary>
-	/// Base of the UPDATE operation. The operation sets itself up with jzB.H; this H sends the
-	/// write: the SET columns (u, and jzB.h and s) as a JSON body, to the entity address of x, with the
+	/// Base of the UPDATE operation. The operation sets itself up with TableOperationBase.H; this H sends the
+	/// write: the SET columns (u, and TableOperationBase.h and s) as a JSON body, to the entity address of x, with the
 	/// method M (PATCH when the table names none) and If-Match from the request's etag ("*"
 	/// without one). The server answers 204.
 	/// </summary>
-	internal class UpdateOperationBase : jzB {
+	internal class UpdateOperationBase : TableOperationBase {
 		/// <summary>Sends the update.</summary>
 		public new void H(jBV context) {
 			SqlParser parser = ContextAccessors.Q(context);

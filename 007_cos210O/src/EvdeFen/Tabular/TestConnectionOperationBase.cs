@@ -7,8 +7,8 @@ using System;
 using EvdeFen.Sql;
 
 namespace EvdeFen.Tabular {
-	/// <summary>Base of the connection test (TestConnectionOperation): the part of jzB it needs.</summary>
-	internal class TestConnectionOperationBase : jzB {
+	/// <summary>Base of the connection test (TestConnectionOperation): the part of TableOperationBase it needs.</summary>
+	internal class TestConnectionOperationBase : TableOperationBase {
 		public virtual void eF(jxh item) {
 		}
 }

@@ -7,7 +7,7 @@ using System;
 using EvdeFen.Sql;
 
 namespace EvdeFen.Driver.Integration {
-	/// <summary>Base of the EXECUTE operation (ProjectActionOperation): the part of jzB it needs.</summary>
-	internal class ExecuteOperationBase : jzB {
+	/// <summary>Base of the EXECUTE operation (ProjectActionOperation): the part of TableOperationBase it needs.</summary>
+	internal class ExecuteOperationBase : TableOperationBase {
 }
 }

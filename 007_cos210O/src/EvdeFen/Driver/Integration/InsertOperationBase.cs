@@ -4,11 +4,11 @@ using EvdeFen.Sql;
 
 namespace EvdeFen.Driver.Integration {
 	/// <summary>
-	/// Base of the INSERT operation. The operation sets itself up with jzB.H; b sends the insert:
-	/// the VALUES (u, and jzB.h and s) as a JSON body, POSTed to the entity set; the entity the
+	/// Base of the INSERT operation. The operation sets itself up with TableOperationBase.H; b sends the insert:
+	/// the VALUES (u, and TableOperationBase.h and s) as a JSON body, POSTed to the entity set; the entity the
 	/// server returns is handed on as the row.
 	/// </summary>
-	internal class InsertOperationBase : jzB {
+	internal class InsertOperationBase : TableOperationBase {
 		/// <summary>The address of the parent of the entity set.</summary>
 		public string A;
 

@@ -5,10 +5,10 @@ using EvdeFen.Sql;
 namespace EvdeFen.Sql.Dom {
 	/// <summary>
 	/// Base of the DELETE operation. The operation calls H twice: first to set itself up (as
-	/// jzB.H), then, from RequestSetup's write sequence, to send the DELETE to the entity address of x with
+	/// TableOperationBase.H), then, from RequestSetup's write sequence, to send the DELETE to the entity address of x with
 	/// If-Match from the request's etag ("*" without one).
 	/// </summary>
-	internal class DeleteOperationBase : jzB {
+	internal class DeleteOperationBase : TableOperationBase {
 		private bool setUp;
 
 		public new void H(jBV context) {
