@@ -22,7 +22,7 @@ namespace System.Data.CData.MicrosoftProject
   {
     #region Attributes
 
-    private static fg DEFAULT_CONNECTION = new fg(UBY.L);
+    private static ProjectDataConnection DEFAULT_CONNECTION = new ProjectDataConnection(UBY.L);
 
     #endregion
 

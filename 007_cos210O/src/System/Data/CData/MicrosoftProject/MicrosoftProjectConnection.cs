@@ -496,7 +496,7 @@ namespace System.Data.CData.MicrosoftProject {
       // Properties must be filled before the data connection is created, because the new object is
       // handed the same property store.
       this.InitializeProperties();
-      avq = new fg(UBY.L);
+      avq = new ProjectDataConnection(UBY.L);
       avq.p(avs);
     }
     internal void H() {

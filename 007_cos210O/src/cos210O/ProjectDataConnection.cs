@@ -6,11 +6,11 @@ namespace cos210O {
 	/// The part's data connection: the provider options of ProviderConfiguration and the data-access chain that
 	/// ProviderConfiguration builds over the part's operations.
 	/// </summary>
-	internal class fg : Kz {
+	internal class ProjectDataConnection : Kz {
 		/// <summary>The integration the connection serves ("ado").</summary>
 		internal readonly string integration;
 
-		internal fg(string integration) : base(ProviderConfiguration.f) {
+		internal ProjectDataConnection(string integration) : base(ProviderConfiguration.f) {
 			this.integration = integration;
 		}
 
