@@ -150,7 +150,7 @@ namespace cos210O
             }
         }
 
-		public static void f(jBV operation, jxh request)
+		public static void f(OperationContext operation, jxh request)
         {
             Kz conn = ContextAccessors.L(operation);
 

@@ -8,19 +8,19 @@ internal class ContextAccessors {
     /// These accessors cast shared context entries by name, so each entry must hold the expected
     /// type or the cast throws.
     /// </summary>
-    public static Kz L(jBV context) {
+    public static Kz L(OperationContext context) {
         Kz connection = (Kz)context.Fu("connection");
         return connection;
     }
-    public static SqlParser Q(jBV context) {
+    public static SqlParser Q(OperationContext context) {
         SqlParser query = (SqlParser)context.Fu("query");
         return query;
     }
-    public static TableInfo n(jBV context) {
+    public static TableInfo n(OperationContext context) {
         TableInfo table = (TableInfo)context.Fu("msp_table_info");
         return table;
     }
-    public static Wt E(jBV context) {
+    public static Wt E(OperationContext context) {
         Wt columns = (Wt)context.Fu("msp_col_collection");
         return columns;
     }
@@ -56,7 +56,7 @@ internal class ContextAccessors {
     /// Finds a table by its real name, treating "DraftX" the same as "X". Returns null when no
     /// table matches.
     /// </summary>
-    public static TableInfo X(jBV context, string tableName) {
+    public static TableInfo X(OperationContext context, string tableName) {
         Kz connection = ContextAccessors.L(context);
         gBs tables = connection.m((string)null, (string)null, (string)null, false);
         TableInfo result = null;

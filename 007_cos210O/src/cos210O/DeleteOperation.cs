@@ -13,7 +13,7 @@ namespace cos210O
 		/// Precondition: execute an delete statement on the given connector.
 		/// </summary>
 		/// <param name="pds"></param>
-		public void lj(jBV pds)
+		public void lj(OperationContext pds)
         {
             H(pds);
             RequestSetup.v(this, pds, cze);

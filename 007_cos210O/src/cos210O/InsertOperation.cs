@@ -17,7 +17,7 @@ namespace cos210O
 		/// Execute an INSERT statement.
 		/// </summary>
 		/// <param name="pds"></param>
-		public void lj(jBV pds)
+		public void lj(OperationContext pds)
 		{
             H(pds);
             RequestSetup.v(this, pds, cze);

@@ -16,7 +16,7 @@ internal class JsonRequestOperation : ql, gh, gU {
     private string method = "POST";
     private gW http;
     private Rg parser;
-    public void lj(jBV context) {
+    public void lj(OperationContext context) {
         if (dfj == null)
         {
             dfj = new jK(context.Fe());

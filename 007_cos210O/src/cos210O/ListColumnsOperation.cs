@@ -10,7 +10,7 @@ namespace cos210O
 		private Rjo serviceSchema;
 		private string pendingKeyColumn;
 
-		public void lj(jBV context)
+		public void lj(OperationContext context)
 		{
 			H(context);
 			RequestSetup.a(this, context, cze, true);
@@ -20,7 +20,7 @@ namespace cos210O
 			this.m(context);
 		}
 
-		protected internal override void Rj(RgP metadata, jBV context)
+		protected internal override void Rj(RgP metadata, OperationContext context)
 		{
 			if (metadata == null)
 			{

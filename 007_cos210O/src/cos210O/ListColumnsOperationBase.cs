@@ -17,7 +17,7 @@ namespace cos210O {
 		public gBj<Rjj> dbc = new gBj<Rjj>();
 
 		/// <summary>Reads the service metadata and lists the columns.</summary>
-		public void m(jBV context) {
+		public void m(OperationContext context) {
 			string url = cze.Fj("url") ?? "";
 			cze.RF("url", url + (url.EndsWith("/") ? "" : "/") + "$metadata");
 			cze.RF("method", "GET");
@@ -25,7 +25,7 @@ namespace cos210O {
 			Rj(metadata, context);
 		}
 
-		private RgP Read(jBV context) {
+		private RgP Read(OperationContext context) {
 			jxh request = context.FR();
 			Bc.Dm(cze, request, false);
 			EvdeFen.Http.jK settings = new EvdeFen.Http.jK(request);
@@ -102,7 +102,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Lists the columns of every entity set the service has.</summary>
-		protected internal virtual void Rj(RgP metadata, jBV context) {
+		protected internal virtual void Rj(RgP metadata, OperationContext context) {
 			foreach (Rjo schema in metadata.I) {
 				foreach (RgD set in schema.T) {
 					w(metadata, context, set.H, set.P, schema, set, set.P.u);
@@ -111,7 +111,7 @@ namespace cos210O {
 		}
 
 		/// <summary>Turns the properties of the entity type (and of its base types) into the columns of the table.</summary>
-		public void w(RgP metadata, jBV context, string tableName, EntityTypeInfo type, Rjo schema, RgD set, gBj<string> keys) {
+		public void w(RgP metadata, OperationContext context, string tableName, EntityTypeInfo type, Rjo schema, RgD set, gBj<string> keys) {
 			EntityTypeInfo current = type;
 			int depth = 0;
 			while (current != null && depth++ < 10) {

@@ -5,7 +5,7 @@ namespace cos210O
 {
 	internal class ListTablesOperation : ql
 	{
-		public void lj(jBV context)
+		public void lj(OperationContext context)
 		{
 			if (!mn.Hk(context))
 			{
@@ -33,7 +33,7 @@ namespace cos210O
 			ListTablesOperation.O(context, kind, "DraftTaskLinks", "TaskLinks", "Projects{0}/Draft/TaskLinks", new string[] { parentKeys }, new string[] { "ProjectId" }, "Retrieve and modify task links.", "TABLE");
 		}
 
-		public static void O(jBV context, string kind, string realName, string tableName, string href, string[] extraNames, string[] extraValues, string description, string tableType)
+		public static void O(OperationContext context, string kind, string realName, string tableName, string href, string[] extraNames, string[] extraValues, string description, string tableType)
 		{
 			Kz connection = (Kz)context.Fu("CONNECTION");
 			context.Ph("BaseSchemaName", connection.GetSchemaName());
@@ -65,7 +65,7 @@ namespace cos210O
 			context.FO();
 		}
 
-		public static void I(jBV context, string kind, string realName, string tableName, string href, string description, string tableType)
+		public static void I(OperationContext context, string kind, string realName, string tableName, string href, string description, string tableType)
 		{
 			O(context, kind, realName, tableName, href, null, null, description, tableType);
 		}

@@ -4,7 +4,7 @@ namespace cos210O
 {
 	internal class ListViewsOperation : ql
 	{
-		public void lj(jBV context)
+		public void lj(OperationContext context)
 		{
 			if (!mn.HN(context))
 			{

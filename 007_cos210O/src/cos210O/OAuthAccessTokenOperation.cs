@@ -5,13 +5,13 @@ using EvdeFen.Tabular;
 
 namespace cos210O {
 internal class OAuthAccessTokenOperation : ql {
-    private jBV context;
+    private OperationContext context;
     private jPl oauth;
 
     /// <summary>
     /// Fetches an OAuth token and stores its values as the single result row.
     /// </summary>
-    public void lj(jBV request) {
+    public void lj(OperationContext request) {
         context = request;
         oauth = jPl.FK(request);
         try {
@@ -44,7 +44,7 @@ internal class OAuthAccessTokenOperation : ql {
         jPm.X(oauth, context, true);
     }
 
-    public static void E(jBV request, jPl settings) {
+    public static void E(OperationContext request, jPl settings) {
         settings.pL(Bc.Oa(request.Fe(), "param:*"));
         string siteUrl = request.FN("site_url");
         string realm = request.FN("realm");
@@ -55,7 +55,7 @@ internal class OAuthAccessTokenOperation : ql {
         settings.tk().a("resource", request.FN("resource_identifier") + "/" + joP.i(siteUrl, siteUrl.IndexOf("://") + "://".Length) + "@" + realm);
     }
 
-    public void J(jBV request, jPl settings) {
+    public void J(OperationContext request, jPl settings) {
         request.Pw("OAuthAccessToken", settings.tO());
         request.Pw("OAuthRefreshToken", settings.ww());
         // string.Concat turns the expiry value into text.

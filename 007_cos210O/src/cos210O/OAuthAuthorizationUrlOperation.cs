@@ -6,7 +6,7 @@ namespace cos210O {
 	/// state, as one row (URL).
 	/// </summary>
 	internal class OAuthAuthorizationUrlOperation : ql {
-		public void lj(jBV context) {
+		public void lj(OperationContext context) {
 			string url = context.FN("authorize_url")
 				+ "?client_id=" + Uri.EscapeDataString(context.FN("oauthclientid") ?? "")
 				+ "&scope=" + Uri.EscapeDataString(context.FN("scope") ?? "")

@@ -7,7 +7,7 @@ namespace cos210O
 		/// <summary>
 		/// Column listing with the S, R, dbh and q options turned off.
 		/// </summary>
-		public void lj(jBV context)
+		public void lj(OperationContext context)
 		{
 			H(context);
 			AuthenticationSetup.a(cze, czi);

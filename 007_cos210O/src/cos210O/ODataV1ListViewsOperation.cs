@@ -10,7 +10,7 @@ namespace cos210O
 		/// <summary>
 		/// Does nothing unless mn.HN accepts the context.
 		/// </summary>
-		public void lj(jBV context)
+		public void lj(OperationContext context)
 		{
 			if (!mn.HN(context))
 			{
@@ -23,7 +23,7 @@ namespace cos210O
 			T(context);
 		}
 
-		public void T(jBV context)
+		public void T(OperationContext context)
 		{
 			useSimpleNames = czi.gS("UseSimpleNames", false);
 			J = cze.Fj("url");

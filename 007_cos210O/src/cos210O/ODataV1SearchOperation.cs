@@ -7,7 +7,7 @@ namespace cos210O
 		/// <summary>
 		/// Lists items without the S/R options.
 		/// </summary>
-		public void lj(jBV context)
+		public void lj(OperationContext context)
 		{
 			((TableOperationBase)this).H(context);
 			AuthenticationSetup.a(cze, czi);

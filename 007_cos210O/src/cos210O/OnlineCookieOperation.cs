@@ -4,7 +4,7 @@ namespace cos210O
 {
 	internal class OnlineCookieOperation : TableOperationBase, ql
 	{
-		public void lj(jBV context)
+		public void lj(OperationContext context)
 		{
 			this.H(context);
 			AuthenticationSetup.a(cze, czi);
@@ -15,7 +15,7 @@ namespace cos210O
 		/// Signs in with user and password against the URL and stores the returned cookie on the
 		/// context. It throws when the URL, user or password is empty.
 		/// </summary>
-		public static void E(jBV context, jxh settings)
+		public static void E(OperationContext context, jxh settings)
 		{
 			string cookie;
 			if (Bc.EE(settings.Fj("url")))

@@ -11,7 +11,7 @@ namespace cos210O
 		/// Execute an operation on the connector.
 		/// </summary>
 		/// <param name="d"></param>
-		public void lj(jBV d)
+		public void lj(OperationContext d)
         {
             H(d);
 
@@ -52,7 +52,7 @@ namespace cos210O
 		/// </summary>
 		/// <param name="d"></param>
 		/// <param name="opName"></param>
-		private void ExecuteOAuthOperation(jBV d, string opName)
+		private void ExecuteOAuthOperation(OperationContext d, string opName)
         {
             AuthenticationSetup.a(cze, czi);
             string rootUrl = cze.Fj("url");
@@ -83,7 +83,7 @@ namespace cos210O
             }
         }
         
-        private void LoadRealmInfo(jBV d, jxh g)
+        private void LoadRealmInfo(OperationContext d, jxh g)
         {
             cI cIVar = jcj.E(d);
             lock (cIVar)

@@ -6,7 +6,7 @@ internal class RefreshOAuthTokenOperation : jcm {
     /// <summary>
     /// Uses the same OAuth settings as OAuthAccessTokenOperation.
     /// </summary>
-    public override void Rq(jBV request, jPl settings) {
+    public override void Rq(OperationContext request, jPl settings) {
         OAuthAccessTokenOperation.E(request, settings);
     }
 }

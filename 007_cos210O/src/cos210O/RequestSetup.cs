@@ -73,7 +73,7 @@ namespace cos210O
 		/// <param name="operation"></param>
 		/// <param name="pds"></param>
 		/// <param name="request"></param>
-		public static void v(TableOperationBase operation, jBV pds, jxh request)
+		public static void v(TableOperationBase operation, OperationContext pds, jxh request)
         {
             a(operation, pds, request, false);
         }
@@ -85,7 +85,7 @@ namespace cos210O
         /// <param name="pds"></param>
         /// <param name="request"></param>
         /// <param name="isMetaData"></param>
-        public static void a(TableOperationBase operation, jBV pds, jxh request, bool isMetaData)
+        public static void a(TableOperationBase operation, OperationContext pds, jxh request, bool isMetaData)
         {
             AuthenticationSetup.a(request, ContextAccessors.L(pds));
             SqlParser conn = ContextAccessors.Q(pds);
@@ -173,7 +173,7 @@ namespace cos210O
         /// <param name="operationArgs"></param>
         /// <param name="requestData"></param>
         /// <param name="doAll"></param>
-        public static void D(jBV operation, jxh operationArgs, jxh requestData, bool doAll)
+        public static void D(OperationContext operation, jxh operationArgs, jxh requestData, bool doAll)
         {
             foreach (ColumnInfo origColumnInfo in RequestSetup.H(ContextAccessors.E(operation).y(), true))
             {
@@ -293,7 +293,7 @@ namespace cos210O
             return false;
         }
 
-        internal static void U(TableOperationBase operation, jBV pds, jxh request)
+        internal static void U(TableOperationBase operation, OperationContext pds, jxh request)
         {
             AuthenticationSetup.f(pds, request);
 
@@ -336,7 +336,7 @@ namespace cos210O
             jcf.U(pds, operation.rowsWritten);
         }
 
-        private static void ExecuteOperation(TableOperationBase operation, jBV pds, jxh request)
+        private static void ExecuteOperation(TableOperationBase operation, OperationContext pds, jxh request)
         {
             try
             {
@@ -405,7 +405,7 @@ namespace cos210O
 		/// <param name="op"></param>
 		/// <param name="operation"></param>
 		/// <param name="request"></param>
-		public static void X(jBV pds, mV op, TableOperationBase operation, jxh request)
+		public static void X(OperationContext pds, mV op, TableOperationBase operation, jxh request)
 		{
 			string projectId = null;
 			// Verify and load the provided connection/request
@@ -477,7 +477,7 @@ namespace cos210O
 		/// <param name="results"></param>
 		/// <param name="task"></param>
 		/// <returns></returns>
-		private static jxh BuildBatchRequest(jBV pds, mK results, mo task)
+		private static jxh BuildBatchRequest(OperationContext pds, mK results, mo task)
 		{
 			// This is fairly straight-forward, we take the first page in the batch operation and then get
 			// the values (which also are from the first page, hence the method name) from that first page and
@@ -494,7 +494,7 @@ namespace cos210O
 			return req;
 		}
 
-		public static string o(jBV pds, string col, string tableName)
+		public static string o(OperationContext pds, string col, string tableName)
         {
             TableInfo info = ContextAccessors.X(pds, tableName);
             if (info != null && Bc.T(info.GetExtraInfo("other:TableHref"), "Projects{0}", false))

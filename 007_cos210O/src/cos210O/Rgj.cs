@@ -5,7 +5,7 @@ namespace cos210O {
 	/// Reads one entity at the request URL (httpmethod, GET by default) and pushes it as an item.
 	/// </summary>
 	internal class Rgj : ql {
-		public void lj(jBV context) {
+		public void lj(OperationContext context) {
 			jxh request = context.FR();
 			Bc.Dm(context.Fe(), request, false);
 			request.RF("method", Bc.Dx(request.Fj("httpmethod"), "GET"));

@@ -6,7 +6,7 @@ namespace cos210O {
 	/// its address (href) and its kind.
 	/// </summary>
 	internal class Rgn : ql {
-		public void lj(jBV context) {
+		public void lj(OperationContext context) {
 			jxh request = context.FR();
 			Bc.Dm(context.Fe(), request, false);
 			request.RF("method", "GET");

@@ -17,7 +17,7 @@ namespace cos210O
 		private EvdeFen.Sql.SqlParser parser;
 		internal bool singleEntity;
 
-		public void lj(jBV context)
+		public void lj(OperationContext context)
 		{
 			((TableOperationBase)this).H(context);
 			RequestSetup.v((TableOperationBase)this, context, cze);

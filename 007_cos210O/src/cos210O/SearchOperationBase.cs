@@ -34,7 +34,7 @@ namespace cos210O {
 		private readonly List<jxh> held = new List<jxh>();
 
 		/// <summary>Runs the search of the context's SELECT.</summary>
-		public void T(jBV context) {
+		public void T(OperationContext context) {
 			SqlParser parser = ContextAccessors.Q(context);
 			SqlQueryStatement select = parser.GetSelect();
 			string tableName = select.GetTableName();

@@ -10,7 +10,7 @@ namespace cos210O {
 internal abstract class ServerCallOperation : ql, lW {
     protected internal bool O = false;
     protected internal jxh a = null;
-    protected internal jBV w = null;
+    protected internal OperationContext w = null;
     protected internal JsonRequestOperation Y = null;
     protected internal string dfl = null;
 
@@ -52,7 +52,7 @@ internal abstract class ServerCallOperation : ql, lW {
         return operation;
     }
 
-    public void lj(jBV context) {
+    public void lj(OperationContext context) {
         w = context;
         a = context.FR();
         // Copies the context values into the item without overwriting, then points the URL at the

@@ -17,7 +17,7 @@ namespace cos210O {
 		/// <summary>The data connection.</summary>
 		protected internal Kz czi;
 		/// <summary>The context the operation runs in.</summary>
-		protected internal jBV I;
+		protected internal OperationContext I;
 		/// <summary>The response format ("JSON").</summary>
 		protected internal string czj;
 		/// <summary>Set when the server answers a write with the written entity.</summary>
@@ -44,7 +44,7 @@ namespace cos210O {
 		protected internal int rowsWritten = 1;
 
 		/// <summary>Takes the context: its connection, and a request item with the input values.</summary>
-		public void H(jBV context) {
+		public void H(OperationContext context) {
 			I = context;
 			czi = ContextAccessors.L(context);
 			cze = context.FR();

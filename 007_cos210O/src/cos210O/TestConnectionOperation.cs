@@ -7,7 +7,7 @@ internal class TestConnectionOperation : TestConnectionOperationBase, ql {
     /// Tests the connection by requesting a single project key; any reply without an error counts
     /// as success.
     /// </summary>
-    public void lj(jBV context) {
+    public void lj(OperationContext context) {
         this.H(context);
         RequestSetup.v(this, context, this.cze);
         czj = "JSON";

@@ -9,7 +9,7 @@ namespace cos210O
 	/// </summary>
 	internal class UpdateOperation : UpdateOperationBase, ql
 	{
-		public void lj(jBV context)
+		public void lj(OperationContext context)
 		{
 			((TableOperationBase)this).H(context);
 			RequestSetup.v((TableOperationBase)this, context, cze);

@@ -13,7 +13,7 @@ namespace cos210O {
 	/// </summary>
 	internal class UpdateOperationBase : TableOperationBase {
 		/// <summary>Sends the update.</summary>
-		public new void H(jBV context) {
+		public new void H(OperationContext context) {
 			SqlParser parser = ContextAccessors.Q(context);
 			Wt schema = ContextAccessors.E(context);
 			TableInfo table = ContextAccessors.n(context);
@@ -39,7 +39,7 @@ namespace cos210O {
 		/// An UPDATE ... SELECT from a temporary table: each request of the batch (the key and the
 		/// columns to set of one source row) goes to the row's entity address, with the method M.
 		/// </summary>
-		private void Batch(jBV context, SqlParser parser, Wt schema, TableInfo table) {
+		private void Batch(OperationContext context, SqlParser parser, Wt schema, TableInfo table) {
 			string source = parser.GetUpdate().GetSelect().GetTableName();
 			if (!czi.ld().Opened(source)) {
 				RequestSetup.X(context, czi.ld(), this, cze);

@@ -33,7 +33,7 @@ namespace cos210O {
 		}
 
 		/// <summary>The values the connection of the context keeps between calls.</summary>
-		public static cI E(jBV context) {
+		public static cI E(OperationContext context) {
 			IDataConnection connection = ContextAccessors.L(context);
 			lock (caches) {
 				cI cache;
@@ -64,7 +64,7 @@ namespace cos210O {
 			if (type == null) {
 				throw new Uz("500", "Operation not supported: " + operationName);
 			}
-			jBV context = new jBV();
+			OperationContext context = new OperationContext();
 			context.Ph("connection", connection);
 			return context.PI(Activator.CreateInstance(type, true), input ?? new jxh());
 		}
@@ -245,7 +245,7 @@ namespace cos210O {
 			if (commandParameters != null) {
 				parser.BindParameters(commandParameters);
 			}
-			jBV context = new jBV();
+			OperationContext context = new OperationContext();
 			context.Ph("connection", connection);
 			if (parser.GetStatementType() == StatementType.SELECT) {
 				jxh[] rows = Sliced(parser) ?? Search(parser);
@@ -310,7 +310,7 @@ namespace cos210O {
 			if (evaluationClass == null || select == null || select.GetCriteria() == null) {
 				return Run(parser);
 			}
-			jBV context = new jBV();
+			OperationContext context = new OperationContext();
 			context.Ph("connection", connection);
 			RnY evaluation = (RnY)Activator.CreateInstance(evaluationClass, true);
 			evaluation.x = mn.W(context, select.GetTableName());
@@ -447,7 +447,7 @@ namespace cos210O {
 
 		/// <summary>Runs the SELECT through the search operation; the rows it returns.</summary>
 		private jxh[] Run(SqlParser parser) {
-			jBV context = new jBV();
+			OperationContext context = new OperationContext();
 			context.Ph("connection", connection);
 			context.Ph("query", parser);
 			Type search = ProviderConfiguration.U.n(Prefix + (IsODataV1() ? "ODATAV1EXECUTESEARCH" : "EXECUTESEARCH"));
@@ -484,7 +484,7 @@ namespace cos210O {
 			if (!missing) {
 				return null;
 			}
-			jBV context = new jBV();
+			OperationContext context = new OperationContext();
 			context.Ph("connection", connection);
 			string[] segments = Bc.Qa(mn.G(context, select.GetTableName(), true).GetExtraInfo("other:TableHref"), "/");
 			// Each combination of parent key values, the keys given by the criteria left out.
@@ -676,7 +676,7 @@ namespace cos210O {
 				throw new Uz("500", "The stored procedure does not exist: " + procedure + ".");
 			}
 			List<jxh> rows = new List<jxh>();
-			jBV context = new jBV();
+			OperationContext context = new OperationContext();
 			context.Operations = Operations;
 			context.Ph("connection", connection);
 			context.SetInputItem(input);

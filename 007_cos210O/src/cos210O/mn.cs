@@ -23,7 +23,7 @@ namespace cos210O {
 		}
 
 		/// <summary>The table of that name, or null (an error when required is set).</summary>
-		public static TableInfo G(jBV context, string tableName, bool required) {
+		public static TableInfo G(OperationContext context, string tableName, bool required) {
 			Kz connection = ContextAccessors.L(context);
 			foreach (TableInfo table in connection.GetTables(null, null, null) ?? new TableInfo[0]) {
 				if (Bc.DY(table.GetTableName(), tableName)) {
@@ -42,7 +42,7 @@ namespace cos210O {
 		}
 
 		/// <summary>The columns of the table.</summary>
-		public static Wt W(jBV context, string tableName) {
+		public static Wt W(OperationContext context, string tableName) {
 			return new Wt(ContextAccessors.L(context).GetColumns(null, null, tableName));
 		}
 
@@ -152,12 +152,12 @@ namespace cos210O {
 		}
 
 		/// <summary>Whether the tables are listed: unless only views are asked for.</summary>
-		public static bool Hk(jBV context) {
+		public static bool Hk(OperationContext context) {
 			return !Bc.DY(context.FN("tabletype"), "VIEW");
 		}
 
 		/// <summary>Whether the views are listed: unless only tables are asked for.</summary>
-		public static bool HN(jBV context) {
+		public static bool HN(OperationContext context) {
 			return !Bc.DY(context.FN("tabletype"), "TABLE");
 		}
 

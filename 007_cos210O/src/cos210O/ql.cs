@@ -6,7 +6,7 @@ namespace cos210O {
 	/// items; eI names the script it stands for, empty for the built-in ones.
 	/// </summary>
 	internal interface ql {
-		void lj(jBV context);
+		void lj(OperationContext context);
 
 		string eI();
 	}

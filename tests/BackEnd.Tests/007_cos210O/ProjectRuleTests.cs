@@ -4,7 +4,7 @@ using System.Data.CData.MicrosoftProject;
 using EvdeFen.Sql;
 using Xunit;
 using Kz = global::cos210O.Kz;
-using jBV = global::cos210O.jBV;
+using OperationContext = global::cos210O.OperationContext;
 using jxh = global::cos210O.jxh;
 using AuthenticationSetup = global::cos210O.AuthenticationSetup;
 using ProjectActionOperation = global::cos210O.ProjectActionOperation;
@@ -23,7 +23,7 @@ namespace BackEnd.Tests.cos210O {
     }
 
     private static jxh[] Run(MicrosoftProjectConnection conn, object operation, jxh input) {
-      jBV context = new jBV();
+      OperationContext context = new OperationContext();
       context.Ph("connection", conn.DataConnection);
       return context.PI(operation, input);
     }

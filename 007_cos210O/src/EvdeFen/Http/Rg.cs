@@ -16,13 +16,13 @@ namespace EvdeFen.Http {
 	/// names joined by "_": {"A":{"B":1},"L":[{"Id":2}]} gives A_B=1 and L_0_Id=2.
 	/// </summary>
 	internal class Rg {
-		private readonly jBV context;
+		private readonly OperationContext context;
 		private readonly MemoryStream body = new MemoryStream();
 		private string repeatPath;
 		private string contentType;
 		private bool pushRows = true;
 
-		internal Rg(jBV context) {
+		internal Rg(OperationContext context) {
 			this.context = context;
 		}
 

@@ -3,7 +3,7 @@ using cos210O;
 
 namespace EvdeFen.Http {
 	/// <summary>
-	/// Receives each item an operation called through jBV.Bj pushes.
+	/// Receives each item an operation called through OperationContext.Bj pushes.
 	/// </summary>
 	internal interface lW {
 		void eF(jxh item);

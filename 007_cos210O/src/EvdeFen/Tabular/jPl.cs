@@ -16,7 +16,7 @@ namespace EvdeFen.Tabular {
 		private readonly gcY<string, string> parameters = new gcY<string, string>();
 
 		/// <summary>The settings from the context's input: OAuthClientId, OAuthClientSecret, access_token_url and the tokens already held.</summary>
-		public static jPl FK(jBV context) {
+		public static jPl FK(OperationContext context) {
 			jPl settings = new jPl();
 			settings.clientId = context.FN("oauthclientid");
 			settings.clientSecret = context.FN("oauthclientsecret");

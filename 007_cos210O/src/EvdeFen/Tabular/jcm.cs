@@ -8,7 +8,7 @@ namespace EvdeFen.Tabular {
 	/// token is exchanged for a new access token, returned as one row.
 	/// </summary>
 	internal class jcm : ql {
-		public void lj(jBV context) {
+		public void lj(OperationContext context) {
 			jPl settings = jPl.FK(context);
 			Rq(context, settings);
 			jPm.X(settings, context, true);
@@ -18,7 +18,7 @@ namespace EvdeFen.Tabular {
 			context.FO();
 		}
 
-		public virtual void Rq(jBV request, jPl settings) {
+		public virtual void Rq(OperationContext request, jPl settings) {
 		}
 
 		public string eI() {

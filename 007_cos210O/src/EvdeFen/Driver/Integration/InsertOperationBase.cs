@@ -13,7 +13,7 @@ namespace EvdeFen.Driver.Integration {
 		public string A;
 
 		/// <summary>Sends the insert.</summary>
-		public void b(jBV context) {
+		public void b(OperationContext context) {
 			SqlParser parser = ContextAccessors.Q(context);
 			Wt schema = ContextAccessors.E(context);
 			TableInfo table = ContextAccessors.n(context);
@@ -38,7 +38,7 @@ namespace EvdeFen.Driver.Integration {
 		/// An INSERT ... SELECT from a temporary table: each request of the batch (the columns of one
 		/// source row, the parent keys taken out) is POSTed to the entity set of the batch.
 		/// </summary>
-		private void Batch(jBV context, SqlParser parser, Wt schema, string url) {
+		private void Batch(OperationContext context, SqlParser parser, Wt schema, string url) {
 			string source = parser.GetInsert().GetSelect().GetTableName();
 			if (!czi.ld().Opened(source)) {
 				// Tables without parent keys have no batch yet: it is built here, the same way.

@@ -11,7 +11,7 @@ namespace EvdeFen.Sql.Dom {
 	internal class DeleteOperationBase : TableOperationBase {
 		private bool setUp;
 
-		public new void H(jBV context) {
+		public new void H(OperationContext context) {
 			if (!setUp) {
 				base.H(context);
 				setUp = true;

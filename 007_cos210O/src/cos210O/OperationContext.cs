@@ -8,7 +8,7 @@ namespace cos210O {
 	/// ("connection", "query", "msp_table_info"...) and the calls to other operations. It is the
 	/// shared script runtime's context; operations of the part's own kind (ql) run through lj.
 	/// </summary>
-	internal class jBV : ScriptContext<jxh> {
+	internal class OperationContext : ScriptContext<jxh> {
 		/// <summary>The item being handed to a callback by Bj, which FC and FO work on while it runs.</summary>
 		private jxh current;
 
